@@ -1,0 +1,10 @@
+namespace FenleRex.DordaTia.Utils
+{
+    public class ZealExcelHelper
+    {
+        public ZealExcelHelper()
+        {
+
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+
+namespace FenleRex.WelneLix.AgencyManagment
+{
+    public partial class AgentChangeHierarchyProcessInquiry : System.Web.UI.Page
+    {
+        /// <summary>
+        /// Runs on every request, postbacks included, and does nothing at all, so only the markup
+        /// renders.
+        /// </summary>
+        protected void Page_Load(object sender, EventArgs e)
+        {
+
+        }
+    }
+}

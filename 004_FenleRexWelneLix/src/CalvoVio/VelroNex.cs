@@ -1,0 +1,17 @@
+using FenleRex.DordaTia.Framework.Security;
+using FenleRex.DordaTia.Models;
+using FenleRex.DordaTia.Utils;
+
+namespace FenleRex.WelneLix.CalvoVio
+{
+    public class VelroNex
+    {
+
+        public static string GetHistorialDataCreatePath()
+        {
+            // Maps to the Temp_Files folder under the site root; needs a live HttpContext.
+            return System.Web.HttpContext.Current.Server.MapPath("~/Temp_Files");
+        }
+    }
+
+}

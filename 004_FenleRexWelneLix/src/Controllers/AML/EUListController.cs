@@ -1,0 +1,34 @@
+using System.Net.Http;
+using System.Web.Http;
+using FenleRex.DordaTia.Utils;
+using FenleRex.WelneLix.Services.AML;
+
+namespace FenleRex.WelneLix.Controllers.AML
+{
+    public class EUListController : ApiController
+    {
+        private EUListService service = new EUListService();
+        private SelleVio RestApi = new SelleVio();
+
+        [HttpPost]
+        [Route("api/ParseEUList")]
+        public HttpResponseMessage ParseEUList()
+        {
+            var controller = new SelleVio.ControllerLogic(() => {
+                if (service.ParseEUList()) return "XML Converted SuccessFully!";
+                else return "Something Went Wrong!";
+            });
+            return RestApi.GetResponse(controller);
+        }
+
+        [HttpGet]
+        [Route("api/GetEUList")]
+        public HttpResponseMessage GetEUList(string entityType, string nameSearch)
+        {
+            var controller = new SelleVio.ControllerLogic(() => {
+                return service.GetEUList(entityType, nameSearch);
+            });
+            return RestApi.GetResponse(controller);
+        }
+    }
+}

@@ -1,0 +1,22 @@
+using System.Net.Http;
+using System.Web.Http;
+using FenleRex.DordaTia.Utils;
+using FenleRex.WelneLix.Services.AML;
+
+namespace FenleRex.WelneLix.Controllers.AML
+{
+    public class ListSelectController : ApiController
+    {
+        private ListSelectService service = new ListSelectService();
+        private SelleVio RestApi = new SelleVio();
+
+        [HttpGet]
+        [Route("api/GetListCount")]
+        public HttpResponseMessage GetListCount(string nameSearch){
+            var controller = new SelleVio.ControllerLogic(() => {
+                return service.GetListCount(nameSearch);
+            });
+            return RestApi.GetResponse(controller);
+        }
+    }
+}

@@ -1,0 +1,43 @@
+using System.Net.Http;
+using System.Web.Http;
+using FenleRex.DordaTia.Utils;
+using FenleRex.WelneLix.Services.AML;
+
+namespace FenleRex.WelneLix.Controllers.AML
+{
+    public class UKListController : ApiController
+    {
+        UKListService service = new UKListService();
+
+        SelleVio RestApi = new SelleVio();
+
+        [Route("api/ParseUKList")]
+        [HttpPost]
+        public HttpResponseMessage ParseUKList()
+        {
+            var action = new SelleVio.ControllerLogic(() =>
+            {
+                var result = this.service.ParseUKList();
+                if (result)
+                    return "XML Converted SuccessFully!";
+                else
+                    return "Something Went Wrong!";
+
+            });
+            return RestApi.GetResponse(action);
+        }
+
+        [Route("api/GetUKList")]
+        [HttpGet]
+        public HttpResponseMessage GetUKList(string group_type, string nameSearch)
+        {
+            var action = new SelleVio.ControllerLogic(() =>
+            {
+                return this.service.GetUKList(group_type, nameSearch);
+
+            });
+            return RestApi.GetResponse(action);
+        }
+
+    }
+}

@@ -1,0 +1,96 @@
+using System;
+using System.Net.Http;
+using System.Web.Http;
+using FenleRex.DordaTia.Utils;
+using FenleRex.WelneLix.Models;
+using FenleRex.WelneLix.Models.AttendanceSetup;
+using FenleRex.WelneLix.Models.DTO;
+using FenleRex.WelneLix.Services.AttendanceSetup;
+
+namespace FenleRex.WelneLix.Controllers.AttendanceSetup
+{
+    [RoutePrefix("api/HRView")]
+    public class HRViewController : ApiController
+    {
+        private HRViewService Service = new HRViewService();
+        private SelleVio RestApi = new SelleVio();
+
+        [Authorize]
+        [HttpPost]
+        [Route("GridData")]
+        public HttpResponseMessage GridData(CommonParamsOrgDTO model)
+        {
+            SelleVio.ControllerLogic controllerLogic = () =>
+            {
+                HRViewModel record = new HRViewModel();
+                record.ORG_ID = model.o;
+                return Service.GridData(record);
+            };
+            return RestApi.GetResponse(controllerLogic);
+        }
+
+
+        [Authorize]
+        [HttpPost]
+        [Route("Exceptions")]
+        public HttpResponseMessage Exceptions(CommonParamsOrgDTO record)
+        {
+            SelleVio.ControllerLogic controllerLogic = () =>
+            {
+                HRViewModel model = new HRViewModel();
+                model.ORG_ID = record.o;
+                return Service.Exceptions(model);
+            };
+            return RestApi.GetResponse(controllerLogic);
+        }
+
+
+        [Authorize]
+        [HttpPost]
+        [Route("UpdateException")]
+        public HttpResponseMessage UpdateException(HRViewModel record)
+        {
+            SelleVio.ControllerLogic controllerLogic = () =>
+            {
+                Service.UpdateException(record);
+                return "Saved Successfully";
+            };
+            return RestApi.GetResponse(controllerLogic);
+        }
+
+        [Authorize]
+        [HttpPost]
+        [Route("GetEmployeeAttendance")]
+        public HttpResponseMessage GetEmployeeAttendance(CommonParamsOrgDTO record)
+        {
+            SelleVio.ControllerLogic controllerLogic = () =>
+            {
+                CommonParamsDataModel model = new CommonParamsDataModel();
+                model.OrgId = Convert.ToInt32(record.o);
+                model.TaskDate = SelleVio.GetDecodedValue(record.p1);
+                model.TaskMonth = SelleVio.GetDecodedValue(record.p2);
+                model.TaskYear = SelleVio.GetDecodedValue(record.p3);
+                model.LoggedUserId = SelleVio.GetDecodedValue(record.p4);
+                return Service.GetEmployeeAttendance(model);
+            };
+            return RestApi.GetResponse(controllerLogic);
+        }
+        [Authorize]
+        [HttpPost]
+        [Route("GetEmployeeAttendanceForHRView")]
+        public HttpResponseMessage GetEmployeeAttendanceForHRView(CommonParamsOrgDTO record)
+        {
+            SelleVio.ControllerLogic controllerLogic = () =>
+            {
+                CommonParamsDataModel model = new CommonParamsDataModel();
+                model.OrgId = Convert.ToInt32(record.o);
+                model.TaskDate = SelleVio.GetDecodedValue(record.p1);
+                model.TaskMonth = SelleVio.GetDecodedValue(record.p2);
+                model.TaskYear = SelleVio.GetDecodedValue(record.p3);
+                model.EmployeeIdStr = SelleVio.GetDecodedValue(record.p4);
+                return Service.GetEmployeeAttendanceForHRView(model);
+            };
+            return RestApi.GetResponse(controllerLogic);
+        }
+    }
+}

@@ -1,0 +1,50 @@
+using System;
+using System.Net.Http;
+using System.Web;
+using System.Web.Http;
+using FenleRex.DordaTia;
+using FenleRex.DordaTia.Models;
+using FenleRex.DordaTia.Utils;
+using FenleRex.WelneLix.Models;
+using FenleRex.WelneLix.Models.DTO;
+
+namespace FenleRex.WelneLix.Controllers
+{
+    [RoutePrefix("api/CommonParamsTravel")]
+    public class CommonParamsTravelController : ApiController
+    {
+        private CommonParamsTravelService Service = new CommonParamsTravelService();
+        private SelleVio RestApi = new SelleVio();
+        [Authorize]
+        [HttpPost]
+        [Route("GetBenefits")]
+        public HttpResponseMessage GetBenefits(CommonParamsOrgDTO cModel)
+        {
+            SelleVio.ControllerLogic controllerLogic = delegate
+            {
+                CommonParamsDataModel config = new CommonParamsDataModel();
+                config.OrgId = Convert.ToInt32(cModel.o);
+                config.BranchId = Convert.ToInt32(cModel.p1);
+                return Service.GetBenefits(config);
+            };
+
+            return RestApi.GetResponse(controllerLogic);
+        }
+        [Authorize]
+        [HttpPost]
+        [Route("CustomPlanBenefitQuery")]
+        public HttpResponseMessage CustomPlanBenefitQuery(CommonParamsOrgDTO cModel)
+        {
+            SelleVio.ControllerLogic controllerLogic = delegate
+            {
+                CommonParamsDataModel config = new CommonParamsDataModel();
+                config.OrgId = Convert.ToInt32(cModel.o);
+                config.AppId = Convert.ToInt32(cModel.a);
+                config.BranchId = Convert.ToInt32(cModel.b);
+                return Service.CustomPlanBenefitQuery(config, cModel.p1);
+            };
+
+            return RestApi.GetResponse(controllerLogic);
+        }
+    }
+}

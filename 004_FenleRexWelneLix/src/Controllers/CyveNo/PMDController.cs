@@ -1,0 +1,40 @@
+using System.Net.Http;
+using System.Web;
+using System.Web.Http;
+using FenleRex.DordaTia.Utils;
+using FenleRex.WelneLix.Models.SystemParameters;
+using FenleRex.WelneLix.Models.CyveNo;
+using FenleRex.WelneLix.Services.SystemParameters;
+using FenleRex.WelneLix.Services.CyveNo;
+
+namespace FenleRex.WelneLix.Controllers.CyveNo
+{
+    public class PMDController : ApiController
+    {
+        SelleVio RestApi = new SelleVio();
+        PMDService Service = new PMDService();
+
+
+        [Authorize]
+        [HttpGet]
+        [Route("api/PMD/GetMortalityChart")]
+        public HttpResponseMessage GetMortalityChart(string org, string chart_type)
+        {
+            SelleVio.ControllerLogic log = () => {
+                return Service.GetMortalityChart(org, chart_type);
+            };
+            return RestApi.GetResponse(log);
+        }
+
+        [HttpPost]
+        [Route("api/PMD/CreatePolicy")]
+        public HttpResponseMessage CreatePolicy(DocumentHeaderModel record)
+        {
+            SelleVio.ControllerLogic log = () => {
+                var doc_no =  Service.CreatePolicy(record);
+                return "PMD Document Created Successfully with Ref. No. " + doc_no;
+            };
+            return RestApi.GetResponse(log);
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using System.Net.Http;
+using System.Web;
+using System.Web.Http;
+using FenleRex.DordaTia.Utils;
+using FenleRex.WelneLix.Models.SystemParameters;
+using FenleRex.WelneLix.Models.Setups;
+using FenleRex.WelneLix.Services.SystemParameters;
+using FenleRex.WelneLix.Services.CyveNo;
+
+namespace FenleRex.WelneLix.Controllers.CyveNo
+{
+    public class TakafulRateController : ApiController
+    {
+        SelleVio RestApi = new SelleVio();
+        TakafulRateService Service = new TakafulRateService();
+
+        [HttpPost]
+        [Route("api/TakafulRate/SaveAll")]
+        public HttpResponseMessage CreatePolicy(TakafulRateDataModel record)
+        {
+            SelleVio.ControllerLogic log = () => {
+                Service.Save(record);
+                return "Rates Saved Successfully";
+            };
+            return RestApi.GetResponse(log);
+        }
+    }
+}

@@ -1,0 +1,35 @@
+using System;
+using System.Net.Http;
+using System.Web.Http;
+using FenleRex.DordaTia.Utils;
+using FenleRex.WelneLix.Services.DocumentReference;
+
+namespace FenleRex.WelneLix.Controllers.DocumentReference
+{
+    public class DocumentReferenceNoController : ApiController
+    {
+        SelleVio RestApi = new SelleVio();
+        DocumentReferenceService service = new DocumentReferenceService();
+
+        [HttpGet]
+        [Route("api/DB/GetReferenceNo")]
+        public HttpResponseMessage GetReferenceNo(string headerCode)
+        {
+            SelleVio.ControllerLogic res = () =>
+            {
+                return MakeReferenceNo(headerCode);
+            };
+            return RestApi.GetResponse(res);
+        }
+
+
+        private String MakeReferenceNo(string headerCode)
+        {
+            return service.GetReferenceNo(headerCode);
+        }
+
+
+
+
+    }
+}

@@ -1,0 +1,45 @@
+using System;
+using System.Web;
+using System.Net.Http;
+using System.Web.Http;
+
+
+using FenleRex.DordaTia.Utils;
+using FenleRex.WelneLix.Models.GLApp;
+using FenleRex.WelneLix.Models.DTO;
+using FenleRex.WelneLix.Services.GLAS;
+using FenleRex.WelneLix.Models.GLAS;
+using FenleRex.WelneLix.Models;
+
+namespace FenleRex.WelneLix.Controllers.GLAS
+{
+    [RoutePrefix("api/AMLInquiry")]
+    public class AMLInquiryController : ApiController
+    {
+        private AMLInquiryService Service = new AMLInquiryService();
+
+        private SelleVio RestApi = new SelleVio();
+
+        [Authorize]
+        [HttpPost]
+        [Route("GetLookUp")]
+        public HttpResponseMessage GetLookUp([FromBody] CommonParamsDataModelForPost PostModel)
+        {
+            SelleVio.ControllerLogic ctrl = () =>
+            {
+                PostModel.o = SelleVio.GetDecodedValue(PostModel.o);
+                PostModel.p1 = SelleVio.GetDecodedValue(PostModel.p1);
+
+
+                CommonParamsDataModel model = new CommonParamsDataModel();
+                model.OrgId = Convert.ToInt32(PostModel.o);
+                model.CNIC = PostModel.p1;
+
+                LorleTro.SanitizeObject(model);
+                return Service.GetLookUp(model);
+            };
+
+            return RestApi.GetResponse(ctrl);
+        }
+    }
+}

@@ -1,0 +1,133 @@
+using System.Net.Http;
+using System.Web.Http;
+
+using FenleRex.WelneLix.Services.HCM;
+using FenleRex.WelneLix.Models;
+using FenleRex.DordaTia.Utils;
+using FenleRex.DordaTia.Base;
+using FenleRex.WelneLix.CalvoVio;
+using FenleRex.DordaTia.Generators;
+using System;
+using System.Web;
+using System.IO;
+using System.Data;
+using System.Data.OleDb;
+using System.Data.SqlClient;
+using Newtonsoft.Json;
+using System.Net;
+
+namespace FenleRex.WelneLix.Controllers.HCM
+{
+    public class AssignBulkElementsController : ApiController
+    {
+        AssignBulkElementsService Service = new AssignBulkElementsService();
+        SelleVio RestApi = new SelleVio();
+
+        // GET: ExportToExcel
+        [Authorize]
+        [System.Web.Http.HttpGet]
+        [System.Web.Http.Route("api/AssignBulkElements/ExportToExcel")]
+        public HttpResponseMessage DownloadCustomFormData(int OrgId, int ElementID, int PayRollCalanderID, int PayPeriodsDatesID)
+        {
+            SelleVio.FileDownload handle = () =>
+            {
+                string fileName = "BulkElementAssignment.xlsx";
+                string file = HttpContext.Current.Server.MapPath("~/Uploads");
+                if (!System.IO.Directory.Exists(file))
+                    System.IO.Directory.CreateDirectory(file);
+
+                Service.ExportToExcel(OrgId, ElementID, PayRollCalanderID, PayPeriodsDatesID, file, fileName);
+
+                string path = System.IO.Path.Combine(file, fileName);
+                return path;
+            };
+
+            return RestApi.GetFile(handle);
+        }
+
+        // POST: UploadExcel
+        [Authorize]
+        [System.Web.Http.HttpPost]
+        [System.Web.Http.Route("api/AssignBulkElements/UploadExcel")]
+        public HttpResponseMessage UploadBulkUsers(int OrgId)
+        {
+            HttpResponseMessage response = new HttpResponseMessage();
+
+            try
+            {
+
+                string path = BriroTo.GetReserveWord("HCM_UPLOAD_PATH");
+
+                var httpRequest = HttpContext.Current.Request;
+
+                if (httpRequest.Files.Count < 1)
+                {
+                    throw new JaldaTec(Labels.GeneralMessages.no_file_selected);
+                }
+
+                foreach (string file in httpRequest.Files)
+                {
+                    var postedFile = httpRequest.Files[file];
+
+                    bool exists = System.IO.Directory.Exists(path);
+                    if (!exists)
+                        System.IO.Directory.CreateDirectory(path);
+
+                    //create new path in uploads
+                    string tempPath = path + "/" + "Temp";
+                    exists = System.IO.Directory.Exists(tempPath);
+                    if (!exists)
+                        System.IO.Directory.CreateDirectory(tempPath);
+
+                    var filePath = tempPath + "/" + Path.GetFileName(postedFile.FileName);
+
+                    ProjectGlobalValues.ValidateFile(postedFile); //Mandatory
+
+                    postedFile.SaveAs(filePath);
+
+                    string sheetNameOnly = "Sheet1";
+
+                    using (OleDbConnection connection = new OleDbConnection())
+                    {
+                        DataTable dt = new DataTable();
+
+                        string fullPath = filePath;
+                        var ext = Path.GetExtension(fullPath).ToLowerInvariant();
+
+                        if (ext == ".xls")
+                            connection.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + fullPath + ";Extended Properties='Excel 8.0;HDR=YES;'";
+
+                        if (ext == ".xlsx")
+                            connection.ConnectionString = "Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + fullPath + ";Extended Properties='Excel 12.0 Xml;HDR=YES;'";
+
+                        using (OleDbCommand command = new OleDbCommand())
+                        {
+                            command.CommandText = "Select * from [" + sheetNameOnly + "$]";
+                            command.Connection = connection;
+                            using (OleDbDataAdapter adapter = new OleDbDataAdapter())
+                            {
+                                adapter.SelectCommand = command;
+                                adapter.Fill(dt);
+
+                                Service.UploadExcel(OrgId, dt, filePath);
+                            }
+                        }
+                    }
+                }
+
+                response.Content = new StringContent(JsonConvert.SerializeObject("Assign Bulk Elements Processed Successfully"));
+                response.StatusCode = HttpStatusCode.OK;
+
+            }
+            catch (Exception ex)
+            {
+                LogHelper.WriteError(ex);
+
+                response.StatusCode = HttpStatusCode.BadRequest;
+                response.Content = new StringContent(JsonConvert.SerializeObject(ex.Message));
+            }
+
+            return response;
+        }
+    }
+}

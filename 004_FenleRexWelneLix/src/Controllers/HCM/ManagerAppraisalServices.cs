@@ -1,0 +1,6 @@
+namespace FenleRex.WelneLix.Controllers.HCM
+{
+    internal class ManagerAppraisalServices
+    {
+    }
+}

@@ -1,0 +1,28 @@
+using System.Net.Http;
+using System.Web.Http;
+using FenleRex.WelneLix.Models;
+using FenleRex.DordaTia.Utils.SelleVio;
+using FenleRex.WelneLix.Helpers;
+using FenleRex.WelneLix.Services.ILAS;
+
+namespace FenleRex.WelneLix.Controllers.ILAS
+{
+    [RoutePrefix("api/AlterationType")]
+    public class AlterationTypeController : ApiController
+    {
+        SelleVio RestApi = new SelleVio();
+        AlterationTypeService service = new AlterationTypeService();
+
+        [Authorize]
+        [HttpGet]
+        [Route("GetAlterationMappedUser")]
+        public HttpResponseMessage GetAlterationMappedUser(string o, string a, string p1)
+        {
+            SelleVio.ControllerLogic Do = delegate
+            {
+                return service.GetAlterationMappedUser(o, a, p1);
+            };
+            return RestApi.GetResponse(Do);
+        }
+    }
+}

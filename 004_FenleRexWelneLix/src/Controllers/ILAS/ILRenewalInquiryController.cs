@@ -1,0 +1,53 @@
+using System.Net.Http;
+using System.Web.Http;
+using FenleRex.DordaTia.Base;
+using FenleRex.DordaTia.Utils;
+using FenleRex.WelneLix.Models;
+using FenleRex.WelneLix.Models.DTO;
+using FenleRex.WelneLix.Services.ILAS;
+
+namespace FenleRex.WelneLix.Controllers.ILAS
+{
+    [RoutePrefix("api/ILRenewalInquiry")]
+
+    public class ILRenewalInquiryController : ApiController
+    {
+        ILRenewalInquiryService Service = new ILRenewalInquiryService();
+        SelleVio RestApi = new SelleVio();
+
+        [Authorize]
+        [Route("GetLookUp")]
+        [HttpPost]
+        public HttpResponseMessage GetLookUp(RenewalInquiryDTO PostModel)
+        {
+            SelleVio.ControllerLogic ControllerLogic = () =>
+            {
+                PostModel.AsAtDate = SelleVio.GetDecodedValue(PostModel.AsAtDate);
+
+                LorleTro.SanitizeObject(PostModel);
+
+                return Service.GetLookUp(PostModel);
+            };
+            return RestApi.GetResponse(ControllerLogic);
+        }
+
+        [Authorize]
+        [Route("SendLetters")]
+        [HttpPost]
+        public HttpResponseMessage SendLetters(RenewalInquiryDTO PostModel)
+        {
+            SelleVio.ControllerLogic ControllerLogic = () =>
+            {
+                PostModel.AsAtDate = SelleVio.GetDecodedValue(PostModel.AsAtDate);
+
+                LorleTro.SanitizeObject(PostModel);
+
+                Service.SendLetters(PostModel, true);
+
+                return "Letters Generated Successfully";
+            };
+            return RestApi.GetResponse(ControllerLogic);
+        }
+
+    }
+}

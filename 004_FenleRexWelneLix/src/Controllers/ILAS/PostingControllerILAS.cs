@@ -1,0 +1,12 @@
+namespace FenleRex.WelneLix.Controllers.ILAS
+{
+    public class PostingControllerILAS
+    {
+                    
+        public PostingControllerILAS()
+        {
+
+        }
+
+    }
+}

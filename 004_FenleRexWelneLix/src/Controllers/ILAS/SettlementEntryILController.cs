@@ -1,0 +1,633 @@
+#region Directives
+
+using System.Web.Http;
+using System.Net.Http;
+using FenleRex.DordaTia.Utils;
+using FenleRex.WelneLix.Models;
+using FenleRex.WelneLix.Models.ILAS;
+using FenleRex.WelneLix.Services.ILAS;
+using Newtonsoft.Json;
+using System;
+using System.IO;
+using System.Web;
+using FenleRex.WelneLix.CalvoVio;
+using FenleRex.WelneLix.Services;
+
+#endregion
+
+namespace FenleRex.WelneLix.Controllers.ILAS
+{
+    [RoutePrefix("api/SettlementEntryIL")]
+    public class SettlementEntryILController : ApiController
+    {
+        #region Instance
+
+        private SettlementEntryILService Service = new SettlementEntryILService();
+        private SelleVio RestApi = new SelleVio();
+
+        #endregion
+
+        #region Actions Methods
+        [Authorize]
+        [HttpPost]
+        [Route("UnLockSettlement")]
+        public HttpResponseMessage UnLock(SettlementEntryILDataModel model)
+        {
+            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            {
+                Service.UnLockSettlement(model);
+                return "Settlement UnLocked Successfully ";
+            });
+            return RestApi.GetResponse(controllerLogic);
+        }
+        [Authorize]
+        [HttpPost]
+        [Route("UnLockZakatRefund")]
+        public HttpResponseMessage UnLockZakatRefund(SettlementEntryILDataModel model)
+        {
+            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            {
+                Service.UnLockZakatRefund(model);
+                return "Zakat Refund UnLocked Successfully ";
+            });
+            return RestApi.GetResponse(controllerLogic);
+        }
+        [Authorize]
+        [HttpPost]
+        [Route("LockSettlement")]
+        public HttpResponseMessage Lock(SettlementEntryILDataModel model)
+        {
+            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            {
+                Service.LockSettlement(model);
+                return "Settlement Locked Successfully ";
+            });
+            return RestApi.GetResponse(controllerLogic);
+        }
+        [Authorize]
+        [HttpPost]
+        [Route("GetHeaderSavedData")]
+        public HttpResponseMessage GetHeaderSavedData(CommonParamsDataModelForPost record)
+        {
+            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            {
+                var model = new SettlementEntryILDataModel();
+                model.ORG_ID = Convert.ToInt32(record.o);
+                model.BRANCH_ID = Convert.ToInt32(record.p1);
+                model.SETT_NO = Convert.ToInt32(record.p2);
+                return Service.GetHeaderSavedData(model);
+            });
+            return RestApi.GetResponse(controllerLogic);
+        }
+
+        [Authorize]
+        [HttpPost]
+        [Route("CheckLockFlag")]
+        public HttpResponseMessage CheckLockFlag(CommonParamsDataModelForPost record)
+        {
+            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            {
+                var model = new SettlementEntryILDataModel();
+                model.ORG_ID = Convert.ToInt32(record.o);
+                model.BRANCH_ID = Convert.ToInt32(record.p1);
+                model.SETT_NO = Convert.ToInt32(record.p2);
+                return Service.CheckLockFlag(model);
+            });
+            return RestApi.GetResponse(controllerLogic);
+        }
+        [Authorize]
+        [HttpPost]
+        [Route("GetPaymentInfo")]
+        public HttpResponseMessage GetPaymentInfo(CommonParamsDataModelForPost record)
+        {
+            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            {
+                var model = new SettlementEntryILDataModel();
+                model.ORG_ID = Convert.ToInt32(record.o);
+                model.BRANCH_ID = Convert.ToInt32(record.p1);
+                model.SETT_NO = Convert.ToInt32(record.p2);
+                model.ADVICE_KEY = record.p3;
+                return Service.GetPaymentInfo(model);
+            });
+            return RestApi.GetResponse(controllerLogic);
+        }
+
+        [Authorize]
+        [HttpPost]
+        [Route("GetSurrenderProcessingFeeData")]
+        public HttpResponseMessage GetSurrenderProcessingFeeData(CommonParamsDataModelForPost record)
+        {
+            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            {
+                var model = new SettlementEntryILDataModel();
+                int orgId = Convert.ToInt32(record.o);
+                int branchid = Convert.ToInt32(record.p1);
+                int docno = Convert.ToInt32(record.p2);
+
+                return Service.GetSurrenderProcessingFeeData(orgId, branchid, docno);
+            });
+            return RestApi.GetResponse(controllerLogic);
+        }
+
+        [Authorize]
+        [HttpPost]
+        [Route("GetDocClientAndPayer")]
+        public HttpResponseMessage GetDocClientAndPayer(CommonParamsDataModelForPost record)
+        {
+            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            {
+                DocumentHeaderModelILAS model = new DocumentHeaderModelILAS()
+                {
+                    OrgId = Convert.ToInt32(record.o),
+                    BranchId = Convert.ToInt32(record.p2),
+                    MainProductCode = Convert.ToInt32(record.p3),
+                    SubProductCode = Convert.ToInt32(record.p4),
+                    InsuType = record.p5,
+                    DocType = record.p6,
+                    DocNo = record.p12,
+                    RecordType = record.p7,
+                    Year = record.p8,
+                    IssueCount = record.p9,
+                    EndorsementNo = record.p10,
+                    ApplicationId = record.p11
+                };
+                return Service.GetDocClientAndPayer(model);
+            });
+            return RestApi.GetResponse(controllerLogic);
+        }
+
+        [Authorize]
+        [HttpPost]
+        [Route("ValidateSettlement")]
+        public HttpResponseMessage Validate(SettlementEntryILDataModel model)
+        {
+            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            {
+                Service.ValidateSettlement(model, null);
+                return "Settlement Validated Successfully";
+            });
+            return RestApi.GetResponse(controllerLogic);
+        }
+
+        [Authorize]
+        [HttpPost]
+        [Route("GetDocSelectedInfo")]
+        public HttpResponseMessage GetDocSelectedInfo(CommonParamsDataModelForPost record)
+        {
+            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            {
+                DocumentHeaderModelILAS model = new DocumentHeaderModelILAS()
+                {
+                    OrgId = Convert.ToInt32(record.o),
+                    BranchId = Convert.ToInt32(record.p2),
+                    MainProductCode = Convert.ToInt32(record.p3),
+                    SubProductCode = Convert.ToInt32(record.p4),
+                    InsuType = record.p5,
+                    DocType = record.p6,
+                    DocNo = record.p12,
+                    RecordType = record.p7,
+                    Year = record.p8,
+                    IssueCount = record.p9,
+                    EndorsementNo = record.p10,
+                    ApplicationId = record.p11
+                };
+                var proposalService = new ProposalEntryService();
+                return proposalService.GetDocSelectedInfo(model, null, null, record.p14, true, true, true);
+            });
+            return RestApi.GetResponse(controllerLogic);
+        }
+
+        [Authorize]
+        [HttpPost]
+        [Route("ClearSettlement")]
+        public HttpResponseMessage ClearSettlement(SettlementEntryILDataModel model)
+        {
+            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            {
+                Service.ClearSettlement(model);
+                return "Settlement Cleared Successfully";
+            });
+            return RestApi.GetResponse(controllerLogic);
+        }
+
+        [Authorize]
+        [HttpPost]
+        [Route("GetSettlement")]
+        public HttpResponseMessage GetSettlement(CommonParamsDataModelForPost record)
+        {
+            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            {
+                var model = new CommonParamsDataModel();
+                model.OrgId = Convert.ToInt32(record.o);
+                model.BranchId = Convert.ToInt32(record.p1);
+                model.AppId = Convert.ToInt32(record.p2);
+                return Service.GetSettlement(model);
+            });
+            return RestApi.GetResponse(controllerLogic);
+        }
+
+        [Authorize]
+        [HttpPost]
+        [Route("CancelSettlement")]
+        public HttpResponseMessage CancelSettlement(SettlementEntryILDataModel model)
+        {
+            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            {
+                Service.CancelSettlement(model);
+                return "Settlement Cancelled Successfully";
+            });
+            return RestApi.GetResponse(controllerLogic);
+        }
+
+        [Authorize]
+        [HttpPost]
+        [Route("UnPostSettlement")]
+        public HttpResponseMessage UnPostSettlement(SettlementEntryILDataModel model)
+        {
+            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            {
+                Service.UnPostSettlement(model);
+                return "Settlement Un-Posted Successfully";
+            });
+            return RestApi.GetResponse(controllerLogic);
+        }
+
+        [Authorize]
+        [HttpPost]
+        [Route("GetLookUp")]
+        public HttpResponseMessage GetLookUp(CommonParamsDataModelForPost PostModel)
+        {
+            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            {
+                PostModel.o = SelleVio.GetDecodedValue(PostModel.o);
+                PostModel.p1 = SelleVio.GetDecodedValue(PostModel.p1);
+                PostModel.p2 = SelleVio.GetDecodedValue(PostModel.p2);
+                PostModel.p3 = SelleVio.GetDecodedValue(PostModel.p3);
+                PostModel.p4 = SelleVio.GetDecodedValue(PostModel.p4);
+                PostModel.p5 = SelleVio.GetDecodedValue(PostModel.p5);
+                PostModel.p6 = SelleVio.GetDecodedValue(PostModel.p6);
+                PostModel.p7 = SelleVio.GetDecodedValue(PostModel.p7);
+                if (string.IsNullOrEmpty(PostModel.p6))
+                    PostModel.p6 = "0";
+                var model = new CommonParamsDataModel();
+                model.OrgId = Convert.ToInt32(PostModel.o);
+                model.BranchId = Convert.ToInt32(PostModel.p1);
+                model.AppId = Convert.ToInt32(PostModel.p2);
+                model.FromDate = PostModel.p3;
+                model.ToDate = PostModel.p4;
+                model.DocNo = PostModel.p5;
+                model.SETT_NO = Convert.ToInt32(PostModel.p6);
+                model.IsVoucherDateSelected = PostModel.p7 == "Y";
+                return Service.GetLookUp(model);
+            });
+            return RestApi.GetResponse(controllerLogic);
+        }
+
+        [Authorize]
+        [HttpPost]
+        [Route("GetSettlementType")]
+        public HttpResponseMessage GetSettlementType(CommonParamsDataModelForPost record)
+        {
+            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            {
+                var model = new CommonParamsDataModel();
+                model.OrgId = Convert.ToInt32(record.o);
+                model.LoggedUserId = SelleVio.GetDecodedValue(record.p1);
+                return Service.GetSettlementType(model);
+            });
+            return RestApi.GetResponse(controllerLogic);
+        }
+
+        [Authorize]
+        [HttpPost]
+        [Route("GetZakatRefund")]
+        public HttpResponseMessage GetZakatRefund(SettlementEntryILDataModel model)
+        {
+            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            {
+               Service.GetZakatRefund(model);
+                return "Zakat Refunded Successfully";
+            });
+            return RestApi.GetResponse(controllerLogic);
+        }
+
+        [Authorize]
+        [HttpPost]
+        [Route("LockZakatRefund")]
+        public HttpResponseMessage LockZakatRefund(SettlementEntryILDataModel model)
+        {
+            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            {
+                Service.LockZakatRefund(model);
+                return "Zakat Refund Locked Successfully";
+            });
+            return RestApi.GetResponse(controllerLogic);
+        }
+
+        [Authorize]
+        [HttpPost]
+        [Route("SaveZakatRefund")]
+        public HttpResponseMessage SaveZakatRefund(SettlementEntryILDataModel model)
+        {
+            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            {
+                Service.SaveZakatRefund(model);
+                return "Zakat Refund Saved Successfully";
+            });
+            return RestApi.GetResponse(controllerLogic);
+        }
+
+        [Authorize]
+        [HttpPost]
+        [Route("PostZakatRefund")]
+        public HttpResponseMessage PostZakatRefund(SettlementEntryILDataModel model)
+        {
+            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            {
+                Service.PostZakatRefund(model);
+                return "Zakat Refund Posted Successfully";
+            });
+            return RestApi.GetResponse(controllerLogic);
+        }
+
+        [Authorize]
+        [HttpPost]
+        [Route("GetSavedAttachments")]
+        public HttpResponseMessage GetSavedAttachments(CommonParamsDataModelForPost record)
+        {
+            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            {
+                var model = new SettlementEntryILDataModel()
+                {
+                    ORG_ID = Convert.ToInt32(record.o),
+                    BRANCH_ID = Convert.ToInt32(record.p1),
+                    APPLICATION_ID = Convert.ToInt32(record.p2),
+                    SETT_NO = Convert.ToInt32(record.p3)
+                };
+                return Service.GetSavedAttachments(model);
+            });
+            return RestApi.GetResponse(controllerLogic);
+        }
+
+        [Authorize]
+        [HttpPost]
+        [Route("GetZakatRefundDays")]
+        public HttpResponseMessage GetZakatRefundDays(CommonParamsDataModelForPost record)
+        {
+            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            {
+                DocumentHeaderModelILAS model = DocHeaderUtilityILAS.GetDocObjFromReferenceKey(record.o);
+                return Service.GetZakatRefundDays(model);
+            });
+            return RestApi.GetResponse(controllerLogic);
+        }
+
+        [Authorize]
+        [HttpPost]
+        [Route("GetSurrenderChargesRate")]
+        public HttpResponseMessage GetSurrenderChargesRate(CommonParamsDataModelForPost record)
+        {
+            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            {
+                DocumentHeaderModelILAS model = DocHeaderUtilityILAS.GetDocObjFromReferenceKey(record.o);
+                return Service.GetSurrenderChargesRate(model, record.p1);
+            });
+            return RestApi.GetResponse(controllerLogic);
+        }
+
+        [Authorize]
+        [HttpPost]
+        [Route("GetLapseChargesRate")]
+        public HttpResponseMessage GetLapseChargesRate(CommonParamsDataModelForPost record)
+        {
+            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            {
+                DocumentHeaderModelILAS model = DocHeaderUtilityILAS.GetDocObjFromReferenceKey(record.o);
+                return Service.GetLapseChargesRate(model);
+            });
+            return RestApi.GetResponse(controllerLogic);
+        }
+        [Authorize]
+        [HttpPost]
+        [Route("GetPostedPolicies")]
+        public HttpResponseMessage GetPostedPolicies(CommonParamsDataModelForPost record)
+        {
+            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            {
+                var model = new CommonParamsDataModel();
+                model.OrgId = Convert.ToInt32(record.o);
+                model.BranchId = Convert.ToInt32(record.p1);
+               
+                if (!string.IsNullOrEmpty(record.p2))
+                    model.SETT_NO = Convert.ToInt32(record.p2);
+                else
+                    model.SETT_NO = 0;
+                LorleTro.SanitizeObject(model);
+                return Service.GetPostedPolicies(model);
+            });
+            return RestApi.GetResponse(controllerLogic);
+        }
+
+        [Authorize]
+        [HttpPost]
+        [Route("ZakatRefund/ZakatExcemptionAttachment/Save")]
+        public HttpResponseMessage SaveZakatExcemptionAttachmentForRefund()
+        {
+            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            {
+                var request = HttpContext.Current.Request;
+                var re = request.Form;
+                String serverPath = "";
+                SettlementEntryILDataModel record = new SettlementEntryILDataModel()
+                {
+                    ORG_ID = Convert.ToInt32(re["org_id"]),
+                    BRANCH_ID = Convert.ToInt32(re["BRANCH_ID"]),
+                    SETT_NO = Convert.ToInt32(re["SETT_NO"])
+
+                };
+
+                if ((request.Files.Count < 1))
+                {
+                    throw new JaldaTec("No file selected.");
+                }
+                foreach (string key in request.Files)
+                {
+                    HttpPostedFile file = request.Files[key];
+
+                    String filename = Path.GetFileName(file.FileName);
+                    
+                    var doc = SettlementEntryILService.GetDocObj(record, null).doc;
+                    serverPath = UploadService.GetSettlementsZakatRefundUploadPath(doc, record.SETT_NO.ToString() ?? "", filename);
+
+                    bool exists = File.Exists(serverPath);
+                    if (exists)
+                    {
+                        File.Delete(serverPath);
+                    }
+                    ProjectGlobalValues.ValidateFile(file);
+                    file.SaveAs(serverPath);
+                    SettlementEntryILService.SaveZakatExcemptionAttachment_Zakat(record, serverPath);
+                }
+
+                return serverPath;
+            });
+
+            return RestApi.GetResponse(controllerLogic);
+        }
+
+        [Authorize]
+        [HttpGet]
+        [Route("ZakatRefund/ZakatExcemptionAttachment/Download")]
+        public HttpResponseMessage DownloadSettlementILZakatExcemptionForRefund(string p1, string p2, string p3, string p4)
+        {
+            SelleVio.FileDownload fileDownload = new SelleVio.FileDownload(() =>
+            {
+                var record = new SettlementEntryILDataModel()
+                {
+                    ORG_ID = Convert.ToInt32(p1),
+                    BRANCH_ID = Convert.ToInt32(p2),
+                    SETT_NO = Convert.ToInt32(p3)
+                };
+                var doc = SettlementEntryILService.GetDocObj(record, null).doc;
+                return UploadService.GetSettlementsZakatRefundUploadPath(doc, record.SETT_NO.ToString() ?? "", Path.GetFileName(p4 ?? ""));
+            });
+            return RestApi.GetFile(fileDownload);
+        }
+
+        [Authorize]
+        [HttpPost]
+        [Route("SaveAttachment")]
+        public HttpResponseMessage SaveAttachment()
+        {
+            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            {
+                var request = HttpContext.Current.Request;
+                var re = request.Form;
+                String serverPath = "";
+                SettlementEntryILDataModel record = new SettlementEntryILDataModel()
+                {
+                    ORG_ID = Convert.ToInt32(re["org_id"]),
+                    BRANCH_ID = Convert.ToInt32(re["BRANCH_ID"]),
+                    SETT_NO = Convert.ToInt32(re["SETT_NO"])
+
+                };
+                
+                if ((request.Files.Count < 1))
+                {
+                    throw new JaldaTec("No file selected for Upload.");
+                }
+                foreach (string key in request.Files)
+                {
+                    HttpPostedFile file = request.Files[key];
+                    
+                    String filename = Path.GetFileName(file.FileName);
+                    
+                    var doc = SettlementEntryILService.GetDocObj(record, null).doc;
+                    serverPath = UploadService.GetSettlementsUploadPath(doc, record.SETT_NO.ToString() ?? "", filename);
+
+                    bool exists = File.Exists(serverPath);
+                    if (exists)
+                    {
+                        File.Delete(serverPath);
+                    }
+                    ProjectGlobalValues.ValidateFile(file);
+                    file.SaveAs(serverPath);
+                    SettlementEntryILService.SaveSettlementAttachment(record, serverPath);
+                }
+
+                return serverPath;
+            });
+
+            return RestApi.GetResponse(controllerLogic);
+        }
+
+
+        [Authorize]
+        [HttpGet]
+        [Route("DownloadAttachment")]
+        public HttpResponseMessage DownloadAttachment(string p1, string p2, string p3, string p4)
+        {
+            SelleVio.FileDownload fileDownload = new SelleVio.FileDownload(() =>
+            {
+                var record = new SettlementEntryILDataModel()
+                {
+                    ORG_ID = Convert.ToInt32(p1),
+                    BRANCH_ID = Convert.ToInt32(p2),
+                    SETT_NO = Convert.ToInt32(p3)
+                };
+                var doc = SettlementEntryILService.GetDocObj(record, null).doc;
+                return UploadService.GetSettlementsUploadPath(doc, record.SETT_NO.ToString() ?? "", Path.GetFileName(p4 ?? ""));
+            });
+            return RestApi.GetFile(fileDownload);
+        }
+
+        [Authorize]
+        [HttpPost]
+        [Route("ZakatExcemptionAttachment/Save")]
+        public HttpResponseMessage SaveZakatExcemptionAttachment()
+        {
+            string filePath = "";
+            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            {
+                var request = HttpContext.Current.Request;
+                var re = request.Form;
+
+                SettlementEntryILDataModel record = new SettlementEntryILDataModel()
+                {
+                    ORG_ID = Convert.ToInt32(re["org_id"]),
+                    BRANCH_ID = Convert.ToInt32(re["BRANCH_ID"]),
+                    SETT_NO = Convert.ToInt32(re["SETT_NO"])
+
+                };
+
+                if ((request.Files.Count < 1))
+                {
+                    throw new JaldaTec("No file selected.");
+                }
+                foreach (string key in request.Files)
+                {
+                    HttpPostedFile file = request.Files[key];
+
+                    String filename = Path.GetFileName(file.FileName);
+
+                    var doc = SettlementEntryILService.GetDocObj(record, null).doc;
+                    filePath = UploadService.GetSettlementsZakatExemptUploadPath(doc, record.SETT_NO.ToString() ?? "", filename);
+
+                    bool exists = File.Exists(filePath);
+                    if (exists)
+                    {
+                        File.Delete(filePath);
+                    }
+                    ProjectGlobalValues.ValidateFile(file);
+                    file.SaveAs(filePath);
+                    SettlementEntryILService.SaveZakatExcemptionAttachment(record, filePath);
+                }
+
+                return filePath;
+            });
+
+            return RestApi.GetResponse(controllerLogic);
+        }
+
+        [Authorize]
+        [HttpGet]
+        [Route("ZakatExcemptionAttachment/Download")]
+        public HttpResponseMessage DownloadSettlementEntryILZakatExcemptionAttachment(string p1, string p2, string p3, string p4)
+        {
+            SelleVio.FileDownload fileDownload = new SelleVio.FileDownload(() =>
+            {
+                var record = new SettlementEntryILDataModel()
+                {
+                    ORG_ID = Convert.ToInt32(p1),
+                    BRANCH_ID = Convert.ToInt32(p2),
+                    SETT_NO = Convert.ToInt32(p3)
+                };
+                var doc = SettlementEntryILService.GetDocObj(record, null).doc;
+                return UploadService.GetSettlementsZakatExemptUploadPath(doc, record.SETT_NO.ToString() ?? "", Path.GetFileName(p4 ?? ""));
+            });
+            return RestApi.GetFile(fileDownload);
+        }
+        #endregion
+    }
+
+}

@@ -1,0 +1,37 @@
+using System;
+using FenleRex.DordaTia.Utils;
+using System.Net.Http;
+using System.Web.Http;
+using System.Web.Mvc;
+using System.Web.UI;
+using FenleRex.WelneLix.Models;
+using FenleRex.WelneLix.Services.LMS;
+
+namespace FenleRex.WelneLix.Controllers.LMS
+{
+    public class CourseController : Controller
+    {
+        CourseService Service = new CourseService();
+
+        public ActionResult Index()
+        {
+            return View();
+        }
+
+        [System.Web.Mvc.Authorize]
+        [System.Web.Mvc.HttpPost]
+        [System.Web.Mvc.Route("GetModuleType")]
+        public HttpResponseMessage GetModuleType(CommonParamsDataModelForPost record)
+        {
+            SelleVio RestApi = new SelleVio();
+            SelleVio.ControllerLogic logic = delegate ()
+            {
+                CommonParamsDataModel param = new CommonParamsDataModel();
+                param.OrgId = Convert.ToInt32(record.o);
+                var result = Service.GetModuleType(param);
+                return result;
+            };
+            return RestApi.GetResponse(logic);
+        }
+    }
+}

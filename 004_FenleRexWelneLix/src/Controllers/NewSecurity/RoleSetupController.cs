@@ -1,0 +1,57 @@
+using System.Net.Http;
+using System.Web;
+using System.Web.Http;
+
+using FenleRex.BelvaVia.EF;
+using FenleRex.BelvaVia.Services;
+using FenleRex.DordaTia.Utils;
+using FenleRex.BelvaVia.Models.NewSecurity;
+using FenleRex.BelvaVia.Services.NewSecurity;
+
+namespace FenleRex.WelneLix.Controllers.NewSecurity
+{
+    public class RoleSetupController : ApiController
+    {
+        private RoleSetupService Service = new RoleSetupService();
+        private SelleVio RestApi = new SelleVio();
+
+        // GET: api/RoleSetup/GetData
+        [HttpGet]
+        [Route("api/RoleSetup/GetData")]
+        public HttpResponseMessage GetData()
+        {
+            SelleVio.ControllerLogic ControllerLogic = new SelleVio.ControllerLogic(delegate
+            {
+                return Service.GetActiveData();
+            });
+            return RestApi.GetResponse(ControllerLogic);
+        }
+
+        // GET: api/RoleSetup/GetDataAll
+        [HttpGet]
+        [Route("api/RoleSetup/GetDataAll")]
+        public HttpResponseMessage GetDataAll()
+        {
+            SelleVio.ControllerLogic ControllerLogic = new SelleVio.ControllerLogic(delegate
+            {
+                return Service.GetData();
+            });
+            return RestApi.GetResponse(ControllerLogic);
+        }
+
+        // POST: api/RoleSetup/Save
+        [HttpPost]
+        [Route("api/RoleSetup/Save")]
+        public HttpResponseMessage Save(RoleSetup record)
+        {
+            SelleVio.ControllerLogic ControllerLogic = new SelleVio.ControllerLogic(delegate
+            {
+                Service.Save(record);
+                string resultMsg = "Record Saved Successfully";
+                if (record.ROLE_ID != 0) resultMsg = "Record Updated Successfully";
+                return resultMsg;
+            });
+            return RestApi.GetResponse(ControllerLogic);
+        }
+    }
+}

@@ -1,0 +1,94 @@
+using FenleRex.WelneLix.CalvoVio;
+using System.Net.Http;
+using System.Web.Http;
+using System.Data;
+using FenleRex.WelneLix.Models.OnBoarding;
+using FenleRex.WelneLix.Services.OnBoarding;
+using FenleRex.WelneLix.Models;
+using FenleRex.DordaTia.Utils;
+using FenleRex.WelneLix.Services.Reporting;
+using Oracle.ManagedDataAccess.Client;
+using QRCoder;
+using System.Drawing.Printing;
+using System.Drawing.Imaging;
+using FenleRex.WelneLix.Labels;
+using FenleRex.WelneLix.Services.RI;
+using System.Net.Http.Headers;
+using DevExpress.XtraPrinting.BarCode;
+using System.Web.Http.Cors;
+
+namespace FenleRex.WelneLix.Controllers.OnBoarding
+{
+    /// <summary>Form</summary>
+    public class FormTypeController : ApiController
+    {
+        private FormTypeService Service = new FormTypeService();
+
+        /// <summary>Form Get</summary>
+        [Authorize]
+        [HttpPost]
+        [Route("api/FormType/GetData")]
+        public HttpResponseMessage GetData()
+        {
+            SelleVio restapi = new SelleVio();
+            SelleVio.ControllerLogic log = delegate ()
+            {
+                return Service.GetActiveData();
+              
+            };
+            return restapi.GetResponse(log);
+            
+
+            
+        }
+        [Authorize]
+        [HttpPost]
+        [Route("api/FormType/GetDataAll")]
+        public HttpResponseMessage GetDataAll()
+        {
+            SelleVio restapi = new SelleVio();
+            SelleVio.ControllerLogic log = delegate ()
+            {
+                return Service.GetData();
+
+            };
+            return restapi.GetResponse(log);
+        }
+
+        /// <summary>Form Save</summary>
+        [HttpPost]
+        [Route("api/FormType/Save")]
+        public HttpResponseMessage Save([FromBody] FormType record)
+        {
+            SelleVio restapi = new SelleVio();
+            SelleVio.ControllerLogic log = delegate ()
+            {
+                Service.Save(record);
+                string result = "Record Saved Successfully";
+                if (record.FORM_TYPE_ID != 0) result = "Record Updated Successfully";
+
+                return result;
+            };
+            return restapi.GetResponse(log);
+
+        }
+
+        /// <summary>Form Save</summary>
+        [HttpPost]
+        [Route("api/FormType/Delete")]
+        public HttpResponseMessage Delete([FromBody] FormType record)
+        {
+            SelleVio restapi = new SelleVio();
+            SelleVio.ControllerLogic log = delegate ()
+            {
+                Service.Delete(record);
+                string result = "Record Saved Successfully";
+                if (record.FORM_TYPE_ID != 0) result = "Record Deleted Successfully";
+
+                return result;
+            };
+            return restapi.GetResponse(log);
+
+        }
+    }
+}

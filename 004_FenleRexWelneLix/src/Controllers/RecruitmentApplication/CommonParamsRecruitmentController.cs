@@ -1,0 +1,40 @@
+using FenleRex.DordaTia.Utils;
+using FenleRex.WelneLix.Models.DTO;
+using FenleRex.WelneLix.Services.CommonParamsRec;
+using System.Net.Http;
+using System.Web.Http;
+
+namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
+{
+    [RoutePrefix("api/CommonParamsRecruitment")]
+    public class CommonParamsRecruitmentController : ApiController
+    {
+        private SelleVio RestApi = new SelleVio();
+        private CommonParamsRecruitmentService commonParamsRecService = new CommonParamsRecruitmentService();
+
+        [Authorize, HttpPost, Route("GetJobPosting")]
+        public HttpResponseMessage GetJobPosting(BaseDTO model)
+        {          
+            SelleVio.ControllerLogic response = new SelleVio.ControllerLogic(() =>
+            {
+                return commonParamsRecService.GetJobPosting(model);
+            });
+
+            return RestApi.GetResponse(response);
+        }
+
+        [Authorize, HttpPost, Route("GetCandidate")]
+        public HttpResponseMessage GetCandidate(BaseDTO model)
+        {
+            SelleVio.ControllerLogic response = new SelleVio.ControllerLogic(() =>
+            {
+                return commonParamsRecService.GetCandidate(model);
+
+            });
+
+            return RestApi.GetResponse(response);
+
+        }
+
+    }
+}

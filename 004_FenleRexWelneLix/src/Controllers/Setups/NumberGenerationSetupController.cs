@@ -1,0 +1,25 @@
+using System.Net.Http;
+using System.Web;
+using System.Web.Http;
+using FenleRex.DordaTia.Utils;
+using FenleRex.WelneLix.Models.Setups;
+using FenleRex.WelneLix.Services.Setups;
+
+namespace FenleRex.WelneLix.Controllers.Setups
+{
+    public class NumberGenerationSetupController : ApiController
+    {
+        private NumberGenerationService _numberGenerationService = new NumberGenerationService();
+        [HttpGet]
+        [Route("api/DB/GetTableColumns")]
+        public HttpResponseMessage GetTableColumns(string tableName)
+        {
+            var response = new SelleVio();
+            SelleVio.ControllerLogic log = () =>
+            {
+                return _numberGenerationService.GetTerms(tableName);
+            };
+            return response.GetResponse(log);
+        }
+    }
+}

@@ -1,0 +1,35 @@
+using System.Net.Http;
+using System.Web.Http;
+using FenleRex.DordaTia.Utils;
+using FenleRex.WelneLix.Models;
+using FenleRex.WelneLix.Models.Setups;
+using FenleRex.WelneLix.Services.SystemParameters;
+
+namespace FenleRex.WelneLix.Controllers.SystemParameters
+{
+    public class DocumentReferenceNoController : ApiController
+    {
+        SelleVio RestApi = new SelleVio();
+        DocumentReferenceService service = new DocumentReferenceService();
+
+        [HttpGet]
+        [Route("api/DB/GetReferenceNo")]
+        public HttpResponseMessage GetReferenceNo(string headerCode)
+        {
+            SelleVio.ControllerLogic log = () => {
+                return MakeReferenceNo(headerCode);
+            };
+            return RestApi.GetResponse(log);
+        }
+
+
+        private string MakeReferenceNo(string headerCode)
+        {
+            var docNo = service.GetReferenceNo(headerCode);
+            
+            
+            return docNo;
+        }
+
+    }
+}

@@ -1,0 +1,23 @@
+using System.Web.Http;
+using FenleRex.DordaTia.Utils;
+using FenleRex.WelneLix.Services.Common;
+using FenleRex.WelneLix.Services.SystemParameters;
+
+namespace FenleRex.WelneLix.Controllers.SystemParameters
+{
+    public class GeneralParameterController : ApiController
+    {
+        GeneralParameterService Service = new GeneralParameterService();
+        SelleVio RestApi = new SelleVio();
+        [Authorize]
+        [HttpGet]
+        [Route("api/GenerlaParameter/GetData")]
+        public System.Net.Http.HttpResponseMessage GetData(string SetupName,int AppId)
+        {
+            SelleVio.ControllerLogic res = () => {
+                return Service.GetData(AppId, SetupName);
+            };
+            return RestApi.GetResponse(res);
+        }
+    }
+}

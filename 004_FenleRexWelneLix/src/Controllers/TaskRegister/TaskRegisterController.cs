@@ -1,0 +1,93 @@
+using System;
+using System.Net.Http;
+using System.Web;
+using System.Web.Http;
+using FenleRex.DordaTia.Logic;
+using FenleRex.BelvaVia.BusinessLogic;
+using FenleRex.BelvaVia.Global;
+using FenleRex.BelvaVia.Models;
+using FenleRex.BelvaVia.Services.UMService;
+using FenleRex.WelneLix.Services;
+using FenleRex.DordaTia.Utils;
+using FenleRex.WelneLix.Services.TakafulUtil;
+using FenleRex.WelneLix.Models;
+using FenleRex.WelneLix.StockTransfer.Service;
+using TeldaNex.Services;
+using TeldaNex.Models;
+
+namespace FenleRex.WelneLix.Controllers.TaskRegister
+{
+    public class TaskRegisterController : ApiController
+    {
+        TaskRegisterService service = new TaskRegisterService();
+        private SelleVio RestApi = new SelleVio();
+
+        [Authorize]
+        [HttpPost]
+        [Route("api/TaskRegister/SaveData")]
+        public HttpResponseMessage SaveData(TaskRegisterSetupModel model)
+        {
+            SelleVio.ControllerLogic logic = () => 
+            {
+                service.SaveData(model);
+                if(model.registerId == 0)
+                {
+                    return "Today's Register Started";
+                }
+                else
+                {
+                    return "Today's Register Closed";
+                }
+            };
+            return RestApi.GetResponse(logic);
+        }
+
+        [Authorize]
+        [HttpPost]
+        [Route("api/TaskRegister/UpdateSummary")]
+        public HttpResponseMessage UpdateSummary(TaskRegisterSetupModel model)
+        {
+            SelleVio.ControllerLogic logic = () => 
+            {
+                service.UpdateSummary(model);
+                return "Summary for your task updated";
+            };
+            return RestApi.GetResponse(logic);
+        }
+
+        [Authorize]
+        [HttpPost]
+        [Route("api/TaskRegister/GetDailyHistoryData")]
+        public HttpResponseMessage GetDailyHistoryData(ZealTakaful.Models.CommonParamsDataModelForPost record)
+        {
+            SelleVio.ControllerLogic logic = () =>
+            {
+                TaskRegisterSetupModel model = new TaskRegisterSetupModel();
+                model.orgId = Convert.ToInt32(record.o);
+                model.TASK_DATE = record.p1;
+                model.TASK_MONTH = record.p2;
+                model.TASK_YEAR = record.p3;
+                model.CURRENT_USER = record.p4;
+                return service.GetDailyHistoryData(model);
+            };
+            return RestApi.GetResponse(logic);
+        }
+
+        [Authorize]
+        [HttpPost]
+        [Route("api/TaskRegister/GetLastTaskRegisterData")]
+        public HttpResponseMessage GetLastTaskRegisterData(ZealTakaful.Models.CommonParamsDataModelForPost record)
+        {
+            SelleVio.ControllerLogic logic = () =>
+            {
+                TaskRegisterSetupModel model = new TaskRegisterSetupModel();
+                model.orgId = Convert.ToInt32(record.o);
+                model.CURRENT_USER = record.p1;
+                return service.GetLastTaskRegisterData(model);
+            };
+            return RestApi.GetResponse(logic);
+
+        }
+
+    }
+}

@@ -1,0 +1,9 @@
+namespace FenleRex.WelneLix.FintechAnalysis.DashboardViewers
+{
+    public partial class ILClaimsDataViewer
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+
+        protected global::DevExpress.DashboardWeb.ASPxDashboard ASPxILClaimDashboard;
+    }
+}

@@ -1,0 +1,18 @@
+using System;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+
+namespace FenleRex.WelneLix.HCM.Setups
+{
+    /// <summary>
+    /// Element eligibility page shell.
+    /// </summary>
+    public class ElementEligibilitySetup : System.Web.UI.Page
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+
+        }
+    }
+}

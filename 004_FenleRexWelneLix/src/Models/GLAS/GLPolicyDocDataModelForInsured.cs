@@ -1,0 +1,7 @@
+namespace FenleRex.WelneLix.Models.GLAS
+{
+    public class GLPolicyDocDataModelForInsured
+    {
+        public GroupLifeOwnerInfoDataModel InsuredInfo { get; set; }
+    }
+}

@@ -1,0 +1,15 @@
+using System.Web;
+using System.Data;
+using FenleRex.WelneLix.ZealDataAccess;
+
+namespace FenleRex.WelneLix.Models.GLApp
+{
+    /// <summary>
+    /// Pairs a report query text with the table of rows it returned.
+    /// </summary>
+    public class GLReportDataModel
+    {
+       public string query { set; get; }
+       public DataTable data { set; get; }
+    }
+}

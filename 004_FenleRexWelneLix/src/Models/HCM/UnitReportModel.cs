@@ -1,0 +1,29 @@
+using System.Web;
+
+namespace FenleRex.WelneLix.Models.HCM
+{
+    /// <summary>
+    /// One element entry row for the unit report, with both the element value and any override
+    /// value, either of which may be null.
+    /// </summary>
+    public class UnitReportModel
+    {
+        public string PayrollName { get; set; }
+        public string PeriodName { get; set; }
+        public string OldEmployeeNo { get; set; }
+        public string EmployeeNumber { get; set; }
+        public string EmployeeName { get; set; }
+        public string ElementName { get; set; }
+        public int PayRollCalanderID { get; set; }
+        public int PayPeriodsDatesID { get; set; }
+        public int ElementID { get; set; }
+        public int EmployeeID { get; set; }
+        public decimal? ElementValue { get; set; }
+        public decimal? OverrideValue { get; set; }
+        public string EndDate { get; set; }
+        public string Comments { get; set; }
+
+
+
+    }
+}

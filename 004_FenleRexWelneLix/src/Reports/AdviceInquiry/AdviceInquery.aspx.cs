@@ -1,0 +1,63 @@
+namespace FenleRex.WelneLix.Reports.AdviceInquiry
+{
+    using Microsoft.Reporting.WebForms;
+    using System;
+    using DordaTia.Utils;
+
+    public partial class AdviceInquery : System.Web.UI.Page
+    {
+        public ReportDataSource GetDataSet(string query, string DataSetName, string DataTableName)
+        {
+            System.Data.DataTable table = DB.ExecuteQuery(query);
+            table.TableName = DataTableName;
+            ReportDataSource reportDataSource = new ReportDataSource();
+            ReportViewer1.LocalReport.DataSources.Clear();
+            reportDataSource.Name = DataSetName;
+            reportDataSource.Value = table;
+            return reportDataSource;
+        }
+
+        private static string EscapeSql(string value)
+        {
+            return value == null ? null : value.Replace("'", "''");
+        }
+
+        protected void Page_Load(object sender, System.EventArgs e)
+        {
+            if (!this.Page.IsPostBack)
+            {
+                string OrgId = EscapeSql(Request.Form["OrgId"].ToString());
+                string BranchId = EscapeSql(Request.Form["BranchId"].ToString());
+                string Fiscal = EscapeSql(Request.Form["FISCAL_YEAR"].ToString());
+                string AdviceNo = EscapeSql(Request.Form["ADVICE_NO"].ToString());
+                string adviceType = EscapeSql(Request.Form["ADVICE_TYPE"].ToString());
+                string app_id = EscapeSql(Request.Form["AppId"].ToString());
+                string query = @"SELECT br.branch_desc,org.ORG_DESC,ADVICE_NO,ADVICE_DESCRIPTION,CASE WHEN ADV1CE_DETAIL_TYPE = 0 THEN 'Advice Detail' ELSE 'Sub Ledger Detail' END ADV1CE_DETAIL_TYPE,SR_NO,SUBLEDGER_DESC,SL_DESCRIPTION,COA_CODE,ADVICE_TYPE,ADVICEDESC,ADVICE_DATE,ADVICE_STATUS,ADVICE_NO,COST_CENTER_CODE,COSTCENTERDESCRIPTION,COA_DESC,DETIAL_NARRATION,DEBIT_BASE_CURR,CREDIT_BASE_CURR,APPROVED_BY,QUERYDATA.CREATED_BY,VERIFIED_BY,QUERYDATA.SL_CODE,QUERYDATA.SL_DESC,QueryData.BU,QueryData.LOB,QueryData.LOCATION,QueryData.EMPLOYEE,QueryData.POLICY_NO,QueryData.POLICY_YEAR,QueryData.ENDORSEMENT_NO,QueryData.CHANNEL,QueryData.AGENT,QueryData.CLAIM_NO,QueryData.BU_NAME,QueryData.LOB_NAME,QueryData.BRANCH_DESC,QueryData.CHANNEL_NAME,QueryData.AGENT_NAME
+									FROM (SELECT WHT.BU,WHT.LOB,WHT.LOCATION,WHT.EMPLOYEE,WHT.POLICY_NO,WHT.POLICY_YEAR,WHT.ENDORSEMENT_NO,DC.CHANNEL_SHORT_CODE CHANNEL,CASE WHEN WHT.AGENT IS NOT NULL THEN 'AGT-' || LPAD(WHT.AGENT, 7, '0') ELSE NULL END AGENT,WHT.CLAIM_NO,WHT.ORG_ID,WHT.BRANCH_ID,WHT.FISCAL_YEAR,0 ADV1CE_DETAIL_TYPE,det1.DESCRIPTION SUBLEDGER_DESC,det3.SL_DESC SL_DESCRIPTION,wht.COa_COde,ADT.ADVICE_DESCRIPTION,WHT.DETAIL_SR_NO SR_NO,VH.ADVICE_TYPE,VH.APPROVED_BY,VH.CREATED_BY,VH.VERIFIED_BY,VH.ADVICE_DESCRIPTION ADVICEDESC,to_char(VH.ADVICE_DATE, '" + @EvteTec.DD_MM_YYYY + @"') ADVICE_DATE,det2.DESCRIPTION ADVICE_STATUS,VH.ADVICE_NO,WHT.COST_CENTER_CODE,STH.COST_CENTER_DESCRIPTION COSTCENTERDESCRIPTION,COA.COA_DESC,ROW_DESCRIPTION DETIAL_NARRATION,DEBIT_BASE_CURR,CREDIT_BASE_CURR,CASE WHEN WHT.sl_type = 'AGT' AND WHT.SL_CODE IS NOT NULL THEN 'AGT-' || LPAD(WHT.SL_CODE, 7, '0') ELSE WHT.SL_CODE END SL_CODE,BU.BU_NAME,LOB.LOB_NAME,BS.SL_DESC BRANCH_DESC,DC.CHANNEL_NAME,A.AGENT_NAME,det4.SL_DESC
+									FROM GL_ADVICE_DETAIL_T WHT
+									INNER JOIN GL_ADVICE_HEADER_T VH ON WHT.ORG_ID = VH.ORG_ID AND VH.BRANCH_ID = WHT.BRANCH_ID AND VH.ADVICE_TYPE = WHT.ADVICE_TYPE AND VH.FISCAL_YEAR = WHT.FISCAL_YEAR AND VH.ADVICE_NO = WHT.ADVICE_NO
+									INNER JOIN TK_COST_CENTER_SETUP_T STH ON STH.ORG_ID = WHT.ORG_ID AND STH.COST_CENTER_CODE = WHT.COST_CENTER_CODE
+									INNER JOIN CHART_OF_ACCOUNT_GL_T coa ON COA.ORG_ID = WHT.ORG_ID AND coa.coa_code = wht.COa_COde
+									INNER JOIN GEN_PARAM_SETUPHD_T STH2 ON STH2.ORG_ID = WHT.ORG_ID AND STH2.Application_id = '" + app_id + @"' AND STH2.SETUP_NAME = 'ADVICE STATUS' INNER JOIN GEN_PARAM_SETUP_DTL_T det2 ON DET2.ORG_ID = STH2.ORG_ID AND DET2.Application_id = STH2.Application_id AND det2.SETUP_ID = sth2.SETUP_ID AND det2.ABBREVIATION = vh.ADVICE_STATUS INNER JOIN GL_ADVICE_TYPE_T ADT ON ADT.ORG_ID = WHT.ORG_ID AND ADT.ADVICE_TYPE = WHT.ADVICE_TYPE LEFT OUTER JOIN GEN_PARAM_SETUPHD_T STH ON STH.ORG_ID = WHT.ORG_ID AND STH.Application_id = '" + app_id + @"' AND STH.SETUP_NAME = 'SUBLEDGER TYPE' LEFT OUTER JOIN GEN_PARAM_SETUP_DTL_T det1 ON det1.ORG_ID = sth.ORG_ID AND det1.Application_id = sth.Application_id AND det1.SETUP_ID = sth.SETUP_ID AND det1.ABBREVIATION = WHT.SL_TYPE LEFT OUTER JOIN GL_SUBLEDGER_ACCOUNTS det3 ON det3.ORG_ID = wht.ORG_ID AND det3.SL_TYPE = 'EMP' AND det3.SL_CODE = WHT.EMPLOYEE LEFT OUTER JOIN GL_SUBLEDGER_ACCOUNTS det4 ON det4.ORG_ID = wht.ORG_ID AND det4.SL_TYPE = wht.SL_TYPE AND det4.SL_CODE = WHT.SL_CODE LEFT JOIN BUSINESS_UNIT_T BU ON BU.ORG_ID = WHT.ORG_ID AND BU.BU_REF = WHT.BU LEFT JOIN LINE_OF_BUSINESS_T LOB ON LOB.ORG_ID = WHT.ORG_ID AND LOB.LOB_REF = WHT.LOB LEFT OUTER JOIN GL_SUBLEDGER_ACCOUNTS BS ON BS.ORG_ID = wht.ORG_ID AND BS.SL_TYPE = 'LOC' AND BS.SL_CODE = WHT.LOCATION LEFT JOIN AM_DISTRIBUTION_CHANNEL_T DC ON DC.ORG_ID = WHT.ORG_ID AND DC.CHANNEL_ID = WHT.CHANNEL LEFT JOIN AM_AGENT_T A ON A.ORG_ID = WHT.ORG_ID AND to_char(A.AGENT_ID) = WHT.AGENT WHERE VH. ORG_ID = '" + OrgId + "' AND VH.BRANCH_ID = '" + BranchId + "' AND VH.ADVICE_TYPE ='" + adviceType + "' AND VH.FISCAL_YEAR ='" + Fiscal + "' AND VH.ADVICE_NO = '" + AdviceNo + @"' AND vh.ADVICE_no = wht.ADVICE_NO UNION SELECT WHT.BU,WHT.LOB,WHT.LOCATION,WHT.EMPLOYEE,WHT.POLICY_NO,WHT.POLICY_YEAR,WHT.ENDORSEMENT_NO,DC.CHANNEL_SHORT_CODE CHANNEL,CASE WHEN WHT.AGENT IS NOT NULL THEN 'AGT-' || LPAD(WHT.AGENT, 7, '0') ELSE NULL END AGENT,WHT.CLAIM_NO,WHT.ORG_ID,WHT.BRANCH_ID,WHT.FISCAL_YEAR,1 ADV1CE_DETAIL_TYPE,det1.DESCRIPTION SUBLEDGER_DESC,det3.SL_DESC SL_DESCRIPTION,wht.COa_COde,ADT.ADVICE_DESCRIPTION,WHT.SL_SR_NO SR_NO,VH.ADVICE_TYPE,VH.APPROVED_BY,VH.CREATED_BY,VH.VERIFIED_BY,VH.ADVICE_DESCRIPTION ADVICEDESC,to_char(VH.ADVICE_DATE, '" + @EvteTec.DD_MM_YYYY + @"') ADVICE_DATE,det2.DESCRIPTION ADVICE_STATUS,VH.ADVICE_NO,WHT.COST_CENTER_CODE,STH.COST_CENTER_DESCRIPTION COSTCENTERDESCRIPTION,COA.COA_DESC,WHT.SL_DESCRIPTION DETIAL_NARRATION,DEBIT_BASE_CURR,CREDIT_BASE_CURR,CASE WHEN WHT.sl_type = 'AGT' AND WHT.SL_CODE IS NOT NULL THEN 'AGT-' || LPAD(WHT.SL_CODE, 7, '0') ELSE WHT.SL_CODE END SL_CODE,BU.BU_NAME,LOB.LOB_NAME,BS.SL_DESC BRANCH_DESC,DC.CHANNEL_NAME,A.AGENT_NAME,det4.SL_DESC FROM GL_ADVICE_SUB_LEDGER_T WHT INNER JOIN GL_ADVICE_HEADER_T VH ON WHT.ORG_ID = VH.ORG_ID AND VH.BRANCH_ID = WHT.BRANCH_ID AND VH.ADVICE_TYPE = WHT.ADVICE_TYPE AND VH.FISCAL_YEAR = WHT.FISCAL_YEAR AND VH.ADVICE_NO = WHT.ADVICE_NO INNER JOIN TK_COST_CENTER_SETUP_T STH ON STH.ORG_ID = WHT.ORG_ID AND STH.COST_CENTER_CODE = WHT.COST_CENTER_CODE INNER JOIN CHART_OF_ACCOUNT_GL_T coa ON COA.ORG_ID = WHT.ORG_ID AND coa.coa_code = wht.COa_COde INNER JOIN GEN_PARAM_SETUPHD_T STH2 ON STH2.ORG_ID = WHT.ORG_ID AND STH2.Application_id = 8 AND STH2.SETUP_NAME = 'ADVICE STATUS' INNER JOIN GEN_PARAM_SETUP_DTL_T det2 ON DET2.ORG_ID = STH2.ORG_ID AND DET2.Application_id = STH2.Application_id AND det2.SETUP_ID = sth2.SETUP_ID AND det2.ABBREVIATION = vh.ADVICE_STATUS INNER JOIN GL_ADVICE_TYPE_T ADT ON ADT.ORG_ID = WHT.ORG_ID AND ADT.ADVICE_TYPE = WHT.ADVICE_TYPE INNER JOIN GEN_PARAM_SETUPHD_T STH ON STH.ORG_ID = WHT.ORG_ID AND STH.Application_id = 8 AND STH.SETUP_NAME = 'SUBLEDGER TYPE' LEFT JOIN GEN_PARAM_SETUP_DTL_T det1 ON det1.ORG_ID = sth.ORG_ID AND det1.Application_id = sth.Application_id AND det1.SETUP_ID = sth.SETUP_ID AND det1.ABBREVIATION = WHT.SL_TYPE LEFT JOIN GL_SUBLEDGER_ACCOUNTS det3 ON det3.ORG_ID = wht.ORG_ID AND det3.SL_TYPE = 'EMP' AND det3.SL_CODE = WHT.EMPLOYEE LEFT OUTER JOIN GL_SUBLEDGER_ACCOUNTS det4 ON det4.ORG_ID = wht.ORG_ID AND det4.SL_TYPE = wht.SL_TYPE AND det4.SL_CODE = WHT.SL_CODE LEFT JOIN BUSINESS_UNIT_T BU ON BU.ORG_ID = WHT.ORG_ID AND BU.BU_REF = WHT.BU LEFT JOIN LINE_OF_BUSINESS_T LOB ON LOB.ORG_ID = WHT.ORG_ID AND LOB.LOB_REF = WHT.LOB LEFT OUTER JOIN GL_SUBLEDGER_ACCOUNTS BS ON BS.ORG_ID = wht.ORG_ID AND BS.SL_TYPE = 'LOC' AND BS.SL_CODE = WHT.LOCATION LEFT JOIN AM_DISTRIBUTION_CHANNEL_T DC ON DC.ORG_ID = WHT.ORG_ID AND DC.CHANNEL_ID = WHT.CHANNEL LEFT JOIN AM_AGENT_T A ON A.ORG_ID = WHT.ORG_ID AND to_char(A.AGENT_ID) = WHT.AGENT WHERE VH. ORG_ID = '" + OrgId + "' AND VH.BRANCH_ID = '" + BranchId + "' AND VH.ADVICE_TYPE ='" + adviceType + "' AND VH.FISCAL_YEAR ='" + Fiscal + "' AND VH.ADVICE_NO ='" + AdviceNo + @"' AND vh.ADVICE_no = wht.ADVICE_NO) QueryData INNER JOIN TK_ORGANIZATION_SETUP_T org ON (org.ORG_ID = QueryData.org_id) INNER JOIN tk_branch_setup_t br ON (br.ORG_ID = QueryData.org_id AND br.BRANCH_ID = QueryData.BRANCH_ID) WHERE QueryData. ORG_ID = '" + OrgId + "' AND QueryData.BRANCH_ID = '" + BranchId + "' AND QueryData.ADVICE_TYPE ='" + adviceType + "' AND QueryData.FISCAL_YEAR ='" + Fiscal + "' AND QueryData.ADVICE_NO = '" + AdviceNo + "' ORDER BY ADV1CE_DETAIL_TYPE ASC ";
+                ReportDataSource ReportDataSource1 = GetDataSet(query, "AInquiryDS", "ReportsDS");
+                ReportViewer1.LocalReport.DataSources.Clear();
+                ReportViewer1.Visible = true;
+                ReportViewer1.LocalReport.ReportPath = Server.MapPath("AdviceInquiry.rdlc");
+                if (Request.Form["Params"] != null)
+                {
+                    string[] ParamArray = Request.Form["Params"].ToString().Split('|');
+                    ReportParameter[] parameter = new ReportParameter[ParamArray.Length];
+
+                    for (int i = 0; i < ParamArray.Length; i++)
+                    {
+                        string[] ListKeyValue = ParamArray[i].Split('=');
+
+                        parameter[i] = new ReportParameter(ListKeyValue[0], ListKeyValue[1]);
+                    }
+                    ReportViewer1.LocalReport.SetParameters(parameter);
+                }
+                ReportViewer1.LocalReport.DataSources.Add(ReportDataSource1);
+            }
+        }
+    }
+}

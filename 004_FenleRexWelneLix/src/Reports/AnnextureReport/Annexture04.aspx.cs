@@ -1,0 +1,29 @@
+using System;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using FenleRex.WelneLix.CalvoVio;
+using Microsoft.Reporting.WebForms;
+using FenleRex.DordaTia.Utils;
+using FenleRex.WelneLix.Models.Reports;
+using FenleRex.WelneLix.Services.ILAS;
+using FenleRex.WelneLix.Services.Reports;
+
+namespace FenleRex.WelneLix.Reports.AnnextureReport
+{
+    public partial class Annexture04 : System.Web.UI.Page
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            if (!Page.IsPostBack)
+            {
+                PrepareReport();
+            }
+        }
+
+        public void PrepareReport()
+        {
+            ObtaRa.ExecuteReport("Reports/AnnextureReport/Annexture04.aspx", Request.Form, ReportViewer1, Response);
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace FenleRex.WelneLix.Reports.BussinessProgressReport {
+    
+    
+    public partial class BussinessProgressReportParameter {
+    }
+}

@@ -1,0 +1,16 @@
+namespace FenleRex.WelneLix.Reports.CSAdditionOfRider {
+    
+    
+    public partial class CSAdditionOfRider {
+        
+        /// <summary>
+        /// form1 control.
+        /// </summary>
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+        
+        /// <summary>
+        /// ReportViewer1 control.
+        /// </summary>
+        protected global::Microsoft.Reporting.WebForms.ReportViewer ReportViewer1;
+    }
+}

@@ -1,0 +1,88 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using FenleRex.DordaTia.Utils;
+using FenleRex.BelvaVia.Service;
+using FenleRex.WelneLix.Models;
+using FenleRex.WelneLix.Models.ILAS;
+using FenleRex.WelneLix.Models.Reports;
+using FenleRex.WelneLix.Services.ILAS;
+using FenleRex.WelneLix.Services.Reports;
+using FenleRex.WelneLix.CalvoVio;
+
+using Microsoft.Reporting.WebForms;
+
+
+namespace FenleRex.WelneLix.Reports.CSDeletionOfRider
+{
+    public partial class DeletionOfRider : System.Web.UI.Page
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            if (!Page.IsPostBack)
+            {
+                PrepareReport();
+            }
+        }
+
+
+        /// <summary>
+        /// Data source names "WL" and "DOR" must match the datasets inside DeletionOfRider.rdlc.
+        /// </summary>
+        public void PrepareReport()
+        {
+            try
+            {
+                List<Microsoft.Reporting.WebForms.ReportDataSource> lReportDataSources = new List<Microsoft.Reporting.WebForms.ReportDataSource>();
+
+                DocumentHeaderModelILAS lDocHeaderModel = DocHeaderUtilityILAS.GetDocObjForReport(Request);
+
+                DataTable table1 = ReportsService.GetAddressAndName(lDocHeaderModel);
+                lReportDataSources.Add(ObtaRa.GetDataSet(table1, "WL"));
+
+
+                // Payment mode becomes months per instalment: 'M' gives '1', 'Q' '3', 'H' '6', and
+                // anything else, null included, '12'. Values are strings, so the report must not
+                // sum them as numbers.
+                string q = @"  SELECT 
+                                     to_char(trunc(hd.ALTERATION_DATE),'" + EvteTec.DD_MON_YYYY_DASH + @"')  AS Datee,
+                                     hd.basic_contribution Amount,
+                                     CASE hd.PAYMENT_MODE  
+                                    WHEN 'M' THEN '1'  
+                                    WHEN 'Q' THEN '3'  
+                                    WHEN 'H' THEN '6'  
+                                    ELSE '12' END AS Modee
+                                     FROM
+									IL_DOC_HEADER_T hd " + DB.GetWhereFromParamWithAlias(lDocHeaderModel.GetWhereParams, "hd");
+
+
+                // No row check here; an unmatched document gives empty datasets and a blank letter
+                // rather than an error.
+                DataTable dt1 = DB.ExecuteQuery(q, lDocHeaderModel.GetWhereParams);
+
+                lReportDataSources.Add(ObtaRa.GetDataSet(dt1, "DOR"));
+
+                DorroTec lReportRDCLDataModel = new DorroTec();
+                lReportRDCLDataModel.ReportPath = Server.MapPath("../CSDeletionOfRider/DeletionOfRider.rdlc");
+                lReportRDCLDataModel.DataSources = lReportDataSources;
+
+                ObtaRa.PrepareReport(lReportRDCLDataModel, ReportViewer1);
+
+
+            }
+            catch (Exception lException)
+            {
+                LogHelper.WriteError(lException);
+                ObtaRa.WriteError(Response, lException);
+
+            }
+
+        }
+
+
+
+    }
+}

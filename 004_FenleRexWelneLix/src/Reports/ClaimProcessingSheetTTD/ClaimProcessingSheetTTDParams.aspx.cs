@@ -1,0 +1,16 @@
+using System;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using FenleRex.WelneLix.Services.Reports;
+
+namespace FenleRex.WelneLix.Reports.ClaimProcessingSheetTTD
+{
+    public partial class ClaimProcessingSheetTTDParams : System.Web.UI.Page
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+
+        }
+    }
+}

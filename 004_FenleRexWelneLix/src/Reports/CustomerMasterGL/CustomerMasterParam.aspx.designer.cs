@@ -1,0 +1,6 @@
+namespace FenleRex.WelneLix.Reports.CustomerMasterGL {
+    
+    
+    public partial class CustomerMasterParam {
+    }
+}

@@ -1,0 +1,6 @@
+namespace FenleRex.WelneLix.Reports.CustomerRegisterFormatGL {
+    
+    
+    public partial class CustomerRegisterFormatGLParam {
+    }
+}

@@ -1,0 +1,6 @@
+namespace FenleRex.WelneLix.Reports.GroupLifeDisabilityClaimsExpForClient {
+    
+    
+    public partial class GroupLifeDisabilityClaimsExpForClientParams {
+    }
+}

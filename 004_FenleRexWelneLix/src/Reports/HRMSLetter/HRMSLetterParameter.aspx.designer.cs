@@ -1,0 +1,6 @@
+namespace FenleRex.WelneLix.Reports.HRMSLetter {
+    
+    
+    public partial class HRMSLetterParameter {
+    }
+}

@@ -1,0 +1,59 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using FenleRex.WelneLix.Models.ILAS;
+using FenleRex.WelneLix.Models.Reports;
+using Microsoft.Reporting.WebForms;
+using FenleRex.WelneLix.CalvoVio;
+using FenleRex.WelneLix.Services.ILAS;
+using FenleRex.WelneLix.Services.Reports;
+using System.Text;
+using FenleRex.DordaTia.Utils;
+
+namespace FenleRex.WelneLix.Reports.MembershipReinstatement
+{
+    public partial class MembershipReinstatementRe : System.Web.UI.Page
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            if (!Page.IsPostBack)
+            {
+                this.PrepareReport();
+            }
+        }
+        [Obsolete]
+        private void PrepareReport()
+        {
+
+            try
+            {
+                List<ReportDataSource> dsList = new List<ReportDataSource>();
+                DocumentHeaderModelILAS doc = DocHeaderUtilityILAS.GetDocObjForReport(this.Request);
+                DataTable dt = ReportsService.GetAddressAndName(doc);
+                dsList.Add(ObtaRa.GetDataSet(dt, "membReData"));
+
+                StringBuilder sbImage = new StringBuilder(" SELECT org.LOGO_IMAGE,org.ORG_DESC,org.ORGANIZATION_ADDRESS2,org.EMAIL,org.WEBSITE,org.UAN,org.PHONENUMBER ");
+                sbImage.Append(" FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = " + doc.OrgId.ToString());
+                DataTable dtImage = DB.ExecuteQuery(sbImage.ToString());
+                dsList.Add(ObtaRa.GetDataSet(dtImage, "OrgDataSet"));
+                ReportsService.SetImagePath(dtImage);
+
+                DorroTec reportset = new DorroTec();
+
+                List<ReportParameter> reportParam = new List<ReportParameter>();
+                reportParam.Add(new ReportParameter("ImagePath", dtImage.Rows[0]["ImageData"].ToString()));
+                reportset.ReportPath = Server.MapPath("../MembershipReinstatement/MembershipReinstatementRe.rdlc");
+                reportset.DataSources = dsList;
+                reportset.ReportParameters = reportParam.ToArray();
+                ObtaRa.PrepareReport(reportset, ReportViewer1);
+
+            }
+            catch (Exception ex)
+            {
+
+                LogHelper.WriteError(ex);
+                ObtaRa.WriteError(Response, ex);
+            }
+        }
+    }
+}

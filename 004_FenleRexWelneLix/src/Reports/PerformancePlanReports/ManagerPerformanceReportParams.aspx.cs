@@ -1,0 +1,13 @@
+using System;
+using System.Web.UI;
+
+namespace FenleRex.WelneLix.Reports.PerformancePlanReports
+{
+    public partial class ManagerPerformanceReportParams : System.Web.UI.Page
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+
+        }
+    }
+}

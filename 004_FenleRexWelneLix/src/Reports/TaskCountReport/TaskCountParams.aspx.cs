@@ -1,0 +1,22 @@
+using System;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+
+namespace FenleRex.WelneLix.Reports.TaskCountReport
+{
+    public partial class TaskCountParams : System.Web.UI.Page
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+           
+            
+
+
+        }
+
+        
+
+       
+    }
+}

@@ -1,0 +1,19 @@
+using System;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+
+namespace FenleRex.WelneLix.Reports.TaskPercentageReport
+{
+    public partial class TaskPercentageParams : System.Web.UI.Page
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+           
+            
+
+
+        }
+
+    }
+}

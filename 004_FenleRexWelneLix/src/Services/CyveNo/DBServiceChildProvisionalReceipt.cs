@@ -1,0 +1,194 @@
+using Newtonsoft.Json;
+using Oracle.ManagedDataAccess.Client;
+using System.Data;
+using System.Linq;
+using FenleRex.DordaTia.Globals;
+using FenleRex.DordaTia.Models;
+using FenleRex.DordaTia.Services;
+using FenleRex.DordaTia.Utils;
+using FenleRex.BelvaVia.Logging;
+using FenleRex.WelneLix.Models.GLApp;
+namespace FenleRex.WelneLix.Services.CyveNo
+{
+    public class DBServiceChildProvisionalReceipt : DBService
+    {
+
+        public object Session { get; private set; }
+        public void InsertInReceiptDetail(SaveDataModel record, OracleCommand command)
+        {
+            ProvisionalReceiptHeaderModel objHeader = Newtonsoft.Json.JsonConvert.DeserializeObject<ProvisionalReceiptHeaderModel>(record.custom_field1);
+            ProvisionalReceiptDetailModel[] ObjDETAILMODEL = objHeader.Details;
+          string  strMaxRefNo = @"SELECT to_number(nvl(MAX(RECEIPT_NO),0)) FROM PROVISIONAL_RECEIPT_DETAIL_T  where ORG_ID= '" + objHeader.ORG_ID.ToString() + "' and BRANCH_ID='" + objHeader.BRANCH_ID.ToString() + "'";
+            DataTable refNo_table = DB.ExecuteQuery(strMaxRefNo, command);
+            int REFNO = int.Parse(refNo_table.Rows[0][0].ToString());
+
+            foreach (ProvisionalReceiptDetailModel detail in ObjDETAILMODEL)
+            {
+                REFNO = REFNO + 1;
+                string Query = "insert into PROVISIONAL_RECEIPT_DETAIL_T ( ";
+                Query += "S_NO ";
+                Query += ",ORG_ID ";
+                Query += ",BRANCH_ID ";
+                Query += ",DOCUMENT_NO ";
+                Query += ",DOCUMENT_TYPE ";
+                Query += ",ENDORSEMENT_NO ";
+                Query += ",GDH_DOC_REFERENCE_NO ";
+                Query += ",RECEIVED_AMOUNT ";
+                Query += ",ISSUE_COUNT ";
+                Query += ",RECEIPT_NO ";
+                Query += ",GDH_GROSS_PREMIUM ";
+                Query += ",ADVANCE_AMOUNT)  ";
+                Query += " values (  ";
+                Query += "'" + REFNO + "'  ";
+                Query += ",'" + objHeader.ORG_ID.ToString() + "'  ";
+                Query += ",'" + objHeader.BRANCH_ID.ToString() + "'  ";
+                Query += ",'" + detail.DOCUMENT_NO + "'  ";
+                Query += ",'" + detail.DOCUMENT_TYPE + "'  ";
+                Query += ",'" + detail.ENDORSEMENT_NO + "'  ";
+                Query += ",'" + detail.GDH_DOC_REFERENCE_NO + "'  ";
+                Query += ",'" + detail.RECEIVED_AMOUNT + "'  ";
+                Query += ",'" + detail.ISSUE_COUNT + "'  ";
+                Query += ",'" + record.MaxValue + "',  ";
+                Query += "'" + detail.GDH_GROSS_PREMIUM + "'  ";
+                Query += ",'" + detail.ADVANCE_AMOUNT + "'  ";
+                Query += ")";
+
+
+                DB.ExecuteDML(Query, command);
+            }
+        }
+
+        public void SaveProvisonalReceiptDetail(ProvisionalReceiptHeaderModel record)
+        {
+            string strMaxRefNo = @"select to_number(nvl(max(S_NO),0)) from provisional_receipt_detail_t  where org_id= '" + record.ORG_ID.ToString() + "' and branch_id='" + record.BRANCH_ID.ToString() + "' AND RECEIPT_NO=" + record.RECEIPT_NO.ToString();
+            DataTable s_no_table = DB.ExecuteQuery(strMaxRefNo);
+
+            int SNO = int.Parse(s_no_table.Rows[0][0].ToString());
+            SNO = SNO + 1;
+
+            foreach (ProvisionalReceiptDetailModel detail in record.Details)
+            {
+                string Query = "insert into PROVISIONAL_RECEIPT_DETAIL_T ( ";
+                Query += "S_NO ";
+                Query += ",ORG_ID ";
+                Query += ",BRANCH_ID ";
+                Query += ",DOCUMENT_NO ";
+                Query += ",DOCUMENT_TYPE ";
+                Query += ",ENDORSEMENT_NO ";
+                Query += ",GDH_DOC_REFERENCE_NO ";
+                Query += ",RECEIVED_AMOUNT ";
+                Query += ",ISSUE_COUNT ";
+                Query += ",RECEIPT_NO ";
+                Query += ",GDH_GROSS_PREMIUM ";
+                Query += ",ADVANCE_AMOUNT)  ";
+                Query += " values (  ";
+                Query += "'" + SNO + "'  ";
+                Query += ",'" + record.ORG_ID.ToString() + "'  ";
+                Query += ",'" + record.BRANCH_ID.ToString() + "'  ";
+                Query += ",'" + detail.DOCUMENT_NO + "'  ";
+                Query += ",'" + detail.DOCUMENT_TYPE + "'  ";
+                Query += ",'" + detail.ENDORSEMENT_NO + "'  ";
+                Query += ",'" + detail.GDH_DOC_REFERENCE_NO + "'  ";
+                Query += ",'" + detail.RECEIVED_AMOUNT + "'  ";
+                Query += ",'" + detail.ISSUE_COUNT + "'  ";
+                Query += ",'" + record.RECEIPT_NO + "',  ";
+                Query += "'" + detail.GDH_GROSS_PREMIUM + "'  ";
+                Query += ",'" + detail.ADVANCE_AMOUNT + "'  ";
+                Query += ")";
+
+                 DB.ExecuteDML(Query);
+                
+                SNO = SNO + 1;
+            }
+
+
+        }
+
+
+        public override void AfterSave(SaveDataModel record, OracleCommand command)
+        {
+
+        }
+
+        public override void BeforeUpdate(SaveDataModel record, OracleCommand command)
+        {
+
+        }
+
+
+        public void UpdateDocHeaderT(ProvisionalReceiptHeaderModel record)
+        {
+            if (record.STATUS == "Clear")
+            {
+                foreach (ProvisionalReceiptDetailModel detail in record.Details)
+                {
+                    string Query_UPDATE_GDH = "UPDATE TK_DOC_HEADER_T SET  ";
+                    Query_UPDATE_GDH = Query_UPDATE_GDH + "ADVANCE_AMOUNT=" + detail.RECEIVED_AMOUNT + "  ";
+                    Query_UPDATE_GDH = Query_UPDATE_GDH + "where ORG_ID=" + record.ORG_ID.ToString() + "  ";
+                    Query_UPDATE_GDH = Query_UPDATE_GDH + "and BRANCH_ID=" + record.BRANCH_ID.ToString() + "  ";
+                    Query_UPDATE_GDH = Query_UPDATE_GDH + "AND GDH_DOC_REFERENCE_NO='" + detail.GDH_DOC_REFERENCE_NO + "'  ";
+                    Query_UPDATE_GDH = Query_UPDATE_GDH + "AND DOCUMENT_TYPE='" + detail.DOCUMENT_TYPE + "'  ";
+
+                    DB.ExecuteDML(Query_UPDATE_GDH);
+
+                }
+                string Query_UPDATE = "update PROVISIONAL_RECEIPT_HEADER_T SET ";
+                Query_UPDATE = Query_UPDATE + "CLEARENCE_DATE=" + MilaRo.GetStringAsDate(record.CLEARENCE_DATE, EvteTec.DD_MM_YYYY) + ",  ";
+                Query_UPDATE = Query_UPDATE + "VOUCHER_TYPE='" + record.VOUCHER_TYPE + "',  ";
+                Query_UPDATE = Query_UPDATE + "STATUS='" + record.STATUS + " ' ,";
+                Query_UPDATE = Query_UPDATE + "REASON='" + record.REASON + " ' ,";
+                Query_UPDATE = Query_UPDATE + "COMMENTS='" + record.COMMENTS + "'  ";
+                Query_UPDATE = Query_UPDATE + "where ORG_ID=" + record.ORG_ID.ToString() + " ";
+                Query_UPDATE = Query_UPDATE + "and BRANCH_ID=" + record.BRANCH_ID.ToString() + " ";
+                Query_UPDATE = Query_UPDATE + "and RECEIPT_NO=" + record.RECEIPT_NO.ToString() + "";
+
+                DB.ExecuteDML(Query_UPDATE);
+            }
+            else
+            {
+                string Query_UPDATE = "update PROVISIONAL_RECEIPT_HEADER_T SET ";
+                Query_UPDATE = Query_UPDATE + "CLEARENCE_DATE=" + MilaRo.GetStringAsDate(record.CLEARENCE_DATE, EvteTec.DD_MM_YYYY) + ",  ";
+                Query_UPDATE = Query_UPDATE + "VOUCHER_TYPE='" + record.VOUCHER_TYPE + "',  ";
+                Query_UPDATE = Query_UPDATE + "STATUS='" + record.STATUS + " ' ,";
+                Query_UPDATE = Query_UPDATE + "REASON='" + record.REASON + " ' ,";
+                Query_UPDATE = Query_UPDATE + "COMMENTS='" + record.COMMENTS + "'  ";
+                Query_UPDATE = Query_UPDATE + "where ORG_ID=" + record.ORG_ID.ToString() + " ";
+                Query_UPDATE = Query_UPDATE + "and BRANCH_ID=" + record.BRANCH_ID.ToString() + " ";
+                Query_UPDATE = Query_UPDATE + "and RECEIPT_NO=" + record.RECEIPT_NO.ToString() + "";
+
+                DB.ExecuteDML(Query_UPDATE);
+            }
+        }
+
+        public void UpdateProvisonalReceiptDetail(ProvisionalReceiptHeaderModel record)
+        {
+            foreach (ProvisionalReceiptDetailModel detail in record.Details)
+            {
+                string Query = "UPDATE PROVISIONAL_RECEIPT_DETAIL_T SET  ";
+                Query = Query + "RECEIVED_AMOUNT=" + detail.RECEIVED_AMOUNT + "  ";
+                Query = Query + "where ORG_ID=" + record.ORG_ID.ToString() + "  ";
+                Query = Query + "and BRANCH_ID=" + record.BRANCH_ID.ToString() + "  ";
+                Query = Query + "AND DOCUMENT_NO=" + detail.DOCUMENT_NO + "  ";
+                Query = Query + "AND DOCUMENT_TYPE='" + detail.DOCUMENT_TYPE + "'  ";
+                Query = Query + "AND GDH_DOC_REFERENCE_NO='" + detail.GDH_DOC_REFERENCE_NO + "'  ";
+
+                DB.ExecuteDML(Query);
+
+            }
+        }
+        public void DeleteFromProvisionalReceiptDetail(ProvisionalReceiptHeaderModel record)
+        {
+            string Query = "delete from PROVISIONAL_RECEIPT_DETAIL_T  ";
+            Query = Query + "where ORG_ID=" + record.ORG_ID.ToString() + "  ";
+            Query = Query + "and BRANCH_ID=" + record.BRANCH_ID.ToString() + "  ";
+            Query = Query + "and DOCUMENT_TYPE='" + record.Details[0].DOCUMENT_TYPE + "'  ";
+            Query = Query + "and GDH_DOC_REFERENCE_NO='" + record.Details[0].GDH_DOC_REFERENCE_NO + "'  ";
+            Query = Query + "AND DOCUMENT_NO=" + record.Details[0].DOCUMENT_NO + "";
+
+            DB.ExecuteDML(Query);
+
+
+        }
+    }
+
+}

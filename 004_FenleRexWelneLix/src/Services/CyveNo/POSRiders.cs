@@ -1,0 +1,7 @@
+namespace FenleRex.WelneLix.Services.CyveNo
+{
+    public class POSRiders
+    {
+        public int RiderCode { get; set; }
+    }
+}

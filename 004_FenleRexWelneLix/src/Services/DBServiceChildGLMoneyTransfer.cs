@@ -1,0 +1,32 @@
+using FenleRex.DordaTia.Models;
+using FenleRex.DordaTia.ModelServices;
+using FenleRex.DordaTia.Services;
+using FenleRex.DordaTia.Utils;
+using Oracle.ManagedDataAccess.Client;
+using FenleRex.BelvaVia.Utils;
+using FenleRex.WelneLix.CalvoVio;
+using FenleRex.WelneLix.Services.GLAS;
+using FenleRex.WelneLix.Collections.CyveNo;
+using FenleRex.WelneLix.Services.CyveNo;
+using FenleRex.WelneLix.Models.CyveNo;
+using FenleRex.DordaTia.Config;
+namespace FenleRex.WelneLix.Services
+{
+    public class DBServiceChildGLMoneyTransfer : DBService
+    {
+        public override void BeforeSave(SaveDataModel record, OracleCommand command)
+        {
+            ValidateInputAmounts(record);
+        }
+        public void ValidateInputAmounts(SaveDataModel record)
+        {
+            double regularAmount = GetColumnValue(record, "TRANSFER_FROM_AMOUNT").ToDouble();
+            double documentAmount = record.custom_field1.ToDouble();
+
+            if (regularAmount > documentAmount)
+            {
+                throw new JaldaTec("Input Regular Amount must not be greater than the Document Regular Amount");
+            }
+        }
+    }
+}

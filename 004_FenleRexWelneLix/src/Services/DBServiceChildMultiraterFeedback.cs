@@ -1,0 +1,103 @@
+using System;
+using System.Web;
+using FenleRex.DordaTia.Accelerator;
+using FenleRex.DordaTia.Models;
+using FenleRex.DordaTia.Services;
+using FenleRex.DordaTia.Utils;
+
+namespace FenleRex.WelneLix.Services
+{
+    public class DBServiceChildMultiraterFeedback : DBService
+    {
+        public override void BeforeSave(SaveDataModel record, Oracle.ManagedDataAccess.Client.OracleCommand command)
+        {
+            SaveObjectiveRatings(record, command);
+            SaveCompetencyRatings(record, command);
+        }
+        public override void BeforeUpdate(SaveDataModel record, Oracle.ManagedDataAccess.Client.OracleCommand command)
+        {
+            SaveObjectiveRatings(record, command);
+            SaveCompetencyRatings(record, command);
+        }
+
+        private string DateNow = MilaRo.GetSysdateSyntax();
+
+        public void SaveObjectiveRatings(SaveDataModel record, Oracle.ManagedDataAccess.Client.OracleCommand command)
+        {
+            String ORG_ID = GetColumnValue(record, "ORG_ID");
+            String EMPLOYEE_PLAN_ID = GetColumnValue(record, "EMPLOYEE_PLAN_ID");
+            String USER_ID = GetColumnValue(record, "USER_ID");
+            String MULTIRATOR_ID = GetColumnValue(record, "MULTIRATOR_ID");
+
+            String _Del = "DELETE FROM HR_OBJECTIVE_MULTIRATOR_T WHERE ORG_ID="+ ORG_ID + " AND EMPLOYEE_PLAN_ID="+ EMPLOYEE_PLAN_ID + " AND USER_ID=" + USER_ID + " AND MULTIRATOR_ID=" + MULTIRATOR_ID;
+            DB.ExecuteDML(_Del, command);
+
+            if (!String.IsNullOrEmpty(record.custom_field1))
+            {
+                String[] objarr = record.custom_field1.Split('/');
+                if (objarr != null && objarr.Length > 0)
+                {
+                    foreach (String item in objarr)
+                    {
+                        String[] rating = item.Split('|');
+
+                        String query = "INSERT INTO HR_OBJECTIVE_MULTIRATOR_T(ORG_ID,USER_ID,EMPLOYEE_PLAN_ID,OBJECTIVE_ID,MULTIRATOR_ID,MULTIRATOR_COMMENT,MULTIRATOR_RATING,CREATED_BY,CREATION_DATE)" + 
+                        "VALUES( "    ;
+                        query += ORG_ID;
+                        query += "," + USER_ID;
+                        query += "," + EMPLOYEE_PLAN_ID;
+                        query += "," + rating[0];
+                        query += "," + MULTIRATOR_ID;
+                        query += ",'" + rating[2].Replace("'", "''") + "'";
+                        query += "," + rating[1];
+                        query += ", '" + FenleRex.BelvaVia.Utils.UserGlobals.GetUserName() + "'";
+                        query += ", " + DateNow + "";
+                        query += ")";
+
+                        DB.ExecuteDML(query, command);
+                    }
+
+                }
+            }
+        }
+        public void SaveCompetencyRatings(SaveDataModel record, Oracle.ManagedDataAccess.Client.OracleCommand command)
+        {
+            String ORG_ID = GetColumnValue(record, "ORG_ID");
+            String EMPLOYEE_PLAN_ID = GetColumnValue(record, "EMPLOYEE_PLAN_ID");
+            String USER_ID = GetColumnValue(record, "USER_ID");
+            String MULTIRATOR_ID = GetColumnValue(record, "MULTIRATOR_ID");
+
+
+            String _Del = "DELETE FROM HR_COMPETENCY_MULTIRATOR_T WHERE ORG_ID="+ ORG_ID + " AND EMPLOYEE_PLAN_ID="+ EMPLOYEE_PLAN_ID + " AND USER_ID=" + USER_ID + " AND MULTIRATOR_ID=" + MULTIRATOR_ID;
+            DB.ExecuteDML(_Del, command);
+
+            if (!String.IsNullOrEmpty(record.custom_field2))
+            {
+                String[] objarr = record.custom_field2.Split('/');
+                if (objarr != null && objarr.Length > 0)
+                {
+                    foreach (String item in objarr)
+                    {
+                        String[] rating = item.Split('|');
+
+                        String query = "insert into HR_COMPETENCY_MULTIRATOR_T ";
+                        query += " (ORG_ID,USER_ID,EMPLOYEE_PLAN_ID,COMPETENCY_LIST_ID,MULTIRATOR_ID,MULTIRATOR_COMMENT,MULTIRATOR_RATING,CREATED_BY,CREATION_DATE) ";
+                        query += " values ( ";
+                        query += ORG_ID;
+                        query += "," + USER_ID;
+                        query += "," + EMPLOYEE_PLAN_ID;
+                        query += "," + rating[0];
+                        query += "," + MULTIRATOR_ID;
+                        query += ",'" + rating[2].Replace("'", "''") + "'";
+                        query += "," + rating[1];
+                        query += ", '" + FenleRex.BelvaVia.Utils.UserGlobals.GetUserName() + "'";
+                        query += ", " + DateNow + "";
+                        query += ")";
+
+                        DB.ExecuteDML(query, command);
+                    }
+                }
+            }
+        }
+    }
+}

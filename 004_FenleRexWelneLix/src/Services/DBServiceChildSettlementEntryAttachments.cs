@@ -1,0 +1,65 @@
+using System;
+using System.Data;
+using Oracle.ManagedDataAccess.Client;
+using FenleRex.DordaTia.Models;
+using FenleRex.DordaTia.Services;
+using FenleRex.DordaTia.Utils;
+using FenleRex.BelvaVia.Services;
+using FenleRex.BelvaVia.Utils;
+using FenleRex.WelneLix.Models.ClaimIntimation;
+using FenleRex.WelneLix.Models.Shared.Reinsurance;
+using FenleRex.WelneLix.Models.ILAS;
+
+
+using FenleRex.DordaTia.Services.DbMigration;
+using FenleRex.WelneLix.Services.Shared.Reinsurance;
+using FenleRex.DordaTia.Models.DbMigration;
+using Image = System.Web.UI.WebControls.Image;
+
+namespace FenleRex.WelneLix.Services
+{
+    public class DBServiceChildSettlementEntryAttachments : DBService
+    {
+        public void CheckDuplicateAttachmentUpload(SaveDataModel record, OracleCommand command)
+        {
+            SettlementEntryILDataModel Model = new SettlementEntryILDataModel()
+            {
+                ORG_ID = Convert.ToInt32(GetColumnValue(record, "ORG_ID")),
+                BRANCH_ID = Convert.ToInt32(GetColumnValue(record, "BRANCH_ID")),
+                APPLICATION_ID = Convert.ToInt32(GetColumnValue(record, "APPLICATION_ID")),
+                SETT_NO = Convert.ToInt32(GetColumnValue(record, "SETT_NO"))
+            };
+
+            string DocumentFor = GetColumnValue(record, "DOCUMENT_FOR");
+            string AttachmentType = GetColumnValue(record, "ATTACHMENT_TYPE");
+            string SettlementNo = GetColumnValue(record, "SETT_NO");
+
+            if(string.IsNullOrEmpty(AttachmentType))
+            {
+                throw new JaldaTec("Please Select Attachment Type");
+            }
+
+            if (DocumentFor == "M" || DocumentFor == "O")
+            {
+                string SheetRowQuery = "SELECT * FROM IL_DOC_ATTACH_SETT_T " + Model.GetWhereCond
+                    + "and DOCUMENT_FOR = '" + DocumentFor + "' and ATTACHMENT_TYPE = '" + AttachmentType.Replace("'", "''") + "' and SETT_NO = '" + SettlementNo + "'";
+                System.Data.DataTable table = DB.ExecuteQuery(SheetRowQuery, command);
+
+                if (table.Rows.Count > 0)
+                {
+                    throw new JaldaTec("Duplicate Document is not allowed on same type.");
+                }
+            }
+        }
+
+
+        public override void BeforeSave(SaveDataModel record, OracleCommand command)
+        {
+            CheckDuplicateAttachmentUpload(record, command);
+        }
+        public override void BeforeUpdate(SaveDataModel record, OracleCommand command)
+        {
+            CheckDuplicateAttachmentUpload(record, command);
+        }
+    }
+}

@@ -1,0 +1,77 @@
+using System;
+using System.Data;
+using System.Linq;
+using System.Web;
+using Oracle.ManagedDataAccess.Client;
+using FenleRex.DordaTia.Models;
+using FenleRex.DordaTia.Models.DbMigration;
+using FenleRex.DordaTia.Services;
+using FenleRex.DordaTia.Services.DbMigration;
+using FenleRex.DordaTia.Utils;
+using FenleRex.BelvaVia.Models;
+using FenleRex.BelvaVia.Services;
+using FenleRex.BelvaVia.Utils;
+using FenleRex.WelneLix.Models.GroupLife;
+using FenleRex.WelneLix.Services.GroupLife;
+using System.Dynamic;
+using FenleRex.WelneLix.Services.GLApp;
+
+namespace FenleRex.WelneLix.Services
+{
+    public class DBServiceChildSubLedger : DBService
+    {
+        public override void BeforeSave(SaveDataModel record, OracleCommand command)
+        {
+            AdviceHeaderUtility.SetForeignCurrencyValues(record, command);
+            AdviceHeaderUtility.ValidateCOADimensions(record, command);
+            AdviceHeaderUtility.ValidateMandatoryDimensions(record, command);
+            ValidateHeaderAndSubledgerAmount(record, command);
+        }
+
+        public static void ValidateHeaderAndSubledgerAmount(SaveDataModel record, OracleCommand command)
+        {
+            double AdviceAmount;
+            double SubAmount;
+            DBService db = new DBService();
+            /*************GETTING ADVICE AMOUNT OF ADVICE HEADER ***********************/
+            string HeaderSql = "select ADVICE_AMOUNT from GL_ADVICE_HEADER_T ";
+            HeaderSql = HeaderSql + "WHERE ORG_ID='" + db.GetColumnValue(record, "ORG_ID") + "' " +
+                                "AND BRANCH_ID='" + db.GetColumnValue(record, "BRANCH_ID") + "' " +
+                                "AND ADVICE_TYPE = '" + db.GetColumnValue(record, "ADVICE_TYPE") + "' " +
+                                "AND ADVICE_NO = '" + db.GetColumnValue(record, "ADVICE_NO") + "' " +
+                                "AND FISCAL_YEAR = '" + db.GetColumnValue(record, "FISCAL_YEAR") + "'";
+
+            DataTable Hresult = DB.ExecuteQuery(HeaderSql, command);
+            if (Hresult.Rows.Count > 0)
+            {
+                /*************VALIDATE HEADER AMOUNT WITH TOTAL SUBLEDGER AMOUNT***********************************/
+                string SubLedgerSql = "select " + MilaRo.NVL + "(sum(DEBIT_BASE_CURR+CREDIT_BASE_CURR),0) AS Total from GL_ADVICE_SUB_LEDGER_T ";
+                SubLedgerSql = SubLedgerSql + "WHERE ORG_ID='" + db.GetColumnValue(record, "ORG_ID") + "' " +
+                    "AND BRANCH_ID='" + db.GetColumnValue(record, "BRANCH_ID") + "' " +
+                    "AND ADVICE_TYPE = '" + db.GetColumnValue(record, "ADVICE_TYPE") + "' " +
+                    "AND ADVICE_NO = '" + db.GetColumnValue(record, "ADVICE_NO") + "' " +
+                    "AND FISCAL_YEAR = '" + db.GetColumnValue(record, "FISCAL_YEAR") + "'";
+
+                DataTable result = DB.ExecuteQuery(SubLedgerSql, command);
+                if (result.Rows.Count > 0)
+                {
+                    SubAmount = Convert.ToDouble(result.Rows[0][0]);
+                    AdviceAmount = Convert.ToDouble(Hresult.Rows[0][0]);
+                    double CurrentAmount = Convert.ToDouble(db.GetColumnValue(record, "CREDIT_BASE_CURR")) + Convert.ToDouble(db.GetColumnValue(record, "DEBIT_BASE_CURR"));
+                    double TotalAmount = SubAmount + CurrentAmount;
+                    if (TotalAmount > AdviceAmount)
+                    {
+                        throw new JaldaTec("Total Advice Subledger Amount(" + TotalAmount.ToString() + ") is greater than Advice Header Amount(" + AdviceAmount.ToString() + ")");
+                    }
+                }
+            }
+        }
+
+        public override void BeforeUpdate(SaveDataModel record, OracleCommand command)
+        {
+            AdviceHeaderUtility.SetForeignCurrencyValues(record, command);
+            AdviceHeaderUtility.ValidateCOADimensions(record, command);
+            AdviceHeaderUtility.ValidateMandatoryDimensions(record, command);
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using FenleRex.DordaTia.Services;
+
+namespace FenleRex.WelneLix.Services
+{
+    public class DBServiceChildTaxRegime : DBService
+    {
+    }
+}

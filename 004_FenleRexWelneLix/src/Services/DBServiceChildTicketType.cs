@@ -1,0 +1,38 @@
+using Oracle.ManagedDataAccess.Client;
+using System;
+using FenleRex.DordaTia.Models;
+using FenleRex.DordaTia.Services;
+using FenleRex.DordaTia.Utils;
+
+namespace FenleRex.WelneLix.Services
+{
+    public class DBServiceChildTicketType : DBService
+    {
+        private static string SqlValue(string value)
+        {
+            return (value ?? "").Replace("'", "''");
+        }
+
+        public override void BeforeDelete(SaveDataModel record, OracleCommand command)
+        {
+            string orgId = GetColumnValue(record, "ORG_ID");
+            string ticketTypeId = GetColumnValue(record, "TICKET_TYPE_ID");
+
+            string checkCount = "select count(*) from TICKET_SUB_TYPE_T where ORG_ID='" + SqlValue(orgId) + "' and TICKET_TYPE_ID='" + SqlValue(ticketTypeId) + "' ";
+
+            var dataTable = DB.ExecuteQuery(checkCount, command);
+            if (Convert.ToInt32(dataTable.Rows[0][0].ToString()) > 0)
+            {
+                throw new JaldaTec("You can not delete this Ticket Type. This is already being used in Ticket Sub Type Setup. Please delete the reference first.");
+            }
+
+            checkCount = "select count(*) from TICKET_T where ORG_ID='" + SqlValue(orgId) + "' and TICKET_TYPE='" + SqlValue(ticketTypeId) + "' ";
+
+            var dataTable1 = DB.ExecuteQuery(checkCount, command);
+            if (Convert.ToInt32(dataTable1.Rows[0][0].ToString()) > 0)
+            {
+                throw new JaldaTec("You can not delete this Ticket Type. This is already being used in Ticket Setup. Please delete the reference first.");
+            }
+        }
+    }
+}

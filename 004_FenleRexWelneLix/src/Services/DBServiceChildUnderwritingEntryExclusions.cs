@@ -1,0 +1,38 @@
+using FenleRex.DordaTia.Models;
+using FenleRex.DordaTia.Services;
+using FenleRex.DordaTia.Utils;
+using FenleRex.BelvaVia.Services;
+using FenleRex.BelvaVia.Utils;
+using FenleRex.WelneLix.Models.ILAS;
+using FenleRex.WelneLix.Services.ILAS;
+using FenleRex.WelneLix.Utils;
+
+namespace FenleRex.WelneLix.Services
+{
+    public class DBServiceChildUnderwritingEntryExclusions : DBService
+    {
+
+        public override void BeforeSave(SaveDataModel record, Oracle.ManagedDataAccess.Client.OracleCommand command)
+        {
+            var docObj = DocHeaderUtilityILAS.GetDocObjForDBService(record);
+            var code = GetColumnValue(record, "EX_CODE");
+
+            var sql = "SELECT EX_CODE FROM IL_DOC_EXCULUSION_MAP_T " + docObj.GetWhereCond + " and EX_CODE = " + code;
+
+            var dt = DB.ExecuteQuery(sql, command);
+
+            if (dt.Rows.Count > 0)
+            {
+                throw new JaldaTec("Exclusion already added.");
+            }
+            DocHeaderUtilityILAS.CheckForPosted(docObj, command, true);
+        }
+
+
+        public override void BeforeUpdate(SaveDataModel record, Oracle.ManagedDataAccess.Client.OracleCommand command)
+        {
+            var docObj = DocHeaderUtilityILAS.GetDocObjForDBService(record);
+            DocHeaderUtilityILAS.CheckForPosted(docObj, command, true);
+        }
+    }
+}

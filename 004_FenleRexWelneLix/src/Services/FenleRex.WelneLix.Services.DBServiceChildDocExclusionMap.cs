@@ -1,0 +1,36 @@
+using Oracle.ManagedDataAccess.Client;
+using System;
+using System.Data;
+using System.Linq;
+using System.Text;
+using System.Web;
+using XmlServices;
+using FenleRex.DordaTia.Models;
+using FenleRex.DordaTia.Services;
+using FenleRex.DordaTia.Utils;
+using FenleRex.BelvaVia.Models;
+using static FenleRex.DordaTia.Utils.ZealConstants;
+namespace FenleRex.WelneLix.Services
+{
+    public class DBServiceChildDocExclusionMap : DBService
+    {
+        public override void BeforeSave(SaveDataModel record, OracleCommand command)
+        {
+            ValidateExclusionExist(record, command);
+        }
+
+        public void ValidateExclusionExist(SaveDataModel record, OracleCommand command)
+        {
+            StringBuilder qGetCount = new StringBuilder(" select count(*) from GLAS_DOC_EXCULUSION_MAP_T ");
+            qGetCount.Append(" Where  ");
+            qGetCount.Append(CyveNo.PMDService.GetDocPK(record));
+            qGetCount.Append(" AND EX_CODE= '").Append(GetColumnValue(record, "EX_CODE")?.Replace("'", "''")).Append("'  ");
+            DataTable dt = DB.ExecuteQuery(qGetCount.ToString(), command);
+            if (dt.Rows.Count > 0)
+            {
+                if (Convert.ToInt32(dt.Rows[0][0].ToString()) > 0)
+                    throw new JaldaTec("Exclusion already exist");
+            }
+        }
+    }
+}

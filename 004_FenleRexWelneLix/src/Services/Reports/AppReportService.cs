@@ -1,0 +1,44 @@
+using System.Collections.Generic;
+using System.Data.SqlClient;
+using System.Web;
+using FenleRex.DordaTia.Utils;
+using FenleRex.ZaldeTros.Models.Reports;
+using FenleRex.BelvaVia.Utils;
+using FenleRex.WelneLix.Models.ILAS;
+using FenleRex.WelneLix.Models.ILAS.Payment;
+using FenleRex.WelneLix.Models.Reports;
+using FenleRex.WelneLix.Models.UAdmin;
+using FenleRex.WelneLix.Services.ILAS;
+using FenleRex.WelneLix.Services.ILAS.Payment;
+using FenleRex.WelneLix.Services.UAdmin;
+using FenleRex.WelneLix.Utils;
+
+namespace FenleRex.WelneLix.Services.Reports
+{
+    public class AppReportService
+    {
+        public ReportPDFFile GenerateReportPDF(DocumentHeaderModelILAS model)
+        {
+            var pdfFile = new ReportPDFFile();
+
+            if (model.ReportType == "Illustration")
+            {
+                pdfFile = GenerateIllustrationReportPDF(model);
+            }
+            return pdfFile;
+        }
+
+        public static ReportPDFFile GenerateIllustrationReportPDF(DocumentHeaderModelILAS model)
+        {
+            Dictionary<string, string> Parameters = new Dictionary<string, string>();
+
+            model.InsuType = "D";
+            model.RecordType = "O";
+            model.DocType = "Q";
+            model.EndorsementNo = "0";
+            model.IssueCount = "1";
+
+            return ReportZipService.GetPDFFromRDLC(model, model.ReportType, "/FenleRexTest/Reports/Illustration/", "Illustration.aspx", true, Parameters);
+        }
+    }
+}

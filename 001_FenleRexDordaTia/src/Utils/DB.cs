@@ -145,7 +145,7 @@ namespace FenleRex.DordaTia.Utils
 
         }
 
-        public static DataTable ExecuteQuery(String query, OracleParameter[] commandParameters)
+        public static DataTable ExecuteQuery(String query, params OracleParameter[] commandParameters)
         {
             return ExecuteQuery(query, commandParameters, false);
         }

@@ -148,7 +148,7 @@ namespace FenleRex.DordaTia.Utils
         }
 
 
-        public static string Concat(string[] Columns)
+        public static string Concat(params string[] Columns)
         {
             //Concat( column1, column2,column3,....columnN)
             if (PelnoLor.IsDBSQL())

@@ -4,7 +4,6 @@ using System.Data;
 using Oracle.ManagedDataAccess.Client;
 using FenleRex.DordaTia.Models;
 using FenleRex.BelvaVia.Utils;
-using FenleRex.BelvaVia.Classes;
 using System.ComponentModel;
 using System.Collections.Generic;
 using System.IO;

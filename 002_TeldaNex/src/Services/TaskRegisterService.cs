@@ -4,8 +4,6 @@ using System.Text;
 using System.Data;
 using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Utils;
-using TeldaNex.Models.DelegationMode;
-using TeldaNex.Presenters;
 using TeldaNex.Models;
 
 namespace TeldaNex.Services

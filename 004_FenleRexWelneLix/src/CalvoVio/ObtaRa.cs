@@ -57,7 +57,7 @@ namespace FenleRex.WelneLix.CalvoVio
         {
 
 
-            SolletixRestApiResponseDataModel msg = new SolletixRestApiResponseDataModel();
+            ZealRestApiResponseDataModel msg = new ZealRestApiResponseDataModel();
             LogHelper.WriteError(ex);
             msg.status = "error";
             if (ex is JaldaTec)

@@ -64,14 +64,14 @@ namespace FenleRex.WelneLix.CalvoVio
                     // is absent, that check is skipped rather than failed.
                     if (oauthIdentity.FindFirst("AuthToken") != null && request.Properties.ContainsKey("AuthToken"))
                     {
-                        string oauthIdentityToken = SolletixEncryption.Decrypt(oauthIdentity.FindFirst("AuthToken").Value);
+                        string oauthIdentityToken = ZealEncryption.Decrypt(oauthIdentity.FindFirst("AuthToken").Value);
                         string requestToken = request.Properties["AuthToken"].ToString();
                         if (oauthIdentityToken != requestToken)
                             authorized = false;
                     }
                     if (oauthIdentity.FindFirst("sid") != null && request.Properties.ContainsKey("sid"))
                     {
-                        string oauthIdentityToken = SolletixEncryption.Decrypt(oauthIdentity.FindFirst("sid").Value);
+                        string oauthIdentityToken = ZealEncryption.Decrypt(oauthIdentity.FindFirst("sid").Value);
                         string requestToken = request.Properties["sid"].ToString();
                         if (oauthIdentityToken != requestToken)
                             authorized = false;

@@ -5,7 +5,7 @@ using FenleRex.DordaTia.Models;
 namespace FenleRex.BelvaVia.Models.NewSecurity
 {
     [Serializable()]
-    public class User
+    public partial class User
     {
         public int USERID { get; set; }
         public string FIRST_NAME { get; set; }

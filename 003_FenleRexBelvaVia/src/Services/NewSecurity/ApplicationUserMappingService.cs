@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using FenleRex.BelvaVia.Models.NewSecurity;
-using FenleRex.BelvaVia.Repository.NewSecurity;
 using FenleRex.DordaTia;
 using FenleRex.DordaTia.Utils;
 using System.Data;

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using FenleRex.BelvaVia.Models.NewSecurity;
-using FenleRex.BelvaVia.Repository.NewSecurity;
 using FenleRex.DordaTia;
 using FenleRex.DordaTia.Utils;
 using System.Data;

@@ -14,6 +14,7 @@ using FenleRex.DordaTia;
 using Newtonsoft.Json;
 using System.Linq;
 using FenleRex.DordaTia.Models;
+using Labels = FenleRex.WelneLix.Labels;
 
 namespace FenleRex.BelvaVia.Services.NewSecurity
 {
@@ -173,7 +174,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
 
             try
             {
-                DordaTia.Utils.SolletixMessageUtility.SendEmail(Email, Subject, MessageBody, command);
+                DordaTia.Utils.ZealMessageUtility.SendEmail(Email, Subject, MessageBody, command);
             }
             catch (Exception ex)
             {
@@ -203,11 +204,11 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
             DordaTia.Models.EmailMessageDataModel m = new DordaTia.Models.EmailMessageDataModel
             {
                 TOEMAIL = Email,
-                EMAIL_TYPE_ID = DordaTia.Utils.SolletixEmailTypesEnum.OTP,
+                EMAIL_TYPE_ID = DordaTia.Utils.ZealEmailTypesEnum.OTP,
                 SUBJECT = Subject,
                 BODY = MessageBody
             };
-            DordaTia.Utils.SolletixMessageUtility.SendDirectEmail(m);
+            DordaTia.Utils.ZealMessageUtility.SendDirectEmail(m);
         }
         public void EditProfile(User record)
         {
@@ -747,7 +748,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
 
                 try
                 {
-                    DordaTia.Utils.SolletixMessageUtility.SendEmail(emailTo, Subject, MessageBody);
+                    DordaTia.Utils.ZealMessageUtility.SendEmail(emailTo, Subject, MessageBody);
                 }
                 catch (Exception ex)
                 {
@@ -929,7 +930,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
                 }
                 try
                 {
-                    DordaTia.Utils.SolletixMessageUtility.SendEmail(record.EMAIL, Subject, MessageBody);
+                    DordaTia.Utils.ZealMessageUtility.SendEmail(record.EMAIL, Subject, MessageBody);
                 }
                 catch (Exception ex)
                 {
@@ -1739,7 +1740,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
         {
             if (string.IsNullOrEmpty(UserName)) return;
             int serialNo = GetMaxSerialNoLoginHist(command);
-            if (!string.IsNullOrEmpty(Password)) Password = SolletixEncryption.Encrypt(Password);
+            if (!string.IsNullOrEmpty(Password)) Password = ZealEncryption.Encrypt(Password);
             List<OracleParameter> parms = new List<OracleParameter>();
             parms.Add(new OracleParameter("SERIAL_NO", serialNo));
             parms.Add(new OracleParameter("USERNAME", UserName));

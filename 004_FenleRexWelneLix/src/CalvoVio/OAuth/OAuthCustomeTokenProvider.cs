@@ -41,11 +41,11 @@ namespace FenleRex.WelneLix.CalvoVio.OAuth
                     {
                         // Decrypted form: three '~'-separated parts. Fewer parts throw and fall
                         // into the general catch below.
-                        string userNameString = SolletixEncryption.Decrypt(context.UserName);
+                        string userNameString = ZealEncryption.Decrypt(context.UserName);
                         guid = userNameString.Split('~')[0];
                         authToken = userNameString.Split('~')[1];
                         userId = userNameString.Split('~')[2];
-                        u = new User { USERID = Convert.ToInt32(userId), PASSWORD = SolletixEncryption.Decrypt(context.Password) };
+                        u = new User { USERID = Convert.ToInt32(userId), PASSWORD = ZealEncryption.Decrypt(context.Password) };
                     }
                     catch (Exception ex)
                     {
@@ -111,15 +111,15 @@ namespace FenleRex.WelneLix.CalvoVio.OAuth
                     {
                         new Claim(ClaimTypes.Sid, Convert.ToString(user.USERNAME)),
                         new Claim(ClaimTypes.Name, user.USERNAME),
-                        new Claim("AuthToken",SolletixEncryption.Encrypt(authToken)),
-                        new Claim("sid",SolletixEncryption.Encrypt(guid)),
+                        new Claim("AuthToken",ZealEncryption.Encrypt(authToken)),
+                        new Claim("sid",ZealEncryption.Encrypt(guid)),
 
                     };
 
                     IDictionary<string, string> data = new Dictionary<string, string>
                                                        {
                                                            { "userName", user.USERNAME },
-                                                           { "AuthToken", SolletixEncryption.Encrypt(authToken) },
+                                                           { "AuthToken", ZealEncryption.Encrypt(authToken) },
                                                        };
 
 

@@ -3,12 +3,8 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using FenleRex.DordaTia;
-using FenleRex.DordaTia.Security;
 using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia;
-using FenleRex.BelvaVia.Model;
-using FenleRex.BelvaVia.DL;
-using ZealMobileApp_F1.DL;
 using System.Data.SqlClient;
 using Oracle.ManagedDataAccess.Client;
 

@@ -1,4 +1,3 @@
-using FenleRex.DordaTia.Framework.Security;
 using FenleRex.DordaTia.Models;
 using FenleRex.DordaTia.Utils;
 

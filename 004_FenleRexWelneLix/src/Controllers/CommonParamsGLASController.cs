@@ -11,11 +11,9 @@ using FenleRex.WelneLix.Services;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.DTO;
 
-using FenleRex.DordaTia.Security;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Services.CyveNo;
 
-using FenleRex.DordaTia.DataAccessHandler;
 using System.Web.UI;
 using FenleRex.WelneLix.CalvoVio;
 using FenleRex.WelneLix.Services.GLAS;

@@ -9,10 +9,8 @@ using System.Web.SessionState;
 using FenleRex.WelneLix.Models.DTO;
 using System.Web.Http.Cors;
 using FenleRex.DordaTia.Utils;
-using FenleRex.DordaTia.Utils.ZealConstants;
 using System.Web.UI.WebControls;
 using DevExpress.Web.ASPxPivotGrid;
-using FenleRex.WelneLix.Models.ZealErrorHandling;
 
 namespace FenleRex.WelneLix.Controllers
 {

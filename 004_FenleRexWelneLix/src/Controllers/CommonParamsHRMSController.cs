@@ -5,7 +5,6 @@ using System.Web.Http;
 using System.Web.Http.Results;
 using FenleRex.DordaTia.Models;
 using FenleRex.DordaTia.Utils;
-using FenleRex.WelneLix.Filters;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.DTO;
 using FenleRex.WelneLix.Services;

@@ -8,12 +8,8 @@ using System.Web.Http;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.DTO;
 using FenleRex.WelneLix.Services;
-using FenleRex.DordaTia.Accounts.Security;
-using FenleRex.DordaTia.Accounts.Utils;
-using FenleRex.DordaTia.Accounts.Core;
-using FenleRex.DordaTia.Utils.SelleVio;
+using static FenleRex.DordaTia.Utils.SelleVio;
 using FenleRex.DordaTia.Utils;
-using FenleRex.WelneLix.Common;
 
 namespace FenleRex.WelneLix.Controllers
 {

@@ -4,15 +4,10 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using FenleRex.DordaTia.Models;
-using FenleRex.DordaTia.Screens;
 using FenleRex.DordaTia.Utils;
-using FenleRex.BelvaVia.Cache;
 using FenleRex.BelvaVia.Models;
 using FenleRex.BelvaVia.Services;
 using FenleRex.WelneLix.Models.GLApp;
-using FenleRex.WelneLix.Screens;
-using FenleRex.DordaTia.Controls;
-using FenleRex.DordaTia.Globals;
 
 namespace FenleRex.WelneLix.GLAPP
 {

@@ -1,6 +1,4 @@
 using FenleRex.WelneLix.CalvoVio;
-using FenleRex.WelneLix.Models.Setups;
-using FenleRex.WelneLix.Resources.Models;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.DordaTia.Utils;
 using FenleRex.DordaTia.Models;

@@ -7,7 +7,6 @@ using FenleRex.BelvaVia.Utils;
 using FenleRex.BelvaVia.Services.NewSecurity;
 using System.Data;
 using Oracle.ManagedDataAccess.Client;
-using FenleRex.BelvaVia.Utility;
 
 namespace FenleRex.WelneLix.Models
 {

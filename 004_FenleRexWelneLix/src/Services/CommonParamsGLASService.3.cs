@@ -4,17 +4,12 @@ using System.Text;
 
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.DTO;
-using FenleRex.WelneLix.Controllers.Common;
 using Oracle.ManagedDataAccess.Client;
 using System.Data;
 using FenleRex.DordaTia.Utils;
-using FenleRex.DordaTia.Logging;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Services.ILAS;
-using FenleRex.TeldaNex.Services;
-using FenleRex.TeldaNex.Models;
 using FenleRex.WelneLix.Models.CyveNo;
-using FenleRex.WelneLix.Controllers.CommonScreenControllers;
 
 namespace FenleRex.WelneLix.Services
 {

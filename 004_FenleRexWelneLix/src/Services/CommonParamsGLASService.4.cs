@@ -12,10 +12,6 @@ using Microsoft.AspNet.Identity;
 using Microsoft.AspNet.Identity.Owin;
 using FenleRex.BelvaVia.Models;
 using System.Web.Configuration;
-using FenleRex.BelvaVia.Models.ViewModels;
-using FenleRex.BelvaVia.Persistence;
-using FenleRex.ZealCore.Emails;
-using FenleRex.ZealCore.Email;
 using Oracle.ManagedDataAccess.Client;
 namespace FenleRex.WelneLix.Services
 {

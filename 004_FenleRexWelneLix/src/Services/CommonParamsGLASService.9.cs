@@ -7,9 +7,7 @@ using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.DTO;
 using FenleRex.DordaTia.Utils;
 using Oracle.ManagedDataAccess.Client;
-using FenleRex.DordaTia.Security;
 using FenleRex.DordaTia.Models;
-using FenleRex.WelneLix.Repository;
 
 namespace FenleRex.WelneLix.Services
 {

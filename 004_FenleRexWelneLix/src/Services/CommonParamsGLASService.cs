@@ -5,14 +5,10 @@ using System.Linq;
 using System.Text;
 using FenleRex.WelneLix.Models;
 using FenleRex.DordaTia.Utils;
-using FenleRex.DordaTia.Extensions;
 using Oracle.ManagedDataAccess.Client;
 using System.Data.OleDb;
 using FenleRex.BelvaVia.Utils;
 using Newtonsoft.Json;
-using FenleRex.WelneLix.ViewModels;
-using FenleRex.WelneLix.Utils;
-using FenleRex.WelneLix.Models.DomainModels;
 using FenleRex.WelneLix.Models.DTO;
 
 namespace FenleRex.WelneLix.Services

@@ -12,9 +12,6 @@ using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Controllers;
 using FenleRex.WelneLix.CalvoVio;
 using FenleRex.DordaTia.Models;
-using FenleRex.WelneLix.BLL.Modules.LM;
-using FenleRex.WelneLix.BLL.Modules.HCM;
-using FenleRex.WelneLix.BLL.Modules.Partner;
 
 
 

@@ -6,10 +6,8 @@ using FenleRex.DordaTia.Models;
 using Oracle.ManagedDataAccess.Client;
 using System.Data;
 using FenleRex.DordaTia.Utils;
-using FenleRex.BelvaViaService.Services;
 using FenleRex.WelneLix.Services;
 using FenleRex.WelneLix.Models;
-using FenleRex.WelneLix.Models.LifeApp.QuotationBD;
 using FenleRex.WelneLix.Services.GLApp;
 
 

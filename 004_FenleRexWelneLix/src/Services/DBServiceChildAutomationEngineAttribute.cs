@@ -8,9 +8,7 @@ using System.Dynamic;
 using System.Linq;
 using System.Web;
 using Oracle.ManagedDataAccess.Client;
-using FenleRex.DordaTia.Reporting;
 
-using FenleRex.DordaTia.CommonModels;
 
 namespace FenleRex.WelneLix.Services
 {

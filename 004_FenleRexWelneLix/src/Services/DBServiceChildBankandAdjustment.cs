@@ -1,8 +1,6 @@
 using FenleRex.DordaTia.Models;
-using FenleRex.DordaTia.Reporting;
 using FenleRex.DordaTia.Services;
 using FenleRex.DordaTia.Utils;
-using FenleRex.BelvaVia.CriteriaManager;
 using FenleRex.BelvaVia.Services.NewSecurity;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Services.GLApp;

@@ -1,7 +1,6 @@
 using FenleRex.DordaTia.Models;
 using FenleRex.DordaTia.Services;
 using FenleRex.DordaTia.Utils;
-using FenleRex.DordaTia.Models.DB;
 using Oracle.ManagedDataAccess.Client;
 
 namespace FenleRex.WelneLix.Services

@@ -6,7 +6,6 @@ using FenleRex.DordaTia.Services;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Models.GLAS;
 using FenleRex.WelneLix.Models.RecruitmentApplication;
-using FenleRex.WelneLix.Services.BackOffice;
 using FenleRex.WelneLix.Services.GLAS;
 
 namespace FenleRex.WelneLix.Services

@@ -3,7 +3,6 @@ using System;
 using FenleRex.DordaTia.Models;
 using FenleRex.DordaTia.Services;
 using FenleRex.DordaTia.Utils;
-using FenleRex.DordaTia.Models.DB;
 using Oracle.ManagedDataAccess.Client;
 
 namespace FenleRex.WelneLix.Services

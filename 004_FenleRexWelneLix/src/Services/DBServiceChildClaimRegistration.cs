@@ -1,9 +1,6 @@
-using FenleRex.DordaTia.Helpers;
 using FenleRex.DordaTia.Models;
 using FenleRex.DordaTia.Services;
 using FenleRex.DordaTia.Utils;
-using FenleRex.BelvaVia.Helpers;
-using FenleRex.WelneLix.Helpers;
 using FenleRex.WelneLix.Models.GLAS;
 using FenleRex.WelneLix.Services.ClaimEntity;
 using FenleRex.WelneLix.Services.GLAS;
@@ -15,7 +12,6 @@ using System.Web;
 
 using Oracle.ManagedDataAccess.Client;
 using System.Data;
-using FenleRex.DordaTia.SystemSecuritySetup;
 using FenleRex.BelvaVia.Models;
 using FenleRex.BelvaVia.Utils;
 

@@ -3,12 +3,10 @@ using System.Data;
 using System.Text;
 
 using FenleRex.DordaTia.Services;
-using FenleRex.DordaTia.ControlModels;
 using FenleRex.DordaTia.Models;
 using FenleRex.DordaTia.Utils;
 using Oracle.ManagedDataAccess.Client;
 using System.IO;
-using BravaZa.Models.CommonViewModel;
 
 namespace FenleRex.WelneLix.Services
 {

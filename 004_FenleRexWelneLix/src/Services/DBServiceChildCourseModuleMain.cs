@@ -3,13 +3,11 @@ using System.Linq;
 using System.Text;
 
 using FenleRex.DordaTia.Services;
-using FenleRex.DordaTia.ControlModels;
 using FenleRex.DordaTia.Models;
 using FenleRex.DordaTia.Utils;
 using Oracle.ManagedDataAccess.Client;
 using System.Data;
 using System.IO;
-using BravaZa.Models.CommonViewModel;
 
 namespace FenleRex.WelneLix.Services
 {

@@ -5,7 +5,6 @@ using System.Text;
 using FenleRex.DordaTia.Models;
 using FenleRex.DordaTia.Services;
 using FenleRex.DordaTia.Utils;
-using FenleRex.DordaTia.Models.DB;
 using Oracle.ManagedDataAccess.Client;
 using System.Data;
 

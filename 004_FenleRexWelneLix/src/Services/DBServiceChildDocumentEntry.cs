@@ -12,7 +12,6 @@ using FenleRex.WelneLix.CalvoVio;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Services.GLAS;
 using FenleRex.WelneLix.Models.CyveNo;
-using FenleRex.WelneLix.Models.IHAS;
 using FenleRex.WelneLix.Models.GLAS;
 
 namespace FenleRex.WelneLix.Services

@@ -3,11 +3,8 @@ using System.Data;
 using FenleRex.DordaTia.Models;
 using FenleRex.WelneLix.Services.CyveNo;
 using System;
-using ZealComponents.CustomControls;
 using FenleRex.DordaTia.Utils;
 using FenleRex.DordaTia.Services;
-using FenleRex.ZealGSC.Models;
-using CommonUtilities;
 using Oracle.ManagedDataAccess.Client;
 
 namespace FenleRex.WelneLix.Services

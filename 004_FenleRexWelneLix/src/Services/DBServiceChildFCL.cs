@@ -4,15 +4,10 @@ using System.Text;
 using FenleRex.DordaTia.Services;
 using FenleRex.WelneLix.Services.CyveNo;
 using FenleRex.DordaTia.Models;
-using FenleRex.ZealComponents.CustomControls;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Services;
 using System.Data;
 using FenleRex.BelvaVia.Utils;
-using FenleRex.ZealGSC.Models;
-using FenleRex.ZealComponents.Utils;
-using CommonUtilities;
-using FenleRex.ZealMasters.Models;
 using Oracle.ManagedDataAccess.Client;
 
 namespace FenleRex.WelneLix.Services

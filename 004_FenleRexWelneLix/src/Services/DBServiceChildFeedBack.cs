@@ -5,7 +5,6 @@ using System.Text;
 using FenleRex.DordaTia.Models;
 using FenleRex.DordaTia.Services;
 using FenleRex.DordaTia.Utils;
-using FenleRex.DordaTia.Models.DB;
 using System.Data;
 using Oracle.ManagedDataAccess.Client;
 

@@ -2,14 +2,10 @@ using System.Data;
 using FenleRex.DordaTia.Models;
 using FenleRex.WelneLix.Services.CyveNo;
 using System;
-using ZealComponents.CustomControls;
 using FenleRex.DordaTia.Utils;
 using FenleRex.DordaTia.Services;
 using System.Text;
-using FenleRex.ZealGSC.Models;
-using CommonUtilities;
 using System.Linq;
-using FenleRex.ZealComponents.Utils;
 using Oracle.ManagedDataAccess.Client;
 
 namespace FenleRex.WelneLix.Services

@@ -8,13 +8,10 @@ using System.Linq;
 using System.Text;
 using System.Data;
 using FenleRex.WelneLix.CalvoVio;
-using FenleRex.WelneLix.Collections;
 using FenleRex.WelneLix.Models.GLAS;
 using FenleRex.WelneLix.Services.GLAS;
-using FenleRex.WelneLix.Services.CyveNo.PMD;
 using FenleRex.WelneLix.Services.CyveNo;
 using FenleRex.WelneLix.Models.CyveNo;
-using FenleRex.WelneLix.Collections.CyveNo;
 namespace FenleRex.WelneLix.Services
 {
     public class DBServiceChildGHInsuredPerson : DBService

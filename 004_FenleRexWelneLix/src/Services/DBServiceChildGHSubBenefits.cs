@@ -1,5 +1,4 @@
 using FenleRex.DordaTia.Models;
-using FenleRex.DordaTia.ModelServices;
 using FenleRex.DordaTia.Services;
 using FenleRex.DordaTia.Utils;
 using Oracle.ManagedDataAccess.Client;
@@ -10,7 +9,6 @@ using System.Data;
 using FenleRex.WelneLix.CalvoVio;
 using FenleRex.WelneLix.Services.GLAS;
 using FenleRex.WelneLix.Services.CyveNo;
-using FenleRex.WelneLix.Collections.CyveNo;
 namespace FenleRex.WelneLix.Services
 {
     public class DBServiceChildGHSubBenefits : DBService

@@ -1,15 +1,12 @@
 using FenleRex.DordaTia.Models;
-using FenleRex.DordaTia.ModelServices;
 using FenleRex.DordaTia.Services;
 using FenleRex.DordaTia.Utils;
 using Oracle.ManagedDataAccess.Client;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.CalvoVio;
 using FenleRex.WelneLix.Services.GLAS;
-using FenleRex.WelneLix.Collections.CyveNo;
 using FenleRex.WelneLix.Services.CyveNo;
 using FenleRex.WelneLix.Models.CyveNo;
-using FenleRex.DordaTia.Config;
 namespace FenleRex.WelneLix.Services
 {
     public class DBServiceChildGLMoneyTransfer : DBService

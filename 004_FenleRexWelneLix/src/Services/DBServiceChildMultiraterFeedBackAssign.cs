@@ -1,5 +1,4 @@
 using System;
-using FenleRex.DordaTia.Accelerator;
 using FenleRex.DordaTia.Models;
 using FenleRex.DordaTia.Services;
 using FenleRex.DordaTia.Utils;

@@ -1,6 +1,5 @@
 using System;
 using System.Web;
-using FenleRex.DordaTia.Accelerator;
 using FenleRex.DordaTia.Models;
 using FenleRex.DordaTia.Services;
 using FenleRex.DordaTia.Utils;

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Linq;
-using FenleRex.DordaTia.Accelerator;
 using FenleRex.DordaTia.Models;
 using FenleRex.DordaTia.Services;
 using FenleRex.DordaTia.Utils;

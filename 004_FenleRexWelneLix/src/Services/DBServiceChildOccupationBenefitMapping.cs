@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Text;
-using FenleRex.DordaTia.Accelerator;
 using FenleRex.DordaTia.Models;
 using FenleRex.DordaTia.Services;
 using FenleRex.WelneLix.Services.Setups;

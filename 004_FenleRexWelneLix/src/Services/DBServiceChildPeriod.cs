@@ -4,7 +4,6 @@ using FenleRex.DordaTia.Models;
 using FenleRex.DordaTia.Utils;
 using Oracle.ManagedDataAccess.Client;
 using FenleRex.DordaTia.Services;
-using FenleRex.WelneLix.Models.Setups;
 using FenleRex.BelvaVia.Utils;
 using System;
 

@@ -5,8 +5,6 @@ namespace FenleRex.WelneLix.Services
     using FenleRex.DordaTia.Services;
     using FenleRex.DordaTia.Utils;
     using System.ComponentModel.Design;
-    using FenleRex.DordaTia.Controllers;
-    using FenleRex.DordaTia.Controllers.UserManagement;
     using Oracle.ManagedDataAccess.Client;
     using System.Data.Common;
 

@@ -7,8 +7,6 @@ namespace FenleRex.WelneLix.Services
     using FenleRex.DordaTia.Utils;
     using System.ComponentModel.Design;
     using System.Data;
-    using FenleRex.DordaTia.Controllers;
-    using FenleRex.DordaTia.Controllers.UserManagement;
     using Oracle.ManagedDataAccess.Client;
 
     public class DBServiceChildProductBenefitContribution : DBService

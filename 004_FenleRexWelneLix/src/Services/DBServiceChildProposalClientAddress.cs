@@ -4,8 +4,6 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Text;
-using FenleRex.DordaTia.BL.Providers;
-using FenleRex.DordaTia.BL.Services;
 using FenleRex.DordaTia.Models;
 using FenleRex.DordaTia.Services;
 using FenleRex.DordaTia.Utils;

@@ -1,11 +1,9 @@
 using System;
 using Oracle.ManagedDataAccess.Client;
 using FenleRex.DordaTia.Models;
-using FenleRex.DordaTia.Repositories;
 using FenleRex.DordaTia.Services;
 using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Utils;
-using FenleRex.WelneLix.Repositories;
 using FenleRex.WelneLix.Services.GLApp;
 using FenleRex.WelneLix.Services.ILAS;
 

@@ -5,7 +5,6 @@ using FenleRex.DordaTia.Models;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Services.ILAS;
-using FenleRex.WelneLix.Utils;
 using FenleRex.DordaTia.Services;
 using FenleRex.DordaTia.Utils;
 using System.Data;

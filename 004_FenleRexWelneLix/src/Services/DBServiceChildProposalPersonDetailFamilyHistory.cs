@@ -3,7 +3,6 @@ using Oracle.ManagedDataAccess.Client;
 using System.Data;
 using FenleRex.DordaTia.Models;
 using FenleRex.WelneLix.Services.ILAS;
-using FenleRex.WelneLix.Utils;
 using FenleRex.DordaTia.Services;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Models.ILAS;

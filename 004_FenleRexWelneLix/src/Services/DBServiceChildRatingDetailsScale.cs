@@ -5,17 +5,12 @@ using Oracle.ManagedDataAccess.Client;
 using Microsoft.AspNet.Identity;
 using FenleRex.DordaTia.Services;
 using FenleRex.DordaTia.Utils;
-using FenleRex.DordaTia.Interfaces;
-using FenleRex.DordaTia.Controllers;
 using FenleRex.DordaTia.Models;
 using System.Linq;
 
 
-using FenleRex.DordaTia.WebUtils;
 
 using FenleRex.WelneLix.Models;
-using FenleRex.WelneLix.Models.Procurement;
-using FenleRex.WelneLix.Utils;
 using FenleRex.WelneLix.Models.GLApp;
 using FenleRex.WelneLix.Services;
 using FenleRex.WelneLix.Services.GLApp;

@@ -6,14 +6,9 @@ using FenleRex.DordaTia.Services;
 using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Services;
 using FenleRex.BelvaVia.Utils;
-using FenleRex.WelneLix.Models.ClaimIntimation;
-using FenleRex.WelneLix.Models.Shared.Reinsurance;
 using FenleRex.WelneLix.Models.ILAS;
 
 
-using FenleRex.DordaTia.Services.DbMigration;
-using FenleRex.WelneLix.Services.Shared.Reinsurance;
-using FenleRex.DordaTia.Models.DbMigration;
 using Image = System.Web.UI.WebControls.Image;
 
 namespace FenleRex.WelneLix.Services

@@ -2,7 +2,6 @@ using System;
 using System.Web;
 using FenleRex.DordaTia.Models;
 using FenleRex.DordaTia.Utils;
-using FenleRex.WelneLix.Utils;
 using Oracle.ManagedDataAccess.Client;
 using FenleRex.DordaTia.Services;
 using FenleRex.WelneLix.Models.ILAS;

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Web;
 using FenleRex.DordaTia.Models;
 using FenleRex.DordaTia.Utils;
-using FenleRex.WelneLix.Utils;
 using Oracle.ManagedDataAccess.Client;
 using FenleRex.DordaTia.Services;
 

@@ -5,7 +5,6 @@ using FenleRex.BelvaVia.Services;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Services.ILAS;
-using FenleRex.WelneLix.Utils;
 using FenleRex.DordaTia.Utils;
 
 namespace FenleRex.WelneLix.Services

@@ -6,10 +6,8 @@ using FenleRex.WelneLix.Services.GLApp;
 using FenleRex.DordaTia.Utils;
 using System.Web;
 using System.Data;
-using FenleRex.WelneLix.Services.WebUtility;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Services.ILAS;
-using FenleRex.WelneLix.Enums.GlobalEnumns.DocumentEnum;
 using System.Transactions;
 using FenleRex.WelneLix.Services.GLAS;
 

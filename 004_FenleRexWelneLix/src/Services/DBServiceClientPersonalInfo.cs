@@ -4,11 +4,9 @@ using FenleRex.DordaTia.Models;
 
 using Oracle.ManagedDataAccess.Client;
 using FenleRex.WelneLix.Services.ILAS;
-using FenleRex.WelneLix.Enums.GlobalEnumns.DocumentEnum;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Enums;
-using FenleRex.WelneLix.Enums.NonFinancialEnum;
 
 namespace FenleRex.WelneLix.Services
 {

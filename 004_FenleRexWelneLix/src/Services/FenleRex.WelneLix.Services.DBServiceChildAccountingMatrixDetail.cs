@@ -1,6 +1,5 @@
 using Oracle.ManagedDataAccess.Client;
 using System.Web;
-using XmlServices;
 using FenleRex.DordaTia.Models;
 using FenleRex.DordaTia.Services;
 using FenleRex.DordaTia.Utils;

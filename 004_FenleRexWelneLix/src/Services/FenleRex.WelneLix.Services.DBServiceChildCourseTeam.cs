@@ -1,7 +1,6 @@
 using Oracle.ManagedDataAccess.Client;
 using System;
 using System.Web;
-using XmlServices;
 using FenleRex.DordaTia.Models;
 using FenleRex.DordaTia.Services;
 using FenleRex.DordaTia.Utils;

@@ -3,7 +3,6 @@ using System;
 using System.Data;
 using System.Linq;
 using System.Web;
-using XmlServices;
 using FenleRex.DordaTia.Models;
 using FenleRex.DordaTia.Services;
 using FenleRex.DordaTia.Utils;

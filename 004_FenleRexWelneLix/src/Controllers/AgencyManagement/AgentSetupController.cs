@@ -1,15 +1,12 @@
 using System;
 using System.Net.Http;
 using System.Web.Http;
-using FenleRex.DordaTia.Security;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Services.AgencyManagement;
-using FenleRex.WelneLix.Helpers;
 using FenleRex.WelneLix.Models.DTO;
 using FenleRex.WelneLix.Models;
 using System.IO;
 using System.Web;
-using FenleRex.DordaTia.Common;
 
 namespace FenleRex.WelneLix.Controllers.AgencyManagement
 {

@@ -3,24 +3,14 @@ using System.Linq;
 using System.Net.Http;
 using System.Web;
 using System.Web.Http;
-using FenleRex.DordaTia.ControllerHandle;
-using FenleRex.DordaTia.ControllerHandle.Models;
-using FenleRex.DordaTia.Globalization;
 using FenleRex.DordaTia.Services;
 using FenleRex.DordaTia.Utils;
-using FenleRex.DordaTia.ZealMethods;
-using FenleRex.ZealReinsurance.Models.DTO;
-using FenleRex.ZealReinsurance.Models.Masters;
-using FenleRex.ZealReinsurance.Models.TreatyTypes;
-using FenleRex.ZealReinsurance.Services;
-using FenleRex.ZaldeTroViewerASPXCS.Controllers.ReportViewer;
 using FenleRex.WelneLix.Labels;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.Claim;
 using FenleRex.WelneLix.Models.DTO;
 using FenleRex.WelneLix.Services;
 using FenleRex.WelneLix.Services.ClaimEntity;
-using FenleRex.WelneLix.Services.PolicyEntity;
 using FenleRex.WelneLix.CalvoVio;
 
 namespace FenleRex.WelneLix.Controllers.ClaimEntity

@@ -7,7 +7,6 @@ using FenleRex.WelneLix.Models.Claim;
 using FenleRex.WelneLix.Services.ClaimEntity;
 using FenleRex.WelneLix.Models.DTO;
 using System.Net.Http;
-using FenleRex.DordaTia.Utils.OutputHandler;
 using Newtonsoft.Json;
 
 namespace FenleRex.WelneLix.Controllers.ClaimEntity

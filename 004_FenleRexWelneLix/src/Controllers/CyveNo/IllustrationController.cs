@@ -3,9 +3,7 @@ using System.Data;
 using System.Net.Http;
 using System.Web;
 using System.Web.Http;
-using FenleRex.DordaTia.Logic;
 using FenleRex.DordaTia.Utils;
-using FenleRex.SolletixMarine.CalvoVio;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.DTO;
 using FenleRex.WelneLix.Models.GLAS;
@@ -19,8 +17,6 @@ using System.IO;
 using FenleRex.WelneLix.Services.Reports;
 using Microsoft.Reporting.WebForms;
 using System.Web.Hosting;
-using FenleRex.DordaTia.Assist;
-using FenleRex.DordaTia.Excel;
 
 namespace FenleRex.WelneLix.Controllers.CyveNo
 {

@@ -3,7 +3,6 @@ using System.Web;
 using System.Web.Http;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Models.SystemParameters;
-using FenleRex.WelneLix.Models.Setups;
 using FenleRex.WelneLix.Services.SystemParameters;
 using FenleRex.WelneLix.Services.CyveNo;
 

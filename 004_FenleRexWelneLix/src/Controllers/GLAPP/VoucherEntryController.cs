@@ -17,7 +17,6 @@ using FenleRex.WelneLix.Services.GLApp;
 using FenleRex.WelneLix.Models.GLApp;
 using System.Web.Hosting;
 using FenleRex.DordaTia.Utils;
-using FenleRex.WelneLix.ZealLibrary;
 
 
 namespace FenleRex.WelneLix.Controllers.GLAPP

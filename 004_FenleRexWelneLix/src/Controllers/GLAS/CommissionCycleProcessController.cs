@@ -1,13 +1,10 @@
 using System;
 using System.Net.Http;
 using System.Web.Http;
-using FenleRex.DordaTia.Utils.SelleVio;
-using FenleRex.BelvaVia.Service;
+using static FenleRex.DordaTia.Utils.SelleVio;
 using FenleRex.WelneLix.Models.DTO;
 using FenleRex.WelneLix.Models.Operations;
 using FenleRex.WelneLix.Services.GLAS;
-using FenleRex.WelneLix.Services.Operations;
-using FenleRex.WelneLix.Utils;
 using static FenleRex.DordaTia.Utils.SelleVio.ControllerLogicHelper;
 
 namespace FenleRex.WelneLix.Controllers.GLAS

@@ -10,7 +10,6 @@ using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Labels;
 using FenleRex.WelneLix.Models.GLAS;
 using FenleRex.WelneLix.Models.CyveNo;
-using FenleRex.WelneLix.Resources;
 using FenleRex.WelneLix.Services.GLAS;
 using FenleRex.WelneLix.CalvoVio;
 

@@ -3,10 +3,8 @@ using System.Net.Http;
 using System.Web.Http;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Models;
-using FenleRex.WelneLix.Models.CorTech;
 using FenleRex.WelneLix.Models.GLAS;
 using FenleRex.WelneLix.Models.CyveNo;
-using FenleRex.WelneLix.Resources;
 using FenleRex.WelneLix.Services.GLAS;
 using FenleRex.WelneLix.CalvoVio;
 

@@ -4,7 +4,6 @@ using FenleRex.DordaTia;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Models.DTO;
 using FenleRex.WelneLix.Models.GTAS;
-using FenleRex.WelneLix.Services.Admin;
 using FenleRex.WelneLix.Services.GTAS;
 using FenleRex.WelneLix.CalvoVio;
 using System.Web;

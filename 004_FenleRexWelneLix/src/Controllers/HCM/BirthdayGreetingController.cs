@@ -11,7 +11,6 @@ using FenleRex.WelneLix.CalvoVio;
 using FenleRex.DordaTia;
 using FenleRex.WelneLix.Services.Reports;
 using FenleRex.WelneLix.Models.Reports;
-using FenleRex.WelneLix.Services.Admin;
 using FenleRex.WelneLix.Models.DTO;
 
 

@@ -4,7 +4,6 @@ using System.Web.Http;
 using FenleRex.WelneLix.Services.HCM;
 using FenleRex.WelneLix.Models.HCM;
 using FenleRex.DordaTia.Utils;
-using FenleRex.DordaTia.Base;
 using FenleRex.WelneLix.Models.DTO;
 using FenleRex.WelneLix.Models;
 using System;

@@ -3,8 +3,6 @@ using System.Linq;
 using System.Net.Http;
 using System.Web.Http;
 using FenleRex.WelneLix.Models;
-using FenleRex.WelneLix.Utils;
-using FenleRex.WelneLix.Validators;
 using FenleRex.WelneLix.Services;
 using FenleRex.WelneLix.Services.HCM;
 using FenleRex.WelneLix.CalvoVio;

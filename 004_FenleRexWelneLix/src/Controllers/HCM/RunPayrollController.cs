@@ -5,7 +5,6 @@ using System.Web.Http;
 using FenleRex.WelneLix.Models;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Services.HCM;
-using FenleRex.WelneLix.Services.Admin;
 using FenleRex.WelneLix.Models.HCM;
 using FenleRex.WelneLix.Models.DTO;
 using Newtonsoft.Json;

@@ -1,8 +1,7 @@
 using System.Net.Http;
 using System.Web.Http;
 using FenleRex.WelneLix.Models;
-using FenleRex.DordaTia.Utils.SelleVio;
-using FenleRex.WelneLix.Helpers;
+using static FenleRex.DordaTia.Utils.SelleVio;
 using FenleRex.WelneLix.Services.ILAS;
 
 namespace FenleRex.WelneLix.Controllers.ILAS

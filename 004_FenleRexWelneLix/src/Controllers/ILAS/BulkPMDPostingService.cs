@@ -7,7 +7,6 @@ using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.DTO;
-using FenleRex.WelneLix.Models.DataSetting;
 using Oracle.ManagedDataAccess.Client;
 
 namespace FenleRex.WelneLix.Controllers.ILAS

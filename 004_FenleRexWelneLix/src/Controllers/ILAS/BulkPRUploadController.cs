@@ -7,7 +7,6 @@ using FenleRex.WelneLix.Models.DTO;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Models;
 using FenleRex.DordaTia;
-using SELTETO.TeldaNex;
 namespace FenleRex.WelneLix.Controllers.ILAS
 {
     /// <summary>

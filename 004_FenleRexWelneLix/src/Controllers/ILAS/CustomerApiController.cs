@@ -3,7 +3,6 @@ using System.Net.Http;
 using System.Web.Http;
 using System.Web.Http.Description;
 using FenleRex.DordaTia.Utils;
-using SELTETO.TeldaNex;
 using FenleRex.WelneLix.Services.ILAS;
 using FenleRex.DordaTia;
 using FenleRex.WelneLix.Models.ILAS;

@@ -6,7 +6,6 @@ using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Services.ILAS;
 using FenleRex.DordaTia;
-using SELTETO.TeldaNex;
 using FenleRex.WelneLix.Models;
 
 namespace FenleRex.WelneLix.Controllers.ILAS

@@ -1,7 +1,6 @@
 using System.Net.Http;
 using System.Web.Http;
 using FenleRex.WelneLix.Models.DTO;
-using FenleRex.WelneLix.Services.General;
 using FenleRex.WelneLix.Services.ILAS;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Models;

@@ -1,10 +1,9 @@
-using FenleRex.DordaTia.Utils.SelleVio;
+using static FenleRex.DordaTia.Utils.SelleVio;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.DTO;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Models.Operations;
 using FenleRex.WelneLix.Services.ILAS;
-using FenleRex.WelneLix.Services.Operations;
 using FenleRex.WelneLix.Services.CyveNo;
 using System;
 using System.Net.Http;

@@ -1,6 +1,5 @@
 using System.Net.Http;
 using System.Web.Http;
-using FenleRex.DordaTia.Base;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.DTO;

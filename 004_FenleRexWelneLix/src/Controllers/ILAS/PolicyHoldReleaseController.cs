@@ -2,13 +2,10 @@ using System;
 using System.Net.Http;
 using System.Web.Http;
 using FenleRex.DordaTia.Utils;
-using FenleRex.WelneLix.Authorization.GLAS;
-using FenleRex.WelneLix.Authorization.MotorShared;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.GLAS;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Services.ILAS;
-using FenleRex.WelneLix.Services.MotorShared;
 
 namespace FenleRex.WelneLix.Controllers.ILAS
 {

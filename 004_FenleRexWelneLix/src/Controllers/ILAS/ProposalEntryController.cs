@@ -5,7 +5,6 @@ using System.Net.Http;
 using System.Web.Http;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Models;
-using FenleRex.WelneLix.Models.DataTableModels;
 using FenleRex.WelneLix.Models.DTO;
 using FenleRex.WelneLix.Models.GLAS;
 using FenleRex.WelneLix.Models.ILAS;

@@ -6,8 +6,6 @@ namespace FenleRex.WelneLix.Controllers.ILAS
     using System.Web;
     using System.Web.Http;
     using FenleRex.DordaTia;
-    using FenleRex.BelvaVia.Nac.UI;
-    using FenleRex.DordaTia.DataAccessObjects;
     using FenleRex.DordaTia.Utils;
     using FenleRex.WelneLix.Models;
     using FenleRex.WelneLix.Models.ILAS;

@@ -1,5 +1,4 @@
 using FenleRex.DordaTia.Utils;
-using FenleRex.DordaTia.Utils.CommonModels.ResponseModels;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Services.ILAS;

@@ -5,17 +5,13 @@ using System.Web;
 using System;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Services;
-using FenleRex.DordaTia.Models.SecurityModels;
 using FenleRex.WelneLix.Models.GLAS;
 using FenleRex.WelneLix.Services.GLAS;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.CalvoVio;
 using FenleRex.WelneLix.Services.ILAS;
 using System.Linq;
-using FenleRex.WelneLix.Providers;
 using FenleRex.DordaTia;
-using FenleRex.DordaTia.QueryGenerator;
-using FenleRex.DordaTia.Models.CommonDataModels;
 using System.IO;
 
 namespace FenleRex.WelneLix.Controllers.ILAS

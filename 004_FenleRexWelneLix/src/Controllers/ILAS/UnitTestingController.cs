@@ -5,9 +5,7 @@ using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Services.ILAS;
 using FenleRex.DordaTia.Utils;
-using FenleRex.WelneLix.Helpers;
 using FenleRex.WelneLix.Services;
-using FenleRex.WelneLix.Models.API;
 
 namespace FenleRex.WelneLix.Controllers.ILAS
 {

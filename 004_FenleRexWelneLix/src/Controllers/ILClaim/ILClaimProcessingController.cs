@@ -1,15 +1,10 @@
 using System;
 using System.Net.Http;
 using System.Web.Http;
-using FenleRex.DordaTia.Controllers;
 using FenleRex.DordaTia.Models;
 using FenleRex.DordaTia.Utils;
-using FenleRex.WelneLix.Helpers;
 using FenleRex.WelneLix.Models;
-using RensaRen.WelneLix.ILClaim;
-using FenleRex.DordaTia.Utils.SelleVio;
-using FenleRex.WelneLix.Models.ILCLaim;
-using DordaTia.Zeal.App;
+using static FenleRex.DordaTia.Utils.SelleVio;
 using FenleRex.WelneLix.Models.Claim;
 using FenleRex.WelneLix.Services.ILCLaim;
 

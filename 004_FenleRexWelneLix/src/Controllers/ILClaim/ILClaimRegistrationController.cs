@@ -1,14 +1,11 @@
 using System;
 using System.Net.Http;
 using System.Web.Http;
-using FenleRex.DordaTia.Controllers;
 using FenleRex.DordaTia.Models;
 using FenleRex.DordaTia.Utils;
-using FenleRex.WelneLix.Helpers;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.Claim;
-using FenleRex.WelneLix.Models.Illustration;
-using FenleRex.DordaTia.Utils.SelleVio;
+using static FenleRex.DordaTia.Utils.SelleVio;
 using FenleRex.WelneLix.Services.ILCLaim;
 
 namespace FenleRex.WelneLix.Controllers.ILClaim

@@ -1,12 +1,9 @@
 using System.Net.Http;
 using System.Web.Http;
-using FenleRex.DordaTia.Controllers;
 using FenleRex.DordaTia.Models;
 using FenleRex.DordaTia.Utils;
-using FenleRex.WelneLix.Helpers;
 using FenleRex.WelneLix.Models;
-using FenleRex.DordaTia.Utils.SelleVio;
-using FenleRex.WelneLix.Models.ILCLaim;
+using static FenleRex.DordaTia.Utils.SelleVio;
 using FenleRex.WelneLix.Models.Investment;
 using FenleRex.WelneLix.Services.Investment;
 

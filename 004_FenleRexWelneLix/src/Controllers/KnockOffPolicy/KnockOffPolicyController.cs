@@ -1,7 +1,7 @@
 using System.Net.Http;
 using System.Web.Http;
 using FenleRex.DordaTia.Utils;
-using FenleRex.DordaTia.Utils.SelleVio;
+using static FenleRex.DordaTia.Utils.SelleVio;
 using FenleRex.WelneLix.Models.GLApp;
 using FenleRex.WelneLix.Services.KnockOffPolicy;
 namespace FenleRex.WelneLix.Controllers.KnockOffPolicy

@@ -2,7 +2,7 @@ using System.Net.Http;
 using System.Web;
 using System.Web.Http;
 using FenleRex.DordaTia.Utils;
-using FenleRex.DordaTia.Utils.SelleVio;
+using static FenleRex.DordaTia.Utils.SelleVio;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.LeaveManagement;
 using FenleRex.WelneLix.Services.LeaveManagement;

@@ -9,7 +9,7 @@ using System.Web.Http;
 using DevExpress.Xpo.Logger;
 using Newtonsoft.Json;
 using FenleRex.DordaTia.Utils;
-using FenleRex.DordaTia.Utils.SelleVio;
+using static FenleRex.DordaTia.Utils.SelleVio;
 using FenleRex.WelneLix.Services.LeaveManagement;
 using System.Web;
 using FenleRex.WelneLix.CalvoVio;

@@ -1,11 +1,8 @@
 using System;
 using System.Net.Http;
 using System.Web.Http;
-using FenleRex.DordaTia.DB;
-using FenleRex.DordaTia.Entities;
-using FenleRex.DordaTia.Entities.Common;
 using FenleRex.DordaTia.Utils;
-using FenleRex.DordaTia.Utils.SelleVio;
+using static FenleRex.DordaTia.Utils.SelleVio;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Services.MyPerformancePlan;
 

@@ -2,7 +2,6 @@ using FenleRex.DordaTia;
 using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Services.NewSecurity;
 using FenleRex.WelneLix.Labels;
-using FenleRex.WelneLix.Services.CommonApi;
 using System;
 using System.IO;
 using System.Linq;
@@ -17,23 +16,18 @@ using OfficeOpenXLS = DevExpress.Spreadsheet;
 using DevExpress.Web;
 using System.Data;
 using System.Runtime.Remoting.Messaging;
-using FenleRex.WelneLix.Globals;
 
 
 
-using FenleRex.BelvaVia.Models.NewLogging;
-using FenleRex.BelvaVia.Services.NewLogging;
 using FenleRex.WelneLix.Models;
 
 using FenleRex.WelneLix.Services;
 using FenleRex.WelneLix.CalvoVio;
 
-using FenleRex.WelneLix.Models.EvaluationRating;
 using System.Security.Principal;
 using System.Web.Http.Controllers;
 using System.Data.SqlClient;
 
-using FenleRex.WelneLix.Services.NewStartup;
 using static FenleRex.DordaTia.Utils.SelleVio;
 
 namespace FenleRex.WelneLix.Controllers.NewSecurity

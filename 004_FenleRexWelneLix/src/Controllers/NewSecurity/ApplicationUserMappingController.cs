@@ -2,7 +2,6 @@ using System.Net.Http;
 using System.Web;
 using System.Web.Http;
 
-using FenleRex.BelvaVia.EF;
 using FenleRex.BelvaVia.Services;
 using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Models.NewSecurity;

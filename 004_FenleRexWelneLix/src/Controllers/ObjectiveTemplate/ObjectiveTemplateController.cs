@@ -4,16 +4,11 @@ using System.Web.Http;
 using FenleRex.DordaTia;
 using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Services.NewSecurity;
-using FenleRex.WelneLix.Startup.LocalizationConfig.Resource;
 using System.Web.Http.Controllers;
 using System.Web.Security;
-using FenleRex.WelneLix.Services.CommonApi;
-using FenleRex.WelneLix.Services.NewStartup;
 using FenleRex.WelneLix.Services.ObjectiveTemplate;
-using FenleRex.WelneLix.Models.ObjectiveTemplate;
 using FenleRex.BelvaVia.Models.NewSecurity;
 using FenleRex.BelvaVia.Models;
-using FenleRex.BelvaVia.Models.NewLogging;
 using static FenleRex.DordaTia.Utils.SelleVio;
 
 namespace FenleRex.WelneLix.Controllers.ObjectiveTemplate

@@ -6,9 +6,7 @@ using System.Web;
 using System.Web.Http;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Labels;
-using FenleRex.WelneLix.Models.Settings.Finance;
 using FenleRex.WelneLix.Models.OnBoarding;
-using FenleRex.WelneLix.Services.Settings.Finance;
 using FenleRex.WelneLix.Services.OnBoarding;
 
 

@@ -5,7 +5,6 @@ using FenleRex.WelneLix.Models.OnBoarding;
 using FenleRex.WelneLix.Services.OnBoarding;
 using FenleRex.WelneLix.Models;
 using FenleRex.DordaTia.Utils;
-using FenleRex.WelneLix.Services.Reporting;
 using FenleRex.WelneLix.Labels;
 using System.Net.Http.Headers;
 using System.IO;

@@ -6,18 +6,15 @@ using FenleRex.WelneLix.Models.OnBoarding;
 using FenleRex.WelneLix.Services.OnBoarding;
 using FenleRex.WelneLix.Models;
 using FenleRex.DordaTia.Utils;
-using FenleRex.WelneLix.Services.Reporting;
 using Oracle.ManagedDataAccess.Client;
 using QRCoder;
 using System.Drawing.Printing;
 using System.Drawing.Imaging;
 using FenleRex.WelneLix.Labels;
-using FenleRex.WelneLix.Services.RI;
 using System.Net.Http.Headers;
 using DevExpress.XtraPrinting.BarCode;
 using System.Web.Http.Cors;
 using System.Linq.Expressions;
-using FenleRex.WelneLix.Data;
 
 namespace FenleRex.WelneLix.Controllers.OnBoarding
 {

@@ -6,9 +6,7 @@ using FenleRex.BelvaVia.Models;
 using FenleRex.BelvaVia.Models.NewSecurity;
 using FenleRex.BelvaVia.Services;
 using FenleRex.BelvaVia.Services.NewSecurity;
-using FenleRex.WelneLix.Models.Dashboard;
 using FenleRex.WelneLix.Models.PerformancePlanManagerDashboard;
-using FenleRex.WelneLix.Services.Dashboard;
 using FenleRex.WelneLix.Services.PerformancePlanManagerDashboard;
 using static FenleRex.DordaTia.Utils.SelleVio;
 

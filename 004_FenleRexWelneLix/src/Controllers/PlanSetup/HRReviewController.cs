@@ -1,14 +1,10 @@
 using System.Web;
 using FenleRex.DordaTia.Utils;
-using FenleRex.WelneLix.DataAccessLayer.Benefits;
 using FenleRex.WelneLix.Models.PerformancePlanManagerDashboard;
-using FenleRex.WelneLix.Repositories.Benefit;
-using FenleRex.WelneLix.Services.Benefits;
 using FenleRex.WelneLix.Services.PlanSetup;
 using FenleRex.WelneLix.Labels;
 using FenleRex.WelneLix.CalvoVio;
 using System.Data;
-using FenleRex.WelneLix.ReportParameters;
 using FenleRex.WelneLix.Services;
 using System.Web.Http;
 using System.Net.Http;

@@ -2,7 +2,6 @@ using System.Net.Http;
 using System.Web;
 using System.Web.Http;
 using FenleRex.DordaTia.Utils;
-using FenleRex.WelneLix.Repositories.PlanSetup;
 using FenleRex.WelneLix.Services.PlanSetup;
 
 namespace FenleRex.WelneLix.Controllers.PlanSetup

@@ -2,10 +2,6 @@ using System.Net.Http;
 using System.Web;
 using System.Web.Http;
 using FenleRex.DordaTia.Utils;
-using FenleRex.WelneLix.Models.PerformancePlanSetup;
-using FenleRex.WelneLix.Repositories.Benefit;
-using FenleRex.WelneLix.Repositories.PlanSetup;
-using FenleRex.WelneLix.Services.Benefits;
 using FenleRex.WelneLix.Services.PlanSetup;
 
 namespace FenleRex.WelneLix.Controllers.PlanSetup

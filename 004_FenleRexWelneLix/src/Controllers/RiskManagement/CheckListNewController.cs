@@ -8,19 +8,10 @@ namespace FenleRex.WelneLix.Controllers.RiskManagement
     using Newtonsoft.Json;
     using FenleRex.DordaTia.Utils;
     using FenleRex.WelneLix.Models;
-    using FenleRex.WelneLix.Services.GI;
-    using FenleRex.WelneLix.Models.GI;
-    using FenleRex.WelneLix.Services.GI.Orbit;
     using FenleRex.WelneLix.Services;
-    using FenleRex.WelneLix.Services.Underwriting;
-    using FenleRex.WelneLix.Models.Common;
-    using FenleRex.WelneLix.Models.Common.Masters;
-    using FenleRex.WelneLix.Services.Common;
     using System.Data;
     using System.Data.Common;
     using static FenleRex.DordaTia.Utils.SelleVio;
-    using FenleRex.WelneLix.Services.Common.Masters;
-    using FenleRex.WelneLix.Services.GI.Masters;
     using FenleRex.WelneLix.Services.RiskManagement;
     using FenleRex.WelneLix.Models.RiskManagement;
     /// <summary>

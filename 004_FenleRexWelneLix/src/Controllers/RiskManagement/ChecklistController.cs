@@ -1,7 +1,7 @@
 using System.Net.Http;
 using System.Web.Http;
 using FenleRex.DordaTia.Utils;
-using FenleRex.DordaTia.Utils.SelleVio;
+using static FenleRex.DordaTia.Utils.SelleVio;
 using FenleRex.WelneLix.Models.RiskManagement;
 using FenleRex.WelneLix.Models.DTO;
 using FenleRex.WelneLix.Services.RiskManagement;

@@ -2,7 +2,6 @@ using System.Net.Http;
 using System.Web;
 using System.Web.Http;
 using FenleRex.DordaTia.Utils;
-using FenleRex.WelneLix.Models.Setups;
 using FenleRex.WelneLix.Services.Setups;
 
 namespace FenleRex.WelneLix.Controllers.Setups

@@ -3,9 +3,7 @@ using System.Net.Http;
 using System.Web;
 using System.Web.Http;
 using Newtonsoft.Json;
-using FenleRex.DordaTia.DataAccessLayer;
 using FenleRex.DordaTia.Utils;
-using FenleRex.WelneLix.Models.Setups;
 using FenleRex.WelneLix.Services.Setups;
 
 namespace FenleRex.WelneLix.Controllers.Setups

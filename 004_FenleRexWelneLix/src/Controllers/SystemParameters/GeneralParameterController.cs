@@ -1,6 +1,5 @@
 using System.Web.Http;
 using FenleRex.DordaTia.Utils;
-using FenleRex.WelneLix.Services.Common;
 using FenleRex.WelneLix.Services.SystemParameters;
 
 namespace FenleRex.WelneLix.Controllers.SystemParameters

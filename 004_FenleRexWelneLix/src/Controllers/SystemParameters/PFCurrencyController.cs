@@ -5,7 +5,6 @@ using System.Net.Http;
 using System.Web;
 using System.Web.Http;
 using Newtonsoft.Json;
-using FenleRex.DordaTia.DataAccessLayer;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Models.SystemParameters;
 using FenleRex.WelneLix.Services.SystemParameters;

@@ -2,16 +2,10 @@ using System;
 using System.Net.Http;
 using System.Web;
 using System.Web.Http;
-using FenleRex.DordaTia.Logic;
-using FenleRex.BelvaVia.BusinessLogic;
-using FenleRex.BelvaVia.Global;
 using FenleRex.BelvaVia.Models;
-using FenleRex.BelvaVia.Services.UMService;
 using FenleRex.WelneLix.Services;
 using FenleRex.DordaTia.Utils;
-using FenleRex.WelneLix.Services.TakafulUtil;
 using FenleRex.WelneLix.Models;
-using FenleRex.WelneLix.StockTransfer.Service;
 using TeldaNex.Services;
 using TeldaNex.Models;
 

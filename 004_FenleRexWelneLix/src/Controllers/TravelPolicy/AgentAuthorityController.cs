@@ -1,7 +1,6 @@
 using System.Net.Http;
 using System.Web.Http;
-using FenleRex.DordaTia.Utils.SelleVio;
-using FenleRex.WelneLix.Models.QueryModels;
+using static FenleRex.DordaTia.Utils.SelleVio;
 using FenleRex.WelneLix.Services.Travel;
 using System;
 using FenleRex.WelneLix.Models;

@@ -8,7 +8,6 @@ using FenleRex.WelneLix.Models.Travel;
 using System.Security.AccessControl;
 using FenleRex.WelneLix.Services.Travel;
 using FenleRex.BelvaVia.Models;
-using FenleRex.BelvaVia.Security;
 namespace FenleRex.WelneLix.Controllers.TravelPolicy
 {
     public class TravelPolicyController : ApiController

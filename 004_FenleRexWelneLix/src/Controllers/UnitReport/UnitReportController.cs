@@ -1,12 +1,11 @@
 using System.Net.Http;
 using System.Web.Http;
-using FenleRex.DordaTia.Utils.SelleVio;
+using static FenleRex.DordaTia.Utils.SelleVio;
 using FenleRex.WelneLix.Models;
 using System.Web;
 using FenleRex.DordaTia.Utils;
 using System.IO;
 using FenleRex.WelneLix.Scripts.UnitReport;
-using FenleRex.WelneLix.Models.QueryModels;
 
 namespace FenleRex.WelneLix.Controllers.UnitReport
 {

@@ -11,7 +11,6 @@ using DevExpress.XtraPrinting;
 using System.Text;
 
 using FenleRex.DordaTia.Utils;
-using FenleRex.DordaTia.BL;
 
 namespace FenleRex.WelneLix.FintechAnalysis.PivotGrids
 {

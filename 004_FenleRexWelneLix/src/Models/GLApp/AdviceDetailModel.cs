@@ -1,4 +1,3 @@
-using FenleRex.WelneLix.ZealDataAccess;
 
 namespace FenleRex.WelneLix.Models.GLApp
 {

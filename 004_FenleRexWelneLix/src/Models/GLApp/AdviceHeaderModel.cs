@@ -7,7 +7,6 @@ using System.Data.SqlTypes;
 using System.Xml.Serialization;
 using Oracle.ManagedDataAccess.Client;
 using FenleRex.WelneLix.Services.GLApp;
-using FenleRex.WelneLix.UtilityClasses;
 
 namespace FenleRex.WelneLix.Models.GLApp
 {

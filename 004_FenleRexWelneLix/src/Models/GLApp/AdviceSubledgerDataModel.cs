@@ -1,5 +1,3 @@
-using FenleRex.WelneLix.Models.ZealUI;
-using FenleRex.WelneLix.ZealDataAccess;
 
 namespace FenleRex.WelneLix.Models.GLApp
 {

@@ -1,4 +1,3 @@
-using FenleRex.WelneLix.ZealDataAccess;
 using Oracle.ManagedDataAccess.Client;
 namespace FenleRex.WelneLix.Models.GLApp
 {

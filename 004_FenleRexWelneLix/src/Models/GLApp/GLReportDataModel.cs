@@ -1,6 +1,5 @@
 using System.Web;
 using System.Data;
-using FenleRex.WelneLix.ZealDataAccess;
 
 namespace FenleRex.WelneLix.Models.GLApp
 {

@@ -1,5 +1,4 @@
 using Oracle.ManagedDataAccess.Client;
-using FenleRex.WelneLix.ZealDataAccess;
 
 namespace FenleRex.WelneLix.Models.GLApp
 {

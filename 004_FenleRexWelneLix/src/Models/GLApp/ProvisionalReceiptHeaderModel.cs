@@ -1,5 +1,4 @@
 using Oracle.ManagedDataAccess.Client;
-using FenleRex.WelneLix.ZealDataAccess;
 using System.Text;
 namespace FenleRex.WelneLix.Models.GLApp
 {

@@ -4,11 +4,6 @@ using System.Text;
 using System.Web;
 using System.Data.OleDb;
 using FenleRex.WelneLix.Services.GLApp;
-using FenleRex.WelneLix.Models.General;
-using FenleRex.WelneLix.Models.Common;
-using FenleRex.WelneLix.Services.Common;
-using FenleRex.WelneLix.Services.COA;
-using FenleRex.WelneLix.UtilityClasses;
 
 namespace FenleRex.WelneLix.Models.GLApp
 {

@@ -6,13 +6,9 @@ using System.Text;
 using System.Web.Configuration;
 using FenleRex.BelvaVia;
 using FenleRex.DordaTia;
-using FenleRex.WelneLix.CalvoVioity.ReportService;
-using FenleRex.WelneLix.CalvoVioity.ReportService.Provider;
-using FenleRex.WelneLix.Helpers;
 using System.Transactions;
 using FenleRex.WelneLix.CalvoVio;
 using FenleRex.WelneLix.Models.GLAS;
-using FenleRex.Helper;
 using Oracle.ManagedDataAccess.Client;
 
 namespace FenleRex.WelneLix.Models.ILAS

@@ -4,7 +4,6 @@ using System.Text;
 using System.Transactions;
 using FenleRex.DordaTia;
 using FenleRex.BelvaVia;
-using FenleRex.WelneLix.CalvoVioity.ReportService;
 
 namespace FenleRex.WelneLix.Models.ILAS
 {

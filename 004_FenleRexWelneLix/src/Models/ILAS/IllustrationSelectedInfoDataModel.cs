@@ -1,4 +1,3 @@
-using FenleRex.WelneLix.Helpers;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Models.CyveNo;
 

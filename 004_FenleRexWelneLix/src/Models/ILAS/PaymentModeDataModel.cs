@@ -1,4 +1,3 @@
-using FenleRex.WelneLix.Helpers;
 
 namespace FenleRex.WelneLix.Models.ILAS
 {

@@ -1,6 +1,4 @@
-using FenleRex.WelneLix.Helpers;
 using System.Web;
-using FenleRex.WelneLix.CalvoVioity.ReportService;
 
 namespace FenleRex.WelneLix.Models.ILAS
 {

@@ -1,4 +1,3 @@
-using FenleRex.WelneLix.Helpers;
 using System.Web;
 
 namespace FenleRex.WelneLix.Models.ILAS

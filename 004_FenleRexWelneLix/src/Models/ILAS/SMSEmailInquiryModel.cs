@@ -2,7 +2,6 @@ using Oracle.ManagedDataAccess.Client;
 using System.Transactions;
 using FenleRex.DordaTia;
 using FenleRex.BelvaVia;
-using FenleRex.WelneLix.CalvoVioity.ReportService;
 
 namespace FenleRex.WelneLix.Models.ILAS
 {

@@ -7,12 +7,6 @@ using System.Text;
 using System.Web.Configuration;
 using FenleRex.BelvaVia;
 using FenleRex.DordaTia;
-using FenleRex.WelneLix.CalvoVioity.ReportService;
-using FenleRex.WelneLix.CalvoVioity.ReportService.Provider;
-using FenleRex.GeneratePDF;
-using FenleRex.WelneLix.Helpers;
-using FenleRex.Helper;
-using FenleRex.PdfWatermark;
 using System.Transactions;
 using FenleRex.WelneLix.CalvoVio;
 using FenleRex.WelneLix.Models.GLAS;
@@ -21,7 +15,6 @@ using System.Web;
 using Newtonsoft.Json;
 using System.Runtime.InteropServices.ComTypes;
 using TeldaNex;
-using TeldaNex.CalvoVio;
 
 namespace FenleRex.WelneLix.Models.ILAS
 {

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Text;
 using FenleRex.DordaTia;
 using FenleRex.BelvaVia;
-using FenleRex.WelneLix.CalvoVioity.ReportService;
 
 namespace FenleRex.WelneLix.Models.ILAS
 {

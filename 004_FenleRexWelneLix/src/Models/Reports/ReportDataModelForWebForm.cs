@@ -5,7 +5,6 @@ using System.Data;
 using System.Text;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Services.ILAS;
-using FenleRex.WelneLix.Utilities;
 using FenleRex.DordaTia.Utils;
 
 namespace FenleRex.WelneLix.Models.Reports

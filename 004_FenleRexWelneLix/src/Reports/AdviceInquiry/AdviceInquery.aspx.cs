@@ -2,7 +2,6 @@ namespace FenleRex.WelneLix.Reports.AdviceInquiry
 {
     using Microsoft.Reporting.WebForms;
     using System;
-    using DordaTia.Utils;
 
     public partial class AdviceInquery : System.Web.UI.Page
     {

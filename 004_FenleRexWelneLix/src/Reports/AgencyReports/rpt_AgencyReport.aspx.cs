@@ -8,7 +8,6 @@ using Newtonsoft.Json;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Models.Reports;
 using FenleRex.WelneLix.Services;
-using FenleRex.WelneLix.Services.AgentManagement;
 using FenleRex.WelneLix.Services.Reports;
 using FenleRex.WelneLix.CalvoVio;
 

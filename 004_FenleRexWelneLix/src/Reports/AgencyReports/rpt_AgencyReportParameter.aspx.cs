@@ -2,11 +2,9 @@ using Microsoft.Reporting.WebForms;
 using System;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Models.Reports;
-using FenleRex.WelneLix.Services.AgentManagement;
 using FenleRex.WelneLix.Services.Reports;
 using FenleRex.WelneLix.CalvoVio;
 using Newtonsoft.Json;
-using FenleRex.WelneLix.Services.Common;
 
 namespace FenleRex.WelneLix.Reports.AgencyReports
 {

@@ -5,7 +5,6 @@ using Microsoft.Reporting.WebForms;
 using Newtonsoft.Json;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Models.Reports;
-using FenleRex.WelneLix.Services.AgentManagement;
 using FenleRex.WelneLix.Services.Reports;
 using FenleRex.WelneLix.CalvoVio;
 using System.Text;

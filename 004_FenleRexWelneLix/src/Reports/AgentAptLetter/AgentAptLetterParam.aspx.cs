@@ -1,7 +1,6 @@
 using System;
 using FenleRex.WelneLix.Models.Reports;
 using FenleRex.WelneLix.Services.Reports;
-using FenleRex.WelneLix.Services.Common;
 
 
 namespace FenleRex.WelneLix.Reports.AgentAptLetter

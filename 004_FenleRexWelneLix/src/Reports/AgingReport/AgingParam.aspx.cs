@@ -1,7 +1,5 @@
 using System;
-using FenleRex.WelneLix.Models.ReportAgingReport;
 using FenleRex.WelneLix.Services.Reports;
-using FenleRex.WelneLix.Services.Common;
 using FenleRex.WelneLix.Models.Reports;
 using Microsoft.Reporting.WebForms;
 using FenleRex.WelneLix.CalvoVio;

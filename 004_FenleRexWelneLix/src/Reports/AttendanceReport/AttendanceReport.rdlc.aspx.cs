@@ -1,5 +1,4 @@
 using FenleRex.DordaTia.Models;
-using FenleRex.DordaTia.Service;
 using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia;
 using FenleRex.WelneLix.Models.ILAS;

@@ -8,7 +8,6 @@ using System.Web.UI.WebControls;
 using Microsoft.Reporting.WebForms;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Models.Reports;
-using FenleRex.WelneLix.Models.XPO;
 using FenleRex.WelneLix.Services.Reports;
 using FenleRex.WelneLix.CalvoVio;
 using static FenleRex.WelneLix.Services.ILAS.IlasReportService;

@@ -11,7 +11,6 @@ using System.Data;
 using FenleRex.WelneLix.Models;
 using System.Data.OleDb;
 using System.Web.Services;
-using FenleRex.DordaTia.Manager;
 
 
 namespace FenleRex.WelneLix.Reports.BillSummary

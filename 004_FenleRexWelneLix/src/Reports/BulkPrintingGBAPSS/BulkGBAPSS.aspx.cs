@@ -12,8 +12,6 @@ using FenleRex.WelneLix.Services;
 using FenleRex.WelneLix.Services.ILAS;
 using FenleRex.WelneLix.CalvoVio;
 using FenleRex.DordaTia.Utils;
-using FenleRex.WelneLix.Services.Claims;
-using FenleRex.WelneLix.Models.Indigo;
 
 namespace FenleRex.WelneLix.Reports.BulkPrintingGBAPSS
 {

@@ -5,7 +5,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using FenleRex.DordaTia.Utils;
-using FenleRex.BelvaVia.Service;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Models.Reports;

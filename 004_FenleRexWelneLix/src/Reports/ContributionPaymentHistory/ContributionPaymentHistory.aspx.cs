@@ -8,7 +8,6 @@ using FenleRex.WelneLix.CalvoVio;
 using FenleRex.WelneLix.Services.ILAS;
 using FenleRex.WelneLix.Services.Reports;
 using FenleRex.WelneLix.Models.ILAS;
-using FenleRex.DordaTia.Models.Reports;
 using FenleRex.WelneLix.Models.Reports;
 using Microsoft.Reporting.WebForms;
 

@@ -5,9 +5,7 @@ using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.CalvoVio;
 using FenleRex.WelneLix.Models.Reports;
 using FenleRex.WelneLix.Services.Reports;
-using FenleRex.WelneLix.Services.UW;
 using Microsoft.Reporting.WebForms;
-using FenleRex.WelneLix.Models.UW;
 
 namespace FenleRex.WelneLix.Reports.CustomerRegisterFormatGL
 {

@@ -3,7 +3,6 @@ using System;
 using System.Web.UI;
 using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Utils;
-using FenleRex.BelvaVia.Services.SessionMgr;
 using OfficeOpenXml;
 using FenleRex.WelneLix.CalvoVio;
 

@@ -2,13 +2,10 @@ using Microsoft.Reporting.WebForms;
 using System;
 using System.Data;
 using System.Web.UI;
-using FenleRex.DordaTia.Services.Common;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Models.Reports;
-using FenleRex.WelneLix.Services.Common;
 using FenleRex.WelneLix.Services.ILAS;
-using FenleRex.WelneLix.Services.Pdf;
 using FenleRex.WelneLix.Services.Reports;
 
 namespace FenleRex.WelneLix.Reports.DeclinedLetter

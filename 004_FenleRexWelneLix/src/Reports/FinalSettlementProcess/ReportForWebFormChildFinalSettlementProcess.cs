@@ -4,14 +4,12 @@ using System.Collections.Specialized;
 using System.Data;
 using System.Text;
 using FenleRex.DordaTia.Utils;
-using FenleRex.WelneLix.Models.Endorsements;
 using FenleRex.WelneLix.Models.Reports;
 using FenleRex.WelneLix.Services.HCM;
 using FenleRex.WelneLix.Services.Reports;
 using FenleRex.WelneLix.Services.Setups;
 using FenleRex.WelneLix.CalvoVio;
 using FenleRex.BelvaVia.Utils;
-using FenleRex.DordaTia.Utils.Oracle;
 using Oracle.ManagedDataAccess.Client;
 using System.Web;
 

@@ -18,7 +18,6 @@ using System.Linq;
 using FenleRex.WelneLix.Services.Reports;
 using FenleRex.DordaTia;
 using System.Web;
-using FenleRex.WelneLix.Models.Entities;
 using System.Data.SqlClient;
 using FenleRex.WelneLix.Models.DTO;
 

@@ -18,7 +18,6 @@ using System.Linq;
 using System.Web;
 using System.Web.UI;
 using FenleRex.BelvaVia.Utils;
-using FenleRex.WelneLix.Infra.DB.PGSQL;
 using FenleRex.WelneLix.Services.ILAS;
 using static System.Net.WebRequestMethods;
 using System.Web.Http.Results;

@@ -7,7 +7,6 @@ using System.Web.UI.WebControls;
 using Oracle.ManagedDataAccess.Client;
 using Microsoft.Reporting.WebForms;
 using System.Data;
-using FenleRex.WelneLix.Utility;
 
 namespace FenleRex.WelneLix.Reports.GLB
 {

@@ -8,8 +8,6 @@ using FenleRex.WelneLix.Models.Reports;
 using System.Data.SqlClient;
 using Microsoft.Reporting.WebForms;
 using System.Windows.Forms;
-using FenleRex.WelneLix.ZeroImplementer.BS.Master;
-using FenleRex.WelneLix.Models.ZeroModels.Masters;
 using FenleRex.DordaTia;
 using System.Linq;
 

@@ -10,7 +10,6 @@ using System.Web.UI;
 using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Models.Reports;
-using FenleRex.WelneLix.Reports.ClaimsAnalysis;
 using FenleRex.WelneLix.Services.Reports;
 using FenleRex.WelneLix.CalvoVio;
 

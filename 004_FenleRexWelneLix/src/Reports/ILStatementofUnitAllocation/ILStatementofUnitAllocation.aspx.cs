@@ -1,16 +1,13 @@
 using FenleRex.DordaTia.Utils;
-using FenleRex.WelneLix.Models.Generic;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Models.Reports;
 using FenleRex.WelneLix.Services.ILAS;
 using FenleRex.WelneLix.Services.Reports;
 using FenleRex.WelneLix.Services.CyveNo;
 using FenleRex.WelneLix.CalvoVio;
-using FenleRex.WelneLix.Utils;
 using Microsoft.Reporting.WebForms;
 using System;
 using System.Web.UI;
-using FenleRex.WelneLix.Common;
 using FenleRex.DordaTia.Models;
 
 namespace FenleRex.WelneLix.Reports.ILStatementofUnitAllocation

@@ -1,12 +1,10 @@
 using FenleRex.DordaTia.Utils;
-using FenleRex.WelneLix.Models.Generic;
 using FenleRex.WelneLix.Models.Reports;
 using FenleRex.WelneLix.Services.Reports;
 using FenleRex.WelneLix.Services.CyveNo;
 using FenleRex.WelneLix.CalvoVio;
 using System;
 using System.Web.UI;
-using FenleRex.WelneLix.Services.Core;
 using Microsoft.Reporting.WebForms;
 
 

@@ -1,5 +1,4 @@
 using FenleRex.DordaTia.Utils;
-using FenleRex.WelneLix.Models.Generic;
 using FenleRex.WelneLix.Models.Reports;
 using FenleRex.WelneLix.Services.Reports;
 using FenleRex.WelneLix.Services.CyveNo;
@@ -8,7 +7,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web.UI;
-using FenleRex.WelneLix.Services.Core;
 using Microsoft.Reporting.WebForms;
 using System.Text;
 using FenleRex.WelneLix.Models.ILAS;

@@ -8,24 +8,11 @@ using Microsoft.Reporting.WebForms;
 using System.Dynamic;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Models.Reports;
-using FenleRex.WelneLix.Services.ControlServices;
-using FenleRex.WelneLix.Models.Service;
 using FenleRex.WelneLix.Services.ILAS;
-using FenleRex.BelvaVia.Models.Security;
-using FenleRex.BelvaVia.Services.SecurityServices;
-using FenleRex.BelvaVia.Services.UtilityServices;
-using FenleRex.BelvaVia.Models.Common;
-using FenleRex.BelvaVia.Services.CommonService;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.DordaTia.Utils;
-using FenleRex.BelvaVia.Services.ZealMarketServices;
 using FenleRex.WelneLix.CalvoVio;
 using FenleRex.WelneLix.Services.Reports;
-using FenleRex.WelneLix.Models.PolicyIssuance;
-using FenleRex.WelneLix.Services.PolicyIssuance;
-using FenleRex.BelvaVia.Services.ZealMarket.UserMgmt;
-using FenleRex.BelvaVia.Models.ZealMarket.UserMgmt;
-using FenleRex.WelneLix.Models.Common;
 using FenleRex.WelneLix.Services.CyveNo;
 
 namespace FenleRex.WelneLix.Reports.Illustration

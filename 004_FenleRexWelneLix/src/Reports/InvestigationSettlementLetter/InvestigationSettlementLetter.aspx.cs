@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Web.UI;
 using FenleRex.DordaTia.Utils;
-using FenleRex.WelneLix.Models.Generic;
 using FenleRex.WelneLix.Models.Reports;
 using FenleRex.WelneLix.Services.Reports;
 using FenleRex.WelneLix.Services.CyveNo;
-using FenleRex.WelneLix.Utils;
 using FenleRex.WelneLix.CalvoVio;
 
 namespace FenleRex.WelneLix.Reports.InvestigationSettlementLetter

@@ -6,7 +6,6 @@ using System.Data;
 using System.Drawing.Imaging;
 using System.Web.UI;
 using FenleRex.DordaTia.Utils;
-using FenleRex.WelneLix.BLL.Common.Helpers;
 using FenleRex.WelneLix.Models.Reports;
 using FenleRex.WelneLix.CalvoVio;
 

@@ -9,12 +9,8 @@ using System.Web.Services;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using FenleRex.DordaTia.Utils;
-using FenleRex.WelneLix.Data.Acct;
-using FenleRex.WelneLix.Data.SubClass;
 using FenleRex.WelneLix.Models.Reports;
-using FenleRex.WelneLix.Models.Underwriting;
 using FenleRex.WelneLix.Services.Reports;
-using FenleRex.WelneLix.Services.Underwriting;
 using FenleRex.WelneLix.CalvoVio;
 
 namespace FenleRex.WelneLix.Reports.LossRatioReport

@@ -1,5 +1,3 @@
-using FenleRex.WelneLix.ZeroImplementer.BS.Master;
-using FenleRex.WelneLix.Models.ZeroModels.Masters;
 using System;
 using System.Web;
 using System.Web.UI;

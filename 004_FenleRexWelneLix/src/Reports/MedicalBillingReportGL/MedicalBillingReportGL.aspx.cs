@@ -6,7 +6,6 @@ using System.Web.UI.HtmlControls;
 using System.Collections.Generic;
 using FenleRex.WelneLix.CalvoVio;
 using FenleRex.DordaTia.Utils;
-using FenleRex.DordaTia.Entities;
 using Microsoft.Reporting.WebForms;
 using FenleRex.WelneLix.Models.Reports;
 using FenleRex.WelneLix.Services.Reports;

@@ -1,13 +1,11 @@
 using Microsoft.Reporting.WebForms;
 using System;
 using System.Collections.Generic;
-using FenleRex.DordaTia.CalculatationModels;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Models.Reports;
 using FenleRex.WelneLix.Services.ILAS;
 using FenleRex.WelneLix.Services.Reports;
-using FenleRex.WelneLix.Services.TakafulService;
 using FenleRex.WelneLix.CalvoVio;
 using System.Collections.Specialized;
 using System.Data;

@@ -13,7 +13,6 @@ using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Services.ILAS;
 using FenleRex.WelneLix.Services.Reports;
 using FenleRex.WelneLix.Models.Reports;
-using FenleRex.WelneLix.CalvoVio.ILAS;
 
 namespace FenleRex.WelneLix.Reports.OccupationalAcceptance
 {

@@ -6,7 +6,6 @@ using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.CalvoVio;
 using FenleRex.WelneLix.Models.Reports;
 using System.Collections.Generic;
-using FenleRex.DordaTia.Exceptions;
 using System.Web.UI.HtmlControls;
 
 namespace FenleRex.WelneLix.Reports.PlanWiseBusinessReport

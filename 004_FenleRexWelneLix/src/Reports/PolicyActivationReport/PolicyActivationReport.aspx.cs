@@ -5,12 +5,8 @@ using System.Collections.Generic;
 using FenleRex.WelneLix.CalvoVio;
 using FenleRex.WelneLix.Models.Reports;
 using FenleRex.DordaTia.Utils;
-using FenleRex.DordaTia.Exceptions;
 using System.Web.UI.HtmlControls;
 using FenleRex.WelneLix;
-using BelvaVia.DTO.Documents;
-using FenleRex.DordaTia.Enums;
-using BelvaVia.DTO.Master;
 
 namespace FenleRex.WelneLix.Reports.PolicyActivationReport
 {

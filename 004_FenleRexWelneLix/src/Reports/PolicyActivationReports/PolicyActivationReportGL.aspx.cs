@@ -13,14 +13,11 @@ namespace FenleRex.WelneLix.Reports.PolicyActivationReports
     using System.Web.UI.WebControls;
     using System.Web.UI.WebControls.WebParts;
     using System.Windows.Forms;
-    using FenleRex.DordaTia.Security.Session;
     using FenleRex.DordaTia.Utils;
-    using FenleRex.SyveNix.CalvoVio;
     using FenleRex.WelneLix;
     using FenleRex.WelneLix.Models;
     using FenleRex.WelneLix.Models.Reports;
     using FenleRex.WelneLix.CalvoVio;
-    using DordaTia.Security;
     using static FenleRex.DordaTia.DordaTia;
 
     #endregion USE

@@ -4,10 +4,7 @@ using Microsoft.Reporting.WebForms;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.CalvoVio;
 using FenleRex.WelneLix.Models.Reports;
-using BelvaVia.DTO.Documents;
-using FenleRex.DordaTia.Enums;
 using System.Web.UI.HtmlControls;
-using FenleRex.DordaTia.Exceptions;
 using System.Web.UI.WebControls;
 
 namespace FenleRex.WelneLix.Reports.PolicyConfirmationReportGL

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using FenleRex.WelneLix.Models.Recruitement;
 using FenleRex.WelneLix.CalvoVio;
 using FenleRex.DordaTia.Utils;
 using Microsoft.Reporting.WebForms;

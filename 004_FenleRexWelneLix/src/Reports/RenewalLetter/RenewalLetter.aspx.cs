@@ -8,10 +8,7 @@ using Microsoft.Reporting.WebForms;
 using System.Data;
 using System.Web.UI;
 using FenleRex.WelneLix.Services;
-using FenleRex.WelneLix.Services.Setup;
 using System.Linq;
-using FenleRex.WelneLix.Services.Query;
-using FenleRex.WelneLix.Models.Setup;
 using System.Text;
 
 

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
-using FenleRex.WelneLix.Utils;
 using FenleRex.WelneLix.CalvoVio;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Models.Reports;

@@ -5,12 +5,9 @@ using System.Linq;
 using System.Web;
 using System.Web.UI;
 using FenleRex.DordaTia.Utils;
-using FenleRex.WelneLix.Models.BaseSetups.DocHeaderTKBSetup;
 using FenleRex.WelneLix.Models.Reports;
-using FenleRex.WelneLix.Models.SystemTables;
 using FenleRex.WelneLix.Services.Reports;
 using FenleRex.WelneLix.CalvoVio;
-using FenleRex.WelneLix.CalvoVio.BaseSetups.DocHeaderTKBSetup;
 
 
 namespace FenleRex.WelneLix.Reports.Settlement_Letter

@@ -7,7 +7,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using FenleRex.DordaTia.Utils;
-using FenleRex.WelneLix.AppCode;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Models.Reports;
 using FenleRex.WelneLix.Services.ILAS;

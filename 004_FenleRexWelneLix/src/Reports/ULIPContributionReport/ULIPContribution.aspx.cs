@@ -13,11 +13,7 @@ using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Models.Reports;
 using FenleRex.WelneLix.Services.Reports;
 using FenleRex.WelneLix.Services.ILAS;
-using FenleRex.WelneLix.Services.TakafulClaim;
-using FenleRex.WelneLix.Models.TakafulClaim;
 using FenleRex.WelneLix.Models;
-using FenleRex.WelneLix.Services.TakafulGeneral;
-using FenleRex.WelneLix.Models.TakafulGeneral;
 using FenleRex.WelneLix.CalvoVio;
 using System.Web.Configuration;
 

@@ -2,10 +2,7 @@ using System;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using FenleRex.DordaTia.Models.Security;
 using FenleRex.DordaTia.Utils;
-using FenleRex.WelneLix.Models.LifePremiumCollection;
-using Utils;
 
 
 namespace FenleRex.WelneLix.Reports.UnitReports

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
-using ReportsWeb;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.CalvoVio;
 using FenleRex.WelneLix.Models.Reports;

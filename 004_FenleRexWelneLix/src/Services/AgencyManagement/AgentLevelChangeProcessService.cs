@@ -12,7 +12,6 @@ using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.AgencyManagement;
 using FenleRex.WelneLix.Models.ILAS;
-using FenleRex.WelneLix.Models.SubmitActionModels.AgencyManagement;
 using FenleRex.WelneLix.Services.ILAS;
 
 namespace FenleRex.WelneLix.Services.AgencyManagement

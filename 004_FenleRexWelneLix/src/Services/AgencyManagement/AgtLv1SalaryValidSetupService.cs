@@ -7,9 +7,7 @@ using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Models;
 using Oracle.ManagedDataAccess.Client;
-using FenleRex.DordaTia.FrameworkManagers.OrgDataManager;
 using System.Web;
-using TeldaNex.ZealProjectService;
 
 namespace FenleRex.WelneLix.Services.AgencyManagement
 {

@@ -1,11 +1,9 @@
 using Oracle.ManagedDataAccess.Client;
-using Resources;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Text;
-using FenleRex.DordaTia.Common;
 using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Models.AgencyManagement;

@@ -6,14 +6,11 @@ using System.Text;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.AgencyManagement;
-using FenleRex.WelneLix.Services.ProjectManagement;
 using FenleRex.BelvaVia.Utils;
 using System.Data;
 using FenleRex.DordaTia;
 using static FenleRex.DordaTia.Utils.DradaVio;
 using Oracle.ManagedDataAccess.Client;
-using FenleRex.WelneLix.Models.ProjectManagement;
-using FenleRex.WelneLix.Utils;
 using FenleRex.BelvaVia.Models;
 
 

@@ -2,7 +2,6 @@ using Oracle.ManagedDataAccess.Client;
 using System.Collections.Generic;
 using System.Data;
 using System.Text;
-using FenleRex.ZealShared;
 using static FenleRex.DordaTia.Utils.DradaVio;
 using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Utils;

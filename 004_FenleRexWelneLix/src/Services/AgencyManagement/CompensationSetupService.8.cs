@@ -1,13 +1,9 @@
 using Newtonsoft.Json.Linq;
 using Oracle.ManagedDataAccess.Client;
-using FenleRex.DordaTia.DBManager;
-using FenleRex.DordaTia.Models.FilterModel;
 using FenleRex.DordaTia.Utils;
-using FenleRex.BelvaVia.Filters.FilterModel;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.AgencyManagement;
-using FenleRex.WelneLix.Models.LifeProductManagement;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -9,8 +9,6 @@ using FenleRex.WelneLix.CalvoVio;
 using FenleRex.WelneLix.Models.AgencyManagement;
 
 using FenleRex.DordaTia.Utils;
-using FenleRex.DordaTia.Utils.DataObjects;
-using FenleRex.DordaTia.Message.Util;
 
 using FenleRex.BelvaVia.Utils;
 

@@ -1,7 +1,6 @@
 using Oracle.ManagedDataAccess.Client;
 using FenleRex.DordaTia.Services;
 using FenleRex.DordaTia.Utils;
-using FenleRex.BelvaVia.Models.AppSecurity;
 using FenleRex.BelvaVia.Utils;
 using System;
 using System.Collections.Generic;

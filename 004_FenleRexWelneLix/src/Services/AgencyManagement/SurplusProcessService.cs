@@ -4,16 +4,13 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using System.Web;
-using FenleRex.WelneLix.Helpers;
 using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.DTO;
 using Oracle.ManagedDataAccess.Client;
-using FenleRex.WelneLix.Services.OperationServices;
 using FenleRex.BelvaVia.Services;
 using FenleRex.WelneLix.Services.ILAS;
-using FenleRex.WelneLix.Models.Ils;
 using FenleRex.WelneLix.Models.ILAS;
 
 namespace FenleRex.WelneLix.Services.AgencyManagement

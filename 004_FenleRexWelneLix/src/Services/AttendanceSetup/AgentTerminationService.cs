@@ -13,7 +13,6 @@ using System.Text;
 using System.Text.RegularExpressions;
 
 using FenleRex.WelneLix.Models.ILAS;
-using FenleRex.WelneLix.Utils;
 using FenleRex.WelneLix.Services.ILAS;
 using FenleRex.DordaTia.Services;
 using FenleRex.WelneLix.Services.AgencyManagement;

@@ -3,19 +3,13 @@ using System.Data;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.DTO;
 using FenleRex.WelneLix.Models.Candidate;
-using FenleRex.WelneLix.Models.MasterTables;
-using FenleRex.WelneLix.ViewModels;
 using EPPlus = OfficeOpenXml;
 using Oracle.ManagedDataAccess.Client;
 using FenleRex.DordaTia.Utils;
-using FenleRex.DordaTia.Security.ACL;
-using FenleRex.WelneLix.Models.HR;
-using FenleRex.WelneLix.Models.Setup;
 using FenleRex.WelneLix.Models.RecruitmentApplication;
 using FenleRex.WelneLix.CalvoVio;
 using FenleRex.BelvaVia.Utils;
 using Newtonsoft.Json;
-using FenleRex.DordaTia.Utils.Export_To_Excel;
 
 namespace FenleRex.WelneLix.Services.Candidate
 {

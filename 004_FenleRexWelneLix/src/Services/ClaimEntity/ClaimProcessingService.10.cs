@@ -4,7 +4,6 @@ using Newtonsoft.Json.Linq;
 using Oracle.ManagedDataAccess.Client;
 using System.Data;
 using Oracle.ManagedDataAccess.Types;
-using FenleRex.DordaTia.Data;
 using FenleRex.DordaTia.Utils;
 using System;
 using System.Collections.Generic;
@@ -18,7 +17,6 @@ using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.Claim;
 using FenleRex.WelneLix.CalvoVio;
 using static FenleRex.WelneLix.CalvoVio.ZealCommonValues;
-using FenleRex.DordaTia.ExceptionHandler;
 using static FenleRex.WelneLix.CalvoVio.ProjectGlobalValues;
 
 namespace FenleRex.WelneLix.Services.ClaimEntity

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Text;
 using FenleRex.DordaTia.Utils;
 using System.Data;
-using FenleRex.WelneLix.Models.DocIssuance;
 using FenleRex.WelneLix.Models.Claim;
 using FenleRex.BelvaVia.Models;
 using Oracle.ManagedDataAccess.Client;

@@ -9,10 +9,7 @@ using System.Web;
 using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Models.Claim;
-using FenleRex.WelneLix.Services.APIs;
-using FenleRex.WelneLix.Utils;
 using FenleRex.WelneLix.CalvoVio;
-using ZealTakaful.Utils;
 
 namespace FenleRex.WelneLix.Services.ClaimEntity
 {

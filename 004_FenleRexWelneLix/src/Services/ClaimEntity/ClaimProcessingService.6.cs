@@ -3,11 +3,8 @@ using System;
 using System.Data;
 using System.Linq;
 using System.Text.RegularExpressions;
-using FenleRex.ZealDataAccess;
 using FenleRex.DordaTia.Utils;
-using FenleRex.WelneLix.Models.Common;
 
-using FenleRex.WelneLix.Services.Organization;
 using static FenleRex.WelneLix.Services.Common;
 using FenleRex.WelneLix.Models.Claim;
 

@@ -2,16 +2,10 @@ using System;
 using System.Data;
 using Microsoft.AspNet.Identity;
 using FenleRex.BelvaVia.Utils;
-using FenleRex.WelneLix.Models.AccountMasters;
 using FenleRex.WelneLix.Models.Claim;
 using FenleRex.DordaTia;
 using FenleRex.DordaTia.Utils;
-using BelvaVia.Models;
-using BelvaVia.Services;
-using BelvaVia.Utils;
 using System.Text;
-using FenleRex.WelneLix.Services.Endorsement;
-using FenleRex.WelneLix.Models.Endorsement;
 
 namespace FenleRex.WelneLix.Services.ClaimEntity
 {

@@ -4,7 +4,6 @@ using Oracle.ManagedDataAccess.Client;
 using FenleRex.DordaTia.Utils;
 using System.Data;
 using FenleRex.WelneLix.Models.Claim;
-using FenleRex.WelneLix.Utils;
 
 namespace FenleRex.WelneLix.Services.ClaimEntity
 {

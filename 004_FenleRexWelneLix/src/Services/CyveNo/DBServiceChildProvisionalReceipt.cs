@@ -2,11 +2,9 @@ using Newtonsoft.Json;
 using Oracle.ManagedDataAccess.Client;
 using System.Data;
 using System.Linq;
-using FenleRex.DordaTia.Globals;
 using FenleRex.DordaTia.Models;
 using FenleRex.DordaTia.Services;
 using FenleRex.DordaTia.Utils;
-using FenleRex.BelvaVia.Logging;
 using FenleRex.WelneLix.Models.GLApp;
 namespace FenleRex.WelneLix.Services.CyveNo
 {

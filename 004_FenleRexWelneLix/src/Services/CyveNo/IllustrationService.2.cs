@@ -4,7 +4,6 @@ using System.Data;
 using System.Text;
 using System;
 using System.Linq;
-using FenleRex.WelneLix.Models.NONLIFE;
 using Oracle.ManagedDataAccess.Client;
 using FenleRex.WelneLix.Services.ILAS;
 using FenleRex.BelvaVia.Models;

@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using FenleRex.DordaTia.Common.Requests;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Services.ILAS;
@@ -8,10 +7,8 @@ using Oracle.ManagedDataAccess.Client;
 using System.Data;
 
 using System.Text;
-using FenleRex.BelvaVia.Infrastructure;
 using FenleRex.BelvaVia.Models;
 using System.Linq;
-using FenleRex.DordaTia.Utils.Interfaces;
 
 namespace FenleRex.WelneLix.Services.CyveNo
 {

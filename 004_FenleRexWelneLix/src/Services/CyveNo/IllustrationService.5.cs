@@ -8,7 +8,6 @@ using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Models.GLAS;
 using FenleRex.WelneLix.Models.ILAS;
-using FenleRex.WelneLix.Models.Utils;
 using FenleRex.WelneLix.Services.GLAS;
 using FenleRex.WelneLix.Services.ILAS;
 using FenleRex.WelneLix.CalvoVio;

@@ -5,13 +5,10 @@ using System;
 using System.Data;
 using System.Text;
 using FenleRex.DordaTia.Utils;
-using FenleRex.BelvaVia.DataModels;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.DTO;
 using FenleRex.WelneLix.Models.GLAS;
 using FenleRex.WelneLix.Models.ILAS;
-using FenleRex.WelneLix.Services.BancaSetup;
-using FenleRex.WelneLix.Services.DWH;
 using FenleRex.WelneLix.Services.GLAS;
 using FenleRex.WelneLix.Services.ILAS;
 namespace FenleRex.WelneLix.Services.CyveNo

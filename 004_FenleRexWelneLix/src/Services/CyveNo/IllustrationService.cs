@@ -11,7 +11,6 @@ using FenleRex.WelneLix.Services.ILAS;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Models.CyveNo;
-using FenleRex.WelneLix.Models.Common;
 using static DevExpress.Xpo.DB.DataStoreLongrunnersWatch;
 using FenleRex.WelneLix.CalvoVio;
 

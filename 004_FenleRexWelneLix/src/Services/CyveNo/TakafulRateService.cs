@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using FenleRex.WelneLix.Models.Setups;
 using FenleRex.DordaTia.Utils;
 using Oracle.ManagedDataAccess.Client;
 using FenleRex.DordaTia.Services;

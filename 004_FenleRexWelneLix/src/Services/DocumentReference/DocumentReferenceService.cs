@@ -7,7 +7,6 @@ using Oracle.ManagedDataAccess.Client;
 using FenleRex.DordaTia.Models;
 using FenleRex.DordaTia.Services;
 using FenleRex.DordaTia.Utils;
-using FenleRex.WelneLix.Models.Lib;
 
 namespace FenleRex.WelneLix.Services.DocumentReference
 {

@@ -9,7 +9,6 @@ using FenleRex.WelneLix.Models.Claim;
 using FenleRex.WelneLix.Services.ClaimEntity;
 using FenleRex.WelneLix.Services.CyveNo;
 using FenleRex.DordaTia.Utils;
-using FenleRex.WelneLix.Models.Lookup;
 using System.Web;
 
 namespace FenleRex.WelneLix.Services.GHClaimServices

@@ -2,7 +2,6 @@ using System.Data;
 using System.Text;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Models;
-using FenleRex.WelneLix.Models.Admin;
 using FenleRex.WelneLix.Services.Setups;
 
 namespace FenleRex.WelneLix.Services.GLAS

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Web;
 using System.Text;
 using System.Data;
-using FenleRex.WelneLix.Classes.Controls;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.GLAS;
 using FenleRex.DordaTia.Utils;

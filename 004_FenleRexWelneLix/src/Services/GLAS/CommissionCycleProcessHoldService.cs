@@ -1,7 +1,6 @@
 using FenleRex.DordaTia.Utils;
 using System.Data;
 using Newtonsoft.Json;
-using FenleRex.BelvaVia.Models.SecurityDomain;
 using Oracle.ManagedDataAccess.Client;
 using FenleRex.WelneLix.Models.GLAS;
 using System;

@@ -6,7 +6,6 @@ using FenleRex.BelvaVia.Utils;
 using Oracle.ManagedDataAccess.Client;
 using System.Data;
 using FenleRex.DordaTia.Utils;
-using FenleRex.DordaTia.UIHelpers;
 using FenleRex.WelneLix.Models.CyveNo;
 using FenleRex.WelneLix.Models.GLApp;
 using FenleRex.WelneLix.Services.GLApp;

@@ -3,28 +3,19 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using FenleRex.DordaTia.Utils;
-using FenleRex.WelneLix.DBHelper.CyveNo;
-using FenleRex.WelneLix.DBHelper.CyveNo.UserInterfaces;
-using FenleRex.WelneLix.Helpers;
 using FenleRex.WelneLix.Models.DTO;
 using FenleRex.WelneLix.Models.GLAS;
 using FenleRex.WelneLix.Models.CyveNo;
 using FenleRex.WelneLix.Services.ILAS;
-using FenleRex.WelneLix.Services.UserInterfaces;
 using FenleRex.WelneLix.CalvoVio;
 using System.Data;
 using Oracle.ManagedDataAccess.Client;
 using FenleRex.WelneLix.Models;
-using FenleRex.DordaTia.Helpers;
 using System.Web;
-using FenleRex.WelneLix.DBHelper;
 using System.Web.Util;
 using static ConstantsProject;
-using FenleRex.WelneLix.DBHelper.ILAS;
 using FenleRex.WelneLix.Models.ILAS;
 using HtmlAgilityPack;
-using FenleRex.DordaTia.Utils.ZealDataAccess;
-using FenleRex.WelneLix.Models.Utility;
 
 namespace FenleRex.WelneLix.Services.GLAS
 {

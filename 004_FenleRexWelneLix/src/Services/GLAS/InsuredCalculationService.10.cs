@@ -4,7 +4,6 @@ using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Models;
 using FenleRex.BelvaVia.Services;
 using FenleRex.BelvaVia.Utils;
-using FenleRex.WelneLix.DAL;
 using FenleRex.WelneLix.Models.CyveNo;
 using System;
 using System.Collections.Generic;

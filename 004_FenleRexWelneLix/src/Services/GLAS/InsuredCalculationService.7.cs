@@ -5,12 +5,8 @@ using FenleRex.DordaTia.Utils;
 using Oracle.ManagedDataAccess;
 using Oracle.ManagedDataAccess.Client;
 using System.Data;
-using FenleRex.WelneLix.Models.Common;
-using FenleRex.WelneLix.Models.Er;
-using FenleRex.WelneLix.Models.Lookups;
 using FenleRex.WelneLix.Models.CyveNo;
 using System.Linq;
-using FenleRex.WelneLix.Dao.Common;
 namespace FenleRex.WelneLix.Services.GLAS
 {
     public partial class InsuredCalculationService

@@ -1,19 +1,11 @@
 using Oracle.ManagedDataAccess.Client;
 using System.Data;
-using FenleRex.WelneLix.Models.Common;
 using FenleRex.DordaTia.Utils;
-using FenleRex.WelneLix.Models.GLAS.Occupation;
-using FenleRex.WelneLix.Models.CommonMST;
-using FenleRex.BelvaVia.Models.Security;
-using FenleRex.BelvaVia.Models.Common;
 using System.Web.UI.WebControls;
 using DevExpress.XtraPrinting.Native;
 using FenleRex.BelvaVia;
 using System.Text;
 using System.Data.Common;
-using FenleRex.WelneLix.Models.CyveNo.eClaim;
-using FenleRex.DordaTia.ViewContext;
-using FenleRex.WelneLix.Models.MST.Treaty;
 using System.Data.SqlClient;
 
 namespace FenleRex.WelneLix.Services.GLAS

@@ -6,10 +6,8 @@ using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.GLAS;
 using FenleRex.WelneLix.Models.CyveNo;
-using FenleRex.WelneLix.Models.Tools;
 using FenleRex.WelneLix.Services.GLAS;
 using FenleRex.WelneLix.Services.CyveNo;
-using FenleRex.WelneLix.Utils.GLASUtils;
 
 namespace FenleRex.WelneLix.Services.GLAS
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using System.Web;
 using FenleRex.DordaTia.Utils;
-using FenleRex.WelneLix.Utility;
 using FenleRex.WelneLix.Models.GLAS;
 using Oracle.ManagedDataAccess.Client;
 using System.Data;

@@ -4,10 +4,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Oracle.ManagedDataAccess.Client;
-using FenleRex.DordaTia.Report;
 using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Utils;
-using FenleRex.WelneLix.Utils.Common;
 using System.Globalization;
 
 namespace FenleRex.WelneLix.Services.GLAS

@@ -5,7 +5,6 @@ using System.Data;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Text;
-using FenleRex.DordaTia.Utils.DAL;
 using FenleRex.WelneLix.Models.GLAS;
 using FenleRex.WelneLix.Models.CyveNo;
 using System.Globalization;
@@ -13,7 +12,6 @@ using Oracle.ManagedDataAccess.Client;
 using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Utils;
 using System.Transactions;
-using FenleRex.TeldaNex.Services;
 
 namespace FenleRex.WelneLix.Services.GLAS
 {

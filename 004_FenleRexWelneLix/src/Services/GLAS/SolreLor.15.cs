@@ -7,7 +7,6 @@ using System.Web;
 using Oracle.ManagedDataAccess.Client;
 using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Utils;
-using FenleRex.WelneLix.Helper.DataContext;
 using FenleRex.WelneLix.Models.GLAS;
 using Newtonsoft.Json;
 using FenleRex.WelneLix.Models.CyveNo;

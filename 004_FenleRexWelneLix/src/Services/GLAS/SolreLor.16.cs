@@ -8,7 +8,6 @@ using System.Text;
 using System.Web;
 using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Utils;
-using FenleRex.WelneLix.Core.Service.GLAS;
 using FenleRex.WelneLix.Models.GLApp;
 
 namespace FenleRex.WelneLix.Services.GLAS

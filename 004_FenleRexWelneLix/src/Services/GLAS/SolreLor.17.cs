@@ -10,7 +10,6 @@ using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Models.GLApp;
 using FenleRex.WelneLix.Services.GLApp;
-using FenleRex.WelneLix.Services.SecurityApp;
 
 namespace FenleRex.WelneLix.Services.GLAS
 {

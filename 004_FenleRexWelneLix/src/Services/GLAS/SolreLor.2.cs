@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using System.Text;
 
-using FenleRex.WelneLix.Services.Common;
 
 using FenleRex.DordaTia.Utils; 
 using FenleRex.BelvaVia.Utils;
@@ -14,7 +13,6 @@ using Oracle.ManagedDataAccess.Client;
 using Oracle.ManagedDataAccess.Types;
 
 using Newtonsoft.Json;
-using FenleRex.WelneLix.Common.Constants;
 using FenleRex.WelneLix.Models.GLAS;
 
 

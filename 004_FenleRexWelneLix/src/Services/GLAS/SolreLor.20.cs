@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text;
 using System.Web;
 using System.Web.Mvc;
-using FenleRex.FenleRex.Models;
 using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Models;
 using FenleRex.BelvaVia.Services;

@@ -8,15 +8,11 @@ using Oracle.ManagedDataAccess.Client;
 using FenleRex.WelneLix.Models.CyveNo;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Services.ILAS;
-using FenleRex.WelneLix.Services.GL;
 using FenleRex.WelneLix.Services.GLApp;
-using FenleRex.WelneLix.Models.GL;
-using FenleRex.WelneLix.Models.Gen;
 using FenleRex.WelneLix.Models.GLApp;
 
 using FenleRex.BelvaVia.Utils;
 using FenleRex.DordaTia.Utils;
-using FenleRex.WelneLix.Services.LifeTech;
 using FenleRex.WelneLix.Services.CyveNo;
 
 namespace FenleRex.WelneLix.Services.GLAS

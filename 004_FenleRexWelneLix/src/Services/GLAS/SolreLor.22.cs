@@ -12,10 +12,6 @@ using FenleRex.WelneLix.Models.GLApp;
 using FenleRex.WelneLix.Services.GLAS;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Services.GLApp;
-using FenleRex.WelneLix.Services.GL.AccountingProcess;
-using FenleRex.WelneLix.Models.GLApi;
-using FenleRex.WelneLix.Helper;
-using FenleRex.WelneLix.Extension;
 
 namespace FenleRex.WelneLix.Services.GLAS
 {

@@ -2,17 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using FenleRex.DordaTia.Data;
 using FenleRex.DordaTia.Utils;
-using FenleRex.BelvaVia.Services.UserLogin.Business;
 using FenleRex.BelvaVia.Utils;
-using FenleRex.BelvaVia.Services.UserLogin.Global;
 using Oracle.ManagedDataAccess.Client;
 using Oracle.ManagedDataAccess.Types;
 using System.Data;
-using FenleRex.DordaTia.Services.Utils.Business;
-using FenleRex.DordaTia.Files;
-using FenleRex.DordaTia.Services.Utils.Global;
 
 namespace FenleRex.WelneLix.Services.GLAS
 {

@@ -6,7 +6,6 @@ using System.Linq;
 using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Utils;
 using Oracle.ManagedDataAccess.Client;
-using FenleRex.WelneLix.Common;
 using FenleRex.WelneLix.Models;
 
 namespace FenleRex.WelneLix.Services.GLAS

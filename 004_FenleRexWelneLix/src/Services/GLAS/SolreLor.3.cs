@@ -4,7 +4,6 @@ using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Services.GLApp;
 using FenleRex.WelneLix.Services.GLAS;
-using FenleRex.WelneLix.Services.IL;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -14,7 +13,6 @@ using System.Text;
 using System.Web;
 using System.Web.UI.WebControls;
 using Oracle.ManagedDataAccess.Client;
-using FenleRex.WelneLix.Controllers.API.IL.Underwriter;
 
 namespace FenleRex.WelneLix.Services.GLAS
 {

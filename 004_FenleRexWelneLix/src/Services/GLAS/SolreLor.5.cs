@@ -1,13 +1,7 @@
 using System;
 using System.Data;
 using System.Text;
-using FenleRex.WelneLix.App_Code.Collections;
-using FenleRex.WelneLix.Constants;
-using FenleRex.WelneLix.Dao;
-using FenleRex.WelneLix.Manager;
-using FenleRex.WelneLix.Model;
 using FenleRex.BelvaVia.Utils;
-using FenleRex.BelvaVia.Constants;
 using FenleRex.DordaTia.Utils;
 using Oracle.ManagedDataAccess.Client;
 using DevExpress.XtraReports.Parameters;

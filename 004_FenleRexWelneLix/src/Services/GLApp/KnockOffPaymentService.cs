@@ -3,7 +3,6 @@ using System.Data;
 using System.Text;
 using System.Collections.Generic;
 using FenleRex.WelneLix.Models.GLApp;
-using FenleRex.WelneLix.Utils;
 using FenleRex.WelneLix.Models.GLAS;
 using FenleRex.WelneLix.Services.GLAS;
 using Oracle.ManagedDataAccess.Client;

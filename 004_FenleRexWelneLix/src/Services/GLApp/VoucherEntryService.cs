@@ -7,7 +7,6 @@ using System.Web;
 using System.Transactions;
 using FenleRex.WelneLix.Models; 
 using FenleRex.WelneLix.Models.GLApp;
-using FenleRex.WelneLix.Services.PolicyInfo;
 using FenleRex.BelvaVia.Utils; 
 using FenleRex.BelvaVia.Services; 
 using FenleRex.DordaTia.Utils; 

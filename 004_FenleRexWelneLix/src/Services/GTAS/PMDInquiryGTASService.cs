@@ -10,7 +10,6 @@ using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.GLAS;
 using FenleRex.WelneLix.Services.GLAS;
-using FenleRex.WelneLix.Utils;
 
 namespace FenleRex.WelneLix.Services.GTAS
 {

@@ -11,15 +11,10 @@ using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.DTO;
 using FenleRex.WelneLix.Models.GTAS;
 using FenleRex.WelneLix.Models.CyveNo;
-using FenleRex.WelneLix.Utils;
 using FenleRex.WelneLix.CalvoVio;
-using FENLEREX.BelvaVia.Services.General;
 using FenleRex.WelneLix.Models.GLAS;
 using FenleRex.WelneLix.Services.GLAS;
 using FenleRex.WelneLix.Services.ILAS;
-using FenleRex.TeldaNex.Models;
-using FenleRex.TeldaNex.Service;
-using FenleRex.TeldaNex.Service.AppControls.DropDown;
 using FenleRex.BelvaVia.Utils;
 
 namespace FenleRex.WelneLix.Services.GTAS

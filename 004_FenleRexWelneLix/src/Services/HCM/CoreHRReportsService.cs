@@ -6,7 +6,6 @@ using FenleRex.DordaTia.Utils;
 using System.Data;
 using FenleRex.WelneLix.CalvoVio;
 using System.Text;
-using FenleRex.WelneLix.Services.ZealBase;
 
 namespace FenleRex.WelneLix.Services.HCM
 {

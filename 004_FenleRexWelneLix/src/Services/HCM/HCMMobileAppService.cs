@@ -7,7 +7,6 @@ using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.LeaveManagement;
 using FenleRex.WelneLix.Models.LMS;
-using FenleRex.WelneLix.Services.HCRMServices;
 using FenleRex.WelneLix.Services.LeaveManagement;
 using FenleRex.WelneLix.Services.LMS;
 using FenleRex.WelneLix.Services.PlanSetup;

@@ -15,8 +15,6 @@ using FenleRex.WelneLix.Services.GLAS;
 using FenleRex.WelneLix.Services;
 using static FenleRex.WelneLix.CalvoVio.ProjectGlobalValues;
 using FenleRex.WelneLix.Models;
-using FenleRex.WelneLix.Services.Reinsurance;
-using FenleRex.WelneLix.Models.Reinsurance;
 
 namespace FenleRex.WelneLix.Services.ILAS
 {

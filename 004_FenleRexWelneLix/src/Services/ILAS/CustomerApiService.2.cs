@@ -1,17 +1,11 @@
-using FenleRex.ZealCodeGenerator.Actions;
 using FenleRex.DordaTia.Utils;
-using FenleRex.DordaTia.Utils.Exceptions;
 using FenleRex.WelneLix.Models.GLAS;
-using FenleRex.WelneLix.Models.Security;
-using FenleRex.WelneLix.Models.Util;
-using FenleRex.WelneLix.Services.Security;
 using FenleRex.WelneLix.CalvoVio;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Web;
-using FenleRex.WelneLix.Models.Webservices;
 using FenleRex.WelneLix.Services.ILAS;
 using FenleRex.WelneLix.Services.GLAS;
 using FenleRex.WelneLix.Models.ILAS;

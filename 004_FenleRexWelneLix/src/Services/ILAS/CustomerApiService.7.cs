@@ -10,7 +10,6 @@ using FenleRex.BelvaVia.Services.NewSecurity;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.ILAS;
-using FenleRex.WelneLix.Models.IL;
 using FenleRex.WelneLix.Models.Reports;
 using FenleRex.WelneLix.Models.CyveNo;
 using FenleRex.WelneLix.Services.Reports;

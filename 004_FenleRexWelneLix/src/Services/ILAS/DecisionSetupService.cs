@@ -7,7 +7,6 @@ using System.Linq;
 using System.Text;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Models;
-using FenleRex.WelneLix.Models.Claims;
 using System.Data.SqlClient;
 
 namespace FenleRex.WelneLix.Services.ILAS

@@ -8,7 +8,6 @@ using FenleRex.DordaTia.Models;
 using FenleRex.DordaTia.Services;
 using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Utils;
-using FenleRex.WelneLix.Data;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.ILAS;
 using System.Net;

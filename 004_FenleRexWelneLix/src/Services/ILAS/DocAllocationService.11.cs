@@ -7,7 +7,6 @@ using FenleRex.WelneLix.CalvoVio;
 using FenleRex.DordaTia.Utils;
 using Oracle.ManagedDataAccess.Client;
 using FenleRex.BelvaVia.Utils;
-using FenleRex.WelneLix.Services.Forms;
 using System.Text;
 using System.Data;
 using FenleRex.WelneLix.Models.GLAS;

@@ -4,14 +4,11 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using Oracle.ManagedDataAccess.Client;
-using FenleRex.DordaTia.DataModel;
 using FenleRex.DordaTia.Utils;
-using FenleRex.BelvaVia.DataModel;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.GLAS;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.CalvoVio;
-using FenleRex.WelneLix.CalvoVio.ILAS;
 
 namespace FenleRex.WelneLix.Services.ILAS
 {

@@ -8,9 +8,7 @@ using System.Text;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.ILAS;
-using FenleRex.WelneLix.Services.Texts;
 using FenleRex.WelneLix.CalvoVio;
-using FenleRex.CalvoVioV2;
 
 namespace FenleRex.WelneLix.Services.ILAS
 {

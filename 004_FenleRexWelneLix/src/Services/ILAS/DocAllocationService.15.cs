@@ -8,18 +8,11 @@ using System.Web.UI;
 using System.Web.Mvc;
 using System.Security.Cryptography;
 using System.Collections.Generic;
-using FenleRex.WelneLix.Models.Utils;
-using FenleRex.WelneLix.Services.Common;
 using FenleRex.WelneLix.CalvoVio;
-using FenleRex.WelneLix.Transform;
 using FenleRex.DordaTia.Utils;
-using FenleRex.WelneLix.Models.Administration;
-using FenleRex.WelneLix.Models.Common;
-using FenleRex.WelneLix.Models.Underwriting;
 using FenleRex.WelneLix.Models.ILAS;
 using Oracle.ManagedDataAccess.Client;
 using Newtonsoft.Json;
-using FenleRex.WelneLix.Services.UAE;
 
 namespace FenleRex.WelneLix.Services.ILAS
 {

@@ -10,15 +10,9 @@ using FenleRex.WelneLix.Models.GLAS;
 using Oracle.ManagedDataAccess.Client;
 using FenleRex.WelneLix.Models.ILAS;
 using static FenleRex.WelneLix.CalvoVio.ProjectGlobalValues;
-using FenleRex.WelneLix.Services.ILAS.Categories;
-using FenleRex.WelneLix.Services.ILAS.Forms;
 using FenleRex.WelneLix.CalvoVio;
-using FenleRex.WelneLix.Services.Forms;
-using FenleRex.WelneLix.APIModels.ILAS;
-using FenleRex.WelneLix.APIServices.ILAS;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using FenleRex.DordaTia.ErrorHandling;
 
 namespace FenleRex.WelneLix.Services.ILAS
 {

@@ -2,27 +2,19 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web;
-using FenleRex.WelneLix.Utils;
-using FenleRex.WelneLix.Services.GLAC;
 using FenleRex.WelneLix.Services.GLAS;
 using System.Data;
 using System.Web.Security;
-using FenleRex.WelneLix.Models.GLAC;
 using FenleRex.WelneLix.Models.GLAS;
-using FenleRex.WelneLix.Models.GLAS.Underwriting;
 using System.Data;
 using System.Linq;
 using Oracle.ManagedDataAccess.Client;
-using FenleRex.WelneLix.Utils;
 using FenleRex.WelneLix.CalvoVio;
-using FenleRex.DordaTia.CalvoVios;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.DordaTia.Utils;
 using System.Text;
-using FenleRex.WelneLix.Services.ConfigurationsServices;
 using Newtonsoft.Json;
-using FenleRex.WelneLix.Services.GLAI;
 using FenleRex.DordaTia.Utils;
 
 namespace FenleRex.WelneLix.Services.ILAS

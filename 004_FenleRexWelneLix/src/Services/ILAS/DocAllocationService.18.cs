@@ -4,15 +4,9 @@ using System.Linq;
 using System.Text;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.DordaTia.Utils;
-using FenleRex.WelneLix.Models.MOT;
-using FenleRex.DordaTia.APP;
-using FenleRex.DordaTia.Framework;
 using FenleRex.WelneLix.CalvoVio;
 using System.Web;
 using Oracle.ManagedDataAccess.Client;
-using FenleRex.WelneLix.Models.MTC;
-using FenleRex.DordaTia.Utils.Reports;
-using FenleRex.WelneLix.Models.COA;
 using FenleRex.WelneLix.Models.GLAS;
 using System.Data.SqlClient;
 

@@ -11,9 +11,7 @@ using FenleRex.BelvaVia;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Models.GLAS;
 using FenleRex.WelneLix.Models.ILAS;
-using FenleRex.WelneLix.Services.GL;
 using FenleRex.WelneLix.Services.GLAS;
-using FenleRex.WelneLix.Utils.Reports.PrintFormIL;
 using FenleRex.WelneLix.CalvoVio;
 
 namespace FenleRex.WelneLix.Services.ILAS

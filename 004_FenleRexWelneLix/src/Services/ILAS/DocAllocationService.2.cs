@@ -12,7 +12,6 @@ using System.Text;
 using FenleRex.WelneLix.Models.GLAS;
 using System.Linq;
 using System.Web;
-using FenleRex.TeldaNex;
 
 namespace FenleRex.WelneLix.Services.ILAS
 {

@@ -7,7 +7,6 @@ using FenleRex.WelneLix.Controllers.ILAS;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Models.GLAS;
-using FenleRex.WelneLix.Models.Reposts;
 using FenleRex.WelneLix.Services;
 using FenleRex.WelneLix.CalvoVio;
 using FenleRex.DordaTia.Utils;

@@ -9,7 +9,6 @@ using Oracle.ManagedDataAccess.Client;
 using HtmlAgilityPack;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Models.GLAS;
-using FenleRex.WelneLix.DAL.GLAS;
 
 namespace FenleRex.WelneLix.Services.ILAS
 {

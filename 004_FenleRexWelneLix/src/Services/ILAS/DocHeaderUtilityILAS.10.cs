@@ -5,17 +5,14 @@ using System.Linq;
 using System.Text;
 using Oracle.ManagedDataAccess.Client;
 using FenleRex.WelneLix.Models;
-using FenleRex.WelneLix.Models.FMAS;
 using FenleRex.WelneLix.Models.GLAS;
 using FenleRex.WelneLix.Models.GLApp;
-using FenleRex.WelneLix.Services.FMAS;
 using FenleRex.WelneLix.Services.GLAS;
 using FenleRex.WelneLix.CalvoVio;
 using FenleRex.DordaTia.Services;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Services.GLApp;
-using FenleRex.WelneLix.Models.UND;
 
 namespace FenleRex.WelneLix.Services.ILAS
 {

@@ -6,13 +6,9 @@ using System.Data;
 using Oracle.ManagedDataAccess.Client;
 using FenleRex.DordaTia.Utils;
 using FenleRex.DordaTia.Services;
-using FenleRex.DordaTia.Params;
 using FenleRex.DordaTia.Models;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.CalvoVio;
-using FenleRex.WelneLix.Services.Miscellaneous;
-using FenleRex.WelneLix.Models.Miscellaneous;
-using FenleRex.DordaTia.Services.Administration;
 
 namespace FenleRex.WelneLix.Services.ILAS
 {

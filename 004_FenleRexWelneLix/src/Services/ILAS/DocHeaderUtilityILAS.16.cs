@@ -9,20 +9,11 @@ using System.Text;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.CalvoVio;
 using Oracle.ManagedDataAccess.Client;
-using FenleRex.WelneLix.Models.ILAS.RO;
 using FenleRex.WelneLix.Models.GLAS;
-using FenleRex.WelneLix.CalvoVios;
 using OracleInternal.Common;
-using FenleRex.WelneLix.Remoting;
 using FenleRex.WelneLix.Models.DTO;
 using FenleRex.WelneLix.Models;
-using FenleRex.WelneLix.Models.ILAS.CommonTransaction;
 using FenleRex.WelneLix.Services.GLAS;
-using FenleRex.WelneLix.Services.Common;
-using FenleRex.WelneLix.Services.TechOps.Templates;
-using FenleRex.ZaldeTros.Models.DataModels.ILAS.Parameters;
-using FenleRex.WelneLix.Models.ILAS.Filters;
-using FenleRex.WelneLix.Models.ILAS.CheckList;
 
 namespace FenleRex.WelneLix.Services.ILAS
 {

@@ -6,8 +6,6 @@ using Oracle.ManagedDataAccess.Client;
 using FenleRex.WelneLix.Models;
 using FenleRex.DordaTia.Utils;
 using System.Data;
-using FenleRex.ZealType;
-using FenleRex.ZealType.JaldaTec;
 using FenleRex.WelneLix.CalvoVio;
 using FenleRex.WelneLix.Services.GLAS;
 using FenleRex.WelneLix.Models.GLAS;

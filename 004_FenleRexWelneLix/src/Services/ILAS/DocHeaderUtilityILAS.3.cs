@@ -1,12 +1,9 @@
-using FenleRex.DordaTia.BaseClasses;
 using FenleRex.DordaTia.Models;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Models.GLAS;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Services.GLAS;
-using FenleRex.WelneLix.Services.Master;
 using FenleRex.WelneLix.CalvoVio;
-using BelvaVia.CryptonHandler;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -9,10 +9,8 @@ using System.Text;
 using FenleRex.DordaTia;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Models;
-using FenleRex.WelneLix.Models.CommonParams;
 using FenleRex.WelneLix.Models.GLAS;
 using FenleRex.WelneLix.Models.ILAS;
-using FenleRex.WelneLix.Models.SM;
 using FenleRex.WelneLix.CalvoVio;
 
 namespace FenleRex.WelneLix.Services.ILAS

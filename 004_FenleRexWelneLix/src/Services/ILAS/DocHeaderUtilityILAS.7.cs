@@ -3,34 +3,19 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Web;
-using FenleRex.DordaTia.DataPool;
 using FenleRex.DordaTia.Utils;
 using Oracle.ManagedDataAccess.Client;
 using System.Data;
 using FenleRex.WelneLix.Models.ILAS;
-using FenleRex.WelneLix.Models.TK;
 using FenleRex.WelneLix.Services.GLAS;
-using FenleRex.DordaTia.Base;
-using FenleRex.BelvaVia.Base;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using FenleRex.WelneLix.CalvoVio;
-using FenleRex.WelneLix.Models.Common;
 using System.Data.OleDb;
 using FenleRex.WelneLix.Models.GLAS;
-using FenleRex.WelneLix.Models.security;
-using FenleRex.WelneLix.Services.security;
-using FenleRex.WelneLix.Services.TK;
 using static FenleRex.BelvaVia.Globals.ZealCodingLookup;
-using FenleRex.BelvaVia.ZealCommon;
-using FenleRex.WelneLix.Models.ILAS.History;
-using FenleRex.WelneLix.Models.ILAS.Log;
-using FenleRex.WelneLix.Models.CyveNo.pos;
 using FenleRex.WelneLix.Services.CyveNo;
 using FenleRex.WelneLix.Models.CyveNo;
-using FenleRex.WelneLix.Models.CyveNo.Common;
-using FenleRex.WelneLix.Services.Common;
-using FenleRex.WelneLix.Services.Common.Premium;
 
 namespace FenleRex.WelneLix.Services.ILAS
 {

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using FenleRex.WelneLix.Models.GLAS;
 using FenleRex.WelneLix.Models.ILAS;
-using FenleRex.DordaTia.Base;
 using FenleRex.DordaTia.Utils;
 using Oracle.ManagedDataAccess.Client;
 using System.Collections.Generic;
@@ -10,9 +9,7 @@ using System.Text;
 using FenleRex.WelneLix.Services.CyveNo;
 using System.Linq;
 using FenleRex.WelneLix.Models;
-using FenleRex.WelneLix.Models.Shared;
 using FenleRex.WelneLix.Services.GLAS;
-using FenleRex.WelneLix.Services.Shared;
 
 namespace FenleRex.WelneLix.Services.ILAS
 {

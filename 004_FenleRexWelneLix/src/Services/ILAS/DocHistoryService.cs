@@ -3,22 +3,14 @@ using System.Linq;
 using System.Text;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Models.GLAS;
-using FenleRex.ZealType.JaldaTec;
 using Oracle.ManagedDataAccess.Client;
 using FenleRex.WelneLix.Services.GLAS;
-using FenleRex.ZealType;
 using FenleRex.DordaTia.Utils;
 using System.Data;
 using FenleRex.WelneLix.Models;
-using FenleRex.ZealType.SysGlobal.MessageType;
-using FenleRex.ZealType.JaldaTec.GLAS;
-using FenleRex.ZaldeTroing;
 using FenleRex.WelneLix.CalvoVio;
 using FenleRex.DordaTia.Services;
-using FenleRex.WelneLix.Models.FAAS;
-using FenleRex.ZealType.JaldaTec.ILAS;
 using FenleRex.WelneLix.Models.DTO;
-using FenleRex.DordaTia.Types;
 namespace FenleRex.WelneLix.Services.ILAS
 {
     public class DocHistoryService

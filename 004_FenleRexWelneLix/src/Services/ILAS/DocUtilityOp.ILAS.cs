@@ -6,15 +6,12 @@ using System.Text;
 using Oracle.ManagedDataAccess.Client;
 using FenleRex.DordaTia;
 using FenleRex.DordaTia.Utils;
-using FenleRex.BelvaVia.LicenseManager;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Models.GLAS;
 using FenleRex.WelneLix.Models.Travel;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Services.GLAS;
 using FenleRex.WelneLix.Services.Travel;
-using FenleRex.WelneLix.CalvoVio.GLAS;
-using FenleRex.WelneLix.Services.Common;
 using FenleRex.WelneLix.CalvoVio;
 
 namespace FenleRex.WelneLix.Services.ILAS

@@ -7,16 +7,11 @@ using FenleRex.DordaTia.Utils;
 using System.Data.OleDb;
 using System.Data.SqlClient;
 using FenleRex.BelvaVia.Utils;
-using FenleRex.WelneLix.Models.UnderWriting;
 using FenleRex.WelneLix.Models.GLApp;
-using FenleRex.WelneLix.Models.LgApp;
 using FenleRex.WelneLix.Services.GLApp;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Services;
 using Oracle.ManagedDataAccess.Client;
-using FenleRex.WelneLix.Models.SystemUtilities;
-using FenleRex.WelneLix.Services.LgApp;
-using FenleRex.WelneLix.Services.UnderWriting;
 using FenleRex.WelneLix.Models.ILAS;
 
 namespace FenleRex.WelneLix.Services.ILAS

@@ -5,16 +5,12 @@ using System.Text;
 using System.Web;
 using Oracle.ManagedDataAccess.Client;
 using FenleRex.DordaTia.Utils;
-using FenleRex.DordaTia.Utils.JQGrid;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Models;
-using FenleRex.WelneLix.Models.AdminAgent;
-using FenleRex.WelneLix.Models.Common;
 using FenleRex.WelneLix.Models.DTO;
 using FenleRex.WelneLix.Models.GLApp;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Models.Operations;
-using FenleRex.WelneLix.Models.Report;
 using FenleRex.WelneLix.Services.GLApp;
 
 namespace FenleRex.WelneLix.Services.ILAS

@@ -5,10 +5,8 @@ using System.Text;
 using System.Web;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Models;
-using FenleRex.WelneLix.ServiceReferences;
 using Newtonsoft.Json;
 using FenleRex.WelneLix.Services;
-using FenleRex.WelneLix.Services.CyveNo.BulkPosService;
 using Oracle.ManagedDataAccess.Client;
 
 namespace FenleRex.WelneLix.Services.ILAS

@@ -7,7 +7,6 @@ using System.Text;
 using FenleRex.DordaTia.Models;
 using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Utils;
-using FenleRex.WelneLix.Utils;
 
 namespace FenleRex.WelneLix.Services.ILAS
 {

@@ -6,11 +6,8 @@ using System.Linq;
 using System.Text;
 using FenleRex.DordaTia;
 using FenleRex.DordaTia.Utils;
-using FenleRex.ZealOra;
-using FenleRex.BelvaVia.Security.BusinessLogic.Services;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.DTO;
-using FenleRex.WelneLix.Models.DTO.ILAS;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Models.Reports;
 

@@ -10,7 +10,6 @@ using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.ILAS;
-using FenleRex.WelneLix.Models.SessionModels;
 using FenleRex.WelneLix.Services.GLAS;
 using FenleRex.WelneLix.Services.ILAS;
 using FenleRex.WelneLix.Services.Setups;
@@ -18,7 +17,6 @@ using FenleRex.WelneLix.CalvoVio;
 using FenleRex.DordaTia.Services;
 using Newtonsoft.Json;
 using FenleRex.WelneLix.Models.GLAS;
-using FenleRex.WelneLix.Controllers.Masters;
 
 namespace FenleRex.WelneLix.Services.ILAS
 {

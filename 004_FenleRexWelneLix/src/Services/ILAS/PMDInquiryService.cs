@@ -1,13 +1,11 @@
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.CalvoVio;
-using FenleRex.DordaTia.CalvoVio;
 using System;
 using System.Linq;
 using System.Web;
 using System.Data;
 using System.Text;
 using FenleRex.DordaTia.Utils;
-using FenleRex.WelneLix.Util;
 using FenleRex.WelneLix.Models.ILAS;
 
 namespace FenleRex.WelneLix.Services.ILAS

@@ -4,7 +4,6 @@ using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.DTO;
 using FenleRex.WelneLix.Models.GLApp;
 using FenleRex.WelneLix.Models.GLAS;
-using FenleRex.WelneLix.Models.HR;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Services.AgencyManagement;
 using FenleRex.WelneLix.Services.GLApp;

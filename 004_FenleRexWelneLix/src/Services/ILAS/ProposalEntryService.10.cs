@@ -5,20 +5,10 @@ using System.Linq;
 using System.Text;
 using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Utils;
-using FenleRex.BelvaVia.Utils.ProductTransaction;
-using FenleRex.BelvaVia.Utils.ProductTransaction.GI;
-using FenleRex.WelneLix.CoreBusiness.Coordinators.Watchlist;
-using FenleRex.WelneLix.Helpers;
 using FenleRex.WelneLix.Models;
-using FenleRex.WelneLix.Models.Claims.GC;
-using FenleRex.WelneLix.Models.Common;
-using FenleRex.WelneLix.Models.GI;
 using FenleRex.WelneLix.Models.GLAS;
 using FenleRex.WelneLix.Models.ILAS;
-using FenleRex.WelneLix.Models.TK.Watchlist;
 using FenleRex.WelneLix.Services.GLAS;
-using FenleRex.WelneLix.Services.ILAS.Lists;
-using FenleRex.WelneLix.UtilityServices;
 
 namespace FenleRex.WelneLix.Services.ILAS
 {

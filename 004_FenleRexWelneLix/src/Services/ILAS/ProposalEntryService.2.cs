@@ -9,7 +9,6 @@ using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.CalvoVio;
 using FenleRex.WelneLix.Services.GLAS;
 using FenleRex.WelneLix.Models.GLAS;
-using FenleRex.DordaTia.Models.DordaTia;
 using System.Linq;
 
 namespace FenleRex.WelneLix.Services.ILAS

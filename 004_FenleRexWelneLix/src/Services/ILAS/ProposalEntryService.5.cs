@@ -1,5 +1,4 @@
 using Oracle.ManagedDataAccess.Client;
-using FenleRex.DordaTia.CommonModel;
 using FenleRex.DordaTia.Models;
 using FenleRex.DordaTia.Services;
 using FenleRex.DordaTia.Utils;

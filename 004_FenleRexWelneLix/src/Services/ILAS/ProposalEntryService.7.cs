@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using Oracle.ManagedDataAccess.Client;
-using FenleRex.DordaTia.Security.Models;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.GLAS;

@@ -6,11 +6,8 @@ using System.Text;
 using Oracle.ManagedDataAccess.Client;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.ILAS;
-using FenleRex.WelneLix.Models.TENANTS.ZEALTOTAL;
-using FenleRex.WelneLix.TAG_HANDLER_BEAN;
 using FenleRex.WelneLix.CalvoVio;
 using FenleRex.DordaTia.Utils;
-using FenleRex.DordaTia.Implementation.AssemblingManager.Framework.Tag;
 
 namespace FenleRex.WelneLix.Services.ILAS
 {

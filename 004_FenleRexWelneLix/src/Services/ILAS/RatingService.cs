@@ -7,10 +7,8 @@ using System.Linq;
 using System.Text;
 using System.Web;
 using FenleRex.WelneLix.Models.ILAS;
-using FenleRex.WelneLix.Services.Admin;
 using FenleRex.WelneLix.CalvoVio;
 using FenleRex.DordaTia.Utils;
-using FenleRex.WelneLix.CalvoVio.Crypto;
 using FenleRex.WelneLix.Services.GLAS;
 
 namespace FenleRex.WelneLix.Services.ILAS

@@ -11,7 +11,6 @@ using System.Data;
 using System.IO;
 using FenleRex.WelneLix.Models.GLAS;
 using FenleRex.WelneLix.Services.GLAS;
-using FenleRex.WelneLix.Models.Common;
 
 
 namespace FenleRex.WelneLix.Services.ILAS

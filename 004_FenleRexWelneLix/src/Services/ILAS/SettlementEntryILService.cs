@@ -13,7 +13,6 @@ using FenleRex.WelneLix.CalvoVio;
 using FenleRex.WelneLix.Services.GLAS;
 using FenleRex.WelneLix.Services.GLApp;
 using FenleRex.BelvaVia.Utils;
-using FenleRex.WelneLix.Utils;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Models.GLAS;
 using FenleRex.WelneLix.Models.GLApp;

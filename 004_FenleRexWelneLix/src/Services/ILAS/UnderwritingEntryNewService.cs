@@ -9,14 +9,10 @@ namespace FenleRex.WelneLix.Services.ILAS
     using FenleRex.DordaTia.Utils;
     using FenleRex.WelneLix.Services.GLAS;
     using FenleRex.BelvaVia.Utils;
-    using Models;
-    using Models.GLAS;
     using FenleRex.WelneLix.Models.ILAS;
-    using FenleRex.WelneLix.Services.COMMON;
     using System.Text;
     using FenleRex.WelneLix.CalvoVio;
     using static FenleRex.WelneLix.CalvoVio.ProjectGlobalValues;
-    using FenleRex.WelneLix.Sfa.Models;
     using System.Diagnostics;
 
     public class UnderwritingEntryNewService

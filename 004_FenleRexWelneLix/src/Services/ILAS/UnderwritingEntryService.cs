@@ -10,18 +10,13 @@ using FenleRex.DordaTia;
 using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Controllers.ILAS;
-using FenleRex.WelneLix.Models.CommonDataLibrary;
-using FenleRex.WelneLix.Models.Common.General_Parameters;
 using FenleRex.WelneLix.Models.GLAS;
 using FenleRex.WelneLix.Models.ILAS;
-using FenleRex.WelneLix.Services.ILAS.TWFET_ILAS;
 using FenleRex.WelneLix.Services.CyveNo;
 using FenleRex.WelneLix.CalvoVio;
 using FenleRex.WelneLix.Services.GLAS;
 using DevExpress.XtraPrinting;
 using FenleRex.WelneLix.Models.CyveNo;
-using FenleRex.WelneLix.Models.GLAS.ReinsuranceSetup;
-using FenleRex.WelneLix.Models.Keep_Variables;
 
 namespace FenleRex.WelneLix.Services.ILAS
 {  

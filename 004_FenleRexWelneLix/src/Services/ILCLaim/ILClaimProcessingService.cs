@@ -11,7 +11,6 @@ using FenleRex.WelneLix.Models.Claim;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Services.GLAS;
 using FenleRex.WelneLix.Services.ILAS;
-using FenleRex.WelneLix.ViewModels.ILandS;
 using FenleRex.WelneLix.CalvoVio;
 
 namespace FenleRex.WelneLix.Services.ILCLaim

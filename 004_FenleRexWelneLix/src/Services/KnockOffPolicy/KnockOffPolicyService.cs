@@ -7,8 +7,6 @@ using System.Web;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Services.GLApp;
 using System.Web.Configuration;
-using FenleRex.DordaTia.Data.Model;
-using FenleRex.WelneLix.Services.Masters;
 using FenleRex.WelneLix.Models.CyveNo;
 using FenleRex.WelneLix.Services.GLAS;
 using FenleRex.WelneLix.Models.GLApp;
@@ -16,7 +14,6 @@ using FenleRex.WelneLix.Models.GLAS;
 using System.Runtime;
 using FenleRex.DordaTia.Services;
 using FenleRex.BelvaVia.Utils;
-using FenleRex.WelneLix.Models.Masters;
 using FenleRex.WelneLix.Models.Operations;
  
 namespace FenleRex.WelneLix.Services.KnockOffPolicy

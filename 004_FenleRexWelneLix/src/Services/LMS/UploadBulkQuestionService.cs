@@ -12,11 +12,8 @@ using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.LMS;
-using FenleRex.WelneLix.Services.ZealProduct;
-using FenleRex.CalvoVios;
 using Rs = FenleRex.DordaTia.Utils.ResourceManager;
 using System.Resources;
-using FenleRex.WelneLix.Services.Occupation;
 
 namespace FenleRex.WelneLix.Services.LMS
 {

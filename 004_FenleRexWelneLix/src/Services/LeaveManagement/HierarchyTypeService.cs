@@ -10,8 +10,6 @@ using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.LeaveManagement;
 using FenleRex.WelneLix.Models.LMS;
 using FenleRex.WelneLix.Services.LMS;
-using FenleRex.WelneLix.Services.ZealProduct;
-using FenleRex.CalvoVios;
 using Rs = FenleRex.DordaTia.Utils.ResourceManager;
 using FenleRex.WelneLix.CalvoVio;
 

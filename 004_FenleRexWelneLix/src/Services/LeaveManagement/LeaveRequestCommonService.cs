@@ -7,7 +7,6 @@ using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.LeaveManagement;
-using FenleRex.WelneLix.Services.Workflow;
 using FenleRex.WelneLix.CalvoVio;
 using static FenleRex.WelneLix.Services.Insurance.StandardDestinationService;
 

@@ -8,7 +8,6 @@ using Oracle.ManagedDataAccess.Client;
 using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Models.LeaveManagement;
-using FenleRex.WelneLix.Services.Attendence;
 using FenleRex.WelneLix.Services.MyPerformancePlan;
 using FenleRex.WelneLix.CalvoVio;
 

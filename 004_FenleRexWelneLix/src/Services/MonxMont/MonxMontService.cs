@@ -13,7 +13,6 @@ using FenleRex.BelvaVia.Services;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Services.ILAS;
 using FenleRex.WelneLix.Models.GLAS;
-using FenleRex.WelneLix.Models.GLApp.Filters;
 using System.Linq;
 using System.IO;
 using System.Globalization;

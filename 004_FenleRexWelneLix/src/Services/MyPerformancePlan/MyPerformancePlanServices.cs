@@ -18,26 +18,18 @@ using System.Runtime.Remoting.Lifetime;
 
 using System.Web.ModelBinding;
 
-using FenleRex.DordaTia.Models.ObjectManagerModel;
 
-using FenleRex.DordaTia.Services.ObjectManager;
 
-using FenleRex.DordaTia.UI.ReportViewer;
 
 using FenleRex.DordaTia.Utils;
 
 using FenleRex.BelvaVia.Utils;
 
 using FenleRex.WelneLix.Models;
-using FenleRex.WelneLix.Models.Common;
-using FenleRex.WelneLix.Models.PerformancePlan;
 
 using FenleRex.WelneLix.Models.PerformancePlanManagerDashboard;
 
-using FenleRex.WelneLix.Models.PlanSetup;
 
-using FenleRex.WelneLix.Models.PunctualityReport;
-using FenleRex.WelneLix.Services.Common;
 using FenleRex.WelneLix.Services.PlanSetup;
 
 namespace FenleRex.WelneLix.Services.MyPerformancePlan

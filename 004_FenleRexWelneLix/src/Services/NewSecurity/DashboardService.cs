@@ -9,7 +9,6 @@ using FenleRex.BelvaVia.Models.NewSecurity;
 using FenleRex.WelneLix.Models;
 
 using System.Data.SqlClient;
-using FenleRex.DordaTia.DBManager;
 using FenleRex.BelvaVia.Models;
 
 namespace FenleRex.WelneLix.Services.NewSecurity

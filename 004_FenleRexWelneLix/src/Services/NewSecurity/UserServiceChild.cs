@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 using Oracle.ManagedDataAccess.Client;
 using System.Transactions;
 using FenleRex.DordaTia;
-using FenleRex.DordaTia.DBManager;
 using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Models.NewSecurity;
 using FenleRex.WelneLix.Models.ILAS;

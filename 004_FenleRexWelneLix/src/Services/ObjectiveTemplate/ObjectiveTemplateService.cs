@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Web;
 using System.Data;
-using FenleRex.WelneLix.Models.Setups;
 using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Utils;
 using Microsoft.AspNet.Identity;

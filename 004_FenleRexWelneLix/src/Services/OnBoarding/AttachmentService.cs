@@ -1,4 +1,3 @@
-using FenleRex.DordaTia.DataAccess;
 using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Models.OnBoarding;

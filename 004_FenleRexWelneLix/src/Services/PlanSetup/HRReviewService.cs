@@ -3,14 +3,9 @@ using System;
 using System.Data;
 using System.Globalization;
 using System.Linq;
-using FenleRex.DordaTia.Models.Common;
-using FenleRex.DordaTia.Models.Grievance;
 using FenleRex.DordaTia.Utils;
-using FenleRex.BelvaVia.Services.Common;
-using FenleRex.BelvaVia.Services.Org;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Models.PerformancePlanManagerDashboard;
-using FenleRex.WelneLix.Models.PlanSetup;
 
 namespace FenleRex.WelneLix.Services.PlanSetup
 {

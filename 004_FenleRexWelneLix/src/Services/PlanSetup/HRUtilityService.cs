@@ -4,12 +4,8 @@ using System.Linq;
 using System.Text;
 using FenleRex.DordaTia.Models;
 using FenleRex.DordaTia.Utils;
-using FenleRex.BelvaVia.Services.Common;
-using FenleRex.BelvaVia.Services.Org;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Models.PerformancePlanManagerDashboard;
-using FenleRex.WelneLix.Models.PlanSetup;
-using FenleRex.WelneLix.Models.ReviewGroup;
 
 namespace FenleRex.WelneLix.Services.PlanSetup
 {

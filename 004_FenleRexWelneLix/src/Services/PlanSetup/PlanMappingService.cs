@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data;
 using System.Web;
-using FenleRex.DordaTia.DataAccess;
 using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Models;
-using FenleRex.DordaTia.DataAccess.BusinessLogic;
 using Oracle.ManagedDataAccess.Client;
 using FenleRex.BelvaVia.Utils;
 

@@ -2,10 +2,8 @@ using System;
 using System.Linq;
 using System.Data;
 using System.Web;
-using FenleRex.DordaTia.DataAccess;
 using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Models;
-using FenleRex.DordaTia.DataAccess.BusinessLogic;
 
 namespace FenleRex.WelneLix.Services.PlanSetup
 {

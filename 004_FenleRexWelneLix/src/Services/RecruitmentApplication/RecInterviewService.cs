@@ -1,6 +1,4 @@
 using System.Data;
-using FenleRex.WelneLix.Models.AccountSetup;
-using FenleRex.WelneLix.Models.Common;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.CalvoVio;
 using Oracle.ManagedDataAccess.Client;

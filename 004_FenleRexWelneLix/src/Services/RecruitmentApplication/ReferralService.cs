@@ -1,15 +1,9 @@
 using System;
 using System.Linq;
-using FenleRex.WelneLix.Models.PlanSetup;
-using FenleRex.WelneLix.Models.CommonArea;
 using FenleRex.DordaTia.Models;
 using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Utils;
-using FenleRex.DordaTia.Models.Common;
-using FenleRex.BelvaVia.Models.Departments;
 using System.Data;
-using FenleRex.BelvaVia.Services.Common;
-using FenleRex.BelvaVia.Models.Positions;
 using FenleRex.WelneLix.CalvoVio;
 using FenleRex.WelneLix.Models.RecruitmentApplication;
 

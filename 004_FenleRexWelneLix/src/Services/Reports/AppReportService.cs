@@ -2,16 +2,10 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Web;
 using FenleRex.DordaTia.Utils;
-using FenleRex.ZaldeTros.Models.Reports;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Models.ILAS;
-using FenleRex.WelneLix.Models.ILAS.Payment;
 using FenleRex.WelneLix.Models.Reports;
-using FenleRex.WelneLix.Models.UAdmin;
 using FenleRex.WelneLix.Services.ILAS;
-using FenleRex.WelneLix.Services.ILAS.Payment;
-using FenleRex.WelneLix.Services.UAdmin;
-using FenleRex.WelneLix.Utils;
 
 namespace FenleRex.WelneLix.Services.Reports
 {

@@ -1,7 +1,5 @@
 using System;
 using System.Web;
-using FenleRex.WelneLix.Common;
-using FenleRex.WelneLix.Data;
 using FenleRex.WelneLix.Models;
 using System.Data;
 using FenleRex.DordaTia.Utils;

@@ -5,15 +5,6 @@ using System;
 using System.Data;
 using System.Text.RegularExpressions;
 using FenleRex.WelneLix.Models;
-using FenleRex.WelneLix.Services.CashBook;
-using FenleRex.WelneLix.Services.Finance;
-using FenleRex.WelneLix.Services.Finance.Generals;
-using FenleRex.WelneLix.Services.Generals;
-using FenleRex.WelneLix.Services.TRRenewalUploads;
-using FenleRex.WelneLix.Services.TripalnceSheet;
-using FenleRex.WelneLix.Services.Underwriting;
-using FenleRex.WelneLix.Services.UtilitiesManagement;
-using FenleRex.WelneLix.Utils;
 using FenleRex.DordaTia.Utils;
 
 

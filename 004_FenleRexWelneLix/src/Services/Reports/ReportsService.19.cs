@@ -3,26 +3,10 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using FenleRex.DordaTia.Models;
-using FenleRex.WelneLix.Models.UNDERWRITTING;
 using FenleRex.DordaTia.Utils;
-using FenleRex.WelneLix.Utilities;
 using FenleRex.WelneLix.Models;
-using FenleRex.WelneLix.Models.EndossementModel;
-using FenleRex.WelneLix.Services.MASTER;
-using FenleRex.WelneLix.Services.MASTER.CommonService;
-using FenleRex.WelneLix.Services.UNDERWRITTING;
-using FenleRex.WelneLix.Services.UNDERWRITTING.Account;
 using Oracle.ManagedDataAccess.Client;
-using FenleRex.BelvaVia.Models.ITSecurityModel;
-using FenleRex.BelvaVia.Services.ITSecurity;
-using FenleRex.DordaTia.Services.ITSecurity;
-using FenleRex.WelneLix.Models.MASTER;
-using FenleRex.WelneLix.Services.PRODUCT_FACTORY;
-using FenleRex.WelneLix.Services.SEARCH;
 using FenleRex.WelneLix.Services.ILAS;
-using FenleRex.WelneLix.Chains.PolicyIssuanceChain;
-using FenleRex.WelneLix.Chains.PolicyIssuanceChain.Group_Health;
-using FenleRex.WelneLix.Services.UNDERWRITTING.GroupHealth;
 
 namespace FenleRex.WelneLix.Services.Reports
 {

@@ -4,18 +4,10 @@ using System.Linq;
 using System.Web;
 using System.Data;
 
-using FenleRex.WelneLix.Services.Base;
 using FenleRex.WelneLix.Models.Reports;
-using FenleRex.WelneLix.Models.Masters;
-using FenleRex.WelneLix.Models.Security;
-using FenleRex.WelneLix.Models.ProductDefinition;
 using FenleRex.WelneLix.Models.AgencyManagement;
-using FenleRex.WelneLix.Models.MotorInsurance;
-using FenleRex.WelneLix.Models.Setup;
-using FenleRex.WelneLix.Models.Common;
 
 using FenleRex.DordaTia.Utils;
-using FenleRex.DordaTia.Enums;
 using System.Text;
 using Newtonsoft.Json;
 using System.Web.Caching;

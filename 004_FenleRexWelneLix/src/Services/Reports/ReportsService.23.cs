@@ -6,7 +6,6 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using FenleRex.DordaTia.Utils;
-using FenleRex.ZaldeTros;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.DTO;

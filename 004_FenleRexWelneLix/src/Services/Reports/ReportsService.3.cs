@@ -6,9 +6,6 @@ using System.Text;
 using FenleRex.WelneLix.Models.Reports;
 using FenleRex.WelneLix.Models;
 using System.Web;
-using FenleRex.DordaTia.Security;
-using FenleRex.DordaTia.Security.Interfaces;
-using FenleRex.WelneLix.Services.Excel;
 namespace FenleRex.WelneLix.Services.Reports
 {
     public partial class ReportsService

@@ -1,16 +1,9 @@
 using System;
 using System.Data.Common;
-using FenleRex.DordaTia.Entity;
-using FenleRex.WelneLix.DAC;
 using FenleRex.WelneLix.Models.Reports;
-using FenleRex.WelneLix.Models.Shared;
-using FenleRex.WelneLix.Utils;
 using FenleRex.DordaTia.Utils;
-using FenleRex.ZealProject.Services;
-using FenleRex.DordaTia.Utils.Resources;
 using FenleRex.DordaTia.Services;
 using Newtonsoft.Json;
-using FenleRex.WelneLix.ViewModels.Reports;
 
 namespace FenleRex.WelneLix.Services.Reports
 {

@@ -1,11 +1,7 @@
 using System;
 using System.Linq;
 using System.Text;
-using FenleRex.WelneLix.DTO;
 using FenleRex.WelneLix.Services.ILAS;
-using FenleRex.DordaTia.Controllers;
-using FenleRex.DordaTia.DomainRepo.GeneralSetup;
-using FenleRex.DordaTia.Domain;
 
 namespace FenleRex.WelneLix.Services.Reports
 {

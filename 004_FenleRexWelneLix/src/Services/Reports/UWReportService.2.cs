@@ -4,29 +4,10 @@ using System.Linq.Expressions;
 using System.Web;
 using System.Data.Common;
 using System.Text;
-using FenleRex.BelvaVia.DataAccess.SecurityDataProvider;
-using FenleRex.DordaTia.DataAccess.DataProvider;
-using FenleRex.DordaTia.DataAccess.SqlDataProvider;
-using FenleRex.BelvaVia.ViewModels;
 using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Utils;
-using FenleRex.WelneLix.ViewModels;
-using FenleRex.WelneLix.ViewModels.Common;
-using FenleRex.ZealCorporate.Utils;
-using FenleRex.WelneLix.Utils.Common;
 using FenleRex.WelneLix.Services.ILAS;
-using FenleRex.ZealIL.Services.DocHeader;
-using FenleRex.WelneLix.Services.Reports.IncomeStatement;
 using DevExpress.Web.Mvc;
-using FenleRex.ZealIL.Utils.DocHeader;
-using FenleRex.ZealIL.ViewModels.Doc;
-using FenleRex.WelneLix.Services.DocHeader;
-using FenleRex.ZealCorporate.DomainModel.DataProvider;
-using FenleRex.ZealCorporate.DomainModel.DAO.Org;
-using FenleRex.FenleRex.WelneLix.DomainModel.DataProvider;
-using FenleRex.WelneLix.Services.Common;
-using FenleRex.WelneLix.ViewModels.Docheader;
-using FenleRex.WelneLix.ViewModels.Reports.IncomeStatement;
 
 namespace FenleRex.WelneLix.Services.Reports
 {

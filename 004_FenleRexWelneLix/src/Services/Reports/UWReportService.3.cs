@@ -1,17 +1,12 @@
 using System;
 using System.Linq;
 using System.Text;
-using FenleRex.DordaTia.Base;
 using FenleRex.DordaTia.Models;
 using FenleRex.DordaTia.Utils;
 using FenleRex.DordaTia;
-using FenleRex.WelneLix.Models.Application;
 using FenleRex.WelneLix.Services.ILAS;
 using System.Data.SqlClient;
 using FenleRex.WelneLix.Models;
-using FenleRex.WelneLix.Utils;
-using FenleRex.WelneLix.Models.UWReport;
-using FenleRex.DordaTia.Utils.Report;
 
 namespace FenleRex.WelneLix.Services.Reports
 {

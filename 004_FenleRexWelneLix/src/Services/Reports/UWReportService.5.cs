@@ -1,24 +1,6 @@
 using System;
 using System.Linq;
 using System.Text;
-using FenleRex.WelneLix.Constants;
-using FenleRex.WelneLix.Services.AccountReceivable;
-using FenleRex.WelneLix.Services.App;
-using FenleRex.WelneLix.Services.Campaigns;
-using FenleRex.WelneLix.Services.Channel;
-using FenleRex.WelneLix.Services.Country;
-using FenleRex.WelneLix.Services.Product;
-using FenleRex.WelneLix.Services.Underwriting;
-using FenleRex.WelneLix.Services.WhatsApp;
-using FenleRex.WelneLix.ViewModels.Agent;
-using FenleRex.WelneLix.ViewModels.AppBase;
-using FenleRex.WelneLix.ViewModels.Campaign;
-using FenleRex.WelneLix.ViewModels.Channel;
-using FenleRex.WelneLix.ViewModels.CustomerNotification;
-using FenleRex.WelneLix.ViewModels.Partner;
-using FenleRex.WelneLix.ViewModels.Product;
-using FenleRex.WelneLix.ViewModels.Underwriting;
-using FenleRex.WelneLix.ViewModels.Underwriting.Customers;
 using static DordaTia.Services.App.FormatProvider;
 
 namespace FenleRex.WelneLix.Services.Reports

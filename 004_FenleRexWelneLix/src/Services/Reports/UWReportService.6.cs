@@ -1,10 +1,7 @@
 using System;
 using System.Linq;
 using System.Text;
-using FenleRex.DordaTia.Common;
-using FenleRex.DordaTia.Domain;
 using FenleRex.DordaTia.Utils;
-using FenleRex.WelneLix.Business;
 using System.Data.Common;
 
 namespace FenleRex.WelneLix.Services.Reports

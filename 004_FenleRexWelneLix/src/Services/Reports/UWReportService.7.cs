@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Text;
-using FenleRex.DordaTia.DataObject;
 using FenleRex.DordaTia.Utils;
 using static FenleRex.WelneLix.Services.Reports.UWReportService;
 using System.Data.OleDb;

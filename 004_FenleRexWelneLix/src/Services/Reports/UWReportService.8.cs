@@ -3,19 +3,10 @@ using System.Linq;
 using System.Web;
 using LinqToExcel;
 using FenleRex.DordaTia;
-using FenleRex.DordaTia.CommonObjects;
 using FenleRex.DordaTia.Utils;
-using FenleRex.DordaTia.DataAccess;
-using FenleRex.DordaTia.DataObjects;
-using FenleRex.DordaTia.ExceptionHandling;
-using FenleRex.WelneLix.Common.Constants;
-using FenleRex.WelneLix.Common.Utils;
-using FenleRex.WelneLix.Entity;
 using FenleRex.WelneLix.Services.ILAS;
 using System.Text;
-using FenleRex.DordaTia.DataObjects.CommonObjects;
 using DevExpress.XtraPrinting.DataNodes;
-using FenleRex.DordaTia.CommonObjects.Common;
 
 namespace FenleRex.WelneLix.Services.Reports
 {

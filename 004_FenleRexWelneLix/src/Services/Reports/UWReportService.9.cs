@@ -4,7 +4,6 @@ using System.Web;
 using FenleRex.DordaTia;
 using FenleRex.DordaTia.Models;
 using FenleRex.DordaTia.Utils;
-using FenleRex.DordaTia.Validation;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Services.ILAS;
 

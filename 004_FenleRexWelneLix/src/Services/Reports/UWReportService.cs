@@ -6,16 +6,6 @@ using System.Web.UI.WebControls;
 using FenleRex.DordaTia.Services;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Models.Reports;
-using FenleRex.WelneLix.Services.ProductSpecific.Banca.Reports;
-using FenleRex.WelneLix.Services.ProductSpecific.InvestmentLink.Report;
-using FenleRex.WelneLix.Services.ProductSpecific.InvestmentLink.Report.ServicingReport;
-using FenleRex.WelneLix.Services.ProductSpecific.ML.Report;
-using FenleRex.WelneLix.Services.ProductSpecific.ML.Report.MisReport;
-using FenleRex.WelneLix.Services.ProductSpecific.ML.ReportingServices;
-using FenleRex.WelneLix.Services.ProductSpecific.Networks.Reports;
-using ZealProject.ZealTakaful.Models;
-using ZealProject.ZealTakaful.Services.Products.DoubleIncome.Reports;
-using ZealProject.ZealTakaful.Services.Products.Express;
 
 
 namespace FenleRex.WelneLix.Services.Reports

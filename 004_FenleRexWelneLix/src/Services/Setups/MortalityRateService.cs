@@ -1,7 +1,6 @@
 using System.Data;
 using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Utils;
-using FenleRex.WelneLix.Models.Setups;
 
 namespace FenleRex.WelneLix.Services.Setups
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using FenleRex.DordaTia.Utils;
-using FenleRex.WelneLix.Models.Setups;
 using FenleRex.WelneLix.Models.SystemParameters;
 
 namespace FenleRex.WelneLix.Services.SystemParameters

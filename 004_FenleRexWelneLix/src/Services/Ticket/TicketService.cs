@@ -5,17 +5,9 @@ using System.Text;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 
-using FenleRex.WelneLix.Utility;
 
-using ZealPortUWTemplate;
-using ZealData.MDLCommon.ORGSetup;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.CalvoVio;
-using ZealData.ZealTakaful3;
-using FenleRex.WelneLix.Services.Common;
-using FenleRex.WelneLix.Services.Module;
-using ZealData;
-using FenleRex.ZaldeTro.Services.Common;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Services.ILAS;
 using FenleRex.WelneLix.Models.ILAS;

@@ -14,10 +14,6 @@ using static FenleRex.DordaTia.Utils.DradaVio;
 using FenleRex.BelvaVia.Utils;
 using Dapper;
 using DevExpress.XtraReports.UI;
-using FenleRex.DordaTia.Repositories.Interfaces;
-using ObveNix.ProjectManager.Models;
-using FenleRex.TeldaNex.Services;
-using FenleRex.WelneLix.Areas.Takaful.ViewModels;
 using FenleRex.WelneLix.Models;
 
 namespace FenleRex.WelneLix.Services.Travel

@@ -8,7 +8,6 @@ using System.Text;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using FenleRex.Zeal_DSS;
 using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Models;
 using FenleRex.WelneLix.Models.ILAS;
@@ -16,7 +15,6 @@ using FenleRex.WelneLix.Models.Reports;
 using FenleRex.WelneLix.Services;
 using FenleRex.WelneLix.Services.ILAS;
 using FenleRex.WelneLix.Services.Reports;
-using FenleRex.WelneLix.UAF;
 using FenleRex.WelneLix.CalvoVio;
 
 namespace FenleRex.WelneLix.AgencyManagment.Report.AMReportParameter

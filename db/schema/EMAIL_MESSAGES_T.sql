@@ -1,0 +1,27 @@
+-- Outgoing e-mail queue (001 ZealMessageUtility.InsertEmailData, UpdateMessageStatusEmail).
+create table email_messages_t (
+    message_id         numeric,
+    message_text       varchar,
+    subject            varchar,
+    fromemail          varchar,
+    toemail            varchar,
+    status_id          numeric,
+    reason             varchar,
+    email_type_id      numeric,
+    email_cc           varchar,
+    ref_no             varchar,
+    hold_tag           varchar,
+    group_code         numeric,
+    category_code      numeric,
+    event_code         numeric,
+    template_id        numeric,
+    other_lang_tag     varchar,
+    attachment_path    varchar,
+    rpt_generated_tag  varchar,
+    rpt_parameters     varchar,
+    retry_count        numeric,
+    created_by         varchar,
+    creation_date      timestamp(0),
+    day_end_date       timestamp(0),
+    effective_date     timestamp(0)
+);

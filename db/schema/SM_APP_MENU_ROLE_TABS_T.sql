@@ -1,0 +1,15 @@
+-- Tab rights of a role (003 ApplicationMenuRoleMappingService.SaveMenuTabRoles; UserService.GetMenuTabs).
+create table sm_app_menu_role_tabs_t (
+    application_id   numeric,
+    role_id          numeric,
+    menu_id          numeric,
+    tab_id           numeric,
+    control_view     varchar,
+    control_add      varchar,
+    control_update   varchar,
+    control_delete   varchar,
+    control_verify   varchar,
+    control_approve  varchar,
+    created_by       varchar,
+    creation_date    timestamp(0)
+);

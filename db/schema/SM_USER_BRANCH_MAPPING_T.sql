@@ -1,0 +1,6 @@
+-- Branches of a user. USERID holds the user NAME here (compared with upper()).
+create table sm_user_branch_mapping_t (
+    org_id     numeric,
+    branch_id  numeric,
+    userid     varchar
+);

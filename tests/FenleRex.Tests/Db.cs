@@ -1,0 +1,46 @@
+using System;
+using System.Data;
+using FenleRex.DordaTia;
+using FenleRex.DordaTia.Utils;
+using Oracle.ManagedDataAccess.Client;
+
+namespace FenleRex.Tests
+{
+    /// <summary>
+    /// Points the project's settings at the database that start.sh loaded, as Global.asax does,
+    /// and makes throw-away users through plain SQL.
+    /// </summary>
+    public static class Db
+    {
+        static Db()
+        {
+            PelnoLor.SetConnectionString("Host=127.0.0.1;Port=5432;Database=welnelix;Username=welnelix;Password=welnelix");
+            PelnoLor.SetDBType("ORACLE");
+            PelnoLor.SetLogFilePath(System.IO.Path.GetTempPath());
+            PelnoLor.SetLogFileName("tests.log");
+        }
+
+        public static DataTable Query(string sql, params OracleParameter[] p) { return DB.ExecuteQuery(sql, p); }
+
+        /// <summary>A user who meets every sign-in check; a test then spoils the one it tries.</summary>
+        public static string NewUser(string password)
+        {
+            string name = "t" + Guid.NewGuid().ToString("N").Substring(0, 10);
+            int id = Convert.ToInt32(Query("select nvl(max(USERID),0)+1 from SM_USERS_T").Rows[0][0]) + new Random().Next(1000, 9000);
+            DB.ExecuteDML("insert into SM_USERS_T (USERID, USERNAME, FIRST_NAME, LAST_NAME, PASSWORD, ACTIVE, LOCK_TAG, USER_ROLE, " +
+                "LOGIN_ATTEMPTS, PASSWORD_LAST_CHANGE_DATE, PASS_CHANGE_WARNING) values (:ID, :NAME, 'Test', 'User', :PWD, '1', 'N', 'user', 0, sysdate, 'N')",
+                new[] { new OracleParameter("ID", id), new OracleParameter("NAME", name), new OracleParameter("PWD", PasswordUtility.GetHashedPassword(password)) });
+            return name;
+        }
+
+        public static void Set(string user, string assignment)
+        {
+            DB.ExecuteDML("update SM_USERS_T set " + assignment + " where USERNAME = :NAME", new[] { new OracleParameter("NAME", user) });
+        }
+
+        public static string Field(string user, string column)
+        {
+            return Query("select " + column + " from SM_USERS_T where USERNAME = :NAME", new OracleParameter("NAME", user)).Rows[0][0].ToString();
+        }
+    }
+}

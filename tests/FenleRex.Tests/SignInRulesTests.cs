@@ -1,0 +1,83 @@
+using FenleRex.BelvaVia.Models.NewSecurity;
+using FenleRex.BelvaVia.Services.NewSecurity;
+using FenleRex.DordaTia.Utils;
+using Oracle.ManagedDataAccess.Client;
+using Xunit;
+
+namespace FenleRex.Tests
+{
+    /// <summary>The checks UserService makes on sign-in, against the seeded database.</summary>
+    public class SignInRulesTests
+    {
+        readonly UserService service = new UserService();
+
+        User Validate(string name, string password) { return service.ValidateUser(new User { USERNAME = name, PASSWORD = password }); }
+
+        int History(string name, string tag)
+        {
+            return System.Convert.ToInt32(Db.Query("select count(*) from SM_USER_LOGIN_HIST_T where USERNAME = :N and STATUS_TAG = :T",
+                new OracleParameter("N", name), new OracleParameter("T", tag)).Rows[0][0]);
+        }
+
+        [Fact]
+        public void RightPasswordSignsInAndWritesSuccessHistory()
+        {
+            string name = Db.NewUser("Secret@123");
+            User u = Validate(name, "Secret@123");
+            Assert.Equal(name, u.USERNAME);
+            Assert.Equal("Test User", u.FullName);
+            Assert.Equal(1, History(name, "S"));
+        }
+
+        [Fact]
+        public void WrongPasswordOrUnknownUserGivesInvalidCredentialsAndErrorHistory()
+        {
+            string name = Db.NewUser("Secret@123");
+            var ex = Assert.Throws<JaldaTec>(() => Validate(name, "Wrong@123"));
+            Assert.Equal(FenleRex.WelneLix.Labels.NewSecurity.UserSetup.invalid_credentials, ex.Message);
+            Assert.Equal(1, History(name, "E"));
+            string ghost = "nobody" + System.Guid.NewGuid().ToString("N").Substring(0, 6);
+            ex = Assert.Throws<JaldaTec>(() => Validate(ghost, "Wrong@123"));
+            Assert.Equal(FenleRex.WelneLix.Labels.NewSecurity.UserSetup.invalid_credentials, ex.Message);
+            Assert.Equal(1, History(ghost, "E"));
+        }
+
+        [Fact]
+        public void InactiveAndLockedProfilesAreRefused()
+        {
+            string name = Db.NewUser("Secret@123");
+            Db.Set(name, "ACTIVE = '0'");
+            Assert.Equal("User Profile is Inactive", Assert.Throws<JaldaTec>(() => Validate(name, "Secret@123")).Message);
+            Db.Set(name, "LOCK_TAG = 'Y'");
+            Assert.Equal("User Profile is Locked", Assert.Throws<JaldaTec>(() => Validate(name, "Secret@123")).Message);
+        }
+
+        [Fact]
+        public void ExpiredPasswordIsFlaggedForChangeAndNearExpiryWarns()
+        {
+            string expired = Db.NewUser("Secret@123");
+            Db.Set(expired, "PASSWORD_LAST_CHANGE_DATE = sysdate - 400");
+            Validate(expired, "Secret@123");
+            Assert.Equal("Y", Db.Field(expired, "FORCE_PASSWORD_CHANGE"));
+
+            string nearly = Db.NewUser("Secret@123");
+            Db.Set(nearly, "PASSWORD_LAST_CHANGE_DATE = sysdate - 175");
+            Validate(nearly, "Secret@123");
+            Assert.Equal("Y", Db.Field(nearly, "PASS_CHANGE_WARNING"));
+            Assert.NotEqual("Y", Db.Field(nearly, "FORCE_PASSWORD_CHANGE"));
+        }
+
+        [Fact]
+        public void TooManyFailedAttemptsLocksTheProfile()
+        {
+            string name = Db.NewUser("Secret@123");
+            Db.Set(name, "LOGIN_ATTEMPTS = 5");
+            service.CheckForInvalidLoginMaxAttempts(name);
+            service.UpdateUserLoginAttempt(name);
+            var ex = Assert.Throws<JaldaTec>(() => service.CheckForInvalidLoginMaxAttempts(name));
+            Assert.Contains("Max Login Attempts Exceeded", ex.Message);
+            Assert.Equal("Y", Db.Field(name, "LOCK_TAG"));
+            Assert.Equal("0", Db.Field(name, "ACTIVE"));
+        }
+    }
+}

@@ -139,7 +139,7 @@ namespace FenleRex.WelneLix.CalvoVio.OAuth
                     }
 
                     AuthenticationProperties properties = new AuthenticationProperties(data);
-                    var oauthIdentity = new ClaimsIdentity(claims, Startup.OAuthOptions.AuthenticationType);
+                    var oauthIdentity = new ClaimsIdentity(claims, OAuthDefaults.AuthenticationType);
 
                     AuthenticationTicket ticket = new AuthenticationTicket(oauthIdentity, properties);
                     context.Validated(ticket);

@@ -1,0 +1,1 @@
+<%@ Application Codebehind="Global.asax.cs" Inherits="FenleRex.WelneLix.Global" Language="C#" %>

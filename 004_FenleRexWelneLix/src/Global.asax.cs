@@ -37,8 +37,6 @@ namespace FenleRex.WelneLix
             PelnoLor.SetBaseURLForPDF(settings["base_url_for_pdf"]);
             if (!String.IsNullOrEmpty(settings["reserved_records"]))
                 PelnoLor.SetReservedRecords(JsonConvert.DeserializeObject<Dictionary<string, ZealReservedTableRecord>>(settings["reserved_records"]));
-            PelnoLor.SetFromWeb(true);
-            PelnoLor.SetFromAsyc(false);
 
             // Web API: attribute routes, the public API handler, JSON answers.
             GlobalConfiguration.Configure(config =>

@@ -72,7 +72,7 @@ namespace Microsoft.Owin.Host.SystemWeb
                 WriteError(context, "unsupported_grant_type", null);
                 return;
             }
-            var grantContext = new OAuthGrantResourceOwnerCredentialsContext(owinContext, clientId, form["username"], form["password"]);
+            var grantContext = new OAuthGrantResourceOwnerCredentialsContext(owinContext, form["username"], form["password"]);
             options.Provider.GrantResourceOwnerCredentials(grantContext).GetAwaiter().GetResult();
             if (!grantContext.IsValidated || grantContext.Ticket == null)
             {
@@ -85,7 +85,7 @@ namespace Microsoft.Owin.Host.SystemWeb
             ticket.Properties.IssuedUtc = now;
             ticket.Properties.ExpiresUtc = now.Add(options.AccessTokenExpireTimeSpan);
 
-            var tokenContext = new OAuthTokenEndpointContext(owinContext, ticket);
+            var tokenContext = new OAuthTokenEndpointContext(ticket);
             options.Provider.TokenEndpoint(tokenContext).GetAwaiter().GetResult();
 
             var body = new Dictionary<string, object>

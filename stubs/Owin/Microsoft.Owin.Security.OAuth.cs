@@ -13,7 +13,6 @@ namespace Microsoft.Owin.Security.OAuth
 
     public class OAuthAuthorizationServerOptions
     {
-        public string AuthenticationType { get; set; } = OAuthDefaults.AuthenticationType;
         public string TokenEndpointPath { get; set; }
         public OAuthAuthorizationServerProvider Provider { get; set; }
         public TimeSpan AccessTokenExpireTimeSpan { get; set; } = TimeSpan.FromMinutes(20);
@@ -38,25 +37,20 @@ namespace Microsoft.Owin.Security.OAuth
         public IOwinContext OwinContext { get; private set; }
         public IOwinRequest Request => OwinContext.Request;
         public bool IsValidated { get; private set; }
-        public bool HasError { get; private set; }
         public string Error { get; private set; }
         public string ErrorDescription { get; private set; }
 
         public virtual bool Validated()
         {
             IsValidated = true;
-            HasError = false;
             return true;
         }
-
-        public void SetError(string error) { SetError(error, null); }
 
         public void SetError(string error, string errorDescription)
         {
             Error = error;
             ErrorDescription = errorDescription;
             IsValidated = false;
-            HasError = true;
         }
     }
 
@@ -100,41 +94,32 @@ namespace Microsoft.Owin.Security.OAuth
 
     public class OAuthGrantResourceOwnerCredentialsContext : BaseValidatingTicketContext
     {
-        public OAuthGrantResourceOwnerCredentialsContext(IOwinContext context, string clientId, string userName, string password)
+        public OAuthGrantResourceOwnerCredentialsContext(IOwinContext context, string userName, string password)
             : base(context, null)
         {
-            ClientId = clientId;
             UserName = userName;
             Password = password;
         }
 
-        public string ClientId { get; private set; }
         public string UserName { get; private set; }
         public string Password { get; private set; }
     }
 
     public class OAuthGrantRefreshTokenContext : BaseValidatingTicketContext
     {
-        public OAuthGrantRefreshTokenContext(IOwinContext context, AuthenticationTicket ticket, string clientId) : base(context, ticket)
+        public OAuthGrantRefreshTokenContext(IOwinContext context, AuthenticationTicket ticket) : base(context, ticket)
         {
-            ClientId = clientId;
         }
-
-        public string ClientId { get; private set; }
     }
 
     public class OAuthTokenEndpointContext
     {
-        public OAuthTokenEndpointContext(IOwinContext context, AuthenticationTicket ticket)
+        public OAuthTokenEndpointContext(AuthenticationTicket ticket)
         {
-            OwinContext = context;
-            Identity = ticket.Identity;
             Properties = ticket.Properties;
             AdditionalResponseParameters = new Dictionary<string, object>(StringComparer.Ordinal);
         }
 
-        public IOwinContext OwinContext { get; private set; }
-        public System.Security.Claims.ClaimsIdentity Identity { get; private set; }
         public AuthenticationProperties Properties { get; private set; }
         public IDictionary<string, object> AdditionalResponseParameters { get; private set; }
     }

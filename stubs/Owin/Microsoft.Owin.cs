@@ -57,7 +57,15 @@ namespace Microsoft.Owin.Infrastructure
 {
     public class SystemClock
     {
-        public DateTimeOffset UtcNow => new DateTimeOffset(DateTime.UtcNow.Ticks - DateTime.UtcNow.Ticks % TimeSpan.TicksPerSecond, TimeSpan.Zero);
+        public DateTimeOffset UtcNow
+        {
+            get
+            {
+                // Whole seconds, as tickets keep them.
+                DateTime utcNow = DateTime.UtcNow;
+                return new DateTimeOffset(utcNow.AddTicks(-(utcNow.Ticks % TimeSpan.TicksPerSecond)));
+            }
+        }
     }
 }
 

@@ -73,8 +73,7 @@ namespace FenleRex.Tests
             string name = Db.NewUser("Secret@123");
             Db.Set(name, "LOGIN_ATTEMPTS = 5");
             service.CheckForInvalidLoginMaxAttempts(name);
-            service.UpdateUserLoginAttempt(name);
-            var ex = Assert.Throws<JaldaTec>(() => service.CheckForInvalidLoginMaxAttempts(name));
+            var ex = Assert.Throws<JaldaTec>(() => service.UpdateUserLoginAttempt(name));
             Assert.Contains("Max Login Attempts Exceeded", ex.Message);
             Assert.Equal("Y", Db.Field(name, "LOCK_TAG"));
             Assert.Equal("0", Db.Field(name, "ACTIVE"));

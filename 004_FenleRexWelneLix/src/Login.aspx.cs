@@ -31,7 +31,20 @@ namespace FenleRex.WelneLix
             try
             {
                 UserService service = new UserService();
-                User user = service.ValidateUser(new User { USERNAME = txtUsername.Value, PASSWORD = txtPassword.Value });
+                service.CheckForInvalidLoginMaxAttempts(txtUsername.Value);
+                User user;
+                try
+                {
+                    user = service.ValidateUser(new User { USERNAME = txtUsername.Value, PASSWORD = txtPassword.Value });
+                }
+                catch (JaldaTec ex) when (ex.Message == Labels.NewSecurity.UserSetup.invalid_credentials)
+                {
+                    // A wrong password counts towards the lock that CheckForInvalidLoginMaxAttempts applies.
+                    service.UpdateUserLoginAttempt(txtUsername.Value);
+                    throw;
+                }
+                service.ClearUserLoginAttempt(user.USERNAME);
+                service.UpdateLastLogin(user.USERNAME);
                 string authToken = Guid.NewGuid().ToString();
                 service.SetSessionValuesOnLogin(authToken, user, Session);
 

@@ -1,0 +1,101 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Http;
+using System.Text.RegularExpressions;
+using Oracle.ManagedDataAccess.Client;
+using Xunit;
+
+namespace FenleRex.Tests
+{
+    /// <summary>
+    /// Sign-in as a user does it, through the host that start.sh runs on 127.0.0.1:8080:
+    /// Login.aspx, AppSelection.aspx, the master layout's menu, and the Web API behind [Authorize].
+    /// </summary>
+    public class SignInTests
+    {
+        const string Url = "http://127.0.0.1:8080/";
+        readonly CookieContainer cookies = new CookieContainer();
+        readonly HttpClient http;
+
+        public SignInTests()
+        {
+            http = new HttpClient(new HttpClientHandler { CookieContainer = cookies, AllowAutoRedirect = false }) { BaseAddress = new Uri(Url) };
+        }
+
+        string Get(string path, out HttpStatusCode code)
+        {
+            var r = http.GetAsync(path).Result;
+            code = r.StatusCode;
+            return r.Content.ReadAsStringAsync().Result;
+        }
+
+        /// <summary>Posts a Web Forms page back with its hidden state fields and the given values.</summary>
+        HttpResponseMessage PostBack(string path, string page, Dictionary<string, string> values)
+        {
+            var form = new Dictionary<string, string>(values);
+            foreach (Match m in Regex.Matches(page, "<input type=\"hidden\" name=\"(__\\w+)\" id=\"\\w+\" value=\"([^\"]*)\""))
+                form[m.Groups[1].Value] = WebUtility.HtmlDecode(m.Groups[2].Value);
+            return http.PostAsync(path, new FormUrlEncodedContent(form)).Result;
+        }
+
+        HttpResponseMessage SignIn(string user, string password)
+        {
+            string page = Get("Login.aspx", out HttpStatusCode code);
+            Assert.Equal(HttpStatusCode.OK, code);
+            return PostBack("Login.aspx", page, new Dictionary<string, string> { { "txtUsername", user }, { "txtPassword", password }, { "btnLogin", "Sign in" } });
+        }
+
+        [Fact]
+        public void WrongPasswordShowsInvalidCredentialsAndWritesHistory()
+        {
+            string name = Db.NewUser("Secret@123");
+            var r = SignIn(name, "Wrong@123");
+            Assert.Equal(HttpStatusCode.OK, r.StatusCode);
+            Assert.Contains(FenleRex.WelneLix.Labels.NewSecurity.UserSetup.invalid_credentials, r.Content.ReadAsStringAsync().Result);
+            Assert.Equal("1", Db.Query("select count(*) from SM_USER_LOGIN_HIST_T where USERNAME = :N and STATUS_TAG = 'E'",
+                new OracleParameter("N", name)).Rows[0][0].ToString());
+            Assert.Equal("1", Db.Field(name, "LOGIN_ATTEMPTS"));
+        }
+
+        [Fact]
+        public void AdminSignsInChoosesApplicationAndSeesMenu()
+        {
+            var r = SignIn("admin", "Admin@12345");
+            Assert.Equal(HttpStatusCode.Found, r.StatusCode);
+            Assert.EndsWith("/AppSelection.aspx", r.Headers.Location.ToString());
+
+            string page = Get("AppSelection.aspx", out HttpStatusCode code);
+            Assert.Equal(HttpStatusCode.OK, code);
+            Assert.Contains("Head Organisation", page);
+            Assert.Contains("<option value=\"1\">Security</option>", page);
+
+            r = PostBack("AppSelection.aspx", page, new Dictionary<string, string> { { "Select1", "1" }, { "APPLICATION_ID", "1" }, { "BRANCH_ID", "1" }, { "btnLogin", "Continue" } });
+            Assert.Equal(HttpStatusCode.Found, r.StatusCode);
+            string layout = Get(r.Headers.Location.ToString(), out code);
+            Assert.Equal(HttpStatusCode.OK, code);
+            Assert.Contains("User Setup", layout);
+            Assert.Contains("Head Office", layout);
+        }
+
+        [Fact]
+        public void UserListNeedsSignInByCookieOrToken()
+        {
+            Get("api/UserSetup/GetDataForDisplay", out HttpStatusCode code);
+            Assert.Equal(HttpStatusCode.Unauthorized, code);
+
+            SignIn("admin", "Admin@12345");
+            string json = Get("api/UserSetup/GetDataForDisplay", out code);
+            Assert.Equal(HttpStatusCode.OK, code);
+            Assert.Contains("admin", json);
+
+            var token = new HttpClient().PostAsync(Url + "token", new FormUrlEncodedContent(new Dictionary<string, string>
+                { { "grant_type", "password" }, { "username", "admin" }, { "password", "Admin@12345" } })).Result;
+            string access = Regex.Match(token.Content.ReadAsStringAsync().Result, "\"access_token\":\"([^\"]+)\"").Groups[1].Value;
+            var bearer = new HttpClient();
+            bearer.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", access);
+            var answer = bearer.GetAsync(Url + "api/UserSetup/GetDataForDisplay").Result;
+            Assert.Equal(HttpStatusCode.OK, answer.StatusCode);
+        }
+    }
+}

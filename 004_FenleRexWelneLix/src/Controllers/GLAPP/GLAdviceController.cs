@@ -130,7 +130,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
 
                 // Validation comes after the folder is created, so a rejected file can still leave
                 // an empty advice folder behind.
-                file.ValidateFile();
+                ProjectGlobalValues.ValidateFile(file);
                 // SaveAs overwrites an existing file of the same name. The file is written before
                 // the service call, so it is already on disk when SaveAdviceAttachment runs.
                 file.SaveAs(filepath);

@@ -7,7 +7,6 @@ using FenleRex.WelneLix.Services.Reports;
 using FenleRex.WelneLix.Models;
 using System.Web.SessionState;
 using FenleRex.WelneLix.Models.DTO;
-using System.Web.Http.Cors;
 using FenleRex.DordaTia.Utils;
 using System.Web.UI.WebControls;
 using DevExpress.Web.ASPxPivotGrid;

@@ -13,7 +13,6 @@ using System.Resources;
 using System.Security.AccessControl;
 using System.Text;
 using System.Web.Configuration;
-using System.Web.Mvc.Html;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.DTO;
 using FenleRex.DordaTia;

@@ -6,7 +6,6 @@ using System;
 using System.Linq;
 using System.Text;
 using System.Web;
-using System.Web.Mvc;
 using System.Data;
 
 namespace FenleRex.WelneLix.Services

@@ -14,7 +14,6 @@ using System.Drawing.Imaging;
 using FenleRex.WelneLix.Labels;
 using System.Net.Http.Headers;
 using DevExpress.XtraPrinting.BarCode;
-using System.Web.Http.Cors;
 
 namespace FenleRex.WelneLix.Controllers.OnBoarding
 {

@@ -13,7 +13,6 @@ using System.Drawing.Imaging;
 using FenleRex.WelneLix.Labels;
 using System.Net.Http.Headers;
 using DevExpress.XtraPrinting.BarCode;
-using System.Web.Http.Cors;
 using System.Linq.Expressions;
 
 namespace FenleRex.WelneLix.Controllers.OnBoarding

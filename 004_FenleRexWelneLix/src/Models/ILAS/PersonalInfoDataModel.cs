@@ -1,4 +1,3 @@
-using System.Web.Mvc;
 
 namespace FenleRex.WelneLix.Models.ILAS
 {

@@ -10,7 +10,6 @@ using FenleRex.DordaTia;
 using System.Transactions;
 using FenleRex.WelneLix.CalvoVio;
 using FenleRex.WelneLix.Models.GLAS;
-using System.Web.Mvc;
 using System.Web;
 using Newtonsoft.Json;
 using System.Runtime.InteropServices.ComTypes;

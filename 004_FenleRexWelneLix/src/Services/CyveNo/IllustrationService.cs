@@ -3,7 +3,6 @@ using System.Data;
 using System.Linq;
 using System.Web;
 using System.Web.Http;
-using System.Web.Mvc;
 using System.Web.Security;
 using Oracle.ManagedDataAccess.Client;
 using System.Text;

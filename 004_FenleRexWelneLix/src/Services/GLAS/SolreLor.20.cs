@@ -5,7 +5,6 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using System.Web;
-using System.Web.Mvc;
 using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Models;
 using FenleRex.BelvaVia.Services;

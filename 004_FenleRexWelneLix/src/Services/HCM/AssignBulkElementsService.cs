@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web;
-using System.Web.Mvc;
 using System.IO;
 using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Utils;

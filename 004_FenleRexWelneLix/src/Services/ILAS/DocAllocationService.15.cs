@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using System.Web;
 using System.Web.UI;
-using System.Web.Mvc;
 using System.Security.Cryptography;
 using System.Collections.Generic;
 using FenleRex.WelneLix.CalvoVio;

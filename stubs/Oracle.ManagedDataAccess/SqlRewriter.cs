@@ -1,0 +1,593 @@
+// Stand-in for Oracle's ODP.NET, handing on to Npgsql (PostgreSQL with the orafce extension).
+// This file: a small SQL rewriter. It changes only the Oracle forms PostgreSQL cannot parse:
+// bare SYSDATE, seq.NEXTVAL/CURRVAL, ROWNUM, LISTAGG ... WITHIN GROUP, MINUS, (+) outer joins,
+// CONNECT BY (single source), subqueries in FROM without an alias, and anonymous PL/SQL blocks.
+// Whatever it cannot rewrite safely it leaves as it is.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+
+namespace Oracle.ManagedDataAccess.Client
+{
+    internal enum TK { Word, QIdent, Str, Num, Param, Sym, WS, Comment }
+
+    internal sealed class N
+    {
+        public TK K;
+        public string T;
+        public List<N> Kids; // set for a parenthesised group "( Kids )"
+        public N(TK k, string t) { K = k; T = t; }
+        public static N Group(List<N> kids) { return new N(TK.Sym, "(") { Kids = kids }; }
+        public bool IsGroup { get { return Kids != null; } }
+        public bool Sig { get { return K != TK.WS && K != TK.Comment; } }
+        public bool Is(string w) { return Kids == null && (K == TK.Word || K == TK.Sym) && string.Equals(T, w, StringComparison.OrdinalIgnoreCase); }
+    }
+
+    internal static class SqlRewriter
+    {
+        static readonly ConcurrentDictionary<string, string> Cache = new ConcurrentDictionary<string, string>();
+
+        public static string Rewrite(string sql)
+        {
+            if (string.IsNullOrWhiteSpace(sql)) return sql;
+            string done;
+            if (Cache.TryGetValue(sql, out done)) return done;
+            try { done = RewriteCore(sql); }
+            catch { done = sql; } // a form this rewriter does not know goes to the server unchanged
+            if (Cache.Count > 5000) Cache.Clear();
+            Cache[sql] = done;
+            return done;
+        }
+
+        static string RewriteCore(string sql)
+        {
+            var root = Tree(Tokenize(sql));
+            if (root == null) return sql;
+            int counter = 0;
+            Level(root, ref counter);
+            string text = Render(root);
+            var first = root.FirstOrDefault(n => n.Sig);
+            if (first != null && (first.Is("BEGIN") || first.Is("DECLARE")))
+                text = "DO $orastub$ " + text.Trim().TrimEnd('/').Trim() + " $orastub$";
+            return text;
+        }
+
+        // ---------------------------------------------------------------- tokens and tree
+
+        public static List<N> Tokenize(string s)
+        {
+            var list = new List<N>();
+            int i = 0, n = s.Length;
+            while (i < n)
+            {
+                char c = s[i];
+                int st = i;
+                if (char.IsWhiteSpace(c)) { while (i < n && char.IsWhiteSpace(s[i])) i++; list.Add(new N(TK.WS, s.Substring(st, i - st))); }
+                else if (c == '-' && i + 1 < n && s[i + 1] == '-') { while (i < n && s[i] != '\n') i++; list.Add(new N(TK.Comment, s.Substring(st, i - st))); }
+                else if (c == '/' && i + 1 < n && s[i + 1] == '*') { int e = s.IndexOf("*/", i + 2, StringComparison.Ordinal); i = e < 0 ? n : e + 2; list.Add(new N(TK.Comment, s.Substring(st, i - st))); }
+                else if (c == '\'' || c == '"')
+                {
+                    i++;
+                    while (i < n) { if (s[i] == c) { if (i + 1 < n && s[i + 1] == c) { i += 2; continue; } i++; break; } i++; }
+                    list.Add(new N(c == '\'' ? TK.Str : TK.QIdent, s.Substring(st, i - st)));
+                }
+                else if (c == '$' && i + 1 < n && (s[i + 1] == '$' || char.IsLetter(s[i + 1])))
+                {
+                    // dollar quoting (only in text this stand-in made itself, or PostgreSQL-only SQL)
+                    int e = s.IndexOf('$', i + 1);
+                    string tag = e < 0 ? null : s.Substring(i, e - i + 1);
+                    int close = tag == null ? -1 : s.IndexOf(tag, e + 1, StringComparison.Ordinal);
+                    i = close < 0 ? n : close + tag.Length;
+                    list.Add(new N(TK.Str, s.Substring(st, i - st)));
+                }
+                else if (char.IsDigit(c) || (c == '.' && i + 1 < n && char.IsDigit(s[i + 1])))
+                {
+                    while (i < n && (char.IsDigit(s[i]) || s[i] == '.')) i++;
+                    if (i < n && (s[i] == 'e' || s[i] == 'E') && i + 1 < n && (char.IsDigit(s[i + 1]) || ((s[i + 1] == '+' || s[i + 1] == '-') && i + 2 < n && char.IsDigit(s[i + 2]))))
+                    { i += 2; while (i < n && char.IsDigit(s[i])) i++; }
+                    list.Add(new N(TK.Num, s.Substring(st, i - st)));
+                }
+                else if (char.IsLetter(c) || c == '_')
+                {
+                    while (i < n && (char.IsLetterOrDigit(s[i]) || s[i] == '_' || s[i] == '$' || s[i] == '#')) i++;
+                    list.Add(new N(TK.Word, s.Substring(st, i - st)));
+                }
+                else if (c == ':' && i + 1 < n && (char.IsLetterOrDigit(s[i + 1]) || s[i + 1] == '_'))
+                {
+                    i++;
+                    while (i < n && (char.IsLetterOrDigit(s[i]) || s[i] == '_' || s[i] == '$' || s[i] == '#')) i++;
+                    list.Add(new N(TK.Param, s.Substring(st, i - st)));
+                }
+                else
+                {
+                    string two = i + 1 < n ? s.Substring(i, 2) : null;
+                    if (two == "<=" || two == ">=" || two == "<>" || two == "!=" || two == "||" || two == "=>" || two == "::" || two == ":=" || two == "^=") i += 2; else i++;
+                    list.Add(new N(TK.Sym, s.Substring(st, i - st)));
+                }
+            }
+            return list;
+        }
+
+        static List<N> Tree(List<N> flat)
+        {
+            var stack = new Stack<List<N>>();
+            var cur = new List<N>();
+            foreach (var t in flat)
+            {
+                if (t.K == TK.Sym && t.T == "(") { stack.Push(cur); cur = new List<N>(); }
+                else if (t.K == TK.Sym && t.T == ")")
+                {
+                    if (stack.Count == 0) return null;
+                    var g = N.Group(cur); cur = stack.Pop(); cur.Add(g);
+                }
+                else cur.Add(t);
+            }
+            return stack.Count == 0 ? cur : null;
+        }
+
+        public static string Render(IEnumerable<N> seq)
+        {
+            var sb = new StringBuilder();
+            Render(seq, sb);
+            return sb.ToString();
+        }
+
+        static void Render(IEnumerable<N> seq, StringBuilder sb)
+        {
+            foreach (var n in seq)
+            {
+                if (n.IsGroup) { sb.Append('('); Render(n.Kids, sb); sb.Append(')'); }
+                else sb.Append(n.T);
+            }
+        }
+
+        static List<N> Parse(string text) { return Tree(Tokenize(text)); }
+        static N W(string t) { return new N(TK.Word, t); }
+        static N Sp() { return new N(TK.WS, " "); }
+
+        static int NextSig(List<N> s, int i) { for (int j = i + 1; j < s.Count; j++) if (s[j].Sig) return j; return -1; }
+        static int PrevSig(List<N> s, int i) { for (int j = i - 1; j >= 0; j--) if (s[j].Sig) return j; return -1; }
+        static List<N> Trim(List<N> s)
+        {
+            int a = 0, b = s.Count;
+            while (a < b && !s[a].Sig) a++;
+            while (b > a && !s[b - 1].Sig) b--;
+            return s.GetRange(a, b - a);
+        }
+
+        // ---------------------------------------------------------------- levels
+
+        static void Level(List<N> seq, ref int counter)
+        {
+            foreach (var n in seq) if (n.IsGroup) Level(n.Kids, ref counter);
+            QueryLevel(seq, ref counter);
+            Tokens(seq);
+        }
+
+        static readonly HashSet<string> SetOps = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { "UNION", "INTERSECT", "EXCEPT", "MINUS" };
+
+        static void QueryLevel(List<N> seq, ref int counter)
+        {
+            int start = -1;
+            int f = NextSig(seq, -1);
+            if (f < 0) return;
+            if (seq[f].Is("WITH"))
+            {
+                // skip the named subqueries: WITH a AS (...), b AS (...) SELECT ...
+                for (int j = f; j < seq.Count; j++)
+                    if (seq[j].Is("SELECT")) { int p = PrevSig(seq, j); if (p >= 0 && (seq[p].IsGroup)) { start = j; break; } }
+            }
+            else if (seq[f].Is("SELECT")) start = f;
+            else if (seq[f].Is("INSERT"))
+            {
+                for (int j = f; j < seq.Count; j++) if (seq[j].Is("SELECT")) { start = j; break; }
+            }
+            if (start < 0) return;
+
+            // split into set-operation branches
+            var bounds = new List<int> { start };
+            for (int j = start; j < seq.Count; j++)
+                if (seq[j].K == TK.Word && SetOps.Contains(seq[j].T)) bounds.Add(j);
+            bool inSetOp = bounds.Count > 1;
+            var pieces = new List<List<N>>();
+            for (int b = 0; b < bounds.Count; b++)
+            {
+                int from = bounds[b], to = b + 1 < bounds.Count ? bounds[b + 1] : seq.Count;
+                pieces.Add(seq.GetRange(from, to - from));
+            }
+            var rebuilt = new List<N>();
+            foreach (var piece in pieces)
+            {
+                // a piece after the first starts with its set operator (and ALL / DISTINCT)
+                int sel = -1;
+                for (int j = 0; j < piece.Count; j++) { if (piece[j].Is("SELECT")) { sel = j; break; } if (piece[j].IsGroup) break; }
+                if (sel < 0) { rebuilt.AddRange(piece); continue; }
+                var head = piece.GetRange(0, sel);
+                var branch = piece.GetRange(sel, piece.Count - sel);
+                branch = Branch(branch, inSetOp, ref counter);
+                rebuilt.AddRange(head);
+                rebuilt.AddRange(branch);
+            }
+            seq.RemoveRange(start, seq.Count - start);
+            seq.AddRange(rebuilt);
+        }
+
+        sealed class Clauses
+        {
+            public int From = -1, Where = -1, Start = -1, Connect = -1, Group = -1, Having = -1, Order = -1, Tail = -1;
+            public List<int> All = new List<int>();
+            public int EndOf(int kw, int count) { foreach (var k in All) if (k > kw) return k; return count; }
+        }
+
+        static Clauses Find(List<N> b)
+        {
+            var c = new Clauses();
+            for (int i = 0; i < b.Count; i++)
+            {
+                var n = b[i];
+                if (n.K != TK.Word || n.IsGroup) continue;
+                int nx = NextSig(b, i);
+                bool by = nx >= 0 && b[nx].Is("BY");
+                if (n.Is("FROM") && c.From < 0) { c.From = i; c.All.Add(i); }
+                else if (n.Is("WHERE") && c.Where < 0) { c.Where = i; c.All.Add(i); }
+                else if (n.Is("START") && nx >= 0 && b[nx].Is("WITH") && c.Start < 0) { c.Start = i; c.All.Add(i); }
+                else if (n.Is("CONNECT") && by && c.Connect < 0) { c.Connect = i; c.All.Add(i); }
+                else if (n.Is("GROUP") && by && c.Group < 0) { c.Group = i; c.All.Add(i); }
+                else if (n.Is("HAVING") && c.Having < 0) { c.Having = i; c.All.Add(i); }
+                else if (n.Is("ORDER") && by && c.Order < 0) { c.Order = i; c.All.Add(i); }
+                else if ((n.Is("OFFSET") || n.Is("FETCH") || n.Is("LIMIT") || (n.Is("FOR") && nx >= 0 && b[nx].Is("UPDATE"))) && c.Tail < 0) { c.Tail = i; c.All.Add(i); }
+            }
+            c.All.Sort();
+            return c;
+        }
+
+        static List<N> Branch(List<N> b, bool inSetOp, ref int counter)
+        {
+            AddMissingAliases(b, ref counter);
+            var limit = RownumLimit(b);
+            OuterJoins(b);
+            b = ConnectBy(b);
+            if (limit != null)
+            {
+                int end = b.Count;
+                while (end > 0 && !b[end - 1].Sig) end--;
+                var tail = b.GetRange(end, b.Count - end);
+                b.RemoveRange(end, b.Count - end);
+                if (inSetOp)
+                {
+                    // in a UNION the limit stays with its own branch; a closing ORDER BY stays outside
+                    int order = Find(b).Order;
+                    var after = order < 0 ? new List<N>() : b.GetRange(order, b.Count - order);
+                    if (order >= 0) b.RemoveRange(order, b.Count - order);
+                    b.Add(Sp()); b.Add(W("LIMIT")); b.Add(Sp()); b.AddRange(limit);
+                    b = new List<N> { N.Group(b) };
+                    if (after.Count > 0) { b.Add(Sp()); b.AddRange(after); }
+                }
+                else { b.Add(Sp()); b.Add(W("LIMIT")); b.Add(Sp()); b.AddRange(limit); }
+                b.AddRange(tail);
+            }
+            return b;
+        }
+
+        // subqueries in FROM need an alias in PostgreSQL 15
+        static readonly HashSet<string> AfterFromItem = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
+        { "WHERE", "GROUP", "ORDER", "HAVING", "UNION", "INTERSECT", "EXCEPT", "MINUS", "CONNECT", "START", "LEFT", "RIGHT", "INNER", "FULL", "CROSS", "JOIN", "NATURAL", "ON", "LIMIT", "OFFSET", "FETCH", "FOR", "WINDOW", "USING" };
+
+        static void AddMissingAliases(List<N> b, ref int counter)
+        {
+            var c = Find(b);
+            if (c.From < 0) return;
+            int end = c.EndOf(c.From, b.Count);
+            for (int i = c.From + 1; i < end; i++)
+            {
+                var g = b[i];
+                if (!g.IsGroup) continue;
+                int p = PrevSig(b, i);
+                if (!(p == c.From || b[p].Is(",") || b[p].Is("JOIN"))) continue;
+                int k = NextSig(g.Kids, -1);
+                if (k < 0 || !(g.Kids[k].Is("SELECT") || g.Kids[k].Is("WITH") || g.Kids[k].IsGroup)) continue;
+                int nx = NextSig(b, i);
+                if (nx < 0 || b[nx].Is(",") || (b[nx].K == TK.Word && AfterFromItem.Contains(b[nx].T)))
+                {
+                    b.Insert(i + 1, W("orastub_sq" + (++counter)));
+                    b.Insert(i + 1, Sp());
+                    end += 2;
+                }
+            }
+        }
+
+        // split a condition on top-level AND; null when it has a top-level OR
+        static List<List<N>> Conjuncts(List<N> cond)
+        {
+            var res = new List<List<N>>();
+            var cur = new List<N>();
+            int caseDepth = 0; bool between = false;
+            foreach (var n in cond)
+            {
+                if (n.Is("CASE")) caseDepth++;
+                else if (n.Is("END") && caseDepth > 0) caseDepth--;
+                else if (caseDepth == 0 && n.Is("OR")) return null;
+                else if (caseDepth == 0 && n.Is("BETWEEN")) between = true;
+                else if (caseDepth == 0 && n.Is("AND"))
+                {
+                    if (between) between = false;
+                    else { res.Add(Trim(cur)); cur = new List<N>(); continue; }
+                }
+                cur.Add(n);
+            }
+            res.Add(Trim(cur));
+            return res;
+        }
+
+        static List<N> JoinAnd(List<List<N>> conds)
+        {
+            var r = new List<N>();
+            for (int i = 0; i < conds.Count; i++)
+            {
+                if (i > 0) { r.Add(Sp()); r.Add(W("AND")); r.Add(Sp()); }
+                r.AddRange(conds[i]);
+            }
+            return r;
+        }
+
+        static void ReplaceWhere(List<N> b, Clauses c, List<List<N>> conds)
+        {
+            int end = c.EndOf(c.Where, b.Count);
+            var repl = new List<N>();
+            if (conds.Count > 0) { repl.Add(W("WHERE")); repl.Add(Sp()); repl.AddRange(JoinAnd(conds)); repl.Add(Sp()); }
+            b.RemoveRange(c.Where, end - c.Where);
+            b.InsertRange(c.Where, repl);
+        }
+
+        // WHERE ... ROWNUM <= n / < n / = 1 at the top level of a query becomes LIMIT
+        static List<N> RownumLimit(List<N> b)
+        {
+            var c = Find(b);
+            if (c.Where < 0) return null;
+            int end = c.EndOf(c.Where, b.Count);
+            var conds = Conjuncts(b.GetRange(c.Where + 1, end - c.Where - 1));
+            if (conds == null) return null;
+            for (int i = 0; i < conds.Count; i++)
+            {
+                var sig = conds[i].Where(n => n.Sig).ToList();
+                if (sig.Count < 3 || !sig[0].Is("ROWNUM")) continue;
+                string op = sig[1].T;
+                var rest = Trim(conds[i].Skip(conds[i].IndexOf(sig[1]) + 1).ToList());
+                List<N> limit = null;
+                if (op == "<=") limit = rest;
+                else if (op == "<") limit = new List<N> { N.Group(rest), Sp(), new N(TK.Sym, "-"), Sp(), new N(TK.Num, "1") };
+                else if (op == "=" && sig.Count == 3 && sig[2].K == TK.Num) limit = new List<N> { new N(TK.Num, sig[2].T == "1" ? "1" : "0") };
+                if (limit == null || sig[1].IsGroup) continue;
+                conds.RemoveAt(i);
+                ReplaceWhere(b, c, conds);
+                return limit;
+            }
+            return null;
+        }
+
+        sealed class FromItem { public List<N> Nodes; public string Alias; }
+
+        static List<FromItem> FromItems(List<N> b, Clauses c)
+        {
+            int end = c.EndOf(c.From, b.Count);
+            var items = new List<FromItem>();
+            var cur = new List<N>();
+            for (int i = c.From + 1; i <= end; i++)
+            {
+                if (i == end || b[i].Is(","))
+                {
+                    var nodes = Trim(cur);
+                    var sig = nodes.Where(n => n.Sig).ToList();
+                    if (sig.Count == 0) return null;
+                    if (sig.Any(n => n.Is("JOIN") || n.Is("ON") || n.Is("USING"))) return null;
+                    string alias = null;
+                    var last = sig[sig.Count - 1];
+                    if (last.K == TK.Word && (sig.Count == 1 || !sig[sig.Count - 2].Is("."))) alias = last.T;
+                    else if (last.K == TK.Word && !sig[0].IsGroup) alias = last.T; // schema.table
+                    if (alias == null) return null;
+                    items.Add(new FromItem { Nodes = nodes, Alias = alias });
+                    cur = new List<N>();
+                }
+                else cur.Add(b[i]);
+            }
+            return items;
+        }
+
+        static bool IsPlusMark(N n) { return n.IsGroup && n.Kids.Count(k => k.Sig) == 1 && n.Kids.First(k => k.Sig).Is("+"); }
+
+        static HashSet<string> Qualifiers(List<N> nodes)
+        {
+            var r = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            for (int i = 0; i < nodes.Count; i++)
+            {
+                if (nodes[i].IsGroup) { r.UnionWith(Qualifiers(nodes[i].Kids)); continue; }
+                if (nodes[i].K != TK.Word) continue;
+                int nx = NextSig(nodes, i);
+                if (nx >= 0 && nodes[nx].Is(".")) r.Add(nodes[i].T);
+            }
+            return r;
+        }
+
+        // Oracle's (+) joins in a comma FROM list become CROSS JOIN / LEFT JOIN ... ON
+        static void OuterJoins(List<N> b)
+        {
+            if (!b.Any(IsPlusMark)) return;
+            var c = Find(b);
+            if (c.From < 0 || c.Where < 0) return;
+            var items = FromItems(b, c);
+            if (items == null) return;
+            int wend = c.EndOf(c.Where, b.Count);
+            var conds = Conjuncts(b.GetRange(c.Where + 1, wend - c.Where - 1));
+            if (conds == null) return;
+            var on = new Dictionary<string, List<List<N>>>(StringComparer.OrdinalIgnoreCase);
+            var keep = new List<List<N>>();
+            foreach (var cond in conds)
+            {
+                string opt = null;
+                for (int i = 0; i < cond.Count; i++)
+                {
+                    if (!IsPlusMark(cond[i])) continue;
+                    int col = PrevSig(cond, i), dot = PrevSig(cond, col), al = PrevSig(cond, dot);
+                    if (col < 0 || dot < 0 || al < 0 || !cond[dot].Is(".") || cond[al].K != TK.Word) return;
+                    if (opt != null && !opt.Equals(cond[al].T, StringComparison.OrdinalIgnoreCase)) return;
+                    opt = cond[al].T;
+                }
+                if (opt == null) { keep.Add(cond); continue; }
+                if (!items.Any(it => it.Alias.Equals(opt, StringComparison.OrdinalIgnoreCase))) return;
+                if (!on.ContainsKey(opt)) on[opt] = new List<List<N>>();
+                on[opt].Add(cond.Where(n => !IsPlusMark(n)).ToList());
+            }
+            var required = items.Where(it => !on.ContainsKey(it.Alias)).ToList();
+            var optional = items.Where(it => on.ContainsKey(it.Alias)).ToList();
+            if (required.Count == 0) return;
+
+            var from = new List<N> { W("FROM"), Sp() };
+            var placed = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            for (int i = 0; i < required.Count; i++)
+            {
+                if (i > 0) { from.Add(Sp()); from.Add(W("CROSS JOIN")); from.Add(Sp()); }
+                from.AddRange(required[i].Nodes); placed.Add(required[i].Alias);
+            }
+            var all = new HashSet<string>(items.Select(it => it.Alias), StringComparer.OrdinalIgnoreCase);
+            while (optional.Count > 0)
+            {
+                var next = optional.FirstOrDefault(o => on[o.Alias].SelectMany(Qualifiers).All(q => !all.Contains(q) || placed.Contains(q) || q.Equals(o.Alias, StringComparison.OrdinalIgnoreCase))) ?? optional[0];
+                optional.Remove(next);
+                from.Add(Sp()); from.Add(W("LEFT JOIN")); from.Add(Sp()); from.AddRange(next.Nodes);
+                from.Add(Sp()); from.Add(W("ON")); from.Add(Sp()); from.AddRange(JoinAnd(on[next.Alias]));
+                placed.Add(next.Alias);
+            }
+            from.Add(Sp());
+            // WHERE comes after FROM: replace it first so FROM's indexes stay right
+            ReplaceWhere(b, c, keep);
+            int fend = c.EndOf(c.From, b.Count);
+            b.RemoveRange(c.From, fend - c.From);
+            b.InsertRange(c.From, from);
+        }
+
+        // START WITH ... CONNECT BY over a single FROM item becomes a recursive WITH in a derived table
+        static List<N> ConnectBy(List<N> b)
+        {
+            var c = Find(b);
+            if (c.Connect < 0 || c.From < 0) return b;
+            var items = FromItems(b, c);
+            if (items == null || items.Count != 1) return b;
+            var item = items[0];
+            var sig = item.Nodes.Where(n => n.Sig).ToList();
+            List<N> source;
+            if (sig.Count == 1) source = item.Nodes; // bare table: its name is its alias
+            else
+            {
+                int cut = item.Nodes.LastIndexOf(sig[sig.Count - 1]);
+                if (sig.Count >= 2 && sig[sig.Count - 2].Is("AS")) cut = item.Nodes.LastIndexOf(sig[sig.Count - 2]);
+                source = Trim(item.Nodes.GetRange(0, cut));
+            }
+            string alias = item.Alias;
+            string src = Render(source);
+
+            int cStart = NextSig(b, NextSig(b, c.Connect)); // after CONNECT BY
+            if (b[cStart].Is("NOCYCLE")) cStart = NextSig(b, cStart);
+            var connect = b.GetRange(cStart, c.EndOf(c.Connect, b.Count) - cStart);
+            connect = PriorToParent(connect);
+            List<N> startCond = null;
+            if (c.Start >= 0)
+            {
+                int s = NextSig(b, NextSig(b, c.Start));
+                startCond = b.GetRange(s, c.EndOf(c.Start, b.Count) - s);
+            }
+            string anchor = "SELECT " + alias + ".*, 1 AS level FROM " + src + " " + alias + (startCond != null ? " WHERE " + Render(startCond) : "");
+            // the child row is looked up in a LATERAL subquery, so its unqualified columns are not
+            // ambiguous with the parent's
+            string step = "SELECT orastub_c.*, orastub_h.level + 1 FROM orastub_cb orastub_h CROSS JOIN LATERAL (SELECT " + alias + ".* FROM " + src + " " + alias
+                + " WHERE " + Render(connect) + ") orastub_c WHERE orastub_h.level < 100";
+            var derived = Parse("(WITH RECURSIVE orastub_cb AS (" + anchor + " UNION ALL " + step + ") SELECT * FROM orastub_cb) " + alias + " ");
+            TokensDeep(derived);
+
+            // rebuild: everything but FROM, START WITH and CONNECT BY stays in place
+            var r = new List<N>();
+            int i = 0;
+            while (i < b.Count)
+            {
+                if (i == c.From) { r.Add(W("FROM")); r.Add(Sp()); r.AddRange(derived); i = c.EndOf(c.From, b.Count); }
+                else if (i == c.Start || i == c.Connect) { i = c.EndOf(i, b.Count); }
+                else r.Add(b[i++]);
+            }
+            return r;
+        }
+
+        static List<N> PriorToParent(List<N> cond)
+        {
+            var r = new List<N>();
+            for (int i = 0; i < cond.Count; i++)
+            {
+                if (!cond[i].Is("PRIOR")) { r.Add(cond[i]); continue; }
+                int a = NextSig(cond, i), d = NextSig(cond, a), col = NextSig(cond, d);
+                if (a < 0) { r.Add(cond[i]); continue; }
+                string name = (d >= 0 && cond[d].Is(".") && col >= 0) ? cond[col].T : cond[a].T;
+                r.Add(W("orastub_h." + name));
+                i = (d >= 0 && cond[d].Is(".") && col >= 0) ? col : a;
+            }
+            return r;
+        }
+
+        // ---------------------------------------------------------------- single tokens
+
+        static void TokensDeep(List<N> seq)
+        {
+            foreach (var n in seq) if (n.IsGroup) TokensDeep(n.Kids);
+            Tokens(seq);
+        }
+
+        static void Tokens(List<N> seq)
+        {
+            for (int i = 0; i < seq.Count; i++)
+            {
+                var n = seq[i];
+                if (n.K != TK.Word || n.IsGroup) continue;
+                int p = PrevSig(seq, i), nx = NextSig(seq, i);
+                bool afterDot = p >= 0 && seq[p].Is(".");
+                if (n.Is("SYSDATE") && !afterDot && !(nx >= 0 && seq[nx].IsGroup && nx == i + 1)) n.T = "sysdate()";
+                else if (n.Is("ROWNUM") && !afterDot) n.T = "row_number() over ()";
+                else if (n.Is("MINUS")) n.T = "EXCEPT";
+                else if ((n.Is("NEXTVAL") || n.Is("CURRVAL")) && afterDot)
+                {
+                    int s = PrevSig(seq, p);
+                    if (s < 0 || seq[s].K != TK.Word) continue;
+                    int first = s; string name = seq[s].T;
+                    int d2 = PrevSig(seq, s);
+                    if (d2 >= 0 && seq[d2].Is(".") && PrevSig(seq, d2) >= 0 && seq[PrevSig(seq, d2)].K == TK.Word)
+                    { first = PrevSig(seq, d2); name = seq[first].T + "." + name; }
+                    var repl = W(n.T.ToLowerInvariant() + "('" + name + "')");
+                    seq.RemoveRange(first, i - first + 1);
+                    seq.Insert(first, repl);
+                    i = first;
+                }
+                else if (n.Is("LISTAGG") && nx >= 0 && seq[nx].IsGroup) ListAgg(seq, i, nx);
+            }
+        }
+
+        // LISTAGG(x, d) WITHIN GROUP (ORDER BY y) -> string_agg((x)::text, d ORDER BY y)
+        static void ListAgg(List<N> seq, int i, int args)
+        {
+            var parts = new List<List<N>>();
+            var cur = new List<N>();
+            foreach (var k in seq[args].Kids) { if (k.Is(",")) { parts.Add(cur); cur = new List<N>(); } else cur.Add(k); }
+            parts.Add(cur);
+            if (parts.Count > 2) return;
+            var kids = new List<N> { N.Group(Trim(parts[0])), new N(TK.Sym, "::"), W("text"), new N(TK.Sym, ","), Sp() };
+            kids.AddRange(parts.Count == 2 ? Trim(parts[1]) : new List<N> { new N(TK.Str, "''") });
+            int end = args;
+            int w = NextSig(seq, args), g = w >= 0 ? NextSig(seq, w) : -1, o = g >= 0 ? NextSig(seq, g) : -1;
+            if (w >= 0 && seq[w].Is("WITHIN") && g >= 0 && seq[g].Is("GROUP") && o >= 0 && seq[o].IsGroup)
+            {
+                kids.Add(Sp()); kids.AddRange(Trim(seq[o].Kids));
+                end = o;
+            }
+            seq[i].T = "string_agg";
+            seq.RemoveRange(i + 1, end - i);
+            seq.Insert(i + 1, N.Group(kids));
+        }
+    }
+}

@@ -62,7 +62,9 @@ namespace Oracle.ManagedDataAccess.Client
         {
             if (CommandType == CommandType.StoredProcedure) return RunProcedure(behavior);
             var c = Build();
-            var r = Exec(() => c.ExecuteReader());
+            NpgsqlDataReader r;
+            try { r = Exec(() => c.ExecuteReader()); }
+            catch { c.Dispose(); throw; }
             return new OracleDataReader(r, conn, (behavior & CommandBehavior.CloseConnection) != 0, c.Dispose);
         }
 

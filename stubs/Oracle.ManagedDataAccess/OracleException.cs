@@ -9,7 +9,6 @@ using Npgsql;
 
 namespace Oracle.ManagedDataAccess.Client
 {
-    [Serializable]
     public sealed class OracleException : DbException
     {
         public int Number { get; private set; }
@@ -55,8 +54,7 @@ namespace Oracle.ManagedDataAccess.Client
             int number;
             if (!Numbers.TryGetValue(pg.SqlState, out number))
                 return new OracleException(pg.SqlState + ": " + text, 0, e);
-            string detail = pg.ConstraintName != null ? " (" + pg.ConstraintName + ")" : "";
-            return new OracleException("ORA-" + number.ToString("00000") + ": " + text + detail, number, e);
+            return new OracleException("ORA-" + number.ToString("00000") + ": " + text, number, e);
         }
     }
 }

@@ -467,54 +467,95 @@ namespace Oracle.ManagedDataAccess.Client
             b.InsertRange(c.From, from);
         }
 
-        // START WITH ... CONNECT BY over a single FROM item becomes a recursive WITH in a derived table
+        // START WITH ... CONNECT BY: the hierarchy's table becomes a derived table holding a
+        // recursive WITH. With one FROM item the conditions may name columns bare; with several
+        // items (or JOINs) they must all be qualified by one alias, whose item alone is walked.
         static List<N> ConnectBy(List<N> b)
         {
             var c = Find(b);
             if (c.Connect < 0 || c.From < 0) return b;
-            var items = FromItems(b, c);
-            if (items == null || items.Count != 1) return b;
-            var item = items[0];
-            var sig = item.Nodes.Where(n => n.Sig).ToList();
-            List<N> source;
-            if (sig.Count == 1) source = item.Nodes; // bare table: its name is its alias
-            else
-            {
-                int cut = item.Nodes.LastIndexOf(sig[sig.Count - 1]);
-                if (sig.Count >= 2 && sig[sig.Count - 2].Is("AS")) cut = item.Nodes.LastIndexOf(sig[sig.Count - 2]);
-                source = Trim(item.Nodes.GetRange(0, cut));
-            }
-            string alias = item.Alias;
-            string src = Render(source);
-
             int cStart = NextSig(b, NextSig(b, c.Connect)); // after CONNECT BY
             if (b[cStart].Is("NOCYCLE")) cStart = NextSig(b, cStart);
             var connect = b.GetRange(cStart, c.EndOf(c.Connect, b.Count) - cStart);
-            connect = PriorToParent(connect);
-            List<N> startCond = null;
+            var startCond = new List<N>();
             if (c.Start >= 0)
             {
                 int s = NextSig(b, NextSig(b, c.Start));
                 startCond = b.GetRange(s, c.EndOf(c.Start, b.Count) - s);
             }
-            string anchor = "SELECT " + alias + ".*, 1 AS level FROM " + src + " " + alias + (startCond != null ? " WHERE " + Render(startCond) : "");
+
+            int fromEnd = c.EndOf(c.From, b.Count), srcFrom, srcTo;
+            string alias;
+            var items = FromItems(b, c);
+            if (items != null && items.Count == 1)
+            {
+                alias = items[0].Alias;
+                srcFrom = NextSig(b, c.From);
+                srcTo = PrevSig(b, fromEnd);
+            }
+            else
+            {
+                var conds = startCond.Concat(connect).ToList();
+                var quals = Qualifiers(conds);
+                if (quals.Count != 1 || HasBareColumn(conds)) return b;
+                alias = quals.First();
+                srcFrom = srcTo = -1;
+                for (int i = c.From + 1; i < fromEnd && srcTo < 0; i++)
+                {
+                    if (!b[i].Is(alias) || b[i].K != TK.Word) continue;
+                    int nx = NextSig(b, i), p = PrevSig(b, i);
+                    if (nx >= 0 && b[nx].Is(".")) continue;
+                    if (p == c.From || b[p].Is(",") || b[p].Is("JOIN")) { srcFrom = srcTo = i; break; } // bare table name
+                    if (!(b[p].IsGroup || (b[p].K == TK.Word && !Keywords.Contains(b[p].T)))) continue;
+                    srcTo = i; srcFrom = p;
+                    int d = PrevSig(b, p);
+                    if (d >= 0 && b[d].Is(".")) srcFrom = PrevSig(b, d); // schema.table
+                }
+                if (srcTo < 0) return b;
+            }
+            var itemNodes = b.GetRange(srcFrom, srcTo - srcFrom + 1);
+            var sig = itemNodes.Where(n => n.Sig).ToList();
+            List<N> source = itemNodes;
+            if (sig.Count > 1 && sig[sig.Count - 1].K == TK.Word && !sig[sig.Count - 2].Is("."))
+                source = Trim(itemNodes.GetRange(0, itemNodes.IndexOf(sig[sig.Count - (sig[sig.Count - 2].Is("AS") ? 2 : 1)])));
+            string src = Render(source);
+
+            string anchor = "SELECT " + alias + ".*, 1 AS level FROM " + src + " " + alias + (startCond.Count > 0 ? " WHERE " + Render(startCond) : "");
             // the child row is looked up in a LATERAL subquery, so its unqualified columns are not
             // ambiguous with the parent's
             string step = "SELECT orastub_c.*, orastub_h.level + 1 FROM orastub_cb orastub_h CROSS JOIN LATERAL (SELECT " + alias + ".* FROM " + src + " " + alias
-                + " WHERE " + Render(connect) + ") orastub_c WHERE orastub_h.level < 100";
+                + " WHERE " + Render(PriorToParent(connect)) + ") orastub_c WHERE orastub_h.level < 100";
             var derived = Parse("(WITH RECURSIVE orastub_cb AS (" + anchor + " UNION ALL " + step + ") SELECT * FROM orastub_cb) " + alias + " ");
             TokensDeep(derived);
 
-            // rebuild: everything but FROM, START WITH and CONNECT BY stays in place
+            // rebuild: the walked item becomes the derived table; START WITH and CONNECT BY go
             var r = new List<N>();
-            int i = 0;
-            while (i < b.Count)
+            int k = 0;
+            while (k < b.Count)
             {
-                if (i == c.From) { r.Add(W("FROM")); r.Add(Sp()); r.AddRange(derived); i = c.EndOf(c.From, b.Count); }
-                else if (i == c.Start || i == c.Connect) { i = c.EndOf(i, b.Count); }
-                else r.Add(b[i++]);
+                if (k == srcFrom) { r.AddRange(derived); k = srcTo + 1; }
+                else if (k == c.Start || k == c.Connect) { k = c.EndOf(k, b.Count); }
+                else r.Add(b[k++]);
             }
             return r;
+        }
+
+        static readonly HashSet<string> Keywords = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
+        { "AND", "OR", "NOT", "NULL", "IS", "IN", "LIKE", "BETWEEN", "PRIOR", "CASE", "WHEN", "THEN", "ELSE", "END", "SYSDATE", "TRUE", "FALSE",
+          "ON", "JOIN", "FROM", "WHERE", "AS", "INNER", "LEFT", "RIGHT", "OUTER", "FULL", "CROSS", "ESCAPE", "EXISTS", "SELECT", "DISTINCT" };
+
+        // a column named without its table (keywords and function names aside)
+        static bool HasBareColumn(List<N> cond)
+        {
+            for (int i = 0; i < cond.Count; i++)
+            {
+                if (cond[i].IsGroup) { if (HasBareColumn(cond[i].Kids)) return true; continue; }
+                if (cond[i].K != TK.Word || Keywords.Contains(cond[i].T)) continue;
+                int p = PrevSig(cond, i), nx = NextSig(cond, i);
+                if ((p >= 0 && cond[p].Is(".")) || (nx >= 0 && (cond[nx].Is(".") || cond[nx].IsGroup))) continue;
+                return true;
+            }
+            return false;
         }
 
         static List<N> PriorToParent(List<N> cond)

@@ -9,6 +9,7 @@ namespace FenleRex.WelneLix.Services.ILAS
     using FenleRex.DordaTia.Utils;
     using FenleRex.WelneLix.Services.GLAS;
     using FenleRex.BelvaVia.Utils;
+    using Models;
     using FenleRex.WelneLix.Models.ILAS;
     using System.Text;
     using FenleRex.WelneLix.CalvoVio;

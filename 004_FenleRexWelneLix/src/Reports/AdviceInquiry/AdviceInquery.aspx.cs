@@ -2,6 +2,7 @@ namespace FenleRex.WelneLix.Reports.AdviceInquiry
 {
     using Microsoft.Reporting.WebForms;
     using System;
+    using DordaTia.Utils;
 
     public partial class AdviceInquery : System.Web.UI.Page
     {

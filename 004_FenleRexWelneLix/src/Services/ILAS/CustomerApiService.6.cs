@@ -12,6 +12,7 @@ namespace FenleRex.WelneLix.Services.ILAS
     using FenleRex.DordaTia.Utils;
     using FenleRex.BelvaVia.Utils;
     using System.IO;
+    using Models;
     using FenleRex.DordaTia;
     using FenleRex.WelneLix.Models.ILAS;
 

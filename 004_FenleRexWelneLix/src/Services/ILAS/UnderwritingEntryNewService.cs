@@ -10,6 +10,7 @@ namespace FenleRex.WelneLix.Services.ILAS
     using FenleRex.WelneLix.Services.GLAS;
     using FenleRex.BelvaVia.Utils;
     using Models;
+    using Models.GLAS;
     using FenleRex.WelneLix.Models.ILAS;
     using System.Text;
     using FenleRex.WelneLix.CalvoVio;

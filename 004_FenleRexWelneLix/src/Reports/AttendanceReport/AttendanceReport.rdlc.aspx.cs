@@ -15,7 +15,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using static FenleRex.DordaTia.Utils.DB;
 using static FenleRex.DordaTia.Utils.MilaRo;
-using static FenleRex.WelneLix.Services.ILAS.CommonServiceILAS;
 using static FenleRex.WelneLix.CalvoVio.ObtaRa;
 
 namespace FenleRex.WelneLix.Reports.AttendanceReport

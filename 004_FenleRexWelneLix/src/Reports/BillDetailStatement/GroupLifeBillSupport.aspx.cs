@@ -10,7 +10,6 @@ using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Models.Reports;
 using FenleRex.WelneLix.Services.Reports;
 using FenleRex.WelneLix.CalvoVio;
-using static FenleRex.WelneLix.Services.ILAS.IlasReportService;
 
 namespace FenleRex.WelneLix.Reports.BillDetailStatement
 {

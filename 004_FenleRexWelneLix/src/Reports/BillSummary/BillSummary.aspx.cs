@@ -10,7 +10,6 @@ using Newtonsoft.Json;
 using System.Data;
 using FenleRex.WelneLix.Models;
 using System.Data.OleDb;
-using System.Web.Services;
 
 
 namespace FenleRex.WelneLix.Reports.BillSummary

@@ -11,7 +11,6 @@ using System.Web.UI.WebControls;
 using static FenleRex.WelneLix.CalvoVio.ObtaRa;
 using static FenleRex.DordaTia.Utils.DB;
 using static FenleRex.DordaTia.Utils.MilaRo;
-using static FenleRex.WelneLix.Services.ILAS.CommonServiceILAS;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Services.ILAS;
 using FenleRex.DordaTia.Models;

@@ -10,7 +10,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using FenleRex.WelneLix.Models.Reports;
-using static FenleRex.WelneLix.Services.ILAS.CommonServiceILAS;
 using static FenleRex.WelneLix.CalvoVio.ObtaRa;
 
 namespace FenleRex.WelneLix.Reports.BranchWiseCommissionCirculation

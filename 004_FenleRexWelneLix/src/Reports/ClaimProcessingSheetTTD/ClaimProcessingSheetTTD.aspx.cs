@@ -2,6 +2,7 @@ using Microsoft.Reporting.WebForms;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using DataSet = Microsoft.Reporting.WebForms.ReportDataSource;
 using System.Linq;
 using System.Web;
 using System.Web.UI;

@@ -9,6 +9,7 @@ using System.Web.UI.WebControls;
 using System.Data;
 using FenleRex.WelneLix.Services.Reports; 
 using FenleRex.WelneLix.CalvoVio;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 using FenleRex.WelneLix.Models.Reports;
 using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Utils;

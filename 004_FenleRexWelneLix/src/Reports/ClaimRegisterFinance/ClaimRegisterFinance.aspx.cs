@@ -6,6 +6,7 @@ using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Models.Reports;
 using FenleRex.WelneLix.Services.Reports;
 using FenleRex.WelneLix.CalvoVio;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 using FenleRex.BelvaVia.Utils;
 using System.Linq;
 

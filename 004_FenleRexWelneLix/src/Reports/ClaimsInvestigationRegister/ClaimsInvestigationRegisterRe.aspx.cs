@@ -9,6 +9,7 @@ using FenleRex.DordaTia.Models;
 using Microsoft.Reporting.WebForms;
 using FenleRex.WelneLix.Services.Reports;
 using FenleRex.WelneLix.CalvoVio;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Utils;
 using System.Text;

@@ -14,6 +14,7 @@ using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Services;
 using FenleRex.WelneLix.Services.ILAS;
 using FenleRex.WelneLix.CalvoVio;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 using System.Linq;
 using FenleRex.WelneLix.Services.Reports;
 using FenleRex.DordaTia;

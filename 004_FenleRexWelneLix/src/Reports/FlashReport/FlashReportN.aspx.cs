@@ -10,6 +10,7 @@ using FenleRex.WelneLix.Models.Reports;
 using FenleRex.WelneLix.Services;
 using FenleRex.WelneLix.Services.Reports;
 using FenleRex.WelneLix.CalvoVio;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 using System.Web.UI.WebControls;
 using static System.IO.Compression.ZipArchive;
 using System.CodeDom;

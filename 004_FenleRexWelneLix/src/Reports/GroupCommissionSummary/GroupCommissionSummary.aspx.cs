@@ -7,7 +7,6 @@ using FenleRex.WelneLix.CalvoVio;
 using FenleRex.WelneLix.Models.Reports;
 using System.Data.SqlClient;
 using Microsoft.Reporting.WebForms;
-using System.Windows.Forms;
 using FenleRex.DordaTia;
 using System.Linq;
 

@@ -2,7 +2,6 @@ using System;
 using System.Web;
 using System.Web.UI;
 using FenleRex.DordaTia;
-using System.Windows.Forms;
 
 namespace FenleRex.WelneLix.Reports.GroupCommissionSummary
 {

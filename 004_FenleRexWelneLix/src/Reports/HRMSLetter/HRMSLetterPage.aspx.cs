@@ -11,6 +11,7 @@ using FenleRex.BelvaVia;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Models.Reports;
 using FenleRex.WelneLix.CalvoVio;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 
 namespace FenleRex.WelneLix.Reports.HRMSLetter
 {

@@ -7,6 +7,7 @@ using System.Web.UI;
 using FenleRex.WelneLix.Models.Reports;
 using FenleRex.WelneLix.Services.Reports;
 using FenleRex.WelneLix.CalvoVio;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Utils;
 

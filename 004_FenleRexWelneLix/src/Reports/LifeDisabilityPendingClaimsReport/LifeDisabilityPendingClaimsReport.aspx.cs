@@ -8,6 +8,7 @@ using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Models.Reports;
 using FenleRex.WelneLix.Services.Reports;
 using FenleRex.WelneLix.CalvoVio;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 
 
 namespace FenleRex.WelneLix.Reports.LifeDisabilityPendingClaimsReport

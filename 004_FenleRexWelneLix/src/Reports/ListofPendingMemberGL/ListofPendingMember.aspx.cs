@@ -10,7 +10,6 @@ using System.Data;
 using System.Net.Http;
 using System.Text;
 using System.Web.UI;
-using static FenleRex.DordaTia.Utils.IntegratedLayer;
 using Form = System.Web.UI.HtmlControls.HtmlForm;
 
 namespace FenleRex.WelneLix.Reports.ListofPendingMemberGL

@@ -7,7 +7,6 @@ using FenleRex.WelneLix.CalvoVio;
 using System;
 using System.Net.Http;
 using System.Web.UI;
-using static FenleRex.DordaTia.Utils.IntegratedLayer;
 using Form = System.Web.UI.HtmlControls.HtmlForm;
 
 namespace FenleRex.WelneLix.Reports.ListofPendingMemberGL

@@ -9,7 +9,6 @@ using System;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Web.UI;
-using static FenleRex.DordaTia.Utils.IntegratedLayer;
 using Form = System.Web.UI.HtmlControls.HtmlForm;
 
 namespace FenleRex.WelneLix.Reports.MMDReport

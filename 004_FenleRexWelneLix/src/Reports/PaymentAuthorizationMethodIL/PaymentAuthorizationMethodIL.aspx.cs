@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Net.Http;
 using System.Web.UI;
-using static FenleRex.DordaTia.Utils.IntegratedLayer;
 using Form = System.Web.UI.HtmlControls.HtmlForm;
 
 namespace FenleRex.WelneLix.Reports.PaymentAuthorizationMethodIL

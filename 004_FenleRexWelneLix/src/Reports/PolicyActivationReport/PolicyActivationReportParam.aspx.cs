@@ -9,7 +9,6 @@ namespace FenleRex.WelneLix.Reports.PolicyActivationReport
     using System.Web.UI.WebControls;
     using FenleRex.DordaTia.Utils;
     using DordaTia;
-    using static FenleRex.DordaTia.DordaTia;
     #endregion USE
 
     public class PolicyActivationReportParam : Page

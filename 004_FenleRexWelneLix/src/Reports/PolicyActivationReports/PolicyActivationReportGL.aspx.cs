@@ -12,13 +12,11 @@ namespace FenleRex.WelneLix.Reports.PolicyActivationReports
     using System.Web.UI.HtmlControls;
     using System.Web.UI.WebControls;
     using System.Web.UI.WebControls.WebParts;
-    using System.Windows.Forms;
     using FenleRex.DordaTia.Utils;
     using FenleRex.WelneLix;
     using FenleRex.WelneLix.Models;
     using FenleRex.WelneLix.Models.Reports;
     using FenleRex.WelneLix.CalvoVio;
-    using static FenleRex.DordaTia.DordaTia;
 
     #endregion USE
 

@@ -12,6 +12,7 @@ using Microsoft.Reporting.WebForms;
 using Newtonsoft.Json;
 using System.Threading.Tasks;
 using FenleRex.WelneLix.CalvoVio;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 using FenleRex.WelneLix.Services;
 using System.Security.Policy;
 using FenleRex.BelvaVia.Utils;

@@ -10,6 +10,7 @@ using System.Net.Http;
 using Microsoft.Reporting.WebForms;
 using Newtonsoft.Json;
 using FenleRex.WelneLix.CalvoVio;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 using FenleRex.WelneLix.Services;
 using System.Security.Policy;
 using FenleRex.BelvaVia.Utils;

@@ -13,11 +13,6 @@ namespace FenleRex.WelneLix.Services.Reports
 {
 	public partial class ReportsService
 	{
-		private static string EscapeSqlLiteral(string value)
-		{
-			return value == null ? null : value.Replace("'", "''");
-		}
-
 		#region  General Ledger
 		public DataTable GetGeneralLedgerReportData(CommonParamsDataModel model)
 		{

@@ -8,7 +8,7 @@ using FenleRex.WelneLix.Services.ILAS;
 
 namespace FenleRex.WelneLix.Services.Reports
 {
-    public class ReportsService
+    public partial class ReportsService
     {
         public DataTable GetPartialWithdrawlReportQuery( CommonParamsDataModel model)
         {

@@ -8,7 +8,7 @@ namespace FenleRex.WelneLix.Services.Reports
     using Oracle.ManagedDataAccess.Client;
     using System;
 
-    public class ReportsService
+    public partial class ReportsService
     {
         public DataTable GetPOSDataExtract(CommonParamsDataModel model)
         {

@@ -15,7 +15,7 @@ namespace FenleRex.WelneLix.Services.Reports
     /// Report queries for the Takaful application, each building its SQL text and returning the raw
     /// result table.
     /// </summary>
-    public class ReportsService
+    public partial class ReportsService
     {
         #region POS Bancs Extract
         /// <summary>

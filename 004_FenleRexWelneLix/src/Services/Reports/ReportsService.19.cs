@@ -13,15 +13,6 @@ namespace FenleRex.WelneLix.Services.Reports
     public partial class ReportsService
     {
         /// <summary>
-        /// Doubles every single quote so the value cannot close the quoted SQL literal it is placed
-        /// in. A null value becomes an empty string, so the caller always gets a string back.
-        /// </summary>
-        private static string EscapeSqlLiteral(object value)
-        {
-            return (Convert.ToString(value) ?? string.Empty).Replace("'", "''");
-        }
-
-        /// <summary>
         /// Compares each partner's contributions in the requested due-date window with the same
         /// window twelve months earlier. Each comparison is split into first-year (_F) and renewal
         /// (_R) business. Both dates are read as DD-MM-YYYY text, so the model must supply them in

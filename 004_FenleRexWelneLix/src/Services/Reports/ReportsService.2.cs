@@ -10,13 +10,8 @@ using FenleRex.WelneLix.CalvoVio;
 
 namespace FenleRex.WelneLix.Services.Reports
 {
-    public class ReportsService
+    public partial class ReportsService
     {
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         public DataTable GetReportUnitAllocation(DocumentHeaderModelILAS model, int AllocationType, string DateFrom, string ToDate, int DivisibleBy)
         {
             DateFrom = EscapeSqlLiteral(DateFrom);

@@ -14,7 +14,7 @@ using FenleRex.WelneLix.CalvoVio;
 
 namespace FenleRex.WelneLix.Services.Reports
 {
-    public class ReportsService
+    public partial class ReportsService
     {
       
         public DataTable GetDailyBusinessNoOfPoliciesData(CommonParamsDataModel model)

@@ -124,12 +124,6 @@ namespace FenleRex.WelneLix.Services.Reports
 
         }
 
-        private static string EscapeSqlLiteral(object value)
-        {
-            // A null value stays null rather than becoming an empty literal.
-            return Convert.ToString(value)?.Replace("'", "''");
-        }
-
         private static bool IsWithinFolder(string basePath, string path)
         {
             // A separator is appended to the base so that a sibling such as "root2" does not pass

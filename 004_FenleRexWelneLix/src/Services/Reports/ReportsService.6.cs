@@ -11,7 +11,7 @@ namespace FenleRex.WelneLix.Services.Reports
     /// Builds Oracle query text for the service-desk reports by string concatenation, so every user
     /// value is passed through EscapeSqlLiteral before it is embedded.
     /// </summary>
-    public class ReportsService
+    public partial class ReportsService
     {
         /// <summary>
         /// Department turnaround report. It returns one row per department and issue pair, with the

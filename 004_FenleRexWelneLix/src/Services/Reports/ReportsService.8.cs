@@ -633,9 +633,5 @@ namespace FenleRex.WelneLix.Services.Reports
 
         }
 
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

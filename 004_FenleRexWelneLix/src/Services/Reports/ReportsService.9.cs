@@ -11,10 +11,6 @@ namespace FenleRex.WelneLix.Services.Reports
 {
     public partial class ReportsService
     {
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
         public string GetSalesCommissionQuery(ReportParamDataModel model)
         {
             string OrgId = model.OrgId;

@@ -9,7 +9,7 @@ using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Services.ILAS;
 namespace FenleRex.WelneLix.Services.Reports
 {
-    public class ReportsService
+    public partial class ReportsService
     {
         /// <summary>
         /// Adds an ImageDataP column to the caller's table and fills it with a base64 image for

@@ -6,13 +6,8 @@ using FenleRex.WelneLix.Services.ILAS;
 
 namespace FenleRex.WelneLix.Services.Reports
 {
-    public class UWReportService
+    public partial class UWReportService
     {
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         public string GetPartialWithdrawlReportQuery(string query_UAL, string Status, string WHEREChannal, string WHEREAgent,
             string WHERECity, string WHEREState, string WHERECountryCode, string WHEREPartner,
             string WHEREPolicies, string WHEREStatus, string DateFrom, string DateTo)

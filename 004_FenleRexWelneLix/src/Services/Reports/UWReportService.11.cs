@@ -5,7 +5,7 @@ using FenleRex.WelneLix.Services.ILAS;
 
 namespace FenleRex.WelneLix.Services.Reports
 {
-    public class UWReportService
+    public partial class UWReportService
     {
         public string GetPremiumRegisterQuery(string query_UAL, string Status, string WHEREChannal, string WHEREAgent, string WHERECity, string WHEREState, string WHERECountryCode, string WHEREPartner, string WHEREPolicies, string WHEREStatus,  string WHEREDateFrom)
         {

@@ -10,7 +10,7 @@ using FenleRex.WelneLix.Models;
 
 namespace FenleRex.WelneLix.Services.Reports
 {
-    public class UWReportService
+    public partial class UWReportService
     {
         public string GetCashValueQuery(string query_UAL, string Status, string WHEREChannal, string WHEREAgent, string WHERECity, string WHEREState, string WHERECountryCode, string WHEREPartner, string WHEREDateFrom,string CV)
             {

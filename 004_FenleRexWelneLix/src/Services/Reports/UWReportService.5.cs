@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Text;
-using static DordaTia.Services.App.FormatProvider;
 
 namespace FenleRex.WelneLix.Services.Reports
 {

@@ -10,7 +10,7 @@ using DevExpress.XtraPrinting.DataNodes;
 
 namespace FenleRex.WelneLix.Services.Reports
 {
-    public class UWReportService
+    public partial class UWReportService
 
     {
         public String GetPendingRequirementQuery(string query_UAL, string Status, string WHEREChannal, string WHEREAgent, string WHERECity, string WHEREState, string WHERECountryCode, string WHEREPartner, string WHEREPolicies, string WHEREDateFrom)

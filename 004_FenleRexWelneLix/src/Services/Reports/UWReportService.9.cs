@@ -99,9 +99,5 @@ namespace FenleRex.WelneLix.Services.Reports
             return sQuery.ToString();
         }
 
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
     }
 }

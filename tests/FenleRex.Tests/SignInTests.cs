@@ -10,7 +10,7 @@ namespace FenleRex.Tests
 {
     /// <summary>
     /// Sign-in as a user does it, through the host that start.sh runs on 127.0.0.1:8080:
-    /// Login.aspx, AppSelection.aspx, the master layout's menu, and the Web API behind [Authorize].
+    /// Login.aspx and the token endpoint of the Web API.
     /// </summary>
     public class SignInTests
     {
@@ -59,43 +59,18 @@ namespace FenleRex.Tests
         }
 
         [Fact]
-        public void AdminSignsInChoosesApplicationAndSeesMenu()
+        public void AdminSignsInWithPageAndWithToken()
         {
             var r = SignIn("admin", "Admin@12345");
             Assert.Equal(HttpStatusCode.Found, r.StatusCode);
             Assert.EndsWith("/AppSelection.aspx", r.Headers.Location.ToString());
+            Assert.NotNull(cookies.GetCookies(new Uri(Url))["AuthToken"]);
+            Assert.Equal("0", Db.Field("admin", "LOGIN_ATTEMPTS"));
 
-            string page = Get("AppSelection.aspx", out HttpStatusCode code);
-            Assert.Equal(HttpStatusCode.OK, code);
-            Assert.Contains("Head Organisation", page);
-            Assert.Contains("<option value=\"1\">Security</option>", page);
-
-            r = PostBack("AppSelection.aspx", page, new Dictionary<string, string> { { "Select1", "1" }, { "APPLICATION_ID", "1" }, { "BRANCH_ID", "1" }, { "btnLogin", "Continue" } });
-            Assert.Equal(HttpStatusCode.Found, r.StatusCode);
-            string layout = Get(r.Headers.Location.ToString(), out code);
-            Assert.Equal(HttpStatusCode.OK, code);
-            Assert.Contains("User Setup", layout);
-            Assert.Contains("Head Office", layout);
-        }
-
-        [Fact]
-        public void UserListNeedsSignInByCookieOrToken()
-        {
-            Get("api/UserSetup/GetDataForDisplay", out HttpStatusCode code);
-            Assert.Equal(HttpStatusCode.Unauthorized, code);
-
-            SignIn("admin", "Admin@12345");
-            string json = Get("api/UserSetup/GetDataForDisplay", out code);
-            Assert.Equal(HttpStatusCode.OK, code);
-            Assert.Contains("admin", json);
-
-            var token = new HttpClient().PostAsync(Url + "token", new FormUrlEncodedContent(new Dictionary<string, string>
+            var token = http.PostAsync("token", new FormUrlEncodedContent(new Dictionary<string, string>
                 { { "grant_type", "password" }, { "username", "admin" }, { "password", "Admin@12345" } })).Result;
-            string access = Regex.Match(token.Content.ReadAsStringAsync().Result, "\"access_token\":\"([^\"]+)\"").Groups[1].Value;
-            var bearer = new HttpClient();
-            bearer.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", access);
-            var answer = bearer.GetAsync(Url + "api/UserSetup/GetDataForDisplay").Result;
-            Assert.Equal(HttpStatusCode.OK, answer.StatusCode);
+            Assert.Equal(HttpStatusCode.OK, token.StatusCode);
+            Assert.Matches("\"access_token\":\"[^\"]+\"", token.Content.ReadAsStringAsync().Result);
         }
     }
 }

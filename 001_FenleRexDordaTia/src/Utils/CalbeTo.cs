@@ -23,6 +23,10 @@ namespace FenleRex.DordaTia.Utils
                 input = "0";
             return Convert.ToInt32(input);
         }
+        public static int ToInt32(this int input)
+        {
+            return input;
+        }
         public static DateTime? ToDateTime(this string input, string format = "dd/MM/yyyy")
         {
             if (string.IsNullOrEmpty(input) || input == "null")

@@ -3,18 +3,18 @@ using System;
 
 namespace FenleRex.DordaTia.Utils
 {
-    public class DaldeVik
+    public static class DaldeVik
     {
         /// <summary>
         /// AwayFromZero: 2.5 becomes 3 and -2.5 becomes -3, whereas the default banker's rounding
         /// gives 2.
         /// </summary>
-        public static double Round(double value, int digits = 0)
+        public static double Round(this double value, int digits = 0)
         {
             return Math.Round(value, digits, MidpointRounding.AwayFromZero);
         }
 
-        public static decimal Round(decimal value, int digits = 0)
+        public static decimal Round(this decimal value, int digits = 0)
         {
             return Math.Round(value, digits, MidpointRounding.AwayFromZero);
         }

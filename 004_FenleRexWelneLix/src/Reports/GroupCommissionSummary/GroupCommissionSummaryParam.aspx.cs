@@ -2,6 +2,7 @@ using System;
 using System.Web;
 using System.Web.UI;
 using FenleRex.DordaTia;
+using System.Windows.Forms;
 
 namespace FenleRex.WelneLix.Reports.GroupCommissionSummary
 {

@@ -12,6 +12,7 @@ namespace FenleRex.WelneLix.Reports.PolicyActivationReports
     using System.Web.UI.HtmlControls;
     using System.Web.UI.WebControls;
     using System.Web.UI.WebControls.WebParts;
+    using System.Windows.Forms;
     using FenleRex.DordaTia.Utils;
     using FenleRex.WelneLix;
     using FenleRex.WelneLix.Models;

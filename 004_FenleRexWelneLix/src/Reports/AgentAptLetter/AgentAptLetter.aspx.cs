@@ -93,7 +93,7 @@ namespace FenleRex.WelneLix.Reports.AgentAptLetter
 
                 DataTable dtOrgDataSet = DB.ExecuteQuery(sql);
                 dataSourceList.Add(ObtaRa.GetDataSet(dtOrgDataSet, "AgentAgtLetter"));
-                DataTable dtOrgSet = DB.ExecuteQuery(sqlLogo.ToString(), null);
+                DataTable dtOrgSet = DB.ExecuteQuery(sqlLogo.ToString(), (Oracle.ManagedDataAccess.Client.OracleParameter[])null);
                 dataSourceList.Add(ObtaRa.GetDataSet(dtOrgSet, "ORG_DATASET"));
 
                 ReportsService.SetImagePath(dtOrgSet);

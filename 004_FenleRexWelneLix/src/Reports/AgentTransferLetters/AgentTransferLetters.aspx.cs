@@ -96,7 +96,7 @@ namespace FenleRex.WelneLix.Reports.AgentTransferLetters
                 sqlTransferDetail.Append(@"  WHERE AATT.ORG_ID = " + long.Parse(orgId) + " AND AATT.TRANSFER_ID = " + long.Parse(transferId) + " AND IDHT.ENDORSEMENT_NO = 0 ");
 
                 //Fetch data from DB
-                DataTable dtTransferData = DB.ExecuteQuery(sqlTransferDetail.ToString(), null);
+                DataTable dtTransferData = DB.ExecuteQuery(sqlTransferDetail.ToString(), (Oracle.ManagedDataAccess.Client.OracleParameter[])null);
 
                 //data setup
                 dataSourceList.Add(ObtaRa.GetDataSet(dtTransferData, "AgentTransferLetters")); //data set is name from rdlc file

@@ -12,6 +12,7 @@ using FenleRex.WelneLix.Services.ILAS;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.CalvoVio;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 using FenleRex.WelneLix.Services.Reports;
 using FenleRex.WelneLix.Services.CyveNo;
 

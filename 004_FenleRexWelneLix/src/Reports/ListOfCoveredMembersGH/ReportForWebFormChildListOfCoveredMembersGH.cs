@@ -8,6 +8,7 @@ using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.Reports;
 using FenleRex.WelneLix.Services.Reports;
 using FenleRex.WelneLix.CalvoVio;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 using Url = System.Web.HttpContext;
 
 namespace FenleRex.WelneLix.Reports.ListOfCoveredMembersGH

@@ -188,9 +188,9 @@ namespace FenleRex.WelneLix.Services.Reports
 
             string fileLoc;
             string type;
-            (fileLoc, type) = ReportsService.GetRDLCPath(orgId: CalbeTo.ToInt32(pdfParams["OrgId"].ToString()),
-                reportName: TemplateName,
-                reportOdsFormat: null);
+            (fileLoc, type) = ReportsService.GetRDLCPath(OrgId: CalbeTo.ToInt32(pdfParams["OrgId"].ToString()),
+                ReportPath: TemplateName,
+                command: null);
 
             // The template lookup returns a type name that must resolve to a
             // ReportDataModelForWebForm subclass with a parameterless constructor.
@@ -222,7 +222,7 @@ namespace FenleRex.WelneLix.Services.Reports
             }
 
             ReportPDFFile pdfFile;
-            pdfFile = ObtaRa.GetPDFOnly(reportModel: PDFData.ReportModel, PDFReport);
+            pdfFile = ObtaRa.GetPDFOnly(model: PDFData.ReportModel, PDFReport);
             pdfFile.FileName = ReportName + "-" + doc.DocumentNo;
             pdfFile.FileExtension = ".pdf";
             return pdfFile;

@@ -133,7 +133,7 @@ namespace FenleRex.WelneLix.Services.Reports
             sb.Append(" AND res.REASON_CODE =rset.REASON_CODE");
             sb.Append(" )");
             sb.Append(" " + doc.GetWhereCondWithAlias("A") + " GROUP BY a.document_no, a.ILLUSTRATION_REF_NO, a.COMM_DATE, a.UNDWT_DECISION, a.master_ref_no, a.client_code, a.CNIC_NO, a.AGE1_OLD, a.GENDER1_OLD, a.PAYMENT_MODE_OLD, a.PAYMENT_TERM_OLD, a.POLICY_TERM_OLD, a.SUM_COVERED_OLD, a.TOPUP_AMOUNT, x.amount, c.description, b.CURRENT_ADDRESS, b.address_description, b.CURRENT_ADDRESS_DESC,clnt.client_desc, clnt.FIRST_NAME, clnt.MIDDLE_NAME, clnt.LAST_NAME, clnt1.FIRST_NAME, clnt1.MIDDLE_NAME, clnt1.LAST_NAME, clnt1.client_desc, e.HOME_PHONE, e.mobile_phone, nob3.DESCRIPTION, b.CURRENT_CITY, city.CITY_NAME, CTY.CITY_NAME, CNTRY.COUNTRY_DESC, R.CONTRIBUTION_MODAL, a.BASIC_CONTRIBUTION_MODAL, CASE a.PAYMENT_MODE WHEN 'M' THEN a.TOTAL_CONTRIBUTION_MODAL * 12 WHEN 'Q' THEN a.TOTAL_CONTRIBUTION_MODAL * 4  WHEN 'H' THEN a.TOTAL_CONTRIBUTION_MODAL * 2 ELSE a.TOTAL_CONTRIBUTION_MODAL END, a.DOC_REFERENCE_NO, nob.description, a.AGE1, a.POLICY_TERM, a.PAYMENT_TERM, a.SUM_COVERED_MODAL, rset.REASON_DESC, a.SUM_COVERED_INDEX, a.CONTRIBUTION_INDEX, a.DOB1, c.DESCRIPTION, a.ISSUE_DATE, NAME1, a.TOTAL_CONTRIBUTION_MODAL, a.ALTERATION_DATE, pers_info.DOB ");
-            var dt = DB.ExecuteQuery(queryToExecute: sb.ToString());
+            var dt = DB.ExecuteQuery(query: sb.ToString());
             SetUpdatedValuesInReport(dt.Rows[0], doc, entryType, clientCode);
 
             return dt;

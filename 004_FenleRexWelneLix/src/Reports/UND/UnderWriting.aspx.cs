@@ -10,6 +10,7 @@ using System.Data;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Services.Reports;
+using FenleRex.WelneLix.Models.Reports;
 using FenleRex.WelneLix.Services.ILAS;
 
 namespace FenleRex.WelneLix.Reports.UND

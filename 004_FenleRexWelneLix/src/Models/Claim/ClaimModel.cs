@@ -162,5 +162,10 @@ namespace FenleRex.WelneLix.Models.Claim
         public List<int> SelectedValidationCheckList { get; set; }
 
         public List<int> Benefits { get; set; }
+
+        public override string DocNoKey { get { return "CLAIM_NO"; } }
+        public override string DocNoFieldName { get { return "CLAIM_NO"; } }
+        public override string DocTypeFieldName { get { return string.Empty; } }
+        public override string TableName { get { return "TK_CLAIM_INTIMATION_T"; } }
     }
 }

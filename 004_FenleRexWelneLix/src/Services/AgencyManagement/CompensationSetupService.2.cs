@@ -10,7 +10,7 @@ using FenleRex.WelneLix.Models.AgencyManagement;
 
 namespace FenleRex.WelneLix.Services.AgencyManagement
 {
-    public class CompensationSetupService
+    public partial class CompensationSetupService
     {
         private static void ExecuteDML(string sql, OracleParameter[] parameters, OracleCommand command)
         {

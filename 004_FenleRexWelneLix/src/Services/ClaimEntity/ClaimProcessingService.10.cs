@@ -26,7 +26,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
     /// organisation, branch and sub-product so that one tenant's rows never mix into another's
     /// lists.
     /// </summary>
-    public class ClaimProcessingService
+    public partial class ClaimProcessingService
     {
 
         ClaimUtilityService claimUtilityService = new ClaimUtilityService();

@@ -9,7 +9,7 @@ using System.Text;
 
 namespace FenleRex.WelneLix.Services.ClaimEntity
 {
-    public class ClaimProcessingService
+    public partial class ClaimProcessingService
     {
 
         public DataTable GetInsuredBenefitsUW(ClaimModel model)
@@ -242,11 +242,6 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
             };
 
             transactionHandler.ExecuteTransaction(transactionBody);
-        }
-
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
         }
     }
 

@@ -11,7 +11,7 @@ using FenleRex.WelneLix.Services.ILAS;
 
 namespace FenleRex.WelneLix.Services.CyveNo
 {
-    public class IllustrationService
+    public partial class IllustrationService
     {
         public ILBeneficiaryDataModel SaveIllustrationBeneficiary(ILBeneficiaryDataModel model)
         {

@@ -16,7 +16,6 @@ using FenleRex.BelvaVia.Models;
 using System.Web.UI;
 using System.Web.Security;
 using FenleRex.BelvaVia.Utils;
-using static FenleRex.DordaTia.Utils.ZealLookUpBoxSQL;
 using FenleRex.WelneLix.Models.AgencyManagement;
 using FenleRex.WelneLix.Services.AgencyManagement;
 using FenleRex.WelneLix.Models.ILAS;

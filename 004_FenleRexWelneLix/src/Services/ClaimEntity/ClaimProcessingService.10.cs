@@ -16,7 +16,6 @@ using System.Web.UI.WebControls;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.Claim;
 using FenleRex.WelneLix.CalvoVio;
-using static FenleRex.WelneLix.CalvoVio.ZealCommonValues;
 using static FenleRex.WelneLix.CalvoVio.ProjectGlobalValues;
 
 namespace FenleRex.WelneLix.Services.ClaimEntity

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using FenleRex.DordaTia.Utils;
 
-using static FenleRex.WelneLix.Services.Common;
 using FenleRex.WelneLix.Models.Claim;
 
 

@@ -11,7 +11,6 @@ using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Services.GLAS;
 using FenleRex.WelneLix.Services.ILAS;
 using FenleRex.WelneLix.CalvoVio;
-using static FenleRex.DordaTia.Utils.ZealLOVListService;
 using static FenleRex.DordaTia.Utils.DradaVio;
 
 namespace FenleRex.WelneLix.Services.CyveNo

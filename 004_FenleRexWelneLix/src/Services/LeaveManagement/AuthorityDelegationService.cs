@@ -10,7 +10,6 @@ using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.LeaveManagement;
 using FenleRex.WelneLix.Models.LMS;
 using FenleRex.WelneLix.Services.LMS;
-using Rs = FenleRex.DordaTia.Utils.ResourceManager;
 using FenleRex.WelneLix.CalvoVio;
 
 namespace FenleRex.WelneLix.Services.LeaveManagement

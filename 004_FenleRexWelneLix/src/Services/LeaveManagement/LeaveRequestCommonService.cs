@@ -8,7 +8,6 @@ using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.LeaveManagement;
 using FenleRex.WelneLix.CalvoVio;
-using static FenleRex.WelneLix.Services.Insurance.StandardDestinationService;
 
 namespace FenleRex.WelneLix.Services.LeaveManagement
 {

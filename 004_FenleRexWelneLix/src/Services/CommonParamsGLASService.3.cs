@@ -17,7 +17,7 @@ namespace FenleRex.WelneLix.Services
     /// Read-only lookups of takaful setup data. Each method returns the raw rows, or the default
     /// noted on it, without further checks.
     /// </summary>
-    public class CommonParamsGLASService
+    public partial class CommonParamsGLASService
     {
 
         public DataTable GetStandardTreaty(BaseDTO model)

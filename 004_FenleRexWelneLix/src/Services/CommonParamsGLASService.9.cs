@@ -15,7 +15,7 @@ namespace FenleRex.WelneLix.Services
     /// Reads GLAS plan parameters, bundles and policy attachments from Oracle and returns each
     /// result as a DataTable, with every filter value passed as a bind parameter.
     /// </summary>
-    public class CommonParamsGLASService
+    public partial class CommonParamsGLASService
     {
         #region GLAS Parameters
         public DataTable GetIHCondition(CommonParamsDataModel record)

@@ -5,7 +5,7 @@ using static FenleRex.DordaTia.Utils.SelleVio;
 using FenleRex.WelneLix.Models.DTO;
 using FenleRex.WelneLix.Models.Operations;
 using FenleRex.WelneLix.Services.GLAS;
-using static FenleRex.DordaTia.Utils.SelleVio.ControllerLogicHelper;
+using FenleRex.DordaTia.Utils;
 
 namespace FenleRex.WelneLix.Controllers.GLAS
 {

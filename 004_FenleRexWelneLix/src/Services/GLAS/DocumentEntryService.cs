@@ -13,7 +13,6 @@ using Oracle.ManagedDataAccess.Client;
 using FenleRex.WelneLix.Models;
 using System.Web;
 using System.Web.Util;
-using static ConstantsProject;
 using FenleRex.WelneLix.Models.ILAS;
 using HtmlAgilityPack;
 

@@ -19,12 +19,8 @@ namespace FenleRex.WelneLix.Services.GLAS
     /// Runs the contribution calculation for a document. The fields below hold state for the
     /// current run, so one instance should not run two calculations at once.
     /// </summary>
-    public class InsuredCalculationService
+    public partial class InsuredCalculationService
     {
-        int Issue_Count;
-        int No_Of_Lives;
-        string CalcMode;
-
         /// <summary>
         /// Writes a single installment (serial 1) for one item and benefit, covering the item's
         /// effective date through the policy expiry date. Amounts are written unrounded.

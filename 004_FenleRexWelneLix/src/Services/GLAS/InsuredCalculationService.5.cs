@@ -12,7 +12,6 @@ using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Models.GLAS;
 using FenleRex.WelneLix.Models.CyveNo;
-using static FenleRex.WelneLix.Helpers.FileStorageHelper;
 using static FenleRex.WelneLix.Models.CyveNo.DocumentHeaderModel;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -24,7 +23,7 @@ using FenleRex.WelneLix.Services.ClaimEntity;
 
 namespace FenleRex.WelneLix.Services.GLAS
 {
-    public class InsuredCalculationService
+    public partial class InsuredCalculationService
     {
         public async Task<string> CalculationProcessAsync(RunCalculationDataModel RunCalculationModel)
         {

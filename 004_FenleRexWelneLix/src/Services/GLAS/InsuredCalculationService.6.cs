@@ -17,7 +17,7 @@ using FenleRex.WelneLix.Models.GLAS;
 
 namespace FenleRex.WelneLix.Services.GLAS
 {
-    public class InsuredCalculationService
+    public partial class InsuredCalculationService
     {
        
 

@@ -11,7 +11,7 @@ using FenleRex.WelneLix.Models.CyveNo;
 using System.Text;
 namespace FenleRex.WelneLix.Services.GLAS
 {
-	public class InsuredCalculationService 
+	public partial class InsuredCalculationService 
     {
         /// <summary>
         /// Doubles each single quote so the value can sit inside a quoted SQL literal. Null stays

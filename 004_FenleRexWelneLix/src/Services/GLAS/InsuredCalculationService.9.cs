@@ -14,8 +14,6 @@ using HtmlAgilityPack;
 using FenleRex.WelneLix.Services.CyveNo;
 using Newtonsoft.Json;
 using FenleRex.WelneLix.CalvoVio;
-using Result = FenleRex.WelneLix.Models.CyveNo.DocUiResult;
-using FenleRexitemMedical = FenleRex.WelneLix.Models.CyveNo.PolicyItemModel;
 using FenleRex.DordaTia.Services;
 using FenleRex.BelvaVia.Utils;
 

@@ -6,7 +6,6 @@ using Oracle.ManagedDataAccess.Client;
 using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Services;
 using FenleRex.BelvaVia.Utils;
-using Delegation = FenleRex.BelvaVia.Services.Delegation;
 using FenleRex.BelvaVia.Models;
 using FenleRex.WelneLix.Models.GLApp;
 using FenleRex.WelneLix.Services.GLAS;

@@ -196,24 +196,6 @@ namespace FenleRex.WelneLix.Services.GLAS
             }
 
         }
-
-        private static DataTable QueryWithParams(string sql, OracleParameter[] parameters, OracleCommand command)
-        {
-            // The select shares the caller's connection so it sees rows already deleted or
-            // inserted on that connection's uncommitted work.
-            using (var selectCommand = new OracleCommand(sql, command.Connection))
-            {
-                // Named binding lets parameter order differ from placeholder order in the SQL.
-                selectCommand.BindByName = true;
-                selectCommand.Parameters.AddRange(parameters);
-                var result = new DataTable();
-                using (var adapter = new OracleDataAdapter(selectCommand))
-                {
-                    adapter.Fill(result);
-                }
-                return result;
-            }
-        }
     }
 
 }

@@ -8,8 +8,6 @@ using System.Linq;
 using System.Text;
 using Oracle.ManagedDataAccess.Client;
 using System.Linq.Expressions;
-using static FenleRex.DordaTia.Utils.DataUtils;
-using static FenleRex.WelneLix.Models.GLPRModel;
 using System.IO;
 using FenleRex.WelneLix.Services.ILAS;
 using FenleRex.WelneLix.Services.GLApp;
@@ -22,7 +20,6 @@ namespace FenleRex.WelneLix.Services.GLAS
     {
         CultureInfo culture = new CultureInfo("en-US");
         GLAdviceService AdviceService = new GLAdviceService();
-        private int RowCounter = 0;
         ProvisionalReceiptILService PrIlService = new ProvisionalReceiptILService();
         ProvisionalReceiptService PrGlService = new ProvisionalReceiptService();
         CommonParamsILASService iLASService = new CommonParamsILASService();

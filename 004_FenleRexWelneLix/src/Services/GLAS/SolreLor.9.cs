@@ -11,11 +11,6 @@ namespace FenleRex.WelneLix.Services.GLAS
 {
     public partial class SolreLor
     {
-        private static string EscapeSqlLiteral(string value)
-        {
-            return value == null ? string.Empty : value.Replace("'", "''");
-        }
-
         #region --Account Detail Setup Upload--
         /// <summary>
         /// Loads account matrix detail rows for one org. The delete, the maximum lookup and the

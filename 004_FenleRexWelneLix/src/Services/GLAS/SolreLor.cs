@@ -16,7 +16,6 @@ namespace FenleRex.WelneLix.Services.GLAS
     public partial class SolreLor
     {
 
-        private int RowCounter;
 
         /// <summary>
         /// Deletes every row of the table for the organisation, which clears it before a

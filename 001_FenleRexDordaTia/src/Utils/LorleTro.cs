@@ -7,7 +7,7 @@ using System.Web;
 
 namespace FenleRex.DordaTia.Utils
 {
-    public class LorleTro
+    public static class LorleTro
     {
         static string InvalidCharacters = @"\b(insert into|delete from|script|alert)\b";
         /// <summary>
@@ -54,7 +54,7 @@ namespace FenleRex.DordaTia.Utils
         }
 
         // Can be used for the input parameters before running queries
-        public static object SanitizeObject(object obj)
+        public static object SanitizeObject(this object obj)
         {
             try
             {

@@ -8,6 +8,7 @@ using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.GLAS;
 using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Utils;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 using FenleRex.WelneLix.CalvoVio;
 using FenleRex.WelneLix.Models.ILAS;
 

@@ -497,7 +497,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             return DocObj.GetWhereCondWihoutRecordType + " and RECORD_TYPE IN ('O','P')";
         }
 
-        public static int GetRelationCodeForSelfRelation(string orgId, OracleCommand command)
+        public static int GetRelationCodeForSelfRelation(string orgId, OracleCommand command = null)
         {
             int selfRelCode = 0;
             string Sql = "select relation_code from GLAS_RELATION_SETUP_T where ORG_ID=" + orgId + " and self_relation='Y' ";

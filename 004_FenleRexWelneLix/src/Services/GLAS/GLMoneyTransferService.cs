@@ -5,6 +5,7 @@ using System.Data;
 using FenleRex.DordaTia.Utils;
 using System.Transactions;
 using FenleRex.BelvaVia.Utils;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.GLApp;
 using FenleRex.WelneLix.CalvoVio;

@@ -4,6 +4,7 @@ using System.Data;
 using System.Text;
 using Oracle.ManagedDataAccess.Client;
 using FenleRex.BelvaVia.Utils;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 using FenleRex.WelneLix.Models.GLAS;
 using FenleRex.WelneLix.Models.CyveNo;
 using FenleRex.WelneLix.CalvoVio;

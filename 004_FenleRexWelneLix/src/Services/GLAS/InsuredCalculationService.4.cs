@@ -5,6 +5,7 @@ using System.Linq;
 using System.Web;
 using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Utils;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 using FenleRex.WelneLix.Models.GLAS;
 using FenleRex.WelneLix.CalvoVio;
 

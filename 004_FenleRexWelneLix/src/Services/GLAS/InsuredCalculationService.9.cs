@@ -16,6 +16,7 @@ using Newtonsoft.Json;
 using FenleRex.WelneLix.CalvoVio;
 using FenleRex.DordaTia.Services;
 using FenleRex.BelvaVia.Utils;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 
 namespace FenleRex.WelneLix.Services.GLAS
 {

@@ -64,7 +64,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         /// </summary>
         /// <param name="record"></param>
         /// <param name="command"></param>
-        public void CheckFreezePeriodsUnderwriting(SaveDataModel record, OracleCommand command, bool UpdateMode)
+        public void CheckFreezePeriodsUnderwriting(SaveDataModel record, OracleCommand command, bool UpdateMode = false)
         {
             StringBuilder builder = new StringBuilder("select  ");
             builder.Append(" * ");
@@ -98,7 +98,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         /// </summary>
         /// <param name="record"></param>
         /// <param name="command"></param>
-        public void CheckFreezePeriodsClaim(SaveDataModel record, OracleCommand command, bool UpdateMode)
+        public void CheckFreezePeriodsClaim(SaveDataModel record, OracleCommand command, bool UpdateMode = false)
         {
             StringBuilder builder = new StringBuilder("select ");
             builder.Append(" *  ");

@@ -10,6 +10,7 @@ using Oracle.ManagedDataAccess.Client;
 using FenleRex.DordaTia;
 using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Utils;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.GLApp;
 using FenleRex.WelneLix.Models.GLAS;

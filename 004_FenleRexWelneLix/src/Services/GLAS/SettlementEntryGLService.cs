@@ -7,6 +7,7 @@ using Oracle.ManagedDataAccess.Client;
 using FenleRex.WelneLix.Models.GLAS;
 using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Utils;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Services.ILAS;
 using FenleRex.WelneLix.CalvoVio;

@@ -9,6 +9,7 @@ using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Models;
 using FenleRex.BelvaVia.Services;
 using FenleRex.BelvaVia.Utils;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 using FenleRex.WelneLix.Controllers;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.ILAS;

@@ -1,4 +1,5 @@
 using FenleRex.BelvaVia.Utils;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 using FenleRex.WelneLix.Models.GLApp;
 using FenleRex.WelneLix.Models.GLAS;
 using FenleRex.WelneLix.Services.GLAS;

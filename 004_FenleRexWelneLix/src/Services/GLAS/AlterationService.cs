@@ -88,8 +88,8 @@ namespace FenleRex.WelneLix.Services.GLAS
             {
                 InsuredItemsUploadService svc = new InsuredItemsUploadService();
                 InsuredCalculationService calculationService = new InsuredCalculationService();
-                DocumentHeaderModel doc = svc.GetDocObj(Convert.ToInt32(model.OrgId), Convert.ToInt32(model.BranchId), model.RefNo, OrginalFlag: "O");
-                DocumentHeaderModel docEndorsed = svc.GetDocObj(Convert.ToInt32(model.OrgId), Convert.ToInt32(model.BranchId), model.RefNo, OrginalFlag: "P");
+                DocumentHeaderModel doc = svc.GetDocObj(Convert.ToInt32(model.OrgId), Convert.ToInt32(model.BranchId), model.RefNo, RecordType: "O");
+                DocumentHeaderModel docEndorsed = svc.GetDocObj(Convert.ToInt32(model.OrgId), Convert.ToInt32(model.BranchId), model.RefNo, RecordType: "P");
                 DocHeaderUtility.CheckForPosted(doc, command);
 
                 string whereCond = doc.GetWhereCond;

@@ -309,7 +309,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             return GetDocObj(Org, BranchId, RefNo, "O", transaction, true);
         }
 
-        public DocumentHeaderModel GetDocObj(int Org, int BranchId, string RefNo, string RecordType, OracleCommand transaction, bool MasterRef = false, int applicationId=0)
+        public DocumentHeaderModel GetDocObj(int Org, int BranchId, string RefNo, string RecordType, OracleCommand transaction = null, bool MasterRef = false, int applicationId=0)
 		{
 
             RefNo = RefNo.Replace("slash", "/").Replace("plus", "+").Replace("'", "''");

@@ -41,7 +41,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             StringBuilder sb = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(CHARGE_CODE),0)) FROM GLAS_SUB_PRODUCT_CHARGES_T where ORG_ID= :ORG_ID and SUB_PRODUCT_CODE= :SUB_PRODUCT_CODE ");
             OracleParameter[] ChargeParams = { new OracleParameter("ORG_ID", OrgId),
                                                new OracleParameter("SUB_PRODUCT_CODE", SubProductCode) };
-            DataTable dtm = ExecuteQuery(sb.ToString(), ChargeParams, command);
+            DataTable dtm = DB.ExecuteQuery(sb.ToString(), ChargeParams, command);
             int ChargeCode = int.Parse(dtm.Rows[0][0].ToString());
 
             for (var i = 0; i < dt.Rows.Count; i++)

@@ -27,7 +27,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             // when it reads BRANCH_ID.
             PostingDataModel PostingDataModel = JsonConvert.DeserializeObject<PostingDataModel>(ExtraUploadValues);
             FenleRex.WelneLix.Services.ClaimEntity.ClaimUtilityService ClaimUtilityService = new FenleRex.WelneLix.Services.ClaimEntity.ClaimUtilityService();
-            FenleRex.WelneLix.Services.GLAS.CommonParamsGLService CommonParamsGLService = new FenleRex.WelneLix.Services.GLAS.CommonParamsGLService();
+            FenleRex.WelneLix.Services.CommonParamsGLService CommonParamsGLService = new FenleRex.WelneLix.Services.CommonParamsGLService();
 
             if (dt.Rows.Count > 0)
             {

@@ -12,6 +12,7 @@ using FenleRex.WelneLix.Models.DTO;
 using FenleRex.DordaTia.Utils;
 using FenleRex.DordaTia.Services;
 using FenleRex.BelvaVia.Utils;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Services.ILAS;
 

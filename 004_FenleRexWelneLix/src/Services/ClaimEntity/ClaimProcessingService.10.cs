@@ -16,7 +16,6 @@ using System.Web.UI.WebControls;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.Claim;
 using FenleRex.WelneLix.CalvoVio;
-using static FenleRex.WelneLix.CalvoVio.ZealCommonValues;
 using static FenleRex.WelneLix.CalvoVio.ProjectGlobalValues;
 
 namespace FenleRex.WelneLix.Services.ClaimEntity
@@ -26,7 +25,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
     /// organisation, branch and sub-product so that one tenant's rows never mix into another's
     /// lists.
     /// </summary>
-    public class ClaimProcessingService
+    public partial class ClaimProcessingService
     {
 
         ClaimUtilityService claimUtilityService = new ClaimUtilityService();

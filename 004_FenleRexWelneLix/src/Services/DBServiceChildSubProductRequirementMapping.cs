@@ -3,7 +3,6 @@ using System;
 using FenleRex.DordaTia.Models;
 using FenleRex.DordaTia.Services;
 using FenleRex.DordaTia.Utils;
-using static FenleRex.DordaTia.Utils.ZealConstants;
 
 namespace FenleRex.WelneLix.Services
 {

@@ -9,7 +9,6 @@ using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Models;
 using FenleRex.WelneLix.Models.GLApp;
 using FenleRex.WelneLix.Services.GLApp;
-using static FenleRex.DordaTia.Utils.ZealConstants;
 
 namespace FenleRex.WelneLix.Services
 {

@@ -6,7 +6,6 @@ using FenleRex.DordaTia.Services;
 using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Models;
 using FenleRex.WelneLix.Models.LMS;
-using static FenleRex.DordaTia.Utils.ZealConstants;
 namespace FenleRex.WelneLix.Services
 {
     public class DBServiceChildCourseTeam : DBService

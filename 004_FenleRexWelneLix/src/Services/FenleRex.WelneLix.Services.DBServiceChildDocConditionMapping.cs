@@ -8,7 +8,6 @@ using FenleRex.DordaTia.Models;
 using FenleRex.DordaTia.Services;
 using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Models;
-using static FenleRex.DordaTia.Utils.ZealConstants;
 namespace FenleRex.WelneLix.Services
 {
     public class DBServiceChildDocConditionMapping : DBService

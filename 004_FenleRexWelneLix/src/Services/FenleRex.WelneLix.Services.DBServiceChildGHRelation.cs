@@ -12,7 +12,6 @@ using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Models;
 using FenleRex.BelvaVia.Services;
 using FenleRex.BelvaVia.Utils;
-using static FenleRex.DordaTia.Utils.ZealConstants;
 
 namespace FenleRex.WelneLix.Services
 {

@@ -52,7 +52,7 @@ namespace FenleRex.WelneLix.Controllers.TaskRegister
         [Authorize]
         [HttpPost]
         [Route("api/TaskRegister/GetDailyHistoryData")]
-        public HttpResponseMessage GetDailyHistoryData(ZealTakaful.Models.CommonParamsDataModelForPost record)
+        public HttpResponseMessage GetDailyHistoryData(FenleRex.WelneLix.Models.CommonParamsDataModelForPost record)
         {
             SelleVio.ControllerLogic logic = () =>
             {
@@ -70,7 +70,7 @@ namespace FenleRex.WelneLix.Controllers.TaskRegister
         [Authorize]
         [HttpPost]
         [Route("api/TaskRegister/GetLastTaskRegisterData")]
-        public HttpResponseMessage GetLastTaskRegisterData(ZealTakaful.Models.CommonParamsDataModelForPost record)
+        public HttpResponseMessage GetLastTaskRegisterData(FenleRex.WelneLix.Models.CommonParamsDataModelForPost record)
         {
             SelleVio.ControllerLogic logic = () =>
             {

@@ -28,7 +28,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
         [Authorize]
         [HttpPost]
         [Route("GetDepartmentTeamMembers")]
-        public HttpResponseMessage GetDepartmentTeamMembers(ZealTakaful.Models.CommonParamsDataModelForPost model)
+        public HttpResponseMessage GetDepartmentTeamMembers(FenleRex.WelneLix.Models.CommonParamsDataModelForPost model)
         {
             SelleVio.ControllerLogic logic =
                 () => { return service.GetDepartmentTeamMembers(model.o, model.a, model.p1); };
@@ -38,7 +38,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
         [Authorize]
         [HttpPost]
         [Route("CustomQueryISMReassignmapping")]
-        public HttpResponseMessage CustomQueryISMReassignmapping(ZealTakaful.Models.CommonParamsDataModelForPost model)
+        public HttpResponseMessage CustomQueryISMReassignmapping(FenleRex.WelneLix.Models.CommonParamsDataModelForPost model)
         {
             SelleVio.ControllerLogic logic =
                 () => { return service.CustomQueryISMReassignmapping(model.o, model.p1, model.p2); };

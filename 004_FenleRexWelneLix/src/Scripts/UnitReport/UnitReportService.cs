@@ -148,7 +148,6 @@ namespace FenleRex.WelneLix.Scripts.UnitReport
             }
             // EPPlus requires the license context to be set before any package is created. It is a
             // static setting shared by the whole process.
-            ExcelPackage.LicenseContext = LicenseContext.Commercial;
             string filePath = Path.Combine(FilePath, FileName);
 
             using (ExcelPackage excelPackage = new ExcelPackage())
@@ -271,7 +270,6 @@ SELECT
                 items.Amount = row["ISSUANCE_AMOUNT"].ToString();
                 itemsList.Add(items);
             }
-            ExcelPackage.LicenseContext = LicenseContext.Commercial;
             string filePath = Path.Combine(FilePath, FileName);
             using (ExcelPackage excelPackage = new ExcelPackage())
             {
@@ -404,7 +402,6 @@ SELECT
                 items.Amount = row["ISSUANCE_AMOUNT"].ToString();
                 itemsList.Add(items);
             }
-            ExcelPackage.LicenseContext = LicenseContext.Commercial;
             string filePath = Path.Combine(FilePath, FileName);
 
             using (ExcelPackage excelPackage = new ExcelPackage())
@@ -538,7 +535,6 @@ SELECT
                 items.Amount = row["ISSUANCE_AMOUNT"].ToString();
                 itemsList.Add(items);
             }
-            ExcelPackage.LicenseContext = LicenseContext.Commercial;
             string filePath = Path.Combine(FilePath, FileName);
 
             using (ExcelPackage excelPackage = new ExcelPackage())
@@ -623,7 +619,6 @@ SELECT
 
                 itemsList.Add(items);
             }
-            ExcelPackage.LicenseContext = LicenseContext.Commercial;
             string filePath = Path.Combine(FilePath, FileName);
             using (ExcelPackage excelPackage = new ExcelPackage())
             {

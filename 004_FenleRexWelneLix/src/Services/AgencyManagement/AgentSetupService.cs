@@ -62,7 +62,6 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             DataTable dt2 = DB.ExecuteQuery(strBuilder.ToString());
             // EPPlus throws when a package is built without a license context set, so this must
             // run before the ExcelPackage is created.
-            OfficeOpenXml.ExcelPackage.LicenseContext = OfficeOpenXml.LicenseContext.Commercial;
             string strFileName = System.IO.Path.Combine(new String[]{ FilePath, FileName });
             OfficeOpenXml.ExcelPackage package = new OfficeOpenXml.ExcelPackage();
             var worksheet = package.Workbook.Worksheets.Add("Sheet1");

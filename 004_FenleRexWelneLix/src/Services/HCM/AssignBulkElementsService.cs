@@ -92,7 +92,6 @@ namespace FenleRex.WelneLix.Services.HCM
                 list.Add(model);
             }
 
-            OfficeOpenXml.ExcelPackage.LicenseContext = OfficeOpenXml.LicenseContext.Commercial;
             string pathToExcel = Path.Combine(FilePath, FileName);
             var excel = new OfficeOpenXml.ExcelPackage();
             OfficeOpenXml.ExcelWorksheet wsDt = excel.Workbook.Worksheets.Add("Sheet1");

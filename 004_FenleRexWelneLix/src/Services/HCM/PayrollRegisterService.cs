@@ -225,7 +225,6 @@ namespace FenleRex.WelneLix.Services.HCM
 
             if (vprList.Count > 0)
             {
-                ExcelPackage.LicenseContext = new LicenseContext?(LicenseContext.Commercial);
                 string Fullfilepath = Path.Combine(FilePath, FileName);
                 ExcelPackage excelPackage = new ExcelPackage();
                 ExcelWorksheet excelWorksheet = excelPackage.Workbook.Worksheets.Add("Sheet1");

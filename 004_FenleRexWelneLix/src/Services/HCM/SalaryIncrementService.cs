@@ -55,7 +55,6 @@ namespace FenleRex.WelneLix.Services.HCM
             }
 
 
-            OfficeOpenXml.ExcelPackage.LicenseContext = OfficeOpenXml.LicenseContext.Commercial;
 
             string filePath = Path.Combine(FilePath, FileName);
             var package = new OfficeOpenXml.ExcelPackage();

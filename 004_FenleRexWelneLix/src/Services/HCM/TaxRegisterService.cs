@@ -64,7 +64,6 @@ namespace FenleRex.WelneLix.Services.HCM
                 }
 
                 // EPPlus requires a license context to be set before a package is created.
-                ExcelPackage.LicenseContext = LicenseContext.Commercial;
 
                 ExcelPackage package = new ExcelPackage();
                 ExcelWorksheet worksheet = package.Workbook.Worksheets.Add("Sheet1");

@@ -150,7 +150,6 @@ namespace FenleRex.WelneLix.Services.Reports
                 data.Add(stock);
             }
 
-            ExcelPackage.LicenseContext = LicenseContext.Commercial;
 
 
 

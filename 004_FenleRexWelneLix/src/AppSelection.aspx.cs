@@ -14,6 +14,7 @@ using FenleRex.DordaTia;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.DordaTia.Models;
 using FenleRex.WelneLix.CalvoVio;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 using FenleRex.WelneLix.Services.LeaveManagement;
 using FenleRex.WelneLix.Models.DTO;
 using FenleRex.WelneLix.Services;

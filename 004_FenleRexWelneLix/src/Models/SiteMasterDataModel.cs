@@ -3,6 +3,7 @@ using System.Web;
 using FenleRex.DordaTia;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.CalvoVio;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.BelvaVia.Services.NewSecurity;
 using System.Data;

@@ -7,6 +7,7 @@ using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.CalvoVio;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 using Oracle.ManagedDataAccess.Client;
 using System.Text;
 using FenleRex.WelneLix.Models.LMS;

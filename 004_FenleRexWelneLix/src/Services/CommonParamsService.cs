@@ -11,6 +11,7 @@ using FenleRex.WelneLix.Models.DTO;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Controllers;
 using FenleRex.WelneLix.CalvoVio;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 using FenleRex.DordaTia.Models;
 
 

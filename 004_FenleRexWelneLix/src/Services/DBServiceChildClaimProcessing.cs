@@ -9,6 +9,7 @@ using FenleRex.WelneLix.Models.GLAS;
 using System.Data;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.CalvoVio;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 using System.Text;
 using FenleRex.WelneLix.Services.GLAS;
 using FenleRex.WelneLix.Services.ClaimEntity;

@@ -9,6 +9,7 @@ using FenleRex.DordaTia.Utils;
 using Oracle.ManagedDataAccess.Client;
 using Newtonsoft.Json.Linq;
 using FenleRex.WelneLix.CalvoVio;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Services.GLAS;
 using FenleRex.WelneLix.Models.CyveNo;

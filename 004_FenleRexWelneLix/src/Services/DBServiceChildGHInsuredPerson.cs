@@ -8,6 +8,7 @@ using System.Linq;
 using System.Text;
 using System.Data;
 using FenleRex.WelneLix.CalvoVio;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 using FenleRex.WelneLix.Models.GLAS;
 using FenleRex.WelneLix.Services.GLAS;
 using FenleRex.WelneLix.Services.CyveNo;

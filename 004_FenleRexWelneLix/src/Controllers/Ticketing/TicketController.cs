@@ -8,6 +8,7 @@ using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.Ticket;
 using FenleRex.WelneLix.Services.Ticket;
 using FenleRex.WelneLix.CalvoVio;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 using FenleRex.BelvaVia.Utils;
 using System.IO;
 using System.Web;

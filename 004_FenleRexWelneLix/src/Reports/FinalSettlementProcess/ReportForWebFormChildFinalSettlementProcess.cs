@@ -9,6 +9,7 @@ using FenleRex.WelneLix.Services.HCM;
 using FenleRex.WelneLix.Services.Reports;
 using FenleRex.WelneLix.Services.Setups;
 using FenleRex.WelneLix.CalvoVio;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 using FenleRex.BelvaVia.Utils;
 using Oracle.ManagedDataAccess.Client;
 using System.Web;

@@ -15,6 +15,7 @@ using FenleRex.WelneLix.Services.ILAS;
 using FenleRex.WelneLix.Services.Reports;
 using FenleRex.WelneLix.Services.CyveNo;
 using FenleRex.WelneLix.CalvoVio;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 
 namespace FenleRex.WelneLix.Reports.Illustration1
 {

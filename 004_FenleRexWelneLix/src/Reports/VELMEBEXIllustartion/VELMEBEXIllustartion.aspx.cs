@@ -7,6 +7,7 @@ using System.Web.UI.WebControls;
 using System.Text;
 using Microsoft.Reporting.WebForms;
 using FenleRex.WelneLix.CalvoVio;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Models.Reports;
 using FenleRex.BelvaVia.Utils;

@@ -14,6 +14,7 @@ using FenleRex.WelneLix.Services.GLApp;
 using FenleRex.WelneLix.Services.GLAS;
 using FenleRex.WelneLix.Services.ILAS;
 using FenleRex.WelneLix.CalvoVio;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 
 namespace FenleRex.WelneLix.Services.AgencyManagement
 {

@@ -6,6 +6,7 @@ using static FenleRex.DordaTia.Utils.DradaVio;
 using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.CalvoVio;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 using FenleRex.WelneLix.Models.AgencyManagement;
 using FenleRex.WelneLix.Models;
 

@@ -6,6 +6,7 @@ using Oracle.ManagedDataAccess.Client;
 
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.CalvoVio;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 using FenleRex.WelneLix.Models.AgencyManagement;
 
 using FenleRex.DordaTia.Utils;

@@ -8,6 +8,7 @@ using Oracle.ManagedDataAccess.Client;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Models.RecruitmentApplication;
 using FenleRex.WelneLix.CalvoVio;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 using FenleRex.BelvaVia.Utils;
 using Newtonsoft.Json;
 

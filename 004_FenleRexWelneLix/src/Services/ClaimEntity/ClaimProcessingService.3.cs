@@ -6,6 +6,7 @@ using FenleRex.WelneLix.Models.Claim;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.BelvaVia.Services;
 using FenleRex.WelneLix.CalvoVio;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 using Newtonsoft.Json;
 using System.Text;
 using FenleRex.DordaTia.Services;

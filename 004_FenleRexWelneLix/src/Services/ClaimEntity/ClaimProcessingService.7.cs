@@ -6,6 +6,7 @@ using System.Data;
 using FenleRex.DordaTia.Utils;
 using Oracle.ManagedDataAccess.Client;
 using FenleRex.WelneLix.CalvoVio;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Services.GLAS;
 using FenleRex.BelvaVia.Utils;

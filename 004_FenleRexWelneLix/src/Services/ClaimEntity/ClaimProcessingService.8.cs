@@ -6,6 +6,7 @@ using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Models.Claim;
 using FenleRex.WelneLix.CalvoVio;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 
 namespace FenleRex.WelneLix.Services.ClaimEntity
 {

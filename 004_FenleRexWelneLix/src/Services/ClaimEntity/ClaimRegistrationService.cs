@@ -9,6 +9,7 @@ using FenleRex.DordaTia.Utils;
 using FenleRex.DordaTia.Models;
 using FenleRex.WelneLix.Models.Claim;
 using FenleRex.WelneLix.CalvoVio;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 using FenleRex.BelvaVia.Services;
 using FenleRex.BelvaVia.Utils;
 using Microsoft;

@@ -7,6 +7,7 @@ using System.Data;
 using System.Text;
 using FenleRex.WelneLix.Models.GLApp;
 using FenleRex.WelneLix.CalvoVio;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 using Oracle.ManagedDataAccess.Client;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Models.CyveNo;

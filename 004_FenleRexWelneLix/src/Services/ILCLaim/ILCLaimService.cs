@@ -12,6 +12,7 @@ using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Services.GLAS;
 using FenleRex.WelneLix.Services.ILAS;
 using FenleRex.WelneLix.CalvoVio;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 using static FenleRex.DordaTia.Utils.DradaVio;
 
 namespace FenleRex.WelneLix.Services.ILCLaim

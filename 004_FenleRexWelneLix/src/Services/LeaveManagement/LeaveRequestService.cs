@@ -10,6 +10,7 @@ using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.LeaveManagement;
 using Oracle.ManagedDataAccess.Client;
 using FenleRex.WelneLix.CalvoVio;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 
 namespace FenleRex.WelneLix.Services.LeaveManagement
 {

@@ -10,6 +10,7 @@ using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Models.LeaveManagement;
 using FenleRex.WelneLix.Services.MyPerformancePlan;
 using FenleRex.WelneLix.CalvoVio;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 
 namespace FenleRex.WelneLix.Services.LeaveManagement
 {

@@ -8,6 +8,7 @@ using System.Web.UI.WebControls;
 
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.CalvoVio;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Services.ILAS;
 using FenleRex.WelneLix.Models.ILAS;

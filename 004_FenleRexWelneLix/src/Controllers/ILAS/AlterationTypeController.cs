@@ -1,6 +1,7 @@
 using System.Net.Http;
 using System.Web.Http;
 using FenleRex.WelneLix.Models;
+using FenleRex.DordaTia.Utils;
 using static FenleRex.DordaTia.Utils.SelleVio;
 using FenleRex.WelneLix.Services.ILAS;
 

@@ -1,6 +1,7 @@
 using System;
 using System.Net.Http;
 using System.Web.Http;
+using FenleRex.DordaTia.Utils;
 using static FenleRex.DordaTia.Utils.SelleVio;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.ILAS;

@@ -1,3 +1,4 @@
+using FenleRex.DordaTia.Utils;
 using static FenleRex.DordaTia.Utils.SelleVio;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.DTO;

@@ -16,7 +16,7 @@ using FenleRex.WelneLix.Models.Ticket;
 
 namespace FenleRex.WelneLix.Services.ILAS
 {
-    public class CustomerApiService
+    public partial class CustomerApiService
     {
         /// <summary>
         /// Builds one DataSet for a single customer with three tables in a fixed order: Policies

@@ -11,7 +11,7 @@ using System.Text;
 
 namespace FenleRex.WelneLix.Services.ILAS
 {
-    public class CustomerApiService
+    public partial class CustomerApiService
     {
         #region GroupLifeData
 

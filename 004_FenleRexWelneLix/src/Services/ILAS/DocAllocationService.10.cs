@@ -11,10 +11,8 @@ using FenleRex.WelneLix.CalvoVio;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.ILAS;
-using EnumerationUtils = FenleRex.WelneLix.CalvoVio.Enumerations.Enumeration;
 
 using ZulMsgHelper = FenleRex.WelneLix.CalvoVio.ProjectGlobalValues;
-using ZulMxCache = FenleRex.DordaTia.Utils.ZealMasterCache;
 using ZulSecUtil = FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Models.GLAS;
 

@@ -5,7 +5,6 @@ using System.Text;
 using static FenleRex.WelneLix.CalvoVio.ProjectGlobalValues;
 using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Utils;
-using static FenleRex.WelneLix.Services.Forms.DealerCommissionService;
 using FenleRex.WelneLix.Models.GLAS;
 using Oracle.ManagedDataAccess.Client;
 using FenleRex.WelneLix.Models.ILAS;

@@ -13,7 +13,6 @@ using Newtonsoft.Json.Linq;
 using FenleRex.WelneLix.CalvoVio;
 using System.Data.OleDb;
 using FenleRex.WelneLix.Models.GLAS;
-using static FenleRex.BelvaVia.Globals.ZealCodingLookup;
 using FenleRex.WelneLix.Services.CyveNo;
 using FenleRex.WelneLix.Models.CyveNo;
 

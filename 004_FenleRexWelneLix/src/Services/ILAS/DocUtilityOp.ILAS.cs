@@ -205,11 +205,6 @@ namespace FenleRex.WelneLix.Services.ILAS
         public void CopyAddressToProposalAddress(string clientPkCols, string clientPkVals) {
         }
 
-        private static string EscapeSqlLiteral(object value)
-        {
-            return value?.ToString().Replace("'", "''");
-        }
-
         public static List<string> GetIgnoredColumns(PostingDataModel model) {
             List<string> ignoredCols = new List<string>();
             List<string> pkCols = GetPKCols();

@@ -8,6 +8,7 @@ using FenleRex.WelneLix.Models;
 using Newtonsoft.Json;
 using FenleRex.WelneLix.Services;
 using Oracle.ManagedDataAccess.Client;
+using static FenleRex.WelneLix.Services.CyveNo.BulkPosService;
 
 namespace FenleRex.WelneLix.Services.ILAS
 {

@@ -13,7 +13,7 @@ using FenleRex.WelneLix.CalvoVio;
 
 namespace FenleRex.WelneLix.Services.ILAS
 {
-    public class ProposalEntryService
+    public partial class ProposalEntryService
     {
         #region[Common Methods]
 

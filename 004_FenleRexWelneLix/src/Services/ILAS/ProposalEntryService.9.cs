@@ -13,8 +13,6 @@ using FenleRex.WelneLix.Models.CyveNo;
 using FenleRex.WelneLix.Services.GLAS;
 using FenleRex.WelneLix.Services.CyveNo;
 using FenleRex.WelneLix.CalvoVio;
-using static FenleRex.WelneLix.Services.ILAS.PostingServiceS;
-using static FenleRex.WelneLix.CalvoVio.ReservedWords;
 using GLApp = FenleRex.WelneLix.Models.GLApp;
 
 namespace FenleRex.WelneLix.Services.ILAS

@@ -308,7 +308,7 @@ namespace FenleRex.WelneLix.Models.ILAS
             }
         }
 
-        public DocumentHeaderModelILAS GetProposal(OracleCommand command)
+        public DocumentHeaderModelILAS GetProposal(OracleCommand command = null)
         {
             DocumentHeaderModelILAS doc = null;
             if (IsPolicy)
@@ -347,7 +347,7 @@ namespace FenleRex.WelneLix.Models.ILAS
             }
         }
 
-        public DocumentHeaderModelILAS GetDocOnIssueCountOne(OracleCommand command, string EffectiveDate = null)
+        public DocumentHeaderModelILAS GetDocOnIssueCountOne(OracleCommand command = null, string EffectiveDate = null)
         {
             if (string.IsNullOrEmpty(EffectiveDate))
                 EffectiveDate = DateTime.Now.ToString("dd/MM/yyyy");

@@ -15,6 +15,7 @@ using FenleRex.WelneLix.Services.GLAS;
 using FenleRex.WelneLix.Services;
 using static FenleRex.WelneLix.CalvoVio.ProjectGlobalValues;
 using FenleRex.WelneLix.Models;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 
 namespace FenleRex.WelneLix.Services.ILAS
 {

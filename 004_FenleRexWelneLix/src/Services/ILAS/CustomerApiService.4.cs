@@ -13,6 +13,7 @@ using Newtonsoft.Json;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Services.Ticket;
 using FenleRex.WelneLix.Models.Ticket;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 
 namespace FenleRex.WelneLix.Services.ILAS
 {

@@ -15,6 +15,7 @@ using FenleRex.WelneLix.Models.ILAS;
 using ZulMsgHelper = FenleRex.WelneLix.CalvoVio.ProjectGlobalValues;
 using ZulSecUtil = FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Models.GLAS;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 
 namespace FenleRex.WelneLix.Services.ILAS
 {

@@ -10,6 +10,7 @@ using FenleRex.BelvaVia.Utils;
 using System.Text;
 using System.Data;
 using FenleRex.WelneLix.Models.GLAS;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 
 namespace FenleRex.WelneLix.Services.ILAS
 {

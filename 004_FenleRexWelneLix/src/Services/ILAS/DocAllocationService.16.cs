@@ -12,6 +12,7 @@ using static FenleRex.WelneLix.CalvoVio.ProjectGlobalValues;
 using FenleRex.WelneLix.CalvoVio;
 using System.Net.Http;
 using System.Net.Http.Headers;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 
 namespace FenleRex.WelneLix.Services.ILAS
 {

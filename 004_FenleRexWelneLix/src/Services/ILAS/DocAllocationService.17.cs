@@ -16,6 +16,7 @@ using FenleRex.DordaTia.Utils;
 using System.Text;
 using Newtonsoft.Json;
 using FenleRex.DordaTia.Utils;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 
 namespace FenleRex.WelneLix.Services.ILAS
 {

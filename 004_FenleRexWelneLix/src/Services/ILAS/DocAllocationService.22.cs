@@ -107,7 +107,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             }
         }
 
-        public double GetAdminIndexation(DocumentHeaderModelILAS model, AllocationProcessDataModel ProcessModel, OracleCommand command)
+        public double GetAdminIndexation(DocumentHeaderModelILAS model, AllocationProcessDataModel ProcessModel, OracleCommand command = null)
         {
             return GetRate(model, ProcessModel.BasicBenefitCode, ProcessModel.PolicyYear, ProjectGlobalValues.RATE_TYPE_ADMIN_INDEXATION, "ADMIN_INDEXATION", command);
         }
@@ -117,7 +117,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             return GetRateDiscount(model, ProcessModel.BasicBenefitCode, ProcessModel.PolicyYear, ProjectGlobalValues.RATE_TYPE_LAPSE, "YEAR_WISE_LAPSE_RATE", command);
         }
 
-        public double GetAdminCharges(DocumentHeaderModelILAS model, AllocationProcessDataModel ProcessModel, OracleCommand command)
+        public double GetAdminCharges(DocumentHeaderModelILAS model, AllocationProcessDataModel ProcessModel, OracleCommand command = null)
         {
             // GetRate returns the policy-year-1 rate for every year. Growth across years comes
             // only from the indexation applied below.
@@ -346,7 +346,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             return RiderRIRate;
         }
 
-        public double GetOfferSpread(DocumentHeaderModelILAS model, OracleCommand command)
+        public double GetOfferSpread(DocumentHeaderModelILAS model, OracleCommand command = null)
         {
             // The key is main and sub product only. OrgId is left out, so products with equal
             // codes in different orgs share one entry.
@@ -382,7 +382,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         /// The cache key includes OrgId, both product codes, the benefit, the rate type and the
         /// policy year. A cached value is returned without touching ProcessModel.
         /// </summary>
-        public double GetAllocationPercentage(DocumentHeaderModelILAS model, AllocationProcessDataModel ProcessModel, OracleCommand command)
+        public double GetAllocationPercentage(DocumentHeaderModelILAS model, AllocationProcessDataModel ProcessModel, OracleCommand command = null)
         {
             int RateType = ProjectGlobalValues.RATE_TYPE_ALLOCATION_PERCENTAGE;
             var AllocRateRepoKey = "" + model.OrgId + "-" + model.MainProductCode + "-" + model.SubProductCode + "-" + ProcessModel.BasicBenefitCode + "-" + RateType + "-" + ProcessModel.PolicyYear + "";
@@ -408,7 +408,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         /// Returns 0 when no row exists for the org, sub-product and payment mode. A null column
         /// also gives 0 through NVL.
         /// </summary>
-        public int GetGracePeriodDays(DocumentHeaderModelILAS model, OracleCommand command)
+        public int GetGracePeriodDays(DocumentHeaderModelILAS model, OracleCommand command = null)
         {
             int sustaintgn_term = 0;
             OracleParameter[] param = new OracleParameter[] { new OracleParameter("ORG_ID", model.OrgId), new OracleParameter("SUB_PRODUCT_CODE", model.SubProductCode), new OracleParameter("PAYMENT_MODE", model.PaymentMode) };

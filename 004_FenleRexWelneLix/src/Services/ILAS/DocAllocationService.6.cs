@@ -14,6 +14,7 @@ using FenleRex.WelneLix.Models.Reports;
 using FenleRex.WelneLix.Services.ILAS;
 using FenleRex.WelneLix.Controllers;
 using FenleRex.WelneLix.CalvoVio;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 
 namespace FenleRex.WelneLix.Services.ILAS
 {

@@ -19,6 +19,7 @@ using FenleRex.WelneLix.CalvoVio;
 using String = System.String;
 using static FenleRex.WelneLix.Services.GLAS.AccountingMatrixService;
 using FenleRex.WelneLix.Services.GLApp;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 
 
 

@@ -9,6 +9,7 @@ using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Services.AgencyManagement;
 using FenleRex.WelneLix.CalvoVio;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 
 namespace FenleRex.WelneLix.Services.ILAS
 {

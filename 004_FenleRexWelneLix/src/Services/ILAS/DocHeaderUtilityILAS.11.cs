@@ -346,7 +346,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         /// This works the same way as GetStatusDescription but reads the printable description
         /// column. It also returns an empty string when no row matches.
         /// </summary>
-        public static string GetStatusDescriptionPrintable(int OrgId, int StatusCode, OracleCommand command)
+        public static string GetStatusDescriptionPrintable(int OrgId, int StatusCode, OracleCommand command = null)
         {
             string result = "";
             OracleParameter[] conditionParameters =

@@ -16,6 +16,7 @@ using FenleRex.WelneLix.CalvoVio;
 using FenleRex.WelneLix.Models.RiskManagement;
 using FenleRex.WelneLix.Services.RiskManagement;
 using FenleRex.WelneLix.Models.GLAS;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 
 namespace FenleRex.WelneLix.Services.ILAS
 {
@@ -26,7 +27,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         /// come through the caller's command, while the question and answer definitions are loaded
         /// for the document's main and sub product.
         /// </summary>
-        public static int GetTotalScore(DocumentHeaderModelILAS DocObj, OracleCommand command)
+        public static int GetTotalScore(DocumentHeaderModelILAS DocObj, OracleCommand command = null)
         {
             QuestionnaireService ser = new QuestionnaireService();
             ChecklistDataModel checklist = new ChecklistDataModel();
@@ -500,7 +501,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         /// Financial when either the non-financial sub-activity or the alteration type carries
         /// FINANCIAL_TAG "Y". Both are checked when both are present.
         /// </summary>
-        public static bool IsFinancialActivity(DocumentHeaderModelILAS doc, OracleCommand command)
+        public static bool IsFinancialActivity(DocumentHeaderModelILAS doc, OracleCommand command = null)
         {
             bool FIN_ACT_TAG = false;
             if (!String.IsNullOrEmpty(doc.NonFinancialActivityCode)
@@ -559,7 +560,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 == "Y";
         }
 
-        public static bool IsUnderwritingDocument(DocumentHeaderModelILAS model, OracleCommand command)
+        public static bool IsUnderwritingDocument(DocumentHeaderModelILAS model, OracleCommand command = null)
         {
             return IsUnderwritingRequired(model, command);
         }

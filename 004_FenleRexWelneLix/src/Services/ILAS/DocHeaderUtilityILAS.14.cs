@@ -8,6 +8,7 @@ using FenleRex.WelneLix.Models.ILAS;
 using Oracle.ManagedDataAccess.Client;
 using FenleRex.WelneLix.CalvoVio;
 using FenleRex.BelvaVia.Utils;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 
 namespace FenleRex.WelneLix.Services.ILAS
 {

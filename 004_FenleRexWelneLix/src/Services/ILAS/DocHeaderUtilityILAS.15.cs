@@ -224,7 +224,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             return DB.ExecuteQuery(query_sql.ToString(), docObj.GetWhereParams, command);
         }
 
-        public static DateTime? GetStatusDateFromHistory(DocumentHeaderModelILAS model, int StatusCode, OracleCommand command)
+        public static DateTime? GetStatusDateFromHistory(DocumentHeaderModelILAS model, int StatusCode, OracleCommand command = null)
         {
             DateTime? dt = null;
             StringBuilder query_sql = new StringBuilder("select to_char(STATUS_DATE,'" + EvteTec.DD_MM_YYYY + "') CREATION_DATE from IL_DOC_HISTORY_T ");

@@ -14,6 +14,7 @@ using OracleInternal.Common;
 using FenleRex.WelneLix.Models.DTO;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Services.GLAS;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 
 namespace FenleRex.WelneLix.Services.ILAS
 {

@@ -128,7 +128,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         /// an empty string when no band matches; with overlapping bands the first row returned
         /// wins.
         /// </summary>
-        public static string GetSuitabilityAnalysis(DocumentHeaderModelILAS DocObj,OracleCommand command)
+        public static string GetSuitabilityAnalysis(DocumentHeaderModelILAS DocObj,OracleCommand command = null)
         { 
             StringBuilder sqlString = new StringBuilder("SELECT DECISION_LABEL FROM SUITABILITY_SCORE_LABELING_T where ORG_ID ="+DocObj.OrgId.ToString());
             sqlString.Append(" AND "+DocObj.TotalScore.ToString()+" between SCORE_FROM and SCORE_TO");

@@ -199,7 +199,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         /// Reads only the key columns. A new object is always returned, and the model argument is
         /// not modified.
         /// </summary>
-        public static DocumentHeaderModelILAS FillPKOnlyFromRow(DataRow row, DocumentHeaderModelILAS model, OracleCommand transaction)
+        public static DocumentHeaderModelILAS FillPKOnlyFromRow(DataRow row, DocumentHeaderModelILAS model, OracleCommand transaction = null)
         {
             model = new DocumentHeaderModelILAS
             {
@@ -300,7 +300,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             }
             return _StringColsForHeader;
         }
-        public static DocumentHeaderModelILAS FillHeader(DataRow row, DocumentHeaderModelILAS model, OracleCommand transaction)
+        public static DocumentHeaderModelILAS FillHeader(DataRow row, DocumentHeaderModelILAS model, OracleCommand transaction = null)
         {
             // FillPKOnlyFromRow returns a new instance, so the model passed in is replaced here.
             // Only the row's contents reach the result.
@@ -363,7 +363,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             return AlterationTypeService.GetAlterationTypeInfo(Orgid, AlterationType, ApplicationId, command).DESCRIPTION;
         }
 
-        public static double GetTotalPaidInstallmentsAmount(DocumentHeaderModelILAS doc, OracleCommand command)
+        public static double GetTotalPaidInstallmentsAmount(DocumentHeaderModelILAS doc, OracleCommand command = null)
         {
             double amt = 0;
             // The NVL wrapper makes the sum 0 when no rows match, so a policy with no posted
@@ -408,7 +408,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             }
             return amt;
         }
-        public static double GetTotalTopUpAllocated(DocumentHeaderModelILAS doc, OracleCommand command)
+        public static double GetTotalTopUpAllocated(DocumentHeaderModelILAS doc, OracleCommand command = null)
         {
             double amt = 0;
             // Sums every top-up suspense row for the document, with no tag filter. Returns 0 when

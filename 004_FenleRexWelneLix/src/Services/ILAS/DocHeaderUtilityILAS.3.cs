@@ -16,7 +16,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 {
     public partial class DocHeaderUtilityILAS
     {
-        public static CancellationChargeableDataModel GetCancellationChargableInfo(DocumentHeaderModelILAS doc, OracleCommand command)
+        public static CancellationChargeableDataModel GetCancellationChargableInfo(DocumentHeaderModelILAS doc, OracleCommand command = null)
         {
             // The caller's object is replaced by a fresh read using only its key, record type and
             // doc type, so any unsaved values on the passed object are ignored from here on.
@@ -50,7 +50,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             return model;
         }
 
-        public static CancellationChargeableDataModel GetReinstatementPaymentInfo(DocumentHeaderModelILAS doc, OracleCommand command)
+        public static CancellationChargeableDataModel GetReinstatementPaymentInfo(DocumentHeaderModelILAS doc, OracleCommand command = null)
         {
             doc = GetDocObj(doc.ReferenceKey, doc.RecordType, doc.DocType, command);
             CancellationChargeableDataModel model = new CancellationChargeableDataModel();
@@ -177,7 +177,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         #region Direct Mapping Check
 
-        public static BenefitDataModel GetBasicBenefitCode(DocumentHeaderModelILAS model, OracleCommand command)
+        public static BenefitDataModel GetBasicBenefitCode(DocumentHeaderModelILAS model, OracleCommand command = null)
         {
             var sqlWhereParam = new OracleParameter[]
             {
@@ -207,7 +207,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         }
 
-        public static string GetPayerCode(DocumentHeaderModelILAS model, OracleCommand command)
+        public static string GetPayerCode(DocumentHeaderModelILAS model, OracleCommand command = null)
         {
             string code = null;
 
@@ -234,7 +234,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         #endregion
 
-        public static List<IllustrationRiderDataModel> GetRiders(DocumentHeaderModelILAS model, OracleCommand transaction
+        public static List<IllustrationRiderDataModel> GetRiders(DocumentHeaderModelILAS model, OracleCommand transaction = null
             , bool CurrentRecord = false, int MaxEndorsementNo = 0, string EffectiveDate = null)
         {
 

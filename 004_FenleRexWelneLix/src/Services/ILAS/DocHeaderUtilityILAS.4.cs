@@ -16,7 +16,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         /// <summary>
         /// IncludeZero is not read here; zero shares are returned the same as any other share.
         /// </summary>
-        public static List<IllustrationFundsDataModel> GetFunds(DocumentHeaderModelILAS model, OracleCommand transaction, bool IncludeZero = false, bool FromCurrentRecord = true)
+        public static List<IllustrationFundsDataModel> GetFunds(DocumentHeaderModelILAS model, OracleCommand transaction = null, bool IncludeZero = false, bool FromCurrentRecord = true)
         {
             List<IllustrationFundsDataModel> Funds = new List<IllustrationFundsDataModel>();
 

@@ -138,7 +138,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             return personalInfo;
         }
 
-        public static PersonalInfoDataModel GetPersonalInfo(DocumentHeaderModelILAS model, OracleCommand command, bool IsFromOwner = false)
+        public static PersonalInfoDataModel GetPersonalInfo(DocumentHeaderModelILAS model, OracleCommand command = null, bool IsFromOwner = false)
         {
             StringBuilder q = GetPersonalInfoQuery();
             q.Append(FenleRex.DordaTia.Utils.DB.GetWhereFromParam(model.GetWhereParams));
@@ -370,7 +370,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
 
 
-        public static void CheckForValidStatuForReinstatement(DocumentHeaderModelILAS doc, OracleCommand command)
+        public static void CheckForValidStatuForReinstatement(DocumentHeaderModelILAS doc, OracleCommand command = null)
         {
             // IssueCount and EndorsementNo on the caller's object are overwritten before the
             // lookup, so the status is always read from issue 1, endorsement 0.
@@ -388,7 +388,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             if (!ValidStatusForReinstatement) throw new JaldaTec("Not a Valid Status for Seleted Alteration Type");
         }
 
-        public static void CheckForValidStatuForPMDRelease(DocumentHeaderModelILAS doc, OracleCommand command)
+        public static void CheckForValidStatuForPMDRelease(DocumentHeaderModelILAS doc, OracleCommand command = null)
         {
             // As with reinstatement, the status is read from issue 1, endorsement 0. Only the PMD
             // hold status may be released.

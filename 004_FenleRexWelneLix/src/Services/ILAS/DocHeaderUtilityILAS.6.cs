@@ -16,6 +16,7 @@ using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Services.GLAS;
 using FenleRex.WelneLix.Services.Setups;
 using FenleRex.WelneLix.CalvoVio;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 
 namespace FenleRex.WelneLix.Services.ILAS
 {
@@ -64,7 +65,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             return query;
         }
 
-        public static DocumentHeaderModelILAS GetDocObjHeaderOnly(string ReferenceKey, string RecordType, string DocType, OracleCommand transaction, bool FirstRecordOnly = false,
+        public static DocumentHeaderModelILAS GetDocObjHeaderOnly(string ReferenceKey, string RecordType, string DocType, OracleCommand transaction = null, bool FirstRecordOnly = false,
             bool UpdatedValuesOnly = true, bool isFromPMDUnderwiting = false)
         {
             // DocNo is trimmed because it becomes part of the where parameters and must match the
@@ -117,7 +118,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         /// <param name="UpdatedValuesOnly"></param>
         /// <returns></returns>
         public static DocumentHeaderModelILAS GetDocObj(string ReferenceKey, string RecordType, string DocType,
-            OracleCommand transaction, bool FirstRecordOnly = false, bool UpdatedValuesOnly = true, bool isFromPMDUnderwiting = false,
+            OracleCommand transaction = null, bool FirstRecordOnly = false, bool UpdatedValuesOnly = true, bool isFromPMDUnderwiting = false,
             bool FromCurrentRecord = false, string EffectiveDate = null)
         {
             // When no effective date is given, today's date in dd/MM/yyyy is used for filling the

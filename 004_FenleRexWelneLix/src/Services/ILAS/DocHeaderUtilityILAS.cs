@@ -116,7 +116,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             return null;
         }
 
-        public static string GetFreezedPeriodDate(int OrgId, int BranchId, int ApplicationId, string EntryDate, OracleCommand command)
+        public static string GetFreezedPeriodDate(int OrgId, int BranchId, int ApplicationId, string EntryDate, OracleCommand command = null)
         {
             return PeriodSetupService.GetFreezedPeriodDateUnderwriting(OrgId, BranchId, ApplicationId, EntryDate, command);
         }

@@ -13,6 +13,7 @@ using FenleRex.WelneLix.Models.GLApp;
 using System.Collections.Generic;
 using FenleRex.WelneLix.Models.GLAS;
 using FenleRex.WelneLix.Services.GLAS;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 
 namespace FenleRex.WelneLix.Services.ILAS
 {

@@ -17,6 +17,7 @@ using FenleRex.WelneLix.CalvoVio;
 using FenleRex.DordaTia.Services;
 using Newtonsoft.Json;
 using FenleRex.WelneLix.Models.GLAS;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 
 namespace FenleRex.WelneLix.Services.ILAS
 {
@@ -611,7 +612,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         }
 
 
-        public static IllustrationHeaderDataModel GetDocObj(String ReferenceKey, OracleCommand transaction)
+        public static IllustrationHeaderDataModel GetDocObj(String ReferenceKey, OracleCommand transaction = null)
         {
             CommonParamsService commonParamsService = new CommonParamsService();
             int GenralParamAppId = System.Convert.ToInt32(BriroTo.GetReserveWord("GENERAL_PARAMETER_APP_ID"));
@@ -714,7 +715,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             return GetBasicBenefitCode(model.OrgId, model.MainProductCode, model.SubProductCode, command);
         }
-        public static int GetBasicBenefitCode(int OrgId, int MainProductCode, int SubProductCode, OracleCommand command)
+        public static int GetBasicBenefitCode(int OrgId, int MainProductCode, int SubProductCode, OracleCommand command = null)
         {
             OracleParameter[] _params ={
                                         new OracleParameter("ORG_ID", OrgId),

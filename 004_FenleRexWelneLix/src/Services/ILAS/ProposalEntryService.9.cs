@@ -14,6 +14,7 @@ using FenleRex.WelneLix.Services.GLAS;
 using FenleRex.WelneLix.Services.CyveNo;
 using FenleRex.WelneLix.CalvoVio;
 using GLApp = FenleRex.WelneLix.Models.GLApp;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 
 namespace FenleRex.WelneLix.Services.ILAS
 {

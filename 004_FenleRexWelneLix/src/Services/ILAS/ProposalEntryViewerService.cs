@@ -8,6 +8,7 @@ using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Models;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 
 namespace FenleRex.WelneLix.Services.ILAS
 {

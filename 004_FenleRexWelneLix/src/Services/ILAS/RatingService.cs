@@ -670,7 +670,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         /// rate is used.
         /// </summary>
         public static (double value , DataTable DT) GetProductWiseRateWithDT(int OrgId, int MainProductCode, int SubProductCode,
-            AllocationProcessDataModel ProcessModel, int RateTypeId, OracleCommand command)
+            AllocationProcessDataModel ProcessModel, int RateTypeId, OracleCommand command = null)
         {
             double RetrivedRate = 0;
 

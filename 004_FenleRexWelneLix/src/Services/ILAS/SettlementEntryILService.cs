@@ -16,6 +16,7 @@ using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Models.GLAS;
 using FenleRex.WelneLix.Models.GLApp;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 
 namespace FenleRex.WelneLix.Services.ILAS
 {

@@ -10,6 +10,7 @@ using System.Web.Http;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.CalvoVio;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 
 
 namespace FenleRex.WelneLix.Services.ILAS

@@ -16,6 +16,7 @@ namespace FenleRex.WelneLix.Services.ILAS
     using FenleRex.WelneLix.CalvoVio;
     using static FenleRex.WelneLix.CalvoVio.ProjectGlobalValues;
     using System.Diagnostics;
+    using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 
     public class UnderwritingEntryNewService
     {

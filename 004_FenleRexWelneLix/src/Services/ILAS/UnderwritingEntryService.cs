@@ -17,6 +17,7 @@ using FenleRex.WelneLix.CalvoVio;
 using FenleRex.WelneLix.Services.GLAS;
 using DevExpress.XtraPrinting;
 using FenleRex.WelneLix.Models.CyveNo;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 
 namespace FenleRex.WelneLix.Services.ILAS
 {  

@@ -11,6 +11,7 @@ using FenleRex.BelvaVia.Utils;
 using Oracle.ManagedDataAccess.Client;
 using FenleRex.WelneLix.CalvoVio;
 using FenleRex.BelvaVia.Services;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 
 namespace FenleRex.WelneLix.Services.ILAS
 {

@@ -364,7 +364,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         /// Records the posting result of one document in the run, matched on org, process id and
         /// document reference key.
         /// </summary>
-        public void UpdateBulkPostingDetail(BulkPMDPostingDTO model, string Message,string StatusTag,string PostTag,string PostDate,string PostBy)
+        public void UpdateBulkPostingDetail(BulkPMDPostingDTO model, string Message,string StatusTag,string PostTag,string PostDate = null,string PostBy = null)
         {
             DradaVio handler = new DradaVio();
             DradaVio.TransactionBody transactionBody = new DradaVio.TransactionBody((OracleCommand command) => {

@@ -246,7 +246,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             return Maxi;
         }
 
-        public ValueTuple<double, double> GetPaidInstallmentsAmountTillInstallmentNo(DocumentHeaderModelILAS model, int InstallmentNo, OracleCommand command)
+        public (double PaidBasicContributionModal, double PaidSumCoveredModal) GetPaidInstallmentsAmountTillInstallmentNo(DocumentHeaderModelILAS model, int InstallmentNo, OracleCommand command)
         {
             List<DocInstallmentDataModel> list = new List<DocInstallmentDataModel>();
             StringBuilder sql = new StringBuilder(" select  ");

@@ -13,10 +13,11 @@ using Newtonsoft.Json;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Services.Ticket;
 using FenleRex.WelneLix.Models.Ticket;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 
 namespace FenleRex.WelneLix.Services.ILAS
 {
-    public class CustomerApiService
+    public partial class CustomerApiService
     {
         /// <summary>
         /// Builds one DataSet for a single customer with three tables in a fixed order: Policies

@@ -11,12 +11,11 @@ using FenleRex.WelneLix.CalvoVio;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.ILAS;
-using EnumerationUtils = FenleRex.WelneLix.CalvoVio.Enumerations.Enumeration;
 
 using ZulMsgHelper = FenleRex.WelneLix.CalvoVio.ProjectGlobalValues;
-using ZulMxCache = FenleRex.DordaTia.Utils.ZealMasterCache;
 using ZulSecUtil = FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Models.GLAS;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 
 namespace FenleRex.WelneLix.Services.ILAS
 {

@@ -10,6 +10,7 @@ using FenleRex.BelvaVia.Utils;
 using System.Text;
 using System.Data;
 using FenleRex.WelneLix.Models.GLAS;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 
 namespace FenleRex.WelneLix.Services.ILAS
 {
@@ -245,7 +246,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             return Maxi;
         }
 
-        public ValueTuple<double, double> GetPaidInstallmentsAmountTillInstallmentNo(DocumentHeaderModelILAS model, int InstallmentNo, OracleCommand command)
+        public (double PaidBasicContributionModal, double PaidSumCoveredModal) GetPaidInstallmentsAmountTillInstallmentNo(DocumentHeaderModelILAS model, int InstallmentNo, OracleCommand command)
         {
             List<DocInstallmentDataModel> list = new List<DocInstallmentDataModel>();
             StringBuilder sql = new StringBuilder(" select  ");

@@ -5,7 +5,6 @@ using System.Text;
 using static FenleRex.WelneLix.CalvoVio.ProjectGlobalValues;
 using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Utils;
-using static FenleRex.WelneLix.Services.Forms.DealerCommissionService;
 using FenleRex.WelneLix.Models.GLAS;
 using Oracle.ManagedDataAccess.Client;
 using FenleRex.WelneLix.Models.ILAS;
@@ -13,6 +12,7 @@ using static FenleRex.WelneLix.CalvoVio.ProjectGlobalValues;
 using FenleRex.WelneLix.CalvoVio;
 using System.Net.Http;
 using System.Net.Http.Headers;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 
 namespace FenleRex.WelneLix.Services.ILAS
 {

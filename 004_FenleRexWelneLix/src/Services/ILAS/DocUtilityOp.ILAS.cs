@@ -13,6 +13,7 @@ using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Services.GLAS;
 using FenleRex.WelneLix.Services.Travel;
 using FenleRex.WelneLix.CalvoVio;
+using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 
 namespace FenleRex.WelneLix.Services.ILAS
 {
@@ -203,11 +204,6 @@ namespace FenleRex.WelneLix.Services.ILAS
         }
 
         public void CopyAddressToProposalAddress(string clientPkCols, string clientPkVals) {
-        }
-
-        private static string EscapeSqlLiteral(object value)
-        {
-            return value?.ToString().Replace("'", "''");
         }
 
         public static List<string> GetIgnoredColumns(PostingDataModel model) {

@@ -159,7 +159,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
                 }
             }
         }
-        public void SendActivationEmail(string SecurityToken, string UserName, string UserFullName, string Email, OracleCommand command)
+        public void SendActivationEmail(string SecurityToken, string UserName, string UserFullName, string Email, OracleCommand command = null)
         {
             bool FromForgetPass = GetOldToken(UserName, command) != null;
             if (!FromForgetPass) CreateSecurityTokenOnUser(UserName, SecurityToken, "User Activation",command);
@@ -1336,7 +1336,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
                     }
             }
         }
-        public string GetOldToken(string UserName, OracleCommand command)
+        public string GetOldToken(string UserName, OracleCommand command = null)
         {
             LogHelper.WriteToLog("************* Checking for Old Un-Used Token.. *************");
             DataTable dtUser = GetUserInfo(UserName, command);

@@ -43,7 +43,7 @@ insert into sm_application_menu_t
      parent_menu_id, display_order, active, default_menu, created_by, creation_date)
 values
     (1, 1, 'Security',     'Users and security',      null,                                'fas fa-lock',      'P', null, 1, '1', 'N', 'seed', localtimestamp(0)),
-    (1, 2, 'User Setup',   'Create and edit users',   'NewSecurity/UserSetup.aspx',        'fas fa-users',     'C', 1,    2, '1', 'Y', 'seed', localtimestamp(0)),
+    (1, 2, 'User Setup',   'Create and edit users',   'NewSecurity/UserSetup.aspx',        'fas fa-users',     'C', 1,    2, '1', 'N', 'seed', localtimestamp(0)),
     (1, 3, 'User Profile', 'Edit your own profile',   'NewSecurity/UserProfileSetup.aspx', 'fas fa-user-edit', 'C', 1,    3, '1', 'N', 'seed', localtimestamp(0));
 
 -- The admin role may use every menu entry with every right.

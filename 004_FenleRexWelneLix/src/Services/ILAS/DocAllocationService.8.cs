@@ -200,7 +200,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         public bool IsPolicyFirstDayEndRun(DocumentHeaderModelILAS doc, OracleCommand command)
         {
             // First() throws when the policy has no installments.
-            DocInstallmentDataModel firstInstallment = (from i in doc.GetInstallments(command) orderby i.SERIAL_NO select i).First();
+            DocInstallmentDataModel firstInstallment = (from i in DocHeaderUtilityILAS.GetInstallments(doc, command) orderby i.SERIAL_NO select i).First();
 
             StringBuilder sb = new StringBuilder("select 'y' from IL_DOC_ALLOC_DTL_BREAKUP_T ");
             sb.Append(DB.GetWhereFromParam(doc.GetWhereParams));

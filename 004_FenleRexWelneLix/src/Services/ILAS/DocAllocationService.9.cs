@@ -497,7 +497,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             Dictionary<int, bool> StatusList = new Dictionary<int, bool>();
             StringBuilder qry = new StringBuilder("select STATUS_CODE, ").Append(MilaRo.NVL).Append("(MONTHLY_PROCESS_TAG,'N') MONTHLY_PROCESS_TAG from IL_DOC_STATUS_SETUP_T where ORG_ID = :ORG_ID ");
-            DataTable dbData = DB.ExecuteQuery(qry.ToString(), new OracleParameter("ORG_ID", OrgId), command);
+            DataTable dbData = DB.ExecuteQuery(qry.ToString(), new[] { new OracleParameter("ORG_ID", OrgId) }, command);
             foreach (DataRow row in dbData.Rows)
             {
                 int StatusCode = Convert.ToInt32(row["STATUS_CODE"].ToString());
@@ -515,7 +515,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             Dictionary<int, List<int>> StatusList = new Dictionary<int, List<int>>();
             StringBuilder qry = new StringBuilder("select STATUS_CODE, TRANSACTION_TYPE from IL_DOC_STATUS_TRANS_TYPE_MAP_T where ORG_ID = :ORG_ID ");
-            DataTable dbData = DB.ExecuteQuery(qry.ToString(), new OracleParameter("ORG_ID", OrgId), command);
+            DataTable dbData = DB.ExecuteQuery(qry.ToString(), new[] { new OracleParameter("ORG_ID", OrgId) }, command);
             foreach (DataRow row in dbData.Rows)
             {
                 int StatusCode = Convert.ToInt32(row["STATUS_CODE"].ToString());

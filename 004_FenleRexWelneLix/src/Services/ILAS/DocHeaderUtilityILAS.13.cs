@@ -329,12 +329,12 @@ namespace FenleRex.WelneLix.Services.ILAS
             transHandler.ExecuteTransaction(transBody);
         }
 
-        public static AdviceHeaderModel CallMatrix(PostingDataModel model, DocumentHeaderModelILAS DocObj, string MatrixId, Oracle.ManagedDataAccess.Client.OracleCommand transaction, bool SingleAdvice, AdviceHeaderModel AdviceHeader = null, SettlementEntryILDataModel SettObj = null, ProvisionalReceiptILHeaderModel receipt = null)
+        public static AdviceHeaderModel CallMatrix(PostingDataModel model, DocumentHeaderModelILAS DocObj, string MatrixId, Oracle.ManagedDataAccess.Client.OracleCommand transaction, bool SingleAdvice = false, AdviceHeaderModel AdviceHeader = null, SettlementEntryILDataModel SettObj = null, ProvisionalReceiptILHeaderModel receipt = null)
         {
             return CallMatrix(model, DocObj, MatrixId, null, null, transaction, SingleAdvice, AdviceHeader, SettObj, receipt);
         }
 
-        public static AdviceHeaderModel CallMatrix(PostingDataModel model, DocumentHeaderModelILAS DocObj, string MatrixId, string PostingDate, Dictionary<string, string> ExtraPlaceHolders, Oracle.ManagedDataAccess.Client.OracleCommand transaction, bool SingleAdvice, AdviceHeaderModel AdviceHeader = null, SettlementEntryILDataModel SettObj = null, ProvisionalReceiptILHeaderModel receipt = null)
+        public static AdviceHeaderModel CallMatrix(PostingDataModel model, DocumentHeaderModelILAS DocObj, string MatrixId, string PostingDate, Dictionary<string, string> ExtraPlaceHolders, Oracle.ManagedDataAccess.Client.OracleCommand transaction, bool SingleAdvice = false, AdviceHeaderModel AdviceHeader = null, SettlementEntryILDataModel SettObj = null, ProvisionalReceiptILHeaderModel receipt = null)
         {
             LogHelper.WriteToLog(" ******* Calling Matrix: " + MatrixId);
             try

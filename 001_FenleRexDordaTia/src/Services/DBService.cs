@@ -641,7 +641,7 @@ namespace FenleRex.DordaTia.Services
             }
             return record;
         }
-        public DataTable PrepareAndGetData(string tn, string qei, string columns, string datefields)
+        public DataTable PrepareAndGetData(string tn, string qei, string columns, string datefields = null)
         {
             SaveDataModel record = PrepareModel(tn, qei, columns, datefields);
             return GetData(record);

@@ -58,7 +58,7 @@ namespace FenleRex.DordaTia.Utils
             return sql_query.ToString();
         }
 
-        public static string GetWhereCond(OracleParameter[] query_params, string alias)
+        public static string GetWhereCond(OracleParameter[] query_params, string alias = null)
         {
             StringBuilder sql_query = new StringBuilder(" where ");
             int i = 0;

@@ -101,7 +101,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             DataTable detailRow = DB.ExecuteQuery(strQry.ToString(), transaction);
             return detailRow;
         }
-        public VariableSetupDataModel GetVariableInfo(int org, string VariableName, OracleCommand transaction)
+        public VariableSetupDataModel GetVariableInfo(int org, string VariableName, OracleCommand transaction = null)
         {
             StringBuilder strQry = new StringBuilder("SELECT * FROM TK_VARIABLE_SETUP_T  ");
             strQry.Append(" where ORG_ID='" + org + "' ");
@@ -200,7 +200,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         }
 
         static Dictionary<string, VariableSetupDataModel> VariableValuesInfo = new Dictionary<string, VariableSetupDataModel>();
-        public string GetVariableValue(VariableSetupDataModel VariableInfo, Dictionary<string,string> Placeholders, OracleCommand transaction)
+        public string GetVariableValue(VariableSetupDataModel VariableInfo, Dictionary<string,string> Placeholders, OracleCommand transaction = null)
         {
             return GetVariableValue(VariableInfo, Placeholders, null, transaction);
         }

@@ -17,11 +17,11 @@ namespace FenleRex.WelneLix.Services.GLAS
 {
     public class ProductSetupService
     {
-        public static ProductSetupDataModel GetProductInfo(DocumentHeaderModelILAS model, OracleCommand command)
+        public static ProductSetupDataModel GetProductInfo(DocumentHeaderModelILAS model, OracleCommand command = null)
         {
             return GetProductInfo(model.OrgId, model.MainProductCode, model.SubProductCode, command);
         }
-        public static ProductSetupDataModel GetProductInfo(IllustrationHeaderDataModel model, OracleCommand command)
+        public static ProductSetupDataModel GetProductInfo(IllustrationHeaderDataModel model, OracleCommand command = null)
         {
             return GetProductInfo(model.OrgId, model.MainProductCode, model.SubProductCode, command);
         }
@@ -69,7 +69,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             int OrgId,
             int MainProductCode,
             int SubProductCode,
-            OracleCommand command
+            OracleCommand command = null
 
             )
         {           

@@ -488,7 +488,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             return DaldeVik.Round(val, RoundPrecisions);
         }
 
-        public static string GetRefNo(DocumentHeaderModelILAS model, OracleCommand command)
+        public static string GetRefNo(DocumentHeaderModelILAS model, OracleCommand command = null)
         {
             string q = "select DOC_REFERENCE_NO from IL_DOC_HEADER_T " + model.GetWhereCond;
             // Rows[0] assumes the header exists and throws when no row matches.

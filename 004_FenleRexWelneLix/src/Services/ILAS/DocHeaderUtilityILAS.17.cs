@@ -95,14 +95,14 @@ namespace FenleRex.WelneLix.Services.ILAS
             int paidContributions = AllocationService.GetPaidContributions(docHeaderForSuspense, command);
             // Counts only dues not yet posted up to the alteration date, even though the call also
             // returns unposted dues.
-            int dueContributions = AllocationService.GetDueInstallments(docHeaderForSuspense, docHeader.AlterationDate, command, alsoIncludesNotPostedDues: true)
+            int dueContributions = AllocationService.GetDueInstallments(docHeaderForSuspense, docHeader.AlterationDate, command)
                 .Where(a => !a.IsPosted).ToList().Count;
             bool lastContPaidWithInGracePeriod = false;
             if (dueContributions > 0)
             {
                 // The latest due installment is taken as of today rather than the alteration date,
                 // while the days late below are measured up to the alteration date.
-                DocInstallmentDataModel dueInstallment = AllocationService.GetDueInstallments(docHeaderForSuspense, DateTime.Now.ToString("dd/MM/yyyy"), command, alsoIncludesNotPostedDues:true).OrderByDescending(i => i.SERIAL_NO).First();
+                DocInstallmentDataModel dueInstallment = AllocationService.GetDueInstallments(docHeaderForSuspense, DateTime.Now.ToString("dd/MM/yyyy"), command).OrderByDescending(i => i.SERIAL_NO).First();
                 string dueDate = dueInstallment.DUE_DATE;
                 // Both dates must be in dd/MM/yyyy form; a value that does not parse makes .Value
                 // throw.
@@ -358,7 +358,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             var whereParams = new[]
             {
                 new OracleParameter("ORG_ID", model.OrgId.ToString()),
-                new OracleParameter("MAIN_PRODUCT_CODE", (object)model.MainProductCode?.ToString() ?? ""),
+                new OracleParameter("MAIN_PRODUCT_CODE", (object)model.MainProductCode.ToString() ?? ""),
                 new OracleParameter("SUB_PRODUCT_CODE", model.SubProductCode.ToString()),
                 new OracleParameter("BENEFIT_CODE", (object)benefitcode ?? "")
             };

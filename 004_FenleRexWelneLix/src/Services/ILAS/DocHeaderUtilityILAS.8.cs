@@ -127,7 +127,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 ILDocReferenceKey = AlterationObj.ReferenceKey,
                 Riders = GetRiders((DocumentHeaderModelILAS)AlterationObj, command, false).ToArray(),
             };
-            IllustrationCalculationDataModel resultModel = serviceIllu.CalculationProcess(calcModel, command, includeCurrencyConversion: false);
+            IllustrationCalculationDataModel resultModel = serviceIllu.CalculationProcess(calcModel, command);
             #endregion CalculateProcess
             
             

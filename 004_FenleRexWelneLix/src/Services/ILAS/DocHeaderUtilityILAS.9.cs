@@ -196,7 +196,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public static void UpdateIllustrationFromDocHeader(DocumentHeaderModelILAS NewDocObj, IllustrationHeaderDataModel Illustration, OracleCommand command, bool FromPosting = false)
         {
-            NewDocObj = GetDocObj(NewDocObj.ReferenceKey, NewDocObj.RecordType, NewDocObj.DocType, command, basic: false, minorelements: true);
+            NewDocObj = GetDocObj(NewDocObj.ReferenceKey, NewDocObj.RecordType, NewDocObj.DocType, command, FirstRecordOnly: false, UpdatedValuesOnly: true);
 
             IllustrationHeaderUtility.UpdateBasicBenefit(NewDocObj, command);
 
@@ -292,7 +292,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
                 RefreshRidersAndFunds(OriginalDocObj, CurrentRecordObj, command);
 
-                CurrentRecordObj = GetDocObj(CurrentRecordObj.ReferenceKey, CurrentRecordObj.RecordType, CurrentRecordObj.DocType, command, minorelements: true);
+                CurrentRecordObj = GetDocObj(CurrentRecordObj.ReferenceKey, CurrentRecordObj.RecordType, CurrentRecordObj.DocType, command, UpdatedValuesOnly: true);
 
 
                 UpdatePersonalInfoInDoc(CurrentRecordObj, command, false);

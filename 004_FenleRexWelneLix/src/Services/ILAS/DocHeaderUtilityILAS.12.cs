@@ -147,7 +147,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         public static double GetDocNAR(DocumentHeaderModelILAS DocObj, double OfferSpread, OracleCommand command)
         {
             DocAllocationService ser = new DocAllocationService();
-            CashValue t = ser.GetTotalCashValue(DocObj, OfferSpread, command, 0, (string)null);
+            CashValueDataModel t = ser.GetTotalCashValue(DocObj, OfferSpread, command, 0, (string)null);
             return t.GrandTotalCashValue;
         }
 

@@ -10,6 +10,7 @@ using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.CalvoVio;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Services.GLAS;
+using FenleRex.WelneLix.Models.GLAS;
 
 namespace FenleRex.WelneLix.Services.ILAS
 {
@@ -40,7 +41,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             {
                 rider.RiderTerm = 1;
             }
-            ProductModel InternalRating = ProductSetupService.GetProductInfo(model.OrgId, model.MainProductCode, model.SubProductCode, null);
+            ProductSetupDataModel InternalRating = ProductSetupService.GetProductInfo(model.OrgId, model.MainProductCode, model.SubProductCode, null);
             string IsRatingTable = InternalRating.ILLUSTRATION_DETAILS_BASES;
             if (IsRatingTable == "Y")
             {
@@ -261,7 +262,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 rider.RiderTerm = 1;
             }
             //for ILAS if rating is from table.
-            ProductModel InternalRating = ProductSetupService.GetProductInfo(model.OrgId, model.MainProductCode, model.SubProductCode, null);
+            ProductSetupDataModel InternalRating = ProductSetupService.GetProductInfo(model.OrgId, model.MainProductCode, model.SubProductCode, null);
             string IsRatingTable = InternalRating.ILLUSTRATION_DETAILS_BASES;
             if (IsRatingTable == "Y")
             {
@@ -312,7 +313,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         public static double GetRIRateforEM(IllustrationCalculationDataModel model, IllustrationRiderDataModel rider, OracleCommand command)
         {
             double RIRate = 0;
-            ProductModel InternalRating = ProductSetupService.GetProductInfo(model.OrgId, model.MainProductCode, model.SubProductCode, null);
+            ProductSetupDataModel InternalRating = ProductSetupService.GetProductInfo(model.OrgId, model.MainProductCode, model.SubProductCode, null);
             string IsRatingTable = InternalRating.ILLUSTRATION_DETAILS_BASES;
             if (IsRatingTable == "Y")
             {
@@ -355,7 +356,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             double EMRate = 0;
             //for ILAS if rating is from table.
-            ProductModel InternalRating = ProductSetupService.GetProductInfo(model.OrgId, model.MainProductCode, model.SubProductCode,null);
+            ProductSetupDataModel InternalRating = ProductSetupService.GetProductInfo(model.OrgId, model.MainProductCode, model.SubProductCode,null);
             string IsRatingTable = InternalRating.ILLUSTRATION_DETAILS_BASES;
             if (IsRatingTable == "Y")
             {
@@ -467,7 +468,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             {
                 model1 = DocHeaderUtilityILAS.GetDocObjFromReferenceKey(model.ReferenceKey);
                 model1 = DocHeaderUtilityILAS.GetDocObj(model1.ReferenceKey, model1.RecordType, model1.DocType, command, false, true, false, false, null);
-                model.SmokerTag = (model1.GetIllustration() as IllustrationCalculationDataModel).SmokerTag;
+                model.SmokerTag = model1.GetIllustration().SmokerTag;
                 model.PolicyTerm = model1.PolicyTerm;
                 model.PaymentTerm = model1.PaymentTerm;
                 model.EntryAge = model1.Age1;

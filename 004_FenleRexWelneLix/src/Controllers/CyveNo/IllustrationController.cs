@@ -8,6 +8,7 @@ using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.DTO;
 using FenleRex.WelneLix.Models.GLAS;
 using FenleRex.WelneLix.Models.ILAS;
+using IllustrationDataModel = FenleRex.WelneLix.Models.ILAS.IllustrationDataModel;
 using FenleRex.WelneLix.Models.CyveNo;
 using FenleRex.WelneLix.Services.CyveNo;
 using FenleRex.WelneLix.Services.ILAS;
@@ -33,7 +34,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
         {
             SelleVio.ControllerLogic logic = () =>
             {
-                var listObj = Service.GenerateIllustrationData(record);
+                Service.GenerateIllustrationData(record);
                 return "Illustration Detail Generated Successfully";
             };
 
@@ -65,7 +66,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
         {
             SelleVio.ControllerLogic logic = () =>
             {
-                var listObj = Service.GenerateIllustrationDataForPOS(record);
+                Service.GenerateIllustrationDataForPOS(record);
                 return "Illustration Detail Generated Successfully";
             };
 
@@ -78,7 +79,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
         {
             SelleVio.ControllerLogic logic = () =>
             {
-                var listObj = Service.GenerateIllustrationDataForProposal(record);
+                Service.GenerateIllustrationDataForProposal(record);
                 return "Illustration Detail Generated Successfully";
             };
 

@@ -7,6 +7,7 @@ using System.Linq;
 using System.Text;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.ILAS;
+using IllustrationDataModel = FenleRex.WelneLix.Models.ILAS.IllustrationDataModel;
 using FenleRex.WelneLix.Models.Reports;
 using FenleRex.WelneLix.Services;
 using FenleRex.WelneLix.Services.ILAS;

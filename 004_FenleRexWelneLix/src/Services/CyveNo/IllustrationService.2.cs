@@ -11,6 +11,7 @@ using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Services.GLAS;
 using FenleRex.WelneLix.Models.GLAS;
 using FenleRex.WelneLix.Models;
+using IllustrationDataModel = FenleRex.WelneLix.Models.ILAS.IllustrationDataModel;
 
 namespace FenleRex.WelneLix.Services.CyveNo
 {

@@ -8,6 +8,7 @@ using FenleRex.BelvaVia;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.GLAS;
 using FenleRex.WelneLix.Models.ILAS;
+using IllustrationDataModel = FenleRex.WelneLix.Models.ILAS.IllustrationDataModel;
 using FenleRex.WelneLix.Services.GLAS;
 using FenleRex.WelneLix.Services.ILAS;
 using FenleRex.WelneLix.CalvoVio;

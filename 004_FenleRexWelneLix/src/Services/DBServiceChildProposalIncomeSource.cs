@@ -4,6 +4,7 @@ using FenleRex.DordaTia.Models;
 using Oracle.ManagedDataAccess.Client;
 using System.Collections.Generic;
 using FenleRex.BelvaVia.Utils;
+using FenleRex.WelneLix.CalvoVio;
 using System;
 
 namespace FenleRex.WelneLix.Services

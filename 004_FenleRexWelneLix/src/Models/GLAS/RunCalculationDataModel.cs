@@ -19,5 +19,7 @@ namespace FenleRex.WelneLix.Models.GLAS
         public string CalcMode { get; set; }
 
         public string PolicyHolder { get; set; }
+
+        public string ProcessType { get; set; }
     }
 }

@@ -29,7 +29,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             return rate;
         }
 
-        public double GetNetRate(int age, string BenefitCode, string TreatyDetailCode, DocumentHeaderModel model, string Smoker_Type, string Gender, double SA, OracleCommand command)
+        public double GetNetRate(int age, string BenefitCode, string TreatyDetailCode, DocumentHeaderModel model, string Smoker_Type, string Gender, double SA, OracleCommand command = null)
         {
             StringBuilder strBuilder = new StringBuilder("select RATE_BASED_ON from GLAS_TREATY_BENEFIT_MAPPING_T  ");
             strBuilder.Append(" where ORG_ID='").Append(model.OrgId).Append("'  ");

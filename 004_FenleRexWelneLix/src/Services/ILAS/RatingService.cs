@@ -155,7 +155,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             return WakalaPercent;
         }
 
-        public static DataTable GetWakalaPercentageQueryResult(IllustrationCalculationDataModel model, IllustrationRiderDataModel rider, OracleCommand command)
+        public static DataTable GetWakalaPercentageQueryResult(IllustrationCalculationDataModel model, IllustrationRiderDataModel rider, OracleCommand command = null)
         {
             var parameters = new List<OracleParameter>
                             {

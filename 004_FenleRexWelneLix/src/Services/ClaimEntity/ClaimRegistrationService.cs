@@ -1692,7 +1692,7 @@ iNNER JOIN BENEFIT_TYPE_T B ON B.ORG_ID = LB.ORG_ID AND B.BENEFIT_TYPE_CODE = LB
                             query_ += ",'" + claimModel.BranchId.ToString() + "'";
                             query_ += ",:SUB_PRODUCT_CODE";
                             query_ += ",:CLAIM_NO";
-                            query_ += "," + claimModelRow.BenefitCode.ToString();
+                            query_ += "," + claimModelRow.BENEFIT_CODE.ToString();
                             query_ += ",:SCHEME_LIST";
                             query_ += ",:PERCENTAGE,:CLAIM_YEAR";
                             if (claimModelRow.ClaimAmount.HasValue)

@@ -54,11 +54,11 @@ namespace FenleRex.WelneLix.Reports.Illustration
             if (Form["PMDNo"] != null)
             {
                 DocIll = DocHeaderUtilityILAS.GetDocObjFromReferenceKey(Form["PMDNo"]);
-                DocIll = DocHeaderUtilityILAS.GetDocObj(DocIll.ReferenceKey, DocIll.RecordType, Ils: true, DocType: DocIll.DocType);
+                DocIll = DocHeaderUtilityILAS.GetDocObj(DocIll.ReferenceKey, DocIll.RecordType, UpdatedValuesOnly: true, DocType: DocIll.DocType);
 
                 if (Form["FromSimulator"] != null)
                 {
-                    DocIll = DocHeaderUtilityILAS.GetDocObj(DocIll.ReferenceKey, DocIll.RecordType, Ils: true, DocType: DocIll.DocType,FromSimulator:true);
+                    DocIll = DocHeaderUtilityILAS.GetDocObj(DocIll.ReferenceKey, DocIll.RecordType, UpdatedValuesOnly: true, DocType: DocIll.DocType,FromCurrentRecord:true);
                     RefKey = DocIll.IllustrationRefNoKey;
                     IllustrationRefNo = DocIll.IllustrationRefNo;
                     Doc = IllustrationHeaderUtility.GetDocObj(RefKey);

@@ -17,11 +17,11 @@ namespace FenleRex.WelneLix.Services.GLAS
 {
     public class ProductSetupService
     {
-        public static ProductSetupDataModel GetProductInfo(DocumentHeaderModelILAS model, OracleCommand command)
+        public static ProductSetupDataModel GetProductInfo(DocumentHeaderModelILAS model, OracleCommand command = null)
         {
             return GetProductInfo(model.OrgId, model.MainProductCode, model.SubProductCode, command);
         }
-        public static ProductSetupDataModel GetProductInfo(IllustrationHeaderDataModel model, OracleCommand command)
+        public static ProductSetupDataModel GetProductInfo(IllustrationHeaderDataModel model, OracleCommand command = null)
         {
             return GetProductInfo(model.OrgId, model.MainProductCode, model.SubProductCode, command);
         }
@@ -69,7 +69,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             int OrgId,
             int MainProductCode,
             int SubProductCode,
-            OracleCommand command
+            OracleCommand command = null
 
             )
         {           
@@ -708,7 +708,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         /// keyed by org, sub-product and payment mode, and only the first matching row is read.
         /// When there is no row, the returned model keeps its initial values.
         /// </summary>
-        public static ProductSetupPaymentModeDataModel GetPaymentModeInfo(int OrgId, int MainProductCode, int SubProductCode, string PaymentMode, OracleCommand command)
+        public static ProductSetupPaymentModeDataModel GetPaymentModeInfo(int OrgId, int MainProductCode, int SubProductCode, string PaymentMode, OracleCommand command = null)
         {
 
             OracleParameter[] productParams = new OracleParameter[]

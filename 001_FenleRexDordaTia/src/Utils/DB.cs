@@ -346,7 +346,7 @@ namespace FenleRex.DordaTia.Utils
         {
             return ExecuteQuery(SpName, commandParameters, true, trans);
         }
-        public static DataSet ExecuteSP(string procedureName, OracleParameter[] oracleParameters)
+        public static DataSet ExecuteSP(string procedureName, params OracleParameter[] oracleParameters)
         {
             DataSet result = new DataSet();
             try

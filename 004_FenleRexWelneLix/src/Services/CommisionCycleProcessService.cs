@@ -110,7 +110,7 @@ namespace FenleRex.WelneLix.Services
                         AddParam(oCmd, "p_branch_id", record.BRANCH_ID.ToString());
                         AddParam(oCmd, "p_document_no", ent.DOCUMENT_NO);
                         AddParam(oCmd, "p_document_type", ent.DOCUMENT_TYPE);
-                        AddParam(oCmd, "p_commision_cycle_id", ent.COMMISION_CYCLE_ID);
+                        AddParam(oCmd, "p_commision_cycle_id", ent.COMMISSION_CYCLE_ID);
                         AddParam(oCmd, "p_gdh_doc_reference_no", ent.GDH_DOC_REFERENCE_NO);
                         AddParam(oCmd, "p_takaful_type", ent.TAKAFUL_TYPE);
                         AddParam(oCmd, "p_commission_rate", ent.COMMISSION_RATE);

@@ -120,7 +120,7 @@ namespace FenleRex.WelneLix.Services
                 new OracleParameter("ORG_ID",orgId),
                 new OracleParameter("CLIENT_CODE",clientCode),
             };
-            StringBuilder busunitQry = new StringBuilder("SELECT * FROM GLAS_CLIENT_BUS_UNIT_T").Append(param.GetWhereFromParam());
+            StringBuilder busunitQry = new StringBuilder("SELECT * FROM GLAS_CLIENT_BUS_UNIT_T").Append(DB.GetWhereFromParam(param));
             DataTable busunitDt = DB.ExecuteQuery(busunitQry.ToString(), param, command);
             if (busunitDt.Rows.Count > 0)
             {
@@ -142,7 +142,7 @@ namespace FenleRex.WelneLix.Services
                     new OracleParameter("CREATION_DATE",MilaRo.GetSysdateObject()),
                 };
 
-                DB.InsertRecord(databaseTableName: "GLAS_CLIENT_BUS_UNIT_T", parameters: busunitInsQry, command: command);
+                DB.InsertRecord(TableName: "GLAS_CLIENT_BUS_UNIT_T", parameters: busunitInsQry, command: command);
             }
             return busUnitCode;
         }

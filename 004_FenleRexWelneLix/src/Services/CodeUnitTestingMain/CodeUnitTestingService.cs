@@ -178,7 +178,7 @@ namespace FenleRex.WelneLix.Services.CodeUnitTestingMain
                         DocHeaderUtilityILAS.ValidateDocInputValues(doc);
 
                         double FundFactor = Math.Round(1 - ServiceAllocation.GetOfferSpread(doc, command), 2);
-                        CashValueDataModel result = ServiceAllocation.GetTotalCashValue(doc, FundFactor);
+                        CashValueDataModel result = ServiceAllocation.GetTotalCashValue(doc, FundFactor, command);
 
                         return;
                     };

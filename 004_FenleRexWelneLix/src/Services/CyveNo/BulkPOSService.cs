@@ -1,5 +1,4 @@
 using System;
-using static FenleRex.WelneLix.Services.GLAS.GLASCommonServices;
 using System.Globalization;
 using System.Collections.Generic;
 using System.Data;

@@ -380,7 +380,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
                 var Sysdate = MilaRo.GetSysdateSyntax();
                 Int32 SrNo = 0;
                 StringBuilder strBuilder = new StringBuilder();
-                string[] PKCols = IllustrationHeaderUtility.GetPKCols();
+                var PKCols = IllustrationHeaderUtility.GetPKCols();
                 var pkColNames = string.Join(",", PKCols);
                 var pkColValues = IllustrationHeaderUtility.GetPKValsForInsert(model);
                 //Funds
@@ -415,7 +415,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
             var Sysdate = MilaRo.GetSysdateSyntax();
             Int32 SrNo = 0;
             StringBuilder strBuilder = new StringBuilder();
-            string[] PKCols = IllustrationHeaderUtility.GetPKCols();
+            var PKCols = IllustrationHeaderUtility.GetPKCols();
             var pkColNames = string.Join(",", PKCols);
             var pkColValues = IllustrationHeaderUtility.GetPKValsForInsert(model);
             //Funds
@@ -449,7 +449,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
             DradaVio.TransactionBody TransactionBody = (command) =>
             {
                 var Sysdate = MilaRo.GetSysdateSyntax();
-                string[] PKCols = IllustrationHeaderUtility.GetPKCols();
+                var PKCols = IllustrationHeaderUtility.GetPKCols();
                 var pkColNames = string.Join(",", PKCols);
                 var pkColValues = IllustrationHeaderUtility.GetPKValsForInsert(model);
                 //Riders

@@ -4,7 +4,6 @@ using FenleRex.DordaTia.Models;
 using Oracle.ManagedDataAccess.Client;
 using System.Collections.Generic;
 using FenleRex.BelvaVia.Utils;
-using FenleRex.WelneLix.CalvoVio;
 using System;
 
 namespace FenleRex.WelneLix.Services
@@ -33,7 +32,7 @@ namespace FenleRex.WelneLix.Services
             int employmentClass = CalbeTo.ToInt32(GetColumnValue(record, "EMPLOYMENT_CLASS"));
             // Non-finance classes require length of service as well. The other list below does
             // not.
-            if (employmentClass == (int)enumOccupationClass.NonFinance)
+            if (employmentClass == (int)CalvoVio.enumOccupationClass.NonFinance)
             {
                 if (typeOfEmployment == 26 || typeOfEmployment == 27 || typeOfEmployment == 28 || typeOfEmployment == 29 || typeOfEmployment == 30 || typeOfEmployment == 31 || typeOfEmployment == 32 || typeOfEmployment == 35)
                 {

@@ -708,7 +708,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         /// keyed by org, sub-product and payment mode, and only the first matching row is read.
         /// When there is no row, the returned model keeps its initial values.
         /// </summary>
-        public static ProductSetupPaymentModeDataModel GetPaymentModeInfo(int OrgId, int MainProductCode, int SubProductCode, string PaymentMode, OracleCommand command)
+        public static ProductSetupPaymentModeDataModel GetPaymentModeInfo(int OrgId, int MainProductCode, int SubProductCode, string PaymentMode, OracleCommand command = null)
         {
 
             OracleParameter[] productParams = new OracleParameter[]

@@ -10,7 +10,7 @@ namespace FenleRex.Tests
 {
     /// <summary>
     /// Sign-in as a user does it, through the host that start.sh runs on 127.0.0.1:8080:
-    /// Login.aspx and the token endpoint of the Web API.
+    /// Login.aspx, AppSelection.aspx, the master layout's menu, and the Web API behind [Authorize].
     /// </summary>
     public class SignInTests
     {
@@ -71,6 +71,35 @@ namespace FenleRex.Tests
                 { { "grant_type", "password" }, { "username", "admin" }, { "password", "Admin@12345" } })).Result;
             Assert.Equal(HttpStatusCode.OK, token.StatusCode);
             Assert.Matches("\"access_token\":\"[^\"]+\"", token.Content.ReadAsStringAsync().Result);
+        }
+    
+
+        [Fact]
+        public void AdminChoosesApplicationAndSeesMenu()
+        {
+            SignIn("admin", "Admin@12345");
+            string page = Get("AppSelection.aspx", out HttpStatusCode code);
+            Assert.Equal(HttpStatusCode.OK, code);
+            Assert.Contains("Head Organisation", page);
+            Assert.Contains("<option value=\"1\">Security</option>", page);
+
+            var r = PostBack("AppSelection.aspx", page, new Dictionary<string, string> { { "Select1", "1" }, { "APPLICATION_ID", "1" }, { "BRANCH_ID", "1" }, { "btnLogin", "Continue" } });
+            Assert.Equal(HttpStatusCode.Found, r.StatusCode);
+            string layout = Get(r.Headers.Location.ToString(), out code);
+            Assert.Equal(HttpStatusCode.OK, code);
+            Assert.Contains("User Setup", layout);
+            Assert.Contains("Head Office", layout);
+        }
+
+        [Fact]
+        public void UserListNeedsSignIn()
+        {
+            Get("api/UserSetup/GetDataForDisplay", out HttpStatusCode code);
+            Assert.Equal(HttpStatusCode.Unauthorized, code);
+            SignIn("admin", "Admin@12345");
+            string json = Get("api/UserSetup/GetDataForDisplay", out code);
+            Assert.Equal(HttpStatusCode.OK, code);
+            Assert.Contains("System Administrator (admin)", json);
         }
     }
 }

@@ -10,7 +10,7 @@ namespace FenleRex.WelneLix.CalvoVio
 
         public static string GetAppVersion()
         {
-            return DordaTia.Utils.SolletixVersionUtility.GetAppVersion();
+            return DordaTia.Utils.ZealVersionUtility.GetAppVersion();
         }
     }
 

@@ -1,6 +1,7 @@
 using System.Net.Http;
 using System.Web.Http;
 using static FenleRex.DordaTia.Utils.SelleVio;
+using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Services.Travel;
 using FenleRex.WelneLix.Models;
 

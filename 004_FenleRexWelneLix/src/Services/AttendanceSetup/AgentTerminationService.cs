@@ -120,7 +120,7 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
         /// </summary>
         /// <param name="model"></param>
         /// <returns></returns>
-        public DataTable GetTerminatedChannelModelByAgent(CommonParamsDataModel model, OracleCommand command)
+        public DataTable GetTerminatedChannelModelByAgent(CommonParamsDataModel model, OracleCommand command = null)
         {
             OracleParameter[] _params = new OracleParameter[]
             {

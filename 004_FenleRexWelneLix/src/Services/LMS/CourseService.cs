@@ -8,7 +8,6 @@ using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.LMS;
-using Rs = FenleRex.DordaTia.Utils.ResourceManager;
 
 namespace FenleRex.WelneLix.Services.LMS
 {

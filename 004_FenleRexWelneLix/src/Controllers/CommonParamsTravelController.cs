@@ -7,6 +7,7 @@ using FenleRex.DordaTia.Models;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.DTO;
+using FenleRex.WelneLix.Services;
 
 namespace FenleRex.WelneLix.Controllers
 {

@@ -16,6 +16,7 @@ using FenleRex.WelneLix.Services;
 using FenleRex.WelneLix.Services.Reports;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.Reports;
+using FenleRex.WelneLix.ReportsWeb;
 using Newtonsoft.Json;
 
 namespace FenleRex.WelneLix.Reports

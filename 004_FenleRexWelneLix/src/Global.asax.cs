@@ -38,6 +38,10 @@ namespace FenleRex.WelneLix
             if (!String.IsNullOrEmpty(settings["reserved_records"]))
                 PelnoLor.SetReservedRecords(JsonConvert.DeserializeObject<Dictionary<string, ZealReservedTableRecord>>(settings["reserved_records"]));
 
+            // Interface labels that ZealLabels looks up (App_Data/Labels.json).
+            ZealLabels.LabelsCollection = JsonConvert.DeserializeObject<Dictionary<string, string>>(
+                System.IO.File.ReadAllText(System.IO.Path.Combine(HttpRuntime.AppDomainAppPath, "App_Data", "Labels.json")));
+
             // Web API: attribute routes, the public API handler, JSON answers.
             GlobalConfiguration.Configure(config =>
             {

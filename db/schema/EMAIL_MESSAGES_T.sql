@@ -23,5 +23,13 @@ create table email_messages_t (
     created_by         varchar,
     creation_date      timestamp(0),
     day_end_date       timestamp(0),
-    effective_date     timestamp(0)
+    effective_date     timestamp(0),
+    -- columns the rest of the code names (generated from its SQL)
+    bccemail           varchar,
+    email_bcc          varchar,
+    last_updated_by    varchar,
+    last_update_date   timestamp(0),
+    rejected_by        varchar,
+    reject_date        timestamp(0),
+    reject_tag         varchar
 );

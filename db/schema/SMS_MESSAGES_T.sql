@@ -17,5 +17,11 @@ create table sms_messages_t (
     org_id           numeric,
     created_by       varchar,
     creation_date    timestamp(0),
-    effective_date   timestamp(0)
+    effective_date   timestamp(0),
+    -- columns the rest of the code names (generated from its SQL)
+    last_updated_by   varchar,
+    last_update_date  timestamp(0),
+    rejected_by       varchar,
+    reject_date       timestamp(0),
+    reject_tag        varchar
 );

@@ -33,5 +33,7 @@ create table sm_users_t (
     created_by                    varchar,
     creation_date                 timestamp(0),
     last_updated_by               varchar,
-    last_update_date              timestamp(0)
+    last_update_date              timestamp(0),
+    -- columns the rest of the code names (generated from its SQL)
+    impersonate_allow             varchar
 );

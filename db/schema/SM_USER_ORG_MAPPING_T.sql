@@ -1,5 +1,8 @@
 -- Organisations of a user. USERID holds the user NAME here (compared with upper()).
 create table sm_user_org_mapping_t (
     org_id  numeric,
-    userid  varchar
+    userid  varchar,
+    -- columns the rest of the code names (generated from its SQL)
+    created_by     varchar,
+    creation_date  timestamp(0)
 );

@@ -5,5 +5,9 @@ create table tk_branch_setup_t (
     branch_id         numeric,
     branch_desc       varchar,
     default_currency  varchar,
-    default_country   varchar
+    default_country   varchar,
+    -- columns the rest of the code names (generated from its SQL)
+    active             varchar,
+    branch_short_code  varchar,
+    bu                 varchar
 );

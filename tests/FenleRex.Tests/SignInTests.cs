@@ -75,17 +75,13 @@ namespace FenleRex.Tests
     
 
         [Fact]
-        public void AdminChoosesApplicationAndSeesMenu()
+        public void AdminWithOneApplicationAndBranchLandsOnTheMenu()
         {
             SignIn("admin", "Admin@12345");
-            string page = Get("AppSelection.aspx", out HttpStatusCode code);
-            Assert.Equal(HttpStatusCode.OK, code);
-            Assert.Contains("Head Organisation", page);
-            Assert.Contains("<option value=\"1\">Security</option>", page);
-
-            var r = PostBack("AppSelection.aspx", page, new Dictionary<string, string> { { "Select1", "1" }, { "APPLICATION_ID", "1" }, { "BRANCH_ID", "1" }, { "btnLogin", "Continue" } });
-            Assert.Equal(HttpStatusCode.Found, r.StatusCode);
-            string layout = Get(r.Headers.Location.ToString(), out code);
+            // One mapped application and one branch: AppSelection chooses them itself.
+            Get("AppSelection.aspx", out HttpStatusCode code);
+            Assert.Equal(HttpStatusCode.Redirect, code);
+            string layout = Get("NewSecurity/Dashboard.aspx", out code);
             Assert.Equal(HttpStatusCode.OK, code);
             Assert.Contains("User Setup", layout);
             Assert.Contains("Head Office", layout);

@@ -1,0 +1,11 @@
+-- AML_NATIONALITY_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: UNListService.cs
+create table aml_nationality_t (
+    header_id       numeric,
+    nationality_id  numeric,
+    note            varchar,
+    value           varchar,
+    created_by      varchar,
+    creation_date   timestamp(0)
+);

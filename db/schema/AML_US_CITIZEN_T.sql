@@ -1,0 +1,9 @@
+-- AML_US_CITIZEN_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: EntityDetails_US_Service.cs, USListService.cs
+create table aml_us_citizen_t (
+    country     numeric,
+    header_id   numeric,
+    mainentry   varchar,
+    record_id   numeric
+);

@@ -1,0 +1,14 @@
+-- AML_US_ENTITY_HEADER_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: EntityDetails_US_Service.cs, ListSelectService.cs, USListService.cs
+create table aml_us_entity_header_t (
+    a             varchar,
+    aml_us_aka_t  varchar,
+    eh            varchar,
+    firstname     varchar,
+    header_id     numeric,
+    lastname      varchar,
+    program       varchar,
+    remarks       varchar,
+    sdntype       varchar
+);

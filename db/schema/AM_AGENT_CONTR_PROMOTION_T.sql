@@ -1,0 +1,38 @@
+-- AM_AGENT_CONTR_PROMOTION_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: CompensationSetupService.2.cs, CompensationSetupService.6.cs, CompensationSetupService.cs
+create table am_agent_contr_promotion_t (
+    org_id            numeric,
+    channel_id        numeric,
+    contribution_1    varchar,
+    contribution_10   varchar,
+    contribution_11   varchar,
+    contribution_12   varchar,
+    contribution_2    varchar,
+    contribution_3    varchar,
+    contribution_4    varchar,
+    contribution_5    varchar,
+    contribution_6    varchar,
+    contribution_7    varchar,
+    contribution_8    varchar,
+    contribution_9    varchar,
+    model_id          numeric,
+    no_of_cases_1     varchar,
+    no_of_cases_10    varchar,
+    no_of_cases_11    varchar,
+    no_of_cases_12    varchar,
+    no_of_cases_2     varchar,
+    no_of_cases_3     varchar,
+    no_of_cases_4     varchar,
+    no_of_cases_5     varchar,
+    no_of_cases_6     varchar,
+    no_of_cases_7     varchar,
+    no_of_cases_8     varchar,
+    no_of_cases_9     varchar,
+    policy_id         numeric,
+    record_id         numeric,
+    created_by        varchar,
+    creation_date     timestamp(0),
+    last_updated_by   varchar,
+    last_update_date  timestamp(0)
+);

@@ -1,0 +1,13 @@
+-- AM_AGENT_DESIGNATION_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: AMReport.aspx.cs, AgentAptLetter.aspx.cs, ChangeOfReportingLineLetter.aspx.cs, CheckList.aspx.cs and 23 more
+create table am_agent_designation_t (
+    org_id               numeric,
+    agent_id             varchar,
+    channel_id           numeric,
+    designation_id       numeric,
+    model_id             numeric,
+    partner_id           numeric,
+    supervisor_id        varchar,
+    supervisor_level_id  varchar
+);

@@ -1,0 +1,19 @@
+-- AM_AGT_L2_PMT_TARGET_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: CompensationSetupService.6.cs, CompensationSetupService.7.cs
+create table am_agt_l2_pmt_target_t (
+    org_id             numeric,
+    bonus_percentage   numeric,
+    channel_id         numeric,
+    contribution       numeric,
+    designation_id     numeric,
+    frequency          varchar,
+    model_id           numeric,
+    no_of_consultants  numeric,
+    no_of_managers     numeric,
+    policy_id          numeric,
+    created_by         varchar,
+    creation_date      timestamp(0),
+    last_updated_by    varchar,
+    last_update_date   timestamp(0)
+);

@@ -1,0 +1,18 @@
+-- AM_L1_AGT_CONTR_PROMOTION_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: CompensationSetupService.2.cs, CompensationSetupService.6.cs
+create table am_l1_agt_contr_promotion_t (
+    org_id            numeric,
+    channel_id        numeric,
+    contribution      numeric,
+    designation_from  varchar,
+    designation_to    numeric,
+    durations         numeric,
+    model_id          numeric,
+    no_of_cases       numeric,
+    policy_id         numeric,
+    created_by        varchar,
+    creation_date     timestamp(0),
+    last_updated_by   varchar,
+    last_update_date  timestamp(0)
+);

@@ -1,0 +1,18 @@
+-- AM_L1_AGT_NEW_JOIN_PERS_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: CompensationSetupService.3.cs, CompensationSetupService.4.cs
+create table am_l1_agt_new_join_pers_t (
+    org_id             numeric,
+    amount             numeric,
+    channel_id         numeric,
+    compensation_type  numeric,
+    designation_level  numeric,
+    master_record_id   numeric,
+    model_id           numeric,
+    policy_id          numeric,
+    record_id          numeric,
+    created_by         varchar,
+    creation_date      timestamp(0),
+    last_updated_by    varchar,
+    last_update_date   timestamp(0)
+);

@@ -1,0 +1,15 @@
+-- AM_MGR_PROMOTION_HD_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: CompensationSetupService.4.cs, CompensationSetupService.6.cs
+create table am_mgr_promotion_hd_t (
+    org_id            numeric,
+    channel_id        numeric,
+    designation_id    numeric,
+    model_id          numeric,
+    policy_id         numeric,
+    record_type       varchar,
+    target_frequency  varchar,
+    target_type       varchar,
+    created_by        varchar,
+    creation_date     timestamp(0)
+);

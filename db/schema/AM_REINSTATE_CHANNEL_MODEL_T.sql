@@ -1,0 +1,13 @@
+-- AM_REINSTATE_CHANNEL_MODEL_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: DB.cs, Reinstatement_Letter.cs, AgentSetupService.cs, AgentReinstationService.cs
+create table am_reinstate_channel_model_t (
+    org_id         numeric,
+    agent_id       numeric,
+    channel_id     numeric,
+    model_id       numeric,
+    partner_id     numeric,
+    reinstate_id   numeric,
+    created_by     varchar,
+    creation_date  timestamp(0)
+);

@@ -1,0 +1,10 @@
+-- ANNOUNCEMENT_MAPPING_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: AnnouncementAndMappingService.cs
+create table announcement_mapping_t (
+    org_id           numeric,
+    application_id   varchar,
+    announcement_id  varchar,
+    grades           varchar,
+    positions        varchar
+);

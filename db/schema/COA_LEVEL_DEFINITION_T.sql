@@ -1,0 +1,9 @@
+-- COA_LEVEL_DEFINITION_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: CommonParamsService.cs, DBServiceChildCOAStructure.cs, COASetupGLService.cs
+create table coa_level_definition_t (
+    org_id             numeric,
+    level_description  varchar,
+    level_id           numeric,
+    level_length       varchar
+);

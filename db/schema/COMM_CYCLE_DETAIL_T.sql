@@ -1,0 +1,40 @@
+-- COMM_CYCLE_DETAIL_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: PaymentAuthorizationMethod.aspx.cs, CommisionCycleProcessService.cs, CommissionCycleProcessService.cs
+-- Placed here from unqualified use in joins (table not certain): AGENCY_TYPE
+create table comm_cycle_detail_t (
+    org_id                numeric,
+    branch_id             numeric,
+    application_id        varchar,
+    agency_type           varchar,
+    agent_code            varchar,
+    batch_no              numeric,
+    commision_cycle_id    varchar,
+    commission_amount     numeric,
+    commission_cycle_id   numeric,
+    commission_flat_amt   numeric,
+    commission_rate       numeric,
+    comm_payble           numeric,
+    comm_pending          numeric,
+    comm_settled          numeric,
+    document_no           varchar,
+    document_type         varchar,
+    document_year         varchar,
+    endorsement_no        varchar,
+    gdh_doc_reference_no  varchar,
+    gross_contribution    numeric,
+    installment_no        numeric,
+    issue_count           varchar,
+    payment_amount        numeric,
+    product_code          varchar,
+    received_amount       numeric,
+    record_type           varchar,
+    serial_no             numeric,
+    sub_product_code      numeric,
+    s_no                  numeric,
+    takaful_type          varchar,
+    created_by            varchar,
+    creation_date         timestamp(0),
+    last_updated_by       varchar,
+    last_update_date      timestamp(0)
+);

@@ -1,0 +1,14 @@
+-- CUSTOM_FORMS_FIELDS_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: CustomFormService.cs, EmployeeFormService.cs
+create table custom_forms_fields_t (
+    active            varchar,
+    field_desc        varchar,
+    field_id          numeric,
+    field_type        numeric,
+    value_set_id      numeric,
+    created_by        varchar,
+    creation_date     timestamp(0),
+    last_updated_by   varchar,
+    last_update_date  timestamp(0)
+);

@@ -1,0 +1,14 @@
+-- DOCUMENT_APPROVAL_SETUP_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: CommonParamsService.cs
+create table document_approval_setup_t (
+    org_id            numeric,
+    application_id    varchar,
+    approval_order    numeric,
+    approver          varchar,
+    document_type     varchar,
+    created_by        varchar,
+    creation_date     timestamp(0),
+    last_updated_by   varchar,
+    last_update_date  timestamp(0)
+);

@@ -1,0 +1,9 @@
+-- ELEMENTELIGIBILITY: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: DBServiceChildElementEligibility.cs, EmployeeElementsService.cs
+create table elementeligibility (
+    org_id      numeric,
+    elementid   varchar,
+    -- columns the routines in zz_*.sql use (their SQL builds the column lists at run time)
+    elementeligibilityid         numeric
+);

@@ -1,0 +1,8 @@
+-- ELEMENTSETDETAIL: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: DBServiceChildElementSetSetup.cs, EmployeeElementsService.cs
+create table elementsetdetail (
+    org_id        numeric,
+    elementid     varchar,
+    elementsetid  numeric
+);

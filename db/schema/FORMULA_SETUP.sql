@@ -1,0 +1,6 @@
+-- FORMULA_SETUP: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: CommonParamsService.cs
+create table formula_setup (
+    standard_type  varchar
+);

@@ -1,0 +1,12 @@
+-- FORM_GROUP_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: FormGroupService.cs
+create table form_group_t (
+    active            varchar,
+    group_desc        varchar,
+    group_id          numeric,
+    created_by        varchar,
+    creation_date     timestamp(0),
+    last_updated_by   varchar,
+    last_update_date  timestamp(0)
+);

@@ -1,0 +1,18 @@
+-- FORM_TASK_FORM_ATTACHMENTS_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: EmployeeFormService.cs
+create table form_task_form_attachments_t (
+    attachment_desc      varchar,
+    attachment_id        numeric,
+    attachment_location  varchar,
+    custom_form_id       numeric,
+    employee_id          numeric,
+    field_id             numeric,
+    form_id              numeric,
+    serial_no            numeric,
+    task_id              numeric,
+    created_by           varchar,
+    creation_date        timestamp(0),
+    last_updated_by      varchar,
+    last_update_date     timestamp(0)
+);

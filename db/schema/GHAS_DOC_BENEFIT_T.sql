@@ -1,0 +1,35 @@
+-- GHAS_DOC_BENEFIT_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: CardGroupHealthTakafulPlan.aspx.cs, ClaimRegistrationService.cs, CommonParamsGroupHealthService.cs, CommonParamsService.cs and 11 more
+create table ghas_doc_benefit_t (
+    org_id                          numeric,
+    branch_id                       numeric,
+    application_id                  varchar,
+    addition_charge_basis           varchar,
+    addition_charge_basis_new_born  varchar,
+    benefit_limit                   numeric,
+    benefit_type                    varchar,
+    ben_payment_basis               varchar,
+    commission_percentage           numeric,
+    deductable_percentage           numeric,
+    deletion_refund_basis           varchar,
+    document_no                     varchar,
+    document_type                   varchar,
+    document_year                   varchar,
+    endorsement_no                  varchar,
+    gh_benefit_code                 numeric,
+    issue_count                     varchar,
+    item_no                         numeric,
+    limit_type                      varchar,
+    peril_limit                     numeric,
+    plan_code                       varchar,
+    product_code                    varchar,
+    record_type                     varchar,
+    sub_product_code                numeric,
+    takaful_type                    varchar,
+    wakala_percentage               numeric,
+    created_by                      varchar,
+    creation_date                   timestamp(0),
+    last_updated_by                 varchar,
+    last_update_date                timestamp(0)
+);

@@ -1,0 +1,24 @@
+-- GHAS_DOC_BEN_CONDITION_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: CommonParamsGroupHealthService.cs, DBServiceChildDocCondition.cs, DBServiceChildDocumentEntry.cs, GHClaimRegistrationService.cs and 1 more
+create table ghas_doc_ben_condition_t (
+    org_id            numeric,
+    branch_id         numeric,
+    application_id    varchar,
+    cond_code         varchar,
+    document_no       varchar,
+    document_type     varchar,
+    document_year     varchar,
+    endorsement_no    varchar,
+    gh_benefit_code   varchar,
+    issue_count       varchar,
+    plan_code         numeric,
+    product_code      varchar,
+    record_type       varchar,
+    sub_product_code  numeric,
+    takaful_type      varchar,
+    created_by        varchar,
+    creation_date     timestamp(0),
+    last_updated_by   varchar,
+    last_update_date  timestamp(0)
+);

@@ -1,0 +1,18 @@
+-- GHAS_DOC_POOL_BEN_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: DocumentEntryService.cs
+create table ghas_doc_pool_ben_t (
+    org_id            numeric,
+    branch_id         numeric,
+    application_id    varchar,
+    benefit_code      numeric,
+    document_no       varchar,
+    document_type     varchar,
+    document_year     varchar,
+    endorsement_no    varchar,
+    issue_count       varchar,
+    product_code      varchar,
+    record_type       varchar,
+    sub_product_code  numeric,
+    takaful_type      varchar
+);

@@ -1,0 +1,15 @@
+-- GHAS_PROD_BEN_AGE_LIMIT_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: CommonParamsGLASService.8.cs, DBServiceChildDocumentEntry.cs
+create table ghas_prod_ben_age_limit_t (
+    org_id             numeric,
+    detail_code        numeric,
+    gender             varchar,
+    ih_benefit_code    numeric,
+    main_product_code  numeric,
+    max_age            numeric,
+    min_age            numeric,
+    plan_code          numeric,
+    relation           varchar,
+    sub_product_code   numeric
+);

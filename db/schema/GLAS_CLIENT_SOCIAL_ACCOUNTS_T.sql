@@ -1,0 +1,14 @@
+-- GLAS_CLIENT_SOCIAL_ACCOUNTS_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: ClientSetupService.cs, DocUtilityOp.ILAS.cs
+create table glas_client_social_accounts_t (
+    org_id         numeric,
+    account_desc   varchar,
+    account_id     varchar,
+    account_type   numeric,
+    account_url    varchar,
+    client_code    numeric,
+    header_id      numeric,
+    created_by     varchar,
+    creation_date  timestamp(0)
+);

@@ -1,0 +1,25 @@
+-- GLAS_DOC_APPROVAL_HISTORY_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: DocumentEntryService.cs, PostingService.cs
+create table glas_doc_approval_history_t (
+    org_id            numeric,
+    branch_id         numeric,
+    application_id    varchar,
+    action            varchar,
+    action_date       timestamp(0),
+    action_type       varchar,
+    approver          varchar,
+    comments          varchar,
+    document_no       varchar,
+    document_type     varchar,
+    document_year     varchar,
+    endorsement_no    varchar,
+    issue_count       varchar,
+    product_code      varchar,
+    record_type       varchar,
+    serial_no         numeric,
+    sub_product_code  numeric,
+    takaful_type      varchar,
+    created_by        varchar,
+    creation_date     timestamp(0)
+);

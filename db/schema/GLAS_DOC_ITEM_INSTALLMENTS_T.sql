@@ -1,0 +1,38 @@
+-- GLAS_DOC_ITEM_INSTALLMENTS_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: GroupLifePivotGrid.aspx.cs, CustomerMaster.aspx.cs, ListofCMContributionWise.aspx.cs, DocumentEntryService.cs and 6 more
+create table glas_doc_item_installments_t (
+    org_id                    numeric,
+    branch_id                 numeric,
+    application_id            varchar,
+    commission_amount         numeric,
+    document_no               varchar,
+    document_type             varchar,
+    document_year             varchar,
+    due_date                  timestamp(0),
+    endorsement_no            varchar,
+    gross_contribution        numeric,
+    gross_cont_after_disc     numeric,
+    installment_days          numeric,
+    installment_type          varchar,
+    issue_count               varchar,
+    item_no                   numeric,
+    osf                       numeric,
+    period_end_date           timestamp(0),
+    posting_tag               varchar,
+    post_date                 timestamp(0),
+    post_user                 varchar,
+    product_code              varchar,
+    ptf                       numeric,
+    quota_share_contribution  numeric,
+    record_type               varchar,
+    serial_no                 numeric,
+    special_discount          numeric,
+    sub_product_code          numeric,
+    takaful_type              varchar,
+    wakala_amount             numeric,
+    created_by                varchar,
+    creation_date             timestamp(0),
+    last_updated_by           varchar,
+    last_update_date          timestamp(0)
+);

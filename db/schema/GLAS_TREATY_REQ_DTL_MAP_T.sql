@@ -1,0 +1,15 @@
+-- GLAS_TREATY_REQ_DTL_MAP_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: CommonParamsGLASService.4.cs, DBServiceMedicalRequirementAgeChild.cs, DBServiceTreatyChild.cs, InsuredCalculationService.9.cs and 1 more
+create table glas_treaty_req_dtl_map_t (
+    org_id              numeric,
+    active              varchar,
+    age_from            numeric,
+    age_to              numeric,
+    display_order       numeric,
+    dtl_code            varchar,
+    hd_code             varchar,
+    treaty_code         varchar,
+    treaty_detail_code  varchar,
+    uw_code             varchar
+);

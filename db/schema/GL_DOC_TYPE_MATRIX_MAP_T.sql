@@ -1,0 +1,11 @@
+-- GL_DOC_TYPE_MATRIX_MAP_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: DBServiceChildDocumentTypeMatrixMapping.cs, AccountingMatrixService.cs
+create table gl_doc_type_matrix_map_t (
+    org_id           numeric,
+    application_id   varchar,
+    doc_type         varchar,
+    execution_order  varchar,
+    matrix_id        varchar,
+    takaful_type     varchar
+);

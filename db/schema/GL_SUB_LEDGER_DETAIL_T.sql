@@ -1,0 +1,38 @@
+-- GL_SUB_LEDGER_DETAIL_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: DB.cs, ClaimRegisterRe.aspx.cs, ClaimRegisterFinance.aspx.cs, ClaimsInvestigationRegisterRe.aspx.cs and 20 more
+create table gl_sub_ledger_detail_t (
+    org_id               numeric,
+    branch_id            numeric,
+    application_id       varchar,
+    coa_code             varchar,
+    cost_center_code     varchar,
+    credit_base_curr     numeric,
+    credit_foreign_curr  numeric,
+    currency_code        varchar,
+    debit_base_curr      numeric,
+    debit_foreign_curr   numeric,
+    detail_sr_no         numeric,
+    document_no          varchar,
+    document_reference   varchar,
+    document_type        varchar,
+    document_year        varchar,
+    endorsement_no       varchar,
+    exchange_rate        varchar,
+    fiscal_year          varchar,
+    issue_count          varchar,
+    knockoff_amount      numeric,
+    product_code         varchar,
+    record_type          varchar,
+    refrence_sr_no       numeric,
+    sl_code              varchar,
+    sl_description       varchar,
+    sl_sr_no             numeric,
+    sl_type              varchar,
+    sub_product_code     numeric,
+    takaful_type         varchar,
+    voucher_no           varchar,
+    voucher_type         varchar,
+    created_by           varchar,
+    creation_date        timestamp(0)
+);

@@ -1,0 +1,8 @@
+-- HR_ASSET_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: CommonParamsHRMSService.cs, CoreHRReportsService.cs, EmployeeSetupService.cs
+create table hr_asset_t (
+    org_id      numeric,
+    asset_id    varchar,
+    asset_name  varchar
+);

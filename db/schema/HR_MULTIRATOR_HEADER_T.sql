@@ -1,0 +1,11 @@
+-- HR_MULTIRATOR_HEADER_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: PerformancePlanManagerDashboardServices.cs, HRReviewService.cs
+create table hr_multirator_header_t (
+    org_id            numeric,
+    employee_plan_id  varchar,
+    multirator_id     varchar,
+    overall_comment   varchar,
+    overall_rating    varchar,
+    user_id           varchar
+);

@@ -1,0 +1,13 @@
+-- HR_OBJECTIVES_APPRAISAL_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: DBServiceChildSelfAppraisal.cs, ManagerAppraisalService.cs, MyPerformancePlanServices.cs, SelfAppraisalServices.cs
+create table hr_objectives_appraisal_t (
+    org_id            numeric,
+    employee_comment  varchar,
+    employee_plan_id  varchar,
+    objective_id      numeric,
+    rating            numeric,
+    user_id           varchar,
+    created_by        varchar,
+    creation_date     timestamp(0)
+);

@@ -1,0 +1,14 @@
+-- HR_OBJECTIVE_MULTIRATOR_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: DBServiceChildMultiraterFeedback.cs, MultiraterFeedbackService.cs
+create table hr_objective_multirator_t (
+    org_id              numeric,
+    employee_plan_id    varchar,
+    multirator_comment  varchar,
+    multirator_id       varchar,
+    multirator_rating   varchar,
+    objective_id        numeric,
+    user_id             varchar,
+    created_by          varchar,
+    creation_date       timestamp(0)
+);

@@ -1,0 +1,9 @@
+-- HR_RATING_SCALE_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: CommonParamsService.cs, CompetetncyTemplateService.cs, ObjectiveTemplateService.cs, PlanSetupServices.cs
+create table hr_rating_scale_t (
+    org_id         numeric,
+    rating_id      numeric,
+    rating_name    varchar,
+    rating_status  varchar
+);

@@ -1,0 +1,23 @@
+-- IL_BANK_REP_LOGS_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: DB.cs, PostingServiceILAS.cs
+create table il_bank_rep_logs_t (
+    org_id                    numeric,
+    branch_id                 numeric,
+    application_id            varchar,
+    bank_representative_code  varchar,
+    bank_representative_name  varchar,
+    document_no               varchar,
+    document_type             varchar,
+    document_year             varchar,
+    endorsement_no            varchar,
+    issue_count               varchar,
+    main_product_code         numeric,
+    record_type               varchar,
+    remarks                   varchar,
+    serial_no                 numeric,
+    sub_product_code          numeric,
+    takaful_type              varchar,
+    created_by                varchar,
+    creation_date             timestamp(0)
+);

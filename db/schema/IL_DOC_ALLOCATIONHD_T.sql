@@ -1,0 +1,35 @@
+-- IL_DOC_ALLOCATIONHD_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: DB.cs, ReportForWebFormChildILStatementofUnitAllocation.cs, PremiumRegisterIL.aspx.cs, DocAllocationService.18.cs and 16 more
+create table il_doc_allocationhd_t (
+    org_id                     numeric,
+    branch_id                  numeric,
+    application_id             varchar,
+    admin_charges              numeric,
+    admin_indexation           numeric,
+    allocation_id              numeric,
+    allocation_type            numeric,
+    amount                     numeric,
+    document_no                varchar,
+    document_type              varchar,
+    document_year              varchar,
+    due_date                   timestamp(0),
+    endorsement_no             varchar,
+    imc_rate                   numeric,
+    imc_rate_topup             numeric,
+    installment_no             numeric,
+    issue_count                varchar,
+    main_product_code          numeric,
+    member_age                 numeric,
+    month_no                   numeric,
+    policy_year                numeric,
+    previous_year_cash_value   numeric,
+    record_type                varchar,
+    sub_product_code           numeric,
+    tabarru_discount_net_rate  numeric,
+    tabarru_discount_rate      numeric,
+    takaful_type               varchar,
+    transaction_date           timestamp(0),
+    created_by                 varchar,
+    creation_date              timestamp(0)
+);

@@ -1,0 +1,17 @@
+-- IL_DOC_ALLOC_DTL_CHARGES_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: DocAllocationService.19.cs
+create table il_doc_alloc_dtl_charges_t (
+    org_id             numeric,
+    branch_id          numeric,
+    application_id     varchar,
+    document_no        varchar,
+    document_type      varchar,
+    document_year      varchar,
+    endorsement_no     varchar,
+    issue_count        varchar,
+    main_product_code  numeric,
+    record_type        varchar,
+    sub_product_code   numeric,
+    takaful_type       varchar
+);

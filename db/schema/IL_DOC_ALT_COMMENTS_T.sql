@@ -1,0 +1,21 @@
+-- IL_DOC_ALT_COMMENTS_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: AlterationServiceILAS.cs, ProposalEntryService.10.cs
+create table il_doc_alt_comments_t (
+    org_id             numeric,
+    branch_id          numeric,
+    application_id     varchar,
+    comments           varchar,
+    document_no        varchar,
+    document_type      varchar,
+    document_year      varchar,
+    endorsement_no     varchar,
+    issue_count        varchar,
+    main_product_code  numeric,
+    record_type        varchar,
+    serial_no          numeric,
+    sub_product_code   numeric,
+    takaful_type       varchar,
+    created_by         varchar,
+    creation_date      timestamp(0)
+);

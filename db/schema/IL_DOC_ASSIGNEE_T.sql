@@ -1,0 +1,21 @@
+-- IL_DOC_ASSIGNEE_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: AlterationServiceILAS.cs, DocHeaderUtilityILAS.cs, DocHistoryService.cs, ProposalEntryService.7.cs
+create table il_doc_assignee_t (
+    org_id             numeric,
+    branch_id          numeric,
+    application_id     varchar,
+    assignee_code      numeric,
+    assignment_date    timestamp(0),
+    document_no        varchar,
+    document_type      varchar,
+    document_year      varchar,
+    endorsement_no     varchar,
+    issue_count        varchar,
+    main_product_code  numeric,
+    record_type        varchar,
+    sub_product_code   numeric,
+    takaful_type       varchar,
+    created_by         varchar,
+    creation_date      timestamp(0)
+);

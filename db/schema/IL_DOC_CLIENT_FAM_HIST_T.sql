@@ -1,0 +1,35 @@
+-- IL_DOC_CLIENT_FAM_HIST_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: ApplicationFormVELMEBEX.aspx.cs, CheckList.aspx.cs, ReportForWebFormChildNeedAnalysis.cs, ReportForWebFormChildProposal.cs and 8 more
+create table il_doc_client_fam_hist_t (
+    org_id             numeric,
+    branch_id          numeric,
+    application_id     varchar,
+    account_desc       varchar,
+    account_id         varchar,
+    account_type       varchar,
+    account_url        varchar,
+    age                numeric,
+    age_at_death       varchar,
+    cause_of_death     varchar,
+    client_code        numeric,
+    dependent_tag      varchar,
+    died_tag           varchar,
+    document_no        varchar,
+    document_type      varchar,
+    document_year      varchar,
+    endorsement_no     varchar,
+    individual_income  varchar,
+    issue_count        varchar,
+    main_product_code  numeric,
+    occupation         varchar,
+    person_id          numeric,
+    person_name        varchar,
+    record_type        varchar,
+    relation_code      numeric,
+    state_of_health    varchar,
+    sub_product_code   numeric,
+    takaful_type       varchar,
+    created_by         varchar,
+    creation_date      timestamp(0)
+);

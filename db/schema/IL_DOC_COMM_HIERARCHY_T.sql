@@ -1,0 +1,36 @@
+-- IL_DOC_COMM_HIERARCHY_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: DB.cs, AgentLevelChangeProcessService.cs, PersistancyCalculationProcessService.cs, CustomerApiService.cs and 3 more
+create table il_doc_comm_hierarchy_t (
+    org_id                       numeric,
+    branch_id                    numeric,
+    application_id               varchar,
+    agent_id                     numeric,
+    bus_credit_adhoc             numeric,
+    bus_credit_regular           numeric,
+    channel_id                   numeric,
+    commission_type              varchar,
+    deferred_tag                 varchar,
+    designation_id               numeric,
+    designation_level            numeric,
+    document_no                  varchar,
+    document_type                varchar,
+    document_year                varchar,
+    endorsement_no               varchar,
+    end_date                     timestamp(0),
+    issue_count                  varchar,
+    jump_tag                     varchar,
+    jump_tag_adhoc               varchar,
+    jump_tag_bus_credit_adhoc    varchar,
+    jump_tag_bus_credit_regular  varchar,
+    main_product_code            numeric,
+    model_id                     numeric,
+    partner_id                   numeric,
+    record_type                  varchar,
+    serial_no                    numeric,
+    start_date                   timestamp(0),
+    sub_product_code             numeric,
+    takaful_type                 varchar,
+    created_by                   varchar,
+    creation_date                timestamp(0)
+);

@@ -1,0 +1,25 @@
+-- IL_DOC_CONDITIONS_MAP_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: DBServiceChildUnderwritingEntryConditions.cs, AlterationServiceILAS.cs, DocHeaderUtilityILAS.cs, UnderwritingEntryNewService.cs and 1 more
+create table il_doc_conditions_map_t (
+    org_id             numeric,
+    branch_id          numeric,
+    application_id     varchar,
+    cn_code            numeric,
+    default_tag        varchar,
+    document_no        varchar,
+    document_type      varchar,
+    document_year      varchar,
+    endorsement_no     varchar,
+    endorsement_tag    varchar,
+    issue_count        varchar,
+    main_product_code  numeric,
+    product_code       varchar,
+    record_type        varchar,
+    sub_product_code   numeric,
+    takaful_type       varchar,
+    created_by         varchar,
+    creation_date      timestamp(0),
+    last_updated_by    varchar,
+    last_update_date   timestamp(0)
+);

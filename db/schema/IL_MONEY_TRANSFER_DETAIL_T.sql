@@ -1,0 +1,13 @@
+-- IL_MONEY_TRANSFER_DETAIL_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: DBServiceChildILMoneyTransfer.cs, ILMoneyTransferService.cs, SettlementEntryILService.cs
+create table il_money_transfer_detail_t (
+    org_id                      numeric,
+    branch_id                   numeric,
+    money_transfer_detail_id    varchar,
+    money_transfer_id           varchar,
+    sett_no                     numeric,
+    transfer_from_adhoc_amount  numeric,
+    transfer_from_doc_no        varchar,
+    transfer_from_reg_amount    numeric
+);

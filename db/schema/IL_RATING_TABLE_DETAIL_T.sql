@@ -1,0 +1,19 @@
+-- IL_RATING_TABLE_DETAIL_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: CommonParamsGLASService.3.cs, DBServiceChildRatingTableBands.cs, SolreLor.12.cs, RatingService.cs
+create table il_rating_table_detail_t (
+    org_id             numeric,
+    age                numeric,
+    benefit_code       numeric,
+    dtl_rate_id        numeric,
+    gender             varchar,
+    hd_rate_band_id    numeric,
+    hd_rate_id         numeric,
+    main_product_code  numeric,
+    payment_term       numeric,
+    policy_year        numeric,
+    rate               numeric,
+    smoker             varchar,
+    sub_product_code   numeric,
+    term               numeric
+);

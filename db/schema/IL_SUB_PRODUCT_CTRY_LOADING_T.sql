@@ -1,0 +1,11 @@
+-- IL_SUB_PRODUCT_CTRY_LOADING_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: CommonParamsILASService.cs, ProductSetupService.cs, SolreLor.11.cs, RatingService.cs
+create table il_sub_product_ctry_loading_t (
+    org_id              numeric,
+    loading_percent     numeric,
+    loading_ri_percent  numeric,
+    main_product_code   numeric,
+    serial_no           numeric,
+    sub_product_code    numeric
+);

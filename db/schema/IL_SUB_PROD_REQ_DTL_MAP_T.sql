@@ -1,0 +1,15 @@
+-- IL_SUB_PROD_REQ_DTL_MAP_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: CommonParamsGLASService.4.cs, ProductSetupService.cs, DocHeaderUtilityILAS.16.cs
+create table il_sub_prod_req_dtl_map_t (
+    org_id             numeric,
+    active             varchar,
+    display_order      numeric,
+    dtl_code           varchar,
+    hd_code            numeric,
+    main_product_code  numeric,
+    sub_product_code   numeric,
+    uw_code            numeric,
+    created_by         varchar,
+    creation_date      timestamp(0)
+);

@@ -1,0 +1,11 @@
+-- IL_SUB_PROD_REQ_MAP_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: ProductSetupService.cs, SolreLor.12.cs, DocHeaderUtilityILAS.16.cs
+create table il_sub_prod_req_map_t (
+    org_id             numeric,
+    hd_code            numeric,
+    main_product_code  numeric,
+    sub_product_code   numeric,
+    created_by         varchar,
+    creation_date      timestamp(0)
+);

@@ -1,0 +1,11 @@
+-- IL_UNDWT_AUTH_MATRIXHD_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: DBServiceChildUnderwritingAuthorityMatrixScoreSetup.cs, DocUtilityOp.ILAS.cs, ProposalEntryViewerService.cs, UnderwritingAuthorityMatrixService.cs
+create table il_undwt_auth_matrixhd_t (
+    org_id          numeric,
+    application_id  varchar,
+    active          varchar,
+    authority_type  varchar,
+    record_type     varchar,
+    username        varchar
+);

@@ -1,0 +1,19 @@
+-- INSURANCE_HISTORY_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: PostingServiceILAS.cs
+create table insurance_history_t (
+    org_id             numeric,
+    branch_id          numeric,
+    application_id     varchar,
+    client_code        numeric,
+    document_no        varchar,
+    document_type      varchar,
+    document_year      varchar,
+    endorsement_no     varchar,
+    issue_count        varchar,
+    main_product_code  numeric,
+    question_1_status  varchar,
+    record_type        varchar,
+    sub_product_code   numeric,
+    takaful_type       varchar
+);

@@ -1,0 +1,29 @@
+-- KO_PAYMENTS_PREVIEW_VOUCHER_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: KnockOffPaymentService.cs
+create table ko_payments_preview_voucher_t (
+    org_id               numeric,
+    branch_id            numeric,
+    agent                varchar,
+    bu                   varchar,
+    channel              varchar,
+    claim_no             varchar,
+    coa_code             varchar,
+    cost_center_code     varchar,
+    credit_base_curr     numeric,
+    credit_foreign_curr  numeric,
+    currency_code        varchar,
+    debit_base_curr      numeric,
+    debit_foreign_curr   numeric,
+    document_reference   varchar,
+    employee             varchar,
+    endorsement_no       varchar,
+    exchange_rate        varchar,
+    knockoff_id          numeric,
+    lob                  varchar,
+    location             varchar,
+    policy_no            varchar,
+    policy_year          numeric,
+    created_by           varchar,
+    creation_date        timestamp(0)
+);

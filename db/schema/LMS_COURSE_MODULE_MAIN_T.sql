@@ -1,0 +1,13 @@
+-- LMS_COURSE_MODULE_MAIN_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: CommonParamsLMSService.cs
+create table lms_course_module_main_t (
+    org_id                 numeric,
+    course_id              numeric,
+    display_order          numeric,
+    modulelockdate         timestamp(0),
+    module_lock            varchar,
+    module_main_id         numeric,
+    module_name            varchar,
+    parent_main_module_id  numeric
+);

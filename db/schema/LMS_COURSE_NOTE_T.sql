@@ -1,0 +1,7 @@
+-- LMS_COURSE_NOTE_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: CommonParamsLMSService.cs
+create table lms_course_note_t (
+    org_id      numeric,
+    course_id   numeric
+);

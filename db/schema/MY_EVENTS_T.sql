@@ -1,0 +1,13 @@
+-- MY_EVENTS_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: AnnouncementAndMappingService.cs, HCMMobileAppService.cs
+create table my_events_t (
+    org_id          numeric,
+    application_id  varchar,
+    date_from       timestamp(0),
+    date_to         timestamp(0),
+    description     varchar,
+    employee_id     numeric,
+    event_id        numeric,
+    event_name      varchar
+);

@@ -1,0 +1,12 @@
+-- NUM_GEN_SETUP_DTL_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: DBServiceChildNumberGenDetail.cs, DBServiceChildNumberGenHeader.cs, NumberGenerationService.cs
+create table num_gen_setup_dtl_t (
+    org_id             numeric,
+    column_expression  varchar,
+    column_id          numeric,
+    column_type        varchar,
+    numgen_desc        varchar,
+    numgen_dtl_id      varchar,
+    numgen_id          varchar
+);

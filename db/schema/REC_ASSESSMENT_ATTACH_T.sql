@@ -1,0 +1,9 @@
+-- REC_ASSESSMENT_ATTACH_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: AssessmentService.cs
+-- Placed here from unqualified use in joins (table not certain): ASSESSMENT_ID
+create table rec_assessment_attach_t (
+    org_id           numeric,
+    assessment_id    numeric,
+    attachment_type  varchar
+);

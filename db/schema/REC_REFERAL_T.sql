@@ -1,0 +1,11 @@
+-- REC_REFERAL_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: ReferralService.cs
+create table rec_referal_t (
+    org_id        numeric,
+    first_name    varchar,
+    jobposting    varchar,
+    last_name     varchar,
+    referred_by   varchar,
+    relationship  numeric
+);

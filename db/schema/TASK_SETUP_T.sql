@@ -1,0 +1,12 @@
+-- TASK_SETUP_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: EmployeeFormService.cs, TaskSetupService.cs
+create table task_setup_t (
+    active            varchar,
+    task_desc         varchar,
+    task_id           numeric,
+    created_by        varchar,
+    creation_date     timestamp(0),
+    last_updated_by   varchar,
+    last_update_date  timestamp(0)
+);

@@ -1,0 +1,9 @@
+-- TASK_STAGE_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: UserProjectService.cs, CommonParamsService.cs
+create table task_stage_t (
+    org_id                  numeric,
+    active                  varchar,
+    task_stage_description  varchar,
+    task_stage_id           numeric
+);

@@ -1,0 +1,10 @@
+-- TICKET_REASSIGN_ISM_MAPP_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: TicketService.cs
+create table ticket_reassign_ism_mapp_t (
+    org_id              numeric,
+    ism                 varchar,
+    ism_code            varchar,
+    ticket_sub_type_id  varchar,
+    ticket_type_id      varchar
+);

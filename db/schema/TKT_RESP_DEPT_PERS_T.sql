@@ -1,0 +1,8 @@
+-- TKT_RESP_DEPT_PERS_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: TicketService.cs
+create table tkt_resp_dept_pers_t (
+    org_id      numeric,
+    dept_id     numeric,
+    user_id     varchar
+);

@@ -1,0 +1,7 @@
+-- TK_CUSTOM_FORMS_FIELDS_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: DBServiceChildBusinessClassCountryMapping.cs
+create table tk_custom_forms_fields_t (
+    org_id        numeric,
+    b_class_code  varchar
+);

@@ -1,0 +1,35 @@
+-- TK_ILL_DOC_FUNDS: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: CSFundTransfer.aspx.cs, DBServiceChildProposalEntry.cs, AlterationServiceILAS.cs, DocAllocationService.13.cs and 13 more
+create table tk_ill_doc_funds (
+    org_id             numeric,
+    branch_id          numeric,
+    application_id     varchar,
+    allocation_tag     varchar,
+    bid_price          numeric,
+    cash_value         numeric,
+    cash_value_diff    varchar,
+    cash_value_new     varchar,
+    cash_value_old     varchar,
+    document_no        varchar,
+    document_type      varchar,
+    document_year      varchar,
+    endorsement_no     varchar,
+    fund_code          numeric,
+    fund_share         numeric,
+    fund_share_diff    numeric,
+    fund_share_new     numeric,
+    fund_share_old     numeric,
+    issue_count        varchar,
+    main_product_code  numeric,
+    no_of_units        numeric,
+    no_of_units_diff   varchar,
+    no_of_units_new    varchar,
+    no_of_units_old    varchar,
+    record_type        varchar,
+    serial_no          numeric,
+    sub_product_code   numeric,
+    takaful_type       varchar,
+    created_by         varchar,
+    creation_date      timestamp(0)
+);

@@ -1,0 +1,35 @@
+-- TK_ILL_DOC_LOADING: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: DB.cs, ADNTPSS.aspx.cs, BulkGBAPSS.aspx.cs, ReportForWebFormChildIllustration.cs and 21 more
+create table tk_ill_doc_loading (
+    org_id                      numeric,
+    branch_id                   numeric,
+    application_id              varchar,
+    benefit_code                numeric,
+    document_no                 varchar,
+    document_type               varchar,
+    document_year               varchar,
+    endorsement_no              varchar,
+    issue_count                 varchar,
+    loading_code                numeric,
+    loading_contribution        numeric,
+    loading_contribution_modal  numeric,
+    loading_net_contribution    numeric,
+    loading_net_rate            numeric,
+    loading_type                varchar,
+    loading_value               numeric,
+    main_product_code           numeric,
+    monthly_amount              numeric,
+    net_contribution_modal      numeric,
+    payment_term                numeric,
+    record_type                 varchar,
+    rider_rate                  numeric,
+    rider_term                  numeric,
+    sa_percent                  numeric,
+    sub_product_code            numeric,
+    takaful_type                varchar,
+    created_by                  varchar,
+    creation_date               timestamp(0),
+    last_updated_by             varchar,
+    last_update_date            timestamp(0)
+);

@@ -1,0 +1,11 @@
+-- TK_SUB_CLASS_CLAUSES_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: DBServiceChildBusinessClassCountryMapping.cs, DBServiceChildSubClassFactorMapping.cs
+create table tk_sub_class_clauses_t (
+    org_id          numeric,
+    b_class_code    varchar,
+    clause_code     varchar,
+    sub_class_code  varchar,
+    created_by      varchar,
+    creation_date   timestamp(0)
+);

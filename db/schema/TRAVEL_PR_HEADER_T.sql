@@ -1,0 +1,36 @@
+-- TRAVEL_PR_HEADER_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: TravelPolicyService.cs
+create table travel_pr_header_t (
+    org_id             numeric,
+    branch_id          numeric,
+    agent              varchar,
+    bank_account       varchar,
+    bank_code          numeric,
+    branch_code        varchar,
+    drawn_on           timestamp(0),
+    drawn_on_bank      varchar,
+    from_date          timestamp(0),
+    instrument_amount  numeric,
+    instrument_date    timestamp(0),
+    instrument_number  varchar,
+    instrument_type    varchar,
+    invoice_no         numeric,
+    lock_by            varchar,
+    lock_check         varchar,
+    lock_date          timestamp(0),
+    lock_flag          varchar,
+    posted_user_name   varchar,
+    post_date          timestamp(0),
+    post_flag          varchar,
+    pr_date            timestamp(0),
+    pr_no              numeric,
+    reason             varchar,
+    remarks            varchar,
+    settled_tag        varchar,
+    to_date            timestamp(0),
+    created_by         varchar,
+    creation_date      timestamp(0),
+    last_updated_by    varchar,
+    last_update_date   timestamp(0)
+);

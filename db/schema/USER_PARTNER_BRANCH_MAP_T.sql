@@ -1,0 +1,9 @@
+-- USER_PARTNER_BRANCH_MAP_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
+-- types read from use: dates, arithmetic, literals, bound values and model property types).
+-- Used by: CommonParamsService.cs
+create table user_partner_branch_map_t (
+    org_id      numeric,
+    branch_id   numeric,
+    partner_id  numeric,
+    user_id     varchar
+);

@@ -13,7 +13,7 @@ create table leave_request_t (
     duration           numeric,
     employee_id        varchar,
     end_date           timestamp(0),
-    leav_req_id        varchar,
+    leav_req_id        numeric,
     remarks            varchar,
     start_date         timestamp(0),
     created_by         varchar,

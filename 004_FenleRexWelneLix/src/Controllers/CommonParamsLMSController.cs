@@ -896,33 +896,7 @@ namespace FenleRex.WelneLix.Controllers
                     //Upload to db
 
                     string sheetName = "Sheet1";
-                    using (System.Data.OleDb.OleDbConnection cn = new System.Data.OleDb.OleDbConnection())
-                    {
-                        System.Data.DataTable dtexcel = new System.Data.DataTable();
-                        var fileLoc = filePath;
-                        string ext = System.IO.Path.GetExtension(fileLoc);
-                        if (ext == ".xls")
-                            cn.ConnectionString = @"Provider=Microsoft.Jet.OLEDB.4.0;Data Source="
-                            + fileLoc + ";Extended Properties='Excel 8.0;HDR=YES;'";
-                        if (ext == ".xlsx")
-                            cn.ConnectionString = @"Provider=Microsoft.ACE.OLEDB.12.0;Data Source="
-                            + fileLoc + ";Extended Properties='Excel 12.0 Xml;HDR=YES;'";
-
-                        using (System.Data.OleDb.OleDbCommand cmdSchemaSheet = new System.Data.OleDb.OleDbCommand())
-                        {
-                            cmdSchemaSheet.CommandText = "Select * from [" + sheetName + "$]";
-                            cmdSchemaSheet.Connection = cn;
-                            using (System.Data.OleDb.OleDbDataAdapter dataAdapterdata = new System.Data.OleDb.OleDbDataAdapter())
-                            {
-
-                                dataAdapterdata.SelectCommand = cmdSchemaSheet;
-                                dataAdapterdata.Fill(dtexcel);
-                                Service.UploadExcel(OrgId, dtexcel, ass);
-
-                            }
-
-                        }
-                    }
+                    Service.UploadExcel(OrgId, ExcelSheetReader.ReadSheet(filePath, sheetName), ass);
 
                 }
 

@@ -118,24 +118,9 @@ namespace FenleRex.WelneLix.Controllers.GLAS
                         conString = string.Format(conString, dstpath);
                     }
                     string Sheet1 = "Sheet1";
-                    using (OleDbConnection con = new OleDbConnection(conString))
-                    {
-                        DataTable theReader = new DataTable();
-                        using (OleDbCommand OleCMD = new OleDbCommand())
-                        {
-
-                            OleCMD.CommandText = "Select * from [" + Sheet1 + "$]";
-                            OleCMD.Connection = con;
-                            using (OleDbDataAdapter sda = new OleDbDataAdapter())
-                            {
-                                sda.SelectCommand = OleCMD;
-                                sda.Fill(theReader);
-                              
-                                DocumentHeaderModel ob = Service.GetDocObj(Org,BranchId,RefNo);
-                                Service.DeleteBulkItems(ob, theReader, false, AppId,IsSelfDelete);
-                            }
-                        }
-                    }
+                    DataTable theReader = ExcelSheetReader.ReadSheetFromOleDb(conString, Sheet1);
+                    DocumentHeaderModel ob = Service.GetDocObj(Org,BranchId,RefNo);
+                    Service.DeleteBulkItems(ob, theReader, false, AppId,IsSelfDelete);
 
 
 

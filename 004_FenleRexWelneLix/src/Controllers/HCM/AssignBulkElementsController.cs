@@ -85,32 +85,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
 
                     string sheetNameOnly = "Sheet1";
 
-                    using (OleDbConnection connection = new OleDbConnection())
-                    {
-                        DataTable dt = new DataTable();
-
-                        string fullPath = filePath;
-                        var ext = Path.GetExtension(fullPath).ToLowerInvariant();
-
-                        if (ext == ".xls")
-                            connection.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + fullPath + ";Extended Properties='Excel 8.0;HDR=YES;'";
-
-                        if (ext == ".xlsx")
-                            connection.ConnectionString = "Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + fullPath + ";Extended Properties='Excel 12.0 Xml;HDR=YES;'";
-
-                        using (OleDbCommand command = new OleDbCommand())
-                        {
-                            command.CommandText = "Select * from [" + sheetNameOnly + "$]";
-                            command.Connection = connection;
-                            using (OleDbDataAdapter adapter = new OleDbDataAdapter())
-                            {
-                                adapter.SelectCommand = command;
-                                adapter.Fill(dt);
-
-                                Service.UploadExcel(OrgId, dt, filePath);
-                            }
-                        }
-                    }
+                    Service.UploadExcel(OrgId, ExcelSheetReader.ReadSheet(filePath, sheetNameOnly), filePath);
                 }
 
                 response.Content = new StringContent(JsonConvert.SerializeObject("Assign Bulk Elements Processed Successfully"));

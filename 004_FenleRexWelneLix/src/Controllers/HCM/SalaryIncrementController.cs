@@ -85,36 +85,9 @@ namespace FenleRex.WelneLix.Controllers.HCM
 
                     #region "Convert Excel To Datatable"
                     string sheet1 = "Sheet1";
-                    using (OleDbConnection conn = new OleDbConnection())
-                    {
-                        DataTable dt = new DataTable();
-
-
-                        string Import_FileName = fileSavePath;
-                        string fileExtension = Path.GetExtension(Import_FileName);
-
-                        if (fileExtension == ".xls")
-                            conn.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + Import_FileName + ";" + "Extended Properties='Excel 8.0;HDR=YES;'";
-                        if (fileExtension == ".xlsx")
-                            conn.ConnectionString = "Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + Import_FileName + ";" + "Extended Properties='Excel 12.0 Xml;HDR=YES;'";
-
-                        using (OleDbCommand comm = new OleDbCommand())
-                        {
-                            comm.CommandText = "Select * from [" + sheet1 + "$]";
-
-                            comm.Connection = conn;
-
-                            using (OleDbDataAdapter oda = new OleDbDataAdapter())
-                            {
-                                oda.SelectCommand = comm;
-
-
-                                oda.Fill(dt);
-                                #endregion
-                                Service.UploadExcel(OrgId, AppId, dt, fileSavePath);
-                            }
-                        }
-                    }
+                    DataTable dt = ExcelSheetReader.ReadSheet(fileSavePath, sheet1);
+                    #endregion
+                    Service.UploadExcel(OrgId, AppId, dt, fileSavePath);
                 }
                 result.Content = new StringContent(JsonConvert.SerializeObject("Assign Bulk Elements Processed Successfully"));
                 result.StatusCode = HttpStatusCode.OK;

@@ -54,7 +54,7 @@ namespace FenleRex.WelneLix.Controllers.LMS
                     ProjectGlobalValues.ValidateFile(postedFile);
                     postedFile.SaveAs(filecomplete);
 
-                    using (OleDbConnection cn = new OleDbConnection())
+                    var cn = new System.Data.Common.DbConnectionStringBuilder(); // the workbook's OLE DB connection string, read by ExcelSheetReader
                     {
                         DataTable dtMaster = new DataTable();
                         DataTable dtPF_Ut = new DataTable();
@@ -111,7 +111,7 @@ namespace FenleRex.WelneLix.Controllers.LMS
                     ProjectGlobalValues.ValidateFile(postedFile);
                     postedFile.SaveAs(filecomplete);
 
-                    using (OleDbConnection cn = new OleDbConnection())
+                    var cn = new System.Data.Common.DbConnectionStringBuilder(); // the workbook's OLE DB connection string, read by ExcelSheetReader
                     {
                         DataTable dtMaster = new DataTable();
                         DataTable dtPF_Ut = new DataTable();

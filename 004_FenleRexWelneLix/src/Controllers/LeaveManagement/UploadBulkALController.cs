@@ -64,30 +64,7 @@ namespace FenleRex.WelneLix.Controllers.LeaveManagement
 					string sheetName = "Sheet1";
 					postedFile.SaveAs(filePath);
 
-					using (OleDbConnection con = new OleDbConnection())
-					{
-						DataTable data = new DataTable();
-						string targetFile = filePath;
-						string fileExtension = Path.GetExtension(targetFile);
-						//connectionstring for xls
-						if (fileExtension == ".xls")
-							con.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + targetFile + ";Extended Properties='Excel 8.0;HDR=YES;'";
-						//connectionstring for xlsx
-						if (fileExtension == ".xlsx")
-							con.ConnectionString = "Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + targetFile + ";Extended Properties='Excel 12.0 Xml;HDR=YES;'";
-
-						using (OleDbCommand cmd = new OleDbCommand())
-						{
-							cmd.CommandText = "Select * from [" + sheetName + "$]";
-							cmd.Connection = con;
-							using (OleDbDataAdapter da = new OleDbDataAdapter())
-							{
-								da.SelectCommand = cmd;
-								da.Fill(data);
-								Service.UploadExcel(OrgId, data);
-							}
-						}
-					}
+					Service.UploadExcel(OrgId, ExcelSheetReader.ReadSheet(filePath, sheetName));
 
 
 				}

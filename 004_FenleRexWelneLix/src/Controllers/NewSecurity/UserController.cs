@@ -381,29 +381,7 @@ namespace FenleRex.WelneLix.Controllers.NewSecurity
                     postedFile.SaveAs(filePath);
 
                     string sheetname = "Sheet1";
-                    using (OleDbConnection connection = new OleDbConnection())
-                    {
-                        DataTable dt = new DataTable();
-                        string Import_FileName = filePath;
-                        //Excel 97-2003
-                        string extension = Path.GetExtension(Import_FileName);
-                        if (extension == ".xls")
-                            connection.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + Import_FileName + ";Extended Properties='Excel 8.0;HDR=YES;'";
-                        if (extension == ".xlsx")
-                            connection.ConnectionString = "Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + Import_FileName + ";Extended Properties='Excel 12.0 Xml;HDR=YES;'";
-                        using (OleDbCommand command = new OleDbCommand())
-                        {
-                            command.CommandText = "Select * from [" + sheetname + "$]";
-                            command.Connection = connection;
-                            using (OleDbDataAdapter adapter = new OleDbDataAdapter())
-                            {
-                                adapter.SelectCommand = command;
-                                adapter.Fill(dt);
-                                Service.SaveBulkUsers(dt);
-
-                            }
-                        }
-                    }
+                    Service.SaveBulkUsers(ExcelSheetReader.ReadSheet(filePath, sheetname));
 
                 }
 

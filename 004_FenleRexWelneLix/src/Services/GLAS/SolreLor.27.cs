@@ -651,23 +651,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             {
                 throw new JaldaTec("Invalid sheet name: " + model.SheetName);
             }
-            using (OleDbConnection con = new OleDbConnection(conString))
-            {
-                using (OleDbCommand cmd = new OleDbCommand())
-                {
-                    // The trailing "$" makes the name refer to the whole worksheet rather than a
-                    // named range. For example, sheet "Bank Setup" becomes [Bank Setup$].
-                    cmd.CommandText = "Select * from [" + model.SheetName + "$]";
-                    cmd.Connection = con;
-                    using (OleDbDataAdapter sda = new OleDbDataAdapter())
-                    {
-                        sda.SelectCommand = cmd;
-                        // Fill opens and closes the connection itself, so no explicit Open is
-                        // needed.
-                        sda.Fill(dt);
-                    }
-                }
-            }
+            dt = ExcelSheetReader.ReadSheetFromOleDb(conString, model.SheetName);
 
             return dt;
         }

@@ -21,22 +21,7 @@ namespace FenleRex.WelneLix.Services.LMS
         public DataTable GetData(String SheetName, String conString)
         {
             DataTable dt = new DataTable();
-            using (OleDbConnection con = new OleDbConnection(conString))
-            {
-                // Create new OleDbCommand to fetch data from Excel
-                using (OleDbCommand cmd = new OleDbCommand())
-                {
-                    cmd.CommandText = "Select * from [" + ("" + SheetName).Replace("]", "") + "$]";
-                    cmd.Connection = con;
-
-                    // Fill the DataTable with Excel Rows using OleDbDataAdapter
-                    using (OleDbDataAdapter oda = new OleDbDataAdapter())
-                    {
-                        oda.SelectCommand = cmd;
-                        oda.Fill(dt);
-                    }
-                }
-            }
+            dt = ExcelSheetReader.ReadSheetFromOleDb(conString, SheetName);
             return dt;
         }
 

@@ -278,13 +278,12 @@ namespace FenleRex.WelneLix.FintechAnalysis.PivotGrids
         protected void btnSubmit_Click(object sender, EventArgs e)
         {
             DataTable dtData = GetSourceData(deStart.Date.ToString("dd/MM/yyyy"), deEnd.Date.ToString("dd/MM/yyyy"));
-            DataTable cacheDT = CacheHandler
-                .GetDataTableFromCache("ClaimRegisterPG-" + Session["USER_ID"]?.ToString());
-            // On the first load for this user, the pivot fields, drill-down columns and cell-click
+            // On the first load of this page, the pivot fields, drill-down columns and cell-click
             // script are all built from the returned columns. On later loads only the data is
             // swapped, so the query's column list must stay the same between loads.
-            if (cacheDT == null)
+            if (ASPxPivotGridClaim.Fields.Count == 0)
             {
+                CacheHandler.RemoveCacheByKey("ClaimRegisterPG-" + Session["USER_ID"]?.ToString());
                 CacheHandler.AddCacheByKey("ClaimRegisterPG-" + Session["USER_ID"]?.ToString(), dtData);
                 PivotGridHelper.SetPivotGridField(dtData, ASPxPivotGridClaim);
                 PivotGridHelper.SetDrillDownGridFields(dtData, ASPxGridView1);

@@ -22,6 +22,8 @@ namespace FenleRex.Tests
 
         public static DataTable Query(string sql, params OracleParameter[] p) { return DB.ExecuteQuery(sql, p); }
 
+        public static int Exec(string sql, params OracleParameter[] p) { return DB.ExecuteDML(sql, p); }
+
         /// <summary>A user who meets every sign-in check; a test then spoils the one it tries.</summary>
         public static string NewUser(string password)
         {

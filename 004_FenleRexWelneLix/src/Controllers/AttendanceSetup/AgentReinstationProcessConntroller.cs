@@ -8,7 +8,7 @@ using FenleRex.WelneLix.Services.AttendanceSetup;
 namespace FenleRex.WelneLix.Controllers.AttendanceSetup
 {
     [RoutePrefix("api/AgentReinstationProcess")]
-    public class AgentReinstationProcessConntroller : ApiController
+    public class AgentReinstationProcessController : ApiController
     {
         AgentReinstationService Service = new AgentReinstationService();
         SelleVio RestApi = new SelleVio();

@@ -1,7 +1,10 @@
 // Stand-in for Oracle's ODP.NET, handing on to Npgsql (PostgreSQL with the orafce extension).
 // This file: a small SQL rewriter. It changes only the Oracle forms PostgreSQL cannot parse:
 // bare SYSDATE, seq.NEXTVAL/CURRVAL, ROWNUM, LISTAGG ... WITHIN GROUP, MINUS, (+) outer joins,
-// CONNECT BY (single source), subqueries in FROM without an alias, and anonymous PL/SQL blocks.
+// CONNECT BY (single source), subqueries in FROM without an alias, and anonymous PL/SQL blocks;
+// also a number run into a keyword ("=1and"), stray \r\n escapes in the text, SELECT DISTINCT ordered
+// by an expression of its columns, nested aggregates (SUM(MAX(x)) ... GROUP BY), and two-argument NVL
+// as COALESCE (orafce's NVL(anyelement, anyelement) refuses a DATE column with SYSDATE).
 // Whatever it cannot rewrite safely it leaves as it is.
 using System;
 using System.Collections.Concurrent;
@@ -88,6 +91,8 @@ namespace Oracle.ManagedDataAccess.Client
                     if (i < n && (s[i] == 'e' || s[i] == 'E') && i + 1 < n && (char.IsDigit(s[i + 1]) || ((s[i + 1] == '+' || s[i + 1] == '-') && i + 2 < n && char.IsDigit(s[i + 2]))))
                     { i += 2; while (i < n && char.IsDigit(s[i])) i++; }
                     list.Add(new N(TK.Num, s.Substring(st, i - st)));
+                    // Oracle reads "1and" as 1 AND; PostgreSQL 15 calls it trailing junk
+                    if (i < n && (char.IsLetter(s[i]) || s[i] == '_')) list.Add(new N(TK.WS, " "));
                 }
                 else if (char.IsLetter(c) || c == '_')
                 {
@@ -99,6 +104,12 @@ namespace Oracle.ManagedDataAccess.Client
                     i++;
                     while (i < n && (char.IsLetterOrDigit(s[i]) || s[i] == '_' || s[i] == '$' || s[i] == '#')) i++;
                     list.Add(new N(TK.Param, s.Substring(st, i - st)));
+                }
+                else if (c == '\\' && i + 1 < n && (s[i + 1] == 'r' || s[i + 1] == 'n' || s[i + 1] == 't') && (i + 2 >= n || !(char.IsLetterOrDigit(s[i + 2]) || s[i + 2] == '_')))
+                {
+                    // a C# escape written into a verbatim string reaches the SQL as the two characters \n
+                    i += 2;
+                    list.Add(new N(TK.WS, " "));
                 }
                 else
                 {
@@ -249,6 +260,8 @@ namespace Oracle.ManagedDataAccess.Client
             var limit = RownumLimit(b);
             OuterJoins(b);
             b = ConnectBy(b);
+            if (!inSetOp) b = NestedAggregates(b, ref counter);
+            if (!inSetOp) b = DistinctOrderBy(b, ref counter);
             if (limit != null)
             {
                 int end = b.Count;
@@ -573,6 +586,126 @@ namespace Oracle.ManagedDataAccess.Client
             return r;
         }
 
+        // ---------------------------------------------------------------- DISTINCT, nested aggregates
+
+        static List<List<N>> SplitComma(List<N> seq)
+        {
+            var r = new List<List<N>>();
+            var cur = new List<N>();
+            foreach (var n in seq) { if (n.Is(",")) { r.Add(cur); cur = new List<N>(); } else cur.Add(n); }
+            r.Add(cur);
+            return r;
+        }
+
+        static string Key(List<N> seq) { return string.Concat(Render(seq).Where(ch => !char.IsWhiteSpace(ch))).ToUpperInvariant(); }
+
+        static List<N> Unqualified(List<N> seq)
+        {
+            var r = new List<N>();
+            for (int i = 0; i < seq.Count; i++)
+            {
+                var n = seq[i];
+                if (n.IsGroup) { r.Add(N.Group(Unqualified(n.Kids))); continue; }
+                int nx = NextSig(seq, i), after = nx >= 0 ? NextSig(seq, nx) : -1;
+                if (n.K == TK.Word && nx >= 0 && seq[nx].Is(".") && after >= 0 && (seq[after].K == TK.Word || seq[after].K == TK.QIdent)) { i = nx; continue; }
+                r.Add(n);
+            }
+            return r;
+        }
+
+        // SELECT DISTINCT ... ORDER BY f(col): Oracle orders by an expression of the selected columns,
+        // PostgreSQL wants the very expression in the select list. The query goes into a derived table and
+        // is ordered outside it, by the expression on the derived table's columns.
+        static List<N> DistinctOrderBy(List<N> b, ref int counter)
+        {
+            int s = NextSig(b, -1), d = s < 0 ? -1 : NextSig(b, s);
+            if (d < 0 || !b[s].Is("SELECT") || !b[d].Is("DISTINCT")) return b;
+            var c = Find(b);
+            if (c.From < 0 || c.Order < 0) return b;
+            int by = NextSig(b, c.Order), oEnd = c.EndOf(c.Order, b.Count);
+            var selected = SplitComma(b.GetRange(d + 1, c.From - d - 1)).Select(Key).ToList();
+            bool needed = false;
+            foreach (var item in SplitComma(b.GetRange(by + 1, oEnd - by - 1)))
+            {
+                var sig = item.Where(n => n.Sig).ToList();
+                while (sig.Count > 1 && (sig[sig.Count - 1].Is("ASC") || sig[sig.Count - 1].Is("DESC") || sig[sig.Count - 1].Is("FIRST") || sig[sig.Count - 1].Is("LAST") || sig[sig.Count - 1].Is("NULLS")))
+                    sig.RemoveAt(sig.Count - 1);
+                if (!sig.Any(n => n.IsGroup)) continue;
+                string k = Key(sig);
+                // selected as it is, or with an alias after it
+                if (!selected.Any(x => x.StartsWith(k, StringComparison.Ordinal) && x.Substring(k.Length).All(ch => char.IsLetterOrDigit(ch) || ch == '_' || ch == '"'))) needed = true;
+            }
+            if (!needed) return b;
+            var order = Unqualified(b.GetRange(c.Order, oEnd - c.Order));
+            var tail = b.GetRange(oEnd, b.Count - oEnd);
+            var inner = b.GetRange(0, c.Order);
+            Tokens(inner);
+            var r = Parse("SELECT * FROM ");
+            r.Add(N.Group(inner)); r.Add(Sp()); r.Add(W("orastub_d" + (++counter))); r.Add(Sp());
+            r.AddRange(order); r.AddRange(tail);
+            return r;
+        }
+
+        static readonly HashSet<string> Aggregates = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { "SUM", "MAX", "MIN", "AVG", "COUNT" };
+
+        static bool IsAggCall(List<N> seq, int i) { return seq[i].K == TK.Word && Aggregates.Contains(seq[i].T) && i + 1 < seq.Count && seq[i + 1].IsGroup; }
+
+        static bool HasAggCall(List<N> seq)
+        {
+            for (int i = 0; i < seq.Count; i++) { if (IsAggCall(seq, i)) return true; if (seq[i].IsGroup && HasAggCall(seq[i].Kids)) return true; }
+            return false;
+        }
+
+        // the aggregate calls inside an outer aggregate's arguments become columns of a derived table
+        static List<N> LiftInner(List<N> seq, List<List<N>> lifted)
+        {
+            var r = new List<N>();
+            for (int i = 0; i < seq.Count; i++)
+            {
+                if (IsAggCall(seq, i)) { lifted.Add(new List<N> { seq[i], seq[i + 1] }); r.Add(W("orastub_na" + lifted.Count)); i++; continue; }
+                r.Add(seq[i].IsGroup ? N.Group(LiftInner(seq[i].Kids, lifted)) : seq[i]);
+            }
+            return r;
+        }
+
+        static List<N> LiftNested(List<N> seq, List<List<N>> lifted, ref bool found)
+        {
+            var r = new List<N>();
+            for (int i = 0; i < seq.Count; i++)
+            {
+                if (IsAggCall(seq, i) && HasAggCall(seq[i + 1].Kids))
+                { found = true; r.Add(seq[i]); r.Add(N.Group(LiftInner(seq[i + 1].Kids, lifted))); i++; continue; }
+                r.Add(seq[i].IsGroup ? N.Group(LiftNested(seq[i].Kids, lifted, ref found)) : seq[i]);
+            }
+            return r;
+        }
+
+        // SELECT SUM(MAX(x)) ... GROUP BY g: Oracle nests the aggregates (the inner per group, the outer over
+        // the groups); PostgreSQL needs the grouped query as a derived table.
+        static List<N> NestedAggregates(List<N> b, ref int counter)
+        {
+            int s = NextSig(b, -1);
+            if (s < 0 || !b[s].Is("SELECT")) return b;
+            var c = Find(b);
+            if (c.From < 0 || c.Group < 0 || c.Having >= 0 || c.Order >= 0) return b;
+            var lifted = new List<List<N>>();
+            bool found = false;
+            var list = LiftNested(b.GetRange(s + 1, c.From - s - 1), lifted, ref found);
+            if (!found) return b;
+            var inner = new List<N> { W("SELECT"), Sp() };
+            for (int k = 0; k < lifted.Count; k++)
+            {
+                if (k > 0) inner.Add(new N(TK.Sym, ","));
+                inner.AddRange(lifted[k]); inner.Add(Sp()); inner.Add(W("orastub_na" + (k + 1))); inner.Add(Sp());
+            }
+            inner.AddRange(b.GetRange(c.From, b.Count - c.From));
+            Tokens(inner);
+            var r = new List<N> { b[s] };
+            r.AddRange(list);
+            r.Add(W("FROM")); r.Add(Sp()); r.Add(N.Group(inner)); r.Add(Sp()); r.Add(W("orastub_nagg" + (++counter))); r.Add(Sp());
+            return r;
+        }
+
         // ---------------------------------------------------------------- single tokens
 
         static void TokensDeep(List<N> seq)
@@ -606,6 +739,7 @@ namespace Oracle.ManagedDataAccess.Client
                     i = first;
                 }
                 else if (n.Is("LISTAGG") && nx >= 0 && seq[nx].IsGroup) ListAgg(seq, i, nx);
+                else if (n.Is("NVL") && !afterDot && nx >= 0 && seq[nx].IsGroup && SplitComma(seq[nx].Kids).Count == 2) n.T = "coalesce";
             }
         }
 

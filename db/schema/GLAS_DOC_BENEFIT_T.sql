@@ -47,7 +47,7 @@ create table glas_doc_benefit_t (
     quota_share_limit       numeric,
     q_gross_rate            numeric,
     q_net_rate              numeric,
-    rate_based_on           timestamp(0),
+    rate_based_on           varchar,
     rate_based_on_basic_sa  numeric,
     record_type             varchar,
     reinsurer_code          numeric,

@@ -3,6 +3,7 @@
 -- Used by: CommonParamsILASService.cs
 create table glas_prod_ben_terms_t (
     org_id            numeric,
+    main_product_code numeric,  -- bound through DB.GetWhereFromParam (GetProductMemberShipTerms, GetProductPaymentTerms)
     benefit_code      numeric,
     payment_term      varchar,
     policy_term       numeric,

@@ -2,6 +2,10 @@
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
 -- Used by: CommonParamsILASService.cs, ProductSetupService.cs, DocHeaderUtilityILAS.16.cs
 create table glas_sub_prod_bnf_sa_t (
+    -- the key the code binds through DB.GetWhereFromParam (GetProductSAPercent) and copies by (ProductSetupService)
+    org_id             numeric,
+    main_product_code  numeric,
+    sub_product_code   numeric,
     benefit_code   numeric,
     default_tag    varchar,
     sa_percent     numeric,

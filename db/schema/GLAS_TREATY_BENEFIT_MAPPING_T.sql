@@ -19,7 +19,7 @@ create table glas_treaty_benefit_mapping_t (
     payment_basis        varchar,
     quota_share          numeric,
     quota_share_limit    numeric,
-    rate_based_on        timestamp(0),
+    rate_based_on        varchar,
     salary_percent       numeric,
     scheme_code          varchar,
     si_percent           numeric,

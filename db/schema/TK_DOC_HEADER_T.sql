@@ -94,7 +94,7 @@ create table tk_doc_header_t (
     producer_code                numeric,
     product_code                 varchar,
     quotation_date               timestamp(0),
-    rate_based_on                timestamp(0),
+    rate_based_on                varchar,
     receivable_from              varchar,
     record_type                  varchar,
     remarks                      varchar,

@@ -7,8 +7,6 @@ create table tk_organization_setup_t (
     age_difference         varchar,
     email                  varchar,
     logo_image             varchar,
-    m_id                   varchar,
-    m_rate                 numeric,
     organization_address   varchar,
     organization_address2  varchar,
     other_lang_org_desc    varchar,

@@ -1,0 +1,6 @@
+-- JOBS: the HCM job list (CommonParamsHRMSService.GetJob: select j.*, 'JO-100' || j.jobid from Jobs j where ORG_ID=:ORG_ID order by Name).
+create table jobs (
+    org_id  numeric,
+    jobid   numeric,
+    name    varchar
+);

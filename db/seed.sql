@@ -111,7 +111,9 @@ insert into sm_application_config_t (config_name, config_value) values
     ('TLS_VERSION', '1.2'),
     ('DEFAULT_SENDER_EMAIL', 'noreply@localhost'),
     -- ReportZipService reads it in its static constructor; the controllers holding one can't be made without it.
-    ('REPORT_BUNDLE_PATH', '/tmp/welnelix/report_bundles/');
+    ('REPORT_BUNDLE_PATH', '/tmp/welnelix/report_bundles/'),
+    -- where ZealMessageUtility keeps each organisation's e-mail templates (CommonParams GetOrgParameterNew s=EmailTemplatesData)
+    ('URDU_UPLOAD_PATH', '/tmp/welnelix/uploads/urdu/');
 
 -- The version shown in the layout (ZealVersionUtility reads the newest row).
 insert into sm_release_info_t (serial_no, release_version, release_date) values (1, '1.0.0', timestamp '2026-01-01 00:00:00');

@@ -31,7 +31,6 @@ namespace FenleRex.WelneLix.Services.ILAS
             strSql.Append(" FROM ");
             strSql.Append(" IL_DOC_HEADER_T a  ");
             strSql.Append(" left join GLAS_CLIENT_SETUP_T f on (a.ORG_ID = f.ORG_ID and a.CLIENT_CODE = f.CLIENT_CODE)  ");
-            strSql.Append(" left outer join IL_DOC_STATUS_SETUP_T c on (a.ORG_ID = c.ORG_ID and a.UNDWT_STATUS = c.STATUS_CODE)  ");
             strSql.Append(" INNER JOIN GLAS_SUB_PROD_P_MODE_LOAD_T PMODE ON a.ORG_ID = PMODE.ORG_ID AND a.SUB_PRODUCT_CODE = PMODE.SUB_PRODUCT_CODE AND a.PAYMENT_MODE = PMODE.PAYMENT_MODE ");
             strSql.Append(" INNER JOIN IL_DOC_STATUS_SETUP_T c ON (a.ORG_ID = c.ORG_ID AND a.UNDWT_STATUS = c.STATUS_CODE AND c.IS_INFORCE_STATUS = 'Y') ");
             strSql.Append(" WHERE a.ORG_ID = ").Append(OrgId).Append(" ");

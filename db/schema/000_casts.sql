@@ -35,3 +35,8 @@ create operator public.<  (leftarg = numeric, rightarg = text, function = public
 create operator public.<= (leftarg = numeric, rightarg = text, function = public.ora_num_text_le, commutator = operator(public.>=), negator = operator(public.>));
 create operator public.>  (leftarg = numeric, rightarg = text, function = public.ora_num_text_gt, commutator = operator(public.<),  negator = operator(public.<=));
 create operator public.>= (leftarg = numeric, rightarg = text, function = public.ora_num_text_ge, commutator = operator(public.<=), negator = operator(public.<));
+
+-- Oracle adds a number to a character value by turning it into a number
+-- (to_char(sysdate,'YYYY') + :TERM): text + numeric, the same way as the comparisons above.
+create or replace function public.ora_text_num_add(text, numeric) returns numeric language sql immutable as 'select $1::numeric + $2';
+create operator public.+ (leftarg = text, rightarg = numeric, function = public.ora_text_num_add);

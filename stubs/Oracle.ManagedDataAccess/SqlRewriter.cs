@@ -1,6 +1,6 @@
 // Stand-in for Oracle's ODP.NET, handing on to Npgsql (PostgreSQL with the orafce extension).
 // This file: a small SQL rewriter. It changes only the Oracle forms PostgreSQL cannot parse:
-// bare SYSDATE, seq.NEXTVAL/CURRVAL, ROWNUM, LISTAGG ... WITHIN GROUP, MINUS, (+) outer joins,
+// bare SYSDATE, seq.NEXTVAL/CURRVAL, ROWNUM, NVL (as COALESCE), LISTAGG ... WITHIN GROUP, MINUS, (+) outer joins,
 // CONNECT BY (single source), subqueries in FROM without an alias, and anonymous PL/SQL blocks.
 // Whatever it cannot rewrite safely it leaves as it is.
 using System;
@@ -592,6 +592,8 @@ namespace Oracle.ManagedDataAccess.Client
                 if (n.Is("SYSDATE") && !afterDot && !(nx >= 0 && seq[nx].IsGroup && nx == i + 1)) n.T = "sysdate()";
                 else if (n.Is("ROWNUM") && !afterDot) n.T = "row_number() over ()";
                 else if (n.Is("MINUS")) n.T = "EXCEPT";
+                // NVL(a date, a timestamp) and NVL(NULL, a date) resolve only as COALESCE (orafce's NVL wants one type)
+                else if (n.Is("NVL") && !afterDot && nx == i + 1 && seq[nx].IsGroup) n.T = "coalesce";
                 else if ((n.Is("NEXTVAL") || n.Is("CURRVAL")) && afterDot)
                 {
                     int s = PrevSig(seq, p);

@@ -29,7 +29,7 @@ if [ "${1:-}" = "stop" ]; then
 fi
 
 stop
-mkdir -p "$run" /tmp/welnelix/logs
+mkdir -p "$run" /tmp/welnelix/logs "$web/PF_Uploads"  # PF_Uploads: where the app writes its exports (not in git)
 
 if [ -f db/setup.sh ]; then
     echo "== database"

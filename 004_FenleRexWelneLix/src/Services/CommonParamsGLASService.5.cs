@@ -45,7 +45,7 @@ namespace FenleRex.WelneLix.Services
         public DataTable GetSubProductDetailExpense(ProductDTO model)
         {
             OracleParameter[] oparams = { new OracleParameter("ORG_ID", model.OrgId), new OracleParameter("MAIN_PRODUCT_CODE", model.MainProductCode), new OracleParameter("SUB_PRODUCT_CODE", model.SubProductCode), new OracleParameter("HD_CODE", model.HDCode) };
-            StringBuilder sb = new StringBuilder("select a.ORG_ID,MAIN_PRODUCT_CODE, SUB_PRODUCT_CODE, HD_CODE,   EXPENSE_CODE, MARGIN_DESC, LOADING_PERCENTAGE");
+            StringBuilder sb = new StringBuilder("select a.ORG_ID,MAIN_PRODUCT_CODE, SUB_PRODUCT_CODE, HD_CODE,   EXPENSE_CODE, MARGIN_DESC, a.LOADING_PERCENTAGE");
             sb.Append("  ");
             sb.Append(" from GLAS_SUB_PROD_EXP_MARGIN_DTL_T a, GLAS_EXPENSE_MARGIN_SETUP_T  b ");
 

@@ -97,5 +97,19 @@ namespace FenleRex.Tests
             Assert.Equal(HttpStatusCode.OK, code);
             Assert.Contains("System Administrator (admin)", json);
         }
+    
+
+        [Fact]
+        public void ApiRefusesWrongApiKeyAndForgedAuthTokenCookie()
+        {
+            SignIn("admin", "Admin@12345");
+            var wrongKey = new HttpRequestMessage(HttpMethod.Get, "api/UserSetup/GetDataForDisplay");
+            wrongKey.Headers.Add("X-ApiKey", "not-the-key");
+            Assert.Equal(HttpStatusCode.Unauthorized, http.SendAsync(wrongKey).Result.StatusCode);
+
+            cookies.Add(new Uri(Url), new Cookie("AuthToken", "forged"));
+            Get("api/UserSetup/GetDataForDisplay", out HttpStatusCode code);
+            Assert.Equal(HttpStatusCode.Unauthorized, code);
+        }
     }
 }

@@ -111,5 +111,34 @@ namespace FenleRex.Tests
             Get("api/UserSetup/GetDataForDisplay", out HttpStatusCode code);
             Assert.Equal(HttpStatusCode.Unauthorized, code);
         }
+    
+
+        [Fact]
+        public void UserWithTwoBranchesChoosesOneOnAppSelection()
+        {
+            string name = Db.NewUserWithTwoBranches("Secret@123", out int branch);
+            try
+            {
+                SignIn(name, "Secret@123");
+                string page = Get("AppSelection.aspx", out HttpStatusCode code);
+                Assert.Equal(HttpStatusCode.OK, code);
+                Assert.Contains("Head Organisation", page);
+                Assert.Contains(">Security</option>", page);
+                Assert.Contains(">Branch " + name + "</option>", page);
+
+                var r = PostBack("AppSelection.aspx", page, new Dictionary<string, string>
+                    { { "Select1", "1" }, { "APPLICATION_ID", "1" }, { "BRANCH_ID", branch.ToString() }, { "btnLogin", "Continue" } });
+                Assert.Equal(HttpStatusCode.Found, r.StatusCode);
+                string layout = Get(r.Headers.Location.ToString(), out code);
+                Assert.Equal(HttpStatusCode.OK, code);
+                Assert.Contains("User Setup", layout);
+                Assert.Contains("Branch " + name, layout);
+            }
+            finally
+            {
+                Db.Execute("delete from SM_USER_BRANCH_MAPPING_T where USERID = :N", new OracleParameter("N", name));
+                Db.Execute("delete from TK_BRANCH_SETUP_T where BRANCH_ID = :B", new OracleParameter("B", branch));
+            }
+        }
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for Oracle's ODP.NET, handing on to Npgsql (PostgreSQL with the orafce extension).
 // This file: a small SQL rewriter. It changes only the Oracle forms PostgreSQL cannot parse:
 // bare SYSDATE, seq.NEXTVAL/CURRVAL, ROWNUM, LISTAGG ... WITHIN GROUP, MINUS, (+) outer joins,
-// CONNECT BY (single source), subqueries in FROM without an alias, and anonymous PL/SQL blocks;
+// CONNECT BY (single source), PIVOT, subqueries in FROM without an alias, and anonymous PL/SQL blocks;
 // also a number run into a keyword ("=1and"), stray \r\n escapes in the text, SELECT DISTINCT ordered
 // by an expression of its columns, nested aggregates (SUM(MAX(x)) ... GROUP BY), and two-argument NVL
 // as COALESCE (orafce's NVL(anyelement, anyelement) refuses a DATE column with SYSDATE).
@@ -256,6 +256,7 @@ namespace Oracle.ManagedDataAccess.Client
 
         static List<N> Branch(List<N> b, bool inSetOp, ref int counter)
         {
+            Pivot(b, ref counter);
             AddMissingAliases(b, ref counter);
             var limit = RownumLimit(b);
             OuterJoins(b);
@@ -282,6 +283,70 @@ namespace Oracle.ManagedDataAccess.Client
                 b.AddRange(tail);
             }
             return b;
+        }
+
+        // FROM (subquery) PIVOT (agg(x) [alias], ... FOR col IN (v1 [AS] a1, ...)): the item becomes a derived
+        // table grouped by the subquery's other columns, with agg(CASE WHEN col = v1 THEN x END) AS a1[_alias] ...
+        static void Pivot(List<N> b, ref int counter)
+        {
+            var c = Find(b);
+            if (c.From < 0) return;
+            int end = c.EndOf(c.From, b.Count);
+            for (int i = c.From + 1; i < end; i++)
+            {
+                if (!b[i].Is("PIVOT")) continue;
+                int g = NextSig(b, i), src = PrevSig(b, i);
+                if (g < 0 || !b[g].IsGroup || src < 0) return;
+                if (!b[src].IsGroup) src = PrevSig(b, src); // (subquery) alias PIVOT
+                if (src < 0 || !b[src].IsGroup) return;
+                var sub = b[src].Kids;
+                int s = NextSig(sub, -1), sf = Find(sub).From;
+                if (s < 0 || !sub[s].Is("SELECT") || sf < 0) return;
+                var names = new List<string>();
+                foreach (var item in SplitComma(sub.GetRange(s + 1, sf - s - 1)))
+                {
+                    var sig = item.Where(n => n.Sig).ToList();
+                    if (sig.Count == 0 || sig[sig.Count - 1].K != TK.Word || sig[sig.Count - 1].Is("END")) return;
+                    names.Add(sig[sig.Count - 1].T);
+                }
+                var kids = b[g].Kids;
+                int f = kids.FindIndex(n => n.Is("FOR"));
+                int col = f < 0 ? -1 : NextSig(kids, f), inw = col < 0 ? -1 : NextSig(kids, col), vals = inw < 0 ? -1 : NextSig(kids, inw);
+                if (vals < 0 || !kids[inw].Is("IN") || !kids[vals].IsGroup) return;
+                string colName = Render(kids[col].IsGroup ? Trim(kids[col].Kids) : new List<N> { kids[col] }).Trim();
+                var used = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { colName };
+                var aggs = new List<string[]>(); // name, args, alias
+                foreach (var item in SplitComma(kids.GetRange(0, f)))
+                {
+                    var sig = item.Where(n => n.Sig).ToList();
+                    if (sig.Count < 2 || sig[0].K != TK.Word || !sig[1].IsGroup || sig.Count > 4) return;
+                    Words(sig[1].Kids, used);
+                    aggs.Add(new[] { sig[0].T, Render(sig[1].Kids), sig.Count > 2 ? "_" + sig[sig.Count - 1].T : "" });
+                }
+                var cols = new List<string>();
+                foreach (var item in SplitComma(kids[vals].Kids))
+                {
+                    var sig = item.Where(n => n.Sig).ToList();
+                    if (sig.Count < 2 || sig[sig.Count - 1].K != TK.Word) return;
+                    string v = Render(Trim(item.GetRange(0, item.IndexOf(sig[sig.Count - (sig[sig.Count - 2].Is("AS") ? 2 : 1)]))));
+                    foreach (var a in aggs) cols.Add(a[0] + "(CASE WHEN " + colName + " = " + v + " THEN " + a[1] + " END) AS " + sig[sig.Count - 1].T + a[2]);
+                }
+                var keys = names.Where(n => !used.Contains(n)).ToList();
+                string text = "(SELECT " + string.Join(", ", keys.Concat(cols)) + " FROM " + Render(new List<N> { b[src] }) + " orastub_pv" + (++counter)
+                    + (keys.Count > 0 ? " GROUP BY " + string.Join(", ", keys) : "") + ")";
+                int nx = NextSig(b, g);
+                if (nx < 0 || b[nx].Is(",") || (b[nx].K == TK.Word && AfterFromItem.Contains(b[nx].T))) text += " orastub_pvt" + counter;
+                b.RemoveRange(src, g - src + 1);
+                b.InsertRange(src, Parse(text));
+                return;
+            }
+        }
+
+        static void Words(List<N> seq, HashSet<string> into)
+        {
+            for (int i = 0; i < seq.Count; i++)
+                if (seq[i].IsGroup) Words(seq[i].Kids, into);
+                else if (seq[i].K == TK.Word) into.Add(seq[i].T);
         }
 
         // subqueries in FROM need an alias in PostgreSQL 15
@@ -743,7 +808,8 @@ namespace Oracle.ManagedDataAccess.Client
             }
         }
 
-        // LISTAGG(x, d) WITHIN GROUP (ORDER BY y) -> string_agg((x)::text, d ORDER BY y)
+        // LISTAGG(x, d) WITHIN GROUP (ORDER BY y) -> string_agg((x)::text, d ORDER BY y); with DISTINCT x each
+        // value once, in the order of its first y (PostgreSQL's DISTINCT aggregate orders only by its argument)
         static void ListAgg(List<N> seq, int i, int args)
         {
             var parts = new List<List<N>>();
@@ -751,18 +817,26 @@ namespace Oracle.ManagedDataAccess.Client
             foreach (var k in seq[args].Kids) { if (k.Is(",")) { parts.Add(cur); cur = new List<N>(); } else cur.Add(k); }
             parts.Add(cur);
             if (parts.Count > 2) return;
-            var kids = new List<N> { N.Group(Trim(parts[0])), new N(TK.Sym, "::"), W("text"), new N(TK.Sym, ","), Sp() };
-            kids.AddRange(parts.Count == 2 ? Trim(parts[1]) : new List<N> { new N(TK.Str, "''") });
+            var x = Trim(parts[0]);
+            var d = parts.Count == 2 ? Trim(parts[1]) : new List<N> { new N(TK.Str, "''") };
+            var order = new List<N>();
             int end = args;
             int w = NextSig(seq, args), g = w >= 0 ? NextSig(seq, w) : -1, o = g >= 0 ? NextSig(seq, g) : -1;
             if (w >= 0 && seq[w].Is("WITHIN") && g >= 0 && seq[g].Is("GROUP") && o >= 0 && seq[o].IsGroup)
+            { order = Trim(seq[o].Kids); end = o; }
+            var repl = new List<N> { W("string_agg") };
+            if (x.Count > 0 && x[0].Is("DISTINCT"))
+                repl = Parse("(SELECT string_agg(orastub_v, " + Render(d) + " ORDER BY orastub_o) FROM (SELECT orastub_v, min(orastub_o) orastub_o FROM unnest(array_agg(("
+                    + Render(x.Skip(1)) + ")::text " + Render(order) + ")) WITH ORDINALITY orastub_u(orastub_v, orastub_o) GROUP BY orastub_v) orastub_la)");
+            else
             {
-                kids.Add(Sp()); kids.AddRange(Trim(seq[o].Kids));
-                end = o;
+                var kids = new List<N> { N.Group(x), new N(TK.Sym, "::"), W("text"), new N(TK.Sym, ","), Sp() };
+                kids.AddRange(d);
+                if (order.Count > 0) { kids.Add(Sp()); kids.AddRange(order); }
+                repl.Add(N.Group(kids));
             }
-            seq[i].T = "string_agg";
-            seq.RemoveRange(i + 1, end - i);
-            seq.Insert(i + 1, N.Group(kids));
+            seq.RemoveRange(i, end - i + 1);
+            seq.InsertRange(i, repl);
         }
     }
 }

@@ -3,7 +3,7 @@
 -- Sign in with user name: admin   password: Admin@12345
 --
 -- The admin row below has no password: db/SeedAdmin (run by db/setup.sh right after this file) sets
--- it through the project's own PasswordUtility (001), so the stored value is the project's PBKDF2
+-- it through the project's own UserService.ChangePassword (003), so the stored value is the project's PBKDF2
 -- hash, and stamps PASSWORD_LAST_CHANGE_DATE so the expiry check passes.
 --
 -- Ids: organisation 1, branch 1, application 1, role 1, user 1 (admin), menus 1-3 of application 1.

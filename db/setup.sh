@@ -83,14 +83,11 @@ trap 'rm -f "$log"' EXIT
 } | pg -d welnelix --single-transaction > "$log" || {
   echo "setup.sh: load failed in db/$(tail -n 1 "$log") (nothing of it was kept)" >&2; exit 1; }
 
-# 5. the admin's password, through the project's PasswordUtility
+# 5. the admin's password, through the project's UserService (builds the project if needed)
 seed="$here/SeedAdmin"
 exe="$seed/bin/SeedAdmin.exe"
-if [ ! -f "$exe" ] || [ -n "$(find "$seed/Program.cs" "$seed/SeedAdmin.csproj" \
-      "$here/../001_FenleRexDordaTia/src/Utils/PasswordUtility.cs" -newer "$exe")" ]; then
-  dotnet build "$seed/SeedAdmin.csproj" -v q -clp:NoSummary -nologo > "$log" || {
-    cat "$log" >&2; echo "setup.sh: building db/SeedAdmin failed" >&2; exit 1; }
-fi
+dotnet build "$seed/SeedAdmin.csproj" -v q -clp:NoSummary -nologo > "$log" || {
+  cat "$log" >&2; echo "setup.sh: building db/SeedAdmin failed" >&2; exit 1; }
 mono "$exe"
 
 # 6. done

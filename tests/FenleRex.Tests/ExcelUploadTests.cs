@@ -18,17 +18,10 @@ namespace FenleRex.Tests
     /// </summary>
     public class ExcelUploadTests
     {
-        const string Url = "http://127.0.0.1:8080/";
-
         [Fact]
         public void BulkAccumulatedLeaveUploadStoresTheSheetRows()
         {
-            var http = new HttpClient { BaseAddress = new Uri(Url) };
-            var token = http.PostAsync("token", new FormUrlEncodedContent(new Dictionary<string, string>
-                { { "grant_type", "password" }, { "username", "admin" }, { "password", "Admin@12345" } })).Result;
-            Assert.Equal(HttpStatusCode.OK, token.StatusCode);
-            string bearer = Regex.Match(token.Content.ReadAsStringAsync().Result, "\"access_token\":\"([^\"]+)\"").Groups[1].Value;
-            http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", bearer);
+            var http = Host.BearerClient();
 
             // The sheet the leave screen's template has: "Employee Id" and "Accumulated Leave"; a row with no
             // leave is skipped.

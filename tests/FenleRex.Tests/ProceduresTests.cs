@@ -22,16 +22,7 @@ namespace FenleRex.Tests
     /// </summary>
     public class ProceduresTests
     {
-        const string Url = "http://127.0.0.1:8080/";
-        readonly HttpClient http = new HttpClient { BaseAddress = new Uri(Url), Timeout = TimeSpan.FromMinutes(5) };
-
-        public ProceduresTests()
-        {
-            var token = http.PostAsync("token", new FormUrlEncodedContent(new Dictionary<string, string>
-                { { "grant_type", "password" }, { "username", "admin" }, { "password", "Admin@12345" } })).Result;
-            string bearer = Regex.Match(token.Content.ReadAsStringAsync().Result, "\"access_token\":\"([^\"]+)\"").Groups[1].Value;
-            http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", bearer);
-        }
+        readonly HttpClient http = Host.BearerClient();
 
         HttpResponseMessage Send(string path, object body)
         {

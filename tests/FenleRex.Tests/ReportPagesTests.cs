@@ -15,7 +15,7 @@ namespace FenleRex.Tests
     /// </summary>
     public class ReportPagesTests : IDisposable
     {
-        const string Url = "http://127.0.0.1:8080/";
+        const string Url = Host.Url;
         readonly HttpClient http = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer(), AllowAutoRedirect = false }) { BaseAddress = new Uri(Url) };
         // Test rows are marked with this tag; the code is the agent / client / producer code.
         readonly string tag = "RPTT" + Guid.NewGuid().ToString("N").Substring(0, 8).ToUpperInvariant();
@@ -46,10 +46,7 @@ namespace FenleRex.Tests
 
         HttpResponseMessage PostBack(string path, string page, Dictionary<string, string> values)
         {
-            var form = new Dictionary<string, string>(values);
-            foreach (Match m in Regex.Matches(page, "<input type=\"hidden\" name=\"(__\\w+)\" id=\"\\w+\" value=\"([^\"]*)\""))
-                form[m.Groups[1].Value] = WebUtility.HtmlDecode(m.Groups[2].Value);
-            return http.PostAsync(path, new FormUrlEncodedContent(form)).Result;
+            return Host.PostBack(http, path, page, values);
         }
 
         /// <summary>An agent, a participant and a posted policy of theirs with one unpaid instalment due 40 days ago.</summary>

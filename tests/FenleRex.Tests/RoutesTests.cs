@@ -15,24 +15,10 @@ namespace FenleRex.Tests
     /// </summary>
     public class RoutesTests
     {
-        const string Url = "http://127.0.0.1:8080/";
-        static readonly Lazy<string> Token = new Lazy<string>(() =>
-        {
-            using (var http = new HttpClient { BaseAddress = new Uri(Url) })
-            {
-                var r = http.PostAsync("token", new FormUrlEncodedContent(new Dictionary<string, string>
-                    { { "grant_type", "password" }, { "username", "admin" }, { "password", "Admin@12345" } })).Result;
-                string json = r.Content.ReadAsStringAsync().Result;
-                Assert.Equal(HttpStatusCode.OK, r.StatusCode);
-                return System.Text.RegularExpressions.Regex.Match(json, "\"access_token\":\"([^\"]+)\"").Groups[1].Value;
-            }
-        });
-
         static HttpResponseMessage Call(string method, string path, string body)
         {
-            var http = new HttpClient { BaseAddress = new Uri(Url), Timeout = TimeSpan.FromMinutes(5) };
+            var http = Host.BearerClient();
             var req = new HttpRequestMessage(new HttpMethod(method), path);
-            req.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", Token.Value);
             if (method != "GET") req.Content = new StringContent(body, Encoding.UTF8, "application/json");
             return http.SendAsync(req).Result;
         }

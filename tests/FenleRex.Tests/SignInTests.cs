@@ -14,7 +14,7 @@ namespace FenleRex.Tests
     /// </summary>
     public class SignInTests
     {
-        const string Url = "http://127.0.0.1:8080/";
+        const string Url = Host.Url;
         readonly CookieContainer cookies = new CookieContainer();
         readonly HttpClient http;
 
@@ -30,13 +30,9 @@ namespace FenleRex.Tests
             return r.Content.ReadAsStringAsync().Result;
         }
 
-        /// <summary>Posts a Web Forms page back with its hidden state fields and the given values.</summary>
         HttpResponseMessage PostBack(string path, string page, Dictionary<string, string> values)
         {
-            var form = new Dictionary<string, string>(values);
-            foreach (Match m in Regex.Matches(page, "<input type=\"hidden\" name=\"(__\\w+)\" id=\"\\w+\" value=\"([^\"]*)\""))
-                form[m.Groups[1].Value] = WebUtility.HtmlDecode(m.Groups[2].Value);
-            return http.PostAsync(path, new FormUrlEncodedContent(form)).Result;
+            return Host.PostBack(http, path, page, values);
         }
 
         HttpResponseMessage SignIn(string user, string password)

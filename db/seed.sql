@@ -117,3 +117,48 @@ insert into sm_application_config_t (config_name, config_value) values
 
 -- The version shown in the layout (ZealVersionUtility reads the newest row).
 insert into sm_release_info_t (serial_no, release_version, release_date) values (1, '1.0.0', timestamp '2026-01-01 00:00:00');
+
+-- Helpers for the area files in db/seed/ (loaded after this file, in the same session): each area adds its
+-- applications and menu entries through them, without touching the others' rows.
+--   pg_temp.seed_app(id, desc, short code)   an application, mapped to the admin with the admin role (role 1)
+--   pg_temp.seed_menu(app, group, page, url)  a page under its folder's menu group (made when missing),
+--                                              with every right for the admin role
+create function pg_temp.seed_app(p_app numeric, p_desc varchar, p_short varchar) returns void language sql as $$
+    insert into sm_application_setuphd_t
+        (application_id, application_desc, app_short_code, active, branch_required, otp_required, created_by, creation_date)
+    values (p_app, p_desc, p_short, '1', 'Y', 'N', 'seed', localtimestamp(0));
+    insert into sm_application_user_mapping_t (application_id, userid, created_by, creation_date)
+    values (p_app, 1, 'seed', localtimestamp(0));
+    insert into sm_user_role_mapping_t (application_id, userid, role_id, role_start_date, role_end_date, created_by, creation_date)
+    values (p_app, 1, 1, timestamp '2024-01-01 00:00:00', null, 'seed', localtimestamp(0));
+    insert into sm_user_primary_role_mapping_t (userid, application_id, role_id) values (1, p_app, 1);
+$$;
+
+create function pg_temp.seed_menu(p_app numeric, p_group varchar, p_page varchar, p_url varchar) returns void language plpgsql as $$
+declare
+    v_group numeric;
+    v_id    numeric;
+begin
+    select menu_id into v_group from sm_application_menu_t
+     where application_id = p_app and menu_type = 'P' and menu_desc = p_group;
+    if v_group is null then
+        select coalesce(max(menu_id), 0) + 1 into v_group from sm_application_menu_t where application_id = p_app;
+        insert into sm_application_menu_t
+            (application_id, menu_id, menu_desc, menu_desc_detail, menu_url, menu_icon, menu_type,
+             parent_menu_id, display_order, active, default_menu, created_by, creation_date)
+        values (p_app, v_group, p_group, p_group, null, 'fas fa-folder', 'P', null, v_group, '1', 'N', 'seed', localtimestamp(0));
+        insert into sm_app_menu_role_mapping_t
+            (application_id, role_id, menu_id, control_view, control_add, control_update, control_delete,
+             control_verify, control_approve, created_by, creation_date)
+        values (p_app, 1, v_group, 'Y', 'Y', 'Y', 'Y', 'Y', 'Y', 'seed', localtimestamp(0));
+    end if;
+    select coalesce(max(menu_id), 0) + 1 into v_id from sm_application_menu_t where application_id = p_app;
+    insert into sm_application_menu_t
+        (application_id, menu_id, menu_desc, menu_desc_detail, menu_url, menu_icon, menu_type,
+         parent_menu_id, display_order, active, default_menu, created_by, creation_date)
+    values (p_app, v_id, p_page, p_page, p_url, 'fas fa-file', 'C', v_group, v_id, '1', 'N', 'seed', localtimestamp(0));
+    insert into sm_app_menu_role_mapping_t
+        (application_id, role_id, menu_id, control_view, control_add, control_update, control_delete,
+         control_verify, control_approve, created_by, creation_date)
+    values (p_app, 1, v_id, 'Y', 'Y', 'Y', 'Y', 'Y', 'Y', 'seed', localtimestamp(0));
+end $$;

@@ -1,7 +1,7 @@
 #!/bin/bash
 # Starts PostgreSQL 15 (the Oracle stand-in) and makes the app's database when missing:
 # role and database welnelix (password welnelix), the orafce extension, the Oracle-like search_path,
-# then db/schema/*.sql in name order, db/seed.sql, and db/SeedAdmin (sets the admin's password through
+# then db/schema/*.sql in name order, db/seed.sql, db/seed/*.sql (each area's applications and menus), and db/SeedAdmin (sets the admin's password through
 # the project's own code). A finished load leaves the table setup_marker; without it the database is
 # made anew. Idempotent; run as root.
 #   db/setup.sh            create/load when missing, else leave the data as it is
@@ -80,6 +80,11 @@ trap 'rm -f "$log"' EXIT
   done
   echo "\\echo seed.sql"
   cat "$here/seed.sql"
+  for f in $(cd "$here/seed" && LC_ALL=C ls -- *.sql); do
+    echo "\\echo seed/$f"
+    cat "$here/seed/$f"
+    echo
+  done
 } | pg -d welnelix --single-transaction > "$log" || {
   echo "setup.sh: load failed in db/$(tail -n 1 "$log") (nothing of it was kept)" >&2; exit 1; }
 

@@ -35,6 +35,35 @@ namespace FenleRex.Tests
             return http;
         }
 
+        /// <summary>
+        /// A client signed in as admin through Login.aspx, with the application chosen on AppSelection (branch 1),
+        /// as a user opens the screens from the menu; the Web API answers it by the sign-in cookie too.
+        /// </summary>
+        public static HttpClient PageClient(int applicationId)
+        {
+            var http = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer(), AllowAutoRedirect = false })
+                { BaseAddress = new Uri(Url), Timeout = TimeSpan.FromMinutes(5) };
+            string page = http.GetStringAsync("Login.aspx").Result;
+            var r = PostBack(http, "Login.aspx", page, new Dictionary<string, string>
+                { { "txtUsername", "admin" }, { "txtPassword", "Admin@12345" }, { "btnLogin", "Sign in" } });
+            Assert.Equal(HttpStatusCode.Found, r.StatusCode);
+            r = http.GetAsync("AppSelection.aspx").Result;
+            if (r.StatusCode == HttpStatusCode.OK)
+                r = PostBack(http, "AppSelection.aspx", r.Content.ReadAsStringAsync().Result, new Dictionary<string, string>
+                    { { "Select1", "1" }, { "APPLICATION_ID", applicationId.ToString() }, { "BRANCH_ID", "1" }, { "btnLogin", "Continue" } });
+            Assert.Equal(HttpStatusCode.Found, r.StatusCode);
+            return http;
+        }
+
+        /// <summary>Opens a screen as the menu does and returns its HTML; it must answer 200 with the master's menu.</summary>
+        public static string OpenPage(HttpClient http, string path)
+        {
+            var r = http.GetAsync(path).Result;
+            string html = r.Content.ReadAsStringAsync().Result;
+            Assert.True(r.StatusCode == HttpStatusCode.OK, path + " answered " + (int)r.StatusCode + ": " + html);
+            return html;
+        }
+
         /// <summary>Posts a Web Forms page back with its hidden state fields and the given values.</summary>
         public static HttpResponseMessage PostBack(HttpClient http, string path, string page, Dictionary<string, string> values)
         {

@@ -1,0 +1,193 @@
+// The shared page script of the screens whose code-behind only loads: their markup names the Web API routes.
+// A screen is an element with data-screen (the master's main part when a page has none). Inside it:
+//   <input|select|textarea name="FIELD">           one field of the model that the routes read or give (an
+//        empty field is left out, so the model keeps its default)
+//   <button type="button" data-route="api/...">     posts the fields as JSON to the route and shows the answer;
+//        data-method="get" sends no body, data-confirm="text" asks first
+//   <select name="F" data-source="api/..." data-value="COL" data-text="COL">   options from a lookup route
+//   <table data-source="api/..." data-columns="A,B">                          rows from a list route; a click
+//        on a row fills the fields (and sets a field named UPDATE to "Y"); with data-load="api/...{KEY}" the
+//        row's detail is then read from that route and fills the fields too
+//   <button type="button" data-clear>               empties the fields
+// A route may hold {FIELD}: the field's value goes there; lists and selects whose route holds {FIELD} load again
+// when that field changes. Sources load by GET unless data-method="post" (then the fields go as JSON).
+// With a file chosen in an <input type="file">, a route gets the fields and files as multipart form data.
+// The answer shows in the screen's [data-message] element: the code's own message or its error text.
+(function () {
+    var root = document.currentScript.src.replace(/Scripts\/screen\.js.*$/, "");
+
+    function fields(screen) {
+        return Array.prototype.filter.call(screen.querySelectorAll("input[name],select[name],textarea[name]"),
+            function (f) { return f.name.indexOf("__") !== 0 && f.name.indexOf("$") < 0; });
+    }
+
+    function values(screen) {
+        var data = {};
+        fields(screen).forEach(function (f) {
+            if (f.type === "file" || f.value === "" || ((f.type === "checkbox" || f.type === "radio") && !f.checked)) return;
+            data[f.name] = f.value;
+        });
+        return data;
+    }
+
+    function url(screen, route) {
+        var data = values(screen);
+        return root + route.replace(/\{(\w+)\}/g, function (m, name) { return encodeURIComponent(data[name] || ""); });
+    }
+
+    function show(screen, text, failed) {
+        var box = screen.querySelector("[data-message]");
+        if (!box) {
+            box = document.createElement("div");
+            box.setAttribute("data-message", "");
+            screen.insertBefore(box, screen.firstChild);
+        }
+        box.className = failed ? "alert alert-danger" : "alert alert-success";
+        box.textContent = text;
+    }
+
+    // The body of an answer: JSON when it parses, else its text. SelleVio answers a checked mistake with
+    // {status, status_code, message} and other errors with plain text.
+    function send(screen, method, route, body) {
+        var init = { method: method, credentials: "same-origin", headers: {} };
+        if (body instanceof FormData) init.body = body;
+        else if (body !== undefined) {
+            init.body = JSON.stringify(body);
+            init.headers["Content-Type"] = "application/json";
+        }
+        return fetch(url(screen, route), init).then(function (r) {
+            return r.text().then(function (text) {
+                var data = text;
+                try { data = JSON.parse(text); } catch (e) { }
+                if (!r.ok) throw new Error(data && data.message ? data.message : (text || r.statusText));
+                return data;
+            });
+        });
+    }
+
+    // The rows of an answer: a DataTable is a list; a DataSet or model holds its list in a member.
+    function rows(data, key) {
+        if (typeof data === "string") {
+            try { data = JSON.parse(data); } catch (e) { return []; }
+        }
+        if (Array.isArray(data)) return data;
+        if (data && typeof data === "object") {
+            if (key && data[key] !== undefined) return rows(data[key]);
+            for (var k in data) if (Array.isArray(data[k])) return data[k];
+            return [data];
+        }
+        return [];
+    }
+
+    function text(v) {
+        return v === null || v === undefined ? "" : typeof v === "object" ? JSON.stringify(v) : String(v);
+    }
+
+    function fill(screen, row) {
+        var lower = {};
+        Object.keys(row).forEach(function (k) { lower[k.toLowerCase()] = row[k]; });
+        fields(screen).forEach(function (f) {
+            var v = lower[f.name.toLowerCase()];
+            if (f.type === "file" || v === undefined) return;
+            v = text(v);
+            if (/^\d{4}-\d\d-\d\dT/.test(v) && f.type === "date") v = v.substring(0, 10);
+            if (f.type === "checkbox" || f.type === "radio") f.checked = f.value === v;
+            else f.value = v;
+        });
+        fields(screen).forEach(function (f) { if (f.name.toUpperCase() === "UPDATE") f.value = "Y"; });
+    }
+
+    function load(screen, el) {
+        var post = (el.getAttribute("data-method") || "").toLowerCase() === "post";
+        return send(screen, post ? "POST" : "GET", el.getAttribute("data-source"), post ? values(screen) : undefined)
+            .then(function (data) {
+                var list = rows(data, el.getAttribute("data-key"));
+                if (el.tagName === "SELECT") options(el, list);
+                else table(screen, el, list);
+            }, function (e) { show(screen, e.message, true); });
+    }
+
+    function options(select, list) {
+        var keep = select.value || select.getAttribute("data-selected") || "";
+        var v = select.getAttribute("data-value"), t = select.getAttribute("data-text");
+        select.innerHTML = "<option value=\"\"></option>";
+        list.forEach(function (row) {
+            var keys = Object.keys(row), o = document.createElement("option");
+            o.value = text(row[v || keys[0]]);
+            o.textContent = text(row[t || keys[1] || keys[0]]);
+            select.appendChild(o);
+        });
+        select.value = keep;
+    }
+
+    function table(screen, el, list) {
+        var columns = el.getAttribute("data-columns");
+        columns = columns ? columns.split(",") : list.length ? Object.keys(list[0]) : [];
+        var html = "<thead><tr>" + columns.map(function (c) { return "<th>" + esc(c) + "</th>"; }).join("") + "</tr></thead><tbody>";
+        list.forEach(function (row, i) {
+            html += "<tr data-row=\"" + i + "\">" + columns.map(function (c) { return "<td>" + esc(text(row[c])) + "</td>"; }).join("") + "</tr>";
+        });
+        el.innerHTML = html + "</tbody>";
+        el.onclick = function (e) {
+            var tr = e.target.closest("tr[data-row]");
+            if (!tr) return;
+            fill(screen, list[+tr.getAttribute("data-row")]);
+            var detail = el.getAttribute("data-load");
+            if (detail) send(screen, "GET", detail).then(function (data) {
+                var found = rows(data);
+                if (found.length) fill(screen, found[0]);
+            }, function (e) { show(screen, e.message, true); });
+        };
+    }
+
+    function esc(s) {
+        return s.replace(/[&<>"]/g, function (c) { return { "&": "&amp;", "<": "&lt;", ">": "&gt;", "\"": "&quot;" }[c]; });
+    }
+
+    function sources(screen, changed) {
+        return Promise.all(Array.prototype.map.call(screen.querySelectorAll("[data-source]"), function (el) {
+            var src = el.getAttribute("data-source");
+            if (changed === undefined || src.indexOf("{" + changed + "}") >= 0) return load(screen, el);
+        }));
+    }
+
+    function act(screen, button) {
+        var question = button.getAttribute("data-confirm");
+        if (question && !window.confirm(question)) return;
+        var method = (button.getAttribute("data-method") || "post").toUpperCase(), body;
+        var files = Array.prototype.filter.call(screen.querySelectorAll("input[type=file]"), function (f) { return f.files.length; });
+        if (method !== "GET" && files.length) {
+            body = new FormData();
+            var data = values(screen);
+            Object.keys(data).forEach(function (k) { body.append(k, data[k]); });
+            files.forEach(function (f) { Array.prototype.forEach.call(f.files, function (file) { body.append(f.name, file); }); });
+        } else if (method !== "GET") body = values(screen);
+        send(screen, method, button.getAttribute("data-route"), body).then(function (data) {
+            show(screen, typeof data === "string" ? data : data && data.message ? data.message : button.textContent + ": done", false);
+            var target = button.getAttribute("data-target");
+            if (target) table(screen, screen.querySelector(target), rows(data));
+            else sources(screen).then(function () {
+                var found = data && typeof data === "object" ? rows(data) : [];
+                if (found.length) fill(screen, found[0]);
+            });
+        }, function (e) { show(screen, e.message, true); });
+    }
+
+    document.addEventListener("DOMContentLoaded", function () {
+        var screens = document.querySelectorAll("[data-screen]");
+        if (!screens.length) screens = document.querySelectorAll("main");
+        Array.prototype.forEach.call(screens, function (screen) {
+            screen.addEventListener("click", function (e) {
+                var b = e.target.closest("[data-route],[data-clear]");
+                if (!b || !screen.contains(b)) return;
+                e.preventDefault();
+                if (b.hasAttribute("data-clear")) fields(screen).forEach(function (f) { if (f.type !== "hidden" || f.name.toUpperCase() === "UPDATE") f.value = ""; });
+                else act(screen, b);
+            });
+            screen.addEventListener("change", function (e) {
+                if (e.target.name) sources(screen, e.target.name);
+            });
+            sources(screen);
+        });
+    });
+})();

@@ -46,23 +46,29 @@ namespace FenleRex.Tests
         }
     
 
+        /// <summary>A user mapped like the seeded admin (application 1, role, organisation, branch 1) to one application.</summary>
+        public static string NewMappedUser(string password)
+        {
+            string name = NewUser(password);
+            int id = Convert.ToInt32(Field(name, "USERID"));
+            DB.ExecuteDML("insert into SM_APPLICATION_USER_MAPPING_T (APPLICATION_ID, USERID) values (1, :ID)", new[] { new OracleParameter("ID", id) });
+            DB.ExecuteDML("insert into SM_USER_ROLE_MAPPING_T (APPLICATION_ID, USERID, ROLE_ID, ROLE_START_DATE) values (1, :ID, 1, sysdate - 1)", new[] { new OracleParameter("ID", id) });
+            DB.ExecuteDML("insert into SM_USER_PRIMARY_ROLE_MAPPING_T (USERID, APPLICATION_ID, ROLE_ID) values (:ID, 1, 1)", new[] { new OracleParameter("ID", id) });
+            DB.ExecuteDML("insert into SM_USER_ORG_MAPPING_T (ORG_ID, USERID) values (1, :N)", new[] { new OracleParameter("N", name) });
+            DB.ExecuteDML("insert into SM_USER_BRANCH_MAPPING_T (ORG_ID, BRANCH_ID, USERID) values (1, 1, :N)", new[] { new OracleParameter("N", name) });
+            return name;
+        }
+
         /// <summary>
-        /// A user mapped like the seeded admin (application, role, organisation) to the seeded branch and to a
-        /// branch of its own, so that AppSelection asks which branch. Returns the user name and the new branch id.
+        /// A mapped user (NewMappedUser) with a branch of its own besides the seeded one, so that AppSelection asks
+        /// which branch. Returns the user name and the new branch id.
         /// </summary>
         public static string NewUserWithTwoBranches(string password, out int branchId)
         {
-            string name = NewUser(password);
-            int userId = Convert.ToInt32(Field(name, "USERID"));
+            string name = NewMappedUser(password);
             branchId = Convert.ToInt32(Query("select nvl(max(BRANCH_ID),0)+1 from TK_BRANCH_SETUP_T").Rows[0][0]);
-            var id = new OracleParameter("ID", userId);
             DB.ExecuteDML("insert into TK_BRANCH_SETUP_T (ORG_ID, BRANCH_ID, BRANCH_DESC) values (1, :B, :D)",
                 new[] { new OracleParameter("B", branchId), new OracleParameter("D", "Branch " + name) });
-            DB.ExecuteDML("insert into SM_APPLICATION_USER_MAPPING_T (APPLICATION_ID, USERID) values (1, :ID)", new[] { id });
-            DB.ExecuteDML("insert into SM_USER_ROLE_MAPPING_T (APPLICATION_ID, USERID, ROLE_ID, ROLE_START_DATE) values (1, :ID, 1, sysdate - 1)", new[] { new OracleParameter("ID", userId) });
-            DB.ExecuteDML("insert into SM_USER_PRIMARY_ROLE_MAPPING_T (USERID, APPLICATION_ID, ROLE_ID) values (:ID, 1, 1)", new[] { new OracleParameter("ID", userId) });
-            DB.ExecuteDML("insert into SM_USER_ORG_MAPPING_T (ORG_ID, USERID) values (1, :N)", new[] { new OracleParameter("N", name) });
-            DB.ExecuteDML("insert into SM_USER_BRANCH_MAPPING_T (ORG_ID, BRANCH_ID, USERID) values (1, 1, :N)", new[] { new OracleParameter("N", name) });
             DB.ExecuteDML("insert into SM_USER_BRANCH_MAPPING_T (ORG_ID, BRANCH_ID, USERID) values (1, :B, :N)",
                 new[] { new OracleParameter("B", branchId), new OracleParameter("N", name) });
             return name;

@@ -71,9 +71,9 @@ namespace FenleRex.Tests
     
 
         [Fact]
-        public void AdminWithOneApplicationAndBranchLandsOnTheMenu()
+        public void UserWithOneApplicationAndBranchLandsOnTheMenu()
         {
-            SignIn("admin", "Admin@12345");
+            SignIn(Db.NewMappedUser("Secret@123"), "Secret@123");
             // One mapped application and one branch: AppSelection chooses them itself.
             Get("AppSelection.aspx", out HttpStatusCode code);
             Assert.Equal(HttpStatusCode.Redirect, code);

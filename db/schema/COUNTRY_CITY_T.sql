@@ -3,11 +3,11 @@
 -- Used by: ADNTPSS.aspx.cs, AMLLetterNew.aspx.cs, 01_Report_Sample.cs, AgentTransferLetters.aspx.cs and 74 more
 create table country_city_t (
     active            varchar,
-    city_code         varchar,
+    city_code         numeric,
     city_name         varchar,
     country_code      varchar,
     service_provider  numeric,
-    state_code        varchar,
+    state_code        numeric,
     created_by        varchar,
     creation_date     timestamp(0),
     last_updated_by   varchar,

@@ -5,7 +5,7 @@ create table country_state_t (
     active            varchar,
     country_code      varchar,
     short_code        varchar,
-    state_code        varchar,
+    state_code        numeric,
     state_name        varchar,
     created_by        varchar,
     creation_date     timestamp(0),

@@ -65,11 +65,10 @@ namespace FenleRex.WelneLix.Controllers.SystemParameters
             HttpResponseMessage response = new HttpResponseMessage();
             try
             {
-                Service.Save(record);
-
                 var msg = "Record Saved Successfully";
                 if (record.FORM_ID != 0)
                     msg = "Record Updated Successfully";
+                Service.Save(record);
 
                 response.Content = new StringContent(JsonConvert.SerializeObject(msg));
                 response.StatusCode = HttpStatusCode.OK;

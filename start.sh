@@ -14,7 +14,7 @@ stop() {
         nginx -p "$top/" -c host/nginx.conf -e run/nginx-error.log -s stop 2>/dev/null || true
         rm -f "$run/nginx.pid"
     fi
-    for name in fastcgi smtp; do
+    for name in fastcgi smtp mailqueue; do
         if [ -f "$run/$name.pid" ]; then
             kill "$(cat "$run/$name.pid")" 2>/dev/null || true
             rm -f "$run/$name.pid"
@@ -43,6 +43,8 @@ if python3 -c 'import smtpd' 2>/dev/null; then
     echo "== SMTP sink on 127.0.0.1:1025 (mail shows in run/smtp.log)"
     nohup python3 -u -W ignore -m smtpd -n -c DebuggingServer 127.0.0.1:1025 >"$run/smtp.log" 2>&1 &
     echo $! >"$run/smtp.pid"
+    # the outside e-mail service stand-in: sends the code's mail queue (EMAIL_MESSAGES_T) to the sink
+    nohup python3 -u stubs/mailqueue/mailqueue.py 127.0.0.1 1025 1 >"$run/mailqueue.log" 2>&1 &  # writes run/mailqueue.pid
 fi
 
 echo "== fastcgi-mono-server4 on 127.0.0.1:9000"

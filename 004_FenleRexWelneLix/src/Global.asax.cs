@@ -48,6 +48,8 @@ namespace FenleRex.WelneLix
                 config.MapHttpAttributeRoutes();
                 config.MessageHandlers.Add(new SolletixPublicApiHandler());
                 config.Formatters.Remove(config.Formatters.XmlFormatter);
+                // Models marked [Serializable] (User) bind by their properties, not by their backing fields.
+                config.Formatters.JsonFormatter.SerializerSettings.ContractResolver = new Newtonsoft.Json.Serialization.DefaultContractResolver();
             });
 
             // Token endpoint and bearer/cookie sign-in, through the OWIN stand-in's module (Web.config).

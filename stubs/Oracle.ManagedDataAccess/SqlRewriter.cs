@@ -4,7 +4,9 @@
 // CONNECT BY (single source), PIVOT, subqueries in FROM without an alias, and anonymous PL/SQL blocks;
 // also a number run into a keyword ("=1and"), stray \r\n escapes in the text, SELECT DISTINCT ordered
 // by an expression of its columns, nested aggregates (SUM(MAX(x)) ... GROUP BY), and two-argument NVL
-// as COALESCE (orafce's NVL(anyelement, anyelement) refuses a DATE column with SYSDATE).
+// as COALESCE (orafce's NVL(anyelement, anyelement) refuses a DATE column with SYSDATE), its number literal
+// quoted so that it takes the first argument's type, as Oracle converts NVL(varchar_col, 0).
+// Also '' as NULL where it is a whole value of INSERT ... VALUES or UPDATE ... SET, and DELETE without FROM.
 // Whatever it cannot rewrite safely it leaves as it is.
 using System;
 using System.Collections.Concurrent;
@@ -50,11 +52,152 @@ namespace Oracle.ManagedDataAccess.Client
             if (root == null) return sql;
             int counter = 0;
             Level(root, ref counter);
+            EmptyStringsAsNull(root);
+            DeleteFrom(root);
+            ConcatFirstAsText(root);
+            UpdateSetAlias(root);
+            MonthNameForMm(root);
+            EqualsEmptyAsNull(root);
             string text = Render(root);
             var first = root.FirstOrDefault(n => n.Sig);
             if (first != null && (first.Is("BEGIN") || first.Is("DECLARE")))
                 text = "DO $orastub$ " + text.Trim().TrimEnd('/').Trim() + " $orastub$";
             return text;
+        }
+
+        // Oracle reads '' as NULL in a comparison too: "x = ''" is never true there, and PostgreSQL refuses '' for a
+        // number column ("invalid input syntax for type numeric"); "= ''" becomes "= NULL" (ClaimService.CustomQueryAttachments).
+        static void EqualsEmptyAsNull(List<N> seq)
+        {
+            foreach (var n in seq) if (n.IsGroup) EqualsEmptyAsNull(n.Kids);
+            for (int i = 0; i < seq.Count; i++)
+            {
+                if (!seq[i].Is("=")) continue;
+                int v = NextSig(seq, i);
+                if (v >= 0 && seq[v].K == TK.Str && seq[v].T == "''") { seq[v].K = TK.Word; seq[v].T = "NULL"; }
+            }
+        }
+
+        // Oracle's TO_DATE takes a month name where the format says MM ("01-Dec-2026" for 'dd/mm/yyyy'); PostgreSQL's
+        // does not. A bound or literal value read with a day-month format goes through ora_dmy_text (db/schema/001_compat_claims.sql),
+        // which puts the month's number for its name (ClaimRegistrationService.GetInsuredMaxEndorsementNo,
+        // UnitReportService.ClosingUnit).
+        static void MonthNameForMm(List<N> seq)
+        {
+            foreach (var n in seq) if (n.IsGroup) MonthNameForMm(n.Kids);
+            for (int i = 0; i < seq.Count; i++)
+            {
+                if (!seq[i].Is("TO_DATE")) continue;
+                int g = NextSig(seq, i);
+                if (g < 0 || !seq[g].IsGroup) continue;
+                var args = SplitComma(seq[g].Kids);
+                if (args.Count != 2) continue;
+                var v = Trim(args[0]); var f = Trim(args[1]);
+                if (v.Count != 1 || (v[0].K != TK.Param && v[0].K != TK.Str) || f.Count != 1 || f[0].K != TK.Str) continue;
+                string fmt = f[0].T.Trim('\'').ToLowerInvariant();
+                if (!(fmt.StartsWith("dd/mm/") || fmt.StartsWith("dd-mm-"))) continue;
+                var call = N.Group(new List<N> { new N(v[0].K, v[0].T) });
+                int at = seq[g].Kids.IndexOf(v[0]);
+                seq[g].Kids[at] = new N(TK.Word, "ora_dmy_text");
+                seq[g].Kids.Insert(at + 1, call);
+            }
+        }
+
+        // Oracle takes UPDATE t a SET a.col = ...; PostgreSQL names no alias on a SET target ("column a of relation
+        // ... does not exist"): the alias is dropped before each target column (ClaimUtilityService.UpdateIssueCount).
+        static void UpdateSetAlias(List<N> root)
+        {
+            int f = NextSig(root, -1);
+            if (f < 0 || !root[f].Is("UPDATE")) return;
+            int t = NextSig(root, f), a = t < 0 ? -1 : NextSig(root, t);
+            if (a < 0 || root[a].K != TK.Word || root[a].IsGroup || root[a].Is("SET")) return;
+            string alias = root[a].T;
+            bool target = false;
+            for (int j = a + 1; j < root.Count; j++)
+            {
+                if (!root[j].Sig) continue;
+                if (root[j].Is("WHERE")) return;
+                if (root[j].Is("SET") || root[j].Is(",")) { target = true; continue; }
+                int d = NextSig(root, j);
+                if (target && root[j].K == TK.Word && !root[j].IsGroup && string.Equals(root[j].T, alias, StringComparison.OrdinalIgnoreCase)
+                    && d >= 0 && root[d].Is("."))
+                    root.RemoveRange(j, d - j + 1);
+                target = false;
+            }
+        }
+
+        // Oracle reads '' as NULL: a value that is only '' in INSERT ... VALUES (...) or in UPDATE ... SET col = ''
+        // becomes NULL (PostgreSQL refuses '' for a number column, and keeps '' apart from NULL elsewhere).
+        static void EmptyStringsAsNull(List<N> root)
+        {
+            int f = NextSig(root, -1);
+            if (f < 0) return;
+            if (root[f].Is("INSERT"))
+            {
+                for (int j = f; j < root.Count; j++)
+                {
+                    if (!root[j].Is("VALUES")) continue;
+                    int g = NextSig(root, j);
+                    if (g < 0 || !root[g].IsGroup) return;
+                    foreach (var item in SplitComma(root[g].Kids))
+                    {
+                        var t = Trim(item);
+                        if (t.Count == 1 && t[0].K == TK.Str && t[0].T == "''") { t[0].K = TK.Word; t[0].T = "NULL"; }
+                    }
+                    return;
+                }
+            }
+            else if (root[f].Is("UPDATE"))
+            {
+                bool set = false;
+                for (int j = f; j < root.Count; j++)
+                {
+                    if (root[j].Is("SET")) set = true;
+                    else if (root[j].Is("WHERE")) return;
+                    else if (set && root[j].Is("=") && NextSig(root, j) >= 0)
+                    {
+                        int v = NextSig(root, j), after = NextSig(root, v);
+                        if (root[v].K == TK.Str && root[v].T == "''" && (after < 0 || root[after].Is(",") || root[after].Is("WHERE")))
+                        { root[v].K = TK.Word; root[v].T = "NULL"; }
+                    }
+                }
+            }
+        }
+
+        // Oracle's || joins numbers as text; PostgreSQL finds no single operator for two numbers
+        // (MilaRo.Concat("MENU_ID", "APPLICATION_ID", "ROLE_ID") gives "operator is not unique: numeric || numeric").
+        // A column name that starts a || chain is read as text (col::text), as Oracle does; the rest then joins text.
+        static void ConcatFirstAsText(List<N> seq)
+        {
+            foreach (var n in seq) if (n.IsGroup) ConcatFirstAsText(n.Kids);
+            for (int i = 0; i < seq.Count; i++)
+            {
+                if (seq[i].K != TK.Word || seq[i].IsGroup) continue;
+                int p = PrevSig(seq, i);
+                if (p >= 0 && (seq[p].Is(".") || seq[p].Is("||") || seq[p].Is("::") || "+-*/%".Contains(seq[p].T) && seq[p].K == TK.Sym)) continue; // a + col || x: the sum is the operand
+                int end = i, j = NextSig(seq, i);
+                while (j >= 0 && seq[j].Is("."))
+                {
+                    int w = NextSig(seq, j);
+                    if (w < 0 || seq[w].K != TK.Word || seq[w].IsGroup) break;
+                    end = w; j = NextSig(seq, w);
+                }
+                if (j < 0 || !seq[j].Is("||")) continue;
+                seq.Insert(end + 1, new N(TK.Sym, "::"));
+                seq.Insert(end + 2, W("text"));
+                i = end + 2;
+            }
+        }
+
+        // Oracle's DELETE table WHERE ... (FROM left out) -> DELETE FROM table WHERE ...
+        static void DeleteFrom(List<N> root)
+        {
+            int f = NextSig(root, -1);
+            if (f < 0 || !root[f].Is("DELETE")) return;
+            int t = NextSig(root, f);
+            if (t < 0 || root[t].K != TK.Word || root[t].Is("FROM")) return;
+            root.Insert(t, Sp());
+            root.Insert(t, W("FROM"));
         }
 
         // ---------------------------------------------------------------- tokens and tree
@@ -437,6 +580,7 @@ namespace Oracle.ManagedDataAccess.Client
                 if (op == "<=") limit = rest;
                 else if (op == "<") limit = new List<N> { N.Group(rest), Sp(), new N(TK.Sym, "-"), Sp(), new N(TK.Num, "1") };
                 else if (op == "=" && sig.Count == 3 && sig[2].K == TK.Num) limit = new List<N> { new N(TK.Num, sig[2].T == "1" ? "1" : "0") };
+                else if (op == "=" && sig.Count == 3 && sig[2].K == TK.Param) limit = Parse("CASE WHEN " + sig[2].T + " = 1 THEN 1 ELSE 0 END");
                 if (limit == null || sig[1].IsGroup) continue;
                 conds.RemoveAt(i);
                 ReplaceWhere(b, c, conds);
@@ -602,7 +746,8 @@ namespace Oracle.ManagedDataAccess.Client
             // the child row is looked up in a LATERAL subquery, so its unqualified columns are not
             // ambiguous with the parent's
             string step = "SELECT orastub_c.*, orastub_h.level + 1 FROM orastub_cb orastub_h CROSS JOIN LATERAL (SELECT " + alias + ".* FROM " + src + " " + alias
-                + " WHERE " + Render(PriorToParent(connect)) + ") orastub_c WHERE orastub_h.level < 100";
+                + " WHERE " + Render(PriorToParent(connect.Select(n => n.Is("LEVEL") ? W("(orastub_h.level + 1)") : n).ToList())) + ") orastub_c WHERE orastub_h.level < 100";
+            // (LEVEL in CONNECT BY is the level of the row being joined: its parent's plus one)
             var derived = Parse("(WITH RECURSIVE orastub_cb AS (" + anchor + " UNION ALL " + step + ") SELECT * FROM orastub_cb) " + alias + " ");
             TokensDeep(derived);
 
@@ -619,7 +764,7 @@ namespace Oracle.ManagedDataAccess.Client
         }
 
         static readonly HashSet<string> Keywords = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
-        { "AND", "OR", "NOT", "NULL", "IS", "IN", "LIKE", "BETWEEN", "PRIOR", "CASE", "WHEN", "THEN", "ELSE", "END", "SYSDATE", "TRUE", "FALSE",
+        { "AND", "OR", "NOT", "NULL", "IS", "IN", "LIKE", "BETWEEN", "PRIOR", "CASE", "WHEN", "THEN", "ELSE", "END", "SYSDATE", "TRUE", "FALSE", "LEVEL",
           "ON", "JOIN", "FROM", "WHERE", "AS", "INNER", "LEFT", "RIGHT", "OUTER", "FULL", "CROSS", "ESCAPE", "EXISTS", "SELECT", "DISTINCT" };
 
         // a column named without its table (keywords and function names aside)
@@ -678,6 +823,14 @@ namespace Oracle.ManagedDataAccess.Client
             return r;
         }
 
+        // the length of an ORDER BY item without its ASC/DESC and NULLS FIRST/LAST
+        static int WithoutDirection(List<N> sig)
+        {
+            int e = sig.Count;
+            while (e > 1 && (sig[e - 1].Is("ASC") || sig[e - 1].Is("DESC") || sig[e - 1].Is("FIRST") || sig[e - 1].Is("LAST") || sig[e - 1].Is("NULLS"))) e--;
+            return e;
+        }
+
         // SELECT DISTINCT ... ORDER BY f(col): Oracle orders by an expression of the selected columns,
         // PostgreSQL wants the very expression in the select list. The query goes into a derived table and
         // is ordered outside it, by the expression on the derived table's columns.
@@ -693,15 +846,33 @@ namespace Oracle.ManagedDataAccess.Client
             foreach (var item in SplitComma(b.GetRange(by + 1, oEnd - by - 1)))
             {
                 var sig = item.Where(n => n.Sig).ToList();
-                while (sig.Count > 1 && (sig[sig.Count - 1].Is("ASC") || sig[sig.Count - 1].Is("DESC") || sig[sig.Count - 1].Is("FIRST") || sig[sig.Count - 1].Is("LAST") || sig[sig.Count - 1].Is("NULLS")))
-                    sig.RemoveAt(sig.Count - 1);
-                if (!sig.Any(n => n.IsGroup)) continue;
+                sig = sig.GetRange(0, WithoutDirection(sig));
+                // a plain column (or number) needs nothing; a call or an arithmetic expression (x*1) does
+                if (!sig.Any(n => n.IsGroup) && (sig.Count == 1 || (sig.Count == 3 && sig[1].Is(".")))) continue;
                 string k = Key(sig);
                 // selected as it is, or with an alias after it
                 if (!selected.Any(x => x.StartsWith(k, StringComparison.Ordinal) && x.Substring(k.Length).All(ch => char.IsLetterOrDigit(ch) || ch == '_' || ch == '"'))) needed = true;
             }
             if (!needed) return b;
-            var order = Unqualified(b.GetRange(c.Order, oEnd - c.Order));
+            // outside, an item selected with an alias is ordered by that alias (R.D selected as "R.D X" and
+            // also as "to_char(R.D) D": the date X, not the text D); the rest by its unqualified columns
+            var selItems = SplitComma(b.GetRange(d + 1, c.From - d - 1)).Select(x => x.Where(n => n.Sig).ToList()).ToList();
+            var order = new List<N> { W("ORDER"), Sp(), W("BY"), Sp() };
+            bool firstItem = true;
+            foreach (var item in SplitComma(b.GetRange(by + 1, oEnd - by - 1)))
+            {
+                if (!firstItem) order.Add(new N(TK.Sym, ","));
+                firstItem = false;
+                var sig = item.Where(n => n.Sig).ToList();
+                int e = WithoutDirection(sig);
+                string k = Key(sig.GetRange(0, e));
+                var alias = selItems.FirstOrDefault(x => x.Count >= 2 && x[x.Count - 1].K == TK.Word && !x[x.Count - 2].Is(".")
+                    && Key(x.GetRange(0, x[x.Count - 2].Is("AS") ? x.Count - 2 : x.Count - 1)) == k);
+                if (alias == null) { order.AddRange(Unqualified(item)); continue; }
+                order.Add(Sp()); order.Add(W(alias[alias.Count - 1].T));
+                for (int j = e; j < sig.Count; j++) { order.Add(Sp()); order.Add(sig[j]); }
+            }
+            order.Add(Sp());
             var tail = b.GetRange(oEnd, b.Count - oEnd);
             var inner = b.GetRange(0, c.Order);
             Tokens(inner);
@@ -804,7 +975,14 @@ namespace Oracle.ManagedDataAccess.Client
                     i = first;
                 }
                 else if (n.Is("LISTAGG") && nx >= 0 && seq[nx].IsGroup) ListAgg(seq, i, nx);
-                else if (n.Is("NVL") && !afterDot && nx >= 0 && seq[nx].IsGroup && SplitComma(seq[nx].Kids).Count == 2) n.T = "coalesce";
+                else if (n.Is("NVL") && !afterDot && nx >= 0 && seq[nx].IsGroup && SplitComma(seq[nx].Kids).Count == 2)
+                {
+                    n.T = "coalesce";
+                    // NVL(varchar_col, 0): Oracle turns the number into text; a quoted literal takes the first argument's type
+                    var args = SplitComma(seq[nx].Kids);
+                    var a = Trim(args[0]); var b = Trim(args[1]);
+                    if (b.Count == 1 && b[0].K == TK.Num && !(a.Count == 1 && a[0].K == TK.Param)) b[0].T = "'" + b[0].T + "'";
+                }
             }
         }
 

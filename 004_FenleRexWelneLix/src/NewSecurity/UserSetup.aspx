@@ -5,6 +5,7 @@
     <div data-screen>
         <div data-message></div>
         <fieldset>
+            <input type="hidden" name="ORG_ID" value="<%: Session["ORG_ID"] %>" />
             <input type="hidden" name="USERID" />
             <input type="hidden" name="UPDATE" />
             <label>User name <input type="text" name="USERNAME" /></label>
@@ -12,16 +13,34 @@
             <label>Last name <input type="text" name="LAST_NAME" /></label>
             <label>E-mail <input type="email" name="EMAIL" /></label>
             <label>Phone <input type="text" name="PHONE" /></label>
+            <label>Role <input type="text" name="USER_ROLE" /></label>
+            <label>Supervisor <select name="USER_SUPERVISOR" data-source="api/UserSetup/GetDataForDisplay" data-value="USERID" data-text="FULLNAME"></select></label>
+            <label>HR business partner <select name="USER_HRBP" data-source="api/UserSetup/GetDataForDisplay" data-value="USERID" data-text="FULLNAME"></select></label>
+            <label>Menu allowed <select name="MenuAllowed"><option value="Y">Yes</option><option value="N">No</option></select></label>
+            <label>Attendance <select name="ATTENDANCE_TAG"><option value="N">No</option><option value="Y">Yes</option></select></label>
+            <label>Trial extended days <input type="number" name="TRIAL_EXTENDED_DAYS" /></label>
             <label>Active <select name="ACTIVE"><option value="1">Yes</option><option value="0">No</option></select></label>
-            <label>Debug mode <select name="DEBUG_MODE"><option value="N">No</option><option value="Y">Yes</option></select></label>
         </fieldset>
         <button type="button" data-route="api/UserSetup/Save">Save</button>
         <button type="button" data-route="api/UserSetup/{USERID}/SendActivationEmail" data-method="get">Send activation e-mail</button>
         <button type="button" data-clear>New</button>
+        <table data-source="api/UserSetup/{ORG_ID}/GetData" data-columns="USERID,USERNAME,FIRST_NAME,LAST_NAME,EMAIL,PHONE,USER_ROLE,ACTIVE"></table>
+    </div>
+    <div data-screen>
+        <div data-message></div>
         <fieldset>
-            <label>Bulk users (workbook) <input type="file" name="file" /></label>
-            <button type="button" data-route="api/UserSetup/UploadBulkUsers">Upload users</button>
+            <legend>Bulk users</legend>
+            <label>Workbook (Sheet1: user name, first name, last name, e-mail, HR partner, supervisor, application, roles, password, organisation) <input type="file" name="file" /></label>
         </fieldset>
-        <table data-source="api/UserSetup/GetDataForDisplayAll" data-load="api/UserSetup/GetUserInfo?UserId={USERID}"></table>
+        <button type="button" data-route="api/UserSetup/UploadBulkUsers">Upload users</button>
+    </div>
+    <div data-screen>
+        <div data-message></div>
+        <fieldset>
+            <legend>Reset a user's password</legend>
+            <label>User name <input type="text" name="USERNAME" /></label>
+            <label>New password <input type="password" name="PASSWORD" autocomplete="new-password" /></label>
+        </fieldset>
+        <button type="button" data-route="api/UserSetup/ResetPassword">Reset password</button>
     </div>
 </asp:Content>

@@ -63,7 +63,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
                 // Application and user always come from the first record; only MENU_ID varies per
                 // record.
                 string query = "delete from SM_APP_USER_MENU_EXCEPTIONS_T where APPLICATION_ID='" + records[0].APPLICATION_ID.ToString() + "' and USERID='" + EscapeSqlLiteral(Convert.ToString(records[0].USERID)) + "' and MENU_ID='" + record.MENU_ID.ToString() + "'  ";
-                DB.ExecuteQuery(query);
+                DB.ExecuteDML(query);
             }
         }
     }

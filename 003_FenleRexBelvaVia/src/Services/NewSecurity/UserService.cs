@@ -224,6 +224,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
             sbUpdate.Append(", LAST_UPDATE_DATE=" + sysDate);
             sbUpdate.Append(" where USERID=:USERID ");
             DB.ExecuteDML(sbUpdate.ToString(), paramList);
+            BriroTo.UserInfo.Remove(GetLoginUser().ToUpper()); // GetUserInfo(.., FromCache) reads the profile anew
         }
         public string GetInsertQuery(User record)
         {

@@ -66,10 +66,10 @@ namespace FenleRex.WelneLix.Controllers.NewSecurity
         {
             ControllerLogic cLogic = new ControllerLogic(delegate ()
             {
-                Service.Save(record);
                 string msg = "Record Saved Successfully";
                 if (record.MENU_ID != 0)
                     msg = "Record Updated Successfully";
+                Service.Save(record);
 
                 return msg;
             }); return RestApi.GetResponse(cLogic);
@@ -81,10 +81,10 @@ namespace FenleRex.WelneLix.Controllers.NewSecurity
         {
             ControllerLogic cLogic = new ControllerLogic(delegate ()
             {
-                ServiceTab.Save(record);
                 string msg = "Record Saved Successfully";
-                if (record.MENU_ID != 0)
+                if (record.TAB_ID != 0)
                     msg = "Record Updated Successfully";
+                ServiceTab.Save(record);
 
                 return msg;
             }); return RestApi.GetResponse(cLogic);

@@ -45,9 +45,9 @@ namespace FenleRex.WelneLix.Controllers.NewSecurity
         {
             SelleVio.ControllerLogic ControllerLogic = new SelleVio.ControllerLogic(delegate
             {
-                Service.Save(record);
                 string resultMsg = "Record Saved Successfully";
                 if (record.APPLICATION_ID != 0) resultMsg = "Record Updated Successfully";
+                Service.Save(record);
                 return resultMsg;
             });
             return RestApi.GetResponse(ControllerLogic);

@@ -18,7 +18,7 @@ from email.mime.text import MIMEText
 host = sys.argv[1] if len(sys.argv) > 1 else "127.0.0.1"
 port = int(sys.argv[2]) if len(sys.argv) > 2 else 1025
 interval = float(sys.argv[3]) if len(sys.argv) > 3 else 1.0
-top = os.path.dirname(os.path.dirname(os.path.abspath(__file__)))
+top = os.path.dirname(os.path.dirname(os.path.dirname(os.path.abspath(__file__))))
 sent_file = os.path.join(top, "run", "mailqueue.sent")
 
 KEYS = """select coalesce(json_agg(m order by m.message_id), '[]') from (

@@ -38,7 +38,7 @@ create table il_doc_header_t (
     bank_representative_code      varchar,
     bank_representative_name      varchar,
     base_doc_no                   varchar,
-    base_doc_no_key               numeric,
+    base_doc_no_key               varchar,
     basiccontribution             numeric,
     basicortopup                  varchar,
     basic_contribution            numeric,
@@ -311,3 +311,6 @@ create table il_doc_header_t (
     last_updated_by               varchar,
     last_update_date              timestamp(0)
 );
+
+-- DocHeaderUtilityILAS reads a.INDEX_CHANGE_TYPE with every document header (PMDInquiryGTAS GetPolicyPR and the rest).
+alter table il_doc_header_t add column if not exists index_change_type varchar;

@@ -1,7 +1,6 @@
 -- PROVISIONAL_RECEIPT_DETAIL_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
 -- Used by: BulkPrintGL.aspx.cs, CommonParamsGLService.cs, DBServiceChildProvisionalReceipt.cs, DBServiceChildProvisionalReceiptSingleHeader.cs and 5 more
--- Placed here from unqualified use in joins (table not certain): ORIGINAL_TAG
 create table provisional_receipt_detail_t (
     org_id                numeric,
     branch_id             numeric,
@@ -14,7 +13,6 @@ create table provisional_receipt_detail_t (
     gdh_gross_premium     numeric,
     issue_count           varchar,
     master_ref_no         varchar,
-    original_tag          varchar,
     pr_month              varchar,
     pr_year               varchar,
     receipt_no            numeric,

@@ -5,5 +5,9 @@ create table task_stage_t (
     org_id                  numeric,
     active                  varchar,
     task_stage_description  varchar,
-    task_stage_id           numeric
+    task_stage_id           numeric,
+    created_by              varchar,
+    creation_date           timestamp(0),
+    last_updated_by         varchar,
+    last_update_date        timestamp(0)
 );

@@ -6,5 +6,9 @@ create table ticket_reassign_ism_mapp_t (
     ism                 varchar,
     ism_code            varchar,
     ticket_sub_type_id  varchar,
-    ticket_type_id      varchar
+    ticket_type_id      varchar,
+    created_by          varchar,
+    creation_date       timestamp(0),
+    last_updated_by     varchar,
+    last_update_date    timestamp(0)
 );

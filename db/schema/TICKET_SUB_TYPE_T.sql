@@ -13,5 +13,8 @@ create table ticket_sub_type_t (
     ticket_sub_type_id  varchar,
     ticket_type_id      varchar,
     turn_around_time    numeric,
-    created_by          varchar
+    created_by          varchar,
+    creation_date       timestamp(0),
+    last_updated_by     varchar,
+    last_update_date    timestamp(0)
 );

@@ -4,5 +4,9 @@
 create table ticket_type_t (
     org_id             numeric,
     ticket_type_id     varchar,
-    ticket_type_title  varchar
+    ticket_type_title  varchar,
+    created_by         varchar,
+    creation_date      timestamp(0),
+    last_updated_by    varchar,
+    last_update_date   timestamp(0)
 );

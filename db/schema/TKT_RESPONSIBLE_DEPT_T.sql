@@ -4,5 +4,9 @@
 create table tkt_responsible_dept_t (
     org_id      numeric,
     dept_id     varchar,
-    dept_name   varchar
+    dept_name   varchar,
+    created_by  varchar,
+    creation_date  timestamp(0),
+    last_updated_by  varchar,
+    last_update_date  timestamp(0)
 );

@@ -5,5 +5,9 @@ create table tkt_resp_dept_ism_t (
     org_id      numeric,
     dept_id     varchar,
     ism_code    varchar,
-    ism_desc    varchar
+    ism_desc    varchar,
+    created_by  varchar,
+    creation_date  timestamp(0),
+    last_updated_by  varchar,
+    last_update_date  timestamp(0)
 );

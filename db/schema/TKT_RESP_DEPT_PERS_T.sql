@@ -4,5 +4,9 @@
 create table tkt_resp_dept_pers_t (
     org_id      numeric,
     dept_id     numeric,
-    user_id     varchar
+    user_id     varchar,
+    created_by  varchar,
+    creation_date  timestamp(0),
+    last_updated_by  varchar,
+    last_update_date  timestamp(0)
 );

@@ -11,5 +11,7 @@ create table user_project_t (
     project_start_date  timestamp(0),
     project_type        varchar,
     created_by          varchar,
-    creation_date       timestamp(0)
+    creation_date       timestamp(0),
+    last_updated_by     varchar,
+    last_update_date    timestamp(0)
 );

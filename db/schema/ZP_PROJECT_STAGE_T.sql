@@ -8,5 +8,9 @@ create table zp_project_stage_t (
     project_id       numeric,
     stage_closed_by  varchar,
     start_date       timestamp(0),
-    task_stage_id    numeric
+    task_stage_id    numeric,
+    created_by       varchar,
+    creation_date    timestamp(0),
+    last_updated_by  varchar,
+    last_update_date  timestamp(0)
 );

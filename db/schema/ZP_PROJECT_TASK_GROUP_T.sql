@@ -5,5 +5,9 @@ create table zp_project_task_group_t (
     org_id         numeric,
     group_name     varchar,
     project_id     numeric,
-    task_group_id  numeric
+    task_group_id  numeric,
+    created_by     varchar,
+    creation_date  timestamp(0),
+    last_updated_by  varchar,
+    last_update_date  timestamp(0)
 );

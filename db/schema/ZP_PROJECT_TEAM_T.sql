@@ -7,5 +7,7 @@ create table zp_project_team_t (
     team_id        numeric,
     user_id        varchar,
     created_by     varchar,
-    creation_date  timestamp(0)
+    creation_date  timestamp(0),
+    last_updated_by  varchar,
+    last_update_date  timestamp(0)
 );

@@ -6,5 +6,9 @@ create table zp_supervisor_hierarchy_t (
     effective_end_date    timestamp(0),
     effective_start_date  timestamp(0),
     supervisor_id         varchar,
-    user_id               varchar
+    user_id               varchar,
+    created_by            varchar,
+    creation_date         timestamp(0),
+    last_updated_by       varchar,
+    last_update_date      timestamp(0)
 );

@@ -6,5 +6,9 @@ create table zp_task_stage_mapping_t (
     close_flag     varchar,
     project_id     numeric,
     task_id        numeric,
-    task_stage_id  numeric
+    task_stage_id  numeric,
+    created_by        varchar,
+    creation_date     timestamp(0),
+    last_updated_by   varchar,
+    last_update_date  timestamp(0)
 );

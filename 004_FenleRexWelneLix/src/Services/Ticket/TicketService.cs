@@ -103,7 +103,7 @@ namespace FenleRex.WelneLix.Services.Ticket
         }
         public DataTable GetTicket(FenleRex.WelneLix.Models.Ticket.TicketModel model)
         {
-            string SelectQry = "select TICKET_ID,TICKET_DETAIL from TICKET_T WHERE DOCUMENT_NO='" + SqlText(model.DOCUMENT_NO) + "' and org_id=" + model.OrgId.ToString() + "";
+            string SelectQry = "select TICKET_ID,TICKET_DETAIL from TICKET_T WHERE DOCUMENT_NO='" + SqlText(model.DOCUMENT_NO) + "' and org_id=" + SqlLiteral(model.ORG_ID) + "";
 
             return DB.ExecuteQuery(SelectQry);
         }
@@ -211,9 +211,10 @@ namespace FenleRex.WelneLix.Services.Ticket
             FromTable.Append(" LEFT JOIN IL_DOC_CLIENT_PERS_INFO_T pers ON (pers.ORG_ID=IL.ORG_ID AND pers.BRANCH_ID=IL.BRANCH_ID AND IL.MAIN_PRODUCT_CODE=pers.MAIN_PRODUCT_CODE AND IL.SUB_PRODUCT_CODE=pers.SUB_PRODUCT_CODE AND IL.TAKAFUL_TYPE = pers.TAKAFUL_TYPE AND IL.DOCUMENT_TYPE = pers.DOCUMENT_TYPE AND IL.DOCUMENT_NO = pers.DOCUMENT_NO AND IL.RECORD_TYPE = pers.RECORD_TYPE AND IL.DOCUMENT_YEAR = pers.DOCUMENT_YEAR AND IL.ISSUE_COUNT = pers.ISSUE_COUNT AND IL.ENDORSEMENT_NO = pers.ENDORSEMENT_NO AND IL.APPLICATION_ID = pers.APPLICATION_ID AND il.CLIENT_CODE = pers.CLIENT_CODE) ");
             FromTable.Append(" LEFT JOIN IL_DOC_CONTACT_T contact ON (contact.ORG_ID=IL.ORG_ID AND contact.BRANCH_ID=IL.BRANCH_ID AND IL.MAIN_PRODUCT_CODE=contact.MAIN_PRODUCT_CODE AND IL.SUB_PRODUCT_CODE=contact.SUB_PRODUCT_CODE AND  IL.TAKAFUL_TYPE = contact.TAKAFUL_TYPE AND IL.DOCUMENT_TYPE = contact.DOCUMENT_TYPE AND IL.DOCUMENT_NO = contact.DOCUMENT_NO AND IL.RECORD_TYPE = contact.RECORD_TYPE AND IL.DOCUMENT_YEAR = contact.DOCUMENT_YEAR AND IL.ISSUE_COUNT = contact.ISSUE_COUNT AND IL.ENDORSEMENT_NO = contact.ENDORSEMENT_NO AND IL.APPLICATION_ID = contact.APPLICATION_ID AND IL.CLIENT_CODE = contact.CLIENT_CODE AND contact.ENTRY_TYPE = 'CL')");
             FromTable.Append(" left join GLAS_CLIENT_SETUP_T f on (a.ORG_ID = f.ORG_ID and IL.CLIENT_CODE = f.CLIENT_CODE) ");
-            FromTable.Append(" left outer join IL_DOC_STATUS_SETUP_T c on (il.ORG_ID = c.ORG_ID and il.UNDWT_STATUS = c.STATUS_CODE) ");
-            FromTable.Append(" left outer join il_decision_setup_t d ON ( a.org_id = c.org_id AND il.undwt_decision = d.decision_code ) ");
-            FromTable.Append(@" left join IL_DOC_HISTORY_T h on il.org_id=h.org_id and il.branch_id=h.branch_id and il.main_product_code=h.main_product_code and il.sub_product_code=h.sub_product_code and il.takaful_type=h.takaful_type and il.document_type=h.document_type and il.document_no=h.document_no and il.record_type=h.record_type and il.document_year=h.document_year and il.issue_count=h.issue_count and il.endorsement_no=h.endorsement_no and il.application_id=h.application_id and h.STATUS_CODE = c.STATUS_CODE and h.DECISION_CODE = d.DECISION_CODE 
+            // The status and decision setups are st and dc: c and d already name the sub type and the department.
+            FromTable.Append(" left outer join IL_DOC_STATUS_SETUP_T st on (il.ORG_ID = st.ORG_ID and il.UNDWT_STATUS = st.STATUS_CODE) ");
+            FromTable.Append(" left outer join il_decision_setup_t dc ON ( a.org_id = st.org_id AND il.undwt_decision = dc.decision_code ) ");
+            FromTable.Append(@" left join IL_DOC_HISTORY_T h on il.org_id=h.org_id and il.branch_id=h.branch_id and il.main_product_code=h.main_product_code and il.sub_product_code=h.sub_product_code and il.takaful_type=h.takaful_type and il.document_type=h.document_type and il.document_no=h.document_no and il.record_type=h.record_type and il.document_year=h.document_year and il.issue_count=h.issue_count and il.endorsement_no=h.endorsement_no and il.application_id=h.application_id and h.STATUS_CODE = st.STATUS_CODE and h.DECISION_CODE = dc.DECISION_CODE 
                  and h.serial_no=(select max(h2.serial_no) from IL_DOC_HISTORY_T h2 where h2.org_id=h.org_id and h2.branch_id=h.branch_id and h2.main_product_code=h.main_product_code and 
 h2.sub_product_code=h.sub_product_code and h2.takaful_type=h.takaful_type and h2.document_type=h.document_type and
 h2.document_no=h.document_no and h2.record_type=h.record_type and h2.document_year=h.document_year and h2.issue_count=h.issue_count
@@ -259,7 +260,7 @@ and h2.endorsement_no=h.endorsement_no and h2.application_id=h.application_id an
             WhereClause.Append(" order by h.SERIAL_NO desc ");
 
             StringBuilder Columns = new StringBuilder(@"'' as EXCEED_DAYS,h.SERIAL_NO,h.STATUS_CODE,case a.operation_mode when 'S' then 'Single' when 'T' then 'Team' else '' end as OP_MODE,f.client_desc,BR.BRANCH_DESC,IL.BRANCH_ID,to_char(a.CLOSED_AT,'DD/MM/YYYY HH24:MI:SS')CLOSED_AT,a.COMPLETION_ATTACHMENT,'' TICKET_END_DATE,(" + MilaRo.NVL + "(c.TURN_AROUND_TIME,0))TURN_AROUND_TIME,th.CREATED_BY AS LAST_ATTENDED_BY,to_char(th.CREATION_DATE,'DD/MM/YYYY HH24:MI:SS')LAST_ATTENDED_AT,to_char(th.NEXT_FOLLOW_UP,'DD/MM/YYYY HH24:MI:SS')NEXT_FOLLOW_UP ,a.*,B.TICKET_TYPE_TITLE,C.TICKET_SUB_TITLE,to_char(a.CREATION_DATE,'DD-MM-YYYY HH24:MI:SS')CREATED_AT,D.DEPT_NAME,a.TICKET_REF_NO");
-            Columns.Append(",IL.SUBMIT_TAG,IL.REJECTED_TAG,A.TICKET_DETAIL,IL.CANCEL_TAG,IL.REVISED_TAG,IL.CONVERT_TAG,IL.CONVERTED_POLICY_NO,IL.DOCUMENT_TYPE,IL.LOCK_TAG,IL.POSTING_TAG,c.STATUS_DESC ");
+            Columns.Append(",IL.SUBMIT_TAG,IL.REJECTED_TAG,A.TICKET_DETAIL,IL.CANCEL_TAG,IL.REVISED_TAG,IL.CONVERT_TAG,IL.CONVERTED_POLICY_NO,IL.DOCUMENT_TYPE,IL.LOCK_TAG,IL.POSTING_TAG,st.STATUS_DESC ");
 
 
             string SelectStatement = new StringBuilder("select ").Append(Columns).Append(" from ").Append(FromTable).Append(" ").Append(WhereClause).ToString();

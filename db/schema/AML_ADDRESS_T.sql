@@ -4,7 +4,7 @@
 create table aml_address_t (
     address_id      numeric,
     city            varchar,
-    country         numeric,
+    country         varchar,
     header_id       numeric,
     note            varchar,
     state_province  varchar,

@@ -6,7 +6,7 @@ create table aml_alias_t (
     alias_name        varchar,
     city_of_birth     varchar,
     country_of_birth  varchar,
-    date_of_birth     timestamp(0),
+    date_of_birth     varchar,
     header_id         numeric,
     note              varchar,
     quality           varchar,

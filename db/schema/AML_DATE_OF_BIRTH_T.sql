@@ -8,7 +8,7 @@ create table aml_date_of_birth_t (
     header_id         numeric,
     note              varchar,
     to_year           varchar,
-    type_of_date      timestamp(0),
+    type_of_date      varchar,
     year_value        numeric,
     created_by        varchar,
     creation_date     timestamp(0)

@@ -17,6 +17,6 @@ create table aml_eu_alias_t (
     regulationlanguage  varchar,
     regulationtype      varchar,
     remarks             varchar,
-    title               numeric,
+    title               varchar,
     wholename           varchar
 );

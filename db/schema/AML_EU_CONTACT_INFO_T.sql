@@ -5,6 +5,5 @@ create table aml_eu_contact_info_t (
     addressid   numeric,
     header_id   numeric,
     key         varchar,
-    value       varchar,
-    wholename   varchar
+    value       varchar
 );

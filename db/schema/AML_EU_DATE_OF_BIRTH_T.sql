@@ -8,7 +8,7 @@ create table aml_eu_date_of_birth_t (
     city                varchar,
     countrydescription  varchar,
     countryiso2code     varchar,
-    dateofbirthid       timestamp(0),
+    dateofbirthid       numeric,
     dayofmonth          varchar,
     header_id           numeric,
     monthofyear         varchar,

@@ -3,6 +3,6 @@
 -- Used by: EUListService.cs, ListSelectService.cs
 create table aml_eu_subject_type_t (
     classificationcode  varchar,
-    code                numeric,
+    code                varchar,
     header_id           numeric
 );

@@ -3,7 +3,7 @@
 -- Used by: UNListService.cs
 create table aml_place_of_birth_t (
     city               varchar,
-    country            numeric,
+    country            varchar,
     header_id          numeric,
     note               varchar,
     place_of_birth_id  numeric,

@@ -321,12 +321,14 @@ namespace FenleRex.WelneLix.CalvoVio
         public const int RATE_TYPE_YEAR_WISE_DISCOUNT_GROSS = 7;
         public const int RATE_TYPE_YEAR_WISE_TARGET_CASH_VALUE = 8;
 
-        // Benefit NATURE_CODE and CALCULATION_TYPE codes; not shown in the code.
+        // Benefit NATURE_CODE and CALCULATION_TYPE codes; not shown in the code. The calculation types are the
+        // CALCULATION_TYPE_IL codes of GLAS_BENEFIT_SETUP_T (a number; MappingCalculationType): 3 a percentage of the
+        // contribution, 2 per thousand of the monthly amount.
         public const string BENEFIT_NATURE_LIFE = "L";
         public const string BENEFIT_NATURE_ACCIDENT = "A";
         public const string BENEFIT_NATURE_BOTH = "B";
-        public const string CALCULATION_TYPE_BASED_ON_CONTRIBUTION = "C";
-        public const string CALCULATION_TYPE_BASED_ON_MONTHLY_INCOME = "M";
+        public const string CALCULATION_TYPE_BASED_ON_CONTRIBUTION = "3";
+        public const string CALCULATION_TYPE_BASED_ON_MONTHLY_INCOME = "2";
 
         #endregion Rates and benefits
 

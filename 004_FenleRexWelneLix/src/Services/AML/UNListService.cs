@@ -32,7 +32,8 @@ namespace FenleRex.WelneLix.Services.AML
 
             // The load is synchronous, over the network, and reads the whole document into memory
             // before parsing starts.
-            XDocument xDoc = XDocument.Load("https://scsanctions.un.org/resources/xml/en/consolidated.xml");
+            // The list's address is the setting aml_un_list_url (Web.config), else the UN's own.
+            XDocument xDoc = XDocument.Load(System.Configuration.ConfigurationManager.AppSettings["aml_un_list_url"] ?? "https://scsanctions.un.org/resources/xml/en/consolidated.xml");
 
             /*STEP 1 : Parse UNList Tables */
             DataSet ds = new DataSet();

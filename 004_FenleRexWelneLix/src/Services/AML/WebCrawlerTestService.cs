@@ -663,7 +663,9 @@ namespace FenleRex.WelneLix.Services.AML
             // The keyword goes inside a URL-encoded JSON object wrapped in single quotes. The
             // query asks for the first 10 articles (offset 0, size 10), newest first by
             // display_date.
-            string QueryString = "https://www.reuters.com/pf/api/v3/content/fetch/articles-by-search-v2?query=%7B%22keyword%22%3A%22'" + keyword + "'%22%2C%22offset%22%3A0%2C%22orderby%22%3A%22display_date%3Adesc%22%2C%22size%22%3A10%2C%22website%22%3A%22reuters%22%7D&d=98&_website=reuters";
+            // The search address is the setting aml_news_search_url (Web.config), else Reuters' own.
+            string searchUrl = System.Configuration.ConfigurationManager.AppSettings["aml_news_search_url"] ?? "https://www.reuters.com/pf/api/v3/content/fetch/articles-by-search-v2";
+            string QueryString = searchUrl + "?query=%7B%22keyword%22%3A%22'" + keyword + "'%22%2C%22offset%22%3A0%2C%22orderby%22%3A%22display_date%3Adesc%22%2C%22size%22%3A10%2C%22website%22%3A%22reuters%22%7D&d=98&_website=reuters";
             string responselist = URLRequest(QueryString);
 
 

@@ -238,7 +238,7 @@ namespace FenleRex.WelneLix.Services.Travel
 
                 string SELECTQUERY2 = "SELECT SUM(H.INSTRUMENT_AMOUNT) PAID_AMOUNT,(I.TOTAL_PAYABLE - (" + MilaRo.NVL + "(SUM(H.INSTRUMENT_AMOUNT), 0)))AS REMAINING_AMOUNT  FROM TRAVEL_INVOICE_HEADER_T I";
                 SELECTQUERY2 += "                    LEFT JOIN TRAVEL_PR_DETAIL_T H ON(I.ORG_ID= H.ORG_ID  AND I.INVOICE_NO= H.INVOICE_NO and h.pr_no!= " + model.PR_NO.ToString() + " )  ";
-                SELECTQUERY2 += "                    Where I.AGENT like '%'||:AGENT_ID||'%' AND " + MilaRo.NVL + "(I.SETTLED_TAG,'N') <> 'Y' AND I.INVOICE_NO = " + model.INVOICE_NO.ToString() + " and I.ORG_ID = " + model.OrgId.ToString() + " and I.BRANCH_ID=" + model.BranchId.ToString() + " GROUP BY(I.TOTAL_PAYABLE) order by I.INVOICE_NO ASC";
+                SELECTQUERY2 += "                    Where I.AGENT like '%'||:AGENT_ID||'%' AND " + MilaRo.NVL + "(I.SETTLED_TAG,'N') <> 'Y' AND I.INVOICE_NO = " + model.INVOICE_NO.ToString() + " and I.ORG_ID = " + model.OrgId.ToString() + " and I.BRANCH_ID=" + model.BranchId.ToString() + " GROUP BY(I.TOTAL_PAYABLE)";
                 OracleParameter[] agentParam2 = { new OracleParameter("AGENT_ID", model.AGENT_ID) };
 
                 dt.Columns.Add("PAYABLE_LEFT",typeof(System.String));
@@ -457,6 +457,7 @@ namespace FenleRex.WelneLix.Services.Travel
                 {
                     string query = "insert into TRAVEL_PR_DETAIL_T ( ";
                     query += "ORG_ID ";
+                    query += ",BRANCH_ID ";
                     query += ",PR_NO ";
                     query += ",INVOICE_NO ";
                     query += ",TOTAL_CONTRIBUTION ";
@@ -468,6 +469,7 @@ namespace FenleRex.WelneLix.Services.Travel
                     query += ",LAST_UPDATE_DATE )";
                     query += " values (  ";
                     query = query + "'" + pr.ORG_ID.ToString() + "'  ";
+                    query = query + ",'" + record.BranchId.ToString() + "'  ";
                     query = query + ",'" + record.PR_NO.ToString() + "'  ";
                     query = query + ",'" + pr.INVOICE_NO.ToString() + "'  ";
                     query = query + ",'" + pr.TOTAL_CONTRIBUTION.ToString() + "'  ";

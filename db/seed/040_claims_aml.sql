@@ -1,0 +1,103 @@
+-- Claims, AML, investment and travel (issue 11): one application per area and the menu entries of their pages.
+-- Risk management has no pages, so it gets no application.
+select pg_temp.seed_app(30, 'Claims', 'CLM');
+select pg_temp.seed_app(31, 'Anti Money Laundering', 'AML');
+select pg_temp.seed_app(32, 'Investment', 'INV');
+select pg_temp.seed_app(33, 'Travel', 'TRV');
+
+select pg_temp.seed_menu(30, 'Claims', 'Claim Registration', 'ClaimEntity/ClaimRegistration.aspx');
+select pg_temp.seed_menu(30, 'Claims', 'Claim Processing', 'ClaimEntity/ClaimProcessing.aspx');
+select pg_temp.seed_menu(30, 'Claims', 'Claim Documents of the Insured', 'ClaimEntity/DocumentClaimInsuredEntity.aspx');
+select pg_temp.seed_menu(30, 'IL Claims', 'IL Claim Registration', 'ILClaim/ILClaimRegistration.aspx');
+select pg_temp.seed_menu(30, 'IL Claims', 'IL Claim Processing', 'ILClaim/ILClaimProcessing.aspx');
+select pg_temp.seed_menu(30, 'GH Claims', 'GH Claim Registration', 'GHCLaims/GHClaimRegistration.aspx');
+select pg_temp.seed_menu(30, 'GH Claims', 'GH Claim Processing', 'GHCLaims/GHClaimProcessing.aspx');
+select pg_temp.seed_menu(30, 'Claim Live Utility', 'Claim Live Upload Utility', 'ClaimLiveUtility/ClaimLiveUploadUtility.aspx');
+
+select pg_temp.seed_menu(31, 'AML', 'AML List Selection', 'AML/ListSelect.aspx');
+select pg_temp.seed_menu(31, 'AML', 'UN Sanctions List', 'AML/UNList.aspx');
+select pg_temp.seed_menu(31, 'AML', 'EU Sanctions List', 'AML/EUList.aspx');
+select pg_temp.seed_menu(31, 'AML', 'UK Sanctions List', 'AML/UKList.aspx');
+select pg_temp.seed_menu(31, 'AML', 'US Sanctions List', 'AML/USList.aspx');
+select pg_temp.seed_menu(31, 'AML', 'PEP List', 'AML/PEPList.aspx');
+select pg_temp.seed_menu(31, 'AML', 'NACTA List', 'AML/NACTAList.aspx');
+select pg_temp.seed_menu(31, 'AML', 'UN Entity Details', 'AML/EntityDetails.aspx');
+select pg_temp.seed_menu(31, 'AML', 'EU Entity Details', 'AML/EntityDetails_EU.aspx');
+select pg_temp.seed_menu(31, 'AML', 'UK Entity Details', 'AML/EntityDetails_UK.aspx');
+select pg_temp.seed_menu(31, 'AML', 'US Entity Details', 'AML/EntityDetails_US.aspx');
+select pg_temp.seed_menu(31, 'AML', 'PEP Entity Details', 'AML/EntityDetails_PEP.aspx');
+select pg_temp.seed_menu(31, 'AML', 'AML Web Crawling', 'AML/WebCrawlingTest.aspx');
+
+select pg_temp.seed_menu(32, 'Investment', 'Share Issuing Company Setup', 'Investment/ShareIssuingCompanySetup.aspx');
+select pg_temp.seed_menu(32, 'Investment', 'Mutual Fund Setup', 'Investment/MutualFundSetup.aspx');
+select pg_temp.seed_menu(32, 'Investment', 'Order Entry', 'Investment/OrderEntry.aspx');
+select pg_temp.seed_menu(32, 'Investment', 'Order Execution', 'Investment/OrderExecution.aspx');
+select pg_temp.seed_menu(32, 'Investment', 'My Portfolios', 'Investment/MyPortfolios.aspx');
+select pg_temp.seed_menu(32, 'Investment', 'Pledge Entry', 'Investment/PledgeEntry.aspx');
+select pg_temp.seed_menu(32, 'Investment', 'TFC Entry', 'Investment/TFCEntry.aspx');
+select pg_temp.seed_menu(32, 'Investment', 'Dividend Receipt', 'Investment/DividendReceipt.aspx');
+select pg_temp.seed_menu(32, 'Investment', 'Bonus / Right Certificate Setup', 'Investment/BonusRightCertificateSetup.aspx');
+select pg_temp.seed_menu(32, 'Investment', 'Distinctive Certificate Numbers Entry', 'Investment/DistinctiveCertificateNumbersEntry.aspx');
+select pg_temp.seed_menu(32, 'Investment', 'Investment Opening Balances', 'Investment/InvestmentOpeningBalances.aspx');
+select pg_temp.seed_menu(32, 'Investment', 'Due Coupon List Inquiry', 'Investment/DueCouponlistInquiry.aspx');
+select pg_temp.seed_menu(32, 'Investment', 'Maturity List Inquiry', 'Investment/MaturityListInquiry.aspx');
+
+select pg_temp.seed_menu(33, 'Travel Setups', 'Travel Benefit Setup', 'TravelSetups/BenefitSetup.aspx');
+select pg_temp.seed_menu(33, 'Travel Setups', 'Travel Plan Setup', 'TravelSetups/PlanSetup.aspx');
+select pg_temp.seed_menu(33, 'Travel Setups', 'Travel Invoice Process', 'TravelSetups/TravelInvoiceProcess.aspx');
+select pg_temp.seed_menu(33, 'Travel Setups', 'Travel Invoice Inquiry', 'TravelSetups/TravelInvoiceInquiry.aspx');
+select pg_temp.seed_menu(33, 'Travel Setups', 'Travel Payment Receipt', 'TravelSetups/TravelPaymentReceipt.aspx');
+
+-- The required field of the travel benefit setup screen (its container), checked by DBService.CheckMandatoryValues.
+insert into sm_mandatory_fields_t (org_id, container_id, field_id, field_label, table_name, visible)
+values (1, 'TravelBenefitSetup', 'BENEFIT_DESC', 'Benefit', 'TRAVEL_BENEFIT_T', 'Y');
+
+-- Claim periods of the claims application (PeriodSetupService reads TK_PERIOD_SETUP_T for the claim's application).
+insert into tk_period_setup_t (org_id, branch_id, application_id, fiscal_year, periond_number, start_period, from_date, to_date,
+    undwt_status, claim_status, undwt_freeze_tag, claim_freeze_tag, status, created_by, creation_date)
+select 1, 1, 30, y::varchar, 1, 'Y', make_date(y, 1, 1), make_date(y, 12, 31), 'O', 'O', 'N', 'N', 'O', 'seed', localtimestamp(0)
+  from generate_series(2024, 2030) y;
+
+-- Claim numbers (ClaimRegistrationUtility.GetNewDocNo: key CLAIM_NO, one series per organisation, branch, product,
+-- application and claim year) and claim reference numbers (CLAIM_REFERENCE, IL_CLAIM_REFERENCE, GH_CLAIM_REFERENCE).
+insert into num_gen_setup_hd_t (org_id, numgen_id, number_length) values (1, 'CLAIM_NO', '6');
+insert into num_gen_setup_dtl_t (org_id, numgen_id, numgen_dtl_id, column_id, column_type, numgen_desc) values
+    (1, 'CLAIM_NO', '1', 'ORG_ID', 'C', 'Organisation'),
+    (1, 'CLAIM_NO', '2', 'BRANCH_ID', 'C', 'Branch'),
+    (1, 'CLAIM_NO', '3', 'SUB_PRODUCT_CODE', 'C', 'Product'),
+    (1, 'CLAIM_NO', '4', 'APPLICATION_ID', 'C', 'Application'),
+    (1, 'CLAIM_NO', '5', 'CLAIM_YEAR', 'C', 'Claim year');
+insert into doc_ref_format_dtl_t (org_id, code, doc_ref_id, display_order, expression_type, expression_value) values
+    (1, 'CLAIM_REFERENCE', 1, 1, 'F', 'CLM-'),
+    (1, 'CLAIM_REFERENCE', 2, 2, 'S', 'LOSS_TYPE'),
+    (1, 'CLAIM_REFERENCE', 3, 3, 'F', '-'),
+    (1, 'CLAIM_REFERENCE', 4, 4, 'S', 'CLAIM_YEAR'),
+    (1, 'CLAIM_REFERENCE', 5, 5, 'F', '-'),
+    (1, 'CLAIM_REFERENCE', 6, 6, 'S', 'CLAIM_NO'),
+    (1, 'IL_CLAIM_REFERENCE', 1, 1, 'F', 'ILC-'),
+    (1, 'IL_CLAIM_REFERENCE', 2, 2, 'S', 'CLAIM_YEAR'),
+    (1, 'IL_CLAIM_REFERENCE', 3, 3, 'F', '-'),
+    (1, 'IL_CLAIM_REFERENCE', 4, 4, 'S', 'CLAIM_NO'),
+    (1, 'GH_CLAIM_REFERENCE', 1, 1, 'F', 'GHC-'),
+    (1, 'GH_CLAIM_REFERENCE', 2, 2, 'S', 'CLAIM_YEAR'),
+    (1, 'GH_CLAIM_REFERENCE', 3, 3, 'F', '-'),
+    (1, 'GH_CLAIM_REFERENCE', 4, 4, 'S', 'CLAIM_NO');
+
+-- General parameters of the claims application that the claim screens' SQL joins by name (GEN_PARAM_SETUPHD_T by
+-- application id): the assessment statuses (ClaimProcessingService.GetClaimAssessment), the claim cancellation and
+-- reopen reasons.
+create function pg_temp.claims_param(p_app numeric, p_name varchar, p_rows varchar) returns void language plpgsql as $$
+declare
+    v_setup numeric;
+    v_item  varchar;
+    v_n     integer := 0;
+begin
+    select coalesce(max(setup_id), 0) + 1 into v_setup from gen_param_setuphd_t where org_id = 1 and application_id = p_app;
+    insert into gen_param_setuphd_t (org_id, application_id, setup_id, setup_name, active) values (1, p_app, v_setup, p_name, 'Y');
+    foreach v_item in array string_to_array(p_rows, '|') loop
+        v_n := v_n + 1;
+        insert into gen_param_setup_dtl_t (org_id, application_id, setup_id, code, abbreviation, description, active, display_order, default_tag)
+        values (1, p_app, v_setup, v_n, split_part(v_item, '=', 1), split_part(v_item, '=', 2), 'Y', v_n, case when v_n = 1 then 'Y' else 'N' end);
+    end loop;
+end $$;
+select pg_temp.claims_param(30, 'ASSESSMENT STATUS', 'P=Pending|A=Approved|R=Rejected|D=Declined|C=Cancelled');

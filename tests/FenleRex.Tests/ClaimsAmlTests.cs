@@ -1,0 +1,359 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Text;
+using System.Text.RegularExpressions;
+using Newtonsoft.Json.Linq;
+using Oracle.ManagedDataAccess.Client;
+using Xunit;
+
+namespace FenleRex.Tests
+{
+    /// <summary>
+    /// Claims, AML, investment and travel screens (issue 11) opened from the menu, and their jobs over HTTP signed in
+    /// as admin: generic saves through the screen's own hidden fields, the area routes, and the code's own messages.
+    /// </summary>
+    public class ClaimsAmlTests
+    {
+        const int Claims = 30, Aml = 31, Investment = 32, Travel = 33;
+
+        public static IEnumerable<object[]> Pages()
+        {
+            foreach (var p in new[] { "ClaimEntity/ClaimRegistration.aspx", "ClaimEntity/ClaimProcessing.aspx", "ClaimEntity/DocumentClaimInsuredEntity.aspx",
+                "ILClaim/ILClaimRegistration.aspx", "ILClaim/ILClaimProcessing.aspx", "GHCLaims/GHClaimRegistration.aspx", "GHCLaims/GHClaimProcessing.aspx",
+                "ClaimLiveUtility/ClaimLiveUploadUtility.aspx" })
+                yield return new object[] { Claims, p };
+            foreach (var p in new[] { "ListSelect", "UNList", "EUList", "UKList", "USList", "PEPList", "NACTAList", "EntityDetails", "EntityDetails_EU",
+                "EntityDetails_UK", "EntityDetails_US", "EntityDetails_PEP", "WebCrawlingTest" })
+                yield return new object[] { Aml, "AML/" + p + ".aspx" };
+            foreach (var p in new[] { "ShareIssuingCompanySetup", "MutualFundSetup", "OrderEntry", "OrderExecution", "MyPortfolios", "PledgeEntry", "TFCEntry",
+                "DividendReceipt", "BonusRightCertificateSetup", "DistinctiveCertificateNumbersEntry", "InvestmentOpeningBalances", "DueCouponlistInquiry",
+                "MaturityListInquiry" })
+                yield return new object[] { Investment, "Investment/" + p + ".aspx" };
+            foreach (var p in new[] { "BenefitSetup", "PlanSetup", "TravelInvoiceProcess", "TravelInvoiceInquiry", "TravelPaymentReceipt" })
+                yield return new object[] { Travel, "TravelSetups/" + p + ".aspx" };
+        }
+
+        static readonly Dictionary<int, HttpClient> clients = new Dictionary<int, HttpClient>();
+
+        static HttpClient Client(int app)
+        {
+            lock (clients)
+            {
+                HttpClient http;
+                if (!clients.TryGetValue(app, out http)) clients[app] = http = Host.PageClient(app);
+                return http;
+            }
+        }
+
+        /// <summary>Each screen is in its application's menu and opens with its form: fields and a route to call.</summary>
+        [Theory, MemberData(nameof(Pages))]
+        public void Page_opens_from_the_menu_with_its_form(int app, string path)
+        {
+            Assert.NotEqual("0", Scalar("select count(*) from sm_application_menu_t where application_id = :A and menu_url = :U",
+                new OracleParameter("A", app), new OracleParameter("U", path)));
+            string html = Host.OpenPage(Client(app), path);
+            Assert.Contains("data-screen", html);
+            Assert.Matches("<(input|select|textarea)[^>]+name=", html);
+            Assert.Matches("data-(route|source)=\"api/", html);
+        }
+
+        static string Unique(string prefix) { return prefix + Guid.NewGuid().ToString("N").Substring(0, 8); }
+
+        static string Json(object o) { return Newtonsoft.Json.JsonConvert.SerializeObject(o); }
+
+        static string Scalar(string sql, params OracleParameter[] p)
+        {
+            var t = Db.Query(sql, p);
+            return t.Rows.Count == 0 ? null : t.Rows[0][0].ToString();
+        }
+
+        static string Post(HttpClient http, string route, object body)
+        {
+            var r = http.PostAsync(route, new StringContent(body as string ?? Json(body), Encoding.UTF8, "application/json")).Result;
+            string text = r.Content.ReadAsStringAsync().Result;
+            Assert.True(r.StatusCode == HttpStatusCode.OK || r.StatusCode == HttpStatusCode.BadRequest, route + " answered " + (int)r.StatusCode + ": " + text);
+            return text;
+        }
+
+        static string Get(HttpClient http, string route)
+        {
+            var r = http.GetAsync(route).Result;
+            string text = r.Content.ReadAsStringAsync().Result;
+            Assert.True(r.StatusCode == HttpStatusCode.OK, route + " answered " + (int)r.StatusCode + ": " + text);
+            return text;
+        }
+
+        /// <summary>
+        /// The generic save of a screen (api/DB/SaveDataSecure) with the hidden fields the page carries (encrypted table,
+        /// child class, serial, duplicate and mandatory checks, date fields; "hidden" names another encrypted table field
+        /// of the page) and the given columns; answers the column values as the save left them (its numbers put in).
+        /// </summary>
+        static JObject Save(HttpClient http, string page, string tableField, params string[] columns)
+        {
+            string html = Host.OpenPage(http, page);
+            var body = new Dictionary<string, object>();
+            foreach (Match m in Regex.Matches(html, "<input type=\"hidden\" name=\"(\\w+)\" value=\"([^\"]*)\""))
+                if (new[] { "child_class", "snofield", "duplicate_name_field", "mandatory_check", "container_id", "datefields", "IncludeAuditCols" }.Contains(m.Groups[1].Value))
+                    body[m.Groups[1].Value] = WebUtility.HtmlDecode(m.Groups[2].Value);
+            body["TableName"] = WebUtility.HtmlDecode(Regex.Match(html, "name=\"" + tableField + "\" value=\"([^\"]*)\"").Groups[1].Value);
+            if (tableField != "TableName") { body.Remove("child_class"); body.Remove("duplicate_name_field"); body["snofield"] = columns[0].Split('=')[0]; }
+            body["Columns"] = columns.Select(c => c.Split('=')[0]).ToArray();
+            body["Values"] = columns.Select(c => c.Substring(c.IndexOf('=') + 1)).ToArray();
+            var answer = JObject.Parse(Post(http, "api/DB/SaveDataSecure", body));
+            var saved = JObject.Parse((string)answer["data"]);
+            var result = new JObject { ["message"] = answer["message"], ["MaxValue"] = saved["MaxValue"] };
+            var cols = saved["Columns"].Select(c => (string)c).ToArray();
+            var vals = saved["Values"].Select(v => (string)v).ToArray();
+            for (int i = 0; i < cols.Length; i++) result[cols[i]] = vals[i];
+            return result;
+        }
+
+        /// <summary>
+        /// A group life policy of the claims application with one insured member and one benefit, as document issuance
+        /// leaves it (TK_DOC_HEADER_T, GLAS_DOC_INSURED_ITEMS_T, GLAS_DOC_INSURED_BENEFIT_T), cover around today.
+        /// </summary>
+        static void NewPolicy(string policyNo, string docNo, int benefit, decimal sumAssured)
+        {
+            var from = new OracleParameter("F", DateTime.Today.AddDays(-200));
+            var to = new OracleParameter("T", DateTime.Today.AddDays(165));
+            Db.Execute("insert into tk_doc_header_t (org_id, branch_id, application_id, product_code, sub_product_code, takaful_type, document_type, document_no, " +
+                "document_year, record_type, issue_count, endorsement_no, master_ref_no, gdh_doc_reference_no, gdh_comm_date, gdh_expiry_date, gdh_issue_date, pps_party_code) " +
+                "values (1, 1, 30, '1', '101', 'D', 'P', :D, '2026', 'O', 0, 0, :P, :P2, :F, :T, :F2, 501)",
+                new OracleParameter("D", docNo), new OracleParameter("P", policyNo), new OracleParameter("P2", policyNo), from, to, new OracleParameter("F2", DateTime.Today.AddDays(-200)));
+            Db.Execute("insert into glas_doc_insured_items_t (org_id, branch_id, application_id, product_code, sub_product_code, takaful_type, document_type, document_no, " +
+                "document_year, record_type, issue_count, endorsement_no, item_no, first_name, last_name, effective_date, item_type) " +
+                "values (1, 1, '30', '1', '101', 'D', 'P', :D, '2026', 'O', '0', 0, 1, 'Amir', 'Khan', :F, 'N')",
+                new OracleParameter("D", docNo), new OracleParameter("F", DateTime.Today.AddDays(-200)));
+            Db.Execute("insert into glas_doc_insured_benefit_t (org_id, branch_id, application_id, product_code, sub_product_code, takaful_type, document_type, document_no, " +
+                "document_year, record_type, issue_count, endorsement_no, item_no, benefit_code, sum_assured) " +
+                "values (1, 1, '30', '1', 101, 'D', 'P', :D, '2026', 'O', '0', '0', 1, :B, :S)",
+                new OracleParameter("D", docNo), new OracleParameter("B", benefit), new OracleParameter("S", sumAssured));
+        }
+
+        /// <summary>
+        /// ClaimEntity: a claim registered on the claim registration screen against a policy (claim and reference numbers
+        /// from the setup), its benefit saved, transferred to intimation, and assessed on the processing screen: the
+        /// processing list shows the claim, and the assessment list its approved status and amount.
+        /// </summary>
+        [Fact]
+        public void Claim_is_registered_against_a_policy_processed_and_shows_status_and_amounts()
+        {
+            var http = Client(Claims);
+            string policy = Unique("GLP-"), doc = new Random().Next(100000000, 999999999).ToString();
+            NewPolicy(policy, doc, 7, 20000);
+            string ev = DateTime.Today.AddDays(-10).ToString("dd/MM/yyyy"), rep = DateTime.Today.AddDays(-2).ToString("dd/MM/yyyy");
+            var claim = Save(http, "ClaimEntity/ClaimRegistration.aspx", "TableName", "ORG_ID=1", "BRANCH_ID=1", "APPLICATION_ID=30", "SUB_PRODUCT_CODE=101",
+                "CLAIM_NO=", "CLAIM_YEAR=", "CLAIM_REGISTRATION_NO=", "POLICY_NO=" + policy, "POLICY_HOLDER=501", "ENDORSEMENT_NO=0", "INSURED_ID=1",
+                "EVENT_DATE=" + ev, "REPORTING_DATE=" + rep, "LOSS_TYPE=1", "LOSS_NATURE=N", "INITIAL_CLAIM_AMOUNT=25000");
+            Assert.Equal("Record Saved Successfully", (string)claim["message"]);
+            string no = (string)claim["CLAIM_NO"], year = (string)claim["CLAIM_YEAR"], reg = (string)claim["CLAIM_REGISTRATION_NO"];
+            Assert.StartsWith("CLM-", reg);
+            Assert.Contains(reg, Post(http, "api/ClaimRegistration/GetLookUp", new { o = "1", p1 = "1", p2 = "101", p3 = "30", p7 = policy }));
+
+            var key = new { OrgId = 1, BranchId = 1, AppId = 30, SubProductCode = "101", ClaimNo = no, CLAIM_YEAR = year };
+            Assert.Contains("Claim Benefit(s) saved successfully.", Post(http, "api/ClaimRegistration/SaveClaimRequestBenefits/",
+                new { key.OrgId, key.BranchId, key.AppId, key.SubProductCode, key.ClaimNo, key.CLAIM_YEAR, SelectedBenefitList = new[] { new { BENEFIT_CODE = 7, ClaimAmount = 20000 } } }));
+            Assert.Contains("Transferred to Claim Intimation Successfully", Post(http, "api/ClaimRegistration/SaveClaimIntimation/",
+                new { key.OrgId, key.BranchId, key.AppId, key.SubProductCode, key.ClaimNo, key.CLAIM_YEAR, SelectedBenefitList = new[] { new { BENEFIT_CODE = 7 } } }));
+
+            var processing = JArray.Parse(Post(http, "api/ClaimProcessing/GetLookUp", new { o = "1", a = "30", p1 = "1", p2 = "101", p6 = policy }));
+            var intimation = processing.Single();
+            Assert.Equal("P", (string)intimation["CLAIM_STATUS"]);
+            Assert.Equal(reg, (string)intimation["CLAIM_REQUEST_NO"]);
+            string claimNo = (string)intimation["CLAIM_NO"], claimYear = (string)intimation["CLAIM_YEAR"];
+            Assert.Equal("20000", Scalar("select claim_amount from tk_claim_benefits_t where claim_no = :C and claim_year = :Y and application_id = 30 and sub_product_code = 101",
+                new OracleParameter("C", claimNo), new OracleParameter("Y", claimYear)));
+
+            Assert.Equal("1", Post(http, "api/ClaimEntity/SaveAssessment", new
+            {
+                OrgId = 1, BranchId = 1, AppId = 30, SubProductCode = "101", ClaimNo = claimNo, CLAIM_YEAR = claimYear, PolicyNo = policy, InsuredId = 1,
+                BENEFIT_CODE = 7, ASSESSMENT_DATE = DateTime.Today.ToString("dd/MM/yyyy"), ASSESSMENT_AMOUNT = 18000, ASSESSMENT_STATUS = "A", NOTES = "approved",
+                QUOTA_SHARE_SA = 0, QUOTA_SHARE_AMOUNT = 0, RETENTION_CLAIM_AMOUNT = 18000, EXCESS_AMOUNT = 0
+            }));
+            var assessment = JArray.Parse(Post(http, "api/ClaimEntity/GetClaimAssessment", new { o = "1", a = "30", b = "1", p1 = "101", p2 = claimNo, p3 = "7", p4 = claimYear })).Single();
+            Assert.Equal("A", (string)assessment["ASSESSMENT_STATUS"]);
+            Assert.Equal("Approved", (string)assessment["STATUS"]);
+            Assert.Equal(18000m, (decimal)assessment["ASSESSMENT_AMOUNT"]);
+            Assert.Equal(18000m, (decimal)assessment["CLAIM_AMOUNT"]);
+            var il = JArray.Parse(Post(http, "api/ILClaimProcessing/GetILClaimAssessment", new { o = "1", a = "30", b = "1", p1 = "101", p2 = claimNo, p3 = "7", p4 = claimYear })).Single();
+            Assert.Equal("Approved", (string)il["STATUS"]);
+            var ilBenefit = JArray.Parse(Get(http, "api/ILClaimProcessing/CustomQueryForBenefit?o=1&a=30&b=1&p1=101&p2=" + claimNo + "&p3=" + claimYear)).Single();
+            Assert.Equal("A", (string)ilBenefit["CLAIM_BENEFIT_STATUS"]);
+            var history = JArray.Parse(Post(http, "api/ClaimProcessing/GetClaimHistoryData", new { o = "1", p1 = "1", p2 = "101", p3 = policy, p4 = "1", p5 = "30" }));
+            Assert.Equal(claimNo, (string)history.Single()["CLAIM_NO"]);
+        }
+
+        /// <summary>
+        /// A claim's document uploaded on the insured's claim documents screen is read back by its download route, and
+        /// the claim live upload utility stores a claim attachment; its required attachments list answers.
+        /// </summary>
+        [Fact]
+        public void Claim_documents_are_uploaded_and_read_back()
+        {
+            var http = Client(Claims);
+            string claimNo = Unique("9"), content = "%PDF-1.4 claim " + claimNo;
+            var form = new MultipartFormDataContent();
+            form.Add(new ByteArrayContent(Encoding.ASCII.GetBytes(content)), "file", "form.pdf");
+            Assert.Contains("Uploaded Successfully", http.PostAsync("api/ClaimEntity/" + claimNo + "/1/UploadAttachment", form).Result.Content.ReadAsStringAsync().Result);
+            Assert.Equal(content, Get(http, "api/ClaimEntity/DownloadRequiredAttachment?FileName=form.pdf&ClaimNo=" + claimNo));
+            var live = new MultipartFormDataContent();
+            live.Add(new StringContent("{\"p1\":\"" + claimNo + "\",\"p2\":\"2026\"}"), "UploadDataObj");
+            live.Add(new ByteArrayContent(Encoding.ASCII.GetBytes(content)), "file", "live.pdf");
+            Assert.Contains("Claim Attachment Uploaded Successfully", http.PostAsync("api/Attachment/Upload/ClaimIntimationAttachment", live).Result.Content.ReadAsStringAsync().Result);
+            Assert.Equal("[]", Post(http, "api/ClaimEntity/CustomQueryRequiredAttachment", new { o = "1", a = "30", p1 = claimNo, p2 = "2026" }));
+        }
+
+        /// <summary>RiskManagement: a value set and one of its values are saved and listed.</summary>
+        [Fact]
+        public void Risk_value_set_and_its_value_are_saved_and_listed()
+        {
+            var http = Client(Claims);
+            string set = Unique("Risk level ");
+            Assert.Contains("Saved Successfully", Post(http, "api/RiskManagement/SaveValueSet", new { VALUESET_ID = 0, VALUESET_DESC = set, ACTIVE = "Y" }));
+            string id = ((int)JArray.Parse(Get(http, "api/RiskManagement/GetValueSetDataAll")).Single(v => (string)v["VALUESET_DESC"] == set)["VALUESET_ID"]).ToString();
+            string value = Unique("High ");
+            Assert.Contains("Saved Successfully", Post(http, "api/RiskManagement/SaveValueSetValue", new { VALUE_ID = 0, VALUESET_ID = id, VALUE_DESC = value, VALUE_SCORE = 5, ACTIVE = "Y" }));
+            Assert.Contains(value, Get(http, "api/RiskManagement/" + id + "/GetValueSetValueDataAll"));
+        }
+
+        /// <summary>A claim without its event date gets the code's own message.</summary>
+        [Fact]
+        public void Claim_without_event_date_shows_the_codes_message()
+        {
+            var claim = Save(Client(Claims), "ClaimEntity/ClaimRegistration.aspx", "TableName", "ORG_ID=1", "BRANCH_ID=1", "APPLICATION_ID=30",
+                "SUB_PRODUCT_CODE=101", "CLAIM_NO=", "CLAIM_YEAR=", "POLICY_NO=" + Unique("GLP-"), "INSURED_ID=1", "EVENT_DATE=",
+                "REPORTING_DATE=" + DateTime.Today.ToString("dd/MM/yyyy"), "LOSS_TYPE=1");
+            Assert.Equal("Please Enter Event Date", (string)claim["message"]);
+        }
+
+        /// <summary>
+        /// AML: the UN list loaded from the copy set in the settings (a local page holding two entries, an individual
+        /// and an entity), then a name screened on the list selection screen: the UN list counts one match and the
+        /// others none, the UN search shows the matching entry (found by its alias too), and the entity type filter the other.
+        /// </summary>
+        [Fact]
+        public void Name_screened_against_a_list_with_two_entries_shows_the_match()
+        {
+            var http = Client(Aml);
+            Assert.Contains("XML Converted SuccessFully!", Post(http, "api/ParseUNList", "{}"));
+            Assert.Equal("2", Scalar("select count(*) from aml_entity_header_t"));
+            var counts = JArray.Parse(Get(http, "api/GetListCount?nameSearch=korvan"));
+            Assert.Equal(1, (int)counts.Single(c => (string)c["Key"] == "UNSC_List")["Value"]);
+            Assert.Equal(0, (int)counts.Single(c => (string)c["Key"] == "PEP_List")["Value"]);
+            var found = JArray.Parse(Get(http, "api/GetUNList?entityType=&nameSearch=zeltari")).Single();
+            Assert.Equal("KORVAN", (string)found["FIRST_NAME"]);
+            Assert.Equal("Korvan Zeltari", (string)found["ALIAS_NAME"]);
+            Assert.Equal("MERIDUX TRADING COMPANY", (string)JArray.Parse(Get(http, "api/GetUNList?entityType=2&nameSearch=")).Single()["FIRST_NAME"]);
+        }
+
+        /// <summary>AML: the web crawling job reads the news search set in the settings (a local page) and flags the negative news.</summary>
+        [Fact]
+        public void Web_crawling_reads_the_local_news_page_and_flags_negative_news()
+        {
+            string keyword = Unique("trading");
+            var news = JArray.Parse(Get(Client(Aml), "api/GetCrawlingData/" + keyword + "/admin"));
+            Assert.Equal(2, news.Count);
+            Assert.True((bool)news.Single(n => ((string)n["Headline"]).Contains("arrested"))["IsNegative"]);
+            Assert.False((bool)news.Single(n => ((string)n["Headline"]).Contains("new office"))["IsNegative"]);
+            Assert.Equal("2", Scalar("select count(*) from aml_search_history where search_term = :K", new OracleParameter("K", keyword)));
+        }
+
+        /// <summary>
+        /// Investment: a share issuing company saved (a duplicate name gets the code's message), an order entered and
+        /// executed at its price, and the portfolio holding the company shows it.
+        /// </summary>
+        [Fact]
+        public void Share_order_is_entered_executed_and_the_portfolio_shows_it()
+        {
+            var http = Client(Investment);
+            string company = Unique("Shares ");
+            var saved = Save(http, "Investment/ShareIssuingCompanySetup.aspx", "TableName", "COMPANY_CODE=", "COMPANY_NAME=" + company);
+            Assert.Equal("Record Saved Successfully", (string)saved["message"]);
+            Assert.Equal("Record Exists with Value: " + company, (string)Save(http, "Investment/ShareIssuingCompanySetup.aspx", "TableName", "COMPANY_CODE=", "COMPANY_NAME=" + company)["message"]);
+            string code = Scalar("select company_code from inv_shareissuing_setup_t where company_name = :N", new OracleParameter("N", company));
+            Assert.Contains(company, Post(http, "api/INVCommonController/GetCompanyData", "{}"));
+
+            string price = new Random().Next(1000, 9999) + ".25";
+            Assert.Contains("Record Saved Successfully", Post(http, "api/INVCommonController/SaveOrderDetails",
+                new { OrgId = 1, ApplicationId = 32, TradeType = "Ready", TransactionType = "Buy", Quantity = "500", Price = price, OrderDate = DateTime.Today.ToString("yyyy/MM/dd") }));
+            string order = Scalar("select order_no from inv_orderentry_setup_t where price = :P", new OracleParameter("P", price));
+            string executed = price.Replace(".25", ".75");
+            Assert.Contains("Record Updated Successfully", Post(http, "api/INVCommonController/UpdateOrderDetails",
+                new { OrgId = 1, ApplicationId = 32, Order_No = order, TradeType = "Ready", TransactionType = "Buy", Quantity = "450", Price = executed, OrderDate = DateTime.Today.ToString("dd/MM/yyyy") }));
+            var orders = JArray.Parse(Get(http, "api/INVCommonController/GetOrderDetails"));
+            Assert.Equal("450", (string)orders.Single(o => (string)o["PRICE"] == executed)["QUANTITY"]);
+
+            Assert.Contains("Record Saved Successfully", Post(http, "api/INVCommonController/SaveTicker", new { OrgId = 1, FUND_ID = 1, COMPANYCODE = code }));
+            Assert.Contains(JArray.Parse(Get(http, "api/INVCommonController/GetDetails")), h => (string)h["COMPANY_NAME"] == company);
+        }
+
+        /// <summary>Travel: a benefit saved and mapped to a new plan; an empty benefit and a duplicate get the code's messages.</summary>
+        [Fact]
+        public void Travel_benefit_and_plan_are_saved_and_checked()
+        {
+            var http = Client(Travel);
+            string benefit = Unique("Medical ");
+            Assert.Equal("Please Enter Value for: Benefit", (string)Save(http, "TravelSetups/BenefitSetup.aspx", "TableName", "ORG_ID=1", "BRANCH_ID=1", "TRAVEL_BENEFIT_ID=", "BENEFIT_DESC=")["message"]);
+            var saved = Save(http, "TravelSetups/BenefitSetup.aspx", "TableName", "ORG_ID=1", "BRANCH_ID=1", "TRAVEL_BENEFIT_ID=", "BENEFIT_DESC=" + benefit);
+            Assert.Equal("Record Saved Successfully", (string)saved["message"]);
+            Assert.Equal("Record Exists with Value: " + benefit, (string)Save(http, "TravelSetups/BenefitSetup.aspx", "TableName", "ORG_ID=1", "BRANCH_ID=1", "TRAVEL_BENEFIT_ID=", "BENEFIT_DESC=" + benefit)["message"]);
+            string benefitId = (string)saved["MaxValue"];
+            Assert.Contains(benefit, Post(http, "api/CommonParamsTravel/GetBenefits", new { o = "1", p1 = "1" }));
+
+            string plan = Unique("Gold ");
+            var planSaved = Save(http, "TravelSetups/PlanSetup.aspx", "TableName", "ORG_ID=1", "BRANCH_ID=1", "TP_ID=", "PLAN_NAME=" + plan, "AGE_FROM=1", "AGE_TO=70");
+            string planId = (string)planSaved["MaxValue"];
+            Assert.Equal("Record Saved Successfully", (string)Save(http, "TravelSetups/PlanSetup.aspx", "MapTable", "PB_MAP_ID=", "ORG_ID=1", "BRANCH_ID=1", "TP_ID=" + planId,
+                "TRAVEL_BENEFIT_ID=" + benefitId, "BENEFIT_TYPE=Limit", "BENEFIT_LIMIT=50000", "DISPLAY_ORDER=1")["message"]);
+            var mapped = JArray.Parse(Post(http, "api/CommonParamsTravel/CustomPlanBenefitQuery", new { o = "1", a = "33", b = "1", p1 = planId })).Single();
+            Assert.Equal(benefit, (string)mapped["BENEFIT_DESC"]);
+            Assert.Equal(plan, (string)JArray.Parse(Post(http, "api/TravelPolicy/GetPlanInformation", new { o = "1", p1 = planId, p2 = "1" })).Single()["PLAN_NAME"]);
+            Assert.Contains(JArray.Parse(Get(http, "api/AgentAuthority/GetPlans/1/1")), p => (string)p["PLAN_NAME"] == plan);
+        }
+
+        /// <summary>
+        /// Travel: an agent's invoice processed (header, a policy in its detail, posted), and its payment receipt entered,
+        /// applied to the invoice, posted and cleared: the receipt shows posted and settled, the invoice settled.
+        /// </summary>
+        [Fact]
+        public void Travel_invoice_is_processed_and_its_payment_receipt_entered()
+        {
+            var http = Client(Travel);
+            string policy = Unique("TP-"), today = DateTime.Today.ToString("dd/MM/yyyy");
+            var invoice = Save(http, "TravelSetups/TravelInvoiceProcess.aspx", "TableName", "ORG_ID=1", "BRANCH_ID=1", "INVOICE_NO=", "INVOICE_DATE=" + today, "AGENT=1",
+                "COMMISSION_TYPE=P", "FROM_DATE=" + DateTime.Today.AddDays(-30).ToString("dd/MM/yyyy"), "TO_DATE=" + today, "TOTAL_CONTRIBUTION=10000", "TOTAL_PAYABLE=9000",
+                "LOCK_FLAG=N", "POST_FLAG=N");
+            Assert.Equal("Record Saved Successfully", (string)invoice["message"]);
+            string invoiceNo = (string)invoice["MaxValue"];
+            Assert.Contains("Add to Detail Sucessfully", Post(http, "api/TravelPolicy/SaveTravelInvoiceDetail", new
+            {
+                OrgId = 1, BranchId = 1, INVOICE_NO = invoiceNo,
+                InvoiceDetails = new[] { new { ORG_ID = 1, POLICY_NUMBER = policy, TOTAL_CONTRIBUTION = 10000, AGENT_COMMISSION = 10, AGENT_AMOUNT = 1000, TOTAL_PAYABLE = 9000, AGENT = "1", CREATED_BY = "admin" } }
+            }));
+            Assert.Equal(policy, (string)JArray.Parse(Post(http, "api/TravelPolicy/LoadTravelInvoiceDetailGrid", new { o = "1", b = "1", p1 = invoiceNo })).Single()["POLICY_NUMBER"]);
+            Assert.Contains("Posted Sucessfully", Post(http, "api/TravelPolicy/UpdateInvoicePostTag", new { OrgId = 1, BranchId = 1, INVOICE_NO = invoiceNo }));
+            Assert.Equal("Y", (string)JArray.Parse(Post(http, "api/TravelPolicy/GetSavedInvoiceHeader", new { o = "1", p1 = invoiceNo, p2 = "1" })).Single()["POST_FLAG"]);
+
+            var receipt = Save(http, "TravelSetups/TravelPaymentReceipt.aspx", "TableName", "ORG_ID=1", "BRANCH_ID=1", "PR_NO=", "PR_DATE=" + today, "AGENT=1",
+                "INVOICE_NO=" + invoiceNo, "INSTRUMENT_TYPE=CHQ", "INSTRUMENT_NUMBER=" + Unique("CH-"), "INSTRUMENT_DATE=" + today, "INSTRUMENT_AMOUNT=9000");
+            Assert.Equal("Record Saved Successfully", (string)receipt["message"]);
+            string prNo = (string)receipt["MaxValue"];
+            Assert.Equal("9000", (string)JArray.Parse(Post(http, "api/TravelPolicy/GetTravelReceiptDataAgainstAgent", new { o = "1", b = "1", p1 = "1", p2 = invoiceNo, p3 = prNo })).Single()["PAYABLE_LEFT"]);
+            Assert.Contains("Add to Detail Sucessfully", Post(http, "api/TravelPolicy/SaveTravelPRDetail", new
+            {
+                OrgId = 1, BranchId = 1, PR_NO = prNo,
+                PRDetails = new[] { new { ORG_ID = 1, INVOICE_NO = invoiceNo, TOTAL_CONTRIBUTION = 10000, TOTAL_PAYABLE = 9000, INSTRUMENT_AMOUNT = "9000", CREATED_BY = "admin" } }
+            }));
+            Assert.Equal(9000m, (decimal)JArray.Parse(Post(http, "api/TravelPolicy/LoadTravelPRDetailGrid", new { o = "1", b = "1", p1 = prNo, p2 = invoiceNo })).Single()["INSTRUMENT_AMOUNT"]);
+            Assert.Contains("Posted Sucessfully", Post(http, "api/TravelPolicy/UpdateTravelPolicyPRTag", new { OrgId = 1, BranchId = 1, PR_NO = prNo }));
+            Assert.Contains("Invoice setteled Successfuly", Post(http, "api/TravelPolicy/ClearPR", new { OrgId = 1, BranchId = 1, PR_NO = prNo, INVOICE_NO = invoiceNo, INSTRUMENT_AMOUNT = "9000" }));
+            var pr = JArray.Parse(Post(http, "api/TravelPolicy/GetSavedPRHeader", new { o = "1", b = "1", p1 = prNo })).Single();
+            Assert.Equal("Y", (string)pr["POST_FLAG"]);
+            Assert.Equal("Y", (string)pr["SETTLED_TAG"]);
+            Assert.Equal("Y", Scalar("select settled_tag from travel_invoice_header_t where org_id = 1 and branch_id = 1 and invoice_no = :I", new OracleParameter("I", invoiceNo)));
+        }
+    }
+}

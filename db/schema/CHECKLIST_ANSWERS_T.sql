@@ -3,7 +3,7 @@
 -- Used by: DB.cs, ApplicationFormVELMEBEX.aspx.cs, CheckList.aspx.cs, ReportForWebFormChildProposal.cs and 8 more
 create table checklist_answers_t (
     org_id            numeric,
-    answer            numeric,
+    answer            varchar,
     checklist_key     varchar,
     question_id       numeric,
     remarks           varchar,

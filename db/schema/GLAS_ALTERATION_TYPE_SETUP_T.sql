@@ -7,5 +7,7 @@ create table glas_alteration_type_setup_t (
     alteration_type  varchar,
     description      varchar,
     financial_tag    varchar,
-    report_path      varchar
+    report_path      varchar,
+    undwt_required_tag varchar,
+    revise_il_tag      varchar
 );

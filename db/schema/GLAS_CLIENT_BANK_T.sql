@@ -12,5 +12,7 @@ create table glas_client_bank_t (
     branch_code    varchar,
     client_code    numeric,
     created_by     varchar,
-    creation_date  timestamp(0)
+    creation_date  timestamp(0),
+    serial_no      numeric,
+    account_no     varchar
 );

@@ -9,5 +9,12 @@ create table glas_client_edu_history_t (
     account_url    varchar,
     client_code    numeric,
     created_by     varchar,
-    creation_date  timestamp(0)
+    creation_date  timestamp(0),
+    education_id   numeric,
+    education_type varchar,
+    degree_name    varchar,
+    institution_code numeric,
+    passing_year     numeric,
+    passing_grade    varchar,
+    passing_gpa      varchar
 );

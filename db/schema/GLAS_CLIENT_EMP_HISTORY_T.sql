@@ -9,5 +9,11 @@ create table glas_client_emp_history_t (
     account_url    varchar,
     client_code    numeric,
     created_by     varchar,
-    creation_date  timestamp(0)
+    creation_date  timestamp(0),
+    employment_id  numeric,
+    employer_name  varchar,
+    designation    varchar,
+    from_date      timestamp(0),
+    to_date        timestamp(0),
+    is_current     varchar
 );

@@ -9,5 +9,12 @@ create table glas_client_family_hist_t (
     account_url    varchar,
     client_code    numeric,
     created_by     varchar,
-    creation_date  timestamp(0)
+    creation_date  timestamp(0),
+    person_id      numeric,
+    person_name    varchar,
+    relation_code  numeric,
+    age            numeric,
+    cause_of_death varchar,
+    age_at_death   numeric,
+    died_tag       varchar
 );

@@ -9,5 +9,9 @@ create table glas_client_fam_med_hist_t (
     account_url    varchar,
     client_code    numeric,
     created_by     varchar,
-    creation_date  timestamp(0)
+    creation_date  timestamp(0),
+    person_id      numeric,
+    med_serial_no  numeric,
+    disease_code   numeric,
+    notes          varchar
 );

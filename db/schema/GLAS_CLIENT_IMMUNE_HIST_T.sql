@@ -9,5 +9,9 @@ create table glas_client_immune_hist_t (
     account_url    varchar,
     client_code    numeric,
     created_by     varchar,
-    creation_date  timestamp(0)
+    creation_date  timestamp(0),
+    immunization_id numeric,
+    immunization_type varchar,
+    immunization_date timestamp(0),
+    immunization_dose varchar
 );

@@ -48,5 +48,7 @@ create table glas_client_pers_info_t (
     created_by               varchar,
     creation_date            timestamp(0),
     last_updated_by          varchar,
-    last_update_date         timestamp(0)
+    last_update_date         timestamp(0),
+    passing_gpa              varchar,
+    smoking_status           varchar
 );

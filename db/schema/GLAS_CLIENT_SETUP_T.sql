@@ -41,5 +41,10 @@ create table glas_client_setup_t (
     taxstatus                   varchar,
     uscitizen                   varchar,
     vat_reg_date                timestamp(0),
-    vat_reg_no                  varchar
+    vat_reg_no                  varchar,
+    entry_type                  varchar,
+    action_type                 varchar,
+    action_detail               varchar,
+    last_updated_by             varchar,
+    last_update_date            timestamp(0)
 );

@@ -3,9 +3,9 @@
 -- Used by: NonPaymentOfOverdueContribution.aspx.cs, ReportForWebFormChildRenewalNotice.cs, CommonParamsGLASService.3.cs, CommonParamsGLASService.5.cs and 8 more
 create table glas_sub_prod_p_mode_load_t (
     org_id                        numeric,
-    days_auto_renewal_topup       varchar,
-    days_renew_intimation_after   varchar,
-    days_renew_intimation_before  varchar,
+    days_auto_renewal_topup       numeric,
+    days_renew_intimation_after   numeric,
+    days_renew_intimation_before  numeric,
     flat_amount                   numeric,
     grace_period_days             numeric,
     loading_rate                  numeric,

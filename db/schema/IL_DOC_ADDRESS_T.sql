@@ -27,5 +27,6 @@ create table il_doc_address_t (
     sr_no                 numeric,
     state_code            numeric,
     sub_product_code      numeric,
-    takaful_type          varchar
+    takaful_type          varchar,
+    zip_code              varchar
 );

@@ -26,5 +26,6 @@ create table il_doc_client_bank_t (
     sub_product_code   numeric,
     takaful_type       varchar,
     created_by         varchar,
-    creation_date      timestamp(0)
+    creation_date      timestamp(0),
+    active             varchar
 );

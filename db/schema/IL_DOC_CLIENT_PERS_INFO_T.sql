@@ -74,5 +74,7 @@ create table il_doc_client_pers_info_t (
     weight_scale             varchar,
     weight_scale_old         varchar,
     created_by               varchar,
-    creation_date            timestamp(0)
+    creation_date            timestamp(0),
+    header_id                numeric,
+    passing_gpa              varchar
 );

@@ -38,7 +38,7 @@ create table il_doc_client_prof_info_t (
     main_product_code              numeric,
     nature_of_business             varchar,
     nature_of_business_old         varchar,
-    occupation                     numeric,
+    occupation                     varchar,
     occupation_old                 varchar,
     record_type                    varchar,
     retirement_age                 numeric,
@@ -53,5 +53,6 @@ create table il_doc_client_prof_info_t (
     created_by                     varchar,
     creation_date                  timestamp(0),
     last_updated_by                varchar,
-    last_update_date               timestamp(0)
+    last_update_date               timestamp(0),
+    band_code                      numeric
 );

@@ -7,7 +7,7 @@ create table il_doc_client_social_acc_t (
     application_id     varchar,
     account_desc       varchar,
     account_id         varchar,
-    account_type       varchar,
+    account_type       numeric,
     account_url        varchar,
     client_code        varchar,
     document_no        varchar,

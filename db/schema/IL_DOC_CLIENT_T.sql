@@ -53,5 +53,17 @@ create table il_doc_client_t (
     created_by               varchar,
     creation_date            timestamp(0),
     last_updated_by          varchar,
-    last_update_date         timestamp(0)
+    last_update_date         timestamp(0),
+    group_code               numeric,
+    client_type              varchar,
+    credit_limit_days        numeric,
+    credit_limit             numeric,
+    vat_reg_no               varchar,
+    vat_reg_date             timestamp(0),
+    name_in_arabic           varchar,
+    nature_of_business       varchar,
+    communication_channel    varchar,
+    contact_person_name      varchar,
+    contact_person_no        varchar,
+    contact_person_designation varchar
 );

@@ -22,5 +22,7 @@ create table il_doc_clnt_fam_med_hist_t (
     sub_product_code   numeric,
     takaful_type       varchar,
     created_by         varchar,
-    creation_date      timestamp(0)
+    creation_date      timestamp(0),
+    med_serial_no      numeric,
+    notes              varchar
 );

@@ -24,7 +24,7 @@ create table il_doc_commission_cycle_t (
     cycle_level              numeric,
     cycle_nature             varchar,
     cycle_type               varchar,
-    designation              varchar,
+    designation              numeric,
     document_no              varchar,
     document_type            varchar,
     document_year            varchar,

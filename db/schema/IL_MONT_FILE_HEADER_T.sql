@@ -6,5 +6,10 @@ create table il_mont_file_header_t (
     created_date  timestamp(0),
     file_name     varchar,
     partner_id    numeric,
-    created_by    varchar
+    created_by    varchar,
+    serial_no     numeric,
+    from_date     timestamp(0),
+    to_date       timestamp(0),
+    no_of_policies numeric,
+    total_contribution numeric
 );

@@ -3,5 +3,7 @@
 -- Used by: CNICInquiryService.cs, PMDInquiryService.cs, ProposalEntryService.10.cs, ProposalEntryService.cs and 1 more
 create table il_undwt_process_type_setup_t (
     org_id           numeric,
-    process_type_id  numeric
+    process_type_id  numeric,
+    cbc_tag          varchar,
+    process_type_desc varchar
 );

@@ -24,7 +24,7 @@ create table tk_illustrationhd_pos (
     cnic_expiry_date2            timestamp(0),
     cnic_issue_date              timestamp(0),
     cnic_issue_date2             timestamp(0),
-    cnic_no                      numeric,
+    cnic_no                      varchar,
     cnic_no2                     varchar,
     comm_date                    timestamp(0),
     contribution_index           numeric,

@@ -12,5 +12,10 @@ create table tk_ill_adhoc_client_t (
     middle_name       varchar,
     mobile_no         varchar,
     name              varchar,
-    title             numeric
+    title             numeric,
+    client_code       numeric,
+    created_by        varchar,
+    creation_date     timestamp(0),
+    last_updated_by   varchar,
+    last_update_date  timestamp(0)
 );

@@ -11,7 +11,7 @@ create table tk_ill_doc_loading (
     document_year               varchar,
     endorsement_no              varchar,
     issue_count                 varchar,
-    loading_code                numeric,
+    loading_code                varchar,
     loading_contribution        numeric,
     loading_contribution_modal  numeric,
     loading_net_contribution    numeric,

@@ -2,8 +2,8 @@
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
 -- Used by: DB.cs, ADNTPSS.aspx.cs, ApplicationFormVELMEBEX.aspx.cs, BulkGBAPSS.aspx.cs and 36 more
 create table tk_ill_doc_riders (
-    org_id                      numeric,
-    branch_id                   numeric,
+    org_id                      varchar,
+    branch_id                   varchar,
     application_id              varchar,
     benefit_code                numeric,
     contribution                numeric,
@@ -17,7 +17,7 @@ create table tk_ill_doc_riders (
     issue_count                 varchar,
     loading_contribution        numeric,
     loading_contribution_modal  numeric,
-    main_product_code           numeric,
+    main_product_code           varchar,
     monthly_amount              numeric,
     net_contribution            numeric,
     net_contribution_modal      numeric,
@@ -28,7 +28,7 @@ create table tk_ill_doc_riders (
     rider_rate                  numeric,
     rider_term                  numeric,
     sa_percent                  numeric,
-    sub_product_code            numeric,
+    sub_product_code            varchar,
     sum_assured                 numeric,
     takaful_type                varchar,
     total_contribution          numeric,

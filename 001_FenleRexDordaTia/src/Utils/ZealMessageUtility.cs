@@ -412,7 +412,7 @@ namespace FenleRex.DordaTia.Utils
             string FinalFilePath = Path.Combine(OrgPath, FinalFileName);
 
             // This is the target folder, taken from the reserve word. The file is copied from the
-            // config path only when the target has no copy yet, so an existing target file is
+            // config path only when the target has no copy yet and the config path has one, so an existing target file is
             // never overwritten.
             StoragePath = BriroTo.GetReserveWord("URDU_UPLOAD_PATH");
             exists = Directory.Exists(StoragePath);
@@ -423,7 +423,7 @@ namespace FenleRex.DordaTia.Utils
             if (!exists)
                 Directory.CreateDirectory(OrgPath);
             string FinalFilePath1 = Path.Combine(OrgPath, FinalFileName);
-            if (!File.Exists(FinalFilePath1))
+            if (!File.Exists(FinalFilePath1) && File.Exists(FinalFilePath))
                 File.Copy(FinalFilePath, FinalFilePath1);
             LogHelper.WriteInfo("UrduMessages: OldPath " + FinalFilePath + " NewPath " + FinalFilePath1);
             return FinalFilePath1;

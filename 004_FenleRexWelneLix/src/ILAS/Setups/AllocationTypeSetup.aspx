@@ -1,0 +1,16 @@
+<%@ Page Language="C#" MasterPageFile="~/AdminLTE.Master" AutoEventWireup="true" CodeBehind="AllocationTypeSetup.aspx.cs" Inherits="FenleRex.WelneLix.ILAS.Setups.AllocationTypeSetup" Title="Allocation Type Setup" %>
+
+<asp:Content ID="Title" ContentPlaceHolderID="TitleContent" runat="server">Allocation Type Setup</asp:Content>
+<asp:Content ID="Main" ContentPlaceHolderID="MainContent" runat="server">
+    <div data-screen>
+        <div data-message></div>
+        <fieldset>
+            <input type="hidden" name="o" value="<%: Session["ORG_ID"] %>" />
+            <input type="hidden" name="a" value="13" />
+            <input type="hidden" name="b" value="<%: Session["BRANCH_ID"] %>" />
+            <label>Bank Code <input type="text" name="p1" /></label>
+        </fieldset>
+        <button type="button" data-clear>New</button>
+        <table data-source="api/CommonParamsILAS/GetTransactionCodes" data-method="post"></table>
+    </div>
+</asp:Content>

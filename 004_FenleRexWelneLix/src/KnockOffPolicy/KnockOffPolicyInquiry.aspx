@@ -1,0 +1,15 @@
+<%@ Page Language="C#" MasterPageFile="~/AdminLTE.Master" AutoEventWireup="true" CodeBehind="KnockOffPolicyInquiry.aspx.cs" Inherits="FenleRex.WelneLix.KnockOffPolicy.KnockOffPolicyInquiry" Title="Policy Knock-Off Inquiry" %>
+
+<asp:Content ID="Title" ContentPlaceHolderID="TitleContent" runat="server">Policy Knock-Off Inquiry</asp:Content>
+<asp:Content ID="Main" ContentPlaceHolderID="MainContent" runat="server">
+    <div data-screen>
+        <div data-message></div>
+        <fieldset>
+            <input type="hidden" name="o" value="<%: Session["ORG_ID"] %>" />
+            <input type="hidden" name="a" value="13" />
+            <input type="hidden" name="b" value="<%: Session["BRANCH_ID"] %>" />
+        </fieldset>
+        <button type="button" data-clear>New</button>
+        <table data-source="api/ProvisionalReceiptIL/GetILPolicy" data-method="post"></table>
+    </div>
+</asp:Content>

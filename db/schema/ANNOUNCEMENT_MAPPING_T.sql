@@ -6,5 +6,12 @@ create table announcement_mapping_t (
     application_id   varchar,
     announcement_id  varchar,
     grades           varchar,
-    positions        varchar
+    positions        varchar,
+    locations       varchar,
+    organizations   varchar,
+    payrollids      varchar,
+    created_by       varchar,
+    creation_date    timestamp(0),
+    last_updated_by  varchar,
+    last_update_date timestamp(0)
 );

@@ -8,5 +8,9 @@ create table announcement_t (
     announcement_name  varchar,
     date_from          timestamp(0),
     date_to            timestamp(0),
-    description        varchar
+    description        varchar,
+    created_by        varchar,
+    creation_date     timestamp(0),
+    last_updated_by   varchar,
+    last_update_date  timestamp(0)
 );

@@ -5,5 +5,14 @@ create table elementeligibility (
     org_id      numeric,
     elementid   varchar,
     -- columns the routines in zz_*.sql use (their SQL builds the column lists at run time)
-    elementeligibilityid         numeric
+    elementeligibilityid         numeric,
+    created_by           varchar,
+    creation_date        timestamp(0),
+    last_updated_by      varchar,
+    last_update_date     timestamp(0),
+    organizationids       varchar,
+    locationids           varchar,
+    gradeids              varchar,
+    payrollids            varchar,
+    employee_confirmation varchar
 );

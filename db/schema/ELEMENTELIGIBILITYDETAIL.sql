@@ -10,5 +10,9 @@ create table elementeligibilitydetail (
     gradeids                     varchar,
     organizationids              varchar,
     payrollids                   varchar,
-    active                       varchar
+    active                       varchar,
+    created_by              varchar,
+    creation_date           timestamp(0),
+    last_updated_by         varchar,
+    last_update_date        timestamp(0)
 );

@@ -4,5 +4,10 @@
 create table elementsetdetail (
     org_id        numeric,
     elementid     varchar,
-    elementsetid  numeric
+    elementsetid  numeric,
+    created_by       varchar,
+    creation_date    timestamp(0),
+    last_updated_by  varchar,
+    last_update_date timestamp(0),
+    elementsetdetailid numeric
 );

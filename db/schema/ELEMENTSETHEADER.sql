@@ -5,5 +5,9 @@ create table elementsetheader (
     org_id          numeric,
     active          varchar,
     elementsetid    numeric,
-    elementsetname  varchar
+    elementsetname  varchar,
+    created_by       varchar,
+    creation_date    timestamp(0),
+    last_updated_by  varchar,
+    last_update_date timestamp(0)
 );

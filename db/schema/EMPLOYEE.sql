@@ -30,7 +30,7 @@ create table employee (
     ec_relation_1        varchar,
     ec_relation_2        varchar,
     email                varchar,
-    employeestatus       numeric,
+    employeestatus       varchar,
     enddate              timestamp(0),
     eobi                 varchar,
     extension            varchar,
@@ -61,5 +61,9 @@ create table employee (
     skypeid              varchar,
     supervisorno         varchar,
     title                numeric,
-    whatsapp             varchar
+    whatsapp             varchar,
+    created_by          varchar,
+    creation_date       timestamp(0),
+    last_updated_by     varchar,
+    last_update_date    timestamp(0)
 );

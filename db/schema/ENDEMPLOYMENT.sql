@@ -6,5 +6,9 @@ create table endemployment (
     employeeid       varchar,
     endemploymentid  varchar,
     lastdate         timestamp(0),
-    notifydate       timestamp(0)
+    notifydate       timestamp(0),
+    created_by       varchar,
+    creation_date    timestamp(0),
+    last_updated_by  varchar,
+    last_update_date timestamp(0)
 );

@@ -3,5 +3,6 @@
 -- Used by: FormSetupService.cs
 create table form_entry_type_t (
     active              varchar,
-    form_entry_type_id  varchar
+    form_entry_type_id  varchar,
+    form_entry_type_desc varchar
 );

@@ -4,5 +4,9 @@
 create table hr_asset_t (
     org_id      numeric,
     asset_id    varchar,
-    asset_name  varchar
+    asset_name  varchar,
+    created_by       varchar,
+    creation_date    timestamp(0),
+    last_updated_by  varchar,
+    last_update_date timestamp(0)
 );

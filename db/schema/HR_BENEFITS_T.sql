@@ -4,5 +4,9 @@
 create table hr_benefits_t (
     org_id        numeric,
     benefit_id    varchar,
-    benefit_name  varchar
+    benefit_name  varchar,
+    created_by       varchar,
+    creation_date    timestamp(0),
+    last_updated_by  varchar,
+    last_update_date timestamp(0)
 );

@@ -9,5 +9,9 @@ create table hr_dob_email_template_hd_t (
     email_id           varchar,
     email_subject      varchar,
     signature          varchar,
-    signature2         varchar
+    signature2         varchar,
+    created_by        varchar,
+    creation_date     timestamp(0),
+    last_updated_by   varchar,
+    last_update_date  timestamp(0)
 );

@@ -7,5 +7,10 @@ create table leave_policy (
     date_to          timestamp(0),
     description      varchar,
     leave_policy_id  varchar,
-    policy_name      varchar
+    policy_name      varchar,
+    created_by       varchar,
+    creation_date    timestamp(0),
+    last_updated_by  varchar,
+    last_update_date timestamp(0),
+    date_from        timestamp(0)
 );

@@ -5,5 +5,9 @@ create table leave_policy_mapping_t (
     org_id           numeric,
     leave_count      numeric,
     leave_policy_id  varchar,
-    leave_type       varchar
+    leave_type       varchar,
+    created_by       varchar,
+    creation_date    timestamp(0),
+    last_updated_by  varchar,
+    last_update_date timestamp(0)
 );

@@ -9,5 +9,9 @@ create table my_events_t (
     description     varchar,
     employee_id     numeric,
     event_id        numeric,
-    event_name      varchar
+    event_name      varchar,
+    created_by       varchar,
+    creation_date    timestamp(0),
+    last_updated_by  varchar,
+    last_update_date timestamp(0)
 );

@@ -10,5 +10,9 @@ create table payelements (
     overridevalue        varchar,
     processingperiority  varchar,
     recurringelement     varchar,
-    reportingname        varchar
+    reportingname        varchar,
+    created_by          varchar,
+    creation_date       timestamp(0),
+    last_updated_by     varchar,
+    last_update_date    timestamp(0)
 );

@@ -7,5 +7,9 @@ create table policy_attachment_t (
     date_from             timestamp(0),
     date_to               timestamp(0),
     policy_attachment_id  varchar,
-    policy_name           varchar
+    policy_name           varchar,
+    created_by           varchar,
+    creation_date        timestamp(0),
+    last_updated_by      varchar,
+    last_update_date     timestamp(0)
 );

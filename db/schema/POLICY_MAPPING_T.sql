@@ -5,5 +5,12 @@ create table policy_mapping_t (
     org_id                numeric,
     grades                varchar,
     policy_attachment_id  varchar,
-    positions             varchar
+    positions             varchar,
+    created_by           varchar,
+    creation_date        timestamp(0),
+    last_updated_by      varchar,
+    last_update_date     timestamp(0),
+    locations            varchar,
+    organizations        varchar,
+    payrollids           varchar
 );

@@ -4,7 +4,7 @@
 create table qualifications (
     org_id          numeric,
     completiondate  timestamp(0),
-    degree          numeric,
+    degree          varchar,
     employeeid      varchar,
     institute       numeric,
     startdate       timestamp(0)

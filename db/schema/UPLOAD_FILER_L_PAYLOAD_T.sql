@@ -6,5 +6,9 @@ create table upload_filer_l_payload_t (
     cnic               varchar,
     payroll_id         varchar,
     payroll_period_id  varchar,
-    upload_filer_id    numeric
+    upload_filer_id    numeric,
+    created_by        varchar,
+    creation_date     timestamp(0),
+    last_updated_by   varchar,
+    last_update_date  timestamp(0)
 );

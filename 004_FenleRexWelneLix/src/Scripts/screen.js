@@ -10,9 +10,16 @@
 //        row's detail is then read from that route and fills the fields too
 //   <button type="button" data-clear>               empties the fields
 // A route may hold {FIELD}: the field's value goes there; lists and selects whose route holds {FIELD} load again
-// when that field changes. Sources load by GET unless data-method="post" (then the fields go as JSON).
+// when that field changes. Sources load by GET unless data-method="post" (then the fields go as JSON, or the
+// JSON of data-body='{"p1":"{FIELD}"}' with the {FIELD} values put in; buttons take data-body too).
 // With a file chosen in an <input type="file">, a route gets the fields and files as multipart form data.
 // The answer shows in the screen's [data-message] element: the code's own message or its error text.
+// The generic save routes (api/DB/SaveDataSecure, UpdateDataSecure, DeleteDataSecure) read parallel lists:
+//   <input name="COL" data-column>                 goes as a column: its name into Columns, its value (even
+//        empty) into Values
+//   <input type="hidden" name="ExtraClause" data-template="where KEY={KEY}">   its value is the template with
+//        the {FIELD} values put in
+//   <select multiple name="F">                     goes as a list of the chosen values (a model's string[])
 (function () {
     var root = document.currentScript.src.replace(/Scripts\/screen\.js.*$/, "");
 
@@ -24,10 +31,28 @@
     function values(screen) {
         var data = {};
         fields(screen).forEach(function (f) {
+            if (f.hasAttribute("data-column") && !((f.type === "checkbox" || f.type === "radio") && !f.checked)) {
+                (data.Columns = data.Columns || []).push(f.name);
+                (data.Values = data.Values || []).push(f.value);
+            }
+            if (f.multiple && f.tagName === "SELECT") {
+                data[f.name] = Array.prototype.filter.call(f.options, function (o) { return o.selected; }).map(function (o) { return o.value; });
+                return;
+            }
             if (f.type === "file" || f.value === "" || ((f.type === "checkbox" || f.type === "radio") && !f.checked)) return;
             data[f.name] = f.value;
         });
+        fields(screen).forEach(function (f) {
+            var t = f.getAttribute("data-template");
+            if (t) data[f.name] = t.replace(/\{(\w+)\}/g, function (m, name) { return data[name] || ""; });
+        });
         return data;
+    }
+
+    // data-body='{"p1":"{FIELD}"}' on a source or button: that JSON goes instead of the fields, {FIELD} values put in.
+    function body(screen, el) {
+        var data = values(screen), t = el.getAttribute("data-body");
+        return t ? JSON.parse(t.replace(/\{(\w+)\}/g, function (m, name) { return JSON.stringify(String(data[name] || "")).slice(1, -1); })) : data;
     }
 
     function url(screen, route) {
@@ -99,7 +124,7 @@
 
     function load(screen, el) {
         var post = (el.getAttribute("data-method") || "").toLowerCase() === "post";
-        return send(screen, post ? "POST" : "GET", el.getAttribute("data-source"), post ? values(screen) : undefined)
+        return send(screen, post ? "POST" : "GET", el.getAttribute("data-source"), post ? body(screen, el) : undefined)
             .then(function (data) {
                 var list = rows(data, el.getAttribute("data-key"));
                 if (el.tagName === "SELECT") options(el, list);
@@ -146,7 +171,7 @@
 
     function sources(screen, changed) {
         return Promise.all(Array.prototype.map.call(screen.querySelectorAll("[data-source]"), function (el) {
-            var src = el.getAttribute("data-source");
+            var src = el.getAttribute("data-source") + (el.getAttribute("data-body") || "");
             if (changed === undefined || src.indexOf("{" + changed + "}") >= 0) return load(screen, el);
         }));
     }
@@ -154,15 +179,15 @@
     function act(screen, button) {
         var question = button.getAttribute("data-confirm");
         if (question && !window.confirm(question)) return;
-        var method = (button.getAttribute("data-method") || "post").toUpperCase(), body;
+        var method = (button.getAttribute("data-method") || "post").toUpperCase(), data;
         var files = Array.prototype.filter.call(screen.querySelectorAll("input[type=file]"), function (f) { return f.files.length; });
         if (method !== "GET" && files.length) {
-            body = new FormData();
-            var data = values(screen);
-            Object.keys(data).forEach(function (k) { body.append(k, data[k]); });
-            files.forEach(function (f) { Array.prototype.forEach.call(f.files, function (file) { body.append(f.name, file); }); });
-        } else if (method !== "GET") body = values(screen);
-        send(screen, method, button.getAttribute("data-route"), body).then(function (data) {
+            data = new FormData();
+            var fieldValues = values(screen);
+            Object.keys(fieldValues).forEach(function (k) { data.append(k, fieldValues[k]); });
+            files.forEach(function (f) { Array.prototype.forEach.call(f.files, function (file) { data.append(f.name, file); }); });
+        } else if (method !== "GET") data = body(screen, button);
+        send(screen, method, button.getAttribute("data-route"), data).then(function (data) {
             show(screen, typeof data === "string" ? data : data && data.message ? data.message : button.textContent + ": done", false);
             var target = button.getAttribute("data-target");
             if (target) table(screen, screen.querySelector(target), rows(data));

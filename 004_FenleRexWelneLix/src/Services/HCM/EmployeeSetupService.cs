@@ -412,6 +412,18 @@ namespace FenleRex.WelneLix.Services.HCM
         }
 
         /// <summary>
+        /// The BSR job openings (REC_JOB_OPENING_T rows whose IS_BSR flag is 'Y'), for the employee screens.
+        /// Inferred: the controller's GetBSR takes no input and nothing else names BSR; the code only shows
+        /// BSR as that flag of a job opening, read by CandidateService and the candidate report, so this
+        /// lists the openings so flagged (BSR read here as the sales-representative posts recruited in bulk).
+        /// </summary>
+        public DataTable GetBSR()
+        {
+            return Query("select j.ORG_ID, j.JOB_OPENING_ID, j.POSTING_TITLE, j.IS_BSR from REC_JOB_OPENING_T j"
+                + " where j.IS_BSR = 'Y' order by j.ORG_ID, j.JOB_OPENING_ID");
+        }
+
+        /// <summary>
         /// The organisation's filer list (CNICs uploaded through the filer upload), with the employee
         /// whose national identifier it is.
         /// </summary>

@@ -176,6 +176,28 @@ namespace FenleRex.WelneLix.Services.HCM
         }
 
         /// <summary>
+        /// The employees of the payroll calendar who were recruited for a BSR job opening, for the payroll
+        /// screen to check before a run (no row: the calendar has no BSR employee).
+        /// Inferred: the controller passes only the organisation and the payroll calendar, and the code shows
+        /// BSR only as the IS_BSR flag ('Y') of REC_JOB_OPENING_T (CandidateService, the candidate report).
+        /// An employee is tied to the opening as those readers tie a candidate: the applicant screening row
+        /// whose CNIC is the employee's national identifier, APPLIED_FOR the opening; the calendar's
+        /// employees are those assigned to it (Assignments.PayrollCalanderID).
+        /// </summary>
+        public DataTable GetCheckingBSR(CommonParamsDataModel model)
+        {
+            string sql = "select distinct e.EmployeeID, e.EmployeeNumber, e.FirstName||' '||e.MiddleName||' '||e.LastName EmployeeName,"
+                + " j.JOB_OPENING_ID, j.POSTING_TITLE"
+                + " from Assignments a"
+                + " inner join Employee e on (e.ORG_ID = a.ORG_ID and to_char(e.EmployeeID) = to_char(a.EmployeeID))"
+                + " inner join APPLICANT_SCREENING_HEADER_T s on (s.ORG_ID = e.ORG_ID and s.CNIC = e.NationalIdentifier)"
+                + " inner join REC_JOB_OPENING_T j on (j.ORG_ID = s.ORG_ID and to_char(j.JOB_OPENING_ID) = to_char(s.APPLIED_FOR))"
+                + " where a.ORG_ID = :ORG_ID and a.PayrollCalanderID = :PAYROLLCALANDERID and j.IS_BSR = 'Y'"
+                + " order by e.EmployeeNumber";
+            return DB.ExecuteQuery(sql, Keys(model.OrgId, model.PayrollCalanderID));
+        }
+
+        /// <summary>
         /// The organisation's active element sets.
         /// </summary>
         public DataTable GetElementSet(BaseDTO model)

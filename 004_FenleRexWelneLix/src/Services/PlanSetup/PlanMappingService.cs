@@ -64,7 +64,7 @@ namespace FenleRex.WelneLix.Services.PlanSetup
         {
             string sql = "select a.POLICY_ATTACHMENT_ID CODE,a.POLICY_NAME,b.GRADES ,b.POSITIONS from  POLICY_ATTACHMENT_T a";
             sql +=" left outer join POLICY_MAPPING_T b on (a.org_id=b.org_id and a.POLICY_ATTACHMENT_ID=b.POLICY_ATTACHMENT_ID)";
-            sql = sql + " where ORG_ID=" + Quote(o) + " and APPLICATION_ID=" + Quote(a) + " ";
+            sql = sql + " where a.ORG_ID=" + Quote(o) + " and a.APPLICATION_ID=" + Quote(a) + " ";
 
             return DB.ExecuteQuery(sql);
         }

@@ -9,5 +9,9 @@ create table agent_authority_t (
     number_of_days    numeric,
     parent_agent      varchar,
     unlimited_credit  varchar,
-    user_id           varchar
+    user_id           varchar,
+    created_by       varchar,
+    creation_date    timestamp(0),
+    last_updated_by  varchar,
+    last_update_date timestamp(0)
 );

@@ -12,5 +12,9 @@ create table am_agent_com_transfer_t (
     process_id         numeric,
     transfer_date      timestamp(0),
     transfer_reason    numeric,
-    transfer_to_agent  numeric
+    transfer_to_agent  numeric,
+    created_by        varchar,
+    creation_date     timestamp(0),
+    last_updated_by   varchar,
+    last_update_date  timestamp(0)
 );

@@ -9,5 +9,9 @@ create table am_agent_designation_t (
     model_id             numeric,
     partner_id           numeric,
     supervisor_id        varchar,
-    supervisor_level_id  varchar
+    supervisor_level_id  varchar,
+    created_by          varchar,
+    creation_date       timestamp(0),
+    last_updated_by     varchar,
+    last_update_date    timestamp(0)
 );

@@ -11,5 +11,9 @@ create table am_agent_hierarchy_change_t (
     lock_flag      varchar,
     posted_by      varchar,
     posted_date    timestamp(0),
-    post_flag      varchar
+    post_flag      varchar,
+    created_by       varchar,
+    creation_date    timestamp(0),
+    last_updated_by  varchar,
+    last_update_date timestamp(0)
 );

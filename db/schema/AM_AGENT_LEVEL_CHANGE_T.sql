@@ -15,5 +15,8 @@ create table am_agent_level_change_t (
     posted_by            varchar,
     posted_date          timestamp(0),
     post_flag            varchar,
-    creation_date        timestamp(0)
+    creation_date        timestamp(0),
+    created_by          varchar,
+    last_updated_by     varchar,
+    last_update_date    timestamp(0)
 );

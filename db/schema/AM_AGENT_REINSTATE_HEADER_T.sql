@@ -12,5 +12,9 @@ create table am_agent_reinstate_header_t (
     post_flag         varchar,
     reinstate_date    timestamp(0),
     reinstate_id      numeric,
-    reinstate_reason  numeric
+    reinstate_reason  numeric,
+    created_by       varchar,
+    creation_date    timestamp(0),
+    last_updated_by  varchar,
+    last_update_date timestamp(0)
 );

@@ -4,5 +4,9 @@
 create table am_agent_reinstate_reason_t (
     org_id       numeric,
     code         numeric,
-    description  varchar
+    description  varchar,
+    created_by       varchar,
+    creation_date    timestamp(0),
+    last_updated_by  varchar,
+    last_update_date timestamp(0)
 );

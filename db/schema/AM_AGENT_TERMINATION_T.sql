@@ -13,5 +13,9 @@ create table am_agent_termination_t (
     termination_id      numeric,
     termination_reason  numeric,
     termination_type    varchar,
-    transfer_to_agent   varchar
+    transfer_to_agent   varchar,
+    created_by         varchar,
+    creation_date      timestamp(0),
+    last_updated_by    varchar,
+    last_update_date   timestamp(0)
 );

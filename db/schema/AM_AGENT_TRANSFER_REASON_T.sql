@@ -5,5 +5,9 @@ create table am_agent_transfer_reason_t (
     org_id          numeric,
     code            numeric,
     description     varchar,
-    reason_subject  varchar
+    reason_subject  varchar,
+    created_by       varchar,
+    creation_date    timestamp(0),
+    last_updated_by  varchar,
+    last_update_date timestamp(0)
 );

@@ -13,5 +13,9 @@ create table am_agent_transfer_t (
     transfer_id        numeric,
     transfer_reason    numeric,
     transfer_to_agent  varchar,
-    transfer_type      varchar
+    transfer_type      varchar,
+    created_by        varchar,
+    creation_date     timestamp(0),
+    last_updated_by   varchar,
+    last_update_date  timestamp(0)
 );

@@ -15,5 +15,9 @@ create table am_compensation_t (
     salary_type                 varchar,
     sectorial_allowance         varchar,
     semi_annual_perf_incentive  varchar,
-    tablet_pc                   varchar
+    tablet_pc                   varchar,
+    created_by                 varchar,
+    creation_date              timestamp(0),
+    last_updated_by            varchar,
+    last_update_date           timestamp(0)
 );

@@ -4,5 +4,9 @@
 create table am_compensation_type_t (
     org_id                  numeric,
     compensation_type_id    numeric,
-    compensation_type_name  varchar
+    compensation_type_name  varchar,
+    created_by             varchar,
+    creation_date          timestamp(0),
+    last_updated_by        varchar,
+    last_update_date       timestamp(0)
 );

@@ -5,5 +5,9 @@ create table am_designation_t (
     org_id             numeric,
     designation_id     numeric,
     designation_level  numeric,
-    designation_name   varchar
+    designation_name   varchar,
+    created_by        varchar,
+    creation_date     timestamp(0),
+    last_updated_by   varchar,
+    last_update_date  timestamp(0)
 );

@@ -7,5 +7,9 @@ create table am_distribution_channel_t (
     channel_desc        varchar,
     channel_id          numeric,
     channel_name        varchar,
-    channel_short_code  numeric
+    channel_short_code  numeric,
+    created_by         varchar,
+    creation_date      timestamp(0),
+    last_updated_by    varchar,
+    last_update_date   timestamp(0)
 );

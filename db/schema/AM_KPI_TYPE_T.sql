@@ -4,5 +4,9 @@
 create table am_kpi_type_t (
     org_id           numeric,
     kpi_code         numeric,
-    kpi_description  varchar
+    kpi_description  varchar,
+    created_by       varchar,
+    creation_date    timestamp(0),
+    last_updated_by  varchar,
+    last_update_date timestamp(0)
 );

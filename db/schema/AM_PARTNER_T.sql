@@ -22,5 +22,11 @@ create table am_partner_t (
     serial_no              numeric,
     show_suite_score       numeric,
     suite_analysis_allow   varchar,
-    text_seperator         varchar
+    text_seperator         varchar,
+    created_by            varchar,
+    creation_date         timestamp(0),
+    last_updated_by       varchar,
+    last_update_date      timestamp(0),
+    file_prefix           varchar,
+    file_extension        varchar
 );

@@ -5,5 +5,9 @@ create table am_termination_reason_t (
     org_id          numeric,
     code            numeric,
     description     varchar,
-    terminate_type  varchar
+    terminate_type  varchar,
+    created_by       varchar,
+    creation_date    timestamp(0),
+    last_updated_by  varchar,
+    last_update_date timestamp(0)
 );

@@ -4,5 +4,9 @@
 create table am_vehicle_make_t (
     org_id      numeric,
     make_id     numeric,
-    make_name   varchar
+    make_name   varchar,
+    created_by       varchar,
+    creation_date    timestamp(0),
+    last_updated_by  varchar,
+    last_update_date timestamp(0)
 );

@@ -14,5 +14,9 @@ create table chart_of_account_gl_t (
     knockoff_tag          varchar,
     sl_mandatory_tag      varchar,
     voucher_date_orignal  timestamp(0),
-    voucher_no            numeric
+    voucher_no            numeric,
+    created_by           varchar,
+    creation_date        timestamp(0),
+    last_updated_by      varchar,
+    last_update_date     timestamp(0)
 );

@@ -5,5 +5,5 @@ create table coa_level_definition_t (
     org_id             numeric,
     level_description  varchar,
     level_id           numeric,
-    level_length       varchar
+    level_length       numeric
 );

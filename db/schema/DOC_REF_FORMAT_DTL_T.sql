@@ -3,9 +3,9 @@
 -- Used by: DocumentReferenceService.cs, SolreLor.3.cs, NumberGenerationService.cs, DocumentReferenceService.cs and 1 more
 create table doc_ref_format_dtl_t (
     org_id            numeric,
-    code              numeric,
+    code              varchar,
     display_order     numeric,
     doc_ref_id        numeric,
     expression_type   varchar,
-    expression_value  numeric
+    expression_value  varchar
 );

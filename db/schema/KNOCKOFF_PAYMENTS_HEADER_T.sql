@@ -45,5 +45,8 @@ create table knockoff_payments_header_t (
     verified_flag      varchar,
     voucher_ref_no     varchar,
     voucher_type       varchar,
-    created_by         varchar
+    created_by         varchar,
+    creation_date     timestamp(0),
+    last_updated_by   varchar,
+    last_update_date  timestamp(0)
 );

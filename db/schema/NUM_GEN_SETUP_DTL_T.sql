@@ -4,7 +4,7 @@
 create table num_gen_setup_dtl_t (
     org_id             numeric,
     column_expression  varchar,
-    column_id          numeric,
+    column_id          varchar,
     column_type        varchar,
     numgen_desc        varchar,
     numgen_dtl_id      varchar,

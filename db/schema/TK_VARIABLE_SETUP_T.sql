@@ -3,5 +3,9 @@
 -- Used by: CommonParamsService.cs, AccountingMatrixService.cs
 create table tk_variable_setup_t (
     org_id         numeric,
-    variable_name  varchar
+    variable_name  varchar,
+    created_by       varchar,
+    creation_date    timestamp(0),
+    last_updated_by  varchar,
+    last_update_date timestamp(0)
 );

@@ -1,0 +1,33 @@
+<%@ Page Language="C#" MasterPageFile="~/AdminLTE.Master" AutoEventWireup="true" CodeBehind="AgentTerminationSetup.aspx.cs" Inherits="FenleRex.WelneLix.AgencyManagment.AgentTerminationSetup" Title="Agent Termination" %>
+
+<asp:Content ID="Title" ContentPlaceHolderID="TitleContent" runat="server">Agent Termination</asp:Content>
+<asp:Content ID="Main" ContentPlaceHolderID="MainContent" runat="server">
+    <div data-screen>
+        <div data-message></div>
+        <fieldset>
+            <input type="hidden" name="o" value="<%: Session["ORG_ID"] %>" />
+            <input type="hidden" name="b" value="<%: Session["BRANCH_ID"] %>" />
+            <input type="hidden" name="a" value="20" />
+            <input type="hidden" name="TableName" value="<%: FenleRex.DordaTia.Utils.ZealEncryption.Encrypt("AM_AGENT_TERMINATION_T") %>" />
+            <input type="hidden" name="p1" value="<%: HttpUtility.UrlEncode(FenleRex.DordaTia.Utils.ZealEncryption.Encrypt("AM_AGENT_TERMINATION_T")) %>" />
+            <input type="hidden" name="snofield" value="TERMINATION_ID" />
+            <input type="hidden" name="ExtraClause" data-template="where TERMINATION_ID={TERMINATION_ID}" />
+            <input type="hidden" name="ORG_ID" data-column value="<%: Session["ORG_ID"] %>" />
+            <input type="hidden" name="TERMINATION_ID" data-column />
+            <label>Agent id <input type="number" name="AGENT_ID" data-column /></label>
+            <label>Termination date <input type="date" name="TERMINATION_DATE" data-column /></label>
+            <label>Reason code <input type="number" name="TERMINATION_REASON" data-column /></label>
+            <label>Type <select name="TERMINATION_TYPE" data-column><option value=""></option><option value="T">Termination</option><option value="R">Resignation</option></select></label>
+            <label>Transfer to agent <input type="text" name="TRANSFER_TO_AGENT" data-column /></label>
+            <input type="hidden" name="LOCK_FLAG" data-column value="N" />
+            <input type="hidden" name="POST_FLAG" data-column value="N" />
+        </fieldset>
+        <button type="button" data-route="api/DB/SaveDataSecure">Save</button>
+        <button type="button" data-route="api/DB/UpdateDataSecure">Update</button>
+        <button type="button" data-route="api/DB/DeleteDataSecure">Delete</button>
+        <button type="button" data-route="api/AgentCommissionSetup/GetCurrentModelChannelByAgent" data-target="#chn">Agent's channels</button>
+        <button type="button" data-clear>New</button>
+        <table data-source="api/DB/GetDataNewSecure" data-method="post"></table>
+        <table id="chn"></table>
+    </div>
+</asp:Content>

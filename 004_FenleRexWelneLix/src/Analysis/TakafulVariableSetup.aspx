@@ -1,0 +1,24 @@
+<%@ Page Language="C#" MasterPageFile="~/AdminLTE.Master" AutoEventWireup="true" CodeBehind="TakafulVariableSetup.aspx.cs" Inherits="FenleRex.WelneLix.Analysis.TakafulVariableSetup" Title="Takaful Variable Setup" %>
+
+<asp:Content ID="Title" ContentPlaceHolderID="TitleContent" runat="server">Takaful Variable Setup</asp:Content>
+<asp:Content ID="Main" ContentPlaceHolderID="MainContent" runat="server">
+    <div data-screen>
+        <div data-message></div>
+        <fieldset>
+            <input type="hidden" name="o" value="<%: Session["ORG_ID"] %>" />
+            <input type="hidden" name="b" value="<%: Session["BRANCH_ID"] %>" />
+            <input type="hidden" name="a" value="8" />
+            <input type="hidden" name="TableName" value="<%: FenleRex.DordaTia.Utils.ZealEncryption.Encrypt("TK_VARIABLE_SETUP_T") %>" />
+            <input type="hidden" name="p1" value="<%: HttpUtility.UrlEncode(FenleRex.DordaTia.Utils.ZealEncryption.Encrypt("TK_VARIABLE_SETUP_T")) %>" />
+            <input type="hidden" name="duplicate_name_field" value="VARIABLE_NAME" />
+            <input type="hidden" name="ExtraClause" data-template="where VARIABLE_NAME={VARIABLE_NAME}" />
+            <input type="hidden" name="ORG_ID" data-column value="<%: Session["ORG_ID"] %>" />
+            <label>Variable name <input type="text" name="VARIABLE_NAME" data-column /></label>
+        </fieldset>
+        <button type="button" data-route="api/DB/SaveDataSecure">Save</button>
+        <button type="button" data-route="api/DB/UpdateDataSecure">Update</button>
+        <button type="button" data-route="api/DB/DeleteDataSecure">Delete</button>
+        <button type="button" data-clear>New</button>
+        <table data-source="api/DB/GetDataNewSecure" data-method="post"></table>
+    </div>
+</asp:Content>

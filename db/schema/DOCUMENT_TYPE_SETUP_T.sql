@@ -4,5 +4,7 @@
 create table document_type_setup_t (
     org_id         numeric,
     description    varchar,
-    document_type  varchar
+    document_type  varchar,
+    -- read from select * by the posting services (PostingService.GetFinancial, PostingServiceILAS.GetFinancial)
+    financial_tag  varchar
 );

@@ -7,5 +7,17 @@ create table ghas_doc_benefit_fam_limit_t (
     fam_benefit_limit  numeric,
     gh_benefit_code    varchar,
     plan_code          varchar,
-    relation_code      numeric
+    relation_code      numeric,
+    -- the document's key: the group health calculation joins it to the document's benefits (PMDService.GetRelativeCond)
+    branch_id          numeric,
+    product_code       varchar,
+    sub_product_code   varchar,
+    takaful_type       varchar,
+    document_type      varchar,
+    document_no        varchar,
+    record_type        varchar,
+    document_year      varchar,
+    issue_count        varchar,
+    endorsement_no     numeric,
+    application_id     varchar
 );

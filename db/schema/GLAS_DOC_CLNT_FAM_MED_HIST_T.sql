@@ -15,5 +15,8 @@ create table glas_doc_clnt_fam_med_hist_t (
     sub_product_code  numeric,
     takaful_type      varchar,
     created_by        varchar,
-    creation_date     timestamp(0)
+    creation_date     timestamp(0),
+    -- audit columns besides the key, so that DocHeaderUtility.CopyRecordInternal (renewal, copy proposal) has columns to copy
+    last_updated_by   varchar,
+    last_update_date  timestamp(0)
 );

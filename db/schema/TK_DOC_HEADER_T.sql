@@ -1,6 +1,9 @@
 -- TK_DOC_HEADER_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
 -- Used by: ClaimRegisterPivotGrid.aspx.cs, GroupLifePivotGrid.aspx.cs, AMLLetter.2.aspx.cs, AMLLetter.aspx.cs and 125 more
+-- ITEM_NO and SHORT_DESC are not columns here: the group life calculation selects a bare ITEM_NO from
+-- GLAS_DOC_INSURED_ITEMS_T joined with this table (InsuredCalculationService.GetInsuredPersons), and the pending
+-- members report a bare SHORT_DESC of GLAS_UNDWT_REQ_SETUP_T (CommonParamsGLASService.ListOfPendingMemberExcelReport).
 -- Placed here from unqualified use in joins (table not certain): ADMIN_PERCENTAGE, ALTERATION_ISSUE_DATE, BUSINESS_TYPE, CONTRIBUTION_AMOUNT, DISCOUNT_PCT_NO_WAKALA, POOL_LIMIT, POOL_NAME, POOL_TYPE
 create table tk_doc_header_t (
     org_id                       numeric,
@@ -55,7 +58,6 @@ create table tk_doc_header_t (
     issue_date                   timestamp(0),
     is_branch_wise_discount      varchar,
     is_renewal_document          varchar,
-    item_no                      numeric,
     knockoff_amount              numeric,
     loading_ovrd_rate            numeric,
     loading_rate                 numeric,
@@ -101,7 +103,6 @@ create table tk_doc_header_t (
     retakaful_contribution       numeric,
     retakaful_sa                 numeric,
     revised_tag                  varchar,
-    short_desc                   varchar,
     specialdiscount              numeric,
     specialdiscountamount        numeric,
     standard_treaty              varchar,

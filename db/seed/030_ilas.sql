@@ -99,7 +99,8 @@ insert into glas_sub_prod_p_mode_load_t (org_id, sub_product_code, payment_mode,
 values (1, 1301, 'A', 10000, 5000000, 0, 30, 30, 15, 0);
 
 -- Number generation and reference formats of illustrations, proposals and policies (IllustrationHeaderUtility and
--- DocHeaderUtilityILAS keys): numbers run per organisation, branch, application and year.
+-- DocHeaderUtilityILAS keys): numbers run per organisation, branch, application and year. MASTER_REFERENCE, which
+-- illustrations share with group life documents, is in 050_agency_gl.sql.
 insert into num_gen_setup_hd_t (org_id, numgen_id, number_length) values (1, 'ILLUSTRATION_NO', '6'), (1, 'IL_PROPOSAL_NO', '6');
 insert into num_gen_setup_dtl_t (org_id, numgen_id, numgen_dtl_id, column_id, column_type, numgen_desc) values
     (1, 'ILLUSTRATION_NO', '1', 'ORG_ID', 'C', 'Organisation'),
@@ -114,8 +115,6 @@ insert into num_gen_setup_dtl_t (org_id, numgen_id, numgen_dtl_id, column_id, co
 insert into doc_ref_format_dtl_t (org_id, code, doc_ref_id, display_order, expression_type, expression_value) values
     (1, 'ILL_REFERENCE', 1, 1, 'F', 'ILL-'), (1, 'ILL_REFERENCE', 2, 2, 'S', 'DOCUMENT_YEAR'),
     (1, 'ILL_REFERENCE', 3, 3, 'F', '-'), (1, 'ILL_REFERENCE', 4, 4, 'S', 'DOCUMENT_NO'),
-    (1, 'MASTER_REFERENCE', 1, 1, 'F', 'ILLM-'), (1, 'MASTER_REFERENCE', 2, 2, 'S', 'DOCUMENT_YEAR'),
-    (1, 'MASTER_REFERENCE', 3, 3, 'F', '-'), (1, 'MASTER_REFERENCE', 4, 4, 'S', 'DOCUMENT_NO'),
     (1, 'IL_PROPOSAL_REF', 1, 1, 'F', 'PRP-'), (1, 'IL_PROPOSAL_REF', 2, 2, 'S', 'DOCUMENT_YEAR'),
     (1, 'IL_PROPOSAL_REF', 3, 3, 'F', '-'), (1, 'IL_PROPOSAL_REF', 4, 4, 'S', 'DOCUMENT_NO'),
     (1, 'IL_MASTER_REF', 1, 1, 'F', 'ILM-'), (1, 'IL_MASTER_REF', 2, 2, 'S', 'DOCUMENT_YEAR'),

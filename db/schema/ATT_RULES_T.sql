@@ -8,5 +8,9 @@ create table att_rules_t (
     -- columns the routines in zz_*.sql use (their SQL builds the column lists at run time)
     rule_id                      numeric,
     weekend_set                  varchar,
-    weekend_set_values           varchar
+    weekend_set_values           varchar,
+    created_by       varchar,
+    creation_date    timestamp(0),
+    last_updated_by  varchar,
+    last_update_date timestamp(0)
 );

@@ -8,5 +8,9 @@ create table att_shift_t (
     on_duty_hr   varchar,
     on_duty_mn   varchar,
     shift_id     varchar,
-    shift_name   varchar
+    shift_name   varchar,
+    created_by       varchar,
+    creation_date    timestamp(0),
+    last_updated_by  varchar,
+    last_update_date timestamp(0)
 );

@@ -64,5 +64,7 @@ create table candidate (
     title                    numeric,
     whatsapp                 varchar,
     created_by               varchar,
-    creation_date            timestamp(0)
+    creation_date            timestamp(0),
+    last_updated_by  varchar,
+    last_update_date timestamp(0)
 );

@@ -4,5 +4,9 @@
 create table exception_t (
     org_id          numeric,
     exception_name  varchar,
-    excp_id         varchar
+    excp_id         varchar,
+    created_by       varchar,
+    creation_date    timestamp(0),
+    last_updated_by  varchar,
+    last_update_date timestamp(0)
 );

@@ -4,5 +4,9 @@
 create table holiday_t (
     org_id        numeric,
     hold_date     timestamp(0),
-    holiday_name  varchar
+    holiday_name  varchar,
+    created_by       varchar,
+    creation_date    timestamp(0),
+    last_updated_by  varchar,
+    last_update_date timestamp(0)
 );

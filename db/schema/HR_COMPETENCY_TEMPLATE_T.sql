@@ -7,5 +7,9 @@ create table hr_competency_template_t (
     competency_name          varchar,
     competency_rate_formula  numeric,
     competency_rating_scale  numeric,
-    competency_status        numeric
+    competency_status        numeric,
+    created_by       varchar,
+    creation_date    timestamp(0),
+    last_updated_by  varchar,
+    last_update_date timestamp(0)
 );

@@ -9,5 +9,9 @@ create table hr_employee_plan_mapping_t (
     payrollids      varchar,
     plan_setup_id   varchar,
     positions       varchar,
-    publish_status  varchar
+    publish_status  varchar,
+    created_by       varchar,
+    creation_date    timestamp(0),
+    last_updated_by  varchar,
+    last_update_date timestamp(0)
 );

@@ -7,5 +7,9 @@ create table hr_objective_template_t (
     objective_name          varchar,
     objective_rate_formula  numeric,
     objective_rating_scale  numeric,
-    objective_status        varchar
+    objective_status        varchar,
+    created_by       varchar,
+    creation_date    timestamp(0),
+    last_updated_by  varchar,
+    last_update_date timestamp(0)
 );

@@ -21,5 +21,9 @@ create table hr_plan_setup_t (
     plan_status                 varchar,
     plan_year                   varchar,
     start_date                  timestamp(0),
-    weightage_type              varchar
+    weightage_type              varchar,
+    created_by       varchar,
+    creation_date    timestamp(0),
+    last_updated_by  varchar,
+    last_update_date timestamp(0)
 );

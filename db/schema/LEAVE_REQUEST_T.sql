@@ -6,7 +6,7 @@ create table leave_request_t (
     abs_comments       varchar,
     abs_reason         varchar,
     abs_status         varchar,
-    abs_type           numeric,
+    abs_type           varchar,
     accumulated_leave  numeric,
     aproval_status     varchar,
     current_sequence   numeric,

@@ -9,5 +9,9 @@ create table lms_course_module_main_t (
     module_lock            varchar,
     module_main_id         numeric,
     module_name            varchar,
-    parent_main_module_id  numeric
+    parent_main_module_id  numeric,
+    created_by       varchar,
+    creation_date    timestamp(0),
+    last_updated_by  varchar,
+    last_update_date timestamp(0)
 );

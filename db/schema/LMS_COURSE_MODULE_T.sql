@@ -19,5 +19,8 @@ create table lms_course_module_t (
     parent_module           numeric,
     percentage              numeric,
     quizz_id                numeric,
-    creation_date           timestamp(0)
+    creation_date           timestamp(0),
+    created_by       varchar,
+    last_updated_by  varchar,
+    last_update_date timestamp(0)
 );

@@ -20,5 +20,7 @@ create table lms_course_t (
     unpublish_date      timestamp(0),
     unpublish_tag       varchar,
     created_by          varchar,
-    creation_date       timestamp(0)
+    creation_date       timestamp(0),
+    last_updated_by  varchar,
+    last_update_date timestamp(0)
 );

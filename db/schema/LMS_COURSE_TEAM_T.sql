@@ -10,5 +10,9 @@ create table lms_course_team_t (
     joining_date       timestamp(0),
     last_access_date   timestamp(0),
     max_quiz_attempts  numeric,
-    person_id          numeric
+    person_id          numeric,
+    created_by       varchar,
+    creation_date    timestamp(0),
+    last_updated_by  varchar,
+    last_update_date timestamp(0)
 );

@@ -4,5 +4,7 @@
 create table lms_question_bank_course_map_t (
     org_id       numeric,
     course_id    numeric,
-    question_id  numeric
+    question_id  numeric,
+    created_by       varchar,
+    creation_date    timestamp(0)
 );

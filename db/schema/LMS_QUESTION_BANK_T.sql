@@ -10,5 +10,7 @@ create table lms_question_bank_t (
     quest_type         varchar,
     score              numeric,
     created_by         varchar,
-    creation_date      timestamp(0)
+    creation_date      timestamp(0),
+    last_updated_by  varchar,
+    last_update_date timestamp(0)
 );

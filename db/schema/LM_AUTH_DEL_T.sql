@@ -6,5 +6,9 @@ create table lm_auth_del_t (
     from_date   timestamp(0),
     from_emp    varchar,
     to_date     timestamp(0),
-    to_emp      varchar
+    to_emp      varchar,
+    created_by       varchar,
+    creation_date    timestamp(0),
+    last_updated_by  varchar,
+    last_update_date timestamp(0)
 );

@@ -10,5 +10,9 @@ create table lm_hierarchy_t (
     hierarchy_type      varchar,
     h_level             numeric,
     leave_type          varchar,
-    position            varchar
+    position            varchar,
+    created_by       varchar,
+    creation_date    timestamp(0),
+    last_updated_by  varchar,
+    last_update_date timestamp(0)
 );

@@ -7,5 +7,9 @@ create table lm_leavecount_t (
     leavecount_id  numeric,
     leave_count    numeric,
     leave_type     varchar,
-    leave_year     varchar
+    leave_year     varchar,
+    created_by       varchar,
+    creation_date    timestamp(0),
+    last_updated_by  varchar,
+    last_update_date timestamp(0)
 );

@@ -4,11 +4,17 @@
 create table lm_leavetype_t (
     org_id          numeric,
     applicability   varchar,
-    consecutive     numeric,
+    consecutive     varchar,
     exception_code  varchar,
     frequency       varchar,
     leavetype_id    numeric,
     max_leaves      numeric,
     min_leaves      numeric,
-    name            varchar
+    name            varchar,
+    type            varchar,
+    consecutive_values varchar,
+    created_by      varchar,
+    creation_date   timestamp(0),
+    last_updated_by varchar,
+    last_update_date timestamp(0)
 );

@@ -15,5 +15,10 @@ create table loan_request_t (
     remarks           varchar,
     creation_date     timestamp(0),
     last_updated_by   varchar,
-    last_update_date  timestamp(0)
+    last_update_date  timestamp(0),
+    loan_amount      numeric,
+    monthly_installment numeric,
+    loan_installments numeric,
+    justification    varchar,
+    created_by       varchar
 );

@@ -13,5 +13,10 @@ create table rec_job_opening_t (
     posting_title       varchar,
     publish_date        timestamp(0),
     state_province      numeric,
-    target_date         timestamp(0)
+    target_date         timestamp(0),
+    job_description  varchar,
+    created_by       varchar,
+    creation_date    timestamp(0),
+    last_updated_by  varchar,
+    last_update_date timestamp(0)
 );

@@ -4,7 +4,7 @@
 create table sm_mandatory_fields_t (
     org_id        numeric,
     container_id  varchar,
-    field_id      numeric,
+    field_id      varchar,
     field_label   varchar,
     table_name    varchar,
     visible       varchar

@@ -1,0 +1,357 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Text;
+using System.Text.RegularExpressions;
+using Oracle.ManagedDataAccess.Client;
+using Xunit;
+
+namespace FenleRex.Tests
+{
+    /// <summary>
+    /// HR screens (attendance, leave, loans, recruitment, candidates, competency templates, LMS) opened from the
+    /// menu, and their jobs over HTTP, signed in as admin: generic saves through the screen's own hidden fields
+    /// (encrypted table and child class), the area routes, and the code's own messages.
+    /// </summary>
+    public class HrTests
+    {
+        const int Hcm = 22, Rec = 16, Lms = 28;
+
+        public static IEnumerable<object[]> Pages()
+        {
+            foreach (var p in new[] { "AttendanceSetup/AttendanceRules.aspx", "AttendanceSetup/ShiftSetup.aspx", "AttendanceSetup/HolidaySetup.aspx",
+                "AttendanceSetup/ExceptionSetup.aspx", "AttendanceSetup/HrView1.aspx", "LeaveManagement/LeaveType.aspx", "LeaveManagement/LeaveHierarchy.aspx",
+                "LeaveManagement/AuthorityDelegation.aspx", "LeaveManagement/LeaveRequest.aspx", "LeaveManagement/Notifications.aspx",
+                "LeaveManagement/NotificationDetails.aspx", "LeaveManagement/LeaveCount.aspx", "LeaveManagement/ManagerView.aspx",
+                "LeaveManagement/AdminView.aspx", "LeaveManagement/UploadBulkAL.aspx", "LoanManagement/LoanRequest.aspx",
+                "LoanManagement/LoanNotification.aspx", "CompetencyTemplate/CompetencyTemplate.aspx" })
+                yield return new object[] { Hcm, p };
+            foreach (var p in new[] { "JobOpening/JobOpening.aspx", "JobOpening/ApplyJobForm.aspx", "JobOpening/ViewJob.aspx",
+                "Candidate/CandidateSetup.aspx", "Candidate/ApplicationScreeningSetup.aspx" })
+                yield return new object[] { Rec, p };
+            foreach (var p in new[] { "LMS/CourseSetup.aspx", "LMS/ModuleSetup.aspx", "LMS/CourseModuleSetup.aspx", "LMS/CourseNoteSetup.aspx",
+                "LMS/CourseTeamSetup.aspx", "LMS/QustionBankSetup.aspx", "LMS/BulkCourseAssign.aspx", "LMS/CourseDashboardSetup.aspx",
+                "LMS/Dashboard.aspx", "LMS/MyCourses.aspx", "LMS/LearnerCourseDashboard.aspx", "LMS/LMSReport.aspx" })
+                yield return new object[] { Lms, p };
+        }
+
+        /// <summary>Each screen is in the application's menu and opens with its form: fields and a route to call.</summary>
+        [Theory, MemberData(nameof(Pages))]
+        public void Page_opens_from_the_menu_with_its_form(int app, string path)
+        {
+            Assert.NotEqual("0", Scalar("select count(*) from sm_application_menu_t where application_id = :A and menu_url = :U",
+                new OracleParameter("A", app), new OracleParameter("U", path)));
+            string html = Host.OpenPage(Host.PageClient(app), path);
+            Assert.Contains("data-screen", html);
+            Assert.Matches("<(input|select|textarea)[^>]+name=", html);
+            Assert.Matches("data-(route|source)=\"api/", html);
+        }
+
+        static string Unique(string prefix) { return prefix + " " + Guid.NewGuid().ToString("N").Substring(0, 8); }
+
+        static string Post(HttpClient http, string route, string json)
+        {
+            var r = http.PostAsync(route, new StringContent(json, Encoding.UTF8, "application/json")).Result;
+            string body = r.Content.ReadAsStringAsync().Result;
+            Assert.True(r.StatusCode == HttpStatusCode.OK || r.StatusCode == HttpStatusCode.BadRequest, route + " answered " + (int)r.StatusCode + ": " + body);
+            return body;
+        }
+
+        static string Json(object o) { return Newtonsoft.Json.JsonConvert.SerializeObject(o); }
+
+        /// <summary>
+        /// The generic save of a screen (api/DB/SaveDataSecure): its hidden fields (encrypted table, child class,
+        /// serial, duplicate and mandatory checks) as the page carries them, and the given columns ("@Name=value": a
+        /// member of the model instead, MappingValues* as a comma list).
+        /// </summary>
+        static string Save(HttpClient http, string page, params string[] columns)
+        {
+            string html = Host.OpenPage(http, page);
+            var body = new Dictionary<string, object>();
+            foreach (Match m in Regex.Matches(html, "<input type=\"hidden\" name=\"(TableName|child_class|snofield|duplicate_name_field|mandatory_check|container_id|datefields)\" value=\"([^\"]*)\""))
+                body[m.Groups[1].Value] = WebUtility.HtmlDecode(m.Groups[2].Value);
+            body["MappingValues1"] = new string[0];
+            foreach (var c in columns.Where(c => c.StartsWith("@")))
+            {
+                string key = c.Substring(1, c.IndexOf('=') - 1), value = c.Substring(c.IndexOf('=') + 1);
+                body[key] = key.StartsWith("MappingValues") ? (object)value.Split(',') : value;
+            }
+            columns = columns.Where(c => !c.StartsWith("@")).ToArray();
+            body["Columns"] = columns.Select(c => c.Split('=')[0]).ToArray();
+            body["Values"] = columns.Select(c => c.Substring(c.IndexOf('=') + 1)).ToArray();
+            return Post(http, "api/DB/SaveDataSecure", Json(body));
+        }
+
+        static string Scalar(string sql, params OracleParameter[] p)
+        {
+            var t = Db.Query(sql, p);
+            return t.Rows.Count == 0 ? null : t.Rows[0][0].ToString();
+        }
+
+        static string AdminEmployee() { return Scalar("select employeeid from employee where org_id = 1 and officialemail = 'admin@example.com'"); }
+
+        /// <summary>A leave type is saved and listed; the same name again and an empty name get the code's messages.</summary>
+        [Fact]
+        public void Leave_type_is_saved_listed_and_checked()
+        {
+            var http = Host.PageClient(Hcm);
+            string name = Unique("Leave");
+            Assert.Contains("Record Saved Successfully", Save(http, "LeaveManagement/LeaveType.aspx", "ORG_ID=1", "LEAVETYPE_ID=", "NAME=" + name,
+                "TYPE=CL", "APPLICABILITY=CY", "FREQUENCY=Y", "MIN_LEAVES=1", "MAX_LEAVES=10", "CONSECUTIVE=", "CONSECUTIVE_VALUES="));
+            Assert.Contains(name, Post(http, "api/LeaveType/GetGridData", "{\"o\":\"1\"}"));
+            Assert.Contains("Record Exists with Value: " + name.ToUpper(), Save(http, "LeaveManagement/LeaveType.aspx", "ORG_ID=1", "LEAVETYPE_ID=", "NAME=" + name.ToUpper()));
+            Assert.Contains("Please Enter Value for: Leave Type Name", Save(http, "LeaveManagement/LeaveType.aspx", "ORG_ID=1", "LEAVETYPE_ID=", "NAME=", "TYPE=CL"));
+        }
+
+        /// <summary>
+        /// The admin's leave of a new type with a one-level supervisor hierarchy and a yearly count: saved, submitted
+        /// to the supervisor, approved by the supervisor's notification, and the admin's balance shows it availed.
+        /// </summary>
+        [Fact]
+        public void Leave_request_is_submitted_approved_and_counted()
+        {
+            var http = Host.PageClient(Hcm);
+            string name = Unique("Leave"), emp = AdminEmployee(), year = DateTime.Today.Year.ToString();
+            string supervisor = Scalar("select supervisorno from assignments where org_id = 1 and employeeid = :E", new OracleParameter("E", emp));
+            Assert.False(string.IsNullOrEmpty(supervisor), "the seed gives the admin a supervisor");
+            Save(http, "LeaveManagement/LeaveType.aspx", "ORG_ID=1", "LEAVETYPE_ID=", "NAME=" + name, "TYPE=CL", "APPLICABILITY=CY", "FREQUENCY=Y", "MAX_LEAVES=10");
+            string type = Scalar("select leavetype_id from lm_leavetype_t where name = :N", new OracleParameter("N", name));
+            Assert.Contains("Record Saved Successfully", Save(http, "LeaveManagement/LeaveHierarchy.aspx", "ORG_ID=1", "HIERARCHY_ID=",
+                "HIERARCHY_MODE=Leave_Hierarchy", "LEAVE_TYPE=" + type, "HIERARCHY_SEQUENCE=1", "HIERARCHY_TYPE=SL", "H_LEVEL=1"));
+            Assert.Contains("Record Saved Successfully", Save(http, "LeaveManagement/LeaveCount.aspx", "ORG_ID=1", "LEAVECOUNT_ID=",
+                "EMPLOYEE_ID=" + emp, "LEAVE_TYPE=" + type, "LEAVE_YEAR=" + year, "LEAVE_COUNT=10"));
+            string start = DateTime.Today.ToString("dd/MM/yyyy"), end = DateTime.Today.AddDays(1).ToString("dd/MM/yyyy");
+            Assert.Contains("Record Saved Successfully", Save(http, "LeaveManagement/LeaveRequest.aspx", "ORG_ID=1", "LEAV_REQ_ID=", "EMPLOYEE_ID=" + emp,
+                "ABS_STATUS=O", "ABS_TYPE=" + type, "START_DATE=" + start, "END_DATE=" + end, "DURATION=2", "ABS_REASON=PER"));
+            string request = Scalar("select leav_req_id from leave_request_t where abs_type = :T", new OracleParameter("T", type));
+            Assert.Contains("Success", Post(http, "api/LeaveRequest/SubmitCustomData", Json(new { ORG_ID = "1", LEAV_REQ_ID = request, EMPLOYEE_ID = emp,
+                ABS_TYPE = type, START_DATE = start, END_DATE = end, DURATION = "2" })));
+
+            var notes = Newtonsoft.Json.Linq.JArray.Parse(Post(http, "api/Notifications/GetGridData", Json(new { o = "1", p1 = supervisor })));
+            var note = notes.First(n => n["APPLC_ID"].ToString() == request && n["NOTF_TYPEID"].ToString() == "ACT");
+            Assert.Equal("PA", note["APPROV_STATUS"].ToString());
+            Assert.Contains("Success", Post(http, "api/Notifications/SubmitCustomData", Json(new { ORG_ID = "1", NOTIFICATION_ID = note["NOTIFICATION_ID"].ToString(),
+                APPLC_ID = request, APP_TYPE = "Leave Request", NOTF_TYPEID = "ACT", FROM_EMPLOYEEID = emp, TO_EMPLOYEEID = supervisor, ABSENCE_TYPE_ID = type,
+                ABSENCE_TYPE = type, CURRENT_SEQUENCE = 1, START_DATE = start, END_DATE = end, REMARKS = "ok" })));
+            Assert.Equal("APRV", Scalar("select aproval_status from leave_request_t where leav_req_id = :R", new OracleParameter("R", request)));
+            Assert.Contains("\"APRVL_STATUS_DESC\":\"Approved\"", Post(http, "api/Notifications/GetNotificationDetails", Json(new { o = "1",
+                p1 = note["NOTIFICATION_ID"].ToString(), p2 = "ACT", p3 = request, p4 = "Leave Request" })));
+
+            var balance = Newtonsoft.Json.Linq.JArray.Parse(Post(http, "api/LeaveCount/GetLeaveBalance", Json(new { o = "1", p1 = year })));
+            var row = balance.First(b => b["LEAVE_TYPE"].ToString() == type);
+            Assert.Equal(10m, (decimal)row["TOTALCOUNT"]);
+            Assert.Equal(2m, (decimal)row["AVAILED"]);
+        }
+
+        /// <summary>A course with a module and an item is published, assigned to the admin and shows on the learner's dashboard.</summary>
+        [Fact]
+        public void Course_is_set_up_assigned_and_on_the_learners_dashboard()
+        {
+            var http = Host.PageClient(Lms);
+            string name = Unique("Course"), emp = AdminEmployee();
+            Assert.Contains("Record Saved Successfully", Save(http, "LMS/CourseSetup.aspx", "ORG_ID=1", "COURSE_ID=", "COURSE_CODE=T1", "COURSE_NAME=" + name,
+                "DESCRIPTION=test", "COURSE_ACCESS_TYPE=PU", "SELF_ENROLL_ENABLE=N", "EXTENSION_ALLOWED=N", "COURSE_END_DATE=" + DateTime.Today.AddYears(1).ToString("dd/MM/yyyy")));
+            string course = Scalar("select course_id from lms_course_t where course_name = :N", new OracleParameter("N", name));
+            Assert.Contains("Record Exists with Value: " + name, Save(http, "LMS/CourseSetup.aspx", "ORG_ID=1", "COURSE_ID=", "COURSE_NAME=" + name));
+            Assert.Contains("Record Saved Successfully", Save(http, "LMS/ModuleSetup.aspx", "ORG_ID=1", "MODULE_MAIN_ID=", "COURSE_ID=" + course,
+                "MODULE_NAME=Introduction", "DISPLAY_ORDER=1", "MODULE_LOCK=U"));
+            string module = Scalar("select module_main_id from lms_course_module_main_t where course_id = :C", new OracleParameter("C", course));
+            Assert.Contains("Record Saved Successfully", Save(http, "LMS/CourseModuleSetup.aspx", "ORG_ID=1", "MODULE_ID=", "COURSE_ID=" + course,
+                "MODULE_MAIN_ID=" + module, "MODULE_NAME=Video", "DURATION=10", "DURATION_TYPE=M", "MODULE_LOCK=U"));
+            Assert.Contains("Course Feedback saved", Post(http, "api/CommonParamsLMS/SaveCourseMappedFeedback", Json(new { o = "1", p1 = course, p2 = "1" })));
+            Assert.Contains("Course Published", Post(http, "api/CommonParamsLMS/PublishCourse", Json(new { o = "1", p1 = course })));
+            Assert.Contains("Mapped", Post(http, "api/CommonParamsLMS/BulkAssignCourse", Json(new { o = "1", p1 = course, p2 = emp })));
+
+            Assert.Contains(name, Post(http, "api/CommonParamsLMS/CustomQueryForMyCourses", Json(new { o = "1", p1 = emp })));
+            Assert.Contains(name, Post(http, "api/CommonParamsLMS/GetLearnerCourseDetail", Json(new { o = "1", p1 = course, p2 = emp })));
+            Assert.Contains("Introduction", Post(http, "api/CommonParamsLMS/GetAgentCourseModule", Json(new { o = "1", p1 = course, p2 = emp })));
+        }
+
+        /// <summary>A job opening is posted and listed; an application for it is saved, submitted and listed for screening; a second one is refused.</summary>
+        [Fact]
+        public void Job_is_posted_and_an_application_for_it_is_listed()
+        {
+            var http = Host.PageClient(Rec);
+            string title = Unique("Clerk"), cnic = Guid.NewGuid().ToString("N").Substring(0, 13);
+            Assert.Contains("Record Saved Successfully", Save(http, "JobOpening/JobOpening.aspx", "ORG_ID=1", "JOB_OPENING_ID=", "POSTING_TITLE=" + title,
+                "JOB_OPENING_STATUS=O", "NO_OF_APPLICATION=1", "PUBLISH_DATE=" + DateTime.Today.ToString("dd/MM/yyyy"), "TARGET_DATE=" + DateTime.Today.AddMonths(1).ToString("dd/MM/yyyy")));
+            Assert.Contains(title, Post(http, "api/CommonParamsRecruitment/GetJobPosting", "{\"o\":\"1\"}"));
+            string job = Scalar("select job_opening_id from rec_job_opening_t where posting_title = :T", new OracleParameter("T", title));
+
+            var application = new { ORG_ID = "1", APPLIED_FOR = int.Parse(job), FIRSTNAME = "Test", LAST_NAME = "Applicant", CNIC = cnic, DOB = "01/01/1990",
+                CNIC_ISSUE_DATE = "01/01/2015", CNIC_EXPIRY_DATE = "01/01/2030", PERSNL_EMAIL = "applicant@example.com", CANDIDATE_STATUS = "1", GENDER = "M" };
+            string candidate = Post(http, "api/JobOpeningSetup/SaveApplicantInfo", Json(application));
+            Assert.Matches("^[1-9][0-9]*$", candidate);
+            Assert.Contains("Application Submitted", Post(http, "api/JobOpeningSetup/SubmitApplication", Json(new { p1 = "1", p2 = candidate })));
+            Assert.Contains(cnic, Post(http, "api/CandidateSetup/GetScreeningGrid", Json(new { o = "1", p2 = "16", p6 = job, p9 = "Y" })));
+            Assert.Contains("Already applied for this job.", Post(http, "api/JobOpeningSetup/SaveApplicantInfo", Json(application)));
+        }
+        /// <summary>Shift, exception and holiday are saved and listed; a second active attendance rule is refused with the code's message.</summary>
+        [Fact]
+        public void Attendance_setups_are_saved_and_listed()
+        {
+            var http = Host.PageClient(Hcm);
+            string shift = Unique("Shift"), exception = Unique("Late"), holiday = Unique("Holiday");
+            Assert.Contains("Record Saved Successfully", Save(http, "AttendanceSetup/ShiftSetup.aspx", "ORG_ID=1", "SHIFT_ID=", "SHIFT_NAME=" + shift,
+                "ON_DUTY_HR=9", "ON_DUTY_MN=0", "OFF_DUTY_HR=17", "OFF_DUTY_MN=0"));
+            Assert.Contains(shift, Post(http, "api/ShiftSetup/GetShifts", "{\"o\":\"1\"}"));
+            Assert.Contains("Record Saved Successfully", Save(http, "AttendanceSetup/ExceptionSetup.aspx", "ORG_ID=1", "EXCP_ID=", "EXCEPTION_NAME=" + exception));
+            Assert.Contains(exception, Post(http, "api/HRView/Exceptions", "{\"o\":\"1\"}"));
+            Assert.Contains("Record Saved Successfully", Save(http, "AttendanceSetup/HolidaySetup.aspx", "ORG_ID=1", "HOLIDAY_NAME=" + holiday, "HOLD_DATE=25/12/2030"));
+            Assert.Contains(holiday, Post(http, "api/HolidaySetup/GridData", "{\"o\":\"1\"}"));
+            Save(http, "AttendanceSetup/AttendanceRules.aspx", "ORG_ID=1", "RULE_ID=", "WEEK_START_DAY=2", "IS_ACTIVE=Y", "WEEKEND_SET=", "WEEKEND_SET_VALUES=", "@MappingValues1=1,7");
+            Assert.Contains("Unable to save record because an Active Attendance Rule already exists.", Save(http, "AttendanceSetup/AttendanceRules.aspx",
+                "ORG_ID=1", "RULE_ID=", "WEEK_START_DAY=2", "IS_ACTIVE=Y", "WEEKEND_SET=", "WEEKEND_SET_VALUES=", "@MappingValues1=1,7"));
+            Assert.Contains("\"IS_ACTIVE\":\"Y\"", Post(http, "api/AttendanceRule/GridData", "{\"o\":\"1\"}"));
+        }
+
+        /// <summary>The admin's authority is delegated to the supervisor for some days and the delegation is listed.</summary>
+        [Fact]
+        public void Authority_delegation_is_saved_and_listed()
+        {
+            var http = Host.PageClient(Hcm);
+            string emp = AdminEmployee(), supervisor = Scalar("select supervisorno from assignments where org_id = 1 and employeeid = :E", new OracleParameter("E", emp));
+            string from = DateTime.Today.AddDays(new Random().Next(100, 5000)).ToString("dd/MM/yyyy");
+            Assert.Contains("Record Saved Successfully", Save(http, "LeaveManagement/AuthorityDelegation.aspx", "ORG_ID=1", "FROM_EMP=" + emp, "TO_EMP=" + supervisor,
+                "FROM_DATE=" + from, "TO_DATE=" + from));
+            Assert.Contains("\"FROM_DATE\":\"" + from + "\"", Post(http, "api/AuthorityDelegation/GetGridData", "{\"o\":\"1\"}"));
+        }
+
+        /// <summary>A candidate is saved and listed; a second candidate with the same CNIC gets the code's message.</summary>
+        [Fact]
+        public void Candidate_is_saved_listed_and_a_repeated_cnic_refused()
+        {
+            var http = Host.PageClient(Rec);
+            string cnic = Guid.NewGuid().ToString("N").Substring(0, 13);
+            Assert.Contains("Record Saved Successfully", Save(http, "Candidate/CandidateSetup.aspx", "ORG_ID=1", "CANDIDATE_ID=", "FIRSTNAME=Test", "LAST_NAME=Candidate",
+                "CNIC=" + cnic, "DOB=01/01/1995", "GENDER=F", "CANDIDATE_STATUS=1", "PERSNL_EMAIL=candidate@example.com"));
+            Assert.Contains(cnic, Post(http, "api/CandidateSetup/GetGridData", Json(new { o = "1", p2 = "16", p11 = "0" })));
+            Assert.Contains("Candidate already exists with same CNIC", Save(http, "Candidate/CandidateSetup.aspx", "ORG_ID=1", "CANDIDATE_ID=", "FIRSTNAME=Other", "CNIC=" + cnic));
+        }
+
+        /// <summary>A competency template with a rating scale and a rate formula of the seed is saved and listed, also for plan setup.</summary>
+        [Fact]
+        public void Competency_template_is_saved_and_listed()
+        {
+            var http = Host.PageClient(Hcm);
+            string name = Unique("Competency");
+            Assert.Contains("Record Saved Successfully", Save(http, "CompetencyTemplate/CompetencyTemplate.aspx", "ORG_ID=1", "COMPETENCY_ID=", "COMPETENCY_NAME=" + name,
+                "COMPETENCY_RATING_SCALE=1", "COMPETENCY_RATE_FORMULA=1", "COMPETENCY_STATUS=1"));
+            Assert.Contains(name, http.GetStringAsync("api/CompetencyTemplate/GetDataForTable?o=1").Result);
+            Assert.Contains(name, http.GetStringAsync("api/PlanSetup/GetCompetencyTemplates?o=1").Result);
+        }
+
+        /// <summary>A question of the question bank, mapped to a course, is saved and listed with its type's description.</summary>
+        [Fact]
+        public void Question_bank_question_is_saved_and_listed()
+        {
+            var http = Host.PageClient(Lms);
+            string question = Unique("Question");
+            Assert.Contains("Record Saved Successfully", Save(http, "LMS/QustionBankSetup.aspx", "ORG_ID=1", "QUESTION_ID=", "QUEST_DESCRIPTION=" + question,
+                "QUEST_TYPE=MCQ", "SCORE=1", "DISPLAY_ORDER=1", "ACTIVE=Y", "@custom_field1=1"));
+            string list = Post(http, "api/CommonParamsLMS/GetQuestionBank", Json(new { o = "1", a = "28" }));
+            Assert.Contains(question, list);
+            Assert.Contains("Multiple choice", list);
+        }
+
+        /// <summary>A course gets a note and a team member; both are listed.</summary>
+        [Fact]
+        public void Course_note_and_team_member_are_saved_and_listed()
+        {
+            var http = Host.PageClient(Lms);
+            string name = Unique("Course"), note = Unique("Note"), emp = AdminEmployee();
+            Save(http, "LMS/CourseSetup.aspx", "ORG_ID=1", "COURSE_ID=", "COURSE_CODE=T2", "COURSE_NAME=" + name, "COURSE_ACCESS_TYPE=PR");
+            string course = Scalar("select course_id from lms_course_t where course_name = :N", new OracleParameter("N", name));
+            Assert.Contains("Record Saved Successfully", Save(http, "LMS/CourseNoteSetup.aspx", "ORG_ID=1", "NOTE_ID=", "COURSE_ID=" + course, "NOTE_TITLE=" + note, "NOTE_DESCRIPTION=read"));
+            Assert.Contains(note, Post(http, "api/CommonParamsLMS/GetCourseNotes", Json(new { o = "1", p1 = course })));
+            Assert.Contains("Record Saved Successfully", Save(http, "LMS/CourseTeamSetup.aspx", "ORG_ID=1", "COURSE_ID=" + course, "PERSON_ID=" + emp,
+                "JOINING_DATE=" + DateTime.Today.ToString("dd/MM/yyyy"), "IS_ADMIN=N", "MAX_QUIZ_ATTEMPTS=2"));
+            Assert.Contains("EMP-0001", Post(http, "api/CommonParamsLMS/CustomQueryCourseTeam", Json(new { o = "1", p1 = course })));
+        }
+        /// <summary>
+        /// Performance templates and plans, saved through the generic save of their tables (the code's own encryption of
+        /// the names): an objective template is listed; a plan is listed, mapped to the employees, published and then
+        /// listed on the admin's own performance plan and self appraisal; the manager dashboard tells the admin has no subordinates; a
+        /// plan whose appraisal ends before it starts gets the code's message.
+        /// </summary>
+        [Fact]
+        public void Objective_template_and_plan_are_saved_and_listed()
+        {
+            var http = Host.PageClient(Hcm);
+            Func<string, string, string, string[], string> save = (table, child, sno, cols) => Post(http, "api/DB/SaveDataSecure", Json(new Dictionary<string, object> {
+                { "TableName", FenleRex.DordaTia.Utils.ZealEncryption.Encrypt(table) }, { "snofield", sno },
+                { "datefields", "START_DATE,END_DATE,OBJECTIVE_SETTING_END_DATE,APPRAISAL_START_DATE,APPRAISAL_END_DATE" },
+                { "child_class", child == null ? null : FenleRex.DordaTia.Utils.ZealEncryption.Encrypt("FenleRex.WelneLix.Services." + child) },
+                { "Columns", cols.Select(c => c.Split('=')[0]).ToArray() }, { "Values", cols.Select(c => c.Substring(c.IndexOf('=') + 1)).ToArray() } }));
+            string objective = Unique("Objective"), plan = Unique("Plan"), year = DateTime.Today.Year.ToString();
+            Assert.Contains("Record Saved Successfully", save("HR_OBJECTIVE_TEMPLATE_T", null, "OBJECTIVE_ID", new[] { "ORG_ID=1", "OBJECTIVE_ID=",
+                "OBJECTIVE_NAME=" + objective, "OBJECTIVE_RATING_SCALE=1", "OBJECTIVE_RATE_FORMULA=1", "OBJECTIVE_STATUS=1" }));
+            Assert.Contains(objective, http.GetStringAsync("api/ObjectiveTemplate/GetDataForTable").Result);
+
+            string today = DateTime.Today.ToString("dd/MM/yyyy");
+            var dates = new[] { "START_DATE=01/01/" + year, "END_DATE=31/12/" + year, "OBJECTIVE_SETTING_END_DATE=" + today, "APPRAISAL_START_DATE=" + today };
+            Assert.Contains("Record Saved Successfully", save("HR_PLAN_SETUP_T", "DBServiceChildPlanSetup", "PLAN_SETUP_ID", new[] { "ORG_ID=1", "PLAN_SETUP_ID=",
+                "PLAN_NAME=" + plan, "PLAN_YEAR=" + year, "PLAN_STATUS=O", "COMPETENCY_PERCENTAGE=40", "OBJECTIVE_PERCENTAGE=60", "WEIGHTAGE_TYPE=P",
+                "APPRAISAL_END_DATE=31/12/" + year }.Concat(dates).ToArray()));
+            Assert.Contains(plan, http.GetStringAsync("api/PlanMapping/GetPlans?o=1").Result);
+            string planId = Scalar("select plan_setup_id from hr_plan_setup_t where plan_name = :N", new OracleParameter("N", plan));
+            Assert.Contains("Record Saved Successfully", save("HR_EMPLOYEE_PLAN_MAPPING_T", "DBServiceChildEmployeePlanMapping", null, new[] { "ORG_ID=1", "PLAN_SETUP_ID=" + planId }));
+            Assert.Contains("Plan published successfuly", Post(http, "api/PlanMapping/PublishPlan/1/" + planId, "{}"));
+            Assert.Contains(plan, http.GetStringAsync("api/MyPerformancePlan/GetPlanTemplates?o=1").Result);
+            Assert.Contains(plan, http.GetStringAsync("api/SelfAppraisal/GetPlanTemplates?o=1").Result);
+            Assert.Contains("Employee has no subordinates", http.GetAsync("api/PerformancePlanDashboard/GetPlans?o=1").Result.Content.ReadAsStringAsync().Result);
+            Assert.Contains("Appraisal End date can not be earlier than Appraisal Start date.", save("HR_PLAN_SETUP_T", "DBServiceChildPlanSetup", "PLAN_SETUP_ID",
+                new[] { "ORG_ID=1", "PLAN_SETUP_ID=", "PLAN_NAME=" + plan + " 2", "COMPETENCY_PERCENTAGE=40", "OBJECTIVE_PERCENTAGE=60",
+                "APPRAISAL_END_DATE=" + DateTime.Today.AddDays(-1).ToString("dd/MM/yyyy") }.Concat(dates).ToArray()));
+        }
+        /// <summary>A workbook of questions and their answers is added to the question bank (appended) and listed.</summary>
+        [Fact]
+        public void Bulk_questions_are_uploaded_to_the_question_bank()
+        {
+            var http = Host.PageClient(Lms);
+            string question = Unique("Bulk question");
+            byte[] workbook;
+            using (var package = new OfficeOpenXml.ExcelPackage())
+            {
+                var q = package.Workbook.Worksheets.Add("Question List");
+                var a = package.Workbook.Worksheets.Add("Answer List");
+                string[] qh = { "Question Id", "Question", "Question Type", "Score", "Order", "Course" }, ah = { "Question Id", "Answer", "Is Correct" };
+                for (int i = 0; i < qh.Length; i++) q.Cells[1, i + 1].Value = qh[i];
+                for (int i = 0; i < ah.Length; i++) a.Cells[1, i + 1].Value = ah[i];
+                q.Cells[2, 1].Value = "1"; q.Cells[2, 2].Value = question; q.Cells[2, 3].Value = "MCQ"; q.Cells[2, 4].Value = "2"; q.Cells[2, 5].Value = "1";
+                a.Cells[2, 1].Value = "1"; a.Cells[2, 2].Value = "Yes"; a.Cells[2, 3].Value = "Y";
+                a.Cells[3, 1].Value = "1"; a.Cells[3, 2].Value = "No"; a.Cells[3, 3].Value = "N";
+                workbook = package.GetAsByteArray();
+            }
+            var form = new MultipartFormDataContent();
+            form.Add(new ByteArrayContent(workbook), "file", "questions.xlsx");
+            var r = http.PostAsync("api/BulkQuestion/UploadQuestionBank?OrgId=1&Append=Y", form).Result;
+            Assert.True(r.StatusCode == HttpStatusCode.OK, r.Content.ReadAsStringAsync().Result);
+            Assert.Contains(question, Post(http, "api/CommonParamsLMS/GetQuestionBank", Json(new { o = "1", a = "28" })));
+            string id = Scalar("select question_id from lms_question_bank_t where quest_description = :Q", new OracleParameter("Q", question));
+            Assert.Equal("2", Scalar("select count(*) from lms_question_bank_answer_t where org_id = 1 and question_id = :I", new OracleParameter("I", id)));
+        }
+        /// <summary>The admin's loan request is saved, submitted to the supervisor (the seed's loan hierarchy), approved and listed as approved.</summary>
+        [Fact]
+        public void Loan_request_is_submitted_and_approved()
+        {
+            var http = Host.PageClient(Hcm);
+            string emp = AdminEmployee(), supervisor = Scalar("select supervisorno from assignments where org_id = 1 and employeeid = :E", new OracleParameter("E", emp));
+            string start = DateTime.Today.AddMonths(-6).ToString("dd/MM/yyyy"), payBack = DateTime.Today.AddDays(-1).ToString("dd/MM/yyyy");
+            Assert.Contains("Record Saved Successfully", Save(http, "LoanManagement/LoanRequest.aspx", "ORG_ID=1", "LOAN_REQ_ID=", "EMPLOYEE_ID=" + emp, "LOAN_TYPE=PL",
+                "LOAN_REASON_TYPE=MED", "LOAN_AMOUNT=1000", "LOAN_INSTALLMENTS=5", "MONTHLY_INSTALLMENT=200", "LOAN_START_DATE=" + start, "PAY_BACK_DATE=" + payBack));
+            string loan = Scalar("select max(loan_req_id::numeric) from loan_request_t where org_id = 1 and employee_id = :E", new OracleParameter("E", emp));
+            Assert.Contains("Success", Post(http, "api/LeaveRequest/SubmitLoanRequestData", Json(new { ORG_ID = "1", LOAN_REQ_ID = loan, EMPLOYEE_ID = emp,
+                LOAN_TYPE = "PL", LOAN_AMOUNT = "1000", LOAN_START_DATE = start, PAY_BACK_DATE = payBack })));
+            string note = Scalar("select notification_id from lm_notifications_t where app_type = 'Loan Request' and notf_typeid = 'ACT' and applc_id = :L and to_employeeid = :S",
+                new OracleParameter("L", loan), new OracleParameter("S", supervisor));
+            Assert.NotNull(note);
+            Assert.Contains("Success", Post(http, "api/Notifications/ApproveLoanRequest", Json(new { ORG_ID = "1", NOTIFICATION_ID = note, APPLC_ID = loan,
+                APP_TYPE = "Loan Request", NOTF_TYPEID = "ACT", FROM_EMPLOYEEID = emp, TO_EMPLOYEEID = supervisor, CURRENT_SEQUENCE = 1, START_DATE = start, END_DATE = payBack })));
+            var loans = Newtonsoft.Json.Linq.JArray.Parse(Post(http, "api/CommonParamsHRMS/GetLoanRequestData", Json(new { o = "1", p1 = emp })));
+            Assert.Equal("APRV", loans.First(l => l["LOAN_REQ_ID"].ToString() == loan)["APROVAL_STATUS"].ToString());
+        }
+    }
+}

@@ -5,7 +5,7 @@ create table am_monxmont_format_dtl_t (
     org_id            numeric,
     display_order     numeric,
     expression_type   varchar,
-    expression_value  numeric,
+    expression_value  varchar,
     format_category   varchar,
     format_type       varchar,
     partner_id        numeric,

@@ -5,7 +5,7 @@ create table il_consent_header_t (
     org_id                  numeric,
     header_rec_id           numeric,
     illustration_ref_key    varchar,
-    proposal_master_ref_no  numeric,
+    proposal_master_ref_no  varchar,
     url_auth_code           varchar,
     url_status              varchar,
     url_timer               varchar,

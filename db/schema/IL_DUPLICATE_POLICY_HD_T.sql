@@ -14,7 +14,7 @@ create table il_duplicate_policy_hd_t (
     cancel_date                  timestamp(0),
     cancel_flag                  varchar,
     charges_applicable_tag       varchar,
-    charges_to                   numeric,
+    charges_to                   varchar,
     lock_flag                    varchar,
     lock_flag_zakat              varchar,
     net_settlement_amount        numeric,

@@ -5,7 +5,7 @@ create table sm_screen_sub_view_fields_t (
     org_id         numeric,
     active_tag     varchar,
     display_order  numeric,
-    field_id       numeric,
+    field_id       varchar,
     screen_id      numeric,
     sub_view_id    numeric,
     view_id        numeric,

@@ -58,11 +58,86 @@ namespace Oracle.ManagedDataAccess.Client
             UpdateSetAlias(root);
             MonthNameForMm(root);
             EqualsEmptyAsNull(root);
+            DuplicateJoinAlias(root);
             string text = Render(root);
             var first = root.FirstOrDefault(n => n.Sig);
             if (first != null && (first.Is("BEGIN") || first.Is("DECLARE")))
                 text = "DO $orastub$ " + text.Trim().TrimEnd('/').Trim() + " $orastub$";
             return text;
+        }
+
+        // Oracle takes one alias twice among the ANSI joins of a FROM clause, each ON naming the table joined last under
+        // that alias ("LEFT JOIN GLAS_SUB_PRODUCT_SETUP_T a ... LEFT JOIN GEN_PARAM_SETUPHD_T a ON ..."); PostgreSQL
+        // refuses it ("table name a specified more than once"). The later table gets its own alias, and the names after
+        // it up to the end of the FROM clause follow (BulkPosService.GetBulkPOSDetail, ILDigitalConsultFormMail). Outside
+        // the FROM clause Oracle reads "alias.col" from whichever of those tables has the column: there it is read by
+        // name from the joined rows of all of them.
+        static void DuplicateJoinAlias(List<N> seq)
+        {
+            foreach (var n in seq) if (n.IsGroup) DuplicateJoinAlias(n.Kids);
+            for (int f = 0; f < seq.Count; f++)
+            {
+                if (!seq[f].Is("FROM")) continue;
+                int end = f + 1;
+                while (end < seq.Count && !(seq[end].Is("WHERE") || seq[end].Is("GROUP") || seq[end].Is("ORDER") || seq[end].Is("HAVING")
+                    || seq[end].Is("UNION") || seq[end].Is("MINUS") || seq[end].Is("INTERSECT") || seq[end].Is("CONNECT") || seq[end].Is("START"))) end++;
+                var seen = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
+                var names = new Dictionary<string, List<string>>(StringComparer.OrdinalIgnoreCase);
+                for (int i = f; i < end; i++)
+                {
+                    if (!(seq[i].Is("FROM") || seq[i].Is("JOIN") || seq[i].Is(","))) continue;
+                    int t = NextSig(seq, i);
+                    if (t < 0 || t >= end) continue;
+                    int a = NextSig(seq, t);
+                    while (a >= 0 && a < end && seq[a].Is(".")) { a = NextSig(seq, NextSig(seq, a)); } // schema.table
+                    if (a >= 0 && a < end && seq[a].Is("AS")) a = NextSig(seq, a);
+                    if (a < 0 || a >= end || seq[a].K != TK.Word || seq[a].IsGroup || Keywords.Contains(seq[a].T)) continue;
+                    string alias = seq[a].T;
+                    int count;
+                    if (!seen.TryGetValue(alias, out count)) { seen[alias] = 1; continue; }
+                    seen[alias] = count + 1;
+                    string renamed = alias + "_orastub" + count;
+                    seq[a].T = renamed;
+                    RenameAliasRefs(seq, a + 1, end, alias, renamed);
+                    if (!names.ContainsKey(alias)) names[alias] = new List<string> { alias };
+                    names[alias].Add(renamed);
+                }
+                foreach (var kv in names)
+                {
+                    string rows = "(" + string.Join(" || ", kv.Value.Select(x => "coalesce(to_jsonb(" + x + "), '{}'::jsonb)")) + ")";
+                    ColumnByName(seq, end, seq.Count, kv.Key, rows);
+                    int gone = ColumnByName(seq, 0, f, kv.Key, rows);
+                    f -= gone; end -= gone;
+                }
+                f = end - 1;
+            }
+        }
+
+        static int ColumnByName(List<N> seq, int from, int to, string alias, string rows)
+        {
+            int removed = 0;
+            for (int j = from; j < to && j < seq.Count; j++)
+            {
+                if (seq[j].IsGroup) { ColumnByName(seq[j].Kids, 0, seq[j].Kids.Count, alias, rows); continue; }
+                int d = NextSig(seq, j), c = d < 0 ? -1 : NextSig(seq, d);
+                if (seq[j].K != TK.Word || !string.Equals(seq[j].T, alias, StringComparison.OrdinalIgnoreCase) || d < 0 || !seq[d].Is(".")
+                    || c < 0 || seq[c].K != TK.Word) continue;
+                seq[j].T = "(" + rows + " ->> '" + seq[c].T.ToLowerInvariant() + "')";
+                seq.RemoveRange(j + 1, c - j);
+                to -= c - j; removed += c - j;
+            }
+            return removed;
+        }
+
+        static void RenameAliasRefs(List<N> seq, int from, int to, string alias, string renamed)
+        {
+            for (int j = from; j < to && j < seq.Count; j++)
+            {
+                if (seq[j].IsGroup) { RenameAliasRefs(seq[j].Kids, 0, seq[j].Kids.Count, alias, renamed); continue; }
+                int d = NextSig(seq, j);
+                if (seq[j].K == TK.Word && string.Equals(seq[j].T, alias, StringComparison.OrdinalIgnoreCase) && d >= 0 && seq[d].Is("."))
+                    seq[j].T = renamed;
+            }
         }
 
         // Oracle reads '' as NULL in a comparison too: "x = ''" is never true there, and PostgreSQL refuses '' for a
@@ -746,8 +821,10 @@ namespace Oracle.ManagedDataAccess.Client
             // the child row is looked up in a LATERAL subquery, so its unqualified columns are not
             // ambiguous with the parent's
             string step = "SELECT orastub_c.*, orastub_h.level + 1 FROM orastub_cb orastub_h CROSS JOIN LATERAL (SELECT " + alias + ".* FROM " + src + " " + alias
-                + " WHERE " + Render(PriorToParent(connect.Select(n => n.Is("LEVEL") ? W("(orastub_h.level + 1)") : n).ToList())) + ") orastub_c WHERE orastub_h.level < 100";
-            // (LEVEL in CONNECT BY is the level of the row being joined: its parent's plus one)
+                + " WHERE " + Render(PriorToParent(connect.Select(n => n.Is("LEVEL") || n.Is("ROWNUM") || n.T == RowNumber ? W("(orastub_h.level + 1)") : n).ToList()))
+                + ") orastub_c WHERE orastub_h.level < 100";
+            // (LEVEL in CONNECT BY is the level of the row being joined: its parent's plus one; ROWNUM there is
+            // taken as that level too: a joined row is never the first, so CONNECT BY ... AND ROWNUM = 1 joins none)
             var derived = Parse("(WITH RECURSIVE orastub_cb AS (" + anchor + " UNION ALL " + step + ") SELECT * FROM orastub_cb) " + alias + " ");
             TokensDeep(derived);
 
@@ -763,8 +840,10 @@ namespace Oracle.ManagedDataAccess.Client
             return r;
         }
 
+        const string RowNumber = "row_number() over ()"; // what Tokens makes of ROWNUM
+
         static readonly HashSet<string> Keywords = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
-        { "AND", "OR", "NOT", "NULL", "IS", "IN", "LIKE", "BETWEEN", "PRIOR", "CASE", "WHEN", "THEN", "ELSE", "END", "SYSDATE", "TRUE", "FALSE", "LEVEL",
+        { "AND", "OR", "NOT", "NULL", "IS", "IN", "LIKE", "BETWEEN", "PRIOR", "CASE", "WHEN", "THEN", "ELSE", "END", "SYSDATE", "TRUE", "FALSE", "LEVEL", "ROWNUM", RowNumber,
           "ON", "JOIN", "FROM", "WHERE", "AS", "INNER", "LEFT", "RIGHT", "OUTER", "FULL", "CROSS", "ESCAPE", "EXISTS", "SELECT", "DISTINCT" };
 
         // a column named without its table (keywords and function names aside)

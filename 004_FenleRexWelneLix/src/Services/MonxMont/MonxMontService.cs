@@ -32,7 +32,7 @@ namespace FenleRex.WelneLix.Services.MonxMont
         {
             DradaVio handler = new DradaVio();
             List<string> NewRefNo = new List<string>();
-            DradaVio.TransactionBody del = new DradaVio.TransactionBody(async command =>
+            DradaVio.TransactionBody del = new DradaVio.TransactionBody(command =>
             {
                 DataTable getMaxHeader = GetPartnerDetails(record.PARTNER_ID, record.ORG_ID); 
                 string fromDate = record.FROM_DATE?.Replace("'", "''");

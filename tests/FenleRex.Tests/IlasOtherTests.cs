@@ -1,0 +1,391 @@
+using System;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Oracle.ManagedDataAccess.Client;
+using Xunit;
+
+namespace FenleRex.Tests
+{
+    /// <summary>
+    /// Individual life jobs besides the proposal chain (inquiries, hold/release, commission, unit, PMD, money transfer,
+    /// top-up, CyveNo, MonxMont, knock-off): each over HTTP with the bearer token, on a policy each test makes itself
+    /// (IL_DOC_HEADER_T of plan 13/1301, organisation 1, branch 1, with a unique document number).
+    /// </summary>
+    public class IlasOtherTests
+    {
+        static string Post(string path, object body)
+        {
+            using (var http = Host.BearerClient())
+                return http.PostAsync(path, new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json"))
+                    .Result.Content.ReadAsStringAsync().Result;
+        }
+
+        static JArray List(string path, object body)
+        {
+            string s = Post(path, body);
+            Assert.True(s.StartsWith("["), path + ": " + s);
+            return JArray.Parse(s);
+        }
+
+        static string Unique() { return Guid.NewGuid().ToString("N").Substring(0, 8).ToUpper(); }
+
+        /// <summary>A posted policy in force (status 8), paid annually, commenced on 14-01-2026.</summary>
+        sealed class Policy
+        {
+            public readonly string DocNo = new Random().Next(100000000, 999999999).ToString(), RefNo, Key, Cnic = "42101" + new Random().Next(10000000, 99999999);
+            public Policy(int status = 8, string commDate = "14-01-2026", string docType = "P")
+            {
+                RefNo = "ILP-" + DocNo;
+                Key = "1,1,13,1301,I," + docType + ",O,2026,1,0,13," + DocNo;
+                Db.Execute("insert into IL_DOC_HEADER_T (ORG_ID, BRANCH_ID, APPLICATION_ID, MAIN_PRODUCT_CODE, SUB_PRODUCT_CODE, TAKAFUL_TYPE, " +
+                    "DOCUMENT_TYPE, DOCUMENT_NO, RECORD_TYPE, DOCUMENT_YEAR, ISSUE_COUNT, ENDORSEMENT_NO, DOC_REFERENCE_NO, MASTER_REF_NO, " +
+                    "DOC_REFERENCE_KEY, UNDWT_STATUS, POSTING_TAG, COMM_DATE, CNIC_NO, NAME1, PAYMENT_MODE, CLIENT_CODE, CREATION_DATE) values " +
+                    "(1, 1, '13', 13, 1301, 'I', :DT, :DOC, 'O', '2026', '1', '0', :REF, :REF, :KEY, :ST, 'Y', to_date(:CD, 'dd-mm-yyyy'), :CNIC, " +
+                    "'Test Holder', 'A', :CC, sysdate)",
+                    P("DT", docType), P("DOC", DocNo), P("CC", DocNo), P("REF", RefNo), P("KEY", Key), P("ST", status), P("CD", commDate), P("CNIC", Cnic));
+            }
+
+            /// <summary>A row of a detail table keyed like the header, with more columns.</summary>
+            public void Detail(string table, string cols, string vals, params OracleParameter[] more)
+            {
+                var ps = new System.Collections.Generic.List<OracleParameter> { P("DOC", DocNo) };
+                ps.AddRange(more);
+                Db.Execute("insert into " + table + " (ORG_ID, BRANCH_ID, APPLICATION_ID, MAIN_PRODUCT_CODE, SUB_PRODUCT_CODE, TAKAFUL_TYPE, " +
+                    "DOCUMENT_TYPE, DOCUMENT_NO, RECORD_TYPE, DOCUMENT_YEAR, ISSUE_COUNT, ENDORSEMENT_NO, " + cols + ") values " +
+                    "(1, 1, '13', 13, 1301, 'I', 'P', :DOC, 'O', '2026', '1', '0', " + vals + ")", ps.ToArray());
+            }
+        }
+
+        static OracleParameter P(string name, object value) { return new OracleParameter(name, value); }
+
+        [Fact]
+        public void PolicyHoldReleasePostsTheHoldOnThePolicy()
+        {
+            var pol = new Policy();
+            int id = Convert.ToInt32(Db.Query("select nvl(max(PROCESS_ID),0)+1 from IL_POLICY_HOLD_T").Rows[0][0]);
+            Db.Execute("insert into IL_POLICY_HOLD_T (ORG_ID, PROCESS_ID, PROCESS_TYPE, DOCUMENT_REF_NO, DOCUMENT_REF_KEY, REQUEST_DATE, PROCESS_DATE) " +
+                "values (1, :ID, 'H', :REF, :KEY, sysdate, sysdate)", P("ID", id), P("REF", pol.RefNo), P("KEY", pol.Key));
+            Assert.Contains("Record Has Been Locked", Post("api/PolicyHoldRelease/UpdateFlag", new { OrgId = 1, PROCESS_ID = id, RecordType = "LOCK_FLAG", DocType = "Y" }));
+            Assert.Contains("Record Has Been Posted", Post("api/PolicyHoldRelease/UpdateFlag", new { OrgId = 1, PROCESS_ID = id, RecordType = "POST_FLAG", DocType = "Y" }));
+            var held = List("api/PolicyHoldRelease/GetHoldReleaseILPolicies", new { o = "1", p1 = "1", p2 = "H", p3 = "13", p4 = "Y" });
+            Assert.Contains(held, r => (string)r["DOCUMENT_NO"] == pol.DocNo);
+            Assert.Contains("Invalid Record Type", Post("api/PolicyHoldRelease/UpdateFlag", new { OrgId = 1, PROCESS_ID = id, RecordType = "X", DocType = "Y" }));
+        }
+
+        [Fact]
+        public void PolicyLapseInquiryShowsTheLapsedPolicy()
+        {
+            var pol = new Policy(20);
+            pol.Detail("IL_DOC_HISTORY_T", "STATUS_CODE, STATUS_DATE, SERIAL_NO", "20, sysdate, 1");
+            var rows = List("api/ILPolicyLapseInquiry/GetLookUp", new { o = "1", p3 = "20", p4 = pol.DocNo });
+            Assert.Equal(pol.RefNo, (string)Assert.Single(rows)["DOC_REFERENCE_NO"]);
+            Assert.Equal("Lapse (Non Payment)", (string)rows[0]["POLICY_STATUS"]);
+        }
+
+        [Fact]
+        public void DocHistoryShowsTheStatusHistory()
+        {
+            var pol = new Policy();
+            pol.Detail("IL_DOC_HISTORY_T", "STATUS_CODE, STATUS_DATE, SERIAL_NO, HISTORY_DESCRIPTION", "8, sysdate, 1, 'Issued'");
+            var rows = List("api/DocHistory/GetStatusHistory", new { o = "1", p2 = "1", p3 = "13", p12 = "1301", p4 = "I", p5 = "P",
+                p6 = pol.DocNo, p7 = "O", p8 = "2026", p9 = "1", p10 = "0", p11 = "13" });
+            Assert.Single(rows);
+        }
+
+        [Fact]
+        public void RenewalInquiryShowsTheInstalmentDue()
+        {
+            var pol = new Policy();
+            // plan 1301 (annual) tells 30 days before the due date: the instalment due 13-01-2027 is told on 14-12-2026
+            pol.Detail("IL_DOC_INSTALLMENTS_ALLOC_T", "INSTALLMENT_NO, DUE_DATE, TOTAL_CONTRIBUTION_MODAL, BASIC_CONTRIBUTION_MODAL",
+                "2, to_date('13-01-2027', 'dd-mm-yyyy'), 50000, 50000");
+            var rows = (JArray)JObject.Parse(Post("api/ILRenewalInquiry/GetLookUp", new { o = "1", p4 = "14/12/2026", p6 = pol.DocNo }))["UnpaidRenewalInquiry"];
+            Assert.Equal(pol.RefNo, (string)Assert.Single(rows)["DOC_REFERENCE_NO"]);
+        }
+
+        [Fact]
+        public void IssuedPoliciesInquiryShowsThePolicyOnItsAnniversary()
+        {
+            var pol = new Policy();
+            pol.Detail("IL_DOC_CLIENT_PERS_INFO_T", "CLIENT_CODE, FIRST_NAME", ":CC, 'Test'", P("CC", pol.DocNo));
+            var rows = List("api/IssuedPoliciesInquiry/GetLookUp", new { o = "1", p1 = "14/01/2027", p2 = "A", p4 = pol.DocNo });
+            Assert.Equal(pol.RefNo, (string)Assert.Single(rows)["DOC_REFERENCE_NO"]);
+        }
+
+        [Fact]
+        public void PmdInquiryFindsThePolicyByItsReference()
+        {
+            var pol = new Policy();
+            var rows = List("api/PMDInquiry/GetLookUp", new { o = "1", p1 = "P", p2 = "1", p3 = "13", p4 = "13", p5 = "I", p11 = "0", p12 = "0",
+                p14 = "false", p15 = "0", p16 = "0", p21 = pol.DocNo });
+            Assert.Equal(pol.Key, (string)Assert.Single(rows)["DOC_REFERENCE_KEY"]);
+        }
+
+        [Fact]
+        public void SmsInquiryReleasesAHeldMessage()
+        {
+            var pol = new Policy();
+            int id = Convert.ToInt32(Db.Query("select nvl(max(MESSAGE_ID),0)+1 from SMS_MESSAGES_T").Rows[0][0]);
+            Db.Execute("insert into SMS_MESSAGES_T (MESSAGE_ID, ORG_ID, MESSAGE_TEXT, MOBILE_NO, STATUS_ID, RETRY_COUNT, REF_NO, HOLD_TAG, CREATION_DATE) " +
+                "values (:ID, 1, 'Your policy is issued', '03001234567', 1, 0, :KEY, 'Y', sysdate)", P("ID", id), P("KEY", pol.Key));
+            var held = List("api/SMSEMAILInquiry/GetSMSLookUp", new { o = "1", p4 = "H" });
+            Assert.Equal(pol.RefNo, (string)Assert.Single(held, r => (int)r["MESSAGE_ID"] == id)["DOC_REFERENCE_NO"]);
+            Assert.Contains("Message Released Successfully", Post("api/SMSEMAILInquiry/ReleaseMessage", new { ORG_ID = 1, MESSAGE_ID = new[] { id.ToString() } }));
+            Assert.Contains(List("api/SMSEMAILInquiry/GetSMSLookUp", new { o = "1", p4 = "R" }), r => (int)r["MESSAGE_ID"] == id);
+        }
+
+        [Fact]
+        public void ScreenSetupMapsAFieldToASubView()
+        {
+            int screen = new Random().Next(100000, 999999);
+            Assert.Contains("Record has been Save", Post("api/ILScreenSetup/SaveMapping", new[] { new { ORG_ID = 1, SCREEN_ID = screen, VIEW_ID = 1,
+                SUB_VIEW_ID = 1, FIELD_ID = "CNIC_NO", COLUMN_STATUS = "TO", ACTIVE_TAG = "Y", DISPLAY_ORDER = 1 } }));
+            var rows = List("api/ILScreenSetup/GetSaveFieldId", new { o = "1", p1 = screen.ToString(), p2 = "1", p3 = "1" });
+            Assert.Equal("CNIC_NO", (string)Assert.Single(rows)["FIELD_ID"]);
+        }
+
+        [Fact]
+        public void DigitalConsentFormShowsTheSavedConsent()
+        {
+            var prop = new Policy(1, "14-01-2026", "Q");
+            Assert.Contains("Record Has Been Saved", Post("api/ILDigitalConsultForm/SaveConsentHeader", new { OrgId = 1, ProposalMasterRefNo = prop.RefNo }));
+            string code = Db.Query("select URL_AUTH_CODE from IL_CONSENT_HEADER_T where PROPOSAL_MASTER_REF_NO = :R", P("R", prop.RefNo)).Rows[0][0].ToString();
+            var rows = List("api/ILDigitalConsultForm/GetConsentHeader", new { o = "1", p1 = code });
+            Assert.Equal(prop.DocNo, (string)Assert.Single(rows)["DOCUMENT_NO"]);
+        }
+
+        [Fact]
+        public void TakafulRateSavesTheRateRow()
+        {
+            string cls = "C" + Unique();
+            Assert.Contains("Rates Saved Successfully", Post("api/TakafulRate/SaveAll", new { COMPANY_CODE = "1", PRODUCT_CODE = "13",
+                B_CLASS_CODE = cls, RATE_ACTUAL = 1.5, RATE_DISCOUNTED = 1.2, Fields = new object[0] }));
+            var row = Db.Query("select RATE_ACTUAL, RATE_DISCOUNTED from TK_B_CLASS_PROD_RATE_T where B_CLASS_CODE = :C", P("C", cls)).Rows;
+            Assert.Equal(1.5m, Convert.ToDecimal(Assert.Single(row.Cast<System.Data.DataRow>())[0]));
+        }
+
+        [Fact]
+        public void PmdMortalityChartShowsTheReinsurerRates()
+        {
+            int year = new Random().Next(3000, 9000);
+            Db.Execute("insert into TK_MORTALITY_RATE_REINSURER_T (ORG_ID, M_YEAR, M_AGE, M_RATE) values (1, :Y, 30, 0.0012)", P("Y", year));
+            using (var http = Host.BearerClient())
+            {
+                var rows = JArray.Parse(http.GetStringAsync("api/PMD/GetMortalityChart?org=1&chart_type=R").Result);
+                Assert.Contains(rows, r => (int)r["YEAR"] == year && (int)r["AGE"] == 30);
+            }
+        }
+
+        [Fact]
+        public void KnockOffPolicyAddsUpdatesAndDeletesADetail()
+        {
+            int no = new Random().Next(1000000, 9999999);
+            var body = new { ORG_ID = 1, BRANCH_ID = 1, KNOCKOFF_NO = no, Details = new[] { new { DOCUMENT_NO = "55", DOCUMENT_TYPE = "P",
+                ENDORSEMENT_NO = 0, GDH_DOC_REFERENCE_NO = "GP-55", ISSUE_COUNT = 1, ITEM_BRANCH_ID = 1, CLIENT_CODE = "9", GDH_GROSS_PREMIUM = 1000,
+                KNOCKOFF_AMOUNT = 1000, ADVANCE_AMOUNT = 0, INSTALLMENT_NO = 1, DUE_DATE = "14/12/2026", RECEIVED_AMOUNT = 600, LAST_UPDATED_BY = "admin" } } };
+            Assert.Contains("Add To KnockOff Detail Successfully", Post("api/PolicyKnockOff/SavePolicyKnockOffDetail", body));
+            Assert.Contains("KnockOff Amount Updated", Post("api/PolicyKnockOff/UpdateKnockOffPolicyDetail", body));
+            Assert.Equal(600m, Convert.ToDecimal(Db.Query("select RECEIVED_AMOUNT from POLICY_KNOCKOFF_DETAIL_T where KNOCKOFF_NO = :K", P("K", no)).Rows[0][0]));
+            Assert.Contains("Record Deleted Successfully", Post("api/PolicyKnockOff/DeleteFromPolicyKnockOffDetail", body));
+            Assert.Equal(0, Db.Query("select 1 from POLICY_KNOCKOFF_DETAIL_T where KNOCKOFF_NO = :K", P("K", no)).Rows.Count);
+        }
+
+        [Fact]
+        public void CommissionCycleProcessAddsADetailToTheBatch()
+        {
+            int batch = new Random().Next(1000000, 9999999);
+            Assert.Contains("Add To Receipt Sucessfully", Post("api/CommisionCycleProcess/SaveCommisionCycleDetail", new { ORG_ID = 1, BRANCH_ID = 1,
+                BATCH_NO = batch, Details = new[] { new { DOCUMENT_NO = "55", DOCUMENT_TYPE = "P", COMMISSION_CYCLE_ID = 1, GDH_DOC_REFERENCE_NO = "GP-55",
+                    TAKAFUL_TYPE = "I", COMMISSION_RATE = 10, COMMISSION_AMOUNT = 100, ISSUE_COUNT = 1, SERIAL_NO = 1, AGENT_CODE = "1", APPLICATION_ID = 13,
+                    COMM_PAYBLE = 100, RECEIVED_AMOUNT = 40, COMM_PENDING = 100, GROSS_CONTRIBUTION = 1000, CREATED_BY = "admin" } } }));
+            var row = Db.Query("select S_NO, COMMISSION_AMOUNT from COMM_CYCLE_DETAIL_T where BATCH_NO = :B", P("B", batch)).Rows;
+            Assert.Equal(100m, Convert.ToDecimal(Assert.Single(row.Cast<System.Data.DataRow>())["COMMISSION_AMOUNT"]));
+        }
+
+        [Fact]
+        public void CommissionUnitProcessSavesHeaderAndDetail()
+        {
+            var pol = new Policy();
+            int id = Convert.ToInt32(Post("api/CommissionUnitProcess/SaveHeader", new { ORG_ID = 1, BRANCH_ID = 1, PROCESS_DATE = "14-12-2026 10:30 A.M.",
+                DOC_REFERENCE_NO = pol.RefNo, DOC_REFERENCE_NO_KEY = pol.Key }));
+            Assert.True(id > 0);
+            Assert.Equal(pol.RefNo, (string)Assert.Single(List("api/CommissionUnitProcess/GetSavedHeader", new { o = "1", p1 = "1", p2 = id.ToString() }))["DOC_REFERENCE_NO"]);
+            Assert.Contains("Record Save Successfully", Post("api/CommissionUnitProcess/SaveDetail", new { ORG_ID = 1, BRANCH_ID = 1, PROCESS_ID = id,
+                Details = new[] { new { ORG_ID = 1, BRANCH_ID = 1, PROCESS_ID = id, ADVICE_NO = "77", ADVICE_TYPE = "CR", FISCAL_YEAR = "2026", DETAIL_SR_NO = 1,
+                    SL_SR_NO = 1, COMMISSION_AMOUNT = 250, CREATED_BY = "admin" } } }));
+            Assert.Equal(250m, (decimal)Assert.Single(List("api/CommissionUnitProcess/GetSavedDetail", new { o = "1", p1 = "1", p2 = id.ToString() }))["COMMISSION_AMOUNT"]);
+        }
+
+        [Fact]
+        public void IlCommissionCycleProcessAddsADetailToTheBatch()
+        {
+            string agent = new Random().Next(100000000, 999999999).ToString();
+            Db.Execute("insert into AM_AGENT_T (ORG_ID, AGENT_ID, AGENT_NAME) values (1, :A, :N)", P("A", agent), P("N", "Agent " + agent));
+            int batch = new Random().Next(1000000, 9999999);
+            Assert.Contains("Add To Receipt Sucessfully", Post("api/ILCommissionCycleProcess/SaveDetail", new { ORG_ID = 1, BRANCH_ID = 1, BATCH_NO = batch,
+                Details = new[] { new { DOCUMENT_NO = "55", DOCUMENT_TYPE = "P", COMMISSION_CYCLE_ID = 1, DOC_REFERENCE_NO = "ILP-55", INSTALLMENT_NO = 1,
+                    TAKAFUL_TYPE = "I", COMMISSION_RATE = 10, COMMISSION_AMOUNT = 100, ISSUE_COUNT = 1, SERIAL_NO = 1, AGENT_CODE = agent, APPLICATION_ID = 13,
+                    COMM_PAYBLE = 100, RECEIVED_AMOUNT = 40, GROSS_CONTRIBUTION = 1000, MAIN_PRODUCT_CODE = 13, SUB_PRODUCT_CODE = 1301, RECORD_TYPE = "O",
+                    DOCUMENT_YEAR = "2026", CREATED_BY = "admin" } } }));
+            var row = Assert.Single(List("api/ILCommissionCycleProcess/GetSavedDetail", new { o = "1", p1 = "1", p2 = batch.ToString() }));
+            Assert.Equal("Agent " + agent, (string)row["AGENT_NAME"]);
+            Assert.Equal(100m, (decimal)row["COMMISSION_AMOUNT"]);
+        }
+
+        [Fact]
+        public void CommissionCycleInquiryShowsThePolicyCycle()
+        {
+            var pol = new Policy();
+            string agent = pol.DocNo;
+            int channel = new Random().Next(100000, 999999);
+            Db.Execute("insert into AM_AGENT_T (ORG_ID, AGENT_ID, AGENT_NAME) values (1, :A, :N)", P("A", agent), P("N", "Agent " + agent));
+            Db.Execute("insert into AM_DISTRIBUTION_CHANNEL_T (ORG_ID, CHANNEL_ID, CHANNEL_NAME) values (1, :C, 'Channel')", P("C", channel));
+            Db.Execute("insert into AM_CHANNEL_MODEL_T (ORG_ID, CHANNEL_ID, MODEL_ID, MODEL_NAME) values (1, :C, 1, 'Direct')", P("C", channel));
+            pol.Detail("IL_DOC_COMMISSION_CYCLE_T", "DOC_REFERENCE_NO, AGENT_CODE, AGENCY_TYPE, CHANNEL_ID, CHANNEL_MODEL_ID, SERIAL_NO, COMMISSION_CYCLE_ID, " +
+                "COMMISSION_RATE, COMMISSION_AMOUNT, INSTALLMENT_NO, CYCLE_NATURE", ":REF, :A, 'P', :C, 1, 1, 1, 10, 500, 1, 'B'",
+                P("REF", pol.RefNo), P("A", agent), P("C", channel));
+            Assert.Contains(List("api/ILCommissionCycleInquiry/GetLookUp", new { o = "1" }), r => (string)r["MASTER_REF_NO"] == pol.RefNo);
+            var row = Assert.Single(List("api/ILCommissionCycleInquiry/GetCommissionCycle", new { o = "1", p1 = pol.RefNo, p2 = "1", p3 = "13" }));
+            Assert.Equal("Agent " + agent, (string)row["AGENT_NAME"]);
+            Assert.Equal("Primary", (string)row["AGENCY_TYPE_DESC"]);
+        }
+
+        [Fact]
+        public void TopUpRequestIsListedAndNotPostedOverTheSuspense()
+        {
+            var pol = new Policy();
+            int id = Convert.ToInt32(Db.Query("select nvl(max(TOP_UP_ID),0)+1 from IL_TOPUP_REQUEST_T").Rows[0][0]);
+            Db.Execute("insert into IL_TOPUP_REQUEST_T (ORG_ID, BRANCH_ID, TOP_UP_ID, TOPUP_AMOUNT, TOPUP_DOC_NO, TOPUP_DOC_NO_KEY, REQUEST_DATE, " +
+                "TRANSFER_DATE, CREATION_DATE) values (1, 1, :ID, 9000, :REF, :KEY, sysdate, sysdate, sysdate)", P("ID", id), P("REF", pol.RefNo), P("KEY", pol.Key));
+            Assert.Equal(id, (int)Assert.Single(List("api/ILTopUpRequest/GetLookUp", new { o = "1", p1 = "1", p2 = pol.RefNo }))["TOP_UP_ID"]);
+            Assert.Contains("Top Up Amount cannot be greater than Suspense Amount 0",
+                Post("api/ILTopUpRequest/PostRecord", new { o = "1", p1 = "1", p2 = id.ToString(), p3 = "14/12/2026" }));
+        }
+
+        [Fact]
+        public void MoneyTransferShowsTheRequestAndChecksTheSuspense()
+        {
+            var from = new Policy(1, "14-01-2026", "Q");
+            var to = new Policy(1, "14-01-2026", "Q");
+            Db.Execute("update IL_DOC_HEADER_T set ADVANCE_AMOUNT = 1000 where DOC_REFERENCE_KEY = :K", P("K", from.Key));
+            int id = Convert.ToInt32(Db.Query("select nvl(max(to_number(MONEY_TRANSFER_ID)),0)+1 from IL_MONEY_TRANSFER_HEADER_T").Rows[0][0]);
+            Db.Execute("insert into IL_MONEY_TRANSFER_HEADER_T (ORG_ID, BRANCH_ID, MONEY_TRANSFER_ID, TRANSFER_TO_DOC_NO, TRANSFER_TO_REG_AMOUNT, " +
+                "TRANSFER_TO_ADHOC_AMOUNT, TRANSFER_DATE, REQUEST_DATE) values (1, 1, :ID, :TO, 5000, 10, sysdate, sysdate)", P("ID", id.ToString()), P("TO", to.RefNo));
+            Assert.Equal(to.RefNo, (string)Assert.Single(List("api/ILMoneyTransfer/GetSavedHeader", new { o = "1", p1 = "1", p2 = id.ToString() }))["TRANSFER_TO_DOC_NO"]);
+            Assert.Contains("sufficient suspense amount not available for transfer in doucment no. " + from.RefNo, Post("api/ILMoneyTransfer/PostRecord", new {
+                ORG_ID = "1", BRANCH_ID = "1", MONEY_TRANSFER_ID = id.ToString(), TRANSFER_TO_DOC_NO = to.RefNo, TRANSFER_TO_DOC_NO_KEY = to.Key,
+                TRANSFER_TO_REG_AMOUNT = 5000, TRANSFER_TO_ADHOC_AMOUNT = 10, POST_FLAG = "Y", POSTED_USER_NAME = "admin", ILMoneyTransferDetails = new[] { new {
+                    SOURCE = "UW", TRANSFER_FROM_DOC_NO = from.RefNo, TRANSFER_FROM_DOC_NO_KEY = from.Key, TRANSFER_FROM_REG_AMOUNT = 5000, TRANSFER_FROM_ADHOC_AMOUNT = 10 } } }));
+        }
+
+        [Fact]
+        public void BulkPmdPostingCollectsTheUnpostedPolicies()
+        {
+            var pol = new Policy();
+            Db.Execute("update IL_DOC_HEADER_T set POSTING_TAG = 'N' where DOC_REFERENCE_KEY = :K", P("K", pol.Key));
+            string today = DateTime.Today.ToString("dd/MM/yyyy");
+            Assert.Contains("Record Saved Successfully", Post("api/BulkPMDPosting/SaveProcessHeader", new { o = "1", p1 = today, p2 = today, p3 = today }));
+            int id = (int)Assert.Single(List("api/BulkPMDPosting/GetProcessId", new { o = "1" }))["PROCESS_ID"];
+            Assert.Contains(List("api/BulkPMDPosting/GetUnpostedPolicies", new { o = "1", p4 = id }), r => (string)r["DOC_REFERENCE_KEY"] == pol.Key);
+            Assert.Contains("From Date must be Less than or equal to To Date",
+                Post("api/BulkPMDPosting/SaveProcessHeader", new { o = "1", p1 = DateTime.Today.AddDays(1).ToString("dd/MM/yyyy"), p2 = today, p3 = today }));
+        }
+
+        [Fact]
+        public void BulkPrUploadSavesTheHeader()
+        {
+            string remark = "Bulk PR " + Unique();
+            int id = Convert.ToInt32(Post("api/BulkPR/SaveHeader", new { OrgId = 1, ProcessRemarks = remark }));
+            Assert.Equal(remark, (string)Assert.Single(List("api/BulkPR/GetHeaderRecord", new { o = "1", p1 = id.ToString() }))["REMARKS"]);
+        }
+
+        [Fact]
+        public void CustomerApiChecksItsInput()
+        {
+            Assert.Contains("SearchType not found", Post("api/CustomerApi/Fetch", new { CustomerCNIC = "4210100000001" }));
+            Assert.Contains("Not a valid SearchType", Post("api/CustomerApi/Fetch", new { CustomerCNIC = "4210100000001", SearchType = "Payer" }));
+            Assert.Contains("Records not Found", Post("api/CustomerApi/Fetch", new { CustomerCNIC = "4210100000001", SearchType = "Owner" }));
+        }
+
+        [Fact]
+        public void BulkPosShowsTheBatchAndItsDetail()
+        {
+            string remark = "Bulk POS " + Unique();
+            int id = Convert.ToInt32(Post("api/BulkPos/SaveHeader", new { OrgId = 1, MainProductCode = 13, SubProductCode = 1301, ProcessRemarks = remark }));
+            Assert.Equal(remark, (string)Assert.Single(List("api/BulkPos/GetHeaderRecord", new { o = "1", p1 = id.ToString() }))["REMARKS"]);
+            // a detail row as the batch's upload leaves it
+            string master = "ILM-" + Unique();
+            Db.Execute("insert into BULK_POSDTL_T (ORG_ID, BULK_POS_ID, DTL_SR_NO, MAIN_PRODUCT_CODE, SUB_PRODUCT_CODE, NAME1, MASTER_REF_NO, EMAIL_ADDRESS) " +
+                "values (1, :ID, 1, 13, 1301, 'Bulk Holder', :M, 'holder@example.com')", P("ID", id), P("M", master));
+            var row = Assert.Single(List("api/BulkPos/GetBulkPOSDetail", new { o = "1", p1 = id.ToString() }));
+            Assert.Equal("Bulk Holder", (string)row["NAME1"]);
+            Assert.EndsWith("Individual Savings Plan", (string)row["DESCRIPTION"]);
+            // the consent mail screen lists the batch's proposals that have an e-mail address
+            Assert.Contains(List("api/ILDigitalConsultFormMail/GetBulkPOSProposal", new { o = "1" }), r => (string)r["MASTER_REF_NO"] == master);
+        }
+
+        [Fact]
+        public void UnitNavAdjustmentIsPostedAndListedWithThePolicy()
+        {
+            var pol = new Policy();
+            int id = Convert.ToInt32(Db.Query("select nvl(max(PROCESS_ID),0)+1 from IL_NIV_ADJUSTMENT_HD_T where ORG_ID = 1 and BRANCH_ID = 1").Rows[0][0]);
+            Db.Execute("insert into IL_NIV_ADJUSTMENT_HD_T (ORG_ID, BRANCH_ID, PROCESS_ID, ADJUSTMENT_TYPE, PMD_REF_NO, PMD_REF_NO_KEY, PROCESS_DATE, REQUEST_DATE, " +
+                "NIV_ADJUSTMENT_AMOUNT_REGULAR, LOCK_FLAG) values (1, 1, :ID, 'A', :REF, :KEY, sysdate, sysdate, 100, 'Y')", P("ID", id), P("REF", pol.RefNo), P("KEY", pol.Key));
+            Assert.Contains("Unit NIV Adjustment Cleared Successfully", Post("api/UnitNAVAdjustmentEntryIL/ClearUnitNAVAdjustment", new { ORG_ID = 1, BRANCH_ID = 1, PROCESS_ID = id }));
+            Assert.Equal("Y", (string)Assert.Single(List("api/UnitNAVAdjustmentEntryIL/GetHeaderSavedData", new { o = "1", p1 = "1", p2 = id.ToString() }))["POST_FLAG"]);
+            var row = Assert.Single(List("api/UnitNAVAdjustmentEntryIL/GetLookUp", new { o = "1", p1 = "1", p2 = "13" }), r => (int)r["PROCESS_ID"] == id);
+            Assert.Equal("In Force", (string)row["STATUS_DESC"]);
+        }
+
+        [Fact]
+        public void UnitTestingUpdatesThePolicySuspense()
+        {
+            var pol = new Policy();
+            var answer = JObject.Parse(Post("api/UnitTesting/UpdateSuspenseAmt", new { o = "1", p2 = "1", p3 = "13", p12 = "1301", p4 = "I", p5 = "P",
+                p6 = pol.DocNo, p7 = "O", p8 = "2026", p9 = "1", p10 = "0", p11 = "13", p13 = pol.RefNo, p14 = "2500", p15 = "8", p17 = pol.RefNo }));
+            Assert.Equal("Suspense Amount Updated", (string)answer["message"]);
+            Assert.Equal(2500m, (decimal)answer["data"]["LookUp"][0]["ADVANCE_AMOUNT"]);
+            Assert.Equal(2500m, Convert.ToDecimal(Db.Query("select ADVANCE_AMOUNT from IL_DOC_HEADER_T where DOC_REFERENCE_KEY = :K", P("K", pol.Key)).Rows[0][0]));
+        }
+
+        [Fact]
+        public void DuplicatePmdIsClearedAndChecksTheSuspense()
+        {
+            var pol = new Policy();
+            int id = Convert.ToInt32(Db.Query("select nvl(max(PROCESS_ID),0)+1 from IL_DUPLICATE_POLICY_HD_T where ORG_ID = 1 and BRANCH_ID = 1").Rows[0][0]);
+            Db.Execute("insert into IL_DUPLICATE_POLICY_HD_T (ORG_ID, BRANCH_ID, PROCESS_ID, PMD_REF_NO, PMD_REF_NO_KEY, CHARGES_TO, SURRENDER_CHARGES, SETT_AMOUNT, REQUEST_DATE) " +
+                "values (1, 1, :ID, :REF, :KEY, 'O', 0, 0, sysdate), (1, 1, :ID2, :REF, :KEY, 'O', 1000, 1000, sysdate)",
+                P("ID", id), P("REF", pol.RefNo), P("KEY", pol.Key), P("ID2", id + 1));
+            Assert.Contains("Duplicate PMD Cleared Successfully", Post("api/DuplicatePMDIL/ClearDuplicatePMD", new { ORG_ID = 1, BRANCH_ID = 1, PROCESS_ID = id }));
+            Assert.Equal("Y", (string)Assert.Single(List("api/DuplicatePMDIL/GetHeaderSavedData", new { o = "1", p1 = "1", p2 = id.ToString() }))["POST_FLAG"]);
+            // the policy holds no suspense for the charges of the second request
+            Assert.Contains("Sufficient suspense amount not available to deduct Charges.",
+                Post("api/DuplicatePMDIL/ClearDuplicatePMD", new { ORG_ID = 1, BRANCH_ID = 1, PROCESS_ID = id + 1 }));
+        }
+
+        [Fact]
+        public void MontFileListsThePartnersDueInstalment()
+        {
+            var pol = new Policy();
+            int partner = new Random().Next(1000000, 9999999);
+            Db.Execute("insert into AM_PARTNER_T (ORG_ID, PARTNER_ID, PARTNER_NAME, SERIAL_NO, BANK_ACCOUNT, TEXT_SEPERATOR, DOC_TYPE, IS_HEADER_INCLUDE, " +
+                "MERGE_INSTALLMENT, OS_NET_OFF_SUSPENSE, FILE_PREFIX, FILE_EXTENSION) values (1, :P, 'Partner', 0, '0011223344', '|', 'P', 'N', 'Y', 'N', :F, '.txt')",
+                P("P", partner), P("F", "MONT" + partner + "_"));
+            Db.Execute("insert into AM_PARTNER_DOC_STATUS_MAP_T (ORG_ID, PARTNER_ID, STATUS_CODE) values (1, :P, 8)", P("P", partner));
+            Db.Execute("insert into AM_MONXMONT_FORMAT_DTL_T (ORG_ID, PARTNER_ID, FORMAT_TYPE, FORMAT_CATEGORY, DISPLAY_ORDER, EXPRESSION_TYPE, EXPRESSION_VALUE) values " +
+                "(1, :P, 'DATA', 'PRD', 1, 'F', 'D'), (1, :P2, 'DATA', 'PRD', 2, 'S', 'MASTER_REF_NO'), (1, :P3, 'DATA', 'PRD', 3, 'S', 'DUE_PREMIUM')",
+                P("P", partner), P("P2", partner), P("P3", partner));
+            Db.Execute("update IL_DOC_HEADER_T set PARTNER_ID = :P where DOC_REFERENCE_KEY = :K", P("P", partner), P("K", pol.Key));
+            pol.Detail("IL_DOC_INSTALLMENTS_ALLOC_T", "INSTALLMENT_NO, DUE_DATE, TOTAL_CONTRIBUTION_MODAL", "2, to_date('14-01-2027', 'dd-mm-yyyy'), 50000");
+            using (var http = Host.BearerClient())
+            {
+                var r = http.GetAsync("api/ILAS/MonxMont/DownloadTxtFile?OrgId=1&PartnerId=" + partner + "&FromDate=01/01/2027&ToDate=31/01/2027").Result;
+                Assert.Equal(System.Net.HttpStatusCode.OK, r.StatusCode);
+                Assert.Equal("D|" + pol.RefNo + "|50000", r.Content.ReadAsStringAsync().Result.Trim());
+            }
+        }
+    }
+}

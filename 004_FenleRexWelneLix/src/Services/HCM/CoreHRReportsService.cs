@@ -103,10 +103,10 @@ namespace FenleRex.WelneLix.Services.HCM
                 sb.Append(" g.DESCRIPTION EMPLOYEE_STATUS,");
 
             if (model.ReportHeaders.Contains("ORGANIZATION_NAME"))
-                sb.Append(" org.OrganizationName as ORGANIZATION_NAME,");
+                sb.Append(" c.OrganizationName as ORGANIZATION_NAME,");
 
             if (model.ReportHeaders.Contains("POSITION_NAME"))
-                sb.Append(" pos.PositionName AS POSITION_NAME,");
+                sb.Append(" P.PositionName AS POSITION_NAME,");
 
             if (model.ReportHeaders.Contains("SUPERVISOR_NAME"))
                 sb.Append(" s.FirstName ||' '|| s.MiddleName||' '|| s.LastName as SUPERVISOR_NAME,");
@@ -118,7 +118,7 @@ namespace FenleRex.WelneLix.Services.HCM
                 sb.Append(" shf.SHIFT_NAME AS SHIFT_NAME,");
 
             if (model.ReportHeaders.Contains("GRADE_NAME"))
-                sb.Append(" grd.Name as GRADE_NAME,");
+                sb.Append(" f.Name as GRADE_NAME,");
 
             if (model.ReportHeaders.Contains("DEGREE_NAME"))
                 sb.Append(" I.DESCRIPTION AS DEGREE_NAME,");
@@ -187,12 +187,12 @@ namespace FenleRex.WelneLix.Services.HCM
             sb.Append(" left outer join GEN_PARAM_SETUP_DTL_T g on f.ORG_ID = g.ORG_ID and f.SETUP_ID = g.SETUP_ID AND f.APPLICATION_ID = g.APPLICATION_ID and g.ABBREVIATION = e.EmployeeStatus");
             sb.Append(" left outer join Assignments ASS on(e.EmployeeID = ass.EmployeeID and e.ORG_ID= ass.ORG_ID)");
             sb.Append(" left outer join Locations LOC on(ASS.LocationID = LOC.ID and LOC.ORG_ID= E.ORG_ID)");
-            sb.Append(" left outer join Organizations org on ( org.ORG_ID=e.ORG_ID  and ASS.OrganizationID = org.OrganizationID)");
-            sb.Append(" left outer join Position pos on( pos.PositionID = ASS.PositionID AND pos.ORG_ID=ASS.ORG_ID)");
+            sb.Append(" left outer join Organizations c on ( c.ORG_ID=e.ORG_ID  and ASS.OrganizationID = c.OrganizationID)");
+            sb.Append(" left outer join Position P on( P.PositionID = ASS.PositionID AND P.ORG_ID=ASS.ORG_ID)");
             sb.Append(" left outer join Employee s on(s.EmployeeId = ass.SupervisorNo AND s.ORG_ID= e.ORG_ID)");
             sb.Append(" left outer join PayRollCalander PR on (ASS.PayRollCalanderID = PR.PayRollCalanderID AND ASS.ORG_ID=PR.ORG_ID)");
             sb.Append(" left outer join  ATT_SHIFT_T shf on (shf.SHIFT_ID = ASS.SHIFTID AND shf.ORG_ID=ASS.ORG_ID)");
-            sb.Append(" left outer join Grades grd on (ASS.GradeID = grd.GradeID AND grd.ORG_ID=e.ORG_ID)");
+            sb.Append(" left outer join Grades f on (ASS.GradeID = f.GradeID AND f.ORG_ID=e.ORG_ID)");
             sb.Append(" left outer join Qualifications QA on (QA.ORG_ID = E.ORG_ID AND QA.EMPLOYEEID=E.EMPLOYEEID)");
 
             // The degree lookup uses application id 22 directly, not

@@ -10,6 +10,11 @@ create table goal_seek_log_t (
     issue_count        varchar,
     main_product_code  numeric,
     sub_product_code   numeric,
+    target_cash_value         numeric,
+    starting_value            numeric,
+    basic_contribution        numeric,
+    basic_contribution_modal  numeric,
+    iterations                numeric,
     created_by         varchar,
     creation_date      timestamp(0)
 );

@@ -10,7 +10,7 @@ create table ilas_sub_prod_comm_setup_t (
     commission_type              varchar,
     comm_rate_id                 numeric,
     designation_level            numeric,
-    designation_model            numeric,
+    designation_model            varchar,
     distributin_channel          numeric,
     effective_start_date         timestamp(0),
     header_id                    numeric,

@@ -28,5 +28,7 @@ create table il_doc_address_t (
     state_code            numeric,
     sub_product_code      numeric,
     takaful_type          varchar,
-    zip_code              varchar
+    zip_code              varchar,
+    created_by            varchar,
+    creation_date         timestamp(0)
 );

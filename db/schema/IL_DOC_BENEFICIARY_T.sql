@@ -35,5 +35,7 @@ create table il_doc_beneficiary_t (
     record_type                varchar,
     relation_code              numeric,
     sub_product_code           numeric,
-    takaful_type               varchar
+    takaful_type               varchar,
+    created_by                 varchar,
+    creation_date              timestamp(0)
 );

@@ -18,5 +18,7 @@ create table il_doc_client_annx_04_t (
     main_product_code          numeric,
     record_type                varchar,
     sub_product_code           numeric,
-    takaful_type               varchar
+    takaful_type               varchar,
+    created_by                 varchar,
+    creation_date              timestamp(0)
 );

@@ -15,5 +15,7 @@ create table il_doc_clnt_med_hist_t (
     main_product_code  numeric,
     record_type        varchar,
     sub_product_code   numeric,
-    takaful_type       varchar
+    takaful_type       varchar,
+    created_by         varchar,
+    creation_date      timestamp(0)
 );

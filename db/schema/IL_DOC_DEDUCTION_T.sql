@@ -17,5 +17,7 @@ create table il_doc_deduction_t (
     record_type        varchar,
     serial_no          numeric,
     sub_product_code   numeric,
-    takaful_type       varchar
+    takaful_type       varchar,
+    created_by         varchar,
+    creation_date      timestamp(0)
 );

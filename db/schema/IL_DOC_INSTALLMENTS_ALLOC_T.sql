@@ -30,5 +30,6 @@ create table il_doc_installments_alloc_t (
     waived_tag                varchar,
     wakala_amount             numeric,
     created_by                varchar,
-    creation_date             timestamp(0)
+    creation_date             timestamp(0),
+    last_update_date          timestamp(0)
 );

@@ -18,5 +18,7 @@ create table il_need_analysis_hd_t (
     record_type              varchar,
     saving_need              varchar,
     sub_product_code         numeric,
-    takaful_type             varchar
+    takaful_type             varchar,
+    created_by               varchar,
+    creation_date            timestamp(0)
 );

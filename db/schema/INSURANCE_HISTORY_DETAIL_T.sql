@@ -21,5 +21,7 @@ create table insurance_history_detail_t (
     record_type              varchar,
     sub_product_code         numeric,
     sum_assured              numeric,
-    takaful_type             varchar
+    takaful_type             varchar,
+    created_by               varchar,
+    creation_date            timestamp(0)
 );

@@ -15,5 +15,7 @@ create table insurance_history_t (
     question_1_status  varchar,
     record_type        varchar,
     sub_product_code   numeric,
-    takaful_type       varchar
+    takaful_type       varchar,
+    created_by         varchar,
+    creation_date      timestamp(0)
 );

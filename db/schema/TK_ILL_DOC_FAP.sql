@@ -16,5 +16,7 @@ create table tk_ill_doc_fap (
     record_type        varchar,
     serial_no          numeric,
     sub_product_code   numeric,
-    takaful_type       varchar
+    takaful_type       varchar,
+    created_by         varchar,
+    creation_date      timestamp(0)
 );

@@ -15,5 +15,7 @@ create table tk_ill_doc_undwt_reasons (
     reason_desc        varchar,
     record_type        varchar,
     sub_product_code   numeric,
-    takaful_type       varchar
+    takaful_type       varchar,
+    created_by         varchar,
+    creation_date      timestamp(0)
 );

@@ -10,6 +10,7 @@ create table tk_ill_pos_bnf_att_t (
     issue_count        varchar,
     main_product_code  numeric,
     sub_product_code   numeric,
+    serial_no          numeric,
     created_by         varchar,
     creation_date      timestamp(0)
 );

@@ -214,7 +214,8 @@ namespace FenleRex.Tests
             Func<string, OracleParameter> d = v => new OracleParameter("D", v);
             string keys = "org_id, branch_id, application_id, main_product_code, sub_product_code, takaful_type, document_type, document_no, record_type, " +
                 "document_year, issue_count, endorsement_no";
-            string keyValues = "1, 1, '13', 1, 1, 'I', 'P', :D, 'O', '2026', '1', '0'";
+            // year 2000: the text document number stays out of the year whose numbers the individual life code takes as max + 1
+            string keyValues = "1, 1, '13', 1, 1, 'I', 'P', :D, 'O', '2000', '1', '0'";
             Db.Execute("insert into am_agent_t (org_id, agent_id, agent_name) values (1, :A, :N)", new OracleParameter("A", agent), new OracleParameter("N", "Agent " + agent));
             Db.Execute("insert into il_doc_header_t (" + keys + ", master_ref_no, agent_id, channel_id, model_id, partner_id) values (" + keyValues + ", :D, " + agent + ", 1, 1, 1)", d(doc));
             Db.Execute("insert into il_doc_allocationdtl_t (" + keys + ", allocation_id, sub_serial_no, contribution_paid_amt, allocation_type) values (" + keyValues + ", 1, 1, 1000, 1)", d(doc));

@@ -468,7 +468,8 @@ namespace FenleRex.Tests
             var http = Host.BearerClient();
             string cnic = "35" + Digits(11), doc = "AML" + Digits(8);
             string keys = "org_id, branch_id, application_id, main_product_code, sub_product_code, takaful_type, document_type, document_no, record_type, document_year, issue_count, endorsement_no, client_code";
-            string vals = "1, 1, '13', 77, 77, 'I', 'P', :D, 'O', '2026', 1, 0, 1";
+            // year 2000: the text document number stays out of the year whose numbers the individual life code takes as max + 1
+            string vals = "1, 1, '13', 77, 77, 'I', 'P', :D, 'O', '2000', 1, 0, 1";
             Db.Execute("insert into il_doc_header_t (" + keys + ", cnic_no, doc_reference_no, issue_date, comm_date, policy_term) values (" + vals + ", :C, :D2, current_date, date '2026-01-01', 10)",
                 new OracleParameter("D", doc), new OracleParameter("C", cnic), new OracleParameter("D2", doc));
             Db.Execute("insert into il_doc_client_t (" + keys + ", entry_type, cnic_no, first_name, last_name) values (" + vals + ", 'CL', :C, 'Amina', 'Raza')",

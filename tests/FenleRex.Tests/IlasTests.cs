@@ -15,6 +15,7 @@ namespace FenleRex.Tests
     /// opened signed in, and the jobs of their controllers over HTTP on organisation 1, branch 1, with input each
     /// test makes with a unique name.
     /// </summary>
+    [Collection("Individual life proposals")]
     public class IlasTests
     {
         static readonly Lazy<HttpClient> Client = new Lazy<HttpClient>(() => Host.PageClient(13));

@@ -78,7 +78,7 @@ namespace FenleRex.Tests
         {
             Sql("insert into il_doc_header_t (" + DocKeys + ", master_ref_no, doc_reference_key, posting_tag, undwt_status, client_code, comm_date, issue_date, " +
                     "age1, gender1, policy_term, payment_term, payment_mode, basic_contribution, basic_contribution_modal, sum_covered_modal) " +
-                    "values (" + Doc(org) + ", 'PT-" + org + "', 'KEY-" + org + "', 'Y', 8, 'C1', date '2025-01-15', date '2025-01-15', 30, 'M', 10, 10, 'A', 120000, 120000, 600000)",
+                    "values (" + Doc(org) + ", 'PT-" + org + "', 'KEY-" + org + "', 'Y', 8, 1, date '2025-01-15', date '2025-01-15', 30, 'M', 10, 10, 'A', 120000, 120000, 600000)",
                 "insert into il_doc_alloc_dtl_breakup_t (" + DocKeys + ", allocation_type, fund_code, no_of_units, transaction_date) values (" +
                     Doc(org) + ", 1, 1, 1000, date '2025-02-01'), (" + Doc(org) + ", 2, 1, 200, date '2025-03-01')",
                 "insert into il_fund_price_history_t (org_id, fund_code, serial_no, transaction_date, bid_price) values (" +
@@ -136,7 +136,7 @@ namespace FenleRex.Tests
                 Sql("insert into il_settlement_type_setup_t (org_id, contribution_type, type_code, type_description) values (" + org + ", 'R', 5, 'proctest withdrawal')",
                     "insert into il_doc_settlement_hd_t (org_id, branch_id, sett_no, sett_type, sett_date, pmd_ref_no_key, post_flag, process_tag, sett_amount) " +
                     "values (" + org + ", 1, " + org + ", 5, date '2025-07-01', 'KEY-" + org + "', 'Y', 'Y', 5000)",
-                    "insert into il_doc_client_pers_info_t (" + DocKeys + ", client_code, first_name) values (" + Doc(org) + ", 'C1', 'proctest client')",
+                    "insert into il_doc_client_pers_info_t (" + DocKeys + ", client_code, first_name) values (" + Doc(org) + ", '1', 'proctest client')",
                     "insert into il_doc_status_setup_t (org_id, status_code, status_desc, is_inforce_status, active) values (" + org + ", 8, 'proctest inforce', 'Y', 'Y')");
 
                 // GET_POLICY_CASHVALUE_F: units held up to today times the last bid price, per allocation type

@@ -1,0 +1,88 @@
+-- Individual life main chain past the proposal (underwriting, policy issuance and posting, settlement) on plan 1301
+-- of organisation 1 (030_ilas.sql): the setup rows these jobs read.
+
+-- The admin's underwriting authority (DocHeaderUtilityILAS.CheckForAuthorityLimit on approval): a TSAR limit.
+insert into il_undwt_auth_matrixhd_t (org_id, application_id, active, authority_type, record_type, username)
+values (1, '13', 'Y', 'L', 'O', 'admin');
+insert into il_undwt_auth_matrixdtl_t (org_id, application_id, active, authority_type, serial_no, tsar, authority_limit, username, created_by, creation_date)
+values (1, '13', 'Y', 'L', 1, 100000000, 0, 'admin', 'seed', localtimestamp(0));
+
+-- Ledger periods of organisation 1, branch 1 (PeriodSetupService.GetPeriodInfoFinancials: the receipt clearance
+-- voucher and the policy posting's advices are dated in an open one), a year each.
+insert into gl_period_setup_t (org_id, branch_id, fiscal_year, periond_number, start_period, from_date, to_date, status, freeze_tag, created_by, creation_date)
+select 1, 1, y, 1, 'Y', make_date(y, 1, 1), make_date(y, 12, 31), 'O', 'N', 'seed', localtimestamp(0)
+  from generate_series(2024, 2030) y
+ where not exists (select 1 from gl_period_setup_t p where p.org_id = 1 and p.branch_id = 1 and p.fiscal_year = y);
+
+-- The ledger voucher's reference (VoucherHeaderUtility.RefNoKey VOUCHER_REFERENCE): type-year-number, unless the
+-- ledger's seed has given one.
+insert into doc_ref_format_dtl_t (org_id, code, doc_ref_id, display_order, expression_type, expression_value)
+select 1, 'VOUCHER_REFERENCE', f.id, f.id, f.t, f.v
+  from (values (1, 'S', 'VOUCHER_TYPE'), (2, 'F', '-'), (3, 'S', 'FISCAL_YEAR'), (4, 'F', '-'), (5, 'S', 'VOUCHER_NO')) f(id, t, v)
+ where not exists (select 1 from doc_ref_format_dtl_t d where d.org_id = 1 and d.code = 'VOUCHER_REFERENCE');
+
+-- The individual life ledger accounts (reserve words IL_CODE_*, GL_CODE_*, read by the receipt clearance voucher, the
+-- policy posting and the settlement): bank, proposal and policy suspense (regular and top-up), refunds and payables,
+-- each a leaf of the chart of accounts of organisation 1; the bank account the receipts go to (code 1); and the
+-- subledger types the voucher lines carry (SL_TYPE_*).
+insert into chart_of_account_gl_t (org_id, coa_code, coa_desc, coa_level, coa_active, coa_type, coa_nature, auto_tag, sl_mandatory_tag, created_by, creation_date)
+select 1, a.code, a.descr, 5, 'Y', 'D', a.nature, 'N', 'N', 'seed', localtimestamp(0)
+  from (values ('1301001', 'IL Bank Account', 'A'), ('1301101', 'IL Proposal Suspense', 'L'), ('1301102', 'IL Policy Suspense', 'L'),
+               ('1301103', 'IL Top-Up Proposal Suspense', 'L'), ('1301104', 'IL Top-Up Policy Suspense', 'L'),
+               ('1301105', 'IL Suspense Refund Payable', 'L'), ('1301106', 'IL Surrender Refund Payable', 'L'),
+               ('1301107', 'IL Zakat Payable', 'L'), ('1301108', 'IL Money Transfer Suspense', 'L'),
+               ('1301109', 'IL Duplicate PMD Charges', 'I'), ('1301110', 'IL Commission Provision', 'L'),
+               ('1301111', 'IL Commission Payable', 'L')) a(code, descr, nature)
+ where not exists (select 1 from chart_of_account_gl_t c where c.org_id = 1 and c.coa_code = a.code);
+insert into gl_bank_account_t (org_id, bank_account_code, account_code, account_title, account_status, account_type, coa_code)
+values (1, '1', '1', 'Individual Life Collections', 'A', 'C', '1301001');
+insert into sm_application_config_t (config_name, config_value)
+select w.n, w.v from (values ('IL_CODE_PROPOSAL_SUSP', '1301101'), ('IL_CODE_POLICY_SUSP', '1301102'),
+    ('IL_CODE_TOPUP_PROPOSAL_SUSP', '1301103'), ('IL_CODE_TOPUP_POLICY_SUSP', '1301104'), ('GL_CODE_PROPOSAL_SUSP', '1301101'),
+    ('GL_CODE_POLICY_SUSP', '1301102'), ('IL_CODE_SUSP_REFUND', '1301105'), ('IL_CODE_SURR_REFUND', '1301106'),
+    ('IL_CODE_ZAKAT_PAYABLE', '1301107'), ('IL_CODE_MONEY_TRANSFER_SUSP', '1301108'), ('IL_CODE_DUPLICATE_PMD_CHARGE', '1301109'),
+    ('GL_CODE_COMMISSION_PROV', '1301110'), ('GL_CODE_COMMISSION_CYCLE_PAYABLE', '1301111'),
+    ('SL_TYPE_CLIENT', 'CLT'), ('SL_TYPE_POLICY', 'POL'), ('SL_TYPE_AGENT', 'AGT')) w(n, v)
+ where not exists (select 1 from sm_application_config_t c where c.config_name = w.n);
+
+-- The ledger dimensions of an individual life document (DocHeaderUtilityILAS: business unit from the branch, line of
+-- business from the application).
+update tk_branch_setup_t set bu = '01' where org_id = 1 and branch_id = 1 and bu is null;
+insert into sm_application_lob_map_t (org_id, application_id, lob)
+select 1, '13', 'IL' where not exists (select 1 from sm_application_lob_map_t m where m.org_id = 1 and m.application_id::text = '13');
+
+-- Plan 1301 books to the head office cost centre '01' (DocHeaderUtilityILAS.GetCostCenterFromProduct; the centre
+-- itself is in 050_agency_gl.sql).
+update glas_sub_product_setup_t set cost_center_code = '01' where org_id = 1 and main_product_code = 13 and sub_product_code = 1301;
+
+-- The accounting matrices the receipt clearance and the policy posting call by name (DocHeaderUtilityILAS.CallMatrix):
+-- plainest form, a header without lines, so the call finds its matrix and books no advice of its own (the clearance
+-- voucher carries the receipt's ledger entries).
+insert into gl_account_matrix_hd_t (org_id, matrix_id, matrix_desc, advice_code, active, reversal_tag, display_order)
+select 1, m.id, m.descr, 'JV', 'Y', 'N', m.n
+  from (values ('ULIP_PR_CUSTOM_ACCOUNTING', 'IL receipt clearance (custom accounting)', 1),
+               ('ULIP_PROPOSAL_TO_POLICY_SUSPENSE', 'IL proposal suspense to policy suspense', 2),
+               ('ULIP_STAMP_DUTY', 'IL stamp duty', 3)) m(id, descr, n)
+ where not exists (select 1 from gl_account_matrix_hd_t h where h.org_id = 1 and h.matrix_id = m.id);
+
+-- Mortality rates of plan 1301's basic benefit (RatingService: GetRiderRate M_RATE, GetRIRate RI_RATE, the extra
+-- mortality rates EM_RATE / RI_EM_RATE; per thousand of the sum covered), ages 18 to 75, both genders, rising with age;
+-- the rider is not term wise (year 1), the extra mortality lookup keys on the term, so years 1 to 30.
+insert into glas_sub_prod_mort_rt_t (org_id, main_product_code, sub_product_code, benefit_code, m_age, gender, m_year, m_rate, ri_rate,
+    em_rate, ri_em_rate, rate_code, created_by, creation_date)
+select 1, 13, 1301, 1, a, g, y, round(0.8 + (a - 18) * 0.05, 2), round((0.8 + (a - 18) * 0.05) * 0.6, 2), 0, 0, 1, 'seed', localtimestamp(0)
+  from generate_series(18, 75) a, (values ('M'), ('F')) s(g), generate_series(1, 30) y
+ where not exists (select 1 from glas_sub_prod_mort_rt_t r where r.org_id = 1 and r.sub_product_code = 1301 and r.benefit_code = 1);
+
+-- The settlement's payable advice (SettlementEntryILService.CreateAdvice: reserve word ADV_TYPE_SETT_PAYABLE, an advice
+-- type of GL_ADVICE_TYPE_T, numbered per organisation, branch, advice type and fiscal year: AdviceHeaderUtility ADVICE_NO).
+insert into gl_advice_type_t (org_id, advice_type, advice_description, active, auto_tag, knockoff_tag, advice_payment_type, target_voucher_type)
+select 1, 'SP', 'Settlement Payable', 'Y', 'Y', 'N', 'P', 'JV' where not exists (select 1 from gl_advice_type_t a where a.org_id = 1 and a.advice_type = 'SP');
+insert into sm_application_config_t (config_name, config_value)
+select 'ADV_TYPE_SETT_PAYABLE', 'SP' where not exists (select 1 from sm_application_config_t c where c.config_name = 'ADV_TYPE_SETT_PAYABLE');
+insert into num_gen_setup_hd_t (org_id, numgen_id, number_length)
+select 1, 'ADVICE_NO', '6' where not exists (select 1 from num_gen_setup_hd_t n where n.org_id = 1 and n.numgen_id = 'ADVICE_NO');
+insert into num_gen_setup_dtl_t (org_id, numgen_id, numgen_dtl_id, column_id, column_type, numgen_desc)
+select 1, 'ADVICE_NO', d.id, d.col, 'C', d.descr
+  from (values ('1', 'ORG_ID', 'Organisation'), ('2', 'BRANCH_ID', 'Branch'), ('3', 'ADVICE_TYPE', 'Advice type'), ('4', 'FISCAL_YEAR', 'Fiscal year')) d(id, col, descr)
+ where not exists (select 1 from num_gen_setup_dtl_t n where n.org_id = 1 and n.numgen_id = 'ADVICE_NO');

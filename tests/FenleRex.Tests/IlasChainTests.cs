@@ -1,0 +1,231 @@
+using System;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Oracle.ManagedDataAccess.Client;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace FenleRex.Tests
+{
+    /// <summary>
+    /// Individual life main chain past the proposal (application 13, plan 1301 of organisation 1): a locked proposal
+    /// is submitted to underwriting, its receipt cleared, decided and approved, its policy issued and posted, and part
+    /// of the policy's suspense settled, each step over HTTP as the screens call it, checked on the rows and lists its
+    /// callers read. Illustration and proposal numbers are the next free ones of organisation 1, branch 1: a test that
+    /// makes proposals at the same time (IlasTests) must share this collection, or both may take the same number.
+    /// </summary>
+    [Collection("Individual life proposals")]
+    public class IlasChainTests
+    {
+        readonly ITestOutputHelper output;
+        public IlasChainTests(ITestOutputHelper output) { this.output = output; }
+
+        static readonly Lazy<HttpClient> Client = new Lazy<HttpClient>(() => Host.PageClient(13));
+        static HttpClient Http { get { return Client.Value; } }
+
+        string Post(string path, object body)
+        {
+            var r = Http.PostAsync(path, new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json")).Result;
+            string s = r.Content.ReadAsStringAsync().Result;
+            output.WriteLine(path + " -> " + s);
+            return s;
+        }
+
+        JArray List(string path, object body)
+        {
+            string s = Post(path, body);
+            Assert.True(s.StartsWith("["), path + ": " + s);
+            return JArray.Parse(s);
+        }
+
+        static OracleParameter P(string name, object value) { return new OracleParameter(name, value); }
+
+        /// <summary>The posting routes' body for a document as the proposal entry screen sends it: its keys three ways.</summary>
+        static object DocBody(string refNo, string[] key)
+        {
+            return new
+            {
+                ORG_ID = 1, BRANCH_ID = 1, APPLICATION_ID = 13, REF_NO = refNo,
+                COLS = new[] { "ORG_ID", "BRANCH_ID", "MAIN_PRODUCT_CODE", "SUB_PRODUCT_CODE", "TAKAFUL_TYPE", "DOCUMENT_TYPE", "RECORD_TYPE", "DOCUMENT_YEAR",
+                    "ISSUE_COUNT", "ENDORSEMENT_NO", "APPLICATION_ID", "DOCUMENT_NO" },
+                VALS = key,
+                ParamsPost = new { o = key[0], p2 = key[1], p3 = key[2], p12 = key[3], p4 = key[4], p5 = key[5], p7 = key[6], p8 = key[7], p9 = key[8],
+                    p10 = key[9], p11 = key[10], p6 = key[11], p13 = refNo }
+            };
+        }
+
+        /// <summary>The underwriting routes' body: the keys in the underwriting screen's order (p4 the plan, p12 the application).</summary>
+        static object UwBody(string refNo, string[] key, string docType, int decision)
+        {
+            return new
+            {
+                ORG_ID = 1, BRANCH_ID = 1, APPLICATION_ID = 13, REF_NO = refNo, DOC_TYPE = docType, DECISION_CODE = decision, UNDWT_NOTES = "chain test", Requirements = new object[0], ExpectedCommDate = DateTime.Now.ToString("dd/MM/yyyy"),
+                Age = 36, Gender = "M", PaymentMode = "A", BasicContributionModal = 50000, BasicContributionAnnual = 50000,
+                COLS = new[] { "ORG_ID", "BRANCH_ID", "MAIN_PRODUCT_CODE", "SUB_PRODUCT_CODE", "TAKAFUL_TYPE", "DOCUMENT_TYPE", "RECORD_TYPE", "DOCUMENT_YEAR",
+                    "ISSUE_COUNT", "ENDORSEMENT_NO", "APPLICATION_ID", "DOCUMENT_NO" },
+                VALS = key,
+                ParamsPost = new { o = key[0], p2 = key[1], p3 = key[2], p4 = key[3], p5 = key[4], p6 = key[5], p7 = key[11], p8 = key[6], p9 = key[7],
+                    p10 = key[8], p11 = key[9], p12 = key[10], p13 = refNo }
+            };
+        }
+
+        const string DocCols = "org_id, branch_id, main_product_code, sub_product_code, takaful_type, document_type, record_type, document_year, issue_count, endorsement_no, application_id, document_no, client_code";
+        const string DocVals = ":K0, :K1, :K2, :K3, :K4, :K5, :K6, :K7, :K8, :K9, :K10, :K11, :CC";
+
+        static OracleParameter[] DocParams(string[] key, string client)
+        {
+            return key.Select((v, i) => new OracleParameter("K" + i, v)).Concat(new[] { new OracleParameter("CC", client) }).ToArray();
+        }
+
+        /// <summary>The proposal tabs the lock requires, as IlasTests fills them.</summary>
+        static void FillProposalTabs(string[] key, string client)
+        {
+            Db.Execute("insert into il_doc_client_prof_info_t (" + DocCols + ", designation) values (" + DocVals + ", 'Engineer')", DocParams(key, client));
+            Db.Execute("insert into il_doc_address_t (" + DocCols + ", sr_no, address_description, correspondence_tag) values (" + DocVals + ", 1, '1 Test Street', 'Y')", DocParams(key, client));
+            Db.Execute("insert into il_doc_beneficiary_t (" + DocCols + ", beneficiary_name, cnic_no, percentage) values (" + DocVals + ", 'Ben Tester', '11111-1111111-1', 100)", DocParams(key, client));
+            Db.Execute("update il_doc_contact_t set communication_channel = 'S', mobile_phone = '03001234567' where main_product_code::text = :K2 and document_type = :K5 and document_no = :K11 and document_year = :K7",
+                P("K2", key[2]), P("K5", key[5]), P("K11", key[11]), P("K7", key[7]));
+            string checklist = string.Join(",", key[0], key[1], key[2], key[4], key[5], key[11], key[6], key[7], key[8], key[9], key[10], key[3]) + "-MEMBER";
+            Db.Execute("insert into checklist_answers_t (org_id, checklist_key, question_id, answer) values (1, :CK, 1, '0')", P("CK", checklist));
+        }
+
+        /// <summary>Deletes a chain's rows: every table's rows of its document number on plan 1301, its receipt and voucher, client and illustration.</summary>
+        static void Clean(string docNo, string client, string cnic, int receipt)
+        {
+            if (docNo != null)
+                using (var c = new Npgsql.NpgsqlConnection("Host=127.0.0.1;Port=5432;Database=welnelix;Username=welnelix;Password=welnelix"))
+                {
+                    c.Open();
+                    new Npgsql.NpgsqlCommand(@"DO $$ DECLARE r record; BEGIN
+                        FOR r IN SELECT c.table_name t, EXISTS (SELECT 1 FROM information_schema.columns s WHERE s.table_schema = 'public' AND s.table_name = c.table_name
+                                     AND s.column_name = 'sub_product_code') sub
+                                 FROM information_schema.columns c JOIN information_schema.tables b ON b.table_schema = c.table_schema AND b.table_name = c.table_name
+                                 AND b.table_type = 'BASE TABLE' WHERE c.column_name = 'document_no' AND c.table_schema = 'public' AND c.data_type LIKE 'char%' LOOP
+                            IF r.sub THEN EXECUTE format('DELETE FROM public.%I WHERE document_no = %L AND sub_product_code::text = %L', r.t, '" + docNo + @"', '1301');
+                            ELSE EXECUTE format('DELETE FROM public.%I WHERE document_no = %L', r.t, '" + docNo + @"'); END IF;
+                        END LOOP; END $$", c).ExecuteNonQuery();
+                }
+            foreach (string refNo in new[] { "PR-IL-" + receipt, "ST-IL-" + receipt })
+            {
+                Db.Execute("delete from gl_voucher_detail_t where (org_id, branch_id, voucher_type, fiscal_year, voucher_no) in (select org_id, branch_id, voucher_type, fiscal_year, voucher_no " +
+                    "from gl_voucher_header_t where doc_ref_no = :PR)", P("PR", refNo));
+                Db.Execute("delete from gl_voucher_header_t where doc_ref_no = :PR", P("PR", refNo));
+            }
+            Db.Execute("delete from il_pr_header_t where receipt_no = :R", P("R", receipt));
+            foreach (string t in new[] { "gl_advice_sub_ledger_t", "gl_advice_detail_t", "gl_advice_header_t" })
+                Db.Execute("delete from " + t + " where (org_id, branch_id, advice_type, fiscal_year, advice_no) in (select org_id, branch_id, advice_type, fiscal_year, advice_no " +
+                    "from gl_advice_header_t where doc_ref_no = :ST)", P("ST", "ST-IL-" + receipt));
+            Db.Execute("delete from il_doc_settlement_hd_t where org_id = 1 and sett_no = :S", P("S", receipt));
+            Db.Execute("delete from il_pr_detail_t where receipt_no = :R", P("R", receipt));
+            if (client != null)
+                foreach (string t in new[] { "glas_client_setup_t", "glas_client_pers_info_t", "glas_client_records_header_t" })
+                    Db.Execute("delete from " + t + " where org_id = 1 and client_code::text = :C", P("C", client));
+            if (docNo != null)
+            {
+                Db.Execute("delete from checklist_answers_t where checklist_key like :K", P("K", "%," + docNo + ",%-MEMBER"));
+                Db.Execute("delete from gl_subledger_accounts where org_id = 1 and sl_code like :S", P("S", "IL%-" + docNo));
+            }
+            Db.Execute("delete from tk_illustrationhd_pos where cnic_no = :C", P("C", cnic));
+            Db.Execute("delete from tk_ill_adhoc_client_t where cnic_no = :C", P("C", cnic));
+        }
+
+        static string One(string sql, params OracleParameter[] p) { return Db.Query(sql, p).Rows[0][0].ToString(); }
+
+        /// <summary>
+        /// A locked proposal is submitted to underwriting, its receipt cleared (suspense on the proposal, a ledger
+        /// voucher), decided and approved by the underwriter, converted to a policy and the policy posted, which the
+        /// settlement screen's list of posted policies shows (posting it again shows the code's own message); a
+        /// settlement of part of the policy's suspense is cleared into a payable advice.
+        /// </summary>
+        [Fact]
+        public void ProposalIsUnderwrittenIssuedPostedAndSettled()
+        {
+            string cnic = "ILC-" + Guid.NewGuid().ToString("N").Substring(0, 10), name = "Chain " + Guid.NewGuid().ToString("N").Substring(0, 8);
+            string today = DateTime.Now.ToString("dd/MM/yyyy");
+            int receipt = new Random().Next(800000000, 899999999);
+            JObject proposal = null;
+            try
+            {
+                var illustration = JObject.Parse(Post("api/Illustration/SaveIllustrationHeader", new
+                {
+                    OrgId = 1, BranchId = 1, ApplicationId = "13", MainProductCode = 13, SubProductCode = 1301, Name1 = name, LastName1 = "Tester", CNICNo = cnic,
+                    DOB = "01/01/1990", Age1 = 36, Gender1 = "M", MobileNo = "03001234567", PolicyTerm = 10, PaymentTerm = 10, PaymentMode = "A",
+                    BasicContributionModal = 50000, BasicContributionAnnual = 50000, TotalContributionModal = 50000, CoverMultiple = 5,
+                    SumCoveredModal = 250000, CommDate = today, ChannelId = 1, ModelId = 1, AgentId = 1, PartnerId = 1,
+                    PartnerBranchId = 1, NoOfPersons = 1, TaxStatus = "N", TitleCode = "1"
+                }));
+                Post("api/Illustration/ConvertToProposal", new { ParamsPost = new { o = "1", p1 = "13", p3 = "1", p4 = "13",
+                    p5 = (string)illustration["DocYear"], p6 = (string)illustration["DocNo"], p7 = "1", p8 = "1301" } });
+                proposal = (JObject)List("api/ProposalEntry/GetLookUp", new { o = "1", p1 = "Q", p2 = "1", p3 = "13", p4 = "13", p5 = "D", p10 = cnic,
+                    p11 = "0", p12 = "0", p13 = "0", p15 = "0", p16 = "0", p22 = today, p23 = today }).Single();
+                string refNo = (string)proposal["DOC_REFERENCE_NO"], docNo = (string)proposal["DOCUMENT_NO"];
+                string[] key = ((string)proposal["DOC_REFERENCE_KEY"]).Split(',');
+                Func<string, string, string> header = (type, cols) => One("select " + cols + " from il_doc_header_t where document_type = :T and document_no = :N and sub_product_code = 1301",
+                    P("T", type), P("N", docNo));
+                FillProposalTabs(key, (string)proposal["CLIENT_CODE"]);
+                Assert.Equal("\"Document Locked Successfully\"", Post("api/ProposalEntry/LockDocument", DocBody(refNo, key)));
+
+                // submitted to underwriting: pending, standard decision
+                Assert.StartsWith("{\"message\":\"\",\"data\":{", Post("api/ProposalEntry/PostDocument", DocBody(refNo, key)));
+                Assert.Equal("Y|1|1", header("Q", "submit_tag || '|' || undwt_status || '|' || undwt_decision"));
+                // the underwriter's customer profile lists the client's documents with it (DocHeaderUtilityILAS.GetCustomerDocuments)
+                Assert.Contains("\"" + refNo + "\"", Post("api/UnderwritingEntry/GetCustomerProfile", new { o = key[0], p2 = key[1], p3 = key[2], p4 = key[3], p5 = key[4],
+                    p6 = key[5], p7 = key[11], p8 = key[6], p9 = key[7], p10 = key[8], p11 = key[9], p12 = key[10] }));
+
+                // the provisional receipt against the proposal (its header as the receipt screen's save leaves it), its amount
+                // received, cleared: the proposal holds it in suspense and the ledger has the receipt's voucher
+                Db.Execute("insert into il_pr_header_t (org_id, branch_id, application_id, receipt_no, pr_year, pr_month, pr_ref_no, knockoff_date, " +
+                    "bank_account_code, instrument_type, instrument_amount, created_by, creation_date) values (1, 1, '13', :R, '2026', '12', :PR, trunc(sysdate), '1', 'C', 50000, 'admin', sysdate)",
+                    P("R", receipt), P("PR", "PR-IL-" + receipt));
+                var detail = new { DOCUMENT_NO = docNo, DOCUMENT_TYPE = "Q", ENDORSEMENT_NO = 0, GDH_DOC_REFERENCE_NO = refNo, GDH_DOC_REF_NO_KEY = (string)proposal["DOC_REFERENCE_KEY"],
+                    MASTER_REF_NO = (string)proposal["MASTER_REF_NO"], ISSUE_COUNT = 1, GDH_GROSS_PREMIUM = 50000, ADVANCE_AMOUNT = 50000, RECEIVED_AMOUNT = 50000,
+                    RECEIPT_NO = receipt, PR_YEAR = "2026", PR_MONTH = "12", DUE_DATE = DateTime.Now.ToString("dd-MM-yyyy") };
+                var pr = new { ORG_ID = 1, BRANCH_ID = 1, APPLICATION_ID = 13, RECEIPT_NO = receipt, PR_YEAR = "2026", PR_MONTH = "12", PR_NO = receipt, STATUS = "Clear",
+                    CLEARENCE_DATE = today, VOUCHER_TYPE = "JV", BANK_ACCOUNT_CODE = "1", INSTRUMENT_AMOUNT = 50000, POLICY_HOLDER_NAME = name, Details = new[] { detail } };
+                Assert.Equal("\"Add To Receipt Sucessfully\"", Post("api/ProvisionalReceiptIL/SaveProvisonalReceiptDetail", pr));
+                Assert.Equal("\"Amount Saved Sucessfully\"", Post("api/ProvisionalReceiptIL/UpdateProvisonalReceiptDetail", pr));
+                Assert.Equal("\"Record Clear Sucessfully\"", Post("api/ProvisionalReceiptIL/ClearReceipt", pr));
+                Assert.Equal("50000", header("Q", "advance_amount"));
+                Assert.Equal("50000|1301101", One("select sum(d.credit_base_curr) || '|' || max(d.coa_code) from gl_voucher_header_t h join gl_voucher_detail_t d on d.org_id = h.org_id " +
+                    "and d.branch_id = h.branch_id and d.voucher_type = h.voucher_type and d.fiscal_year = h.fiscal_year and d.voucher_no = h.voucher_no " +
+                    "where h.doc_ref_no = :PR and d.credit_base_curr > 0", P("PR", "PR-IL-" + receipt)));
+
+                // underwriting: the underwriter's standard decision, then the approval (issuance pending)
+                Assert.Equal("\"Status Updated Successfully\"", Post("api/UnderwritingEntry/UpdateDecision", UwBody(refNo, key, "Q", 1)));
+                Assert.Equal("\"Proposal Approved Successfully\"", Post("api/UnderwritingEntry/ApproveProposal", UwBody(refNo, key, "Q", 1)));
+                Assert.Equal("9|admin", header("Q", "undwt_status || '|' || proposal_approved_by"));
+
+                // the policy issued from it and posted: the settlement screen lists it among the posted policies
+                string policyRef = "ILP-" + key[7] + "-" + docNo;
+                Assert.Equal("\"New Ref. No. " + policyRef + " Created Successfully\"", Post("api/ProposalEntry/ConvertToPolicy", UwBody(refNo, key, "Q", 1)));
+                string[] policyKey = (string[])key.Clone();
+                policyKey[5] = "P";
+                Assert.StartsWith("{\"message\":\"\",\"data\":{\"Installments\":[{", Post("api/ProposalEntry/PostPolicy", DocBody(policyRef, policyKey)));
+                Assert.Equal("Y|Y", header("P", "posting_tag") + "|" + header("Q", "policy_posted"));
+                var posted = List("api/SettlementEntryIL/GetPostedPolicies", new { o = "1", p1 = "1" });
+                Assert.Equal(name, (string)posted.Single(r => (string)r["DOC_REFERENCE_NO"] == policyRef)["NAME1"]);
+                Assert.Contains("Document Already Posted", (string)JObject.Parse(Post("api/ProposalEntry/PostPolicy", DocBody(policyRef, policyKey)))["message"]);
+
+                // a settlement of 1,000 of the policy's regular suspense, payable (its header as the settlement screen's save leaves
+                // it), cleared: the policy's suspense goes down by it and the ledger has the payable advice
+                string suspense = header("P", "advance_amount");
+                Db.Execute("insert into il_doc_settlement_hd_t (org_id, branch_id, sett_no, sett_type, settlement_category_code, sett_amount, regular_amount, " +
+                    "net_settlement_amount, amount_type, sett_payable_to, payment_type, request_date, sett_date, lock_flag, pmd_ref_no, pmd_ref_no_key, created_by, creation_date) " +
+                    "values (1, 1, :S, 2, 1, 1000, 1000, 1000, 2, 1, 'C', trunc(sysdate), trunc(sysdate), 'Y', :M, :K, 'admin', sysdate)",
+                    P("S", receipt), P("M", header("P", "master_ref_no")), P("K", string.Join(",", policyKey)));
+                Assert.Equal("\"Settlement Cleared Successfully\"", Post("api/SettlementEntryIL/ClearSettlement", new { ORG_ID = 1, BRANCH_ID = 1, SETT_NO = receipt }));
+                Assert.Equal((Convert.ToDouble(suspense) - 1000).ToString(), header("P", "advance_amount"));
+                Assert.Equal("Y|1000", One("select s.post_flag || '|' || a.advice_amount from il_doc_settlement_hd_t s join gl_advice_header_t a on a.doc_ref_no = 'ST-IL-' || s.sett_no " +
+                    "where s.org_id = 1 and s.branch_id = 1 and s.sett_no = :S", P("S", receipt)));
+                Assert.Contains(List("api/SettlementEntryIL/GetSettlement", new { o = "1", p1 = "1", p2 = "13" }), r => (int)r["SETT_NO"] == receipt && (double)r["REGULAR_AMOUNT"] == 1000);
+            }
+            finally
+            {
+                Clean(proposal == null ? null : (string)proposal["DOCUMENT_NO"], proposal == null ? null : (string)proposal["CLIENT_CODE"], cnic, receipt);
+            }
+        }
+    }
+}

@@ -16,8 +16,15 @@ namespace FenleRex.Tests
     {
         public const string Url = "http://127.0.0.1:8080/";
 
+        /// <summary>
+        /// Held by every sign-in of the tests: the code caches a user's record and menu in plain dictionaries on first
+        /// use, so the classes, running side by side, sign in one at a time.
+        /// </summary>
+        public static readonly object SignInLock = new object();
+
         static readonly Lazy<string> adminToken = new Lazy<string>(() =>
         {
+            lock (SignInLock)
             using (var http = new HttpClient { BaseAddress = new Uri(Url) })
             {
                 var r = http.PostAsync("token", new FormUrlEncodedContent(new Dictionary<string, string>
@@ -40,6 +47,12 @@ namespace FenleRex.Tests
         /// as a user opens the screens from the menu; the Web API answers it by the sign-in cookie too.
         /// </summary>
         public static HttpClient PageClient(int applicationId)
+        {
+            lock (SignInLock)
+                return SignedIn(applicationId);
+        }
+
+        static HttpClient SignedIn(int applicationId)
         {
             var http = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer(), AllowAutoRedirect = false })
                 { BaseAddress = new Uri(Url), Timeout = TimeSpan.FromMinutes(5) };

@@ -23,10 +23,13 @@ namespace FenleRex.Tests
 
         public ReportPagesTests()
         {
-            string login = Get("Login.aspx");
-            Assert.Equal(HttpStatusCode.Found, PostBack("Login.aspx", login, new Dictionary<string, string>
-                { { "txtUsername", "admin" }, { "txtPassword", "Admin@12345" }, { "btnLogin", "Sign in" } }).StatusCode);
-            Get("AppSelection.aspx"); // one application and branch: chosen by the page itself
+            lock (Host.SignInLock)
+            {
+                string login = Get("Login.aspx");
+                Assert.Equal(HttpStatusCode.Found, PostBack("Login.aspx", login, new Dictionary<string, string>
+                    { { "txtUsername", "admin" }, { "txtPassword", "Admin@12345" }, { "btnLogin", "Sign in" } }).StatusCode);
+                Get("AppSelection.aspx");
+            }
         }
 
         public void Dispose()

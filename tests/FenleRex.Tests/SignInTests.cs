@@ -37,9 +37,12 @@ namespace FenleRex.Tests
 
         HttpResponseMessage SignIn(string user, string password)
         {
-            string page = Get("Login.aspx", out HttpStatusCode code);
-            Assert.Equal(HttpStatusCode.OK, code);
-            return PostBack("Login.aspx", page, new Dictionary<string, string> { { "txtUsername", user }, { "txtPassword", password }, { "btnLogin", "Sign in" } });
+            lock (Host.SignInLock)
+            {
+                string page = Get("Login.aspx", out HttpStatusCode code);
+                Assert.Equal(HttpStatusCode.OK, code);
+                return PostBack("Login.aspx", page, new Dictionary<string, string> { { "txtUsername", user }, { "txtPassword", password }, { "btnLogin", "Sign in" } });
+            }
         }
 
         [Fact]

@@ -165,3 +165,7 @@ select w.n, w.v from (values ('MANDATORY_FAMILY_HISTORY', 'N'), ('MANDATORY_INSU
     ('SAME_DOC_NO_POLICY', 'Y'), ('RIDER_ALLOCATION', 'N'), ('ALT_DAY_END_CHECK', 'N'), ('SINGLE_ADVICE_FOR_UNIT_ALLOC', 'N'),
     ('LOCAL_CURRENCY_CODE', 'PKR'), ('PSD_EMAIL', 'psd@example.com')) w(n, v)
  where not exists (select 1 from sm_application_config_t c where c.config_name = w.n);
+
+-- The agent that illustrations and proposals name (channel 1, model 1, partner 1): the illustration lookup
+-- joins AM_AGENT_T. Agent ids of the agent setup continue after it (next number per organisation).
+insert into am_agent_t (org_id, agent_id, agent_name, active) values (1, '1', 'House Agent', 'Y');

@@ -2,5 +2,9 @@
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
 -- Used by: ListSelectService.cs, NACTAListService.cs
 create table aml_nacta_header_t (
-    name        varchar
+    name        varchar,
+    cnic        varchar,
+    district    varchar,
+    fathername  varchar,
+    province    varchar
 );

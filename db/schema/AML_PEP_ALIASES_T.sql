@@ -3,5 +3,5 @@
 -- Used by: EntityDetails_PEP_Service.cs, ListSelectService.cs, PEPListService.cs
 create table aml_pep_aliases_t (
     alias       varchar,
-    header_id   numeric
+    header_id   varchar
 );

@@ -4,6 +4,6 @@
 -- Placed here from unqualified use in joins (table not certain): HEADER_ID, NAME
 create table aml_pep_countries_t (
     countrycode  varchar,
-    header_id    numeric,
+    header_id    varchar,
     name         varchar
 );

@@ -2,5 +2,6 @@
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
 -- Used by: EntityDetails_PEP_Service.cs
 create table aml_pep_emails_t (
-    header_id   numeric
+    header_id   varchar,
+    email  varchar
 );

@@ -4,10 +4,10 @@
 -- Placed here from unqualified use in joins (table not certain): ADDRESSES, BIRTH_DATE, DATASET, FIRST_SEEN, IDENTIFIERS, LAST_SEEN, SANCTIONS, SCHEMA
 create table aml_pep_entity_header_t (
     addresses    varchar,
-    birth_date   timestamp(0),
+    birth_date   varchar,
     dataset      varchar,
     first_seen   varchar,
-    header_id    numeric,
+    header_id    varchar,
     identifiers  varchar,
     last_seen    varchar,
     name         varchar,

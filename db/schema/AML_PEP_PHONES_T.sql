@@ -2,5 +2,6 @@
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
 -- Used by: EntityDetails_PEP_Service.cs
 create table aml_pep_phones_t (
-    header_id   numeric
+    header_id   varchar,
+    phone  varchar
 );

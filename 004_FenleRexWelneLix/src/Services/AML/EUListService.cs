@@ -12,7 +12,7 @@ namespace FenleRex.WelneLix.Services.AML
     {
         public bool ParseEUList()
         {
-            var linkURL = "https://webgate.ec.europa.eu/fsd/fsf/public/files/xmlFullSanctionsList_1_1/content?token=dG9rZW4tMjAxNw";
+            var linkURL = System.Configuration.ConfigurationManager.AppSettings["aml_eu_list_url"] ?? "https://webgate.ec.europa.eu/fsd/fsf/public/files/xmlFullSanctionsList_1_1/content?token=dG9rZW4tMjAxNw";
             XDocument myXML = XDocument.Load(linkURL);
 
             DataSet ds = new DataSet();

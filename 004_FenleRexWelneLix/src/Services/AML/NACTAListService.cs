@@ -14,7 +14,7 @@ namespace FenleRex.WelneLix.Services.AML
         public bool ParseNACTAList()
         {
             
-            XDocument XDoc = XDocument.Load(@"C:\Users\AmlUser\AmlData\NACTA.xml");
+            XDocument XDoc = XDocument.Load(System.Configuration.ConfigurationManager.AppSettings["aml_nacta_list_path"] ?? @"C:\Users\AmlUser\AmlData\NACTA.xml");
 
             
             DataSet dataSet = new DataSet();

@@ -78,7 +78,7 @@ namespace FenleRex.WelneLix.Services.AML
             dataSet.Tables.Add(dt4);
        
             using (WebClient webClient = new WebClient())
-            using (Stream stream = webClient.OpenRead("https://data.opensanctions.org/datasets/latest/peps/targets.simple.csv"))
+            using (Stream stream = webClient.OpenRead(System.Configuration.ConfigurationManager.AppSettings["aml_pep_list_url"] ?? "https://data.opensanctions.org/datasets/latest/peps/targets.simple.csv"))
             using (StreamReader streamReader = new StreamReader(stream))
             using (var csv = new CsvReader(streamReader, CultureInfo.InvariantCulture))
             {

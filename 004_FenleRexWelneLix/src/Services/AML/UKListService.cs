@@ -61,7 +61,7 @@ namespace FenleRex.WelneLix.Services.AML
 
 
             using (WebClient webClient = new WebClient())
-            using (Stream stream = webClient.OpenRead("https://ofsistorage.blob.core.windows.net/publishlive/2022format/ConList.csv"))
+            using (Stream stream = webClient.OpenRead(System.Configuration.ConfigurationManager.AppSettings["aml_uk_list_url"] ?? "https://ofsistorage.blob.core.windows.net/publishlive/2022format/ConList.csv"))
             using (StreamReader streamReader = new StreamReader(stream))
             {
                 streamReader.ReadLine();

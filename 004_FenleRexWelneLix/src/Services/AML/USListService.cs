@@ -23,7 +23,7 @@ namespace FenleRex.WelneLix.Services.AML
         public bool ParseUSList()
         {
 
-            XDocument xDoc = XDocument.Load("https://www.treasury.gov/ofac/downloads/consolidated/consolidated.xml");
+            XDocument xDoc = XDocument.Load(System.Configuration.ConfigurationManager.AppSettings["aml_us_list_url"] ?? "https://www.treasury.gov/ofac/downloads/consolidated/consolidated.xml");
 
             /*STEP 1 : Parse USList Tables */
             DataSet ds = new DataSet();

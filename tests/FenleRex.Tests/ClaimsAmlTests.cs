@@ -187,6 +187,52 @@ namespace FenleRex.Tests
         }
 
         /// <summary>
+        /// ILClaim: a posted individual life policy of plan 1301 (its header and basic benefit rider as posting leaves them,
+        /// in force, cover 10 years) claimed on the IL claim registration screen, listed, transferred to intimation (the
+        /// benefit's claim amount from the rider), assessed on the IL processing screen: the processing list shows the claim
+        /// in process, its benefit approved and the assessment its status and amount.
+        /// </summary>
+        [Fact]
+        public void IL_claim_is_registered_against_a_posted_policy_processed_and_shows_status_and_amounts()
+        {
+            var http = Client(Claims);
+            string doc = new Random().Next(100000000, 999999999).ToString(), policy = "ILP-2026-" + doc;
+            var key = new[] { new OracleParameter("D", doc), new OracleParameter("P", policy), new OracleParameter("F", DateTime.Today.AddDays(-200)) };
+            Db.Execute("insert into il_doc_header_t (org_id, branch_id, application_id, main_product_code, sub_product_code, takaful_type, document_type, document_no, document_year, " +
+                "record_type, issue_count, endorsement_no, master_ref_no, doc_reference_no, undwt_status, posting_tag, comm_date, issue_date, policy_term, client_code) " +
+                "values (1, 1, '13', 13, 1301, 'I', 'P', :D, '2026', 'O', '1', '0', :P, :P, 8, 'Y', :F, :F, 10, 501)", key);
+            Db.Execute("insert into tk_ill_doc_riders (org_id, branch_id, application_id, main_product_code, sub_product_code, takaful_type, document_type, document_no, document_year, " +
+                "record_type, issue_count, endorsement_no, benefit_code, sum_assured) values ('1', '1', '13', '13', '1301', 'I', 'P', :D, '2026', 'O', '1', '0', 1, 250000)", key[0]);
+            Assert.Contains(policy, Post(http, "api/ILClaimRegistration/GetPolicyAgainstEventDate", new { o = "1", p1 = "13", p2 = DateTime.Today.AddDays(-10).ToString("dd/MM/yyyy") }));
+
+            var claim = Save(http, "ILClaim/ILClaimRegistration.aspx", "TableName", "ORG_ID=1", "BRANCH_ID=1", "APPLICATION_ID=13", "SUB_PRODUCT_CODE=1301",
+                "CLAIM_NO=", "CLAIM_YEAR=", "CLAIM_REGISTRATION_NO=", "POLICY_NO=" + policy, "POLICY_HOLDER=501", "INSURED_ID=1", "EVENT_DATE=" + DateTime.Today.AddDays(-10).ToString("dd/MM/yyyy"),
+                "REPORTING_DATE=" + DateTime.Today.AddDays(-2).ToString("dd/MM/yyyy"), "LOSS_TYPE=1", "LOSS_NATURE=N", "INITIAL_CLAIM_AMOUNT=250000");
+            Assert.Equal("Record Saved Successfully", (string)claim["message"]);
+            string no = (string)claim["CLAIM_NO"], year = (string)claim["CLAIM_YEAR"];
+            Assert.Equal(policy, (string)JArray.Parse(Post(http, "api/ILClaimRegistration/GetILClaimLookUp", new { o = "1", b = "1", a = "13", p2 = "1301", p3 = no, p4 = year })).Single()["POLICY_NO"]);
+            Assert.Contains("Transferred to Claim Intimation Successfully", Post(http, "api/ILClaimRegistration/SaveILClaimIntimation",
+                new { OrgId = 1, BranchId = 1, AppId = 13, SubProductCode = "1301", ClaimNo = no, CLAIM_YEAR = year, SelectedBenefitList = new[] { new { BENEFIT_CODE = 1 } } }));
+
+            var intimation = JArray.Parse(Post(http, "api/ILClaimProcessing/GetILClaimProcessingLookUp", new { o = "1", b = "1", a = "13", p2 = "1301" })).Single(r => (string)r["POLICY_NO"] == policy);
+            Assert.Equal("IP", (string)intimation["CLAIM_STATUS"]);
+            string claimNo = (string)intimation["CLAIM_NO"], claimYear = (string)intimation["CLAIM_YEAR"];
+            var benefit = JArray.Parse(Get(http, "api/ILClaimProcessing/CustomQueryForBenefit?o=1&a=13&b=1&p1=1301&p2=" + claimNo + "&p3=" + claimYear)).Single();
+            Assert.Equal(250000m, (decimal)benefit["CLAIM_AMOUNT"]);
+            Assert.Equal("P", (string)benefit["CLAIM_BENEFIT_STATUS"]);
+
+            Assert.Equal("1", Post(http, "api/ILClaimProcessing/SaveAssessment", new
+            {
+                OrgId = 1, BranchId = 1, AppId = 13, SubProductCode = "1301", ClaimNo = claimNo, CLAIM_YEAR = claimYear, PolicyNo = policy, BENEFIT_CODE = 1,
+                ASSESSMENT_DATE = DateTime.Today.ToString("dd/MM/yyyy"), ASSESSMENT_AMOUNT = 240000, ASSESSMENT_STATUS = "A", NOTES = "approved", DOC_REFERENCE_KEY = "1,1,13,1301,I,P,O,2026,1,0,13," + doc
+            }));
+            var assessment = JArray.Parse(Post(http, "api/ILClaimProcessing/GetILClaimAssessment", new { o = "1", a = "13", b = "1", p1 = "1301", p2 = claimNo, p3 = "1", p4 = claimYear })).Single();
+            Assert.Equal("Approved", (string)assessment["STATUS"]);
+            Assert.Equal(240000m, (decimal)assessment["ASSESSMENT_AMOUNT"]);
+            Assert.Equal("A", (string)JArray.Parse(Get(http, "api/ILClaimProcessing/CustomQueryForBenefit?o=1&a=13&b=1&p1=1301&p2=" + claimNo + "&p3=" + claimYear)).Single()["CLAIM_BENEFIT_STATUS"]);
+        }
+
+        /// <summary>
         /// A claim's document uploaded on the insured's claim documents screen is read back by its download route, and
         /// the claim live upload utility stores a claim attachment; its required attachments list answers.
         /// </summary>
@@ -247,6 +293,26 @@ namespace FenleRex.Tests
             Assert.Equal("KORVAN", (string)found["FIRST_NAME"]);
             Assert.Equal("Korvan Zeltari", (string)found["ALIAS_NAME"]);
             Assert.Equal("MERIDUX TRADING COMPANY", (string)JArray.Parse(Get(http, "api/GetUNList?entityType=2&nameSearch=")).Single()["FIRST_NAME"]);
+        }
+
+        /// <summary>
+        /// AML: the EU, UK, US, PEP and NACTA lists loaded from the copies set in the settings (local pages holding two
+        /// entries each), then a name screened on the list selection screen counts one match on that list, and the
+        /// list's search or entity details route shows the entry.
+        /// </summary>
+        [Theory]
+        [InlineData("EU", "quelstar", "EU_List", "api/GetAlias?headerId=8100001", "Drovan Quelstar")]
+        [InlineData("UK", "haskelvin", "UK_List", "api/GetUKList?group_type=&nameSearch=haskelvin", "Tormund")]
+        [InlineData("US", "toskarin", "US_List", "api/GetAKA_US?headerID=9100001", "TOSKARIN")]
+        [InlineData("PEP", "marrowynd", "PEP_List", "api/GetAliases_PEP?header_id=Q9300001", "Ysolde Marrowynd")]
+        [InlineData("NACTA", "velith", "NACTA_List", "api/GetNACTAList?nameSearch=velith", "Omrik Velith")]
+        public void Name_screened_after_a_list_load_shows_the_match(string list, string name, string key, string details, string shown)
+        {
+            var http = Client(Aml);
+            Assert.Contains("XML Converted SuccessFully!", Post(http, "api/Parse" + list + "List", "{}"));
+            var counts = JArray.Parse(Get(http, "api/GetListCount?nameSearch=" + name));
+            Assert.Equal(1, (int)counts.Single(c => (string)c["Key"] == key)["Value"]);
+            Assert.Contains(shown, Get(http, details));
         }
 
         /// <summary>AML: the web crawling job reads the news search set in the settings (a local page) and flags the negative news.</summary>

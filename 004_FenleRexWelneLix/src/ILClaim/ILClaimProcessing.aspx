@@ -21,7 +21,7 @@
             <label>Notes <input type="text" name="NOTES" /></label>
             <label>Document reference key <input type="text" name="DOC_REFERENCE_KEY" /></label>
         </fieldset>
-        <button type="button" data-route="api/ILClaimProcessing/SaveAssessment" data-body='{"OrgId":"{o}","BranchId":"{b}","AppId":"{a}","SubProductCode":"{SUB_PRODUCT_CODE}","ClaimNo":"{CLAIM_NO}","CLAIM_YEAR":"{CLAIM_YEAR}","PolicyNo":"{POLICY_NO}","BENEFIT_CODE":"{BENEFIT_CODE}","ASSESSMENT_ID":"{ASSESSMENT_ID}","ASSESSMENT_DATE":"{ASSESSMENT_DATE}","ASSESSMENT_AMOUNT":"{ASSESSMENT_AMOUNT}","ASSESSMENT_STATUS":"{ASSESSMENT_STATUS}","NOTES":"{NOTES}"}'>Save assessment</button>
+        <button type="button" data-route="api/ILClaimProcessing/SaveAssessment" data-body='{"OrgId":"{o}","BranchId":"{b}","AppId":"{a}","SubProductCode":"{SUB_PRODUCT_CODE}","ClaimNo":"{CLAIM_NO}","CLAIM_YEAR":"{CLAIM_YEAR}","PolicyNo":"{POLICY_NO}","BENEFIT_CODE":"{BENEFIT_CODE}","ASSESSMENT_ID":"{ASSESSMENT_ID}","ASSESSMENT_DATE":"{ASSESSMENT_DATE}","ASSESSMENT_AMOUNT":"{ASSESSMENT_AMOUNT}","ASSESSMENT_STATUS":"{ASSESSMENT_STATUS}","NOTES":"{NOTES}","DOC_REFERENCE_KEY":"{DOC_REFERENCE_KEY}"}'>Save assessment</button>
         <button type="button" data-route="api/ILClaimProcessing/ReprocessAnnuities" data-body='{"o":"{o}","b":"{b}","a":"{a}","p1":"{CLAIM_NO}","p2":"{CLAIM_YEAR}","p3":"{SUB_PRODUCT_CODE}","p4":"{BENEFIT_CODE}","p5":"{ASSESSMENT_ID}","p6":"{DOC_REFERENCE_KEY}"}'>Reprocess annuities</button>
         <button type="button" data-clear>New</button>
         <table data-source="api/ILClaimProcessing/GetILClaimAssessment" data-method="post" data-body='{"o":"{o}","a":"{a}","b":"{b}","p1":"{SUB_PRODUCT_CODE}","p2":"{CLAIM_NO}","p3":"{BENEFIT_CODE}","p4":"{CLAIM_YEAR}"}'></table>

@@ -13,7 +13,7 @@ create table candidate (
     blood                    numeric,
     branch_code              varchar,
     branch_name              varchar,
-    candidate_id             varchar,
+    candidate_id             numeric,
     candidate_source         varchar,
     candidate_status         numeric,
     city                     numeric,

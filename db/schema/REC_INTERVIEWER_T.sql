@@ -6,5 +6,9 @@ create table rec_interviewer_t (
     assessment_id        numeric,
     fill_assessment_tag  varchar,
     interviewer          varchar,
-    interview_id         varchar
+    interview_id         varchar,
+    created_by        varchar,
+    creation_date     timestamp(0),
+    last_updated_by   varchar,
+    last_update_date  timestamp(0)
 );

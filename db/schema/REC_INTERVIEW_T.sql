@@ -12,5 +12,9 @@ create table rec_interview_t (
     interview_type          varchar,
     intrview_date           timestamp(0),
     posting_title           varchar,
-    time_from               timestamp(0)
+    time_from               timestamp(0),
+    created_by        varchar,
+    creation_date     timestamp(0),
+    last_updated_by   varchar,
+    last_update_date  timestamp(0)
 );

@@ -7,5 +7,9 @@ create table rec_referal_t (
     jobposting    varchar,
     last_name     varchar,
     referred_by   varchar,
-    relationship  numeric
+    relationship  varchar,
+    created_by        varchar,
+    creation_date     timestamp(0),
+    last_updated_by   varchar,
+    last_update_date  timestamp(0)
 );

@@ -146,3 +146,14 @@ select pg_temp.hr_setup(22, 'PLAN STATUS', 'O=Open|C=Closed');
 -- Statuses and reasons of leave requests (NotificationService.GetNotificationDetails joins them).
 select pg_temp.hr_setup(22, 'ABSENCE STATUS', 'O=Open|C=Closed');
 select pg_temp.hr_setup(22, 'ABSENCE REASON', 'PER=Personal|MED=Medical|OTH=Other');
+
+-- Relations of a job referral (ReferralService.GetCustomValues describes REC_REFERAL_T.RELATIONSHIP by them) and the
+-- decisions on an interview (AssessmentService: 'RECRUITEMENT DECISION', read at the recruitment application).
+select pg_temp.hr_setup(16, 'Referral Relationship', 'FR=Friend|RE=Relative|FC=Former colleague');
+select pg_temp.hr_setup(16, 'RECRUITEMENT DECISION', 'O=Offered|H=Hired|R=Rejected');
+
+-- Where the referral and assessment attachments go (ReferralSetup/AssessmentSetup UploadAttachment read these reserve words).
+insert into sm_application_config_t (config_name, config_value)
+select v.n, v.p from (values ('REC_REFR_UPLOAD_PATH', '/tmp/welnelix/uploads/recruitment'), ('REC_REFERRAL_PATH', 'Referral'),
+    ('REC_UPLOAD_PATH', '/tmp/welnelix/uploads/recruitment'), ('REC_ASSESSMENT_PATH', 'Assessment')) v(n, p)
+ where not exists (select 1 from sm_application_config_t c where c.config_name = v.n);

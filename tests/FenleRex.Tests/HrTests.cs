@@ -188,6 +188,98 @@ namespace FenleRex.Tests
             Assert.Contains(cnic, Post(http, "api/CandidateSetup/GetScreeningGrid", Json(new { o = "1", p2 = "16", p6 = job, p9 = "Y" })));
             Assert.Contains("Already applied for this job.", Post(http, "api/JobOpeningSetup/SaveApplicantInfo", Json(application)));
         }
+
+        /// <summary>A job is posted and a candidate applies and submits (the steps above); the application id is returned.</summary>
+        static string Apply(HttpClient http, string title, string cnic, out string job)
+        {
+            Save(http, "JobOpening/JobOpening.aspx", "ORG_ID=1", "JOB_OPENING_ID=", "POSTING_TITLE=" + title, "JOB_OPENING_STATUS=O", "NO_OF_APPLICATION=1",
+                "PUBLISH_DATE=" + DateTime.Today.ToString("dd/MM/yyyy"), "TARGET_DATE=" + DateTime.Today.AddMonths(1).ToString("dd/MM/yyyy"));
+            job = Scalar("select job_opening_id from rec_job_opening_t where posting_title = :T", new OracleParameter("T", title));
+            string candidate = Post(http, "api/JobOpeningSetup/SaveApplicantInfo", Json(new { ORG_ID = "1", APPLIED_FOR = int.Parse(job), FIRSTNAME = "Test",
+                LAST_NAME = "Applicant", CNIC = cnic, DOB = "01/01/1990", CNIC_ISSUE_DATE = "01/01/2015", CNIC_EXPIRY_DATE = "01/01/2030",
+                PERSNL_EMAIL = "applicant@example.com", CANDIDATE_STATUS = "1", GENDER = "M" }));
+            Post(http, "api/JobOpeningSetup/SubmitApplication", Json(new { p1 = "1", p2 = candidate }));
+            return candidate;
+        }
+
+        /// <summary>The generic save of a recruitment table without a screen (its name encrypted as the screens carry it).</summary>
+        static string SaveTable(HttpClient http, string table, string sno, params string[] cols)
+        {
+            return Post(http, "api/DB/SaveDataSecure", Json(new Dictionary<string, object> {
+                { "TableName", FenleRex.DordaTia.Utils.ZealEncryption.Encrypt(table) }, { "snofield", sno }, { "datefields", "INTRVIEW_DATE" },
+                { "Columns", cols.Select(c => c.Split('=')[0]).ToArray() }, { "Values", cols.Select(c => c.Substring(c.IndexOf('=') + 1)).ToArray() } }));
+        }
+
+        /// <summary>An application is marked irrelevant on the screening, then relevant: it becomes a candidate, listed with its CNIC.</summary>
+        [Fact]
+        public void Application_is_marked_irrelevant_then_relevant()
+        {
+            var http = Host.PageClient(Rec);
+            string cnic = Guid.NewGuid().ToString("N").Substring(0, 13), job, application = Apply(http, Unique("Typist"), cnic, out job);
+            var screening = Json(new { o = "1", p2 = "16", p6 = job, p9 = "Y" });
+            Assert.Contains("Candidate Marked Irrelevant Successfuly", Post(http, "api/CandidateSetup/MarkCandidateIrrelevant", Json(new { o = "1", p1 = application })));
+            Assert.Equal("0", Newtonsoft.Json.Linq.JArray.Parse(Post(http, "api/CandidateSetup/GetScreeningGrid", screening)).Single()["IS_VALID"].ToString());
+            Assert.Contains("Candidate Marked Relevant Successfuly", Post(http, "api/CandidateSetup/MarkCandidateRelevant", Json(new { o = "1", p1 = application })));
+            Assert.Equal("1", Newtonsoft.Json.Linq.JArray.Parse(Post(http, "api/CandidateSetup/GetScreeningGrid", screening)).Single()["IS_VALID"].ToString());
+            Assert.Contains(cnic, Post(http, "api/CandidateSetup/GetGridData", Json(new { o = "1", p2 = "16", p11 = "0" })));
+        }
+
+        /// <summary>An interview of a relevant candidate for the job is saved and listed with the job's title; the candidate's jobs list it.</summary>
+        [Fact]
+        public void Interview_is_saved_and_listed()
+        {
+            var http = Host.PageClient(Rec);
+            string title = Unique("Driver"), cnic = Guid.NewGuid().ToString("N").Substring(0, 13), interview = Unique("Interview"), job;
+            Post(http, "api/CandidateSetup/MarkCandidateRelevant", Json(new { o = "1", p1 = Apply(http, title, cnic, out job) }));
+            string candidate = Scalar("select candidate_id from candidate where org_id = 1 and cnic = :C", new OracleParameter("C", cnic));
+            Assert.Contains("Record Saved Successfully", SaveTable(http, "REC_INTERVIEW_T", "INTERVIEW_ID", "ORG_ID=1", "INTERVIEW_ID=", "INTERVIEW_NAME=" + interview,
+                "CANDIDATE_NAME=" + candidate, "POSTING_TITLE=" + job, "INTRVIEW_DATE=" + DateTime.Today.AddDays(7).ToString("dd/MM/yyyy")));
+            var row = Newtonsoft.Json.Linq.JArray.Parse(Post(http, "api/RecInterview/GetCustomGridData", "{\"o\":\"1\"}")).Single(r => r["INTERVIEW_NAME"].ToString() == interview);
+            Assert.Equal(title, row["JOBNAME"].ToString());
+            Assert.Contains(title, Post(http, "api/RecInterview/GetJobPosting", Json(new { o = "1", p1 = candidate })));
+        }
+
+        /// <summary>
+        /// An interviewer's assessment of the candidate is submitted: its answers and the submitted assessment are listed, and the
+        /// admin's decision (hired) shows on the assessment dashboard.
+        /// </summary>
+        [Fact]
+        public void Assessment_feedback_is_submitted_and_listed()
+        {
+            var http = Host.PageClient(Rec);
+            string title = Unique("Guard"), cnic = Guid.NewGuid().ToString("N").Substring(0, 13), interview = Unique("Interview"), emp = AdminEmployee(), job;
+            Post(http, "api/CandidateSetup/MarkCandidateRelevant", Json(new { o = "1", p1 = Apply(http, title, cnic, out job) }));
+            string candidate = Scalar("select candidate_id from candidate where org_id = 1 and cnic = :C", new OracleParameter("C", cnic));
+            SaveTable(http, "REC_INTERVIEW_T", "INTERVIEW_ID", "ORG_ID=1", "INTERVIEW_ID=", "INTERVIEW_NAME=" + interview, "CANDIDATE_NAME=" + candidate, "POSTING_TITLE=" + job);
+            string id = Scalar("select interview_id from rec_interview_t where interview_name = :N", new OracleParameter("N", interview));
+            Assert.Contains("Record Saved Successfully", SaveTable(http, "REC_INTERVIEWER_T", null, "ORG_ID=1", "INTERVIEW_ID=" + id, "INTERVIEWER=" + emp,
+                "ASSESSMENT_ID=1", "FILL_ASSESSMENT_TAG=Y"));
+            Assert.Contains("Feedback submitted Successfully", Post(http, "api/AssessmentSetup/SaveFeedbackQuestionAnswer", Json(new { ORG_ID = "1", INTERVIEW_ID = id,
+                CANDIDATE_ID = candidate, ASSESSMENT_ID = "1", INTERVIEWR_ID = emp, EXTRA_COMMENTS = "fit", SUBMIT = "Y", QuestionList = new[] { new { QUESTION_ID = 1, ANSWER = "Good" } } })));
+            Assert.Contains("\"ANSWER\":\"Good\"", Post(http, "api/AssessmentSetup/GetFeedbackAnswers", Json(new { o = "1", p1 = "1", p2 = candidate, p3 = emp, p4 = id })));
+            Assert.Contains("\"EXTRA_COMMENTS\":\"fit\"", Post(http, "api/AssessmentSetup/GetSubmittedCandidateAssessment", Json(new { o = "1", p1 = id })));
+            Assert.Contains("Decision Saved.", Post(http, "api/AssessmentSetup/SaveAdminDecision", Json(new { ORG_ID = "1", INTERVIEW_ID = id, ADMIN_DECISION = "H" })));
+            var row = Newtonsoft.Json.Linq.JArray.Parse(Post(http, "api/AssessmentSetup/GetAssessmentDashboard", Json(new { o = "1", a = "16", p1 = job }))).Single();
+            Assert.Equal("Hired", row["ADMIN_DECISION"].ToString());
+        }
+
+        /// <summary>A referral of someone for a job, by the admin, is saved and listed with its relation and the job's title; an upload without a file gets the code's message.</summary>
+        [Fact]
+        public void Referral_is_saved_and_listed()
+        {
+            var http = Host.PageClient(Rec);
+            string title = Unique("Cook"), name = Unique("Referred"), job;
+            Apply(http, title, Guid.NewGuid().ToString("N").Substring(0, 13), out job);
+            string user = Scalar("select userid from sm_users_t where username = 'admin'");
+            Assert.Contains("Record Saved Successfully", SaveTable(http, "REC_REFERAL_T", null, "ORG_ID=1", "FIRST_NAME=" + name, "LAST_NAME=Person",
+                "JOBPOSTING=" + job, "REFERRED_BY=" + user, "RELATIONSHIP=FR"));
+            var row = Newtonsoft.Json.Linq.JArray.Parse(Post(http, "api/ReferralSetup/GetCustomValues", "{\"o\":\"1\"}")).Single(r => r["FIRST_NAME"].ToString() == name);
+            Assert.Equal("Friend", row["REFERRAL_RELATION_DESC"].ToString());
+            Assert.Equal(title, row["JOB_TITLE_DESC"].ToString());
+            var noFile = new MultipartFormDataContent();
+            noFile.Add(new StringContent("1"), "x");
+            Assert.Contains("No file selected. Please select a file to upload.", http.PostAsync("api/ReferralSetup/1/UploadAttachment", noFile).Result.Content.ReadAsStringAsync().Result);
+        }
         /// <summary>Shift, exception and holiday are saved and listed; a second active attendance rule is refused with the code's message.</summary>
         [Fact]
         public void Attendance_setups_are_saved_and_listed()

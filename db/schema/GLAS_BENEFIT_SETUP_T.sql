@@ -32,5 +32,9 @@ create table glas_benefit_setup_t (
     short_name           varchar,
     si_percent           numeric,
     ttda_flag            varchar,
-    waiting_period_days  numeric
+    waiting_period_days  numeric,
+    include_in_tsar      varchar,
+    calculation_type_tsar varchar,
+    calculation_value    numeric,
+    calculation_variable varchar
 );

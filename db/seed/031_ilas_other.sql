@@ -9,3 +9,18 @@ select 1, 13, h.setup_id, v.n, v.abbr, v.descr, 'Y', v.n, case when v.n = 1 then
   from gen_param_setuphd_t h, (values (1, 'P', 'Primary'), (2, 'O', 'Overriding')) v(n, abbr, descr)
  where h.org_id = 1 and h.application_id = 13 and h.setup_name = 'AGENCY TYPE'
    and not exists (select 1 from gen_param_setup_dtl_t d where d.org_id = 1 and d.application_id = 13 and d.setup_id = h.setup_id and d.abbreviation = v.abbr);
+-- Allocation transaction types of organisation 1 (DocAllocationService.GetAllocationTransactionTypes; the top-up
+-- allocation finds its premium type by code): the codes DocAllocationService names, active.
+insert into il_alloc_trans_type_t (org_id, type_code, type_desc, active, display_order)
+select 1, v.c, 'Type ' || v.c, 'Y', v.c
+  from unnest(array[1, 2, 3, 4, 9, 11, 12, 13, 14, 23, 26, 27, 28, 29, 30, 31, 32, 33, 34, 35, 37, 39, 40, 41, 42, 43, 46, 47, 48]) v(c)
+ where not exists (select 1 from il_alloc_trans_type_t t where t.org_id = 1 and t.type_code = v.c);
+-- A fund of organisation 1 (FUND_SETUP_T; a policy's funds TK_ILL_DOC_FUNDS join it, the top-up allocation splits by them).
+insert into fund_setup_t (org_id, fund_code, fund_desc, abbreviation, active, fund_type, risk_profile, price_type, launch_date)
+select 1, 1, 'Balanced Fund', 'BF', 'Y', 'O', 'M', 'B', date '2020-01-01'
+ where not exists (select 1 from fund_setup_t where org_id = 1 and fund_code = 1);
+-- A policy in force may take a top-up (DocHeaderUtilityILAS: IL_DOC_STATUS_SETUP_T.TOP_UP_TAG of its status).
+update il_doc_status_setup_t set top_up_tag = 'Y' where org_id = 1 and status_code = 8;
+-- The money transfer's ledger voucher (ILMoneyTransferService.CreateMoneyTransferVoucher): a journal voucher.
+insert into sm_application_config_t (config_name, config_value)
+select 'VOUCHER_TYPE_MONEY_TRANSFER', 'JV' where not exists (select 1 from sm_application_config_t where config_name = 'VOUCHER_TYPE_MONEY_TRANSFER');

@@ -14,6 +14,7 @@ namespace FenleRex.Tests
     /// top-up, CyveNo, MonxMont, knock-off): each over HTTP with the bearer token, on a policy each test makes itself
     /// (IL_DOC_HEADER_T of plan 13/1301, organisation 1, branch 1, with a unique document number).
     /// </summary>
+    [Collection("Individual life proposals")]
     public class IlasOtherTests
     {
         static string Post(string path, object body)
@@ -60,6 +61,121 @@ namespace FenleRex.Tests
         }
 
         static OracleParameter P(string name, object value) { return new OracleParameter(name, value); }
+
+        /// <summary>
+        /// A policy made and posted through the main chain (IlasChainTests' steps): illustration, proposal, lock, underwriting
+        /// submission, its receipt of 50,000 cleared into the proposal's suspense, approval, policy issued and posted.
+        /// </summary>
+        sealed class ChainPolicy
+        {
+            public readonly string Cnic = "ILO-" + Unique(), Name = "Other " + Unique(), RefNo, DocNo, Client;
+            public readonly string[] Key;
+            readonly int receipt = new Random().Next(800000000, 899999999);
+            public string KeyText { get { return string.Join(",", Key); } }
+            static readonly Lazy<HttpClient> Client13 = new Lazy<HttpClient>(() => Host.PageClient(13));
+
+            static string Send(string path, object body)
+            {
+                return Client13.Value.PostAsync(path, new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json")).Result.Content.ReadAsStringAsync().Result;
+            }
+
+            static object DocBody(string refNo, string[] key)
+            {
+                return new { ORG_ID = 1, BRANCH_ID = 1, APPLICATION_ID = 13, REF_NO = refNo, COLS = new[] { "ORG_ID", "BRANCH_ID", "MAIN_PRODUCT_CODE", "SUB_PRODUCT_CODE",
+                    "TAKAFUL_TYPE", "DOCUMENT_TYPE", "RECORD_TYPE", "DOCUMENT_YEAR", "ISSUE_COUNT", "ENDORSEMENT_NO", "APPLICATION_ID", "DOCUMENT_NO" }, VALS = key,
+                    ParamsPost = new { o = key[0], p2 = key[1], p3 = key[2], p12 = key[3], p4 = key[4], p5 = key[5], p7 = key[6], p8 = key[7], p9 = key[8],
+                        p10 = key[9], p11 = key[10], p6 = key[11], p13 = refNo } };
+            }
+
+            static object UwBody(string refNo, string[] key)
+            {
+                return new { ORG_ID = 1, BRANCH_ID = 1, APPLICATION_ID = 13, REF_NO = refNo, DOC_TYPE = "Q", DECISION_CODE = 1, UNDWT_NOTES = "other test", Requirements = new object[0],
+                    ExpectedCommDate = DateTime.Now.ToString("dd/MM/yyyy"), Age = 36, Gender = "M", PaymentMode = "A", BasicContributionModal = 50000, BasicContributionAnnual = 50000,
+                    COLS = new[] { "ORG_ID", "BRANCH_ID", "MAIN_PRODUCT_CODE", "SUB_PRODUCT_CODE", "TAKAFUL_TYPE", "DOCUMENT_TYPE", "RECORD_TYPE", "DOCUMENT_YEAR",
+                        "ISSUE_COUNT", "ENDORSEMENT_NO", "APPLICATION_ID", "DOCUMENT_NO" }, VALS = key,
+                    ParamsPost = new { o = key[0], p2 = key[1], p3 = key[2], p4 = key[3], p5 = key[4], p6 = key[5], p7 = key[11], p8 = key[6], p9 = key[7],
+                        p10 = key[8], p11 = key[9], p12 = key[10], p13 = refNo } };
+            }
+
+
+            /// <summary>Deletes the chain's rows as IlasChainTests does: the document number's rows on plan 1301, receipt, voucher, client, illustration.</summary>
+            public void Clean()
+            {
+                if (DocNo != null)
+                    using (var c = new Npgsql.NpgsqlConnection("Host=127.0.0.1;Port=5432;Database=welnelix;Username=welnelix;Password=welnelix"))
+                    {
+                        c.Open();
+                        new Npgsql.NpgsqlCommand("DO $$ DECLARE r record; BEGIN FOR r IN SELECT c.table_name t, EXISTS (SELECT 1 FROM information_schema.columns s WHERE s.table_schema = 'public' " +
+                        "AND s.table_name = c.table_name AND s.column_name = 'sub_product_code') sub FROM information_schema.columns c JOIN information_schema.tables b " +
+                        "ON b.table_schema = c.table_schema AND b.table_name = c.table_name AND b.table_type = 'BASE TABLE' WHERE c.column_name = 'document_no' " +
+                        "AND c.table_schema = 'public' AND c.data_type LIKE 'char%' LOOP IF r.sub THEN EXECUTE format('DELETE FROM public.%I WHERE document_no = %L " +
+                        "AND sub_product_code::text = %L', r.t, '" + DocNo + "', '1301'); ELSE EXECUTE format('DELETE FROM public.%I WHERE document_no = %L', r.t, '" + DocNo + "'); " +
+                        "END IF; END LOOP; END $$", c).ExecuteNonQuery();
+                    }
+                Db.Execute("delete from gl_voucher_detail_t where (org_id, branch_id, voucher_type, fiscal_year, voucher_no) in (select org_id, branch_id, voucher_type, " +
+                    "fiscal_year, voucher_no from gl_voucher_header_t where doc_ref_no = :PR)", P("PR", "PR-IL-" + receipt));
+                Db.Execute("delete from gl_voucher_header_t where doc_ref_no = :PR", P("PR", "PR-IL-" + receipt));
+                Db.Execute("delete from il_pr_header_t where receipt_no = :R", P("R", receipt));
+                Db.Execute("delete from il_pr_detail_t where receipt_no = :R", P("R", receipt));
+                foreach (string t in new[] { "glas_client_setup_t", "glas_client_pers_info_t", "glas_client_records_header_t" })
+                    Db.Execute("delete from " + t + " where org_id = 1 and client_code::text = :C", P("C", Client ?? "-"));
+                Db.Execute("delete from checklist_answers_t where checklist_key like :K", P("K", "%," + DocNo + ",%-MEMBER"));
+                Db.Execute("delete from gl_subledger_accounts where org_id = 1 and sl_code like :S", P("S", "IL%-" + DocNo));
+                Db.Execute("delete from tk_illustrationhd_pos where cnic_no = :C", P("C", Cnic));
+                Db.Execute("delete from tk_ill_adhoc_client_t where cnic_no = :C", P("C", Cnic));
+            }
+            public ChainPolicy()
+            {
+                string today = DateTime.Now.ToString("dd/MM/yyyy");
+                var ill = JObject.Parse(Send("api/Illustration/SaveIllustrationHeader", new { OrgId = 1, BranchId = 1, ApplicationId = "13", MainProductCode = 13,
+                    SubProductCode = 1301, Name1 = Name, LastName1 = "Tester", CNICNo = Cnic, DOB = "01/01/1990", Age1 = 36, Gender1 = "M", MobileNo = "03001234567",
+                    PolicyTerm = 10, PaymentTerm = 10, PaymentMode = "A", BasicContributionModal = 50000, BasicContributionAnnual = 50000, TotalContributionModal = 50000,
+                    CoverMultiple = 5, SumCoveredModal = 250000, CommDate = today, ChannelId = 1, ModelId = 1, AgentId = 1, PartnerId = 1, PartnerBranchId = 1,
+                    NoOfPersons = 1, TaxStatus = "N", TitleCode = "1" }));
+                Send("api/Illustration/ConvertToProposal", new { ParamsPost = new { o = "1", p1 = "13", p3 = "1", p4 = "13", p5 = (string)ill["DocYear"],
+                    p6 = (string)ill["DocNo"], p7 = "1", p8 = "1301" } });
+                var q = (JObject)JArray.Parse(Send("api/ProposalEntry/GetLookUp", new { o = "1", p1 = "Q", p2 = "1", p3 = "13", p4 = "13", p5 = "D", p10 = Cnic,
+                    p11 = "0", p12 = "0", p13 = "0", p15 = "0", p16 = "0", p22 = today, p23 = today })).Single();
+                string qRef = (string)q["DOC_REFERENCE_NO"];
+                DocNo = (string)q["DOCUMENT_NO"];
+                Client = (string)q["CLIENT_CODE"];
+                Key = ((string)q["DOC_REFERENCE_KEY"]).Split(',');
+                try
+                {
+                const string cols = "org_id, branch_id, main_product_code, sub_product_code, takaful_type, document_type, record_type, document_year, issue_count, endorsement_no, application_id, document_no, client_code";
+                const string vals = ":K0, :K1, :K2, :K3, :K4, :K5, :K6, :K7, :K8, :K9, :K10, :K11, :CC";
+                Func<OracleParameter[]> ps = () => Key.Select((v, i) => P("K" + i, v)).Concat(new[] { P("CC", Client) }).ToArray();
+                Db.Execute("insert into il_doc_client_prof_info_t (" + cols + ", designation) values (" + vals + ", 'Engineer')", ps());
+                Db.Execute("insert into il_doc_address_t (" + cols + ", sr_no, address_description, correspondence_tag) values (" + vals + ", 1, '1 Test Street', 'Y')", ps());
+                Db.Execute("insert into il_doc_beneficiary_t (" + cols + ", beneficiary_name, cnic_no, percentage) values (" + vals + ", 'Ben Tester', '11111-1111111-1', 100)", ps());
+                Db.Execute("update il_doc_contact_t set communication_channel = 'S', mobile_phone = '03001234567' where main_product_code::text = :K2 and document_type = :K5 and document_no = :K11 and document_year = :K7",
+                    P("K2", Key[2]), P("K5", Key[5]), P("K11", Key[11]), P("K7", Key[7]));
+                Db.Execute("insert into checklist_answers_t (org_id, checklist_key, question_id, answer) values (1, :CK, 1, '0')", P("CK",
+                    string.Join(",", Key[0], Key[1], Key[2], Key[4], Key[5], Key[11], Key[6], Key[7], Key[8], Key[9], Key[10], Key[3]) + "-MEMBER"));
+                    string locked = Send("api/ProposalEntry/LockDocument", DocBody(qRef, Key));
+                    Assert.True(locked == "\"Document Locked Successfully\"", locked);
+                Assert.StartsWith("{\"message\":\"\",\"data\":{", Send("api/ProposalEntry/PostDocument", DocBody(qRef, Key)));
+                Db.Execute("insert into il_pr_header_t (org_id, branch_id, application_id, receipt_no, pr_year, pr_month, pr_ref_no, knockoff_date, bank_account_code, " +
+                    "instrument_type, instrument_amount, created_by, creation_date) values (1, 1, '13', :R, '2026', '12', :PR, trunc(sysdate), '1', 'C', 50000, 'admin', sysdate)",
+                    P("R", receipt), P("PR", "PR-IL-" + receipt));
+                var pr = new { ORG_ID = 1, BRANCH_ID = 1, APPLICATION_ID = 13, RECEIPT_NO = receipt, PR_YEAR = "2026", PR_MONTH = "12", PR_NO = receipt, STATUS = "Clear",
+                    CLEARENCE_DATE = today, VOUCHER_TYPE = "JV", BANK_ACCOUNT_CODE = "1", INSTRUMENT_AMOUNT = 50000, POLICY_HOLDER_NAME = Name, Details = new[] { new {
+                        DOCUMENT_NO = DocNo, DOCUMENT_TYPE = "Q", ENDORSEMENT_NO = 0, GDH_DOC_REFERENCE_NO = qRef, GDH_DOC_REF_NO_KEY = (string)q["DOC_REFERENCE_KEY"],
+                        MASTER_REF_NO = (string)q["MASTER_REF_NO"], ISSUE_COUNT = 1, GDH_GROSS_PREMIUM = 50000, ADVANCE_AMOUNT = 50000, RECEIVED_AMOUNT = 50000,
+                        RECEIPT_NO = receipt, PR_YEAR = "2026", PR_MONTH = "12", DUE_DATE = DateTime.Now.ToString("dd-MM-yyyy") } } };
+                Send("api/ProvisionalReceiptIL/SaveProvisonalReceiptDetail", pr);
+                Send("api/ProvisionalReceiptIL/UpdateProvisonalReceiptDetail", pr);
+                Assert.Equal("\"Record Clear Sucessfully\"", Send("api/ProvisionalReceiptIL/ClearReceipt", pr));
+                Assert.Equal("\"Status Updated Successfully\"", Send("api/UnderwritingEntry/UpdateDecision", UwBody(qRef, Key)));
+                Assert.Equal("\"Proposal Approved Successfully\"", Send("api/UnderwritingEntry/ApproveProposal", UwBody(qRef, Key)));
+                RefNo = "ILP-" + Key[7] + "-" + DocNo;
+                Assert.Equal("\"New Ref. No. " + RefNo + " Created Successfully\"", Send("api/ProposalEntry/ConvertToPolicy", UwBody(qRef, Key)));
+                Key[5] = "P";
+                Assert.StartsWith("{\"message\":\"\",\"data\":{\"Installments\":[{", Send("api/ProposalEntry/PostPolicy", DocBody(RefNo, Key)));
+                }
+                catch { Clean(); throw; }
+            }
+        }
 
         [Fact]
         public void PolicyHoldReleasePostsTheHoldOnThePolicy()
@@ -386,6 +502,79 @@ namespace FenleRex.Tests
                 Assert.Equal(System.Net.HttpStatusCode.OK, r.StatusCode);
                 Assert.Equal("D|" + pol.RefNo + "|50000", r.Content.ReadAsStringAsync().Result.Trim());
             }
+        }
+
+        [Fact]
+        public void TopUpRequestOfAPostedPolicyIsPosted()
+        {
+            var pol = new ChainPolicy();
+            int id = 0;
+            try
+            {
+                // the policy in force with 1,000 of top-up suspense, its fund as the proposal's fund tab leaves it
+                Db.Execute("update il_doc_header_t set topup_amount = 1000, undwt_status = 8 where doc_reference_key = :K", P("K", pol.KeyText));
+                Db.Execute("insert into tk_ill_doc_funds (org_id, branch_id, application_id, main_product_code, sub_product_code, takaful_type, document_type, record_type, " +
+                    "document_year, issue_count, endorsement_no, document_no, fund_code, fund_share) values (1, 1, '13', 13, 1301, :T, 'P', 'O', :Y, '1', '0', :D, 1, 100)",
+                    P("T", pol.Key[4]), P("Y", pol.Key[7]), P("D", pol.DocNo));
+                id = Convert.ToInt32(Db.Query("select nvl(max(TOP_UP_ID),0)+1 from IL_TOPUP_REQUEST_T").Rows[0][0]);
+                Db.Execute("insert into IL_TOPUP_REQUEST_T (ORG_ID, BRANCH_ID, TOP_UP_ID, TOPUP_AMOUNT, TOPUP_DOC_NO, TOPUP_DOC_NO_KEY, REQUEST_DATE, TRANSFER_DATE, " +
+                    "CREATION_DATE) values (1, 1, :ID, 1000, :REF, :KEY, sysdate, sysdate, sysdate)", P("ID", id), P("REF", pol.RefNo), P("KEY", pol.KeyText));
+                Assert.Equal("\"Posted Successfully\"", Post("api/ILTopUpRequest/PostRecord", new { o = "1", p1 = "1", p2 = id.ToString(), p3 = DateTime.Now.ToString("dd/MM/yyyy") }));
+                Assert.Equal("Y", Db.Query("select posting_tag from IL_TOPUP_REQUEST_T where TOP_UP_ID = :ID", P("ID", id)).Rows[0][0].ToString());
+            }
+            finally
+            {
+                Db.Execute("delete from IL_TOPUP_REQUEST_T where TOP_UP_ID = :ID", P("ID", id));
+                pol.Clean();
+            }
+        }
+
+        [Fact]
+        public void MoneyTransferFromAPostedPolicyIsPosted()
+        {
+            var from = new ChainPolicy();
+            var to = new Policy();
+            int id = Convert.ToInt32(Db.Query("select nvl(max(to_number(MONEY_TRANSFER_ID)),0)+1 from IL_MONEY_TRANSFER_HEADER_T").Rows[0][0]);
+            try
+            {
+                Db.Execute("insert into IL_MONEY_TRANSFER_HEADER_T (ORG_ID, BRANCH_ID, MONEY_TRANSFER_ID, TRANSFER_TO_DOC_NO, TRANSFER_TO_REG_AMOUNT, " +
+                    "TRANSFER_TO_ADHOC_AMOUNT, TRANSFER_DATE, REQUEST_DATE) values (1, 1, :ID, :TO, 1000, 0, sysdate, sysdate)", P("ID", id.ToString()), P("TO", to.RefNo));
+                string master = Db.Query("select master_ref_no from il_doc_header_t where doc_reference_key = :K", P("K", from.KeyText)).Rows[0][0].ToString();
+                Assert.Equal("\"Posted Sucessfully\"", Post("api/ILMoneyTransfer/PostRecord", new { ORG_ID = "1", BRANCH_ID = "1", MONEY_TRANSFER_ID = id.ToString(),
+                    TRANSFER_TO_DOC_NO = to.RefNo, TRANSFER_TO_DOC_NO_KEY = to.Key, TRANSFER_TO_REG_AMOUNT = 1000, TRANSFER_TO_ADHOC_AMOUNT = 0, TRANSFER_TO_AMOUNT = 1000,
+                    POST_FLAG = "Y", POSTED_USER_NAME = "admin", ILMoneyTransferDetails = new[] { new { SOURCE = "UW", TRANSFER_FROM_DOC_NO = master,
+                        TRANSFER_FROM_DOC_NO_KEY = from.KeyText, TRANSFER_FROM_REG_AMOUNT = 1000, TRANSFER_FROM_ADHOC_AMOUNT = 0 } } }));
+                Func<string, decimal> suspense = key => Convert.ToDecimal(Db.Query("select advance_amount from il_doc_header_t where doc_reference_key = :K", P("K", key)).Rows[0][0]);
+                Assert.Equal(49000m, suspense(from.KeyText));
+                Assert.Equal(1000m, suspense(to.Key));
+                Assert.Equal("Y|A", Db.Query("select h.post_flag || '|' || v.voucher_status from IL_MONEY_TRANSFER_HEADER_T h join gl_voucher_header_t v on v.doc_ref_no = 'MT-IL-' || " +
+                    "h.money_transfer_id where h.money_transfer_id = :ID", P("ID", id.ToString())).Rows[0][0].ToString());
+            }
+            finally
+            {
+                Db.Execute("delete from gl_voucher_detail_t where (org_id, branch_id, voucher_type, fiscal_year, voucher_no) in (select org_id, branch_id, voucher_type, " +
+                    "fiscal_year, voucher_no from gl_voucher_header_t where doc_ref_no = :R)", P("R", "MT-IL-" + id));
+                Db.Execute("delete from gl_voucher_header_t where doc_ref_no = :R", P("R", "MT-IL-" + id));
+                from.Clean();
+            }
+        }
+
+        [Fact]
+        public void CustomerApiFetchesThePostedPolicy()
+        {
+            var pol = new ChainPolicy();
+            try
+            {
+                foreach (string type in new[] { "Owner", "Insured" })
+                {
+                    var answer = JObject.Parse(Post("api/CustomerApi/Fetch", new { CustomerCNIC = pol.Cnic, SearchType = type }));
+                    Assert.Equal("000", (string)answer["status_code"]);
+                    var policy = Assert.Single((JArray)answer["data"]["Policies"]);
+                    Assert.Equal(pol.RefNo, (string)policy["PolicyNo"]);
+                    Assert.Equal(50000m, (decimal)policy["RegularSuspense"]);
+                }
+            }
+            finally { pol.Clean(); }
         }
     }
 }

@@ -86,3 +86,25 @@ insert into num_gen_setup_dtl_t (org_id, numgen_id, numgen_dtl_id, column_id, co
 select 1, 'ADVICE_NO', d.id, d.col, 'C', d.descr
   from (values ('1', 'ORG_ID', 'Organisation'), ('2', 'BRANCH_ID', 'Branch'), ('3', 'ADVICE_TYPE', 'Advice type'), ('4', 'FISCAL_YEAR', 'Fiscal year')) d(id, col, descr)
  where not exists (select 1 from num_gen_setup_dtl_t n where n.org_id = 1 and n.numgen_id = 'ADVICE_NO');
+
+-- Plan 1301 is term based (product_type_il 2): the allocation on the policy's posting charges only the transaction types
+-- marked term wise, so the premium (type 1) is; it puts the policy in force (DocAllocationService.PrepareAndInsertAllocations).
+update il_alloc_trans_type_t set term_wise_tag = 'Y' where org_id = 1 and type_code = 1 and term_wise_tag is null;
+
+-- Two riders of plan 1301 (benefits 2 and 3 of application 13: GLAS_BENEFIT_SETUP_T, mapped to the plan as riders 'R' in
+-- GLAS_SUB_PROD_BENEFIT_MAP_T, each its own group, a wakala of 20 per cent: RatingService.GetWakalaPercent), with mortality rates as the basic benefit's (RatingService), so an
+-- illustration carries them (IllustrationHeaderUtility.SaveRiders) into the proposal and the policy.
+insert into glas_benefit_setup_t (org_id, application_id, active, benefit_code, benefit_desc, benefit_type_code, nature_code, short_name)
+select 1, '13', 'Y', b.code, b.descr, 1, 'L', b.short
+  from (values (2, 'Accidental death rider', 'ADB'), (3, 'Family income rider', 'FIB')) b(code, descr, short)
+ where not exists (select 1 from glas_benefit_setup_t s where s.org_id = 1 and s.application_id::text = '13' and s.benefit_code = b.code);
+insert into glas_sub_prod_benefit_map_t (org_id, main_product_code, sub_product_code, mapping_type, benefit_code, group_code, default_tag, min_age, max_age,
+    min_term, max_term, min_payment_term, max_payment_term, maturity_age, display_order, wakala_percent, created_by, creation_date)
+select 1, 13, 1301, 'R', b, b, 'N', 18, 65, 5, 30, 5, 30, 75, b, 20, 'seed', localtimestamp(0)
+  from generate_series(2, 3) b
+ where not exists (select 1 from glas_sub_prod_benefit_map_t m where m.org_id = 1 and m.sub_product_code = 1301 and m.benefit_code = b);
+insert into glas_sub_prod_mort_rt_t (org_id, main_product_code, sub_product_code, benefit_code, m_age, gender, m_year, m_rate, ri_rate,
+    em_rate, ri_em_rate, rate_code, created_by, creation_date)
+select 1, 13, 1301, b, a, g, y, round(0.8 + (a - 18) * 0.05, 2), round((0.8 + (a - 18) * 0.05) * 0.6, 2), 0, 0, 1, 'seed', localtimestamp(0)
+  from generate_series(2, 3) b, generate_series(18, 75) a, (values ('M'), ('F')) s(g), generate_series(1, 30) y
+ where not exists (select 1 from glas_sub_prod_mort_rt_t r where r.org_id = 1 and r.sub_product_code = 1301 and r.benefit_code = b);

@@ -85,6 +85,7 @@ namespace FenleRex.Tests
         {
             Db.Execute("insert into il_doc_client_prof_info_t (" + DocCols + ", designation) values (" + DocVals + ", 'Engineer')", DocParams(key, client));
             Db.Execute("insert into il_doc_address_t (" + DocCols + ", sr_no, address_description, correspondence_tag) values (" + DocVals + ", 1, '1 Test Street', 'Y')", DocParams(key, client));
+            Db.Execute("insert into tk_ill_doc_funds (" + DocCols.Replace(", client_code", "") + ", fund_code, fund_share) values (" + DocVals.Replace(", :CC", "") + ", 1, 100)", DocParams(key, client).Take(12).ToArray());
             Db.Execute("insert into il_doc_beneficiary_t (" + DocCols + ", beneficiary_name, cnic_no, percentage) values (" + DocVals + ", 'Ben Tester', '11111-1111111-1', 100)", DocParams(key, client));
             Db.Execute("update il_doc_contact_t set communication_channel = 'S', mobile_phone = '03001234567' where main_product_code::text = :K2 and document_type = :K5 and document_no = :K11 and document_year = :K7",
                 P("K2", key[2]), P("K5", key[5]), P("K11", key[11]), P("K7", key[7]));
@@ -92,7 +93,7 @@ namespace FenleRex.Tests
             Db.Execute("insert into checklist_answers_t (org_id, checklist_key, question_id, answer) values (1, :CK, 1, '0')", P("CK", checklist));
         }
 
-        /// <summary>Deletes a chain's rows: every table's rows of its document number on plan 1301, its receipt and voucher, client and illustration.</summary>
+        /// <summary>Deletes a chain's rows: every table's rows of its document number on plan 1301, its receipt and voucher, client and illustration (and its riders).</summary>
         static void Clean(string docNo, string client, string cnic, int receipt)
         {
             if (docNo != null)
@@ -128,6 +129,8 @@ namespace FenleRex.Tests
                 Db.Execute("delete from checklist_answers_t where checklist_key like :K", P("K", "%," + docNo + ",%-MEMBER"));
                 Db.Execute("delete from gl_subledger_accounts where org_id = 1 and sl_code like :S", P("S", "IL%-" + docNo));
             }
+            Db.Execute("delete from tk_ill_pos_riders where org_id = 1 and sub_product_code = 1301 and (document_no, document_year) in " +
+                "(select document_no, document_year from tk_illustrationhd_pos where cnic_no = :C)", P("C", cnic));
             Db.Execute("delete from tk_illustrationhd_pos where cnic_no = :C", P("C", cnic));
             Db.Execute("delete from tk_ill_adhoc_client_t where cnic_no = :C", P("C", cnic));
         }
@@ -157,6 +160,10 @@ namespace FenleRex.Tests
                     SumCoveredModal = 250000, CommDate = today, ChannelId = 1, ModelId = 1, AgentId = 1, PartnerId = 1,
                     PartnerBranchId = 1, NoOfPersons = 1, TaxStatus = "N", TitleCode = "1"
                 }));
+                // its two riders (benefits 2 and 3) as the illustration's rider tab saves them after the calculation
+                Assert.Equal("true", Post("api/Illustration/SaveDetail", new { o = "1", p1 = "13", p3 = "1", p4 = "13", p5 = (string)illustration["DocYear"], p6 = (string)illustration["DocNo"],
+                    p7 = "1", p8 = "1301", p10 = "", p11 = "", p9 = JsonConvert.SerializeObject(new[] { 2, 3 }.Select(b => new { RiderCode = b, RiderSA = 100000, RiderRate = 1, RiderContribution = 100,
+                    RiderContributionModal = 100, RiderNetContribution = 100, RiderNetContributionModal = 100, RiderTerm = 10, PaymentTerm = 10, Chargable = true })) }));
                 Post("api/Illustration/ConvertToProposal", new { ParamsPost = new { o = "1", p1 = "13", p3 = "1", p4 = "13",
                     p5 = (string)illustration["DocYear"], p6 = (string)illustration["DocNo"], p7 = "1", p8 = "1301" } });
                 proposal = (JObject)List("api/ProposalEntry/GetLookUp", new { o = "1", p1 = "Q", p2 = "1", p3 = "13", p4 = "13", p5 = "D", p10 = cnic,
@@ -178,18 +185,18 @@ namespace FenleRex.Tests
                 // the provisional receipt against the proposal (its header as the receipt screen's save leaves it), its amount
                 // received, cleared: the proposal holds it in suspense and the ledger has the receipt's voucher
                 Db.Execute("insert into il_pr_header_t (org_id, branch_id, application_id, receipt_no, pr_year, pr_month, pr_ref_no, knockoff_date, " +
-                    "bank_account_code, instrument_type, instrument_amount, created_by, creation_date) values (1, 1, '13', :R, '2026', '12', :PR, trunc(sysdate), '1', 'C', 50000, 'admin', sysdate)",
+                    "bank_account_code, instrument_type, instrument_amount, created_by, creation_date) values (1, 1, '13', :R, '2026', '12', :PR, trunc(sysdate), '1', 'C', 52000, 'admin', sysdate)",
                     P("R", receipt), P("PR", "PR-IL-" + receipt));
                 var detail = new { DOCUMENT_NO = docNo, DOCUMENT_TYPE = "Q", ENDORSEMENT_NO = 0, GDH_DOC_REFERENCE_NO = refNo, GDH_DOC_REF_NO_KEY = (string)proposal["DOC_REFERENCE_KEY"],
-                    MASTER_REF_NO = (string)proposal["MASTER_REF_NO"], ISSUE_COUNT = 1, GDH_GROSS_PREMIUM = 50000, ADVANCE_AMOUNT = 50000, RECEIVED_AMOUNT = 50000,
+                    MASTER_REF_NO = (string)proposal["MASTER_REF_NO"], ISSUE_COUNT = 1, GDH_GROSS_PREMIUM = 50000, ADVANCE_AMOUNT = 52000, RECEIVED_AMOUNT = 52000,
                     RECEIPT_NO = receipt, PR_YEAR = "2026", PR_MONTH = "12", DUE_DATE = DateTime.Now.ToString("dd-MM-yyyy") };
                 var pr = new { ORG_ID = 1, BRANCH_ID = 1, APPLICATION_ID = 13, RECEIPT_NO = receipt, PR_YEAR = "2026", PR_MONTH = "12", PR_NO = receipt, STATUS = "Clear",
-                    CLEARENCE_DATE = today, VOUCHER_TYPE = "JV", BANK_ACCOUNT_CODE = "1", INSTRUMENT_AMOUNT = 50000, POLICY_HOLDER_NAME = name, Details = new[] { detail } };
+                    CLEARENCE_DATE = today, VOUCHER_TYPE = "JV", BANK_ACCOUNT_CODE = "1", INSTRUMENT_AMOUNT = 52000, POLICY_HOLDER_NAME = name, Details = new[] { detail } };
                 Assert.Equal("\"Add To Receipt Sucessfully\"", Post("api/ProvisionalReceiptIL/SaveProvisonalReceiptDetail", pr));
                 Assert.Equal("\"Amount Saved Sucessfully\"", Post("api/ProvisionalReceiptIL/UpdateProvisonalReceiptDetail", pr));
                 Assert.Equal("\"Record Clear Sucessfully\"", Post("api/ProvisionalReceiptIL/ClearReceipt", pr));
-                Assert.Equal("50000", header("Q", "advance_amount"));
-                Assert.Equal("50000|1301101", One("select sum(d.credit_base_curr) || '|' || max(d.coa_code) from gl_voucher_header_t h join gl_voucher_detail_t d on d.org_id = h.org_id " +
+                Assert.Equal("52000", header("Q", "advance_amount"));
+                Assert.Equal("52000|1301101", One("select sum(d.credit_base_curr) || '|' || max(d.coa_code) from gl_voucher_header_t h join gl_voucher_detail_t d on d.org_id = h.org_id " +
                     "and d.branch_id = h.branch_id and d.voucher_type = h.voucher_type and d.fiscal_year = h.fiscal_year and d.voucher_no = h.voucher_no " +
                     "where h.doc_ref_no = :PR and d.credit_base_curr > 0", P("PR", "PR-IL-" + receipt)));
 
@@ -205,6 +212,11 @@ namespace FenleRex.Tests
                 policyKey[5] = "P";
                 Assert.StartsWith("{\"message\":\"\",\"data\":{\"Installments\":[{", Post("api/ProposalEntry/PostPolicy", DocBody(policyRef, policyKey)));
                 Assert.Equal("Y|Y", header("P", "posting_tag") + "|" + header("Q", "policy_posted"));
+                Assert.Equal("1,2,3", One("select string_agg(benefit_code::text, ',' order by benefit_code) from tk_ill_doc_riders where document_type = 'P' and document_no = :N " +
+                    "and sub_product_code = 1301", P("N", docNo)));
+                // the posting allocates its first installment from the suspense and puts it in force: the issued-policies inquiry shows it on its first anniversary
+                Assert.Equal(name, (string)List("api/IssuedPoliciesInquiry/GetLookUp", new { p1 = header("P", "to_char(add_months(comm_date, 12), 'DD/MM/YYYY')"), p2 = "A", p4 = policyRef })
+                    .Single(r => (string)r["DOC_REFERENCE_NO"] == policyRef)["FIRST_NAME"]);
                 var posted = List("api/SettlementEntryIL/GetPostedPolicies", new { o = "1", p1 = "1" });
                 Assert.Equal(name, (string)posted.Single(r => (string)r["DOC_REFERENCE_NO"] == policyRef)["NAME1"]);
                 Assert.Contains("Document Already Posted", (string)JObject.Parse(Post("api/ProposalEntry/PostPolicy", DocBody(policyRef, policyKey)))["message"]);

@@ -64,7 +64,8 @@ namespace FenleRex.Tests
 
         /// <summary>
         /// A policy made and posted through the main chain (IlasChainTests' steps): illustration, proposal, lock, underwriting
-        /// submission, its receipt of 50,000 cleared into the proposal's suspense, approval, policy issued and posted.
+        /// submission, its receipt of 100,000 cleared into the proposal's suspense, approval, policy issued and posted (its first
+        /// installment of 50,000 allocated from the suspense).
         /// </summary>
         sealed class ChainPolicy
         {
@@ -147,6 +148,7 @@ namespace FenleRex.Tests
                 Func<OracleParameter[]> ps = () => Key.Select((v, i) => P("K" + i, v)).Concat(new[] { P("CC", Client) }).ToArray();
                 Db.Execute("insert into il_doc_client_prof_info_t (" + cols + ", designation) values (" + vals + ", 'Engineer')", ps());
                 Db.Execute("insert into il_doc_address_t (" + cols + ", sr_no, address_description, correspondence_tag) values (" + vals + ", 1, '1 Test Street', 'Y')", ps());
+                Db.Execute("insert into tk_ill_doc_funds (" + cols.Replace(", client_code", "") + ", fund_code, fund_share) values (" + vals.Replace(", :CC", "") + ", 1, 100)", ps().Take(12).ToArray());
                 Db.Execute("insert into il_doc_beneficiary_t (" + cols + ", beneficiary_name, cnic_no, percentage) values (" + vals + ", 'Ben Tester', '11111-1111111-1', 100)", ps());
                 Db.Execute("update il_doc_contact_t set communication_channel = 'S', mobile_phone = '03001234567' where main_product_code::text = :K2 and document_type = :K5 and document_no = :K11 and document_year = :K7",
                     P("K2", Key[2]), P("K5", Key[5]), P("K11", Key[11]), P("K7", Key[7]));
@@ -156,12 +158,12 @@ namespace FenleRex.Tests
                     Assert.True(locked == "\"Document Locked Successfully\"", locked);
                 Assert.StartsWith("{\"message\":\"\",\"data\":{", Send("api/ProposalEntry/PostDocument", DocBody(qRef, Key)));
                 Db.Execute("insert into il_pr_header_t (org_id, branch_id, application_id, receipt_no, pr_year, pr_month, pr_ref_no, knockoff_date, bank_account_code, " +
-                    "instrument_type, instrument_amount, created_by, creation_date) values (1, 1, '13', :R, '2026', '12', :PR, trunc(sysdate), '1', 'C', 50000, 'admin', sysdate)",
+                    "instrument_type, instrument_amount, created_by, creation_date) values (1, 1, '13', :R, '2026', '12', :PR, trunc(sysdate), '1', 'C', 100000, 'admin', sysdate)",
                     P("R", receipt), P("PR", "PR-IL-" + receipt));
                 var pr = new { ORG_ID = 1, BRANCH_ID = 1, APPLICATION_ID = 13, RECEIPT_NO = receipt, PR_YEAR = "2026", PR_MONTH = "12", PR_NO = receipt, STATUS = "Clear",
-                    CLEARENCE_DATE = today, VOUCHER_TYPE = "JV", BANK_ACCOUNT_CODE = "1", INSTRUMENT_AMOUNT = 50000, POLICY_HOLDER_NAME = Name, Details = new[] { new {
+                    CLEARENCE_DATE = today, VOUCHER_TYPE = "JV", BANK_ACCOUNT_CODE = "1", INSTRUMENT_AMOUNT = 100000, POLICY_HOLDER_NAME = Name, Details = new[] { new {
                         DOCUMENT_NO = DocNo, DOCUMENT_TYPE = "Q", ENDORSEMENT_NO = 0, GDH_DOC_REFERENCE_NO = qRef, GDH_DOC_REF_NO_KEY = (string)q["DOC_REFERENCE_KEY"],
-                        MASTER_REF_NO = (string)q["MASTER_REF_NO"], ISSUE_COUNT = 1, GDH_GROSS_PREMIUM = 50000, ADVANCE_AMOUNT = 50000, RECEIVED_AMOUNT = 50000,
+                        MASTER_REF_NO = (string)q["MASTER_REF_NO"], ISSUE_COUNT = 1, GDH_GROSS_PREMIUM = 50000, ADVANCE_AMOUNT = 100000, RECEIVED_AMOUNT = 100000,
                         RECEIPT_NO = receipt, PR_YEAR = "2026", PR_MONTH = "12", DUE_DATE = DateTime.Now.ToString("dd-MM-yyyy") } } };
                 Send("api/ProvisionalReceiptIL/SaveProvisonalReceiptDetail", pr);
                 Send("api/ProvisionalReceiptIL/UpdateProvisonalReceiptDetail", pr);

@@ -48,7 +48,7 @@ namespace FenleRex.Tests
         [Theory, MemberData(nameof(Pages))]
         public void Page_opens_from_the_menu_with_its_form(int app, string path)
         {
-            Assert.NotEqual("0", Scalar("select count(*) from sm_application_menu_t where application_id = :A and menu_url = :U",
+            Assert.NotEqual("0", Db.Scalar("select count(*) from sm_application_menu_t where application_id = :A and menu_url = :U",
                 new OracleParameter("A", app), new OracleParameter("U", path)));
             string html = Host.OpenPage(Host.PageClient(app), path);
             Assert.Contains("<form", html);
@@ -61,25 +61,6 @@ namespace FenleRex.Tests
         static string Unique(string prefix) { return prefix + " " + Guid.NewGuid().ToString("N").Substring(0, 8); }
 
         static string Digits(int n) { return string.Concat(Guid.NewGuid().ToByteArray().Select(b => (b % 10).ToString())).Substring(0, n); }
-
-        static string Scalar(string sql, params OracleParameter[] p)
-        {
-            var dt = Db.Query(sql, p);
-            return dt.Rows.Count == 0 ? null : dt.Rows[0][0].ToString();
-        }
-
-        static string Post(HttpClient http, string route, object body)
-        {
-            var r = http.PostAsync(route, new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json")).Result;
-            string text = r.Content.ReadAsStringAsync().Result;
-            Assert.True(r.StatusCode == HttpStatusCode.OK || r.StatusCode == HttpStatusCode.BadRequest, route + " answered " + (int)r.StatusCode + ": " + text);
-            return text;
-        }
-
-        static string Message(string answer)
-        {
-            return answer.StartsWith("{") ? (string)JObject.Parse(answer)["message"] : answer.StartsWith("\"") ? Newtonsoft.Json.JsonConvert.DeserializeObject<string>(answer) : answer;
-        }
 
         /// <summary>
         /// What the page's screen script posts for a button of the n-th screen: its fields by name (data-column fields also
@@ -117,10 +98,10 @@ namespace FenleRex.Tests
         static string Press(HttpClient http, string page, int screen, string route, params string[] values)
         {
             var v = values.ToDictionary(s => s.Substring(0, s.IndexOf('=')), s => s.Substring(s.IndexOf('=') + 1));
-            return Post(http, route, Screen(Host.OpenPage(http, page), screen, v));
+            return Host.Post(http, route, Screen(Host.OpenPage(http, page), screen, v));
         }
 
-        static string AgentId(string cnic) { return Scalar("select agent_id from am_agent_t where cnic = :C", new OracleParameter("C", cnic)); }
+        static string AgentId(string cnic) { return Db.Scalar("select agent_id from am_agent_t where cnic = :C", new OracleParameter("C", cnic)); }
 
         // ---- agency management ----
 
@@ -145,9 +126,9 @@ namespace FenleRex.Tests
         {
             var http = Host.PageClient(app);
             string name = Unique("T");
-            Assert.Equal("Record Saved Successfully", Message(Press(http, page, 1, "api/DB/SaveDataSecure", nameField + "=" + name)));
+            Assert.Equal("Record Saved Successfully", Host.Message(Press(http, page, 1, "api/DB/SaveDataSecure", nameField + "=" + name)));
             Assert.Contains(name, Press(http, page, 1, "api/DB/GetDataNewSecure"));
-            Assert.Equal("Record Exists with Value: " + name, Message(Press(http, page, 1, "api/DB/SaveDataSecure", nameField + "=" + name)));
+            Assert.Equal("Record Exists with Value: " + name, Host.Message(Press(http, page, 1, "api/DB/SaveDataSecure", nameField + "=" + name)));
         }
 
         /// <summary>Agent setup checks its required name and a CNIC already taken, with the code's own messages.</summary>
@@ -157,10 +138,10 @@ namespace FenleRex.Tests
             var http = Host.PageClient(Agency);
             const string page = "AgencyManagment/AgentSetup.aspx";
             string cnic = Digits(13);
-            Assert.Equal("Please Enter Value for: Agent Name", Message(Press(http, page, 1, "api/DB/SaveDataSecure", "CNIC=" + cnic)));
-            Assert.Equal("Record Saved Successfully", Message(Press(http, page, 1, "api/DB/SaveDataSecure", "AGENT_NAME=" + Unique("Agent"), "CNIC=" + cnic)));
-            Assert.StartsWith("AGT-", Scalar("select agent_code from am_agent_t where cnic = :C", new OracleParameter("C", cnic)));
-            Assert.Equal("Agent found on CNIC No. " + cnic, Message(Press(http, page, 1, "api/DB/SaveDataSecure", "AGENT_NAME=" + Unique("Agent"), "CNIC=" + cnic)));
+            Assert.Equal("Please Enter Value for: Agent Name", Host.Message(Press(http, page, 1, "api/DB/SaveDataSecure", "CNIC=" + cnic)));
+            Assert.Equal("Record Saved Successfully", Host.Message(Press(http, page, 1, "api/DB/SaveDataSecure", "AGENT_NAME=" + Unique("Agent"), "CNIC=" + cnic)));
+            Assert.StartsWith("AGT-", Db.Scalar("select agent_code from am_agent_t where cnic = :C", new OracleParameter("C", cnic)));
+            Assert.Equal("Agent found on CNIC No. " + cnic, Host.Message(Press(http, page, 1, "api/DB/SaveDataSecure", "AGENT_NAME=" + Unique("Agent"), "CNIC=" + cnic)));
         }
 
         /// <summary>
@@ -174,31 +155,31 @@ namespace FenleRex.Tests
             const string setup = "AgencyManagment/AgentSetup.aspx", change = "AgencyManagment/AgentChangeHierarchyProcess.aspx";
             string channel = Unique("Channel");
             Press(http, "AgencyManagment/ChannelSetup.aspx", 1, "api/DB/SaveDataSecure", "CHANNEL_NAME=" + channel);
-            string channelId = Scalar("select channel_id from am_distribution_channel_t where channel_name = :N", new OracleParameter("N", channel));
+            string channelId = Db.Scalar("select channel_id from am_distribution_channel_t where channel_name = :N", new OracleParameter("N", channel));
             Db.Execute("insert into am_channel_model_t (org_id, channel_id, model_id, model_name) values (1, :C, 1, 'Direct')", new OracleParameter("C", Convert.ToDecimal(channelId)));
             var ids = new List<string>();
             foreach (var who in new[] { "Manager A", "Manager B", "Agent" })
             {
                 string cnic = Digits(13);
-                Assert.Equal("Record Saved Successfully", Message(Press(http, setup, 1, "api/DB/SaveDataSecure", "AGENT_NAME=" + Unique(who), "CNIC=" + cnic)));
+                Assert.Equal("Record Saved Successfully", Host.Message(Press(http, setup, 1, "api/DB/SaveDataSecure", "AGENT_NAME=" + Unique(who), "CNIC=" + cnic)));
                 ids.Add(AgentId(cnic));
             }
             string managerA = ids[0], managerB = ids[1], agent = ids[2];
             foreach (var (id, sup) in new[] { (managerA, "0"), (managerB, "0"), (agent, managerA) })
-                Assert.Equal("Record Saved Successfully", Message(Press(http, setup, 2, "api/DB/SaveDataSecure", "AGENT_ID=" + id, "PARTNER_ID=1",
+                Assert.Equal("Record Saved Successfully", Host.Message(Press(http, setup, 2, "api/DB/SaveDataSecure", "AGENT_ID=" + id, "PARTNER_ID=1",
                     "CHANNEL_ID=" + channelId, "MODEL_ID=1", "DESIGNATION_ID=1", "SUPERVISOR_ID=" + sup)));
 
             Press(http, change, 1, "api/DB/SaveDataSecure", "AGENT_ID=" + agent, "CHANGE_DATE=" + DateTime.Today.ToString("yyyy-MM-dd"), "CHANGE_REASON=1");
-            string changeId = Scalar("select max(change_id) from am_agent_hierarchy_change_t where agent_id = :A", new OracleParameter("A", Convert.ToDecimal(agent)));
-            Assert.Equal("Hirarchy Has Been Changed", Message(Press(http, change, 2, "api/AgentChangeHierarchy/SaveChildRecords", "ChangeId=" + changeId,
+            string changeId = Db.Scalar("select max(change_id) from am_agent_hierarchy_change_t where agent_id = :A", new OracleParameter("A", Convert.ToDecimal(agent)));
+            Assert.Equal("Hirarchy Has Been Changed", Host.Message(Press(http, change, 2, "api/AgentChangeHierarchy/SaveChildRecords", "ChangeId=" + changeId,
                 "AgentId=" + agent, "PartnerId=1", "ChannelId=" + channelId, "ModelId=1", "PreviousSupervisorId=" + managerA, "NewSupervisorId=" + managerB)));
-            Assert.Equal("Record Has Been Posted", Message(Press(http, change, 2, "api/AgentChangeHierarchy/UpdateHierarchyFlag", "ChangeId=" + changeId,
+            Assert.Equal("Record Has Been Posted", Host.Message(Press(http, change, 2, "api/AgentChangeHierarchy/UpdateHierarchyFlag", "ChangeId=" + changeId,
                 "RecordType=POST_FLAG", "DocType=Y")));
 
-            Assert.Equal(managerB, Scalar("select supervisor_id from am_agent_designation_t where agent_id = :A", new OracleParameter("A", agent)));
+            Assert.Equal(managerB, Db.Scalar("select supervisor_id from am_agent_designation_t where agent_id = :A", new OracleParameter("A", agent)));
             string log = Press(http, setup, 3, "api/AgentSetup/GetAgentHierarchy", "p1=" + agent, "p2=" + channelId, "p3=1");
             Assert.Contains("\"NEW_SUPERVISOR\":", log);
-            Assert.Contains(Scalar("select agent_name from am_agent_t where agent_id = :A", new OracleParameter("A", managerB)), log);
+            Assert.Contains(Db.Scalar("select agent_name from am_agent_t where agent_id = :A", new OracleParameter("A", managerB)), log);
             Assert.Contains(changeId, Press(http, "AgencyManagment/AgentChangeHierarchyProcessInquiry.aspx", 1, "api/AgentChangeHierarchy/GetHierarchyInquiryLookup"));
         }
 
@@ -228,13 +209,13 @@ namespace FenleRex.Tests
             string process = Press(http, page, 1, "api/ProductionCommisionProcess/SaveProcessMaster", "DateFrom=" + from, "DateTo=" + to,
                 "DesignationLevel=1", "AgentId=" + agent, "ProductionType=P", "ProductionPartner=1", "PersistencyType=A");
             Assert.Matches("^\\d+$", process);
-            var rows = JArray.Parse(Post(http, "api/ProductionCommisionProcess/GetDefferedProposal",
+            var rows = JArray.Parse(Host.Post(http, "api/ProductionCommisionProcess/GetDefferedProposal",
                 new { o = "1", p1 = "1", p2 = agent, p6 = from, p7 = to, p9 = "P", StringRecord = new[] { "1" } }));
             Assert.Single(rows);
-            Assert.Equal("Record Has Been Saved", Message(Post(http, "api/ProductionCommisionProcess/SaveProcessChild", new { OrgId = 1, ProcessTypeId = process, dtRecords = rows })));
-            Assert.Equal("Process has been completed", Message(Post(http, "api/ProductionCommisionProcess/UpdateProcessChild",
+            Assert.Equal("Record Has Been Saved", Host.Message(Host.Post(http, "api/ProductionCommisionProcess/SaveProcessChild", new { OrgId = 1, ProcessTypeId = process, dtRecords = rows })));
+            Assert.Equal("Process has been completed", Host.Message(Host.Post(http, "api/ProductionCommisionProcess/UpdateProcessChild",
                 new { OrgId = 1, ProcessTypeId = process, DesignationLevel = 1, PersistencyType = "A" })));
-            Assert.Contains(doc, Post(http, "api/ProductionCommisionProcess/GetChildRecords", new { o = "1", p1 = process }));
+            Assert.Contains(doc, Host.Post(http, "api/ProductionCommisionProcess/GetChildRecords", new { o = "1", p1 = process }));
             Assert.Contains("\"PROCESS_ID\":" + process, Press(http, "AgencyManagment/ProductionComissionInquiry.aspx", 1, "api/ProductionCommissionInquiry/GetLookUp",
                 "p1=" + DateTime.Today.AddDays(-1).ToString("dd/MM/yyyy"), "p2=" + DateTime.Today.AddDays(1).ToString("dd/MM/yyyy")));
 
@@ -262,10 +243,10 @@ namespace FenleRex.Tests
         {
             var http = Host.PageClient(Agency);
             string from = DateTime.Today.AddDays(-1).ToString("dd/MM/yyyy"), to = DateTime.Today.AddDays(1).ToString("dd/MM/yyyy");
-            string answer = Message(Press(http, "AgencyManagment/" + page + ".aspx", 1, "api/" + controller + "/SaveProcessMaster", "FromDate=" + from, "ToDate=" + to,
+            string answer = Host.Message(Press(http, "AgencyManagment/" + page + ".aspx", 1, "api/" + controller + "/SaveProcessMaster", "FromDate=" + from, "ToDate=" + to,
                 "AsAtDate=" + DateTime.Today.ToString("dd/MM/yyyy"), "PartnerId=1", "ChannelId=1", "ModelId=1", "AgentId=1", "PersistencyType=A"));
             Assert.Equal("Record Has Been Saved", answer);
-            string id = Scalar("select max(process_id) from " + table + " where org_id = 1");
+            string id = Db.Scalar("select max(process_id) from " + table + " where org_id = 1");
             Assert.Contains("\"PROCESS_ID\":" + id + ".0", Press(http, "AgencyManagment/" + inquiry + ".aspx", 1, "api/" + lookupController + "/GetLookUp", "p1=" + from, "p2=" + to));
         }
 
@@ -276,8 +257,8 @@ namespace FenleRex.Tests
             var http = Host.PageClient(Agency);
             const string page = "AgencyManagment/SurplusProcessEntry.aspx";
             string today = DateTime.Today.ToString("dd/MM/yyyy"), amount = "7" + Digits(5);
-            Assert.Equal("Please Select As At Date.", Message(Press(http, page, 1, "api/SurplusProcess/SaveProcessMaster", "p7=" + today, "p2=A", "p3=" + amount)));
-            Assert.Equal("Record Saved Successfully", Message(Press(http, page, 1, "api/SurplusProcess/SaveProcessMaster", "p1=" + today, "p7=" + today, "p2=A", "p3=" + amount)));
+            Assert.Equal("Please Select As At Date.", Host.Message(Press(http, page, 1, "api/SurplusProcess/SaveProcessMaster", "p7=" + today, "p2=A", "p3=" + amount)));
+            Assert.Equal("Record Saved Successfully", Host.Message(Press(http, page, 1, "api/SurplusProcess/SaveProcessMaster", "p1=" + today, "p7=" + today, "p2=A", "p3=" + amount)));
             Assert.Contains("\"TOTAL_AMOUNT\":" + amount, Press(http, "AgencyManagment/SurplusProcessInquiry.aspx", 1, "api/SurplusProcess/GetLookUp",
                 "p5=" + DateTime.Today.AddDays(-1).ToString("dd/MM/yyyy"), "p6=" + DateTime.Today.AddDays(1).ToString("dd/MM/yyyy")));
         }
@@ -292,7 +273,7 @@ namespace FenleRex.Tests
         {
             var http = Host.PageClient(Agency);
             string agent = "6" + Digits(6);
-            Assert.Equal("Record Saved Successfully", Message(Press(http, "AgencyManagment/" + page + ".aspx", 1, "api/DB/SaveDataSecure", "AGENT_ID=" + agent,
+            Assert.Equal("Record Saved Successfully", Host.Message(Press(http, "AgencyManagment/" + page + ".aspx", 1, "api/DB/SaveDataSecure", "AGENT_ID=" + agent,
                 dateField + "=" + DateTime.Today.ToString("yyyy-MM-dd"), reason, other)));
             Assert.Contains("\"AGENT_ID\":" + agent, Press(http, "AgencyManagment/" + page + ".aspx", 1, "api/DB/GetDataNewSecure"));
         }
@@ -308,7 +289,7 @@ namespace FenleRex.Tests
             {
                 string name = Unique("Level " + level);
                 Press(http, "AgencyManagment/Designation.aspx", 1, "api/DB/SaveDataSecure", "DESIGNATION_NAME=" + name, "DESIGNATION_LEVEL=" + level);
-                designations.Add(Scalar("select designation_id from am_designation_t where designation_name = :N", new OracleParameter("N", name)));
+                designations.Add(Db.Scalar("select designation_id from am_designation_t where designation_name = :N", new OracleParameter("N", name)));
             }
             string cnic = Digits(13);
             Press(http, "AgencyManagment/AgentSetup.aspx", 1, "api/DB/SaveDataSecure", "AGENT_NAME=" + Unique("Agent"), "CNIC=" + cnic);
@@ -316,11 +297,11 @@ namespace FenleRex.Tests
             Press(http, "AgencyManagment/AgentSetup.aspx", 2, "api/DB/SaveDataSecure", "AGENT_ID=" + agent, "PARTNER_ID=1", "CHANNEL_ID=1", "MODEL_ID=1",
                 "DESIGNATION_ID=" + designations[0], "SUPERVISOR_ID=0");
             Press(http, page, 1, "api/DB/SaveDataSecure", "AGENT_ID=" + agent, "LEVEL_CHANGE_DATE=" + DateTime.Today.ToString("yyyy-MM-dd"), "LEVEL_CHANGE_TYPE=P");
-            string id = Scalar("select max(level_change_id) from am_agent_level_change_t where agent_id = :A", new OracleParameter("A", Convert.ToDecimal(agent)));
-            Assert.Equal("Level Has Been Changed", Message(Press(http, page, 2, "api/AgentLevelChangeProcess/SaveChildRecords", "LevelChangeId=" + id, "AgentId=" + agent,
+            string id = Db.Scalar("select max(level_change_id) from am_agent_level_change_t where agent_id = :A", new OracleParameter("A", Convert.ToDecimal(agent)));
+            Assert.Equal("Level Has Been Changed", Host.Message(Press(http, page, 2, "api/AgentLevelChangeProcess/SaveChildRecords", "LevelChangeId=" + id, "AgentId=" + agent,
                 "PartnerId=1", "ChannelId=1", "ModelId=1", "PreviousLevelId=" + designations[0], "NewLevelId=" + designations[1], "LevelType=P")));
-            Assert.Equal("Record Has Been Posted", Message(Press(http, page, 2, "api/AgentLevelChangeProcess/UpdateLevelFlag", "LevelChangeId=" + id, "RecordType=POST_FLAG", "DocType=Y")));
-            Assert.Equal(designations[1], Scalar("select designation_id from am_agent_designation_t where agent_id = :A", new OracleParameter("A", agent)));
+            Assert.Equal("Record Has Been Posted", Host.Message(Press(http, page, 2, "api/AgentLevelChangeProcess/UpdateLevelFlag", "LevelChangeId=" + id, "RecordType=POST_FLAG", "DocType=Y")));
+            Assert.Equal(designations[1], Db.Scalar("select designation_id from am_agent_designation_t where agent_id = :A", new OracleParameter("A", agent)));
             Assert.Matches("\"LEVEL_CHANGE_ID\":" + id + "\\.0,\"ORG_ID\":1\\.0,\"AGENT_ID\":" + agent + "\\.0,[^}]*\"POST_FLAG\":\"Y\"",
                 Press(http, "AgencyManagment/AgentLevelChangeProcessInquiry.aspx", 1, "api/AgentLevelChangeProcess/GetLevelInquiryLookup"));
         }
@@ -332,7 +313,7 @@ namespace FenleRex.Tests
             var http = Host.PageClient(Agency);
             const string page = "AgencyManagment/AgentCompensationSetup.aspx";
             string text = Unique("Policy"), model = "4" + Digits(5);
-            Assert.Equal("Record Has Been Saved", Message(Press(http, page, 1, "api/CompensationSetup/SaveRecord", "CHANNEL_ID=1", "MODEL_ID=" + model,
+            Assert.Equal("Record Has Been Saved", Host.Message(Press(http, page, 1, "api/CompensationSetup/SaveRecord", "CHANNEL_ID=1", "MODEL_ID=" + model,
                 "POLICY_DESCRIPTION=" + text, "POLICY_START_DATE=01/01/" + DateTime.Today.Year, "POLICY_END_DATE=31/12/" + DateTime.Today.Year, "ACTIVE_TAG=Y")));
             Assert.Contains(text, Press(http, page, 1, "api/CompensationSetup/GetAllValidationPolicies", "p1=1", "p2=" + model));
         }
@@ -365,13 +346,13 @@ namespace FenleRex.Tests
             foreach (var coa in new[] { debit, credit })
                 Db.Execute("insert into chart_of_account_gl_t (org_id, coa_code, coa_desc, coa_level, coa_active) values (1, :C, :D, 4, 'Y')",
                     new OracleParameter("C", coa), new OracleParameter("D", "Account " + coa));
-            Assert.Equal("Voucher Header Saved Successfully", Message(Press(http, page, 1, "api/GLApp/SaveHeader", "VOUCHER_TYPE=JV", "FISCAL_YEAR=" + year,
+            Assert.Equal("Voucher Header Saved Successfully", Host.Message(Press(http, page, 1, "api/GLApp/SaveHeader", "VOUCHER_TYPE=JV", "FISCAL_YEAR=" + year,
                 "VOUCHER_DATE=" + DateTime.Today.ToString("dd/MM/yyyy"), "VOUCHER_DESCRIPTION=" + text, "VOUCHER_AMOUNT=250")));
-            string no = Scalar("select voucher_no from gl_voucher_header_t where voucher_description = :D", new OracleParameter("D", text));
+            string no = Db.Scalar("select voucher_no from gl_voucher_header_t where voucher_description = :D", new OracleParameter("D", text));
             foreach (var line in new[] { new[] { debit, "250", "0" }, new[] { credit, "0", "250" } })
                 Press(http, page, 2, "api/VoucherEntry/AddVoucherDetail", "VOUCHER_TYPE=JV", "FISCAL_YEAR=" + year, "VOUCHER_NO=" + no, "COA_CODE=" + line[0],
                     "COST_CENTER_CODE=01", "ROW_DESCRIPTION=" + text, "DEBIT_BASE_CURR=" + line[1], "CREDIT_BASE_CURR=" + line[2], "CURRENCY_CODE=PKR", "EXCHANGE_RATE=1");
-            Assert.Equal("Debit/Credit matched", Message(Press(http, page, 1, "api/VoucherEntry/VerifySumDebitAndCredit", "VOUCHER_TYPE=JV", "FISCAL_YEAR=" + year, "VOUCHER_NO=" + no)));
+            Assert.Equal("Debit/Credit matched", Host.Message(Press(http, page, 1, "api/VoucherEntry/VerifySumDebitAndCredit", "VOUCHER_TYPE=JV", "FISCAL_YEAR=" + year, "VOUCHER_NO=" + no)));
             Assert.Equal(2, JArray.Parse(Press(http, page, 2, "api/VoucherEntry/LoadVoucherDetail", "VOUCHER_TYPE=JV", "FISCAL_YEAR=" + year, "VOUCHER_NO=" + no)).Count);
             string inquiry = Press(http, "GLAPP/VoucherInquiry.aspx", 1, "api/VoucherEntry/GetLookUp", "p3=" + year, "p4=JV");
             Assert.Contains(text, inquiry);
@@ -384,11 +365,11 @@ namespace FenleRex.Tests
         {
             var http = Host.PageClient(Gl);
             string amount = "3" + Digits(5), coa = "7" + Digits(7);
-            Assert.Equal("Record Saved Successfully", Message(Press(http, "GLAPP/KnockOff.aspx", 1, "api/DB/SaveDataSecure", "KNOCKOFF_DATE=" + DateTime.Today.ToString("yyyy-MM-dd"),
+            Assert.Equal("Record Saved Successfully", Host.Message(Press(http, "GLAPP/KnockOff.aspx", 1, "api/DB/SaveDataSecure", "KNOCKOFF_DATE=" + DateTime.Today.ToString("yyyy-MM-dd"),
                 "VOUCHER_TYPE=JV", "SL_TYPE=AGT", "SL_CODE=1", "INSTRUMENT_AMOUNT=" + amount)));
             Assert.Contains("\"INSTRUMENT_AMOUNT\":" + amount, Press(http, "GLAPP/KnockOff.aspx", 1, "api/DB/GetDataNewSecure"));
             Db.Execute("insert into chart_of_account_gl_t (org_id, coa_code, coa_desc, coa_level) values (1, :C, 'Cash', 1)", new OracleParameter("C", coa));
-            Assert.Contains("\"COA_CODE\":\"" + coa + "\"", Post(http, "api/COASetupGL/GetCoaCode", new { o = "1" }));
+            Assert.Contains("\"COA_CODE\":\"" + coa + "\"", Host.Post(http, "api/COASetupGL/GetCoaCode", new { o = "1" }));
         }
 
         /// <summary>The list routes of the group life and ledger controllers without a screen answer a list.</summary>
@@ -439,7 +420,7 @@ namespace FenleRex.Tests
         {
             var http = Host.PageClient(GroupLife);
             string year = DateTime.Today.Year.ToString(), client = Digits(8), product = "9" + Digits(5);
-            Post(http, "api/GLASPeriods/GenerateGLASPeriods", new { ORG_ID = "1", BRANCH_ID = "1", APPLICATION_ID = "11", FISCAL_YEAR = year, FROM_DATE = "01-Jan-" + year });
+            Host.Post(http, "api/GLASPeriods/GenerateGLASPeriods", new { ORG_ID = "1", BRANCH_ID = "1", APPLICATION_ID = "11", FISCAL_YEAR = year, FROM_DATE = "01-Jan-" + year });
             Db.Execute("update tk_period_setup_t set undwt_status = 'O', claim_status = 'O' where org_id = 1 and branch_id = 1 and application_id = 11 and fiscal_year = :Y",
                 new OracleParameter("Y", year));
             Db.Execute("insert into glas_client_setup_t (org_id, client_code, client_desc) values (1, :C, :D)", new OracleParameter("C", client), new OracleParameter("D", Unique("Group")));
@@ -451,7 +432,7 @@ namespace FenleRex.Tests
                 { "DOCUMENT_YEAR", "" }, { "ISSUE_COUNT", "" }, { "ENDORSEMENT_NO", "" }, { "GDH_DOC_REFERENCE_NO", "" }, { "MASTER_REF_NO", "" },
                 { "COST_CENTER_CODE", "" }, { "GDH_ISSUE_DATE", today }, { "GDH_COMM_DATE", today }, { "GDH_EXPIRY_DATE", DateTime.Today.AddYears(1).AddDays(-1).ToString("dd/MM/yyyy") },
                 { "PPS_PARTY_CODE", client }, { "PAYMENT_MODE", "A" }, { "MAX_AGE_LIMIT", "64" } };
-            string saved = Message(Post(http, "api/DB/SaveDataSecure", new
+            string saved = Host.Message(Host.Post(http, "api/DB/SaveDataSecure", new
             {
                 TableName = FenleRex.DordaTia.Utils.ZealEncryption.Encrypt("TK_DOC_HEADER_T"),
                 child_class = FenleRex.DordaTia.Utils.ZealEncryption.Encrypt("FenleRex.WelneLix.Services.DBServiceChildDocumentEntry"),
@@ -465,11 +446,11 @@ namespace FenleRex.Tests
             form.Add(new ByteArrayContent(sample), "file", "members.xlsx");
             string extra = Newtonsoft.Json.JsonConvert.SerializeObject(new { COLS = new[] { "ORG_ID", "BRANCH_ID", "REF_NO" }, VALS = new[] { "1", "1", refNo }, ORG_ID = 1, BRANCH_ID = 1, REF_NO = refNo });
             form.Add(new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(new { SetupName = "Insured Items", Org = "1", AppendRecords = "Y", ExtraUploadValues = extra })), "DataObj");
-            Assert.Equal("Uploaded Successfully", Message(http.PostAsync("api/ZealUploadUtility/ExcelUpload", form).Result.Content.ReadAsStringAsync().Result));
+            Assert.Equal("Uploaded Successfully", Host.Message(http.PostAsync("api/ZealUploadUtility/ExcelUpload", form).Result.Content.ReadAsStringAsync().Result));
 
-            string docNo = Scalar("select document_no from tk_doc_header_t where gdh_doc_reference_no = :R", new OracleParameter("R", refNo));
-            string members = Post(http, "api/DocumentEntry/GetDocInsuredPersons", new { p1 = 1, p2 = 1, p3 = "11", p12 = product, p4 = "G", p5 = "P", p6 = docNo, p7 = "O",
-                p8 = Scalar("select document_year from tk_doc_header_t where gdh_doc_reference_no = :R", new OracleParameter("R", refNo)), p9 = "0", p10 = "11", p11 = "1" });
+            string docNo = Db.Scalar("select document_no from tk_doc_header_t where gdh_doc_reference_no = :R", new OracleParameter("R", refNo));
+            string members = Host.Post(http, "api/DocumentEntry/GetDocInsuredPersons", new { p1 = 1, p2 = 1, p3 = "11", p12 = product, p4 = "G", p5 = "P", p6 = docNo, p7 = "O",
+                p8 = Db.Scalar("select document_year from tk_doc_header_t where gdh_doc_reference_no = :R", new OracleParameter("R", refNo)), p9 = "0", p10 = "11", p11 = "1" });
             Assert.Contains("3520112345671", members);
             Assert.Contains("3520112345672", members);
         }
@@ -491,7 +472,7 @@ namespace FenleRex.Tests
             Db.Execute("insert into glas_doc_insured_benefit_t (" + keys + ", item_no, benefit_code, sum_assured) values (" + values + ", 1, 1, 500000)", d());
             Db.Execute("insert into glas_doc_item_installments_t (" + keys + ", item_no, serial_no, posting_tag) values (" + values + ", 1, 1, 'Y')", d());
             Db.Execute("insert into glas_doc_benefit_t (" + keys + ", benefit_code) values (" + values + ", 1)", d());
-            if (Scalar("select count(*) from glas_benefit_setup_t where org_id = 1 and application_id = '11' and benefit_code = 1") == "0")
+            if (Db.Scalar("select count(*) from glas_benefit_setup_t where org_id = 1 and application_id = '11' and benefit_code = 1") == "0")
                 Db.Execute("insert into glas_benefit_setup_t (org_id, application_id, benefit_code, benefit_desc) values (1, '11', 1, 'Death Benefit')");
             var http = Host.PageClient(GroupLife);
             const string path = "FintechAnalysis/PivotGrids/GroupLifePivotGrid.aspx";

@@ -52,7 +52,7 @@ namespace FenleRex.Tests
         [Theory, MemberData(nameof(Pages))]
         public void Page_opens_from_the_menu_with_its_form(int app, string path)
         {
-            Assert.NotEqual("0", Scalar("select count(*) from sm_application_menu_t where application_id = :A and menu_url = :U",
+            Assert.NotEqual("0", Db.Scalar("select count(*) from sm_application_menu_t where application_id = :A and menu_url = :U",
                 new OracleParameter("A", app), new OracleParameter("U", path)));
             string html = Host.OpenPage(Client(app), path);
             Assert.Contains("data-screen", html);
@@ -61,22 +61,6 @@ namespace FenleRex.Tests
         }
 
         static string Unique(string prefix) { return prefix + Guid.NewGuid().ToString("N").Substring(0, 8); }
-
-        static string Json(object o) { return Newtonsoft.Json.JsonConvert.SerializeObject(o); }
-
-        static string Scalar(string sql, params OracleParameter[] p)
-        {
-            var t = Db.Query(sql, p);
-            return t.Rows.Count == 0 ? null : t.Rows[0][0].ToString();
-        }
-
-        static string Post(HttpClient http, string route, object body)
-        {
-            var r = http.PostAsync(route, new StringContent(body as string ?? Json(body), Encoding.UTF8, "application/json")).Result;
-            string text = r.Content.ReadAsStringAsync().Result;
-            Assert.True(r.StatusCode == HttpStatusCode.OK || r.StatusCode == HttpStatusCode.BadRequest, route + " answered " + (int)r.StatusCode + ": " + text);
-            return text;
-        }
 
         static string Get(HttpClient http, string route)
         {
@@ -102,7 +86,7 @@ namespace FenleRex.Tests
             if (tableField != "TableName") { body.Remove("child_class"); body.Remove("duplicate_name_field"); body["snofield"] = columns[0].Split('=')[0]; }
             body["Columns"] = columns.Select(c => c.Split('=')[0]).ToArray();
             body["Values"] = columns.Select(c => c.Substring(c.IndexOf('=') + 1)).ToArray();
-            var answer = JObject.Parse(Post(http, "api/DB/SaveDataSecure", body));
+            var answer = JObject.Parse(Host.Post(http, "api/DB/SaveDataSecure", body));
             var saved = JObject.Parse((string)answer["data"]);
             var result = new JObject { ["message"] = answer["message"], ["MaxValue"] = saved["MaxValue"] };
             var cols = saved["Columns"].Select(c => (string)c).ToArray();
@@ -151,38 +135,38 @@ namespace FenleRex.Tests
             Assert.Equal("Record Saved Successfully", (string)claim["message"]);
             string no = (string)claim["CLAIM_NO"], year = (string)claim["CLAIM_YEAR"], reg = (string)claim["CLAIM_REGISTRATION_NO"];
             Assert.StartsWith("CLM-", reg);
-            Assert.Contains(reg, Post(http, "api/ClaimRegistration/GetLookUp", new { o = "1", p1 = "1", p2 = "101", p3 = "30", p7 = policy }));
+            Assert.Contains(reg, Host.Post(http, "api/ClaimRegistration/GetLookUp", new { o = "1", p1 = "1", p2 = "101", p3 = "30", p7 = policy }));
 
             var key = new { OrgId = 1, BranchId = 1, AppId = 30, SubProductCode = "101", ClaimNo = no, CLAIM_YEAR = year };
-            Assert.Contains("Claim Benefit(s) saved successfully.", Post(http, "api/ClaimRegistration/SaveClaimRequestBenefits/",
+            Assert.Contains("Claim Benefit(s) saved successfully.", Host.Post(http, "api/ClaimRegistration/SaveClaimRequestBenefits/",
                 new { key.OrgId, key.BranchId, key.AppId, key.SubProductCode, key.ClaimNo, key.CLAIM_YEAR, SelectedBenefitList = new[] { new { BENEFIT_CODE = 7, ClaimAmount = 20000 } } }));
-            Assert.Contains("Transferred to Claim Intimation Successfully", Post(http, "api/ClaimRegistration/SaveClaimIntimation/",
+            Assert.Contains("Transferred to Claim Intimation Successfully", Host.Post(http, "api/ClaimRegistration/SaveClaimIntimation/",
                 new { key.OrgId, key.BranchId, key.AppId, key.SubProductCode, key.ClaimNo, key.CLAIM_YEAR, SelectedBenefitList = new[] { new { BENEFIT_CODE = 7 } } }));
 
-            var processing = JArray.Parse(Post(http, "api/ClaimProcessing/GetLookUp", new { o = "1", a = "30", p1 = "1", p2 = "101", p6 = policy }));
+            var processing = JArray.Parse(Host.Post(http, "api/ClaimProcessing/GetLookUp", new { o = "1", a = "30", p1 = "1", p2 = "101", p6 = policy }));
             var intimation = processing.Single();
             Assert.Equal("P", (string)intimation["CLAIM_STATUS"]);
             Assert.Equal(reg, (string)intimation["CLAIM_REQUEST_NO"]);
             string claimNo = (string)intimation["CLAIM_NO"], claimYear = (string)intimation["CLAIM_YEAR"];
-            Assert.Equal("20000", Scalar("select claim_amount from tk_claim_benefits_t where claim_no = :C and claim_year = :Y and application_id = 30 and sub_product_code = 101",
+            Assert.Equal("20000", Db.Scalar("select claim_amount from tk_claim_benefits_t where claim_no = :C and claim_year = :Y and application_id = 30 and sub_product_code = 101",
                 new OracleParameter("C", claimNo), new OracleParameter("Y", claimYear)));
 
-            Assert.Equal("1", Post(http, "api/ClaimEntity/SaveAssessment", new
+            Assert.Equal("1", Host.Post(http, "api/ClaimEntity/SaveAssessment", new
             {
                 OrgId = 1, BranchId = 1, AppId = 30, SubProductCode = "101", ClaimNo = claimNo, CLAIM_YEAR = claimYear, PolicyNo = policy, InsuredId = 1,
                 BENEFIT_CODE = 7, ASSESSMENT_DATE = DateTime.Today.ToString("dd/MM/yyyy"), ASSESSMENT_AMOUNT = 18000, ASSESSMENT_STATUS = "A", NOTES = "approved",
                 QUOTA_SHARE_SA = 0, QUOTA_SHARE_AMOUNT = 0, RETENTION_CLAIM_AMOUNT = 18000, EXCESS_AMOUNT = 0
             }));
-            var assessment = JArray.Parse(Post(http, "api/ClaimEntity/GetClaimAssessment", new { o = "1", a = "30", b = "1", p1 = "101", p2 = claimNo, p3 = "7", p4 = claimYear })).Single();
+            var assessment = JArray.Parse(Host.Post(http, "api/ClaimEntity/GetClaimAssessment", new { o = "1", a = "30", b = "1", p1 = "101", p2 = claimNo, p3 = "7", p4 = claimYear })).Single();
             Assert.Equal("A", (string)assessment["ASSESSMENT_STATUS"]);
             Assert.Equal("Approved", (string)assessment["STATUS"]);
             Assert.Equal(18000m, (decimal)assessment["ASSESSMENT_AMOUNT"]);
             Assert.Equal(18000m, (decimal)assessment["CLAIM_AMOUNT"]);
-            var il = JArray.Parse(Post(http, "api/ILClaimProcessing/GetILClaimAssessment", new { o = "1", a = "30", b = "1", p1 = "101", p2 = claimNo, p3 = "7", p4 = claimYear })).Single();
+            var il = JArray.Parse(Host.Post(http, "api/ILClaimProcessing/GetILClaimAssessment", new { o = "1", a = "30", b = "1", p1 = "101", p2 = claimNo, p3 = "7", p4 = claimYear })).Single();
             Assert.Equal("Approved", (string)il["STATUS"]);
             var ilBenefit = JArray.Parse(Get(http, "api/ILClaimProcessing/CustomQueryForBenefit?o=1&a=30&b=1&p1=101&p2=" + claimNo + "&p3=" + claimYear)).Single();
             Assert.Equal("A", (string)ilBenefit["CLAIM_BENEFIT_STATUS"]);
-            var history = JArray.Parse(Post(http, "api/ClaimProcessing/GetClaimHistoryData", new { o = "1", p1 = "1", p2 = "101", p3 = policy, p4 = "1", p5 = "30" }));
+            var history = JArray.Parse(Host.Post(http, "api/ClaimProcessing/GetClaimHistoryData", new { o = "1", p1 = "1", p2 = "101", p3 = policy, p4 = "1", p5 = "30" }));
             Assert.Equal(claimNo, (string)history.Single()["CLAIM_NO"]);
         }
 
@@ -203,30 +187,30 @@ namespace FenleRex.Tests
                 "values (1, 1, '13', 13, 1301, 'I', 'P', :D, '2026', 'O', '1', '0', :P, :P, 8, 'Y', :F, :F, 10, 501)", key);
             Db.Execute("insert into tk_ill_doc_riders (org_id, branch_id, application_id, main_product_code, sub_product_code, takaful_type, document_type, document_no, document_year, " +
                 "record_type, issue_count, endorsement_no, benefit_code, sum_assured) values ('1', '1', '13', '13', '1301', 'I', 'P', :D, '2026', 'O', '1', '0', 1, 250000)", key[0]);
-            Assert.Contains(policy, Post(http, "api/ILClaimRegistration/GetPolicyAgainstEventDate", new { o = "1", p1 = "13", p2 = DateTime.Today.AddDays(-10).ToString("dd/MM/yyyy") }));
+            Assert.Contains(policy, Host.Post(http, "api/ILClaimRegistration/GetPolicyAgainstEventDate", new { o = "1", p1 = "13", p2 = DateTime.Today.AddDays(-10).ToString("dd/MM/yyyy") }));
 
             var claim = Save(http, "ILClaim/ILClaimRegistration.aspx", "TableName", "ORG_ID=1", "BRANCH_ID=1", "APPLICATION_ID=13", "SUB_PRODUCT_CODE=1301",
                 "CLAIM_NO=", "CLAIM_YEAR=", "CLAIM_REGISTRATION_NO=", "POLICY_NO=" + policy, "POLICY_HOLDER=501", "INSURED_ID=1", "EVENT_DATE=" + DateTime.Today.AddDays(-10).ToString("dd/MM/yyyy"),
                 "REPORTING_DATE=" + DateTime.Today.AddDays(-2).ToString("dd/MM/yyyy"), "LOSS_TYPE=1", "LOSS_NATURE=N", "INITIAL_CLAIM_AMOUNT=250000");
             Assert.Equal("Record Saved Successfully", (string)claim["message"]);
             string no = (string)claim["CLAIM_NO"], year = (string)claim["CLAIM_YEAR"];
-            Assert.Equal(policy, (string)JArray.Parse(Post(http, "api/ILClaimRegistration/GetILClaimLookUp", new { o = "1", b = "1", a = "13", p2 = "1301", p3 = no, p4 = year })).Single()["POLICY_NO"]);
-            Assert.Contains("Transferred to Claim Intimation Successfully", Post(http, "api/ILClaimRegistration/SaveILClaimIntimation",
+            Assert.Equal(policy, (string)JArray.Parse(Host.Post(http, "api/ILClaimRegistration/GetILClaimLookUp", new { o = "1", b = "1", a = "13", p2 = "1301", p3 = no, p4 = year })).Single()["POLICY_NO"]);
+            Assert.Contains("Transferred to Claim Intimation Successfully", Host.Post(http, "api/ILClaimRegistration/SaveILClaimIntimation",
                 new { OrgId = 1, BranchId = 1, AppId = 13, SubProductCode = "1301", ClaimNo = no, CLAIM_YEAR = year, SelectedBenefitList = new[] { new { BENEFIT_CODE = 1 } } }));
 
-            var intimation = JArray.Parse(Post(http, "api/ILClaimProcessing/GetILClaimProcessingLookUp", new { o = "1", b = "1", a = "13", p2 = "1301" })).Single(r => (string)r["POLICY_NO"] == policy);
+            var intimation = JArray.Parse(Host.Post(http, "api/ILClaimProcessing/GetILClaimProcessingLookUp", new { o = "1", b = "1", a = "13", p2 = "1301" })).Single(r => (string)r["POLICY_NO"] == policy);
             Assert.Equal("IP", (string)intimation["CLAIM_STATUS"]);
             string claimNo = (string)intimation["CLAIM_NO"], claimYear = (string)intimation["CLAIM_YEAR"];
             var benefit = JArray.Parse(Get(http, "api/ILClaimProcessing/CustomQueryForBenefit?o=1&a=13&b=1&p1=1301&p2=" + claimNo + "&p3=" + claimYear)).Single();
             Assert.Equal(250000m, (decimal)benefit["CLAIM_AMOUNT"]);
             Assert.Equal("P", (string)benefit["CLAIM_BENEFIT_STATUS"]);
 
-            Assert.Equal("1", Post(http, "api/ILClaimProcessing/SaveAssessment", new
+            Assert.Equal("1", Host.Post(http, "api/ILClaimProcessing/SaveAssessment", new
             {
                 OrgId = 1, BranchId = 1, AppId = 13, SubProductCode = "1301", ClaimNo = claimNo, CLAIM_YEAR = claimYear, PolicyNo = policy, BENEFIT_CODE = 1,
                 ASSESSMENT_DATE = DateTime.Today.ToString("dd/MM/yyyy"), ASSESSMENT_AMOUNT = 240000, ASSESSMENT_STATUS = "A", NOTES = "approved", DOC_REFERENCE_KEY = "1,1,13,1301,I,P,O,2026,1,0,13," + doc
             }));
-            var assessment = JArray.Parse(Post(http, "api/ILClaimProcessing/GetILClaimAssessment", new { o = "1", a = "13", b = "1", p1 = "1301", p2 = claimNo, p3 = "1", p4 = claimYear })).Single();
+            var assessment = JArray.Parse(Host.Post(http, "api/ILClaimProcessing/GetILClaimAssessment", new { o = "1", a = "13", b = "1", p1 = "1301", p2 = claimNo, p3 = "1", p4 = claimYear })).Single();
             Assert.Equal("Approved", (string)assessment["STATUS"]);
             Assert.Equal(240000m, (decimal)assessment["ASSESSMENT_AMOUNT"]);
             Assert.Equal("A", (string)JArray.Parse(Get(http, "api/ILClaimProcessing/CustomQueryForBenefit?o=1&a=13&b=1&p1=1301&p2=" + claimNo + "&p3=" + claimYear)).Single()["CLAIM_BENEFIT_STATUS"]);
@@ -249,7 +233,7 @@ namespace FenleRex.Tests
             live.Add(new StringContent("{\"p1\":\"" + claimNo + "\",\"p2\":\"2026\"}"), "UploadDataObj");
             live.Add(new ByteArrayContent(Encoding.ASCII.GetBytes(content)), "file", "live.pdf");
             Assert.Contains("Claim Attachment Uploaded Successfully", http.PostAsync("api/Attachment/Upload/ClaimIntimationAttachment", live).Result.Content.ReadAsStringAsync().Result);
-            Assert.Equal("[]", Post(http, "api/ClaimEntity/CustomQueryRequiredAttachment", new { o = "1", a = "30", p1 = claimNo, p2 = "2026" }));
+            Assert.Equal("[]", Host.Post(http, "api/ClaimEntity/CustomQueryRequiredAttachment", new { o = "1", a = "30", p1 = claimNo, p2 = "2026" }));
         }
 
         /// <summary>RiskManagement: a value set and one of its values are saved and listed.</summary>
@@ -258,10 +242,10 @@ namespace FenleRex.Tests
         {
             var http = Client(Claims);
             string set = Unique("Risk level ");
-            Assert.Contains("Saved Successfully", Post(http, "api/RiskManagement/SaveValueSet", new { VALUESET_ID = 0, VALUESET_DESC = set, ACTIVE = "Y" }));
+            Assert.Contains("Saved Successfully", Host.Post(http, "api/RiskManagement/SaveValueSet", new { VALUESET_ID = 0, VALUESET_DESC = set, ACTIVE = "Y" }));
             string id = ((int)JArray.Parse(Get(http, "api/RiskManagement/GetValueSetDataAll")).Single(v => (string)v["VALUESET_DESC"] == set)["VALUESET_ID"]).ToString();
             string value = Unique("High ");
-            Assert.Contains("Saved Successfully", Post(http, "api/RiskManagement/SaveValueSetValue", new { VALUE_ID = 0, VALUESET_ID = id, VALUE_DESC = value, VALUE_SCORE = 5, ACTIVE = "Y" }));
+            Assert.Contains("Saved Successfully", Host.Post(http, "api/RiskManagement/SaveValueSetValue", new { VALUE_ID = 0, VALUESET_ID = id, VALUE_DESC = value, VALUE_SCORE = 5, ACTIVE = "Y" }));
             Assert.Contains(value, Get(http, "api/RiskManagement/" + id + "/GetValueSetValueDataAll"));
         }
 
@@ -284,8 +268,8 @@ namespace FenleRex.Tests
         public void Name_screened_against_a_list_with_two_entries_shows_the_match()
         {
             var http = Client(Aml);
-            Assert.Contains("XML Converted SuccessFully!", Post(http, "api/ParseUNList", "{}"));
-            Assert.Equal("2", Scalar("select count(*) from aml_entity_header_t"));
+            Assert.Contains("XML Converted SuccessFully!", Host.Post(http, "api/ParseUNList", "{}"));
+            Assert.Equal("2", Db.Scalar("select count(*) from aml_entity_header_t"));
             var counts = JArray.Parse(Get(http, "api/GetListCount?nameSearch=korvan"));
             Assert.Equal(1, (int)counts.Single(c => (string)c["Key"] == "UNSC_List")["Value"]);
             Assert.Equal(0, (int)counts.Single(c => (string)c["Key"] == "PEP_List")["Value"]);
@@ -309,7 +293,7 @@ namespace FenleRex.Tests
         public void Name_screened_after_a_list_load_shows_the_match(string list, string name, string key, string details, string shown)
         {
             var http = Client(Aml);
-            Assert.Contains("XML Converted SuccessFully!", Post(http, "api/Parse" + list + "List", "{}"));
+            Assert.Contains("XML Converted SuccessFully!", Host.Post(http, "api/Parse" + list + "List", "{}"));
             var counts = JArray.Parse(Get(http, "api/GetListCount?nameSearch=" + name));
             Assert.Equal(1, (int)counts.Single(c => (string)c["Key"] == key)["Value"]);
             Assert.Contains(shown, Get(http, details));
@@ -324,7 +308,7 @@ namespace FenleRex.Tests
             Assert.Equal(2, news.Count);
             Assert.True((bool)news.Single(n => ((string)n["Headline"]).Contains("arrested"))["IsNegative"]);
             Assert.False((bool)news.Single(n => ((string)n["Headline"]).Contains("new office"))["IsNegative"]);
-            Assert.Equal("2", Scalar("select count(*) from aml_search_history where search_term = :K", new OracleParameter("K", keyword)));
+            Assert.Equal("2", Db.Scalar("select count(*) from aml_search_history where search_term = :K", new OracleParameter("K", keyword)));
         }
 
         /// <summary>
@@ -339,20 +323,20 @@ namespace FenleRex.Tests
             var saved = Save(http, "Investment/ShareIssuingCompanySetup.aspx", "TableName", "COMPANY_CODE=", "COMPANY_NAME=" + company);
             Assert.Equal("Record Saved Successfully", (string)saved["message"]);
             Assert.Equal("Record Exists with Value: " + company, (string)Save(http, "Investment/ShareIssuingCompanySetup.aspx", "TableName", "COMPANY_CODE=", "COMPANY_NAME=" + company)["message"]);
-            string code = Scalar("select company_code from inv_shareissuing_setup_t where company_name = :N", new OracleParameter("N", company));
-            Assert.Contains(company, Post(http, "api/INVCommonController/GetCompanyData", "{}"));
+            string code = Db.Scalar("select company_code from inv_shareissuing_setup_t where company_name = :N", new OracleParameter("N", company));
+            Assert.Contains(company, Host.Post(http, "api/INVCommonController/GetCompanyData", "{}"));
 
             string price = new Random().Next(1000, 9999) + ".25";
-            Assert.Contains("Record Saved Successfully", Post(http, "api/INVCommonController/SaveOrderDetails",
+            Assert.Contains("Record Saved Successfully", Host.Post(http, "api/INVCommonController/SaveOrderDetails",
                 new { OrgId = 1, ApplicationId = 32, TradeType = "Ready", TransactionType = "Buy", Quantity = "500", Price = price, OrderDate = DateTime.Today.ToString("yyyy/MM/dd") }));
-            string order = Scalar("select order_no from inv_orderentry_setup_t where price = :P", new OracleParameter("P", price));
+            string order = Db.Scalar("select order_no from inv_orderentry_setup_t where price = :P", new OracleParameter("P", price));
             string executed = price.Replace(".25", ".75");
-            Assert.Contains("Record Updated Successfully", Post(http, "api/INVCommonController/UpdateOrderDetails",
+            Assert.Contains("Record Updated Successfully", Host.Post(http, "api/INVCommonController/UpdateOrderDetails",
                 new { OrgId = 1, ApplicationId = 32, Order_No = order, TradeType = "Ready", TransactionType = "Buy", Quantity = "450", Price = executed, OrderDate = DateTime.Today.ToString("dd/MM/yyyy") }));
             var orders = JArray.Parse(Get(http, "api/INVCommonController/GetOrderDetails"));
             Assert.Equal("450", (string)orders.Single(o => (string)o["PRICE"] == executed)["QUANTITY"]);
 
-            Assert.Contains("Record Saved Successfully", Post(http, "api/INVCommonController/SaveTicker", new { OrgId = 1, FUND_ID = 1, COMPANYCODE = code }));
+            Assert.Contains("Record Saved Successfully", Host.Post(http, "api/INVCommonController/SaveTicker", new { OrgId = 1, FUND_ID = 1, COMPANYCODE = code }));
             Assert.Contains(JArray.Parse(Get(http, "api/INVCommonController/GetDetails")), h => (string)h["COMPANY_NAME"] == company);
         }
 
@@ -367,16 +351,16 @@ namespace FenleRex.Tests
             Assert.Equal("Record Saved Successfully", (string)saved["message"]);
             Assert.Equal("Record Exists with Value: " + benefit, (string)Save(http, "TravelSetups/BenefitSetup.aspx", "TableName", "ORG_ID=1", "BRANCH_ID=1", "TRAVEL_BENEFIT_ID=", "BENEFIT_DESC=" + benefit)["message"]);
             string benefitId = (string)saved["MaxValue"];
-            Assert.Contains(benefit, Post(http, "api/CommonParamsTravel/GetBenefits", new { o = "1", p1 = "1" }));
+            Assert.Contains(benefit, Host.Post(http, "api/CommonParamsTravel/GetBenefits", new { o = "1", p1 = "1" }));
 
             string plan = Unique("Gold ");
             var planSaved = Save(http, "TravelSetups/PlanSetup.aspx", "TableName", "ORG_ID=1", "BRANCH_ID=1", "TP_ID=", "PLAN_NAME=" + plan, "AGE_FROM=1", "AGE_TO=70");
             string planId = (string)planSaved["MaxValue"];
             Assert.Equal("Record Saved Successfully", (string)Save(http, "TravelSetups/PlanSetup.aspx", "MapTable", "PB_MAP_ID=", "ORG_ID=1", "BRANCH_ID=1", "TP_ID=" + planId,
                 "TRAVEL_BENEFIT_ID=" + benefitId, "BENEFIT_TYPE=Limit", "BENEFIT_LIMIT=50000", "DISPLAY_ORDER=1")["message"]);
-            var mapped = JArray.Parse(Post(http, "api/CommonParamsTravel/CustomPlanBenefitQuery", new { o = "1", a = "33", b = "1", p1 = planId })).Single();
+            var mapped = JArray.Parse(Host.Post(http, "api/CommonParamsTravel/CustomPlanBenefitQuery", new { o = "1", a = "33", b = "1", p1 = planId })).Single();
             Assert.Equal(benefit, (string)mapped["BENEFIT_DESC"]);
-            Assert.Equal(plan, (string)JArray.Parse(Post(http, "api/TravelPolicy/GetPlanInformation", new { o = "1", p1 = planId, p2 = "1" })).Single()["PLAN_NAME"]);
+            Assert.Equal(plan, (string)JArray.Parse(Host.Post(http, "api/TravelPolicy/GetPlanInformation", new { o = "1", p1 = planId, p2 = "1" })).Single()["PLAN_NAME"]);
             Assert.Contains(JArray.Parse(Get(http, "api/AgentAuthority/GetPlans/1/1")), p => (string)p["PLAN_NAME"] == plan);
         }
 
@@ -394,32 +378,32 @@ namespace FenleRex.Tests
                 "LOCK_FLAG=N", "POST_FLAG=N");
             Assert.Equal("Record Saved Successfully", (string)invoice["message"]);
             string invoiceNo = (string)invoice["MaxValue"];
-            Assert.Contains("Add to Detail Sucessfully", Post(http, "api/TravelPolicy/SaveTravelInvoiceDetail", new
+            Assert.Contains("Add to Detail Sucessfully", Host.Post(http, "api/TravelPolicy/SaveTravelInvoiceDetail", new
             {
                 OrgId = 1, BranchId = 1, INVOICE_NO = invoiceNo,
                 InvoiceDetails = new[] { new { ORG_ID = 1, POLICY_NUMBER = policy, TOTAL_CONTRIBUTION = 10000, AGENT_COMMISSION = 10, AGENT_AMOUNT = 1000, TOTAL_PAYABLE = 9000, AGENT = "1", CREATED_BY = "admin" } }
             }));
-            Assert.Equal(policy, (string)JArray.Parse(Post(http, "api/TravelPolicy/LoadTravelInvoiceDetailGrid", new { o = "1", b = "1", p1 = invoiceNo })).Single()["POLICY_NUMBER"]);
-            Assert.Contains("Posted Sucessfully", Post(http, "api/TravelPolicy/UpdateInvoicePostTag", new { OrgId = 1, BranchId = 1, INVOICE_NO = invoiceNo }));
-            Assert.Equal("Y", (string)JArray.Parse(Post(http, "api/TravelPolicy/GetSavedInvoiceHeader", new { o = "1", p1 = invoiceNo, p2 = "1" })).Single()["POST_FLAG"]);
+            Assert.Equal(policy, (string)JArray.Parse(Host.Post(http, "api/TravelPolicy/LoadTravelInvoiceDetailGrid", new { o = "1", b = "1", p1 = invoiceNo })).Single()["POLICY_NUMBER"]);
+            Assert.Contains("Posted Sucessfully", Host.Post(http, "api/TravelPolicy/UpdateInvoicePostTag", new { OrgId = 1, BranchId = 1, INVOICE_NO = invoiceNo }));
+            Assert.Equal("Y", (string)JArray.Parse(Host.Post(http, "api/TravelPolicy/GetSavedInvoiceHeader", new { o = "1", p1 = invoiceNo, p2 = "1" })).Single()["POST_FLAG"]);
 
             var receipt = Save(http, "TravelSetups/TravelPaymentReceipt.aspx", "TableName", "ORG_ID=1", "BRANCH_ID=1", "PR_NO=", "PR_DATE=" + today, "AGENT=1",
                 "INVOICE_NO=" + invoiceNo, "INSTRUMENT_TYPE=CHQ", "INSTRUMENT_NUMBER=" + Unique("CH-"), "INSTRUMENT_DATE=" + today, "INSTRUMENT_AMOUNT=9000");
             Assert.Equal("Record Saved Successfully", (string)receipt["message"]);
             string prNo = (string)receipt["MaxValue"];
-            Assert.Equal("9000", (string)JArray.Parse(Post(http, "api/TravelPolicy/GetTravelReceiptDataAgainstAgent", new { o = "1", b = "1", p1 = "1", p2 = invoiceNo, p3 = prNo })).Single()["PAYABLE_LEFT"]);
-            Assert.Contains("Add to Detail Sucessfully", Post(http, "api/TravelPolicy/SaveTravelPRDetail", new
+            Assert.Equal("9000", (string)JArray.Parse(Host.Post(http, "api/TravelPolicy/GetTravelReceiptDataAgainstAgent", new { o = "1", b = "1", p1 = "1", p2 = invoiceNo, p3 = prNo })).Single()["PAYABLE_LEFT"]);
+            Assert.Contains("Add to Detail Sucessfully", Host.Post(http, "api/TravelPolicy/SaveTravelPRDetail", new
             {
                 OrgId = 1, BranchId = 1, PR_NO = prNo,
                 PRDetails = new[] { new { ORG_ID = 1, INVOICE_NO = invoiceNo, TOTAL_CONTRIBUTION = 10000, TOTAL_PAYABLE = 9000, INSTRUMENT_AMOUNT = "9000", CREATED_BY = "admin" } }
             }));
-            Assert.Equal(9000m, (decimal)JArray.Parse(Post(http, "api/TravelPolicy/LoadTravelPRDetailGrid", new { o = "1", b = "1", p1 = prNo, p2 = invoiceNo })).Single()["INSTRUMENT_AMOUNT"]);
-            Assert.Contains("Posted Sucessfully", Post(http, "api/TravelPolicy/UpdateTravelPolicyPRTag", new { OrgId = 1, BranchId = 1, PR_NO = prNo }));
-            Assert.Contains("Invoice setteled Successfuly", Post(http, "api/TravelPolicy/ClearPR", new { OrgId = 1, BranchId = 1, PR_NO = prNo, INVOICE_NO = invoiceNo, INSTRUMENT_AMOUNT = "9000" }));
-            var pr = JArray.Parse(Post(http, "api/TravelPolicy/GetSavedPRHeader", new { o = "1", b = "1", p1 = prNo })).Single();
+            Assert.Equal(9000m, (decimal)JArray.Parse(Host.Post(http, "api/TravelPolicy/LoadTravelPRDetailGrid", new { o = "1", b = "1", p1 = prNo, p2 = invoiceNo })).Single()["INSTRUMENT_AMOUNT"]);
+            Assert.Contains("Posted Sucessfully", Host.Post(http, "api/TravelPolicy/UpdateTravelPolicyPRTag", new { OrgId = 1, BranchId = 1, PR_NO = prNo }));
+            Assert.Contains("Invoice setteled Successfuly", Host.Post(http, "api/TravelPolicy/ClearPR", new { OrgId = 1, BranchId = 1, PR_NO = prNo, INVOICE_NO = invoiceNo, INSTRUMENT_AMOUNT = "9000" }));
+            var pr = JArray.Parse(Host.Post(http, "api/TravelPolicy/GetSavedPRHeader", new { o = "1", b = "1", p1 = prNo })).Single();
             Assert.Equal("Y", (string)pr["POST_FLAG"]);
             Assert.Equal("Y", (string)pr["SETTLED_TAG"]);
-            Assert.Equal("Y", Scalar("select settled_tag from travel_invoice_header_t where org_id = 1 and branch_id = 1 and invoice_no = :I", new OracleParameter("I", invoiceNo)));
+            Assert.Equal("Y", Db.Scalar("select settled_tag from travel_invoice_header_t where org_id = 1 and branch_id = 1 and invoice_no = :I", new OracleParameter("I", invoiceNo)));
         }
     }
 }

@@ -22,6 +22,13 @@ namespace FenleRex.Tests
 
         public static DataTable Query(string sql, params OracleParameter[] p) { return DB.ExecuteQuery(sql, p); }
 
+        /// <summary>The first column of the first row, or null when there is none.</summary>
+        public static string Scalar(string sql, params OracleParameter[] p)
+        {
+            var t = Query(sql, p);
+            return t.Rows.Count == 0 ? null : t.Rows[0][0].ToString();
+        }
+
         public static int Execute(string sql, params OracleParameter[] p) { return DB.ExecuteDML(sql, p); }
 
         /// <summary>A user who meets every sign-in check; a test then spoils the one it tries.</summary>

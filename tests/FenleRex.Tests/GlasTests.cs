@@ -49,25 +49,6 @@ namespace FenleRex.Tests
 
         static string Digits(int n) { return string.Concat(Guid.NewGuid().ToByteArray().Select(b => (b % 10).ToString())).Substring(0, n); }
 
-        static string Scalar(string sql, params OracleParameter[] p)
-        {
-            var dt = Db.Query(sql, p);
-            return dt.Rows.Count == 0 ? null : dt.Rows[0][0].ToString();
-        }
-
-        static string Post(HttpClient http, string route, object body)
-        {
-            var r = http.PostAsync(route, new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json")).Result;
-            string text = r.Content.ReadAsStringAsync().Result;
-            Assert.True(r.StatusCode == HttpStatusCode.OK || r.StatusCode == HttpStatusCode.BadRequest, route + " answered " + (int)r.StatusCode + ": " + text);
-            return text;
-        }
-
-        static string Message(string answer)
-        {
-            return answer.StartsWith("{") ? (string)JObject.Parse(answer)["message"] : answer.StartsWith("\"") ? JsonConvert.DeserializeObject<string>(answer) : answer;
-        }
-
         static JArray Rows(string answer) { return JArray.Parse(answer); }
 
         /// <summary>A form post, as the underwriting routes read their values from the request's form.</summary>
@@ -78,7 +59,7 @@ namespace FenleRex.Tests
             var r = http.PostAsync(route, new FormUrlEncodedContent(form)).Result;
             string text = r.Content.ReadAsStringAsync().Result;
             Assert.True(r.StatusCode == HttpStatusCode.OK, route + " answered " + (int)r.StatusCode + ": " + text);
-            return Message(text);
+            return Host.Message(text);
         }
 
         static Doc Find(string sub, string type, string endorsement = "0")
@@ -100,7 +81,7 @@ namespace FenleRex.Tests
         static Doc NewDoc(HttpClient http, string type, bool cover)
         {
             string year = DateTime.Today.Year.ToString(), client = Digits(8), sub = "8" + Digits(5);
-            Post(http, "api/GLASPeriods/GenerateGLASPeriods", new { ORG_ID = "1", BRANCH_ID = "1", APPLICATION_ID = App, FISCAL_YEAR = year, FROM_DATE = "01-Jan-" + year });
+            Host.Post(http, "api/GLASPeriods/GenerateGLASPeriods", new { ORG_ID = "1", BRANCH_ID = "1", APPLICATION_ID = App, FISCAL_YEAR = year, FROM_DATE = "01-Jan-" + year });
             Db.Execute("update tk_period_setup_t set undwt_status = 'O', claim_status = 'O' where org_id = 1 and branch_id = 1 and application_id = 11 and fiscal_year = :Y",
                 new OracleParameter("Y", year));
             Db.Execute("insert into glas_client_setup_t (org_id, client_code, client_desc) values (1, :C, :D)", new OracleParameter("C", client), new OracleParameter("D", "Group " + client));
@@ -112,7 +93,7 @@ namespace FenleRex.Tests
                 { "DOCUMENT_YEAR", "" }, { "ISSUE_COUNT", "" }, { "ENDORSEMENT_NO", "" }, { "GDH_DOC_REFERENCE_NO", "" }, { "MASTER_REF_NO", "" },
                 { "COST_CENTER_CODE", "" }, { "GDH_ISSUE_DATE", today }, { "GDH_COMM_DATE", today }, { "GDH_EXPIRY_DATE", DateTime.Today.AddYears(1).AddDays(-1).ToString("dd/MM/yyyy") },
                 { "PPS_PARTY_CODE", client }, { "PAYMENT_MODE", "A" }, { "MAX_AGE_LIMIT", "64" } };
-            string saved = Message(Post(http, "api/DB/SaveDataSecure", new
+            string saved = Host.Message(Host.Post(http, "api/DB/SaveDataSecure", new
             {
                 TableName = FenleRex.DordaTia.Utils.ZealEncryption.Encrypt("TK_DOC_HEADER_T"),
                 child_class = FenleRex.DordaTia.Utils.ZealEncryption.Encrypt("FenleRex.WelneLix.Services.DBServiceChildDocumentEntry"),
@@ -128,7 +109,7 @@ namespace FenleRex.Tests
                     "values (" + d.InsertVals + ", 1, 'Member One', 40, 'M', 500000, 50000, date '1986-01-01', :C)", new OracleParameter("C", "35201" + Digits(8)));
                 Db.Execute("insert into glas_sub_prod_benefit_map_t (org_id, main_product_code, sub_product_code, benefit_code, display_order) values (1, 11, :S, 1, 1)",
                     new OracleParameter("S", sub));
-                if (Scalar("select count(*) from glas_benefit_setup_t where org_id = 1 and application_id = '11' and benefit_code = 1") == "0")
+                if (Db.Scalar("select count(*) from glas_benefit_setup_t where org_id = 1 and application_id = '11' and benefit_code = 1") == "0")
                     Db.Execute("insert into glas_benefit_setup_t (org_id, application_id, benefit_code, benefit_desc) values (1, '11', 1, 'Death Benefit')");
             }
             return d;
@@ -146,18 +127,18 @@ namespace FenleRex.Tests
         {
             var http = Host.BearerClient();
             var q = NewDoc(http, "Q", true);
-            Assert.Equal("Quotation Converted to Policy Successfully", Message(Post(http, "api/DocumentEntry/ConvertToPolicy", q.Posting(new { COVER_TYPE = "WD" }))));
+            Assert.Equal("Quotation Converted to Policy Successfully", Host.Message(Host.Post(http, "api/DocumentEntry/ConvertToPolicy", q.Posting(new { COVER_TYPE = "WD" }))));
             var p = Find(q.Sub, "P");
-            var benefit = Rows(Post(http, "api/DocumentEntry/GetDocBenefits", p.Params())).Single();
+            var benefit = Rows(Host.Post(http, "api/DocumentEntry/GetDocBenefits", p.Params())).Single();
             Assert.Equal("Salary Multiple", (string)benefit["SUMINSUREDESC"]);
             var member = p.Params();
             member["p13"] = "1";
-            var cover = Rows(Post(http, "api/DocumentEntry/GetDocInsuredBenefits", member)).Single();
+            var cover = Rows(Host.Post(http, "api/DocumentEntry/GetDocInsuredBenefits", member)).Single();
             Assert.Equal(500000m, (decimal)cover["SUM_ASSURED"]);
             Assert.Equal(1250m, (decimal)cover["GROSS_CONTRIBUTION"]);
-            var list = Rows(Post(http, "api/DocumentEntry/GetLookUp", new { o = "1", p1 = "P", p2 = "1", p3 = "11", p4 = App, p5 = "G", p6 = "O", p7 = q.Client }));
+            var list = Rows(Host.Post(http, "api/DocumentEntry/GetLookUp", new { o = "1", p1 = "P", p2 = "1", p3 = "11", p4 = App, p5 = "G", p6 = "O", p7 = q.Client }));
             Assert.Equal(1250m, (decimal)list.Single(r => (string)r["GDH_DOC_REFERENCE_NO"] == p.Ref)["GDH_GROSS_PREMIUM"]);
-            Assert.Equal(p.Ref, Scalar("select converted_policy_no from tk_doc_header_t where gdh_doc_reference_no = :R", new OracleParameter("R", q.Ref)));
+            Assert.Equal(p.Ref, Db.Scalar("select converted_policy_no from tk_doc_header_t where gdh_doc_reference_no = :R", new OracleParameter("R", q.Ref)));
         }
 
         /// <summary>The conversion refuses a quotation that has no benefits with the calculation's own message.</summary>
@@ -166,7 +147,7 @@ namespace FenleRex.Tests
         {
             var http = Host.BearerClient();
             var q = NewDoc(http, "Q", false);
-            Assert.Equal("Unable to Convert Ref No. " + q.Ref + ", No Benefits Found", Message(Post(http, "api/DocumentEntry/ConvertToPolicy", q.Posting(new { COVER_TYPE = "WD" }))));
+            Assert.Equal("Unable to Convert Ref No. " + q.Ref + ", No Benefits Found", Host.Message(Host.Post(http, "api/DocumentEntry/ConvertToPolicy", q.Posting(new { COVER_TYPE = "WD" }))));
         }
 
         /// <summary>A quotation is copied and revised: each gives a new reference number with the document's rows.</summary>
@@ -177,11 +158,11 @@ namespace FenleRex.Tests
         {
             var http = Host.BearerClient();
             var q = NewDoc(http, "Q", false);
-            string answer = Message(Post(http, route, q.Posting()));
+            string answer = Host.Message(Host.Post(http, route, q.Posting()));
             Assert.Matches("^New Ref\\. No\\. \\S+ Created Successfully$", answer);
             string newRef = answer.Split(' ')[3];
             Assert.NotEqual(q.Ref, newRef);
-            Assert.Equal("1", Scalar("select count(*) from tk_doc_header_t where gdh_doc_reference_no = :R and sub_product_code = :S",
+            Assert.Equal("1", Db.Scalar("select count(*) from tk_doc_header_t where gdh_doc_reference_no = :R and sub_product_code = :S",
                 new OracleParameter("R", newRef), new OracleParameter("S", q.Sub)));
         }
 
@@ -195,19 +176,19 @@ namespace FenleRex.Tests
         {
             var http = Host.BearerClient();
             var p = NewDoc(http, "P", true);
-            Assert.Equal("Document " + p.Ref + " Posted Successfully", Message(Post(http, "api/DocumentEntry/PostDocument", p.Posting())));
-            Assert.Equal("Y", Scalar("select posting_tag from tk_doc_header_t where gdh_doc_reference_no = :R", new OracleParameter("R", p.Ref)));
-            Assert.Equal("Unable to Process, Document is Posted", Message(Post(http, "api/DocumentEntry/PostDocument", p.Posting())));
+            Assert.Equal("Document " + p.Ref + " Posted Successfully", Host.Message(Host.Post(http, "api/DocumentEntry/PostDocument", p.Posting())));
+            Assert.Equal("Y", Db.Scalar("select posting_tag from tk_doc_header_t where gdh_doc_reference_no = :R", new OracleParameter("R", p.Ref)));
+            Assert.Equal("Unable to Process, Document is Posted", Host.Message(Host.Post(http, "api/DocumentEntry/PostDocument", p.Posting())));
 
-            string answer = Message(Post(http, "api/DocumentEntry/CreateAlteration", p.Posting(new { IsAlteration = true })));
+            string answer = Host.Message(Host.Post(http, "api/DocumentEntry/CreateAlteration", p.Posting(new { IsAlteration = true })));
             var e = Find(p.Sub, "P", "1");
             Assert.Equal("New Alteration No. " + e.Ref + " Created Successfully", answer);
             Assert.NotEqual(p.Ref, e.Ref);
-            var list = Rows(Post(http, "api/DocumentEntry/GetEndorsementNumber", new { o = "1", p1 = "1", p2 = "11", p3 = p.Sub, p4 = "G", p5 = "P", p6 = p.No, p7 = "O", p8 = p.Year, p9 = p.Issue, p10 = App, p11 = "1" }));
+            var list = Rows(Host.Post(http, "api/DocumentEntry/GetEndorsementNumber", new { o = "1", p1 = "1", p2 = "11", p3 = p.Sub, p4 = "G", p5 = "P", p6 = p.No, p7 = "O", p8 = p.Year, p9 = p.Issue, p10 = App, p11 = "1" }));
             Assert.Equal(new[] { 0m, 1m }, list.Select(r => (decimal)r["ENDORSEMENT_NO"]).OrderBy(n => n).ToArray());
             Assert.Contains(list, r => (string)r["ALTERATION_TYPE"] == "Policy Inception");
-            Assert.Equal("Alteration " + e.Ref + " Deleted Successfully", Message(Post(http, "api/DocumentEntry/DeleteAlteration", e.Posting())));
-            Assert.Equal("0", Scalar("select count(*) from tk_doc_header_t where gdh_doc_reference_no = :R and record_type = 'O'", new OracleParameter("R", e.Ref)));
+            Assert.Equal("Alteration " + e.Ref + " Deleted Successfully", Host.Message(Host.Post(http, "api/DocumentEntry/DeleteAlteration", e.Posting())));
+            Assert.Equal("0", Db.Scalar("select count(*) from tk_doc_header_t where gdh_doc_reference_no = :R and record_type = 'O'", new OracleParameter("R", e.Ref)));
         }
 
         /// <summary>A posted policy near expiry is listed for renewal and renewed: a renewal quotation for the next year follows it.</summary>
@@ -216,14 +197,14 @@ namespace FenleRex.Tests
         {
             var http = Host.BearerClient();
             var p = NewDoc(http, "P", true);
-            Post(http, "api/DocumentEntry/PostDocument", p.Posting());
-            var due = Rows(Post(http, "api/PolicyRenewal/GetLookUp", new { o = "1", p1 = "1", p2 = "G", p3 = "11", p4 = p.Client, p5 = "400", a = App }));
+            Host.Post(http, "api/DocumentEntry/PostDocument", p.Posting());
+            var due = Rows(Host.Post(http, "api/PolicyRenewal/GetLookUp", new { o = "1", p1 = "1", p2 = "G", p3 = "11", p4 = p.Client, p5 = "400", a = App }));
             Assert.Contains(due, r => (string)r["GDH_DOC_REFERENCE_NO"] == p.Ref);
-            Assert.Equal("Policy Renewed Successfuly", Message(Post(http, "api/PolicyRenewal/RenewPolicy", p.Posting())));
+            Assert.Equal("Policy Renewed Successfuly", Host.Message(Host.Post(http, "api/PolicyRenewal/RenewPolicy", p.Posting())));
             var q = Find(p.Sub, "Q");
-            Assert.Equal(p.Ref, Scalar("select base_doc_no from tk_doc_header_t where gdh_doc_reference_no = :R", new OracleParameter("R", q.Ref)));
-            Assert.Equal("Y", Scalar("select is_renewal_document from tk_doc_header_t where gdh_doc_reference_no = :R", new OracleParameter("R", q.Ref)));
-            Assert.Equal(DateTime.Today.AddYears(1).Year.ToString(), Scalar("select to_char(gdh_comm_date, 'yyyy') from tk_doc_header_t where gdh_doc_reference_no = :R", new OracleParameter("R", q.Ref)));
+            Assert.Equal(p.Ref, Db.Scalar("select base_doc_no from tk_doc_header_t where gdh_doc_reference_no = :R", new OracleParameter("R", q.Ref)));
+            Assert.Equal("Y", Db.Scalar("select is_renewal_document from tk_doc_header_t where gdh_doc_reference_no = :R", new OracleParameter("R", q.Ref)));
+            Assert.Equal(DateTime.Today.AddYears(1).Year.ToString(), Db.Scalar("select to_char(gdh_comm_date, 'yyyy') from tk_doc_header_t where gdh_doc_reference_no = :R", new OracleParameter("R", q.Ref)));
         }
 
         /// <summary>The point of sale sends a policy document to a quotation of the same client.</summary>
@@ -232,7 +213,7 @@ namespace FenleRex.Tests
         {
             var http = Host.BearerClient();
             var p = NewDoc(http, "P", false);
-            Assert.Equal("Quotation Created Successfully", Message(Post(http, "api/POS/SendToQuotation", p.Posting())));
+            Assert.Equal("Quotation Created Successfully", Host.Message(Host.Post(http, "api/POS/SendToQuotation", p.Posting())));
             Assert.Equal(p.Client, Find(p.Sub, "Q").Client);
         }
 
@@ -253,13 +234,13 @@ namespace FenleRex.Tests
                 "gross_contribution_amount, commission_amount, detail_code) values (" + v + ", 'A', '7', 1, 'M', 18, 64, 9000, 1000, 10000, 500, 1)");
             Db.Execute("insert into glas_doc_insured_items_t (" + k + ", item_no, first_name, age, gender, relation_code, plan_code, date_of_birth, effective_date) " +
                 "values (" + v + ", 1, 'Member One', 40, 'M', 1, 'A', date '1986-01-01', current_date)");
-            Assert.Equal("Calculation Process Executed Successfully", Message(Post(http, "api/DocumentEntry/RunGHCalculationProcess",
+            Assert.Equal("Calculation Process Executed Successfully", Host.Message(Host.Post(http, "api/DocumentEntry/RunGHCalculationProcess",
                 new { Org = 1, ApplicationId = 11, BranchId = 1, RefNo = d.Ref, Issue_Count = d.Issue })));
             var S = new Func<OracleParameter>(() => new OracleParameter("S", d.Sub));
-            Assert.Equal("10000 9000", Scalar("select round(gross_contribution) || ' ' || round(net_contribution) from glas_doc_insured_items_t where sub_product_code = :S", S()));
-            Assert.Equal("100000 10000", Scalar("select sum_assured || ' ' || gross_contribution from glas_doc_insured_benefit_t where sub_product_code = :S and benefit_code = 7", S()));
-            Assert.Equal("10000", Scalar("select round(gross_contribution) from glas_doc_installments_t where sub_product_code = :S", S()));
-            Assert.Equal("10000", Scalar("select gdh_gross_premium from tk_doc_header_t where sub_product_code = :S", S()));
+            Assert.Equal("10000 9000", Db.Scalar("select round(gross_contribution) || ' ' || round(net_contribution) from glas_doc_insured_items_t where sub_product_code = :S", S()));
+            Assert.Equal("100000 10000", Db.Scalar("select sum_assured || ' ' || gross_contribution from glas_doc_insured_benefit_t where sub_product_code = :S and benefit_code = 7", S()));
+            Assert.Equal("10000", Db.Scalar("select round(gross_contribution) from glas_doc_installments_t where sub_product_code = :S", S()));
+            Assert.Equal("10000", Db.Scalar("select gdh_gross_premium from tk_doc_header_t where sub_product_code = :S", S()));
         }
 
         /// <summary>
@@ -274,12 +255,12 @@ namespace FenleRex.Tests
             Db.Execute("insert into glas_doc_insured_benefit_uw_t (" + d.InsertCols + ", item_no, benefit_code, sum_assured) values (" + d.InsertVals + ", 1, 1, 500000)");
             string route = "api/DocumentEntry/1/1/" + d.Ref + "/1/" + d.Issue + "/ReCalculateItems";
             var line = new { ITEM_NO = 1, BENEFIT_CODE = 1, DECISION_CODE = "standard", CHANGED_SA = 600000, ITEM_AGE = 40, EffectiveDate = "" };
-            Assert.Equal("Effective Date cannot be empty. ", Message(Post(http, route, new[] { line })));
-            Assert.Equal("Calculation Process Executed Successfully", Message(Post(http, route, new[] { new { line.ITEM_NO, line.BENEFIT_CODE, line.DECISION_CODE, line.CHANGED_SA,
+            Assert.Equal("Effective Date cannot be empty. ", Host.Message(Host.Post(http, route, new[] { line })));
+            Assert.Equal("Calculation Process Executed Successfully", Host.Message(Host.Post(http, route, new[] { new { line.ITEM_NO, line.BENEFIT_CODE, line.DECISION_CODE, line.CHANGED_SA,
                 line.ITEM_AGE, EffectiveDate = DateTime.Today.ToString("dd/MM/yyyy") } })));
-            Assert.Equal("600000 1500 standard", Scalar("select sum_assured || ' ' || total_gross_contribution || ' ' || decision_code from glas_doc_insured_benefit_uw_t " +
+            Assert.Equal("600000 1500 standard", Db.Scalar("select sum_assured || ' ' || total_gross_contribution || ' ' || decision_code from glas_doc_insured_benefit_uw_t " +
                 "where sub_product_code = :S", new OracleParameter("S", d.Sub)));
-            Assert.Equal("1500", Scalar("select round(gross_contribution) from glas_doc_insured_items_t where sub_product_code = :S", new OracleParameter("S", d.Sub)));
+            Assert.Equal("1500", Db.Scalar("select round(gross_contribution) from glas_doc_insured_items_t where sub_product_code = :S", new OracleParameter("S", d.Sub)));
         }
 
         // ---- underwriting ----
@@ -298,17 +279,17 @@ namespace FenleRex.Tests
             Assert.Equal("Medical Requirement Status Updated  Successfully", Form(http, "api/UnderWriting/InsertChildRecords", d, item));
             var p = d.Params();
             p["p13"] = "1";
-            var req = Rows(Post(http, "api/DocumentEntry/GetDocMedicalRequirements", p)).Single();
+            var req = Rows(Host.Post(http, "api/DocumentEntry/GetDocMedicalRequirements", p)).Single();
             Assert.Equal("Medical Examination", (string)req["DESCRIPTION"]);
             Assert.Equal("Pending", (string)req["SATUSDESC"]);
             p["p14"] = "7";
-            Assert.Equal(new[] { "Blood Test", "ECG" }, Rows(Post(http, "api/DocumentEntry/GetDocMedicalRequirementsDetails", p)).Select(r => (string)r["DESCRIPTION"]).OrderBy(s => s).ToArray());
+            Assert.Equal(new[] { "Blood Test", "ECG" }, Rows(Host.Post(http, "api/DocumentEntry/GetDocMedicalRequirementsDetails", p)).Select(r => (string)r["DESCRIPTION"]).OrderBy(s => s).ToArray());
 
             item["uw_status"] = "N";
             Form(http, "api/UnderWriting/UpdateParentStatus", d, item);
-            Assert.Equal("Completed", (string)Rows(Post(http, "api/DocumentEntry/GetDocMedicalRequirements", p)).Single()["UW_STATUS"]);
+            Assert.Equal("Completed", (string)Rows(Host.Post(http, "api/DocumentEntry/GetDocMedicalRequirements", p)).Single()["UW_STATUS"]);
             Assert.Equal("Genrate Counter Letter  Successfully", Form(http, "api/UnderWriting/GenerateCounterOffer", d, item));
-            Assert.Equal("U Y", Scalar("select item_status || ' ' || counter_offer_tag from glas_doc_insured_items_t where sub_product_code = :S", new OracleParameter("S", d.Sub)));
+            Assert.Equal("U Y", Db.Scalar("select item_status || ' ' || counter_offer_tag from glas_doc_insured_items_t where sub_product_code = :S", new OracleParameter("S", d.Sub)));
         }
 
         // ---- commission ----
@@ -325,11 +306,11 @@ namespace FenleRex.Tests
             var post = new { COMMISSION_CYCLE_ID = cycle, POSTED_DATE = DateTime.Today.ToString("dd/MM/yyyy"), ORG_ID = "1", BRANCH_ID = "1", PRODUCT_CODE = "11",
                 SUB_PRODUCT_CODE = d.Sub, TAKAFUL_TYPE = "G", DOCUMENT_TYPE = "P", DOCUMENT_NO = d.No, RECORD_TYPE = "O", DOCUMENT_YEAR = d.Year, ISSUE_COUNT = d.Issue,
                 APPLICATION_ID = App, ENDORSEMENT_NO = d.Endorsement };
-            Assert.Equal("COMM_PERCENT_SHARE Must be Zero Then Posting ", Message(Post(http, "api/CommissionCycle/PostRecord", post)));
+            Assert.Equal("COMM_PERCENT_SHARE Must be Zero Then Posting ", Host.Message(Host.Post(http, "api/CommissionCycle/PostRecord", post)));
             Db.Execute("update glas_doc_commission_cycle_t set comm_percent_share = 0 where commission_cycle_id = :C", new OracleParameter("C", cycle));
-            Assert.Equal("Posted Sucessfully", Message(Post(http, "api/CommissionCycle/PostRecord", post)));
-            Assert.Equal("Y admin", Scalar("select posting_tag || ' ' || posted_by from glas_doc_commission_cycle_t where commission_cycle_id = :C", new OracleParameter("C", cycle)));
-            Assert.Contains(Rows(Post(http, "api/CommissionCycle/GetLookUp", new { o = "1", a = App })), r => (string)r["MASTER_REF_NO"] == d.Master);
+            Assert.Equal("Posted Sucessfully", Host.Message(Host.Post(http, "api/CommissionCycle/PostRecord", post)));
+            Assert.Equal("Y admin", Db.Scalar("select posting_tag || ' ' || posted_by from glas_doc_commission_cycle_t where commission_cycle_id = :C", new OracleParameter("C", cycle)));
+            Assert.Contains(Rows(Host.Post(http, "api/CommissionCycle/GetLookUp", new { o = "1", a = App })), r => (string)r["MASTER_REF_NO"] == d.Master);
         }
 
         /// <summary>
@@ -351,20 +332,20 @@ namespace FenleRex.Tests
                 TAKAFUL_TYPE = "G", ISSUE_COUNT = 1, ENDORSEMENT_NO = 0, APPLICATION_ID = 11, DOCUMENT_YEAR = d.Year, DOCUMENT_NO = d.No, DOCUMENT_TYPE = "P",
                 GDH_DOC_REFERENCE_NO = d.Ref, AGENT_CODE = agent, COMMISSION_AMOUNT = 125, GROSS_CONTRIBUTION = 1250, RECEIVED_AMOUNT = 1250, COMM_PAYBLE = 125, COMM_PENDING = 125 };
 
-            Assert.Equal("Document Hold Sucessfully", Message(Post(http, "api/CommissionCycleProcessHold/Update", new { ORG_ID = 1, BRANCH_ID = 1, HOLD_STATUS = "Y", HOLD_COMMENT = "check", Details = new[] { line } })));
-            Assert.Equal("Document Is Hold Commision Cannot Be Lock!", Message(Post(http, "api/CommissionCycleProcess/CheckHoldFlagOnLock", new { ORG_ID = 1, BRANCH_ID = 1, Details = new[] { line } })));
-            Assert.Equal("Document Release Sucessfully", Message(Post(http, "api/CommissionCycleProcessHold/Update", new { ORG_ID = 1, BRANCH_ID = 1, HOLD_STATUS = "N", RELEASE_COMMENT = "ok", Details = new[] { line } })));
+            Assert.Equal("Document Hold Sucessfully", Host.Message(Host.Post(http, "api/CommissionCycleProcessHold/Update", new { ORG_ID = 1, BRANCH_ID = 1, HOLD_STATUS = "Y", HOLD_COMMENT = "check", Details = new[] { line } })));
+            Assert.Equal("Document Is Hold Commision Cannot Be Lock!", Host.Message(Host.Post(http, "api/CommissionCycleProcess/CheckHoldFlagOnLock", new { ORG_ID = 1, BRANCH_ID = 1, Details = new[] { line } })));
+            Assert.Equal("Document Release Sucessfully", Host.Message(Host.Post(http, "api/CommissionCycleProcessHold/Update", new { ORG_ID = 1, BRANCH_ID = 1, HOLD_STATUS = "N", RELEASE_COMMENT = "ok", Details = new[] { line } })));
             Assert.Equal("Hold Release", string.Join(" ", Db.Query("select action_type from comm_cycle_proc_hold_history_t where commission_cycle_id = :C order by s_no",
                 new OracleParameter("C", cycle)).Rows.Cast<System.Data.DataRow>().Select(r => r[0].ToString())));
 
-            Assert.Contains(Rows(Post(http, "api/CommissionCycleProcess/GetLookUpForEntry", new { o = "1", p1 = "1" })), r => (string)r["GDH_DOC_REFERENCE_NO"] == d.Ref);
+            Assert.Contains(Rows(Host.Post(http, "api/CommissionCycleProcess/GetLookUpForEntry", new { o = "1", p1 = "1" })), r => (string)r["GDH_DOC_REFERENCE_NO"] == d.Ref);
             Db.Execute("insert into comm_cycle_header_t (org_id, branch_id, batch_no, batch_name, description, batch_date) values (1, 1, :B, :N, 'Receipt batch', current_date)",
                 new OracleParameter("B", batch), new OracleParameter("N", "Batch " + batch));
-            Assert.Equal("Add To Receipt Sucessfully", Message(Post(http, "api/CommissionCycleProcess/SaveDetail", new { ORG_ID = 1, BRANCH_ID = 1, BATCH_NO = batch, Details = new[] { line } })));
-            var saved = Rows(Post(http, "api/CommissionCycleProcess/GetSavedDetail", new { o = "1", p1 = "1", p2 = batch.ToString() })).Single();
+            Assert.Equal("Add To Receipt Sucessfully", Host.Message(Host.Post(http, "api/CommissionCycleProcess/SaveDetail", new { ORG_ID = 1, BRANCH_ID = 1, BATCH_NO = batch, Details = new[] { line } })));
+            var saved = Rows(Host.Post(http, "api/CommissionCycleProcess/GetSavedDetail", new { o = "1", p1 = "1", p2 = batch.ToString() })).Single();
             Assert.Equal(d.Ref, (string)saved["GDH_DOC_REFERENCE_NO"]);
             Assert.Equal("Agent " + agent, (string)saved["AGENT_NAME"]);
-            Assert.Contains(Rows(Post(http, "api/CommissionCycleProcess/GetLookUp", new { o = "1", p1 = "1" })), r => (decimal)r["BATCH_NO"] == batch);
+            Assert.Contains(Rows(Host.Post(http, "api/CommissionCycleProcess/GetLookUp", new { o = "1", p1 = "1" })), r => (decimal)r["BATCH_NO"] == batch);
         }
 
         // ---- settlement and money transfer ----
@@ -381,13 +362,13 @@ namespace FenleRex.Tests
             Db.Execute("insert into tk_doc_settlement_hd_t (org_id, branch_id, sett_no, sett_date, sett_amount, sett_remarks, lock_flag, post_flag) " +
                 "values (1, 1, :N, current_date, 500, 'Group settlement', 'Y', 'N')", new OracleParameter("N", sett));
             var key = new { ORG_ID = 1, BRANCH_ID = 1, SETT_NO = sett };
-            Assert.Equal("PMD Not Found on Settlement", Message(Post(http, "api/SettlementEntryGL/ValidateSettlement", key)));
-            Assert.Equal("Settlement UnLocked Successfully ", Message(Post(http, "api/SettlementEntryGL/UnLockSettlement", key)));
-            Assert.Equal("Settlement Cancelled Successfully", Message(Post(http, "api/SettlementInquiryGL/CancelSettlement", key)));
-            var head = Rows(Post(http, "api/SettlementEntryGL/GetHeaderSavedData", new { o = "1", b = "1", p1 = sett })).Single();
+            Assert.Equal("PMD Not Found on Settlement", Host.Message(Host.Post(http, "api/SettlementEntryGL/ValidateSettlement", key)));
+            Assert.Equal("Settlement UnLocked Successfully ", Host.Message(Host.Post(http, "api/SettlementEntryGL/UnLockSettlement", key)));
+            Assert.Equal("Settlement Cancelled Successfully", Host.Message(Host.Post(http, "api/SettlementInquiryGL/CancelSettlement", key)));
+            var head = Rows(Host.Post(http, "api/SettlementEntryGL/GetHeaderSavedData", new { o = "1", b = "1", p1 = sett })).Single();
             Assert.Equal("N", (string)head["LOCK_FLAG"]);
             string today = DateTime.Today.ToString("dd/MM/yyyy");
-            var row = Rows(Post(http, "api/SettlementInquiryGL/GetLookUp", new { o = "1", p1 = "1", p2 = App, p3 = today, p4 = today, p5 = "Y" }))
+            var row = Rows(Host.Post(http, "api/SettlementInquiryGL/GetLookUp", new { o = "1", p1 = "1", p2 = App, p3 = today, p4 = today, p5 = "Y" }))
                 .Single(r => (decimal)r["SETT_NO"] == decimal.Parse(sett));
             Assert.Equal("Y", (string)row["CANCEL_FLAG"]);
             Assert.Equal(500m, (decimal)row["SETT_AMOUNT"]);
@@ -402,10 +383,10 @@ namespace FenleRex.Tests
             string id = Digits(8);
             Db.Execute("insert into tk_money_transfer_header_t (org_id, branch_id, money_transfer_id, transfer_to_doc_no, transfer_to_amount, money_transfer_desc, transfer_date) " +
                 "values (1, 1, :I, :D, 100, 'Transfer to group policy', current_date)", new OracleParameter("I", id), new OracleParameter("D", d.Master));
-            var head = Rows(Post(http, "api/GLMoneyTransfer/GetSavedHeader", new { o = "1", p1 = "1", p2 = id })).Single();
+            var head = Rows(Host.Post(http, "api/GLMoneyTransfer/GetSavedHeader", new { o = "1", p1 = "1", p2 = id })).Single();
             Assert.Equal(d.Master, (string)head["TRANSFER_TO_DOC_NO"]);
-            Assert.Contains(Rows(Post(http, "api/GLMoneyTransfer/GetLookUp", new { o = "1", p1 = "1" })), r => (string)r["MONEY_TRANSFER_ID"] == id);
-            string answer = Message(Post(http, "api/GLMoneyTransfer/PostRecord", new { ORG_ID = "1", BRANCH_ID = "1", MONEY_TRANSFER_ID = id, TRANSFER_TO_AMOUNT = 100,
+            Assert.Contains(Rows(Host.Post(http, "api/GLMoneyTransfer/GetLookUp", new { o = "1", p1 = "1" })), r => (string)r["MONEY_TRANSFER_ID"] == id);
+            string answer = Host.Message(Host.Post(http, "api/GLMoneyTransfer/PostRecord", new { ORG_ID = "1", BRANCH_ID = "1", MONEY_TRANSFER_ID = id, TRANSFER_TO_AMOUNT = 100,
                 TRANSFER_TO_DOC_NO = d.Master, MoneyTransferDetails = new[] { new { TRANSFER_FROM_DOC_NO = d.Master, TRANSFER_FROM_AMOUNT = 100, SOURCE = "UW" } } }));
             Assert.Equal("sufficient suspense amount not available for transfer in doucment no. " + d.Master, answer);
         }
@@ -422,14 +403,14 @@ namespace FenleRex.Tests
             var http = Host.BearerClient();
             string year = (2200 + new Random().Next(0, 700)).ToString();
             var setup = new { ORG_ID = "1", BRANCH_ID = "1", APPLICATION_ID = App, FISCAL_YEAR = year, FROM_DATE = "01-Jan-" + year };
-            Post(http, "api/GLASPeriods/DeletePeriods", setup);
-            Assert.Equal("Periods for fiscal year generated", Message(Post(http, "api/GLASPeriods/GenerateGLASPeriods", setup)));
-            Assert.Equal("Periods already generated for that fiscal year", Message(Post(http, "api/GLASPeriods/GenerateGLASPeriods", setup)));
-            var periods = Rows(Post(http, "api/GLASPeriods/GetPeriodsDetailData", new { o = "1", p1 = App, p2 = year, p3 = "1" }));
+            Host.Post(http, "api/GLASPeriods/DeletePeriods", setup);
+            Assert.Equal("Periods for fiscal year generated", Host.Message(Host.Post(http, "api/GLASPeriods/GenerateGLASPeriods", setup)));
+            Assert.Equal("Periods already generated for that fiscal year", Host.Message(Host.Post(http, "api/GLASPeriods/GenerateGLASPeriods", setup)));
+            var periods = Rows(Host.Post(http, "api/GLASPeriods/GetPeriodsDetailData", new { o = "1", p1 = App, p2 = year, p3 = "1" }));
             Assert.Equal(12, periods.Count);
             Assert.Equal("01/01/" + year, (string)periods.OrderBy(r => (decimal)r["PERIOND_NUMBER"]).First()["FROM_DATE"]);
-            Assert.Equal("Periods for fiscal year deleted", Message(Post(http, "api/GLASPeriods/DeletePeriods", setup)));
-            Assert.Empty(Rows(Post(http, "api/GLASPeriods/GetPeriodsDetailData", new { o = "1", p1 = App, p2 = year, p3 = "1" })));
+            Assert.Equal("Periods for fiscal year deleted", Host.Message(Host.Post(http, "api/GLASPeriods/DeletePeriods", setup)));
+            Assert.Empty(Rows(Host.Post(http, "api/GLASPeriods/GetPeriodsDetailData", new { o = "1", p1 = App, p2 = year, p3 = "1" })));
         }
 
         /// <summary>The occupation setup lists the group life benefits and an occupation's benefit mapping.</summary>
@@ -443,8 +424,8 @@ namespace FenleRex.Tests
                 new OracleParameter("B", benefit), new OracleParameter("N", name));
             Db.Execute("insert into il_oc_benefit_mapping_t (org_id, application_id, occupation_code, benefit_code, serial_no, loading_rate, effective_start_date) " +
                 "values (1, '11', :O, :B, 1, 15, date '2026-01-01')", new OracleParameter("O", occupation), new OracleParameter("B", benefit));
-            Assert.Contains(Rows(Post(http, "api/OccupationSetup/GetBenefitType", new { o = "1", p1 = App })), r => (string)r["BENEFIT_DESC"] == name);
-            var map = Rows(Post(http, "api/OccupationSetup/CustomQueryForBenefitSetup", new { OrgId = 1, OccupationGroupCode = occupation, AppId = 11 })).Single();
+            Assert.Contains(Rows(Host.Post(http, "api/OccupationSetup/GetBenefitType", new { o = "1", p1 = App })), r => (string)r["BENEFIT_DESC"] == name);
+            var map = Rows(Host.Post(http, "api/OccupationSetup/CustomQueryForBenefitSetup", new { OrgId = 1, OccupationGroupCode = occupation, AppId = 11 })).Single();
             Assert.Equal(name, (string)map["BENEFIT_DESC"]);
             Assert.Equal("01/01/2026", (string)map["EFFECTIVE_START_DATE"]);
         }
@@ -458,7 +439,7 @@ namespace FenleRex.Tests
         public void Lookup_lists_its_setup_rows(string route, string body, string column, string value)
         {
             var http = Host.BearerClient();
-            Assert.Contains(Rows(Post(http, route, JObject.Parse(body))), r => (string)r[column] == value);
+            Assert.Contains(Rows(Host.Post(http, route, JObject.Parse(body))), r => (string)r[column] == value);
         }
 
         /// <summary>The AML inquiry finds a member's documents by the member's CNIC.</summary>
@@ -474,7 +455,7 @@ namespace FenleRex.Tests
                 new OracleParameter("D", doc), new OracleParameter("C", cnic), new OracleParameter("D2", doc));
             Db.Execute("insert into il_doc_client_t (" + keys + ", entry_type, cnic_no, first_name, last_name) values (" + vals + ", 'CL', :C, 'Amina', 'Raza')",
                 new OracleParameter("D", doc), new OracleParameter("C", cnic));
-            var found = JObject.Parse(Post(http, "api/AMLInquiry/GetLookUp", new { o = "1", p1 = cnic }));
+            var found = JObject.Parse(Host.Post(http, "api/AMLInquiry/GetLookUp", new { o = "1", p1 = cnic }));
             var member = ((JArray)found["MemberInformation"]).Single();
             Assert.Equal(doc, (string)member["DOC_REFERENCE_NO"]);
             Assert.Equal("31/12/2035", (string)member["EXPIRY_DATE"]);
@@ -492,7 +473,7 @@ namespace FenleRex.Tests
             Assert.Equal("PK", Encoding.ASCII.GetString(book, 0, 2));
             var form = new MultipartFormDataContent();
             form.Add(new StringContent(JsonConvert.SerializeObject(new { SetupName = "Cost Center Setup", Org = "1", AppendRecords = "Y" })), "DataObj");
-            string answer = Message(http.PostAsync("api/ZealUploadUtility/ExcelUpload", form).Result.Content.ReadAsStringAsync().Result);
+            string answer = Host.Message(http.PostAsync("api/ZealUploadUtility/ExcelUpload", form).Result.Content.ReadAsStringAsync().Result);
             Assert.Equal(FenleRex.WelneLix.Labels.GeneralMessages.no_file_selected, answer);
         }
     }

@@ -37,7 +37,7 @@ namespace FenleRex.Tests
         [Theory, MemberData(nameof(Pages))]
         public void Page_opens_from_the_menu_with_its_form(string path)
         {
-            Assert.NotEqual("0", Scalar("select count(*) from sm_application_menu_t where application_id = 22 and menu_url = :U", new OracleParameter("U", path)));
+            Assert.NotEqual("0", Db.Scalar("select count(*) from sm_application_menu_t where application_id = 22 and menu_url = :U", new OracleParameter("U", path)));
             string html = Host.OpenPage(Host.PageClient(Hcm), path);
             Assert.Contains("data-screen", html);
             Assert.Matches("<(input|select|textarea)[^>]+name=", html);
@@ -61,12 +61,6 @@ namespace FenleRex.Tests
         static string Post(HttpClient http, string route, object body) { return Send(http, HttpMethod.Post, route, Json(body)); }
 
         static string Get(HttpClient http, string route) { return Send(http, HttpMethod.Get, route); }
-
-        static string Scalar(string sql, params OracleParameter[] p)
-        {
-            var t = Db.Query(sql, p);
-            return t.Rows.Count == 0 ? null : t.Rows[0][0].ToString();
-        }
 
         /// <summary>
         /// A screen's generic save or update (api/DB/SaveDataSecure, UpdateDataSecure) as the screen sends it: the
@@ -95,21 +89,21 @@ namespace FenleRex.Tests
                 "Gender=F", "BirthDate=01/02/1990", "DateOfJoining=01/01/2024", "EmployeeStatus=6065", "Active=Y" });
         }
 
-        static string EmployeeId(string number) { return Scalar("select employeeid from employee where org_id = 1 and employeenumber = :N", new OracleParameter("N", number)); }
+        static string EmployeeId(string number) { return Db.Scalar("select employeeid from employee where org_id = 1 and employeenumber = :N", new OracleParameter("N", number)); }
 
         static string NewElement(HttpClient http, string name, int classification)
         {
             Assert.Equal("Record Saved Successfully", Save(http, "HCM/Setups/ElementSetup.aspx", "api/DB/SaveDataSecure", new[] { "ElementID=", "ORG_ID=1",
                 "ElementName=" + name, "ReportingName=" + name, "Classification=" + classification, "GrossElement=" + (classification == 1 ? 1 : 0),
                 "RecurringElement=Y", "OverrideValue=Y", "ProcessingPeriority=1" }));
-            return Scalar("select elementid from payelements where org_id = 1 and elementname = :N", new OracleParameter("N", name));
+            return Db.Scalar("select elementid from payelements where org_id = 1 and elementname = :N", new OracleParameter("N", name));
         }
 
         /// <summary>A payroll calendar of its own with an open and a future month (the payroll screens only run it).</summary>
         static int NewPayroll(string name)
         {
-            int cal = Convert.ToInt32(Scalar("select coalesce(max(payrollcalanderid), 0) + 1 from payrollcalander"));
-            int period = Convert.ToInt32(Scalar("select coalesce(max(payperiodsdatesid), 0) + 1 from paytimeperiodsdates"));
+            int cal = Convert.ToInt32(Db.Scalar("select coalesce(max(payrollcalanderid), 0) + 1 from payrollcalander"));
+            int period = Convert.ToInt32(Db.Scalar("select coalesce(max(payperiodsdatesid), 0) + 1 from paytimeperiodsdates"));
             Db.Execute("insert into payrollcalander (org_id, payrollcalanderid, name) values (1, :C, :N)", new OracleParameter("C", cal), new OracleParameter("N", name));
             Db.Execute("insert into paytimeperiodsdates (org_id, payperiodsdatesid, payrollcalanderid, periodname, periodnumber, periodtype, payrollrunstatus, " +
                 "startdate, enddate, status, publishsalary) select 1, :P + m - 1, :C, 'Month ' || m, m, 1, 0, make_date(2026, m, 1), " +
@@ -118,7 +112,7 @@ namespace FenleRex.Tests
             return cal;
         }
 
-        static int OpenPeriod(int cal) { return Convert.ToInt32(Scalar("select payperiodsdatesid from paytimeperiodsdates where payrollcalanderid = :C and status = 'Open'", new OracleParameter("C", cal))); }
+        static int OpenPeriod(int cal) { return Convert.ToInt32(Db.Scalar("select payperiodsdatesid from paytimeperiodsdates where payrollcalanderid = :C and status = 'Open'", new OracleParameter("C", cal))); }
 
         /// <summary>An employee is made on EmployeeSetup, listed, edited, and given two elements that its list shows.</summary>
         [Fact]
@@ -172,7 +166,7 @@ namespace FenleRex.Tests
             string basic = NewElement(http, "Basic " + u, 1), tax = NewElement(http, "Tax " + u, 2);
             Assert.Equal("Record Saved Successfully", Save(http, "HCM/Setups/ElementSetSetup.aspx", "api/DB/SaveDataSecure",
                 new[] { "ElementSetID=", "ORG_ID=1", "ElementSetName=Set " + u, "Active=1" }, new Dictionary<string, string> { { "custom_field1", basic + "," + tax } }));
-            string set = Scalar("select elementsetid from elementsetheader where elementsetname = :N", new OracleParameter("N", "Set " + u));
+            string set = Db.Scalar("select elementsetid from elementsetheader where elementsetname = :N", new OracleParameter("N", "Set " + u));
             var employees = new[] { Tuple.Create("A" + u, 50000), Tuple.Create("B" + u, 80000) }.Select(e =>
             {
                 NewEmployee(http, e.Item1, "Pay");
@@ -195,7 +189,7 @@ namespace FenleRex.Tests
             Assert.StartsWith("PK", Get(http, "api/TaxRegister/ExportTaxRegister?OrgId=1&PayRollCalanderID=" + cal + "&PayPeriodsDatesID=" + period + "&EmployeeID=0"));
 
             Assert.Contains("Payroll Rollback Successfull", Get(http, "api/RollbackRunPayroll/Rollback?OrgId=1&ElementID=0&PayRollCalanderID=" + cal + "&PayPeriodsDatesID=" + period));
-            Assert.Equal("0", Scalar("select count(*) from elemententriesdetail where payrollcalanderid = :C and payvalue is not null", new OracleParameter("C", cal)));
+            Assert.Equal("0", Db.Scalar("select count(*) from elemententriesdetail where payrollcalanderid = :C and payvalue is not null", new OracleParameter("C", cal)));
             Assert.Contains("Run the payroll of the current period before closing it", Post(http, "api/Payroll/CloseCurrentPeriod", new { OrgId = 1, PayrollCalanderID = cal }));
 
             Post(http, "api/Payroll/RunPayroll", new { OrgId = 1, PayrollCalanderID = cal, PaytimePeriodID = period, ElementSetID = Convert.ToInt32(set) });
@@ -210,7 +204,7 @@ namespace FenleRex.Tests
         public void Self_service_finds_the_signed_in_users_payroll()
         {
             var row = JArray.Parse(Get(Host.PageClient(Hcm), "api/SalarySlip/GetPayRollParams"))[0];
-            Assert.Equal(Scalar("select employeeid from employee where org_id = 1 and officialemail = 'admin@example.com'"), row["EMPLOYEEID"].ToString());
+            Assert.Equal(Db.Scalar("select employeeid from employee where org_id = 1 and officialemail = 'admin@example.com'"), row["EMPLOYEEID"].ToString());
             Assert.Equal("1", row["PAYROLLCALANDERID"].ToString());
         }
 
@@ -223,7 +217,7 @@ namespace FenleRex.Tests
         {
             var http = Host.PageClient(Hcm);
             string u = Unique(), cnic = "42101-" + u;
-            string job = Scalar("select coalesce(max(job_opening_id::numeric), 0) + 1 from rec_job_opening_t where job_opening_id ~ '^[0-9]+$'");
+            string job = Db.Scalar("select coalesce(max(job_opening_id::numeric), 0) + 1 from rec_job_opening_t where job_opening_id ~ '^[0-9]+$'");
             int cal = NewPayroll("Payroll " + u);
             Db.Execute("insert into rec_job_opening_t (org_id, job_opening_id, posting_title, is_bsr) values (1, :J, :T, 'Y')",
                 new OracleParameter("J", job), new OracleParameter("T", "BSR " + u));
@@ -284,17 +278,17 @@ namespace FenleRex.Tests
             Assert.Equal("Record Saved Successfully", Save(http, "HCM/Setups/EndEmployment.aspx", "api/DB/SaveDataSecure",
                 new[] { "EndEmploymentID=", "ORG_ID=1", "EmployeeID=" + id, "NotifyDate=01/01/2026", "LastDate=31/01/2026" }));
             Assert.Contains("E" + u, Post(http, "api/EmployeeSetup/GetEmployeeEnd", new { o = "1" }));
-            Assert.Equal("6066", Scalar("select employeestatus from employee where employeeid = :E", new OracleParameter("E", id)));
+            Assert.Equal("6066", Db.Scalar("select employeestatus from employee where employeeid = :E", new OracleParameter("E", id)));
 
             Assert.Equal("Record Saved Successfully", Save(http, "HCM/Setups/FinalSettlementProcess.aspx", "api/DB/SaveDataSecure",
                 new[] { "FINAL_SETTLMENT_ID=", "ORG_ID=1", "EMPLOYEE_ID=" + id, "NOTIFY_DATE=01/01/2026", "LAST_DATE=31/01/2026", "REMARKS=" + u, "FINAL_SETTLEMENT_TAG=N" }));
-            string fs = Scalar("select final_settlment_id from final_settlement_process_t where employee_id = :E", new OracleParameter("E", id));
+            string fs = Db.Scalar("select final_settlment_id from final_settlement_process_t where employee_id = :E", new OracleParameter("E", id));
             int cal = NewPayroll("Payroll " + u), period = OpenPeriod(cal);
             var run = new { o = "1", p1 = "22", p2 = cal.ToString(), p3 = period.ToString(), p4 = id, p5 = "0", p6 = fs };
             Post(http, "api/EmployeeSetup/RunFinalSettlementProcess", run);
             Assert.Contains("\"FINAL_SETTLEMENT_TAG\":\"Y\"", Post(http, "api/EmployeeSetup/GetEndEmploymentFS", new { o = "1", p1 = "22", p2 = id }));
             Post(http, "api/EmployeeSetup/RunRollBackProcess", run);
-            Assert.Equal("N", Scalar("select final_settlement_tag from final_settlement_process_t where final_settlment_id = :F", new OracleParameter("F", fs)));
+            Assert.Equal("N", Db.Scalar("select final_settlement_tag from final_settlement_process_t where final_settlment_id = :F", new OracleParameter("F", fs)));
         }
 
         /// <summary>Element entries: quick pay of one employee, then purging the element empties the period of it.</summary>

@@ -3,7 +3,10 @@ using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
+using System.Text;
 using System.Text.RegularExpressions;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace FenleRex.Tests
@@ -75,6 +78,24 @@ namespace FenleRex.Tests
             string html = r.Content.ReadAsStringAsync().Result;
             Assert.True(r.StatusCode == HttpStatusCode.OK, path + " answered " + (int)r.StatusCode + ": " + html);
             return html;
+        }
+
+        /// <summary>
+        /// Posts a body to a route as a page's script does (a JSON string as it is, else the object as JSON); the answer
+        /// must be 200 or the 400 of a mistake the code checks.
+        /// </summary>
+        public static string Post(HttpClient http, string route, object body)
+        {
+            var r = http.PostAsync(route, new StringContent(body as string ?? JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json")).Result;
+            string text = r.Content.ReadAsStringAsync().Result;
+            Assert.True(r.StatusCode == HttpStatusCode.OK || r.StatusCode == HttpStatusCode.BadRequest, route + " answered " + (int)r.StatusCode + ": " + text);
+            return text;
+        }
+
+        /// <summary>The message of an answer: a checked mistake's {message}, a JSON string, or the text itself.</summary>
+        public static string Message(string answer)
+        {
+            return answer.StartsWith("{") ? (string)JObject.Parse(answer)["message"] : answer.StartsWith("\"") ? JsonConvert.DeserializeObject<string>(answer) : answer;
         }
 
         /// <summary>Posts a Web Forms page back with its hidden state fields and the given values.</summary>

@@ -41,7 +41,7 @@ namespace FenleRex.Tests
         [Theory, MemberData(nameof(Pages))]
         public void Page_opens_from_the_menu_with_its_form(int app, string path)
         {
-            Assert.NotEqual("0", Scalar("select count(*) from sm_application_menu_t where application_id = :A and menu_url = :U",
+            Assert.NotEqual("0", Db.Scalar("select count(*) from sm_application_menu_t where application_id = :A and menu_url = :U",
                 new OracleParameter("A", app), new OracleParameter("U", path)));
             string html = Host.OpenPage(Host.PageClient(app), path);
             Assert.Contains("data-screen", html);
@@ -50,14 +50,6 @@ namespace FenleRex.Tests
         }
 
         static string Unique(string prefix) { return prefix + " " + Guid.NewGuid().ToString("N").Substring(0, 8); }
-
-        static string Post(HttpClient http, string route, string json)
-        {
-            var r = http.PostAsync(route, new StringContent(json, Encoding.UTF8, "application/json")).Result;
-            string body = r.Content.ReadAsStringAsync().Result;
-            Assert.True(r.StatusCode == HttpStatusCode.OK || r.StatusCode == HttpStatusCode.BadRequest, route + " answered " + (int)r.StatusCode + ": " + body);
-            return body;
-        }
 
         static string Json(object o) { return Newtonsoft.Json.JsonConvert.SerializeObject(o); }
 
@@ -81,16 +73,10 @@ namespace FenleRex.Tests
             columns = columns.Where(c => !c.StartsWith("@")).ToArray();
             body["Columns"] = columns.Select(c => c.Split('=')[0]).ToArray();
             body["Values"] = columns.Select(c => c.Substring(c.IndexOf('=') + 1)).ToArray();
-            return Post(http, "api/DB/SaveDataSecure", Json(body));
+            return Host.Post(http, "api/DB/SaveDataSecure", Json(body));
         }
 
-        static string Scalar(string sql, params OracleParameter[] p)
-        {
-            var t = Db.Query(sql, p);
-            return t.Rows.Count == 0 ? null : t.Rows[0][0].ToString();
-        }
-
-        static string AdminEmployee() { return Scalar("select employeeid from employee where org_id = 1 and officialemail = 'admin@example.com'"); }
+        static string AdminEmployee() { return Db.Scalar("select employeeid from employee where org_id = 1 and officialemail = 'admin@example.com'"); }
 
         /// <summary>A leave type is saved and listed; the same name again and an empty name get the code's messages.</summary>
         [Fact]
@@ -100,7 +86,7 @@ namespace FenleRex.Tests
             string name = Unique("Leave");
             Assert.Contains("Record Saved Successfully", Save(http, "LeaveManagement/LeaveType.aspx", "ORG_ID=1", "LEAVETYPE_ID=", "NAME=" + name,
                 "TYPE=CL", "APPLICABILITY=CY", "FREQUENCY=Y", "MIN_LEAVES=1", "MAX_LEAVES=10", "CONSECUTIVE=", "CONSECUTIVE_VALUES="));
-            Assert.Contains(name, Post(http, "api/LeaveType/GetGridData", "{\"o\":\"1\"}"));
+            Assert.Contains(name, Host.Post(http, "api/LeaveType/GetGridData", "{\"o\":\"1\"}"));
             Assert.Contains("Record Exists with Value: " + name.ToUpper(), Save(http, "LeaveManagement/LeaveType.aspx", "ORG_ID=1", "LEAVETYPE_ID=", "NAME=" + name.ToUpper()));
             Assert.Contains("Please Enter Value for: Leave Type Name", Save(http, "LeaveManagement/LeaveType.aspx", "ORG_ID=1", "LEAVETYPE_ID=", "NAME=", "TYPE=CL"));
         }
@@ -114,10 +100,10 @@ namespace FenleRex.Tests
         {
             var http = Host.PageClient(Hcm);
             string name = Unique("Leave"), emp = AdminEmployee(), year = DateTime.Today.Year.ToString();
-            string supervisor = Scalar("select supervisorno from assignments where org_id = 1 and employeeid = :E", new OracleParameter("E", emp));
+            string supervisor = Db.Scalar("select supervisorno from assignments where org_id = 1 and employeeid = :E", new OracleParameter("E", emp));
             Assert.False(string.IsNullOrEmpty(supervisor), "the seed gives the admin a supervisor");
             Save(http, "LeaveManagement/LeaveType.aspx", "ORG_ID=1", "LEAVETYPE_ID=", "NAME=" + name, "TYPE=CL", "APPLICABILITY=CY", "FREQUENCY=Y", "MAX_LEAVES=10");
-            string type = Scalar("select leavetype_id from lm_leavetype_t where name = :N", new OracleParameter("N", name));
+            string type = Db.Scalar("select leavetype_id from lm_leavetype_t where name = :N", new OracleParameter("N", name));
             Assert.Contains("Record Saved Successfully", Save(http, "LeaveManagement/LeaveHierarchy.aspx", "ORG_ID=1", "HIERARCHY_ID=",
                 "HIERARCHY_MODE=Leave_Hierarchy", "LEAVE_TYPE=" + type, "HIERARCHY_SEQUENCE=1", "HIERARCHY_TYPE=SL", "H_LEVEL=1"));
             Assert.Contains("Record Saved Successfully", Save(http, "LeaveManagement/LeaveCount.aspx", "ORG_ID=1", "LEAVECOUNT_ID=",
@@ -125,21 +111,21 @@ namespace FenleRex.Tests
             string start = DateTime.Today.ToString("dd/MM/yyyy"), end = DateTime.Today.AddDays(1).ToString("dd/MM/yyyy");
             Assert.Contains("Record Saved Successfully", Save(http, "LeaveManagement/LeaveRequest.aspx", "ORG_ID=1", "LEAV_REQ_ID=", "EMPLOYEE_ID=" + emp,
                 "ABS_STATUS=O", "ABS_TYPE=" + type, "START_DATE=" + start, "END_DATE=" + end, "DURATION=2", "ABS_REASON=PER"));
-            string request = Scalar("select leav_req_id from leave_request_t where abs_type = :T", new OracleParameter("T", type));
-            Assert.Contains("Success", Post(http, "api/LeaveRequest/SubmitCustomData", Json(new { ORG_ID = "1", LEAV_REQ_ID = request, EMPLOYEE_ID = emp,
+            string request = Db.Scalar("select leav_req_id from leave_request_t where abs_type = :T", new OracleParameter("T", type));
+            Assert.Contains("Success", Host.Post(http, "api/LeaveRequest/SubmitCustomData", Json(new { ORG_ID = "1", LEAV_REQ_ID = request, EMPLOYEE_ID = emp,
                 ABS_TYPE = type, START_DATE = start, END_DATE = end, DURATION = "2" })));
 
-            var notes = Newtonsoft.Json.Linq.JArray.Parse(Post(http, "api/Notifications/GetGridData", Json(new { o = "1", p1 = supervisor })));
+            var notes = Newtonsoft.Json.Linq.JArray.Parse(Host.Post(http, "api/Notifications/GetGridData", Json(new { o = "1", p1 = supervisor })));
             var note = notes.First(n => n["APPLC_ID"].ToString() == request && n["NOTF_TYPEID"].ToString() == "ACT");
             Assert.Equal("PA", note["APPROV_STATUS"].ToString());
-            Assert.Contains("Success", Post(http, "api/Notifications/SubmitCustomData", Json(new { ORG_ID = "1", NOTIFICATION_ID = note["NOTIFICATION_ID"].ToString(),
+            Assert.Contains("Success", Host.Post(http, "api/Notifications/SubmitCustomData", Json(new { ORG_ID = "1", NOTIFICATION_ID = note["NOTIFICATION_ID"].ToString(),
                 APPLC_ID = request, APP_TYPE = "Leave Request", NOTF_TYPEID = "ACT", FROM_EMPLOYEEID = emp, TO_EMPLOYEEID = supervisor, ABSENCE_TYPE_ID = type,
                 ABSENCE_TYPE = type, CURRENT_SEQUENCE = 1, START_DATE = start, END_DATE = end, REMARKS = "ok" })));
-            Assert.Equal("APRV", Scalar("select aproval_status from leave_request_t where leav_req_id = :R", new OracleParameter("R", request)));
-            Assert.Contains("\"APRVL_STATUS_DESC\":\"Approved\"", Post(http, "api/Notifications/GetNotificationDetails", Json(new { o = "1",
+            Assert.Equal("APRV", Db.Scalar("select aproval_status from leave_request_t where leav_req_id = :R", new OracleParameter("R", request)));
+            Assert.Contains("\"APRVL_STATUS_DESC\":\"Approved\"", Host.Post(http, "api/Notifications/GetNotificationDetails", Json(new { o = "1",
                 p1 = note["NOTIFICATION_ID"].ToString(), p2 = "ACT", p3 = request, p4 = "Leave Request" })));
 
-            var balance = Newtonsoft.Json.Linq.JArray.Parse(Post(http, "api/LeaveCount/GetLeaveBalance", Json(new { o = "1", p1 = year })));
+            var balance = Newtonsoft.Json.Linq.JArray.Parse(Host.Post(http, "api/LeaveCount/GetLeaveBalance", Json(new { o = "1", p1 = year })));
             var row = balance.First(b => b["LEAVE_TYPE"].ToString() == type);
             Assert.Equal(10m, (decimal)row["TOTALCOUNT"]);
             Assert.Equal(2m, (decimal)row["AVAILED"]);
@@ -153,20 +139,20 @@ namespace FenleRex.Tests
             string name = Unique("Course"), emp = AdminEmployee();
             Assert.Contains("Record Saved Successfully", Save(http, "LMS/CourseSetup.aspx", "ORG_ID=1", "COURSE_ID=", "COURSE_CODE=T1", "COURSE_NAME=" + name,
                 "DESCRIPTION=test", "COURSE_ACCESS_TYPE=PU", "SELF_ENROLL_ENABLE=N", "EXTENSION_ALLOWED=N", "COURSE_END_DATE=" + DateTime.Today.AddYears(1).ToString("dd/MM/yyyy")));
-            string course = Scalar("select course_id from lms_course_t where course_name = :N", new OracleParameter("N", name));
+            string course = Db.Scalar("select course_id from lms_course_t where course_name = :N", new OracleParameter("N", name));
             Assert.Contains("Record Exists with Value: " + name, Save(http, "LMS/CourseSetup.aspx", "ORG_ID=1", "COURSE_ID=", "COURSE_NAME=" + name));
             Assert.Contains("Record Saved Successfully", Save(http, "LMS/ModuleSetup.aspx", "ORG_ID=1", "MODULE_MAIN_ID=", "COURSE_ID=" + course,
                 "MODULE_NAME=Introduction", "DISPLAY_ORDER=1", "MODULE_LOCK=U"));
-            string module = Scalar("select module_main_id from lms_course_module_main_t where course_id = :C", new OracleParameter("C", course));
+            string module = Db.Scalar("select module_main_id from lms_course_module_main_t where course_id = :C", new OracleParameter("C", course));
             Assert.Contains("Record Saved Successfully", Save(http, "LMS/CourseModuleSetup.aspx", "ORG_ID=1", "MODULE_ID=", "COURSE_ID=" + course,
                 "MODULE_MAIN_ID=" + module, "MODULE_NAME=Video", "DURATION=10", "DURATION_TYPE=M", "MODULE_LOCK=U"));
-            Assert.Contains("Course Feedback saved", Post(http, "api/CommonParamsLMS/SaveCourseMappedFeedback", Json(new { o = "1", p1 = course, p2 = "1" })));
-            Assert.Contains("Course Published", Post(http, "api/CommonParamsLMS/PublishCourse", Json(new { o = "1", p1 = course })));
-            Assert.Contains("Mapped", Post(http, "api/CommonParamsLMS/BulkAssignCourse", Json(new { o = "1", p1 = course, p2 = emp })));
+            Assert.Contains("Course Feedback saved", Host.Post(http, "api/CommonParamsLMS/SaveCourseMappedFeedback", Json(new { o = "1", p1 = course, p2 = "1" })));
+            Assert.Contains("Course Published", Host.Post(http, "api/CommonParamsLMS/PublishCourse", Json(new { o = "1", p1 = course })));
+            Assert.Contains("Mapped", Host.Post(http, "api/CommonParamsLMS/BulkAssignCourse", Json(new { o = "1", p1 = course, p2 = emp })));
 
-            Assert.Contains(name, Post(http, "api/CommonParamsLMS/CustomQueryForMyCourses", Json(new { o = "1", p1 = emp })));
-            Assert.Contains(name, Post(http, "api/CommonParamsLMS/GetLearnerCourseDetail", Json(new { o = "1", p1 = course, p2 = emp })));
-            Assert.Contains("Introduction", Post(http, "api/CommonParamsLMS/GetAgentCourseModule", Json(new { o = "1", p1 = course, p2 = emp })));
+            Assert.Contains(name, Host.Post(http, "api/CommonParamsLMS/CustomQueryForMyCourses", Json(new { o = "1", p1 = emp })));
+            Assert.Contains(name, Host.Post(http, "api/CommonParamsLMS/GetLearnerCourseDetail", Json(new { o = "1", p1 = course, p2 = emp })));
+            Assert.Contains("Introduction", Host.Post(http, "api/CommonParamsLMS/GetAgentCourseModule", Json(new { o = "1", p1 = course, p2 = emp })));
         }
 
         /// <summary>A job opening is posted and listed; an application for it is saved, submitted and listed for screening; a second one is refused.</summary>
@@ -177,16 +163,16 @@ namespace FenleRex.Tests
             string title = Unique("Clerk"), cnic = Guid.NewGuid().ToString("N").Substring(0, 13);
             Assert.Contains("Record Saved Successfully", Save(http, "JobOpening/JobOpening.aspx", "ORG_ID=1", "JOB_OPENING_ID=", "POSTING_TITLE=" + title,
                 "JOB_OPENING_STATUS=O", "NO_OF_APPLICATION=1", "PUBLISH_DATE=" + DateTime.Today.ToString("dd/MM/yyyy"), "TARGET_DATE=" + DateTime.Today.AddMonths(1).ToString("dd/MM/yyyy")));
-            Assert.Contains(title, Post(http, "api/CommonParamsRecruitment/GetJobPosting", "{\"o\":\"1\"}"));
-            string job = Scalar("select job_opening_id from rec_job_opening_t where posting_title = :T", new OracleParameter("T", title));
+            Assert.Contains(title, Host.Post(http, "api/CommonParamsRecruitment/GetJobPosting", "{\"o\":\"1\"}"));
+            string job = Db.Scalar("select job_opening_id from rec_job_opening_t where posting_title = :T", new OracleParameter("T", title));
 
             var application = new { ORG_ID = "1", APPLIED_FOR = int.Parse(job), FIRSTNAME = "Test", LAST_NAME = "Applicant", CNIC = cnic, DOB = "01/01/1990",
                 CNIC_ISSUE_DATE = "01/01/2015", CNIC_EXPIRY_DATE = "01/01/2030", PERSNL_EMAIL = "applicant@example.com", CANDIDATE_STATUS = "1", GENDER = "M" };
-            string candidate = Post(http, "api/JobOpeningSetup/SaveApplicantInfo", Json(application));
+            string candidate = Host.Post(http, "api/JobOpeningSetup/SaveApplicantInfo", Json(application));
             Assert.Matches("^[1-9][0-9]*$", candidate);
-            Assert.Contains("Application Submitted", Post(http, "api/JobOpeningSetup/SubmitApplication", Json(new { p1 = "1", p2 = candidate })));
-            Assert.Contains(cnic, Post(http, "api/CandidateSetup/GetScreeningGrid", Json(new { o = "1", p2 = "16", p6 = job, p9 = "Y" })));
-            Assert.Contains("Already applied for this job.", Post(http, "api/JobOpeningSetup/SaveApplicantInfo", Json(application)));
+            Assert.Contains("Application Submitted", Host.Post(http, "api/JobOpeningSetup/SubmitApplication", Json(new { p1 = "1", p2 = candidate })));
+            Assert.Contains(cnic, Host.Post(http, "api/CandidateSetup/GetScreeningGrid", Json(new { o = "1", p2 = "16", p6 = job, p9 = "Y" })));
+            Assert.Contains("Already applied for this job.", Host.Post(http, "api/JobOpeningSetup/SaveApplicantInfo", Json(application)));
         }
 
         /// <summary>A job is posted and a candidate applies and submits (the steps above); the application id is returned.</summary>
@@ -194,18 +180,18 @@ namespace FenleRex.Tests
         {
             Save(http, "JobOpening/JobOpening.aspx", "ORG_ID=1", "JOB_OPENING_ID=", "POSTING_TITLE=" + title, "JOB_OPENING_STATUS=O", "NO_OF_APPLICATION=1",
                 "PUBLISH_DATE=" + DateTime.Today.ToString("dd/MM/yyyy"), "TARGET_DATE=" + DateTime.Today.AddMonths(1).ToString("dd/MM/yyyy"));
-            job = Scalar("select job_opening_id from rec_job_opening_t where posting_title = :T", new OracleParameter("T", title));
-            string candidate = Post(http, "api/JobOpeningSetup/SaveApplicantInfo", Json(new { ORG_ID = "1", APPLIED_FOR = int.Parse(job), FIRSTNAME = "Test",
+            job = Db.Scalar("select job_opening_id from rec_job_opening_t where posting_title = :T", new OracleParameter("T", title));
+            string candidate = Host.Post(http, "api/JobOpeningSetup/SaveApplicantInfo", Json(new { ORG_ID = "1", APPLIED_FOR = int.Parse(job), FIRSTNAME = "Test",
                 LAST_NAME = "Applicant", CNIC = cnic, DOB = "01/01/1990", CNIC_ISSUE_DATE = "01/01/2015", CNIC_EXPIRY_DATE = "01/01/2030",
                 PERSNL_EMAIL = "applicant@example.com", CANDIDATE_STATUS = "1", GENDER = "M" }));
-            Post(http, "api/JobOpeningSetup/SubmitApplication", Json(new { p1 = "1", p2 = candidate }));
+            Host.Post(http, "api/JobOpeningSetup/SubmitApplication", Json(new { p1 = "1", p2 = candidate }));
             return candidate;
         }
 
         /// <summary>The generic save of a recruitment table without a screen (its name encrypted as the screens carry it).</summary>
         static string SaveTable(HttpClient http, string table, string sno, params string[] cols)
         {
-            return Post(http, "api/DB/SaveDataSecure", Json(new Dictionary<string, object> {
+            return Host.Post(http, "api/DB/SaveDataSecure", Json(new Dictionary<string, object> {
                 { "TableName", FenleRex.DordaTia.Utils.ZealEncryption.Encrypt(table) }, { "snofield", sno }, { "datefields", "INTRVIEW_DATE" },
                 { "Columns", cols.Select(c => c.Split('=')[0]).ToArray() }, { "Values", cols.Select(c => c.Substring(c.IndexOf('=') + 1)).ToArray() } }));
         }
@@ -217,11 +203,11 @@ namespace FenleRex.Tests
             var http = Host.PageClient(Rec);
             string cnic = Guid.NewGuid().ToString("N").Substring(0, 13), job, application = Apply(http, Unique("Typist"), cnic, out job);
             var screening = Json(new { o = "1", p2 = "16", p6 = job, p9 = "Y" });
-            Assert.Contains("Candidate Marked Irrelevant Successfuly", Post(http, "api/CandidateSetup/MarkCandidateIrrelevant", Json(new { o = "1", p1 = application })));
-            Assert.Equal("0", Newtonsoft.Json.Linq.JArray.Parse(Post(http, "api/CandidateSetup/GetScreeningGrid", screening)).Single()["IS_VALID"].ToString());
-            Assert.Contains("Candidate Marked Relevant Successfuly", Post(http, "api/CandidateSetup/MarkCandidateRelevant", Json(new { o = "1", p1 = application })));
-            Assert.Equal("1", Newtonsoft.Json.Linq.JArray.Parse(Post(http, "api/CandidateSetup/GetScreeningGrid", screening)).Single()["IS_VALID"].ToString());
-            Assert.Contains(cnic, Post(http, "api/CandidateSetup/GetGridData", Json(new { o = "1", p2 = "16", p11 = "0" })));
+            Assert.Contains("Candidate Marked Irrelevant Successfuly", Host.Post(http, "api/CandidateSetup/MarkCandidateIrrelevant", Json(new { o = "1", p1 = application })));
+            Assert.Equal("0", Newtonsoft.Json.Linq.JArray.Parse(Host.Post(http, "api/CandidateSetup/GetScreeningGrid", screening)).Single()["IS_VALID"].ToString());
+            Assert.Contains("Candidate Marked Relevant Successfuly", Host.Post(http, "api/CandidateSetup/MarkCandidateRelevant", Json(new { o = "1", p1 = application })));
+            Assert.Equal("1", Newtonsoft.Json.Linq.JArray.Parse(Host.Post(http, "api/CandidateSetup/GetScreeningGrid", screening)).Single()["IS_VALID"].ToString());
+            Assert.Contains(cnic, Host.Post(http, "api/CandidateSetup/GetGridData", Json(new { o = "1", p2 = "16", p11 = "0" })));
         }
 
         /// <summary>An interview of a relevant candidate for the job is saved and listed with the job's title; the candidate's jobs list it.</summary>
@@ -230,13 +216,13 @@ namespace FenleRex.Tests
         {
             var http = Host.PageClient(Rec);
             string title = Unique("Driver"), cnic = Guid.NewGuid().ToString("N").Substring(0, 13), interview = Unique("Interview"), job;
-            Post(http, "api/CandidateSetup/MarkCandidateRelevant", Json(new { o = "1", p1 = Apply(http, title, cnic, out job) }));
-            string candidate = Scalar("select candidate_id from candidate where org_id = 1 and cnic = :C", new OracleParameter("C", cnic));
+            Host.Post(http, "api/CandidateSetup/MarkCandidateRelevant", Json(new { o = "1", p1 = Apply(http, title, cnic, out job) }));
+            string candidate = Db.Scalar("select candidate_id from candidate where org_id = 1 and cnic = :C", new OracleParameter("C", cnic));
             Assert.Contains("Record Saved Successfully", SaveTable(http, "REC_INTERVIEW_T", "INTERVIEW_ID", "ORG_ID=1", "INTERVIEW_ID=", "INTERVIEW_NAME=" + interview,
                 "CANDIDATE_NAME=" + candidate, "POSTING_TITLE=" + job, "INTRVIEW_DATE=" + DateTime.Today.AddDays(7).ToString("dd/MM/yyyy")));
-            var row = Newtonsoft.Json.Linq.JArray.Parse(Post(http, "api/RecInterview/GetCustomGridData", "{\"o\":\"1\"}")).Single(r => r["INTERVIEW_NAME"].ToString() == interview);
+            var row = Newtonsoft.Json.Linq.JArray.Parse(Host.Post(http, "api/RecInterview/GetCustomGridData", "{\"o\":\"1\"}")).Single(r => r["INTERVIEW_NAME"].ToString() == interview);
             Assert.Equal(title, row["JOBNAME"].ToString());
-            Assert.Contains(title, Post(http, "api/RecInterview/GetJobPosting", Json(new { o = "1", p1 = candidate })));
+            Assert.Contains(title, Host.Post(http, "api/RecInterview/GetJobPosting", Json(new { o = "1", p1 = candidate })));
         }
 
         /// <summary>
@@ -248,18 +234,18 @@ namespace FenleRex.Tests
         {
             var http = Host.PageClient(Rec);
             string title = Unique("Guard"), cnic = Guid.NewGuid().ToString("N").Substring(0, 13), interview = Unique("Interview"), emp = AdminEmployee(), job;
-            Post(http, "api/CandidateSetup/MarkCandidateRelevant", Json(new { o = "1", p1 = Apply(http, title, cnic, out job) }));
-            string candidate = Scalar("select candidate_id from candidate where org_id = 1 and cnic = :C", new OracleParameter("C", cnic));
+            Host.Post(http, "api/CandidateSetup/MarkCandidateRelevant", Json(new { o = "1", p1 = Apply(http, title, cnic, out job) }));
+            string candidate = Db.Scalar("select candidate_id from candidate where org_id = 1 and cnic = :C", new OracleParameter("C", cnic));
             SaveTable(http, "REC_INTERVIEW_T", "INTERVIEW_ID", "ORG_ID=1", "INTERVIEW_ID=", "INTERVIEW_NAME=" + interview, "CANDIDATE_NAME=" + candidate, "POSTING_TITLE=" + job);
-            string id = Scalar("select interview_id from rec_interview_t where interview_name = :N", new OracleParameter("N", interview));
+            string id = Db.Scalar("select interview_id from rec_interview_t where interview_name = :N", new OracleParameter("N", interview));
             Assert.Contains("Record Saved Successfully", SaveTable(http, "REC_INTERVIEWER_T", null, "ORG_ID=1", "INTERVIEW_ID=" + id, "INTERVIEWER=" + emp,
                 "ASSESSMENT_ID=1", "FILL_ASSESSMENT_TAG=Y"));
-            Assert.Contains("Feedback submitted Successfully", Post(http, "api/AssessmentSetup/SaveFeedbackQuestionAnswer", Json(new { ORG_ID = "1", INTERVIEW_ID = id,
+            Assert.Contains("Feedback submitted Successfully", Host.Post(http, "api/AssessmentSetup/SaveFeedbackQuestionAnswer", Json(new { ORG_ID = "1", INTERVIEW_ID = id,
                 CANDIDATE_ID = candidate, ASSESSMENT_ID = "1", INTERVIEWR_ID = emp, EXTRA_COMMENTS = "fit", SUBMIT = "Y", QuestionList = new[] { new { QUESTION_ID = 1, ANSWER = "Good" } } })));
-            Assert.Contains("\"ANSWER\":\"Good\"", Post(http, "api/AssessmentSetup/GetFeedbackAnswers", Json(new { o = "1", p1 = "1", p2 = candidate, p3 = emp, p4 = id })));
-            Assert.Contains("\"EXTRA_COMMENTS\":\"fit\"", Post(http, "api/AssessmentSetup/GetSubmittedCandidateAssessment", Json(new { o = "1", p1 = id })));
-            Assert.Contains("Decision Saved.", Post(http, "api/AssessmentSetup/SaveAdminDecision", Json(new { ORG_ID = "1", INTERVIEW_ID = id, ADMIN_DECISION = "H" })));
-            var row = Newtonsoft.Json.Linq.JArray.Parse(Post(http, "api/AssessmentSetup/GetAssessmentDashboard", Json(new { o = "1", a = "16", p1 = job }))).Single();
+            Assert.Contains("\"ANSWER\":\"Good\"", Host.Post(http, "api/AssessmentSetup/GetFeedbackAnswers", Json(new { o = "1", p1 = "1", p2 = candidate, p3 = emp, p4 = id })));
+            Assert.Contains("\"EXTRA_COMMENTS\":\"fit\"", Host.Post(http, "api/AssessmentSetup/GetSubmittedCandidateAssessment", Json(new { o = "1", p1 = id })));
+            Assert.Contains("Decision Saved.", Host.Post(http, "api/AssessmentSetup/SaveAdminDecision", Json(new { ORG_ID = "1", INTERVIEW_ID = id, ADMIN_DECISION = "H" })));
+            var row = Newtonsoft.Json.Linq.JArray.Parse(Host.Post(http, "api/AssessmentSetup/GetAssessmentDashboard", Json(new { o = "1", a = "16", p1 = job }))).Single();
             Assert.Equal("Hired", row["ADMIN_DECISION"].ToString());
         }
 
@@ -270,10 +256,10 @@ namespace FenleRex.Tests
             var http = Host.PageClient(Rec);
             string title = Unique("Cook"), name = Unique("Referred"), job;
             Apply(http, title, Guid.NewGuid().ToString("N").Substring(0, 13), out job);
-            string user = Scalar("select userid from sm_users_t where username = 'admin'");
+            string user = Db.Scalar("select userid from sm_users_t where username = 'admin'");
             Assert.Contains("Record Saved Successfully", SaveTable(http, "REC_REFERAL_T", null, "ORG_ID=1", "FIRST_NAME=" + name, "LAST_NAME=Person",
                 "JOBPOSTING=" + job, "REFERRED_BY=" + user, "RELATIONSHIP=FR"));
-            var row = Newtonsoft.Json.Linq.JArray.Parse(Post(http, "api/ReferralSetup/GetCustomValues", "{\"o\":\"1\"}")).Single(r => r["FIRST_NAME"].ToString() == name);
+            var row = Newtonsoft.Json.Linq.JArray.Parse(Host.Post(http, "api/ReferralSetup/GetCustomValues", "{\"o\":\"1\"}")).Single(r => r["FIRST_NAME"].ToString() == name);
             Assert.Equal("Friend", row["REFERRAL_RELATION_DESC"].ToString());
             Assert.Equal(title, row["JOB_TITLE_DESC"].ToString());
             var noFile = new MultipartFormDataContent();
@@ -288,15 +274,15 @@ namespace FenleRex.Tests
             string shift = Unique("Shift"), exception = Unique("Late"), holiday = Unique("Holiday");
             Assert.Contains("Record Saved Successfully", Save(http, "AttendanceSetup/ShiftSetup.aspx", "ORG_ID=1", "SHIFT_ID=", "SHIFT_NAME=" + shift,
                 "ON_DUTY_HR=9", "ON_DUTY_MN=0", "OFF_DUTY_HR=17", "OFF_DUTY_MN=0"));
-            Assert.Contains(shift, Post(http, "api/ShiftSetup/GetShifts", "{\"o\":\"1\"}"));
+            Assert.Contains(shift, Host.Post(http, "api/ShiftSetup/GetShifts", "{\"o\":\"1\"}"));
             Assert.Contains("Record Saved Successfully", Save(http, "AttendanceSetup/ExceptionSetup.aspx", "ORG_ID=1", "EXCP_ID=", "EXCEPTION_NAME=" + exception));
-            Assert.Contains(exception, Post(http, "api/HRView/Exceptions", "{\"o\":\"1\"}"));
+            Assert.Contains(exception, Host.Post(http, "api/HRView/Exceptions", "{\"o\":\"1\"}"));
             Assert.Contains("Record Saved Successfully", Save(http, "AttendanceSetup/HolidaySetup.aspx", "ORG_ID=1", "HOLIDAY_NAME=" + holiday, "HOLD_DATE=25/12/2030"));
-            Assert.Contains(holiday, Post(http, "api/HolidaySetup/GridData", "{\"o\":\"1\"}"));
+            Assert.Contains(holiday, Host.Post(http, "api/HolidaySetup/GridData", "{\"o\":\"1\"}"));
             Save(http, "AttendanceSetup/AttendanceRules.aspx", "ORG_ID=1", "RULE_ID=", "WEEK_START_DAY=2", "IS_ACTIVE=Y", "WEEKEND_SET=", "WEEKEND_SET_VALUES=", "@MappingValues1=1,7");
             Assert.Contains("Unable to save record because an Active Attendance Rule already exists.", Save(http, "AttendanceSetup/AttendanceRules.aspx",
                 "ORG_ID=1", "RULE_ID=", "WEEK_START_DAY=2", "IS_ACTIVE=Y", "WEEKEND_SET=", "WEEKEND_SET_VALUES=", "@MappingValues1=1,7"));
-            Assert.Contains("\"IS_ACTIVE\":\"Y\"", Post(http, "api/AttendanceRule/GridData", "{\"o\":\"1\"}"));
+            Assert.Contains("\"IS_ACTIVE\":\"Y\"", Host.Post(http, "api/AttendanceRule/GridData", "{\"o\":\"1\"}"));
         }
 
         /// <summary>The admin's authority is delegated to the supervisor for some days and the delegation is listed.</summary>
@@ -304,11 +290,11 @@ namespace FenleRex.Tests
         public void Authority_delegation_is_saved_and_listed()
         {
             var http = Host.PageClient(Hcm);
-            string emp = AdminEmployee(), supervisor = Scalar("select supervisorno from assignments where org_id = 1 and employeeid = :E", new OracleParameter("E", emp));
+            string emp = AdminEmployee(), supervisor = Db.Scalar("select supervisorno from assignments where org_id = 1 and employeeid = :E", new OracleParameter("E", emp));
             string from = DateTime.Today.AddDays(new Random().Next(100, 5000)).ToString("dd/MM/yyyy");
             Assert.Contains("Record Saved Successfully", Save(http, "LeaveManagement/AuthorityDelegation.aspx", "ORG_ID=1", "FROM_EMP=" + emp, "TO_EMP=" + supervisor,
                 "FROM_DATE=" + from, "TO_DATE=" + from));
-            Assert.Contains("\"FROM_DATE\":\"" + from + "\"", Post(http, "api/AuthorityDelegation/GetGridData", "{\"o\":\"1\"}"));
+            Assert.Contains("\"FROM_DATE\":\"" + from + "\"", Host.Post(http, "api/AuthorityDelegation/GetGridData", "{\"o\":\"1\"}"));
         }
 
         /// <summary>A candidate is saved and listed; a second candidate with the same CNIC gets the code's message.</summary>
@@ -319,7 +305,7 @@ namespace FenleRex.Tests
             string cnic = Guid.NewGuid().ToString("N").Substring(0, 13);
             Assert.Contains("Record Saved Successfully", Save(http, "Candidate/CandidateSetup.aspx", "ORG_ID=1", "CANDIDATE_ID=", "FIRSTNAME=Test", "LAST_NAME=Candidate",
                 "CNIC=" + cnic, "DOB=01/01/1995", "GENDER=F", "CANDIDATE_STATUS=1", "PERSNL_EMAIL=candidate@example.com"));
-            Assert.Contains(cnic, Post(http, "api/CandidateSetup/GetGridData", Json(new { o = "1", p2 = "16", p11 = "0" })));
+            Assert.Contains(cnic, Host.Post(http, "api/CandidateSetup/GetGridData", Json(new { o = "1", p2 = "16", p11 = "0" })));
             Assert.Contains("Candidate already exists with same CNIC", Save(http, "Candidate/CandidateSetup.aspx", "ORG_ID=1", "CANDIDATE_ID=", "FIRSTNAME=Other", "CNIC=" + cnic));
         }
 
@@ -343,7 +329,7 @@ namespace FenleRex.Tests
             string question = Unique("Question");
             Assert.Contains("Record Saved Successfully", Save(http, "LMS/QustionBankSetup.aspx", "ORG_ID=1", "QUESTION_ID=", "QUEST_DESCRIPTION=" + question,
                 "QUEST_TYPE=MCQ", "SCORE=1", "DISPLAY_ORDER=1", "ACTIVE=Y", "@custom_field1=1"));
-            string list = Post(http, "api/CommonParamsLMS/GetQuestionBank", Json(new { o = "1", a = "28" }));
+            string list = Host.Post(http, "api/CommonParamsLMS/GetQuestionBank", Json(new { o = "1", a = "28" }));
             Assert.Contains(question, list);
             Assert.Contains("Multiple choice", list);
         }
@@ -355,12 +341,12 @@ namespace FenleRex.Tests
             var http = Host.PageClient(Lms);
             string name = Unique("Course"), note = Unique("Note"), emp = AdminEmployee();
             Save(http, "LMS/CourseSetup.aspx", "ORG_ID=1", "COURSE_ID=", "COURSE_CODE=T2", "COURSE_NAME=" + name, "COURSE_ACCESS_TYPE=PR");
-            string course = Scalar("select course_id from lms_course_t where course_name = :N", new OracleParameter("N", name));
+            string course = Db.Scalar("select course_id from lms_course_t where course_name = :N", new OracleParameter("N", name));
             Assert.Contains("Record Saved Successfully", Save(http, "LMS/CourseNoteSetup.aspx", "ORG_ID=1", "NOTE_ID=", "COURSE_ID=" + course, "NOTE_TITLE=" + note, "NOTE_DESCRIPTION=read"));
-            Assert.Contains(note, Post(http, "api/CommonParamsLMS/GetCourseNotes", Json(new { o = "1", p1 = course })));
+            Assert.Contains(note, Host.Post(http, "api/CommonParamsLMS/GetCourseNotes", Json(new { o = "1", p1 = course })));
             Assert.Contains("Record Saved Successfully", Save(http, "LMS/CourseTeamSetup.aspx", "ORG_ID=1", "COURSE_ID=" + course, "PERSON_ID=" + emp,
                 "JOINING_DATE=" + DateTime.Today.ToString("dd/MM/yyyy"), "IS_ADMIN=N", "MAX_QUIZ_ATTEMPTS=2"));
-            Assert.Contains("EMP-0001", Post(http, "api/CommonParamsLMS/CustomQueryCourseTeam", Json(new { o = "1", p1 = course })));
+            Assert.Contains("EMP-0001", Host.Post(http, "api/CommonParamsLMS/CustomQueryCourseTeam", Json(new { o = "1", p1 = course })));
         }
         /// <summary>
         /// Performance templates and plans, saved through the generic save of their tables (the code's own encryption of
@@ -372,7 +358,7 @@ namespace FenleRex.Tests
         public void Objective_template_and_plan_are_saved_and_listed()
         {
             var http = Host.PageClient(Hcm);
-            Func<string, string, string, string[], string> save = (table, child, sno, cols) => Post(http, "api/DB/SaveDataSecure", Json(new Dictionary<string, object> {
+            Func<string, string, string, string[], string> save = (table, child, sno, cols) => Host.Post(http, "api/DB/SaveDataSecure", Json(new Dictionary<string, object> {
                 { "TableName", FenleRex.DordaTia.Utils.ZealEncryption.Encrypt(table) }, { "snofield", sno },
                 { "datefields", "START_DATE,END_DATE,OBJECTIVE_SETTING_END_DATE,APPRAISAL_START_DATE,APPRAISAL_END_DATE" },
                 { "child_class", child == null ? null : FenleRex.DordaTia.Utils.ZealEncryption.Encrypt("FenleRex.WelneLix.Services." + child) },
@@ -388,9 +374,9 @@ namespace FenleRex.Tests
                 "PLAN_NAME=" + plan, "PLAN_YEAR=" + year, "PLAN_STATUS=O", "COMPETENCY_PERCENTAGE=40", "OBJECTIVE_PERCENTAGE=60", "WEIGHTAGE_TYPE=P",
                 "APPRAISAL_END_DATE=31/12/" + year }.Concat(dates).ToArray()));
             Assert.Contains(plan, http.GetStringAsync("api/PlanMapping/GetPlans?o=1").Result);
-            string planId = Scalar("select plan_setup_id from hr_plan_setup_t where plan_name = :N", new OracleParameter("N", plan));
+            string planId = Db.Scalar("select plan_setup_id from hr_plan_setup_t where plan_name = :N", new OracleParameter("N", plan));
             Assert.Contains("Record Saved Successfully", save("HR_EMPLOYEE_PLAN_MAPPING_T", "DBServiceChildEmployeePlanMapping", null, new[] { "ORG_ID=1", "PLAN_SETUP_ID=" + planId }));
-            Assert.Contains("Plan published successfuly", Post(http, "api/PlanMapping/PublishPlan/1/" + planId, "{}"));
+            Assert.Contains("Plan published successfuly", Host.Post(http, "api/PlanMapping/PublishPlan/1/" + planId, "{}"));
             Assert.Contains(plan, http.GetStringAsync("api/MyPerformancePlan/GetPlanTemplates?o=1").Result);
             Assert.Contains(plan, http.GetStringAsync("api/SelfAppraisal/GetPlanTemplates?o=1").Result);
             Assert.Contains("Employee has no subordinates", http.GetAsync("api/PerformancePlanDashboard/GetPlans?o=1").Result.Content.ReadAsStringAsync().Result);
@@ -421,28 +407,28 @@ namespace FenleRex.Tests
             form.Add(new ByteArrayContent(workbook), "file", "questions.xlsx");
             var r = http.PostAsync("api/BulkQuestion/UploadQuestionBank?OrgId=1&Append=Y", form).Result;
             Assert.True(r.StatusCode == HttpStatusCode.OK, r.Content.ReadAsStringAsync().Result);
-            Assert.Contains(question, Post(http, "api/CommonParamsLMS/GetQuestionBank", Json(new { o = "1", a = "28" })));
-            string id = Scalar("select question_id from lms_question_bank_t where quest_description = :Q", new OracleParameter("Q", question));
-            Assert.Equal("2", Scalar("select count(*) from lms_question_bank_answer_t where org_id = 1 and question_id = :I", new OracleParameter("I", id)));
+            Assert.Contains(question, Host.Post(http, "api/CommonParamsLMS/GetQuestionBank", Json(new { o = "1", a = "28" })));
+            string id = Db.Scalar("select question_id from lms_question_bank_t where quest_description = :Q", new OracleParameter("Q", question));
+            Assert.Equal("2", Db.Scalar("select count(*) from lms_question_bank_answer_t where org_id = 1 and question_id = :I", new OracleParameter("I", id)));
         }
         /// <summary>The admin's loan request is saved, submitted to the supervisor (the seed's loan hierarchy), approved and listed as approved.</summary>
         [Fact]
         public void Loan_request_is_submitted_and_approved()
         {
             var http = Host.PageClient(Hcm);
-            string emp = AdminEmployee(), supervisor = Scalar("select supervisorno from assignments where org_id = 1 and employeeid = :E", new OracleParameter("E", emp));
+            string emp = AdminEmployee(), supervisor = Db.Scalar("select supervisorno from assignments where org_id = 1 and employeeid = :E", new OracleParameter("E", emp));
             string start = DateTime.Today.AddMonths(-6).ToString("dd/MM/yyyy"), payBack = DateTime.Today.AddDays(-1).ToString("dd/MM/yyyy");
             Assert.Contains("Record Saved Successfully", Save(http, "LoanManagement/LoanRequest.aspx", "ORG_ID=1", "LOAN_REQ_ID=", "EMPLOYEE_ID=" + emp, "LOAN_TYPE=PL",
                 "LOAN_REASON_TYPE=MED", "LOAN_AMOUNT=1000", "LOAN_INSTALLMENTS=5", "MONTHLY_INSTALLMENT=200", "LOAN_START_DATE=" + start, "PAY_BACK_DATE=" + payBack));
-            string loan = Scalar("select max(loan_req_id::numeric) from loan_request_t where org_id = 1 and employee_id = :E", new OracleParameter("E", emp));
-            Assert.Contains("Success", Post(http, "api/LeaveRequest/SubmitLoanRequestData", Json(new { ORG_ID = "1", LOAN_REQ_ID = loan, EMPLOYEE_ID = emp,
+            string loan = Db.Scalar("select max(loan_req_id::numeric) from loan_request_t where org_id = 1 and employee_id = :E", new OracleParameter("E", emp));
+            Assert.Contains("Success", Host.Post(http, "api/LeaveRequest/SubmitLoanRequestData", Json(new { ORG_ID = "1", LOAN_REQ_ID = loan, EMPLOYEE_ID = emp,
                 LOAN_TYPE = "PL", LOAN_AMOUNT = "1000", LOAN_START_DATE = start, PAY_BACK_DATE = payBack })));
-            string note = Scalar("select notification_id from lm_notifications_t where app_type = 'Loan Request' and notf_typeid = 'ACT' and applc_id = :L and to_employeeid = :S",
+            string note = Db.Scalar("select notification_id from lm_notifications_t where app_type = 'Loan Request' and notf_typeid = 'ACT' and applc_id = :L and to_employeeid = :S",
                 new OracleParameter("L", loan), new OracleParameter("S", supervisor));
             Assert.NotNull(note);
-            Assert.Contains("Success", Post(http, "api/Notifications/ApproveLoanRequest", Json(new { ORG_ID = "1", NOTIFICATION_ID = note, APPLC_ID = loan,
+            Assert.Contains("Success", Host.Post(http, "api/Notifications/ApproveLoanRequest", Json(new { ORG_ID = "1", NOTIFICATION_ID = note, APPLC_ID = loan,
                 APP_TYPE = "Loan Request", NOTF_TYPEID = "ACT", FROM_EMPLOYEEID = emp, TO_EMPLOYEEID = supervisor, CURRENT_SEQUENCE = 1, START_DATE = start, END_DATE = payBack })));
-            var loans = Newtonsoft.Json.Linq.JArray.Parse(Post(http, "api/CommonParamsHRMS/GetLoanRequestData", Json(new { o = "1", p1 = emp })));
+            var loans = Newtonsoft.Json.Linq.JArray.Parse(Host.Post(http, "api/CommonParamsHRMS/GetLoanRequestData", Json(new { o = "1", p1 = emp })));
             Assert.Equal("APRV", loans.First(l => l["LOAN_REQ_ID"].ToString() == loan)["APROVAL_STATUS"].ToString());
         }
     }

@@ -31,7 +31,8 @@
     function values(screen) {
         var data = {};
         fields(screen).forEach(function (f) {
-            if (f.hasAttribute("data-column") && !((f.type === "checkbox" || f.type === "radio") && !f.checked)) {
+            var unchecked = (f.type === "checkbox" || f.type === "radio") && !f.checked;
+            if (f.hasAttribute("data-column") && !unchecked) {
                 (data.Columns = data.Columns || []).push(f.name);
                 (data.Values = data.Values || []).push(f.value);
             }
@@ -39,25 +40,29 @@
                 data[f.name] = Array.prototype.filter.call(f.options, function (o) { return o.selected; }).map(function (o) { return o.value; });
                 return;
             }
-            if (f.type === "file" || f.value === "" || ((f.type === "checkbox" || f.type === "radio") && !f.checked)) return;
+            if (f.type === "file" || f.value === "" || unchecked) return;
             data[f.name] = f.value;
         });
         fields(screen).forEach(function (f) {
             var t = f.getAttribute("data-template");
-            if (t) data[f.name] = t.replace(/\{(\w+)\}/g, function (m, name) { return data[name] || ""; });
+            if (t) data[f.name] = put(t, data, String);
         });
         return data;
+    }
+
+    // A template with each {FIELD} replaced by the field's value (empty when missing), written by as().
+    function put(template, data, as) {
+        return template.replace(/\{(\w+)\}/g, function (m, name) { return as(String(data[name] || "")); });
     }
 
     // data-body='{"p1":"{FIELD}"}' on a source or button: that JSON goes instead of the fields, {FIELD} values put in.
     function body(screen, el) {
         var data = values(screen), t = el.getAttribute("data-body");
-        return t ? JSON.parse(t.replace(/\{(\w+)\}/g, function (m, name) { return JSON.stringify(String(data[name] || "")).slice(1, -1); })) : data;
+        return t ? JSON.parse(put(t, data, function (v) { return JSON.stringify(v).slice(1, -1); })) : data;
     }
 
     function url(screen, route) {
-        var data = values(screen);
-        return root + route.replace(/\{(\w+)\}/g, function (m, name) { return encodeURIComponent(data[name] || ""); });
+        return root + put(route, values(screen), encodeURIComponent);
     }
 
     function show(screen, text, failed) {
@@ -113,13 +118,13 @@
         Object.keys(row).forEach(function (k) { lower[k.toLowerCase()] = row[k]; });
         fields(screen).forEach(function (f) {
             var v = lower[f.name.toLowerCase()];
+            if (f.name.toUpperCase() === "UPDATE") { f.value = "Y"; return; }
             if (f.type === "file" || v === undefined) return;
             v = text(v);
             if (/^\d{4}-\d\d-\d\dT/.test(v) && f.type === "date") v = v.substring(0, 10);
             if (f.type === "checkbox" || f.type === "radio") f.checked = f.value === v;
             else f.value = v;
         });
-        fields(screen).forEach(function (f) { if (f.name.toUpperCase() === "UPDATE") f.value = "Y"; });
     }
 
     function load(screen, el) {

@@ -6,7 +6,7 @@
 // by an expression of its columns, nested aggregates (SUM(MAX(x)) ... GROUP BY), and two-argument NVL
 // as COALESCE (orafce's NVL(anyelement, anyelement) refuses a DATE column with SYSDATE), its number literal
 // quoted so that it takes the first argument's type, as Oracle converts NVL(varchar_col, 0).
-// Also '' as NULL where it is a whole value of INSERT ... VALUES or UPDATE ... SET, and DELETE without FROM.
+// Also '' as NULL where it is a whole value of INSERT ... VALUES or follows "=", and DELETE without FROM.
 // Whatever it cannot rewrite safely it leaves as it is.
 using System;
 using System.Collections.Concurrent;
@@ -201,41 +201,24 @@ namespace Oracle.ManagedDataAccess.Client
             }
         }
 
-        // Oracle reads '' as NULL: a value that is only '' in INSERT ... VALUES (...) or in UPDATE ... SET col = ''
-        // becomes NULL (PostgreSQL refuses '' for a number column, and keeps '' apart from NULL elsewhere).
+        // Oracle reads '' as NULL: a value that is only '' in INSERT ... VALUES (...) becomes NULL (PostgreSQL refuses
+        // '' for a number column, and keeps '' apart from NULL elsewhere). UPDATE ... SET col = '' is an "= ''",
+        // which EqualsEmptyAsNull turns into NULL.
         static void EmptyStringsAsNull(List<N> root)
         {
             int f = NextSig(root, -1);
-            if (f < 0) return;
-            if (root[f].Is("INSERT"))
+            if (f < 0 || !root[f].Is("INSERT")) return;
+            for (int j = f; j < root.Count; j++)
             {
-                for (int j = f; j < root.Count; j++)
+                if (!root[j].Is("VALUES")) continue;
+                int g = NextSig(root, j);
+                if (g < 0 || !root[g].IsGroup) return;
+                foreach (var item in SplitComma(root[g].Kids))
                 {
-                    if (!root[j].Is("VALUES")) continue;
-                    int g = NextSig(root, j);
-                    if (g < 0 || !root[g].IsGroup) return;
-                    foreach (var item in SplitComma(root[g].Kids))
-                    {
-                        var t = Trim(item);
-                        if (t.Count == 1 && t[0].K == TK.Str && t[0].T == "''") { t[0].K = TK.Word; t[0].T = "NULL"; }
-                    }
-                    return;
+                    var t = Trim(item);
+                    if (t.Count == 1 && t[0].K == TK.Str && t[0].T == "''") { t[0].K = TK.Word; t[0].T = "NULL"; }
                 }
-            }
-            else if (root[f].Is("UPDATE"))
-            {
-                bool set = false;
-                for (int j = f; j < root.Count; j++)
-                {
-                    if (root[j].Is("SET")) set = true;
-                    else if (root[j].Is("WHERE")) return;
-                    else if (set && root[j].Is("=") && NextSig(root, j) >= 0)
-                    {
-                        int v = NextSig(root, j), after = NextSig(root, v);
-                        if (root[v].K == TK.Str && root[v].T == "''" && (after < 0 || root[after].Is(",") || root[after].Is("WHERE")))
-                        { root[v].K = TK.Word; root[v].T = "NULL"; }
-                    }
-                }
+                return;
             }
         }
 

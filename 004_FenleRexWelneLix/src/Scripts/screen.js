@@ -20,6 +20,9 @@
 //   <input type="hidden" name="ExtraClause" data-template="where KEY={KEY}">   its value is the template with
 //        the {FIELD} values put in
 //   <select multiple name="F">                     goes as a list of the chosen values (a model's string[])
+// A report parameter page opens its viewer page:
+//   <button type="button" data-open="Reports/F/Viewer.aspx">   opens it in a new window with every field (empty
+//        ones too) in its query string, or posted as a plain form with data-method="post"
 (function () {
     var root = document.currentScript.src.replace(/Scripts\/screen\.js.*$/, "");
 
@@ -203,15 +206,34 @@
         }, function (e) { show(screen, e.message, true); });
     }
 
+    function open(screen, button) {
+        var form = document.createElement("form");
+        form.method = button.getAttribute("data-method") || "get";
+        form.action = root + button.getAttribute("data-open");
+        form.target = "_blank";
+        fields(screen).forEach(function (f) {
+            if (f.type === "file" || ((f.type === "checkbox" || f.type === "radio") && !f.checked)) return;
+            var input = document.createElement("input");
+            input.type = "hidden";
+            input.name = f.name;
+            input.value = f.value;
+            form.appendChild(input);
+        });
+        document.body.appendChild(form);
+        form.submit();
+        document.body.removeChild(form);
+    }
+
     document.addEventListener("DOMContentLoaded", function () {
         var screens = document.querySelectorAll("[data-screen]");
         if (!screens.length) screens = document.querySelectorAll("main");
         Array.prototype.forEach.call(screens, function (screen) {
             screen.addEventListener("click", function (e) {
-                var b = e.target.closest("[data-route],[data-clear]");
+                var b = e.target.closest("[data-route],[data-clear],[data-open]");
                 if (!b || !screen.contains(b)) return;
                 e.preventDefault();
-                if (b.hasAttribute("data-clear")) fields(screen).forEach(function (f) { if (f.type !== "hidden" || f.name.toUpperCase() === "UPDATE") f.value = ""; });
+                if (b.hasAttribute("data-open")) open(screen, b);
+                else if (b.hasAttribute("data-clear")) fields(screen).forEach(function (f) { if (f.type !== "hidden" || f.name.toUpperCase() === "UPDATE") f.value = ""; });
                 else act(screen, b);
             });
             screen.addEventListener("change", function (e) {

@@ -108,3 +108,38 @@ insert into glas_sub_prod_mort_rt_t (org_id, main_product_code, sub_product_code
 select 1, 13, 1301, b, a, g, y, round(0.8 + (a - 18) * 0.05, 2), round((0.8 + (a - 18) * 0.05) * 0.6, 2), 0, 0, 1, 'seed', localtimestamp(0)
   from generate_series(2, 3) b, generate_series(18, 75) a, (values ('M'), ('F')) s(g), generate_series(1, 30) y
  where not exists (select 1 from glas_sub_prod_mort_rt_t r where r.org_id = 1 and r.sub_product_code = 1301 and r.benefit_code = b);
+
+-- The house agent (agent 1 of channel 1, model 1, partner 1) as a sales agent of designation level 1, and plan 1301's
+-- commission rate for it: 10 per cent of a regular contribution (2 of a top-up), basic and fixed ('F': not deferred), for
+-- the first policy year (ProposalEntryService.GetCommissionsFromProduct, GetAgentDesignationInfo, GetLevelCommissionRate).
+-- So the allocation on a policy's posting writes the agent's commission cycle (DocAllocationService.InsertInCommissionCycle),
+-- which the commission cycle process takes.
+insert into am_designation_t (org_id, designation_id, designation_level, designation_name, created_by, creation_date)
+select 1, 101, 1, 'IL Sales Agent', 'seed', localtimestamp(0)
+ where not exists (select 1 from am_designation_t d where d.org_id = 1 and d.designation_id = 101);
+insert into am_agent_channel_model_t (org_id, agent_id, channel_id, model_id, partner_id, active, created_by, creation_date)
+select 1, '1', 1, 1, 1, 'Y', 'seed', localtimestamp(0)
+ where not exists (select 1 from am_agent_channel_model_t m where m.org_id = 1 and m.agent_id = '1' and m.channel_id = 1 and m.model_id = 1);
+insert into am_agent_designation_t (org_id, agent_id, channel_id, designation_id, model_id, partner_id, created_by, creation_date)
+select 1, '1', 1, 101, 1, 1, 'seed', localtimestamp(0)
+ where not exists (select 1 from am_agent_designation_t d where d.org_id = 1 and d.agent_id = '1' and d.channel_id = 1 and d.model_id = 1);
+insert into il_sub_prod_comm_setuphd_t (org_id, header_id, main_product_code, sub_product_code, channel_id, model_id, effective_start_date, term_wise_tag)
+select 1, 1, 13, 1301, 1, 1, timestamp '2024-01-01 00:00:00', 'N'
+ where not exists (select 1 from il_sub_prod_comm_setuphd_t h where h.org_id = 1 and h.sub_product_code = 1301);
+insert into ilas_sub_prod_comm_setup_t (org_id, header_id, comm_rate_id, main_product_code, sub_product_code, distributin_channel, channel_model,
+    designation_model, designation_level, policy_term, rate, rate_topup, commission_nature, commission_type, jump_tag, bus_credit_adhoc,
+    bus_credit_regular, effective_start_date)
+select 1, 1, 1, 13, 1301, 1, 1, '101', 1, 1, 10, 2, 'B', 'F', 'N', 100, 100, timestamp '2024-01-01 00:00:00'
+ where not exists (select 1 from ilas_sub_prod_comm_setup_t s where s.org_id = 1 and s.sub_product_code = 1301);
+-- The commission cycle's advices (ILCommissionCycleProcessService.CreateAdvice: reserve words IL_ADV_TYPE_COMM_CYCLE_PAYABLE
+-- and _RECEIVABLE, advice types of GL_ADVICE_TYPE_T).
+insert into gl_advice_type_t (org_id, advice_type, advice_description, active, auto_tag, knockoff_tag, advice_payment_type, target_voucher_type)
+select 1, a.t, a.d, 'Y', 'Y', 'N', a.p, 'JV' from (values ('CP', 'Commission Cycle Payable', 'P'), ('CR', 'Commission Cycle Receivable', 'R')) a(t, d, p)
+ where not exists (select 1 from gl_advice_type_t g where g.org_id = 1 and g.advice_type = a.t);
+insert into sm_application_config_t (config_name, config_value)
+select w.n, w.v from (values ('IL_ADV_TYPE_COMM_CYCLE_PAYABLE', 'CP'), ('IL_ADV_TYPE_COMM_CYCLE_RECEIVABLE', 'CR')) w(n, v)
+ where not exists (select 1 from sm_application_config_t c where c.config_name = w.n);
+-- The allocation types the commission cycle's lists name (IL_ALLOC_TYPE_SETUP_T: DocAllocationService.ALLOCATION_TYPE_*).
+insert into il_alloc_type_setup_t (org_id, type_code, type_desc, report_code)
+select 1, a.c, a.d, a.r from (values (1, 'Regular Contribution', 'RC'), (2, 'Ad hoc Contribution', 'AC')) a(c, d, r)
+ where not exists (select 1 from il_alloc_type_setup_t t where t.org_id = 1 and t.type_code = a.c);

@@ -109,7 +109,7 @@ namespace FenleRex.Tests
                             ELSE EXECUTE format('DELETE FROM public.%I WHERE document_no = %L', r.t, '" + docNo + @"'); END IF;
                         END LOOP; END $$", c).ExecuteNonQuery();
                 }
-            foreach (string refNo in new[] { "PR-IL-" + receipt, "ST-IL-" + receipt })
+            foreach (string refNo in new[] { "PR-IL-" + receipt, "ST-IL-" + receipt, "IL-COMM-" + receipt })
             {
                 Db.Execute("delete from gl_voucher_detail_t where (org_id, branch_id, voucher_type, fiscal_year, voucher_no) in (select org_id, branch_id, voucher_type, fiscal_year, voucher_no " +
                     "from gl_voucher_header_t where doc_ref_no = :PR)", P("PR", refNo));
@@ -118,7 +118,9 @@ namespace FenleRex.Tests
             Db.Execute("delete from il_pr_header_t where receipt_no = :R", P("R", receipt));
             foreach (string t in new[] { "gl_advice_sub_ledger_t", "gl_advice_detail_t", "gl_advice_header_t" })
                 Db.Execute("delete from " + t + " where (org_id, branch_id, advice_type, fiscal_year, advice_no) in (select org_id, branch_id, advice_type, fiscal_year, advice_no " +
-                    "from gl_advice_header_t where doc_ref_no = :ST)", P("ST", "ST-IL-" + receipt));
+                    "from gl_advice_header_t where doc_ref_no = :ST or commission_batch_number = :CB)", P("ST", "ST-IL-" + receipt), P("CB", "IL-COMM-" + receipt));
+            Db.Execute("delete from il_comm_cycle_detail where batch_no = :B", P("B", receipt));
+            Db.Execute("delete from il_comm_cycle_header_t where batch_no = :B", P("B", receipt));
             Db.Execute("delete from il_doc_settlement_hd_t where org_id = 1 and sett_no = :S", P("S", receipt));
             Db.Execute("delete from il_pr_detail_t where receipt_no = :R", P("R", receipt));
             if (client != null)
@@ -220,6 +222,26 @@ namespace FenleRex.Tests
                 var posted = List("api/SettlementEntryIL/GetPostedPolicies", new { o = "1", p1 = "1" });
                 Assert.Equal(name, (string)posted.Single(r => (string)r["DOC_REFERENCE_NO"] == policyRef)["NAME1"]);
                 Assert.Contains("Document Already Posted", (string)JObject.Parse(Post("api/ProposalEntry/PostPolicy", DocBody(policyRef, policyKey)))["message"]);
+
+                // the posting's allocation gave the policy's agent (the house agent, plan 1301's 10 per cent) a commission cycle line: the
+                // commission cycle process takes it into a batch (its header as the screen's save leaves it) and posts it, which settles
+                // the line and makes the agent's payable advice
+                var line = (JObject)List("api/ILCommissionCycleProcess/GetCommissionCycleData", new { o = "1", p1 = "1", p3 = "1", p4 = "1" })
+                    .Single(r => (string)r["DOC_REFERENCE_NO"] == policyRef);
+                Db.Execute("insert into il_comm_cycle_header_t (org_id, branch_id, batch_no, batch_name, lock_flag, post_flag, created_by, creation_date) " +
+                    "values (1, 1, :B, 'chain test', 'N', 'N', 'admin', sysdate)", P("B", receipt));
+                // sent back as the screen's script sends a row: whole numbers without a fraction
+                foreach (var f in line.Properties().Where(f => f.Value.Type == JTokenType.Float && (double)f.Value % 1 == 0).ToList()) f.Value = (long)(double)f.Value;
+                line["PRODUCT_CODE"] = line["MAIN_PRODUCT_CODE"];
+                line["PAYMENT_AMOUNT"] = line["COMM_OS"];
+                line["DOC_REF_NO_KEY"] = string.Join(",", policyKey);
+                Assert.Equal("\"Add To Receipt Sucessfully\"", Post("api/ILCommissionCycleProcess/SaveDetail", new { ORG_ID = 1, BRANCH_ID = 1, BATCH_NO = receipt, Details = new[] { line } }));
+                Assert.Equal("\"Posted Sucessfully\"", Post("api/ILCommissionCycleProcess/UpdateILCommisionHeader", new { ORG_ID = 1, BRANCH_ID = 1, BATCH_NO = receipt,
+                    BATCH_NAME = "chain test", LOCK_FLAG = "Y", POST_FLAG = "Y", POST_DATE = today, POSTED_USER_NAME = "admin", Details = new[] { line } }));
+                Assert.Equal("5020|5020", One("select commission_amount || '|' || nvl(comm_settled, 0) from il_doc_commission_cycle_t where doc_reference_no = :R and agent_code = '1'", P("R", policyRef)));
+                Assert.Equal("CP|5020|1301111|5020", One("select h.advice_type || '|' || h.advice_amount || '|' || s.coa_code || '|' || s.credit_base_curr from gl_advice_header_t h " +
+                    "join gl_advice_sub_ledger_t s on s.org_id = h.org_id and s.branch_id = h.branch_id and s.advice_type = h.advice_type and s.fiscal_year = h.fiscal_year " +
+                    "and s.advice_no = h.advice_no where h.commission_batch_number = :B and s.sl_code = '1'", P("B", "IL-COMM-" + receipt)));
 
                 // a settlement of 1,000 of the policy's regular suspense, payable (its header as the settlement screen's save leaves
                 // it), cleared: the policy's suspense goes down by it and the ledger has the payable advice

@@ -171,6 +171,9 @@ namespace FenleRex.Tests
                 proposal = (JObject)List("api/ProposalEntry/GetLookUp", new { o = "1", p1 = "Q", p2 = "1", p3 = "13", p4 = "13", p5 = "D", p10 = cnic,
                     p11 = "0", p12 = "0", p13 = "0", p15 = "0", p16 = "0", p22 = today, p23 = today }).Single();
                 string refNo = (string)proposal["DOC_REFERENCE_NO"], docNo = (string)proposal["DOCUMENT_NO"];
+                // the same illustration converted again: the code's own duplicate message names the proposal
+                Assert.Equal("Illustration is Already Converted to Proposal no. " + refNo, (string)JObject.Parse(Post("api/Illustration/ConvertToProposal", new { ParamsPost = new { o = "1", p1 = "13",
+                    p3 = "1", p4 = "13", p5 = (string)illustration["DocYear"], p6 = (string)illustration["DocNo"], p7 = "1", p8 = "1301" } }))["message"]);
                 string[] key = ((string)proposal["DOC_REFERENCE_KEY"]).Split(',');
                 Func<string, string, string> header = (type, cols) => One("select " + cols + " from il_doc_header_t where document_type = :T and document_no = :N and sub_product_code = 1301",
                     P("T", type), P("N", docNo));

@@ -11,7 +11,6 @@ create table ghas_doc_plans_t (
     document_year     varchar,
     endorsement_no    varchar,
     issue_count       varchar,
-    item_no           numeric,
     plan_code         varchar,
     plan_description  varchar,
     plan_limit        numeric,

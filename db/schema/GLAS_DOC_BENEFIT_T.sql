@@ -32,7 +32,6 @@ create table glas_doc_benefit_t (
     gross_contribution      numeric,
     gross_rate              numeric,
     issue_count             varchar,
-    item_no                 numeric,
     loading_percent         numeric,
     max_amount              numeric,
     min_amount              numeric,

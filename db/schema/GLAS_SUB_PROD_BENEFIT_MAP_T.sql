@@ -35,7 +35,7 @@ create table glas_sub_prod_benefit_map_t (
     min_term              numeric,
     post_retirement       varchar,
     remarks               varchar,
-    sar_on                timestamp(0),
+    sar_on                varchar,
     sa_type               varchar,
     sub_product_code      numeric,
     term_wise_tag         varchar,

@@ -2,11 +2,12 @@
 // This file: a small SQL rewriter. It changes only the Oracle forms PostgreSQL cannot parse:
 // bare SYSDATE, seq.NEXTVAL/CURRVAL, ROWNUM, LISTAGG ... WITHIN GROUP, MINUS, (+) outer joins,
 // CONNECT BY (single source), PIVOT, subqueries in FROM without an alias, and anonymous PL/SQL blocks;
-// also a number run into a keyword ("=1and"), stray \r\n escapes in the text, SELECT DISTINCT ordered
-// by an expression of its columns, nested aggregates (SUM(MAX(x)) ... GROUP BY), and two-argument NVL
+// also a number run into a keyword ("=1and"), an operator with a space inside ("< ="), stray \r\n escapes in the text, SELECT DISTINCT ordered
+// by an expression of its columns, a selected column named bare inside an ORDER BY call, nested aggregates (SUM(MAX(x)) ... GROUP BY), and two-argument NVL
 // as COALESCE (orafce's NVL(anyelement, anyelement) refuses a DATE column with SYSDATE), its number literal
 // quoted so that it takes the first argument's type, as Oracle converts NVL(varchar_col, 0).
-// Also '' as NULL where it is a whole value of INSERT ... VALUES or follows "=", and DELETE without FROM.
+// Also '' as NULL where it is a whole value of INSERT ... VALUES, follows "=" ("<>", "!=") or is NVL's second argument, and DELETE
+// without FROM.
 // Whatever it cannot rewrite safely it leaves as it is.
 using System;
 using System.Collections.Concurrent;
@@ -58,7 +59,8 @@ namespace Oracle.ManagedDataAccess.Client
             UpdateSetAlias(root);
             MonthNameForMm(root);
             EqualsEmptyAsNull(root);
-            DuplicateJoinAlias(root);
+            DuplicateJoinAlias(root, CteColumns(root, new Dictionary<string, HashSet<string>>(StringComparer.OrdinalIgnoreCase)));
+            PrimaryAsName(root);
             string text = Render(root);
             var first = root.FirstOrDefault(n => n.Sig);
             if (first != null && (first.Is("BEGIN") || first.Is("DECLARE")))
@@ -72,9 +74,9 @@ namespace Oracle.ManagedDataAccess.Client
         // it up to the end of the FROM clause follow (BulkPosService.GetBulkPOSDetail, ILDigitalConsultFormMail). Outside
         // the FROM clause Oracle reads "alias.col" from whichever of those tables has the column: there it is read by
         // name from the joined rows of all of them.
-        static void DuplicateJoinAlias(List<N> seq)
+        static void DuplicateJoinAlias(List<N> seq, Dictionary<string, HashSet<string>> ctes)
         {
-            foreach (var n in seq) if (n.IsGroup) DuplicateJoinAlias(n.Kids);
+            foreach (var n in seq) if (n.IsGroup) DuplicateJoinAlias(n.Kids, ctes);
             for (int f = 0; f < seq.Count; f++)
             {
                 if (!seq[f].Is("FROM")) continue;
@@ -83,6 +85,7 @@ namespace Oracle.ManagedDataAccess.Client
                     || seq[end].Is("UNION") || seq[end].Is("MINUS") || seq[end].Is("INTERSECT") || seq[end].Is("CONNECT") || seq[end].Is("START"))) end++;
                 var seen = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
                 var names = new Dictionary<string, List<string>>(StringComparer.OrdinalIgnoreCase);
+                var known = new List<Tuple<string, string, HashSet<string>>>();
                 for (int i = f; i < end; i++)
                 {
                     if (!(seq[i].Is("FROM") || seq[i].Is("JOIN") || seq[i].Is(","))) continue;
@@ -98,19 +101,38 @@ namespace Oracle.ManagedDataAccess.Client
                     seen[alias] = count + 1;
                     string renamed = alias + "_orastub" + count;
                     seq[a].T = renamed;
-                    RenameAliasRefs(seq, a + 1, end, alias, renamed);
+                    HashSet<string> cols;
+                    ctes.TryGetValue(seq[t].T, out cols);
+                    RenameAliasRefs(seq, a + 1, end, alias, renamed, cols);
+                    if (cols != null) { known.Add(Tuple.Create(alias, renamed, cols)); continue; }
                     if (!names.ContainsKey(alias)) names[alias] = new List<string> { alias };
                     names[alias].Add(renamed);
                 }
+                // Only within this query block: a UNION's other branches have their own FROM.
+                int blockStart = f, blockEnd = end;
+                while (blockStart > 0 && !IsSetOperator(seq[blockStart - 1])) blockStart--;
+                while (blockEnd < seq.Count && !IsSetOperator(seq[blockEnd])) blockEnd++;
+                // a later WITH query under the alias: its columns are read from it outside the FROM too, the rest from the earlier table
+                foreach (var k in known)
+                {
+                    RenameAliasRefs(seq, blockStart, f, k.Item1, k.Item2, k.Item3, true);
+                    RenameAliasRefs(seq, end, blockEnd, k.Item1, k.Item2, k.Item3, true);
+                }
                 foreach (var kv in names)
                 {
-                    string rows = "(" + string.Join(" || ", kv.Value.Select(x => "coalesce(to_jsonb(" + x + "), '{}'::jsonb)")) + ")";
-                    ColumnByName(seq, end, seq.Count, kv.Key, rows);
-                    int gone = ColumnByName(seq, 0, f, kv.Key, rows);
-                    f -= gone; end -= gone;
+                    // alias.* is the row even where a table in reach has a column of the alias's name (IL_DOC_HEADER_T.B)
+                    string rows = "(" + string.Join(" || ", kv.Value.Select(x => "coalesce(to_jsonb(" + x + ".*), '{}'::jsonb)")) + ")";
+                    blockEnd -= ColumnByName(seq, end, blockEnd, kv.Key, rows);
+                    int gone = ColumnByName(seq, blockStart, f, kv.Key, rows);
+                    f -= gone; end -= gone; blockEnd -= gone;
                 }
                 f = end - 1;
             }
+        }
+
+        static bool IsSetOperator(N n)
+        {
+            return n.Is("UNION") || n.Is("MINUS") || n.Is("INTERSECT");
         }
 
         static int ColumnByName(List<N> seq, int from, int to, string alias, string rows)
@@ -118,7 +140,8 @@ namespace Oracle.ManagedDataAccess.Client
             int removed = 0;
             for (int j = from; j < to && j < seq.Count; j++)
             {
-                if (seq[j].IsGroup) { ColumnByName(seq[j].Kids, 0, seq[j].Kids.Count, alias, rows); continue; }
+                // a subquery (or WITH query) that names a table of its own with this alias reads that table
+                if (seq[j].IsGroup) { if (!DefinesAlias(seq[j].Kids, alias)) ColumnByName(seq[j].Kids, 0, seq[j].Kids.Count, alias, rows); continue; }
                 int d = NextSig(seq, j), c = d < 0 ? -1 : NextSig(seq, d);
                 if (seq[j].K != TK.Word || !string.Equals(seq[j].T, alias, StringComparison.OrdinalIgnoreCase) || d < 0 || !seq[d].Is(".")
                     || c < 0 || seq[c].K != TK.Word) continue;
@@ -129,27 +152,68 @@ namespace Oracle.ManagedDataAccess.Client
             return removed;
         }
 
-        static void RenameAliasRefs(List<N> seq, int from, int to, string alias, string renamed)
+        static bool DefinesAlias(List<N> seq, string alias)
+        {
+            for (int i = 0; i < seq.Count; i++)
+            {
+                if (!(seq[i].Is("FROM") || seq[i].Is("JOIN") || seq[i].Is(","))) continue;
+                int t = NextSig(seq, i), a = t < 0 ? -1 : NextSig(seq, t);
+                if (a >= 0 && seq[a].Is("AS")) a = NextSig(seq, a);
+                if (a >= 0 && seq[a].K == TK.Word && !seq[a].IsGroup && string.Equals(seq[a].T, alias, StringComparison.OrdinalIgnoreCase)) return true;
+            }
+            return false;
+        }
+
+        // cols: the columns of the later table when it is a WITH query of the statement; a name it lacks is read from the
+        // earlier table under the alias, as Oracle resolves it ("INNER JOIN BASIC_BENEFIT b ... ON (b.ORG_ID = c.ORG_ID)")
+        static void RenameAliasRefs(List<N> seq, int from, int to, string alias, string renamed, HashSet<string> cols, bool outside = false)
         {
             for (int j = from; j < to && j < seq.Count; j++)
             {
-                if (seq[j].IsGroup) { RenameAliasRefs(seq[j].Kids, 0, seq[j].Kids.Count, alias, renamed); continue; }
-                int d = NextSig(seq, j);
-                if (seq[j].K == TK.Word && string.Equals(seq[j].T, alias, StringComparison.OrdinalIgnoreCase) && d >= 0 && seq[d].Is("."))
+                // outside the FROM, a subquery that names a table of its own with this alias reads that table
+                if (seq[j].IsGroup) { if (!outside || !DefinesAlias(seq[j].Kids, alias)) RenameAliasRefs(seq[j].Kids, 0, seq[j].Kids.Count, alias, renamed, cols, outside); continue; }
+                int d = NextSig(seq, j), c = d < 0 ? -1 : NextSig(seq, d);
+                if (seq[j].K == TK.Word && string.Equals(seq[j].T, alias, StringComparison.OrdinalIgnoreCase) && d >= 0 && seq[d].Is(".")
+                    && (cols == null || (c >= 0 && cols.Contains(seq[c].T))))
                     seq[j].T = renamed;
             }
         }
 
+        // the columns of each WITH query whose select list names them all ("WITH name AS (SELECT x, y AS z FROM ...)")
+        static Dictionary<string, HashSet<string>> CteColumns(List<N> seq, Dictionary<string, HashSet<string>> found)
+        {
+            foreach (var n in seq) if (n.IsGroup) CteColumns(n.Kids, found);
+            for (int i = 0; i < seq.Count; i++)
+            {
+                if (!seq[i].Is("WITH") && !seq[i].Is(",")) continue;
+                int name = NextSig(seq, i), with = name < 0 ? -1 : NextSig(seq, name), g = with < 0 ? -1 : NextSig(seq, with);
+                if (name < 0 || seq[name].K != TK.Word || with < 0 || !seq[with].Is("AS") || g < 0 || !seq[g].IsGroup) continue;
+                var kids = seq[g].Kids;
+                int s = NextSig(kids, -1), from = kids.FindIndex(k => k.Is("FROM"));
+                if (s < 0 || !kids[s].Is("SELECT") || from < s) continue;
+                var items = SplitComma(kids.GetRange(s + 1, from - s - 1)).Select(x => x.Where(k => k.Sig).ToList()).ToList();
+                if (items.Any(x => x.Count == 0 || x[x.Count - 1].K != TK.Word || x[x.Count - 1].IsGroup)) continue;
+                found[seq[name].T] = new HashSet<string>(items.Select(x => x[x.Count - 1].T), StringComparer.OrdinalIgnoreCase);
+            }
+            return found;
+        }
+
         // Oracle reads '' as NULL in a comparison too: "x = ''" is never true there, and PostgreSQL refuses '' for a
-        // number column ("invalid input syntax for type numeric"); "= ''" becomes "= NULL" (ClaimService.CustomQueryAttachments).
+        // number column ("invalid input syntax for type numeric"); "= ''" becomes "= NULL" (ClaimService.CustomQueryAttachments),
+        // and so do "<> ''" and "!= ''" (ProposalReportGBA's "b.PERCENTAGE <> ''").
         static void EqualsEmptyAsNull(List<N> seq)
         {
             foreach (var n in seq) if (n.IsGroup) EqualsEmptyAsNull(n.Kids);
             for (int i = 0; i < seq.Count; i++)
             {
-                if (!seq[i].Is("=")) continue;
+                if (!seq[i].Is("=") && !seq[i].Is("<>") && !seq[i].Is("!=")) continue;
                 int v = NextSig(seq, i);
-                if (v >= 0 && seq[v].K == TK.Str && seq[v].T == "''") { seq[v].K = TK.Word; seq[v].T = "NULL"; }
+                if (v >= 0 && seq[v].K == TK.Str && seq[v].T == "''")
+                {
+                    seq[v].K = TK.Word; seq[v].T = "NULL";
+                    // a word run onto the quote ("=''AND") must not run onto NULL
+                    if (v + 1 < seq.Count && seq[v + 1].K == TK.Word) seq.Insert(v + 1, Sp());
+                }
             }
         }
 
@@ -175,6 +239,21 @@ namespace Oracle.ManagedDataAccess.Client
                 int at = seq[g].Kids.IndexOf(v[0]);
                 seq[g].Kids[at] = new N(TK.Word, "ora_dmy_text");
                 seq[g].Kids.Insert(at + 1, call);
+            }
+        }
+
+        // PRIMARY is no reserved word in Oracle (only PRIMARY KEY is read as one), so a column or alias may be named so
+        // (CommissionReport: PIVOT ... FOR COMMISION_TYPE IN ('C' Primary, ...), then NVL(pRIMARY,0) pRIMARY); PostgreSQL
+        // reserves it: outside PRIMARY KEY it goes quoted, in lower case as PostgreSQL folds the unquoted name.
+        static void PrimaryAsName(List<N> seq)
+        {
+            for (int i = 0; i < seq.Count; i++)
+            {
+                if (seq[i].IsGroup) { PrimaryAsName(seq[i].Kids); continue; }
+                if (seq[i].K != TK.Word || !seq[i].Is("PRIMARY")) continue;
+                int k = NextSig(seq, i);
+                if (k >= 0 && seq[k].Is("KEY")) continue;
+                seq[i].T = "\"primary\"";
             }
         }
 
@@ -316,6 +395,10 @@ namespace Oracle.ManagedDataAccess.Client
                 {
                     string two = i + 1 < n ? s.Substring(i, 2) : null;
                     if (two == "<=" || two == ">=" || two == "<>" || two == "!=" || two == "||" || two == "=>" || two == "::" || two == ":=" || two == "^=") i += 2; else i++;
+                    // Oracle reads "< =" (a space inside the operator) as <=, and so "> =" and "! ="
+                    int eq = i;
+                    while ((c == '<' || c == '>' || c == '!') && i == st + 1 && eq < n && char.IsWhiteSpace(s[eq])) eq++;
+                    if (eq > i && eq < n && s[eq] == '=' && (eq + 1 >= n || (s[eq + 1] != '=' && s[eq + 1] != '>'))) { list.Add(new N(TK.Sym, c + "=")); i = eq + 1; continue; }
                     list.Add(new N(TK.Sym, s.Substring(st, i - st)));
                 }
             }
@@ -463,6 +546,7 @@ namespace Oracle.ManagedDataAccess.Client
             OuterJoins(b);
             b = ConnectBy(b);
             if (!inSetOp) b = NestedAggregates(b, ref counter);
+            if (!inSetOp) OrderByOutputColumn(b);
             if (!inSetOp) b = DistinctOrderBy(b, ref counter);
             if (limit != null)
             {
@@ -528,9 +612,12 @@ namespace Oracle.ManagedDataAccess.Client
                 foreach (var item in SplitComma(kids[vals].Kids))
                 {
                     var sig = item.Where(n => n.Sig).ToList();
-                    if (sig.Count < 2 || sig[sig.Count - 1].K != TK.Word) return;
-                    string v = Render(Trim(item.GetRange(0, item.IndexOf(sig[sig.Count - (sig[sig.Count - 2].Is("AS") ? 2 : 1)]))));
-                    foreach (var a in aggs) cols.Add(a[0] + "(CASE WHEN " + colName + " = " + v + " THEN " + a[1] + " END) AS " + sig[sig.Count - 1].T + a[2]);
+                    if (sig.Count == 0) return;
+                    // a value without an alias names its columns itself, as Oracle does (IN (1, 16): "1_ALIAS", "16_ALIAS")
+                    bool aliased = sig.Count >= 2 && sig[sig.Count - 1].K == TK.Word;
+                    string v = aliased ? Render(Trim(item.GetRange(0, item.IndexOf(sig[sig.Count - (sig[sig.Count - 2].Is("AS") ? 2 : 1)])))) : Render(Trim(item));
+                    foreach (var a in aggs) cols.Add(a[0] + "(CASE WHEN " + colName + " = " + v + " THEN " + a[1] + " END) AS "
+                        + (aliased ? sig[sig.Count - 1].T + a[2] : "\"" + v.Trim().Trim('\'') + a[2] + "\""));
                 }
                 var keys = names.Where(n => !used.Contains(n)).ToList();
                 string text = "(SELECT " + string.Join(", ", keys.Concat(cols)) + " FROM " + Render(new List<N> { b[src] }) + " orastub_pv" + (++counter)
@@ -893,6 +980,46 @@ namespace Oracle.ManagedDataAccess.Client
             return e;
         }
 
+        // ORDER BY f(col) where col is selected as a column of a joined table ("instl.GROSS_CONTRIBUTION ... ORDER BY
+        // to_number(GROSS_CONTRIBUTION)"): Oracle reads the name as that select-list item, PostgreSQL looks in the joined
+        // tables and may find it in two ("column reference is ambiguous"). Inside an ORDER BY call such a bare name takes
+        // the item's qualifier (ReportsService.GetPremiumRegisterReport).
+        static void OrderByOutputColumn(List<N> b)
+        {
+            int s = NextSig(b, -1), d = s < 0 ? -1 : NextSig(b, s);
+            if (d < 0 || !b[s].Is("SELECT") || b[d].Is("DISTINCT")) return;
+            var c = Find(b);
+            if (c.From < 0 || c.Order < 0) return;
+            var qualified = new Dictionary<string, N>(StringComparer.OrdinalIgnoreCase);
+            foreach (var item in SplitComma(b.GetRange(s + 1, c.From - s - 1)))
+            {
+                var sig = item.Where(n => n.Sig).ToList();
+                if (sig.Count == 3 && sig[0].K == TK.Word && !sig[0].IsGroup && sig[1].Is(".") && sig[2].K == TK.Word && !sig[2].IsGroup)
+                    qualified[sig[2].T] = sig[0];
+            }
+            if (qualified.Count == 0) return;
+            int oEnd = c.EndOf(c.Order, b.Count);
+            for (int i = c.Order; i < oEnd; i++) if (b[i].IsGroup) QualifyOutputColumns(b[i].Kids, qualified);
+        }
+
+        static void QualifyOutputColumns(List<N> seq, Dictionary<string, N> qualified)
+        {
+            if (seq.Any(n => n.Is("SELECT"))) return;
+            for (int i = 0; i < seq.Count; i++)
+            {
+                var n = seq[i];
+                if (n.IsGroup) { QualifyOutputColumns(n.Kids, qualified); continue; }
+                if (n.K != TK.Word) continue;
+                int p = PrevSig(seq, i), nx = NextSig(seq, i);
+                if ((p >= 0 && seq[p].Is(".")) || (nx >= 0 && (seq[nx].Is(".") || seq[nx].IsGroup))) continue;
+                N q;
+                if (!qualified.TryGetValue(n.T, out q)) continue;
+                seq.Insert(i, new N(TK.Sym, "."));
+                seq.Insert(i, new N(q.K, q.T));
+                i += 2;
+            }
+        }
+
         // SELECT DISTINCT ... ORDER BY f(col): Oracle orders by an expression of the selected columns,
         // PostgreSQL wants the very expression in the select list. The query goes into a derived table and
         // is ordered outside it, by the expression on the derived table's columns.
@@ -916,9 +1043,40 @@ namespace Oracle.ManagedDataAccess.Client
                 if (!selected.Any(x => x.StartsWith(k, StringComparison.Ordinal) && x.Substring(k.Length).All(ch => char.IsLetterOrDigit(ch) || ch == '_' || ch == '"'))) needed = true;
             }
             if (!needed) return b;
+            // a column selected twice by name ("R.RECEIPT_NO, ..., hdr.RECEIPT_NO ... ORDER BY R.RECEIPT_NO * 1") would be
+            // ambiguous outside: the later ones are named as the data adapter names them (RECEIPT_NO1), and an item
+            // ordered by one of them reads that name (BulkPrintGL, BulkPROR)
+            var renamed = new Dictionary<int, string>();
+            var renamedKey = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            var seenNames = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
+            var plain = SplitComma(b.GetRange(d + 1, c.From - d - 1)).Select(x => x.Where(n => n.Sig).ToList()).ToList();
+            for (int j = 0; j < plain.Count; j++)
+            {
+                var x = plain[j];
+                bool qualified = x.Count == 3 && x[0].K == TK.Word && !x[0].IsGroup && x[1].Is(".") && x[2].K == TK.Word && !x[2].IsGroup;
+                string name = qualified ? x[2].T : x.Count >= 1 && x[x.Count - 1].K == TK.Word && !x[x.Count - 1].IsGroup ? x[x.Count - 1].T : null;
+                if (name == null) continue;
+                int times;
+                seenNames.TryGetValue(name, out times);
+                seenNames[name] = times + 1;
+                if (times == 0 || !qualified) continue;
+                renamed[j] = name + times;
+                renamedKey[x[0].T + "." + x[2].T] = name + times;
+            }
             // outside, an item selected with an alias is ordered by that alias (R.D selected as "R.D X" and
             // also as "to_char(R.D) D": the date X, not the text D); the rest by its unqualified columns
             var selItems = SplitComma(b.GetRange(d + 1, c.From - d - 1)).Select(x => x.Where(n => n.Sig).ToList()).ToList();
+            // a selected expression without an alias (NVL(to_char(trunc(T.D), 'mm'), 0)) that an item holds inside a
+            // call (to_number(NVL(...))): the derived table names it, and the item reads that name outside
+            var unnamed = new List<Tuple<string, int>>();
+            for (int j = d + 1, start = d + 1; j <= c.From; j++)
+            {
+                if (j < c.From && !b[j].Is(",")) continue;
+                var its = b.GetRange(start, j - start).Where(n => n.Sig).ToList();
+                if (its.Count > 0 && its[its.Count - 1].IsGroup) unnamed.Add(Tuple.Create(Key(its), j));
+                start = j + 1;
+            }
+            var names = new List<Tuple<int, string>>();
             var order = new List<N> { W("ORDER"), Sp(), W("BY"), Sp() };
             bool firstItem = true;
             foreach (var item in SplitComma(b.GetRange(by + 1, oEnd - by - 1)))
@@ -930,18 +1088,77 @@ namespace Oracle.ManagedDataAccess.Client
                 string k = Key(sig.GetRange(0, e));
                 var alias = selItems.FirstOrDefault(x => x.Count >= 2 && x[x.Count - 1].K == TK.Word && !x[x.Count - 2].Is(".")
                     && Key(x.GetRange(0, x[x.Count - 2].Is("AS") ? x.Count - 2 : x.Count - 1)) == k);
-                if (alias == null) { order.AddRange(Unqualified(item)); continue; }
+                if (alias == null)
+                {
+                    var copy = Clone(item);
+                    foreach (var u in unnamed.OrderByDescending(u => u.Item1.Length))
+                    {
+                        var known = names.FirstOrDefault(x => x.Item1 == u.Item2);
+                        string name = known != null ? known.Item2 : "orastub_c" + (counter + 1);
+                        if (!ReplaceSelected(copy, u.Item1, name)) continue;
+                        if (known == null) { counter++; names.Add(Tuple.Create(u.Item2, name)); }
+                        break;
+                    }
+                    if (renamedKey.Count > 0) RenameQualified(copy, renamedKey);
+                    order.AddRange(Unqualified(copy));
+                    continue;
+                }
                 order.Add(Sp()); order.Add(W(alias[alias.Count - 1].T));
                 for (int j = e; j < sig.Count; j++) { order.Add(Sp()); order.Add(sig[j]); }
             }
             order.Add(Sp());
             var tail = b.GetRange(oEnd, b.Count - oEnd);
             var inner = b.GetRange(0, c.Order);
+            foreach (var nm in names.OrderByDescending(x => x.Item1)) { inner.Insert(nm.Item1, W(nm.Item2)); inner.Insert(nm.Item1, Sp()); }
+            if (renamed.Count > 0)
+            {
+                int from = Find(inner).From, item = 0;
+                var ends = new List<int>();
+                for (int j = d + 1; j <= from; j++) if (j == from || inner[j].Is(",")) { if (renamed.ContainsKey(item)) ends.Add(j); item++; }
+                item = 0;
+                var names2 = renamed.OrderBy(x => x.Key).Select(x => x.Value).ToList();
+                for (int k = ends.Count - 1; k >= 0; k--) { inner.Insert(ends[k], W(names2[k])); inner.Insert(ends[k], Sp()); }
+            }
             Tokens(inner);
             var r = Parse("SELECT * FROM ");
             r.Add(N.Group(inner)); r.Add(Sp()); r.Add(W("orastub_d" + (++counter))); r.Add(Sp());
             r.AddRange(order); r.AddRange(tail);
             return r;
+        }
+
+        // replaces each alias.column that names a renamed select item by the item's new name
+        static void RenameQualified(List<N> seq, Dictionary<string, string> map)
+        {
+            for (int i = 0; i < seq.Count; i++)
+            {
+                if (seq[i].IsGroup) { RenameQualified(seq[i].Kids, map); continue; }
+                int dot = NextSig(seq, i), col = dot < 0 ? -1 : NextSig(seq, dot);
+                string name;
+                if (seq[i].K != TK.Word || dot < 0 || !seq[dot].Is(".") || col < 0 || seq[col].K != TK.Word
+                    || !map.TryGetValue(seq[i].T + "." + seq[col].T, out name)) continue;
+                seq.RemoveRange(i, col - i + 1);
+                seq.Insert(i, W(name));
+            }
+        }
+
+        static List<N> Clone(List<N> seq)
+        {
+            return seq.Select(n => n.IsGroup ? N.Group(Clone(n.Kids)) : n).ToList();
+        }
+
+        // replaces the first run of seq (or of a group in it) that reads as the expression k by the word name
+        static bool ReplaceSelected(List<N> seq, string k, string name)
+        {
+            var at = Enumerable.Range(0, seq.Count).Where(i => seq[i].Sig).ToList();
+            for (int a = 0; a < at.Count; a++)
+                for (int z = a; z < at.Count; z++)
+                {
+                    if (Key(seq.GetRange(at[a], at[z] - at[a] + 1)) != k) continue;
+                    seq.RemoveRange(at[a], at[z] - at[a] + 1);
+                    seq.Insert(at[a], W(name));
+                    return true;
+                }
+            return seq.Any(n => n.IsGroup && ReplaceSelected(n.Kids, k, name));
         }
 
         static readonly HashSet<string> Aggregates = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { "SUM", "MAX", "MIN", "AVG", "COUNT" };
@@ -1044,6 +1261,8 @@ namespace Oracle.ManagedDataAccess.Client
                     var args = SplitComma(seq[nx].Kids);
                     var a = Trim(args[0]); var b = Trim(args[1]);
                     if (b.Count == 1 && b[0].K == TK.Num && !(a.Count == 1 && a[0].K == TK.Param)) b[0].T = "'" + b[0].T + "'";
+                    // NVL(number_col, ''): Oracle reads '' as NULL, PostgreSQL refuses '' for a number (Referral.aspx.cs)
+                    if (b.Count == 1 && b[0].K == TK.Str && b[0].T == "''") { b[0].K = TK.Word; b[0].T = "NULL"; }
                 }
             }
         }

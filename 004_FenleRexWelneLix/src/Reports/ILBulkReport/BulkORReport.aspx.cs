@@ -383,6 +383,7 @@ namespace FenleRex.WelneLix.Reports.ILBulkReport
                 reportdatasources.Add(ObtaRa.GetDataSet(dt1, "AgentTransferLetters"));
                 reportdatasources.Add(ObtaRa.GetDataSet(dt2, "AgentTransferLetters"));
                 model.DataSources = reportdatasources;
+                ObtaRa.PrepareReport(model, ReportViewer1);
             }
             catch (Exception ex)
             {

@@ -80,6 +80,8 @@ namespace FenleRex.WelneLix.Reports.PendingReqLetter
                 }
 
                 DataTable dtTableBranch = DB.ExecuteQuery(Branchquery);
+                // The sub-report's BranchName parameter is the branch's description (the layout binds it to bus_unit_desc).
+                dtTableBranch.Columns.Add("BranchName", typeof(string), "BUS_UNIT_DESC");
                 DataSources.Add(ObtaRa.GetDataSet(dtTableBranch, "Branches"));
 
 

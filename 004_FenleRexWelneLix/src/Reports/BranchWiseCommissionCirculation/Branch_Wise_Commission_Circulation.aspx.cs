@@ -44,6 +44,7 @@ namespace FenleRex.WelneLix.Reports.BranchWiseCommissionCirculation
                     new ReportParameter("DateTo","31-JAN-2023"),
                 };
 
+                reportDataModel.DataSources = dataSources;
                 reportDataModel.ReportParameters = parameters.ToArray();
 
                 CalvoVio.ObtaRa.PrepareReport(reportDataModel, ReportViewer1);

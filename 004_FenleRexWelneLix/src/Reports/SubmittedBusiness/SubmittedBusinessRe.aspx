@@ -1,0 +1,15 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="SubmittedBusinessRe.aspx.cs" Inherits="FenleRex.WelneLix.Reports.SubmittedBusiness.SubmittedBusinessRe" %>
+<%@ Register Assembly="Microsoft.ReportViewer.WebForms" Namespace="Microsoft.Reporting.WebForms" TagPrefix="rsweb" %>
+
+<!DOCTYPE html>
+<html>
+<head runat="server">
+    <meta charset="utf-8" />
+    <title>Submitted Business</title>
+</head>
+<body>
+    <form id="form2" runat="server">
+        <rsweb:ReportViewer ID="ReportViewer1" runat="server" />
+    </form>
+</body>
+</html>

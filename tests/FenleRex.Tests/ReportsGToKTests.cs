@@ -495,6 +495,24 @@ namespace FenleRex.Tests
         }
 
         [Fact]
+        public void IllustrationRendersAsAPdfHoldingTheIllustration()
+        {
+            string key = InsertIllustration();
+            using (var bearer = Host.BearerClient())
+            {
+                var form = new FormUrlEncodedContent(new Dictionary<string, string> { { "OrgId", "1" }, { "IllustrationRefNo", key } });
+                var pdf = JObject.Parse(bearer.PostAsync("api/Illustration/GetReportPDF", form).Result.Content.ReadAsStringAsync().Result);
+                using (var document = UglyToad.PdfPig.PdfDocument.Open(Convert.FromBase64String((string)pdf["FileByte"])))
+                {
+                    // the words as they stand (a wide table's cells wrap, so longer values come in pieces)
+                    string text = string.Concat(document.GetPages().SelectMany(p => p.GetWords()).Select(w => w.Text));
+                    Assert.Contains("Illustration_BasicDetails(1row)", text);
+                    Assert.Contains(tag, text);
+                }
+            }
+        }
+
+        [Fact]
         public void GlReportPageShowsTheCodesMessageWithoutAFiscalYear()
         {
             using (var bearer = Host.BearerClient())

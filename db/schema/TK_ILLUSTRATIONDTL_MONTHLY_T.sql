@@ -19,7 +19,7 @@ create table tk_illustrationdtl_monthly_t (
     im_charges1                    numeric,
     im_charges2                    numeric,
     im_charges3                    numeric,
-    inflation_accumulated_contri   varchar,
+    inflation_accumulated_contri   numeric,
     invested_contribution          numeric,
     investment_income1             numeric,
     investment_income2             numeric,

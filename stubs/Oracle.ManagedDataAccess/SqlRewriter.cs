@@ -3,7 +3,7 @@
 // bare SYSDATE, seq.NEXTVAL/CURRVAL, ROWNUM, LISTAGG ... WITHIN GROUP, MINUS, (+) outer joins,
 // CONNECT BY (single source), PIVOT, subqueries in FROM without an alias, and anonymous PL/SQL blocks;
 // also a number run into a keyword ("=1and"), an operator with a space inside ("< ="), stray \r\n escapes in the text, SELECT DISTINCT ordered
-// by an expression of its columns, a selected column named bare inside an ORDER BY call, nested aggregates (SUM(MAX(x)) ... GROUP BY), and two-argument NVL
+// by an expression of its columns, a selected column named bare inside an ORDER BY call, MAX/MIN of outer columns only, nested aggregates (SUM(MAX(x)) ... GROUP BY), and two-argument NVL
 // as COALESCE (orafce's NVL(anyelement, anyelement) refuses a DATE column with SYSDATE), its number literal
 // quoted so that it takes the first argument's type, as Oracle converts NVL(varchar_col, 0).
 // Also '' as NULL where it is a whole value of INSERT ... VALUES, follows "=" ("<>", "!=") or is NVL's second argument, and DELETE
@@ -60,6 +60,7 @@ namespace Oracle.ManagedDataAccess.Client
             MonthNameForMm(root);
             EqualsEmptyAsNull(root);
             DuplicateJoinAlias(root, CteColumns(root, new Dictionary<string, HashSet<string>>(StringComparer.OrdinalIgnoreCase)));
+            OuterArgAggregate(root);
             PrimaryAsName(root);
             string text = Render(root);
             var first = root.FirstOrDefault(n => n.Sig);
@@ -915,6 +916,40 @@ namespace Oracle.ManagedDataAccess.Client
         static readonly HashSet<string> Keywords = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
         { "AND", "OR", "NOT", "NULL", "IS", "IN", "LIKE", "BETWEEN", "PRIOR", "CASE", "WHEN", "THEN", "ELSE", "END", "SYSDATE", "TRUE", "FALSE", "LEVEL", "ROWNUM", RowNumber,
           "ON", "JOIN", "FROM", "WHERE", "AS", "INNER", "LEFT", "RIGHT", "OUTER", "FULL", "CROSS", "ESCAPE", "EXISTS", "SELECT", "DISTINCT" };
+
+        // Oracle takes an aggregate in the subquery that holds it even when its argument reads only the outer query's
+        // columns ("(SELECT Max(TRUNC(ts.topup_amount)) FROM IL_TOPUP_SUSPENSE_T WHERE ts.ORG_ID = a.ORG_ID ...)",
+        // UWReportService.GetMMDQuery); PostgreSQL makes it an aggregate of the outer query. MAX or MIN of that one value
+        // over the subquery's rows is the value on any one of them: "(SELECT (TRUNC(ts.topup_amount)) FROM ... LIMIT 1)".
+        static void OuterArgAggregate(List<N> seq)
+        {
+            foreach (var n in seq) if (n.IsGroup) OuterArgAggregate(n.Kids);
+            int s = NextSig(seq, -1), f = s < 0 ? -1 : NextSig(seq, s), g = f < 0 ? -1 : NextSig(seq, f);
+            if (s < 0 || !seq[s].Is("SELECT") || f < 0 || !(seq[f].Is("MAX") || seq[f].Is("MIN")) || g < 0 || !seq[g].IsGroup) return;
+            int from = NextSig(seq, g);
+            if (from >= 0 && seq[from].K == TK.Word && !seq[from].Is("FROM")) from = NextSig(seq, from); // its alias
+            if (from < 0 || !seq[from].Is("FROM")) return;
+            if (seq.Any(n => n.Is("GROUP") || n.Is("LIMIT") || n.Is("FETCH") || n.Is("ROWNUM") || IsSetOperator(n))) return;
+            var local = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            for (int i = from + 1; i < seq.Count && !seq[i].Is("WHERE"); i++)
+                if (seq[i].K == TK.Word && !Keywords.Contains(seq[i].T)) local.Add(seq[i].T);
+            var outer = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            Qualifiers(seq[g].Kids, outer);
+            if (outer.Count == 0 || outer.Overlaps(local) || HasBareColumn(seq[g].Kids)) return;
+            seq[f] = N.Group(seq[g].Kids);
+            seq.RemoveAt(g);
+            seq.AddRange(new[] { Sp(), W("LIMIT"), Sp(), new N(TK.Num, "1") });
+        }
+
+        static void Qualifiers(List<N> e, HashSet<string> found)
+        {
+            for (int i = 0; i < e.Count; i++)
+            {
+                if (e[i].IsGroup) { Qualifiers(e[i].Kids, found); continue; }
+                int nx = NextSig(e, i);
+                if (e[i].K == TK.Word && nx >= 0 && e[nx].Is(".")) found.Add(e[i].T);
+            }
+        }
 
         // a column named without its table (keywords and function names aside)
         static bool HasBareColumn(List<N> cond)

@@ -6,7 +6,7 @@ create table am_agent_t (
     active                          varchar,
     active_comment                  varchar,
     agent_code                      varchar,
-    agent_id                        varchar,
+    agent_id                        numeric,
     agent_name                      varchar,
     agent_status                    varchar,
     agent_type                      varchar,

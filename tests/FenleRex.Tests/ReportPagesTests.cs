@@ -92,7 +92,7 @@ namespace FenleRex.Tests
         {
             InsertPolicy();
             string page = Get("FintechAnalysis/DashboardViewers/AMAgentViewer.aspx");
-            Assert.Matches("<td>" + code + "</td><td>" + tag + " Agent</td><td>A</td><td[^>]*>1</td>", page);
+            Assert.Matches("<td[^>]*>" + code.ToString("N0", CultureInfo.InvariantCulture) + "</td><td>" + tag + " Agent</td><td>A</td><td[^>]*>1</td>", page);
         }
 
         [Fact]

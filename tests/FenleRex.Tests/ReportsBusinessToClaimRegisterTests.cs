@@ -281,8 +281,8 @@ namespace FenleRex.Tests
         public void ChangeOfReportingLineLetterShowsTheChange()
         {
             foreach (int n in new[] { 0, 1 })
-                Insert("AM_AGENT_T", "AGENT_NAME", "(ORG_ID, AGENT_ID, AGENT_CODE, AGENT_NAME) values (1, :ID, :ID, :NAME)",
-                    P("ID", (code + n).ToString()), P("NAME", tag + (n == 0 ? " Agent" : " Manager")));
+                Insert("AM_AGENT_T", "AGENT_NAME", "(ORG_ID, AGENT_ID, AGENT_CODE, AGENT_NAME) values (1, :ID, :AC, :NAME)",
+                    P("ID", (code + n).ToString()), P("AC", (code + n).ToString()), P("NAME", tag + (n == 0 ? " Agent" : " Manager")));
             Insert("AM_HIERARCHY_CHANNEL_MODEL_T", "CHANGE_ID", "(ORG_ID, CHANGE_ID, AGENT_ID, NEW_SUPERVISOR_ID, PARTNER_ID, CHANNEL_ID, MODEL_ID) " +
                 "values (1, :CODE, :CODE, :SUPERVISOR, 1, 1, 1)", P("CODE", code), P("SUPERVISOR", code + 1));
             Insert("AM_AGENT_HIERARCHY_CHANGE_T", "CHANGE_ID", "(ORG_ID, CHANGE_ID, AGENT_ID, CHANGE_DATE) values (1, :CODE, :CODE, date '2026-07-01')", P("CODE", code));

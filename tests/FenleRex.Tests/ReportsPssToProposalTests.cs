@@ -320,6 +320,27 @@ namespace FenleRex.Tests
         }
 
         [Fact]
+        public void ParticipantReportShowsTheAgentsPolicies()
+        {
+            InsertAgent(1, code.ToString(), tag + " Agent");
+            Db.Execute("insert into GLAS_CLIENT_BUS_UNIT_T (ORG_ID, CLIENT_CODE, BUS_UNIT_CODE, BUS_UNIT_DESC) values (1, :C, :C, :N)", P("C", code), P("N", tag + " Branch"));
+            Db.Execute("insert into GLAS_CLIENT_CONTACTPERSON_T (ORG_ID, CLIENT_CODE, BUS_UNIT_CODE, CONTACT_TYPE, CATEGORY, CONTACT_NAME, DESIGNATION) " +
+                "values (1, :C, :C, 'P', 'P', :N, 'Manager')", P("C", code), P("N", tag + " Contact"));
+            foreach (string doc in new[] { tag + "A", tag + "B" })
+            {
+                InsertGroupPolicy(1, 1, doc, 1);
+                Db.Execute("insert into GLAS_DOC_INSTALLMENTS_T (" + GlCols + ", DUE_DATE, GROSS_CONTRIBUTION, POST_DATE, POSTING_TAG) values (" + GlVals +
+                    ", trunc(sysdate) - 55, 1500, trunc(sysdate) - 55, 'Y')", P("ORG", 1), P("BR", 1), P("DOC", doc));
+            }
+            // the agent's code is a number (the report reads it as one)
+            string page = Post("Reports/Participant/ParticipantViewer.aspx", "OrgId=1", "Policy=", "Agent=", "DateFrom=" + Day(-61, "dd-MMM-yyyy"),
+                "DateTo=" + Day(-59, "dd-MMM-yyyy"));
+            Assert.Contains(tag + "A-POL", page);
+            Assert.Contains(tag + "B-POL", page);
+            Assert.Contains(tag + " Agent", page);
+        }
+
+        [Fact]
         public void PremiumRegisterShowsThePostedInstalments()
         {
             InsertAgent(1, code.ToString(), tag + " Agent");

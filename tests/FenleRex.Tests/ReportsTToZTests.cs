@@ -439,8 +439,8 @@ namespace FenleRex.Tests
         [Fact]
         public void TerminationLettersShowTheAgents()
         {
-            Db.Execute("insert into AM_AGENT_T (ORG_ID, AGENT_ID, AGENT_CODE, AGENT_NAME, AGENT_STATUS) values (1, :C, :C, :N, 'T')", P("C", code.ToString()), P("N", tag + " Old"));
-            Db.Execute("insert into AM_AGENT_T (ORG_ID, AGENT_ID, AGENT_CODE, AGENT_NAME, AGENT_STATUS) values (1, :C, :C, :N, 'A')", P("C", (code + 1).ToString()), P("N", tag + " New"));
+            Db.Execute("insert into AM_AGENT_T (ORG_ID, AGENT_ID, AGENT_CODE, AGENT_NAME, AGENT_STATUS) values (1, :C, :AC, :N, 'T')", P("C", code.ToString()), P("AC", code.ToString()), P("N", tag + " Old"));
+            Db.Execute("insert into AM_AGENT_T (ORG_ID, AGENT_ID, AGENT_CODE, AGENT_NAME, AGENT_STATUS) values (1, :C, :AC, :N, 'A')", P("C", (code + 1).ToString()), P("AC", (code + 1).ToString()), P("N", tag + " New"));
             Db.Execute("insert into AM_AGENT_TERMINATION_T (ORG_ID, TERMINATION_ID, AGENT_ID, TERMINATION_DATE, CREATED_BY) values (1, :C, :C, trunc(sysdate), 'admin')", P("C", code));
             Db.Execute("insert into AM_TERMINATION_CHANNEL_MODEL_T (ORG_ID, TERMINATED_ID, AGENT_ID) values (1, :C, :C)", P("C", code));
             Db.Execute("insert into AM_TERMINATION_DOC_DETAIL_T (ORG_ID, TERMINATION_ID, DOC_REF_NO, DOC_TYPE, TRANSFER_TO_AGENT) values (1, :C, :REF, 'P', :NEW)",

@@ -360,6 +360,19 @@ namespace FenleRex.Tests
             Assert.Contains("BillStatement3 (1 row)", html);
         }
         [Fact]
+        public void BillingStatementMainShowsThePolicy()
+        {
+            InsertGroupPolicy();
+            string html = Report("Reports/BillingStatement/BillingStatementMain.aspx", true, "OrgId", "1", "AppId", "11", "MasterRef", "{T}-POL", "IC", "1",
+                "Branch", "All", "DateFrom", "01-Mar-2024", "DateTo", "31-Mar-2024", "BillType", "P");
+            Assert.Contains(tag + " Contact", html);
+            // the deletions', additions' and updates' totals (their SQL names NVL through an interpolated string)
+            Assert.Contains("BillStatement4 (1 row)", html);
+            Assert.Contains("BillStatement5 (1 row)", html);
+            Assert.Contains("BillStatement6 (1 row)", html);
+        }
+
+        [Fact]
         public void AgencyReportsShowThePartnersBusiness()
         {
             Sql("insert into AM_PARTNER_T (ORG_ID, PARTNER_ID, PARTNER_NAME) values (1, {N}, '{T} Partner')");

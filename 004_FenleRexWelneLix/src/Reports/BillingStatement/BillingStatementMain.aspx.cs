@@ -192,7 +192,7 @@ namespace FenleRex.WelneLix.Reports.BillingStatement
                 select 'x' from GLAS_DOC_ITEM_BRANCH_INSTMT_T ins where I.ORG_ID = ins.ORG_ID AND I.BRANCH_ID = ins.BRANCH_ID AND I.product_code = ins.product_code
                 AND i.sub_product_code = ins.sub_product_code AND i.takaful_type = ins.takaful_type AND i.document_type = ins.document_type AND i.record_type = ins.record_type
                 AND i.document_no = ins.document_no AND i.document_year = ins.document_year AND i.issue_count = ins.issue_count AND i.endorsement_no = iNS.endorsement_no
-                AND i.application_id = ins.application_id AND ins.ITEM_BRANCH_ID = i.ITEM_BRANCH_ID AND ins.POST_DATE BETWEEN '" + DateFrom + @"' and '" + DateTo + @"')
+                AND i.application_id = ins.application_id AND ins.ITEM_BRANCH_ID = i.ITEM_BRANCH_ID AND ins.POST_DATE BETWEEN '" + DateFrom + @"' and '" + DateTo + $@"')
                 union 
                 SELECT sum({MilaRo.NVL}(i.gross_cont_after_disc,0)) gc, 0 SI, 0 item_cnt
                 FROM TK_DOC_HEADER_T a LEFT OUTER JOIN GLAS_DOC_ITEM_BRANCH_INSTMT_T i ON (a.ORG_ID = i.ORG_ID AND a.BRANCH_ID = i.BRANCH_ID AND a.product_code = i.product_code
@@ -220,7 +220,7 @@ namespace FenleRex.WelneLix.Reports.BillingStatement
                             where I.ORG_ID = ins.ORG_ID AND I.BRANCH_ID = ins.BRANCH_ID AND I.product_code = ins.product_code AND i.sub_product_code = ins.sub_product_code
                             AND i.takaful_type = ins.takaful_type AND i.document_type = ins.document_type AND i.record_type = ins.record_type AND i.document_no = ins.document_no
                             AND i.document_year = ins.document_year AND i.issue_count = ins.issue_count AND i.endorsement_no = iNS.endorsement_no AND i.application_id = ins.application_id
-                            AND ins.ITEM_BRANCH_ID = i.ITEM_BRANCH_ID AND ins.POST_DATE BETWEEN '" + DateFrom + @"' and '" + DateTo + @"')
+                            AND ins.ITEM_BRANCH_ID = i.ITEM_BRANCH_ID AND ins.POST_DATE BETWEEN '" + DateFrom + @"' and '" + DateTo + $@"')
                             union 
                             SELECT sum({MilaRo.NVL}(i.gross_cont_after_disc,0)) gc, 0 SI, 0 item_cnt
                             FROM TK_DOC_HEADER_T a LEFT OUTER JOIN GLAS_DOC_ITEM_BRANCH_INSTMT_T i ON (a.ORG_ID = i.ORG_ID AND a.BRANCH_ID = i.BRANCH_ID
@@ -248,7 +248,7 @@ namespace FenleRex.WelneLix.Reports.BillingStatement
                 select 'x' from GLAS_DOC_ITEM_BRANCH_INSTMT_T ins where I.ORG_ID = ins.ORG_ID AND I.BRANCH_ID = ins.BRANCH_ID AND I.product_code = ins.product_code AND i.sub_product_code = ins.sub_product_code
                 AND i.takaful_type = ins.takaful_type AND i.document_type = ins.document_type AND i.record_type = ins.record_type AND i.document_no = ins.document_no AND i.document_year = ins.document_year
                 AND i.issue_count = ins.issue_count AND i.endorsement_no = iNS.endorsement_no AND i.application_id = ins.application_id AND ins.ITEM_BRANCH_ID = i.ITEM_BRANCH_ID                        
-                AND ins.POST_DATE BETWEEN '" + DateFrom + @"' and '" + DateTo + @"')
+                AND ins.POST_DATE BETWEEN '" + DateFrom + @"' and '" + DateTo + $@"')
                 union 
                 SELECT sum({MilaRo.NVL}(i.gross_cont_after_disc,0)) gc, 0 SI, 0 item_cnt
                 FROM TK_DOC_HEADER_T a LEFT OUTER JOIN GLAS_DOC_ITEM_BRANCH_INSTMT_T i ON (a.ORG_ID = i.ORG_ID AND a.BRANCH_ID = i.BRANCH_ID AND a.product_code = i.product_code

@@ -110,7 +110,7 @@ string query_UAL, string WHEREDateFromProposal, string WHEREDateFrom, string WHE
             }
             else if (ReportParam == "PR Report")
             {
-                query_UAL += @"ch.MODEL_NAME CommissionModel, TO_CHAR(xx.DUE_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') DUEDATE, ";
+                query_UAL += @" ch.MODEL_NAME CommissionModel, TO_CHAR(xx.DUE_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') DUEDATE, ";
             }
             query_UAL += @" a.ILLUSTRATION_REF_NO AS Illustration_No,
 

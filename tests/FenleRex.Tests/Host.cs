@@ -98,6 +98,19 @@ namespace FenleRex.Tests
             return answer.StartsWith("{") ? (string)JObject.Parse(answer)["message"] : answer.StartsWith("\"") ? JsonConvert.DeserializeObject<string>(answer) : answer;
         }
 
+        /// <summary>
+        /// Opens a report page as its parameter page does, the fields posted as a plain form (or, with post false, in the
+        /// query string), and gives its HTML, checked to be answered 200.
+        /// </summary>
+        public static string OpenReport(HttpClient http, string path, IEnumerable<KeyValuePair<string, string>> fields, bool post = true)
+        {
+            var form = new FormUrlEncodedContent(fields);
+            var r = post ? http.PostAsync(path, form).Result : http.GetAsync(path + "?" + form.ReadAsStringAsync().Result).Result;
+            string html = r.Content.ReadAsStringAsync().Result;
+            Assert.True(r.StatusCode == HttpStatusCode.OK, path + " answered " + (int)r.StatusCode + ": " + html);
+            return html;
+        }
+
         /// <summary>Posts a Web Forms page back with its hidden state fields and the given values.</summary>
         public static HttpResponseMessage PostBack(HttpClient http, string path, string page, Dictionary<string, string> values)
         {

@@ -43,10 +43,7 @@ namespace FenleRex.Tests
 
         string Post(string path, Dictionary<string, string> form)
         {
-            var r = http.PostAsync(path, new FormUrlEncodedContent(form)).Result;
-            string page = r.Content.ReadAsStringAsync().Result;
-            Assert.True(r.StatusCode == HttpStatusCode.OK, path + " answered " + (int)r.StatusCode + ": " + page);
-            return page;
+            return Host.OpenReport(http, path, form);
         }
 
         [Theory]

@@ -80,10 +80,7 @@ namespace FenleRex.Tests
         /// <summary>Posts the fields as the parameter page's data-method="post" button does (a plain form).</summary>
         string Post(string path, Dictionary<string, string> fields)
         {
-            var r = Http.PostAsync(path, new FormUrlEncodedContent(fields)).Result;
-            string html = r.Content.ReadAsStringAsync().Result;
-            Assert.True(r.StatusCode == HttpStatusCode.OK, path + " answered " + (int)r.StatusCode + ": " + html);
-            return html;
+            return Host.OpenReport(Http, path, fields);
         }
 
         OracleParameter[] P(params object[] nameValues)

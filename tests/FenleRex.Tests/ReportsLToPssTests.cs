@@ -74,10 +74,7 @@ namespace FenleRex.Tests
         {
             var form = new Dictionary<string, string>();
             for (int i = 0; i < fields.Length; i += 2) form[fields[i]] = fields[i + 1].Replace("{T}", tag).Replace("{N}", n.ToString());
-            HttpResponseMessage r = post ? http.PostAsync(path, new FormUrlEncodedContent(form)).Result
-                : http.GetAsync(path + "?" + new FormUrlEncodedContent(form).ReadAsStringAsync().Result).Result;
-            string html = r.Content.ReadAsStringAsync().Result;
-            Assert.True(r.StatusCode == HttpStatusCode.OK, path + " answered " + (int)r.StatusCode + ": " + html);
+            string html = Host.OpenReport(http, path, form, post);
             return html;
         }
 

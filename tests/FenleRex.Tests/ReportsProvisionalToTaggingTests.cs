@@ -102,10 +102,7 @@ namespace FenleRex.Tests
         {
             var form = new List<KeyValuePair<string, string>>();
             for (int i = 0; i < keyValues.Length; i += 2) form.Add(new KeyValuePair<string, string>(keyValues[i], keyValues[i + 1]));
-            var r = http.PostAsync(path, new FormUrlEncodedContent(form)).Result;
-            string page = r.Content.ReadAsStringAsync().Result;
-            Assert.True(r.StatusCode == HttpStatusCode.OK, path + " answered " + (int)r.StatusCode + ": " + page);
-            return page;
+            return Host.OpenReport(http, path, form);
         }
 
         /// <summary>The document fields DocHeaderUtilityILAS.GetDocObjForReport reads, for the policy of IlPolicy.</summary>

@@ -92,9 +92,7 @@ namespace FenleRex.Tests
         string Post(string path, params string[] fields)
         {
             var form = fields.Select(f => f.Split(new[] { '=' }, 2)).ToDictionary(f => f[0], f => f[1]);
-            var r = Http.PostAsync(path, new FormUrlEncodedContent(form)).Result;
-            string html = r.Content.ReadAsStringAsync().Result;
-            Assert.True(r.StatusCode == HttpStatusCode.OK, path + " answered " + (int)r.StatusCode + ": " + html);
+            string html = Host.OpenReport(Http, path, form);
             Assert.DoesNotContain("\"status\":\"error\"", html);
             return html;
         }

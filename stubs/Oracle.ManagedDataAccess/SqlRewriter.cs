@@ -201,13 +201,17 @@ namespace Oracle.ManagedDataAccess.Client
 
         // Oracle reads '' as NULL in a comparison too: "x = ''" is never true there, and PostgreSQL refuses '' for a
         // number column ("invalid input syntax for type numeric"); "= ''" becomes "= NULL" (ClaimService.CustomQueryAttachments),
-        // and so do "<> ''" and "!= ''" (ProposalReportGBA's "b.PERCENTAGE <> ''").
+        // and so do "<> ''" and "!= ''" (ProposalReportGBA's "b.PERCENTAGE <> ''"), the other comparisons and both bounds of
+        // BETWEEN (a report's empty date range: "trunc(a.GDH_COMM_DATE) between '' AND ''" selects nothing there).
         static void EqualsEmptyAsNull(List<N> seq)
         {
             foreach (var n in seq) if (n.IsGroup) EqualsEmptyAsNull(n.Kids);
+            bool between = false;
             for (int i = 0; i < seq.Count; i++)
             {
-                if (!seq[i].Is("=") && !seq[i].Is("<>") && !seq[i].Is("!=")) continue;
+                bool bound = seq[i].Is("BETWEEN") || (between && seq[i].Is("AND"));
+                if (seq[i].Is("BETWEEN")) between = true; else if (seq[i].Is("AND")) between = false;
+                if (!bound && !new[] { "=", "<>", "!=", "<", ">", "<=", ">=" }.Any(seq[i].Is)) continue;
                 int v = NextSig(seq, i);
                 if (v >= 0 && seq[v].K == TK.Str && seq[v].T == "''")
                 {

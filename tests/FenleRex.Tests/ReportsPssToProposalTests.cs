@@ -341,6 +341,14 @@ namespace FenleRex.Tests
         }
 
         [Fact]
+        public void ParticipantReportWithoutDatesIsEmpty()
+        {
+            // Oracle reads the empty bounds of "between '' AND ''" as NULL: no rows, where PostgreSQL refused '' as a date
+            string page = Post("Reports/Participant/ParticipantViewer.aspx", "OrgId=1", "Policy=", "Agent=", "DateFrom=", "DateTo=");
+            Assert.Contains("DataSet1 (0 rows)", page);
+        }
+
+        [Fact]
         public void PremiumRegisterShowsThePostedInstalments()
         {
             InsertAgent(1, code.ToString(), tag + " Agent");

@@ -6,8 +6,8 @@
 // by an expression of its columns, a selected column named bare inside an ORDER BY call, MAX/MIN of outer columns only, nested aggregates (SUM(MAX(x)) ... GROUP BY), and two-argument NVL
 // as COALESCE (orafce's NVL(anyelement, anyelement) refuses a DATE column with SYSDATE), its number literal
 // quoted so that it takes the first argument's type, as Oracle converts NVL(varchar_col, 0).
-// Also '' as NULL where it is a whole value of INSERT ... VALUES, follows "=" ("<>", "!=") or is NVL's second argument, and DELETE
-// without FROM.
+// Also '' as NULL where it is a whole value of INSERT ... VALUES, follows a comparison ("=", "<>", "<=" ...), is a bound of
+// BETWEEN or is NVL's second argument, and DELETE without FROM.
 // Whatever it cannot rewrite safely it leaves as it is.
 using System;
 using System.Collections.Concurrent;
@@ -203,6 +203,8 @@ namespace Oracle.ManagedDataAccess.Client
         // number column ("invalid input syntax for type numeric"); "= ''" becomes "= NULL" (ClaimService.CustomQueryAttachments),
         // and so do "<> ''" and "!= ''" (ProposalReportGBA's "b.PERCENTAGE <> ''"), the other comparisons and both bounds of
         // BETWEEN (a report's empty date range: "trunc(a.GDH_COMM_DATE) between '' AND ''" selects nothing there).
+        static readonly string[] Comparisons = { "=", "<>", "!=", "<", ">", "<=", ">=" };
+
         static void EqualsEmptyAsNull(List<N> seq)
         {
             foreach (var n in seq) if (n.IsGroup) EqualsEmptyAsNull(n.Kids);
@@ -211,7 +213,7 @@ namespace Oracle.ManagedDataAccess.Client
             {
                 bool bound = seq[i].Is("BETWEEN") || (between && seq[i].Is("AND"));
                 if (seq[i].Is("BETWEEN")) between = true; else if (seq[i].Is("AND")) between = false;
-                if (!bound && !new[] { "=", "<>", "!=", "<", ">", "<=", ">=" }.Any(seq[i].Is)) continue;
+                if (!bound && !Comparisons.Any(seq[i].Is)) continue;
                 int v = NextSig(seq, i);
                 if (v >= 0 && seq[v].K == TK.Str && seq[v].T == "''")
                 {
@@ -1088,10 +1090,10 @@ namespace Oracle.ManagedDataAccess.Client
             var renamed = new Dictionary<int, string>();
             var renamedKey = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
             var seenNames = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
-            var plain = SplitComma(b.GetRange(d + 1, c.From - d - 1)).Select(x => x.Where(n => n.Sig).ToList()).ToList();
-            for (int j = 0; j < plain.Count; j++)
+            var selItems = SplitComma(b.GetRange(d + 1, c.From - d - 1)).Select(x => x.Where(n => n.Sig).ToList()).ToList();
+            for (int j = 0; j < selItems.Count; j++)
             {
-                var x = plain[j];
+                var x = selItems[j];
                 bool qualified = x.Count == 3 && x[0].K == TK.Word && !x[0].IsGroup && x[1].Is(".") && x[2].K == TK.Word && !x[2].IsGroup;
                 string name = qualified ? x[2].T : x.Count >= 1 && x[x.Count - 1].K == TK.Word && !x[x.Count - 1].IsGroup ? x[x.Count - 1].T : null;
                 if (name == null) continue;
@@ -1104,7 +1106,6 @@ namespace Oracle.ManagedDataAccess.Client
             }
             // outside, an item selected with an alias is ordered by that alias (R.D selected as "R.D X" and
             // also as "to_char(R.D) D": the date X, not the text D); the rest by its unqualified columns
-            var selItems = SplitComma(b.GetRange(d + 1, c.From - d - 1)).Select(x => x.Where(n => n.Sig).ToList()).ToList();
             // a selected expression without an alias (NVL(to_char(trunc(T.D), 'mm'), 0)) that an item holds inside a
             // call (to_number(NVL(...))): the derived table names it, and the item reads that name outside
             var unnamed = new List<Tuple<string, int>>();
@@ -1154,7 +1155,6 @@ namespace Oracle.ManagedDataAccess.Client
                 int from = Find(inner).From, item = 0;
                 var ends = new List<int>();
                 for (int j = d + 1; j <= from; j++) if (j == from || inner[j].Is(",")) { if (renamed.ContainsKey(item)) ends.Add(j); item++; }
-                item = 0;
                 var names2 = renamed.OrderBy(x => x.Key).Select(x => x.Value).ToList();
                 for (int k = ends.Count - 1; k >= 0; k--) { inner.Insert(ends[k], W(names2[k])); inner.Insert(ends[k], Sp()); }
             }

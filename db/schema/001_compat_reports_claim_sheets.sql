@@ -1,8 +1,8 @@
 -- Claim processing sheets (Reports/ClaimProcessingSheet, ClaimProcessingSheetTTD): Oracle's DATE - DATE is a number of
 -- days, here an interval for TIMESTAMP columns, and the reports add a number to it ("trunc(a.GDH_EXPIRY_DATE) -
--- trunc(a.GDH_COMM_DATE) + 1"). This operator adds a number to an interval as to its number of days.
+-- trunc(a.GDH_COMM_DATE) + 1"). This operator adds a number to an interval as to its number of days (ora_interval_days, 001_compat_ilas_other.sql).
 create or replace function public.ora_interval_num_add(interval, numeric) returns numeric
-    language sql immutable as 'select trim_scale(extract(epoch from $1) / 86400) + $2';
+    language sql immutable as 'select trim_scale(public.ora_interval_days($1)) + $2';
 do $$
 begin
     if not exists (select from pg_operator where oprname = '+' and oprleft = 'interval'::regtype and oprright = 'numeric'::regtype) then
@@ -20,4 +20,4 @@ begin
 end $$;
 -- ROUND(d1 - d2) rounds that number of days, as TRUNC(interval) in 000_date_arithmetic.sql.
 create or replace function public.round(interval) returns numeric
-    language sql immutable as 'select round(extract(epoch from $1) / 86400)';
+    language sql immutable as 'select round(public.ora_interval_days($1))';

@@ -217,8 +217,7 @@ namespace FenleRex.Tests
         {
             var http = Host.PageClient(Hcm);
             string u = Unique(), cnic = "42101-" + u;
-            // above the keys (1e9 to 2e9) that the report tests insert and delete in parallel
-            string job = (3000000000L + new Random().Next(1000000000)).ToString();
+            string job = Db.Scalar("select coalesce(max(job_opening_id::numeric), 0) + 1 from rec_job_opening_t where job_opening_id ~ '^[0-9]+$'");
             int cal = NewPayroll("Payroll " + u);
             Db.Execute("insert into rec_job_opening_t (org_id, job_opening_id, posting_title, is_bsr) values (1, :J, :T, 'Y')",
                 new OracleParameter("J", job), new OracleParameter("T", "BSR " + u));

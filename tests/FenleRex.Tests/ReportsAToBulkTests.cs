@@ -26,7 +26,7 @@ namespace FenleRex.Tests
 
         public void Dispose()
         {
-            string t = "'" + tag + "%'", k = n + " and " + (n + 9);
+            string t = "'" + tag + "%'";
             foreach (string sql in new[] {
                 "delete from TK_DOC_HEADER_T where DOCUMENT_NO like " + t,
                 "delete from GLAS_CLIENT_SETUP_T where CLIENT_DESC like " + t,
@@ -43,9 +43,9 @@ namespace FenleRex.Tests
                 "delete from TK_ILLUSTRATIONHD_POS where DOC_REFERENCE_NO like " + t,
                 "delete from AM_AGENT_T where AGENT_NAME like " + t,
                 "delete from AM_PARTNER_T where PARTNER_NAME like " + t,
-                "delete from AM_AGENT_DESIGNATION_T where AGENT_ID between '" + n + "' and '" + (n + 9) + "'",
-                "delete from AM_AGENT_CHANNEL_MODEL_T where AGENT_ID between '" + n + "' and '" + (n + 9) + "'",
-                "delete from AM_AGENT_TRANSFER_T where TRANSFER_ID between " + k,
+                "delete from AM_AGENT_DESIGNATION_T where AGENT_ID = '" + n + "'",
+                "delete from AM_AGENT_CHANNEL_MODEL_T where AGENT_ID = '" + n + "'",
+                "delete from AM_AGENT_TRANSFER_T where TRANSFER_ID = " + n,
                 "delete from AM_AGENT_TRANSFER_REASON_T where REASON_SUBJECT like " + t,
                 "delete from AM_TRANSFER_DOC_DETAIL_T where DOC_REF_NO like " + t,
                 "delete from CHART_OF_ACCOUNT_GL_T where COA_DESC like " + t,

@@ -22,21 +22,22 @@ namespace FenleRex.Tests
 
         public void Dispose()
         {
-            string t = "'" + tag + "%'", k = " between " + n + " and " + (n + 9);
+            string t = "'" + tag + "%'";
+            // Only the rows these tests insert, by tag or exact key: screens tested in parallel number theirs max + 1, just above n.
             foreach (string sql in new[] {
                 "delete from TK_DOC_HEADER_T where DOCUMENT_NO like " + t,
-                "delete from GLAS_CLIENT_SETUP_T where CLIENT_CODE" + k,
+                "delete from GLAS_CLIENT_SETUP_T where CLIENT_DESC like " + t,
                 "delete from GLAS_DOC_INSURED_ITEMS_T where DOCUMENT_NO like " + t,
-                "delete from GLAS_CLIENT_CATEGORY_T where CLIENT_CODE" + k,
-                "delete from GLAS_BENEFIT_SETUP_T where BENEFIT_CODE" + k,
+                "delete from GLAS_CLIENT_CATEGORY_T where CATEGORY_DESC like " + t,
+                "delete from GLAS_BENEFIT_SETUP_T where BENEFIT_DESC like " + t,
                 "delete from GLAS_DOC_BENEFIT_T where DOCUMENT_NO like " + t,
-                "delete from GLAS_RELATION_SETUP_T where RELATION_CODE" + k,
+                "delete from GLAS_RELATION_SETUP_T where RELATION_CODE in (" + (n + 1) + ", " + (n + 2) + ")",
                 "delete from GHAS_DOC_PLANS_T where DOCUMENT_NO like " + t,
                 "delete from GHAS_DOC_SUB_BENEFIT_MAP_T where DOCUMENT_NO like " + t,
-                "delete from GLAS_CLIENT_BUS_UNIT_T where CLIENT_CODE" + k,
+                "delete from GLAS_CLIENT_BUS_UNIT_T where BUS_UNIT_DESC like " + t,
                 "delete from GLAS_DOC_ITEM_BRANCH_INSTMT_T where DOCUMENT_NO like " + t,
-                "delete from GLAS_CLIENT_CONTACTPERSON_T where CLIENT_CODE" + k,
-                "delete from GLAS_SERVICE_PROVIDER_T where SP_CODE" + k,
+                "delete from GLAS_CLIENT_CONTACTPERSON_T where CLIENT_CODE = " + n,
+                "delete from GLAS_SERVICE_PROVIDER_T where SP_DESC like " + t,
                 "delete from GLAS_DOC_MED_DTL_T where DOCUMENT_NO like " + t,
                 "delete from GLAS_DOC_INSTALLMENTS_T where DOCUMENT_NO like " + t,
                 "delete from TK_CLAIM_INTIMATION_T where CLAIM_NO like " + t,
@@ -50,15 +51,15 @@ namespace FenleRex.Tests
                 "delete from TK_ILL_DOC_RIDERS where DOCUMENT_NO like " + t,
                 "delete from TK_ILL_DOC_LOADING where DOCUMENT_NO like " + t,
                 "delete from TK_ILLUSTRATIONHD_POS where DOCUMENT_NO like " + t,
-                "delete from EMPLOYEE where EMPLOYEEID" + k,
-                "delete from LMS_COURSE_T where COURSE_ID" + k,
-                "delete from LMS_COURSE_TEAM_T where COURSE_ID" + k,
-                "delete from LMS_LEARNER_MODULE_TRACK_T where COURSE_ID" + k,
-                "delete from HCM.LOAN_REQUEST_T where EMPLOYEE_ID" + k,
-                "delete from SM_ROLE_SETUP_T where ROLE_ID" + k,
-                "delete from SM_APP_MENU_ROLE_MAPPING_T where ROLE_ID" + k,
-                "delete from SM_RESTRICTIONS_T where RESTRICTION_ID" + k,
-                "delete from SM_RESTRICTIONS_ROLE_MAPPING_T where RESTRICTION_ID" + k })
+                "delete from EMPLOYEE where FIRSTNAME like " + t,
+                "delete from LMS_COURSE_T where COURSE_NAME like " + t,
+                "delete from LMS_COURSE_TEAM_T where COURSE_ID = " + n,
+                "delete from LMS_LEARNER_MODULE_TRACK_T where COURSE_ID = " + n,
+                "delete from HCM.LOAN_REQUEST_T where REMARKS like " + t,
+                "delete from SM_ROLE_SETUP_T where ROLE_DESC like " + t,
+                "delete from SM_APP_MENU_ROLE_MAPPING_T where ROLE_ID = " + n,
+                "delete from SM_RESTRICTIONS_T where RESTRICTION_DESC like " + t,
+                "delete from SM_RESTRICTIONS_ROLE_MAPPING_T where RESTRICTION_ID in (" + n + ", " + (n + 1) + ")" })
                 Db.Execute(sql);
             http.Dispose();
         }

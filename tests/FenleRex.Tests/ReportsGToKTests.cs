@@ -4,6 +4,7 @@ using System.Net;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
+using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using Oracle.ManagedDataAccess.Client;
 using Xunit;
@@ -342,7 +343,13 @@ namespace FenleRex.Tests
                 P("A", tag + "-ADV1", "B", tag + "-ADV2", "X", tag + " advice one", "Y", tag + " advice two"));
             Func<string, string> report = kind => Post("Reports/KnockOffReportNew/KnockOffReportViewer.aspx", new Dictionary<string, string> { { "OrgId", "1" },
                 { "ReportParam", kind }, { "DateFrom", "03/03/1999" }, { "DateTo", "03/03/1999" }, { "AsDate", "31/03/1999" } });
-            string receipts = report("RR"), knockOffs = report("KR"), advices = report("OS");
+            // a paid cheque: an approved voucher with a cheque line to a sub-ledger, dated 5 March 1999
+            Db.Execute("insert into GL_VOUCHER_HEADER_T (ORG_ID, BRANCH_ID, VOUCHER_TYPE, FISCAL_YEAR, VOUCHER_NO, VOUCHER_DATE, VOUCHER_AMOUNT, VOUCHER_REF_NO, APPROVED_BY) " +
+                "values (1, 1, 'BP', '1999', :T, date '1999-03-03', 900, :T, 'admin')", P("T", tag + "-CHQ"));
+            Db.Execute("insert into GL_VOUCHER_DETAIL_T (ORG_ID, BRANCH_ID, VOUCHER_TYPE, FISCAL_YEAR, VOUCHER_NO, DETAIL_SR_NO, SL_CODE, INSTRUMENT_TYPE, INSTRUMENT_NUMBER, " +
+                "INSTRUMENT_DATE, DEBIT_BASE_CURR, CREDIT_BASE_CURR) values (1, 1, 'BP', '1999', :T, 1, :T, 'CHQ', '778899', date '1999-03-05', 900, 0)", P("T", tag + "-CHQ"));
+            string receipts = report("RR"), knockOffs = report("KR"), advices = report("OS"), cheques = report("CI");
+            Assert.Matches(tag + "-CHQ</td><td[^>]*>" + tag + "-CHQ</td><td[^>]*>778899</td><td[^>]*>05/03/1999</td>", cheques);
             Assert.Contains(tag + "-PR1", receipts);
             Assert.Contains(tag + "-PR2", receipts);
             Assert.Contains(tag + "-ADV1", knockOffs);
@@ -433,14 +440,20 @@ namespace FenleRex.Tests
         }
 
         [Fact]
-        public void GlReportWithDimensionsViewerShowsThePostedQuerysRows()
+        public void GlReportWithDimensionsPagePrintsTheRouteQuerysRowsInItsViewer()
         {
             InsertVouchers();
-            string page = Post("Reports/GLReportWithDimensionsViewer.aspx", new Dictionary<string, string> {
-                { "ResulSet", "select VOUCHER_REF_NO, ORG_ID from GL_VOUCHER_HEADER_T where VOUCHER_NO = '" + tag + "' order by ORG_ID" },
-                { "TableName", "Vouchers" }, { "OrgName", "Head Organisation" }, { "ReportName", "~/Reports/GLReportWithDimensions.rdlc" }, { "Params", "OrgName=Head Organisation" } });
-            Assert.Contains("Vouchers (2 rows)", page);
-            Assert.Contains(tag + "-JV", page);
+            // the page's fields as entered (its hidden ones and the application as it stands), run through its route;
+            // the answer's query goes into ResulSet (data-answer), and Print posts the fields to the viewer (data-open)
+            var fields = Regex.Matches(Get("Reports/GLReport/GLReportDimension1.aspx"), "<input type=\"(?:hidden|text)\" name=\"(\\w+)\" value=\"([^\"]*)\"")
+                .Cast<Match>().ToDictionary(m => m.Groups[1].Value, m => WebUtility.HtmlDecode(m.Groups[2].Value));
+            foreach (var f in new[] { "p1=2024", "p3=01/02/2024", "p4=29/02/2024", "p6=0", "p18=N", "p19=" + tag, "p20=" + tag, "p21=" + tag, "p22=" + tag })
+                fields[f.Split('=')[0]] = f.Split('=')[1];
+            fields["ResulSet"] = (string)JObject.Parse(Host.Post(Http, "api/Reports/GetGLReportWithDimension", fields))["query"];
+            string page = Post("Reports/GLReportWithDimensionsViewer.aspx", fields);
+            Assert.Contains("GLReportWithDimensions (2 rows)", page);
+            Assert.Contains(tag + "-P1", page);
+            Assert.Contains(tag + "-P2", page);
         }
 
         [Fact]

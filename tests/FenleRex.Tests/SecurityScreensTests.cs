@@ -111,17 +111,53 @@ namespace FenleRex.Tests
         }
 
         [Fact]
-        public void ActivationMailLinkActivatesTheUserWhoThenSignsIn()
+        public void UserMadeAndMappedOnUserSetupIsActivatedByMailAndSignsInToTheDashboard()
         {
-            var http = Host.BearerClient();
+            var http = Host.PageClient(1);
+            string page = Host.OpenPage(http, "NewSecurity/UserSetup.aspx");
             Send(http, "api/UserSetup/Save", NewUserRecord(tag));
-            // sent again: within a minute of the first mail the code sends the same token
-            Assert.Equal("\"Email Sent Successfully\"", Send(http, "api/UserSetup/" + UserId(tag) + "/SendActivationEmail", null));
-            string line = Mail(">" + tag + "<", "UserActivation.aspx?token=");
+            int id = UserId(tag);
+            try
+            {
+                // the user chosen in the list, mapped with the screen's Map buttons (their data-body, the fields put in)
+                var chosen = new Dictionary<string, string> { { "USERID", id.ToString() }, { "USERNAME", tag }, { "APPLICATION_ID", "1" }, { "ROLE_ID", "1" }, { "ORG_ID", "1" }, { "BRANCH_ID", "1" } };
+                var buttons = Regex.Matches(page, "data-route=\"([^\"]+)\" data-body='([^']+)'>Map ");
+                Assert.Equal(3, buttons.Count);
+                foreach (Match b in buttons)
+                    Assert.Contains("Saved Successfully", Send(http, b.Groups[1].Value,
+                        JToken.Parse(Regex.Replace(WebUtility.HtmlDecode(b.Groups[2].Value), "\\{(\\w+)\\}", m => chosen[m.Groups[1].Value]))));
+                // sent again: within a minute of the first mail the code sends the same token
+                Assert.Equal("\"Email Sent Successfully\"", Send(http, "api/UserSetup/" + id + "/SendActivationEmail", null));
+                string line = Mail(">" + tag + "<", "UserActivation.aspx?token=");
+                Assert.Contains("User Activation Successfull", SetPasswordThroughLink(line, "UserActivation", "Welcome@123"));
 
-            Assert.Contains("User Activation Successfull", SetPasswordThroughLink(line, "UserActivation", "Welcome@123"));
-            Assert.Equal("1", Db.Field(tag, "ACTIVE"));
-            Assert.Equal("\"Logged in Successfully\"", Send(new HttpClient { BaseAddress = new Uri(Host.Url) }, "api/UserSetup/Login", new { USERNAME = tag, PASSWORD = "Welcome@123" }));
+                var user = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer(), AllowAutoRedirect = false }) { BaseAddress = new Uri(Host.Url) };
+                HttpResponseMessage r;
+                lock (Host.SignInLock)
+                {
+                    r = Host.PostBack(user, "Login.aspx", user.GetStringAsync("Login.aspx").Result,
+                        new Dictionary<string, string> { { "txtUsername", tag }, { "txtPassword", "Welcome@123" }, { "btnLogin", "Sign in" } });
+                    Assert.Equal(HttpStatusCode.Found, r.StatusCode);
+                    // one application and one branch: AppSelection chooses them itself
+                    r = user.GetAsync("AppSelection.aspx").Result;
+                    Assert.Equal(HttpStatusCode.Found, r.StatusCode);
+                }
+                string dashboard = Host.OpenPage(user, r.Headers.Location.ToString());
+                Assert.Contains("Ann Lee", dashboard);
+                Assert.Contains("Head Office", dashboard);
+                Assert.Contains("User Setup", dashboard);
+            }
+            finally
+            {
+                foreach (string table in new[] { "SM_EMAIL_TOKENS_T", "SM_USER_ROLE_MAPPING_T", "SM_APPLICATION_USER_MAPPING_T", "SM_USER_MENU_ACCESS_HIST_T" })
+                    Db.Execute("delete from " + table + " where USERID = :I", new OracleParameter("I", id));
+                foreach (string table in new[] { "SM_USER_ORG_MAPPING_T", "SM_USER_BRANCH_MAPPING_T" })
+                    Db.Execute("delete from " + table + " where USERID = :N", new OracleParameter("N", tag));
+                foreach (string table in new[] { "SM_USER_LOGIN_HIST_T", "SM_USER_PASS_CHANGE_HIST_T", "SM_USERS_T" })
+                    Db.Execute("delete from " + table + " where USERNAME = :N", new OracleParameter("N", tag));
+                Db.Execute("delete from EMAIL_MESSAGES_T where TOEMAIL = :E", new OracleParameter("E", tag + "@example.com"));
+                Db.Execute("delete from AUDIT_LOGS_T where SQL_QUERY like :T", new OracleParameter("T", "%'" + tag + "'%"));
+            }
         }
 
         [Fact]
@@ -239,6 +275,7 @@ namespace FenleRex.Tests
         [InlineData("api/ApplicationMenu/GetData", "User Setup")]
         [InlineData("api/ApplicationSetup/GetData", "USER_ACTIVATION_URL")]
         [InlineData("api/Dashboard/GetDataForBackOffice?date=01/01/2026", "PendingApprovalsShariahTagging")]
+        [InlineData("api/ApplicationSetup/UrduJason/Download?p1=1&p2=1", "[")]
         public void ListRouteAnswers(string route, string expected)
         {
             Assert.Contains(expected, Send(Host.BearerClient(), route, null));

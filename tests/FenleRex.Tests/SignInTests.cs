@@ -74,19 +74,6 @@ namespace FenleRex.Tests
     
 
         [Fact]
-        public void UserWithOneApplicationAndBranchLandsOnTheMenu()
-        {
-            SignIn(Db.NewMappedUser("Secret@123"), "Secret@123");
-            // One mapped application and one branch: AppSelection chooses them itself.
-            Get("AppSelection.aspx", out HttpStatusCode code);
-            Assert.Equal(HttpStatusCode.Redirect, code);
-            string layout = Get("NewSecurity/Dashboard.aspx", out code);
-            Assert.Equal(HttpStatusCode.OK, code);
-            Assert.Contains("User Setup", layout);
-            Assert.Contains("Head Office", layout);
-        }
-
-        [Fact]
         public void UserListNeedsSignIn()
         {
             Get("api/UserSetup/GetDataForDisplay", out HttpStatusCode code);

@@ -1,11 +1,11 @@
 <%@ Page Language="C#" MasterPageFile="~/AdminLTE.Master" AutoEventWireup="true" CodeBehind="UserSetup.aspx.cs" Inherits="FenleRex.WelneLix.NewSecurity.UserSetup" Title="User Setup" %>
+<%@ Import Namespace="FenleRex.DordaTia.Utils" %>
 
 <asp:Content ID="Title" ContentPlaceHolderID="TitleContent" runat="server">User Setup</asp:Content>
 <asp:Content ID="Main" ContentPlaceHolderID="MainContent" runat="server">
     <div data-screen>
         <div data-message></div>
         <fieldset>
-            <input type="hidden" name="ORG_ID" value="<%: Session["ORG_ID"] %>" />
             <input type="hidden" name="USERID" />
             <input type="hidden" name="UPDATE" />
             <label>User name <input type="text" name="USERNAME" /></label>
@@ -24,7 +24,17 @@
         <button type="button" data-route="api/UserSetup/Save">Save</button>
         <button type="button" data-route="api/UserSetup/{USERID}/SendActivationEmail" data-method="get">Send activation e-mail</button>
         <button type="button" data-clear>New</button>
-        <table data-source="api/UserSetup/{ORG_ID}/GetData" data-columns="USERID,USERNAME,FIRST_NAME,LAST_NAME,EMAIL,PHONE,USER_ROLE,ACTIVE"></table>
+        <fieldset>
+            <legend>Applications, organisation and branch of the chosen user</legend>
+            <label>Application <select name="APPLICATION_ID" data-source="api/ApplicationSetupHD/GetData" data-value="APPLICATION_ID" data-text="APPLICATION_DESC"></select></label>
+            <label>Role <select name="ROLE_ID" data-source="api/RoleSetup/GetData" data-value="ROLE_ID" data-text="ROLE_DESC"></select></label>
+            <label>Organisation <select name="ORG_ID" data-source="api/UserSetup/GetUserOrgMapping" data-method="post" data-body='{"o":"<%: Session["USERNAME"] %>"}' data-value="ORG_ID" data-text="ORG_DESC"></select></label>
+            <label>Branch <select name="BRANCH_ID" data-source="api/UserSetup/AppSelection/GetData?u=<%: Session["USERNAME"] %>" data-key="UserMappedBranch" data-value="BRANCH_ID" data-text="BRANCH_DESC"></select></label>
+        </fieldset>
+        <button type="button" data-route="api/ApplicationUserMapping/Save" data-body='[{"APPLICATION_ID":"{APPLICATION_ID}","USERID":"{USERID}","ROLE_ID":"{ROLE_ID}"}]'>Map application</button>
+        <button type="button" data-route="api/DB/SaveDataSecure" data-body='{"TableName":"<%: ZealEncryption.Encrypt("SM_USER_ORG_MAPPING_T") %>","child_class":"<%: ZealEncryption.Encrypt("FenleRex.WelneLix.Services.DBServiceChildUserOrgMapping") %>","IncludeAuditCols":false,"Columns":["USERID","ORG_ID"],"Values":["{USERNAME}","{ORG_ID}"]}'>Map organisation</button>
+        <button type="button" data-route="api/DB/SaveDataSecure" data-body='{"TableName":"<%: ZealEncryption.Encrypt("SM_USER_BRANCH_MAPPING_T") %>","IncludeAuditCols":false,"Columns":["USERID","ORG_ID","BRANCH_ID"],"Values":["{USERNAME}","{ORG_ID}","{BRANCH_ID}"]}'>Map branch</button>
+        <table data-source="api/UserSetup/<%: Session["ORG_ID"] %>/GetData" data-columns="USERID,USERNAME,FIRST_NAME,LAST_NAME,EMAIL,PHONE,USER_ROLE,ACTIVE"></table>
     </div>
     <div data-screen>
         <div data-message></div>

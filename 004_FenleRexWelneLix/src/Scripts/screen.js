@@ -6,7 +6,8 @@
 //        data-method="get" sends no body, data-confirm="text" asks first
 //   <select name="F" data-source="api/..." data-value="COL" data-text="COL">   options from a lookup route
 //   <table data-source="api/..." data-columns="A,B">                          rows from a list route; a click
-//        on a row fills the fields (and sets a field named UPDATE to "Y"); with data-load="api/...{KEY}" the
+//        on a row fills the fields (and sets a field named UPDATE to "Y"; a date goes into a text field as the
+//        row's NAME_DISP, the code's dd/mm/yyyy form, when it has one); with data-load="api/...{KEY}" the
 //        row's detail is then read from that route and fills the fields too
 //   <button type="button" data-clear>               empties the fields
 // A route may hold {FIELD}: the field's value goes there; lists and selects whose route holds {FIELD} load again
@@ -19,34 +20,42 @@
 //        empty) into Values
 //   <input type="hidden" name="ExtraClause" data-template="where KEY={KEY}">   its value is the template with
 //        the {FIELD} values put in
-//   <select multiple name="F">                     goes as a list of the chosen values (a model's string[])
+//   <select multiple name="F">                     goes as a list of the chosen values (a model's string[]; the
+//        empty first option that a data-source list gets is not a value)
+// A screen's part, e.g. a tab of a document (its own table, child class and columns beside the document's keys):
+//   <fieldset data-section>                        its fields go only with the buttons and sources inside it;
+//        fields outside any section go with all
 // A report parameter page opens its viewer page:
 //   <button type="button" data-open="Reports/F/Viewer.aspx">   opens it in a new window with every field (empty
 //        ones too) in its query string, or posted as a plain form with data-method="post"
+//   <input type="hidden" name="F" data-answer="MEMBER">   takes that member of a button's answer (such as the
+//        query a report route gives, which data-open then posts to the viewer)
 (function () {
     var root = document.currentScript.src.replace(/Scripts\/screen\.js.*$/, "");
 
-    function fields(screen) {
+    // The fields that go with el (all of them without el): those outside any [data-section] and those of el's own.
+    function fields(screen, el) {
+        var section = el && el.closest("[data-section]");
         return Array.prototype.filter.call(screen.querySelectorAll("input[name],select[name],textarea[name]"),
-            function (f) { return f.name.indexOf("__") !== 0 && f.name.indexOf("$") < 0; });
+            function (f) { var own = f.closest("[data-section]"); return f.name.indexOf("__") !== 0 && f.name.indexOf("$") < 0 && (!el || !own || own === section); });
     }
 
-    function values(screen) {
+    function values(screen, el) {
         var data = {};
-        fields(screen).forEach(function (f) {
+        fields(screen, el).forEach(function (f) {
             var unchecked = (f.type === "checkbox" || f.type === "radio") && !f.checked;
             if (f.hasAttribute("data-column") && !unchecked) {
                 (data.Columns = data.Columns || []).push(f.name);
                 (data.Values = data.Values || []).push(f.value);
             }
             if (f.multiple && f.tagName === "SELECT") {
-                data[f.name] = Array.prototype.filter.call(f.options, function (o) { return o.selected; }).map(function (o) { return o.value; });
+                data[f.name] = Array.prototype.filter.call(f.options, function (o) { return o.selected && o.value !== ""; }).map(function (o) { return o.value; });
                 return;
             }
             if (f.type === "file" || f.value === "" || unchecked) return;
             data[f.name] = f.value;
         });
-        fields(screen).forEach(function (f) {
+        fields(screen, el).forEach(function (f) {
             var t = f.getAttribute("data-template");
             if (t) data[f.name] = put(t, data, String);
         });
@@ -60,7 +69,7 @@
 
     // data-body='{"p1":"{FIELD}"}' on a source or button: that JSON goes instead of the fields, {FIELD} values put in.
     function body(screen, el) {
-        var data = values(screen), t = el.getAttribute("data-body");
+        var data = values(screen, el), t = el.getAttribute("data-body");
         return t ? JSON.parse(put(t, data, function (v) { return JSON.stringify(v).slice(1, -1); })) : data;
     }
 
@@ -125,6 +134,7 @@
             if (f.type === "file" || v === undefined) return;
             v = text(v);
             if (/^\d{4}-\d\d-\d\dT/.test(v) && f.type === "date") v = v.substring(0, 10);
+            else if (/^\d{4}-\d\d-\d\dT/.test(v) && lower[f.name.toLowerCase() + "_disp"]) v = text(lower[f.name.toLowerCase() + "_disp"]);
             if (f.type === "checkbox" || f.type === "radio") f.checked = f.value === v;
             else f.value = v;
         });
@@ -191,12 +201,16 @@
         var files = Array.prototype.filter.call(screen.querySelectorAll("input[type=file]"), function (f) { return f.files.length; });
         if (method !== "GET" && files.length) {
             data = new FormData();
-            var fieldValues = values(screen);
+            var fieldValues = values(screen, button);
             Object.keys(fieldValues).forEach(function (k) { data.append(k, fieldValues[k]); });
             files.forEach(function (f) { Array.prototype.forEach.call(f.files, function (file) { data.append(f.name, file); }); });
         } else if (method !== "GET") data = body(screen, button);
         send(screen, method, button.getAttribute("data-route"), data).then(function (data) {
             show(screen, typeof data === "string" ? data : data && data.message ? data.message : button.textContent + ": done", false);
+            fields(screen).forEach(function (f) {
+                var member = f.getAttribute("data-answer");
+                if (member && data && typeof data === "object") f.value = text(data[member]);
+            });
             var target = button.getAttribute("data-target");
             if (target) table(screen, screen.querySelector(target), rows(data));
             else sources(screen).then(function () {

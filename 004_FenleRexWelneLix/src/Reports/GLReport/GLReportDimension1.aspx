@@ -8,6 +8,10 @@
             <input type="hidden" name="o" value="<%: Session["ORG_ID"] %>" />
             <label>Application <input type="text" name="p2" value="8" /></label>
             <input type="hidden" name="p17" value="<%: Session["BRANCH_ID"] %>" />
+            <input type="hidden" name="ResulSet" data-answer="query" />
+            <input type="hidden" name="TableName" value="GLReportWithDimensions" />
+            <input type="hidden" name="OrgName" value="<%: Session["ORG_DESC"] %>" />
+            <input type="hidden" name="ReportName" value="~/Reports/GLReportWithDimensions.rdlc" />
             <label>Fiscal year <input type="text" name="p1" /></label>
             <label>Date from <input type="text" name="p3" placeholder="dd-MMM-yyyy" /></label>
             <label>Date to <input type="text" name="p4" placeholder="dd-MMM-yyyy" /></label>
@@ -30,5 +34,6 @@
             <label>Account code to <input type="text" name="p22" /></label>
         </fieldset>
         <button type="button" data-route="api/Reports/GetGLReportWithDimension">Run report</button>
+        <button type="button" data-open="Reports/GLReportWithDimensionsViewer.aspx" data-method="post">Print</button>
     </div>
 </asp:Content>

@@ -20,6 +20,8 @@ create table assignments (
     status             varchar,
     supervisorname     varchar,
     supervisorno       varchar,
+    created_by         varchar,
+    creation_date      timestamp(0),
     last_updated_by    varchar,
     last_update_date   timestamp(0)
 );

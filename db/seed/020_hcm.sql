@@ -41,6 +41,11 @@ select 1, (select coalesce(max(nullif(assignmentid, '')::numeric), 0) + 1 from a
        employeeid::varchar, employeenumber, 1, timestamp '2024-01-01 00:00:00', 'Active'
   from employee where officialemail = 'admin@example.com' and org_id = 1;
 
+-- A position of organisation 1 for the employees' assignments (DBServiceChildEmployeeAssignment checks that the
+-- assignment's position has a post left and began on or before the assignment); no screen here makes positions.
+insert into position (org_id, positionid, positionname, positioncount, fromdate, status)
+values (1, '1', 'Officer', 1000, timestamp '2020-01-01 00:00:00', 'Active');
+
 -- HR setups of organisation 1 under application 22 that the HCM screens read: Gender, Employee Status
 -- (6065 active, 6066 ex-employee: ProjectGlobalValues.EX_EMPLOYEE_STATUS, the HCM queries), Component Type
 -- (the salary components: salary, increment sheet), Period Type (the salary slip's periods) and

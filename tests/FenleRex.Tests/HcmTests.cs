@@ -65,13 +65,14 @@ namespace FenleRex.Tests
         /// <summary>
         /// A screen's generic save or update (api/DB/SaveDataSecure, UpdateDataSecure) as the screen sends it: the
         /// hidden fields the page carries (encrypted table and child class, serial, checks) of its first screen
-        /// holding the first column, the given columns, and extras (custom_field1, ExtraClause).
+        /// holding the first column, the given columns (each a field of that screen), and extras (custom_field1, ExtraClause).
         /// </summary>
         static string Save(HttpClient http, string page, string route, string[] columns, Dictionary<string, string> extra = null)
         {
             string html = Host.OpenPage(http, page);
             string first = columns[0].Split('=')[0];
             string screen = Regex.Split(html, "<div data-screen").First(s => s.Contains("name=\"" + first + "\" data-column"));
+            foreach (var c in columns) Assert.Contains("name=\"" + c.Split('=')[0] + "\" data-column", screen);
             var body = new Dictionary<string, object>();
             foreach (Match m in Regex.Matches(screen, "<input type=\"hidden\" name=\"(TableName|child_class|snofield|duplicate_name_field|mandatory_check|container_id|datefields)\" value=\"([^\"]*)\""))
                 body[m.Groups[1].Value] = WebUtility.HtmlDecode(m.Groups[2].Value);
@@ -82,14 +83,33 @@ namespace FenleRex.Tests
             return (string)JObject.Parse(answer)["message"];
         }
 
-        static string NewEmployee(HttpClient http, string number, string first, string cnic = "")
+        internal static string NewEmployee(HttpClient http, string number, string first, string cnic = "")
         {
             return Save(http, "HCM/Setups/EmployeeSetup.aspx", "api/DB/SaveDataSecure", new[] { "EmployeeID=", "ORG_ID=1", "EmployeeNumber=" + number,
                 "FIRSTNAME=" + first, "LASTNAME=Tester", "OfficialEmail=" + number + "@example.com", "NationalIdentifier=" + cnic,
                 "Gender=F", "BirthDate=01/02/1990", "DateOfJoining=01/01/2024", "EmployeeStatus=6065", "Active=Y" });
         }
 
-        static string EmployeeId(string number) { return Db.Scalar("select employeeid from employee where org_id = 1 and employeenumber = :N", new OracleParameter("N", number)); }
+        internal static string EmployeeId(string number) { return Db.Scalar("select employeeid from employee where org_id = 1 and employeenumber = :N", new OracleParameter("N", number)); }
+
+        /// <summary>
+        /// The employee's assignment saved (or, with its id, updated) on EmployeeSetup's assignment part through the
+        /// code's DBServiceChildEmployeeAssignment: the seeded position, a supervisor and a payroll calendar.
+        /// </summary>
+        internal static string Assign(HttpClient http, string number, string supervisor, int payroll, string assignment = "")
+        {
+            return Save(http, "HCM/Setups/EmployeeSetup.aspx", "api/DB/" + (assignment == "" ? "Save" : "Update") + "DataSecure", new[] { "AssignmentID=" + assignment,
+                "ORG_ID=1", "EmployeeID=" + EmployeeId(number), "EmployeeNumber=" + number, "PositionID=1", "SupervisorNo=" + supervisor,
+                "PayRollCalanderID=" + payroll, "DATEFROM=01/01/2024", "DATETO=" },
+                new Dictionary<string, string> { { "ExtraClause", "where AssignmentID=" + assignment + " and ORG_ID=1" } });
+        }
+
+        /// <summary>Removes an employee made by a test, with its assignment (by exact key).</summary>
+        internal static void RemoveEmployee(string number)
+        {
+            Db.Execute("delete from assignments where org_id = 1 and employeenumber = :N", new OracleParameter("N", number));
+            Db.Execute("delete from employee where org_id = 1 and employeenumber = :N", new OracleParameter("N", number));
+        }
 
         static string NewElement(HttpClient http, string name, int classification)
         {
@@ -209,27 +229,37 @@ namespace FenleRex.Tests
         }
 
         /// <summary>
-        /// BSR: the job openings flagged IS_BSR (EmployeeSetup GetBSR), and the employees of a payroll recruited for
-        /// one, tied by CNIC to the applicant (Payroll GetCheckingBSR).
+        /// BSR: a job opening marked BSR on JobOpening is listed by EmployeeSetup's GetBSR; an applicant to it, made an
+        /// employee (by CNIC) and assigned to a payroll on EmployeeSetup, is that payroll's BSR employee (Payroll GetCheckingBSR).
         /// </summary>
         [Fact]
         public void Bsr_openings_and_the_payrolls_bsr_employees_are_listed()
         {
             var http = Host.PageClient(Hcm);
-            string u = Unique(), cnic = "42101-" + u;
-            string job = Db.Scalar("select coalesce(max(job_opening_id::numeric), 0) + 1 from rec_job_opening_t where job_opening_id ~ '^[0-9]+$'");
+            string u = Unique(), cnic = "42101-" + u, candidate = null;
             int cal = NewPayroll("Payroll " + u);
-            Db.Execute("insert into rec_job_opening_t (org_id, job_opening_id, posting_title, is_bsr) values (1, :J, :T, 'Y')",
-                new OracleParameter("J", job), new OracleParameter("T", "BSR " + u));
-            Db.Execute("insert into applicant_screening_header_t (org_id, candidate_id, cnic, applied_for) values (1, :J, :N, :J2)",
-                new OracleParameter("J", job), new OracleParameter("N", cnic), new OracleParameter("J2", job));
-            NewEmployee(http, "E" + u, "Bsr", cnic);
-            Db.Execute("insert into assignments (org_id, assignmentid, employeeid, employeenumber, payrollcalanderid) values (1, :A, :E, :N, :C)",
-                new OracleParameter("A", "A" + u), new OracleParameter("E", EmployeeId("E" + u)), new OracleParameter("N", "E" + u), new OracleParameter("C", cal));
+            try
+            {
+                Assert.Equal("Record Saved Successfully", Save(http, "JobOpening/JobOpening.aspx", "api/DB/SaveDataSecure", new[] { "ORG_ID=1", "JOB_OPENING_ID=",
+                    "POSTING_TITLE=BSR " + u, "JOB_OPENING_STATUS=O", "NO_OF_APPLICATION=1", "IS_BSR=Y" }));
+                string job = Db.Scalar("select job_opening_id from rec_job_opening_t where posting_title = :T", new OracleParameter("T", "BSR " + u));
+                candidate = Post(http, "api/JobOpeningSetup/SaveApplicantInfo", new { ORG_ID = "1", APPLIED_FOR = int.Parse(job), FIRSTNAME = "Bsr", LAST_NAME = "Applicant",
+                    CNIC = cnic, DOB = "01/01/1990", CNIC_ISSUE_DATE = "01/01/2015", CNIC_EXPIRY_DATE = "01/01/2030", CANDIDATE_STATUS = "1", GENDER = "M" });
+                NewEmployee(http, "E" + u, "Bsr", cnic);
+                Assert.Equal("Record Saved Successfully", Assign(http, "E" + u, "", cal));
 
-            Assert.Contains("\"POSTING_TITLE\":\"BSR " + u + "\"", Post(http, "api/EmployeeSetup/GetBSR", new { }));
-            var bsr = JArray.Parse(Post(http, "api/Payroll/GetCheckingBSR", new { o = "1", p1 = cal.ToString() }));
-            Assert.Equal("E" + u, (string)bsr.Single()["EMPLOYEENUMBER"]);
+                Assert.Contains("\"POSTING_TITLE\":\"BSR " + u + "\"", Post(http, "api/EmployeeSetup/GetBSR", new { }));
+                var bsr = JArray.Parse(Post(http, "api/Payroll/GetCheckingBSR", new { o = "1", p1 = cal.ToString() }));
+                Assert.Equal("E" + u, (string)bsr.Single()["EMPLOYEENUMBER"]);
+            }
+            finally
+            {
+                RemoveEmployee("E" + u);
+                if (candidate != null) Db.Execute("delete from applicant_screening_header_t where org_id = 1 and candidate_id = :C", new OracleParameter("C", candidate));
+                Db.Execute("delete from rec_job_opening_t where posting_title = :T", new OracleParameter("T", "BSR " + u));
+                Db.Execute("delete from paytimeperiodsdates where payrollcalanderid = :C", new OracleParameter("C", cal));
+                Db.Execute("delete from payrollcalander where payrollcalanderid = :C", new OracleParameter("C", cal));
+            }
         }
 
         public static IEnumerable<object[]> SetupScreens()

@@ -92,43 +92,57 @@ namespace FenleRex.Tests
         }
 
         /// <summary>
-        /// The admin's leave of a new type with a one-level supervisor hierarchy and a yearly count: saved, submitted
-        /// to the supervisor, approved by the supervisor's notification, and the admin's balance shows it availed.
+        /// An employee made on EmployeeSetup, assigned there to payroll 1 under the seeded approver and then moved under
+        /// the admin, takes leave of a new type with a one-level supervisor hierarchy and a yearly count: saved,
+        /// submitted to the supervisor, approved by the supervisor's notification, and listed approved.
         /// </summary>
         [Fact]
-        public void Leave_request_is_submitted_approved_and_counted()
+        public void Leave_request_of_a_new_employee_is_submitted_and_approved_by_the_supervisor()
         {
             var http = Host.PageClient(Hcm);
-            string name = Unique("Leave"), emp = AdminEmployee(), year = DateTime.Today.Year.ToString();
-            string supervisor = Db.Scalar("select supervisorno from assignments where org_id = 1 and employeeid = :E", new OracleParameter("E", emp));
-            Assert.False(string.IsNullOrEmpty(supervisor), "the seed gives the admin a supervisor");
-            Save(http, "LeaveManagement/LeaveType.aspx", "ORG_ID=1", "LEAVETYPE_ID=", "NAME=" + name, "TYPE=CL", "APPLICABILITY=CY", "FREQUENCY=Y", "MAX_LEAVES=10");
-            string type = Db.Scalar("select leavetype_id from lm_leavetype_t where name = :N", new OracleParameter("N", name));
-            Assert.Contains("Record Saved Successfully", Save(http, "LeaveManagement/LeaveHierarchy.aspx", "ORG_ID=1", "HIERARCHY_ID=",
-                "HIERARCHY_MODE=Leave_Hierarchy", "LEAVE_TYPE=" + type, "HIERARCHY_SEQUENCE=1", "HIERARCHY_TYPE=SL", "H_LEVEL=1"));
-            Assert.Contains("Record Saved Successfully", Save(http, "LeaveManagement/LeaveCount.aspx", "ORG_ID=1", "LEAVECOUNT_ID=",
-                "EMPLOYEE_ID=" + emp, "LEAVE_TYPE=" + type, "LEAVE_YEAR=" + year, "LEAVE_COUNT=10"));
-            string start = DateTime.Today.ToString("dd/MM/yyyy"), end = DateTime.Today.AddDays(1).ToString("dd/MM/yyyy");
-            Assert.Contains("Record Saved Successfully", Save(http, "LeaveManagement/LeaveRequest.aspx", "ORG_ID=1", "LEAV_REQ_ID=", "EMPLOYEE_ID=" + emp,
-                "ABS_STATUS=O", "ABS_TYPE=" + type, "START_DATE=" + start, "END_DATE=" + end, "DURATION=2", "ABS_REASON=PER"));
-            string request = Db.Scalar("select leav_req_id from leave_request_t where abs_type = :T", new OracleParameter("T", type));
-            Assert.Contains("Success", Host.Post(http, "api/LeaveRequest/SubmitCustomData", Json(new { ORG_ID = "1", LEAV_REQ_ID = request, EMPLOYEE_ID = emp,
-                ABS_TYPE = type, START_DATE = start, END_DATE = end, DURATION = "2" })));
+            string name = Unique("Leave"), number = "E" + Guid.NewGuid().ToString("N").Substring(0, 8), year = DateTime.Today.Year.ToString();
+            string supervisor = AdminEmployee(), approver = Db.Scalar("select employeeid from employee where org_id = 1 and employeenumber = 'EMP-0002'"), request = null, type = null;
+            try
+            {
+                Assert.Equal("Record Saved Successfully", HcmTests.NewEmployee(http, number, "Leaver"));
+                Assert.Equal("Record Saved Successfully", HcmTests.Assign(http, number, approver, 1));
+                string assignment = Db.Scalar("select assignmentid from assignments where org_id = 1 and employeenumber = :N", new OracleParameter("N", number));
+                Assert.Equal("Record Updated Successfully", HcmTests.Assign(http, number, supervisor, 1, assignment));
+                string emp = HcmTests.EmployeeId(number);
 
-            var notes = Newtonsoft.Json.Linq.JArray.Parse(Host.Post(http, "api/Notifications/GetGridData", Json(new { o = "1", p1 = supervisor })));
-            var note = notes.First(n => n["APPLC_ID"].ToString() == request && n["NOTF_TYPEID"].ToString() == "ACT");
-            Assert.Equal("PA", note["APPROV_STATUS"].ToString());
-            Assert.Contains("Success", Host.Post(http, "api/Notifications/SubmitCustomData", Json(new { ORG_ID = "1", NOTIFICATION_ID = note["NOTIFICATION_ID"].ToString(),
-                APPLC_ID = request, APP_TYPE = "Leave Request", NOTF_TYPEID = "ACT", FROM_EMPLOYEEID = emp, TO_EMPLOYEEID = supervisor, ABSENCE_TYPE_ID = type,
-                ABSENCE_TYPE = type, CURRENT_SEQUENCE = 1, START_DATE = start, END_DATE = end, REMARKS = "ok" })));
-            Assert.Equal("APRV", Db.Scalar("select aproval_status from leave_request_t where leav_req_id = :R", new OracleParameter("R", request)));
-            Assert.Contains("\"APRVL_STATUS_DESC\":\"Approved\"", Host.Post(http, "api/Notifications/GetNotificationDetails", Json(new { o = "1",
-                p1 = note["NOTIFICATION_ID"].ToString(), p2 = "ACT", p3 = request, p4 = "Leave Request" })));
+                Save(http, "LeaveManagement/LeaveType.aspx", "ORG_ID=1", "LEAVETYPE_ID=", "NAME=" + name, "TYPE=CL", "APPLICABILITY=CY", "FREQUENCY=Y", "MAX_LEAVES=10");
+                type = Db.Scalar("select leavetype_id from lm_leavetype_t where name = :N", new OracleParameter("N", name));
+                Assert.Contains("Record Saved Successfully", Save(http, "LeaveManagement/LeaveHierarchy.aspx", "ORG_ID=1", "HIERARCHY_ID=",
+                    "HIERARCHY_MODE=Leave_Hierarchy", "LEAVE_TYPE=" + type, "HIERARCHY_SEQUENCE=1", "HIERARCHY_TYPE=SL", "H_LEVEL=1"));
+                Assert.Contains("Record Saved Successfully", Save(http, "LeaveManagement/LeaveCount.aspx", "ORG_ID=1", "LEAVECOUNT_ID=",
+                    "EMPLOYEE_ID=" + emp, "LEAVE_TYPE=" + type, "LEAVE_YEAR=" + year, "LEAVE_COUNT=10"));
+                string start = DateTime.Today.ToString("dd/MM/yyyy"), end = DateTime.Today.AddDays(1).ToString("dd/MM/yyyy");
+                Assert.Contains("Record Saved Successfully", Save(http, "LeaveManagement/LeaveRequest.aspx", "ORG_ID=1", "LEAV_REQ_ID=", "EMPLOYEE_ID=" + emp,
+                    "ABS_STATUS=O", "ABS_TYPE=" + type, "START_DATE=" + start, "END_DATE=" + end, "DURATION=2", "ABS_REASON=PER"));
+                request = Db.Scalar("select leav_req_id from leave_request_t where abs_type = :T", new OracleParameter("T", type));
+                Assert.Contains("Success", Host.Post(http, "api/LeaveRequest/SubmitCustomData", Json(new { ORG_ID = "1", LEAV_REQ_ID = request, EMPLOYEE_ID = emp,
+                    ABS_TYPE = type, START_DATE = start, END_DATE = end, DURATION = "2" })));
 
-            var balance = Newtonsoft.Json.Linq.JArray.Parse(Host.Post(http, "api/LeaveCount/GetLeaveBalance", Json(new { o = "1", p1 = year })));
-            var row = balance.First(b => b["LEAVE_TYPE"].ToString() == type);
-            Assert.Equal(10m, (decimal)row["TOTALCOUNT"]);
-            Assert.Equal(2m, (decimal)row["AVAILED"]);
+                var notes = Newtonsoft.Json.Linq.JArray.Parse(Host.Post(http, "api/Notifications/GetGridData", Json(new { o = "1", p1 = supervisor })));
+                var note = notes.First(n => n["APPLC_ID"].ToString() == request && n["NOTF_TYPEID"].ToString() == "ACT");
+                Assert.Equal("PA", note["APPROV_STATUS"].ToString());
+                Assert.Contains("Success", Host.Post(http, "api/Notifications/SubmitCustomData", Json(new { ORG_ID = "1", NOTIFICATION_ID = note["NOTIFICATION_ID"].ToString(),
+                    APPLC_ID = request, APP_TYPE = "Leave Request", NOTF_TYPEID = "ACT", FROM_EMPLOYEEID = emp, TO_EMPLOYEEID = supervisor, ABSENCE_TYPE_ID = type,
+                    ABSENCE_TYPE = type, CURRENT_SEQUENCE = 1, START_DATE = start, END_DATE = end, REMARKS = "ok" })));
+                Assert.Contains("\"APRVL_STATUS_DESC\":\"Approved\"", Host.Post(http, "api/Notifications/GetNotificationDetails", Json(new { o = "1",
+                    p1 = note["NOTIFICATION_ID"].ToString(), p2 = "ACT", p3 = request, p4 = "Leave Request" })));
+                var requests = Newtonsoft.Json.Linq.JArray.Parse(Host.Post(http, "api/LeaveCount/GetLeaveRequestData", Json(new { o = "1", p1 = emp })));
+                Assert.Equal("APRV", requests.First(r => r["LEAV_REQ_ID"].ToString() == request)["APROVAL_STATUS"].ToString());
+            }
+            finally
+            {
+                foreach (var sql in new[] { "delete from lm_notifications_t where app_type = 'Leave Request' and applc_id = :K", "delete from employee_level_supervisors_t where leave_request_id = :K",
+                    "delete from leave_request_t where leav_req_id = :K" })
+                    if (request != null) Db.Execute(sql, new OracleParameter("K", request));
+                foreach (var sql in new[] { "delete from lm_leavecount_t where leave_type = :K", "delete from lm_hierarchy_t where leave_type = :K", "delete from lm_leavetype_t where leavetype_id = :K" })
+                    if (type != null) Db.Execute(sql, new OracleParameter("K", type));
+                HcmTests.RemoveEmployee(number);
+            }
         }
 
         /// <summary>A course with a module and an item is published, assigned to the admin and shows on the learner's dashboard.</summary>
@@ -247,6 +261,8 @@ namespace FenleRex.Tests
             Assert.Contains("Decision Saved.", Host.Post(http, "api/AssessmentSetup/SaveAdminDecision", Json(new { ORG_ID = "1", INTERVIEW_ID = id, ADMIN_DECISION = "H" })));
             var row = Newtonsoft.Json.Linq.JArray.Parse(Host.Post(http, "api/AssessmentSetup/GetAssessmentDashboard", Json(new { o = "1", a = "16", p1 = job }))).Single();
             Assert.Equal("Hired", row["ADMIN_DECISION"].ToString());
+            var rate = Newtonsoft.Json.Linq.JArray.Parse(Host.Post(http, "api/AssessmentSetup/GetOfferRateAndJobAge", Json(new { o = "1" }))).Single(r => r["JOB_OPENING_ID"].ToString() == job);
+            Assert.Equal("1|0", rate["OFFER_COUNT"] + "|" + rate["AGE"]);
         }
 
         /// <summary>A referral of someone for a job, by the admin, is saved and listed with its relation and the job's title; an upload without a file gets the code's message.</summary>

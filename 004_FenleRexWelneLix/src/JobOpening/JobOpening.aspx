@@ -22,6 +22,7 @@
             <label>Positions <input type="number" name="NO_OF_APPLICATION" data-column /></label>
             <label>Publish date (dd/mm/yyyy) <input type="text" name="PUBLISH_DATE" data-column /></label>
             <label>Target date (dd/mm/yyyy) <input type="text" name="TARGET_DATE" data-column /></label>
+            <label>BSR opening <select name="IS_BSR" data-column><option value="N">No</option><option value="Y">Yes</option></select></label>
             <label>Country <select name="COUNTRY" data-column data-source="api/CommonParams/GetCountries" data-method="post" data-value="COUNTRY_CODE" data-text="COUNTRY_DESC"></select></label>
             <label>Description <textarea name="JOB_DESCRIPTION" data-column></textarea></label>
         </fieldset>

@@ -19,9 +19,9 @@
             <input type="hidden" name="EmployeeID" data-column />
             <input type="hidden" name="ORG_ID" data-column value="<%: Session["ORG_ID"] %>" />
             <label>Employee number <input type="text" name="EmployeeNumber" data-column /></label>
-            <label>First name <input type="text" name="FirstName" data-column /></label>
+            <label>First name <input type="text" name="FIRSTNAME" data-column /></label>
             <label>Middle name <input type="text" name="MiddleName" data-column /></label>
-            <label>Last name <input type="text" name="LastName" data-column /></label>
+            <label>Last name <input type="text" name="LASTNAME" data-column /></label>
             <label>Father name <input type="text" name="FatherName" data-column /></label>
             <label>Official e-mail <input type="email" name="OfficialEmail" data-column /></label>
             <label>National identifier (CNIC) <input type="text" name="NationalIdentifier" data-column /></label>
@@ -39,6 +39,38 @@
         <button type="button" data-clear>New</button>
         <label>BSR job openings <select name="BSR_JOB_OPENING_ID" data-source="api/EmployeeSetup/GetBSR" data-method="post" data-value="JOB_OPENING_ID" data-text="POSTING_TITLE"></select></label>
         <table data-source="api/EmployeeSetup/GetData" data-method="post" data-columns="EMPLOYEEID,EMPLOYEENUMBER,EMPLOYEENAME,OFFICIALEMAIL,GENDER,BIRTHDATE_DISP,DATEOFJOINING_DISP,PAYROLLNAME,ACTIVE"></table>
+    </div>
+
+    <div data-screen id="assignment">
+        <h3>Assignment (supervisor, payroll): choose an employee for a new one, or an assignment to change it</h3>
+        <div data-message></div>
+        <input type="hidden" name="o" value="<%: Session["ORG_ID"] %>" />
+        <input type="hidden" name="a" value="<%: FenleRex.WelneLix.CalvoVio.ProjectGlobalValues.HRMSAppId %>" />
+        <input type="hidden" name="TableName" value="<%: ZealEncryption.Encrypt("Assignments") %>" />
+        <input type="hidden" name="child_class" value="<%: ZealEncryption.Encrypt("FenleRex.WelneLix.Services.DBServiceChildEmployeeAssignment") %>" />
+        <input type="hidden" name="snofield" value="AssignmentID" />
+        <input type="hidden" name="datefields" value="DATEFROM,DATETO" />
+        <input type="hidden" name="ExtraClause" data-template="where AssignmentID={AssignmentID} and ORG_ID={ORG_ID}" />
+        <input type="hidden" name="UPDATE" />
+        <fieldset>
+            <input type="hidden" name="AssignmentID" data-column />
+            <input type="hidden" name="ORG_ID" data-column value="<%: Session["ORG_ID"] %>" />
+            <input type="hidden" name="EmployeeID" data-column />
+            <label>Employee <input type="text" name="EmployeeName" readonly /></label>
+            <label>Employee number <input type="text" name="EmployeeNumber" data-column /></label>
+            <label>Position <select name="PositionID" data-column data-source="api/CommonParamsHRMS/GetPosition" data-method="post" data-value="POSITIONID" data-text="POSITIONNAME"></select></label>
+            <label>Supervisor <select name="SupervisorNo" data-column data-source="api/CommonParamsHRMS/GetSupervisor" data-method="post" data-value="EMPLOYEEID" data-text="EMPLOYEENAME"></select></label>
+            <label>Payroll calendar <select name="PayRollCalanderID" data-column data-source="api/CommonParamsHRMS/GetPayroll" data-method="post" data-value="PAYROLLCALANDERID" data-text="NAME"></select></label>
+            <label>Date from (dd/mm/yyyy) <input type="text" name="DATEFROM" data-column /></label>
+            <label>Date to (dd/mm/yyyy) <input type="text" name="DATETO" data-column /></label>
+        </fieldset>
+        <button type="button" data-route="api/DB/SaveDataSecure">Save assignment</button>
+        <button type="button" data-route="api/DB/UpdateDataSecure">Update assignment</button>
+        <button type="button" data-clear>New</button>
+        <h4>Employees</h4>
+        <table data-source="api/CommonParamsHRMS/GetAllEmployee" data-method="post" data-columns="EMPLOYEEID,EMPLOYEENUMBER,EMPLOYEENAME"></table>
+        <h4>Assignments</h4>
+        <table data-source="api/EmployeeAssignment/GetData" data-method="post" data-columns="ASSIGNMENTID,EMPLOYEENUMBER,EMPLOYEENAME,POSITIONNAME,SUPERVISORNO,PAYROLLNAME,DATEFROM_DISP,DATETO_DISP"></table>
     </div>
 
     <div data-screen id="elements">

@@ -42,11 +42,20 @@ select pg_temp.seed_menu(32, 'Investment', 'Investment Opening Balances', 'Inves
 select pg_temp.seed_menu(32, 'Investment', 'Due Coupon List Inquiry', 'Investment/DueCouponlistInquiry.aspx');
 select pg_temp.seed_menu(32, 'Investment', 'Maturity List Inquiry', 'Investment/MaturityListInquiry.aspx');
 
+-- A fund that the mutual fund setup screen offers for its key (INVCommonService.GetFundKeysFiltered reads
+-- MF_ENTITY_HEADER_T, which no screen writes); the screen then saves it into MUTUAL_FUND_SETUP_T, the funds list.
+insert into mf_entity_header_t (fund_key, fund_name) values ('1', 'Income Fund');
+
 select pg_temp.seed_menu(33, 'Travel Setups', 'Travel Benefit Setup', 'TravelSetups/BenefitSetup.aspx');
 select pg_temp.seed_menu(33, 'Travel Setups', 'Travel Plan Setup', 'TravelSetups/PlanSetup.aspx');
 select pg_temp.seed_menu(33, 'Travel Setups', 'Travel Invoice Process', 'TravelSetups/TravelInvoiceProcess.aspx');
 select pg_temp.seed_menu(33, 'Travel Setups', 'Travel Invoice Inquiry', 'TravelSetups/TravelInvoiceInquiry.aspx');
 select pg_temp.seed_menu(33, 'Travel Setups', 'Travel Payment Receipt', 'TravelSetups/TravelPaymentReceipt.aspx');
+
+-- The admin as an approved travel agent (TravelPolicyService.GetApprovedAgents, the agent list of the travel invoice and
+-- receipt screens; no screen registers agents): the admin already has the organisation and branch mappings by user name
+-- that an approval makes.
+insert into agent_registration_t (agent_id, username, is_approved) values (1, 'admin', 'Y');
 
 -- The required field of the travel benefit setup screen (its container), checked by DBService.CheckMandatoryValues.
 insert into sm_mandatory_fields_t (org_id, container_id, field_id, field_label, table_name, visible)
@@ -114,3 +123,13 @@ insert into loss_type_benefit_type_map_t (org_id, application_id, benefit_name, 
 insert into glas_benefit_setup_t (org_id, application_id, active, benefit_code, benefit_desc, benefit_type_code, nature_code, short_name)
 values (1, '13', 'Y', 1, 'Basic death benefit', 1, 'L', 'DB');
 select pg_temp.claims_param(13, 'ASSESSMENT STATUS', 'P=Pending|A=Approved|R=Rejected|D=Declined|C=Cancelled');
+
+-- Group claims of the claims application 30 (ClaimRegistrationService.GetBenefitDetail joins GP_LOSS_TYPE_SETUP_T,
+-- LOSS_TYPE_BENEFIT_TYPE_MAP_T, GLAS_BENEFIT_SETUP_T and BENEFIT_TYPE_T by the policy's application): the death loss
+-- type (code 1, nature N) with its benefit type and the life benefit that a claim of that loss lists.
+insert into gp_loss_type_setup_t (org_id, application_id, loss_nature, loss_type_code, title) values (1, '30', 'N', '1', 1);
+insert into benefit_type_t (org_id, application_id, active, benefit_type_code, benefit_type_short_desc, benefit_type_title, death_benefit)
+values (1, '30', 'Y', 1, 'DEATH', 'Death', 'Y');
+insert into loss_type_benefit_type_map_t (org_id, application_id, benefit_name, loss_type_code) values (1, '30', 1, 1);
+insert into glas_benefit_setup_t (org_id, application_id, active, benefit_code, benefit_desc, benefit_type_code, nature_code, short_name)
+values (1, '30', 'Y', 1, 'Death benefit', 1, 'L', 'DB');

@@ -96,21 +96,40 @@ namespace FenleRex.Tests
         }
 
         /// <summary>
-        /// A group life policy of the claims application with one insured member and one benefit, as document issuance
-        /// leaves it (TK_DOC_HEADER_T, GLAS_DOC_INSURED_ITEMS_T, GLAS_DOC_INSURED_BENEFIT_T), cover around today.
+        /// The JSON that a screen posts to a route (the data-body of its button, select or table bound to that route), with
+        /// each {FIELD} filled as screen.js does from the page's hidden fields and the given field values (empty if none).
+        /// </summary>
+        static string Body(string html, string route, params string[] fields)
+        {
+            var values = new Dictionary<string, string>();
+            foreach (Match m in Regex.Matches(html, "<input type=\"hidden\" name=\"(\\w+)\" value=\"([^\"]*)\""))
+                values[m.Groups[1].Value] = WebUtility.HtmlDecode(m.Groups[2].Value);
+            foreach (string f in fields) values[f.Split('=')[0]] = f.Substring(f.IndexOf('=') + 1);
+            Match body = Regex.Match(html, "data-(?:route|source)=\"" + Regex.Escape(route) + "\"[^>]*? data-body='([^']*)'");
+            Assert.True(body.Success, route + " has no data-body on the page");
+            return Regex.Replace(WebUtility.HtmlDecode(body.Groups[1].Value), "\\{(\\w+)\\}", m => values.ContainsKey(m.Groups[1].Value) ? values[m.Groups[1].Value] : "");
+        }
+
+        /// <summary>
+        /// A posted group life policy of the claims application with one insured member and one benefit, as document
+        /// issuance leaves it (TK_DOC_HEADER_T, GLAS_DOC_INSURED_ITEMS_T, GLAS_DOC_BENEFIT_T, GLAS_DOC_INSURED_BENEFIT_T),
+        /// cover around today; DropPolicy removes it.
         /// </summary>
         static void NewPolicy(string policyNo, string docNo, int benefit, decimal sumAssured)
         {
             var from = new OracleParameter("F", DateTime.Today.AddDays(-200));
             var to = new OracleParameter("T", DateTime.Today.AddDays(165));
             Db.Execute("insert into tk_doc_header_t (org_id, branch_id, application_id, product_code, sub_product_code, takaful_type, document_type, document_no, " +
-                "document_year, record_type, issue_count, endorsement_no, master_ref_no, gdh_doc_reference_no, gdh_comm_date, gdh_expiry_date, gdh_issue_date, pps_party_code) " +
-                "values (1, 1, 30, '1', '101', 'D', 'P', :D, '2026', 'O', 0, 0, :P, :P2, :F, :T, :F2, 501)",
+                "document_year, record_type, issue_count, endorsement_no, master_ref_no, gdh_doc_reference_no, gdh_comm_date, gdh_expiry_date, gdh_issue_date, pps_party_code, posting_tag) " +
+                "values (1, 1, 30, '1', '101', 'D', 'P', :D, '2026', 'O', 0, 0, :P, :P2, :F, :T, :F2, 501, 'Y')",
                 new OracleParameter("D", docNo), new OracleParameter("P", policyNo), new OracleParameter("P2", policyNo), from, to, new OracleParameter("F2", DateTime.Today.AddDays(-200)));
             Db.Execute("insert into glas_doc_insured_items_t (org_id, branch_id, application_id, product_code, sub_product_code, takaful_type, document_type, document_no, " +
                 "document_year, record_type, issue_count, endorsement_no, item_no, first_name, last_name, effective_date, item_type) " +
                 "values (1, 1, '30', '1', '101', 'D', 'P', :D, '2026', 'O', '0', 0, 1, 'Amir', 'Khan', :F, 'N')",
                 new OracleParameter("D", docNo), new OracleParameter("F", DateTime.Today.AddDays(-200)));
+            Db.Execute("insert into glas_doc_benefit_t (org_id, branch_id, application_id, product_code, sub_product_code, takaful_type, document_type, document_no, " +
+                "document_year, record_type, issue_count, endorsement_no, benefit_code) values (1, 1, '30', '1', 101, 'D', 'P', :D, '2026', 'O', '0', '0', :B)",
+                new OracleParameter("D", docNo), new OracleParameter("B", benefit));
             Db.Execute("insert into glas_doc_insured_benefit_t (org_id, branch_id, application_id, product_code, sub_product_code, takaful_type, document_type, document_no, " +
                 "document_year, record_type, issue_count, endorsement_no, item_no, benefit_code, sum_assured) " +
                 "values (1, 1, '30', '1', 101, 'D', 'P', :D, '2026', 'O', '0', '0', 1, :B, :S)",
@@ -118,30 +137,55 @@ namespace FenleRex.Tests
         }
 
         /// <summary>
-        /// ClaimEntity: a claim registered on the claim registration screen against a policy (claim and reference numbers
-        /// from the setup), its benefit saved, transferred to intimation, and assessed on the processing screen: the
-        /// processing list shows the claim, and the assessment list its approved status and amount.
+        /// A free document number of organisation 1's year 2026 in the table: 6 digits, as the code numbers the year's
+        /// documents (max + 1, cut to 6 digits), above the highest.
+        /// </summary>
+        static string FreeDocNo(string table)
+        {
+            return (Convert.ToInt32(Db.Scalar("select nvl(max(to_number(document_no)), 0) from " + table + " where org_id = 1 and document_year = '2026' " +
+                "and document_no ~ '^[0-9]{1,6}$'")) + new Random().Next(10, 100)).ToString("D6");
+        }
+
+        static void DropPolicy(string docNo)
+        {
+            foreach (var table in new[] { "tk_doc_header_t", "glas_doc_insured_items_t", "glas_doc_benefit_t", "glas_doc_insured_benefit_t" })
+                Db.Execute("delete from " + table + " where application_id = '30' and document_no = :D", new OracleParameter("D", docNo));
+        }
+
+        /// <summary>
+        /// ClaimEntity: a claim registered on the claim registration screen against a posted policy with no earlier claim
+        /// (the screen's policy list, claim and reference numbers from the setup), the benefit its loss lists saved,
+        /// transferred to intimation, and assessed from the processing screen's button, each with the JSON the screen
+        /// posts: the processing list shows the claim, and the assessment list its approved status and amount.
         /// </summary>
         [Fact]
         public void Claim_is_registered_against_a_policy_processed_and_shows_status_and_amounts()
         {
             var http = Client(Claims);
-            string policy = Unique("GLP-"), doc = new Random().Next(100000000, 999999999).ToString();
-            NewPolicy(policy, doc, 7, 20000);
+            string policy = Unique("GLP-"), doc = FreeDocNo("tk_doc_header_t");
+            NewPolicy(policy, doc, 1, 20000);
             string ev = DateTime.Today.AddDays(-10).ToString("dd/MM/yyyy"), rep = DateTime.Today.AddDays(-2).ToString("dd/MM/yyyy");
+            string page = Host.OpenPage(http, "ClaimEntity/ClaimRegistration.aspx");
+            var fields = new List<string> { "APPLICATION_ID=30", "SUB_PRODUCT_CODE=101", "POLICY_HOLDER=501", "EVENT_DATE=" + ev, "INSURED_ID=1", "LOSS_TYPE=1", "LOSS_NATURE=N", "POLICY_NO=" + policy };
+            var chosen = JArray.Parse(Host.Post(http, "api/ClaimEntity/GetPolicyNumber", Body(page, "api/ClaimEntity/GetPolicyNumber", fields.ToArray())))
+                .Single(p => (string)p["MASTER_REF_NO"] == policy);
+            fields.AddRange(new[] { "ENDORSEMENT_NO=" + (string)chosen["ENDORSEMENT_NO"], "ISSUE_COUNT=" + (string)chosen["ISSUE_COUNT"] });
             var claim = Save(http, "ClaimEntity/ClaimRegistration.aspx", "TableName", "ORG_ID=1", "BRANCH_ID=1", "APPLICATION_ID=30", "SUB_PRODUCT_CODE=101",
-                "CLAIM_NO=", "CLAIM_YEAR=", "CLAIM_REGISTRATION_NO=", "POLICY_NO=" + policy, "POLICY_HOLDER=501", "ENDORSEMENT_NO=0", "INSURED_ID=1",
+                "CLAIM_NO=", "CLAIM_YEAR=", "CLAIM_REGISTRATION_NO=", "POLICY_NO=" + policy, "POLICY_HOLDER=501", "ENDORSEMENT_NO=" + (string)chosen["ENDORSEMENT_NO"], "INSURED_ID=1",
                 "EVENT_DATE=" + ev, "REPORTING_DATE=" + rep, "LOSS_TYPE=1", "LOSS_NATURE=N", "INITIAL_CLAIM_AMOUNT=25000");
             Assert.Equal("Record Saved Successfully", (string)claim["message"]);
             string no = (string)claim["CLAIM_NO"], year = (string)claim["CLAIM_YEAR"], reg = (string)claim["CLAIM_REGISTRATION_NO"];
             Assert.StartsWith("CLM-", reg);
             Assert.Contains(reg, Host.Post(http, "api/ClaimRegistration/GetLookUp", new { o = "1", p1 = "1", p2 = "101", p3 = "30", p7 = policy }));
+            var benefit = JArray.Parse(Host.Post(http, "api/ClaimRegistration/GetBenefitDetail", Body(page, "api/ClaimRegistration/GetBenefitDetail", fields.ToArray()))).Single();
+            Assert.Equal("Death benefit", (string)benefit["BENEFIT_DESC"]);
 
-            var key = new { OrgId = 1, BranchId = 1, AppId = 30, SubProductCode = "101", ClaimNo = no, CLAIM_YEAR = year };
+            string code = (string)benefit["BENEFIT_CODE"];
+            fields.AddRange(new[] { "CLAIM_NO=" + no, "CLAIM_YEAR=" + year, "BENEFIT_CODE=" + code });
             Assert.Contains("Claim Benefit(s) saved successfully.", Host.Post(http, "api/ClaimRegistration/SaveClaimRequestBenefits/",
-                new { key.OrgId, key.BranchId, key.AppId, key.SubProductCode, key.ClaimNo, key.CLAIM_YEAR, SelectedBenefitList = new[] { new { BENEFIT_CODE = 7, ClaimAmount = 20000 } } }));
+                Body(page, "api/ClaimRegistration/SaveClaimRequestBenefits/", fields.ToArray())));
             Assert.Contains("Transferred to Claim Intimation Successfully", Host.Post(http, "api/ClaimRegistration/SaveClaimIntimation/",
-                new { key.OrgId, key.BranchId, key.AppId, key.SubProductCode, key.ClaimNo, key.CLAIM_YEAR, SelectedBenefitList = new[] { new { BENEFIT_CODE = 7 } } }));
+                Body(page, "api/ClaimRegistration/SaveClaimIntimation/", fields.ToArray())));
 
             var processing = JArray.Parse(Host.Post(http, "api/ClaimProcessing/GetLookUp", new { o = "1", a = "30", p1 = "1", p2 = "101", p6 = policy }));
             var intimation = processing.Single();
@@ -151,28 +195,28 @@ namespace FenleRex.Tests
             Assert.Equal("20000", Db.Scalar("select claim_amount from tk_claim_benefits_t where claim_no = :C and claim_year = :Y and application_id = 30 and sub_product_code = 101",
                 new OracleParameter("C", claimNo), new OracleParameter("Y", claimYear)));
 
-            Assert.Equal("1", Host.Post(http, "api/ClaimEntity/SaveAssessment", new
-            {
-                OrgId = 1, BranchId = 1, AppId = 30, SubProductCode = "101", ClaimNo = claimNo, CLAIM_YEAR = claimYear, PolicyNo = policy, InsuredId = 1,
-                BENEFIT_CODE = 7, ASSESSMENT_DATE = DateTime.Today.ToString("dd/MM/yyyy"), ASSESSMENT_AMOUNT = 18000, ASSESSMENT_STATUS = "A", NOTES = "approved",
-                QUOTA_SHARE_SA = 0, QUOTA_SHARE_AMOUNT = 0, RETENTION_CLAIM_AMOUNT = 18000, EXCESS_AMOUNT = 0
-            }));
-            var assessment = JArray.Parse(Host.Post(http, "api/ClaimEntity/GetClaimAssessment", new { o = "1", a = "30", b = "1", p1 = "101", p2 = claimNo, p3 = "7", p4 = claimYear })).Single();
+            Assert.Equal("1", Host.Post(http, "api/ClaimEntity/SaveAssessment", Body(Host.OpenPage(http, "ClaimEntity/ClaimProcessing.aspx"), "api/ClaimEntity/SaveAssessment",
+                "APPLICATION_ID=30", "SUB_PRODUCT_CODE=101", "CLAIM_NO=" + claimNo, "CLAIM_YEAR=" + claimYear, "POLICY_NO=" + policy, "INSURED_ID=1", "BENEFIT_CODE=" + code,
+                "ASSESSMENT_DATE=" + DateTime.Today.ToString("dd/MM/yyyy"), "ASSESSMENT_AMOUNT=18000", "ASSESSMENT_STATUS=A", "NOTES=approved",
+                "RETENTION_CLAIM_AMOUNT=18000", "QUOTA_SHARE_SA=0", "QUOTA_SHARE_AMOUNT=0", "EXCESS_AMOUNT=0")));
+            var assessment = JArray.Parse(Host.Post(http, "api/ClaimEntity/GetClaimAssessment", new { o = "1", a = "30", b = "1", p1 = "101", p2 = claimNo, p3 = code, p4 = claimYear })).Single();
             Assert.Equal("A", (string)assessment["ASSESSMENT_STATUS"]);
             Assert.Equal("Approved", (string)assessment["STATUS"]);
             Assert.Equal(18000m, (decimal)assessment["ASSESSMENT_AMOUNT"]);
             Assert.Equal(18000m, (decimal)assessment["CLAIM_AMOUNT"]);
-            var il = JArray.Parse(Host.Post(http, "api/ILClaimProcessing/GetILClaimAssessment", new { o = "1", a = "30", b = "1", p1 = "101", p2 = claimNo, p3 = "7", p4 = claimYear })).Single();
+            var il = JArray.Parse(Host.Post(http, "api/ILClaimProcessing/GetILClaimAssessment", new { o = "1", a = "30", b = "1", p1 = "101", p2 = claimNo, p3 = code, p4 = claimYear })).Single();
             Assert.Equal("Approved", (string)il["STATUS"]);
             var ilBenefit = JArray.Parse(Get(http, "api/ILClaimProcessing/CustomQueryForBenefit?o=1&a=30&b=1&p1=101&p2=" + claimNo + "&p3=" + claimYear)).Single();
             Assert.Equal("A", (string)ilBenefit["CLAIM_BENEFIT_STATUS"]);
             var history = JArray.Parse(Host.Post(http, "api/ClaimProcessing/GetClaimHistoryData", new { o = "1", p1 = "1", p2 = "101", p3 = policy, p4 = "1", p5 = "30" }));
             Assert.Equal(claimNo, (string)history.Single()["CLAIM_NO"]);
+            DropPolicy(doc);
         }
 
         /// <summary>
         /// ILClaim: a posted individual life policy of plan 1301 (its header and basic benefit rider as posting leaves them,
-        /// in force, cover 10 years) claimed on the IL claim registration screen, listed, transferred to intimation (the
+        /// in force, cover 10 years) claimed on the IL claim registration screen (its benefit list, for a death loss, shows
+        /// the plan's basic benefit), listed, transferred to intimation (the
         /// benefit's claim amount from the rider), assessed on the IL processing screen: the processing list shows the claim
         /// in process, its benefit approved and the assessment its status and amount.
         /// </summary>
@@ -180,7 +224,7 @@ namespace FenleRex.Tests
         public void IL_claim_is_registered_against_a_posted_policy_processed_and_shows_status_and_amounts()
         {
             var http = Client(Claims);
-            string doc = new Random().Next(100000000, 999999999).ToString(), policy = "ILP-2026-" + doc;
+            string doc = FreeDocNo("il_doc_header_t"), policy = "ILP/" + doc + "/2026";
             var key = new[] { new OracleParameter("D", doc), new OracleParameter("P", policy), new OracleParameter("F", DateTime.Today.AddDays(-200)) };
             Db.Execute("insert into il_doc_header_t (org_id, branch_id, application_id, main_product_code, sub_product_code, takaful_type, document_type, document_no, document_year, " +
                 "record_type, issue_count, endorsement_no, master_ref_no, doc_reference_no, undwt_status, posting_tag, comm_date, issue_date, policy_term, client_code) " +
@@ -188,6 +232,10 @@ namespace FenleRex.Tests
             Db.Execute("insert into tk_ill_doc_riders (org_id, branch_id, application_id, main_product_code, sub_product_code, takaful_type, document_type, document_no, document_year, " +
                 "record_type, issue_count, endorsement_no, benefit_code, sum_assured) values ('1', '1', '13', '13', '1301', 'I', 'P', :D, '2026', 'O', '1', '0', 1, 250000)", key[0]);
             Assert.Contains(policy, Host.Post(http, "api/ILClaimRegistration/GetPolicyAgainstEventDate", new { o = "1", p1 = "13", p2 = DateTime.Today.AddDays(-10).ToString("dd/MM/yyyy") }));
+            var planBenefit = JArray.Parse(Host.Post(http, "api/ILClaimRegistration/GetILBenefits", Body(Host.OpenPage(http, "ILClaim/ILClaimRegistration.aspx"),
+                "api/ILClaimRegistration/GetILBenefits", "APPLICATION_ID=13", "SUB_PRODUCT_CODE=1301", "POLICY_NO=" + policy, "LOSS_TYPE=1",
+                "EVENT_DATE=" + DateTime.Today.AddDays(-10).ToString("dd/MM/yyyy"), "LOSS_NATURE=N"))).Single();
+            Assert.Equal("Basic death benefit", (string)planBenefit["BENEFIT_DESC"]);
 
             var claim = Save(http, "ILClaim/ILClaimRegistration.aspx", "TableName", "ORG_ID=1", "BRANCH_ID=1", "APPLICATION_ID=13", "SUB_PRODUCT_CODE=1301",
                 "CLAIM_NO=", "CLAIM_YEAR=", "CLAIM_REGISTRATION_NO=", "POLICY_NO=" + policy, "POLICY_HOLDER=501", "INSURED_ID=1", "EVENT_DATE=" + DateTime.Today.AddDays(-10).ToString("dd/MM/yyyy"),
@@ -196,7 +244,7 @@ namespace FenleRex.Tests
             string no = (string)claim["CLAIM_NO"], year = (string)claim["CLAIM_YEAR"];
             Assert.Equal(policy, (string)JArray.Parse(Host.Post(http, "api/ILClaimRegistration/GetILClaimLookUp", new { o = "1", b = "1", a = "13", p2 = "1301", p3 = no, p4 = year })).Single()["POLICY_NO"]);
             Assert.Contains("Transferred to Claim Intimation Successfully", Host.Post(http, "api/ILClaimRegistration/SaveILClaimIntimation",
-                new { OrgId = 1, BranchId = 1, AppId = 13, SubProductCode = "1301", ClaimNo = no, CLAIM_YEAR = year, SelectedBenefitList = new[] { new { BENEFIT_CODE = 1 } } }));
+                new { OrgId = 1, BranchId = 1, AppId = 13, SubProductCode = "1301", ClaimNo = no, CLAIM_YEAR = year, SelectedBenefitList = new[] { new { BENEFIT_CODE = (string)planBenefit["BENEFIT_CODE"] } } }));
 
             var intimation = JArray.Parse(Host.Post(http, "api/ILClaimProcessing/GetILClaimProcessingLookUp", new { o = "1", b = "1", a = "13", p2 = "1301" })).Single(r => (string)r["POLICY_NO"] == policy);
             Assert.Equal("IP", (string)intimation["CLAIM_STATUS"]);
@@ -214,6 +262,8 @@ namespace FenleRex.Tests
             Assert.Equal("Approved", (string)assessment["STATUS"]);
             Assert.Equal(240000m, (decimal)assessment["ASSESSMENT_AMOUNT"]);
             Assert.Equal("A", (string)JArray.Parse(Get(http, "api/ILClaimProcessing/CustomQueryForBenefit?o=1&a=13&b=1&p1=1301&p2=" + claimNo + "&p3=" + claimYear)).Single()["CLAIM_BENEFIT_STATUS"]);
+            foreach (var table in new[] { "il_doc_header_t", "tk_ill_doc_riders" })
+                Db.Execute("delete from " + table + " where org_id = 1 and sub_product_code = 1301 and document_type = 'P' and document_year = '2026' and document_no = :D", new OracleParameter("D", doc));
         }
 
         /// <summary>
@@ -336,7 +386,11 @@ namespace FenleRex.Tests
             var orders = JArray.Parse(Get(http, "api/INVCommonController/GetOrderDetails"));
             Assert.Equal("450", (string)orders.Single(o => (string)o["PRICE"] == executed)["QUANTITY"]);
 
-            Assert.Contains("Record Saved Successfully", Host.Post(http, "api/INVCommonController/SaveTicker", new { OrgId = 1, FUND_ID = 1, COMPANYCODE = code }));
+            string fund = Unique("Fund "), key = (string)JArray.Parse(Get(http, "api/INVCommonController/GetFundKeysAll")).First()["FUND_KEY"];
+            Assert.Equal("Record Saved Successfully", (string)Save(http, "Investment/MutualFundSetup.aspx", "TableName", "FUND_ID=" + key, "FUND_NAME=" + fund)["message"]);
+            Assert.Contains(JArray.Parse(Get(http, "api/INVCommonController/GetPFPortfolioHeaderDataAll")), f => (string)f["FUND_NAME"] == fund);
+            Db.Execute("delete from mutual_fund_setup_t where fund_name = :N", new OracleParameter("N", fund));
+            Assert.Contains("Record Saved Successfully", Host.Post(http, "api/INVCommonController/SaveTicker", new { OrgId = 1, FUND_ID = key, COMPANYCODE = code }));
             Assert.Contains(JArray.Parse(Get(http, "api/INVCommonController/GetDetails")), h => (string)h["COMPANY_NAME"] == company);
         }
 
@@ -373,7 +427,8 @@ namespace FenleRex.Tests
         {
             var http = Client(Travel);
             string policy = Unique("TP-"), today = DateTime.Today.ToString("dd/MM/yyyy");
-            var invoice = Save(http, "TravelSetups/TravelInvoiceProcess.aspx", "TableName", "ORG_ID=1", "BRANCH_ID=1", "INVOICE_NO=", "INVOICE_DATE=" + today, "AGENT=1",
+            string agent = ((int)JArray.Parse(Host.Post(http, "api/TravelPolicy/GetApprovedAgents", new { o = "1", p1 = "1" })).First()["USERID"]).ToString();
+            var invoice = Save(http, "TravelSetups/TravelInvoiceProcess.aspx", "TableName", "ORG_ID=1", "BRANCH_ID=1", "INVOICE_NO=", "INVOICE_DATE=" + today, "AGENT=" + agent,
                 "COMMISSION_TYPE=P", "FROM_DATE=" + DateTime.Today.AddDays(-30).ToString("dd/MM/yyyy"), "TO_DATE=" + today, "TOTAL_CONTRIBUTION=10000", "TOTAL_PAYABLE=9000",
                 "LOCK_FLAG=N", "POST_FLAG=N");
             Assert.Equal("Record Saved Successfully", (string)invoice["message"]);
@@ -381,17 +436,17 @@ namespace FenleRex.Tests
             Assert.Contains("Add to Detail Sucessfully", Host.Post(http, "api/TravelPolicy/SaveTravelInvoiceDetail", new
             {
                 OrgId = 1, BranchId = 1, INVOICE_NO = invoiceNo,
-                InvoiceDetails = new[] { new { ORG_ID = 1, POLICY_NUMBER = policy, TOTAL_CONTRIBUTION = 10000, AGENT_COMMISSION = 10, AGENT_AMOUNT = 1000, TOTAL_PAYABLE = 9000, AGENT = "1", CREATED_BY = "admin" } }
+                InvoiceDetails = new[] { new { ORG_ID = 1, POLICY_NUMBER = policy, TOTAL_CONTRIBUTION = 10000, AGENT_COMMISSION = 10, AGENT_AMOUNT = 1000, TOTAL_PAYABLE = 9000, AGENT = agent, CREATED_BY = "admin" } }
             }));
             Assert.Equal(policy, (string)JArray.Parse(Host.Post(http, "api/TravelPolicy/LoadTravelInvoiceDetailGrid", new { o = "1", b = "1", p1 = invoiceNo })).Single()["POLICY_NUMBER"]);
             Assert.Contains("Posted Sucessfully", Host.Post(http, "api/TravelPolicy/UpdateInvoicePostTag", new { OrgId = 1, BranchId = 1, INVOICE_NO = invoiceNo }));
             Assert.Equal("Y", (string)JArray.Parse(Host.Post(http, "api/TravelPolicy/GetSavedInvoiceHeader", new { o = "1", p1 = invoiceNo, p2 = "1" })).Single()["POST_FLAG"]);
 
-            var receipt = Save(http, "TravelSetups/TravelPaymentReceipt.aspx", "TableName", "ORG_ID=1", "BRANCH_ID=1", "PR_NO=", "PR_DATE=" + today, "AGENT=1",
+            var receipt = Save(http, "TravelSetups/TravelPaymentReceipt.aspx", "TableName", "ORG_ID=1", "BRANCH_ID=1", "PR_NO=", "PR_DATE=" + today, "AGENT=" + agent,
                 "INVOICE_NO=" + invoiceNo, "INSTRUMENT_TYPE=CHQ", "INSTRUMENT_NUMBER=" + Unique("CH-"), "INSTRUMENT_DATE=" + today, "INSTRUMENT_AMOUNT=9000");
             Assert.Equal("Record Saved Successfully", (string)receipt["message"]);
             string prNo = (string)receipt["MaxValue"];
-            Assert.Equal("9000", (string)JArray.Parse(Host.Post(http, "api/TravelPolicy/GetTravelReceiptDataAgainstAgent", new { o = "1", b = "1", p1 = "1", p2 = invoiceNo, p3 = prNo })).Single()["PAYABLE_LEFT"]);
+            Assert.Equal("9000", (string)JArray.Parse(Host.Post(http, "api/TravelPolicy/GetTravelReceiptDataAgainstAgent", new { o = "1", b = "1", p1 = agent, p2 = invoiceNo, p3 = prNo })).Single()["PAYABLE_LEFT"]);
             Assert.Contains("Add to Detail Sucessfully", Host.Post(http, "api/TravelPolicy/SaveTravelPRDetail", new
             {
                 OrgId = 1, BranchId = 1, PR_NO = prNo,

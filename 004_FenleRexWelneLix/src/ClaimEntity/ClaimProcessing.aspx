@@ -38,13 +38,17 @@
             <label>Assessment date (dd/mm/yyyy) <input type="text" name="ASSESSMENT_DATE" /></label>
             <label>Assessment amount <input type="number" step="any" name="ASSESSMENT_AMOUNT" /></label>
             <label>Assessment status <select name="ASSESSMENT_STATUS"><option value="P">Pending</option><option value="A">Approved</option><option value="R">Rejected</option></select></label>
+            <label>Retention claim amount <input type="number" step="any" name="RETENTION_CLAIM_AMOUNT" value="0" /></label>
+            <label>Quota share sum assured <input type="number" step="any" name="QUOTA_SHARE_SA" value="0" /></label>
+            <label>Quota share amount <input type="number" step="any" name="QUOTA_SHARE_AMOUNT" value="0" /></label>
+            <label>Excess amount <input type="number" step="any" name="EXCESS_AMOUNT" value="0" /></label>
             <label>Notes <input type="text" name="NOTES" /></label>
             <label>Settlement id <input type="number" name="SETTLEMENT_ID" /></label>
             <label>Reserve id <input type="number" name="RESERVE_ID" /></label>
             <label>Cancellation reason <select name="CLAIM_CANCELLATION_REASON" data-source="api/ClaimEntity/GetClaimCancellationReason" data-method="post" data-body='{"o":"{o}"}'></select></label>
             <label>Reopen reason <select name="REOPEN_REASON" data-source="api/ClaimEntity/GetClaimReopenReason" data-method="post" data-body='{"o":"{o}"}'></select></label>
         </fieldset>
-        <button type="button" data-route="api/ClaimEntity/SaveAssessment" data-body='{"OrgId":"{o}","BranchId":"{b}","AppId":"{APPLICATION_ID}","SubProductCode":"{SUB_PRODUCT_CODE}","ClaimNo":"{CLAIM_NO}","CLAIM_YEAR":"{CLAIM_YEAR}","PolicyNo":"{POLICY_NO}","InsuredId":"{INSURED_ID}","BENEFIT_CODE":"{BENEFIT_CODE}","ASSESSMENT_ID":"{ASSESSMENT_ID}","ASSESSMENT_DATE":"{ASSESSMENT_DATE}","ASSESSMENT_AMOUNT":"{ASSESSMENT_AMOUNT}","ASSESSMENT_STATUS":"{ASSESSMENT_STATUS}","NOTES":"{NOTES}"}'>Save assessment</button>
+        <button type="button" data-route="api/ClaimEntity/SaveAssessment" data-body='{"OrgId":"{o}","BranchId":"{b}","AppId":"{APPLICATION_ID}","SubProductCode":"{SUB_PRODUCT_CODE}","ClaimNo":"{CLAIM_NO}","CLAIM_YEAR":"{CLAIM_YEAR}","PolicyNo":"{POLICY_NO}","InsuredId":"{INSURED_ID}","BENEFIT_CODE":"{BENEFIT_CODE}","ASSESSMENT_ID":"{ASSESSMENT_ID}","ASSESSMENT_DATE":"{ASSESSMENT_DATE}","ASSESSMENT_AMOUNT":"{ASSESSMENT_AMOUNT}","ASSESSMENT_STATUS":"{ASSESSMENT_STATUS}","NOTES":"{NOTES}","RETENTION_CLAIM_AMOUNT":"{RETENTION_CLAIM_AMOUNT}","QUOTA_SHARE_SA":"{QUOTA_SHARE_SA}","QUOTA_SHARE_AMOUNT":"{QUOTA_SHARE_AMOUNT}","EXCESS_AMOUNT":"{EXCESS_AMOUNT}"}'>Save assessment</button>
         <button type="button" data-route="api/ClaimEntity/PostReserveSettlement" data-body='{"OrgId":"{o}","BranchId":"{b}","AppId":"{APPLICATION_ID}","SubProductCode":"{SUB_PRODUCT_CODE}","ClaimNo":"{CLAIM_NO}","CLAIM_YEAR":"{CLAIM_YEAR}","PolicyNo":"{POLICY_NO}","BENEFIT_CODE":"{BENEFIT_CODE}","SETTLEMENT_ID":"{SETTLEMENT_ID}","RESERVE_ID":"{RESERVE_ID}"}'>Post reserve / settlement</button>
         <button type="button" data-route="api/ClaimEntity/ReverseSettlement" data-body='{"OrgId":"{o}","BranchId":"{b}","AppId":"{APPLICATION_ID}","SubProductCode":"{SUB_PRODUCT_CODE}","ClaimNo":"{CLAIM_NO}","CLAIM_YEAR":"{CLAIM_YEAR}","BENEFIT_CODE":"{BENEFIT_CODE}","SETTLEMENT_ID":"{SETTLEMENT_ID}"}' data-confirm="Reverse this settlement?">Reverse settlement</button>
         <button type="button" data-route="api/ClaimEntity/MarkRequiredDocCompleted" data-body='{"OrgId":"{o}","BranchId":"{b}","AppId":"{APPLICATION_ID}","SubProductCode":"{SUB_PRODUCT_CODE}","ClaimNo":"{CLAIM_NO}","CLAIM_YEAR":"{CLAIM_YEAR}"}'>Mark documents completed</button>

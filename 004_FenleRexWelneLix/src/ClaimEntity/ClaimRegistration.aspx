@@ -21,7 +21,8 @@
             <label>Claim no <input type="text" name="CLAIM_NO" data-column readonly /></label>
             <label>Claim year <input type="text" name="CLAIM_YEAR" data-column readonly /></label>
             <label>Registration no <input type="text" name="CLAIM_REGISTRATION_NO" data-column readonly /></label>
-            <label>Policy <select name="POLICY_NO" data-column data-source="api/ClaimRegistration/GetPolicies" data-method="post" data-body='{"o":"{o}","b":"{b}","p1":"{SUB_PRODUCT_CODE}"}' data-value="POLICYNUMBER" data-text="POLICYNUMBER"></select></label>
+            <label>Policy <select name="POLICY_NO" data-column data-source="api/ClaimEntity/GetPolicyNumber" data-method="post" data-body='{"o":"{o}","b":"{b}","p1":"{SUB_PRODUCT_CODE}","p2":"{EVENT_DATE}","p3":"{POLICY_HOLDER}"}' data-value="MASTER_REF_NO" data-text="MASTER_REF_NO"></select></label>
+            <label>Policy issue count <input type="number" name="ISSUE_COUNT" /></label>
             <label>Policy holder <input type="text" name="POLICY_HOLDER" data-column /></label>
             <label>Endorsement no <input type="text" name="ENDORSEMENT_NO" data-column /></label>
             <label>Insured id <input type="number" name="INSURED_ID" data-column /></label>
@@ -38,7 +39,7 @@
             <label>Reporter e-mail <input type="text" name="REPORTED_EMAIL" data-column /></label>
             <label>Cause detail <input type="text" name="CAUSE_DETAIL" data-column /></label>
             <label>Remarks <input type="text" name="REMARKS" data-column /></label>
-            <label>Benefit <select name="BENEFIT_CODE" data-source="api/ClaimRegistration/GetBenefitDetail" data-method="post" data-body='{"o":"{o}","a":"{APPLICATION_ID}","b":"{b}","p2":"{ENDORSEMENT_NO}","p3":"{INSURED_ID}","p4":"{LOSS_TYPE}","p5":"{LOSS_NATURE}","p6":"{POLICY_NO}","p7":"{EVENT_DATE}"}' data-value="BENEFIT_CODE" data-text="BENEFIT_DESC"></select></label>
+            <label>Benefit <select name="BENEFIT_CODE" data-source="api/ClaimRegistration/GetBenefitDetail" data-method="post" data-body='{"o":"{o}","a":"{APPLICATION_ID}","b":"{b}","p1":"{ISSUE_COUNT}","p2":"{ENDORSEMENT_NO}","p3":"{INSURED_ID}","p4":"{LOSS_TYPE}","p5":"{LOSS_NATURE}","p6":"{POLICY_NO}","p7":"{EVENT_DATE}"}' data-value="BENEFIT_CODE" data-text="BENEFIT_DESC"></select></label>
         </fieldset>
         <button type="button" data-route="api/DB/SaveDataSecure">Register claim</button>
         <button type="button" data-route="api/DB/UpdateDataSecure">Update claim</button>
@@ -46,6 +47,7 @@
         <button type="button" data-route="api/ClaimRegistration/SaveClaimIntimation/" data-body='{"OrgId":"{o}","BranchId":"{b}","AppId":"{APPLICATION_ID}","SubProductCode":"{SUB_PRODUCT_CODE}","ClaimNo":"{CLAIM_NO}","CLAIM_YEAR":"{CLAIM_YEAR}","SelectedBenefitList":[{"BENEFIT_CODE":"{BENEFIT_CODE}"}]}' data-confirm="Transfer this claim to intimation?">Transfer to intimation</button>
         <button type="button" data-route="api/ClaimRegistration/CancelClaimRegistration" data-body='{"OrgId":"{o}","BranchId":"{b}","AppId":"{APPLICATION_ID}","SubProductCode":"{SUB_PRODUCT_CODE}","ClaimNo":"{CLAIM_NO}","CLAIM_YEAR":"{CLAIM_YEAR}"}' data-confirm="Cancel this claim?">Cancel claim</button>
         <button type="button" data-clear>New</button>
+        <table data-source="api/ClaimEntity/GetPolicyNumber" data-method="post" data-body='{"o":"{o}","b":"{b}","p1":"{SUB_PRODUCT_CODE}","p2":"{EVENT_DATE}","p3":"{POLICY_HOLDER}"}' data-columns="MASTER_REF_NO,GDH_DOC_REFERENCE_NO,ENDORSEMENT_NO,ISSUE_COUNT"></table>
         <table data-source="api/ClaimRegistration/GetSavedClaimRequestBenefits" data-method="post" data-body='{"o":"{o}","a":"{APPLICATION_ID}","b":"{b}","p1":"{SUB_PRODUCT_CODE}","p2":"{CLAIM_NO}","p3":"{CLAIM_YEAR}"}'></table>
         <table data-source="api/ClaimRegistration/CustomQueryRegRequiredDocuments" data-method="post" data-body='{"o":"{o}","a":"{APPLICATION_ID}","b":"{b}","p1":"{CLAIM_NO}","p2":"{CLAIM_YEAR}","p3":"{SUB_PRODUCT_CODE}"}'></table>
         <table data-source="api/ClaimRegistration/GetLookUp" data-method="post" data-body='{"o":"{o}","p1":"{b}","p2":"{SUB_PRODUCT_CODE}","p3":"{APPLICATION_ID}"}' data-columns="CLAIM_REGISTRATION_NO,CLAIM_NO,CLAIM_YEAR,POLICY_NO,INSURED_ID,INSURED_PERSON,EVENT_DATE,REPORTING_DATE,INITIAL_CLAIM_AMOUNT,IS_TRANSFERRED,CANCEL_TAG"></table>

@@ -23,7 +23,7 @@
             <label>Event date (dd/mm/yyyy) <input type="text" name="EVENT_DATE" data-column /></label>
             <label>Reporting date (dd/mm/yyyy) <input type="text" name="REPORTING_DATE" data-column /></label>
             <label>CNIC <input type="text" name="ITEM_CNIC_NO" data-column /></label>
-            <label>Policy <select name="POLICY_NO" data-column data-source="api/ILClaimRegistration/GetPolicyAgainstEventDate" data-method="post" data-body='{"o":"{o}","p1":"{APPLICATION_ID}","p2":"{EVENT_DATE}"}'></select></label>
+            <label>Policy <select name="POLICY_NO" data-column data-source="api/ILClaimRegistration/GetPolicyAgainstEventDate" data-method="post" data-body='{"o":"{o}","p1":"{APPLICATION_ID}","p2":"{EVENT_DATE}"}' data-value="MASTER_REF_NO" data-text="MASTER_REF_NO"></select></label>
             <label>Policy holder <input type="text" name="POLICY_HOLDER" data-column /></label>
             <label>Insured id <input type="number" name="INSURED_ID" data-column /></label>
             <label>Loss type <input type="text" name="LOSS_TYPE" data-column /></label>
@@ -32,7 +32,7 @@
             <label>Initial claim amount <input type="number" step="any" name="INITIAL_CLAIM_AMOUNT" data-column /></label>
             <label>Reported by <input type="text" name="REPORTED_BY" data-column /></label>
             <label>Remarks <input type="text" name="REMARKS" data-column /></label>
-            <label>Benefit <select name="BENEFIT_CODE" data-source="api/ILClaimRegistration/GetILBenefits" data-method="post" data-body='{"o":"{o}","a":"{APPLICATION_ID}","b":"{b}","p1":"{SUB_PRODUCT_CODE}","p2":"{POLICY_NO}","p4":"{EVENT_DATE}"}' data-value="BENEFIT_CODE" data-text="BENEFIT_DESC"></select></label>
+            <label>Benefit <select name="BENEFIT_CODE" data-source="api/ILClaimRegistration/GetILBenefits" data-method="post" data-body='{"o":"{o}","a":"{APPLICATION_ID}","b":"{b}","p1":"{SUB_PRODUCT_CODE}","p2":"{POLICY_NO}","p3":"{LOSS_TYPE}","p4":"{EVENT_DATE}","p5":"{LOSS_NATURE}"}' data-value="BENEFIT_CODE" data-text="BENEFIT_DESC"></select></label>
         </fieldset>
         <button type="button" data-route="api/DB/SaveDataSecure">Register claim</button>
         <button type="button" data-route="api/DB/UpdateDataSecure">Update claim</button>

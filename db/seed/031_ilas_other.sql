@@ -19,8 +19,9 @@ select 1, v.c, 'Type ' || v.c, 'Y', v.c
 insert into fund_setup_t (org_id, fund_code, fund_desc, abbreviation, active, fund_type, risk_profile, price_type, launch_date)
 select 1, 1, 'Balanced Fund', 'BF', 'Y', 'O', 'M', 'B', date '2020-01-01'
  where not exists (select 1 from fund_setup_t where org_id = 1 and fund_code = 1);
--- A policy in force may take a top-up (DocHeaderUtilityILAS: IL_DOC_STATUS_SETUP_T.TOP_UP_TAG of its status).
-update il_doc_status_setup_t set top_up_tag = 'Y' where org_id = 1 and status_code = 8;
+-- A policy in force may take a top-up (DocHeaderUtilityILAS: IL_DOC_STATUS_SETUP_T.TOP_UP_TAG of its status): the in force
+-- statuses 8, 14 (where the posting leaves a policy), 15 and 16.
+update il_doc_status_setup_t set top_up_tag = 'Y' where org_id = 1 and is_inforce_status = 'Y';
 -- The money transfer's ledger voucher (ILMoneyTransferService.CreateMoneyTransferVoucher): a journal voucher.
 insert into sm_application_config_t (config_name, config_value)
 select 'VOUCHER_TYPE_MONEY_TRANSFER', 'JV' where not exists (select 1 from sm_application_config_t where config_name = 'VOUCHER_TYPE_MONEY_TRANSFER');

@@ -92,10 +92,13 @@ select 1, 'ADVICE_NO', d.id, d.col, 'C', d.descr
 update il_alloc_trans_type_t set term_wise_tag = 'Y' where org_id = 1 and type_code = 1 and term_wise_tag is null;
 
 -- Two riders of plan 1301 (benefits 2 and 3 of application 13: GLAS_BENEFIT_SETUP_T, mapped to the plan as riders 'R' in
--- GLAS_SUB_PROD_BENEFIT_MAP_T, each its own group, a wakala of 20 per cent: RatingService.GetWakalaPercent), with mortality rates as the basic benefit's (RatingService), so an
--- illustration carries them (IllustrationHeaderUtility.SaveRiders) into the proposal and the policy.
-insert into glas_benefit_setup_t (org_id, application_id, active, benefit_code, benefit_desc, benefit_type_code, nature_code, short_name)
-select 1, '13', 'Y', b.code, b.descr, 1, 'L', b.short
+-- GLAS_SUB_PROD_BENEFIT_MAP_T, each its own group, a wakala of 20 per cent: RatingService.GetWakalaPercent), so an
+-- illustration carries them (IllustrationHeaderUtility.SaveRiders) into the proposal and the policy. The illustration's
+-- calculation (IllustrationService.CalculationProcess) takes each rider's sum covered on the sum covered basis (calculation
+-- type 1: a per cent of the main plan's sum covered, offered by GLAS_SUB_PROD_BNF_SA_T) and its contribution as the sum
+-- covered times the rider's mortality rate (per unit of the sum covered, rising with age as the basic benefit's).
+insert into glas_benefit_setup_t (org_id, application_id, active, benefit_code, benefit_desc, benefit_type_code, nature_code, short_name, calculation_type_il)
+select 1, '13', 'Y', b.code, b.descr, 1, 'L', b.short, 1
   from (values (2, 'Accidental death rider', 'ADB'), (3, 'Family income rider', 'FIB')) b(code, descr, short)
  where not exists (select 1 from glas_benefit_setup_t s where s.org_id = 1 and s.application_id::text = '13' and s.benefit_code = b.code);
 insert into glas_sub_prod_benefit_map_t (org_id, main_product_code, sub_product_code, mapping_type, benefit_code, group_code, default_tag, min_age, max_age,
@@ -105,9 +108,13 @@ select 1, 13, 1301, 'R', b, b, 'N', 18, 65, 5, 30, 5, 30, 75, b, 20, 'seed', loc
  where not exists (select 1 from glas_sub_prod_benefit_map_t m where m.org_id = 1 and m.sub_product_code = 1301 and m.benefit_code = b);
 insert into glas_sub_prod_mort_rt_t (org_id, main_product_code, sub_product_code, benefit_code, m_age, gender, m_year, m_rate, ri_rate,
     em_rate, ri_em_rate, rate_code, created_by, creation_date)
-select 1, 13, 1301, b, a, g, y, round(0.8 + (a - 18) * 0.05, 2), round((0.8 + (a - 18) * 0.05) * 0.6, 2), 0, 0, 1, 'seed', localtimestamp(0)
+select 1, 13, 1301, b, a, g, y, round(0.8 + (a - 18) * 0.05, 2) / 1000, round((0.8 + (a - 18) * 0.05) * 0.6, 2) / 1000, 0, 0, 1, 'seed', localtimestamp(0)
   from generate_series(2, 3) b, generate_series(18, 75) a, (values ('M'), ('F')) s(g), generate_series(1, 30) y
  where not exists (select 1 from glas_sub_prod_mort_rt_t r where r.org_id = 1 and r.sub_product_code = 1301 and r.benefit_code = b);
+insert into glas_sub_prod_bnf_sa_t (org_id, main_product_code, sub_product_code, benefit_code, sa_percent, default_tag, created_by, creation_date)
+select 1, 13, 1301, b, p, case when p = 100 then 'Y' else 'N' end, 'seed', localtimestamp(0)
+  from generate_series(2, 3) b, (values (50), (100)) s(p)
+ where not exists (select 1 from glas_sub_prod_bnf_sa_t t where t.org_id = 1 and t.sub_product_code = 1301 and t.benefit_code = b);
 
 -- The house agent (agent 1 of channel 1, model 1, partner 1) as a sales agent of designation level 1, and plan 1301's
 -- commission rate for it: 10 per cent of a regular contribution (2 of a top-up), basic and fixed ('F': not deferred), for

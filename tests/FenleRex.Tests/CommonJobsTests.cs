@@ -123,20 +123,22 @@ namespace FenleRex.Tests
             }));
             string subId = List("api/Ticket/GetTicketSubType", new { o = "1", p1 = typeId }).Single()["TICKET_SUB_TYPE_ID"].ToString();
 
-            // the policy the ticket is raised on: an issued document of a plan with its basic benefit
-            // year 2000: the text policy number stays out of the year whose numbers the individual life code takes as max + 1
+            // the policy the ticket is raised on: an issued document of a plan with its basic benefit, its master reference and
+            // reference as the policy's issue gives them (030_ilas.sql); year 2000: the text policy number stays out of the year
+            // whose numbers the individual life code takes as max + 1
             string key = "1,1,9811,9811,D,P,O,2000,1,0,13," + policy;
             Db.Execute("insert into il_doc_header_t (org_id, branch_id, main_product_code, sub_product_code, takaful_type, document_type, record_type, document_year, " +
                 "issue_count, endorsement_no, application_id, document_no, master_ref_no, doc_reference_no, doc_reference_key, comm_date, issue_date) values " +
-                "(1, 1, 9811, 9811, 'D', 'P', 'O', '2000', '1', '0', '13', :P, :P, :P, :K, date '2026-01-15', date '2026-01-15')", new OracleParameter("P", policy), new OracleParameter("K", key));
+                "(1, 1, 9811, 9811, 'D', 'P', 'O', '2000', '1', '0', '13', :P, :M, :R, :K, date '2026-01-15', date '2026-01-15')", new OracleParameter("P", policy),
+                new OracleParameter("M", "ILP/" + policy + "/2000"), new OracleParameter("R", "ILP/" + policy + "/2000-1"), new OracleParameter("K", key));
             Db.Execute("insert into glas_sub_product_setup_t (org_id, application_id, main_product_code, sub_product_code, description, active) select " + product + ", 'ct plan', 'Y' " +
                 "where not exists (select 1 from glas_sub_product_setup_t where org_id = 1 and main_product_code = 9811 and sub_product_code = 9811)");
             Db.Execute("insert into glas_sub_prod_benefit_map_t (org_id, main_product_code, sub_product_code, mapping_type, benefit_code) select 1, 9811, 9811, 'B', 1 " +
                 "where not exists (select 1 from glas_sub_prod_benefit_map_t where org_id = 1 and main_product_code = 9811 and sub_product_code = 9811)");
             try
             {
-                // the ticket names the policy's document number, MASTER_REF_NO and a suffix
-                string docNo = policy + "-1";
+                // the ticket names the policy as the ticket screen's policy list offers it
+                string docNo = (string)List("api/Ticket/GetPolicies", new { o = "1" }).Single(r => (string)r["DOC_REFERENCE_KEY"] == key)["POLICYNUMBER"];
                 Assert.Equal("Record Saved Successfully", Save("TICKET_T", "FenleRex.WelneLix.Services.Ticket.DBServiceChildTicketing", new
                 {
                     Columns = new[] { "ORG_ID", "APPLICATION_ID", "TICKET_ID", "TICKET_TYPE", "TICKET_SUB_TYPE", "DOCUMENT_NO", "DOCUMENT_TYPE", "TICKET_DETAIL", "TICKET_STATUS", "TICKET_REF_NO" },

@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using System.Net.Http;
 using System.Text;
+using System.Text.RegularExpressions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Oracle.ManagedDataAccess.Client;
@@ -72,25 +75,70 @@ namespace FenleRex.Tests
             };
         }
 
-        const string DocCols = "org_id, branch_id, main_product_code, sub_product_code, takaful_type, document_type, record_type, document_year, issue_count, endorsement_no, application_id, document_no, client_code";
-        const string DocVals = ":K0, :K1, :K2, :K3, :K4, :K5, :K6, :K7, :K8, :K9, :K10, :K11, :CC";
-
-        static OracleParameter[] DocParams(string[] key, string client)
+        /// <summary>
+        /// What ProposalEntry.aspx posts (Scripts/screen.js) from the element of a section that carries the marker (a
+        /// button's route, a select's name): the fields outside any section and the section's own, filled from the
+        /// proposal's row (a click on it in the search list) and the given values; data-column fields go as Columns and
+        /// Values, templates get the field values, and the element's data-body, if any, goes instead with them put in.
+        /// </summary>
+        static string ScreenBody(string html, string section, string marker, JObject row, params string[] given)
         {
-            return key.Select((v, i) => new OracleParameter("K" + i, v)).Concat(new[] { new OracleParameter("CC", client) }).ToArray();
+            var value = row.Properties().ToDictionary(f => f.Name, f => f.Value.Type == JTokenType.Null ? "" : f.Value.ToString(), StringComparer.OrdinalIgnoreCase);
+            foreach (string g in given) value[g.Substring(0, g.IndexOf('='))] = g.Substring(g.IndexOf('=') + 1);
+            Func<string, string, string> attr = (tag, name) =>
+            {
+                var m = Regex.Match(tag, "\\s" + name + "=(\"([^\"]*)\"|'([^']*)')");
+                return m.Success ? WebUtility.HtmlDecode(m.Groups[2].Success ? m.Groups[2].Value : m.Groups[3].Value) : null;
+            };
+            var data = new JObject();
+            var columns = new JArray();
+            var values = new JArray();
+            var templates = new List<string>();
+            string current = null, element = null;
+            foreach (Match m in Regex.Matches(html, "<fieldset[^>]*>|</fieldset>|<(input|select|textarea|button)\\b[^>]*>"))
+            {
+                string tag = m.Value, name = attr(tag, "name");
+                if (tag.StartsWith("<fieldset")) { current = attr(tag, "data-section"); continue; }
+                if (tag == "</fieldset>") { current = null; continue; }
+                if (current == section && (attr(tag, "data-route") == marker || name == marker)) element = tag;
+                if (name == null || name.StartsWith("__") || (current != null && current != section)) continue;
+                string v = value.ContainsKey(name) ? value[name] : attr(tag, "value") ?? "";
+                if (tag.Contains(" data-column")) { columns.Add(name); values.Add(v); }
+                if (tag.Contains(" multiple")) data[name] = new JArray(v.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
+                else if (v != "") data[name] = v;
+                if (attr(tag, "data-template") != null) templates.Add(tag);
+            }
+            if (columns.Count > 0) { data["Columns"] = columns; data["Values"] = values; }
+            Func<string, Func<string, string>, string> put = (template, how) => Regex.Replace(template, "\\{(\\w+)\\}", f => how((string)data[f.Groups[1].Value] ?? ""));
+            foreach (string tag in templates) data[attr(tag, "name")] = put(attr(tag, "data-template"), v => v);
+            Assert.True(element != null, marker + " not in section " + section);
+            string body = attr(element, "data-body");
+            return body == null ? data.ToString() : put(body, v => JsonConvert.ToString(v).Trim('"'));
         }
 
-        /// <summary>The proposal tabs the lock requires, as IlasTests fills them.</summary>
-        static void FillProposalTabs(string[] key, string client)
+        /// <summary>
+        /// The proposal's tabs that the lock asks for, each saved from its section of ProposalEntry.aspx (the proposal
+        /// chosen in its search list) through the save the screen names: occupation, address, contact (made with the
+        /// proposal), fund, beneficiary and the medical questionnaire's answer; the lock then goes from its button.
+        /// </summary>
+        void FillProposalTabs(JObject proposal)
         {
-            Db.Execute("insert into il_doc_client_prof_info_t (" + DocCols + ", designation) values (" + DocVals + ", 'Engineer')", DocParams(key, client));
-            Db.Execute("insert into il_doc_address_t (" + DocCols + ", sr_no, address_description, correspondence_tag) values (" + DocVals + ", 1, '1 Test Street', 'Y')", DocParams(key, client));
-            Db.Execute("insert into tk_ill_doc_funds (" + DocCols.Replace(", client_code", "") + ", fund_code, fund_share) values (" + DocVals.Replace(", :CC", "") + ", 1, 100)", DocParams(key, client).Take(12).ToArray());
-            Db.Execute("insert into il_doc_beneficiary_t (" + DocCols + ", beneficiary_name, cnic_no, percentage) values (" + DocVals + ", 'Ben Tester', '11111-1111111-1', 100)", DocParams(key, client));
-            Db.Execute("update il_doc_contact_t set communication_channel = 'S', mobile_phone = '03001234567' where main_product_code::text = :K2 and document_type = :K5 and document_no = :K11 and document_year = :K7",
-                P("K2", key[2]), P("K5", key[5]), P("K11", key[11]), P("K7", key[7]));
-            string checklist = string.Join(",", key[0], key[1], key[2], key[4], key[5], key[11], key[6], key[7], key[8], key[9], key[10], key[3]) + "-MEMBER";
-            Db.Execute("insert into checklist_answers_t (org_id, checklist_key, question_id, answer) values (1, :CK, 1, '0')", P("CK", checklist));
+            string html = Host.OpenPage(Http, "DocIssuance/ProposalEntry.aspx");
+            Func<string, string, string, string[], string> save = (section, route, message, given) =>
+            {
+                string answer = Post(route, JObject.Parse(ScreenBody(html, section, route, proposal, given)));
+                Assert.True(Host.Message(answer) == message, section + ": " + answer);
+                return answer;
+            };
+            save("occupation", "api/DB/SaveDataSecure", "Record Saved Successfully", new[] { "DESIGNATION=Engineer", "ANNUAL_SALARY=1200000" });
+            save("address", "api/DB/SaveDataSecure", "Record Saved Successfully", new[] { "ADDRESS_TYPE=1", "ADDRESS_DESCRIPTION=1 Test Street", "CORRESPONDENCE_TAG=Y", "CURRENT_ADDRESS=Y" });
+            save("contact", "api/DB/UpdateDataSecure", "Record Updated Successfully", new[] { "MOBILE_PHONE=03001234567", "COMMUNICATION_CHANNEL=S" });
+            save("funds", "api/DB/SaveDataSecure", "Record Saved Successfully", new[] { "FUND_CODE=1", "FUND_SHARE=100" });
+            save("beneficiary", "api/DB/SaveDataSecure", "Record Saved Successfully", new[] { "BENEFICIARY_NAME=Ben Tester", "DOB=01/01/1985", "CNIC_NO=11111-1111111-1", "PERCENTAGE=100", "IS_GUARDIAN=N" });
+            // the questionnaire's question as its select lists it, answered
+            string question = (string)JObject.Parse(Post("api/Checklist/GetChecklist", JObject.Parse(ScreenBody(html, "checklist", "QUESTION_ID", proposal))))["Question"].Single()["QUESTION_ID"];
+            save("checklist", "api/Checklist/SaveChecklist", "Checklist Saved Successfully", new[] { "QUESTION_ID=" + question, "ANSWER=N" });
+            Assert.Equal("\"Document Locked Successfully\"", Post("api/ProposalEntry/LockDocument", JObject.Parse(ScreenBody(html, null, "api/ProposalEntry/LockDocument", proposal))));
         }
 
         /// <summary>Deletes a chain's rows: every table's rows of its document number on plan 1301, its receipt and voucher, client and illustration (and its riders).</summary>
@@ -162,10 +210,18 @@ namespace FenleRex.Tests
                     SumCoveredModal = 250000, CommDate = today, ChannelId = 1, ModelId = 1, AgentId = 1, PartnerId = 1,
                     PartnerBranchId = 1, NoOfPersons = 1, TaxStatus = "N", TitleCode = "1"
                 }));
-                // its two riders (benefits 2 and 3) as the illustration's rider tab saves them after the calculation
+                // its two riders (benefits 2 and 3) calculated from the plan's setup: each covers the plan's default 100 per cent of the
+                // main plan's sum covered, its contribution that cover times the rider's rate for the life's age and gender; the
+                // illustration's rider tab saves them as the calculation gave them
+                var riders = (JArray)JObject.Parse(Post("api/Illustration/CalculationProcess", new { OrgId = 1, BranchId = 1, MainProductCode = 13, SubProductCode = 1301,
+                    ApplicationId = 13, DocNo = (string)illustration["DocNo"], DocYear = (string)illustration["DocYear"], IssueCount = 1, Age = 36, Gender = "M", PaymentMode = "A",
+                    MainPlanSA = 250000, BasicContributionAnnual = 50000, BasicContributionModal = 50000,
+                    Riders = new[] { 2, 3 }.Select(b => new { RiderCode = b, RiderTerm = 10, PaymentTerm = 10, SAPercent = 100 }) }))["Riders"];
+                foreach (var rider in riders)
+                    Assert.Equal(Math.Round(250000 * Convert.ToDouble(One("select m_rate from glas_sub_prod_mort_rt_t where sub_product_code = 1301 and benefit_code = :B " +
+                        "and m_age = 36 and gender = 'M' and m_year = 1", P("B", (int)rider["RiderCode"])))), (double)rider["RiderContribution"]);
                 Assert.Equal("true", Post("api/Illustration/SaveDetail", new { o = "1", p1 = "13", p3 = "1", p4 = "13", p5 = (string)illustration["DocYear"], p6 = (string)illustration["DocNo"],
-                    p7 = "1", p8 = "1301", p10 = "", p11 = "", p9 = JsonConvert.SerializeObject(new[] { 2, 3 }.Select(b => new { RiderCode = b, RiderSA = 100000, RiderRate = 1, RiderContribution = 100,
-                    RiderContributionModal = 100, RiderNetContribution = 100, RiderNetContributionModal = 100, RiderTerm = 10, PaymentTerm = 10, Chargable = true })) }));
+                    p7 = "1", p8 = "1301", p10 = "", p11 = "", p9 = riders.ToString(Formatting.None) }));
                 Post("api/Illustration/ConvertToProposal", new { ParamsPost = new { o = "1", p1 = "13", p3 = "1", p4 = "13",
                     p5 = (string)illustration["DocYear"], p6 = (string)illustration["DocNo"], p7 = "1", p8 = "1301" } });
                 proposal = (JObject)List("api/ProposalEntry/GetLookUp", new { o = "1", p1 = "Q", p2 = "1", p3 = "13", p4 = "13", p5 = "D", p10 = cnic,
@@ -177,8 +233,7 @@ namespace FenleRex.Tests
                 string[] key = ((string)proposal["DOC_REFERENCE_KEY"]).Split(',');
                 Func<string, string, string> header = (type, cols) => One("select " + cols + " from il_doc_header_t where document_type = :T and document_no = :N and sub_product_code = 1301",
                     P("T", type), P("N", docNo));
-                FillProposalTabs(key, (string)proposal["CLIENT_CODE"]);
-                Assert.Equal("\"Document Locked Successfully\"", Post("api/ProposalEntry/LockDocument", DocBody(refNo, key)));
+                FillProposalTabs(proposal);
 
                 // submitted to underwriting: pending, standard decision
                 Assert.StartsWith("{\"message\":\"\",\"data\":{", Post("api/ProposalEntry/PostDocument", DocBody(refNo, key)));
@@ -211,7 +266,7 @@ namespace FenleRex.Tests
                 Assert.Equal("9|admin", header("Q", "undwt_status || '|' || proposal_approved_by"));
 
                 // the policy issued from it and posted: the settlement screen lists it among the posted policies
-                string policyRef = "ILP-" + key[7] + "-" + docNo;
+                string policyRef = "ILP/" + docNo + "/" + key[7] + "-1";
                 Assert.Equal("\"New Ref. No. " + policyRef + " Created Successfully\"", Post("api/ProposalEntry/ConvertToPolicy", UwBody(refNo, key, "Q", 1)));
                 string[] policyKey = (string[])key.Clone();
                 policyKey[5] = "P";
@@ -241,8 +296,8 @@ namespace FenleRex.Tests
                 Assert.Equal("\"Add To Receipt Sucessfully\"", Post("api/ILCommissionCycleProcess/SaveDetail", new { ORG_ID = 1, BRANCH_ID = 1, BATCH_NO = receipt, Details = new[] { line } }));
                 Assert.Equal("\"Posted Sucessfully\"", Post("api/ILCommissionCycleProcess/UpdateILCommisionHeader", new { ORG_ID = 1, BRANCH_ID = 1, BATCH_NO = receipt,
                     BATCH_NAME = "chain test", LOCK_FLAG = "Y", POST_FLAG = "Y", POST_DATE = today, POSTED_USER_NAME = "admin", Details = new[] { line } }));
-                Assert.Equal("5020|5020", One("select commission_amount || '|' || nvl(comm_settled, 0) from il_doc_commission_cycle_t where doc_reference_no = :R and agent_code = '1'", P("R", policyRef)));
-                Assert.Equal("CP|5020|1301111|5020", One("select h.advice_type || '|' || h.advice_amount || '|' || s.coa_code || '|' || s.credit_base_curr from gl_advice_header_t h " +
+                Assert.Equal("5085|5085", One("select commission_amount || '|' || nvl(comm_settled, 0) from il_doc_commission_cycle_t where doc_reference_no = :R and agent_code = '1'", P("R", policyRef)));
+                Assert.Equal("CP|5085|1301111|5085", One("select h.advice_type || '|' || h.advice_amount || '|' || s.coa_code || '|' || s.credit_base_curr from gl_advice_header_t h " +
                     "join gl_advice_sub_ledger_t s on s.org_id = h.org_id and s.branch_id = h.branch_id and s.advice_type = h.advice_type and s.fiscal_year = h.fiscal_year " +
                     "and s.advice_no = h.advice_no where h.commission_batch_number = :B and s.sl_code = '1'", P("B", "IL-COMM-" + receipt)));
 

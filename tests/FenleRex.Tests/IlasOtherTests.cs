@@ -15,8 +15,29 @@ namespace FenleRex.Tests
     /// (IL_DOC_HEADER_T of plan 13/1301, organisation 1, branch 1, with a unique document number).
     /// </summary>
     [Collection("Individual life proposals")]
-    public class IlasOtherTests
+    public class IlasOtherTests : IDisposable
     {
+        /// <summary>Deletes the policies the test made (Policy) by their exact key, and the other rows it inserted (undo).</summary>
+        public void Dispose()
+        {
+            foreach (var pol in Policy.Made)
+            {
+                foreach (string table in new[] { "IL_DOC_HEADER_T", "IL_DOC_CLIENT_PERS_INFO_T", "IL_DOC_COMMISSION_CYCLE_T", "IL_DOC_HISTORY_T", "IL_DOC_INSTALLMENTS_ALLOC_T" })
+                    Db.Execute("delete from " + table + " where ORG_ID = 1 and SUB_PRODUCT_CODE = 1301 and DOCUMENT_YEAR = '2026' and DOCUMENT_NO = :D and DOCUMENT_TYPE = :T",
+                        P("D", pol.DocNo), P("T", table == "IL_DOC_HEADER_T" ? pol.DocType : "P"));
+            }
+            Policy.Made.Clear();
+            foreach (Action a in undo) a();
+        }
+
+        readonly System.Collections.Generic.List<Action> undo = new System.Collections.Generic.List<Action>();
+
+        void InsertAgent(string agent)
+        {
+            Db.Execute("insert into AM_AGENT_T (ORG_ID, AGENT_ID, AGENT_NAME) values (1, :A, :N)", P("A", agent), P("N", "Agent " + agent));
+            undo.Add(() => Db.Execute("delete from AM_AGENT_T where ORG_ID = 1 and AGENT_ID = :A", P("A", agent)));
+        }
+
         static string Post(string path, object body)
         {
             using (var http = Host.BearerClient())
@@ -33,12 +54,20 @@ namespace FenleRex.Tests
 
         static string Unique() { return Guid.NewGuid().ToString("N").Substring(0, 8).ToUpper(); }
 
-        /// <summary>A posted policy in force (status 8), paid annually, commenced on 14-01-2026.</summary>
+        /// <summary>
+        /// A posted policy in force (status 8), paid annually, commenced on 14-01-2026. Its number is a free one of the 6 digits
+        /// that the code numbers the year's proposals and policies with (max + 1); the class's Dispose deletes it.
+        /// </summary>
         sealed class Policy
         {
-            public readonly string DocNo = new Random().Next(100000000, 999999999).ToString(), RefNo, Key, Cnic = "42101" + new Random().Next(10000000, 99999999);
+            public static readonly System.Collections.Generic.List<Policy> Made = new System.Collections.Generic.List<Policy>();
+            public readonly string DocNo, DocType, RefNo, Key, Cnic = "42101" + new Random().Next(10000000, 99999999);
             public Policy(int status = 8, string commDate = "14-01-2026", string docType = "P")
             {
+                DocNo = (Convert.ToInt32(Db.Scalar("select nvl(max(to_number(DOCUMENT_NO)), 0) from IL_DOC_HEADER_T where ORG_ID = 1 and DOCUMENT_YEAR = '2026' " +
+                    "and DOCUMENT_NO ~ '^[0-9]{1,6}$'")) + new Random().Next(1, 100)).ToString("D6");
+                DocType = docType;
+                Made.Add(this);
                 RefNo = "ILP-" + DocNo;
                 Key = "1,1,13,1301,I," + docType + ",O,2026,1,0,13," + DocNo;
                 Db.Execute("insert into IL_DOC_HEADER_T (ORG_ID, BRANCH_ID, APPLICATION_ID, MAIN_PRODUCT_CODE, SUB_PRODUCT_CODE, TAKAFUL_TYPE, " +
@@ -170,7 +199,7 @@ namespace FenleRex.Tests
                 Assert.Equal("\"Record Clear Sucessfully\"", Send("api/ProvisionalReceiptIL/ClearReceipt", pr));
                 Assert.Equal("\"Status Updated Successfully\"", Send("api/UnderwritingEntry/UpdateDecision", UwBody(qRef, Key)));
                 Assert.Equal("\"Proposal Approved Successfully\"", Send("api/UnderwritingEntry/ApproveProposal", UwBody(qRef, Key)));
-                RefNo = "ILP-" + Key[7] + "-" + DocNo;
+                RefNo = "ILP/" + DocNo + "/" + Key[7] + "-1";
                 Assert.Equal("\"New Ref. No. " + RefNo + " Created Successfully\"", Send("api/ProposalEntry/ConvertToPolicy", UwBody(qRef, Key)));
                 Key[5] = "P";
                 Assert.StartsWith("{\"message\":\"\",\"data\":{\"Installments\":[{", Send("api/ProposalEntry/PostPolicy", DocBody(RefNo, Key)));
@@ -186,6 +215,7 @@ namespace FenleRex.Tests
             int id = Convert.ToInt32(Db.Query("select nvl(max(PROCESS_ID),0)+1 from IL_POLICY_HOLD_T").Rows[0][0]);
             Db.Execute("insert into IL_POLICY_HOLD_T (ORG_ID, PROCESS_ID, PROCESS_TYPE, DOCUMENT_REF_NO, DOCUMENT_REF_KEY, REQUEST_DATE, PROCESS_DATE) " +
                 "values (1, :ID, 'H', :REF, :KEY, sysdate, sysdate)", P("ID", id), P("REF", pol.RefNo), P("KEY", pol.Key));
+            undo.Add(() => Db.Execute("delete from IL_POLICY_HOLD_T where ORG_ID = 1 and PROCESS_ID = :ID", P("ID", id)));
             Assert.Contains("Record Has Been Locked", Post("api/PolicyHoldRelease/UpdateFlag", new { OrgId = 1, PROCESS_ID = id, RecordType = "LOCK_FLAG", DocType = "Y" }));
             Assert.Contains("Record Has Been Posted", Post("api/PolicyHoldRelease/UpdateFlag", new { OrgId = 1, PROCESS_ID = id, RecordType = "POST_FLAG", DocType = "Y" }));
             var held = List("api/PolicyHoldRelease/GetHoldReleaseILPolicies", new { o = "1", p1 = "1", p2 = "H", p3 = "13", p4 = "Y" });
@@ -249,6 +279,7 @@ namespace FenleRex.Tests
             int id = Convert.ToInt32(Db.Query("select nvl(max(MESSAGE_ID),0)+1 from SMS_MESSAGES_T").Rows[0][0]);
             Db.Execute("insert into SMS_MESSAGES_T (MESSAGE_ID, ORG_ID, MESSAGE_TEXT, MOBILE_NO, STATUS_ID, RETRY_COUNT, REF_NO, HOLD_TAG, CREATION_DATE) " +
                 "values (:ID, 1, 'Your policy is issued', '03001234567', 1, 0, :KEY, 'Y', sysdate)", P("ID", id), P("KEY", pol.Key));
+            undo.Add(() => Db.Execute("delete from SMS_MESSAGES_T where MESSAGE_ID = :ID and REF_NO = :KEY", P("ID", id), P("KEY", pol.Key)));
             var held = List("api/SMSEMAILInquiry/GetSMSLookUp", new { o = "1", p4 = "H" });
             Assert.Equal(pol.RefNo, (string)Assert.Single(held, r => (int)r["MESSAGE_ID"] == id)["DOC_REFERENCE_NO"]);
             Assert.Contains("Message Released Successfully", Post("api/SMSEMAILInquiry/ReleaseMessage", new { ORG_ID = 1, MESSAGE_ID = new[] { id.ToString() } }));
@@ -290,6 +321,7 @@ namespace FenleRex.Tests
         {
             int year = new Random().Next(3000, 9000);
             Db.Execute("insert into TK_MORTALITY_RATE_REINSURER_T (ORG_ID, M_YEAR, M_AGE, M_RATE) values (1, :Y, 30, 0.0012)", P("Y", year));
+            undo.Add(() => Db.Execute("delete from TK_MORTALITY_RATE_REINSURER_T where ORG_ID = 1 and M_YEAR = :Y and M_AGE = 30", P("Y", year)));
             using (var http = Host.BearerClient())
             {
                 var rows = JArray.Parse(http.GetStringAsync("api/PMD/GetMortalityChart?org=1&chart_type=R").Result);
@@ -341,7 +373,7 @@ namespace FenleRex.Tests
         public void IlCommissionCycleProcessAddsADetailToTheBatch()
         {
             string agent = new Random().Next(100000000, 999999999).ToString();
-            Db.Execute("insert into AM_AGENT_T (ORG_ID, AGENT_ID, AGENT_NAME) values (1, :A, :N)", P("A", agent), P("N", "Agent " + agent));
+            InsertAgent(agent);
             int batch = new Random().Next(1000000, 9999999);
             Assert.Contains("Add To Receipt Sucessfully", Post("api/ILCommissionCycleProcess/SaveDetail", new { ORG_ID = 1, BRANCH_ID = 1, BATCH_NO = batch,
                 Details = new[] { new { DOCUMENT_NO = "55", DOCUMENT_TYPE = "P", COMMISSION_CYCLE_ID = 1, DOC_REFERENCE_NO = "ILP-55", INSTALLMENT_NO = 1,
@@ -357,11 +389,13 @@ namespace FenleRex.Tests
         public void CommissionCycleInquiryShowsThePolicyCycle()
         {
             var pol = new Policy();
-            string agent = pol.DocNo;
+            string agent = new Random().Next(100000000, 999999999).ToString();
             int channel = new Random().Next(100000, 999999);
-            Db.Execute("insert into AM_AGENT_T (ORG_ID, AGENT_ID, AGENT_NAME) values (1, :A, :N)", P("A", agent), P("N", "Agent " + agent));
+            InsertAgent(agent);
             Db.Execute("insert into AM_DISTRIBUTION_CHANNEL_T (ORG_ID, CHANNEL_ID, CHANNEL_NAME) values (1, :C, 'Channel')", P("C", channel));
             Db.Execute("insert into AM_CHANNEL_MODEL_T (ORG_ID, CHANNEL_ID, MODEL_ID, MODEL_NAME) values (1, :C, 1, 'Direct')", P("C", channel));
+            undo.Add(() => Db.Execute("delete from AM_DISTRIBUTION_CHANNEL_T where ORG_ID = 1 and CHANNEL_ID = :C", P("C", channel)));
+            undo.Add(() => Db.Execute("delete from AM_CHANNEL_MODEL_T where ORG_ID = 1 and CHANNEL_ID = :C", P("C", channel)));
             pol.Detail("IL_DOC_COMMISSION_CYCLE_T", "DOC_REFERENCE_NO, AGENT_CODE, AGENCY_TYPE, CHANNEL_ID, CHANNEL_MODEL_ID, SERIAL_NO, COMMISSION_CYCLE_ID, " +
                 "COMMISSION_RATE, COMMISSION_AMOUNT, INSTALLMENT_NO, CYCLE_NATURE", ":REF, :A, 'P', :C, 1, 1, 1, 10, 500, 1, 'B'",
                 P("REF", pol.RefNo), P("A", agent), P("C", channel));
@@ -378,6 +412,7 @@ namespace FenleRex.Tests
             int id = Convert.ToInt32(Db.Query("select nvl(max(TOP_UP_ID),0)+1 from IL_TOPUP_REQUEST_T").Rows[0][0]);
             Db.Execute("insert into IL_TOPUP_REQUEST_T (ORG_ID, BRANCH_ID, TOP_UP_ID, TOPUP_AMOUNT, TOPUP_DOC_NO, TOPUP_DOC_NO_KEY, REQUEST_DATE, " +
                 "TRANSFER_DATE, CREATION_DATE) values (1, 1, :ID, 9000, :REF, :KEY, sysdate, sysdate, sysdate)", P("ID", id), P("REF", pol.RefNo), P("KEY", pol.Key));
+            undo.Add(() => Db.Execute("delete from IL_TOPUP_REQUEST_T where ORG_ID = 1 and TOP_UP_ID = :ID", P("ID", id)));
             Assert.Equal(id, (int)Assert.Single(List("api/ILTopUpRequest/GetLookUp", new { o = "1", p1 = "1", p2 = pol.RefNo }))["TOP_UP_ID"]);
             Assert.Contains("Top Up Amount cannot be greater than Suspense Amount 0",
                 Post("api/ILTopUpRequest/PostRecord", new { o = "1", p1 = "1", p2 = id.ToString(), p3 = "14/12/2026" }));
@@ -392,6 +427,7 @@ namespace FenleRex.Tests
             int id = Convert.ToInt32(Db.Query("select nvl(max(to_number(MONEY_TRANSFER_ID)),0)+1 from IL_MONEY_TRANSFER_HEADER_T").Rows[0][0]);
             Db.Execute("insert into IL_MONEY_TRANSFER_HEADER_T (ORG_ID, BRANCH_ID, MONEY_TRANSFER_ID, TRANSFER_TO_DOC_NO, TRANSFER_TO_REG_AMOUNT, " +
                 "TRANSFER_TO_ADHOC_AMOUNT, TRANSFER_DATE, REQUEST_DATE) values (1, 1, :ID, :TO, 5000, 10, sysdate, sysdate)", P("ID", id.ToString()), P("TO", to.RefNo));
+            undo.Add(() => Db.Execute("delete from IL_MONEY_TRANSFER_HEADER_T where ORG_ID = 1 and MONEY_TRANSFER_ID = :ID", P("ID", id.ToString())));
             Assert.Equal(to.RefNo, (string)Assert.Single(List("api/ILMoneyTransfer/GetSavedHeader", new { o = "1", p1 = "1", p2 = id.ToString() }))["TRANSFER_TO_DOC_NO"]);
             Assert.Contains("sufficient suspense amount not available for transfer in doucment no. " + from.RefNo, Post("api/ILMoneyTransfer/PostRecord", new {
                 ORG_ID = "1", BRANCH_ID = "1", MONEY_TRANSFER_ID = id.ToString(), TRANSFER_TO_DOC_NO = to.RefNo, TRANSFER_TO_DOC_NO_KEY = to.Key,
@@ -438,6 +474,7 @@ namespace FenleRex.Tests
             string master = "ILM-" + Unique();
             Db.Execute("insert into BULK_POSDTL_T (ORG_ID, BULK_POS_ID, DTL_SR_NO, MAIN_PRODUCT_CODE, SUB_PRODUCT_CODE, NAME1, MASTER_REF_NO, EMAIL_ADDRESS) " +
                 "values (1, :ID, 1, 13, 1301, 'Bulk Holder', :M, 'holder@example.com')", P("ID", id), P("M", master));
+            undo.Add(() => Db.Execute("delete from BULK_POSDTL_T where ORG_ID = 1 and BULK_POS_ID = :ID and MASTER_REF_NO = :M", P("ID", id), P("M", master)));
             var row = Assert.Single(List("api/BulkPos/GetBulkPOSDetail", new { o = "1", p1 = id.ToString() }));
             Assert.Equal("Bulk Holder", (string)row["NAME1"]);
             Assert.EndsWith("Individual Savings Plan", (string)row["DESCRIPTION"]);
@@ -452,6 +489,7 @@ namespace FenleRex.Tests
             int id = Convert.ToInt32(Db.Query("select nvl(max(PROCESS_ID),0)+1 from IL_NIV_ADJUSTMENT_HD_T where ORG_ID = 1 and BRANCH_ID = 1").Rows[0][0]);
             Db.Execute("insert into IL_NIV_ADJUSTMENT_HD_T (ORG_ID, BRANCH_ID, PROCESS_ID, ADJUSTMENT_TYPE, PMD_REF_NO, PMD_REF_NO_KEY, PROCESS_DATE, REQUEST_DATE, " +
                 "NIV_ADJUSTMENT_AMOUNT_REGULAR, LOCK_FLAG) values (1, 1, :ID, 'A', :REF, :KEY, sysdate, sysdate, 100, 'Y')", P("ID", id), P("REF", pol.RefNo), P("KEY", pol.Key));
+            undo.Add(() => Db.Execute("delete from IL_NIV_ADJUSTMENT_HD_T where ORG_ID = 1 and BRANCH_ID = 1 and PROCESS_ID = :ID", P("ID", id)));
             Assert.Contains("Unit NIV Adjustment Cleared Successfully", Post("api/UnitNAVAdjustmentEntryIL/ClearUnitNAVAdjustment", new { ORG_ID = 1, BRANCH_ID = 1, PROCESS_ID = id }));
             Assert.Equal("Y", (string)Assert.Single(List("api/UnitNAVAdjustmentEntryIL/GetHeaderSavedData", new { o = "1", p1 = "1", p2 = id.ToString() }))["POST_FLAG"]);
             var row = Assert.Single(List("api/UnitNAVAdjustmentEntryIL/GetLookUp", new { o = "1", p1 = "1", p2 = "13" }), r => (int)r["PROCESS_ID"] == id);
@@ -477,6 +515,7 @@ namespace FenleRex.Tests
             Db.Execute("insert into IL_DUPLICATE_POLICY_HD_T (ORG_ID, BRANCH_ID, PROCESS_ID, PMD_REF_NO, PMD_REF_NO_KEY, CHARGES_TO, SURRENDER_CHARGES, SETT_AMOUNT, REQUEST_DATE) " +
                 "values (1, 1, :ID, :REF, :KEY, 'O', 0, 0, sysdate), (1, 1, :ID2, :REF, :KEY, 'O', 1000, 1000, sysdate)",
                 P("ID", id), P("REF", pol.RefNo), P("KEY", pol.Key), P("ID2", id + 1));
+            undo.Add(() => Db.Execute("delete from IL_DUPLICATE_POLICY_HD_T where ORG_ID = 1 and BRANCH_ID = 1 and PROCESS_ID in (:ID, :ID2)", P("ID", id), P("ID2", id + 1)));
             Assert.Contains("Duplicate PMD Cleared Successfully", Post("api/DuplicatePMDIL/ClearDuplicatePMD", new { ORG_ID = 1, BRANCH_ID = 1, PROCESS_ID = id }));
             Assert.Equal("Y", (string)Assert.Single(List("api/DuplicatePMDIL/GetHeaderSavedData", new { o = "1", p1 = "1", p2 = id.ToString() }))["POST_FLAG"]);
             // the policy holds no suspense for the charges of the second request
@@ -496,6 +535,8 @@ namespace FenleRex.Tests
             Db.Execute("insert into AM_MONXMONT_FORMAT_DTL_T (ORG_ID, PARTNER_ID, FORMAT_TYPE, FORMAT_CATEGORY, DISPLAY_ORDER, EXPRESSION_TYPE, EXPRESSION_VALUE) values " +
                 "(1, :P, 'DATA', 'PRD', 1, 'F', 'D'), (1, :P2, 'DATA', 'PRD', 2, 'S', 'MASTER_REF_NO'), (1, :P3, 'DATA', 'PRD', 3, 'S', 'DUE_PREMIUM')",
                 P("P", partner), P("P2", partner), P("P3", partner));
+            foreach (string table in new[] { "AM_PARTNER_T", "AM_PARTNER_DOC_STATUS_MAP_T", "AM_MONXMONT_FORMAT_DTL_T" })
+                undo.Add(() => Db.Execute("delete from " + table + " where ORG_ID = 1 and PARTNER_ID = :P", P("P", partner)));
             Db.Execute("update IL_DOC_HEADER_T set PARTNER_ID = :P where DOC_REFERENCE_KEY = :K", P("P", partner), P("K", pol.Key));
             pol.Detail("IL_DOC_INSTALLMENTS_ALLOC_T", "INSTALLMENT_NO, DUE_DATE, TOTAL_CONTRIBUTION_MODAL", "2, to_date('14-01-2027', 'dd-mm-yyyy'), 50000");
             using (var http = Host.BearerClient())
@@ -513,8 +554,8 @@ namespace FenleRex.Tests
             int id = 0;
             try
             {
-                // the policy in force with 1,000 of top-up suspense, its fund as the proposal's fund tab leaves it
-                Db.Execute("update il_doc_header_t set topup_amount = 1000, undwt_status = 8 where doc_reference_key = :K", P("K", pol.KeyText));
+                // the policy in force as the posting leaves it (status 14) with 1,000 of top-up suspense, its fund as the proposal's fund tab leaves it
+                Db.Execute("update il_doc_header_t set topup_amount = 1000 where doc_reference_key = :K", P("K", pol.KeyText));
                 Db.Execute("insert into tk_ill_doc_funds (org_id, branch_id, application_id, main_product_code, sub_product_code, takaful_type, document_type, record_type, " +
                     "document_year, issue_count, endorsement_no, document_no, fund_code, fund_share) values (1, 1, '13', 13, 1301, :T, 'P', 'O', :Y, '1', '0', :D, 1, 100)",
                     P("T", pol.Key[4]), P("Y", pol.Key[7]), P("D", pol.DocNo));

@@ -59,7 +59,8 @@ if ! db_exists; then
   pg -d postgres -c "create database welnelix owner welnelix"
   fresh=1
 fi
-pg -d welnelix -c "create extension if not exists orafce"
+pg -d welnelix -c "create extension if not exists orafce" \
+   -c "alter function oracle.subtract(oracle.date, oracle.date) set search_path = pg_catalog"  # keeps its interval (000_date_arithmetic.sql)
 pg -d postgres -c "alter database welnelix set search_path = oracle, public, pg_catalog" \
                -c "alter role welnelix set search_path = oracle, public, pg_catalog"
 

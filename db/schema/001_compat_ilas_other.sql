@@ -17,9 +17,9 @@ end $$;
 -- TO_DATE(..) - a TIMESTAMP column (and the reverse) is a number of days, as Oracle's DATE - DATE, so that
 -- "CASE WHEN (to_date(..) - DUE_DATE) < 0 THEN 0 ELSE (to_date(..) - DUE_DATE) END" has one type.
 create or replace function public.ora_date_ts_minus(oracle.date, timestamp) returns numeric
-    language sql immutable as 'select trim_scale(extract(epoch from ($1::timestamp - $2)) / 86400)';
+    language sql immutable as 'select trim_scale(extract(epoch from pg_catalog.timestamp_mi($1::timestamp, $2)) / 86400)';
 create or replace function public.ora_ts_date_minus(timestamp, oracle.date) returns numeric
-    language sql immutable as 'select trim_scale(extract(epoch from ($1 - $2::timestamp)) / 86400)';
+    language sql immutable as 'select trim_scale(extract(epoch from pg_catalog.timestamp_mi($1, $2::timestamp)) / 86400)';
 do $$
 begin
     if not exists (select from pg_operator where oprname = '-' and oprleft = 'oracle.date'::regtype and oprright = 'timestamp'::regtype) then

@@ -75,7 +75,7 @@ begin
     update hr_employee_attendance_t x
        set timein = to_char(u.tin, 'HH24MI'),
            timeout = case when u.punches > 1 then to_char(u.tout, 'HH24MI') end,
-           total_emp_time = case when u.punches > 1 then floor(extract(epoch from u.tout - u.tin) / 60) else 0 end,
+           total_emp_time = case when u.punches > 1 then floor(extract(epoch from pg_catalog.timestamp_mi(u.tout, u.tin)) / 60) else 0 end,
            late_arrival_minutes = greatest(0, (extract(hour from u.tin) * 60 + extract(minute from u.tin))::int - u.on_min),
            early_departure_minutes = case when u.punches > 1
                then greatest(0, u.off_min - (extract(hour from u.tout) * 60 + extract(minute from u.tout))::int) end,

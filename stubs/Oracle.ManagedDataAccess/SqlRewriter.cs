@@ -7,7 +7,8 @@
 // as COALESCE (orafce's NVL(anyelement, anyelement) refuses a DATE column with SYSDATE), its number literal
 // quoted so that it takes the first argument's type, as Oracle converts NVL(varchar_col, 0).
 // Also '' as NULL where it is a whole value of INSERT ... VALUES, follows a comparison ("=", "<>", "<=" ...), is a bound of
-// BETWEEN or is NVL's second argument, and DELETE without FROM.
+// BETWEEN or is NVL's second argument, and DELETE without FROM; an expression of the outer select list without an alias
+// gets Oracle's name for it.
 // Whatever it cannot rewrite safely it leaves as it is.
 using System;
 using System.Collections.Concurrent;
@@ -51,6 +52,7 @@ namespace Oracle.ManagedDataAccess.Client
         {
             var root = Tree(Tokenize(sql));
             if (root == null) return sql;
+            var names = ExpressionNames(root);
             int counter = 0;
             Level(root, ref counter);
             EmptyStringsAsNull(root);
@@ -62,6 +64,7 @@ namespace Oracle.ManagedDataAccess.Client
             DuplicateJoinAlias(root, CteColumns(root, new Dictionary<string, HashSet<string>>(StringComparer.OrdinalIgnoreCase)));
             OuterArgAggregate(root);
             PrimaryAsName(root);
+            NameExpressions(root, names);
             string text = Render(root);
             var first = root.FirstOrDefault(n => n.Sig);
             if (first != null && (first.Is("BEGIN") || first.Is("DECLARE")))
@@ -262,6 +265,49 @@ namespace Oracle.ManagedDataAccess.Client
                 if (k >= 0 && seq[k].Is("KEY")) continue;
                 seq[i].T = "\"primary\"";
             }
+        }
+
+        // Oracle names a selected expression without an alias by its text, in upper case and without blanks
+        // (ClaimsInvestigationRegisterRe reads "REGEXP_REPLACE(SP_DESC,'amp;','')"); PostgreSQL by its function or "?column?".
+        // Each such item of the outer select list gets that name, taken from the SQL as written, as its alias.
+        static List<string> ExpressionNames(List<N> root)
+        {
+            var items = SelectItems(root);
+            return items == null ? null : items.Select(x => Unaliased(x) ? Key(x.Where(n => n.Sig).ToList()) : null).ToList();
+        }
+
+        static void NameExpressions(List<N> root, List<string> names)
+        {
+            var items = SelectItems(root);
+            if (names == null || items == null || items.Count != names.Count) return;
+            for (int k = items.Count - 1; k >= 0; k--)
+            {
+                if (names[k] == null || !Unaliased(items[k])) continue;
+                int at = root.IndexOf(items[k].Last(n => n.Sig)) + 1;
+                root.InsertRange(at, new[] { Sp(), W("AS"), Sp(), new N(TK.QIdent, "\"" + names[k].Replace("\"", "\"\"") + "\"") });
+            }
+        }
+
+        // the items of the outer select list (its first branch), without DISTINCT
+        static List<List<N>> SelectItems(List<N> root)
+        {
+            int f = NextSig(root, -1);
+            if (f < 0 || !(root[f].Is("SELECT") || root[f].Is("WITH"))) return null;
+            int s = root.FindIndex(n => n.Is("SELECT")), end = Find(root).From, d = NextSig(root, s);
+            if (s < 0 || end < s) return null;
+            if (d >= 0 && (root[d].Is("DISTINCT") || root[d].Is("UNIQUE") || root[d].Is("ALL"))) s = d;
+            return SplitComma(root.GetRange(s + 1, end - s - 1));
+        }
+
+        // neither a column (a, t.a, with or without an alias) nor *, t.*, nor an expression followed by its alias
+        static bool Unaliased(List<N> item)
+        {
+            var sig = item.Where(n => n.Sig).ToList();
+            if (sig.Count == 0 || sig[sig.Count - 1].Is("*")) return false;
+            if (sig.All(n => !n.IsGroup && (n.K == TK.Word || n.K == TK.QIdent || n.Is("."))) && !sig.Any(n => n.Is("CASE"))) return false;
+            var last = sig[sig.Count - 1];
+            if (last.IsGroup || (last.K != TK.Word && last.K != TK.QIdent) || last.Is("END")) return true;
+            return sig[sig.Count - 2].K == TK.Sym && !sig[sig.Count - 2].IsGroup; // "a + b": b is an operand, not an alias
         }
 
         // Oracle takes UPDATE t a SET a.col = ...; PostgreSQL names no alias on a SET target ("column a of relation

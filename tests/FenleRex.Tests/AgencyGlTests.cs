@@ -179,6 +179,7 @@ namespace FenleRex.Tests
             Assert.Equal(managerB, Db.Scalar("select supervisor_id from am_agent_designation_t where agent_id = :A", new OracleParameter("A", agent)));
             string log = Press(http, setup, 3, "api/AgentSetup/GetAgentHierarchy", "p1=" + agent, "p2=" + channelId, "p3=1");
             Assert.Contains("\"NEW_SUPERVISOR\":", log);
+            Assert.Contains("\"CREATION_DATE\":\"" + DateTime.Today.ToString("dd-MMM-yy", System.Globalization.CultureInfo.InvariantCulture) + "\"", log);
             Assert.Contains(Db.Scalar("select agent_name from am_agent_t where agent_id = :A", new OracleParameter("A", managerB)), log);
             Assert.Contains(changeId, Press(http, "AgencyManagment/AgentChangeHierarchyProcessInquiry.aspx", 1, "api/AgentChangeHierarchy/GetHierarchyInquiryLookup"));
         }
@@ -461,7 +462,8 @@ namespace FenleRex.Tests
         {
             string doc = "PVT" + Digits(8), client = Digits(8);
             string keys = "org_id, branch_id, application_id, product_code, sub_product_code, takaful_type, document_type, document_no, record_type, document_year, issue_count, endorsement_no";
-            string values = "1, 1, '11', '11', '1101', 'G', 'P', :D, 'O', '2026', '1', '0'";
+            // year 2000: the text document number stays out of the year whose policies the group life issue numbers max + 1
+            string values = "1, 1, '11', '11', '1101', 'G', 'P', :D, 'O', '2000', '1', '0'";
             Func<OracleParameter> d = () => new OracleParameter("D", doc);
             Db.Execute("insert into glas_client_setup_t (org_id, client_code, client_desc) values (1, :C, :N)", new OracleParameter("C", client), new OracleParameter("N", "Group " + doc));
             Db.Execute("insert into tk_doc_header_t (" + keys + ", master_ref_no, pps_party_code, gdh_comm_date, gdh_expiry_date, payment_mode) values (" + values +
@@ -474,14 +476,23 @@ namespace FenleRex.Tests
             Db.Execute("insert into glas_doc_benefit_t (" + keys + ", benefit_code) values (" + values + ", 1)", d());
             if (Db.Scalar("select count(*) from glas_benefit_setup_t where org_id = 1 and application_id = '11' and benefit_code = 1") == "0")
                 Db.Execute("insert into glas_benefit_setup_t (org_id, application_id, benefit_code, benefit_desc) values (1, '11', 1, 'Death Benefit')");
-            var http = Host.PageClient(GroupLife);
-            const string path = "FintechAnalysis/PivotGrids/GroupLifePivotGrid.aspx";
-            var r = Host.PostBack(http, path, Host.OpenPage(http, path), new Dictionary<string, string> {
-                { "deStart", DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd") }, { "deEnd", DateTime.Today.AddDays(1).ToString("yyyy-MM-dd") }, { "btnSubmit", "Submit" } });
-            string page = r.Content.ReadAsStringAsync().Result;
-            Assert.Equal(HttpStatusCode.OK, r.StatusCode);
-            Assert.Contains("dx-pivotgrid", page);
-            Assert.Contains(doc, page);
+            try
+            {
+                var http = Host.PageClient(GroupLife);
+                const string path = "FintechAnalysis/PivotGrids/GroupLifePivotGrid.aspx";
+                var r = Host.PostBack(http, path, Host.OpenPage(http, path), new Dictionary<string, string> {
+                    { "deStart", DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd") }, { "deEnd", DateTime.Today.AddDays(1).ToString("yyyy-MM-dd") }, { "btnSubmit", "Submit" } });
+                string page = r.Content.ReadAsStringAsync().Result;
+                Assert.Equal(HttpStatusCode.OK, r.StatusCode);
+                Assert.Contains("dx-pivotgrid", page);
+                Assert.Contains(doc, page);
+            }
+            finally
+            {
+                foreach (string table in new[] { "tk_doc_header_t", "glas_doc_insured_items_t", "glas_doc_item_benefit_instmt_t", "glas_doc_insured_benefit_t", "glas_doc_item_installments_t", "glas_doc_benefit_t" })
+                    Db.Execute("delete from " + table + " where org_id = 1 and application_id = '11' and document_year = '2000' and document_no = :D", d());
+                Db.Execute("delete from glas_client_setup_t where org_id = 1 and client_code = :C", new OracleParameter("C", client));
+            }
         }
 
         // ---- dashboards ----

@@ -103,7 +103,7 @@ namespace FenleRex.Tests
                     "1, 1, '1', 1, :CLAIM, '2026', :CODE, :K, :INV, 1, trunc(sysdate) - 10, trunc(sysdate) - 2, 'S'", claim, P("CODE", code), P("K", k), P("INV", code.ToString()));
             }
             var form = new Dictionary<string, string> { { "OrgId", "1" }, { "BranchId", "1" }, { "AppId", "1" }, { "CLAIMREFERENCENO", "ALL" },
-                { "INVESTIGATOR_STATUSS", "S" }, { "InvestigatorCode", "ALL" }, { "SearchOnBasisOf", "APPOINTMENT_DATE" },
+                { "INVESTIGATOR_STATUSS", "S" }, { "InvestigatorCode", code.ToString() }, { "SearchOnBasisOf", "APPOINTMENT_DATE" },
                 { "DateFrom", Day(-11, "dd/MM/yyyy") }, { "DateTo", Day(-9, "dd/MM/yyyy") } };
             string page = Post("Reports/ClaimsInvestigationRegister/ClaimsInvestigationRegisterRe.aspx", form);
             Assert.Contains(tag + "-REF1", page);

@@ -194,6 +194,7 @@ namespace FenleRex.WelneLix.Services.AML
             nameSearch = nameSearch?.Replace("'", "''");
             string query = "SELECT * FROM AML_EU_ENTITY_HEADER_T eh ";
             query += "INNER JOIN AML_EU_SUBJECT_TYPE_T st ON eh.header_id = st.header_id ";
+            if (!string.IsNullOrEmpty(nameSearch)) query += "INNER JOIN AML_EU_ALIAS_T a ON eh.header_id = a.header_id ";
             if (!string.IsNullOrEmpty(entityType) && string.IsNullOrEmpty(nameSearch))
             {
                 if (entityType != "A")

@@ -335,7 +335,7 @@ namespace FenleRex.Tests
         /// list's search or entity details route shows the entry.
         /// </summary>
         [Theory]
-        [InlineData("EU", "quelstar", "EU_List", "api/GetAlias?headerId=8100001", "Drovan Quelstar")]
+        [InlineData("EU", "quelstar", "EU_List", "api/GetEUList?entityType=&nameSearch=quelstar", "Drovan Quelstar")]
         [InlineData("UK", "haskelvin", "UK_List", "api/GetUKList?group_type=&nameSearch=haskelvin", "Tormund")]
         [InlineData("US", "toskarin", "US_List", "api/GetAKA_US?headerID=9100001", "TOSKARIN")]
         [InlineData("PEP", "marrowynd", "PEP_List", "api/GetAliases_PEP?header_id=Q9300001", "Ysolde Marrowynd")]

@@ -347,6 +347,7 @@ namespace FenleRex.Tests
         public void CommissionCycleProcessAddsADetailToTheBatch()
         {
             int batch = new Random().Next(1000000, 9999999);
+            undo.Add(() => Db.Execute("delete from COMM_CYCLE_DETAIL_T where BATCH_NO = :B", P("B", batch)));
             Assert.Contains("Add To Receipt Sucessfully", Post("api/CommisionCycleProcess/SaveCommisionCycleDetail", new { ORG_ID = 1, BRANCH_ID = 1,
                 BATCH_NO = batch, Details = new[] { new { DOCUMENT_NO = "55", DOCUMENT_TYPE = "P", COMMISSION_CYCLE_ID = 1, GDH_DOC_REFERENCE_NO = "GP-55",
                     TAKAFUL_TYPE = "I", COMMISSION_RATE = 10, COMMISSION_AMOUNT = 100, ISSUE_COUNT = 1, SERIAL_NO = 1, AGENT_CODE = "1", APPLICATION_ID = 13,
@@ -375,6 +376,7 @@ namespace FenleRex.Tests
             string agent = new Random().Next(100000000, 999999999).ToString();
             InsertAgent(agent);
             int batch = new Random().Next(1000000, 9999999);
+            undo.Add(() => Db.Execute("delete from IL_COMM_CYCLE_DETAIL where BATCH_NO = :B", P("B", batch)));
             Assert.Contains("Add To Receipt Sucessfully", Post("api/ILCommissionCycleProcess/SaveDetail", new { ORG_ID = 1, BRANCH_ID = 1, BATCH_NO = batch,
                 Details = new[] { new { DOCUMENT_NO = "55", DOCUMENT_TYPE = "P", COMMISSION_CYCLE_ID = 1, DOC_REFERENCE_NO = "ILP-55", INSTALLMENT_NO = 1,
                     TAKAFUL_TYPE = "I", COMMISSION_RATE = 10, COMMISSION_AMOUNT = 100, ISSUE_COUNT = 1, SERIAL_NO = 1, AGENT_CODE = agent, APPLICATION_ID = 13,

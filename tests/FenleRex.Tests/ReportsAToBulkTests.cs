@@ -20,9 +20,9 @@ namespace FenleRex.Tests
     public class ReportsAToBulkTests : IDisposable
     {
         readonly HttpClient http = Host.PageClient(34);
-        // Test rows carry this tag in their text keys; number keys start at n.
+        // Test rows carry this tag in their text keys; number keys start at n, an Int32 as the code's ids (max + 1) are.
         readonly string tag = "G1T" + Guid.NewGuid().ToString("N").Substring(0, 8).ToUpperInvariant();
-        readonly long n = new Random().Next(900000000, 999999999) * 10L;
+        readonly long n = new Random().Next(100000000, 200000000) * 10L;
 
         public void Dispose()
         {
@@ -39,6 +39,7 @@ namespace FenleRex.Tests
                 "delete from IL_DOC_HEADER_T where DOCUMENT_NO like " + t,
                 "delete from IL_DOC_ADDRESS_T where DOCUMENT_NO like " + t,
                 "delete from IL_DOC_CLIENT_T where DOCUMENT_NO like " + t,
+                "delete from IL_DOC_CLIENT_ANNX_04_T where DOCUMENT_NO like " + t,
                 "delete from IL_DOC_INSTALLMENTS_T where DOCUMENT_NO like " + t,
                 "delete from TK_ILLUSTRATIONHD_POS where DOC_REFERENCE_NO like " + t,
                 "delete from AM_AGENT_T where AGENT_NAME like " + t,
@@ -66,7 +67,7 @@ namespace FenleRex.Tests
                 "delete from IL_DOC_SETTLEMENT_HD_T where PMD_REF_NO like " + t,
                 "delete from GL_VOUCHER_HEADER_T where VOUCHER_NO like " + t,
                 "delete from GL_VOUCHER_DETAIL_T where VOUCHER_NO like " + t,
-                "delete from TICKET_T where TICKET_ID like " + t,
+                "delete from TICKET_T where TICKET_REF_NO like " + t,
                 "delete from TKT_RESPONSIBLE_DEPT_T where DEPT_NAME like " + t,
                 "delete from TKT_RESP_DEPT_ISM_T where ISM_DESC like " + t,
                 "delete from DOC_PRINTING_SETUP_T where DOC_PRINTING_DESC like " + t,
@@ -255,6 +256,14 @@ namespace FenleRex.Tests
                 Assert.Contains(tag + " Owner", html);
                 Assert.DoesNotContain(tag + "-OTHER", html);
             }
+            // Annexture02: the document's annexure row, with the application number of its document
+            Sql("insert into IL_DOC_CLIENT_ANNX_04_T (ORG_ID, BRANCH_ID, APPLICATION_ID, MAIN_PRODUCT_CODE, SUB_PRODUCT_CODE, TAKAFUL_TYPE, DOCUMENT_TYPE, RECORD_TYPE, " +
+                "DOCUMENT_YEAR, DOCUMENT_NO, ISSUE_COUNT, ENDORSEMENT_NO) values (1, 1, '1', 1, 1, 'F', 'P', 'O', '2024', '{T}', '1', '0')");
+            string annexure = Report("Reports/AnnextureReport/Annexture02.aspx", true, "OrgId", "1", "CLIENT_CODE", "{N}", "ORG_ID", "1", "BRANCH_ID", "1",
+                "DOCUMENT_YEAR", "2024", "DOCUMENT_TYPE", "P", "SUB_PRODUCT_CODE", "1", "MAIN_PRODUCT_CODE", "1", "TAKAFUL_TYPE", "F", "RECORD_TYPE", "O",
+                "APPLICATION_ID", "1", "ISSUE_COUNT", "1", "ENDORSEMENT_NO", "0", "DOCUMENT_NO", "{T}");
+            Assert.Contains("Annexture02 (1 row)", annexure);
+            Assert.Contains(tag + "-DOC", annexure);
         }
 
         [Fact]
@@ -543,14 +552,28 @@ namespace FenleRex.Tests
 
         // ---------------------------------------------------------------- the Reports Web API
 
+        /// <summary>The route fetches the illustration page from the host over HTTPS at the deployment path and returns its PDF.</summary>
         [Fact]
-        public void GenerateReportPdfNamesTheIllustrationFile()
+        public void GenerateReportPdfHoldsTheIllustration()
         {
+            string agent = (n / 10).ToString();  // the illustration reads its agent's id as an int
+            Sql("insert into AM_AGENT_T (ORG_ID, AGENT_ID, AGENT_NAME, AGENT_STATUS) values (1, '" + agent + "', '{T} Agent', 'A')");
+            Sql("insert into TK_ILLUSTRATIONHD_POS (ORG_ID, BRANCH_ID, MAIN_PRODUCT_CODE, SUB_PRODUCT_CODE, DOCUMENT_NO, DOCUMENT_YEAR, ISSUE_COUNT, APPLICATION_ID, " +
+                "DOC_REFERENCE_NO, NAME1, LAST_NAME1, GENDER1, AGE1, DOB1, POLICY_TERM, PAYMENT_TERM, SUM_COVERED_MODAL, BASIC_CONTRIBUTION_MODAL, BASIC_CONTRIBUTION, " +
+                "TOTAL_CONTRIBUTION_MODAL, NO_OF_PERSONS, PAYMENT_MODE, COMM_DATE, ISSUE_DATE, CREATION_DATE, AGENT_ID) values (1, 1, 13, 1301, '{T}', '1999', '1', '13', '{T}-ILL', " +
+                "'{T} Person', 'Illustrated', 'M', 36, date '1963-01-01', 10, 10, 250000, 50000, 50000, 50000, 1, 'A', date '1999-03-03', date '1999-03-03', date '1999-03-03', '" + agent + "')");
             using (var api = Host.BearerClient())
             {
-                var file = JObject.Parse(Host.Post(api, "api/AppReport/GenerateReportPDF", new { OrgId = 1, BranchId = 1, ReportType = "Illustration", DocumentNo = tag }));
+                var file = JObject.Parse(Host.Post(api, "api/AppReport/GenerateReportPDF", new { OrgId = 1, BranchId = 1, MainProductCode = 13, SubProductCode = 1301,
+                    DocumentYear = "1999", ApplicationId = "13", DocumentNo = tag, ReportType = "Illustration" }));
                 Assert.Equal("Illustration-" + tag, (string)file["FileName"]);
-                Assert.Equal(".pdf", (string)file["FileExtension"]);
+                using (var pdf = UglyToad.PdfPig.PdfDocument.Open(Convert.FromBase64String((string)file["FileByte"])))
+                {
+                    // the words as they stand (a wide table's cells wrap, so longer values come in pieces)
+                    string text = string.Concat(pdf.GetPages().SelectMany(p => p.GetWords()).Select(w => w.Text));
+                    Assert.Contains("Illustration_BasicDetails(1row)", text);
+                    Assert.Contains(tag, text);
+                }
             }
         }
 
@@ -613,9 +636,11 @@ namespace FenleRex.Tests
         {
             Sql("insert into TKT_RESPONSIBLE_DEPT_T (ORG_ID, DEPT_ID, DEPT_NAME) values (1, '{T}', '{T} Dept')");
             Sql("insert into TKT_RESP_DEPT_ISM_T (ORG_ID, DEPT_ID, ISM_CODE, ISM_DESC) values (1, '{T}', '{T}', '{T} Ism')");
+            // ticket ids are numbers, as the ticket screen numbers them (max + 1 of the organisation's): two free ones above the highest
+            long ticket = Convert.ToInt64(Db.Scalar("select nvl(max(to_number(TICKET_ID)), 0) from TICKET_T where ORG_ID = 1 and TICKET_ID ~ '^[0-9]+$'")) + new Random().Next(10, 100);
             Sql("insert into TICKET_T (ORG_ID, TICKET_ID, TICKET_REF_NO, TICKET_DETAIL, DOCUMENT_NO, ISM_DEPARTMENT, ISM, TICKET_STATUS, CREATION_DATE, CLOSED_AT, CREATED_BY) values " +
-                "(1, '{T}1', '{T}-REF1', '{T} first task', '{T}-POL', '{T}', '{T}', 'C', timestamp '2024-06-03 10:00:00', timestamp '2024-06-04 10:00:00', 'admin'), " +
-                "(1, '{T}2', '{T}-REF2', '{T} second task', '{T}-POL', '{T}', '{T}', 'C', timestamp '2024-06-05 10:00:00', timestamp '2024-06-10 10:00:00', 'admin')");
+                "(1, '" + ticket + "', '{T}-REF1', '{T} first task', '{T}-POL', '{T}', '{T}', 'C', timestamp '2024-06-03 10:00:00', timestamp '2024-06-04 10:00:00', 'admin'), " +
+                "(1, '" + (ticket + 1) + "', '{T}-REF2', '{T} second task', '{T}-POL', '{T}', '{T}', 'C', timestamp '2024-06-05 10:00:00', timestamp '2024-06-10 10:00:00', 'admin')");
             var model = new { OrgId = "1", DateFrom = "01-Jun-2024", ToDate = "30-Jun-2024", DepartmentName = tag, DepartmentCode = tag, Membership = "0", policies = "0",
                 TaskStatus = "All", TurnAroundTime = "-1", ChannelName = "0", ReportDropdownValue = "X" };
             using (var api = Host.BearerClient())

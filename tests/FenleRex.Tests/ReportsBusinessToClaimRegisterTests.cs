@@ -195,7 +195,10 @@ namespace FenleRex.Tests
             Assert.Contains("2469", page);
         }
 
-        /// <summary>A group policy (participant, header, insured member) and a claim on it with its benefit; returns the claim reference.</summary>
+        /// <summary>
+        /// A group policy (participant, header, insured member) and a claim on it with its benefit; returns the claim reference. Claim
+        /// year 2024: the text claim number stays out of the year whose claims the intimation screen numbers max + 1.
+        /// </summary>
         string InsertClaim(string claim, DateTime reported)
         {
             if (!deletes.Exists(d => d.Contains("TK_DOC_HEADER_T")))
@@ -213,10 +216,10 @@ namespace FenleRex.Tests
             }
             Insert("TK_CLAIM_INTIMATION_T", "CLAIM_NO", "(ORG_ID, BRANCH_ID, APPLICATION_ID, SUB_PRODUCT_CODE, CLAIM_NO, CLAIM_YEAR, CLAIM_REFERENCE_NO, " +
                 "CLAIM_STATUS, POLICY_NO, POLICY_HOLDER, ENDORSEMENT_NO, ISSUE_COUNT, INSURED_ID, LOSS_TYPE, LOSS_NATURE, EVENT_DATE, REPORTING_DATE, ISSUE_DATE) " +
-                "values (1, 1, 30, '101', :CLAIM, '2026', :REF, 'I', :POL, :CODE, '0', '0', 1, '1', 'N', :EVENT, :REPORTED, :REPORTED)",
+                "values (1, 1, 30, '101', :CLAIM, '2024', :REF, 'I', :POL, :CODE, '0', '0', 1, '1', 'N', :EVENT, :REPORTED, :REPORTED)",
                 P("CLAIM", claim), P("REF", claim + "-CLM"), P("POL", tag + "-POL"), P("CODE", code.ToString()), P("EVENT", reported.AddDays(-5)), P("REPORTED", reported));
             Insert("TK_CLAIM_BENEFITS_T", "CLAIM_NO", "(ORG_ID, BRANCH_ID, APPLICATION_ID, SUB_PRODUCT_CODE, CLAIM_NO, CLAIM_YEAR, BENEFIT_CODE, CLAIM_AMOUNT, " +
-                "SUM_INSURED, CLAIM_BENEFIT_STATUS) values (1, 1, 30, 101, :CLAIM, '2026', :CODE, 18000, 20000, 'A')", P("CLAIM", claim), P("CODE", code));
+                "SUM_INSURED, CLAIM_BENEFIT_STATUS) values (1, 1, 30, 101, :CLAIM, '2024', :CODE, 18000, 20000, 'A')", P("CLAIM", claim), P("CODE", code));
             return claim + "-CLM";
         }
 
@@ -241,7 +244,7 @@ namespace FenleRex.Tests
             string claim = InsertClaim(tag, new DateTime(2026, 6, 15));
             foreach (int n in new[] { 1, 2 })
                 Insert("TK_INVEST_REIMBURSEMENT_T", "CLAIM_NO", "(ORG_ID, BRANCH_ID, SUB_PRODUCT_CODE, CLAIM_NO, CLAIM_YEAR, SERIAL_CODE, CLAIM_AMOUNT, APPROVE_AMOUNT, " +
-                    "PAYEE_NAME) values (1, 1, 101, :CLAIM, '2026', :NO, 5000, 4000, :NAME)", P("CLAIM", tag), P("NO", n), P("NAME", tag + " Payee " + n));
+                    "PAYEE_NAME) values (1, 1, 101, :CLAIM, '2024', :NO, 5000, 4000, :NAME)", P("CLAIM", tag), P("NO", n), P("NAME", tag + " Payee " + n));
             string page = Post("Reports/CaseAppointmentLetter/CaseAppointmentLetter.aspx", new Dictionary<string, string>
                 { { "OrgId", "1" }, { "ClaimRefernceNo", claim }, { "AppId", "34" } });
             Assert.Contains("RequirementLetter (2 rows)", page);

@@ -28,7 +28,7 @@ namespace FenleRex.Tests
         {
             Func<OracleParameter> t = () => new OracleParameter("T", tag + "%");
             Func<OracleParameter> c = () => new OracleParameter("C", code);
-            foreach (string table in new[] { "IL_DOC_HEADER_T", "IL_TOPUP_SUSPENSE_T", "IL_DOC_INSTALLMENTS_ALLOC_T", "IL_DOC_CLIENT_T", "IL_DOC_CLIENT_PERS_INFO_T", "IL_DOC_ADDRESS_T", "IL_DOC_ALLOC_DTL_BREAKUP_T", "IL_DOC_ALLOC_DTL_REINS_T",
+            foreach (string table in new[] { "IL_DOC_HEADER_T", "IL_TOPUP_SUSPENSE_T", "IL_DOC_INSTALLMENTS_ALLOC_T", "IL_DOC_ALLOCATIONHD_T", "IL_DOC_CLIENT_T", "IL_DOC_CLIENT_PERS_INFO_T", "IL_DOC_ADDRESS_T", "IL_DOC_ALLOC_DTL_BREAKUP_T", "IL_DOC_ALLOC_DTL_REINS_T",
                 "TK_ILLUSTRATIONHD_POS", "TK_DOC_HEADER_T", "GLAS_DOC_INSURED_ITEMS_T", "GLAS_DOC_BENEFIT_T", "GLAS_DOC_INSURED_BENEFIT_UW_T" })
                 Db.Execute("delete from " + table + " where DOCUMENT_NO like :T", t());
             Db.Execute("delete from TICKET_T where TICKET_REF_NO like :T", t());
@@ -117,10 +117,12 @@ namespace FenleRex.Tests
         {
             Db.Execute("insert into TKT_RESPONSIBLE_DEPT_T (ORG_ID, DEPT_ID, DEPT_NAME) values (1, :C, :N)", P("C", code.ToString()), P("N", tag + " Dept"));
             Db.Execute("insert into TKT_RESP_DEPT_ISM_T (ORG_ID, DEPT_ID, ISM_CODE, ISM_DESC) values (1, :C, 'I1', :N)", P("C", code.ToString()), P("N", tag + " Issue"));
+            // ticket ids are numbers, as the ticket screen numbers them (max + 1 of the organisation's): two free ones above the highest
+            long ticket = Convert.ToInt64(Db.Scalar("select nvl(max(to_number(TICKET_ID)), 0) from TICKET_T where ORG_ID = 1 and TICKET_ID ~ '^[0-9]+$'")) + new Random().Next(10, 100);
             for (int i = 1; i <= 2; i++)
                 Db.Execute("insert into TICKET_T (ORG_ID, TICKET_ID, TICKET_REF_NO, TICKET_DETAIL, DOCUMENT_NO, TICKET_STATUS, ISM_DEPARTMENT, RESPONSIBLE_DEPT, ISM, " +
                     "CREATED_BY, CREATION_DATE, CLOSED_AT) values (1, :ID, :REF, 'report test', :DOC, 'C', :C, :C, 'I1', 'admin', sysdate, sysdate)",
-                    P("ID", tag + i), P("REF", tag + "-T" + i), P("DOC", tag + "-D" + i), P("C", code.ToString()));
+                    P("ID", (ticket + i).ToString()), P("REF", tag + "-T" + i), P("DOC", tag + "-D" + i), P("C", code.ToString()));
         }
 
         [Fact]
@@ -354,6 +356,30 @@ namespace FenleRex.Tests
             Assert.Contains("undreports (2 rows)", page);
             Assert.Contains(tag + "-REF", page);
             Assert.Contains(Day(-10, "dd-MMM-yyyy"), page);
+        }
+
+        /// <summary>
+        /// The document delivery report lists the issued policy with its acknowledgement date; the premium register lists its
+        /// two contributions (the policy's allocation made 5 days ago).
+        /// </summary>
+        [Fact]
+        public void UwReportDeliveryAndPremiumRegisterListThePolicy()
+        {
+            InsertPolicy(", RECEIVE_ACK_DATE", ", trunc(sysdate) - 7");
+            InsertPaidInstallments();
+            Db.Execute("insert into IL_DOC_ALLOCATIONHD_T (" + IlCols + ", ALLOCATION_ID, TRANSACTION_DATE) values (" + IlVals + ", 1, trunc(sysdate) - 5)", P("DOC", tag));
+            Func<string, string> report = kind => Post("Reports/UWReports/UWReport.aspx", "OrgId=1", "ReportParam=" + kind, "Policies=", "Status=8",
+                "StatusDesc=All", "Channal=All", "Model=", "Agent=All", "AgentDesc=All", "Partner=All", "Region=All", "RegionDesc=All", "Partner_branch=All",
+                "Partner_branchDesc=All", "Department_name=", "Country_Code=", "STATE_NAME=", "CITY_NAME=", "DateFrom=" + Day(-31, "dd-MMM-yyyy"),
+                "DateTo=" + Day(0, "dd-MMM-yyyy"), "Commission=", "Fund=", "CRSF=", "CV=");
+            string delivery = report("DD");
+            Assert.Contains("undreports (1 row)", delivery);
+            Assert.Contains(tag + "-REF", delivery);
+            Assert.Contains(Day(-7, "dd-MMM-yyyy"), delivery);
+            string register = report("PR Report");
+            Assert.Contains("undreports (2 rows)", register);
+            Assert.Contains(Day(-20, "dd-MMM-yyyy"), register);
+            Assert.Contains(Day(-5, "dd-MMM-yyyy"), register);
         }
 
         [Fact]

@@ -5,7 +5,7 @@ create table il_bundle_attachement_t (
     org_id           numeric,
     active_tag       varchar,
     app_id           numeric,
-    attachment_type  numeric,
+    attachment_type  varchar,  -- the ATTACHMENT TYPE setup row's ABBREVIATION (ReportsService.10.cs GetAttachmentBundle)
     bundle_id        numeric,
     owner_type       varchar
 );

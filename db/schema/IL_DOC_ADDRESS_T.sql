@@ -6,7 +6,7 @@ create table il_doc_address_t (
     branch_id             numeric,
     application_id        varchar,
     address_description   varchar,
-    address_type          numeric,
+    address_type          varchar,
     city_code             numeric,
     client_code           varchar,
     correspondence_tag    varchar,
@@ -30,5 +30,7 @@ create table il_doc_address_t (
     takaful_type          varchar,
     zip_code              varchar,
     created_by            varchar,
-    creation_date         timestamp(0)
+    creation_date         timestamp(0),
+    last_updated_by       varchar,
+    last_update_date      timestamp(0)
 );

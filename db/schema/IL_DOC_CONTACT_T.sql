@@ -26,5 +26,7 @@ create table il_doc_contact_t (
     takaful_type           varchar,
     whatsapp_no            varchar,
     created_by             varchar,
-    creation_date          timestamp(0)
+    creation_date          timestamp(0),
+    last_updated_by        varchar,
+    last_update_date       timestamp(0)
 );

@@ -31,5 +31,7 @@ create table tk_ill_doc_funds (
     sub_product_code   numeric,
     takaful_type       varchar,
     created_by         varchar,
-    creation_date      timestamp(0)
+    creation_date      timestamp(0),
+    last_updated_by    varchar,
+    last_update_date   timestamp(0)
 );

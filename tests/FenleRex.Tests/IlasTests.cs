@@ -45,30 +45,6 @@ namespace FenleRex.Tests
             };
         }
 
-        const string DocCols = "org_id, branch_id, main_product_code, sub_product_code, takaful_type, document_type, record_type, document_year, issue_count, endorsement_no, application_id, document_no, client_code";
-        const string DocVals = ":K0, :K1, :K2, :K3, :K4, :K5, :K6, :K7, :K8, :K9, :K10, :K11, :CC";
-
-        static OracleParameter[] DocParams(string[] key, string client)
-        {
-            return key.Select((v, i) => new OracleParameter("K" + i, v)).Concat(new[] { new OracleParameter("CC", client) }).ToArray();
-        }
-
-        /// <summary>
-        /// The proposal tabs the lock requires (occupation, a correspondence address, the contact's mobile and channel, the
-        /// medical questionnaire, a beneficiary for 100%), as the tabs' generic saves leave them.
-        /// </summary>
-        static void FillProposalTabs(string[] key, string client)
-        {
-            Db.Execute("insert into il_doc_client_prof_info_t (" + DocCols + ", designation) values (" + DocVals + ", 'Engineer')", DocParams(key, client));
-            Db.Execute("insert into il_doc_address_t (" + DocCols + ", sr_no, address_description, correspondence_tag) values (" + DocVals + ", 1, '1 Test Street', 'Y')", DocParams(key, client));
-            Db.Execute("insert into il_doc_beneficiary_t (" + DocCols + ", beneficiary_name, cnic_no, percentage) values (" + DocVals + ", 'Ben Tester', '11111-1111111-1', 100)", DocParams(key, client));
-            Db.Execute("update il_doc_contact_t set communication_channel = 'S', mobile_phone = '03001234567' where main_product_code::text = :K2 and document_type = :K5 and document_no = :K11 and document_year = :K7",
-                new OracleParameter("K2", key[2]), new OracleParameter("K5", key[5]), new OracleParameter("K11", key[11]), new OracleParameter("K7", key[7]));
-            // DocHeaderUtilityILAS.GetChecklistKeyForMedicalQuestionnaireMember
-            string checklist = string.Join(",", key[0], key[1], key[2], key[4], key[5], key[11], key[6], key[7], key[8], key[9], key[10], key[3]) + "-MEMBER";
-            Db.Execute("insert into checklist_answers_t (org_id, checklist_key, question_id, answer) values (1, :CK, 1, '0')", new OracleParameter("CK", checklist));
-        }
-
         static readonly string[] Pages =
         {
             "DocIssuance/CBCInquiry.aspx", "DocIssuance/ILProposalViewer.aspx", "DocIssuance/ProposalEntry.aspx",
@@ -215,11 +191,10 @@ namespace FenleRex.Tests
                 Assert.Equal(refNo, (string)proposal["BASE_DOC_NO"]);
                 Assert.Equal(250000, (double)proposal["SUM_COVERED"]);
 
-                // locking it for underwriting asks for the details the proposal still lacks; with its tabs filled it locks
+                // locking it for underwriting asks for the details the proposal still lacks (its tabs, which IlasChainTests fills
+                // from the proposal entry screen and locks)
                 string[] key = ((string)proposal["DOC_REFERENCE_KEY"]).Split(',');
                 Assert.Contains("Please fill Occupation details.", Post("api/ProposalEntry/LockDocument", LockBody(proposal, key)));
-                FillProposalTabs(key, (string)proposal["CLIENT_CODE"]);
-                Assert.Equal("\"Document Locked Successfully\"", Post("api/ProposalEntry/LockDocument", LockBody(proposal, key)));
 
                 // a provisional receipt's detail for the proposal, read back by the receipt screen
                 Assert.Equal("\"Add To Receipt Sucessfully\"", Post("api/ProvisionalReceiptIL/SaveProvisonalReceiptDetail", new
@@ -238,8 +213,7 @@ namespace FenleRex.Tests
                 if (proposal != null)
                 {
                     var n = new OracleParameter("N", (string)proposal["DOCUMENT_NO"]);
-                    foreach (string t in new[] { "il_doc_header_t", "il_doc_client_t", "il_doc_client_pers_info_t", "il_doc_contact_t", "tk_ill_doc_riders", "tk_ill_doc_loading",
-                        "il_doc_client_prof_info_t", "il_doc_address_t", "il_doc_beneficiary_t", "il_doc_supr_approval_hist_t" })
+                    foreach (string t in new[] { "il_doc_header_t", "il_doc_client_t", "il_doc_client_pers_info_t", "il_doc_contact_t", "tk_ill_doc_riders", "tk_ill_doc_loading" })
                         Db.Execute("delete from " + t + " where main_product_code::text = '13' and document_type = 'Q' and document_no = :N", n);
                     var c = new OracleParameter("C", (string)proposal["CLIENT_CODE"]);
                     foreach (string t in new[] { "glas_client_setup_t", "glas_client_pers_info_t", "glas_client_records_header_t" })
@@ -248,8 +222,6 @@ namespace FenleRex.Tests
                 Db.Execute("delete from tk_illustrationhd_pos where cnic_no = :C", new OracleParameter("C", cnic));
                 Db.Execute("delete from tk_ill_adhoc_client_t where cnic_no = :C", new OracleParameter("C", cnic));
                 Db.Execute("delete from il_pr_detail_t where receipt_no = :R", new OracleParameter("R", receipt));
-                if (proposal != null)
-                    Db.Execute("delete from checklist_answers_t where checklist_key like :K", new OracleParameter("K", "%," + (string)proposal["DOCUMENT_NO"] + ",%-MEMBER"));
             }
         }
 

@@ -1,4 +1,5 @@
 <%@ Page Language="C#" MasterPageFile="~/AdminLTE.Master" AutoEventWireup="true" CodeBehind="ProposalEntry.aspx.cs" Inherits="FenleRex.WelneLix.DocIssuance.ProposalEntry" Title="Proposal Entry" %>
+<%@ Import Namespace="FenleRex.DordaTia.Utils" %>
 
 <asp:Content ID="Title" ContentPlaceHolderID="TitleContent" runat="server">Proposal Entry</asp:Content>
 <asp:Content ID="Main" ContentPlaceHolderID="MainContent" runat="server">
@@ -34,9 +35,9 @@
             <label>New Sub Product Code <input type="number" step="any" name="NewSubProductCode" /></label>
             <label>Module code <input type="text" name="MODULE_CODE" /></label>
             <label>Ref no <input type="text" name="REF_NO" /></label>
-            <input type="hidden" name="ORG_ID" value="<%: Session["ORG_ID"] %>" />
+            <input type="hidden" name="ORG_ID" data-column value="<%: Session["ORG_ID"] %>" />
             <label>Doc type <input type="text" name="DOC_TYPE" /></label>
-            <input type="hidden" name="APPLICATION_ID" value="13" />
+            <input type="hidden" name="APPLICATION_ID" data-column value="13" />
             <label>Basic Contribution Modal <input type="number" step="any" name="BasicContributionModal" /></label>
             <label>Revise Quotation <select name="ReviseQuotation"><option value=""></option><option value="true">Yes</option><option value="false">No</option></select></label>
             <label>Create Zero Record <select name="CreateZeroRecord"><option value=""></option><option value="true">Yes</option><option value="false">No</option></select></label>
@@ -44,7 +45,7 @@
             <label>Underwriting Status <input type="text" name="UnderwritingStatus" /></label>
             <label>New doc type <input type="text" name="NEW_DOC_TYPE" /></label>
             <label>Convert To Policy <select name="ConvertToPolicy"><option value=""></option><option value="true">Yes</option><option value="false">No</option></select></label>
-            <input type="hidden" name="BRANCH_ID" value="<%: Session["BRANCH_ID"] %>" />
+            <input type="hidden" name="BRANCH_ID" data-column value="<%: Session["BRANCH_ID"] %>" />
             <label>Is Alteration <select name="IsAlteration"><option value=""></option><option value="true">Yes</option><option value="false">No</option></select></label>
             <label>New Doc No <input type="text" name="NewDocNo" /></label>
             <label>New Endorsement No <input type="number" step="any" name="NewEndorsementNo" /></label>
@@ -75,6 +76,126 @@
             <label>B class code <input type="text" name="B_CLASS_CODE" /></label>
             <label>Rate actual <input type="number" step="any" name="RATE_ACTUAL" /></label>
             <label>Rate discounted <input type="number" step="any" name="RATE_DISCOUNTED" /></label>
+            <label>Proposal <input type="text" name="DOC_REFERENCE_NO" readonly /></label>
+            <input type="hidden" name="DOC_REFERENCE_KEY" />
+            <input type="hidden" name="MAIN_PRODUCT_CODE" data-column />
+            <input type="hidden" name="SUB_PRODUCT_CODE" data-column />
+            <input type="hidden" name="TAKAFUL_TYPE" data-column />
+            <input type="hidden" name="DOCUMENT_TYPE" data-column />
+            <input type="hidden" name="RECORD_TYPE" data-column />
+            <input type="hidden" name="DOCUMENT_YEAR" data-column />
+            <input type="hidden" name="ISSUE_COUNT" data-column />
+            <input type="hidden" name="ENDORSEMENT_NO" data-column />
+            <input type="hidden" name="DOCUMENT_NO" data-column />
+            <input type="hidden" name="CLIENT_CODE" />
+        </fieldset>
+        <fieldset data-section="occupation">
+            <legend>Occupation</legend>
+            <input type="hidden" name="TableName" value="<%: ZealEncryption.Encrypt("IL_DOC_CLIENT_PROF_INFO_T") %>" />
+            <input type="hidden" name="child_class" value="<%: ZealEncryption.Encrypt("FenleRex.WelneLix.Services.DBServiceChildProposalIncomeSource") %>" />
+            <input type="hidden" name="snofield" value="INFO_ID" />
+            <input type="hidden" name="ExtraClause" data-template="where INFO_ID={INFO_ID}" />
+            <input type="hidden" name="CLIENT_CODE" data-column />
+            <input type="hidden" name="INFO_ID" data-column />
+            <label>Occupation group <select name="EMPLOYMENT_CLASS" data-column data-source="api/ProposalEntry/GetEmploymentClass" data-method="post" data-body='{"o":"<%: Session["ORG_ID"] %>"}' data-value="EMPLOYMENT_CLASS_ID" data-text="DESCRIPTION"></select></label>
+            <label>Type of employment <select name="TYPE_OF_EMPLOYMENT" data-column data-source="api/ProposalEntry/GetEmploymentType" data-method="post" data-body='{"o":"<%: Session["ORG_ID"] %>","p1":"{EMPLOYMENT_CLASS}"}' data-value="EMPLOYMENT_TYPE_ID" data-text="EMPLOYMENT_TYPE"></select></label>
+            <label>Employer's business <select name="NATURE_OF_BUSINESS" data-column data-source="api/CommonParams/GetFromGeneralParameterDefault" data-method="post" data-body='{"p1":"<%: Session["ORG_ID"] %>","p2":"12","p3":"NATURE OF BUSINESS"}' data-value="ABBREVIATION" data-text="DESCRIPTION"></select></label>
+            <label>Occupational industry <input type="text" name="CLIENT_CATEGORY" data-column /></label>
+            <label>Occupation <select name="OCCUPATION" data-column data-source="api/CommonParamsGLAS/GetOccupationData" data-method="post" data-body='{"o":"<%: Session["ORG_ID"] %>"}' data-value="OCCUPATION_CODE" data-text="OCCUPATION_DESC"></select></label>
+            <label>Designation <input type="text" name="DESIGNATION" data-column /></label>
+            <label>Daily duties <input type="text" name="DAILY_DUTIES" data-column /></label>
+            <label>Employer / business name <input type="text" name="EMPLOYER_DETAIL" data-column /></label>
+            <label>Length of service <input type="number" step="any" name="LENGTH_OF_SERVICE" data-column /></label>
+            <label>Annual salary <input type="number" step="any" name="ANNUAL_SALARY" data-column /></label>
+            <label>Average monthly income <input type="number" step="any" name="AVERAGE_MONTHLY_INCOME" data-column /></label>
+            <label>Retirement age <input type="number" name="RETIREMENT_AGE" data-column /></label>
+            <label>Working <select name="WORKING_TAG" data-column><option value=""></option><option value="Y">Yes</option><option value="N">No</option></select></label>
+            <label>Covered in a pension scheme <select name="COVERED_IN_PENSION_SCHEME" data-column><option value=""></option><option value="Y">Yes</option><option value="N">No</option></select></label>
+            <label>Comments <input type="text" name="COMMENTS" data-column /></label>
+            <label>Sources of income <select multiple name="MappingValues1" data-source="api/CommonParams/GetFromGeneralParameterDefault" data-method="post" data-body='{"p1":"<%: Session["ORG_ID"] %>","p2":"12","p3":"SOURCE OF INCOME"}' data-value="ABBREVIATION" data-text="DESCRIPTION"></select></label>
+            <button type="button" data-route="api/DB/SaveDataSecure">Save occupation</button>
+            <button type="button" data-route="api/DB/UpdateDataSecure">Update occupation</button>
+            <button type="button" data-route="api/ProposalEntry/GetSavedSourceOfIncome" data-body='{"o":"{ORG_ID}","p2":"{BRANCH_ID}","p3":"{MAIN_PRODUCT_CODE}","p12":"{SUB_PRODUCT_CODE}","p4":"{TAKAFUL_TYPE}","p5":"{DOCUMENT_TYPE}","p7":"{RECORD_TYPE}","p8":"{DOCUMENT_YEAR}","p9":"{ISSUE_COUNT}","p10":"{INFO_ID}","p11":"{APPLICATION_ID}","p6":"{DOCUMENT_NO}","p13":"{CLIENT_CODE}"}' data-target="#incomeSources">Saved sources of income</button>
+            <table id="incomeSources"></table>
+        </fieldset>
+        <fieldset data-section="address">
+            <legend>Address</legend>
+            <input type="hidden" name="TableName" value="<%: ZealEncryption.Encrypt("IL_DOC_ADDRESS_T") %>" />
+            <input type="hidden" name="child_class" value="<%: ZealEncryption.Encrypt("FenleRex.WelneLix.Services.DBServiceChildProposalClientAddress") %>" />
+            <input type="hidden" name="snofield" value="SR_NO" />
+            <input type="hidden" name="ExtraClause" data-template="where SR_NO={SR_NO}" />
+            <input type="hidden" name="CLIENT_CODE" data-column />
+            <input type="hidden" name="ENTRY_TYPE" data-column value="CL" />
+            <input type="hidden" name="SR_NO" data-column />
+            <label>Address type <select name="ADDRESS_TYPE" data-column data-source="api/CommonParams/GetFromGeneralParameterDefault" data-method="post" data-body='{"p1":"<%: Session["ORG_ID"] %>","p2":"12","p3":"ADDRESS TYPE"}' data-value="ABBREVIATION" data-text="DESCRIPTION"></select></label>
+            <label>Address <input type="text" name="ADDRESS_DESCRIPTION" data-column /></label>
+            <label>Country <select name="COUNTRY_CODE" data-column data-source="api/CommonParams/GetCountries" data-method="post" data-body='{}' data-value="COUNTRY_CODE" data-text="COUNTRY_DESC"></select></label>
+            <label>State <select name="STATE_CODE" data-column data-source="api/CommonParams/GetState" data-method="post" data-body='{"p1":"{COUNTRY_CODE}"}' data-value="STATE_CODE" data-text="STATE_DESC"></select></label>
+            <label>City <select name="CITY_CODE" data-column data-source="api/CommonParams/GetCity" data-method="post" data-body='{"p1":"{COUNTRY_CODE}","p2":"{STATE_CODE}"}' data-value="CITY_CODE" data-text="CITY_DESC"></select></label>
+            <label>Zip code <input type="text" name="ZIP_CODE" data-column /></label>
+            <label>Correspondence address <select name="CORRESPONDENCE_TAG" data-column><option value=""></option><option value="Y">Yes</option><option value="N">No</option></select></label>
+            <label>Current address <select name="CURRENT_ADDRESS" data-column><option value=""></option><option value="Y">Yes</option><option value="N">No</option></select></label>
+            <button type="button" data-route="api/DB/SaveDataSecure">Save address</button>
+            <button type="button" data-route="api/DB/UpdateDataSecure">Update address</button>
+            <button type="button" data-route="api/ProposalEntry/SetCustomQueryForClientAddress" data-body='{"o":"{ORG_ID}","p2":"{BRANCH_ID}","p3":"{MAIN_PRODUCT_CODE}","p12":"{SUB_PRODUCT_CODE}","p4":"{TAKAFUL_TYPE}","p5":"{DOCUMENT_TYPE}","p7":"{RECORD_TYPE}","p8":"{DOCUMENT_YEAR}","p9":"{ISSUE_COUNT}","p10":"{ENDORSEMENT_NO}","p11":"{APPLICATION_ID}","p6":"{DOCUMENT_NO}","p14":"CL","p15":"{CLIENT_CODE}"}' data-target="#addresses">Addresses</button>
+            <table id="addresses"></table>
+        </fieldset>
+        <fieldset data-section="contact">
+            <legend>Contact (made with the proposal from the illustration)</legend>
+            <input type="hidden" name="TableName" value="<%: ZealEncryption.Encrypt("IL_DOC_CONTACT_T") %>" />
+            <input type="hidden" name="child_class" value="<%: ZealEncryption.Encrypt("FenleRex.WelneLix.Services.DBServiceChildProposalClientContact") %>" />
+            <input type="hidden" name="ExtraClause" data-template="where ORG_ID={ORG_ID} and BRANCH_ID={BRANCH_ID} and MAIN_PRODUCT_CODE={MAIN_PRODUCT_CODE} and SUB_PRODUCT_CODE={SUB_PRODUCT_CODE} and TAKAFUL_TYPE={TAKAFUL_TYPE} and DOCUMENT_TYPE={DOCUMENT_TYPE} and RECORD_TYPE={RECORD_TYPE} and DOCUMENT_YEAR={DOCUMENT_YEAR} and ISSUE_COUNT={ISSUE_COUNT} and ENDORSEMENT_NO={ENDORSEMENT_NO} and APPLICATION_ID={APPLICATION_ID} and DOCUMENT_NO={DOCUMENT_NO} and CLIENT_CODE={CLIENT_CODE}" />
+            <input type="hidden" name="CLIENT_CODE" data-column />
+            <label>Mobile phone <input type="text" name="MOBILE_PHONE" data-column /></label>
+            <label>Home phone <input type="text" name="HOME_PHONE" data-column /></label>
+            <label>Office phone <input type="text" name="OFFICE_PHONE" data-column /></label>
+            <label>WhatsApp number <input type="text" name="WHATSAPP_NO" data-column /></label>
+            <label>E-mail <input type="email" name="EMAIL" data-column /></label>
+            <label>Communication channel <select name="COMMUNICATION_CHANNEL" data-column data-source="api/CommonParams/GetFromGeneralParameterDefault" data-method="post" data-body='{"p1":"<%: Session["ORG_ID"] %>","p2":"13","p3":"COMMUNICATION CHANNEL"}' data-value="ABBREVIATION" data-text="DESCRIPTION"></select></label>
+            <button type="button" data-route="api/DB/UpdateDataSecure">Update contact</button>
+        </fieldset>
+        <fieldset data-section="funds">
+            <legend>Funds</legend>
+            <input type="hidden" name="TableName" value="<%: ZealEncryption.Encrypt("TK_ILL_DOC_FUNDS") %>" />
+            <input type="hidden" name="ExtraClause" data-template="where ORG_ID={ORG_ID} and BRANCH_ID={BRANCH_ID} and MAIN_PRODUCT_CODE={MAIN_PRODUCT_CODE} and SUB_PRODUCT_CODE={SUB_PRODUCT_CODE} and TAKAFUL_TYPE={TAKAFUL_TYPE} and DOCUMENT_TYPE={DOCUMENT_TYPE} and RECORD_TYPE={RECORD_TYPE} and DOCUMENT_YEAR={DOCUMENT_YEAR} and ISSUE_COUNT={ISSUE_COUNT} and ENDORSEMENT_NO={ENDORSEMENT_NO} and APPLICATION_ID={APPLICATION_ID} and DOCUMENT_NO={DOCUMENT_NO} and FUND_CODE={FUND_CODE}" />
+            <label>Fund <select name="FUND_CODE" data-column data-source="api/CommonParamsGLAS/GetOrgParameterNew" data-method="post" data-body='{"o":"<%: Session["ORG_ID"] %>","s":"GetFund"}' data-value="FUND_CODE" data-text="FUND_DESC"></select></label>
+            <label>Share (%) <input type="number" step="any" name="FUND_SHARE" data-column /></label>
+            <button type="button" data-route="api/DB/SaveDataSecure">Save fund</button>
+            <button type="button" data-route="api/DB/UpdateDataSecure">Update fund</button>
+            <button type="button" data-route="api/ProposalEntry/SetCustomQueryForFunds" data-body='{"o":"{ORG_ID}","p2":"{BRANCH_ID}","p3":"{MAIN_PRODUCT_CODE}","p12":"{SUB_PRODUCT_CODE}","p4":"{TAKAFUL_TYPE}","p5":"{DOCUMENT_TYPE}","p7":"{RECORD_TYPE}","p8":"{DOCUMENT_YEAR}","p9":"{ISSUE_COUNT}","p10":"{ENDORSEMENT_NO}","p11":"{APPLICATION_ID}","p6":"{DOCUMENT_NO}"}' data-target="#funds">Funds</button>
+            <table id="funds"></table>
+        </fieldset>
+        <fieldset data-section="beneficiary">
+            <legend>Beneficiaries</legend>
+            <input type="hidden" name="TableName" value="<%: ZealEncryption.Encrypt("IL_DOC_BENEFICIARY_T") %>" />
+            <input type="hidden" name="child_class" value="<%: ZealEncryption.Encrypt("FenleRex.WelneLix.Services.DBServiceChildBeneficiaryChild") %>" />
+            <input type="hidden" name="snofield" value="BENEFICIARY_CODE" />
+            <input type="hidden" name="datefields" value="DOB,GUARDIAN_DOB" />
+            <input type="hidden" name="ExtraClause" data-template="where BENEFICIARY_CODE={BENEFICIARY_CODE}" />
+            <input type="hidden" name="CLIENT_CODE" data-column />
+            <input type="hidden" name="BENEFICIARY_CODE" data-column />
+            <label>Name <input type="text" name="BENEFICIARY_NAME" data-column /></label>
+            <label>Relation <select name="RELATION_CODE" data-column data-source="api/CommonParams/GetFromGeneralParameterDefault" data-method="post" data-body='{"p1":"<%: Session["ORG_ID"] %>","p2":"12","p3":"RELATION"}' data-value="ABBREVIATION" data-text="DESCRIPTION"></select></label>
+            <label>Date of birth (dd/mm/yyyy) <input type="text" name="DOB" data-column /></label>
+            <label>CNIC <input type="text" name="CNIC_NO" data-column /></label>
+            <label>Mobile <input type="text" name="MOBILE_NO" data-column /></label>
+            <label>E-mail <input type="email" name="BENEFICIARY_EMAIL" data-column /></label>
+            <label>Share (%) <input type="number" step="any" name="PERCENTAGE" data-column /></label>
+            <label>Guardian <select name="IS_GUARDIAN" data-column><option value=""></option><option value="Y">Yes</option><option value="N">No</option></select></label>
+            <label>Guardian name <input type="text" name="GUARDIAN_NAME" data-column /></label>
+            <label>Guardian relation <select name="GUARDIAN_RELATION_CODE" data-column data-source="api/CommonParams/GetFromGeneralParameterDefault" data-method="post" data-body='{"p1":"<%: Session["ORG_ID"] %>","p2":"12","p3":"RELATION"}' data-value="ABBREVIATION" data-text="DESCRIPTION"></select></label>
+            <label>Guardian date of birth (dd/mm/yyyy) <input type="text" name="GUARDIAN_DOB" data-column /></label>
+            <label>Guardian CNIC <input type="text" name="GUARDIAN_CNIC_NO" data-column /></label>
+            <label>Guardian mobile <input type="text" name="GUARDIAN_MOBILE_NO" data-column /></label>
+            <button type="button" data-route="api/DB/SaveDataSecure">Save beneficiary</button>
+            <button type="button" data-route="api/DB/UpdateDataSecure">Update beneficiary</button>
+        </fieldset>
+        <fieldset data-section="checklist">
+            <legend>Medical questionnaire</legend>
+            <label>Question <select name="QUESTION_ID" data-source="api/Checklist/GetChecklist" data-method="post" data-body='{"p1":"MEDICAL","p2":"{MAIN_PRODUCT_CODE}","p3":"{SUB_PRODUCT_CODE}","p4":"false","p5":"{DOC_REFERENCE_KEY}"}' data-key="Question" data-value="QUESTION_ID" data-text="QUESTION_DESC"></select></label>
+            <label>Answer <input type="text" name="ANSWER" /></label>
+            <label>Remarks <input type="text" name="REMARKS" /></label>
+            <button type="button" data-route="api/Checklist/SaveChecklist" data-body='{"OrgId":"{ORG_ID}","ReferenceKey":"{DOC_REFERENCE_KEY}","ChecklistKey":"{ORG_ID},{BRANCH_ID},{MAIN_PRODUCT_CODE},{TAKAFUL_TYPE},{DOCUMENT_TYPE},{DOCUMENT_NO},{RECORD_TYPE},{DOCUMENT_YEAR},{ISSUE_COUNT},{ENDORSEMENT_NO},{APPLICATION_ID},{SUB_PRODUCT_CODE}-MEMBER","Questions":[{"QUESTION_ID":"{QUESTION_ID}","ANSWER":"{ANSWER}","REMARKS":"{REMARKS}"}]}'>Save answer</button>
         </fieldset>
         <button type="button" data-route="api/ProposalEntry/GetPolicies" data-target="#detail">Get Policies</button>
         <button type="button" data-route="api/ProposalEntry/GetRECEIPT_NO" data-target="#detail">Get RECEIPT NO</button>
@@ -94,7 +215,7 @@
         <button type="button" data-route="api/ProposalEntry/DeleteRiderFromAlteration">Delete Rider From Alteration</button>
         <button type="button" data-route="api/ProposalEntry/DeleteUndoRiderFromAlteration">Delete Undo Rider From Alteration</button>
         <button type="button" data-route="api/ProposalEntry/RefreshIllustrationFromAlteration">Refresh Illustration From Alteration</button>
-        <button type="button" data-route="api/ProposalEntry/PostDocument">Post Document</button>
+        <button type="button" data-route="api/ProposalEntry/PostDocument" data-body='{"ORG_ID":"{ORG_ID}","BRANCH_ID":"{BRANCH_ID}","APPLICATION_ID":"{APPLICATION_ID}","REF_NO":"{DOC_REFERENCE_NO}","COLS":["ORG_ID","BRANCH_ID","MAIN_PRODUCT_CODE","SUB_PRODUCT_CODE","TAKAFUL_TYPE","DOCUMENT_TYPE","RECORD_TYPE","DOCUMENT_YEAR","ISSUE_COUNT","ENDORSEMENT_NO","APPLICATION_ID","DOCUMENT_NO"],"VALS":["{ORG_ID}","{BRANCH_ID}","{MAIN_PRODUCT_CODE}","{SUB_PRODUCT_CODE}","{TAKAFUL_TYPE}","{DOCUMENT_TYPE}","{RECORD_TYPE}","{DOCUMENT_YEAR}","{ISSUE_COUNT}","{ENDORSEMENT_NO}","{APPLICATION_ID}","{DOCUMENT_NO}"],"ParamsPost":{"o":"{ORG_ID}","p2":"{BRANCH_ID}","p3":"{MAIN_PRODUCT_CODE}","p12":"{SUB_PRODUCT_CODE}","p4":"{TAKAFUL_TYPE}","p5":"{DOCUMENT_TYPE}","p7":"{RECORD_TYPE}","p8":"{DOCUMENT_YEAR}","p9":"{ISSUE_COUNT}","p10":"{ENDORSEMENT_NO}","p11":"{APPLICATION_ID}","p6":"{DOCUMENT_NO}","p13":"{DOC_REFERENCE_NO}"}}'>Post Document</button>
         <button type="button" data-route="api/ProposalEntry/UpdateDispatchInformation">Update Dispatch Information</button>
         <button type="button" data-route="api/ProposalEntry/UpdateBankRepresentativeInformation">Update Bank Representative Information</button>
         <button type="button" data-route="api/ProposalEntry/GetBankRepresentativeHistory" data-target="#detail">Get Bank Representative History</button>
@@ -104,9 +225,9 @@
         <button type="button" data-route="api/ProposalEntry/SaveForwardForRBH">Save Forward For RBH</button>
         <button type="button" data-route="api/ProposalEntry/UnWaiveInstallment">Un Waive Installment</button>
         <button type="button" data-route="api/ProposalEntry/WaiveInstallment">Waive Installment</button>
-        <button type="button" data-route="api/ProposalEntry/LockDocument">Lock Document</button>
+        <button type="button" data-route="api/ProposalEntry/LockDocument" data-body='{"ORG_ID":"{ORG_ID}","BRANCH_ID":"{BRANCH_ID}","APPLICATION_ID":"{APPLICATION_ID}","REF_NO":"{DOC_REFERENCE_NO}","COLS":["ORG_ID","BRANCH_ID","MAIN_PRODUCT_CODE","SUB_PRODUCT_CODE","TAKAFUL_TYPE","DOCUMENT_TYPE","RECORD_TYPE","DOCUMENT_YEAR","ISSUE_COUNT","ENDORSEMENT_NO","APPLICATION_ID","DOCUMENT_NO"],"VALS":["{ORG_ID}","{BRANCH_ID}","{MAIN_PRODUCT_CODE}","{SUB_PRODUCT_CODE}","{TAKAFUL_TYPE}","{DOCUMENT_TYPE}","{RECORD_TYPE}","{DOCUMENT_YEAR}","{ISSUE_COUNT}","{ENDORSEMENT_NO}","{APPLICATION_ID}","{DOCUMENT_NO}"],"ParamsPost":{"o":"{ORG_ID}","p2":"{BRANCH_ID}","p3":"{MAIN_PRODUCT_CODE}","p12":"{SUB_PRODUCT_CODE}","p4":"{TAKAFUL_TYPE}","p5":"{DOCUMENT_TYPE}","p7":"{RECORD_TYPE}","p8":"{DOCUMENT_YEAR}","p9":"{ISSUE_COUNT}","p10":"{ENDORSEMENT_NO}","p11":"{APPLICATION_ID}","p6":"{DOCUMENT_NO}","p13":"{DOC_REFERENCE_NO}"}}'>Lock Document</button>
         <button type="button" data-route="api/ProposalEntry/CancelDocument">Cancel Document</button>
-        <button type="button" data-route="api/ProposalEntry/PostPolicy">Post Policy</button>
+        <button type="button" data-route="api/ProposalEntry/PostPolicy" data-body='{"ORG_ID":"{ORG_ID}","BRANCH_ID":"{BRANCH_ID}","APPLICATION_ID":"{APPLICATION_ID}","REF_NO":"{DOC_REFERENCE_NO}","COLS":["ORG_ID","BRANCH_ID","MAIN_PRODUCT_CODE","SUB_PRODUCT_CODE","TAKAFUL_TYPE","DOCUMENT_TYPE","RECORD_TYPE","DOCUMENT_YEAR","ISSUE_COUNT","ENDORSEMENT_NO","APPLICATION_ID","DOCUMENT_NO"],"VALS":["{ORG_ID}","{BRANCH_ID}","{MAIN_PRODUCT_CODE}","{SUB_PRODUCT_CODE}","{TAKAFUL_TYPE}","{DOCUMENT_TYPE}","{RECORD_TYPE}","{DOCUMENT_YEAR}","{ISSUE_COUNT}","{ENDORSEMENT_NO}","{APPLICATION_ID}","{DOCUMENT_NO}"],"ParamsPost":{"o":"{ORG_ID}","p2":"{BRANCH_ID}","p3":"{MAIN_PRODUCT_CODE}","p12":"{SUB_PRODUCT_CODE}","p4":"{TAKAFUL_TYPE}","p5":"{DOCUMENT_TYPE}","p7":"{RECORD_TYPE}","p8":"{DOCUMENT_YEAR}","p9":"{ISSUE_COUNT}","p10":"{ENDORSEMENT_NO}","p11":"{APPLICATION_ID}","p6":"{DOCUMENT_NO}","p13":"{DOC_REFERENCE_NO}"}}'>Post Policy</button>
         <button type="button" data-route="api/ProposalEntry/BulkPostingPolicy">Bulk Posting Policy</button>
         <button type="button" data-route="api/ProposalEntry/ReviseProposalFromUnderwriting">Revise Proposal From Underwriting</button>
         <button type="button" data-route="api/ProposalEntry/ReviseProposalFromDocEntry">Revise Proposal From Doc Entry</button>

@@ -11,8 +11,8 @@
 //        row's detail is then read from that route and fills the fields too
 //   <button type="button" data-clear>               empties the fields
 // A route may hold {FIELD}: the field's value goes there; lists and selects whose route holds {FIELD} load again
-// when that field changes. Sources load by GET unless data-method="post" (then the fields go as JSON, or the
-// JSON of data-body='{"p1":"{FIELD}"}' with the {FIELD} values put in; buttons take data-body too).
+// when that field changes or a row fills it. Sources load by GET unless data-method="post" (then the fields go as
+// JSON, or the JSON of data-body='{"p1":"{FIELD}"}' with the {FIELD} values put in; buttons take data-body too).
 // With a file chosen in an <input type="file">, a route gets the fields and files as multipart form data.
 // The answer shows in the screen's [data-message] element: the code's own message or its error text.
 // The generic save routes (api/DB/SaveDataSecure, UpdateDataSecure, DeleteDataSecure) read parallel lists:
@@ -126,7 +126,7 @@
     }
 
     function fill(screen, row) {
-        var lower = {};
+        var lower = {}, changed = [];
         Object.keys(row).forEach(function (k) { lower[k.toLowerCase()] = row[k]; });
         fields(screen).forEach(function (f) {
             var v = lower[f.name.toLowerCase()];
@@ -136,8 +136,9 @@
             if (/^\d{4}-\d\d-\d\dT/.test(v) && f.type === "date") v = v.substring(0, 10);
             else if (/^\d{4}-\d\d-\d\dT/.test(v) && lower[f.name.toLowerCase() + "_disp"]) v = text(lower[f.name.toLowerCase() + "_disp"]);
             if (f.type === "checkbox" || f.type === "radio") f.checked = f.value === v;
-            else f.value = v;
+            else if (f.value !== v) { f.value = v; changed.push(f.name); }
         });
+        if (changed.length) sources(screen, changed);
     }
 
     function load(screen, el) {
@@ -187,10 +188,11 @@
         return s.replace(/[&<>"]/g, function (c) { return { "&": "&amp;", "<": "&lt;", ">": "&gt;", "\"": "&quot;" }[c]; });
     }
 
+    // Loads the sources, or those whose route or body holds one of the changed fields (a name or a list of names).
     function sources(screen, changed) {
         return Promise.all(Array.prototype.map.call(screen.querySelectorAll("[data-source]"), function (el) {
             var src = el.getAttribute("data-source") + (el.getAttribute("data-body") || "");
-            if (changed === undefined || src.indexOf("{" + changed + "}") >= 0) return load(screen, el);
+            if (changed === undefined || [].concat(changed).some(function (n) { return src.indexOf("{" + n + "}") >= 0; })) return load(screen, el);
         }));
     }
 

@@ -1,0 +1,47 @@
+-- The proposal entry screen's tabs (DocIssuance/ProposalEntry.aspx) on plan 1301 of organisation 1: the lookups
+-- its selects read and the medical questionnaire whose answers the proposal's lock asks for
+-- (PostingServiceILAS.LockDocument: a communication channel in the contact, CHECKLIST_ANSWERS_T of the member).
+
+-- Reserve words the tabs' child classes read (BriroTo.GetReserveWord throws when one is missing): the occupation's
+-- income source checks off, the beneficiary's CNIC check on (as BENEFICIARY_CNIC_MANDATORY for the lock).
+insert into sm_application_config_t (config_name, config_value)
+select w.n, w.v from (values ('VALIDATE_INCOME_SOURCE', 'N'), ('CNIC_MAND_ON_BENEFICIARY', 'Y')) w(n, v)
+ where not exists (select 1 from sm_application_config_t c where c.config_name = w.n);
+
+-- General parameters: the contact's communication channel (ILAS application, 13; the code checks E and B for an
+-- e-mail) and the address type (the general parameter application, 12; the proposal's address list joins it).
+create function pg_temp.proposal_setup(p_app numeric, p_name varchar, p_rows varchar) returns void language plpgsql as $$
+declare
+    v_setup numeric;
+    v_item  varchar;
+    v_n     numeric := 0;
+begin
+    if exists (select 1 from gen_param_setuphd_t where org_id = 1 and application_id = p_app and setup_name = p_name) then
+        return;
+    end if;
+    select coalesce(max(setup_id), 0) + 1 into v_setup from gen_param_setuphd_t where org_id = 1 and application_id = p_app;
+    insert into gen_param_setuphd_t (org_id, application_id, setup_id, setup_name, active) values (1, p_app, v_setup, p_name, 'Y');
+    foreach v_item in array string_to_array(p_rows, '|') loop
+        v_n := v_n + 1;
+        insert into gen_param_setup_dtl_t (org_id, application_id, setup_id, code, abbreviation, description, active, display_order)
+        values (1, p_app, v_setup, v_n, split_part(v_item, '=', 1), split_part(v_item, '=', 2), 'Y', v_n);
+    end loop;
+end $$;
+
+select pg_temp.proposal_setup(13, 'COMMUNICATION CHANNEL', 'S=SMS|E=E-mail|B=Both');
+select pg_temp.proposal_setup(12, 'ADDRESS TYPE', '1=Home|2=Office');
+
+-- The member's medical questionnaire (question type MEDICAL, as the screen asks api/Checklist/GetChecklist for it):
+-- one factor and one question, on plan 13/1301.
+insert into pf_risk_profile_factor_t (org_id, factor_id, factor_desc, active, display_order)
+select 1, coalesce(max(factor_id), 0) + 1, 'Medical', 'Y', 1 from pf_risk_profile_factor_t
+having not exists (select 1 from pf_risk_profile_factor_t where org_id = 1 and factor_desc = 'Medical');
+insert into pf_risk_prof_question_setup_t (org_id, question_id, question_desc, question_type, risk_profile_factor_id, active, display_order)
+select 1, coalesce(max(q.question_id), 0) + 1, 'Are you in good health and free of any illness or treatment?', 'MEDICAL',
+       (select factor_id from pf_risk_profile_factor_t where org_id = 1 and factor_desc = 'Medical'), 'Y', 1
+  from pf_risk_prof_question_setup_t q
+having not exists (select 1 from pf_risk_prof_question_setup_t where org_id = 1 and question_type = 'MEDICAL');
+insert into glas_sub_prod_questions_t (org_id, main_product_code, sub_product_code, question_id, question_type, display_order, created_by, creation_date)
+select 1, 13, 1301, question_id, 'MEDICAL', 1, 'seed', localtimestamp(0) from pf_risk_prof_question_setup_t
+ where org_id = 1 and question_type = 'MEDICAL'
+   and not exists (select 1 from glas_sub_prod_questions_t where org_id = 1 and sub_product_code = 1301 and question_type = 'MEDICAL');

@@ -1,6 +1,6 @@
 #!/usr/bin/env bash
 # Starts the program here: the database (db/setup.sh: creates it, loads schema and seed when missing), the build,
-# fastcgi-mono-server4 behind nginx on http://127.0.0.1:8080/ and a local SMTP sink on 127.0.0.1:1025.
+# fastcgi-mono-server4 behind nginx on http://127.0.0.1:8080/ (and HTTPS on the same port) and a local SMTP sink on 127.0.0.1:1025.
 # Logs and pids go to run/. `./start.sh stop` stops what it started.
 set -euo pipefail
 top=$(cd "$(dirname "$0")" && pwd)
@@ -29,7 +29,17 @@ if [ "${1:-}" = "stop" ]; then
 fi
 
 stop
-mkdir -p "$run" /tmp/welnelix/logs "$web/PF_Uploads"  # PF_Uploads: where the app writes its exports (not in git)
+# PF_Uploads: where the app writes its exports (not in git); report_bundles/Temp: the REPORT_BUNDLE_PATH folder
+# (seed) that api/Illustration/GetReportPDF writes into without making it
+mkdir -p "$run" /tmp/welnelix/logs "$web/PF_Uploads" /tmp/welnelix/report_bundles/Temp
+
+# The HTTPS certificate of host/nginx.conf (the code fetches its own report pages over HTTPS), made once, and
+# trusted by Mono (its machine store, so as root).
+if [ ! -f "$run/host.crt" ]; then
+    openssl req -x509 -newkey rsa:2048 -nodes -days 3650 -subj /CN=127.0.0.1 -addext "subjectAltName=IP:127.0.0.1,DNS:127.0.0.1,DNS:localhost" \
+        -keyout "$run/host.key" -out "$run/host.crt" 2>/dev/null
+fi
+cert-sync --quiet "$run/host.crt"
 
 if [ -f db/setup.sh ]; then
     echo "== database"

@@ -150,6 +150,26 @@ namespace FenleRex.Tests
             Assert.Equal("Unable to Convert Ref No. " + q.Ref + ", No Benefits Found", Host.Message(Host.Post(http, "api/DocumentEntry/ConvertToPolicy", q.Posting(new { COVER_TYPE = "WD" }))));
         }
 
+        /// <summary>
+        /// The calculation process answers at once and hands the document to the integration service (stubs/IntegrationService),
+        /// which runs the group life calculation and logs the run: the member's benefit then shows 1,250 (500,000 at 2.5 per thousand).
+        /// </summary>
+        [Fact]
+        public void Calculation_process_calculates_the_members_contribution_and_logs_its_run()
+        {
+            var http = Host.BearerClient();
+            var p = NewDoc(http, "P", true);
+            Assert.Equal("Calculation Process Executed Successfully", Host.Message(Host.Post(http, "api/DocumentEntry/RunCalculationProcess",
+                new { Org = 1, ApplicationId = 11, BranchId = 1, RefNo = p.Ref, Issue_Count = p.Issue })));
+            string status = null;
+            for (int i = 0; i < 120 && status == null; i++, System.Threading.Thread.Sleep(1000))
+                status = Db.Scalar("select status_message from tk_run_calculation_logs_t where sub_product_code = :S and process_end_date is not null", new OracleParameter("S", p.Sub));
+            Assert.Equal("success", status);
+            var member = p.Params();
+            member["p13"] = "1";
+            Assert.Equal(1250m, (decimal)Rows(Host.Post(http, "api/DocumentEntry/GetDocInsuredBenefits", member)).Single()["GROSS_CONTRIBUTION"]);
+        }
+
         /// <summary>A quotation is copied and revised: each gives a new reference number with the document's rows.</summary>
         [Theory]
         [InlineData("api/DocumentEntry/CopyDocument")]

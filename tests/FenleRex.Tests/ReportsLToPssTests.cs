@@ -187,8 +187,11 @@ namespace FenleRex.Tests
         {
             InsertGroupPolicy();
             string html = Report("Reports/ListofCMContributionWise/ListofCMContributionWise.aspx", true, "OrgId", "1", "AppId", "11", "MasterRef", "{T}-POL",
-                "IC", "1", "EndorsementNo", "All", "Branch", "0", "BranchName", "", "ItemNo", "0", "DateFrom", Day(-70, "dd/MM/yyyy"), "DateTo", Day(0, "dd/MM/yyyy"));
+                "IC", "1", "EndorsementNo", "All", "Branch", "0", "BranchName", "", "ItemNo", "1", "DateFrom", Day(-70, "dd/MM/yyyy"), "DateTo", Day(0, "dd/MM/yyyy"));
             Assert.Contains("HeaderDetails (2 rows)", html);
+            // the grand total of the member's policy: 1,500 and 1,700
+            Assert.Contains("GrandTotal (1 row)", html);
+            Assert.Contains(">3200<", html);
             Assert.Contains(tag + " Branch" + Day(-60, "dd-MMM-yyyy"), html);
             Assert.Contains(tag + " Branch" + Day(-30, "dd-MMM-yyyy"), html);
             Assert.Contains("Sub-report (BranchName = " + tag + " Branch", html);

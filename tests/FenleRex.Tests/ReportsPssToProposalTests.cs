@@ -42,6 +42,7 @@ namespace FenleRex.Tests
             Db.Execute("delete from AM_AGENT_T where AGENT_NAME like :T", t());
             Db.Execute("delete from AM_DISTRIBUTION_CHANNEL_T where CHANNEL_NAME like :T", t());
             Db.Execute("delete from AM_AGENT_CHANNEL_MODEL_T where CREATED_BY like :T", t());
+            Db.Execute("delete from AM_AGENT_CHANNEL_T where AGENT_ID = :C", c());
             Db.Execute("delete from AM_LEVEL_CHANNEL_MODEL_T where LEVEL_CHANGE_ID = :C", c());
             Db.Execute("delete from AM_AGENT_LEVEL_CHANGE_T where LEVEL_CHANGE_ID = :C", c());
             Db.Execute("delete from AM_PARTNER_T where PARTNER_NAME like :T", t());
@@ -276,7 +277,9 @@ namespace FenleRex.Tests
         public void PolicyActivationReportShowsTheAgentsPolicies()
         {
             InsertOrg5Policies();
-            string page = Get("Reports/PolicyActivationReport/PolicyActivationReport.aspx", "OrgId=5", "CHANNEL_ID=0", "AGENT_ID=" + code, "GDH_DOC_REFERENCE_NO=All",
+            // the agent's channel, chosen on the parameter page
+            Db.Execute("insert into AM_AGENT_CHANNEL_T (ORG_ID, AGENT_ID, CHANNEL_ID) values (5, :A, :C)", new OracleParameter("A", code), new OracleParameter("C", code));
+            string page = Get("Reports/PolicyActivationReport/PolicyActivationReport.aspx", "OrgId=5", "CHANNEL_ID=" + code, "AGENT_ID=" + code, "GDH_DOC_REFERENCE_NO=All",
                 "DateFrom=" + Day(-56, "dd-MMM-yyyy"), "DateTo=" + Day(-54, "dd-MMM-yyyy"), "CHANNEL_NAME=", "AGENT_NAME=" + tag + " Agent");
             Assert.Contains("PolicyActivationReport (2 rows)", page);
             Assert.Contains(tag + "P1-POL", page);

@@ -46,9 +46,9 @@ namespace FenleRex.WelneLix.Reports.AnnextureReport
                 StringBuilder query = new StringBuilder(@" SELECT a.*,b.BENEFICIARY_NAME NAME_OF_BENEFICIARY2, ");
                 query.Append(@" c.FIRST_NAME  ||' '||c.MIDDLE_NAME||' '||c.LAST_NAME AS NAME_OF_INSURED2 ,");
                 query.Append(@" c.dob BIRTHDATE,d.DOC_REFERENCE_NO APPLICATION_NO2 FROM IL_DOC_CLIENT_ANNX_04_T a");
-                query.Append(@" left join IL_DOC_BENEFICIARY_T b ON (" + DocHeaderUtilityILAS.GetRelationWhere("a", "b"));
-                query.Append(@" left join IL_DOC_CLIENT_PERS_INFO_T c ON (" + DocHeaderUtilityILAS.GetRelationWhere("a", "c") + @" and c.CLIENT_CODE='" + ClientCode + "'");
-                query.Append(@" left join IL_DOC_HEADER_T d ON (" + DocHeaderUtilityILAS.GetRelationWhere("a", "d")
+                query.Append(@" left join IL_DOC_BENEFICIARY_T b ON " + DocHeaderUtilityILAS.GetRelationWhere("a", "b"));
+                query.Append(@" left join IL_DOC_CLIENT_PERS_INFO_T c ON " + DocHeaderUtilityILAS.GetRelationWhere("a", "c") + @" and c.CLIENT_CODE='" + ClientCode + "'");
+                query.Append(@" left join IL_DOC_HEADER_T d ON " + DocHeaderUtilityILAS.GetRelationWhere("a", "d")
                     + DB.GetWhereFromParamWithAlias(objDocHeader.GetWhereParams, "a"));
 
                 DataTable dt = DB.ExecuteQuery(query.ToString(), objDocHeader.GetWhereParams);

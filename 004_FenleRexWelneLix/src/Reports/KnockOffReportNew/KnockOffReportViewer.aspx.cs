@@ -307,7 +307,7 @@ namespace FenleRex.WelneLix.Reports.KnockOffReportNew
             sb.AppendLine("VHT.VOUCHER_REF_NO KNOCKOFF_VOUVHER_NUMBER,");
             sb.AppendLine("VDT.SL_CODE,");
             sb.AppendLine("VDT.INSTRUMENT_NUMBER,");
-            sb.AppendLine("TO_CHAR(VDT.INSTRUMENT_NUMBER,'DD/MM/YYYY') INSTRUMENT_DATE,");
+            sb.AppendLine("TO_CHAR(VDT.INSTRUMENT_DATE,'DD/MM/YYYY') INSTRUMENT_DATE,");
             sb.AppendLine("VDT.DEBIT_BASE_CURR+VDT.CREDIT_BASE_CURR AS INSTRUMENT_AMOUNT,");
             sb.AppendLine("'Paid' Status");
             sb.AppendLine("FROM GL_VOUCHER_HEADER_T VHT");

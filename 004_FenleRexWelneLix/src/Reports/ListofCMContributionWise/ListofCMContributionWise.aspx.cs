@@ -109,7 +109,9 @@ namespace FenleRex.WelneLix.Reports.ListofCMContributionWise
                 }
                 if (ItemNo != "0" && ItemNo != "")
                 {
-                    grandTotal = grandTotal + " and i.item_No='" + ItemNo + "'";
+                    grandTotal = grandTotal + " and exists (select 1 from GLAS_DOC_INSURED_ITEMS_T i where a.ORG_ID = i.ORG_ID and a.BRANCH_ID = i.BRANCH_ID and a.product_code = i.product_code and " +
+                        "a.sub_product_code = i.sub_product_code and a.takaful_type = i.takaful_type and a.document_type = i.document_type and a.record_type = i.record_type " +
+                        "and a.document_no = i.document_no and a.document_year = i.document_year and a.issue_count = i.issue_count and a.endorsement_no = i.endorsement_no and a.application_id = i.application_id and i.item_No='" + ItemNo + "')";
                 }
                 if (EndorsementNo != "0" && EndorsementNo != "All")
                 {

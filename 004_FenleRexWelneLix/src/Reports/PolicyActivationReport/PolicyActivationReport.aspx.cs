@@ -166,7 +166,7 @@ AND HD.POSTING_TAG = 'Y' AND HD.ENDORSEMENT_NO = 0  AND  HD.GDH_ISSUE_DATE BETWE
 
                 if (CHANNEL_ID != "0")
                 {
-                    Query += "and  CHANN.CHANNEL_ID='" + EscapeSql(CHANNEL_ID) + @"'";
+                    Query += "and exists (select 1 from AM_AGENT_CHANNEL_T CHANN where CHANN.ORG_ID = AGT.ORG_ID and CHANN.AGENT_ID = AGT.AGENT_ID and CHANN.CHANNEL_ID='" + EscapeSql(CHANNEL_ID) + @"')";
                 }
                 if (AGENT_ID != "0")
                 {

@@ -24,7 +24,7 @@ namespace FenleRex.WelneLix.Services.Reports
 
         public static ReportPDFFile GenerateIllustrationReportPDF(DocumentHeaderModelILAS model)
         {
-            Dictionary<string, string> Parameters = new Dictionary<string, string>();
+            Dictionary<string, string> Parameters = new Dictionary<string, string> { { "OrgId", model.OrgId.ToString() } };
 
             model.InsuType = "D";
             model.RecordType = "O";

@@ -134,7 +134,7 @@ string query_UAL, string WHEREDateFromProposal, string WHEREDateFrom, string WHE
                 query_UAL += @" i.STATUS_DESC MembershipStatus,
                         TO_CHAR(a.COMM_DATE, '" + EvteTec.DD_MON_YYYY_DASH + @"') RiskCommencementDate,
                                                 TO_CHAR(a.DOC_RECEIVE_DATE, '" + EvteTec.DD_MON_YYYY_DASH + @"') ReceiveDate,
-                                                TO_CHAR(a.RECEIVE_ACK_DATE, '" + EvteTec.DD_MON_YYYY_DASH + @"') AckDate,
+                                                TO_CHAR(max(a.RECEIVE_ACK_DATE), '" + EvteTec.DD_MON_YYYY_DASH + @"') AckDate,
                                                 a.consignment_no ConsignmentNumber, 
                                                 a.Master_ref_no AS MembershipNumber, ";
             }
@@ -150,8 +150,8 @@ string query_UAL, string WHEREDateFromProposal, string WHEREDateFrom, string WHE
                                 a.DOCUMENT_YEAR MembershipYear, 
                                 i.STATUS_DESC MembershipStatus,
                                 a.BASIC_CONTRIBUTION_MODAL AS BasicContribution,
-                                APRT5.PARTNER_REGION_NAME fpRegion,
-                                APBT5.PARTNER_BRANCH_NAME fpBranch,
+                                max(APRT5.PARTNER_REGION_NAME) fpRegion,
+                                max(APBT5.PARTNER_BRANCH_NAME) fpBranch,
                                 a.SUM_COVERED AS FaceValue, ";
             }
             if (ReportParam == "ISSUENCEREPORT" || ReportParam == "EM" || ReportParam == "NPR" || ReportParam == "PR")
@@ -476,54 +476,6 @@ string query_UAL, string WHEREDateFromProposal, string WHEREDateFrom, string WHE
                                         AND a.DOCUMENT_NO = IDCT.DOCUMENT_NO) 
                                 LEFT OUTER JOIN tk_branch_setup_t bs ON ( bs.ORG_ID = a.ORG_ID  AND bs.BRANCH_ID = a.BRANCH_ID ) ";
             }
-            else if (ReportParam == "PR Report")
-            {
-                query_UAL += @"LEFT OUTER JOIN IL_DOC_INSTALLMENTS_ALLOC_T xx ON 
-                                    (xx.ORG_ID=a.ORG_ID 
-                                        and xx.BRANCH_ID=a.BRANCH_ID 
-                                        and xx.MAIN_PRODUCT_CODE=a.MAIN_PRODUCT_CODE 
-                                        and xx.SUB_PRODUCT_CODE=a.SUB_PRODUCT_CODE 
-                                        and xx.TAKAFUL_TYPE=a.TAKAFUL_TYPE 
-                                        and xx.DOCUMENT_TYPE=a.DOCUMENT_TYPE 
-                                        and xx.RECORD_TYPE=a.RECORD_TYPE 
-                                        and xx.DOCUMENT_YEAR=a.DOCUMENT_YEAR 
-                                        and xx.ISSUE_COUNT=a.ISSUE_COUNT 
-                                        and xx.ENDORSEMENT_NO=a.ENDORSEMENT_NO 
-                                        and xx.APPLICATION_ID=a.APPLICATION_ID 
-                                        and xx.DOCUMENT_NO=a.DOCUMENT_NO)
-				               LEFT OUTER JOIN AM_CHANNEL_MODEL_T ch ON 
-                                    (ch.ORG_ID = a.ORG_ID 
-                                        AND ch.MODEL_ID = a.MODEL_ID 
-                                        AND ch.CHANNEL_ID = y.CHANNEL_ID)
-                                INNER JOIN IL_DOC_ALLOCATIONHD_T alloc ON 
-                                    (alloc.ORG_ID=a.ORG_ID 
-                                        and alloc.BRANCH_ID=a.BRANCH_ID 
-                                        and alloc.MAIN_PRODUCT_CODE=a.MAIN_PRODUCT_CODE 
-                                        and alloc.SUB_PRODUCT_CODE=a.SUB_PRODUCT_CODE 
-                                        and alloc.TAKAFUL_TYPE=a.TAKAFUL_TYPE 
-                                        and alloc.DOCUMENT_TYPE=a.DOCUMENT_TYPE 
-                                        and alloc.RECORD_TYPE=a.RECORD_TYPE 
-                                        and alloc.DOCUMENT_YEAR=a.DOCUMENT_YEAR 
-                                        and alloc.ISSUE_COUNT=a.ISSUE_COUNT 
-                                        and alloc.ENDORSEMENT_NO=a.ENDORSEMENT_NO 
-                                        and alloc.APPLICATION_ID=a.APPLICATION_ID 
-                                        and alloc.DOCUMENT_NO=a.DOCUMENT_NO)
-                                LEFT OUTER JOIN IL_DOC_STATUS_SETUP_T i ON
-								        (a.ORG_ID = i.ORG_ID
-		                                AND a.undwt_status = i.STATUS_CODE)
-                                LEFT OUTER JOIN  AM_PARTNER_T AMT5 ON
-	                                        (a.ORG_ID = amt5.ORG_ID
-	                                        AND AMT5.IS_PARTNER=0)  
-                        LEFT OUTER JOIN AM_PARTNER_BRANCHES_T apbt5 ON
-	                                        (amt5.ORG_ID = apbt5.ORG_ID
-	                                        AND amt5.partner_id = apbt5.partner_id
-	                                        AND APBT5.PARTNER_BRANCH_ID=j.AGENCY_BRANCH_ID)	                                        
-                        LEFT OUTER JOIN AM_PARTNER_REGION_T APRT5 ON
-	                                        (apbt5.ORG_ID = APRT5.ORG_ID
-		                                        AND apbt5.PARTNER_ID = APRT5.PARTNER_ID
-		                                        AND apbt5.GROUP_ID = APRT5.PARTNER_GROUP_ID
-		                                        AND apbt5.REGION_ID = APRT5.PARTNER_REGION_ID)";
-            }
             else if (ReportParam == "ISSUENCEREPORT" || ReportParam == "EM" || ReportParam == "NPR")
             {
                 query_UAL += @" 
@@ -798,6 +750,55 @@ string query_UAL, string WHEREDateFromProposal, string WHEREDateFrom, string WHE
                                 LEFT OUTER JOIN IL_CBC_STATUS_SETUP_T CBC1 ON
 	                                CBC.ORG_ID = CBC1.ORG_ID
 	                                AND CBC.CBC_STATUS_CODE = CBC1.STATUS_ID ";
+            // after the joins above, as its own joins read their y and j
+            if (ReportParam == "PR Report")
+            {
+                query_UAL += @"LEFT OUTER JOIN IL_DOC_INSTALLMENTS_ALLOC_T xx ON 
+                                    (xx.ORG_ID=a.ORG_ID 
+                                        and xx.BRANCH_ID=a.BRANCH_ID 
+                                        and xx.MAIN_PRODUCT_CODE=a.MAIN_PRODUCT_CODE 
+                                        and xx.SUB_PRODUCT_CODE=a.SUB_PRODUCT_CODE 
+                                        and xx.TAKAFUL_TYPE=a.TAKAFUL_TYPE 
+                                        and xx.DOCUMENT_TYPE=a.DOCUMENT_TYPE 
+                                        and xx.RECORD_TYPE=a.RECORD_TYPE 
+                                        and xx.DOCUMENT_YEAR=a.DOCUMENT_YEAR 
+                                        and xx.ISSUE_COUNT=a.ISSUE_COUNT 
+                                        and xx.ENDORSEMENT_NO=a.ENDORSEMENT_NO 
+                                        and xx.APPLICATION_ID=a.APPLICATION_ID 
+                                        and xx.DOCUMENT_NO=a.DOCUMENT_NO)
+				               LEFT OUTER JOIN AM_CHANNEL_MODEL_T ch ON 
+                                    (ch.ORG_ID = a.ORG_ID 
+                                        AND ch.MODEL_ID = a.MODEL_ID 
+                                        AND ch.CHANNEL_ID = y.CHANNEL_ID)
+                                INNER JOIN IL_DOC_ALLOCATIONHD_T alloc ON 
+                                    (alloc.ORG_ID=a.ORG_ID 
+                                        and alloc.BRANCH_ID=a.BRANCH_ID 
+                                        and alloc.MAIN_PRODUCT_CODE=a.MAIN_PRODUCT_CODE 
+                                        and alloc.SUB_PRODUCT_CODE=a.SUB_PRODUCT_CODE 
+                                        and alloc.TAKAFUL_TYPE=a.TAKAFUL_TYPE 
+                                        and alloc.DOCUMENT_TYPE=a.DOCUMENT_TYPE 
+                                        and alloc.RECORD_TYPE=a.RECORD_TYPE 
+                                        and alloc.DOCUMENT_YEAR=a.DOCUMENT_YEAR 
+                                        and alloc.ISSUE_COUNT=a.ISSUE_COUNT 
+                                        and alloc.ENDORSEMENT_NO=a.ENDORSEMENT_NO 
+                                        and alloc.APPLICATION_ID=a.APPLICATION_ID 
+                                        and alloc.DOCUMENT_NO=a.DOCUMENT_NO)
+                                LEFT OUTER JOIN IL_DOC_STATUS_SETUP_T i ON
+								        (a.ORG_ID = i.ORG_ID
+		                                AND a.undwt_status = i.STATUS_CODE)
+                                LEFT OUTER JOIN  AM_PARTNER_T AMT5 ON
+	                                        (a.ORG_ID = amt5.ORG_ID
+	                                        AND AMT5.IS_PARTNER=0)  
+                        LEFT OUTER JOIN AM_PARTNER_BRANCHES_T apbt5 ON
+	                                        (amt5.ORG_ID = apbt5.ORG_ID
+	                                        AND amt5.partner_id = apbt5.partner_id
+	                                        AND APBT5.PARTNER_BRANCH_ID=j.AGENCY_BRANCH_ID)	                                        
+                        LEFT OUTER JOIN AM_PARTNER_REGION_T APRT5 ON
+	                                        (apbt5.ORG_ID = APRT5.ORG_ID
+		                                        AND apbt5.PARTNER_ID = APRT5.PARTNER_ID
+		                                        AND apbt5.GROUP_ID = APRT5.PARTNER_GROUP_ID
+		                                        AND apbt5.REGION_ID = APRT5.PARTNER_REGION_ID)";
+            }
 
             if (ReportParam == "SD")
             {

@@ -34,9 +34,10 @@ stop
 mkdir -p "$run" /tmp/welnelix/logs "$web/PF_Uploads" /tmp/welnelix/report_bundles/Temp
 
 # The HTTPS certificate of host/nginx.conf (the code fetches its own report pages over HTTPS), made once, and
-# trusted by Mono (its machine store, so as root).
+# trusted by Mono (its machine store, so as root). Its subject names the moment it was made, so that a certificate of
+# another checkout on this machine, trusted before, doesn't stand for it in the check.
 if [ ! -f "$run/host.crt" ]; then
-    openssl req -x509 -newkey rsa:2048 -nodes -days 3650 -subj /CN=127.0.0.1 -addext "subjectAltName=IP:127.0.0.1,DNS:127.0.0.1,DNS:localhost" \
+    openssl req -x509 -newkey rsa:2048 -nodes -days 3650 -subj "/CN=127.0.0.1/O=FenleRex host $(date +%s%N)" -addext "subjectAltName=IP:127.0.0.1,DNS:127.0.0.1,DNS:localhost" \
         -keyout "$run/host.key" -out "$run/host.crt" 2>/dev/null
 fi
 cert-sync --quiet "$run/host.crt"

@@ -136,16 +136,6 @@ namespace FenleRex.Tests
                 new OracleParameter("D", docNo), new OracleParameter("B", benefit), new OracleParameter("S", sumAssured));
         }
 
-        /// <summary>
-        /// A free document number of organisation 1's year 2026 in the table: 6 digits, as the code numbers the year's
-        /// documents (max + 1, cut to 6 digits), above the highest.
-        /// </summary>
-        static string FreeDocNo(string table)
-        {
-            return (Convert.ToInt32(Db.Scalar("select nvl(max(to_number(document_no)), 0) from " + table + " where org_id = 1 and document_year = '2026' " +
-                "and document_no ~ '^[0-9]{1,6}$'")) + new Random().Next(10, 100)).ToString("D6");
-        }
-
         static void DropPolicy(string docNo)
         {
             foreach (var table in new[] { "tk_doc_header_t", "glas_doc_insured_items_t", "glas_doc_benefit_t", "glas_doc_insured_benefit_t" })
@@ -162,7 +152,7 @@ namespace FenleRex.Tests
         public void Claim_is_registered_against_a_policy_processed_and_shows_status_and_amounts()
         {
             var http = Client(Claims);
-            string policy = Unique("GLP-"), doc = FreeDocNo("tk_doc_header_t");
+            string policy = Unique("GLP-"), doc = Db.FreeDocNo("tk_doc_header_t");
             NewPolicy(policy, doc, 1, 20000);
             string ev = DateTime.Today.AddDays(-10).ToString("dd/MM/yyyy"), rep = DateTime.Today.AddDays(-2).ToString("dd/MM/yyyy");
             string page = Host.OpenPage(http, "ClaimEntity/ClaimRegistration.aspx");
@@ -224,7 +214,7 @@ namespace FenleRex.Tests
         public void IL_claim_is_registered_against_a_posted_policy_processed_and_shows_status_and_amounts()
         {
             var http = Client(Claims);
-            string doc = FreeDocNo("il_doc_header_t"), policy = "ILP/" + doc + "/2026";
+            string doc = Db.FreeDocNo("il_doc_header_t"), policy = "ILP/" + doc + "/2026";
             var key = new[] { new OracleParameter("D", doc), new OracleParameter("P", policy), new OracleParameter("F", DateTime.Today.AddDays(-200)) };
             Db.Execute("insert into il_doc_header_t (org_id, branch_id, application_id, main_product_code, sub_product_code, takaful_type, document_type, document_no, document_year, " +
                 "record_type, issue_count, endorsement_no, master_ref_no, doc_reference_no, undwt_status, posting_tag, comm_date, issue_date, policy_term, client_code) " +

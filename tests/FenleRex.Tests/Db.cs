@@ -31,6 +31,16 @@ namespace FenleRex.Tests
 
         public static int Execute(string sql, params OracleParameter[] p) { return DB.ExecuteDML(sql, p); }
 
+        /// <summary>
+        /// A free document number of organisation 1's year 2026 in the table: 6 digits, as the code numbers the year's
+        /// documents (max + 1, cut to 6 digits), above the highest.
+        /// </summary>
+        public static string FreeDocNo(string table)
+        {
+            return (Convert.ToInt32(Scalar("select nvl(max(to_number(document_no)), 0) from " + table + " where org_id = 1 and document_year = '2026' " +
+                "and document_no ~ '^[0-9]{1,6}$'")) + new Random().Next(10, 100)).ToString("D6");
+        }
+
         /// <summary>A user who meets every sign-in check; a test then spoils the one it tries.</summary>
         public static string NewUser(string password)
         {

@@ -64,8 +64,7 @@ namespace FenleRex.Tests
             public readonly string DocNo, DocType, RefNo, Key, Cnic = "42101" + new Random().Next(10000000, 99999999);
             public Policy(int status = 8, string commDate = "14-01-2026", string docType = "P")
             {
-                DocNo = (Convert.ToInt32(Db.Scalar("select nvl(max(to_number(DOCUMENT_NO)), 0) from IL_DOC_HEADER_T where ORG_ID = 1 and DOCUMENT_YEAR = '2026' " +
-                    "and DOCUMENT_NO ~ '^[0-9]{1,6}$'")) + new Random().Next(1, 100)).ToString("D6");
+                DocNo = Db.FreeDocNo("IL_DOC_HEADER_T");
                 DocType = docType;
                 Made.Add(this);
                 RefNo = "ILP-" + DocNo;

@@ -19,5 +19,9 @@ create table ghas_doc_benefit_fam_limit_t (
     document_year      varchar,
     issue_count        varchar,
     endorsement_no     numeric,
-    application_id     varchar
+    application_id     varchar,
+    created_by         varchar,
+    creation_date      timestamp(0),
+    last_updated_by    varchar,
+    last_update_date   timestamp(0)
 );

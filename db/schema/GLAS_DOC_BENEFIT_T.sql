@@ -64,5 +64,7 @@ create table glas_doc_benefit_t (
     volume_discount         varchar,
     waiting_period_days     numeric,
     created_by              varchar,
-    creation_date           timestamp(0)
+    creation_date           timestamp(0),
+    last_updated_by         varchar,
+    last_update_date        timestamp(0)
 );

@@ -99,6 +99,14 @@ select 1, 1, 'Course feedback' where not exists (select 1 from lms_feedback_head
 insert into lm_leavetype_t (org_id, leavetype_id, name, type, applicability, frequency, min_leaves, max_leaves, created_by, creation_date)
 select 1, 1, 'Annual Leave', 'AL', 'ANMDOJ', 'Y', 1, 30, 'seed', localtimestamp(0)
  where not exists (select 1 from lm_leavetype_t where org_id = 1 and leavetype_id = 1);
+-- The open leave policy and its count of the annual leave: the leave balance (LeaveCountService.GetLeaveBalanceForCard)
+-- lists the types mapped in the policy without DATE_TO, and approving annual leave reads its count (no screen maps a type).
+insert into leave_policy (org_id, application_id, leave_policy_id, policy_name, description, date_from, created_by, creation_date)
+select 1, '22', '1', 'Standard', 'Leave policy', timestamp '2020-01-01 00:00:00', 'seed', localtimestamp(0)
+ where not exists (select 1 from leave_policy where org_id = 1);
+insert into leave_policy_mapping_t (org_id, leave_policy_id, leave_type, leave_count, created_by, creation_date)
+select 1, '1', '1', 20, 'seed', localtimestamp(0)
+ where not exists (select 1 from leave_policy_mapping_t where org_id = 1 and leave_type = '1');
 
 -- The admin's supervisor, who approves the admin's leave and loan requests (the leave hierarchy walks
 -- ASSIGNMENTS.SUPERVISORNO up from the requester).

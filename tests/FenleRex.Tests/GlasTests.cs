@@ -76,7 +76,7 @@ namespace FenleRex.Tests
         /// <summary>
         /// Enters a group life document of the given type through the document entry's save (the generic secure save with the
         /// document's child class), for a client and sub product of its own; with cover, it gets a basic benefit at 2.5 per
-        /// thousand and one member of sum insured 500,000.
+        /// thousand (through the generic secure save with the benefit's child class) and one member of sum insured 500,000.
         /// </summary>
         static Doc NewDoc(HttpClient http, string type, bool cover)
         {
@@ -103,8 +103,14 @@ namespace FenleRex.Tests
             Assert.Equal("Ref No. " + d.Ref + " Created Successfully", saved);
             if (cover)
             {
-                Db.Execute("insert into glas_doc_benefit_t (" + d.InsertCols + ", benefit_code, benefit_type, age_from, age_to, treaty_detail_code, treaty_type, " +
-                    "net_rate, gross_rate, sum_insured_basis, salary_factor, free_cover_limit) values (" + d.InsertVals + ", 1, 'B', 18, 64, '1', 'F', 2, 2.5, 1, 10, 1000000)");
+                Assert.Equal("Record Saved Successfully", Host.Message(Host.Post(http, "api/DB/SaveDataSecure", new
+                {
+                    TableName = FenleRex.DordaTia.Utils.ZealEncryption.Encrypt("GLAS_DOC_BENEFIT_T"),
+                    child_class = FenleRex.DordaTia.Utils.ZealEncryption.Encrypt("FenleRex.WelneLix.Services.DBServiceDocBenefitChild"),
+                    Columns = KeyCols.Concat(new[] { "BENEFIT_CODE", "BENEFIT_TYPE", "AGE_FROM", "AGE_TO", "TREATY_DETAIL_CODE", "TREATY_TYPE", "NET_RATE", "GROSS_RATE",
+                        "SUM_INSURED_BASIS", "SALARY_FACTOR", "FREE_COVER_LIMIT" }),
+                    Values = d.Vals.Concat(new[] { "1", "B", "18", "64", "1", "F", "2", "2.5", "1", "10", "1000000" })
+                })));
                 Db.Execute("insert into glas_doc_insured_items_t (" + d.InsertCols + ", item_no, first_name, age, gender, sum_insured, salary, date_of_birth, cnic_no) " +
                     "values (" + d.InsertVals + ", 1, 'Member One', 40, 'M', 500000, 50000, date '1986-01-01', :C)", new OracleParameter("C", "35201" + Digits(8)));
                 Db.Execute("insert into glas_sub_prod_benefit_map_t (org_id, main_product_code, sub_product_code, benefit_code, display_order) values (1, 11, :S, 1, 1)",
@@ -152,22 +158,33 @@ namespace FenleRex.Tests
 
         /// <summary>
         /// The calculation process answers at once and hands the document to the integration service (stubs/IntegrationService),
-        /// which runs the group life calculation and logs the run: the member's benefit then shows 1,250 (500,000 at 2.5 per thousand).
+        /// which runs the group life calculation and logs the run: the member's benefit then shows 1,250 (500,000 at 2.5 per thousand);
+        /// the document's rows, its sub product and its client are deleted again.
         /// </summary>
         [Fact]
         public void Calculation_process_calculates_the_members_contribution_and_logs_its_run()
         {
             var http = Host.BearerClient();
             var p = NewDoc(http, "P", true);
-            Assert.Equal("Calculation Process Executed Successfully", Host.Message(Host.Post(http, "api/DocumentEntry/RunCalculationProcess",
-                new { Org = 1, ApplicationId = 11, BranchId = 1, RefNo = p.Ref, Issue_Count = p.Issue })));
-            string status = null;
-            for (int i = 0; i < 120 && status == null; i++, System.Threading.Thread.Sleep(1000))
-                status = Db.Scalar("select status_message from tk_run_calculation_logs_t where sub_product_code = :S and process_end_date is not null", new OracleParameter("S", p.Sub));
-            Assert.Equal("success", status);
-            var member = p.Params();
-            member["p13"] = "1";
-            Assert.Equal(1250m, (decimal)Rows(Host.Post(http, "api/DocumentEntry/GetDocInsuredBenefits", member)).Single()["GROSS_CONTRIBUTION"]);
+            try
+            {
+                Assert.Equal("Calculation Process Executed Successfully", Host.Message(Host.Post(http, "api/DocumentEntry/RunCalculationProcess",
+                    new { Org = 1, ApplicationId = 11, BranchId = 1, RefNo = p.Ref, Issue_Count = p.Issue })));
+                string status = null;
+                for (int i = 0; i < 120 && status == null; i++, System.Threading.Thread.Sleep(1000))
+                    status = Db.Scalar("select status_message from tk_run_calculation_logs_t where sub_product_code = :S and process_end_date is not null", new OracleParameter("S", p.Sub));
+                Assert.Equal("success", status);
+                var member = p.Params();
+                member["p13"] = "1";
+                Assert.Equal(1250m, (decimal)Rows(Host.Post(http, "api/DocumentEntry/GetDocInsuredBenefits", member)).Single()["GROSS_CONTRIBUTION"]);
+            }
+            finally
+            {
+                foreach (string table in new[] { "tk_doc_header_t", "glas_doc_benefit_t", "glas_doc_insured_items_t", "glas_doc_insured_benefit_t", "glas_doc_installments_t",
+                    "glas_doc_item_installments_t", "glas_doc_item_benefit_instmt_t", "glas_doc_item_branch_instmt_t", "tk_run_calculation_logs_t", "glas_sub_prod_benefit_map_t", "glas_sub_product_setup_t" })
+                    Db.Execute("delete from " + table + " where org_id = 1 and sub_product_code = :S", new OracleParameter("S", p.Sub));
+                Db.Execute("delete from glas_client_setup_t where org_id = 1 and client_code = :C", new OracleParameter("C", p.Client));
+            }
         }
 
         /// <summary>A quotation is copied and revised: each gives a new reference number with the document's rows.</summary>

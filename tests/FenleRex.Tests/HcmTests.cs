@@ -16,7 +16,9 @@ namespace FenleRex.Tests
     /// opens from the menu with its form; employees, elements, element sets and entries are made through the
     /// screens' own saves, the payroll of a period runs and its salary slips show the amounts; the code's own
     /// messages for an empty required field and a duplicate name.
+    /// A leave policy saved on LeavePolicy closes the open one that the leave balance reads: HcmTests and HrTests share a collection.
     /// </summary>
+    [Collection("Leave policy")]
     public class HcmTests
     {
         const int Hcm = 22;

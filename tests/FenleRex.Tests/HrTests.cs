@@ -14,7 +14,9 @@ namespace FenleRex.Tests
     /// HR screens (attendance, leave, loans, recruitment, candidates, competency templates, LMS) opened from the
     /// menu, and their jobs over HTTP, signed in as admin: generic saves through the screen's own hidden fields
     /// (encrypted table and child class), the area routes, and the code's own messages.
+    /// A leave policy saved on LeavePolicy closes the open one that the leave balance reads: HcmTests and HrTests share a collection.
     /// </summary>
+    [Collection("Leave policy")]
     public class HrTests
     {
         const int Hcm = 22, Rec = 16, Lms = 28;
@@ -94,7 +96,8 @@ namespace FenleRex.Tests
         /// <summary>
         /// An employee made on EmployeeSetup, assigned there to payroll 1 under the seeded approver and then moved under
         /// the admin, takes leave of a new type with a one-level supervisor hierarchy and a yearly count: saved,
-        /// submitted to the supervisor, approved by the supervisor's notification, and listed approved.
+        /// submitted to the supervisor, approved by the supervisor's notification, and listed approved; the employee's own
+        /// user (signed in with a token) sees the type in the leave balance of LeaveRequest, and after the approval the days taken.
         /// </summary>
         [Fact]
         public void Leave_request_of_a_new_employee_is_submitted_and_approved_by_the_supervisor()
@@ -109,6 +112,11 @@ namespace FenleRex.Tests
                 string assignment = Db.Scalar("select assignmentid from assignments where org_id = 1 and employeenumber = :N", new OracleParameter("N", number));
                 Assert.Equal("Record Updated Successfully", HcmTests.Assign(http, number, supervisor, 1, assignment));
                 string emp = HcmTests.EmployeeId(number);
+                Assert.Contains("Saved", Host.Post(http, "api/UserSetup/Save", Json(new { USERNAME = number, FIRST_NAME = "Leaver", LAST_NAME = "Tester", EMAIL = number + "@example.com", ACTIVE = "1" })));
+                Host.Post(http, "api/UserSetup/ResetPassword", Json(new { USERNAME = number, PASSWORD = "Leave@1234" }));
+                var own = SecurityScreensTests.UserClient(number, "Leave@1234");
+                string card = WebUtility.HtmlDecode(Regex.Match(Host.OpenPage(http, "LeaveManagement/LeaveRequest.aspx"), "GetLeaveBalanceForCard\" data-method=\"post\" data-body='([^']+)'").Groups[1].Value);
+                Func<decimal> availed = () => (decimal)Newtonsoft.Json.Linq.JArray.Parse(Host.Post(own, "api/LeaveCount/GetLeaveBalanceForCard", card)).Single(b => b["LEAVE_TYPE"].ToString() == type)["AVAILED"];
 
                 Save(http, "LeaveManagement/LeaveType.aspx", "ORG_ID=1", "LEAVETYPE_ID=", "NAME=" + name, "TYPE=CL", "APPLICABILITY=CY", "FREQUENCY=Y", "MAX_LEAVES=10");
                 type = Db.Scalar("select leavetype_id from lm_leavetype_t where name = :N", new OracleParameter("N", name));
@@ -116,6 +124,9 @@ namespace FenleRex.Tests
                     "HIERARCHY_MODE=Leave_Hierarchy", "LEAVE_TYPE=" + type, "HIERARCHY_SEQUENCE=1", "HIERARCHY_TYPE=SL", "H_LEVEL=1"));
                 Assert.Contains("Record Saved Successfully", Save(http, "LeaveManagement/LeaveCount.aspx", "ORG_ID=1", "LEAVECOUNT_ID=",
                     "EMPLOYEE_ID=" + emp, "LEAVE_TYPE=" + type, "LEAVE_YEAR=" + year, "LEAVE_COUNT=10"));
+                // the type in the open leave policy (no screen maps one)
+                Db.Execute("insert into leave_policy_mapping_t (org_id, leave_policy_id, leave_type, leave_count) select 1, leave_policy_id, :T, 10 from leave_policy " +
+                    "where org_id = 1 and date_to is null", new OracleParameter("T", type));
                 string start = DateTime.Today.ToString("dd/MM/yyyy"), end = DateTime.Today.AddDays(1).ToString("dd/MM/yyyy");
                 Assert.Contains("Record Saved Successfully", Save(http, "LeaveManagement/LeaveRequest.aspx", "ORG_ID=1", "LEAV_REQ_ID=", "EMPLOYEE_ID=" + emp,
                     "ABS_STATUS=O", "ABS_TYPE=" + type, "START_DATE=" + start, "END_DATE=" + end, "DURATION=2", "ABS_REASON=PER"));
@@ -123,6 +134,7 @@ namespace FenleRex.Tests
                 Assert.Contains("Success", Host.Post(http, "api/LeaveRequest/SubmitCustomData", Json(new { ORG_ID = "1", LEAV_REQ_ID = request, EMPLOYEE_ID = emp,
                     ABS_TYPE = type, START_DATE = start, END_DATE = end, DURATION = "2" })));
 
+                Assert.Equal(0m, availed());
                 var notes = Newtonsoft.Json.Linq.JArray.Parse(Host.Post(http, "api/Notifications/GetGridData", Json(new { o = "1", p1 = supervisor })));
                 var note = notes.First(n => n["APPLC_ID"].ToString() == request && n["NOTF_TYPEID"].ToString() == "ACT");
                 Assert.Equal("PA", note["APPROV_STATUS"].ToString());
@@ -133,14 +145,20 @@ namespace FenleRex.Tests
                     p1 = note["NOTIFICATION_ID"].ToString(), p2 = "ACT", p3 = request, p4 = "Leave Request" })));
                 var requests = Newtonsoft.Json.Linq.JArray.Parse(Host.Post(http, "api/LeaveCount/GetLeaveRequestData", Json(new { o = "1", p1 = emp })));
                 Assert.Equal("APRV", requests.First(r => r["LEAV_REQ_ID"].ToString() == request)["APROVAL_STATUS"].ToString());
+                Assert.Equal(2m, availed());
             }
             finally
             {
                 foreach (var sql in new[] { "delete from lm_notifications_t where app_type = 'Leave Request' and applc_id = :K", "delete from employee_level_supervisors_t where leave_request_id = :K",
                     "delete from leave_request_t where leav_req_id = :K" })
                     if (request != null) Db.Execute(sql, new OracleParameter("K", request));
-                foreach (var sql in new[] { "delete from lm_leavecount_t where leave_type = :K", "delete from lm_hierarchy_t where leave_type = :K", "delete from lm_leavetype_t where leavetype_id = :K" })
+                foreach (var sql in new[] { "delete from lm_leavecount_t where leave_type = :K", "delete from lm_hierarchy_t where leave_type = :K", "delete from leave_policy_mapping_t where leave_type = :K",
+                    "delete from lm_leavetype_t where leavetype_id = :K" })
                     if (type != null) Db.Execute(sql, new OracleParameter("K", type));
+                foreach (var sql in new[] { "delete from sm_user_login_hist_t where username = :K", "delete from sm_user_pass_change_hist_t where username = :K", "delete from sm_users_t where username = :K" })
+                    Db.Execute(sql, new OracleParameter("K", number));
+                foreach (var sql in new[] { "delete from email_messages_t where toemail = :K", "delete from email where toemail = :K" })
+                    Db.Execute(sql, new OracleParameter("K", number + "@example.com"));
                 HcmTests.RemoveEmployee(number);
             }
         }

@@ -181,7 +181,7 @@ namespace FenleRex.Tests
         }
 
         /// <summary>A client signed in as the given user with a bearer token.</summary>
-        static HttpClient UserClient(string user, string password)
+        internal static HttpClient UserClient(string user, string password)
         {
             var r = new HttpClient { BaseAddress = new Uri(Host.Url) }.PostAsync("token", new FormUrlEncodedContent(new Dictionary<string, string>
                 { { "grant_type", "password" }, { "username", user }, { "password", password } })).Result;

@@ -5,7 +5,7 @@
     <div data-screen>
         <div data-message></div>
         <fieldset>
-            <label>Entity type <select name="entityType"><option value="">All</option><option value="person">Person</option><option value="enterprise">Enterprise</option></select></label>
+            <label>Entity type <select name="entityType"><option value="">All</option><option value="P">Person</option><option value="E">Enterprise</option></select></label>
             <label>Name <input type="text" name="nameSearch" /></label>
         </fieldset>
         <button type="button" data-route="api/GetEUList?entityType={entityType}&amp;nameSearch={nameSearch}" data-method="get" data-target="#list">Search</button>

@@ -28,7 +28,7 @@
         <button type="button" data-route="api/DB/SaveDataSecure">Save</button>
         <button type="button" data-route="api/LeaveRequest/SubmitCustomData">Submit for approval</button>
         <button type="button" data-clear>New</button>
-        <table data-source="api/LeaveCount/GetLeaveBalanceForCard" data-method="post" data-body='{"o":"<%: Session["ORG_ID"] %>","p1":"<%: Session["LOGGEDEMPID"] %>"}'></table>
+        <table data-source="api/LeaveCount/GetLeaveBalanceForCard" data-method="post" data-body='{"o":"<%: Session["ORG_ID"] %>","p1":"<%: DateTime.Today.Year %>"}'></table>
         <table data-source="api/LeaveRequest/GetGridData" data-method="post" data-columns="LEAV_REQ_ID,EMPLOYEE_ID,ABS_TYPE,START_DATE,END_DATE,DURATION,APROVAL_STATUS"></table>
     </div>
     <div data-screen>

@@ -28,6 +28,8 @@ create table il_topup_request_t (
     topup_doc_no_key  varchar,
     top_up_id         numeric,
     transfer_date     timestamp(0),
+    undwt_id          numeric,
+    created_by        varchar,
     creation_date     timestamp(0),
     last_updated_by   varchar,
     last_update_date  timestamp(0)

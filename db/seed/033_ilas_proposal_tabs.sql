@@ -30,6 +30,28 @@ end $$;
 
 select pg_temp.proposal_setup(13, 'COMMUNICATION CHANNEL', 'S=SMS|E=E-mail|B=Both');
 select pg_temp.proposal_setup(12, 'ADDRESS TYPE', '1=Home|2=Office');
+-- The occupation's employer's business and the beneficiary's relations (IL_DOC_BENEFICIARY_T.RELATION_CODE is a
+-- number, so the relations' abbreviations are numbers), and the employment class's description.
+select pg_temp.proposal_setup(12, 'NATURE OF BUSINESS', 'SRV=Services|TRD=Trading');
+select pg_temp.proposal_setup(12, 'RELATION', '1=Spouse|2=Child|3=Parent');
+select pg_temp.proposal_setup(12, 'TYPE OF EMPLOYMENT', 'SAL=Salaried');
+
+-- The occupation's lists: one employment class (its id as the income-source check reads it, a number) with one
+-- employment type, and one active occupation (GetOccupationData).
+insert into employment_class_t (org_id, employment_class, employment_class_id)
+select 1, 'SAL', '1' where not exists (select 1 from employment_class_t where org_id = 1);
+insert into employment_type_t (org_id, employment_class_id, employment_type, employment_type_id)
+select 1, '1', 'Permanent', 1 where not exists (select 1 from employment_type_t where org_id = 1);
+insert into glas_occupation_setup_t (org_id, occupation_code, occupation_desc, code, active)
+select 1, 1, 'Engineer', 1, 'Y' where not exists (select 1 from glas_occupation_setup_t where org_id = 1);
+
+-- The address's country (the branch's default country), one state and one city of it.
+insert into country (country_code, country_desc, default_currency, dialing_code, created_by, creation_date)
+select '001', 'Pakistan', 'PKR', '92', 'seed', localtimestamp(0) where not exists (select 1 from country where country_code = '001');
+insert into country_state_t (country_code, state_code, state_name, active, created_by, creation_date)
+select '001', 1, 'Punjab', '1', 'seed', localtimestamp(0) where not exists (select 1 from country_state_t where country_code = '001');
+insert into country_city_t (country_code, state_code, city_code, city_name, active, created_by, creation_date)
+select '001', 1, 1, 'Lahore', '1', 'seed', localtimestamp(0) where not exists (select 1 from country_city_t where country_code = '001');
 
 -- The member's medical questionnaire (question type MEDICAL, as the screen asks api/Checklist/GetChecklist for it):
 -- one factor and one question, on plan 13/1301.

@@ -112,10 +112,10 @@ end $$;
 select pg_temp.claims_param(30, 'ASSESSMENT STATUS', 'P=Pending|A=Approved|R=Rejected|D=Declined|C=Cancelled');
 
 -- Individual life claims (ILCLaimService, ILClaimProcessingService: the claim rows carry the policy's application 13):
--- the in-force status of a posted policy may be claimed (IL_DOC_STATUS_SETUP_T.CLAIM_TAG), the death loss type of the
+-- a policy in force may be claimed (IL_DOC_STATUS_SETUP_T.CLAIM_TAG of every in-force status, 14 where the posting leaves it), the death loss type of the
 -- policy's application with its benefit type and the plan's basic benefit (GetILBenefits joins GP_LOSS_TYPE_SETUP_T,
 -- LOSS_TYPE_BENEFIT_TYPE_MAP_T, BENEFIT_TYPE_T and GLAS_BENEFIT_SETUP_T), and the assessment statuses (GetILClaimAssessment).
-update il_doc_status_setup_t set claim_tag = 'Y' where org_id = 1 and status_code = 8;
+update il_doc_status_setup_t set claim_tag = 'Y' where org_id = 1 and is_inforce_status = 'Y';
 insert into gp_loss_type_setup_t (org_id, application_id, loss_nature, loss_type_code, title) values (1, '13', 'N', '1', 1);
 insert into benefit_type_t (org_id, application_id, active, benefit_type_code, benefit_type_short_desc, benefit_type_title, death_benefit)
 values (1, '13', 'Y', 1, 'DEATH', 'Death', 'Y');

@@ -81,7 +81,7 @@ namespace FenleRex.Tests
         /// proposal's row (a click on it in the search list) and the given values; data-column fields go as Columns and
         /// Values, templates get the field values, and the element's data-body, if any, goes instead with them put in.
         /// </summary>
-        static string ScreenBody(string html, string section, string marker, JObject row, params string[] given)
+        internal static string ScreenBody(string html, string section, string marker, JObject row, params string[] given)
         {
             var value = row.Properties().ToDictionary(f => f.Name, f => f.Value.Type == JTokenType.Null ? "" : f.Value.ToString(), StringComparer.OrdinalIgnoreCase);
             foreach (string g in given) value[g.Substring(0, g.IndexOf('='))] = g.Substring(g.IndexOf('=') + 1);
@@ -130,11 +130,24 @@ namespace FenleRex.Tests
                 Assert.True(Host.Message(answer) == message, section + ": " + answer);
                 return answer;
             };
-            save("occupation", "api/DB/SaveDataSecure", "Record Saved Successfully", new[] { "DESIGNATION=Engineer", "ANNUAL_SALARY=1200000" });
-            save("address", "api/DB/SaveDataSecure", "Record Saved Successfully", new[] { "ADDRESS_TYPE=1", "ADDRESS_DESCRIPTION=1 Test Street", "CORRESPONDENCE_TAG=Y", "CURRENT_ADDRESS=Y" });
+            // a select's first option: its data-source posted with its data-body, the first row's data-value column
+            Func<string, string, string[], string> pick = (section, name, given) =>
+            {
+                string select = Regex.Match(html, "<select name=\"" + name + "\"[^>]*>").Value;
+                return (string)List(Regex.Match(select, "data-source=\"([^\"]*)\"").Groups[1].Value, JObject.Parse(ScreenBody(html, section, name, proposal, given)))
+                    .First()[Regex.Match(select, "data-value=\"([^\"]*)\"").Groups[1].Value];
+            };
+            string employmentClass = pick("occupation", "EMPLOYMENT_CLASS", new string[0]);
+            save("occupation", "api/DB/SaveDataSecure", "Record Saved Successfully", new[] { "DESIGNATION=Engineer", "ANNUAL_SALARY=1200000", "EMPLOYMENT_CLASS=" + employmentClass,
+                "TYPE_OF_EMPLOYMENT=" + pick("occupation", "TYPE_OF_EMPLOYMENT", new[] { "EMPLOYMENT_CLASS=" + employmentClass }),
+                "NATURE_OF_BUSINESS=" + pick("occupation", "NATURE_OF_BUSINESS", new string[0]), "OCCUPATION=" + pick("occupation", "OCCUPATION", new string[0]) });
+            string country = pick("address", "COUNTRY_CODE", new string[0]), state = pick("address", "STATE_CODE", new[] { "COUNTRY_CODE=" + country });
+            save("address", "api/DB/SaveDataSecure", "Record Saved Successfully", new[] { "ADDRESS_TYPE=1", "ADDRESS_DESCRIPTION=1 Test Street", "CORRESPONDENCE_TAG=Y", "CURRENT_ADDRESS=Y",
+                "COUNTRY_CODE=" + country, "STATE_CODE=" + state, "CITY_CODE=" + pick("address", "CITY_CODE", new[] { "COUNTRY_CODE=" + country, "STATE_CODE=" + state }) });
             save("contact", "api/DB/UpdateDataSecure", "Record Updated Successfully", new[] { "MOBILE_PHONE=03001234567", "COMMUNICATION_CHANNEL=S" });
             save("funds", "api/DB/SaveDataSecure", "Record Saved Successfully", new[] { "FUND_CODE=1", "FUND_SHARE=100" });
-            save("beneficiary", "api/DB/SaveDataSecure", "Record Saved Successfully", new[] { "BENEFICIARY_NAME=Ben Tester", "DOB=01/01/1985", "CNIC_NO=11111-1111111-1", "PERCENTAGE=100", "IS_GUARDIAN=N" });
+            save("beneficiary", "api/DB/SaveDataSecure", "Record Saved Successfully", new[] { "BENEFICIARY_NAME=Ben Tester", "DOB=01/01/1985", "CNIC_NO=11111-1111111-1", "PERCENTAGE=100", "IS_GUARDIAN=N",
+                "RELATION_CODE=" + pick("beneficiary", "RELATION_CODE", new string[0]), "GUARDIAN_RELATION_CODE=" + pick("beneficiary", "GUARDIAN_RELATION_CODE", new string[0]) });
             // the questionnaire's question as its select lists it, answered
             string question = (string)JObject.Parse(Post("api/Checklist/GetChecklist", JObject.Parse(ScreenBody(html, "checklist", "QUESTION_ID", proposal))))["Question"].Single()["QUESTION_ID"];
             save("checklist", "api/Checklist/SaveChecklist", "Checklist Saved Successfully", new[] { "QUESTION_ID=" + question, "ANSWER=N" });
@@ -174,6 +187,8 @@ namespace FenleRex.Tests
             if (client != null)
                 foreach (string t in new[] { "glas_client_setup_t", "glas_client_pers_info_t", "glas_client_records_header_t" })
                     Db.Execute("delete from " + t + " where org_id = 1 and client_code::text = :C", P("C", client));
+            if (client != null)
+                Db.Execute("delete from entity_address_t where org_id = 1 and entity_type = 'CLT' and entity_code::text = :C", P("C", client));
             if (docNo != null)
             {
                 Db.Execute("delete from checklist_answers_t where checklist_key like :K", P("K", "%," + docNo + ",%-MEMBER"));

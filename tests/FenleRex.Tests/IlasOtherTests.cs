@@ -95,7 +95,7 @@ namespace FenleRex.Tests
         /// submission, its receipt of 100,000 cleared into the proposal's suspense, approval, policy issued and posted (its first
         /// installment of 50,000 allocated from the suspense).
         /// </summary>
-        sealed class ChainPolicy
+        internal sealed class ChainPolicy
         {
             public readonly string Cnic = "ILO-" + Unique(), Name = "Other " + Unique(), RefNo, DocNo, Client;
             public readonly string[] Key;
@@ -406,17 +406,17 @@ namespace FenleRex.Tests
             Assert.Equal("Primary", (string)row["AGENCY_TYPE_DESC"]);
         }
 
+        /// <summary>A top-up request over the policy's top-up suspense, entered in ILTopUpRequest's section: the save shows the code's message and keeps nothing.</summary>
         [Fact]
-        public void TopUpRequestIsListedAndNotPostedOverTheSuspense()
+        public void TopUpRequestOverTheSuspenseIsNotSaved()
         {
             var pol = new Policy();
-            int id = Convert.ToInt32(Db.Query("select nvl(max(TOP_UP_ID),0)+1 from IL_TOPUP_REQUEST_T").Rows[0][0]);
-            Db.Execute("insert into IL_TOPUP_REQUEST_T (ORG_ID, BRANCH_ID, TOP_UP_ID, TOPUP_AMOUNT, TOPUP_DOC_NO, TOPUP_DOC_NO_KEY, REQUEST_DATE, " +
-                "TRANSFER_DATE, CREATION_DATE) values (1, 1, :ID, 9000, :REF, :KEY, sysdate, sysdate, sysdate)", P("ID", id), P("REF", pol.RefNo), P("KEY", pol.Key));
-            undo.Add(() => Db.Execute("delete from IL_TOPUP_REQUEST_T where ORG_ID = 1 and TOP_UP_ID = :ID", P("ID", id)));
-            Assert.Equal(id, (int)Assert.Single(List("api/ILTopUpRequest/GetLookUp", new { o = "1", p1 = "1", p2 = pol.RefNo }))["TOP_UP_ID"]);
-            Assert.Contains("Top Up Amount cannot be greater than Suspense Amount 0",
-                Post("api/ILTopUpRequest/PostRecord", new { o = "1", p1 = "1", p2 = id.ToString(), p3 = "14/12/2026" }));
+            undo.Add(() => Db.Execute("delete from IL_TOPUP_REQUEST_T where TOPUP_DOC_NO_KEY = :K", P("K", pol.Key)));
+            string html, today = DateTime.Now.ToString("yyyy-MM-dd");
+            using (var http = Host.PageClient(13)) html = Host.OpenPage(http, "ILAS/TopUpRequest/ILTopUpRequest.aspx");
+            Assert.Equal("Top Up Amount cannot be greater than Suspense Amount 0", Host.Message(Post("api/DB/SaveDataSecure", JObject.Parse(IlasChainTests.ScreenBody(html,
+                "request", "api/DB/SaveDataSecure", new JObject(), "TOPUP_DOC_NO_KEY=" + pol.Key, "TOPUP_DOC_NO=" + pol.RefNo, "TOPUP_AMOUNT=9000", "REQUEST_DATE=" + today, "TRANSFER_DATE=" + today)))));
+            Assert.Empty(List("api/ILTopUpRequest/GetLookUp", new { o = "1", p1 = "1", p2 = pol.RefNo }));
         }
 
         [Fact]
@@ -552,7 +552,6 @@ namespace FenleRex.Tests
         public void TopUpRequestOfAPostedPolicyIsPosted()
         {
             var pol = new ChainPolicy();
-            int id = 0;
             try
             {
                 // the policy in force as the posting leaves it (status 14) with 1,000 of top-up suspense, its fund as the proposal's fund tab leaves it
@@ -560,15 +559,25 @@ namespace FenleRex.Tests
                 Db.Execute("insert into tk_ill_doc_funds (org_id, branch_id, application_id, main_product_code, sub_product_code, takaful_type, document_type, record_type, " +
                     "document_year, issue_count, endorsement_no, document_no, fund_code, fund_share) values (1, 1, '13', 13, 1301, :T, 'P', 'O', :Y, '1', '0', :D, 1, 100)",
                     P("T", pol.Key[4]), P("Y", pol.Key[7]), P("D", pol.DocNo));
-                id = Convert.ToInt32(Db.Query("select nvl(max(TOP_UP_ID),0)+1 from IL_TOPUP_REQUEST_T").Rows[0][0]);
-                Db.Execute("insert into IL_TOPUP_REQUEST_T (ORG_ID, BRANCH_ID, TOP_UP_ID, TOPUP_AMOUNT, TOPUP_DOC_NO, TOPUP_DOC_NO_KEY, REQUEST_DATE, TRANSFER_DATE, " +
-                    "CREATION_DATE) values (1, 1, :ID, 1000, :REF, :KEY, sysdate, sysdate, sysdate)", P("ID", id), P("REF", pol.RefNo), P("KEY", pol.KeyText));
-                Assert.Equal("\"Posted Successfully\"", Post("api/ILTopUpRequest/PostRecord", new { o = "1", p1 = "1", p2 = id.ToString(), p3 = DateTime.Now.ToString("dd/MM/yyyy") }));
+                // the request entered in the screen's section and saved, then chosen in its list and submitted (the update with SUBMIT_FLAG Y makes its underwriting header)
+                string html, today = DateTime.Now.ToString("yyyy-MM-dd");
+                using (var http = Host.PageClient(13)) html = Host.OpenPage(http, "ILAS/TopUpRequest/ILTopUpRequest.aspx");
+                Func<string, JObject, string[], string> send = (route, row, given) => Host.Message(Post(route, JObject.Parse(IlasChainTests.ScreenBody(html, "request", route, row,
+                    given.Concat(new[] { "REQUEST_DATE=" + today, "TRANSFER_DATE=" + today }).ToArray()))));
+                var policy = List("api/ProposalEntry/GetPolicies", JObject.Parse(IlasChainTests.ScreenBody(html, "request", "TOPUP_DOC_NO_KEY", new JObject()))).Single(r => (string)r["POLICYNUMBER"] == pol.RefNo);
+                Assert.Equal("Record Saved Successfully", send("api/DB/SaveDataSecure", new JObject(), new[] { "TOPUP_DOC_NO_KEY=" + policy["DOC_REFERENCE_KEY"], "TOPUP_DOC_NO=" + pol.RefNo, "TOPUP_AMOUNT=1000" }));
+                var request = (JObject)List("api/ILTopUpRequest/GetLookUp", new { o = "1", p1 = "1", p2 = pol.RefNo }).Single();
+                Assert.Equal("Record Updated Successfully", send("api/DB/UpdateDataSecure", request, new[] { "SUBMIT_FLAG=Y" }));
+                string id = (string)request["TOP_UP_ID"];
+                Assert.Equal("1", Db.Query("select count(*) from il_doc_header_undwt_t u join IL_TOPUP_REQUEST_T t on u.process_id = t.undwt_id and u.process_id_ref = t.top_up_id " +
+                    "where t.top_up_id = :ID and u.doc_reference_key = :K", P("ID", id), P("K", pol.KeyText)).Rows[0][0].ToString());
+                Assert.Equal("\"Posted Successfully\"", Post("api/ILTopUpRequest/PostRecord", new { o = "1", p1 = "1", p2 = id, p3 = DateTime.Now.ToString("dd/MM/yyyy") }));
                 Assert.Equal("Y", Db.Query("select posting_tag from IL_TOPUP_REQUEST_T where TOP_UP_ID = :ID", P("ID", id)).Rows[0][0].ToString());
             }
             finally
             {
-                Db.Execute("delete from IL_TOPUP_REQUEST_T where TOP_UP_ID = :ID", P("ID", id));
+                // the request by its policy's key; pol.Clean() deletes the underwriting header the submit made (its rows carry the policy's document number)
+                Db.Execute("delete from IL_TOPUP_REQUEST_T where TOPUP_DOC_NO_KEY = :K", P("K", pol.KeyText));
                 pol.Clean();
             }
         }

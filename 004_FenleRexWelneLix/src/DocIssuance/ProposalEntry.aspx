@@ -129,9 +129,9 @@
             <input type="hidden" name="SR_NO" data-column />
             <label>Address type <select name="ADDRESS_TYPE" data-column data-source="api/CommonParams/GetFromGeneralParameterDefault" data-method="post" data-body='{"p1":"<%: Session["ORG_ID"] %>","p2":"12","p3":"ADDRESS TYPE"}' data-value="ABBREVIATION" data-text="DESCRIPTION"></select></label>
             <label>Address <input type="text" name="ADDRESS_DESCRIPTION" data-column /></label>
-            <label>Country <select name="COUNTRY_CODE" data-column data-source="api/CommonParams/GetCountries" data-method="post" data-body='{}' data-value="COUNTRY_CODE" data-text="COUNTRY_DESC"></select></label>
-            <label>State <select name="STATE_CODE" data-column data-source="api/CommonParams/GetState" data-method="post" data-body='{"p1":"{COUNTRY_CODE}"}' data-value="STATE_CODE" data-text="STATE_DESC"></select></label>
-            <label>City <select name="CITY_CODE" data-column data-source="api/CommonParams/GetCity" data-method="post" data-body='{"p1":"{COUNTRY_CODE}","p2":"{STATE_CODE}"}' data-value="CITY_CODE" data-text="CITY_DESC"></select></label>
+            <label>Country <select name="COUNTRY_CODE" data-column data-source="api/CommonParamsILAS/GetCountry" data-method="post" data-body='{}' data-value="COUNTRY_CODE" data-text="COUNTRY_DESC"></select></label>
+            <label>State <select name="STATE_CODE" data-column data-source="api/CommonParams/GetState" data-method="post" data-body='{"p1":"{COUNTRY_CODE}"}' data-value="STATE_CODE" data-text="STATE_NAME"></select></label>
+            <label>City <select name="CITY_CODE" data-column data-source="api/CommonParams/GetCity" data-method="post" data-body='{"p1":"{COUNTRY_CODE}","p2":"{STATE_CODE}"}' data-value="CITY_CODE" data-text="CITY_NAME"></select></label>
             <label>Zip code <input type="text" name="ZIP_CODE" data-column /></label>
             <label>Correspondence address <select name="CORRESPONDENCE_TAG" data-column><option value=""></option><option value="Y">Yes</option><option value="N">No</option></select></label>
             <label>Current address <select name="CURRENT_ADDRESS" data-column><option value=""></option><option value="Y">Yes</option><option value="N">No</option></select></label>

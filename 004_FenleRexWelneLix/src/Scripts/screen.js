@@ -6,8 +6,9 @@
 //        data-method="get" sends no body, data-confirm="text" asks first
 //   <select name="F" data-source="api/..." data-value="COL" data-text="COL">   options from a lookup route
 //   <table data-source="api/..." data-columns="A,B">                          rows from a list route; a click
-//        on a row fills the fields (and sets a field named UPDATE to "Y"; a date goes into a text field as the
-//        row's NAME_DISP, the code's dd/mm/yyyy form, when it has one); with data-load="api/...{KEY}" the
+//        on a row fills the fields (a select keeps the row's value while its options load again, then loads what
+//        depends on it; a field named UPDATE gets "Y"; a date goes into a text field as the row's NAME_DISP, the
+//        code's dd/mm/yyyy form, when it has one); with data-load="api/...{KEY}" the
 //        row's detail is then read from that route and fills the fields too
 //   <button type="button" data-clear>               empties the fields
 // A route may hold {FIELD}: the field's value goes there; lists and selects whose route holds {FIELD} load again
@@ -137,6 +138,7 @@
             else if (/^\d{4}-\d\d-\d\dT/.test(v) && lower[f.name.toLowerCase() + "_disp"]) v = text(lower[f.name.toLowerCase() + "_disp"]);
             if (f.type === "checkbox" || f.type === "radio") f.checked = f.value === v;
             else if (f.value !== v) { f.value = v; changed.push(f.name); }
+            if (f.tagName === "SELECT") f.setAttribute("data-selected", v);
         });
         if (changed.length) sources(screen, changed);
     }
@@ -146,8 +148,10 @@
         return send(screen, post ? "POST" : "GET", el.getAttribute("data-source"), post ? body(screen, el) : undefined)
             .then(function (data) {
                 var list = rows(data, el.getAttribute("data-key"));
-                if (el.tagName === "SELECT") options(el, list);
-                else table(screen, el, list);
+                if (el.tagName !== "SELECT") return table(screen, el, list);
+                var was = el.value;
+                options(el, list);
+                if (el.value !== was) return sources(screen, el.name);
             }, function (e) { show(screen, e.message, true); });
     }
 
@@ -249,10 +253,11 @@
                 if (!b || !screen.contains(b)) return;
                 e.preventDefault();
                 if (b.hasAttribute("data-open")) open(screen, b);
-                else if (b.hasAttribute("data-clear")) fields(screen).forEach(function (f) { if (f.type !== "hidden" || f.name.toUpperCase() === "UPDATE") f.value = ""; });
+                else if (b.hasAttribute("data-clear")) fields(screen).forEach(function (f) { f.removeAttribute("data-selected"); if (f.type !== "hidden" || f.name.toUpperCase() === "UPDATE") f.value = ""; });
                 else act(screen, b);
             });
             screen.addEventListener("change", function (e) {
+                e.target.removeAttribute("data-selected");
                 if (e.target.name) sources(screen, e.target.name);
             });
             sources(screen);

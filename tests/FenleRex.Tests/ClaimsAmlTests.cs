@@ -14,9 +14,7 @@ namespace FenleRex.Tests
     /// <summary>
     /// Claims, AML, investment and travel screens (issue 11) opened from the menu, and their jobs over HTTP signed in
     /// as admin: generic saves through the screen's own hidden fields, the area routes, and the code's own messages.
-    /// The IL claim's policy is carried from a proposal, numbered as IlasChainTests numbers its own: so they share a collection.
     /// </summary>
-    [Collection("Individual life proposals")]
     public class ClaimsAmlTests
     {
         const int Claims = 30, Aml = 31, Investment = 32, Travel = 33;
@@ -205,60 +203,65 @@ namespace FenleRex.Tests
             DropPolicy(doc);
         }
 
-        /// <summary>
-        /// ILClaim: a proposal carried to a posted individual life policy of plan 1301 (in force, as the posting leaves it)
-        /// is picked from the IL claim registration screen's policy list for today's event, claimed there (its benefit list,
-        /// for a death loss, shows the plan's basic benefit), listed, transferred to intimation (the benefit's claim amount
-        /// from the rider), assessed on the IL processing screen: the processing list shows the claim in process, its
-        /// benefit approved and the assessment its status and amount.
-        /// </summary>
-        [Fact]
-        public void IL_claim_is_registered_against_a_posted_policy_processed_and_shows_status_and_amounts()
+        /// <summary>The IL claim's policy is carried from a proposal, numbered as IlasChainTests numbers its own: so it shares their collection.</summary>
+        [Collection("Individual life proposals")]
+        public class IndividualLife
         {
-            var http = Client(Claims);
-            var pol = new IlasOtherTests.ChainPolicy();
-            string no = null, year = null;
-            try
+            /// <summary>
+            /// ILClaim: a proposal carried to a posted individual life policy of plan 1301 (in force, as the posting leaves it)
+            /// is picked from the IL claim registration screen's policy list for today's event, claimed there (its benefit list,
+            /// for a death loss, shows the plan's basic benefit), listed, transferred to intimation (the benefit's claim amount
+            /// from the rider), assessed on the IL processing screen: the processing list shows the claim in process, its
+            /// benefit approved and the assessment its status and amount.
+            /// </summary>
+            [Fact]
+            public void IL_claim_is_registered_against_a_posted_policy_processed_and_shows_status_and_amounts()
             {
-                string html = Host.OpenPage(http, "ILClaim/ILClaimRegistration.aspx"), today = DateTime.Today.ToString("dd/MM/yyyy");
-                string policy = (string)JArray.Parse(Host.Post(http, "api/ILClaimRegistration/GetPolicyAgainstEventDate", Body(html,
-                    "api/ILClaimRegistration/GetPolicyAgainstEventDate", "APPLICATION_ID=13", "EVENT_DATE=" + today))).Single(r => (string)r["DOCUMENT_NO"] == pol.DocNo)["MASTER_REF_NO"];
-                var planBenefit = JArray.Parse(Host.Post(http, "api/ILClaimRegistration/GetILBenefits", Body(html, "api/ILClaimRegistration/GetILBenefits", "APPLICATION_ID=13",
-                    "SUB_PRODUCT_CODE=1301", "POLICY_NO=" + policy, "LOSS_TYPE=1", "EVENT_DATE=" + today, "LOSS_NATURE=N"))).Single();
-                Assert.Equal("Basic death benefit", (string)planBenefit["BENEFIT_DESC"]);
-
-                var claim = Save(http, "ILClaim/ILClaimRegistration.aspx", "TableName", "ORG_ID=1", "BRANCH_ID=1", "APPLICATION_ID=13", "SUB_PRODUCT_CODE=1301",
-                    "CLAIM_NO=", "CLAIM_YEAR=", "CLAIM_REGISTRATION_NO=", "POLICY_NO=" + policy, "POLICY_HOLDER=" + pol.Client, "INSURED_ID=1", "EVENT_DATE=" + today,
-                    "REPORTING_DATE=" + today, "LOSS_TYPE=1", "LOSS_NATURE=N", "INITIAL_CLAIM_AMOUNT=250000");
-                Assert.Equal("Record Saved Successfully", (string)claim["message"]);
-                no = (string)claim["CLAIM_NO"];
-                year = (string)claim["CLAIM_YEAR"];
-                Assert.Equal(policy, (string)JArray.Parse(Host.Post(http, "api/ILClaimRegistration/GetILClaimLookUp", new { o = "1", b = "1", a = "13", p2 = "1301", p3 = no, p4 = year })).Single()["POLICY_NO"]);
-                Assert.Contains("Transferred to Claim Intimation Successfully", Host.Post(http, "api/ILClaimRegistration/SaveILClaimIntimation",
-                    new { OrgId = 1, BranchId = 1, AppId = 13, SubProductCode = "1301", ClaimNo = no, CLAIM_YEAR = year, SelectedBenefitList = new[] { new { BENEFIT_CODE = (string)planBenefit["BENEFIT_CODE"] } } }));
-
-                var intimation = JArray.Parse(Host.Post(http, "api/ILClaimProcessing/GetILClaimProcessingLookUp", new { o = "1", b = "1", a = "13", p2 = "1301" })).Single(r => (string)r["POLICY_NO"] == policy);
-                Assert.Equal("IP", (string)intimation["CLAIM_STATUS"]);
-                string claimNo = (string)intimation["CLAIM_NO"], claimYear = (string)intimation["CLAIM_YEAR"];
-                var benefit = JArray.Parse(Get(http, "api/ILClaimProcessing/CustomQueryForBenefit?o=1&a=13&b=1&p1=1301&p2=" + claimNo + "&p3=" + claimYear)).Single();
-                Assert.Equal(250000m, (decimal)benefit["CLAIM_AMOUNT"]);
-                Assert.Equal("P", (string)benefit["CLAIM_BENEFIT_STATUS"]);
-
-                Assert.Equal("1", Host.Post(http, "api/ILClaimProcessing/SaveAssessment", new
+                var http = Client(Claims);
+                var pol = new IlasOtherTests.ChainPolicy();
+                string no = null, year = null;
+                try
                 {
-                    OrgId = 1, BranchId = 1, AppId = 13, SubProductCode = "1301", ClaimNo = claimNo, CLAIM_YEAR = claimYear, PolicyNo = policy, BENEFIT_CODE = 1,
-                    ASSESSMENT_DATE = today, ASSESSMENT_AMOUNT = 240000, ASSESSMENT_STATUS = "A", NOTES = "approved", DOC_REFERENCE_KEY = pol.KeyText
-                }));
-                var assessment = JArray.Parse(Host.Post(http, "api/ILClaimProcessing/GetILClaimAssessment", new { o = "1", a = "13", b = "1", p1 = "1301", p2 = claimNo, p3 = "1", p4 = claimYear })).Single();
-                Assert.Equal("Approved", (string)assessment["STATUS"]);
-                Assert.Equal(240000m, (decimal)assessment["ASSESSMENT_AMOUNT"]);
-                Assert.Equal("A", (string)JArray.Parse(Get(http, "api/ILClaimProcessing/CustomQueryForBenefit?o=1&a=13&b=1&p1=1301&p2=" + claimNo + "&p3=" + claimYear)).Single()["CLAIM_BENEFIT_STATUS"]);
-            }
-            finally
-            {
-                foreach (var table in new[] { "claim_registration_t", "tk_claim_intimation_t", "tk_claim_benefits_t", "tk_claim_assessment_t", "tk_claim_assessment_history_t", "tk_claim_settlement_t" })
-                    Db.Execute("delete from " + table + " where org_id = 1 and sub_product_code = 1301 and claim_no = :N and claim_year = :Y", new OracleParameter("N", no ?? "-"), new OracleParameter("Y", year ?? "-"));
-                pol.Clean();
+                    string html = Host.OpenPage(http, "ILClaim/ILClaimRegistration.aspx"), today = DateTime.Today.ToString("dd/MM/yyyy");
+                    string policy = (string)JArray.Parse(Host.Post(http, "api/ILClaimRegistration/GetPolicyAgainstEventDate", Body(html,
+                        "api/ILClaimRegistration/GetPolicyAgainstEventDate", "APPLICATION_ID=13", "EVENT_DATE=" + today))).Single(r => (string)r["DOCUMENT_NO"] == pol.DocNo)["MASTER_REF_NO"];
+                    var planBenefit = JArray.Parse(Host.Post(http, "api/ILClaimRegistration/GetILBenefits", Body(html, "api/ILClaimRegistration/GetILBenefits", "APPLICATION_ID=13",
+                        "SUB_PRODUCT_CODE=1301", "POLICY_NO=" + policy, "LOSS_TYPE=1", "EVENT_DATE=" + today, "LOSS_NATURE=N"))).Single();
+                    Assert.Equal("Basic death benefit", (string)planBenefit["BENEFIT_DESC"]);
+
+                    var claim = Save(http, "ILClaim/ILClaimRegistration.aspx", "TableName", "ORG_ID=1", "BRANCH_ID=1", "APPLICATION_ID=13", "SUB_PRODUCT_CODE=1301",
+                        "CLAIM_NO=", "CLAIM_YEAR=", "CLAIM_REGISTRATION_NO=", "POLICY_NO=" + policy, "POLICY_HOLDER=" + pol.Client, "INSURED_ID=1", "EVENT_DATE=" + today,
+                        "REPORTING_DATE=" + today, "LOSS_TYPE=1", "LOSS_NATURE=N", "INITIAL_CLAIM_AMOUNT=250000");
+                    Assert.Equal("Record Saved Successfully", (string)claim["message"]);
+                    no = (string)claim["CLAIM_NO"];
+                    year = (string)claim["CLAIM_YEAR"];
+                    Assert.Equal(policy, (string)JArray.Parse(Host.Post(http, "api/ILClaimRegistration/GetILClaimLookUp", new { o = "1", b = "1", a = "13", p2 = "1301", p3 = no, p4 = year })).Single()["POLICY_NO"]);
+                    Assert.Contains("Transferred to Claim Intimation Successfully", Host.Post(http, "api/ILClaimRegistration/SaveILClaimIntimation",
+                        new { OrgId = 1, BranchId = 1, AppId = 13, SubProductCode = "1301", ClaimNo = no, CLAIM_YEAR = year, SelectedBenefitList = new[] { new { BENEFIT_CODE = (string)planBenefit["BENEFIT_CODE"] } } }));
+
+                    var intimation = JArray.Parse(Host.Post(http, "api/ILClaimProcessing/GetILClaimProcessingLookUp", new { o = "1", b = "1", a = "13", p2 = "1301" })).Single(r => (string)r["POLICY_NO"] == policy);
+                    Assert.Equal("IP", (string)intimation["CLAIM_STATUS"]);
+                    string claimNo = (string)intimation["CLAIM_NO"], claimYear = (string)intimation["CLAIM_YEAR"];
+                    var benefit = JArray.Parse(Get(http, "api/ILClaimProcessing/CustomQueryForBenefit?o=1&a=13&b=1&p1=1301&p2=" + claimNo + "&p3=" + claimYear)).Single();
+                    Assert.Equal(250000m, (decimal)benefit["CLAIM_AMOUNT"]);
+                    Assert.Equal("P", (string)benefit["CLAIM_BENEFIT_STATUS"]);
+
+                    Assert.Equal("1", Host.Post(http, "api/ILClaimProcessing/SaveAssessment", new
+                    {
+                        OrgId = 1, BranchId = 1, AppId = 13, SubProductCode = "1301", ClaimNo = claimNo, CLAIM_YEAR = claimYear, PolicyNo = policy, BENEFIT_CODE = 1,
+                        ASSESSMENT_DATE = today, ASSESSMENT_AMOUNT = 240000, ASSESSMENT_STATUS = "A", NOTES = "approved", DOC_REFERENCE_KEY = pol.KeyText
+                    }));
+                    var assessment = JArray.Parse(Host.Post(http, "api/ILClaimProcessing/GetILClaimAssessment", new { o = "1", a = "13", b = "1", p1 = "1301", p2 = claimNo, p3 = "1", p4 = claimYear })).Single();
+                    Assert.Equal("Approved", (string)assessment["STATUS"]);
+                    Assert.Equal(240000m, (decimal)assessment["ASSESSMENT_AMOUNT"]);
+                    Assert.Equal("A", (string)JArray.Parse(Get(http, "api/ILClaimProcessing/CustomQueryForBenefit?o=1&a=13&b=1&p1=1301&p2=" + claimNo + "&p3=" + claimYear)).Single()["CLAIM_BENEFIT_STATUS"]);
+                }
+                finally
+                {
+                    foreach (var table in new[] { "claim_registration_t", "tk_claim_intimation_t", "tk_claim_benefits_t", "tk_claim_assessment_t", "tk_claim_assessment_history_t", "tk_claim_settlement_t" })
+                        Db.Execute("delete from " + table + " where org_id = 1 and sub_product_code = 1301 and claim_no = :N and claim_year = :Y", new OracleParameter("N", no ?? "-"), new OracleParameter("Y", year ?? "-"));
+                    pol.Clean();
+                }
             }
         }
 

@@ -123,6 +123,9 @@ insert into sm_release_info_t (serial_no, release_version, release_date) values 
 --   pg_temp.seed_app(id, desc, short code)   an application, mapped to the admin with the admin role (role 1)
 --   pg_temp.seed_menu(app, group, page, url)  a page under its folder's menu group (made when missing),
 --                                              with every right for the admin role
+--   pg_temp.seed_param(app, setup name, 'ABBR=Description|...', details' ACTIVE, first row the default)
+--                                              a general parameter setup of organisation 1 (header and details),
+--                                              numbered after what the application holds already; skipped when present
 create function pg_temp.seed_app(p_app numeric, p_desc varchar, p_short varchar) returns void language sql as $$
     insert into sm_application_setuphd_t
         (application_id, application_desc, app_short_code, active, branch_required, otp_required, created_by, creation_date)
@@ -161,4 +164,24 @@ begin
         (application_id, role_id, menu_id, control_view, control_add, control_update, control_delete,
          control_verify, control_approve, created_by, creation_date)
     values (p_app, 1, v_id, 'Y', 'Y', 'Y', 'Y', 'Y', 'Y', 'seed', localtimestamp(0));
+end $$;
+
+create function pg_temp.seed_param(p_app numeric, p_name varchar, p_rows varchar, p_active varchar default 'Y', p_default boolean default true)
+returns void language plpgsql as $$
+declare
+    v_setup numeric;
+    v_item  varchar;
+    v_n     numeric := 0;
+begin
+    if exists (select 1 from gen_param_setuphd_t where org_id = 1 and application_id = p_app and setup_name = p_name) then
+        return;
+    end if;
+    select coalesce(max(setup_id), 0) + 1 into v_setup from gen_param_setuphd_t where org_id = 1 and application_id = p_app;
+    insert into gen_param_setuphd_t (org_id, application_id, setup_id, setup_name, active) values (1, p_app, v_setup, p_name, 'Y');
+    foreach v_item in array string_to_array(p_rows, '|') loop
+        v_n := v_n + 1;
+        insert into gen_param_setup_dtl_t (org_id, application_id, setup_id, code, abbreviation, description, active, display_order, default_tag)
+        values (1, p_app, v_setup, v_n, split_part(v_item, '=', 1), split_part(v_item, '=', 2), p_active, v_n,
+                case when p_default then case when v_n = 1 then 'Y' else 'N' end end);
+    end loop;
 end $$;

@@ -22,30 +22,13 @@ insert into doc_ref_format_dtl_t (org_id, code, doc_ref_id, display_order, expre
 
 -- General parameter setups of application 12 that the task and ticket lookups join by name
 -- (UserProjectService: TASK CATEGORY, TASK PRIORITY, TASK STATUS; TicketService.GetOperationMode:
--- OPERATION MODE), numbered after what application 12 holds already; skipped when present. The task
+-- OPERATION MODE). The task
 -- joins want the details' ACTIVE = '1', the ticket one 'Y'.
-create function pg_temp.common_setup(p_name varchar, p_rows varchar, p_active varchar) returns void language plpgsql as $$
-declare
-    v_setup numeric;
-    v_item  varchar;
-    v_n     numeric := 0;
-begin
-    if exists (select 1 from gen_param_setuphd_t where org_id = 1 and application_id = 12 and setup_name = p_name) then
-        return;
-    end if;
-    select coalesce(max(setup_id), 0) + 1 into v_setup from gen_param_setuphd_t where org_id = 1 and application_id = 12;
-    insert into gen_param_setuphd_t (org_id, application_id, setup_id, setup_name, active) values (1, 12, v_setup, p_name, 'Y');
-    foreach v_item in array string_to_array(p_rows, '|') loop
-        v_n := v_n + 1;
-        insert into gen_param_setup_dtl_t (org_id, application_id, setup_id, code, abbreviation, description, active, display_order, default_tag)
-        values (1, 12, v_setup, v_n, split_part(v_item, '=', 1), split_part(v_item, '=', 2), p_active, v_n, case when v_n = 1 then 'Y' else 'N' end);
-    end loop;
-end $$;
 
-select pg_temp.common_setup('TASK CATEGORY', 'D=Development|S=Support|T=Testing', '1');
-select pg_temp.common_setup('TASK PRIORITY', 'H=High|M=Medium|L=Low', '1');
-select pg_temp.common_setup('TASK STATUS', 'IP=In Progress|H=On Hold|C=Closed', '1');
-select pg_temp.common_setup('OPERATION MODE', 'S=Single|T=Team', 'Y');
+select pg_temp.seed_param(12, 'TASK CATEGORY', 'D=Development|S=Support|T=Testing', '1');
+select pg_temp.seed_param(12, 'TASK PRIORITY', 'H=High|M=Medium|L=Low', '1');
+select pg_temp.seed_param(12, 'TASK STATUS', 'IP=In Progress|H=On Hold|C=Closed', '1');
+select pg_temp.seed_param(12, 'OPERATION MODE', 'S=Single|T=Team', 'Y');
 
 -- Required field of the ticket type screen (DBService.CheckMandatoryValues, container TicketTypeSetup).
 insert into sm_mandatory_fields_t (org_id, container_id, field_id, field_label, table_name, visible)

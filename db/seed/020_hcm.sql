@@ -50,23 +50,11 @@ values (1, '1', 'Officer', 1000, timestamp '2020-01-01 00:00:00', 'Active');
 -- (6065 active, 6066 ex-employee: ProjectGlobalValues.EX_EMPLOYEE_STATUS, the HCM queries), Component Type
 -- (the salary components: salary, increment sheet), Period Type (the salary slip's periods) and
 -- Element Classification (PayElements.Classification: 1 earning, 2 deduction, 3 information, as the payroll reads it).
-create function pg_temp.hcm_setup(p_name varchar, p_values varchar[]) returns void language plpgsql as $$
-declare
-    v_id numeric;
-    i    int;
-begin
-    select coalesce(max(setup_id), 0) + 1 into v_id from gen_param_setuphd_t where org_id = 1 and application_id = 22;
-    insert into gen_param_setuphd_t (org_id, application_id, setup_id, setup_name, active) values (1, 22, v_id, p_name, 'Y');
-    for i in 1 .. array_length(p_values, 1) / 2 loop
-        insert into gen_param_setup_dtl_t (org_id, application_id, setup_id, code, abbreviation, description, active, display_order)
-        values (1, 22, v_id, i, p_values[2 * i - 1], p_values[2 * i], 'Y', i);
-    end loop;
-end $$;
-select pg_temp.hcm_setup('Gender', array['M', 'Male', 'F', 'Female']);
-select pg_temp.hcm_setup('Employee Status', array['6065', 'Active', '6066', 'Ex-Employee']);
-select pg_temp.hcm_setup('Period Type', array['1', 'Calendar Month']);
-select pg_temp.hcm_setup('Component Type', array['1', 'Basic Salary', '2', 'House Rent', '3', 'Utilities']);
-select pg_temp.hcm_setup('Element Classification', array['1', 'Earning', '2', 'Deduction', '3', 'Information']);
+select pg_temp.seed_param(22, 'Gender', 'M=Male|F=Female', 'Y', false);
+select pg_temp.seed_param(22, 'Employee Status', '6065=Active|6066=Ex-Employee', 'Y', false);
+select pg_temp.seed_param(22, 'Period Type', '1=Calendar Month', 'Y', false);
+select pg_temp.seed_param(22, 'Component Type', '1=Basic Salary|2=House Rent|3=Utilities', 'Y', false);
+select pg_temp.seed_param(22, 'Element Classification', '1=Earning|2=Deduction|3=Information', 'Y', false);
 
 -- Required fields of the employee screen (DBService.CheckMandatoryValues, container EmployeeSetup).
 insert into sm_mandatory_fields_t (org_id, container_id, field_id, field_label, table_name, visible) values

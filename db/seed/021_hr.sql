@@ -38,41 +38,22 @@ select pg_temp.seed_menu(28, 'LMS', 'My Courses', 'LMS/MyCourses.aspx');
 select pg_temp.seed_menu(28, 'LMS', 'Learner Course Dashboard', 'LMS/LearnerCourseDashboard.aspx');
 select pg_temp.seed_menu(28, 'LMS', 'LMS Report', 'LMS/LMSReport.aspx');
 
--- pg_temp.hr_setup(app, setup name, 'ABBR=Description|...'): a general parameter setup of organisation 1
--- (header and details, active), numbered after what the application holds already; skipped when present.
-create function pg_temp.hr_setup(p_app numeric, p_name varchar, p_rows varchar) returns void language plpgsql as $$
-declare
-    v_setup numeric;
-    v_item  varchar;
-    v_n     numeric := 0;
-begin
-    if exists (select 1 from gen_param_setuphd_t where org_id = 1 and application_id = p_app and setup_name = p_name) then
-        return;
-    end if;
-    select coalesce(max(setup_id), 0) + 1 into v_setup from gen_param_setuphd_t where org_id = 1 and application_id = p_app;
-    insert into gen_param_setuphd_t (org_id, application_id, setup_id, setup_name, active) values (1, p_app, v_setup, p_name, 'Y');
-    foreach v_item in array string_to_array(p_rows, '|') loop
-        v_n := v_n + 1;
-        insert into gen_param_setup_dtl_t (org_id, application_id, setup_id, code, abbreviation, description, active, display_order, default_tag)
-        values (1, p_app, v_setup, v_n, split_part(v_item, '=', 1), split_part(v_item, '=', 2), 'Y', v_n, case when v_n = 1 then 'Y' else 'N' end);
-    end loop;
-end $$;
 
-select pg_temp.hr_setup(22, 'Leave Types', 'AL=Annual|CL=Casual|SL=Sick|ML=Maternity');
-select pg_temp.hr_setup(22, 'APPLICABILITY TYPE', 'ANMDOJ=Anniversary month of joining|ATYDOJ=Anniversary year of joining|CY=Calendar year');
-select pg_temp.hr_setup(22, 'FREQUENCY TYPE', 'Y=Yearly|M=Monthly|O=Once');
-select pg_temp.hr_setup(22, 'ABSENCE TYPE', 'AL=Annual|CL=Casual|SL=Sick');
-select pg_temp.hr_setup(22, 'Hierarchy Type', 'SL=Supervisor level|SH=Up to supervisor HOD|E=Employee|P=Position');
-select pg_temp.hr_setup(22, 'APPROVAL STATUS', 'PA=Pending approval|APRV=Approved|REJ=Rejected|FRW=Forwarded');
-select pg_temp.hr_setup(22, 'NOTIFICATION STATUS', 'OP=Open|CL=Closed');
-select pg_temp.hr_setup(22, 'Week', '1=Sunday|2=Monday|3=Tuesday|4=Wednesday|5=Thursday|6=Friday|7=Saturday');
-select pg_temp.hr_setup(22, 'LOAN TYPE', 'PL=Personal loan|HL=House loan|VL=Vehicle loan');
-select pg_temp.hr_setup(22, 'LOAN REASON TYPE', 'MED=Medical|EDU=Education|OTH=Other');
-select pg_temp.hr_setup(16, 'Candidate Status', '1=New|2=Shortlisted|3=Interviewed|4=Hired|5=Rejected');
-select pg_temp.hr_setup(16, 'Job Opening Status', 'O=Open|H=On hold|C=Closed');
-select pg_temp.hr_setup(28, 'Course Access Type', 'PU=Public|PR=Private');
-select pg_temp.hr_setup(28, 'Duration Type', 'M=Minutes|H=Hours|D=Days');
-select pg_temp.hr_setup(28, 'Question Type', 'MCQ=Multiple choice|TF=True or false');
+select pg_temp.seed_param(22, 'Leave Types', 'AL=Annual|CL=Casual|SL=Sick|ML=Maternity');
+select pg_temp.seed_param(22, 'APPLICABILITY TYPE', 'ANMDOJ=Anniversary month of joining|ATYDOJ=Anniversary year of joining|CY=Calendar year');
+select pg_temp.seed_param(22, 'FREQUENCY TYPE', 'Y=Yearly|M=Monthly|O=Once');
+select pg_temp.seed_param(22, 'ABSENCE TYPE', 'AL=Annual|CL=Casual|SL=Sick');
+select pg_temp.seed_param(22, 'Hierarchy Type', 'SL=Supervisor level|SH=Up to supervisor HOD|E=Employee|P=Position');
+select pg_temp.seed_param(22, 'APPROVAL STATUS', 'PA=Pending approval|APRV=Approved|REJ=Rejected|FRW=Forwarded');
+select pg_temp.seed_param(22, 'NOTIFICATION STATUS', 'OP=Open|CL=Closed');
+select pg_temp.seed_param(22, 'Week', '1=Sunday|2=Monday|3=Tuesday|4=Wednesday|5=Thursday|6=Friday|7=Saturday');
+select pg_temp.seed_param(22, 'LOAN TYPE', 'PL=Personal loan|HL=House loan|VL=Vehicle loan');
+select pg_temp.seed_param(22, 'LOAN REASON TYPE', 'MED=Medical|EDU=Education|OTH=Other');
+select pg_temp.seed_param(16, 'Candidate Status', '1=New|2=Shortlisted|3=Interviewed|4=Hired|5=Rejected');
+select pg_temp.seed_param(16, 'Job Opening Status', 'O=Open|H=On hold|C=Closed');
+select pg_temp.seed_param(28, 'Course Access Type', 'PU=Public|PR=Private');
+select pg_temp.seed_param(28, 'Duration Type', 'M=Minutes|H=Hours|D=Days');
+select pg_temp.seed_param(28, 'Question Type', 'MCQ=Multiple choice|TF=True or false');
 
 -- The required fields of the generic saves (DBService.CheckMandatoryValues reads them by container).
 insert into sm_mandatory_fields_t (org_id, container_id, field_id, field_label, table_name, visible)
@@ -138,7 +119,7 @@ select 1, '22', v.id, v.name, v.subject, v.body
  where not exists (select 1 from email_templates_t t where t.template_id = v.id);
 
 -- Appraisal templates: the rate formulas (read at application 16) and a rating scale of organisation 1.
-select pg_temp.hr_setup(16, 'RATE FORMULA', 'AVG=Average|WAVG=Weighted average');
+select pg_temp.seed_param(16, 'RATE FORMULA', 'AVG=Average|WAVG=Weighted average');
 insert into hr_rating_scale_t (org_id, rating_id, rating_name, rating_status)
 select 1, 1, 'Five point scale', '1' where not exists (select 1 from hr_rating_scale_t where org_id = 1 and rating_id = 1);
 
@@ -149,16 +130,16 @@ select 1, (select coalesce(max(nullif(hierarchy_id, '')::numeric), 0) + 1 from l
  where not exists (select 1 from lm_hierarchy_t where org_id = 1 and leave_type = 'Loan' and hierarchy_mode = 'Loan_Hierarchy');
 
 -- Plan statuses of performance plans (PlanSetupServices.GetPlanStatus; PlanMapping lists the open ones, 'O').
-select pg_temp.hr_setup(22, 'PLAN STATUS', 'O=Open|C=Closed');
+select pg_temp.seed_param(22, 'PLAN STATUS', 'O=Open|C=Closed');
 
 -- Statuses and reasons of leave requests (NotificationService.GetNotificationDetails joins them).
-select pg_temp.hr_setup(22, 'ABSENCE STATUS', 'O=Open|C=Closed');
-select pg_temp.hr_setup(22, 'ABSENCE REASON', 'PER=Personal|MED=Medical|OTH=Other');
+select pg_temp.seed_param(22, 'ABSENCE STATUS', 'O=Open|C=Closed');
+select pg_temp.seed_param(22, 'ABSENCE REASON', 'PER=Personal|MED=Medical|OTH=Other');
 
 -- Relations of a job referral (ReferralService.GetCustomValues describes REC_REFERAL_T.RELATIONSHIP by them) and the
 -- decisions on an interview (AssessmentService: 'RECRUITEMENT DECISION', read at the recruitment application).
-select pg_temp.hr_setup(16, 'Referral Relationship', 'FR=Friend|RE=Relative|FC=Former colleague');
-select pg_temp.hr_setup(16, 'RECRUITEMENT DECISION', 'O=Offered|H=Hired|R=Rejected');
+select pg_temp.seed_param(16, 'Referral Relationship', 'FR=Friend|RE=Relative|FC=Former colleague');
+select pg_temp.seed_param(16, 'RECRUITEMENT DECISION', 'O=Offered|H=Hired|R=Rejected');
 
 -- Where the referral and assessment attachments go (ReferralSetup/AssessmentSetup UploadAttachment read these reserve words).
 insert into sm_application_config_t (config_name, config_value)

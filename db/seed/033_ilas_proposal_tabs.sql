@@ -10,31 +10,14 @@ select w.n, w.v from (values ('VALIDATE_INCOME_SOURCE', 'N'), ('CNIC_MAND_ON_BEN
 
 -- General parameters: the contact's communication channel (ILAS application, 13; the code checks E and B for an
 -- e-mail) and the address type (the general parameter application, 12; the proposal's address list joins it).
-create function pg_temp.proposal_setup(p_app numeric, p_name varchar, p_rows varchar) returns void language plpgsql as $$
-declare
-    v_setup numeric;
-    v_item  varchar;
-    v_n     numeric := 0;
-begin
-    if exists (select 1 from gen_param_setuphd_t where org_id = 1 and application_id = p_app and setup_name = p_name) then
-        return;
-    end if;
-    select coalesce(max(setup_id), 0) + 1 into v_setup from gen_param_setuphd_t where org_id = 1 and application_id = p_app;
-    insert into gen_param_setuphd_t (org_id, application_id, setup_id, setup_name, active) values (1, p_app, v_setup, p_name, 'Y');
-    foreach v_item in array string_to_array(p_rows, '|') loop
-        v_n := v_n + 1;
-        insert into gen_param_setup_dtl_t (org_id, application_id, setup_id, code, abbreviation, description, active, display_order)
-        values (1, p_app, v_setup, v_n, split_part(v_item, '=', 1), split_part(v_item, '=', 2), 'Y', v_n);
-    end loop;
-end $$;
 
-select pg_temp.proposal_setup(13, 'COMMUNICATION CHANNEL', 'S=SMS|E=E-mail|B=Both');
-select pg_temp.proposal_setup(12, 'ADDRESS TYPE', '1=Home|2=Office');
+select pg_temp.seed_param(13, 'COMMUNICATION CHANNEL', 'S=SMS|E=E-mail|B=Both', 'Y', false);
+select pg_temp.seed_param(12, 'ADDRESS TYPE', '1=Home|2=Office', 'Y', false);
 -- The occupation's employer's business and the beneficiary's relations (IL_DOC_BENEFICIARY_T.RELATION_CODE is a
 -- number, so the relations' abbreviations are numbers), and the employment class's description.
-select pg_temp.proposal_setup(12, 'NATURE OF BUSINESS', 'SRV=Services|TRD=Trading');
-select pg_temp.proposal_setup(12, 'RELATION', '1=Spouse|2=Child|3=Parent');
-select pg_temp.proposal_setup(12, 'TYPE OF EMPLOYMENT', 'SAL=Salaried');
+select pg_temp.seed_param(12, 'NATURE OF BUSINESS', 'SRV=Services|TRD=Trading', 'Y', false);
+select pg_temp.seed_param(12, 'RELATION', '1=Spouse|2=Child|3=Parent', 'Y', false);
+select pg_temp.seed_param(12, 'TYPE OF EMPLOYMENT', 'SAL=Salaried', 'Y', false);
 
 -- The occupation's lists: one employment class (its id as the income-source check reads it, a number) with one
 -- employment type, and one active occupation (GetOccupationData).

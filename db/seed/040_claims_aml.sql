@@ -95,21 +95,7 @@ insert into doc_ref_format_dtl_t (org_id, code, doc_ref_id, display_order, expre
 -- General parameters of the claims application that the claim screens' SQL joins by name (GEN_PARAM_SETUPHD_T by
 -- application id): the assessment statuses (ClaimProcessingService.GetClaimAssessment), the claim cancellation and
 -- reopen reasons.
-create function pg_temp.claims_param(p_app numeric, p_name varchar, p_rows varchar) returns void language plpgsql as $$
-declare
-    v_setup numeric;
-    v_item  varchar;
-    v_n     integer := 0;
-begin
-    select coalesce(max(setup_id), 0) + 1 into v_setup from gen_param_setuphd_t where org_id = 1 and application_id = p_app;
-    insert into gen_param_setuphd_t (org_id, application_id, setup_id, setup_name, active) values (1, p_app, v_setup, p_name, 'Y');
-    foreach v_item in array string_to_array(p_rows, '|') loop
-        v_n := v_n + 1;
-        insert into gen_param_setup_dtl_t (org_id, application_id, setup_id, code, abbreviation, description, active, display_order, default_tag)
-        values (1, p_app, v_setup, v_n, split_part(v_item, '=', 1), split_part(v_item, '=', 2), 'Y', v_n, case when v_n = 1 then 'Y' else 'N' end);
-    end loop;
-end $$;
-select pg_temp.claims_param(30, 'ASSESSMENT STATUS', 'P=Pending|A=Approved|R=Rejected|D=Declined|C=Cancelled');
+select pg_temp.seed_param(30, 'ASSESSMENT STATUS', 'P=Pending|A=Approved|R=Rejected|D=Declined|C=Cancelled');
 
 -- Individual life claims (ILCLaimService, ILClaimProcessingService: the claim rows carry the policy's application 13):
 -- a policy in force may be claimed (IL_DOC_STATUS_SETUP_T.CLAIM_TAG of every in-force status, 14 where the posting leaves it), the death loss type of the
@@ -122,7 +108,7 @@ values (1, '13', 'Y', 1, 'DEATH', 'Death', 'Y');
 insert into loss_type_benefit_type_map_t (org_id, application_id, benefit_name, loss_type_code) values (1, '13', 1, 1);
 insert into glas_benefit_setup_t (org_id, application_id, active, benefit_code, benefit_desc, benefit_type_code, nature_code, short_name)
 values (1, '13', 'Y', 1, 'Basic death benefit', 1, 'L', 'DB');
-select pg_temp.claims_param(13, 'ASSESSMENT STATUS', 'P=Pending|A=Approved|R=Rejected|D=Declined|C=Cancelled');
+select pg_temp.seed_param(13, 'ASSESSMENT STATUS', 'P=Pending|A=Approved|R=Rejected|D=Declined|C=Cancelled');
 
 -- Group claims of the claims application 30 (ClaimRegistrationService.GetBenefitDetail joins GP_LOSS_TYPE_SETUP_T,
 -- LOSS_TYPE_BENEFIT_TYPE_MAP_T, GLAS_BENEFIT_SETUP_T and BENEFIT_TYPE_T by the policy's application): the death loss

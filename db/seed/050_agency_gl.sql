@@ -120,21 +120,4 @@ insert into doc_ref_format_dtl_t (org_id, code, doc_ref_id, display_order, expre
 
 -- Setups the surplus process reads under the general parameters application (12): PAYMENT MODE
 -- (SurplusProcessService.GetLookUp joins it); skipped when another file made it already.
-create function pg_temp.agl_setup(p_app numeric, p_name varchar, p_rows varchar) returns void language plpgsql as $$
-declare
-    v_setup numeric;
-    v_item  varchar;
-    v_n     numeric := 0;
-begin
-    if exists (select 1 from gen_param_setuphd_t where org_id = 1 and application_id = p_app and setup_name = p_name) then
-        return;
-    end if;
-    select coalesce(max(setup_id), 0) + 1 into v_setup from gen_param_setuphd_t where org_id = 1 and application_id = p_app;
-    insert into gen_param_setuphd_t (org_id, application_id, setup_id, setup_name, active) values (1, p_app, v_setup, p_name, 'Y');
-    foreach v_item in array string_to_array(p_rows, '|') loop
-        v_n := v_n + 1;
-        insert into gen_param_setup_dtl_t (org_id, application_id, setup_id, code, abbreviation, description, active, display_order, default_tag)
-        values (1, p_app, v_setup, v_n, split_part(v_item, '=', 1), split_part(v_item, '=', 2), 'Y', v_n, case when v_n = 1 then 'Y' else 'N' end);
-    end loop;
-end $$;
-select pg_temp.agl_setup(12, 'PAYMENT MODE', 'A=Annual|S=Semi Annual|Q=Quarterly|M=Monthly');
+select pg_temp.seed_param(12, 'PAYMENT MODE', 'A=Annual|S=Semi Annual|Q=Quarterly|M=Monthly');

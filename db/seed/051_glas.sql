@@ -26,25 +26,8 @@ where not exists (select 1 from doc_ref_format_dtl_t x where x.org_id = 1 and x.
 -- another file made the setup already: the sum insured bases the calculation knows (InsuredCalculationService
 -- .CalculateSumAssured: 1 to 7), shown with a document's benefits (DocumentEntryService.GetDocBenefits), and the treaty
 -- that the benefits' treaty details belong to (DocumentEntryService.GetTreaty, the CommonParamsGLAS treaty lookups).
-create function pg_temp.glas_setup(p_app numeric, p_name varchar, p_rows varchar) returns void language plpgsql as $$
-declare
-    v_setup numeric;
-    v_item  varchar;
-    v_n     numeric := 0;
-begin
-    if exists (select 1 from gen_param_setuphd_t where org_id = 1 and application_id = p_app and setup_name = p_name) then
-        return;
-    end if;
-    select coalesce(max(setup_id), 0) + 1 into v_setup from gen_param_setuphd_t where org_id = 1 and application_id = p_app;
-    insert into gen_param_setuphd_t (org_id, application_id, setup_id, setup_name, active) values (1, p_app, v_setup, p_name, 'Y');
-    foreach v_item in array string_to_array(p_rows, '|') loop
-        v_n := v_n + 1;
-        insert into gen_param_setup_dtl_t (org_id, application_id, setup_id, code, abbreviation, description, active, display_order, default_tag)
-        values (1, p_app, v_setup, v_n, split_part(v_item, '=', 1), split_part(v_item, '=', 2), 'Y', v_n, case when v_n = 1 then 'Y' else 'N' end);
-    end loop;
-end $$;
-select pg_temp.glas_setup(11, 'SUM INSURED BASIS', '1=Salary Multiple|2=Flat Amount|3=Member Sum Insured|4=Salary Slab|5=Category|6=Percent of Basic|7=Category and Salary');
-select pg_temp.glas_setup(11, 'TREATY SETUP', '1=Group Life Treaty');
+select pg_temp.seed_param(11, 'SUM INSURED BASIS', '1=Salary Multiple|2=Flat Amount|3=Member Sum Insured|4=Salary Slab|5=Category|6=Percent of Basic|7=Category and Salary');
+select pg_temp.seed_param(11, 'TREATY SETUP', '1=Group Life Treaty');
 insert into glas_treaty_dtl_setup_t (org_id, application_id, treaty_code, treaty_detail_code, treaty_type, description, age_basis, effective_start_date)
 select 1, '11', 1, '1', 'F', 'Group Life Treaty 2026', 'N', date '2026-01-01'
 where not exists (select 1 from glas_treaty_dtl_setup_t x where x.org_id = 1 and x.application_id = '11' and x.treaty_detail_code = '1');

@@ -99,7 +99,7 @@ namespace FenleRex.Tests
         /// The JSON that a screen posts to a route (the data-body of its button, select or table bound to that route), with
         /// each {FIELD} filled as screen.js does from the page's hidden fields and the given field values (empty if none).
         /// </summary>
-        static string Body(string html, string route, params string[] fields)
+        internal static string Body(string html, string route, params string[] fields)
         {
             var values = new Dictionary<string, string>();
             foreach (Match m in Regex.Matches(html, "<input type=\"hidden\" name=\"(\\w+)\" value=\"([^\"]*)\""))

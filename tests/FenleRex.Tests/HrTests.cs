@@ -115,7 +115,7 @@ namespace FenleRex.Tests
                 Assert.Contains("Saved", Host.Post(http, "api/UserSetup/Save", Json(new { USERNAME = number, FIRST_NAME = "Leaver", LAST_NAME = "Tester", EMAIL = number + "@example.com", ACTIVE = "1" })));
                 Host.Post(http, "api/UserSetup/ResetPassword", Json(new { USERNAME = number, PASSWORD = "Leave@1234" }));
                 var own = SecurityScreensTests.UserClient(number, "Leave@1234");
-                string card = WebUtility.HtmlDecode(Regex.Match(Host.OpenPage(http, "LeaveManagement/LeaveRequest.aspx"), "GetLeaveBalanceForCard\" data-method=\"post\" data-body='([^']+)'").Groups[1].Value);
+                string card = ClaimsAmlTests.Body(Host.OpenPage(http, "LeaveManagement/LeaveRequest.aspx"), "api/LeaveCount/GetLeaveBalanceForCard");
                 Func<decimal> availed = () => (decimal)Newtonsoft.Json.Linq.JArray.Parse(Host.Post(own, "api/LeaveCount/GetLeaveBalanceForCard", card)).Single(b => b["LEAVE_TYPE"].ToString() == type)["AVAILED"];
 
                 Save(http, "LeaveManagement/LeaveType.aspx", "ORG_ID=1", "LEAVETYPE_ID=", "NAME=" + name, "TYPE=CL", "APPLICABILITY=CY", "FREQUENCY=Y", "MAX_LEAVES=10");

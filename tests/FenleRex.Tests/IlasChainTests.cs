@@ -155,7 +155,7 @@ namespace FenleRex.Tests
         }
 
         /// <summary>Deletes a chain's rows: every table's rows of its document number on plan 1301, its receipt and voucher, client and illustration (and its riders).</summary>
-        static void Clean(string docNo, string client, string cnic, int receipt)
+        internal static void Clean(string docNo, string client, string cnic, int receipt)
         {
             if (docNo != null)
                 using (var c = new Npgsql.NpgsqlConnection("Host=127.0.0.1;Port=5432;Database=welnelix;Username=welnelix;Password=welnelix"))

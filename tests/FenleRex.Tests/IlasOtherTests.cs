@@ -128,31 +128,7 @@ namespace FenleRex.Tests
 
 
             /// <summary>Deletes the chain's rows as IlasChainTests does: the document number's rows on plan 1301, receipt, voucher, client, illustration.</summary>
-            public void Clean()
-            {
-                if (DocNo != null)
-                    using (var c = new Npgsql.NpgsqlConnection("Host=127.0.0.1;Port=5432;Database=welnelix;Username=welnelix;Password=welnelix"))
-                    {
-                        c.Open();
-                        new Npgsql.NpgsqlCommand("DO $$ DECLARE r record; BEGIN FOR r IN SELECT c.table_name t, EXISTS (SELECT 1 FROM information_schema.columns s WHERE s.table_schema = 'public' " +
-                        "AND s.table_name = c.table_name AND s.column_name = 'sub_product_code') sub FROM information_schema.columns c JOIN information_schema.tables b " +
-                        "ON b.table_schema = c.table_schema AND b.table_name = c.table_name AND b.table_type = 'BASE TABLE' WHERE c.column_name = 'document_no' " +
-                        "AND c.table_schema = 'public' AND c.data_type LIKE 'char%' LOOP IF r.sub THEN EXECUTE format('DELETE FROM public.%I WHERE document_no = %L " +
-                        "AND sub_product_code::text = %L', r.t, '" + DocNo + "', '1301'); ELSE EXECUTE format('DELETE FROM public.%I WHERE document_no = %L', r.t, '" + DocNo + "'); " +
-                        "END IF; END LOOP; END $$", c).ExecuteNonQuery();
-                    }
-                Db.Execute("delete from gl_voucher_detail_t where (org_id, branch_id, voucher_type, fiscal_year, voucher_no) in (select org_id, branch_id, voucher_type, " +
-                    "fiscal_year, voucher_no from gl_voucher_header_t where doc_ref_no = :PR)", P("PR", "PR-IL-" + receipt));
-                Db.Execute("delete from gl_voucher_header_t where doc_ref_no = :PR", P("PR", "PR-IL-" + receipt));
-                Db.Execute("delete from il_pr_header_t where receipt_no = :R", P("R", receipt));
-                Db.Execute("delete from il_pr_detail_t where receipt_no = :R", P("R", receipt));
-                foreach (string t in new[] { "glas_client_setup_t", "glas_client_pers_info_t", "glas_client_records_header_t" })
-                    Db.Execute("delete from " + t + " where org_id = 1 and client_code::text = :C", P("C", Client ?? "-"));
-                Db.Execute("delete from checklist_answers_t where checklist_key like :K", P("K", "%," + DocNo + ",%-MEMBER"));
-                Db.Execute("delete from gl_subledger_accounts where org_id = 1 and sl_code like :S", P("S", "IL%-" + DocNo));
-                Db.Execute("delete from tk_illustrationhd_pos where cnic_no = :C", P("C", Cnic));
-                Db.Execute("delete from tk_ill_adhoc_client_t where cnic_no = :C", P("C", Cnic));
-            }
+            public void Clean() { IlasChainTests.Clean(DocNo, Client, Cnic, receipt); }
             public ChainPolicy()
             {
                 string today = DateTime.Now.ToString("dd/MM/yyyy");

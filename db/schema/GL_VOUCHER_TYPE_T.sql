@@ -9,5 +9,7 @@ create table gl_voucher_type_t (
     target_voucher_type   varchar,
     voucher_description   varchar,
     voucher_payment_type  varchar,
-    voucher_type          varchar
+    voucher_type          varchar,
+    created_by               varchar,
+    creation_date            timestamp(0)
 );

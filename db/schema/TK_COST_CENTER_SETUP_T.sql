@@ -6,5 +6,7 @@ create table tk_cost_center_setup_t (
     active                   varchar,
     auto_tag                 varchar,
     cost_center_code         varchar,
-    cost_center_description  varchar
+    cost_center_description  varchar,
+    created_by               varchar,
+    creation_date            timestamp(0)
 );

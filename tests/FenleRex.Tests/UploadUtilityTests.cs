@@ -1,0 +1,101 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using Newtonsoft.Json;
+using OfficeOpenXml;
+using Oracle.ManagedDataAccess.Client;
+using Xunit;
+
+namespace FenleRex.Tests
+{
+    /// <summary>
+    /// The upload utility (issue 28): each setup that SolreLor.UploadItems offers takes a one-row workbook through
+    /// api/ZealUploadUtility/ExcelUpload (appending, organisation 1), answers "Uploaded Successfully" and leaves its
+    /// row in its tables; the test then deletes those rows by their exact keys. The setups are listed in the partial
+    /// files UploadUtilityTests.*.cs.
+    /// </summary>
+    public partial class UploadUtilityTests
+    {
+        /// <summary>One setup's upload: its sheet (the header row, then the rows), the DataObj fields besides Org,
+        /// SetupName, SheetName and AppendRecords, and the rows it leaves (a table and its key's columns and values).</summary>
+        public sealed class Setup
+        {
+            public string Name;
+            public object[][] Sheet;
+            public Dictionary<string, object> Data = new Dictionary<string, object>();
+            public List<KeyValuePair<string, object[]>> Leaves = new List<KeyValuePair<string, object[]>>();
+
+            public Setup(string name, params object[][] sheet) { Name = name; Sheet = sheet; }
+
+            /// <summary>A row the upload leaves in the table, by key: column, value, column, value ...</summary>
+            public Setup Row(string table, params object[] key) { Leaves.Add(new KeyValuePair<string, object[]>(table, key)); return this; }
+
+            public Setup With(string field, object value) { Data[field] = value; return this; }
+        }
+
+        static object[] R(params object[] cells) { return cells; }
+
+        static readonly Lazy<Dictionary<string, Setup>> all = new Lazy<Dictionary<string, Setup>>(() =>
+            typeof(UploadUtilityTests).GetMethods(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+                .Where(m => m.Name.StartsWith("Setups") && m.ReturnType == typeof(IEnumerable<Setup>))
+                .SelectMany(m => (IEnumerable<Setup>)m.Invoke(null, null)).ToDictionary(s => s.Name));
+
+        public static IEnumerable<object[]> Names { get { return all.Value.Keys.Select(n => new object[] { n }); } }
+
+        static string Where(object[] key, List<OracleParameter> p)
+        {
+            var cond = new List<string>();
+            for (int i = 0; i < key.Length; i += 2)
+            {
+                cond.Add(key[i] + " = :K" + i);
+                p.Add(new OracleParameter("K" + i, key[i + 1]));
+            }
+            return string.Join(" and ", cond);
+        }
+
+        [Theory]
+        [MemberData(nameof(Names))]
+        public void SetupUploadsItsRow(string name)
+        {
+            var s = all.Value[name];
+            byte[] workbook;
+            using (var package = new ExcelPackage())
+            {
+                var sheet = package.Workbook.Worksheets.Add("Sheet1");
+                for (int r = 0; r < s.Sheet.Length; r++)
+                    for (int c = 0; c < s.Sheet[r].Length; c++)
+                        sheet.Cells[r + 1, c + 1].Value = s.Sheet[r][c];
+                workbook = package.GetAsByteArray();
+            }
+            var data = new Dictionary<string, object>(s.Data) { { "Org", "1" }, { "SetupName", s.Name }, { "SheetName", "Sheet1" }, { "AppendRecords", "Y" } };
+            try
+            {
+                var form = new MultipartFormDataContent();
+                form.Add(new StringContent(JsonConvert.SerializeObject(data)), "DataObj");
+                var file = new ByteArrayContent(workbook);
+                file.Headers.ContentType = new MediaTypeHeaderValue("application/vnd.openxmlformats-officedocument.spreadsheetml.sheet");
+                form.Add(file, "file", "upload-" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".xlsx");
+                var r = Host.BearerClient().PostAsync("api/ZealUploadUtility/ExcelUpload", form).Result;
+                string answer = r.Content.ReadAsStringAsync().Result;
+                Assert.True(r.StatusCode == HttpStatusCode.OK && answer.Contains("Uploaded Successfully"), name + ": " + answer);
+                foreach (var row in s.Leaves)
+                {
+                    var p = new List<OracleParameter>();
+                    string sql = "select count(*) from " + row.Key + " where " + Where(row.Value, p);
+                    Assert.True(Db.Scalar(sql, p.ToArray()) != "0", name + ": no row in " + row.Key);
+                }
+            }
+            finally
+            {
+                foreach (var row in Enumerable.Reverse(s.Leaves))
+                {
+                    var p = new List<OracleParameter>();
+                    Db.Execute("delete from " + row.Key + " where " + Where(row.Value, p), p.ToArray());
+                }
+            }
+        }
+    }
+}

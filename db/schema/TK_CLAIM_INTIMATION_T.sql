@@ -60,5 +60,7 @@ create table tk_claim_intimation_t (
     sub_product_code          varchar,
     total_days                numeric,
     created_by                varchar,
-    creation_date             timestamp(0)
+    creation_date             timestamp(0),
+    last_updated_by           varchar,
+    last_update_date          timestamp(0)
 );

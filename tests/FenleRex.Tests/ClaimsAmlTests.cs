@@ -184,6 +184,12 @@ namespace FenleRex.Tests
             string claimNo = (string)intimation["CLAIM_NO"], claimYear = (string)intimation["CLAIM_YEAR"];
             Assert.Equal("20000", Db.Scalar("select claim_amount from tk_claim_benefits_t where claim_no = :C and claim_year = :Y and application_id = 30 and sub_product_code = 101",
                 new OracleParameter("C", claimNo), new OracleParameter("Y", claimYear)));
+            Assert.Equal("Record Updated Successfully", HcmTests.Save(http, "ClaimEntity/ClaimProcessing.aspx", "api/DB/UpdateDataSecure", new[] { "ORG_ID=1", "BRANCH_ID=1",
+                "APPLICATION_ID=30", "SUB_PRODUCT_CODE=101", "CLAIM_NO=" + claimNo, "CLAIM_YEAR=" + claimYear, "POLICY_NO=" + policy, "INSURED_ID=1", "EVENT_DATE=" + ev,
+                "REPORTING_DATE=" + rep, "LOSS_TYPE=1", "LOSS_NATURE=N", "TOTAL_DAYS=", "REMARKS=Checked" }, new Dictionary<string, string> { { "ExtraClause",
+                "where CLAIM_NO=" + claimNo + " and CLAIM_YEAR=" + claimYear + " and ORG_ID=1 and BRANCH_ID=1 and SUB_PRODUCT_CODE=101" } }));
+            Assert.Equal("Checked", Db.Scalar("select remarks from tk_claim_intimation_t where claim_no = :C and claim_year = :Y and application_id = 30 and sub_product_code = '101'",
+                new OracleParameter("C", claimNo), new OracleParameter("Y", claimYear)));
 
             Assert.Equal("1", Host.Post(http, "api/ClaimEntity/SaveAssessment", Body(Host.OpenPage(http, "ClaimEntity/ClaimProcessing.aspx"), "api/ClaimEntity/SaveAssessment",
                 "APPLICATION_ID=30", "SUB_PRODUCT_CODE=101", "CLAIM_NO=" + claimNo, "CLAIM_YEAR=" + claimYear, "POLICY_NO=" + policy, "INSURED_ID=1", "BENEFIT_CODE=" + code,
@@ -225,8 +231,17 @@ namespace FenleRex.Tests
                     string html = Host.OpenPage(http, "ILClaim/ILClaimRegistration.aspx"), today = DateTime.Today.ToString("dd/MM/yyyy");
                     string policy = (string)JArray.Parse(Host.Post(http, "api/ILClaimRegistration/GetPolicyAgainstEventDate", Body(html,
                         "api/ILClaimRegistration/GetPolicyAgainstEventDate", "APPLICATION_ID=13", "EVENT_DATE=" + today))).Single(r => (string)r["DOCUMENT_NO"] == pol.DocNo)["MASTER_REF_NO"];
-                    var planBenefit = JArray.Parse(Host.Post(http, "api/ILClaimRegistration/GetILBenefits", Body(html, "api/ILClaimRegistration/GetILBenefits", "APPLICATION_ID=13",
-                        "SUB_PRODUCT_CODE=1301", "POLICY_NO=" + policy, "LOSS_TYPE=1", "EVENT_DATE=" + today, "LOSS_NATURE=N"))).Single();
+                    // "Insured of the policy", then a click on the insured's row: screen.js fills each field of the page that the row names.
+                    var chosen = new List<string> { "APPLICATION_ID=13", "EVENT_DATE=" + today, "POLICY_NO=" + policy };
+                    var insured = (JObject)JArray.Parse(Host.Post(http, "api/ILClaimRegistration/GetCNICAgainstPolicy", Body(html, "api/ILClaimRegistration/GetCNICAgainstPolicy",
+                        chosen.ToArray()))).Single();
+                    foreach (Match f in Regex.Matches(html, "<(?:input|select)[^>]* name=\"(\\w+)\""))
+                    {
+                        var cell = insured.Properties().FirstOrDefault(c => string.Equals(c.Name, f.Groups[1].Value, StringComparison.OrdinalIgnoreCase));
+                        if (cell != null) chosen.Add(f.Groups[1].Value + "=" + (string)cell.Value);
+                    }
+                    chosen.AddRange(new[] { "LOSS_TYPE=1", "LOSS_NATURE=N" });
+                    var planBenefit = JArray.Parse(Host.Post(http, "api/ILClaimRegistration/GetILBenefits", Body(html, "api/ILClaimRegistration/GetILBenefits", chosen.ToArray()))).Single();
                     Assert.Equal("Basic death benefit", (string)planBenefit["BENEFIT_DESC"]);
 
                     var claim = Save(http, "ILClaim/ILClaimRegistration.aspx", "TableName", "ORG_ID=1", "BRANCH_ID=1", "APPLICATION_ID=13", "SUB_PRODUCT_CODE=1301",

@@ -69,7 +69,7 @@ namespace FenleRex.Tests
         /// hidden fields the page carries (encrypted table and child class, serial, checks) of its first screen
         /// holding the first column, the given columns (each a field of that screen), and extras (custom_field1, ExtraClause).
         /// </summary>
-        static string Save(HttpClient http, string page, string route, string[] columns, Dictionary<string, string> extra = null)
+        internal static string Save(HttpClient http, string page, string route, string[] columns, Dictionary<string, string> extra = null)
         {
             string html = Host.OpenPage(http, page);
             string first = columns[0].Split('=')[0];
@@ -279,8 +279,6 @@ namespace FenleRex.Tests
                 "EMAIL_BODY=Many happy returns", "ACTIVE=N" }, "POST api/BirthdayGreeting/GetEmailHeader", "Wish {u}" };
             yield return new object[] { "HCM/Setups/PolicyAndMapping.aspx", new[] { "POLICY_ATTACHMENT_ID=", "ORG_ID=1", "APPLICATION_ID=22", "POLICY_NAME=Policy {u}.pdf",
                 "DATE_FROM=01/01/2026", "DATE_TO=31/12/2026" }, "GET api/EmployeeSetup/1/GetPolicyMappingData/22", "Policy {u}.pdf" };
-            yield return new object[] { "HCM/Setups/LeavePolicy.aspx", new[] { "LEAVE_POLICY_ID=", "ORG_ID=1", "APPLICATION_ID=22", "POLICY_NAME=Policy {u}",
-                "DATE_FROM=01/01/2026" }, "SQL select policy_name from leave_policy where org_id = 1", "Policy {u}" };
         }
 
         /// <summary>A setup screen's generic save, and its list route shows the new row.</summary>
@@ -294,6 +292,34 @@ namespace FenleRex.Tests
             string rows = list.StartsWith("SQL") ? string.Join(",", Db.Query(route).Rows.Cast<System.Data.DataRow>().Select(r => r[0].ToString()))
                 : list.StartsWith("GET") ? Get(http, route) : Post(http, route, new { o = "1", OrgId = 1 });
             Assert.Contains(shows.Replace("{u}", u), rows);
+        }
+
+        /// <summary>
+        /// A leave policy saved on LeavePolicy closes the open one the day before it starts; deleting it there opens the
+        /// latest remaining policy again, so the admin's leave balance lists the seed's annual leave as before.
+        /// </summary>
+        [Fact]
+        public void Leave_policy_closes_the_open_one_and_its_delete_opens_it_again()
+        {
+            var http = Host.PageClient(Hcm);
+            string page = "HCM/Setups/LeavePolicy.aspx", name = "Policy " + Unique();
+            var open = new OracleParameter("P", Db.Scalar("select leave_policy_id from leave_policy where org_id = 1 and date_to is null"));
+            Assert.Equal("Record Saved Successfully", Save(http, page, "api/DB/SaveDataSecure", new[] { "LEAVE_POLICY_ID=", "ORG_ID=1", "APPLICATION_ID=22",
+                "POLICY_NAME=" + name, "DATE_FROM=01/01/2026" }));
+            string id = Db.Scalar("select leave_policy_id from leave_policy where org_id = 1 and policy_name = :N", new OracleParameter("N", name));
+            try
+            {
+                Assert.Equal("31/12/2025", Db.Scalar("select to_char(date_to, 'dd/mm/yyyy') from leave_policy where leave_policy_id = :P", open));
+            }
+            finally
+            {
+                Assert.Equal("Record Deleted Successfully", Save(http, page, "api/DB/DeleteDataSecure", new[] { "LEAVE_POLICY_ID=" + id, "ORG_ID=1" },
+                    new Dictionary<string, string> { { "ExtraClause", "where LEAVE_POLICY_ID=" + id + " and ORG_ID=1" } }));
+            }
+            Assert.Equal("", Db.Scalar("select date_to from leave_policy where leave_policy_id = :P", open));
+            var balance = JArray.Parse(Post(http, "api/LeaveCount/GetLeaveBalanceForCard",
+                JObject.Parse(ClaimsAmlTests.Body(Host.OpenPage(http, "LeaveManagement/LeaveRequest.aspx"), "api/LeaveCount/GetLeaveBalanceForCard"))));
+            Assert.Equal("Annual Leave 20", string.Join(",", balance.Select(b => b["NAME"] + " " + b["LEAVE_COUNT"])));
         }
 
         /// <summary>

@@ -10,12 +10,12 @@
         <input type="hidden" name="datefields" value="EVENT_DATE,REPORTING_DATE" />
         <input type="hidden" name="ExtraClause" data-template="where CLAIM_NO={CLAIM_NO} and CLAIM_YEAR={CLAIM_YEAR} and ORG_ID={ORG_ID} and BRANCH_ID={BRANCH_ID} and SUB_PRODUCT_CODE={SUB_PRODUCT_CODE}" />
         <input type="hidden" name="o" value="<%: Session["ORG_ID"] %>" />
-        <input type="hidden" name="b" value="<%: Session["BRANCH_ID"] %>" />
+        <input type="hidden" name="BranchId" value="<%: Session["BRANCH_ID"] %>" />
         <fieldset>
             <input type="hidden" name="ORG_ID" data-column value="<%: Session["ORG_ID"] %>" />
             <input type="hidden" name="BRANCH_ID" data-column value="<%: Session["BRANCH_ID"] %>" />
             <label>Policy application <input type="number" name="APPLICATION_ID" data-column /></label>
-            <label>Product <input type="text" name="PRODUCT_CODE" /></label>
+            <label>Product <input type="text" name="MainProductCode" /></label>
             <label>Sub product <input type="number" name="SUB_PRODUCT_CODE" data-column /></label>
             <label>Claim no <input type="text" name="CLAIM_NO" data-column readonly /></label>
             <label>Claim year <input type="text" name="CLAIM_YEAR" data-column readonly /></label>
@@ -32,14 +32,14 @@
             <label>Initial claim amount <input type="number" step="any" name="INITIAL_CLAIM_AMOUNT" data-column /></label>
             <label>Reported by <input type="text" name="REPORTED_BY" data-column /></label>
             <label>Remarks <input type="text" name="REMARKS" data-column /></label>
-            <label>Benefit <select name="BENEFIT_CODE" data-source="api/ILClaimRegistration/GetILBenefits" data-method="post" data-body='{"o":"{o}","a":"{APPLICATION_ID}","b":"{b}","p1":"{SUB_PRODUCT_CODE}","p2":"{POLICY_NO}","p3":"{LOSS_TYPE}","p4":"{EVENT_DATE}","p5":"{LOSS_NATURE}"}' data-value="BENEFIT_CODE" data-text="BENEFIT_DESC"></select></label>
+            <label>Benefit <select name="BENEFIT_CODE" data-source="api/ILClaimRegistration/GetILBenefits" data-method="post" data-body='{"o":"{o}","a":"{APPLICATION_ID}","b":"{BranchId}","p1":"{SUB_PRODUCT_CODE}","p2":"{POLICY_NO}","p3":"{LOSS_TYPE}","p4":"{EVENT_DATE}","p5":"{LOSS_NATURE}"}' data-value="BENEFIT_CODE" data-text="BENEFIT_DESC"></select></label>
         </fieldset>
         <button type="button" data-route="api/DB/SaveDataSecure">Register claim</button>
         <button type="button" data-route="api/DB/UpdateDataSecure">Update claim</button>
-        <button type="button" data-route="api/ILClaimRegistration/SaveILClaimIntimation" data-body='{"OrgId":"{o}","BranchId":"{b}","AppId":"{APPLICATION_ID}","SubProductCode":"{SUB_PRODUCT_CODE}","ClaimNo":"{CLAIM_NO}","CLAIM_YEAR":"{CLAIM_YEAR}","SelectedBenefitList":[{"BENEFIT_CODE":"{BENEFIT_CODE}"}]}' data-confirm="Transfer this claim to intimation?">Transfer to intimation</button>
+        <button type="button" data-route="api/ILClaimRegistration/SaveILClaimIntimation" data-body='{"OrgId":"{o}","BranchId":"{BranchId}","AppId":"{APPLICATION_ID}","SubProductCode":"{SUB_PRODUCT_CODE}","ClaimNo":"{CLAIM_NO}","CLAIM_YEAR":"{CLAIM_YEAR}","SelectedBenefitList":[{"BENEFIT_CODE":"{BENEFIT_CODE}"}]}' data-confirm="Transfer this claim to intimation?">Transfer to intimation</button>
         <button type="button" data-route="api/ILClaimRegistration/GetCNICAgainstPolicy" data-body='{"o":"{o}","p1":"{APPLICATION_ID}","p2":"{EVENT_DATE}","p3":"{POLICY_NO}"}' data-target="#insured">Insured of the policy</button>
         <button type="button" data-clear>New</button>
         <table id="insured"></table>
-        <table data-source="api/ILClaimRegistration/GetILClaimLookUp" data-method="post" data-body='{"o":"{o}","b":"{b}","a":"{APPLICATION_ID}","p1":"{PRODUCT_CODE}","p2":"{SUB_PRODUCT_CODE}"}'></table>
+        <table data-source="api/ILClaimRegistration/GetILClaimLookUp" data-method="post" data-body='{"o":"{o}","b":"{BranchId}","a":"{APPLICATION_ID}","p1":"{MainProductCode}","p2":"{SUB_PRODUCT_CODE}"}'></table>
     </div>
 </asp:Content>

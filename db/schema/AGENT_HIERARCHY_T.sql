@@ -3,5 +3,12 @@
 -- Used by: SolreLor.9.cs
 create table agent_hierarchy_t (
     org_id       numeric,
-    agency_code  numeric
+    agency_code  numeric,
+    agent_id     varchar,
+    parent_agent  varchar,
+    agent_level  varchar,
+    effective_start_date  timestamp(0),
+    effective_end_date  timestamp(0),
+    created_by   varchar,
+    creation_date  timestamp(0)
 );

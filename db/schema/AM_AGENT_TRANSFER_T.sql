@@ -17,5 +17,7 @@ create table am_agent_transfer_t (
     created_by        varchar,
     creation_date     timestamp(0),
     last_updated_by   varchar,
-    last_update_date  timestamp(0)
+    last_update_date  timestamp(0),
+    locked_by          varchar,
+    locked_date        timestamp(0)
 );

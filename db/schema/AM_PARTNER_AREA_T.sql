@@ -7,5 +7,7 @@ create table am_partner_area_t (
     partner_area_name  varchar,
     partner_group_id   numeric,
     partner_id         numeric,
-    partner_region_id  numeric
+    partner_region_id  numeric,
+    created_by         varchar,
+    creation_date      timestamp(0)
 );

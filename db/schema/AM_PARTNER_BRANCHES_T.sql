@@ -17,5 +17,7 @@ create table am_partner_branches_t (
     partner_branch_id      numeric,
     partner_branch_name    varchar,
     partner_id             numeric,
-    region_id              varchar
+    region_id              varchar,
+    created_by             varchar,
+    creation_date          timestamp(0)
 );

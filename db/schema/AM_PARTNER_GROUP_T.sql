@@ -5,5 +5,8 @@ create table am_partner_group_t (
     org_id            numeric,
     group_name        varchar,
     partner_group_id  numeric,
-    partner_id        numeric
+    partner_id        numeric,
+    active_flag       varchar,
+    created_by        varchar,
+    creation_date     timestamp(0)
 );

@@ -8,5 +8,7 @@ create table am_partner_refree_t (
     emp_id      varchar,
     emp_name    varchar,
     partner_id  numeric,
-    primary key (org_id, partner_id, emp_id)
+    primary key (org_id, partner_id, emp_id),
+    created_by  varchar,
+    creation_date  timestamp(0)
 );

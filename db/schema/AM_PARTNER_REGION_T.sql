@@ -6,5 +6,7 @@ create table am_partner_region_t (
     partner_group_id     numeric,
     partner_id           numeric,
     partner_region_id    numeric,
-    partner_region_name  varchar
+    partner_region_name  varchar,
+    created_by           varchar,
+    creation_date        timestamp(0)
 );

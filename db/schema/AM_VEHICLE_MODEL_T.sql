@@ -5,5 +5,7 @@ create table am_vehicle_model_t (
     org_id      numeric,
     make_id     numeric,
     model_id    numeric,
-    model_name  varchar
+    model_name  varchar,
+    created_by  varchar,
+    creation_date  timestamp(0)
 );

@@ -9,7 +9,7 @@ create table attendance_machine_log (
     machine_emp_id               varchar,
     datetime                     timestamp(0),
     location_id                  numeric,
-    emp_id                       numeric,
+    emp_id                       varchar,
     verify_code                  varchar,
     card_no                      varchar
 );

@@ -8,5 +8,7 @@ create table benefit_type_t (
     benefit_type_code        numeric,
     benefit_type_short_desc  varchar,
     benefit_type_title       varchar,
-    death_benefit            varchar
+    death_benefit            varchar,
+    created_by               varchar,
+    creation_date            timestamp(0)
 );

@@ -35,5 +35,8 @@ create table bulk_ko_header_t (
     voucher_type        varchar,
     created_by          varchar,
     last_updated_by     varchar,
-    last_update_date    timestamp(0)
+    last_update_date    timestamp(0),
+    creation_date       timestamp(0),
+    advice_type         varchar,
+    advice_number       varchar
 );

@@ -103,5 +103,8 @@ create table bulk_posdtl_t (
     total_contribution_modal                numeric,
     unfavorable_detail                      varchar,
     unfavorable_info                        varchar,
-    year_commitment                         varchar
+    year_commitment                         varchar,
+    is_guardian                             varchar,
+    created_by                              varchar,
+    creation_date                           timestamp(0)
 );

@@ -18,5 +18,6 @@ create table chart_of_account_gl_t (
     created_by           varchar,
     creation_date        timestamp(0),
     last_updated_by      varchar,
-    last_update_date     timestamp(0)
+    last_update_date     timestamp(0),
+    vertical_parent       varchar
 );

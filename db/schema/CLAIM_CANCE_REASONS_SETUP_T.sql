@@ -4,5 +4,11 @@
 create table claim_cance_reasons_setup_t (
     org_id                   numeric,
     claim_cancellation_code  numeric,
-    title                    numeric
+    title                    varchar,
+    short_name               varchar,
+    display_order            varchar,
+    description              varchar,
+    active                   varchar,
+    created_by               varchar,
+    creation_date            timestamp(0)
 );

@@ -4,5 +4,8 @@
 create table claim_reporting_channel_t (
     org_id         numeric,
     claim_rc_code  numeric,
-    title          numeric
+    title          varchar,
+    short_name     varchar,
+    created_by     varchar,
+    creation_date  timestamp(0)
 );

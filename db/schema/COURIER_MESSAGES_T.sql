@@ -10,5 +10,11 @@ create table courier_messages_t (
     message_id         numeric,
     ref_no             varchar,
     rpt_generated_tag  varchar,
-    rpt_parameters     varchar
+    rpt_parameters     varchar,
+    template_id        numeric,
+    other_lang_tag     varchar,
+    attachment_path    varchar,
+    created_by         varchar,
+    creation_date      timestamp(0),
+    effective_date     timestamp(0)
 );

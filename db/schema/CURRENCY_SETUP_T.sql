@@ -3,5 +3,9 @@
 -- Used by: FenleRex.WelneLix.Reports.DocProposalReport.DocProposalReport.aspx.cs, CommonParamsGLASService.2.cs, CommonParamsGLService.cs, DocumentEntryService.cs and 4 more
 create table currency_setup_t (
     currency_code  varchar,
-    currency_name  varchar
+    currency_name  varchar,
+    org_id         numeric,
+    base_currency_flag  varchar,
+    created_by     varchar,
+    creation_date  timestamp(0)
 );

@@ -6,5 +6,8 @@ create table document_type_setup_t (
     description    varchar,
     document_type  varchar,
     -- read from select * by the posting services (PostingService.GetFinancial, PostingServiceILAS.GetFinancial)
-    financial_tag  varchar
+    financial_tag  varchar,
+    active         varchar,
+    created_by     varchar,
+    creation_date  timestamp(0)
 );

@@ -10,5 +10,9 @@ create table doc_printing_setup_t (
     reprinting_tag     varchar,
     show_after_lock    varchar,
     template_name      varchar,
-    template_type      varchar
+    template_type      varchar,
+    active             varchar,
+    claim_tag          varchar,
+    created_by         varchar,
+    creation_date      timestamp(0)
 );

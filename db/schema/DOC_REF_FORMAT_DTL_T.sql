@@ -7,5 +7,8 @@ create table doc_ref_format_dtl_t (
     display_order     numeric,
     doc_ref_id        numeric,
     expression_type   varchar,
-    expression_value  varchar
+    expression_value  varchar,
+    app_id            varchar,
+    created_by        varchar,
+    creation_date     timestamp(0)
 );

@@ -3,5 +3,10 @@
 -- Used by: SolreLor.6.cs
 create table doc_ref_format_hd_t (
     org_id      numeric,
-    app_id      numeric
+    app_id      numeric,
+    active      varchar,
+    code        varchar,
+    description  varchar,
+    created_by  varchar,
+    creation_date  timestamp(0)
 );

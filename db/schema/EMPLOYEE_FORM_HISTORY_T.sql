@@ -5,5 +5,10 @@ create table employee_form_history_t (
     employee_id  numeric,
     form_id      numeric,
     return_by    varchar,
-    update_id    numeric
+    update_id    numeric,
+    submit_date  timestamp(0),
+    return_reason  varchar,
+    return_date  timestamp(0),
+    created_by   varchar,
+    creation_date  timestamp(0)
 );

@@ -5,5 +5,7 @@ create table employment_type_t (
     org_id               numeric,
     employment_class_id  varchar,
     employment_type      varchar,
-    employment_type_id   numeric
+    employment_type_id   numeric,
+    created_by           varchar,
+    creation_date        timestamp(0)
 );

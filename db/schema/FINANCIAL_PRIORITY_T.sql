@@ -5,5 +5,7 @@ create table financial_priority_t (
     org_id               numeric,
     description          varchar,
     other_language_desc  varchar,
-    priority_id          numeric
+    priority_id          numeric,
+    created_by           varchar,
+    creation_date        timestamp(0)
 );

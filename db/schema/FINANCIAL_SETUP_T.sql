@@ -5,5 +5,7 @@ create table financial_setup_t (
     org_id          numeric,
     description     varchar,
     financial_id    numeric,
-    financial_type  varchar
+    financial_type  varchar,
+    created_by      varchar,
+    creation_date   timestamp(0)
 );

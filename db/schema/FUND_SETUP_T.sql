@@ -11,5 +11,7 @@ create table fund_setup_t (
     launch_date      timestamp(0),
     other_lang_desc  varchar,
     price_type       varchar,
-    risk_profile     varchar
+    risk_profile     varchar,
+    created_by       varchar,
+    creation_date    timestamp(0)
 );

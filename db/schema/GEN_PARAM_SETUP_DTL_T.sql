@@ -14,5 +14,11 @@ create table gen_param_setup_dtl_t (
     setup_id        numeric,
     setup_idleft    numeric,
     setup_idwhere   numeric,
-    short_code      varchar
+    short_code      varchar,
+    no_of_years     numeric,
+    rate            numeric,
+    defaul_tag      varchar,
+    remarks         varchar,
+    created_by      varchar,
+    creation_date   timestamp(0)
 );

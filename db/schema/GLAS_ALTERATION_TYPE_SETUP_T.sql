@@ -9,5 +9,12 @@ create table glas_alteration_type_setup_t (
     financial_tag    varchar,
     report_path      varchar,
     undwt_required_tag varchar,
-    revise_il_tag      varchar
+    revise_il_tag      varchar,
+    active             varchar,
+    category_code      varchar,
+    eff_date_editable  varchar,
+    event_code         varchar,
+    group_code         varchar,
+    created_by         varchar,
+    creation_date      timestamp(0)
 );

@@ -8,5 +8,8 @@ create table glas_client_bus_unit_t (
     city_code      numeric,
     client_code    numeric,
     country_code   varchar,
-    state_code     numeric
+    state_code     numeric,
+    active         varchar,
+    created_by     varchar,
+    creation_date  timestamp(0)
 );

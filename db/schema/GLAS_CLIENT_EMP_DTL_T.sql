@@ -14,5 +14,7 @@ create table glas_client_emp_dtl_t (
     emp_gender        varchar,
     emp_name          varchar,
     emp_nationality   varchar,
-    emp_number        varchar
+    emp_number        varchar,
+    created_by        varchar,
+    creation_date     timestamp(0)
 );

@@ -5,5 +5,9 @@ create table glas_disease_setup_t (
     org_id        numeric,
     active        varchar,
     disease_code  numeric,
-    disease_desc  varchar
+    disease_desc  varchar,
+    disease_reference  varchar,
+    disease_long_desc  varchar,
+    created_by    varchar,
+    creation_date  timestamp(0)
 );

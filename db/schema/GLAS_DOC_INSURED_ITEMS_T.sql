@@ -10,7 +10,7 @@ create table glas_doc_insured_items_t (
     age                     numeric,
     approved_sa             numeric,
     approved_uw_sa          numeric,
-    bank_name               timestamp(0),
+    bank_name               varchar,
     basic_contribution      numeric,
     below_age_tag           varchar,
     below_fcl_tag           varchar,

@@ -5,5 +5,9 @@ create table glas_expense_margin_setup_t (
     org_id              numeric,
     active              varchar,
     loading_percentage  numeric,
-    margin_code         numeric
+    margin_code         numeric,
+    margin_desc         varchar,
+    loading_percent     varchar,
+    created_by          varchar,
+    creation_date       timestamp(0)
 );

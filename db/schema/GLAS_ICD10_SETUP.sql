@@ -3,9 +3,11 @@
 -- Used by: ClaimManagementSheet.aspx.cs, ClaimProcessingReport.aspx.cs, ClaimProcessingSheetTTD.aspx.cs, ClaimRegisterRe.aspx.cs and 5 more
 create table glas_icd10_setup (
     org_id             numeric,
-    code               numeric,
+    code               varchar,
     description        varchar,
     icd_rate           numeric,
     rate_code          numeric,
-    short_description  varchar
+    short_description  varchar,
+    created_by         varchar,
+    created_on         timestamp(0)
 );

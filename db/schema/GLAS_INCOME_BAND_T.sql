@@ -4,5 +4,10 @@
 create table glas_income_band_t (
     org_id      numeric,
     active      varchar,
-    band_code   numeric
+    band_code   numeric,
+    band_desc   varchar,
+    max_income  varchar,
+    min_income  varchar,
+    created_by  varchar,
+    creation_date  timestamp(0)
 );

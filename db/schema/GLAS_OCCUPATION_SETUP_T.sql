@@ -6,5 +6,9 @@ create table glas_occupation_setup_t (
     active           varchar,
     code             numeric,
     occupation_code  numeric,
-    occupation_desc  varchar
+    occupation_desc  varchar,
+    class_code       varchar,
+    decision_tag     varchar,
+    created_by       varchar,
+    creation_date    timestamp(0)
 );

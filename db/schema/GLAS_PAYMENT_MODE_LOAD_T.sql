@@ -5,5 +5,7 @@ create table glas_payment_mode_load_t (
     org_id        numeric,
     flat_amount   numeric,
     loading_rate  numeric,
-    payment_mode  varchar
+    payment_mode  varchar,
+    created_by    varchar,
+    creation_date  timestamp(0)
 );

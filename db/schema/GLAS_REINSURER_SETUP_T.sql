@@ -4,5 +4,9 @@
 create table glas_reinsurer_setup_t (
     org_id          numeric,
     description     varchar,
-    reinsurer_code  numeric
+    reinsurer_code  numeric,
+    short_desc      varchar,
+    active          varchar,
+    created_by      varchar,
+    creation_date   timestamp(0)
 );

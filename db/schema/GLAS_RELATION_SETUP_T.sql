@@ -9,5 +9,7 @@ create table glas_relation_setup_t (
     marital_status  varchar,
     relation_code   numeric,
     relation_desc   varchar,
-    self_relation   varchar
+    self_relation   varchar,
+    created_by      varchar,
+    creation_date   timestamp(0)
 );

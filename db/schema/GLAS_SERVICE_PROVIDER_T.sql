@@ -9,5 +9,8 @@ create table glas_service_provider_t (
     phone       varchar,
     sp_code     numeric,
     sp_desc     varchar,
-    sp_type     varchar
+    sp_type     varchar,
+    "limit"     numeric,
+    created_by  varchar,
+    creation_date  timestamp(0)
 );

@@ -12,5 +12,8 @@ create table glas_sub_product_charges_t (
     mandatory_tag      varchar,
     max_amount         numeric,
     min_amount         numeric,
-    sub_product_code   numeric
+    sub_product_code   numeric,
+    chargeable_tag     varchar,
+    created_by         varchar,
+    creation_date      timestamp(0)
 );

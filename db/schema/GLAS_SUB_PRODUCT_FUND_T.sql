@@ -11,5 +11,7 @@ create table glas_sub_product_fund_t (
     fund_share            numeric,
     fund_share_max        varchar,
     main_product_code     numeric,
-    sub_product_code      numeric
+    sub_product_code      numeric,
+    created_by            varchar,
+    creation_date         timestamp(0)
 );

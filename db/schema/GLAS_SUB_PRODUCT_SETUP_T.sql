@@ -73,5 +73,9 @@ create table glas_sub_product_setup_t (
     welcome_text_other_lang     varchar,
     zakat_refund_days           numeric,
     created_by                  varchar,
-    creation_date               timestamp(0)
+    creation_date               timestamp(0),
+    default_renewal_days        varchar,
+    reinsurer_type              varchar,
+    reinsurer_sub_code          varchar,
+    profit_center_code          varchar
 );

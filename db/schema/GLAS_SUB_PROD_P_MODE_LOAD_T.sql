@@ -12,5 +12,7 @@ create table glas_sub_prod_p_mode_load_t (
     max_contribution              numeric,
     min_contribution              numeric,
     payment_mode                  varchar,
-    sub_product_code              numeric
+    sub_product_code              numeric,
+    created_by                    varchar,
+    creation_date                 timestamp(0)
 );

@@ -6,5 +6,9 @@ create table glas_sub_scheme_setup_t (
     description      varchar,
     percentage       numeric,
     scheme_code      varchar,
-    sub_scheme_code  numeric
+    sub_scheme_code  numeric,
+    active           varchar,
+    short_desc       varchar,
+    created_by       varchar,
+    creation_date    timestamp(0)
 );

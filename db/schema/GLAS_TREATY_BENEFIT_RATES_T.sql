@@ -17,5 +17,7 @@ create table glas_treaty_benefit_rates_t (
     sum_insured_from    numeric,
     sum_insured_to      numeric,
     treaty_code         varchar,
-    treaty_detail_code  varchar
+    treaty_detail_code  varchar,
+    created_by          varchar,
+    creation_date       timestamp(0)
 );

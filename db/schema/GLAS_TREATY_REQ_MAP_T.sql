@@ -8,5 +8,9 @@ create table glas_treaty_req_map_t (
     sum_insured_to      numeric,
     treaty_code         varchar,
     treaty_detail_code  varchar,
-    undwt_basis         varchar
+    undwt_basis         varchar,
+    active              varchar,
+    display_order       varchar,
+    created_by          varchar,
+    creation_date       timestamp(0)
 );

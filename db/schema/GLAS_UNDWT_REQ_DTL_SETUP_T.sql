@@ -10,5 +10,7 @@ create table glas_undwt_req_dtl_setup_t (
     remarks            varchar,
     req_code           numeric,
     req_dtl_code       varchar,
-    short_desc         varchar
+    short_desc         varchar,
+    created_by         varchar,
+    creation_date      timestamp(0)
 );

@@ -8,5 +8,8 @@ create table glas_undwt_req_setup_t (
     description     varchar,
     req_code        numeric,
     req_type_code   numeric,
-    short_desc      varchar
+    short_desc      varchar,
+    remarks         varchar,
+    created_by      varchar,
+    creation_date   timestamp(0)
 );

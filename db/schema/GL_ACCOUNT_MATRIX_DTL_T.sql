@@ -7,5 +7,11 @@ create table gl_account_matrix_dtl_t (
     coa_code_debit    varchar,
     matrix_detail_id  numeric,
     matrix_id         varchar,
-    subledger_type    varchar
+    subledger_type    varchar,
+    matrix_detail_desc  varchar,
+    variable_name     varchar,
+    active            varchar,
+    subledger_code    varchar,
+    created_by        varchar,
+    creation_date     timestamp(0)
 );

@@ -9,5 +9,7 @@ create table gl_account_matrix_hd_t (
     display_order  numeric,
     matrix_desc    varchar,
     matrix_id      varchar,
-    reversal_tag   varchar
+    reversal_tag   varchar,
+    created_by     varchar,
+    creation_date  timestamp(0)
 );

@@ -10,5 +10,7 @@ create table gl_advice_type_t (
     advice_type          varchar,
     auto_tag             varchar,
     knockoff_tag         varchar,
-    target_voucher_type  varchar
+    target_voucher_type  varchar,
+    created_by           varchar,
+    creation_date        timestamp(0)
 );

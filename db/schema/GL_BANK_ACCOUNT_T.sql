@@ -12,5 +12,7 @@ create table gl_bank_account_t (
     bank_code          numeric,
     branch_code        varchar,
     coa_code           varchar,
-    iban               varchar
+    iban               varchar,
+    created_by         varchar,
+    creation_date      timestamp(0)
 );

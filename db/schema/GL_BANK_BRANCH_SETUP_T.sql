@@ -14,5 +14,7 @@ create table gl_bank_branch_setup_t (
     country         numeric,
     email           varchar,
     fax_number      varchar,
-    state           numeric
+    state           numeric,
+    created_by      varchar,
+    creation_date   timestamp(0)
 );

@@ -6,5 +6,7 @@ create table gl_bank_setup_t (
     abbreviation  varchar,
     bank_code     numeric,
     bank_name     varchar,
-    bank_type     varchar
+    bank_type     varchar,
+    created_by    varchar,
+    creation_date  timestamp(0)
 );

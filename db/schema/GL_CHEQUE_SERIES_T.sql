@@ -13,5 +13,8 @@ create table gl_cheque_series_t (
     effecitve_start_date  timestamp(0),
     ending_no             varchar,
     starting_no           varchar,
-    voucher_code          varchar
+    voucher_code          varchar,
+    effecitve_date        timestamp(0),
+    created_by            varchar,
+    creation_date         timestamp(0)
 );

@@ -7,5 +7,7 @@ create table gl_tax_jurisdiction_setup_t (
     jurisdiction_description  varchar,
     jurisdiction_id           numeric,
     regime_id                 numeric,
-    tax_code                  numeric
+    tax_code                  numeric,
+    created_by                varchar,
+    creation_date             timestamp(0)
 );

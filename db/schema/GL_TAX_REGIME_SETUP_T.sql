@@ -5,5 +5,7 @@ create table gl_tax_regime_setup_t (
     org_id       numeric,
     active       varchar,
     description  varchar,
-    regime_id    numeric
+    regime_id    numeric,
+    created_by   varchar,
+    creation_date  timestamp(0)
 );

@@ -15,5 +15,7 @@ create table gl_tax_setup_detail_t (
     regime_id             numeric,
     tax_code              numeric,
     tax_detail_code       numeric,
-    tax_recovery          numeric
+    tax_recovery          numeric,
+    created_by            varchar,
+    creation_date         timestamp(0)
 );

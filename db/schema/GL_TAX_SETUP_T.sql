@@ -7,5 +7,8 @@ create table gl_tax_setup_t (
     regime_id   numeric,
     tax_code    numeric,
     tax_name    varchar,
-    type        varchar
+    type        varchar,
+    created_by  varchar,
+    creation_date  timestamp(0),
+    last_update_date  timestamp(0)
 );

@@ -22,7 +22,7 @@ create table gl_voucher_detail_t (
     document_reference    varchar,
     document_type         varchar,
     document_year         varchar,
-    drawn_on              timestamp(0),
+    drawn_on              varchar,
     employee              varchar,
     endorsement_no        varchar,
     exchange_rate         numeric,
@@ -58,5 +58,6 @@ create table gl_voucher_detail_t (
     created_by            varchar,
     creation_date         timestamp(0),
     last_updated_by       varchar,
-    last_update_date      timestamp(0)
+    last_update_date      timestamp(0),
+    knockoff_ref          varchar
 );

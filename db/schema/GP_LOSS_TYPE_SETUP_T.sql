@@ -6,5 +6,10 @@ create table gp_loss_type_setup_t (
     application_id  varchar,
     loss_nature     varchar,
     loss_type_code  varchar,
-    title           numeric
+    title           varchar,
+    abbreviation    varchar,
+    short_name      varchar,
+    remarks         varchar,
+    created_by      varchar,
+    creation_date   timestamp(0)
 );

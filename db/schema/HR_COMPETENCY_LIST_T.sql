@@ -8,5 +8,7 @@ create table hr_competency_list_t (
     competency_list_description  varchar,
     competency_list_id           varchar,
     competency_list_name         varchar,
-    competency_list_status       numeric
+    competency_list_status       numeric,
+    created_by                   varchar,
+    creation_date                timestamp(0)
 );

@@ -22,5 +22,7 @@ create table ilas_sub_prod_comm_setup_t (
     policy_term                  numeric,
     rate                         numeric,
     rate_topup                   numeric,
-    sub_product_code             numeric
+    sub_product_code             numeric,
+    created_by                   varchar,
+    creation_date                timestamp(0)
 );

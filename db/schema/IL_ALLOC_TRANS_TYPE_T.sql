@@ -14,5 +14,8 @@ create table il_alloc_trans_type_t (
     term_wise_tag       varchar,
     type_code           numeric,
     type_code_reversal  varchar,
-    type_desc           varchar
+    type_desc           varchar,
+    reversal_tag        varchar,
+    created_by          varchar,
+    creation_date       timestamp(0)
 );

@@ -3,5 +3,11 @@
 -- Used by: DigitalConsentService.cs
 create table il_consent_dtl_t (
     org_id      numeric,
-    detail_id   numeric
+    detail_id   numeric,
+    header_rec_id  numeric,
+    checklist_id  numeric,
+    checklist_status  numeric,
+    client_ip_address  varchar,
+    created_by  varchar,
+    creation_date  timestamp(0)
 );

@@ -3,5 +3,9 @@
 -- Used by: DigitalConsentService.cs
 create table il_consent_otp (
     org_id      numeric,
-    rec_id      numeric
+    rec_id      numeric,
+    auth_code   varchar,
+    status      varchar,
+    email_otp_code  varchar,
+    sim_otp_code  varchar
 );

@@ -6,5 +6,10 @@ create table il_decision_setup_t (
     allow_deci_uw_pending  varchar,
     decision_code          numeric,
     decision_desc          varchar,
-    status_code            numeric
+    status_code            numeric,
+    active                 varchar,
+    benefit_status         varchar,
+    manual_code            varchar,
+    created_by             varchar,
+    creation_date          timestamp(0)
 );

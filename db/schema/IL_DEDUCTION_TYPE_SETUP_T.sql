@@ -5,5 +5,7 @@ create table il_deduction_type_setup_t (
     org_id               numeric,
     active               varchar,
     deduction_type_code  numeric,
-    description          varchar
+    description          varchar,
+    created_by           varchar,
+    creation_date        timestamp(0)
 );

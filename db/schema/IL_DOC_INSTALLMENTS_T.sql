@@ -29,5 +29,9 @@ create table il_doc_installments_t (
     waived_tag                varchar,
     created_by                varchar,
     creation_date             timestamp(0),
-    last_update_date          timestamp(0)
+    last_update_date          timestamp(0),
+    waived_by                 varchar,
+    waived_date               timestamp(0),
+    last_updated_by           varchar,
+    post_user                 varchar
 );

@@ -19,5 +19,15 @@ create table il_doc_med_dtl_hist_und_t (
     uw_dtl_code         varchar,
     uw_status           varchar,
     created_by          varchar,
-    creation_date       timestamp(0)
+    creation_date       timestamp(0),
+    main_product_code   numeric,
+    sub_product_code    numeric,
+    takaful_type        varchar,
+    document_type       varchar,
+    document_no         varchar,
+    record_type         varchar,
+    document_year       varchar,
+    issue_count         varchar,
+    endorsement_no      varchar,
+    application_id      varchar
 );

@@ -17,5 +17,9 @@ create table il_doc_status_setup_t (
     status_desc          varchar,
     status_desc_print    varchar,
     surplus_tag          varchar,
-    top_up_tag           varchar
+    top_up_tag           varchar,
+    manual_code          varchar,
+    min_residual_value   varchar,
+    created_by           varchar,
+    creation_date        timestamp(0)
 );

@@ -4,5 +4,8 @@
 create table il_doc_status_trans_type_map_t (
     org_id            numeric,
     status_code       numeric,
-    transaction_type  varchar
+    transaction_type  varchar,
+    active            varchar,
+    created_by        varchar,
+    creation_date     timestamp(0)
 );

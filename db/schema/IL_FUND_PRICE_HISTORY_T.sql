@@ -6,5 +6,7 @@ create table il_fund_price_history_t (
     bid_price         numeric,
     fund_code         numeric,
     serial_no         numeric,
-    transaction_date  timestamp(0)
+    transaction_date  timestamp(0),
+    created_by        varchar,
+    creation_date     timestamp(0)
 );

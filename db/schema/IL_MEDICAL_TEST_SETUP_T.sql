@@ -6,5 +6,7 @@ create table il_medical_test_setup_t (
     active             varchar,
     description        varchar,
     medical_test_code  numeric,
-    medical_type       varchar
+    medical_type       varchar,
+    created_by         varchar,
+    creation_date      timestamp(0)
 );

@@ -20,5 +20,20 @@ create table il_need_analysis_hd_t (
     sub_product_code         numeric,
     takaful_type             varchar,
     created_by               varchar,
-    creation_date            timestamp(0)
+    creation_date            timestamp(0),
+    policy_recommendation    varchar,
+    year_commitment          varchar,
+    risk_elements            varchar,
+    membership_recom         varchar,
+    consultant_name          varchar,
+    consultant_code          varchar,
+    cold_contact             varchar,
+    known_duration           varchar,
+    is_relative              varchar,
+    relation_state           varchar,
+    takaful_purpose          varchar,
+    application_pending      varchar,
+    covered_income           varchar,
+    unfavorable_info         varchar,
+    unfavorable_detail       varchar
 );

@@ -11,5 +11,7 @@ create table il_oc_benefit_mapping_t (
     loading_rate          numeric,
     occupation_code       numeric,
     serial_no             numeric,
-    underwriting_type     varchar
+    underwriting_type     varchar,
+    created_by            varchar,
+    creation_date         timestamp(0)
 );

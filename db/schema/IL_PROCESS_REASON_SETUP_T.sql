@@ -3,5 +3,9 @@
 -- Used by: CommonParamsService.cs, SolreLor.4.cs
 create table il_process_reason_setup_t (
     org_id       numeric,
-    reason_code  numeric
+    reason_code  numeric,
+    description  varchar,
+    long_description  varchar,
+    created_by   varchar,
+    creation_date  timestamp(0)
 );

@@ -13,7 +13,7 @@ create table il_pr_header_t (
     clearence_date     timestamp(0),
     clear_by           varchar,
     comments           varchar,
-    drawn_on           timestamp(0),
+    drawn_on           varchar,
     drawn_on_bank      varchar,
     from_date          timestamp(0),
     instrument_amount  numeric,

@@ -7,5 +7,17 @@ create table il_pr_upload_log_t (
     policy_no      varchar,
     pr_date        timestamp(0),
     record_id      numeric,
-    creation_date  timestamp(0)
+    creation_date  timestamp(0),
+    bank_account   varchar,
+    clear_comments  varchar,
+    clear_tag      varchar,
+    drawn_bank     varchar,
+    drawn_branch   varchar,
+    instrument_date  timestamp(0),
+    instrument_number  varchar,
+    instrument_type  varchar,
+    regular_amount  numeric,
+    remarks        varchar,
+    topup_amount   numeric,
+    created_by     varchar
 );

@@ -4,5 +4,8 @@
 create table il_rating_class_setup_t (
     org_id             numeric,
     rating_class_code  varchar,
-    rating_class_desc  varchar
+    rating_class_desc  varchar,
+    active             varchar,
+    created_by         varchar,
+    creation_date      timestamp(0)
 );

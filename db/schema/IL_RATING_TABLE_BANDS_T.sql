@@ -11,5 +11,8 @@ create table il_rating_table_bands_t (
     main_product_code  numeric,
     sub_product_code   numeric,
     val_from           numeric,
-    val_to             numeric
+    val_to             numeric,
+    bands_description  varchar,
+    created_by         varchar,
+    creation_date      timestamp(0)
 );

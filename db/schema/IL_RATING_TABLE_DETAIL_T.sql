@@ -15,5 +15,10 @@ create table il_rating_table_detail_t (
     rate               numeric,
     smoker             varchar,
     sub_product_code   numeric,
-    term               numeric
+    term               numeric,
+    em_rate            numeric,
+    ri_rate            numeric,
+    ri_em_rate         numeric,
+    created_by         varchar,
+    creation_date      timestamp(0)
 );

@@ -12,5 +12,8 @@ create table il_rating_table_hd_t (
     is_term            varchar,
     is_year            varchar,
     main_product_code  numeric,
-    sub_product_code   numeric
+    sub_product_code   numeric,
+    rate_description   varchar,
+    created_by         varchar,
+    creation_date      timestamp(0)
 );

@@ -6,5 +6,11 @@ create table il_settlement_type_setup_t (
     contribution_type  varchar,
     no_of_months       numeric,
     type_code          numeric,
-    type_description   varchar
+    type_description   varchar,
+    zakat_allowed      varchar,
+    surrender_allowed  varchar,
+    surrender_fee_applicable  varchar,
+    active             varchar,
+    created_by         varchar,
+    creation_date      timestamp(0)
 );

@@ -7,5 +7,7 @@ create table il_sub_product_ctry_loading_t (
     loading_ri_percent  numeric,
     main_product_code   numeric,
     serial_no           numeric,
-    sub_product_code    numeric
+    sub_product_code    numeric,
+    created_by          varchar,
+    creation_date       timestamp(0)
 );

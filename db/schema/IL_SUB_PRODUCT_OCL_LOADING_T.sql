@@ -7,5 +7,8 @@ create table il_sub_product_ocl_loading_t (
     loading_ri_percent  numeric,
     main_product_code   numeric,
     serial_no           numeric,
-    sub_product_code    numeric
+    sub_product_code    numeric,
+    benefit_code        varchar,
+    created_by          varchar,
+    creation_date       timestamp(0)
 );

@@ -6,5 +6,7 @@ create table il_sub_product_rtc_loading_t (
     loading_percent    numeric,
     main_product_code  numeric,
     rating_class_code  numeric,
-    sub_product_code   numeric
+    sub_product_code   numeric,
+    created_by         varchar,
+    creation_date      timestamp(0)
 );

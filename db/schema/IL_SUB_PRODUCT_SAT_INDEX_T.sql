@@ -7,5 +7,7 @@ create table il_sub_product_sat_index_t (
     index_rate_desc     varchar,
     main_product_code   numeric,
     sub_product_code    numeric,
-    sumassured_rate_id  numeric
+    sumassured_rate_id  numeric,
+    created_by          varchar,
+    creation_date       timestamp(0)
 );

@@ -7,5 +7,9 @@ create table il_sub_prod_req_map_t (
     main_product_code  numeric,
     sub_product_code   numeric,
     created_by         varchar,
-    creation_date      timestamp(0)
+    creation_date      timestamp(0),
+    days_from          numeric,
+    days_to            numeric,
+    active             varchar,
+    display_order      numeric
 );

@@ -4,5 +4,8 @@
 create table industry_group_t (
     org_id       numeric,
     description  varchar,
-    group_code   numeric
+    group_code   numeric,
+    active       varchar,
+    created_by   varchar,
+    creation_date  timestamp(0)
 );

@@ -5,5 +5,8 @@ create table insurance_needs_t (
     org_id             numeric,
     description        varchar,
     insurance_need_id  numeric,
-    other_lang_desc    varchar
+    other_lang_desc    varchar,
+    active             varchar,
+    created_by         varchar,
+    creation_date      timestamp(0)
 );

@@ -5,5 +5,7 @@ create table line_of_business_t (
     org_id      numeric,
     active      varchar,
     lob_name    varchar,
-    lob_ref     varchar
+    lob_ref     varchar,
+    created_by  varchar,
+    creation_date  timestamp(0)
 );

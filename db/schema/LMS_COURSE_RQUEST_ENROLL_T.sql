@@ -4,5 +4,7 @@
 create table lms_course_rquest_enroll_t (
     org_id      numeric,
     course_id   numeric,
-    person_id   numeric
+    person_id   numeric,
+    created_by  varchar,
+    creation_date  timestamp(0)
 );

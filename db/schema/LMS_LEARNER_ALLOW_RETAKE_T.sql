@@ -9,5 +9,7 @@ create table lms_learner_allow_retake_t (
     module_main_id  numeric,
     person_id       numeric,
     quizz_id        numeric,
-    retake_allowed  varchar
+    retake_allowed  varchar,
+    created_by      varchar,
+    creation_date   timestamp(0)
 );

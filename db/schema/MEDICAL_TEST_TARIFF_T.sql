@@ -8,5 +8,7 @@ create table medical_test_tariff_t (
     medical_test_code      numeric,
     medical_test_name      varchar,
     remarks                varchar,
-    test_rate              numeric
+    test_rate              numeric,
+    created_by             varchar,
+    creation_date          timestamp(0)
 );

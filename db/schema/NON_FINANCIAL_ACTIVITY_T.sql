@@ -5,5 +5,8 @@ create table non_financial_activity_t (
     org_id                numeric,
     active                varchar,
     activity_code         numeric,
-    activity_description  varchar
+    activity_description  varchar,
+    tab_html_id           varchar,
+    created_by            varchar,
+    creation_date         timestamp(0)
 );

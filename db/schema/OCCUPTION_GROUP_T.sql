@@ -5,5 +5,7 @@ create table occuption_group_t (
     org_id       numeric,
     active       varchar,
     code         numeric,
-    description  varchar
+    description  varchar,
+    created_by   varchar,
+    creation_date  timestamp(0)
 );

@@ -6,5 +6,7 @@ create table pf_risk_profile_factor_t (
     active         varchar,
     display_order  numeric,
     factor_desc    varchar,
-    factor_id      numeric
+    factor_id      numeric,
+    create_user    varchar,
+    create_date    timestamp(0)
 );

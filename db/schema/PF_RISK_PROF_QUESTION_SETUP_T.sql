@@ -6,7 +6,7 @@ create table pf_risk_prof_question_setup_t (
     application_id          varchar,
     active                  varchar,
     child_question_id       varchar,
-    child_question_on       timestamp(0),
+    child_question_on       varchar,
     db_feild_name           varchar,
     display_order           numeric,
     maximum_score           numeric,
@@ -15,8 +15,9 @@ create table pf_risk_prof_question_setup_t (
     question_display_type   varchar,
     question_id             numeric,
     question_type           varchar,
-    remarks_on              timestamp(0),
+    remarks_on              varchar,
     risk_profile_factor_id  numeric,
     sub_standard_on         varchar,
-    valueset_id             numeric
+    valueset_id             numeric,
+    create_date             timestamp(0)
 );

@@ -14,7 +14,7 @@ create table provisional_receipt_header_t (
     clear_by            varchar,
     client_branch_code  numeric,
     comments            varchar,
-    drawn_on            timestamp(0),
+    drawn_on            varchar,
     drawn_on_bank       varchar,
     from_date           timestamp(0),
     instrument_amount   numeric,
@@ -40,5 +40,8 @@ create table provisional_receipt_header_t (
     created_by          varchar,
     creation_date       timestamp(0),
     last_updated_by     varchar,
-    last_update_date    timestamp(0)
+    last_update_date    timestamp(0),
+    clearence_check     varchar,
+    lock_by             varchar,
+    lock_date           timestamp(0)
 );

@@ -2,5 +2,10 @@
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
 -- Used by: CommonParamsGLASService.8.cs, SolreLor.5.cs
 create table takaful_type_setup_t (
-    org_id      numeric
+    org_id      numeric,
+    active      varchar,
+    description  varchar,
+    takaful_type  varchar,
+    created_by  varchar,
+    creation_date  timestamp(0)
 );

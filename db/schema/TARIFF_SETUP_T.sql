@@ -10,5 +10,12 @@ create table tariff_setup_t (
     sp_code               numeric,
     tariff_code           numeric,
     tariff_name           varchar,
-    title                 numeric
+    title                 varchar,
+    short_name            varchar,
+    address               varchar,
+    telephone             varchar,
+    email                 varchar,
+    remarks               varchar,
+    created_by            varchar,
+    creation_date         timestamp(0)
 );

@@ -4,5 +4,11 @@
 create table tk_agency_setup_t (
     org_id       numeric,
     agency_code  numeric,
-    agency_desc  varchar
+    agency_desc  varchar,
+    active       varchar,
+    overriding_rate  varchar,
+    reference_no  varchar,
+    remarks      varchar,
+    created_by   varchar,
+    creation_date  timestamp(0)
 );

@@ -5,5 +5,17 @@ create table tk_agent_setup_t (
     org_id       numeric,
     agency_code  numeric,
     agent_code   varchar,
-    agent_desc   varchar
+    agent_desc   varchar,
+    commission_rate  varchar,
+    commission_flat  varchar,
+    active       varchar,
+    direct_agent  varchar,
+    broker       varchar,
+    gender       varchar,
+    phone_no     varchar,
+    address      varchar,
+    reference_no  varchar,
+    remarks      varchar,
+    created_by   varchar,
+    creation_date  timestamp(0)
 );

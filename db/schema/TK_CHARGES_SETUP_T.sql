@@ -15,5 +15,11 @@ create table tk_charges_setup_t (
     charge_rate       numeric,
     charge_rate_type  varchar,
     policy_tag        varchar,
-    prepaid_tag       varchar
+    prepaid_tag       varchar,
+    active            varchar,
+    charge_applied_on  varchar,
+    charge_type       varchar,
+    remarks           varchar,
+    created_by        varchar,
+    creation_date     timestamp(0)
 );

@@ -15,5 +15,6 @@ create table tk_claim_req_documents_t (
     created_by        varchar,
     creation_date     timestamp(0),
     last_updated_by   varchar,
-    last_update_date  timestamp(0)
+    last_update_date  timestamp(0),
+    remarks           varchar
 );

@@ -36,5 +36,6 @@ create table tk_claim_settlement_t (
     created_by               varchar,
     creation_date            timestamp(0),
     last_updated_by          varchar,
-    last_update_date         timestamp(0)
+    last_update_date         timestamp(0),
+    payment_source           varchar
 );

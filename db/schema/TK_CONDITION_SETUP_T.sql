@@ -6,5 +6,9 @@ create table tk_condition_setup_t (
     cn_code            numeric,
     cn_desc            varchar,
     cn_text_policy     varchar,
-    cn_text_quotation  varchar
+    cn_text_quotation  varchar,
+    active             varchar,
+    print_order        varchar,
+    created_by         varchar,
+    creation_date      timestamp(0)
 );

@@ -5,5 +5,10 @@ create table tk_exclusion_setup_t (
     org_id          numeric,
     ex_code         numeric,
     ex_desc         varchar,
-    ex_text_policy  varchar
+    ex_text_policy  varchar,
+    active          varchar,
+    ex_text_quotation  varchar,
+    print_order     varchar,
+    created_by      varchar,
+    creation_date   timestamp(0)
 );

@@ -3,5 +3,10 @@
 -- Used by: SolreLor.8.cs
 create table tk_mortality_rate_hd_t (
     org_id      numeric,
-    rate_code   numeric
+    rate_code   numeric,
+    rate_name   varchar,
+    effective_start_date  timestamp(0),
+    effective_end_date  timestamp(0),
+    created_by  varchar,
+    creation_date  timestamp(0)
 );

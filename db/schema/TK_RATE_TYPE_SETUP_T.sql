@@ -4,5 +4,8 @@
 create table tk_rate_type_setup_t (
     org_id      numeric,
     type_desc   varchar,
-    type_id     numeric
+    type_id     numeric,
+    active      varchar,
+    created_by  varchar,
+    creation_date  timestamp(0)
 );

@@ -3,5 +3,11 @@
 -- Used by: SolreLor.8.cs
 create table tk_rider_setup_t (
     org_id      numeric,
-    code        numeric
+    code        numeric,
+    description  varchar,
+    rate        varchar,
+    rate_type   varchar,
+    active      varchar,
+    created_by  varchar,
+    creation_date  timestamp(0)
 );

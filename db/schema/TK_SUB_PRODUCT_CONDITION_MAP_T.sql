@@ -6,5 +6,8 @@ create table tk_sub_product_condition_map_t (
     cn_code           numeric,
     default_tag       varchar,
     sub_product_code  numeric,
-    sub_product_id    numeric
+    sub_product_id    numeric,
+    ex_code           numeric,
+    created_by        varchar,
+    creation_date     timestamp(0)
 );

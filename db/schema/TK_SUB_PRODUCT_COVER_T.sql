@@ -7,5 +7,7 @@ create table tk_sub_product_cover_t (
     age_to            numeric,
     cover_code        varchar,
     default_tag       varchar,
-    sub_product_code  numeric
+    sub_product_code  numeric,
+    created_by        varchar,
+    creation_date     timestamp(0)
 );

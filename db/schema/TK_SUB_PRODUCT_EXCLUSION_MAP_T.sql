@@ -5,5 +5,7 @@ create table tk_sub_product_exclusion_map_t (
     org_id          numeric,
     default_tag     varchar,
     ex_code         numeric,
-    sub_product_id  numeric
+    sub_product_id  numeric,
+    created_by      varchar,
+    creation_date   timestamp(0)
 );

@@ -53,6 +53,7 @@ namespace Oracle.ManagedDataAccess.Client
             var root = Tree(Tokenize(sql));
             if (root == null) return sql;
             var names = ExpressionNames(root);
+            LimitAsName(root);
             int counter = 0;
             Level(root, ref counter);
             EmptyStringsAsNull(root);
@@ -264,6 +265,17 @@ namespace Oracle.ManagedDataAccess.Client
                 int k = NextSig(seq, i);
                 if (k >= 0 && seq[k].Is("KEY")) continue;
                 seq[i].T = "\"primary\"";
+            }
+        }
+
+        // LIMIT is no keyword in Oracle, so the project's SQL holds it only as a name (the service provider upload writes a
+        // column LIMIT); PostgreSQL reserves it: it goes quoted, in lower case, before the rewrites that add a LIMIT clause.
+        static void LimitAsName(List<N> seq)
+        {
+            foreach (var n in seq)
+            {
+                if (n.IsGroup) LimitAsName(n.Kids);
+                else if (n.K == TK.Word && n.Is("LIMIT")) n.T = "\"limit\"";
             }
         }
 

@@ -27,6 +27,8 @@ namespace FenleRex.Tests
             public object[][] Sheet;
             public Dictionary<string, object> Data = new Dictionary<string, object>();
             public List<KeyValuePair<string, object[]>> Leaves = new List<KeyValuePair<string, object[]>>();
+            public string FirstName;
+            public object[][] FirstSheet;
 
             public Setup(string name, params object[][] sheet) { Name = name; Sheet = sheet; }
 
@@ -34,6 +36,10 @@ namespace FenleRex.Tests
             public Setup Row(string table, params object[] key) { Leaves.Add(new KeyValuePair<string, object[]>(table, key)); return this; }
 
             public Setup With(string field, object value) { Data[field] = value; return this; }
+
+            /// <summary>Another setup's sheet uploaded before this one in the same workbook and transaction (the
+            /// utility's multi-sheet upload, each sheet named after its setup), for rows this setup looks up.</summary>
+            public Setup After(string setup, params object[][] sheet) { FirstName = setup; FirstSheet = sheet; return this; }
         }
 
         static object[] R(params object[] cells) { return cells; }
@@ -62,15 +68,26 @@ namespace FenleRex.Tests
         {
             var s = all.Value[name];
             byte[] workbook;
+            var data = new Dictionary<string, object>(s.Data) { { "Org", "1" }, { "SetupName", s.Name }, { "SheetName", "Sheet1" }, { "AppendRecords", "Y" } };
+            var sheets = new List<KeyValuePair<string, object[][]>>();
+            if (s.FirstSheet != null)
+            {
+                sheets.Add(new KeyValuePair<string, object[][]>(s.FirstName, s.FirstSheet));
+                data["MultiSheetsUpload"] = true;
+                data["SheetNames"] = new[] { s.FirstName, s.Name };
+            }
+            sheets.Add(new KeyValuePair<string, object[][]>(s.FirstSheet != null ? s.Name : "Sheet1", s.Sheet));
             using (var package = new ExcelPackage())
             {
-                var sheet = package.Workbook.Worksheets.Add("Sheet1");
-                for (int r = 0; r < s.Sheet.Length; r++)
-                    for (int c = 0; c < s.Sheet[r].Length; c++)
-                        sheet.Cells[r + 1, c + 1].Value = s.Sheet[r][c];
+                foreach (var named in sheets)
+                {
+                    var sheet = package.Workbook.Worksheets.Add(named.Key);
+                    for (int r = 0; r < named.Value.Length; r++)
+                        for (int c = 0; c < named.Value[r].Length; c++)
+                            sheet.Cells[r + 1, c + 1].Value = named.Value[r][c];
+                }
                 workbook = package.GetAsByteArray();
             }
-            var data = new Dictionary<string, object>(s.Data) { { "Org", "1" }, { "SetupName", s.Name }, { "SheetName", "Sheet1" }, { "AppendRecords", "Y" } };
             try
             {
                 var form = new MultipartFormDataContent();

@@ -10,6 +10,6 @@ create table gl_voucher_type_t (
     voucher_description   varchar,
     voucher_payment_type  varchar,
     voucher_type          varchar,
-    created_by               varchar,
-    creation_date            timestamp(0)
+    created_by            varchar,
+    creation_date         timestamp(0)
 );

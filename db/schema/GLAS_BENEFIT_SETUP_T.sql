@@ -36,5 +36,9 @@ create table glas_benefit_setup_t (
     include_in_tsar      varchar,
     calculation_type_tsar varchar,
     calculation_value    numeric,
-    calculation_variable varchar
+    calculation_variable varchar,
+    created_by            varchar,
+    creation_date         timestamp(0),
+    last_updated_by       varchar,
+    last_update_date      timestamp(0)
 );

@@ -11,5 +11,7 @@ create table glas_relation_setup_t (
     relation_desc   varchar,
     self_relation   varchar,
     created_by      varchar,
-    creation_date   timestamp(0)
+    creation_date   timestamp(0),
+    last_updated_by  varchar,
+    last_update_date  timestamp(0)
 );

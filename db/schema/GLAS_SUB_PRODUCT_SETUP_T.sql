@@ -77,5 +77,7 @@ create table glas_sub_product_setup_t (
     default_renewal_days        varchar,
     reinsurer_type              varchar,
     reinsurer_sub_code          varchar,
-    profit_center_code          varchar
+    profit_center_code          varchar,
+    last_updated_by             varchar,
+    last_update_date            timestamp(0)
 );

@@ -41,5 +41,7 @@ create table glas_sub_prod_benefit_map_t (
     term_wise_tag         varchar,
     wakala_percent        numeric,
     created_by            varchar,
-    creation_date         timestamp(0)
+    creation_date         timestamp(0),
+    last_updated_by       varchar,
+    last_update_date      timestamp(0)
 );

@@ -31,5 +31,8 @@ create table il_doc_installments_alloc_t (
     wakala_amount             numeric,
     created_by                varchar,
     creation_date             timestamp(0),
-    last_update_date          timestamp(0)
+    last_update_date          timestamp(0),
+    last_updated_by           varchar,
+    waived_by                 varchar,
+    waived_date               timestamp(0)
 );

@@ -193,7 +193,7 @@ namespace FenleRex.Tests
         [Fact]
         public void NumberGenerationListsTheRequiredColumnsOfATable()
         {
-            var col = Db.Query("select upper(table_name) T, upper(column_name) C from information_schema.columns where table_schema = 'public' and is_nullable = 'NO' limit 1").Rows[0];
+            var col = Db.Query("select upper(table_name) T, upper(column_name) C from information_schema.columns where table_schema = 'public' and is_nullable = 'NO' fetch first 1 rows only").Rows[0];
             Assert.True(Has(Api("api/DB/GetTableColumns?tableName=" + col["T"]), "TERM_COLUMN_NAME", (string)col["C"]));
         }
 

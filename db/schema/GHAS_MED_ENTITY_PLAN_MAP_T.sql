@@ -3,5 +3,21 @@
 -- Used by: FenleRex.WelneLix.Services.DBServiceChildGHMedEntity.cs
 create table ghas_med_entity_plan_map_t (
     medical_entity_category  varchar,
-    plan_code                numeric
+    plan_code                numeric,
+    org_id                   numeric,
+    branch_id                numeric,
+    product_code             varchar,
+    sub_product_code         numeric,
+    takaful_type             varchar,
+    document_type            varchar,
+    record_type              varchar,
+    document_year            varchar,
+    issue_count              varchar,
+    endorsement_no           varchar,
+    application_id           varchar,
+    document_no              varchar,
+    created_by               varchar,
+    creation_date            timestamp(0),
+    last_updated_by          varchar,
+    last_update_date         timestamp(0)
 );

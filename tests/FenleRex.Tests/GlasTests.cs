@@ -121,6 +121,35 @@ namespace FenleRex.Tests
             return d;
         }
 
+        /// <summary>
+        /// A group health document's medical entity is mapped to a plan once: the generic save through DBServiceChildGHMedEntity
+        /// keeps the mapping (with the audit columns the save writes), and the same entity on the same plan is refused.
+        /// </summary>
+        [Fact]
+        public void Medical_entity_is_mapped_to_a_plan_of_a_document_once()
+        {
+            var http = Host.BearerClient();
+            // year 2000: a text document number outside the year the documents are numbered in
+            string no = "ME" + Digits(6);
+            var keys = new[] { "1", "1", "11", "1101", "G", "P", no, "O", "2000", "0", "0", App };
+            object body = new
+            {
+                TableName = FenleRex.DordaTia.Utils.ZealEncryption.Encrypt("GHAS_MED_ENTITY_PLAN_MAP_T"),
+                child_class = FenleRex.DordaTia.Utils.ZealEncryption.Encrypt("FenleRex.WelneLix.Services.DBServiceChildGHMedEntity"),
+                Columns = KeyCols.Concat(new[] { "PLAN_CODE", "MEDICAL_ENTITY_CATEGORY" }), Values = keys.Concat(new[] { "1", "H" })
+            };
+            try
+            {
+                Assert.Equal("Record Saved Successfully", Host.Message(Host.Post(http, "api/DB/SaveDataSecure", body)));
+                Assert.Equal("admin", Db.Scalar("select created_by from ghas_med_entity_plan_map_t where document_no = :D", new OracleParameter("D", no)));
+                Assert.Equal("This Medical Entity already exists.", Host.Message(Host.Post(http, "api/DB/SaveDataSecure", body)));
+            }
+            finally
+            {
+                Db.Execute("delete from ghas_med_entity_plan_map_t where org_id = 1 and document_year = '2000' and document_no = :D", new OracleParameter("D", no));
+            }
+        }
+
         // ---- document entry, calculation, posting ----
 
         /// <summary>

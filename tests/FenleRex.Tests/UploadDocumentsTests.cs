@@ -3,13 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
-using System.Net.Http.Headers;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json;
-using OfficeOpenXml;
 using Oracle.ManagedDataAccess.Client;
 using Xunit;
 using static FenleRex.DordaTia.Utils.ZealEncryption;
+using static FenleRex.Tests.UploadUtilityTests;
 
 namespace FenleRex.Tests
 {
@@ -63,8 +62,6 @@ namespace FenleRex.Tests
             return Convert.ToInt32(Db.Scalar("select count(*) from " + table + " where " + Where(key, p), p.ToArray()));
         }
 
-        static object[] R(params object[] cells) { return cells; }
-
         /// <summary>A screen's generic save (api/DB/SaveDataSecure) of one row through its child class; gives the message.</summary>
         static string Save(HttpClient http, string table, string childClass, Dictionary<string, string> cols, string dateFields = null)
         {
@@ -87,37 +84,11 @@ namespace FenleRex.Tests
             }));
         }
 
-        /// <summary>Posts a workbook to the upload utility: one sheet, or several (multi-sheet upload, each named after its setup).</summary>
+        /// <summary>The message of the upload utility's answer to a workbook (UploadUtilityTests.Upload).</summary>
         static string Upload(HttpClient http, string setup, Dictionary<string, object> extra, params KeyValuePair<string, object[][]>[] sheets)
         {
-            var data = new Dictionary<string, object>(extra ?? new Dictionary<string, object>()) { { "Org", "1" }, { "SetupName", setup }, { "SheetName", "Sheet1" }, { "AppendRecords", "Y" } };
-            if (sheets.Length > 1)
-            {
-                data["MultiSheetsUpload"] = true;
-                data["SheetNames"] = sheets.Select(s => s.Key).ToArray();
-            }
-            byte[] workbook;
-            using (var package = new ExcelPackage())
-            {
-                foreach (var named in sheets)
-                {
-                    var sheet = package.Workbook.Worksheets.Add(sheets.Length > 1 ? named.Key : "Sheet1");
-                    for (int r = 0; r < named.Value.Length; r++)
-                        for (int c = 0; c < named.Value[r].Length; c++)
-                            sheet.Cells[r + 1, c + 1].Value = named.Value[r][c];
-                }
-                workbook = package.GetAsByteArray();
-            }
-            var form = new MultipartFormDataContent();
-            form.Add(new StringContent(JsonConvert.SerializeObject(data)), "DataObj");
-            var file = new ByteArrayContent(workbook);
-            file.Headers.ContentType = new MediaTypeHeaderValue("application/vnd.openxmlformats-officedocument.spreadsheetml.sheet");
-            form.Add(file, "file", "upload-" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".xlsx");
-            var r2 = http.PostAsync("api/ZealUploadUtility/ExcelUpload", form).Result;
-            return Host.Message(r2.Content.ReadAsStringAsync().Result);
+            return Host.Message(UploadUtilityTests.Upload(http, setup, extra, sheets).Content.ReadAsStringAsync().Result);
         }
-
-        static KeyValuePair<string, object[][]> Sheet(string setup, params object[][] rows) { return new KeyValuePair<string, object[][]>(setup, rows); }
 
         /// <summary>The key of a document as the upload's ExtraUploadValues give it (PostingDataModel).</summary>
         static Dictionary<string, object> DocExtra(string refNo)
@@ -294,7 +265,7 @@ namespace FenleRex.Tests
         /// Bulk Acceptance: a benefit of application 11 and its mapping onto the document's sub product (the product
         /// screens' generic save) give the document its benefit, which the benefit tab's update puts on the seeded fixed
         /// treaty with a free cover limit below the member's flat sum; a member is uploaded ("Insured Items") and the
-        /// document calculated (api/DocumentEntry/RunCalculationProcess, in the background), which sends the sum above
+        /// quotation converted to a policy (api/DocumentEntry/ConvertToPolicy calculates it), which sends the sum above
         /// the free cover limit to underwriting; the bulk acceptance upload then accepts it as standard.
         /// </summary>
         [Fact]

@@ -42,7 +42,7 @@ namespace FenleRex.Tests
             public Setup After(string setup, params object[][] sheet) { FirstName = setup; FirstSheet = sheet; return this; }
         }
 
-        static object[] R(params object[] cells) { return cells; }
+        internal static object[] R(params object[] cells) { return cells; }
 
         static readonly Lazy<Dictionary<string, Setup>> all = new Lazy<Dictionary<string, Setup>>(() =>
             typeof(UploadUtilityTests).GetMethods(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
@@ -62,40 +62,49 @@ namespace FenleRex.Tests
             return string.Join(" and ", cond);
         }
 
-        [Theory]
-        [MemberData(nameof(Names))]
-        public void SetupUploadsItsRow(string name)
+        internal static KeyValuePair<string, object[][]> Sheet(string setup, params object[][] rows) { return new KeyValuePair<string, object[][]>(setup, rows); }
+
+        /// <summary>
+        /// Posts a workbook to the upload utility (organisation 1, appending, with the given DataObj fields): one sheet
+        /// ("Sheet1"), or several in one transaction (the multi-sheet upload, each sheet named after its setup).
+        /// </summary>
+        internal static HttpResponseMessage Upload(HttpClient http, string setup, Dictionary<string, object> extra, params KeyValuePair<string, object[][]>[] sheets)
         {
-            var s = all.Value[name];
-            byte[] workbook;
-            var data = new Dictionary<string, object>(s.Data) { { "Org", "1" }, { "SetupName", s.Name }, { "SheetName", "Sheet1" }, { "AppendRecords", "Y" } };
-            var sheets = new List<KeyValuePair<string, object[][]>>();
-            if (s.FirstSheet != null)
+            var data = new Dictionary<string, object>(extra ?? new Dictionary<string, object>()) { { "Org", "1" }, { "SetupName", setup }, { "SheetName", "Sheet1" }, { "AppendRecords", "Y" } };
+            if (sheets.Length > 1)
             {
-                sheets.Add(new KeyValuePair<string, object[][]>(s.FirstName, s.FirstSheet));
                 data["MultiSheetsUpload"] = true;
-                data["SheetNames"] = new[] { s.FirstName, s.Name };
+                data["SheetNames"] = sheets.Select(x => x.Key).ToArray();
             }
-            sheets.Add(new KeyValuePair<string, object[][]>(s.FirstSheet != null ? s.Name : "Sheet1", s.Sheet));
+            byte[] workbook;
             using (var package = new ExcelPackage())
             {
                 foreach (var named in sheets)
                 {
-                    var sheet = package.Workbook.Worksheets.Add(named.Key);
+                    var sheet = package.Workbook.Worksheets.Add(sheets.Length > 1 ? named.Key : "Sheet1");
                     for (int r = 0; r < named.Value.Length; r++)
                         for (int c = 0; c < named.Value[r].Length; c++)
                             sheet.Cells[r + 1, c + 1].Value = named.Value[r][c];
                 }
                 workbook = package.GetAsByteArray();
             }
+            var form = new MultipartFormDataContent();
+            form.Add(new StringContent(JsonConvert.SerializeObject(data)), "DataObj");
+            var file = new ByteArrayContent(workbook);
+            file.Headers.ContentType = new MediaTypeHeaderValue("application/vnd.openxmlformats-officedocument.spreadsheetml.sheet");
+            form.Add(file, "file", "upload-" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".xlsx");
+            return http.PostAsync("api/ZealUploadUtility/ExcelUpload", form).Result;
+        }
+
+        [Theory]
+        [MemberData(nameof(Names))]
+        public void SetupUploadsItsRow(string name)
+        {
+            var s = all.Value[name];
             try
             {
-                var form = new MultipartFormDataContent();
-                form.Add(new StringContent(JsonConvert.SerializeObject(data)), "DataObj");
-                var file = new ByteArrayContent(workbook);
-                file.Headers.ContentType = new MediaTypeHeaderValue("application/vnd.openxmlformats-officedocument.spreadsheetml.sheet");
-                form.Add(file, "file", "upload-" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".xlsx");
-                var r = Host.BearerClient().PostAsync("api/ZealUploadUtility/ExcelUpload", form).Result;
+                var sheets = s.FirstSheet == null ? new[] { Sheet(s.Name, s.Sheet) } : new[] { Sheet(s.FirstName, s.FirstSheet), Sheet(s.Name, s.Sheet) };
+                var r = Upload(Host.BearerClient(), s.Name, s.Data, sheets);
                 string answer = r.Content.ReadAsStringAsync().Result;
                 Assert.True(r.StatusCode == HttpStatusCode.OK && answer.Contains("Uploaded Successfully"), name + ": " + answer);
                 foreach (var row in s.Leaves)

@@ -1,5 +1,6 @@
 // Stand-in for Oracle's ODP.NET, handing on to Npgsql (PostgreSQL with the orafce extension).
-// The connection string is an Npgsql one and is passed through unchanged.
+// The connection string is Oracle's, "Data Source=host[:port]/database;User ID=..;Password=..": its Data Source
+// goes to Npgsql as Host, Port and Database; User ID and Password Npgsql reads as they are.
 using System;
 using System.Data;
 using System.Data.Common;
@@ -14,9 +15,25 @@ namespace Oracle.ManagedDataAccess.Client
         bool savepointOpen;
 
         public OracleConnection() { Npg = new NpgsqlConnection(); }
-        public OracleConnection(string connectionString) { Npg = new NpgsqlConnection(connectionString); }
+        public OracleConnection(string connectionString) { Npg = new NpgsqlConnection(ToNpgsql(connectionString)); }
 
-        public override string ConnectionString { get { return Npg.ConnectionString; } set { Npg.ConnectionString = value; } }
+        public override string ConnectionString { get { return Npg.ConnectionString; } set { Npg.ConnectionString = ToNpgsql(value); } }
+
+        static string ToNpgsql(string connectionString)
+        {
+            var b = new DbConnectionStringBuilder { ConnectionString = connectionString ?? "" };
+            object source;
+            if (!b.TryGetValue("Data Source", out source)) return connectionString;
+            b.Remove("Data Source");
+            string host = Convert.ToString(source);
+            int slash = host.IndexOf('/');
+            if (slash >= 0) { b["Database"] = host.Substring(slash + 1); host = host.Substring(0, slash); }
+            int colon = host.LastIndexOf(':');
+            if (colon >= 0) { b["Port"] = host.Substring(colon + 1); host = host.Substring(0, colon); }
+            b["Host"] = host;
+            return b.ConnectionString;
+        }
+
         public override string Database { get { return Npg.Database; } }
         public override string DataSource { get { return Npg.DataSource; } }
         public override string ServerVersion { get { return Npg.ServerVersion; } }

@@ -501,25 +501,36 @@ namespace FenleRex.Tests
         [Fact]
         public void Dashboards_show_the_rows_made_for_them()
         {
-            string tag = "DSH" + Digits(8);
-            Db.Execute("insert into am_agent_t (org_id, agent_id, agent_name, agent_status) values (1, :A, :N, :S)",
-                new OracleParameter("A", Digits(9)), new OracleParameter("N", tag), new OracleParameter("S", tag));
-            Db.Execute("insert into il_doc_header_t (org_id, branch_id, application_id, main_product_code, sub_product_code, document_type, document_no, " +
-                "record_type, agent_id, partner_id, partner_branch_id, gross_contribution, issue_date) values (1, 1, '13', 77, :S, :T, :T, 'O', 1, 1, 1, 500, sysdate)",
-                new OracleParameter("S", Digits(7)), new OracleParameter("T", tag));
-            Db.Execute("insert into am_partner_region_t (org_id, partner_id, partner_region_id, partner_region_name) values (1, 1, :R, :T)",
-                new OracleParameter("R", Digits(7)), new OracleParameter("T", tag));
-            Db.Execute("insert into tk_claim_intimation_t (org_id, branch_id, application_id, claim_no, claim_status, claim_type) values (1, 1, 13, :T, :T, 'D')",
-                new OracleParameter("T", tag));
-            var agency = Host.PageClient(Agency);
-            var gl = Host.PageClient(Gl);
-            Assert.Contains("<td>" + tag + "</td>", Host.OpenPage(agency, "FintechAnalysis/DashboardViewers/AMRegionViewer.aspx"));
-            Assert.Contains(">500<", Host.OpenPage(agency, "FintechAnalysis/DashboardViewers/AMProductsViewer.aspx"));
-            string executive = Host.OpenPage(gl, "FintechAnalysis/DashboardViewers/ExecutiveDashboardViewer.aspx");
-            Assert.Contains("<td>" + tag + "</td>", executive);
-            Assert.Contains("<td>" + tag + "</td>", Host.OpenPage(gl, "FintechAnalysis/DashboardViewers/ILBussinessViewer.aspx"));
-            Assert.Contains("<td>" + tag + "</td>", Host.OpenPage(gl, "FintechAnalysis/DashboardViewers/ILClaimsDataViewer.aspx"));
-            Assert.Contains("AGENT_NAME", Host.OpenPage(gl, "FintechAnalysis/SpreadsheetViewers/ILSpreadSheetViewer.aspx"));
+            string tag = "DSH" + Digits(8), agent = Digits(9), sub = Digits(7), region = Digits(7);
+            try
+            {
+                Db.Execute("insert into am_agent_t (org_id, agent_id, agent_name, agent_status) values (1, :A, :N, :S)",
+                    new OracleParameter("A", agent), new OracleParameter("N", tag), new OracleParameter("S", tag));
+                Db.Execute("insert into il_doc_header_t (org_id, branch_id, application_id, main_product_code, sub_product_code, document_type, document_no, " +
+                    "record_type, agent_id, partner_id, partner_branch_id, gross_contribution, issue_date) values (1, 1, '13', 77, :S, :T, :T, 'O', 1, 1, 1, 500, sysdate)",
+                    new OracleParameter("S", sub), new OracleParameter("T", tag));
+                Db.Execute("insert into am_partner_region_t (org_id, partner_id, partner_region_id, partner_region_name) values (1, 1, :R, :T)",
+                    new OracleParameter("R", region), new OracleParameter("T", tag));
+                Db.Execute("insert into tk_claim_intimation_t (org_id, branch_id, application_id, claim_no, claim_status, claim_type) values (1, 1, 13, :T, :T, 'D')",
+                    new OracleParameter("T", tag));
+                var agency = Host.PageClient(Agency);
+                var gl = Host.PageClient(Gl);
+                Assert.Contains("<td>" + tag + "</td>", Host.OpenPage(agency, "FintechAnalysis/DashboardViewers/AMRegionViewer.aspx"));
+                Assert.Contains(">500<", Host.OpenPage(agency, "FintechAnalysis/DashboardViewers/AMProductsViewer.aspx"));
+                string executive = Host.OpenPage(gl, "FintechAnalysis/DashboardViewers/ExecutiveDashboardViewer.aspx");
+                Assert.Contains("<td>" + tag + "</td>", executive);
+                Assert.Contains("<td>" + tag + "</td>", Host.OpenPage(gl, "FintechAnalysis/DashboardViewers/ILBussinessViewer.aspx"));
+                Assert.Contains("<td>" + tag + "</td>", Host.OpenPage(gl, "FintechAnalysis/DashboardViewers/ILClaimsDataViewer.aspx"));
+                Assert.Contains("AGENT_NAME", Host.OpenPage(gl, "FintechAnalysis/SpreadsheetViewers/ILSpreadSheetViewer.aspx"));
+            }
+            finally
+            {
+                Db.Execute("delete from am_agent_t where org_id = 1 and agent_id = :A", new OracleParameter("A", agent));
+                Db.Execute("delete from il_doc_header_t where org_id = 1 and sub_product_code = :S and document_type = :T and document_no = :T",
+                    new OracleParameter("S", sub), new OracleParameter("T", tag));
+                Db.Execute("delete from am_partner_region_t where org_id = 1 and partner_id = 1 and partner_region_id = :R", new OracleParameter("R", region));
+                Db.Execute("delete from tk_claim_intimation_t where org_id = 1 and branch_id = 1 and claim_no = :T", new OracleParameter("T", tag));
+            }
         }
     }
 }

@@ -19,9 +19,17 @@ namespace FenleRex.Tests
     /// A leave policy saved on LeavePolicy closes the open one that the leave balance reads: HcmTests and HrTests share a collection.
     /// </summary>
     [Collection("Leave policy")]
-    public class HcmTests
+    public class HcmTests : IDisposable
     {
         const int Hcm = 22;
+
+        readonly List<Action> undo = new List<Action>();
+
+        /// <summary>Deletes the rows the test made, by their exact key, the last made first.</summary>
+        public void Dispose()
+        {
+            for (int i = undo.Count - 1; i >= 0; i--) undo[i]();
+        }
 
         public static IEnumerable<object[]> Pages()
         {
@@ -106,25 +114,43 @@ namespace FenleRex.Tests
                 new Dictionary<string, string> { { "ExtraClause", "where AssignmentID=" + assignment + " and ORG_ID=1" } });
         }
 
-        /// <summary>Removes an employee made by a test, with its assignment (by exact key).</summary>
+        /// <summary>Removes an employee made by a test, with its assignment and the attendance calendar its save laid out (by exact key).</summary>
         internal static void RemoveEmployee(string number)
         {
+            Db.Execute("delete from hr_employee_attendance_t where org_id = 1 and employee_id = (select employeeid from employee where org_id = 1 and employeenumber = :N)",
+                new OracleParameter("N", number));
             Db.Execute("delete from assignments where org_id = 1 and employeenumber = :N", new OracleParameter("N", number));
             Db.Execute("delete from employee where org_id = 1 and employeenumber = :N", new OracleParameter("N", number));
         }
 
-        static string NewElement(HttpClient http, string name, int classification)
+        string NewElement(HttpClient http, string name, int classification)
         {
+            undo.Add(() => Db.Execute("delete from payelements where org_id = 1 and elementname = :N", new OracleParameter("N", name)));
             Assert.Equal("Record Saved Successfully", Save(http, "HCM/Setups/ElementSetup.aspx", "api/DB/SaveDataSecure", new[] { "ElementID=", "ORG_ID=1",
                 "ElementName=" + name, "ReportingName=" + name, "Classification=" + classification, "GrossElement=" + (classification == 1 ? 1 : 0),
                 "RecurringElement=Y", "OverrideValue=Y", "ProcessingPeriority=1" }));
             return Db.Scalar("select elementid from payelements where org_id = 1 and elementname = :N", new OracleParameter("N", name));
         }
 
-        /// <summary>A payroll calendar of its own with an open and a future month (the payroll screens only run it).</summary>
-        static int NewPayroll(string name)
+        /// <summary>An employee made on EmployeeSetup (NewEmployee), removed when the test ends.</summary>
+        string MadeEmployee(HttpClient http, string number, string first, string cnic = "")
+        {
+            undo.Add(() => RemoveEmployee(number));
+            return NewEmployee(http, number, first, cnic);
+        }
+
+        /// <summary>
+        /// A payroll calendar of its own with an open and a future month (the payroll screens only run it); when the test ends it
+        /// is removed with the element entries and run history on it.
+        /// </summary>
+        int NewPayroll(string name)
         {
             int cal = Convert.ToInt32(Db.Scalar("select coalesce(max(payrollcalanderid), 0) + 1 from payrollcalander"));
+            undo.Add(() =>
+            {
+                foreach (string t in new[] { "elemententriesdetail", "runpayrollhistory", "paytimeperiodsdates", "payrollcalander" })
+                    Db.Execute("delete from " + t + " where org_id = 1 and payrollcalanderid = :C", new OracleParameter("C", cal));
+            });
             int period = Convert.ToInt32(Db.Scalar("select coalesce(max(payperiodsdatesid), 0) + 1 from paytimeperiodsdates"));
             Db.Execute("insert into payrollcalander (org_id, payrollcalanderid, name) values (1, :C, :N)", new OracleParameter("C", cal), new OracleParameter("N", name));
             Db.Execute("insert into paytimeperiodsdates (org_id, payperiodsdatesid, payrollcalanderid, periodname, periodnumber, periodtype, payrollrunstatus, " +
@@ -142,7 +168,7 @@ namespace FenleRex.Tests
         {
             var http = Host.PageClient(Hcm);
             string u = Unique(), number = "E" + u;
-            Assert.Equal("Record Saved Successfully", NewEmployee(http, number, "Ann"));
+            Assert.Equal("Record Saved Successfully", MadeEmployee(http, number, "Ann"));
             string id = EmployeeId(number);
             Assert.Contains(number, Post(http, "api/EmployeeSetup/GetData", new { o = "1", a = "22" }));
 
@@ -168,7 +194,7 @@ namespace FenleRex.Tests
             var http = Host.PageClient(Hcm);
             string u = Unique();
             Assert.Equal("Please Enter Value for: First Name", NewEmployee(http, "E" + u, ""));
-            Assert.Equal("Record Saved Successfully", NewEmployee(http, "E" + u, "Ann"));
+            Assert.Equal("Record Saved Successfully", MadeEmployee(http, "E" + u, "Ann"));
             Assert.Equal("Employee number 'E" + u + "' already exist", NewEmployee(http, "E" + u, "Bob"));
             NewElement(http, "Basic " + u, 1);
             Assert.Equal("Record Exists with Element Name. Please Enter Different Element Name.", Save(http, "HCM/Setups/ElementSetup.aspx",
@@ -189,9 +215,14 @@ namespace FenleRex.Tests
             Assert.Equal("Record Saved Successfully", Save(http, "HCM/Setups/ElementSetSetup.aspx", "api/DB/SaveDataSecure",
                 new[] { "ElementSetID=", "ORG_ID=1", "ElementSetName=Set " + u, "Active=1" }, new Dictionary<string, string> { { "custom_field1", basic + "," + tax } }));
             string set = Db.Scalar("select elementsetid from elementsetheader where elementsetname = :N", new OracleParameter("N", "Set " + u));
+            undo.Add(() =>
+            {
+                foreach (string t in new[] { "elementsetdetail", "elementsetheader" })
+                    Db.Execute("delete from " + t + " where org_id = 1 and elementsetid = :S", new OracleParameter("S", set));
+            });
             var employees = new[] { Tuple.Create("A" + u, 50000), Tuple.Create("B" + u, 80000) }.Select(e =>
             {
-                NewEmployee(http, e.Item1, "Pay");
+                MadeEmployee(http, e.Item1, "Pay");
                 string id = EmployeeId(e.Item1);
                 foreach (var el in new[] { Tuple.Create(basic, e.Item2), Tuple.Create(tax, e.Item2 / 10) })
                     Post(http, "api/EmployeeElements/Save", new { ORG_ID = 1, PayRollCalanderID = cal, PayPeriodsDatesID = period, EmployeeID = Convert.ToInt32(id),
@@ -259,34 +290,34 @@ namespace FenleRex.Tests
                 RemoveEmployee("E" + u);
                 if (candidate != null) Db.Execute("delete from applicant_screening_header_t where org_id = 1 and candidate_id = :C", new OracleParameter("C", candidate));
                 Db.Execute("delete from rec_job_opening_t where posting_title = :T", new OracleParameter("T", "BSR " + u));
-                Db.Execute("delete from paytimeperiodsdates where payrollcalanderid = :C", new OracleParameter("C", cal));
-                Db.Execute("delete from payrollcalander where payrollcalanderid = :C", new OracleParameter("C", cal));
             }
         }
 
         public static IEnumerable<object[]> SetupScreens()
         {
-            // page, columns ({u}: a unique name), list route (POST body or GET), what the list shows
-            yield return new object[] { "HCM/Setups/AssetSetup.aspx", new[] { "ASSET_ID=", "ORG_ID=1", "ASSET_NAME=Laptop {u}" }, "POST api/CommonParamsHRMS/GetAssets", "Laptop {u}" };
-            yield return new object[] { "HCM/Setups/BenefitSetup.aspx", new[] { "BENEFIT_ID=", "ORG_ID=1", "BENEFIT_NAME=Car {u}" }, "POST api/CommonParamsHRMS/GetBenefits", "Car {u}" };
+            // page, columns ({u}: a unique name), list route (POST body or GET), what the list shows, the table the save writes
+            yield return new object[] { "HCM/Setups/AssetSetup.aspx", new[] { "ASSET_ID=", "ORG_ID=1", "ASSET_NAME=Laptop {u}" }, "POST api/CommonParamsHRMS/GetAssets", "Laptop {u}", "HR_ASSET_T" };
+            yield return new object[] { "HCM/Setups/BenefitSetup.aspx", new[] { "BENEFIT_ID=", "ORG_ID=1", "BENEFIT_NAME=Car {u}" }, "POST api/CommonParamsHRMS/GetBenefits", "Car {u}", "HR_BENEFITS_T" };
             yield return new object[] { "HCM/AnnouncementAndMapping.aspx", new[] { "ANNOUNCEMENT_ID=", "ORG_ID=1", "APPLICATION_ID=22", "ANNOUNCEMENT_NAME=Picnic {u}",
-                "DESCRIPTION=Friday", "DATE_FROM=01/01/2026", "DATE_TO=31/12/2026" }, "GET api/AnnouncementAndMapping/GetAnnouncement?o=1&a=22", "Picnic {u}" };
+                "DESCRIPTION=Friday", "DATE_FROM=01/01/2026", "DATE_TO=31/12/2026" }, "GET api/AnnouncementAndMapping/GetAnnouncement?o=1&a=22", "Picnic {u}", "ANNOUNCEMENT_T" };
             yield return new object[] { "HCM/Events.aspx", new[] { "EVENT_ID=", "ORG_ID=1", "APPLICATION_ID=22", "EMPLOYEE_ID=0", "EVENT_NAME=Town hall {u}",
-                "DATE_FROM=01/01/2026", "DATE_TO=31/12/2026" }, "GET api/AnnouncementAndMapping/GetDataForEventTile?o=1&EmployeeID=0", "Town hall {u}" };
+                "DATE_FROM=01/01/2026", "DATE_TO=31/12/2026" }, "GET api/AnnouncementAndMapping/GetDataForEventTile?o=1&EmployeeID=0", "Town hall {u}", "MY_EVENTS_T" };
             yield return new object[] { "HCM/Setups/UploadFilerList.aspx", new[] { "UPLOAD_FILER_ID=", "ORG_ID=1", "PAYROLL_ID=1", "PAYROLL_PERIOD_ID=1", "CNIC=F{u}" },
-                "POST api/EmployeeSetup/GetCustomQueryForUploadFiler", "F{u}" };
+                "POST api/EmployeeSetup/GetCustomQueryForUploadFiler", "F{u}", "UPLOAD_FILER_L_PAYLOAD_T" };
             yield return new object[] { "HCM/Setups/BirthdayGreetingSetup.aspx", new[] { "EMAIL_ID=", "ORG_ID=1", "EMAIL_DESCRIPTION=Wish {u}", "EMAIL_SUBJECT=Happy birthday",
-                "EMAIL_BODY=Many happy returns", "ACTIVE=N" }, "POST api/BirthdayGreeting/GetEmailHeader", "Wish {u}" };
+                "EMAIL_BODY=Many happy returns", "ACTIVE=N" }, "POST api/BirthdayGreeting/GetEmailHeader", "Wish {u}", "HR_DOB_EMAIL_TEMPLATE_HD_T" };
             yield return new object[] { "HCM/Setups/PolicyAndMapping.aspx", new[] { "POLICY_ATTACHMENT_ID=", "ORG_ID=1", "APPLICATION_ID=22", "POLICY_NAME=Policy {u}.pdf",
-                "DATE_FROM=01/01/2026", "DATE_TO=31/12/2026" }, "GET api/EmployeeSetup/1/GetPolicyMappingData/22", "Policy {u}.pdf" };
+                "DATE_FROM=01/01/2026", "DATE_TO=31/12/2026" }, "GET api/EmployeeSetup/1/GetPolicyMappingData/22", "Policy {u}.pdf", "POLICY_ATTACHMENT_T" };
         }
 
         /// <summary>A setup screen's generic save, and its list route shows the new row.</summary>
         [Theory, MemberData(nameof(SetupScreens))]
-        public void Setup_screen_saves_and_lists(string page, string[] columns, string list, string shows)
+        public void Setup_screen_saves_and_lists(string page, string[] columns, string list, string shows, string table)
         {
             var http = Host.PageClient(Hcm);
             string u = Unique();
+            string[] saved = columns.Single(c => c.Contains("{u}")).Replace("{u}", u).Split(new[] { '=' }, 2);
+            undo.Add(() => Db.Execute("delete from " + table + " where ORG_ID = 1 and " + saved[0] + " = :V", new OracleParameter("V", saved[1])));
             Assert.Equal("Record Saved Successfully", Save(http, page, "api/DB/SaveDataSecure", columns.Select(c => c.Replace("{u}", u)).ToArray()));
             string route = list.Substring(list.IndexOf(' ') + 1);
             string rows = list.StartsWith("SQL") ? string.Join(",", Db.Query(route).Rows.Cast<System.Data.DataRow>().Select(r => r[0].ToString()))
@@ -331,8 +362,13 @@ namespace FenleRex.Tests
         {
             var http = Host.PageClient(Hcm);
             string u = Unique();
-            NewEmployee(http, "E" + u, "Leaving");
+            MadeEmployee(http, "E" + u, "Leaving");
             string id = EmployeeId("E" + u);
+            undo.Add(() =>
+            {
+                Db.Execute("delete from final_settlement_process_t where org_id = 1 and employee_id = :E", new OracleParameter("E", id));
+                Db.Execute("delete from endemployment where org_id = 1 and employeeid = :E", new OracleParameter("E", id));
+            });
             Assert.Equal("Record Saved Successfully", Save(http, "HCM/Setups/EndEmployment.aspx", "api/DB/SaveDataSecure",
                 new[] { "EndEmploymentID=", "ORG_ID=1", "EmployeeID=" + id, "NotifyDate=01/01/2026", "LastDate=31/01/2026" }));
             Assert.Contains("E" + u, Post(http, "api/EmployeeSetup/GetEmployeeEnd", new { o = "1" }));
@@ -357,7 +393,7 @@ namespace FenleRex.Tests
             string u = Unique();
             int cal = NewPayroll("Payroll " + u), period = OpenPeriod(cal);
             string element = NewElement(http, "Bonus " + u, 1);
-            NewEmployee(http, "E" + u, "Quick");
+            MadeEmployee(http, "E" + u, "Quick");
             string id = EmployeeId("E" + u);
             Post(http, "api/EmployeeElements/Save", new { ORG_ID = 1, PayRollCalanderID = cal, PayPeriodsDatesID = period, EmployeeID = Convert.ToInt32(id),
                 ElementID = Convert.ToInt32(element), ElementValue = 1234, EndDate = "31/12/2026" });
@@ -378,23 +414,25 @@ namespace FenleRex.Tests
 
         public static IEnumerable<object[]> OnBoardingSetups()
         {
-            yield return new object[] { "api/FormType/Save", "{\"FORM_TYPE_DESC\":\"Type {u}\",\"ACTIVE\":1}", "POST api/FormType/GetDataAll" };
-            yield return new object[] { "api/FormGroup/Save", "{\"GROUP_DESC\":\"Group {u}\",\"ACTIVE\":\"Y\"}", "POST api/FormGroup/GetDataAll" };
-            yield return new object[] { "api/TaskSetup/Save", "{\"TASK_DESC\":\"Task {u}\",\"ACTIVE\":\"Y\"}", "POST api/TaskSetup/GetDataAll" };
-            yield return new object[] { "api/MessageSetup/Save", "{\"MESSAGE_TYPE_ID\":1,\"MESSAGE_TITLE\":\"Message {u}\",\"MESSAGE_TEXT\":\"Hello\",\"MESSAGE_START_DATE\":\"01/01/2026\",\"MESSAGE_END_DATE\":\"31/12/2026\"}", "POST api/MessageSetup/GetDataAll" };
-            yield return new object[] { "api/ColumnSetup/Save", "{\"COLUMN_DESC\":\"Column {u}\",\"COLUMN_TYPE\":\"T\",\"ACTIVE\":\"Y\"}", "GET api/ColumnSetup/GetDataAll" };
-            yield return new object[] { "api/CustomTab/Save", "{\"TAB_DESC\":\"Tab {u}\",\"ACTIVE\":1}", "GET api/CustomTab/GetDataAll" };
-            yield return new object[] { "api/AttachmentSetup/Save", "{\"ATTACHMENT_DESC\":\"Doc {u}\",\"ATTACHMENT_TEXT\":\"Read\",\"ACTIVE\":\"1\"}", "POST api/AttachmentSetup/GetData" };
-            yield return new object[] { "api/FormSetup/Save", "{\"FORM_DESC\":\"Form {u}\",\"DURATION_DAYS\":5,\"DISPLAY_ORDER\":1,\"FORM_TYPE_ID\":1,\"FORM_ENTRY_TYPE_ID\":\"1\",\"ACTIVE\":\"1\",\"FormGroups\":[]}", "POST api/FormSetup/GetDataAll" };
-            yield return new object[] { "api/CustomForms/SaveCustomForm", "{\"FORM_DESC\":\"Custom {u}\",\"FORM_TYPE\":\"S\",\"ACTIVE\":\"Y\"}", "POST api/CustomForms/GetCustomForms" };
+            yield return new object[] { "api/FormType/Save", "{\"FORM_TYPE_DESC\":\"Type {u}\",\"ACTIVE\":1}", "POST api/FormType/GetDataAll", "FORM_TYPE_SETUP_T" };
+            yield return new object[] { "api/FormGroup/Save", "{\"GROUP_DESC\":\"Group {u}\",\"ACTIVE\":\"Y\"}", "POST api/FormGroup/GetDataAll", "FORM_GROUP_T" };
+            yield return new object[] { "api/TaskSetup/Save", "{\"TASK_DESC\":\"Task {u}\",\"ACTIVE\":\"Y\"}", "POST api/TaskSetup/GetDataAll", "TASK_SETUP_T" };
+            yield return new object[] { "api/MessageSetup/Save", "{\"MESSAGE_TYPE_ID\":1,\"MESSAGE_TITLE\":\"Message {u}\",\"MESSAGE_TEXT\":\"Hello\",\"MESSAGE_START_DATE\":\"01/01/2026\",\"MESSAGE_END_DATE\":\"31/12/2026\"}", "POST api/MessageSetup/GetDataAll", "MESSAGE_SETUP_T" };
+            yield return new object[] { "api/ColumnSetup/Save", "{\"COLUMN_DESC\":\"Column {u}\",\"COLUMN_TYPE\":\"T\",\"ACTIVE\":\"Y\"}", "GET api/ColumnSetup/GetDataAll", "COLUMN_SETUP_T" };
+            yield return new object[] { "api/CustomTab/Save", "{\"TAB_DESC\":\"Tab {u}\",\"ACTIVE\":1}", "GET api/CustomTab/GetDataAll", "CUSTOM_TAB_T" };
+            yield return new object[] { "api/AttachmentSetup/Save", "{\"ATTACHMENT_DESC\":\"Doc {u}\",\"ATTACHMENT_TEXT\":\"Read\",\"ACTIVE\":\"1\"}", "POST api/AttachmentSetup/GetData", "ATTACHMENTS_T" };
+            yield return new object[] { "api/FormSetup/Save", "{\"FORM_DESC\":\"Form {u}\",\"DURATION_DAYS\":5,\"DISPLAY_ORDER\":1,\"FORM_TYPE_ID\":1,\"FORM_ENTRY_TYPE_ID\":\"1\",\"ACTIVE\":\"1\",\"FormGroups\":[]}", "POST api/FormSetup/GetDataAll", "FORM_SETUP_T" };
+            yield return new object[] { "api/CustomForms/SaveCustomForm", "{\"FORM_DESC\":\"Custom {u}\",\"FORM_TYPE\":\"S\",\"ACTIVE\":\"Y\"}", "POST api/CustomForms/GetCustomForms", "CUSTOM_FORMS_SETUP_T" };
         }
 
         /// <summary>An OnBoarding setup (Controllers/OnBoarding) saves and its list shows it.</summary>
         [Theory, MemberData(nameof(OnBoardingSetups))]
-        public void OnBoarding_setup_saves_and_lists(string save, string json, string list)
+        public void OnBoarding_setup_saves_and_lists(string save, string json, string list, string table)
         {
             var http = Host.BearerClient();
             string u = Unique();
+            var saved = JObject.Parse(json.Replace("{u}", u)).Properties().Single(p => p.Value.ToString().Contains(u));
+            undo.Add(() => Db.Execute("delete from " + table + " where " + saved.Name + " = :V", new OracleParameter("V", (string)saved.Value)));
             Assert.Contains("Successfully", Send(http, HttpMethod.Post, save, json.Replace("{u}", u)));
             string route = list.Substring(list.IndexOf(' ') + 1);
             Assert.Contains(u, list.StartsWith("GET") ? Get(http, route) : Post(http, route, new { o = "1", p1 = "1" }));

@@ -17,9 +17,54 @@ namespace FenleRex.Tests
     /// A leave policy saved on LeavePolicy closes the open one that the leave balance reads: HcmTests and HrTests share a collection.
     /// </summary>
     [Collection("Leave policy")]
-    public class HrTests
+    public class HrTests : IDisposable
     {
         const int Hcm = 22, Rec = 16, Lms = 28;
+
+        readonly List<Action> undo = new List<Action>();
+
+        /// <summary>Deletes the rows the test made, by their exact key, the last made first.</summary>
+        public void Dispose()
+        {
+            for (int i = undo.Count - 1; i >= 0; i--) undo[i]();
+        }
+
+        /// <summary>Runs the delete, with the value (a key or a unique name the test made) as :V, when the test ends.</summary>
+        void AtEnd(string delete, string value)
+        {
+            undo.Add(() => Db.Execute(delete, new OracleParameter("V", value)));
+        }
+
+        /// <summary>Removes, when the test ends, the course of the name with its modules, feedback, notes and team.</summary>
+        void MadeCourse(string name)
+        {
+            foreach (string t in new[] { "lms_course_t", "lms_course_module_main_t", "lms_course_module_t", "lms_course_feedback_t", "lms_course_note_t", "lms_course_team_t" })
+                AtEnd("delete from " + t + " where org_id = 1 and course_id in (select course_id from lms_course_t where org_id = 1 and course_name = :V)", name);
+        }
+
+        /// <summary>Removes, when the test ends, the question of the text with its answers and course mapping.</summary>
+        void MadeQuestion(string question)
+        {
+            foreach (string t in new[] { "lms_question_bank_t", "lms_question_bank_answer_t", "lms_question_bank_course_map_t" })
+                AtEnd("delete from " + t + " where org_id = 1 and question_id in (select question_id from lms_question_bank_t where org_id = 1 and quest_description = :V)", question);
+        }
+
+        /// <summary>Removes, when the test ends, the job opening of the title and the screening, candidate and application of the CNIC.</summary>
+        void MadeApplication(string title, string cnic)
+        {
+            AtEnd("delete from rec_job_opening_t where org_id = 1 and posting_title = :V", title);
+            AtEnd("delete from applicant_screening_header_t where org_id = 1 and cnic = :V", cnic);
+            AtEnd("delete from candidate where org_id = 1 and cnic = :V", cnic);
+            undo.Add(() => Db.Execute("delete from rec_application where org_id = 1 and cand_name in (select candidate_id::text from candidate where org_id = 1 and cnic = :C) " +
+                "and job_name in (select job_opening_id from rec_job_opening_t where org_id = 1 and posting_title = :T)", new OracleParameter("C", cnic), new OracleParameter("T", title)));
+        }
+
+        /// <summary>Removes, when the test ends, the interview of the name with its interviewers and their assessments.</summary>
+        void MadeInterview(string name)
+        {
+            foreach (string t in new[] { "rec_interview_t", "rec_interviewer_t", "rec_cand_assessment_header_t", "rec_candidate_assessment_ans_t" })
+                AtEnd("delete from " + t + " where org_id = 1 and interview_id in (select interview_id from rec_interview_t where org_id = 1 and interview_name = :V)", name);
+        }
 
         public static IEnumerable<object[]> Pages()
         {
@@ -86,6 +131,7 @@ namespace FenleRex.Tests
         {
             var http = Host.PageClient(Hcm);
             string name = Unique("Leave");
+            AtEnd("delete from lm_leavetype_t where org_id = 1 and name = :V", name);
             Assert.Contains("Record Saved Successfully", Save(http, "LeaveManagement/LeaveType.aspx", "ORG_ID=1", "LEAVETYPE_ID=", "NAME=" + name,
                 "TYPE=CL", "APPLICABILITY=CY", "FREQUENCY=Y", "MIN_LEAVES=1", "MAX_LEAVES=10", "CONSECUTIVE=", "CONSECUTIVE_VALUES="));
             Assert.Contains(name, Host.Post(http, "api/LeaveType/GetGridData", "{\"o\":\"1\"}"));
@@ -149,7 +195,7 @@ namespace FenleRex.Tests
             }
             finally
             {
-                foreach (var sql in new[] { "delete from lm_notifications_t where app_type = 'Leave Request' and applc_id = :K", "delete from employee_level_supervisors_t where leave_request_id = :K",
+                foreach (var sql in new[] { "delete from lm_notifications_t where app_type = 'Leave Request' and applc_id = :K", "delete from employee_level_supervisors_t where hierarchy_mode = 'Leave' and leave_request_id = :K",
                     "delete from leave_request_t where leav_req_id = :K" })
                     if (request != null) Db.Execute(sql, new OracleParameter("K", request));
                 foreach (var sql in new[] { "delete from lm_leavecount_t where leave_type = :K", "delete from lm_hierarchy_t where leave_type = :K", "delete from leave_policy_mapping_t where leave_type = :K",
@@ -157,7 +203,7 @@ namespace FenleRex.Tests
                     if (type != null) Db.Execute(sql, new OracleParameter("K", type));
                 foreach (var sql in new[] { "delete from sm_user_login_hist_t where username = :K", "delete from sm_user_pass_change_hist_t where username = :K", "delete from sm_users_t where username = :K" })
                     Db.Execute(sql, new OracleParameter("K", number));
-                foreach (var sql in new[] { "delete from email_messages_t where toemail = :K", "delete from email where toemail = :K" })
+                foreach (var sql in new[] { "delete from email_messages_t where toemail = :K or email_cc = :K", "delete from email where toemail = :K or email_cc = :K" })
                     Db.Execute(sql, new OracleParameter("K", number + "@example.com"));
                 HcmTests.RemoveEmployee(number);
             }
@@ -169,6 +215,7 @@ namespace FenleRex.Tests
         {
             var http = Host.PageClient(Lms);
             string name = Unique("Course"), emp = AdminEmployee();
+            MadeCourse(name);
             Assert.Contains("Record Saved Successfully", Save(http, "LMS/CourseSetup.aspx", "ORG_ID=1", "COURSE_ID=", "COURSE_CODE=T1", "COURSE_NAME=" + name,
                 "DESCRIPTION=test", "COURSE_ACCESS_TYPE=PU", "SELF_ENROLL_ENABLE=N", "EXTENSION_ALLOWED=N", "COURSE_END_DATE=" + DateTime.Today.AddYears(1).ToString("dd/MM/yyyy")));
             string course = Db.Scalar("select course_id from lms_course_t where course_name = :N", new OracleParameter("N", name));
@@ -193,6 +240,7 @@ namespace FenleRex.Tests
         {
             var http = Host.PageClient(Rec);
             string title = Unique("Clerk"), cnic = Guid.NewGuid().ToString("N").Substring(0, 13);
+            MadeApplication(title, cnic);
             Assert.Contains("Record Saved Successfully", Save(http, "JobOpening/JobOpening.aspx", "ORG_ID=1", "JOB_OPENING_ID=", "POSTING_TITLE=" + title,
                 "JOB_OPENING_STATUS=O", "NO_OF_APPLICATION=1", "PUBLISH_DATE=" + DateTime.Today.ToString("dd/MM/yyyy"), "TARGET_DATE=" + DateTime.Today.AddMonths(1).ToString("dd/MM/yyyy")));
             Assert.Contains(title, Host.Post(http, "api/CommonParamsRecruitment/GetJobPosting", "{\"o\":\"1\"}"));
@@ -208,8 +256,9 @@ namespace FenleRex.Tests
         }
 
         /// <summary>A job is posted and a candidate applies and submits (the steps above); the application id is returned.</summary>
-        static string Apply(HttpClient http, string title, string cnic, out string job)
+        string Apply(HttpClient http, string title, string cnic, out string job)
         {
+            MadeApplication(title, cnic);
             Save(http, "JobOpening/JobOpening.aspx", "ORG_ID=1", "JOB_OPENING_ID=", "POSTING_TITLE=" + title, "JOB_OPENING_STATUS=O", "NO_OF_APPLICATION=1",
                 "PUBLISH_DATE=" + DateTime.Today.ToString("dd/MM/yyyy"), "TARGET_DATE=" + DateTime.Today.AddMonths(1).ToString("dd/MM/yyyy"));
             job = Db.Scalar("select job_opening_id from rec_job_opening_t where posting_title = :T", new OracleParameter("T", title));
@@ -250,6 +299,7 @@ namespace FenleRex.Tests
             string title = Unique("Driver"), cnic = Guid.NewGuid().ToString("N").Substring(0, 13), interview = Unique("Interview"), job;
             Host.Post(http, "api/CandidateSetup/MarkCandidateRelevant", Json(new { o = "1", p1 = Apply(http, title, cnic, out job) }));
             string candidate = Db.Scalar("select candidate_id from candidate where org_id = 1 and cnic = :C", new OracleParameter("C", cnic));
+            MadeInterview(interview);
             Assert.Contains("Record Saved Successfully", SaveTable(http, "REC_INTERVIEW_T", "INTERVIEW_ID", "ORG_ID=1", "INTERVIEW_ID=", "INTERVIEW_NAME=" + interview,
                 "CANDIDATE_NAME=" + candidate, "POSTING_TITLE=" + job, "INTRVIEW_DATE=" + DateTime.Today.AddDays(7).ToString("dd/MM/yyyy")));
             var row = Newtonsoft.Json.Linq.JArray.Parse(Host.Post(http, "api/RecInterview/GetCustomGridData", "{\"o\":\"1\"}")).Single(r => r["INTERVIEW_NAME"].ToString() == interview);
@@ -268,6 +318,7 @@ namespace FenleRex.Tests
             string title = Unique("Guard"), cnic = Guid.NewGuid().ToString("N").Substring(0, 13), interview = Unique("Interview"), emp = AdminEmployee(), job;
             Host.Post(http, "api/CandidateSetup/MarkCandidateRelevant", Json(new { o = "1", p1 = Apply(http, title, cnic, out job) }));
             string candidate = Db.Scalar("select candidate_id from candidate where org_id = 1 and cnic = :C", new OracleParameter("C", cnic));
+            MadeInterview(interview);
             SaveTable(http, "REC_INTERVIEW_T", "INTERVIEW_ID", "ORG_ID=1", "INTERVIEW_ID=", "INTERVIEW_NAME=" + interview, "CANDIDATE_NAME=" + candidate, "POSTING_TITLE=" + job);
             string id = Db.Scalar("select interview_id from rec_interview_t where interview_name = :N", new OracleParameter("N", interview));
             Assert.Contains("Record Saved Successfully", SaveTable(http, "REC_INTERVIEWER_T", null, "ORG_ID=1", "INTERVIEW_ID=" + id, "INTERVIEWER=" + emp,
@@ -291,6 +342,7 @@ namespace FenleRex.Tests
             string title = Unique("Cook"), name = Unique("Referred"), job;
             Apply(http, title, Guid.NewGuid().ToString("N").Substring(0, 13), out job);
             string user = Db.Scalar("select userid from sm_users_t where username = 'admin'");
+            AtEnd("delete from rec_referal_t where org_id = 1 and first_name = :V", name);
             Assert.Contains("Record Saved Successfully", SaveTable(http, "REC_REFERAL_T", null, "ORG_ID=1", "FIRST_NAME=" + name, "LAST_NAME=Person",
                 "JOBPOSTING=" + job, "REFERRED_BY=" + user, "RELATIONSHIP=FR"));
             var row = Newtonsoft.Json.Linq.JArray.Parse(Host.Post(http, "api/ReferralSetup/GetCustomValues", "{\"o\":\"1\"}")).Single(r => r["FIRST_NAME"].ToString() == name);
@@ -306,6 +358,9 @@ namespace FenleRex.Tests
         {
             var http = Host.PageClient(Hcm);
             string shift = Unique("Shift"), exception = Unique("Late"), holiday = Unique("Holiday");
+            AtEnd("delete from att_shift_t where org_id = 1 and shift_name = :V", shift);
+            AtEnd("delete from exception_t where org_id = 1 and exception_name = :V", exception);
+            AtEnd("delete from holiday_t where org_id = 1 and holiday_name = :V", holiday);
             Assert.Contains("Record Saved Successfully", Save(http, "AttendanceSetup/ShiftSetup.aspx", "ORG_ID=1", "SHIFT_ID=", "SHIFT_NAME=" + shift,
                 "ON_DUTY_HR=9", "ON_DUTY_MN=0", "OFF_DUTY_HR=17", "OFF_DUTY_MN=0"));
             Assert.Contains(shift, Host.Post(http, "api/ShiftSetup/GetShifts", "{\"o\":\"1\"}"));
@@ -313,7 +368,10 @@ namespace FenleRex.Tests
             Assert.Contains(exception, Host.Post(http, "api/HRView/Exceptions", "{\"o\":\"1\"}"));
             Assert.Contains("Record Saved Successfully", Save(http, "AttendanceSetup/HolidaySetup.aspx", "ORG_ID=1", "HOLIDAY_NAME=" + holiday, "HOLD_DATE=25/12/2030"));
             Assert.Contains(holiday, Host.Post(http, "api/HolidaySetup/GridData", "{\"o\":\"1\"}"));
-            Save(http, "AttendanceSetup/AttendanceRules.aspx", "ORG_ID=1", "RULE_ID=", "WEEK_START_DAY=2", "IS_ACTIVE=Y", "WEEKEND_SET=", "WEEKEND_SET_VALUES=", "@MappingValues1=1,7");
+            // an active rule refuses another: one saved here is the only active rule
+            if (Save(http, "AttendanceSetup/AttendanceRules.aspx", "ORG_ID=1", "RULE_ID=", "WEEK_START_DAY=2", "IS_ACTIVE=Y", "WEEKEND_SET=", "WEEKEND_SET_VALUES=", "@MappingValues1=1,7")
+                .Contains("Record Saved Successfully"))
+                AtEnd("delete from att_rules_t where org_id = 1 and rule_id = :V", Db.Scalar("select rule_id from att_rules_t where org_id = 1 and is_active = 'Y'"));
             Assert.Contains("Unable to save record because an Active Attendance Rule already exists.", Save(http, "AttendanceSetup/AttendanceRules.aspx",
                 "ORG_ID=1", "RULE_ID=", "WEEK_START_DAY=2", "IS_ACTIVE=Y", "WEEKEND_SET=", "WEEKEND_SET_VALUES=", "@MappingValues1=1,7"));
             Assert.Contains("\"IS_ACTIVE\":\"Y\"", Host.Post(http, "api/AttendanceRule/GridData", "{\"o\":\"1\"}"));
@@ -326,6 +384,8 @@ namespace FenleRex.Tests
             var http = Host.PageClient(Hcm);
             string emp = AdminEmployee(), supervisor = Db.Scalar("select supervisorno from assignments where org_id = 1 and employeeid = :E", new OracleParameter("E", emp));
             string from = DateTime.Today.AddDays(new Random().Next(100, 5000)).ToString("dd/MM/yyyy");
+            undo.Add(() => Db.Execute("delete from lm_auth_del_t where org_id = 1 and from_emp = :E and to_emp = :S and trunc(from_date) = to_date(:D, 'DD/MM/YYYY')",
+                new OracleParameter("E", emp), new OracleParameter("S", supervisor), new OracleParameter("D", from)));
             Assert.Contains("Record Saved Successfully", Save(http, "LeaveManagement/AuthorityDelegation.aspx", "ORG_ID=1", "FROM_EMP=" + emp, "TO_EMP=" + supervisor,
                 "FROM_DATE=" + from, "TO_DATE=" + from));
             Assert.Contains("\"FROM_DATE\":\"" + from + "\"", Host.Post(http, "api/AuthorityDelegation/GetGridData", "{\"o\":\"1\"}"));
@@ -337,6 +397,7 @@ namespace FenleRex.Tests
         {
             var http = Host.PageClient(Rec);
             string cnic = Guid.NewGuid().ToString("N").Substring(0, 13);
+            AtEnd("delete from candidate where org_id = 1 and cnic = :V", cnic);
             Assert.Contains("Record Saved Successfully", Save(http, "Candidate/CandidateSetup.aspx", "ORG_ID=1", "CANDIDATE_ID=", "FIRSTNAME=Test", "LAST_NAME=Candidate",
                 "CNIC=" + cnic, "DOB=01/01/1995", "GENDER=F", "CANDIDATE_STATUS=1", "PERSNL_EMAIL=candidate@example.com"));
             Assert.Contains(cnic, Host.Post(http, "api/CandidateSetup/GetGridData", Json(new { o = "1", p2 = "16", p11 = "0" })));
@@ -349,6 +410,7 @@ namespace FenleRex.Tests
         {
             var http = Host.PageClient(Hcm);
             string name = Unique("Competency");
+            AtEnd("delete from hr_competency_template_t where org_id = 1 and competency_name = :V", name);
             Assert.Contains("Record Saved Successfully", Save(http, "CompetencyTemplate/CompetencyTemplate.aspx", "ORG_ID=1", "COMPETENCY_ID=", "COMPETENCY_NAME=" + name,
                 "COMPETENCY_RATING_SCALE=1", "COMPETENCY_RATE_FORMULA=1", "COMPETENCY_STATUS=1"));
             Assert.Contains(name, http.GetStringAsync("api/CompetencyTemplate/GetDataForTable?o=1").Result);
@@ -361,6 +423,7 @@ namespace FenleRex.Tests
         {
             var http = Host.PageClient(Lms);
             string question = Unique("Question");
+            MadeQuestion(question);
             Assert.Contains("Record Saved Successfully", Save(http, "LMS/QustionBankSetup.aspx", "ORG_ID=1", "QUESTION_ID=", "QUEST_DESCRIPTION=" + question,
                 "QUEST_TYPE=MCQ", "SCORE=1", "DISPLAY_ORDER=1", "ACTIVE=Y", "@custom_field1=1"));
             string list = Host.Post(http, "api/CommonParamsLMS/GetQuestionBank", Json(new { o = "1", a = "28" }));
@@ -374,6 +437,7 @@ namespace FenleRex.Tests
         {
             var http = Host.PageClient(Lms);
             string name = Unique("Course"), note = Unique("Note"), emp = AdminEmployee();
+            MadeCourse(name);
             Save(http, "LMS/CourseSetup.aspx", "ORG_ID=1", "COURSE_ID=", "COURSE_CODE=T2", "COURSE_NAME=" + name, "COURSE_ACCESS_TYPE=PR");
             string course = Db.Scalar("select course_id from lms_course_t where course_name = :N", new OracleParameter("N", name));
             Assert.Contains("Record Saved Successfully", Save(http, "LMS/CourseNoteSetup.aspx", "ORG_ID=1", "NOTE_ID=", "COURSE_ID=" + course, "NOTE_TITLE=" + note, "NOTE_DESCRIPTION=read"));
@@ -398,6 +462,9 @@ namespace FenleRex.Tests
                 { "child_class", child == null ? null : FenleRex.DordaTia.Utils.ZealEncryption.Encrypt("FenleRex.WelneLix.Services." + child) },
                 { "Columns", cols.Select(c => c.Split('=')[0]).ToArray() }, { "Values", cols.Select(c => c.Substring(c.IndexOf('=') + 1)).ToArray() } }));
             string objective = Unique("Objective"), plan = Unique("Plan"), year = DateTime.Today.Year.ToString();
+            AtEnd("delete from hr_objective_template_t where org_id = 1 and objective_name = :V", objective);
+            foreach (string t in new[] { "hr_plan_setup_t", "hr_employee_plan_mapping_t", "hr_plan_mapping_entries_t" })
+                AtEnd("delete from " + t + " where org_id = 1 and plan_setup_id in (select plan_setup_id from hr_plan_setup_t where org_id = 1 and plan_name = :V)", plan);
             Assert.Contains("Record Saved Successfully", save("HR_OBJECTIVE_TEMPLATE_T", null, "OBJECTIVE_ID", new[] { "ORG_ID=1", "OBJECTIVE_ID=",
                 "OBJECTIVE_NAME=" + objective, "OBJECTIVE_RATING_SCALE=1", "OBJECTIVE_RATE_FORMULA=1", "OBJECTIVE_STATUS=1" }));
             Assert.Contains(objective, http.GetStringAsync("api/ObjectiveTemplate/GetDataForTable").Result);
@@ -424,6 +491,7 @@ namespace FenleRex.Tests
         {
             var http = Host.PageClient(Lms);
             string question = Unique("Bulk question");
+            MadeQuestion(question);
             byte[] workbook;
             using (var package = new OfficeOpenXml.ExcelPackage())
             {
@@ -455,6 +523,9 @@ namespace FenleRex.Tests
             Assert.Contains("Record Saved Successfully", Save(http, "LoanManagement/LoanRequest.aspx", "ORG_ID=1", "LOAN_REQ_ID=", "EMPLOYEE_ID=" + emp, "LOAN_TYPE=PL",
                 "LOAN_REASON_TYPE=MED", "LOAN_AMOUNT=1000", "LOAN_INSTALLMENTS=5", "MONTHLY_INSTALLMENT=200", "LOAN_START_DATE=" + start, "PAY_BACK_DATE=" + payBack));
             string loan = Db.Scalar("select max(loan_req_id::numeric) from loan_request_t where org_id = 1 and employee_id = :E", new OracleParameter("E", emp));
+            AtEnd("delete from loan_request_t where org_id = 1 and loan_req_id = :V", loan);
+            AtEnd("delete from employee_level_supervisors_t where org_id = 1 and hierarchy_mode = 'Loan' and leave_request_id = :V", loan);
+            AtEnd("delete from lm_notifications_t where org_id = 1 and app_type = 'Loan Request' and applc_id = :V", loan);
             Assert.Contains("Success", Host.Post(http, "api/LeaveRequest/SubmitLoanRequestData", Json(new { ORG_ID = "1", LOAN_REQ_ID = loan, EMPLOYEE_ID = emp,
                 LOAN_TYPE = "PL", LOAN_AMOUNT = "1000", LOAN_START_DATE = start, PAY_BACK_DATE = payBack })));
             string note = Db.Scalar("select notification_id from lm_notifications_t where app_type = 'Loan Request' and notf_typeid = 'ACT' and applc_id = :L and to_employeeid = :S",

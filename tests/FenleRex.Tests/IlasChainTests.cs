@@ -171,11 +171,7 @@ namespace FenleRex.Tests
                         END LOOP; END $$", c).ExecuteNonQuery();
                 }
             foreach (string refNo in new[] { "PR-IL-" + receipt, "ST-IL-" + receipt, "IL-COMM-" + receipt })
-            {
-                Db.Execute("delete from gl_voucher_detail_t where (org_id, branch_id, voucher_type, fiscal_year, voucher_no) in (select org_id, branch_id, voucher_type, fiscal_year, voucher_no " +
-                    "from gl_voucher_header_t where doc_ref_no = :PR)", P("PR", refNo));
-                Db.Execute("delete from gl_voucher_header_t where doc_ref_no = :PR", P("PR", refNo));
-            }
+                DeleteVouchers(refNo);
             Db.Execute("delete from il_pr_header_t where receipt_no = :R", P("R", receipt));
             foreach (string t in new[] { "gl_advice_sub_ledger_t", "gl_advice_detail_t", "gl_advice_header_t" })
                 Db.Execute("delete from " + t + " where (org_id, branch_id, advice_type, fiscal_year, advice_no) in (select org_id, branch_id, advice_type, fiscal_year, advice_no " +
@@ -200,6 +196,20 @@ namespace FenleRex.Tests
             Db.Execute("delete from tk_ill_adhoc_client_t where cnic_no = :C", P("C", cnic));
         }
 
+        /// <summary>
+        /// Deletes the ledger vouchers of a document reference (their doc_ref_no) by their key: the sub-ledger lines, approval
+        /// history, detail lines and header, and the policies' sub-ledger accounts that the posting made for their lines.
+        /// </summary>
+        internal static void DeleteVouchers(string refNo)
+        {
+            const string key = "(org_id, branch_id, voucher_type, fiscal_year, voucher_no::text) in (select org_id, branch_id, voucher_type, fiscal_year, voucher_no " +
+                "from gl_voucher_header_t where doc_ref_no = :R)";
+            Db.Execute("delete from gl_subledger_accounts where org_id = 1 and sl_type = 'POL' and auto_tag = 'Y' and sl_code in (select sl_code from gl_sub_ledger_detail_t " +
+                "where sl_type = 'POL' and " + key + ")", P("R", refNo));
+            foreach (string t in new[] { "gl_sub_ledger_detail_t", "gl_voucher_approval_history_t", "gl_voucher_detail_t", "gl_voucher_header_t" })
+                Db.Execute("delete from " + t + " where " + key, P("R", refNo));
+        }
+
         static string One(string sql, params OracleParameter[] p) { return Db.Query(sql, p).Rows[0][0].ToString(); }
 
         /// <summary>
@@ -215,6 +225,8 @@ namespace FenleRex.Tests
             string today = DateTime.Now.ToString("dd/MM/yyyy");
             int receipt = new Random().Next(800000000, 899999999);
             JObject proposal = null;
+            // the agent's ledger account, which the postings make when it is missing, goes with the test's rows
+            bool agentLedger = One("select count(*) from gl_subledger_accounts where org_id = 1 and sl_type = 'AGT' and sl_code = '1'") == "0";
             try
             {
                 var illustration = JObject.Parse(Post("api/Illustration/SaveIllustrationHeader", new
@@ -332,6 +344,7 @@ namespace FenleRex.Tests
             finally
             {
                 Clean(proposal == null ? null : (string)proposal["DOCUMENT_NO"], proposal == null ? null : (string)proposal["CLIENT_CODE"], cnic, receipt);
+                if (agentLedger) Db.Execute("delete from gl_subledger_accounts where org_id = 1 and sl_type = 'AGT' and sl_code = '1' and auto_tag = 'Y'");
             }
         }
     }

@@ -267,6 +267,7 @@ namespace FenleRex.Tests
             int screen = new Random().Next(100000, 999999);
             Assert.Contains("Record has been Save", Post("api/ILScreenSetup/SaveMapping", new[] { new { ORG_ID = 1, SCREEN_ID = screen, VIEW_ID = 1,
                 SUB_VIEW_ID = 1, FIELD_ID = "CNIC_NO", COLUMN_STATUS = "TO", ACTIVE_TAG = "Y", DISPLAY_ORDER = 1 } }));
+            undo.Add(() => Db.Execute("delete from SM_SCREEN_SUB_VIEW_FIELDS_T where ORG_ID = 1 and SCREEN_ID = :S and VIEW_ID = 1 and SUB_VIEW_ID = 1 and FIELD_ID = 'CNIC_NO'", P("S", screen)));
             var rows = List("api/ILScreenSetup/GetSaveFieldId", new { o = "1", p1 = screen.ToString(), p2 = "1", p3 = "1" });
             Assert.Equal("CNIC_NO", (string)Assert.Single(rows)["FIELD_ID"]);
         }
@@ -276,6 +277,7 @@ namespace FenleRex.Tests
         {
             var prop = new Policy(1, "14-01-2026", "Q");
             Assert.Contains("Record Has Been Saved", Post("api/ILDigitalConsultForm/SaveConsentHeader", new { OrgId = 1, ProposalMasterRefNo = prop.RefNo }));
+            undo.Add(() => Db.Execute("delete from IL_CONSENT_HEADER_T where ORG_ID = 1 and PROPOSAL_MASTER_REF_NO = :R", P("R", prop.RefNo)));
             string code = Db.Query("select URL_AUTH_CODE from IL_CONSENT_HEADER_T where PROPOSAL_MASTER_REF_NO = :R", P("R", prop.RefNo)).Rows[0][0].ToString();
             var rows = List("api/ILDigitalConsultForm/GetConsentHeader", new { o = "1", p1 = code });
             Assert.Equal(prop.DocNo, (string)Assert.Single(rows)["DOCUMENT_NO"]);
@@ -287,6 +289,7 @@ namespace FenleRex.Tests
             string cls = "C" + Unique();
             Assert.Contains("Rates Saved Successfully", Post("api/TakafulRate/SaveAll", new { COMPANY_CODE = "1", PRODUCT_CODE = "13",
                 B_CLASS_CODE = cls, RATE_ACTUAL = 1.5, RATE_DISCOUNTED = 1.2, Fields = new object[0] }));
+            undo.Add(() => Db.Execute("delete from TK_B_CLASS_PROD_RATE_T where COMPANY_CODE = '1' and PRODUCT_CODE = '13' and B_CLASS_CODE = :C", P("C", cls)));
             var row = Db.Query("select RATE_ACTUAL, RATE_DISCOUNTED from TK_B_CLASS_PROD_RATE_T where B_CLASS_CODE = :C", P("C", cls)).Rows;
             Assert.Equal(1.5m, Convert.ToDecimal(Assert.Single(row.Cast<System.Data.DataRow>())[0]));
         }
@@ -581,9 +584,8 @@ namespace FenleRex.Tests
             }
             finally
             {
-                Db.Execute("delete from gl_voucher_detail_t where (org_id, branch_id, voucher_type, fiscal_year, voucher_no) in (select org_id, branch_id, voucher_type, " +
-                    "fiscal_year, voucher_no from gl_voucher_header_t where doc_ref_no = :R)", P("R", "MT-IL-" + id));
-                Db.Execute("delete from gl_voucher_header_t where doc_ref_no = :R", P("R", "MT-IL-" + id));
+                IlasChainTests.DeleteVouchers("MT-IL-" + id);
+                Db.Execute("delete from IL_MONEY_TRANSFER_HEADER_T where ORG_ID = 1 and MONEY_TRANSFER_ID = :ID", P("ID", id.ToString()));
                 from.Clean();
             }
         }

@@ -7,8 +7,7 @@
 //     <Title Text="Agent dashboard" />                          (optional)
 //     <DataSources>
 //       <SqlDataSource Name="Agents">                           (ComponentName is read when Name is missing)
-//         <Connection Name="OracleConn" ConnectionString="..." /> (ConnectionString optional, else the Web.config
-//                                                                  appSetting of that Name: used when the page's
+//         <Connection Name="OracleConn" ConnectionString="..." /> (ConnectionString optional: used when the page's
 //                                                                  handler sets no parameters)
 //         <Query Name="ByRegion"><Sql>select ...</Sql></Query>   (one or more)
 //       </SqlDataSource>
@@ -16,7 +15,6 @@
 //   </Dashboard>
 using System;
 using System.Collections.Generic;
-using System.Configuration;
 using System.Data;
 using System.Linq;
 using System.Web;
@@ -42,7 +40,7 @@ namespace DevExpress.DashboardWeb
 
         public string ConnectionName { get; private set; }
         public string DataSourceName { get; private set; }
-        /// <summary>Set by the handler; starts as the layout's ConnectionString, or the appSetting its Name names.</summary>
+        /// <summary>Set by the handler; starts as the layout's ConnectionString, if it gives one.</summary>
         public DataConnectionParametersBase ConnectionParameters { get; set; }
     }
 
@@ -94,7 +92,7 @@ namespace DevExpress.DashboardWeb
                 {
                     Name = (string)ds.Attribute("Name") ?? (string)ds.Attribute("ComponentName") ?? "DataSource" + (dataSources.Count + 1),
                     ConnectionName = conn == null ? null : (string)conn.Attribute("Name"),
-                    ConnectionString = conn == null ? null : (string)conn.Attribute("ConnectionString") ?? ConfigurationManager.AppSettings[(string)conn.Attribute("Name") ?? ""],
+                    ConnectionString = conn == null ? null : (string)conn.Attribute("ConnectionString"),
                 };
                 foreach (var q in ds.Elements("Query"))
                 {

@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.Http;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Oracle.ManagedDataAccess.Client;
 using Xunit;
 using static FenleRex.DordaTia.Utils.ZealEncryption;
@@ -18,6 +19,7 @@ namespace FenleRex.Tests
     /// upload routes), then one workbook row goes through api/ZealUploadUtility/ExcelUpload, the rows it leaves are
     /// checked, and everything is deleted again by its exact key.
     /// </summary>
+    [Collection("Individual life proposals")]
     public class UploadDocumentsTests
     {
         const int GroupLife = 11;
@@ -63,13 +65,13 @@ namespace FenleRex.Tests
         }
 
         /// <summary>A screen's generic save (api/DB/SaveDataSecure) of one row through its child class; gives the message.</summary>
-        static string Save(HttpClient http, string table, string childClass, Dictionary<string, string> cols, string dateFields = null)
+        static string Save(HttpClient http, string table, string childClass, Dictionary<string, string> cols, string dateFields = null, string customField1 = null)
         {
             return Host.Message(Host.Post(http, "api/DB/SaveDataSecure", new
             {
                 TableName = Encrypt(table),
                 child_class = childClass == null ? null : Encrypt("FenleRex.WelneLix.Services." + childClass),
-                Columns = cols.Keys, Values = cols.Values, datefields = dateFields
+                Columns = cols.Keys, Values = cols.Values, datefields = dateFields, custom_field1 = customField1
             }));
         }
 
@@ -225,7 +227,8 @@ namespace FenleRex.Tests
         /// Bulk Receipt GL and Bulk Clearance GL: the drawn-on bank and the receiving bank account are uploaded first
         /// ("Bank Setup" and "Bank Account Setup" in one multi-sheet workbook: the receipt upload looks them up outside its
         /// own transaction), then a receipt for a group life document is uploaded, and its PR number is put on hold by
-        /// the clearance upload.
+        /// the clearance upload; given its primary agent and its application's line of business, the held receipt is then
+        /// cleared by the clearance upload (status Clear, the clearance voucher).
         /// </summary>
         [Fact]
         public void Bulk_receipt_and_clearance_of_a_group_life_document()
@@ -257,6 +260,212 @@ namespace FenleRex.Tests
                     R("PR NO", "Status Comment", "Status Tag"), R(prNo, "Upload test 9 hold", "HL"))));
                 // the code writes the status as "Hold " (ProvisionalReceiptService.ClearReceipt)
                 Assert.Equal(1, Count("provisional_receipt_header_t", "org_id", 1, "pr_ref_no", prNo, "trim(status)", "Hold", "comments", "Upload test 9 hold"));
+
+                // the held receipt is cleared: its voucher needs the document's primary agent (the document's agent tab, saved
+                // through its child class) and the line of business of application 11 (the application LOB mapping screen);
+                // the cost centre comes from the sub product and the business unit from the seeded branch
+                Assert.Equal("Record Saved Successfully", Save(http, "GLAS_DOC_AGENT_T", "DBServiceChildAgentComission", new Dictionary<string, string> { { "ORG_ID", "1" },
+                    { "BRANCH_ID", "1" }, { "PRODUCT_CODE", "11" }, { "SUB_PRODUCT_CODE", "99093" }, { "TAKAFUL_TYPE", "G" }, { "DOCUMENT_TYPE", "P" }, { "RECORD_TYPE", "O" },
+                    { "DOCUMENT_YEAR", doc["DOCUMENT_YEAR"] }, { "ISSUE_COUNT", "1" }, { "ENDORSEMENT_NO", "0" }, { "APPLICATION_ID", "11" }, { "DOCUMENT_NO", doc["DOCUMENT_NO"] },
+                    { "AGENT_CODE", "1" }, { "AGENCY_TYPE", "P" }, { "COMMISION_TYPE", "P" }, { "COMMISSION_RATE", "10" }, { "PARTNER_ID", "1" }, { "CHANNEL_ID", "1" },
+                    { "MODEL_ID", "1" }, { "DESIGNATION_ID", "101" } }, customField1: "1"));
+                if (Count("sm_application_lob_map_t", "org_id", 1, "application_id", GroupLife) == 0)
+                {
+                    Assert.Equal("Record Saved Successfully", Save(http, "SM_APPLICATION_LOB_MAP_T", "DBServiceChildApplicationLOBMapping", new Dictionary<string, string> {
+                        { "ORG_ID", "1" }, { "APPLICATION_ID", "11" }, { "LOB", "GL" } }));
+                    cleanup.Add("sm_application_lob_map_t", "org_id", 1, "application_id", GroupLife, "lob", "GL");
+                }
+                bool policyLedger = Count("gl_subledger_accounts", "org_id", 1, "sl_code", doc["MASTER_REF_NO"]) == 0;
+                cleanup.Then(() =>
+                {
+                    IlasChainTests.DeleteVouchers(prNo);
+                    if (policyLedger)
+                        Db.Execute("delete from gl_subledger_accounts where org_id = 1 and sl_code = :S", new OracleParameter("S", doc["MASTER_REF_NO"]));
+                });
+                Assert.Equal("Uploaded Successfully", Upload(http, "Bulk Clearance GL", new Dictionary<string, object> { { "ExtraUploadValues", "1,1" } }, Sheet("Bulk Clearance GL",
+                    R("PR NO", "Status Comment", "Status Tag"), R(prNo, "Upload test 9 clear", "CL"))));
+                Assert.Equal(1, Count("provisional_receipt_header_t", "org_id", 1, "pr_ref_no", prNo, "trim(status)", "Clear", "comments", "Upload test 9 clear"));
+                // the voucher: the bank account's ledger code debited and the policy suspense credited with the amount received
+                Assert.Equal("9901|9901|1301001", Db.Scalar("select sum(d.debit_base_curr) || '|' || sum(d.credit_base_curr) || '|' || max(case when d.debit_base_curr > 0 " +
+                    "then d.coa_code end) from gl_voucher_header_t h join gl_voucher_detail_t d on d.org_id = h.org_id and d.branch_id = h.branch_id and d.voucher_type = h.voucher_type " +
+                    "and d.fiscal_year = h.fiscal_year and d.voucher_no = h.voucher_no where h.org_id = 1 and h.doc_ref_no = :PR", new OracleParameter("PR", prNo)));
+            }
+            finally { cleanup.Run(); }
+        }
+
+        static string Post(HttpClient http, string route, object body) { return Host.Post(http, route, body); }
+
+        static JArray List(HttpClient http, string route, object body)
+        {
+            string answer = Post(http, route, body);
+            Assert.True(answer.StartsWith("["), route + ": " + answer);
+            return JArray.Parse(answer);
+        }
+
+        static OracleParameter P(string name, object value) { return new OracleParameter(name, value); }
+
+        /// <summary>
+        /// An individual life proposal of plan 1301 as the IL chain makes it (IlasChainTests): an illustration of the house
+        /// agent converted to a proposal. Gives the proposal's row of the proposal search list.
+        /// </summary>
+        static JObject Proposal(HttpClient http, string cnic, string name, string today)
+        {
+            var illustration = JObject.Parse(Post(http, "api/Illustration/SaveIllustrationHeader", new
+            {
+                OrgId = 1, BranchId = 1, ApplicationId = "13", MainProductCode = 13, SubProductCode = 1301, Name1 = name, LastName1 = "Tester", CNICNo = cnic,
+                DOB = "01/01/1990", Age1 = 36, Gender1 = "M", MobileNo = "03001234567", PolicyTerm = 10, PaymentTerm = 10, PaymentMode = "A",
+                BasicContributionModal = 50000, BasicContributionAnnual = 50000, TotalContributionModal = 50000, CoverMultiple = 5,
+                SumCoveredModal = 250000, CommDate = today, ChannelId = 1, ModelId = 1, AgentId = 1, PartnerId = 1,
+                PartnerBranchId = 1, NoOfPersons = 1, TaxStatus = "N", TitleCode = "1"
+            }));
+            Post(http, "api/Illustration/ConvertToProposal", new { ParamsPost = new { o = "1", p1 = "13", p3 = "1", p4 = "13",
+                p5 = (string)illustration["DocYear"], p6 = (string)illustration["DocNo"], p7 = "1", p8 = "1301" } });
+            return (JObject)List(http, "api/ProposalEntry/GetLookUp", new { o = "1", p1 = "Q", p2 = "1", p3 = "13", p4 = "13", p5 = "D", p10 = cnic,
+                p11 = "0", p12 = "0", p13 = "0", p15 = "0", p16 = "0", p22 = today, p23 = today }).Single();
+        }
+
+        /// <summary>
+        /// Bulk Receipt (IL) and Bulk Clearance (IL): the drawn-on bank and the receiving account are uploaded ("Bank Setup",
+        /// "Bank Account Setup"); on a proposal of plan 1301 (as the IL chain makes it) one workbook uploads two receipts left
+        /// uncleared (clear tag N) and one cleared at once (tag Y: the proposal's suspense and the clearance voucher); the
+        /// clearance upload then clears the first (CL) and holds the second (HL).
+        /// </summary>
+        [Fact]
+        public void Bulk_receipt_and_clearance_of_an_individual_life_proposal()
+        {
+            var http = Host.PageClient(13);
+            var cleanup = new Cleanup();
+            string cnic = "ILU-" + Guid.NewGuid().ToString("N").Substring(0, 10), name = "Upload " + Guid.NewGuid().ToString("N").Substring(0, 8);
+            string today = DateTime.Now.ToString("dd/MM/yyyy"), day = DateTime.Today.ToString("dd-MMM-yyyy");
+            // a receipt number that no receipt has, for the IL chain's cleaning steps by receipt number
+            int unused = new Random().Next(800000000, 899999999);
+            JObject proposal = null;
+            try
+            {
+                cleanup.Add("gl_bank_setup_t", "org_id", 1, "abbreviation", "UT98");
+                cleanup.Add("gl_bank_account_t", "org_id", 1, "bank_account_code", "UT9801");
+                Assert.Equal("Uploaded Successfully", Upload(http, "Bank Setup", null,
+                    Sheet("Bank Setup", R("Bank name", "Abbreviation"), R("Upload test 9 IL bank", "UT98")),
+                    Sheet("Bank Account Setup", R("Bank", "Branch", "Account", "IBAN", "Bank account code", "Title", "Type", "Status", "COA code"),
+                        R(9801, "9801", "9801", "PK00UT980100000000000001", "UT9801", "Upload test 9 IL account", "C", "A", "1301001"))));
+
+                proposal = Proposal(http, cnic, name, today);
+                string masterRef = (string)proposal["MASTER_REF_NO"], docNo = (string)proposal["DOCUMENT_NO"];
+                // the receipts of the proposal, their voucher lines and sub-ledger lines, any upload log row, and the proposal's
+                // sub-ledger account that the clearance voucher opens
+                bool proposalLedger = Count("gl_subledger_accounts", "org_id", 1, "sl_code", masterRef) == 0;
+                cleanup.Then(() =>
+                {
+                    if (proposalLedger)
+                        Db.Execute("delete from gl_subledger_accounts where org_id = 1 and sl_code = :S", P("S", masterRef));
+                    foreach (System.Data.DataRow pr in Db.Query("select pr_ref_no from il_pr_header_t where org_id = 1 and policy = :P", P("P", masterRef)).Rows)
+                        IlasChainTests.DeleteVouchers(pr[0].ToString());
+                    Db.Execute("delete from il_pr_detail_t where org_id = 1 and master_ref_no = :P", P("P", masterRef));
+                    Db.Execute("delete from il_pr_header_t where org_id = 1 and policy = :P", P("P", masterRef));
+                    Db.Execute("delete from il_pr_upload_log_t where org_id = 1 and policy_no = :P", P("P", masterRef));
+                });
+                Func<List<System.Data.DataRow>> receipts = () => Db.Query("select h.pr_ref_no, h.instrument_number, h.status, h.comments, d.received_amount from il_pr_header_t h " +
+                    "join il_pr_detail_t d on d.org_id = h.org_id and d.branch_id = h.branch_id and d.receipt_no = h.receipt_no and d.pr_year = h.pr_year and d.pr_month = h.pr_month " +
+                    "where h.org_id = 1 and h.policy = :P and d.document_no = :N and d.document_type = 'Q' order by h.instrument_number", P("P", masterRef), P("N", docNo))
+                    .Rows.Cast<System.Data.DataRow>().ToList();
+                Func<string, string> voucher = prNo => Db.Scalar("select sum(d.debit_base_curr) || '|' || sum(d.credit_base_curr) from gl_voucher_header_t h " +
+                    "join gl_voucher_detail_t d on d.org_id = h.org_id and d.branch_id = h.branch_id and d.voucher_type = h.voucher_type and d.fiscal_year = h.fiscal_year " +
+                    "and d.voucher_no = h.voucher_no where h.org_id = 1 and h.doc_ref_no = :PR", P("PR", prNo));
+                Func<string> suspense = () => Db.Scalar("select advance_amount from il_doc_header_t where document_type = 'Q' and document_no = :N and sub_product_code = 1301", P("N", docNo));
+
+                Func<string, int, string, object[]> row = (instrument, amount, tag) => R(day, masterRef, "UT98", "Upload test 9 IL branch", "CHQ", instrument, day, "UT9801",
+                    amount, 0, "Upload test 9 IL receipt", tag, tag == "Y" ? "Upload test 9 IL cleared" : "");
+                Assert.Equal("Uploaded Successfully", Upload(http, "Bulk Receipt", new Dictionary<string, object> { { "ExtraUploadValues", "1,1,13" } }, Sheet("Bulk Receipt",
+                    R("Receipt Date", "Policy No", "Drawn Bank", "Drawn Branch", "Instrument Type", "Instrument No", "Instrument Date", "Bank Account", "Regular Amount",
+                        "Topup Amount", "Remarks", "Clear Tag", "Clear Comments"),
+                    row("98010001", 1000, "N"), row("98010002", 2000, "N"), row("98010003", 3000, "Y"))));
+                var prs = receipts();
+                Assert.Equal("98010001||1000,98010002||2000,98010003|Clear|3000", string.Join(",", prs.Select(r => r["INSTRUMENT_NUMBER"] + "|" + r["STATUS"] + "|" + r["RECEIVED_AMOUNT"])));
+                Assert.Equal(0, Count("gl_voucher_header_t", "org_id", 1, "doc_ref_no", prs[0]["PR_REF_NO"]));
+                // the cleared one: the bank account's ledger code debited and the proposal's suspense credited
+                Assert.Equal("3000|3000", voucher(prs[2]["PR_REF_NO"].ToString()));
+                Assert.Equal("3000", suspense());
+
+                Assert.Equal("Uploaded Successfully", Upload(http, "Bulk Clearance", new Dictionary<string, object> { { "ExtraUploadValues", "1,1,13" } }, Sheet("Bulk Clearance",
+                    R("PR NO", "Status Comment", "Status Tag"), R(prs[0]["PR_REF_NO"], "Upload test 9 IL clear", "CL"), R(prs[1]["PR_REF_NO"], "Upload test 9 IL hold", "HL"))));
+                prs = receipts();
+                Assert.Equal("Clear|Upload test 9 IL clear,Hold|Upload test 9 IL hold", string.Join(",", prs.Take(2).Select(r => r["STATUS"] + "|" + r["COMMENTS"])));
+                Assert.Equal("1000|1000", voucher(prs[0]["PR_REF_NO"].ToString()));
+                Assert.Equal(0, Count("gl_voucher_header_t", "org_id", 1, "doc_ref_no", prs[1]["PR_REF_NO"]));
+                Assert.Equal("4000", suspense());
+            }
+            finally
+            {
+                cleanup.Run();
+                IlasChainTests.Clean(proposal == null ? null : (string)proposal["DOCUMENT_NO"], proposal == null ? null : (string)proposal["CLIENT_CODE"], cnic, unused);
+            }
+        }
+
+        /// <summary>
+        /// Bulk KnockOff: a payable advice type that is knocked off ("Advice Type"), a client sub-ledger account ("Sub Ledger
+        /// Type") and a line of business for the advice lines ("Line Of Buiseness Setup") are uploaded; an advice of that type
+        /// is entered as the advice entry screen saves its header (DBServiceChildAdviceHeader), its lines uploaded ("Advice
+        /// Detail": the bank debited, the seeded knock-off payable account credited, on the client's sub-ledger) and approved
+        /// (api/GLAdvice/UpdateAdvice, which makes its voucher); the bulk knock-off screen lists the advice's payable line
+        /// (GetAdviceData) and saves it as a knock-off line (SaveBulkKnockOff); the knock-off upload then sets the line's
+        /// partial amount, payment mode and instrument.
+        /// </summary>
+        [Fact]
+        public void Bulk_knock_off_updates_the_saved_line_of_an_advice()
+        {
+            var http = Host.PageClient(8);
+            var cleanup = new Cleanup();
+            string today = DateTime.Today.ToString("dd/MM/yyyy"), docRef = "UT9-KO-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            try
+            {
+                cleanup.Add("gl_advice_type_t", "org_id", 1, "advice_type", "U9");
+                cleanup.Add("gl_subledger_accounts", "org_id", 1, "sl_type", "CLT", "sl_code", "UT9K1");
+                cleanup.Add("line_of_business_t", "org_id", 1, "lob_ref", "UT9");
+                Assert.Equal("Uploaded Successfully", Upload(http, "Advice Type", null,
+                    Sheet("Advice Type", R("Advice Type", "Description", "Target Voucher Type", "Payment Type", "Knockoff Tag", "Auto Tag", "Active"),
+                        R("U9", "Upload test 9 knock-off payable", "JV", "P", "Y", "N", "Y")),
+                    Sheet("Sub Ledger Type", R("SL Code", "SL Type", "Description", "Auto Tag", "Active"), R("UT9K1", "CLT", "Upload test 9 knock-off client", "N", "Y")),
+                    Sheet("Line Of Buiseness Setup", R("Org", "LOB Ref", "LOB Name", "Active"), R(1, "UT9", "Upload test 9 line of business", "Y"))));
+
+                Assert.Equal("Record Saved Successfully", Save(http, "GL_ADVICE_HEADER_T", "DBServiceChildAdviceHeader", new Dictionary<string, string> { { "ORG_ID", "1" },
+                    { "BRANCH_ID", "1" }, { "ADVICE_TYPE", "U9" }, { "FISCAL_YEAR", Year }, { "ADVICE_NO", "" }, { "ADVICE_DATE", today }, { "ADVICE_AMOUNT", "9901" },
+                    { "ADVICE_DESCRIPTION", "Upload test 9 knock-off advice" }, { "DOC_REF_NO", docRef }, { "ADVICE_STATUS", "N" } }, "ADVICE_DATE"));
+                string adviceNo = Db.Scalar("select advice_no from gl_advice_header_t where org_id = 1 and advice_type = 'U9' and doc_ref_no = :D", P("D", docRef));
+                Assert.NotNull(adviceNo);
+                cleanup.Then(() =>
+                {
+                    IlasChainTests.DeleteVouchers(docRef);
+                });
+                foreach (string table in new[] { "gl_advice_header_t", "gl_advice_detail_t", "gl_advice_sub_ledger_t", "gl_advice_approval_history_t" })
+                    cleanup.Add(table, "org_id", 1, "branch_id", 1, "advice_type", "U9", "fiscal_year", Year, "advice_no", adviceNo);
+                Assert.Equal("Uploaded Successfully", Upload(http, "Advice Detail", new Dictionary<string, object> { { "ExtraUploadValues", "1,1," + adviceNo + ",U9," + Year } },
+                    Sheet("Advice Detail", R("COA", "SL Type", "SL Code", "Description", "Debit", "Credit", "Cost Center", "BU", "LOB", "Location", "Employee", "Channel",
+                        "Agent", "Offset COA", "Offset SL Type", "Offset SL Code"),
+                    R("1301001", "", "", "Upload test 9 knock-off bank", 9901, "", "01", "", "UT9", "", "", "", "", "1301201", "CLT", "UT9K1"),
+                    R("1301201", "", "", "Upload test 9 knock-off payable", "", 9901, "01", "", "UT9", "", "", "", "", "", "", ""))));
+                Assert.Equal("Advice Approved successfully", Host.Message(Post(http, "api/GLAdvice/UpdateAdvice", new { ORG_ID = 1, BRANCH_ID = 1, ADVICE_TYPE = "U9",
+                    FISCAL_YEAR = Year, ADVICE_NO = adviceNo, ADVICE_DATE = today, ADIVCE_STATUS = "A", ACTION_TYPE = "A", ACTION = "Approved", ACTION_COMMENTS = "Upload test 9" })));
+
+                // the screen's list of the client's payable advices to knock off, and the line it saves from it
+                var lines = List(http, "api/BulkKnockOffPayment/GetAdviceData", new { o = "1", p1 = "1", p2 = "8", p5 = "CLT", p6 = "UT9K1", p7 = "P", p9 = today });
+                var line = (JObject)lines.Single(r => (string)r["ADVICE_NO"] == adviceNo);
+                Assert.Equal(9901, (double)line["ADVICE_AMOUNT"]);
+                // sent back as the screen's script sends a row: whole numbers without a fraction
+                foreach (var f in line.Properties().Where(f => f.Value.Type == JTokenType.Float && (double)f.Value % 1 == 0).ToList()) f.Value = (long)(double)f.Value;
+                string knockOff = JsonConvert.DeserializeObject<string>(Post(http, "api/BulkKnockOffPayment/SaveBulkKnockOff", new { OrgId = 1, BranchId = 1,
+                    SubledgerType = "CLT", SubledgerAccountCode = "UT9K1", KnockoffDate = today, AdvicePaymentType = "P", VoucherType = "JV",
+                    HeaderDescription = "Upload test 9 knock-off", Details = new[] { line } }));
+                cleanup.Add("bulk_ko_header_t", "org_id", 1, "knockoff_id", knockOff);
+                cleanup.Add("bulk_ko_detail_t", "org_id", 1, "knockoff_id", knockOff);
+                Assert.Equal(1, Count("bulk_ko_detail_t", "org_id", 1, "knockoff_id", knockOff, "ko_sr_no", 1, "advice_no", adviceNo, "knockoff_amount", 9901));
+
+                Assert.Equal("Uploaded Successfully", Upload(http, "Bulk KnockOff", new Dictionary<string, object> { { "ExtraUploadValues", "1," + knockOff + ",1" } },
+                    Sheet("Bulk KnockOff", R("KO_SR_NO", "SL_TYPE", "SL_CODE", "O/S_AMOUNT (A-B)", "PARTIAL_AMOUNT", "PAYMENT_MODE", "INSTRUMENT_NUMBER",
+                        "INCOME_TAX_CODE_1", "INCOME_TAX_VALUE_1", "GST_TAX_CODE_2", "GST_TAX_VALUE_2", "PROVISIONAL_TAX_CODE_3", "PROVISIONAL_TAX_VALUE_3",
+                        "GENERAL_COA_ADJ_CODE", "GENERAL_COA_ADJ_VALUE"),
+                    R(1, "CLT", "UT9K1", 9901, 5000, "Cheque", "99010001", "", "", "", "", "", "", "", ""))));
+                Assert.Equal("5000|5000|Ch|99010001|Y|", Db.Scalar("select partial_amount || '|' || knock_off_amount || '|' || payment_mode || '|' || instrument_number || '|' || " +
+                    "validation_flag || '|' || error_msg from bulk_ko_detail_t where org_id = 1 and knockoff_id = :K and ko_sr_no = 1", P("K", knockOff)));
             }
             finally { cleanup.Run(); }
         }

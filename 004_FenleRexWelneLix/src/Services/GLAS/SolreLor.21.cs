@@ -389,9 +389,16 @@ namespace FenleRex.WelneLix.Services.GLAS
                         prHeader.PR_MONTH = dtData.Rows[0][3].ToString();
                         prHeader.PR_YEAR = dtData.Rows[0][4].ToString();
                         prHeader.STATUS = statusProvi;
-                        prHeader.CLEARENCE_DATE = DateTime.Now.ToString("dd/MMM/yyyy");
+                        prHeader.CLEARENCE_DATE = DateTime.Now.ToString("dd/MM/yyyy");
                         prHeader.COMMENTS = statusComments;
                         prHeader.BANK_ACCOUNT_CODE = dtData.Rows[0][5].ToString();
+                        prHeader.APPLICATION_ID = Convert.ToInt32(applicationId);
+                        // ClearReceipt's accounting (CallMatrix) and the Disowner messages read the receipt's detail lines
+                        DataTable prdetailStatus = PrIlService.GetProvisionalDetailData(prHeader, command);
+                        prHeader.Details = new ProvisionalReceiptDetailModel[prdetailStatus.Rows.Count];
+                        for (int i = 0; i < prdetailStatus.Rows.Count; i++)
+                            prHeader.Details[i] = new ProvisionalReceiptDetailModel { GDH_DOC_REF_NO_KEY = prdetailStatus.Rows[i]["GDH_DOC_REF_NO_KEY"].ToString(),
+                                RECEIVED_AMOUNT = Convert.ToDouble(prdetailStatus.Rows[i]["RECEIVED_AMOUNT"].ToString()) };
                         PrIlService.ClearReceipt(prHeader, command);
                     }
                 }

@@ -69,9 +69,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                     model1.PR_YEAR = prHeaderdt.Rows[0][4].ToString();
                     model1.VOUCHER_TYPE = VOUCHER_TYPE;
                     model1.STATUS = "Clear";
-                    // The clearance date is sent as a text value such as "05/Mar/2024". Month
-                    // abbreviations follow the current culture.
-                    model1.CLEARENCE_DATE = DateTime.Now.ToString("dd/MMM/yyyy");
+                    model1.CLEARENCE_DATE = DateTime.Now.ToString("dd/MM/yyyy");
                     model1.COMMENTS = Comment;
                     model1.BANK_ACCOUNT_CODE = prHeaderdt.Rows[0][5].ToString();
                     model1.BANK_CODE = dtBankCode.Rows[0][0].ToString().Trim();

@@ -7,5 +7,12 @@ create table agent_registration_t (
     agent_id     numeric,
     contact      varchar,
     is_approved  varchar,
-    username     varchar
+    username     varchar,
+    created_by   varchar,
+    creation_date  timestamp(0),
+    last_updated_by  varchar,
+    last_update_date  timestamp(0),
+    active       varchar,
+    agent_name   varchar,
+    email        varchar
 );

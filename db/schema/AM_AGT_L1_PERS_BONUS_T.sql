@@ -8,5 +8,9 @@ create table am_agt_l1_pers_bonus_t (
     persistency_bonus       numeric,
     persistency_ratio_from  numeric,
     persistency_ratio_to    numeric,
-    policy_id               numeric
+    policy_id               numeric,
+    created_by              varchar,
+    creation_date           timestamp(0),
+    last_updated_by         varchar,
+    last_update_date        timestamp(0)
 );

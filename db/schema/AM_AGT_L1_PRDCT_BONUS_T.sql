@@ -9,5 +9,9 @@ create table am_agt_l1_prdct_bonus_t (
     model_id          numeric,
     policy_id         numeric,
     target_amount     numeric,
-    target_frequency  varchar
+    target_frequency  varchar,
+    created_by        varchar,
+    creation_date     timestamp(0),
+    last_updated_by   varchar,
+    last_update_date  timestamp(0)
 );

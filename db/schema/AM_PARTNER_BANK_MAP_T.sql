@@ -6,5 +6,9 @@ create table am_partner_bank_map_t (
     active_tag   varchar,
     bank_id      numeric,
     default_tag  varchar,
-    partner_id   numeric
+    partner_id   numeric,
+    created_by   varchar,
+    creation_date  timestamp(0),
+    last_updated_by  varchar,
+    last_update_date  timestamp(0)
 );

@@ -19,5 +19,7 @@ create table am_partner_branches_t (
     partner_id             numeric,
     region_id              varchar,
     created_by             varchar,
-    creation_date          timestamp(0)
+    creation_date          timestamp(0),
+    last_updated_by        varchar,
+    last_update_date       timestamp(0)
 );

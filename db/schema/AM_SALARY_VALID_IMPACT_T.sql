@@ -11,5 +11,9 @@ create table am_salary_valid_impact_t (
     number_from      varchar,
     number_to        varchar,
     policy_id        numeric,
-    record_id        numeric
+    record_id        numeric,
+    created_by       varchar,
+    creation_date    timestamp(0),
+    last_updated_by  varchar,
+    last_update_date  timestamp(0)
 );

@@ -10,5 +10,7 @@ create table benefit_type_t (
     benefit_type_title       varchar,
     death_benefit            varchar,
     created_by               varchar,
-    creation_date            timestamp(0)
+    creation_date            timestamp(0),
+    last_updated_by          varchar,
+    last_update_date         timestamp(0)
 );

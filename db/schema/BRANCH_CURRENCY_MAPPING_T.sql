@@ -5,5 +5,9 @@ create table branch_currency_mapping_t (
     org_id         numeric,
     branch_id      numeric,
     currency_code  varchar,
-    default_tag    varchar
+    default_tag    varchar,
+    created_by     varchar,
+    creation_date  timestamp(0),
+    last_updated_by  varchar,
+    last_update_date  timestamp(0)
 );

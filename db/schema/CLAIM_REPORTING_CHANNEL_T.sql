@@ -7,5 +7,7 @@ create table claim_reporting_channel_t (
     title          varchar,
     short_name     varchar,
     created_by     varchar,
-    creation_date  timestamp(0)
+    creation_date  timestamp(0),
+    last_updated_by  varchar,
+    last_update_date  timestamp(0)
 );

@@ -14,5 +14,7 @@ create table claim_retakaful_t (
     sub_product_code  numeric,
     treaty_code       varchar,
     created_by        varchar,
-    creation_date     timestamp(0)
+    creation_date     timestamp(0),
+    last_updated_by   varchar,
+    last_update_date  timestamp(0)
 );

@@ -5,5 +5,9 @@ create table coa_level_definition_t (
     org_id             numeric,
     level_description  varchar,
     level_id           numeric,
-    level_length       numeric
+    level_length       numeric,
+    created_by         varchar,
+    creation_date      timestamp(0),
+    last_updated_by    varchar,
+    last_update_date   timestamp(0)
 );

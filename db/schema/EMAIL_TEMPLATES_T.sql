@@ -9,5 +9,9 @@ create table email_templates_t (
     template_id               numeric,
     template_name             varchar,
     template_subject          varchar,
-    template_type_id          varchar
+    template_type_id          varchar,
+    created_by                varchar,
+    creation_date             timestamp(0),
+    last_updated_by           varchar,
+    last_update_date          timestamp(0)
 );

@@ -4,5 +4,9 @@
 create table employment_class_t (
     org_id               numeric,
     employment_class     varchar,
-    employment_class_id  varchar
+    employment_class_id  varchar,
+    created_by           varchar,
+    creation_date        timestamp(0),
+    last_updated_by      varchar,
+    last_update_date     timestamp(0)
 );

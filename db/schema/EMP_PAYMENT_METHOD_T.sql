@@ -11,5 +11,9 @@ create table emp_payment_method_t (
     employeeid     numeric,
     iban           varchar,
     method_type    varchar,
-    p_method_id    varchar
+    p_method_id    varchar,
+    created_by     varchar,
+    creation_date  timestamp(0),
+    last_updated_by  varchar,
+    last_update_date  timestamp(0)
 );

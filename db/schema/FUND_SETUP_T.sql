@@ -13,5 +13,7 @@ create table fund_setup_t (
     price_type       varchar,
     risk_profile     varchar,
     created_by       varchar,
-    creation_date    timestamp(0)
+    creation_date    timestamp(0),
+    last_updated_by  varchar,
+    last_update_date  timestamp(0)
 );

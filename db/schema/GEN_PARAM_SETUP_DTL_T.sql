@@ -20,5 +20,7 @@ create table gen_param_setup_dtl_t (
     defaul_tag      varchar,
     remarks         varchar,
     created_by      varchar,
-    creation_date   timestamp(0)
+    creation_date   timestamp(0),
+    last_updated_by  varchar,
+    last_update_date  timestamp(0)
 );

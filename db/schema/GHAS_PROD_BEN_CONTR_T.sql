@@ -15,5 +15,9 @@ create table ghas_prod_ben_contr_t (
     plan_code                  numeric,
     relation                   varchar,
     sub_product_code           numeric,
-    wakala_amount              numeric
+    wakala_amount              numeric,
+    created_by                 varchar,
+    creation_date              timestamp(0),
+    last_updated_by            varchar,
+    last_update_date           timestamp(0)
 );

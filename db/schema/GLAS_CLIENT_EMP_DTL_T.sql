@@ -16,5 +16,7 @@ create table glas_client_emp_dtl_t (
     emp_nationality   varchar,
     emp_number        varchar,
     created_by        varchar,
-    creation_date     timestamp(0)
+    creation_date     timestamp(0),
+    last_updated_by   varchar,
+    last_update_date  timestamp(0)
 );

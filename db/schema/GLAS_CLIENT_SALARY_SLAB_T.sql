@@ -8,5 +8,9 @@ create table glas_client_salary_slab_t (
     max_salary   numeric,
     min_salary   numeric,
     slab_code    varchar,
-    slab_desc    varchar
+    slab_desc    varchar,
+    created_by  varchar,
+    creation_date  timestamp(0),
+    last_updated_by  varchar,
+    last_update_date  timestamp(0)
 );

@@ -80,5 +80,6 @@ create table glas_doc_insured_items_t (
     created_by              varchar,
     creation_date           timestamp(0),
     last_updated_by         varchar,
-    last_update_date        timestamp(0)
+    last_update_date        timestamp(0),
+    gdh_issue_date          timestamp(0)
 );

@@ -5,5 +5,9 @@ create table glas_m_app_modal_hd_t (
     org_id        numeric,
     active_tag    varchar,
     container_id  varchar,
-    main_heading  varchar
+    main_heading  varchar,
+    created_by    varchar,
+    creation_date  timestamp(0),
+    last_updated_by  varchar,
+    last_update_date  timestamp(0)
 );

@@ -8,5 +8,8 @@ create table glas_reinsurer_setup_t (
     short_desc      varchar,
     active          varchar,
     created_by      varchar,
-    creation_date   timestamp(0)
+    creation_date   timestamp(0),
+    reinsurer_number  varchar,
+    last_updated_by  varchar,
+    last_update_date  timestamp(0)
 );

@@ -12,5 +12,8 @@ create table glas_service_provider_t (
     sp_type     varchar,
     "limit"     numeric,
     created_by  varchar,
-    creation_date  timestamp(0)
+    creation_date  timestamp(0),
+    sp_reference_no  varchar,
+    last_updated_by  varchar,
+    last_update_date  timestamp(0)
 );

@@ -15,5 +15,7 @@ create table glas_sub_product_charges_t (
     sub_product_code   numeric,
     chargeable_tag     varchar,
     created_by         varchar,
-    creation_date      timestamp(0)
+    creation_date      timestamp(0),
+    last_updated_by    varchar,
+    last_update_date   timestamp(0)
 );

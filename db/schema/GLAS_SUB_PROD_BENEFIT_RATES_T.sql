@@ -17,7 +17,9 @@ create table glas_sub_prod_benefit_rates_t (
     smoker_type        varchar,
     sub_product_code   numeric,
     sum_insured_from   numeric,
-    sum_insured_to     varchar,
+    sum_insured_to     numeric,
     created_by         varchar,
-    creation_date      timestamp(0)
+    creation_date      timestamp(0),
+    last_updated_by  varchar,
+    last_update_date  timestamp(0)
 );

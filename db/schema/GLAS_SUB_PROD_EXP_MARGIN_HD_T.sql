@@ -9,5 +9,9 @@ create table glas_sub_prod_exp_margin_hd_t (
     remarks            varchar,
     sub_product_code   numeric,
     volume_size_from   numeric,
-    volume_size_to     numeric
+    volume_size_to     numeric,
+    created_by         varchar,
+    creation_date      timestamp(0),
+    last_updated_by    varchar,
+    last_update_date   timestamp(0)
 );

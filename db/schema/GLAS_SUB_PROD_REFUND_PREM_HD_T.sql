@@ -8,5 +8,9 @@ create table glas_sub_prod_refund_prem_hd_t (
     hd_code               numeric,
     main_product_code     numeric,
     remarks               varchar,
-    sub_product_code      numeric
+    sub_product_code      numeric,
+    created_by            varchar,
+    creation_date         timestamp(0),
+    last_updated_by       varchar,
+    last_update_date      timestamp(0)
 );

@@ -19,5 +19,7 @@ create table glas_treaty_benefit_rates_t (
     treaty_code         varchar,
     treaty_detail_code  varchar,
     created_by          varchar,
-    creation_date       timestamp(0)
+    creation_date       timestamp(0),
+    last_updated_by  varchar,
+    last_update_date  timestamp(0)
 );

@@ -12,5 +12,9 @@ create table glas_treaty_ben_req_dtl_map_t (
     hd_code             numeric,
     treaty_code         varchar,
     treaty_detail_code  varchar,
-    uw_code             numeric
+    uw_code             numeric,
+    created_by          varchar,
+    creation_date       timestamp(0),
+    last_updated_by     varchar,
+    last_update_date    timestamp(0)
 );

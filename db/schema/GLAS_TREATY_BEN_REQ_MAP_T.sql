@@ -9,5 +9,9 @@ create table glas_treaty_ben_req_map_t (
     sum_insured_to      numeric,
     treaty_code         varchar,
     treaty_detail_code  varchar,
-    undwt_basis         varchar
+    undwt_basis         varchar,
+    created_by          varchar,
+    creation_date       timestamp(0),
+    last_updated_by     varchar,
+    last_update_date    timestamp(0)
 );

@@ -14,5 +14,9 @@ create table glas_treaty_bnft_sa_age_rates (
     rate_sa_code        varchar,
     smoker_type         varchar,
     treaty_code         numeric,
-    treaty_detail_code  numeric
+    treaty_detail_code  numeric,
+    created_by  varchar,
+    creation_date  timestamp(0),
+    last_updated_by  varchar,
+    last_update_date  timestamp(0)
 );

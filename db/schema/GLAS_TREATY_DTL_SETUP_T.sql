@@ -14,5 +14,10 @@ create table glas_treaty_dtl_setup_t (
     treaty_code           numeric,
     treaty_detail_code    varchar,
     treaty_type           varchar,
-    undwt_basis           varchar
+    undwt_basis           varchar,
+    mapping_type          varchar,
+    created_by            varchar,
+    creation_date         timestamp(0),
+    last_updated_by       varchar,
+    last_update_date      timestamp(0)
 );

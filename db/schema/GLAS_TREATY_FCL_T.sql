@@ -9,5 +9,9 @@ create table glas_treaty_fcl_t (
     lives_to            numeric,
     max_limit           numeric,
     treaty_code         varchar,
-    treaty_detail_code  varchar
+    treaty_detail_code  varchar,
+    created_by          varchar,
+    creation_date       timestamp(0),
+    last_updated_by     varchar,
+    last_update_date    timestamp(0)
 );

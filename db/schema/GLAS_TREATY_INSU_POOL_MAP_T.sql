@@ -8,5 +8,9 @@ create table glas_treaty_insu_pool_map_t (
     pool_share          varchar,
     reinsurer_code      numeric,
     treaty_code         varchar,
-    treaty_detail_code  varchar
+    treaty_detail_code  varchar,
+    created_by          varchar,
+    creation_date       timestamp(0),
+    last_updated_by     varchar,
+    last_update_date    timestamp(0)
 );

@@ -11,5 +11,9 @@ create table glas_treaty_req_dtl_map_t (
     hd_code             varchar,
     treaty_code         varchar,
     treaty_detail_code  varchar,
-    uw_code             varchar
+    uw_code             varchar,
+    created_by          varchar,
+    creation_date       timestamp(0),
+    last_updated_by     varchar,
+    last_update_date    timestamp(0)
 );

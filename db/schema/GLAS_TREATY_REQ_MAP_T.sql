@@ -12,5 +12,7 @@ create table glas_treaty_req_map_t (
     active              varchar,
     display_order       varchar,
     created_by          varchar,
-    creation_date       timestamp(0)
+    creation_date       timestamp(0),
+    last_updated_by     varchar,
+    last_update_date    timestamp(0)
 );

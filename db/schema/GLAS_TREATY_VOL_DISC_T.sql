@@ -10,5 +10,9 @@ create table glas_treaty_vol_disc_t (
     no_of_lives_from    numeric,
     no_of_lives_to      varchar,
     treaty_code         varchar,
-    treaty_detail_code  varchar
+    treaty_detail_code  varchar,
+    created_by          varchar,
+    creation_date       timestamp(0),
+    last_updated_by     varchar,
+    last_update_date    timestamp(0)
 );

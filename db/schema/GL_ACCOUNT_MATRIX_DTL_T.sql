@@ -13,5 +13,7 @@ create table gl_account_matrix_dtl_t (
     active            varchar,
     subledger_code    varchar,
     created_by        varchar,
-    creation_date     timestamp(0)
+    creation_date     timestamp(0),
+    last_updated_by     varchar,
+    last_update_date    timestamp(0)
 );

@@ -11,5 +11,7 @@ create table gl_account_matrix_hd_t (
     matrix_id      varchar,
     reversal_tag   varchar,
     created_by     varchar,
-    creation_date  timestamp(0)
+    creation_date  timestamp(0),
+    last_updated_by  varchar,
+    last_update_date  timestamp(0)
 );

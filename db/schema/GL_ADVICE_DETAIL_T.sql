@@ -36,5 +36,7 @@ create table gl_advice_detail_t (
     sl_code              varchar,
     sl_type              varchar,
     created_by           varchar,
-    creation_date        timestamp(0)
+    creation_date        timestamp(0),
+    last_updated_by      varchar,
+    last_update_date     timestamp(0)
 );

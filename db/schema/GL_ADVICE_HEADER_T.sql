@@ -24,5 +24,7 @@ create table gl_advice_header_t (
     verified_date            timestamp(0),
     voucher_ref_no           varchar,
     created_by               varchar,
-    creation_date            timestamp(0)
+    creation_date            timestamp(0),
+    last_updated_by          varchar,
+    last_update_date         timestamp(0)
 );

@@ -47,5 +47,7 @@ create table gl_advice_sub_ledger_t (
     sub_product_code     numeric,
     takaful_type         varchar,
     created_by           varchar,
-    creation_date        timestamp(0)
+    creation_date        timestamp(0),
+    last_updated_by  varchar,
+    last_update_date  timestamp(0)
 );

@@ -7,5 +7,9 @@ create table gl_alt_type_matrix_map_t (
     alteration_type  varchar,
     execution_order  varchar,
     matrix_id        varchar,
-    takaful_type     varchar
+    takaful_type     varchar,
+    created_by       varchar,
+    creation_date    timestamp(0),
+    last_updated_by  varchar,
+    last_update_date  timestamp(0)
 );

@@ -14,5 +14,7 @@ create table gl_bank_account_t (
     coa_code           varchar,
     iban               varchar,
     created_by         varchar,
-    creation_date      timestamp(0)
+    creation_date      timestamp(0),
+    last_updated_by    varchar,
+    last_update_date   timestamp(0)
 );

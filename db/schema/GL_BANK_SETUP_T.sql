@@ -8,5 +8,10 @@ create table gl_bank_setup_t (
     bank_name     varchar,
     bank_type     varchar,
     created_by    varchar,
-    creation_date  timestamp(0)
+    creation_date  timestamp(0),
+    last_updated_by  varchar,
+    last_update_date  timestamp(0),
+    email          varchar,
+    fax_number     varchar,
+    contact_number  varchar
 );

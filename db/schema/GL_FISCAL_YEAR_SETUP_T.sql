@@ -7,5 +7,9 @@ create table gl_fiscal_year_setup_t (
     date_to        timestamp(0),
     default_tag    varchar,
     fiscal_year    varchar,
-    year_end_flag  varchar
+    year_end_flag  varchar,
+    created_by     varchar,
+    creation_date  timestamp(0),
+    last_updated_by  varchar,
+    last_update_date  timestamp(0)
 );

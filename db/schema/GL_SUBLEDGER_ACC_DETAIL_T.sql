@@ -14,5 +14,9 @@ create table gl_subledger_acc_detail_t (
     sl_code               varchar,
     sl_sr_no              numeric,
     sl_type               varchar,
-    sstn                  varchar
+    sstn                  varchar,
+    created_by            varchar,
+    creation_date         timestamp(0),
+    last_updated_by       varchar,
+    last_update_date      timestamp(0)
 );

@@ -34,5 +34,7 @@ create table gl_sub_ledger_detail_t (
     voucher_no           varchar,
     voucher_type         varchar,
     created_by           varchar,
-    creation_date        timestamp(0)
+    creation_date        timestamp(0),
+    last_updated_by  varchar,
+    last_update_date  timestamp(0)
 );

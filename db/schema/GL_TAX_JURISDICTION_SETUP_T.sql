@@ -9,5 +9,7 @@ create table gl_tax_jurisdiction_setup_t (
     regime_id                 numeric,
     tax_code                  numeric,
     created_by                varchar,
-    creation_date             timestamp(0)
+    creation_date             timestamp(0),
+    last_updated_by  varchar,
+    last_update_date  timestamp(0)
 );

@@ -7,5 +7,7 @@ create table gl_tax_regime_setup_t (
     description  varchar,
     regime_id    numeric,
     created_by   varchar,
-    creation_date  timestamp(0)
+    creation_date  timestamp(0),
+    last_updated_by  varchar,
+    last_update_date  timestamp(0)
 );

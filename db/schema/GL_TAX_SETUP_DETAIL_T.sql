@@ -17,5 +17,7 @@ create table gl_tax_setup_detail_t (
     tax_detail_code       numeric,
     tax_recovery          numeric,
     created_by            varchar,
-    creation_date         timestamp(0)
+    creation_date         timestamp(0),
+    last_updated_by  varchar,
+    last_update_date  timestamp(0)
 );

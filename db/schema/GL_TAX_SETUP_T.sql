@@ -10,5 +10,6 @@ create table gl_tax_setup_t (
     type        varchar,
     created_by  varchar,
     creation_date  timestamp(0),
-    last_update_date  timestamp(0)
+    last_update_date  timestamp(0),
+    last_updated_by  varchar
 );

@@ -11,5 +11,7 @@ create table gp_loss_type_setup_t (
     short_name      varchar,
     remarks         varchar,
     created_by      varchar,
-    creation_date   timestamp(0)
+    creation_date   timestamp(0),
+    last_updated_by  varchar,
+    last_update_date  timestamp(0)
 );

@@ -6,5 +6,9 @@ create table hr_appr_employee_feedback_t (
     employee_plan_id  varchar,
     feedback_comment  varchar,
     feedback_status   varchar,
-    user_id           varchar
+    user_id           varchar,
+    created_by        varchar,
+    creation_date     timestamp(0),
+    last_updated_by   varchar,
+    last_update_date  timestamp(0)
 );

@@ -20,5 +20,6 @@ create table hr_employee_plan_objectives_t (
     weightage               numeric,
     created_by              varchar,
     last_updated_by         varchar,
-    last_update_date        timestamp(0)
+    last_update_date        timestamp(0),
+    creation_date           timestamp(0)
 );

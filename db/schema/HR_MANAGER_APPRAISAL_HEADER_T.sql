@@ -6,5 +6,10 @@ create table hr_manager_appraisal_header_t (
     employee_plan_id        varchar,
     manager_comment         varchar,
     manager_overall_rating  varchar,
-    user_id                 varchar
+    user_id                 varchar,
+    manager_id              numeric,
+    created_by              varchar,
+    creation_date           timestamp(0),
+    last_updated_by         varchar,
+    last_update_date        timestamp(0)
 );

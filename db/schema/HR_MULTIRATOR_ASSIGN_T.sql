@@ -9,5 +9,7 @@ create table hr_multirator_assign_t (
     multirator_id     varchar,
     user_id           varchar,
     last_updated_by   varchar,
-    last_update_date  timestamp(0)
+    last_update_date  timestamp(0),
+    created_by        varchar,
+    creation_date     timestamp(0)
 );

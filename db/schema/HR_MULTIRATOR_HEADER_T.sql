@@ -7,5 +7,9 @@ create table hr_multirator_header_t (
     multirator_id     varchar,
     overall_comment   varchar,
     overall_rating    varchar,
-    user_id           varchar
+    user_id           varchar,
+    created_by        varchar,
+    creation_date     timestamp(0),
+    last_updated_by   varchar,
+    last_update_date  timestamp(0)
 );

@@ -7,5 +7,9 @@ create table hr_plan_appraisal_header_t (
     employee_comment         varchar,
     employee_overall_rating  varchar,
     employee_plan_id         varchar,
-    user_id                  varchar
+    user_id                  varchar,
+    created_by  varchar,
+    creation_date  timestamp(0),
+    last_updated_by  varchar,
+    last_update_date  timestamp(0)
 );

@@ -8,5 +8,7 @@ create table hr_plan_objetive_mapping_t (
     objective_value  numeric,
     plan_setup_id    varchar,
     created_by       varchar,
-    creation_date    timestamp(0)
+    creation_date    timestamp(0),
+    last_updated_by   varchar,
+    last_update_date  timestamp(0)
 );

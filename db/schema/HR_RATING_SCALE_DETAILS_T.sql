@@ -8,5 +8,9 @@ create table hr_rating_scale_details_t (
     display_order  numeric,
     name           varchar,
     rating_id      numeric,
-    scale_level    varchar
+    scale_level    varchar,
+    created_by        varchar,
+    creation_date     timestamp(0),
+    last_updated_by   varchar,
+    last_update_date  timestamp(0)
 );

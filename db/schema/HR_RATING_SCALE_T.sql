@@ -5,5 +5,9 @@ create table hr_rating_scale_t (
     org_id         numeric,
     rating_id      numeric,
     rating_name    varchar,
-    rating_status  varchar
+    rating_status  varchar,
+    created_by        varchar,
+    creation_date     timestamp(0),
+    last_updated_by   varchar,
+    last_update_date  timestamp(0)
 );

@@ -12,5 +12,7 @@ create table ilas_sub_prod_rates_setup_t (
     rate_type_id          numeric,
     sub_product_code      numeric,
     created_by            varchar,
-    creation_date         timestamp(0)
+    creation_date         timestamp(0),
+    last_updated_by       varchar,
+    last_update_date      timestamp(0)
 );

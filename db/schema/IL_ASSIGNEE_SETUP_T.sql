@@ -8,5 +8,9 @@ create table il_assignee_setup_t (
     assignee_name  varchar,
     assignee_type  varchar,
     ntn_no         varchar,
-    phone          varchar
+    phone          varchar,
+    created_by     varchar,
+    creation_date  timestamp(0),
+    last_updated_by  varchar,
+    last_update_date  timestamp(0)
 );

@@ -12,5 +12,7 @@ create table il_doc_attach_sett_t (
     file_path        varchar,
     sett_no          numeric,
     created_by       varchar,
-    creation_date    timestamp(0)
+    creation_date    timestamp(0),
+    last_updated_by  varchar,
+    last_update_date  timestamp(0)
 );

@@ -24,5 +24,7 @@ create table il_doc_attach_t (
     topup_tag          varchar,
     uw_tag             varchar,
     created_by         varchar,
-    creation_date      timestamp(0)
+    creation_date      timestamp(0),
+    last_updated_by    varchar,
+    last_update_date   timestamp(0)
 );

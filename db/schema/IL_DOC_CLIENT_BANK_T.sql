@@ -27,5 +27,7 @@ create table il_doc_client_bank_t (
     takaful_type       varchar,
     created_by         varchar,
     creation_date      timestamp(0),
-    active             varchar
+    active             varchar,
+    last_updated_by    varchar,
+    last_update_date   timestamp(0)
 );

@@ -24,5 +24,7 @@ create table il_doc_clnt_fam_med_hist_t (
     created_by         varchar,
     creation_date      timestamp(0),
     med_serial_no      numeric,
-    notes              varchar
+    notes              varchar,
+    last_updated_by    varchar,
+    last_update_date   timestamp(0)
 );

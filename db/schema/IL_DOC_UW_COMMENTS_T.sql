@@ -18,5 +18,7 @@ create table il_doc_uw_comments_t (
     takaful_type       varchar,
     topup_id           varchar,
     created_by         varchar,
-    creation_date      timestamp(0)
+    creation_date      timestamp(0),
+    last_updated_by    varchar,
+    last_update_date   timestamp(0)
 );

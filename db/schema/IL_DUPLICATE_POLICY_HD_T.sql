@@ -42,5 +42,8 @@ create table il_duplicate_policy_hd_t (
     topup_amount                 numeric,
     zakat_charges                numeric,
     zakat_excemption             varchar,
-    created_by                   varchar
+    created_by                   varchar,
+    creation_date                timestamp(0),
+    last_updated_by              varchar,
+    last_update_date             timestamp(0)
 );

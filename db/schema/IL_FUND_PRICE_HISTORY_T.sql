@@ -8,5 +8,7 @@ create table il_fund_price_history_t (
     serial_no         numeric,
     transaction_date  timestamp(0),
     created_by        varchar,
-    creation_date     timestamp(0)
+    creation_date     timestamp(0),
+    last_updated_by   varchar,
+    last_update_date  timestamp(0)
 );

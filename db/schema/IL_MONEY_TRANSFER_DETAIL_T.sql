@@ -9,5 +9,9 @@ create table il_money_transfer_detail_t (
     sett_no                     numeric,
     transfer_from_adhoc_amount  numeric,
     transfer_from_doc_no        varchar,
-    transfer_from_reg_amount    numeric
+    transfer_from_reg_amount    numeric,
+    created_by                  varchar,
+    creation_date               timestamp(0),
+    last_updated_by             varchar,
+    last_update_date            timestamp(0)
 );

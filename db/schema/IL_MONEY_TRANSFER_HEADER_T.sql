@@ -17,5 +17,8 @@ create table il_money_transfer_header_t (
     transfer_to_adhoc_amount  numeric,
     transfer_to_doc_no        varchar,
     transfer_to_reg_amount    numeric,
-    creation_date             timestamp(0)
+    creation_date             timestamp(0),
+    created_by                varchar,
+    last_updated_by           varchar,
+    last_update_date          timestamp(0)
 );

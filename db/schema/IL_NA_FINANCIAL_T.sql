@@ -12,7 +12,7 @@ create table il_na_financial_t (
     endorsement_no      varchar,
     financial_id        numeric,
     issue_count         varchar,
-    last_year_value     numeric,
+    last_year_value     varchar,
     main_product_code   numeric,
     na_code             varchar,
     record_type         varchar,

@@ -35,5 +35,7 @@ create table il_need_analysis_hd_t (
     application_pending      varchar,
     covered_income           varchar,
     unfavorable_info         varchar,
-    unfavorable_detail       varchar
+    unfavorable_detail       varchar,
+    last_updated_by          varchar,
+    last_update_date         timestamp(0)
 );

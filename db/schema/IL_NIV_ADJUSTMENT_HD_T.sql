@@ -26,5 +26,6 @@ create table il_niv_adjustment_hd_t (
     request_date                   timestamp(0),
     created_by                     varchar,
     last_updated_by                varchar,
-    last_update_date               timestamp(0)
+    last_update_date               timestamp(0),
+    creation_date                  timestamp(0)
 );

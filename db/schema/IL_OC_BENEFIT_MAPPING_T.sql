@@ -13,5 +13,7 @@ create table il_oc_benefit_mapping_t (
     serial_no             numeric,
     underwriting_type     varchar,
     created_by            varchar,
-    creation_date         timestamp(0)
+    creation_date         timestamp(0),
+    last_updated_by       varchar,
+    last_update_date      timestamp(0)
 );

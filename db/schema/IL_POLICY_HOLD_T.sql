@@ -25,5 +25,6 @@ create table il_policy_hold_t (
     return_tag        varchar,
     created_by        varchar,
     last_updated_by   varchar,
-    last_update_date  timestamp(0)
+    last_update_date  timestamp(0),
+    creation_date     timestamp(0)
 );

@@ -6,5 +6,9 @@ create table il_product_categories_map_t (
     category_code      numeric,
     main_product_code  numeric,
     product_id         numeric,
-    sub_product_code   numeric
+    sub_product_code   numeric,
+    created_by         varchar,
+    creation_date      timestamp(0),
+    last_updated_by    varchar,
+    last_update_date   timestamp(0)
 );

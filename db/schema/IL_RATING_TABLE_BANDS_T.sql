@@ -14,5 +14,7 @@ create table il_rating_table_bands_t (
     val_to             numeric,
     bands_description  varchar,
     created_by         varchar,
-    creation_date      timestamp(0)
+    creation_date      timestamp(0),
+    last_updated_by    varchar,
+    last_update_date   timestamp(0)
 );

@@ -20,5 +20,7 @@ create table il_rating_table_detail_t (
     ri_rate            numeric,
     ri_em_rate         numeric,
     created_by         varchar,
-    creation_date      timestamp(0)
+    creation_date      timestamp(0),
+    last_updated_by    varchar,
+    last_update_date   timestamp(0)
 );

@@ -15,5 +15,7 @@ create table il_rating_table_hd_t (
     sub_product_code   numeric,
     rate_description   varchar,
     created_by         varchar,
-    creation_date      timestamp(0)
+    creation_date      timestamp(0),
+    last_updated_by    varchar,
+    last_update_date   timestamp(0)
 );

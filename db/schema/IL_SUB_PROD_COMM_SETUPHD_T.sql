@@ -13,5 +13,9 @@ create table il_sub_prod_comm_setuphd_t (
     persistency_basis     varchar,
     pmd_term              numeric,
     sub_product_code      numeric,
-    term_wise_tag         varchar
+    term_wise_tag         varchar,
+    created_by            varchar,
+    creation_date         timestamp(0),
+    last_updated_by       varchar,
+    last_update_date      timestamp(0)
 );

@@ -11,5 +11,7 @@ create table il_sub_prod_req_dtl_map_t (
     sub_product_code   numeric,
     uw_code            numeric,
     created_by         varchar,
-    creation_date      timestamp(0)
+    creation_date      timestamp(0),
+    last_updated_by  varchar,
+    last_update_date  timestamp(0)
 );

@@ -11,5 +11,7 @@ create table il_sub_prod_req_map_t (
     days_from          numeric,
     days_to            numeric,
     active             varchar,
-    display_order      numeric
+    display_order      numeric,
+    last_updated_by  varchar,
+    last_update_date  timestamp(0)
 );

@@ -19,5 +19,7 @@ create table il_topup_suspense_t (
     topup_amount       numeric,
     topup_date         timestamp(0),
     created_by         varchar,
-    creation_date      timestamp(0)
+    creation_date      timestamp(0),
+    last_updated_by  varchar,
+    last_update_date  timestamp(0)
 );

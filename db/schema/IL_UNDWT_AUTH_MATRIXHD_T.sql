@@ -7,5 +7,9 @@ create table il_undwt_auth_matrixhd_t (
     active          varchar,
     authority_type  varchar,
     record_type     varchar,
-    username        varchar
+    username        varchar,
+    created_by      varchar,
+    creation_date   timestamp(0),
+    last_updated_by  varchar,
+    last_update_date  timestamp(0)
 );

@@ -2,5 +2,11 @@
 create table jobs (
     org_id  numeric,
     jobid   numeric,
-    name    varchar
+    name    varchar,
+    datefrom  timestamp(0),
+    dateto  timestamp(0),
+    created_by  varchar,
+    creation_date  timestamp(0),
+    last_updated_by  varchar,
+    last_update_date  timestamp(0)
 );

@@ -25,5 +25,9 @@ create table knockoff_adjustment (
     policy_no             varchar,
     policy_year           numeric,
     ref_sr_no             varchar,
-    sr_no                 numeric
+    sr_no                 numeric,
+    created_by            varchar,
+    creation_date         timestamp(0),
+    last_updated_by       varchar,
+    last_update_date      timestamp(0)
 );

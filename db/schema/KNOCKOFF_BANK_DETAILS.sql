@@ -35,5 +35,9 @@ create table knockoff_bank_details (
     location              varchar,
     policy_no             varchar,
     policy_year           numeric,
-    ref_sr_no             varchar
+    ref_sr_no             varchar,
+    created_by            varchar,
+    creation_date         timestamp(0),
+    last_updated_by       varchar,
+    last_update_date      timestamp(0)
 );

@@ -4,5 +4,9 @@
 create table lms_feedback_header_t (
     org_id         numeric,
     feedback_id    numeric,
-    feedback_name  varchar
+    feedback_name  varchar,
+    created_by     varchar,
+    creation_date  timestamp(0),
+    last_updated_by  varchar,
+    last_update_date  timestamp(0)
 );

@@ -12,5 +12,7 @@ create table lms_quizz_question_t (
     quizz_id           numeric,
     score              numeric,
     created_by         varchar,
-    creation_date      timestamp(0)
+    creation_date      timestamp(0),
+    last_updated_by    varchar,
+    last_update_date   timestamp(0)
 );

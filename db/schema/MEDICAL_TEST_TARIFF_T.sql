@@ -10,5 +10,7 @@ create table medical_test_tariff_t (
     remarks                varchar,
     test_rate              numeric,
     created_by             varchar,
-    creation_date          timestamp(0)
+    creation_date          timestamp(0),
+    last_updated_by        varchar,
+    last_update_date       timestamp(0)
 );

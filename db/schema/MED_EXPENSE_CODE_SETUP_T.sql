@@ -10,5 +10,7 @@ create table med_expense_code_setup_t (
     description       varchar,
     active            varchar,
     created_by        varchar,
-    creation_date     timestamp(0)
+    creation_date     timestamp(0),
+    last_updated_by   varchar,
+    last_update_date  timestamp(0)
 );

@@ -8,5 +8,9 @@ create table num_gen_setup_dtl_t (
     column_type        varchar,
     numgen_desc        varchar,
     numgen_dtl_id      varchar,
-    numgen_id          varchar
+    numgen_id          varchar,
+    created_by         varchar,
+    creation_date      timestamp(0),
+    last_updated_by    varchar,
+    last_update_date   timestamp(0)
 );

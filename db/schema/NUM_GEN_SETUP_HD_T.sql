@@ -4,5 +4,9 @@
 create table num_gen_setup_hd_t (
     org_id         numeric,
     number_length  varchar,
-    numgen_id      varchar
+    numgen_id      varchar,
+    created_by     varchar,
+    creation_date  timestamp(0),
+    last_updated_by  varchar,
+    last_update_date  timestamp(0)
 );

@@ -16,5 +16,9 @@ create table organizations (
     organizationtype      numeric,
     parentorganizationid  numeric,
     phone_num             varchar,
-    salestaxno            varchar
+    salestaxno            varchar,
+    created_by            varchar,
+    creation_date         timestamp(0),
+    last_updated_by       varchar,
+    last_update_date      timestamp(0)
 );

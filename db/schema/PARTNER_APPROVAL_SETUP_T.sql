@@ -9,5 +9,9 @@ create table partner_approval_setup_t (
     score_from            numeric,
     score_to              numeric,
     serial_no             numeric,
-    sup_approval_tag      varchar
+    sup_approval_tag      varchar,
+    created_by            varchar,
+    creation_date         timestamp(0),
+    last_updated_by       varchar,
+    last_update_date      timestamp(0)
 );

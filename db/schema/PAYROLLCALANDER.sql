@@ -4,5 +4,13 @@
 create table payrollcalander (
     org_id             numeric,
     name               varchar,
-    payrollcalanderid  numeric
+    payrollcalanderid  numeric,
+    numberofyears      numeric,
+    periodtype         numeric,
+    fiscalyear         varchar,
+    firstperiodenddate  timestamp(0),
+    created_by         varchar,
+    creation_date      timestamp(0),
+    last_updated_by    varchar,
+    last_update_date   timestamp(0)
 );

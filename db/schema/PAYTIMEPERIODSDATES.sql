@@ -13,5 +13,10 @@ create table paytimeperiodsdates (
     periodtype         numeric,
     publishsalary      numeric,
     startdate          timestamp(0),
-    status             varchar
+    status             varchar,
+    year               numeric,
+    created_by         varchar,
+    creation_date      timestamp(0),
+    last_updated_by    varchar,
+    last_update_date   timestamp(0)
 );

@@ -9,5 +9,9 @@ create table plan_benefit_mapping_t (
     display_order      numeric,
     pb_map_id          varchar,
     tp_id              numeric,
-    travel_benefit_id  varchar
+    travel_benefit_id  varchar,
+    created_by         varchar,
+    creation_date      timestamp(0),
+    last_updated_by    varchar,
+    last_update_date   timestamp(0)
 );

@@ -18,5 +18,9 @@ create table position (
     positiontype         varchar,
     startdate            timestamp(0),
     status               varchar,
-    todate               timestamp(0)
+    todate               timestamp(0),
+    created_by           varchar,
+    creation_date        timestamp(0),
+    last_updated_by      varchar,
+    last_update_date     timestamp(0)
 );

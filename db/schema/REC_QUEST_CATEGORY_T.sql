@@ -7,5 +7,9 @@ create table rec_quest_category_t (
     category_id    varchar,
     category_name  varchar,
     display_order  numeric,
-    is_active      varchar
+    is_active      varchar,
+    created_by  varchar,
+    creation_date  timestamp(0),
+    last_updated_by  varchar,
+    last_update_date  timestamp(0)
 );

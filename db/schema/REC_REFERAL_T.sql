@@ -11,5 +11,10 @@ create table rec_referal_t (
     created_by        varchar,
     creation_date     timestamp(0),
     last_updated_by   varchar,
-    last_update_date  timestamp(0)
+    last_update_date  timestamp(0),
+    middle_name  varchar,
+    email  varchar,
+    cnic  varchar,
+    father_name  varchar,
+    mobile  varchar
 );

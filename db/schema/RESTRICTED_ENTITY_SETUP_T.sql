@@ -4,5 +4,9 @@
 create table restricted_entity_setup_t (
     org_id       numeric,
     entity_code  numeric,
-    entity_type  varchar
+    entity_type  varchar,
+    created_by  varchar,
+    creation_date  timestamp(0),
+    last_updated_by  varchar,
+    last_update_date  timestamp(0)
 );

@@ -4,5 +4,9 @@
 create table sm_application_lob_map_t (
     org_id          numeric,
     application_id  varchar,
-    lob             varchar
+    lob             varchar,
+    created_by      varchar,
+    creation_date   timestamp(0),
+    last_updated_by  varchar,
+    last_update_date  timestamp(0)
 );

@@ -5,5 +5,9 @@ create table suitability_score_labeling_t (
     org_id          numeric,
     decision_label  varchar,
     score_from      numeric,
-    score_to        numeric
+    score_to        numeric,
+    created_by      varchar,
+    creation_date   timestamp(0),
+    last_updated_by  varchar,
+    last_update_date  timestamp(0)
 );

@@ -7,5 +7,9 @@ create table tariff_effective_date_t (
     effective_date_code  numeric,
     effective_end_date   timestamp(0),
     sp_code              numeric,
-    tariff_code          numeric
+    tariff_code          numeric,
+    created_by           varchar,
+    creation_date        timestamp(0),
+    last_updated_by      varchar,
+    last_update_date     timestamp(0)
 );

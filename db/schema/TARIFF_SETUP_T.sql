@@ -17,5 +17,7 @@ create table tariff_setup_t (
     email                 varchar,
     remarks               varchar,
     created_by            varchar,
-    creation_date         timestamp(0)
+    creation_date         timestamp(0),
+    last_updated_by  varchar,
+    last_update_date  timestamp(0)
 );

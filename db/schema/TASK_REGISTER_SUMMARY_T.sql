@@ -5,5 +5,8 @@ create table task_register_summary_t (
     org_id       numeric,
     detail_id    numeric,
     register_id  numeric,
-    created_by   varchar
+    created_by   varchar,
+    creation_date  timestamp(0),
+    last_updated_by  varchar,
+    last_update_date  timestamp(0)
 );

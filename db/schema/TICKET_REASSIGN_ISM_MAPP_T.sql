@@ -10,5 +10,6 @@ create table ticket_reassign_ism_mapp_t (
     created_by          varchar,
     creation_date       timestamp(0),
     last_updated_by     varchar,
-    last_update_date    timestamp(0)
+    last_update_date    timestamp(0),
+    reassign_map_id     numeric
 );

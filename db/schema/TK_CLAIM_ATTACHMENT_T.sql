@@ -8,5 +8,10 @@ create table tk_claim_attachment_t (
     attachment_code   numeric,
     claim_no          varchar,
     claim_year        varchar,
-    sub_product_code  numeric
+    sub_product_code  numeric,
+    created_by        varchar,
+    creation_date     timestamp(0),
+    last_updated_by   varchar,
+    last_update_date  timestamp(0),
+    file_path         varchar
 );

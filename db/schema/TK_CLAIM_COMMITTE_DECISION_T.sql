@@ -15,5 +15,9 @@ create table tk_claim_committe_decision_t (
     decision_status     varchar,
     decision_value      numeric,
     submission_date     timestamp(0),
-    sub_product_code    numeric
+    sub_product_code    numeric,
+    created_by          varchar,
+    creation_date       timestamp(0),
+    last_updated_by     varchar,
+    last_update_date    timestamp(0)
 );

@@ -17,5 +17,7 @@ create table tk_claim_reserve_t (
     reserve_type      varchar,
     sub_product_code  numeric,
     created_by        varchar,
-    creation_date     timestamp(0)
+    creation_date     timestamp(0),
+    last_updated_by   varchar,
+    last_update_date  timestamp(0)
 );

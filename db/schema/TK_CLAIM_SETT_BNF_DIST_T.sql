@@ -8,5 +8,9 @@ create table tk_claim_sett_bnf_dist_t (
     benefit_code      numeric,
     claim_no          varchar,
     settlement_id     numeric,
-    sub_product_code  numeric
+    sub_product_code  numeric,
+    created_by        varchar,
+    creation_date     timestamp(0),
+    last_updated_by   varchar,
+    last_update_date  timestamp(0)
 );

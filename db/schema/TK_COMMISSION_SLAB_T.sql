@@ -8,5 +8,9 @@ create table tk_commission_slab_t (
     main_product_code  numeric,
     slab_id            varchar,
     sub_product_code   numeric,
-    to_size            varchar
+    to_size            varchar,
+    created_by         varchar,
+    creation_date      timestamp(0),
+    last_updated_by    varchar,
+    last_update_date   timestamp(0)
 );

@@ -93,5 +93,6 @@ create table tk_illustrationhd_pos (
     created_by                   varchar,
     creation_date                timestamp(0),
     last_updated_by              varchar,
-    last_update_date             timestamp(0)
+    last_update_date             timestamp(0),
+    gdh_issue_date               timestamp(0)
 );

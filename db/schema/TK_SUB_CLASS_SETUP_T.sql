@@ -7,5 +7,9 @@ create table tk_sub_class_setup_t (
     premium_rate       numeric,
     short_description  varchar,
     sub_class_code     varchar,
-    sub_class_desc     varchar
+    sub_class_desc     varchar,
+    created_by  varchar,
+    creation_date  timestamp(0),
+    last_updated_by  varchar,
+    last_update_date  timestamp(0)
 );

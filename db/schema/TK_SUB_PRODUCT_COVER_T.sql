@@ -9,5 +9,7 @@ create table tk_sub_product_cover_t (
     default_tag       varchar,
     sub_product_code  numeric,
     created_by        varchar,
-    creation_date     timestamp(0)
+    creation_date     timestamp(0),
+    last_updated_by   varchar,
+    last_update_date  timestamp(0)
 );

@@ -4,5 +4,9 @@
 create table user_partner_mapping_t (
     org_id      numeric,
     partner_id  numeric,
-    user_id     varchar
+    user_id     varchar,
+    created_by  varchar,
+    creation_date  timestamp(0),
+    last_updated_by  varchar,
+    last_update_date  timestamp(0)
 );

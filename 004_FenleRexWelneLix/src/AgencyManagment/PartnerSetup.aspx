@@ -9,6 +9,7 @@
             <input type="hidden" name="b" value="<%: Session["BRANCH_ID"] %>" />
             <input type="hidden" name="a" value="20" />
             <input type="hidden" name="TableName" value="<%: FenleRex.DordaTia.Utils.ZealEncryption.Encrypt("AM_PARTNER_T") %>" />
+            <input type="hidden" name="child_class" value="<%: FenleRex.DordaTia.Utils.ZealEncryption.Encrypt("FenleRex.WelneLix.Services.DBServiceChildPartnerSetup") %>" />
             <input type="hidden" name="p1" value="<%: HttpUtility.UrlEncode(FenleRex.DordaTia.Utils.ZealEncryption.Encrypt("AM_PARTNER_T")) %>" />
             <input type="hidden" name="snofield" value="PARTNER_ID" />
             <input type="hidden" name="duplicate_name_field" value="PARTNER_NAME" />

@@ -21,14 +21,10 @@ namespace FenleRex.WelneLix.Services
         }
 
 
-        /// <summary>
-        /// No current BANK_CODE is passed, so the update checks do not exclude the row being edited
-        /// itself.
-        /// </summary>
         public override void BeforeUpdate(SaveDataModel record, OracleCommand command)
         {
-            GLService.CheckForDuplicateBankAbbreviation(GetColumnValue(record, "ABBREVIATION"), command);
-            GLService.CheckForDuplicateBankName(GetColumnValue(record, "BANK_NAME"), command);
+            GLService.CheckForDuplicateBankAbbreviation(GetColumnValue(record, "ABBREVIATION"), command, GetColumnValue(record, "BANK_CODE"));
+            GLService.CheckForDuplicateBankName(GetColumnValue(record, "BANK_NAME"), command, GetColumnValue(record, "BANK_CODE"));
         }
 
     }

@@ -17,7 +17,7 @@ namespace FenleRex.WelneLix.Services
             q = q + " where CLIENT_CODE = :CLIENT_CODE and CNIC_NO = :CNIC_NO ";
             OracleParameter[] p = new OracleParameter[] {
                                                         new OracleParameter("CLIENT_CODE", GetColumnValue(record, "CLIENT_CODE")),
-                                                        new OracleParameter("CNIC_NO", GetColumnValue(record, "CNIC"))
+                                                        new OracleParameter("CNIC_NO", GetColumnValue(record, "CNIC_NO"))
                                                         };
             DataTable dt = DB.ExecuteQuery(q, p, command);
             if (dt.Rows.Count > 0)

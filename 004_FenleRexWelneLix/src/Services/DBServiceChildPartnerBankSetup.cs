@@ -21,7 +21,7 @@ namespace FenleRex.WelneLix.Services
             }
             else
             {
-                System.Text.StringBuilder strQry = new System.Text.StringBuilder(" select * from AM_PARTNER_BANK_MAP_T ");
+                System.Text.StringBuilder strQry = new System.Text.StringBuilder(" select count(*) from AM_PARTNER_BANK_MAP_T ");
                 strQry.Append(" Where  ");
                 strQry.Append(" ORG_ID= :ORG_ID  ");
                 strQry.Append(" AND PARTNER_ID=:PARTNER_ID");
@@ -49,7 +49,7 @@ namespace FenleRex.WelneLix.Services
             }
             else
             {
-                System.Text.StringBuilder strQry = new System.Text.StringBuilder(" select * from AM_PARTNER_BANK_MAP_T ");
+                System.Text.StringBuilder strQry = new System.Text.StringBuilder(" select count(*) from AM_PARTNER_BANK_MAP_T ");
                 strQry.Append(" Where  ");
                 strQry.Append(" ORG_ID= :ORG_ID  ");
                 strQry.Append(" AND PARTNER_ID=:PARTNER_ID");

@@ -21,7 +21,6 @@ namespace FenleRex.WelneLix.Services
             Query = Query + " AND MAIN_PRODUCT_CODE=" + GetColumnValue(record, "MAIN_PRODUCT_CODE") + "  ";
             Query = Query + " AND SUB_PRODUCT_CODE= " + GetColumnValue(record, "SUB_PRODUCT_CODE") + "  ";
             Query = Query + " AND BENEFIT_CODE= " + GetColumnValue(record, "BENEFIT_CODE") + "  ";
-            Query = Query + " AND RATE_CODE= " + GetColumnValue(record, "RATE_CODE") + "  ";
             Query = Query + " and AGE_TO < " + GetColumnValue(record, "AGE_TO");
             DataTable table = DB.ExecuteQuery(Query, command);
 

@@ -11,6 +11,7 @@
         <input type="hidden" name="IncludeAuditCols" value="false" />
         <input type="hidden" name="ExtraClause" data-template="where TP_ID={TP_ID} and ORG_ID={ORG_ID} and BRANCH_ID={BRANCH_ID}" />
         <input type="hidden" name="MapTable" value="<%: ZealEncryption.Encrypt("PLAN_BENEFIT_MAPPING_T") %>" />
+        <input type="hidden" name="MapChildClass" value="<%: ZealEncryption.Encrypt("FenleRex.WelneLix.Services.DBServiceChildPlanBenefitMapping") %>" />
         <input type="hidden" name="o" value="<%: Session["ORG_ID"] %>" />
         <input type="hidden" name="a" value="<%: Session["APP_ID"] %>" />
         <input type="hidden" name="b" value="<%: Session["BRANCH_ID"] %>" />
@@ -33,7 +34,7 @@
             <label>Benefit limit <input type="number" step="any" name="BENEFIT_LIMIT" /></label>
             <label>Display order <input type="number" name="DISPLAY_ORDER" /></label>
         </fieldset>
-        <button type="button" data-route="api/DB/SaveDataSecure" data-body='{"TableName":"{MapTable}","snofield":"PB_MAP_ID","IncludeAuditCols":false,"Columns":["ORG_ID","BRANCH_ID","PB_MAP_ID","TP_ID","TRAVEL_BENEFIT_ID","BENEFIT_TYPE","BENEFIT_LIMIT","DISPLAY_ORDER"],"Values":["{ORG_ID}","{BRANCH_ID}","","{TP_ID}","{TRAVEL_BENEFIT_ID}","{BENEFIT_TYPE}","{BENEFIT_LIMIT}","{DISPLAY_ORDER}"]}'>Add benefit to plan</button>
+        <button type="button" data-route="api/DB/SaveDataSecure" data-body='{"TableName":"{MapTable}","child_class":"{MapChildClass}","snofield":"PB_MAP_ID","IncludeAuditCols":false,"Columns":["ORG_ID","BRANCH_ID","PB_MAP_ID","TP_ID","TRAVEL_BENEFIT_ID","BENEFIT_TYPE","BENEFIT_LIMIT","DISPLAY_ORDER"],"Values":["{ORG_ID}","{BRANCH_ID}","","{TP_ID}","{TRAVEL_BENEFIT_ID}","{BENEFIT_TYPE}","{BENEFIT_LIMIT}","{DISPLAY_ORDER}"]}'>Add benefit to plan</button>
         <button type="button" data-clear>New</button>
         <table data-source="api/AgentAuthority/GetPlans/{ORG_ID}/{BRANCH_ID}" data-columns="TP_ID,PLAN_NAME"></table>
         <table data-source="api/CommonParamsTravel/CustomPlanBenefitQuery" data-method="post" data-body='{"o":"{o}","a":"{a}","b":"{b}","p1":"{TP_ID}"}' data-columns="PB_MAP_ID,TP_ID,TRAVEL_BENEFIT_ID,BENEFIT_DESC,BENEFIT_TYPE,BENEFIT_LIMIT,DISPLAY_ORDER"></table>

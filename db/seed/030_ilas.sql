@@ -100,8 +100,10 @@ values (1, 1301, 'A', 10000, 5000000, 0, 30, 30, 15, 0);
 
 -- Number generation and reference formats of illustrations, proposals and policies (IllustrationHeaderUtility and
 -- DocHeaderUtilityILAS keys): numbers run per organisation, branch, application and year. MASTER_REFERENCE, which
--- illustrations share with group life documents, is in 050_agency_gl.sql. A proposal's or policy's reference is its
--- master reference, a hyphen and its issue count (ILP/000123/2026-1): the ticket save and close take the part before the
+-- illustrations share with group life documents, is in 050_agency_gl.sql. A policy keeps its proposal's document number
+-- (SAME_DOC_NO_POLICY) and master reference (ILM/000123/2026): the receipt uploads and postings find the policy by the
+-- proposal's master reference. A proposal's or policy's reference is its master reference, a hyphen and its issue count
+-- (ILM/000123/2026-1): the ticket save and close take the part before the
 -- first hyphen as the master reference (DBServiceChildTicketing, TicketService.SendSMSOnCompleteTicket), the ticket
 -- reference's document number is the part after the first slash (NumberGenerationService.GetTrimmedTicketDocNo).
 insert into num_gen_setup_hd_t (org_id, numgen_id, number_length) values (1, 'ILLUSTRATION_NO', '6'), (1, 'IL_PROPOSAL_NO', '6');
@@ -122,9 +124,9 @@ insert into doc_ref_format_dtl_t (org_id, code, doc_ref_id, display_order, expre
     (1, 'IL_PROPOSAL_REF', 4, 4, 'S', 'DOCUMENT_YEAR'), (1, 'IL_PROPOSAL_REF', 5, 5, 'F', '-'), (1, 'IL_PROPOSAL_REF', 6, 6, 'S', 'ISSUE_COUNT'),
     (1, 'IL_MASTER_REF', 1, 1, 'F', 'ILM/'), (1, 'IL_MASTER_REF', 2, 2, 'S', 'DOCUMENT_NO'),
     (1, 'IL_MASTER_REF', 3, 3, 'F', '/'), (1, 'IL_MASTER_REF', 4, 4, 'S', 'DOCUMENT_YEAR'),
-    (1, 'IL_POLICY_REFERENCE', 1, 1, 'F', 'ILP/'), (1, 'IL_POLICY_REFERENCE', 2, 2, 'S', 'DOCUMENT_NO'), (1, 'IL_POLICY_REFERENCE', 3, 3, 'F', '/'),
+    (1, 'IL_POLICY_REFERENCE', 1, 1, 'F', 'ILM/'), (1, 'IL_POLICY_REFERENCE', 2, 2, 'S', 'DOCUMENT_NO'), (1, 'IL_POLICY_REFERENCE', 3, 3, 'F', '/'),
     (1, 'IL_POLICY_REFERENCE', 4, 4, 'S', 'DOCUMENT_YEAR'), (1, 'IL_POLICY_REFERENCE', 5, 5, 'F', '-'), (1, 'IL_POLICY_REFERENCE', 6, 6, 'S', 'ISSUE_COUNT'),
-    (1, 'IL_POL_MASTER_REF', 1, 1, 'F', 'ILP/'), (1, 'IL_POL_MASTER_REF', 2, 2, 'S', 'DOCUMENT_NO'),
+    (1, 'IL_POL_MASTER_REF', 1, 1, 'F', 'ILM/'), (1, 'IL_POL_MASTER_REF', 2, 2, 'S', 'DOCUMENT_NO'),
     (1, 'IL_POL_MASTER_REF', 3, 3, 'F', '/'), (1, 'IL_POL_MASTER_REF', 4, 4, 'S', 'DOCUMENT_YEAR');
 insert into glas_sub_prod_benefit_map_t (org_id, main_product_code, sub_product_code, mapping_type, benefit_code, default_tag, min_age, max_age,
     min_term, max_term, min_payment_term, max_payment_term, maturity_age, display_order, created_by, creation_date)

@@ -18,9 +18,32 @@ namespace FenleRex.Tests
     /// menu, and the jobs over HTTP signed in as admin, each on rows the test makes itself. Screens post what their
     /// markup holds (the generic save takes the page's own hidden fields: encrypted table, child class, serial field).
     /// </summary>
-    public class AgencyGlTests
+    public class AgencyGlTests : IDisposable
     {
         const int Gl = 8, GroupLife = 11, Agency = 20;
+
+        readonly List<Action> undo = new List<Action>();
+
+        /// <summary>Deletes the rows the test made, by their exact key, the last made first.</summary>
+        public void Dispose()
+        {
+            for (int i = undo.Count - 1; i >= 0; i--) undo[i]();
+        }
+
+        /// <summary>Runs the delete, with the value (a key or a unique name the test made) as :V, when the test ends.</summary>
+        void AtEnd(string delete, string value)
+        {
+            undo.Add(() => Db.Execute(delete, new OracleParameter("V", value)));
+        }
+
+        /// <summary>Removes, when the test ends, the agent of the CNIC with its designation, hierarchy and level changes and log.</summary>
+        void MadeAgent(string cnic)
+        {
+            AtEnd("delete from am_agent_t where org_id = 1 and cnic = :V", cnic);
+            foreach (string t in new[] { "am_agent_designation_t", "am_agent_hierarchy_change_t", "am_hierarchy_channel_model_t", "am_agent_level_change_t",
+                "am_level_channel_model_t", "am_agt_hierarchy_log_t" })
+                AtEnd("delete from " + t + " where org_id = 1 and agent_id in (select agent_id from am_agent_t where org_id = 1 and cnic = :V)", cnic);
+        }
 
         public static IEnumerable<object[]> Pages()
         {
@@ -107,25 +130,26 @@ namespace FenleRex.Tests
 
         public static IEnumerable<object[]> Setups()
         {
-            yield return new object[] { Agency, "AgencyManagment/ChannelSetup.aspx", "CHANNEL_NAME" };
-            yield return new object[] { Agency, "AgencyManagment/Designation.aspx", "DESIGNATION_NAME" };
-            yield return new object[] { Agency, "AgencyManagment/HierarchyChangeReason.aspx", "DESCRIPTION" };
-            yield return new object[] { Agency, "AgencyManagment/TerminatonReason.aspx", "DESCRIPTION" };
-            yield return new object[] { Agency, "AgencyManagment/TransferReason.aspx", "DESCRIPTION" };
-            yield return new object[] { Agency, "AgencyManagment/AgentReinstateReasonSetup.aspx", "DESCRIPTION" };
-            yield return new object[] { Agency, "AgencyManagment/KPITypeSetup.aspx", "KPI_DESCRIPTION" };
-            yield return new object[] { Agency, "AgencyManagment/CompensationTypeSetup.aspx", "COMPENSATION_TYPE_NAME" };
-            yield return new object[] { Agency, "AgencyManagment/VehicleRegistration.aspx", "MAKE_NAME" };
-            yield return new object[] { Agency, "AgencyManagment/PartnerSetup.aspx", "PARTNER_NAME" };
-            yield return new object[] { Gl, "Analysis/TakafulVariableSetup.aspx", "VARIABLE_NAME" };
+            yield return new object[] { Agency, "AgencyManagment/ChannelSetup.aspx", "CHANNEL_NAME", "am_distribution_channel_t" };
+            yield return new object[] { Agency, "AgencyManagment/Designation.aspx", "DESIGNATION_NAME", "am_designation_t" };
+            yield return new object[] { Agency, "AgencyManagment/HierarchyChangeReason.aspx", "DESCRIPTION", "am_agent_hierarchy_reason_t" };
+            yield return new object[] { Agency, "AgencyManagment/TerminatonReason.aspx", "DESCRIPTION", "am_termination_reason_t" };
+            yield return new object[] { Agency, "AgencyManagment/TransferReason.aspx", "DESCRIPTION", "am_agent_transfer_reason_t" };
+            yield return new object[] { Agency, "AgencyManagment/AgentReinstateReasonSetup.aspx", "DESCRIPTION", "am_agent_reinstate_reason_t" };
+            yield return new object[] { Agency, "AgencyManagment/KPITypeSetup.aspx", "KPI_DESCRIPTION", "am_kpi_type_t" };
+            yield return new object[] { Agency, "AgencyManagment/CompensationTypeSetup.aspx", "COMPENSATION_TYPE_NAME", "am_compensation_type_t" };
+            yield return new object[] { Agency, "AgencyManagment/VehicleRegistration.aspx", "MAKE_NAME", "am_vehicle_make_t" };
+            yield return new object[] { Agency, "AgencyManagment/PartnerSetup.aspx", "PARTNER_NAME", "am_partner_t" };
+            yield return new object[] { Gl, "Analysis/TakafulVariableSetup.aspx", "VARIABLE_NAME", "tk_variable_setup_t" };
         }
 
         /// <summary>A setup screen saves a new name, lists it, and refuses the same name again with the code's message.</summary>
         [Theory, MemberData(nameof(Setups))]
-        public void Setup_saves_lists_and_refuses_a_duplicate(int app, string page, string nameField)
+        public void Setup_saves_lists_and_refuses_a_duplicate(int app, string page, string nameField, string table)
         {
             var http = Host.PageClient(app);
             string name = Unique("T");
+            AtEnd("delete from " + table + " where org_id = 1 and " + nameField + " = :V", name);
             Assert.Equal("Record Saved Successfully", Host.Message(Press(http, page, 1, "api/DB/SaveDataSecure", nameField + "=" + name)));
             Assert.Contains(name, Press(http, page, 1, "api/DB/GetDataNewSecure"));
             Assert.Equal("Record Exists with Value: " + name, Host.Message(Press(http, page, 1, "api/DB/SaveDataSecure", nameField + "=" + name)));
@@ -138,6 +162,7 @@ namespace FenleRex.Tests
             var http = Host.PageClient(Agency);
             const string page = "AgencyManagment/AgentSetup.aspx";
             string cnic = Digits(13);
+            MadeAgent(cnic);
             Assert.Equal("Please Enter Value for: Agent Name", Host.Message(Press(http, page, 1, "api/DB/SaveDataSecure", "CNIC=" + cnic)));
             Assert.Equal("Record Saved Successfully", Host.Message(Press(http, page, 1, "api/DB/SaveDataSecure", "AGENT_NAME=" + Unique("Agent"), "CNIC=" + cnic)));
             Assert.StartsWith("AGT-", Db.Scalar("select agent_code from am_agent_t where cnic = :C", new OracleParameter("C", cnic)));
@@ -154,13 +179,16 @@ namespace FenleRex.Tests
             var http = Host.PageClient(Agency);
             const string setup = "AgencyManagment/AgentSetup.aspx", change = "AgencyManagment/AgentChangeHierarchyProcess.aspx";
             string channel = Unique("Channel");
+            AtEnd("delete from am_distribution_channel_t where org_id = 1 and channel_name = :V", channel);
             Press(http, "AgencyManagment/ChannelSetup.aspx", 1, "api/DB/SaveDataSecure", "CHANNEL_NAME=" + channel);
             string channelId = Db.Scalar("select channel_id from am_distribution_channel_t where channel_name = :N", new OracleParameter("N", channel));
             Db.Execute("insert into am_channel_model_t (org_id, channel_id, model_id, model_name) values (1, :C, 1, 'Direct')", new OracleParameter("C", Convert.ToDecimal(channelId)));
+            AtEnd("delete from am_channel_model_t where org_id = 1 and channel_id = :V and model_id = 1", channelId);
             var ids = new List<string>();
             foreach (var who in new[] { "Manager A", "Manager B", "Agent" })
             {
                 string cnic = Digits(13);
+                MadeAgent(cnic);
                 Assert.Equal("Record Saved Successfully", Host.Message(Press(http, setup, 1, "api/DB/SaveDataSecure", "AGENT_NAME=" + Unique(who), "CNIC=" + cnic)));
                 ids.Add(AgentId(cnic));
             }
@@ -198,6 +226,10 @@ namespace FenleRex.Tests
                 "document_year, issue_count, endorsement_no";
             // year 2000: the text document number stays out of the year whose numbers the individual life code takes as max + 1
             string keyValues = "1, 1, '13', 1, 1, 'I', 'P', :D, 'O', '2000', '1', '0'";
+            AtEnd("delete from am_agent_t where org_id = 1 and agent_id = :V", agent);
+            foreach (string t in new[] { "il_doc_header_t", "il_doc_allocationdtl_t", "il_doc_alloc_dtl_comm_t", "il_prod_comm_process_dtl_t" })
+                AtEnd("delete from " + t + " where org_id = 1 and application_id = '13' and document_year = '2000' and document_no = :V", doc);
+            AtEnd("delete from il_production_comm_process_t where org_id = 1 and agent_id = :V", agent);
             Db.Execute("insert into am_agent_t (org_id, agent_id, agent_name) values (1, :A, :N)", new OracleParameter("A", agent), new OracleParameter("N", "Agent " + agent));
             Db.Execute("insert into il_doc_header_t (" + keys + ", master_ref_no, agent_id, channel_id, model_id, partner_id) values (" + keyValues + ", :D, " + agent + ", 1, 1, 1)", d(doc));
             Db.Execute("insert into il_doc_allocationdtl_t (" + keys + ", allocation_id, sub_serial_no, contribution_paid_amt, allocation_type) values (" + keyValues + ", 1, 1, 1000, 1)", d(doc));
@@ -244,6 +276,12 @@ namespace FenleRex.Tests
         {
             var http = Host.PageClient(Agency);
             string from = DateTime.Today.AddDays(-1).ToString("dd/MM/yyyy"), to = DateTime.Today.AddDays(1).ToString("dd/MM/yyyy");
+            string last = Db.Scalar("select max(process_id) from " + table + " where org_id = 1");
+            undo.Add(() =>
+            {
+                string made = Db.Scalar("select max(process_id) from " + table + " where org_id = 1");
+                if (made != last) Db.Execute("delete from " + table + " where org_id = 1 and process_id = :V", new OracleParameter("V", made));
+            });
             string answer = Host.Message(Press(http, "AgencyManagment/" + page + ".aspx", 1, "api/" + controller + "/SaveProcessMaster", "FromDate=" + from, "ToDate=" + to,
                 "AsAtDate=" + DateTime.Today.ToString("dd/MM/yyyy"), "PartnerId=1", "ChannelId=1", "ModelId=1", "AgentId=1", "PersistencyType=A"));
             Assert.Equal("Record Has Been Saved", answer);
@@ -258,6 +296,7 @@ namespace FenleRex.Tests
             var http = Host.PageClient(Agency);
             const string page = "AgencyManagment/SurplusProcessEntry.aspx";
             string today = DateTime.Today.ToString("dd/MM/yyyy"), amount = "7" + Digits(5);
+            AtEnd("delete from il_doc_surplus_process_hd_t where org_id = 1 and total_amount = :V", amount);
             Assert.Equal("Please Select As At Date.", Host.Message(Press(http, page, 1, "api/SurplusProcess/SaveProcessMaster", "p7=" + today, "p2=A", "p3=" + amount)));
             Assert.Equal("Record Saved Successfully", Host.Message(Press(http, page, 1, "api/SurplusProcess/SaveProcessMaster", "p1=" + today, "p7=" + today, "p2=A", "p3=" + amount)));
             Assert.Contains("\"TOTAL_AMOUNT\":" + amount, Press(http, "AgencyManagment/SurplusProcessInquiry.aspx", 1, "api/SurplusProcess/GetLookUp",
@@ -266,14 +305,15 @@ namespace FenleRex.Tests
 
         /// <summary>Terminations, reinstatements, membership and commission transfers, compensation and authority rows save and list.</summary>
         [Theory]
-        [InlineData("AgentTerminationSetup", "TERMINATION_DATE", "TERMINATION_REASON=1", "TERMINATION_TYPE=T")]
-        [InlineData("AgentReinstationSetup", "REINSTATE_DATE", "REINSTATE_REASON=1", "LOCK_FLAG=N")]
-        [InlineData("AgentMemberShipTransferSetup", "TRANSFER_DATE", "TRANSFER_REASON=1", "TRANSFER_TYPE=M")]
-        [InlineData("AgentCommissionTransferSetup", "TRANSFER_DATE", "TRANSFER_REASON=1", "TRANSFER_TO_AGENT=1")]
-        public void Agent_movement_is_saved_and_listed(string page, string dateField, string reason, string other)
+        [InlineData("AgentTerminationSetup", "TERMINATION_DATE", "TERMINATION_REASON=1", "TERMINATION_TYPE=T", "am_agent_termination_t")]
+        [InlineData("AgentReinstationSetup", "REINSTATE_DATE", "REINSTATE_REASON=1", "LOCK_FLAG=N", "am_agent_reinstate_header_t")]
+        [InlineData("AgentMemberShipTransferSetup", "TRANSFER_DATE", "TRANSFER_REASON=1", "TRANSFER_TYPE=M", "am_agent_transfer_t")]
+        [InlineData("AgentCommissionTransferSetup", "TRANSFER_DATE", "TRANSFER_REASON=1", "TRANSFER_TO_AGENT=1", "am_agent_com_transfer_t")]
+        public void Agent_movement_is_saved_and_listed(string page, string dateField, string reason, string other, string table)
         {
             var http = Host.PageClient(Agency);
             string agent = "6" + Digits(6);
+            AtEnd("delete from " + table + " where org_id = 1 and agent_id = :V", agent);
             Assert.Equal("Record Saved Successfully", Host.Message(Press(http, "AgencyManagment/" + page + ".aspx", 1, "api/DB/SaveDataSecure", "AGENT_ID=" + agent,
                 dateField + "=" + DateTime.Today.ToString("yyyy-MM-dd"), reason, other)));
             Assert.Contains("\"AGENT_ID\":" + agent, Press(http, "AgencyManagment/" + page + ".aspx", 1, "api/DB/GetDataNewSecure"));
@@ -289,10 +329,12 @@ namespace FenleRex.Tests
             foreach (var level in new[] { "1", "2" })
             {
                 string name = Unique("Level " + level);
+                AtEnd("delete from am_designation_t where org_id = 1 and designation_name = :V", name);
                 Press(http, "AgencyManagment/Designation.aspx", 1, "api/DB/SaveDataSecure", "DESIGNATION_NAME=" + name, "DESIGNATION_LEVEL=" + level);
                 designations.Add(Db.Scalar("select designation_id from am_designation_t where designation_name = :N", new OracleParameter("N", name)));
             }
             string cnic = Digits(13);
+            MadeAgent(cnic);
             Press(http, "AgencyManagment/AgentSetup.aspx", 1, "api/DB/SaveDataSecure", "AGENT_NAME=" + Unique("Agent"), "CNIC=" + cnic);
             string agent = AgentId(cnic);
             Press(http, "AgencyManagment/AgentSetup.aspx", 2, "api/DB/SaveDataSecure", "AGENT_ID=" + agent, "PARTNER_ID=1", "CHANNEL_ID=1", "MODEL_ID=1",
@@ -314,6 +356,7 @@ namespace FenleRex.Tests
             var http = Host.PageClient(Agency);
             const string page = "AgencyManagment/AgentCompensationSetup.aspx";
             string text = Unique("Policy"), model = "4" + Digits(5);
+            AtEnd("delete from am_agt_validation_policy_t where org_id = 1 and policy_description = :V", text);
             Assert.Equal("Record Has Been Saved", Host.Message(Press(http, page, 1, "api/CompensationSetup/SaveRecord", "CHANNEL_ID=1", "MODEL_ID=" + model,
                 "POLICY_DESCRIPTION=" + text, "POLICY_START_DATE=01/01/" + DateTime.Today.Year, "POLICY_END_DATE=31/12/" + DateTime.Today.Year, "ACTIVE_TAG=Y")));
             Assert.Contains(text, Press(http, page, 1, "api/CompensationSetup/GetAllValidationPolicies", "p1=1", "p2=" + model));
@@ -324,6 +367,7 @@ namespace FenleRex.Tests
         public void Travel_policy_is_verified_by_policy_and_passport_number()
         {
             string policy = "TPV" + Digits(8), passport = "P" + Digits(8);
+            AtEnd("delete from travle_policy_t where org_id = 1 and policy_number = :V", policy);
             Db.Execute("insert into travle_policy_t (org_id, branch_id, policy_number, passport_no, full_name) values (1, 1, :P, :N, 'Traveller')",
                 new OracleParameter("P", policy), new OracleParameter("N", passport));
             var http = Host.PageClient(Agency);
@@ -344,6 +388,12 @@ namespace FenleRex.Tests
             const string page = "GLAPP/VoucherEntry.aspx";
             string year = DateTime.Today.Year.ToString(), text = Unique("JV");
             string debit = "9" + Digits(7), credit = "8" + Digits(7);
+            AtEnd("delete from gl_voucher_header_t where org_id = 1 and voucher_description = :V", text);
+            foreach (string t in new[] { "gl_voucher_detail_t", "gl_sub_ledger_detail_t", "gl_voucher_approval_history_t" })
+                AtEnd("delete from " + t + " where (org_id, branch_id, voucher_type, fiscal_year, voucher_no::text) in (select org_id, branch_id, voucher_type, " +
+                    "fiscal_year, voucher_no from gl_voucher_header_t where org_id = 1 and voucher_description = :V)", text);
+            foreach (var coa in new[] { debit, credit })
+                AtEnd("delete from chart_of_account_gl_t where org_id = 1 and coa_code = :V", coa);
             foreach (var coa in new[] { debit, credit })
                 Db.Execute("insert into chart_of_account_gl_t (org_id, coa_code, coa_desc, coa_level, coa_active) values (1, :C, :D, 4, 'Y')",
                     new OracleParameter("C", coa), new OracleParameter("D", "Account " + coa));
@@ -366,6 +416,8 @@ namespace FenleRex.Tests
         {
             var http = Host.PageClient(Gl);
             string amount = "3" + Digits(5), coa = "7" + Digits(7);
+            AtEnd("delete from knockoff_payments_header_t where org_id = 1 and instrument_amount = :V", amount);
+            AtEnd("delete from chart_of_account_gl_t where org_id = 1 and coa_code = :V", coa);
             Assert.Equal("Record Saved Successfully", Host.Message(Press(http, "GLAPP/KnockOff.aspx", 1, "api/DB/SaveDataSecure", "KNOCKOFF_DATE=" + DateTime.Today.ToString("yyyy-MM-dd"),
                 "VOUCHER_TYPE=JV", "SL_TYPE=AGT", "SL_CODE=1", "INSTRUMENT_AMOUNT=" + amount)));
             Assert.Contains("\"INSTRUMENT_AMOUNT\":" + amount, Press(http, "GLAPP/KnockOff.aspx", 1, "api/DB/GetDataNewSecure"));
@@ -421,6 +473,10 @@ namespace FenleRex.Tests
         {
             var http = Host.PageClient(GroupLife);
             string year = DateTime.Today.Year.ToString(), client = Digits(8), product = "9" + Digits(5);
+            AtEnd("delete from glas_client_setup_t where org_id = 1 and client_code = :V", client);
+            AtEnd("delete from glas_sub_product_setup_t where org_id = 1 and application_id = '11' and main_product_code = 11 and sub_product_code = :V", product);
+            foreach (string t in new[] { "tk_doc_header_t", "glas_doc_insured_items_t" })
+                AtEnd("delete from " + t + " where org_id = 1 and application_id = '11' and sub_product_code = :V", product);
             Host.Post(http, "api/GLASPeriods/GenerateGLASPeriods", new { ORG_ID = "1", BRANCH_ID = "1", APPLICATION_ID = "11", FISCAL_YEAR = year, FROM_DATE = "01-Jan-" + year });
             Db.Execute("update tk_period_setup_t set undwt_status = 'O', claim_status = 'O' where org_id = 1 and branch_id = 1 and application_id = 11 and fiscal_year = :Y",
                 new OracleParameter("Y", year));

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
@@ -15,9 +16,17 @@ namespace FenleRex.Tests
     /// Claims, AML, investment and travel screens (issue 11) opened from the menu, and their jobs over HTTP signed in
     /// as admin: generic saves through the screen's own hidden fields, the area routes, and the code's own messages.
     /// </summary>
-    public class ClaimsAmlTests
+    public class ClaimsAmlTests : IDisposable
     {
         const int Claims = 30, Aml = 31, Investment = 32, Travel = 33;
+
+        readonly List<Action> undo = new List<Action>();
+
+        /// <summary>Deletes the rows the test made, by their exact key, the last made first.</summary>
+        public void Dispose()
+        {
+            for (int i = undo.Count - 1; i >= 0; i--) undo[i]();
+        }
 
         public static IEnumerable<object[]> Pages()
         {
@@ -143,6 +152,29 @@ namespace FenleRex.Tests
         }
 
         /// <summary>
+        /// Deletes the claims registered against the policy in the application and product, by their numbers: the registration
+        /// with its requested benefits, and the intimation with its benefits, reserve, assessments, their history and settlement.
+        /// </summary>
+        static void DropClaims(string app, string product, string policy)
+        {
+            const string claim = " where org_id = 1 and branch_id = 1 and application_id = :A and sub_product_code = :S";
+            Func<OracleParameter[]> ps = () => new[] { new OracleParameter("A", app), new OracleParameter("S", product), new OracleParameter("P", policy) };
+            foreach (DataRow r in Db.Query("select claim_no, claim_year from claim_registration_t" + claim + " and policy_no = :P", ps()).Rows)
+                foreach (var table in new[] { "tk_claim_request_benefits_t", "claim_registration_t" })
+                    Db.Execute("delete from " + table + claim + " and claim_no = :N and claim_year = :Y", new OracleParameter("A", app), new OracleParameter("S", product),
+                        new OracleParameter("N", (string)r[0]), new OracleParameter("Y", (string)r[1]));
+            foreach (DataRow r in Db.Query("select claim_no, claim_year from tk_claim_intimation_t" + claim + " and policy_no = :P", ps()).Rows)
+            {
+                foreach (var table in new[] { "tk_claim_benefits_t", "tk_claim_assessment_t", "tk_claim_assessment_history_t", "tk_claim_settlement_t", "tk_claim_intimation_t" })
+                    Db.Execute("delete from " + table + claim + " and claim_no = :N and claim_year = :Y", new OracleParameter("A", app), new OracleParameter("S", product),
+                        new OracleParameter("N", (string)r[0]), new OracleParameter("Y", (string)r[1]));
+                // the reserve carries the claim's number and no year
+                Db.Execute("delete from tk_claim_reserve_t" + claim + " and claim_no = :N", new OracleParameter("A", app), new OracleParameter("S", product),
+                    new OracleParameter("N", (string)r[0]));
+            }
+        }
+
+        /// <summary>
         /// ClaimEntity: a claim registered on the claim registration screen against a posted policy with no earlier claim
         /// (the screen's policy list, claim and reference numbers from the setup), the benefit its loss lists saved,
         /// transferred to intimation, and assessed from the processing screen's button, each with the JSON the screen
@@ -153,6 +185,8 @@ namespace FenleRex.Tests
         {
             var http = Client(Claims);
             string policy = Unique("GLP-"), doc = Db.FreeDocNo("tk_doc_header_t");
+            undo.Add(() => DropPolicy(doc));
+            undo.Add(() => DropClaims("30", "101", policy));
             NewPolicy(policy, doc, 1, 20000);
             string ev = DateTime.Today.AddDays(-10).ToString("dd/MM/yyyy"), rep = DateTime.Today.AddDays(-2).ToString("dd/MM/yyyy");
             string page = Host.OpenPage(http, "ClaimEntity/ClaimRegistration.aspx");
@@ -206,7 +240,6 @@ namespace FenleRex.Tests
             Assert.Equal("A", (string)ilBenefit["CLAIM_BENEFIT_STATUS"]);
             var history = JArray.Parse(Host.Post(http, "api/ClaimProcessing/GetClaimHistoryData", new { o = "1", p1 = "1", p2 = "101", p3 = policy, p4 = "1", p5 = "30" }));
             Assert.Equal(claimNo, (string)history.Single()["CLAIM_NO"]);
-            DropPolicy(doc);
         }
 
         /// <summary>The IL claim's policy is carried from a proposal, numbered as IlasChainTests numbers its own: so it shares their collection.</summary>
@@ -225,11 +258,11 @@ namespace FenleRex.Tests
             {
                 var http = Client(Claims);
                 var pol = new IlasOtherTests.ChainPolicy();
-                string no = null, year = null;
+                string policy = null;
                 try
                 {
                     string html = Host.OpenPage(http, "ILClaim/ILClaimRegistration.aspx"), today = DateTime.Today.ToString("dd/MM/yyyy");
-                    string policy = (string)JArray.Parse(Host.Post(http, "api/ILClaimRegistration/GetPolicyAgainstEventDate", Body(html,
+                    policy = (string)JArray.Parse(Host.Post(http, "api/ILClaimRegistration/GetPolicyAgainstEventDate", Body(html,
                         "api/ILClaimRegistration/GetPolicyAgainstEventDate", "APPLICATION_ID=13", "EVENT_DATE=" + today))).Single(r => (string)r["DOCUMENT_NO"] == pol.DocNo)["MASTER_REF_NO"];
                     // "Insured of the policy", then a click on the insured's row: screen.js fills each field of the page that the row names.
                     var chosen = new List<string> { "APPLICATION_ID=13", "EVENT_DATE=" + today, "POLICY_NO=" + policy };
@@ -248,8 +281,7 @@ namespace FenleRex.Tests
                         "CLAIM_NO=", "CLAIM_YEAR=", "CLAIM_REGISTRATION_NO=", "POLICY_NO=" + policy, "POLICY_HOLDER=" + pol.Client, "INSURED_ID=1", "EVENT_DATE=" + today,
                         "REPORTING_DATE=" + today, "LOSS_TYPE=1", "LOSS_NATURE=N", "INITIAL_CLAIM_AMOUNT=250000");
                     Assert.Equal("Record Saved Successfully", (string)claim["message"]);
-                    no = (string)claim["CLAIM_NO"];
-                    year = (string)claim["CLAIM_YEAR"];
+                    string no = (string)claim["CLAIM_NO"], year = (string)claim["CLAIM_YEAR"];
                     Assert.Equal(policy, (string)JArray.Parse(Host.Post(http, "api/ILClaimRegistration/GetILClaimLookUp", new { o = "1", b = "1", a = "13", p2 = "1301", p3 = no, p4 = year })).Single()["POLICY_NO"]);
                     Assert.Contains("Transferred to Claim Intimation Successfully", Host.Post(http, "api/ILClaimRegistration/SaveILClaimIntimation",
                         new { OrgId = 1, BranchId = 1, AppId = 13, SubProductCode = "1301", ClaimNo = no, CLAIM_YEAR = year, SelectedBenefitList = new[] { new { BENEFIT_CODE = (string)planBenefit["BENEFIT_CODE"] } } }));
@@ -273,8 +305,7 @@ namespace FenleRex.Tests
                 }
                 finally
                 {
-                    foreach (var table in new[] { "claim_registration_t", "tk_claim_intimation_t", "tk_claim_benefits_t", "tk_claim_assessment_t", "tk_claim_assessment_history_t", "tk_claim_settlement_t" })
-                        Db.Execute("delete from " + table + " where org_id = 1 and sub_product_code = 1301 and claim_no = :N and claim_year = :Y", new OracleParameter("N", no ?? "-"), new OracleParameter("Y", year ?? "-"));
+                    if (policy != null) DropClaims("13", "1301", policy);
                     pol.Clean();
                 }
             }
@@ -305,10 +336,11 @@ namespace FenleRex.Tests
         public void Risk_value_set_and_its_value_are_saved_and_listed()
         {
             var http = Client(Claims);
-            string set = Unique("Risk level ");
+            string set = Unique("Risk level "), value = Unique("High ");
+            undo.Add(() => Db.Execute("delete from pf_valuesets_t where valueset_desc = :S", new OracleParameter("S", set)));
+            undo.Add(() => Db.Execute("delete from pf_valueset_values_t where value_desc = :V", new OracleParameter("V", value)));
             Assert.Contains("Saved Successfully", Host.Post(http, "api/RiskManagement/SaveValueSet", new { VALUESET_ID = 0, VALUESET_DESC = set, ACTIVE = "Y" }));
             string id = ((int)JArray.Parse(Get(http, "api/RiskManagement/GetValueSetDataAll")).Single(v => (string)v["VALUESET_DESC"] == set)["VALUESET_ID"]).ToString();
-            string value = Unique("High ");
             Assert.Contains("Saved Successfully", Host.Post(http, "api/RiskManagement/SaveValueSetValue", new { VALUE_ID = 0, VALUESET_ID = id, VALUE_DESC = value, VALUE_SCORE = 5, ACTIVE = "Y" }));
             Assert.Contains(value, Get(http, "api/RiskManagement/" + id + "/GetValueSetValueDataAll"));
         }
@@ -317,8 +349,10 @@ namespace FenleRex.Tests
         [Fact]
         public void Claim_without_event_date_shows_the_codes_message()
         {
+            string policy = Unique("GLP-");
+            undo.Add(() => DropClaims("30", "101", policy));
             var claim = Save(Client(Claims), "ClaimEntity/ClaimRegistration.aspx", "TableName", "ORG_ID=1", "BRANCH_ID=1", "APPLICATION_ID=30",
-                "SUB_PRODUCT_CODE=101", "CLAIM_NO=", "CLAIM_YEAR=", "POLICY_NO=" + Unique("GLP-"), "INSURED_ID=1", "EVENT_DATE=",
+                "SUB_PRODUCT_CODE=101", "CLAIM_NO=", "CLAIM_YEAR=", "POLICY_NO=" + policy, "INSURED_ID=1", "EVENT_DATE=",
                 "REPORTING_DATE=" + DateTime.Today.ToString("dd/MM/yyyy"), "LOSS_TYPE=1");
             Assert.Equal("Please Enter Event Date", (string)claim["message"]);
         }
@@ -369,6 +403,7 @@ namespace FenleRex.Tests
         public void Web_crawling_reads_the_local_news_page_and_flags_negative_news()
         {
             string keyword = Unique("trading");
+            undo.Add(() => Db.Execute("delete from aml_search_history where search_term = :K", new OracleParameter("K", keyword)));
             var news = JArray.Parse(Get(Client(Aml), "api/GetCrawlingData/" + keyword + "/admin"));
             Assert.Equal(2, news.Count);
             Assert.True((bool)news.Single(n => ((string)n["Headline"]).Contains("arrested"))["IsNegative"]);
@@ -385,6 +420,7 @@ namespace FenleRex.Tests
         {
             var http = Client(Investment);
             string company = Unique("Shares ");
+            undo.Add(() => Db.Execute("delete from inv_shareissuing_setup_t where company_name = :N", new OracleParameter("N", company)));
             var saved = Save(http, "Investment/ShareIssuingCompanySetup.aspx", "TableName", "COMPANY_CODE=", "COMPANY_NAME=" + company);
             Assert.Equal("Record Saved Successfully", (string)saved["message"]);
             Assert.Equal("Record Exists with Value: " + company, (string)Save(http, "Investment/ShareIssuingCompanySetup.aspx", "TableName", "COMPANY_CODE=", "COMPANY_NAME=" + company)["message"]);
@@ -395,6 +431,7 @@ namespace FenleRex.Tests
             Assert.Contains("Record Saved Successfully", Host.Post(http, "api/INVCommonController/SaveOrderDetails",
                 new { OrgId = 1, ApplicationId = 32, TradeType = "Ready", TransactionType = "Buy", Quantity = "500", Price = price, OrderDate = DateTime.Today.ToString("yyyy/MM/dd") }));
             string order = Db.Scalar("select order_no from inv_orderentry_setup_t where price = :P", new OracleParameter("P", price));
+            undo.Add(() => Db.Execute("delete from inv_orderentry_setup_t where org_id = 1 and order_no = :O", new OracleParameter("O", order)));
             string executed = price.Replace(".25", ".75");
             Assert.Contains("Record Updated Successfully", Host.Post(http, "api/INVCommonController/UpdateOrderDetails",
                 new { OrgId = 1, ApplicationId = 32, Order_No = order, TradeType = "Ready", TransactionType = "Buy", Quantity = "450", Price = executed, OrderDate = DateTime.Today.ToString("dd/MM/yyyy") }));
@@ -402,9 +439,11 @@ namespace FenleRex.Tests
             Assert.Equal("450", (string)orders.Single(o => (string)o["PRICE"] == executed)["QUANTITY"]);
 
             string fund = Unique("Fund "), key = (string)JArray.Parse(Get(http, "api/INVCommonController/GetFundKeysAll")).First()["FUND_KEY"];
+            undo.Add(() => Db.Execute("delete from mutual_fund_setup_t where fund_name = :N", new OracleParameter("N", fund)));
             Assert.Equal("Record Saved Successfully", (string)Save(http, "Investment/MutualFundSetup.aspx", "TableName", "FUND_ID=" + key, "FUND_NAME=" + fund)["message"]);
             Assert.Contains(JArray.Parse(Get(http, "api/INVCommonController/GetPFPortfolioHeaderDataAll")), f => (string)f["FUND_NAME"] == fund);
             Db.Execute("delete from mutual_fund_setup_t where fund_name = :N", new OracleParameter("N", fund));
+            undo.Add(() => Db.Execute("delete from mf_portfolio_hd_t where org_id = 1 and company_code = :C and mutual_fund_id = :F", new OracleParameter("C", code), new OracleParameter("F", key)));
             Assert.Contains("Record Saved Successfully", Host.Post(http, "api/INVCommonController/SaveTicker", new { OrgId = 1, FUND_ID = key, COMPANYCODE = code }));
             Assert.Contains(JArray.Parse(Get(http, "api/INVCommonController/GetDetails")), h => (string)h["COMPANY_NAME"] == company);
         }
@@ -414,7 +453,9 @@ namespace FenleRex.Tests
         public void Travel_benefit_and_plan_are_saved_and_checked()
         {
             var http = Client(Travel);
-            string benefit = Unique("Medical ");
+            string benefit = Unique("Medical "), plan = Unique("Gold ");
+            undo.Add(() => Db.Execute("delete from travel_benefit_t where org_id = 1 and branch_id = 1 and benefit_desc = :B", new OracleParameter("B", benefit)));
+            undo.Add(() => Db.Execute("delete from travel_plan_t where org_id = 1 and branch_id = 1 and plan_name = :P", new OracleParameter("P", plan)));
             Assert.Equal("Please Enter Value for: Benefit", (string)Save(http, "TravelSetups/BenefitSetup.aspx", "TableName", "ORG_ID=1", "BRANCH_ID=1", "TRAVEL_BENEFIT_ID=", "BENEFIT_DESC=")["message"]);
             var saved = Save(http, "TravelSetups/BenefitSetup.aspx", "TableName", "ORG_ID=1", "BRANCH_ID=1", "TRAVEL_BENEFIT_ID=", "BENEFIT_DESC=" + benefit);
             Assert.Equal("Record Saved Successfully", (string)saved["message"]);
@@ -422,9 +463,10 @@ namespace FenleRex.Tests
             string benefitId = (string)saved["MaxValue"];
             Assert.Contains(benefit, Host.Post(http, "api/CommonParamsTravel/GetBenefits", new { o = "1", p1 = "1" }));
 
-            string plan = Unique("Gold ");
             var planSaved = Save(http, "TravelSetups/PlanSetup.aspx", "TableName", "ORG_ID=1", "BRANCH_ID=1", "TP_ID=", "PLAN_NAME=" + plan, "AGE_FROM=1", "AGE_TO=70");
             string planId = (string)planSaved["MaxValue"];
+            undo.Add(() => Db.Execute("delete from plan_benefit_mapping_t where org_id = 1 and branch_id = 1 and tp_id = :P and travel_benefit_id = :B",
+                new OracleParameter("P", planId), new OracleParameter("B", benefitId)));
             Assert.Equal("Record Saved Successfully", (string)Save(http, "TravelSetups/PlanSetup.aspx", "MapTable", "PB_MAP_ID=", "ORG_ID=1", "BRANCH_ID=1", "TP_ID=" + planId,
                 "TRAVEL_BENEFIT_ID=" + benefitId, "BENEFIT_TYPE=Limit", "BENEFIT_LIMIT=50000", "DISPLAY_ORDER=1")["message"]);
             var mapped = JArray.Parse(Host.Post(http, "api/CommonParamsTravel/CustomPlanBenefitQuery", new { o = "1", a = "33", b = "1", p1 = planId })).Single();
@@ -448,6 +490,11 @@ namespace FenleRex.Tests
                 "LOCK_FLAG=N", "POST_FLAG=N");
             Assert.Equal("Record Saved Successfully", (string)invoice["message"]);
             string invoiceNo = (string)invoice["MaxValue"];
+            undo.Add(() =>
+            {
+                foreach (var table in new[] { "travel_invoice_detail_t", "travel_invoice_header_t" })
+                    Db.Execute("delete from " + table + " where org_id = 1 and branch_id = 1 and invoice_no = :I", new OracleParameter("I", invoiceNo));
+            });
             Assert.Contains("Add to Detail Sucessfully", Host.Post(http, "api/TravelPolicy/SaveTravelInvoiceDetail", new
             {
                 OrgId = 1, BranchId = 1, INVOICE_NO = invoiceNo,
@@ -461,6 +508,11 @@ namespace FenleRex.Tests
                 "INVOICE_NO=" + invoiceNo, "INSTRUMENT_TYPE=CHQ", "INSTRUMENT_NUMBER=" + Unique("CH-"), "INSTRUMENT_DATE=" + today, "INSTRUMENT_AMOUNT=9000");
             Assert.Equal("Record Saved Successfully", (string)receipt["message"]);
             string prNo = (string)receipt["MaxValue"];
+            undo.Add(() =>
+            {
+                foreach (var table in new[] { "travel_pr_detail_t", "travel_pr_header_t" })
+                    Db.Execute("delete from " + table + " where org_id = 1 and branch_id = 1 and pr_no = :R", new OracleParameter("R", prNo));
+            });
             Assert.Equal("9000", (string)JArray.Parse(Host.Post(http, "api/TravelPolicy/GetTravelReceiptDataAgainstAgent", new { o = "1", b = "1", p1 = agent, p2 = invoiceNo, p3 = prNo })).Single()["PAYABLE_LEFT"]);
             Assert.Contains("Add to Detail Sucessfully", Host.Post(http, "api/TravelPolicy/SaveTravelPRDetail", new
             {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
@@ -16,9 +17,17 @@ namespace FenleRex.Tests
     /// the mobile application lookups, PMD inquiry, the WhatsApp hook) over HTTP, signed in with the admin's
     /// bearer token, on organisation 1 and input each test makes with a unique name.
     /// </summary>
-    public class CommonJobsTests
+    public class CommonJobsTests : IDisposable
     {
         static readonly HttpClient Http = Host.BearerClient();
+
+        readonly List<Action> undo = new List<Action>();
+
+        /// <summary>Deletes the rows the test made, by their exact key, the last made first.</summary>
+        public void Dispose()
+        {
+            for (int i = undo.Count - 1; i >= 0; i--) undo[i]();
+        }
 
         static string Post(string path, object body)
         {
@@ -47,6 +56,7 @@ namespace FenleRex.Tests
             string summary = Unique("ct summary ");
             Assert.Equal("\"Today's Register Started\"", Post("api/TaskRegister/SaveData", new { orgId = 1, registerId = 0 }));
             int id = List("api/TaskRegister/GetLastTaskRegisterData", new { o = "1", p1 = "admin" }).Max(r => (int)r["REGISTER_ID"]);
+            undo.Add(() => Db.Execute("delete from task_register_main_t where org_id = 1 and register_id = :I", new OracleParameter("I", id)));
             Assert.Equal("\"Summary for your task updated\"", Post("api/TaskRegister/UpdateSummary",
                 new { orgId = 1, registerId = id, TASK_SUMMARY = summary, TIME_OUT = "17:45" }));
             var day = List("api/TaskRegister/GetDailyHistoryData", new { o = "1", p1 = DateTime.Now.ToString("dd/MM/yyyy"), p4 = "admin" });
@@ -66,12 +76,24 @@ namespace FenleRex.Tests
             };
             Assert.Equal("Record Saved Successfully", Save("USER_PROJECT_T", "FenleRex.WelneLix.Services.DBServiceChildUserProjectSetup", fields));
             int projectId = Convert.ToInt32(One("select project_id from user_project_t where project_name = :N", new OracleParameter("N", project)));
+            undo.Add(() =>
+            {
+                foreach (var t in new[] { "zp_user_task_update_t", "task_manager_t", "zp_project_team_t", "user_project_t" })
+                    Db.Execute("delete from " + t + " where org_id = 1 and project_id = :P", new OracleParameter("P", projectId));
+            });
             Assert.Contains(List("api/UserProject/GetUserProjects", new { o = "1", p1 = "1" }), r => (string)r["PROJECT_NAME"] == project);
 
             string taskId = Post("api/UserProject/SaveTask", new
             {
                 ORG_ID = 1, PROJECT_ID = projectId, TASK_ID = 0, TASK_NAME = task, TASK_DESC = "test task", TASK_PRIORITY = "H",
                 TASK_START_DATE = "14/12/2026", TASK_TARGET_DATE = "20/12/2026", TASK_CATEGORY = "D", TASK_STATUS = "IP", TASK_ASSIGNEE = 1, CC_USER = ""
+            });
+            // the task's mails: created, updated and closed
+            undo.Add(() =>
+            {
+                foreach (var mail in new[] { "created", "updated", "closed" })
+                    foreach (var t in new[] { "email_messages_t", "email" })
+                        Db.Execute("delete from " + t + " where subject = :S", new OracleParameter("S", "Task # " + taskId + " " + mail + ": " + task));
             });
             Assert.Equal("admin@example.com", One("select toemail from email_messages_t where subject = :S", new OracleParameter("S", "Task # " + taskId + " created: " + task)));
             var mine = List("api/UserProject/GetMyTasksData", new { o = "1", a = "12", p1 = "1", p2 = "open", p3 = projectId.ToString() }).Single();
@@ -98,6 +120,7 @@ namespace FenleRex.Tests
                 mandatory_check = "yes", container_id = "TicketTypeSetup"
             };
             const string child = "FenleRex.WelneLix.Services.DBServiceChildTicketType";
+            undo.Add(() => Db.Execute("delete from ticket_type_t where org_id = 1 and ticket_type_title = :T", new OracleParameter("T", title)));
             Assert.Equal("Please Enter Value for: Ticket Type Title", Save("TICKET_TYPE_T", child, fields("")));
             Assert.Equal("Record Saved Successfully", Save("TICKET_TYPE_T", child, fields(title)));
             Assert.Contains(List("api/Ticket/GetTicketType", new { o = "1" }), r => (string)r["TICKET_TYPE_TITLE"] == title);
@@ -109,6 +132,11 @@ namespace FenleRex.Tests
         {
             string type = Unique("ct type "), sub = Unique("ct sub "), policy = "CT" + new Random().Next(10000000, 99999999);
             const string product = "1, 13, 9811, 9811";
+            undo.Add(() =>
+            {
+                Db.Execute("delete from ticket_sub_type_t where org_id = 1 and ticket_sub_title = :S", new OracleParameter("S", sub));
+                Db.Execute("delete from ticket_type_t where org_id = 1 and ticket_type_title = :T", new OracleParameter("T", type));
+            });
             Assert.Equal("Record Saved Successfully", Save("TICKET_TYPE_T", "FenleRex.WelneLix.Services.DBServiceChildTicketType", new
             {
                 Columns = new[] { "ORG_ID", "TICKET_TYPE_ID", "TICKET_TYPE_TITLE" }, Values = new[] { "1", "", type },
@@ -130,15 +158,23 @@ namespace FenleRex.Tests
             Db.Execute("insert into il_doc_header_t (org_id, branch_id, main_product_code, sub_product_code, takaful_type, document_type, record_type, document_year, " +
                 "issue_count, endorsement_no, application_id, document_no, master_ref_no, doc_reference_no, doc_reference_key, comm_date, issue_date) values " +
                 "(1, 1, 9811, 9811, 'D', 'P', 'O', '2000', '1', '0', '13', :P, :M, :R, :K, date '2026-01-15', date '2026-01-15')", new OracleParameter("P", policy),
-                new OracleParameter("M", "ILP/" + policy + "/2000"), new OracleParameter("R", "ILP/" + policy + "/2000-1"), new OracleParameter("K", key));
-            Db.Execute("insert into glas_sub_product_setup_t (org_id, application_id, main_product_code, sub_product_code, description, active) select " + product + ", 'ct plan', 'Y' " +
-                "where not exists (select 1 from glas_sub_product_setup_t where org_id = 1 and main_product_code = 9811 and sub_product_code = 9811)");
-            Db.Execute("insert into glas_sub_prod_benefit_map_t (org_id, main_product_code, sub_product_code, mapping_type, benefit_code) select 1, 9811, 9811, 'B', 1 " +
-                "where not exists (select 1 from glas_sub_prod_benefit_map_t where org_id = 1 and main_product_code = 9811 and sub_product_code = 9811)");
+                new OracleParameter("M", "ILM/" + policy + "/2000"), new OracleParameter("R", "ILM/" + policy + "/2000-1"), new OracleParameter("K", key));
+            // the plan and its benefit, removed again when this test put them in
+            if (Db.Execute("insert into glas_sub_product_setup_t (org_id, application_id, main_product_code, sub_product_code, description, active) select " + product + ", 'ct plan', 'Y' " +
+                "where not exists (select 1 from glas_sub_product_setup_t where org_id = 1 and main_product_code = 9811 and sub_product_code = 9811)") == 1)
+                undo.Add(() => Db.Execute("delete from glas_sub_product_setup_t where org_id = 1 and main_product_code = 9811 and sub_product_code = 9811 and description = 'ct plan'"));
+            if (Db.Execute("insert into glas_sub_prod_benefit_map_t (org_id, main_product_code, sub_product_code, mapping_type, benefit_code) select 1, 9811, 9811, 'B', 1 " +
+                "where not exists (select 1 from glas_sub_prod_benefit_map_t where org_id = 1 and main_product_code = 9811 and sub_product_code = 9811)") == 1)
+                undo.Add(() => Db.Execute("delete from glas_sub_prod_benefit_map_t where org_id = 1 and main_product_code = 9811 and sub_product_code = 9811 and mapping_type = 'B' and benefit_code = 1"));
             try
             {
                 // the ticket names the policy as the ticket screen's policy list offers it
                 string docNo = (string)List("api/Ticket/GetPolicies", new { o = "1" }).Single(r => (string)r["DOC_REFERENCE_KEY"] == key)["POLICYNUMBER"];
+                undo.Add(() =>
+                {
+                    foreach (var t in new[] { "hcm_ticket_update_t", "ticket_t" })
+                        Db.Execute("delete from " + t + " where org_id = 1 and document_no = :D", new OracleParameter("D", docNo));
+                });
                 Assert.Equal("Record Saved Successfully", Save("TICKET_T", "FenleRex.WelneLix.Services.Ticket.DBServiceChildTicketing", new
                 {
                     Columns = new[] { "ORG_ID", "APPLICATION_ID", "TICKET_ID", "TICKET_TYPE", "TICKET_SUB_TYPE", "DOCUMENT_NO", "DOCUMENT_TYPE", "TICKET_DETAIL", "TICKET_STATUS", "TICKET_REF_NO" },
@@ -198,8 +234,15 @@ namespace FenleRex.Tests
         public void PolicyProvisionalReceiptsAreListed()
         {
             const int org = 9811;
-            string[] tables = { "provisional_receipt_header_t", "provisional_receipt_detail_t", "gl_bank_setup_t", "gl_bank_branch_setup_t", "gl_bank_account_t", "glas_client_setup_t" };
-            Action clean = () => { foreach (var t in tables) Db.Execute("delete from " + t + " where org_id = " + org); };
+            Action clean = () =>
+            {
+                foreach (var t in new[] { "provisional_receipt_detail_t", "provisional_receipt_header_t" })
+                    Db.Execute("delete from " + t + " where org_id = " + org + " and branch_id = 1 and receipt_no in (1, 2)");
+                Db.Execute("delete from glas_client_setup_t where org_id = " + org + " and client_code = 7");
+                Db.Execute("delete from gl_bank_account_t where org_id = " + org + " and bank_code = 1 and branch_code = '1' and account_code = 'A1'");
+                Db.Execute("delete from gl_bank_branch_setup_t where org_id = " + org + " and bank_code = '1' and branch_code = '1'");
+                Db.Execute("delete from gl_bank_setup_t where org_id = " + org + " and bank_code = 1");
+            };
             clean();
             try
             {
@@ -226,7 +269,11 @@ namespace FenleRex.Tests
             const string keys = "org_id, branch_id, main_product_code, sub_product_code, takaful_type, document_type, record_type, document_year, issue_count, endorsement_no, application_id, document_no, client_code";
             const string doc = "9812, 1, 1, 1, 'D', 'P', 'O', '1987', '1', '0', '13', 'CTSCR', '7'";
             string last = Unique("holder");
-            Action clean = () => { Db.Execute("delete from il_doc_header_t where org_id = 9812"); Db.Execute("delete from il_doc_client_t where org_id = 9812"); };
+            Action clean = () =>
+            {
+                foreach (var t in new[] { "il_doc_client_t", "il_doc_header_t" })
+                    Db.Execute("delete from " + t + " where org_id = 9812 and document_year = '1987' and document_no = 'CTSCR'");
+            };
             clean();
             try
             {

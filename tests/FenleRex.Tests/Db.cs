@@ -52,6 +52,26 @@ namespace FenleRex.Tests
             return name;
         }
 
+        /// <summary>
+        /// Removes a user that a test made (NewUser, NewMappedUser, or through a screen) by its name: its mappings, tokens,
+        /// menu and sign-in histories, password history, the mails sent to its test address name@example.com, and the user.
+        /// </summary>
+        public static void RemoveUser(string name)
+        {
+            var n = new OracleParameter("N", name);
+            string id = Scalar("select USERID from SM_USERS_T where USERNAME = :N", n);
+            if (id != null)
+                foreach (string table in new[] { "SM_EMAIL_TOKENS_T", "SM_USER_ROLE_MAPPING_T", "SM_USER_PRIMARY_ROLE_MAPPING_T", "SM_APPLICATION_USER_MAPPING_T",
+                    "SM_APP_USER_MENU_EXCEPTIONS_T", "SM_USER_MENU_ACCESS_HIST_T" })
+                    Execute("delete from " + table + " where USERID = :I", new OracleParameter("I", Convert.ToInt32(id)));
+            foreach (string table in new[] { "SM_USER_ORG_MAPPING_T", "SM_USER_BRANCH_MAPPING_T" })
+                Execute("delete from " + table + " where USERID = :N", new OracleParameter("N", name));
+            foreach (string table in new[] { "EMAIL_MESSAGES_T", "EMAIL" })
+                Execute("delete from " + table + " where TOEMAIL = :E", new OracleParameter("E", name + "@example.com"));
+            foreach (string table in new[] { "SM_USER_LOGIN_HIST_T", "SM_USER_PASS_CHANGE_HIST_T", "SM_USERS_T" })
+                Execute("delete from " + table + " where USERNAME = :N", new OracleParameter("N", name));
+        }
+
         public static void Set(string user, string assignment)
         {
             DB.ExecuteDML("update SM_USERS_T set " + assignment + " where USERNAME = :NAME", new[] { new OracleParameter("NAME", user) });

@@ -54,7 +54,8 @@ namespace FenleRex.Tests
             }
             finally
             {
-                Db.Execute("delete from LEAVE_REQUEST_T where ORG_ID = 1 and EMPLOYEE_ID like :TAG", new OracleParameter("TAG", tag + "%"));
+                foreach (string row in new[] { "1", "2", "3" })
+                    Db.Execute("delete from LEAVE_REQUEST_T where ORG_ID = 1 and EMPLOYEE_ID = :ID", new OracleParameter("ID", tag + row));
             }
         }
     }

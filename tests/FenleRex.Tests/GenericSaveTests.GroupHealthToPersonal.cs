@@ -143,16 +143,16 @@ namespace FenleRex.Tests
                     }));
 
                     // The approval settles the whole 1,000 (settlement 1, system generated): a further settlement is refused.
-                    Assert.Equal("1000", Value("TK_CLAIM_SETTLEMENT_T", "SETTLEMENT_AMOUNT", "CLAIM_NO", claim, "CLAIM_YEAR", year, "SETTLEMENT_ID", 1));
+                    Assert.Equal("1000", Value("TK_CLAIM_SETTLEMENT_T", "SETTLEMENT_AMOUNT", "SUB_PRODUCT_CODE", 1301, "CLAIM_NO", claim, "CLAIM_YEAR", year, "SETTLEMENT_ID", 1));
                     Assert.Equal("Settlement Amount or Sum of All Settlement Amounts must be less than approved assessment Amount", Save(http,
                         "DBServiceChildILClaimSettlement", "TK_CLAIM_SETTLEMENT_T", null, row(settlement, "600", "")));
                     Assert.Equal("Record Updated Successfully", Update(http, "DBServiceChildILClaimSettlement", "TK_CLAIM_SETTLEMENT_T",
                         "where SETTLEMENT_ID=1 and CLAIM_NO=" + claim + " and CLAIM_YEAR=" + year, null, row(1, "400", "P")));
-                    Assert.Equal("400", Value("TK_CLAIM_SETTLEMENT_T", "SETTLEMENT_AMOUNT", "CLAIM_NO", claim, "CLAIM_YEAR", year, "SETTLEMENT_ID", 1));
+                    Assert.Equal("400", Value("TK_CLAIM_SETTLEMENT_T", "SETTLEMENT_AMOUNT", "SUB_PRODUCT_CODE", 1301, "CLAIM_NO", claim, "CLAIM_YEAR", year, "SETTLEMENT_ID", 1));
                     // AfterUpdate: a posted settlement marks the claim's intimation settled (A).
-                    Assert.Equal("A", Value("TK_CLAIM_INTIMATION_T", "CLAIM_STATUS", "CLAIM_NO", claim, "CLAIM_YEAR", year));
+                    Assert.Equal("A", Value("TK_CLAIM_INTIMATION_T", "CLAIM_STATUS", "SUB_PRODUCT_CODE", 1301, "CLAIM_NO", claim, "CLAIM_YEAR", year));
                     Assert.Equal("Record Saved Successfully", Save(http, "DBServiceChildILClaimSettlement", "TK_CLAIM_SETTLEMENT_T", null, row(settlement, "600", "")));
-                    Assert.Equal("600", Value("TK_CLAIM_SETTLEMENT_T", "SETTLEMENT_AMOUNT", "CLAIM_NO", claim, "CLAIM_YEAR", year, "SETTLEMENT_ID", settlement));
+                    Assert.Equal("600", Value("TK_CLAIM_SETTLEMENT_T", "SETTLEMENT_AMOUNT", "SUB_PRODUCT_CODE", 1301, "CLAIM_NO", claim, "CLAIM_YEAR", year, "SETTLEMENT_ID", settlement));
                 }
                 finally
                 {

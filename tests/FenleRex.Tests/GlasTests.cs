@@ -14,9 +14,10 @@ namespace FenleRex.Tests
     /// <summary>
     /// Group life (issue 12, helper "glas"): the GLAS controllers' jobs over HTTP signed in with the admin's bearer
     /// token, each on a group life document the test enters itself through the document entry's save (a client and a
-    /// sub product of its own), with benefit and member rows where the job needs them.
+    /// sub product of its own), with benefit and member rows where the job needs them. Dispose deletes every row the
+    /// test made or its jobs wrote, by the keys the test generated.
     /// </summary>
-    public class GlasTests
+    public class GlasTests : IDisposable
     {
         const string App = "11";
         static readonly string[] KeyCols = { "ORG_ID", "BRANCH_ID", "PRODUCT_CODE", "SUB_PRODUCT_CODE", "TAKAFUL_TYPE", "DOCUMENT_TYPE",
@@ -43,6 +44,20 @@ namespace FenleRex.Tests
                 return new Dictionary<string, string> { { "p1", "1" }, { "p2", "1" }, { "p3", "11" }, { "p12", Sub }, { "p4", "G" }, { "p5", Type }, { "p6", No },
                     { "p7", "O" }, { "p8", Year }, { "p9", Endorsement }, { "p10", App }, { "p11", Issue } };
             }
+        }
+
+        readonly List<Action> undo = new List<Action>();
+
+        /// <summary>Deletes the rows the test made, by their exact key, the last made first.</summary>
+        public void Dispose()
+        {
+            for (int i = undo.Count - 1; i >= 0; i--) undo[i]();
+        }
+
+        /// <summary>Runs the delete, with the values (keys the test made) as :V and :W, when the test ends.</summary>
+        void AtEnd(string delete, object value, object value2 = null)
+        {
+            undo.Add(() => Db.Execute(delete, value2 == null ? new[] { new OracleParameter("V", value) } : new[] { new OracleParameter("V", value), new OracleParameter("W", value2) }));
         }
 
         // ---- helpers ----
@@ -77,10 +92,20 @@ namespace FenleRex.Tests
         /// Enters a group life document of the given type through the document entry's save (the generic secure save with the
         /// document's child class), for a client and sub product of its own; with cover, it gets a basic benefit at 2.5 per
         /// thousand (through the generic secure save with the benefit's child class) and one member of sum insured 500,000.
+        /// When the test ends, the client, the sub product and every document row of the sub product are deleted (this year's
+        /// periods, which other tests open too, stay).
         /// </summary>
-        static Doc NewDoc(HttpClient http, string type, bool cover)
+        Doc NewDoc(HttpClient http, string type, bool cover)
         {
             string year = DateTime.Today.Year.ToString(), client = Digits(8), sub = "8" + Digits(5);
+            AtEnd("delete from glas_client_setup_t where org_id = 1 and client_code = :V", client);
+            AtEnd("delete from glas_sub_product_setup_t where org_id = 1 and main_product_code = 11 and sub_product_code = :V", sub);
+            AtEnd("delete from glas_sub_prod_benefit_map_t where org_id = 1 and main_product_code = 11 and sub_product_code = :V", sub);
+            foreach (string table in new[] { "tk_doc_header_t", "glas_doc_benefit_t", "glas_doc_insured_items_t", "glas_doc_insured_benefit_t", "glas_doc_insured_benefit_uw_t",
+                "glas_doc_installments_t", "glas_doc_item_installments_t", "glas_doc_item_benefit_instmt_t", "glas_doc_item_branch_instmt_t", "glas_doc_med_dtl_t",
+                "glas_doc_med_dtl_chld_t", "glas_doc_commission_cycle_t", "ghas_doc_plans_t", "ghas_doc_benefit_t", "ghas_doc_ben_age_limit_t", "ghas_benefit_contribution_t",
+                "tk_run_calculation_logs_t" })
+                AtEnd("delete from " + table + " where org_id = 1 and product_code = '11' and sub_product_code = :V", sub);
             Host.Post(http, "api/GLASPeriods/GenerateGLASPeriods", new { ORG_ID = "1", BRANCH_ID = "1", APPLICATION_ID = App, FISCAL_YEAR = year, FROM_DATE = "01-Jan-" + year });
             Db.Execute("update tk_period_setup_t set undwt_status = 'O', claim_status = 'O' where org_id = 1 and branch_id = 1 and application_id = 11 and fiscal_year = :Y",
                 new OracleParameter("Y", year));
@@ -187,33 +212,22 @@ namespace FenleRex.Tests
 
         /// <summary>
         /// The calculation process answers at once and hands the document to the integration service (stubs/IntegrationService),
-        /// which runs the group life calculation and logs the run: the member's benefit then shows 1,250 (500,000 at 2.5 per thousand);
-        /// the document's rows, its sub product and its client are deleted again.
+        /// which runs the group life calculation and logs the run: the member's benefit then shows 1,250 (500,000 at 2.5 per thousand).
         /// </summary>
         [Fact]
         public void Calculation_process_calculates_the_members_contribution_and_logs_its_run()
         {
             var http = Host.BearerClient();
             var p = NewDoc(http, "P", true);
-            try
-            {
-                Assert.Equal("Calculation Process Executed Successfully", Host.Message(Host.Post(http, "api/DocumentEntry/RunCalculationProcess",
-                    new { Org = 1, ApplicationId = 11, BranchId = 1, RefNo = p.Ref, Issue_Count = p.Issue })));
-                string status = null;
-                for (int i = 0; i < 120 && status == null; i++, System.Threading.Thread.Sleep(1000))
-                    status = Db.Scalar("select status_message from tk_run_calculation_logs_t where sub_product_code = :S and process_end_date is not null", new OracleParameter("S", p.Sub));
-                Assert.Equal("success", status);
-                var member = p.Params();
-                member["p13"] = "1";
-                Assert.Equal(1250m, (decimal)Rows(Host.Post(http, "api/DocumentEntry/GetDocInsuredBenefits", member)).Single()["GROSS_CONTRIBUTION"]);
-            }
-            finally
-            {
-                foreach (string table in new[] { "tk_doc_header_t", "glas_doc_benefit_t", "glas_doc_insured_items_t", "glas_doc_insured_benefit_t", "glas_doc_installments_t",
-                    "glas_doc_item_installments_t", "glas_doc_item_benefit_instmt_t", "glas_doc_item_branch_instmt_t", "tk_run_calculation_logs_t", "glas_sub_prod_benefit_map_t", "glas_sub_product_setup_t" })
-                    Db.Execute("delete from " + table + " where org_id = 1 and sub_product_code = :S", new OracleParameter("S", p.Sub));
-                Db.Execute("delete from glas_client_setup_t where org_id = 1 and client_code = :C", new OracleParameter("C", p.Client));
-            }
+            Assert.Equal("Calculation Process Executed Successfully", Host.Message(Host.Post(http, "api/DocumentEntry/RunCalculationProcess",
+                new { Org = 1, ApplicationId = 11, BranchId = 1, RefNo = p.Ref, Issue_Count = p.Issue })));
+            string status = null;
+            for (int i = 0; i < 120 && status == null; i++, System.Threading.Thread.Sleep(1000))
+                status = Db.Scalar("select status_message from tk_run_calculation_logs_t where sub_product_code = :S and process_end_date is not null", new OracleParameter("S", p.Sub));
+            Assert.Equal("success", status);
+            var member = p.Params();
+            member["p13"] = "1";
+            Assert.Equal(1250m, (decimal)Rows(Host.Post(http, "api/DocumentEntry/GetDocInsuredBenefits", member)).Single()["GROSS_CONTRIBUTION"]);
         }
 
         /// <summary>A quotation is copied and revised: each gives a new reference number with the document's rows.</summary>
@@ -390,6 +404,10 @@ namespace FenleRex.Tests
             var d = NewDoc(http, "P", false);
             int cycle = int.Parse(Digits(7)), batch = int.Parse(Digits(7));
             string agent = Digits(9);
+            AtEnd("delete from am_agent_t where org_id = 1 and agent_id = :V", agent);
+            AtEnd("delete from comm_cycle_proc_hold_history_t where org_id = 1 and commission_cycle_id = :V", cycle);
+            AtEnd("delete from comm_cycle_header_t where org_id = 1 and batch_no = :V", batch);
+            AtEnd("delete from comm_cycle_detail_t where org_id = 1 and batch_no = :V and commission_cycle_id = :W", batch, cycle);
             Db.Execute("insert into am_agent_t (org_id, agent_id, agent_name) values (1, :A, :N)", new OracleParameter("A", agent), new OracleParameter("N", "Agent " + agent));
             Db.Execute("insert into glas_doc_commission_cycle_t (" + d.InsertCols + ", commission_cycle_id, serial_no, installment_no, gdh_doc_reference_no, agent_code, " +
                 "commission_amount, gross_contribution, contribution_received) values (" + d.InsertVals + ", :C, :C2, 1, :R, :A, 125, 1250, 1250)",
@@ -425,6 +443,7 @@ namespace FenleRex.Tests
         {
             var http = Host.BearerClient();
             string sett = Digits(8);
+            AtEnd("delete from tk_doc_settlement_hd_t where org_id = 1 and branch_id = 1 and sett_no = :V", sett);
             Db.Execute("insert into tk_doc_settlement_hd_t (org_id, branch_id, sett_no, sett_date, sett_amount, sett_remarks, lock_flag, post_flag) " +
                 "values (1, 1, :N, current_date, 500, 'Group settlement', 'Y', 'N')", new OracleParameter("N", sett));
             var key = new { ORG_ID = 1, BRANCH_ID = 1, SETT_NO = sett };
@@ -447,6 +466,7 @@ namespace FenleRex.Tests
             var http = Host.BearerClient();
             var d = NewDoc(http, "P", false);
             string id = Digits(8);
+            AtEnd("delete from tk_money_transfer_header_t where org_id = 1 and branch_id = 1 and money_transfer_id = :V", id);
             Db.Execute("insert into tk_money_transfer_header_t (org_id, branch_id, money_transfer_id, transfer_to_doc_no, transfer_to_amount, money_transfer_desc, transfer_date) " +
                 "values (1, 1, :I, :D, 100, 'Transfer to group policy', current_date)", new OracleParameter("I", id), new OracleParameter("D", d.Master));
             var head = Rows(Host.Post(http, "api/GLMoneyTransfer/GetSavedHeader", new { o = "1", p1 = "1", p2 = id })).Single();
@@ -469,6 +489,7 @@ namespace FenleRex.Tests
             var http = Host.BearerClient();
             string year = (2200 + new Random().Next(0, 700)).ToString();
             var setup = new { ORG_ID = "1", BRANCH_ID = "1", APPLICATION_ID = App, FISCAL_YEAR = year, FROM_DATE = "01-Jan-" + year };
+            AtEnd("delete from tk_period_setup_t where org_id = 1 and branch_id = 1 and application_id = 11 and fiscal_year = :V", year);
             Host.Post(http, "api/GLASPeriods/DeletePeriods", setup);
             Assert.Equal("Periods for fiscal year generated", Host.Message(Host.Post(http, "api/GLASPeriods/GenerateGLASPeriods", setup)));
             Assert.Equal("Periods already generated for that fiscal year", Host.Message(Host.Post(http, "api/GLASPeriods/GenerateGLASPeriods", setup)));
@@ -486,6 +507,8 @@ namespace FenleRex.Tests
             var http = Host.BearerClient();
             int benefit = 100000 + int.Parse(Digits(5)), occupation = 100000 + int.Parse(Digits(5));
             string name = "Benefit " + benefit;
+            AtEnd("delete from glas_benefit_setup_t where org_id = 1 and application_id = '11' and benefit_code = :V", benefit);
+            AtEnd("delete from il_oc_benefit_mapping_t where org_id = 1 and application_id = '11' and occupation_code = :V and benefit_code = :W", occupation, benefit);
             Db.Execute("insert into glas_benefit_setup_t (org_id, application_id, benefit_code, benefit_desc) values (1, '11', :B, :N)",
                 new OracleParameter("B", benefit), new OracleParameter("N", name));
             Db.Execute("insert into il_oc_benefit_mapping_t (org_id, application_id, occupation_code, benefit_code, serial_no, loading_rate, effective_start_date) " +
@@ -517,6 +540,8 @@ namespace FenleRex.Tests
             string keys = "org_id, branch_id, application_id, main_product_code, sub_product_code, takaful_type, document_type, document_no, record_type, document_year, issue_count, endorsement_no, client_code";
             // year 2000: the text document number stays out of the year whose numbers the individual life code takes as max + 1
             string vals = "1, 1, '13', 77, 77, 'I', 'P', :D, 'O', '2000', 1, 0, 1";
+            foreach (string table in new[] { "il_doc_header_t", "il_doc_client_t" })
+                AtEnd("delete from " + table + " where org_id = 1 and application_id = '13' and main_product_code = 77 and sub_product_code = 77 and document_no = :V and document_year = '2000'", doc);
             Db.Execute("insert into il_doc_header_t (" + keys + ", cnic_no, doc_reference_no, issue_date, comm_date, policy_term) values (" + vals + ", :C, :D2, current_date, date '2026-01-01', 10)",
                 new OracleParameter("D", doc), new OracleParameter("C", cnic), new OracleParameter("D2", doc));
             Db.Execute("insert into il_doc_client_t (" + keys + ", entry_type, cnic_no, first_name, last_name) values (" + vals + ", 'CL', :C, 'Amina', 'Raza')",

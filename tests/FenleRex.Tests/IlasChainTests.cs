@@ -157,6 +157,17 @@ namespace FenleRex.Tests
         /// <summary>Deletes a chain's rows: every table's rows of its document number on plan 1301, its receipt and voucher, client and illustration (and its riders).</summary>
         internal static void Clean(string docNo, string client, string cnic, int receipt)
         {
+            // a proposal that the test didn't get to read from its list: found by the test's CNIC
+            if (docNo == null)
+            {
+                var made = Db.Query("select document_no, client_code from il_doc_header_t where cnic_no = :C and sub_product_code = 1301 and document_type = 'Q'", P("C", cnic));
+                if (made.Rows.Count > 0) { docNo = made.Rows[0][0].ToString(); client = made.Rows[0][1].ToString(); }
+            }
+            // the questionnaire's answers of its proposal and policy, by their checklist keys (the document's keys and "-MEMBER")
+            if (docNo != null)
+                Db.Execute("delete from checklist_answers_t where org_id = 1 and checklist_key in (select org_id || ',' || branch_id || ',' || main_product_code || ',' || " +
+                    "takaful_type || ',' || document_type || ',' || document_no || ',' || record_type || ',' || document_year || ',' || issue_count || ',' || endorsement_no || " +
+                    "',' || application_id || ',' || sub_product_code || '-MEMBER' from il_doc_header_t where document_no = :N and sub_product_code = 1301)", P("N", docNo));
             if (docNo != null)
                 using (var c = new Npgsql.NpgsqlConnection("Host=127.0.0.1;Port=5432;Database=welnelix;Username=welnelix;Password=welnelix"))
                 {
@@ -166,8 +177,7 @@ namespace FenleRex.Tests
                                      AND s.column_name = 'sub_product_code') sub
                                  FROM information_schema.columns c JOIN information_schema.tables b ON b.table_schema = c.table_schema AND b.table_name = c.table_name
                                  AND b.table_type = 'BASE TABLE' WHERE c.column_name = 'document_no' AND c.table_schema = 'public' AND c.data_type LIKE 'char%' LOOP
-                            IF r.sub THEN EXECUTE format('DELETE FROM public.%I WHERE document_no = %L AND sub_product_code::text = %L', r.t, '" + docNo + @"', '1301');
-                            ELSE EXECUTE format('DELETE FROM public.%I WHERE document_no = %L', r.t, '" + docNo + @"'); END IF;
+                            IF r.sub THEN EXECUTE format('DELETE FROM public.%I WHERE document_no = %L AND sub_product_code::text = %L', r.t, '" + docNo + @"', '1301'); END IF;
                         END LOOP; END $$", c).ExecuteNonQuery();
                 }
             foreach (string refNo in new[] { "PR-IL-" + receipt, "ST-IL-" + receipt, "IL-COMM-" + receipt })
@@ -185,11 +195,6 @@ namespace FenleRex.Tests
                     Db.Execute("delete from " + t + " where org_id = 1 and client_code::text = :C", P("C", client));
             if (client != null)
                 Db.Execute("delete from entity_address_t where org_id = 1 and entity_type = 'CLT' and entity_code::text = :C", P("C", client));
-            if (docNo != null)
-            {
-                Db.Execute("delete from checklist_answers_t where checklist_key like :K", P("K", "%," + docNo + ",%-MEMBER"));
-                Db.Execute("delete from gl_subledger_accounts where org_id = 1 and sl_code like :S", P("S", "IL%-" + docNo));
-            }
             Db.Execute("delete from tk_ill_pos_riders where org_id = 1 and sub_product_code = 1301 and (document_no, document_year) in " +
                 "(select document_no, document_year from tk_illustrationhd_pos where cnic_no = :C)", P("C", cnic));
             Db.Execute("delete from tk_illustrationhd_pos where cnic_no = :C", P("C", cnic));
@@ -293,7 +298,7 @@ namespace FenleRex.Tests
                 Assert.Equal("9|admin", header("Q", "undwt_status || '|' || proposal_approved_by"));
 
                 // the policy issued from it and posted: the settlement screen lists it among the posted policies
-                string policyRef = "ILP/" + docNo + "/" + key[7] + "-1";
+                string policyRef = "ILM/" + docNo + "/" + key[7] + "-1";
                 Assert.Equal("\"New Ref. No. " + policyRef + " Created Successfully\"", Post("api/ProposalEntry/ConvertToPolicy", UwBody(refNo, key, "Q", 1)));
                 string[] policyKey = (string[])key.Clone();
                 policyKey[5] = "P";

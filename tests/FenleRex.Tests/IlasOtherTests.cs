@@ -132,6 +132,8 @@ namespace FenleRex.Tests
             public ChainPolicy()
             {
                 string today = DateTime.Now.ToString("dd/MM/yyyy");
+                try
+                {
                 var ill = JObject.Parse(Send("api/Illustration/SaveIllustrationHeader", new { OrgId = 1, BranchId = 1, ApplicationId = "13", MainProductCode = 13,
                     SubProductCode = 1301, Name1 = Name, LastName1 = "Tester", CNICNo = Cnic, DOB = "01/01/1990", Age1 = 36, Gender1 = "M", MobileNo = "03001234567",
                     PolicyTerm = 10, PaymentTerm = 10, PaymentMode = "A", BasicContributionModal = 50000, BasicContributionAnnual = 50000, TotalContributionModal = 50000,
@@ -145,8 +147,6 @@ namespace FenleRex.Tests
                 DocNo = (string)q["DOCUMENT_NO"];
                 Client = (string)q["CLIENT_CODE"];
                 Key = ((string)q["DOC_REFERENCE_KEY"]).Split(',');
-                try
-                {
                 const string cols = "org_id, branch_id, main_product_code, sub_product_code, takaful_type, document_type, record_type, document_year, issue_count, endorsement_no, application_id, document_no, client_code";
                 const string vals = ":K0, :K1, :K2, :K3, :K4, :K5, :K6, :K7, :K8, :K9, :K10, :K11, :CC";
                 Func<OracleParameter[]> ps = () => Key.Select((v, i) => P("K" + i, v)).Concat(new[] { P("CC", Client) }).ToArray();
@@ -174,7 +174,7 @@ namespace FenleRex.Tests
                 Assert.Equal("\"Record Clear Sucessfully\"", Send("api/ProvisionalReceiptIL/ClearReceipt", pr));
                 Assert.Equal("\"Status Updated Successfully\"", Send("api/UnderwritingEntry/UpdateDecision", UwBody(qRef, Key)));
                 Assert.Equal("\"Proposal Approved Successfully\"", Send("api/UnderwritingEntry/ApproveProposal", UwBody(qRef, Key)));
-                RefNo = "ILP/" + DocNo + "/" + Key[7] + "-1";
+                RefNo = "ILM/" + DocNo + "/" + Key[7] + "-1";
                 Assert.Equal("\"New Ref. No. " + RefNo + " Created Successfully\"", Send("api/ProposalEntry/ConvertToPolicy", UwBody(qRef, Key)));
                 Key[5] = "P";
                 Assert.StartsWith("{\"message\":\"\",\"data\":{\"Installments\":[{", Send("api/ProposalEntry/PostPolicy", DocBody(RefNo, Key)));
@@ -341,6 +341,8 @@ namespace FenleRex.Tests
             int id = Convert.ToInt32(Post("api/CommissionUnitProcess/SaveHeader", new { ORG_ID = 1, BRANCH_ID = 1, PROCESS_DATE = "14-12-2026 10:30 A.M.",
                 DOC_REFERENCE_NO = pol.RefNo, DOC_REFERENCE_NO_KEY = pol.Key }));
             Assert.True(id > 0);
+            foreach (string table in new[] { "IL_COMM_UNIT_PROCESS_DTL_T", "IL_COMM_UNIT_PROCESS_HD_T" })
+                undo.Add(() => Db.Execute("delete from " + table + " where ORG_ID = 1 and BRANCH_ID = 1 and PROCESS_ID = :ID", P("ID", id)));
             Assert.Equal(pol.RefNo, (string)Assert.Single(List("api/CommissionUnitProcess/GetSavedHeader", new { o = "1", p1 = "1", p2 = id.ToString() }))["DOC_REFERENCE_NO"]);
             Assert.Contains("Record Save Successfully", Post("api/CommissionUnitProcess/SaveDetail", new { ORG_ID = 1, BRANCH_ID = 1, PROCESS_ID = id,
                 Details = new[] { new { ORG_ID = 1, BRANCH_ID = 1, PROCESS_ID = id, ADVICE_NO = "77", ADVICE_TYPE = "CR", FISCAL_YEAR = "2026", DETAIL_SR_NO = 1,
@@ -423,6 +425,8 @@ namespace FenleRex.Tests
             string today = DateTime.Today.ToString("dd/MM/yyyy");
             Assert.Contains("Record Saved Successfully", Post("api/BulkPMDPosting/SaveProcessHeader", new { o = "1", p1 = today, p2 = today, p3 = today }));
             int id = (int)Assert.Single(List("api/BulkPMDPosting/GetProcessId", new { o = "1" }))["PROCESS_ID"];
+            foreach (string table in new[] { "IL_DOC_BLK_PSTNG_DTL_LOG_T", "IL_DOC_BULK_POSTING_HD_T" })
+                undo.Add(() => Db.Execute("delete from " + table + " where ORG_ID = 1 and PROCESS_ID = :ID", P("ID", id)));
             Assert.Contains(List("api/BulkPMDPosting/GetUnpostedPolicies", new { o = "1", p4 = id }), r => (string)r["DOC_REFERENCE_KEY"] == pol.Key);
             Assert.Contains("From Date must be Less than or equal to To Date",
                 Post("api/BulkPMDPosting/SaveProcessHeader", new { o = "1", p1 = DateTime.Today.AddDays(1).ToString("dd/MM/yyyy"), p2 = today, p3 = today }));
@@ -433,6 +437,7 @@ namespace FenleRex.Tests
         {
             string remark = "Bulk PR " + Unique();
             int id = Convert.ToInt32(Post("api/BulkPR/SaveHeader", new { OrgId = 1, ProcessRemarks = remark }));
+            undo.Add(() => Db.Execute("delete from BULK_PR_HD_T where ORG_ID = 1 and BULK_PR_ID = :ID and REMARKS = :R", P("ID", id), P("R", remark)));
             Assert.Equal(remark, (string)Assert.Single(List("api/BulkPR/GetHeaderRecord", new { o = "1", p1 = id.ToString() }))["REMARKS"]);
         }
 
@@ -449,6 +454,7 @@ namespace FenleRex.Tests
         {
             string remark = "Bulk POS " + Unique();
             int id = Convert.ToInt32(Post("api/BulkPos/SaveHeader", new { OrgId = 1, MainProductCode = 13, SubProductCode = 1301, ProcessRemarks = remark }));
+            undo.Add(() => Db.Execute("delete from BULK_POSHD_T where ORG_ID = 1 and BULK_POS_ID = :ID and REMARKS = :R", P("ID", id), P("R", remark)));
             Assert.Equal(remark, (string)Assert.Single(List("api/BulkPos/GetHeaderRecord", new { o = "1", p1 = id.ToString() }))["REMARKS"]);
             // a detail row as the batch's upload leaves it
             string master = "ILM-" + Unique();

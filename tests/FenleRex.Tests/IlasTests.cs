@@ -210,12 +210,15 @@ namespace FenleRex.Tests
             }
             finally
             {
-                if (proposal != null)
+                // the proposal by the test's CNIC (also when the test stopped before reading it from the list)
+                var made = Db.Query("select document_no, client_code from il_doc_header_t where cnic_no = :C and sub_product_code = 1301 and document_type = 'Q'",
+                    new OracleParameter("C", cnic));
+                if (made.Rows.Count > 0)
                 {
-                    var n = new OracleParameter("N", (string)proposal["DOCUMENT_NO"]);
+                    var n = new OracleParameter("N", made.Rows[0][0].ToString());
                     foreach (string t in new[] { "il_doc_header_t", "il_doc_client_t", "il_doc_client_pers_info_t", "il_doc_contact_t", "tk_ill_doc_riders", "tk_ill_doc_loading" })
                         Db.Execute("delete from " + t + " where main_product_code::text = '13' and document_type = 'Q' and document_no = :N", n);
-                    var c = new OracleParameter("C", (string)proposal["CLIENT_CODE"]);
+                    var c = new OracleParameter("C", made.Rows[0][1].ToString());
                     foreach (string t in new[] { "glas_client_setup_t", "glas_client_pers_info_t", "glas_client_records_header_t" })
                         Db.Execute("delete from " + t + " where org_id = 1 and client_code::text = :C", c);
                 }

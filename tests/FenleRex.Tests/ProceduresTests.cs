@@ -11,6 +11,7 @@ using FenleRex.DordaTia.Utils;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using OfficeOpenXml;
+using Oracle.ManagedDataAccess.Client;
 using Xunit;
 
 namespace FenleRex.Tests
@@ -120,8 +121,9 @@ namespace FenleRex.Tests
             }
             finally
             {
-                Sql("delete from currency_setup_t where currency_name = '" + tag + "'", "delete from mortality_rate where created_by = '" + tag + "'",
-                    "delete from pf_valueset_values_t where value_desc like '" + tag + "%'", "delete from pf_valuesets_t where valueset_desc like '" + tag + "%'");
+                Sql("delete from currency_setup_t where currency_name = '" + tag + "'", "delete from mortality_rate where created_by = '" + tag + "'");
+                Db.Execute("delete from pf_valueset_values_t where value_desc in (:A, :B)", new OracleParameter("A", tag), new OracleParameter("B", tag + "b"));
+                Db.Execute("delete from pf_valuesets_t where valueset_desc in (:A, :B)", new OracleParameter("A", tag), new OracleParameter("B", tag + "b"));
                 DeleteOrg(9857);
             }
         }
@@ -300,7 +302,7 @@ namespace FenleRex.Tests
                 Assert.Equal("01|0910|1730|500|10|0|30|N|1;02|||||||Y|0;03|0855||0|0||0|N|1", Rows("select to_char(week_date, 'DD'), timein, timeout, total_emp_time, late_arrival_minutes, " +
                     "early_departure_minutes, ot_minutes, absent_flag, day_count from hr_employee_attendance_t where org_id = " + org + " and week_date < date '" + year + "-12-04' order by week_date"));
             }
-            finally { DeleteOrg(org); Sql("delete from audit_logs_t where tablename = 'Employee' and sql_query like '%values (''" + org + "'',%'"); }
+            finally { DeleteOrg(org); }
         }
 
         [Fact]

@@ -477,7 +477,7 @@ namespace FenleRex.Tests
         [Fact]
         public void AdntPssShowsTheProposalsRider()
         {
-            string cnic = tag + "-CNIC", docNo = null, client = null;
+            string cnic = tag + "-CNIC", docNo = null, docYear = null, client = null;
             using (var api = Host.BearerClient())
                 try
                 {
@@ -496,6 +496,7 @@ namespace FenleRex.Tests
                             "\"RiderNetContributionModal\":321,\"RiderTerm\":10,\"PaymentTerm\":10,\"Chargable\":true}]" }));
                     var proposal = JObject.Parse(Host.Post(api, "api/Illustration/ConvertToProposal", new { ParamsPost = keys }));
                     docNo = (string)proposal["DocNo"];
+                    docYear = (string)proposal["Year"];
                     client = (string)proposal["ClientCode"];
                     string html = Report("Reports/ADNTPSS/ADNTPSS.aspx", true, "ReferenceKey", "1,1,13,1301," + (string)proposal["InsuType"] + ",Q,O," + (string)proposal["Year"] + ",1,0,13," + docNo,
                         "IllustrationRefNo", "1,1,13,1301," + year + ",1,13," + illNo);
@@ -518,7 +519,8 @@ namespace FenleRex.Tests
                 }
                 finally
                 {
-                    // the proposal's rows in every table that keys on its document number (plan 1301), its client and the illustration
+                    // the proposal's rows in every table that keys on its document (organisation 1, plan 1301, type Q, its year and number), its client
+                    // and the illustration
                     if (docNo != null)
                         using (var c = new Npgsql.NpgsqlConnection("Host=127.0.0.1;Port=5432;Database=welnelix;Username=welnelix;Password=welnelix"))
                         {
@@ -527,8 +529,10 @@ namespace FenleRex.Tests
                                 FOR r IN SELECT c.table_name t FROM information_schema.columns c JOIN information_schema.columns s ON s.table_schema = c.table_schema
                                          AND s.table_name = c.table_name AND s.column_name = 'sub_product_code' JOIN information_schema.tables b ON b.table_schema = c.table_schema
                                          AND b.table_name = c.table_name AND b.table_type = 'BASE TABLE' WHERE c.column_name = 'document_no' AND c.table_schema = 'public'
-                                         AND c.data_type LIKE 'char%' LOOP
-                                    EXECUTE format('DELETE FROM public.%I WHERE document_no = %L AND sub_product_code::text = %L', r.t, '" + docNo + @"', '1301');
+                                         AND c.data_type LIKE 'char%' AND c.table_name IN (SELECT k.table_name FROM information_schema.columns k WHERE k.table_schema = 'public'
+                                         AND k.column_name IN ('org_id', 'document_type', 'document_year') GROUP BY k.table_name HAVING count(*) = 3) LOOP
+                                    EXECUTE format('DELETE FROM public.%I WHERE org_id::text = %L AND sub_product_code::text = %L AND document_type = %L
+                                        AND document_year = %L AND document_no = %L', r.t, '1', '1301', 'Q', '" + docYear + @"', '" + docNo + @"');
                                 END LOOP; END $$", c).ExecuteNonQuery();
                         }
                     if (client != null)

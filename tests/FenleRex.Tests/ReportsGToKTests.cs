@@ -54,7 +54,7 @@ namespace FenleRex.Tests
             foreach (string table in new[] { "IL_DOC_ADDRESS_T", "IL_DOC_INSTALLMENTS_ALLOC_T", "IL_DOC_ALLOCATIONDTL_T", "GHAS_DOC_PLANS_T", "GHAS_DOC_SUB_BENEFIT_MAP_T" })
                 Db.Execute("delete from " + table + " where DOCUMENT_NO like :T", t());
             Db.Execute("delete from IL_PR_DETAIL_T where GDH_DOC_REFERENCE_NO like :T", t());
-            Db.Execute("delete from IL_DOC_SETTLEMENT_HD_T where PMD_REF_NO_KEY like :T", new OracleParameter("T", "%," + tag + "%"));
+            Db.Execute("delete from IL_DOC_SETTLEMENT_HD_T where PMD_REF_NO_KEY in (:A, :B)", new OracleParameter("A", IlKey(1)), new OracleParameter("B", IlKey(2)));
             Db.Execute("delete from IL_SETTLEMENT_TYPE_SETUP_T where TYPE_DESCRIPTION like :T", t());
             Db.Execute("delete from TK_ILLUSTRATIONHD_POS where DOC_REFERENCE_NO like :T", t());
             Db.Execute("delete from AM_PARTNER_T where PARTNER_NAME like :T", t());

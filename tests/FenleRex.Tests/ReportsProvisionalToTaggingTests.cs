@@ -37,7 +37,7 @@ namespace FenleRex.Tests
                 "delete from IL_DOC_INSTALLMENTS_ALLOC_T where DOCUMENT_NO like " + t,
                 "delete from IL_DOC_ALLOC_DTL_REINS_T where DOCUMENT_NO like " + t,
                 "delete from IL_ALLOC_TRANS_TYPE_T where TYPE_DESC like " + t,
-                "delete from IL_DOC_SETTLEMENT_HD_T where PMD_REF_NO_KEY like '%" + tag + "'",
+                "delete from IL_DOC_SETTLEMENT_HD_T where PMD_REF_NO_KEY = '" + Key + "'",
                 "delete from IL_PR_HEADER_T where PR_REF_NO like " + t,
                 "delete from IL_PR_DETAIL_T where GDH_DOC_REFERENCE_NO like " + t,
                 "delete from GL_BANK_SETUP_T where BANK_NAME like " + t,
@@ -79,7 +79,7 @@ namespace FenleRex.Tests
                 "delete from GL_VOUCHER_DETAIL_T where VOUCHER_NO like " + t,
                 "delete from GL_SUB_LEDGER_DETAIL_T where VOUCHER_NO like " + t,
                 "delete from GL_SUBLEDGER_ACCOUNTS where SL_TYPE like " + t,
-                "delete from xbrl.COMPANY_SETUP_LOCK_YEAR where VERIFIED_DATE between date '2091-03-17' and date '2091-03-18'" })
+                "delete from xbrl.COMPANY_SETUP_LOCK_YEAR where VERIFIED_DATE in (date '2091-03-17', date '2091-03-18')" })
                 Db.Execute(sql);
         }
 

@@ -41,7 +41,7 @@ namespace FenleRex.Tests
             "UKListController GET api/GetUKList?group_type=1&nameSearch=1",
             "UNListController GET api/GetUNList?entityType=1&nameSearch=1",
             "USListController GET api/GetUSList?group_type=1&nameSearch=1",
-            "WebCrawlerTestController GET api/GetCrawlingData/1/1",
+            "WebCrawlerTestController GET api/GetCrawlingData/RoutesTests/1",
             "AgentCommissionTransferController POST api/AgentCommissionSetup/CheckFlag",
             "AgentLevelChangeProcessController POST api/AgentLevelChangeProcess/GetDetail",
             "AgentSetupController GET api/AgentSetup/ExportToExcel?OrgId=1&PartnerId=1&AgentId=1",
@@ -246,6 +246,9 @@ namespace FenleRex.Tests
         public void EveryControllerIsReached(string controller, string verb, string path)
         {
             var r = Call(verb.Split('-')[0], path, verb.EndsWith("-null") ? "null" : "{}");
+            // the crawler writes its results into the search history under the keyword and user of the path
+            if (controller == "WebCrawlerTestController")
+                Db.Execute("delete from AML_SEARCH_HISTORY where SEARCH_TERM = 'RoutesTests' and USER_ID = '1'");
             string body = r.Content.ReadAsStringAsync().Result;
             Assert.NotEqual(HttpStatusCode.Unauthorized, r.StatusCode);
             // Web API's routing failures (and ASP.NET's 404 when no route matches at all)

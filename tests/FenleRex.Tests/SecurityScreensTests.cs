@@ -22,11 +22,26 @@ namespace FenleRex.Tests
     /// activation mail into the SMTP sink run/smtp.log, bulk upload), applications, menus, roles and mappings.
     /// Menus, roles and mappings are made under a throw-away application id, and removed again.
     /// </summary>
-    public class SecurityScreensTests
+    public class SecurityScreensTests : IDisposable
     {
         static readonly string SmtpLog = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "run", "smtp.log"));
         readonly string tag = "s" + Guid.NewGuid().ToString("N").Substring(0, 9);
         readonly int app = new Random().Next(90000, 99999);
+        readonly List<Action> undo = new List<Action>();
+
+        /// <summary>Deletes the rows the test made, by their exact key, the last made first.</summary>
+        public void Dispose()
+        {
+            for (int i = undo.Count - 1; i >= 0; i--) undo[i]();
+        }
+
+        /// <summary>A user of Db.NewUser, removed with its rows at the test's end.</summary>
+        string NewUser(string password)
+        {
+            string user = Db.NewUser(password);
+            undo.Add(() => Db.RemoveUser(user));
+            return user;
+        }
 
         static string Send(HttpClient http, string route, object body, HttpStatusCode expected = HttpStatusCode.OK)
         {
@@ -89,6 +104,7 @@ namespace FenleRex.Tests
         [Fact]
         public void UserSetupSavesListsEditsAndMailsTheNewUser()
         {
+            undo.Add(() => Db.RemoveUser(tag));
             var http = Host.PageClient(1);
             Assert.Equal("\"Record Saved Successfully\"", Send(http, "api/UserSetup/Save", NewUserRecord(tag)));
             Assert.Contains("\"USERNAME\":\"" + tag + "\"", Send(http, "api/UserSetup/1/GetData", null));
@@ -147,23 +163,13 @@ namespace FenleRex.Tests
                 Assert.Contains("Head Office", dashboard);
                 Assert.Contains("User Setup", dashboard);
             }
-            finally
-            {
-                foreach (string table in new[] { "SM_EMAIL_TOKENS_T", "SM_USER_ROLE_MAPPING_T", "SM_APPLICATION_USER_MAPPING_T", "SM_USER_MENU_ACCESS_HIST_T" })
-                    Db.Execute("delete from " + table + " where USERID = :I", new OracleParameter("I", id));
-                foreach (string table in new[] { "SM_USER_ORG_MAPPING_T", "SM_USER_BRANCH_MAPPING_T" })
-                    Db.Execute("delete from " + table + " where USERID = :N", new OracleParameter("N", tag));
-                foreach (string table in new[] { "SM_USER_LOGIN_HIST_T", "SM_USER_PASS_CHANGE_HIST_T", "SM_USERS_T" })
-                    Db.Execute("delete from " + table + " where USERNAME = :N", new OracleParameter("N", tag));
-                Db.Execute("delete from EMAIL_MESSAGES_T where TOEMAIL = :E", new OracleParameter("E", tag + "@example.com"));
-                Db.Execute("delete from AUDIT_LOGS_T where SQL_QUERY like :T", new OracleParameter("T", "%'" + tag + "'%"));
-            }
+            finally { Db.RemoveUser(tag); }
         }
 
         [Fact]
         public void ForgottenPasswordMailLinkResetsThePassword()
         {
-            string user = Db.NewUser("Start@123");
+            string user = NewUser("Start@123");
             Db.Set(user, "EMAIL = '" + user + "@example.com'");
             var anonymous = new HttpClient { BaseAddress = new Uri(Host.Url) };
             Assert.Equal("\"Email Sent Successfully on your Email Address.\"", Send(anonymous, "api/UserSetup/ForgetPassword", new { USERNAME = user, EMAIL = user + "@example.com" }));
@@ -174,7 +180,7 @@ namespace FenleRex.Tests
         [Fact]
         public void ForgottenUserNameIsMailed()
         {
-            string user = Db.NewUser("Start@123");
+            string user = NewUser("Start@123");
             Db.Set(user, "EMAIL = '" + user + "@example.com'");
             Assert.Equal("\"Email Sent Successfully\"", Send(new HttpClient { BaseAddress = new Uri(Host.Url) }, "api/UserSetup/ForgetUser", new { EMAIL = user + "@example.com" }));
             Mail(">" + user + "<", "requested UserId Info");
@@ -193,7 +199,7 @@ namespace FenleRex.Tests
         [Fact]
         public void UserEditsTheirProfileAndSeesItAgain()
         {
-            string user = Db.NewUser("Start@123");
+            string user = NewUser("Start@123");
             var http = UserClient(user, "Start@123");
             string profile = "api/UserSetup/GetUserInfo?UserId=" + UserId(user);
             Assert.Contains("\"FIRST_NAME\":\"Test\"", Send(http, profile, null));
@@ -206,7 +212,7 @@ namespace FenleRex.Tests
         [Fact]
         public void SignedInUserChangesTheirPassword()
         {
-            string user = Db.NewUser("Start@123");
+            string user = NewUser("Start@123");
             var login = new HttpClient { BaseAddress = new Uri(Host.Url) };
             var http = UserClient(user, "Start@123");
             Assert.Equal("\"Password Changed Successfully\"", Send(http, "api/UserSetup/ChangePassword", new { USERNAME = user, PASSWORD_OLD = "Start@123", PASSWORD = "Changed@123" }));
@@ -216,7 +222,7 @@ namespace FenleRex.Tests
         [Fact]
         public void AdminResetsAUsersPassword()
         {
-            string user = Db.NewUser("Start@123");
+            string user = NewUser("Start@123");
             Assert.Equal("\"Password Reset Successfull\"", Send(Host.BearerClient(), "api/UserSetup/ResetPassword", new { USERNAME = user, PASSWORD = "Reset@1234" }));
             Assert.Equal("Y", Db.Field(user, "FORCE_PASSWORD_CHANGE"));
         }
@@ -224,7 +230,7 @@ namespace FenleRex.Tests
         [Fact]
         public void OtpIsVerifiedAndUsed()
         {
-            string user = Db.NewUser("Start@123");
+            string user = NewUser("Start@123");
             Db.Execute("insert into SM_EMAIL_TOKENS_T (TOKEN_ID, TOKEN, USERID, TOKEN_REASON, CREATION_DATE, TOKEN_USED) " +
                 "values ((select nvl(max(TOKEN_ID),0)+1 from SM_EMAIL_TOKENS_T), '424242', :ID, 'OTP on Application', sysdate, 'N')", new OracleParameter("ID", UserId(user)));
             var http = new HttpClient { BaseAddress = new Uri(Host.Url) };
@@ -235,7 +241,7 @@ namespace FenleRex.Tests
         [Fact]
         public void ProfilePictureIsUploadedAndShown()
         {
-            string user = Db.NewUser("Start@123");
+            string user = NewUser("Start@123");
             var http = Host.BearerClient();
             var form = new MultipartFormDataContent();
             form.Add(new ByteArrayContent(new byte[] { 0x89, 0x50, 0x4E, 0x47, 1, 2, 3 }), "file", "me.png");
@@ -247,6 +253,7 @@ namespace FenleRex.Tests
         [Fact]
         public void BulkUploadMakesTheUsersOfTheSheet()
         {
+            undo.Add(() => Db.RemoveUser(tag));
             byte[] workbook;
             using (var package = new ExcelPackage())
             {
@@ -389,7 +396,7 @@ namespace FenleRex.Tests
         [Fact]
         public void UserIsMappedToAnApplicationRole()
         {
-            string user = Db.NewUser("Start@123");
+            string user = NewUser("Start@123");
             var http = Host.BearerClient();
             try
             {
@@ -403,7 +410,7 @@ namespace FenleRex.Tests
         [Fact]
         public void MenuExceptionIsSavedAndDeleted()
         {
-            string user = Db.NewUser("Start@123");
+            string user = NewUser("Start@123");
             var http = Host.BearerClient();
             try
             {

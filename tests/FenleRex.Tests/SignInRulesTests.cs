@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using FenleRex.BelvaVia.Models.NewSecurity;
 using FenleRex.BelvaVia.Services.NewSecurity;
 using FenleRex.DordaTia.Utils;
@@ -7,9 +9,23 @@ using Xunit;
 namespace FenleRex.Tests
 {
     /// <summary>The checks UserService makes on sign-in, against the seeded database.</summary>
-    public class SignInRulesTests
+    public class SignInRulesTests : IDisposable
     {
         readonly UserService service = new UserService();
+        readonly List<string> users = new List<string>();
+
+        /// <summary>Removes the users the test made, with their rows (Db.RemoveUser).</summary>
+        public void Dispose()
+        {
+            foreach (string user in users) Db.RemoveUser(user);
+        }
+
+        string NewUser(string password)
+        {
+            string user = Db.NewUser(password);
+            users.Add(user);
+            return user;
+        }
 
         User Validate(string name, string password) { return service.ValidateUser(new User { USERNAME = name, PASSWORD = password }); }
 
@@ -22,7 +38,7 @@ namespace FenleRex.Tests
         [Fact]
         public void RightPasswordSignsInAndWritesSuccessHistory()
         {
-            string name = Db.NewUser("Secret@123");
+            string name = NewUser("Secret@123");
             User u = Validate(name, "Secret@123");
             Assert.Equal(name, u.USERNAME);
             Assert.Equal("Test User", u.FullName);
@@ -32,11 +48,12 @@ namespace FenleRex.Tests
         [Fact]
         public void WrongPasswordOrUnknownUserGivesInvalidCredentialsAndErrorHistory()
         {
-            string name = Db.NewUser("Secret@123");
+            string name = NewUser("Secret@123");
             var ex = Assert.Throws<JaldaTec>(() => Validate(name, "Wrong@123"));
             Assert.Equal(FenleRex.WelneLix.Labels.NewSecurity.UserSetup.invalid_credentials, ex.Message);
             Assert.Equal(1, History(name, "E"));
             string ghost = "nobody" + System.Guid.NewGuid().ToString("N").Substring(0, 6);
+            users.Add(ghost);
             ex = Assert.Throws<JaldaTec>(() => Validate(ghost, "Wrong@123"));
             Assert.Equal(FenleRex.WelneLix.Labels.NewSecurity.UserSetup.invalid_credentials, ex.Message);
             Assert.Equal(1, History(ghost, "E"));
@@ -45,7 +62,7 @@ namespace FenleRex.Tests
         [Fact]
         public void InactiveAndLockedProfilesAreRefused()
         {
-            string name = Db.NewUser("Secret@123");
+            string name = NewUser("Secret@123");
             Db.Set(name, "ACTIVE = '0'");
             Assert.Equal("User Profile is Inactive", Assert.Throws<JaldaTec>(() => Validate(name, "Secret@123")).Message);
             Db.Set(name, "LOCK_TAG = 'Y'");
@@ -55,12 +72,12 @@ namespace FenleRex.Tests
         [Fact]
         public void ExpiredPasswordIsFlaggedForChangeAndNearExpiryWarns()
         {
-            string expired = Db.NewUser("Secret@123");
+            string expired = NewUser("Secret@123");
             Db.Set(expired, "PASSWORD_LAST_CHANGE_DATE = sysdate - 400");
             Validate(expired, "Secret@123");
             Assert.Equal("Y", Db.Field(expired, "FORCE_PASSWORD_CHANGE"));
 
-            string nearly = Db.NewUser("Secret@123");
+            string nearly = NewUser("Secret@123");
             Db.Set(nearly, "PASSWORD_LAST_CHANGE_DATE = sysdate - 175");
             Validate(nearly, "Secret@123");
             Assert.Equal("Y", Db.Field(nearly, "PASS_CHANGE_WARNING"));
@@ -70,7 +87,7 @@ namespace FenleRex.Tests
         [Fact]
         public void TooManyFailedAttemptsLocksTheProfile()
         {
-            string name = Db.NewUser("Secret@123");
+            string name = NewUser("Secret@123");
             Db.Set(name, "LOGIN_ATTEMPTS = 5");
             service.CheckForInvalidLoginMaxAttempts(name);
             var ex = Assert.Throws<JaldaTec>(() => service.UpdateUserLoginAttempt(name));

@@ -49,12 +49,16 @@ namespace FenleRex.Tests
         public void WrongPasswordShowsInvalidCredentialsAndWritesHistory()
         {
             string name = Db.NewUser("Secret@123");
-            var r = SignIn(name, "Wrong@123");
-            Assert.Equal(HttpStatusCode.OK, r.StatusCode);
-            Assert.Contains(FenleRex.WelneLix.Labels.NewSecurity.UserSetup.invalid_credentials, r.Content.ReadAsStringAsync().Result);
-            Assert.Equal("1", Db.Query("select count(*) from SM_USER_LOGIN_HIST_T where USERNAME = :N and STATUS_TAG = 'E'",
-                new OracleParameter("N", name)).Rows[0][0].ToString());
-            Assert.Equal("1", Db.Field(name, "LOGIN_ATTEMPTS"));
+            try
+            {
+                var r = SignIn(name, "Wrong@123");
+                Assert.Equal(HttpStatusCode.OK, r.StatusCode);
+                Assert.Contains(FenleRex.WelneLix.Labels.NewSecurity.UserSetup.invalid_credentials, r.Content.ReadAsStringAsync().Result);
+                Assert.Equal("1", Db.Query("select count(*) from SM_USER_LOGIN_HIST_T where USERNAME = :N and STATUS_TAG = 'E'",
+                    new OracleParameter("N", name)).Rows[0][0].ToString());
+                Assert.Equal("1", Db.Field(name, "LOGIN_ATTEMPTS"));
+            }
+            finally { Db.RemoveUser(name); }
         }
 
         [Fact]
@@ -122,7 +126,7 @@ namespace FenleRex.Tests
             }
             finally
             {
-                Db.Execute("delete from SM_USER_BRANCH_MAPPING_T where USERID = :N", new OracleParameter("N", name));
+                Db.RemoveUser(name);
                 Db.Execute("delete from TK_BRANCH_SETUP_T where BRANCH_ID = :B", new OracleParameter("B", branch));
             }
         }

@@ -1,10 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Text;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Oracle.ManagedDataAccess.Client;
 using Xunit;
 
 namespace FenleRex.Tests
@@ -14,10 +16,30 @@ namespace FenleRex.Tests
     /// OnBoarding gallery pages): each page opened signed in, and each route's job through the host on rows
     /// the test makes with unique names; rows no route saves are inserted with SQL first.
     /// </summary>
-    public class SystemParametersTests
+    public class SystemParametersTests : IDisposable
     {
         readonly HttpClient http = Host.BearerClient();
         static readonly Random Rnd = new Random();
+        readonly List<Action> undo = new List<Action>();
+
+        /// <summary>Deletes the rows the test made, by their exact key, the last made first.</summary>
+        public void Dispose()
+        {
+            for (int i = undo.Count - 1; i >= 0; i--) undo[i]();
+        }
+
+        /// <summary>At the test's end: the country of the description with its states and cities.</summary>
+        void RemoveCountry(string name)
+        {
+            undo.Add(() =>
+            {
+                string code = Db.Scalar("select COUNTRY_CODE from COUNTRY where COUNTRY_DESC = :N", new OracleParameter("N", name));
+                if (code != null)
+                    foreach (var t in new[] { "COUNTRY_CITY_T", "COUNTRY_STATE_T" })
+                        Db.Execute("delete from " + t + " where COUNTRY_CODE = :C", new OracleParameter("C", code));
+                Db.Execute("delete from COUNTRY where COUNTRY_DESC = :N", new OracleParameter("N", name));
+            });
+        }
 
         static string Unique() { return Guid.NewGuid().ToString("N").Substring(0, 8); }
 
@@ -69,6 +91,7 @@ namespace FenleRex.Tests
         public void CountryTwoStatesAndCityAreSavedAndListed()
         {
             string name = "Country " + Unique();
+            RemoveCountry(name);
             Assert.Equal("Saved Successfully", (string)Api("api/RiskManagement/SaveCountrySetup", new { COUNTRY_DESC = name, COUNTRY_PREFIX = "TC", DIALING_CODE = "99" }));
             string country = (string)Api("api/RiskManagement/GetCountrySetupDataAll").First(r => (string)r["COUNTRY_DESC"] == name)["COUNTRY_CODE"];
             Assert.True(Has(Api("api/RiskManagement/GetAllCountries"), "COUNTRY_CODE", country));
@@ -97,6 +120,7 @@ namespace FenleRex.Tests
         public void DuplicateCountryStateAndCityNamesShowTheCodesMessage()
         {
             string name = "Dup " + Unique();
+            RemoveCountry(name);
             Api("api/RiskManagement/SaveCountrySetup", new { COUNTRY_DESC = name });
             Assert.Equal("Country Exists with Description: " + name.ToUpper(), Refused("api/RiskManagement/SaveCountrySetup", new { COUNTRY_DESC = name.ToUpper() }));
             string country = (string)Api("api/RiskManagement/GetCountrySetupDataAll").First(r => (string)r["COUNTRY_DESC"] == name)["COUNTRY_CODE"];
@@ -111,6 +135,11 @@ namespace FenleRex.Tests
         public void CurrenciesAndExchangeRateAreListed()
         {
             string code = "C" + Unique().Substring(0, 5).ToUpper();
+            undo.Add(() =>
+            {
+                foreach (var t in new[] { "CURRENCY_RATES_HISTORY_T", "CURRENCY_SETUP_T" })
+                    Db.Execute("delete from " + t + " where CURRENCY_CODE = :C", new OracleParameter("C", code));
+            });
             Db.Execute("insert into CURRENCY_SETUP_T (CURRENCY_CODE, CURRENCY_NAME) values ('" + code + "', 'Test currency')");
             Db.Execute("insert into CURRENCY_RATES_HISTORY_T (BASE_CURRENCY, CURRENCY_CODE, CURRENCY_DATE, UNIT_PER_USD, USD_PER_UNIT) values "
                 + "('USD', '" + code + "', '2026-01-01', '270', '0.0037'), ('USD', '" + code + "', '2026-02-01', '280', '0.0036')");
@@ -123,6 +152,11 @@ namespace FenleRex.Tests
         {
             int setup = UniqueId();
             string name = "SETUP " + Unique();
+            undo.Add(() =>
+            {
+                foreach (var t in new[] { "GEN_PARAM_SETUP_DTL_T", "GEN_PARAM_SETUPHD_T" })
+                    Db.Execute("delete from " + t + " where ORG_ID = 1 and APPLICATION_ID = 12 and SETUP_ID = :S", new OracleParameter("S", setup));
+            });
             Db.Execute("insert into GEN_PARAM_SETUPHD_T (ORG_ID, APPLICATION_ID, SETUP_ID, SETUP_NAME, ACTIVE) values (1, 12, " + setup + ", '" + name + "', 'Y')");
             Db.Execute("insert into GEN_PARAM_SETUP_DTL_T (ORG_ID, APPLICATION_ID, SETUP_ID, CODE, ABBREVIATION, DESCRIPTION, ACTIVE) values "
                 + "(1, 12, " + setup + ", 1, 'B', 'Beta', '1'), (1, 12, " + setup + ", 2, 'A', 'Alpha', '1'), (1, 12, " + setup + ", 3, 'X', 'Gone', '0')");
@@ -134,6 +168,11 @@ namespace FenleRex.Tests
         public void QuestionFormIsSavedUpdatedAndListed()
         {
             string name = "Form " + Unique();
+            undo.Add(() =>
+            {
+                foreach (var d in new[] { name, name + " b" })
+                    Db.Execute("delete from PF_QUESTION_FORM_SETUP_T where FORM_DESC = :D", new OracleParameter("D", d));
+            });
             Assert.Equal("Record Saved Successfully", (string)Api("api/QuestionFormSetup/Save", new { FORM_DESC = name, ACTIVE = "1", APP_ID = "12", FORM_TYPE = "R" }));
             int form = (int)(decimal)Api("api/QuestionFormSetup/GetDataAll").First(r => (string)r["FORM_DESC"] == name)["FORM_ID"];
             Assert.True(Has(Api("api/QuestionFormSetup/GetData"), "FORM_DESC", name));
@@ -147,10 +186,20 @@ namespace FenleRex.Tests
         {
             int factor = UniqueId(), question = UniqueId();
             string type = "T" + Unique();
+            undo.Add(() =>
+            {
+                Db.Execute("delete from PF_RISK_PROF_QUESTION_SETUP_T where ORG_ID = 1 and QUESTION_ID = :Q", new OracleParameter("Q", question));
+                Db.Execute("delete from PF_RISK_PROFILE_FACTOR_T where ORG_ID = 1 and FACTOR_ID = :F", new OracleParameter("F", factor));
+            });
             Db.Execute("insert into PF_RISK_PROFILE_FACTOR_T (ORG_ID, FACTOR_ID, FACTOR_DESC, ACTIVE) values (1, " + factor + ", 'Factor', 'Y')");
             Db.Execute("insert into PF_RISK_PROF_QUESTION_SETUP_T (ORG_ID, QUESTION_ID, QUESTION_DESC, QUESTION_TYPE, RISK_PROFILE_FACTOR_ID) values (1, " + question + ", 'Smoker?', '" + type + "', " + factor + ")");
             Assert.True(Has(Api("api/QuestionFormSetup/GetQuestions?q_type=" + type), "QUESTION_ID", question.ToString()));
             string name = "Mapped " + Unique();
+            undo.Add(() =>
+            {
+                Db.Execute("delete from PF_QUESTION_FORM_MAPPING_T where QUESTION_ID = :Q", new OracleParameter("Q", question));
+                Db.Execute("delete from PF_QUESTION_FORM_SETUP_T where FORM_DESC = :D", new OracleParameter("D", name));
+            });
             Api("api/QuestionFormSetup/Save", new { FORM_DESC = name, ACTIVE = "1" });
             int form = (int)(decimal)Api("api/QuestionFormSetup/GetDataAll").First(r => (string)r["FORM_DESC"] == name)["FORM_ID"];
 
@@ -169,6 +218,7 @@ namespace FenleRex.Tests
         public void ReferenceNumberIsMadeFromItsFormat()
         {
             string code = "REF" + Unique();
+            undo.Add(() => Db.Execute("delete from DOC_REF_FORMAT_DTL_T where ORG_ID = 1 and CODE = :C", new OracleParameter("C", code)));
             Db.Execute("insert into DOC_REF_FORMAT_DTL_T (ORG_ID, CODE, DOC_REF_ID, DISPLAY_ORDER, EXPRESSION_TYPE, EXPRESSION_VALUE) values "
                 + "(1, '" + code + "', 1, 2, 'F', '-'), (1, '" + code + "', 1, 1, 'F', 'INV'), (1, '" + code + "', 1, 3, 'DB', 'ORG_ID')");
             var first = Db.Query("select ORG_ID from GL_VOUCHER_HEADER_T where rownum = 1");
@@ -180,6 +230,7 @@ namespace FenleRex.Tests
         public void MortalityRateIsSavedUpdatedAndDeleted()
         {
             int year = UniqueId();
+            undo.Add(() => Db.Execute("delete from MORTALITY_RATE where YEAR = :Y", new OracleParameter("Y", year)));
             Assert.Equal("Saved Successfully", (string)Api("api/Mortality/SaveMortality", new { Year = year, Age = 30, Rate = 0.0012 }));
             var rows = Db.Query("select MORTALITYID, AGE, RATE from MORTALITY_RATE where YEAR = " + year);
             Assert.Equal(1, rows.Rows.Count);
@@ -201,6 +252,7 @@ namespace FenleRex.Tests
         public void CompanyQuestionFormAnswersAreSavedAndListed()
         {
             string symbol = "S" + Unique();
+            undo.Add(() => Db.Execute("delete from COMPANY_CCG_CHECKLIST_T where COMPANY_SYMBOL = :S", new OracleParameter("S", symbol)));
             var answers = new[] { 1, 2 }.Select(q => new { COMPANY_SYMBOL = symbol, COMPANY_CIK = "77", FIN_YEAR = 2026, FIN_QUARTER = "Q1", QUESTION_ID = q, ANSWER = q == 1 ? "Y" : "N" }).ToArray();
             Assert.Equal("Saved Successfully", (string)Api("api/QuestionForm/Save", answers));
             Assert.True(Has(Api("api/QuestionForm/GetDataAll"), "COMPANY_SYMBOL", symbol));
@@ -213,6 +265,12 @@ namespace FenleRex.Tests
         {
             int type = UniqueId();
             string matrix = "M" + Unique();
+            undo.Add(() =>
+            {
+                Db.Execute("delete from IL_DOC_STATUS_TRANS_TYPE_MAP_T where ORG_ID = 1 and STATUS_CODE = 77 and TRANSACTION_TYPE = :T", new OracleParameter("T", type.ToString()));
+                Db.Execute("delete from IL_TRANS_TYPE_MATRIX_MAP_T where ORG_ID = 1 and MATRIX_ID = :M", new OracleParameter("M", matrix));
+                Db.Execute("delete from IL_ALLOC_TRANS_TYPE_T where ORG_ID = 1 and TYPE_CODE = :T", new OracleParameter("T", type));
+            });
             Db.Execute("insert into IL_ALLOC_TRANS_TYPE_T (ORG_ID, TYPE_CODE, TYPE_DESC) values (1, " + type + ", 'Type " + matrix + "')");
             Db.Execute("insert into IL_TRANS_TYPE_MATRIX_MAP_T (ORG_ID, MATRIX_ID, TRANSACTION_TYPE, EXECUTION_ORDER) values (1, '" + matrix + "', '" + type + "', '1')");
             Db.Execute("insert into IL_DOC_STATUS_TRANS_TYPE_MAP_T (ORG_ID, STATUS_CODE, TRANSACTION_TYPE) values (1, 77, '" + type + "')");
@@ -226,6 +284,11 @@ namespace FenleRex.Tests
         public void UnitTestRunIsRecorded()
         {
             int test = UniqueId();
+            undo.Add(() =>
+            {
+                foreach (var t in new[] { "UNIT_TESTING_HISTORY_T", "UNIT_TESTING_T" })
+                    Db.Execute("delete from " + t + " where TEST_ID = :T", new OracleParameter("T", test));
+            });
             Db.Execute("insert into UNIT_TESTING_T (ORG_ID, TEST_ID, TEST_NAME, CLASS_NAME, VALID_INPUT) values (1, " + test
                 + ", 'Delete allocation', 'DocAllocationService', '{\"ReferenceKey\":\"NONE\",\"RecordType\":\"P\",\"DocType\":\"PR\"}')");
             Assert.True(Has(Api("api/CodeUnitTesting/GetUnitTestingLookUp", new { }), "TEST_ID", test.ToString()));

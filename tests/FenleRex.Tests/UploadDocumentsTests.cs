@@ -402,6 +402,72 @@ namespace FenleRex.Tests
         }
 
         /// <summary>
+        /// Bulk Receipt (IL) on a posted policy: the IL chain's policy (IlasOtherTests.ChainPolicy: proposal, receipt,
+        /// underwriting, issue and posting through their routes) keeps its proposal's master reference, which the upload
+        /// takes as the policy number; with the drawn-on bank and the receiving account uploaded as above, one receipt is
+        /// left uncleared (clear tag N) and one cleared at once (tag Y: the policy's suspense and the clearance voucher).
+        /// </summary>
+        [Fact]
+        public void Bulk_receipt_of_a_posted_individual_life_policy()
+        {
+            var http = Host.PageClient(13);
+            var cleanup = new Cleanup();
+            string day = DateTime.Today.ToString("dd-MMM-yyyy");
+            IlasOtherTests.ChainPolicy policy = null;
+            try
+            {
+                cleanup.Add("gl_bank_setup_t", "org_id", 1, "abbreviation", "UT96");
+                cleanup.Add("gl_bank_account_t", "org_id", 1, "bank_account_code", "UT9601");
+                Assert.Equal("Uploaded Successfully", Upload(http, "Bank Setup", null,
+                    Sheet("Bank Setup", R("Bank name", "Abbreviation"), R("Upload test 9 IL policy bank", "UT96")),
+                    Sheet("Bank Account Setup", R("Bank", "Branch", "Account", "IBAN", "Bank account code", "Title", "Type", "Status", "COA code"),
+                        R(9601, "9601", "9601", "PK00UT960100000000000001", "UT9601", "Upload test 9 IL policy account", "C", "A", "1301001"))));
+
+                policy = new IlasOtherTests.ChainPolicy();
+                string masterRef = Db.Scalar("select master_ref_no from il_doc_header_t where doc_reference_key = :K", P("K", policy.KeyText));
+                Assert.Equal(masterRef, Db.Scalar("select master_ref_no from il_doc_header_t where document_type = 'Q' and document_no = :N and sub_product_code = 1301",
+                    P("N", policy.DocNo)));
+                // the receipts of the policy by their key, their voucher and sub-ledger lines
+                Func<List<System.Data.DataRow>> receipts = () => Db.Query("select h.receipt_no, h.pr_year, h.pr_month, h.pr_ref_no, h.instrument_number, h.status, " +
+                    "d.received_amount from il_pr_header_t h join il_pr_detail_t d on d.org_id = h.org_id and d.branch_id = h.branch_id and d.receipt_no = h.receipt_no " +
+                    "and d.pr_year = h.pr_year and d.pr_month = h.pr_month where h.org_id = 1 and h.policy = :P and d.document_no = :N and d.document_type = 'P' " +
+                    "order by h.instrument_number", P("P", masterRef), P("N", policy.DocNo)).Rows.Cast<System.Data.DataRow>().ToList();
+                cleanup.Then(() =>
+                {
+                    foreach (var pr in receipts())
+                    {
+                        IlasChainTests.DeleteVouchers(pr["PR_REF_NO"].ToString());
+                        foreach (string t in new[] { "il_pr_detail_t", "il_pr_header_t" })
+                            Db.Execute("delete from " + t + " where org_id = 1 and branch_id = 1 and receipt_no = :R and pr_year = :Y and pr_month = :M",
+                                P("R", pr["RECEIPT_NO"]), P("Y", pr["PR_YEAR"]), P("M", pr["PR_MONTH"]));
+                    }
+                    Db.Execute("delete from il_pr_upload_log_t where org_id = 1 and policy_no = :P", P("P", masterRef));
+                });
+                Func<string, string> voucher = prNo => Db.Scalar("select sum(d.debit_base_curr) || '|' || sum(d.credit_base_curr) from gl_voucher_header_t h " +
+                    "join gl_voucher_detail_t d on d.org_id = h.org_id and d.branch_id = h.branch_id and d.voucher_type = h.voucher_type and d.fiscal_year = h.fiscal_year " +
+                    "and d.voucher_no = h.voucher_no where h.org_id = 1 and h.doc_ref_no = :PR", P("PR", prNo));
+                Func<string, object[]> row = (tag) => R(day, masterRef, "UT96", "Upload test 9 IL policy branch", "CHQ", tag == "Y" ? "96010002" : "96010001", day, "UT9601",
+                    tag == "Y" ? 2000 : 1000, 0, "Upload test 9 IL policy receipt", tag, tag == "Y" ? "Upload test 9 IL policy cleared" : "");
+                Assert.Equal("Uploaded Successfully", Upload(http, "Bulk Receipt", new Dictionary<string, object> { { "ExtraUploadValues", "1,1,13" } }, Sheet("Bulk Receipt",
+                    R("Receipt Date", "Policy No", "Drawn Bank", "Drawn Branch", "Instrument Type", "Instrument No", "Instrument Date", "Bank Account", "Regular Amount",
+                        "Topup Amount", "Remarks", "Clear Tag", "Clear Comments"),
+                    row("N"), row("Y"))));
+                var prs = receipts();
+                Assert.Equal("96010001||1000,96010002|Clear|2000", string.Join(",", prs.Select(r => r["INSTRUMENT_NUMBER"] + "|" + r["STATUS"] + "|" + r["RECEIVED_AMOUNT"])));
+                Assert.Equal(0, Count("gl_voucher_header_t", "org_id", 1, "doc_ref_no", prs[0]["PR_REF_NO"]));
+                // the cleared one: the bank account's ledger code debited and the policy's suspense credited (50,000 left by the posting)
+                Assert.Equal("2000|2000", voucher(prs[1]["PR_REF_NO"].ToString()));
+                Assert.Equal("52000", Db.Scalar("select advance_amount from il_doc_header_t where doc_reference_key = :K", P("K", policy.KeyText)));
+            }
+            finally
+            {
+                cleanup.Run();
+                if (policy != null)
+                    policy.Clean();
+            }
+        }
+
+        /// <summary>
         /// Bulk KnockOff: a payable advice type that is knocked off ("Advice Type"), a client sub-ledger account ("Sub Ledger
         /// Type") and a line of business for the advice lines ("Line Of Buiseness Setup") are uploaded; an advice of that type
         /// is entered as the advice entry screen saves its header (DBServiceChildAdviceHeader), its lines uploaded ("Advice

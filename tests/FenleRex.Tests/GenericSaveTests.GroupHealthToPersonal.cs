@@ -565,11 +565,18 @@ namespace FenleRex.Tests
             {
                 string cnic = "35" + new Random().Next(100000000, 999999999) + "11", doc = null, year = null;
                 var options = new { datefields = "DOB1,ISSUE_DATE,COMM_DATE" };
+                // The agent's branch is read through the organisation's own partner (IS_PARTNER 0), saved on the partner
+                // setup screen's route when the organisation has none.
+                string partner = Value("AM_PARTNER_T", "min(PARTNER_ID)", "ORG_ID", 1, "IS_PARTNER", "0");
+                bool ownPartner = partner == "";
+                if (ownPartner)
+                    partner = SaveNumbered(http, "Record Saved Successfully", "DBServiceChildPartnerSetup", "AM_PARTNER_T", new { snofield = "PARTNER_ID" },
+                        "ORG_ID=1", "PARTNER_ID=", "PARTNER_NAME=" + Unique("Own "), "IS_PARTNER=0").ToString();
                 Func<string, string, string, string[]> pos = (no, gender, mobile) => new[] { "ORG_ID=1", "BRANCH_ID=1", "APPLICATION_ID=13", "MAIN_PRODUCT_CODE=13",
                     "SUB_PRODUCT_CODE=1301", "DOCUMENT_NO=" + no, "DOCUMENT_YEAR=" + year, "ISSUE_COUNT=1", "DOC_REFERENCE_NO=", "ISSUE_DATE=", "COMM_DATE=01/12/2026",
                     "TITLE=1", "NAME1=Pos", "LAST_NAME1=Tester", "GENDER1=" + gender, "DOB1=01/01/1990", "AGE1=36", "CNIC_NO=" + cnic, "MOBILE_NO=" + mobile,
                     "POLICY_TERM=10", "PAYMENT_TERM=10", "PAYMENT_MODE=A", "BASIC_CONTRIBUTION_MODAL=50000", "BASIC_CONTRIBUTION=50000", "TOTAL_CONTRIBUTION_MODAL=50000",
-                    "COVER_MULTIPLE=5", "SUM_COVERED_MODAL=250000", "NO_OF_PERSONS=1", "CHANNEL_ID=1", "MODEL_ID=1", "AGENT_ID=1", "PARTNER_ID=1", "PARTNER_BRANCH_ID=1",
+                    "COVER_MULTIPLE=5", "SUM_COVERED_MODAL=250000", "NO_OF_PERSONS=1", "CHANNEL_ID=1", "MODEL_ID=1", "AGENT_ID=1", "PARTNER_ID=" + partner, "PARTNER_BRANCH_ID=1",
                     "AGENT_BRANCH_ID=" };
                 try
                 {
@@ -591,6 +598,7 @@ namespace FenleRex.Tests
                     if (doc != null) Remove("IL_POS_MED_DTL_T", "DOCUMENT_NO", doc, "DOCUMENT_YEAR", year, "SUB_PRODUCT_CODE", 1301);
                     Remove("TK_ILL_ADHOC_CLIENT_T", "CNIC_NO", cnic);
                     Remove("TK_ILLUSTRATIONHD_POS", "CNIC_NO", cnic);
+                    if (ownPartner) Remove("AM_PARTNER_T", "PARTNER_ID", partner);
                 }
             });
 

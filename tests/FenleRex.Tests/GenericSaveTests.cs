@@ -13,8 +13,9 @@ namespace FenleRex.Tests
     /// The generic-save child classes that no page names (issue 32): each case saves through api/DB/SaveDataSecure
     /// (UpdateDataSecure, DeleteDataSecure) with its table and child class encrypted as the pages encrypt them,
     /// checks the code's answer and the rows, tries the refusal its class makes, and deletes its rows by exact key.
-    /// The cases stand in the partial files GenericSaveTests.*.cs (static methods named Cases*). Some make proposals,
-    /// numbered max + 1 as the Ilas tests' are, so the class shares their collection.
+    /// The cases stand in the partial files GenericSaveTests.*.cs (static methods named Cases*). The cases of the parts
+    /// that make proposals, numbered max + 1 as the Ilas tests' are, share their collection; the others run beside it
+    /// (GenericSaveTests.Beside).
     /// </summary>
     [Collection("Individual life proposals")]
     public partial class GenericSaveTests
@@ -26,20 +27,45 @@ namespace FenleRex.Tests
             public Case(string name, Action<HttpClient> run) { Name = name; Run = run; }
         }
 
-        /// <summary>The cases of every Cases* method, or, with GENERIC_SAVE_CASES set, of the one it names.</summary>
-        static readonly Lazy<Dictionary<string, Case>> all = new Lazy<Dictionary<string, Case>>(() =>
-            typeof(GenericSaveTests).GetMethods(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
-                .Where(m => m.Name.StartsWith("Cases") && m.ReturnType == typeof(IEnumerable<Case>))
-                .Where(m => string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GENERIC_SAVE_CASES")) || m.Name == Environment.GetEnvironmentVariable("GENERIC_SAVE_CASES"))
-                .SelectMany(m => (IEnumerable<Case>)m.Invoke(null, null)).ToDictionary(c => c.Name));
+        /// <summary>The Cases* methods whose cases make proposals or policies.</summary>
+        static readonly string[] proposalParts = { "CasesGroupHealthToPersonal", "CasesPlanToReTakaful", "CasesUnderwritingToIndividualLife" };
 
-        public static IEnumerable<object[]> Names { get { return all.Value.Keys.Select(n => new object[] { n }); } }
+        /// <summary>The Cases* methods (or, with GENERIC_SAVE_CASES set, the one it names) of the proposal parts or of the others.</summary>
+        static IEnumerable<System.Reflection.MethodInfo> Parts(bool proposals)
+        {
+            return typeof(GenericSaveTests).GetMethods(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+                .Where(m => m.Name.StartsWith("Cases") && m.ReturnType == typeof(IEnumerable<Case>) && proposalParts.Contains(m.Name) == proposals)
+                .Where(m => string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GENERIC_SAVE_CASES")) || m.Name == Environment.GetEnvironmentVariable("GENERIC_SAVE_CASES"));
+        }
+
+        static readonly Lazy<Dictionary<string, Case>> all = new Lazy<Dictionary<string, Case>>(() =>
+            Parts(true).Concat(Parts(false)).SelectMany(m => (IEnumerable<Case>)m.Invoke(null, null)).ToDictionary(c => c.Name));
+
+        static IEnumerable<object[]> NamesOf(bool proposals)
+        {
+            return Parts(proposals).SelectMany(m => (IEnumerable<Case>)m.Invoke(null, null)).Select(c => new object[] { c.Name });
+        }
+
+        public static IEnumerable<object[]> Names { get { return NamesOf(true); } }
 
         [Theory]
         [MemberData(nameof(Names))]
         public void ChildClassSaves(string name)
         {
             all.Value[name].Run(Host.PageClient(1));
+        }
+
+        /// <summary>The cases of the parts that make no proposal, beside the proposals' collection.</summary>
+        public class Beside
+        {
+            public static IEnumerable<object[]> Names { get { return NamesOf(false); } }
+
+            [Theory]
+            [MemberData(nameof(Names))]
+            public void ChildClassSaves(string name)
+            {
+                all.Value[name].Run(Host.PageClient(1));
+            }
         }
 
         /// <summary>The request a page posts: encrypted table and child class (short names under FenleRex.WelneLix.Services),

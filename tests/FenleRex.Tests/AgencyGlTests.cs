@@ -22,18 +22,18 @@ namespace FenleRex.Tests
     {
         const int Gl = 8, GroupLife = 11, Agency = 20;
 
-        readonly List<Action> undo = new List<Action>();
+        readonly Cleanup undo = new Cleanup();
 
         /// <summary>Deletes the rows the test made, by their exact key, the last made first.</summary>
         public void Dispose()
         {
-            for (int i = undo.Count - 1; i >= 0; i--) undo[i]();
+            undo.Run();
         }
 
         /// <summary>Runs the delete, with the value (a key or a unique name the test made) as :V, when the test ends.</summary>
         void AtEnd(string delete, string value)
         {
-            undo.Add(() => Db.Execute(delete, new OracleParameter("V", value)));
+            undo.Then(() => Db.Execute(delete, new OracleParameter("V", value)));
         }
 
         /// <summary>Removes, when the test ends, the agent of the CNIC with its designation, hierarchy and level changes and log.</summary>
@@ -277,7 +277,7 @@ namespace FenleRex.Tests
             var http = Host.PageClient(Agency);
             string from = DateTime.Today.AddDays(-1).ToString("dd/MM/yyyy"), to = DateTime.Today.AddDays(1).ToString("dd/MM/yyyy");
             string last = Db.Scalar("select max(process_id) from " + table + " where org_id = 1");
-            undo.Add(() =>
+            undo.Then(() =>
             {
                 string made = Db.Scalar("select max(process_id) from " + table + " where org_id = 1");
                 if (made != last) Db.Execute("delete from " + table + " where org_id = 1 and process_id = :V", new OracleParameter("V", made));

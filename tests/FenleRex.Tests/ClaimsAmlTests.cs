@@ -20,12 +20,12 @@ namespace FenleRex.Tests
     {
         const int Claims = 30, Aml = 31, Investment = 32, Travel = 33;
 
-        readonly List<Action> undo = new List<Action>();
+        readonly Cleanup undo = new Cleanup();
 
         /// <summary>Deletes the rows the test made, by their exact key, the last made first.</summary>
         public void Dispose()
         {
-            for (int i = undo.Count - 1; i >= 0; i--) undo[i]();
+            undo.Run();
         }
 
         public static IEnumerable<object[]> Pages()
@@ -185,8 +185,8 @@ namespace FenleRex.Tests
         {
             var http = Client(Claims);
             string policy = Unique("GLP-"), doc = Db.FreeDocNo("tk_doc_header_t");
-            undo.Add(() => DropPolicy(doc));
-            undo.Add(() => DropClaims("30", "101", policy));
+            undo.Then(() => DropPolicy(doc));
+            undo.Then(() => DropClaims("30", "101", policy));
             NewPolicy(policy, doc, 1, 20000);
             string ev = DateTime.Today.AddDays(-10).ToString("dd/MM/yyyy"), rep = DateTime.Today.AddDays(-2).ToString("dd/MM/yyyy");
             string page = Host.OpenPage(http, "ClaimEntity/ClaimRegistration.aspx");
@@ -337,8 +337,8 @@ namespace FenleRex.Tests
         {
             var http = Client(Claims);
             string set = Unique("Risk level "), value = Unique("High ");
-            undo.Add(() => Db.Execute("delete from pf_valuesets_t where valueset_desc = :S", new OracleParameter("S", set)));
-            undo.Add(() => Db.Execute("delete from pf_valueset_values_t where value_desc = :V", new OracleParameter("V", value)));
+            undo.Then(() => Db.Execute("delete from pf_valuesets_t where valueset_desc = :S", new OracleParameter("S", set)));
+            undo.Then(() => Db.Execute("delete from pf_valueset_values_t where value_desc = :V", new OracleParameter("V", value)));
             Assert.Contains("Saved Successfully", Host.Post(http, "api/RiskManagement/SaveValueSet", new { VALUESET_ID = 0, VALUESET_DESC = set, ACTIVE = "Y" }));
             string id = ((int)JArray.Parse(Get(http, "api/RiskManagement/GetValueSetDataAll")).Single(v => (string)v["VALUESET_DESC"] == set)["VALUESET_ID"]).ToString();
             Assert.Contains("Saved Successfully", Host.Post(http, "api/RiskManagement/SaveValueSetValue", new { VALUE_ID = 0, VALUESET_ID = id, VALUE_DESC = value, VALUE_SCORE = 5, ACTIVE = "Y" }));
@@ -350,7 +350,7 @@ namespace FenleRex.Tests
         public void Claim_without_event_date_shows_the_codes_message()
         {
             string policy = Unique("GLP-");
-            undo.Add(() => DropClaims("30", "101", policy));
+            undo.Then(() => DropClaims("30", "101", policy));
             var claim = Save(Client(Claims), "ClaimEntity/ClaimRegistration.aspx", "TableName", "ORG_ID=1", "BRANCH_ID=1", "APPLICATION_ID=30",
                 "SUB_PRODUCT_CODE=101", "CLAIM_NO=", "CLAIM_YEAR=", "POLICY_NO=" + policy, "INSURED_ID=1", "EVENT_DATE=",
                 "REPORTING_DATE=" + DateTime.Today.ToString("dd/MM/yyyy"), "LOSS_TYPE=1");
@@ -403,7 +403,7 @@ namespace FenleRex.Tests
         public void Web_crawling_reads_the_local_news_page_and_flags_negative_news()
         {
             string keyword = Unique("trading");
-            undo.Add(() => Db.Execute("delete from aml_search_history where search_term = :K", new OracleParameter("K", keyword)));
+            undo.Then(() => Db.Execute("delete from aml_search_history where search_term = :K", new OracleParameter("K", keyword)));
             var news = JArray.Parse(Get(Client(Aml), "api/GetCrawlingData/" + keyword + "/admin"));
             Assert.Equal(2, news.Count);
             Assert.True((bool)news.Single(n => ((string)n["Headline"]).Contains("arrested"))["IsNegative"]);
@@ -420,7 +420,7 @@ namespace FenleRex.Tests
         {
             var http = Client(Investment);
             string company = Unique("Shares ");
-            undo.Add(() => Db.Execute("delete from inv_shareissuing_setup_t where company_name = :N", new OracleParameter("N", company)));
+            undo.Then(() => Db.Execute("delete from inv_shareissuing_setup_t where company_name = :N", new OracleParameter("N", company)));
             var saved = Save(http, "Investment/ShareIssuingCompanySetup.aspx", "TableName", "COMPANY_CODE=", "COMPANY_NAME=" + company);
             Assert.Equal("Record Saved Successfully", (string)saved["message"]);
             Assert.Equal("Record Exists with Value: " + company, (string)Save(http, "Investment/ShareIssuingCompanySetup.aspx", "TableName", "COMPANY_CODE=", "COMPANY_NAME=" + company)["message"]);
@@ -431,7 +431,7 @@ namespace FenleRex.Tests
             Assert.Contains("Record Saved Successfully", Host.Post(http, "api/INVCommonController/SaveOrderDetails",
                 new { OrgId = 1, ApplicationId = 32, TradeType = "Ready", TransactionType = "Buy", Quantity = "500", Price = price, OrderDate = DateTime.Today.ToString("yyyy/MM/dd") }));
             string order = Db.Scalar("select order_no from inv_orderentry_setup_t where price = :P", new OracleParameter("P", price));
-            undo.Add(() => Db.Execute("delete from inv_orderentry_setup_t where org_id = 1 and order_no = :O", new OracleParameter("O", order)));
+            undo.Then(() => Db.Execute("delete from inv_orderentry_setup_t where org_id = 1 and order_no = :O", new OracleParameter("O", order)));
             string executed = price.Replace(".25", ".75");
             Assert.Contains("Record Updated Successfully", Host.Post(http, "api/INVCommonController/UpdateOrderDetails",
                 new { OrgId = 1, ApplicationId = 32, Order_No = order, TradeType = "Ready", TransactionType = "Buy", Quantity = "450", Price = executed, OrderDate = DateTime.Today.ToString("dd/MM/yyyy") }));
@@ -439,11 +439,11 @@ namespace FenleRex.Tests
             Assert.Equal("450", (string)orders.Single(o => (string)o["PRICE"] == executed)["QUANTITY"]);
 
             string fund = Unique("Fund "), key = (string)JArray.Parse(Get(http, "api/INVCommonController/GetFundKeysAll")).First()["FUND_KEY"];
-            undo.Add(() => Db.Execute("delete from mutual_fund_setup_t where fund_name = :N", new OracleParameter("N", fund)));
+            undo.Then(() => Db.Execute("delete from mutual_fund_setup_t where fund_name = :N", new OracleParameter("N", fund)));
             Assert.Equal("Record Saved Successfully", (string)Save(http, "Investment/MutualFundSetup.aspx", "TableName", "FUND_ID=" + key, "FUND_NAME=" + fund)["message"]);
             Assert.Contains(JArray.Parse(Get(http, "api/INVCommonController/GetPFPortfolioHeaderDataAll")), f => (string)f["FUND_NAME"] == fund);
             Db.Execute("delete from mutual_fund_setup_t where fund_name = :N", new OracleParameter("N", fund));
-            undo.Add(() => Db.Execute("delete from mf_portfolio_hd_t where org_id = 1 and company_code = :C and mutual_fund_id = :F", new OracleParameter("C", code), new OracleParameter("F", key)));
+            undo.Then(() => Db.Execute("delete from mf_portfolio_hd_t where org_id = 1 and company_code = :C and mutual_fund_id = :F", new OracleParameter("C", code), new OracleParameter("F", key)));
             Assert.Contains("Record Saved Successfully", Host.Post(http, "api/INVCommonController/SaveTicker", new { OrgId = 1, FUND_ID = key, COMPANYCODE = code }));
             Assert.Contains(JArray.Parse(Get(http, "api/INVCommonController/GetDetails")), h => (string)h["COMPANY_NAME"] == company);
         }
@@ -454,8 +454,8 @@ namespace FenleRex.Tests
         {
             var http = Client(Travel);
             string benefit = Unique("Medical "), plan = Unique("Gold ");
-            undo.Add(() => Db.Execute("delete from travel_benefit_t where org_id = 1 and branch_id = 1 and benefit_desc = :B", new OracleParameter("B", benefit)));
-            undo.Add(() => Db.Execute("delete from travel_plan_t where org_id = 1 and branch_id = 1 and plan_name = :P", new OracleParameter("P", plan)));
+            undo.Then(() => Db.Execute("delete from travel_benefit_t where org_id = 1 and branch_id = 1 and benefit_desc = :B", new OracleParameter("B", benefit)));
+            undo.Then(() => Db.Execute("delete from travel_plan_t where org_id = 1 and branch_id = 1 and plan_name = :P", new OracleParameter("P", plan)));
             Assert.Equal("Please Enter Value for: Benefit", (string)Save(http, "TravelSetups/BenefitSetup.aspx", "TableName", "ORG_ID=1", "BRANCH_ID=1", "TRAVEL_BENEFIT_ID=", "BENEFIT_DESC=")["message"]);
             var saved = Save(http, "TravelSetups/BenefitSetup.aspx", "TableName", "ORG_ID=1", "BRANCH_ID=1", "TRAVEL_BENEFIT_ID=", "BENEFIT_DESC=" + benefit);
             Assert.Equal("Record Saved Successfully", (string)saved["message"]);
@@ -465,7 +465,7 @@ namespace FenleRex.Tests
 
             var planSaved = Save(http, "TravelSetups/PlanSetup.aspx", "TableName", "ORG_ID=1", "BRANCH_ID=1", "TP_ID=", "PLAN_NAME=" + plan, "AGE_FROM=1", "AGE_TO=70");
             string planId = (string)planSaved["MaxValue"];
-            undo.Add(() => Db.Execute("delete from plan_benefit_mapping_t where org_id = 1 and branch_id = 1 and tp_id = :P and travel_benefit_id = :B",
+            undo.Then(() => Db.Execute("delete from plan_benefit_mapping_t where org_id = 1 and branch_id = 1 and tp_id = :P and travel_benefit_id = :B",
                 new OracleParameter("P", planId), new OracleParameter("B", benefitId)));
             Assert.Equal("Record Saved Successfully", (string)Save(http, "TravelSetups/PlanSetup.aspx", "MapTable", "PB_MAP_ID=", "ORG_ID=1", "BRANCH_ID=1", "TP_ID=" + planId,
                 "TRAVEL_BENEFIT_ID=" + benefitId, "BENEFIT_TYPE=Limit", "BENEFIT_LIMIT=50000", "DISPLAY_ORDER=1")["message"]);
@@ -490,7 +490,7 @@ namespace FenleRex.Tests
                 "LOCK_FLAG=N", "POST_FLAG=N");
             Assert.Equal("Record Saved Successfully", (string)invoice["message"]);
             string invoiceNo = (string)invoice["MaxValue"];
-            undo.Add(() =>
+            undo.Then(() =>
             {
                 foreach (var table in new[] { "travel_invoice_detail_t", "travel_invoice_header_t" })
                     Db.Execute("delete from " + table + " where org_id = 1 and branch_id = 1 and invoice_no = :I", new OracleParameter("I", invoiceNo));
@@ -508,7 +508,7 @@ namespace FenleRex.Tests
                 "INVOICE_NO=" + invoiceNo, "INSTRUMENT_TYPE=CHQ", "INSTRUMENT_NUMBER=" + Unique("CH-"), "INSTRUMENT_DATE=" + today, "INSTRUMENT_AMOUNT=9000");
             Assert.Equal("Record Saved Successfully", (string)receipt["message"]);
             string prNo = (string)receipt["MaxValue"];
-            undo.Add(() =>
+            undo.Then(() =>
             {
                 foreach (var table in new[] { "travel_pr_detail_t", "travel_pr_header_t" })
                     Db.Execute("delete from " + table + " where org_id = 1 and branch_id = 1 and pr_no = :R", new OracleParameter("R", prNo));

@@ -21,12 +21,12 @@ namespace FenleRex.Tests
     {
         static readonly HttpClient Http = Host.BearerClient();
 
-        readonly List<Action> undo = new List<Action>();
+        readonly Cleanup undo = new Cleanup();
 
         /// <summary>Deletes the rows the test made, by their exact key, the last made first.</summary>
         public void Dispose()
         {
-            for (int i = undo.Count - 1; i >= 0; i--) undo[i]();
+            undo.Run();
         }
 
         static string Post(string path, object body)
@@ -56,7 +56,7 @@ namespace FenleRex.Tests
             string summary = Unique("ct summary ");
             Assert.Equal("\"Today's Register Started\"", Post("api/TaskRegister/SaveData", new { orgId = 1, registerId = 0 }));
             int id = List("api/TaskRegister/GetLastTaskRegisterData", new { o = "1", p1 = "admin" }).Max(r => (int)r["REGISTER_ID"]);
-            undo.Add(() => Db.Execute("delete from task_register_main_t where org_id = 1 and register_id = :I", new OracleParameter("I", id)));
+            undo.Then(() => Db.Execute("delete from task_register_main_t where org_id = 1 and register_id = :I", new OracleParameter("I", id)));
             Assert.Equal("\"Summary for your task updated\"", Post("api/TaskRegister/UpdateSummary",
                 new { orgId = 1, registerId = id, TASK_SUMMARY = summary, TIME_OUT = "17:45" }));
             var day = List("api/TaskRegister/GetDailyHistoryData", new { o = "1", p1 = DateTime.Now.ToString("dd/MM/yyyy"), p4 = "admin" });
@@ -76,7 +76,7 @@ namespace FenleRex.Tests
             };
             Assert.Equal("Record Saved Successfully", Save("USER_PROJECT_T", "FenleRex.WelneLix.Services.DBServiceChildUserProjectSetup", fields));
             int projectId = Convert.ToInt32(One("select project_id from user_project_t where project_name = :N", new OracleParameter("N", project)));
-            undo.Add(() =>
+            undo.Then(() =>
             {
                 foreach (var t in new[] { "zp_user_task_update_t", "task_manager_t", "zp_project_team_t", "user_project_t" })
                     Db.Execute("delete from " + t + " where org_id = 1 and project_id = :P", new OracleParameter("P", projectId));
@@ -89,7 +89,7 @@ namespace FenleRex.Tests
                 TASK_START_DATE = "14/12/2026", TASK_TARGET_DATE = "20/12/2026", TASK_CATEGORY = "D", TASK_STATUS = "IP", TASK_ASSIGNEE = 1, CC_USER = ""
             });
             // the task's mails: created, updated and closed
-            undo.Add(() =>
+            undo.Then(() =>
             {
                 foreach (var mail in new[] { "created", "updated", "closed" })
                     foreach (var t in new[] { "email_messages_t", "email" })
@@ -120,7 +120,7 @@ namespace FenleRex.Tests
                 mandatory_check = "yes", container_id = "TicketTypeSetup"
             };
             const string child = "FenleRex.WelneLix.Services.DBServiceChildTicketType";
-            undo.Add(() => Db.Execute("delete from ticket_type_t where org_id = 1 and ticket_type_title = :T", new OracleParameter("T", title)));
+            undo.Then(() => Db.Execute("delete from ticket_type_t where org_id = 1 and ticket_type_title = :T", new OracleParameter("T", title)));
             Assert.Equal("Please Enter Value for: Ticket Type Title", Save("TICKET_TYPE_T", child, fields("")));
             Assert.Equal("Record Saved Successfully", Save("TICKET_TYPE_T", child, fields(title)));
             Assert.Contains(List("api/Ticket/GetTicketType", new { o = "1" }), r => (string)r["TICKET_TYPE_TITLE"] == title);
@@ -132,7 +132,7 @@ namespace FenleRex.Tests
         {
             string type = Unique("ct type "), sub = Unique("ct sub "), policy = "CT" + new Random().Next(10000000, 99999999);
             const string product = "1, 13, 9811, 9811";
-            undo.Add(() =>
+            undo.Then(() =>
             {
                 Db.Execute("delete from ticket_sub_type_t where org_id = 1 and ticket_sub_title = :S", new OracleParameter("S", sub));
                 Db.Execute("delete from ticket_type_t where org_id = 1 and ticket_type_title = :T", new OracleParameter("T", type));
@@ -162,15 +162,15 @@ namespace FenleRex.Tests
             // the plan and its benefit, removed again when this test put them in
             if (Db.Execute("insert into glas_sub_product_setup_t (org_id, application_id, main_product_code, sub_product_code, description, active) select " + product + ", 'ct plan', 'Y' " +
                 "where not exists (select 1 from glas_sub_product_setup_t where org_id = 1 and main_product_code = 9811 and sub_product_code = 9811)") == 1)
-                undo.Add(() => Db.Execute("delete from glas_sub_product_setup_t where org_id = 1 and main_product_code = 9811 and sub_product_code = 9811 and description = 'ct plan'"));
+                undo.Then(() => Db.Execute("delete from glas_sub_product_setup_t where org_id = 1 and main_product_code = 9811 and sub_product_code = 9811 and description = 'ct plan'"));
             if (Db.Execute("insert into glas_sub_prod_benefit_map_t (org_id, main_product_code, sub_product_code, mapping_type, benefit_code) select 1, 9811, 9811, 'B', 1 " +
                 "where not exists (select 1 from glas_sub_prod_benefit_map_t where org_id = 1 and main_product_code = 9811 and sub_product_code = 9811)") == 1)
-                undo.Add(() => Db.Execute("delete from glas_sub_prod_benefit_map_t where org_id = 1 and main_product_code = 9811 and sub_product_code = 9811 and mapping_type = 'B' and benefit_code = 1"));
+                undo.Then(() => Db.Execute("delete from glas_sub_prod_benefit_map_t where org_id = 1 and main_product_code = 9811 and sub_product_code = 9811 and mapping_type = 'B' and benefit_code = 1"));
             try
             {
                 // the ticket names the policy as the ticket screen's policy list offers it
                 string docNo = (string)List("api/Ticket/GetPolicies", new { o = "1" }).Single(r => (string)r["DOC_REFERENCE_KEY"] == key)["POLICYNUMBER"];
-                undo.Add(() =>
+                undo.Then(() =>
                 {
                     foreach (var t in new[] { "hcm_ticket_update_t", "ticket_t" })
                         Db.Execute("delete from " + t + " where org_id = 1 and document_no = :D", new OracleParameter("D", docNo));

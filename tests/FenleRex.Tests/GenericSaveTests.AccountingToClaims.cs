@@ -32,14 +32,6 @@ namespace FenleRex.Tests
             return (string)data["Values"][names.IndexOf(column)];
         }
 
-        /// <summary>Saves through the generic route with no child class, as a page's form that names none.</summary>
-        static string SavePlainAccountingToClaims(HttpClient http, string table, params string[] columns)
-        {
-            var body = Body("DBService", table, columns, null);
-            body.Remove("child_class");
-            return Host.Message(Host.Post(http, "api/DB/SaveDataSecure", body));
-        }
-
         /// <summary>An advice header of 14/12/2026 (fiscal year 2026) saved through its own class; gives its number.</summary>
         static string AdviceAccountingToClaims(HttpClient http, string type, string amount)
         {
@@ -306,9 +298,9 @@ namespace FenleRex.Tests
                 {
                     Assert.Equal("Record Saved Successfully", Save(http, "DBSerivceChildCommisionRates", "TK_COMMISSION_SLAB_T", null,
                         "ORG_ID=1", "APPLICATION_ID=1", "MAIN_PRODUCT_CODE=1", "SUB_PRODUCT_CODE=808001", "SLAB_ID=1", "FROM_SIZE=0", "TO_SIZE=5000"));
-                    Assert.Equal("Record Saved Successfully", SavePlainAccountingToClaims(http, "AM_AGENT_DESIGNATION_T", "ORG_ID=1", "AGENT_ID=" + agent,
+                    Assert.Equal("Record Saved Successfully", SavePlain(http, "AM_AGENT_DESIGNATION_T", null, "ORG_ID=1", "AGENT_ID=" + agent,
                         "PARTNER_ID=1", "CHANNEL_ID=1", "MODEL_ID=1", "DESIGNATION_ID=1", "SUPERVISOR_ID=" + supervisor, "SUPERVISOR_LEVEL_ID=1"));
-                    Assert.Equal("Record Saved Successfully", SavePlainAccountingToClaims(http, "AM_AGENT_DESIGNATION_T", "ORG_ID=1", "AGENT_ID=" + supervisor,
+                    Assert.Equal("Record Saved Successfully", SavePlain(http, "AM_AGENT_DESIGNATION_T", null, "ORG_ID=1", "AGENT_ID=" + supervisor,
                         "PARTNER_ID=1", "CHANNEL_ID=1", "MODEL_ID=1", "DESIGNATION_ID=2", "SUPERVISOR_ID=" + head, "SUPERVISOR_LEVEL_ID=2"));
                     Assert.Equal("Record Saved Successfully", Save(http, "DBServiceChildAgentComission", "GLAS_DOC_AGENT_T", new { custom_field1 = "1000" }, row(agent, "10")));
                     Assert.Equal(1, Count("GLAS_DOC_AGENT_T", "ORG_ID", 1, "DOCUMENT_NO", doc, "AGENT_CODE", agent, "AGENCY_TYPE", "P"));

@@ -6,9 +6,6 @@ namespace FenleRex.Tests
 {
     public partial class GenericSaveTests
     {
-        /// <summary>The plain generic save (no hooks) that writes a case's setup rows, as a page without a child class.</summary>
-        const string PlainClaimsToGroupHealth = "FenleRex.DordaTia.Services.DBService";
-
         /// <summary>The policy document's key columns (DocHeaderUtility.GetPKCols) of a document of its own, then the others.</summary>
         static string[] DocClaimsToGroupHealth(string docNo, params string[] columns)
         {
@@ -257,7 +254,7 @@ namespace FenleRex.Tests
                 {
                     Assert.Equal("Record Saved Successfully", Save(http, "DBServiceChildDeptISM", "TKT_RESP_DEPT_ISM_T", null,
                         "ORG_ID=1", "DEPT_ID=" + dept, "ISM_CODE=" + ism, "ISM_DESC=Network"));
-                    Assert.Equal("Record Saved Successfully", Save(http, PlainClaimsToGroupHealth, "TICKET_SUB_TYPE_T", null,
+                    Assert.Equal("Record Saved Successfully", SavePlain(http, "TICKET_SUB_TYPE_T", null,
                         "ORG_ID=1", "TICKET_TYPE_ID=1", "TICKET_SUB_TYPE_ID=" + subType, "TICKET_SUB_TITLE=Router", "DEPT_ID=" + dept, "ISM_CODE=" + ism));
                     Assert.Equal("This ISM is being used in ticket sub type(s). Please delete the related ticket sub type(s) first or remove the dependency.",
                         Delete(http, "DBServiceChildDeptISM", "TKT_RESP_DEPT_ISM_T", "where ORG_ID=1 and DEPT_ID=" + dept + " and ISM_CODE=" + ism,

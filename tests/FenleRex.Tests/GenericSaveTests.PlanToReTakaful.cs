@@ -106,14 +106,6 @@ namespace FenleRex.Tests
             }
         }
 
-        /// <summary>A save through the generic route without a child class (the plain DBService), as a screen saves a table no class guards.</summary>
-        static string PlanToReTakafulPlainSave(System.Net.Http.HttpClient http, string table, object options, params string[] columns)
-        {
-            var body = Body("DBService", table, columns, options);
-            body.Remove("child_class");
-            return Host.Message(Host.Post(http, "api/DB/SaveDataSecure", body));
-        }
-
         static IEnumerable<Case> CasesPlanToReTakaful()
         {
             yield return new Case("DBServiceChildPlanBeneficiary", http =>
@@ -372,7 +364,7 @@ namespace FenleRex.Tests
                     Assert.Equal("Record Saved Successfully", Save(http, "DBServiceChildQuestionSetup", "LMS_QUIZZ_QUESTION_T", null,
                         "ORG_ID=1", "COURSE_ID=" + course, "QUIZZ_ID=1", "QUESTION_ID=1", "QUEST_DESCRIPTION=Two and two?", "QUEST_TYPE=S", "ACTIVE=Y", "SCORE=1", "DISPLAY_ORDER=1"));
                     foreach (var answer in new[] { "1|Four|Y", "2|Five|N" })
-                        Assert.Equal("Record Saved Successfully", PlanToReTakafulPlainSave(http, "LMS_QUESTION_ANSWER_T", new { IncludeAuditCols = false },
+                        Assert.Equal("Record Saved Successfully", SavePlain(http, "LMS_QUESTION_ANSWER_T", new { IncludeAuditCols = false },
                             "ORG_ID=1", "COURSE_ID=" + course, "QUIZZ_ID=1", "QUESTION_ID=1", "ANSWER_ID=" + answer.Split('|')[0], "ANSWER_DESCRIPTION=" + answer.Split('|')[1],
                             "ISCORRECT=" + answer.Split('|')[2]));
                     Assert.Equal(2, Count("LMS_QUESTION_ANSWER_T", "ORG_ID", 1, "COURSE_ID", course, "QUIZZ_ID", 1, "QUESTION_ID", 1));
@@ -464,7 +456,7 @@ namespace FenleRex.Tests
                 {
                     Assert.Equal("Record Saved Successfully", Save(http, "DBServiceChildProposalInsuranceHistory", "INSURANCE_HISTORY_T", null,
                         PlanToReTakafulJoin(PlanToReTakafulIlKey(doc), "CLIENT_CODE=77", "QUESTION_1_STATUS=Y")));
-                    Assert.Equal("Record Saved Successfully", PlanToReTakafulPlainSave(http, "INSURANCE_HISTORY_DETAIL_T", new { IncludeAuditCols = false },
+                    Assert.Equal("Record Saved Successfully", SavePlain(http, "INSURANCE_HISTORY_DETAIL_T", new { IncludeAuditCols = false },
                         PlanToReTakafulJoin(PlanToReTakafulIlKey(doc), "CLIENT_CODE=77", "COMPANY=Other Takaful", "POLICY_OR_PROPOSAL_NO=X-1", "SUM_ASSURED=100000")));
                     Assert.Equal("Record found in Insurance Takaful History Detail Tab. Please Delete it first.", Update(http, "DBServiceChildProposalInsuranceHistory",
                         "INSURANCE_HISTORY_T", "where DOCUMENT_NO=" + doc + " and CLIENT_CODE=77", null,
@@ -579,7 +571,7 @@ namespace FenleRex.Tests
                 {
                     id = SaveNumbered(http, "Record Saved Successfully", "DBServiceChildProvisionalReceiptGLHeader", "KNOCKOFF_PAYMENTS_HEADER_T", new { snofield = "KNOCKOFF_ID", datefields = "KNOCKOFF_DATE" },
                         "ORG_ID=1", "BRANCH_ID=1", "KNOCKOFF_ID=", "KNOCKOFF_DATE=14/12/2026", "MULTI_BANK=Y", "INSTRUMENT_TYPE=C", "INSTRUMENT_AMOUNT=5000", "VOUCHER_TYPE=BR");
-                    Assert.Equal("Record Saved Successfully", PlanToReTakafulPlainSave(http, "KNOCKOFF_BANK_DETAILS", null,
+                    Assert.Equal("Record Saved Successfully", SavePlain(http, "KNOCKOFF_BANK_DETAILS", null,
                         "ORG_ID=1", "BRANCH_ID=1", "KNOCKOFF_ID=" + id, "KO_SR_NO=1", "BANK_ACCOUNT_CODE=1", "INSTRUMENT_AMOUNT=5000"));
                     Assert.Equal(1, Count("KNOCKOFF_BANK_DETAILS", "ORG_ID", 1, "BRANCH_ID", 1, "KNOCKOFF_ID", id));
                     // turned into a single-bank receipt: its bank lines go
@@ -748,7 +740,7 @@ namespace FenleRex.Tests
                             " where ORG_ID=1 and BRANCH_ID=1 and APPLICATION_ID=11 and FISCAL_YEAR=" + year + " and PERIOND_NUMBER=" + period, null,
                             "ORG_ID=1", "BRANCH_ID=1", "APPLICATION_ID=11", "FISCAL_YEAR=" + year, "PERIOND_NUMBER=" + period, "UNDWT_STATUS=O", "CLAIM_STATUS=O",
                             "UNDWT_FREEZE_TAG=N", "UNDWT_FREEZE_DATE=", "CLAIM_FREEZE_TAG=N", "CLAIM_FREEZE_DATE="));
-                    Assert.Equal("Record Saved Successfully", PlanToReTakafulPlainSave(http, "GLAS_SUB_PRODUCT_SETUP_T", null, "ORG_ID=1", "APPLICATION_ID=11", "MAIN_PRODUCT_CODE=11",
+                    Assert.Equal("Record Saved Successfully", SavePlain(http, "GLAS_SUB_PRODUCT_SETUP_T", null, "ORG_ID=1", "APPLICATION_ID=11", "MAIN_PRODUCT_CODE=11",
                         "SUB_PRODUCT_CODE=" + sub, "DESCRIPTION=Receipt test group life " + sub, "SHORT_DESC=PRT", "COST_CENTER_CODE=01", "AGE_BASIS=N", "ACTIVE=Y"));
                     string saved = Save(http, "DBServiceChildDocumentEntry", "TK_DOC_HEADER_T", new { datefields = "GDH_ISSUE_DATE,GDH_COMM_DATE,GDH_EXPIRY_DATE" },
                         "ORG_ID=1", "BRANCH_ID=1", "APPLICATION_ID=11", "PRODUCT_CODE=11", "SUB_PRODUCT_CODE=" + sub, "TAKAFUL_TYPE=G", "DOCUMENT_TYPE=P", "RECORD_TYPE=O",

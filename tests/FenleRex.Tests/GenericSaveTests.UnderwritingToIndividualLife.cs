@@ -50,51 +50,13 @@ namespace FenleRex.Tests
                 Remove(t, "ORG_ID", 1, "BRANCH_ID", 1, "VOUCHER_TYPE", "JV", "FISCAL_YEAR", year, "VOUCHER_NO", no);
         }
 
-        /// <summary>
-        /// A group life policy (application 11) of a sub product of its own, commencing today for a year, entered as the document
-        /// entry screen saves it (DBServiceChildDocumentEntry numbers it and, for a credit shield product, makes its twelve
-        /// policy months), in today's underwriting period (generated and opened through the period routes when it isn't, and
-        /// put back afterwards). Gives its key columns; "undo" gets the steps that remove what it made.
-        /// </summary>
-        static string[] UnderwritingToIndividualLifeGroupPolicy(System.Net.Http.HttpClient http, List<Action> undo, int sub, bool creditShield)
+        /// <summary>A group life policy of a sub product of its own, entered through the document entry screen's save
+        /// (UploadDocumentsTests.Document); gives its key columns, and "undo" gets what removes it.</summary>
+        static string[] UnderwritingToIndividualLifeGroupPolicy(System.Net.Http.HttpClient http, Cleanup undo, int sub, bool creditShield)
         {
-            string year = DateTime.Today.Year.ToString(), today = DateTime.Today.ToString("dd/MM/yyyy");
-            var periods = new { ORG_ID = "1", BRANCH_ID = "1", APPLICATION_ID = "11", FISCAL_YEAR = year, FROM_DATE = "01-Jan-" + year };
-            if (Count("TK_PERIOD_SETUP_T", "ORG_ID", 1, "BRANCH_ID", 1, "APPLICATION_ID", 11, "FISCAL_YEAR", year) == 0)
-            {
-                Assert.Equal("Periods for fiscal year generated", Host.Message(Host.Post(http, "api/GLASPeriods/GenerateGLASPeriods", periods)));
-                undo.Add(() => Host.Post(http, "api/GLASPeriods/DeletePeriods", periods));
-            }
-            string[] status = Value("TK_PERIOD_SETUP_T", "UNDWT_STATUS || '|' || CLAIM_STATUS", "ORG_ID", 1, "BRANCH_ID", 1, "APPLICATION_ID", 11, "FISCAL_YEAR", year,
-                "PERIOND_NUMBER", DateTime.Today.Month).Split('|');
-            // the period hook reads the where clause after the table name, so it starts with a space
-            Func<string, string, string> period = (undwt, claim) => Update(http, "DBServiceChildPeriodGLAS", "TK_PERIOD_SETUP_T", " where ORG_ID=1 and BRANCH_ID=1 and APPLICATION_ID=11 and FISCAL_YEAR="
-                + year + " and PERIOND_NUMBER=" + DateTime.Today.Month, null, "ORG_ID=1", "BRANCH_ID=1", "APPLICATION_ID=11", "FISCAL_YEAR=" + year, "PERIOND_NUMBER=" + DateTime.Today.Month,
-                "UNDWT_STATUS=" + undwt, "CLAIM_STATUS=" + claim, "UNDWT_FREEZE_TAG=N", "UNDWT_FREEZE_DATE=", "CLAIM_FREEZE_TAG=N", "CLAIM_FREEZE_DATE=");
-            if (status[0] != "O")
-            {
-                Assert.Equal("Record Updated Successfully", period("O", "O"));
-                undo.Add(() => period(status[0], status[1]));
-            }
-            undo.Add(() => Remove("GLAS_SUB_PRODUCT_SETUP_T", "ORG_ID", 1, "MAIN_PRODUCT_CODE", 11, "SUB_PRODUCT_CODE", sub));
-            Assert.Equal("Record Saved Successfully", Save(http, "FenleRex.DordaTia.Services.DBService", "GLAS_SUB_PRODUCT_SETUP_T", null, "ORG_ID=1", "APPLICATION_ID=11",
-                "MAIN_PRODUCT_CODE=11", "SUB_PRODUCT_CODE=" + sub, "DESCRIPTION=Group term life " + sub, "SHORT_DESC=GTL", "COST_CENTER_CODE=01", "AGE_BASIS=N", "ACTIVE=Y",
-                "CREDIT_SHIELD=" + (creditShield ? "Y" : "N")));
-            undo.Add(() =>
-            {
-                foreach (string t in new[] { "TK_DOC_HEADER_T", "TK_DOC_HEADER_MONTH_T", "GLAS_DOC_INSURED_ITEMS_T", "GLAS_DOC_INS_ITEMS_MONTHLY_T", "GLAS_DOC_BENEFIT_T",
-                    "GLAS_DOC_CHARGES_T", "GLAS_DOC_EXCULUSION_MAP_T", "GLAS_DOC_CONDITIONS_MAP_T" })
-                    Remove(t, "ORG_ID", 1, "PRODUCT_CODE", "11", "SUB_PRODUCT_CODE", sub);
-            });
-            string answer = Save(http, "DBServiceChildDocumentEntry", "TK_DOC_HEADER_T", new { datefields = "GDH_ISSUE_DATE,GDH_COMM_DATE,GDH_EXPIRY_DATE" }, "ORG_ID=1", "BRANCH_ID=1",
-                "APPLICATION_ID=11", "PRODUCT_CODE=11", "SUB_PRODUCT_CODE=" + sub, "TAKAFUL_TYPE=G", "DOCUMENT_TYPE=P", "RECORD_TYPE=O", "DOCUMENT_NO=", "DOCUMENT_YEAR=",
-                "ISSUE_COUNT=", "ENDORSEMENT_NO=", "GDH_DOC_REFERENCE_NO=", "MASTER_REF_NO=", "COST_CENTER_CODE=", "GDH_ISSUE_DATE=" + today, "GDH_COMM_DATE=" + today,
-                "GDH_EXPIRY_DATE=" + DateTime.Today.AddYears(1).AddDays(-1).ToString("dd/MM/yyyy"), "PPS_PARTY_CODE=9901", "PAYMENT_MODE=M", "MAX_AGE_LIMIT=64");
-            var doc = Db.Query("select document_no, document_year, gdh_doc_reference_no from tk_doc_header_t where org_id = 1 and product_code = '11' and sub_product_code = :S",
-                new Oracle.ManagedDataAccess.Client.OracleParameter("S", sub)).Rows[0];
-            Assert.Equal("Ref No. " + doc[2] + " Created Successfully", answer);
+            var doc = UploadDocumentsTests.Document(http, undo, sub.ToString(), creditShield);
             return new[] { "ORG_ID=1", "BRANCH_ID=1", "PRODUCT_CODE=11", "SUB_PRODUCT_CODE=" + sub, "TAKAFUL_TYPE=G", "DOCUMENT_TYPE=P", "RECORD_TYPE=O",
-                "DOCUMENT_YEAR=" + doc[1], "ISSUE_COUNT=1", "ENDORSEMENT_NO=0", "APPLICATION_ID=11", "DOCUMENT_NO=" + doc[0] };
+                "DOCUMENT_YEAR=" + doc["DOCUMENT_YEAR"], "ISSUE_COUNT=1", "ENDORSEMENT_NO=0", "APPLICATION_ID=11", "DOCUMENT_NO=" + doc["DOCUMENT_NO"] };
         }
 
         static IEnumerable<Case> CasesUnderwritingToIndividualLife()
@@ -668,7 +630,7 @@ namespace FenleRex.Tests
 
             yield return new Case("GLAS.DBServiceChildInsuredPerson", http =>
             {
-                var undo = new List<Action>();
+                var undo = new Cleanup();
                 int sub = 700000 + new Random().Next(0, 99999);
                 string cnic = "42101" + new Random().Next(10000000, 99999999), today = DateTime.Today.ToString("dd/MM/yyyy");
                 try
@@ -686,12 +648,12 @@ namespace FenleRex.Tests
                         + " and ITEM_NO=" + item, doc.Concat(new[] { "ITEM_NO=" + item }).ToArray()));
                     Assert.Equal(0, Count("GLAS_DOC_INSURED_ITEMS_T", "SUB_PRODUCT_CODE", sub, "ITEM_NO", item));
                 }
-                finally { foreach (var step in Enumerable.Reverse(undo)) step(); }
+                finally { undo.Run(); }
             });
 
             yield return new Case("GLAS.DBServiceChildInsuredPersonMonthly", http =>
             {
-                var undo = new List<Action>();
+                var undo = new Cleanup();
                 int sub = 700000 + new Random().Next(0, 99999);
                 string cnic = "42101" + new Random().Next(10000000, 99999999);
                 try
@@ -712,7 +674,7 @@ namespace FenleRex.Tests
                         doc.Concat(new[] { "ITEM_NO=" + item, "MONTH_ID=1", "CNIC_NO=" + cnic, "FIRST_NAME=Renamed", "SUM_INSURED=500000" }).ToArray()));
                     Assert.Equal("Renamed", Value("GLAS_DOC_INS_ITEMS_MONTHLY_T", "FIRST_NAME", "SUB_PRODUCT_CODE", sub, "ITEM_NO", item));
                 }
-                finally { foreach (var step in Enumerable.Reverse(undo)) step(); }
+                finally { undo.Run(); }
             });
 
             yield return new Case("DBServiceChildUnderwritingEntryAssigneeInformation", http =>

@@ -113,6 +113,15 @@ namespace FenleRex.Tests
             return (int)data["MaxValue"];
         }
 
+        /// <summary>Saves through the generic route with no child class (the plain DBService), as a screen saves a table
+        /// that no class guards.</summary>
+        internal static string SavePlain(HttpClient http, string table, object options, params string[] columns)
+        {
+            var body = Body("DBService", table, columns, options);
+            body.Remove("child_class");
+            return Host.Message(Host.Post(http, "api/DB/SaveDataSecure", body));
+        }
+
         internal static string Update(HttpClient http, string childClass, string table, string where, object options, params string[] columns)
         {
             JObject data;
@@ -127,36 +136,25 @@ namespace FenleRex.Tests
             return Send(http, "Delete", childClass, table, columns, new Dictionary<string, object> { { "ExtraClause", where } }, out data);
         }
 
-        static string Where(object[] key, List<OracleParameter> p)
-        {
-            var cond = new List<string>();
-            for (int i = 0; i < key.Length; i += 2)
-            {
-                cond.Add(key[i] + " = :K" + i);
-                p.Add(new OracleParameter("K" + i, key[i + 1]));
-            }
-            return string.Join(" and ", cond);
-        }
-
         /// <summary>The rows of a table with the key: column, value, column, value ...</summary>
         internal static int Count(string table, params object[] key)
         {
             var p = new List<OracleParameter>();
-            return Convert.ToInt32(Db.Scalar("select count(*) from " + table + " where " + Where(key, p), p.ToArray()));
+            return Convert.ToInt32(Db.Scalar("select count(*) from " + table + " where " + UploadUtilityTests.Where(key, p), p.ToArray()));
         }
 
         /// <summary>A column of the row with the key.</summary>
         internal static string Value(string table, string column, params object[] key)
         {
             var p = new List<OracleParameter>();
-            return Db.Scalar("select " + column + " from " + table + " where " + Where(key, p), p.ToArray());
+            return Db.Scalar("select " + column + " from " + table + " where " + UploadUtilityTests.Where(key, p), p.ToArray());
         }
 
         /// <summary>Deletes the rows with the key.</summary>
         internal static void Remove(string table, params object[] key)
         {
             var p = new List<OracleParameter>();
-            Db.Execute("delete from " + table + " where " + Where(key, p), p.ToArray());
+            Db.Execute("delete from " + table + " where " + UploadUtilityTests.Where(key, p), p.ToArray());
         }
 
         /// <summary>A free Int32 key of a table's numeric column: above its highest, with room for the tests beside it.</summary>

@@ -46,18 +46,18 @@ namespace FenleRex.Tests
             }
         }
 
-        readonly List<Action> undo = new List<Action>();
+        readonly Cleanup undo = new Cleanup();
 
         /// <summary>Deletes the rows the test made, by their exact key, the last made first.</summary>
         public void Dispose()
         {
-            for (int i = undo.Count - 1; i >= 0; i--) undo[i]();
+            undo.Run();
         }
 
         /// <summary>Runs the delete, with the values (keys the test made) as :V and :W, when the test ends.</summary>
         void AtEnd(string delete, object value, object value2 = null)
         {
-            undo.Add(() => Db.Execute(delete, value2 == null ? new[] { new OracleParameter("V", value) } : new[] { new OracleParameter("V", value), new OracleParameter("W", value2) }));
+            undo.Then(() => Db.Execute(delete, value2 == null ? new[] { new OracleParameter("V", value) } : new[] { new OracleParameter("V", value), new OracleParameter("W", value2) }));
         }
 
         // ---- helpers ----

@@ -23,12 +23,12 @@ namespace FenleRex.Tests
     {
         const int Hcm = 22;
 
-        readonly List<Action> undo = new List<Action>();
+        readonly Cleanup undo = new Cleanup();
 
         /// <summary>Deletes the rows the test made, by their exact key, the last made first.</summary>
         public void Dispose()
         {
-            for (int i = undo.Count - 1; i >= 0; i--) undo[i]();
+            undo.Run();
         }
 
         public static IEnumerable<object[]> Pages()
@@ -125,7 +125,7 @@ namespace FenleRex.Tests
 
         string NewElement(HttpClient http, string name, int classification)
         {
-            undo.Add(() => Db.Execute("delete from payelements where org_id = 1 and elementname = :N", new OracleParameter("N", name)));
+            undo.Then(() => Db.Execute("delete from payelements where org_id = 1 and elementname = :N", new OracleParameter("N", name)));
             Assert.Equal("Record Saved Successfully", Save(http, "HCM/Setups/ElementSetup.aspx", "api/DB/SaveDataSecure", new[] { "ElementID=", "ORG_ID=1",
                 "ElementName=" + name, "ReportingName=" + name, "Classification=" + classification, "GrossElement=" + (classification == 1 ? 1 : 0),
                 "RecurringElement=Y", "OverrideValue=Y", "ProcessingPeriority=1" }));
@@ -135,7 +135,7 @@ namespace FenleRex.Tests
         /// <summary>An employee made on EmployeeSetup (NewEmployee), removed when the test ends.</summary>
         string MadeEmployee(HttpClient http, string number, string first, string cnic = "")
         {
-            undo.Add(() => RemoveEmployee(number));
+            undo.Then(() => RemoveEmployee(number));
             return NewEmployee(http, number, first, cnic);
         }
 
@@ -146,7 +146,7 @@ namespace FenleRex.Tests
         int NewPayroll(string name)
         {
             int cal = Convert.ToInt32(Db.Scalar("select coalesce(max(payrollcalanderid), 0) + 1 from payrollcalander"));
-            undo.Add(() =>
+            undo.Then(() =>
             {
                 foreach (string t in new[] { "elemententriesdetail", "runpayrollhistory", "paytimeperiodsdates", "payrollcalander" })
                     Db.Execute("delete from " + t + " where org_id = 1 and payrollcalanderid = :C", new OracleParameter("C", cal));
@@ -215,7 +215,7 @@ namespace FenleRex.Tests
             Assert.Equal("Record Saved Successfully", Save(http, "HCM/Setups/ElementSetSetup.aspx", "api/DB/SaveDataSecure",
                 new[] { "ElementSetID=", "ORG_ID=1", "ElementSetName=Set " + u, "Active=1" }, new Dictionary<string, string> { { "custom_field1", basic + "," + tax } }));
             string set = Db.Scalar("select elementsetid from elementsetheader where elementsetname = :N", new OracleParameter("N", "Set " + u));
-            undo.Add(() =>
+            undo.Then(() =>
             {
                 foreach (string t in new[] { "elementsetdetail", "elementsetheader" })
                     Db.Execute("delete from " + t + " where org_id = 1 and elementsetid = :S", new OracleParameter("S", set));
@@ -317,7 +317,7 @@ namespace FenleRex.Tests
             var http = Host.PageClient(Hcm);
             string u = Unique();
             string[] saved = columns.Single(c => c.Contains("{u}")).Replace("{u}", u).Split(new[] { '=' }, 2);
-            undo.Add(() => Db.Execute("delete from " + table + " where ORG_ID = 1 and " + saved[0] + " = :V", new OracleParameter("V", saved[1])));
+            undo.Then(() => Db.Execute("delete from " + table + " where ORG_ID = 1 and " + saved[0] + " = :V", new OracleParameter("V", saved[1])));
             Assert.Equal("Record Saved Successfully", Save(http, page, "api/DB/SaveDataSecure", columns.Select(c => c.Replace("{u}", u)).ToArray()));
             string route = list.Substring(list.IndexOf(' ') + 1);
             string rows = list.StartsWith("SQL") ? string.Join(",", Db.Query(route).Rows.Cast<System.Data.DataRow>().Select(r => r[0].ToString()))
@@ -364,7 +364,7 @@ namespace FenleRex.Tests
             string u = Unique();
             MadeEmployee(http, "E" + u, "Leaving");
             string id = EmployeeId("E" + u);
-            undo.Add(() =>
+            undo.Then(() =>
             {
                 Db.Execute("delete from final_settlement_process_t where org_id = 1 and employee_id = :E", new OracleParameter("E", id));
                 Db.Execute("delete from endemployment where org_id = 1 and employeeid = :E", new OracleParameter("E", id));
@@ -432,7 +432,7 @@ namespace FenleRex.Tests
             var http = Host.BearerClient();
             string u = Unique();
             var saved = JObject.Parse(json.Replace("{u}", u)).Properties().Single(p => p.Value.ToString().Contains(u));
-            undo.Add(() => Db.Execute("delete from " + table + " where " + saved.Name + " = :V", new OracleParameter("V", (string)saved.Value)));
+            undo.Then(() => Db.Execute("delete from " + table + " where " + saved.Name + " = :V", new OracleParameter("V", (string)saved.Value)));
             Assert.Contains("Successfully", Send(http, HttpMethod.Post, save, json.Replace("{u}", u)));
             string route = list.Substring(list.IndexOf(' ') + 1);
             Assert.Contains(u, list.StartsWith("GET") ? Get(http, route) : Post(http, route, new { o = "1", p1 = "1" }));

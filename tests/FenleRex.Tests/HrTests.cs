@@ -21,18 +21,18 @@ namespace FenleRex.Tests
     {
         const int Hcm = 22, Rec = 16, Lms = 28;
 
-        readonly List<Action> undo = new List<Action>();
+        readonly Cleanup undo = new Cleanup();
 
         /// <summary>Deletes the rows the test made, by their exact key, the last made first.</summary>
         public void Dispose()
         {
-            for (int i = undo.Count - 1; i >= 0; i--) undo[i]();
+            undo.Run();
         }
 
         /// <summary>Runs the delete, with the value (a key or a unique name the test made) as :V, when the test ends.</summary>
         void AtEnd(string delete, string value)
         {
-            undo.Add(() => Db.Execute(delete, new OracleParameter("V", value)));
+            undo.Then(() => Db.Execute(delete, new OracleParameter("V", value)));
         }
 
         /// <summary>Removes, when the test ends, the course of the name with its modules, feedback, notes and team.</summary>
@@ -55,7 +55,7 @@ namespace FenleRex.Tests
             AtEnd("delete from rec_job_opening_t where org_id = 1 and posting_title = :V", title);
             AtEnd("delete from applicant_screening_header_t where org_id = 1 and cnic = :V", cnic);
             AtEnd("delete from candidate where org_id = 1 and cnic = :V", cnic);
-            undo.Add(() => Db.Execute("delete from rec_application where org_id = 1 and cand_name in (select candidate_id::text from candidate where org_id = 1 and cnic = :C) " +
+            undo.Then(() => Db.Execute("delete from rec_application where org_id = 1 and cand_name in (select candidate_id::text from candidate where org_id = 1 and cnic = :C) " +
                 "and job_name in (select job_opening_id from rec_job_opening_t where org_id = 1 and posting_title = :T)", new OracleParameter("C", cnic), new OracleParameter("T", title)));
         }
 
@@ -384,7 +384,7 @@ namespace FenleRex.Tests
             var http = Host.PageClient(Hcm);
             string emp = AdminEmployee(), supervisor = Db.Scalar("select supervisorno from assignments where org_id = 1 and employeeid = :E", new OracleParameter("E", emp));
             string from = DateTime.Today.AddDays(new Random().Next(100, 5000)).ToString("dd/MM/yyyy");
-            undo.Add(() => Db.Execute("delete from lm_auth_del_t where org_id = 1 and from_emp = :E and to_emp = :S and trunc(from_date) = to_date(:D, 'DD/MM/YYYY')",
+            undo.Then(() => Db.Execute("delete from lm_auth_del_t where org_id = 1 and from_emp = :E and to_emp = :S and trunc(from_date) = to_date(:D, 'DD/MM/YYYY')",
                 new OracleParameter("E", emp), new OracleParameter("S", supervisor), new OracleParameter("D", from)));
             Assert.Contains("Record Saved Successfully", Save(http, "LeaveManagement/AuthorityDelegation.aspx", "ORG_ID=1", "FROM_EMP=" + emp, "TO_EMP=" + supervisor,
                 "FROM_DATE=" + from, "TO_DATE=" + from));

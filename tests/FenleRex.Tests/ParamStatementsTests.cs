@@ -19,11 +19,11 @@ namespace FenleRex.Tests
     /// </summary>
     public class ParamStatementsTests : IDisposable
     {
-        readonly List<Action> undo = new List<Action>();
+        readonly Cleanup undo = new Cleanup();
 
         public void Dispose()
         {
-            for (int i = undo.Count - 1; i >= 0; i--) undo[i]();
+            undo.Run();
         }
 
         static OracleParameter P(string name, object value) { return new OracleParameter(name, value); }
@@ -31,7 +31,7 @@ namespace FenleRex.Tests
         /// <summary>Runs a statement now and a clean-up statement on Dispose.</summary>
         void Made(string sql, string cleanup, params OracleParameter[] p)
         {
-            undo.Add(() => Db.Execute(cleanup, p.Select(x => P(x.ParameterName, x.Value)).ToArray()));
+            undo.Then(() => Db.Execute(cleanup, p.Select(x => P(x.ParameterName, x.Value)).ToArray()));
             if (sql != null) Db.Execute(sql, p);
         }
 

@@ -27,19 +27,19 @@ namespace FenleRex.Tests
         static readonly string SmtpLog = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "run", "smtp.log"));
         readonly string tag = "s" + Guid.NewGuid().ToString("N").Substring(0, 9);
         readonly int app = new Random().Next(90000, 99999);
-        readonly List<Action> undo = new List<Action>();
+        readonly Cleanup undo = new Cleanup();
 
         /// <summary>Deletes the rows the test made, by their exact key, the last made first.</summary>
         public void Dispose()
         {
-            for (int i = undo.Count - 1; i >= 0; i--) undo[i]();
+            undo.Run();
         }
 
         /// <summary>A user of Db.NewUser, removed with its rows at the test's end.</summary>
         string NewUser(string password)
         {
             string user = Db.NewUser(password);
-            undo.Add(() => Db.RemoveUser(user));
+            undo.Then(() => Db.RemoveUser(user));
             return user;
         }
 
@@ -104,7 +104,7 @@ namespace FenleRex.Tests
         [Fact]
         public void UserSetupSavesListsEditsAndMailsTheNewUser()
         {
-            undo.Add(() => Db.RemoveUser(tag));
+            undo.Then(() => Db.RemoveUser(tag));
             var http = Host.PageClient(1);
             Assert.Equal("\"Record Saved Successfully\"", Send(http, "api/UserSetup/Save", NewUserRecord(tag)));
             Assert.Contains("\"USERNAME\":\"" + tag + "\"", Send(http, "api/UserSetup/1/GetData", null));
@@ -253,7 +253,7 @@ namespace FenleRex.Tests
         [Fact]
         public void BulkUploadMakesTheUsersOfTheSheet()
         {
-            undo.Add(() => Db.RemoveUser(tag));
+            undo.Then(() => Db.RemoveUser(tag));
             byte[] workbook;
             using (var package = new ExcelPackage())
             {

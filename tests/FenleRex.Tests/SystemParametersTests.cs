@@ -20,18 +20,18 @@ namespace FenleRex.Tests
     {
         readonly HttpClient http = Host.BearerClient();
         static readonly Random Rnd = new Random();
-        readonly List<Action> undo = new List<Action>();
+        readonly Cleanup undo = new Cleanup();
 
         /// <summary>Deletes the rows the test made, by their exact key, the last made first.</summary>
         public void Dispose()
         {
-            for (int i = undo.Count - 1; i >= 0; i--) undo[i]();
+            undo.Run();
         }
 
         /// <summary>At the test's end: the country of the description with its states and cities.</summary>
         void RemoveCountry(string name)
         {
-            undo.Add(() =>
+            undo.Then(() =>
             {
                 string code = Db.Scalar("select COUNTRY_CODE from COUNTRY where COUNTRY_DESC = :N", new OracleParameter("N", name));
                 if (code != null)
@@ -135,7 +135,7 @@ namespace FenleRex.Tests
         public void CurrenciesAndExchangeRateAreListed()
         {
             string code = "C" + Unique().Substring(0, 5).ToUpper();
-            undo.Add(() =>
+            undo.Then(() =>
             {
                 foreach (var t in new[] { "CURRENCY_RATES_HISTORY_T", "CURRENCY_SETUP_T" })
                     Db.Execute("delete from " + t + " where CURRENCY_CODE = :C", new OracleParameter("C", code));
@@ -152,7 +152,7 @@ namespace FenleRex.Tests
         {
             int setup = UniqueId();
             string name = "SETUP " + Unique();
-            undo.Add(() =>
+            undo.Then(() =>
             {
                 foreach (var t in new[] { "GEN_PARAM_SETUP_DTL_T", "GEN_PARAM_SETUPHD_T" })
                     Db.Execute("delete from " + t + " where ORG_ID = 1 and APPLICATION_ID = 12 and SETUP_ID = :S", new OracleParameter("S", setup));
@@ -168,7 +168,7 @@ namespace FenleRex.Tests
         public void QuestionFormIsSavedUpdatedAndListed()
         {
             string name = "Form " + Unique();
-            undo.Add(() =>
+            undo.Then(() =>
             {
                 foreach (var d in new[] { name, name + " b" })
                     Db.Execute("delete from PF_QUESTION_FORM_SETUP_T where FORM_DESC = :D", new OracleParameter("D", d));
@@ -186,7 +186,7 @@ namespace FenleRex.Tests
         {
             int factor = UniqueId(), question = UniqueId();
             string type = "T" + Unique();
-            undo.Add(() =>
+            undo.Then(() =>
             {
                 Db.Execute("delete from PF_RISK_PROF_QUESTION_SETUP_T where ORG_ID = 1 and QUESTION_ID = :Q", new OracleParameter("Q", question));
                 Db.Execute("delete from PF_RISK_PROFILE_FACTOR_T where ORG_ID = 1 and FACTOR_ID = :F", new OracleParameter("F", factor));
@@ -195,7 +195,7 @@ namespace FenleRex.Tests
             Db.Execute("insert into PF_RISK_PROF_QUESTION_SETUP_T (ORG_ID, QUESTION_ID, QUESTION_DESC, QUESTION_TYPE, RISK_PROFILE_FACTOR_ID) values (1, " + question + ", 'Smoker?', '" + type + "', " + factor + ")");
             Assert.True(Has(Api("api/QuestionFormSetup/GetQuestions?q_type=" + type), "QUESTION_ID", question.ToString()));
             string name = "Mapped " + Unique();
-            undo.Add(() =>
+            undo.Then(() =>
             {
                 Db.Execute("delete from PF_QUESTION_FORM_MAPPING_T where QUESTION_ID = :Q", new OracleParameter("Q", question));
                 Db.Execute("delete from PF_QUESTION_FORM_SETUP_T where FORM_DESC = :D", new OracleParameter("D", name));
@@ -218,7 +218,7 @@ namespace FenleRex.Tests
         public void ReferenceNumberIsMadeFromItsFormat()
         {
             string code = "REF" + Unique();
-            undo.Add(() => Db.Execute("delete from DOC_REF_FORMAT_DTL_T where ORG_ID = 1 and CODE = :C", new OracleParameter("C", code)));
+            undo.Then(() => Db.Execute("delete from DOC_REF_FORMAT_DTL_T where ORG_ID = 1 and CODE = :C", new OracleParameter("C", code)));
             Db.Execute("insert into DOC_REF_FORMAT_DTL_T (ORG_ID, CODE, DOC_REF_ID, DISPLAY_ORDER, EXPRESSION_TYPE, EXPRESSION_VALUE) values "
                 + "(1, '" + code + "', 1, 2, 'F', '-'), (1, '" + code + "', 1, 1, 'F', 'INV'), (1, '" + code + "', 1, 3, 'DB', 'ORG_ID')");
             var first = Db.Query("select ORG_ID from GL_VOUCHER_HEADER_T where rownum = 1");
@@ -230,7 +230,7 @@ namespace FenleRex.Tests
         public void MortalityRateIsSavedUpdatedAndDeleted()
         {
             int year = UniqueId();
-            undo.Add(() => Db.Execute("delete from MORTALITY_RATE where YEAR = :Y", new OracleParameter("Y", year)));
+            undo.Then(() => Db.Execute("delete from MORTALITY_RATE where YEAR = :Y", new OracleParameter("Y", year)));
             Assert.Equal("Saved Successfully", (string)Api("api/Mortality/SaveMortality", new { Year = year, Age = 30, Rate = 0.0012 }));
             var rows = Db.Query("select MORTALITYID, AGE, RATE from MORTALITY_RATE where YEAR = " + year);
             Assert.Equal(1, rows.Rows.Count);
@@ -252,7 +252,7 @@ namespace FenleRex.Tests
         public void CompanyQuestionFormAnswersAreSavedAndListed()
         {
             string symbol = "S" + Unique();
-            undo.Add(() => Db.Execute("delete from COMPANY_CCG_CHECKLIST_T where COMPANY_SYMBOL = :S", new OracleParameter("S", symbol)));
+            undo.Then(() => Db.Execute("delete from COMPANY_CCG_CHECKLIST_T where COMPANY_SYMBOL = :S", new OracleParameter("S", symbol)));
             var answers = new[] { 1, 2 }.Select(q => new { COMPANY_SYMBOL = symbol, COMPANY_CIK = "77", FIN_YEAR = 2026, FIN_QUARTER = "Q1", QUESTION_ID = q, ANSWER = q == 1 ? "Y" : "N" }).ToArray();
             Assert.Equal("Saved Successfully", (string)Api("api/QuestionForm/Save", answers));
             Assert.True(Has(Api("api/QuestionForm/GetDataAll"), "COMPANY_SYMBOL", symbol));
@@ -265,7 +265,7 @@ namespace FenleRex.Tests
         {
             int type = UniqueId();
             string matrix = "M" + Unique();
-            undo.Add(() =>
+            undo.Then(() =>
             {
                 Db.Execute("delete from IL_DOC_STATUS_TRANS_TYPE_MAP_T where ORG_ID = 1 and STATUS_CODE = 77 and TRANSACTION_TYPE = :T", new OracleParameter("T", type.ToString()));
                 Db.Execute("delete from IL_TRANS_TYPE_MATRIX_MAP_T where ORG_ID = 1 and MATRIX_ID = :M", new OracleParameter("M", matrix));
@@ -284,7 +284,7 @@ namespace FenleRex.Tests
         public void UnitTestRunIsRecorded()
         {
             int test = UniqueId();
-            undo.Add(() =>
+            undo.Then(() =>
             {
                 foreach (var t in new[] { "UNIT_TESTING_HISTORY_T", "UNIT_TESTING_T" })
                     Db.Execute("delete from " + t + " where TEST_ID = :T", new OracleParameter("T", test));

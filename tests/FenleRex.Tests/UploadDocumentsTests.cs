@@ -25,43 +25,10 @@ namespace FenleRex.Tests
         const int GroupLife = 11;
         static readonly string Year = DateTime.Today.Year.ToString();
 
-        /// <summary>Rows to delete at the end, latest first: a table and its key (column, value, column, value ...).</summary>
-        sealed class Cleanup
-        {
-            readonly List<Action> steps = new List<Action>();
-            public void Add(string table, params object[] key)
-            {
-                steps.Add(() =>
-                {
-                    var p = new List<OracleParameter>();
-                    Db.Execute("delete from " + table + " where " + Where(key, p), p.ToArray());
-                });
-            }
-            /// <summary>A step of its own (a route that undoes what the test made).</summary>
-            public void Then(Action step) { steps.Add(step); }
-            public void Run()
-            {
-                foreach (var step in Enumerable.Reverse(steps))
-                    step();
-            }
-        }
-
-        static string Where(object[] key, List<OracleParameter> p)
-        {
-            var cond = new List<string>();
-            for (int i = 0; i < key.Length; i += 2)
-            {
-                // compared as text: the document tables give the same key column different types
-                cond.Add("cast(" + key[i] + " as varchar) = :K" + i);
-                p.Add(new OracleParameter("K" + i, Convert.ToString(key[i + 1])));
-            }
-            return string.Join(" and ", cond);
-        }
-
         static int Count(string table, params object[] key)
         {
             var p = new List<OracleParameter>();
-            return Convert.ToInt32(Db.Scalar("select count(*) from " + table + " where " + Where(key, p), p.ToArray()));
+            return Convert.ToInt32(Db.Scalar("select count(*) from " + table + " where " + Cleanup.Where(key, p), p.ToArray()));
         }
 
         /// <summary>A screen's generic save (api/DB/SaveDataSecure) of one row through its child class; gives the message.</summary>
@@ -106,7 +73,7 @@ namespace FenleRex.Tests
         /// period of application 11 (generated and opened through the period routes when the year has none).
         /// Gives the document's key columns and registers every row for deletion.
         /// </summary>
-        static Dictionary<string, string> Document(HttpClient http, Cleanup cleanup, string subProduct, bool creditShield, Action productSetup = null, string docType = "P")
+        internal static Dictionary<string, string> Document(HttpClient http, Cleanup cleanup, string subProduct, bool creditShield, Action productSetup = null, string docType = "P")
         {
             // the underwriting period of today
             var periods = new { ORG_ID = "1", BRANCH_ID = "1", APPLICATION_ID = "11", FISCAL_YEAR = Year, FROM_DATE = "01-Jan-" + Year };

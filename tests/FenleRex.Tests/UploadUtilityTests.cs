@@ -51,7 +51,7 @@ namespace FenleRex.Tests
 
         public static IEnumerable<object[]> Names { get { return all.Value.Keys.Select(n => new object[] { n }); } }
 
-        static string Where(object[] key, List<OracleParameter> p)
+        internal static string Where(object[] key, List<OracleParameter> p)
         {
             var cond = new List<string>();
             for (int i = 0; i < key.Length; i += 2)

@@ -195,7 +195,8 @@ namespace FenleRex.Tests
         /// ("Bank Setup" and "Bank Account Setup" in one multi-sheet workbook: the receipt upload looks them up outside its
         /// own transaction), then a receipt for a group life document is uploaded, and its PR number is put on hold by
         /// the clearance upload; given its primary agent and its application's line of business, the held receipt is then
-        /// cleared by the clearance upload (status Clear, the clearance voucher).
+        /// cleared by the clearance upload (status Clear, the clearance voucher); a second receipt uploaded with Clearance "Y"
+        /// is cleared at once in the same way.
         /// </summary>
         [Fact]
         public void Bulk_receipt_and_clearance_of_a_group_life_document()
@@ -256,6 +257,19 @@ namespace FenleRex.Tests
                 Assert.Equal("9901|9901|1301001", Db.Scalar("select sum(d.debit_base_curr) || '|' || sum(d.credit_base_curr) || '|' || max(case when d.debit_base_curr > 0 " +
                     "then d.coa_code end) from gl_voucher_header_t h join gl_voucher_detail_t d on d.org_id = h.org_id and d.branch_id = h.branch_id and d.voucher_type = h.voucher_type " +
                     "and d.fiscal_year = h.fiscal_year and d.voucher_no = h.voucher_no where h.org_id = 1 and h.doc_ref_no = :PR", new OracleParameter("PR", prNo)));
+
+                // a receipt uploaded with Clearance "Y" is cleared at once: status Clear and its clearance voucher
+                Assert.Equal("Uploaded Successfully", Upload(http, "Bulk Receipt GL", new Dictionary<string, object> { { "ExtraUploadValues", "1,1" } }, Sheet("Bulk Receipt GL",
+                    R("Knock Off Date", "Policy No", "Drawn On Bank", "Drawn On Branch", "Instrument Type", "Instrument No", "Instrument Date", "Bank Account Code", "Amount",
+                        "Payer", "Clearance", "Comments"),
+                    R(today, doc["MASTER_REF_NO"], "UT99", "Upload test 9 branch", "CHQ", "99010002", today, "UT9901", 9902, "", "Y", "Upload test 9 cleared"))));
+                string clearedNo = Db.Scalar("select pr_ref_no from provisional_receipt_header_t where org_id = 1 and policy = :P and instrument_number = '99010002'",
+                    new OracleParameter("P", doc["MASTER_REF_NO"]));
+                cleanup.Then(() => IlasChainTests.DeleteVouchers(clearedNo));
+                Assert.Equal(1, Count("provisional_receipt_header_t", "org_id", 1, "pr_ref_no", clearedNo, "trim(status)", "Clear"));
+                Assert.Equal("9902|9902", Db.Scalar("select sum(d.debit_base_curr) || '|' || sum(d.credit_base_curr) from gl_voucher_header_t h join gl_voucher_detail_t d " +
+                    "on d.org_id = h.org_id and d.branch_id = h.branch_id and d.voucher_type = h.voucher_type and d.fiscal_year = h.fiscal_year and d.voucher_no = h.voucher_no " +
+                    "where h.org_id = 1 and h.doc_ref_no = :PR", new OracleParameter("PR", clearedNo)));
             }
             finally { cleanup.Run(); }
         }

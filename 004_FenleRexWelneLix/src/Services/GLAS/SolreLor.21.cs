@@ -189,7 +189,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                     prHeaderparam.Add(new OracleParameter("CLEARENCE_CHECK", ClearanceChk));
 
                     prHeaderparam.Add(new OracleParameter("VOUCHER_TYPE", vouType));
-                    prHeaderparam.Add(new OracleParameter("STATUS", status));
+                    prHeaderparam.Add(new OracleParameter("STATUS", ""));
                     prHeaderparam.Add(new OracleParameter("COMMENTS", comments));
                     prHeaderparam.Add(new OracleParameter("DRAWN_ON", drawnOnBranchRef));
                     prHeaderparam.Add(new OracleParameter("CLEAR_BY", clearedby));
@@ -251,7 +251,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                         header.BRANCH_ID = Convert.ToInt32(branchId);
                         header.PR_YEAR = prHeader.PR_YEAR;
                         header.PR_MONTH = prHeader.PR_MONTH;
-                        header.CLEARENCE_DATE = DateTime.Now.ToString();
+                        header.CLEARENCE_DATE = DateTime.Now.ToString("dd/MM/yyyy");
                         header.VOUCHER_TYPE = VoucherType;
                         header.POLICY_HOLDER_NAME = debitBranchCode;
                         header.INSTRUMENT_AMOUNT = amount;
@@ -278,6 +278,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                         DB.ExecuteDML(sb.ToString(), command);
 
                         VoucherHeaderModel glheader = vs.CreateClearanceVoucher(header, command);
+                        DB.UpdateRecord("PROVISIONAL_RECEIPT_HEADER_T", new[] { new OracleParameter("STATUS", status) }, header.GetWhereParams, command);
 
                         DordaTia.Utils.LogHelper.WriteToLog("New Voucher Created " + glheader.VOUCHER_TYPE + "-" + glheader.FISCAL_YEAR.Trim() + "-" + glheader.VOUCHER_NO, false);
                     }

@@ -267,9 +267,7 @@ namespace FenleRex.Tests
                     new OracleParameter("P", doc["MASTER_REF_NO"]));
                 cleanup.Then(() => IlasChainTests.DeleteVouchers(clearedNo));
                 Assert.Equal(1, Count("provisional_receipt_header_t", "org_id", 1, "pr_ref_no", clearedNo, "trim(status)", "Clear"));
-                Assert.Equal("9902|9902", Db.Scalar("select sum(d.debit_base_curr) || '|' || sum(d.credit_base_curr) from gl_voucher_header_t h join gl_voucher_detail_t d " +
-                    "on d.org_id = h.org_id and d.branch_id = h.branch_id and d.voucher_type = h.voucher_type and d.fiscal_year = h.fiscal_year and d.voucher_no = h.voucher_no " +
-                    "where h.org_id = 1 and h.doc_ref_no = :PR", new OracleParameter("PR", clearedNo)));
+                Assert.Equal("9902|9902", Voucher(clearedNo));
             }
             finally { cleanup.Run(); }
         }
@@ -284,6 +282,14 @@ namespace FenleRex.Tests
         }
 
         static OracleParameter P(string name, object value) { return new OracleParameter(name, value); }
+
+        /// <summary>The debit and credit totals ("debit|credit") of the vouchers whose DOC_REF_NO is the PR number.</summary>
+        static string Voucher(string prNo)
+        {
+            return Db.Scalar("select sum(d.debit_base_curr) || '|' || sum(d.credit_base_curr) from gl_voucher_header_t h join gl_voucher_detail_t d on d.org_id = h.org_id " +
+                "and d.branch_id = h.branch_id and d.voucher_type = h.voucher_type and d.fiscal_year = h.fiscal_year and d.voucher_no = h.voucher_no " +
+                "where h.org_id = 1 and h.doc_ref_no = :PR", P("PR", prNo));
+        }
 
         /// <summary>
         /// An individual life proposal of plan 1301 as the IL chain makes it (IlasChainTests): an illustration of the house
@@ -349,9 +355,6 @@ namespace FenleRex.Tests
                     "join il_pr_detail_t d on d.org_id = h.org_id and d.branch_id = h.branch_id and d.receipt_no = h.receipt_no and d.pr_year = h.pr_year and d.pr_month = h.pr_month " +
                     "where h.org_id = 1 and h.policy = :P and d.document_no = :N and d.document_type = 'Q' order by h.instrument_number", P("P", masterRef), P("N", docNo))
                     .Rows.Cast<System.Data.DataRow>().ToList();
-                Func<string, string> voucher = prNo => Db.Scalar("select sum(d.debit_base_curr) || '|' || sum(d.credit_base_curr) from gl_voucher_header_t h " +
-                    "join gl_voucher_detail_t d on d.org_id = h.org_id and d.branch_id = h.branch_id and d.voucher_type = h.voucher_type and d.fiscal_year = h.fiscal_year " +
-                    "and d.voucher_no = h.voucher_no where h.org_id = 1 and h.doc_ref_no = :PR", P("PR", prNo));
                 Func<string> suspense = () => Db.Scalar("select advance_amount from il_doc_header_t where document_type = 'Q' and document_no = :N and sub_product_code = 1301", P("N", docNo));
 
                 Func<string, int, string, object[]> row = (instrument, amount, tag) => R(day, masterRef, "UT98", "Upload test 9 IL branch", "CHQ", instrument, day, "UT9801",
@@ -364,14 +367,14 @@ namespace FenleRex.Tests
                 Assert.Equal("98010001||1000,98010002||2000,98010003|Clear|3000", string.Join(",", prs.Select(r => r["INSTRUMENT_NUMBER"] + "|" + r["STATUS"] + "|" + r["RECEIVED_AMOUNT"])));
                 Assert.Equal(0, Count("gl_voucher_header_t", "org_id", 1, "doc_ref_no", prs[0]["PR_REF_NO"]));
                 // the cleared one: the bank account's ledger code debited and the proposal's suspense credited
-                Assert.Equal("3000|3000", voucher(prs[2]["PR_REF_NO"].ToString()));
+                Assert.Equal("3000|3000", Voucher(prs[2]["PR_REF_NO"].ToString()));
                 Assert.Equal("3000", suspense());
 
                 Assert.Equal("Uploaded Successfully", Upload(http, "Bulk Clearance", new Dictionary<string, object> { { "ExtraUploadValues", "1,1,13" } }, Sheet("Bulk Clearance",
                     R("PR NO", "Status Comment", "Status Tag"), R(prs[0]["PR_REF_NO"], "Upload test 9 IL clear", "CL"), R(prs[1]["PR_REF_NO"], "Upload test 9 IL hold", "HL"))));
                 prs = receipts();
                 Assert.Equal("Clear|Upload test 9 IL clear,Hold|Upload test 9 IL hold", string.Join(",", prs.Take(2).Select(r => r["STATUS"] + "|" + r["COMMENTS"])));
-                Assert.Equal("1000|1000", voucher(prs[0]["PR_REF_NO"].ToString()));
+                Assert.Equal("1000|1000", Voucher(prs[0]["PR_REF_NO"].ToString()));
                 Assert.Equal(0, Count("gl_voucher_header_t", "org_id", 1, "doc_ref_no", prs[1]["PR_REF_NO"]));
                 Assert.Equal("4000", suspense());
             }
@@ -424,9 +427,6 @@ namespace FenleRex.Tests
                     }
                     Db.Execute("delete from il_pr_upload_log_t where org_id = 1 and policy_no = :P", P("P", masterRef));
                 });
-                Func<string, string> voucher = prNo => Db.Scalar("select sum(d.debit_base_curr) || '|' || sum(d.credit_base_curr) from gl_voucher_header_t h " +
-                    "join gl_voucher_detail_t d on d.org_id = h.org_id and d.branch_id = h.branch_id and d.voucher_type = h.voucher_type and d.fiscal_year = h.fiscal_year " +
-                    "and d.voucher_no = h.voucher_no where h.org_id = 1 and h.doc_ref_no = :PR", P("PR", prNo));
                 Func<string, object[]> row = (tag) => R(day, masterRef, "UT96", "Upload test 9 IL policy branch", "CHQ", tag == "Y" ? "96010002" : "96010001", day, "UT9601",
                     tag == "Y" ? 2000 : 1000, 0, "Upload test 9 IL policy receipt", tag, tag == "Y" ? "Upload test 9 IL policy cleared" : "");
                 Assert.Equal("Uploaded Successfully", Upload(http, "Bulk Receipt", new Dictionary<string, object> { { "ExtraUploadValues", "1,1,13" } }, Sheet("Bulk Receipt",
@@ -437,7 +437,7 @@ namespace FenleRex.Tests
                 Assert.Equal("96010001||1000,96010002|Clear|2000", string.Join(",", prs.Select(r => r["INSTRUMENT_NUMBER"] + "|" + r["STATUS"] + "|" + r["RECEIVED_AMOUNT"])));
                 Assert.Equal(0, Count("gl_voucher_header_t", "org_id", 1, "doc_ref_no", prs[0]["PR_REF_NO"]));
                 // the cleared one: the bank account's ledger code debited and the policy's suspense credited (50,000 left by the posting)
-                Assert.Equal("2000|2000", voucher(prs[1]["PR_REF_NO"].ToString()));
+                Assert.Equal("2000|2000", Voucher(prs[1]["PR_REF_NO"].ToString()));
                 Assert.Equal("52000", Db.Scalar("select advance_amount from il_doc_header_t where doc_reference_key = :K", P("K", policy.KeyText)));
             }
             finally

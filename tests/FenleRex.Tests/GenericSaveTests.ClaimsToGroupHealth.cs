@@ -261,7 +261,7 @@ namespace FenleRex.Tests
                             "ORG_ID=1", "DEPT_ID=" + dept, "ISM_CODE=" + ism));
                     Assert.Equal(1, Count("TKT_RESP_DEPT_ISM_T", "DEPT_ID", dept.ToString(), "ISM_CODE", ism));
                     Remove("TICKET_SUB_TYPE_T", "ORG_ID", 1, "TICKET_SUB_TYPE_ID", subType);
-                    Assert.Equal("Record Deleted Successfully", Delete(http, "DBServiceChildDeptISM", "TKT_RESP_DEPT_ISM_T", "where ORG_ID=1 and DEPT_ID=" + dept + " and ISM_CODE=" + ism,
+                    Assert.Equal("Record Deleted Successfully", Delete(http, "DBServiceChildDeptISM", "TKT_RESP_DEPT_ISM_T", "WHERE ORG_ID=1 AND DEPT_ID=" + dept + " AND ISM_CODE=" + ism,
                         "ORG_ID=1", "DEPT_ID=" + dept, "ISM_CODE=" + ism));
                     Assert.Equal(0, Count("TKT_RESP_DEPT_ISM_T", "DEPT_ID", dept.ToString(), "ISM_CODE", ism));
                 }

@@ -519,8 +519,8 @@ namespace FenleRex.DordaTia.Services
                     BeforeDelete(record, command);
 
                     List<OracleParameter> param = new List<OracleParameter>();
-                    string where = record.ExtraClause.Replace("where", "").Replace("Where", "").Replace("'", "");
-                    string[] whereValues = where.Split(new string[] { " and " }, StringSplitOptions.None);
+                    string where = record.ExtraClause.Replace("where", "").Replace("Where", "").Replace("WHERE", "").Replace("'", "");
+                    string[] whereValues = where.Split(new string[] { " and ", " AND ", " And " }, StringSplitOptions.None);
                     foreach (string whereValue in whereValues)
                     {
                         param.Add(new OracleParameter(whereValue.Split('=')[0].Trim(), whereValue.Split('=')[1].Trim()));
@@ -543,11 +543,11 @@ namespace FenleRex.DordaTia.Services
         {
             for (int i = 0; i < record.Columns.Length; i++)
             {
-                if (record.Columns[i] == ColName && ColName == record.snofield && string.IsNullOrEmpty(record.Values[i]))
+                if (string.Equals(record.Columns[i], ColName, StringComparison.OrdinalIgnoreCase) && string.Equals(ColName, record.snofield, StringComparison.OrdinalIgnoreCase) && string.IsNullOrEmpty(record.Values[i]))
                 {
                     return record.MaxValue.ToString() ?? "";
                 }
-                if (record.Columns[i] == ColName)
+                if (string.Equals(record.Columns[i], ColName, StringComparison.OrdinalIgnoreCase))
                 {
                     return record.Values[i];
                 }

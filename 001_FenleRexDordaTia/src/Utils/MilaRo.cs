@@ -202,7 +202,9 @@ namespace FenleRex.DordaTia.Utils
 
         public static DateTime GetSysdateObject(OracleCommand command)
         {
-            var  date = GetSysdate(command);
+            var  date = PelnoLor.IsDBSQL()
+                ? DB.ExecuteQuery("select convert(varchar,d,103) + ' ' + convert(varchar,d,108) from (select getDate() as d) t", command).Rows[0][0].ToString()
+                : GetSysdate(command);
             return DateTime.ParseExact(date, "dd/MM/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
         }
 

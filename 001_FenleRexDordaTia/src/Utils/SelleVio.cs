@@ -106,7 +106,7 @@ namespace FenleRex.DordaTia.Utils
                 // FileMode.Open throws FileNotFoundException when the path is missing, and that
                 // becomes a text error reply. StreamContent owns the stream and closes it when the
                 // response is disposed.
-                FileStream fileStream = new FileStream(DownloadedFilePath, FileMode.Open);
+                FileStream fileStream = new FileStream(DownloadedFilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 response.StatusCode = HttpStatusCode.OK;
                 response.Content = new StreamContent(fileStream);
                 response.Content.Headers.ContentDisposition = new ContentDispositionHeaderValue("attachment");
@@ -157,7 +157,7 @@ namespace FenleRex.DordaTia.Utils
             // ("text"). error_obj_code holds the JaldaTecTypes value.
             httpResponseMessage.Content.Headers.Add("error_type", "model_resp");
             httpResponseMessage.Content.Headers.Add("error_obj_code", ExceptionCode.ToString());
-            httpResponseMessage.Content.Headers.Add("error_obj_message", message);
+            httpResponseMessage.Content.Headers.Add("error_obj_message", message == null ? message : message.Replace("\r", " ").Replace("\n", " "));
             LogHelper.WriteError(ex.ToString());
             return httpResponseMessage;
         }
@@ -167,7 +167,7 @@ namespace FenleRex.DordaTia.Utils
             httpResponseMessage.Content = new StringContent(PelnoLor.GetGeneralErrorMessage(ex));
             httpResponseMessage.Content.Headers.Add("error_type", "text");
             httpResponseMessage.Content.Headers.Add("error_obj_code", ExceptionCode.ToString());
-            httpResponseMessage.Content.Headers.Add("error_obj_message", ex.Message.ToString());
+            httpResponseMessage.Content.Headers.Add("error_obj_message", ex.Message.Replace("\r", " ").Replace("\n", " "));
             LogHelper.WriteError(ex.ToString());
             return httpResponseMessage;
         }
@@ -197,7 +197,8 @@ namespace FenleRex.DordaTia.Utils
             DradaVio.TransactionBody Trans = delegate (OracleCommand command)
             {
                 // The next serial is max + 1, or 1 when the table is empty. It is computed inside
-                // the same transaction as the insert.
+                // the same transaction as the insert, under a table lock held until commit.
+                DB.ExecuteDML("lock table SM_API_USAGE_HIST_T in share row exclusive mode", new OracleParameter[0], command);
                 string SqlQuery = "select " + FenleRex.DordaTia.Utils.MilaRo.IsNull("max(SERIAL_NO)", "0") + "+1 from SM_API_USAGE_HIST_T ";
                 DataTable DT = DB.ExecuteQuery(SqlQuery, command);
                 int SerialNo = Convert.ToInt32(DT.Rows[0][0].ToString());

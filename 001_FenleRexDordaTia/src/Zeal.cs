@@ -255,7 +255,7 @@ namespace FenleRex.DordaTia
             if(tls_version == "1.2")
                 ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
             else
-                ServicePointManager.SecurityProtocol = SecurityProtocolType.Ssl3 | SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
+                ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
         }
     }
 

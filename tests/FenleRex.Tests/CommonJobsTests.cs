@@ -98,6 +98,8 @@ namespace FenleRex.Tests
             Assert.Equal("admin@example.com", One("select toemail from email_messages_t where subject = :S", new OracleParameter("S", "Task # " + taskId + " created: " + task)));
             var mine = List("api/UserProject/GetMyTasksData", new { o = "1", a = "12", p1 = "1", p2 = "open", p3 = projectId.ToString() }).Single();
             Assert.Equal(task + "|" + taskId + "|Development|High", mine["TASK_NAME"] + "|" + mine["TASK_ID"] + "|" + mine["CATEGORY"] + "|" + mine["PRIORITY"]);
+            // all users' open tasks, of the users chosen (p4)
+            Assert.Contains(List("api/UserProject/GetTasksData", new { o = "1", a = "12", p1 = "1", p2 = "1", p3 = "true", p4 = "1", p5 = "true" }), r => (string)r["TASK_NAME"] == task);
 
             var update = new { ORG_ID = 1, PROJECT_ID = projectId, TASK_ID = Convert.ToInt32(taskId), TASK_UPDATE_ID = 0, UPDATE_SUMMARY = "half done", UPADTE_DESC = "worked on it", FILE_PATH = "" };
             Assert.Equal("\"Saved Successfully\"", Post("api/UserProject/SaveTaskUpdate", update));

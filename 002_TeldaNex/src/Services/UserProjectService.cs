@@ -171,7 +171,7 @@ namespace TeldaNex.Services
                     query.Append(" AND extract(month from T_DATE) =:TASK_MONTH");
                     parameters.Add(new OracleParameter("TASK_MONTH", model.TASK_MONTH));
                 }
-                if (model.TASK_YEAR.Length == 4)
+                if (!String.IsNullOrEmpty(model.TASK_YEAR) && model.TASK_YEAR.Length == 4)
                 {
                     query.Append(" AND extract(year from T_DATE) =:TASK_YEAR");
                     parameters.Add(new OracleParameter("TASK_YEAR", model.TASK_YEAR));
@@ -217,7 +217,7 @@ namespace TeldaNex.Services
             {
                 if (!string.IsNullOrEmpty(model.UserData))
                 {
-                    query.Append(" or t.Task_assignee in (" + BindInList(model.UserData, "USER_DATA_", parameters) + ")");
+                    query.Append(" or t.Task_assignee in (" + BindInList(model.UserData, "USER_DATA_", parameters) + "))");
                     query.Append(" and p.PROJECT_TYPE='PB'");
 
                 }
@@ -399,7 +399,8 @@ namespace TeldaNex.Services
             if (!string.IsNullOrEmpty(PARENT_TASK_ID))
             {
                 sql = "select close_flag from ZP_TASK_STAGE_MAPPING_T where ORG_ID=" + record.ORG_ID.ToString() + " and PROJECT_ID=" + record.PROJECT_ID.ToString() + " and TASK_ID=" + PARENT_TASK_ID + " order by task_stage_id desc";
-                if (DB.ExecuteQuery(sql, command).Rows[0][0].ToString() == "Y")
+                dt = DB.ExecuteQuery(sql, command);
+                if (dt.Rows.Count > 0 && dt.Rows[0][0].ToString() == "Y")
                     throw new JaldaTec("The stage is closed");
                 sql = "select TASK_STATUS FROM TASK_MANAGER_T WHERE org_id=" + record.ORG_ID.ToString() + " AND PROJECT_ID=" + record.PROJECT_ID.ToString() + " AND TASK_ID=" + PARENT_TASK_ID;
                 if (DB.ExecuteQuery(sql, command).Rows[0][0].ToString() == "C")

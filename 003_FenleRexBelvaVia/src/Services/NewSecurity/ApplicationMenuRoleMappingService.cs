@@ -89,6 +89,10 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
 
                     string sysdate = MilaRo.GetSysdateSyntax();
 
+                // Menus no longer submitted lose their tab rows, so their menu rows are deleted below.
+                string menuIds = string.Join(",", records.Select(r => "'" + r.MENU_ID.ToString() + "'"));
+                DB.ExecuteDML("delete from SM_APP_MENU_ROLE_TABS_T where APPLICATION_ID='" + records[0].APPLICATION_ID.ToString() + "' and ROLE_ID='" + records[0].ROLE_ID.ToString() + "' and MENU_ID not in (" + menuIds + ")");
+
                 string query = "delete from SM_APP_MENU_ROLE_MAPPING_T where APPLICATION_ID='" + records[0].APPLICATION_ID.ToString() + "' and ROLE_ID='" + records[0].ROLE_ID.ToString() + "'";
                 // Rows for menus that have tab mappings survive the delete. Those rows are updated
                 // below instead of inserted again.

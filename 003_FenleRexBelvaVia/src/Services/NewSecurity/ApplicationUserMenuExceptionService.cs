@@ -27,9 +27,9 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
         public void Save(ApplicationUserMenuException[] records)
         {
             string sysdate = MilaRo.GetSysdateSyntax();
-            // Only rows for the first record's application, user and menu are cleared. Records for
-            // other menus are added on top of any rows already stored for those menus.
-            string query = "delete from SM_APP_USER_MENU_EXCEPTIONS_T where APPLICATION_ID='" + records[0].APPLICATION_ID.ToString() + "' and USERID='" + EscapeSqlLiteral(Convert.ToString(records[0].USERID)) + "' and MENU_ID='" + records[0].MENU_ID.ToString() + "'";
+            // All rows for the first record's application and user are cleared, so the records
+            // replace the whole stored set for that user.
+            string query = "delete from SM_APP_USER_MENU_EXCEPTIONS_T where APPLICATION_ID='" + records[0].APPLICATION_ID.ToString() + "' and USERID='" + EscapeSqlLiteral(Convert.ToString(records[0].USERID)) + "'";
             DB.ExecuteDML(query);
             foreach (ApplicationUserMenuException record in records)
             {

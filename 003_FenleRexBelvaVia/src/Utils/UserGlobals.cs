@@ -117,7 +117,7 @@ namespace FenleRex.BelvaVia.Utils
         public static bool IsValidLoggedUser(HttpSessionState Session, HttpRequest Request)
         {
 
-            if(!(Session["USERNAME"] != null && Session["USER"] != null && Session["AuthToken"].ToString().Equals(Request.Cookies["AuthToken"].Value)) || !Session["sid"].ToString().Equals(Request.Cookies["ASP.NET_SessionId"].Value))
+            if(!(Session["USERNAME"] != null && Session["USER"] != null && Session["AuthToken"] != null && Request.Cookies["AuthToken"] != null && Session["AuthToken"].ToString().Equals(Request.Cookies["AuthToken"].Value)) || Session["sid"] == null || Request.Cookies["ASP.NET_SessionId"] == null || !Session["sid"].ToString().Equals(Request.Cookies["ASP.NET_SessionId"].Value))
             {
                 return false;
             }

@@ -262,6 +262,12 @@ namespace FenleRex.Tests
             string report = http.PostAsync("AgencyManagment/Report/AMReportParameter/AMReport.aspx", new FormUrlEncodedContent(fields)).Result.Content.ReadAsStringAsync().Result;
             Assert.Contains("Commission_Detail", report);
             Assert.Contains(doc, report);
+            // with no dates, another channel's commission leaves the document (channel 1) out
+            fields["DateFrom"] = fields["DateTo"] = "";
+            fields["Channel"] = "2";
+            report = http.PostAsync("AgencyManagment/Report/AMReportParameter/AMReport.aspx", new FormUrlEncodedContent(fields)).Result.Content.ReadAsStringAsync().Result;
+            Assert.Contains("Commission_Detail", report);
+            Assert.DoesNotContain(doc, report);
         }
 
         /// <summary>

@@ -288,6 +288,10 @@ namespace FenleRex.WelneLix.AgencyManagment.Report.AMReportParameter
             {
                 query.Append(WHEREDateFrom);
             }
+            else
+            {
+                query.Append(" WHERE 1=1");
+            }
 
             if (!string.IsNullOrEmpty(WHEREChannel))
             {
@@ -346,6 +350,7 @@ namespace FenleRex.WelneLix.AgencyManagment.Report.AMReportParameter
             query.Append(" LEFT JOIN AM_DISTRIBUTION_CHANNEL_T ADCT ON IDHT.ORG_ID = ADCT.ORG_ID AND IDHT.CHANNEL_ID = ADCT.CHANNEL_ID");
 
             if (!string.IsNullOrEmpty(WHEREDateFrom)) query.Append(WHEREDateFrom);
+            else query.Append(" WHERE 1=1");
             query.Append(WHEREChannel);
             query.Append(WHEREModel);
             query.Append(WHEREPartner);
@@ -369,8 +374,11 @@ namespace FenleRex.WelneLix.AgencyManagment.Report.AMReportParameter
             query.Append(" LEFT JOIN AM_DESIGNATION_T ADT ON IDACT.DESIGNATION_ID = ADT.DESIGNATION_ID AND IDACT.ORG_ID = ADT.ORG_ID");
 
             if (!string.IsNullOrEmpty(WHEREDateFrom)) query.Append(WHEREDateFrom);
+            else query.Append(" WHERE 1=1");
 
             if (!string.IsNullOrEmpty(WHEREAgent)) query.Append(WHEREAgent);
+
+            if (!string.IsNullOrEmpty(WHEREPartner)) query.Append(WHEREPartner);
 
             if (!string.IsNullOrEmpty(WHEREPartnerBranch)) query.Append(WHEREPartnerBranch);
             return query.ToString();
@@ -380,7 +388,7 @@ namespace FenleRex.WelneLix.AgencyManagment.Report.AMReportParameter
             StringBuilder query = new StringBuilder(" SELECT AGT.AGENT_CODE,AGT.AGENT_NAME,ADT.DESIGNATION_NAME as Designation,APBT.PARTNER_BRANCH_ID AS BRANCH_CODE,APBT.PARTNER_BRANCH_NAME AS BRANCH_NAME,");
             query.Append(" count(" + MilaRo.NVL + "((CASE WHEN IDHT.DOCUMENT_TYPE = 'P' THEN IDHT.DOCUMENT_TYPE END), 0)) AS SUBMISSION_COUNT, ");
             query.Append(" SUM(" + MilaRo.NVL + "(CASE WHEN IDHT.DOCUMENT_TYPE = 'P' THEN(IDHT.BASIC_CONTRIBUTION) END, 0)) AS SUBMISSION_AMOUNT,");
-            query.Append(" count(" + MilaRo.NVL + "((CASE WHEN IDHT.POSTING_TAG = 'Y'  THEN IDHT.POSTING_TAG END), 0)) AS ISSUANCE_COUNT,");
+            query.Append(" count(CASE WHEN IDHT.POSTING_TAG = 'Y'  THEN IDHT.POSTING_TAG END) AS ISSUANCE_COUNT,");
             query.Append(" SUM(" + MilaRo.NVL + "(CASE WHEN IDHT.POSTING_TAG = 'Y' AND IDHT.DOCUMENT_TYPE = 'P' THEN(IDHT.BASIC_CONTRIBUTION) END, 0)) AS ISSUANCE_AMOUNT ");
             query.Append(" FROM IL_DOC_HEADER_T IDHT");
             query.Append(" LEFT JOIN AM_AGENT_T AGT ON IDHT.ORG_ID = AGT.ORG_ID AND IDHT.AGENT_ID = AGT.AGENT_ID");
@@ -393,6 +401,10 @@ namespace FenleRex.WelneLix.AgencyManagment.Report.AMReportParameter
             if (!string.IsNullOrEmpty(WHEREDateFrom))
             {
                 query.Append(WHEREDateFrom);
+            }
+            else
+            {
+                query.Append(" WHERE 1=1");
             }
             if (!string.IsNullOrEmpty(WHEREChannel))
             {
@@ -423,7 +435,7 @@ namespace FenleRex.WelneLix.AgencyManagment.Report.AMReportParameter
             query.Append(" FROM AM_AGENT_CHANNEL_MODEL_T AACMT ");
             query.Append(" LEFT JOIN AM_AGENT_T AAT ON AACMT.ORG_ID = AAT.ORG_ID AND AACMT.AGENT_ID = AAT.AGENT_ID ");
             query.Append(" LEFT JOIN AM_PARTNER_T APT ON AACMT.ORG_ID = APT.ORG_ID AND AACMT.PARTNER_ID = APT.PARTNER_ID");
-            query.Append(WHEREDateFrom);
+            query.Append(string.IsNullOrEmpty(WHEREDateFrom) ? " WHERE 1=1" : WHEREDateFrom);
             query.Append(WHEREChannel);
             query.Append(WHEREModal);
             query.Append(" AND AACMT.ORG_ID = '" + EscapeSql(OrgId) + "'");

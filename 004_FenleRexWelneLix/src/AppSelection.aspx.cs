@@ -333,7 +333,7 @@ namespace FenleRex.WelneLix
                 string SelectedAgentBranch = Page.Request.Form["AGENT_BRANCH_ID"];
                 string UserId = Session["USER"].ToString();
                 string UserName = Session["USERNAME"].ToString();
-                if (AppId == "" || AppId == null)
+                if (AppId == "" || AppId == null || !IsAppMapped(UserId, AppId))
                 {
                     String tmp = "<div class=\"alert alert-danger alert-dismissible\">";
                     tmp += "<button type = \"button\" class=\"close\" data-dismiss=\"alert\" aria-hidden=\"true\">×</button>";
@@ -522,6 +522,16 @@ namespace FenleRex.WelneLix
             var us = new UserService();
 
             us.SetSessionValuesOnAppSelection(Request, AppSelModel, Session);
+        }
+
+        private bool IsAppMapped(string UserId, string AppId)
+        {
+            OracleParameter[] param = {
+                                          new OracleParameter("USERID",UserId),
+                                          new OracleParameter("APPLICATION_ID",AppId)
+                                      };
+            string sql = "select APPLICATION_ID from SM_APPLICATION_USER_MAPPING_T where USERID= :USERID and APPLICATION_ID= :APPLICATION_ID ";
+            return DB.ExecuteQuery(sql, param).Rows.Count > 0;
         }
 
         public DataTable GetAppInfo(int AppId)

@@ -37,6 +37,7 @@ namespace FenleRex.WelneLix.CalvoVio.OAuth
                     User user = null;
                     User u = new User();
                     bool throwExceptionBase64 = false;
+                    bool userNameParsed = false;
                     try
                     {
                         // Decrypted form: three '~'-separated parts. Fewer parts throw and fall
@@ -45,14 +46,16 @@ namespace FenleRex.WelneLix.CalvoVio.OAuth
                         guid = userNameString.Split('~')[0];
                         authToken = userNameString.Split('~')[1];
                         userId = userNameString.Split('~')[2];
+                        userNameParsed = true;
                         u = new User { USERID = Convert.ToInt32(userId), PASSWORD = ZealEncryption.Decrypt(context.Password) };
                     }
                     catch (Exception ex)
                     {
-                        // A Base-64 error message means the username was not encrypted, so the
-                        // plain-username path is taken. The match relies on exact framework error
-                        // text.
-                        if (ex.Message.Contains("Invalid length for a Base-64 char array or string.") ||
+                        // A failure before the username parts are read, or a Base-64 error message,
+                        // means the username was not encrypted, so the plain-username path is taken.
+                        // The message match relies on exact framework error text.
+                        if (!userNameParsed ||
+                            ex.Message.Contains("Invalid length for a Base-64 char array or string.") ||
                             ex.Message.Contains("The input is not a valid Base-64 string"))
                             throwExceptionBase64 = true;
                         else

@@ -21,7 +21,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         {
             var FileDownload = new SelleVio.FileDownload(() =>
             {
-                string Filename = "PartnerBranch.xlsx";
+                string Filename = "PartnerBranch_" + Guid.NewGuid().ToString("N") + ".xlsx";
                 string ServerUploadPath = HttpContext.Current.Server.MapPath("~/Uploads");
                 if (!Directory.Exists(ServerUploadPath))
                     Directory.CreateDirectory(ServerUploadPath);

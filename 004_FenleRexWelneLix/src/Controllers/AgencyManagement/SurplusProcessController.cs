@@ -125,13 +125,13 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         }
 
         /// <summary>
-        /// This is a GET with a complex-type parameter, so Web API binds the model from the query
+        /// This is a GET and the model is marked FromUri, so Web API binds it from the query
         /// string rather than the body.
         /// </summary>
         [Authorize]
         [HttpGet]
         [Route("GetProcessMaster")]
-        public HttpResponseMessage GetProcessMaster(SurplusProcessSearchDTO model)
+        public HttpResponseMessage GetProcessMaster([FromUri] SurplusProcessSearchDTO model)
         {
             SelleVio.ControllerLogic Calls = () =>
             {

@@ -238,7 +238,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         }
 
 
-        [HttpPost, Route("SaveInvestigator")]
+        [Authorize, HttpPost, Route("SaveInvestigator")]
         public HttpResponseMessage SaveInvestigator(ClaimModel record)
         {
             SelleVio.ControllerLogic controllerLogic = delegate ()
@@ -270,7 +270,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
             return RestApi.GetResponse(controllerLogic);
         }
 
-        [HttpPost, Route("ReopenClaim")]
+        [Authorize, HttpPost, Route("ReopenClaim")]
         public HttpResponseMessage ReopenClaim(ClaimModel record)
         {
             SelleVio.ControllerLogic controllerLogic = delegate ()
@@ -333,7 +333,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         }
 
 
-        [HttpPost, Route("PostInvestigatorReimbrusement")]
+        [Authorize, HttpPost, Route("PostInvestigatorReimbrusement")]
         public HttpResponseMessage PostInvestigatorReimbrusement(ClaimModel record)
         {
             SelleVio.ControllerLogic controllerLogic = delegate ()
@@ -345,7 +345,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
 
             return RestApi.GetResponse(controllerLogic);
         }
-        [HttpPost, Route("ReverseInvestigatorReimbrusement")]
+        [Authorize, HttpPost, Route("ReverseInvestigatorReimbrusement")]
         public HttpResponseMessage ReverseInvestigatorReimbrusement(ClaimModel record)
         {
             SelleVio.ControllerLogic controllerLogic = delegate ()
@@ -358,7 +358,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
             return RestApi.GetResponse(controllerLogic);
         }
 
-        [HttpPost, Route("SaveAssessment")]
+        [Authorize, HttpPost, Route("SaveAssessment")]
         public HttpResponseMessage SaveAssessment(ClaimModel record)
         {
             SelleVio.ControllerLogic controllerLogic = delegate ()
@@ -924,7 +924,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
 
         }
 
-        [ HttpPost, Route("SaveCheckListValidation")]
+        [Authorize, HttpPost, Route("SaveCheckListValidation")]
         public HttpResponseMessage SaveCheckListValidation(ClaimModel model)
         {
 

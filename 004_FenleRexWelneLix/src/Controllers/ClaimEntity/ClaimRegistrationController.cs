@@ -381,6 +381,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
             return RestApi.GetResponse(ctrlLogic);
         }
 
+        [Authorize]
         [HttpPost]
         [Route("api/ClaimRegistration/SaveClaimIntimation/")]
         public HttpResponseMessage SaveClaimIntimation(ClaimModel record)
@@ -393,6 +394,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
             return RestApi.GetResponse(ctrlLogic);
         }
 
+        [Authorize]
         [HttpPost]
         [Route("api/ClaimRegistration/CancelClaimRegistration")]
         public HttpResponseMessage CancelClaimRegistration(ClaimModel record)
@@ -405,6 +407,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
             return RestApi.GetResponse(ctrlLogic);
         }
 
+        [Authorize]
         [HttpPost]
         [Route("api/ClaimRegistration/SaveClaimRequestBenefits/")]
         public HttpResponseMessage SaveClaimRequestBenefits(ClaimModel record)

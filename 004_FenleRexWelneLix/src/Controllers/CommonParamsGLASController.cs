@@ -117,9 +117,9 @@ namespace FenleRex.WelneLix.Controllers
                     fName = fName.Replace(" ", "_");
                 }
 
-                // The stored path is the uploaded name, not a generated one, so a second upload
-                // with the same name overwrites the earlier file when SaveAs runs.
-                filepath = path + "/" + fName + ext;
+                // The stored path is the uploaded name with a generated suffix, so a second upload
+                // with the same name is saved as a separate file.
+                filepath = path + "/" + fName + "_" + Guid.NewGuid().ToString("N") + ext;
                 // Validation runs before SaveAs, so a file it rejects never reaches the disk; if
                 // it throws, the request ends here and the service below is not called.
                 ProjectGlobalValues.ValidateFile(myFile);

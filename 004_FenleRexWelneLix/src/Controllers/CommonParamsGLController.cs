@@ -620,7 +620,7 @@ namespace FenleRex.WelneLix.Controllers
             {
                 CommonParamsDataModel dataModel = new CommonParamsDataModel();
                 dataModel.OrgId = Convert.ToInt32(record.o);
-                dataModel.LoggedUserId = record.p1;
+                dataModel.LoggedUserId = User.Identity.Name;
                 return Service.GetBranches(dataModel);
             };
 

@@ -261,7 +261,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetTasksData")]
         public HttpResponseMessage GetTasksData(CommonParamsDataModelForPost record)
         {
-            var Logic = new SelleVio.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); buildModel.LoggedUserId = record.p1; buildModel.PlanId = record.p2; return Service.GetElement(buildModel); });
+            var Logic = new SelleVio.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); buildModel.LoggedUserId = record.p1; buildModel.PlanId = record.p2; return Service.GetTasksData(buildModel); });
             return RestApi.GetResponse(Logic);
         }
 
@@ -270,7 +270,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetHistory")]
         public HttpResponseMessage GetHistory(CommonParamsDataModelForPost record)
         {
-            var Logic = new SelleVio.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); buildModel.AppId = Convert.ToInt32(record.a); buildModel.EmployeeID = record.p1.ToInt32(); buildModel.PlanId = record.p2; return Service.GetElement(buildModel); });
+            var Logic = new SelleVio.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); buildModel.AppId = Convert.ToInt32(record.a); buildModel.EmployeeID = record.p1.ToInt32(); buildModel.PlanId = record.p2; return Service.GetHistry(buildModel); });
             return RestApi.GetResponse(Logic);
         }
 

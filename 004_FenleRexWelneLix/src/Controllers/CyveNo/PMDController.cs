@@ -26,6 +26,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
             return RestApi.GetResponse(log);
         }
 
+        [Authorize]
         [HttpPost]
         [Route("api/PMD/CreatePolicy")]
         public HttpResponseMessage CreatePolicy(DocumentHeaderModel record)

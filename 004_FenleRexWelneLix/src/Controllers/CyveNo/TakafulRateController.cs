@@ -14,6 +14,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
         TakafulRateService Service = new TakafulRateService();
 
         [HttpPost]
+        [Authorize]
         [Route("api/TakafulRate/SaveAll")]
         public HttpResponseMessage CreatePolicy(TakafulRateDataModel record)
         {

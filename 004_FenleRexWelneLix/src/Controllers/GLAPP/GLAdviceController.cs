@@ -278,14 +278,16 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
                 // returns without throwing.
                 Service.DeleteAdviceAttachment(record, attachment_no);
 
-                // Deletion is limited to files under GL_Docs, whatever path the client posts. A
-                // path outside it is skipped without any error, and the method still reports
-                // success.
+                // Deletion is limited to files in this advice's own folder under GL_Docs, whatever
+                // path the client posts. A path outside it is skipped without any error, and the
+                // method still reports success.
                 string docsRoot = HttpContext.Current.Server.MapPath("~/GL_Docs");
+                string adviceFolder = HttpContext.Current.Server.MapPath("~/GL_Docs/" + record.ADVICE_NO);
                 // Short-circuit order matters. An empty path never reaches GetFullPath, which
                 // throws on an empty string, and Exists is asked only for paths inside the root.
                 bool filePresence = !string.IsNullOrEmpty(filepath)
                     && IsWithinFolder(filepath, docsRoot)
+                    && IsWithinFolder(filepath, adviceFolder)
                     && System.IO.File.Exists(filepath);
                 if (filePresence == true)
                 {

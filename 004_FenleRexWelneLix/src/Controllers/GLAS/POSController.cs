@@ -12,6 +12,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         SelleVio RestApi = new SelleVio();
 
         [HttpPost]
+        [Authorize]
         [Route("api/POS/SendToQuotation")]
         public HttpResponseMessage PostDocument(PostingDataModel record)
         {

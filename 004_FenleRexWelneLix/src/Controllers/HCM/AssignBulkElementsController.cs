@@ -29,7 +29,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         {
             SelleVio.FileDownload handle = () =>
             {
-                string fileName = "BulkElementAssignment.xlsx";
+                string fileName = "BulkElementAssignment_" + Guid.NewGuid().ToString("N") + ".xlsx";
                 string file = HttpContext.Current.Server.MapPath("~/Uploads");
                 if (!System.IO.Directory.Exists(file))
                     System.IO.Directory.CreateDirectory(file);
@@ -77,7 +77,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
                     if (!exists)
                         System.IO.Directory.CreateDirectory(tempPath);
 
-                    var filePath = tempPath + "/" + Path.GetFileName(postedFile.FileName);
+                    var filePath = tempPath + "/" + Guid.NewGuid().ToString("N") + Path.GetExtension(Path.GetFileName(postedFile.FileName));
 
                     ProjectGlobalValues.ValidateFile(postedFile); //Mandatory
 

@@ -6,6 +6,7 @@ using FenleRex.WelneLix.Services.HCM;
 
 namespace FenleRex.WelneLix.Controllers.HCM
 {
+    [Authorize]
     public class ManagerAppraisalController : ApiController
     {
         #region Apraisal Planning

@@ -19,7 +19,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         {
             var Logic = new SelleVio.FileDownload(() =>
             {
-                var fileName = "PayrollRegister.xlsx";
+                var fileName = "PayrollRegister_" + System.Guid.NewGuid().ToString("N") + ".xlsx";
                 string dataFolder = HttpContext.Current.Server.MapPath("~/PF_Uploads");
                 var result = Service.ExportToExcel(OrgId, ElementSetID, PayRollCalanderID, PayPeriodsDatesID, EmployeeID,dataFolder,fileName,StartDate,EndDate);
                 if (!result)

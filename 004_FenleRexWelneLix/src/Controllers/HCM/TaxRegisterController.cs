@@ -20,7 +20,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         {
             SelleVio.FileDownload fd = () =>
             {
-                string FileName = "TaxRegister.xlsx";
+                string FileName = "TaxRegister_" + System.Guid.NewGuid().ToString("N") + ".xlsx";
                 string PhysicalPath = HttpContext.Current.Server.MapPath("~/PF_Uploads");
 
                 bool recordExist = Service.ExportTaxRegister(OrgId, PayRollCalanderID, PayPeriodsDatesID, EmployeeID, PhysicalPath, FileName);

@@ -428,6 +428,8 @@ namespace FenleRex.Tests
             foreach (string table in new[] { "IL_DOC_BLK_PSTNG_DTL_LOG_T", "IL_DOC_BULK_POSTING_HD_T" })
                 undo.Add(() => Db.Execute("delete from " + table + " where ORG_ID = 1 and PROCESS_ID = :ID", P("ID", id)));
             Assert.Contains(List("api/BulkPMDPosting/GetUnpostedPolicies", new { o = "1", p4 = id }), r => (string)r["DOC_REFERENCE_KEY"] == pol.Key);
+            Assert.Contains("Same Parameter Record Already Exits", Post("api/BulkPMDPosting/SaveProcessHeader", new { o = "1", p1 = today, p2 = today, p3 = today }));
+            Assert.Single(List("api/BulkPMDPosting/GetProcessId", new { o = "1" }));
             Assert.Contains("From Date must be Less than or equal to To Date",
                 Post("api/BulkPMDPosting/SaveProcessHeader", new { o = "1", p1 = DateTime.Today.AddDays(1).ToString("dd/MM/yyyy"), p2 = today, p3 = today }));
         }

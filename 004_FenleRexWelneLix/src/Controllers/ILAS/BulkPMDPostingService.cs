@@ -21,11 +21,12 @@ namespace FenleRex.WelneLix.Controllers.ILAS
             DradaVio.TransactionBody transactionBody = new DradaVio.TransactionBody((OracleCommand command) => {
 
                 // CheckSameRecordExit returns true when no header with this org and date range
-                // exists, so this branch runs on a duplicate; it only sets Message, which is never
-                // read, and the insert still goes ahead.
+                // exists, so this branch runs on a duplicate and stops the request before anything
+                // is inserted.
                 if (!CheckSameRecordExit(model, command))
                 {
                     Message = "Same Parameter Record Already Exits";
+                    throw new JaldaTec(Message);
                 }
 
                 // All three checks run before the new id is read, so a rejected request throws
@@ -234,7 +235,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
             .Append("(a.ORG_ID = c.ORG_ID ")
             .Append("AND a.UNDWT_STATUS = c.STATUS_CODE) ")
             .Append("LEFT OUTER JOIN IL_DECISION_SETUP_T d ON ")
-            .Append("(a.ORG_ID = c.ORG_ID ")
+            .Append("(a.ORG_ID = d.ORG_ID ")
             .Append("AND a.UNDWT_DECISION = d.DECISION_CODE) ")
             .Append("LEFT OUTER JOIN GLAS_CLIENT_SETUP_T f ON ")
             .Append("(a.ORG_ID = f.ORG_ID ")

@@ -12,6 +12,7 @@ using System.Web.Http;
 
 namespace FenleRex.WelneLix.Controllers.ILAS
 {
+    [Authorize]
     [RoutePrefix("api/ILDigitalConsultFormMail")]
     public class ILDigitalConsultFormMailController : ApiController
     {

@@ -77,6 +77,14 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         {
             SelleVio.ControllerLogic function = delegate
             {
+                record.o = SelleVio.GetDecodedValue(record.o);
+                record.p1 = SelleVio.GetDecodedValue(record.p1);
+                record.p2 = SelleVio.GetDecodedValue(record.p2);
+                record.p3 = SelleVio.GetDecodedValue(record.p3);
+                record.p4 = SelleVio.GetDecodedValue(record.p4);
+                record.p5 = SelleVio.GetDecodedValue(record.p5);
+                record.p6 = SelleVio.GetDecodedValue(record.p6);
+                record.p7 = SelleVio.GetDecodedValue(record.p7);
                 // Same defaulting as the SMS lookup: empty group, category and event codes become
                 // "0" before mapping.
                 if (string.IsNullOrEmpty(record.p5)) record.p5 = "0";

@@ -925,7 +925,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                 {
                     defFilename = defFilename.Replace(" ", "_");
                 }
-                filepath = uploadPath + "/" + defFilename + extension;
+                filepath = uploadPath + "/" + defFilename + "_" + Guid.NewGuid().ToString("N") + extension;
                 ProjectGlobalValues.ValidateFile(postedFile);
                 postedFile.SaveAs(filepath);
             }

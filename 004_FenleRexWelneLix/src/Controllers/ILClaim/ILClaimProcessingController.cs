@@ -85,6 +85,7 @@ namespace FenleRex.WelneLix.Controllers.ILClaim
             return RestApi.GetResponse(Do);
         }
 
+        [Authorize]
         [HttpPost]
         [Route("ReprocessAnnuities")]
         public HttpResponseMessage ReprocessAnnuities(CommonParamsDataModelForPost model)
@@ -108,6 +109,7 @@ namespace FenleRex.WelneLix.Controllers.ILClaim
             return RestApi.GetResponse(Do);
         }
 
+        [Authorize]
         [HttpPost]
         [Route("SaveAssessment")]
         public HttpResponseMessage SaveAssessment(ClaimModel record)

@@ -59,6 +59,7 @@ namespace FenleRex.WelneLix.Controllers.ILClaim
             return RestApi.GetResponse(Do);
         }
 
+        [Authorize]
         [HttpPost]
         [Route("SaveILClaimIntimation")]
         public HttpResponseMessage SaveILClaimIntimation(ClaimModel record)

@@ -113,7 +113,7 @@ namespace FenleRex.WelneLix.Controllers.Investment
 
         [Authorize]
         [HttpGet]
-        [Route("{DetailId}/Delete/{ORG_ID}")]
+        [Route("{orderNo}/Delete/{ORG_ID}")]
         public HttpResponseMessage DeleteOrderDetails(int orderNo, string ORG_ID)
         {
             SelleVio.ControllerLogic Do = delegate

@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using FenleRex.DordaTia.Utils;
 using System.Net.Http;
 using System.Web.Http;
@@ -31,7 +32,18 @@ namespace FenleRex.WelneLix.Controllers.LMS
                 var result = Service.GetModuleType(param);
                 return result;
             };
-            return RestApi.GetResponse(logic);
+            HttpResponseMessage message = RestApi.GetResponse(logic);
+            Response.StatusCode = (int)message.StatusCode;
+            Response.TrySkipIisCustomErrors = true;
+            if (message.Content != null)
+            {
+                if (message.Content.Headers.ContentType != null)
+                {
+                    Response.ContentType = message.Content.Headers.ContentType.MediaType;
+                }
+                Response.BinaryWrite(Task.Run(() => message.Content.ReadAsByteArrayAsync()).Result);
+            }
+            return null;
         }
     }
 }

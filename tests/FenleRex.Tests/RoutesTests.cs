@@ -166,7 +166,7 @@ namespace FenleRex.Tests
             "AuthorityDelegationController POST api/AuthorityDelegation/GetGridData",
             "HierarchyTypeController POST api/HierarchyType/GetGridData",
             "LeaveCountController GET api/LeaveCount/GetExceptionTypes?o=1",
-            "LeaveRequestController GET api/LeaveRequest/api/LeaveRequest/GetUserId?orgId=1",
+            "LeaveRequestController GET api/LeaveRequest/GetUserId?orgId=1",
             "LeaveTypeController POST api/LeaveType/GetGridData",
             "NotificationsController POST api/Notifications/GetGridData",
             "UploadBulkALController POST api/UploadBulkAL/GetEmployeesAccumulatedLeaves",

@@ -17,7 +17,7 @@ namespace FenleRex.WelneLix.Controllers.LeaveManagement
 
         [Authorize]
         [HttpGet]
-        [Route("api/LeaveRequest/GetUserId")]
+        [Route("GetUserId")]
         public HttpResponseMessage GetUserId(string orgId)
         {
             var controllerLogic = new ControllerLogic(() =>
@@ -49,6 +49,7 @@ namespace FenleRex.WelneLix.Controllers.LeaveManagement
             });
             return RestApi.GetResponse(controllerLogic);
         }
+        [Authorize]
         [HttpPost]
         [Route("SubmitCustomData")]
         public HttpResponseMessage SubmitCustomData(LeaveRequestModel record)
@@ -60,6 +61,7 @@ namespace FenleRex.WelneLix.Controllers.LeaveManagement
             });
             return RestApi.GetResponse(controllerLogic);
         }
+        [Authorize]
         [HttpPost]
         [Route("SubmitLoanRequestData")]
         public HttpResponseMessage SubmitLoanRequestData(LoanRequestModel record)

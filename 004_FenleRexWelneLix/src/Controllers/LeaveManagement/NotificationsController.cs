@@ -76,6 +76,7 @@ namespace FenleRex.WelneLix.Controllers.LeaveManagement
             return RestApi.GetResponse(logic);
         }
 
+        [Authorize]
         [HttpPost]
         [Route("ApproveLoanRequest")]
         public HttpResponseMessage ApproveLoanRequest(NotificationModel record)
@@ -100,6 +101,7 @@ namespace FenleRex.WelneLix.Controllers.LeaveManagement
             return RestApi.GetResponse(logic);
         }
 
+        [Authorize]
         [HttpPost]
         [Route("RejectRequest")]
         public HttpResponseMessage RejectRequest(NotificationModel record)
@@ -112,6 +114,7 @@ namespace FenleRex.WelneLix.Controllers.LeaveManagement
             return RestApi.GetResponse(logic);
         }
 
+        [Authorize]
         [HttpPost]
         [Route("RejectLoanRequest")]
         public HttpResponseMessage RejectLoanRequest(NotificationModel record)

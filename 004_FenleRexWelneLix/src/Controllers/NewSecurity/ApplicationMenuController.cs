@@ -130,6 +130,7 @@ namespace FenleRex.WelneLix.Controllers.NewSecurity
         }
 
         [HttpPost]
+        [Authorize]
         [Route("api/ApplicationMenuRoleMapping/Save")]
         public HttpResponseMessage Save(ApplicationMenuRoleMapping record)
         {

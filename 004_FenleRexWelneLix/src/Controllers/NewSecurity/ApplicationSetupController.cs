@@ -49,6 +49,7 @@ namespace FenleRex.WelneLix.Controllers.NewSecurity
         }
 
 
+        [Authorize]
         [HttpGet]
         [Route("api/ApplicationSetup/DownloadLogFile")]
         public HttpResponseMessage DownloadLogFile(string date = null)
@@ -62,6 +63,7 @@ namespace FenleRex.WelneLix.Controllers.NewSecurity
             }); return RestApi.GetFile(fDownload);
         }
 
+        [Authorize]
         [HttpGet]
         [Route("api/ApplicationSetup/DownloadErrorLogFile")]
         public HttpResponseMessage DownloadErrorLogFile(string date = null)
@@ -75,6 +77,7 @@ namespace FenleRex.WelneLix.Controllers.NewSecurity
             }); return RestApi.GetFile(fDownload);
         }
 
+        [Authorize]
         [HttpGet]
         [Route("api/ApplicationSetup/DownloadInfoLogFile")]
         public HttpResponseMessage DownloadInfoLogFile(string date = null)
@@ -88,6 +91,7 @@ namespace FenleRex.WelneLix.Controllers.NewSecurity
             }); return RestApi.GetFile(fDownload);
         }
 
+        [Authorize]
         [HttpPost]
         [Route("api/ApplicationSetup/Save")]
         public HttpResponseMessage Save(ApplicationSetup record)
@@ -111,6 +115,7 @@ namespace FenleRex.WelneLix.Controllers.NewSecurity
             }); return RestApi.GetResponse(cLogic);
         }
 
+        [Authorize]
         [HttpPost]
         [Route("api/ApplicationSetup/Upload")]
         public HttpResponseMessage UploadFiles()
@@ -146,6 +151,7 @@ namespace FenleRex.WelneLix.Controllers.NewSecurity
             }); return RestApi.GetResponse(cLogic);
         }
 
+        [Authorize]
         [HttpPost]
         [Route("api/ApplicationSetup/UploadVideo")]
         public HttpResponseMessage UploadVideo()

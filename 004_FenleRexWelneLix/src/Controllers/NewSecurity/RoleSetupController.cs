@@ -40,6 +40,7 @@ namespace FenleRex.WelneLix.Controllers.NewSecurity
 
         // POST: api/RoleSetup/Save
         [HttpPost]
+        [Authorize]
         [Route("api/RoleSetup/Save")]
         public HttpResponseMessage Save(RoleSetup record)
         {

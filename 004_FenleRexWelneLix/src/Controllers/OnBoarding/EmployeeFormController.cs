@@ -224,6 +224,7 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
 
 
 
+        [Authorize]
         [HttpPost]
         [Route("api/EmployeeForm/{EmployeeId}/{FormId}/{TaskId}/UploadFile")]
         public HttpResponseMessage UploadFiles(string EmployeeId, int FormId, int TaskId)
@@ -410,6 +411,7 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
             });
         }
 
+        [Authorize]
         [HttpPost]
         [Route("api/EmployeeForm/DeleteAttachmentCustomForm")]
         public HttpResponseMessage DeleteAttachmentCustomForm(UserAttachment record)
@@ -426,6 +428,7 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
             });
         }
 
+        [Authorize]
         [HttpGet]
         [Route("api/EmployeeForms/Attachment/{FormId}/{EmployeeId}/{TaskId}/View")]
         public HttpResponseMessage ViewUploadFile(int FormId, string EmployeeId, int TaskId, string f)

@@ -34,6 +34,7 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
         }
                
         
+        [Authorize]
         [HttpPost]
         [Route("api/FormGroup/Save")]
         public HttpResponseMessage Save(FormGroup record)

@@ -53,6 +53,7 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
         }
 
         /// <summary>Form Save</summary>
+        [Authorize]
         [HttpPost]
         [Route("api/FormType/Save")]
         public HttpResponseMessage Save([FromBody] FormType record)
@@ -71,6 +72,7 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
         }
 
         /// <summary>Form Save</summary>
+        [Authorize]
         [HttpPost]
         [Route("api/FormType/Delete")]
         public HttpResponseMessage Delete([FromBody] FormType record)

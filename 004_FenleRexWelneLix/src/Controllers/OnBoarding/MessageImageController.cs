@@ -23,6 +23,7 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
 
         /// <summary>Message Setup SaveImage</summary>
         [HttpPost]
+        [Authorize]
         [Route("api/MessageSetup/SaveImage")]
         public HttpResponseMessage SaveImage([FromBody] MessageImage[] record)
         {
@@ -48,6 +49,7 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
 
         /// <summary>Message Setup Delete Image</summary>
         [HttpPost]
+        [Authorize]
         [Route("api/MessageSetup/DeleteImage")]
         public HttpResponseMessage DeleteImage([FromBody] MessageImage record)
         {
@@ -73,6 +75,7 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
 
         /// <summary>Message Setup UploadFiles</summary>
         [HttpPost]
+        [Authorize]
         [Route("api/MessageSetup/{MessageId}/Upload")]
         public HttpResponseMessage UploadFiles( int MessageId)
         {

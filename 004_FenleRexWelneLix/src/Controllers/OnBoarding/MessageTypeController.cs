@@ -12,6 +12,7 @@ using Newtonsoft.Json;
 
 namespace FenleRex.WelneLix.Controllers.OnBoarding
 {
+    [Authorize]
     public class MessageTypeController : ApiController
     {
         private MessageTypeService Service = new MessageTypeService();

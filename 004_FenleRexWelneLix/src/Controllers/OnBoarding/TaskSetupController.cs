@@ -53,6 +53,7 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
             return RestApi.GetResponse(logic);
         }
 
+        [Authorize]
         [HttpPost]
         [Route("api/TaskSetup/Save")]
         public HttpResponseMessage Save(TaskSetup record)
@@ -68,6 +69,7 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
             return RestApi.GetResponse(logic);
         }
 
+        [Authorize]
         [HttpPost]
         [Route("api/TaskSetup/Delete")]
         public HttpResponseMessage Delete(TaskSetup record)
@@ -81,6 +83,7 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
             return RestApi.GetResponse(logic);
         }
 
+        [Authorize]
         [HttpPost]
         [Route("api/TaskSetup/DeleteBulkTask")]
         public HttpResponseMessage DeleteBulkTask(TaskSetup[] record)

@@ -12,6 +12,7 @@ namespace FenleRex.WelneLix.Controllers.PlanSetup
         SelleVio RestApi = new SelleVio();
 
         [HttpPost]
+        [Authorize]
         [Route("api/PlanMapping/PublishPlan/{ORG_ID}/{PLAN_SETUP_ID}")]
         public HttpResponseMessage PublishPlan(string ORG_ID, string PLAN_SETUP_ID)
         {

@@ -338,6 +338,7 @@ namespace FenleRex.WelneLix.Controllers.Reports
                 );
             return RestApi.GetResponse(controllerCode);
         }
+        [Authorize]
         [HttpPost]
         [Route("GetAttachmentBundle")]
         public HttpResponseMessage GetAttachmentBundle(CommonParamsDataModelForPost ReqModel)

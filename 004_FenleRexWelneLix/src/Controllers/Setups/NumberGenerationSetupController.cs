@@ -10,6 +10,7 @@ namespace FenleRex.WelneLix.Controllers.Setups
     {
         private NumberGenerationService _numberGenerationService = new NumberGenerationService();
         [HttpGet]
+        [Authorize]
         [Route("api/DB/GetTableColumns")]
         public HttpResponseMessage GetTableColumns(string tableName)
         {

@@ -422,6 +422,7 @@ namespace FenleRex.WelneLix.Controllers.TaskRegister
 
         private static string GetPathInFolder(string folder, string fileName)
         {
+            if (fileName == null) return null;
             var baseFull = System.IO.Path.GetFullPath(folder).TrimEnd(System.IO.Path.DirectorySeparatorChar, System.IO.Path.AltDirectorySeparatorChar)
                            + System.IO.Path.DirectorySeparatorChar;
             var full = System.IO.Path.GetFullPath(System.IO.Path.Combine(folder, fileName));

@@ -14,6 +14,7 @@ namespace FenleRex.WelneLix.Controllers.TravelPolicy
     {
         private SelleVio RestApi = new SelleVio();
         TravelPolicyService Service = new TravelPolicyService();
+        [Authorize]
         [HttpPost, Route("api/TravelPolicy/ClearPolicy")]
 
         public HttpResponseMessage ClearPolicy(TravelModel model)

@@ -20,11 +20,12 @@ namespace FenleRex.WelneLix.Controllers.UnitReport
         public HttpResponseMessage ExportToExcel(string o, string p1, string p2 = null)
         {
             // The delegate runs inside GetFile, which downloads the path it returns; each report
-            // code writes its workbook into PF_Uploads under a fixed name before that.
+            // code writes its workbook under a fixed name into a per-request folder in PF_Uploads before that.
             SelleVio.FileDownload File = () =>
             {
                 string Iname = "";
-                string Fpath = HttpContext.Current.Server.MapPath("~/PF_Uploads");
+                string Fpath = Path.Combine(HttpContext.Current.Server.MapPath("~/PF_Uploads"), System.Guid.NewGuid().ToString("N"));
+                Directory.CreateDirectory(Fpath);
 
                 // An unmatched code leaves Iname empty, so the returned path is the folder itself
                 // and no report is written.

@@ -44,9 +44,9 @@ namespace FenleRex.WelneLix.FintechAnalysis.Helper
             {
                 AbsoluteExpiration = DateTimeOffset.Now.AddHours(2)
             };
-            // Add does not replace an entry that already exists, so a second call within two hours
-            // keeps the older table.
-            Cache.Add("DtRecTable", dataTable, Policy);
+            // Set replaces an entry that already exists, so a second call within two hours
+            // stores the newer table.
+            Cache.Set("DtRecTable", dataTable, Policy);
         }
         public DataTable GetDataTableFromCache(string key)
         { //Get the Data From Cache

@@ -312,6 +312,8 @@ namespace FenleRex.WelneLix.FintechAnalysis.PivotGrids
                     ASPxPivotGridGLAS.DataSource = SourceDataTable;
                     ASPxPivotGridGLAS.DataBind();
                     ASPxPivotGridGLAS.Visible = true;
+                    //LOADING THE DROPDRILL INTO THE PIVOTGRID
+                    PivotGridHelper.InitialiseDropDrill(ColumnIndexValue, RowIndexValue, ASPxPivotGridGLAS, ASPxPivotDrillPopup, ASPxGridView1, GetJSCellClickHandler(), GetJSPopupClosingHandler());
                 }
             }
         }

@@ -61,15 +61,20 @@ namespace FenleRex.WelneLix.Models.GLAS
 
         public bool IsFromClaim { get; set; } = false;
 
+        private static string SqlLiteral(string value)
+        {
+            return value?.Replace("'", "''");
+        }
+
         public string GetWhereCond
         {
             get
             {
-                string sqlWhereForPeriodNo = " where ORG_ID='" + ORG_ID + "' ";
-                sqlWhereForPeriodNo += " and BRANCH_ID='" + BRANCH_ID + "' ";
-                sqlWhereForPeriodNo += " and PERIOND_NUMBER='" + PERIOND_NUMBER + "' ";
-                sqlWhereForPeriodNo += " and FISCAL_YEAR='" + FISCAL_YEAR + "' ";
-                sqlWhereForPeriodNo += " and APPLICATION_ID='" + APPLICATION_ID + "' ";
+                string sqlWhereForPeriodNo = " where ORG_ID='" + SqlLiteral(ORG_ID) + "' ";
+                sqlWhereForPeriodNo += " and BRANCH_ID='" + SqlLiteral(BRANCH_ID) + "' ";
+                sqlWhereForPeriodNo += " and PERIOND_NUMBER='" + SqlLiteral(PERIOND_NUMBER) + "' ";
+                sqlWhereForPeriodNo += " and FISCAL_YEAR='" + SqlLiteral(FISCAL_YEAR) + "' ";
+                sqlWhereForPeriodNo += " and APPLICATION_ID='" + SqlLiteral(APPLICATION_ID) + "' ";
                 return sqlWhereForPeriodNo;
             }
         }
@@ -79,10 +84,10 @@ namespace FenleRex.WelneLix.Models.GLAS
 
             get
             {
-                string sqlWhereForPeriodNo = " where ORG_ID='" + ORG_ID + "' ";
-                sqlWhereForPeriodNo += " and BRANCH_ID='" + BRANCH_ID + "' ";
-                sqlWhereForPeriodNo += " and FISCAL_YEAR='" + FISCAL_YEAR + "' ";
-                sqlWhereForPeriodNo += " and APPLICATION_ID='" + APPLICATION_ID + "' ";
+                string sqlWhereForPeriodNo = " where ORG_ID='" + SqlLiteral(ORG_ID) + "' ";
+                sqlWhereForPeriodNo += " and BRANCH_ID='" + SqlLiteral(BRANCH_ID) + "' ";
+                sqlWhereForPeriodNo += " and FISCAL_YEAR='" + SqlLiteral(FISCAL_YEAR) + "' ";
+                sqlWhereForPeriodNo += " and APPLICATION_ID='" + SqlLiteral(APPLICATION_ID) + "' ";
                 return sqlWhereForPeriodNo;
             }
         }
@@ -92,9 +97,9 @@ namespace FenleRex.WelneLix.Models.GLAS
 
             get
             {
-                string sqlWhereForPeriodNo = " where ORG_ID='" + ORG_ID + "' ";
-                sqlWhereForPeriodNo += " and BRANCH_ID='" + BRANCH_ID + "' ";
-                sqlWhereForPeriodNo += " and FISCAL_YEAR='" + FISCAL_YEAR + "' ";
+                string sqlWhereForPeriodNo = " where ORG_ID='" + SqlLiteral(ORG_ID) + "' ";
+                sqlWhereForPeriodNo += " and BRANCH_ID='" + SqlLiteral(BRANCH_ID) + "' ";
+                sqlWhereForPeriodNo += " and FISCAL_YEAR='" + SqlLiteral(FISCAL_YEAR) + "' ";
                 return sqlWhereForPeriodNo;
             }
         }

@@ -340,12 +340,11 @@ public class CashValueDataModel
 	public double TotalNIVUnAllocated { get { return TotalNIVUnAllocatedAllocations + TotalNIVUnAllocatedDeductions; } }
 	/// <summary>
 	/// Valued at bid price and rounded to 4 places, e.g. 80 units at 12.3456 gives 987.648. It uses
-	/// all units, not only allocated units.
+	/// only allocated units.
 	/// </summary>
-	public double TotalNIVAllocated { get { return DaldeVik.Round(TotalNoOfUnits * BidPrice,4); } }
+	public double TotalNIVAllocated { get { return DaldeVik.Round(TotalNoOfUnitsAllocated * BidPrice,4); } }
 	/// <summary>
-	/// Adds the NIV of the unallocated units, so they may be counted twice beside
-	/// TotalNIVAllocated.
+	/// Adds the NIV of the unallocated units to TotalNIVAllocated.
 	/// </summary>
 	public double TotalCashValue { get { return TotalNIVAllocated + TotalNIVUnAllocated; } }
 	

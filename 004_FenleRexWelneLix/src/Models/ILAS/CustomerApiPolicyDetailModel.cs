@@ -431,10 +431,10 @@ namespace FenleRex.WelneLix.Models.ILAS
         public int OrgId { get; set; }
 
         /// <summary>
-        /// The default applies whenever a caller leaves this field unset, so every new instance
-        /// starts with the same reference number.
+        /// When a caller leaves this field unset it stays null, so each instance carries only the
+        /// reference number its caller supplies.
         /// </summary>
-        public string ProposalMasterRefNo { get; set; } = "UL2023/000002017";
+        public string ProposalMasterRefNo { get; set; }
 
         public int HeaderRecId { get; set; }
 

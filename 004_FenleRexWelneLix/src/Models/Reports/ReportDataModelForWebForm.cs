@@ -24,6 +24,7 @@ namespace FenleRex.WelneLix.Models.Reports
         /// </summary>
         public static Dictionary<int, DataTable> LogoCache;
         public static Dictionary<string, DocumentHeaderModelILAS> DocCache;
+        private static readonly object CacheLock = new object();
 
         public virtual void PrepareModel(NameValueCollection Form, string RDLCPath)
         {
@@ -38,16 +39,19 @@ namespace FenleRex.WelneLix.Models.Reports
         {
             var data = new DataTable();
 
-            // Lazy creation; plain Dictionary has no locking, so concurrent first calls can race
-            // on the check and Add.
-            if (LogoCache == null) LogoCache = new Dictionary<int, DataTable>();
-            if (!LogoCache.ContainsKey(OrgId))
+            // Lazy creation; plain Dictionary has no locking, so the check and Add are done
+            // under CacheLock.
+            lock (CacheLock)
             {
-                data = GetLogo(OrgId);
-                LogoCache.Add(OrgId, data);
+                if (LogoCache == null) LogoCache = new Dictionary<int, DataTable>();
+                if (!LogoCache.ContainsKey(OrgId))
+                {
+                    data = GetLogo(OrgId);
+                    LogoCache.Add(OrgId, data);
+                }
+                else
+                    data = LogoCache[OrgId];
             }
-            else
-                data = LogoCache[OrgId];
 
             return data;
         }
@@ -57,18 +61,21 @@ namespace FenleRex.WelneLix.Models.Reports
         /// </summary>
         public static DocumentHeaderModelILAS GetDocFromCache(DocumentHeaderModelILAS doc)
         {
-            if (DocCache == null) DocCache = new Dictionary<string, DocumentHeaderModelILAS>();
-            // The cache key is the incoming ReferenceKey, so a null key throws.
-            if (!DocCache.ContainsKey(doc.ReferenceKey))
+            lock (CacheLock)
             {
-                doc = DocHeaderUtilityILAS.GetDocObjHeaderOnly(doc.ReferenceKey, doc.RecordType, doc.DocType);
-                doc.PayerCode = DocHeaderUtilityILAS.GetPayerCode(doc);
-                // Stored under the key of the loaded header, which is assumed to equal the
-                // requested key.
-                DocCache.Add(doc.ReferenceKey, doc);
+                if (DocCache == null) DocCache = new Dictionary<string, DocumentHeaderModelILAS>();
+                // The cache key is the incoming ReferenceKey, so a null key throws.
+                if (!DocCache.ContainsKey(doc.ReferenceKey))
+                {
+                    doc = DocHeaderUtilityILAS.GetDocObjHeaderOnly(doc.ReferenceKey, doc.RecordType, doc.DocType);
+                    doc.PayerCode = DocHeaderUtilityILAS.GetPayerCode(doc);
+                    // Stored under the key of the loaded header, which is assumed to equal the
+                    // requested key.
+                    DocCache.Add(doc.ReferenceKey, doc);
+                }
+                else
+                    doc = DocCache[doc.ReferenceKey];
             }
-            else
-                doc = DocCache[doc.ReferenceKey];
 
             return doc;
         }

@@ -297,10 +297,13 @@ namespace FenleRex.WelneLix.Reports.ADNTPSS
                 Datasources.Add(ObtaRa.GetDataSet(tb7, "ALLOCATIONS"));
 
                 StringBuilder benefitsQuery = new StringBuilder("SELECT  c.UNDWT_OTHER_EXCULUSIONS Plan,b.ORG_ID,a.SUB_PRODUCT_ID,a.EX_CODE,a.DEFAULT_TAG,b.EX_DESC Face FROM il_doc_header_t c INNER JOIN TK_SUB_PRODUCT_EXCLUSION_MAP_T a  ON (c.ORG_ID=a.org_id)");
-                benefitsQuery.Append(" INNER JOIN TK_EXCLUSION_SETUP_T b  ON (b.ORG_ID=a.org_id AND a.ex_code = b.ex_code) WHERE a.ORG_ID = '" + EscapeSqlLiteral(doc.OrgId.ToString()) + "' AND a.ex_code = '" + EscapeSqlLiteral(Ex_Code) + "' and a.org_id = '" + EscapeSqlLiteral(doc.OrgId.ToString()) + "'");
+                benefitsQuery.Append(" INNER JOIN TK_EXCLUSION_SETUP_T b  ON (b.ORG_ID=a.org_id AND a.ex_code = b.ex_code) " + DB.GetWhereFromParamWithAlias(doc.GetWhereParamsWihoutEndorsement, "c") +
+                                     " AND c.DOCUMENT_TYPE = 'P' AND c.ENDORSEMENT_NO = (SELECT MAX(e.ENDORSEMENT_NO) FROM IL_DOC_HEADER_T e " + DB.GetWhereFromParamWithAlias(doc.GetWhereParamsWihoutEndorsement, "e") +
+                                     " AND e.RECORD_TYPE = c.RECORD_TYPE AND " + MilaRo.NVL + "(e.POSTING_TAG,'N') = 'Y')" +
+                                     " AND a.ORG_ID = '" + EscapeSqlLiteral(doc.OrgId.ToString()) + "' AND a.ex_code = '" + EscapeSqlLiteral(Ex_Code) + "' and a.org_id = '" + EscapeSqlLiteral(doc.OrgId.ToString()) + "'");
                 benefitsQuery.Append(" AND a.SUB_PRODUCT_ID = '" + EscapeSqlLiteral(SUB_PRODUCT_ID) + "' AND " + MilaRo.NVL + "(c.POSTING_TAG,'N') = 'Y'  ORDER BY a.EX_CODE");
 
-                DataTable tb8 = DB.ExecuteQuery(benefitsQuery.ToString());
+                DataTable tb8 = DB.ExecuteQuery(benefitsQuery.ToString(), doc.GetWhereParamsWihoutEndorsement);
                 Datasources.Add(ObtaRa.GetDataSet(tb8, "A"));
                 StringBuilder bonusQuery = new StringBuilder("SELECT POLICY_TERM as YEAR,RATE,MIN_RESIDUAL_VALUE FROM ILAS_SUB_PROD_RATES_SETUP_T a,GLAS_SUB_PRODUCT_SETUP_T b");
                 bonusQuery.Append(" WHERE a.RATE_TYPE_ID ="+ProjectGlobalValues.RATE_TYPE_BONUS_ALLOCATION+" AND a.BENEFIT_CODE = "+basicBenefitCode.ToString()+" ");

@@ -55,13 +55,13 @@ namespace FenleRex.WelneLix.Reports.AgentWiseBusinessReport
                                                    AND IDHT.AGENT_ID = AGT.AGENT_ID
 
                                              LEFT JOIN AM_DISTRIBUTION_CHANNEL_T adct ON
-                                              (ADCT.ORG_ID=IDHT.ORG_ID)
+                                              (ADCT.ORG_ID=IDHT.ORG_ID AND ADCT.CHANNEL_ID=IDHT.CHANNEL_ID)
   
 				                              LEFT JOIN AM_PARTNER_T apt  ON
-				                              (apt.ORG_ID =IDHT.ORG_ID)
+				                              (apt.ORG_ID =IDHT.ORG_ID AND apt.PARTNER_ID =IDHT.PARTNER_ID)
   
 				                              LEFT JOIN AM_CHANNEL_MODEL_T acmt ON
-				                              (acmt.ORG_ID=IDHT.ORG_ID)
+				                              (acmt.ORG_ID=IDHT.ORG_ID AND acmt.CHANNEL_ID=IDHT.CHANNEL_ID AND acmt.MODEL_ID=IDHT.MODEL_ID)
   
 				                              LEFT JOIN
 				                              AM_PARTNER_BRANCHES_T APBT ON 

@@ -152,7 +152,9 @@ FROM (
         e.MOBILE_NO  CPContactNo 
     FROM 
         tk_doc_header_t a 
-        LEFT OUTER JOIN GLAS_DOC_INSURED_ITEMS_T i ON
+        LEFT OUTER JOIN (SELECT DISTINCT ORG_ID, BRANCH_ID, product_code, sub_product_code, takaful_type,
+            document_type, record_type, document_no, document_year, issue_count, endorsement_no,
+            application_id, item_branch_id FROM GLAS_DOC_INSURED_ITEMS_T) i ON
             (a.ORG_ID = i.ORG_ID
             AND a.BRANCH_ID = i.BRANCH_ID
             AND a.product_code = i.product_code

@@ -165,7 +165,7 @@ namespace FenleRex.WelneLix.Reports.BankRevenue
               AND apbt.PARTNER_ID = AR.PARTNER_ID
               AND apbt.GROUP_ID = AR.PARTNER_GROUP_ID
               AND apbt.REGION_ID = AR.PARTNER_REGION_ID
-              AND apbt.AREA_ID = AR.PARTNER_REGION_ID)
+              AND apbt.AREA_ID = AR.PARTNER_AREA_ID)
        LEFT OUTER JOIN IL_DOC_STATUS_SETUP_T dss
           ON (dss.ORG_ID = a.ORG_ID AND dss.STATUS_CODE = a.undwt_status)
  WHERE     amt.ORG_ID = 5

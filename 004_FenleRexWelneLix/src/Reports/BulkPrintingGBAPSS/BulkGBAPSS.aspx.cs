@@ -30,12 +30,15 @@ namespace FenleRex.WelneLix.Reports.BulkPrintingGBAPSS
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            // The report is built only on the first request. Postbacks from the viewer reuse what
-            // it has already rendered instead of reading the posted batch again.
+            // The posted batch is kept on the first request, and the report is built on every
+            // request so postbacks from the viewer have the header list and subreport handler.
             if (!Page.IsPostBack)
             {
-                PrepareReport();
+                ViewState["BulkPSSData"] = Request.Form["BulkPSSData"];
+                ViewState["OrgId"] = Request.Form["OrgId"];
+                ViewState["BranchId"] = Request.Form["BranchId"];
             }
+            PrepareReport();
         }
         public void PrepareReport()
         {
@@ -46,9 +49,9 @@ namespace FenleRex.WelneLix.Reports.BulkPrintingGBAPSS
                 // The batch arrives as a JSON array of policy keys posted under "BulkPSSData".
                 // OrgId and BranchId are read from the form as well, and a missing field throws
                 // into the catch below.
-                string BulkPSSData = Request.Form["BulkPSSData"];
-                string OrgId = Request.Form["OrgId"].ToString();
-                string BranchId = Request.Form["BranchId"].ToString();
+                string BulkPSSData = Request.Form["BulkPSSData"] ?? (string)ViewState["BulkPSSData"];
+                string OrgId = (Request.Form["OrgId"] ?? ViewState["OrgId"]).ToString();
+                string BranchId = (Request.Form["BranchId"] ?? ViewState["BranchId"]).ToString();
                 List<IllustrationDataModel> myDeserializedObjList = JsonConvert.DeserializeObject<List<IllustrationDataModel>>(BulkPSSData);
                 DorroTec rdclData = new DorroTec();
                 DocAllocationService docAlloter = new DocAllocationService();

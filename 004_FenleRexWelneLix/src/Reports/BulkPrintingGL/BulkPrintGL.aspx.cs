@@ -29,7 +29,7 @@ namespace FenleRex.WelneLix.Reports.BulkPrintingGL
                 dt.Columns.Add("AMOUNT_NARRATION");
                 foreach (DataRow dr in dt.Rows)
                 {
-                    dr["AMOUNT_NARRATION"] = new SalarySlipService().ConvertNumbertoWords(Convert.ToInt32(dr["INSTRUMENT_AMOUNT"].ToString()));
+                    dr["AMOUNT_NARRATION"] = new SalarySlipService().ConvertNumbertoWords(Convert.ToInt32(Math.Truncate(Convert.ToDecimal(dr["INSTRUMENT_AMOUNT"]))));
 
                 }
             }
@@ -151,7 +151,7 @@ namespace FenleRex.WelneLix.Reports.BulkPrintingGL
                     DataTable dt = (DataTable)dataSource1.Value;
                     if (dt.Rows.Count > 0)
                     {
-                        parameters[1] = new ReportParameter("AmountNarration", new SalarySlipService().ConvertNumbertoWords(int.Parse(dt.Rows[0]["INSTRUMENT_AMOUNT"].ToString())));
+                        parameters[1] = new ReportParameter("AmountNarration", new SalarySlipService().ConvertNumbertoWords(Convert.ToInt32(Math.Truncate(Convert.ToDecimal(dt.Rows[0]["INSTRUMENT_AMOUNT"])))));
                     }
                     else
                     {

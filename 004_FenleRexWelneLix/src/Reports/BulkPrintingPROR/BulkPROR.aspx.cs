@@ -37,7 +37,7 @@ namespace FenleRex.WelneLix.Reports.BulkPrintingPROR
                 dt.Columns.Add("AMOUNT_NARRATION");
                 foreach (DataRow row in dt.Rows)
                 {
-                    row["AMOUNT_NARRATION"] = new SalarySlipService().ConvertNumbertoWords(Convert.ToInt32(row["INSTRUMENT_AMOUNT"].ToString()));
+                    row["AMOUNT_NARRATION"] = row["INSTRUMENT_AMOUNT"] == DBNull.Value ? "" : new SalarySlipService().ConvertNumbertoWords(Convert.ToInt32(Convert.ToDecimal(row["INSTRUMENT_AMOUNT"])));
                 }
             }
 
@@ -371,7 +371,7 @@ FROM
 
 
                 DataTable dt = (DataTable)datasource.Value;
-                int Amount = dt.Rows.Count > 0 ? Convert.ToInt32(dt.Rows[0]["INSTRUMENT_AMOUNT"]) : 0;
+                int Amount = dt.Rows.Count > 0 && dt.Rows[0]["INSTRUMENT_AMOUNT"] != DBNull.Value ? Convert.ToInt32(dt.Rows[0]["INSTRUMENT_AMOUNT"]) : 0;
                 #region Image for WebServer
                 DataTable dataTable = new DataTable();
                 dataTable = DB.ExecuteQuery(query2.ToString());

@@ -51,9 +51,9 @@ namespace FenleRex.WelneLix.Reports.CSBenificiaryDetailsUpdate
 
                 // One row per beneficiary; a document with none still gives one row with null
                 // beneficiary columns. A relation code missing from the RELATION setup leaves
-                // Relation null but keeps the row. The personal info join adds no columns but
-                // repeats each beneficiary row once per matching record.
-                string q = @"  SELECT
+                // Relation null but keeps the row. The personal info join adds no columns, and
+                // DISTINCT drops the repeated beneficiary rows it would otherwise give.
+                string q = @"  SELECT DISTINCT
                         to_char(trunc(a.ALTERATION_DATE),'" + EvteTec.DD_MON_YYYY_DASH + @"')  AS Datee,
 					    a.document_no,
 						nob3.Description AS Relation,

@@ -213,9 +213,6 @@ namespace FenleRex.WelneLix.Reports.CheckList
                 LEFT OUTER JOIN CHECKLIST_ANSWERS_T ans ON (ans.QUESTION_ID = RPQ.QUESTION_ID),
                 PF_RISK_PROFILE_FACTOR_T RPF,IL_DOC_HEADER_T h 
                  " + DB.GetWhereFromParamWithAlias(documentHeaderModelILAS.GetWhereParams, "h") + @"                 
-		        AND ans.CHECKLIST_KEY = h.ORG_ID||','|| h.BRANCH_ID||','|| h.MAIN_PRODUCT_CODE||','|| h.SUB_PRODUCT_CODE
-		        ||','|| h.TAKAFUL_TYPE ||','|| h.DOCUMENT_TYPE||','|| h.DOCUMENT_NO ||','|| h.RECORD_TYPE ||','||
-		        h.DOCUMENT_YEAR||','|| h.ISSUE_COUNT ||','|| h.ENDORSEMENT_NO ||','|| h.APPLICATION_ID
                 AND RPQ.RISK_PROFILE_FACTOR_ID=RPF.FACTOR_ID and RPQ.ACTIVE='Y' and RPF.active='Y' 
                 and RPQ.QUESTION_TYPE='UNDWT_CHECKLIST' AND RISK_PROFILE_FACTOR_ID =7 ";
 

@@ -211,9 +211,9 @@ namespace FenleRex.WelneLix.Reports.CheckListPreIssuance
                 }
 
                 ProductAutoStr = ProductAutoStr + @" where tk.org_id = :ORG_ID and tk.MASTER_REF_NO = :MASTER_REF_NO and tk.Document_type = 'P' and tk.ISSUE_COUNT = :ISSUE_COUNT AND tk.RECORD_TYPE ='O' AND tk.ENDORSEMENT_NO =0 ";
-                ProductAutoStr += @" ORDER BY MAPP.DISPLAY_ORDER";
                 if (ItemNo != "0" && ItemNo != "")
-                { ProductAutoStr = ProductAutoStr + @"  and ib.item_No = :ITEM_NO "; }
+                { ProductAutoStr = ProductAutoStr + @"  and i.item_No = :ITEM_NO "; }
+                ProductAutoStr += @" ORDER BY MAPP.DISPLAY_ORDER";
 
                 Cparameters = new OracleParameter[]{ new OracleParameter("ORG_ID", OrgId), new OracleParameter("MASTER_REF_NO", MasterRef), new OracleParameter("ISSUE_COUNT", ICCode) };
                 if (ItemNo != "0" && ItemNo != "")

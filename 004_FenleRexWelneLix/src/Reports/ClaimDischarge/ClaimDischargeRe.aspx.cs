@@ -10,6 +10,7 @@ using FenleRex.WelneLix.Models.Reports;
 using FenleRex.WelneLix.CalvoVio;
 using FenleRex.WelneLix.Services.Reports;
 using System.Data;
+using Oracle.ManagedDataAccess.Client;
 
 namespace FenleRex.WelneLix.Reports.ClaimDischarge
 {
@@ -35,7 +36,7 @@ namespace FenleRex.WelneLix.Reports.ClaimDischarge
                 string _ClaimRefernceNo_ = Request.Form["ClaimRefernceNo"].ToString().Replace("'", "''");
                 string _ClaimNo_ = Request.Form["ClaimNo"].ToString().Replace("'", "''");
                 string _subProductCode_ = Request.Form["SubProductCode"].ToString().Replace("'", "''");
-                string SqlComand = @"SELECT
+                string SqlComand = @"SELECT DISTINCT
 
                                 INITCAP(NVL(b.client_desc, '-')) Participant_Name,
                                 A.POLICY_NO AS Policy_No,
@@ -136,8 +137,8 @@ namespace FenleRex.WelneLix.Reports.ClaimDischarge
                                     AND VD.VOUCHER_NO = VH.VOUCHER_NO
                                 WHERE VD.INSTRUMENT_TYPE IS NOT NULL 
                                     AND NVL(VH.VOUCHER_STATUS, 'N') = 'A' 
-                                    AND VH.ORG_ID = 5 
-                                    AND VH.BRANCH_ID = 14 
+                                    AND VH.ORG_ID = :ORG_ID 
+                                    AND VH.BRANCH_ID = :BRANCH_ID 
                                     AND NVL(VH.REVERSED_TAG, 'N') <> 'R'
                                     AND EXISTS (
                                         SELECT 'x' 
@@ -158,7 +159,7 @@ namespace FenleRex.WelneLix.Reports.ClaimDischarge
                                     VD.INSTRUMENT_NUMBER,
                                     VH.REVERSED_TAG";
 
-                DataTable dtPaymentDetailsTable = DB.ExecuteQuery(SqlCommandPaymentDetailsofClaim);
+                DataTable dtPaymentDetailsTable = DB.ExecuteQuery(SqlCommandPaymentDetailsofClaim, new OracleParameter("ORG_ID", _orgId_), new OracleParameter("BRANCH_ID", _branchId_));
                 reportDataSourceList.Add(ObtaRa.GetDataSet(dtPaymentDetailsTable, "PaymentDetailsofClaim"));
 
                 string sqlOrgCommand = @" SELECT org.LOGO_IMAGE,org.ORG_DESC,org.ORGANIZATION_ADDRESS2,org.EMAIL,org.WEBSITE,org.UAN,org.PHONENUMBER

@@ -385,7 +385,7 @@ namespace FenleRex.WelneLix.Reports.ClaimPaymentProcessingEvaluation
                                             abc.Benefit_Desc_Maternity,
                                             abc.Maternity_Gross_Contribution,
                                             abc.Maternity_Net_Contribution,
-                                            NVL(ab.Hospitalization_Gross_Contribution+abc.Maternity_Gross_Contribution,0) total_gross_contribution,
+                                            NVL(ab.Hospitalization_Gross_Contribution,0)+NVL(abc.Maternity_Gross_Contribution,0) total_gross_contribution,
                                             e.CONTACT_NAME AS ContectPersonName,
                                             e.MOBILE_NO AS Mobile,
                                             e.Email AS ContectPersonEmail,
@@ -553,6 +553,7 @@ namespace FenleRex.WelneLix.Reports.ClaimPaymentProcessingEvaluation
 	                                            ant.SUB_PRODUCT_CODE = ass.SUB_PRODUCT_CODE AND
 	                                            ant.APPLICATION_ID = ass.APPLICATION_ID AND
 	                                            ant.CLAIM_NO = ass.CLAIM_NO AND
+	                                            ci.BENEFIT_CODE = ass.BENEFIT_CODE AND
 	                                            ant.CLAIM_YEAR = ass.CLAIM_YEAR 
 	
                                            WHERE    

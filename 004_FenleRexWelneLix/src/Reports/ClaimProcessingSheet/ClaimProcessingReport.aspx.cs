@@ -311,8 +311,8 @@ namespace FenleRex.WelneLix.Reports.ClaimProcessingSheet
                                            Dcc.Earned_Days,
                                            Dcc.Earned_Gross_Contribution,
                                            Dcc.Earned_Net_Contribution,
-                                        ROUND(c_intm.ASSESSMENT_AMOUNT / Dcc.Earned_Gross_Contribution*100, 2) AS Earned_Gross_Loss_Ratio,
-                                        ROUND(c_intm.ASSESSMENT_AMOUNT / Dcc.Earned_Net_Contribution*100, 2) AS Earned_Net_Loss_Ratio,                       
+                                        ROUND(c_intm.ASSESSMENT_AMOUNT / NULLIF(Dcc.Earned_Gross_Contribution, 0)*100, 2) AS Earned_Gross_Loss_Ratio,
+                                        ROUND(c_intm.ASSESSMENT_AMOUNT / NULLIF(Dcc.Earned_Net_Contribution, 0)*100, 2) AS Earned_Net_Loss_Ratio,                       
                                            CASE dcc.PAYMENT_MODE
                                               WHEN 'M' THEN 'MONTHLY'
                                               WHEN 'Q' THEN 'QUATERLY'
@@ -474,20 +474,20 @@ namespace FenleRex.WelneLix.Reports.ClaimProcessingSheet
 											        ELSE '-'
 											        END AS Loss_Nature,
                                             -- Calculate Gross Loss for each row
-                                            ROUND((c_intm.TotalClaimsAmount / dcc.GrossContribution) * 100, 2) || '%' AS Gross_Loss_poliy,
+                                            ROUND((c_intm.TotalClaimsAmount / NULLIF(dcc.GrossContribution, 0)) * 100, 2) || '%' AS Gross_Loss_poliy,
     
                                             -- Calculate Net Loss for each row
-                                            ROUND((c_intm.TotalClaimsAmount / dcc.NetContribution) * 100, 2) || '%' AS Net_LossGross_Loss_poliy,
+                                            ROUND((c_intm.TotalClaimsAmount / NULLIF(dcc.NetContribution, 0)) * 100, 2) || '%' AS Net_LossGross_Loss_poliy,
 
                                             -- Sum of Gross Loss for the same Policy_Period
                                             ROUND(
-                                                SUM((c_intm.TotalClaimsAmount / dcc.GrossContribution) * 100) 
+                                                SUM((c_intm.TotalClaimsAmount / NULLIF(dcc.GrossContribution, 0)) * 100) 
                                                 OVER (PARTITION BY dcc.Policy_Period), 2
                                             ) || '%' AS Gross_Loss,
 
                                             -- Sum of Net Loss for the same Policy_Period
                                             ROUND(
-                                                SUM((c_intm.TotalClaimsAmount / dcc.NetContribution) * 100) 
+                                                SUM((c_intm.TotalClaimsAmount / NULLIF(dcc.NetContribution, 0)) * 100) 
                                                 OVER (PARTITION BY dcc.Policy_Period), 2
                                             ) || '%' AS Net_Loss
 

@@ -1146,6 +1146,8 @@ namespace Oracle.ManagedDataAccess.Client
             // ambiguous outside: the later ones are named as the data adapter names them (RECEIPT_NO1), and an item
             // ordered by one of them reads that name (BulkPrintGL, BulkPROR)
             var renamed = new Dictionary<int, string>();
+            // an alias selected twice (X AS D, ..., X AS D) is named outside as the data adapter names the later one (D1)
+            var realiased = new Dictionary<int, string>();
             var renamedKey = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
             var seenNames = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
             var selItems = SplitComma(b.GetRange(d + 1, c.From - d - 1)).Select(x => x.Where(n => n.Sig).ToList()).ToList();
@@ -1158,6 +1160,7 @@ namespace Oracle.ManagedDataAccess.Client
                 int times;
                 seenNames.TryGetValue(name, out times);
                 seenNames[name] = times + 1;
+                if (times > 0 && !qualified && x.Count >= 2 && !x[x.Count - 2].Is(".")) realiased[j] = name + times;
                 if (times == 0 || !qualified) continue;
                 renamed[j] = name + times;
                 renamedKey[x[0].T + "." + x[2].T] = name + times;
@@ -1189,6 +1192,15 @@ namespace Oracle.ManagedDataAccess.Client
                 if (alias == null)
                 {
                     var copy = Clone(item);
+                    // a selected expression with an alias inside a call of the item (TO_DATE(NULLIF(NVL(..), '-'), ..)) reads the
+                    // alias; the item's calls may already read as PostgreSQL's (NVL as coalesce), the select list's not yet
+                    foreach (var x in selItems.Where(x => x.Count >= 2 && x.Any(n => n.IsGroup) && x[x.Count - 1].K == TK.Word && !x[x.Count - 1].IsGroup && !x[x.Count - 2].Is(".")))
+                    {
+                        var expr = Copy(x.GetRange(0, x[x.Count - 2].Is("AS") ? x.Count - 2 : x.Count - 1));
+                        string raw = Key(expr);
+                        TokensDeep(expr);
+                        if (ReplaceSelected(copy, raw, x[x.Count - 1].T) || ReplaceSelected(copy, Key(expr), x[x.Count - 1].T)) break;
+                    }
                     foreach (var u in unnamed.OrderByDescending(u => u.Item1.Length))
                     {
                         var known = names.FirstOrDefault(x => x.Item1 == u.Item2);
@@ -1208,11 +1220,17 @@ namespace Oracle.ManagedDataAccess.Client
             var tail = b.GetRange(oEnd, b.Count - oEnd);
             var inner = b.GetRange(0, c.Order);
             foreach (var nm in names.OrderByDescending(x => x.Item1)) { inner.Insert(nm.Item1, W(nm.Item2)); inner.Insert(nm.Item1, Sp()); }
-            if (renamed.Count > 0)
+            if (renamed.Count > 0 || realiased.Count > 0)
             {
                 int from = Find(inner).From, item = 0;
                 var ends = new List<int>();
-                for (int j = d + 1; j <= from; j++) if (j == from || inner[j].Is(",")) { if (renamed.ContainsKey(item)) ends.Add(j); item++; }
+                for (int j = d + 1; j <= from; j++) if (j == from || inner[j].Is(","))
+                {
+                    string re;
+                    if (realiased.TryGetValue(item, out re)) { int t = j - 1; while (!inner[t].Sig) t--; inner[t] = W(re); }
+                    if (renamed.ContainsKey(item)) ends.Add(j);
+                    item++;
+                }
                 var names2 = renamed.OrderBy(x => x.Key).Select(x => x.Value).ToList();
                 for (int k = ends.Count - 1; k >= 0; k--) { inner.Insert(ends[k], W(names2[k])); inner.Insert(ends[k], Sp()); }
             }
@@ -1241,6 +1259,12 @@ namespace Oracle.ManagedDataAccess.Client
         static List<N> Clone(List<N> seq)
         {
             return seq.Select(n => n.IsGroup ? N.Group(Clone(n.Kids)) : n).ToList();
+        }
+
+        // a copy whose single tokens are new too, so that rewriting them leaves the original as it is
+        static List<N> Copy(List<N> seq)
+        {
+            return seq.Select(n => n.IsGroup ? N.Group(Copy(n.Kids)) : new N(n.K, n.T)).ToList();
         }
 
         // replaces the first run of seq (or of a group in it) that reads as the expression k by the word name

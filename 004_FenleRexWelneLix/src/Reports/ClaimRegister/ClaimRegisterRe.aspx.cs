@@ -142,7 +142,7 @@ namespace FenleRex.WelneLix.Reports.ClaimRegister
                              "                                                (TRUNC(ant.EVENT_DATE - ADD_MONTHS(i.EFFECTIVE_DATE, FLOOR(MONTHS_BETWEEN(ant.EVENT_DATE, i.EFFECTIVE_DATE)))) + 1) || ' days' AS Aging_Effective_Event,                                                \r\n" +
                              "                                                COALESCE(TO_CHAR(ben.BENEFIT_CODE), '-') AS Benefit_Code,\r\n" +
                              "                                                COALESCE(ben.BENEFIT_DESC, '-') AS Benefit_Desc,\r\n" +
-                             "                                                b.DESCRIPTION AS Proximate_Cause,\r\n" +
+                             "                                                icd.DESCRIPTION AS Proximate_Cause,\r\n" +
                              "                                                CASE\r\n" +
                              "                                                    WHEN ant.LOSS_NATURE = 'L' THEN 'Life'\r\n" +
                              "                                                    WHEN ant.LOSS_NATURE = 'A' THEN 'Accident'\r\n" +
@@ -433,10 +433,10 @@ namespace FenleRex.WelneLix.Reports.ClaimRegister
                          "                                        AND tt.STATE_CODE = s.STATE_CODE\r\n" +
                          "                                        AND tt.CITY_CODE = ea.CITY_CODE\r\n" +
                          "                \r\n" +
-                         "                                    LEFT OUTER JOIN GLAS_ICD10_SETUP b ON\r\n" +
+                         "                                    LEFT OUTER JOIN GLAS_ICD10_SETUP icd ON\r\n" +
                          "        \r\n" +
-                         "                                            ant.ORG_ID = b.ORG_ID\r\n" +
-                         "                                          AND ant.PROXIMATE_CAUSE = b.CODE\r\n" +
+                         "                                            ant.ORG_ID = icd.ORG_ID\r\n" +
+                         "                                          AND ant.PROXIMATE_CAUSE = icd.CODE\r\n" +
                          "    \r\n" +
                          "                                    LEFT OUTER JOIN  TK_CLAIM_COMMITTE_DECISION_T TCC ON\r\n" +
                          "        \r\n" +
@@ -485,10 +485,10 @@ namespace FenleRex.WelneLix.Reports.ClaimRegister
             }
             cmdstr1 += " AND (ass.ASSESSMENT_STATUS NOT IN ('R', 'C', 'D') OR ci.CLAIM_BENEFIT_STATUS IN ('R', 'C', 'D') OR ass.ASSESSMENT_STATUS IS NULL)";
             cmdstr1 += " AND (ben.benefit_code != 16 OR ( ben.benefit_code = 16 AND ( tcs.settlement_id IS NULL OR tcs.settlement_id = 0  OR (tcs.settlement_id > 0 AND tcs.settlement_id = (SELECT MIN(TCST.settlement_id) FROM tk_claim_settlement_t tcst WHERE tcs.ORG_ID = tcst.ORG_ID AND tcs.BRANCH_ID = tcst.BRANCH_ID AND tcs.SUB_PRODUCT_CODE = tcst.SUB_PRODUCT_CODE AND tcs.APPLICATION_ID = tcst.APPLICATION_ID AND tcs.CLAIM_NO = tcst.CLAIM_NO AND tcs.CLAIM_YEAR = tcst.CLAIM_YEAR AND tcs.BENEFIT_CODE = tcst.BENEFIT_CODE)))))";
-            cmdstr1 += " AND (TCC.ASSESSMENT_ID IS NULL OR TCC.ASSESSMENT_ID = (SELECT MAX(TCCD.ASSESSMENT_ID) FROM TK_CLAIM_COMMITTE_DECISION_T TCCD WHERE TCC.ORG_ID = TCCD.ORG_ID AND TCC.BRANCH_ID = TCCD.BRANCH_ID AND TCC.SUB_PRODUCT_CODE = TCCD.SUB_PRODUCT_CODE AND TCC.APPLICATION_ID = TCCD.APPLICATION_ID AND TCC.CLAIM_NO = TCCD.CLAIM_NO AND TCC.CLAIM_YEAR = TCCD.CLAIM_YEAR AND TCC.BENEFIT_CODE = TCCD.BENEFIT_CODE AND TCC.ASSESSMENT_ID = TCCD.ASSESSMENT_ID))";
-            cmdstr1 += " AND (IA.ASSESSMENT_ID IS NULL OR IA.ASSESSMENT_ID = (SELECT MAX(IAA.ASSESSMENT_ID) FROM  TK_CLAIM_INTERNAL_AUDIT_T IAA  WHERE IAA.ORG_ID = IA.ORG_ID AND IAA.BRANCH_ID = IA.BRANCH_ID AND IAA.SUB_PRODUCT_CODE = IA.SUB_PRODUCT_CODE AND IAA.APPLICATION_ID = IA.APPLICATION_ID AND IAA.CLAIM_NO = IA.CLAIM_NO AND IAA.CLAIM_YEAR = IA.CLAIM_YEAR AND IAA.BENEFIT_CODE = IA.BENEFIT_CODE AND IAA.ASSESSMENT_ID=IA.ASSESSMENT_ID))";
+            cmdstr1 += " AND (TCC.ASSESSMENT_ID IS NULL OR TCC.ASSESSMENT_ID = (SELECT MAX(TCCD.ASSESSMENT_ID) FROM TK_CLAIM_COMMITTE_DECISION_T TCCD WHERE TCC.ORG_ID = TCCD.ORG_ID AND TCC.BRANCH_ID = TCCD.BRANCH_ID AND TCC.SUB_PRODUCT_CODE = TCCD.SUB_PRODUCT_CODE AND TCC.APPLICATION_ID = TCCD.APPLICATION_ID AND TCC.CLAIM_NO = TCCD.CLAIM_NO AND TCC.CLAIM_YEAR = TCCD.CLAIM_YEAR AND TCC.BENEFIT_CODE = TCCD.BENEFIT_CODE))";
+            cmdstr1 += " AND (IA.ASSESSMENT_ID IS NULL OR IA.ASSESSMENT_ID = (SELECT MAX(IAA.ASSESSMENT_ID) FROM  TK_CLAIM_INTERNAL_AUDIT_T IAA  WHERE IAA.ORG_ID = IA.ORG_ID AND IAA.BRANCH_ID = IA.BRANCH_ID AND IAA.SUB_PRODUCT_CODE = IA.SUB_PRODUCT_CODE AND IAA.APPLICATION_ID = IA.APPLICATION_ID AND IAA.CLAIM_NO = IA.CLAIM_NO AND IAA.CLAIM_YEAR = IA.CLAIM_YEAR AND IAA.BENEFIT_CODE = IA.BENEFIT_CODE))";
             cmdstr1 += " AND (VH.REVERSED_TAG IS NULL OR vd.org_id IS NULL)";
-            cmdstr1 += " ORDER BY NVL(TO_CHAR(TRUNC(ant.REPORTING_DATE), 'dd/Mon/yyyy'), '-')";
+            cmdstr1 += " ORDER BY TO_DATE(NULLIF(NVL(TO_CHAR(TRUNC(ant.REPORTING_DATE), 'dd/Mon/yyyy'), '-'), '-'), 'dd/Mon/yyyy')";
 
             lstparameter.Add(new ReportParameter("PolicyNo", !string.IsNullOrEmpty(PolicyNo) ? PolicyNo : "All"));
             lstparameter.Add(new ReportParameter("Status", !string.IsNullOrEmpty(ClaimStatus) ? ClaimStatus : "All"));

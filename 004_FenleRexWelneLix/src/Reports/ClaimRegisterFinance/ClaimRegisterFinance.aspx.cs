@@ -308,7 +308,7 @@ namespace FenleRex.WelneLix.Reports.ClaimRegisterFinance
 
                 if (!string.IsNullOrEmpty(searchBasisOf))
                 {
-                    if (searchBasisOf == "settlement_date")
+                    if (searchBasisOf == "settlement_date" && (!string.IsNullOrEmpty(dateFrom) || !string.IsNullOrEmpty(dateTo)))
                     {
                         s += @" AND (
                                     CASE

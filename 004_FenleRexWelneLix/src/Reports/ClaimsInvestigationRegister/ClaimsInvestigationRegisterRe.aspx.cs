@@ -202,7 +202,8 @@ namespace FenleRex.WelneLix.Reports.ClaimsInvestigationRegister
                                     AND tki.INVESTIGATOR_CODE = kji.Sp_Code
 
                                 LEFT OUTER JOIN GL_SUB_LEDGER_DETAIL_T SL 
-                                    ON INSTR(SL.DOCUMENT_REFERENCE, abc.ADVICE_REFERENCE_NO) > 0
+                                    ON SL.ORG_ID = abc.ORG_ID
+                                    AND (SL.DOCUMENT_REFERENCE = abc.ADVICE_REFERENCE_NO OR SL.DOCUMENT_REFERENCE LIKE abc.ADVICE_REFERENCE_NO || '~%')
 
                                 LEFT OUTER JOIN GL_VOUCHER_DETAIL_T VD 
                                     ON VD.ORG_ID = SL.ORG_ID 

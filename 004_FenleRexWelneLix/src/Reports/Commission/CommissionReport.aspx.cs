@@ -112,7 +112,8 @@ select distinct  ROW_NUMBER() OVER (ORDER BY A.GDH_COMM_DATE, a.MASTER_REF_NO) S
                dt.TableName = "Participant";
                 ReportDataSource RDS = new ReportDataSource();
                 ReportViewer1.LocalReport.DataSources.Clear();
-                RDS.Name = "DataSet1";
+                RDS.Name = "CommissionDS";
+                RDS.Value = dt;
                 if (dt.Rows.Count > 0) {
                     DataTable dataSource = dt.AsEnumerable()
     .GroupBy(r => r.Field<string>("POLICY"))

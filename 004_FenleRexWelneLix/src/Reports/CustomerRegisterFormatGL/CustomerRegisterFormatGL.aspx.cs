@@ -75,7 +75,8 @@ namespace FenleRex.WelneLix.Reports.CustomerRegisterFormatGL
                             (SELECT count(*) totalLives
              	FROM TK_DOC_HEADER_T a left outer join  GLAS_DOC_INSURED_ITEMS_T i ON (a.ORG_ID = i.ORG_ID and a.BRANCH_ID = i.BRANCH_ID and a.product_code = i.product_code AND
 				a.sub_product_code = i.sub_product_code and a.takaful_type = i.takaful_type and a.document_type = i.document_type and a.record_type = i.record_type 
-				and a.document_no = i.document_no and a.document_year = i.document_year and a.issue_count = i.issue_count and a.endorsement_no = i.endorsement_no and a.application_id = i.application_id))
+				and a.document_no = i.document_no and a.document_year = i.document_year and a.issue_count = i.issue_count and a.endorsement_no = i.endorsement_no and a.application_id = i.application_id)
+				WHERE a.ORG_ID = HD.ORG_ID and a.BRANCH_ID = HD.BRANCH_ID and a.product_code = HD.product_code and a.sub_product_code = HD.sub_product_code and a.takaful_type = HD.takaful_type and a.document_type = HD.document_type and a.record_type = HD.record_type and a.document_no = HD.document_no and a.document_year = HD.document_year and a.issue_count = HD.issue_count and a.endorsement_no = HD.endorsement_no and a.application_id = HD.application_id)
 				NoofLives,
                             (SELECT max(b.CONTACT_NAME) FROM GLAS_CLIENT_CONTACTPERSON_T b where CLT.ORG_ID = b.ORG_ID AND CLT.CLIENT_CODE = b.CLIENT_CODE)
                             ContactPerson,

@@ -57,7 +57,7 @@ namespace FenleRex.WelneLix.Reports.DeclinedFCL
 	            initcap(" + MilaRo.NVL + @"(ea.address1, '-')) CompanyAddress,
 	            initcap(" + MilaRo.NVL + @"(ea.address2, '-')) CompanyAddress2,
                 initcap(" + MilaRo.NVL + @"(s.state_name, '-')) State,
-                initcap(" + MilaRo.NVL + @"(t.city_name, '-')) City,
+                initcap(" + MilaRo.NVL + @"(ct.city_name, '-')) City,
                 " + MilaRo.NVL + @"(TRIM(TO_CHAR(to_number(i.fcl), '999,999,999,999,999')),0) fcl,
 	         	cc.benefit_desc Benefits,
 	         	con.country_desc,
@@ -76,7 +76,7 @@ namespace FenleRex.WelneLix.Reports.DeclinedFCL
                 LEFT OUTER JOIN GLAS_CLIENT_BUS_UNIT_T bu ON (a.org_id = bu.ORG_ID AND i.item_branch_id = bu.BUS_UNIT_CODE AND a.pps_party_code = bu.CLIENT_CODE)
                 LEFT OUTER JOIN ENTITY_ADDRESS_T ea ON (a.org_id = ea.org_id AND e.BUS_UNIT_CODE = ea.ENTITY_CODE AND ea.ENTITY_TYPE = 'CLTBR')
 	            LEFT OUTER JOIN COUNTRY_STATE_T s ON ( a.org_id = ea.org_id AND s.STATE_CODE = ea.STATE_CODE)
-	            LEFT OUTER JOIN COUNTRY_CITY_T t ON (a.org_id = ea.org_id AND t.STATE_CODE = s.STATE_CODE AND t.CITY_CODE = ea.CITY_CODE)
+	            LEFT OUTER JOIN COUNTRY_CITY_T ct ON (a.org_id = ea.org_id AND ct.STATE_CODE = s.STATE_CODE AND ct.CITY_CODE = ea.CITY_CODE)
                     LEFT OUTER JOIN COUNTRY con ON (con.country_code = ea.country_code) 
                     LEFT OUTER JOIN (SELECT p.APPLICATION_ID,p.ORG_ID,ABBREVIATION,DESCRIPTION FROM GEN_PARAM_SETUPHD_T p, GEN_PARAM_SETUP_DTL_T f
 				    where p.ORG_ID=f.ORG_ID and p.APPLICATION_ID=f.APPLICATION_ID and p.SETUP_ID=f.SETUP_ID

@@ -42,6 +42,9 @@ namespace FenleRex.WelneLix.Reports.DeclinedLetter
                 string Branch = Request.Form["Branch"].ToString().Replace("'", "''");
                 string ItemNo = Request.Form["ItemNo"].ToString().Replace("'", "''");
                 string EndorsementNo = Request.Form["EndorsementNo"].ToString().Replace("'", "''");
+                ViewState["IC"] = IC;
+                ViewState["OrgId"] = OrgId;
+                ViewState["MasterRef"] = MasterRef;
 
 
                 string str = @"	select
@@ -83,7 +86,7 @@ DISTINCT
 				and p.SETUP_NAME='CLIENT TITLE' ) nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '12' AND nob3.ABBREVIATION = e.title_name)
 	                           WHERE a.ORG_ID='" + OrgId + "' AND a.MASTER_REF_NO ='" + MasterRef + "' and a.Document_type = 'P' and a.ISSUE_COUNT = '" + IC + "'  AND ib.decision_code = 'declined' and i.fcl= 0";
 
-                if (Branch != "0" && Branch != "" && ItemNo == "0")
+                if (Branch != "0" && Branch != "" && (ItemNo == "0" || ItemNo == ""))
                 {
                     str = str + " and bu.BUS_UNIT_CODE='" + Branch + "'";
                 }
@@ -111,6 +114,10 @@ i.item_no
                 ReportViewer1.LocalReport.SubreportProcessing += new SubreportProcessingEventHandler(GetMedReq);
 
             }
+            else
+            {
+                ReportViewer1.LocalReport.SubreportProcessing += new SubreportProcessingEventHandler(GetMedReq);
+            }
         }
 
         private void GetMedReq(object sender, SubreportProcessingEventArgs e)
@@ -122,12 +129,9 @@ i.item_no
         }
         private DataTable GetMedReq(string ItemNo)
         {
-            string IC = Request.Form["IC"].ToString().Replace("'", "''");
-            string OrgId = Request.Form["OrgId"].ToString().Replace("'", "''");
-            string MasterRef = Request.Form["MasterRef"].ToString().Replace("'", "''");
-            string AppId = Request.Form["AppId"].ToString();
-            string Branch = Request.Form["Branch"].ToString();
-            string ItemNo1 = Request.Form["ItemNo"].ToString();
+            string IC = ViewState["IC"].ToString();
+            string OrgId = ViewState["OrgId"].ToString();
+            string MasterRef = ViewState["MasterRef"].ToString();
 
             string str = @"SELECT  
             DISTINCT 

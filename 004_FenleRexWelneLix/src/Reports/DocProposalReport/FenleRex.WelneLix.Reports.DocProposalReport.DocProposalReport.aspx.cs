@@ -46,7 +46,7 @@ namespace FenleRex.WelneLix.Reports.DocProposalReport
                 " + DordaTia.Utils.MilaRo.NVL + @"(t.city_name, '-') City,
 	         	con.country_desc,
                 a.GDH_DOC_REFERENCE_NO ProposalVersion,
-                s.AGENT_NAME AgentBrokerName,
+                ag.AGENT_NAME AgentBrokerName,
                 c.client_desc PolicyHolder
 	            FROM TK_DOC_HEADER_T a 
                 LEFT OUTER JOIN  GLAS_CLIENT_SETUP_T b on (a.ORG_ID = b.ORG_ID 	AND a.PPS_PARTY_CODE = b.CLIENT_CODE)
@@ -58,7 +58,7 @@ namespace FenleRex.WelneLix.Reports.DocProposalReport
                 left outer join  GLAS_DOC_INSURED_ITEMS_T i ON (a.ORG_ID = i.ORG_ID and a.BRANCH_ID = i.BRANCH_ID and a.product_code = i.product_code and
             	a.sub_product_code = i.sub_product_code and a.takaful_type = i.takaful_type and a.document_type = i.document_type and a.record_type = i.record_type)
                 left outer join GLAS_CLIENT_SETUP_T c on (a.org_id = c.org_id and a.pps_party_code = c.client_code)
-                left outer join AM_AGENT_T s on (a.org_id = s.org_id and a.producer_code = s.AGENT_ID)
+                left outer join AM_AGENT_T ag on (a.org_id = ag.org_id and a.producer_code = ag.AGENT_ID)
                 where a.org_id = '" + OrgId + "' and a.GDH_DOC_REFERENCE_NO ='" + ProposalVersion + "' and a.Document_type = '" + RecordType + "' and a.ISSUE_COUNT = '" + IC + "'";
 
                 ReportDataSource ClientDetailsDS = GetDataSet(ClientDetailsSQL, "ClientDetailsDS", "ClientDetailsDT");
@@ -98,7 +98,7 @@ namespace FenleRex.WelneLix.Reports.DocProposalReport
                 left outer join  GLAS_DOC_BENEFIT_T Ben ON (a.ORG_ID = ben.ORG_ID and a.BRANCH_ID = ben.BRANCH_ID and a.product_code = ben.product_code and
                 a.sub_product_code = ben.sub_product_code and a.takaful_type = ben.takaful_type and a.document_type = ben.document_type and a.record_type = ben.record_type
                 and a.document_no = ben.document_no and a.document_year = ben.document_year and a.issue_count = ben.issue_count and a.endorsement_no = ben.endorsement_no and a.application_id = ben.application_id)
-                LEFT OUTER JOIN GLAS_BENEFIT_SETUP_T c ON (ben.benefit_code = c.benefit_code and ben.org_id = c.org_id and c.application_id = ben.application)
+                LEFT OUTER JOIN GLAS_BENEFIT_SETUP_T c ON (ben.benefit_code = c.benefit_code and ben.org_id = c.org_id and c.application_id = ben.application_id)
                 LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM
 				GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f
 				where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID

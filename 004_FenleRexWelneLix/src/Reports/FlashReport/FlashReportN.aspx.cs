@@ -23,6 +23,7 @@ using FenleRex.WelneLix.Services.ILAS;
 using static System.Net.WebRequestMethods;
 using System.Web.Http.Results;
 using System.Security.Policy;
+using Oracle.ManagedDataAccess.Client;
 
 namespace FenleRex.WelneLix.Reports.FlashReport
 {
@@ -79,7 +80,8 @@ namespace FenleRex.WelneLix.Reports.FlashReport
                 data.Append(" WHERE nvl(IDHT.SUBMIT_DATE,IDHT.PROPOSAL_ENTRY_DATE) BETWEEN ADD_MONTHS(TO_DATE('" + FromDate + "', 'DD-MM-YYYY'),-12)"
                        + "    AND TO_DATE('" + ToDate + "', 'DD-MM-YYYY')"
                        + "  AND IDHT.DOCUMENT_TYPE = 'Q'"
-                       + "  AND IDHT.SUBMIT_TAG = 'Y'");
+                       + "  AND IDHT.SUBMIT_TAG = 'Y'"
+                       + "  AND IDHT.ORG_ID = :ORG_ID1");
 
                 if (!String.IsNullOrEmpty(OrgName) && OrgName != "All")
                 {
@@ -99,7 +101,8 @@ namespace FenleRex.WelneLix.Reports.FlashReport
                 data.Append(" WHERE  IDIAT.DUE_DATE BETWEEN ADD_MONTHS(TO_DATE('" + FromDate + "', 'DD-MM-YYYY'),-12)" +
                     "    AND TO_DATE('" + ToDate + "', 'DD-MM-YYYY')" +
                     "  AND IDHT.DOCUMENT_TYPE = 'P'" +
-                    "  AND IDHT.ENDORSEMENT_NO = 0 AND (IDHT.UNDWT_STATUS = 8 OR IDHT.UNDWT_STATUS = 14 OR IDHT.UNDWT_STATUS = 15 OR IDHT.UNDWT_STATUS = 16)");
+                    "  AND IDHT.ENDORSEMENT_NO = 0 AND (IDHT.UNDWT_STATUS = 8 OR IDHT.UNDWT_STATUS = 14 OR IDHT.UNDWT_STATUS = 15 OR IDHT.UNDWT_STATUS = 16)" +
+                    "  AND IDHT.ORG_ID = :ORG_ID2");
 
                 if (!String.IsNullOrEmpty(OrgName) && OrgName != "All")
                 {
@@ -116,6 +119,7 @@ namespace FenleRex.WelneLix.Reports.FlashReport
                 data.Append(" LEFT JOIN  AM_PARTNER_T APT  ON IDHT.ORG_ID = APT.ORG_ID AND IDHT.PARTNER_ID = APT.PARTNER_ID");
                 data.Append(" LEFT OUTER JOIN IL_DOC_STATUS_SETUP_T dss ON (IDHT.ORG_ID = dss.ORG_ID AND IDHT.UNDWT_STATUS = dss.STATUS_CODE)");
                 data.Append(" WHERE  IDIAT.DUE_DATE BETWEEN ADD_MONTHS(TO_DATE('" + FromDate + "', 'DD-MM-YYYY'),-12) AND TO_DATE('" + ToDate + "', 'DD-MM-YYYY') AND IDIAT.POSTING_TAG = 'Y' ");
+                data.Append(" AND IDHT.ORG_ID = :ORG_ID3");
 
                 if (!String.IsNullOrEmpty(OrgName) && OrgName != "All")
                 {
@@ -133,7 +137,7 @@ namespace FenleRex.WelneLix.Reports.FlashReport
                 data.Append(" lEFT JOIN QRYC C ON A.PARTNER_ID = C.PARTNER_ID AND A.PARTNER_NAME = C.PARTNER_NAME");
                 data.Append(" ORDER BY A.PARTNER_ID");
                 // Fetch data from DB
-                DataTable dt = DB.ExecuteQuery(data.ToString());
+                DataTable dt = DB.ExecuteQuery(data.ToString(), new OracleParameter("ORG_ID1", OrgID.ToInt32()), new OracleParameter("ORG_ID2", OrgID.ToInt32()), new OracleParameter("ORG_ID3", OrgID.ToInt32()));
                 dataSet.Add(ObtaRa.GetDataSet(dt, "FlashReport"));
 
                 StringBuilder data1 = new StringBuilder(" SELECT");
@@ -143,13 +147,14 @@ namespace FenleRex.WelneLix.Reports.FlashReport
 
                 data1.Append(" FROM IL_DOC_HEADER_T idht LEFT JOIN IL_DOC_INSTALLMENTS_ALLOC_T IDIAT ON (" + DocHeaderUtilityILAS.GetRelationWhere("idht", "IDIAT") + ")");
                 data1.Append(" WHERE idht.DOCUMENT_NO = IDIAT.DOCUMENT_NO AND idht.DOCUMENT_TYPE = 'P' AND idht.ENDORSEMENT_NO = 0");
+                data1.Append(" AND idht.ORG_ID = :ORG_ID");
                 if (!String.IsNullOrEmpty(OrgName) && OrgName != "All")
                 {
                     data1.Append(" AND IDHT.PARTNER_ID = '").Append(OrgName).Append("'");
                 }
                 data1.Append(" AND IDIAT.DUE_DATE BETWEEN TO_DATE('" + FromDate + "', 'DD-MM-YYYY') AND TO_DATE('" + ToDate + "', 'DD-MM-YYYY')");
 
-                DataTable dt1 = DB.ExecuteQuery(data1.ToString());
+                DataTable dt1 = DB.ExecuteQuery(data1.ToString(), new OracleParameter("ORG_ID", OrgID.ToInt32()));
                 dataSet.Add(ObtaRa.GetDataSet(dt1, "policy_count"));
 
                 StringBuilder sbLogo = new StringBuilder(" SELECT org.LOGO_IMAGE,org.ORG_DESC,org.ORGANIZATION_ADDRESS2,org.EMAIL,org.WEBSITE,org.UAN,org.PHONENUMBER ");

@@ -92,7 +92,7 @@ namespace FenleRex.WelneLix.Reports.GLDataExtractwithReTakaful
 --         and dh.endorsement_no=0
 --         AND i.item_no = 1281
             and trunc(dh.gdh_issue_date) between '{DateFrom.Replace("'", "''")}' and '{DateFromTo.Replace("'", "''")}'
-            and ib.post_date between '{DateFrom.Replace("'", "''")}' and '{DateFromTo.Replace("'", "''")}'
+            and trunc(ib.post_date) between '{DateFrom.Replace("'", "''")}' and '{DateFromTo.Replace("'", "''")}'
 ORDER BY dh.master_ref_no,dh.endorsement_no , i.item_no, ib.benefit_code
  ";
 

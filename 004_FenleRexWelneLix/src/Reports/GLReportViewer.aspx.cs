@@ -276,14 +276,14 @@ namespace FenleRex.WelneLix.Reports
                                         "AND det2.ABBREVIATION = vh.VOUCHER_STATUS " +
                                         "INNER JOIN TK_ORGANIZATION_SETUP_T org ON " +
                                         "(org.ORG_ID = wht.org_id) " +
-                                        "LEFT OUTER JOIN GEN_PARAM_SETUPHD_T STH ON " +
-                                        "STH.ORG_ID = WHT.ORG_ID " +
-                                        "AND STH.Application_id = '" + AppId + "' " +
-                                        "AND STH.SETUP_NAME = 'SUBLEDGER TYPE' " +
+                                        "LEFT OUTER JOIN GEN_PARAM_SETUPHD_T STH3 ON " +
+                                        "STH3.ORG_ID = WHT.ORG_ID " +
+                                        "AND STH3.Application_id = '" + AppId + "' " +
+                                        "AND STH3.SETUP_NAME = 'SUBLEDGER TYPE' " +
                                         "LEFT OUTER JOIN GEN_PARAM_SETUP_DTL_T det1 ON " +
-                                        "det1.ORG_ID = sth.ORG_ID " +
-                                        "AND det1.Application_id = sth.Application_id " +
-                                        "AND det1.SETUP_ID = sth.SETUP_ID " +
+                                        "det1.ORG_ID = sth3.ORG_ID " +
+                                        "AND det1.Application_id = sth3.Application_id " +
+                                        "AND det1.SETUP_ID = sth3.SETUP_ID " +
                                         "AND det1.ABBREVIATION = sd.SL_TYPE " +
                                         "LEFT OUTER JOIN GL_SUBLEDGER_ACCOUNTS det3 ON " +
                                         "det3.ORG_ID = wht.ORG_ID " +

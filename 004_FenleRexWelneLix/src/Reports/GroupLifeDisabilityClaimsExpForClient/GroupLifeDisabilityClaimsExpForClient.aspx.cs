@@ -63,7 +63,8 @@ namespace FenleRex.WelneLix.Reports.GroupLifeDisabilityClaimsExpForClient
                 }
 
                 bool allIssues = String.IsNullOrEmpty(IssueCount) || IssueCount == "All";
-                bool allBranches = String.IsNullOrEmpty(Branch) || Branch == "All";
+                bool allBranches = String.IsNullOrEmpty(Branch) || Branch == "All" || Branch == "ALL";
+                bool allParticipants = ParticipantName == "ALL";
 
                 string qry = @" WITH ClaimDocuments AS
 (
@@ -250,7 +251,7 @@ WHERE    ant.ORG_ID = :OrgId
     AND (A.ISSUE_COUNT = " + (allIssues ? "A.ISSUE_COUNT" : ":IssueCount") + @")
     AND (bu.BUS_UNIT_CODE = " + (allBranches ? "bu.BUS_UNIT_CODE" : ":BusUnitCode") + @")
     AND A.MASTER_REF_NO = :MasterRef
-    AND b.client_Code = :ClientCode
+    AND b.client_Code = " + (allParticipants ? "b.client_Code" : ":ClientCode") + @"
     AND ant.APPLICATION_ID = :AppId";
                 List<OracleParameter> qryParams = new List<OracleParameter>();
                 qryParams.Add(new OracleParameter(":OrgId", orgId));
@@ -264,14 +265,17 @@ WHERE    ant.ORG_ID = :OrgId
                     qryParams.Add(new OracleParameter(":BusUnitCode", Branch));
                 }
                 qryParams.Add(new OracleParameter(":MasterRef", policyNo));
-                qryParams.Add(new OracleParameter(":ClientCode", ParticipantName));
+                if (!allParticipants)
+                {
+                    qryParams.Add(new OracleParameter(":ClientCode", ParticipantName));
+                }
                 qryParams.Add(new OracleParameter(":AppId", appId));
                 if (!string.IsNullOrEmpty(ClaimStatus) && ClaimStatus != "ALL")
                 {
                     qry += " AND ci.CLAIM_BENEFIT_STATUS = :ClaimStatus";
                     qryParams.Add(new OracleParameter(":ClaimStatus", ClaimStatus));
                 }
-                if (ClaimNo != "ALL")
+                if (!string.IsNullOrEmpty(ClaimNo) && ClaimNo != "ALL")
                 {
                     qry += " AND ant.CLAIM_REFERENCE_NO = :ClaimNo";
                     qryParams.Add(new OracleParameter(":ClaimNo", ClaimNo));

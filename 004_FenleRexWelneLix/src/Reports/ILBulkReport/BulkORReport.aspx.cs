@@ -66,7 +66,7 @@ namespace FenleRex.WelneLix.Reports.ILBulkReport
 										DUEDATES,
 										INSTRUMENT_DESCRIPTION,
 										PAYMENT_MODE,
-										DRAWN_ON BRANCH_NAME,
+										BRANCH_NAME,
 										BANK_NAME,
 										INSTRUMENT_TYPE,
 										ORIGINAL_TAG,

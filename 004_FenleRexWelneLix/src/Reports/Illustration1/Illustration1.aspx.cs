@@ -374,7 +374,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                 Reports.Add(ObtaRa.GetDataSet(dt_fund5, "Illustration_Fund5"));
 
                 DorroTec ReportParams = new DorroTec();
-                ReportParams.ReportPath = Server.MapPath("../Illustartion1/Illustration1.rdlc");
+                ReportParams.ReportPath = Server.MapPath("../Illustration1/Illustration1.rdlc");
                 List<ReportParameter> parameters = new List<ReportParameter>();
                 parameters.Add(new ReportParameter("ImagePath", OrgDs.Rows[0]["ImageData"].ToString()));
                 parameters.Add(new ReportParameter("UserName", UserGlobals.GetUserName()));

@@ -27,7 +27,7 @@ namespace FenleRex.WelneLix.Reports
             System.Collections.Generic.List<string> ColumnsName = new System.Collections.Generic.List<string>();
             foreach (string jSA in jsonStringArray)
             {
-                string[] jsonStringData = Regex.Split(jSA.Replace("{", "").Replace("}", ""), ",");
+                string[] jsonStringData = Regex.Split(jSA.Replace("{", "").Replace("}", ""), ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)");
                 foreach (string ColumnsNameData in jsonStringData)
                 {
                     try
@@ -53,7 +53,7 @@ namespace FenleRex.WelneLix.Reports
             }
             foreach (string jSA in jsonStringArray)
             {
-                string[] RowData = Regex.Split(jSA.Replace("{", "").Replace("}", ""), ",");
+                string[] RowData = Regex.Split(jSA.Replace("{", "").Replace("}", ""), ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)");
                 DataRow nr = dt.NewRow();
                 foreach (string rowData in RowData)
                 {
@@ -64,8 +64,10 @@ namespace FenleRex.WelneLix.Reports
                         string RowDataString = rowData.Substring(idx + 1).Replace("\"", "");
                         nr[RowColumns] = RowDataString;
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
+                        LogHelper.WriteError(ex);
+                        throw new Exception(string.Format("Error Parsing Row Data : {0}", rowData));
                     }
                 }
                 dt.Rows.Add(nr);

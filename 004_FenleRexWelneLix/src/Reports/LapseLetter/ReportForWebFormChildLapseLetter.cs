@@ -202,7 +202,7 @@ namespace FenleRex.WelneLix.Reports.LapseLetter
                     "          b.CURRENT_CITY " +
                         "           FROM" +
                         "           il_doc_header_t a" +
-                        "           LEFT OUTER JOIN il_doc_address_t b ON (" + DocHeaderUtilityILAS.GetRelationWhere("a", "b") +
+                        "           INNER JOIN il_doc_address_t b ON (" + DocHeaderUtilityILAS.GetRelationWhere("a", "b") +
                         "           AND b.CORRESPONDENCE_TAG = 'Y' AND b.ENTRY_TYPE = '" + entryType + "' AND b.CLIENT_CODE = '" + partyCode + "') " +
                         "            " + docObjHeaderOnly.GetWhereCondWihoutIssueCountAndEndorsementWithAlias("A") + " and a.ENDORSEMENT_NO='" + endorsementNo.ToString() + "' ";
                     DataTable tblEndorsementAddress = DB.ExecuteQuery(endorsementAddress.ToString());

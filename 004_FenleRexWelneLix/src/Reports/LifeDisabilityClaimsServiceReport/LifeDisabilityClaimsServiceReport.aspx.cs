@@ -53,7 +53,7 @@ namespace FenleRex.WelneLix.Reports.LifeDisabilityClaimsServiceReport
                 // Only benefit statuses 'C' and 'D' are kept by the final filter, which makes the
                 // LEFT JOIN to ci behave like an inner join. The CASE branches for other statuses
                 // never apply here.
-                String sqlString = $@"SELECT
+                String sqlString = $@"SELECT DISTINCT
                                         initcap(nvl(b.client_desc, '-')) Participant_Name,
                                         ant.CLAIM_REFERENCE_NO,
                                         i.FIRST_Name || ' ' || i.Last_Name AS Member_Name,
@@ -170,13 +170,13 @@ namespace FenleRex.WelneLix.Reports.LifeDisabilityClaimsServiceReport
                             ant.ORG_ID = {ToSqlNumber(OrgId)}
                             AND ant.BRANCH_ID = {ToSqlNumber(BranchId)}
                             AND ant.APPLICATION_ID = {ToSqlNumber(AppId)}
-                            AND ant.REPORTING_DATE BETWEEN TO_DATE('{ToSqlText(DateFrom)}', 'DD/MM/YYYY') 
+                            AND TRUNC(ant.REPORTING_DATE) BETWEEN TO_DATE('{ToSqlText(DateFrom)}', 'DD/MM/YYYY') 
                                                        AND TO_DATE('{ToSqlText(DateTo)}', 'DD/MM/YYYY')
                             AND ci.CLAIM_BENEFIT_STATUS IN ('C', 'D')";
 
 
-                // Dates are bound as 'DD/MM/YYYY' text with no time part, so rows reported later
-                // than midnight on DateTo fall outside the range. An empty date makes TO_DATE
+                // Dates are bound as 'DD/MM/YYYY' text with no time part and the reporting date is
+                // truncated, so rows reported at any time on DateTo fall inside the range. An empty date makes TO_DATE
                 // return NULL and the query returns no rows.
                 DataTable _data = DB.ExecuteQuery(sqlString);
                 // The name "SubmitBusiness" must match the dataset name in the .rdlc file or the

@@ -264,7 +264,7 @@ namespace FenleRex.Tests
         [Fact]
         public void PendingClaimsReportShowsTheClaims()
         {
-            InsertClaims("A", "C");
+            InsertClaims("P", "CD");
             string html = Report("Reports/LifeDisabilityPendingClaimsReport/LifeDisabilityPendingClaimsReport.aspx", true, "OrgId", "1", "BranchId", "1", "AppId", "11",
                 "DateFrom", Day(-30, "dd/MM/yyyy"), "DateTo", Day(0, "dd/MM/yyyy"));
             Assert.Contains(tag + "-CLM-1", html);

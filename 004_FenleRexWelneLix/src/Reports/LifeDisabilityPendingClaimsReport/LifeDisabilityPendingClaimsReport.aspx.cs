@@ -182,7 +182,7 @@ namespace FenleRex.WelneLix.Reports.LifeDisabilityPendingClaimsReport
                             AND ant.APPLICATION_ID = " + SqlNumber(AppId) + @"
                             AND ant.REPORTING_DATE BETWEEN TO_DATE('" + SqlText(DateFrom) + @"', 'DD/MM/YYYY') 
                             AND TO_DATE('" + SqlText(DateTo) + @"', 'DD/MM/YYYY')
-                            AND ci.CLAIM_BENEFIT_STATUS IN ('A','C', 'D')";
+                            AND ci.CLAIM_BENEFIT_STATUS IN ('P','CD', 'RI', 'RO')";
 
                 System.Data.DataTable dataTable = DB.ExecuteQuery(query);
                 ldts.Add(ObtaRa.GetDataSet(dataTable, "SubmitBusiness"));

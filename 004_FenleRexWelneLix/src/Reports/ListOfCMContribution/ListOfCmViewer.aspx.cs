@@ -85,7 +85,7 @@ namespace FenleRex.WelneLix.Reports.ListOfCMContribution
                                       " and a.DOCUMENT_NO = i.DOCUMENT_NO  " +
                                       " and a.RECORD_TYPE = i.RECORD_TYPE  " +
                                       " and a.DOCUMENT_YEAR = i.DOCUMENT_YEAR " +
-                                      " AND a.ENDORSEMENT_NO = e.ENDORSEMENT_NO\t " +
+                                      " AND a.ENDORSEMENT_NO = i.ENDORSEMENT_NO\t " +
                                       " AND a.ISSUE_COUNT = i.ISSUE_COUNT  " +
                                       " AND a.APPLICATION_ID = i.APPLICATION_ID and " +
 
@@ -96,6 +96,7 @@ namespace FenleRex.WelneLix.Reports.ListOfCMContribution
                                       " AND g.RELATION_CODE (+)= a.RELATION_CODE AND G.ORG_ID (+)=a.ORG_ID " +
                                       " AND  c.org_id (+)= a.org_id  and  c.BUS_UNIT_CODE (+) = a.ITEM_BRANCH_ID AND c.CLIENT_CODE (+) = e.PPS_PARTY_CODE " +
                                       " and i.Org_id = j.Org_id  and i.BENEFIT_CODE = j.BENEFIT_CODE ";
+                getproposaldetails += " and a.ORG_ID = '" + orgId.Replace("'", "''") + "'";
                 // "All" or an empty value lists every branch. A named branch also drops members
                 // with no business-unit row, since this filter on c carries no (+).
                 if (branch != "All" && branch != "")

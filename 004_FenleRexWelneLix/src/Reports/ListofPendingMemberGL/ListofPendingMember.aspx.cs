@@ -89,7 +89,7 @@ namespace FenleRex.WelneLix.Reports.ListofPendingMemberGL
                         l++;
                     }
                 }
-                else { }
+                else { values.Append("NULL"); }
 
 
                 string Agentwise = @"SELECT 
@@ -179,6 +179,14 @@ namespace FenleRex.WelneLix.Reports.ListofPendingMemberGL
                 query2 = query2 + @"WHERE i.DECISION_CODE IS NULL and e.CONTACT_TYPE = 'P' AND e.CATEGORY = 'P' AND a.ORG_ID = '" + EscapeSql(orgId) + "' and a.Document_type = 'P' and trunc(a.gdh_expiry_date) >= '" + EscapeSql(AsAtDate) + @"' ";
 
 
+                if (Category == "Agent Wise" && AGENTNAME != "Select" && AGENTNAME != "All")
+                {
+                    query2 = query2 + " and ch.AGENT_ID = '" + EscapeSql(AGENTID) + "'";
+                }
+                if (Category != "Agent Wise" && PolicyHoldername != "Select" && PolicyHoldername != "All")
+                {
+                    query2 = query2 + " and a.PPS_PARTY_CODE = '" + EscapeSql(PolicyHolderID) + "'";
+                }
                 if (MasterRefNo != "Select" && MasterRefNo != "All")
                 {
                     query2 = query2 + " and a.MASTER_REF_NO = '" + EscapeSql(MasterRefNo) + "'";

@@ -184,8 +184,8 @@ namespace FenleRex.WelneLix.Reports.LossRatioReport
                     " Dcc.ReceivedContribution ReceivedCont,                        " +
                     " Dcc.DueGrossContribution - Dcc.ReceivedContribution AS Blance_Contribution," +
                     " Dcc.DueGrossContribution GrossCont,                           " +
-                    " ROUND (CASE WHEN NVL (c_intm.assessment_amount, 0) = 0 THEN 0 ELSE (Dcc.Earned_Gross_Contribution / NVL (c_intm.assessment_amount, 0) * 100) END, 2) AS GrossLossRatio, " +
-                    " ROUND (CASE WHEN NVL (c_intm.assessment_amount, 0) = 0 THEN 0 ELSE (Dcc.Earned_Net_Contribution / NVL (c_intm.assessment_amount, 0) * 100) END, 2) AS EarnedNetLossRatio, " +
+                    " ROUND (CASE WHEN NVL (Dcc.Earned_Gross_Contribution, 0) = 0 THEN 0 ELSE (NVL (c_intm.assessment_amount, 0) / Dcc.Earned_Gross_Contribution * 100) END, 2) AS GrossLossRatio, " +
+                    " ROUND (CASE WHEN NVL (Dcc.Earned_Net_Contribution, 0) = 0 THEN 0 ELSE (NVL (c_intm.assessment_amount, 0) / Dcc.Earned_Net_Contribution * 100) END, 2) AS EarnedNetLossRatio, " +
                     " Dcc.NetContribution                                            " +
                     " FROM                                                          " +
                     " DOC_Contribution Dcc                                          " +

@@ -39,7 +39,7 @@ namespace FenleRex.WelneLix.Reports.NonPaymentOfOverdueContribution
                 DataTable dt = ReportsService.GetAddressAndName(doc);
                 dsList.Add(ObtaRa.GetDataSet(dt, "WL"));
                 #region Due Contribution
-                StringBuilder sb = new StringBuilder("SELECT TO_CHAR(sum(instp.TOTAL_CONTRIBUTION_MODAL), '99,999') AS DueContribution");
+                StringBuilder sb = new StringBuilder("SELECT TO_CHAR(sum(instp.TOTAL_CONTRIBUTION_MODAL), 'FM999,999,999,999,990.00') AS DueContribution");
                 sb.Append(" FROM IL_DOC_INSTALLMENTS_ALLOC_T instp");
                 sb.Append(" " + DB.GetWhereFromParamWithAlias(doc.GetWhereParams, "instp") + " AND NVL(instp.POSTING_TAG,'N')<>'Y' AND NVL(instp.WAIVED_TAG,'N')<>'Y' AND trunc(instp.DUE_DATE) <= trunc(SYSDATE)");
 

@@ -125,14 +125,16 @@ namespace FenleRex.WelneLix.Reports.OccupationalAcceptance
 		                AND gspst.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE
 		                AND gspst.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE){DB.GetWhereFromParamWithAlias(doc.GetWhereParams, "a")} ORDER BY SPBM.DISPLAY_ORDER ";
 
-                // Rating-class descriptions of 'RT' loadings on documents of type 'Q'. The inner
-                // join to the rating class setup drops loadings whose code has no class.
+                // Rating-class descriptions of 'RT' loadings on the requested document's type 'Q'
+                // record (its other keys). The inner join to the rating class setup drops loadings
+                // whose code has no class.
                 string res_q = $@"SELECT RATING_CLASS_DESC ExtraLoad FROM il_doc_header_t dh INNER JOIN TK_ILL_DOC_LOADING loading ON (loading.ORG_ID = dh.ORG_ID AND loading.BRANCH_ID = dh.BRANCH_ID AND loading.MAIN_PRODUCT_CODE = dh.MAIN_PRODUCT_CODE AND loading.SUB_PRODUCT_CODE = dh.SUB_PRODUCT_CODE AND loading.TAKAFUL_TYPE = dh.TAKAFUL_TYPE ";
                 res_q += "AND loading.DOCUMENT_TYPE = dh.DOCUMENT_TYPE AND loading.DOCUMENT_NO = dh.DOCUMENT_NO AND loading.RECORD_TYPE = dh.RECORD_TYPE AND loading.DOCUMENT_YEAR = dh.DOCUMENT_YEAR AND loading.ISSUE_COUNT = dh.ISSUE_COUNT AND loading.ENDORSEMENT_NO = dh.ENDORSEMENT_NO AND loading.APPLICATION_ID = dh.APPLICATION_ID) ";
                 res_q += "INNER JOIN IL_RATING_CLASS_SETUP_T rt ON (rt.org_id = loading.org_id AND rt.RATING_CLASS_CODE = loading.LOADING_CODE) ";
-                res_q += "WHERE dh.document_type = 'Q' AND loading.LOADING_TYPE = 'RT' ";
+                var quotationParams = doc.GetWhereParams.Where(p => p.ParameterName != "DOCUMENT_TYPE").ToArray();
+                res_q += $"AND dh.document_type = 'Q' AND loading.LOADING_TYPE = 'RT'{DB.GetWhereFromParamWithAlias(quotationParams, "dh")} ";
 
-                DataTable dt1 = DB.ExecuteQuery(res_q);
+                DataTable dt1 = DB.ExecuteQuery(res_q, quotationParams);
                 // Dataset names "EL", "A", "WL" and "OrgDataSet" must match the names used in
                 // Acceptance.rdlc.
                 dataSources.Add(ObtaRa.GetDataSet(dt1, "EL"));

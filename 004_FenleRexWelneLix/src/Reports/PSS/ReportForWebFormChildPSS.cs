@@ -172,7 +172,7 @@ namespace FenleRex.WelneLix.Reports.PSS
 
             StringBuilder Surrendercharge = new StringBuilder(" SELECT  LISTAGG(Policy_term || CASE  WHEN Policy_term = 1 THEN  'st Year:' WHEN Policy_term = 2 THEN 'nd Year: '  WHEN Policy_term = 3 THEN 'rd Year: ' ");
             Surrendercharge.Append( " ELSE 'th Year: ' END || rate * 100 || '%' ,', ') WITHIN GROUP (ORDER BY POLICY_TERM) AS Surrender  FROM  ILAS_SUB_PROD_RATES_SETUP_T  WHERE ");
-            Surrendercharge.Append( " SUB_PRODUCT_CODE = '" + doc.SubProductCode.ToString() + "'   AND BENEFIT_CODE = '" + BasicBenefitCode.ToString() + "'   AND RATE_TYPE_ID = 16 ");
+            Surrendercharge.Append( " ORG_ID = '" + doc.OrgId.ToString() + "' AND MAIN_PRODUCT_CODE = '" + doc.MainProductCode.ToString() + "' AND SUB_PRODUCT_CODE = '" + doc.SubProductCode.ToString() + "'   AND BENEFIT_CODE = '" + BasicBenefitCode.ToString() + "'   AND RATE_TYPE_ID = 16 ");
             DataTable strSurrenderCharge = DB.ExecuteQuery(Surrendercharge.ToString());
             source.Add(ObtaRa.GetDataSet(strSurrenderCharge ,"SurrenderCharge"));
 
@@ -198,10 +198,10 @@ namespace FenleRex.WelneLix.Reports.PSS
             DataTable Alloc = DB.ExecuteQuery(strSql6.ToString());
             source.Add(ObtaRa.GetDataSet(Alloc, "ALLOCATIONS"));
 
-            StringBuilder ExclSel2Query = new StringBuilder("SELECT  c.UNDWT_OTHER_EXCULUSIONS Plan,b.ORG_ID,a.SUB_PRODUCT_ID,a.EX_CODE,a.DEFAULT_TAG,b.EX_DESC Face FROM il_doc_header_t c INNER JOIN TK_SUB_PRODUCT_EXCLUSION_MAP_T a  ON (c.ORG_ID=a.org_id)");
-            ExclSel2Query.Append( " INNER JOIN TK_EXCLUSION_SETUP_T b  ON (b.ORG_ID=a.org_id AND a.ex_code = b.ex_code) WHERE a.ORG_ID = '" + doc.OrgId.ToString() + "' AND a.ex_code = '"+EX_CODE+"' AND a.org_id = '" + doc.OrgId.ToString() + "'");
+            StringBuilder ExclSel2Query = new StringBuilder("WITH Endorsement_TABLE AS (SELECT b.org_id,max(b.ENDORSEMENT_NO) AS End_No,b.record_type FROM IL_DOC_HEADER_T b " + DB.GetWhereFromParamWithAlias(doc.GetWhereParamsWihoutEndorsement, "b") + " AND " + MilaRo.NVL + "(b.POSTING_TAG,'N') = 'Y' GROUP BY b.org_id, b.record_type) SELECT  c.UNDWT_OTHER_EXCULUSIONS Plan,b.ORG_ID,a.SUB_PRODUCT_ID,a.EX_CODE,a.DEFAULT_TAG,b.EX_DESC Face FROM il_doc_header_t c INNER JOIN Endorsement_TABLE ET ON (ET.ORG_ID = c.ORG_ID AND ET.RECORD_TYPE = c.RECORD_TYPE AND ET.End_No = c.ENDORSEMENT_NO) INNER JOIN TK_SUB_PRODUCT_EXCLUSION_MAP_T a  ON (c.ORG_ID=a.org_id)");
+            ExclSel2Query.Append( " INNER JOIN TK_EXCLUSION_SETUP_T b  ON (b.ORG_ID=a.org_id AND a.ex_code = b.ex_code) " + DB.GetWhereFromParamWithAlias(doc.GetWhereParamsWihoutEndorsement, "c") + " AND c.DOCUMENT_TYPE = 'P' AND a.ORG_ID = '" + doc.OrgId.ToString() + "' AND a.ex_code = '"+EX_CODE+"' AND a.org_id = '" + doc.OrgId.ToString() + "'");
             ExclSel2Query.Append( " AND a.SUB_PRODUCT_ID = '"+SUB_PRODUCT_ID+"' AND " + MilaRo.NVL + "(c.POSTING_TAG,'N') = 'Y'  ORDER BY a.EX_CODE");
-            DataTable CheckTrue = DB.ExecuteQuery(ExclSel2Query.ToString());
+            DataTable CheckTrue = DB.ExecuteQuery(ExclSel2Query.ToString(), doc.GetWhereParamsWihoutEndorsement);
             source.Add(ObtaRa.GetDataSet(CheckTrue, "A"));
 
             StringBuilder strSql7 = new StringBuilder("SELECT POLICY_TERM as YEAR,RATE,MIN_RESIDUAL_VALUE FROM ILAS_SUB_PROD_RATES_SETUP_T a,GLAS_SUB_PRODUCT_SETUP_T b");

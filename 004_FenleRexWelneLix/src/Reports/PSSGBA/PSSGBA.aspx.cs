@@ -283,6 +283,8 @@ namespace FenleRex.WelneLix.Reports.PSSGBA
                 query13.Append(" ILAS_SUB_PROD_RATES_SETUP_T " +
                                " WHERE" +
                                " SUB_PRODUCT_CODE = '" + SqlText(docObj.SubProductCode) + "' " +
+                               "  AND ORG_ID = '" + SqlText(docObj.OrgId) + "' " +
+                               "  AND MAIN_PRODUCT_CODE = '" + SqlText(docObj.MainProductCode) + "' " +
                                "  AND BENEFIT_CODE = '" + basicBenefitCode + "' " +
                                "  AND RATE_TYPE_ID = 16 ");
                 DataTable dtSurrenderCharge = DB.ExecuteQuery(query13.ToString());
@@ -311,7 +313,7 @@ namespace FenleRex.WelneLix.Reports.PSSGBA
                 StringBuilder query15 = new StringBuilder("SELECT * FROM (SELECT POLICY_TERM,Rate,b.ALLOCATION_NOTES Notes FROM ILAS_SUB_PROD_RATES_SETUP_T a,GLAS_SUB_PRODUCT_SETUP_T b");
                 query15.Append(" where a.POLICY_TERM IN (1,2,3,4,5) AND a.RATE_TYPE_ID =" + ProjectGlobalValues.RATE_TYPE_ALLOCATION_PERCENTAGE + " AND ");
                 query15.Append(" a.BENEFIT_CODE =" + basicBenefitCode + " AND a.SUB_PRODUCT_CODE ='" + SqlText(docObj.SubProductCode) + "' AND a.MAIN_PRODUCT_CODE ='" + SqlText(docObj.MainProductCode) + "' ");
-                query15.Append(" AND a.org_id='" + SqlText(docObj.OrgId) + "' AND b.ORG_ID = a.ORG_ID AND b.MAIN_PRODUCT_CODE = b.MAIN_PRODUCT_CODE AND b.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE ");
+                query15.Append(" AND a.org_id='" + SqlText(docObj.OrgId) + "' AND b.ORG_ID = a.ORG_ID AND b.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE AND b.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE ");
                 query15.Append(" ORDER BY a.POLICY_TERM ) Pivot( sum(RATE) for POLICY_TERM in (1 Rate1,2 Rate2,3 Rate3,4 Rate4,5 Rate5))");
                 dt11 = DB.ExecuteQuery(query15.ToString());
                 dataSources.Add(ObtaRa.GetDataSet(dt11, "ALLOCATIONS"));
@@ -319,10 +321,10 @@ namespace FenleRex.WelneLix.Reports.PSSGBA
 
                 #region"ExculsionPlan"
                 StringBuilder query16 = new StringBuilder("SELECT  c.UNDWT_OTHER_EXCULUSIONS Plan,b.ORG_ID,a.SUB_PRODUCT_ID,a.EX_CODE,a.DEFAULT_TAG,b.EX_DESC Face FROM il_doc_header_t c INNER JOIN TK_SUB_PRODUCT_EXCLUSION_MAP_T a  ON (c.ORG_ID=a.org_id)");
-                query16.Append(" INNER JOIN TK_EXCLUSION_SETUP_T b  ON (b.ORG_ID=a.org_id AND a.ex_code = b.ex_code) WHERE a.ORG_ID = '" + SqlText(docObj.OrgId) + "' AND a.ex_code = '" + exc_Code + "' AND a.org_id = '" + SqlText(docObj.OrgId) + "'");
+                query16.Append(" INNER JOIN TK_EXCLUSION_SETUP_T b  ON (b.ORG_ID=a.org_id AND a.ex_code = b.ex_code) " + DB.GetWhereFromParamWithAlias(docObj.GetWhereParams, "c") + " AND a.ORG_ID = '" + SqlText(docObj.OrgId) + "' AND a.ex_code = '" + exc_Code + "' AND a.org_id = '" + SqlText(docObj.OrgId) + "'");
                 query16.Append(" AND a.SUB_PRODUCT_ID = '" + SubProductId + "' AND " + MilaRo.NVL + "(c.POSTING_TAG,'N') = 'Y'  ORDER BY a.EX_CODE");
 
-                dt12 = DB.ExecuteQuery(query16.ToString());
+                dt12 = DB.ExecuteQuery(query16.ToString(), docObj.GetWhereParams);
                 dataSources.Add(ObtaRa.GetDataSet(dt12, "A"));
                 #endregion
 

@@ -197,6 +197,11 @@ order by row_number() over (partition by master_ref_no order by ENDORSEMENT_no d
 
                     ds.Value = dt_noOflives;
                 }
+                else
+                {
+                    dt.Columns.Add("NoOFLives");
+                    ds.Value = dt;
+                }
 
                 ReportViewer1.Visible = true;
                 ReportViewer1.LocalReport.Refresh();

@@ -85,15 +85,15 @@ namespace FenleRex.WelneLix.Reports.PayConSettlementReport
 
 
                            CASE 
-                                WHEN COUNT(tcs.Settlement_Id) OVER (PARTITION BY tcs.Claim_No) > 1 THEN 
-                                    tcs.SETTLEMENT_AMOUNT + ((ROW_NUMBER() OVER (PARTITION BY tcs.Claim_No ORDER BY tcs.Settlement_Id) - 1) * tcs.SETTLEMENT_AMOUNT)
+                                WHEN COUNT(tcs.Settlement_Id) OVER (PARTITION BY tcs.Claim_No, ass.CLAIM_YEAR) > 1 THEN 
+                                    SUM(tcs.SETTLEMENT_AMOUNT) OVER (PARTITION BY tcs.Claim_No, ass.CLAIM_YEAR ORDER BY tcs.Settlement_Id ROWS BETWEEN UNBOUNDED PRECEDING AND CURRENT ROW)
                                 ELSE 
                                     tcs.SETTLEMENT_AMOUNT
                            END AS Amount_Paid_Till_Date,
 
                            CASE 
-                                WHEN COUNT(tcs.Settlement_Id) OVER (PARTITION BY tcs.Claim_No) > 1 THEN
-                                    (NVL(ass.ASSESSMENT_AMOUNT, 0) - (tcs.SETTLEMENT_AMOUNT + ((ROW_NUMBER() OVER (PARTITION BY tcs.Claim_No ORDER BY tcs.Settlement_Id) - 1) * tcs.SETTLEMENT_AMOUNT)))
+                                WHEN COUNT(tcs.Settlement_Id) OVER (PARTITION BY tcs.Claim_No, ass.CLAIM_YEAR) > 1 THEN
+                                    (NVL(ass.ASSESSMENT_AMOUNT, 0) - SUM(tcs.SETTLEMENT_AMOUNT) OVER (PARTITION BY tcs.Claim_No, ass.CLAIM_YEAR ORDER BY tcs.Settlement_Id ROWS BETWEEN UNBOUNDED PRECEDING AND CURRENT ROW))
                                 ELSE
                                     NVL(ass.ASSESSMENT_AMOUNT, 0) - tcs.SETTLEMENT_AMOUNT
                            END AS Blance_Amount,
@@ -152,7 +152,9 @@ namespace FenleRex.WelneLix.Reports.PayConSettlementReport
                                 AND tcs.CLAIM_YEAR = ass.CLAIM_YEAR        
                                 AND tcs.BENEFIT_CODE = ass.BENEFIT_CODE
                             WHERE
-                                 (ant.CLAIM_REFERENCE_NO = '" + SqlText(claimRef) + @"' OR '" + SqlText(claimRef) + @"' = 'ALL')
+                                 ant.ORG_ID = '" + SqlText(orgId) + @"'
+                                AND ant.BRANCH_ID = '" + SqlText(branchId) + @"'
+                                AND (ant.CLAIM_REFERENCE_NO = '" + SqlText(claimRef) + @"' OR '" + SqlText(claimRef) + @"' = 'ALL')
                                 AND (ant.POLICY_NO = '" + SqlText(PolicyNo) + @"' OR '" + SqlText(PolicyNo) + @"' = 'ALL')
                                 " + ((!string.IsNullOrEmpty(date_from) && !string.IsNullOrEmpty(date_to)) ? ("AND (tcs." + SqlIdentifier(SearchOnBasisOf) + " BETWEEN TO_DATE('" + SqlText(date_from) + "','" + FenleRex.DordaTia.Utils.EvteTec.DD_MM_YYYY + "') AND TO_DATE('" + SqlText(date_to) + "','" + FenleRex.DordaTia.Utils.EvteTec.DD_MM_YYYY + "'))") : "") + @"
                                 AND tcs.POST_TAG = 'P'                            

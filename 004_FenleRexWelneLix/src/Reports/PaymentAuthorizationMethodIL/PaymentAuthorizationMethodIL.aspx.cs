@@ -49,7 +49,7 @@ namespace FenleRex.WelneLix.Reports.PaymentAuthorizationMethodIL
        a.COMM_PAYABLE,
        a.payment_amount
 FROM  IL_COMM_CYCLE_HEADER_T b
-INNER JOIN IL_COMM_CYCLE_DETAIL a ON (a.ORG_ID = b.ORG_ID AND a.BRANCH_ID = b.BRANCH_ID)
+INNER JOIN IL_COMM_CYCLE_DETAIL a ON (a.ORG_ID = b.ORG_ID AND a.BRANCH_ID = b.BRANCH_ID AND a.BATCH_NO = b.BATCH_NO)
        INNER JOIN am_agent_t c
                ON ( c.agent_id = a.agent_code
                     AND c.org_id = a.org_id )

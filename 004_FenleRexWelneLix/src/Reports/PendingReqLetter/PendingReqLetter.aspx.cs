@@ -60,13 +60,18 @@ namespace FenleRex.WelneLix.Reports.PendingReqLetter
                 string Branch = Request.Form["Branch"].ToString();
                 string ItemNo = Request.Form["ItemNo"].ToString();
                 string EndorsementNo = Request.Form["EndorsementNo"].ToString();
+                ViewState["IC"] = IC;
+                ViewState["OrgId"] = OrgId;
+                ViewState["MasterRef"] = MasterRef;
+                ViewState["ItemNo"] = ItemNo;
+                ViewState["EndorsementNo"] = EndorsementNo;
 
                 string Branchquery = @"SELECT distinct bu.bus_unit_desc, bu.bus_unit_code
                 FROM TK_DOC_HEADER_T a LEFT OUTER JOIN GLAS_DOC_INSURED_ITEMS_T i ON (a.ORG_ID = i.ORG_ID AND a.BRANCH_ID = i.BRANCH_ID AND a.product_code = i.product_code AND a.sub_product_code = i.sub_product_code AND a.takaful_type = i.takaful_type
 		        AND a.document_type = i.document_type AND a.record_type = i.record_type AND a.document_no = i.document_no AND a.document_year = i.document_year AND a.issue_count = i.issue_count AND a.endorsement_no = i.endorsement_no AND a.application_id = i.application_id)
                 LEFT OUTER JOIN GLAS_CLIENT_BUS_UNIT_T bu ON (a.org_id = bu.ORG_ID AND i.item_branch_id = bu.BUS_UNIT_CODE AND a.pps_party_code = bu.CLIENT_CODE)
                 WHERE a.ORG_ID='" + SqlText(OrgId) + "' AND a.MASTER_REF_NO ='" + SqlText(MasterRef) + @"' and a.Document_type = 'P' and a.ISSUE_COUNT = '" + SqlText(IC) + @"' AND " + MilaRo.NVL + "(a.posting_tag, 'N') = 'Y' AND " + MilaRo.NVL + "(trim(bu.bus_unit_desc), 'N')<> 'N'";
-                if (Branch != "0" && Branch != "" && ItemNo== "0")
+                if (Branch != "0" && Branch != "" && (ItemNo == "0" || ItemNo == ""))
                 {
                     Branchquery = Branchquery + " and bu.BUS_UNIT_CODE='" + SqlText(Branch) + "'";
                 }
@@ -89,8 +94,8 @@ namespace FenleRex.WelneLix.Reports.PendingReqLetter
                 ReportViewer1.LocalReport.ReportPath = Server.MapPath(@"../PendingReqLetter/PendingRequirementsLetter.rdlc");
                 Reportmodel.DataSources = DataSources;
                 ObtaRa.PrepareReport(Reportmodel, this.ReportViewer1);
-                ReportViewer1.LocalReport.SubreportProcessing += new SubreportProcessingEventHandler(GetData);
             }
+            ReportViewer1.LocalReport.SubreportProcessing += new SubreportProcessingEventHandler(GetData);
         }
             private void GetData(object sender, SubreportProcessingEventArgs e)
             {
@@ -102,13 +107,11 @@ namespace FenleRex.WelneLix.Reports.PendingReqLetter
 
             private DataTable GetData(string BranchName)
         {
-                string IC = Request.Form["IC"].ToString();
-                string OrgId = Request.Form["OrgId"].ToString();
-                string MasterRef = Request.Form["MasterRef"].ToString();
-                string AppId = Request.Form["AppId"].ToString();
-                string Branch = Request.Form["Branch"].ToString();
-                string ItemNo = Request.Form["ItemNo"].ToString();
-                string EndorsementNo = Request.Form["EndorsementNo"].ToString();
+                string IC = ViewState["IC"].ToString();
+                string OrgId = ViewState["OrgId"].ToString();
+                string MasterRef = ViewState["MasterRef"].ToString();
+                string ItemNo = ViewState["ItemNo"].ToString();
+                string EndorsementNo = ViewState["EndorsementNo"].ToString();
                 int EndorsementNoint;
                 var strQuery12 = "SELECT max(endorsement_no) FROM TK_DOC_HEADER_T a WHERE a.ORG_ID='" + SqlText(OrgId) + "' AND a.MASTER_REF_NO ='" + SqlText(MasterRef) + @"' and a.Document_type = 'P' and a.ISSUE_COUNT = '" + SqlText(IC) + "'";
                 DataTable dtTable = DB.ExecuteQuery(strQuery12);

@@ -133,7 +133,8 @@ namespace FenleRex.WelneLix.Reports.PolicyActivationReports
 							AND a.document_year = i.document_year
 							AND a.issue_count = i.issue_count
 							AND a.endorsement_no = i.endorsement_no
-							AND a.application_id = i.application_id))
+							AND a.application_id = i.application_id)
+					WHERE a.ORG_ID = HD.ORG_ID AND a.BRANCH_ID = HD.BRANCH_ID AND a.product_code = HD.product_code AND a.sub_product_code = HD.sub_product_code AND a.takaful_type = HD.takaful_type AND a.document_type = HD.document_type AND a.record_type = HD.record_type AND a.document_no = HD.document_no AND a.document_year = HD.document_year AND a.issue_count = HD.issue_count AND a.endorsement_no = HD.endorsement_no AND a.application_id = HD.application_id)
 								NoOfLivesPS,
 					NULL NoOfLivesPE,
 					NULL Hospitalization,
@@ -154,7 +155,7 @@ namespace FenleRex.WelneLix.Reports.PolicyActivationReports
                 LEFT OUTER JOIN COUNTRY_CITY_T CTY ON (CTY.CITY_CODE = ADDR.CITY_CODE AND CTY.COUNTRY_CODE = ADDR.COUNTRY_CODE AND  CTY.STATE_CODE = ADDR.STATE_CODE  )
                 LEFT OUTER JOIN am_agent_t AGT ON (AGT.ORG_ID = HD.ORG_ID AND  AGT.AGENT_ID = HD.PRODUCER_CODE)
                 LEFT OUTER JOIN AM_AGENT_CHANNEL_T chn ON (AGT.ORG_ID = CHN.ORG_ID AND  AGT.AGENT_ID = CHN.AGENT_ID)
-                LEFT OUTER JOIN AM_DISTRIBUTION_CHANNEL_T CHANN ON (CHANN.ORG_ID = CHN.ORG_ID AND  CHANN.CHANNEL_ID = CHN.AGENT_ID)
+                LEFT OUTER JOIN AM_DISTRIBUTION_CHANNEL_T CHANN ON (CHANN.ORG_ID = CHN.ORG_ID AND  CHANN.CHANNEL_ID = CHN.CHANNEL_ID)
                 LEFT OUTER JOIN INDUSTRY_DETAIL_T IND ON (IND.org_id = CLT.org_id AND IND.detail_code =CLT.nature_of_business )
                 LEFT OUTER JOIN INDUSTRY_GROUP_T INDG ON (INDG.GROUP_CODE = IND.GROUP_CODE AND INDG.ORG_ID = IND.ORG_ID)
                 LEFT OUTER JOIN GEN_PARAM_SETUPHD_T PARAHD ON (PARAHD.ORG_ID = IND.ORG_ID AND PARAHD.APPLICATION_ID =HD.APPLICATION_ID  AND PARAHD.SETUP_NAME ='OCCUPATIONAL CLASS')

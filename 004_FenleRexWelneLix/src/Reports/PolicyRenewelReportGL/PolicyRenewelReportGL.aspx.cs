@@ -87,8 +87,7 @@ namespace FenleRex.WelneLix.Reports.PolicyRenewelReportGL
                         AND C_INT.CLAIM_NO = C_ASS.CLAIM_NO
                         AND C_ASS.ASSESSMENT_STATUS IN ('A'))
                 WHERE
-                    C_INT.ORG_ID = 5
-                    AND C_INT.BRANCH_ID = 14
+                    C_INT.ORG_ID = '" + EscapeSql(OrgId) + @"'
                     AND C_INT.SUB_PRODUCT_CODE = 1
                     AND C_INT.APPLICATION_ID = 11
                 GROUP BY
@@ -123,12 +122,12 @@ namespace FenleRex.WelneLix.Reports.PolicyRenewelReportGL
                         AND a.endorsement_no = i.endorsement_no
                         AND a.application_id = i.application_id)
                  where 
-                 a.ORG_ID = '5'
+                 a.ORG_ID = '" + EscapeSql(OrgId) + @"'
                     AND a.Document_type = 'P'
                     AND a.POSTING_TAG = 'Y'
                     AND a.record_type = 'O'
                     AND (nvl(i.ITEM_STATUS, 'N') IN ('D', 'N') OR a.ENDORSEMENT_NO=0)
-                    AND (a.ENDORSEMENT_NO=0) OR (a.ALTERATION_TYPE IN ('ALT_MODIFY','ALT_ADD'))
+                    AND ((a.ENDORSEMENT_NO=0) OR (a.ALTERATION_TYPE IN ('ALT_MODIFY','ALT_ADD')))
                         AND a.Application_Id = '11'
                         AND a.GDH_EXPIRY_DATE BETWEEN '" + EscapeSql(DateFrom) + @"' AND '" + EscapeSql(DateTo) + @"'
                     GROUP BY
@@ -161,7 +160,7 @@ namespace FenleRex.WelneLix.Reports.PolicyRenewelReportGL
                         AND a.endorsement_no = i.endorsement_no
                         AND a.application_id = i.application_id)
                 WHERE
-                    a.ORG_ID = '5'
+                    a.ORG_ID = '" + EscapeSql(OrgId) + @"'
                     AND a.Document_type = 'P'
                     AND a.POSTING_TAG = 'Y'
                     AND a.record_type = 'O'

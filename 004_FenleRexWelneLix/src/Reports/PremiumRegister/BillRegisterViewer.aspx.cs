@@ -189,8 +189,9 @@ namespace FenleRex.WelneLix.Reports.PremiumRegister
                     channel.Name = "DataSet2";
 
 
-                    // With no rows, channel has a name but no value when it is added to the
-                    // report.
+                    // With no rows, channel carries the empty pivoted table when it is added to
+                    // the report.
+                    channel.Value = dt;
                     if (dt.Rows.Count > 0)
                     {
 

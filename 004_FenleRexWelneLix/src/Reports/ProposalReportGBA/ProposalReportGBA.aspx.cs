@@ -591,7 +591,7 @@ namespace FenleRex.WelneLix.Reports.ProposalReportGBA
                 ans.REMARKS";
                 sqlRiskProf = sqlRiskProf + " FROM PF_RISK_PROF_QUESTION_SETUP_T RPQ " +
                 "  left outer join PF_VALUESETS_T VS on (RPQ.VALUESET_ID=VS.VALUESET_ID) " +
-                " LEFT OUTER JOIN CHECKLIST_ANSWERS_T ans ON (ans.QUESTION_ID = RPQ.QUESTION_ID) " +
+                " LEFT OUTER JOIN CHECKLIST_ANSWERS_T ans ON (ans.QUESTION_ID = RPQ.QUESTION_ID AND ans.CHECKLIST_KEY = '" + ToSqlLiteral(dtTEMP.Rows.Count > 0 ? dtTEMP.Rows[0]["CHECKLIST_KEY"] : "") + "') " +
                 " LEFT OUTER JOIN PF_VALUESET_VALUES_T d ON ans.ANSWER  = TO_CHAR(d.VALUE_ID)," +
                 " PF_RISK_PROFILE_FACTOR_T RPF,IL_DOC_HEADER_T h " +
                 "  " + DB.GetWhereFromParamWithAlias(objDocumentHeaderModel.GetWhereParams, "h") + " " +

@@ -68,7 +68,7 @@ namespace FenleRex.WelneLix.Reports.ProvisionalReportILAS
 
                     DataTable channel = (CommonList).GetDistributionChannel(objBaseDTO);
 
-                    StringBuilder SQLQary1 = new StringBuilder("SELECT DISTINCT CLIENT_OWNER, DUEDATES, INSTRUMENT_TYPE, INSTRUMENT_DESCRIPTION, PAYMENT_MODE, DRAWN_ON BRANCH_NAME, BANK_NAME, INSTRUMENT_TYPE, ORIGINAL_TAG, PR_ORIGINAL_TAG,");
+                    StringBuilder SQLQary1 = new StringBuilder("SELECT DISTINCT CLIENT_OWNER, DUEDATES, INSTRUMENT_TYPE, INSTRUMENT_DESCRIPTION, PAYMENT_MODE, DRAWN_ON, BRANCH_NAME, BANK_NAME, INSTRUMENT_TYPE, ORIGINAL_TAG, PR_ORIGINAL_TAG,");
                     SQLQary1.Append(" INSTRUMENT_AMOUNT, CLIENT_CODE, BUS_UNIT_DESC, CONTACT_NAME, MOBILE_NO, CREATION_DATE, to_char(CREATION_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') ISSUEDATE, AGENT_NAME, AGENT_TYPE, AGENT_ID, CLIENT_DESC, CLIENT_CODE, ADDRESS, PHONE,");
                     SQLQary1.Append(" RECEIPT_NO, CREATED_BY, DRAWN_ON, ADVANCE_AMOUNT, TO_CHAR(RECEIVED_AMOUNT,'FM999,999,999.00') as RECEIVED_AMOUNT , INSTRUMENT_DATE, MASTER_REF_NO, INSTRUMENT_NUMBER, KNOCKOFF_DATE, REMARKS, MOBILE_PHONE, CITY_NAME, EMAIL, PR_REF_NO");
                     SQLQary1.Append(" FROM (SELECT DISTINCT dc.CLIENT_DESC CLIENT_OWNER, to_char(prd.DUE_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') DUEDATES, nod5.DESCRIPTION INSTRUMENT_DESCRIPTION, INITCAP(nod4.DEscription) PAYMENT_MODE, br.BRANCH_NAME, GBS.BANK_NAME, HDR.INSTRUMENT_TYPE,");
@@ -146,7 +146,7 @@ namespace FenleRex.WelneLix.Reports.ProvisionalReportILAS
                         dataSet2.Columns.Add("AMOUNT_NARRATION");
                         foreach (DataRow drw in dataSet2.Rows)
                         {
-                            drw["AMOUNT_NARRATION"] = new SalarySlipService().ConvertNumbertoWords(Convert.ToInt32(drw["INSTRUMENT_AMOUNT"].ToString()));
+                            drw["AMOUNT_NARRATION"] = new SalarySlipService().ConvertNumbertoWords(Convert.ToInt32(Convert.ToDecimal(drw["INSTRUMENT_AMOUNT"].ToString())));
                         }
 
 

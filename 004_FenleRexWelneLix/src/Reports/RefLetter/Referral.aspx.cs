@@ -119,7 +119,7 @@ namespace FenleRex.WelneLix.Reports.RefLetter
 						AND ab.ENTRY_TYPE = '" + EntType + @"'
 						AND ab.CLIENT_CODE = '" + ClientCode + @"')
 				LEFT JOIN IL_DOC_CLIENT_PERS_INFO_T pers_info ON (" + DocHeaderUtilityILAS.GetRelationWhere("pers_info", "a") + @" 
-						AND ab.CLIENT_CODE = '" + ClientCode + @"')
+						AND pers_info.CLIENT_CODE = '" + ClientCode + @"')
 				LEFT OUTER JOIN GLAS_CLIENT_SETUP_T b ON
 						(a.ORG_ID = b.ORG_ID
 						AND b.CLIENT_CODE = '" + ClientCode + @"' )

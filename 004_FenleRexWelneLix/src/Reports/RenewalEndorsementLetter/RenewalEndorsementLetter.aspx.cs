@@ -287,8 +287,6 @@ namespace FenleRex.WelneLix.Reports.RenewalEndorsementLetter
                 PlanBenefitMapingWithCategory = PlanBenefitMapingWithCategory + @" where tk.org_id = :ORG_ID and tk.MASTER_REF_NO = :MASTER_REF_NO and tk.Document_type = 'P' and tk.ISSUE_COUNT = :ISSUE_COUNT AND tk.RECORD_TYPE ='O' AND tk.ENDORSEMENT_NO =0 ";
 
 
-                PlanBenefitMapingWithCategory += " ORDER BY MAPP.DISPLAY_ORDER";
-
                 List<Oracle.ManagedDataAccess.Client.OracleParameter> param4 = new List<Oracle.ManagedDataAccess.Client.OracleParameter>
                             {
                              new Oracle.ManagedDataAccess.Client.OracleParameter("ORG_ID", strOrgID),
@@ -299,9 +297,11 @@ namespace FenleRex.WelneLix.Reports.RenewalEndorsementLetter
                 if (contactPerson != "0" && contactPerson != "")
                 {
 
-                    PlanBenefitMapingWithCategory = PlanBenefitMapingWithCategory + "  and ib.item_No=:ITEM_NO ";
+                    PlanBenefitMapingWithCategory = PlanBenefitMapingWithCategory + "  and i.item_No=:ITEM_NO ";
                     param4.Add(new Oracle.ManagedDataAccess.Client.OracleParameter("ITEM_NO", contactPerson));
                 }
+
+                PlanBenefitMapingWithCategory += " ORDER BY MAPP.DISPLAY_ORDER";
 
                 DataTable phemData = DB.ExecuteQuery(PlanBenefitMapingWithCategory, param4.ToArray());
                 ReportDataSource reportDataSourceCatBenMap = ObtaRa.GetDataSet(phemData, "Product");

@@ -119,7 +119,7 @@ namespace FenleRex.WelneLix.Reports.RenewalNotice
             SBRenewalNotice.Append(" LEFT OUTER JOIN COUNTRY_city_t CTY ON  (CTY.COUNTRY_CODE = ad.COUNTRY_CODE AND CTY.STATE_CODE = ad.STATE_CODE AND CTY.CITY_CODE = ad.CITY_CODE)");
             SBRenewalNotice.Append(" LEFT OUTER JOIN COUNTRY_city_t city ON  (city.COUNTRY_CODE = ad.CURRENT_COUNTRY  AND city.STATE_CODE = ad.CURRENT_STATE  AND city.CITY_CODE = ad.CURRENT_CITY)");
 
-            SBRenewalNotice.Append(" LEFT OUTER JOIN il_doc_contact_t cont ON (" + DocHeaderUtilityILAS.GetRelationWhere("HEAD", "cont") + " AND HEAD.CLIENT_CODE = cont.CLIENT_CODE )");
+            SBRenewalNotice.Append(" LEFT OUTER JOIN il_doc_contact_t cont ON (" + DocHeaderUtilityILAS.GetRelationWhere("HEAD", "cont") + " AND cont.ENTRY_TYPE = idcts.ENTRY_TYPE AND idcts.CLIENT_CODE = cont.CLIENT_CODE )");
             SBRenewalNotice.Append(" LEFT OUTER JOIN IL_DOC_CLIENT_PERS_INFO_T c ON (" + DocHeaderUtilityILAS.GetRelationWhere("HEAD", "c") + " AND idcts.CLIENT_CODE = c.CLIENT_CODE )");
 
             SBRenewalNotice.Append(" LEFT OUTER JOIN AM_PARTNER_T amt ON (HEAD.ORG_ID = amt.ORG_ID AND HEAD.partner_id = amt.partner_id) ");

@@ -68,7 +68,7 @@ namespace FenleRex.WelneLix.Reports.ULIPContributionReport
                                                  FROM 
              	                                    IL_DOC_ALLOC_DTL_REINS_T b
          	                                    WHERE 
-				                                    b.transaction_date <= '" + dtto + @"'
+				                                    TRUNC(b.transaction_date) <= '" + dtto + @"'
                                                     AND b.TRANSACTION_TYPE = 23
 				                                    AND b.rider_code <> 0
                                                 GROUP BY    

@@ -183,7 +183,7 @@ namespace FenleRex.WelneLix.Reports.UndActivity
 				WHERE
 				a.ORG_ID = '{OrgId}'
 				AND trunc(a.GDH_COMM_DATE) between '{DateFrom}' AND '{DateTo}'
-				AND IB.DECISION_CODE IN ('standard','sub-standard')");
+				AND IB.DECISION_CODE IN ('standard')");
                 if (Agent == "" || Agent == "ALL")
                 {
                     sqlstandardheader = sqlstandardheader + "";

@@ -411,7 +411,7 @@ namespace FenleRex.WelneLix.Reports.uwSheetReport
 		                a.ORG_ID = '" + orgId + @"'
 		                AND a.MASTER_REF_NO = '" + masterRef + @"'
 		                AND a.endorsement_no = '" + MaxEndNo+@"'
-		                AND a.RECORD_TYPE = 'P'
+		                AND a.RECORD_TYPE = '" + (MaxEndNo == 0 ? "O" : "P") + @"'
 	                ) lives
                 FROM
 	                TK_DOC_HEADER_T dh

@@ -25,7 +25,7 @@ namespace FenleRex.WelneLix.Services.AML
                 string query = "";
                 if (db == "EU_List")
                 {
-                    query = "SELECT count(*) FROM AML_EU_ENTITY_HEADER_T eh ";
+                    query = "SELECT count(distinct eh.HEADER_ID) FROM AML_EU_ENTITY_HEADER_T eh ";
                     if (!string.IsNullOrEmpty(nameSearch))
                     {
                         query += "inner join AML_EU_SUBJECT_TYPE_T st on eh.HEADER_ID = st.HEADER_ID ";
@@ -45,7 +45,7 @@ namespace FenleRex.WelneLix.Services.AML
                 }
                 else if (db == "PEP_List")
                 {
-                    query = "SELECT count(*) FROM AML_PEP_ENTITY_HEADER_T eh ";
+                    query = "SELECT count(distinct eh.header_id) FROM AML_PEP_ENTITY_HEADER_T eh ";
                     if (!string.IsNullOrEmpty(nameSearch))
                     {
 
@@ -56,7 +56,7 @@ namespace FenleRex.WelneLix.Services.AML
                 }
                 else if (db == "UNSC_List")
                 {
-                    query = "SELECT count(*) from AML_ENTITY_HEADER_T eh ";
+                    query = "SELECT count(distinct eh.header_id) from AML_ENTITY_HEADER_T eh ";
                     if (!string.IsNullOrEmpty(nameSearch))
                     {
                         query += "left outer join AML_ALIAS_T a on eh.header_id = a.header_id ";
@@ -82,7 +82,7 @@ namespace FenleRex.WelneLix.Services.AML
                 }
                 else if (db == "US_List")
                 {
-                    query = "SELECT COUNT(*) FROM AML_US_ENTITY_HEADER_T eh ";
+                    query = "SELECT COUNT(distinct eh.header_id) FROM AML_US_ENTITY_HEADER_T eh ";
                     if (!string.IsNullOrEmpty(nameSearch))
                     {
                         query += "left join AML_US_AKA_T a on a.header_id = eh.header_id ";

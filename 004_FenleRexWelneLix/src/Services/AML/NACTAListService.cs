@@ -124,7 +124,7 @@ namespace FenleRex.WelneLix.Services.AML
                                 insertValues += ",";
                             }
                             insertQry += val;
-                            insertValues += ("'" + insertCols[val].Replace("'", " ") + "'");
+                            insertValues += ("'" + insertCols[val].Replace("'", "''") + "'");
                             i++;
                         }
                         insertQry += ")";
@@ -138,6 +138,7 @@ namespace FenleRex.WelneLix.Services.AML
                         catch (Exception ex)
                         {
                             LogHelper.WriteError(ex);
+                            throw;
                         }
                     }
                 }

@@ -127,6 +127,18 @@ namespace FenleRex.WelneLix.Services.AML
                         }
                     }
 
+                    if (propertyValues[5] != null)
+                    {
+                        string[] countries = propertyValues[5].ToString().Split(';');
+                        foreach (var country in countries)
+                        {
+                            var aliases = dt3.NewRow();
+                            aliases["countrycode"] = country;
+                            aliases["header_id"] = propertyValues[0];
+                            dt3.Rows.Add(aliases);
+                        }
+                    }
+
                     propertyValues.RemoveAt(3);
                     propertyValues.RemoveAt(9);
                     propertyValues.RemoveAt(4);
@@ -180,7 +192,7 @@ namespace FenleRex.WelneLix.Services.AML
                                 insertValues += ",";
                             }
                             insertQry += val;
-                            insertValues += ("'" + insertCols[val].Replace("'", " ") + "'");
+                            insertValues += ("'" + insertCols[val].Replace("'", "''") + "'");
                             i++;
                         }
                         insertQry += ")";
@@ -194,6 +206,7 @@ namespace FenleRex.WelneLix.Services.AML
                         catch (Exception ex)
                         {
                             LogHelper.WriteError(ex);
+                            throw;
                         }
                     }
                 }

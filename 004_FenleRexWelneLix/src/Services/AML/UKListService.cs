@@ -169,7 +169,7 @@ namespace FenleRex.WelneLix.Services.AML
                             insertValues += ",";
                         }
                         insertQry += val;
-                        insertValues += ("'" + insertCols[val].Replace("'", " ") + "'");
+                        insertValues += ("'" + insertCols[val].Replace("'", "''") + "'");
                         i++;
                     }
                     insertQry += ")";
@@ -183,6 +183,7 @@ namespace FenleRex.WelneLix.Services.AML
                     catch (Exception ex)
                     {
                         LogHelper.WriteError(ex);
+                        throw;
                     }
                 }
             });

@@ -402,7 +402,8 @@ namespace FenleRex.WelneLix.Services.AML
             dt.Rows.Add(dr);
         }
         /// <summary>
-        /// Replaces the contents of each destination table with the matching DataTable. The whole
+        /// Replaces the contents of each destination table, except the entity type lookup table
+        /// that the parse never fills, with the matching DataTable. The whole
         /// run uses one connection and no transaction. If a table fails, tables already processed
         /// keep their new data, and the failing table may already be emptied.
         /// </summary>
@@ -417,6 +418,7 @@ namespace FenleRex.WelneLix.Services.AML
                 /*loop all tables in the dataset and save to corresponding temporary tables*/
                 foreach (DataTable dt in ds.Tables)
                 {
+                    if (dt.TableName == "AML_ENTITY_TYPE_T") { continue; }
                     OracleBulkCopy bulkCopy = new OracleBulkCopy(con);
                     bulkCopy.DestinationTableName = dt.TableName;
 

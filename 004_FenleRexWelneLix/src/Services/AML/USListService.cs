@@ -168,8 +168,8 @@ namespace FenleRex.WelneLix.Services.AML
                             {
                                 // Derives the key from the list element's name by removing "List"
                                 // and "Item", e.g. "akaList" becomes "aka" and "idList" becomes
-                                // "id". A name that is not mapped below leaves
-                                // ds.Tables[tableName] null, and the recursive call then throws.
+                                // "id". A name that is not mapped below has no table in ds, and
+                                // its records are skipped.
                                 string tableName = nested_node.Name.LocalName.ToString().Replace("List", "").Replace("Item", "");
                                 LogHelper.WriteToLog(" tableName before " + tableName, false);
 
@@ -184,6 +184,7 @@ namespace FenleRex.WelneLix.Services.AML
 
 
                                 LogHelper.WriteToLog(" tableName after " + tableName, false);
+                                if (ds.Tables[tableName] == null) continue;
 
                                 // Each child of the list is parsed as one row in the mapped table,
                                 // carrying the header_id known at this point.

@@ -43,7 +43,7 @@ namespace FenleRex.WelneLix.Services.AML
                 // Result blocks are found by their exact class attribute. The fields inside each
                 // block are then looked up by class through GetNodeText, which returns "" for any
                 // field that is absent.
-                foreach (var Node in doc.DocumentNode.SelectNodes("//div[@class='ssrcss-tq7xfh-PromoContent e1f5wbog7']"))
+                foreach (var Node in doc.DocumentNode.SelectNodes("//div[@class='ssrcss-tq7xfh-PromoContent e1f5wbog7']") ?? Enumerable.Empty<HtmlNode>())
                 {
                     AMLNewsDataModel model = new AMLNewsDataModel();
                     model.Headline = GetNodeText(Node, "ssrcss-6arcww-PromoHeadline e1f5wbog4");
@@ -101,7 +101,7 @@ namespace FenleRex.WelneLix.Services.AML
             if (!string.IsNullOrEmpty(responselist))
             {
                 doc.LoadHtml(responselist);
-                foreach (var Node in doc.DocumentNode.SelectNodes("//div[@class='gsc-webResult gsc-result']"))
+                foreach (var Node in doc.DocumentNode.SelectNodes("//div[@class='gsc-webResult gsc-result']") ?? Enumerable.Empty<HtmlNode>())
                 {
                     AMLNewsDataModel model = new AMLNewsDataModel();
                     model.Headline = GetNodeText(Node, "gs-title");
@@ -124,7 +124,7 @@ namespace FenleRex.WelneLix.Services.AML
             if (!string.IsNullOrEmpty(responselist))
             {
                 doc.LoadHtml(responselist);
-                foreach (var Node in doc.DocumentNode.SelectNodes("//div[@class='Mc7GB']"))
+                foreach (var Node in doc.DocumentNode.SelectNodes("//div[@class='Mc7GB']") ?? Enumerable.Empty<HtmlNode>())
                 {
                     AMLNewsDataModel model = new AMLNewsDataModel();
                     model.Headline = GetNodeText(Node, "EW1Mb _3v379");
@@ -151,7 +151,7 @@ namespace FenleRex.WelneLix.Services.AML
             if (!string.IsNullOrEmpty(responselist))
             {
                 doc.LoadHtml(responselist);
-                foreach (var Node in doc.DocumentNode.SelectNodes("//div[@class='gsc-webResult gsc-result']"))
+                foreach (var Node in doc.DocumentNode.SelectNodes("//div[@class='gsc-webResult gsc-result']") ?? Enumerable.Empty<HtmlNode>())
                 {
                     AMLNewsDataModel model = new AMLNewsDataModel();
                     model.Headline = GetNodeText(Node, "gs-title");
@@ -178,7 +178,7 @@ namespace FenleRex.WelneLix.Services.AML
             if (!string.IsNullOrEmpty(responselist))
             {
                 doc.LoadHtml(responselist);
-                foreach (var Node in doc.DocumentNode.SelectNodes("//div[@class='gsc-webResult gsc-result']"))
+                foreach (var Node in doc.DocumentNode.SelectNodes("//div[@class='gsc-webResult gsc-result']") ?? Enumerable.Empty<HtmlNode>())
                 {
                     AMLNewsDataModel model = new AMLNewsDataModel();
                     model.Headline = GetNodeText(Node, "gs-title");
@@ -204,7 +204,7 @@ namespace FenleRex.WelneLix.Services.AML
             if (!string.IsNullOrEmpty(responselist))
             {
                 doc.LoadHtml(responselist);
-                foreach (var Node in doc.DocumentNode.SelectNodes("//div[@class='gsc-webResult gsc-result']"))
+                foreach (var Node in doc.DocumentNode.SelectNodes("//div[@class='gsc-webResult gsc-result']") ?? Enumerable.Empty<HtmlNode>())
                 {
                     AMLNewsDataModel model = new AMLNewsDataModel();
                     model.Headline = GetNodeText(Node, "gs-title");
@@ -232,7 +232,7 @@ namespace FenleRex.WelneLix.Services.AML
                 doc.LoadHtml(responselist);
                 // An @class equality test only matches elements whose class attribute is exactly
                 // this whole string, including the post-specific classes in it.
-                foreach (var Node in doc.DocumentNode.SelectNodes("//div[@class='vce-post vce-lay-d post-429772 post type-post status-publish format-standard has-post-thumbnail hentry category-pakistan']"))
+                foreach (var Node in doc.DocumentNode.SelectNodes("//div[@class='vce-post vce-lay-d post-429772 post type-post status-publish format-standard has-post-thumbnail hentry category-pakistan']") ?? Enumerable.Empty<HtmlNode>())
                 {
                     AMLNewsDataModel model = new AMLNewsDataModel();
                     // The "meta-category" text goes into Headline and the entry title into
@@ -262,7 +262,7 @@ namespace FenleRex.WelneLix.Services.AML
                 doc.LoadHtml(responselist);
                 // contains() matches any element whose class attribute includes this text, so
                 // extra classes on the same element are allowed.
-                foreach (var Node in doc.DocumentNode.SelectNodes("//div[contains(@class, 'td_module_16')]"))
+                foreach (var Node in doc.DocumentNode.SelectNodes("//div[contains(@class, 'td_module_16')]") ?? Enumerable.Empty<HtmlNode>())
                 {
                     AMLNewsDataModel model = new AMLNewsDataModel();
                     model.Headline = GetNodeText(Node, "entry-title td-module-title");
@@ -287,7 +287,7 @@ namespace FenleRex.WelneLix.Services.AML
             if (!string.IsNullOrEmpty(responselist))
             {
                 doc.LoadHtml(responselist);
-                foreach (var Node in doc.DocumentNode.SelectNodes("//div[contains(@class, 'td_module_mob_1 td_module_wrap td-animation-stack')]"))
+                foreach (var Node in doc.DocumentNode.SelectNodes("//div[contains(@class, 'td_module_mob_1 td_module_wrap td-animation-stack')]") ?? Enumerable.Empty<HtmlNode>())
                 {
                     AMLNewsDataModel model = new AMLNewsDataModel();
                     model.Headline = GetNodeText(Node, "entry-title td-module-title");
@@ -314,7 +314,7 @@ namespace FenleRex.WelneLix.Services.AML
             if (!string.IsNullOrEmpty(responselist))
             {
                 doc.LoadHtml(responselist);
-                foreach (var Node in doc.DocumentNode.SelectNodes("//div[contains(@class, 'td_module_16 td_module_wrap td-animation-stack')]"))
+                foreach (var Node in doc.DocumentNode.SelectNodes("//div[contains(@class, 'td_module_16 td_module_wrap td-animation-stack')]") ?? Enumerable.Empty<HtmlNode>())
                 {
                     AMLNewsDataModel model = new AMLNewsDataModel();
                     model.Headline = GetNodeText(Node, "entry-title td-module-title");
@@ -340,7 +340,7 @@ namespace FenleRex.WelneLix.Services.AML
             if (!string.IsNullOrEmpty(responselist))
             {
                 doc.LoadHtml(responselist);
-                foreach (var Node in doc.DocumentNode.SelectNodes("//div[contains(@class, 'gsc-webResult gsc-result')]"))
+                foreach (var Node in doc.DocumentNode.SelectNodes("//div[contains(@class, 'gsc-webResult gsc-result')]") ?? Enumerable.Empty<HtmlNode>())
                 {
                     AMLNewsDataModel model = new AMLNewsDataModel();
                     model.Headline = GetNodeText(Node, "gs-title");
@@ -366,7 +366,7 @@ namespace FenleRex.WelneLix.Services.AML
             if (!string.IsNullOrEmpty(responselist))
             {
                 doc.LoadHtml(responselist);
-                foreach (var Node in doc.DocumentNode.SelectNodes("//article[contains(@class, 'gc u-clickable-card gc--type-customsearch#result gc--list gc--with-image')]"))
+                foreach (var Node in doc.DocumentNode.SelectNodes("//article[contains(@class, 'gc u-clickable-card gc--type-customsearch#result gc--list gc--with-image')]") ?? Enumerable.Empty<HtmlNode>())
                 {
                     AMLNewsDataModel model = new AMLNewsDataModel();
                     model.Headline = GetNodeText(Node, "gc__title");
@@ -392,7 +392,7 @@ namespace FenleRex.WelneLix.Services.AML
             if (!string.IsNullOrEmpty(responselist))
             {
                 doc.LoadHtml(responselist);
-                foreach (var Node in doc.DocumentNode.SelectNodes("//article[contains(@class, 'single-result mt-sm pb-sm')]"))
+                foreach (var Node in doc.DocumentNode.SelectNodes("//article[contains(@class, 'single-result mt-sm pb-sm')]") ?? Enumerable.Empty<HtmlNode>())
                 {
                     AMLNewsDataModel model = new AMLNewsDataModel();
                     model.Headline = GetNodeText(Node, "font-md font--magazine-headline font-bold mb-sm black");
@@ -418,7 +418,7 @@ namespace FenleRex.WelneLix.Services.AML
             if (!string.IsNullOrEmpty(responselist))
             {
                 doc.LoadHtml(responselist);
-                foreach (var Node in doc.DocumentNode.SelectNodes("//li[@class='css-1l4w6pd']"))
+                foreach (var Node in doc.DocumentNode.SelectNodes("//li[@class='css-1l4w6pd']") ?? Enumerable.Empty<HtmlNode>())
                 {
                     AMLNewsDataModel model = new AMLNewsDataModel();
                     model.Headline = GetNodeText(Node, "css-2fgx4k");
@@ -444,7 +444,7 @@ namespace FenleRex.WelneLix.Services.AML
             if (!string.IsNullOrEmpty(responselist))
             {
                 doc.LoadHtml(responselist);
-                foreach (var Node in doc.DocumentNode.SelectNodes("//li[@class='search-results__item__2oqiX']"))
+                foreach (var Node in doc.DocumentNode.SelectNodes("//li[@class='search-results__item__2oqiX']") ?? Enumerable.Empty<HtmlNode>())
                 {
                     AMLNewsDataModel model = new AMLNewsDataModel();
                     model.Headline = GetNodeText(Node, "text__text__1FZLe text__dark-grey__3Ml43 text__medium__1kbOh text__heading_6__1qUJ5 heading__base__2T28j heading__heading_6__RtD9P media-story-card__heading__eqhp9");
@@ -471,7 +471,7 @@ namespace FenleRex.WelneLix.Services.AML
             if (!string.IsNullOrEmpty(responselist))
             {
                 doc.LoadHtml(responselist);
-                foreach (var Node in doc.DocumentNode.SelectNodes("//div[@class='storyItem__4d5aa17d67']"))
+                foreach (var Node in doc.DocumentNode.SelectNodes("//div[@class='storyItem__4d5aa17d67']") ?? Enumerable.Empty<HtmlNode>())
                 {
                     AMLNewsDataModel model = new AMLNewsDataModel();
                     model.Headline = GetNodeText(Node, "headline__96ba1917df");
@@ -497,7 +497,7 @@ namespace FenleRex.WelneLix.Services.AML
             if (!string.IsNullOrEmpty(responselist))
             {
                 doc.LoadHtml(responselist);
-                foreach (var Node in doc.DocumentNode.SelectNodes("//div[@class='card  js-card']"))
+                foreach (var Node in doc.DocumentNode.SelectNodes("//div[@class='card  js-card']") ?? Enumerable.Empty<HtmlNode>())
                 {
                     AMLNewsDataModel model = new AMLNewsDataModel();
                     model.Headline = GetNodeText(Node, "card__headline__text");
@@ -523,7 +523,7 @@ namespace FenleRex.WelneLix.Services.AML
             if (!string.IsNullOrEmpty(responselist))
             {
                 doc.LoadHtml(responselist);
-                foreach (var Node in doc.DocumentNode.SelectNodes("//div[@class='gsc-webResult gsc-result']"))
+                foreach (var Node in doc.DocumentNode.SelectNodes("//div[@class='gsc-webResult gsc-result']") ?? Enumerable.Empty<HtmlNode>())
                 {
                     AMLNewsDataModel model = new AMLNewsDataModel();
                     model.Headline = GetNodeText(Node, "gs-title");
@@ -551,7 +551,7 @@ namespace FenleRex.WelneLix.Services.AML
             if (!string.IsNullOrEmpty(responselist))
             {
                 doc.LoadHtml(responselist);
-                foreach (var Node in doc.DocumentNode.SelectNodes("//div[@class='gsc-webResult gsc-result']"))
+                foreach (var Node in doc.DocumentNode.SelectNodes("//div[@class='gsc-webResult gsc-result']") ?? Enumerable.Empty<HtmlNode>())
                 {
                     AMLNewsDataModel model = new AMLNewsDataModel();
                     model.Headline = GetNodeText(Node, "gs-title");
@@ -577,7 +577,7 @@ namespace FenleRex.WelneLix.Services.AML
             if (!string.IsNullOrEmpty(responselist))
             {
                 doc.LoadHtml(responselist);
-                foreach (var Node in doc.DocumentNode.SelectNodes("//div[@class='grid lg:grid-columns-4 grid-gap-8']"))
+                foreach (var Node in doc.DocumentNode.SelectNodes("//div[@class='grid lg:grid-columns-4 grid-gap-8']") ?? Enumerable.Empty<HtmlNode>())
                 {
                     AMLNewsDataModel model = new AMLNewsDataModel();
                     model.Headline = GetNodeText(Node, "font-bold text-base mb-2");
@@ -605,7 +605,7 @@ namespace FenleRex.WelneLix.Services.AML
             if (!string.IsNullOrEmpty(responselist))
             {
                 doc.LoadHtml(responselist);
-                foreach (var Node in doc.DocumentNode.SelectNodes("//div[@class='content-block-item result']"))
+                foreach (var Node in doc.DocumentNode.SelectNodes("//div[@class='content-block-item result']") ?? Enumerable.Empty<HtmlNode>())
                 {
                     AMLNewsDataModel model = new AMLNewsDataModel();
                     model.Headline = GetNodeText(Node, "title");

@@ -212,6 +212,10 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
 
 
                     var GetDesignation = DB.ExecuteQuery(strQuery.ToString(), command);
+                    if (GetDesignation.Rows.Count == 0)
+                    {
+                        throw new JaldaTec("Designation not Found for Transfer To Agent " + records.TransferToAgent.ToString() + " in Document Channel and Model");
+                    }
                     var strInsertQuery = new StringBuilder("SELECT ORG_ID," + records.ProcessId.ToString() + " PROCESS_ID,BRANCH_ID,MAIN_PRODUCT_CODE,SUB_PRODUCT_CODE,TAKAFUL_TYPE,DOCUMENT_TYPE,DOCUMENT_NO,RECORD_TYPE,DOCUMENT_YEAR,");
                     strInsertQuery.Append("ISSUE_COUNT,ENDORSEMENT_NO,APPLICATION_ID,SERIAL_NO,COMMISSION_CYCLE_ID,CHANNEL_ID,CHANNEL_MODEL_ID,AGENT_CODE,CYCLE_LEVEL," + GetDesignation.Rows[0][0].ToString() + " DESIGNATION,CYCLE_TYPE,");
                     strInsertQuery.Append("ALLOCATION_CATEGORY,COMMISSION_RATE,COMMISSION_FLAT_AMT,COMMISSION_AMOUNT,");
@@ -305,12 +309,12 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                         var strUpdate = new StringBuilder("UPDATE IL_DOC_COMMISSION_CYCLE_T SET TRANSFERRED_COMM_AMOUNT=NVL(TRANSFERRED_COMM_AMOUNT,0)+").Append(amount);
                         strUpdate.Append(" WHERE (ORG_ID,BRANCH_ID,MAIN_PRODUCT_CODE,SUB_PRODUCT_CODE,TAKAFUL_TYPE,DOCUMENT_TYPE,DOCUMENT_NO,RECORD_TYPE,DOCUMENT_YEAR,");
                         strUpdate.Append(" ISSUE_COUNT,ENDORSEMENT_NO,APPLICATION_ID,SERIAL_NO,COMMISSION_CYCLE_ID,CHANNEL_ID,CHANNEL_MODEL_ID,AGENT_CODE,ALLOCATION_ID) IN (");
-                        strUpdate.Append(updWhCond.ToString()).Append(")");
+                        strUpdate.Append(updWhCond.ToString()).Append(" AND SERIAL_NO=").Append(dr["SERIAL_NO"].ToString()).Append(" AND COMMISSION_CYCLE_ID=").Append(dr["COMMISSION_CYCLE_ID"].ToString()).Append(" AND ALLOCATION_ID=").Append(allocationId).Append(")");
                         DB.ExecuteDML(strUpdate.ToString(), command);
 
                         var strCheckAvailInCommCycle = new StringBuilder("SELECT ORG_ID,BRANCH_ID,MAIN_PRODUCT_CODE,SUB_PRODUCT_CODE,TAKAFUL_TYPE,DOCUMENT_TYPE,DOCUMENT_NO,RECORD_TYPE,DOCUMENT_YEAR,ISSUE_COUNT,ENDORSEMENT_NO,APPLICATION_ID,SERIAL_NO,COMMISSION_CYCLE_ID,CHANNEL_ID,CHANNEL_MODEL_ID," + agentId + ",ALLOCATION_ID");
                         strCheckAvailInCommCycle.Append(" FROM AM_AGENT_COM_TRANSFER_DTL_T WHERE ORG_ID=" + ReqModel.OrgId.ToString());
-                        strCheckAvailInCommCycle.Append(" AND PROCESS_ID=" + ReqModel.ProcessId.ToString() + " AND TRANSFER_TO_AGENT=" + agentId + " AND DOCUMENT_NO=" + docNum + " AND ALLOCATION_ID=" + allocationId);
+                        strCheckAvailInCommCycle.Append(" AND PROCESS_ID=" + ReqModel.ProcessId.ToString() + " AND TRANSFER_TO_AGENT=" + agentId + " AND DOCUMENT_NO=" + docNum + " AND ALLOCATION_ID=" + allocationId + " AND SERIAL_NO=" + dr["SERIAL_NO"].ToString() + " AND COMMISSION_CYCLE_ID=" + dr["COMMISSION_CYCLE_ID"].ToString());
 
                         var ComAgreeincome = new StringBuilder("SELECT * FROM IL_DOC_COMMISSION_CYCLE_T");
                         ComAgreeincome.Append(" WHERE (ORG_ID,BRANCH_ID,MAIN_PRODUCT_CODE,SUB_PRODUCT_CODE,TAKAFUL_TYPE,DOCUMENT_TYPE,DOCUMENT_NO,RECORD_TYPE,DOCUMENT_YEAR,");
@@ -336,7 +340,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                             strInsertCommSetteledIncome.Append("ALLOCATION_CATEGORY,COMMISSION_RATE,COMMISSION_FLAT_AMT," + amount + ",AGENCY_TYPE,SHARES,GROSS_CONTRIBUTION,ACTIVITY_TYPE,ACTIVITY_DATE,");
                             strInsertCommSetteledIncome.Append("COMM_PERCENT_SHARE,DOC_REFERENCE_NO,CONTRIBUTION_RECEIVED,0,INSTALLMENT_NO,ALLOCATION_ID,DOC_REF_NO_KEY,HOLD_COMMENT,RELEASE_COMMENT,");
                             strInsertCommSetteledIncome.Append("CYCLE_NATURE,ALLOCATION_TYPE,0,'Y' POSTING_TAG,'" + EscapeSqlLiteral(UserGlobals.GetUserName()) + "' POSTED_BY,sysdate POSTED_DATE FROM AM_AGENT_COM_TRANSFER_DTL_T WHERE ORG_ID=" + ReqModel.OrgId.ToString());
-                            strInsertCommSetteledIncome.Append(" AND PROCESS_ID=" + ReqModel.ProcessId.ToString() + " AND TRANSFER_TO_AGENT=" + agentId + " AND DOCUMENT_NO=" + docNum + " AND ALLOCATION_ID=" + allocationId + ")");
+                            strInsertCommSetteledIncome.Append(" AND PROCESS_ID=" + ReqModel.ProcessId.ToString() + " AND TRANSFER_TO_AGENT=" + agentId + " AND DOCUMENT_NO=" + docNum + " AND ALLOCATION_ID=" + allocationId + " AND SERIAL_NO=" + dr["SERIAL_NO"].ToString() + " AND COMMISSION_CYCLE_ID=" + dr["COMMISSION_CYCLE_ID"].ToString() + ")");
                             DB.ExecuteDML(strInsertCommSetteledIncome.ToString(), command);
                         }
 

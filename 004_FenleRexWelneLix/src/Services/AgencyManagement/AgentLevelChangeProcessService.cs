@@ -522,7 +522,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             StringBuilder sql = new StringBuilder("SELECT AGDT.SUPERVISOR_ID,AACMT.NEW_SUPERVISOR_ID FROM AM_AGENT_DESIGNATION_T AGDT INNER JOIN AM_LEVEL_CHANNEL_MODEL_T  AACMT");
             sql.Append(" ON AGDT.ORG_ID=AACMT.ORG_ID AND AGDT.AGENT_ID=AACMT.AGENT_ID AND AGDT.PARTNER_ID=AACMT.PARTNER_ID AND AGDT.CHANNEL_ID=AACMT.CHANNEL_ID AND AGDT.MODEL_ID=AACMT.MODEL_ID ");
             sql.Append(" WHERE AGDT.ORG_ID=" + model.OrgId.ToString() + " AND AGDT.PARTNER_ID=" + model.PartnerId.ToString() + " AND AGDT.CHANNEL_ID=" + model.ChannelId.ToString());
-            sql.Append(" AND AGDT.MODEL_ID=" + model.ModelId.ToString() + " AND AGDT.AGENT_ID=" + AgentIdLiteral(model.AgentId));
+            sql.Append(" AND AGDT.MODEL_ID=" + model.ModelId.ToString() + " AND AGDT.AGENT_ID=" + AgentIdLiteral(model.AgentId) + " AND AACMT.LEVEL_CHANGE_ID=" + model.LevelChangeId.ToString());
             var dt = DB.ExecuteQuery(sql.ToString(),command);
             if(dt!=null && dt.Rows.Count > 0)
             {
@@ -531,7 +531,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 // existing supervisor is kept.
                 if(string.IsNullOrEmpty(SuperVisor))
                 {
-                    SuperVisor = dt.Rows[0][1].ToString();
+                    SuperVisor = dt.Rows[0][1].ToString() != "" ? dt.Rows[0][1].ToString() : "NULL";
                     var SupervisorUpdate = new StringBuilder("Update AM_AGENT_DESIGNATION_T SET SUPERVISOR_ID=" +SuperVisor+ " WHERE");
                     SupervisorUpdate.Append(" ORG_ID=" + model.OrgId.ToString() + " AND PARTNER_ID=" + model.PartnerId.ToString() + " AND CHANNEL_ID=" + model.ChannelId.ToString());
                     SupervisorUpdate.Append(" AND MODEL_ID=" + model.ModelId.ToString() + " AND AGENT_ID=" + AgentIdLiteral(model.AgentId));
@@ -623,7 +623,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 AgentHierarchy.MODEL_ID = model.ModelId;
                 AgentHierarchy.AGENT_ID = Convert.ToInt32(model.AgentId);
                 AgentHierarchy.NEW_SUPERVISOR_ID = Convert.ToInt32(SuperVisorIdnew);
-                AgentHierarchy.PREVIOUS_SUPERVISOR_ID = Convert.ToInt32(dtLevel.Rows[0][0].ToString());
+                if (dtLevel.Rows[0][0].ToString() != "") AgentHierarchy.PREVIOUS_SUPERVISOR_ID = Convert.ToInt32(dtLevel.Rows[0][0].ToString());
                 AgentHierarchy.PROCESS_TYPE = "Promotion";
                 AgentService.SaveAgentHierarchy(AgentHierarchy);
             }
@@ -642,7 +642,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 AgentHierarchy.CHANNEL_ID = model.ChannelId;
                 AgentHierarchy.MODEL_ID = model.ModelId;
                 AgentHierarchy.AGENT_ID = Convert.ToInt32(model.AgentId);
-                AgentHierarchy.PREVIOUS_SUPERVISOR_ID = Convert.ToInt32(dtLevel.Rows[0][0].ToString());
+                if (dtLevel.Rows[0][0].ToString() != "") AgentHierarchy.PREVIOUS_SUPERVISOR_ID = Convert.ToInt32(dtLevel.Rows[0][0].ToString());
                 AgentHierarchy.PROCESS_TYPE = "Promotion";
                 AgentService.SaveAgentHierarchy(AgentHierarchy);
             }

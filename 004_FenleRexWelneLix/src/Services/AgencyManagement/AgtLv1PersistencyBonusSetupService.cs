@@ -409,7 +409,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             QPRO.Append(@" APBT.ORG_ID=").Append(model.OrgId).Append(" AND APBT.CHANNEL_ID=").Append(model.ChannelId).Append(" AND APBT.MODEL_ID=").Append(model.ModelId).Append(" AND APPMT.PARTNER_ID=").Append(model.PartnerId).Append(") QRYD");
             // An agent must reach the minimum second-year due contribution and the minimum number
             // of due plans.
-            QPRO.Append(@" ON (QRYB3.CONTRIBUTION_PERS_PERCENTAGE >= QRYD.MIN_PERSISTENCY_3 OR NVL(QRYB3.DUE_PLAN,0)=0) AND QRYA.DUE_CONTRIBUTION >= QRYD.MIN_DUE_CONTRIBUTION_2YEAR AND QRYA.DUE_PLAN >= QRYD.MIN_DUE_PLAN AND QRYB3.CONTRIBUTION_PERS_PERCENTAGE >= QRYD.MIN_PERSISTENCY_3");
+            QPRO.Append(@" ON (QRYB3.CONTRIBUTION_PERS_PERCENTAGE >= QRYD.MIN_PERSISTENCY_3 OR NVL(QRYB3.DUE_PLAN,0)=0) AND QRYA.DUE_CONTRIBUTION >= QRYD.MIN_DUE_CONTRIBUTION_2YEAR AND QRYA.DUE_PLAN >= QRYD.MIN_DUE_PLAN");
             // Only agents whose designation for this partner, channel and model is at level 1 are
             // kept.
             QPRO.Append(@" INNER JOIN (SELECT AADT.ORG_ID,AADT.AGENT_ID,AADT.DESIGNATION_ID FROM AM_AGENT_DESIGNATION_T AADT LEFT JOIN AM_DESIGNATION_T ADT ON AADT.ORG_ID=ADT.ORG_ID AND AADT.DESIGNATION_ID=ADT.DESIGNATION_ID WHERE ADT.DESIGNATION_LEVEL=1 AND AADT.ORG_ID=").Append(model.OrgId).Append(" AND AADT.PARTNER_ID=").Append(model.PartnerId).Append(" AND AADT.CHANNEL_ID=").Append(model.ChannelId).Append(" AND AADT.MODEL_ID=").Append(model.ModelId).Append(") QRYE");

@@ -345,13 +345,13 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         public DataTable GetSalaryValidationRecordForBI(CommonParamsDataModel model)
         {
             StringBuilder sqlQuery = new StringBuilder("SELECT AGENT_CODE,AGENT_NAME,DESIGNATION_NAME,DOJ,PLAN_COUNT,PAID_CONTRIBUTION,CONTRIBUTION_PERCENTAGE,NVL(Salary, 0) AS Salary,NVL(Mobile, 0) AS Mobile,NVL(Medical, 0) AS Medical,");
-            sqlQuery.Append(" NVL(Fuel, 0) AS Fuel,NVL(Salary, 0)+NVL(Mobile, 0)+NVL(Medical, 0)+NVL(Fuel, 0) AS TOTAL_SALARY  FROM (SELECT AGT.AGENT_CODE,AGT.AGENT_NAME,ADT.DESIGNATION_NAME,TO_DATE(AGT.DOJ, 'DD-MMM-YYYY') DOJ,ALDT.PLAN_COUNT,ALDT.PAID_CONTRIBUTION,");
+            sqlQuery.Append(" NVL(Fuel, 0) AS Fuel,NVL(Salary, 0)+NVL(Mobile, 0)+NVL(Medical, 0)+NVL(Fuel, 0) AS TOTAL_SALARY  FROM (SELECT AGT.AGENT_CODE,AGT.AGENT_NAME,ADT.DESIGNATION_NAME,TO_DATE(AGT.DOJ, 'DD-MON-YYYY') DOJ,ALDT.PLAN_COUNT,ALDT.PAID_CONTRIBUTION,");
             sqlQuery.Append(" ALDT.CONTRIBUTION_PERCENTAGE,ACTT.COMPENSATION_TYPE_NAME,NVL(ALDT.COMPENSATION_AMOUNT,0) COMPENSATION_AMOUNT FROM  AM_LV1_SLRY_DETAIL_T ALDT LEFT JOIN AM_AGENT_T AGT");
             sqlQuery.Append(" ON ALDT.ORG_ID = AGT.ORG_ID AND ALDT.AGENT_ID = AGT.AGENT_ID LEFT JOIN AM_AGENT_DESIGNATION_T AADT  ON AADT.ORG_ID = ALDT.ORG_ID ");
             sqlQuery.Append(" AND AADT.AGENT_ID = ALDT.AGENT_ID AND AADT.PARTNER_ID = ALDT.PARTNER_ID AND AADT.CHANNEL_ID = ALDT.CHANNEL_ID AND AADT.MODEL_ID = ALDT.MODEL_ID");
             sqlQuery.Append(" LEFT JOIN AM_DESIGNATION_T ADT ON AADT.ORG_ID = ADT.ORG_ID AND AADT.DESIGNATION_ID = ADT.DESIGNATION_ID LEFT JOIN AM_COMPENSATION_TYPE_T ACTT");
             sqlQuery.Append(" ON ALDT.ORG_ID = ACTT.ORG_ID AND ALDT.COMPENSATION_TYPE_ID = ACTT.COMPENSATION_TYPE_ID LEFT JOIN AM_LV1_SLRY_HEADER_T ASHT ON ALDT.ORG_ID = ASHT.ORG_ID AND ALDT.PROCESS_ID = ASHT.PROCESS_ID");
-            sqlQuery.Append(" WHERE ALDT.ORG_ID=").Append(model.OrgId).Append(" AND ALDT.PROCESS_ID=").Append("(SELECT MAX(PROCESS_ID) FROM AM_LV1_SLRY_DETAIL_T WHERE CHANNEL_ID=").Append(model.ChannelId).Append(" AND MODEL_ID=").Append(model.ModelId).Append(")").Append(") PIVOT (SUM(COMPENSATION_AMOUNT) FOR COMPENSATION_TYPE_NAME IN ('Mobile' AS Mobile, 'Medical' AS Medical, 'Fuel' AS Fuel,'Salary' AS Salary))");
+            sqlQuery.Append(" WHERE ALDT.ORG_ID=").Append(model.OrgId).Append(" AND ALDT.PROCESS_ID=").Append("(SELECT MAX(PROCESS_ID) FROM AM_LV1_SLRY_DETAIL_T WHERE ORG_ID=").Append(model.OrgId).Append(" AND CHANNEL_ID=").Append(model.ChannelId).Append(" AND MODEL_ID=").Append(model.ModelId).Append(")").Append(") PIVOT (SUM(COMPENSATION_AMOUNT) FOR COMPENSATION_TYPE_NAME IN ('Mobile' AS Mobile, 'Medical' AS Medical, 'Fuel' AS Fuel,'Salary' AS Salary))");
             DataTable dt = DB.ExecuteQuery(sqlQuery.ToString());
             return dt;
         }

@@ -31,13 +31,20 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 if (AgentTargetsData.Rows.Count > 0)
                 {
                     strBuilder.Append($"UPDATE AM_L1_AGT_PERS_PROMOTION_T SET YEAR_NUMBER=");
-                    strBuilder.Append($"{model.YEAR_NUMBER}");
-                    strBuilder.Append($",PERSISTENCY={model.PERSISTANCY_PERCENTAGE}");
-                    strBuilder.Append($",DURATIONS='{model.DURATIONS}'");
-                    strBuilder.Append($",LAST_UPDATED_BY='{UserGlobals.GetUserName()}',LAST_UPDATE_DATE=");
+                    strBuilder.Append($":YEAR_NUMBER");
+                    strBuilder.Append($",PERSISTENCY=:PERSISTENCY");
+                    strBuilder.Append($",DURATIONS=:DURATIONS");
+                    strBuilder.Append($",LAST_UPDATED_BY=:LAST_UPDATED_BY,LAST_UPDATE_DATE=");
                     strBuilder.Append($"{MilaRo.GetSysdateSyntax()} ");
                     strBuilder.Append($"{model.GetWhereAgentL1TargetsModel()}AND RECORD_ID={model.RECORD_ID}");
-                    DB.ExecuteDML(strBuilder.ToString(), command);
+                    OracleParameter[] updateParameters =
+                    {
+                        new OracleParameter("YEAR_NUMBER", model.YEAR_NUMBER),
+                        new OracleParameter("PERSISTENCY", model.PERSISTANCY_PERCENTAGE),
+                        new OracleParameter("DURATIONS", model.DURATIONS),
+                        new OracleParameter("LAST_UPDATED_BY", UserGlobals.GetUserName())
+                    };
+                    ExecuteDML(strBuilder.ToString(), updateParameters, command);
                     Message = "Record Has Been Updated";
                 }
                 else
@@ -46,9 +53,23 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                     string maxQuery = $"SELECT {MilaRo.NVL}(max(RECORD_ID),0)+1 FROM AM_L1_AGT_PERS_PROMOTION_T WHERE ORG_ID ={model.ORG_ID}";
                     MaxResScale = Convert.ToInt32(DB.ExecuteQuery(maxQuery, command).Rows[0][0].ToString());
                     strBuilder.Append($@"INSERT INTO AM_L1_AGT_PERS_PROMOTION_T (ORG_ID,CHANNEL_ID,MODEL_ID,POLICY_ID,RECORD_ID,DESIGNATION_FROM,DESIGNATION_TO,DURATIONS,YEAR_NUMBER,PERSISTENCY ,CREATED_BY,CREATION_DATE)" +
-                      $" VALUES ({model.ORG_ID},{model.CHANNEL_ID},{model.MODEL_ID},{model.POLICY_ID},{MaxResScale},{model.DESIGNATION_FROM},'{model.DESIGNATION_TO}','{model.DURATIONS}',");
-                    strBuilder.Append($"{model.YEAR_NUMBER},{model.PERSISTANCY_PERCENTAGE},'{UserGlobals.GetUserName()}',{MilaRo.GetSysdateSyntax()})");
-                    DB.ExecuteDML(strBuilder.ToString(), command);
+                      $" VALUES (:ORG_ID,:CHANNEL_ID,:MODEL_ID,:POLICY_ID,:RECORD_ID,:DESIGNATION_FROM,:DESIGNATION_TO,:DURATIONS,");
+                    strBuilder.Append($":YEAR_NUMBER,:PERSISTENCY,:CREATED_BY,{MilaRo.GetSysdateSyntax()})");
+                    OracleParameter[] insertParameters =
+                    {
+                        new OracleParameter("ORG_ID", model.ORG_ID),
+                        new OracleParameter("CHANNEL_ID", model.CHANNEL_ID),
+                        new OracleParameter("MODEL_ID", model.MODEL_ID),
+                        new OracleParameter("POLICY_ID", model.POLICY_ID),
+                        new OracleParameter("RECORD_ID", MaxResScale),
+                        new OracleParameter("DESIGNATION_FROM", model.DESIGNATION_FROM),
+                        new OracleParameter("DESIGNATION_TO", model.DESIGNATION_TO),
+                        new OracleParameter("DURATIONS", model.DURATIONS),
+                        new OracleParameter("YEAR_NUMBER", model.YEAR_NUMBER),
+                        new OracleParameter("PERSISTENCY", model.PERSISTANCY_PERCENTAGE),
+                        new OracleParameter("CREATED_BY", UserGlobals.GetUserName())
+                    };
+                    ExecuteDML(strBuilder.ToString(), insertParameters, command);
                     Message = "Record Has Been Saved";
                 }
             };

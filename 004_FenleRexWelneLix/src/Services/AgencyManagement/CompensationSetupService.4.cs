@@ -224,7 +224,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             }
             catch
             {
-                return false;
+                throw;
             }
         }
 
@@ -246,7 +246,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             }
             catch
             {
-                return false;
+                throw;
             }
         }
 

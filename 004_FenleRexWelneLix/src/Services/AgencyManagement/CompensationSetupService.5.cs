@@ -391,7 +391,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             }
         }
         /// <summary>
-        /// Deletes every detail row under the header, matched by RECORD_ID, whatever the
+        /// Deletes every detail row under the header, matched by HD_RECORD_ID, whatever the
         /// compensation type. Exceptions are swallowed and returned as false.
         /// </summary>
         public bool DeleteAgtL2SalaryValidationAllDetail(AgentCompensationModel model, OracleCommand command)
@@ -409,7 +409,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
 
                 whereConditionParams.Add(new OracleParameter("POLICY_ID", model.POLICY_ID));
 
-                whereConditionParams.Add(new OracleParameter("RECORD_ID", model.RECORD_ID));
+                whereConditionParams.Add(new OracleParameter("HD_RECORD_ID", model.RECORD_ID));
 
 
                 DB.DeleteRecord("AM_MGR_SALARY_DTL_T", whereConditionParams.ToArray(), command);

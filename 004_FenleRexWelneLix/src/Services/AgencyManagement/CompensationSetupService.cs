@@ -264,7 +264,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                     if (dtRecord.Rows.Count > 0)
                     {
                         // The duplicate case only sets the message. The average-contribution step
-                        // below still runs for it.
+                        // below is skipped for it.
                         Message = " Designation Level Already Exists";
                     }
                     else
@@ -289,7 +289,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 }
 
                 //To Insert in Agent Average Contribution if Target type is Average
-                if (model.CONTRIBUTION_TARGET_TYPE == ProjectGlobalValues.CONTRIBUTION_TARGET_TYPE_AVERAGE)
+                if (model.CONTRIBUTION_TARGET_TYPE == ProjectGlobalValues.CONTRIBUTION_TARGET_TYPE_AVERAGE && model.RECORD_ID > 0)
                 {
                     InsertInAgentAverageContribution(model, command);
                 }

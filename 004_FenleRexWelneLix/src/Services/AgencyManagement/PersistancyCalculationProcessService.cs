@@ -203,6 +203,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 if (!CheckSameRecordExit(model, command))
                 {
                     Message = "Same Parameter Record Already Exits";
+                    return;
                 }
                 string SqlQuery;
                 // The new id is the org's highest PROCESS_ID plus 1, starting at 1 when the org
@@ -352,9 +353,9 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             DradaVio _DradaVio = new DradaVio();
             DradaVio.TransactionBody _TransactionBody = delegate (OracleCommand command)
             {
-                StringBuilder SqlQ = new StringBuilder("SELECT ORG_ID,PROCESS_ID,TO_CHAR(PROCESS_DATE_FROM,'dd-MMM-yyyy') AS PROCESS_DATE_FROM,TO_CHAR(PROCESS_DATE_TO,'dd-MMM-yyyy') AS PROCESS_DATE_TO,PARTNER_ID,CHANNEL_ID,MODEL_ID,LEVEL_ID");
+                StringBuilder SqlQ = new StringBuilder("SELECT ORG_ID,PROCESS_ID,TO_CHAR(PROCESS_DATE_FROM,'dd-MON-yyyy') AS PROCESS_DATE_FROM,TO_CHAR(PROCESS_DATE_TO,'dd-MON-yyyy') AS PROCESS_DATE_TO,PARTNER_ID,CHANNEL_ID,MODEL_ID,LEVEL_ID");
 
-                SqlQ.Append(" ,AGENT_ID,MASTER_REF_NO,CREATED_BY,CREATION_DATE,LAST_UPDATED_BY,LAST_UPDATE_DATE ");
+                SqlQ.Append(" ,AGENT_ID,MASTER_REF_NO,CREATED_BY,CREATION_DATE,LAST_UPDATED_BY,LAST_UPDATE_DATE FROM IL_PRODUCTION_COMM_PROCESS_T ");
 
                 SqlQ.Append(" WHERE PROCESS_ID=").Append(model.ProcessTypeId).Append(" AND ORG_ID=").Append(model.OrgId);
                 _responseDataTable = DB.ExecuteQuery(SqlQ.ToString(), command);

@@ -12,6 +12,14 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
     public class ProductionCommisionProcessService
     {
         DBService DBServiceObject = new DBService();
+        private static string Escape(object value)
+        {
+            return Convert.ToString(value).Replace("'", "''");
+        }
+        private static string QuoteList(System.Collections.IEnumerable values)
+        {
+            return string.Join(",", values.Cast<object>().Select(v => "'" + Escape(v) + "'"));
+        }
         public DataTable GetDefferedProposal(CommonParamsDataModel model)
         {
             StringBuilder sbQuery = new StringBuilder("SELECT IDHT.MASTER_REF_NO,IDACT.BRANCH_ID,IDACT.MAIN_PRODUCT_CODE,IDACT.SUB_PRODUCT_CODE,IDACT.TAKAFUL_TYPE,IDACT.DOCUMENT_TYPE,IDACT.DOCUMENT_NO,IDACT.RECORD_TYPE,IDACT.DOCUMENT_YEAR,");
@@ -33,34 +41,34 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             sbQuery.Append("AND IDACT.DESIGNATION_LEVEL = ").Append(model.DesignationLevel).Append(" ");
             if (model.ProductionType == "R")
             { 
-                sbQuery.Append("AND IDACT.SUB_PRODUCT_CODE IN (").Append(model.SelectedProducts.Length == 1 ? model.SelectedProducts[0] : string.Join(",", model.SelectedProducts)).Append(")");
+                sbQuery.Append("AND IDACT.SUB_PRODUCT_CODE IN (").Append(QuoteList(model.SelectedProducts)).Append(")");
             }
             else if (model.ProductionType == "C")
-                sbQuery.Append("AND IDHT.CHANNEL_ID IN (").Append(model.SelectedChannels.Length == 1 ? model.SelectedChannels[0] : string.Join(",", model.SelectedChannels)).Append(")");
+                sbQuery.Append("AND IDHT.CHANNEL_ID IN (").Append(QuoteList(model.SelectedChannels)).Append(")");
             else if (model.ProductionType == "M")
-                sbQuery.Append("AND IDHT.MODEL_ID IN (").Append(model.SelectedModels.Length == 1 ? model.SelectedModels[0] : string.Join(",", model.SelectedModels)).Append(")");
+                sbQuery.Append("AND IDHT.MODEL_ID IN (").Append(QuoteList(model.SelectedModels)).Append(")");
             else if (model.ProductionType == "P")
             {
-                sbQuery.Append("AND IDHT.PARTNER_ID IN (").Append(model.ProductionPartner.Length == 1 ? model.ProductionPartner[0] : string.Join(",", model.ProductionPartner)).Append(")");
+                sbQuery.Append("AND IDHT.PARTNER_ID IN (").Append(QuoteList(model.ProductionPartner)).Append(")");
             }
             else if (model.ProductionType == "PC")
             {
-                sbQuery.Append("AND IDHT.PARTNER_ID IN (").Append(model.ProductionPartner.Length == 1 ? model.ProductionPartner[0] : string.Join(",", model.ProductionPartner)).Append(")");
-                sbQuery.Append("AND IDHT.CHANNEL_ID IN (").Append(model.SelectedChannels.Length == 1 ? model.SelectedChannels[0] : string.Join(",", model.SelectedChannels)).Append(")");
+                sbQuery.Append("AND IDHT.PARTNER_ID IN (").Append(QuoteList(model.ProductionPartner)).Append(")");
+                sbQuery.Append("AND IDHT.CHANNEL_ID IN (").Append(QuoteList(model.SelectedChannels)).Append(")");
             }
             else if (model.ProductionType == "CM")
             {
-                sbQuery.Append("AND IDHT.CHANNEL_ID IN (").Append(model.SelectedChannels.Length == 1 ? model.SelectedChannels[0] : string.Join(",", model.SelectedChannels)).Append(")");
-                sbQuery.Append("AND IDHT.MODEL_ID IN (").Append(model.SelectedModels.Length == 1 ? model.SelectedModels[0] : string.Join(",", model.SelectedModels)).Append(")");
+                sbQuery.Append("AND IDHT.CHANNEL_ID IN (").Append(QuoteList(model.SelectedChannels)).Append(")");
+                sbQuery.Append("AND IDHT.MODEL_ID IN (").Append(QuoteList(model.SelectedModels)).Append(")");
             }
             sbQuery.Append("AND IDACT.REVERSAL_TAG IS NULL ");
             sbQuery.Append("AND IDACT.SUB_SERIAL_NO_REV IS NULL ");
             sbQuery.Append("AND IDHT.ENDORSEMENT_NO = 0 ");
-            sbQuery.Append("AND IDACT.TRANSACTION_DATE BETWEEN TO_DATE('").Append(model.DateFrom).Append("', 'dd-MM-yyyy') ");
-            sbQuery.Append("AND TO_DATE('").Append(model.DateTo).Append("', 'dd-MM-yyyy') ");
+            sbQuery.Append("AND IDACT.TRANSACTION_DATE BETWEEN TO_DATE('").Append(Escape(model.DateFrom)).Append("', 'dd-MM-yyyy') ");
+            sbQuery.Append("AND TO_DATE('").Append(Escape(model.DateTo)).Append("', 'dd-MM-yyyy') ");
             if (!string.IsNullOrEmpty(model.AgentId))
             {
-                sbQuery.Append(" AND IDACT.AGENT_ID=" + model.AgentId);
+                sbQuery.Append(" AND IDACT.AGENT_ID='" + Escape(model.AgentId) + "'");
             }
             sbQuery.Append(" ORDER BY IDHT.MASTER_REF_NO,IDACT.ALLOCATION_ID,IDACT.SUB_SERIAL_NO");
             DataTable resultDataTable = DB.ExecuteQuery(sbQuery.ToString());
@@ -89,25 +97,25 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 StringBuilder sbQuery = new StringBuilder("INSERT INTO IL_PRODUCTION_COMM_PROCESS_T (ORG_ID, PROCESS_ID, PROCESS_DATE_FROM, PROCESS_DATE_TO, PARTNER_ID, CHANNEL_ID, MODEL_ID, LEVEL_ID, AGENT_ID, PERSISTENCY_TYPE, MASTER_REF_NO,PRODUCTION_TYPE,PRODUCTION_PARTNER,CREATED_BY, CREATION_DATE, LAST_UPDATED_BY, LAST_UPDATE_DATE,SUB_PRODUCT_CODE,MULTI_CHANNELS,MULTI_MODELS,MULTI_SUB_PRODUCT,LOCK_FLAG, POST_FLAG) VALUES (");
                 sbQuery.Append(model.OrgId).Append(", ");
                 sbQuery.Append(MaxProcessId).Append(", ");
-                sbQuery.Append("TO_DATE('").Append(model.DateFrom).Append("', 'dd-MM-yyyy'), ");
-                sbQuery.Append("TO_DATE('").Append(model.DateTo).Append("', 'dd-MM-yyyy'), ");
+                sbQuery.Append("TO_DATE('").Append(Escape(model.DateFrom)).Append("', 'dd-MM-yyyy'), ");
+                sbQuery.Append("TO_DATE('").Append(Escape(model.DateTo)).Append("', 'dd-MM-yyyy'), ");
                 sbQuery.Append(0).Append(", ");
                 sbQuery.Append(0).Append(", "); 
                 sbQuery.Append(0).Append(", ");
                 sbQuery.Append(model.DesignationLevel).Append(", '");
-                sbQuery.Append(model.AgentId).Append("', '");
+                sbQuery.Append(Escape(model.AgentId)).Append("', '");
                 sbQuery.Append(model.PersistencyType).Append("', '");
-                sbQuery.Append(model.MasterRefNo).Append("', '");
+                sbQuery.Append(Escape(model.MasterRefNo)).Append("', '");
                 sbQuery.Append(model.ProductionType).Append("', '");
-                sbQuery.Append(model.ProductionPartner.Length == 1 ? model.ProductionPartner[0] : string.Join(",", model.ProductionPartner)).Append("', '");
+                sbQuery.Append(Escape(model.ProductionPartner.Length == 1 ? model.ProductionPartner[0] : string.Join(",", model.ProductionPartner))).Append("', '");
                 sbQuery.Append(UserGlobals.GetUserName()).Append("', ");
                 sbQuery.Append(MilaRo.GetSysdateSyntax()).Append(", '");
                 sbQuery.Append(UserGlobals.GetUserName()).Append("', ");
                 sbQuery.Append(MilaRo.GetSysdateSyntax()).Append(", ");
                 sbQuery.Append(0).Append(", '");
-                sbQuery.Append(model.SelectedChannels.Length == 1 ? model.SelectedChannels[0] : string.Join(",", model.SelectedChannels)).Append("', '");
-                sbQuery.Append(model.SelectedModels.Length == 1 ? model.SelectedModels[0] : string.Join(",", model.SelectedModels)).Append("', '");
-                sbQuery.Append(model.SelectedProducts.Length == 1 ? model.SelectedProducts[0] : string.Join(",", model.SelectedProducts)).Append("'");
+                sbQuery.Append(Escape(model.SelectedChannels.Length == 1 ? model.SelectedChannels[0] : string.Join(",", model.SelectedChannels))).Append("', '");
+                sbQuery.Append(Escape(model.SelectedModels.Length == 1 ? model.SelectedModels[0] : string.Join(",", model.SelectedModels))).Append("', '");
+                sbQuery.Append(Escape(model.SelectedProducts.Length == 1 ? model.SelectedProducts[0] : string.Join(",", model.SelectedProducts))).Append("'");
                 sbQuery.Append(", 'N', 'N')");
                 DB.ExecuteDML(sbQuery.ToString(), command);
             };
@@ -266,24 +274,24 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             DradaVio.TransactionBody body = delegate (Oracle.ManagedDataAccess.Client.OracleCommand command)
             {
                 StringBuilder sbQuery = new StringBuilder("UPDATE IL_PRODUCTION_COMM_PROCESS_T SET ");
-                sbQuery.Append("PROCESS_DATE_FROM = TO_DATE('").Append(model.DateFrom).Append("', 'dd-MM-yyyy'), ");
-                sbQuery.Append("PROCESS_DATE_TO = TO_DATE('").Append(model.DateTo).Append("', 'dd-MM-yyyy'), ");
-                sbQuery.Append("MULTI_CHANNELS = '").Append(model.SelectedChannels.Length == 1 ? model.SelectedChannels[0] : string.Join(",", model.SelectedChannels)).Append("', ");
-                sbQuery.Append("MULTI_MODELS ='").Append(model.SelectedModels.Length == 1 ? model.SelectedModels[0] : string.Join(",", model.SelectedModels)).Append("', ");
+                sbQuery.Append("PROCESS_DATE_FROM = TO_DATE('").Append(Escape(model.DateFrom)).Append("', 'dd-MM-yyyy'), ");
+                sbQuery.Append("PROCESS_DATE_TO = TO_DATE('").Append(Escape(model.DateTo)).Append("', 'dd-MM-yyyy'), ");
+                sbQuery.Append("MULTI_CHANNELS = '").Append(Escape(model.SelectedChannels.Length == 1 ? model.SelectedChannels[0] : string.Join(",", model.SelectedChannels))).Append("', ");
+                sbQuery.Append("MULTI_MODELS ='").Append(Escape(model.SelectedModels.Length == 1 ? model.SelectedModels[0] : string.Join(",", model.SelectedModels))).Append("', ");
                 sbQuery.Append("LEVEL_ID = ").Append(model.DesignationLevel).Append(", ");
                 sbQuery.Append("PERSISTENCY_TYPE = '").Append(model.PersistencyType).Append("', ");
                 sbQuery.Append("PRODUCTION_TYPE = '").Append(model.ProductionType).Append("', ");
-                sbQuery.Append("PRODUCTION_PARTNER = '").Append(model.ProductionPartner.Length == 1 ? model.ProductionPartner[0] : string.Join(",", model.ProductionPartner)).Append("', ");
+                sbQuery.Append("PRODUCTION_PARTNER = '").Append(Escape(model.ProductionPartner.Length == 1 ? model.ProductionPartner[0] : string.Join(",", model.ProductionPartner))).Append("', ");
                 sbQuery.Append("LAST_UPDATED_BY = '").Append(UserGlobals.GetUserName()).Append("', ");
                 sbQuery.Append("LAST_UPDATE_DATE = ").Append(MilaRo.GetSysdateSyntax()).Append(", ");
-                sbQuery.Append("MULTI_SUB_PRODUCT= '").Append(model.SelectedProducts.Length == 1 ? model.SelectedProducts[0] : string.Join(",", model.SelectedProducts)).Append("'");
+                sbQuery.Append("MULTI_SUB_PRODUCT= '").Append(Escape(model.SelectedProducts.Length == 1 ? model.SelectedProducts[0] : string.Join(",", model.SelectedProducts))).Append("'");
                 if(!string.IsNullOrEmpty(model.AgentId))
                 {
-                    sbQuery.Append(", AGENT_ID = '").Append(model.AgentId).Append("'");
+                    sbQuery.Append(", AGENT_ID = '").Append(Escape(model.AgentId)).Append("'");
                 }
                 if(!string.IsNullOrEmpty(model.MasterRefNo))
                 {
-                    sbQuery.Append(", MASTER_REF_NO = '").Append(model.MasterRefNo).Append("'");
+                    sbQuery.Append(", MASTER_REF_NO = '").Append(Escape(model.MasterRefNo)).Append("'");
                 }
                 sbQuery.Append(" WHERE PROCESS_ID = ").Append(model.ProcessTypeId).Append(" ");
                 sbQuery.Append("AND ORG_ID = ").Append(model.OrgId);
@@ -299,7 +307,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             DradaVio transactionHandlerObject = new DradaVio();
             DradaVio.TransactionBody body = delegate (Oracle.ManagedDataAccess.Client.OracleCommand command)
             {
-                StringBuilder sbQuery = new StringBuilder("SELECT ORG_ID,PROCESS_ID,TO_CHAR(PROCESS_DATE_FROM,'dd-MMM-yyyy') AS PROCESS_DATE_FROM,TO_CHAR(PROCESS_DATE_TO,'dd-MMM-yyyy') AS PROCESS_DATE_TO,PARTNER_ID,CHANNEL_ID,MODEL_ID,LEVEL_ID");
+                StringBuilder sbQuery = new StringBuilder("SELECT ORG_ID,PROCESS_ID,TO_CHAR(PROCESS_DATE_FROM,'dd-MON-yyyy') AS PROCESS_DATE_FROM,TO_CHAR(PROCESS_DATE_TO,'dd-MON-yyyy') AS PROCESS_DATE_TO,PARTNER_ID,CHANNEL_ID,MODEL_ID,LEVEL_ID");
                 sbQuery.Append(" ,AGENT_ID,MASTER_REF_NO,PERSISTENCY_TYPE,CREATED_BY,CREATION_DATE,LAST_UPDATED_BY,LAST_UPDATE_DATE FROM IL_PRODUCTION_COMM_PROCESS_T ");
                 sbQuery.Append(" WHERE PROCESS_ID=").Append(model.ProcessTypeId).Append(" AND ORG_ID=").Append(model.OrgId);
                 _responseDataTable = DB.ExecuteQuery(sbQuery.ToString(), command);
@@ -322,7 +330,10 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         }
         public DataTable CheckFlag(CommonParamsDataModel model)
         {
-            StringBuilder Query = new StringBuilder("Select " + model.RecordType + " FROM IL_PRODUCTION_COMM_PROCESS_T WHERE ORG_ID=" + model.OrgId.ToString() + " AND PROCESS_ID=" + model.PROCESS_ID.ToString());
+            string recordType = Convert.ToString(model.RecordType);
+            if (string.IsNullOrEmpty(recordType) || !recordType.All(c => char.IsLetterOrDigit(c) || c == '_' || c == ','))
+                throw new ArgumentException("Invalid record type.");
+            StringBuilder Query = new StringBuilder("Select " + recordType + " FROM IL_PRODUCTION_COMM_PROCESS_T WHERE ORG_ID=" + model.OrgId.ToString() + " AND PROCESS_ID=" + model.PROCESS_ID.ToString());
             return DB.ExecuteQuery(Query.ToString());
         }
         public DataTable PreloadMasterValues(CommonParamsDataModel model)

@@ -214,6 +214,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 if (CheckSameRecordExit(model, command) == false)
                 {
                     Message = "Same Parameter Record Already Exits";
+                    throw new JaldaTec(Message);
                 }
 
                 // Validation runs inside the transaction body, so a failed check throws before

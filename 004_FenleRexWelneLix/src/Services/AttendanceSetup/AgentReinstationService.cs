@@ -84,7 +84,7 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
 
                 DB.UpdateRecord("AM_AGENT_REINSTATE_HEADER_T", dataSet.ToArray(), conditionSet.ToArray(), command);
 
-                if (model.RecordType == "POST_FLAG")
+                if (model.RecordType == "POST_FLAG" && model.DocType != "N")
                 {
                     // Posting and channel reactivation run on the same command inside one
                     // transaction, so if any channel row fails to update the POST_FLAG change is

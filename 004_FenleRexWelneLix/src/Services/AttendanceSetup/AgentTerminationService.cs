@@ -562,7 +562,14 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
                         UpdateAgentHierarchy(org_id, doc_ref_no, doc_type, serviceProposal, command);
                 }
             }
-            AgentLevelChange(paramsDataModel, command);
+            foreach (DataRow row in GetTerminatedChannelModelByAgent(paramsDataModel, command).Rows)
+            {
+                paramsDataModel.PartnerId = Convert.ToInt32(row["PARTNER_ID"].ToString());
+                paramsDataModel.ChannelId = Convert.ToInt32(row["CHANNEL_ID"].ToString());
+                paramsDataModel.ModelId = Convert.ToInt32(row["MODEL_ID"].ToString());
+                paramsDataModel.AgentId = row["AGENT_ID"].ToString();
+                AgentLevelChange(paramsDataModel, command);
+            }
 
             return true;
 
@@ -656,7 +663,7 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
             {
                 foreach (DataRow dr in dt.Rows)
                 {
-                    StringBuilder sql = new StringBuilder("SELECT IDH.DOC_REFERENCE_NO FROM IL_DOC_HEADER_T IDH INNER JOIN AM_TERMINATION_CHANNEL_MODEL_T ATC ON IDH.AGENT_ID=ATC.AGENT_ID AND IDH.ORG_ID=ATC.ORG_ID");
+                    StringBuilder sql = new StringBuilder("SELECT IDH.DOC_REFERENCE_NO FROM IL_DOC_HEADER_T IDH INNER JOIN AM_TERMINATION_CHANNEL_MODEL_T ATC ON IDH.AGENT_ID=ATC.AGENT_ID AND IDH.ORG_ID=ATC.ORG_ID AND ATC.TERMINATED_ID=" + model.TerminationId);
                     sql.Append(" AND IDH.PARTNER_ID=" + dr["PARTNER_ID"] + " AND IDH.MODEL_ID=" + dr["MODEL_ID"] + " AND IDH.CHANNEL_ID=" + dr["CHANNEL_ID"] + " WHERE IDH.RECORD_TYPE='O' AND");
                     sql.Append(" IDH.DOCUMENT_TYPE IN ('P','Q') AND IDH.SUBMIT_TAG='Y' AND IDH.UNDWT_STATUS NOT IN (4,5,10,7,6) AND IDH.ORG_ID=" + model.OrgId + " AND (IDH.ORG_ID,IDH.MASTER_REF_NO,IDH.DOCUMENT_TYPE) NOT IN (SELECT ORG_ID,MASTER_REF_NO");
                     sql.Append(" ,DOC_TYPE FROM AM_TERMINATION_DOC_DETAIL_T WHERE TERMINATION_ID=" + model.TerminationId + " AND ORG_ID=" + model.OrgId + ")");
@@ -760,7 +767,7 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
             {
                 String desigLevel = OldDataSet.Rows[0][1].ToString();
                 string OldSupervisorId = OldDataSet.Rows[0][0].ToString();
-                if (desigLevel != "1" || desigLevel != "0")
+                if (desigLevel != "1" && desigLevel != "0")
                 {
                     StringBuilder strsql = new StringBuilder("SELECT SUPERVISOR_ID FROM AM_AGENT_DESIGNATION_T WHERE ORG_ID=" + model.OrgId.ToString() + " AND PARTNER_ID=" + model.PartnerId.ToString());
                     strsql.Append(" AND CHANNEL_ID=" + model.ChannelId.ToString() + " AND MODEL_ID=" + model.ModelId.ToString() + " AND AGENT_ID= :AGENT_ID");

@@ -165,7 +165,7 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
                     Message = "Posted";
                     break;
                 default:
-                    break;
+                    throw new ArgumentException("Invalid record type.", nameof(model));
             }
             DradaVio TransactionHandlerObject = new DradaVio();
             DradaVio.TransactionBody Transaction = delegate (OracleCommand command)

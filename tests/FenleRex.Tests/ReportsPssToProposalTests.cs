@@ -180,7 +180,7 @@ namespace FenleRex.Tests
             for (int i = 1; i <= 2; i++)
                 Db.Execute("insert into TK_CLAIM_SETTLEMENT_T (ORG_ID, BRANCH_ID, APPLICATION_ID, SUB_PRODUCT_CODE, CLAIM_NO, CLAIM_YEAR, BENEFIT_CODE, SETTLEMENT_ID, " +
                     "SETTLEMENT_AMOUNT, SETTLEMENT_DATE, POST_TAG, POST_DATE) values (1, 1, '11', 1, :T, '2024', 16, :ID, 1000, trunc(sysdate) - " + (20 - i) + ", 'P', " +
-                    "trunc(sysdate) - " + (20 - i) + ")", P("T", tag), P("ID", (long)code * 10 + i));
+                    "trunc(sysdate) - " + (20 - i) + ")", P("T", tag), P("ID", i));
         }
 
         [Fact]

@@ -234,7 +234,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             sb.Append(" INNER JOIN IL_DOC_INSTALLMENTS_ALLOC_T ALLOC  ON (").Append(DocHeaderUtilityILAS.GetRelationWhere("HEAD", "ALLOC").Replace("where", "")).Append(")  ");
             sb.Append(" INNER JOIN GLAS_SUB_PROD_P_MODE_LOAD_T PMODE ON HEAD.ORG_ID = PMODE.ORG_ID AND HEAD.SUB_PRODUCT_CODE = PMODE.SUB_PRODUCT_CODE AND HEAD.PAYMENT_MODE = PMODE.PAYMENT_MODE ");
             sb.Append(" INNER JOIN IL_DOC_STATUS_SETUP_T c ON (HEAD.ORG_ID = c.ORG_ID AND HEAD.UNDWT_STATUS = c.STATUS_CODE AND c.IS_INFORCE_STATUS = 'Y') ");
-            sb.Append(" LEFT OUTER JOIN IL_DECISION_SETUP_T d ON (HEAD.ORG_ID = c.ORG_ID AND HEAD.UNDWT_DECISION = d.DECISION_CODE) ");
+            sb.Append(" LEFT OUTER JOIN IL_DECISION_SETUP_T d ON (HEAD.ORG_ID = d.ORG_ID AND HEAD.UNDWT_DECISION = d.DECISION_CODE) ");
             sb.Append(" LEFT OUTER JOIN IL_DOC_CONTACT_T CNTCT ON  (").Append(DocHeaderUtilityILAS.GetRelationWhereWithoutIssueCountAndEndorsementNo("HEAD", "CNTCT").Replace("where", "")).Append(" AND CNTCT.ENTRY_TYPE = CASE WHEN NVL(HEAD.PAYER_SAME_TAG, 'Y') = 'Y' THEN 'CL' ELSE 'PY' END and CNTCT.ENDORSEMENT_NO = (select max(ENDORSEMENT_NO) from IL_DOC_HEADER_T h_CNIC where ").Append(DocHeaderUtilityILAS.GetRelationWhereWithoutIssueCountAndEndorsementNo("CNTCT", "h_CNIC")).Append(")) ");
             sb.Append("WHERE NVL (ALLOC.POSTING_TAG,'N') = 'N' AND NVL (ALLOC.WAIVED_TAG,'N') = 'N' AND HEAD.ENDORSEMENT_NO = 0 ");
             if (!String.IsNullOrEmpty(model.CommunicationChannel) && model.CommunicationChannel != "0")

@@ -83,8 +83,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             strQuery.Append(" FROM IL_DOC_HEADER_T HEAD ");
             strQuery.Append("INNER JOIN IL_DOC_CLIENT_PERS_INFO_T CLIENT ON (" + DocHeaderUtilityILAS.GetRelationWhere("HEAD", "CLIENT") + " AND HEAD.CLIENT_CODE = CLIENT.CLIENT_CODE) ");
             strQuery.Append("INNER JOIN IL_DOC_STATUS_SETUP_T c ON (HEAD.ORG_ID = c.ORG_ID AND HEAD.UNDWT_STATUS = c.STATUS_CODE AND c.IS_INFORCE_STATUS = 'Y') ");
-            // The join compares HEAD.ORG_ID with c.ORG_ID, so d is matched on DECISION_CODE alone.
-            strQuery.Append("LEFT OUTER JOIN IL_DECISION_SETUP_T d ON (HEAD.ORG_ID = c.ORG_ID AND HEAD.UNDWT_DECISION = d.DECISION_CODE) ");
+            // d is matched on the header's own ORG_ID and DECISION_CODE.
+            strQuery.Append("LEFT OUTER JOIN IL_DECISION_SETUP_T d ON (HEAD.ORG_ID = d.ORG_ID AND HEAD.UNDWT_DECISION = d.DECISION_CODE) ");
             // The contact row is the client's when the payer is the same person (a null tag counts
             // as 'Y'), otherwise it is the payer's.
             strQuery.Append("LEFT OUTER JOIN IL_DOC_CONTACT_T CNTCT ON  (" + DocHeaderUtilityILAS.GetRelationWhere("HEAD", "CNTCT") + " AND CNTCT.ENTRY_TYPE = CASE WHEN " + MilaRo.NVL + "(HEAD.PAYER_SAME_TAG, 'Y') = 'Y' THEN 'CL' ELSE 'PY' END) ");

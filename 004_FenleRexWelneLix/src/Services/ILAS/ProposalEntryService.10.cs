@@ -67,7 +67,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             string _appId = BriroTo.GetReserveWord("ILAS_APP_ID");
             StringBuilder _SbFrom = new StringBuilder("IL_DOC_HEADER_T a  ");
             _SbFrom.Append(" left outer join IL_DOC_STATUS_SETUP_T c on (a.ORG_ID = c.ORG_ID and a.UNDWT_STATUS = c.STATUS_CODE) ");
-            _SbFrom.Append(" left outer join IL_DECISION_SETUP_T d on (a.ORG_ID = c.ORG_ID and a.UNDWT_DECISION = d.DECISION_CODE) ");
+            _SbFrom.Append(" left outer join IL_DECISION_SETUP_T d on (a.ORG_ID = d.ORG_ID and a.UNDWT_DECISION = d.DECISION_CODE) ");
             _SbFrom.Append(" left outer join GLAS_CLIENT_SETUP_T f on (a.ORG_ID = f.ORG_ID and a.CLIENT_CODE = f.CLIENT_CODE) ");
             _SbFrom.Append(" left outer join GLAS_ALTERATION_TYPE_SETUP_T T on (T.ORG_ID=a.ORG_ID AND t.application_id = a.application_id and t.ALTERATION_TYPE=a.ALTERATION_TYPE) ");
             _SbFrom.Append(" , GLAS_SUB_PRODUCT_SETUP_T b");
@@ -197,7 +197,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             StringBuilder _SbFrom = new StringBuilder("IL_DOC_HEADER_T a  ");
             _SbFrom.Append(" LEFT OUTER JOIN AM_PARTNER_BRANCHES_T PB ON (a.ORG_ID = PB.ORG_ID AND a.PARTNER_ID = PB.PARTNER_ID AND a.PARTNER_BRANCH_ID = PB.PARTNER_BRANCH_ID) ");
             _SbFrom.Append(" left outer join IL_DOC_STATUS_SETUP_T c on (a.ORG_ID = c.ORG_ID and a.UNDWT_STATUS = c.STATUS_CODE) ");
-            _SbFrom.Append(" left outer join IL_DECISION_SETUP_T d on (a.ORG_ID = c.ORG_ID and a.UNDWT_DECISION = d.DECISION_CODE) ");
+            _SbFrom.Append(" left outer join IL_DECISION_SETUP_T d on (a.ORG_ID = d.ORG_ID and a.UNDWT_DECISION = d.DECISION_CODE) ");
             _SbFrom.Append(" left outer join GLAS_CLIENT_SETUP_T f on (a.ORG_ID = f.ORG_ID and a.CLIENT_CODE = f.CLIENT_CODE) ");
             _SbFrom.Append(" left outer join GLAS_ALTERATION_TYPE_SETUP_T T on (T.ORG_ID=a.ORG_ID and t.ALTERATION_TYPE=a.ALTERATION_TYPE and t.APPLICATION_ID = a.APPLICATION_ID) ");
             _SbFrom.Append(" left outer join NON_FINANCIAL_ACTIVITY_T fin on (fin.ORG_ID=a.ORG_ID and fin.ACTIVITY_CODE=a.NON_FINANCIAL_ACTIVITY) ");

@@ -203,7 +203,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             var ILAppId = BriroTo.GetReserveWord("ILAS_APP_ID");
             StringBuilder myTableName = new StringBuilder("IL_DOC_HEADER_T a  ");
             myTableName.Append(" left outer join IL_DOC_STATUS_SETUP_T c on (a.ORG_ID = c.ORG_ID and a.UNDWT_STATUS = c.STATUS_CODE) ");
-            myTableName.Append(" left outer join IL_DECISION_SETUP_T d on (a.ORG_ID = c.ORG_ID and a.UNDWT_DECISION = d.DECISION_CODE) ");
+            myTableName.Append(" left outer join IL_DECISION_SETUP_T d on (a.ORG_ID = d.ORG_ID and a.UNDWT_DECISION = d.DECISION_CODE) ");
             myTableName.Append(" left outer join GLAS_CLIENT_SETUP_T f on (a.ORG_ID = f.ORG_ID and a.CLIENT_CODE = f.CLIENT_CODE) ");
             //Alteration Type
             myTableName.Append(" left outer join GLAS_ALTERATION_TYPE_SETUP_T T on (T.ORG_ID=a.ORG_ID  AND t.application_id = a.application_id and t.ALTERATION_TYPE=a.ALTERATION_TYPE) ");

@@ -390,7 +390,7 @@ and h2.endorsement_no=h.endorsement_no and h2.application_id=h.application_id an
         {
             StringBuilder FromTable = new StringBuilder("IL_DOC_HEADER_T a  ");
             FromTable.Append(" left outer join IL_DOC_STATUS_SETUP_T c on (a.ORG_ID = c.ORG_ID and a.UNDWT_STATUS = c.STATUS_CODE) ");
-            FromTable.Append(" left outer join IL_DECISION_SETUP_T d on (a.ORG_ID = c.ORG_ID and a.UNDWT_DECISION = d.DECISION_CODE) ");
+            FromTable.Append(" left outer join IL_DECISION_SETUP_T d on (a.ORG_ID = d.ORG_ID and a.UNDWT_DECISION = d.DECISION_CODE) ");
             FromTable.Append(" left join IL_DOC_HISTORY_T h on a.org_id=h.org_id and a.branch_id=h.branch_id and a.main_product_code=h.main_product_code and a.sub_product_code=h.sub_product_code and a.takaful_type=h.takaful_type and a.document_type=h.document_type and a.document_no=h.document_no and a.record_type=h.record_type and a.document_year=h.document_year and a.issue_count=h.issue_count and a.endorsement_no=h.endorsement_no and a.application_id=h.application_id ");
             FromTable.Append(" and h.STATUS_CODE = c.STATUS_CODE and h.DECISION_CODE = d.DECISION_CODE ");
             FromTable.Append(" left outer join GLAS_CLIENT_SETUP_T f on (a.ORG_ID = f.ORG_ID and a.CLIENT_CODE = f.CLIENT_CODE) ");

@@ -33,7 +33,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         {
             SelleVio.FileDownload fd = () =>
             {
-                string FileName = "IncrementSalary.xlsx";
+                string FileName = "IncrementSalary_" + Guid.NewGuid().ToString("N") + ".xlsx";
                 string PhysicalPath = HttpContext.Current.Server.MapPath("~/Uploads");
                 if (!Directory.Exists(PhysicalPath))
                     Directory.CreateDirectory(PhysicalPath);

@@ -307,7 +307,7 @@ namespace FenleRex.WelneLix.Controllers.Reports
 
                         if (o == "RTR")
                         {
-                            file_name = "Retakaful.xlsx";
+                            file_name = "Retakaful_" + Guid.NewGuid().ToString("N") + ".xlsx";
                             ServiceReports.RetakfulReportExcelQuery(p2, p1, destnation, file_name, p3);
                         }
 

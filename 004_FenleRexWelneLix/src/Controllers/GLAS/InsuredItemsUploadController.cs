@@ -101,7 +101,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
                     FilePath = FilePath + "/Temp";
                     exists = System.IO.Directory.Exists(FilePath);
                     if (!exists) System.IO.Directory.CreateDirectory(FilePath);
-                    string dstpath = FilePath + "/" + Path.GetFileName(postedFile.FileName);
+                    string dstpath = FilePath + "/" + System.Guid.NewGuid().ToString("N") + Path.GetExtension(Path.GetFileName(postedFile.FileName));
                     ProjectGlobalValues.ValidateFile(postedFile);
                     postedFile.SaveAs(dstpath);
 

@@ -65,9 +65,9 @@ namespace FenleRex.WelneLix.Controllers.GLAS
                     folderExists = Directory.Exists(newpath);
                     if (!folderExists)
                         Directory.CreateDirectory(newpath);
-                    // Uploads go to PF_Uploads/Temp under their own file name, so a second upload
-                    // with the same name overwrites the first.
-                    var filePath = GetPathWithin(newpath, Path.GetFileName(postedFile.FileName));
+                    // Uploads go to PF_Uploads/Temp under a new unique name that keeps only the
+                    // extension of the client's file name.
+                    var filePath = GetPathWithin(newpath, Guid.NewGuid().ToString("N") + Path.GetExtension(Path.GetFileName(postedFile.FileName)));
                     // Validation happens before saving, and UploadItems reads the saved copy
                     // through dataObj.filePath.
                     ProjectGlobalValues.ValidateFile(postedFile);

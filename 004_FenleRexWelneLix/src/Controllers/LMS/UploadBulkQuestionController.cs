@@ -49,7 +49,7 @@ namespace FenleRex.WelneLix.Controllers.LMS
                     if (!exists)
                         Directory.CreateDirectory(filePath1);
 
-                    var filecomplete = filePath1 + "/" + Path.GetFileName(postedFile.FileName);
+                    var filecomplete = filePath1 + "/" + Guid.NewGuid().ToString("N") + Path.GetExtension(Path.GetFileName(postedFile.FileName));
 
                     ProjectGlobalValues.ValidateFile(postedFile);
                     postedFile.SaveAs(filecomplete);
@@ -106,7 +106,7 @@ namespace FenleRex.WelneLix.Controllers.LMS
                     if (!exists)
                         Directory.CreateDirectory(filePath1);
 
-                    var filecomplete = filePath1 + "/" + Path.GetFileName(postedFile.FileName);
+                    var filecomplete = filePath1 + "/" + Guid.NewGuid().ToString("N") + Path.GetExtension(Path.GetFileName(postedFile.FileName));
 
                     ProjectGlobalValues.ValidateFile(postedFile);
                     postedFile.SaveAs(filecomplete);

@@ -283,7 +283,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
             return RestApi.GetResponse(controllerLogic);
         }
 
-        [HttpPost, Route("MarkRequiredDocCompleted")]
+        [Authorize, HttpPost, Route("MarkRequiredDocCompleted")]
         public HttpResponseMessage MarkRequiredDocCompleted(ClaimModel record)
         {
             SelleVio.ControllerLogic controllerLogic = delegate ()

@@ -64,6 +64,7 @@ namespace FenleRex.WelneLix.Controllers.LeaveManagement
             return RestApi.GetResponse(logic);
         }
 
+        [Authorize]
         [HttpPost]
         [Route("SubmitCustomData")]
         public HttpResponseMessage SubmitCustomData(NotificationModel record)

@@ -287,6 +287,7 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
 
         }
 
+        [Authorize]
         [HttpPost]
         [Route("api/EmployeeFormCustom/{EmployeeId}/{FormId}/{TaskId}/{FieldId}/{CustomFormId}/{SerialNo}/UploadFile")]
         public HttpResponseMessage UploadFiles(string EmployeeId, int FormId, int TaskId, int FieldId,int CustomFormId,int SerialNo)
@@ -446,6 +447,7 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
 
         }
 
+        [Authorize]
         [HttpGet]
         [Route("api/EmployeeFormCustom/Attachment/{FormId}/{EmployeeId}/{TaskId}/{FieldId}/{CustomFormId}/{SerialNo}/View")]
         public HttpResponseMessage ViewUploadFile(int FormId, string EmployeeId, int TaskId, int FieldId, string f, int CustomFormId, int SerialNo)

@@ -174,7 +174,8 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
            
             SelleVio.ControllerLogic controller = () =>
             {
-                if (!string.IsNullOrEmpty(filepath) && !IsInsideFolder(docsFolder, filepath))
+                string voucherFolder = HttpContext.Current.Server.MapPath("~/GL_Docs/" + record.VOUCHER_NO);
+                if (!string.IsNullOrEmpty(filepath) && (!IsInsideFolder(docsFolder, filepath) || !IsInsideFolder(voucherFolder, filepath)))
                 {
                     throw new HttpResponseException(HttpStatusCode.BadRequest);
                 }

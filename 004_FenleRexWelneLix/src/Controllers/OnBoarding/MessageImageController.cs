@@ -173,7 +173,7 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
             {
                 string _hcmPath = BriroTo.GetReserveWord("HCM_UPLOAD_PATH");
                 string filePath = GetPathInFolder(_hcmPath + "/Messages_" + MessageId.ToString(), f);
-                FileStream fs = new FileStream(filePath, FileMode.Open);
+                FileStream fs = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 message.Content = new StreamContent(fs);
                 message.Content.Headers.ContentDisposition = new ContentDispositionHeaderValue("attachment");
                 message.Content.Headers.ContentDisposition.FileName = Path.GetFileName(filePath);

@@ -146,7 +146,7 @@ namespace FenleRex.WelneLix.Reports.ProvisionalReportILAS
                         dataSet2.Columns.Add("AMOUNT_NARRATION");
                         foreach (DataRow drw in dataSet2.Rows)
                         {
-                            drw["AMOUNT_NARRATION"] = new SalarySlipService().ConvertNumbertoWords(Convert.ToInt32(Convert.ToDecimal(drw["INSTRUMENT_AMOUNT"].ToString())));
+                            drw["AMOUNT_NARRATION"] = drw["INSTRUMENT_AMOUNT"] == DBNull.Value ? "" : new SalarySlipService().ConvertNumbertoWords(Convert.ToInt32(Convert.ToDecimal(drw["INSTRUMENT_AMOUNT"].ToString())));
                         }
 
 
@@ -160,7 +160,7 @@ namespace FenleRex.WelneLix.Reports.ProvisionalReportILAS
                     ReportParameter[] param = new ReportParameter[3];
                     param[0] = new ReportParameter("OR", Or);
 
-                    int amount = dataSet1.Rows.Count > 0 ? Convert.ToInt32(dataSet1.Rows[0]["INSTRUMENT_AMOUNT"]) : 0;
+                    int amount = dataSet1.Rows.Count > 0 && dataSet1.Rows[0]["INSTRUMENT_AMOUNT"] != DBNull.Value ? Convert.ToInt32(dataSet1.Rows[0]["INSTRUMENT_AMOUNT"]) : 0;
                     ReportsService.SetImagePath(dataSet);
                     if (dataSet1.Rows.Count > 0)
                     {

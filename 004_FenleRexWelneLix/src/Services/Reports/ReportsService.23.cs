@@ -104,11 +104,11 @@ namespace FenleRex.WelneLix.Services.Reports
             sbQry.Append("dcc.master_ref_no PolicyNo, CLIENT_DESC ParticipantName, AgentCode, AgentName, CHANNEL_NAME, policy_Start_Date PolStartDate, Policy_end_Date PolEndDate, ");
             sbQry.Append("TypeofBusiness, Dcc.Earned_Days EarnedDays, ROUND(Dcc.Earned_Net_Contribution) EarnedNetContriB, Dcc.ReceivedContribution ReceivedCont, ");
             sbQry.Append("Dcc.DueGrossContribution - Dcc.ReceivedContribution AS Blance_Contribution, Dcc.DueGrossContribution GrossCont, ");
-            // Each ratio divides earned contribution by the approved assessment amount and scales
-            // by 100, rounded to 2 places. Earned 50000 against assessments of 20000 gives 250.00.
-            // A zero or missing assessment returns 0 instead of dividing by zero.
-            sbQry.Append("ROUND(CASE WHEN NVL(c_intm.assessment_amount, 0) = 0 THEN 0 ELSE (Dcc.Earned_Gross_Contribution / NVL(c_intm.assessment_amount, 0) * 100) END, 2) AS GrossLossRatio, ");
-            sbQry.Append("ROUND(CASE WHEN NVL(c_intm.assessment_amount, 0) = 0 THEN 0 ELSE (Dcc.Earned_Net_Contribution / NVL(c_intm.assessment_amount, 0) * 100) END, 2) AS EarnedNetLossRatio, ");
+            // Each ratio divides the approved assessment amount by earned contribution and scales
+            // by 100, rounded to 2 places. Assessments of 20000 against earned 50000 give 40.00.
+            // A zero or missing earned contribution returns 0 instead of dividing by zero.
+            sbQry.Append("ROUND(CASE WHEN NVL(Dcc.Earned_Gross_Contribution, 0) = 0 THEN 0 ELSE (NVL(c_intm.assessment_amount, 0) / Dcc.Earned_Gross_Contribution * 100) END, 2) AS GrossLossRatio, ");
+            sbQry.Append("ROUND(CASE WHEN NVL(Dcc.Earned_Net_Contribution, 0) = 0 THEN 0 ELSE (NVL(c_intm.assessment_amount, 0) / Dcc.Earned_Net_Contribution * 100) END, 2) AS EarnedNetLossRatio, ");
             sbQry.Append("Dcc.NetContribution ");
             sbQry.Append("FROM CLAIM_INTIMATION c_intm ");
             sbQry.Append("LEFT OUTER JOIN DOC_Contribution Dcc ON c_intm.ORG_ID = dcc.org_id AND c_intm.BRANCH_ID = dcc.BRANCH_ID AND c_intm.SUB_PRODUCT_CODE = dcc.SUB_PRODUCT_CODE ");

@@ -268,6 +268,7 @@ namespace FenleRex.WelneLix.Reports.ADNTPSS
                                                              " else 'th Year: ' end || RATE * 100 ||  '%' ,', ') WITHIN GROUP (ORDER BY POLICY_TERM)" +
                                                              " AS Surrender  FROM  ILAS_SUB_PROD_RATES_SETUP_T  WHERE " +
                                                              " SUB_PRODUCT_CODE = '" + EscapeSqlLiteral(doc.SubProductCode.ToString()) +"' "+
+                                                             " AND ORG_ID = '" + EscapeSqlLiteral(doc.OrgId.ToString()) + "' AND MAIN_PRODUCT_CODE = '" + EscapeSqlLiteral(doc.MainProductCode.ToString()) + "'" +
                                                              " AND BENEFIT_CODE = '" + EscapeSqlLiteral(basicBenefitCode.ToString()) + "'" +
                                                              " AND RATE_TYPE_ID = 16 ");
                 DataTable tb5 = DB.ExecuteQuery(tranQuery5.ToString());

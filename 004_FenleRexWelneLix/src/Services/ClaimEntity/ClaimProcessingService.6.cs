@@ -330,15 +330,15 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
                             NVL(ass.ASSESSMENT_AMOUNT, 0) AS Total_amount,
                               
                             CASE 
-                                WHEN COUNT(tcs.Settlement_Id) OVER (PARTITION BY tcs.Claim_No) > 1 THEN 
-                                    tcs.SETTLEMENT_AMOUNT + ((ROW_NUMBER() OVER (PARTITION BY tcs.Claim_No ORDER BY tcs.Settlement_Id) - 1) * tcs.SETTLEMENT_AMOUNT)
+                                WHEN COUNT(tcs.Settlement_Id) OVER (PARTITION BY tcs.Claim_No, ass.CLAIM_YEAR) > 1 THEN 
+                                    SUM(tcs.SETTLEMENT_AMOUNT) OVER (PARTITION BY tcs.Claim_No, ass.CLAIM_YEAR ORDER BY tcs.Settlement_Id ROWS BETWEEN UNBOUNDED PRECEDING AND CURRENT ROW)
                                 ELSE 
                                     tcs.SETTLEMENT_AMOUNT
                             END AS Amount_Paid_Till_Date,
 
                             CASE 
-                                WHEN COUNT(tcs.Settlement_Id) OVER (PARTITION BY tcs.Claim_No) > 1 THEN
-                                    (NVL(ass.ASSESSMENT_AMOUNT, 0) - (tcs.SETTLEMENT_AMOUNT + ((ROW_NUMBER() OVER (PARTITION BY tcs.Claim_No ORDER BY tcs.Settlement_Id) - 1) * tcs.SETTLEMENT_AMOUNT)))
+                                WHEN COUNT(tcs.Settlement_Id) OVER (PARTITION BY tcs.Claim_No, ass.CLAIM_YEAR) > 1 THEN
+                                    (NVL(ass.ASSESSMENT_AMOUNT, 0) - SUM(tcs.SETTLEMENT_AMOUNT) OVER (PARTITION BY tcs.Claim_No, ass.CLAIM_YEAR ORDER BY tcs.Settlement_Id ROWS BETWEEN UNBOUNDED PRECEDING AND CURRENT ROW))
                                 ELSE
                                     NVL(ass.ASSESSMENT_AMOUNT, 0) - tcs.SETTLEMENT_AMOUNT
                             END AS Balance_Amount,

@@ -112,7 +112,7 @@ namespace FenleRex.WelneLix.Reports.LapseLetter
                                 AND HEAD.ENDORSEMENT_NO = cont.ENDORSEMENT_NO
                                 AND HEAD.APPLICATION_ID = cont.APPLICATION_ID
                                 AND HEAD.DOCUMENT_NO = cont.DOCUMENT_NO
-                                AND HEAD.CLIENT_CODE = cont.CLIENT_CODE )
+                                AND cont.ENTRY_TYPE = idcts.ENTRY_TYPE AND idcts.CLIENT_CODE = cont.CLIENT_CODE )
                             LEFT OUTER JOIN IL_DOC_CLIENT_PERS_INFO_T c ON
                              (HEAD.ORG_ID = c.ORG_ID
                                 AND HEAD.BRANCH_ID = c.BRANCH_ID

@@ -276,7 +276,7 @@ namespace FenleRex.WelneLix.Reports.ClaimRegisterFinance
                                             and NVL(reverse_tag,'N') <> 'Y'
 
                                       LEFT OUTER JOIN GL_SUB_LEDGER_DETAIL_T SL 
-                                            ON INSTR(SL.DOCUMENT_REFERENCE, tcs.ADVICE_REFERENCE_NO) > 0
+                                            ON (SL.DOCUMENT_REFERENCE = tcs.ADVICE_REFERENCE_NO OR SL.DOCUMENT_REFERENCE LIKE tcs.ADVICE_REFERENCE_NO || '~%')
 
                                         LEFT OUTER JOIN  GL_VOUCHER_DETAIL_T VD 
             
@@ -363,7 +363,7 @@ namespace FenleRex.WelneLix.Reports.ClaimRegisterFinance
                 s += @" AND (ass.ASSESSMENT_STATUS NOT IN ('R', 'C', 'D') OR ci.CLAIM_BENEFIT_STATUS IN ('R', 'C', 'D') OR ass.ASSESSMENT_STATUS IS NULL)";
                 s += @" AND (ben.benefit_code != 16 OR ( ben.benefit_code = 16 AND ( tcs.settlement_id IS NULL OR tcs.settlement_id = 0  OR (tcs.settlement_id > 0 AND tcs.settlement_id = (SELECT MIN(TCST.settlement_id) FROM tk_claim_settlement_t tcst WHERE tcs.ORG_ID = tcst.ORG_ID AND tcs.BRANCH_ID = tcst.BRANCH_ID AND tcs.SUB_PRODUCT_CODE = tcst.SUB_PRODUCT_CODE AND tcs.APPLICATION_ID = tcst.APPLICATION_ID AND tcs.CLAIM_NO = tcst.CLAIM_NO AND tcs.CLAIM_YEAR = tcst.CLAIM_YEAR AND tcs.BENEFIT_CODE = tcst.BENEFIT_CODE)))))";
                 s += @" AND (VH.REVERSED_TAG IS NULL OR vd.org_id IS NULL)";
-                s += @" ORDER BY NVL(TO_CHAR(TRUNC(ant.REPORTING_DATE), 'dd/Mon/yyyy'), '-')";
+                s += @" ORDER BY TO_DATE(NULLIF(NVL(TO_CHAR(TRUNC(ant.REPORTING_DATE), 'dd/Mon/yyyy'), '-'), '-'), 'dd/Mon/yyyy')";
 
                 parameters.Add(new ReportParameter("PolicyNo", !string.IsNullOrEmpty(policyNo) ? policyNo : "All"));
                 parameters.Add(new ReportParameter("Status", !string.IsNullOrEmpty(claimStatus) ? claimStatus : "All"));

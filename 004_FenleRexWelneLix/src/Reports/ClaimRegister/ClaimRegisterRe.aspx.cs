@@ -384,7 +384,7 @@ namespace FenleRex.WelneLix.Reports.ClaimRegister
                          "                                            and NVL(reverse_tag,'N') <> 'Y'\r\n" +
                          "                                              \r\n" +
                          "                                      LEFT OUTER JOIN GL_SUB_LEDGER_DETAIL_T SL \r\n" +
-                         "                                          ON INSTR(SL.DOCUMENT_REFERENCE, tcs.ADVICE_REFERENCE_NO) > 0\r\n" +
+                         "                                          ON (SL.DOCUMENT_REFERENCE = tcs.ADVICE_REFERENCE_NO OR SL.DOCUMENT_REFERENCE LIKE tcs.ADVICE_REFERENCE_NO || '~%')\r\n" +
                          "\r\n" +
                          "                                        LEFT OUTER JOIN  GL_VOUCHER_DETAIL_T VD \r\n" +
                          "            \r\n" +

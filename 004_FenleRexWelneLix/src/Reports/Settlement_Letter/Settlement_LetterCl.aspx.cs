@@ -94,7 +94,7 @@ namespace FenleRex.WelneLix.Reports.Settlement_Letter
                                             AND NVL(reverse_tag, 'N') <> 'Y'
 
                                         LEFT OUTER JOIN GL_SUB_LEDGER_DETAIL_T SL ON
-                                            INSTR(SL.DOCUMENT_REFERENCE, tcs.ADVICE_REFERENCE_NO) > 0
+                                            (SL.DOCUMENT_REFERENCE = tcs.ADVICE_REFERENCE_NO OR SL.DOCUMENT_REFERENCE LIKE tcs.ADVICE_REFERENCE_NO || '~%')
 
                                         LEFT OUTER JOIN GL_VOUCHER_DETAIL_T VD ON
                                             VD.ORG_ID = SL.ORG_ID

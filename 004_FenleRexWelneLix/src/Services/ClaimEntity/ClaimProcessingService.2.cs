@@ -379,10 +379,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
                     // Service-provider sub-ledger ('SER') keyed by investigator code.
                     strQuery.Append(" WHERE sl.SL_TYPE='SER' ");
                     strQuery.Append(" AND sl.SL_CODE=:SL_CODE ");
-                    // Substring match. A voucher whose document reference merely contains the
-                    // advice number also counts. For example, advice "12" also matches a reference
-                    // of "A-1234".
-                    strQuery.Append(" and SL.DOCUMENT_REFERENCE LIKE '%' || :DOCUMENT_REFERENCE || '%' ");
+                    strQuery.Append(" and SL.DOCUMENT_REFERENCE || '~' LIKE :DOCUMENT_REFERENCE || '~%' ");
                     strQuery.Append(" and vd.INSTRUMENT_TYPE is not null and NVL(vh.VOUCHER_STATUS,'N') ='A' ");
                     strQuery.Append(" and sl.org_id=:ORG_ID ");
                     strQuery.Append(" and sl.branch_id=:BRANCH_ID");

@@ -61,8 +61,8 @@ namespace FenleRex.WelneLix.Reports.InvestigationSettlementLetter
                                                 AND vd.VOUCHER_NO = sl.VOUCHER_NO
                                                 WHERE vd.INSTRUMENT_TYPE IS NOT NULL 
                                                 AND NVL(vh.VOUCHER_STATUS, 'N') = 'A' 
-                                                AND vh.org_id = 5 
-                                                AND vh.branch_id = 14
+                                                AND vh.org_id = cit.ORG_ID 
+                                                AND vh.branch_id = cit.BRANCH_ID
                                                 AND EXISTS (
                                                 SELECT 'x' 
                                                 FROM gl_voucher_detail_t vd1

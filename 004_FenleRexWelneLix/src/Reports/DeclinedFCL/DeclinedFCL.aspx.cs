@@ -90,7 +90,7 @@ namespace FenleRex.WelneLix.Reports.DeclinedFCL
                 and ben.benefit_code = cc.benefit_code and ben.org_id = cc.org_id and e.CONTACT_TYPE = 'P' AND e.CATEGORY = 'P'
                 AND t.org_id = cc.org_id AND t.Main_product_code = a.product_code AND t.sub_product_code = a.sub_product_code AND t.benefit_code = cc.benefit_code ";
 
-                if(branchid != "0" && branchid != "" && item=="0")
+                if(branchid != "0" && branchid != "" && (item=="0" || item==""))
                 {
                     query = query + @" and bu.BUS_UNIT_CODE='"+ branchid + @"'";
                 }

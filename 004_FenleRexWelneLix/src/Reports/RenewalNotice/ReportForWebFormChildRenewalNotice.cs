@@ -222,13 +222,13 @@ namespace FenleRex.WelneLix.Reports.RenewalNotice
                     address_query.Append(" b.CURRENT_CITY ");
                     address_query.Append(" FROM");
                     address_query.Append(" il_doc_header_t a");
-                    address_query.Append(" LEFT OUTER JOIN il_doc_address_t b ON (" + DocHeaderUtilityILAS.GetRelationWhere("a", "b") + " AND b.CORRESPONDENCE_TAG = 'Y' AND b.ENTRY_TYPE = '" + payer_client + "' AND b.CLIENT_CODE = '" + SqlLiteral(payer_code) + "') ");
+                    address_query.Append(" INNER JOIN il_doc_address_t b ON (" + DocHeaderUtilityILAS.GetRelationWhere("a", "b") + " AND b.CORRESPONDENCE_TAG = 'Y' AND b.ENTRY_TYPE = '" + payer_client + "' AND b.CLIENT_CODE = '" + SqlLiteral(payer_code) + "') ");
                     address_query.Append(" " + HeaderObj.GetWhereCondWihoutIssueCountAndEndorsementWithAlias("A") + " and a.ENDORSEMENT_NO='" + lastEndNo + "' ");
 
 
                     DataTable address_Dt = DB.ExecuteQuery(address_query.ToString());
-                    // Left join keeps a header row even without an address, so address_1 can be
-                    // overwritten with DBNull.
+                    // Only the first returned row is used; with no address at that endorsement no row
+                    // comes back and address_1 keeps its value.
                     if (address_Dt.Rows.Count > 0)
                     {
                         DataRow Dr = address_Dt.Rows[0];

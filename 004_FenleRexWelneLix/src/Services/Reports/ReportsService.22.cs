@@ -133,7 +133,7 @@ namespace FenleRex.WelneLix.Services.Reports
 					                    b.CURRENT_CITY 
 					                    FROM
                                         il_doc_header_t a
-                                        LEFT OUTER JOIN il_doc_address_t b ON (" + DocHeaderUtilityILAS.GetRelationWhere("a", "b") + " AND b.CORRESPONDENCE_TAG = 'Y' AND b.ENTRY_TYPE = :ENTRY_TYPE AND b.CLIENT_CODE = :CLIENT_CODE) " +
+                                        INNER JOIN il_doc_address_t b ON (" + DocHeaderUtilityILAS.GetRelationWhere("a", "b") + " AND b.CORRESPONDENCE_TAG = 'Y' AND b.ENTRY_TYPE = :ENTRY_TYPE AND b.CLIENT_CODE = :CLIENT_CODE) " +
 										doc.GetWhereCondWihoutIssueCountAndEndorsementWithAlias("A") + " and a.ENDORSEMENT_NO='" + endorsement.ToString() + "' ";
 				OracleParameter[] addressParam = new OracleParameter[] {
 					new OracleParameter("ENTRY_TYPE", (object)EntryType ?? DBNull.Value),

@@ -180,7 +180,7 @@ namespace FenleRex.WelneLix.Reports.LifeDisabilityPendingClaimsReport
                             ant.ORG_ID = " + SqlNumber(OrgId) + @"
                             AND ant.BRANCH_ID = " + SqlNumber(BranchId) + @"
                             AND ant.APPLICATION_ID = " + SqlNumber(AppId) + @"
-                            AND ant.REPORTING_DATE BETWEEN TO_DATE('" + SqlText(DateFrom) + @"', 'DD/MM/YYYY') 
+                            AND TRUNC(ant.REPORTING_DATE) BETWEEN TO_DATE('" + SqlText(DateFrom) + @"', 'DD/MM/YYYY') 
                             AND TO_DATE('" + SqlText(DateTo) + @"', 'DD/MM/YYYY')
                             AND ci.CLAIM_BENEFIT_STATUS IN ('P','CD', 'RI', 'RO')";
 

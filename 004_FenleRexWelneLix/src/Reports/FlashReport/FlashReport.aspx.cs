@@ -84,7 +84,7 @@ namespace FenleRex.WelneLix.Reports.FlashReport
                 itemListA.Append(" AND IDHT.DOCUMENT_YEAR = IDIAT.DOCUMENT_YEAR AND IDHT.ISSUE_COUNT = IDIAT.ISSUE_COUNT AND IDHT.ENDORSEMENT_NO = IDIAT.ENDORSEMENT_NO AND IDHT.APPLICATION_ID = IDIAT.APPLICATION_ID");
                 itemListA.Append(" LEFT JOIN  AM_PARTNER_T APT  ON IDHT.ORG_ID = APT.ORG_ID AND IDHT.PARTNER_ID = APT.PARTNER_ID");
                 itemListA.Append(" WHERE nvl(IDHT.SUBMIT_DATE,IDHT.PROPOSAL_ENTRY_DATE) BETWEEN ADD_MONTHS(TO_DATE('" + StartDate + "', 'DD-MM-YYYY'),-12)   AND TO_DATE('" + EndDate + "', 'DD-MM-YYYY')"
-                    + "  AND IDHT.DOCUMENT_TYPE = 'Q'  AND IDHT.SUBMIT_TAG = 'Y'");
+                    + "  AND IDHT.DOCUMENT_TYPE = 'Q'  AND IDHT.SUBMIT_TAG = 'Y' AND IDHT.ORG_ID = " + baseDTO.OrgId);
 
                 if (!string.IsNullOrEmpty(PartnerId) && PartnerId != "All")
                 {
@@ -108,7 +108,7 @@ namespace FenleRex.WelneLix.Reports.FlashReport
                 itemListA.Append(" AND IDHT.DOCUMENT_YEAR = IDIAT.DOCUMENT_YEAR AND IDHT.ISSUE_COUNT = IDIAT.ISSUE_COUNT AND IDHT.ENDORSEMENT_NO = IDIAT.ENDORSEMENT_NO AND IDHT.APPLICATION_ID = IDIAT.APPLICATION_ID");
                 itemListA.Append(" LEFT JOIN  AM_PARTNER_T APT  ON IDHT.ORG_ID = APT.ORG_ID AND IDHT.PARTNER_ID = APT.PARTNER_ID");
                 itemListA.Append(" WHERE  IDIAT.DUE_DATE BETWEEN ADD_MONTHS(TO_DATE('" + StartDate + "', 'DD-MM-YYYY')" +
-                    ",-12)    AND TO_DATE('" + EndDate + "', 'DD-MM-YYYY')  AND IDHT.DOCUMENT_TYPE = 'P'  AND IDHT.ENDORSEMENT_NO = 0 AND (IDHT.UNDWT_STATUS = 8 OR IDHT.UNDWT_STATUS = 14 OR IDHT.UNDWT_STATUS = 15 OR IDHT.UNDWT_STATUS = 16)");
+                    ",-12)    AND TO_DATE('" + EndDate + "', 'DD-MM-YYYY')  AND IDHT.DOCUMENT_TYPE = 'P'  AND IDHT.ENDORSEMENT_NO = 0 AND (IDHT.UNDWT_STATUS = 8 OR IDHT.UNDWT_STATUS = 14 OR IDHT.UNDWT_STATUS = 15 OR IDHT.UNDWT_STATUS = 16) AND IDHT.ORG_ID = " + baseDTO.OrgId);
 
                 if (!string.IsNullOrEmpty(PartnerId) && PartnerId != "All")
                 {
@@ -129,7 +129,7 @@ namespace FenleRex.WelneLix.Reports.FlashReport
                 itemListA.Append(" LEFT JOIN  AM_PARTNER_T APT  ON IDHT.ORG_ID = APT.ORG_ID AND IDHT.PARTNER_ID = APT.PARTNER_ID");
                 itemListA.Append(" LEFT OUTER JOIN IL_DOC_STATUS_SETUP_T dss ON (IDHT.ORG_ID = dss.ORG_ID AND IDHT.UNDWT_STATUS = dss.STATUS_CODE)");
                 itemListA.Append(" WHERE  IDIAT.DUE_DATE BETWEEN ADD_MONTHS(TO_DATE('" + StartDate + "', 'DD-MM-YYYY')" +
-                    ",-12)    AND TO_DATE('" + EndDate + "', 'DD-MM-YYYY') AND IDIAT.POSTING_TAG = 'Y'");
+                    ",-12)    AND TO_DATE('" + EndDate + "', 'DD-MM-YYYY') AND IDIAT.POSTING_TAG = 'Y' AND IDHT.ORG_ID = " + baseDTO.OrgId);
 
                 if (!string.IsNullOrEmpty(PartnerId) && PartnerId != "All")
                 {
@@ -154,7 +154,7 @@ namespace FenleRex.WelneLix.Reports.FlashReport
                     "AND IDHT.TAKAFUL_TYPE = IDIAT.TAKAFUL_TYPE AND IDHT.DOCUMENT_TYPE = IDIAT.DOCUMENT_TYPE AND IDHT.DOCUMENT_NO = IDIAT.DOCUMENT_NO AND IDHT.RECORD_TYPE = IDIAT.RECORD_TYPE " +
                     "AND IDHT.DOCUMENT_YEAR = IDIAT.DOCUMENT_YEAR AND IDHT.ISSUE_COUNT = IDIAT.ISSUE_COUNT AND IDHT.ENDORSEMENT_NO = IDIAT.ENDORSEMENT_NO AND IDHT.APPLICATION_ID = IDIAT.APPLICATION_ID " +
                     "AND IDIAT.DUE_DATE <= ADD_MONTHS(IDHT.COMM_DATE, 12) - 1 AND IDIAT.DUE_DATE BETWEEN ADD_MONTHS(TO_DATE('01-Jan-" + Year + "', 'DD-MM-YYYY')" +
-                    ",-12) AND TO_DATE('" + EndDate + "', 'DD-MM-YYYY')) AND IDHT.DOCUMENT_TYPE = 'P' AND IDHT.ENDORSEMENT_NO = 0 AND IDHT.CANCEL_TAG = 'Y' ");
+                    ",-12) AND TO_DATE('" + EndDate + "', 'DD-MM-YYYY')) AND IDHT.DOCUMENT_TYPE = 'P' AND IDHT.ENDORSEMENT_NO = 0 AND IDHT.CANCEL_TAG = 'Y' AND IDHT.ORG_ID = " + baseDTO.OrgId + " ");
 
                 if (!string.IsNullOrEmpty(PartnerId) && PartnerId != "All")
                 {
@@ -190,7 +190,7 @@ namespace FenleRex.WelneLix.Reports.FlashReport
                 itemListC.Append(" FROM IL_DOC_HEADER_T idht LEFT JOIN IL_DOC_INSTALLMENTS_ALLOC_T IDIAT ON (" + DocHeaderUtilityILAS.GetRelationWhere("idht", "IDIAT") + ")");
 
 
-                itemListC.Append(" WHERE idht.DOCUMENT_NO = IDIAT.DOCUMENT_NO AND idht.DOCUMENT_TYPE = 'P' AND idht.ENDORSEMENT_NO = 0 ");
+                itemListC.Append(" WHERE idht.DOCUMENT_NO = IDIAT.DOCUMENT_NO AND idht.DOCUMENT_TYPE = 'P' AND idht.ENDORSEMENT_NO = 0 AND idht.ORG_ID = " + baseDTO.OrgId + " ");
                 if (!string.IsNullOrEmpty(PartnerId) && PartnerId != "All")
                 {
                     itemListC.Append(" AND IDHT.PARTNER_ID = '").Append(PartnerId).Append("'");

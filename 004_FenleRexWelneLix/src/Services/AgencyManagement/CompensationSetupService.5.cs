@@ -320,9 +320,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             DradaVio.TransactionBody objBody = delegate (OracleCommand command)
             {
                 // Detail rows are removed before their header so no detail row is left pointing at
-                // a deleted header. Both deletes run in the same transaction. This helper catches
-                // its own exceptions and returns false, and the result is ignored here, so a
-                // failed detail delete does not stop the header delete.
+                // a deleted header. Both deletes run in the same transaction. A failed detail
+                // delete throws, so the header delete is rolled back with it.
                 DeleteAgtL2SalaryValidationAllDetail(model, command);
              
                 List<OracleParameter> whereConditionParams = new List<OracleParameter>();
@@ -357,8 +356,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         }
         /// <summary>
         /// Deletes the one detail row for this header, designation and compensation type. Any
-        /// exception is swallowed and reported as false. The caller has to check the result to know
-        /// whether the delete happened.
+        /// exception is passed on to the caller.
         /// </summary>
         public bool DeleteAgtL2SalaryValidationDetail(AgentCompensationModel model, OracleCommand command)
         {
@@ -387,12 +385,12 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             }
             catch
             {
-                return false;
+                throw;
             }
         }
         /// <summary>
         /// Deletes every detail row under the header, matched by HD_RECORD_ID, whatever the
-        /// compensation type. Exceptions are swallowed and returned as false.
+        /// compensation type. Exceptions are passed on to the caller.
         /// </summary>
         public bool DeleteAgtL2SalaryValidationAllDetail(AgentCompensationModel model, OracleCommand command)
         {
@@ -417,7 +415,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             }
             catch
             {
-                return false;
+                throw;
             }
         }
         public DataTable GetAgtL2PromotionsTargetsDetails(AgentCompensationModel model)

@@ -388,7 +388,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 where_clause.Add(new OracleParameter("ORG_ID", model.OrgId));
                 where_clause.Add(new OracleParameter("LEVEL_CHANGE_ID", model.LevelChangeId));
                 DB.UpdateRecord("AM_AGENT_LEVEL_CHANGE_T", to_update.ToArray(), where_clause.ToArray(), command);
-                if (model.RecordType == "POST_FLAG")
+                if (model.RecordType == "POST_FLAG" && model.DocType != "N")
                 {
                     UpdateLevel(model);
                 }

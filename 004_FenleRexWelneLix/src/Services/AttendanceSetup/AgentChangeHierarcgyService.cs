@@ -231,7 +231,7 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
                 condition.Add(new OracleParameter("CHANGE_ID", model.ChangeId));                
                 FenleRex.DordaTia.Utils.DB.UpdateRecord("AM_AGENT_HIERARCHY_CHANGE_T", param.ToArray(), condition.ToArray(), command);
 
-                if (model.RecordType == "POST_FLAG")
+                if (model.RecordType == "POST_FLAG" && model.DocType != "N")
                 {
                     UpdateSupervisor(model);
                 }

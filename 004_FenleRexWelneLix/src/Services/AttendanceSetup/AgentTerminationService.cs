@@ -344,7 +344,7 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
 
                     ValidateTransfer(model, command);
                 }
-                if (model.RecordType == "POST_FLAG")
+                if (model.RecordType == "POST_FLAG" && model.DocType != "N")
                 {
                     UpdateChannelModel(model, command);
                     TransferringPortfolio(model, command);

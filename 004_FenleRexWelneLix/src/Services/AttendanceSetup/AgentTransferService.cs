@@ -178,7 +178,7 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
                 parameterCond.Add(new OracleParameter("ORG_ID", model.OrgId));
                 parameterCond.Add(new OracleParameter("TRANSFER_ID", model.TRANSFER_ID));
                 DB.UpdateRecord("AM_AGENT_TRANSFER_T", parameterValues.ToArray(), parameterCond.ToArray(), command);
-                if (model.RecordType == "POST_FLAG")
+                if (model.RecordType == "POST_FLAG" && model.DocType != "N")
                     TransferDocument(model, command);
             };
             TransactionHandlerObject.ExecuteTransaction(Transaction);

@@ -87,57 +87,10 @@ namespace FenleRex.WelneLix.Services.AML
                 {
                     IDictionary<string, object> dictObj = (IDictionary<string, object>)r;
                     var propertyValues = dictObj.Values.Select(a => string.IsNullOrEmpty(a.ToString()) ? null : a).ToList();
-                    if (propertyValues[3]!=null)
-                        
-                    {
-                        
-                        string[] names = propertyValues[3].ToString().Split(';');
-                        foreach (var name in names)
-                        {
-                            var aliases = dt.NewRow();
-                            aliases["alias"] = name;
-                            aliases["header_id"] = propertyValues[0];
-                            dt.Rows.Add(aliases);
-                        }
-                    }
-                    if (propertyValues[10] != null)
-
-                    {
-
-                        string[] emails = propertyValues[10].ToString().Split(';');
-                        foreach (var email in emails)
-                        {
-                            var aliases = dt2.NewRow();
-                            aliases["email"] = email;
-                            aliases["header_id"] = propertyValues[0];
-                            dt2.Rows.Add(aliases);
-                        }
-                    }
-
-                    if (propertyValues[9] != null)
-                    {
-
-                        string[] phones = propertyValues[9].ToString().Split(';');
-                        foreach (var phone in phones)
-                        {
-                            var aliases = dt4.NewRow();
-                            aliases["phone"] = phone;
-                            aliases["header_id"] = propertyValues[0];
-                            dt4.Rows.Add(aliases);
-                        }
-                    }
-
-                    if (propertyValues[5] != null)
-                    {
-                        string[] countries = propertyValues[5].ToString().Split(';');
-                        foreach (var country in countries)
-                        {
-                            var aliases = dt3.NewRow();
-                            aliases["countrycode"] = country;
-                            aliases["header_id"] = propertyValues[0];
-                            dt3.Rows.Add(aliases);
-                        }
-                    }
+                    AddEach(dt, "alias", propertyValues[3], propertyValues[0]);
+                    AddEach(dt2, "email", propertyValues[10], propertyValues[0]);
+                    AddEach(dt4, "phone", propertyValues[9], propertyValues[0]);
+                    AddEach(dt3, "countrycode", propertyValues[5], propertyValues[0]);
 
                     propertyValues.RemoveAt(3);
                     propertyValues.RemoveAt(9);
@@ -161,6 +114,19 @@ namespace FenleRex.WelneLix.Services.AML
                 return false;
             }
           
+        }
+
+        // one row of the table for each ';'-separated value of the list, under the entity's header
+        static void AddEach(DataTable table, string column, object list, object headerId)
+        {
+            if (list == null) return;
+            foreach (var value in list.ToString().Split(';'))
+            {
+                var row = table.NewRow();
+                row[column] = value;
+                row["header_id"] = headerId;
+                table.Rows.Add(row);
+            }
         }
 
         public static void BulkInsert(DataSet ds)

@@ -1187,16 +1187,17 @@ namespace Oracle.ManagedDataAccess.Client
                 var sig = item.Where(n => n.Sig).ToList();
                 int e = WithoutDirection(sig);
                 string k = Key(sig.GetRange(0, e));
-                var alias = selItems.FirstOrDefault(x => x.Count >= 2 && x[x.Count - 1].K == TK.Word && !x[x.Count - 2].Is(".")
-                    && Key(x.GetRange(0, x[x.Count - 2].Is("AS") ? x.Count - 2 : x.Count - 1)) == k);
+                var alias = selItems.FirstOrDefault(x => { var ex = AliasedExpression(x); return ex != null && Key(ex) == k; });
                 if (alias == null)
                 {
                     var copy = Clone(item);
                     // a selected expression with an alias inside a call of the item (TO_DATE(NULLIF(NVL(..), '-'), ..)) reads the
                     // alias; the item's calls may already read as PostgreSQL's (NVL as coalesce), the select list's not yet
-                    foreach (var x in selItems.Where(x => x.Count >= 2 && x.Any(n => n.IsGroup) && x[x.Count - 1].K == TK.Word && !x[x.Count - 1].IsGroup && !x[x.Count - 2].Is(".")))
+                    foreach (var x in selItems)
                     {
-                        var expr = Copy(x.GetRange(0, x[x.Count - 2].Is("AS") ? x.Count - 2 : x.Count - 1));
+                        var aliased = AliasedExpression(x);
+                        if (aliased == null || !aliased.Any(n => n.IsGroup)) continue;
+                        var expr = Copy(aliased);
                         string raw = Key(expr);
                         TokensDeep(expr);
                         if (ReplaceSelected(copy, raw, x[x.Count - 1].T) || ReplaceSelected(copy, Key(expr), x[x.Count - 1].T)) break;
@@ -1259,6 +1260,13 @@ namespace Oracle.ManagedDataAccess.Client
         static List<N> Clone(List<N> seq)
         {
             return seq.Select(n => n.IsGroup ? N.Group(Clone(n.Kids)) : n).ToList();
+        }
+
+        // the expression of a select item that ends in an alias (x AS a, x a), else null
+        static List<N> AliasedExpression(List<N> x)
+        {
+            if (x.Count < 2 || x[x.Count - 1].K != TK.Word || x[x.Count - 2].Is(".")) return null;
+            return x.GetRange(0, x[x.Count - 2].Is("AS") ? x.Count - 2 : x.Count - 1);
         }
 
         // a copy whose single tokens are new too, so that rewriting them leaves the original as it is

@@ -438,7 +438,7 @@ namespace FenleRex.WelneLix.Services.Candidate
             SqlCommand.Append("select TK.IS_VALID, J.IS_BSR, b.DESCRIPTION AS CAND_GENDER, b2.DESCRIPTION AS CAND_BLOOD, b3.DESCRIPTION AS CAND_MARITAL_STATUS, ");
             SqlCommand.Append("tk.CREATED_BY AS CandidateOwner, to_char(tk.DOB, '" + EvteTec.DD_MM_YYYY + "') as DOB,TRUNC(MONTHS_BETWEEN(SYSDATE, tk.DOB) / 12) AS Total_Age,to_char(tk.CNIC_EXPIRY_DATE, '" + EvteTec.DD_MM_YYYY + "') as CNIC_EXPIRY_DATE, ");
             SqlCommand.Append("tk.*, 'CA-100' || tk.CANDIDATE_ID AS CID, tk.firstname || ' ' || tk.middle_name || ' ' || tk.last_name as fullname ");
-            SqlCommand.Append(" ,LISTAGG(E.EXPERIENCE, ', ') WITHIN GROUP (ORDER BY E.EXP_ID DESC) AS EXPERIENCE ");
+            SqlCommand.Append(" ,MAX(E.EXPERIENCE) AS EXPERIENCE ");
             SqlCommand.Append(" ,LISTAGG(b4.DESCRIPTION, ', ') WITHIN GROUP (ORDER BY b4.CODE DESC) AS DEGREE_LIST ");
             SqlCommand.Append("from APPLICANT_SCREENING_HEADER_T tk ");
             SqlCommand.Append("left outer join REC_JOB_OPENING_T j on j.ORG_ID = tk.ORG_ID AND tk.APPLIED_FOR  = j.JOB_OPENING_ID ");
@@ -451,7 +451,7 @@ namespace FenleRex.WelneLix.Services.Candidate
             SqlCommand.Append(" LEFT OUTER JOIN APP_SCREENING_QUALIFICATION_T Q ON TK.ORG_ID=Q.ORG_ID AND TK.CandIDATE_ID =Q.CandIDATE_ID ");
             SqlCommand.Append(" left outer join GEN_PARAM_SETUPHD_T a4 on (tk.ORG_ID = a4.ORG_ID AND a4.APPLICATION_ID = 28 AND a4.SETUP_NAME = 'Degree')");
             SqlCommand.Append(" LEFT OUTER JOIN GEN_PARAM_SETUP_DTL_T b4 on (a4.ORG_ID = b4.ORG_ID AND a4.APPLICATION_ID = b4.APPLICATION_ID AND a4.SETUP_ID = b4.SETUP_ID AND to_char(Q.DEGREE) = b4.ABBREVIATION) ");
-            SqlCommand.Append(" LEFT OUTER JOIN APP_SCREENING_EXPERIENCE_T  E ON TK.ORG_ID=E.ORG_ID AND TK.CandIDATE_ID =E.CandIDATE_ID ");
+            SqlCommand.Append(" LEFT OUTER JOIN (SELECT EX.ORG_ID, EX.CANDIDATE_ID, LISTAGG(EX.EXPERIENCE, ', ') WITHIN GROUP (ORDER BY EX.EXP_ID DESC) AS EXPERIENCE FROM APP_SCREENING_EXPERIENCE_T EX GROUP BY EX.ORG_ID, EX.CANDIDATE_ID) E ON TK.ORG_ID=E.ORG_ID AND TK.CandIDATE_ID =E.CandIDATE_ID ");
             SqlCommand.Append(" where tk.org_id = " + SqlLiteral(model.OrgId) + " ");
             if (model.IsVoucherDateSelected)
             {

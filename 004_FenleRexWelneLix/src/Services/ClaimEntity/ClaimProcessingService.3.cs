@@ -140,7 +140,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
             sqlStr3.Append(" AND a.DOCUMENT_TYPE='").Append(ToSqlText(model.DocumentType)).Append("'  ");
             sqlStr3.Append(" AND a.DOCUMENT_NO='").Append(ToSqlText(model.DocumentNo)).Append("' ");
             sqlStr3.Append(" AND a.RECORD_TYPE='").Append(ToSqlText(model.RecordType)).Append("' ");
-            sqlStr3.Append(" AND a.DOCUMENT_YEAR='").Append(ToSqlText(model.DocumentType)).Append("' ");
+            sqlStr3.Append(" AND a.DOCUMENT_YEAR='").Append(ToSqlText(model.DocumentYear)).Append("' ");
             sqlStr3.Append(" AND a.ISSUE_COUNT='").Append(ToSqlText(model.IssueCount)).Append("' ");
             sqlStr3.Append(" AND a.ENDORSEMENT_NO='").Append(ToSqlText(model.EndorsmentNo)).Append("' ");
             sqlStr3.Append(" AND a.APPLICATION_ID='").Append(ToSqlText(model.AppId)).Append("'  ");

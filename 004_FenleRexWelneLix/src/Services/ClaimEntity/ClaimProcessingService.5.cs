@@ -108,10 +108,10 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
                 else if (model.INSTALLMENT_TYPE == "Q") //Quarterly Installments
                 {
                     // Quarterly instalments round to whole units rather than rndamt, and their
-                    // retention uses RETENTION_INTIMATION_AMOUNT without rounding, unlike the last
+                    // retention uses RETENTION_SA without rounding, unlike the last
                     // quarter.
                     SettlementAmount = (Convert.ToDouble(sum_approved) / 4).Round(0);
-                    RetentionAmount = SettlementAmount * Convert.ToDouble(model.RETENTION_INTIMATION_AMOUNT) / Convert.ToDouble(model.SumInsuredAmount);
+                    RetentionAmount = SettlementAmount * Convert.ToDouble(model.RETENTION_SA) / Convert.ToDouble(model.SumInsuredAmount);
                     QuotaShare = SettlementAmount * Convert.ToDouble(model.QUOTA_SHARE_SA) / Convert.ToDouble(model.SumInsuredAmount);
                     ExcessAmount = (SettlementAmount - RetentionAmount - QuotaShare);
                     for (int i = 1; i <= 4; i++)

@@ -70,9 +70,15 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
                         INNER JOIN TK_CLAIM_ASSESSMENT_T C ON(A.ORG_ID = C.ORG_ID AND A.BRANCH_ID = C.BRANCH_ID AND A.SUB_PRODUCT_CODE = C.SUB_PRODUCT_CODE AND
                         A.APPLICATION_ID = C.APPLICATION_ID AND A.CLAIM_NO = C.CLAIM_NO AND A.BENEFIT_CODE = C.BENEFIT_CODE AND A.CLAIM_YEAR = C.CLAIM_YEAR AND A.ASSESSMENT_ID = C.ASSESSMENT_ID
                         AND C.ASSESSMENT_STATUS = 'A')
-                        AND NVL(A.POST_TAG,'N')<> 'P' AND trunc(A.SETTLEMENT_DATE) <= to_date('" + PostDate + "','dd/mm/yyyy') ";
+                        AND NVL(A.POST_TAG,'N')<> 'P' AND trunc(A.SETTLEMENT_DATE) <= to_date('" + PostDate + "','dd/mm/yyyy') "
+                        + " AND A.ORG_ID=:ORG_ID AND A.BRANCH_ID=:BRANCH_ID AND A.APPLICATION_ID=:APPLICATION_ID ";
 
-            DataTable dt = DB.ExecuteQuery(SQL);
+            OracleParameter[] Param = new OracleParameter[] {
+                new OracleParameter("ORG_ID", OrgId),
+                new OracleParameter("BRANCH_ID", BranchId),
+                new OracleParameter("APPLICATION_ID", AppId)
+            };
+            DataTable dt = DB.ExecuteQuery(SQL, Param, null);
             // With no matching rows, nothing is posted and no claim status changes.
             if (dt.Rows.Count > 0)
             {
@@ -417,7 +423,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
                 new OracleParameter("SUB_PRODUCT_CODE", model.SubProductCode),
                 new OracleParameter("CLAIM_NO", model.ClaimNo)
             };
-            DataTable dTable = DB.ExecuteQuery(sqlQuery.ToString(), Param, null);
+            DataTable dTable = DB.ExecuteQuery(sqlQuery.ToString(), Param, command);
             // An aggregate query always returns one row. The else branch returns 0 only if the
             // helper gives back an empty table.
             if (dTable.Rows.Count > 0)

@@ -672,7 +672,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
                     // remainder, so the distributed parts can add up to a little less than the
                     // reserve. A total claim amount of 0 with rows present throws
                     // DivideByZeroException.
-                    benefitAmount = osReserveAmount * benefitClaimAmount / claimAmount;
+                    benefitAmount = (int)((long)osReserveAmount * benefitClaimAmount / claimAmount);
 
                     // Distribution ids count from 1 within each reserve: the highest existing id
                     // plus 1, or 0 + 1 when there is none.

@@ -325,9 +325,9 @@ namespace FenleRex.WelneLix.Services
                 new OracleParameter("APPLICATION_ID2", model.AppId),
                 new OracleParameter("ORG_ID", model.OrgId),
                 new OracleParameter("APPLICATION_ID", model.AppId),
+                new OracleParameter("MAIN_PRODUCT_CODE", model.MainProductCode),
                    new OracleParameter("CHANNEL_ID", model.ChannelId),
-                new OracleParameter("MODEL_ID", model.ModelId),
-                new OracleParameter("MAIN_PRODUCT_CODE", model.MainProductCode)
+                new OracleParameter("MODEL_ID", model.ModelId)
             };
             }
             var sb = new StringBuilder("GLAS_SUB_PRODUCT_SETUP_T a");

@@ -188,7 +188,7 @@ namespace FenleRex.WelneLix.Services
             sb.Append(DB.GetWhereFromParamWithAlias(paramArr, "a"));
             // Appended after the generated where clause, so it relies on that clause already
             // having opened with WHERE.
-            sb.Append(" and a.FORMULA_CODE = b.FORMULA_CODE ");
+            sb.Append(" and a.ORG_ID = b.ORG_ID and a.FORMULA_CODE = b.FORMULA_CODE ");
             sb.Append(" order by a.FORMULA_CODE");
             return DB.ExecuteQuery(sb.ToString(), paramArr);
         }
@@ -267,9 +267,9 @@ namespace FenleRex.WelneLix.Services
             // Oracle (+) outer join: a 'REQUIREMENT TYPE' header with no detail rows still yields
             // one row with null detail columns.
             query += " where a.ORG_ID= b.ORG_ID(+) and a.APPLICATION_ID=b.APPLICATION_ID(+) and a.SETUP_ID=b.SETUP_ID(+) and a.APPLICATION_ID=:APPLICATION_ID and a.ORG_ID=:ORG_ID";
-            // The null detail row passes because a null ACTIVE is read as '1'. Rows with
+            // The null detail row passes because a null ACTIVE is read as 'Y'. Rows with
             // DEFAULT_TAG set sort by its value descending; rows without it sort as 'E'.
-            query += " and a.SETUP_NAME='REQUIREMENT TYPE' AND nvl(B.active,'1') ='1'  order by  nvl(DEFAULT_TAG,'E') desc ";
+            query += " and a.SETUP_NAME='REQUIREMENT TYPE' AND nvl(B.active,'Y') ='Y'  order by  nvl(DEFAULT_TAG,'E') desc ";
             return DB.ExecuteQuery(query.ToString(), paramArr);
         }
 

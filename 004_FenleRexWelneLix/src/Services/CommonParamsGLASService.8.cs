@@ -194,8 +194,9 @@ namespace FenleRex.WelneLix.Services
             sms.Append(" GROUP BY a.MASTER_REF_NO ");
 
             DataTable mstrrefNo = DB.ExecuteQuery(sms.ToString(), smsParam.ToArray());
-            // Builds a comma-separated list of quoted master references, for example
-            // 'M1','M2','M3'. recordCount keeps the comma off the first item.
+            // Builds comma-separated lists of quoted master references, for example
+            // 'M1','M2','M3', split into IN lists of at most 1000 items. recordCount keeps the
+            // comma off the first item.
             if (mstrrefNo.Rows.Count > 0)
             {
                 foreach (DataRow row in mstrrefNo.AsEnumerable())
@@ -207,13 +208,17 @@ namespace FenleRex.WelneLix.Services
                     }
                     else
                     {
-                        MstrRef.Append(',');
+                        MstrRef.Append(recordCount % 1000 == 0 ? ") or a.MASTER_REF_NO in (" : ",");
                         endorsementNo.Append(',');
                         MstrRef.Append("'" + row["MASTER_REF_NO"]?.ToString() + "'");
                         endorsementNo.Append("'" + row["ENDORSEMENT_NO"]?.ToString() + "'");
                     }
                     recordCount++;
                 }
+            }
+            else
+            {
+                MstrRef.Append("NULL");
             }
             
             var sbParam = new List<OracleParameter> { new OracleParameter("ORG_ID", model.OrgId.ToString()),
@@ -267,7 +272,7 @@ namespace FenleRex.WelneLix.Services
                 }
                 else
                 {
-                    sbSql.AppendLine(" and a.MASTER_REF_NO in (" + MstrRef + ")");
+                    sbSql.AppendLine(" and (a.MASTER_REF_NO in (" + MstrRef + "))");
                 }
 
             }
@@ -289,7 +294,7 @@ namespace FenleRex.WelneLix.Services
                 }
                 else
                 {
-                    sbSql.AppendLine(" and a.MASTER_REF_NO in (" + MstrRef + ")");
+                    sbSql.AppendLine(" and (a.MASTER_REF_NO in (" + MstrRef + "))");
                 }
             }
 
@@ -350,7 +355,7 @@ namespace FenleRex.WelneLix.Services
             }
             else
             {
-                sbSql1.Append(" AND a.MASTER_REF_NO IN ( " + MstrRef + "\t)");
+                sbSql1.Append(" AND (a.MASTER_REF_NO IN ( " + MstrRef + "\t))");
             }
             // These conditions match the detail query: flagged members only, the record type tied
             // to the endorsement number, and the latest endorsement only.

@@ -599,7 +599,7 @@ namespace FenleRex.WelneLix.Services
             // This returns the highest receipt number across all organisations and branches, with
             // 0 when the table is empty. RECEIPT_NO must hold only numeric text, or the to_number
             // conversion fails.
-            StringBuilder sb = new StringBuilder("select to_number(nvl(MAX(RECEIPT_NO),0)) As ID from PROVISIONAL_RECEIPT_HEADER_T ");
+            StringBuilder sb = new StringBuilder("select nvl(MAX(to_number(RECEIPT_NO)),0) As ID from PROVISIONAL_RECEIPT_HEADER_T ");
             return DB.ExecuteQuery(sb.ToString());
         }
 

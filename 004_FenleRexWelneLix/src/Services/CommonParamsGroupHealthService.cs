@@ -41,7 +41,7 @@ namespace FenleRex.WelneLix.Services
             query.Append("inner join glas_benefit_setup_t c on b.org_id=c.org_id and b.benefit_code=c.benefit_code and b.application_id=c.application_id ");
             query.Append("WHERE ");
             query.Append(whereCondition);
-            if (!string.IsNullOrEmpty(planCode)) query.Append(" AND A.PLAN_CODE=").Append(planCode);
+            if (!string.IsNullOrEmpty(planCode)) query.Append(" AND A.PLAN_CODE='").Append(planCode.Replace("'", "''")).Append("'");
             query.Append(" AND (BA.MAX_AGE IS NULL OR A.AGE<=BA.MAX_AGE)  group by b.benefit_code,c.benefit_desc ");
             return DB.ExecuteQuery(query.ToString());
         }
@@ -49,7 +49,7 @@ namespace FenleRex.WelneLix.Services
         {
             StringBuilder query = new StringBuilder("select a.*,b.EX_DESC from GHAS_DOC_BEN_EXCLUSION_T a  ");
             query.Append("left join GLAS_EXCLUTION_T b on a.ORG_ID = b.ORG_ID and a.EXCLUSION_CODE = b.EXCLUSION_CODE  and a.gh_benefit_code=b.benefit_code and a.application_id=b.application_id  ");
-            query.Append("where a.PLAN_CODE=" + planCode + " AND a.GH_BENEFIT_CODE="+ benefitCode + " AND ");
+            query.Append("where a.PLAN_CODE='" + (planCode ?? "").Replace("'", "''") + "' AND a.GH_BENEFIT_CODE='" + (benefitCode ?? "").Replace("'", "''") + "' AND ");
             query.Append(whereCondition);
             return DB.ExecuteQuery(query.ToString());
         }
@@ -57,7 +57,7 @@ namespace FenleRex.WelneLix.Services
         {
             StringBuilder query = new StringBuilder("select a.*,b.CN_DESC from GHAS_DOC_BEN_CONDITION_T a ");
             query.Append("left join GLAS_CONDITION_T b on a.ORG_ID = b.ORG_ID and a.COND_CODE = b.COND_CODE and a.application_id=b.application_id and a.gh_benefit_code=b.benefit_code  ");
-            query.Append("where a.PLAN_CODE=" + planCode + " AND a.GH_BENEFIT_CODE=" + benefitCode + " AND ");
+            query.Append("where a.PLAN_CODE='" + (planCode ?? "").Replace("'", "''") + "' AND a.GH_BENEFIT_CODE='" + (benefitCode ?? "").Replace("'", "''") + "' AND ");
             query.Append(whereCondition);
             return DB.ExecuteQuery(query.ToString());
         }

@@ -107,7 +107,7 @@ namespace FenleRex.WelneLix.Services
             OracleParameter[] prms = {new OracleParameter("LAST_ACCESS_DATE", MilaRo.GetSysdateObject()),new OracleParameter("ORG_ID",model.o),new OracleParameter("COURSE_ID", model.p1 ), new OracleParameter("PERSON_ID", model.p2) };
             DB.ExecuteDML(sbQuery.ToString(), prms);
 
-            sbQuery = new StringBuilder("SELECT a.*,TO_CHAR(a.CREATION_DATE, 'DD/MM/YYYY') AS FORMATTED_CREATION_DATE,TO_CHAR((a.COURSE_END_DATE+B.EXTENSION_DAYS), '").Append(EvteTec.DD_MM_YYYY).Append("') AS COURSE_END_DATE_DISPLAY,TO_CHAR(a.PUBLISHED_DATE, 'DD/MM/YYYY') AS FORMATTED_PUBLISHED_DATE,A.EXTENSION_ALLOWED,nvl(B.EXTENSION_DAYS,0)EXTENSION_DAYS FROM LMS_COURSE_T a ");
+            sbQuery = new StringBuilder("SELECT a.*,TO_CHAR(a.CREATION_DATE, 'DD/MM/YYYY') AS FORMATTED_CREATION_DATE,TO_CHAR((a.COURSE_END_DATE+nvl(B.EXTENSION_DAYS,0)), '").Append(EvteTec.DD_MM_YYYY).Append("') AS COURSE_END_DATE_DISPLAY,TO_CHAR(a.PUBLISHED_DATE, 'DD/MM/YYYY') AS FORMATTED_PUBLISHED_DATE,A.EXTENSION_ALLOWED,nvl(B.EXTENSION_DAYS,0)EXTENSION_DAYS FROM LMS_COURSE_T a ");
             sbQuery.Append(" INNER JOIN  LMS_COURSE_TEAM_T b ON a.ORG_ID=b.ORG_ID AND a.COURSE_ID=b.COURSE_ID");
             sbQuery.Append("  where  a.ORG_ID =:ORG_ID AND a.PUBLISH_TAG ='Y' AND b.PERSON_ID=:PERSON_ID and a.course_id=:COURSE_ID");
             prms = new OracleParameter[] { new OracleParameter("ORG_ID", model.o), new OracleParameter("PERSON_ID", model.p2), new OracleParameter("COURSE_ID", model.p1) };
@@ -278,7 +278,7 @@ namespace FenleRex.WelneLix.Services
         {
             StringBuilder query = new StringBuilder("SELECT CAT.QUESTION_CATEGORY_ID,CAT.CATEGORY_DESC,CAT.DISPLAY_ORDER,c.QUESTION_DESCRIPTION as QUESTION_DESC,c.QUESTION_ID,c.FEEDBACK_ID,c.QUESTION_CATEGORY_ID,b.FEEDBACK_NAME FROM HCM.LMS_COURSE_FEEDBACK_T a");
             query.Append(" LEFT JOIN LMS_FEEDBACK_HEADER_T b ON a.ORG_ID =b.ORG_ID AND a.FEEDBACK_ID =b.FEEDBACK_ID ");
-            query.Append(" LEFT JOIN HCM.LMS_FEEDBACK_QUESTIONS_T c ON b.FEEDBACK_ID =c.FEEDBACK_ID  AND a.ORG_ID =b.ORG_ID");
+            query.Append(" LEFT JOIN HCM.LMS_FEEDBACK_QUESTIONS_T c ON b.FEEDBACK_ID =c.FEEDBACK_ID  AND b.ORG_ID =c.ORG_ID");
             query.Append("   left join LMS_FEEDBACK_QUESTION_CAT_T cat on (c.ORG_ID=CAT.ORG_ID AND C.QUESTION_CATEGORY_ID=CAT.QUESTION_CATEGORY_ID)");
             query.Append(" where b.ORG_ID =:ORG_ID AND a.COURSE_ID=:COURSE_ID");
             OracleParameter[] prms = { new OracleParameter("ORG_ID", model.o), new OracleParameter("COURSE_ID", model.p1) };
@@ -312,7 +312,7 @@ namespace FenleRex.WelneLix.Services
             sbQuery.Append(" WHERE A.ORG_ID=:ORG_ID AND A.COURSE_ID=:COURSE_ID");
             sbQuery.Append(" AND (A.MODULE_LOCK='U' OR (A.MODULE_LOCK='D' AND A.MODULELOCKDATE<SYSDATE) OR ");
             sbQuery.Append(" (A.MODULE_LOCK='P' AND (SELECT COUNT(*) FROM LMS_LEARNER_MODULE_TRACK_T B WHERE A.ORG_ID=B.ORG_ID AND A.COURSE_ID=B.COURSE_ID AND B.PERSON_ID=:PERSON_ID")
-                .Append(" AND A.PARENT_MAIN_MODULE_ID=B.MODULE_MAIN_ID)=(SELECT COUNT(*) FROM LMS_COURSE_MODULE_T WHERE ORG_ID=A.ORG_ID AND COURSE_ID=A.COURSE_iD  AND MODULE_MAIN_ID=A.MODULE_MAIN_ID)))");
+                .Append(" AND A.PARENT_MAIN_MODULE_ID=B.MODULE_MAIN_ID)=(SELECT COUNT(*) FROM LMS_COURSE_MODULE_T WHERE ORG_ID=A.ORG_ID AND COURSE_ID=A.COURSE_iD  AND MODULE_MAIN_ID=A.PARENT_MAIN_MODULE_ID)))");
             sbQuery.Append("  order by A.DISPLAY_ORDER ASC,A.MODULE_MAIN_ID ASC ");
             OracleParameter[] prms = { new OracleParameter("PERSON_ID", PersonId), new OracleParameter("ORG_ID", OrgId), new OracleParameter("COURSE_ID", CourseId) };
             DataTable dt = DB.ExecuteQuery(sbQuery.ToString(), prms);
@@ -493,9 +493,10 @@ namespace FenleRex.WelneLix.Services
                 DB.ExecuteDML(query.ToString(), model.GetParamList.ToArray(), command);
 
                 query = new StringBuilder("INSERT INTO LMS_LEARNER_MODULE_TRACK_T(ORG_ID,COURSE_ID,PERSON_ID,MODULE_ID,COMPLETED,CREATED_BY,CREATION_DATE,MODULE_MAIN_ID) VALUES(");
-                query.Append(model.ORG_ID).Append(",").Append(model.COURSE_ID).Append(",").Append(model.PERSON_ID).Append(",").Append(model.MODULE_ID).Append(",'Y','")
-                    .Append(HttpContext.Current.User.Identity.Name).Append("',SYSDATE,").Append(model.MODULE_MAIN_ID).Append(")");
-                DB.ExecuteDML(query.ToString(), command);
+                query.Append(model.ORG_ID).Append(",").Append(model.COURSE_ID).Append(",").Append(model.PERSON_ID).Append(",").Append(model.MODULE_ID).Append(",'Y',")
+                    .Append(":CREATED_BY,SYSDATE,").Append(model.MODULE_MAIN_ID).Append(")");
+                OracleParameter[] trackPrms = { new OracleParameter("CREATED_BY", HttpContext.Current.User.Identity.Name) };
+                DB.ExecuteDML(query.ToString(), trackPrms, command);
                 
                 if(model.QUIZZ_ID!=0)
                 {
@@ -512,9 +513,9 @@ namespace FenleRex.WelneLix.Services
                     query = new StringBuilder("INSERT INTO LMS_QUIZZ_MARKS_T (ORG_ID,COURSE_ID,PERSON_ID,MODULE_ID,MODULE_MAIN_ID,QUIZZ_ID,TOTAL_MARKS,OBTAINED_MARKS,CREATED_BY,CREATION_DATE,TAKE_ID)");
                     query.Append(" VALUES(").Append(model.ORG_ID).Append(",").Append(model.COURSE_ID).Append(",").Append(model.PERSON_ID).Append(",").Append(model.MODULE_ID)
                     .Append(",").Append(model.MODULE_MAIN_ID).Append(",").Append(model.QUIZZ_ID).Append(",").Append(TOTAL_MARKS)
-                    .Append(",0,'").Append(HttpContext.Current.User.Identity.Name).Append("', SYSDATE,").Append(TAKE_ID).Append(")");
+                    .Append(",0,:CREATED_BY, SYSDATE,").Append(TAKE_ID).Append(")");
 
-                    DB.ExecuteDML(query.ToString(), command);
+                    DB.ExecuteDML(query.ToString(), trackPrms, command);
                 }
             };
             transactionHandler.ExecuteTransaction(body);
@@ -794,7 +795,7 @@ namespace FenleRex.WelneLix.Services
 
                 query = new StringBuilder("delete from LMS_LEARNER_FEEDBACK_ANSWER_T where ORG_ID=").Append(model.ORG_ID);
                 query.Append(" AND COURSE_ID=").Append(model.COURSE_ID).Append(" and PERSON_ID=").Append(model.PERSON_ID);
-                DB.ExecuteDML(query.ToString());
+                DB.ExecuteDML(query.ToString(), command);
                 
                 foreach (LMSQuestionModel question in model.QuestionList)
                 {
@@ -878,7 +879,7 @@ namespace FenleRex.WelneLix.Services
         public DataTable GetEmployeeTrainingHistory(LMSDataModel model)
         {
             StringBuilder sbQuery = new StringBuilder("select B.EMPLOYEENUMBER,C.COURSE_ID,c.course_name,B.FirstName||' '||B.MiddleName||' '||B.LastName ||' ('|| EMPLOYEENUMBER ||')'  AS FULLNAME,A.PERSON_ID ,");
-            sbQuery.Append(" 'N' AS COURSE_COMPLETED,(((SELECT COUNT(TT.MODULE_ID) FROM LMS_LEARNER_MODULE_TRACK_T TT WHERE TT.ORG_ID=A.ORG_ID AND TT.COURSE_ID=A.COURSE_ID AND TT.PERSON_ID=A.PERSON_ID) /(SELECT case when COUNT(MM.MODULE_ID)=0 then 1 else COUNT(MM.MODULE_ID)end FROM lms_course_module_t MM WHERE MM.ORG_ID=A.ORG_ID AND MM.COURSE_ID=A.COURSE_ID ))*100) AS PROGRESS_PERCENATAGE");
+            sbQuery.Append(" 'N' AS COURSE_COMPLETED,(((SELECT COUNT(TT.MODULE_ID) FROM LMS_LEARNER_MODULE_TRACK_T TT WHERE TT.ORG_ID=A.ORG_ID AND TT.COURSE_ID=A.COURSE_ID AND TT.PERSON_ID=A.PERSON_ID AND TT.COMPLETED='Y') /(SELECT case when COUNT(MM.MODULE_ID)=0 then 1 else COUNT(MM.MODULE_ID)end FROM lms_course_module_t MM WHERE MM.ORG_ID=A.ORG_ID AND MM.COURSE_ID=A.COURSE_ID ))*100) AS PROGRESS_PERCENATAGE");
             sbQuery.Append(" ,(SELECT to_char(MAX(CREATION_DATE),'dd-Mon-yyyy') FROM LMS_LEARNER_MODULE_TRACK_T WHERE ORG_ID=A.ORG_ID AND COURSE_ID=A.COURSE_ID AND PERSON_ID=A.PERSON_ID) AS COURSE_COMPLETION_DATE");
             sbQuery.Append(" from lms_course_team_t a left join employee b on(a.org_id = b.org_id and a.person_id = b.employeeid) ");
             sbQuery.Append(" left join lms_course_t c on (a.org_id=c.org_id and a.course_id=c.course_id)");

@@ -522,7 +522,12 @@ namespace FenleRex.WelneLix.Services
         public string GetGeneralParameterDesc(int OrgId, int AppId, string SetupName, string DetailCode)
         {
             StringBuilder sbCacheCode = new StringBuilder(SetupName).Append(OrgId).Append(AppId).Append(DetailCode);
-            if (Cache_Descriptions.ContainsKey(sbCacheCode.ToString())) return Cache_Descriptions[sbCacheCode.ToString()];
+            string cachedDescription = null;
+            lock (Cache_Descriptions)
+            {
+                Cache_Descriptions.TryGetValue(sbCacheCode.ToString(), out cachedDescription);
+            }
+            if (cachedDescription != null) return cachedDescription;
             else
             {
                 OracleParameter[] _params = new OracleParameter[] { new OracleParameter("SETUP_NAME", SetupName), new OracleParameter("ABBREVIATION", DetailCode) };
@@ -533,14 +538,20 @@ namespace FenleRex.WelneLix.Services
                 DataTable dt = DB.ExecuteQuery(query.ToString(), _params);
                 if (dt.Rows.Count > 0)
                 {
-                    if (!Cache_Descriptions.ContainsKey(sbCacheCode.ToString()))
-                        Cache_Descriptions.Add(sbCacheCode.ToString(), dt.Rows[0][0].ToString());
+                    lock (Cache_Descriptions)
+                    {
+                        if (!Cache_Descriptions.ContainsKey(sbCacheCode.ToString()))
+                            Cache_Descriptions.Add(sbCacheCode.ToString(), dt.Rows[0][0].ToString());
+                    }
                     return dt.Rows[0][0].ToString();
                 }
                 else
                 {
-                    if (!Cache_Descriptions.ContainsKey(sbCacheCode.ToString()))
-                        Cache_Descriptions.Add(sbCacheCode.ToString(), "");
+                    lock (Cache_Descriptions)
+                    {
+                        if (!Cache_Descriptions.ContainsKey(sbCacheCode.ToString()))
+                            Cache_Descriptions.Add(sbCacheCode.ToString(), "");
+                    }
                     return "";
                 }
             }
@@ -796,8 +807,8 @@ namespace FenleRex.WelneLix.Services
                             DtResponse.Columns.Add("Primary Id", typeof(string));
                             DtResponse.Columns.Add("Primary Name", typeof(string));
                             DtResponse.Rows.Add(
-                                   DtAgentHierarchy.Rows[0][0].ToString(),
-                                   DtAgentHierarchy.Rows[0][1].ToString()
+                                   DtAgentHierarchy.Rows[0][1].ToString(),
+                                   DtAgentHierarchy.Rows[0][0].ToString()
                              );
                         }
                         if (i > 0)
@@ -1215,8 +1226,9 @@ namespace FenleRex.WelneLix.Services
         public DataTable GetBenefitDescription(CommonParamsDataModel model)
         {
             OracleParameter[] _params = new OracleParameter[] { new OracleParameter("BENEFIT_CODE", model.BenefitCode) };
-            StringBuilder query = new StringBuilder("select c.BENEFIT_DESC from GHAS_DOC_BENEFIT_T b, GLAS_BENEFIT_SETUP_T c");
-            query.Append("  where c.ORG_ID='" + model.OrgId + "' and c.BENEFIT_CODE = :BENEFIT_CODE");
+            StringBuilder query = new StringBuilder("select distinct c.BENEFIT_DESC from GHAS_DOC_BENEFIT_T b, GLAS_BENEFIT_SETUP_T c");
+            query.Append("  where b.ORG_ID = c.ORG_ID and b.GH_BENEFIT_CODE = c.BENEFIT_CODE and b.APPLICATION_ID = c.APPLICATION_ID");
+            query.Append("  and c.ORG_ID='" + model.OrgId + "' and c.BENEFIT_CODE = :BENEFIT_CODE");
 
             return DB.ExecuteQuery(query.ToString(), _params);
         }

@@ -286,9 +286,10 @@ namespace FenleRex.WelneLix.Services.CyveNo
         {
 
             StringBuilder QueryDetail = GetBulkDetailQuery(ReqModel.OrgId.ToString(), ReqModel.BulkPosId.ToString());
-            // This stage takes illustrated rows that are flagged for conversion. It does not
-            // filter on MASTER_REF_NO.
+            // This stage takes illustrated rows that are flagged for conversion and have no
+            // MASTER_REF_NO yet.
             QueryDetail.Append(" AND DOCUMENT_NO IS NOT NULL AND CONVERT_TO_PROPOSAL='Y'");
+            QueryDetail.Append(" AND MASTER_REF_NO IS NULL");
             DataTable DtRecords = DB.ExecuteQuery(QueryDetail.ToString());
             foreach (DataRow Row in DtRecords.Rows)
             {
@@ -478,6 +479,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
         {
             StringBuilder QueryDetail = GetBulkDetailQuery(ReqModel.OrgId.ToString(), ReqModel.BulkPosId.ToString());
             QueryDetail.Append(" AND DOCUMENT_NO IS NOT NULL");
+            QueryDetail.Append(" AND DOCUMENT_NO='").Append(HeaderModel.DocumentNo).Append("' AND DOCUMENT_YEAR='").Append(HeaderModel.DocumentYear).Append("'");
             // This query runs on the caller's command, so it also sees the row that
             // CreateIllustrations has just updated but not yet committed.
             DataTable DtRecords = DB.ExecuteQuery(QueryDetail.ToString(), command);
@@ -726,7 +728,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
             QueryDetail.Append(" BPDT.BENEFICIARY_DOB,");
             QueryDetail.Append(" BPDT.BENEFICIARY_PERCENTAGE,");
             QueryDetail.Append(" BPDT.BENEFICIARY_RELATION,");
-            QueryDetail.Append(" b.DESCRIPTION BENEFICIARY_RELATION_DESC,");
+            QueryDetail.Append(" b2.DESCRIPTION BENEFICIARY_RELATION_DESC,");
             QueryDetail.Append(" GUARDIAN_NAME,");
             QueryDetail.Append(" GUARDIAN_DOB,");
             QueryDetail.Append(" GUARDIAN_CNIC_NO,");
@@ -812,13 +814,13 @@ namespace FenleRex.WelneLix.Services.CyveNo
             QueryDetail.Append(" LEFT JOIN AM_PARTNER_T APT ON ");
             QueryDetail.Append(" BPDT.ORG_ID = APT.ORG_ID ");
             QueryDetail.Append(" AND BPDT.PARTNER_ID = APT.PARTNER_ID");
-            QueryDetail.Append(" LEFT JOIN  GEN_PARAM_SETUPHD_T a ON");
-            QueryDetail.Append(" BPDT.ORG_ID = a.ORG_ID");
-            QueryDetail.Append(" AND a.SETUP_NAME = 'RELATION'");
-            QueryDetail.Append(" LEFT JOIN GEN_PARAM_SETUP_DTL_T b ON");
-            QueryDetail.Append(" a.ORG_ID = b.ORG_ID");
-            QueryDetail.Append(" AND a.SETUP_ID = b.SETUP_ID");
-            QueryDetail.Append(" AND TO_CHAR(BPDT.BENEFICIARY_RELATION)  = b.ABBREVIATION");
+            QueryDetail.Append(" LEFT JOIN  GEN_PARAM_SETUPHD_T a2 ON");
+            QueryDetail.Append(" BPDT.ORG_ID = a2.ORG_ID");
+            QueryDetail.Append(" AND a2.SETUP_NAME = 'RELATION'");
+            QueryDetail.Append(" LEFT JOIN GEN_PARAM_SETUP_DTL_T b2 ON");
+            QueryDetail.Append(" a2.ORG_ID = b2.ORG_ID");
+            QueryDetail.Append(" AND a2.SETUP_ID = b2.SETUP_ID");
+            QueryDetail.Append(" AND TO_CHAR(BPDT.BENEFICIARY_RELATION)  = b2.ABBREVIATION");
             QueryDetail.Append(" LEFT JOIN  GEN_PARAM_SETUPHD_T a1 ON");
             QueryDetail.Append(" BPDT.ORG_ID = a1.ORG_ID");
             QueryDetail.Append(" AND a1.SETUP_NAME = 'RELATION'");

@@ -394,7 +394,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
                     // For flat-amount riders the rate is the contribution itself, and the sum
                     // covered is ignored.
                     rider.RiderContribution = rider.RiderRate;
-                    rider.RiderNetContribution = rider.RiderNetRate;
+                    rider.RiderNetContribution = DaldeVik.Round((rider.RiderContribution * rider.RiderNetRate) / 100, ProjectGlobalValues.DECIMALS_NIV);
                 }
                 else
                 {

@@ -108,7 +108,22 @@ namespace FenleRex.WelneLix.Services.CyveNo
 
                 };
 
-            DB.ExecuteSP(sp, spParams);
+            bool bindByName = command.BindByName;
+            command.Parameters.Clear();
+            command.BindByName = false;
+            command.CommandType = CommandType.StoredProcedure;
+            command.CommandText = sp;
+            command.Parameters.AddRange(spParams);
+            try
+            {
+                command.ExecuteNonQuery();
+            }
+            finally
+            {
+                command.Parameters.Clear();
+                command.CommandType = CommandType.Text;
+                command.BindByName = bindByName;
+            }
 
             DeleteAndInsertMedicalRequirements(model, command);
 

@@ -193,9 +193,9 @@ namespace FenleRex.WelneLix.Services.CyveNo
             }
 
             
-            if (product.MAX_MATURITY_AGE != 0)
+            if (maxMaturityAge + doc.Age1 != 0)
             {
-                if ((doc.PolicyTerm + doc.Age1) > product.MAX_MATURITY_AGE)
+                if (doc.PolicyTerm > maxMaturityAge)
                     throw new JaldaTec("Max " + PolicyTerm + " Allowed as per Maturity Age is " + maxMaturityAge.ToString());
 
             }

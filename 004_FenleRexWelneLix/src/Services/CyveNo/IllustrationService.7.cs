@@ -71,7 +71,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
                         throw new JaldaTec(string.Format("FAP Amount {0} cannot be Less than Min Adhoc Contribution {1}", Amount, Min));
                     }
 
-                    if (Convert.ToDouble(Amount) > Max)
+                    if (Max != 0 && Convert.ToDouble(Amount) > Max)
                     {
                         throw new JaldaTec(string.Format("FAP Amount {0} cannot be Greater than Max Adhoc Contribution {1}", Amount, Max));
                     }
@@ -134,9 +134,9 @@ namespace FenleRex.WelneLix.Services.CyveNo
                 #region Insert IL_DOC
                 StringBuilder sbInsertILL = new StringBuilder("INSERT INTO IL_DOC_CLIENT_T (ORG_ID,BRANCH_ID,MAIN_PRODUCT_CODE,SUB_PRODUCT_CODE,TAKAFUL_TYPE,DOCUMENT_TYPE,DOCUMENT_NO,RECORD_TYPE,DOCUMENT_YEAR,");
                 sbInsertILL.Append("ISSUE_COUNT,ENDORSEMENT_NO,APPLICATION_ID,CLIENT_CODE,CLIENT_DESC,CLIENT_SHORT_DESC,CLIENT_NATURE,FIRST_NAME,MIDDLE_NAME,GENDER,CNIC_NO,DOB,AGE)");
-                sbInsertILL.Append("VALUES (SELECT ORG_ID,BRANCH_ID,MAIN_PRODUCT_CODE,SUB_PRODUCT_CODE,TAKAFUL_TYPE,DOCUMENT_TYPE,DOCUMENT_NO,RECORD_TYPE,DOCUMENT_YEAR,ISSUE_COUNT,ENDORSEMENT_NO,APPLICATION_ID,");
+                sbInsertILL.Append(" SELECT ORG_ID,BRANCH_ID,MAIN_PRODUCT_CODE,SUB_PRODUCT_CODE,TAKAFUL_TYPE,DOCUMENT_TYPE,DOCUMENT_NO,RECORD_TYPE,DOCUMENT_YEAR,ISSUE_COUNT,ENDORSEMENT_NO,APPLICATION_ID,");
                 sbInsertILL.Append("'MAXID' CLIENT_CODE,COALESCE(NAME1,'')||' '||COALESCE(MIDDLE_NAME1, '')||' '||COALESCE(LAST_NAME1, '') CLIENT_DESCRIPTION,NAME1 CLIENT_SHORT_DESC,'CL' CLIENT_NATURE,NAME1,");
-                sbInsertILL.Append("MIDDLE_NAME1,GENDER1,CNIC_NO,DOB1,AGE1 FROM TK_ILLUSTRATIONHD_POS WHERE ORG_ID= AND BRANCH_ID= AND MAIN_PRODUCT_CODE= AND SUB_PRODUCT_CODE= AND DOCUMENT_NO='' AND DOCUMENT_YEAR='' AND ISSUE_COUNT=1)");
+                sbInsertILL.Append("MIDDLE_NAME1,GENDER1,CNIC_NO,DOB1,AGE1 FROM TK_ILLUSTRATIONHD_POS ").Append(ReqModel.GetWhereCond);
                 DB.ExecuteDML(sbInsertILL.ToString(), command);
                 #endregion
 

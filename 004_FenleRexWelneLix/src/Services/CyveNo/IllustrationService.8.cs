@@ -18,6 +18,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
             DradaVio txHandler = new DradaVio();
             DradaVio.TransactionBody txBody = delegate (OracleCommand command)
             {
+                DB.ExecuteDML("LOCK TABLE IL_DOC_BENEFICIARY_T IN EXCLUSIVE MODE", new OracleParameter[0], command);
                 foreach (var Data in model.BasicInfo)
                 {
                     string query = "select nvl(max(to_number(BENEFICIARY_CODE)),0)+1 BENEFICIARY_CODE " +

@@ -85,8 +85,8 @@ namespace FenleRex.WelneLix.Services.CyveNo
             foreach (var col in PK)
             {
                 if (i > 0) whereClause.Append(" and ");
-                if (alias == null) whereClause.Append(col + "='").Append(dbService.GetColumnValue(record, col)).Append("'   ");
-                else whereClause.Append(alias + ".").Append(col).Append("='").Append(dbService.GetColumnValue(record, col)).Append("'   ");
+                if (alias == null) whereClause.Append(col + "='").Append((dbService.GetColumnValue(record, col) + "").Replace("'", "''")).Append("'   ");
+                else whereClause.Append(alias + ".").Append(col).Append("='").Append((dbService.GetColumnValue(record, col) + "").Replace("'", "''")).Append("'   ");
                 i++;
             }
             return whereClause.ToString();
@@ -101,7 +101,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
             foreach (var col in PK)
             {
                 if (i > 0) whereClause.Append(" and ");
-                whereClause.Append(col + "='").Append(dbService.GetColumnValue(record, col)).Append("'   ");
+                whereClause.Append(col + "='").Append((dbService.GetColumnValue(record, col) + "").Replace("'", "''")).Append("'   ");
                 i++;
             }
             return whereClause.ToString();

@@ -118,7 +118,7 @@ namespace FenleRex.WelneLix.Services
 
         /// <summary>
         /// The NVL value 0 still goes through the +1, so the first slab starts at age 1, not 0.
-        /// UW_CODE is not in this filter, so slabs of other underwriting codes can set the start.
+        /// UW_CODE is in this filter, so only slabs of the same underwriting code set the start.
         /// </summary>
         public int PreviousAgeFrom(int RATE_CODE, SaveDataModel record,
            OracleCommand command)
@@ -132,6 +132,7 @@ namespace FenleRex.WelneLix.Services
             sb.Append(" AND BENEFIT_CODE= " + SqlNumber(GetColumnValue(record, "BENEFIT_CODE")) + "  ");
             sb.Append(" AND HD_CODE= " + SqlNumber(GetColumnValue(record, "HD_CODE")) + "  ");
             sb.Append(" and AGE_TO < " + SqlNumber(GetColumnValue(record, "AGE_TO")));
+            sb.Append(" AND UW_CODE= '" + SqlText(GetColumnValue(record, "UW_CODE")) + "' ");
 
             DataTable dt = DB.ExecuteQuery(sb.ToString(), command);
             if (dt.Rows.Count > 0)

@@ -79,12 +79,13 @@ namespace FenleRex.WelneLix.Services
         {
             int ORG_ID = Convert.ToInt32(GetColumnValue(record, "ORG_ID"));
             decimal Figure_From = Convert.ToDecimal(GetColumnValue(record, "FIGURE_FROM"));
-            // Every row for the same org, channel, model and policy is read, but only the first
-            // returned row is compared below, and it has no defined order.
+            // Every row for the same org, channel, model and policy is read, ordered by Figure To
+            // descending, and only the first row (the highest Figure To) is compared below.
             StringBuilder sSql = new StringBuilder("SELECT  FIGURE_TO FROM AM_PRS_SLRY_VALID_IMPACT_T WHERE ORG_ID = ").Append(ORG_ID);
             sSql.Append(" AND CHANNEL_ID = ").Append(Convert.ToInt32(GetColumnValue(record, "CHANNEL_ID")))
                 .Append(" AND MODEL_ID = ").Append(Convert.ToInt32(GetColumnValue(record, "MODEL_ID")))
-                .Append(" AND POLICY_ID = ").Append(Convert.ToInt32(GetColumnValue(record, "POLICY_ID")));
+                .Append(" AND POLICY_ID = ").Append(Convert.ToInt32(GetColumnValue(record, "POLICY_ID")))
+                .Append(" ORDER BY TO_NUMBER(FIGURE_TO) DESC NULLS LAST");
             // This query runs without the command, so it may not see rows written earlier in the
             // same transaction.
             DataTable Dt= DB.ExecuteQuery(sSql.ToString());

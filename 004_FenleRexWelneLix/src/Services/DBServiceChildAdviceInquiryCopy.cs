@@ -29,7 +29,7 @@ namespace FenleRex.WelneLix.Services
 
             String fyear = "";
             String date = GetColumnValue(record, "ADVICE_DATE");
-            String fiscalyear = "SELECT FISCAL_YEAR FROM GL_PERIOD_SETUP_T where trunc(TO_DATE('" + date + "','" + EvteTec.DD_MM_YYYY + "')) between trunc(FROM_DATE) and trunc(TO_DATE) and org_id=" + Model_ADVICE_HEADER.ORG_ID.ToString();
+            String fiscalyear = "SELECT FISCAL_YEAR FROM GL_PERIOD_SETUP_T where trunc(TO_DATE('" + (date ?? "").Replace("'", "''") + "','" + EvteTec.DD_MM_YYYY + "')) between trunc(FROM_DATE) and trunc(TO_DATE) and org_id=" + Model_ADVICE_HEADER.ORG_ID.ToString();
             DataTable dtFiscalYear = DB.ExecuteQuery(fiscalyear, command);
             if (dtFiscalYear.Rows.Count > 0)
             {
@@ -68,7 +68,7 @@ namespace FenleRex.WelneLix.Services
             detail = detail + "COST_CENTER_CODE, ROW_DESCRIPTION, COA_CODE, DEBIT_BASE_CURR, CREDIT_BASE_CURR, CURRENCY_CODE, EXCHANGE_RATE, DEBIT_FOREIGN_CURR, CREDIT_FOREIGN_CURR, DOCUMENT_REFERENCE, '" + UserGlobals.GetUserName() + "' CREATED_BY, " + MilaRo.GetSysdateSyntax() + " CREATION_DATE,";
             detail += "POLICY_YEAR, POLICY_NO, ENDORSEMENT_NO, CLAIM_NO, BU,";
             detail += "LOB, LOCATION, EMPLOYEE, AGENT, OFFSET_COA_CODE, CHANNEL";
-            detail = detail + " FROM GL_ADVICE_DETAIL_T Where ORG_ID = " + Array_ChildKey_Split[0] + " and BRANCH_ID = " + Array_ChildKey_Split[1] + " and ADVICE_TYPE = '" + Array_ChildKey_Split[2] + "' and FISCAL_YEAR = " + Array_ChildKey_Split[3] + " and ADVICE_NO = " + Array_ChildKey_Split[4];
+            detail = detail + " FROM GL_ADVICE_DETAIL_T Where ORG_ID = " + Convert.ToInt64(Array_ChildKey_Split[0]) + " and BRANCH_ID = " + Convert.ToInt64(Array_ChildKey_Split[1]) + " and ADVICE_TYPE = '" + Array_ChildKey_Split[2].Replace("'", "''") + "' and FISCAL_YEAR = " + Convert.ToInt64(Array_ChildKey_Split[3]) + " and ADVICE_NO = " + Convert.ToInt64(Array_ChildKey_Split[4]);
 
             DB.ExecuteDML(detail, command);
             #endregion
@@ -89,7 +89,7 @@ namespace FenleRex.WelneLix.Services
             ledger += "POLICY_YEAR, POLICY_NO, ENDORSEMENT_NO, CLAIM_NO, BU,";
             ledger += "LOB, LOCATION, EMPLOYEE, AGENT, CHANNEL";
             ledger = ledger + " FROM GL_ADVICE_SUB_LEDGER_T";
-            ledger = ledger + " Where ORG_ID = " + Array_ChildKey_Split[0] + " and BRANCH_ID = " + Array_ChildKey_Split[1] + " and ADVICE_TYPE = '" + Array_ChildKey_Split[2] + "' and FISCAL_YEAR = " + Array_ChildKey_Split[3] + " and ADVICE_NO = " + Array_ChildKey_Split[4];
+            ledger = ledger + " Where ORG_ID = " + Convert.ToInt64(Array_ChildKey_Split[0]) + " and BRANCH_ID = " + Convert.ToInt64(Array_ChildKey_Split[1]) + " and ADVICE_TYPE = '" + Array_ChildKey_Split[2].Replace("'", "''") + "' and FISCAL_YEAR = " + Convert.ToInt64(Array_ChildKey_Split[3]) + " and ADVICE_NO = " + Convert.ToInt64(Array_ChildKey_Split[4]);
 
             DB.ExecuteDML(ledger, command);
             #endregion

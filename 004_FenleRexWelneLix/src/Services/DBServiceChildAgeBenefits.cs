@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Web;
 using FenleRex.DordaTia.Services;
@@ -16,6 +17,16 @@ namespace FenleRex.WelneLix.Services
 {
     public class DBServiceChildAgeBenefits:DBService
     {
+        private static string SqlText(object value)
+        {
+            return Convert.ToString(value).Replace("'", "''");
+        }
+
+        private static string SqlNumber(object value)
+        {
+            return decimal.Parse(Convert.ToString(value), NumberStyles.Number, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture);
+        }
+
         public int PreviousAgeTo(int RATE_CODE, SaveDataModel record, OracleCommand command)
         {
 
@@ -25,10 +36,10 @@ namespace FenleRex.WelneLix.Services
 
             sql += PMDService.GetDocPK(record);
 
-            sql = sql + " AND BENEFIT_CODE= '" + GetColumnValue(record, "BENEFIT_CODE") + "'  ";
-            sql = sql + " AND GENDER= '" + GetColumnValue(record, "GENDER") + "'  ";
+            sql = sql + " AND BENEFIT_CODE= '" + SqlText(GetColumnValue(record, "BENEFIT_CODE")) + "'  ";
+            sql = sql + " AND GENDER= '" + SqlText(GetColumnValue(record, "GENDER")) + "'  ";
 
-            sql = sql + " and AGE_TO < " + GetColumnValue(record, "AGE_TO");
+            sql = sql + " and AGE_TO < " + SqlNumber(GetColumnValue(record, "AGE_TO"));
 
             DataTable dt = DB.ExecuteQuery(sql, command);
 
@@ -58,8 +69,8 @@ namespace FenleRex.WelneLix.Services
 
             glas += PMDService.GetDocPK(record);
 
-            glas = glas + " AND BENEFIT_CODE= '" + GetColumnValue(record, "BENEFIT_CODE") + "'  ";
-            glas = glas + " AND GENDER= '" + GetColumnValue(record, "GENDER") + "'  ";
+            glas = glas + " AND BENEFIT_CODE= '" + SqlText(GetColumnValue(record, "BENEFIT_CODE")) + "'  ";
+            glas = glas + " AND GENDER= '" + SqlText(GetColumnValue(record, "GENDER")) + "'  ";
             glas = glas + " AND RATE_CODE=" + rateCode;
 
             DB.ExecuteDML(glas, command);
@@ -78,11 +89,11 @@ namespace FenleRex.WelneLix.Services
 
             sql += PMDService.GetDocPK(record);
 
-            sql = sql + " AND BENEFIT_CODE= '" + GetColumnValue(record, "BENEFIT_CODE") + "'  ";
+            sql = sql + " AND BENEFIT_CODE= '" + SqlText(GetColumnValue(record, "BENEFIT_CODE")) + "'  ";
 
-            sql = sql + " and AGE_TO = " + GetColumnValue(record, "AGE_TO");
-            sql = sql + " and ACTIVE = '" + GetColumnValue(record, "ACTIVE") + "'";
-            sql = sql + " and GENDER = '" + GetColumnValue(record, "GENDER") + "'";
+            sql = sql + " and AGE_TO = " + SqlNumber(GetColumnValue(record, "AGE_TO"));
+            sql = sql + " and ACTIVE = '" + SqlText(GetColumnValue(record, "ACTIVE")) + "'";
+            sql = sql + " and GENDER = '" + SqlText(GetColumnValue(record, "GENDER")) + "'";
 
 
             DataTable dt = DB.ExecuteQuery(sql, command);
@@ -101,11 +112,11 @@ namespace FenleRex.WelneLix.Services
 
             sql += PMDService.GetDocPK(record);
 
-            sql = sql + " AND BENEFIT_CODE= '" + GetColumnValue(record, "BENEFIT_CODE") + "'  ";
+            sql = sql + " AND BENEFIT_CODE= '" + SqlText(GetColumnValue(record, "BENEFIT_CODE")) + "'  ";
 
-            sql = sql + " and AGE_TO > " + GetColumnValue(record, "AGE_TO");
-            sql = sql + " and ACTIVE = '" + GetColumnValue(record, "ACTIVE") + "'";
-            sql = sql + " and GENDER = '" + GetColumnValue(record, "GENDER") + "'";
+            sql = sql + " and AGE_TO > " + SqlNumber(GetColumnValue(record, "AGE_TO"));
+            sql = sql + " and ACTIVE = '" + SqlText(GetColumnValue(record, "ACTIVE")) + "'";
+            sql = sql + " and GENDER = '" + SqlText(GetColumnValue(record, "GENDER")) + "'";
 
 
             dt = DB.ExecuteQuery(sql, command);
@@ -128,12 +139,12 @@ namespace FenleRex.WelneLix.Services
 
             sql += PMDService.GetDocPK(record);
 
-            sql = sql + " AND BENEFIT_CODE= '" + GetColumnValue(record, "BENEFIT_CODE") + "'  ";
+            sql = sql + " AND BENEFIT_CODE= '" + SqlText(GetColumnValue(record, "BENEFIT_CODE")) + "'  ";
 
-            sql = sql + " and AGE_TO = " + GetColumnValue(record, "AGE_TO");
-            sql = sql + " and ACTIVE = '" + GetColumnValue(record, "ACTIVE") + "'";
-            sql = sql + " and GENDER = '" + GetColumnValue(record, "GENDER") + "'";
-            sql = sql + " and RATE_CODE != '" + GetColumnValue(record, "RATE_CODE") + "'";
+            sql = sql + " and AGE_TO = " + SqlNumber(GetColumnValue(record, "AGE_TO"));
+            sql = sql + " and ACTIVE = '" + SqlText(GetColumnValue(record, "ACTIVE")) + "'";
+            sql = sql + " and GENDER = '" + SqlText(GetColumnValue(record, "GENDER")) + "'";
+            sql = sql + " and RATE_CODE != '" + SqlText(GetColumnValue(record, "RATE_CODE")) + "'";
 
 
             DataTable dt = DB.ExecuteQuery(sql, command);
@@ -152,12 +163,12 @@ namespace FenleRex.WelneLix.Services
 
             sql += PMDService.GetDocPK(record);
 
-            sql = sql + " AND BENEFIT_CODE= '" + GetColumnValue(record, "BENEFIT_CODE") + "'  ";
+            sql = sql + " AND BENEFIT_CODE= '" + SqlText(GetColumnValue(record, "BENEFIT_CODE")) + "'  ";
 
-            sql = sql + " and AGE_TO > " + GetColumnValue(record, "AGE_TO");
-            sql = sql + " and ACTIVE = '" + GetColumnValue(record, "ACTIVE") + "'";
-            sql = sql + " and GENDER = '" + GetColumnValue(record, "GENDER") + "'";
-            sql = sql + " and RATE_CODE != '" + GetColumnValue(record, "RATE_CODE") + "'";
+            sql = sql + " and AGE_TO > " + SqlNumber(GetColumnValue(record, "AGE_TO"));
+            sql = sql + " and ACTIVE = '" + SqlText(GetColumnValue(record, "ACTIVE")) + "'";
+            sql = sql + " and GENDER = '" + SqlText(GetColumnValue(record, "GENDER")) + "'";
+            sql = sql + " and RATE_CODE != '" + SqlText(GetColumnValue(record, "RATE_CODE")) + "'";
 
             dt = DB.ExecuteQuery(sql, command);
 

@@ -13,7 +13,7 @@ namespace FenleRex.WelneLix.Services
 {
     /// <summary>
     /// Keeps age-slab rates contiguous. A new slab starts one year after the highest lower AGE_TO
-    /// for the same org, treaty, treaty detail and benefit.
+    /// for the same org, treaty, treaty detail, benefit, gender and smoker type.
     /// </summary>
     public class DBServiceChildAgeSlab : DBService
     {
@@ -31,8 +31,10 @@ namespace FenleRex.WelneLix.Services
             query = query + " AND TREATY_CODE=" + SqlText(base.GetColumnValue(record, "TREATY_CODE")) + "  ";
             query = query + " AND TREATY_DETAIL_CODE= " + SqlText(base.GetColumnValue(record, "TREATY_DETAIL_CODE")) + "  ";
             query = query + " AND BENEFIT_CODE= " + SqlText(base.GetColumnValue(record, "BENEFIT_CODE")) + "  ";
-            // Gender, smoker type and ACTIVE are not filtered here, so slabs of every gender and
+            // ACTIVE is not filtered here, so slabs of either ACTIVE state for the same gender and
             // smoker type count toward the lower bound.
+            query = query + " and GENDER = " + SqlText(base.GetColumnValue(record, "GENDER"));
+            query = query + " and SMOKER_TYPE = " + SqlText(base.GetColumnValue(record, "SMOKER_TYPE"));
             query = query + " and AGE_TO < " + SqlText(base.GetColumnValue(record, "AGE_TO"));
 
             var dt = DB.ExecuteQuery(query, command);

@@ -29,9 +29,9 @@ namespace FenleRex.WelneLix.Services
             String userid = GetColumnValue(record, "USER_ID");
             String branchid = GetColumnValue(record, "BRANCH_ID");
 
-            query = "delete from AGENT_PLAN_MAPPING WHERE ORG_ID=" + orgid + " AND USER_ID='" + userid + "' AND BRANCH_ID=" + branchid;
+            query = "delete from AGENT_PLAN_MAPPING WHERE ORG_ID=:orgid AND USER_ID=:userid AND BRANCH_ID=:branchid";
 
-            DB.ExecuteDML(query, command);
+            ExecuteWithParams(command, query, new OracleParameter("orgid", orgid), new OracleParameter("userid", userid), new OracleParameter("branchid", branchid));
 
             string planMapping = record.custom_field1;
 
@@ -42,9 +42,9 @@ namespace FenleRex.WelneLix.Services
 
                 foreach (var item in PLANMAPPID)
                 {
-                    query = "insert into AGENT_PLAN_MAPPING(ORG_ID,TP_ID,PLAN_MAPPING_ID,USER_ID,BRANCH_ID) VALUES(" + orgid + "," + item + "," + syscount++ + "," + userid + "," + branchid + ")";
+                    query = "insert into AGENT_PLAN_MAPPING(ORG_ID,TP_ID,PLAN_MAPPING_ID,USER_ID,BRANCH_ID) VALUES(:orgid,:tpid,:mapid,:userid,:branchid)";
 
-                    DB.ExecuteDML(query, command);
+                    ExecuteWithParams(command, query, new OracleParameter("orgid", orgid), new OracleParameter("tpid", item), new OracleParameter("mapid", syscount++), new OracleParameter("userid", userid), new OracleParameter("branchid", branchid));
                 }
             }
         }
@@ -57,9 +57,19 @@ namespace FenleRex.WelneLix.Services
             String userid = GetColumnValue(record, "USER_ID");
             String branchid = GetColumnValue(record, "BRANCH_ID");
 
-            query = "delete from AGENT_PLAN_MAPPING WHERE ORG_ID=" + orgid + " AND USER_ID='" + userid + "' AND BRANCH_ID=" + branchid;
+            query = "delete from AGENT_PLAN_MAPPING WHERE ORG_ID=:orgid AND USER_ID=:userid AND BRANCH_ID=:branchid";
 
-            DB.ExecuteDML(query, command);   
+            ExecuteWithParams(command, query, new OracleParameter("orgid", orgid), new OracleParameter("userid", userid), new OracleParameter("branchid", branchid));
+        }
+
+        private static void ExecuteWithParams(OracleCommand command, string query, params OracleParameter[] parameters)
+        {
+            using (OracleCommand cmd = new OracleCommand(query, command.Connection))
+            {
+                cmd.BindByName = true;
+                cmd.Parameters.AddRange(parameters);
+                cmd.ExecuteNonQuery();
+            }
         }
     }
 }

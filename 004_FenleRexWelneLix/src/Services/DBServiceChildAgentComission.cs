@@ -11,6 +11,16 @@ namespace FenleRex.WelneLix.Services
 {
     public class DBServiceChildAgentComission : DBService
     {
+        private static string QuoteSqlValue(string value)
+        {
+            return "'" + (value ?? "").Replace("'", "''") + "'";
+        }
+
+        private static string SqlNumber(string value)
+        {
+            return decimal.Parse(value, System.Globalization.CultureInfo.InvariantCulture).ToString(System.Globalization.CultureInfo.InvariantCulture);
+        }
+
         public override void BeforeDelete(SaveDataModel record, OracleCommand command)
         {
             // PMD - Supervisor Commission Delete - Only Auto Insert Commision
@@ -46,7 +56,7 @@ namespace FenleRex.WelneLix.Services
 
             strAgent += PMDService.GetDocPK(record);
 
-            strAgent += " and AGENT_CODE=" + agentCode;
+            strAgent += " and AGENT_CODE=" + QuoteSqlValue(agentCode);
 
             var dtAgent = DB.ExecuteQuery(strAgent, command);
 
@@ -61,9 +71,9 @@ namespace FenleRex.WelneLix.Services
             if (GetColumnValue(record, "AGENCY_TYPE") == "P")
             {
                 string agentcode = GetColumnValue(record, "AGENT_CODE");
-                String strSupervisor = " select SUPERVISOR_ID from AM_AGENT_DESIGNATION_T where ORG_ID=" + GetColumnValue(record, "ORG_ID") + " AND  AGENT_ID=" + agentcode + "AND PARTNER_ID=" + GetColumnValue(record, "PARTNER_ID");
+                String strSupervisor = " select SUPERVISOR_ID from AM_AGENT_DESIGNATION_T where ORG_ID=" + QuoteSqlValue(GetColumnValue(record, "ORG_ID")) + " AND  AGENT_ID=" + QuoteSqlValue(agentcode) + "AND PARTNER_ID=" + QuoteSqlValue(GetColumnValue(record, "PARTNER_ID"));
 
-                strSupervisor += " AND CHANNEL_ID=" + GetColumnValue(record, "CHANNEL_ID") + "AND MODEL_ID=" + GetColumnValue(record, "MODEL_ID") + " AND DESIGNATION_ID=" + GetColumnValue(record, "DESIGNATION_ID");
+                strSupervisor += " AND CHANNEL_ID=" + QuoteSqlValue(GetColumnValue(record, "CHANNEL_ID")) + "AND MODEL_ID=" + QuoteSqlValue(GetColumnValue(record, "MODEL_ID")) + " AND DESIGNATION_ID=" + QuoteSqlValue(GetColumnValue(record, "DESIGNATION_ID"));
 
                 string stssql = "";
 
@@ -81,7 +91,7 @@ namespace FenleRex.WelneLix.Services
                     strSupervisor += " where  a.Org_id = b.Org_id and a.APPLICATION_ID = b.APPLICATION_ID and a.MAIN_PRODUCT_CODE = b.MAIN_PRODUCT_CODE and a.SUB_PRODUCT_CODE = b.SUB_PRODUCT_CODE  and   b.SLAB_ID = a.SLAB_ID";
                     strSupervisor += " and b.ORG_ID =" + GetColumnValue(record, "ORG_ID") + "  and b.MAIN_PRODUCT_CODE =" + GetColumnValue(record, "PRODUCT_CODE");
                     strSupervisor += " and a.SUB_PRODUCT_CODE =" + GetColumnValue(record, "SUB_PRODUCT_CODE");
-                    strSupervisor = strSupervisor + " AND " + record.custom_field1+ " between  a.FROM_SIZE And  a.TO_SIZE   ";
+                    strSupervisor = strSupervisor + " AND " + SqlNumber(record.custom_field1) + " between  a.FROM_SIZE And  a.TO_SIZE   ";
                     strSupervisor += " AND b.COMM_TYPE = 'O'  order by LEVEL_ID";
                     var dtCommDetail = DB.ExecuteQuery(strSupervisor, command);
 
@@ -184,9 +194,9 @@ namespace FenleRex.WelneLix.Services
                 string agentcode = GetColumnValue(record, "AGENT_CODE");
 
                 // Agents supervised by this agent
-                String strSupervisor = " select AGENT_ID from AM_AGENT_DESIGNATION_T where ORG_ID=" + GetColumnValue(record, "ORG_ID") + " AND SUPERVISOR_ID =" + agentcode + "AND PARTNER_ID=" + GetColumnValue(record, "PARTNER_ID");
+                String strSupervisor = " select AGENT_ID from AM_AGENT_DESIGNATION_T where ORG_ID=" + QuoteSqlValue(GetColumnValue(record, "ORG_ID")) + " AND SUPERVISOR_ID =" + QuoteSqlValue(agentcode) + "AND PARTNER_ID=" + QuoteSqlValue(GetColumnValue(record, "PARTNER_ID"));
 
-                strSupervisor += " AND CHANNEL_ID=" + GetColumnValue(record, "CHANNEL_ID") + "AND MODEL_ID=" + GetColumnValue(record, "MODEL_ID") + " AND DESIGNATION_ID=" + GetColumnValue(record, "DESIGNATION_ID");
+                strSupervisor += " AND CHANNEL_ID=" + QuoteSqlValue(GetColumnValue(record, "CHANNEL_ID")) + "AND MODEL_ID=" + QuoteSqlValue(GetColumnValue(record, "MODEL_ID")) + " AND DESIGNATION_ID=" + QuoteSqlValue(GetColumnValue(record, "DESIGNATION_ID"));
 
                 string stssql = "";
 
@@ -204,7 +214,7 @@ namespace FenleRex.WelneLix.Services
                     strSupervisor += " where  a.Org_id = b.Org_id and a.APPLICATION_ID = b.APPLICATION_ID and a.MAIN_PRODUCT_CODE = b.MAIN_PRODUCT_CODE and a.SUB_PRODUCT_CODE = b.SUB_PRODUCT_CODE  and   b.SLAB_ID = a.SLAB_ID";
                     strSupervisor += " and b.ORG_ID =" + GetColumnValue(record, "ORG_ID") + "  and b.MAIN_PRODUCT_CODE =" + GetColumnValue(record, "PRODUCT_CODE");
                     strSupervisor += " and a.SUB_PRODUCT_CODE =" + GetColumnValue(record, "SUB_PRODUCT_CODE");
-                    strSupervisor = strSupervisor + " AND " + record.custom_field1 + " between  a.FROM_SIZE And  a.TO_SIZE   ";
+                    strSupervisor = strSupervisor + " AND " + SqlNumber(record.custom_field1) + " between  a.FROM_SIZE And  a.TO_SIZE   ";
                     strSupervisor += " AND b.COMM_TYPE = 'O'  order by LEVEL_ID";
                     var dtCommDetail = DB.ExecuteQuery(strSupervisor, command);
 

@@ -75,7 +75,7 @@ namespace FenleRex.WelneLix.Services
 
         /// <summary>
         /// Compares NUMBER_FROM with NUMBER_TO of the latest record, the one with the highest
-        /// RECORD_ID, for the same org, channel, model, policy and category.
+        /// RECORD_ID, for the same org, channel, model, policy, designation and category.
         /// </summary>
         public bool CheckRecordToValue(SaveDataModel record, OracleCommand command)
         {
@@ -83,9 +83,8 @@ namespace FenleRex.WelneLix.Services
             decimal Number_From = Convert.ToDecimal(GetColumnValue(record, "NUMBER_FROM"));
             string IMPACT_CATEGORY = GetColumnValue(record, "IMPACT_CATEGORY");
 
-            // The outer query also filters on DESIGNATION_ID but the MAX subquery does not. If the
-            // latest record belongs to another designation, no row comes back and the check
-            // passes.
+            // Both the outer query and the MAX subquery filter on DESIGNATION_ID, so the latest
+            // record of the same designation is compared.
             StringBuilder sSql = new StringBuilder("SELECT NUMBER_TO FROM AM_SALARY_VALID_IMPACT_T WHERE ORG_ID = ").Append(ORG_ID);
             sSql.Append(" AND CHANNEL_ID = ").Append(Convert.ToInt32(GetColumnValue(record, "CHANNEL_ID")))
                 .Append(" AND MODEL_ID = ").Append(Convert.ToInt32(GetColumnValue(record, "MODEL_ID")))
@@ -96,6 +95,7 @@ namespace FenleRex.WelneLix.Services
                 .Append(" AND CHANNEL_ID = ").Append(Convert.ToInt32(GetColumnValue(record, "CHANNEL_ID")))
                 .Append(" AND MODEL_ID = ").Append(Convert.ToInt32(GetColumnValue(record, "MODEL_ID")))
                 .Append(" AND POLICY_ID = ").Append(Convert.ToInt32(GetColumnValue(record, "POLICY_ID")))
+                .Append(" AND DESIGNATION_ID = ").Append(Convert.ToInt32(GetColumnValue(record, "DESIGNATION_ID")))
                 .Append(")")
                 ;
             // The two bind names carry the same value because the category appears once in the

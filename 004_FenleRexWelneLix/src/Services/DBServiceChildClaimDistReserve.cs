@@ -15,7 +15,7 @@ namespace FenleRex.WelneLix.Services
     {
         public override void BeforeUpdate(SaveDataModel record, OracleCommand command)
         {
-            ValidateBenefitAmount(record, command);
+            ValidateBenefitAmount(record, command, true);
         }
 
         public override void BeforeSave(SaveDataModel record, OracleCommand command)
@@ -28,7 +28,7 @@ namespace FenleRex.WelneLix.Services
         /// first two, then fails the third since 1100 &gt; 1000. A total exactly equal to the
         /// reserve is accepted.
         /// </summary>
-        public void ValidateBenefitAmount(SaveDataModel record, OracleCommand command)
+        public void ValidateBenefitAmount(SaveDataModel record, OracleCommand command, bool isUpdate = false)
         {
             int reserveId = Convert.ToInt32(GetColumnValue(record, "RESERVE_ID"));
             int orgId = Convert.ToInt32(GetColumnValue(record, "ORG_ID"));
@@ -45,6 +45,9 @@ namespace FenleRex.WelneLix.Services
             }
 
             int previouslyBenefitAmount = GetTotalBenefitAmount(orgId, branchId, subProductCode, claimNo, reserveId);
+            // An update replaces the stored amount of the rows it overwrites, so that amount is not counted twice.
+            if (isUpdate)
+                previouslyBenefitAmount -= GetReplacedBenefitAmount(record, orgId, branchId, subProductCode, claimNo, reserveId, command);
             if (previouslyBenefitAmount > reserveAmount)
             {
                 throw new JaldaTec("Cannot save because the previously saved Benefit amount is greater than the Reserve Amount.");
@@ -91,6 +94,19 @@ namespace FenleRex.WelneLix.Services
         private static string QuoteLiteral(string value)
         {
             return value == null ? null : value.Replace("'", "''");
+        }
+
+        /// <summary>
+        /// Stored amount of this reserve's rows that the update overwrites: its where clause, read as
+        /// DBService.Update reads it (the row's RESERVE_DIST_ID is there, not among the columns).
+        /// </summary>
+        private int GetReplacedBenefitAmount(SaveDataModel record, int orgId, string branchId, string subProductCode, string claimNo, int reserveId, OracleCommand command)
+        {
+            var where = new System.Collections.Generic.List<OracleParameter>();
+            foreach (string whereValue in record.ExtraClause.Replace("where", "").Replace("Where", "").Replace("WHERE", "").Replace("'", "").Split(new string[] { " and ", " AND ", " And " }, StringSplitOptions.None))
+                where.Add(new OracleParameter(whereValue.Split('=')[0].Trim(), whereValue.Split('=')[1].Trim()));
+            string sql = "select nvl(sum(BENEFIT_AMOUNT),0) from TK_CLAIM_RESERVE_BEN_DIST_T" + DB.GetWhereFromParam(where.ToArray()) + " and ORG_ID='" + orgId.ToString() + "' and BRANCH_ID='" + QuoteLiteral(branchId) + "' and SUB_PRODUCT_CODE='" + QuoteLiteral(subProductCode) + "' and RESERVE_ID='" + reserveId.ToString() + "' and CLAIM_NO='" + QuoteLiteral(claimNo) + "' ";
+            return Convert.ToInt32(DB.ExecuteQuery(sql, where.ToArray(), command).Rows[0][0].ToString());
         }
     }
 }

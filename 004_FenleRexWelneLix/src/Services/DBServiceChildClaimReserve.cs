@@ -67,6 +67,7 @@ namespace FenleRex.WelneLix.Services {
             string insertQry = string.Empty;
             DataRowCollection rows = GetBenefits(orgId, branchId, claimNo, sub_product_code);
             if (rows.Count > 0) {
+                int reserveDistId = 0;
                 foreach (DataRow item in rows) {
                     // The next distribution id is the highest id for this reserve plus one, or 1
                     // when there is none. The read goes through the parameter overload without the
@@ -80,7 +81,12 @@ namespace FenleRex.WelneLix.Services {
                                                      new OracleParameter("SUB_PRODUCT_CODE", sub_product_code),
                                                      new OracleParameter("CLAIM_NO", claimNo),
                                                      new OracleParameter("RESERVE_ID", reserveId)};
-                    int reserveDistId = Convert.ToInt32(DB.ExecuteQuery(reserveDistSql, distParams).Rows[0][0].ToString());
+                    // The id is read once for the first benefit; later benefits count on from it.
+                    if (reserveDistId == 0) {
+                        reserveDistId = Convert.ToInt32(DB.ExecuteQuery(reserveDistSql, distParams).Rows[0][0].ToString());
+                    } else {
+                        reserveDistId++;
+                    }
 
                     insertQry = "insert into TK_CLAIM_RESERVE_BEN_DIST_T(";
                     insertQry += "ORG_ID, BRANCH_ID, SUB_PRODUCT_CODE, CLAIM_NO, RESERVE_ID, BENEFIT_CODE, RESERVE_DIST_ID, BENEFIT_AMOUNT,APPLICATION_ID,  CREATED_BY,CREATION_DATE) ";

@@ -74,7 +74,7 @@ namespace FenleRex.WelneLix.Services
             q += " left outer join(select e.EMPLOYEEID,a.POSITIONID FROM POSITION A ";
             q += " LEFT OUTER JOIN ASSIGNMENTS b ON (a.PositionID = b.PositionID and a.OrganizationID = b.OrganizationID and a.ORG_ID=B.Org_id) ";
             q = q + " LEFT OUTER JOIN EMPLOYEE e on (b.ORG_ID=e.ORG_ID and b.EMPLOYEEID=e.EMPLOYEEID) where a.ORG_ID = :ORG_ID_INNER and e.EMPLOYEESTATUS != '" + ProjectGlobalValues.EX_EMPLOYEE_STATUS.ToString() + "' ) s ON(s.POSITIONID= a.POSITIONID) ";
-            q = q + " LEFT OUTER JOIN ASSIGNMENTS b ON (a.PositionID = b.PositionID and a.OrganizationID = b.OrganizationID and a.ORG_ID=B.Org_id AND S.employeeid=b.EMPLOYEEID AND  (B.DATETO<=" + MilaRo.GetSysdateSyntax() + " OR B.DATETO IS NULL)  AND B.AssignmentID!=:ASSIGNMENT_ID)";
+            q = q + " LEFT OUTER JOIN ASSIGNMENTS b ON (a.PositionID = b.PositionID and a.OrganizationID = b.OrganizationID and a.ORG_ID=B.Org_id AND S.employeeid=b.EMPLOYEEID AND  (B.DATETO>=" + MilaRo.GetSysdateSyntax() + " OR B.DATETO IS NULL)  AND B.AssignmentID!=:ASSIGNMENT_ID)";
             q = q + " where a.ORG_ID =:ORG_ID and a.POSITIONID = :POSITION_ID  group by a.PositionID,a.ORG_ID,a.PositionName,";
             q += " a.PositionCount, a.Enforced, a.GradeRange ,a.PositionType, a.Permanent, a.OrganizationID, a.JobID, a.LocationID, a.Status";
             q = q + ",a.HOD, a.ExcludeNoticePeriod ,to_char(a.StartDate, '" + EvteTec.DD_MM_YYYY + "'),to_char(a.FromDate, '" + EvteTec.DD_MM_YYYY + "'),to_char(a.ToDate, '" + EvteTec.DD_MM_YYYY + "') ";
@@ -84,7 +84,10 @@ namespace FenleRex.WelneLix.Services
                                                         new OracleParameter("ORG_ID", ORG_ID),
                                                         new OracleParameter("POSITION_ID", PositionID)
                                                         };
-            int count = Convert.ToInt32(DB.ExecuteQuery(q, p, command).Rows[0][0].ToString());
+            DataTable result = DB.ExecuteQuery(q, p, command);
+            if (result.Rows.Count == 0)
+                return false;
+            int count = Convert.ToInt32(result.Rows[0][0].ToString());
             if (count > 0)
                 return true;
             else
@@ -110,8 +113,8 @@ namespace FenleRex.WelneLix.Services
 
                     string dateFrom = checkdateFrom.Rows[0][0].ToString();
                     string DateFrom = GetColumnValue(record, "DATEFROM");
-                    DateTime checkDateFrom = dateFrom.ToDateTime("dd/MM/yyyy").Value;
-                    DateTime dateFROM = DateFrom.ToDateTime("dd/MM/yyyy").Value;
+                    DateTime? checkDateFrom = dateFrom.ToDateTime("dd/MM/yyyy");
+                    DateTime? dateFROM = DateFrom.ToDateTime("dd/MM/yyyy");
                     if (checkDateFrom > dateFROM)
                     {
                         throw new JaldaTec("Date From should be greater than or equal to Position Date: " + dateFrom);

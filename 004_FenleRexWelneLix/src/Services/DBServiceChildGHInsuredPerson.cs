@@ -39,7 +39,7 @@ namespace FenleRex.WelneLix.Services
 
             SetMaxFolioNo(record, command);
 
-            if (OrgId == ProjectGlobalValues.IHASAppId)
+            if (Convert.ToInt32(GetColumnValue(record, "APPLICATION_ID")) == ProjectGlobalValues.IHASAppId)
             {
                 int clientBranch = GetClientBranch(record, command);
                 SetColumnValue(record, "ITEM_BRANCH_ID", clientBranch.ToString());

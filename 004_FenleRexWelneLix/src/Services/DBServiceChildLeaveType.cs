@@ -26,7 +26,7 @@ namespace FenleRex.WelneLix.Services
 
                 String LQuery = " select NAME ";
                 LQuery += " from LM_LEAVETYPE_T ";
-                LQuery += "where ORG_ID=" + ORG_ID + "and LEAVETYPE_ID='" + c[i] + "'";
+                LQuery += "where ORG_ID='" + ORG_ID.Replace("'", "''") + "' and LEAVETYPE_ID='" + c[i].Replace("'", "''") + "'";
 
                 DataTable dt = DB.ExecuteQuery(LQuery, command);
                 DataRow row1 = dt.Rows[0];
@@ -52,7 +52,7 @@ namespace FenleRex.WelneLix.Services
 
                 String LQuery = " select NAME ";
                 LQuery += " from LM_LEAVETYPE_T ";
-                LQuery += "where ORG_ID=" + ORG_ID + "and LEAVETYPE_ID='" + c[i] + "'";
+                LQuery += "where ORG_ID='" + ORG_ID.Replace("'", "''") + "' and LEAVETYPE_ID='" + c[i].Replace("'", "''") + "'";
 
                 DataTable dt = DB.ExecuteQuery(LQuery, command);
                 DataRow row1 = dt.Rows[0];

@@ -28,7 +28,7 @@ namespace FenleRex.WelneLix.Services
         }
         public override void BeforeDelete(SaveDataModel record, OracleCommand command)
         {
-            CheckForDuplicateTitle(record, command);
+            base.BeforeDelete(record, command);
         }
     }
 }

@@ -41,12 +41,12 @@ namespace FenleRex.WelneLix.Services
                         String query = "insert into HR_OBJ_MANAGER_APPRAISAL_T ";
                         query += " (ORG_ID,USER_ID,EMPLOYEE_PLAN_ID,OBJECTIVE_ID,MANAGER_ID,MANAGER_RATING,MANAGER_COMMENT,CREATED_BY,CREATION_DATE) ";
                         query += " values ( ";
-                        query += ORG_ID;
-                        query += "," + USER_ID;
-                        query += "," + EMPLOYEE_PLAN_ID;
-                        query += "," + rating[0];
-                        query += "," + MANAGER_ID;
-                        query += "," + rating[1];
+                        query += SqlLiteral(ORG_ID);
+                        query += "," + SqlLiteral(USER_ID);
+                        query += "," + SqlLiteral(EMPLOYEE_PLAN_ID);
+                        query += "," + SqlLiteral(rating[0]);
+                        query += "," + SqlLiteral(MANAGER_ID);
+                        query += "," + SqlLiteral(rating[1]);
                         query += ",'" + rating[2].Replace("'", "''") + "'";
                         query += ", '" + FenleRex.BelvaVia.Utils.UserGlobals.GetUserName() + "'";
                         query += ", " + current_Time + "";
@@ -78,12 +78,12 @@ namespace FenleRex.WelneLix.Services
                         String query = "insert into HR_COMP_MANAGER_APPRAISAL_T ";
                         query += " (ORG_ID,USER_ID,EMPLOYEE_PLAN_ID,MANAGER_ID,COMPETENCY_LIST_ID,MANAGER_RATING,MANAGER_COMMENT,CREATED_BY,CREATION_DATE) ";
                         query += " values ( ";
-                        query += ORG_ID;
-                        query += "," + USER_ID;
-                        query += "," + EMPLOYEE_PLAN_ID;
-                        query += "," + MANAGER_ID;
-                        query += "," + rating[0];
-                        query += "," + rating[1];
+                        query += SqlLiteral(ORG_ID);
+                        query += "," + SqlLiteral(USER_ID);
+                        query += "," + SqlLiteral(EMPLOYEE_PLAN_ID);
+                        query += "," + SqlLiteral(MANAGER_ID);
+                        query += "," + SqlLiteral(rating[0]);
+                        query += "," + SqlLiteral(rating[1]);
                         query += ",'" + rating[2].Replace("'", "''") + "'";
                         query += ", '" + FenleRex.BelvaVia.Utils.UserGlobals.GetUserName() + "'";
                         query += ", " + current_Time + "";
@@ -96,15 +96,19 @@ namespace FenleRex.WelneLix.Services
         }
         public void DeleteManagerObjRatings(String ORG_ID,String USER_ID,String EMPLOYEE_PLAN_ID,String MANAGER_ID,Oracle.ManagedDataAccess.Client.OracleCommand command)
         {
-            String Query = "delete from HR_OBJ_MANAGER_APPRAISAL_T\t where ORG_ID=" + ORG_ID + " AND USER_ID=" + USER_ID + " AND EMPLOYEE_PLAN_ID=" + EMPLOYEE_PLAN_ID + " AND MANAGER_ID=" + MANAGER_ID + "";
+            String Query = "delete from HR_OBJ_MANAGER_APPRAISAL_T\t where ORG_ID=" + SqlLiteral(ORG_ID) + " AND USER_ID=" + SqlLiteral(USER_ID) + " AND EMPLOYEE_PLAN_ID=" + SqlLiteral(EMPLOYEE_PLAN_ID) + " AND MANAGER_ID=" + SqlLiteral(MANAGER_ID) + "";
 
             DB.ExecuteDML(Query, command);
         }
         public void DeleteManagerComRatings(String ORG_ID, String USER_ID, String EMPLOYEE_PLAN_ID, String MANAGER_ID, Oracle.ManagedDataAccess.Client.OracleCommand command)
         {
-            String Query = "delete from HR_COMP_MANAGER_APPRAISAL_T where ORG_ID=" + ORG_ID + " AND USER_ID=" + USER_ID + " AND EMPLOYEE_PLAN_ID=" + EMPLOYEE_PLAN_ID + " AND MANAGER_ID=" + MANAGER_ID + "";
+            String Query = "delete from HR_COMP_MANAGER_APPRAISAL_T where ORG_ID=" + SqlLiteral(ORG_ID) + " AND USER_ID=" + SqlLiteral(USER_ID) + " AND EMPLOYEE_PLAN_ID=" + SqlLiteral(EMPLOYEE_PLAN_ID) + " AND MANAGER_ID=" + SqlLiteral(MANAGER_ID) + "";
 
             DB.ExecuteDML(Query, command);
+        }
+        private static String SqlLiteral(String value)
+        {
+            return "'" + (value ?? "").Replace("'", "''") + "'";
         }
     }
 }

@@ -17,10 +17,10 @@ namespace FenleRex.WelneLix.Services
 
         public static void CheckForDuplicateContainerId(string OrgId, Oracle.ManagedDataAccess.Client.OracleCommand command,string conatinerId)
         {
-            StringBuilder query = new StringBuilder("select 'y' from GLAS_M_APP_MODAL_HD_T where ORG_ID ='" + OrgId + "'");
+            StringBuilder query = new StringBuilder("select 'y' from GLAS_M_APP_MODAL_HD_T where ORG_ID ='" + (OrgId ?? "").Replace("'", "''") + "'");
             
             if(!string.IsNullOrEmpty(conatinerId))
-                query.Append(" and CONTAINER_ID = '"+ conatinerId + "'");
+                query.Append(" and CONTAINER_ID = '"+ conatinerId.Replace("'", "''") + "'");
 
             System.Data.DataTable ResultTable = DB.ExecuteQuery(query.ToString(), command);
             if (ResultTable.Rows.Count > 0)

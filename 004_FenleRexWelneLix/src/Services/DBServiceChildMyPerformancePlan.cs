@@ -9,11 +9,15 @@ namespace FenleRex.WelneLix.Services
 {
     public class DBServiceChildMyPerformancePlan : DBService
     {
+        private static String SqlText(String value)
+        {
+            return value == null ? null : value.Replace("'", "''");
+        }
         public void CheckForDateValidation(SaveDataModel record, Oracle.ManagedDataAccess.Client.OracleCommand command)
         {
             String Query = " select to_char(START_DATE,'" + EvteTec.DD_MM_YYYY + "')START_DATE, to_char(END_DATE,'" + EvteTec.DD_MM_YYYY + "')END_DATE from HR_PLAN_SETUP_T ";
-            Query += " where ORG_ID='" + GetColumnValue(record, "ORG_ID") + "' ";
-            Query += " and PLAN_SETUP_ID='" + GetColumnValue(record, "EMPLOYEE_PLAN_ID") + "' ";
+            Query += " where ORG_ID='" + SqlText(GetColumnValue(record, "ORG_ID")) + "' ";
+            Query += " and PLAN_SETUP_ID='" + SqlText(GetColumnValue(record, "EMPLOYEE_PLAN_ID")) + "' ";
 
 
             DataTable tb = DB.ExecuteQuery(Query, command);
@@ -64,11 +68,11 @@ namespace FenleRex.WelneLix.Services
                 String CAT = GetColumnValue(record, "CATEGORY");
                 if (!String.IsNullOrEmpty(CAT))
                 {
-                    Query2 = " select " + MilaRo.NVL + "(sum(WEIGHTAGE),0) FROM HR_EMPLOYEE_PLAN_OBJECTIVES_T WHERE ORG_ID=" + ORG_ID + " AND EMPLOYEE_PLAN_ID=" + EMPLOYEE_PLAN_ID + " AND USER_ID=" + USER_ID + " AND OBJECTIVE_ID!=" + OBJECTIVE_ID + " and category='" + CAT + "'";
+                    Query2 = " select " + MilaRo.NVL + "(sum(WEIGHTAGE),0) FROM HR_EMPLOYEE_PLAN_OBJECTIVES_T WHERE ORG_ID='" + SqlText(ORG_ID) + "' AND EMPLOYEE_PLAN_ID='" + SqlText(EMPLOYEE_PLAN_ID) + "' AND USER_ID='" + SqlText(USER_ID) + "' AND OBJECTIVE_ID!='" + SqlText(OBJECTIVE_ID) + "' and category='" + SqlText(CAT) + "'";
                     Int32 Weightage = Convert.ToInt32(DB.ExecuteQuery(Query2).Rows[0][0].ToString());
                     Int32 EnteredWeighage = Convert.ToInt32(GetColumnValue(record, "WEIGHTAGE"));
 
-                    Query2 = "SELECT OBJECTIVE_VALUE FROM HR_PLAN_OBJETIVE_MAPPING_T where org_id="+ORG_ID + " and plan_setup_id="+EMPLOYEE_PLAN_ID + " and OBJECIVE_TYPE='"+CAT+"'";
+                    Query2 = "SELECT OBJECTIVE_VALUE FROM HR_PLAN_OBJETIVE_MAPPING_T where org_id='"+SqlText(ORG_ID) + "' and plan_setup_id='"+SqlText(EMPLOYEE_PLAN_ID) + "' and OBJECIVE_TYPE='"+SqlText(CAT)+"'";
                     Int32 DefinedWeightage = Convert.ToInt32(DB.ExecuteQuery(Query2).Rows[0][0].ToString());
 
                     if (Weightage + EnteredWeighage > DefinedWeightage)

@@ -12,8 +12,8 @@ namespace FenleRex.WelneLix.Services
         public void CheckForDefaultValue(SaveDataModel record, Oracle.ManagedDataAccess.Client.OracleCommand command)
         {
             string query = " select count(*) from BRANCH_CURRENCY_MAPPING_T ";
-            query += " where ORG_ID='" + GetColumnValue(record, "ORG_ID") + "' ";
-            query += " and BRANCH_ID='" + GetColumnValue(record, "BRANCH_ID") + "' ";
+            query += " where ORG_ID='" + (Convert.ToString(GetColumnValue(record, "ORG_ID")) ?? "").Replace("'", "''") + "' ";
+            query += " and BRANCH_ID='" + (Convert.ToString(GetColumnValue(record, "BRANCH_ID")) ?? "").Replace("'", "''") + "' ";
             query += " and DEFAULT_TAG='Y' ";
 
             DataTable AddressTable = DB.ExecuteQuery(query, command);

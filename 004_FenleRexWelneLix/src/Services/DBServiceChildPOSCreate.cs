@@ -163,7 +163,7 @@ namespace FenleRex.WelneLix.Services
             if (objDoc.Riders == null || objDoc.Riders.Count == 0)
             {
                 objDoc.Riders = new List<IllustrationRiderDataModel>();
-                objDoc.Riders.Add(IllustrationHeaderUtility.GetBasicBenefit(objDoc, command, false));//default rider
+                objDoc.Riders.Add(IllustrationHeaderUtility.GetBasicBenefit(objDoc, command, ProductSetupService.GetProductInfo(objDoc, command).IsProductFaceValueBased));//default rider
             }
             IllustrationHeaderUtility.DeleteRiders(objDoc, command);
             IllustrationHeaderUtility.DeleteFAP(objDoc, command);
@@ -283,7 +283,7 @@ namespace FenleRex.WelneLix.Services
             string dob = GetColumnValue(recordFromScreen, "DOB1");
             StringBuilder query = new StringBuilder("update TK_ILL_ADHOC_CLIENT_T ");
             query.Append("set TITLE='" + SqlText(title) + "',GENDER='" + SqlText(gender) + "', MOBILE_NO='" + SqlText(mobileno) + "',CNIC_ISSUE_DATE='" + SqlText(cnicIssueDate) + "',");
-            query.Append("CNIC_EXPIRY_DATE='" + SqlText(cnicExpiryDate) + "',NAME='" + SqlText(name) + "', MIDDLE_NAME='" + SqlText(MiddleName) + "',LAST_NAME='" + SqlText(LastName) + "' ");
+            query.Append("CNIC_EXPIRY_DATE='" + SqlText(cnicExpiryDate) + "',NAME='" + SqlText(name) + "', MIDDLE_NAME='" + SqlText(MiddleName) + "',LAST_NAME='" + SqlText(LastName) + "',DOB=to_date('" + SqlText(dob) + "','dd/mm/yyyy') ");
             query.Append("where CNIC_NO='" + SqlText(cnicNo) + "' AND ORG_ID='" + SqlText(orgId) + "'");
             DB.ExecuteDML(query.ToString(), command);
         }

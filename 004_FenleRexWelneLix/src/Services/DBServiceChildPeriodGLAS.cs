@@ -17,7 +17,7 @@ namespace FenleRex.WelneLix.Services
         public override
         void BeforeSave(SaveDataModel record, OracleCommand command)
         {
-            bool UNDWT_STATUS = GetColumnValue(record, "STATUS") == "O";
+            bool UNDWT_STATUS = GetColumnValue(record, "UNDWT_STATUS") == "O";
             bool UNDWT_FREEZE_TAG = GetColumnValue(record, "UNDWT_FREEZE_TAG") == "Y";
             bool CLAIM_FREEZE_TAG = GetColumnValue(record, "CLAIM_FREEZE_TAG") == "Y";
             bool CLAIM_STATUS = GetColumnValue(record, "CLAIM_STATUS") == "O";

@@ -14,7 +14,7 @@ namespace FenleRex.WelneLix.Services
 
         public override void BeforeSave(SaveDataModel record, OracleCommand command)
         {
-            bool OPEN = GetColumnValue(record, "STATUS") == "O";
+            bool OPEN = GetColumnValue(record, "UNDWT_STATUS") == "O";
             bool FREEZE = GetColumnValue(record, "UNDWT_FREEZE_TAG") == "Y";
             string FREZZEDATE = GetColumnValue(record, "UNDWT_FREEZE_DATE").ToString();
             if (OPEN)

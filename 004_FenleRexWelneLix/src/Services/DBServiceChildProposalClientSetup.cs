@@ -28,9 +28,9 @@ namespace FenleRex.WelneLix.Services
             if (entryType == "PY")
                 InsertClientForOwner(record, command);
            
-            // On insert the subledger key is record.MaxValue, not CLIENT_CODE.
+            // On insert the subledger key is CLIENT_CODE for payer rows and record.MaxValue otherwise.
             // InsertClientForOwner sets CLIENT_CODE only for payer rows.
-            AdviceHeaderUtility.CheckAndInsertSubledger(orgId, "CL", record.MaxValue.ToString(), command);
+            AdviceHeaderUtility.CheckAndInsertSubledger(orgId, "CL", entryType == "PY" ? GetColumnValue(record, "CLIENT_CODE") : record.MaxValue.ToString(), command);
         }
         public override void AfterUpdate(SaveDataModel record, OracleCommand command)
         {
@@ -117,11 +117,11 @@ namespace FenleRex.WelneLix.Services
 
         /// <summary>
         /// Returns max(CLIENT_CODE)+1 for the org, with NVL so nulls count as 0. For codes 5 and 9
-        /// the result is "10". The result is null when the org has no rows, giving an empty string.
+        /// the result is "10". When the org has no rows the result is "1".
         /// </summary>
         public string GetMaximumClientCode(string orgId, OracleCommand command)
         {
-            string sql = "select max("+ MilaRo.NVL + "(CLIENT_CODE,0))+1 FROM GLAS_CLIENT_SETUP_T WHERE ORG_ID=" + CalbeTo.ToInt32(orgId);
+            string sql = "select " + MilaRo.NVL + "(max("+ MilaRo.NVL + "(CLIENT_CODE,0)),0)+1 FROM GLAS_CLIENT_SETUP_T WHERE ORG_ID=" + CalbeTo.ToInt32(orgId);
             return DB.ExecuteQuery(sql, command).Rows[0][0].ToString();
         }
     }

@@ -593,10 +593,10 @@ namespace FenleRex.WelneLix.Services
                 {
                     if (CM < MinimumCoverMultiple)
                     {
-                        // CM is raised to the minimum, but the new sum covered is computed from
-                        // the stored doc.CoverMultiple, not from CM.
+                        // CM is raised to the minimum, and the new sum covered is computed from
+                        // the raised CM.
                         CM = MinimumCoverMultiple;
-                        var NewSumCovered = BasicContribution * DocHeaderUtilityILAS.GetPaymentModeVal(doc) * doc.CoverMultiple;
+                        var NewSumCovered = BasicContribution * DocHeaderUtilityILAS.GetPaymentModeVal(doc) * CM;
                         SetColumnValue(record, "SUM_COVERED", NewSumCovered.ToString() ?? "");
                         SetColumnValue(record, "SUM_COVERED_MODAL", NewSumCovered.ToString() ?? "");
                         doc.SumCoveredModal = NewSumCovered;

@@ -115,9 +115,8 @@ namespace FenleRex.WelneLix.Services
             if (result == "Y")
             {
                 ValidateIncomeSource(record, command);
-                // This accesses Length directly, so a null MappingValues1 throws here, unlike the
-                // null-tolerant check in SaveNAFinancialPriorities.
-                if (record.MappingValues1.Length == 0)
+                // A null MappingValues1 is treated as no selection, as in SaveNAFinancialPriorities.
+                if (record.MappingValues1 == null || record.MappingValues1.Length == 0)
                 {
                     throw new JaldaTec("Please select Source of Income.");
                 }
@@ -131,7 +130,7 @@ namespace FenleRex.WelneLix.Services
             if (result == "Y")
             {
                 ValidateIncomeSource(record, command);
-                if (record.MappingValues1.Length == 0)
+                if (record.MappingValues1 == null || record.MappingValues1.Length == 0)
                 {
                     throw new JaldaTec("Please select Source of Income.");
                 }
@@ -154,7 +153,7 @@ namespace FenleRex.WelneLix.Services
             LogNonFinancialChange(record, command);
         }
         /// <summary>
-        /// Replaces all income source rows for this document, client and INFO_ID: it deletes them
+        /// Replaces all income source rows for this document, endorsement, client and INFO_ID: it deletes them
         /// all, then inserts one row per selected ID. With no selection, every row is removed.
         /// </summary>
         public void SaveNAFinancialPriorities(SaveDataModel record, OracleCommand command)
@@ -168,7 +167,7 @@ namespace FenleRex.WelneLix.Services
                 foreach (var item in items)
                 {
                     // Queried once per item, so serial numbers continue after the rows already
-                    // inserted in this loop. After the delete they run 1, 2, 3 and so on.
+                    // inserted in this loop and any rows that remain after the delete.
                     int maxSerialNo = GetMaximumIncomeSourceSrNo(record, command);
 
                     string sql = "insert into IL_PROF_INCOME_SOURCE_T( ";
@@ -203,9 +202,8 @@ namespace FenleRex.WelneLix.Services
         }
 
         /// <summary>
-        /// The delete key has fewer columns than the insert key: TAKAFUL_TYPE, RECORD_TYPE and
-        /// ENDORSEMENT_NO are not filtered. It therefore clears rows across endorsements of the
-        /// same document.
+        /// The delete key matches the insert key: TAKAFUL_TYPE, RECORD_TYPE and ENDORSEMENT_NO
+        /// are filtered as well, so only this endorsement's rows are cleared.
         /// </summary>
         public void DeleteProfessionIncomeSource(SaveDataModel record, OracleCommand command)
         {
@@ -216,6 +214,9 @@ namespace FenleRex.WelneLix.Services
             string sql = "delete from IL_PROF_INCOME_SOURCE_T ";
             sql += GetPkWhereCondition(record);
             sql += " and CLIENT_CODE='" + clientCode + "' and INFO_ID='" + infoId + "' ";
+            sql += " and TAKAFUL_TYPE='" + EscapeSql(GetColumnValue(record, "TAKAFUL_TYPE")) + "' ";
+            sql += " and RECORD_TYPE='" + EscapeSql(GetColumnValue(record, "RECORD_TYPE")) + "' ";
+            sql += " and ENDORSEMENT_NO='" + EscapeSql(GetColumnValue(record, "ENDORSEMENT_NO")) + "' ";
             DB.ExecuteDML(sql, command);
         }
 

@@ -135,10 +135,10 @@ namespace FenleRex.WelneLix.Services
             ,new OracleParameter("PR_YEAR", GetColumnValue(record, "PR_YEAR"))
             ,new OracleParameter("PR_MONTH", GetColumnValue(record, "PR_MONTH"))
             };
-            // Rows[0] assumes a detail row already exists for this receipt. If none exists, the
-            // lookup throws instead of inserting.
+            // If no detail row exists for this receipt, matching is null and the row is built as
+            // for a changed policy.
             DataTable d = QueryTable(query, param_sel, command);
-            string matching = d.Rows[0][0].ToString();
+            string matching = d.Rows.Count > 0 ? d.Rows[0][0].ToString() : null;
 
             // MASTER_REF_NO and POLICY are compared as strings, so a change in format alone, such
             // as extra spaces, counts as a different policy.

@@ -61,9 +61,9 @@ namespace FenleRex.WelneLix.Services
             };
             DB.DeleteRecord("LMS_QUESTION_BANK_COURSE_MAP_T", param_del, command);
 
-            // An empty custom_field1 still gives one empty element, so one row with an empty
-            // COURSE_ID is inserted. Duplicate ids in the list are inserted twice.
-            string[] selCourseIdsArray = selCourseIds.Split(',');
+            // An empty or missing custom_field1 leaves the question with no course rows.
+            // Duplicate ids in the list are inserted twice.
+            string[] selCourseIdsArray = (selCourseIds ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
             foreach (string selCourseId in selCourseIdsArray)
             {
                 OracleParameter[] param = {new OracleParameter("ORG_ID", ORG_ID)

@@ -23,6 +23,7 @@ namespace FenleRex.WelneLix.Services
             // The posted INTERVIEW_ID is overwritten by a newly generated number, so the reference
             // is built from the new number, not the posted one.
             model.INTERVIEW_ID = DocHeaderUtility.GetNewInterviewNumber(model, command);
+            SetColumnValue(record, "INTERVIEW_ID", model.INTERVIEW_ID);
             String refNo = DocHeaderUtility.GetNewInterviewRef(model, "INTERVIEW_REF_NO");
             
             // The reference is stored in INTERVIEW_REFERENCE_NO, although INTERVIEW_REF_NO is the

@@ -19,7 +19,7 @@ namespace FenleRex.WelneLix.Services
             string createdBy = UserGlobals.GetUserName();
 
             string sql = "select count(DETAIL_ID) from TASK_REGISTER_SUMMARY_T where ORG_ID='"+Quote(orgId)+"' and REGISTER_ID='"+Quote(registerId)
-                +"' and CREATED_BY='"+Quote(createdBy)+"'";
+                +"' and CREATED_BY='"+Quote(createdBy)+"' and trunc(CREATION_DATE)=trunc(sysdate)";
             int count = Convert.ToInt32(DB.ExecuteQuery(sql).Rows[0][0].ToString());
 
             if(count>0)

@@ -23,6 +23,8 @@ namespace FenleRex.WelneLix.Services
             sql += " AND BENEFIT_CODE= '" + Quote(GetColumnValue(record, "BENEFIT_CODE")) + "'  ";
             sql += " AND RATE_CODE= '" + Quote(GetColumnValue(record, "RATE_CODE")) + "'  ";
             sql += " and AGE_TO < '" + Quote(GetColumnValue(record, "AGE_TO")) + "'";
+            sql += " and GENDER = '" + Quote(GetColumnValue(record, "GENDER")) + "'";
+            sql += " and SMOKER_TYPE = '" + Quote(GetColumnValue(record, "SMOKER_TYPE")) + "'";
             DataTable dt = DB.ExecuteQuery(sql, command);
             if (dt.Rows.Count > 0)
             {

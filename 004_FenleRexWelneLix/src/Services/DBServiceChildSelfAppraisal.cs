@@ -43,12 +43,12 @@ namespace FenleRex.WelneLix.Services
             DeleteObjectiveRatings(ORG_ID, USER_ID, EMPLOYEE_PLAN_ID, command);
             if (!string.IsNullOrEmpty(record.custom_field1))
             {
-                string[] myObjRating = record.custom_field1.Split('/');
+                string[] myObjRating = SplitRatings(record.custom_field1);
                 if (myObjRating != null && myObjRating.Length > 0)
                 {
                     foreach (string myRating in myObjRating)
                     {
-                        var myRatingArr = myRating.Split('|');
+                        var myRatingArr = myRating.Split(new[] { '|' }, 3);
                         var insertSql = "insert into HR_OBJECTIVES_APPRAISAL_T ";
 
                         insertSql += " (ORG_ID,USER_ID,EMPLOYEE_PLAN_ID,OBJECTIVE_ID,RATING,EMPLOYEE_COMMENT,CREATED_BY,CREATION_DATE) ";
@@ -153,6 +153,19 @@ namespace FenleRex.WelneLix.Services
         private static string Quote(string value)
         {
             return value == null ? null : value.Replace("'", "''");
+        }
+
+        private static string[] SplitRatings(string value)
+        {
+            var parts = new System.Collections.Generic.List<string>();
+            foreach (string part in value.Split('/'))
+            {
+                if (parts.Count > 0 && part.Split('|').Length < 3)
+                    parts[parts.Count - 1] += "/" + part;
+                else
+                    parts.Add(part);
+            }
+            return parts.ToArray();
         }
     }
 }

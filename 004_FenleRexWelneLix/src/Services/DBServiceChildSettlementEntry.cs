@@ -49,6 +49,7 @@ namespace FenleRex.WelneLix.Services
         public override void BeforeSave(SaveDataModel record, OracleCommand command)
         {
             CheckDate(record,command);
+            ValidateSettlementLapsed(record, command);
         }
 
         public override void BeforeUpdate(SaveDataModel record, OracleCommand command)

@@ -11,6 +11,10 @@ namespace FenleRex.WelneLix.Services
 {
     public class DBServiceChildSubClassFactorMapping : DBService
     {
+        private static string SqlText(object value)
+        {
+            return Convert.ToString(value).Replace("'", "''");
+        }
 
         public void SaveFactorMapping(SaveDataModel record, OracleCommand command)
         {
@@ -19,9 +23,9 @@ namespace FenleRex.WelneLix.Services
 
             //***************delete existing class mapping for this category*******************//
             string deleteQuery = "delete from TK_SUB_CLASS_FACTORS_T where ";
-            deleteQuery += " ORG_ID='" + GetColumnValue(record, "ORG_ID") + "' ";
-            deleteQuery += " and  B_CLASS_CODE='" + GetColumnValue(record, "B_CLASS_CODE") + "' ";
-            deleteQuery += " and  SUB_CLASS_CODE='" + GetColumnValue(record, "SUB_CLASS_CODE") + "' ";
+            deleteQuery += " ORG_ID='" + SqlText(GetColumnValue(record, "ORG_ID")) + "' ";
+            deleteQuery += " and  B_CLASS_CODE='" + SqlText(GetColumnValue(record, "B_CLASS_CODE")) + "' ";
+            deleteQuery += " and  SUB_CLASS_CODE='" + SqlText(GetColumnValue(record, "SUB_CLASS_CODE")) + "' ";
             DB.ExecuteDML(deleteQuery, command);
 
             //***************insert new class mapping for this category*******************//
@@ -39,9 +43,9 @@ namespace FenleRex.WelneLix.Services
                     deleteQuery += ",CREATED_BY";
                     deleteQuery += ") values (";
 
-                    deleteQuery = deleteQuery + "'" + GetColumnValue(record, "ORG_ID") + "'";
-                    deleteQuery = deleteQuery + ", '" + GetColumnValue(record, "B_CLASS_CODE") + "'";
-                    deleteQuery = deleteQuery + ", '" + GetColumnValue(record, "SUB_CLASS_CODE") + "'";
+                    deleteQuery = deleteQuery + "'" + SqlText(GetColumnValue(record, "ORG_ID")) + "'";
+                    deleteQuery = deleteQuery + ", '" + SqlText(GetColumnValue(record, "B_CLASS_CODE")) + "'";
+                    deleteQuery = deleteQuery + ", '" + SqlText(GetColumnValue(record, "SUB_CLASS_CODE")) + "'";
                     deleteQuery = deleteQuery + ", '" + (factorValues[i] ?? "").Replace("'", "''") + "'";
                     deleteQuery = deleteQuery + ", " + currentdatesyntax;
                     deleteQuery = deleteQuery + ", '" + UserGlobals.GetUserName() + "'";
@@ -58,9 +62,9 @@ namespace FenleRex.WelneLix.Services
 
             //***************delete existing class mapping for this category*******************//
             string deleteQuery = "delete from TK_SUB_CLASS_CLAUSES_T where ";
-            deleteQuery += " ORG_ID='" + GetColumnValue(record, "ORG_ID") + "' ";
-            deleteQuery += " and  B_CLASS_CODE='" + GetColumnValue(record, "B_CLASS_CODE") + "' ";
-            deleteQuery += " and  SUB_CLASS_CODE='" + GetColumnValue(record, "SUB_CLASS_CODE") + "' ";
+            deleteQuery += " ORG_ID='" + SqlText(GetColumnValue(record, "ORG_ID")) + "' ";
+            deleteQuery += " and  B_CLASS_CODE='" + SqlText(GetColumnValue(record, "B_CLASS_CODE")) + "' ";
+            deleteQuery += " and  SUB_CLASS_CODE='" + SqlText(GetColumnValue(record, "SUB_CLASS_CODE")) + "' ";
             DB.ExecuteDML(deleteQuery, command);
 
             //***************insert new class mapping for this category*******************//
@@ -78,9 +82,9 @@ namespace FenleRex.WelneLix.Services
                     deleteQuery += ",CREATED_BY";
                     deleteQuery += ") values (";
 
-                    deleteQuery = deleteQuery + "'" + GetColumnValue(record, "ORG_ID") + "'";
-                    deleteQuery = deleteQuery + ", '" + GetColumnValue(record, "B_CLASS_CODE") + "'";
-                    deleteQuery = deleteQuery + ", '" + GetColumnValue(record, "SUB_CLASS_CODE") + "'";
+                    deleteQuery = deleteQuery + "'" + SqlText(GetColumnValue(record, "ORG_ID")) + "'";
+                    deleteQuery = deleteQuery + ", '" + SqlText(GetColumnValue(record, "B_CLASS_CODE")) + "'";
+                    deleteQuery = deleteQuery + ", '" + SqlText(GetColumnValue(record, "SUB_CLASS_CODE")) + "'";
                     deleteQuery = deleteQuery + ", '" + (pCode[i] ?? "").Replace("'", "''") + "'";
                     deleteQuery = deleteQuery + ", " + currentdatesyntax;
                     deleteQuery = deleteQuery + ", '" + UserGlobals.GetUserName() + "'";
@@ -97,9 +101,9 @@ namespace FenleRex.WelneLix.Services
 
             //***************delete existing class mapping for this category*******************//
             string deleteQuery = "delete from TK_SUB_CLASS_CHARGES_T where ";
-            deleteQuery += " ORG_ID='" + GetColumnValue(record, "ORG_ID") + "' ";
-            deleteQuery += " and  B_CLASS_CODE='" + GetColumnValue(record, "B_CLASS_CODE") + "' ";
-            deleteQuery += " and  SUB_CLASS_CODE='" + GetColumnValue(record, "SUB_CLASS_CODE") + "' ";
+            deleteQuery += " ORG_ID='" + SqlText(GetColumnValue(record, "ORG_ID")) + "' ";
+            deleteQuery += " and  B_CLASS_CODE='" + SqlText(GetColumnValue(record, "B_CLASS_CODE")) + "' ";
+            deleteQuery += " and  SUB_CLASS_CODE='" + SqlText(GetColumnValue(record, "SUB_CLASS_CODE")) + "' ";
             DB.ExecuteDML(deleteQuery, command);
 
             //***************insert new class mapping for this category*******************//
@@ -117,9 +121,9 @@ namespace FenleRex.WelneLix.Services
                     deleteQuery += ",CREATED_BY";
                     deleteQuery += ") values (";
 
-                    deleteQuery = deleteQuery + "'" + GetColumnValue(record, "ORG_ID") + "'";
-                    deleteQuery = deleteQuery + ", '" + GetColumnValue(record, "B_CLASS_CODE") + "'";
-                    deleteQuery = deleteQuery + ", '" + GetColumnValue(record, "SUB_CLASS_CODE") + "'";
+                    deleteQuery = deleteQuery + "'" + SqlText(GetColumnValue(record, "ORG_ID")) + "'";
+                    deleteQuery = deleteQuery + ", '" + SqlText(GetColumnValue(record, "B_CLASS_CODE")) + "'";
+                    deleteQuery = deleteQuery + ", '" + SqlText(GetColumnValue(record, "SUB_CLASS_CODE")) + "'";
                     deleteQuery = deleteQuery + ", '" + (ChargCode[i] ?? "").Replace("'", "''") + "'";
                     deleteQuery = deleteQuery + ", " + currentdatesyntax;
                     deleteQuery = deleteQuery + ", '" + UserGlobals.GetUserName() + "'";

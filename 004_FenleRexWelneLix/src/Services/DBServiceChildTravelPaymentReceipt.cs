@@ -4,6 +4,7 @@ using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Utils;
 using Oracle.ManagedDataAccess.Client;
 using System;
+using System.Globalization;
 
 namespace FenleRex.WelneLix.Services
 {
@@ -17,15 +18,15 @@ namespace FenleRex.WelneLix.Services
             string pr_no = GetColumnValue(record, "PR_NO");
             string total_contribution = record.custom_field1;
             string total_payable = record.custom_field2;
-            int instrument_amount = Convert.ToInt32(GetColumnValue(record, "INSTRUMENT_AMOUNT"));
-            int remaining_amount = Convert.ToInt32(record.custom_field3);
+            decimal instrument_amount = Convert.ToDecimal(GetColumnValue(record, "INSTRUMENT_AMOUNT"));
+            decimal remaining_amount = Convert.ToDecimal(record.custom_field3);
             if (instrument_amount > remaining_amount)
             {
                 throw new JaldaTec("Instrument Amount can't be greater than Remaining Amount");
             }
 
             string insqry = "insert into TRAVEL_PR_DETAIL_T(ORG_ID,BRANCH_ID,INVOICE_NO,PR_NO,TOTAL_CONTRIBUTION,TOTAL_PAYABLE,INSTRUMENT_AMOUNT,CREATED_BY,CREATION_DATE) "+
-                "VALUES('"+SqlText(org_id)+"','"+SqlText(branchId)+"','"+SqlText(invoice_no)+"','"+SqlText(pr_no)+"','"+SqlText(total_contribution)+"','"+SqlText(total_payable)+"','"+instrument_amount.ToString()+"','"+SqlText(UserGlobals.GetUserName())+"',"+MilaRo.GetSysdateSyntax()+")";
+                "VALUES('"+SqlText(org_id)+"','"+SqlText(branchId)+"','"+SqlText(invoice_no)+"','"+SqlText(pr_no)+"','"+SqlText(total_contribution)+"','"+SqlText(total_payable)+"','"+instrument_amount.ToString(CultureInfo.InvariantCulture)+"','"+SqlText(UserGlobals.GetUserName())+"',"+MilaRo.GetSysdateSyntax()+")";
 
             DB.ExecuteDML(insqry, command);     
         }
@@ -37,14 +38,14 @@ namespace FenleRex.WelneLix.Services
             string pr_no = GetColumnValue(record, "PR_NO");
             string total_contribution = record.custom_field1;
             string total_payable= record.custom_field2;
-            int instrument_amount = Convert.ToInt32(GetColumnValue(record, "INSTRUMENT_AMOUNT"));
-            int remaining_amount = Convert.ToInt32(record.custom_field3);
+            decimal instrument_amount = Convert.ToDecimal(GetColumnValue(record, "INSTRUMENT_AMOUNT"));
+            decimal remaining_amount = Convert.ToDecimal(record.custom_field3);
             if (instrument_amount > remaining_amount)
             {
                 throw new Exception("Instrument Amount can't be greater than Remaining Amount");
             }
 
-            string qry= "UPDATE TRAVEL_PR_DETAIL_T SET INVOICE_NO='" + SqlText(invoice_no) + "', TOTAL_CONTRIBUTION='"+SqlText(total_contribution)+"' ,TOTAL_PAYABLE='"+SqlText(total_payable)+"',INSTRUMENT_AMOUNT='"+instrument_amount.ToString()+"',LAST_UPDATED_BY='"
+            string qry= "UPDATE TRAVEL_PR_DETAIL_T SET INVOICE_NO='" + SqlText(invoice_no) + "', TOTAL_CONTRIBUTION='"+SqlText(total_contribution)+"' ,TOTAL_PAYABLE='"+SqlText(total_payable)+"',INSTRUMENT_AMOUNT='"+instrument_amount.ToString(CultureInfo.InvariantCulture)+"',LAST_UPDATED_BY='"
                 +SqlText(UserGlobals.GetUserName())+"',LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax()+
                         " where ORG_ID = '"+SqlText(org_id)+"' and BRANCH_ID='"+SqlText(branchId)+"' and pr_no ='"+SqlText(pr_no)+"'";
 

@@ -223,7 +223,7 @@ namespace FenleRex.WelneLix.Services
         public double GetSumContribution(string USERNAME, string orgId, string branchId,string policy_number, OracleCommand command)
         {
             string sql = "SELECT SUM(CONTRIBUTION_AMOUNT) FROM TRAVLE_POLICY_T WHERE CREATED_BY='" + SqlText(USERNAME) +
-                "' and ORG_ID='" + SqlText(orgId) + "' and policy_number<>'"+SqlText(policy_number)+"' and BRANCH_ID='" + SqlText(branchId) + "' AND (POLICY_STATUS is null or POLICY_STATUS='N') ";
+                "' and ORG_ID='" + SqlText(orgId) + "'" + (string.IsNullOrEmpty(policy_number) ? "" : " and policy_number<>'"+SqlText(policy_number)+"'") + " and BRANCH_ID='" + SqlText(branchId) + "' AND (POLICY_STATUS is null or POLICY_STATUS='N') ";
             DataTable dt = DB.ExecuteQuery(sql, command);
             if (dt.Rows.Count > 0)
             {

@@ -1,3 +1,4 @@
+using System;
 using FenleRex.DordaTia.Models;
 using FenleRex.DordaTia.Services;
 using FenleRex.DordaTia.Utils;
@@ -16,7 +17,7 @@ namespace FenleRex.WelneLix.Services
             var docObj = DocHeaderUtilityILAS.GetDocObjForDBService(record);
             var code = GetColumnValue(record, "CN_CODE");
 
-            var sql = "SELECT CN_CODE FROM IL_DOC_CONDITIONS_MAP_T " + docObj.GetWhereCond + " and CN_CODE = " + code ;         
+            var sql = "SELECT CN_CODE FROM IL_DOC_CONDITIONS_MAP_T " + docObj.GetWhereCond + " and CN_CODE = '" + (Convert.ToString(code) ?? "").Replace("'", "''") + "'" ;         
 
             var dt = DB.ExecuteQuery(sql, command);
 

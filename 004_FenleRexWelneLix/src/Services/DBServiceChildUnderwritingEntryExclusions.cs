@@ -16,7 +16,7 @@ namespace FenleRex.WelneLix.Services
             var docObj = DocHeaderUtilityILAS.GetDocObjForDBService(record);
             var code = GetColumnValue(record, "EX_CODE");
 
-            var sql = "SELECT EX_CODE FROM IL_DOC_EXCULUSION_MAP_T " + docObj.GetWhereCond + " and EX_CODE = " + code;
+            var sql = "SELECT EX_CODE FROM IL_DOC_EXCULUSION_MAP_T " + docObj.GetWhereCond + " and EX_CODE = '" + System.Convert.ToString(code).Replace("'", "''") + "'";
 
             var dt = DB.ExecuteQuery(sql, command);
 

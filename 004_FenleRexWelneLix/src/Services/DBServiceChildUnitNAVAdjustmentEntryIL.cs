@@ -78,7 +78,7 @@ namespace FenleRex.WelneLix.Services
 
                     }
 
-                    if (totalUnitRegularAdjustments != NIV_ADJUSTMENT_UNITS_REGULAR)
+                    if (UnitNavAdjustmentDetailObjRegular.Sum(i => (decimal)i.FUND_UNITS) != (decimal)NIV_ADJUSTMENT_UNITS_REGULAR)
                         throw new JaldaTec("Regular Unit Adjustment must be equal to Total No. Of Units");
 
                     //DELETE REGULAR ADJUSTMENTS
@@ -108,7 +108,7 @@ namespace FenleRex.WelneLix.Services
 
                     }
 
-                    if (totalUnitAdhocAdjustments != NIV_ADJUSTMENT_UNITS_ADHOC)
+                    if (UnitNavAdjustmentDetailObjAdhoc.Sum(i => (decimal)i.FUND_UNITS) != (decimal)NIV_ADJUSTMENT_UNITS_ADHOC)
                         throw new JaldaTec("Adhoc Unit Adjustment must be equal to Total No. Of Units");
 
                     DeleteUnitNAVAdhocAdjustments(doc, command);
@@ -149,7 +149,7 @@ namespace FenleRex.WelneLix.Services
                         totalAmountRegularAdjustments = totalAmountRegularAdjustments + item.FUND_NIV;
                     }
 
-                    if (totalAmountRegularAdjustments != NIV_ADJUSTMENT_AMOUNT_REGULAR)
+                    if (UnitNavAdjustmentDetailObjRegular.Sum(i => (decimal)i.FUND_NIV) != (decimal)NIV_ADJUSTMENT_AMOUNT_REGULAR)
                         throw new JaldaTec("Regular Adjustment Amount must be equal to Total Net Amount (NIV)");
 
                     DeleteUnitNAVRegularAdjustments(doc, command);
@@ -175,7 +175,7 @@ namespace FenleRex.WelneLix.Services
                         totalAmountAdhocAdjustments = totalAmountAdhocAdjustments + item.FUND_NIV;
                     }
 
-                    if (totalAmountAdhocAdjustments != NIV_ADJUSTMENT_AMOUNT_ADHOC)
+                    if (UnitNavAdjustmentDetailObjAdhoc.Sum(i => (decimal)i.FUND_NIV) != (decimal)NIV_ADJUSTMENT_AMOUNT_ADHOC)
                         throw new JaldaTec("Adhoc Adjustment Amount must be equal to Total Net Amount (NIV)");
 
                     DeleteUnitNAVAdhocAdjustments(doc, command);

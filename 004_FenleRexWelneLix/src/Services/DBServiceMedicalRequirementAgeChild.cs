@@ -38,6 +38,8 @@ namespace FenleRex.WelneLix.Services
             List<OracleParameter> queryParameters = new List<OracleParameter>(parameters);
             sqlString.Append(" and AGE_TO < :AGE_TO");
             queryParameters.Add(new OracleParameter("AGE_TO", GetColumnValue(record, "AGE_TO")));
+            sqlString.Append(" AND UW_CODE= :UW_CODE ");
+            queryParameters.Add(new OracleParameter("UW_CODE", GetColumnValue(record, "UW_CODE")));
             DataTable dt1 = DB.ExecuteQuery(sqlString.ToString(), queryParameters.ToArray(), command);
 
             if (dt1.Rows.Count > 0)

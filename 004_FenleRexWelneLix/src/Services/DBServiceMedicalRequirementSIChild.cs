@@ -56,6 +56,8 @@ namespace FenleRex.WelneLix.Services
             List<OracleParameter> queryParameters = new List<OracleParameter>(parameters);
             sqlString.Append(" and SUM_INSURED_TO > :SUM_INSURED_TO");
             queryParameters.Add(new OracleParameter("SUM_INSURED_TO", GetColumnValue(record, "SUM_INSURED_TO")));
+            sqlString.Append(" and UNDWT_BASIS =:UNDWT_BASIS");
+            queryParameters.Add(new OracleParameter("UNDWT_BASIS", GetColumnValue(record, "UNDWT_BASIS")));
             if (UpdateMode)
             {
                 sqlString.Append(" and HD_CODE != :HD_CODE");

@@ -50,7 +50,7 @@ namespace FenleRex.WelneLix.Services.DocumentReference
                 }
                 catch (Exception)
                 {
-
+                    throw;
                 }
             }
 

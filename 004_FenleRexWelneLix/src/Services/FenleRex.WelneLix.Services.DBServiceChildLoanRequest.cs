@@ -60,7 +60,7 @@ namespace FenleRex.WelneLix.Services
             {
                 DataRow dr = getGrosSalaryResult.Rows[0];
                 string salaryDate = dr["SALARY"].ToString();
-                if(Convert.ToInt32(loanAmount)> Convert.ToInt32(salaryDate))
+                if(Convert.ToDecimal(loanAmount)> Convert.ToDecimal(salaryDate))
                 {
                     throw new JaldaTec("Sorry you cannot apply more than 2 Gross salaries.");
                 }

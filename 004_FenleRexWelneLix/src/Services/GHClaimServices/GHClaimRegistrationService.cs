@@ -164,7 +164,7 @@ namespace FenleRex.WelneLix.Services.GHClaimServices
             StringBuilder _sbQuery = new StringBuilder("select sum(nvl(CLAIM_AMOUNT,0)) AS TOTAL_CLAIM_AMOUNT FROM tk_claim_benefits_t B LEFT JOIN TK_CLAIM_INTIMATION_T C ON B.ORG_ID=C.ORG_ID AND B.BRANCH_ID=C.BRANCH_ID AND B.SUB_PRODUCT_CODE=C.SUB_PRODUCT_CODE AND B.CLAIM_NO=C.CLAIM_NO AND B.APPLICATION_ID=c.APPLICATION_ID ");
             _sbQuery.Append(string.Format("WHERE B.ORG_ID={0} AND B.BRANCH_ID={1} AND B.SUB_PRODUCT_CODE={2} AND nvl(B.CLAIM_NO,'')<>'{3}' AND B.BENEFIT_CODE='{4}' and b.application_id={5} AND POLICY_NO='{6}' ",
                 model.OrgId, model.BranchId, model.SubProductCode, EscapeSql(model.ClaimNo), EscapeSql(model.BENEFIT_CODE), model.AppId, EscapeSql(model.PolicyNo)));
-            _sbQuery.Append("and NVL(b.CLAIM_BENEFIT_STATUS,'') NOT IN ('C','D','R') ");
+            _sbQuery.Append("and (b.CLAIM_BENEFIT_STATUS IS NULL OR b.CLAIM_BENEFIT_STATUS NOT IN ('C','D','R')) ");
             if (model.IsEmployeeLimit)
                 _sbQuery.Append(string.Format("and c.INSURED_ID='{0}'", EscapeSql(model.EmployeeId)));
             else
@@ -238,7 +238,7 @@ namespace FenleRex.WelneLix.Services.GHClaimServices
             StringBuilder _sbQuery = new StringBuilder("select sum(nvl(CLAIM_AMOUNT,0)) AS TOTAL_CLAIM_AMOUNT FROM tk_claim_benefits_t B LEFT JOIN TK_CLAIM_INTIMATION_T C ON B.ORG_ID=C.ORG_ID AND B.BRANCH_ID=C.BRANCH_ID AND B.SUB_PRODUCT_CODE=C.SUB_PRODUCT_CODE AND B.CLAIM_NO=C.CLAIM_NO AND B.APPLICATION_ID=c.APPLICATION_ID ");
             _sbQuery.Append(string.Format("WHERE B.ORG_ID={0} AND B.BRANCH_ID={1} AND B.SUB_PRODUCT_CODE={2} AND nvl(B.CLAIM_NO,'')<>'{3}' AND B.BENEFIT_CODE='{4}' and b.application_id={5} AND POLICY_NO='{6}' ",
                 model.OrgId, model.BranchId, model.SubProductCode, EscapeSql(model.ClaimNo), EscapeSql(model.BENEFIT_CODE), model.AppId, EscapeSql(model.PolicyNo)));
-            _sbQuery.Append("and NVL(b.CLAIM_BENEFIT_STATUS,'') NOT IN ('C','D','R') ");
+            _sbQuery.Append("and (b.CLAIM_BENEFIT_STATUS IS NULL OR b.CLAIM_BENEFIT_STATUS NOT IN ('C','D','R')) ");
             _sbQuery.Append("and (select nvl(I.RELATION_CODE,'') FROM GLAS_DOC_INSURED_ITEMS_T I JOIN TK_DOC_HEADER_T DOC ON " + PMDService.GetRelativeCond("I", "DOC") + " ");
             _sbQuery.Append(string.Format("where i.item_no='{0}' and i.plan_code='{1}' and i.application_id={2} and i.org_id={3} and i.branch_id={4} and doc.master_ref_no='{5}' and  DOC.issue_count ={6} AND DOC.endorsement_no ={7} AND DOC.record_type = case DOC.endorsement_no when  0 then 'O' else 'P' end) ='{8}' ",
                 EscapeSql(model.InsuredId), EscapeSql(model.PlanCode), model.AppId, model.OrgId, model.BranchId, EscapeSql(model.PolicyNo), model.IssueCount, model.EndorsmentNo, EscapeSql(model.RelationCode)));
@@ -265,7 +265,7 @@ namespace FenleRex.WelneLix.Services.GHClaimServices
             _sbQuery.Append("INNER JOIN ghas_doc_pool_t I on " + PMDService.GetRelativeCond("I", "A") + " and i.pool_code=c.claim_pool ");
             _sbQuery.Append(string.Format("WHERE B.ORG_ID={0} AND B.BRANCH_ID={1} AND B.SUB_PRODUCT_CODE={2} AND nvl(B.CLAIM_NO,'')<>'{3}' AND nvl(c.claim_pool,'')='{4}' and b.application_id={5} AND POLICY_NO='{6}' ",
                 model.OrgId, model.BranchId, model.SubProductCode, EscapeSql(model.ClaimNo), EscapeSql(model.ClaimPool), model.AppId, EscapeSql(model.PolicyNo)));
-            _sbQuery.Append("and NVL(b.CLAIM_BENEFIT_STATUS,'') NOT IN ('C','D','R') ");
+            _sbQuery.Append("and (b.CLAIM_BENEFIT_STATUS IS NULL OR b.CLAIM_BENEFIT_STATUS NOT IN ('C','D','R')) ");
             DataTable _dt = DB.ExecuteQuery(_sbQuery.ToString(), command);
             if (_dt.Rows.Count > 0)
             {

@@ -31,7 +31,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         {
             List<KeyValuePair<string, string>> items = substitutions.Where(s => !string.IsNullOrEmpty(s.Key)).ToList();
             if (items.Count == 0) return formula;
-            string pattern = string.Join("|", items.Select(s => Regex.Escape(s.Key)));
+            string pattern = string.Join("|", items.OrderByDescending(s => s.Key.Length).Select(s => Regex.Escape(s.Key)));
             return Regex.Replace(formula, pattern, m => items.First(s => s.Key == m.Value).Value);
         }
         public DataTable GetMatrixHeader(int ApplicationId, AccountingMatrixDataModel record,  OracleCommand command, string FundWiseTag = null)

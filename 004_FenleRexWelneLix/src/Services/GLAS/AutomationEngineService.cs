@@ -31,7 +31,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             {
                 VariableSetupDataModel model = new VariableSetupDataModel();
                 model.ORG_ID = org;
-                model.VARIABLE_NAME = dr["VARIABLE_TYPE"].ToString();
+                model.VARIABLE_NAME = dr["VARIABLE_NAME"].ToString();
                 model.VARIABLE_TYPE = dr["VARIABLE_TYPE"].ToString();
                 model.VARIABLE_QUERY = dr["VARIABLE_QUERY"].ToString();
                 model.VARIABLE_FORMULA = dr["VARIABLE_FORMULA"].ToString();

@@ -61,8 +61,8 @@ namespace FenleRex.WelneLix.Services.GLAS
             }
             else if (p_doc.AlterationType == "ALT_INC")
             {
-                // Each row overwrites the previous one, so only the last insured person's values
-                // reach the update. With no rows, or any type other than ALT_INC, zeros are
+                // Each row overwrites the previous one; the update below negates each insured
+                // item's own stored values. With any type other than ALT_INC, zeros are
                 // written.
                 foreach (DataRow row in dtItemPersonData.Rows)
                 {
@@ -78,10 +78,20 @@ namespace FenleRex.WelneLix.Services.GLAS
             string sql1 = "update GLAS_DOC_INSURED_ITEMS_T  set  ";
             // The values are added to the SQL as double.ToString(), which follows the current
             // culture. A culture that uses a decimal comma would break the statement.
-            sql1 = sql1 + "SUM_INSURED=" + sum_insured.ToString();
-            sql1 = sql1 + ",BASIC_CONTRIBUTION =" + basic_contribution.ToString();
-            sql1 = sql1 + ",GROSS_CONTRIBUTION =" + gross_contribution.ToString();
-            sql1 = sql1 + ",net_contribution  = " + net_contribution.ToString();
+            if (p_doc.AlterationType == "ALT_INC")
+            {
+                sql1 = sql1 + "SUM_INSURED=SUM_INSURED * -1";
+                sql1 = sql1 + ",BASIC_CONTRIBUTION =BASIC_CONTRIBUTION * -1";
+                sql1 = sql1 + ",GROSS_CONTRIBUTION =GROSS_CONTRIBUTION * -1";
+                sql1 = sql1 + ",net_contribution  = net_contribution * -1";
+            }
+            else
+            {
+                sql1 = sql1 + "SUM_INSURED=" + sum_insured.ToString();
+                sql1 = sql1 + ",BASIC_CONTRIBUTION =" + basic_contribution.ToString();
+                sql1 = sql1 + ",GROSS_CONTRIBUTION =" + gross_contribution.ToString();
+                sql1 = sql1 + ",net_contribution  = " + net_contribution.ToString();
+            }
             sql1 = sql1 + whereCond;
             DB.ExecuteDML(sql1, command);
             

@@ -657,8 +657,9 @@ namespace FenleRex.WelneLix.Services.GLAS
 
         /// <summary>
         /// The rows this updates were just inserted empty. FIRST_NAME, GENDER, TITLE and AGE are
-        /// always written, even when empty. All other fields are written only when they hold a
-        /// value, so an empty string or a zero number leaves that column null in the new version.
+        /// always written, even when empty. PASSING_GPA and SMOKING_STATUS are copied from the
+        /// previous version. All other fields are written only when they hold a value, so an empty
+        /// string or a zero number leaves that column null in the new version.
         /// </summary>
         private static void UpdateNewPersonalInfo(int OrgId, int ClientCode, PersonalInfoDataModel PersonalInfo, OracleCommand command)
         {
@@ -763,6 +764,33 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             if (PersonalInfo.ReligionCode != 0)
                 update_params.Add(new OracleParameter("RELIGION_CODE", PersonalInfo.ReligionCode));
+
+            if (PersonalInfo.BMI != 0)
+                update_params.Add(new OracleParameter("BMI", PersonalInfo.BMI));
+
+            if (PersonalInfo.Waste != 0)
+                update_params.Add(new OracleParameter("WASTE", PersonalInfo.Waste));
+
+            if (!string.IsNullOrEmpty(PersonalInfo.WasteScale))
+                update_params.Add(new OracleParameter("WASTE_SCALE", PersonalInfo.WasteScale));
+
+            if (!string.IsNullOrEmpty(PersonalInfo.NRPTag))
+                update_params.Add(new OracleParameter("NRP_TAG", PersonalInfo.NRPTag));
+
+            // Passing GPA and smoking status are not carried on the model, so they are copied
+            // from the previous version of this client.
+            OracleParameter[] prev_params = new OracleParameter[]
+            {
+                  new OracleParameter("ORG_ID", OrgId)
+                , new OracleParameter("CLIENT_CODE", ClientCode)
+                , new OracleParameter("INFO_ID", PersonalInfo.InfoId)
+            };
+            DataTable Prev_DT = DB.ExecuteQuery(" select PASSING_GPA, SMOKING_STATUS from GLAS_CLIENT_PERS_INFO_T where ORG_ID=:ORG_ID and CLIENT_CODE=:CLIENT_CODE and INFO_ID<:INFO_ID order by INFO_ID desc ", prev_params, command);
+            if (Prev_DT.Rows.Count > 0)
+            {
+                update_params.Add(new OracleParameter("PASSING_GPA", Prev_DT.Rows[0]["PASSING_GPA"]));
+                update_params.Add(new OracleParameter("SMOKING_STATUS", Prev_DT.Rows[0]["SMOKING_STATUS"]));
+            }
 
             // Updated Details
             update_params.Add(new OracleParameter("LAST_UPDATED_BY", UserGlobals.GetUserName()));

@@ -78,7 +78,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                         sb2.Append(",'" + SqlText(record.ORG_ID) + "'  ");
                         sb2.Append(",'" + SqlText(record.BRANCH_ID) + "'  ");
                         sb2.Append(",'" + SqlText(Detail.SERIAL_NO) + "'  ");
-                        sb2.Append(",'" + SqlText(Detail.COMMISSION_CYCLE_ID) + "  '");
+                        sb2.Append(",'" + SqlText(Detail.COMMISSION_CYCLE_ID) + "'  ");
                         sb2.Append(",'" + SqlText(Detail.INSTALLMENT_NO) + "'  ");
                         sb2.Append(",'" + SqlText(Detail.TAKAFUL_TYPE) + "'  ");
                         sb2.Append(",'" + SqlText(Detail.ISSUE_COUNT) + "'  ");

@@ -193,7 +193,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                     _insertDetailBuilder.Append("'").Append(maxSrNo).Append("'  ");
                     _insertDetailBuilder.Append(",'").Append(record.ORG_ID).Append("'  ");
                     _insertDetailBuilder.Append(",'").Append(record.BRANCH_ID).Append("'  ");
-                    _insertDetailBuilder.Append(",'").Append(EscapeSqlText(r.DOCUMENT_NO)).Append("  '");
+                    _insertDetailBuilder.Append(",'").Append(EscapeSqlText(r.DOCUMENT_NO)).Append("'  ");
                     _insertDetailBuilder.Append(",'").Append(EscapeSqlText(r.DOCUMENT_TYPE)).Append("'  ");
                     _insertDetailBuilder.Append(",").Append(r.COMMISSION_CYCLE_ID).Append("  ");
                     _insertDetailBuilder.Append(",'").Append(EscapeSqlText(r.GDH_DOC_REFERENCE_NO)).Append("'  ");

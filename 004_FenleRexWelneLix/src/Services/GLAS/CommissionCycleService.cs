@@ -123,7 +123,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 StringBuilder query = new StringBuilder("UPDATE GLAS_DOC_COMMISSION_CYCLE_T  SET  ");
                 query.Append("POSTING_TAG='Y', ");
                 query.Append("POSTED_DATE=").Append(MilaRo.GetStringAsDate(posting.POSTED_DATE, EvteTec.DD_MM_YYYY)).Append(",  ");
-                query.Append("POSTED_BY='").Append(UserGlobals.GetUserName()).Append("' ");
+                query.Append("POSTED_BY='").Append((UserGlobals.GetUserName() ?? "").Replace("'", "''")).Append("' ");
                 query.Append(DB.GetWhereFromParam(posting.GetWhereParams));
                 query.Append(" AND POSTING_TAG IS NULL ");
 

@@ -119,10 +119,11 @@ namespace FenleRex.WelneLix.Services.GLAS
             sqlCon3 += PMDService.GetDocPK(record);
             string qry5 = "select  sum(SHARES) as SHARES  from GLAS_DOC_COMMISSION_CYCLE_T  " + sqlCon1 +
                 " AND AGENT_CODE=:AGENT_CODE" +
-                " AND COMMISSION_CYCLE_ID=:COMMISSION_CYCLE_ID";
+                " AND COMMISSION_CYCLE_ID=:COMMISSION_CYCLE_ID and SERIAL_NO <>:SERIAL_NO";
             OracleParameter[] prms5 = {
             new OracleParameter("AGENT_CODE", GetColumnValue(record, "AGENT_CODE")),
-            new OracleParameter("COMMISSION_CYCLE_ID", GetColumnValue(record, "COMMISSION_CYCLE_ID"))
+            new OracleParameter("COMMISSION_CYCLE_ID", GetColumnValue(record, "COMMISSION_CYCLE_ID")),
+            new OracleParameter("SERIAL_NO", GetColumnValue(record, "SERIAL_NO"))
             };
             DataTable dt3 = DB.ExecuteQuery(qry5, prms5);
             if (dt3.Rows.Count > 0)

@@ -34,7 +34,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             new OracleParameter("FISCAL_YEAR", GetColumnValue(record, "FISCAL_YEAR"))
             };
             DataTable dt1 = DB.ExecuteQuery(qry1, prms1);
-            if (dt1.Rows.Count > 0)
+            if (dt1.Rows.Count > 0 && GetColumnValue(record, "DEFAULT_TAG") == "Y")
             {
                 throw new JaldaTec("Only One Fiscal Year Default Tag Yes Allow");
             }

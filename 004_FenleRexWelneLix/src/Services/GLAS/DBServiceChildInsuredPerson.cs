@@ -50,9 +50,11 @@ namespace FenleRex.WelneLix.Services.GLAS
                 strExpirydate = dr["GDH_EXPIRY_DATE"].ToString();
 
                 string effectdate = GetColumnValue(record, "EFFECTIVE_DATE");
+                if (string.IsNullOrEmpty(effectdate))
+                    effectdate = strCommdate;
 
-                // Value throws if EFFECTIVE_DATE is empty or not dd/MM/yyyy, so this check needs
-                // the date to be entered.
+                // Value throws if EFFECTIVE_DATE is not dd/MM/yyyy; an empty date is checked as
+                // the commencement date.
                 DateTime effectivedate = CalbeTo.ToDateTime(effectdate, "dd/MM/yyyy").Value;
 
                 DateTime commdate = CalbeTo.ToDateTime(strCommdate, "dd/MM/yyyy").Value;

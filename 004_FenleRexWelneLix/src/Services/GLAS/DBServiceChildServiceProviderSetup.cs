@@ -24,10 +24,11 @@ namespace FenleRex.WelneLix.Services.GLAS
             ServiceProviderDataModel serviceprovidermodel = new ServiceProviderDataModel();
             serviceprovidermodel.OrgId = Convert.ToInt32(orgid);            
             serviceprovidermodel.SP_CODE = spcode;
-            // The client's SP_CODE is overwritten; the new number goes only into the reference,
-            // not back onto the record.
+            // The client's SP_CODE is overwritten; the new number goes into the reference
+            // and back onto the record.
             serviceprovidermodel.SP_CODE = DocHeaderUtility.GetNewSPNo(serviceprovidermodel, command);
             string refNo = DocHeaderUtility.GetNewSPRef(serviceprovidermodel, "SP_REFERENCE_NO");
+            SetColumnValue(record, "SP_CODE", serviceprovidermodel.SP_CODE);
             SetColumnValue(record, "SP_REFERENCE_NO", refNo);
         }
         #endregion BeforeSave Event

@@ -26,6 +26,11 @@ namespace FenleRex.WelneLix.Services.GLAS
         public static string RefNoKey = "POLICY_REFERENCE";
         public static string MasterRefNoKey = "MASTER_REFERENCE";
         public static string DocNoKey = "POLICY_NO";
+
+        private static string SqlText(object value)
+        {
+            return value == null ? null : value.ToString().Replace("'", "''");
+        }
         public static void CopyRecord(string FromTableName, string ToTableName, string MainCols, string PKCols, string PKVals, string WhereCond, OracleCommand command, bool ConvertToPolicy = false, PostingDataModel model = null)
         {
             var MainColsChanged = MainCols;
@@ -44,7 +49,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
         public static void ValidateInsuredMonthlyCNIC(DocumentHeaderModel model, OracleCommand command)
         {
-            String cond = "select count(*)  from GLAS_DOC_INS_ITEMS_MONTHLY_T " + model.GetWhereCond + " and month_id=" + model.MonthId + " and CNIC_NO='" + model.CNIC_NO + "' and ITEM_NO<>" + model.InsuredId.ToString();
+            String cond = "select count(*)  from GLAS_DOC_INS_ITEMS_MONTHLY_T " + model.GetWhereCond + " and month_id=" + model.MonthId + " and CNIC_NO='" + SqlText(model.CNIC_NO) + "' and ITEM_NO<>" + model.InsuredId.ToString();
             if (Convert.ToInt32(DB.ExecuteQuery(cond, command).Rows[0][0].ToString()) > 0)
                 throw new DordaTia.Utils.JaldaTec("CNIC already exist in the same month");
         }
@@ -419,7 +424,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 else
                     Sql += DocObj.GetWhereCond;
 
-                Sql = Sql + string.Format(" and RELATION_CODE='{0}' and PERSONAL_ID='", SelfRelCode) + EmployeeNumber + "' ";
+                Sql = Sql + string.Format(" and RELATION_CODE='{0}' and PERSONAL_ID='", SelfRelCode) + SqlText(EmployeeNumber) + "' ";
                 DataTable dt = DB.ExecuteQuery(Sql, command);
                 if (Convert.ToInt32(dt.Rows[0][0].ToString()) == 0)
                 {
@@ -513,7 +518,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         public static string GetRelationGender(string orgId, string relationCode, OracleCommand command)
         {
             string Gender = string.Empty;
-            string Sql = "select GENDER from GLAS_RELATION_SETUP_T where ORG_ID=" + orgId + " and RELATION_CODE=" + relationCode+" ";
+            string Sql = "select GENDER from GLAS_RELATION_SETUP_T where ORG_ID=" + orgId + " and RELATION_CODE='" + SqlText(relationCode) + "' ";
             DataTable dt = DB.ExecuteQuery(Sql, command);
             if (dt.Rows.Count > 0)
             {
@@ -656,7 +661,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 }
                 else
                     Sql += DocObj.GetWhereCond;
-                Sql=Sql+" and RELATION_CODE='" + RelationCode + "' and PERSONAL_ID='" + EmployeeNumber + "' and item_no!='"+item.ITEM_NO.ToString()+"' ";
+                Sql=Sql+" and RELATION_CODE='" + SqlText(RelationCode) + "' and PERSONAL_ID='" + SqlText(EmployeeNumber) + "' and item_no!='"+SqlText(item.ITEM_NO)+"' ";
                 DataTable dt = DB.ExecuteQuery(Sql, command);
                 if (Convert.ToInt32(dt.Rows[0][0].ToString()) > 0)
                 {
@@ -714,14 +719,14 @@ namespace FenleRex.WelneLix.Services.GLAS
             Sql.Append(") values ( ");
             Sql.Append(PKVals);
 
-            Sql.Append(" ,'").Append(item.ITEM_NO).Append("'");
-            Sql.Append(" ,'").Append((item.FOLIO_NO == "0") ? "null" : item.FOLIO_NO).Append("'");
+            Sql.Append(" ,'").Append(SqlText(item.ITEM_NO)).Append("'");
+            Sql.Append(" ,").Append((item.FOLIO_NO == "0") ? "null" : "'" + SqlText(item.FOLIO_NO) + "'");
 
-            Sql.Append(" ,'").Append(item.FirstName).Append("'");
-            Sql.Append(" ,'").Append(item.LastName).Append("'");
-            Sql.Append(" ,'").Append(item.FatherName).Append("'");
-            Sql.Append(" ,'").Append(item.Gender.Trim()).Append("'");
-            Sql.Append(" ,'").Append(item.NationalityCode).Append("'");
+            Sql.Append(" ,'").Append(SqlText(item.FirstName)).Append("'");
+            Sql.Append(" ,'").Append(SqlText(item.LastName)).Append("'");
+            Sql.Append(" ,'").Append(SqlText(item.FatherName)).Append("'");
+            Sql.Append(" ,'").Append(SqlText(item.Gender.Trim())).Append("'");
+            Sql.Append(" ,'").Append(SqlText(item.NationalityCode)).Append("'");
 
             if (!string.IsNullOrEmpty(item.DateOfBirth))
             Sql.Append(" ,").Append(MilaRo.GetStringAsDate(item.DateOfBirth, "dd/mm/yyyy"));
@@ -735,44 +740,44 @@ namespace FenleRex.WelneLix.Services.GLAS
             Sql.Append(" ,").Append(MilaRo.GetStringAsDate(item.EffectiveDate, "dd/mm/yyyy"));
             else
                 Sql.Append(" ,null");
-            Sql.Append(" ,'").Append(item.DesignationCode).Append("'");
-            Sql.Append(" ,'").Append(item.CategoryCode).Append("'");
-            Sql.Append(" ,'").Append(item.ItemBranchId).Append("'");
-            Sql.Append(" ,'").Append(item.Salary).Append("'");
-            Sql.Append(" ,'").Append(item.PersonalId).Append("'");
-            Sql.Append(" ,'").Append(item.SmokerType).Append("'");
+            Sql.Append(" ,'").Append(SqlText(item.DesignationCode)).Append("'");
+            Sql.Append(" ,'").Append(SqlText(item.CategoryCode)).Append("'");
+            Sql.Append(" ,'").Append(SqlText(item.ItemBranchId)).Append("'");
+            Sql.Append(" ,'").Append(SqlText(item.Salary)).Append("'");
+            Sql.Append(" ,'").Append(SqlText(item.PersonalId)).Append("'");
+            Sql.Append(" ,'").Append(SqlText(item.SmokerType)).Append("'");
 
             if (!string.IsNullOrEmpty(item.BasicContribution))
-            Sql.Append(" ,'").Append(item.BasicContribution).Append("'");
+            Sql.Append(" ,'").Append(SqlText(item.BasicContribution)).Append("'");
             else
                 Sql.Append(" ,null");
 
              if (!string.IsNullOrEmpty(item.GrossContribution))
-            Sql.Append(" ,'").Append(item.GrossContribution).Append("'");
+            Sql.Append(" ,'").Append(SqlText(item.GrossContribution)).Append("'");
              else
                  Sql.Append(" ,null");
 
             if (!string.IsNullOrEmpty(item.IsOverAge))
-            Sql.Append(" ,'").Append(item.IsOverAge).Append("'");
+            Sql.Append(" ,'").Append(SqlText(item.IsOverAge)).Append("'");
             else
                 Sql.Append(" ,null");
              if (!string.IsNullOrEmpty(item.OverAgeTag))
-            Sql.Append(" ,'").Append(item.OverAgeTag).Append("'");
+            Sql.Append(" ,'").Append(SqlText(item.OverAgeTag)).Append("'");
              else
                  Sql.Append(" ,null");
 
              if (!string.IsNullOrEmpty(item.BelowAgeTag))
-            Sql.Append(" ,'").Append(item.BelowAgeTag).Append("'");
+            Sql.Append(" ,'").Append(SqlText(item.BelowAgeTag)).Append("'");
              else
                  Sql.Append(" ,null");
 
              if (!string.IsNullOrEmpty(item.FCL))
-            Sql.Append(" ,'").Append(item.FCL).Append("'");
+            Sql.Append(" ,'").Append(SqlText(item.FCL)).Append("'");
              else
                  Sql.Append(" ,null");
 
              if (!string.IsNullOrEmpty(item.OverFCLTag))
-            Sql.Append(" ,'").Append(item.OverFCLTag).Append("'");
+            Sql.Append(" ,'").Append(SqlText(item.OverFCLTag)).Append("'");
              else
                  Sql.Append(" ,null");
 
@@ -792,10 +797,10 @@ namespace FenleRex.WelneLix.Services.GLAS
                  Sql.Append(" ,null");
 
           
-            Sql.Append(" ,'").Append(item.EmailAddress).Append("'");
-            Sql.Append(" ,'").Append(item.ContactNo).Append("'");
-            Sql.Append(" ,'").Append(item.CNICNo).Append("'");
-            Sql.Append(" ,'").Append(item.OccupationalClass).Append("'");
+            Sql.Append(" ,'").Append(SqlText(item.EmailAddress)).Append("'");
+            Sql.Append(" ,'").Append(SqlText(item.ContactNo)).Append("'");
+            Sql.Append(" ,'").Append(SqlText(item.CNICNo)).Append("'");
+            Sql.Append(" ,'").Append(SqlText(item.OccupationalClass)).Append("'");
 
            
 
@@ -804,20 +809,20 @@ namespace FenleRex.WelneLix.Services.GLAS
             else
             {
                 if (!string.IsNullOrEmpty(item.ItemStatus))
-                Sql.Append(" ,'").Append(item.ItemStatus).Append("'");
+                Sql.Append(" ,'").Append(SqlText(item.ItemStatus)).Append("'");
                 else
                     Sql.Append(" ,'N'");
             }
             if (!string.IsNullOrEmpty(item.UWMandatoryFlag))
-            Sql.Append(" ,'").Append(item.UWMandatoryFlag).Append("'");
+            Sql.Append(" ,'").Append(SqlText(item.UWMandatoryFlag)).Append("'");
             else
                 Sql.Append(" ,null");
 
-            Sql.Append(" ,'").Append(item.ITEM_AGE).Append("'");
-            Sql.Append(" ,'").Append(item.POLICY_ITEM).Append("'");
+            Sql.Append(" ,'").Append(SqlText(item.ITEM_AGE)).Append("'");
+            Sql.Append(" ,'").Append(SqlText(item.POLICY_ITEM)).Append("'");
             Sql.Append(", '" + FenleRex.BelvaVia.Utils.UserGlobals.GetUserName()).Append("'");
             Sql.Append(", " + FenleRex.DordaTia.Utils.MilaRo.GetSysdateSyntax());
-            Sql.Append(", '" + item.PlanCode + "','" + item.BankName + "','" + item.Relation + "','" + item.AccountNumber + "','"+item.MaritalStatus+"'");
+            Sql.Append(", '" + SqlText(item.PlanCode) + "','" + SqlText(item.BankName) + "','" + SqlText(item.Relation) + "','" + SqlText(item.AccountNumber) + "','"+SqlText(item.MaritalStatus)+"'");
 
             
             
@@ -883,13 +888,13 @@ namespace FenleRex.WelneLix.Services.GLAS
             Sql.Append(") values ( ");
             Sql.Append(PKVals);
 
-            Sql.Append(" ,'").Append(item.ITEM_NO).Append("'");
-            Sql.Append(" ,'").Append(item.FirstName).Append("'");
-            Sql.Append(" ,'").Append(item.LastName).Append("'");
-            Sql.Append(" ,'").Append(item.FatherName).Append("'");
-            Sql.Append(" ,'").Append(item.Gender.Trim()).Append("'");
+            Sql.Append(" ,'").Append(SqlText(item.ITEM_NO)).Append("'");
+            Sql.Append(" ,'").Append(SqlText(item.FirstName)).Append("'");
+            Sql.Append(" ,'").Append(SqlText(item.LastName)).Append("'");
+            Sql.Append(" ,'").Append(SqlText(item.FatherName)).Append("'");
+            Sql.Append(" ,'").Append(SqlText(item.Gender.Trim())).Append("'");
             Sql.Append(" ,").Append(openMonth).Append("");
-            Sql.Append(" ,'").Append(item.NationalityCode).Append("'");
+            Sql.Append(" ,'").Append(SqlText(item.NationalityCode)).Append("'");
             if (!string.IsNullOrEmpty(item.DateOfBirth))
             Sql.Append(" ,").Append(MilaRo.GetStringAsDate(item.DateOfBirth, "dd/mm/yyyy"));
              else
@@ -902,45 +907,45 @@ namespace FenleRex.WelneLix.Services.GLAS
             Sql.Append(" ,").Append(MilaRo.GetStringAsDate(item.EffectiveDate, "dd/mm/yyyy"));
                else
                    Sql.Append(" ,null");
-            Sql.Append(" ,'").Append(item.DesignationCode).Append("'");
-            Sql.Append(" ,'").Append(item.CategoryCode).Append("'");
-            Sql.Append(" ,'").Append(item.ItemBranchId).Append("'");
-            Sql.Append(" ,'").Append(item.Salary).Append("'");
-            Sql.Append(" ,'").Append(item.SumCovered).Append("'");
-            Sql.Append(" ,'").Append(item.PersonalId).Append("'");
-            Sql.Append(" ,'").Append(item.SmokerType).Append("'");
+            Sql.Append(" ,'").Append(SqlText(item.DesignationCode)).Append("'");
+            Sql.Append(" ,'").Append(SqlText(item.CategoryCode)).Append("'");
+            Sql.Append(" ,'").Append(SqlText(item.ItemBranchId)).Append("'");
+            Sql.Append(" ,'").Append(SqlText(item.Salary)).Append("'");
+            Sql.Append(" ,'").Append(SqlText(item.SumCovered)).Append("'");
+            Sql.Append(" ,'").Append(SqlText(item.PersonalId)).Append("'");
+            Sql.Append(" ,'").Append(SqlText(item.SmokerType)).Append("'");
 
             if (!string.IsNullOrEmpty(item.BasicContribution))
-                Sql.Append(" ,'").Append(item.BasicContribution).Append("'");
+                Sql.Append(" ,'").Append(SqlText(item.BasicContribution)).Append("'");
             else
                 Sql.Append(" ,null");
 
             if (!string.IsNullOrEmpty(item.GrossContribution))
-                Sql.Append(" ,'").Append(item.GrossContribution).Append("'");
+                Sql.Append(" ,'").Append(SqlText(item.GrossContribution)).Append("'");
             else
                 Sql.Append(" ,null");
 
             if (!string.IsNullOrEmpty(item.IsOverAge))
-                Sql.Append(" ,'").Append(item.IsOverAge).Append("'");
+                Sql.Append(" ,'").Append(SqlText(item.IsOverAge)).Append("'");
             else
                 Sql.Append(" ,null");
             if (!string.IsNullOrEmpty(item.OverAgeTag))
-                Sql.Append(" ,'").Append(item.OverAgeTag).Append("'");
+                Sql.Append(" ,'").Append(SqlText(item.OverAgeTag)).Append("'");
             else
                 Sql.Append(" ,null");
 
             if (!string.IsNullOrEmpty(item.BelowAgeTag))
-                Sql.Append(" ,'").Append(item.BelowAgeTag).Append("'");
+                Sql.Append(" ,'").Append(SqlText(item.BelowAgeTag)).Append("'");
             else
                 Sql.Append(" ,null");
 
             if (!string.IsNullOrEmpty(item.FCL))
-                Sql.Append(" ,'").Append(item.FCL).Append("'");
+                Sql.Append(" ,'").Append(SqlText(item.FCL)).Append("'");
             else
                 Sql.Append(" ,null");
 
             if (!string.IsNullOrEmpty(item.OverFCLTag))
-                Sql.Append(" ,'").Append(item.OverFCLTag).Append("'");
+                Sql.Append(" ,'").Append(SqlText(item.OverFCLTag)).Append("'");
             else
                 Sql.Append(" ,null");
 
@@ -959,26 +964,26 @@ namespace FenleRex.WelneLix.Services.GLAS
             else
                 Sql.Append(" ,null");
 
-            Sql.Append(" ,'").Append(item.EmailAddress).Append("'");
-            Sql.Append(" ,'").Append(item.ContactNo).Append("'");
-            Sql.Append(" ,'").Append(item.CNICNo).Append("'");
-            Sql.Append(" ,'").Append(item.OccupationalClass).Append("'");
+            Sql.Append(" ,'").Append(SqlText(item.EmailAddress)).Append("'");
+            Sql.Append(" ,'").Append(SqlText(item.ContactNo)).Append("'");
+            Sql.Append(" ,'").Append(SqlText(item.CNICNo)).Append("'");
+            Sql.Append(" ,'").Append(SqlText(item.OccupationalClass)).Append("'");
             if (!DocObj.IsAlteration)
                 Sql.Append(" ,null");
             else
             {
                 if (!string.IsNullOrEmpty(item.ItemStatus))
-                    Sql.Append(" ,'").Append(item.ItemStatus).Append("'");
+                    Sql.Append(" ,'").Append(SqlText(item.ItemStatus)).Append("'");
                 else
                     Sql.Append(" ,'N'");
             }
             if (!string.IsNullOrEmpty(item.UWMandatoryFlag))
-                Sql.Append(" ,'").Append(item.UWMandatoryFlag).Append("'");
+                Sql.Append(" ,'").Append(SqlText(item.UWMandatoryFlag)).Append("'");
             else
                 Sql.Append(" ,null");
 
-            Sql.Append(" ,'").Append(item.ITEM_AGE).Append("'");
-            Sql.Append(" ,'").Append(item.POLICY_ITEM).Append("'");
+            Sql.Append(" ,'").Append(SqlText(item.ITEM_AGE)).Append("'");
+            Sql.Append(" ,'").Append(SqlText(item.POLICY_ITEM)).Append("'");
             Sql.Append(", '" + FenleRex.BelvaVia.Utils.UserGlobals.GetUserName()).Append("'");
             Sql.Append(", " + FenleRex.DordaTia.Utils.MilaRo.GetSysdateSyntax());
             Sql.Append(") ");

@@ -1510,9 +1510,10 @@ namespace FenleRex.WelneLix.Services.GLAS
                 columns.Append(" where  b.org_id ="+model.OrgId);
                
                     columns.Append("  and b.APPLICATION_ID = "+model.AppId);
-                List<OracleParameter> paramList = model.GetWhereParamsList;
+                List<OracleParameter> paramList = new List<OracleParameter>();
                 if (UpdateMode==false)
                 {
+                    paramList.AddRange(model.GetWhereParamsList);
                     columns.Append(" AND   REQ_CODE NOT IN (  SELECT UW_CODE from GLAS_DOC_MED_DTL_T a " + DB.GetWhereFromParamWithAlias(paramList.ToArray(), "a") 
                         +" and a.ITEM_NO = :A_ITEM_NO) ");
                     paramList.Add(BindValue("A_ITEM_NO", ItemNo));

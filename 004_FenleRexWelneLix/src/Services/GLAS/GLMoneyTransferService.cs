@@ -461,6 +461,9 @@ namespace FenleRex.WelneLix.Services.GLAS
                 psdRow.EXCHANGE_RATE = detail.EXCHANGE_RATE;
                 psdRow.DEBIT_FOREIGN_CURR = detail.CREDIT_FOREIGN_CURR;
                 psdRow.CREDIT_FOREIGN_CURR = detail.DEBIT_FOREIGN_CURR;
+                psdRow.COA_CODE = pshRow.COA_CODE;
+                subDetails[0] = psdRow;
+                pshRow.SubDetails = subDetails;
             }
             return pshRow;
 

@@ -417,7 +417,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                     }
                   
 
-                    InsuredPersonDataModel itemInCategory = GetMatchedItemBenefit(Benefits, item.BENEFIT_CODE.ToString());
+                    InsuredPersonDataModel itemInCategory = item;
                     gross_dedlresrate_premium = uwNetRate * (itemInCategory.UW_LOADING_RATE / 100);
                     net_dedlresrate_premium = DaldeVik.Round((changedSA * gross_dedlresrate_premium / 1000), 4);
                     gross_contribution_new = net_dedlresrate_premium / (1 - (wakalaRate  / 100));

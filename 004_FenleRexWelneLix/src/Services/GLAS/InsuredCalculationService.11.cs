@@ -245,6 +245,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 sql.Append(" ) a  ");
 
                 DataTable ds = FenleRex.DordaTia.Utils.DB.ExecuteQuery(sql.ToString(), command);
+                ApprovedSA = "0";
                 if (ds.Rows.Count > 0)
                 {
                     DataRow ProdBenefitRow = ds.Rows[0];

@@ -206,6 +206,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 sql.Append(" ) a  ");
 
                 DataTable dt1 = DB.ExecuteQuery(sql.ToString(), command);
+                approvedSa = "0";
 
                 if (dt1.Rows.Count > 0)
                 {

@@ -46,7 +46,8 @@ namespace FenleRex.WelneLix.Services.GLAS
             {
                 strBuilder = new StringBuilder(" select c.RATE  from GLAS_DOC_BENEFIT_T a ");
                 strBuilder.Append(" ,GLAS_TREATY_BENEFIT_RATES_T b, GLAS_TREATY_BNFT_SA_AGE_RATES c ");
-                strBuilder.Append(" where a.ORG_ID = b.ORG_ID ");
+                strBuilder.Append(DB.GetWhereFromParamWithAlias(model.GetWhereParams, "a"));
+                strBuilder.Append(" and a.ORG_ID = b.ORG_ID ");
                 strBuilder.Append(" and a.TREATY_DETAIL_CODE = b.TREATY_DETAIL_CODE ");
                 strBuilder.Append(" and a.BENEFIT_CODE = b.BENEFIT_CODE ");
                 strBuilder.Append("  and b.ORG_ID = c.ORG_ID ");
@@ -58,8 +59,6 @@ namespace FenleRex.WelneLix.Services.GLAS
                 strBuilder.Append(" and ((to_number(").Append(SA).Append(") between b.SUM_INSURED_FROM and B.SUM_INSURED_TO)) ");
                 strBuilder.Append(" and c.SMOKER_TYPE ='").Append(Smoker_Type).Append("'");
                 strBuilder.Append(" and c.GENDER ='").Append(Gender).Append("'");
-
-                strBuilder.Append(DB.GetWhereFromParamWithAlias(model.GetWhereParams, "a"));
 
                 strBuilder.Append(" and a.BENEFIT_CODE='").Append(BenefitCode).Append("' ");
             }
@@ -209,9 +208,11 @@ namespace FenleRex.WelneLix.Services.GLAS
             double NetRateXXX = 0;
             double GrossRate = 0;
             double GrossRateXXX = 0;
+            double callerExpenseMargin = ExpenseMargin;
             // 1 Fetch Benefitwise Premium\Net Consrtribution, TotalSA
             for (int j = 0; j < benefitModel.Length; j++)
             {
+                ExpenseMargin = callerExpenseMargin;
                 GrossRate = 0;
                 NetRate = 0;
                 GrossRateXXX = 0;

@@ -331,7 +331,8 @@ namespace FenleRex.WelneLix.Services.GLAS
             DataTable dsinsure = DB.ExecuteQuery(sql, command);
             if (dsinsure.Rows.Count > 0)
             {
-                GROSS_CONTRIBUTION = Convert.ToDouble(dsinsure.Rows[0][0].ToString());
+                if (dsinsure.Rows[0][0] != DBNull.Value)
+                    GROSS_CONTRIBUTION = Convert.ToDouble(dsinsure.Rows[0][0].ToString());
                 WAKALA_AMOUNT = Convert.ToDouble(dsinsure.Rows[0][1].ToString());
                 QUOTA_SHARE_CONTRIBUTION = Convert.ToDouble(dsinsure.Rows[0][2].ToString());
                 // There is no zero check on GrossPremiumTotal. With a zero total the double

@@ -34,7 +34,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             {
             });
             HttpContext context = HttpContext.Current;
-            _ = Task.Run(async () =>
+            await Task.Run(async () =>
             {
                 if (RunCalculationModel.ProcessType != CalculationProcessType.GHBC.ToString())
                 {
@@ -259,7 +259,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
                                 var planCode = row["PLAN_CODE"].ToString();
                                 var insuredperson_Agge = Convert.ToInt32(row["INSURED_PERSON_AGE"].ToString());
-                                var Benefit_Max_Agge = Convert.ToInt32(row["BENEFIT_MAX_AGE"].ToString());
+                                var Benefit_Max_Agge = string.IsNullOrEmpty(row["BENEFIT_MAX_AGE"].ToString()) ? int.MaxValue : Convert.ToInt32(row["BENEFIT_MAX_AGE"].ToString());
                                 model.EffectiveDate = row["MEMBER_EFFECTIVE_DATE"].ToString();
                                 if (insuredperson_Agge > Benefit_Max_Agge)
                                 {

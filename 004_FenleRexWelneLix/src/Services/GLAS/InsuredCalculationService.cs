@@ -141,12 +141,11 @@ namespace FenleRex.WelneLix.Services.GLAS
 
                 DateTime anniversary = DOB.AddMonths(Total_Month_Diff);
 
-                // Stepping back is only done when both dates fall in the same calendar month. For
-                // DOB 15/03/1990 and commencement 10/03/2020 the count drops from 360 to 359,
-                // because the 30th birthday has not been reached yet. When the months differ, the
-                // anniversary can fall after commDate; day_diff is then negative, and the
-                // extra-day rule for NX does not fire.
-                if (DOB.Month == commDate.Month && anniversary.Day > commDate.Day)
+                // Stepping back is done whenever the anniversary day falls after the commencement
+                // day. For DOB 15/03/1990 and commencement 10/03/2020 the count drops from 360 to
+                // 359, because the 30th birthday has not been reached yet. The anniversary then
+                // never falls after commDate, so day_diff is not negative.
+                if (anniversary.Day > commDate.Day)
                 {
                     anniversary = anniversary.AddMonths(-1);
                     Total_Month_Diff--; // Anual calculation shall be done on calculated Age Not that in Month

@@ -75,13 +75,14 @@ namespace FenleRex.WelneLix.Services.GLAS
             builder.Append(" AND APPLICATION_ID = :P_APPLICATION_ID  ");
             builder.Append(" AND BRANCH_ID = :P_BRANCH_ID");
             List<string> columns = new List<string> { "ORG_ID", "APPLICATION_ID", "BRANCH_ID" };
-            // On update, rows with the record's period number are excluded so the period being
-            // edited does not block itself. On insert every frozen row counts, so any existing
-            // freeze refuses a second one.
+            // On update, the row with the record's period number and fiscal year is excluded so the
+            // period being edited does not block itself. On insert every frozen row counts, so any
+            // existing freeze refuses a second one.
             if (UpdateMode)
             {
-                builder.Append(" and PERIOND_NUMBER <> :P_PERIOND_NUMBER");
+                builder.Append(" and NOT (PERIOND_NUMBER = :P_PERIOND_NUMBER AND FISCAL_YEAR = :P_FISCAL_YEAR)");
                 columns.Add("PERIOND_NUMBER");
+                columns.Add("FISCAL_YEAR");
             }
 
             DataTable data = DB.ExecuteQuery(builder.ToString(), GetColumnParameters(record, columns.ToArray()), command);
@@ -112,8 +113,9 @@ namespace FenleRex.WelneLix.Services.GLAS
             // CLAIM_FREEZE_TAG.
             if (UpdateMode)
             {
-                builder.Append(" and PERIOND_NUMBER <> :P_PERIOND_NUMBER");
+                builder.Append(" and NOT (PERIOND_NUMBER = :P_PERIOND_NUMBER AND FISCAL_YEAR = :P_FISCAL_YEAR)");
                 columns.Add("PERIOND_NUMBER");
+                columns.Add("FISCAL_YEAR");
             }
 
             DataTable data = DB.ExecuteQuery(builder.ToString(), GetColumnParameters(record, columns.ToArray()), command);

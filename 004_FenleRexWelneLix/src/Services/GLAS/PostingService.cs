@@ -1051,7 +1051,10 @@ namespace FenleRex.WelneLix.Services.GLAS
                 int InstallmentNo = di.SERIAL_NO;
 
                 if (FromBulk)
+                {
                     PostingDate = di.DUE_DATE;
+                    PostingYear = PostingDate.ToDateTime("dd/MM/yyyy").Value.Year;
+                }
 
                 //Update Installment Posting Tags
                 UpdateInstallmentPostingTags(docHeader, InstallmentNo, PostingDate, command);
@@ -1606,7 +1609,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                     {
                         sql = @" Insert into GLAS_DOC_CHARGES_T (ORG_ID, BRANCH_ID, PRODUCT_CODE, SUB_PRODUCT_CODE, TAKAFUL_TYPE, DOCUMENT_TYPE,DOCUMENT_NO, RECORD_TYPE, DOCUMENT_YEAR, CHARGE_CODE, CHARGE_RATE, CHARGE_FLAT_AMT, CREATED_BY, CREATION_DATE)";
                         sql += "Values ('" + ORG_ID + "','" + BRANCH_ID + "','" + oldPRODUCT_CODE + "','" + newPRODUCT_CODE + "','" + TAKAFUL_TYPE + "','" + DOCUMENT_TYPE + "','"
-                                + DOCUMENT_NO + "','" + RECORD_TYPE + "','" + DOCUMENT_YEAR + "'," + dr["CHARGE_CODE"].ToString() + "," + dr["CHARGE_RATE"].ToString() + "," + dr["CHARGE_RATE"].ToString() + ",'"
+                                + DOCUMENT_NO + "','" + RECORD_TYPE + "','" + DOCUMENT_YEAR + "'," + dr["CHARGE_CODE"].ToString() + "," + dr["CHARGE_RATE"].ToString() + "," + (dr["CHARGE_FLAT_AMT"] == DBNull.Value ? "null" : dr["CHARGE_FLAT_AMT"].ToString()) + ",'"
                                 + UserGlobals.GetUserName() + "'," + MilaRo.GetSysdateSyntax() + ")";
                         DB.ExecuteDML(sql, command);
                     }
@@ -2415,6 +2418,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 {
                     SerialNo = SerialNo + 1;
                     CommissionId = CommissionId + 1;
+                    Commission_Amount = 0;
                     if (dr["COMMISSION_RATE"] != DBNull.Value)
                         Commission_Amount = CommissionableAmount * Convert.ToDouble(dr["COMMISSION_RATE"].ToString()) / 100;
 

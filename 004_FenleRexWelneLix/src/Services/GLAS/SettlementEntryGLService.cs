@@ -151,9 +151,9 @@ namespace FenleRex.WelneLix.Services.GLAS
             query.Append(model.OrgId).Append("' and SETTIN.BRANCH_ID='").Append(model.BranchId).Append("' and POST_FLAG ='Y'");
             if (model.IsVoucherDateSelected)
             {//Sett Date
-                // Unlike GetLookUp, SETT_DATE is not truncated here. A settlement with a time part
-                // on ToDate falls outside the range.
-                query.Append(" AND SETTIN.SETT_DATE  between  TO_DATE('").Append(SqlText(model.FromDate)).Append("', '" + EvteTec.DD_MM_YYYY + "') and TO_DATE('")
+                // As in GetLookUp, SETT_DATE is truncated so rows timed late on ToDate still fall
+                // inside the inclusive range.
+                query.Append(" AND trunc(SETTIN.SETT_DATE)  between  TO_DATE('").Append(SqlText(model.FromDate)).Append("', '" + EvteTec.DD_MM_YYYY + "') and TO_DATE('")
                     .Append(SqlText(model.ToDate)).Append("', '" + EvteTec.DD_MM_YYYY + "')  ");
             }
             // A document number filter takes precedence. In that case the SETT_NO filter is

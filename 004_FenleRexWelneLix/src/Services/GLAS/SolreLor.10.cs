@@ -63,7 +63,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 _param1.Add(new OracleParameter("ORG_ID", OrgId));
                 _param1.Add(new OracleParameter("APPLICATION_ID", ApplicationId));
                 _param1.Add(new OracleParameter("MAIN_PRODUCT_CODE", Main_Product_Code));
-                _param1.Add(new OracleParameter("SUB_PRODUCT_CODE", Sub_Product_Code));
+                _param1.Add(new OracleParameter("SUB_PRODUCT_CODE", maxCode));
                 _param1.Add(new OracleParameter("DESCRIPTION", Description));
                 _param1.Add(new OracleParameter("SHORT_DESC", Short_Description));
                 _param1.Add(new OracleParameter("AGE_BASIS", Age_Basis));

@@ -436,13 +436,21 @@ namespace FenleRex.WelneLix.Services.GLAS
                 paramThird = ExtraUploadValuesArr[2];  //Unw Code
             }
              
-            // Replacing here clears every treaty requirement row for the org, not just those for
-            // the chosen treaty, detail and underwriting code.
+            // Replacing here clears only the treaty requirement rows for the chosen treaty,
+            // detail and underwriting code.
             if (!AppendRecords)
-                DeleteWithOrgOnly("GLAS_TREATY_REQ_MAP_T", OrgId, command);
+            {
+                OracleParameter[] oraParamsDel =
+                {
+                    new OracleParameter("ORG_ID", OrgId),
+                    new OracleParameter("TREATY_CODE", paramFirst),
+                    new OracleParameter("TREATY_DETAIL_CODE", paramSecond),
+                    new OracleParameter("UNDWT_BASIS", paramThird)
+                };
+                DB.DeleteRecord("GLAS_TREATY_REQ_MAP_T", oraParamsDel, command);
+            }
              
-            // HD_CODE is numbered across the whole org, matching the org-wide delete, so codes
-            // stay unique within the org.
+            // HD_CODE is numbered across the whole org, so codes stay unique within the org.
             StringBuilder QuerySql = new StringBuilder(
                           @"SELECT to_number(" + MilaRo.NVL + "(MAX(HD_CODE),0)) FROM GLAS_TREATY_REQ_MAP_T where ORG_ID= :ORG_ID");
             OracleParameter[] oraParamsMax =
@@ -589,10 +597,10 @@ namespace FenleRex.WelneLix.Services.GLAS
                 string Gender = dt.Rows[i][1].ToString().Trim();
                 string smoker = dt.Rows[i][2].ToString().Trim();
                 string Rate = dt.Rows[i][3].ToString().Trim();
-                // The active status and the mortality rate are both taken from the fifth column
-                // (index 4).
+                // The active status is taken from the fifth column (index 4) and the mortality
+                // rate from the sixth column (index 5).
                 string status = dt.Rows[i][4].ToString().Trim();
-                string MorRate = dt.Rows[i][4].ToString().Trim();
+                string MorRate = dt.Rows[i][5].ToString().Trim();
 
 
                 // The age band is looked up per row, after the earlier rows of this upload were

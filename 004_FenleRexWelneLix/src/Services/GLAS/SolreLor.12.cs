@@ -140,13 +140,14 @@ namespace FenleRex.WelneLix.Services.GLAS
                 HdRateId = IDs[2];
                 BenefitCode = IDs[3];
             }
-            // The delete key includes the benefit code but not the rate header id, so replacing
-            // bands clears every band of that benefit across headers of the product.
+            // The delete key includes the benefit code and the rate header id, so replacing
+            // bands clears only the bands of that benefit under this header.
             if (!AppendRecords)
             {
                 OracleParameter[] PKParam = new OracleParameter[] { new OracleParameter("ORG_ID", OrgId),
                                                                               new OracleParameter("MAIN_PRODUCT_CODE", MainProductCode),
                                                                               new OracleParameter("SUB_PRODUCT_CODE", SubProductCode),
+                                                                              new OracleParameter("HD_RATE_ID", HdRateId),
                                                                               new OracleParameter("BENEFIT_CODE", BenefitCode)};
                 DB.DeleteRecord("IL_RATING_TABLE_BANDS_T", PKParam, command);
             }
@@ -330,9 +331,9 @@ namespace FenleRex.WelneLix.Services.GLAS
             StringBuilder sb = new StringBuilder("");
             if (!AppendRecords)
             {
-                // Replace mode clears the whole log table for every org, unlike the other uploads
-                // which delete only rows matching the org and product keys.
-                sb = new StringBuilder("DELETE FROM ATTENDANCE_MACHINE_LOG");
+                // Replace mode clears the log rows of this org only, like the other uploads
+                // which delete only rows matching their keys.
+                sb = new StringBuilder("DELETE FROM ATTENDANCE_MACHINE_LOG WHERE ORG_ID = '").Append(EscapeSqlLiteral(OrgId)).Append("'");
                 DB.ExecuteDML(sb.ToString(), command);
             }
             CultureInfo provider = new CultureInfo("en-US");

@@ -278,6 +278,10 @@ namespace FenleRex.WelneLix.Services.GLAS
                         {
                             DateOfBirth = DOBstr.ToDateTime("dd/MM/yyyy").Value;
                         }
+                        else
+                        {
+                            throw new JaldaTec("Can not insert null in Date of Birth for " + rowValue["First Name"].ToString());
+                        }
 
                         string CNICIssueDateStr = rowValue["CNIC Issue Date"]?.ToString();
 

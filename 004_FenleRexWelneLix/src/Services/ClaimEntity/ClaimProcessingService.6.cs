@@ -37,7 +37,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
                                             NVL(abc.APPROVE_AMOUNT, 0) AS Approved_Amount,
                                             NVL(abc.CLAIM_AMOUNT - abc.APPROVE_AMOUNT,0) AS Deducted_amount,
                                             NVL((abc.APPROVE_AMOUNT - (SELECT
-                                            SUM(vd.DEBIT_BASE_CURR + VD.CREDIT_BASE_CURR) AS PAYMENT_AMOUNT
+                                            NVL(SUM(vd.DEBIT_BASE_CURR + VD.CREDIT_BASE_CURR), 0) AS PAYMENT_AMOUNT
                                             FROM gl_voucher_detail_t vd
                                             INNER JOIN gl_voucher_header_t vh 
                                             ON vd.org_id = vh.org_id 

@@ -148,7 +148,8 @@ namespace FenleRex.WelneLix.Services.CyveNo
                 new OracleParameter("@P_ILLUSTRATION_ID", 1)//ILLUSTRATION NEVER GENERATED FOR PROP
             };
             string SPNAME = "GENERATE_IL_DETAIL_MONTHLY_P";
-            DB.ExecuteSP(SPNAME, param, "select");
+            DB.ExecuteSP(SPNAME, param, "select", command);
+            if (command != null) command.CommandType = CommandType.Text;
         }
 
         public void GenerateIllustrationDataForAlteration(IllustrationHeaderDataModel model, OracleCommand command = null)

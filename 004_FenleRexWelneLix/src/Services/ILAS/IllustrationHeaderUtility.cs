@@ -173,7 +173,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                                 throw new JaldaTec(string.Format("FAP Amount {0} cannot be Less than Min Adhoc Contribution {1}", amount, minAmount));
    
                             }
-                            if (System.Convert.ToDouble(amount) > maxAmount)
+                            if (maxAmount != 0 && System.Convert.ToDouble(amount) > maxAmount)
                             {
                                 throw new JaldaTec(string.Format("FAP Amount {0} cannot be Greater than Max Adhoc Contribution {1}", amount, maxAmount));
                             }

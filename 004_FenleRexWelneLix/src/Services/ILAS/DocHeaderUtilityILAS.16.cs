@@ -199,8 +199,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 age = doc.Age1;
             var prodInfo = ProductSetupService.GetProductInfo(doc, command);
             // Maximum term is maturity age minus age, e.g. maturity 65 and age 40 gives 25. A
-            // base-plan MATURITY_AGE below may replace it, and it only appears in the maturity
-            // error message.
+            // base-plan MATURITY_AGE below replaces it, for the maturity check and its message.
             int maxTerm = prodInfo.MAX_MATURITY_AGE - age;
             // Throws a payment-term alteration whenever the product's PAY_TERM flag is "Y".
             if ((doc.IsAlterationTypePaymentTermIncrease || doc.IsAlterationTypePaymentTermDecrease) && prodInfo.PAY_TERM == "Y")
@@ -303,7 +302,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 throw new JaldaTec(new StringBuilder("Max Age Allowed on Selected Product is ").Append(mapParamsMaxAge).ToString());            
             // The term plus age may reach the maturity age but not pass it, e.g. age 40 with a
             // 25-year term passes for maturity 65, while a 26-year term fails.
-            if (prodInfo.MAX_MATURITY_AGE != 0 && ((doc.PolicyTerm + age) > prodInfo.MAX_MATURITY_AGE))
+            if (maxTerm + age != 0 && doc.PolicyTerm > maxTerm)
                 throw new JaldaTec(new StringBuilder("Max " + polTerm + " Allowed as per Maturity Age is ").Append(maxTerm).ToString());
             if (doc.BasicContributionModal < prodInfo.MIN_CONTRIBUTION)
                 throw new JaldaTec(new StringBuilder("Basic Contribution Modal cannot be less than Minimum Contribution ").Append(prodInfo.MIN_CONTRIBUTION).ToString());

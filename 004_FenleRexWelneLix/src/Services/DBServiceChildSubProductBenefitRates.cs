@@ -22,6 +22,8 @@ namespace FenleRex.WelneLix.Services
             Query = Query + " AND SUB_PRODUCT_CODE= " + GetColumnValue(record, "SUB_PRODUCT_CODE") + "  ";
             Query = Query + " AND BENEFIT_CODE= " + GetColumnValue(record, "BENEFIT_CODE") + "  ";
             Query = Query + " and AGE_TO < " + GetColumnValue(record, "AGE_TO");
+            Query = Query + " and GENDER = '" + GetColumnValue(record, "GENDER") + "'";
+            Query = Query + " and SMOKER_TYPE = '" + GetColumnValue(record, "SMOKER_TYPE") + "'";
             DataTable table = DB.ExecuteQuery(Query, command);
 
 
@@ -53,6 +55,8 @@ namespace FenleRex.WelneLix.Services
             Query = Query + " AND SUB_PRODUCT_CODE= " + GetColumnValue(record, "SUB_PRODUCT_CODE") + "  ";
             Query = Query + " AND BENEFIT_CODE= " + GetColumnValue(record, "BENEFIT_CODE") + "  ";
             Query = Query + " and SUM_INSURED_TO < " + GetColumnValue(record, "SUM_INSURED_TO");
+            Query = Query + " and GENDER = '" + GetColumnValue(record, "GENDER") + "'";
+            Query = Query + " and SMOKER_TYPE = '" + GetColumnValue(record, "SMOKER_TYPE") + "'";
             DataTable table = DB.ExecuteQuery(Query, command);
 
 

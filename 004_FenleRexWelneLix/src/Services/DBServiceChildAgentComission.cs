@@ -89,8 +89,8 @@ namespace FenleRex.WelneLix.Services
                     //Commission Detail for 1st Level Supervision
                     strSupervisor = " select  Distinct LEVEL_ID, b.COMM_PERCENTAGE from  TK_COMMISSION_SLAB_T a, TK_COMM_SLAB_DTL_T  b ";
                     strSupervisor += " where  a.Org_id = b.Org_id and a.APPLICATION_ID = b.APPLICATION_ID and a.MAIN_PRODUCT_CODE = b.MAIN_PRODUCT_CODE and a.SUB_PRODUCT_CODE = b.SUB_PRODUCT_CODE  and   b.SLAB_ID = a.SLAB_ID";
-                    strSupervisor += " and b.ORG_ID =" + GetColumnValue(record, "ORG_ID") + "  and b.MAIN_PRODUCT_CODE =" + GetColumnValue(record, "PRODUCT_CODE");
-                    strSupervisor += " and a.SUB_PRODUCT_CODE =" + GetColumnValue(record, "SUB_PRODUCT_CODE");
+                    strSupervisor += " and b.ORG_ID =" + QuoteSqlValue(GetColumnValue(record, "ORG_ID")) + "  and b.MAIN_PRODUCT_CODE =" + QuoteSqlValue(GetColumnValue(record, "PRODUCT_CODE"));
+                    strSupervisor += " and a.SUB_PRODUCT_CODE =" + QuoteSqlValue(GetColumnValue(record, "SUB_PRODUCT_CODE"));
                     strSupervisor = strSupervisor + " AND " + SqlNumber(record.custom_field1) + " between  a.FROM_SIZE And  a.TO_SIZE   ";
                     strSupervisor += " AND b.COMM_TYPE = 'O'  order by LEVEL_ID";
                     var dtCommDetail = DB.ExecuteQuery(strSupervisor, command);
@@ -121,7 +121,7 @@ namespace FenleRex.WelneLix.Services
                     // Supervisor of Immediate Supervisor
                     var supervisorid = string.IsNullOrEmpty(dtSupervisor.Rows[0]["SUPERVISOR_ID"].ToString()) ? "0": dtSupervisor.Rows[0]["SUPERVISOR_ID"].ToString();
 
-                    strSupervisor = " select SUPERVISOR_ID from AM_AGENT_DESIGNATION_T where ORG_ID=" + GetColumnValue(record, "ORG_ID") + " AND  AGENT_ID=" + supervisorid + " and SUPERVISOR_ID is not null";
+                    strSupervisor = " select SUPERVISOR_ID from AM_AGENT_DESIGNATION_T where ORG_ID=" + QuoteSqlValue(GetColumnValue(record, "ORG_ID")) + " AND  AGENT_ID=" + QuoteSqlValue(supervisorid) + " and SUPERVISOR_ID is not null";
 
                     dtSupervisor = DB.ExecuteQuery(strSupervisor, command);
 
@@ -159,7 +159,7 @@ namespace FenleRex.WelneLix.Services
 
             strExist += PMDService.GetDocPK(record);
 
-            strExist += " AND AGENCY_TYPE ='P' AND AGENT_CODE <>'" + GetColumnValue(record, "AGENT_CODE") +"'";
+            strExist += " AND AGENCY_TYPE ='P' AND AGENT_CODE <>" + QuoteSqlValue(GetColumnValue(record, "AGENT_CODE"));
 
             var dtExist = DB.ExecuteQuery(strExist, command);
 
@@ -178,7 +178,7 @@ namespace FenleRex.WelneLix.Services
 
             strExist += PMDService.GetDocPK(record);
 
-            strExist += " AND AGENCY_TYPE ='P' AND AGENT_CODE <>'" + GetColumnValue(record, "AGENT_CODE") + "'";
+            strExist += " AND AGENCY_TYPE ='P' AND AGENT_CODE <>" + QuoteSqlValue(GetColumnValue(record, "AGENT_CODE"));
 
             var dtExist = DB.ExecuteQuery(strExist, command);
 
@@ -212,8 +212,8 @@ namespace FenleRex.WelneLix.Services
                     //Commission Detail for 1st Level Supervision
                     strSupervisor = " select  Distinct LEVEL_ID, b.COMM_PERCENTAGE from  TK_COMMISSION_SLAB_T a, TK_COMM_SLAB_DTL_T  b ";
                     strSupervisor += " where  a.Org_id = b.Org_id and a.APPLICATION_ID = b.APPLICATION_ID and a.MAIN_PRODUCT_CODE = b.MAIN_PRODUCT_CODE and a.SUB_PRODUCT_CODE = b.SUB_PRODUCT_CODE  and   b.SLAB_ID = a.SLAB_ID";
-                    strSupervisor += " and b.ORG_ID =" + GetColumnValue(record, "ORG_ID") + "  and b.MAIN_PRODUCT_CODE =" + GetColumnValue(record, "PRODUCT_CODE");
-                    strSupervisor += " and a.SUB_PRODUCT_CODE =" + GetColumnValue(record, "SUB_PRODUCT_CODE");
+                    strSupervisor += " and b.ORG_ID =" + QuoteSqlValue(GetColumnValue(record, "ORG_ID")) + "  and b.MAIN_PRODUCT_CODE =" + QuoteSqlValue(GetColumnValue(record, "PRODUCT_CODE"));
+                    strSupervisor += " and a.SUB_PRODUCT_CODE =" + QuoteSqlValue(GetColumnValue(record, "SUB_PRODUCT_CODE"));
                     strSupervisor = strSupervisor + " AND " + SqlNumber(record.custom_field1) + " between  a.FROM_SIZE And  a.TO_SIZE   ";
                     strSupervisor += " AND b.COMM_TYPE = 'O'  order by LEVEL_ID";
                     var dtCommDetail = DB.ExecuteQuery(strSupervisor, command);
@@ -239,7 +239,7 @@ namespace FenleRex.WelneLix.Services
                     }
 
                     // Supervisor of Immediate Supervisor
-                    strSupervisor = " select AGENT_ID from AM_AGENT_DESIGNATION_T where ORG_ID=" + GetColumnValue(record, "ORG_ID") + " AND SUPERVISOR_ID =" + dtSupervisor.Rows[0]["AGENT_ID"].ToString();
+                    strSupervisor = " select AGENT_ID from AM_AGENT_DESIGNATION_T where ORG_ID=" + QuoteSqlValue(GetColumnValue(record, "ORG_ID")) + " AND SUPERVISOR_ID =" + QuoteSqlValue(dtSupervisor.Rows[0]["AGENT_ID"].ToString());
 
                     dtSupervisor = DB.ExecuteQuery(strSupervisor, command);
 

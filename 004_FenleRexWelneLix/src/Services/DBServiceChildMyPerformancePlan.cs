@@ -61,7 +61,7 @@ namespace FenleRex.WelneLix.Services
             String OBJECTIVE_ID = GetColumnValue(record, "OBJECTIVE_ID");
             String USER_ID = GetColumnValue(record, "USER_ID");
 
-            String Query2 = "select WEIGHTAGE_TYPE from hr_plan_setup_t WHERE ORG_ID= " + ORG_ID + " AND PLAN_SETUP_ID=" + EMPLOYEE_PLAN_ID + "";
+            String Query2 = "select WEIGHTAGE_TYPE from hr_plan_setup_t WHERE ORG_ID= '" + SqlText(ORG_ID) + "' AND PLAN_SETUP_ID='" + SqlText(EMPLOYEE_PLAN_ID) + "'";
             DataTable DA2 = DB.ExecuteQuery(Query2);
             if (DA2.Rows[0][0].ToString() == "C")
             {
@@ -83,7 +83,7 @@ namespace FenleRex.WelneLix.Services
             }
             else
             {
-                Query2 = " select " + MilaRo.NVL + "(sum(WEIGHTAGE),0) FROM HR_EMPLOYEE_PLAN_OBJECTIVES_T WHERE ORG_ID=" + ORG_ID + " AND EMPLOYEE_PLAN_ID=" + EMPLOYEE_PLAN_ID + " AND USER_ID=" + USER_ID + " AND OBJECTIVE_ID!=" + OBJECTIVE_ID + "";
+                Query2 = " select " + MilaRo.NVL + "(sum(WEIGHTAGE),0) FROM HR_EMPLOYEE_PLAN_OBJECTIVES_T WHERE ORG_ID='" + SqlText(ORG_ID) + "' AND EMPLOYEE_PLAN_ID='" + SqlText(EMPLOYEE_PLAN_ID) + "' AND USER_ID='" + SqlText(USER_ID) + "' AND OBJECTIVE_ID!='" + SqlText(OBJECTIVE_ID) + "'";
                 Int32 Weightage = Convert.ToInt32(DB.ExecuteQuery(Query2).Rows[0][0].ToString());
                 Int32 EnteredWeighage = Convert.ToInt32(GetColumnValue(record, "WEIGHTAGE"));
                 if (Weightage + EnteredWeighage > 100)

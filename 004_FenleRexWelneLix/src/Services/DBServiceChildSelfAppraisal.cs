@@ -115,12 +115,12 @@ namespace FenleRex.WelneLix.Services
             DeleteCompetencyRatings(ORG_ID, USER_ID, EMPLOYEE_PLAN_ID, command);
             if (!string.IsNullOrEmpty(record.custom_field2))
             {
-                string[] myObjRating = record.custom_field2.Split('/');
+                string[] myObjRating = SplitRatings(record.custom_field2);
                 if (myObjRating != null && myObjRating.Length > 0)
                 {
                     foreach (string myRating in myObjRating)
                     {
-                        var myRatingArr = myRating.Split('|');
+                        var myRatingArr = myRating.Split(new[] { '|' }, 3);
                         var insertSql = "insert into HR_COMPETENCY_APPRAISAL_T ";
 
                         insertSql += " (ORG_ID,USER_ID,EMPLOYEE_PLAN_ID,COMPETENCY_LIST_ID,RATING,EMPLOYEE_COMMENT,CREATED_BY,CREATION_DATE) ";

@@ -56,6 +56,7 @@ namespace FenleRex.WelneLix.Services.SystemParameters
                     }
                     catch (Exception)
                     {
+                        throw;
                     }
 
                 }       

@@ -242,7 +242,7 @@ namespace FenleRex.WelneLix.Services.Travel
                 OracleParameter[] agentParam2 = { new OracleParameter("AGENT_ID", model.AGENT_ID) };
 
                 dt.Columns.Add("PAYABLE_LEFT",typeof(System.String));
-                dt.Rows[0]["PAYABLE_LEFT"] = Convert.ToInt32(FenleRex.DordaTia.Utils.DB.ExecuteQuery(SELECTQUERY2, agentParam2, command).Rows[0]["REMAINING_AMOUNT"].ToString());
+                dt.Rows[0]["PAYABLE_LEFT"] = Convert.ToDecimal(FenleRex.DordaTia.Utils.DB.ExecuteQuery(SELECTQUERY2, agentParam2, command).Rows[0]["REMAINING_AMOUNT"].ToString());
 
 
             };

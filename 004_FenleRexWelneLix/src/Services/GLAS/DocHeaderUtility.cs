@@ -531,7 +531,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         public static string GetRelationMaritalStatus(string orgId, string relationCode, OracleCommand command)
         {
             string MaritalStatus = string.Empty;
-            string Sql = "select MARITAL_STATUS from GLAS_RELATION_SETUP_T where ORG_ID=" + orgId + " and RELATION_CODE=" + relationCode + " ";
+            string Sql = "select MARITAL_STATUS from GLAS_RELATION_SETUP_T where ORG_ID=" + orgId + " and RELATION_CODE='" + SqlText(relationCode) + "' ";
             DataTable dt = DB.ExecuteQuery(Sql, command);
             if (dt.Rows.Count > 0)
             {
@@ -559,7 +559,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         public static string GetRelationAllowMultipleStatus(string orgId, string relationCode, OracleCommand command)
         {
             string AllowMultiple = string.Empty;
-            string Sql = "select ALLOW_MULTIPLE from GLAS_RELATION_SETUP_T where ORG_ID=" + orgId + " and RELATION_CODE=" + relationCode + " ";
+            string Sql = "select ALLOW_MULTIPLE from GLAS_RELATION_SETUP_T where ORG_ID=" + orgId + " and RELATION_CODE='" + SqlText(relationCode) + "' ";
             DataTable dt = DB.ExecuteQuery(Sql, command);
             if (dt.Rows.Count > 0)
             {

@@ -467,7 +467,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 else
                     sql += DocObj.GetWhereCond;
 
-                sql = sql + string.Format(" and RELATION_CODE='{0}' and PERSONAL_ID='", SelfRelCode) + EmployeeNumber + "' ";
+                sql = sql + string.Format(" and RELATION_CODE='{0}' and PERSONAL_ID='", SelfRelCode) + SqlText(EmployeeNumber) + "' ";
                 DataTable dt = DB.ExecuteQuery(sql, command);
                 string selfGender = dt.Rows[0][0].ToString();
                 if (Gender == selfGender)
@@ -550,7 +550,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             else
                 Sql +=DocObj.GetWhereCond;
 
-            Sql = Sql + " and RELATION_CODE IN ('3','4') and PERSONAL_ID='" + employeeNumber + "' ";
+            Sql = Sql + " and RELATION_CODE IN ('3','4') and PERSONAL_ID='" + SqlText(employeeNumber) + "' ";
             int childCount = DB.ExecuteQuery(Sql, command).Rows[0][0].ToString().ToInt32();
 
             return childCount;
@@ -631,7 +631,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 }
                 else
                     Sql.Append(docObj.GetWhereCondWihoutRecordType);
-                Sql.Append(" AND UPPER(PERSONAL_ID) = UPPER('" + employeeNo + "') ");
+                Sql.Append(" AND UPPER(PERSONAL_ID) = UPPER('" + SqlText(employeeNo) + "') ");
                 Sql.Append(string.Format("AND RELATION_CODE={0}", selfRelCode));
             }
 

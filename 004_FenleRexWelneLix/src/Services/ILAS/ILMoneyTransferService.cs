@@ -886,6 +886,9 @@ namespace FenleRex.WelneLix.Services.ILAS
                 SubDetail.EXCHANGE_RATE = detail.EXCHANGE_RATE;
                 SubDetail.DEBIT_FOREIGN_CURR = detail.CREDIT_FOREIGN_CURR;
                 SubDetail.CREDIT_FOREIGN_CURR = detail.DEBIT_FOREIGN_CURR;
+                SubDetail.COA_CODE = Detail.COA_CODE;
+                SubDetails[0] = SubDetail;
+                Detail.SubDetails = SubDetails;
             }
 
             return Detail;

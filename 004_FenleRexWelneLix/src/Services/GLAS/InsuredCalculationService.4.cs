@@ -51,7 +51,8 @@ namespace FenleRex.WelneLix.Services.GLAS
             if (dt.Rows.Count > 0)
             {
                 var ll = dt.Rows[0][0];
-                GROSS_CONTRIBUTION = Convert.ToDouble(dt.Rows[0][0].ToString());
+                if (dt.Rows[0][0] != DBNull.Value)
+                    GROSS_CONTRIBUTION = Convert.ToDouble(dt.Rows[0][0].ToString());
                 WAKALA_FEE = Convert.ToDouble(dt.Rows[0][1].ToString());
                 Retakaful_contribution = Convert.ToDouble(dt.Rows[0][2].ToString());
                 // Net contribution is gross minus wakala fee. The special discount is set equal to

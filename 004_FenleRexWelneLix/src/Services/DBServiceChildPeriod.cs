@@ -38,7 +38,7 @@ namespace FenleRex.WelneLix.Services
             query += " and ORG_ID ='" + SqlValue(record, "ORG_ID") + "'  ";
             query += " AND BRANCH_ID ='" + SqlValue(record, "BRANCH_ID") + "'";
             if (UpdateMode)
-                query += " and PERIOND_NUMBER <> '" + SqlValue(record, "PERIOND_NUMBER") + "'";
+                query += " and NOT (PERIOND_NUMBER = '" + SqlValue(record, "PERIOND_NUMBER") + "' AND FISCAL_YEAR = '" + SqlValue(record, "FISCAL_YEAR") + "')";
 
 
             DataTable dataTable = DB.ExecuteQuery(query, command);

@@ -81,7 +81,7 @@ namespace FenleRex.WelneLix.Reports.ListofPendingMemberGL
                         }
                         else
                         {
-                            values.Append(',');
+                            values.Append(l % 1000 == 0 ? ") or a.MASTER_REF_NO in (" : ",");
                             values1.Append(',');
                             values.Append("'" + EscapeSql(dataRow["MASTER_REF_NO"].ToString()) + "'");
                             values1.Append("'" + dataRow["ENDORSEMENT_NO"] + "'");
@@ -131,7 +131,7 @@ namespace FenleRex.WelneLix.Reports.ListofPendingMemberGL
                     }
                     else 
                     { 
-                        Agentwise= Agentwise + " and a.MASTER_REF_NO in ("+values+")";
+                        Agentwise= Agentwise + " and (a.MASTER_REF_NO in ("+values+"))";
                     }
                 }
                 else
@@ -152,7 +152,7 @@ namespace FenleRex.WelneLix.Reports.ListofPendingMemberGL
                     }
                     else
                     {
-                        Agentwise = Agentwise + " and a.MASTER_REF_NO in (" + values + ")";
+                        Agentwise = Agentwise + " and (a.MASTER_REF_NO in (" + values + "))";
                     }
                 }
                 Agentwise = Agentwise + " GROUP BY i.item_no,b.CLIENT_DESC,"+
@@ -198,7 +198,7 @@ namespace FenleRex.WelneLix.Reports.ListofPendingMemberGL
                 else
                 {
 
-                    query2 = query2 + " AND a.MASTER_REF_NO IN ( " + values + "\t)";
+                    query2 = query2 + " AND (a.MASTER_REF_NO IN ( " + values + "\t))";
 
                 }
                 

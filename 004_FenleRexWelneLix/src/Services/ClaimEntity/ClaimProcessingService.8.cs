@@ -46,8 +46,8 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
             sb.Append(" TT.org_id = " + model.OrgId + "  ");
             sb.Append(" and TT.branch_id = " + model.BranchId + "  ");
             sb.Append(" and TT.sub_product_code =" + model.SubProductCode + "  ");
-            sb.Append(" and TT.claim_no='" + model.ClaimNo + "'  ");
-            sb.Append(" and TT.claim_year='" + model.CLAIM_YEAR + "' ");
+            sb.Append(" and TT.claim_no='" + QuoteSqlLiteral(model.ClaimNo) + "'  ");
+            sb.Append(" and TT.claim_year='" + QuoteSqlLiteral(model.CLAIM_YEAR) + "' ");
 
             DataTable result = DB.ExecuteQuery(sb.ToString());
             if (result.Rows.Count > 0)
@@ -145,8 +145,8 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
                 sb.Append(" AND BRANCH_ID='" + model.BranchId + "'  ");
 
                 sb.Append(" AND SUB_PRODUCT_CODE='" + model.SubProductCode + "'  ");
-                sb.Append(" AND CLAIM_NO='" + model.ClaimNo + "'  ");
-                sb.Append(" AND CLAIM_YEAR='" + model.CLAIM_YEAR + "'  ");
+                sb.Append(" AND CLAIM_NO='" + QuoteSqlLiteral(model.ClaimNo) + "'  ");
+                sb.Append(" AND CLAIM_YEAR='" + QuoteSqlLiteral(model.CLAIM_YEAR) + "'  ");
                 sb.Append(" and APPLICATION_ID= " + model.AppId);
 
                 var reopenParams = new Oracle.ManagedDataAccess.Client.OracleParameter[]
@@ -165,11 +165,11 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
             StringBuilder sb = new StringBuilder(" select  ");
             sb.Append(" " + MilaRo.NVL + " (SUM(ASSESSMENT_AMOUNT),0) AS APPROVED_ASSESSMENT_AMOUNT  ");
             sb.Append(" from TK_CLAIM_ASSESSMENT_T  ");
-            sb.Append(" WHERE CLAIM_YEAR='" + model.CLAIM_YEAR + "'  ");
+            sb.Append(" WHERE CLAIM_YEAR='" + QuoteSqlLiteral(model.CLAIM_YEAR) + "'  ");
             sb.Append(" AND ORG_ID=" + model.OrgId + "  ");
             sb.Append(" AND BRANCH_ID='" + model.BranchId + "'  ");
             sb.Append(" AND SUB_PRODUCT_CODE='" + model.SubProductCode + "'  ");
-            sb.Append(" AND CLAIM_NO='" + model.ClaimNo + "'  ");
+            sb.Append(" AND CLAIM_NO='" + QuoteSqlLiteral(model.ClaimNo) + "'  ");
             sb.Append(" and BENEFIT_CODE='" + model.BENEFIT_CODE + "'  ");
             sb.Append(" and APPLICATION_ID= " + model.AppId + "  ");
             sb.Append(" AND ASSESSMENT_STATUS='A'");

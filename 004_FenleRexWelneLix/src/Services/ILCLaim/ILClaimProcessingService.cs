@@ -484,7 +484,7 @@ where a.Org_id=" + model.OrgId + " and a.BRANCH_ID=" + model.BranchId + " AND a.
                 string benefits = "";
                 foreach (int benefit in model.Benefits)
                 {
-                    sql = "update TK_CLAIM_BENEFITS_T set CLAIM_BENEFIT_STATUS='RO' WHERE ORG_ID=" + model.OrgId + " AND BRANCH_ID='" + model.BranchId + "' AND SUB_PRODUCT_CODE='" + model.SubProductCode + "' AND CLAIM_NO='" + model.ClaimNo + "' and BENEFIT_CODE='" + benefit + "' ";
+                    sql = "update TK_CLAIM_BENEFITS_T set CLAIM_BENEFIT_STATUS='RO' WHERE ORG_ID=" + model.OrgId + " AND BRANCH_ID='" + model.BranchId + "' AND SUB_PRODUCT_CODE='" + model.SubProductCode + "' AND CLAIM_NO='" + (model.ClaimNo ?? "").Replace("'", "''") + "' and BENEFIT_CODE='" + benefit + "' ";
                     DB.ExecuteDML(sql, command);
                     if (!String.IsNullOrEmpty(benefits))
                     {
@@ -492,7 +492,7 @@ where a.Org_id=" + model.OrgId + " and a.BRANCH_ID=" + model.BranchId + " AND a.
                     }
                     benefits += benefit;
                 }
-                sql = "update TK_CLAIM_INTIMATION_T set CLAIM_STATUS='RO',RE_OPEN_DATE=" + MilaRo.GetSysdateSyntax() + ",REOPEN_REASON=:REOPEN_REASON, REOPENED_BENEFIT='" + benefits + "' WHERE ORG_ID=" + model.OrgId + " AND BRANCH_ID='" + model.BranchId + "' AND SUB_PRODUCT_CODE='" + model.SubProductCode + "' AND CLAIM_NO='" + model.ClaimNo + "'";
+                sql = "update TK_CLAIM_INTIMATION_T set CLAIM_STATUS='RO',RE_OPEN_DATE=" + MilaRo.GetSysdateSyntax() + ",REOPEN_REASON=:REOPEN_REASON, REOPENED_BENEFIT='" + benefits + "' WHERE ORG_ID=" + model.OrgId + " AND BRANCH_ID='" + model.BranchId + "' AND SUB_PRODUCT_CODE='" + model.SubProductCode + "' AND CLAIM_NO='" + (model.ClaimNo ?? "").Replace("'", "''") + "'";
                 var reopen_params = new OracleParameter[] { new OracleParameter("REOPEN_REASON", (object)model.REOPEN_REASON ?? DBNull.Value) };
                 DB.ExecuteDML(sql, reopen_params, command);
             });

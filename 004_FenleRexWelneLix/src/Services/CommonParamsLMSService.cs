@@ -816,8 +816,8 @@ namespace FenleRex.WelneLix.Services
                 DB.ExecuteDML(query.ToString(), command);
 
                 query = new StringBuilder("INSERT INTO LMS_LEARNER_COURSE_FEEDBACK (ORG_ID,COURSE_ID,PERSON_ID,FEEDBACK_ID,COMMENTS,SUBMISSION_STATUS,CREATED_BY,CREATION_DATE)");
-                query.Append(" VALUES (").Append(model.ORG_ID).Append(",").Append(model.COURSE_ID).Append(",").Append(model.PERSON_ID).Append(",").Append(model.FEEDBACK_ID).Append(",:COMMENTS,:SUBMISSION_STATUS,'").Append(HttpContext.Current.User.Identity.Name).Append("',SYSDATE)");
-                OracleParameter[] feedbackPrms = { new OracleParameter("COMMENTS", model.EXTRA_COMMENTS), new OracleParameter("SUBMISSION_STATUS", model.SUBMIT) };
+                query.Append(" VALUES (").Append(model.ORG_ID).Append(",").Append(model.COURSE_ID).Append(",").Append(model.PERSON_ID).Append(",").Append(model.FEEDBACK_ID).Append(",:COMMENTS,:SUBMISSION_STATUS,:CREATED_BY,SYSDATE)");
+                OracleParameter[] feedbackPrms = { new OracleParameter("COMMENTS", model.EXTRA_COMMENTS), new OracleParameter("SUBMISSION_STATUS", model.SUBMIT), new OracleParameter("CREATED_BY", HttpContext.Current.User.Identity.Name) };
                 DB.ExecuteDML(query.ToString(), feedbackPrms, command);
             };
             transactionHandler.ExecuteTransaction(body);
@@ -835,13 +835,13 @@ namespace FenleRex.WelneLix.Services
                 int QUESTION_ID = Convert.ToInt32(dt.Rows[0][0].ToString()) + 1;
 
                 query = new StringBuilder("INSERT INTO LMS_QUESTION_BANK_T(ORG_ID,QUESTION_ID,QUEST_DESCRIPTION,QUEST_TYPE,ACTIVE,SCORE,DISPLAY_ORDER,CREATION_DATE,CREATED_BY)");
-                query.Append(" (SELECT ORG_ID,:MAX_QUESTION_ID,QUEST_DESCRIPTION,QUEST_TYPE,ACTIVE,SCORE,DISPLAY_ORDER,sysdate,'").Append(HttpContext.Current.User.Identity.Name).Append("'")
+                query.Append(" (SELECT ORG_ID,:MAX_QUESTION_ID,QUEST_DESCRIPTION,QUEST_TYPE,ACTIVE,SCORE,DISPLAY_ORDER,sysdate,:CREATED_BY")
                     .Append(" FROM LMS_QUIZZ_QUESTION_T WHERE ORG_ID=:ORG_ID AND COURSE_ID=:COURSE_ID AND QUIZZ_ID=:QUIZZ_ID AND QUESTION_ID=:QUESTION_ID)");
-                prms = new OracleParameter[]{ new OracleParameter("MAX_QUESTION_ID", QUESTION_ID) , new OracleParameter("ORG_ID", model.ORG_ID), new OracleParameter("COURSE_ID", model.COURSE_ID),new OracleParameter("QUIZZ_ID", model.QUIZZ_ID), new OracleParameter("QUESTION_ID", QuestionId) };
+                prms = new OracleParameter[]{ new OracleParameter("MAX_QUESTION_ID", QUESTION_ID) , new OracleParameter("CREATED_BY", HttpContext.Current.User.Identity.Name), new OracleParameter("ORG_ID", model.ORG_ID), new OracleParameter("COURSE_ID", model.COURSE_ID),new OracleParameter("QUIZZ_ID", model.QUIZZ_ID), new OracleParameter("QUESTION_ID", QuestionId) };
                 DB.ExecuteDML(query.ToString(), prms, command);
 
                 query = new StringBuilder("INSERT INTO LMS_QUESTION_BANK_ANSWER_T(ORG_ID,QUESTION_ID,ANSWER_ID,ANSWER_DESCRIPTION,ISCORRECT,CREATION_DATE,CREATED_BY)");
-                query.Append(" (SELECT ORG_ID,:MAX_QUESTION_ID,ANSWER_ID,ANSWER_DESCRIPTION,ISCORRECT,sysdate,'").Append(HttpContext.Current.User.Identity.Name).Append("'")
+                query.Append(" (SELECT ORG_ID,:MAX_QUESTION_ID,ANSWER_ID,ANSWER_DESCRIPTION,ISCORRECT,sysdate,:CREATED_BY")
                     .Append(" FROM LMS_QUESTION_ANSWER_T WHERE ORG_ID=:ORG_ID AND COURSE_ID=:COURSE_ID AND QUIZZ_ID=:QUIZZ_ID AND QUESTION_ID=:QUESTION_ID)");
                 DB.ExecuteDML(query.ToString(), prms, command);
             };
@@ -857,20 +857,21 @@ namespace FenleRex.WelneLix.Services
                 StringBuilder query = new StringBuilder("select nvl(max(QUESTION_ID),0) FROM LMS_QUIZZ_QUESTION_T WHERE ORG_ID=:ORG_ID AND COURSE_ID=:COURSE_ID AND QUIZZ_ID=:QUIZZ_ID");
                 DataTable dt = DB.ExecuteQuery(query.ToString(), prms, command);
                 int QUESTION_ID = Convert.ToInt32(dt.Rows[0][0].ToString());
+                OracleParameter[] userPrms = { new OracleParameter("CREATED_BY", HttpContext.Current.User.Identity.Name) };
 
                 foreach (LMSQuestionModel question in model.QuestionList)
                 {
                     query = new StringBuilder("INSERT INTO LMS_QUIZZ_QUESTION_T(ORG_ID,COURSE_ID,QUIZZ_ID,QUESTION_ID,QUEST_DESCRIPTION,QUEST_TYPE,ACTIVE,SCORE,DISPLAY_ORDER,CREATION_DATE,CREATED_BY)");
                     query.Append(" (SELECT ORG_ID,").Append(model.COURSE_ID).Append(",").Append(model.QUIZZ_ID).Append(",").Append(++QUESTION_ID).Append(",")
-                    .Append("QUEST_DESCRIPTION,QUEST_TYPE,ACTIVE,SCORE,DISPLAY_ORDER,sysdate,'").Append(HttpContext.Current.User.Identity.Name).Append("'")
+                    .Append("QUEST_DESCRIPTION,QUEST_TYPE,ACTIVE,SCORE,DISPLAY_ORDER,sysdate,:CREATED_BY")
                     .Append(" FROM LMS_QUESTION_BANK_T WHERE ORG_ID=").Append(model.ORG_ID).Append(" AND QUESTION_ID=").Append(question.QUESTION_ID).Append(")");
-                    DB.ExecuteDML(query.ToString(), command);
+                    DB.ExecuteDML(query.ToString(), userPrms, command);
 
                     query = new StringBuilder("INSERT INTO LMS_QUESTION_ANSWER_T(ORG_ID,COURSE_ID,QUIZZ_ID,QUESTION_ID,ANSWER_ID,ANSWER_DESCRIPTION,ISCORRECT,CREATION_DATE,CREATED_BY)");
                     query.Append(" (SELECT ORG_ID,").Append(model.COURSE_ID).Append(",").Append(model.QUIZZ_ID).Append(",").Append(QUESTION_ID).Append(",")
-                        .Append("ANSWER_ID,ANSWER_DESCRIPTION,ISCORRECT,sysdate,'").Append(HttpContext.Current.User.Identity.Name).Append("'")
+                        .Append("ANSWER_ID,ANSWER_DESCRIPTION,ISCORRECT,sysdate,:CREATED_BY")
                         .Append(" FROM LMS_QUESTION_BANK_ANSWER_T WHERE ORG_ID=").Append(model.ORG_ID).Append(" AND QUESTION_ID=").Append(question.QUESTION_ID).Append(")");
-                    DB.ExecuteDML(query.ToString(), command);
+                    DB.ExecuteDML(query.ToString(), userPrms, command);
                 }
             };
             transactionHandler.ExecuteTransaction(body);

@@ -307,11 +307,11 @@ namespace FenleRex.WelneLix.Services
 
         public DataTable GetAgentCourseModule(string OrgId, string CourseId, string PersonId)
         {
-            StringBuilder sbQuery = new StringBuilder("SELECT A.*,case when(SELECT COUNT(*) FROM LMS_LEARNER_MODULE_TRACK_T B WHERE A.ORG_ID=B.ORG_ID AND A.COURSE_ID=B.COURSE_ID AND B.PERSON_ID=:PERSON_ID")
+            StringBuilder sbQuery = new StringBuilder("SELECT A.*,case when(SELECT COUNT(*) FROM LMS_LEARNER_MODULE_TRACK_T B WHERE A.ORG_ID=B.ORG_ID AND A.COURSE_ID=B.COURSE_ID AND B.PERSON_ID=:PERSON_ID AND B.COMPLETED='Y'")
                 .Append(" AND A.MODULE_MAIN_ID=B.MODULE_MAIN_ID)=(SELECT COUNT(*) FROM LMS_COURSE_MODULE_T WHERE ORG_ID=A.ORG_ID AND COURSE_ID=A.COURSE_iD  AND MODULE_MAIN_ID=A.MODULE_MAIN_ID) then 'Completed' else 'In Progress'  end as PROGRESS_DETAIL FROM LMS_COURSE_MODULE_MAIN_T A ");
             sbQuery.Append(" WHERE A.ORG_ID=:ORG_ID AND A.COURSE_ID=:COURSE_ID");
             sbQuery.Append(" AND (A.MODULE_LOCK='U' OR (A.MODULE_LOCK='D' AND A.MODULELOCKDATE<SYSDATE) OR ");
-            sbQuery.Append(" (A.MODULE_LOCK='P' AND (SELECT COUNT(*) FROM LMS_LEARNER_MODULE_TRACK_T B WHERE A.ORG_ID=B.ORG_ID AND A.COURSE_ID=B.COURSE_ID AND B.PERSON_ID=:PERSON_ID")
+            sbQuery.Append(" (A.MODULE_LOCK='P' AND (SELECT COUNT(*) FROM LMS_LEARNER_MODULE_TRACK_T B WHERE A.ORG_ID=B.ORG_ID AND A.COURSE_ID=B.COURSE_ID AND B.PERSON_ID=:PERSON_ID AND B.COMPLETED='Y'")
                 .Append(" AND A.PARENT_MAIN_MODULE_ID=B.MODULE_MAIN_ID)=(SELECT COUNT(*) FROM LMS_COURSE_MODULE_T WHERE ORG_ID=A.ORG_ID AND COURSE_ID=A.COURSE_iD  AND MODULE_MAIN_ID=A.PARENT_MAIN_MODULE_ID)))");
             sbQuery.Append("  order by A.DISPLAY_ORDER ASC,A.MODULE_MAIN_ID ASC ");
             OracleParameter[] prms = { new OracleParameter("PERSON_ID", PersonId), new OracleParameter("ORG_ID", OrgId), new OracleParameter("COURSE_ID", CourseId) };
@@ -922,7 +922,7 @@ namespace FenleRex.WelneLix.Services
             sbQuery.Append(" O.ORGANIZATIONNAME,b.OFFICIALEMAIL AS EMAIL,TO_CHAR(B.DATEOFJOINING,'").Append(EvteTec.DD_MON_YYYY_DASH).Append("') AS DATE_OF_JOINING,TO_CHAR(a.JOINING_DATE,'").Append(EvteTec.DD_MON_YYYY_DASH).Append("') AS ENROLLMENT_DATE,C.COURSE_CODE,");
             sbQuery.Append(" L.NAME AS LOCATION,P.POSITIONNAME AS DESIGNATION,M.FirstName||' '||M.MiddleName||' '||M.LastName ||' ('|| M.EMPLOYEENUMBER ||')'  AS LINE_MANAGER,");
             sbQuery.Append(" ASS.STATUS,dtl.description as EMPLOYEE_STATUS,");
-            sbQuery.Append(" (((SELECT COUNT(TT.MODULE_ID) FROM LMS_LEARNER_MODULE_TRACK_T TT WHERE TT.ORG_ID=A.ORG_ID AND TT.COURSE_ID=A.COURSE_ID AND TT.PERSON_ID=A.PERSON_ID) /(SELECT case when COUNT(MM.MODULE_ID)=0 then 1 else COUNT(MM.MODULE_ID)end FROM lms_course_module_t MM WHERE MM.ORG_ID=A.ORG_ID AND MM.COURSE_ID=A.COURSE_ID ))*100) AS PROGRESS_PERCENATAGE");
+            sbQuery.Append(" (((SELECT COUNT(TT.MODULE_ID) FROM LMS_LEARNER_MODULE_TRACK_T TT WHERE TT.ORG_ID=A.ORG_ID AND TT.COURSE_ID=A.COURSE_ID AND TT.PERSON_ID=A.PERSON_ID AND TT.COMPLETED='Y') /(SELECT case when COUNT(MM.MODULE_ID)=0 then 1 else COUNT(MM.MODULE_ID)end FROM lms_course_module_t MM WHERE MM.ORG_ID=A.ORG_ID AND MM.COURSE_ID=A.COURSE_ID ))*100) AS PROGRESS_PERCENATAGE");
             sbQuery.Append(" ,(SELECT to_char(MAX(CREATION_DATE),'dd-Mon-yyyy') FROM LMS_LEARNER_MODULE_TRACK_T WHERE ORG_ID=A.ORG_ID AND COURSE_ID=A.COURSE_ID AND PERSON_ID=A.PERSON_ID) AS COURSE_COMPLETION_DATE");
             sbQuery.Append(" from lms_course_team_t a left join employee b on(a.org_id = b.org_id and a.person_id = b.employeeid) ");
             sbQuery.Append(" left join lms_course_t c on (a.org_id=c.org_id and a.course_id=c.course_id)");

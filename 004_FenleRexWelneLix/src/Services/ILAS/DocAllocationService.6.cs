@@ -33,7 +33,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             Cache_TermWiseTag.Clear();
             Cache_OfferSpread.Clear();
             Cache_TabarruSARBasedOn.Clear();
-            CommonParamsService.Cache_Descriptions.Clear();
+            lock (CommonParamsService.Cache_Descriptions) CommonParamsService.Cache_Descriptions.Clear();
             AccountingMatrixService.ClearVariablesCache();
         }
         public void RunMonthlyProcessReversal(DocumentHeaderModelILAS model, int AllocationId, int SubSerialNo, OracleCommand command, bool FromReverseButton = false)

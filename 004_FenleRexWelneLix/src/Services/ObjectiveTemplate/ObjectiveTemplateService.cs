@@ -20,12 +20,12 @@ namespace FenleRex.WelneLix.Services.ObjectiveTemplate
             string query = "select ";
             query += " O.OBJECTIVE_ID as ID, ";
             query += " O.OBJECTIVE_NAME as NAME, ";
-            query += " c1.DESCRIPTION as RATING_SCALE, ";
+            query += " c1.RATING_NAME as RATING_SCALE, ";
             query += " c2.DESCRIPTION as RATE_FORMULA, ";
             query += " CASE WHEN o.OBJECTIVE_STATUS = '1' THEN 'Active' Else 'In-Active' End as STATUS ";
 
             query += " from HR_OBJECTIVE_TEMPLATE_T o ";
-            query += " inner join GEN_PARAM_SETUP_DTL_T c1 on O.OBJECTIVE_RATING_SCALE = c1.CODE ";
+            query += " inner join HR_RATING_SCALE_T c1 on O.OBJECTIVE_RATING_SCALE = c1.RATING_ID and c1.ORG_ID = o.ORG_ID ";
             query += " inner join GEN_PARAM_SETUP_DTL_T c2 on O.OBJECTIVE_RATE_FORMULA = c2.CODE ";
 
             return DB.ExecuteQuery(query);

@@ -1147,7 +1147,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         }
         public DataTable GetReceiptNo(ProvisionalReceiptILHeaderModel model)
         {
-            StringBuilder Query = new StringBuilder("select to_number(nvl(MAX(RECEIPT_NO),0)) As ID");
+            StringBuilder Query = new StringBuilder("select nvl(MAX(to_number(RECEIPT_NO)),0) As ID");
             Query.Append(" from IL_PR_HEADER_T ");
             Query.Append(model.GetWhereCond);
             return DB.ExecuteQuery(Query.ToString());

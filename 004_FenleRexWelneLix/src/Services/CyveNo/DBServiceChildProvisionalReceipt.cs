@@ -16,7 +16,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
         {
             ProvisionalReceiptHeaderModel objHeader = Newtonsoft.Json.JsonConvert.DeserializeObject<ProvisionalReceiptHeaderModel>(record.custom_field1);
             ProvisionalReceiptDetailModel[] ObjDETAILMODEL = objHeader.Details;
-          string  strMaxRefNo = @"SELECT to_number(nvl(MAX(RECEIPT_NO),0)) FROM PROVISIONAL_RECEIPT_DETAIL_T  where ORG_ID= '" + objHeader.ORG_ID.ToString() + "' and BRANCH_ID='" + objHeader.BRANCH_ID.ToString() + "'";
+          string  strMaxRefNo = @"SELECT nvl(MAX(to_number(RECEIPT_NO)),0) FROM PROVISIONAL_RECEIPT_DETAIL_T  where ORG_ID= '" + objHeader.ORG_ID.ToString() + "' and BRANCH_ID='" + objHeader.BRANCH_ID.ToString() + "'";
             DataTable refNo_table = DB.ExecuteQuery(strMaxRefNo, command);
             int REFNO = int.Parse(refNo_table.Rows[0][0].ToString());
 

@@ -355,6 +355,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
             StringBuilder QueryDetail = GetBulkDetailQuery(ReqModel.OrgId.ToString(), ReqModel.BulkPosId.ToString());
             // This stage covers every converted row of the batch that has no error remark.
             QueryDetail.Append(" AND MASTER_REF_NO IS NOT NULL");
+            QueryDetail.Append(" AND NOT EXISTS (SELECT 'x' FROM IL_DOC_HEADER_T H, IL_NEED_ANALYSIS_HD_T N WHERE H.ORG_ID=BULK_POSDTL_T.ORG_ID AND H.MASTER_REF_NO=BULK_POSDTL_T.MASTER_REF_NO AND N.ORG_ID=H.ORG_ID AND N.DOCUMENT_NO=H.DOCUMENT_NO AND N.DOCUMENT_YEAR=H.DOCUMENT_YEAR)");
             DataTable DtRecords = DB.ExecuteQuery(QueryDetail.ToString());
             foreach (DataRow Row in DtRecords.Rows)
             {

@@ -240,6 +240,11 @@ namespace FenleRex.Tests
             Assert.Equal("A", (string)ilBenefit["CLAIM_BENEFIT_STATUS"]);
             var history = JArray.Parse(Host.Post(http, "api/ClaimProcessing/GetClaimHistoryData", new { o = "1", p1 = "1", p2 = "101", p3 = policy, p4 = "1", p5 = "30" }));
             Assert.Equal(claimNo, (string)history.Single()["CLAIM_NO"]);
+            // the benefit's waiting period is read for the document's year
+            Db.Execute("update glas_doc_benefit_t set waiting_period_days = 30 where application_id = '30' and document_no = :D", new OracleParameter("D", doc));
+            var waiting = JArray.Parse(Host.Post(http, "api/ClaimEntity/GetBenefitCompensationData", new { o = "1", a = "30", b = "1", p1 = "1", p2 = "101",
+                p3 = "D", p4 = "P", p5 = doc, p6 = "O", p7 = "2026", p8 = "0", p9 = "0", p10 = "1" })).Single();
+            Assert.Equal(30m, (decimal)waiting["WAITING_PERIOD_DAYS"]);
         }
 
         /// <summary>The IL claim's policy is carried from a proposal, numbered as IlasChainTests numbers its own: so it shares their collection.</summary>

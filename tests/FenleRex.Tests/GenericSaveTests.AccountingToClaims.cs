@@ -252,6 +252,11 @@ namespace FenleRex.Tests
                     Assert.Equal("Record Updated Successfully", Update(http, "DBServiceChildAgeSlab", "GLAS_TREATY_BENEFIT_RATES_T",
                         "where ORG_ID=1 and TREATY_CODE=" + treaty + " and RATE_CODE=" + second, null, update));
                     Assert.Equal("4", Value("GLAS_TREATY_BENEFIT_RATES_T", "RATE", "ORG_ID", 1, "TREATY_CODE", treaty, "RATE_CODE", second));
+                    // the first slab of the other gender starts at 0, not above the male slabs
+                    var female = slab("70", "5");
+                    female[4] = "GENDER=F";
+                    int third = SaveNumbered(http, "Record Saved Successfully", "DBServiceChildAgeSlab", "GLAS_TREATY_BENEFIT_RATES_T", new { snofield = "RATE_CODE" }, female);
+                    Assert.Equal("0", Value("GLAS_TREATY_BENEFIT_RATES_T", "AGE_FROM", "ORG_ID", 1, "TREATY_CODE", treaty, "RATE_CODE", third));
                 }
                 finally { Remove("GLAS_TREATY_BENEFIT_RATES_T", "ORG_ID", 1, "TREATY_CODE", treaty); }
             });
@@ -616,6 +621,12 @@ namespace FenleRex.Tests
                     Assert.Equal("Record Updated Successfully", Update(http, "DBServiceChildBenefitRequirementsAgeWise", "GLAS_TREATY_BEN_REQ_DTL_MAP_T",
                         "where ORG_ID=1 and TREATY_CODE=" + treaty + " and DTL_CODE=" + second, null, update));
                     Assert.Equal("65", Value("GLAS_TREATY_BEN_REQ_DTL_MAP_T", "AGE_TO", "ORG_ID", 1, "TREATY_CODE", treaty, "DTL_CODE", second.ToString()));
+                    // the first slab of another underwriting code in the same sum-insured slab starts at 1 again
+                    var other = slab("70");
+                    other[5] = "UW_CODE=2";
+                    int third = SaveNumbered(http, "Record Saved Successfully", "DBServiceChildBenefitRequirementsAgeWise", "GLAS_TREATY_BEN_REQ_DTL_MAP_T",
+                        new { snofield = "DTL_CODE" }, other);
+                    Assert.Equal("1", Value("GLAS_TREATY_BEN_REQ_DTL_MAP_T", "AGE_FROM", "ORG_ID", 1, "TREATY_CODE", treaty, "DTL_CODE", third.ToString()));
                 }
                 finally { Remove("GLAS_TREATY_BEN_REQ_DTL_MAP_T", "ORG_ID", 1, "TREATY_CODE", treaty); }
             });

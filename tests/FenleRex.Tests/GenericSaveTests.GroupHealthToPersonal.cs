@@ -592,6 +592,12 @@ namespace FenleRex.Tests
                     Assert.Equal("Record Updated Successfully", Update(http, "DBServiceChildPOSCreate", "TK_ILLUSTRATIONHD_POS",
                         "where DOCUMENT_NO=" + doc + " and DOCUMENT_YEAR=" + year + " and SUB_PRODUCT_CODE=1301", options, pos(doc, "M", "03007654321")));
                     Assert.Equal("03007654321", Value("TK_ILL_ADHOC_CLIENT_T", "MOBILE_NO", "ORG_ID", 1, "CNIC_NO", cnic));
+                    // a corrected date of birth reaches the ad hoc client too
+                    string[] corrected = pos(doc, "M", "03007654321");
+                    corrected[Array.IndexOf(corrected, "DOB1=01/01/1990")] = "DOB1=15/03/1990";
+                    Assert.Equal("Record Updated Successfully", Update(http, "DBServiceChildPOSCreate", "TK_ILLUSTRATIONHD_POS",
+                        "where DOCUMENT_NO=" + doc + " and DOCUMENT_YEAR=" + year + " and SUB_PRODUCT_CODE=1301", options, corrected));
+                    Assert.Equal("1990-03-15", Value("TK_ILL_ADHOC_CLIENT_T", "to_char(DOB,'yyyy-mm-dd')", "ORG_ID", 1, "CNIC_NO", cnic));
                 }
                 finally
                 {

@@ -728,7 +728,7 @@ namespace FenleRex.Tests
             {
                 // a group life policy of a sub product of its own, entered as the document entry screen saves it, in today's open period
                 string year = DateTime.Today.Year.ToString(), period = DateTime.Today.Month.ToString(), today = DateTime.Today.ToString("dd/MM/yyyy");
-                int sub = FreeKey("GLAS_SUB_PRODUCT_SETUP_T", "SUB_PRODUCT_CODE"), receipt = 0;
+                int sub = FreeKey("GLAS_SUB_PRODUCT_SETUP_T", "SUB_PRODUCT_CODE"), receipt = 0, other = 0;
                 var periods = new { ORG_ID = "1", BRANCH_ID = "1", APPLICATION_ID = "11", FISCAL_YEAR = year, FROM_DATE = "01-Jan-" + year };
                 bool generated = false;
                 try
@@ -763,9 +763,22 @@ namespace FenleRex.Tests
                         "where ORG_ID=1 and BRANCH_ID=1 and RECEIPT_NO=" + receipt + " and PR_YEAR=2026 and PR_MONTH=12", new { datefields = "KNOCKOFF_DATE" }, header));
                     Assert.Equal("11000", Value("PROVISIONAL_RECEIPT_DETAIL_T", "RECEIVED_AMOUNT", "ORG_ID", 1, "BRANCH_ID", 1, "RECEIPT_NO", receipt, "PR_YEAR", "2026", "PR_MONTH", "12"));
                     Assert.Equal(1, Count("PROVISIONAL_RECEIPT_DETAIL_T", "ORG_ID", 1, "BRANCH_ID", 1, "RECEIPT_NO", receipt, "PR_YEAR", "2026", "PR_MONTH", "12"));
+
+                    // a receipt saved for a policy number with no original issue has no line; correcting the policy on update writes it
+                    string[] corrected = { "ORG_ID=1", "BRANCH_ID=1", "RECEIPT_NO=", "PR_YEAR=", "PR_MONTH=", "PR_REF_NO=", "KNOCKOFF_DATE=14/12/2026", "INSTRUMENT_TYPE=C",
+                        "INSTRUMENT_AMOUNT=12000", "POLICY=" + master + "-X" };
+                    other = SaveNumbered(http, "Record Saved Successfully", "DBServiceChildProvisionalReceiptSingleHeader", "PROVISIONAL_RECEIPT_HEADER_T", new { datefields = "KNOCKOFF_DATE" }, corrected);
+                    Assert.Equal(0, Count("PROVISIONAL_RECEIPT_DETAIL_T", "ORG_ID", 1, "BRANCH_ID", 1, "RECEIPT_NO", other, "PR_YEAR", "2026", "PR_MONTH", "12"));
+                    corrected[2] = "RECEIPT_NO=" + other; corrected[3] = "PR_YEAR=2026"; corrected[4] = "PR_MONTH=12"; corrected[9] = "POLICY=" + master;
+                    corrected[5] = "PR_REF_NO=" + Value("PROVISIONAL_RECEIPT_HEADER_T", "PR_REF_NO", "ORG_ID", 1, "BRANCH_ID", 1, "RECEIPT_NO", other, "PR_YEAR", "2026", "PR_MONTH", "12");
+                    Assert.Equal("Record Updated Successfully", Update(http, "DBServiceChildProvisionalReceiptSingleHeader", "PROVISIONAL_RECEIPT_HEADER_T",
+                        "where ORG_ID=1 and BRANCH_ID=1 and RECEIPT_NO=" + other + " and PR_YEAR=2026 and PR_MONTH=12", new { datefields = "KNOCKOFF_DATE" }, corrected));
+                    Assert.Equal(master, Value("PROVISIONAL_RECEIPT_DETAIL_T", "MASTER_REF_NO", "ORG_ID", 1, "BRANCH_ID", 1, "RECEIPT_NO", other, "PR_YEAR", "2026", "PR_MONTH", "12"));
                 }
                 finally
                 {
+                    Remove("PROVISIONAL_RECEIPT_DETAIL_T", "ORG_ID", 1, "BRANCH_ID", 1, "RECEIPT_NO", other, "PR_YEAR", "2026", "PR_MONTH", "12");
+                    Remove("PROVISIONAL_RECEIPT_HEADER_T", "ORG_ID", 1, "BRANCH_ID", 1, "RECEIPT_NO", other, "PR_YEAR", "2026", "PR_MONTH", "12");
                     Remove("PROVISIONAL_RECEIPT_DETAIL_T", "ORG_ID", 1, "BRANCH_ID", 1, "RECEIPT_NO", receipt, "PR_YEAR", "2026", "PR_MONTH", "12");
                     Remove("PROVISIONAL_RECEIPT_HEADER_T", "ORG_ID", 1, "BRANCH_ID", 1, "RECEIPT_NO", receipt, "PR_YEAR", "2026", "PR_MONTH", "12");
                     foreach (string table in new[] { "TK_DOC_HEADER_T", "TK_DOC_HEADER_MONTH_T", "GLAS_DOC_BENEFIT_T", "GLAS_DOC_CHARGES_T", "GLAS_DOC_EXCULUSION_MAP_T", "GLAS_DOC_CONDITIONS_MAP_T" })

@@ -75,6 +75,12 @@ namespace FenleRex.Tests
                     Assert.Equal(1, Count("TASK_REGISTER_SUMMARY_T", "ORG_ID", 1, "REGISTER_ID", register, "CREATED_BY", "admin"));
                     Assert.Equal("Only one Register/Task Summary can be saved per day.", Save(http, "DBServiceChildRegisterSetup", "TASK_REGISTER_SUMMARY_T", null,
                         "ORG_ID=1", "REGISTER_ID=" + register, "DETAIL_ID=2"));
+                    // the next day (today's summary moved back one day) the user saves the register's summary again
+                    Db.Execute("update TASK_REGISTER_SUMMARY_T set CREATION_DATE = CREATION_DATE - 1 where ORG_ID = 1 and REGISTER_ID = :R",
+                        new Oracle.ManagedDataAccess.Client.OracleParameter("R", register));
+                    Assert.Equal("Record Saved Successfully", Save(http, "DBServiceChildRegisterSetup", "TASK_REGISTER_SUMMARY_T", null,
+                        "ORG_ID=1", "REGISTER_ID=" + register, "DETAIL_ID=2"));
+                    Assert.Equal(2, Count("TASK_REGISTER_SUMMARY_T", "ORG_ID", 1, "REGISTER_ID", register, "CREATED_BY", "admin"));
                 }
                 finally { Remove("TASK_REGISTER_SUMMARY_T", "ORG_ID", 1, "REGISTER_ID", register); }
             });
@@ -118,6 +124,11 @@ namespace FenleRex.Tests
                         RecruitmentToTreatySaSlab(treaty, "", "60", "2.5"));
                     Assert.Equal("0", Value("GLAS_TREATY_BNFT_SA_AGE_RATES", "AGE_FROM", "TREATY_CODE", treaty, "RATE_SA_CODE", first.ToString()));
                     Assert.Equal("31", Value("GLAS_TREATY_BNFT_SA_AGE_RATES", "AGE_FROM", "TREATY_CODE", treaty, "RATE_SA_CODE", second.ToString()));
+                    // the first slab for women under the same rate code starts at 0, not above the men's slab below it
+                    string[] female = RecruitmentToTreatySaSlab(treaty, "", "40", "1.8");
+                    female[System.Array.IndexOf(female, "GENDER=M")] = "GENDER=F";
+                    int third = SaveNumbered(http, "Record Saved Successfully", "DBServiceChildSAAgeWiseSlab", "GLAS_TREATY_BNFT_SA_AGE_RATES", new { snofield = "RATE_SA_CODE" }, female);
+                    Assert.Equal("0", Value("GLAS_TREATY_BNFT_SA_AGE_RATES", "AGE_FROM", "TREATY_CODE", treaty, "RATE_SA_CODE", third.ToString()));
                     Assert.Equal("This Combination already exists ", Save(http, "DBServiceChildSAAgeWiseSlab", "GLAS_TREATY_BNFT_SA_AGE_RATES", new { snofield = "RATE_SA_CODE" },
                         RecruitmentToTreatySaSlab(treaty, "", "30", "1.5")));
                     Assert.Equal("Record Updated Successfully", Update(http, "DBServiceChildSAAgeWiseSlab", "GLAS_TREATY_BNFT_SA_AGE_RATES",
@@ -160,10 +171,11 @@ namespace FenleRex.Tests
                     Assert.Equal("D", Value("HR_APPRAISAL_STATUS_T", "STATUS", "ORG_ID", 1, "USER_ID", user, "EMPLOYEE_PLAN_ID", plan));
                     Assert.Equal("D", Value("HR_APPRAISAL_HISTORY_T", "STATUS", "ORG_ID", 1, "USER_ID", user, "EMPLOYEE_PLAN_ID", plan, "CODE", 1));
                     Assert.Equal("Record Updated Successfully", Update(http, "DBServiceChildSelfAppraisal", "HR_PLAN_APPRAISAL_HEADER_T",
-                        "where ORG_ID=1 and USER_ID=" + user + " and EMPLOYEE_PLAN_ID=" + plan, new { custom_field1 = "1|5|Done", custom_field2 = "C1|4|Helpful" },
+                        "where ORG_ID=1 and USER_ID=" + user + " and EMPLOYEE_PLAN_ID=" + plan, new { custom_field1 = "1|5|Done 50/50", custom_field2 = "C1|4|Helpful" },
                         "ORG_ID=1", "USER_ID=" + user, "EMPLOYEE_PLAN_ID=" + plan, "COMMENT_ID=1", "EMPLOYEE_COMMENT=Better year", "EMPLOYEE_OVERALL_RATING=5"));
                     Assert.Equal(1, Count("HR_OBJECTIVES_APPRAISAL_T", "ORG_ID", 1, "USER_ID", user, "EMPLOYEE_PLAN_ID", plan));
                     Assert.Equal("5", Value("HR_OBJECTIVES_APPRAISAL_T", "RATING", "USER_ID", user, "EMPLOYEE_PLAN_ID", plan, "OBJECTIVE_ID", 1));
+                    Assert.Equal("Done 50/50", Value("HR_OBJECTIVES_APPRAISAL_T", "EMPLOYEE_COMMENT", "USER_ID", user, "EMPLOYEE_PLAN_ID", plan, "OBJECTIVE_ID", 1));
                     Assert.Equal("4", Value("HR_COMPETENCY_APPRAISAL_T", "RATING", "USER_ID", user, "EMPLOYEE_PLAN_ID", plan, "COMPETENCY_LIST_ID", "C1"));
                     Assert.Equal("5", Value("HR_PLAN_APPRAISAL_HEADER_T", "EMPLOYEE_OVERALL_RATING", "USER_ID", user, "EMPLOYEE_PLAN_ID", plan));
                 }
@@ -575,6 +587,10 @@ namespace FenleRex.Tests
                         "ORG_ID=1", "BRANCH_ID=1", "PR_NO=" + pr, "PR_DATE=01/02/2027", "INVOICE_NO=" + invoice, "INSTRUMENT_TYPE=CHQ", "INSTRUMENT_AMOUNT=2500"));
                     Assert.Equal("2500", Value("TRAVEL_PR_DETAIL_T", "INSTRUMENT_AMOUNT", "ORG_ID", 1, "BRANCH_ID", 1, "PR_NO", pr));
                     Assert.Equal("2500", Value("TRAVEL_PR_HEADER_T", "INSTRUMENT_AMOUNT", "ORG_ID", 1, "BRANCH_ID", 1, "PR_NO", pr));
+                    Assert.Equal("Record Updated Successfully", Update(http, "DBServiceChildTravelPaymentReceipt", "TRAVEL_PR_HEADER_T", "where PR_NO=" + pr + " and ORG_ID=1 and BRANCH_ID=1",
+                        new { datefields = "PR_DATE", custom_field1 = "5000", custom_field2 = "4500", custom_field3 = "2999.75" },
+                        "ORG_ID=1", "BRANCH_ID=1", "PR_NO=" + pr, "PR_DATE=01/02/2027", "INVOICE_NO=" + invoice, "INSTRUMENT_TYPE=CHQ", "INSTRUMENT_AMOUNT=2500.50"));
+                    Assert.Equal("2500.50", Value("TRAVEL_PR_DETAIL_T", "to_char(INSTRUMENT_AMOUNT, 'FM99990.00')", "ORG_ID", 1, "BRANCH_ID", 1, "PR_NO", pr));
                 }
                 finally
                 {
@@ -607,6 +623,8 @@ namespace FenleRex.Tests
                         new { datefields = "START_DATE", custom_field1 = "Ali Khan,AB123456,01/01/1990,M,S|Omar Khan,CD654321,01/01/2015,M,C", custom_field2 = "Sara Khan,W,100",
                             custom_field3 = System.DateTime.Now.ToString("dd/MM/yyyy") }, columns("6000", number)));
                     Assert.Equal(2, Count("TRAVEL_INSURED_FAMILY_INFO_T", "ORG_ID", 1, "BRANCH_ID", 1, "POLICY_NUMBER", policy));
+                    // a new policy counts the agent's policies still in progress (6000): 6000 + 95000 is above the 100000 authority
+                    Assert.StartsWith("The maximum allowed amount is 100000", Save(http, "DBServiceChildTravelPolicy", "TRAVLE_POLICY_T", family, columns("95000", "")));
                     Assert.StartsWith("The maximum allowed amount is 100000", Save(http, "DBServiceChildTravelPolicy", "TRAVLE_POLICY_T", family, columns("150000", "")));
                 }
                 finally

@@ -171,6 +171,12 @@ namespace FenleRex.Tests
                         "ADJUSTMENT_TYPE=U", "NIV_ADJUSTMENT_UNITS_REGULAR=10"));
                     Assert.Equal("6", Value("IL_NIV_ADJUSTMENT_DTL_T", "NIV_UNITS", "PROCESS_ID", id, "FUND_CODE", 1, "ALLOCATION_TYPE", 1));
                     Assert.Equal("4", Value("IL_NIV_ADJUSTMENT_DTL_T", "NIV_UNITS", "PROCESS_ID", id, "FUND_CODE", 2, "ALLOCATION_TYPE", 1));
+                    string fractional = "[{\"ORG_ID\":1,\"BRANCH_ID\":1,\"PROCESS_ID\":" + id + ",\"FUND_CODE\":1,\"FUND_UNITS\":0.1,\"FUND_NIV\":10},"
+                        + "{\"ORG_ID\":1,\"BRANCH_ID\":1,\"PROCESS_ID\":" + id + ",\"FUND_CODE\":2,\"FUND_UNITS\":0.2,\"FUND_NIV\":20}]";
+                    Assert.Equal("Record Updated Successfully", Update(http, "DBServiceChildUnitNAVAdjustmentEntryIL", "IL_NIV_ADJUSTMENT_HD_T", "where ORG_ID=1 and BRANCH_ID=1 and PROCESS_ID=" + id,
+                        new { datefields = "REQUEST_DATE,PROCESS_DATE", custom_field3 = fractional }, "ORG_ID=1", "BRANCH_ID=1", "PROCESS_ID=" + id, "REQUEST_DATE=10/02/2026", "PROCESS_DATE=12/02/2026",
+                        "ADJUSTMENT_TYPE=U", "NIV_ADJUSTMENT_UNITS_REGULAR=0.3"));
+                    Assert.Equal("0.2", Value("IL_NIV_ADJUSTMENT_DTL_T", "NIV_UNITS", "PROCESS_ID", id, "FUND_CODE", 2, "ALLOCATION_TYPE", 1));
                 }
                 finally
                 {
@@ -331,6 +337,12 @@ namespace FenleRex.Tests
                     Assert.Equal("Only One Fiscal Year Default Tag Yes Allow", Save(http, "GLAS.DBServiceChildFiscalYearSetup", "GL_FISCAL_YEAR_SETUP_T", options,
                         "ORG_ID=1", "FISCAL_YEAR=" + second, "DATE_FROM=01/01/" + second, "DATE_TO=31/12/" + second, "DEFAULT_TAG=Y", "YEAR_END_FLAG=N"));
                     Assert.Equal(0, Count("GL_FISCAL_YEAR_SETUP_T", "ORG_ID", 1, "FISCAL_YEAR", second));
+                    // a year that is not the default is saved and edited while the first one is the default
+                    Assert.Equal("Record Saved Successfully", Save(http, "GLAS.DBServiceChildFiscalYearSetup", "GL_FISCAL_YEAR_SETUP_T", options,
+                        "ORG_ID=1", "FISCAL_YEAR=" + second, "DATE_FROM=01/01/" + second, "DATE_TO=31/12/" + second, "DEFAULT_TAG=N", "YEAR_END_FLAG=N"));
+                    Assert.Equal("Record Updated Successfully", Update(http, "GLAS.DBServiceChildFiscalYearSetup", "GL_FISCAL_YEAR_SETUP_T", "where ORG_ID=1 and FISCAL_YEAR=" + second, options,
+                        "ORG_ID=1", "FISCAL_YEAR=" + second, "DATE_FROM=01/01/" + second, "DATE_TO=31/12/" + second, "DEFAULT_TAG=N", "YEAR_END_FLAG=Y"));
+                    Assert.Equal("Y", Value("GL_FISCAL_YEAR_SETUP_T", "YEAR_END_FLAG", "ORG_ID", 1, "FISCAL_YEAR", second));
                     Assert.Equal("Record Updated Successfully", Update(http, "GLAS.DBServiceChildFiscalYearSetup", "GL_FISCAL_YEAR_SETUP_T", "where ORG_ID=1 and FISCAL_YEAR=" + first, options,
                         "ORG_ID=1", "FISCAL_YEAR=" + first, "DATE_FROM=01/01/" + first, "DATE_TO=31/12/" + first, "DEFAULT_TAG=N", "YEAR_END_FLAG=N"));
                     Assert.Equal("N", Value("GL_FISCAL_YEAR_SETUP_T", "DEFAULT_TAG", "ORG_ID", 1, "FISCAL_YEAR", first));
@@ -597,10 +609,15 @@ namespace FenleRex.Tests
                     serial = SaveNumbered(http, "Record Saved Successfully", "GLAS.DBServiceChildAgentShares", "GLAS_DOC_COMMISSION_CYCLE_T", options,
                         UnderwritingToIndividualLifeGroupDoc("COMMISSION_CYCLE_ID=1", "SERIAL_NO=", "AGENT_CODE=9051", "SHARES=-10"));
                     Assert.Equal("-10", Value("GLAS_DOC_COMMISSION_CYCLE_T", "SHARES", "DOCUMENT_YEAR", "2019", "DOCUMENT_NO", "000905", "SERIAL_NO", serial));
-                    // the update counts the line itself among the agent's shares, so the agent's total goes below zero
-                    Assert.Equal("Business Share cannot be made less than zero", Update(http, "GLAS.DBServiceChildAgentShares", "GLAS_DOC_COMMISSION_CYCLE_T",
+                    // the update leaves the line itself out of the agent's shares: the same take-back is accepted
+                    Assert.Equal("Record Updated Successfully", Update(http, "GLAS.DBServiceChildAgentShares", "GLAS_DOC_COMMISSION_CYCLE_T",
                         "where ORG_ID=1 and DOCUMENT_YEAR=2019 and DOCUMENT_NO=000905 and SERIAL_NO=" + serial, null,
                         UnderwritingToIndividualLifeGroupDoc("COMMISSION_CYCLE_ID=1", "SERIAL_NO=" + serial, "AGENT_CODE=9051", "SHARES=-10")));
+                    // taking back more than the agent's 10 takes the agent's total below zero
+                    Assert.Equal("Business Share cannot be made less than zero", Update(http, "GLAS.DBServiceChildAgentShares", "GLAS_DOC_COMMISSION_CYCLE_T",
+                        "where ORG_ID=1 and DOCUMENT_YEAR=2019 and DOCUMENT_NO=000905 and SERIAL_NO=" + serial, null,
+                        UnderwritingToIndividualLifeGroupDoc("COMMISSION_CYCLE_ID=1", "SERIAL_NO=" + serial, "AGENT_CODE=9051", "SHARES=-15")));
+                    Assert.Equal("-10", Value("GLAS_DOC_COMMISSION_CYCLE_T", "SHARES", "DOCUMENT_YEAR", "2019", "DOCUMENT_NO", "000905", "SERIAL_NO", serial));
                 }
                 finally { if (serial > 1) Remove("GLAS_DOC_COMMISSION_CYCLE_T", "ORG_ID", 1, "DOCUMENT_YEAR", "2019", "DOCUMENT_NO", "000905", "SERIAL_NO", serial); }
             });
@@ -619,10 +636,16 @@ namespace FenleRex.Tests
                         UnderwritingToIndividualLifeGroupDoc("COMMISSION_CYCLE_ID=1", "SERIAL_NO=", "AGENT_CODE=9051", "COMM_PERCENT_SHARE=-100", "GROSS_CONTRIBUTION=50000",
                             "COMMISSION_RATE=20", "COMMISSION_AMOUNT="));
                     Assert.Equal("-10000", Value("GLAS_DOC_COMMISSION_CYCLE_T", "COMMISSION_AMOUNT", "DOCUMENT_YEAR", "2019", "DOCUMENT_NO", "000905", "SERIAL_NO", serial));
-                    // the update counts the line itself among the agent's shares, so the agent's total goes below zero
-                    Assert.Equal("Commision for this Agent cannot be made less than zero", Update(http, "GLAS.DBServiceChildAgencyChange", "GLAS_DOC_COMMISSION_CYCLE_T",
+                    // the update leaves the line itself out of the agent's shares: the same take-back on a new gross is accepted, its commission worked out again
+                    Assert.Equal("Record Updated Successfully", Update(http, "GLAS.DBServiceChildAgencyChange", "GLAS_DOC_COMMISSION_CYCLE_T",
                         "where ORG_ID=1 and DOCUMENT_YEAR=2019 and DOCUMENT_NO=000905 and SERIAL_NO=" + serial, null,
                         UnderwritingToIndividualLifeGroupDoc("COMMISSION_CYCLE_ID=1", "SERIAL_NO=" + serial, "AGENT_CODE=9051", "COMM_PERCENT_SHARE=-100", "GROSS_CONTRIBUTION=40000",
+                            "COMMISSION_RATE=20", "COMMISSION_AMOUNT=")));
+                    Assert.Equal("-8000", Value("GLAS_DOC_COMMISSION_CYCLE_T", "COMMISSION_AMOUNT", "DOCUMENT_YEAR", "2019", "DOCUMENT_NO", "000905", "SERIAL_NO", serial));
+                    // taking back more than the agent's 100 takes the agent's total below zero
+                    Assert.Equal("Commision for this Agent cannot be made less than zero", Update(http, "GLAS.DBServiceChildAgencyChange", "GLAS_DOC_COMMISSION_CYCLE_T",
+                        "where ORG_ID=1 and DOCUMENT_YEAR=2019 and DOCUMENT_NO=000905 and SERIAL_NO=" + serial, null,
+                        UnderwritingToIndividualLifeGroupDoc("COMMISSION_CYCLE_ID=1", "SERIAL_NO=" + serial, "AGENT_CODE=9051", "COMM_PERCENT_SHARE=-150", "GROSS_CONTRIBUTION=40000",
                             "COMMISSION_RATE=20", "COMMISSION_AMOUNT=")));
                 }
                 finally { if (serial > 1) Remove("GLAS_DOC_COMMISSION_CYCLE_T", "ORG_ID", 1, "DOCUMENT_YEAR", "2019", "DOCUMENT_NO", "000905", "SERIAL_NO", serial); }
@@ -647,6 +670,10 @@ namespace FenleRex.Tests
                     Assert.Equal("Record Deleted Successfully", Delete(http, "GLAS.DBServiceChildInsuredPerson", "GLAS_DOC_INSURED_ITEMS_T", "where ORG_ID=1 and SUB_PRODUCT_CODE=" + sub
                         + " and ITEM_NO=" + item, doc.Concat(new[] { "ITEM_NO=" + item }).ToArray()));
                     Assert.Equal(0, Count("GLAS_DOC_INSURED_ITEMS_T", "SUB_PRODUCT_CODE", sub, "ITEM_NO", item));
+                    // no effective date: the member is checked and stored from the policy's commencement date (today)
+                    int undated = SaveNumbered(http, "Record Saved Successfully", "GLAS.DBServiceChildInsuredPerson", "GLAS_DOC_INSURED_ITEMS_T", options,
+                        person("01/01/1986").Select(c => c.StartsWith("EFFECTIVE_DATE=") ? "EFFECTIVE_DATE=" : c).ToArray());
+                    Assert.Equal(today, Value("GLAS_DOC_INSURED_ITEMS_T", "to_char(EFFECTIVE_DATE, 'dd/mm/yyyy')", "SUB_PRODUCT_CODE", sub, "ITEM_NO", undated));
                 }
                 finally { undo.Run(); }
             });

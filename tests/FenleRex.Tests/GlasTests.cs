@@ -321,6 +321,12 @@ namespace FenleRex.Tests
             Assert.Equal("100000 10000", Db.Scalar("select sum_assured || ' ' || gross_contribution from glas_doc_insured_benefit_t where sub_product_code = :S and benefit_code = 7", S()));
             Assert.Equal("10000", Db.Scalar("select round(gross_contribution) from glas_doc_installments_t where sub_product_code = :S", S()));
             Assert.Equal("10000", Db.Scalar("select gdh_gross_premium from tk_doc_header_t where sub_product_code = :S", S()));
+
+            // an age limit with no maximum age (the calculation's own query lets it through) prices the member the same
+            Db.Execute("update ghas_doc_ben_age_limit_t set max_age = null where sub_product_code = :S", S());
+            Assert.Equal("Calculation Process Executed Successfully", Host.Message(Host.Post(http, "api/DocumentEntry/RunGHCalculationProcess",
+                new { Org = 1, ApplicationId = 11, BranchId = 1, RefNo = d.Ref, Issue_Count = d.Issue })));
+            Assert.Equal("10000 9000", Db.Scalar("select round(gross_contribution) || ' ' || round(net_contribution) from glas_doc_insured_items_t where sub_product_code = :S", S()));
         }
 
         /// <summary>
@@ -429,6 +435,11 @@ namespace FenleRex.Tests
             var saved = Rows(Host.Post(http, "api/CommissionCycleProcess/GetSavedDetail", new { o = "1", p1 = "1", p2 = batch.ToString() })).Single();
             Assert.Equal(d.Ref, (string)saved["GDH_DOC_REFERENCE_NO"]);
             Assert.Equal("Agent " + agent, (string)saved["AGENT_NAME"]);
+            // the detail keeps the document number as sent, so the receipt's amount update finds the row
+            Assert.Equal(d.No, (string)saved["DOCUMENT_NO"]);
+            Assert.Equal("Received Amount Updated", Host.Message(Host.Post(http, "api/CommissionCycleProcess/UpdateDetail", new { ORG_ID = 1, BRANCH_ID = 1, BATCH_NO = batch,
+                Details = new[] { new { line.DOCUMENT_NO, line.DOCUMENT_TYPE, line.AGENT_CODE, line.INSTALLMENT_NO, line.GDH_DOC_REFERENCE_NO, PAYMENT_AMOUNT = 100 } } })));
+            Assert.Equal("100", Db.Scalar("select payment_amount from comm_cycle_detail_t where org_id = 1 and batch_no = :B", new OracleParameter("B", batch)));
             Assert.Contains(Rows(Host.Post(http, "api/CommissionCycleProcess/GetLookUp", new { o = "1", p1 = "1" })), r => (decimal)r["BATCH_NO"] == batch);
         }
 

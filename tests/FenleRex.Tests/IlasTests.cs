@@ -207,6 +207,14 @@ namespace FenleRex.Tests
                 var detail = List("api/ProvisionalReceiptIL/GetDataFromProvisionalDetail", new { o = "1", a = "13", p1 = "1", p2 = receipt.ToString(), p3 = "12", p4 = "2026" }).Single();
                 Assert.Equal((string)proposal["DOC_REFERENCE_NO"], (string)detail["GDH_DOC_REFERENCE_NO"]);
                 Assert.Equal(50000, (double)detail["ADVANCE_AMOUNT"]);
+
+                // a top-up in year 2: the plan sets no maximum adhoc contribution (seed), so the top-up tab saves it and reads it back
+                Post("api/Illustration/SaveIllustrationTopUps", new { OrgId = 1, BranchId = 1, ApplicationId = "13", MainProductCode = 13, SubProductCode = 1301,
+                    DocNo = (string)illustration["DocNo"], DocYear = (string)illustration["DocYear"], IssueCount = "1", FAP = new[] { new { Year = 2, Amount = 10000 } } });
+                var fap = List("api/Illustration/GetSavedFAP", new { o = "1", p1 = "13", p3 = "1", p4 = "13", p5 = (string)illustration["DocYear"],
+                    p6 = (string)illustration["DocNo"], p7 = "1", p8 = "1301" }).Single();
+                Assert.Equal(2, (int)fap["FAP_YEAR"]);
+                Assert.Equal(10000, (double)fap["FAP_AMOUNT"]);
             }
             finally
             {
@@ -222,6 +230,8 @@ namespace FenleRex.Tests
                     foreach (string t in new[] { "glas_client_setup_t", "glas_client_pers_info_t", "glas_client_records_header_t" })
                         Db.Execute("delete from " + t + " where org_id = 1 and client_code::text = :C", c);
                 }
+                Db.Execute("delete from tk_ill_pos_fap f where exists (select 1 from tk_illustrationhd_pos h where h.cnic_no = :C and h.org_id = f.org_id " +
+                    "and h.sub_product_code = f.sub_product_code and h.document_no = f.document_no and h.document_year = f.document_year)", new OracleParameter("C", cnic));
                 Db.Execute("delete from tk_illustrationhd_pos where cnic_no = :C", new OracleParameter("C", cnic));
                 Db.Execute("delete from tk_ill_adhoc_client_t where cnic_no = :C", new OracleParameter("C", cnic));
                 Db.Execute("delete from il_pr_detail_t where receipt_no = :R", new OracleParameter("R", receipt));

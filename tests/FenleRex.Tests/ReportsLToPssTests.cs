@@ -205,6 +205,11 @@ namespace FenleRex.Tests
                 "Category", "Policy Holder Wise", "MASTER_REF_NO", "{T}-POL", "AGENT_ID", "", "AGENT_NAME", "All", "PolicyHolderID", "", "PolicyHolderName", "All");
             Assert.Contains("ListofPMAgentWise (2 rows)", html);
             Assert.Contains(tag + " Participant", html);
+            // the route for an agent without policies answers with empty tables, not a database error
+            var none = Newtonsoft.Json.Linq.JObject.Parse(Host.Post(http, "api/CommonParamsGLAS/ListOfPendingMemberExcelReport", new { o = "1", b = "1", a = "11",
+                p1 = Day(0, "dd-MMM-yyyy"), p2 = "Select", p3 = "Nobody", p4 = "-1", p5 = "All", p6 = "0", p7 = "Agent Wise" }));
+            Assert.Empty((Newtonsoft.Json.Linq.JArray)none["ListofPMAgentWise"]);
+            Assert.Empty((Newtonsoft.Json.Linq.JArray)none["ListofPMAgentWiseSummary"]);
         }
 
         [Fact]

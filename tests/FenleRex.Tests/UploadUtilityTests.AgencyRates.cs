@@ -84,10 +84,10 @@ namespace FenleRex.Tests
                     R("95", "95", "1", "5", "1", "01/01/2026", "N", "P", "F", "0", "0", "N", "N", "N"))
                 .With("ExtraUploadValues", "13,13,1301,95,95,9501")
                 .Row("ILAS_SUB_PROD_COMM_SETUP_T", "ORG_ID", 1, "SUB_PRODUCT_CODE", 1301, "HEADER_ID", 9501);
-            // Its code reads the fifth column both as ACTIVE and as MORTALITY_RATE (a number), so the row gives the rate there.
-            yield return new Setup("Age Wise Rate Setups", R("Age To", "Gender", "Smoker", "Rate", "Mortality Rate"), R("65", "M", "N", "2.5", "0.0025"))
+            // The fifth column is ACTIVE and the sixth MORTALITY_RATE (a number).
+            yield return new Setup("Age Wise Rate Setups", R("Age To", "Gender", "Smoker", "Rate", "Active", "Mortality Rate"), R("65", "M", "N", "2.5", "Y", "0.0025"))
                 .With("ExtraUploadValues", "1,1,9501")
-                .Row("GLAS_TREATY_BENEFIT_RATES_T", "ORG_ID", 1, "TREATY_CODE", "1", "TREATY_DETAIL_CODE", "1", "BENEFIT_CODE", "9501");
+                .Row("GLAS_TREATY_BENEFIT_RATES_T", "ORG_ID", 1, "TREATY_CODE", "1", "TREATY_DETAIL_CODE", "1", "BENEFIT_CODE", "9501", "ACTIVE", "Y", "MORTALITY_RATE", 0.0025);
             yield return new Setup("Treaty Medical Requirement", R("Sum Insured From", "Sum Insured To", "Active", "Display Order"), R("1", "2", "Y", "95"))
                 .With("ExtraUploadValues", "1,1,95")
                 .Row("GLAS_TREATY_REQ_MAP_T", "ORG_ID", 1, "TREATY_CODE", "1", "TREATY_DETAIL_CODE", "1", "UNDWT_BASIS", "95");

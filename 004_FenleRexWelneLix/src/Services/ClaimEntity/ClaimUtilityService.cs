@@ -680,7 +680,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
                             + " and SUB_PRODUCT_CODE=:SUB_PRODUCT_CODE and CLAIM_NO=:CLAIM_NO and RESERVE_ID=:RESERVE_ID";
                     OracleParameter[] distParams = new OracleParameter[] { new OracleParameter("ORG_ID", claimModel.OrgId), new OracleParameter("BRANCH_ID", claimModel.BranchId.ToString()),
                         new OracleParameter("SUB_PRODUCT_CODE", claimModel.SubProductCode), new OracleParameter("CLAIM_NO", claimModel.ClaimNo), new OracleParameter("RESERVE_ID", osReserveId) };
-                    int reserveDistId = Convert.ToInt32(DB.ExecuteQuery(query, distParams).Rows[0][0].ToString());
+                    int reserveDistId = Convert.ToInt32(DB.ExecuteQuery(query, distParams, command).Rows[0][0].ToString());
 
                     query = "insert into TK_CLAIM_RESERVE_BEN_DIST_T(";
                     query += "ORG_ID, BRANCH_ID, SUB_PRODUCT_CODE, CLAIM_NO, RESERVE_ID, BENEFIT_CODE, RESERVE_DIST_ID, BENEFIT_AMOUNT, "

@@ -31,12 +31,12 @@ namespace FenleRex.WelneLix.Services
             DeleteManagerObjRatings(ORG_ID, USER_ID, EMPLOYEE_PLAN_ID, MANAGER_ID, command);
             if (!String.IsNullOrEmpty(record.custom_field1))
             {
-                String[] objarr = record.custom_field1.Split('/');
+                String[] objarr = SplitRatings(record.custom_field1);
                 if (objarr != null && objarr.Length > 0)
                 {
                     foreach (String item in objarr)
                     {
-                        String[] rating = item.Split('|');
+                        String[] rating = item.Split(new[] { '|' }, 3);
 
                         String query = "insert into HR_OBJ_MANAGER_APPRAISAL_T ";
                         query += " (ORG_ID,USER_ID,EMPLOYEE_PLAN_ID,OBJECTIVE_ID,MANAGER_ID,MANAGER_RATING,MANAGER_COMMENT,CREATED_BY,CREATION_DATE) ";
@@ -68,12 +68,12 @@ namespace FenleRex.WelneLix.Services
             DeleteManagerComRatings(ORG_ID, USER_ID, EMPLOYEE_PLAN_ID, MANAGER_ID, command);
             if (!String.IsNullOrEmpty(record.custom_field2))
             {
-                String[] objarr = record.custom_field2.Split('/');
+                String[] objarr = SplitRatings(record.custom_field2);
                 if (objarr != null && objarr.Length > 0)
                 {
                     foreach (String item in objarr)
                     {
-                        String[] rating = item.Split('|');
+                        String[] rating = item.Split(new[] { '|' }, 3);
 
                         String query = "insert into HR_COMP_MANAGER_APPRAISAL_T ";
                         query += " (ORG_ID,USER_ID,EMPLOYEE_PLAN_ID,MANAGER_ID,COMPETENCY_LIST_ID,MANAGER_RATING,MANAGER_COMMENT,CREATED_BY,CREATION_DATE) ";
@@ -109,6 +109,23 @@ namespace FenleRex.WelneLix.Services
         private static String SqlLiteral(String value)
         {
             return "'" + (value ?? "").Replace("'", "''") + "'";
+        }
+
+        /// <summary>
+        /// Items are id|rating|comment, separated by '/'. A part without its own three fields is the
+        /// rest of the previous comment, which held a '/'; empty parts (a trailing '/') are dropped.
+        /// </summary>
+        private static String[] SplitRatings(String value)
+        {
+            var items = new System.Collections.Generic.List<String>();
+            foreach (String part in value.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                if (items.Count > 0 && part.Split('|').Length < 3)
+                    items[items.Count - 1] += "/" + part;
+                else
+                    items.Add(part);
+            }
+            return items.ToArray();
         }
     }
 }

@@ -86,6 +86,15 @@ namespace FenleRex.Tests
                         "where ORG_ID=1 and CLAIM_NO=" + claim + " and RESERVE_DIST_ID=3", null,
                         ClaimClaimsToGroupHealth(claim, "RESERVE_ID=" + reserve, "BENEFIT_CODE=1", "BENEFIT_AMOUNT=300")));
                     Assert.Equal("300", Value("TK_CLAIM_RESERVE_BEN_DIST_T", "BENEFIT_AMOUNT", "CLAIM_NO", claim, "RESERVE_DIST_ID", 3));
+                    // raising the stored row counts its new amount only (900 in all is within the reserve of 1000)
+                    Assert.Equal("Record Updated Successfully", Update(http, "DBServiceChildClaimDistReserve", "TK_CLAIM_RESERVE_BEN_DIST_T",
+                        "where ORG_ID=1 and CLAIM_NO=" + claim + " and RESERVE_DIST_ID=3", null,
+                        ClaimClaimsToGroupHealth(claim, "RESERVE_ID=" + reserve, "BENEFIT_CODE=1", "BENEFIT_AMOUNT=900")));
+                    Assert.Equal("900", Value("TK_CLAIM_RESERVE_BEN_DIST_T", "BENEFIT_AMOUNT", "CLAIM_NO", claim, "RESERVE_DIST_ID", 3));
+                    // a new row of the same benefit still counts the stored 900
+                    Assert.Equal("Cannot Save because the Entered Benefit Amount and the Sum of Previously Saved Benefit Amount is greater than the Reserve Amount.",
+                        Save(http, "DBServiceChildClaimDistReserve", "TK_CLAIM_RESERVE_BEN_DIST_T", null,
+                            ClaimClaimsToGroupHealth(claim, "APPLICATION_ID=1", "RESERVE_ID=" + reserve, "RESERVE_DIST_ID=5", "BENEFIT_CODE=1", "BENEFIT_AMOUNT=200")));
                 }
                 finally
                 {
@@ -167,6 +176,9 @@ namespace FenleRex.Tests
                     Assert.Equal(1, Count("TK_CLAIM_RESERVE_T", "CLAIM_NO", claim, "RESERVE_ID", reserve, "RESERVE_AMOUNT", 1000));
                     Assert.Equal(1, Count("TK_CLAIM_RESERVE_BEN_DIST_T", "CLAIM_NO", claim, "RESERVE_ID", reserve, "BENEFIT_CODE", 1, "BENEFIT_AMOUNT", 0, "APPLICATION_ID", "1"));
                     Assert.Equal(1, Count("TK_CLAIM_RESERVE_BEN_DIST_T", "CLAIM_NO", claim, "RESERVE_ID", reserve, "BENEFIT_CODE", 2, "BENEFIT_AMOUNT", 0, "APPLICATION_ID", "1"));
+                    // each benefit's row has its own distribution id
+                    Assert.Equal(1, Count("TK_CLAIM_RESERVE_BEN_DIST_T", "CLAIM_NO", claim, "RESERVE_ID", reserve, "BENEFIT_CODE", 1, "RESERVE_DIST_ID", 1));
+                    Assert.Equal(1, Count("TK_CLAIM_RESERVE_BEN_DIST_T", "CLAIM_NO", claim, "RESERVE_ID", reserve, "BENEFIT_CODE", 2, "RESERVE_DIST_ID", 2));
                     Assert.Equal("The sum of entered Reserve Amount and Previously saved Reserve amount is greateer than the Benefit Claim Amount.",
                         Save(http, "DBServiceChildClaimReserve", "TK_CLAIM_RESERVE_T", new { snofield = "RESERVE_ID" },
                             ClaimClaimsToGroupHealth(claim, "APPLICATION_ID=1", "RESERVE_ID=", "BENEFIT_CODE=1", "ASSESSMENT_ID=1", "RESERVE_AMOUNT=600")));

@@ -32,30 +32,43 @@ namespace FenleRex.Tests
                 string doc = Db.FreeDocNo("glas_doc_insured_items_t"), emp = Unique("E"), other = Unique("E");
                 string self = Value("GLAS_RELATION_SETUP_T", "nvl(max(RELATION_CODE),0)", "ORG_ID", 1, "SELF_RELATION", "Y");
                 int client = FreeKey("GLAS_CLIENT_BUS_UNIT_T", "CLIENT_CODE");
+                // A document of the IHAS application (IHAS_APP_ID): its save and update give the client (custom_field1) its business unit.
+                string ihasApp = Db.Scalar("select config_value from sm_application_config_t where config_name = 'IHAS_APP_ID'");
+                Func<string[], string[]> ihas = columns => columns.Select(c => c == "APPLICATION_ID=11" ? "APPLICATION_ID=" + ihasApp : c).ToArray();
                 try
                 {
-                    // ORG_ID 1 is the IHAS application's id (IHAS_APP_ID): BeforeSave gives the client (custom_field1) its business unit.
                     Assert.Equal("Record Saved Successfully", Save(http, "DBServiceChildGHInsuredPerson", "GLAS_DOC_INSURED_ITEMS_T", new { custom_field1 = client.ToString() },
-                        GroupHealthToPersonalDoc(doc, "ITEM_NO=1", "RELATION_CODE=" + self, "PERSONAL_ID=" + emp, "FOLIO_NO=", "ITEM_BRANCH_ID=1",
-                            "GENDER=M", "MARITAL_STATUS=M", "CNIC_NO=4210112345671", "SUM_INSURED=100000", "ITEM_STATUS=N")));
+                        ihas(GroupHealthToPersonalDoc(doc, "ITEM_NO=1", "RELATION_CODE=" + self, "PERSONAL_ID=" + emp, "FOLIO_NO=", "ITEM_BRANCH_ID=1",
+                            "GENDER=M", "MARITAL_STATUS=M", "CNIC_NO=4210112345671", "SUM_INSURED=100000", "ITEM_STATUS=N"))));
                     // BeforeSave numbers the self's folio within the document.
                     Assert.Equal("1", Value("GLAS_DOC_INSURED_ITEMS_T", "FOLIO_NO", "DOCUMENT_NO", doc, "ITEM_NO", 1));
                     string unit = Value("GLAS_CLIENT_BUS_UNIT_T", "BUS_UNIT_CODE", "CLIENT_CODE", client, "BUS_UNIT_DESC", "Individual Health");
                     Assert.Equal(unit, Value("GLAS_DOC_INSURED_ITEMS_T", "ITEM_BRANCH_ID", "DOCUMENT_NO", doc, "ITEM_NO", 1));
                     Assert.Equal("Self for Employee " + other + " not found.", Save(http, "DBServiceChildGHInsuredPerson", "GLAS_DOC_INSURED_ITEMS_T", new { custom_field1 = client.ToString() },
-                        GroupHealthToPersonalDoc(doc, "ITEM_NO=2", "RELATION_CODE=9", "PERSONAL_ID=" + other, "FOLIO_NO=", "ITEM_BRANCH_ID=1",
-                            "GENDER=F", "MARITAL_STATUS=S", "CNIC_NO=4210112345672", "SUM_INSURED=50000", "ITEM_STATUS=N")));
+                        ihas(GroupHealthToPersonalDoc(doc, "ITEM_NO=2", "RELATION_CODE=9", "PERSONAL_ID=" + other, "FOLIO_NO=", "ITEM_BRANCH_ID=1",
+                            "GENDER=F", "MARITAL_STATUS=S", "CNIC_NO=4210112345672", "SUM_INSURED=50000", "ITEM_STATUS=N"))));
                     Assert.Equal("Record Updated Successfully", Update(http, "DBServiceChildGHInsuredPerson", "GLAS_DOC_INSURED_ITEMS_T",
-                        "where DOCUMENT_NO=" + doc + " and ITEM_NO=1", null,
-                        GroupHealthToPersonalDoc(doc, "ITEM_NO=1", "RELATION_CODE=" + self, "PERSONAL_ID=" + emp, "ITEM_BRANCH_ID=1",
-                            "GENDER=M", "MARITAL_STATUS=M", "CNIC_NO=4210112345671", "SUM_INSURED=200000", "ITEM_STATUS=N")));
+                        "where DOCUMENT_NO=" + doc + " and ITEM_NO=1", new { custom_field1 = client.ToString() },
+                        ihas(GroupHealthToPersonalDoc(doc, "ITEM_NO=1", "RELATION_CODE=" + self, "PERSONAL_ID=" + emp, "ITEM_BRANCH_ID=1",
+                            "GENDER=M", "MARITAL_STATUS=M", "CNIC_NO=4210112345671", "SUM_INSURED=200000", "ITEM_STATUS=N"))));
+                    Assert.Equal(unit, Value("GLAS_DOC_INSURED_ITEMS_T", "ITEM_BRANCH_ID", "DOCUMENT_NO", doc, "ITEM_NO", 1));
                     Assert.Equal("200000", Value("GLAS_DOC_INSURED_ITEMS_T", "SUM_INSURED", "DOCUMENT_NO", doc, "ITEM_NO", 1));
                     Assert.Equal("Record Deleted Successfully", Delete(http, "DBServiceChildGHInsuredPerson", "GLAS_DOC_INSURED_ITEMS_T",
                         "where DOCUMENT_NO=" + doc + " and ITEM_NO=1",
-                        GroupHealthToPersonalDoc(doc, "ITEM_NO=1", "RELATION_CODE=" + self, "PERSONAL_ID=" + emp)));
+                        ihas(GroupHealthToPersonalDoc(doc, "ITEM_NO=1", "RELATION_CODE=" + self, "PERSONAL_ID=" + emp))));
                     Assert.Equal(0, Count("GLAS_DOC_INSURED_ITEMS_T", "DOCUMENT_NO", doc));
+                    // An item of another application's document (11, not IHAS_APP_ID) gives its client no IHAS business unit.
+                    Assert.Equal("Record Saved Successfully", Save(http, "DBServiceChildGHInsuredPerson", "GLAS_DOC_INSURED_ITEMS_T", new { custom_field1 = (client + 1).ToString() },
+                        GroupHealthToPersonalDoc(doc, "ITEM_NO=1", "RELATION_CODE=" + self, "PERSONAL_ID=" + emp, "FOLIO_NO=", "ITEM_BRANCH_ID=1",
+                            "GENDER=M", "MARITAL_STATUS=M", "CNIC_NO=4210112345671", "SUM_INSURED=100000", "ITEM_STATUS=N")));
+                    Assert.Equal(0, Count("GLAS_CLIENT_BUS_UNIT_T", "CLIENT_CODE", client + 1));
                 }
-                finally { Remove("GLAS_DOC_INSURED_ITEMS_T", "DOCUMENT_NO", doc); Remove("GLAS_CLIENT_BUS_UNIT_T", "CLIENT_CODE", client); }
+                finally
+                {
+                    Remove("GLAS_DOC_INSURED_ITEMS_T", "DOCUMENT_NO", doc);
+                    Remove("GLAS_CLIENT_BUS_UNIT_T", "CLIENT_CODE", client);
+                    Remove("GLAS_CLIENT_BUS_UNIT_T", "CLIENT_CODE", client + 1);
+                }
             });
 
             yield return new Case("DBServiceChildGHSubBenefits", http =>
@@ -249,10 +262,10 @@ namespace FenleRex.Tests
                     Assert.Equal("Record Saved Successfully", Save(http, "DBServiceChildLossType", "GP_LOSS_TYPE_SETUP_T", null,
                         "ORG_ID=1", "APPLICATION_ID=11", "LOSS_TYPE_CODE=" + code, "TITLE=" + title, "ABBREVIATION=LT"));
                     Assert.Equal(1, Count("GP_LOSS_TYPE_SETUP_T", "LOSS_TYPE_CODE", code, "TITLE", title));
-                    // BeforeDelete checks the title against the table: the saved title is refused.
-                    Assert.Equal("The title already exists. Please enter some other title.", Delete(http, "DBServiceChildLossType", "GP_LOSS_TYPE_SETUP_T",
+                    // A saved loss type can be deleted (its own title is no duplicate).
+                    Assert.Equal("Record Deleted Successfully", Delete(http, "DBServiceChildLossType", "GP_LOSS_TYPE_SETUP_T",
                         "where LOSS_TYPE_CODE=" + code, "ORG_ID=1", "APPLICATION_ID=11", "LOSS_TYPE_CODE=" + code, "TITLE=" + title));
-                    Assert.Equal(1, Count("GP_LOSS_TYPE_SETUP_T", "LOSS_TYPE_CODE", code));
+                    Assert.Equal(0, Count("GP_LOSS_TYPE_SETUP_T", "LOSS_TYPE_CODE", code));
                 }
                 finally { Remove("GP_LOSS_TYPE_SETUP_T", "LOSS_TYPE_CODE", code); }
             });

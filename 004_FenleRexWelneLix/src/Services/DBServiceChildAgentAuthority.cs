@@ -31,7 +31,7 @@ namespace FenleRex.WelneLix.Services
 
             query = "delete from AGENT_PLAN_MAPPING WHERE ORG_ID=:orgid AND USER_ID=:userid AND BRANCH_ID=:branchid";
 
-            ExecuteWithParams(command, query, new OracleParameter("orgid", orgid), new OracleParameter("userid", userid), new OracleParameter("branchid", branchid));
+            DB.ExecuteDML(query, new[] { new OracleParameter("orgid", orgid), new OracleParameter("userid", userid), new OracleParameter("branchid", branchid) }, command);
 
             string planMapping = record.custom_field1;
 
@@ -44,7 +44,7 @@ namespace FenleRex.WelneLix.Services
                 {
                     query = "insert into AGENT_PLAN_MAPPING(ORG_ID,TP_ID,PLAN_MAPPING_ID,USER_ID,BRANCH_ID) VALUES(:orgid,:tpid,:mapid,:userid,:branchid)";
 
-                    ExecuteWithParams(command, query, new OracleParameter("orgid", orgid), new OracleParameter("tpid", item), new OracleParameter("mapid", syscount++), new OracleParameter("userid", userid), new OracleParameter("branchid", branchid));
+                    DB.ExecuteDML(query, new[] { new OracleParameter("orgid", orgid), new OracleParameter("tpid", item), new OracleParameter("mapid", syscount++), new OracleParameter("userid", userid), new OracleParameter("branchid", branchid) }, command);
                 }
             }
         }
@@ -59,17 +59,7 @@ namespace FenleRex.WelneLix.Services
 
             query = "delete from AGENT_PLAN_MAPPING WHERE ORG_ID=:orgid AND USER_ID=:userid AND BRANCH_ID=:branchid";
 
-            ExecuteWithParams(command, query, new OracleParameter("orgid", orgid), new OracleParameter("userid", userid), new OracleParameter("branchid", branchid));
-        }
-
-        private static void ExecuteWithParams(OracleCommand command, string query, params OracleParameter[] parameters)
-        {
-            using (OracleCommand cmd = new OracleCommand(query, command.Connection))
-            {
-                cmd.BindByName = true;
-                cmd.Parameters.AddRange(parameters);
-                cmd.ExecuteNonQuery();
-            }
+            DB.ExecuteDML(query, new[] { new OracleParameter("orgid", orgid), new OracleParameter("userid", userid), new OracleParameter("branchid", branchid) }, command);
         }
     }
 }

@@ -26,17 +26,14 @@ namespace FenleRex.WelneLix.Services
             String MULTIRATOR_ID = GetColumnValue(record, "MULTIRATOR_ID");
 
             String Query = "SELECT COUNT(*) FROM HR_MULTIRATOR_ASSIGN_T WHERE ORG_ID=:ORG_ID AND USER_ID=:USER_ID AND EMPLOYEE_PLAN_ID=:EMPLOYEE_PLAN_ID AND MULTIRATOR_ID=:MULTIRATOR_ID AND ASSIGN_ID!=:ASSIGN_ID";
-            Int32 Count;
-            using (var checkCommand = new Oracle.ManagedDataAccess.Client.OracleCommand(Query, command.Connection))
-            {
-                checkCommand.BindByName = true;
-                checkCommand.Parameters.Add("ORG_ID", ORG_ID);
-                checkCommand.Parameters.Add("USER_ID", USER_ID);
-                checkCommand.Parameters.Add("EMPLOYEE_PLAN_ID", EMPLOYEE_PLAN_ID);
-                checkCommand.Parameters.Add("MULTIRATOR_ID", MULTIRATOR_ID);
-                checkCommand.Parameters.Add("ASSIGN_ID", ASSIGN_ID);
-                Count = Convert.ToInt32(checkCommand.ExecuteScalar());
-            }
+            Oracle.ManagedDataAccess.Client.OracleParameter[] p = {
+                new Oracle.ManagedDataAccess.Client.OracleParameter("ORG_ID", ORG_ID),
+                new Oracle.ManagedDataAccess.Client.OracleParameter("USER_ID", USER_ID),
+                new Oracle.ManagedDataAccess.Client.OracleParameter("EMPLOYEE_PLAN_ID", EMPLOYEE_PLAN_ID),
+                new Oracle.ManagedDataAccess.Client.OracleParameter("MULTIRATOR_ID", MULTIRATOR_ID),
+                new Oracle.ManagedDataAccess.Client.OracleParameter("ASSIGN_ID", ASSIGN_ID)
+            };
+            Int32 Count = Convert.ToInt32(DB.ExecuteQuery(Query, p, command).Rows[0][0].ToString());
             if (Count > 0)
             {
                 throw new JaldaTec("Same Multirator can't be added twice");

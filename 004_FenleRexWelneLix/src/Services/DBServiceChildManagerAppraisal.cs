@@ -31,7 +31,7 @@ namespace FenleRex.WelneLix.Services
             DeleteManagerObjRatings(ORG_ID, USER_ID, EMPLOYEE_PLAN_ID, MANAGER_ID, command);
             if (!String.IsNullOrEmpty(record.custom_field1))
             {
-                String[] objarr = SplitRatings(record.custom_field1);
+                String[] objarr = DBServiceChildMultiraterFeedback.SplitRatings(record.custom_field1);
                 if (objarr != null && objarr.Length > 0)
                 {
                     foreach (String item in objarr)
@@ -68,7 +68,7 @@ namespace FenleRex.WelneLix.Services
             DeleteManagerComRatings(ORG_ID, USER_ID, EMPLOYEE_PLAN_ID, MANAGER_ID, command);
             if (!String.IsNullOrEmpty(record.custom_field2))
             {
-                String[] objarr = SplitRatings(record.custom_field2);
+                String[] objarr = DBServiceChildMultiraterFeedback.SplitRatings(record.custom_field2);
                 if (objarr != null && objarr.Length > 0)
                 {
                     foreach (String item in objarr)
@@ -109,23 +109,6 @@ namespace FenleRex.WelneLix.Services
         private static String SqlLiteral(String value)
         {
             return "'" + (value ?? "").Replace("'", "''") + "'";
-        }
-
-        /// <summary>
-        /// Items are id|rating|comment, separated by '/'. A part without its own three fields is the
-        /// rest of the previous comment, which held a '/'; empty parts (a trailing '/') are dropped.
-        /// </summary>
-        private static String[] SplitRatings(String value)
-        {
-            var items = new System.Collections.Generic.List<String>();
-            foreach (String part in value.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
-            {
-                if (items.Count > 0 && part.Split('|').Length < 3)
-                    items[items.Count - 1] += "/" + part;
-                else
-                    items.Add(part);
-            }
-            return items.ToArray();
         }
     }
 }

@@ -32,12 +32,13 @@ namespace FenleRex.WelneLix.Services
 
         /// <summary>
         /// Items are id|rating|comment, separated by '/'. A part without its own three fields is the
-        /// rest of the previous comment, which held a '/'; empty parts (a trailing '/') are dropped.
+        /// rest of the previous comment, which held a '/'; with RemoveEmptyEntries, empty parts (a
+        /// trailing '/') are dropped. The self, manager and multirater appraisals all split this way.
         /// </summary>
-        private static String[] SplitRatings(String value)
+        internal static String[] SplitRatings(String value, StringSplitOptions options = StringSplitOptions.RemoveEmptyEntries)
         {
             var items = new System.Collections.Generic.List<String>();
-            foreach (String part in value.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
+            foreach (String part in value.Split(new[] { '/' }, options))
             {
                 if (items.Count > 0 && part.Split('|').Length < 3)
                     items[items.Count - 1] += "/" + part;

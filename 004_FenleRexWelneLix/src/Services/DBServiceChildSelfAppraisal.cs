@@ -43,7 +43,7 @@ namespace FenleRex.WelneLix.Services
             DeleteObjectiveRatings(ORG_ID, USER_ID, EMPLOYEE_PLAN_ID, command);
             if (!string.IsNullOrEmpty(record.custom_field1))
             {
-                string[] myObjRating = SplitRatings(record.custom_field1);
+                string[] myObjRating = DBServiceChildMultiraterFeedback.SplitRatings(record.custom_field1, StringSplitOptions.None);
                 if (myObjRating != null && myObjRating.Length > 0)
                 {
                     foreach (string myRating in myObjRating)
@@ -115,7 +115,7 @@ namespace FenleRex.WelneLix.Services
             DeleteCompetencyRatings(ORG_ID, USER_ID, EMPLOYEE_PLAN_ID, command);
             if (!string.IsNullOrEmpty(record.custom_field2))
             {
-                string[] myObjRating = SplitRatings(record.custom_field2);
+                string[] myObjRating = DBServiceChildMultiraterFeedback.SplitRatings(record.custom_field2, StringSplitOptions.None);
                 if (myObjRating != null && myObjRating.Length > 0)
                 {
                     foreach (string myRating in myObjRating)
@@ -153,19 +153,6 @@ namespace FenleRex.WelneLix.Services
         private static string Quote(string value)
         {
             return value == null ? null : value.Replace("'", "''");
-        }
-
-        private static string[] SplitRatings(string value)
-        {
-            var parts = new System.Collections.Generic.List<string>();
-            foreach (string part in value.Split('/'))
-            {
-                if (parts.Count > 0 && part.Split('|').Length < 3)
-                    parts[parts.Count - 1] += "/" + part;
-                else
-                    parts.Add(part);
-            }
-            return parts.ToArray();
         }
     }
 }

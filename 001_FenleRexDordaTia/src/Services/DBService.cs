@@ -440,18 +440,10 @@ namespace FenleRex.DordaTia.Services
                     record.Message = "Record Updated Successfully";
                     CheckMandatoryValues(record, command);
                     BeforeUpdate(record, command);
-                    List<OracleParameter> param = new List<OracleParameter>();
-                    string[] whereValues = record.ExtraClause.Replace("where", "").Replace("Where", "").Replace("WHERE", "")
-                        .Replace("AND", "and").Replace("And", "and").Replace("ORDER BY", "order by")
-                        .Replace("Order By", "order by").Replace("'", "").Split(new string[] { "order by" }, StringSplitOptions.None)[0]
-                        .Split(new string[] { " and " }, StringSplitOptions.None);
-                    foreach (string whereValue in whereValues)
-                    {
-                        param.Add(new OracleParameter(whereValue.Split('=')[0].Trim(), whereValue.Split('=')[1].Trim()));
-                    }
-                    string sql_query = PrepareUpdateQuery(record, param.ToArray());
-                    var updatecolumns = GetColumnsForUpdate(record, param.ToArray(), command);
-                    DB.UpdateRecord(record.TableName, updatecolumns, param.ToArray(), command);
+                    OracleParameter[] param = GetUpdateWhereParams(record);
+                    string sql_query = PrepareUpdateQuery(record, param);
+                    var updatecolumns = GetColumnsForUpdate(record, param, command);
+                    DB.UpdateRecord(record.TableName, updatecolumns, param, command);
                     AuditLogsModel audit = new AuditLogsModel();
                     audit.SQL_QUERY = sql_query;
                     audit.USERID = GetUserName();
@@ -463,6 +455,24 @@ namespace FenleRex.DordaTia.Services
                 AfterUpdateAndCommit(record);
                 return record;
             }
+        }
+
+        /// <summary>
+        /// The update's where clause (ExtraClause, e.g. "where ORG_ID=1 and CODE=5") as one bound
+        /// parameter per column, which selects the rows that Update overwrites.
+        /// </summary>
+        protected static OracleParameter[] GetUpdateWhereParams(SaveDataModel record)
+        {
+            List<OracleParameter> param = new List<OracleParameter>();
+            string[] whereValues = record.ExtraClause.Replace("where", "").Replace("Where", "").Replace("WHERE", "")
+                .Replace("AND", "and").Replace("And", "and").Replace("ORDER BY", "order by")
+                .Replace("Order By", "order by").Replace("'", "").Split(new string[] { "order by" }, StringSplitOptions.None)[0]
+                .Split(new string[] { " and " }, StringSplitOptions.None);
+            foreach (string whereValue in whereValues)
+            {
+                param.Add(new OracleParameter(whereValue.Split('=')[0].Trim(), whereValue.Split('=')[1].Trim()));
+            }
+            return param.ToArray();
         }
 
         public void CheckMandatoryValues(SaveDataModel model, OracleCommand command)

@@ -97,16 +97,14 @@ namespace FenleRex.WelneLix.Services
         }
 
         /// <summary>
-        /// Stored amount of this reserve's rows that the update overwrites: its where clause, read as
-        /// DBService.Update reads it (the row's RESERVE_DIST_ID is there, not among the columns).
+        /// Stored amount of this reserve's rows that the update overwrites, selected by its where
+        /// clause (the row's RESERVE_DIST_ID is there, not among the columns).
         /// </summary>
         private int GetReplacedBenefitAmount(SaveDataModel record, int orgId, string branchId, string subProductCode, string claimNo, int reserveId, OracleCommand command)
         {
-            var where = new System.Collections.Generic.List<OracleParameter>();
-            foreach (string whereValue in record.ExtraClause.Replace("where", "").Replace("Where", "").Replace("WHERE", "").Replace("'", "").Split(new string[] { " and ", " AND ", " And " }, StringSplitOptions.None))
-                where.Add(new OracleParameter(whereValue.Split('=')[0].Trim(), whereValue.Split('=')[1].Trim()));
-            string sql = "select nvl(sum(BENEFIT_AMOUNT),0) from TK_CLAIM_RESERVE_BEN_DIST_T" + DB.GetWhereFromParam(where.ToArray()) + " and ORG_ID='" + orgId.ToString() + "' and BRANCH_ID='" + QuoteLiteral(branchId) + "' and SUB_PRODUCT_CODE='" + QuoteLiteral(subProductCode) + "' and RESERVE_ID='" + reserveId.ToString() + "' and CLAIM_NO='" + QuoteLiteral(claimNo) + "' ";
-            return Convert.ToInt32(DB.ExecuteQuery(sql, where.ToArray(), command).Rows[0][0].ToString());
+            OracleParameter[] where = GetUpdateWhereParams(record);
+            string sql = "select nvl(sum(BENEFIT_AMOUNT),0) from TK_CLAIM_RESERVE_BEN_DIST_T" + DB.GetWhereFromParam(where) + " and ORG_ID='" + orgId.ToString() + "' and BRANCH_ID='" + QuoteLiteral(branchId) + "' and SUB_PRODUCT_CODE='" + QuoteLiteral(subProductCode) + "' and RESERVE_ID='" + reserveId.ToString() + "' and CLAIM_NO='" + QuoteLiteral(claimNo) + "' ";
+            return Convert.ToInt32(DB.ExecuteQuery(sql, where, command).Rows[0][0].ToString());
         }
     }
 }

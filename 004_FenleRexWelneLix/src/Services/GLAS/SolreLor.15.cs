@@ -194,10 +194,10 @@ namespace FenleRex.WelneLix.Services.GLAS
                     person.DateOfBirth = birthDate.ToString("dd/MM/yyyy");
                     if (documentHeaderModel.IsAlteration)
                     {
-                        if (alreadyEntered_Item == "NA")
+                        if (documentHeaderModel.IsAlterationTypeAdditionOfInsuredPerson && alreadyEntered_Item == "NA")
                             person.ITEM_AGE = (int)insuredCalculationService.GetItemAge(birthDate, EffectiveDate, AgeBasis, AgeBasisValue);
                         else
-                            person.ITEM_AGE = (int)insuredCalculationService.GetItemAgeFromCurrentRecord(person.ITEM_NO + "",
+                            person.ITEM_AGE = (int)insuredCalculationService.GetItemAgeFromCurrentRecordMonthly(person.ITEM_NO + "",
                             documentHeaderModel.GetOriginalWhereCond);
 
                     }
@@ -280,9 +280,9 @@ namespace FenleRex.WelneLix.Services.GLAS
                 }
 
                 StringBuilder sb = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(CODE),0)) FROM GEN_PARAM_SETUP_DTL_T WHERE ORG_ID= :ORG_ID and APPLICATION_ID = :APPLICATION_ID and SETUP_ID = :SETUP_ID");
-                // Here the code is used before it is incremented. With a current maximum of 5, the
-                // first row is inserted with code 5. After a delete the maximum is 0, so codes
-                // start at 0.
+                // Each row takes the next code after the current maximum. With a current maximum
+                // of 5, the first row is inserted with code 6. After a delete the maximum is 0, so
+                // codes start at 1.
                 int code = GetMaxSetupCode(sb.ToString(), OrgId, applicationId, setupId, command);
                 for (int row = 0; row < dt.Rows.Count; row++)
                 {
@@ -294,7 +294,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                     param.Add(new OracleParameter("ORG_ID", OrgId));
                     param.Add(new OracleParameter("APPLICATION_ID", applicationId));
                     param.Add(new OracleParameter("SETUP_ID", setupId));
-                    param.Add(new OracleParameter("CODE", code));
+                    param.Add(new OracleParameter("CODE", code + 1));
                     param.Add(new OracleParameter("NO_OF_YEARS", noofyears));
                     param.Add(new OracleParameter("RATE", rate));
 					param.Add(new OracleParameter("CREATED_BY", UserGlobals.GetUserName()));

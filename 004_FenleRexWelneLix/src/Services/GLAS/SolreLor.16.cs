@@ -70,6 +70,18 @@ namespace FenleRex.WelneLix.Services.GLAS
             // and once more for each offset line. For example, row 1 with an offset gets lines 1
             // and 2, and row 2 then starts at 3.
             SlSr_No = 0;
+            if (AppendRecords)
+            {
+                command.Parameters.Clear();
+                command.CommandText = "SELECT NVL(MAX(DETAIL_SR_NO), 0) FROM GL_VOUCHER_DETAIL_T WHERE ORG_ID=:ORG_ID AND BRANCH_ID=:BRANCH_ID AND VOUCHER_TYPE=:VOUCHER_TYPE AND VOUCHER_NO=:VOUCHER_NO AND FISCAL_YEAR=:FISCAL_YEAR";
+                command.Parameters.Add(new OracleParameter("ORG_ID", OrgId));
+                command.Parameters.Add(new OracleParameter("BRANCH_ID", Branch_Id));
+                command.Parameters.Add(new OracleParameter("VOUCHER_TYPE", VoucherType));
+                command.Parameters.Add(new OracleParameter("VOUCHER_NO", VoucherNo));
+                command.Parameters.Add(new OracleParameter("FISCAL_YEAR", Fiscal_Year));
+                SlSr_No = Convert.ToInt32(command.ExecuteScalar());
+                command.Parameters.Clear();
+            }
             Sr_No_Int = 1;
             CultureInfo provider = new CultureInfo("en-US");
 
@@ -163,8 +175,8 @@ namespace FenleRex.WelneLix.Services.GLAS
                 dbParams.Add(new OracleParameter("VOUCHER_TYPE", VoucherType));
                 dbParams.Add(new OracleParameter("FISCAL_YEAR", Fiscal_Year));
                 dbParams.Add(new OracleParameter("VOUCHER_NO", VoucherNo));
-                // DETAIL_SR_NO comes from the running counter, so line numbers continue after any
-                // lines kept in append mode only if those start below this counter.
+                // DETAIL_SR_NO comes from the running counter, which in append mode starts after
+                // the highest line number already on the voucher.
                 dbParams.Add(new OracleParameter("DETAIL_SR_NO", Sr_No_Temp));
                 dbParams.Add(new OracleParameter("COST_CENTER_CODE", detailCoaCode));
                 dbParams.Add(new OracleParameter("ROW_DESCRIPTION", detailRemarks));

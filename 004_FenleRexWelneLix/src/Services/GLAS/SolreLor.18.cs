@@ -183,17 +183,17 @@ namespace FenleRex.WelneLix.Services.GLAS
             string VoucherDate = "";
             string FiscalYear = "";
 
-            // In replace mode the key for the delete comes only from the first row. An empty table
-            // here throws on dt.Rows[0].
-            if (!AppendRecords)
+            // In replace mode the key of every row is deleted before any insert, so each voucher
+            // named in the table loses its old lines.
+            for (int d = 0; !AppendRecords && d < dt.Rows.Count; d++)
             {
-                OrgId = dt.Rows[0][0].ToString().Trim();
-                BranchId = dt.Rows[0][1].ToString().Trim();
+                OrgId = dt.Rows[d][0].ToString().Trim();
+                BranchId = dt.Rows[d][1].ToString().Trim();
                 // Voucher number is column 4 and type is column 2. This is not the order used by
                 // the header string in the single upload.
-                VoucherNo = dt.Rows[0][4].ToString().Trim();
-                VoucherType = dt.Rows[0][2].ToString().Trim();
-                FiscalYear = dt.Rows[0][3].ToString().Trim();
+                VoucherNo = dt.Rows[d][4].ToString().Trim();
+                VoucherType = dt.Rows[d][2].ToString().Trim();
+                FiscalYear = dt.Rows[d][3].ToString().Trim();
 
                 OracleParameter[] parameters = { new OracleParameter("ORG_ID",OrgId)
                                                  ,new OracleParameter("BRANCH_ID",BranchId)

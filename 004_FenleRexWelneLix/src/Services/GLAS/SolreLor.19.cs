@@ -40,7 +40,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             }
             // When not appending, the existing detail and sub-ledger lines of this advice are
             // removed first. Detail numbering below then starts again from 1 without conflict. In
-            // append mode DetailSrNo also starts at 1, whatever lines already exist.
+            // append mode DetailSrNo continues after the highest detail number already stored.
             if (!AppendRecords)
             {
                 OracleParameter[] parameters = {
@@ -54,6 +54,13 @@ namespace FenleRex.WelneLix.Services.GLAS
                 DB.DeleteRecord("GL_ADVICE_SUB_LEDGER_T", parameters, command);
             }
             int SrNo = 0;
+            if (AppendRecords)
+                SrNo = int.Parse(QueryWithParameters("SELECT to_number(" + MilaRo.NVL + "(MAX(DETAIL_SR_NO),0)) FROM GL_ADVICE_DETAIL_T WHERE ORG_ID = :ORG_ID AND BRANCH_ID = :BRANCH_ID AND ADVICE_TYPE = :ADVICE_TYPE AND ADVICE_NO = :ADVICE_NO AND FISCAL_YEAR = :FISCAL_YEAR", command,
+                                              new OracleParameter("ORG_ID", OrgId),
+                                              new OracleParameter("BRANCH_ID", BranchId),
+                                              new OracleParameter("ADVICE_TYPE", AdviceType),
+                                              new OracleParameter("ADVICE_NO", AdviceNo),
+                                              new OracleParameter("FISCAL_YEAR", FiscalYear)).Rows[0][0].ToString());
             for (int i = 0; i < dt.Rows.Count; i++)
             {
                 SrNo += 1;
@@ -151,7 +158,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                     DetailParam.Add(new OracleParameter("ADVICE_TYPE", AdviceType));
                     DetailParam.Add(new OracleParameter("FISCAL_YEAR", FiscalYear));
                     DetailParam.Add(new OracleParameter("ADVICE_NO", AdviceNo));
-                    // DetailSrNo follows the sheet row order, starting at 1.
+                    // DetailSrNo follows the sheet row order, starting after any existing lines.
                     DetailParam.Add(new OracleParameter("DETAIL_SR_NO", DetailSrNo));
                     DetailParam.Add(new OracleParameter("COST_CENTER_CODE", CostCenter));
                     DetailParam.Add(new OracleParameter("ROW_DESCRIPTION", Description));

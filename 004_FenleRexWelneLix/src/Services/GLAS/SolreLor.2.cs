@@ -261,7 +261,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 Params.Add(new OracleParameter("TAX_CODE", TaxSetupCount));
                 Params.Add(new OracleParameter("TAX_NAME", TaxName));
                 Params.Add(new OracleParameter("TYPE", Type));
-                Params.Add(new OracleParameter("REGIME_ID", ExtraUploadValues));
+                Params.Add(new OracleParameter("REGIME_ID", RegimeId));
                 Params.Add(new OracleParameter("ACTIVE", Active));
                 Params.Add(new OracleParameter("CREATED_BY", UserGlobals.GetUserName()));
                 Params.Add(new OracleParameter("CREATION_DATE", DateTime.Now));

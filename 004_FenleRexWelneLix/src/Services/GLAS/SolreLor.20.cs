@@ -166,6 +166,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                     instrumentSql.Append(" and CONVERTED_POLICY_NO IS NOT NULL");
                     instrumentSql.Append(" and " + MilaRo.NVL + "(POLICY_POSTED,'N') = 'Y'");
                     DataTable instrumentSqlDT = DB.ExecuteQuery(instrumentSql.ToString(), command);
+                    doc_type = "Q";
                     if (instrumentSqlDT.Rows.Count > 0)
                     {
                         doc_type = "P";
@@ -179,6 +180,8 @@ namespace FenleRex.WelneLix.Services.GLAS
                         ;
                     StringBuilder docRefSql = new StringBuilder("SELECT CLIENT_CODE,DOC_REFERENCE_KEY,MASTER_REF_NO FROM IL_DOC_HEADER_T ").Append(docUpdtParam);
                     DataTable docRefDT = DB.ExecuteQuery(docRefSql.ToString(), command);
+                    Client_Code = "";
+                    GDH_DOC_REF_NO = "";
                     if (docRefDT.Rows.Count > 0)
                     {
                         Client_Code = docRefDT.Rows[0][0].ToString();
@@ -212,6 +215,13 @@ namespace FenleRex.WelneLix.Services.GLAS
                             if (accountDT.Rows.Count > 1)
                             {
                                 detays.Add(new OracleParameter("ERROR_MESSAGE", "Multiple Account Code Found Against Branch Code: " + Branch_Code + "..Please Enter Manually in Excel"));
+                                upDetailsResult = DB.GetInsertQueryFromParam("IL_PR_UPLOAD_LOG_T", detays.ToArray());
+                                ExecuteQuery(upDetailsResult.ToString(), detays.ToArray(), command);
+                                continue;
+                            }
+                            if (accountDT.Rows.Count == 0)
+                            {
+                                detays.Add(new OracleParameter("ERROR_MESSAGE", "Bank Account Not Found"));
                                 upDetailsResult = DB.GetInsertQueryFromParam("IL_PR_UPLOAD_LOG_T", detays.ToArray());
                                 ExecuteQuery(upDetailsResult.ToString(), detays.ToArray(), command);
                                 continue;

@@ -113,13 +113,11 @@ namespace FenleRex.WelneLix.Services.GLAS
                             model1.Details = arr;
                         }
 
-                        // ClearReceipt runs once for each detail row, inside the loop. Each call
-                        // gets the header with every detail gathered so far, so with three detail
-                        // rows it is called three times, with 1, 2 and then 3 details. If the
-                        // header has no detail rows, ClearReceipt is not called at all for a "CL"
-                        // row.
-                        PrGlService.ClearReceipt(model1, command);
                     }
+                    // ClearReceipt runs once, after the loop, with every detail gathered. If the
+                    // header has no detail rows, it is called with no details attached.
+                    model1.Details = model1.Details ?? new ProvisionalReceiptDetailModel[0];
+                    PrGlService.ClearReceipt(model1, command);
                 }
                 else
                 {
@@ -408,8 +406,8 @@ namespace FenleRex.WelneLix.Services.GLAS
                 };
                 DB.DeleteRecord("HR_COMPETENCY_LIST_T", Param, command);
             }
-            // The query takes MAX(CODE), but the insert writes the value to COMPETENCY_LIST_ID.
-            StringBuilder sqlpms = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(CODE),0)) FROM HR_COMPETENCY_LIST_T ").Append(extCondition);
+            // The query takes MAX(COMPETENCY_LIST_ID), the column the insert writes to.
+            StringBuilder sqlpms = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(to_number(COMPETENCY_LIST_ID)),0)) FROM HR_COMPETENCY_LIST_T ").Append(extCondition);
             OracleParameter[] paramCondition =
             {
                 new OracleParameter("ORG_ID", OrgId),

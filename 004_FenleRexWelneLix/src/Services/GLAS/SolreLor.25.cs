@@ -569,11 +569,11 @@ namespace FenleRex.WelneLix.Services.GLAS
                         string ERROR_REMARKS = string.Empty;
                         string IsGaurdian = "N";
 
-                        // As on the first load, an empty first name ends the loop, and the flagged
-                        // rows after it are not reinserted.
+                        // A flagged row with an empty first name is skipped, and the flagged rows
+                        // after it are still reinserted.
                         if (string.IsNullOrEmpty(NAME1))
                         {
-                            break;
+                            continue;
                         }
 
                         if (string.IsNullOrEmpty(CNIC_NO))

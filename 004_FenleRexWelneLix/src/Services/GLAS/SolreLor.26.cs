@@ -248,7 +248,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                     // Single quotes are doubled so the CNIC stays a valid SQL string literal. The
                     // check covers every payroll period, so a CNIC already on file in any period
                     // is a duplicate.
-                    DataTable checkCNIC = DB.ExecuteQuery("SELECT CNIC FROM Upload_filer_l_Payload_T WHERE CNIC='" + CNIC.Replace("'", "''") + "'");
+                    DataTable checkCNIC = DB.ExecuteQuery("SELECT CNIC FROM Upload_filer_l_Payload_T WHERE CNIC='" + CNIC.Replace("'", "''") + "'", command);
                     if (checkCNIC.Rows.Count == 0)
                     {
                         var row_no = DB.ExecuteQuery("SELECT " + MilaRo.NVL + "(max(Upload_filer_ID),0)+1 FROM Upload_filer_l_Payload_T", command);

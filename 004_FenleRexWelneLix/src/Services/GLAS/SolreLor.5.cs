@@ -401,7 +401,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             ValidateParams[1] = new OracleParameter("FUND_CODE", FundCode);
             ValidateParams[2] = new OracleParameter("TRANSACTION_DATE", TransactionDate);
 
-            int duplicateTransDateCount = System.Convert.ToInt32(DB.ExecuteQuery(ValidateTransDateQry, ValidateParams).Rows[0][0].ToString());
+            int duplicateTransDateCount = System.Convert.ToInt32(DB.ExecuteQuery(ValidateTransDateQry, ValidateParams, command).Rows[0][0].ToString());
 
             if (duplicateTransDateCount > 0)
                 throw new JaldaTec("Transaction Date '" + TransactionDate + "' Already added");
@@ -644,7 +644,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             OracleParameter[] QueryParams = new OracleParameter[1];
             QueryParams[0] = new OracleParameter("COUNTRY_DESC", CountryDesc);
 
-            DataTable dt = DB.ExecuteQuery(Query, QueryParams);
+            DataTable dt = DB.ExecuteQuery(Query, QueryParams, command);
             if (dt.Rows.Count > 0)
             {
                 throw new JaldaTec("Country Exists with Description: " + CountryDesc);

@@ -283,7 +283,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
                 Parameters.Add(new OracleParameter("ORG_ID", OrgId));
                 Parameters.Add(new OracleParameter("TYPE_ID", TypeId));
-                Parameters.Add(new OracleParameter("TYPE_DESC", MortalityRateActive));
+                Parameters.Add(new OracleParameter("TYPE_DESC", TypeDesc));
                 Parameters.Add(new OracleParameter("ACTIVE", Active));
                 Parameters.Add(new OracleParameter("CREATED_BY", UserGlobals.GetUserName()));
                 Parameters.Add(new OracleParameter("CREATION_DATE", DateTime.Now));

@@ -294,10 +294,10 @@ namespace FenleRex.WelneLix.Services.GLAS
             objectSql = new StringBuilder("");
             if (!AppendRecords)
             {
-                // This clears the details of every requirement matching the org, type and
-                // application, not only those of RequirementCode. Rows for other requirement codes
-                // of the same type are removed as well.
-                objectSql = new StringBuilder("delete from GLAS_UNDWT_REQ_DTL_SETUP_T where ORG_ID= '" + EscapeSqlLiteral(OrgId) + "' and " +
+                // This clears only the details of RequirementCode, and only while that requirement
+                // matches the org, type and application. Rows for other requirement codes of the
+                // same type are kept.
+                objectSql = new StringBuilder("delete from GLAS_UNDWT_REQ_DTL_SETUP_T where ORG_ID= '" + EscapeSqlLiteral(OrgId) + "' and REQ_CODE = '" + EscapeSqlLiteral(RequirementCode) + "' and " +
                     "REQ_CODE in (select REQ_CODE from  GLAS_UNDWT_REQ_SETUP_T where ORG_ID= '" + EscapeSqlLiteral(OrgId) + "' " +
                     "and REQ_TYPE_CODE = '" + EscapeSqlLiteral(RequirementType) + "' and APPLICATION_ID='" + EscapeSqlLiteral(ApplicationId) + "') ");
                 DB.ExecuteDML(objectSql.ToString(), command);

@@ -35,14 +35,12 @@ namespace FenleRex.WelneLix.Services.GLApp {
             return _Sysdate;
         }
         /// <summary>
-        /// Cached the same way as _Sysdate: all audit dates after the first call reuse the first
-        /// value read.
+        /// Unlike _Sysdate, the date is read again from the database on every call.
         /// </summary>
         private static DateTime? _SysdateObject = null;
         public static DateTime GetSysdateObject(OracleCommand command)
         {
-            if (_SysdateObject == null)
-                _SysdateObject = MilaRo.GetSysdateObject(command);
+            _SysdateObject = MilaRo.GetSysdateObject(command);
             return ((DateTime)_SysdateObject);
         }
         
@@ -293,7 +291,7 @@ namespace FenleRex.WelneLix.Services.GLApp {
 
             // Headers are inserted already approved, with status "A". The same current user is
             // stamped as creator, verifier and approver, and all three audit dates come from the
-            // cached database date.
+            // current database date.
             OracleParameter[] HeaderParameters = new OracleParameter[] {
                 new OracleParameter("ORG_ID", record.ORG_ID),
                 new OracleParameter("BRANCH_ID", record.BRANCH_ID),
@@ -967,9 +965,9 @@ namespace FenleRex.WelneLix.Services.GLApp {
             List<OracleParameter> UpdateParameters = new List<OracleParameter>();
             // The stored reference is TYPE-YEAR-NO, built from the voucher type, the advice's
             // trimmed fiscal year and the new voucher number. For example, type JV, year Y and
-            // number 15 give "JV-Y-15". The year used here is the advice's, which can differ from
-            // the voucher's period year.
-            UpdateParameters.Add(new OracleParameter("VOUCHER_REF_NO", VoucherObj.VOUCHER_TYPE + "-" + record.FISCAL_YEAR.Trim() + "-" + VoucherObj.VOUCHER_NO));
+            // number 15 give "JV-Y-15". The year used here is the voucher's period fiscal year,
+            // which can differ from the advice's year.
+            UpdateParameters.Add(new OracleParameter("VOUCHER_REF_NO", VoucherObj.VOUCHER_TYPE + "-" + VoucherObj.FISCAL_YEAR.ToString().Trim() + "-" + VoucherObj.VOUCHER_NO));
             UpdateParameters.AddRange(record.GetWhereParams);
             DB.ExecuteDML(Query, UpdateParameters.ToArray(), command);
 
@@ -1037,7 +1035,7 @@ namespace FenleRex.WelneLix.Services.GLApp {
             // If record not found, then insert
             if (dt.Rows.Count == 0) {
                 // This insert is stamped with the application server's clock, while advice lines
-                // use the cached database date.
+                // use the database date.
                 slParams = new OracleParameter[] { 
                 new OracleParameter("ORG_ID", OrgId), new OracleParameter("SL_TYPE", SubledgerType),
                 new OracleParameter("SL_CODE", SubledgerCode), new OracleParameter("SL_DESC", SubledgerDesc),
@@ -1272,12 +1270,12 @@ namespace FenleRex.WelneLix.Services.GLApp {
 
             if ((string.IsNullOrEmpty(DebitBase) || DebitBase=="0") && (string.IsNullOrEmpty(CreditBase) || CreditBase == "0")) throw new JaldaTec("Debit And Credit Both Value Should Not Be 0");
 
-            if (CreditBase != null)
+            if (!string.IsNullOrEmpty(CreditBase))
             {
                 double temp = (Convert.ToDouble(CreditBase) * Convert.ToDouble(EXCHANGE_RATE) );
                 service.SetColumnValue(record, "CREDIT_FOREIGN_CURR", temp.ToString() ?? "");
             }
-            if(DebitBase != null)
+            if(!string.IsNullOrEmpty(DebitBase))
             {
                 double temp = (Convert.ToDouble(DebitBase)  * Convert.ToDouble(EXCHANGE_RATE) );
                 service.SetColumnValue(record, "DEBIT_FOREIGN_CURR", temp.ToString() ?? "");
@@ -1555,7 +1553,7 @@ namespace FenleRex.WelneLix.Services.GLApp {
             Query += " set VOUCHER_REF_NO = :VOUCHER_REF_NO ";
             Query += record.GetWhereCondParams;
             List<OracleParameter> UpdateParameters = new List<OracleParameter>();
-            UpdateParameters.Add(new OracleParameter("VOUCHER_REF_NO", VoucherObj.VOUCHER_TYPE + "-" + record.FISCAL_YEAR.Trim() + "-" + VoucherObj.VOUCHER_NO));
+            UpdateParameters.Add(new OracleParameter("VOUCHER_REF_NO", VoucherObj.VOUCHER_TYPE + "-" + VoucherObj.FISCAL_YEAR.ToString().Trim() + "-" + VoucherObj.VOUCHER_NO));
             UpdateParameters.AddRange(record.GetWhereParams);
             DB.ExecuteDML(Query, UpdateParameters.ToArray(), command);
 

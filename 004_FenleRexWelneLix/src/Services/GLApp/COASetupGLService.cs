@@ -30,7 +30,7 @@ namespace FenleRex.WelneLix.Services.GLApp
             OracleParameter[] o_values = new OracleParameter[]
            {
 
-                    new OracleParameter("COA_CODE", "%"+model.COA_CODE+"%"),
+                    new OracleParameter("COA_CODE", model.COA_CODE+"%"),
                          new OracleParameter("COA_LEVEL", model.COA_LEVEL),
 
            };

@@ -49,7 +49,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 					.Append(recoord.ORG_ID).Append(",").Append(recoord.BRANCH_ID).Append(",'").Append(recoord.ADVICE_TYPE).Append("','").
 					Append(recoord.FISCAL_YEAR).Append("','").Append(recoord.ADVICE_NO).Append("',").Append(RecordId).Append(",'").
 					Append(recoord.ACTION_TYPE).Append("','").Append(recoord.ACTION).Append("','").
-					Append(UserGlobals.GetUserName()).Append("',").Append(DateNow).Append(",'").Append(recoord.ACTION_COMMENTS).Append("')");
+					Append(UserGlobals.GetUserName()).Append("',").Append(DateNow).Append(",'").Append(EscapeSql(recoord.ACTION_COMMENTS)).Append("')");
 				DB.ExecuteDML(insertString.ToString(), command);
 				
 				
@@ -328,8 +328,8 @@ namespace FenleRex.WelneLix.Services.GLApp
 			{
 				if(int.Parse(attachment_no)>0){
 					StringBuilder strBuilder = new StringBuilder("Update GL_ADVICE_ATTACHMENT_T  ");
-					strBuilder.Append("  set DESCRIPTION='").Append(model.ADVICE_DESCRIPTION).Append("',");
-					strBuilder.Append("  ATTACHMENT='").Append(file_path).Append("',");					
+					strBuilder.Append("  set DESCRIPTION='").Append(EscapeSql(model.ADVICE_DESCRIPTION)).Append("',");
+					strBuilder.Append("  ATTACHMENT='").Append(EscapeSql(file_path)).Append("',");					
 					strBuilder.Append("  LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("',");
 					strBuilder.Append("  LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax());
 					strBuilder.Append(model.GetWhereCond).Append(" and ATTACHMENT_NO='").Append(attachment_no).Append("'");
@@ -345,7 +345,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 					StringBuilder insertString = new StringBuilder(" Insert into GL_ADVICE_ATTACHMENT_T (ORG_ID, BRANCH_ID, ADVICE_TYPE, FISCAL_YEAR, ADVICE_NO,ATTACHMENT_NO, DESCRIPTION, ATTACHMENT, CREATED_BY, CREATION_DATE )");
 					insertString.Append(" Values (")
 						.Append(model.ORG_ID).Append(",").Append(model.BRANCH_ID).Append(",'").Append(model.ADVICE_TYPE).Append("','").Append(model.FISCAL_YEAR).Append("','").Append(model.ADVICE_NO)
-						.Append("',").Append(RecordId).Append(",'").Append(model.ADVICE_DESCRIPTION).Append("','").Append(file_path).Append("','").Append(UserGlobals.GetUserName())
+						.Append("',").Append(RecordId).Append(",'").Append(EscapeSql(model.ADVICE_DESCRIPTION)).Append("','").Append(EscapeSql(file_path)).Append("','").Append(UserGlobals.GetUserName())
 						.Append("',").Append(DateNow).Append(")");
 					DB.ExecuteDML(insertString.ToString(), command);
 				}
@@ -359,7 +359,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 			
 			DradaVio.TransactionBody transactionBody =  delegate(OracleCommand command)
 			{
-				string query= "delete from GL_ADVICE_ATTACHMENT_T "+ model.GetWhereCond + " and ATTACHMENT_NO="+ Attachment_no;				
+				string query= "delete from GL_ADVICE_ATTACHMENT_T "+ model.GetWhereCond + " and ATTACHMENT_NO='"+ EscapeSql(Attachment_no) + "'";				
 				DB.ExecuteDML(query, command);
 				
 			};
@@ -432,7 +432,8 @@ namespace FenleRex.WelneLix.Services.GLApp
 				getDetail +=  "  where ADVICE_TYPE='" + record.ADVICE_TYPE + "'"
 					+" And Branch_Id=" + record.BRANCH_ID.ToString() +" " 
 					+" and Org_id =" + record.ORG_ID.ToString() +"   " 
-					+" and ADVICE_NO='" + record.ADVICE_NO + "'";
+					+" and ADVICE_NO='" + record.ADVICE_NO + "'"
+					+" and FISCAL_YEAR='" + record.FISCAL_YEAR.Trim() + "'";
 				
 				DataTable detailRows = DB.ExecuteQuery(getDetail, command);
 				int[] newSerialDet=new int[detailRows.Rows.Count];
@@ -456,9 +457,9 @@ namespace FenleRex.WelneLix.Services.GLApp
 				                +"'"+ advice.ADVICE_NO +"'," 
 				                + detailSr +",'"+ row["COST_CENTER_CODE"].ToString() +"','"+row["ROW_DESCRIPTION"].ToString() +"','"
 				                + row["COA_CODE"] +"'"
-				                +"," + float.Parse(row["DEBIT_BASE_CURR"].ToString()) + ","+ float.Parse(row["CREDIT_BASE_CURR"].ToString())
-				                +",'"  +row["CURRENCY_CODE"].ToString()+"',"+ float.Parse(row["EXCHANGE_RATE"].ToString()) +"," 
-				                +float.Parse(row["DEBIT_FOREIGN_CURR"].ToString())+","+ float.Parse(row["CREDIT_FOREIGN_CURR"].ToString())+",'" 
+				                +"," + decimal.Parse(row["DEBIT_BASE_CURR"].ToString()) + ","+ decimal.Parse(row["CREDIT_BASE_CURR"].ToString())
+				                +",'"  +row["CURRENCY_CODE"].ToString()+"',"+ decimal.Parse(row["EXCHANGE_RATE"].ToString()) +"," 
+				                +decimal.Parse(row["DEBIT_FOREIGN_CURR"].ToString())+","+ decimal.Parse(row["CREDIT_FOREIGN_CURR"].ToString())+",'" 
 				                + UserGlobals.GetUserName()  +"'," + DateNow + ")");
 					DB.ExecuteDML(strBuilder.ToString(), command);
 				}
@@ -471,7 +472,8 @@ namespace FenleRex.WelneLix.Services.GLApp
 				
 				getDetail+= "   where Advice_Type='" + record.ADVICE_TYPE + "'" +" " 
 					+" And Branch_Id=" + record.BRANCH_ID.ToString() + "and Org_id =" + record.ORG_ID.ToString() +" " 
-					+" and ADVICE_NO='" + record.ADVICE_NO +"'";
+					+" and ADVICE_NO='" + record.ADVICE_NO +"'"
+					+" and FISCAL_YEAR='" + record.FISCAL_YEAR.Trim() + "'";
 				DataTable subLedgerRows = DB.ExecuteQuery(getDetail, command);
 				int subLedgerMaxSrialNo = oldSerialDet.Length + detailRows.Rows.Count;
 				int[] newSerialLed = new int[subLedgerRows.Rows.Count];
@@ -485,7 +487,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 
 				                + "  COST_CENTER_CODE, COA_CODE,"
 				                +"SL_TYPE, SL_CODE, SL_DESCRIPTION, DEBIT_BASE_CURR,"
-				                +"CREDIT_BASE_CURR, CURRENCY_CODE, EXCHANGE_RATE, DEBIT_FOREIGN_CURR, CREDIT_FOREIGN_CURR, DOCUMENT_REFERENCE,  CREATED_BY, CREATION_DATE)"
+				                +"CREDIT_BASE_CURR, CURRENCY_CODE, EXCHANGE_RATE, CREDIT_FOREIGN_CURR, DEBIT_FOREIGN_CURR, DOCUMENT_REFERENCE,  CREATED_BY, CREATION_DATE)"
 				                +"values (" + record.ORG_ID + "," + record.BRANCH_ID + ",'"+ advice.ADVICE_TYPE +"','"+ record.FISCAL_YEAR.Trim()  +"','"
 				                +"" +advice.ADVICE_NO + "'," 
 				                + slSrSerialNo +",'"+ row["COST_CENTER_CODE"].ToString() +"','"
@@ -691,13 +693,13 @@ namespace FenleRex.WelneLix.Services.GLApp
 			MainTable += " and VH.ADVICE_TYPE = WHT.ADVICE_TYPE and VH.FISCAL_YEAR = WHT.FISCAL_YEAR ";
 			MainTable += " and wht.ADVICE_NO= vh.ADVICE_NO ";
 			MainTable += " Inner join TK_COST_CENTER_SETUP_T STH on STH.ORG_ID = WHT.ORG_ID AND STH.COST_CENTER_CODE = WHT.COST_CENTER_CODE";
-			MainTable += " Inner join GL_ADVICE_TYPE_T STH1 on STH.ORG_ID = WHT.ORG_ID ";
+			MainTable += " Inner join GL_ADVICE_TYPE_T STH1 on STH1.ORG_ID = WHT.ORG_ID ";
 			MainTable += "	and STH1.ADVICE_TYPE = WHT.ADVICE_TYPE ";
 
 
 			MainTable += " Inner join CHART_OF_ACCOUNT_GL_T coa on  coa.ORG_ID = WHT.ORG_ID and coa.coa_code = wht.COa_COde ";
 			MainTable += " INNER JOIN TK_ORGANIZATION_SETUP_T org ON (org.ORG_ID = wht.org_id) ";
-			MainTable += " INNER JOIN tk_branch_setup_t br ON (br.ORG_ID = wht.org_id) ";
+			MainTable += " INNER JOIN tk_branch_setup_t br ON (br.ORG_ID = wht.org_id AND br.BRANCH_ID = wht.BRANCH_ID) ";
 			MainTable += " Inner join GEN_PARAM_SETUPHD_T STH2 on STH2.ORG_ID = WHT.ORG_ID and STH2.Application_id =" +AppId.ToString()+ " and STH2.SETUP_NAME = 'ADVICE STATUS'";
 			MainTable += " Inner join  GEN_PARAM_SETUP_DTL_T  det2 on DET2.ORG_ID = STH2.ORG_ID and det2.Application_id = STH2.Application_id  and det2.SETUP_ID = sth2.SETUP_ID  and det2.ABBREVIATION = vh.ADVICE_STATUS   ";
 
@@ -843,7 +845,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 			
 			
 			
-			StringBuilder whereCond= new StringBuilder("Where VH.VOUCHER_REF_NO='").Append(VOUCHER_REF_NO).Append("'");
+			StringBuilder whereCond= new StringBuilder("Where VH.VOUCHER_REF_NO='").Append(EscapeSql(VOUCHER_REF_NO)).Append("'");
 			whereCond.Append(" and br.branch_id= " ).Append(AdviceModel.BranchId).Append("");
 			whereCond.Append(" and br.org_id= " ).Append(AdviceModel.OrgId).Append("");
 			whereCond.Append(" order by WHT.DETAIL_SR_NO");
@@ -971,6 +973,11 @@ namespace FenleRex.WelneLix.Services.GLApp
 			
 			
 			return DB.ExecuteQuery(strSql.ToString(), queryParams.ToArray());
+		}
+		
+		private static string EscapeSql(object value)
+		{
+			return Convert.ToString(value).Replace("'", "''");
 		}
 		
 		private static void AppendSearchFilters(StringBuilder strSql, List<string[]> filters, string prefix, List<OracleParameter> queryParams)
@@ -1223,17 +1230,17 @@ namespace FenleRex.WelneLix.Services.GLApp
 				strSql = strSql + ", '" + record.EMPLOYEE + "'";
 			}
 			
-			strSql = strSql + ", '" + record.COA_CODE  + "'";
+			strSql = strSql + ", '" + EscapeSql(record.COA_CODE)  + "'";
 			
-			strSql = strSql + ", '" + record.COST_CENTER_CODE + "'";
-			strSql = strSql + ", '" + record.EXCHANGE_RATE  + "'";
+			strSql = strSql + ", '" + EscapeSql(record.COST_CENTER_CODE) + "'";
+			strSql = strSql + ", '" + EscapeSql(record.EXCHANGE_RATE)  + "'";
 			//Setting value of ROW DESCRIPTION because on detail edit in verifiyed advice was giving error since
 			//non nullable column update was being done in sp
-			strSql = strSql + ", '" + record.ROW_DESCRIPTION + "'";
+			strSql = strSql + ", '" + EscapeSql(record.ROW_DESCRIPTION) + "'";
 			
-			strSql = strSql + ", '" + record.OFFSET_COA_CODE + "'";
-			strSql = strSql + ", '" + record.OFFSET_SL_CODE + "'";
-			strSql = strSql + ", '" + record.OFFSET_SL_TYPE + "'";
+			strSql = strSql + ", '" + EscapeSql(record.OFFSET_COA_CODE) + "'";
+			strSql = strSql + ", '" + EscapeSql(record.OFFSET_SL_CODE) + "'";
+			strSql = strSql + ", '" + EscapeSql(record.OFFSET_SL_TYPE) + "'";
 			strSql += ") ";
 			
 			DB.ExecuteDML(strSql, command);

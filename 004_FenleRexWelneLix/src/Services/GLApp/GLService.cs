@@ -555,8 +555,14 @@ namespace FenleRex.WelneLix.Services.GLApp
             DradaVio transaction = new DradaVio();
             DradaVio.TransactionBody transBody = delegate (OracleCommand command)
             {
-                string query = "select *   from GL_PERIOD_SETUP_T where FISCAL_YEAR= '" + record.FISCAL_YEAR + "' AND ORG_ID=" + record.ORG_ID + " AND BRANCH_ID =" + record.BRANCH_ID;
-                DataTable dt = DB.ExecuteQuery(query, command);
+                string query = "select *   from GL_PERIOD_SETUP_T where FISCAL_YEAR= :FISCAL_YEAR AND ORG_ID=:ORG_ID AND BRANCH_ID =:BRANCH_ID";
+                OracleParameter[] selectParameters =
+                {
+                    new OracleParameter("FISCAL_YEAR", record.FISCAL_YEAR),
+                    new OracleParameter("ORG_ID", record.ORG_ID),
+                    new OracleParameter("BRANCH_ID", record.BRANCH_ID),
+                };
+                DataTable dt = DB.ExecuteQuery(query, selectParameters, command);
                 if (dt.Rows.Count > 0)
                 {
                     throw new JaldaTec("Periods already generated for that fiscal year");
@@ -573,10 +579,17 @@ namespace FenleRex.WelneLix.Services.GLApp
                     }
                     int j = i + 1;
                     query = "Insert into GL_PERIOD_SETUP_T (ORG_ID, BRANCH_ID, FISCAL_YEAR, PERIOND_NUMBER, FROM_DATE, TO_DATE, STATUS, CREATED_BY,CREATION_DATE,LAST_UPDATED_BY,LAST_UPDATE_DATE,START_PERIOD)";
-                    query += "values (" + record.ORG_ID + "," + record.BRANCH_ID + ",'" + record.FISCAL_YEAR + "'," + j.ToString();
-                    query += ",trunc(ADD_MONTHS(TO_DATE('" + record.FROM_DATE + "','" + EvteTec.DD_MM_YYYY + "')," + i.ToString() + ")), trunc(ADD_MONTHS(TO_DATE('" + record.FROM_DATE + "','" + EvteTec.DD_MM_YYYY + "')," + j.ToString() + ")-1) ,'N','" + UserGlobals.GetUserName() + "'," + DateNow + ",'" + UserGlobals.GetUserName() + "'," + DateNow + ",'" + startperiod + "')";
-
-                    DB.ExecuteDML(query, command);
+                    query += "values (:ORG_ID,:BRANCH_ID,:FISCAL_YEAR," + j.ToString();
+                    query += ",trunc(ADD_MONTHS(TO_DATE(:FROM_DATE,'" + EvteTec.DD_MM_YYYY + "')," + i.ToString() + ")), trunc(ADD_MONTHS(TO_DATE(:FROM_DATE_TO,'" + EvteTec.DD_MM_YYYY + "')," + j.ToString() + ")-1) ,'N','" + UserGlobals.GetUserName() + "'," + DateNow + ",'" + UserGlobals.GetUserName() + "'," + DateNow + ",'" + startperiod + "')";
+                    OracleParameter[] insertParameters =
+                    {
+                        new OracleParameter("ORG_ID", record.ORG_ID),
+                        new OracleParameter("BRANCH_ID", record.BRANCH_ID),
+                        new OracleParameter("FISCAL_YEAR", record.FISCAL_YEAR),
+                        new OracleParameter("FROM_DATE", record.FROM_DATE),
+                        new OracleParameter("FROM_DATE_TO", record.FROM_DATE),
+                    };
+                    ExecuteBoundDML(query, insertParameters, command);
                 }
 
             };
@@ -633,8 +646,14 @@ namespace FenleRex.WelneLix.Services.GLApp
                         finalmonths.Add(month.Key, month.Value + "-" + (int.Parse(record.FISCAL_YEAR) + 1).ToString());
                     }
                 }
-                string query = "select *   from GL_PERIOD_SETUP_T where FISCAL_YEAR= '" + record.FISCAL_YEAR + "' AND ORG_ID=" + record.ORG_ID + " AND BRANCH_ID =" + record.BRANCH_ID;
-                DataTable dt = DB.ExecuteQuery(query, command);
+                string query = "select *   from GL_PERIOD_SETUP_T where FISCAL_YEAR= :FISCAL_YEAR AND ORG_ID=:ORG_ID AND BRANCH_ID =:BRANCH_ID";
+                OracleParameter[] selectParameters =
+                {
+                    new OracleParameter("FISCAL_YEAR", record.FISCAL_YEAR),
+                    new OracleParameter("ORG_ID", record.ORG_ID),
+                    new OracleParameter("BRANCH_ID", record.BRANCH_ID),
+                };
+                DataTable dt = DB.ExecuteQuery(query, selectParameters, command);
                 if (dt.Rows.Count > 0)
                 {
                     throw new JaldaTec("Periods already generated for that fiscal year");
@@ -770,10 +789,16 @@ namespace FenleRex.WelneLix.Services.GLApp
                         ldate = "29-" + val.Key + "-" + mnth[1];
                     }
                     var fdate = "01-" + val.Key + "-" + mnth[1];
-                    query += "values (" + record.ORG_ID + ",'" + record.FISCAL_YEAR + "'," + i.ToString();
-                    query += ",'" + fdate + "','" + ldate + "','N','N','" + UserGlobals.GetUserName() + "'," + DateNow + ",'" + UserGlobals.GetUserName() + "'," + DateNow + ",'" + startperiod + "'," + record.APPLICATION_ID + "," + record.BRANCH_ID + ")";
-
-                    DB.ExecuteDML(query, command);
+                    query += "values (:ORG_ID,:FISCAL_YEAR," + i.ToString();
+                    query += ",'" + fdate + "','" + ldate + "','N','N','" + UserGlobals.GetUserName() + "'," + DateNow + ",'" + UserGlobals.GetUserName() + "'," + DateNow + ",'" + startperiod + "',:APPLICATION_ID,:BRANCH_ID)";
+                    OracleParameter[] insertParameters =
+                    {
+                        new OracleParameter("ORG_ID", record.ORG_ID),
+                        new OracleParameter("FISCAL_YEAR", record.FISCAL_YEAR),
+                        new OracleParameter("APPLICATION_ID", record.APPLICATION_ID),
+                        new OracleParameter("BRANCH_ID", record.BRANCH_ID),
+                    };
+                    ExecuteBoundDML(query, insertParameters, command);
                 }
 
             };
@@ -1036,7 +1061,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 
             };
 
-            StringBuilder query = new StringBuilder("select MAX( to_char(FROM_DATE, 'DD-Mon-YY')) FROM_DATE");
+            StringBuilder query = new StringBuilder("select to_char(MAX(FROM_DATE), 'DD-Mon-YY') FROM_DATE");
             query.Append(" FROM TK_PERIOD_SETUP_T");
             query.Append(" where org_Id =:ORG_ID and START_PERIOD ='Y' and Application_Id=:APPLICATION_ID AND BRANCH_ID =:BRANCH_ID");
 
@@ -1334,8 +1359,8 @@ namespace FenleRex.WelneLix.Services.GLApp
                 string sql = "select  sum(" + MilaRo.NVL + "(debit_base_curr,0)) debit_sum , sum(" + MilaRo.NVL + "(credit_base_curr,0)) credit_sum from  ( select debit_base_curr , credit_base_curr from GL_ADVICE_DETAIL_T " + model.GetWhereCond;
                 sql += "union all select  debit_base_curr , credit_base_curr from GL_ADVICE_SUB_LEDGER_T  " + model.GetWhereCond + ") ";
                 var dt = DB.ExecuteQuery(sql, command);
-                int debit = Convert.ToInt32(dt.Rows[0]["debit_sum"] ?? 0);
-                int credit = Convert.ToInt32(dt.Rows[0]["credit_sum"] ?? 0);
+                decimal debit = dt.Rows[0]["debit_sum"] == DBNull.Value ? 0 : Convert.ToDecimal(dt.Rows[0]["debit_sum"]);
+                decimal credit = dt.Rows[0]["credit_sum"] == DBNull.Value ? 0 : Convert.ToDecimal(dt.Rows[0]["credit_sum"]);
                 if (debit == credit)
                 {
                     response.status = "true";
@@ -1367,25 +1392,29 @@ namespace FenleRex.WelneLix.Services.GLApp
             var dt = DB.ExecuteQuery(sql, command);
             if (dt.Rows.Count != 0)
             {
-                double debitSum = Convert.ToDouble(dt.Rows[0]["debit_sum"]);
-                double creditSum = Convert.ToDouble(dt.Rows[0]["credit_sum"]);
-                if (!string.IsNullOrEmpty(dt.Rows[0]["debit_sum"].ToString()) && !string.IsNullOrEmpty(dt.Rows[0]["credit_sum"].ToString()))
+                foreach (DataRow row in dt.Rows)
                 {
-                    if (Convert.ToInt32(dt.Rows[0]["debit_sum"]) != Convert.ToInt32(dt.Rows[0]["credit_sum"]))
+                    double debitSum = Convert.ToDouble(row["debit_sum"]);
+                    double creditSum = Convert.ToDouble(row["credit_sum"]);
+                    if (!string.IsNullOrEmpty(row["debit_sum"].ToString()) && !string.IsNullOrEmpty(row["credit_sum"].ToString()))
+                    {
+                        if (Convert.ToInt32(row["debit_sum"]) != Convert.ToInt32(row["credit_sum"]))
+                        {
+                            response.status = "false";
+                            response.message = "Debit(" + debitSum.ToString() + ")/Credit(" + creditSum.ToString() + ") not matched on Dimension Level (" + DimensionName + ").";
+                        }
+                        else
+                        {
+                            response.status = "true";
+                            response.message = "Debit(" + debitSum.ToString() + ")/Credit(" + creditSum.ToString() + ") matched ";
+                        }
+                    }
+                    else
                     {
                         response.status = "false";
                         response.message = "Debit(" + debitSum.ToString() + ")/Credit(" + creditSum.ToString() + ") not matched on Dimension Level (" + DimensionName + ").";
                     }
-                    else
-                    {
-                        response.status = "true";
-                        response.message = "Debit(" + debitSum.ToString() + ")/Credit(" + creditSum.ToString() + ") matched ";
-                    }
-                }
-                else
-                {
-                    response.status = "false";
-                    response.message = "Debit(" + debitSum.ToString() + ")/Credit(" + creditSum.ToString() + ") not matched on Dimension Level (" + DimensionName + ").";
+                    if (response.status == "false") break;
                 }
             }
             else
@@ -1402,8 +1431,13 @@ namespace FenleRex.WelneLix.Services.GLApp
             DradaVio transaction = new DradaVio();
             DradaVio.TransactionBody transBody = delegate (OracleCommand command)
             {
-                string query = "SELECT * FROM GL_PERIOD_SETUP_T WHERE ORG_ID =  '" + OrgId + "' AND " + MilaRo.NVL + "(STATUS,'N') <> 'C' and FISCAL_YEAR = '"+ FiscalYear +"'";
-                DataTable dt = DB.ExecuteQuery(query, command);
+                string query = "SELECT * FROM GL_PERIOD_SETUP_T WHERE ORG_ID =  :ORG_ID AND " + MilaRo.NVL + "(STATUS,'N') <> 'C' and FISCAL_YEAR = :FISCAL_YEAR";
+                OracleParameter[] queryParameters =
+                {
+                    new OracleParameter("ORG_ID", OrgId),
+                    new OracleParameter("FISCAL_YEAR", FiscalYear),
+                };
+                DataTable dt = DB.ExecuteQuery(query, queryParameters, command);
                 if (dt.Rows.Count > 0)
                 {
                     throw new JaldaTec("All Periods Must be Closed Before Running Year End Process.");
@@ -1427,9 +1461,14 @@ namespace FenleRex.WelneLix.Services.GLApp
             {
                 string query = "Update GL_FISCAL_YEAR_SETUP_T ";
                 query += "set YEAR_END_FLAG = 'Y'";
-                query += "WHERE FISCAL_YEAR=" + FiscalYear;
-                query += "AND ORG_ID=" + OrgId;
-                DB.ExecuteDML(query, command);
+                query += " WHERE FISCAL_YEAR=:FISCAL_YEAR";
+                query += " AND ORG_ID=:ORG_ID";
+                OracleParameter[] parameters =
+                {
+                    new OracleParameter("FISCAL_YEAR", FiscalYear),
+                    new OracleParameter("ORG_ID", OrgId),
+                };
+                ExecuteBoundDML(query, parameters, command);
             };
 
             transaction.ExecuteTransaction(transBody);
@@ -1463,18 +1502,20 @@ namespace FenleRex.WelneLix.Services.GLApp
             int KnockOffId = 0;
             string VoucherRefNo = "";
             string[] vcrtype = { };
-            StringBuilder query = new StringBuilder("SELECT KNOCKOFF_ID FROM KNOCKOFF_PAYMENTS_DETAIL_T WHERE ORG_ID = '")
-            .Append(model.OrgId)
-            .Append("' and BRANCH_ID = '")
-            .Append(model.BranchId)
-             .Append("' and ADVICE_NO = '")
-            .Append(model.ADVICE_NO)
-            .Append("' and ADVICE_TYPE='")
-            .Append(model.ADVICE_TYPE)
-            .Append("' and FISCAL_YEAR='")
-            .Append(model.FISCAL_YEAR)
-            .Append("'");
-            var dt = DB.ExecuteQuery(query.ToString(), command);
+            StringBuilder query = new StringBuilder("SELECT KNOCKOFF_ID FROM KNOCKOFF_PAYMENTS_DETAIL_T WHERE ORG_ID = :ORG_ID")
+            .Append(" and BRANCH_ID = :BRANCH_ID")
+             .Append(" and ADVICE_NO = :ADVICE_NO")
+            .Append(" and ADVICE_TYPE=:ADVICE_TYPE")
+            .Append(" and FISCAL_YEAR=:FISCAL_YEAR");
+            OracleParameter[] parameters =
+            {
+                new OracleParameter("ORG_ID", model.OrgId.ToString()),
+                new OracleParameter("BRANCH_ID", model.BranchId.ToString()),
+                new OracleParameter("ADVICE_NO", model.ADVICE_NO),
+                new OracleParameter("ADVICE_TYPE", model.ADVICE_TYPE),
+                new OracleParameter("FISCAL_YEAR", model.FISCAL_YEAR),
+            };
+            var dt = DB.ExecuteQuery(query.ToString(), parameters, command);
             if (dt.Rows.Count > 0)
             {
                 KnockOffId = Convert.ToInt32(dt.Rows[0]["KNOCKOFF_ID"].ToString());
@@ -1514,16 +1555,23 @@ namespace FenleRex.WelneLix.Services.GLApp
 
         public bool AdjustedAmountNotZero(AdviceHeaderModel model, OracleCommand command = null)
         {
-            string query = "SELECT " + MilaRo.NVL + "(sum(ADJUSTED_AMOUNT),0) ADJUSTED_AMOUNT from GL_ADVICE_SUB_LEDGER_T WHERE ORG_ID =  '" + model.OrgId.ToString() +
-                "' and BRANCH_ID = '" + model.BranchId.ToString() +
-                "' and ADVICE_NO = '" + model.ADVICE_NO +
-                "' and ADVICE_TYPE='" + model.ADVICE_TYPE +
-                "' and FISCAL_YEAR='" + model.FISCAL_YEAR +
-                "'";
-            var dt = DB.ExecuteQuery(query, command);
+            string query = "SELECT " + MilaRo.NVL + "(sum(ADJUSTED_AMOUNT),0) ADJUSTED_AMOUNT from GL_ADVICE_SUB_LEDGER_T WHERE ORG_ID =  :ORG_ID" +
+                " and BRANCH_ID = :BRANCH_ID" +
+                " and ADVICE_NO = :ADVICE_NO" +
+                " and ADVICE_TYPE=:ADVICE_TYPE" +
+                " and FISCAL_YEAR=:FISCAL_YEAR";
+            OracleParameter[] parameters =
+            {
+                new OracleParameter("ORG_ID", model.OrgId.ToString()),
+                new OracleParameter("BRANCH_ID", model.BranchId.ToString()),
+                new OracleParameter("ADVICE_NO", model.ADVICE_NO),
+                new OracleParameter("ADVICE_TYPE", model.ADVICE_TYPE),
+                new OracleParameter("FISCAL_YEAR", model.FISCAL_YEAR),
+            };
+            var dt = DB.ExecuteQuery(query, parameters, command);
             if (dt.Rows.Count > 0)
             {
-                if (int.Parse(dt.Rows[0]["ADJUSTED_AMOUNT"].ToString()) != 0)
+                if (Convert.ToDecimal(dt.Rows[0]["ADJUSTED_AMOUNT"]) != 0)
                     return true;
             }
             return false;
@@ -1583,7 +1631,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                         REVERSE_VOUCHER_TYPE = model.REVERSE_VOUCHER_TYPE,
                         VOUCHER_TYPE = model.VOUCHER_TYPE
                     };
-                    ResponseModel = ReverseVouhcerHeader(voucherHeaderModel);
+                    ResponseModel = ReverseVouhcerHeader(voucherHeaderModel, command);
                     UpdateReverseTagOnAdvice(model, command);
                 }
             };
@@ -1611,7 +1659,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                         REVERSE_VOUCHER_TYPE = AdviceHeaderModel.REVERSE_VOUCHER_TYPE,
                         VOUCHER_TYPE = AdviceHeaderModel.VOUCHER_TYPE
                     };
-                    ResponseModel = ReverseVouhcerHeader(voucherHeaderModel);
+                    ResponseModel = ReverseVouhcerHeader(voucherHeaderModel, command);
                     UpdateReverseTagOnAdvice(AdviceHeaderModel, command);
                 }
             };

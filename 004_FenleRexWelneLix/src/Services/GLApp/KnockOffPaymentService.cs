@@ -356,9 +356,9 @@ namespace FenleRex.WelneLix.Services.GLApp
                     BindValue("BRANCH_CODE", record.BRANCH_CODE),
                     BindValue("BANK_ACCOUNT", record.BANK_ACCOUNT),
                     BindValue("DEBIT_BASE_CURR", record.DEBIT_BASE_CURR),
-                    BindValue("DEBIT_FOREIGN_CURR", record.DEBIT_BASE_CURR),
+                    BindValue("DEBIT_FOREIGN_CURR", record.DEBIT_FOREIGN_CURR),
                     BindValue("CREDIT_BASE_CURR", record.CREDIT_BASE_CURR),
-                    BindValue("CREDIT_FOREIGN_CURR", record.CREDIT_BASE_CURR),
+                    BindValue("CREDIT_FOREIGN_CURR", record.CREDIT_FOREIGN_CURR),
                     BindValue("CURRENCY_CODE", record.CURRENCY_CODE),
                     BindValue("COA_CODE", record.COA_CODE),
                     BindValue("COST_CENTER_CODE", record.COST_CENTER_CODE),
@@ -562,9 +562,9 @@ namespace FenleRex.WelneLix.Services.GLApp
                     BindValue("BRANCH_ID", record.BRANCH_ID),
                     BindValue("KNOCKOFF_ID", record.KNOCKOFF_ID),
                     BindValue("DEBIT_BASE_CURR", record.DEBIT_BASE_CURR),
-                    BindValue("DEBIT_FOREIGN_CURR", record.DEBIT_BASE_CURR),
+                    BindValue("DEBIT_FOREIGN_CURR", record.DEBIT_FOREIGN_CURR),
                     BindValue("CREDIT_BASE_CURR", record.CREDIT_BASE_CURR),
-                    BindValue("CREDIT_FOREIGN_CURR", record.CREDIT_BASE_CURR),
+                    BindValue("CREDIT_FOREIGN_CURR", record.CREDIT_FOREIGN_CURR),
                     BindValue("CURRENCY_CODE", record.CURRENCY_CODE),
                     BindValue("COA_CODE", record.COA_CODE),
                     BindValue("COST_CENTER_CODE", record.COST_CENTER_CODE)
@@ -874,6 +874,9 @@ namespace FenleRex.WelneLix.Services.GLApp
         {
             string connstring = ProjectGlobalValues.GetConnectionString();
             OracleConnection conn = new OracleConnection(connstring);
+            try
+            {
+            conn.Open();
             OracleCommand command = conn.CreateCommand();
 
             string adviceDateToBeMatchedString = BriroTo.GetReserveWord("KNOCKOFF_VOUCHER_ON_CURRENT_DATE");
@@ -987,6 +990,11 @@ namespace FenleRex.WelneLix.Services.GLApp
             headerModel.Details = details.ToArray();
             VoucherHeaderUtility.ValidateVoucher(headerModel);
             SaveKnockOffPaymentPreviewVoucher(headerModel, record.KNOCKOFF_ID);
+            }
+            finally
+            {
+                conn.Dispose();
+            }
         }
 
         public void SaveKnockOffPaymentPreviewVoucher(VoucherHeaderModel record, string KNOCKOFF_ID)

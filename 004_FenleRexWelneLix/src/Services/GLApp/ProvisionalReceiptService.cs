@@ -21,6 +21,11 @@ namespace FenleRex.WelneLix.Services.GLApp
         private GLService GLService = new GLService();
         private KnockOffPaymentService paymentService = new KnockOffPaymentService();
 
+        private static string EscapeSql(string value)
+        {
+            return value == null ? null : value.Replace("'", "''");
+        }
+
         public void SaveProvisonalReceiptDetail(ProvisionalReceiptHeaderModel record)
         {
             DradaVio handler = new DradaVio();
@@ -59,17 +64,17 @@ namespace FenleRex.WelneLix.Services.GLApp
                     SQL += "'" + i.ToString() + "'  ";
                     SQL += ",'" + record.ORG_ID.ToString() + "'  ";
                     SQL += ",'" + record.BRANCH_ID.ToString() + "'  ";
-                    SQL += ",'" + model.DOCUMENT_NO + "'  ";
-                    SQL += ",'" + model.DOCUMENT_TYPE + "'  ";
+                    SQL += ",'" + EscapeSql(model.DOCUMENT_NO) + "'  ";
+                    SQL += ",'" + EscapeSql(model.DOCUMENT_TYPE) + "'  ";
                     SQL += ",'" + model.ENDORSEMENT_NO.ToString() + "'  ";
-                    SQL += ",'" + model.GDH_DOC_REFERENCE_NO + "'  ";
-                    SQL += ",'" + model.MASTER_REF_NO + "'  ";
+                    SQL += ",'" + EscapeSql(model.GDH_DOC_REFERENCE_NO) + "'  ";
+                    SQL += ",'" + EscapeSql(model.MASTER_REF_NO) + "'  ";
                     SQL += ",'" + model.RECEIVED_AMOUNT.ToString() + "'  ";
                     SQL += ",'" + model.ISSUE_COUNT.ToString() + "'  ";
                     SQL += ",'" + record.RECEIPT_NO.ToString() + "',  ";
                     SQL += "'" + model.GDH_GROSS_PREMIUM.ToString() + "'  ";
-                    SQL += ",'" + record.PR_MONTH + "'  ";
-                    SQL += ",'" + record.PR_YEAR + "'  ";
+                    SQL += ",'" + EscapeSql(record.PR_MONTH) + "'  ";
+                    SQL += ",'" + EscapeSql(record.PR_YEAR) + "'  ";
                     SQL += ",'" + model.ADVANCE_AMOUNT.ToString() + "'  ";
                     SQL += ")";
                     DB.ExecuteDML(SQL, command);
@@ -118,13 +123,13 @@ namespace FenleRex.WelneLix.Services.GLApp
 
                         if (QuotationConvertStatus == "No")
                         {
-                            SQL += " AND MASTER_REF_NO='" + model.MASTER_REF_NO + "'  ";
-                            SQL += " AND DOCUMENT_TYPE='" + model.DOCUMENT_TYPE + "'  ";
+                            SQL += " AND MASTER_REF_NO='" + EscapeSql(model.MASTER_REF_NO) + "'  ";
+                            SQL += " AND DOCUMENT_TYPE='" + EscapeSql(model.DOCUMENT_TYPE) + "'  ";
                         }
                         else
                         {
-                            SQL += " AND ( ( MASTER_REF_NO='" + model.MASTER_REF_NO + "'  ";
-                            SQL += " AND DOCUMENT_TYPE='" + model.DOCUMENT_TYPE + "') OR  ";
+                            SQL += " AND ( ( MASTER_REF_NO='" + EscapeSql(model.MASTER_REF_NO) + "'  ";
+                            SQL += " AND DOCUMENT_TYPE='" + EscapeSql(model.DOCUMENT_TYPE) + "') OR  ";
                             SQL += " ( GDH_DOC_REFERENCE_NO='" + QuotationConvertStatus + "'  ";
                             SQL += " AND DOCUMENT_TYPE='P' )) ";
                         }
@@ -138,8 +143,8 @@ namespace FenleRex.WelneLix.Services.GLApp
                         SQL += " ,LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + DateNow;
                         SQL += " where ORG_ID=" + record.ORG_ID.ToString() + "  ";
                         SQL += " and BRANCH_ID=" + record.BRANCH_ID.ToString() + "  ";
-                        SQL += " AND MASTER_REF_NO='" + model.MASTER_REF_NO + "'  ";
-                        SQL += " AND DOCUMENT_TYPE='" + model.DOCUMENT_TYPE + "'  ";
+                        SQL += " AND MASTER_REF_NO='" + EscapeSql(model.MASTER_REF_NO) + "'  ";
+                        SQL += " AND DOCUMENT_TYPE='" + EscapeSql(model.DOCUMENT_TYPE) + "'  ";
                         SQL += " AND ISSUE_COUNT = 1 AND endorsement_no=0 ";
                     }
                     DB.ExecuteDML(SQL, command);
@@ -150,10 +155,10 @@ namespace FenleRex.WelneLix.Services.GLApp
             }
             SQL = "update PROVISIONAL_RECEIPT_HEADER_T SET ";
             SQL += " CLEARENCE_DATE=" + MilaRo.GetStringAsDate(record.CLEARENCE_DATE, EvteTec.DD_MM_YYYY) + ",  ";
-            SQL += " VOUCHER_TYPE='" + record.VOUCHER_TYPE + "',  ";
-            SQL += " STATUS='" + record.STATUS + " ' ,";
-            SQL += " REASON='" + record.REASON + " ' ,";
-            SQL += " COMMENTS='" + record.COMMENTS + "' , ";
+            SQL += " VOUCHER_TYPE='" + EscapeSql(record.VOUCHER_TYPE) + "',  ";
+            SQL += " STATUS='" + EscapeSql(record.STATUS) + " ' ,";
+            SQL += " REASON='" + EscapeSql(record.REASON) + " ' ,";
+            SQL += " COMMENTS='" + EscapeSql(record.COMMENTS) + "' , ";
             SQL += " CLEAR_BY='" + UserGlobals.GetUserName() + "'  ";
             SQL += record.GetWhereCond;
 
@@ -201,7 +206,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                         }
                     }
 
-                    ClearReceipt(model);
+                    ClearReceipt(model, command);
                 }
             });
 
@@ -445,7 +450,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                     SQL += " RECEIVED_AMOUNT=" + model.RECEIVED_AMOUNT.ToString() + "  ";
                     SQL += " where ORG_ID=" + record.ORG_ID.ToString() + "  ";
                     SQL += " and BRANCH_ID=" + record.BRANCH_ID.ToString() + "  ";
-                    SQL += " AND DOCUMENT_NO=" + model.DOCUMENT_NO + "  ";
+                    SQL += " AND DOCUMENT_NO='" + EscapeSql(model.DOCUMENT_NO) + "'  ";
                     SQL += " AND DOCUMENT_TYPE='" + model.DOCUMENT_TYPE + "'  ";
                     SQL += " AND GDH_DOC_REFERENCE_NO='" + model.GDH_DOC_REFERENCE_NO + "'  ";
                     SQL += " AND RECEIPT_NO='" + model.RECEIPT_NO.ToString() + "'  ";
@@ -502,7 +507,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                 string DateNow = MilaRo.GetSysdateSyntax();
                 string SQL = "update PROVISIONAL_RECEIPT_HEADER_T SET ";
                 SQL += "STATUS='Cancel' ";
-                SQL += " ,COMMENTS='" + record.COMMENTS + "'  ";
+                SQL += " ,COMMENTS='" + EscapeSql(record.COMMENTS) + "'  ";
                 SQL += " ,LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + DateNow;
                 SQL += " where ORG_ID=" + record.ORG_ID.ToString() + "  ";
                 SQL += "and BRANCH_ID=" + record.BRANCH_ID.ToString() + "  ";
@@ -527,7 +532,7 @@ namespace FenleRex.WelneLix.Services.GLApp
             strSQL.Append(" WHERE R.ORG_ID =" + model.OrgId.ToString() + " AND R.BRANCH_ID = " + model.BranchId.ToString());
             if (!string.IsNullOrEmpty(model.PolicyNoFrom) && !string.IsNullOrEmpty(model.PolicyNoTo))
             {
-                strSQL.Append(" AND R.POLICY BETWEEN '" + model.PolicyNoFrom + "' AND '" + model.PolicyNoTo + "'");
+                strSQL.Append(" AND R.POLICY BETWEEN '" + EscapeSql(model.PolicyNoFrom) + "' AND '" + EscapeSql(model.PolicyNoTo) + "'");
             }
             if (model.ClientCode > 0)
             {
@@ -539,7 +544,7 @@ namespace FenleRex.WelneLix.Services.GLApp
             }
             if (!string.IsNullOrEmpty(model.DateFrom) && !string.IsNullOrEmpty(model.DateTo))
             {
-                strSQL.Append(" AND TRUNC(R.KNOCKOFF_DATE) BETWEEN TO_DATE('" + model.DateFrom.ToLower() + "','" + EvteTec.DD_MM_YYYY + "') AND TO_DATE('" + model.DateTo.ToLower() + "','" + EvteTec.DD_MM_YYYY + "')");
+                strSQL.Append(" AND TRUNC(R.KNOCKOFF_DATE) BETWEEN TO_DATE('" + EscapeSql(model.DateFrom.ToLower()) + "','" + EvteTec.DD_MM_YYYY + "') AND TO_DATE('" + EscapeSql(model.DateTo.ToLower()) + "','" + EvteTec.DD_MM_YYYY + "')");
             }
             if (!string.IsNullOrEmpty(model.ClearTag))
             {
@@ -592,7 +597,7 @@ namespace FenleRex.WelneLix.Services.GLApp
             builder.Append(" AND BRANCH_ID = ").Append(record.BRANCH_ID);
             if (!string.IsNullOrEmpty(record.SL_CODE))
             {
-                builder.Append(" AND PPS_PARTY_CODE = '").Append(record.SL_CODE).Append("'");
+                builder.Append(" AND PPS_PARTY_CODE = '").Append(EscapeSql(record.SL_CODE)).Append("'");
             }
             if (!string.IsNullOrEmpty(record.DateFrom) && !string.IsNullOrEmpty(record.DateTo))
             {

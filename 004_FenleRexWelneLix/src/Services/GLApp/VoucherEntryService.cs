@@ -161,7 +161,7 @@ namespace FenleRex.WelneLix.Services.GLApp
             var transaction = new DradaVio();
             var body = new DradaVio.TransactionBody((OracleCommand command) => {
 
-                StringBuilder sqlstr1 = new StringBuilder("select * from GL_VOUCHER_DETAIL_T WHT where TAX_DETAIL_CODE=").Append(record.TAX_DETAIL_CODE).Append(" AND Voucher_no ='").Append(SqlText(record.VOUCHER_NO)).Append("' and REF_DTL_NO=").Append(record.DETAIL_SR_NO);
+                StringBuilder sqlstr1 = new StringBuilder("select * from GL_VOUCHER_DETAIL_T WHT where TAX_DETAIL_CODE=").Append(record.TAX_DETAIL_CODE).Append(" AND Voucher_no ='").Append(SqlText(record.VOUCHER_NO)).Append("' AND WHT.ORG_ID='").Append(SqlText(record.ORG_ID)).Append("' AND WHT.BRANCH_ID='").Append(SqlText(record.BRANCH_ID)).Append("' AND WHT.VOUCHER_TYPE='").Append(SqlText(record.VOUCHER_TYPE)).Append("' AND WHT.FISCAL_YEAR='").Append(SqlText(record.FISCAL_YEAR)).Append("' and REF_DTL_NO=").Append(record.DETAIL_SR_NO);
               DataTable dt_str = DB.ExecuteQuery(sqlstr1.ToString(), command);
                 if (dt_str.Rows.Count > 0)
                 {
@@ -289,8 +289,8 @@ namespace FenleRex.WelneLix.Services.GLApp
 
                 DataTable dtDimensions = DB.ExecuteQuery(sb1.ToString(),command);
 
-                int sumDebit = Convert.IsDBNull(dtDimensions.Rows[0]["SUM_DEBIT"]) ? 0 : Convert.ToInt32(dtDimensions.Rows[0]["SUM_DEBIT"] ?? 0);
-                int sumCred = Convert.IsDBNull(dtDimensions.Rows[0]["SUM_CRED"]) ? 0 : Convert.ToInt32(dtDimensions.Rows[0]["SUM_CRED"] ?? 0);
+                decimal sumDebit = Convert.IsDBNull(dtDimensions.Rows[0]["SUM_DEBIT"]) ? 0 : Convert.ToDecimal(dtDimensions.Rows[0]["SUM_DEBIT"] ?? 0);
+                decimal sumCred = Convert.IsDBNull(dtDimensions.Rows[0]["SUM_CRED"]) ? 0 : Convert.ToDecimal(dtDimensions.Rows[0]["SUM_CRED"] ?? 0);
 
                 if (sumDebit == sumCred)
                 {
@@ -335,7 +335,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 
                     if (!string.IsNullOrEmpty(dtDimensions.Rows[i]["SUM_DEBIT"].ToString()) && !string.IsNullOrEmpty(dtDimensions.Rows[i]["SUM_CRED"].ToString()))
                     {
-                        if (Convert.ToInt32(dtDimensions.Rows[i]["SUM_DEBIT"]) == Convert.ToInt32(dtDimensions.Rows[i]["SUM_CRED"]))
+                        if (Convert.ToDecimal(dtDimensions.Rows[i]["SUM_DEBIT"]) == Convert.ToDecimal(dtDimensions.Rows[i]["SUM_CRED"]))
                         {
                             response.status = "true";
                             response.message = "Debit(" + sumDebit + ")/Credit(" + sumCred + ") matched ";
@@ -1003,7 +1003,7 @@ namespace FenleRex.WelneLix.Services.GLApp
             sb1.Append(", '").Append(SqlText(record.FISCAL_YEAR)).Append("'");
             sb1.Append(", '").Append(record.DEBIT_BASE_CURR).Append("'");
             sb1.Append(", '").Append(record.CREDIT_BASE_CURR).Append("'");            
-            sb1.Append(", '").Append(record.CURRENCY_CODE).Append("'");
+            sb1.Append(", '").Append(SqlText(record.CURRENCY_CODE)).Append("'");
             sb1.Append(", '").Append(record.DEBIT_FOREIGN_CURR).Append("'");
             sb1.Append(", '").Append(record.CREDIT_FOREIGN_CURR).Append("'");
             sb1.Append(", '").Append(UserGlobals.GetUserName()).Append("'");
@@ -1056,7 +1056,7 @@ namespace FenleRex.WelneLix.Services.GLApp
             sb1.Append(", '").Append(SqlText(record.FISCAL_YEAR)).Append("'");
             sb1.Append(", '").Append(record.CREDIT_BASE_CURR).Append("'");
             sb1.Append(", '").Append(record.DEBIT_BASE_CURR).Append("'");            
-            sb1.Append(", '").Append(record.CURRENCY_CODE).Append("'");
+            sb1.Append(", '").Append(SqlText(record.CURRENCY_CODE)).Append("'");
             sb1.Append(", '").Append(record.CREDIT_FOREIGN_CURR).Append("'");
             sb1.Append(", '").Append(record.DEBIT_FOREIGN_CURR).Append("'");
             sb1.Append(", '").Append(UserGlobals.GetUserName()).Append("'");
@@ -1283,7 +1283,7 @@ namespace FenleRex.WelneLix.Services.GLApp
             sb.Append(DB.GetWhereFromParamWithAlias(model.GetWhereParams, "VH"));
             sb.Append(" and br.branch_id= " + branchId + " order by WHT.DETAIL_SR_NO ");
 
-            return DB.ExecuteQuery(sb.ToString());
+            return DB.ExecuteQuery(sb.ToString(), model.GetWhereParams);
         }
         public DataTable GetAllVouchers(CommonParamsDataModel model)
         {

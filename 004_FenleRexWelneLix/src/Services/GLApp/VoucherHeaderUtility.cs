@@ -433,7 +433,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                 binds.Add(Bind("P_VOUCHER_STATUS", record.Details[i].VOUCHER_STATUS));
                 // The status on the outer record, not on each detail, decides the branch. "D"
                 // clears all verification and approval fields, while any other value stamps the
-                // approver and the database sysdate.
+                // approver and the frozen-period or voucher date, as in single approval.
                 if (record.VOUCHER_STATUS == "D")
                 {
                     sbUpdate.Append("  VERIFIED_BY=NULL").Append(",");
@@ -445,7 +445,8 @@ namespace FenleRex.WelneLix.Services.GLApp
                 {
                     sbUpdate.Append("  APPROVED_BY=:P_APPROVED_BY,");
                     binds.Add(Bind("P_APPROVED_BY", UserGlobals.GetUserName()));
-                    sbUpdate.Append("  APPROVAL_DATE=").Append(sysdate).Append("");
+                    sbUpdate.Append("  APPROVAL_DATE= to_date(:P_APPROVAL_DATE,'"+EvteTec.DD_MM_YYYY+"')");
+                    binds.Add(Bind("P_APPROVAL_DATE", freezedAppDate));
                 }
                 sbUpdate.Append("  WHERE ORG_ID=:P_ORG_ID");
                 sbUpdate.Append("  and BRANCH_ID=:P_BRANCH_ID");

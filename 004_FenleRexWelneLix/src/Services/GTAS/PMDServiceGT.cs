@@ -35,7 +35,7 @@ namespace FenleRex.WelneLix.Services.GTAS
                     throw new JaldaTec("Please Enter Mobile No");
 
                 var prodInfo = ProductSetupService.GetProductInfo(dm.OrgId, 0, dm.ProductId, command);
-                productDoc.OrgId = 5;
+                productDoc.OrgId = dm.OrgId;
                 productDoc.BranchId = 14;
                 productDoc.MainProductCode = prodInfo.MAIN_PRODUCT_CODE.ToString();
                 productDoc.SubProductCode = dm.ProductId.ToString();

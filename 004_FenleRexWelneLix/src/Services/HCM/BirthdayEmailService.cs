@@ -257,15 +257,16 @@ namespace FenleRex.WelneLix.Services.HCM
                             logoImagae.LinkedResources.Add(inlineLogo);
                             message.AlternateViews.Add(logoImagae);
                         }
-                        // This second view holds only the signature block, and nothing in it
+                        // The logo is linked into the full message view, and nothing in it
                         // references the "logoImage" content id.
                         if (!string.IsNullOrEmpty(logo))
                         {
                             LinkedResource ZealLogo = new LinkedResource(logo, "image/jpeg");
                             ZealLogo.ContentId = "logoImage";
-                            AlternateView logoImage = AlternateView.CreateAlternateViewFromString(NonEditabletText, null, "text/html");
+                            AlternateView logoImage = message.AlternateViews.Count > 0 ? message.AlternateViews[0] : AlternateView.CreateAlternateViewFromString(messageBody, null, "text/html");
                             logoImage.LinkedResources.Add(ZealLogo);
-                            message.AlternateViews.Add(logoImage);
+                            if (message.AlternateViews.Count == 0)
+                                message.AlternateViews.Add(logoImage);
                         }
                         SmtpClient client = new SmtpClient(creds.SMTPServer);
                         client.Port = creds.SMTPPort;

@@ -103,10 +103,10 @@ namespace FenleRex.WelneLix.Services.HCM
                 sb.Append(" g.DESCRIPTION EMPLOYEE_STATUS,");
 
             if (model.ReportHeaders.Contains("ORGANIZATION_NAME"))
-                sb.Append(" c.OrganizationName as ORGANIZATION_NAME,");
+                sb.Append(" orgn.OrganizationName as ORGANIZATION_NAME,");
 
             if (model.ReportHeaders.Contains("POSITION_NAME"))
-                sb.Append(" P.PositionName AS POSITION_NAME,");
+                sb.Append(" pos.PositionName AS POSITION_NAME,");
 
             if (model.ReportHeaders.Contains("SUPERVISOR_NAME"))
                 sb.Append(" s.FirstName ||' '|| s.MiddleName||' '|| s.LastName as SUPERVISOR_NAME,");
@@ -118,7 +118,7 @@ namespace FenleRex.WelneLix.Services.HCM
                 sb.Append(" shf.SHIFT_NAME AS SHIFT_NAME,");
 
             if (model.ReportHeaders.Contains("GRADE_NAME"))
-                sb.Append(" f.Name as GRADE_NAME,");
+                sb.Append(" grd.Name as GRADE_NAME,");
 
             if (model.ReportHeaders.Contains("DEGREE_NAME"))
                 sb.Append(" I.DESCRIPTION AS DEGREE_NAME,");
@@ -187,12 +187,12 @@ namespace FenleRex.WelneLix.Services.HCM
             sb.Append(" left outer join GEN_PARAM_SETUP_DTL_T g on f.ORG_ID = g.ORG_ID and f.SETUP_ID = g.SETUP_ID AND f.APPLICATION_ID = g.APPLICATION_ID and g.ABBREVIATION = e.EmployeeStatus");
             sb.Append(" left outer join Assignments ASS on(e.EmployeeID = ass.EmployeeID and e.ORG_ID= ass.ORG_ID)");
             sb.Append(" left outer join Locations LOC on(ASS.LocationID = LOC.ID and LOC.ORG_ID= E.ORG_ID)");
-            sb.Append(" left outer join Organizations c on ( c.ORG_ID=e.ORG_ID  and ASS.OrganizationID = c.OrganizationID)");
-            sb.Append(" left outer join Position P on( P.PositionID = ASS.PositionID AND P.ORG_ID=ASS.ORG_ID)");
+            sb.Append(" left outer join Organizations orgn on ( orgn.ORG_ID=e.ORG_ID  and ASS.OrganizationID = orgn.OrganizationID)");
+            sb.Append(" left outer join Position pos on( pos.PositionID = ASS.PositionID AND pos.ORG_ID=ASS.ORG_ID)");
             sb.Append(" left outer join Employee s on(s.EmployeeId = ass.SupervisorNo AND s.ORG_ID= e.ORG_ID)");
             sb.Append(" left outer join PayRollCalander PR on (ASS.PayRollCalanderID = PR.PayRollCalanderID AND ASS.ORG_ID=PR.ORG_ID)");
             sb.Append(" left outer join  ATT_SHIFT_T shf on (shf.SHIFT_ID = ASS.SHIFTID AND shf.ORG_ID=ASS.ORG_ID)");
-            sb.Append(" left outer join Grades f on (ASS.GradeID = f.GradeID AND f.ORG_ID=e.ORG_ID)");
+            sb.Append(" left outer join Grades grd on (ASS.GradeID = grd.GradeID AND grd.ORG_ID=e.ORG_ID)");
             sb.Append(" left outer join Qualifications QA on (QA.ORG_ID = E.ORG_ID AND QA.EMPLOYEEID=E.EMPLOYEEID)");
 
             // The degree lookup uses application id 22 directly, not
@@ -202,9 +202,9 @@ namespace FenleRex.WelneLix.Services.HCM
             sb.Append(" left outer join PreviousEmployments pe on (pe.ORG_ID = E.ORG_ID AND pe.EMPLOYEEID=E.EMPLOYEEID)");
 
             sb.Append(" left outer join EMP_PAYMENT_METHOD_T pm on (pm.ORG_ID = E.ORG_ID AND pm.EMPLOYEEID=E.EMPLOYEEID)");
-            // ROW_NUMBER keeps one row per employee, the one with the highest SALARY, so this join
+            // ROW_NUMBER keeps one row per employee and organisation, the one with the highest SALARY, so this join
             // adds at most one salary row. Ties are broken arbitrarily.
-            sb.Append(" LEFT OUTER JOIN ( SELECT pps.*,	ROW_NUMBER() OVER(PARTITION BY pps.EMPLOYEEID ORDER BY pps.SALARY DESC) AS SalaryRank FROM  per_pay_salary pps) rs ON (rs.ORG_ID = E.ORG_ID AND rs.EMPLOYEEID = E.EMPLOYEEID  AND rs.SalaryRank = 1)");
+            sb.Append(" LEFT OUTER JOIN ( SELECT pps.*,	ROW_NUMBER() OVER(PARTITION BY pps.ORG_ID, pps.EMPLOYEEID ORDER BY pps.SALARY DESC) AS SalaryRank FROM  per_pay_salary pps) rs ON (rs.ORG_ID = E.ORG_ID AND rs.EMPLOYEEID = E.EMPLOYEEID  AND rs.SalaryRank = 1)");
             // The organisation filter applies to every report, so rows from other organisations
             // never appear even when a joined table holds them.
             sb.Append(" where E.ORG_ID='").Append(SqlText(model.OrgId)).Append("'");

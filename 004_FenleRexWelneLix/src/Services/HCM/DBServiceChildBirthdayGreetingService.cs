@@ -37,7 +37,7 @@ namespace FenleRex.WelneLix.Services.HCM
                 int RowCount = Convert.ToInt32(dt.Rows[0][0]);
 
                 // The exception stops the save before the row is written.
-                if (RowCount > 1)
+                if (RowCount > (Convert.ToString(GetColumnValue(record, "ACTIVE")) == "Y" ? 0 : 1))
                     throw new JaldaTec("Only One Email can stay Active!");
 
             }

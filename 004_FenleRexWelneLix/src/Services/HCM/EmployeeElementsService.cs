@@ -208,7 +208,7 @@ namespace FenleRex.WelneLix.Services.HCM
 
             string strQry = " select   emp.EmployeeNumber,emp.FirstName||' '||emp.LastName EmployeeName,c.OverwriteValue, c.PayValue ";
             strQry += " from  PayElements a   ";
-            strQry += " left outer join ElementEntriesDetail c  on ( c.org_id = a.org_id and c.PayRollCalanderID='" + PayrollCalenderID + "' and a.ElementID = '" + ElementID + "' and c.PayPeriodsDatesID='" + PayTimePeriodDatesID + "' )   ";
+            strQry += " left outer join ElementEntriesDetail c  on ( c.org_id = a.org_id and c.ElementID = a.ElementID and c.PayRollCalanderID='" + PayrollCalenderID + "' and a.ElementID = '" + ElementID + "' and c.PayPeriodsDatesID='" + PayTimePeriodDatesID + "' )   ";
             strQry += " ,ElementEligibility ee, ";
             strQry += " Employee emp   ";
             strQry += " ,GEN_PARAM_SETUPHD_T d, GEN_PARAM_SETUP_DTL_T e  ";
@@ -223,9 +223,9 @@ namespace FenleRex.WelneLix.Services.HCM
             strQry += " and e.ABBREVIATION = to_char(a.Classification )  ";
             strQry += " and ee.ElementID = a.ElementID ";
             strQry += " and ee.org_id=a.org_id ";
-            // This OR condition decides which Employee rows pair with each entry. When a.ElementID
-            // equals the argument, every employee of every org passes this condition.
-            strQry += " and ((a.ElementID='" + ElementID + "') or (c.org_id= emp.org_id and c.EmployeeID = emp.EmployeeID)) ";
+            // This condition decides which Employee rows pair with each entry: only the entry's
+            // own employee in the same org, for the requested element.
+            strQry += " and ((a.ElementID='" + ElementID + "') and (c.org_id= emp.org_id and c.EmployeeID = emp.EmployeeID)) ";
             strQry += " and c.EndDate is not null ";
 
             #endregion

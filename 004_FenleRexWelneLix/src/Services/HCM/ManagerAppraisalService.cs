@@ -354,7 +354,7 @@ namespace FenleRex.WelneLix.Services.HCM
             query += "    o.CATEGORY,  ";
             query += "    b.DESCRIPTION as CATEGORY_NAME,  ";
             query += "    o.PRIORITY,  ";
-            query += "    p.DESCRIPTION as PRIORITY_NAME,  ";
+            query += "    pd.DESCRIPTION as PRIORITY_NAME,  ";
             query += "    o.WEIGHTAGE, ";
             query += "    o.COMPLETION_PERCENTAGE, ";
             query += "    TO_CHAR( o.START_DATE, 'DD/MM/YYYY' ) as START_DATE, ";
@@ -362,7 +362,7 @@ namespace FenleRex.WelneLix.Services.HCM
             query += "    '' as COMMENTS, ";
             query += "    '' as Action ";
             query += "    from HR_EMPLOYEE_PLAN_OBJECTIVES_T o";
-            query += "    inner join GEN_PARAM_SETUP_DTL_T p on o.PRIORITY = p.CODE";
+            query += "    inner join GEN_PARAM_SETUP_DTL_T pd on o.PRIORITY = pd.CODE";
             query += "    inner join HR_PLAN_SETUP_T p on p.PLAN_SETUP_ID = o.EMPLOYEE_PLAN_ID AND P.ORG_ID=O.ORG_ID left outer join GEN_PARAM_SETUPHD_T a on a.ORG_ID = p.org_id   AND a.APPLICATION_ID = p.APPLICATION_ID and a.SETUP_NAME = 'OBJECTIVE CATEGORY' LEFT JOIN GEN_PARAM_SETUP_DTL_T b ON a.ORG_ID = b.ORG_ID and a.SETUP_ID = b.SETUP_ID AND a.APPLICATION_ID = b.APPLICATION_ID and O.category = b.ABBREVIATION";
             query = query + "    where o.OBJECTIVE_ID=" + id.ToString() + " and o.ORG_ID=" + SqlNumber(org_id) +"  AND O.EMPLOYEE_PLAN_ID="+ SqlNumber(EMPLOYEE_PLAN_ID)+" AND O.USER_ID="+ SqlNumber(USER_ID);
 

@@ -185,6 +185,8 @@ namespace FenleRex.WelneLix.Services.HCM
                         effectiveDate = model.EffectiveDate.ToDateTime("dd/MM/yyyy").Value;
                         newSalary = (double)item.ChangeAmount;
                         model.ChangePercentage = 0;
+                        model.ChangeAmount = item.ChangeAmount;
+                        model.SalaryType = GetSalaryTypeAbbreviation(salaryTypes, item.SalaryType);
                     }
                     model.EmployeeID = item.EmployeeID;
                     int department = Convert.ToInt32(item.Department);

@@ -71,11 +71,10 @@ namespace FenleRex.WelneLix.Services.HCM
                         if(dt.Columns.Contains("PAYVALUE"))
                             Element.PAYVALUE = dr["PAYVALUE"] != DBNull.Value ? Convert.ToInt32(dr["PAYVALUE"]) : 0;
 
-                        // When OVERWRITEVALUE exists it always replaces PAYVALUE, including with 0
-                        // when the overwrite is null, so a table carrying both columns ends up
-                        // with the overwrite.
-                        if (dt.Columns.Contains("OVERWRITEVALUE"))
-                            Element.PAYVALUE = dr["OVERWRITEVALUE"] != DBNull.Value ? Convert.ToInt32(dr["OVERWRITEVALUE"]) : 0;
+                        // When OVERWRITEVALUE exists and is not null it replaces PAYVALUE, so a
+                        // table carrying both columns ends up with the overwrite when one is set.
+                        if (dt.Columns.Contains("OVERWRITEVALUE") && dr["OVERWRITEVALUE"] != DBNull.Value)
+                            Element.PAYVALUE = Convert.ToInt32(dr["OVERWRITEVALUE"]);
                         // Single-column tables (the totals cursors) only carry a value, so name
                         // and entitled amount are read only when a row has more than one column.
                         if (totalColumns > 1)

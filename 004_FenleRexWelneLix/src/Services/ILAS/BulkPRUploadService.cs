@@ -29,6 +29,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             {
                 string SysDateSyntax = MilaRo.GetSysdateSyntax();
 
+                DB.ExecuteDML("LOCK TABLE BULK_PR_HD_T IN EXCLUSIVE MODE", command);
                 DataTable dt = DB.ExecuteQuery("SELECT " + MilaRo.NVL + "(max(BULK_PR_ID),0)+1 FROM BULK_PR_HD_T", command);
                 MaxRecordNumber = Convert.ToInt32(dt.Rows[0][0].ToString());
 

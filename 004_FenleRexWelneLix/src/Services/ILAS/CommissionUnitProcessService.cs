@@ -88,9 +88,9 @@ namespace FenleRex.WelneLix.Services.ILAS
 
                 return MaxSrNo;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                return 0;
+                throw;
             }
         }
         public DataTable GetSavedHeader(CommissionUnitProcess model)

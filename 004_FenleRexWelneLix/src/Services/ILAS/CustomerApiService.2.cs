@@ -400,7 +400,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         /// </summary>
         private DataTable GetAddressDetails(DocumentHeaderModelILAS doc, String ClientCode)
         {
-            String sql = @"select idat.ADDRESS_DESCRIPTION ,cct.CITY_NAME,cst.STATE_NAME,c.COUNTRY_DESC,idat.CORRESPONDENCE_TAG from IL_DOC_ADDRESS_T idat LEFT OUTER JOIN COUNTRY c ON IDAT.COUNTRY_CODE =c.COUNTRY_CODE LEFT OUTER JOIN COUNTRY_STATE_T cst ON c.COUNTRY_CODE = cst.COUNTRY_CODE AND CST.STATE_CODE = idat.STATE_CODE LEFT OUTER JOIN COUNTRY_CITY_T cct ON c.COUNTRY_CODE =cct.COUNTRY_CODE AND cst.STATE_CODE =cct.STATE_CODE AND cct.COUNTRY_CODE = idat.CITY_CODE ";
+            String sql = @"select idat.ADDRESS_DESCRIPTION ,cct.CITY_NAME,cst.STATE_NAME,c.COUNTRY_DESC,idat.CORRESPONDENCE_TAG from IL_DOC_ADDRESS_T idat LEFT OUTER JOIN COUNTRY c ON IDAT.COUNTRY_CODE =c.COUNTRY_CODE LEFT OUTER JOIN COUNTRY_STATE_T cst ON c.COUNTRY_CODE = cst.COUNTRY_CODE AND CST.STATE_CODE = idat.STATE_CODE LEFT OUTER JOIN COUNTRY_CITY_T cct ON c.COUNTRY_CODE =cct.COUNTRY_CODE AND cst.STATE_CODE =cct.STATE_CODE AND cct.CITY_CODE = idat.CITY_CODE ";
 
             sql += DB.GetWhereFromParam(doc.GetWhereParams);
             // A null client code becomes an empty string, and quotes are doubled as in

@@ -24,7 +24,6 @@ namespace FenleRex.WelneLix.Services.ILAS
             CustomerApiAgentOutputDataModel outputData = new CustomerApiAgentOutputDataModel();
             outputData.message = "Agent Created Successfully";
             outputData.status_code = "000";
-            outputData.status = "success";
             try
             {
                 List<OracleParameter> query_params = new List<OracleParameter>();
@@ -196,6 +195,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     }
                 });
                 ZealTranObj.ExecuteTransaction(TranBody);
+                outputData.status = "success";
             }
             catch (JaldaTec ex)
             {
@@ -251,7 +251,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                             if (File.Exists(path))
                             {
                                 temp.FIleName = Path.GetFileName(path);
-                                temp.FileExtension = Path.GetFileName(path);
+                                temp.FileExtension = Path.GetExtension(path);
                                 temp.FileBytes = File.ReadAllBytes(path);
                             }
                             lstData.Add(temp);
@@ -323,7 +323,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                             if (File.Exists(path))
                             {
                                 temp.FIleName = Path.GetFileName(path);
-                                temp.FileExtension = Path.GetFileName(path);
+                                temp.FileExtension = Path.GetExtension(path);
                             }
                             lstData.Add(temp);
                         }

@@ -129,8 +129,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             " when GENDER='F' then 'Female' else '-' " +
             " end as GENDER,SALARY,COALESCE(SUM_INSURED, 0) as SUM_INSURED,AGE,COALESCE(CNIC_NO, '') as CNIC , " +
             " case " +
-            " when SMOKER_TYPE='N' then 'YES' " +
-            " when SMOKER_TYPE='Y' then 'NO' " +
+            " when SMOKER_TYPE='Y' then 'YES' " +
+            " when SMOKER_TYPE='N' then 'NO' " +
             " else '-' end as SMOKER_TYPE from GLAS_DOC_INSURED_ITEMS_T " +
             "";
             qry += " WHERE ORG_ID='" + SqlValue(doc.OrgId) + "' and BRANCH_ID='" + SqlValue(doc.BranchId) + "' and PRODUCT_CODE='" + SqlValue(doc.MainProductCode) + "' " +

@@ -45,14 +45,16 @@ namespace FenleRex.WelneLix.Services.ILAS
             List<DocInstallmentDataModel> docInsts = ServiceAllocation. GetDueInstallments(docObjForSuspense, docObjForSuspense.CommDate.ToDateTime("dd/MM/yyyy").Value.AddYears(docObjForSuspense.PaymentTerm).ToString("dd/MM/yyyy"), null, true, false);
             double nextDueAmount = 0;
             double overdueAmount = 0;
+            double totalRemainingAmount = 0;
             string nextDueDate = null;
             if(docInsts.Exists(i => string.IsNullOrEmpty(i.POSTING_TAG) || i.POSTING_TAG == "N"))
             {
-                overdueAmount = docInsts.FindAll(i => string.IsNullOrEmpty(i.POSTING_TAG) || i.POSTING_TAG == "N").Select(i=>i.TOTAL_CONTRIBUTION_MODAL).Sum();
+                totalRemainingAmount = docInsts.FindAll(i => string.IsNullOrEmpty(i.POSTING_TAG) || i.POSTING_TAG == "N").Select(i=>i.TOTAL_CONTRIBUTION_MODAL).Sum();
+                overdueAmount = docInsts.FindAll(i => (string.IsNullOrEmpty(i.POSTING_TAG) || i.POSTING_TAG == "N") && i.DUE_DATE.ToDateTime("dd/MM/yyyy") <= DateTime.Today).Select(i=>i.TOTAL_CONTRIBUTION_MODAL).Sum();
                 nextDueAmount = docInsts.FindAll(i => string.IsNullOrEmpty(i.POSTING_TAG) || i.POSTING_TAG == "N").OrderBy(i => i.SERIAL_NO).First().GROSS_CONTRIBUTION;
                 nextDueDate = docInsts.FindAll(i => string.IsNullOrEmpty(i.POSTING_TAG) || i.POSTING_TAG == "N").OrderBy(i => i.SERIAL_NO).First().DUE_DATE;
             }
-            policy.TotalRemainingContribution = overdueAmount;
+            policy.TotalRemainingContribution = totalRemainingAmount;
             policy.OverDueAmount = overdueAmount;
             policy.NextDueAmount = nextDueAmount;
             policy.NextDueDate = nextDueDate;

@@ -38,23 +38,23 @@ namespace FenleRex.WelneLix.Services.ILAS
         private void CheckEffectiveDateExists(SaveDataModel record, bool UpdateMode, OracleCommand command)
         {
             StringBuilder stQuery = new StringBuilder("select 'y' from IL_SUB_PROD_COMM_SETUPHD_T ");
-            stQuery.Append(" where ORG_ID=");
-            stQuery.Append(GetColumnValue(record, "ORG_ID"));
-            stQuery.Append(" and MAIN_PRODUCT_CODE=");
-            stQuery.Append(GetColumnValue(record, "MAIN_PRODUCT_CODE"));
-            stQuery.Append(" and SUB_PRODUCT_CODE=");
-            stQuery.Append(GetColumnValue(record, "SUB_PRODUCT_CODE"));
-            stQuery.Append(" and CHANNEL_ID=");
-            stQuery.Append(GetColumnValue(record, "CHANNEL_ID"));
-            stQuery.Append(" and MODEL_ID=");
-            stQuery.Append(GetColumnValue(record, "MODEL_ID"));
-            stQuery.Append(" and trunc(EFFECTIVE_START_DATE) = to_date('");
+            stQuery.Append(" where ORG_ID='");
+            stQuery.Append((GetColumnValue(record, "ORG_ID") ?? string.Empty).Replace("'", "''"));
+            stQuery.Append("' and MAIN_PRODUCT_CODE='");
+            stQuery.Append((GetColumnValue(record, "MAIN_PRODUCT_CODE") ?? string.Empty).Replace("'", "''"));
+            stQuery.Append("' and SUB_PRODUCT_CODE='");
+            stQuery.Append((GetColumnValue(record, "SUB_PRODUCT_CODE") ?? string.Empty).Replace("'", "''"));
+            stQuery.Append("' and CHANNEL_ID='");
+            stQuery.Append((GetColumnValue(record, "CHANNEL_ID") ?? string.Empty).Replace("'", "''"));
+            stQuery.Append("' and MODEL_ID='");
+            stQuery.Append((GetColumnValue(record, "MODEL_ID") ?? string.Empty).Replace("'", "''"));
+            stQuery.Append("' and trunc(EFFECTIVE_START_DATE) = to_date('");
             stQuery.Append((GetColumnValue(record, "EFFECTIVE_START_DATE") ?? string.Empty).Replace("'", "''"));
             stQuery.Append("','").Append(EvteTec.DD_MM_YYYY).Append("') ");
             if (UpdateMode)
             {
-                stQuery.Append(" and HEADER_ID <> ");
-                stQuery.Append(GetColumnValue(record, "HEADER_ID"));
+                stQuery.Append(" and HEADER_ID <> '");
+                stQuery.Append((GetColumnValue(record, "HEADER_ID") ?? string.Empty).Replace("'", "''")).Append("'");
             }
             DataTable dtCount = DB.ExecuteQuery(stQuery.ToString(), command);
             if (dtCount.Rows.Count > 0)

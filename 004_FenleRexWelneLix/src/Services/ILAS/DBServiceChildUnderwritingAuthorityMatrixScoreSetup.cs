@@ -25,7 +25,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public void CheckUsername(SaveDataModel record, OracleCommand command)
         {
-            StringBuilder stQuery = new StringBuilder(" select * from IL_UNDWT_AUTH_MATRIXHD_T ");
+            StringBuilder stQuery = new StringBuilder(" select count(*) from IL_UNDWT_AUTH_MATRIXHD_T ");
             stQuery.Append(" Where  ");
 
             stQuery.Append(" ORG_ID= '").Append((GetColumnValue(record, "ORG_ID") ?? string.Empty).Replace("'", "''")).Append("'  ");

@@ -144,11 +144,11 @@ namespace FenleRex.Tests
                     Assert.Equal("Duplicate Document is not allowed on same type.", Save(http, "ILAS.DBServiceChildUnderwritingEntryAttachments", "IL_DOC_ATTACH_T",
                         new { snofield = "ATTACHMENT_CODE" }, UnderwritingToIndividualLifeDoc(doc, "ATTACHMENT_CODE=", "DOCUMENT_FOR=M", "ATTACHMENT_TYPE=2", "ATTACHMENT_DESC=again")));
                     Assert.Equal(1, Count("IL_DOC_ATTACH_T", "DOCUMENT_NO", doc, "DOCUMENT_YEAR", "2019"));
-                    // the before-update hook's check finds the attachment itself, tagged, so its own update is refused too
-                    Assert.Equal("Duplicate Document is not allowed on same type.", Update(http, "ILAS.DBServiceChildUnderwritingEntryAttachments", "IL_DOC_ATTACH_T",
+                    // the before-update hook's check leaves out the attachment itself, so its own update goes through
+                    Assert.Equal("Record Updated Successfully", Update(http, "ILAS.DBServiceChildUnderwritingEntryAttachments", "IL_DOC_ATTACH_T",
                         UnderwritingToIndividualLifeWhere(doc, "ATTACHMENT_CODE=" + code), null, UnderwritingToIndividualLifeDoc(doc, "ATTACHMENT_CODE=" + code, "DOCUMENT_FOR=M",
                         "ATTACHMENT_TYPE=2", "ATTACHMENT_DESC=renamed")));
-                    Assert.Equal("medical report", Value("IL_DOC_ATTACH_T", "ATTACHMENT_DESC", "DOCUMENT_NO", doc, "ATTACHMENT_CODE", code));
+                    Assert.Equal("renamed", Value("IL_DOC_ATTACH_T", "ATTACHMENT_DESC", "DOCUMENT_NO", doc, "ATTACHMENT_CODE", code));
                 }
                 finally { Remove("IL_DOC_ATTACH_T", "DOCUMENT_NO", doc, "DOCUMENT_YEAR", "2019", "SUB_PRODUCT_CODE", 1301); }
             });

@@ -20,9 +20,10 @@ namespace FenleRex.WelneLix.Services.ILAS
             DocumentHeaderModelILAS DocHeaderModel = DocHeaderUtilityILAS.GetDocObjForDBService(record);
             string _DocFor = GetColumnValue(record, "DOCUMENT_FOR");
             string _AttachmentFor = GetColumnValue(record, "ATTACHMENT_TYPE");
+            string _AttachmentCode = GetColumnValue(record, "ATTACHMENT_CODE");
             if (_DocFor == "M" || _DocFor == "O")
             {
-                string CheckAttachmentQuery = "SELECT * FROM IL_DOC_ATTACH_T " + DocHeaderModel.GetWhereCond + "and DOCUMENT_FOR = '" + _DocFor + "' and ATTACHMENT_TYPE = '" + (_AttachmentFor ?? string.Empty).Replace("'", "''") + "' and UW_TAG = 'Y'";
+                string CheckAttachmentQuery = "SELECT * FROM IL_DOC_ATTACH_T " + DocHeaderModel.GetWhereCond + "and DOCUMENT_FOR = '" + _DocFor + "' and ATTACHMENT_TYPE = '" + (_AttachmentFor ?? string.Empty).Replace("'", "''") + "' and UW_TAG = 'Y'" + (string.IsNullOrEmpty(_AttachmentCode) ? string.Empty : " and ATTACHMENT_CODE <> '" + _AttachmentCode.Replace("'", "''") + "'");
                 DataTable DtCheckAttachment = DB.ExecuteQuery(CheckAttachmentQuery);
                 if (DtCheckAttachment.Rows.Count > 0)
                 {

@@ -96,6 +96,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 catch (Exception e)
                 {
                     LogHelper.WriteError(e);
+                    throw;
                 }
                 finally
                 {
@@ -225,6 +226,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 catch (Exception e)
                 {
                     LogHelper.WriteError(e);
+                    throw;
                 }
                 finally
                 {

@@ -85,7 +85,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                                 .Select(i => i.DUE_DATE.ToDateTime("dd/MM/yyyy").Value).Min();
                 if (model.IsAlteration)
                 {
-                    nextDueDate = AllInstallments.Where(i => (i.DUE_DATE.ToDateTime("dd/MM/yyyy").Value.Date < model.AlterationDate.ToDateTime("dd/MM/yyyy").Value.Date))
+                    nextDueDate = AllInstallments.Where(i => (i.DUE_DATE.ToDateTime("dd/MM/yyyy").Value.Date >= model.AlterationDate.ToDateTime("dd/MM/yyyy").Value.Date))
                                   .Select(i => i.DUE_DATE.ToDateTime("dd/MM/yyyy").Value).Min();
                 }
             }
@@ -200,9 +200,9 @@ namespace FenleRex.WelneLix.Services.ILAS
                 SerialNo = SerialNo + 1;
             }
             DateTime? nextDueDate = null;
-            if (AllInstallments.Count > 0)
-                AllInstallments.Where(i => !i.IsPosted && !i.IsWaived)
-                                    .Select(i => i.DUE_DATE.ToDateTime("dd/MM/yyyy").Value).Min();
+            if (AllInstallments.Count > 0 && !FromPosting)
+                nextDueDate = AllInstallments.Where(i => !i.IsPosted && !i.IsWaived)
+                                    .Select(i => (DateTime?)i.DUE_DATE.ToDateTime("dd/MM/yyyy").Value).Min();
             if (model.IsAlteration)
                 nextDueDate = model.AlterationDate.ToDateTime("dd/MM/yyyy");
 
@@ -415,8 +415,10 @@ namespace FenleRex.WelneLix.Services.ILAS
             var _DelParams = model.GetWhereParams.ToList();
             // Rider rows are deleted first, because the subquery finds them through installment
             // rows that the next statement removes.
-            StringBuilder _SQLQRY = new StringBuilder("delete from IL_DOC_INST_RIDERS_T where INSTALLMENT_NO in (select INSTALLMENT_NO from IL_DOC_INSTALLMENTS_T ");
+            StringBuilder _SQLQRY = new StringBuilder("delete from IL_DOC_INST_RIDERS_T r where INSTALLMENT_NO in (select INSTALLMENT_NO from IL_DOC_INSTALLMENTS_T ");
             _SQLQRY.Append(DordaTia.Utils.DB.GetWhereFromParam(model.GetWhereParams));
+            foreach (var p in model.GetWhereParams)
+                _SQLQRY.Append(" and IL_DOC_INSTALLMENTS_T.").Append(p.ParameterName).Append(" = r.").Append(p.ParameterName);
             // Only unposted or waived installments are replaced. Posted installments that are not
             // waived always stay as they are.
             _SQLQRY.Append(" and (").Append(MilaRo.NVL).Append("(POSTING_TAG,'N')='N' or ").Append(MilaRo.NVL).Append("(WAIVED_TAG,'N')='Y')");

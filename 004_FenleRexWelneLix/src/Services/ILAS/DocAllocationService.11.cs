@@ -235,9 +235,9 @@ namespace FenleRex.WelneLix.Services.ILAS
         public int GetPaidInstallmentsMaxSerialNo(DocumentHeaderModelILAS model, List<DocInstallmentDataModel> AllInstallments, bool IsAlteration, string EffectiveDate)
         {
             int Maxi = 0;
-            // Max is only taken when a posted row exists. Posted rows that are all waived would
-            // still make Max throw on an empty sequence.
-            if (AllInstallments.Exists(i => i.IsPosted))
+            // Max is only taken when a posted, unwaived row exists, so Max never sees an empty
+            // sequence.
+            if (AllInstallments.Exists(i => i.IsPosted && !i.IsWaived))
                 Maxi = AllInstallments.Where(i => i.IsPosted && !i.IsWaived).Select(i => i.SERIAL_NO).Max();
 
             if (IsAlteration) // effected

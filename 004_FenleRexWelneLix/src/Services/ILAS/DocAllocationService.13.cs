@@ -178,10 +178,11 @@ namespace FenleRex.WelneLix.Services.ILAS
                     breakup.NoOfUnits = NoOfUnitsNeeded - NoOfUnitsAvailable;
 
                     breakup.TotalNetAmountNIV = DaldeVik.Round(breakup.NoOfUnits * breakup.UnitPrice, ProjectGlobalValues.DECIMALS_NIV);
-                    // Overwrites rather than adds, so with several funds Details ends up holding
-                    // only the last fund's value.
-                    Details.PIAAmount = breakup.TotalNetAmountNIV;
-                    Details.PIANetAmount = breakup.TotalNetAmountNIV;
+                    // Details was zeroed before the loop for this type, so it builds up as the
+                    // sum of all fund values.
+                    breakup.RINetAmount = breakup.TotalNetAmountNIV;
+                    Details.PIAAmount += breakup.TotalNetAmountNIV;
+                    Details.PIANetAmount += breakup.TotalNetAmountNIV;
 
                 }
                 else if (breakup.TransactionType == TRANSACTION_TYPE_UNIT_ADJUSTMENT && (ProcessModel.IsFullSurrender || ProcessModel.IsTopUpRequest))
@@ -230,13 +231,13 @@ namespace FenleRex.WelneLix.Services.ILAS
                         throw new JaldaTec("Unit Price Not found for " + fundData.FundDesc + " on date " + Details.TransactionDate);
 
                     breakup.UnitPrice = UnitPrice1;
-                    // Divides by UnitPrice1 even when it is zero and ErrorIfPriceNotFound is
-                    // false. With doubles that gives Infinity or NaN, not an exception.
-                    breakup.NoOfUnits = DaldeVik.Round(((TotalNetAmountNIV_SV - TotalNetAmountNIV_TODATE) / UnitPrice1), ProjectGlobalValues.DECIMALS_NIV);
+                    // Units stay zero when UnitPrice1 is zero and ErrorIfPriceNotFound is false.
+                    if (UnitPrice1 != 0)
+                        breakup.NoOfUnits = DaldeVik.Round(((TotalNetAmountNIV_SV - TotalNetAmountNIV_TODATE) / UnitPrice1), ProjectGlobalValues.DECIMALS_NIV);
 
                     breakup.TotalNetAmountNIV = DaldeVik.Round((TotalNetAmountNIV_SV - TotalNetAmountNIV_TODATE), ProjectGlobalValues.DECIMALS_NIV);
-                    Details.PIAAmount = breakup.TotalNetAmountNIV;
-                    Details.PIANetAmount = breakup.TotalNetAmountNIV;
+                    Details.PIAAmount += breakup.TotalNetAmountNIV;
+                    Details.PIANetAmount += breakup.TotalNetAmountNIV;
                 }
                 else if (breakup.TransactionType == TRANSACTION_TYPE_LAPSE || breakup.TransactionType == TRANSACTION_TYPE_SURRENDER || breakup.TransactionType == TRANSACTION_TYPE_ADHOC_FULL_SURRENDER || breakup.TransactionType == TRANSACTION_TYPE_CANCELLATION_GAIN_LOSS)
                 {

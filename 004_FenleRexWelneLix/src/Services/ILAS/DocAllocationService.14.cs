@@ -219,9 +219,9 @@ namespace FenleRex.WelneLix.Services.ILAS
         #region IMC
         public AllocationDetailDataModel PrepareAndInsertIMCAdhoc(DocumentHeaderModelILAS model, AllocationProcessDataModel ProcessModel, AllocationHeaderDataModel model_adhoc, OracleCommand command)
         {
-            // The previous ad hoc cash value is fetched into PreviousCashValue, but the charge
-            // base below reads PreviousCashValueAdhoc, which this method does not set.
-            ProcessModel.PreviousCashValue = GetCashValue(model, ProcessModel, 0, ALLOCATION_TYPE_ADHOC_CONTRIBUTION, 0, command);
+            // The previous ad hoc cash value is fetched into PreviousCashValueAdhoc, which the
+            // charge base below reads.
+            ProcessModel.PreviousCashValueAdhoc = GetCashValue(model, ProcessModel, 0, ALLOCATION_TYPE_ADHOC_CONTRIBUTION, 0, command);
             ProcessModel.CurrentCashValueAdhoc = GetCashValue(model, ProcessModel, model_adhoc.AllocationId, ALLOCATION_TYPE_ADHOC_CONTRIBUTION, ProcessModel.MonthNo, command);
 
             AllocationTransactionTypeDataModel transType = ProcessModel.TransTypes.FindAll(f => f.Code == TRANSACTION_TYPE_IMC).First();

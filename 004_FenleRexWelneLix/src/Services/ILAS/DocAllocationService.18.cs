@@ -229,8 +229,8 @@ namespace FenleRex.WelneLix.Services.ILAS
                         {
                             IsDtLesser = PostingDateDayEnd.ToDateTime("dd/MM/yyyy").Value.Date >= newStatusEffDate_Charges.Date;
                         }
-                        // This compares month numbers of the two dates.
-                        if (tDate.Month >= newStatusEffDate_Charges.Month && IsDtLesser)
+                        // This compares the calendar months, year and month together, of the two dates.
+                        if ((tDate.Year * 12 + tDate.Month) >= (newStatusEffDate_Charges.Year * 12 + newStatusEffDate_Charges.Month) && IsDtLesser)
                         {
                             ProcessForLapseCharges(model, newStatusEffDate_Charges.ToString("dd/MM/yyyy"), ProcessModel.MonthNo, command, null);
                             DocHeaderUtilityILAS.ChangeDocStatus(model, "Status Changed During Monthly Process", ProjectGlobalValues.DOC_STATUS_LAPSE_CHARGED, newStatusEffDate_Charges.ToString("dd/MM/yyyy"), command);

@@ -204,8 +204,8 @@ namespace FenleRex.WelneLix.Services.ILAS
                     else
                     {
                         // One premium allocation row stands for a whole payment period, so one
-                        // breakup per month of that period is written, advancing MonthNo as each
-                        // month is found already written.
+                        // breakup per month of that period is written, advancing MonthNo past each
+                        // month whether it is found already written or written here.
                         for (int i = 0; i < MonthsPerPayment; i++)
                         {
                             //If Month Number of Last Upto Date Month Number Alloted
@@ -298,7 +298,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                                     BreakUp.QuotaShareLimit = QuotaShareLimit;
                                     BreakUp.SumCovered = BreakUp.SumCovered;
                                     BreakUp.NetRate = RiderRIRate;
-                                    BreakUp.NetContribution = DaldeVik.Round(AmoutPerContribution / MonthsPerPayment, ProjectGlobalValues.DECIMALS_NIV);
+                                    BreakUp.NetContribution = AmoutPerContribution;
                                     // The retained contribution is whatever remains of the
                                     // per-month PTF amount after the reinsurer's monthly
                                     // contribution, and can go negative when the quota share
@@ -311,6 +311,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                             // calculation type matched or the cover came out as zero, in which
                             // case the breakup carries no sum covered or share amounts.
                             InsertReTakaful(model, BreakUp, AllocationTransaction, command);
+                            MonthNo++;
                         }
 
                     }

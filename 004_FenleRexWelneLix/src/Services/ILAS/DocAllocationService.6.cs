@@ -340,6 +340,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             ProcessModel.SurrenderAmount = SettObj.SETT_AMOUNT * -1;
             ProcessModel.Surrender = true;
             ProcessModel = GetProcessModelForSurrender(model, ProcessModel, command);
+            SourceRefNo = SettObj.SETT_NO.ToString() ?? "";
             ProcessModel.TransactionDateRequested = SettObj.SETT_DATE;
             ProcessModel.TransactionDate = PostingDate;
 

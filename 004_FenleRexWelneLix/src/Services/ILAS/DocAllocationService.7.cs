@@ -651,6 +651,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             // An empty CommDate means the document was only partly loaded, so it is fetched again
             // by reference key, record type and document type.
+            DocumentHeaderModelILAS callerModel = model;
             if (string.IsNullOrEmpty(model.CommDate))
                 model = DocHeaderUtilityILAS.GetDocObj(model.ReferenceKey, model.RecordType, model.DocType, command);
 
@@ -665,6 +666,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             // The document is given the same value, so later calls that take the model see the
             // adjusted spread.
             model.OfferSpread = offerSpread;
+            callerModel.CommDate = model.CommDate;
+            callerModel.OfferSpread = offerSpread;
             objAllocModel.OfferSpread = offerSpread;
             objAllocModel.TransTypes = GetAllocationTransactionTypes(model.OrgId, command);
             objAllocModel.TransTypeStatusMapping = GetTransTypeStatusMappings(model.OrgId, command);

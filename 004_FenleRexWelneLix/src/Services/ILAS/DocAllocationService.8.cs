@@ -249,9 +249,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public void UpdateRegularSuspenseAmount(DocumentHeaderModelILAS model, double SuspenseAmount, OracleCommand command, bool FromPosting = false)
         {
-            // This overload does not pass FromPosting through, so the inner call always sees
-            // false.
-            UpdateRegularSuspenseAmount(model, null, SuspenseAmount, command);
+            // This overload passes FromPosting through to the inner call.
+            UpdateRegularSuspenseAmount(model, null, SuspenseAmount, command, FromPosting);
         }
 
         public void UpdateRegularSuspenseAmount(DocumentHeaderModelILAS model, DocumentHeaderModelILAS proposal, double SuspenseAmount, OracleCommand command, bool FromPosting = false)
@@ -322,9 +321,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public void UpdateTopUpSuspenseAmount(DocumentHeaderModelILAS model, double SuspenseAmount, OracleCommand command, bool FromPosting = false)
         {
-            // As with the regular overload, FromPosting is dropped here and the inner call always
-            // sees false.
-            UpdateTopUpSuspenseAmount(model, null, SuspenseAmount, command);
+            // As with the regular overload, FromPosting is passed through to the inner call.
+            UpdateTopUpSuspenseAmount(model, null, SuspenseAmount, command, FromPosting);
         }
 
         public void UpdateTopUpSuspenseAmount(DocumentHeaderModelILAS model, DocumentHeaderModelILAS proposal, double SuspenseAmount, OracleCommand command, bool FromPosting = false)

@@ -84,10 +84,10 @@ namespace FenleRex.WelneLix.Services.ILAS
 
                     // The key decides which rows are posted: a later row with the same transaction
                     // type, fund, allocation, month and rider is skipped, so its matrix is not run
-                    // and its posting tags stay unset. The parts are joined without separators, so
-                    // 1+23 and 12+3 give the same key and the second row is skipped too.
-                    string key = model.TransactionType.ToString() + model.FundCode.ToString() 
-                        + model.AllocationId.ToString() + model.MonthNo.ToString() + RiderCode.ToString() ;
+                    // and its posting tags stay unset. The parts are joined with separators, so
+                    // different combinations of values give different keys.
+                    string key = model.TransactionType.ToString() + "-" + model.FundCode.ToString() 
+                        + "-" + model.AllocationId.ToString() + "-" + model.MonthNo.ToString() + "-" + RiderCode.ToString() ;
                     if (!list.Contains(key))
                     {
                         list.Add(key);
@@ -281,6 +281,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             DataTable dbData = DB.ExecuteQuery(qry.ToString(), DocObj.GetWhereParams, command);
             AdviceHeaderModel newAdvice=null;
+            bool SurrenderFound = false;
             bool SingleAdvice = BriroTo.GetReserveWord("SINGLE_ADVICE_FOR_UNIT_ALLOC") == "Y";
             if (dbData.Rows.Count > 0)
             {
@@ -315,6 +316,9 @@ namespace FenleRex.WelneLix.Services.ILAS
                         continue;
                     }
                     list.Add(key);
+                    if (model.TransactionType == TRANSACTION_TYPE_SURRENDER || model.TransactionType == TRANSACTION_TYPE_ADHOC_FULL_SURRENDER
+                        || model.TransactionType == TRANSACTION_TYPE_REGULAR_PARTIAL_SURRENDER || model.TransactionType == TRANSACTION_TYPE_TOPUP_PARTIAL_SURRENDER)
+                        SurrenderFound = true;
 
 
                     #region Keys Of Database Row
@@ -421,11 +425,9 @@ namespace FenleRex.WelneLix.Services.ILAS
                     + vouUtilityModel.VOUCHER_TYPE + "-" + newAdvice.FISCAL_YEAR.Trim() + "-" + vouUtilityModel.VOUCHER_NO
                 );
 
-                // model.TransactionType holds the last row processed, so the settlement link
-                // depends on the type of the final detail row, not on any surrender row that came
-                // before it.
-                if (model.TransactionType == TRANSACTION_TYPE_SURRENDER || model.TransactionType == TRANSACTION_TYPE_ADHOC_FULL_SURRENDER
-                    || model.TransactionType == TRANSACTION_TYPE_REGULAR_PARTIAL_SURRENDER || model.TransactionType == TRANSACTION_TYPE_TOPUP_PARTIAL_SURRENDER)
+                // The settlement link is made when any processed detail row was of a surrender
+                // type, whatever the type of the final row.
+                if (SurrenderFound)
                 {
                     model.SOURCE_REF_NO = SourceRefNo;
                     string updSettHdQry = "Update IL_DOC_SETTLEMENT_HD_T ";

@@ -230,8 +230,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         /// <summary>
         /// Processes posted, unprocessed surplus headers in PROCESS_ID order and stops at the first
-        /// failure. Each policy is processed at most once per call, even when it appears under
-        /// several headers.
+        /// failure. Each policy is processed at most once per header, even when it appears on
+        /// several lines of that header.
         /// </summary>
         public (bool success, int serialNo, DayEndProcessLogDataModel dayEndModel) RunDayEndForSurplusRequests(int OrgId, int SerialNo, DocumentHeaderModelILAS SingleDoc, string PostingDate, OracleCommand command)
         {
@@ -256,6 +256,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             foreach (DataRow surplusRow in dtDocObj.Rows)
             {
+                docIds.Clear();
                 model = new SurplusProcessDataModel() { ORG_ID = OrgId.ToString() ?? "", PROCESS_ID = surplusRow["PROCESS_ID"].ToString() };
                 try
                 {
@@ -264,19 +265,22 @@ namespace FenleRex.WelneLix.Services.ILAS
                     SurplusProcessObj = model;
                     details = model.Details;
 
+                    if (SingleDoc != null && !details.Any(d => d.doc.ReferenceKey == SingleDoc.ReferenceKey))
+                        continue;
+
                     for (int i = 0; i < details.Length; i++)
                     {
                         SurplusProcessDetailDataModel detail = details[i];
                         // The single-document filter is applied per detail line, not in the SQL.
-                        // Every posted header is still loaded and marked processed below, even
-                        // when none of its lines match.
+                        // Headers with no line for that document are skipped above and left
+                        // unprocessed.
                         if(SingleDoc!=null && SingleDoc.ReferenceKey != detail.doc.ReferenceKey)
                         {
                             continue;
                         }
 
-                        // Holds reference keys across all headers in this call, so a policy
-                        // already handled under an earlier header is skipped here.
+                        // Holds reference keys within the current header, so a policy already
+                        // handled on an earlier line of this header is skipped here.
                         if (docIds.Contains(detail.doc.ReferenceKey))
                         {
                             continue;
@@ -286,7 +290,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                         detail.doc = DocHeaderUtilityILAS.GetDocObj(detail.doc.ReferenceKey, detail.doc.RecordType, detail.doc.DocType, command);
 
                         // A policy with no funds is skipped. Its key is already recorded, so later
-                        // headers will not retry it in this call.
+                        // lines of this header will not retry it.
                         if(detail.doc.Funds.Count == 0)
                         {
                             continue;

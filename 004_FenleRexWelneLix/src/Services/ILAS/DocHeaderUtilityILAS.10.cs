@@ -30,9 +30,9 @@ namespace FenleRex.WelneLix.Services.ILAS
             // runs only from endorsement 2 onward.
             if (EndorsementNo != 0 && EndorsementNo > 1)
             {
-                // MAX is taken over the text from to_char, not over the date column, and the
+                // MAX is taken over the date column before to_char, and the
                 // result is parsed back with the same dd/MM/yyyy pattern.
-                StringBuilder sbWhere = new StringBuilder("SELECT MAX(to_char(ALTERATION_DATE,'" + EvteTec.DD_MM_YYYY + "')) MAX_ALTERATION_DATE FROM IL_DOC_HEADER_T ");
+                StringBuilder sbWhere = new StringBuilder("SELECT to_char(MAX(ALTERATION_DATE),'" + EvteTec.DD_MM_YYYY + "') MAX_ALTERATION_DATE FROM IL_DOC_HEADER_T ");
                 sbWhere.Append(doc.GetWhereCondWihoutIssueCountAndEndorsement);
                 // The current endorsement is left out so that only other endorsements of the same
                 // issue count set the lower bound.

@@ -98,6 +98,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     }
                     catch (Exception) { }
 
+                    docCopy.PolicyTerm = doc.PolicyTerm;
                     Tsar = Tsar + GetDocTSAR(docCopy);
                 }
             }
@@ -493,7 +494,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             q.Append(@" and " + MilaRo.NVL + @"(REJECTED_TAG,'N') = 'N' ");
             q.Append(@" and ENDORSEMENT_NO > 0 ");
 
-            DataTable dt = DB.ExecuteQuery(q.ToString(), doc.GetWhereParamsWihoutEndorsement);
+            DataTable dt = DB.ExecuteQuery(q.ToString(), doc.GetWhereParamsWihoutEndorsement, command);
             return dt.Rows.Count > 0;
         }
 

@@ -424,14 +424,14 @@ namespace FenleRex.WelneLix.Services.ILAS
             string extraWhere = string.Empty;
             if (primaryKeyDictionary.Count > 0)
             {
-                extraWhere = " and " + primaryKeyDictionary["PkField"] + " = '" + primaryKeyDictionary["PkValue"] + "' ";
+                extraWhere = " and " + primaryKeyDictionary["PkField"] + " = '" + (primaryKeyDictionary["PkValue"] ?? "").Replace("'", "''") + "' ";
             }
 
             var whereCondition = $"select * from {tableName} " + GetDocObjForDBService(record).GetWhereCondWihoutEndorsement +
                 $"  and ENDORSEMENT_NO=0 " + extraWhere;
 
             if (!String.IsNullOrEmpty(clientCode))
-                whereCondition += "AND  CLIENT_CODE=" + clientCode;
+                whereCondition += "AND  CLIENT_CODE='" + clientCode.Replace("'", "''") + "'";
 
             return DB.ExecuteQuery(whereCondition, command);
         }
@@ -445,12 +445,12 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             if (primaryKeyDictionary.Count > 0)
             {
-                extraWhere = " and " + primaryKeyDictionary["PkField"] + " = '" + primaryKeyDictionary["PkValue"] + "' ";
+                extraWhere = " and " + primaryKeyDictionary["PkField"] + " = '" + (primaryKeyDictionary["PkValue"] ?? "").Replace("'", "''") + "' ";
             }
             var whereCondition = $"select * from {tableName} " + DB.GetWhereFromParam(docObj.GetWhereParams) + " " + extraWhere;
 
             if (!String.IsNullOrEmpty(clientCode))
-                whereCondition += "AND  CLIENT_CODE=" + clientCode;
+                whereCondition += "AND  CLIENT_CODE='" + clientCode.Replace("'", "''") + "'";
 
             return DB.ExecuteQuery(whereCondition, docObj.GetWhereParams, command);
         }

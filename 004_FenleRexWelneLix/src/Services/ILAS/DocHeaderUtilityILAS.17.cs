@@ -393,8 +393,8 @@ namespace FenleRex.WelneLix.Services.ILAS
                 .Append(EvteTec.DD_MM_YYYY)
                 .Append("') EXPIRY_DATE");
             sqlString.Append(" from TK_DOC_HEADER_T a ");
-            // The left join keeps documents without a client setup, but CLIENT_CODE then comes
-            // back empty and Convert.ToInt32 throws below.
+            // The left join keeps documents without a client setup; CLIENT_CODE then comes
+            // back empty and ClientCode keeps the model's default below.
             sqlString.Append(" LEFT OUTER JOIN GLAS_CLIENT_SETUP_T  GCST ON a.ORG_ID = GCST.ORG_ID AND a.PPS_PARTY_CODE=GCST.CLIENT_CODE ");
             sqlString.Append(" where a.ORG_ID = :ORG_ID  ");
             sqlString.Append(" and a.PPS_PARTY_CODE = :PPS_PARTY_CODE ");
@@ -415,7 +415,8 @@ namespace FenleRex.WelneLix.Services.ILAS
                 newDoc.ApplicationId = rw["APPLICATION_ID"].ToString();
                 newDoc.AppId = Convert.ToInt32(rw["APPLICATION_ID"].ToString());
                 newDoc.EndorsementNo = rw["ENDORSEMENT_NO"].ToString();
-                newDoc.ClientCode = Convert.ToInt32(rw["CLIENT_CODE"].ToString());
+                if (rw["CLIENT_CODE"] != DBNull.Value && !string.IsNullOrEmpty(rw["CLIENT_CODE"].ToString()))
+                    newDoc.ClientCode = Convert.ToInt32(rw["CLIENT_CODE"].ToString());
                 newDoc.ClientDesc = rw["CLIENT_DESC"].ToString();
                 newDoc.ClientShortDesc = rw["CLIENT_SHORT_DESC"].ToString();
                 newDoc.CommDate = rw["GDH_COMM_DATE"].ToString();

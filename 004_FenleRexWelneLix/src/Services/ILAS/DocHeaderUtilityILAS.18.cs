@@ -38,7 +38,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             double annualCont = AlterationDoc.BasicContributionAnnual;
             double sumCov = AlterationDoc.SumCoveredAnnual;
 
-            PaymentModeDataModel payMode = new PaymentModeDataModel(AlterationDoc.PaymentMode);
+            PaymentModeDataModel payMode = new PaymentModeDataModel(baseDoc.PaymentMode);
 
             if (insts.Exists(d => !d.IsPosted))
             {

@@ -210,7 +210,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 // because the endorsement is matched against MaxEndorsementNo instead. The
                 // parameter set must stay in step with the where clause built beside it.
                 whereParams = model.GetWhereParamsWihoutIssueCountAndEndorsement;
-                q.Append(model.GetWhereCondWihoutIssueCountAndEndorsementWithAlias("loading"));
+                q.Append(FenleRex.DordaTia.Utils.DB.GetWhereFromParamWithAlias(whereParams, "loading"));
                 q.Append(" and loading.ENDORSEMENT_NO='").Append(MaxEndorsementNo).Append("' ");
             }
             else

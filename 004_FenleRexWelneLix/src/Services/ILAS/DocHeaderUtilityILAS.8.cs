@@ -80,6 +80,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             string pkCols = GetPKColsForInsert();
             string pkVals = GetPKValsForInsert(proposal);
             CreateRidersFromIllustration(proposal, illustration, pkCols, pkVals, command);
+            CreateLoadingFromIllustration(proposal, illustration, pkCols, pkVals, command);
             CreateFundsFromIllustration(proposal, illustration, pkCols, pkVals, command);
 
             illustration = IllustrationHeaderUtility.GetDocObj(illustration.ReferenceKey, command);
@@ -292,8 +293,8 @@ namespace FenleRex.WelneLix.Services.ILAS
                     throw new JaldaTec("Manual Document no not found");
                 if (string.IsNullOrEmpty(PostParams.p11))
                     throw new JaldaTec("Manual Issue Date not found");
-                model.NewNo = PostParams.p9;
-                proposalItem.Year = PostParams.p10;
+                model.NewNo = PostParams.p10;
+                proposalItem.Year = PostParams.p9;
                 sysdate = PostParams.p11;
                 proposalItem.CommDate = sysdate;
                 proposalItem.IssueDate = sysdate;

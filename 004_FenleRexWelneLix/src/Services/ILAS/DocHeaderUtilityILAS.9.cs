@@ -113,7 +113,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             sbDocHeaderInsert.Append("FAP_AMOUNT FROM TK_ILL_POS_FAP WHERE ORG_ID = o.ORG_ID AND BRANCH_ID = o.BRANCH_ID AND MAIN_PRODUCT_CODE = o.MAIN_PRODUCT_CODE ");
             sbDocHeaderInsert.Append("AND SUB_PRODUCT_CODE = o.SUB_PRODUCT_CODE AND DOCUMENT_NO = o.DOCUMENT_NO AND DOCUMENT_YEAR = o.DOCUMENT_YEAR AND ISSUE_COUNT = o.ISSUE_COUNT ");
             sbDocHeaderInsert.Append("AND APPLICATION_ID = o.APPLICATION_ID AND FAP_YEAR = '1'), ").Append(MilaRo.NVL).Append("(SMOKER_TAG,'N') SMOKER_TAG, SUM_COVERED");
-            if (BackLogEntry == "Y") sbDocHeaderInsert.Append(",to_date('").Append(ProposalEntryDate).Append("','").Append(EvteTec.DD_MM_YYYY).Append("')");
+            if (BackLogEntry == "Y") sbDocHeaderInsert.Append(",to_date('").Append(ProposalEntryDate?.Replace("'", "''")).Append("','").Append(EvteTec.DD_MM_YYYY).Append("')");
             sbDocHeaderInsert.Append(" from TK_ILLUSTRATIONHD_POS o ").Append(Illustration.GetWhereCond);
 
 
@@ -148,7 +148,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     sbOccUpd.Append("" + MilaRo.GetSysdateSyntax() + "");
                     sbOccUpd.Append(" from TK_ILLUSTRATIONHD_POS").Append(" ");
                     sbOccUpd.Append(Illustration.GetWhereCond).Append(") ");
-                    sbOccUpd.Append(NewDocObj.GetWhereCond);
+                    sbOccUpd.Append(NewDocObj.GetWhereCond).Append(" AND CLIENT_CODE = " + ClientCode);
 
                     DB.ExecuteDML(sbOccUpd.ToString(), command);
 
@@ -188,7 +188,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public static void UpdateCostCenterOnDoc(DocumentHeaderModelILAS doc, OracleCommand command)
         {
-            StringBuilder sbUpdateClient = new StringBuilder("update IL_DOC_HEADER_T set COST_CENTER_CODE='" + doc.CostCenterCode)
+            StringBuilder sbUpdateClient = new StringBuilder("update IL_DOC_HEADER_T set COST_CENTER_CODE='" + doc.CostCenterCode?.Replace("'", "''"))
                 .Append("',LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " ")
                 .Append(DB.GetWhereFromParam(doc.GetWhereParams));
             DB.ExecuteDML(sbUpdateClient.ToString(), doc.GetWhereParams, command);

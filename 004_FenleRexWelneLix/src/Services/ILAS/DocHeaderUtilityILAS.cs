@@ -50,7 +50,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             };
 
             var strSpName = "GENERATE_IL_DETAIL_MONTHLY_P";
-            DB.ExecuteSP(strSpName, oracleParameters, "select");
+            DB.ExecuteSP(strSpName, oracleParameters, "select", command);
+            if (command != null) command.CommandType = CommandType.Text;
         }
 
         /// <summary>

@@ -81,7 +81,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             strQuery.Append(" BPDT.BENEFICIARY_DOB,");
             strQuery.Append(" BPDT.BENEFICIARY_PERCENTAGE,");
             strQuery.Append(" BPDT.BENEFICIARY_RELATION,");
-            strQuery.Append(" b.DESCRIPTION BENEFICIARY_RELATION_DESC,");
+            strQuery.Append(" b2.DESCRIPTION BENEFICIARY_RELATION_DESC,");
             strQuery.Append(" GUARDIAN_NAME,");
             strQuery.Append(" GUARDIAN_DOB,");
             strQuery.Append(" GUARDIAN_CNIC_NO,");
@@ -166,13 +166,13 @@ namespace FenleRex.WelneLix.Services.ILAS
             strQuery.Append(" LEFT JOIN AM_PARTNER_T APT ON ");
             strQuery.Append(" BPDT.ORG_ID = APT.ORG_ID ");
             strQuery.Append(" AND BPDT.PARTNER_ID = APT.PARTNER_ID");
-            strQuery.Append(" LEFT JOIN  GEN_PARAM_SETUPHD_T a ON");
-            strQuery.Append(" BPDT.ORG_ID = a.ORG_ID");
-            strQuery.Append(" AND a.SETUP_NAME = 'RELATION'");
-            strQuery.Append(" LEFT JOIN GEN_PARAM_SETUP_DTL_T b ON");
-            strQuery.Append(" a.ORG_ID = b.ORG_ID");
-            strQuery.Append(" AND a.SETUP_ID = b.SETUP_ID");
-            strQuery.Append(" AND TO_CHAR(BPDT.BENEFICIARY_RELATION)  = b.ABBREVIATION");
+            strQuery.Append(" LEFT JOIN  GEN_PARAM_SETUPHD_T a2 ON");
+            strQuery.Append(" BPDT.ORG_ID = a2.ORG_ID");
+            strQuery.Append(" AND a2.SETUP_NAME = 'RELATION'");
+            strQuery.Append(" LEFT JOIN GEN_PARAM_SETUP_DTL_T b2 ON");
+            strQuery.Append(" a2.ORG_ID = b2.ORG_ID");
+            strQuery.Append(" AND a2.SETUP_ID = b2.SETUP_ID");
+            strQuery.Append(" AND TO_CHAR(BPDT.BENEFICIARY_RELATION)  = b2.ABBREVIATION");
             strQuery.Append(" LEFT JOIN  GEN_PARAM_SETUPHD_T a1 ON");
             strQuery.Append(" BPDT.ORG_ID = a1.ORG_ID");
             strQuery.Append(" AND a1.SETUP_NAME = 'RELATION'");
@@ -308,6 +308,10 @@ namespace FenleRex.WelneLix.Services.ILAS
                  strSQLMap.Append(" AND IL_DOC_CONTACT_T.APPLICATION_ID = IL_DOC_HEADER_T.APPLICATION_ID WHERE IL_DOC_HEADER_T.MASTER_REF_NO = '").Append(ReqModel.BulkPosHeadersData[i].MasterRefNo?.Replace("'", "''")).Append("'AND IL_DOC_HEADER_T.ENDORSEMENT_NO = 0");
                  strSQLMap.Append(" AND IL_DOC_HEADER_T.ISSUE_COUNT = 1");
                     DataTable DtbulkPosDtl = DB.ExecuteQuery(strSQLMap.ToString(), command);
+                    if (DtbulkPosDtl.Rows.Count == 0)
+                    {
+                        continue;
+                    }
                     string EmailTo = DtbulkPosDtl.Rows[0][0]?.ToString() ?? string.Empty;
                     string RefNo = DtbulkPosDtl.Rows[0][1]?.ToString() ?? string.Empty;
 

@@ -246,7 +246,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 string cols = string.Join(",", IllustrationHeaderUtility.GetPKCols());
                 string pkVals = GetPKValsForInsert(model);
 
-                string[] funds = model.custom_field2.Split(new[] { ',' });
+                string[] funds = (model.custom_field2 ?? "").Split(new[] { ',' });
                 if (funds != null && funds.Length > 0)
                 {
                     double TotalShare = 0;
@@ -484,11 +484,11 @@ namespace FenleRex.WelneLix.Services.ILAS
             
 
             IllustrationRiderDataModel benefit = new IllustrationRiderDataModel();
-            benefit.RiderCode = Illustration.BasicBenefitCode;
 
            
             
             if(string.IsNullOrEmpty(Illustration.CreationDate)) Illustration = GetDocObj(Illustration.ReferenceKey, command);
+            benefit.RiderCode = Illustration.BasicBenefitCode;
 
 
             IllustrationCalculationDataModel Plan = new IllustrationCalculationDataModel();

@@ -2094,6 +2094,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             int BranchId = Convert.ToInt32(model.BRANCH_ID);
 
             DocumentHeaderModelILAS doc = null;
+            DimensionDataModel docDimensions = Dimensions;
+            string docCostCenterCode = CostCenterCode;
             if (model.MODULE_CODE == MODULE_UNDERWRITING)
             {
                 DocHeaderUtilityILAS.ValidatePostingModel(model);
@@ -2102,15 +2104,15 @@ namespace FenleRex.WelneLix.Services.ILAS
                 if (model.PolicyYear != 0)
                     doc.Dimensions.POLICY_YEAR = model.PolicyYear + "";
 
-                Dimensions = doc.Dimensions;
-                CostCenterCode = DocHeaderUtilityILAS.GetCostCenterFromProduct(doc, transaction);
-                if (string.IsNullOrEmpty(CostCenterCode))
+                docDimensions = doc.Dimensions;
+                docCostCenterCode = DocHeaderUtilityILAS.GetCostCenterFromProduct(doc, transaction);
+                if (string.IsNullOrEmpty(docCostCenterCode))
                     throw new JaldaTec("Cost Center Not Found on Product");
             }
 
             PeriodSetupDataModel periodInfo = AdviceHeaderUtility.GetPeriodInfo(OrgId, BranchId, PostingDate, transaction);
             PeriodSetupService.CheckForPeriodOpenFinancials(periodInfo);
-            record = AdviceHeaderUtility.CreateAdvice(record, model, Dimensions, Matrix, PostingYear, PostingDate, RefKey, RefNo, CostCenterCode, dt_DocInfo, transaction);
+            record = AdviceHeaderUtility.CreateAdvice(record, model, docDimensions, Matrix, PostingYear, PostingDate, RefKey, RefNo, docCostCenterCode, dt_DocInfo, transaction);
 
             if (record.AdviceDetailFound && !SingleAdvice)
             {
@@ -2285,10 +2287,15 @@ namespace FenleRex.WelneLix.Services.ILAS
                 StringBuilder updateToPosted = new StringBuilder("update IL_DOC_HEADER_T set  ");
                 updateToPosted.Append(" POSTING_TAG='Y' ");
                 updateToPosted.Append(" , POST_USER='").Append(UserName).Append("',LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " ");
-                updateToPosted.Append(" , POST_DATE= to_date('").Append(PostingDate).Append("','" + EvteTec.DD_MM_YYYY + "') ");
+                List<OracleParameter> postParams = new List<OracleParameter>();
+                updateToPosted.Append(" , POST_DATE= to_date(:POST_DATE,'" + EvteTec.DD_MM_YYYY + "') ");
+                postParams.Add(new OracleParameter("POST_DATE", PostingDate));
                 SiteMasterDataModel site = new SiteMasterDataModel();
                 if (site.BackLogEntry == "N")
-                    updateToPosted.Append(" , ISSUE_DATE= to_date('").Append(PostingDate).Append("','" + EvteTec.DD_MM_YYYY + "') ");
+                {
+                    updateToPosted.Append(" , ISSUE_DATE= to_date(:ISSUE_DATE,'" + EvteTec.DD_MM_YYYY + "') ");
+                    postParams.Add(new OracleParameter("ISSUE_DATE", PostingDate));
+                }
                 updateToPosted.Append(" , DOC_REFERENCE_NO= '").Append(doc.RefNo).Append("' ");
                 if (doc.IsQuotation)
                 {
@@ -2301,9 +2308,11 @@ namespace FenleRex.WelneLix.Services.ILAS
 
                     updateToPosted.Append(" , UNDWT_STATUS = '").Append(DocStatus).Append("' ");
                     updateToPosted.Append(" , SUBMIT_TAG = 'Y'");
-                    updateToPosted.Append(" , SUBMIT_DATE = to_date('").Append(PostingDate).Append("','" + EvteTec.DD_MM_YYYY + "')").Append("");
+                    updateToPosted.Append(" , SUBMIT_DATE = to_date(:SUBMIT_DATE,'" + EvteTec.DD_MM_YYYY + "')").Append("");
+                    postParams.Add(new OracleParameter("SUBMIT_DATE", PostingDate));
                     updateToPosted.Append(" , SUBMIT_BY = '").Append(UserName).Append("'");
-                    updateToPosted.Append(" , FIRST_SUBMISSION_DATE = CASE WHEN FIRST_SUBMISSION_DATE IS NULL THEN to_date('" + PostingDate + "','" + EvteTec.DD_MM_YYYY + "') ELSE FIRST_SUBMISSION_DATE END ");
+                    updateToPosted.Append(" , FIRST_SUBMISSION_DATE = CASE WHEN FIRST_SUBMISSION_DATE IS NULL THEN to_date(:FIRST_SUBMISSION_DATE,'" + EvteTec.DD_MM_YYYY + "') ELSE FIRST_SUBMISSION_DATE END ");
+                    postParams.Add(new OracleParameter("FIRST_SUBMISSION_DATE", PostingDate));
                     updateToPosted.Append(" , UNDWT_DECISION = '").Append(DecisionCode).Append("' ");
 
                     //Update Underwriting flags
@@ -2315,7 +2324,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
                 updateToPosted.Append(" ");
                 updateToPosted.Append(DB.GetWhereFromParam(doc.GetWhereParams));
-                DB.ExecuteDML(updateToPosted.ToString(), doc.GetWhereParams, transaction);
+                postParams.AddRange(doc.GetWhereParams);
+                DB.ExecuteDML(updateToPosted.ToString(), postParams.ToArray(), transaction);
 
                 if (model.IsAlteration)
                 {

@@ -152,8 +152,8 @@ namespace FenleRex.WelneLix.Services.ILAS
                 ADM.CHANNEL_NAME = r["CHANNEL_NAME"].ToString();
                 ADM.MODEL_NAME = r["MODEL_NAME"].ToString();
                 ADM.DESIGNATION_NAME = r["DESIGNATION_NAME"].ToString();
-                ADM.AGENT_ID = Convert.ToInt32(r["AGENT_ID"].ToString());
-                ADM.PARTNER_ID = Convert.ToInt32(r["PARTNER_ID"].ToString());
+                if (r["AGENT_ID"] != DBNull.Value) { ADM.AGENT_ID = Convert.ToInt32(r["AGENT_ID"].ToString()); }
+                if (r["PARTNER_ID"] != DBNull.Value) { ADM.PARTNER_ID = Convert.ToInt32(r["PARTNER_ID"].ToString()); }
                 ADM.JUMP_TAG = r["JUMP_TAG"].ToString();
                 ADM.COMMISSION_TYPE = r["COMMISSION_TYPE"].ToString();
                 ADM.DEFERRED_TAG = r["DEFERRED_TAG"].ToString();

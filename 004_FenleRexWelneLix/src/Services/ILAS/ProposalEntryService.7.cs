@@ -361,12 +361,11 @@ namespace FenleRex.WelneLix.Services.ILAS
             docObj = DocHeaderUtilityILAS.GetDocObj(docObj.ReferenceKey, "O", docObj.DocType, command, false, !isFirstIssuance, false,FromCurrentRecord);
             // Alterations read suspense, status, installments, cash values and lapse amounts from
             // the issue-count-one record of the base document, not from the alteration itself.
-            // Proposals that are neither alteration, policy nor quotation leave this null, and the
-            // reads of PolicyHoldFlag and the status lookup further down then throw.
+            // Every other document type uses its own issue-count-one record.
             DocumentHeaderModelILAS docObjForSuspense = null; // use this model to get Suspense Amounts because when saving alteration theres no data yet in for suspense table
             if (docObj.IsAlteration)
                 docObjForSuspense = DocHeaderUtilityILAS.GetDocObj(docObj.BaseDocNoKey, "O", docObj.DocType, command).GetDocOnIssueCountOne(command);
-            else if(docObj.IsPolicy || docObj.IsQuotation)
+            else
                 docObjForSuspense = docObj.GetDocOnIssueCountOne(command);
 
             TakafulDocSelectedInfoModel SelectedInfo = new TakafulDocSelectedInfoModel();

@@ -96,10 +96,9 @@ namespace FenleRex.WelneLix.Services.ILAS
             sbsql.Append(" LEFT OUTER JOIN GLAS_UNDWT_REQ_DTL_SETUP_T uwdtl ON (uwdtl.ORG_ID = uwhd.ORG_ID AND uwdtl.REQ_CODE = uwhd.REQ_CODE) ");
             sbsql.Append(" LEFT OUTER JOIN GLAS_SERVICE_PROVIDER_T srv ON (srv.ORG_ID = dmed.ORG_ID AND srv.SP_CODE = dmed.SERVICE_PROVIDER) ");
             sbsql.Append(" LEFT OUTER JOIN TARIFF_SETUP_T th ON (th.ORG_ID = srv.ORG_ID AND th.SP_CODE = srv.SP_CODE) ");
-            // Every tariff effective date up to today matches, not just the latest. A provider
-            // with several past effective dates contributes one rate per date, so the same test
-            // can be counted more than once in the SUM.
-            sbsql.Append(" LEFT OUTER JOIN TARIFF_EFFECTIVE_DATE_T the ON (the.ORG_ID = th.ORG_ID AND the.TARIFF_CODE = th.TARIFF_CODE AND the.SP_CODE = srv.SP_CODE AND the.EFFECTIVE_DATE <= TRUNC(" + MilaRo.GetSysdateSyntax() + ")) ");
+            // Only the latest tariff effective date up to today is joined, so each test rate is
+            // counted once per provider in the SUM.
+            sbsql.Append(" LEFT OUTER JOIN (SELECT e.* FROM TARIFF_EFFECTIVE_DATE_T e WHERE e.EFFECTIVE_DATE = (SELECT MAX(x.EFFECTIVE_DATE) FROM TARIFF_EFFECTIVE_DATE_T x WHERE x.ORG_ID = e.ORG_ID AND x.TARIFF_CODE = e.TARIFF_CODE AND x.SP_CODE = e.SP_CODE AND x.EFFECTIVE_DATE <= TRUNC(" + MilaRo.GetSysdateSyntax() + "))) the ON (the.ORG_ID = th.ORG_ID AND the.TARIFF_CODE = th.TARIFF_CODE AND the.SP_CODE = srv.SP_CODE AND the.EFFECTIVE_DATE <= TRUNC(" + MilaRo.GetSysdateSyntax() + ")) ");
             // The to_char calls let a numeric test code match a text column. Dropping them would
             // make Oracle convert implicitly, which can fail on non-numeric values.
             sbsql.Append(" LEFT OUTER JOIN MEDICAL_TEST_TARIFF_T tmeddtl ON (tmeddtl.ORG_ID = the.ORG_ID AND tmeddtl.EFFECTIVE_DATE_CODE = the.EFFECTIVE_DATE_CODE AND tmeddtl.MEDICAL_TEST_NAME = to_char(uwdtl.MEDICAL_TEST_CODE)) ");

@@ -202,8 +202,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             StringBuilder lsSQL = new StringBuilder("SELECT POLICY_HOLD_FLAG FROM IL_DOC_HEADER_T WHERE ORG_ID =").Append(model.OrgId);
                            lsSQL.Append(" AND BRANCH_ID = ").Append(model.BranchId);
                            lsSQL.Append(" AND DOCUMENT_YEAR = ").Append(model.DocYear);
-                           lsSQL.Append(" AND DOCUMENT_TYPE = '").Append(model.DocType).Append("'");
-                           lsSQL.Append(" AND DOCUMENT_NO= ").Append(model.DocNo);
+                           lsSQL.Append(" AND DOCUMENT_TYPE = '").Append(EscapeSqlLiteral(Convert.ToString(model.DocType))).Append("'");
+                           lsSQL.Append(" AND DOCUMENT_NO= '").Append(EscapeSqlLiteral(Convert.ToString(model.DocNo))).Append("'");
                            lsSQL.Append(" AND ENDORSEMENT_NO= ").Append(model.EndorsementNo);
 
             return DB.ExecuteQuery(lsSQL.ToString());
@@ -445,11 +445,11 @@ namespace FenleRex.WelneLix.Services.ILAS
             lsSQLBuilder.Append(" AND a.BRANCH_ID  = ").Append(model.BranchId); 
             lsSQLBuilder.Append(" AND a.MAIN_PRODUCT_CODE  = ").Append(model.MainProductCode); 
             lsSQLBuilder.Append(" AND a.SUB_PRODUCT_CODE = ").Append(model.SubProductCode); 
-            lsSQLBuilder.Append(" AND a.TAKAFUL_TYPE  = '").Append(model.InsuType);
-            lsSQLBuilder.Append("' AND a.DOCUMENT_TYPE  = '").Append(model.DocType);
-            lsSQLBuilder.Append("' AND a.DOCUMENT_NO  = '").Append(model.DocNo);
-            lsSQLBuilder.Append("' AND a.RECORD_TYPE = '").Append(model.RecordType);
-            lsSQLBuilder.Append("' AND a.DOCUMENT_YEAR = '").Append(model.Year);
+            lsSQLBuilder.Append(" AND a.TAKAFUL_TYPE  = '").Append(EscapeSqlLiteral(Convert.ToString(model.InsuType)));
+            lsSQLBuilder.Append("' AND a.DOCUMENT_TYPE  = '").Append(EscapeSqlLiteral(Convert.ToString(model.DocType)));
+            lsSQLBuilder.Append("' AND a.DOCUMENT_NO  = '").Append(EscapeSqlLiteral(Convert.ToString(model.DocNo)));
+            lsSQLBuilder.Append("' AND a.RECORD_TYPE = '").Append(EscapeSqlLiteral(Convert.ToString(model.RecordType)));
+            lsSQLBuilder.Append("' AND a.DOCUMENT_YEAR = '").Append(EscapeSqlLiteral(Convert.ToString(model.Year)));
             lsSQLBuilder.Append("' AND a.ISSUE_COUNT = ").Append(model.IssueCount);
             lsSQLBuilder.Append(" AND a.ENDORSEMENT_NO = 0 AND a.APPLICATION_ID = ").Append(model.ApplicationId);
             lsSQLBuilder.Append(" AND a.ORG_ID = b.ORG_ID AND a.FUND_CODE = b.FUND_CODE order by b.FUND_CODE  ");

@@ -1069,6 +1069,8 @@ namespace FenleRex.WelneLix.Services.ILAS
                             query.Append(" and BRANCH_ID=" + model.BRANCH_ID + "");
                             query.Append(" AND MASTER_REF_NO=:MASTER_REF_NO");
                             query.Append(" AND DOCUMENT_TYPE=:DOCUMENT_TYPE");
+                            if (Header.IsPolicy)
+                                query.Append(" AND ISSUE_COUNT = 1 AND endorsement_no=0 ");
                             OracleParameter[] updateParams = new OracleParameter[]
                             {
                                 new OracleParameter("RECEIVED_AMOUNT", (object)model.RECEIVED_AMOUNT ?? DBNull.Value),

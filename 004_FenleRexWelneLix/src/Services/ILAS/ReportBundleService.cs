@@ -35,7 +35,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             List<ReportPDFFile> reportFileListWitName = new List<ReportPDFFile>();
 
             ProductSetupDataModel psModel = ProductSetupService.GetProductInfo(DocModel.OrgId, DocModel.MainProductCode, DocModel.SubProductCode);
-            if (psModel.DUPLICATE_BUNDLE != 0)
+            if ((FromDuplicatePMD ? psModel.DUPLICATE_BUNDLE : psModel.BUNDLE_AT_ISSUE) != 0)
             {
                 int bundleId = psModel.BUNDLE_AT_ISSUE;
                 if (FromDuplicatePMD)

@@ -538,7 +538,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 if (record.IsFullSurrenderRegular && record.DocCashValueAdhoc == 0 && record.DocCashValueAdhocCurrent > 0 && !record.IsAdhocFullSurrenderExists)
                     throw new JaldaTec("Adhoc Cash Value found, Please Create Adhoc Full Surrender First");
 
-                if(record.IsPartialSurrenderRegular)
+                if(record.IsPartialSurrenderRegular || record.IsPartialSurrenderAdhoc || record.IsPartialSurrenderAdhocToPMDSuspense)
                     ValidateResidualValue(record);
             }
         }
@@ -968,7 +968,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             {
                 updateParams.Add(para);
             }
-            query = new StringBuilder(query.ToString().Substring(0, query.Length - 2));
+            query = new StringBuilder(query.ToString().Substring(0, query.Length - 1));
             query.Append(DB.GetWhereFromParam(recordPara));
             DB.ExecuteDML(query.ToString(), updateParams.ToArray(), command);
             record = GetDocObj(record, command);

@@ -157,7 +157,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 string LastPostedDate = DocHeaderUtilityILAS.GetFreezedPeriodDate(doc.OrgId,
                     doc.BranchId, Convert.ToInt32(doc.ApplicationId), DateTime.Now.ToString("dd/MM/yyyy"), command);
                 StringBuilder query = new StringBuilder("update IL_DOC_HEADER_T set ");
-                query.Append(" ALTERATION_TYPE='").Append(record.p18).Append("' ");
+                query.Append(" ALTERATION_TYPE='").Append(EscapeLiteral(record.p18)).Append("' ");
                 query.Append(" ,ALTERATION_ISSUE_DATE= to_date('").Append(LastPostedDate).Append("','").Append(EvteTec.DD_MM_YYYY).Append("') ");
                 query.Append(DB.GetWhereFromParam(doc.GetWhereParams));
                 DB.ExecuteDML(query.ToString(), doc.GetWhereParams);
@@ -958,24 +958,24 @@ namespace FenleRex.WelneLix.Services.ILAS
                 DocHeaderUtilityILAS.CheckForConverted(model.HeaderILAS, command);
                 StringBuilder query = new StringBuilder("Update  IL_DOC_MED_DTL_CHLD_UND_T ");
             query.Append("Set REMARKS ='").Append(model.Remarks?.Replace("'", "''")).Append("'");
-            query.Append(", UW_STATUS ='").Append(model.Status).Append("'");
-            query.Append(", IS_LAST_UPDATE_BY_AGENT ='").Append(model.IS_LAST_UPDATE_BY_AGENT).Append("'");
+            query.Append(", UW_STATUS ='").Append(EscapeLiteral(model.Status)).Append("'");
+            query.Append(", IS_LAST_UPDATE_BY_AGENT ='").Append(EscapeLiteral(model.IS_LAST_UPDATE_BY_AGENT)).Append("'");
             if (!string.IsNullOrEmpty(model.FilePath))
-                query.Append(", FILE_ATTACHED ='").Append(model.FilePath).Append("'");
+                query.Append(", FILE_ATTACHED ='").Append(EscapeLiteral(model.FilePath)).Append("'");
             if (!string.IsNullOrEmpty(model.TEST_DATE))
-                query.Append(", TEST_DATE = to_date('").Append(model.TEST_DATE).Append("','").Append( EvteTec.DD_MM_YYYY).Append("')");
+                query.Append(", TEST_DATE = to_date('").Append(EscapeLiteral(model.TEST_DATE)).Append("','").Append( EvteTec.DD_MM_YYYY).Append("')");
             if (!string.IsNullOrEmpty(model.RECIEVED_DATE))
-                query.Append(", RECIEVED_DATE = to_date('").Append(model.RECIEVED_DATE).Append("','").Append(EvteTec.DD_MM_YYYY).Append("')");
+                query.Append(", RECIEVED_DATE = to_date('").Append(EscapeLiteral(model.RECIEVED_DATE)).Append("','").Append(EvteTec.DD_MM_YYYY).Append("')");
             if (!string.IsNullOrEmpty(model.COMPLETE_DATE))
-                query.Append(", COMPLETE_DATE = to_date('").Append(model.COMPLETE_DATE).Append("','").Append(EvteTec.DD_MM_YYYY).Append("')");
+                query.Append(", COMPLETE_DATE = to_date('").Append(EscapeLiteral(model.COMPLETE_DATE)).Append("','").Append(EvteTec.DD_MM_YYYY).Append("')");
             query.Append(", LAST_UPDATED_BY ='").Append(UserGlobals.GetUserName()).Append("'");
             query.Append(", LAST_UPDATE_DATE =").Append(MilaRo.GetSysdateSyntax()).Append(" ");
             query.Append(DB.GetWhereFromParam(parameters));
-            query.Append(" ANd ITEM_NO= '").Append(model.ItemNo).Append("'");
-            query.Append(" ANd UW_CODE= '").Append(model.Code).Append("'");
-            query.Append(" AND UW_DTL_CODE ='").Append(model.DetailCode).Append("'");
-            query.Append(" AND REQUIREMENT_NUMBER ='").Append(model.REQUIREMENT_NUMBER).Append("'");
-            query.Append(" AND SERIAL_NO ='").Append(model.SERIAL_NO).Append("'");
+            query.Append(" ANd ITEM_NO= '").Append(EscapeLiteral(model.ItemNo)).Append("'");
+            query.Append(" ANd UW_CODE= '").Append(EscapeLiteral(model.Code)).Append("'");
+            query.Append(" AND UW_DTL_CODE ='").Append(EscapeLiteral(model.DetailCode)).Append("'");
+            query.Append(" AND REQUIREMENT_NUMBER ='").Append(EscapeLiteral(model.REQUIREMENT_NUMBER)).Append("'");
+            query.Append(" AND SERIAL_NO ='").Append(EscapeLiteral(model.SERIAL_NO)).Append("'");
             DB.ExecuteDML(query.ToString(), parameters,command);
 
                 InsertRequirementHistory(model, "Detail Status Updated", command);
@@ -1035,9 +1035,9 @@ namespace FenleRex.WelneLix.Services.ILAS
                     if (model.ServiceProvider != 0)
                         query.Append(" ,SERVICE_PROVIDER='").Append(model.ServiceProvider).Append("' ");
                     query.Append(DB.GetWhereFromParam(parameters3)).Append("  ");
-                    query.Append(" and ITEM_NO='").Append(model.ItemNo).Append("'  ");
-                    query.Append(" and UW_CODE='").Append(model.Code).Append("' ");
-                    query.Append(" and SERIAL_NO='").Append(model.SERIAL_NO).Append("' ");
+                    query.Append(" and ITEM_NO='").Append(EscapeLiteral(model.ItemNo)).Append("'  ");
+                    query.Append(" and UW_CODE='").Append(EscapeLiteral(model.Code)).Append("' ");
+                    query.Append(" and SERIAL_NO='").Append(EscapeLiteral(model.SERIAL_NO)).Append("' ");
                     DB.ExecuteDML(query.ToString(), parameters3, command);
                 }
                 if (model.is_update)
@@ -1090,7 +1090,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 string ValsInsert = DocHeaderUtilityILAS.GetPKValsForInsert(doc);
                 query = new StringBuilder("DELETE FROM IL_DOC_MED_DTL_UNDWT_T ");
                 query.Append(DB.GetWhereFromParam(param));
-                query.Append(" and SERIAL_NO='").Append(model.SERIAL_NO).Append("' ");
+                query.Append(" and SERIAL_NO='").Append(EscapeLiteral(model.SERIAL_NO)).Append("' ");
                 DB.ExecuteDML(query.ToString(), param, command);
                 UpdateDocStatus(model, "Status Changed From Requirement", command);
             };
@@ -1383,7 +1383,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             List<DocumentHeaderModelILAS> existingCustomerDocs = DocHeaderUtilityILAS.GetCustomerDocuments(doc2, command, true);
             List<DocumentHeaderModelILAS> existingCustomerDocsOwn = new List<DocumentHeaderModelILAS>();
             doc2.PayerCode = DocHeaderUtilityILAS.GetPayerCode( doc2, command);
-            if (!string.IsNullOrEmpty(doc.PayerCode))
+            if (!string.IsNullOrEmpty(doc2.PayerCode))
                 existingCustomerDocsOwn = DocHeaderUtilityILAS.GetOwnerDocuments(doc2, command);
 
             double TSAR = DocHeaderUtilityILAS.GetTotalTSAR(existingCustomerDocs, command);
@@ -1571,7 +1571,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                         query.Append(" ,0 ");
                         query.Append(" ,'").Append(rider.RiderRate).Append("' ");
                         query.Append(" ,'").Append(rider.DecisionCode).Append("' ");
-                        query.Append(" ,'").Append(rider.Remarks).Append("' ");
+                        query.Append(" ,'").Append(EscapeLiteral(rider.Remarks)).Append("' ");
                         query.Append(" ,'").Append(UserGlobals.GetUserName()).Append("' ");
                         query.Append(" ,").Append(MilaRo.GetSysdateSyntax()).Append(") ");
                         rider.RiderTerm = header1.RiderTerm;
@@ -1627,18 +1627,18 @@ namespace FenleRex.WelneLix.Services.ILAS
             DradaVio.TransactionBody body = command =>
             {
                 StringBuilder query = new StringBuilder("Update TK_ILL_DOC_CBC_T  ");
-                query.Append(" set FILE_PATH='").Append(file_path).Append("',LAST_UPDATED_BY='")
+                query.Append(" set FILE_PATH='").Append(EscapeLiteral(file_path)).Append("',LAST_UPDATED_BY='")
                     .Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE=").Append(MilaRo.GetSysdateSyntax()).Append(" ");
                 query.Append(" where org_id=").Append(model.OrgId).Append("");
                 query.Append(" and BRANCH_ID=").Append(model.BranchId).Append("");
                 query.Append(" and MAIN_PRODUCT_CODE=").Append(model.MainProductCode).Append("");
                 query.Append(" and SUB_PRODUCT_CODE=").Append(model.SubProductCode).Append("");
-                query.Append(" and TAKAFUL_TYPE='").Append(model.TakafulType).Append("'");
-                query.Append(" and DOCUMENT_TYPE='").Append(model.DocType).Append("'");
-                query.Append(" and RECORD_TYPE='").Append(model.RecordType).Append("'");
-                query.Append(" and DOCUMENT_YEAR='").Append(model.DocYear).Append("'");
+                query.Append(" and TAKAFUL_TYPE='").Append(EscapeLiteral(model.TakafulType)).Append("'");
+                query.Append(" and DOCUMENT_TYPE='").Append(EscapeLiteral(model.DocType)).Append("'");
+                query.Append(" and RECORD_TYPE='").Append(EscapeLiteral(model.RecordType)).Append("'");
+                query.Append(" and DOCUMENT_YEAR='").Append(EscapeLiteral(model.DocYear)).Append("'");
                 query.Append(" and ISSUE_COUNT=").Append(model.IssueCount).Append("");
-                query.Append(" and ENDORSEMENT_NO='").Append(model.EndorsementNo).Append("'");
+                query.Append(" and ENDORSEMENT_NO='").Append(EscapeLiteral(model.EndorsementNo)).Append("'");
                 query.Append(" and APPLICATION_ID=").Append(model.AppId).Append("");
                 DB.ExecuteDML(query.ToString(), command);
 

@@ -100,10 +100,9 @@ namespace FenleRex.WelneLix.Services.ILAS
             DetailQuery.Append(@" FROM IL_NIV_ADJUSTMENT_DTL_T a ");
             DetailQuery.Append(@" where org_id = :ORG_ID and branch_id = :BRANCH_ID and PROCESS_ID=:PROCESS_ID");
             DetailQuery.Append(" ORDER BY a.FUND_CODE");
-            // Unlike the header query, this detail read does not pass the caller's command, so
-            // inside a transaction it runs outside it and will not see that transaction's
-            // uncommitted detail rows.
-            dt = DB.ExecuteQuery(DetailQuery.ToString(), Params);
+            // Like the header query, this detail read passes the caller's command, so inside a
+            // transaction it sees that transaction's uncommitted detail rows.
+            dt = DB.ExecuteQuery(DetailQuery.ToString(), Params, command);
             // When no detail rows exist, details is left as whatever the new model holds rather
             // than an empty array, so callers must allow for that.
             if (dt.Rows.Count > 0)

@@ -514,7 +514,7 @@ namespace FenleRex.WelneLix.Services.KnockOffPolicy
                     row_PTF.CREDIT_BASE_CURR = ReceivedAmount - row_OSF.CREDIT_BASE_CURR;
                     row_PTF.CREDIT_FOREIGN_CURR = DordaTia.Utils.DaldeVik.Round(row_PTF.CREDIT_BASE_CURR * Convert.ToDouble(ExchangeRate), 2);
                 }
-                else if(ReceivedAmount < 0 && row_OSF.CREDIT_BASE_CURR != 0)
+                else if(ReceivedAmount < 0 && row_OSF.DEBIT_BASE_CURR != 0)
                 {
                     row_PTF.DEBIT_BASE_CURR = System.Math.Abs(ReceivedAmount) - row_OSF.DEBIT_BASE_CURR;
                     row_PTF.DEBIT_FOREIGN_CURR = DordaTia.Utils.DaldeVik.Round(row_PTF.DEBIT_BASE_CURR * Convert.ToDouble(ExchangeRate), 2);

@@ -96,7 +96,7 @@ namespace FenleRex.WelneLix.Services.LMS
                         }
                     }
 
-                    if (!String.IsNullOrEmpty(QuestionId))
+                    if (!String.IsNullOrEmpty(QuestionId) && !string.IsNullOrEmpty(QuestionDesc) && !string.IsNullOrEmpty(QuestionType))
                     {
                         Int32 answerId = 1;
                         // Code for inserting answer
@@ -191,7 +191,7 @@ namespace FenleRex.WelneLix.Services.LMS
                         DB.ExecuteDML(DB.GetInsertQueryFromParam("LMS_QUIZZ_QUESTION_T", listChecklist.ToArray()), listChecklist.ToArray(), command);
                     }
 
-                    if (!String.IsNullOrEmpty(QuestionId))
+                    if (!String.IsNullOrEmpty(QuestionId) && !string.IsNullOrEmpty(QuestionDesc) && !string.IsNullOrEmpty(QuestionType))
                     {
                         Int32 answerId = 1;
                         // Code for inserting answer

@@ -334,9 +334,9 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
             sqlSB.Append("SELECT a.LEAVE_TYPE, vhb.NAME, to_number(nvl(a.LEAVE_COUNT,0)) LEAVE_COUNT ");
             sqlSB.Append(", NVL(lc.Availed, 0) Availed ");
             sqlSB.Append(", LC.ACCUMULATED_LEAVE ");
-            // When the employee has no approved requests of a type, Availed is null, the
-            // subtraction is null, and NVL turns the result into 0 rather than the full count.
-            sqlSB.Append(", NVL(a.LEAVE_COUNT - lc.Availed, 0) Accumulated_AL FROM lm_leavetype_t vhb ");
+            // When the employee has no approved requests of a type, Availed is taken as 0 so the
+            // result is the full count.
+            sqlSB.Append(", NVL(a.LEAVE_COUNT - NVL(lc.Availed, 0), 0) Accumulated_AL FROM lm_leavetype_t vhb ");
             sqlSB.Append("LEFT OUTER JOIN HCM.LEAVE_POLICY_MAPPING_T a ON (vhb.org_id = a.org_id AND a.LEAVE_TYPE = vhb.LEAVETYPE_ID)  ");
             sqlSB.Append("LEFT OUTER JOIN HCM.LEAVE_POLICY b ON b.LEAVE_POLICY_ID = a.LEAVE_POLICY_ID AND b.ORG_ID = a.ORG_ID  ");
             sqlSB.Append("LEFT OUTER JOIN leaves_count lc ON (vhb.LEAVETYPE_ID = lc.ABS_TYPE) ");

@@ -523,7 +523,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
                     query = "update HCM.HR_EMPLOYEE_ATTENDANCE_T set";
                     query = query + " EXCEPTION_CODE=" + SqlLiteral(excpCode);
                     query = query + ", DAY_COUNT =1 ";
-                    query = query + " where to_char(WEEK_DATE,'DD-MM-YYYY') >=" + SqlLiteral(model.START_DATE) + " and to_char(WEEK_DATE,'DD-MM-YYYY') <= " + SqlLiteral(model.END_DATE) + " ";
+                    query = query + " where trunc(WEEK_DATE) >= to_date(" + SqlLiteral(model.START_DATE) + ",'dd-mm-yyyy') and trunc(WEEK_DATE) <= to_date(" + SqlLiteral(model.END_DATE) + ",'dd-mm-yyyy') ";
                     query = query + " and ORG_ID =" + SqlLiteral(model.ORG_ID) + " and EMPLOYEE_ID = " + SqlLiteral(model.FROM_EMPLOYEEID);
                     DB.ExecuteDML(query, command);
                 }
@@ -673,9 +673,9 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
                 query5 = query5 + "," + DateNow + "," + DateNow + ",to_date(" + SqlLiteral(model.START_DATE) + ",'dd-mm-yyyy'),to_date(" + SqlLiteral(model.END_DATE) + ",'dd-mm-yyyy'),'OP','INF'," + SqlLiteral("Your Loan Request has been rejected by " + EmployeeName) + ", " + SqlLiteral(model.APP_TYPE) + " )";
                 DB.ExecuteDML(query2, command);
                 DB.ExecuteDML(query5, command);
-                query2 = "update HCM.EMPLOYEE_LEVEL_SUPERVISORS_T set IS_REQUEST_APPROVED='' WHERE ORG_ID=" + SqlLiteral(model.ORG_ID) + " and LEAVE_REQUEST_ID=" + SqlLiteral(model.APPLC_ID) + " and (CURRENT_SEQUENCE>(select CURRENT_SEQUENCE from EMPLOYEE_LEVEL_SUPERVISORS_T where org_id=" + SqlLiteral(model.ORG_ID) + " and SUPERVISOR_ID=" + SqlLiteral(model.TO_EMPLOYEEID) + " and leave_request_id=" + SqlLiteral(model.APPLC_ID) + ") OR EMP_LEVEL>(select EMP_LEVEL from EMPLOYEE_LEVEL_SUPERVISORS_T where org_id=" + SqlLiteral(model.ORG_ID) + " and SUPERVISOR_ID=" + SqlLiteral(model.TO_EMPLOYEEID) + " and leave_request_id=" + SqlLiteral(model.APPLC_ID) + "))";
+                query2 = "update HCM.EMPLOYEE_LEVEL_SUPERVISORS_T set IS_REQUEST_APPROVED='' WHERE ORG_ID=" + SqlLiteral(model.ORG_ID) + " and LEAVE_REQUEST_ID=" + SqlLiteral(model.APPLC_ID) + " and HIERARCHY_MODE='Loan' and (CURRENT_SEQUENCE>(select CURRENT_SEQUENCE from EMPLOYEE_LEVEL_SUPERVISORS_T where org_id=" + SqlLiteral(model.ORG_ID) + " and SUPERVISOR_ID=" + SqlLiteral(model.TO_EMPLOYEEID) + " and leave_request_id=" + SqlLiteral(model.APPLC_ID) + " and HIERARCHY_MODE='Loan') OR EMP_LEVEL>(select EMP_LEVEL from EMPLOYEE_LEVEL_SUPERVISORS_T where org_id=" + SqlLiteral(model.ORG_ID) + " and SUPERVISOR_ID=" + SqlLiteral(model.TO_EMPLOYEEID) + " and leave_request_id=" + SqlLiteral(model.APPLC_ID) + " and HIERARCHY_MODE='Loan'))";
                 DB.ExecuteDML(query2, command);
-                query2 = "update HCM.EMPLOYEE_LEVEL_SUPERVISORS_T set IS_REQUEST_APPROVED='R',REMARKS='" + EscapeSqlText(model.REMARKS) + "',LAST_UPDATE_DATE=" + DateNow + " WHERE ORG_ID=" + SqlLiteral(model.ORG_ID) + " and LEAVE_REQUEST_ID=" + SqlLiteral(model.APPLC_ID) + " and SUPERVISOR_ID=" + SqlLiteral(model.TO_EMPLOYEEID);
+                query2 = "update HCM.EMPLOYEE_LEVEL_SUPERVISORS_T set IS_REQUEST_APPROVED='R',REMARKS='" + EscapeSqlText(model.REMARKS) + "',LAST_UPDATE_DATE=" + DateNow + " WHERE ORG_ID=" + SqlLiteral(model.ORG_ID) + " and LEAVE_REQUEST_ID=" + SqlLiteral(model.APPLC_ID) + " and SUPERVISOR_ID=" + SqlLiteral(model.TO_EMPLOYEEID) + " and HIERARCHY_MODE='Loan'";
                 DB.ExecuteDML(query2, command);
                 LoanRequestModel requestModel = new LoanRequestModel();
                 requestModel.ORG_ID = model.ORG_ID;

@@ -41,6 +41,9 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
                 // New ids continue from the current maximum for the organisation, starting at 1
                 // when none exist. The maximum is read once, so ids are assigned in memory for the
                 // whole batch.
+                // The table lock is held until the transaction ends, so concurrent writers wait
+                // before reading the maximum.
+                DB.ExecuteDML("LOCK TABLE LEAVE_REQUEST_T IN EXCLUSIVE MODE", new OracleParameter[0], command);
                 StringBuilder sqlSB = new StringBuilder("SELECT NVL(MAX(LEAV_REQ_ID),0) FROM LEAVE_REQUEST_T WHERE ORG_ID=:ORG_ID");
                 var parameters = new OracleParameter[]
                 {

@@ -137,7 +137,7 @@ namespace FenleRex.WelneLix.Services
         {
             Oracle.ManagedDataAccess.Client.OracleParameter[] paramters = {
                                                     new Oracle.ManagedDataAccess.Client.OracleParameter("ORG_ID", OrgId),
-                                                     new Oracle.ManagedDataAccess.Client.OracleParameter("APPLICATION_ID", 12),
+                                                     new Oracle.ManagedDataAccess.Client.OracleParameter("APPLICATION_ID", AppId),
                                                     new Oracle.ManagedDataAccess.Client.OracleParameter("SUB_PRODUCT_CODE",SubProductCode) };
 
             StringBuilder builder = new StringBuilder("select c.ORG_ID,c.PAYMENT_MODE,C.FLAT_AMOUNT,c.LOADING_RATE,b.ABBREVIATION,b.DESCRIPTION");
@@ -156,7 +156,7 @@ namespace FenleRex.WelneLix.Services
         {
             Oracle.ManagedDataAccess.Client.OracleParameter[] paramters = {
                                                     new Oracle.ManagedDataAccess.Client.OracleParameter("ORG_ID", OrgId),
-                                                     new Oracle.ManagedDataAccess.Client.OracleParameter("APPLICATION_ID", 12),
+                                                     new Oracle.ManagedDataAccess.Client.OracleParameter("APPLICATION_ID", AppId),
                                                     new Oracle.ManagedDataAccess.Client.OracleParameter("SETUP_NAME",SetupName) };
 
             StringBuilder builder = new StringBuilder("SELECT b.ABBREVIATION, CASE WHEN nvl(b.MANDATORY_TAG, 'N')= 'Y' THEN nvl(b.DESCRIPTION, '')|| ' (*)' ");

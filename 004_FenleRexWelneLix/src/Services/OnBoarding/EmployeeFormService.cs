@@ -213,7 +213,7 @@ namespace FenleRex.WelneLix.Services.OnBoarding
 
 
             string query = "SELECT a.EMPLOYEE_ID, usr.First_NAME || ' ' || usr.Last_Name AS EMPLOYEE_NAME, a.FORM_ID, TO_CHAR(a.START_DATE, '" + EvteTec.DD_MM_YYYY + "') AS START_DATE, " +
-          "c.PARENT_FORM_ID, FORM_DESC, ROUND(COUNT(b.TASK_ID) / TO_NUMBER((SELECT COUNT(TASK_ID) FROM HCM.FORM_TASK_MAPPING_T WHERE FORM_ID = a.FORM_ID)), 2) AS TASK_COMPLETED_PERCENT, " +
+          "c.PARENT_FORM_ID, FORM_DESC, ROUND(COUNT(b.TASK_ID) / TO_NUMBER((SELECT case when COUNT(TASK_ID)=0 then 1 else COUNT(TASK_ID)end FROM HCM.FORM_TASK_MAPPING_T WHERE FORM_ID = a.FORM_ID)), 2) AS TASK_COMPLETED_PERCENT, " +
           "TO_CHAR(COUNT(b.TASK_ID)) || ' out of ' || TO_CHAR((SELECT COUNT(TASK_ID) FROM HCM.FORM_TASK_MAPPING_T WHERE FORM_ID = a.FORM_ID AND NVL(ADMIN_USE_ONLY, 'N') = 'N')) AS TASK_COMPLETED, " +
           "CASE " +
           "   WHEN a.SUBMIT_TAG = 'Y' THEN 'Submitted' " +
@@ -221,10 +221,10 @@ namespace FenleRex.WelneLix.Services.OnBoarding
           "FROM HCM.EMPLOYEE_FORMS_T a " +
           "LEFT OUTER JOIN HCM.EMPLOYEE_FORMS_TASKS_T b ON (a.EMPLOYEE_ID = b.EMPLOYEE_ID AND a.FORM_ID = b.FORM_ID AND b.COMPLETED_TAG = 'Y') " +
           ", HCM.FORM_SETUP_T c, SM_USERS_T usr " +
-          "WHERE a.EMPLOYEE_ID = b.EMPLOYEE_ID " +
+          "WHERE (b.EMPLOYEE_ID IS NULL OR a.EMPLOYEE_ID = b.EMPLOYEE_ID) " +
           "AND a.FORM_ID = c.FORM_ID " +
-          "AND b.FORM_ID = c.FORM_ID " +
-          "AND b.FORM_ID = c.FORM_ID " +
+          "AND (b.FORM_ID IS NULL OR b.FORM_ID = c.FORM_ID) " +
+          "AND (b.FORM_ID IS NULL OR b.FORM_ID = c.FORM_ID) " +
           "AND c.FORM_TYPE_ID = '" + TaskEntryType.ToString() + "'" +
           "AND a.EMPLOYEE_ID = '" + EscapeSql(LogginEmployee) + "'" +
           "AND a.EMPLOYEE_ID = usr.USERID " +
@@ -364,6 +364,7 @@ namespace FenleRex.WelneLix.Services.OnBoarding
             if (!fieldRecordExists)
             {
                 record.SERIAL_NO = NewSerialNo;
+                empFieldRecord.SERIAL_NO = NewSerialNo;
 
                 query = " insert into HCM.EMPLOYEE_FORMS_TASKS_FORMS_T (EMPLOYEE_ID,FORM_ID,TASK_ID,CUSTOM_FORM_ID,FIELD_ID,SERIAL_NO,ANSWER,CREATED_BY,CREATION_DATE) values (";
                 query = query + "'" + EscapeSql(record.EMPLOYEE_ID) + "'";
@@ -663,7 +664,7 @@ namespace FenleRex.WelneLix.Services.OnBoarding
 
         public bool IsFormSubmitted(string EmployeeId, int FormId)
         {
-            string query = "select 'y' from HCM.EMPLOYEE_FORMS_T where FORM_ID='" + FormId.ToString() + "' and EMPLOYEE_ID IN (select USERID from SM_USERS_T where USER_HRBP='" + EscapeSql(EmployeeId) + "') and SUBMIT_TAG='Y'";
+            string query = "select 'y' from HCM.EMPLOYEE_FORMS_T where FORM_ID='" + FormId.ToString() + "' and EMPLOYEE_ID='" + EscapeSql(EmployeeId) + "' and SUBMIT_TAG='Y'";
             return DB.ExecuteQuery(query).Rows.Count > 0;
         }
 
@@ -992,9 +993,15 @@ namespace FenleRex.WelneLix.Services.OnBoarding
                         else if (parent.ContainsKey(formFieldId) && fieldPKey.Contains("-"))
                         {
                             string valuesetId = fieldPKey.Split('-')[1];
-                            string valueId = parent[formFieldId];
-                            string key = valuesetId + "-" + valueId;
-                            r[fieldDesc] = valueSetWithKeyAndValues[key];
+                            string valueDescs = "";
+                            foreach (string valueId in parent[formFieldId].Split(','))
+                            {
+                                string key = valuesetId + "-" + valueId;
+                                string valueDesc;
+                                if (valueSetWithKeyAndValues.TryGetValue(key, out valueDesc))
+                                    valueDescs += (valueDescs != "" ? "," : "") + valueDesc;
+                            }
+                            r[fieldDesc] = valueDescs;
                         }
                         else r[fieldDesc] = "";
                     }

@@ -59,7 +59,7 @@ namespace FenleRex.WelneLix.Services.OnBoarding
             sb.Append("  where a.EmployeeID = b.EmployeeID ");
             sb.Append("  and b.OrganizationID = c.OrganizationID ");
             sb.Append("  and b.LocationID = d.ID ");
-            sb.Append("  and b.PositionID = e.PositionID ");
+            sb.Append("  and b.PositionID = e.PositionID and b.LocationID = e.LocationID and b.OrganizationID = e.OrganizationID ");
             sb.Append("  and b.GradeID = f.GradeID ");
             sb.Append("  and b.PayRollCalanderID = g.PayRollCalanderID ");
             if (EmployeeID != 0)
@@ -124,7 +124,7 @@ namespace FenleRex.WelneLix.Services.OnBoarding
             string sysdate = "getDate()";
             DateTime FromDate = model.FromDate.ToDateTime("dd/MM/yyyy").Value;
             FromDate = FromDate.AddDays(-1);
-            string sql = " update per_pay_salary set ToDate=" + MilaRo.GetStringAsDate(FromDate.ToString("dd/MM/yyyy").ToLower(), "dd/mm/yyyy") + " where EmployeeID='" + model.EmployeeID.ToString() + "' ";
+            string sql = " update per_pay_salary set ToDate=" + MilaRo.GetStringAsDate(FromDate.ToString("dd/MM/yyyy").ToLower(), "dd/mm/yyyy") + " where EmployeeID='" + model.EmployeeID.ToString() + "' and ToDate is null ";
             DB.ExecuteDML(sql);
 
             sql = " insert into per_pay_salary  ";
@@ -151,7 +151,7 @@ namespace FenleRex.WelneLix.Services.OnBoarding
 
             DB.ExecuteDML(sql);
 
-            sql = "select max(SalaryID) from per_pay_salary ";
+            sql = "select max(SalaryID) from per_pay_salary where EmployeeID='" + model.EmployeeID.ToString() + "' ";
             int SalaryID = Convert.ToInt32(DB.ExecuteQuery(sql).Rows[0][0].ToString());
 
             sql = " insert into per_pay_salary_components ";

@@ -105,6 +105,9 @@ namespace FenleRex.WelneLix.Services.OnBoarding
             {
 
                 query = "update HCM.MESSAGE_SETUP_T set MESSAGE_TYPE_ID='" + record.MESSAGE_TYPE_ID.ToString() + "',MESSAGE_TITLE='" + record.MESSAGE_TITLE + "',MESSAGE_TEXT='" + record.MESSAGE_TEXT + "',MESSAGE_DESIGNATION='" + SqlText(record.MESSAGE_DESIGNATION) + "',MESSAGE_URL='" + SqlText(record.MESSAGE_URL) + "'";
+                query += ",URL2='" + SqlText(record.URL2) + "',URL3='" + SqlText(record.URL3) + "',URL4='" + SqlText(record.URL4) + "'";
+                query += ",URL5='" + SqlText(record.URL5) + "',URL6='" + SqlText(record.URL6) + "',URL7='" + SqlText(record.URL7) + "'";
+                query += ",URL8='" + SqlText(record.URL8) + "',URL9='" + SqlText(record.URL9) + "',URL10='" + SqlText(record.URL10) + "'";
                 query += ",MESSAGE_START_DATE=" + (effstartdate != null ? effstartdate : "null");
                 query += ",MESSAGE_END_DATE=" + (effenddate != null ? effenddate : "null");
                 query += ",LAST_UPDATED_BY='" + GetLoginUser() + "'";

@@ -4,6 +4,8 @@
 create table hr_performance_objectives_t (
     org_id             numeric,
     objective_details  varchar,
+    objective_id       numeric,
+    objective_status   varchar,
     plan_id            numeric,
     last_updated_by    varchar,
     last_update_date   timestamp(0)

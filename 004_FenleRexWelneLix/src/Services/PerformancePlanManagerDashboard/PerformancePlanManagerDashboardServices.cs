@@ -42,7 +42,7 @@ namespace FenleRex.WelneLix.Services.PerformancePlanManagerDashboard
                 if (model.OBJECTIVE_ID != 0)
                 {
                     q = "update HR_PERFORMANCE_OBJECTIVES_T set ";
-                    q += " OBJECTIVE_DETAILS='" + EscapeSql(model.OBJECTIVE_STATUS) + "' ";
+                    q += " OBJECTIVE_STATUS='" + EscapeSql(model.OBJECTIVE_STATUS) + "' ";
 
                     q += ", LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "'";
                     q += ", LAST_UPDATE_DATE=" + DateNow;

@@ -46,12 +46,13 @@ namespace FenleRex.WelneLix.Services.PlanSetup
                 if (model.OBJECTIVE_ID != 0)
                 {
                     insertQuery = "update HR_PERFORMANCE_OBJECTIVES_T set ";
-                    insertQuery += " OBJECTIVE_DETAILS='" + SqlText(model.OBJECTIVE_STATUS) + "' ";
+                    insertQuery += " OBJECTIVE_STATUS='" + SqlText(model.OBJECTIVE_STATUS) + "' ";
                     insertQuery += ", LAST_UPDATED_BY='" + SqlText(UserGlobals.GetUserName()) + "'";
                     insertQuery += ", LAST_UPDATE_DATE=" + DateNow;
 
                     insertQuery += " where ORG_ID=" + SqlNumber(model.ORG_ID);
                     insertQuery += " and PLAN_ID=" + SqlNumber(model.PLAN_ID);
+                    insertQuery += " and OBJECTIVE_ID=" + SqlNumber(model.OBJECTIVE_ID);
 
                 }
                 int insertRes = DB.ExecuteDML(insertQuery, command);

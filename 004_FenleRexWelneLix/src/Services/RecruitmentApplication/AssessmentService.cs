@@ -294,9 +294,9 @@ namespace FenleRex.WelneLix.Services.RecruitmentApplication
             dbCmd.Append(" from REC_INTERVIEWER_T A");
             dbCmd.Append(" LEFT JOIN REC_INTERVIEW_T B ON (A.ORG_ID=B.ORG_ID AND A.INTERVIEW_ID=B.INTERVIEW_ID)");
             dbCmd.Append(" LEFT JOIN CANDIDATE C ON (A.ORG_ID=C.ORG_ID AND B.CANDIDATE_NAME=C.CANDIDATE_ID)");
-            // D is not matched on INTERVIEW_ID here. A candidate with the same assessment and
-            // interviewer in two interviews can therefore produce one row per header.
-            dbCmd.Append(" LEFT JOIN REC_CAND_ASSESSMENT_HEADER_T D ON (A.ORG_ID=D.ORG_ID AND  A.ASSESSMENT_ID=D.ASSESSMENT_ID AND C.CANDIDATE_ID=D.CANDIDATE_ID AND D.INTERVIEWER_ID=A.INTERVIEWER)");
+            // D is also matched on INTERVIEW_ID, so a candidate with the same assessment and
+            // interviewer in two interviews gets only each interview's own header.
+            dbCmd.Append(" LEFT JOIN REC_CAND_ASSESSMENT_HEADER_T D ON (A.ORG_ID=D.ORG_ID AND  A.ASSESSMENT_ID=D.ASSESSMENT_ID AND C.CANDIDATE_ID=D.CANDIDATE_ID AND D.INTERVIEWER_ID=A.INTERVIEWER AND D.INTERVIEW_ID=A.INTERVIEW_ID)");
             dbCmd.Append(" WHERE A.INTERVIEWER=:INTERVIEWER and a.ORG_ID=:ORG_ID AND A.FILL_ASSESSMENT_TAG='Y'");
             OracleParameter[] arrPara =
             {

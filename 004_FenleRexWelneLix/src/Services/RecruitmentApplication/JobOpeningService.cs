@@ -28,8 +28,9 @@ namespace FenleRex.WelneLix.Services.RecruitmentApplication
                 if (!ApplicantExist(form.ORG_ID, form.APPLIED_FOR, form.CNIC))
                 {
                     // The next candidate id is max(candidate_id)+1 for this org, and NVL makes an
-                    // org with no applicants start at 1. Two saves running together can read the
-                    // same max and both try the same id.
+                    // org with no applicants start at 1. The table lock, held until the
+                    // transaction ends, keeps two saves from reading the same max.
+                    DB.ExecuteDML("LOCK TABLE APPLICANT_SCREENING_HEADER_T IN EXCLUSIVE MODE", new OracleParameter[0], command);
                     var query = $"select {MilaRo.NVL}(max(candidate_id),0) FROM APPLICANT_SCREENING_HEADER_T where org_id=:org_id";
                     var dt = DB.ExecuteQuery(query.ToString(), new[] { new OracleParameter("org_id", OracleDbType.Int32, form.ORG_ID, ParameterDirection.Input) }, command);
                     MaxId = Convert.ToInt32(dt.Rows[0][0].ToString());

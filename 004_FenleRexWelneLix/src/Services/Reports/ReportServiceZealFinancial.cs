@@ -42,53 +42,53 @@ namespace FenleRex.WelneLix.Services.Reports
             }
             string policy = "";
             
-            if (model.Dimensions.POLICY_YEAR != "")
+            if (!string.IsNullOrEmpty(model.Dimensions.POLICY_YEAR))
             {
                 voucherwhereCondition = voucherwhereCondition + "AND VD.POLICY_YEAR ='" + EscapeLiteral(model.Dimensions.POLICY_YEAR) + "'";
                 policy = "Policy Year:" + model.PolicyYear.ToString() + ", ";
             }
-            if (model.Dimensions.POLICY_NO != "")
+            if (!string.IsNullOrEmpty(model.Dimensions.POLICY_NO))
             {
                 voucherwhereCondition = voucherwhereCondition + "AND VD.POLICY_NO ='" + EscapeLiteral(model.Dimensions.POLICY_NO) + "'";
                 policy = policy + "Policy No:" + model.PolicyNo + ", ";
             }
-            if (model.Dimensions.ENDORSEMENT_NO != "")
+            if (!string.IsNullOrEmpty(model.Dimensions.ENDORSEMENT_NO))
             {
                 voucherwhereCondition = voucherwhereCondition + "AND VD.ENDORSEMENT_NO ='" + EscapeLiteral(model.Dimensions.ENDORSEMENT_NO) + "'";
                 policy = policy + "Endorement  No:" + model.EndorsementNo + ", ";
             }
-            if (model.ClaimNo != "")
+            if (!string.IsNullOrEmpty(model.ClaimNo))
             {
                 voucherwhereCondition = voucherwhereCondition + "AND VD.CLAIM_NO ='" + EscapeLiteral(model.ClaimNo) + "'";
                 policy = policy + "Claim  No:" + model.ClaimNo + ", ";
             }
-            if (model.Dimensions.BU != "")
+            if (!string.IsNullOrEmpty(model.Dimensions.BU))
             {
                 voucherwhereCondition = voucherwhereCondition + "AND VD.BU ='" + EscapeLiteral(model.Dimensions.BU) + "'";
                 policy = policy + "Business Unit:" + _dimension.GetBUName(model.OrgId, model.Dimensions.BU) + ", ";
 
             }
-            if (model.Dimensions.LOB != "")
+            if (!string.IsNullOrEmpty(model.Dimensions.LOB))
             {
                 voucherwhereCondition = voucherwhereCondition + "AND VD.LOB ='" + EscapeLiteral(model.Dimensions.LOB) + "'";
                 policy = policy + "Lob:" + _dimension.GetLOBName(model.OrgId, model.Dimensions.LOB) + ", ";
             }
-            if (model.Dimensions.LOCATION != "")
+            if (!string.IsNullOrEmpty(model.Dimensions.LOCATION))
             {
                 voucherwhereCondition = voucherwhereCondition + "AND VD.LOCATION ='" + EscapeLiteral(model.Dimensions.LOCATION) + "'";
                 policy = policy + "Location:" + _dimension.GetBRANCHName(model.OrgId, model.Dimensions.LOCATION) + ", ";
             }
-            if (model.Dimensions.EMPLOYEE != "")
+            if (!string.IsNullOrEmpty(model.Dimensions.EMPLOYEE))
             {
                 voucherwhereCondition = voucherwhereCondition + "AND VD.EMPLOYEE ='" + EscapeLiteral(model.Dimensions.EMPLOYEE) + "'";
                 policy = policy + "Employee:" + _dimension.GetEMPLOYEEName(model.OrgId, model.Dimensions.EMPLOYEE) + ", ";
             }
-            if (model.Dimensions.CHANNEL != "")
+            if (!string.IsNullOrEmpty(model.Dimensions.CHANNEL))
             {
                 voucherwhereCondition = voucherwhereCondition + "AND VD.CHANNEL ='" + EscapeLiteral(model.Dimensions.CHANNEL) + "'";
                 policy = policy + "Diemnsion:" + _dimension.GetCHANNELName(model.OrgId, model.Dimensions.CHANNEL) + ", ";
             }
-            if (model.Dimensions.AGENT != "")
+            if (!string.IsNullOrEmpty(model.Dimensions.AGENT))
             {
                 voucherwhereCondition = voucherwhereCondition + "AND VD.AGENT ='" + EscapeLiteral(model.Dimensions.AGENT) + "'";
                 policy = policy + "Agent:" + _dimension.GetAGENTName(model.OrgId, model.Dimensions.AGENT) + ", ";
@@ -128,14 +128,14 @@ namespace FenleRex.WelneLix.Services.Reports
                   + " AND trunc(wht.voucher_date) between   " +
                  " (SELECT trunc(from_dATE) FROM GL_PERIOD_SETUP_T "
                  + " WHERE FISCAL_YEAR = " + model.FiscalYear
-                 + " AND PERIOND_NUMBER = 1 and Org_Id=" + model.OrgId + ")"
+                 + " AND PERIOND_NUMBER = 1 and Org_Id=" + model.OrgId + " and branch_id = " + model.BranchId + ")"
                  + " AND TO_DATE('" + EscapeLiteral(model.DateFrom) + "', '" + PelnoLor.GetGlobalInputDateFormat().ToLower() + "')-1 "
                  + " AND wht.ORG_ID = " + model.OrgId + " AND wht.branch_id BETWEEN " + model.BranchId + " AND " + model.BranchId
                  + " AND WHT.FISCAL_YEAR = " + model.FiscalYear
                  + " AND vd.COST_CENTER_CODE BETWEEN '" + EscapeLiteral(model.CostCenterFrom) + "' AND '" + EscapeLiteral(model.CostCenterTo) + "' "
                  + " AND vd.COA_CODE BETWEEN '" + EscapeLiteral(model.COACodeFrom) + "' AND '" + EscapeLiteral(model.COACodeTo) + "' "
                  + " GROUP BY wht.org_id,wht.branch_id, VD.COA_CODE "
-                 + "  UNION "
+                 + "  UNION ALL "
                  + "  SELECT wht.org_id,wht.branch_id, COA_CODE, SUM(DEBIT_BASE_CURR) OPENING_DEBIT_BASE_CURR,  SUM(CREDIT_BASE_CURR) opening_CREDIT_BASE_CURR "
                  + " FROM GL_BALANCES_HEADER_T wht "
                  + " WHERE wht.ORG_ID =  " + model.OrgId + " AND wht.branch_id  BETWEEN " + model.BranchId + " AND " + model.BranchId
@@ -398,7 +398,7 @@ namespace FenleRex.WelneLix.Services.Reports
                    " AND vd.COST_CENTER_CODE BETWEEN '" + EscapeLiteral(model.CostCenterFrom) + "' AND '" + EscapeLiteral(model.CostCenterTo) + "' " +
                    " AND vd.COA_CODE BETWEEN '" + EscapeLiteral(model.COACodeFrom) + "' AND '" + EscapeLiteral(model.COACodeTo) + "' " +
                    " GROUP BY wht.org_id,wht.branch_id, VD.COA_CODE " +
-                   "  UNION " +
+                   "  UNION ALL " +
                    "  SELECT wht.org_id,wht.branch_id, COA_CODE, SUM(DEBIT_BASE_CURR) OPENING_DEBIT_BASE_CURR,  SUM(CREDIT_BASE_CURR) opening_CREDIT_BASE_CURR " +
                    " FROM GL_BALANCES_HEADER_T wht " +
                    " WHERE wht.ORG_ID =  " + model.OrgId + " AND wht.branch_id  BETWEEN " + model.BranchId + " AND " + model.BranchId +
@@ -422,7 +422,7 @@ namespace FenleRex.WelneLix.Services.Reports
                     " AND trunc(wht.voucher_date) between " +
                     " TO_DATE('" + EscapeLiteral(model.DateFrom) + "','" + PelnoLor.GetGlobalInputDateFormat().ToLower() + "') " +
                     " AND TO_DATE('" + EscapeLiteral(model.DateTo) + "', '" + PelnoLor.GetGlobalInputDateFormat().ToLower() + "')" +
-                    " AND wht.ORG_ID = " + model.OrgId + " " +
+                    " AND wht.ORG_ID = " + model.OrgId + " AND wht.branch_id BETWEEN " + model.BranchId + " AND " + model.BranchId + " " +
                     " AND WHT.FISCAL_YEAR = " + model.FiscalYear + " " +
                     " AND vd.COST_CENTER_CODE BETWEEN '" + EscapeLiteral(model.CostCenterFrom) + "' AND " +
                     "'" + EscapeLiteral(model.CostCenterTo) + "' AND vd.COA_CODE BETWEEN '" + EscapeLiteral(model.COACodeFrom) + "' AND '" + EscapeLiteral(model.COACodeTo) + "' " +

@@ -84,7 +84,7 @@ namespace FenleRex.WelneLix.Services.Reports
 			query.Append(" SELECT distinct coa_code from  GL_VOUCHER_HEADER_T wht");
 			query.Append(" INNER JOIN  GL_VOUCHER_DETAIL_T VD ON VD.ORG_ID = wht.org_id  AND Vd.BRANCH_ID = WHT.BRANCH_ID	AND VD.VOUCHER_TYPE = WHT.VOUCHER_TYPE  AND VD.FISCAL_YEAR = WHT.FISCAL_YEAR   AND VD.VOUCHER_NO = wht.VOUCHER_NO");
 			query.Append(" where trunc(wht.voucher_date) between  TO_DATE('" + dateFrom + "','" + PelnoLor.GetGlobalInputDateFormat().ToLower() + "')" +
-				"  AND TO_DATE('" + dateTo + "', '" + PelnoLor.GetGlobalInputDateFormat().ToLower() + "') AND wht.ORG_ID = " + model.OrgId.ToString() + " AND WHT.FISCAL_YEAR = " + model.FiscalYear.ToString()
+				"  AND TO_DATE('" + dateTo + "', '" + PelnoLor.GetGlobalInputDateFormat().ToLower() + "') AND wht.ORG_ID = " + model.OrgId.ToString() + " AND wht.branch_id BETWEEN " + model.BranchId.ToString() + " AND " + model.BranchId.ToString() + " AND WHT.FISCAL_YEAR = " + model.FiscalYear.ToString()
 				+ ")");
 			query.Append(" group by COA.COA_CODE,COA.COA_DESC ORDER BY COA_CODE, VOUCHER_DATE_orignal,voucher_no");
 			var dt = DB.ExecuteQuery(query.ToString());

@@ -45,7 +45,7 @@ namespace FenleRex.WelneLix.Services.Reports
         {
             StringBuilder sb = new StringBuilder();
 			
-			sb.Append (@" SELECT ");
+			sb.Append (@" SELECT DISTINCT ");
 			sb.Append (@" abs((SELECT min(TRUNC(idht.STATUS_DATE)) REINS_DATE FROM IL_DOC_HISTORY_T idht WHERE " + DocHeaderUtilityILAS.GetRelationWhere("idht", "a") + @" AND idht.STATUS_CODE IN ('17','18','19','20','21','23')) - trunc(sysdate)) Agingg, ");
 			sb.Append (@" CTY.CITY_NAME City," + MilaRo.NVL + @"(ow.first_name, '') || ' ' || " + MilaRo.NVL + @"(ow.middle_name, '') || ' ' || " + MilaRo.NVL + @"(ow.last_name, '') AS OwnerName,");
 			sb.Append(@" TO_CHAR(a.CANCEL_DATE, '" + EvteTec.DD_MON_YYYY_DASH + @"')CANCEL_DATE, TO_CHAR(A.COMM_DATE, '" + EvteTec.DD_MON_YYYY_DASH + @"') RiskCommencementDate,z.channel_name AgencyName,");

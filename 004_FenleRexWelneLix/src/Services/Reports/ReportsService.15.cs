@@ -89,7 +89,7 @@ namespace FenleRex.WelneLix.Services.Reports
 		                    AND riderss.BENEFIT_CODE = SPBM.BENEFIT_CODE)
                     WHERE
 		                    SPBM.MAPPING_TYPE = 'R'
-		                    AND a.ORG_ID = 5
+		                    AND a.ORG_ID = " + _OrgId + @"
 		                    AND a.ENDORSEMENT_NO = 0
 		                    AND a.CANCEL_TAG IS NULL
 		                    AND a.DOC_REFERENCE_KEY IS NOT NULL
@@ -141,9 +141,9 @@ namespace FenleRex.WelneLix.Services.Reports
 	            a.BASIC_CONTRIBUTION AS Premium_Amount,
 	            a.PR_DATE AS Premium_CR_Date_SLIC_Account,
 	            a.SUM_COVERED AS Sum_Assured,
-	            COUNT(CASE 
-		            WHEN idit.POSTING_TAG = 'Y' THEN 1 
-		            ELSE 0 END) AS Total_No_of_Premiums_Received,
+	            COUNT(DISTINCT CASE 
+		            WHEN idit.POSTING_TAG = 'Y' THEN idit.INSTALLMENT_NO 
+		            END) AS Total_No_of_Premiums_Received,
 	            SUM(CASE 
 		            WHEN idit.POSTING_TAG = 'Y' THEN 1 
 		            ELSE 0 END) AS Total_Premium_Amount_Recived,
@@ -392,10 +392,7 @@ namespace FenleRex.WelneLix.Services.Reports
 	                a.BASIC_CONTRIBUTION_MODAL,
 	                a.SUM_COVERED,
 	                a.DOCUMENT_YEAR,
-	                idit.LAST_UPDATE_DATE,
-	                GSP.MAPPING_TYPE,
 	                sp.description,
-	                bs.BENEFIT_DESC,
 	                a.PAYMENT_MODE,
 	                a.PROPOSAL_ENTRY_DATE,
 	                a.SUBMIT_DATE,
@@ -404,7 +401,6 @@ namespace FenleRex.WelneLix.Services.Reports
 	                a.COMM_DATE,
 	                a.POLICY_TERM,
 	                dss.STATUS_DESC,
-	                bs.BENEFIT_DESC,
 	                aat.AGENT_CODE,
 	                aat.AGENT_ID,
 	                aat.AGENT_NAME,

@@ -152,9 +152,12 @@ namespace FenleRex.WelneLix.Services.Reports
 	                AND a.DOC_REFERENCE_KEY IS NOT NULL
 	                AND a.ISSUE_COUNT = (
 	                SELECT
-		                MAX(t.ISSUE_COUNT)
+		                MAX(DH1.ISSUE_COUNT)
 	                FROM
-		                TK_ILL_DOC_RIDERS t
+		                IL_DOC_HEADER_T DH1
+	                WHERE
+		                DH1.MASTER_REF_NO = a.MASTER_REF_NO
+		                AND DH1.document_type = a.document_type
                         )
                 GROUP BY
 	                riderss.ORG_ID,
@@ -223,7 +226,7 @@ namespace FenleRex.WelneLix.Services.Reports
 		                AND e.SETUP_ID = f.SETUP_ID
 		                AND e.SETUP_NAME = 'RELATION'
 		                AND e.APPLICATION_ID = 12
-		                AND e.Org_id = '5') nob3 ON
+		                AND e.Org_id = '{OrgId}') nob3 ON
 		                (nob3.ORG_ID = b.org_id
 		                AND nob3.ABBREVIATION = b.RELATION_CODE
 		                )

@@ -66,12 +66,17 @@ namespace FenleRex.WelneLix.Services.Reports
             string dateFrom = Convert.ToString((object)model.DateFrom).Replace("'", "''");
             string dateTo = Convert.ToString((object)model.DateTo).Replace("'", "''");
 
-            // The CTE takes, per DOCUMENT_NO, the earliest PERIOD_END_DATE among installments not
+            // The CTE takes, per document, the earliest PERIOD_END_DATE among installments not
             // yet posted, so RENEWAL_DUE_DATE is blank once every installment is posted. It joins
-            // only on DOCUMENT_NO, so documents sharing a number across years or products share
-            // one due date.
+            // on organisation, branch, products, year and DOCUMENT_NO, so each document gets its
+            // own due date.
             string query = $@" 	WITH NextDueDates AS (
                     SELECT
+                        ORG_ID,
+                        BRANCH_ID,
+                        MAIN_PRODUCT_CODE,
+                        SUB_PRODUCT_CODE,
+                        DOCUMENT_YEAR,
                         DOCUMENT_NO,
                         MIN(PERIOD_END_DATE) AS NEXT_DUE_DATE
                     FROM
@@ -79,6 +84,11 @@ namespace FenleRex.WelneLix.Services.Reports
                     WHERE
                         NVL(POSTING_TAG, 'N') <> 'Y'
                     GROUP BY
+                        ORG_ID,
+                        BRANCH_ID,
+                        MAIN_PRODUCT_CODE,
+                        SUB_PRODUCT_CODE,
+                        DOCUMENT_YEAR,
                         DOCUMENT_NO
                 )
                 SELECT
@@ -194,7 +204,12 @@ namespace FenleRex.WelneLix.Services.Reports
                 LEFT OUTER JOIN IL_DOC_STATUS_SETUP_T dss ON
                     (a.ORG_ID = dss.ORG_ID AND a.UNDWT_STATUS = dss.STATUS_CODE)
                 LEFT OUTER JOIN NextDueDates nd ON
-                    a.DOCUMENT_NO = nd.DOCUMENT_NO
+                    a.ORG_ID = nd.ORG_ID
+                    AND a.BRANCH_ID = nd.BRANCH_ID
+                    AND a.MAIN_PRODUCT_CODE = nd.MAIN_PRODUCT_CODE
+                    AND a.SUB_PRODUCT_CODE = nd.SUB_PRODUCT_CODE
+                    AND a.DOCUMENT_YEAR = nd.DOCUMENT_YEAR
+                    AND a.DOCUMENT_NO = nd.DOCUMENT_NO
                 LEFT JOIN AM_PARTNER_T amt ON
 	                a.ORG_ID = amt.ORG_ID
 	                AND a.PARTNER_ID = amt.PARTNER_ID

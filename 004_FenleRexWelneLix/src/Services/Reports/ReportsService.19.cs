@@ -44,7 +44,7 @@ namespace FenleRex.WelneLix.Services.Reports
             sb.Append(" LEFT JOIN AM_PARTNER_T APT ON IDHT.ORG_ID = APT.ORG_ID    AND IDHT.PARTNER_ID = APT.PARTNER_ID");
             // Filtering on an IDIAT column here drops any header with no matching installment,
             // even though the join is LEFT. The BETWEEN includes both end dates.
-            sb.Append(" WHERE IDIAT.DUE_DATE BETWEEN TO_DATE('" + dateFrom + "', 'DD-MM-YYYY')    AND TO_DATE('" + toDate + "', 'DD-MM-YYYY') GROUP BY IDHT.PARTNER_ID, APT.PARTNER_NAME");
+            sb.Append(" WHERE IDIAT.DUE_DATE BETWEEN TRUNC(TO_DATE('" + dateFrom + "', 'DD-MM-YYYY'), 'YYYY')    AND TO_DATE('" + toDate + "', 'DD-MM-YYYY') GROUP BY IDHT.PARTNER_ID, APT.PARTNER_NAME");
             // This branch covers last year's window. Both bounds move back 12 months, so the
             // window 01-04-2024 to 30-04-2024 becomes 01-04-2023 to 30-04-2023. The
             // first-year/renewal split still uses each policy's own COMM_DATE.
@@ -56,7 +56,7 @@ namespace FenleRex.WelneLix.Services.Reports
             sb.Append(" LEFT JOIN AM_PARTNER_T APT ON IDHT.ORG_ID = APT.ORG_ID    AND IDHT.PARTNER_ID = APT.PARTNER_ID");
             // The partner name is part of the grouping, so a partner missing from AM_PARTNER_T
             // still appears, with a null name.
-            sb.Append(" WHERE IDIAT.DUE_DATE BETWEEN ADD_MONTHS(TO_DATE('" + dateFrom + "', 'DD-MM-YYYY'), -12)    AND ADD_MONTHS(TO_DATE('" + toDate + "', 'DD-MM-YYYY'), -12) GROUP BY IDHT.PARTNER_ID, APT.PARTNER_NAME) A GROUP BY PARTNER_ID, PARTNER_NAME) B");
+            sb.Append(" WHERE IDIAT.DUE_DATE BETWEEN ADD_MONTHS(TRUNC(TO_DATE('" + dateFrom + "', 'DD-MM-YYYY'), 'YYYY'), -12)    AND ADD_MONTHS(TO_DATE('" + toDate + "', 'DD-MM-YYYY'), -12) GROUP BY IDHT.PARTNER_ID, APT.PARTNER_NAME) A GROUP BY PARTNER_ID, PARTNER_NAME) B");
             DataTable dt = DB.ExecuteQuery(sb.ToString());
             return dt;
         }

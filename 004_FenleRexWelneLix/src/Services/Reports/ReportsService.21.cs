@@ -244,7 +244,7 @@ namespace FenleRex.WelneLix.Services.Reports
                     sbSelectAgentsAll.Append(@" INNER JOIN GLAS_DOC_INSTALLMENTS_T instl on instl.ORG_ID = tk.ORG_ID AND instl.BRANCH_ID= tk.BRANCH_ID and instl.PRODUCT_CODE = tk.PRODUCT_CODE and instl.SUB_PRODUCT_CODE = tk.SUB_PRODUCT_CODE and instl.TAKAFUL_TYPE= tk.TAKAFUL_TYPE and instl.DOCUMENT_TYPE = tk.DOCUMENT_TYPE and instl.DOCUMENT_NO = tk.DOCUMENT_NO and instl.RECORD_TYPE= tk.RECORD_TYPE and instl.DOCUMENT_YEAR= tk.DOCUMENT_YEAR and instl.ISSUE_COUNT= tk.ISSUE_COUNT and instl.ENDORSEMENT_NO= tk.ENDORSEMENT_NO and instl.APPLICATION_ID = tk.APPLICATION_ID ");
                     sbSelectAgentsAll.Append(@" Inner join AM_AGENT_T  AMT on tk.PRODUCER_CODE = AMT.AGENT_ID and tk.org_id = amt.org_id");
 
-                    sbSelectAgentsAll.Append(@"  where " + MilaRo.NVL + @"(instl.POSTING_TAG,'N') ='Y' AND tk.org_id = '" + EscapeSql(Convert.ToString(model.OrgId)) + @"' and tk.Document_Type='P' ");
+                    sbSelectAgentsAll.Append(@"  where " + MilaRo.NVL + @"(instl.POSTING_TAG,'N') ='Y' AND tk.org_id = '" + EscapeSql(Convert.ToString(model.OrgId)) + @"' and tk.Document_Type='P' and tk.RECORD_TYPE = 'O' ");
 
 
                     if (!(string.IsNullOrEmpty(model.DateFrom)) && !(string.IsNullOrEmpty(model.ToDate)))

@@ -105,7 +105,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     if (dt.SOURCE == "UW")
                     {
                         /*  OnlyTransfer Proposal Suspense In/Out Here, change if Policy Suspense included. also */
-                        if (DocSource.SuspenseAmountRegular >= dt.TRANSFER_FROM_REG_AMOUNT || DocSource.SuspenseAmountTopUp >= dt.TRANSFER_FROM_ADHOC_AMOUNT)
+                        if (DocSource.SuspenseAmountRegular >= dt.TRANSFER_FROM_REG_AMOUNT && DocSource.SuspenseAmountTopUp >= dt.TRANSFER_FROM_ADHOC_AMOUNT)
                         {
                             // The amounts are subtracted from the stored balances. NVL treats an
                             // empty balance as 0, so a null balance becomes negative instead of

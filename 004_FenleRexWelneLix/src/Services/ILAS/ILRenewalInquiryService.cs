@@ -278,7 +278,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             {
                 String basicDueDate;
                 basicDueDate = model.AsAtDate.ToDateTime("dd/MM/yyyy").Value.
-                                    AddDays(dr["BEFOREDAYS_PRODUCT"].ToString().ToInt32()).ToString("dd/MM/yyyy");
+                                    AddDays(-Convert.ToDouble(dr["AGING_BEFORE"])).ToString("dd/MM/yyyy");
 
                 DocumentHeaderModelILAS doc = DocHeaderUtilityILAS.GetDocObjFromReferenceKey(dr["DOC_REFERENCE_KEY"].ToString());
                 doc = DocHeaderUtilityILAS.GetDocObjHeaderOnly(doc.ReferenceKey, doc.RecordType, doc.DocType, null, false, true, false);

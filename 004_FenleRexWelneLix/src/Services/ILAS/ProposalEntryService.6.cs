@@ -163,7 +163,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             StringBuilder Sql = new StringBuilder("SELECT ");
             Sql.Append(" a.MESSAGE_ID,a.MESSAGE_TEXT,a.STATUS_ID,a.RETRY_COUNT,a.REASON,a.SUBJECT,a.FROMEMAIL,a.TOEMAIL,a.BCCEMAIL");
             Sql.Append(",a.EMAIL_TYPE_ID,a.EMAIL_CC,a.EMAIL_BCC,a.CREATED_BY,a.CREATION_DATE,a.LAST_UPDATED_BY,a.LAST_UPDATE_DATE ");
-            Sql.Append(" ,a.HOLD_TAG,a.OTHER_LANG_TAG,b.STATUS_DESCRIPTION,a.ATTACHMENT_PATH ");
+            Sql.Append(" ,a.HOLD_TAG,a.OTHER_LANG_TAG,b.STATUS_DESCRIPTION,a.ATTACHMENT_PATH,a.TEMPLATE_ID ");
             Sql.Append(" FROM EMAIL_MESSAGES_T a ");
             Sql.Append(" inner join  MESSAGE_STATUS_SETUP_T b  ON (a.STATUS_ID = b.STATUS_ID) ");
             Sql.Append("WHERE ((a.REF_NO in ('");

@@ -116,7 +116,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                               "           AND AGDT.PARTNER_ID = "+ model.PartnerId + "\r\n" +
                               "           AND AGDT.CHANNEL_ID = "+ model.ChannelId + "\r\n" +
                               "           AND AGDT.MODEL_ID = "+ model.ModelId + "\r\n" +
-                              "START WITH AGDT.SUPERVISOR_ID = "+ strAgentId + "\r\n" +
+                              "START WITH AGDT.SUPERVISOR_ID IN ("+ strAgentId + ")\r\n" +
                               "CONNECT BY     PRIOR AGDT.AGENT_ID = AGDT.SUPERVISOR_ID\r\n" +
                               "           AND PRIOR AGDT.ORG_ID = AGDT.ORG_ID\r\n" +
                               "           AND PRIOR AGDT.PARTNER_ID = AGDT.PARTNER_ID\r\n" +
@@ -132,20 +132,22 @@ namespace FenleRex.WelneLix.Services.ILAS
             strQuery.Append(" AND ((a.TOTAL_SCORE BETWEEN " + scoreModel.SCORE_FROM + " AND " + scoreModel.SCORE_TO + " \r\n" +
                              "    and 'Y' = case when nvl(SUPR_APPROVAL_REQD,'N')='N' then 'Y' \r\n" +
                              "when nvl(SUPR_FORWARD_TAG,'N')='N' then 'Y' \r\n" +
-                             "when SUPR_ACTION_TAKEN='Y' then 'Y' else 'N' end) \r\n" +
-                             "or (a.SUPR_APPROVAL_REQD='Y' and nvl(SUPR_ACTION_TAKEN,'N')='N' \r\n" +
+                             "when SUPR_ACTION_TAKEN='Y' then 'Y' else 'N' end) \r\n");
+            // The supervisor path needs a starting agent, so it is left out when all agents are listed.
+            if (!string.IsNullOrEmpty(strAgentId))
+                strQuery.Append("or (a.SUPR_APPROVAL_REQD='Y' and nvl(SUPR_ACTION_TAKEN,'N')='N' \r\n" +
                              "and a.AGENT_ID in (SELECT AGDT.AGENT_ID \r\n" +
                              "      FROM AM_AGENT_DESIGNATION_T AGDT\r\n" +
                              "     WHERE     AGDT.ORG_ID = "+ model.OrgId +"\r\n" +
                              "           AND AGDT.PARTNER_ID = "+ model.PartnerId +"\r\n" +
                              "           AND AGDT.CHANNEL_ID = "+ model.ChannelId +"\r\n" +
                              "           AND AGDT.MODEL_ID = "+ model.ModelId +"\r\n" +
-                             "START WITH AGDT.SUPERVISOR_ID = "+ strAgentId +"\r\n" +
+                             "START WITH AGDT.SUPERVISOR_ID IN ("+ strAgentId +")\r\n" +
                              "CONNECT BY     PRIOR AGDT.AGENT_ID = AGDT.SUPERVISOR_ID\r\n" +
                              "           AND PRIOR AGDT.ORG_ID = AGDT.ORG_ID\r\n" +
                              "           AND PRIOR AGDT.PARTNER_ID = AGDT.PARTNER_ID\r\n" +
                              "           AND PRIOR AGDT.CHANNEL_ID = AGDT.CHANNEL_ID\r\n" +
-                             "           AND PRIOR AGDT.MODEL_ID = AGDT.MODEL_ID) and 3 <= (SELECT ADT.DESIGNATION_LEVEL \r\n" +
+                             "           AND PRIOR AGDT.MODEL_ID = AGDT.MODEL_ID) and 3 <= (SELECT MAX(ADT.DESIGNATION_LEVEL) \r\n" +
                              "      FROM AM_AGENT_DESIGNATION_T AGDT\r\n" +
                              "       INNER JOIN AM_DESIGNATION_T ADT\r\n" +
                              "              ON     AGDT.ORG_ID = ADT.ORG_ID\r\n" +
@@ -155,7 +157,8 @@ namespace FenleRex.WelneLix.Services.ILAS
                              "           AND AGDT.PARTNER_ID = "+ model.PartnerId +"\r\n" +
                              "           AND AGDT.CHANNEL_ID = "+ model.ChannelId +"\r\n" +
                              "           AND AGDT.MODEL_ID = "+ model.ModelId +"\r\n" +
-                             "and AGDT.AGENT_ID=" + strAgentId + ")))");
+                             "and AGDT.AGENT_ID IN (" + strAgentId + ")))");
+            strQuery.Append(")");
 
             return DB.ExecuteQuery(strQuery.ToString());
         }

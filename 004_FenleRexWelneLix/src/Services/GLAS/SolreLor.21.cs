@@ -361,8 +361,9 @@ namespace FenleRex.WelneLix.Services.GLAS
                             newArray[newArray.Length - 1] = details;
                             prHeader.Details = newArray;
                         }
-                        PrIlService.ClearReceipt(prHeader, command);
                     }
+                    if (prHeader.Details != null)
+                        PrIlService.ClearReceipt(prHeader, command);
 
                 }
                 else

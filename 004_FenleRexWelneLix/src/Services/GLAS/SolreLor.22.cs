@@ -264,16 +264,14 @@ namespace FenleRex.WelneLix.Services.GLAS
             string Fiscal_Year = "";
             string Narration = "";
 
-            // Replace mode deletes only the voucher named in the first row. Lines in the sheet
-            // that belong to other vouchers are inserted on top of whatever already exists for
-            // those vouchers.
-            if (!AppendRecords && dt.Rows.Count > 0)
+            // Replace mode deletes the sub-ledger lines of every voucher named in the sheet.
+            for (int d = 0; !AppendRecords && d < dt.Rows.Count; d++)
             {
-                OrgId = dt.Rows[0][0].ToString().Trim();
-                BranchId = dt.Rows[0][1].ToString().Trim();
-                Voucher_No = dt.Rows[0][4].ToString().Trim();
-                Voucher_Type = dt.Rows[0][2].ToString().Trim();
-                Fiscal_Year = dt.Rows[0][3].ToString().Trim();
+                OrgId = dt.Rows[d][0].ToString().Trim();
+                BranchId = dt.Rows[d][1].ToString().Trim();
+                Voucher_No = dt.Rows[d][4].ToString().Trim();
+                Voucher_Type = dt.Rows[d][2].ToString().Trim();
+                Fiscal_Year = dt.Rows[d][3].ToString().Trim();
                 OracleParameter[] param =
                 {
                     new OracleParameter("ORG_ID", OrgId),

@@ -455,7 +455,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 				                +" CREATED_BY, CREATION_DATE)  "
 				                +"values (" + record.ORG_ID + "," + record.BRANCH_ID + ",'"+ advice.ADVICE_TYPE +"','"+ record.FISCAL_YEAR.Trim() +"',"
 				                +"'"+ advice.ADVICE_NO +"'," 
-				                + detailSr +",'"+ row["COST_CENTER_CODE"].ToString() +"','"+row["ROW_DESCRIPTION"].ToString() +"','"
+				                + detailSr +",'"+ row["COST_CENTER_CODE"].ToString() +"','"+EscapeSql(row["ROW_DESCRIPTION"]) +"','"
 				                + row["COA_CODE"] +"'"
 				                +"," + decimal.Parse(row["DEBIT_BASE_CURR"].ToString()) + ","+ decimal.Parse(row["CREDIT_BASE_CURR"].ToString())
 				                +",'"  +row["CURRENCY_CODE"].ToString()+"',"+ decimal.Parse(row["EXCHANGE_RATE"].ToString()) +"," 
@@ -493,11 +493,11 @@ namespace FenleRex.WelneLix.Services.GLApp
 				                + slSrSerialNo +",'"+ row["COST_CENTER_CODE"].ToString() +"','"
 				                + row["COA_CODE"].ToString() + "',"
 				                +"'"+ row["SL_TYPE"].ToString() +"','" + row["SL_CODE"].ToString() +"','" + row["SL_DESCRIPTION"].ToString()+"'," 
-				                +float.Parse(row["DEBIT_BASE_CURR"].ToString())
-				                +"," + float.Parse(row["CREDIT_BASE_CURR"].ToString())
+				                +decimal.Parse(row["DEBIT_BASE_CURR"].ToString())
+				                +"," + decimal.Parse(row["CREDIT_BASE_CURR"].ToString())
 				                +",'" + row["CURRENCY_CODE"].ToString()
-				                +"'," + float.Parse(row["EXCHANGE_RATE"].ToString()) + ","+ float.Parse(row["CREDIT_FOREIGN_CURR"].ToString()) + "," 
-				                +float.Parse(row["DEBIT_FOREIGN_CURR"].ToString())+",'" + row["DOCUMENT_REFERENCE"].ToString()+"','"
+				                +"'," + decimal.Parse(row["EXCHANGE_RATE"].ToString()) + ","+ decimal.Parse(row["CREDIT_FOREIGN_CURR"].ToString()) + "," 
+				                +decimal.Parse(row["DEBIT_FOREIGN_CURR"].ToString())+",'" + row["DOCUMENT_REFERENCE"].ToString()+"','"
 				                + UserGlobals.GetUserName()  +"'," + DateNow + ")");
 					DB.ExecuteDML(strBuilder.ToString(), command);
 					
@@ -1329,7 +1329,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 			strSql = strSql + ", '" + record.EXCHANGE_RATE  + "'";
 			//Setting value of ROW DESCRIPTION because on detail edit in verifiyed advice was giving error since
 			//non nullable column update was being done in sp
-			strSql = strSql + ", '" + record.ROW_DESCRIPTION + "'";
+			strSql = strSql + ", '" + EscapeSql(record.ROW_DESCRIPTION) + "'";
 			
 			strSql = strSql + ", '" + record.OFFSET_COA_CODE + "'";
 			strSql += ") ";
@@ -1387,7 +1387,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 			strSql = strSql + ", '" + record.EXCHANGE_RATE + "'";
 			strSql = strSql + ", '" + record.DEBIT_FOREIGN_CURR.ToString() + "'";
 			strSql = strSql + ", '" + record.CREDIT_FOREIGN_CURR.ToString() + "'";
-			strSql = strSql + ", '" + record.ROW_DESCRIPTION + "'";
+			strSql = strSql + ", '" + EscapeSql(record.ROW_DESCRIPTION) + "'";
 			strSql = strSql + ", '" + record.BU   + "'";
 			if (string.IsNullOrEmpty(record.LOB) && record.LOB!="null")
 			{
@@ -1506,7 +1506,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 			strSql = strSql + ", '" + record.EXCHANGE_RATE + "'";
 			strSql = strSql + ", '" + record.CREDIT_FOREIGN_CURR.ToString() + "'";
 			strSql = strSql + ", '" + record.DEBIT_FOREIGN_CURR.ToString() + "'";
-			strSql = strSql + ", '" + record.ROW_DESCRIPTION + "'";
+			strSql = strSql + ", '" + EscapeSql(record.ROW_DESCRIPTION) + "'";
 			strSql = strSql + ", '" + record.BU   + "'";
 			if (record.LOB=="null")
 			{

@@ -1398,7 +1398,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                     double creditSum = Convert.ToDouble(row["credit_sum"]);
                     if (!string.IsNullOrEmpty(row["debit_sum"].ToString()) && !string.IsNullOrEmpty(row["credit_sum"].ToString()))
                     {
-                        if (Convert.ToInt32(row["debit_sum"]) != Convert.ToInt32(row["credit_sum"]))
+                        if (Convert.ToDecimal(row["debit_sum"]) != Convert.ToDecimal(row["credit_sum"]))
                         {
                             response.status = "false";
                             response.message = "Debit(" + debitSum.ToString() + ")/Credit(" + creditSum.ToString() + ") not matched on Dimension Level (" + DimensionName + ").";

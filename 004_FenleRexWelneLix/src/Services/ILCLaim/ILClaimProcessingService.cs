@@ -75,14 +75,14 @@ where a.Org_id=" + model.OrgId + " and a.BRANCH_ID=" + model.BranchId + " AND a.
         public int GetMaxAssessmentId(ClaimModel model)
         {
             string sql = "select " + MilaRo.IsNull("max(ASSESSMENT_ID)", "0") + " from TK_CLAIM_ASSESSMENT_T";
-            sql = sql + " where ORG_ID=" + model.OrgId.ToString() + " and BRANCH_ID=" + model.BranchId.ToString() + " and SUB_PRODUCT_CODE='" + model.SubProductCode + "' and CLAIM_NO='" + model.ClaimNo + "' and BENEFIT_CODE=" + model.BENEFIT_CODE.ToString() + "";
+            sql = sql + " where ORG_ID=" + model.OrgId.ToString() + " and BRANCH_ID=" + model.BranchId.ToString() + " and SUB_PRODUCT_CODE='" + SqlText(model.SubProductCode) + "' and CLAIM_NO='" + SqlText(model.ClaimNo) + "' and BENEFIT_CODE=" + model.BENEFIT_CODE.ToString() + "";
 
             return Convert.ToInt32(DB.ExecuteQuery(sql).Rows[0][0].ToString());
         }
         public int GetMaxAssessmentHistoryId(ClaimModel model)
         {
             string sql = "select " + MilaRo.IsNull("max(CODE)", "0") + " from TK_CLAIM_ASSESSMENT_HISTORY_T";
-            sql = sql + " where ORG_ID=" + model.OrgId.ToString() + " and BRANCH_ID=" + model.BranchId.ToString() + " and SUB_PRODUCT_CODE='" + model.SubProductCode + "' and CLAIM_NO='" + model.ClaimNo + "' and BENEFIT_CODE=" + model.BENEFIT_CODE.ToString() + " AND ASSESSMENT_ID=" + model.ASSESSMENT_ID + "";
+            sql = sql + " where ORG_ID=" + model.OrgId.ToString() + " and BRANCH_ID=" + model.BranchId.ToString() + " and SUB_PRODUCT_CODE='" + SqlText(model.SubProductCode) + "' and CLAIM_NO='" + SqlText(model.ClaimNo) + "' and BENEFIT_CODE=" + model.BENEFIT_CODE.ToString() + " AND ASSESSMENT_ID=" + model.ASSESSMENT_ID + "";
 
             return Convert.ToInt32(DB.ExecuteQuery(sql).Rows[0][0].ToString());
         }
@@ -180,8 +180,8 @@ where a.Org_id=" + model.OrgId + " and a.BRANCH_ID=" + model.BranchId + " AND a.
                 StringBuilder sql = new StringBuilder("select count(*) as count from TK_CLAIM_ASSESSMENT_T");
                 sql.Append(" where ORG_ID=").Append(model.OrgId);
                 sql.Append(" and BRANCH_ID= '").Append(model.BranchId).Append("'");
-                sql.Append(" and SUB_PRODUCT_CODE ='").Append(model.SubProductCode).Append("'");
-                sql.Append(" and CLAIM_NO='").Append(model.ClaimNo).Append("'");
+                sql.Append(" and SUB_PRODUCT_CODE ='").Append(SqlText(model.SubProductCode)).Append("'");
+                sql.Append(" and CLAIM_NO='").Append(SqlText(model.ClaimNo)).Append("'");
                 sql.Append(" and BENEFIT_CODE=").Append(model.BENEFIT_CODE);
                 sql.Append(" and CLAIM_YEAR=").Append(model.CLAIM_YEAR);
                 sql.Append(" and ASSESSMENT_STATUS not in ('A','D','C','R')");
@@ -444,13 +444,13 @@ where a.Org_id=" + model.OrgId + " and a.BRANCH_ID=" + model.BranchId + " AND a.
         }
         public void ValidateAssessmentAmount(ClaimModel model, OracleCommand command)
         {
-            string sql = "select CLAIM_AMOUNT from TK_CLAIM_BENEFITS_T WHERE ORG_ID=" + model.OrgId + " AND BRANCH_ID='" + model.BranchId + "' AND SUB_PRODUCT_CODE='" + model.SubProductCode + "' AND CLAIM_NO='" + model.ClaimNo + "' and BENEFIT_CODE='" + model.BENEFIT_CODE + "' and claim_year='" + model.CLAIM_YEAR + "'";
+            string sql = "select CLAIM_AMOUNT from TK_CLAIM_BENEFITS_T WHERE ORG_ID=" + model.OrgId + " AND BRANCH_ID='" + model.BranchId + "' AND SUB_PRODUCT_CODE='" + SqlText(model.SubProductCode) + "' AND CLAIM_NO='" + SqlText(model.ClaimNo) + "' and BENEFIT_CODE='" + model.BENEFIT_CODE + "' and claim_year='" + SqlText(model.CLAIM_YEAR) + "'";
             double approved_amount = Convert.ToDouble(DB.ExecuteQuery(sql, command).Rows[0][0].ToString());
-            sql = "select " + MilaRo.NVL + "(sum(ASSESSMENT_AMOUNT),0) AS APPROVED_AMOUNT  FROM TK_CLAIM_ASSESSMENT_T WHERE claim_year='" + model.CLAIM_YEAR + "' and  ORG_ID=" + model.OrgId + " AND BRANCH_ID='" + model.BranchId + "' AND SUB_PRODUCT_CODE='" + model.SubProductCode + "' AND CLAIM_NO='" + model.ClaimNo + "' and BENEFIT_CODE='" + model.BENEFIT_CODE + "' and assessment_status='A'";
+            sql = "select " + MilaRo.NVL + "(sum(ASSESSMENT_AMOUNT),0) AS APPROVED_AMOUNT  FROM TK_CLAIM_ASSESSMENT_T WHERE claim_year='" + SqlText(model.CLAIM_YEAR) + "' and  ORG_ID=" + model.OrgId + " AND BRANCH_ID='" + model.BranchId + "' AND SUB_PRODUCT_CODE='" + SqlText(model.SubProductCode) + "' AND CLAIM_NO='" + SqlText(model.ClaimNo) + "' and BENEFIT_CODE='" + model.BENEFIT_CODE + "' and assessment_status='A'";
             double claim_amount = Convert.ToDouble(DB.ExecuteQuery(sql, command).Rows[0][0].ToString());
             if (claim_amount <= approved_amount)
             {
-                sql = "select " + MilaRo.NVL + "(sum(ASSESSMENT_AMOUNT),0) AS APPROVED_AMOUNT  FROM TK_CLAIM_ASSESSMENT_T WHERE ORG_ID=" + model.OrgId + " and claim_year='" + model.CLAIM_YEAR + "' AND BRANCH_ID='" + model.BranchId + "' AND SUB_PRODUCT_CODE='" + model.SubProductCode + "' AND CLAIM_NO='" + model.ClaimNo + "' and BENEFIT_CODE='" + model.BENEFIT_CODE + "' and assessment_status='A'";
+                sql = "select " + MilaRo.NVL + "(sum(ASSESSMENT_AMOUNT),0) AS APPROVED_AMOUNT  FROM TK_CLAIM_ASSESSMENT_T WHERE ORG_ID=" + model.OrgId + " and claim_year='" + SqlText(model.CLAIM_YEAR) + "' AND BRANCH_ID='" + model.BranchId + "' AND SUB_PRODUCT_CODE='" + SqlText(model.SubProductCode) + "' AND CLAIM_NO='" + SqlText(model.ClaimNo) + "' and BENEFIT_CODE='" + model.BENEFIT_CODE + "' and assessment_status='A'";
                 double sum_approved = Convert.ToDouble(DB.ExecuteQuery(sql, command).Rows[0][0].ToString());
                 if (model.ASSESSMENT_STATUS == "A")
                     SaveClaimSettlement(model, Convert.ToDouble(model.ASSESSMENT_AMOUNT), command);
@@ -467,7 +467,7 @@ where a.Org_id=" + model.OrgId + " and a.BRANCH_ID=" + model.BranchId + " AND a.
         }
         public void ChangeClaimBenefitStatus(ClaimModel model, OracleCommand command)
         {
-            string sql = "update TK_CLAIM_BENEFITS_T set CLAIM_BENEFIT_STATUS='" + model.ASSESSMENT_STATUS + "' WHERE ORG_ID=" + model.OrgId + " AND BRANCH_ID='" + model.BranchId + "' AND SUB_PRODUCT_CODE='" + model.SubProductCode + "' AND CLAIM_NO='" + model.ClaimNo + "' and BENEFIT_CODE='" + model.BENEFIT_CODE + "' and claim_year='" + model.CLAIM_YEAR + "'";
+            string sql = "update TK_CLAIM_BENEFITS_T set CLAIM_BENEFIT_STATUS='" + SqlText(model.ASSESSMENT_STATUS) + "' WHERE ORG_ID=" + model.OrgId + " AND BRANCH_ID='" + model.BranchId + "' AND SUB_PRODUCT_CODE='" + SqlText(model.SubProductCode) + "' AND CLAIM_NO='" + SqlText(model.ClaimNo) + "' and BENEFIT_CODE='" + model.BENEFIT_CODE + "' and claim_year='" + SqlText(model.CLAIM_YEAR) + "'";
             DB.ExecuteDML(sql, command);
         }
         public int GetPendingBenefits(ClaimModel model, OracleCommand command)
@@ -503,8 +503,8 @@ where a.Org_id=" + model.OrgId + " and a.BRANCH_ID=" + model.BranchId + " AND a.
         {
             string sql = "insert into TK_CLAIM_ASSESSMENT_HISTORY_T (ORG_ID,CLAIM_YEAR,BRANCH_ID,SUB_PRODUCT_CODE,CLAIM_NO,ASSESSMENT_ID,ASSESSMENT_STATUS,BENEFIT_CODE,CODE,APPLICATION_ID,DESCRIPTION";
             sql = sql + ",CREATED_BY,CREATION_DATE) VALUES(";
-            sql = sql + model.OrgId.ToString() + ",'" + model.CLAIM_YEAR + "','" + model.BranchId.ToString() + "','" + model.SubProductCode + "','" + model.ClaimNo + "', ";
-            sql = sql + model.ASSESSMENT_ID.ToString() + ",'" + model.ASSESSMENT_STATUS + "','" + model.BENEFIT_CODE.ToString() + "'," + (GetMaxAssessmentHistoryId(model) + 1).ToString() + "," + model.AppId + ",:DESCRIPTION";
+            sql = sql + model.OrgId.ToString() + ",'" + SqlText(model.CLAIM_YEAR) + "','" + model.BranchId.ToString() + "','" + SqlText(model.SubProductCode) + "','" + SqlText(model.ClaimNo) + "', ";
+            sql = sql + model.ASSESSMENT_ID.ToString() + ",'" + SqlText(model.ASSESSMENT_STATUS) + "','" + model.BENEFIT_CODE.ToString() + "'," + (GetMaxAssessmentHistoryId(model) + 1).ToString() + "," + model.AppId + ",:DESCRIPTION";
             sql = sql + ",'" + UserGlobals.GetUserName() + "'";
             sql = sql + "," + DateNow + ")";
             var history_params = new OracleParameter[] { new OracleParameter("DESCRIPTION", (object)model.AssessmentDescription ?? DBNull.Value) };

@@ -48,6 +48,7 @@ namespace FenleRex.WelneLix.Services.PerformancePlanManagerDashboard
                     q += ", LAST_UPDATE_DATE=" + DateNow;
                     q += " where ORG_ID=" + model.ORG_ID;
                     q += " and PLAN_ID=" + model.PLAN_ID;
+                    q += " and OBJECTIVE_ID=" + model.OBJECTIVE_ID;
                 }
                 int opInt = DB.ExecuteDML(q, command);
             };

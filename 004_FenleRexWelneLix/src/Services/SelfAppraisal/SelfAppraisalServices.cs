@@ -382,7 +382,7 @@ namespace FenleRex.WelneLix.Services.SelfAppraisal
 
             query += "    o.PRIORITY,  ";
 
-            query += "    p.DESCRIPTION as PRIORITY_NAME,  ";
+            query += "    pd.DESCRIPTION as PRIORITY_NAME,  ";
 
 
 
@@ -406,7 +406,7 @@ namespace FenleRex.WelneLix.Services.SelfAppraisal
 
             query += "    from HR_EMPLOYEE_PLAN_OBJECTIVES_T o";
 
-            query += "    inner join GEN_PARAM_SETUP_DTL_T p on o.PRIORITY = p.CODE";
+            query += "    inner join GEN_PARAM_SETUP_DTL_T pd on o.PRIORITY = pd.CODE";
             query += "    inner join HR_PLAN_SETUP_T p on p.PLAN_SETUP_ID = o.EMPLOYEE_PLAN_ID AND P.ORG_ID=O.ORG_ID "
                 + "left outer join GEN_PARAM_SETUPHD_T a on a.ORG_ID = p.org_id \r\n  AND a.APPLICATION_ID = p.APPLICATION_ID and a.SETUP_NAME = 'OBJECTIVE CATEGORY' "
                 + " LEFT JOIN GEN_PARAM_SETUP_DTL_T b ON a.ORG_ID = b.ORG_ID and a.SETUP_ID = b.SETUP_ID AND a.APPLICATION_ID = b.APPLICATION_ID and O.category = b.ABBREVIATION";

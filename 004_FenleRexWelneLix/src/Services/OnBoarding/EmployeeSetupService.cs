@@ -81,7 +81,7 @@ namespace FenleRex.WelneLix.Services.OnBoarding
             sb.Append("  where a.EmployeeID = b.EmployeeID ");
             sb.Append("  and b.OrganizationID = c.OrganizationID ");
             sb.Append("  and b.LocationID = d.ID ");
-            sb.Append("  and b.PositionID = e.PositionID ");
+            sb.Append("  and b.PositionID = e.PositionID and b.LocationID = e.LocationID and b.OrganizationID = e.OrganizationID ");
             sb.Append("  and b.GradeID = f.GradeID ");
             sb.Append("  and b.PayRollCalanderID = g.PayRollCalanderID");
             if (EmployeeID != 0)

@@ -124,9 +124,9 @@ namespace FenleRex.WelneLix.Services.ILAS
                 solletixTransaction.ExecuteTransaction(trxBody);
                 return true;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                return false;
+                throw;
             }
         }
         public bool SaveDetail(CommissionUnitProcess model)
@@ -177,9 +177,9 @@ namespace FenleRex.WelneLix.Services.ILAS
 
                 return true;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                return false;
+                throw;
             }
         }
 

@@ -145,13 +145,13 @@ namespace FenleRex.WelneLix.Services
             query.Append(" AND a.ENDORSEMENT_NO = :ENDORSEMENT_NO ");
             query.Append(" AND a.APPLICATION_ID = :APPLICATION_ID ");
             query.Append(" AND a.TAKAFUL_TYPE = :TAKAFUL_TYPE ");
-            query.Append(" and b.SETUP_NAME='ATTACHMENT TYPE' ");
+            query.Append(" and b.SETUP_NAME='ATTACHMENT TYPE' and b.ORG_ID = a.ORG_ID ");
             // NVL treats a null tag as 'N', so untagged rows are kept and top-up attachments are
             // excluded.
             query.Append(" and NVL(a.TOPUP_TAG, 'N') = 'N' ");
             query.Append(" and b.ORG_ID = c.ORG_ID and b.SETUP_ID = c.SETUP_ID ");
             query.Append(" and b.APPLICATION_ID = c.APPLICATION_ID and c.ABBREVIATION = a.ATTACHMENT_TYPE ");
-            query.Append(" and d.SETUP_NAME='DOCUMENT FOR' ");
+            query.Append(" and d.SETUP_NAME='DOCUMENT FOR' and d.ORG_ID = a.ORG_ID ");
             query.Append(" and d.ORG_ID = e.ORG_ID and d.SETUP_ID = e.SETUP_ID ");
             query.Append(" and d.APPLICATION_ID = e.APPLICATION_ID and e.ABBREVIATION = a.DOCUMENT_FOR ");
             // Settlement and underwriting attachments are excluded in the same way, with a null

@@ -908,10 +908,10 @@ namespace FenleRex.WelneLix.Services.ILAS
             sql.Append(" from IL_DOC_ATT_MONEY_TR_T a,GEN_PARAM_SETUPHD_T b, GEN_PARAM_SETUP_DTL_T c ,GEN_PARAM_SETUPHD_T d, GEN_PARAM_SETUP_DTL_T e ");
             sql.Append(DB.GetWhereFromParamWithAlias(whereParams, "a"));
             sql.Append(" and a.APPLICATION_ID=:P_APPLICATION_ID ");
-            sql.Append(" and b.SETUP_NAME='ATTACHMENT TYPE' ");
+            sql.Append(" and b.SETUP_NAME='ATTACHMENT TYPE' and b.ORG_ID = a.ORG_ID ");
             sql.Append(" and b.ORG_ID = c.ORG_ID and b.SETUP_ID = c.SETUP_ID ");
             sql.Append(" and b.APPLICATION_ID = c.APPLICATION_ID and c.ABBREVIATION = a.ATTACHMENT_TYPE ");
-            sql.Append(" and d.SETUP_NAME='DOCUMENT FOR' ");
+            sql.Append(" and d.SETUP_NAME='DOCUMENT FOR' and d.ORG_ID = a.ORG_ID ");
             sql.Append(" and d.ORG_ID = e.ORG_ID and d.SETUP_ID = e.SETUP_ID ");
             sql.Append(" and d.APPLICATION_ID = e.APPLICATION_ID and e.ABBREVIATION = a.DOCUMENT_FOR ");
             sql.Append(" order by a.ATTACHMENT_CODE");

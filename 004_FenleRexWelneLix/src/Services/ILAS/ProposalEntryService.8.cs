@@ -480,11 +480,11 @@ namespace FenleRex.WelneLix.Services.ILAS
             sbSql.Append(" ,to_char(a.CREATION_DATE ,'dd/mm/yyyy hh:mi:ss AM') CREATION_DATE ");
             sbSql.Append(" from IL_DOC_ATTACH_T a,GEN_PARAM_SETUPHD_T b, GEN_PARAM_SETUP_DTL_T c ,GEN_PARAM_SETUPHD_T d, GEN_PARAM_SETUP_DTL_T e ");
             sbSql.Append(FenleRex.DordaTia.Utils.DB.GetWhereFromParamWithAlias(model.GetWhereParams, "a"));
-            sbSql.Append(" and b.SETUP_NAME='ATTACHMENT TYPE' ");
+            sbSql.Append(" and b.SETUP_NAME='ATTACHMENT TYPE' and b.ORG_ID = a.ORG_ID ");
             sbSql.Append(" and NVL(a.TOPUP_TAG, 'N') = 'N' ");
             sbSql.Append(" and b.ORG_ID = c.ORG_ID and b.SETUP_ID = c.SETUP_ID ");
             sbSql.Append(" and b.APPLICATION_ID = c.APPLICATION_ID and c.ABBREVIATION = a.ATTACHMENT_TYPE ");
-            sbSql.Append(" and d.SETUP_NAME='DOCUMENT FOR' ");
+            sbSql.Append(" and d.SETUP_NAME='DOCUMENT FOR' and d.ORG_ID = a.ORG_ID ");
             sbSql.Append(" and d.ORG_ID = e.ORG_ID and d.SETUP_ID = e.SETUP_ID ");
             sbSql.Append(" and d.APPLICATION_ID = e.APPLICATION_ID and e.ABBREVIATION = a.DOCUMENT_FOR ");
             sbSql.Append(" and " + MilaRo.NVL + "(a.SETTLEMENT_TAG,'N') = 'N' and " + MilaRo.NVL + "(UW_TAG,'N')='N'  ");

@@ -1871,10 +1871,10 @@ namespace FenleRex.WelneLix.Services.ILAS
             query.Append(" from IL_DOC_ATTACH_SETT_T a,GEN_PARAM_SETUPHD_T b, GEN_PARAM_SETUP_DTL_T c ,GEN_PARAM_SETUPHD_T d, GEN_PARAM_SETUP_DTL_T e ");
             query.Append(DB.GetWhereFromParamWithAlias(model.GetWhereParams, "a"));
             query.Append(" and a.APPLICATION_ID=").Append(model.APPLICATION_ID).Append(" ");
-            query.Append(" and b.SETUP_NAME='ATTACHMENT TYPE' ");
+            query.Append(" and b.SETUP_NAME='ATTACHMENT TYPE' and b.ORG_ID = a.ORG_ID ");
             query.Append(" and b.ORG_ID = c.ORG_ID and b.SETUP_ID = c.SETUP_ID ");
             query.Append(" and b.APPLICATION_ID = c.APPLICATION_ID and c.ABBREVIATION = a.ATTACHMENT_TYPE ");
-            query.Append(" and d.SETUP_NAME='DOCUMENT FOR' ");
+            query.Append(" and d.SETUP_NAME='DOCUMENT FOR' and d.ORG_ID = a.ORG_ID ");
             query.Append(" and d.ORG_ID = e.ORG_ID and d.SETUP_ID = e.SETUP_ID ");
             query.Append(" and d.APPLICATION_ID = e.APPLICATION_ID and e.ABBREVIATION = a.DOCUMENT_FOR ");
             query.Append(" order by a.ATTACHMENT_CODE");

@@ -406,10 +406,10 @@ namespace FenleRex.WelneLix.Services.ILAS
             sb.Append(" from IL_DOC_ATTACH_TOP_UP_T a,GEN_PARAM_SETUPHD_T b, GEN_PARAM_SETUP_DTL_T c ,GEN_PARAM_SETUPHD_T d, GEN_PARAM_SETUP_DTL_T e ");
             sb.Append(DB.GetWhereFromParamWithAlias(model.GetWhereParams, "a"));
             sb.Append(" and a.APPLICATION_ID=:APPLICATION_ID ");
-            sb.Append(" and b.SETUP_NAME='ATTACHMENT TYPE' ");
+            sb.Append(" and b.SETUP_NAME='ATTACHMENT TYPE' and b.ORG_ID = a.ORG_ID ");
             sb.Append(" and b.ORG_ID = c.ORG_ID and b.SETUP_ID = c.SETUP_ID ");
             sb.Append(" and b.APPLICATION_ID = c.APPLICATION_ID and c.ABBREVIATION = a.ATTACHMENT_TYPE ");
-            sb.Append(" and d.SETUP_NAME='DOCUMENT FOR' ");
+            sb.Append(" and d.SETUP_NAME='DOCUMENT FOR' and d.ORG_ID = a.ORG_ID ");
             sb.Append(" and d.ORG_ID = e.ORG_ID and d.SETUP_ID = e.SETUP_ID ");
             sb.Append(" and d.APPLICATION_ID = e.APPLICATION_ID and e.ABBREVIATION = a.DOCUMENT_FOR ");
             sb.Append(" order by a.ATTACHMENT_CODE");

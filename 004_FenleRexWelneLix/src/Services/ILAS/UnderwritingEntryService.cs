@@ -2215,11 +2215,11 @@ namespace FenleRex.WelneLix.Services.ILAS
             StringBuilder q = new StringBuilder("select a.ORG_ID, a.BRANCH_ID, a.MAIN_PRODUCT_CODE, a.SUB_PRODUCT_CODE, a.TAKAFUL_TYPE, a.DOCUMENT_TYPE, a.DOCUMENT_NO, a.RECORD_TYPE, a.DOCUMENT_YEAR, a.ISSUE_COUNT, a.ENDORSEMENT_NO,a.APPLICATION_ID,a.FILE_PATH,a.ATTACHMENT_CODE,a.ATTACHMENT_TYPE,a.ATTACHMENT_DESC,c.DESCRIPTION Attachment_Description,e.DESCRIPTION DocForDescription,e.ABBREVIATION,a.DOCUMENT_FOR,a.UW_TAG,a.TOPUP_TAG,a.CREATED_BY ,to_char(a.CREATION_DATE ,'"+EvteTec.DD_MM_YYYY+"') CREATION_DATE,to_char(a.CREATION_DATE,'hh24:mi:ss') As CREATION_DATE_TIME ");
             q.Append(" from IL_DOC_ATTACH_T a,GEN_PARAM_SETUPHD_T b, GEN_PARAM_SETUP_DTL_T c ,GEN_PARAM_SETUPHD_T d, GEN_PARAM_SETUP_DTL_T e ");
             q.Append(DB.GetWhereFromParamWithAlias(model.GetWhereParams, "a"));
-            q.Append(" and b.SETUP_NAME='ATTACHMENT TYPE' ");
+            q.Append(" and b.SETUP_NAME='ATTACHMENT TYPE' and b.ORG_ID = a.ORG_ID ");
             q.Append(" and NVL(a.TOPUP_TAG, 'N') = 'N' ");
             q.Append(" and b.ORG_ID = c.ORG_ID and b.SETUP_ID = c.SETUP_ID ");
             q.Append(" and b.APPLICATION_ID = c.APPLICATION_ID and c.ABBREVIATION = a.ATTACHMENT_TYPE ");
-            q.Append(" and d.SETUP_NAME='DOCUMENT FOR' ");
+            q.Append(" and d.SETUP_NAME='DOCUMENT FOR' and d.ORG_ID = a.ORG_ID ");
             q.Append(" and d.ORG_ID = e.ORG_ID and d.SETUP_ID = e.SETUP_ID ");
             q.Append(" and d.APPLICATION_ID = e.APPLICATION_ID and e.ABBREVIATION = a.DOCUMENT_FOR ");
             q.Append(" and a.SETTLEMENT_TAG IS NULL ");

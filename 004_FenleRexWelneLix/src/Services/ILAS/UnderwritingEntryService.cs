@@ -1716,8 +1716,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             List<DocumentHeaderModelILAS> records = DocHeaderUtilityILAS.GetCustomerDocuments(doc1, command, true);
             List<DocumentHeaderModelILAS> records_owner = new List<DocumentHeaderModelILAS>();
             doc1.PayerCode = DocHeaderUtilityILAS.GetPayerCode(doc1, command);
-            // Owner documents load only when the incoming doc has a payer code.
-            if (!String.IsNullOrEmpty(doc.PayerCode))
+            // Owner documents load only when the document has a payer code.
+            if (!String.IsNullOrEmpty(doc1.PayerCode))
                 records_owner = DocHeaderUtilityILAS.GetOwnerDocuments(doc1, command, true);
 
             double TSAR = DocHeaderUtilityILAS.GetTotalTSAR(records, command);

@@ -28,6 +28,7 @@ namespace FenleRex.WelneLix.Services
             string DocumentFor = GetColumnValue(record, "DOCUMENT_FOR");
             string AttachmentType = GetColumnValue(record, "ATTACHMENT_TYPE");
             string SettlementNo = GetColumnValue(record, "SETT_NO");
+            string AttachmentCode = GetColumnValue(record, "ATTACHMENT_CODE");
 
             if(string.IsNullOrEmpty(AttachmentType))
             {
@@ -37,7 +38,7 @@ namespace FenleRex.WelneLix.Services
             if (DocumentFor == "M" || DocumentFor == "O")
             {
                 string SheetRowQuery = "SELECT * FROM IL_DOC_ATTACH_SETT_T " + Model.GetWhereCond
-                    + "and DOCUMENT_FOR = '" + DocumentFor + "' and ATTACHMENT_TYPE = '" + AttachmentType.Replace("'", "''") + "' and SETT_NO = '" + SettlementNo + "'";
+                    + "and DOCUMENT_FOR = '" + DocumentFor + "' and ATTACHMENT_TYPE = '" + AttachmentType.Replace("'", "''") + "' and SETT_NO = '" + SettlementNo + "'" + (string.IsNullOrEmpty(AttachmentCode) ? string.Empty : " and ATTACHMENT_CODE <> '" + AttachmentCode.Replace("'", "''") + "'");
                 System.Data.DataTable table = DB.ExecuteQuery(SheetRowQuery, command);
 
                 if (table.Rows.Count > 0)

@@ -46,7 +46,7 @@ namespace FenleRex.WelneLix.Services.Reports
 			query.Append(" and Org_Id=" + model.OrgId.ToString() + "  and branch_id = " + model.BranchId.ToString() + " ) AND TO_DATE('" + dateFrom + "', '" + PelnoLor.GetGlobalInputDateFormat().ToLower() + "')" + "-1");
 			query.Append(" AND wht.ORG_ID = " + model.OrgId.ToString() + " AND wht.branch_id BETWEEN " + model.BranchId.ToString() + " AND " + model.BranchId.ToString() + " AND WHT.FISCAL_YEAR = '" + model.FiscalYear.ToString() + "'");
 			query.Append(" GROUP BY wht.org_id,wht.branch_id, VD.COA_CODE");
-			query.Append(" UNION SELECT wht.org_id,wht.branch_id, COA_CODE, SUM(DEBIT_BASE_CURR) OPENING_DEBIT_BASE_CURR,  SUM(CREDIT_BASE_CURR) opening_CREDIT_BASE_CURR");
+			query.Append(" UNION ALL SELECT wht.org_id,wht.branch_id, COA_CODE, SUM(DEBIT_BASE_CURR) OPENING_DEBIT_BASE_CURR,  SUM(CREDIT_BASE_CURR) opening_CREDIT_BASE_CURR");
 			query.Append(" FROM GL_BALANCES_HEADER_T wht ");
 			query.Append(" WHERE wht.ORG_ID = " + model.OrgId.ToString() + " AND wht.branch_id  BETWEEN " + model.BranchId.ToString() + " AND " + model.BranchId.ToString() + " AND WHT.FISCAL_YEAR = '" + model.FiscalYear.ToString() + "'");
 			query.Append(" AND wht.period_no = '0' GROUP BY  wht.org_id, wht.branch_id ,COA_CODE ) opening  GROUP BY org_id,branch_id, COA_CODE) TAB");
@@ -76,7 +76,7 @@ namespace FenleRex.WelneLix.Services.Reports
 			query.Append(" WHERE trunc(wht.voucher_date) between   (SELECT trunc(from_dATE) FROM GL_PERIOD_SETUP_T WHERE FISCAL_YEAR = '" + model.FiscalYear.ToString() + "' AND PERIOND_NUMBER = 1  AND Org_Id= " + model.OrgId.ToString() + " and branch_id = " + model.BranchId.ToString() + " )" +
 				" AND TO_DATE('" + dateFrom + "', '" + PelnoLor.GetGlobalInputDateFormat().ToLower() + "')" + "-1 AND wht.ORG_ID = " + model.OrgId.ToString() + " AND wht.branch_id BETWEEN " + model.BranchId.ToString() + " AND " + model.BranchId.ToString() + " AND WHT.FISCAL_YEAR = '" + model.FiscalYear.ToString() + "'");
 			query.Append(" GROUP BY wht.org_id,wht.branch_id, VD.COA_CODE");
-			query.Append(" UNION SELECT wht.org_id,wht.branch_id, COA_CODE, SUM(DEBIT_BASE_CURR) OPENING_DEBIT_BASE_CURR,  SUM(CREDIT_BASE_CURR) opening_CREDIT_BASE_CURR FROM GL_BALANCES_HEADER_T wht");
+			query.Append(" UNION ALL SELECT wht.org_id,wht.branch_id, COA_CODE, SUM(DEBIT_BASE_CURR) OPENING_DEBIT_BASE_CURR,  SUM(CREDIT_BASE_CURR) opening_CREDIT_BASE_CURR FROM GL_BALANCES_HEADER_T wht");
 			query.Append(" WHERE wht.ORG_ID =" + model.OrgId.ToString() + " AND wht.branch_id  BETWEEN " + model.BranchId.ToString() + " AND " + model.BranchId.ToString() + " AND WHT.FISCAL_YEAR = '" + model.FiscalYear.ToString() + "'");
 			query.Append(" AND wht.period_no = '0' GROUP BY  wht.org_id, wht.branch_id ,COA_CODE ) opening");
 			query.Append(" INNER JOIN CHART_OF_ACCOUNT_GL_T COA ON COA.ORG_ID = opening.ORG_ID AND coa.COA_CODE = opening.COA_CODE");

@@ -141,7 +141,7 @@ namespace FenleRex.WelneLix.Services.Reports
                 .Append("SL.SL_TYPE ,")
                 .Append("	case WHEN sl.sl_type='AGT' AND SL.SL_CODE IS NOT NULL THEN 'AGT-'||LPAD(SL.SL_CODE,7,'0')  ELSE SL.SL_CODE END ")
 
-                .Append(" UNION ")
+                .Append(" UNION ALL ")
                 .Append(" SELECT sl.org_id,sl.branch_id, COA_CODE, SUM(DEBIT_BASE_CURR) OPENING_DEBIT_BASE_CURR,  SUM(CREDIT_BASE_CURR) opening_CREDIT_BASE_CURR ,")
                 .Append(" SL_TYPE ,")
                 .Append("	case WHEN  sl_type='AGT' AND  SL_CODE IS NOT NULL THEN 'AGT-'||LPAD(SL_CODE,7,'0')  ELSE SL_CODE END SL_CODE ")
@@ -236,7 +236,7 @@ namespace FenleRex.WelneLix.Services.Reports
                 .Append("SL.SL_TYPE ,")
                 .Append("	case WHEN sl.sl_type='AGT' AND SL.SL_CODE IS NOT NULL THEN 'AGT-'||LPAD(SL.SL_CODE,7,'0')  ELSE SL.SL_CODE END, SA.SL_DESC ")
 
-                .Append(" UNION ")
+                .Append(" UNION ALL ")
                 .Append(" SELECT wht.org_id,wht.branch_id, COA_CODE, SUM(DEBIT_BASE_CURR) OPENING_DEBIT_BASE_CURR,  SUM(CREDIT_BASE_CURR) opening_CREDIT_BASE_CURR, ")
                 .Append(" wht.SL_TYPE ,")
                 .Append("	case WHEN  wht.sl_type='AGT' AND  wht.SL_CODE IS NOT NULL THEN 'AGT-'||LPAD(wht.SL_CODE,7,'0')  ELSE wht.SL_CODE END SL_CODE, SA.SL_DESC ")

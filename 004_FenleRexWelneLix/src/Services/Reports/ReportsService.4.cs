@@ -195,7 +195,7 @@ namespace FenleRex.WelneLix.Services.Reports
                                             .Append(" ) AND TO_DATE('").Append(model.DateFrom.Replace("'", "''")).Append("', '" + EvteTec.DD_MM_YYYY + "')")
                                         .Append(" AND wht.ORG_ID = ").Append(model.OrgId)
                                             .Append(" AND WHT.FISCAL_YEAR = ").Append(model.FiscalYear)
-                                        .Append(" GROUP BY VD.COA_CODE, wht.org_id").Append(CC).Append(" UNION ")
+                                        .Append(" GROUP BY VD.COA_CODE, wht.org_id").Append(CC).Append(" UNION ALL ")
 
                     .Append(" SELECT  COA_CODE,   SUM(DEBIT_BASE_CURR) OPENING_DEBIT_BASE_CURR, SUM(CREDIT_BASE_CURR) opening_CREDIT_BASE_CURR,  0 DEBIT_BASE_CURR,0 CREDIT_BASE_CURR,  ")
                                         .Append(" VD.org_id").Append(CC)

@@ -180,6 +180,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             AllocationProcessDataModel objAllocModel = GetInitialProcessModel(model, command);
             objAllocModel.Surrender = true;
             objAllocModel = GetProcessModelForSurrender(model, objAllocModel, command);
+            SourceRefNo = SettObj.SETT_NO + "";
             objAllocModel.TransactionDateRequested = SettObj.SETT_DATE;
             // PostingDate is used as given. Unlike regular full surrender, there is no fallback to
             // the frozen-period date.

@@ -236,6 +236,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                         breakup.NoOfUnits = DaldeVik.Round(((TotalNetAmountNIV_SV - TotalNetAmountNIV_TODATE) / UnitPrice1), ProjectGlobalValues.DECIMALS_NIV);
 
                     breakup.TotalNetAmountNIV = DaldeVik.Round((TotalNetAmountNIV_SV - TotalNetAmountNIV_TODATE), ProjectGlobalValues.DECIMALS_NIV);
+                    breakup.RINetAmount = breakup.TotalNetAmountNIV;
                     Details.PIAAmount += breakup.TotalNetAmountNIV;
                     Details.PIANetAmount += breakup.TotalNetAmountNIV;
                 }

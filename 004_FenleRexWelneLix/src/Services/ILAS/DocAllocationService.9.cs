@@ -310,7 +310,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     // This key has no fund or month, only transaction type, allocation and rider.
                     // A second row with a different sub serial number but the same three values is
                     // skipped, and its ALLOCATION_POSTING_TAG is left at 'N'.
-                    string key = model.TransactionType.ToString()  + model.AllocationId.ToString() + RiderCode.ToString() ;
+                    string key = model.TransactionType.ToString() + "-" + model.AllocationId.ToString() + "-" + RiderCode.ToString() ;
                     if (list.Contains(key))
                     {
                         continue;

@@ -68,7 +68,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
                                             AND vd1.VOUCHER_NO = vh.VOUCHER_NO))),0) AS ServiceAmount,
                                         
                                         (SELECT 
-                                        MAX(to_char(trunc(instrument_date),'dd/Mon/yyyy')) AS instDate
+                                        to_char(MAX(trunc(instrument_date)),'dd/Mon/yyyy') AS instDate
 
                                         FROM gl_voucher_detail_t vd
 

@@ -476,7 +476,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
 										END AS Final_Amount,
 										----------------------------------------------------Requirements Dates / Aging	
 					                NVL(TO_CHAR(ant.ISSUE_DATE, 'dd/Mon/yyyy'), '-') AS Activity_Date,
-                                    MAX(TO_CHAR(TCRDD.RECEIVE_DATE, 'dd/Mon/yyyy')) AS MaxDocReceivedDate,
+                                    TO_CHAR(MAX(TCRDD.RECEIVE_DATE), 'dd/Mon/yyyy') AS MaxDocReceivedDate,
                                     TO_CHAR(NVL(TRUNC(ant.ISSUE_DATE) - TRUNC(MAX(TCRDD.RECEIVE_DATE)), 0)) AS Requirement_Date_Difference,
                                     --------------------------------------------------------------Claims Committee Dates / Aging    
                                     TO_CHAR(TCC.SUBMISSION_DATE, 'dd/Mon/yyyy') AS Submission_Date,

@@ -431,7 +431,7 @@ string query_UAL, string WHEREDateFromProposal, string WHEREDateFrom, string WHE
 									 	        THEN 'Approved By Underwriter'					
 									        ELSE ' '
 								        END ELSE i.STATUS_DESC END AS Policy_Status,
-								        CASE WHEN a.document_type = 'P' THEN max(to_char(p.STATUS_DATE, 'DD-Mon-YYYY')) ELSE '' END AS Status_Date,
+								        CASE WHEN a.document_type = 'P' THEN to_char(max(p.STATUS_DATE), 'DD-Mon-YYYY') ELSE '' END AS Status_Date,
 								        CASE WHEN a.document_type = 'P' THEN nvl(trunc(SYSDATE) - max(trunc(p.STATUS_DATE)),'') ELSE NULL END  AS Status_Aging,
 								        CASE WHEN a.document_type = 'P' THEN TO_CHAR(a.COMM_DATE, 'DD-Mon-YYYY') ELSE '' END AS  Policy_Commencement_Date,
 								        CASE WHEN a.document_type = 'P' THEN TO_CHAR(a.ISSUE_DATE, 'DD-Mon-YYYY') ELSE '' END AS Policy_Issue_Date,

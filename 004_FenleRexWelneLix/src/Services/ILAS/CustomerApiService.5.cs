@@ -131,12 +131,14 @@ namespace FenleRex.WelneLix.Services.ILAS
             {
                 LogHelper.WriteError(ex);
                 output.status_code = "002";
+                output.status = null;
                 output.message = ex.Message;
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
                 output.status_code = "002";
+                output.status = null;
                 output.message = PelnoLor.GetGeneralErrorMessage(ex);
             }
             return output;
@@ -255,12 +257,14 @@ namespace FenleRex.WelneLix.Services.ILAS
             {
                 LogHelper.WriteError(ex);
                 output.status_code = "002";
+                output.status = null;
                 output.message = ex.Message;
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
                 output.status_code = "002";
+                output.status = null;
                 output.message = PelnoLor.GetGeneralErrorMessage(ex);
             }
             return output;
@@ -377,12 +381,14 @@ namespace FenleRex.WelneLix.Services.ILAS
             {
                 LogHelper.WriteError(ex);
                 output.status_code = "002";
+                output.status = null;
                 output.message = ex.Message;
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
                 output.status_code = "002";
+                output.status = null;
                 output.message = PelnoLor.GetGeneralErrorMessage(ex);
             }
             return output;
@@ -498,12 +504,14 @@ namespace FenleRex.WelneLix.Services.ILAS
             {
                 LogHelper.WriteError(ex);
                 output.status_code = "002";
+                output.status = null;
                 output.message = ex.Message;
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
                 output.status_code = "002";
+                output.status = null;
                 output.message = PelnoLor.GetGeneralErrorMessage(ex);
             }
             return output;

@@ -250,12 +250,14 @@ namespace FenleRex.WelneLix.Services.ILAS
             {
                 LogHelper.WriteError(ax);
                 data.status_code = "002";
+                data.status = null;
                 data.message = ax.Message;
             }
             catch (Exception ae)
             {
                 LogHelper.WriteError(ae);
                 data.status_code = "002";
+                data.status = null;
                 data.message = PelnoLor.GetGeneralErrorMessage(ae);
             }
             return data;

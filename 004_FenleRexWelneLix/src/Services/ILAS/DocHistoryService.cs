@@ -65,7 +65,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             string _sql = "";
 
-            _sql = "select idht.SERIAL_NO,idht.STATUS_DATE,idht.HISTORY_DESCRIPTION,idhtt.HISTORY_TYPE_DESC,idst.DECISION_DESC,idsst.STATUS_DESC,idht.DECISION_CODE,idht.STATUS_CODE, idht.STATUS_CODE UNDWT_STATUS from IL_DOC_HISTORY_T IDHT Left join IL_DOC_HISTORY_TYPE_T idhtt on idht.HIST_TYPE = IDHTT.HISTORY_TYPE_ID Left join IL_DECISION_SETUP_T idst on idht.DECISION_CODE = idst.DECISION_CODE left join IL_DOC_STATUS_SETUP_T idsst on idht.STATUS_CODE = idsst.STATUS_CODE  " + model.GetWhereCondWithAlias("IDHT");
+            _sql = "select idht.SERIAL_NO,idht.STATUS_DATE,idht.HISTORY_DESCRIPTION,idhtt.HISTORY_TYPE_DESC,idst.DECISION_DESC,idsst.STATUS_DESC,idht.DECISION_CODE,idht.STATUS_CODE, idht.STATUS_CODE UNDWT_STATUS from IL_DOC_HISTORY_T IDHT Left join IL_DOC_HISTORY_TYPE_T idhtt on idht.HIST_TYPE = IDHTT.HISTORY_TYPE_ID Left join IL_DECISION_SETUP_T idst on idht.ORG_ID = idst.ORG_ID and idht.DECISION_CODE = idst.DECISION_CODE left join IL_DOC_STATUS_SETUP_T idsst on idht.ORG_ID = idsst.ORG_ID and idht.STATUS_CODE = idsst.STATUS_CODE  " + model.GetWhereCondWithAlias("IDHT");
 
             return DB.ExecuteQuery(_sql);
         }

@@ -102,7 +102,7 @@ namespace FenleRex.WelneLix.Reports.DocSupport
 		                th.ORG_ID = srv.ORG_ID
 		                AND th.SP_CODE = srv.SP_CODE 
                 )
-                LEFT OUTER JOIN TARIFF_EFFECTIVE_DATE_T the ON (
+                LEFT OUTER JOIN (SELECT e.* FROM TARIFF_EFFECTIVE_DATE_T e WHERE e.EFFECTIVE_DATE = (SELECT MAX(x.EFFECTIVE_DATE) FROM TARIFF_EFFECTIVE_DATE_T x WHERE x.ORG_ID = e.ORG_ID AND x.TARIFF_CODE = e.TARIFF_CODE AND x.SP_CODE = e.SP_CODE AND x.EFFECTIVE_DATE <= TRUNC({MilaRo.GetSysdateSyntax()}))) the ON (
 		                the.ORG_ID = th.ORG_ID
 		                AND the.TARIFF_CODE = th.TARIFF_CODE
 		                AND the.SP_CODE = srv.SP_CODE

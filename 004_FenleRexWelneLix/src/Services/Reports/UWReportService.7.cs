@@ -34,7 +34,7 @@ namespace FenleRex.WelneLix.Services.Reports
             query.Append(" LEFT OUTER JOIN GLAS_UNDWT_REQ_DTL_SETUP_T uwdtl ON (uwdtl.ORG_ID = dmdc.ORG_ID AND uwdtl.REQ_CODE = dmdc.UW_CODE AND uwdtl.REQ_DTL_CODE = dmdc.UW_DTL_CODE ) ");
             query.Append(" LEFT OUTER JOIN GLAS_SERVICE_PROVIDER_T srv ON (srv.ORG_ID = dmed.ORG_ID AND srv.SP_CODE = dmed.SERVICE_PROVIDER) ");
             query.Append(" LEFT OUTER JOIN TARIFF_SETUP_T th ON (th.ORG_ID = srv.ORG_ID AND th.SP_CODE = srv.SP_CODE) ");
-            query.Append(" LEFT OUTER JOIN TARIFF_EFFECTIVE_DATE_T the ON (the.ORG_ID = th.ORG_ID AND the.TARIFF_CODE = th.TARIFF_CODE AND the.SP_CODE = srv.SP_CODE AND the.EFFECTIVE_DATE <= TRUNC(sysdate)) ");
+            query.Append(" LEFT OUTER JOIN (SELECT e.* FROM TARIFF_EFFECTIVE_DATE_T e WHERE e.EFFECTIVE_DATE = (SELECT MAX(x.EFFECTIVE_DATE) FROM TARIFF_EFFECTIVE_DATE_T x WHERE x.ORG_ID = e.ORG_ID AND x.TARIFF_CODE = e.TARIFF_CODE AND x.SP_CODE = e.SP_CODE AND x.EFFECTIVE_DATE <= TRUNC(sysdate))) the ON (the.ORG_ID = th.ORG_ID AND the.TARIFF_CODE = th.TARIFF_CODE AND the.SP_CODE = srv.SP_CODE AND the.EFFECTIVE_DATE <= TRUNC(sysdate)) ");
             query.Append(" LEFT OUTER JOIN MEDICAL_TEST_TARIFF_T tmeddtl ON (tmeddtl.ORG_ID = the.ORG_ID AND tmeddtl.EFFECTIVE_DATE_CODE = the.EFFECTIVE_DATE_CODE AND tmeddtl.MEDICAL_TEST_NAME = to_char(uwdtl.MEDICAL_TEST_CODE)) ");
             query.Append(" LEFT OUTER JOIN IL_MEDICAL_TEST_SETUP_T medhd ON (medhd.ORG_ID = a.ORG_ID AND to_char(medhd.MEDICAL_TEST_CODE) = uwdtl.MEDICAL_TEST_CODE) ");
             query.Append(" WHERE a.DOC_REFERENCE_KEY IS NOT NULL and a.REVISED_TAG IS NULL AND a.undwt_status IN (1,2,3,4,5,6,7,8,9,10,12,13)     ");
@@ -75,7 +75,7 @@ namespace FenleRex.WelneLix.Services.Reports
             query.Append(" LEFT OUTER JOIN GLAS_UNDWT_REQ_DTL_SETUP_T uwdtl ON (uwdtl.ORG_ID = dmdc.ORG_ID AND uwdtl.REQ_CODE = dmdc.UW_CODE AND uwdtl.REQ_DTL_CODE = dmdc.UW_DTL_CODE ) ");
             query.Append(" LEFT OUTER JOIN GLAS_SERVICE_PROVIDER_T srv ON (srv.ORG_ID = dmed.ORG_ID AND srv.SP_CODE = dmed.SERVICE_PROVIDER)");
             query.Append(" LEFT OUTER JOIN TARIFF_SETUP_T th ON (th.ORG_ID = srv.ORG_ID AND th.SP_CODE = srv.SP_CODE)");
-            query.Append(" LEFT OUTER JOIN TARIFF_EFFECTIVE_DATE_T the ON (the.ORG_ID = th.ORG_ID AND the.TARIFF_CODE = th.TARIFF_CODE AND the.SP_CODE = srv.SP_CODE AND the.EFFECTIVE_DATE <= TRUNC(sysdate))");
+            query.Append(" LEFT OUTER JOIN (SELECT e.* FROM TARIFF_EFFECTIVE_DATE_T e WHERE e.EFFECTIVE_DATE = (SELECT MAX(x.EFFECTIVE_DATE) FROM TARIFF_EFFECTIVE_DATE_T x WHERE x.ORG_ID = e.ORG_ID AND x.TARIFF_CODE = e.TARIFF_CODE AND x.SP_CODE = e.SP_CODE AND x.EFFECTIVE_DATE <= TRUNC(sysdate))) the ON (the.ORG_ID = th.ORG_ID AND the.TARIFF_CODE = th.TARIFF_CODE AND the.SP_CODE = srv.SP_CODE AND the.EFFECTIVE_DATE <= TRUNC(sysdate))");
             query.Append(" LEFT OUTER JOIN MEDICAL_TEST_TARIFF_T tmeddtl ON (tmeddtl.ORG_ID = the.ORG_ID AND tmeddtl.EFFECTIVE_DATE_CODE = the.EFFECTIVE_DATE_CODE AND tmeddtl.MEDICAL_TEST_NAME = to_char(uwdtl.MEDICAL_TEST_CODE))");
             query.Append(" LEFT OUTER JOIN IL_MEDICAL_TEST_SETUP_T medhd ON (medhd.ORG_ID = a.ORG_ID AND to_char(medhd.MEDICAL_TEST_CODE) = uwdtl.MEDICAL_TEST_CODE)");
             query.Append(" WHERE  a.DOC_REFERENCE_KEY IS NOT NULL and a.REVISED_TAG IS NULL AND a.undwt_status IN (1,2,3,4,5,6,7,8,9,10,12,13)    ");

@@ -414,6 +414,10 @@ namespace FenleRex.Tests
             string inquiry = Press(http, "GLAPP/VoucherInquiry.aspx", 1, "api/VoucherEntry/GetLookUp", "p3=" + year, "p4=JV");
             Assert.Contains(text, inquiry);
             Assert.Contains("\"VOUCHER_NO\":\"" + no + "\"", inquiry);
+            // a line of 0.40 more on the debit side leaves the voucher out of balance by a fraction
+            Press(http, page, 2, "api/VoucherEntry/AddVoucherDetail", "VOUCHER_TYPE=JV", "FISCAL_YEAR=" + year, "VOUCHER_NO=" + no, "COA_CODE=" + debit,
+                "COST_CENTER_CODE=01", "ROW_DESCRIPTION=" + text, "DEBIT_BASE_CURR=0.40", "CREDIT_BASE_CURR=0", "CURRENCY_CODE=PKR", "EXCHANGE_RATE=1");
+            Assert.Equal("Debit/Credit mis matched", Host.Message(Press(http, page, 1, "api/VoucherEntry/VerifySumDebitAndCredit", "VOUCHER_TYPE=JV", "FISCAL_YEAR=" + year, "VOUCHER_NO=" + no)));
         }
 
         /// <summary>A knock-off payment header saves and lists; the chart of accounts lists an account.</summary>

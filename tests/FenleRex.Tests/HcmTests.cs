@@ -325,6 +325,19 @@ namespace FenleRex.Tests
             Assert.Contains(shows.Replace("{u}", u), rows);
         }
 
+        /// <summary>The birthday greeting setup keeps one template active: a second active one is refused.</summary>
+        [Fact]
+        public void Birthday_greeting_setup_keeps_one_template_active()
+        {
+            var http = Host.PageClient(Hcm);
+            string u = Unique();
+            undo.Then(() => Db.Execute("delete from HR_DOB_EMAIL_TEMPLATE_HD_T where ORG_ID = 1 and EMAIL_DESCRIPTION like :V", new OracleParameter("V", "Wish % " + u)));
+            Func<string, string> save = name => Save(http, "HCM/Setups/BirthdayGreetingSetup.aspx", "api/DB/SaveDataSecure", new[] { "EMAIL_ID=", "ORG_ID=1",
+                "EMAIL_DESCRIPTION=Wish " + name + " " + u, "EMAIL_SUBJECT=Happy birthday", "EMAIL_BODY=Many happy returns", "ACTIVE=Y" });
+            Assert.Equal("Record Saved Successfully", save("A"));
+            Assert.Equal("Only One Email can stay Active!", save("B"));
+        }
+
         /// <summary>
         /// A leave policy saved on LeavePolicy closes the open one the day before it starts; deleting it there opens the
         /// latest remaining policy again, so the admin's leave balance lists the seed's annual leave as before.

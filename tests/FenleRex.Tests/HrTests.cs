@@ -162,7 +162,8 @@ namespace FenleRex.Tests
                 Host.Post(http, "api/UserSetup/ResetPassword", Json(new { USERNAME = number, PASSWORD = "Leave@1234" }));
                 var own = SecurityScreensTests.UserClient(number, "Leave@1234");
                 string card = ClaimsAmlTests.Body(Host.OpenPage(http, "LeaveManagement/LeaveRequest.aspx"), "api/LeaveCount/GetLeaveBalanceForCard");
-                Func<decimal> availed = () => (decimal)Newtonsoft.Json.Linq.JArray.Parse(Host.Post(own, "api/LeaveCount/GetLeaveBalanceForCard", card)).Single(b => b["LEAVE_TYPE"].ToString() == type)["AVAILED"];
+                Func<string, decimal> balance = column => (decimal)Newtonsoft.Json.Linq.JArray.Parse(Host.Post(own, "api/LeaveCount/GetLeaveBalanceForCard", card)).Single(b => b["LEAVE_TYPE"].ToString() == type)[column];
+                Func<decimal> availed = () => balance("AVAILED");
 
                 Save(http, "LeaveManagement/LeaveType.aspx", "ORG_ID=1", "LEAVETYPE_ID=", "NAME=" + name, "TYPE=CL", "APPLICABILITY=CY", "FREQUENCY=Y", "MAX_LEAVES=10");
                 type = Db.Scalar("select leavetype_id from lm_leavetype_t where name = :N", new OracleParameter("N", name));
@@ -181,6 +182,7 @@ namespace FenleRex.Tests
                     ABS_TYPE = type, START_DATE = start, END_DATE = end, DURATION = "2" })));
 
                 Assert.Equal(0m, availed());
+                Assert.Equal(10m, balance("ACCUMULATED_AL"));
                 var notes = Newtonsoft.Json.Linq.JArray.Parse(Host.Post(http, "api/Notifications/GetGridData", Json(new { o = "1", p1 = supervisor })));
                 var note = notes.First(n => n["APPLC_ID"].ToString() == request && n["NOTF_TYPEID"].ToString() == "ACT");
                 Assert.Equal("PA", note["APPROV_STATUS"].ToString());
@@ -192,6 +194,7 @@ namespace FenleRex.Tests
                 var requests = Newtonsoft.Json.Linq.JArray.Parse(Host.Post(http, "api/LeaveCount/GetLeaveRequestData", Json(new { o = "1", p1 = emp })));
                 Assert.Equal("APRV", requests.First(r => r["LEAV_REQ_ID"].ToString() == request)["APROVAL_STATUS"].ToString());
                 Assert.Equal(2m, availed());
+                Assert.Equal(8m, balance("ACCUMULATED_AL"));
             }
             finally
             {

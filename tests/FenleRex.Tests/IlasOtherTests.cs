@@ -611,6 +611,8 @@ namespace FenleRex.Tests
                     var policy = Assert.Single((JArray)answer["data"]["Policies"]);
                     Assert.Equal(pol.RefNo, (string)policy["PolicyNo"]);
                     Assert.Equal(50000m, (decimal)policy["RegularSuspense"]);
+                    // the instalments not yet due are still to be paid, but not overdue
+                    Assert.True((decimal)policy["OverDueAmount"] < (decimal)policy["TotalRemainingContribution"]);
                 }
             }
             finally { pol.Clean(); }

@@ -617,6 +617,16 @@ namespace FenleRex.Tests
             Assert.Equal(yearToDate, (double)row["YEAR_TO_DATE_CURRENT_YEAR_F"]);
         }
 
+        /// <summary>In April the March instalments are out of the month's premium but still in the year to date.</summary>
+        [Fact]
+        public void DailyBusinessYearToDateReachesBackToJanuary()
+        {
+            InsertIlPolicies(18);
+            var row = With(Api("GetDailyBusinessPremiumData", new { OrgId = 1, DateFrom = "01-04-1999", ToDate = "30-04-1999" }), tag + " Bank").Single();
+            Assert.Equal(0, (double)row["FOR_THE_MONTH_CURRENT_YEAR_F"]);
+            Assert.Equal(3000, (double)row["YEAR_TO_DATE_CURRENT_YEAR_F"]);
+        }
+
         [Fact]
         public void PssDataHoldsThePostedPolicies()
         {

@@ -123,5 +123,25 @@ namespace FenleRex.Tests
                 }
             }
         }
+
+        /// <summary>A single voucher uploaded twice in append mode: the second upload's lines are numbered after the first's.</summary>
+        [Fact]
+        public void SingleVoucherAppendedTwiceKeepsItsLineNumbers()
+        {
+            var s = all.Value["Single_Voucher"];
+            var data = new Dictionary<string, object>(s.Data) { ["ExtraUploadValues"] = "1,1,129706,JV,2026" };
+            const string key = " where org_id = 1 and branch_id = 1 and voucher_type = 'JV' and fiscal_year = '2026' and voucher_no = '129706'";
+            try
+            {
+                for (int i = 0; i < 2; i++)
+                    Assert.Contains("Uploaded Successfully", Upload(Host.BearerClient(), s.Name, data, Sheet(s.Name, s.Sheet)).Content.ReadAsStringAsync().Result);
+                Assert.Equal("4/4", Db.Scalar("select count(distinct detail_sr_no) || '/' || count(*) from gl_voucher_detail_t" + key));
+            }
+            finally
+            {
+                Db.Execute("delete from gl_sub_ledger_detail_t" + key);
+                Db.Execute("delete from gl_voucher_detail_t" + key);
+            }
+        }
     }
 }

@@ -108,22 +108,8 @@ namespace FenleRex.WelneLix.Services.CyveNo
 
                 };
 
-            bool bindByName = command.BindByName;
-            command.Parameters.Clear();
-            command.BindByName = false;
-            command.CommandType = CommandType.StoredProcedure;
-            command.CommandText = sp;
-            command.Parameters.AddRange(spParams);
-            try
-            {
-                command.ExecuteNonQuery();
-            }
-            finally
-            {
-                command.Parameters.Clear();
-                command.CommandType = CommandType.Text;
-                command.BindByName = bindByName;
-            }
+            DB.ExecuteSP(sp, spParams, "update", command);
+            command.CommandType = CommandType.Text;
 
             DeleteAndInsertMedicalRequirements(model, command);
 

@@ -49,7 +49,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 					.Append(recoord.ORG_ID).Append(",").Append(recoord.BRANCH_ID).Append(",'").Append(recoord.ADVICE_TYPE).Append("','").
 					Append(recoord.FISCAL_YEAR).Append("','").Append(recoord.ADVICE_NO).Append("',").Append(RecordId).Append(",'").
 					Append(recoord.ACTION_TYPE).Append("','").Append(recoord.ACTION).Append("','").
-					Append(UserGlobals.GetUserName()).Append("',").Append(DateNow).Append(",'").Append(EscapeSql(recoord.ACTION_COMMENTS)).Append("')");
+					Append(UserGlobals.GetUserName()).Append("',").Append(DateNow).Append(",'").Append(SqlText.Literal(recoord.ACTION_COMMENTS)).Append("')");
 				DB.ExecuteDML(insertString.ToString(), command);
 				
 				
@@ -328,8 +328,8 @@ namespace FenleRex.WelneLix.Services.GLApp
 			{
 				if(int.Parse(attachment_no)>0){
 					StringBuilder strBuilder = new StringBuilder("Update GL_ADVICE_ATTACHMENT_T  ");
-					strBuilder.Append("  set DESCRIPTION='").Append(EscapeSql(model.ADVICE_DESCRIPTION)).Append("',");
-					strBuilder.Append("  ATTACHMENT='").Append(EscapeSql(file_path)).Append("',");					
+					strBuilder.Append("  set DESCRIPTION='").Append(SqlText.Literal(model.ADVICE_DESCRIPTION)).Append("',");
+					strBuilder.Append("  ATTACHMENT='").Append(SqlText.Literal(file_path)).Append("',");					
 					strBuilder.Append("  LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("',");
 					strBuilder.Append("  LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax());
 					strBuilder.Append(model.GetWhereCond).Append(" and ATTACHMENT_NO='").Append(attachment_no).Append("'");
@@ -345,7 +345,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 					StringBuilder insertString = new StringBuilder(" Insert into GL_ADVICE_ATTACHMENT_T (ORG_ID, BRANCH_ID, ADVICE_TYPE, FISCAL_YEAR, ADVICE_NO,ATTACHMENT_NO, DESCRIPTION, ATTACHMENT, CREATED_BY, CREATION_DATE )");
 					insertString.Append(" Values (")
 						.Append(model.ORG_ID).Append(",").Append(model.BRANCH_ID).Append(",'").Append(model.ADVICE_TYPE).Append("','").Append(model.FISCAL_YEAR).Append("','").Append(model.ADVICE_NO)
-						.Append("',").Append(RecordId).Append(",'").Append(EscapeSql(model.ADVICE_DESCRIPTION)).Append("','").Append(EscapeSql(file_path)).Append("','").Append(UserGlobals.GetUserName())
+						.Append("',").Append(RecordId).Append(",'").Append(SqlText.Literal(model.ADVICE_DESCRIPTION)).Append("','").Append(SqlText.Literal(file_path)).Append("','").Append(UserGlobals.GetUserName())
 						.Append("',").Append(DateNow).Append(")");
 					DB.ExecuteDML(insertString.ToString(), command);
 				}
@@ -359,7 +359,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 			
 			DradaVio.TransactionBody transactionBody =  delegate(OracleCommand command)
 			{
-				string query= "delete from GL_ADVICE_ATTACHMENT_T "+ model.GetWhereCond + " and ATTACHMENT_NO='"+ EscapeSql(Attachment_no) + "'";				
+				string query= "delete from GL_ADVICE_ATTACHMENT_T "+ model.GetWhereCond + " and ATTACHMENT_NO='"+ SqlText.Literal(Attachment_no) + "'";				
 				DB.ExecuteDML(query, command);
 				
 			};
@@ -455,7 +455,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 				                +" CREATED_BY, CREATION_DATE)  "
 				                +"values (" + record.ORG_ID + "," + record.BRANCH_ID + ",'"+ advice.ADVICE_TYPE +"','"+ record.FISCAL_YEAR.Trim() +"',"
 				                +"'"+ advice.ADVICE_NO +"'," 
-				                + detailSr +",'"+ row["COST_CENTER_CODE"].ToString() +"','"+EscapeSql(row["ROW_DESCRIPTION"]) +"','"
+				                + detailSr +",'"+ row["COST_CENTER_CODE"].ToString() +"','"+SqlText.Literal(row["ROW_DESCRIPTION"]) +"','"
 				                + row["COA_CODE"] +"'"
 				                +"," + decimal.Parse(row["DEBIT_BASE_CURR"].ToString()) + ","+ decimal.Parse(row["CREDIT_BASE_CURR"].ToString())
 				                +",'"  +row["CURRENCY_CODE"].ToString()+"',"+ decimal.Parse(row["EXCHANGE_RATE"].ToString()) +"," 
@@ -845,7 +845,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 			
 			
 			
-			StringBuilder whereCond= new StringBuilder("Where VH.VOUCHER_REF_NO='").Append(EscapeSql(VOUCHER_REF_NO)).Append("'");
+			StringBuilder whereCond= new StringBuilder("Where VH.VOUCHER_REF_NO='").Append(SqlText.Literal(VOUCHER_REF_NO)).Append("'");
 			whereCond.Append(" and br.branch_id= " ).Append(AdviceModel.BranchId).Append("");
 			whereCond.Append(" and br.org_id= " ).Append(AdviceModel.OrgId).Append("");
 			whereCond.Append(" order by WHT.DETAIL_SR_NO");
@@ -973,11 +973,6 @@ namespace FenleRex.WelneLix.Services.GLApp
 			
 			
 			return DB.ExecuteQuery(strSql.ToString(), queryParams.ToArray());
-		}
-		
-		private static string EscapeSql(object value)
-		{
-			return Convert.ToString(value).Replace("'", "''");
 		}
 		
 		private static void AppendSearchFilters(StringBuilder strSql, List<string[]> filters, string prefix, List<OracleParameter> queryParams)
@@ -1230,17 +1225,17 @@ namespace FenleRex.WelneLix.Services.GLApp
 				strSql = strSql + ", '" + record.EMPLOYEE + "'";
 			}
 			
-			strSql = strSql + ", '" + EscapeSql(record.COA_CODE)  + "'";
+			strSql = strSql + ", '" + SqlText.Literal(record.COA_CODE)  + "'";
 			
-			strSql = strSql + ", '" + EscapeSql(record.COST_CENTER_CODE) + "'";
-			strSql = strSql + ", '" + EscapeSql(record.EXCHANGE_RATE)  + "'";
+			strSql = strSql + ", '" + SqlText.Literal(record.COST_CENTER_CODE) + "'";
+			strSql = strSql + ", '" + SqlText.Literal(record.EXCHANGE_RATE)  + "'";
 			//Setting value of ROW DESCRIPTION because on detail edit in verifiyed advice was giving error since
 			//non nullable column update was being done in sp
-			strSql = strSql + ", '" + EscapeSql(record.ROW_DESCRIPTION) + "'";
+			strSql = strSql + ", '" + SqlText.Literal(record.ROW_DESCRIPTION) + "'";
 			
-			strSql = strSql + ", '" + EscapeSql(record.OFFSET_COA_CODE) + "'";
-			strSql = strSql + ", '" + EscapeSql(record.OFFSET_SL_CODE) + "'";
-			strSql = strSql + ", '" + EscapeSql(record.OFFSET_SL_TYPE) + "'";
+			strSql = strSql + ", '" + SqlText.Literal(record.OFFSET_COA_CODE) + "'";
+			strSql = strSql + ", '" + SqlText.Literal(record.OFFSET_SL_CODE) + "'";
+			strSql = strSql + ", '" + SqlText.Literal(record.OFFSET_SL_TYPE) + "'";
 			strSql += ") ";
 			
 			DB.ExecuteDML(strSql, command);
@@ -1329,7 +1324,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 			strSql = strSql + ", '" + record.EXCHANGE_RATE  + "'";
 			//Setting value of ROW DESCRIPTION because on detail edit in verifiyed advice was giving error since
 			//non nullable column update was being done in sp
-			strSql = strSql + ", '" + EscapeSql(record.ROW_DESCRIPTION) + "'";
+			strSql = strSql + ", '" + SqlText.Literal(record.ROW_DESCRIPTION) + "'";
 			
 			strSql = strSql + ", '" + record.OFFSET_COA_CODE + "'";
 			strSql += ") ";
@@ -1387,7 +1382,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 			strSql = strSql + ", '" + record.EXCHANGE_RATE + "'";
 			strSql = strSql + ", '" + record.DEBIT_FOREIGN_CURR.ToString() + "'";
 			strSql = strSql + ", '" + record.CREDIT_FOREIGN_CURR.ToString() + "'";
-			strSql = strSql + ", '" + EscapeSql(record.ROW_DESCRIPTION) + "'";
+			strSql = strSql + ", '" + SqlText.Literal(record.ROW_DESCRIPTION) + "'";
 			strSql = strSql + ", '" + record.BU   + "'";
 			if (string.IsNullOrEmpty(record.LOB) && record.LOB!="null")
 			{
@@ -1506,7 +1501,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 			strSql = strSql + ", '" + record.EXCHANGE_RATE + "'";
 			strSql = strSql + ", '" + record.CREDIT_FOREIGN_CURR.ToString() + "'";
 			strSql = strSql + ", '" + record.DEBIT_FOREIGN_CURR.ToString() + "'";
-			strSql = strSql + ", '" + EscapeSql(record.ROW_DESCRIPTION) + "'";
+			strSql = strSql + ", '" + SqlText.Literal(record.ROW_DESCRIPTION) + "'";
 			strSql = strSql + ", '" + record.BU   + "'";
 			if (record.LOB=="null")
 			{

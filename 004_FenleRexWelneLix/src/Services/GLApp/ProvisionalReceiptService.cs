@@ -21,11 +21,6 @@ namespace FenleRex.WelneLix.Services.GLApp
         private GLService GLService = new GLService();
         private KnockOffPaymentService paymentService = new KnockOffPaymentService();
 
-        private static string EscapeSql(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         public void SaveProvisonalReceiptDetail(ProvisionalReceiptHeaderModel record)
         {
             DradaVio handler = new DradaVio();
@@ -64,17 +59,17 @@ namespace FenleRex.WelneLix.Services.GLApp
                     SQL += "'" + i.ToString() + "'  ";
                     SQL += ",'" + record.ORG_ID.ToString() + "'  ";
                     SQL += ",'" + record.BRANCH_ID.ToString() + "'  ";
-                    SQL += ",'" + EscapeSql(model.DOCUMENT_NO) + "'  ";
-                    SQL += ",'" + EscapeSql(model.DOCUMENT_TYPE) + "'  ";
+                    SQL += ",'" + SqlText.Literal(model.DOCUMENT_NO) + "'  ";
+                    SQL += ",'" + SqlText.Literal(model.DOCUMENT_TYPE) + "'  ";
                     SQL += ",'" + model.ENDORSEMENT_NO.ToString() + "'  ";
-                    SQL += ",'" + EscapeSql(model.GDH_DOC_REFERENCE_NO) + "'  ";
-                    SQL += ",'" + EscapeSql(model.MASTER_REF_NO) + "'  ";
+                    SQL += ",'" + SqlText.Literal(model.GDH_DOC_REFERENCE_NO) + "'  ";
+                    SQL += ",'" + SqlText.Literal(model.MASTER_REF_NO) + "'  ";
                     SQL += ",'" + model.RECEIVED_AMOUNT.ToString() + "'  ";
                     SQL += ",'" + model.ISSUE_COUNT.ToString() + "'  ";
                     SQL += ",'" + record.RECEIPT_NO.ToString() + "',  ";
                     SQL += "'" + model.GDH_GROSS_PREMIUM.ToString() + "'  ";
-                    SQL += ",'" + EscapeSql(record.PR_MONTH) + "'  ";
-                    SQL += ",'" + EscapeSql(record.PR_YEAR) + "'  ";
+                    SQL += ",'" + SqlText.Literal(record.PR_MONTH) + "'  ";
+                    SQL += ",'" + SqlText.Literal(record.PR_YEAR) + "'  ";
                     SQL += ",'" + model.ADVANCE_AMOUNT.ToString() + "'  ";
                     SQL += ")";
                     DB.ExecuteDML(SQL, command);
@@ -123,13 +118,13 @@ namespace FenleRex.WelneLix.Services.GLApp
 
                         if (QuotationConvertStatus == "No")
                         {
-                            SQL += " AND MASTER_REF_NO='" + EscapeSql(model.MASTER_REF_NO) + "'  ";
-                            SQL += " AND DOCUMENT_TYPE='" + EscapeSql(model.DOCUMENT_TYPE) + "'  ";
+                            SQL += " AND MASTER_REF_NO='" + SqlText.Literal(model.MASTER_REF_NO) + "'  ";
+                            SQL += " AND DOCUMENT_TYPE='" + SqlText.Literal(model.DOCUMENT_TYPE) + "'  ";
                         }
                         else
                         {
-                            SQL += " AND ( ( MASTER_REF_NO='" + EscapeSql(model.MASTER_REF_NO) + "'  ";
-                            SQL += " AND DOCUMENT_TYPE='" + EscapeSql(model.DOCUMENT_TYPE) + "') OR  ";
+                            SQL += " AND ( ( MASTER_REF_NO='" + SqlText.Literal(model.MASTER_REF_NO) + "'  ";
+                            SQL += " AND DOCUMENT_TYPE='" + SqlText.Literal(model.DOCUMENT_TYPE) + "') OR  ";
                             SQL += " ( GDH_DOC_REFERENCE_NO='" + QuotationConvertStatus + "'  ";
                             SQL += " AND DOCUMENT_TYPE='P' )) ";
                         }
@@ -143,8 +138,8 @@ namespace FenleRex.WelneLix.Services.GLApp
                         SQL += " ,LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + DateNow;
                         SQL += " where ORG_ID=" + record.ORG_ID.ToString() + "  ";
                         SQL += " and BRANCH_ID=" + record.BRANCH_ID.ToString() + "  ";
-                        SQL += " AND MASTER_REF_NO='" + EscapeSql(model.MASTER_REF_NO) + "'  ";
-                        SQL += " AND DOCUMENT_TYPE='" + EscapeSql(model.DOCUMENT_TYPE) + "'  ";
+                        SQL += " AND MASTER_REF_NO='" + SqlText.Literal(model.MASTER_REF_NO) + "'  ";
+                        SQL += " AND DOCUMENT_TYPE='" + SqlText.Literal(model.DOCUMENT_TYPE) + "'  ";
                         SQL += " AND ISSUE_COUNT = 1 AND endorsement_no=0 ";
                     }
                     DB.ExecuteDML(SQL, command);
@@ -155,10 +150,10 @@ namespace FenleRex.WelneLix.Services.GLApp
             }
             SQL = "update PROVISIONAL_RECEIPT_HEADER_T SET ";
             SQL += " CLEARENCE_DATE=" + MilaRo.GetStringAsDate(record.CLEARENCE_DATE, EvteTec.DD_MM_YYYY) + ",  ";
-            SQL += " VOUCHER_TYPE='" + EscapeSql(record.VOUCHER_TYPE) + "',  ";
-            SQL += " STATUS='" + EscapeSql(record.STATUS) + " ' ,";
-            SQL += " REASON='" + EscapeSql(record.REASON) + " ' ,";
-            SQL += " COMMENTS='" + EscapeSql(record.COMMENTS) + "' , ";
+            SQL += " VOUCHER_TYPE='" + SqlText.Literal(record.VOUCHER_TYPE) + "',  ";
+            SQL += " STATUS='" + SqlText.Literal(record.STATUS) + " ' ,";
+            SQL += " REASON='" + SqlText.Literal(record.REASON) + " ' ,";
+            SQL += " COMMENTS='" + SqlText.Literal(record.COMMENTS) + "' , ";
             SQL += " CLEAR_BY='" + UserGlobals.GetUserName() + "'  ";
             SQL += record.GetWhereCond;
 
@@ -450,7 +445,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                     SQL += " RECEIVED_AMOUNT=" + model.RECEIVED_AMOUNT.ToString() + "  ";
                     SQL += " where ORG_ID=" + record.ORG_ID.ToString() + "  ";
                     SQL += " and BRANCH_ID=" + record.BRANCH_ID.ToString() + "  ";
-                    SQL += " AND DOCUMENT_NO='" + EscapeSql(model.DOCUMENT_NO) + "'  ";
+                    SQL += " AND DOCUMENT_NO='" + SqlText.Literal(model.DOCUMENT_NO) + "'  ";
                     SQL += " AND DOCUMENT_TYPE='" + model.DOCUMENT_TYPE + "'  ";
                     SQL += " AND GDH_DOC_REFERENCE_NO='" + model.GDH_DOC_REFERENCE_NO + "'  ";
                     SQL += " AND RECEIPT_NO='" + model.RECEIPT_NO.ToString() + "'  ";
@@ -507,7 +502,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                 string DateNow = MilaRo.GetSysdateSyntax();
                 string SQL = "update PROVISIONAL_RECEIPT_HEADER_T SET ";
                 SQL += "STATUS='Cancel' ";
-                SQL += " ,COMMENTS='" + EscapeSql(record.COMMENTS) + "'  ";
+                SQL += " ,COMMENTS='" + SqlText.Literal(record.COMMENTS) + "'  ";
                 SQL += " ,LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + DateNow;
                 SQL += " where ORG_ID=" + record.ORG_ID.ToString() + "  ";
                 SQL += "and BRANCH_ID=" + record.BRANCH_ID.ToString() + "  ";
@@ -532,7 +527,7 @@ namespace FenleRex.WelneLix.Services.GLApp
             strSQL.Append(" WHERE R.ORG_ID =" + model.OrgId.ToString() + " AND R.BRANCH_ID = " + model.BranchId.ToString());
             if (!string.IsNullOrEmpty(model.PolicyNoFrom) && !string.IsNullOrEmpty(model.PolicyNoTo))
             {
-                strSQL.Append(" AND R.POLICY BETWEEN '" + EscapeSql(model.PolicyNoFrom) + "' AND '" + EscapeSql(model.PolicyNoTo) + "'");
+                strSQL.Append(" AND R.POLICY BETWEEN '" + SqlText.Literal(model.PolicyNoFrom) + "' AND '" + SqlText.Literal(model.PolicyNoTo) + "'");
             }
             if (model.ClientCode > 0)
             {
@@ -544,7 +539,7 @@ namespace FenleRex.WelneLix.Services.GLApp
             }
             if (!string.IsNullOrEmpty(model.DateFrom) && !string.IsNullOrEmpty(model.DateTo))
             {
-                strSQL.Append(" AND TRUNC(R.KNOCKOFF_DATE) BETWEEN TO_DATE('" + EscapeSql(model.DateFrom.ToLower()) + "','" + EvteTec.DD_MM_YYYY + "') AND TO_DATE('" + EscapeSql(model.DateTo.ToLower()) + "','" + EvteTec.DD_MM_YYYY + "')");
+                strSQL.Append(" AND TRUNC(R.KNOCKOFF_DATE) BETWEEN TO_DATE('" + SqlText.Literal(model.DateFrom.ToLower()) + "','" + EvteTec.DD_MM_YYYY + "') AND TO_DATE('" + SqlText.Literal(model.DateTo.ToLower()) + "','" + EvteTec.DD_MM_YYYY + "')");
             }
             if (!string.IsNullOrEmpty(model.ClearTag))
             {
@@ -597,7 +592,7 @@ namespace FenleRex.WelneLix.Services.GLApp
             builder.Append(" AND BRANCH_ID = ").Append(record.BRANCH_ID);
             if (!string.IsNullOrEmpty(record.SL_CODE))
             {
-                builder.Append(" AND PPS_PARTY_CODE = '").Append(EscapeSql(record.SL_CODE)).Append("'");
+                builder.Append(" AND PPS_PARTY_CODE = '").Append(SqlText.Literal(record.SL_CODE)).Append("'");
             }
             if (!string.IsNullOrEmpty(record.DateFrom) && !string.IsNullOrEmpty(record.DateTo))
             {

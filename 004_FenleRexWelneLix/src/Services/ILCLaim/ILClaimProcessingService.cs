@@ -46,19 +46,19 @@ namespace FenleRex.WelneLix.Services.ILCLaim
 
             if (!String.IsNullOrEmpty(model.MainProductCode))
             {
-                sql = sql + " and dh.Main_product_code='" + SqlText(model.MainProductCode) + "'";
+                sql = sql + " and dh.Main_product_code='" + SqlText.Literal(model.MainProductCode) + "'";
             }
             if (!String.IsNullOrEmpty(model.SubProductCode))
             {
-                sql = sql + " and a.sub_product_code='" + SqlText(model.SubProductCode) + "'";
+                sql = sql + " and a.sub_product_code='" + SqlText.Literal(model.SubProductCode) + "'";
             }
             if (!String.IsNullOrEmpty(model.ClaimNo))
             {
-                sql = sql + " and a.claim_no='" + SqlText(model.ClaimNo) + "'";
+                sql = sql + " and a.claim_no='" + SqlText.Literal(model.ClaimNo) + "'";
             }
             if (!String.IsNullOrEmpty(model.CLAIM_YEAR))
             {
-                sql = sql + " and a.claim_year='" + SqlText(model.CLAIM_YEAR) + "'";
+                sql = sql + " and a.claim_year='" + SqlText.Literal(model.CLAIM_YEAR) + "'";
             }
             return DB.ExecuteQuery(sql);
         }
@@ -68,27 +68,27 @@ namespace FenleRex.WelneLix.Services.ILCLaim
 LEFT JOIN GEN_PARAM_SETUPHD_T b ON b.ORG_ID = a.ORG_ID AND b.APPLICATION_ID = a.APPLICATION_ID AND b.SETUP_NAME = 'CLAIM_STATUS'
 LEFT JOIN GEN_PARAM_SETUP_DTL_T c ON  c.ORG_ID = a.ORG_ID AND c.APPLICATION_ID = a.APPLICATION_ID AND b.SETUP_ID = c.SETUP_ID AND c.ABBREVIATION = A.CLAIM_BENEFIT_STATUS
 left join GLAS_BENEFIT_SETUP_T ben on (a.ORG_ID=ben.ORG_ID AND A.BENEFIT_CODE=ben.BENEFIT_CODE AND a.APPLICATION_ID=ben.APPLICATION_ID)
-where a.Org_id=" + model.OrgId + " and a.BRANCH_ID=" + model.BranchId + " AND a.SUB_PRODUCT_CODE='" + SqlText(model.SubProductCode) + "' AND a.CLAIM_NO='" + SqlText(model.ClaimNo) + "' AND a.application_id=" + model.AppId + " AND A.CLAIM_YEAR='" + SqlText(model.CLAIM_YEAR) + "'";
+where a.Org_id=" + model.OrgId + " and a.BRANCH_ID=" + model.BranchId + " AND a.SUB_PRODUCT_CODE='" + SqlText.Literal(model.SubProductCode) + "' AND a.CLAIM_NO='" + SqlText.Literal(model.ClaimNo) + "' AND a.application_id=" + model.AppId + " AND A.CLAIM_YEAR='" + SqlText.Literal(model.CLAIM_YEAR) + "'";
 
             return DB.ExecuteQuery(sql);
         }
         public int GetMaxAssessmentId(ClaimModel model)
         {
             string sql = "select " + MilaRo.IsNull("max(ASSESSMENT_ID)", "0") + " from TK_CLAIM_ASSESSMENT_T";
-            sql = sql + " where ORG_ID=" + model.OrgId.ToString() + " and BRANCH_ID=" + model.BranchId.ToString() + " and SUB_PRODUCT_CODE='" + SqlText(model.SubProductCode) + "' and CLAIM_NO='" + SqlText(model.ClaimNo) + "' and BENEFIT_CODE=" + model.BENEFIT_CODE.ToString() + "";
+            sql = sql + " where ORG_ID=" + model.OrgId.ToString() + " and BRANCH_ID=" + model.BranchId.ToString() + " and SUB_PRODUCT_CODE='" + SqlText.Literal(model.SubProductCode) + "' and CLAIM_NO='" + SqlText.Literal(model.ClaimNo) + "' and BENEFIT_CODE=" + model.BENEFIT_CODE.ToString() + "";
 
             return Convert.ToInt32(DB.ExecuteQuery(sql).Rows[0][0].ToString());
         }
         public int GetMaxAssessmentHistoryId(ClaimModel model)
         {
             string sql = "select " + MilaRo.IsNull("max(CODE)", "0") + " from TK_CLAIM_ASSESSMENT_HISTORY_T";
-            sql = sql + " where ORG_ID=" + model.OrgId.ToString() + " and BRANCH_ID=" + model.BranchId.ToString() + " and SUB_PRODUCT_CODE='" + SqlText(model.SubProductCode) + "' and CLAIM_NO='" + SqlText(model.ClaimNo) + "' and BENEFIT_CODE=" + model.BENEFIT_CODE.ToString() + " AND ASSESSMENT_ID=" + model.ASSESSMENT_ID + "";
+            sql = sql + " where ORG_ID=" + model.OrgId.ToString() + " and BRANCH_ID=" + model.BranchId.ToString() + " and SUB_PRODUCT_CODE='" + SqlText.Literal(model.SubProductCode) + "' and CLAIM_NO='" + SqlText.Literal(model.ClaimNo) + "' and BENEFIT_CODE=" + model.BENEFIT_CODE.ToString() + " AND ASSESSMENT_ID=" + model.ASSESSMENT_ID + "";
 
             return Convert.ToInt32(DB.ExecuteQuery(sql).Rows[0][0].ToString());
         }
         public DataTable GetRequiredAttachmentType(string OrgId, string AppId, string Activity)
         {
-            string sql = "select * from IL_ACTIVITY_DOCUMENT_REQ_T where ORG_ID='" + SqlText(OrgId) + "' AND ACTIVITY_ID='" + SqlText(Activity) + "'  AND APPLICATION_ID='" + SqlText(AppId) + "'";
+            string sql = "select * from IL_ACTIVITY_DOCUMENT_REQ_T where ORG_ID='" + SqlText.Literal(OrgId) + "' AND ACTIVITY_ID='" + SqlText.Literal(Activity) + "'  AND APPLICATION_ID='" + SqlText.Literal(AppId) + "'";
             return DB.ExecuteQuery(sql);
         }
         public DataTable CustomQueryILRequiredDocuments(ClaimModel model)
@@ -96,7 +96,7 @@ where a.Org_id=" + model.OrgId + " and a.BRANCH_ID=" + model.BranchId + " AND a.
             string sql = @"select ROW_NUMBER() over (order by a.ATTACHMENT_CODE asc) AS SR_NO,to_char(A.CREATION_DATE,'" + EvteTec.DD_MON_YYYY_DASH + @"') as REQUEST_DATE,to_char(A.RECEIVE_DATE,'" + EvteTec.DD_MON_YYYY_DASH + @"') as RECEIVE_DATE_FORMATTED,A.*,D.REQUIRED_DOCUMENT from TK_CLAIM_REQ_DOCUMENTS_T A
              INNER JOIN TK_CLAIM_INTIMATION_T C ON A.ORG_ID = C.ORG_ID AND A.BRANCH_ID = C.BRANCH_ID AND A.SUB_PRODUCT_CODE = C.SUB_PRODUCT_CODE AND A.APPLICATION_ID = C.APPLICATION_ID AND A.CLAIM_NO = C.CLAIM_NO
             INNER JOIN LT_DOCUMENT_REQUIREMENT_MAP_T D ON A.ORG_ID = D.ORG_ID AND A.ATTACHMENT_CODE = D.DOC_REQUIREMENT_CODE  AND D.LOSS_TYPE_CODE=C.LOSS_TYPE
-             WHERE A.ORG_ID=" + model.OrgId + " AND A.APPLICATION_ID=" + model.AppId + " AND A.CLAIM_NO='" + SqlText(model.ClaimNo) + "' and a.CLAIM_YEAR='" + SqlText(model.CLAIM_YEAR) + "'";
+             WHERE A.ORG_ID=" + model.OrgId + " AND A.APPLICATION_ID=" + model.AppId + " AND A.CLAIM_NO='" + SqlText.Literal(model.ClaimNo) + "' and a.CLAIM_YEAR='" + SqlText.Literal(model.CLAIM_YEAR) + "'";
 
             return DB.ExecuteQuery(sql);
         }
@@ -180,8 +180,8 @@ where a.Org_id=" + model.OrgId + " and a.BRANCH_ID=" + model.BranchId + " AND a.
                 StringBuilder sql = new StringBuilder("select count(*) as count from TK_CLAIM_ASSESSMENT_T");
                 sql.Append(" where ORG_ID=").Append(model.OrgId);
                 sql.Append(" and BRANCH_ID= '").Append(model.BranchId).Append("'");
-                sql.Append(" and SUB_PRODUCT_CODE ='").Append(SqlText(model.SubProductCode)).Append("'");
-                sql.Append(" and CLAIM_NO='").Append(SqlText(model.ClaimNo)).Append("'");
+                sql.Append(" and SUB_PRODUCT_CODE ='").Append(SqlText.Literal(model.SubProductCode)).Append("'");
+                sql.Append(" and CLAIM_NO='").Append(SqlText.Literal(model.ClaimNo)).Append("'");
                 sql.Append(" and BENEFIT_CODE=").Append(model.BENEFIT_CODE);
                 sql.Append(" and CLAIM_YEAR=").Append(model.CLAIM_YEAR);
                 sql.Append(" and ASSESSMENT_STATUS not in ('A','D','C','R')");
@@ -206,9 +206,9 @@ where a.Org_id=" + model.OrgId + " and a.BRANCH_ID=" + model.BranchId + " AND a.
                     assessment_id = GetMaxAssessmentId(model) + 1;
                     sql.Append("insert into TK_CLAIM_ASSESSMENT_T (ORG_ID,BRANCH_ID,CLAIM_YEAR,SUB_PRODUCT_CODE,PAYCON_NO,CLAIM_NO,ASSESSMENT_ID,ASSESSMENT_STATUS,BENEFIT_CODE,ASSESSMENT_DATE,FILE_NAME,NOTES,INSTALLMENT_TYPE,APPLICATION_ID");
                     sql.Append(",CREATED_BY,CREATION_DATE,ASSESSMENT_AMOUNT,CLAIM_CANCELLATION_REASON,RETENTION_CLAIM_AMOUNT,QUOTA_SHARE_AMOUNT,EXCESS_AMOUNT) VALUES(");
-                    sql.Append(model.OrgId + ",'" + model.BranchId + @"','" + SqlText(model.CLAIM_YEAR) + @"','" + SqlText(model.SubProductCode) + @"','" + model.PAYCON_NO + @"','" + SqlText(model.ClaimNo) + @"', ");
-                    sql.Append(assessment_id + @",'" + SqlText(model.ASSESSMENT_STATUS) + @"'," + model.BENEFIT_CODE + @",to_date('" + model.ASSESSMENT_DATE + @"','" + EvteTec.DD_MM_YYYY + @"')");
-                    sql.Append(@",:FILE_NAME,:NOTES,'" + SqlText(model.INSTALLMENT_TYPE) + "', '" + model.AppId + "' ");
+                    sql.Append(model.OrgId + ",'" + model.BranchId + @"','" + SqlText.Literal(model.CLAIM_YEAR) + @"','" + SqlText.Literal(model.SubProductCode) + @"','" + model.PAYCON_NO + @"','" + SqlText.Literal(model.ClaimNo) + @"', ");
+                    sql.Append(assessment_id + @",'" + SqlText.Literal(model.ASSESSMENT_STATUS) + @"'," + model.BENEFIT_CODE + @",to_date('" + model.ASSESSMENT_DATE + @"','" + EvteTec.DD_MM_YYYY + @"')");
+                    sql.Append(@",:FILE_NAME,:NOTES,'" + SqlText.Literal(model.INSTALLMENT_TYPE) + "', '" + model.AppId + "' ");
                     sql.Append(@",'" + UserGlobals.GetUserName() + @"'");
                     sql.Append(@"," + DateNow + ",'" + model.ASSESSMENT_AMOUNT + "',:CLAIM_CANCELLATION_REASON,'" + model.RETENTION_CLAIM_AMOUNT + @"','" + model.QUOTA_SHARE_AMOUNT + @"','" + model.EXCESS_AMOUNT + @"')");
                 }
@@ -222,8 +222,8 @@ where a.Org_id=" + model.OrgId + " and a.BRANCH_ID=" + model.BranchId + " AND a.
                     sql.Append(", EXCESS_AMOUNT='" + model.EXCESS_AMOUNT + @"'");
 
                     sql.Append(", PAYCON_NO='" + model.PAYCON_NO + @"'");
-                    sql.Append(", ASSESSMENT_STATUS='" + SqlText(model.ASSESSMENT_STATUS) + @"'");
-                    sql.Append(", INSTALLMENT_TYPE='" + SqlText(model.INSTALLMENT_TYPE) + @"'");
+                    sql.Append(", ASSESSMENT_STATUS='" + SqlText.Literal(model.ASSESSMENT_STATUS) + @"'");
+                    sql.Append(", INSTALLMENT_TYPE='" + SqlText.Literal(model.INSTALLMENT_TYPE) + @"'");
                     sql.Append(", NOTES=:NOTES");
                     sql.Append(", ASSESSMENT_AMOUNT='" + model.ASSESSMENT_AMOUNT + @"'");
                     sql.Append(", CLAIM_CANCELLATION_REASON=:CLAIM_CANCELLATION_REASON");
@@ -231,8 +231,8 @@ where a.Org_id=" + model.OrgId + " and a.BRANCH_ID=" + model.BranchId + " AND a.
                     sql.Append(@", LAST_UPDATE_DATE=" + DateNow + "");
                     sql.Append(" where ORG_ID=" + model.OrgId);
                     sql.Append(" and BRANCH_ID= '" + model.BranchId + @"'");
-                    sql.Append(" and SUB_PRODUCT_CODE='" + SqlText(model.SubProductCode) + "'");
-                    sql.Append(" and CLAIM_NO='" + SqlText(model.ClaimNo) + "' and claim_year='" + SqlText(model.CLAIM_YEAR) + "' AND ASSESSMENT_ID=" + model.ASSESSMENT_ID);
+                    sql.Append(" and SUB_PRODUCT_CODE='" + SqlText.Literal(model.SubProductCode) + "'");
+                    sql.Append(" and CLAIM_NO='" + SqlText.Literal(model.ClaimNo) + "' and claim_year='" + SqlText.Literal(model.CLAIM_YEAR) + "' AND ASSESSMENT_ID=" + model.ASSESSMENT_ID);
                     sql.Append(" and BENEFIT_CODE=" + model.BENEFIT_CODE);
                     sql.Append(" and APPLICATION_ID=" + model.AppId);
                     assessment_id = model.ASSESSMENT_ID;
@@ -444,13 +444,13 @@ where a.Org_id=" + model.OrgId + " and a.BRANCH_ID=" + model.BranchId + " AND a.
         }
         public void ValidateAssessmentAmount(ClaimModel model, OracleCommand command)
         {
-            string sql = "select CLAIM_AMOUNT from TK_CLAIM_BENEFITS_T WHERE ORG_ID=" + model.OrgId + " AND BRANCH_ID='" + model.BranchId + "' AND SUB_PRODUCT_CODE='" + SqlText(model.SubProductCode) + "' AND CLAIM_NO='" + SqlText(model.ClaimNo) + "' and BENEFIT_CODE='" + model.BENEFIT_CODE + "' and claim_year='" + SqlText(model.CLAIM_YEAR) + "'";
+            string sql = "select CLAIM_AMOUNT from TK_CLAIM_BENEFITS_T WHERE ORG_ID=" + model.OrgId + " AND BRANCH_ID='" + model.BranchId + "' AND SUB_PRODUCT_CODE='" + SqlText.Literal(model.SubProductCode) + "' AND CLAIM_NO='" + SqlText.Literal(model.ClaimNo) + "' and BENEFIT_CODE='" + model.BENEFIT_CODE + "' and claim_year='" + SqlText.Literal(model.CLAIM_YEAR) + "'";
             double approved_amount = Convert.ToDouble(DB.ExecuteQuery(sql, command).Rows[0][0].ToString());
-            sql = "select " + MilaRo.NVL + "(sum(ASSESSMENT_AMOUNT),0) AS APPROVED_AMOUNT  FROM TK_CLAIM_ASSESSMENT_T WHERE claim_year='" + SqlText(model.CLAIM_YEAR) + "' and  ORG_ID=" + model.OrgId + " AND BRANCH_ID='" + model.BranchId + "' AND SUB_PRODUCT_CODE='" + SqlText(model.SubProductCode) + "' AND CLAIM_NO='" + SqlText(model.ClaimNo) + "' and BENEFIT_CODE='" + model.BENEFIT_CODE + "' and assessment_status='A'";
+            sql = "select " + MilaRo.NVL + "(sum(ASSESSMENT_AMOUNT),0) AS APPROVED_AMOUNT  FROM TK_CLAIM_ASSESSMENT_T WHERE claim_year='" + SqlText.Literal(model.CLAIM_YEAR) + "' and  ORG_ID=" + model.OrgId + " AND BRANCH_ID='" + model.BranchId + "' AND SUB_PRODUCT_CODE='" + SqlText.Literal(model.SubProductCode) + "' AND CLAIM_NO='" + SqlText.Literal(model.ClaimNo) + "' and BENEFIT_CODE='" + model.BENEFIT_CODE + "' and assessment_status='A'";
             double claim_amount = Convert.ToDouble(DB.ExecuteQuery(sql, command).Rows[0][0].ToString());
             if (claim_amount <= approved_amount)
             {
-                sql = "select " + MilaRo.NVL + "(sum(ASSESSMENT_AMOUNT),0) AS APPROVED_AMOUNT  FROM TK_CLAIM_ASSESSMENT_T WHERE ORG_ID=" + model.OrgId + " and claim_year='" + SqlText(model.CLAIM_YEAR) + "' AND BRANCH_ID='" + model.BranchId + "' AND SUB_PRODUCT_CODE='" + SqlText(model.SubProductCode) + "' AND CLAIM_NO='" + SqlText(model.ClaimNo) + "' and BENEFIT_CODE='" + model.BENEFIT_CODE + "' and assessment_status='A'";
+                sql = "select " + MilaRo.NVL + "(sum(ASSESSMENT_AMOUNT),0) AS APPROVED_AMOUNT  FROM TK_CLAIM_ASSESSMENT_T WHERE ORG_ID=" + model.OrgId + " and claim_year='" + SqlText.Literal(model.CLAIM_YEAR) + "' AND BRANCH_ID='" + model.BranchId + "' AND SUB_PRODUCT_CODE='" + SqlText.Literal(model.SubProductCode) + "' AND CLAIM_NO='" + SqlText.Literal(model.ClaimNo) + "' and BENEFIT_CODE='" + model.BENEFIT_CODE + "' and assessment_status='A'";
                 double sum_approved = Convert.ToDouble(DB.ExecuteQuery(sql, command).Rows[0][0].ToString());
                 if (model.ASSESSMENT_STATUS == "A")
                     SaveClaimSettlement(model, Convert.ToDouble(model.ASSESSMENT_AMOUNT), command);
@@ -467,7 +467,7 @@ where a.Org_id=" + model.OrgId + " and a.BRANCH_ID=" + model.BranchId + " AND a.
         }
         public void ChangeClaimBenefitStatus(ClaimModel model, OracleCommand command)
         {
-            string sql = "update TK_CLAIM_BENEFITS_T set CLAIM_BENEFIT_STATUS='" + SqlText(model.ASSESSMENT_STATUS) + "' WHERE ORG_ID=" + model.OrgId + " AND BRANCH_ID='" + model.BranchId + "' AND SUB_PRODUCT_CODE='" + SqlText(model.SubProductCode) + "' AND CLAIM_NO='" + SqlText(model.ClaimNo) + "' and BENEFIT_CODE='" + model.BENEFIT_CODE + "' and claim_year='" + SqlText(model.CLAIM_YEAR) + "'";
+            string sql = "update TK_CLAIM_BENEFITS_T set CLAIM_BENEFIT_STATUS='" + SqlText.Literal(model.ASSESSMENT_STATUS) + "' WHERE ORG_ID=" + model.OrgId + " AND BRANCH_ID='" + model.BranchId + "' AND SUB_PRODUCT_CODE='" + SqlText.Literal(model.SubProductCode) + "' AND CLAIM_NO='" + SqlText.Literal(model.ClaimNo) + "' and BENEFIT_CODE='" + model.BENEFIT_CODE + "' and claim_year='" + SqlText.Literal(model.CLAIM_YEAR) + "'";
             DB.ExecuteDML(sql, command);
         }
         public int GetPendingBenefits(ClaimModel model, OracleCommand command)
@@ -485,7 +485,7 @@ where a.Org_id=" + model.OrgId + " and a.BRANCH_ID=" + model.BranchId + " AND a.
                 string benefits = "";
                 foreach (int benefit in model.Benefits)
                 {
-                    sql = "update TK_CLAIM_BENEFITS_T set CLAIM_BENEFIT_STATUS='RO' WHERE ORG_ID=" + model.OrgId + " AND BRANCH_ID='" + model.BranchId + "' AND SUB_PRODUCT_CODE='" + model.SubProductCode + "' AND CLAIM_NO='" + SqlText(model.ClaimNo) + "' and BENEFIT_CODE='" + benefit + "' and claim_year='" + SqlText(model.CLAIM_YEAR) + "' ";
+                    sql = "update TK_CLAIM_BENEFITS_T set CLAIM_BENEFIT_STATUS='RO' WHERE ORG_ID=" + model.OrgId + " AND BRANCH_ID='" + model.BranchId + "' AND SUB_PRODUCT_CODE='" + model.SubProductCode + "' AND CLAIM_NO='" + SqlText.Literal(model.ClaimNo) + "' and BENEFIT_CODE='" + benefit + "' and claim_year='" + SqlText.Literal(model.CLAIM_YEAR) + "' ";
                     DB.ExecuteDML(sql, command);
                     if (!String.IsNullOrEmpty(benefits))
                     {
@@ -493,7 +493,7 @@ where a.Org_id=" + model.OrgId + " and a.BRANCH_ID=" + model.BranchId + " AND a.
                     }
                     benefits += benefit;
                 }
-                sql = "update TK_CLAIM_INTIMATION_T set CLAIM_STATUS='RO',RE_OPEN_DATE=" + MilaRo.GetSysdateSyntax() + ",REOPEN_REASON=:REOPEN_REASON, REOPENED_BENEFIT='" + benefits + "' WHERE ORG_ID=" + model.OrgId + " AND BRANCH_ID='" + model.BranchId + "' AND SUB_PRODUCT_CODE='" + model.SubProductCode + "' AND CLAIM_NO='" + SqlText(model.ClaimNo) + "' and claim_year='" + SqlText(model.CLAIM_YEAR) + "'";
+                sql = "update TK_CLAIM_INTIMATION_T set CLAIM_STATUS='RO',RE_OPEN_DATE=" + MilaRo.GetSysdateSyntax() + ",REOPEN_REASON=:REOPEN_REASON, REOPENED_BENEFIT='" + benefits + "' WHERE ORG_ID=" + model.OrgId + " AND BRANCH_ID='" + model.BranchId + "' AND SUB_PRODUCT_CODE='" + model.SubProductCode + "' AND CLAIM_NO='" + SqlText.Literal(model.ClaimNo) + "' and claim_year='" + SqlText.Literal(model.CLAIM_YEAR) + "'";
                 var reopen_params = new OracleParameter[] { new OracleParameter("REOPEN_REASON", (object)model.REOPEN_REASON ?? DBNull.Value) };
                 DB.ExecuteDML(sql, reopen_params, command);
             });
@@ -503,18 +503,14 @@ where a.Org_id=" + model.OrgId + " and a.BRANCH_ID=" + model.BranchId + " AND a.
         {
             string sql = "insert into TK_CLAIM_ASSESSMENT_HISTORY_T (ORG_ID,CLAIM_YEAR,BRANCH_ID,SUB_PRODUCT_CODE,CLAIM_NO,ASSESSMENT_ID,ASSESSMENT_STATUS,BENEFIT_CODE,CODE,APPLICATION_ID,DESCRIPTION";
             sql = sql + ",CREATED_BY,CREATION_DATE) VALUES(";
-            sql = sql + model.OrgId.ToString() + ",'" + SqlText(model.CLAIM_YEAR) + "','" + model.BranchId.ToString() + "','" + SqlText(model.SubProductCode) + "','" + SqlText(model.ClaimNo) + "', ";
-            sql = sql + model.ASSESSMENT_ID.ToString() + ",'" + SqlText(model.ASSESSMENT_STATUS) + "','" + model.BENEFIT_CODE.ToString() + "'," + (GetMaxAssessmentHistoryId(model) + 1).ToString() + "," + model.AppId + ",:DESCRIPTION";
+            sql = sql + model.OrgId.ToString() + ",'" + SqlText.Literal(model.CLAIM_YEAR) + "','" + model.BranchId.ToString() + "','" + SqlText.Literal(model.SubProductCode) + "','" + SqlText.Literal(model.ClaimNo) + "', ";
+            sql = sql + model.ASSESSMENT_ID.ToString() + ",'" + SqlText.Literal(model.ASSESSMENT_STATUS) + "','" + model.BENEFIT_CODE.ToString() + "'," + (GetMaxAssessmentHistoryId(model) + 1).ToString() + "," + model.AppId + ",:DESCRIPTION";
             sql = sql + ",'" + UserGlobals.GetUserName() + "'";
             sql = sql + "," + DateNow + ")";
             var history_params = new OracleParameter[] { new OracleParameter("DESCRIPTION", (object)model.AssessmentDescription ?? DBNull.Value) };
             DB.ExecuteDML(sql, history_params, command);
         }
         private string DateNow = MilaRo.GetSysdateSyntax();
-        private static string SqlText(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
 
     }
 }

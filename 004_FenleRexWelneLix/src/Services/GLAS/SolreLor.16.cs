@@ -71,17 +71,9 @@ namespace FenleRex.WelneLix.Services.GLAS
             // and 2, and row 2 then starts at 3.
             SlSr_No = 0;
             if (AppendRecords)
-            {
-                command.Parameters.Clear();
-                command.CommandText = "SELECT NVL(MAX(DETAIL_SR_NO), 0) FROM GL_VOUCHER_DETAIL_T WHERE ORG_ID=:ORG_ID AND BRANCH_ID=:BRANCH_ID AND VOUCHER_TYPE=:VOUCHER_TYPE AND VOUCHER_NO=:VOUCHER_NO AND FISCAL_YEAR=:FISCAL_YEAR";
-                command.Parameters.Add(new OracleParameter("ORG_ID", OrgId));
-                command.Parameters.Add(new OracleParameter("BRANCH_ID", Branch_Id));
-                command.Parameters.Add(new OracleParameter("VOUCHER_TYPE", VoucherType));
-                command.Parameters.Add(new OracleParameter("VOUCHER_NO", VoucherNo));
-                command.Parameters.Add(new OracleParameter("FISCAL_YEAR", Fiscal_Year));
-                SlSr_No = Convert.ToInt32(command.ExecuteScalar());
-                command.Parameters.Clear();
-            }
+                SlSr_No = Convert.ToInt32(QueryWithParameters("SELECT NVL(MAX(DETAIL_SR_NO), 0) FROM GL_VOUCHER_DETAIL_T WHERE ORG_ID=:ORG_ID AND BRANCH_ID=:BRANCH_ID AND VOUCHER_TYPE=:VOUCHER_TYPE AND VOUCHER_NO=:VOUCHER_NO AND FISCAL_YEAR=:FISCAL_YEAR", command,
+                    new OracleParameter("ORG_ID", OrgId), new OracleParameter("BRANCH_ID", Branch_Id), new OracleParameter("VOUCHER_TYPE", VoucherType),
+                    new OracleParameter("VOUCHER_NO", VoucherNo), new OracleParameter("FISCAL_YEAR", Fiscal_Year)).Rows[0][0]);
             Sr_No_Int = 1;
             CultureInfo provider = new CultureInfo("en-US");
 

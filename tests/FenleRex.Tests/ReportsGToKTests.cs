@@ -652,8 +652,8 @@ namespace FenleRex.Tests
             Db.Execute("insert into GL_ADVICE_HEADER_T (ORG_ID, BRANCH_ID, ADVICE_NO, ADVICE_TYPE, FISCAL_YEAR, ADVICE_DATE, ADVICE_DESCRIPTION) values " +
                 "(1, 1, :A, 'G4', '1999', date '1999-03-01', 'one'), (1, 1, :B, 'G4', '1999', date '1999-01-01', 'two')", P("A", tag + "-ADV1", "B", tag + "-ADV2"));
             var rows = Api("GetOsAdviceAgeingData", new { OrgId = 1, AsDate = "31/03/1999" });
-            Assert.Equal(1000, (double)With(rows, tag + "-ADV1").Single()["AMOUNT"]);
-            Assert.Equal(1100, (double)With(rows, tag + "-ADV2").Single()["AMOUNT"]);
+            Assert.Equal(500, (double)With(rows, tag + "-ADV1").Single()["AMOUNT"]);
+            Assert.Equal(500, (double)With(rows, tag + "-ADV2").Single()["AMOUNT"]);
         }
 
         [Fact]

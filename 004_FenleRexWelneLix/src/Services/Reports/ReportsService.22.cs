@@ -36,11 +36,11 @@ namespace FenleRex.WelneLix.Services.Reports
 
             sbQuery.Append(" FROM (" +
                 "SELECT IDHT.PARTNER_ID, APT.PARTNER_NAME, " +
-                "   SUM(CASE WHEN IDIAT.DUE_DATE >= TO_DATE('2024-04-01', 'YYYY-MM-DD') AND IDIAT.DUE_DATE <= ADD_MONTHS(IDHT.COMM_DATE, 12) - 1 THEN 1 ELSE 0 END) FOR_THE_MONTH_CURRENT_YEAR_F, " +
+                "   SUM(CASE WHEN IDIAT.DUE_DATE >= TO_DATE(:MONTH_FROM_F, 'DD-MM-YYYY') AND IDIAT.DUE_DATE <= ADD_MONTHS(IDHT.COMM_DATE, 12) - 1 THEN 1 ELSE 0 END) FOR_THE_MONTH_CURRENT_YEAR_F, " +
                 "   SUM(CASE WHEN IDIAT.DUE_DATE <= ADD_MONTHS(IDHT.COMM_DATE, 12) - 1 THEN 1 ELSE 0 END) YEAR_TO_DATE_CURRENT_YEAR_F, " +
                 "   0 FOR_THE_MONTH_LAST_YEAR_F, " +
                 "   0 YEAR_TO_DATE_LAST_YEAR_F, " +
-                "   SUM(CASE WHEN IDIAT.DUE_DATE >= TO_DATE('2024-04-01', 'YYYY-MM-DD') AND IDIAT.DUE_DATE > ADD_MONTHS(IDHT.COMM_DATE, 12) - 1 THEN 1 ELSE 0 END) FOR_THE_MONTH_CURRENT_YEAR_R, " +
+                "   SUM(CASE WHEN IDIAT.DUE_DATE >= TO_DATE(:MONTH_FROM_R, 'DD-MM-YYYY') AND IDIAT.DUE_DATE > ADD_MONTHS(IDHT.COMM_DATE, 12) - 1 THEN 1 ELSE 0 END) FOR_THE_MONTH_CURRENT_YEAR_R, " +
                 "   SUM(CASE WHEN IDIAT.DUE_DATE > ADD_MONTHS(IDHT.COMM_DATE, 12) - 1 THEN 1 ELSE 0 END) YEAR_TO_DATE_CURRENT_YEAR_R, " +
                 "   0 FOR_THE_MONTH_LAST_YEAR_R, " +
                 "   0 YEAR_TO_DATE_LAST_YEAR_R " +
@@ -70,8 +70,8 @@ namespace FenleRex.WelneLix.Services.Reports
                 "   AND TO_DATE(:DATE_TO, 'DD-MM-YYYY') AND IDHT.DOCUMENT_TYPE = 'P' AND IDHT.ENDORSEMENT_NO = 0 GROUP BY IDHT.PARTNER_ID, APT.PARTNER_NAME");
             sbQuery.Append(" UNION ALL " +
                 "SELECT IDHT.PARTNER_ID, APT.PARTNER_NAME,0 FOR_THE_MONTH_CURRENT_YEAR_F,0 YEAR_TO_DATE_CURRENT_YEAR_F," +
-                "SUM(CASE WHEN IDIAT.DUE_DATE >= ADD_MONTHS(TO_DATE('2024-04-01', 'YYYY-MM-DD'), -12) AND IDIAT.DUE_DATE <= ADD_MONTHS(IDHT.COMM_DATE, 12) - 1 THEN 1 ELSE 0 END) FOR_THE_MONTH_LAST_YEAR_F,SUM(CASE WHEN IDIAT.DUE_DATE <= ADD_MONTHS(IDHT.COMM_DATE, 12) - 1 THEN 1 ELSE 0 END) YEAR_TO_DATE_LAST_YEAR_F," +
-                "0 FOR_THE_MONTH_CURRENT_YEAR_R,0 YEAR_TO_DATE_CURRENT_YEAR_R,SUM(CASE WHEN IDIAT.DUE_DATE >= ADD_MONTHS(TO_DATE('2024-04-01', 'YYYY-MM-DD'), -12) AND IDIAT.DUE_DATE > ADD_MONTHS(IDHT.COMM_DATE, 12) - 1 THEN 1 ELSE 0 END) FOR_THE_MONTH_LAST_YEAR_R,SUM(CASE WHEN IDIAT.DUE_DATE > ADD_MONTHS(IDHT.COMM_DATE, 12) - 1 THEN 1 ELSE 0 END) YEAR_TO_DATE_LAST_YEAR_R " +
+                "SUM(CASE WHEN IDIAT.DUE_DATE >= ADD_MONTHS(TO_DATE(:MONTH_FROM_LY_F, 'DD-MM-YYYY'), -12) AND IDIAT.DUE_DATE <= ADD_MONTHS(IDHT.COMM_DATE, 12) - 1 THEN 1 ELSE 0 END) FOR_THE_MONTH_LAST_YEAR_F,SUM(CASE WHEN IDIAT.DUE_DATE <= ADD_MONTHS(IDHT.COMM_DATE, 12) - 1 THEN 1 ELSE 0 END) YEAR_TO_DATE_LAST_YEAR_F," +
+                "0 FOR_THE_MONTH_CURRENT_YEAR_R,0 YEAR_TO_DATE_CURRENT_YEAR_R,SUM(CASE WHEN IDIAT.DUE_DATE >= ADD_MONTHS(TO_DATE(:MONTH_FROM_LY_R, 'DD-MM-YYYY'), -12) AND IDIAT.DUE_DATE > ADD_MONTHS(IDHT.COMM_DATE, 12) - 1 THEN 1 ELSE 0 END) FOR_THE_MONTH_LAST_YEAR_R,SUM(CASE WHEN IDIAT.DUE_DATE > ADD_MONTHS(IDHT.COMM_DATE, 12) - 1 THEN 1 ELSE 0 END) YEAR_TO_DATE_LAST_YEAR_R " +
                 "FROM IL_DOC_HEADER_T IDHT");
 
             sbQuery.Append(" LEFT JOIN IL_DOC_INSTALLMENTS_ALLOC_T IDIAT " +
@@ -98,13 +98,18 @@ namespace FenleRex.WelneLix.Services.Reports
                 "   AND ADD_MONTHS(TO_DATE(:DATE_TO_LY, 'DD-MM-YYYY'), -12) AND IDHT.DOCUMENT_TYPE = 'P' AND IDHT.ENDORSEMENT_NO = 0 GROUP BY IDHT.PARTNER_ID, APT.PARTNER_NAME) A " +
                 " GROUP BY PARTNER_ID, PARTNER_NAME");
 
-            // DATE_FROM and DATE_FROM_LY carry the same value, as do DATE_TO and DATE_TO_LY. Each
-            // placeholder has its own entry because each one appears once in the query text. The
+            // DATE_FROM, DATE_FROM_LY and the MONTH_FROM entries carry the same value, as do DATE_TO
+            // and DATE_TO_LY. Each placeholder has its own entry, in query order, because each one
+            // appears once in the query text. The
             // dates must be text in DD-MM-YYYY form to match TO_DATE. A null date becomes DBNull,
             // and the BETWEEN filter then matches no rows.
             OracleParameter[] param = new OracleParameter[] {
+                new OracleParameter("MONTH_FROM_F", (object)model.DateFrom ?? DBNull.Value),
+                new OracleParameter("MONTH_FROM_R", (object)model.DateFrom ?? DBNull.Value),
                 new OracleParameter("DATE_FROM", (object)model.DateFrom ?? DBNull.Value),
                 new OracleParameter("DATE_TO", (object)model.ToDate ?? DBNull.Value),
+                new OracleParameter("MONTH_FROM_LY_F", (object)model.DateFrom ?? DBNull.Value),
+                new OracleParameter("MONTH_FROM_LY_R", (object)model.DateFrom ?? DBNull.Value),
                 new OracleParameter("DATE_FROM_LY", (object)model.DateFrom ?? DBNull.Value),
                 new OracleParameter("DATE_TO_LY", (object)model.ToDate ?? DBNull.Value)
             };
@@ -213,14 +218,14 @@ namespace FenleRex.WelneLix.Services.Reports
             sbQuery.Append("GAHT.ADVICE_TYPE, ");
             sbQuery.Append("GAHT.ADVICE_DESCRIPTION, ");
             sbQuery.Append("GAHT.ADVICE_NO, ");
-            sbQuery.Append("(GASLT.DEBIT_BASE_CURR + GASLT.DEBIT_BASE_CURR - GASLT.ADJUSTED_AMOUNT) AS AMOUNT, ");
+            sbQuery.Append("(GASLT.DEBIT_BASE_CURR - GASLT.ADJUSTED_AMOUNT) AS AMOUNT, ");
             sbQuery.Append("GAHT.VOUCHER_REF_NO, ");
             sbQuery.Append("GAHT.APPROVAL_DATE, ");
             sbQuery.Append("CASE ");
             // The age is inclusive of both ends. An advice dated on the as-of date is 1 day old,
             // and one dated the day before is 2 days old.
             sbQuery.Append("WHEN (TO_DATE(" + asDateParam() + ", 'DD/MM/YYYY') - GAHT.ADVICE_DATE + 1) <= 30 ");
-            sbQuery.Append("THEN (GASLT.DEBIT_BASE_CURR + GASLT.DEBIT_BASE_CURR - GASLT.ADJUSTED_AMOUNT) ");
+            sbQuery.Append("THEN (GASLT.DEBIT_BASE_CURR - GASLT.ADJUSTED_AMOUNT) ");
             sbQuery.Append("ELSE 0 ");
             sbQuery.Append("END AS DAYS_1_30, ");
 
@@ -230,34 +235,34 @@ namespace FenleRex.WelneLix.Services.Reports
             // changes.
             sbQuery.Append("WHEN (TO_DATE(" + asDateParam() + ", 'DD/MM/YYYY') - GAHT.ADVICE_DATE + 1) > 30 ");
             sbQuery.Append("AND (TO_DATE(" + asDateParam() + ", 'DD/MM/YYYY') - GAHT.ADVICE_DATE + 1) <= 60 ");
-            sbQuery.Append("THEN (GASLT.DEBIT_BASE_CURR + GASLT.DEBIT_BASE_CURR - GASLT.ADJUSTED_AMOUNT) ");
+            sbQuery.Append("THEN (GASLT.DEBIT_BASE_CURR - GASLT.ADJUSTED_AMOUNT) ");
             sbQuery.Append("ELSE 0 ");
             sbQuery.Append("END AS DAYS_31_60, ");
 
             sbQuery.Append("CASE ");
             sbQuery.Append("WHEN (TO_DATE(" + asDateParam() + ", 'DD/MM/YYYY') - GAHT.ADVICE_DATE + 1) > 60 ");
             sbQuery.Append("AND (TO_DATE(" + asDateParam() + ", 'DD/MM/YYYY') - GAHT.ADVICE_DATE + 1) <= 90 ");
-            sbQuery.Append("THEN (GASLT.DEBIT_BASE_CURR + GASLT.DEBIT_BASE_CURR - GASLT.ADJUSTED_AMOUNT) ");
+            sbQuery.Append("THEN (GASLT.DEBIT_BASE_CURR - GASLT.ADJUSTED_AMOUNT) ");
             sbQuery.Append("ELSE 0 ");
             sbQuery.Append("END AS DAYS_61_90, ");
 
             sbQuery.Append("CASE ");
             sbQuery.Append("WHEN (TO_DATE(" + asDateParam() + ", 'DD/MM/YYYY') - GAHT.ADVICE_DATE + 1) > 90 ");
             sbQuery.Append("AND (TO_DATE(" + asDateParam() + ", 'DD/MM/YYYY') - GAHT.ADVICE_DATE + 1) <= 180 ");
-            sbQuery.Append("THEN (GASLT.DEBIT_BASE_CURR + GASLT.DEBIT_BASE_CURR - GASLT.ADJUSTED_AMOUNT) ");
+            sbQuery.Append("THEN (GASLT.DEBIT_BASE_CURR - GASLT.ADJUSTED_AMOUNT) ");
             sbQuery.Append("ELSE 0 ");
             sbQuery.Append("END AS DAYS_91_180, ");
 
             sbQuery.Append("CASE ");
             sbQuery.Append("WHEN (TO_DATE(" + asDateParam() + ", 'DD/MM/YYYY') - GAHT.ADVICE_DATE + 1) > 180 ");
             sbQuery.Append("AND (TO_DATE(" + asDateParam() + ", 'DD/MM/YYYY') - GAHT.ADVICE_DATE + 1) <= 365 ");
-            sbQuery.Append("THEN (GASLT.DEBIT_BASE_CURR + GASLT.DEBIT_BASE_CURR - GASLT.ADJUSTED_AMOUNT) ");
+            sbQuery.Append("THEN (GASLT.DEBIT_BASE_CURR - GASLT.ADJUSTED_AMOUNT) ");
             sbQuery.Append("ELSE 0 ");
             sbQuery.Append("END AS DAYS_181_365, ");
 
             sbQuery.Append("CASE ");
             sbQuery.Append("WHEN (TO_DATE(" + asDateParam() + ", 'DD/MM/YYYY') - GAHT.ADVICE_DATE + 1) > 365 ");
-            sbQuery.Append("THEN (GASLT.DEBIT_BASE_CURR + GASLT.DEBIT_BASE_CURR - GASLT.ADJUSTED_AMOUNT) ");
+            sbQuery.Append("THEN (GASLT.DEBIT_BASE_CURR - GASLT.ADJUSTED_AMOUNT) ");
             sbQuery.Append("ELSE 0 ");
             sbQuery.Append("END AS DAYS_366, ");
 
@@ -266,7 +271,7 @@ namespace FenleRex.WelneLix.Services.Reports
             // after the as-of date. That amount is also counted in DAYS_1_30, since 0 is at most
             // 30.
             sbQuery.Append("WHEN (TO_DATE(" + asDateParam() + ", 'DD/MM/YYYY') - GAHT.ADVICE_DATE + 1) = 0  ");
-            sbQuery.Append("THEN (GASLT.DEBIT_BASE_CURR + GASLT.DEBIT_BASE_CURR - GASLT.ADJUSTED_AMOUNT) ");
+            sbQuery.Append("THEN (GASLT.DEBIT_BASE_CURR - GASLT.ADJUSTED_AMOUNT) ");
             sbQuery.Append("ELSE 0 ");
             sbQuery.Append("END AS_AT_DATE ");
 
@@ -281,7 +286,7 @@ namespace FenleRex.WelneLix.Services.Reports
             sbQuery.Append("AND GAHT.ADVICE_NO = GASLT.ADVICE_NO ");
             // Rows whose outstanding amount nets to zero are dropped, so only open balances are
             // aged.
-            sbQuery.Append("WHERE (GASLT.DEBIT_BASE_CURR + GASLT.DEBIT_BASE_CURR - GASLT.ADJUSTED_AMOUNT) <> 0 ");
+            sbQuery.Append("WHERE (GASLT.DEBIT_BASE_CURR - GASLT.ADJUSTED_AMOUNT) <> 0 ");
 
             DataTable dt_adviceData = DB.ExecuteQuery(sbQuery.ToString(), param.ToArray(), null);
 

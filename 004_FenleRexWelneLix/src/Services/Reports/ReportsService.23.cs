@@ -69,8 +69,8 @@ namespace FenleRex.WelneLix.Services.Reports
             sbQry.Append("((SUM(NVL(i.gross_cont_after_disc, 0)) - SUM(NVL(i.WAKALA_AMOUNT, 0))) / 365) * CASE WHEN TRUNC(SYSDATE) > ");
             sbQry.Append("TRUNC(a.GDH_EXPIRY_DATE) THEN TRUNC(a.GDH_EXPIRY_DATE) - TRUNC(a.GDH_COMM_DATE) + 1 ELSE TRUNC(SYSDATE) - TRUNC(a.GDH_COMM_DATE) + 1 END ");
             sbQry.Append("AS Earned_Net_Contribution, a.MASTER_REF_NO, ch.AGENT_ID AgentCode, ch.AGENT_NAME AgentName, dc.CHANNEL_NAME, ");
-            sbQry.Append("a.PRODUCER_CODE, dc.CHANNEL_ID, i.DUE_DATE, re.PARTNER_REGION_ID, Round(CASE WHEN SYSDATE < a.GDH_EXPIRY_DATE THEN ");
-            sbQry.Append("SYSDATE ELSE a.GDH_EXPIRY_DATE END - a.GDH_COMM_DATE + 1 ) AS PolRemainingDays, dcom.COMMISSION_AMOUNT, ");
+            sbQry.Append("a.PRODUCER_CODE, dc.CHANNEL_ID, i.DUE_DATE, re.PARTNER_REGION_ID, Round(a.GDH_EXPIRY_DATE - CASE WHEN SYSDATE < a.GDH_EXPIRY_DATE THEN ");
+            sbQry.Append("SYSDATE ELSE a.GDH_EXPIRY_DATE END ) AS PolRemainingDays, dcom.COMMISSION_AMOUNT, ");
             sbQry.Append("DCOM.COMM_SETTLED ");
             sbQry.Append("FROM TK_DOC_HEADER_T a ");
             sbQry.Append("LEFT OUTER JOIN am_agent_t ch ON (a.ORG_ID = ch.ORG_ID AND a.PRODUCER_CODE = ch.AGENT_ID) ");

@@ -202,7 +202,7 @@ namespace FenleRex.WelneLix.Services.Reports
 
             DataTable dt1 = new DataTable();
             // Mappings are fetched only when setup rows exist. The same model is passed on, so a
-            // zero sub-product code makes the mapping query look for code 0.
+            // zero sub-product code makes the mapping query list every sub-product's mappings.
             if (dt.Rows.Count > 0)
             {
                 dt1 = GetSubProductBenefitMapping(model);
@@ -217,7 +217,8 @@ namespace FenleRex.WelneLix.Services.Reports
 
 
         /// <summary>
-        /// Lists the benefit mappings of one sub-product in display order. A non-zero benefit code
+        /// Lists the benefit mappings of one sub-product in display order; a sub-product code of 0
+        /// lists all sub-products of the main product. A non-zero benefit code
         /// narrows the list to that benefit.
         /// </summary>
         public DataTable GetSubProductBenefitMapping(CommonParamsDataModel model)
@@ -275,7 +276,7 @@ namespace FenleRex.WelneLix.Services.Reports
             sql.Append(" where a.org_id = d.org_id and  a.BENEFIT_CODE = d.BENEFIT_CODE ");
             sql.Append(" and d.ORG_ID=:ORG_ID and a.Application_ID = :APPLICATION_ID ");
             sql.Append(" and d.MAIN_PRODUCT_CODE=:MAIN_PRODUCT_CODE ");
-            sql.Append(" and d.SUB_PRODUCT_CODE= :SUB_PRODUCT_CODE ");
+            sql.Append(" and d.SUB_PRODUCT_CODE= NVL(NULLIF(:SUB_PRODUCT_CODE, 0), d.SUB_PRODUCT_CODE) ");
             if (model.BenefitCode != 0)
             {
                 // The benefit code is an int appended as text. It also needs a space before it,

@@ -160,7 +160,7 @@ namespace FenleRex.WelneLix.Services.Reports
                 .Append(" GROUP BY org_id,branch_id, COA_CODE, SL_TYPE , SL_CODE ")
 
                 .Append(" ) TAB ")
-                .Append("  ON sl.org_id=tab.org_id and sl.BRANCH_ID = Tab.BRANCH_ID and sl.COA_CODE = Tab.COA_CODE AND sl.SL_TYPE = Tab.SL_TYPE AND sl.SL_CODE = Tab.SL_CODE")
+                .Append("  ON sl.org_id=tab.org_id and sl.BRANCH_ID = Tab.BRANCH_ID and sl.COA_CODE = Tab.COA_CODE AND sl.SL_TYPE = Tab.SL_TYPE AND (case WHEN sl.sl_type='AGT' AND SL.SL_CODE IS NOT NULL THEN 'AGT-'||LPAD(SL.SL_CODE,7,'0')  ELSE SL.SL_CODE END) = Tab.SL_CODE")
                 .Append(" INNER JOIN CHART_OF_ACCOUNT_GL_T COA    ON COA.ORG_ID = VD.ORG_ID AND coa.COA_CODE = VD.COA_CODE ")
                 .Append(" INNER JOIN TK_BRANCH_SETUP_T BranchTab "
                     + " ON branchtab.org_id = vd.org_id        AND BranchTab.Branch_Id = vd.BRANCH_ID ")
@@ -185,6 +185,7 @@ namespace FenleRex.WelneLix.Services.Reports
                 .Append(" AND trunc(wht.voucher_date) BETWEEN  TO_DATE('").Append(EscapeSqlLiteral(model.DateFrom)).Append("','" + EvteTec.DD_MM_YYYY + "') ")
                 .Append(" AND TO_DATE('"+ EscapeSqlLiteral(model.DateTo) + "', '" + EvteTec.DD_MM_YYYY + "')")
                 .Append(" AND wht.ORG_ID = ").Append(SqlNumber(model.OrgId))
+                .Append(" AND wht.branch_id BETWEEN ").Append(SqlNumber(model.BranchFrom)).Append(" AND ").Append(SqlNumber(model.BranchTo))
                 .Append(slfilter2)
                 .Append(" AND WHT.FISCAL_YEAR = '").Append(SqlNumber(model.FiscalYear)).Append("' ")
                  .Append(" AND vd.COST_CENTER_CODE BETWEEN '").Append(EscapeSqlLiteral(model.CostCenterFrom)).Append("' AND '").Append(EscapeSqlLiteral(model.CostCenterTo)).Append("'")
@@ -208,7 +209,7 @@ namespace FenleRex.WelneLix.Services.Reports
             // COA_CODE joined into one string, so the padding must match the one used in the
             // subquery.
             whereCondition1.Append(" from ( ")
-                .Append(" SELECT wht.org_id,wht.branch_id, VD.COA_CODE, SUM(VD.DEBIT_BASE_CURR) opening_DEBIT_BASE_CURR, SUM(VD.CREDIT_BASE_CURR) opening_CREDIT_BASE_CURR,")
+                .Append(" SELECT wht.org_id,wht.branch_id, VD.COA_CODE, SUM(SL.DEBIT_BASE_CURR) opening_DEBIT_BASE_CURR, SUM(SL.CREDIT_BASE_CURR) opening_CREDIT_BASE_CURR,")
                 .Append(" SL.SL_TYPE ,")
                 .Append("	case WHEN  SL.sl_type='AGT' AND  SL.SL_CODE IS NOT NULL THEN 'AGT-'||LPAD(SL.SL_CODE,7,'0')  ELSE SL.SL_CODE END SL_CODE ,SA.SL_DESC")
                 .Append(" FROM    GL_VOUCHER_HEADER_T wht         INNER JOIN        GL_VOUCHER_DETAIL_T VD  ON     VD.ORG_ID = wht.org_id "
@@ -273,6 +274,7 @@ namespace FenleRex.WelneLix.Services.Reports
                 .Append(voucherStatus1)
                 .Append(" AND trunc(wht.voucher_date) BETWEEN  TO_DATE('").Append(EscapeSqlLiteral(model.DateFrom)).Append("','" + EvteTec.DD_MM_YYYY + "') ")
                 .Append(" AND TO_DATE('").Append(EscapeSqlLiteral(model.DateTo)).Append("', '" + EvteTec.DD_MM_YYYY + "')")
+                .Append(" AND wht.branch_id BETWEEN ").Append(SqlNumber(model.BranchFrom)).Append(" AND ").Append(SqlNumber(model.BranchTo))
                 .Append(" AND wht.ORG_ID = ").Append(SqlNumber(model.OrgId)).Append(" AND WHT.FISCAL_YEAR = ").Append(SqlNumber(model.FiscalYear)).Append(""
                   + " AND vd.COST_CENTER_CODE BETWEEN '").Append(EscapeSqlLiteral(model.CostCenterFrom)).Append("' AND '").Append(EscapeSqlLiteral(model.CostCenterTo)).Append("'")
                  .Append(" AND vd.COA_CODE BETWEEN '").Append(EscapeSqlLiteral(model.COACodeFrom)).Append("' AND '").Append(EscapeSqlLiteral(model.COACodeTo)).Append("' ")

@@ -259,8 +259,8 @@ namespace FenleRex.WelneLix.Services.Reports
             }
 
             if (DepartmentCode != "0") sb += "and T.ISM_DEPARTMENT ='" + DepartmentCode + "' ";
-            if (!string.IsNullOrEmpty(assignedTo)) sb += "and " + ("CASE WHEN TST.operation_mode = 'S' THEN TST.responsible_person ELSE(TRD.DEPT_NAME) END") + " = '" + assignedTo + "' ";
-            if (!string.IsNullOrEmpty(assignedBy)) sb += "and TST.CREATED_BY = '" + assignedBy + "'";
+            if (!string.IsNullOrEmpty(assignedTo)) sb += "and " + ("CASE WHEN TST.operation_mode = 'S' THEN T.RESPONSIBLE_PERSON ELSE(TRD.DEPT_NAME) END") + " = '" + assignedTo + "' ";
+            if (!string.IsNullOrEmpty(assignedBy)) sb += "and T.CREATED_BY = '" + assignedBy + "'";
             if (!string.IsNullOrEmpty(partnerCode)) sb += "and a.partner_id = '" + partnerCode + "'";
             if (!string.IsNullOrEmpty(groupCode)) sb += "and b.PARTNER_GROUP_ID = '" + groupCode + "'";
             if (!string.IsNullOrEmpty(regionCode)) sb += "and c.PARTNER_REGION_ID = '" + regionCode + "'";

@@ -84,7 +84,7 @@ namespace FenleRex.WelneLix.Services.Reports
             {
                 if (policy_no != "0")
                 {
-                    sQry += $"and IDH.DOC_REFERENCE_KEY = '{policy_no}' ";
+                    sQry += $"and EXISTS (SELECT 1 FROM IL_DOC_HEADER_T IDH WHERE IDH.ORG_ID = T.ORG_ID AND IDH.PARTNER_ID = T.PARTNER_ID AND IDH.PARTNER_BRANCH_ID = T.PARTNER_BRANCH_ID AND IDH.DOC_REFERENCE_NO = T.DOCUMENT_NO AND IDH.DOC_REFERENCE_KEY = '{policy_no}') ";
                 }
             }
             // "0" means all departments. Each appended fragment starts with AND and ends with a
@@ -134,7 +134,7 @@ namespace FenleRex.WelneLix.Services.Reports
             {
                 if (policy_no != "0")
                 {
-                    sQry += $"and IDH.DOC_REFERENCE_KEY = '{policy_no}' ";
+                    sQry += $"and EXISTS (SELECT 1 FROM IL_DOC_HEADER_T IDH WHERE IDH.ORG_ID = T.ORG_ID AND IDH.PARTNER_ID = T.PARTNER_ID AND IDH.PARTNER_BRANCH_ID = T.PARTNER_BRANCH_ID AND IDH.DOC_REFERENCE_NO = T.DOCUMENT_NO AND IDH.DOC_REFERENCE_KEY = '{policy_no}') ";
                 }
             }
             if (dep_id != "0")
@@ -193,7 +193,7 @@ namespace FenleRex.WelneLix.Services.Reports
             {
                 if (policy_no != "0")
                 {
-                    sQry += $"and IDH.DOC_REFERENCE_KEY = '{policy_no}' ";
+                    sQry += $"and EXISTS (SELECT 1 FROM IL_DOC_HEADER_T IDH WHERE IDH.ORG_ID = T.ORG_ID AND IDH.PARTNER_ID = T.PARTNER_ID AND IDH.PARTNER_BRANCH_ID = T.PARTNER_BRANCH_ID AND IDH.DOC_REFERENCE_NO = T.DOCUMENT_NO AND IDH.DOC_REFERENCE_KEY = '{policy_no}') ";
                 }
             }
             if (dep_id != "0")

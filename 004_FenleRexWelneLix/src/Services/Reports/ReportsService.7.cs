@@ -20,7 +20,7 @@ namespace FenleRex.WelneLix.Services.Reports
             string payment = model.Payment;
 
 
-            string where = " ";
+            string where = " WHERE 1=1 ";
             string whereSettleType = " ";
             string whereStatus = " ";
             string whereMembership = " ";
@@ -28,9 +28,14 @@ namespace FenleRex.WelneLix.Services.Reports
 
 
 
+            if (!String.IsNullOrEmpty(orgId))
+            {
+                where += " AND SETT.ORG_ID = '" + orgId.Replace("'", "''") + "' ";
+            }
+
             if (!String.IsNullOrEmpty(dateFrom) && !String.IsNullOrEmpty(todate))
             {
-                where = " WHERE TRUNC(SETT.SETT_DATE) BETWEEN to_date('" + dateFrom.ToLower().Replace("'", "''") + "','" + EvteTec.DD_MON_YYYY_DASH + "') AND to_date('" + todate.ToLower().Replace("'", "''") + "','" + EvteTec.DD_MON_YYYY_DASH + "') ";
+                where += " AND TRUNC(SETT.SETT_DATE) BETWEEN to_date('" + dateFrom.ToLower().Replace("'", "''") + "','" + EvteTec.DD_MON_YYYY_DASH + "') AND to_date('" + todate.ToLower().Replace("'", "''") + "','" + EvteTec.DD_MON_YYYY_DASH + "') ";
             }
 
             if (!String.IsNullOrEmpty(settlementType) && settlementType != "All")

@@ -24,12 +24,10 @@ namespace FenleRex.WelneLix.Services.Reports
             {
                 l_str_issues_date = " and nvl(trunc(DH.ISSUE_DATE),TRUNC(DH.LOCK_DATE))  BETWEEN " + "'" + dateFrom.ToLower() + "'" + " AND " + "'" + dateTo.ToLower() + "'";
             }
+            l_str_strrptname = " WHERE amt.ORG_ID =" + "'" + org_id + "' " +
+                " AND NVL(DH.POLICY_POSTED, 'N') <> 'Y' and DH.ENDORSEMENT_NO=0 and ( DH.CANCEL_TAG IS NULL or NVL(DH.POSTING_TAG,'N') = 'Y' ) and DH.DOC_REFERENCE_KEY is not null and ( DH.DOCUMENT_TYPE <> 'Q' or DH.ISSUE_COUNT = NVL((SELECT MAX(DH1.ISSUE_COUNT) FROM IL_DOC_HEADER_T DH1 WHERE NVL(DH1.SUBMIT_TAG, 'N') = 'Y' AND DH1.MASTER_REF_NO = DH.MASTER_REF_NO AND DH1.document_type = DH.document_type),1 )) AND (NVL(DH.LOCK_TAG,'N') = 'Y' OR DH.DOCUMENT_TYPE='P')";
             if (!string.IsNullOrEmpty(l_str_partner_id))
             {
-
-
-                l_str_strrptname = " WHERE amt.ORG_ID =" + "'" + org_id + "' " +
-                    " AND NVL(DH.POLICY_POSTED, 'N') <> 'Y' and DH.ENDORSEMENT_NO=0 and ( DH.CANCEL_TAG IS NULL or NVL(DH.POSTING_TAG,'N') = 'Y' ) and DH.DOC_REFERENCE_KEY is not null and ( DH.DOCUMENT_TYPE <> 'Q' or DH.ISSUE_COUNT = NVL((SELECT MAX(DH1.ISSUE_COUNT) FROM IL_DOC_HEADER_T DH1 WHERE NVL(DH1.SUBMIT_TAG, 'N') = 'Y' AND DH1.MASTER_REF_NO = DH.MASTER_REF_NO AND DH1.document_type = DH.document_type),1 )) AND (NVL(DH.LOCK_TAG,'N') = 'Y' OR DH.DOCUMENT_TYPE='P')";
 
                 if (l_str_partner_id != "0")
                 {
@@ -99,12 +97,19 @@ namespace FenleRex.WelneLix.Services.Reports
                                 AND a.ENDORSEMENT_NO = 0
                                 AND ( a.CANCEL_TAG IS NULL    OR NVL(a.POSTING_TAG, 'N') = 'Y' )
                             AND (NVL(a.LOCK_TAG, 'N') = 'Y'   OR a.DOCUMENT_TYPE = 'P') ";
-            if (l_str_partner_id != "0")
+            if (!string.IsNullOrEmpty(l_str_partner_id) && l_str_partner_id != "0")
             {
                 query = query + " AND a.Partner_ID = " + "'" + l_str_partner_id + "'";
             }
-            query = query + " AND nvl(trunc(a.ISSUE_DATE), TRUNC(a.LOCK_DATE)) BETWEEN " + "'" + dateFrom.ToLower() + "'" + " AND " + "'" + dateTo.ToLower() + @"'
-                            AND (NVL(a.SUBMIT_TAG, 'N')= 'Y'  OR a.DOCUMENT_TYPE = 'P' )
+            if (!string.IsNullOrEmpty(dateFrom) && !string.IsNullOrEmpty(dateTo))
+            {
+                query = query + " AND nvl(trunc(a.ISSUE_DATE), TRUNC(a.LOCK_DATE)) BETWEEN " + "'" + dateFrom.ToLower() + "'" + " AND " + "'" + dateTo.ToLower() + "'";
+            }
+            if (model.ExludeLocked == "Y")
+            {
+                query = query + " AND (NVL(a.SUBMIT_TAG, 'N')= 'Y'  OR a.DOCUMENT_TYPE = 'P' )";
+            }
+            query = query + @"
                             AND a.DOC_REFERENCE_KEY IS NOT NULL
                         GROUP BY
 	                        riderss.ORG_ID,

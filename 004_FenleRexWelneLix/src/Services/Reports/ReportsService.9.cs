@@ -20,7 +20,7 @@ namespace FenleRex.WelneLix.Services.Reports
             string ToDate = model.ToDate;
             string BatchNo = model.BatchNo;
 
-            string strWhere = " ";
+            string strWhere = " WHERE a.ORG_ID = '" + EscapeSqlLiteral(OrgId) + "' AND a.record_type = 'O' AND DH.DOCUMENT_TYPE = 'P' ";
             string strWhere2 = " ";
             string strWhere3 = " ";
             if (!string.IsNullOrEmpty(DateFrom) && !string.IsNullOrEmpty(ToDate))
@@ -29,8 +29,6 @@ namespace FenleRex.WelneLix.Services.Reports
             }
             if (!string.IsNullOrEmpty(Partner))
             {
-                strWhere = " WHERE a.ORG_ID = '" + EscapeSqlLiteral(OrgId) + "' AND a.record_type = 'O' AND DH.DOCUMENT_TYPE = 'P' ";
-
                if (Partner != "0")
                 {
                     strWhere = strWhere + " and amt.Partner_ID = '" + EscapeSqlLiteral(Partner) + "'";
@@ -99,7 +97,7 @@ namespace FenleRex.WelneLix.Services.Reports
             string DateFrom = model.DateFrom;
             string ToDate = model.ToDate;
 
-            string strWhere = " ";
+            string strWhere = " WHERE com.COMMISSION_NATURE = 'B' and dh.POSTING_TAG = 'Y' AND  dss.STATUS_CODE IN (8, 10, 14, 15, 16) and amt.ORG_ID = '" + EscapeSqlLiteral(OrgId) + "' AND NVL(DH.POLICY_POSTED, 'N') <> 'Y' and DH.ENDORSEMENT_NO=0 and DH.DOC_REFERENCE_KEY is not null and DH.REVISED_TAG is null";
             string strWhere2 = " ";
             string strWhere3 = " ";
             if (!string.IsNullOrEmpty(DateFrom) && !string.IsNullOrEmpty(ToDate))
@@ -108,8 +106,6 @@ namespace FenleRex.WelneLix.Services.Reports
             }
             if (!string.IsNullOrEmpty(Partner))
             {
-                strWhere = " WHERE com.COMMISSION_NATURE = 'B' and dh.POSTING_TAG = 'Y' AND  dss.STATUS_CODE IN (8, 10, 14, 15, 16) and amt.ORG_ID = '" + EscapeSqlLiteral(OrgId) + "' AND NVL(DH.POLICY_POSTED, 'N') <> 'Y' and DH.ENDORSEMENT_NO=0 and DH.DOC_REFERENCE_KEY is not null and DH.REVISED_TAG is null";
-
                 if (Partner != "0")
                 {
                     strWhere = strWhere + " and amt.Partner_ID = '" + EscapeSqlLiteral(Partner) + "'";

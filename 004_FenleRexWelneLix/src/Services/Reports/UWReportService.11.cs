@@ -49,7 +49,7 @@ namespace FenleRex.WelneLix.Services.Reports
             query_UALBuild.Append(@" nvl(IDCTs.first_name, '') || ' ' || nvl(IDCTs.middle_name, '') || ' ' || nvl(IDCTs.last_name, '') AS Member_Name, dss.STATUS_DESC Membership_Status, GSPST.DESCRIPTION Plan_Name,");
             query_UALBuild.Append(@" CASE WHEN a.PAYMENT_MODE = 'A' THEN 'ANNUALLY' WHEN a.PAYMENT_MODE = 'H' THEN 'HALF YEARLY' WHEN a.PAYMENT_MODE = 'M' THEN 'MONTHLY' WHEN a.PAYMENT_MODE = 'Q' THEN 'QUATERLY' ELSE '-' END AS Mode_of_Contribution,");
             query_UALBuild.Append(@" a.BASIC_CONTRIBUTION Total_Contribution, a.ADVANCE_AMOUNT Suspense_Contribution, adct.CHANNEL_NAME Agency_Or_Banca, a.POLICY_TERM Contribution_Term, a.PAYMENT_TERM Membership_Term, ts.TOPUP_AMOUNT TopUp, a.SUM_COVERED_MODAL Face_value,");
-            query_UALBuild.Append(@" to_char(a.COMM_DATE,'" + DordaTia.Utils.EvteTec.DD_MON_YYYY_DASH + @"') Commencement_Date, a.CNIC_NO Member_CNIC, APRT.PARTNER_REGION_NAME Region, a.BASIC_CONTRIBUTION_MODAL Basic_Contribution,");
+            query_UALBuild.Append(@" to_char(a.COMM_DATE,'" + DordaTia.Utils.EvteTec.DD_MON_YYYY_DASH + @"') Commencement_Date, a.CNIC_NO Member_CNIC, RN.PARTNER_REGION_NAME Region, a.BASIC_CONTRIBUTION_MODAL Basic_Contribution,");
             query_UALBuild.Append(@" LISTAGG(DISTINCT REPLACE(TO_CHAR(tidrs.CONTRIBUTION, '999,999,999,999'), ' ', ''), ',  ') WITHIN GROUP (ORDER BY tidrs.BENEFIT_CODE) AS Rider_Contribution,");
             query_UALBuild.Append(@" LISTAGG(DISTINCT REPLACE(TO_CHAR(tidrs.SUM_ASSURED, '999,999,999,999'), ' ', ''), ',  ') WITHIN GROUP (ORDER BY tidrs.BENEFIT_CODE) AS Face_Value_of_Rider,");
             query_UALBuild.Append(@" LISTAGG(DISTINCT gbst.SHORT_NAME, ', ') WITHIN GROUP(ORDER BY tidrs.BENEFIT_CODE) Rider, tidrss.SUM_ASSURED FROM il_doc_header_t a");
@@ -59,7 +59,7 @@ namespace FenleRex.WelneLix.Services.Reports
             query_UALBuild.Append(@" LEFT OUTER JOIN AM_PARTNER_BRANCHES_T apbt ON (apbt.ORG_ID = a.ORG_ID AND apbt.partner_id = a.partner_id AND apbt.PARTNER_BRANCH_ID = A.partner_branch_id)");
             query_UALBuild.Append(@" LEFT OUTER JOIN AM_CHANNEL_MODEL_T MOD ON (a.ORG_ID = MOD.ORG_ID AND a.CHANNEL_ID = MOD.CHANNEL_ID AND a.MODEL_ID = MOD.MODEL_ID)");
             query_UALBuild.Append(@" LEFT OUTER JOIN AM_PARTNER_BRANCHES_T apbt ON (a.ORG_ID = apbt.ORG_ID AND a.partner_id = apbt.partner_id AND a.PARTNER_BRANCH_ID = APBT.PARTNER_BRANCH_ID)");
-            query_UALBuild.Append(@" LEFT OUTER JOIN AM_PARTNER_REGION_T APRT ON (apbt.ORG_ID = APRT.ORG_ID AND apbt.PARTNER_ID = APRT.PARTNER_ID AND apbt.GROUP_ID = APRT.PARTNER_GROUP_ID AND apbt.REGION_ID = APRT.PARTNER_REGION_ID)");
+            query_UALBuild.Append(@" LEFT OUTER JOIN AM_PARTNER_REGION_T RN ON (apbt.ORG_ID = RN.ORG_ID AND apbt.PARTNER_ID = RN.PARTNER_ID AND apbt.GROUP_ID = RN.PARTNER_GROUP_ID AND apbt.REGION_ID = RN.PARTNER_REGION_ID)");
             query_UALBuild.Append(@" LEFT OUTER JOIN IL_DOC_INSTALLMENTS_ALLOC_T idit ON (" + DocHeaderUtilityILAS.GetRelationWhere("a", "idit") + ")");
             query_UALBuild.Append(@" LEFT OUTER JOIN IL_DOC_STATUS_SETUP_T dss ON (a.ORG_ID = dss.ORG_ID AND a.undwt_status = dss.STATUS_CODE)");
             query_UALBuild.Append(@" LEFT OUTER JOIN GLAS_SUB_PROD_BENEFIT_MAP_T gbstm ON   a.ORG_ID = gbstm.ORG_ID AND a.MAIN_PRODUCT_CODE = gbstm.MAIN_PRODUCT_CODE AND a.SUB_PRODUCT_CODE = gbstm.SUB_PRODUCT_CODE and gbstm.MAPPING_TYPE='B'");
@@ -69,11 +69,12 @@ namespace FenleRex.WelneLix.Services.Reports
             query_UALBuild.Append(@" LEFT OUTER JOIN IL_TOPUP_SUSPENSE_T ts ON (" + DocHeaderUtilityILAS.GetRelationWhere("a", "ts") + ") ");
             query_UALBuild.Append(@" LEFT OUTER JOIN AM_DISTRIBUTION_CHANNEL_T adct ON a.ORG_ID = adct.ORG_ID AND a.CHANNEL_ID = adct.CHANNEL_ID");
             query_UALBuild.Append(@" WHERE  a.CONVERT_TAG IS NULL AND a.ENDORSEMENT_NO = 0 AND a.DOCUMENT_TYPE='P' AND a.CANCEL_TAG IS NULL AND a.DOC_REFERENCE_KEY IS NOT NULL AND a.REVISED_TAG IS NULL AND a.undwt_status IN (1,2,3,4,6,7,8,9,10,12,13,14) " + WHEREDateFrom + @" " + WHEREChannal + @" " + WHEREAgent + @" " + WHERECity);
+            query_UALBuild.Append(@" " + WHEREState + @" " + WHERECountryCode + @" " + WHEREPartner + @" " + WHEREPolicies + @" " + WHERERegion);
             if (Status != "All")
             {
                 query_UALBuild.Append(" and a.undwt_status = '" + Status?.Replace("'", "''") + "'");
             }
-            query_UALBuild.Append(@"  GROUP BY a.BASIC_CONTRIBUTION_MODAL, ts.TOPUP_DATE, tidrss.SUM_ASSURED, adct.CHANNEL_NAME, a.CHANNEL_ID, adct.CHANNEL_ID, a.BASIC_CONTRIBUTION, a.ORG_ID, a.master_ref_no, GSPST.DESCRIPTION, a.CNIC_NO, idit.BASIC_CONTRIBUTION_MODAL, a.INITIAL_TOPUP, a.SUM_COVERED, ts.TOPUP_AMOUNT, a.TOTAL_CONTRIBUTION_MODAL, a.PAYMENT_MODE, a.PAYMENT_TERM, a.POLICY_TERM, a.COMM_DATE, a.ADVANCE_AMOUNT, a.SUM_COVERED_MODAL, IDCTs.first_name, IDCTs.middle_name, IDCTs.last_name, APRT.PARTNER_REGION_NAME,  dss.STATUS_DESC, dss.STATUS_CODE, CH.AGENT_NAME, a.DOC_REFERENCE_KEY, a.BRANCH_ID,CH.AGENT_CODE, a.ORG_ID , a.BRANCH_ID ,  a.MAIN_PRODUCT_CODE ,  a.SUB_PRODUCT_CODE , a.TAKAFUL_TYPE , a.DOCUMENT_TYPE , a.RECORD_TYPE , a.DOCUMENT_YEAR , a.ISSUE_COUNT ,  a.ENDORSEMENT_NO , a.APPLICATION_ID, a.DOCUMENT_NO, apbt.BRANCH_MANUAL_CODE, apbt.PARTNER_BRANCH_NAME ");
+            query_UALBuild.Append(@"  GROUP BY a.BASIC_CONTRIBUTION_MODAL, ts.TOPUP_DATE, tidrss.SUM_ASSURED, adct.CHANNEL_NAME, a.CHANNEL_ID, adct.CHANNEL_ID, a.BASIC_CONTRIBUTION, a.ORG_ID, a.master_ref_no, GSPST.DESCRIPTION, a.CNIC_NO, idit.BASIC_CONTRIBUTION_MODAL, a.INITIAL_TOPUP, a.SUM_COVERED, ts.TOPUP_AMOUNT, a.TOTAL_CONTRIBUTION_MODAL, a.PAYMENT_MODE, a.PAYMENT_TERM, a.POLICY_TERM, a.COMM_DATE, a.ADVANCE_AMOUNT, a.SUM_COVERED_MODAL, IDCTs.first_name, IDCTs.middle_name, IDCTs.last_name, RN.PARTNER_REGION_NAME,  dss.STATUS_DESC, dss.STATUS_CODE, CH.AGENT_NAME, a.DOC_REFERENCE_KEY, a.BRANCH_ID,CH.AGENT_CODE, a.ORG_ID , a.BRANCH_ID ,  a.MAIN_PRODUCT_CODE ,  a.SUB_PRODUCT_CODE , a.TAKAFUL_TYPE , a.DOCUMENT_TYPE , a.RECORD_TYPE , a.DOCUMENT_YEAR , a.ISSUE_COUNT ,  a.ENDORSEMENT_NO , a.APPLICATION_ID, a.DOCUMENT_NO, apbt.BRANCH_MANUAL_CODE, apbt.PARTNER_BRANCH_NAME ");
             query_UALBuild.Append(@" ORDER BY  a.master_ref_no");
             return query_UALBuild.ToString();
         }

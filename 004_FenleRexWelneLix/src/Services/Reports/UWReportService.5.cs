@@ -10,9 +10,9 @@ namespace FenleRex.WelneLix.Services.Reports
         {
             StringBuilder sb = new StringBuilder(" ");
 
-            sb.Append(" WITH Endorsement_TABLE AS (SELECT  b.ORG_ID,b.BRANCH_ID,b.MAIN_PRODUCT_CODE,b.SUB_PRODUCT_CODE, b.TAKAFUL_TYPE, b.DOCUMENT_TYPE,b.DOCUMENT_NO, b.RECORD_TYPE, b.DOCUMENT_YEAR,b.ISSUE_COUNT, b.APPLICATION_ID, max(B.ENDORSEMENT_NO) AS End_No FROM IL_DOC_HEADER_T b");
+            sb.Append(" WITH Endorsement_TABLE AS (SELECT  b.ORG_ID,b.BRANCH_ID,b.MAIN_PRODUCT_CODE,b.SUB_PRODUCT_CODE, b.TAKAFUL_TYPE, b.DOCUMENT_TYPE,b.DOCUMENT_NO, max(b.RECORD_TYPE) AS RECORD_TYPE, b.DOCUMENT_YEAR,b.ISSUE_COUNT, b.APPLICATION_ID, max(B.ENDORSEMENT_NO) AS End_No FROM IL_DOC_HEADER_T b");
             sb.Append(" where b.ORG_ID='" + (ORG_ID ?? "").Replace("'", "''") + "' AND B.DOCUMENT_TYPE ='P'  AND B.RECORD_TYPE = CASE WHEN B.ENDORSEMENT_NO =0 THEN 'O' ELSE 'P' END ");
-            sb.Append(" GROUP BY  b.ORG_ID,b.BRANCH_ID,b.MAIN_PRODUCT_CODE,b.SUB_PRODUCT_CODE, b.TAKAFUL_TYPE, b.DOCUMENT_TYPE,b.DOCUMENT_NO, b.RECORD_TYPE, b.DOCUMENT_YEAR,b.ISSUE_COUNT, b.APPLICATION_ID)");
+            sb.Append(" GROUP BY  b.ORG_ID,b.BRANCH_ID,b.MAIN_PRODUCT_CODE,b.SUB_PRODUCT_CODE, b.TAKAFUL_TYPE, b.DOCUMENT_TYPE,b.DOCUMENT_NO, b.DOCUMENT_YEAR,b.ISSUE_COUNT, b.APPLICATION_ID)");
 
             sb.Append(" ,DOC_BENEFICIARY AS ( SELECT ben.ORG_ID, ben.BRANCH_ID , ben.MAIN_PRODUCT_CODE , ben.SUB_PRODUCT_CODE ,ben.TAKAFUL_TYPE , ben.DOCUMENT_TYPE ,ben.RECORD_TYPE , ben.DOCUMENT_YEAR , ben.ISSUE_COUNT , ben.ENDORSEMENT_NO , ben.APPLICATION_ID , ben.DOCUMENT_NO,");
             sb.Append(" LISTAGG(   nob3.description, ', ') WITHIN GROUP(ORDER BY ben.BENEFICIARY_CODE) BENEFICIARY_Relation,");
@@ -41,7 +41,7 @@ namespace FenleRex.WelneLix.Services.Reports
             sb.Append(" ben.BENEFICIARY_Relation, ben.BENEFICIARY_NAME, Fund_Name, Fund_Perc, R.TotalContributionModal,");
             sb.Append(" (SELECT Max(TRUNC(ts.topup_amount)) FROM IL_TOPUP_SUSPENSE_T WHERE ts.ORG_ID=a.ORG_ID and ts.BRANCH_ID=a.BRANCH_ID and ts.MAIN_PRODUCT_CODE=a.MAIN_PRODUCT_CODE and ts.SUB_PRODUCT_CODE=a.SUB_PRODUCT_CODE and ts.TAKAFUL_TYPE=a.TAKAFUL_TYPE and ts.DOCUMENT_TYPE=a.DOCUMENT_TYPE and ts.RECORD_TYPE=a.RECORD_TYPE and ts.DOCUMENT_YEAR=a.DOCUMENT_YEAR and ts.ISSUE_COUNT=a.ISSUE_COUNT and ts.ENDORSEMENT_NO=a.ENDORSEMENT_NO and ts.APPLICATION_ID=a.APPLICATION_ID and ts.DOCUMENT_NO=a.DOCUMENT_NO) Topup_Contribution, ");
             sb.Append(" nvl(own.CNIC_NO ,clntd.CNIC_NO) Owner_CNIC, a.ISSUE_DATE, nvl(ow.client_desc,clnt.client_desc) as Owner_Name,");
-            sb.Append(" nvl(to_char(own.dob,'" + FenleRex.DordaTia.Utils.EvteTec.DD_MON_YYYY_DASH + "'),TO_CHAR(clntd.dob,'" + FenleRex.DordaTia.Utils.EvteTec.DD_MON_YYYY_DASH + "')) Insured_Date_Of_Birth, clntd.CNIC_NO Insured_CNIC, nvl(clnt.client_desc, '') AS Insured_Name, TO_CHAR(clntd.dob, '" + FenleRex.DordaTia.Utils.EvteTec.DD_MON_YYYY_DASH + "') Owner_Date_Of_Birth,");
+            sb.Append(" nvl(to_char(own.dob,'" + FenleRex.DordaTia.Utils.EvteTec.DD_MON_YYYY_DASH + "'),TO_CHAR(clntd.dob,'" + FenleRex.DordaTia.Utils.EvteTec.DD_MON_YYYY_DASH + "')) Owner_Date_Of_Birth, clntd.CNIC_NO Insured_CNIC, nvl(clnt.client_desc, '') AS Insured_Name, TO_CHAR(clntd.dob, '" + FenleRex.DordaTia.Utils.EvteTec.DD_MON_YYYY_DASH + "') Insured_Date_Of_Birth,");
             sb.Append(" ( SELECT TO_CHAR(min(i.DUE_DATE), '" + FenleRex.DordaTia.Utils.EvteTec.DD_MON_YYYY_DASH + "') FROM  IL_DOC_INSTALLMENTS_ALLOC_T i WHERE i.ORG_ID=a.ORG_ID and i.BRANCH_ID=a.BRANCH_ID and i.MAIN_PRODUCT_CODE=a.MAIN_PRODUCT_CODE and i.SUB_PRODUCT_CODE=a.SUB_PRODUCT_CODE and i.TAKAFUL_TYPE=a.TAKAFUL_TYPE and i.DOCUMENT_TYPE=a.DOCUMENT_TYPE and i.RECORD_TYPE=a.RECORD_TYPE and i.DOCUMENT_YEAR=a.DOCUMENT_YEAR and i.ISSUE_COUNT=a.ISSUE_COUNT and i.ENDORSEMENT_NO=a.ENDORSEMENT_NO and i.APPLICATION_ID=a.APPLICATION_ID and i.DOCUMENT_NO=a.DOCUMENT_NO  AND NVL(i.POSTING_TAG, 'N') <> 'Y' ) Membership_Due_Date,");
             sb.Append(" CASE WHEN ch.agent_status = 'A' THEN 'Active' ELSE '-' END AS agent_status,");
             sb.Append(" CASE WHEN a.PAYMENT_MODE = 'A' THEN 'ANNUALLY' WHEN a.PAYMENT_MODE = 'H' THEN 'HALF YEARLY' WHEN a.PAYMENT_MODE = 'M' THEN 'MONTHLY' WHEN a.PAYMENT_MODE = 'Q' THEN 'QUATERLY' ELSE '-' END AS Modee,");
@@ -92,6 +92,7 @@ namespace FenleRex.WelneLix.Services.Reports
             sb.Append(WHERECity);
             sb.Append(WHEREState);
             sb.Append(WHERECountryCode);
+            sb.Append(WHEREPartner);
             sb.Append(WHEREDateFrom);
 
             if (Status != "All")

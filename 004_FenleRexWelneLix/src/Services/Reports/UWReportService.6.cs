@@ -32,7 +32,6 @@ namespace FenleRex.WelneLix.Services.Reports
             query.Append(" LEFT OUTER JOIN am_agent_t ch ON (a.ORG_ID = ch.ORG_ID AND a.AGENT_ID = ch.AGENT_ID)");
             query.Append(" LEFT OUTER JOIN IL_DECISION_SETUP_T idst ON (a.org_id = IDST.ORG_ID AND a.UNDWT_DECISION = IDST.DECISION_CODE )");
             query.Append(" LEFT OUTER JOIN IL_DOC_CHARGES_T idct ON (" + Services.ILAS.DocHeaderUtilityILAS.GetRelationWhere("idct", "a") + ")");
-            query.Append(" LEFT OUTER JOIN am_agent_t ch ON (a.ORG_ID = ch.ORG_ID AND a.AGENT_ID = ch.AGENT_ID)");
             query.Append(" LEFT OUTER JOIN tk_branch_setup_t bs ON ( bs.ORG_ID = a.ORG_ID  AND bs.BRANCH_ID = a.BRANCH_ID )");
             query.Append(" WHERE a.DOC_REFERENCE_KEY IS NOT NULL and a.REVISED_TAG IS NULL and a.undwt_status IN (8,10)");
             query.Append(WHEREChannal);

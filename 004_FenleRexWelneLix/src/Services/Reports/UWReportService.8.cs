@@ -19,6 +19,7 @@ namespace FenleRex.WelneLix.Services.Reports
 
 
             query_UAL += WHEREPolicies;
+            query_UAL += WHEREPartner;
             query_UAL += WHEREChannal;
             query_UAL += WHEREAgent;
             query_UAL += WHERECity;
@@ -71,8 +72,8 @@ namespace FenleRex.WelneLix.Services.Reports
             query_UALBuilder.Append("	and dh.TAKAFUL_TYPE=a.TAKAFUL_TYPE and dh.DOCUMENT_TYPE=a.DOCUMENT_TYPE and dh.RECORD_TYPE=a.RECORD_TYPE and dh.DOCUMENT_YEAR=a.DOCUMENT_YEAR and ");
             query_UALBuilder.Append("	dh.ISSUE_COUNT=a.ISSUE_COUNT and dh.APPLICATION_ID=a.APPLICATION_ID and dh.DOCUMENT_NO=a.DOCUMENT_NO AND dh.ALTERATION_TYPE = 'ALT_NF'  AND dh.RECORD_TYPE='O'");
             query_UALBuilder.Append("	AND ( (nvl(dh.PAYER_SAME_TAG, 'N')='Y' AND  dh.NON_FINANCIAL_ACTIVITY =2 AND dh.NON_FINANCIAL_SUB_ACTIVITY IN(7,8) ) OR ");
-            query_UALBuilder.Append(" (nvl(dh.PAYER_SAME_TAG, 'N')='N' AND dh.NON_FINANCIAL_ACTIVITY =3 AND dh.NON_FINANCIAL_SUB_ACTIVITY IN(6,29))  ");
-            query_UALBuilder.Append("  AND DH.ISSUE_DATE BETWEEN TO_DATE('" + DateTo?.Replace("'", "''") + "','" + EvteTec.DD_MM_YYYY + "') AND TO_DATE('" + DateFrom?.Replace("'", "''") + "', '" + EvteTec.DD_MM_YYYY + "')))");
+            query_UALBuilder.Append(" (nvl(dh.PAYER_SAME_TAG, 'N')='N' AND dh.NON_FINANCIAL_ACTIVITY =3 AND dh.NON_FINANCIAL_SUB_ACTIVITY IN(6,29)))  ");
+            query_UALBuilder.Append("  AND DH.ISSUE_DATE BETWEEN TO_DATE('" + DateTo?.Replace("'", "''") + "','" + EvteTec.DD_MM_YYYY + "') AND TO_DATE('" + DateFrom?.Replace("'", "''") + "', '" + EvteTec.DD_MM_YYYY + "'))");
 
 
             if (Status != "All")

@@ -48,7 +48,7 @@ namespace FenleRex.WelneLix.Services.RiskManagement
             sb.Append(@" UNION SELECT ");
             sb.Append(@" RPQ_CHILD.QUESTION_ID,RPQ_CHILD.QUESTION_DESC,RPQ_CHILD.RISK_PROFILE_FACTOR_ID,RPF.FACTOR_DESC, ");
             sb.Append(@" RPQ_CHILD.MAXIMUM_SCORE,RPQ_CHILD.VALUESET_ID,VALUESET_DESC,RPQ_CHILD.ACTIVE, RPQ_CHILD.QUESTION_TYPE, RPQ_CHILD.REMARKS_ON,A.DISPLAY_ORDER ");
-            sb.Append(@" , RPF.DISPLAY_ORDER DISPLAY_ORDER_FACTOR, RPQ_CHILD.CHILD_QUESTION_ON, RPQ_CHILD.CHILD_QUESTION_ID, RPQ.QUESTION_DISPLAY_TYPE,RPQ.DB_FEILD_NAME ");
+            sb.Append(@" , RPF.DISPLAY_ORDER DISPLAY_ORDER_FACTOR, RPQ_CHILD.CHILD_QUESTION_ON, RPQ_CHILD.CHILD_QUESTION_ID, RPQ_CHILD.QUESTION_DISPLAY_TYPE,RPQ_CHILD.DB_FEILD_NAME ");
             sb.Append(@" FROM PF_RISK_PROF_QUESTION_SETUP_T RPQ ");
             sb.Append(@" join GLAS_SUB_PROD_QUESTIONS_T A ON (A.ORG_ID=RPQ.ORG_ID AND ((A.QUESTION_ID=RPQ.QUESTION_ID) or (A.QUESTION_ID=RPQ.CHILD_QUESTION_ID))) ");
             sb.Append(@" LEFT OUTER JOIN PF_VALUESETS_T VS ON (RPQ.VALUESET_ID = VS.VALUESET_ID) ");
@@ -165,7 +165,7 @@ namespace FenleRex.WelneLix.Services.RiskManagement
 
                 StringBuilder strQry = new StringBuilder("delete from CHECKLIST_ANSWERS_T where ");
                 strQry.Append(" ORG_ID='").Append(record.OrgId).Append("' ");
-                strQry.Append(" and CHECKLIST_KEY like '%").Append(SqlText(record.ChecklistKey)).Append("%' ");
+                strQry.Append(" and CHECKLIST_KEY like '").Append(SqlText(record.ChecklistKey)).Append("~%' ");
                 DB.ExecuteDML(strQry.ToString(), command);
 
                 foreach (var question in record.Questions)
@@ -243,6 +243,20 @@ namespace FenleRex.WelneLix.Services.RiskManagement
                 {
                     foreach (var question in record.Questions)
                     {
+                        if (!dtbl.Rows.Cast<DataRow>().Any(r => Convert.ToString(r["QUESTION_ID"]) == Convert.ToString(question.QUESTION_ID)))
+                        {
+                            OracleParameter[] oracleParameters = new OracleParameter[] {
+                                new OracleParameter("ORG_ID", record.OrgId),
+                                new OracleParameter("CHECKLIST_KEY", record.ChecklistKey),
+                                new OracleParameter("QUESTION_ID", question.QUESTION_ID),
+                                new OracleParameter("ANSWER", question.ANSWER),
+                                new OracleParameter("REMARKS", question.REMARKS),
+                                new OracleParameter("CREATED_BY", UserGlobals.GetUserName()),
+                                new OracleParameter("CREATION_DATE", MilaRo.GetSysdateObject())
+                            };
+                            DB.InsertRecord("CHECKLIST_ANSWERS_T", oracleParameters, command);
+                            continue;
+                        }
                         //Update Our Qestion Answer
                         StringBuilder sb = new StringBuilder(" UPDATE CHECKLIST_ANSWERS_T SET ");
                         sb.Append(" ANSWER = '").Append(SqlText(question.ANSWER)).Append("' ");
@@ -330,7 +344,10 @@ namespace FenleRex.WelneLix.Services.RiskManagement
                     //Get Our Valueset DataTable
                     DataTable dtblValues = new DataTable();
                     if (htValueSet.ContainsKey(ValueSetID))
+                    {
                         dtblValues = htValueSet[ValueSetID];
+                        continue;
+                    }
                     else
                     {
                         dtblValues = pvsvService.GetActiveData(ValueSetID);

@@ -22,6 +22,11 @@ namespace FenleRex.WelneLix.Services.Setups
             return value?.Replace("'", "''");
         }
 
+        private static string DecodeAndEscapeSql(string value)
+        {
+            return EscapeSql(SelleVio.GetDecodedValue(value ?? ""));
+        }
+
         private static string CheckObjectName(string name)
         {
             if (name == null || !Regex.IsMatch(name, @"^[A-Za-z][A-Za-z0-9_$#]*(\.[A-Za-z][A-Za-z0-9_$#]*)?$"))
@@ -125,17 +130,18 @@ namespace FenleRex.WelneLix.Services.Setups
                         continue;
 
                     if (str == model.DocTypeFieldName && !string.IsNullOrEmpty(post_model.NEW_DOC_TYPE))
-                        whrStr += count == 0 ? " where " + str + "='" + EscapeSql(post_model.NEW_DOC_TYPE) + "'" : " and " + str + "='" + EscapeSql(post_model.NEW_DOC_TYPE) + "'";
+                        whrStr += count == 0 ? " where " + str + "='" + DecodeAndEscapeSql(post_model.NEW_DOC_TYPE) + "'" : " and " + str + "='" + DecodeAndEscapeSql(post_model.NEW_DOC_TYPE) + "'";
                     else if (item.isExpression)
                     {
+                        str = SelleVio.GetDecodedValue(str);
                         val = ReplacePlaceHolders(post_model, str);
 
                         whrStr += count == 0 ? " where " + str + "= " + val + " " :
                                 " and " + str + "= " + val + " ";
                     }
                     else
-                        whrStr += count == 0 ? " where " + str + "='" + EscapeSql(GetColumnValueFromPostModel(post_model, str)) + "'" :
-                                " and " + str + "='" + EscapeSql(GetColumnValueFromPostModel(post_model, str)) + "'";
+                        whrStr += count == 0 ? " where " + str + "='" + DecodeAndEscapeSql(GetColumnValueFromPostModel(post_model, str)) + "'" :
+                                " and " + str + "='" + DecodeAndEscapeSql(GetColumnValueFromPostModel(post_model, str)) + "'";
 
                     count++;
 
@@ -154,15 +160,14 @@ namespace FenleRex.WelneLix.Services.Setups
 
         public static string GetMaxDocNo(string cond, OracleCommand comand, string TableName, string columnName, int numberLength = 0)
         {
-            cond = SelleVio.GetDecodedValue(cond);
             CheckObjectName(TableName);
             CheckObjectName(columnName);
             string query = "select " + MilaRo.IsNull("max(to_number(" + columnName + "))", "0") + "+1 from " + TableName + " " + cond;
             if(TableName == "GL_VOUCHER_HEADER_T")  query = "select " + MilaRo.IsNull("max(to_number(substr(" + columnName + ",3)))", "0") + "+1 from " + TableName + " " + cond;
             string max_no = DB.ExecuteQuery(query, comand).Rows[0][0].ToString();   
             
-            var paddedNo = "0000000000" + max_no;
-            return paddedNo.Substring(paddedNo.Length - numberLength);
+            var paddedNo = max_no.PadLeft(Math.Max(numberLength, 0), '0');
+            return paddedNo;
         }
 
 

@@ -337,15 +337,17 @@ namespace FenleRex.WelneLix.Services {
             }
 
             string FinalPath = Path.Combine(targetDir, FinalFileName);
+            string NewPath = FinalPath;
+            string issueCount = doc.IssueCount;
             for (int i = 0; i < 10; i++) {
                 if (File.Exists(FinalPath)) {
                     break;
-                } else if (!File.Exists(FinalPath) && Convert.ToInt32(doc.IssueCount) > 1) {
-                    doc.IssueCount = (Convert.ToInt32(doc.IssueCount) - 1).ToString() + "";
+                } else if (!File.Exists(FinalPath) && Convert.ToInt32(issueCount) > 1) {
+                    issueCount = (Convert.ToInt32(issueCount) - 1).ToString() + "";
                     RefArray = new System.Text.StringBuilder("").Append(doc.OrgId).Append("-").Append(doc.BranchId)
                 .Append("-").Append(doc.MainProductCode).Append("-").Append(doc.InsuType).Append("-")
                 .Append(doc.DocType).Append("-").Append(doc.DocNo).Append("-").Append(doc.RecordType).Append("-")
-                .Append(doc.Year).Append("-").Append(doc.IssueCount).Append("-").Append(doc.EndorsementNo).Append("-")
+                .Append(doc.Year).Append("-").Append(issueCount).Append("-").Append(doc.EndorsementNo).Append("-")
                 .Append(doc.ApplicationId).Append("-").Append(doc.SubProductCode).Append("-").Append(ItemNo).ToString();
                     
                     targetDir = Path.Combine(baseDir, "UW_Uploads");
@@ -353,7 +355,7 @@ namespace FenleRex.WelneLix.Services {
                     FinalPath = Path.Combine(targetDir, FinalFileName);
                 }
             }
-            return FinalPath;
+            return File.Exists(FinalPath) ? FinalPath : NewPath;
         }
         //to upload flexi documents used in underwriting
         public static string GetUnderwritingCBCUploadPath(Models.ILAS.DocumentHeaderModelILAS doc, string FinalFileName)

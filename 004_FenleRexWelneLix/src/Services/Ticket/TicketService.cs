@@ -211,9 +211,9 @@ namespace FenleRex.WelneLix.Services.Ticket
             FromTable.Append(" LEFT JOIN IL_DOC_CLIENT_PERS_INFO_T pers ON (pers.ORG_ID=IL.ORG_ID AND pers.BRANCH_ID=IL.BRANCH_ID AND IL.MAIN_PRODUCT_CODE=pers.MAIN_PRODUCT_CODE AND IL.SUB_PRODUCT_CODE=pers.SUB_PRODUCT_CODE AND IL.TAKAFUL_TYPE = pers.TAKAFUL_TYPE AND IL.DOCUMENT_TYPE = pers.DOCUMENT_TYPE AND IL.DOCUMENT_NO = pers.DOCUMENT_NO AND IL.RECORD_TYPE = pers.RECORD_TYPE AND IL.DOCUMENT_YEAR = pers.DOCUMENT_YEAR AND IL.ISSUE_COUNT = pers.ISSUE_COUNT AND IL.ENDORSEMENT_NO = pers.ENDORSEMENT_NO AND IL.APPLICATION_ID = pers.APPLICATION_ID AND il.CLIENT_CODE = pers.CLIENT_CODE) ");
             FromTable.Append(" LEFT JOIN IL_DOC_CONTACT_T contact ON (contact.ORG_ID=IL.ORG_ID AND contact.BRANCH_ID=IL.BRANCH_ID AND IL.MAIN_PRODUCT_CODE=contact.MAIN_PRODUCT_CODE AND IL.SUB_PRODUCT_CODE=contact.SUB_PRODUCT_CODE AND  IL.TAKAFUL_TYPE = contact.TAKAFUL_TYPE AND IL.DOCUMENT_TYPE = contact.DOCUMENT_TYPE AND IL.DOCUMENT_NO = contact.DOCUMENT_NO AND IL.RECORD_TYPE = contact.RECORD_TYPE AND IL.DOCUMENT_YEAR = contact.DOCUMENT_YEAR AND IL.ISSUE_COUNT = contact.ISSUE_COUNT AND IL.ENDORSEMENT_NO = contact.ENDORSEMENT_NO AND IL.APPLICATION_ID = contact.APPLICATION_ID AND IL.CLIENT_CODE = contact.CLIENT_CODE AND contact.ENTRY_TYPE = 'CL')");
             FromTable.Append(" left join GLAS_CLIENT_SETUP_T f on (a.ORG_ID = f.ORG_ID and IL.CLIENT_CODE = f.CLIENT_CODE) ");
-            FromTable.Append(" left outer join IL_DOC_STATUS_SETUP_T c on (il.ORG_ID = c.ORG_ID and il.UNDWT_STATUS = c.STATUS_CODE) ");
-            FromTable.Append(" left outer join il_decision_setup_t d ON ( a.org_id = d.org_id AND il.undwt_decision = d.decision_code ) ");
-            FromTable.Append(@" left join IL_DOC_HISTORY_T h on il.org_id=h.org_id and il.branch_id=h.branch_id and il.main_product_code=h.main_product_code and il.sub_product_code=h.sub_product_code and il.takaful_type=h.takaful_type and il.document_type=h.document_type and il.document_no=h.document_no and il.record_type=h.record_type and il.document_year=h.document_year and il.issue_count=h.issue_count and il.endorsement_no=h.endorsement_no and il.application_id=h.application_id and h.STATUS_CODE = c.STATUS_CODE and h.DECISION_CODE = d.DECISION_CODE 
+            FromTable.Append(" left outer join IL_DOC_STATUS_SETUP_T sts on (il.ORG_ID = sts.ORG_ID and il.UNDWT_STATUS = sts.STATUS_CODE) ");
+            FromTable.Append(" left outer join il_decision_setup_t dcs ON ( a.org_id = dcs.org_id AND il.undwt_decision = dcs.decision_code ) ");
+            FromTable.Append(@" left join IL_DOC_HISTORY_T h on il.org_id=h.org_id and il.branch_id=h.branch_id and il.main_product_code=h.main_product_code and il.sub_product_code=h.sub_product_code and il.takaful_type=h.takaful_type and il.document_type=h.document_type and il.document_no=h.document_no and il.record_type=h.record_type and il.document_year=h.document_year and il.issue_count=h.issue_count and il.endorsement_no=h.endorsement_no and il.application_id=h.application_id and h.STATUS_CODE = sts.STATUS_CODE and h.DECISION_CODE = dcs.DECISION_CODE 
                  and h.serial_no=(select max(h2.serial_no) from IL_DOC_HISTORY_T h2 where h2.org_id=h.org_id and h2.branch_id=h.branch_id and h2.main_product_code=h.main_product_code and 
 h2.sub_product_code=h.sub_product_code and h2.takaful_type=h.takaful_type and h2.document_type=h.document_type and
 h2.document_no=h.document_no and h2.record_type=h.record_type and h2.document_year=h.document_year and h2.issue_count=h.issue_count
@@ -259,7 +259,7 @@ and h2.endorsement_no=h.endorsement_no and h2.application_id=h.application_id an
             WhereClause.Append(" order by h.SERIAL_NO desc ");
 
             StringBuilder Columns = new StringBuilder(@"'' as EXCEED_DAYS,h.SERIAL_NO,h.STATUS_CODE,case a.operation_mode when 'S' then 'Single' when 'T' then 'Team' else '' end as OP_MODE,f.client_desc,BR.BRANCH_DESC,IL.BRANCH_ID,to_char(a.CLOSED_AT,'DD/MM/YYYY HH24:MI:SS')CLOSED_AT,a.COMPLETION_ATTACHMENT,'' TICKET_END_DATE,(" + MilaRo.NVL + "(c.TURN_AROUND_TIME,0))TURN_AROUND_TIME,th.CREATED_BY AS LAST_ATTENDED_BY,to_char(th.CREATION_DATE,'DD/MM/YYYY HH24:MI:SS')LAST_ATTENDED_AT,to_char(th.NEXT_FOLLOW_UP,'DD/MM/YYYY HH24:MI:SS')NEXT_FOLLOW_UP ,a.*,B.TICKET_TYPE_TITLE,C.TICKET_SUB_TITLE,to_char(a.CREATION_DATE,'DD-MM-YYYY HH24:MI:SS')CREATED_AT,D.DEPT_NAME,a.TICKET_REF_NO");
-            Columns.Append(",IL.SUBMIT_TAG,IL.REJECTED_TAG,A.TICKET_DETAIL,IL.CANCEL_TAG,IL.REVISED_TAG,IL.CONVERT_TAG,IL.CONVERTED_POLICY_NO,IL.DOCUMENT_TYPE,IL.LOCK_TAG,IL.POSTING_TAG,c.STATUS_DESC ");
+            Columns.Append(",IL.SUBMIT_TAG,IL.REJECTED_TAG,A.TICKET_DETAIL,IL.CANCEL_TAG,IL.REVISED_TAG,IL.CONVERT_TAG,IL.CONVERTED_POLICY_NO,IL.DOCUMENT_TYPE,IL.LOCK_TAG,IL.POSTING_TAG,sts.STATUS_DESC ");
 
 
             string SelectStatement = new StringBuilder("select ").Append(Columns).Append(" from ").Append(FromTable).Append(" ").Append(WhereClause).ToString();
@@ -466,7 +466,7 @@ and h2.endorsement_no=h.endorsement_no and h2.application_id=h.application_id an
                 string SelectQryy = @"select DISTINCT a.AGENT_ID,a.AGENT_NAME,p.IS_PARTNER from AM_AGENT_T a LEFT JOIN AM_AGENT_PARTNER_T ap on a.ORG_ID=ap.ORG_ID AND a.AGENT_ID=ap.AGENT_ID  LEFT join AM_PARTNER_T p on a.ORG_ID=p.ORG_ID AND p.PARTNER_ID=ap.PARTNER_ID where a.ORG_ID=" + model.OrgId.ToString() + " and a.USERNAME='" + UserGlobals.GetUserName() + "'";
                 DataTable dtt = DB.ExecuteQuery(SelectQryy);
 
-                if (dtt.Rows[0]["IS_PARTNER"] != DBNull.Value)
+                if (dtt.Rows.Count > 0 && dtt.Rows[0]["IS_PARTNER"] != DBNull.Value)
                 {
                     if (!string.IsNullOrEmpty(dtt.Rows[0]["AGENT_ID"].ToString()) && dtt.Rows[0]["IS_PARTNER"].ToString() == "1")
                     {
@@ -792,7 +792,7 @@ and h2.endorsement_no=h.endorsement_no and h2.application_id=h.application_id an
         {
             string Query = @"SELECT a.ORG_ID, a.TICKET_ID, a.DOCUMENT_NO,a.ATTACHMENT_LINK, a.TICKET_UPDATE_ID, a.TKT_UPDATE_SUMMARY, a.TKT_UPDATE_DESC, a.CREATED_BY, a.CREATION_DATE, a.LAST_UPDATED_BY, a.LAST_UPDATE_DATE,TO_CHAR(a.NEXT_FOLLOW_UP, 'DD/MM/YYYY HH24:MI:SS') NEXT_FOLLOW_UP,TO_CHAR(a.NEXT_FOLLOW_UP, 'DD/MM/YYYY HH24:MI:SS') NEXT_FOLLOW_UP_U, a.EMAIL_ENABLE,";
             Query += "TO_CHAR(a.LAST_UPDATE_DATE, 'DD/MM/YYYY HH24:MI:SS') MODIFY_DATE,b.dept_name,c.ism_desc ";
-            Query += "FROM HCM_TICKET_UPDATE_T a left outer join TKT_RESPONSIBLE_DEPT_T b on(a.org_id = b.org_id and a.ism_department = b.dept_id)  left outer join TKT_RESP_DEPT_ISM_T c on(a.org_id = b.org_id and b.dept_id = c.dept_id and a.ism = c.ism_code) ";
+            Query += "FROM HCM_TICKET_UPDATE_T a left outer join TKT_RESPONSIBLE_DEPT_T b on(a.org_id = b.org_id and a.ism_department = b.dept_id)  left outer join TKT_RESP_DEPT_ISM_T c on(a.org_id = c.org_id and b.dept_id = c.dept_id and a.ism = c.ism_code) ";
             Query = Query + @"WHERE a.ORG_ID=" + SqlLiteral(model.ORG_ID) + " and a.DOCUMENT_NO='" + SqlText(model.DOCUMENT_NO) + "' AND a.TICKET_ID=" + SqlLiteral(model.TICKET_ID) + " ORDER BY a.TICKET_UPDATE_ID DESC";
             return DB.ExecuteQuery(Query);
         }

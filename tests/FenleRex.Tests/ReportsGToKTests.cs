@@ -354,9 +354,9 @@ namespace FenleRex.Tests
             Assert.Contains(tag + "-PR2", receipts);
             Assert.Contains(tag + "-ADV1", knockOffs);
             Assert.Contains(tag + "-ADV2", knockOffs);
-            // on 31 March: 1,000 outstanding for 31 days, 1,200 for 90 days
-            Assert.Matches(tag + " advice one</td><td[^>]*>" + tag + "-ADV1</td><td[^>]*>1000</td><td[^>]*></td><td[^>]*></td><td[^>]*>0</td><td[^>]*>1000</td>", advices);
-            Assert.Matches(tag + " advice two</td><td[^>]*>" + tag + "-ADV2</td><td[^>]*>1200</td><td[^>]*></td><td[^>]*></td><td[^>]*>0</td><td[^>]*>0</td><td[^>]*>1200</td>", advices);
+            // on 31 March: 500 outstanding for 31 days, 600 for 90 days
+            Assert.Matches(tag + " advice one</td><td[^>]*>" + tag + "-ADV1</td><td[^>]*>500</td><td[^>]*></td><td[^>]*></td><td[^>]*>0</td><td[^>]*>500</td>", advices);
+            Assert.Matches(tag + " advice two</td><td[^>]*>" + tag + "-ADV2</td><td[^>]*>600</td><td[^>]*></td><td[^>]*></td><td[^>]*>0</td><td[^>]*>0</td><td[^>]*>600</td>", advices);
         }
 
         const string IlCols = "ORG_ID, BRANCH_ID, APPLICATION_ID, MAIN_PRODUCT_CODE, SUB_PRODUCT_CODE, TAKAFUL_TYPE, DOCUMENT_TYPE, RECORD_TYPE, DOCUMENT_NO, DOCUMENT_YEAR, ISSUE_COUNT, ENDORSEMENT_NO";

@@ -142,7 +142,7 @@ namespace FenleRex.WelneLix.Reports.LossRatioReport
                     " a.PRODUCER_CODE,dc.CHANNEL_ID,       " +
                     " i.DUE_DATE,                           " +
                     " re.PARTNER_REGION_ID,       " +
-                    " Round(case when sysdate < a.GDH_EXPIRY_DATE then sysdate else a.GDH_EXPIRY_DATE  end - a.GDH_COMM_DATE  +1 )AS PolRemainingDays, " +
+                    " Round(a.GDH_EXPIRY_DATE - case when sysdate < a.GDH_EXPIRY_DATE then sysdate else a.GDH_EXPIRY_DATE  end )AS PolRemainingDays, " +
                     " sum(nvl(dcom.COMMISSION_AMOUNT,0)) Commission_Amount,         " +
                     " sum(nvl(DCOM.COMM_SETTLED,0)) COMM_SETTLED  " +
                     " FROM TK_DOC_HEADER_T a " +

@@ -94,11 +94,9 @@ namespace FenleRex.WelneLix.Controllers.RiskManagement
                         int ValueSetID = Convert.ToInt32(row[5]);
                         DataTable dtVS;
                         // Each value set is fetched once per request and cached, so questions
-                        // sharing a set cost one service call. Their options are still appended
-                        // again for every such question, so the Answer table can hold duplicate
-                        // rows.
+                        // sharing a set cost one service call and its options are appended once.
                         if (dictValueSet.ContainsKey(ValueSetID))
-                            dtVS = dictValueSet[ValueSetID];
+                            continue;
                         else
                         {
                             dtVS = qsvService.GetActiveData(ValueSetID);

@@ -114,7 +114,7 @@ namespace FenleRex.WelneLix.Services.RiskManagement
                 sb.Append(" UNION SELECT ");
             sb.Append(" RPQ_CHILD.QUESTION_ID,RPQ_CHILD.QUESTION_DESC,RPQ_CHILD.RISK_PROFILE_FACTOR_ID,RPF.FACTOR_DESC, ");
             sb.Append(" RPQ_CHILD.MAXIMUM_SCORE,RPQ_CHILD.VALUESET_ID,VALUESET_DESC,RPQ_CHILD.ACTIVE, RPQ_CHILD.QUESTION_TYPE, RPQ_CHILD.REMARKS_ON,A.DISPLAY_ORDER ");
-            sb.Append(" , RPF.DISPLAY_ORDER DISPLAY_ORDER_FACTOR, RPQ_CHILD.CHILD_QUESTION_ON, RPQ_CHILD.CHILD_QUESTION_ID, RPQ.QUESTION_DISPLAY_TYPE ");
+            sb.Append(" , RPF.DISPLAY_ORDER DISPLAY_ORDER_FACTOR, RPQ_CHILD.CHILD_QUESTION_ON, RPQ_CHILD.CHILD_QUESTION_ID, RPQ_CHILD.QUESTION_DISPLAY_TYPE ");
             sb.Append(" FROM PF_RISK_PROF_QUESTION_SETUP_T RPQ ");
             sb.Append(" join IL_UND_PROCESS_TYPE_QUESTION_T A ON (A.ORG_ID=RPQ.ORG_ID AND ((A.QUESTION_ID=RPQ.QUESTION_ID) or (A.QUESTION_ID=RPQ.CHILD_QUESTION_ID))) ");
             sb.Append(" LEFT OUTER JOIN PF_VALUESETS_T VS ON (RPQ.VALUESET_ID = VS.VALUESET_ID) ");
@@ -149,7 +149,7 @@ namespace FenleRex.WelneLix.Services.RiskManagement
         {
             string strQry = "select * from CHECKLIST_ANSWERS_T where ";
             strQry += @" ORG_ID='" + record.OrgId.ToString() + "' ";
-            strQry += @" and CHECKLIST_KEY like '%" + SqlText(record.ChecklistKey) + "%' ";
+            strQry += @" and (CHECKLIST_KEY = '" + SqlText(record.ChecklistKey) + "' or CHECKLIST_KEY like '" + SqlText(record.ChecklistKey) + "~%') ";
 
             return DB.ExecuteQuery(strQry, command);
         }

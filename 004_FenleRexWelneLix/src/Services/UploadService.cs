@@ -8,6 +8,7 @@ namespace FenleRex.WelneLix.Services {
     public class UploadService {
 
         public static string GetOriginalPath(string FinalPath, string FileName, Models.ILAS.DocumentHeaderModelILAS doc) {
+            doc = DocHeaderUtilityILAS.GetDocCopy(doc);
             for (int i = 0; i < 10; i++) {
                 if (File.Exists(FinalPath)) {
                     break;

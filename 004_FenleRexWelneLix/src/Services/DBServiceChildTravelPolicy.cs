@@ -47,8 +47,7 @@ namespace FenleRex.WelneLix.Services
                 "FROM TRAVLE_POLICY_T WHERE ORG_ID='" + SqlText(ORG_ID) +"' and BRANCH_ID='" + SqlText(branchId) + "'";
             DataTable dtMax = DB.ExecuteQuery(sqlGetMax, command);
             string pageNo = dtMax.Rows[0][0].ToString();
-            String Result = "0000000000" + pageNo;
-            return Result.Substring(Result.Length - numberLength);
+            return pageNo.PadLeft(Math.Max(numberLength, 0), '0');
         }
 
         public override void BeforeUpdate(SaveDataModel record, OracleCommand command)

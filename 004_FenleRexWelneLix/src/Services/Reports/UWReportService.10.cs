@@ -189,6 +189,7 @@ namespace FenleRex.WelneLix.Services.Reports
                     query.Append(" and a.undwt_status = '" + EscapeSqlLiteral(Status) + "'");
                 }
             }
+            query.Append(WHEREPolicies);
 
             return query.ToString();
         }

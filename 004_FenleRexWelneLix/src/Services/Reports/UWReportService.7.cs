@@ -44,6 +44,7 @@ namespace FenleRex.WelneLix.Services.Reports
             query.Append(WHERECity);
             query.Append(WHEREState);
             query.Append(WHERECountryCode);
+            query.Append(WHEREPolicies);
             query.Append(WHEREDateFrom);
             if (Status != "All")
             {
@@ -86,6 +87,7 @@ namespace FenleRex.WelneLix.Services.Reports
             query.Append(WHERECity);
             query.Append(WHEREState);
             query.Append(WHERECountryCode);
+            query.Append(WHEREPolicies);
             query.Append(WHEREDateFrom);
 
             query.Append(" AND " + MilaRo.NVL + "(dmdc.UW_STATUS, 'P') IN ('Y', 'N','C') ");

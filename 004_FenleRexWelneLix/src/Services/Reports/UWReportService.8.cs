@@ -74,6 +74,7 @@ namespace FenleRex.WelneLix.Services.Reports
             query_UALBuilder.Append("	AND ( (nvl(dh.PAYER_SAME_TAG, 'N')='Y' AND  dh.NON_FINANCIAL_ACTIVITY =2 AND dh.NON_FINANCIAL_SUB_ACTIVITY IN(7,8) ) OR ");
             query_UALBuilder.Append(" (nvl(dh.PAYER_SAME_TAG, 'N')='N' AND dh.NON_FINANCIAL_ACTIVITY =3 AND dh.NON_FINANCIAL_SUB_ACTIVITY IN(6,29)))  ");
             query_UALBuilder.Append("  AND DH.ISSUE_DATE BETWEEN TO_DATE('" + DateTo?.Replace("'", "''") + "','" + EvteTec.DD_MM_YYYY + "') AND TO_DATE('" + DateFrom?.Replace("'", "''") + "', '" + EvteTec.DD_MM_YYYY + "'))");
+            query_UALBuilder.Append(WHEREPolicies);
 
 
             if (Status != "All")

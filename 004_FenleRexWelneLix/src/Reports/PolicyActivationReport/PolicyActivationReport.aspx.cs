@@ -62,12 +62,12 @@ namespace FenleRex.WelneLix.Reports.PolicyActivationReport
 
                 string Query = @"
 WITH Endorsement_TABLE AS (
-                                            SELECT  b.ORG_ID,b.BRANCH_ID,b.SUB_PRODUCT_CODE, b.TAKAFUL_TYPE, b.DOCUMENT_TYPE,b.DOCUMENT_NO, b.RECORD_TYPE, b.DOCUMENT_YEAR,b.ISSUE_COUNT, b.APPLICATION_ID,                                  
+                                            SELECT  b.ORG_ID,b.BRANCH_ID,b.SUB_PRODUCT_CODE, b.TAKAFUL_TYPE, b.DOCUMENT_TYPE,b.DOCUMENT_NO, max(b.RECORD_TYPE) AS RECORD_TYPE, b.DOCUMENT_YEAR,b.ISSUE_COUNT, b.APPLICATION_ID,                                  
                                             max(B.ENDORSEMENT_NO) AS End_No
                                             FROM 
                                             TK_DOC_HEADER_T b
                                        where b.ORG_ID=5 AND B.DOCUMENT_TYPE ='P'  AND B.RECORD_TYPE = CASE WHEN B.ENDORSEMENT_NO =0 THEN 'O' ELSE 'P' END 
-                                          GROUP BY  b.ORG_ID,b.BRANCH_ID,b.SUB_PRODUCT_CODE, b.TAKAFUL_TYPE, b.DOCUMENT_TYPE,b.DOCUMENT_NO, b.RECORD_TYPE, b.DOCUMENT_YEAR,b.ISSUE_COUNT, b.APPLICATION_ID
+                                          GROUP BY  b.ORG_ID,b.BRANCH_ID,b.SUB_PRODUCT_CODE, b.TAKAFUL_TYPE, b.DOCUMENT_TYPE,b.DOCUMENT_NO, b.DOCUMENT_YEAR,b.ISSUE_COUNT, b.APPLICATION_ID
                                            
                                            )
 

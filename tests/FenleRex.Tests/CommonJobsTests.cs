@@ -158,8 +158,8 @@ namespace FenleRex.Tests
             // whose numbers the individual life code takes as max + 1
             string key = "1,1,9811,9811,D,P,O,2000,1,0,13," + policy;
             Db.Execute("insert into il_doc_header_t (org_id, branch_id, main_product_code, sub_product_code, takaful_type, document_type, record_type, document_year, " +
-                "issue_count, endorsement_no, application_id, document_no, master_ref_no, doc_reference_no, doc_reference_key, comm_date, issue_date) values " +
-                "(1, 1, 9811, 9811, 'D', 'P', 'O', '2000', '1', '0', '13', :P, :M, :R, :K, date '2026-01-15', date '2026-01-15')", new OracleParameter("P", policy),
+                "issue_count, endorsement_no, application_id, document_no, master_ref_no, doc_reference_no, doc_reference_key, comm_date, issue_date, agent_id) values " +
+                "(1, 1, 9811, 9811, 'D', 'P', 'O', '2000', '1', '0', '13', :P, :M, :R, :K, date '2026-01-15', date '2026-01-15', 9811)", new OracleParameter("P", policy),
                 new OracleParameter("M", "ILM/" + policy + "/2000"), new OracleParameter("R", "ILM/" + policy + "/2000-1"), new OracleParameter("K", key));
             // the plan and its benefit, removed again when this test put them in
             if (Db.Execute("insert into glas_sub_product_setup_t (org_id, application_id, main_product_code, sub_product_code, description, active) select " + product + ", 'ct plan', 'Y' " +
@@ -172,6 +172,8 @@ namespace FenleRex.Tests
             {
                 // the ticket names the policy as the ticket screen's policy list offers it
                 string docNo = (string)List("api/Ticket/GetPolicies", new { o = "1" }).Single(r => (string)r["DOC_REFERENCE_KEY"] == key)["POLICYNUMBER"];
+                // the ticket screen's document lookup by agent, for a user (admin) with no agent of their own
+                Assert.Equal(key, (string)List("api/Ticket/GetILDocument", new { o = "1", p1 = "13", p2 = "1", p3 = "P", p4 = "D", p5 = policy, p7 = "9811" }).Single()["DOC_REFERENCE_KEY"]);
                 undo.Then(() =>
                 {
                     foreach (var t in new[] { "hcm_ticket_update_t", "ticket_t" })

@@ -148,9 +148,21 @@ namespace FenleRex.Tests
             save("funds", "api/DB/SaveDataSecure", "Record Saved Successfully", new[] { "FUND_CODE=1", "FUND_SHARE=100" });
             save("beneficiary", "api/DB/SaveDataSecure", "Record Saved Successfully", new[] { "BENEFICIARY_NAME=Ben Tester", "DOB=01/01/1985", "CNIC_NO=11111-1111111-1", "PERCENTAGE=100", "IS_GUARDIAN=N",
                 "RELATION_CODE=" + pick("beneficiary", "RELATION_CODE", new string[0]), "GUARDIAN_RELATION_CODE=" + pick("beneficiary", "GUARDIAN_RELATION_CODE", new string[0]) });
-            // the questionnaire's question as its select lists it, answered
-            string question = (string)JObject.Parse(Post("api/Checklist/GetChecklist", JObject.Parse(ScreenBody(html, "checklist", "QUESTION_ID", proposal))))["Question"].Single()["QUESTION_ID"];
-            save("checklist", "api/Checklist/SaveChecklist", "Checklist Saved Successfully", new[] { "QUESTION_ID=" + question, "ANSWER=N" });
+            // the questionnaire's two questions as its select lists them, each answered and saved in turn (the screen saves one
+            // answer a time): the second save finds the first's row, and the new question's answer is stored too, not only updated
+            var questions = JObject.Parse(Post("api/Checklist/GetChecklist", JObject.Parse(ScreenBody(html, "checklist", "QUESTION_ID", proposal))))["Question"]
+                .Select(q => (string)q["QUESTION_ID"]).ToList();
+            Assert.Equal(2, questions.Count);
+            foreach (string question in questions)
+                save("checklist", "api/Checklist/SaveChecklist", "Checklist Saved Successfully", new[] { "QUESTION_ID=" + question, "ANSWER=N" });
+            var checklist = JObject.Parse(ScreenBody(html, "checklist", "api/Checklist/SaveChecklist", proposal));
+            Func<string> answers = () => string.Join(",", List("api/Checklist/GetSavedChecklist", new { OrgId = checklist["OrgId"], ChecklistKey = checklist["ChecklistKey"] })
+                .Select(r => (int)r["QUESTION_ID"] + "=" + r["ANSWER"]).OrderBy(a => a));
+            Assert.Equal(string.Join(",", questions.Select(q => q + "=N").OrderBy(a => a)), answers());
+            // a checklist of numbered items saved under the document's own key (part of the member checklist's key) clears only its own items
+            Assert.Equal("Checklist Saved Successfully", Host.Message(Post("api/Checklist/SaveChecklistIH", new { OrgId = checklist["OrgId"],
+                ChecklistKey = ((string)checklist["ChecklistKey"]).Replace("-MEMBER", ""), Questions = new[] { new { ITEM_NO = "1", QUESTION_ID = questions[0], ANSWER = "Y" } } })));
+            Assert.Equal(string.Join(",", questions.Select(q => q + "=N").OrderBy(a => a)), answers());
             Assert.Equal("\"Document Locked Successfully\"", Post("api/ProposalEntry/LockDocument", JObject.Parse(ScreenBody(html, null, "api/ProposalEntry/LockDocument", proposal))));
         }
 
@@ -163,11 +175,13 @@ namespace FenleRex.Tests
                 var made = Db.Query("select document_no, client_code from il_doc_header_t where cnic_no = :C and sub_product_code = 1301 and document_type = 'Q'", P("C", cnic));
                 if (made.Rows.Count > 0) { docNo = made.Rows[0][0].ToString(); client = made.Rows[0][1].ToString(); }
             }
-            // the questionnaire's answers of its proposal and policy, by their checklist keys (the document's keys and "-MEMBER")
+            // the questionnaire's answers of its proposal and policy, by their checklist keys (the document's keys and "-MEMBER",
+            // or "~" and an item number)
             if (docNo != null)
-                Db.Execute("delete from checklist_answers_t where org_id = 1 and checklist_key in (select org_id || ',' || branch_id || ',' || main_product_code || ',' || " +
+                Db.Execute("delete from checklist_answers_t a where org_id = 1 and exists (select 1 from (select org_id || ',' || branch_id || ',' || main_product_code || ',' || " +
                     "takaful_type || ',' || document_type || ',' || document_no || ',' || record_type || ',' || document_year || ',' || issue_count || ',' || endorsement_no || " +
-                    "',' || application_id || ',' || sub_product_code || '-MEMBER' from il_doc_header_t where document_no = :N and sub_product_code = 1301)", P("N", docNo));
+                    "',' || application_id || ',' || sub_product_code k from il_doc_header_t where document_no = :N and sub_product_code = 1301) d " +
+                    "where a.checklist_key = d.k || '-MEMBER' or a.checklist_key like d.k || '~%')", P("N", docNo));
             if (docNo != null)
                 using (var c = new Npgsql.NpgsqlConnection("Host=127.0.0.1;Port=5432;Database=welnelix;Username=welnelix;Password=welnelix"))
                 {
@@ -232,8 +246,17 @@ namespace FenleRex.Tests
             JObject proposal = null;
             // the agent's ledger account, which the postings make when it is missing, goes with the test's rows
             bool agentLedger = One("select count(*) from gl_subledger_accounts where org_id = 1 and sl_type = 'AGT' and sl_code = '1'") == "0";
+            int question = new Random().Next(900000, 999999);
+            Assert.Equal("0", One("select count(*) from pf_risk_prof_question_setup_t where question_id = :Q", P("Q", question)));
             try
             {
+                // a second medical question of the plan: saved as the checklist question setup saves it, mapped to plan 1301 as the
+                // product setup's question tab keeps it (no screen saves that row)
+                Assert.Equal("Record Saved Successfully", GenericSaveTests.Save(Http, "DBServiceChecklistQuestionSetup", "PF_RISK_PROF_QUESTION_SETUP_T", new { IncludeAuditCols = false },
+                    "ORG_ID=1", "QUESTION_ID=" + question, "QUESTION_DESC=Chain test: any operation?", "QUESTION_TYPE=MEDICAL", "RISK_PROFILE_FACTOR_ID=1", "ACTIVE=Y",
+                    "CHILD_QUESTION_ON=N", "REMARKS_ON=N", "DISPLAY_ORDER=2"));
+                Db.Execute("insert into glas_sub_prod_questions_t (org_id, display_order, main_product_code, question_id, question_type, sub_product_code, created_by, creation_date) " +
+                    "values (1, 2, 13, :Q, 'MEDICAL', 1301, 'admin', sysdate)", P("Q", question));
                 var illustration = JObject.Parse(Post("api/Illustration/SaveIllustrationHeader", new
                 {
                     OrgId = 1, BranchId = 1, ApplicationId = "13", MainProductCode = 13, SubProductCode = 1301, Name1 = name, LastName1 = "Tester", CNICNo = cnic,
@@ -350,6 +373,8 @@ namespace FenleRex.Tests
             {
                 Clean(proposal == null ? null : (string)proposal["DOCUMENT_NO"], proposal == null ? null : (string)proposal["CLIENT_CODE"], cnic, receipt);
                 if (agentLedger) Db.Execute("delete from gl_subledger_accounts where org_id = 1 and sl_type = 'AGT' and sl_code = '1' and auto_tag = 'Y'");
+                Db.Execute("delete from glas_sub_prod_questions_t where org_id = 1 and question_id = :Q", P("Q", question));
+                Db.Execute("delete from pf_risk_prof_question_setup_t where org_id = 1 and question_id = :Q", P("Q", question));
             }
         }
     }

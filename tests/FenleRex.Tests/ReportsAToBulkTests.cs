@@ -674,12 +674,17 @@ namespace FenleRex.Tests
         public void PaymentApprovalShowsTheSettlements()
         {
             Sql("insert into IL_DOC_SETTLEMENT_HD_T (ORG_ID, BRANCH_ID, SETT_NO, SETT_DATE, PMD_REF_NO, PMD_REF_NO_KEY, SETT_REMARKS, SETT_AMOUNT) values " +
-                "(1, 1, {N}, date '2024-07-01', '{T}-POL', '{T}', '{T} first', 111), (1, 1, {N} + 1, date '2024-07-02', '{T}-POL', '{T}', '{T} second', 222)");
+                "(1, 1, {N}, date '2024-07-01', '{T}-POL', '{T}', '{T} first', 111), (1, 1, {N} + 1, date '2024-07-02', '{T}-POL', '{T}', '{T} second', 222), " +
+                "(2, 1, {N} + 2, date '2024-07-03', '{T}-POL', '{T}', '{T} other org', 333)");
             using (var api = Host.BearerClient())
             {
-                JArray data = (JArray)JObject.Parse(Host.Post(api, "api/Reports/GetPaymentApprovalReport",
-                    new { OrgId = "1", DateFrom = "01-Jul-2024", ToDate = "31-Jul-2024", Membership = tag + "-POL" }))["data"];
-                Assert.Equal(new[] { tag + " first", tag + " second" }, data.Select(r => (string)r["REMARKS"]).OrderBy(x => x));
+                // the organisation's settlements only, with and without a date range
+                foreach (string from in new[] { "01-Jul-2024", "" })
+                {
+                    JArray data = (JArray)JObject.Parse(Host.Post(api, "api/Reports/GetPaymentApprovalReport",
+                        new { OrgId = "1", DateFrom = from, ToDate = from == "" ? "" : "31-Jul-2024", Membership = tag + "-POL" }))["data"];
+                    Assert.Equal(new[] { tag + " first", tag + " second" }, data.Select(r => (string)r["REMARKS"]).OrderBy(x => x));
+                }
             }
         }
 

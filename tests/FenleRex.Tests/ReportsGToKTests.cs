@@ -615,6 +615,7 @@ namespace FenleRex.Tests
             InsertIlPolicies(18);
             var row = With(Api(route, new { OrgId = 1, DateFrom = "01-03-1999", ToDate = "31-03-1999" }), tag + " Bank").Single();
             Assert.Equal(yearToDate, (double)row["YEAR_TO_DATE_CURRENT_YEAR_F"]);
+            Assert.Equal(yearToDate, (double)row["FOR_THE_MONTH_CURRENT_YEAR_F"]); // the month starts on the requested date
         }
 
         /// <summary>In April the March instalments are out of the month's premium but still in the year to date.</summary>
@@ -688,6 +689,8 @@ namespace FenleRex.Tests
         {
             var answer = Api("GetProductSetupExtract", new { OrgId = 1, AppId = 13, MainProductCode = 13, SubProductCode = 1301 });
             Assert.Equal("Individual Savings Plan", (string)answer["GetData"].Single()["SUB_PRODUCT_DESCRIPTION"]);
+            var all = Api("GetProductSetupExtract", new { OrgId = 1, AppId = 13, MainProductCode = 13, SubProductCode = 0 }); // 0: every sub product
+            Assert.NotEmpty(all["GetSubProductBenefit"]);
         }
 
         const string BundleRoot = "/tmp/welnelix/report_bundles/";

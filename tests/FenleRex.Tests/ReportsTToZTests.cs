@@ -28,7 +28,7 @@ namespace FenleRex.Tests
         {
             Func<OracleParameter> t = () => new OracleParameter("T", tag + "%");
             Func<OracleParameter> c = () => new OracleParameter("C", code);
-            foreach (string table in new[] { "IL_DOC_HEADER_T", "IL_TOPUP_SUSPENSE_T", "IL_DOC_INSTALLMENTS_ALLOC_T", "IL_DOC_ALLOCATIONHD_T", "IL_DOC_CLIENT_T", "IL_DOC_CLIENT_PERS_INFO_T", "IL_DOC_ADDRESS_T", "IL_DOC_ALLOC_DTL_BREAKUP_T", "IL_DOC_ALLOC_DTL_REINS_T",
+            foreach (string table in new[] { "IL_DOC_HEADER_T", "IL_TOPUP_SUSPENSE_T", "IL_DOC_DEDUCTION_T", "IL_DOC_INSTALLMENTS_ALLOC_T", "IL_DOC_ALLOCATIONHD_T", "IL_DOC_CLIENT_T", "IL_DOC_CLIENT_PERS_INFO_T", "IL_DOC_ADDRESS_T", "IL_DOC_ALLOC_DTL_BREAKUP_T", "IL_DOC_ALLOC_DTL_REINS_T",
                 "TK_ILLUSTRATIONHD_POS", "TK_DOC_HEADER_T", "GLAS_DOC_INSURED_ITEMS_T", "GLAS_DOC_BENEFIT_T", "GLAS_DOC_INSURED_BENEFIT_UW_T" })
                 Db.Execute("delete from " + table + " where DOCUMENT_NO like :T", t());
             Db.Execute("delete from TICKET_T where TICKET_REF_NO like :T", t());
@@ -155,6 +155,14 @@ namespace FenleRex.Tests
                 "DateFrom=" + Day(-1, "dd/MM/yyyy"), "ToDate=" + Day(1, "dd/MM/yyyy"));
             Assert.Contains("TaskPercentageInformation (1 row)", page);
             Assert.Matches(Cells(tag + " Dept", "100.00", 0, tag + " Issue", 2, "100.00"), page);
+            // with a policy key: only the ticket on that policy's document (same partner and branch) counts
+            Db.Execute("update TICKET_T set PARTNER_ID = :C, PARTNER_BRANCH_ID = :C where TICKET_REF_NO = :R", P("C", code), P("R", tag + "-T1"));
+            Db.Execute("insert into IL_DOC_HEADER_T (" + IlCols + ", DOC_REFERENCE_NO, DOC_REFERENCE_KEY, PARTNER_ID, PARTNER_BRANCH_ID) values (" + IlVals +
+                ", :REF, :KEY, :C, :C)", P("DOC", tag), P("REF", tag + "-D1"), P("KEY", tag + "-KEY"), P("C", code));
+            page = Post("Reports/TaskPercentageReport/TaskPercentage.aspx", "OrgId=1", "DepartmentName=" + code, "ddlPolicies=" + tag + "-KEY",
+                "DateFrom=" + Day(-1, "dd/MM/yyyy"), "ToDate=" + Day(1, "dd/MM/yyyy"));
+            Assert.Contains("TaskPercentageInformation (1 row)", page);
+            Assert.Matches(Cells(tag + " Dept", "100.00", 0, tag + " Issue", 1, "100.00"), page);
         }
 
         [Fact]
@@ -433,12 +441,40 @@ namespace FenleRex.Tests
         {
             InsertPolicy(", TOTAL_CONTRIBUTION_MODAL", ", 5000");
             Db.Execute("insert into IL_TOPUP_SUSPENSE_T (" + IlCols + ", SERIAL_NO, TOPUP_AMOUNT, TOPUP_DATE) values (" + IlVals + ", 1, 4321.6, trunc(sysdate))", P("DOC", tag));
-            string page = Post("Reports/UWReports/UWReport.aspx", "OrgId=1", "ReportParam=MMD", "Policies=", "Status=8", "StatusDesc=All", "Channal=All", "Model=",
+            Func<string> report = () => Post("Reports/UWReports/UWReport.aspx", "OrgId=1", "ReportParam=MMD", "Policies=", "Status=8", "StatusDesc=All", "Channal=All", "Model=",
                 "Agent=All", "AgentDesc=All", "Partner=All", "Region=All", "RegionDesc=All", "Partner_branch=All", "Partner_branchDesc=All",
                 "Department_name=", "Country_Code=", "STATE_NAME=", "CITY_NAME=", "DateFrom=" + Day(-31, "dd-MMM-yyyy"), "DateTo=" + Day(0, "dd-MMM-yyyy"),
                 "Commission=", "Fund=", "CRSF=", "CV=");
+            Func<string, int> rows = html => System.Text.RegularExpressions.Regex.Matches(html, "<td[^>]*>" + tag + "</td>").Count;
+            string page = report();
             Assert.Matches(Cells(0, tag, "-"), page);
             Assert.Contains(">4321<", page);
+            int listed = rows(page);
+            // once endorsed, the policy is still listed once in each of the page's data sets, at its endorsement
+            Db.Execute("insert into IL_DOC_HEADER_T (" + IlCols + ", DOC_REFERENCE_NO, DOC_REFERENCE_KEY, UNDWT_STATUS, POSTING_TAG, TOTAL_CONTRIBUTION_MODAL, " +
+                "ISSUE_DATE) values (1, 1, '13', 13, 1301, 'I', 'P', :DOC, 'P', '2026', '1', '1', :REF, :KEY, 8, 'Y', 5000, trunc(sysdate) - 30)",
+                P("DOC", tag), P("REF", tag + "-REF"), P("KEY", "1,1,13,1301,I,P,P,2026,1,1,13," + tag));
+            page = report();
+            Assert.Equal(listed, rows(page));
+            Assert.Matches(Cells(1, tag, "-"), page);
+        }
+
+        [Fact]
+        public void UwReportOflpCountsEachTopupAndDeductionOnce()
+        {
+            InsertPolicy(", CANCEL_TAG, ALTERATION_TYPE, RECEIVE_ACK_DATE, CANCEL_DATE", ", 'Y', 'ALT_CN', trunc(sysdate) - 29, trunc(sysdate) - 5");
+            InsertPaidInstallments();
+            for (int i = 1; i <= 2; i++)
+            {
+                Db.Execute("insert into IL_TOPUP_SUSPENSE_T (" + IlCols + ", SERIAL_NO, TOPUP_AMOUNT, TOPUP_DATE) values (" + IlVals + ", :I, :A, trunc(sysdate))", P("DOC", tag), P("I", i), P("A", 100 * i));
+                Db.Execute("insert into IL_DOC_DEDUCTION_T (" + IlCols + ", SERIAL_NO, DEDUCTION_AMOUNT) values (" + IlVals + ", :I, :A)", P("DOC", tag), P("I", i), P("A", 10 * i));
+            }
+            string page = Post("Reports/UWReports/UWReport.aspx", "OrgId=1", "ReportParam=OFLP", "Policies=", "Status=8", "StatusDesc=All", "Channal=All", "Model=",
+                "Agent=All", "AgentDesc=All", "Partner=All", "Region=All", "RegionDesc=All", "Partner_branch=All", "Partner_branchDesc=All",
+                "Department_name=", "Country_Code=", "STATE_NAME=", "CITY_NAME=", "DateFrom=" + Day(-31, "dd-MMM-yyyy"), "DateTo=" + Day(0, "dd-MMM-yyyy"),
+                "Commission=", "Fund=", "CRSF=", "CV=");
+            // posted contributions 3000, plus top-ups 100 + 200, less deductions 10 + 20
+            Assert.Matches(Cells(3000, 3270, "OFLP") + "(?:(?!</tr>).)*" + Cells(tag + "-REF"), page);
         }
 
         // ---------------------------------------------------------------- illustration

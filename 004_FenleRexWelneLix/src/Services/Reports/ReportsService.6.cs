@@ -23,6 +23,8 @@ namespace FenleRex.WelneLix.Services.Reports
             string dfrom = EscapeSqlLiteral(model.DateFrom);
             string dto = EscapeSqlLiteral(model.ToDate);
             string policy_no = EscapeSqlLiteral(model.Membership);
+            // The ticket's document must be a header of the chosen membership; the three subqueries share the condition.
+            string policyFilter = $"and EXISTS (SELECT 1 FROM IL_DOC_HEADER_T IDH WHERE IDH.ORG_ID = T.ORG_ID AND IDH.PARTNER_ID = T.PARTNER_ID AND IDH.PARTNER_BRANCH_ID = T.PARTNER_BRANCH_ID AND IDH.DOC_REFERENCE_NO = T.DOCUMENT_NO AND IDH.DOC_REFERENCE_KEY = '{policy_no}') ";
             // The upper date bound falls back to the database's current date when no to-date is
             // given. The same expression is reused for the prior-year window, shifted back 12
             // months.
@@ -84,7 +86,7 @@ namespace FenleRex.WelneLix.Services.Reports
             {
                 if (policy_no != "0")
                 {
-                    sQry += $"and EXISTS (SELECT 1 FROM IL_DOC_HEADER_T IDH WHERE IDH.ORG_ID = T.ORG_ID AND IDH.PARTNER_ID = T.PARTNER_ID AND IDH.PARTNER_BRANCH_ID = T.PARTNER_BRANCH_ID AND IDH.DOC_REFERENCE_NO = T.DOCUMENT_NO AND IDH.DOC_REFERENCE_KEY = '{policy_no}') ";
+                    sQry += policyFilter;
                 }
             }
             // "0" means all departments. Each appended fragment starts with AND and ends with a
@@ -134,7 +136,7 @@ namespace FenleRex.WelneLix.Services.Reports
             {
                 if (policy_no != "0")
                 {
-                    sQry += $"and EXISTS (SELECT 1 FROM IL_DOC_HEADER_T IDH WHERE IDH.ORG_ID = T.ORG_ID AND IDH.PARTNER_ID = T.PARTNER_ID AND IDH.PARTNER_BRANCH_ID = T.PARTNER_BRANCH_ID AND IDH.DOC_REFERENCE_NO = T.DOCUMENT_NO AND IDH.DOC_REFERENCE_KEY = '{policy_no}') ";
+                    sQry += policyFilter;
                 }
             }
             if (dep_id != "0")
@@ -193,7 +195,7 @@ namespace FenleRex.WelneLix.Services.Reports
             {
                 if (policy_no != "0")
                 {
-                    sQry += $"and EXISTS (SELECT 1 FROM IL_DOC_HEADER_T IDH WHERE IDH.ORG_ID = T.ORG_ID AND IDH.PARTNER_ID = T.PARTNER_ID AND IDH.PARTNER_BRANCH_ID = T.PARTNER_BRANCH_ID AND IDH.DOC_REFERENCE_NO = T.DOCUMENT_NO AND IDH.DOC_REFERENCE_KEY = '{policy_no}') ";
+                    sQry += policyFilter;
                 }
             }
             if (dep_id != "0")

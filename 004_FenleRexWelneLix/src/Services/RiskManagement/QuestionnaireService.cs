@@ -187,6 +187,29 @@ namespace FenleRex.WelneLix.Services.RiskManagement
             dradaVio.ExecuteTransaction(transactionBody);
         }
 
+        private static void InsertAnswer(ChecklistDataModel record, ChecklistQuestionDataModel question, string sysDateSyntax, OracleCommand command)
+        {
+            //Insert Our Qestion Answer
+            StringBuilder sb = new StringBuilder(" INSERT INTO CHECKLIST_ANSWERS_T ( ");
+            sb.Append(" ORG_ID ");
+            sb.Append(" ,CHECKLIST_KEY ");
+            sb.Append(" ,QUESTION_ID ");
+            sb.Append(" ,ANSWER ");
+            sb.Append(" ,REMARKS ");
+            sb.Append(" ,CREATED_BY ");
+            sb.Append(" ,CREATION_DATE ");
+            sb.Append(" ) values ( ");
+            sb.Append(" '").Append(record.OrgId).Append("' ");
+            sb.Append(" ,'").Append(SqlText(record.ChecklistKey)).Append("' ");
+            sb.Append(" ,'").Append(question.QUESTION_ID).Append("' ");
+            sb.Append(" ,'").Append(SqlText(question.ANSWER)).Append("' ");
+            sb.Append(" ,'").Append(SqlText(question.REMARKS)).Append("' ");
+            sb.Append(" ,'").Append(UserGlobals.GetUserName()).Append("' ");
+            sb.Append(" ,").Append(sysDateSyntax);
+            sb.Append(" )  ");
+            DB.ExecuteDML(sb.ToString(), command);
+        }
+
         public void SaveChecklist(ChecklistDataModel record)
         {
 
@@ -206,27 +229,7 @@ namespace FenleRex.WelneLix.Services.RiskManagement
                 if (dtbl.Rows.Count == 0)
                 {
                     foreach (var question in record.Questions)
-                    {
-                        //Insert Our Qestion Answer
-                        StringBuilder sb = new StringBuilder(" INSERT INTO CHECKLIST_ANSWERS_T ( ");
-                        sb.Append(" ORG_ID ");
-                        sb.Append(" ,CHECKLIST_KEY ");
-                        sb.Append(" ,QUESTION_ID ");
-                        sb.Append(" ,ANSWER ");
-                        sb.Append(" ,REMARKS ");
-                        sb.Append(" ,CREATED_BY ");
-                        sb.Append(" ,CREATION_DATE ");
-                        sb.Append(" ) values ( ");
-                        sb.Append(" '").Append(record.OrgId).Append("' ");
-                        sb.Append(" ,'").Append(SqlText(record.ChecklistKey)).Append("' ");
-                        sb.Append(" ,'").Append(question.QUESTION_ID).Append("' ");
-                        sb.Append(" ,'").Append(SqlText(question.ANSWER)).Append("' ");
-                        sb.Append(" ,'").Append(SqlText(question.REMARKS)).Append("' ");
-                        sb.Append(" ,'").Append(UserGlobals.GetUserName()).Append("' ");
-                        sb.Append(" ,").Append(sysDateSyntax);
-                        sb.Append(" )  ");
-                        DB.ExecuteDML(sb.ToString(), command);
-                    }
+                        InsertAnswer(record, question, sysDateSyntax, command);
 
                     if(record.ChecklistType == "SUITE_ANALYSIS"){
                         DocumentHeaderModelILAS _currentDoc = DocHeaderUtilityILAS.GetDocObjFromReferenceKey(record.ReferenceKey);
@@ -245,16 +248,7 @@ namespace FenleRex.WelneLix.Services.RiskManagement
                     {
                         if (!dtbl.Rows.Cast<DataRow>().Any(r => Convert.ToString(r["QUESTION_ID"]) == Convert.ToString(question.QUESTION_ID)))
                         {
-                            OracleParameter[] oracleParameters = new OracleParameter[] {
-                                new OracleParameter("ORG_ID", record.OrgId),
-                                new OracleParameter("CHECKLIST_KEY", record.ChecklistKey),
-                                new OracleParameter("QUESTION_ID", question.QUESTION_ID),
-                                new OracleParameter("ANSWER", question.ANSWER),
-                                new OracleParameter("REMARKS", question.REMARKS),
-                                new OracleParameter("CREATED_BY", UserGlobals.GetUserName()),
-                                new OracleParameter("CREATION_DATE", MilaRo.GetSysdateObject())
-                            };
-                            DB.InsertRecord("CHECKLIST_ANSWERS_T", oracleParameters, command);
+                            InsertAnswer(record, question, sysDateSyntax, command);
                             continue;
                         }
                         //Update Our Qestion Answer

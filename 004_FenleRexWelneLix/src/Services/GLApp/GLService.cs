@@ -550,23 +550,29 @@ namespace FenleRex.WelneLix.Services.GLApp
             transaction.ExecuteTransaction(transBody);
         }
 
+        /// <summary>Refuses a fiscal year whose periods the organisation and branch already have.</summary>
+        private static void CheckPeriodsNotGenerated(PeriodSetupDataModel record, OracleCommand command)
+        {
+            string query = "select *   from GL_PERIOD_SETUP_T where FISCAL_YEAR= :FISCAL_YEAR AND ORG_ID=:ORG_ID AND BRANCH_ID =:BRANCH_ID";
+            OracleParameter[] selectParameters =
+            {
+                new OracleParameter("FISCAL_YEAR", record.FISCAL_YEAR),
+                new OracleParameter("ORG_ID", record.ORG_ID),
+                new OracleParameter("BRANCH_ID", record.BRANCH_ID),
+            };
+            DataTable dt = DB.ExecuteQuery(query, selectParameters, command);
+            if (dt.Rows.Count > 0)
+            {
+                throw new JaldaTec("Periods already generated for that fiscal year");
+            }
+        }
+
         public void GeneratePeriods(PeriodSetupDataModel record)
         {
             DradaVio transaction = new DradaVio();
             DradaVio.TransactionBody transBody = delegate (OracleCommand command)
             {
-                string query = "select *   from GL_PERIOD_SETUP_T where FISCAL_YEAR= :FISCAL_YEAR AND ORG_ID=:ORG_ID AND BRANCH_ID =:BRANCH_ID";
-                OracleParameter[] selectParameters =
-                {
-                    new OracleParameter("FISCAL_YEAR", record.FISCAL_YEAR),
-                    new OracleParameter("ORG_ID", record.ORG_ID),
-                    new OracleParameter("BRANCH_ID", record.BRANCH_ID),
-                };
-                DataTable dt = DB.ExecuteQuery(query, selectParameters, command);
-                if (dt.Rows.Count > 0)
-                {
-                    throw new JaldaTec("Periods already generated for that fiscal year");
-                }
+                CheckPeriodsNotGenerated(record, command);
 
 
                 for (int i = 0; i < 12; i++)
@@ -578,7 +584,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                         startperiod = "Y";
                     }
                     int j = i + 1;
-                    query = "Insert into GL_PERIOD_SETUP_T (ORG_ID, BRANCH_ID, FISCAL_YEAR, PERIOND_NUMBER, FROM_DATE, TO_DATE, STATUS, CREATED_BY,CREATION_DATE,LAST_UPDATED_BY,LAST_UPDATE_DATE,START_PERIOD)";
+                    string query = "Insert into GL_PERIOD_SETUP_T (ORG_ID, BRANCH_ID, FISCAL_YEAR, PERIOND_NUMBER, FROM_DATE, TO_DATE, STATUS, CREATED_BY,CREATION_DATE,LAST_UPDATED_BY,LAST_UPDATE_DATE,START_PERIOD)";
                     query += "values (:ORG_ID,:BRANCH_ID,:FISCAL_YEAR," + j.ToString();
                     query += ",trunc(ADD_MONTHS(TO_DATE(:FROM_DATE,'" + EvteTec.DD_MM_YYYY + "')," + i.ToString() + ")), trunc(ADD_MONTHS(TO_DATE(:FROM_DATE_TO,'" + EvteTec.DD_MM_YYYY + "')," + j.ToString() + ")-1) ,'N','" + UserGlobals.GetUserName() + "'," + DateNow + ",'" + UserGlobals.GetUserName() + "'," + DateNow + ",'" + startperiod + "')";
                     OracleParameter[] insertParameters =
@@ -646,23 +652,12 @@ namespace FenleRex.WelneLix.Services.GLApp
                         finalmonths.Add(month.Key, month.Value + "-" + (int.Parse(record.FISCAL_YEAR) + 1).ToString());
                     }
                 }
-                string query = "select *   from GL_PERIOD_SETUP_T where FISCAL_YEAR= :FISCAL_YEAR AND ORG_ID=:ORG_ID AND BRANCH_ID =:BRANCH_ID";
-                OracleParameter[] selectParameters =
-                {
-                    new OracleParameter("FISCAL_YEAR", record.FISCAL_YEAR),
-                    new OracleParameter("ORG_ID", record.ORG_ID),
-                    new OracleParameter("BRANCH_ID", record.BRANCH_ID),
-                };
-                DataTable dt = DB.ExecuteQuery(query, selectParameters, command);
-                if (dt.Rows.Count > 0)
-                {
-                    throw new JaldaTec("Periods already generated for that fiscal year");
-                }
+                CheckPeriodsNotGenerated(record, command);
 
                 for (int i = 1; i < finalmonths.Count; i++)
                 {
 
-                    query = "Insert into GL_PERIOD_SETUP_T (ORG_ID, BRANCH_ID, FISCAL_YEAR, PERIOND_NUMBER, FROM_DATE, TO_DATE, STATUS, CREATED_BY,CREATION_DATE,LAST_UPDATED_BY,LAST_UPDATE_DATE,START_PERIOD)";
+                    string query = "Insert into GL_PERIOD_SETUP_T (ORG_ID, BRANCH_ID, FISCAL_YEAR, PERIOND_NUMBER, FROM_DATE, TO_DATE, STATUS, CREATED_BY,CREATION_DATE,LAST_UPDATED_BY,LAST_UPDATE_DATE,START_PERIOD)";
                     var val = finalmonths.ElementAt(i);
                     string startperiod = "Y";
                     if (i > 1)

@@ -166,8 +166,7 @@ namespace FenleRex.WelneLix.Services.Setups
             if(TableName == "GL_VOUCHER_HEADER_T")  query = "select " + MilaRo.IsNull("max(to_number(substr(" + columnName + ",3)))", "0") + "+1 from " + TableName + " " + cond;
             string max_no = DB.ExecuteQuery(query, comand).Rows[0][0].ToString();   
             
-            var paddedNo = max_no.PadLeft(Math.Max(numberLength, 0), '0');
-            return paddedNo;
+            return max_no.PadLeft(Math.Max(numberLength, 0), '0');
         }
 
 

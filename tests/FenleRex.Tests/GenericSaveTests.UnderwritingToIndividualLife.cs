@@ -166,16 +166,15 @@ namespace FenleRex.Tests
                     // the update's fund split (custom_field3) goes into the detail as regular contribution units
                     string funds = "[{\"ORG_ID\":1,\"BRANCH_ID\":1,\"PROCESS_ID\":" + id + ",\"FUND_CODE\":1,\"FUND_UNITS\":6,\"FUND_NIV\":600},"
                         + "{\"ORG_ID\":1,\"BRANCH_ID\":1,\"PROCESS_ID\":" + id + ",\"FUND_CODE\":2,\"FUND_UNITS\":4,\"FUND_NIV\":400}]";
-                    Assert.Equal("Record Updated Successfully", Update(http, "DBServiceChildUnitNAVAdjustmentEntryIL", "IL_NIV_ADJUSTMENT_HD_T", "where ORG_ID=1 and BRANCH_ID=1 and PROCESS_ID=" + id,
-                        new { datefields = "REQUEST_DATE,PROCESS_DATE", custom_field3 = funds }, "ORG_ID=1", "BRANCH_ID=1", "PROCESS_ID=" + id, "REQUEST_DATE=10/02/2026", "PROCESS_DATE=12/02/2026",
-                        "ADJUSTMENT_TYPE=U", "NIV_ADJUSTMENT_UNITS_REGULAR=10"));
+                    Func<string, string, string> update = (split, units) => Update(http, "DBServiceChildUnitNAVAdjustmentEntryIL", "IL_NIV_ADJUSTMENT_HD_T", "where ORG_ID=1 and BRANCH_ID=1 and PROCESS_ID=" + id,
+                        new { datefields = "REQUEST_DATE,PROCESS_DATE", custom_field3 = split }, "ORG_ID=1", "BRANCH_ID=1", "PROCESS_ID=" + id, "REQUEST_DATE=10/02/2026", "PROCESS_DATE=12/02/2026",
+                        "ADJUSTMENT_TYPE=U", "NIV_ADJUSTMENT_UNITS_REGULAR=" + units);
+                    Assert.Equal("Record Updated Successfully", update(funds, "10"));
                     Assert.Equal("6", Value("IL_NIV_ADJUSTMENT_DTL_T", "NIV_UNITS", "PROCESS_ID", id, "FUND_CODE", 1, "ALLOCATION_TYPE", 1));
                     Assert.Equal("4", Value("IL_NIV_ADJUSTMENT_DTL_T", "NIV_UNITS", "PROCESS_ID", id, "FUND_CODE", 2, "ALLOCATION_TYPE", 1));
                     string fractional = "[{\"ORG_ID\":1,\"BRANCH_ID\":1,\"PROCESS_ID\":" + id + ",\"FUND_CODE\":1,\"FUND_UNITS\":0.1,\"FUND_NIV\":10},"
                         + "{\"ORG_ID\":1,\"BRANCH_ID\":1,\"PROCESS_ID\":" + id + ",\"FUND_CODE\":2,\"FUND_UNITS\":0.2,\"FUND_NIV\":20}]";
-                    Assert.Equal("Record Updated Successfully", Update(http, "DBServiceChildUnitNAVAdjustmentEntryIL", "IL_NIV_ADJUSTMENT_HD_T", "where ORG_ID=1 and BRANCH_ID=1 and PROCESS_ID=" + id,
-                        new { datefields = "REQUEST_DATE,PROCESS_DATE", custom_field3 = fractional }, "ORG_ID=1", "BRANCH_ID=1", "PROCESS_ID=" + id, "REQUEST_DATE=10/02/2026", "PROCESS_DATE=12/02/2026",
-                        "ADJUSTMENT_TYPE=U", "NIV_ADJUSTMENT_UNITS_REGULAR=0.3"));
+                    Assert.Equal("Record Updated Successfully", update(fractional, "0.3"));
                     Assert.Equal("0.2", Value("IL_NIV_ADJUSTMENT_DTL_T", "NIV_UNITS", "PROCESS_ID", id, "FUND_CODE", 2, "ALLOCATION_TYPE", 1));
                 }
                 finally

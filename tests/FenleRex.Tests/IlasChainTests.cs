@@ -158,11 +158,12 @@ namespace FenleRex.Tests
             var checklist = JObject.Parse(ScreenBody(html, "checklist", "api/Checklist/SaveChecklist", proposal));
             Func<string> answers = () => string.Join(",", List("api/Checklist/GetSavedChecklist", new { OrgId = checklist["OrgId"], ChecklistKey = checklist["ChecklistKey"] })
                 .Select(r => (int)r["QUESTION_ID"] + "=" + r["ANSWER"]).OrderBy(a => a));
-            Assert.Equal(string.Join(",", questions.Select(q => q + "=N").OrderBy(a => a)), answers());
+            string allAnswered = string.Join(",", questions.Select(q => q + "=N").OrderBy(a => a));
+            Assert.Equal(allAnswered, answers());
             // a checklist of numbered items saved under the document's own key (part of the member checklist's key) clears only its own items
             Assert.Equal("Checklist Saved Successfully", Host.Message(Post("api/Checklist/SaveChecklistIH", new { OrgId = checklist["OrgId"],
                 ChecklistKey = ((string)checklist["ChecklistKey"]).Replace("-MEMBER", ""), Questions = new[] { new { ITEM_NO = "1", QUESTION_ID = questions[0], ANSWER = "Y" } } })));
-            Assert.Equal(string.Join(",", questions.Select(q => q + "=N").OrderBy(a => a)), answers());
+            Assert.Equal(allAnswered, answers());
             Assert.Equal("\"Document Locked Successfully\"", Post("api/ProposalEntry/LockDocument", JObject.Parse(ScreenBody(html, null, "api/ProposalEntry/LockDocument", proposal))));
         }
 

@@ -352,15 +352,21 @@ namespace FenleRex.Tests
             Assert.Contains(">1235<", page);
         }
 
+        /// <summary>The UW report page as its form posts it, over the last 31 days, for every channel, partner and region.</summary>
+        string UwReport(string kind, string status, string agent = "All")
+        {
+            return Post("Reports/UWReports/UWReport.aspx", "OrgId=1", "ReportParam=" + kind, "Policies=", "Status=" + status, "StatusDesc=All", "Channal=All", "Model=",
+                "Agent=" + agent, "AgentDesc=All", "Partner=All", "Region=All", "RegionDesc=All", "Partner_branch=All", "Partner_branchDesc=All",
+                "Department_name=", "Country_Code=", "STATE_NAME=", "CITY_NAME=", "DateFrom=" + Day(-31, "dd-MMM-yyyy"), "DateTo=" + Day(0, "dd-MMM-yyyy"),
+                "Commission=", "Fund=", "CRSF=", "CV=");
+        }
+
         [Fact]
         public void UwReportListsThePoliciesDeposits()
         {
             InsertPolicy(", AGENT_ID", ", :AGENT", P("AGENT", code));
             InsertPaidInstallments();
-            string page = Post("Reports/UWReports/UWReport.aspx", "OrgId=1", "ReportParam=DL", "Policies=", "Status=", "StatusDesc=All", "Channal=All", "Model=",
-                "Agent=" + code, "AgentDesc=All", "Partner=All", "Region=All", "RegionDesc=All", "Partner_branch=All", "Partner_branchDesc=All",
-                "Department_name=", "Country_Code=", "STATE_NAME=", "CITY_NAME=", "DateFrom=" + Day(-31, "dd-MMM-yyyy"), "DateTo=" + Day(0, "dd-MMM-yyyy"),
-                "Commission=", "Fund=", "CRSF=", "CV=");
+            string page = UwReport("DL", "", code.ToString());
             Assert.Contains("undreports (2 rows)", page);
             Assert.Contains(tag + "-REF", page);
             Assert.Contains(Day(-10, "dd-MMM-yyyy"), page);
@@ -376,15 +382,11 @@ namespace FenleRex.Tests
             InsertPolicy(", RECEIVE_ACK_DATE", ", trunc(sysdate) - 7");
             InsertPaidInstallments();
             Db.Execute("insert into IL_DOC_ALLOCATIONHD_T (" + IlCols + ", ALLOCATION_ID, TRANSACTION_DATE) values (" + IlVals + ", 1, trunc(sysdate) - 5)", P("DOC", tag));
-            Func<string, string> report = kind => Post("Reports/UWReports/UWReport.aspx", "OrgId=1", "ReportParam=" + kind, "Policies=", "Status=8",
-                "StatusDesc=All", "Channal=All", "Model=", "Agent=All", "AgentDesc=All", "Partner=All", "Region=All", "RegionDesc=All", "Partner_branch=All",
-                "Partner_branchDesc=All", "Department_name=", "Country_Code=", "STATE_NAME=", "CITY_NAME=", "DateFrom=" + Day(-31, "dd-MMM-yyyy"),
-                "DateTo=" + Day(0, "dd-MMM-yyyy"), "Commission=", "Fund=", "CRSF=", "CV=");
-            string delivery = report("DD");
+            string delivery = UwReport("DD", "8");
             Assert.Contains("undreports (1 row)", delivery);
             Assert.Contains(tag + "-REF", delivery);
             Assert.Contains(Day(-7, "dd-MMM-yyyy"), delivery);
-            string register = report("PR Report");
+            string register = UwReport("PR Report", "8");
             Assert.Contains("undreports (2 rows)", register);
             Assert.Contains(Day(-20, "dd-MMM-yyyy"), register);
             Assert.Contains(Day(-5, "dd-MMM-yyyy"), register);
@@ -405,10 +407,7 @@ namespace FenleRex.Tests
             for (int i = 1; i <= 2; i++)
                 Db.Execute("insert into IL_DOC_INSTALLMENTS_ALLOC_T (" + IlCols + ", INSTALLMENT_NO, DUE_DATE, TOTAL_CONTRIBUTION_MODAL, POSTING_TAG) values (" + q +
                     ", :I, trunc(sysdate) - " + (30 - 10 * i) + ", 1000, 'N')", P("DOC", tag), P("I", i));
-            string page = Post("Reports/UWReports/UWReport.aspx", "OrgId=1", "ReportParam=WC", "Policies=", "Status=1", "StatusDesc=All", "Channal=All", "Model=",
-                "Agent=" + code, "AgentDesc=All", "Partner=All", "Region=All", "RegionDesc=All", "Partner_branch=All", "Partner_branchDesc=All",
-                "Department_name=", "Country_Code=", "STATE_NAME=", "CITY_NAME=", "DateFrom=" + Day(-31, "dd-MMM-yyyy"), "DateTo=" + Day(0, "dd-MMM-yyyy"),
-                "Commission=", "Fund=", "CRSF=", "CV=");
+            string page = UwReport("WC", "1", code.ToString());
             Assert.Contains("undreports (1 row)", page);
             Assert.Contains(tag + "-Q", page);
             Assert.Contains(tag + " Street", page);
@@ -428,10 +427,7 @@ namespace FenleRex.Tests
                 P("DOC", tag), P("C", code.ToString()), P("F", tag + " First"));
             // the report's basic benefits are those mapped in organisation 5
             Db.Execute("insert into GLAS_SUB_PROD_BENEFIT_MAP_T (ORG_ID, MAIN_PRODUCT_CODE, SUB_PRODUCT_CODE, BENEFIT_CODE, MAPPING_TYPE) values (5, 13, 1301, :C, 'B')", P("C", code));
-            string page = Post("Reports/UWReports/UWReport.aspx", "OrgId=1", "ReportParam=EM", "Policies=", "Status=1", "StatusDesc=All", "Channal=All", "Model=",
-                "Agent=All", "AgentDesc=All", "Partner=All", "Region=All", "RegionDesc=All", "Partner_branch=All", "Partner_branchDesc=All",
-                "Department_name=", "Country_Code=", "STATE_NAME=", "CITY_NAME=", "DateFrom=" + Day(-31, "dd-MMM-yyyy"), "DateTo=" + Day(0, "dd-MMM-yyyy"),
-                "Commission=", "Fund=", "CRSF=", "CV=");
+            string page = UwReport("EM", "1");
             Assert.Contains(tag + "-ILL", page);
             Assert.Contains(tag + " First Mortal", page);
         }
@@ -441,12 +437,8 @@ namespace FenleRex.Tests
         {
             InsertPolicy(", TOTAL_CONTRIBUTION_MODAL", ", 5000");
             Db.Execute("insert into IL_TOPUP_SUSPENSE_T (" + IlCols + ", SERIAL_NO, TOPUP_AMOUNT, TOPUP_DATE) values (" + IlVals + ", 1, 4321.6, trunc(sysdate))", P("DOC", tag));
-            Func<string> report = () => Post("Reports/UWReports/UWReport.aspx", "OrgId=1", "ReportParam=MMD", "Policies=", "Status=8", "StatusDesc=All", "Channal=All", "Model=",
-                "Agent=All", "AgentDesc=All", "Partner=All", "Region=All", "RegionDesc=All", "Partner_branch=All", "Partner_branchDesc=All",
-                "Department_name=", "Country_Code=", "STATE_NAME=", "CITY_NAME=", "DateFrom=" + Day(-31, "dd-MMM-yyyy"), "DateTo=" + Day(0, "dd-MMM-yyyy"),
-                "Commission=", "Fund=", "CRSF=", "CV=");
             Func<string, int> rows = html => System.Text.RegularExpressions.Regex.Matches(html, "<td[^>]*>" + tag + "</td>").Count;
-            string page = report();
+            string page = UwReport("MMD", "8");
             Assert.Matches(Cells(0, tag, "-"), page);
             Assert.Contains(">4321<", page);
             int listed = rows(page);
@@ -454,7 +446,7 @@ namespace FenleRex.Tests
             Db.Execute("insert into IL_DOC_HEADER_T (" + IlCols + ", DOC_REFERENCE_NO, DOC_REFERENCE_KEY, UNDWT_STATUS, POSTING_TAG, TOTAL_CONTRIBUTION_MODAL, " +
                 "ISSUE_DATE) values (1, 1, '13', 13, 1301, 'I', 'P', :DOC, 'P', '2026', '1', '1', :REF, :KEY, 8, 'Y', 5000, trunc(sysdate) - 30)",
                 P("DOC", tag), P("REF", tag + "-REF"), P("KEY", "1,1,13,1301,I,P,P,2026,1,1,13," + tag));
-            page = report();
+            page = UwReport("MMD", "8");
             Assert.Equal(listed, rows(page));
             Assert.Matches(Cells(1, tag, "-"), page);
         }
@@ -469,10 +461,7 @@ namespace FenleRex.Tests
                 Db.Execute("insert into IL_TOPUP_SUSPENSE_T (" + IlCols + ", SERIAL_NO, TOPUP_AMOUNT, TOPUP_DATE) values (" + IlVals + ", :I, :A, trunc(sysdate))", P("DOC", tag), P("I", i), P("A", 100 * i));
                 Db.Execute("insert into IL_DOC_DEDUCTION_T (" + IlCols + ", SERIAL_NO, DEDUCTION_AMOUNT) values (" + IlVals + ", :I, :A)", P("DOC", tag), P("I", i), P("A", 10 * i));
             }
-            string page = Post("Reports/UWReports/UWReport.aspx", "OrgId=1", "ReportParam=OFLP", "Policies=", "Status=8", "StatusDesc=All", "Channal=All", "Model=",
-                "Agent=All", "AgentDesc=All", "Partner=All", "Region=All", "RegionDesc=All", "Partner_branch=All", "Partner_branchDesc=All",
-                "Department_name=", "Country_Code=", "STATE_NAME=", "CITY_NAME=", "DateFrom=" + Day(-31, "dd-MMM-yyyy"), "DateTo=" + Day(0, "dd-MMM-yyyy"),
-                "Commission=", "Fund=", "CRSF=", "CV=");
+            string page = UwReport("OFLP", "8");
             // posted contributions 3000, plus top-ups 100 + 200, less deductions 10 + 20
             Assert.Matches(Cells(3000, 3270, "OFLP") + "(?:(?!</tr>).)*" + Cells(tag + "-REF"), page);
         }

@@ -9,6 +9,7 @@ using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Services;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Services.GLApp;
+using FenleRex.BelvaVia.Utils;
 
 
 namespace FenleRex.WelneLix.Services
@@ -42,7 +43,7 @@ namespace FenleRex.WelneLix.Services
             DBService s = new DBService();
             //This Query gives us Advice Header Amount
             string Q = "select ADVICE_AMOUNT from GL_ADVICE_HEADER_T ";
-            Q += "WHERE ORG_ID='" + SqlText(s.GetColumnValue(record, "ORG_ID")) + "' AND BRANCH_ID='" + SqlText(s.GetColumnValue(record, "BRANCH_ID")) + "' AND ADVICE_TYPE = '" + SqlText(s.GetColumnValue(record, "ADVICE_TYPE")) + "' AND ADVICE_NO = '" + SqlText(s.GetColumnValue(record, "ADVICE_NO")) + "' AND FISCAL_YEAR = '" + SqlText(s.GetColumnValue(record, "FISCAL_YEAR")) + "'";
+            Q += "WHERE ORG_ID='" + SqlText.Literal(s.GetColumnValue(record, "ORG_ID")) + "' AND BRANCH_ID='" + SqlText.Literal(s.GetColumnValue(record, "BRANCH_ID")) + "' AND ADVICE_TYPE = '" + SqlText.Literal(s.GetColumnValue(record, "ADVICE_TYPE")) + "' AND ADVICE_NO = '" + SqlText.Literal(s.GetColumnValue(record, "ADVICE_NO")) + "' AND FISCAL_YEAR = '" + SqlText.Literal(s.GetColumnValue(record, "FISCAL_YEAR")) + "'";
             DataTable dt1 = DB.ExecuteQuery(Q, command);
             if (dt1.Rows.Count > 0)
             {
@@ -60,13 +61,13 @@ namespace FenleRex.WelneLix.Services
             DBService s = new DBService();
             //This Query gives us Advice Header Amount
             string Q = "select ADVICE_AMOUNT from GL_ADVICE_HEADER_T ";
-            Q += "WHERE ORG_ID='" + SqlText(s.GetColumnValue(record, "ORG_ID")) + "' AND BRANCH_ID='" + SqlText(s.GetColumnValue(record, "BRANCH_ID")) + "' AND ADVICE_TYPE = '" + SqlText(s.GetColumnValue(record, "ADVICE_TYPE")) + "' AND ADVICE_NO = '" + SqlText(s.GetColumnValue(record, "ADVICE_NO")) + "' AND FISCAL_YEAR = '" + SqlText(s.GetColumnValue(record, "FISCAL_YEAR")) + "'";
+            Q += "WHERE ORG_ID='" + SqlText.Literal(s.GetColumnValue(record, "ORG_ID")) + "' AND BRANCH_ID='" + SqlText.Literal(s.GetColumnValue(record, "BRANCH_ID")) + "' AND ADVICE_TYPE = '" + SqlText.Literal(s.GetColumnValue(record, "ADVICE_TYPE")) + "' AND ADVICE_NO = '" + SqlText.Literal(s.GetColumnValue(record, "ADVICE_NO")) + "' AND FISCAL_YEAR = '" + SqlText.Literal(s.GetColumnValue(record, "FISCAL_YEAR")) + "'";
             DataTable dt1 = DB.ExecuteQuery(Q, command);
             if (dt1.Rows.Count > 0)
             {
                 //This Query gives us detail Amounts of previously entered records
                 string Q2 = "select " + MilaRo.NVL + "(sum(DEBIT_BASE_CURR+CREDIT_BASE_CURR),0) AS Total from GL_ADVICE_DETAIL_T ";
-                Q2 += "WHERE ORG_ID='" + SqlText(s.GetColumnValue(record, "ORG_ID")) + "' AND BRANCH_ID='" + SqlText(s.GetColumnValue(record, "BRANCH_ID")) + "' AND ADVICE_TYPE = '" + SqlText(s.GetColumnValue(record, "ADVICE_TYPE")) + "' AND ADVICE_NO = '" + SqlText(s.GetColumnValue(record, "ADVICE_NO")) + "' AND FISCAL_YEAR = '" + SqlText(s.GetColumnValue(record, "FISCAL_YEAR")) + "'";
+                Q2 += "WHERE ORG_ID='" + SqlText.Literal(s.GetColumnValue(record, "ORG_ID")) + "' AND BRANCH_ID='" + SqlText.Literal(s.GetColumnValue(record, "BRANCH_ID")) + "' AND ADVICE_TYPE = '" + SqlText.Literal(s.GetColumnValue(record, "ADVICE_TYPE")) + "' AND ADVICE_NO = '" + SqlText.Literal(s.GetColumnValue(record, "ADVICE_NO")) + "' AND FISCAL_YEAR = '" + SqlText.Literal(s.GetColumnValue(record, "FISCAL_YEAR")) + "'";
                 DataTable dt2 = DB.ExecuteQuery(Q2, command);
                 if (dt2.Rows.Count > 0)
                 {
@@ -85,10 +86,6 @@ namespace FenleRex.WelneLix.Services
             }
         }
         #endregion
-        private static string SqlText(string value)
-        {
-            return (value ?? "").Replace("'", "''");
-        }
         public override void BeforeUpdate(SaveDataModel record, OracleCommand command)
         {
             AdviceHeaderUtility.SetForeignCurrencyValues(record, command);

@@ -10,6 +10,7 @@ using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Services;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Services.CyveNo;
+using FenleRex.BelvaVia.Utils;
 
 
 
@@ -17,11 +18,6 @@ namespace FenleRex.WelneLix.Services
 {
     public class DBServiceChildAgeBenefits:DBService
     {
-        private static string SqlText(object value)
-        {
-            return Convert.ToString(value).Replace("'", "''");
-        }
-
         private static string SqlNumber(object value)
         {
             return decimal.Parse(Convert.ToString(value), NumberStyles.Number, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture);
@@ -36,8 +32,8 @@ namespace FenleRex.WelneLix.Services
 
             sql += PMDService.GetDocPK(record);
 
-            sql = sql + " AND BENEFIT_CODE= '" + SqlText(GetColumnValue(record, "BENEFIT_CODE")) + "'  ";
-            sql = sql + " AND GENDER= '" + SqlText(GetColumnValue(record, "GENDER")) + "'  ";
+            sql = sql + " AND BENEFIT_CODE= '" + SqlText.Literal(GetColumnValue(record, "BENEFIT_CODE")) + "'  ";
+            sql = sql + " AND GENDER= '" + SqlText.Literal(GetColumnValue(record, "GENDER")) + "'  ";
 
             sql = sql + " and AGE_TO < " + SqlNumber(GetColumnValue(record, "AGE_TO"));
 
@@ -69,8 +65,8 @@ namespace FenleRex.WelneLix.Services
 
             glas += PMDService.GetDocPK(record);
 
-            glas = glas + " AND BENEFIT_CODE= '" + SqlText(GetColumnValue(record, "BENEFIT_CODE")) + "'  ";
-            glas = glas + " AND GENDER= '" + SqlText(GetColumnValue(record, "GENDER")) + "'  ";
+            glas = glas + " AND BENEFIT_CODE= '" + SqlText.Literal(GetColumnValue(record, "BENEFIT_CODE")) + "'  ";
+            glas = glas + " AND GENDER= '" + SqlText.Literal(GetColumnValue(record, "GENDER")) + "'  ";
             glas = glas + " AND RATE_CODE=" + rateCode;
 
             DB.ExecuteDML(glas, command);
@@ -89,11 +85,11 @@ namespace FenleRex.WelneLix.Services
 
             sql += PMDService.GetDocPK(record);
 
-            sql = sql + " AND BENEFIT_CODE= '" + SqlText(GetColumnValue(record, "BENEFIT_CODE")) + "'  ";
+            sql = sql + " AND BENEFIT_CODE= '" + SqlText.Literal(GetColumnValue(record, "BENEFIT_CODE")) + "'  ";
 
             sql = sql + " and AGE_TO = " + SqlNumber(GetColumnValue(record, "AGE_TO"));
-            sql = sql + " and ACTIVE = '" + SqlText(GetColumnValue(record, "ACTIVE")) + "'";
-            sql = sql + " and GENDER = '" + SqlText(GetColumnValue(record, "GENDER")) + "'";
+            sql = sql + " and ACTIVE = '" + SqlText.Literal(GetColumnValue(record, "ACTIVE")) + "'";
+            sql = sql + " and GENDER = '" + SqlText.Literal(GetColumnValue(record, "GENDER")) + "'";
 
 
             DataTable dt = DB.ExecuteQuery(sql, command);
@@ -112,11 +108,11 @@ namespace FenleRex.WelneLix.Services
 
             sql += PMDService.GetDocPK(record);
 
-            sql = sql + " AND BENEFIT_CODE= '" + SqlText(GetColumnValue(record, "BENEFIT_CODE")) + "'  ";
+            sql = sql + " AND BENEFIT_CODE= '" + SqlText.Literal(GetColumnValue(record, "BENEFIT_CODE")) + "'  ";
 
             sql = sql + " and AGE_TO > " + SqlNumber(GetColumnValue(record, "AGE_TO"));
-            sql = sql + " and ACTIVE = '" + SqlText(GetColumnValue(record, "ACTIVE")) + "'";
-            sql = sql + " and GENDER = '" + SqlText(GetColumnValue(record, "GENDER")) + "'";
+            sql = sql + " and ACTIVE = '" + SqlText.Literal(GetColumnValue(record, "ACTIVE")) + "'";
+            sql = sql + " and GENDER = '" + SqlText.Literal(GetColumnValue(record, "GENDER")) + "'";
 
 
             dt = DB.ExecuteQuery(sql, command);
@@ -139,12 +135,12 @@ namespace FenleRex.WelneLix.Services
 
             sql += PMDService.GetDocPK(record);
 
-            sql = sql + " AND BENEFIT_CODE= '" + SqlText(GetColumnValue(record, "BENEFIT_CODE")) + "'  ";
+            sql = sql + " AND BENEFIT_CODE= '" + SqlText.Literal(GetColumnValue(record, "BENEFIT_CODE")) + "'  ";
 
             sql = sql + " and AGE_TO = " + SqlNumber(GetColumnValue(record, "AGE_TO"));
-            sql = sql + " and ACTIVE = '" + SqlText(GetColumnValue(record, "ACTIVE")) + "'";
-            sql = sql + " and GENDER = '" + SqlText(GetColumnValue(record, "GENDER")) + "'";
-            sql = sql + " and RATE_CODE != '" + SqlText(GetColumnValue(record, "RATE_CODE")) + "'";
+            sql = sql + " and ACTIVE = '" + SqlText.Literal(GetColumnValue(record, "ACTIVE")) + "'";
+            sql = sql + " and GENDER = '" + SqlText.Literal(GetColumnValue(record, "GENDER")) + "'";
+            sql = sql + " and RATE_CODE != '" + SqlText.Literal(GetColumnValue(record, "RATE_CODE")) + "'";
 
 
             DataTable dt = DB.ExecuteQuery(sql, command);
@@ -163,12 +159,12 @@ namespace FenleRex.WelneLix.Services
 
             sql += PMDService.GetDocPK(record);
 
-            sql = sql + " AND BENEFIT_CODE= '" + SqlText(GetColumnValue(record, "BENEFIT_CODE")) + "'  ";
+            sql = sql + " AND BENEFIT_CODE= '" + SqlText.Literal(GetColumnValue(record, "BENEFIT_CODE")) + "'  ";
 
             sql = sql + " and AGE_TO > " + SqlNumber(GetColumnValue(record, "AGE_TO"));
-            sql = sql + " and ACTIVE = '" + SqlText(GetColumnValue(record, "ACTIVE")) + "'";
-            sql = sql + " and GENDER = '" + SqlText(GetColumnValue(record, "GENDER")) + "'";
-            sql = sql + " and RATE_CODE != '" + SqlText(GetColumnValue(record, "RATE_CODE")) + "'";
+            sql = sql + " and ACTIVE = '" + SqlText.Literal(GetColumnValue(record, "ACTIVE")) + "'";
+            sql = sql + " and GENDER = '" + SqlText.Literal(GetColumnValue(record, "GENDER")) + "'";
+            sql = sql + " and RATE_CODE != '" + SqlText.Literal(GetColumnValue(record, "RATE_CODE")) + "'";
 
             dt = DB.ExecuteQuery(sql, command);
 

@@ -13,7 +13,7 @@ namespace FenleRex.WelneLix.Services
     {
         private static string QuoteSqlValue(string value)
         {
-            return "'" + (value ?? "").Replace("'", "''") + "'";
+            return "'" + SqlText.Literal(value) + "'";
         }
 
         private static string SqlNumber(string value)

@@ -7,16 +7,12 @@ using FenleRex.DordaTia.Models;
 using FenleRex.DordaTia.Services;
 using FenleRex.DordaTia.Utils;
 using Oracle.ManagedDataAccess.Client;
+using FenleRex.BelvaVia.Utils;
 
 namespace FenleRex.WelneLix.Services
 {
     public class DBServiceChildLeaveRequest : DBService
     {
-        private static string SqlText(string value)
-        {
-            return (value ?? "").Replace("'", "''");
-        }
-
         public override void BeforeSave(SaveDataModel record, OracleCommand command)
         {
             String LEAVE_TYPE = GetColumnValue(record, "ABS_TYPE");
@@ -42,7 +38,7 @@ namespace FenleRex.WelneLix.Services
 
             String LQuery5 = " select  nvl(CONSECUTIVE,0) CONSECUTIVE, nvl(MIN_LEAVES,0) MIN_LEAVES, nvl(MAX_LEAVES,0) MAX_LEAVES,NAME ";
             LQuery5 += " from LM_LEAVETYPE_T ";
-            LQuery5 += "where ORG_ID='" + SqlText(ORG_ID) + "'and LEAVETYPE_ID='" + SqlText(LEAVE_TYPE) + "'";
+            LQuery5 += "where ORG_ID='" + SqlText.Literal(ORG_ID) + "'and LEAVETYPE_ID='" + SqlText.Literal(LEAVE_TYPE) + "'";
 
             DataTable dt5 = DB.ExecuteQuery(LQuery5, command);
             DataRow row = dt5.Rows[0];
@@ -60,7 +56,7 @@ namespace FenleRex.WelneLix.Services
                     {
                         String LoanInstallement = " select * ";
                         LoanInstallement += " from LEAVE_REQUEST_T ";
-                        LoanInstallement += "where ORG_ID='" + SqlText(ORG_ID) + "'and EMPLOYEE_ID='" + SqlText(EMPLOYEE_ID) + "'and ABS_TYPE='" + SqlText(merged_array5[i]) + "' and  TO_CHAR(END_DATE,'"+ EvteTec.DD_MM_YYYY+"')='" + datetime1 + "'and (APROVAL_STATUS='APRV' OR APROVAL_STATUS='PA')";
+                        LoanInstallement += "where ORG_ID='" + SqlText.Literal(ORG_ID) + "'and EMPLOYEE_ID='" + SqlText.Literal(EMPLOYEE_ID) + "'and ABS_TYPE='" + SqlText.Literal(merged_array5[i]) + "' and  TO_CHAR(END_DATE,'"+ EvteTec.DD_MM_YYYY+"')='" + datetime1 + "'and (APROVAL_STATUS='APRV' OR APROVAL_STATUS='PA')";
 
                         DataTable dtLoanInstallement = DB.ExecuteQuery(LoanInstallement, command);
 
@@ -119,7 +115,7 @@ namespace FenleRex.WelneLix.Services
 
             String LQuery5 = " select  nvl(CONSECUTIVE,0) CONSECUTIVE, nvl(MIN_LEAVES,0) MIN_LEAVES, nvl(MAX_LEAVES,0) MAX_LEAVES,NAME ";
             LQuery5 += " from LM_LEAVETYPE_T ";
-            LQuery5 += "where ORG_ID='" + SqlText(ORG_ID) + "'and LEAVETYPE_ID='" + SqlText(LEAVE_TYPE) + "'";
+            LQuery5 += "where ORG_ID='" + SqlText.Literal(ORG_ID) + "'and LEAVETYPE_ID='" + SqlText.Literal(LEAVE_TYPE) + "'";
 
             DataTable dt5 = DB.ExecuteQuery(LQuery5, command);
             DataRow row = dt5.Rows[0];

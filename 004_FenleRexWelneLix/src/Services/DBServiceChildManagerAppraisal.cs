@@ -4,6 +4,7 @@ using System.Web;
 using FenleRex.DordaTia.Models;
 using FenleRex.DordaTia.Services;
 using FenleRex.DordaTia.Utils;
+using FenleRex.BelvaVia.Utils;
 
 namespace FenleRex.WelneLix.Services
 {
@@ -108,7 +109,7 @@ namespace FenleRex.WelneLix.Services
         }
         private static String SqlLiteral(String value)
         {
-            return "'" + (value ?? "").Replace("'", "''") + "'";
+            return "'" + SqlText.Literal(value) + "'";
         }
     }
 }

@@ -4,20 +4,17 @@ using System.Linq;
 using FenleRex.DordaTia.Models;
 using FenleRex.DordaTia.Services;
 using FenleRex.DordaTia.Utils;
+using FenleRex.BelvaVia.Utils;
 
 namespace FenleRex.WelneLix.Services
 {
     public class DBServiceChildMyPerformancePlan : DBService
     {
-        private static String SqlText(String value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
         public void CheckForDateValidation(SaveDataModel record, Oracle.ManagedDataAccess.Client.OracleCommand command)
         {
             String Query = " select to_char(START_DATE,'" + EvteTec.DD_MM_YYYY + "')START_DATE, to_char(END_DATE,'" + EvteTec.DD_MM_YYYY + "')END_DATE from HR_PLAN_SETUP_T ";
-            Query += " where ORG_ID='" + SqlText(GetColumnValue(record, "ORG_ID")) + "' ";
-            Query += " and PLAN_SETUP_ID='" + SqlText(GetColumnValue(record, "EMPLOYEE_PLAN_ID")) + "' ";
+            Query += " where ORG_ID='" + SqlText.Literal(GetColumnValue(record, "ORG_ID")) + "' ";
+            Query += " and PLAN_SETUP_ID='" + SqlText.Literal(GetColumnValue(record, "EMPLOYEE_PLAN_ID")) + "' ";
 
 
             DataTable tb = DB.ExecuteQuery(Query, command);
@@ -61,18 +58,18 @@ namespace FenleRex.WelneLix.Services
             String OBJECTIVE_ID = GetColumnValue(record, "OBJECTIVE_ID");
             String USER_ID = GetColumnValue(record, "USER_ID");
 
-            String Query2 = "select WEIGHTAGE_TYPE from hr_plan_setup_t WHERE ORG_ID= '" + SqlText(ORG_ID) + "' AND PLAN_SETUP_ID='" + SqlText(EMPLOYEE_PLAN_ID) + "'";
+            String Query2 = "select WEIGHTAGE_TYPE from hr_plan_setup_t WHERE ORG_ID= '" + SqlText.Literal(ORG_ID) + "' AND PLAN_SETUP_ID='" + SqlText.Literal(EMPLOYEE_PLAN_ID) + "'";
             DataTable DA2 = DB.ExecuteQuery(Query2);
             if (DA2.Rows[0][0].ToString() == "C")
             {
                 String CAT = GetColumnValue(record, "CATEGORY");
                 if (!String.IsNullOrEmpty(CAT))
                 {
-                    Query2 = " select " + MilaRo.NVL + "(sum(WEIGHTAGE),0) FROM HR_EMPLOYEE_PLAN_OBJECTIVES_T WHERE ORG_ID='" + SqlText(ORG_ID) + "' AND EMPLOYEE_PLAN_ID='" + SqlText(EMPLOYEE_PLAN_ID) + "' AND USER_ID='" + SqlText(USER_ID) + "' AND OBJECTIVE_ID!='" + SqlText(OBJECTIVE_ID) + "' and category='" + SqlText(CAT) + "'";
+                    Query2 = " select " + MilaRo.NVL + "(sum(WEIGHTAGE),0) FROM HR_EMPLOYEE_PLAN_OBJECTIVES_T WHERE ORG_ID='" + SqlText.Literal(ORG_ID) + "' AND EMPLOYEE_PLAN_ID='" + SqlText.Literal(EMPLOYEE_PLAN_ID) + "' AND USER_ID='" + SqlText.Literal(USER_ID) + "' AND OBJECTIVE_ID!='" + SqlText.Literal(OBJECTIVE_ID) + "' and category='" + SqlText.Literal(CAT) + "'";
                     Int32 Weightage = Convert.ToInt32(DB.ExecuteQuery(Query2).Rows[0][0].ToString());
                     Int32 EnteredWeighage = Convert.ToInt32(GetColumnValue(record, "WEIGHTAGE"));
 
-                    Query2 = "SELECT OBJECTIVE_VALUE FROM HR_PLAN_OBJETIVE_MAPPING_T where org_id='"+SqlText(ORG_ID) + "' and plan_setup_id='"+SqlText(EMPLOYEE_PLAN_ID) + "' and OBJECIVE_TYPE='"+SqlText(CAT)+"'";
+                    Query2 = "SELECT OBJECTIVE_VALUE FROM HR_PLAN_OBJETIVE_MAPPING_T where org_id='"+SqlText.Literal(ORG_ID) + "' and plan_setup_id='"+SqlText.Literal(EMPLOYEE_PLAN_ID) + "' and OBJECIVE_TYPE='"+SqlText.Literal(CAT)+"'";
                     Int32 DefinedWeightage = Convert.ToInt32(DB.ExecuteQuery(Query2).Rows[0][0].ToString());
 
                     if (Weightage + EnteredWeighage > DefinedWeightage)
@@ -83,7 +80,7 @@ namespace FenleRex.WelneLix.Services
             }
             else
             {
-                Query2 = " select " + MilaRo.NVL + "(sum(WEIGHTAGE),0) FROM HR_EMPLOYEE_PLAN_OBJECTIVES_T WHERE ORG_ID='" + SqlText(ORG_ID) + "' AND EMPLOYEE_PLAN_ID='" + SqlText(EMPLOYEE_PLAN_ID) + "' AND USER_ID='" + SqlText(USER_ID) + "' AND OBJECTIVE_ID!='" + SqlText(OBJECTIVE_ID) + "'";
+                Query2 = " select " + MilaRo.NVL + "(sum(WEIGHTAGE),0) FROM HR_EMPLOYEE_PLAN_OBJECTIVES_T WHERE ORG_ID='" + SqlText.Literal(ORG_ID) + "' AND EMPLOYEE_PLAN_ID='" + SqlText.Literal(EMPLOYEE_PLAN_ID) + "' AND USER_ID='" + SqlText.Literal(USER_ID) + "' AND OBJECTIVE_ID!='" + SqlText.Literal(OBJECTIVE_ID) + "'";
                 Int32 Weightage = Convert.ToInt32(DB.ExecuteQuery(Query2).Rows[0][0].ToString());
                 Int32 EnteredWeighage = Convert.ToInt32(GetColumnValue(record, "WEIGHTAGE"));
                 if (Weightage + EnteredWeighage > 100)

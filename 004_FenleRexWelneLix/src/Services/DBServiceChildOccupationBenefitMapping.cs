@@ -12,10 +12,10 @@ namespace FenleRex.WelneLix.Services
     {
         public override void BeforeSave(SaveDataModel record, Oracle.ManagedDataAccess.Client.OracleCommand command)
         {
-            string condition = new StringBuilder(" where ORG_ID='").Append(EscapeLiteral(this.GetColumnValue(record, @"ORG_ID")))
-                                                 .Append("' and OCCUPATION_CODE='").Append(EscapeLiteral(this.GetColumnValue(record, @"OCCUPATION_CODE")))
-                                                 .Append("' and APPLICATION_ID='").Append(EscapeLiteral(this.GetColumnValue(record, @"APPLICATION_ID")))
-                                                 .Append("' and BENEFIT_CODE='").Append(EscapeLiteral(this.GetColumnValue(record, @"BENEFIT_CODE")))
+            string condition = new StringBuilder(" where ORG_ID='").Append(SqlText.Literal(this.GetColumnValue(record, @"ORG_ID")))
+                                                 .Append("' and OCCUPATION_CODE='").Append(SqlText.Literal(this.GetColumnValue(record, @"OCCUPATION_CODE")))
+                                                 .Append("' and APPLICATION_ID='").Append(SqlText.Literal(this.GetColumnValue(record, @"APPLICATION_ID")))
+                                                 .Append("' and BENEFIT_CODE='").Append(SqlText.Literal(this.GetColumnValue(record, @"BENEFIT_CODE")))
                                                  .Append("' ").ToString();
 
             string keyColumn = "SERIAL_NO";
@@ -24,11 +24,6 @@ namespace FenleRex.WelneLix.Services
 
             new EffectiveDateService().UpdateEndDateonPreviousRecord(condition, keyColumn, tableName, record, command);
 
-        }
-
-        private static string EscapeLiteral(object value)
-        {
-            return value == null ? null : value.ToString().Replace("'", "''");
         }
 
     }

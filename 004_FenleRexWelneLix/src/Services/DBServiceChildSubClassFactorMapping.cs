@@ -11,11 +11,6 @@ namespace FenleRex.WelneLix.Services
 {
     public class DBServiceChildSubClassFactorMapping : DBService
     {
-        private static string SqlText(object value)
-        {
-            return Convert.ToString(value).Replace("'", "''");
-        }
-
         public void SaveFactorMapping(SaveDataModel record, OracleCommand command)
         {
             ////***************to insert sysdate instead of literal(due to multidatase support)*************//
@@ -23,9 +18,9 @@ namespace FenleRex.WelneLix.Services
 
             //***************delete existing class mapping for this category*******************//
             string deleteQuery = "delete from TK_SUB_CLASS_FACTORS_T where ";
-            deleteQuery += " ORG_ID='" + SqlText(GetColumnValue(record, "ORG_ID")) + "' ";
-            deleteQuery += " and  B_CLASS_CODE='" + SqlText(GetColumnValue(record, "B_CLASS_CODE")) + "' ";
-            deleteQuery += " and  SUB_CLASS_CODE='" + SqlText(GetColumnValue(record, "SUB_CLASS_CODE")) + "' ";
+            deleteQuery += " ORG_ID='" + SqlText.Literal(GetColumnValue(record, "ORG_ID")) + "' ";
+            deleteQuery += " and  B_CLASS_CODE='" + SqlText.Literal(GetColumnValue(record, "B_CLASS_CODE")) + "' ";
+            deleteQuery += " and  SUB_CLASS_CODE='" + SqlText.Literal(GetColumnValue(record, "SUB_CLASS_CODE")) + "' ";
             DB.ExecuteDML(deleteQuery, command);
 
             //***************insert new class mapping for this category*******************//
@@ -43,9 +38,9 @@ namespace FenleRex.WelneLix.Services
                     deleteQuery += ",CREATED_BY";
                     deleteQuery += ") values (";
 
-                    deleteQuery = deleteQuery + "'" + SqlText(GetColumnValue(record, "ORG_ID")) + "'";
-                    deleteQuery = deleteQuery + ", '" + SqlText(GetColumnValue(record, "B_CLASS_CODE")) + "'";
-                    deleteQuery = deleteQuery + ", '" + SqlText(GetColumnValue(record, "SUB_CLASS_CODE")) + "'";
+                    deleteQuery = deleteQuery + "'" + SqlText.Literal(GetColumnValue(record, "ORG_ID")) + "'";
+                    deleteQuery = deleteQuery + ", '" + SqlText.Literal(GetColumnValue(record, "B_CLASS_CODE")) + "'";
+                    deleteQuery = deleteQuery + ", '" + SqlText.Literal(GetColumnValue(record, "SUB_CLASS_CODE")) + "'";
                     deleteQuery = deleteQuery + ", '" + (factorValues[i] ?? "").Replace("'", "''") + "'";
                     deleteQuery = deleteQuery + ", " + currentdatesyntax;
                     deleteQuery = deleteQuery + ", '" + UserGlobals.GetUserName() + "'";
@@ -62,9 +57,9 @@ namespace FenleRex.WelneLix.Services
 
             //***************delete existing class mapping for this category*******************//
             string deleteQuery = "delete from TK_SUB_CLASS_CLAUSES_T where ";
-            deleteQuery += " ORG_ID='" + SqlText(GetColumnValue(record, "ORG_ID")) + "' ";
-            deleteQuery += " and  B_CLASS_CODE='" + SqlText(GetColumnValue(record, "B_CLASS_CODE")) + "' ";
-            deleteQuery += " and  SUB_CLASS_CODE='" + SqlText(GetColumnValue(record, "SUB_CLASS_CODE")) + "' ";
+            deleteQuery += " ORG_ID='" + SqlText.Literal(GetColumnValue(record, "ORG_ID")) + "' ";
+            deleteQuery += " and  B_CLASS_CODE='" + SqlText.Literal(GetColumnValue(record, "B_CLASS_CODE")) + "' ";
+            deleteQuery += " and  SUB_CLASS_CODE='" + SqlText.Literal(GetColumnValue(record, "SUB_CLASS_CODE")) + "' ";
             DB.ExecuteDML(deleteQuery, command);
 
             //***************insert new class mapping for this category*******************//
@@ -82,9 +77,9 @@ namespace FenleRex.WelneLix.Services
                     deleteQuery += ",CREATED_BY";
                     deleteQuery += ") values (";
 
-                    deleteQuery = deleteQuery + "'" + SqlText(GetColumnValue(record, "ORG_ID")) + "'";
-                    deleteQuery = deleteQuery + ", '" + SqlText(GetColumnValue(record, "B_CLASS_CODE")) + "'";
-                    deleteQuery = deleteQuery + ", '" + SqlText(GetColumnValue(record, "SUB_CLASS_CODE")) + "'";
+                    deleteQuery = deleteQuery + "'" + SqlText.Literal(GetColumnValue(record, "ORG_ID")) + "'";
+                    deleteQuery = deleteQuery + ", '" + SqlText.Literal(GetColumnValue(record, "B_CLASS_CODE")) + "'";
+                    deleteQuery = deleteQuery + ", '" + SqlText.Literal(GetColumnValue(record, "SUB_CLASS_CODE")) + "'";
                     deleteQuery = deleteQuery + ", '" + (pCode[i] ?? "").Replace("'", "''") + "'";
                     deleteQuery = deleteQuery + ", " + currentdatesyntax;
                     deleteQuery = deleteQuery + ", '" + UserGlobals.GetUserName() + "'";
@@ -101,9 +96,9 @@ namespace FenleRex.WelneLix.Services
 
             //***************delete existing class mapping for this category*******************//
             string deleteQuery = "delete from TK_SUB_CLASS_CHARGES_T where ";
-            deleteQuery += " ORG_ID='" + SqlText(GetColumnValue(record, "ORG_ID")) + "' ";
-            deleteQuery += " and  B_CLASS_CODE='" + SqlText(GetColumnValue(record, "B_CLASS_CODE")) + "' ";
-            deleteQuery += " and  SUB_CLASS_CODE='" + SqlText(GetColumnValue(record, "SUB_CLASS_CODE")) + "' ";
+            deleteQuery += " ORG_ID='" + SqlText.Literal(GetColumnValue(record, "ORG_ID")) + "' ";
+            deleteQuery += " and  B_CLASS_CODE='" + SqlText.Literal(GetColumnValue(record, "B_CLASS_CODE")) + "' ";
+            deleteQuery += " and  SUB_CLASS_CODE='" + SqlText.Literal(GetColumnValue(record, "SUB_CLASS_CODE")) + "' ";
             DB.ExecuteDML(deleteQuery, command);
 
             //***************insert new class mapping for this category*******************//
@@ -121,9 +116,9 @@ namespace FenleRex.WelneLix.Services
                     deleteQuery += ",CREATED_BY";
                     deleteQuery += ") values (";
 
-                    deleteQuery = deleteQuery + "'" + SqlText(GetColumnValue(record, "ORG_ID")) + "'";
-                    deleteQuery = deleteQuery + ", '" + SqlText(GetColumnValue(record, "B_CLASS_CODE")) + "'";
-                    deleteQuery = deleteQuery + ", '" + SqlText(GetColumnValue(record, "SUB_CLASS_CODE")) + "'";
+                    deleteQuery = deleteQuery + "'" + SqlText.Literal(GetColumnValue(record, "ORG_ID")) + "'";
+                    deleteQuery = deleteQuery + ", '" + SqlText.Literal(GetColumnValue(record, "B_CLASS_CODE")) + "'";
+                    deleteQuery = deleteQuery + ", '" + SqlText.Literal(GetColumnValue(record, "SUB_CLASS_CODE")) + "'";
                     deleteQuery = deleteQuery + ", '" + (ChargCode[i] ?? "").Replace("'", "''") + "'";
                     deleteQuery = deleteQuery + ", " + currentdatesyntax;
                     deleteQuery = deleteQuery + ", '" + UserGlobals.GetUserName() + "'";

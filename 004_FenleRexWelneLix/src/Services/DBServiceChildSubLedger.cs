@@ -31,22 +31,22 @@ namespace FenleRex.WelneLix.Services
             DBService db = new DBService();
             /*************GETTING ADVICE AMOUNT OF ADVICE HEADER ***********************/
             string HeaderSql = "select ADVICE_AMOUNT from GL_ADVICE_HEADER_T ";
-            HeaderSql = HeaderSql + "WHERE ORG_ID='" + SqlText(db.GetColumnValue(record, "ORG_ID")) + "' " +
-                                "AND BRANCH_ID='" + SqlText(db.GetColumnValue(record, "BRANCH_ID")) + "' " +
-                                "AND ADVICE_TYPE = '" + SqlText(db.GetColumnValue(record, "ADVICE_TYPE")) + "' " +
-                                "AND ADVICE_NO = '" + SqlText(db.GetColumnValue(record, "ADVICE_NO")) + "' " +
-                                "AND FISCAL_YEAR = '" + SqlText(db.GetColumnValue(record, "FISCAL_YEAR")) + "'";
+            HeaderSql = HeaderSql + "WHERE ORG_ID='" + SqlText.Literal(db.GetColumnValue(record, "ORG_ID")) + "' " +
+                                "AND BRANCH_ID='" + SqlText.Literal(db.GetColumnValue(record, "BRANCH_ID")) + "' " +
+                                "AND ADVICE_TYPE = '" + SqlText.Literal(db.GetColumnValue(record, "ADVICE_TYPE")) + "' " +
+                                "AND ADVICE_NO = '" + SqlText.Literal(db.GetColumnValue(record, "ADVICE_NO")) + "' " +
+                                "AND FISCAL_YEAR = '" + SqlText.Literal(db.GetColumnValue(record, "FISCAL_YEAR")) + "'";
 
             DataTable Hresult = DB.ExecuteQuery(HeaderSql, command);
             if (Hresult.Rows.Count > 0)
             {
                 /*************VALIDATE HEADER AMOUNT WITH TOTAL SUBLEDGER AMOUNT***********************************/
                 string SubLedgerSql = "select " + MilaRo.NVL + "(sum(DEBIT_BASE_CURR+CREDIT_BASE_CURR),0) AS Total from GL_ADVICE_SUB_LEDGER_T ";
-                SubLedgerSql = SubLedgerSql + "WHERE ORG_ID='" + SqlText(db.GetColumnValue(record, "ORG_ID")) + "' " +
-                    "AND BRANCH_ID='" + SqlText(db.GetColumnValue(record, "BRANCH_ID")) + "' " +
-                    "AND ADVICE_TYPE = '" + SqlText(db.GetColumnValue(record, "ADVICE_TYPE")) + "' " +
-                    "AND ADVICE_NO = '" + SqlText(db.GetColumnValue(record, "ADVICE_NO")) + "' " +
-                    "AND FISCAL_YEAR = '" + SqlText(db.GetColumnValue(record, "FISCAL_YEAR")) + "'";
+                SubLedgerSql = SubLedgerSql + "WHERE ORG_ID='" + SqlText.Literal(db.GetColumnValue(record, "ORG_ID")) + "' " +
+                    "AND BRANCH_ID='" + SqlText.Literal(db.GetColumnValue(record, "BRANCH_ID")) + "' " +
+                    "AND ADVICE_TYPE = '" + SqlText.Literal(db.GetColumnValue(record, "ADVICE_TYPE")) + "' " +
+                    "AND ADVICE_NO = '" + SqlText.Literal(db.GetColumnValue(record, "ADVICE_NO")) + "' " +
+                    "AND FISCAL_YEAR = '" + SqlText.Literal(db.GetColumnValue(record, "FISCAL_YEAR")) + "'";
 
                 DataTable result = DB.ExecuteQuery(SubLedgerSql, command);
                 if (result.Rows.Count > 0)
@@ -61,11 +61,6 @@ namespace FenleRex.WelneLix.Services
                     }
                 }
             }
-        }
-
-        private static string SqlText(object value)
-        {
-            return Convert.ToString(value).Replace("'", "''");
         }
 
         public override void BeforeUpdate(SaveDataModel record, OracleCommand command)

@@ -5,13 +5,14 @@ using FenleRex.WelneLix.Services.Setups;
 using System.Data;
 using System.Web;
 using Oracle.ManagedDataAccess.Client;
+using FenleRex.BelvaVia.Utils;
 namespace FenleRex.WelneLix.Services
 {
     public class DBServiceTreatyChild : DBService
     {
         private static string SqlLiteral(object value)
         {
-            return "'" + (System.Convert.ToString(value) ?? string.Empty).Replace("'", "''") + "'";
+            return "'" + SqlText.Literal(value) + "'";
         }
 
         public override void BeforeSave(SaveDataModel record, OracleCommand command)

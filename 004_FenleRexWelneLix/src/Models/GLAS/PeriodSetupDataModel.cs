@@ -1,3 +1,5 @@
+using FenleRex.BelvaVia.Utils;
+
 namespace FenleRex.WelneLix.Models.GLAS
 {
     public class PeriodSetupDataModel
@@ -61,20 +63,15 @@ namespace FenleRex.WelneLix.Models.GLAS
 
         public bool IsFromClaim { get; set; } = false;
 
-        private static string SqlLiteral(string value)
-        {
-            return value?.Replace("'", "''");
-        }
-
         public string GetWhereCond
         {
             get
             {
-                string sqlWhereForPeriodNo = " where ORG_ID='" + SqlLiteral(ORG_ID) + "' ";
-                sqlWhereForPeriodNo += " and BRANCH_ID='" + SqlLiteral(BRANCH_ID) + "' ";
-                sqlWhereForPeriodNo += " and PERIOND_NUMBER='" + SqlLiteral(PERIOND_NUMBER) + "' ";
-                sqlWhereForPeriodNo += " and FISCAL_YEAR='" + SqlLiteral(FISCAL_YEAR) + "' ";
-                sqlWhereForPeriodNo += " and APPLICATION_ID='" + SqlLiteral(APPLICATION_ID) + "' ";
+                string sqlWhereForPeriodNo = " where ORG_ID='" + SqlText.Literal(ORG_ID) + "' ";
+                sqlWhereForPeriodNo += " and BRANCH_ID='" + SqlText.Literal(BRANCH_ID) + "' ";
+                sqlWhereForPeriodNo += " and PERIOND_NUMBER='" + SqlText.Literal(PERIOND_NUMBER) + "' ";
+                sqlWhereForPeriodNo += " and FISCAL_YEAR='" + SqlText.Literal(FISCAL_YEAR) + "' ";
+                sqlWhereForPeriodNo += " and APPLICATION_ID='" + SqlText.Literal(APPLICATION_ID) + "' ";
                 return sqlWhereForPeriodNo;
             }
         }
@@ -84,10 +81,10 @@ namespace FenleRex.WelneLix.Models.GLAS
 
             get
             {
-                string sqlWhereForPeriodNo = " where ORG_ID='" + SqlLiteral(ORG_ID) + "' ";
-                sqlWhereForPeriodNo += " and BRANCH_ID='" + SqlLiteral(BRANCH_ID) + "' ";
-                sqlWhereForPeriodNo += " and FISCAL_YEAR='" + SqlLiteral(FISCAL_YEAR) + "' ";
-                sqlWhereForPeriodNo += " and APPLICATION_ID='" + SqlLiteral(APPLICATION_ID) + "' ";
+                string sqlWhereForPeriodNo = " where ORG_ID='" + SqlText.Literal(ORG_ID) + "' ";
+                sqlWhereForPeriodNo += " and BRANCH_ID='" + SqlText.Literal(BRANCH_ID) + "' ";
+                sqlWhereForPeriodNo += " and FISCAL_YEAR='" + SqlText.Literal(FISCAL_YEAR) + "' ";
+                sqlWhereForPeriodNo += " and APPLICATION_ID='" + SqlText.Literal(APPLICATION_ID) + "' ";
                 return sqlWhereForPeriodNo;
             }
         }
@@ -97,9 +94,9 @@ namespace FenleRex.WelneLix.Models.GLAS
 
             get
             {
-                string sqlWhereForPeriodNo = " where ORG_ID='" + SqlLiteral(ORG_ID) + "' ";
-                sqlWhereForPeriodNo += " and BRANCH_ID='" + SqlLiteral(BRANCH_ID) + "' ";
-                sqlWhereForPeriodNo += " and FISCAL_YEAR='" + SqlLiteral(FISCAL_YEAR) + "' ";
+                string sqlWhereForPeriodNo = " where ORG_ID='" + SqlText.Literal(ORG_ID) + "' ";
+                sqlWhereForPeriodNo += " and BRANCH_ID='" + SqlText.Literal(BRANCH_ID) + "' ";
+                sqlWhereForPeriodNo += " and FISCAL_YEAR='" + SqlText.Literal(FISCAL_YEAR) + "' ";
                 return sqlWhereForPeriodNo;
             }
         }

@@ -12,13 +12,9 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
     public class ProductionCommisionProcessService
     {
         DBService DBServiceObject = new DBService();
-        private static string Escape(object value)
-        {
-            return Convert.ToString(value).Replace("'", "''");
-        }
         private static string QuoteList(System.Collections.IEnumerable values)
         {
-            return string.Join(",", values.Cast<object>().Select(v => "'" + Escape(v) + "'"));
+            return string.Join(",", values.Cast<object>().Select(v => "'" + SqlText.Literal(v) + "'"));
         }
         public DataTable GetDefferedProposal(CommonParamsDataModel model)
         {
@@ -64,11 +60,11 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             sbQuery.Append("AND IDACT.REVERSAL_TAG IS NULL ");
             sbQuery.Append("AND IDACT.SUB_SERIAL_NO_REV IS NULL ");
             sbQuery.Append("AND IDHT.ENDORSEMENT_NO = 0 ");
-            sbQuery.Append("AND IDACT.TRANSACTION_DATE BETWEEN TO_DATE('").Append(Escape(model.DateFrom)).Append("', 'dd-MM-yyyy') ");
-            sbQuery.Append("AND TO_DATE('").Append(Escape(model.DateTo)).Append("', 'dd-MM-yyyy') ");
+            sbQuery.Append("AND IDACT.TRANSACTION_DATE BETWEEN TO_DATE('").Append(SqlText.Literal(model.DateFrom)).Append("', 'dd-MM-yyyy') ");
+            sbQuery.Append("AND TO_DATE('").Append(SqlText.Literal(model.DateTo)).Append("', 'dd-MM-yyyy') ");
             if (!string.IsNullOrEmpty(model.AgentId))
             {
-                sbQuery.Append(" AND IDACT.AGENT_ID='" + Escape(model.AgentId) + "'");
+                sbQuery.Append(" AND IDACT.AGENT_ID='" + SqlText.Literal(model.AgentId) + "'");
             }
             sbQuery.Append(" ORDER BY IDHT.MASTER_REF_NO,IDACT.ALLOCATION_ID,IDACT.SUB_SERIAL_NO");
             DataTable resultDataTable = DB.ExecuteQuery(sbQuery.ToString());
@@ -97,25 +93,25 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 StringBuilder sbQuery = new StringBuilder("INSERT INTO IL_PRODUCTION_COMM_PROCESS_T (ORG_ID, PROCESS_ID, PROCESS_DATE_FROM, PROCESS_DATE_TO, PARTNER_ID, CHANNEL_ID, MODEL_ID, LEVEL_ID, AGENT_ID, PERSISTENCY_TYPE, MASTER_REF_NO,PRODUCTION_TYPE,PRODUCTION_PARTNER,CREATED_BY, CREATION_DATE, LAST_UPDATED_BY, LAST_UPDATE_DATE,SUB_PRODUCT_CODE,MULTI_CHANNELS,MULTI_MODELS,MULTI_SUB_PRODUCT,LOCK_FLAG, POST_FLAG) VALUES (");
                 sbQuery.Append(model.OrgId).Append(", ");
                 sbQuery.Append(MaxProcessId).Append(", ");
-                sbQuery.Append("TO_DATE('").Append(Escape(model.DateFrom)).Append("', 'dd-MM-yyyy'), ");
-                sbQuery.Append("TO_DATE('").Append(Escape(model.DateTo)).Append("', 'dd-MM-yyyy'), ");
+                sbQuery.Append("TO_DATE('").Append(SqlText.Literal(model.DateFrom)).Append("', 'dd-MM-yyyy'), ");
+                sbQuery.Append("TO_DATE('").Append(SqlText.Literal(model.DateTo)).Append("', 'dd-MM-yyyy'), ");
                 sbQuery.Append(0).Append(", ");
                 sbQuery.Append(0).Append(", "); 
                 sbQuery.Append(0).Append(", ");
                 sbQuery.Append(model.DesignationLevel).Append(", '");
-                sbQuery.Append(Escape(model.AgentId)).Append("', '");
+                sbQuery.Append(SqlText.Literal(model.AgentId)).Append("', '");
                 sbQuery.Append(model.PersistencyType).Append("', '");
-                sbQuery.Append(Escape(model.MasterRefNo)).Append("', '");
+                sbQuery.Append(SqlText.Literal(model.MasterRefNo)).Append("', '");
                 sbQuery.Append(model.ProductionType).Append("', '");
-                sbQuery.Append(Escape(model.ProductionPartner.Length == 1 ? model.ProductionPartner[0] : string.Join(",", model.ProductionPartner))).Append("', '");
+                sbQuery.Append(SqlText.Literal(model.ProductionPartner.Length == 1 ? model.ProductionPartner[0] : string.Join(",", model.ProductionPartner))).Append("', '");
                 sbQuery.Append(UserGlobals.GetUserName()).Append("', ");
                 sbQuery.Append(MilaRo.GetSysdateSyntax()).Append(", '");
                 sbQuery.Append(UserGlobals.GetUserName()).Append("', ");
                 sbQuery.Append(MilaRo.GetSysdateSyntax()).Append(", ");
                 sbQuery.Append(0).Append(", '");
-                sbQuery.Append(Escape(model.SelectedChannels.Length == 1 ? model.SelectedChannels[0] : string.Join(",", model.SelectedChannels))).Append("', '");
-                sbQuery.Append(Escape(model.SelectedModels.Length == 1 ? model.SelectedModels[0] : string.Join(",", model.SelectedModels))).Append("', '");
-                sbQuery.Append(Escape(model.SelectedProducts.Length == 1 ? model.SelectedProducts[0] : string.Join(",", model.SelectedProducts))).Append("'");
+                sbQuery.Append(SqlText.Literal(model.SelectedChannels.Length == 1 ? model.SelectedChannels[0] : string.Join(",", model.SelectedChannels))).Append("', '");
+                sbQuery.Append(SqlText.Literal(model.SelectedModels.Length == 1 ? model.SelectedModels[0] : string.Join(",", model.SelectedModels))).Append("', '");
+                sbQuery.Append(SqlText.Literal(model.SelectedProducts.Length == 1 ? model.SelectedProducts[0] : string.Join(",", model.SelectedProducts))).Append("'");
                 sbQuery.Append(", 'N', 'N')");
                 DB.ExecuteDML(sbQuery.ToString(), command);
             };
@@ -274,24 +270,24 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             DradaVio.TransactionBody body = delegate (Oracle.ManagedDataAccess.Client.OracleCommand command)
             {
                 StringBuilder sbQuery = new StringBuilder("UPDATE IL_PRODUCTION_COMM_PROCESS_T SET ");
-                sbQuery.Append("PROCESS_DATE_FROM = TO_DATE('").Append(Escape(model.DateFrom)).Append("', 'dd-MM-yyyy'), ");
-                sbQuery.Append("PROCESS_DATE_TO = TO_DATE('").Append(Escape(model.DateTo)).Append("', 'dd-MM-yyyy'), ");
-                sbQuery.Append("MULTI_CHANNELS = '").Append(Escape(model.SelectedChannels.Length == 1 ? model.SelectedChannels[0] : string.Join(",", model.SelectedChannels))).Append("', ");
-                sbQuery.Append("MULTI_MODELS ='").Append(Escape(model.SelectedModels.Length == 1 ? model.SelectedModels[0] : string.Join(",", model.SelectedModels))).Append("', ");
+                sbQuery.Append("PROCESS_DATE_FROM = TO_DATE('").Append(SqlText.Literal(model.DateFrom)).Append("', 'dd-MM-yyyy'), ");
+                sbQuery.Append("PROCESS_DATE_TO = TO_DATE('").Append(SqlText.Literal(model.DateTo)).Append("', 'dd-MM-yyyy'), ");
+                sbQuery.Append("MULTI_CHANNELS = '").Append(SqlText.Literal(model.SelectedChannels.Length == 1 ? model.SelectedChannels[0] : string.Join(",", model.SelectedChannels))).Append("', ");
+                sbQuery.Append("MULTI_MODELS ='").Append(SqlText.Literal(model.SelectedModels.Length == 1 ? model.SelectedModels[0] : string.Join(",", model.SelectedModels))).Append("', ");
                 sbQuery.Append("LEVEL_ID = ").Append(model.DesignationLevel).Append(", ");
                 sbQuery.Append("PERSISTENCY_TYPE = '").Append(model.PersistencyType).Append("', ");
                 sbQuery.Append("PRODUCTION_TYPE = '").Append(model.ProductionType).Append("', ");
-                sbQuery.Append("PRODUCTION_PARTNER = '").Append(Escape(model.ProductionPartner.Length == 1 ? model.ProductionPartner[0] : string.Join(",", model.ProductionPartner))).Append("', ");
+                sbQuery.Append("PRODUCTION_PARTNER = '").Append(SqlText.Literal(model.ProductionPartner.Length == 1 ? model.ProductionPartner[0] : string.Join(",", model.ProductionPartner))).Append("', ");
                 sbQuery.Append("LAST_UPDATED_BY = '").Append(UserGlobals.GetUserName()).Append("', ");
                 sbQuery.Append("LAST_UPDATE_DATE = ").Append(MilaRo.GetSysdateSyntax()).Append(", ");
-                sbQuery.Append("MULTI_SUB_PRODUCT= '").Append(Escape(model.SelectedProducts.Length == 1 ? model.SelectedProducts[0] : string.Join(",", model.SelectedProducts))).Append("'");
+                sbQuery.Append("MULTI_SUB_PRODUCT= '").Append(SqlText.Literal(model.SelectedProducts.Length == 1 ? model.SelectedProducts[0] : string.Join(",", model.SelectedProducts))).Append("'");
                 if(!string.IsNullOrEmpty(model.AgentId))
                 {
-                    sbQuery.Append(", AGENT_ID = '").Append(Escape(model.AgentId)).Append("'");
+                    sbQuery.Append(", AGENT_ID = '").Append(SqlText.Literal(model.AgentId)).Append("'");
                 }
                 if(!string.IsNullOrEmpty(model.MasterRefNo))
                 {
-                    sbQuery.Append(", MASTER_REF_NO = '").Append(Escape(model.MasterRefNo)).Append("'");
+                    sbQuery.Append(", MASTER_REF_NO = '").Append(SqlText.Literal(model.MasterRefNo)).Append("'");
                 }
                 sbQuery.Append(" WHERE PROCESS_ID = ").Append(model.ProcessTypeId).Append(" ");
                 sbQuery.Append("AND ORG_ID = ").Append(model.OrgId);

@@ -46,8 +46,8 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
             sb.Append(" TT.org_id = " + model.OrgId + "  ");
             sb.Append(" and TT.branch_id = " + model.BranchId + "  ");
             sb.Append(" and TT.sub_product_code =" + model.SubProductCode + "  ");
-            sb.Append(" and TT.claim_no='" + QuoteSqlLiteral(model.ClaimNo) + "'  ");
-            sb.Append(" and TT.claim_year='" + QuoteSqlLiteral(model.CLAIM_YEAR) + "' ");
+            sb.Append(" and TT.claim_no='" + SqlText.Literal(model.ClaimNo) + "'  ");
+            sb.Append(" and TT.claim_year='" + SqlText.Literal(model.CLAIM_YEAR) + "' ");
 
             DataTable result = DB.ExecuteQuery(sb.ToString());
             if (result.Rows.Count > 0)
@@ -76,11 +76,11 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
                     sb.Append(" from TK_CLAIM_BENEFITS_T A ");
                     sb.Append(" left join GLAS_BENEFIT_SETUP_T B ON (A.ORG_ID=B.ORG_ID AND A.APPLICATION_ID=B.APPLICATION_ID AND A.BENEFIT_CODE=B.BENEFIT_CODE)");
                     sb.Append(" WHERE  ");
-                    sb.Append(" A.CLAIM_YEAR='" + QuoteSqlLiteral(model.CLAIM_YEAR) + "'  ");
+                    sb.Append(" A.CLAIM_YEAR='" + SqlText.Literal(model.CLAIM_YEAR) + "'  ");
                     sb.Append(" AND A.ORG_ID=" + model.OrgId + "  ");
                     sb.Append(" AND A.BRANCH_ID='" + model.BranchId + "'  ");
                     sb.Append(" AND A.SUB_PRODUCT_CODE='" + model.SubProductCode + "'  ");
-                    sb.Append(" AND A.CLAIM_NO='" + QuoteSqlLiteral(model.ClaimNo) + "'  ");
+                    sb.Append(" AND A.CLAIM_NO='" + SqlText.Literal(model.ClaimNo) + "'  ");
                     sb.Append(" and A.BENEFIT_CODE='" + BENEFIT_CODE + "'  ");
                     sb.Append(" and A.APPLICATION_ID= " + model.AppId);
                     dtDataTable = DB.ExecuteQuery(sb.ToString(), command);
@@ -118,11 +118,11 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
                     sb = new StringBuilder("update TK_CLAIM_BENEFITS_T  ");
                     sb.Append(" set CLAIM_BENEFIT_STATUS='RO' ");
                     sb.Append(" ,ADDITIONAL_PAYMENT='" + isAdditionalPayemnt + "'  ");
-                    sb.Append(" WHERE CLAIM_YEAR='" + QuoteSqlLiteral(model.CLAIM_YEAR) + "'  ");
+                    sb.Append(" WHERE CLAIM_YEAR='" + SqlText.Literal(model.CLAIM_YEAR) + "'  ");
                     sb.Append(" AND ORG_ID=" + model.OrgId + "  ");
                     sb.Append(" AND BRANCH_ID='" + model.BranchId + "'  ");
                     sb.Append(" AND SUB_PRODUCT_CODE='" + model.SubProductCode + "'  ");
-                    sb.Append(" AND CLAIM_NO='" + QuoteSqlLiteral(model.ClaimNo) + "'  ");
+                    sb.Append(" AND CLAIM_NO='" + SqlText.Literal(model.ClaimNo) + "'  ");
                     sb.Append(" and BENEFIT_CODE='" + model.BENEFIT_CODE + "'  ");
                     sb.Append(" and APPLICATION_ID= " + model.AppId);
 
@@ -145,8 +145,8 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
                 sb.Append(" AND BRANCH_ID='" + model.BranchId + "'  ");
 
                 sb.Append(" AND SUB_PRODUCT_CODE='" + model.SubProductCode + "'  ");
-                sb.Append(" AND CLAIM_NO='" + QuoteSqlLiteral(model.ClaimNo) + "'  ");
-                sb.Append(" AND CLAIM_YEAR='" + QuoteSqlLiteral(model.CLAIM_YEAR) + "'  ");
+                sb.Append(" AND CLAIM_NO='" + SqlText.Literal(model.ClaimNo) + "'  ");
+                sb.Append(" AND CLAIM_YEAR='" + SqlText.Literal(model.CLAIM_YEAR) + "'  ");
                 sb.Append(" and APPLICATION_ID= " + model.AppId);
 
                 var reopenParams = new Oracle.ManagedDataAccess.Client.OracleParameter[]
@@ -165,11 +165,11 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
             StringBuilder sb = new StringBuilder(" select  ");
             sb.Append(" " + MilaRo.NVL + " (SUM(ASSESSMENT_AMOUNT),0) AS APPROVED_ASSESSMENT_AMOUNT  ");
             sb.Append(" from TK_CLAIM_ASSESSMENT_T  ");
-            sb.Append(" WHERE CLAIM_YEAR='" + QuoteSqlLiteral(model.CLAIM_YEAR) + "'  ");
+            sb.Append(" WHERE CLAIM_YEAR='" + SqlText.Literal(model.CLAIM_YEAR) + "'  ");
             sb.Append(" AND ORG_ID=" + model.OrgId + "  ");
             sb.Append(" AND BRANCH_ID='" + model.BranchId + "'  ");
             sb.Append(" AND SUB_PRODUCT_CODE='" + model.SubProductCode + "'  ");
-            sb.Append(" AND CLAIM_NO='" + QuoteSqlLiteral(model.ClaimNo) + "'  ");
+            sb.Append(" AND CLAIM_NO='" + SqlText.Literal(model.ClaimNo) + "'  ");
             sb.Append(" and BENEFIT_CODE='" + model.BENEFIT_CODE + "'  ");
             sb.Append(" and APPLICATION_ID= " + model.AppId + "  ");
             sb.Append(" AND ASSESSMENT_STATUS='A'");
@@ -323,13 +323,8 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
 
         public DataTable GetCheckListValidation(string OrgId, string appId, string LossType)
         {
-            string strsql = "SELECT * FROM LT_CHKLST_FOR_VALID_MAPPING_T where ORG_ID=" + OrgId + " and application_id=" + appId + " and LOSS_TYPE_CODE='" + QuoteSqlLiteral(LossType) + "'";
+            string strsql = "SELECT * FROM LT_CHKLST_FOR_VALID_MAPPING_T where ORG_ID=" + OrgId + " and application_id=" + appId + " and LOSS_TYPE_CODE='" + SqlText.Literal(LossType) + "'";
             return DB.ExecuteQuery(strsql);
-        }
-
-        private static string QuoteSqlLiteral(object value)
-        {
-            return Convert.ToString(value).Replace("'", "''");
         }
 
         public void SaveCheckListValidation(ClaimModel model)
@@ -373,14 +368,14 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
             sb.Append("  left outer join GEN_PARAM_SETUPHD_T a on a.ORG_ID = h.org_id   AND a.APPLICATION_ID=h.APPLICATION_ID and a.SETUP_NAME='CLAIM_STATUS' ");
             sb.Append("  left outer join GEN_PARAM_SETUP_DTL_T b on a.ORG_ID= b.ORG_ID and  a.SETUP_ID=b.SETUP_ID AND a.APPLICATION_ID=b.APPLICATION_ID and b.ABBREVIATION=H.ASSESSMENT_STATUS ");
             sb.Append("  where  ");
-            sb.Append(" h.Org_id='" + QuoteSqlLiteral(orgId) + "'  ");
-            sb.Append(" AND H.BRANCH_ID='" + QuoteSqlLiteral(branchId) + "'  ");
-            sb.Append(" AND H.SUB_PRODUCT_CODE='" + QuoteSqlLiteral(subProductCode) + "'  ");
-            sb.Append(" AND H.CLAIM_NO='" + QuoteSqlLiteral(claimNo) + "'  ");
-            sb.Append(" AND H.BENEFIT_CODE='" + QuoteSqlLiteral(benefitCode) + "'  ");
-            sb.Append(" AND H.ASSESSMENT_ID='" + QuoteSqlLiteral(assessment) + "'  ");
-            sb.Append(" AND H.APPLICATION_ID='" + QuoteSqlLiteral(applicationId) + "'  ");
-            sb.Append(" and claim_year='" + QuoteSqlLiteral(Claim_year) + "'");
+            sb.Append(" h.Org_id='" + SqlText.Literal(orgId) + "'  ");
+            sb.Append(" AND H.BRANCH_ID='" + SqlText.Literal(branchId) + "'  ");
+            sb.Append(" AND H.SUB_PRODUCT_CODE='" + SqlText.Literal(subProductCode) + "'  ");
+            sb.Append(" AND H.CLAIM_NO='" + SqlText.Literal(claimNo) + "'  ");
+            sb.Append(" AND H.BENEFIT_CODE='" + SqlText.Literal(benefitCode) + "'  ");
+            sb.Append(" AND H.ASSESSMENT_ID='" + SqlText.Literal(assessment) + "'  ");
+            sb.Append(" AND H.APPLICATION_ID='" + SqlText.Literal(applicationId) + "'  ");
+            sb.Append(" and claim_year='" + SqlText.Literal(Claim_year) + "'");
 
             return DB.ExecuteQuery(sb.ToString());
 

@@ -27,10 +27,6 @@ namespace FenleRex.WelneLix.Services.GLAS
         public static string MasterRefNoKey = "MASTER_REFERENCE";
         public static string DocNoKey = "POLICY_NO";
 
-        private static string SqlText(object value)
-        {
-            return value == null ? null : value.ToString().Replace("'", "''");
-        }
         public static void CopyRecord(string FromTableName, string ToTableName, string MainCols, string PKCols, string PKVals, string WhereCond, OracleCommand command, bool ConvertToPolicy = false, PostingDataModel model = null)
         {
             var MainColsChanged = MainCols;
@@ -49,7 +45,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
         public static void ValidateInsuredMonthlyCNIC(DocumentHeaderModel model, OracleCommand command)
         {
-            String cond = "select count(*)  from GLAS_DOC_INS_ITEMS_MONTHLY_T " + model.GetWhereCond + " and month_id=" + model.MonthId + " and CNIC_NO='" + SqlText(model.CNIC_NO) + "' and ITEM_NO<>" + model.InsuredId.ToString();
+            String cond = "select count(*)  from GLAS_DOC_INS_ITEMS_MONTHLY_T " + model.GetWhereCond + " and month_id=" + model.MonthId + " and CNIC_NO='" + SqlText.Literal(model.CNIC_NO) + "' and ITEM_NO<>" + model.InsuredId.ToString();
             if (Convert.ToInt32(DB.ExecuteQuery(cond, command).Rows[0][0].ToString()) > 0)
                 throw new DordaTia.Utils.JaldaTec("CNIC already exist in the same month");
         }
@@ -424,7 +420,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 else
                     Sql += DocObj.GetWhereCond;
 
-                Sql = Sql + string.Format(" and RELATION_CODE='{0}' and PERSONAL_ID='", SelfRelCode) + SqlText(EmployeeNumber) + "' ";
+                Sql = Sql + string.Format(" and RELATION_CODE='{0}' and PERSONAL_ID='", SelfRelCode) + SqlText.Literal(EmployeeNumber) + "' ";
                 DataTable dt = DB.ExecuteQuery(Sql, command);
                 if (Convert.ToInt32(dt.Rows[0][0].ToString()) == 0)
                 {
@@ -467,7 +463,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 else
                     sql += DocObj.GetWhereCond;
 
-                sql = sql + string.Format(" and RELATION_CODE='{0}' and PERSONAL_ID='", SelfRelCode) + SqlText(EmployeeNumber) + "' ";
+                sql = sql + string.Format(" and RELATION_CODE='{0}' and PERSONAL_ID='", SelfRelCode) + SqlText.Literal(EmployeeNumber) + "' ";
                 DataTable dt = DB.ExecuteQuery(sql, command);
                 string selfGender = dt.Rows[0][0].ToString();
                 if (Gender == selfGender)
@@ -518,7 +514,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         public static string GetRelationGender(string orgId, string relationCode, OracleCommand command)
         {
             string Gender = string.Empty;
-            string Sql = "select GENDER from GLAS_RELATION_SETUP_T where ORG_ID=" + orgId + " and RELATION_CODE='" + SqlText(relationCode) + "' ";
+            string Sql = "select GENDER from GLAS_RELATION_SETUP_T where ORG_ID=" + orgId + " and RELATION_CODE='" + SqlText.Literal(relationCode) + "' ";
             DataTable dt = DB.ExecuteQuery(Sql, command);
             if (dt.Rows.Count > 0)
             {
@@ -531,7 +527,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         public static string GetRelationMaritalStatus(string orgId, string relationCode, OracleCommand command)
         {
             string MaritalStatus = string.Empty;
-            string Sql = "select MARITAL_STATUS from GLAS_RELATION_SETUP_T where ORG_ID=" + orgId + " and RELATION_CODE='" + SqlText(relationCode) + "' ";
+            string Sql = "select MARITAL_STATUS from GLAS_RELATION_SETUP_T where ORG_ID=" + orgId + " and RELATION_CODE='" + SqlText.Literal(relationCode) + "' ";
             DataTable dt = DB.ExecuteQuery(Sql, command);
             if (dt.Rows.Count > 0)
             {
@@ -550,7 +546,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             else
                 Sql +=DocObj.GetWhereCond;
 
-            Sql = Sql + " and RELATION_CODE IN ('3','4') and PERSONAL_ID='" + SqlText(employeeNumber) + "' ";
+            Sql = Sql + " and RELATION_CODE IN ('3','4') and PERSONAL_ID='" + SqlText.Literal(employeeNumber) + "' ";
             int childCount = DB.ExecuteQuery(Sql, command).Rows[0][0].ToString().ToInt32();
 
             return childCount;
@@ -559,7 +555,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         public static string GetRelationAllowMultipleStatus(string orgId, string relationCode, OracleCommand command)
         {
             string AllowMultiple = string.Empty;
-            string Sql = "select ALLOW_MULTIPLE from GLAS_RELATION_SETUP_T where ORG_ID=" + orgId + " and RELATION_CODE='" + SqlText(relationCode) + "' ";
+            string Sql = "select ALLOW_MULTIPLE from GLAS_RELATION_SETUP_T where ORG_ID=" + orgId + " and RELATION_CODE='" + SqlText.Literal(relationCode) + "' ";
             DataTable dt = DB.ExecuteQuery(Sql, command);
             if (dt.Rows.Count > 0)
             {
@@ -631,7 +627,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 }
                 else
                     Sql.Append(docObj.GetWhereCondWihoutRecordType);
-                Sql.Append(" AND UPPER(PERSONAL_ID) = UPPER('" + SqlText(employeeNo) + "') ");
+                Sql.Append(" AND UPPER(PERSONAL_ID) = UPPER('" + SqlText.Literal(employeeNo) + "') ");
                 Sql.Append(string.Format("AND RELATION_CODE={0}", selfRelCode));
             }
 
@@ -661,7 +657,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 }
                 else
                     Sql += DocObj.GetWhereCond;
-                Sql=Sql+" and RELATION_CODE='" + SqlText(RelationCode) + "' and PERSONAL_ID='" + SqlText(EmployeeNumber) + "' and item_no!='"+SqlText(item.ITEM_NO)+"' ";
+                Sql=Sql+" and RELATION_CODE='" + SqlText.Literal(RelationCode) + "' and PERSONAL_ID='" + SqlText.Literal(EmployeeNumber) + "' and item_no!='"+SqlText.Literal(item.ITEM_NO)+"' ";
                 DataTable dt = DB.ExecuteQuery(Sql, command);
                 if (Convert.ToInt32(dt.Rows[0][0].ToString()) > 0)
                 {
@@ -719,14 +715,14 @@ namespace FenleRex.WelneLix.Services.GLAS
             Sql.Append(") values ( ");
             Sql.Append(PKVals);
 
-            Sql.Append(" ,'").Append(SqlText(item.ITEM_NO)).Append("'");
-            Sql.Append(" ,").Append((item.FOLIO_NO == "0") ? "null" : "'" + SqlText(item.FOLIO_NO) + "'");
+            Sql.Append(" ,'").Append(SqlText.Literal(item.ITEM_NO)).Append("'");
+            Sql.Append(" ,").Append((item.FOLIO_NO == "0") ? "null" : "'" + SqlText.Literal(item.FOLIO_NO) + "'");
 
-            Sql.Append(" ,'").Append(SqlText(item.FirstName)).Append("'");
-            Sql.Append(" ,'").Append(SqlText(item.LastName)).Append("'");
-            Sql.Append(" ,'").Append(SqlText(item.FatherName)).Append("'");
-            Sql.Append(" ,'").Append(SqlText(item.Gender.Trim())).Append("'");
-            Sql.Append(" ,'").Append(SqlText(item.NationalityCode)).Append("'");
+            Sql.Append(" ,'").Append(SqlText.Literal(item.FirstName)).Append("'");
+            Sql.Append(" ,'").Append(SqlText.Literal(item.LastName)).Append("'");
+            Sql.Append(" ,'").Append(SqlText.Literal(item.FatherName)).Append("'");
+            Sql.Append(" ,'").Append(SqlText.Literal(item.Gender.Trim())).Append("'");
+            Sql.Append(" ,'").Append(SqlText.Literal(item.NationalityCode)).Append("'");
 
             if (!string.IsNullOrEmpty(item.DateOfBirth))
             Sql.Append(" ,").Append(MilaRo.GetStringAsDate(item.DateOfBirth, "dd/mm/yyyy"));
@@ -740,44 +736,44 @@ namespace FenleRex.WelneLix.Services.GLAS
             Sql.Append(" ,").Append(MilaRo.GetStringAsDate(item.EffectiveDate, "dd/mm/yyyy"));
             else
                 Sql.Append(" ,null");
-            Sql.Append(" ,'").Append(SqlText(item.DesignationCode)).Append("'");
-            Sql.Append(" ,'").Append(SqlText(item.CategoryCode)).Append("'");
-            Sql.Append(" ,'").Append(SqlText(item.ItemBranchId)).Append("'");
-            Sql.Append(" ,'").Append(SqlText(item.Salary)).Append("'");
-            Sql.Append(" ,'").Append(SqlText(item.PersonalId)).Append("'");
-            Sql.Append(" ,'").Append(SqlText(item.SmokerType)).Append("'");
+            Sql.Append(" ,'").Append(SqlText.Literal(item.DesignationCode)).Append("'");
+            Sql.Append(" ,'").Append(SqlText.Literal(item.CategoryCode)).Append("'");
+            Sql.Append(" ,'").Append(SqlText.Literal(item.ItemBranchId)).Append("'");
+            Sql.Append(" ,'").Append(SqlText.Literal(item.Salary)).Append("'");
+            Sql.Append(" ,'").Append(SqlText.Literal(item.PersonalId)).Append("'");
+            Sql.Append(" ,'").Append(SqlText.Literal(item.SmokerType)).Append("'");
 
             if (!string.IsNullOrEmpty(item.BasicContribution))
-            Sql.Append(" ,'").Append(SqlText(item.BasicContribution)).Append("'");
+            Sql.Append(" ,'").Append(SqlText.Literal(item.BasicContribution)).Append("'");
             else
                 Sql.Append(" ,null");
 
              if (!string.IsNullOrEmpty(item.GrossContribution))
-            Sql.Append(" ,'").Append(SqlText(item.GrossContribution)).Append("'");
+            Sql.Append(" ,'").Append(SqlText.Literal(item.GrossContribution)).Append("'");
              else
                  Sql.Append(" ,null");
 
             if (!string.IsNullOrEmpty(item.IsOverAge))
-            Sql.Append(" ,'").Append(SqlText(item.IsOverAge)).Append("'");
+            Sql.Append(" ,'").Append(SqlText.Literal(item.IsOverAge)).Append("'");
             else
                 Sql.Append(" ,null");
              if (!string.IsNullOrEmpty(item.OverAgeTag))
-            Sql.Append(" ,'").Append(SqlText(item.OverAgeTag)).Append("'");
+            Sql.Append(" ,'").Append(SqlText.Literal(item.OverAgeTag)).Append("'");
              else
                  Sql.Append(" ,null");
 
              if (!string.IsNullOrEmpty(item.BelowAgeTag))
-            Sql.Append(" ,'").Append(SqlText(item.BelowAgeTag)).Append("'");
+            Sql.Append(" ,'").Append(SqlText.Literal(item.BelowAgeTag)).Append("'");
              else
                  Sql.Append(" ,null");
 
              if (!string.IsNullOrEmpty(item.FCL))
-            Sql.Append(" ,'").Append(SqlText(item.FCL)).Append("'");
+            Sql.Append(" ,'").Append(SqlText.Literal(item.FCL)).Append("'");
              else
                  Sql.Append(" ,null");
 
              if (!string.IsNullOrEmpty(item.OverFCLTag))
-            Sql.Append(" ,'").Append(SqlText(item.OverFCLTag)).Append("'");
+            Sql.Append(" ,'").Append(SqlText.Literal(item.OverFCLTag)).Append("'");
              else
                  Sql.Append(" ,null");
 
@@ -797,10 +793,10 @@ namespace FenleRex.WelneLix.Services.GLAS
                  Sql.Append(" ,null");
 
           
-            Sql.Append(" ,'").Append(SqlText(item.EmailAddress)).Append("'");
-            Sql.Append(" ,'").Append(SqlText(item.ContactNo)).Append("'");
-            Sql.Append(" ,'").Append(SqlText(item.CNICNo)).Append("'");
-            Sql.Append(" ,'").Append(SqlText(item.OccupationalClass)).Append("'");
+            Sql.Append(" ,'").Append(SqlText.Literal(item.EmailAddress)).Append("'");
+            Sql.Append(" ,'").Append(SqlText.Literal(item.ContactNo)).Append("'");
+            Sql.Append(" ,'").Append(SqlText.Literal(item.CNICNo)).Append("'");
+            Sql.Append(" ,'").Append(SqlText.Literal(item.OccupationalClass)).Append("'");
 
            
 
@@ -809,20 +805,20 @@ namespace FenleRex.WelneLix.Services.GLAS
             else
             {
                 if (!string.IsNullOrEmpty(item.ItemStatus))
-                Sql.Append(" ,'").Append(SqlText(item.ItemStatus)).Append("'");
+                Sql.Append(" ,'").Append(SqlText.Literal(item.ItemStatus)).Append("'");
                 else
                     Sql.Append(" ,'N'");
             }
             if (!string.IsNullOrEmpty(item.UWMandatoryFlag))
-            Sql.Append(" ,'").Append(SqlText(item.UWMandatoryFlag)).Append("'");
+            Sql.Append(" ,'").Append(SqlText.Literal(item.UWMandatoryFlag)).Append("'");
             else
                 Sql.Append(" ,null");
 
-            Sql.Append(" ,'").Append(SqlText(item.ITEM_AGE)).Append("'");
-            Sql.Append(" ,'").Append(SqlText(item.POLICY_ITEM)).Append("'");
+            Sql.Append(" ,'").Append(SqlText.Literal(item.ITEM_AGE)).Append("'");
+            Sql.Append(" ,'").Append(SqlText.Literal(item.POLICY_ITEM)).Append("'");
             Sql.Append(", '" + FenleRex.BelvaVia.Utils.UserGlobals.GetUserName()).Append("'");
             Sql.Append(", " + FenleRex.DordaTia.Utils.MilaRo.GetSysdateSyntax());
-            Sql.Append(", '" + SqlText(item.PlanCode) + "','" + SqlText(item.BankName) + "','" + SqlText(item.Relation) + "','" + SqlText(item.AccountNumber) + "','"+SqlText(item.MaritalStatus)+"'");
+            Sql.Append(", '" + SqlText.Literal(item.PlanCode) + "','" + SqlText.Literal(item.BankName) + "','" + SqlText.Literal(item.Relation) + "','" + SqlText.Literal(item.AccountNumber) + "','"+SqlText.Literal(item.MaritalStatus)+"'");
 
             
             
@@ -888,13 +884,13 @@ namespace FenleRex.WelneLix.Services.GLAS
             Sql.Append(") values ( ");
             Sql.Append(PKVals);
 
-            Sql.Append(" ,'").Append(SqlText(item.ITEM_NO)).Append("'");
-            Sql.Append(" ,'").Append(SqlText(item.FirstName)).Append("'");
-            Sql.Append(" ,'").Append(SqlText(item.LastName)).Append("'");
-            Sql.Append(" ,'").Append(SqlText(item.FatherName)).Append("'");
-            Sql.Append(" ,'").Append(SqlText(item.Gender.Trim())).Append("'");
+            Sql.Append(" ,'").Append(SqlText.Literal(item.ITEM_NO)).Append("'");
+            Sql.Append(" ,'").Append(SqlText.Literal(item.FirstName)).Append("'");
+            Sql.Append(" ,'").Append(SqlText.Literal(item.LastName)).Append("'");
+            Sql.Append(" ,'").Append(SqlText.Literal(item.FatherName)).Append("'");
+            Sql.Append(" ,'").Append(SqlText.Literal(item.Gender.Trim())).Append("'");
             Sql.Append(" ,").Append(openMonth).Append("");
-            Sql.Append(" ,'").Append(SqlText(item.NationalityCode)).Append("'");
+            Sql.Append(" ,'").Append(SqlText.Literal(item.NationalityCode)).Append("'");
             if (!string.IsNullOrEmpty(item.DateOfBirth))
             Sql.Append(" ,").Append(MilaRo.GetStringAsDate(item.DateOfBirth, "dd/mm/yyyy"));
              else
@@ -907,45 +903,45 @@ namespace FenleRex.WelneLix.Services.GLAS
             Sql.Append(" ,").Append(MilaRo.GetStringAsDate(item.EffectiveDate, "dd/mm/yyyy"));
                else
                    Sql.Append(" ,null");
-            Sql.Append(" ,'").Append(SqlText(item.DesignationCode)).Append("'");
-            Sql.Append(" ,'").Append(SqlText(item.CategoryCode)).Append("'");
-            Sql.Append(" ,'").Append(SqlText(item.ItemBranchId)).Append("'");
-            Sql.Append(" ,'").Append(SqlText(item.Salary)).Append("'");
-            Sql.Append(" ,'").Append(SqlText(item.SumCovered)).Append("'");
-            Sql.Append(" ,'").Append(SqlText(item.PersonalId)).Append("'");
-            Sql.Append(" ,'").Append(SqlText(item.SmokerType)).Append("'");
+            Sql.Append(" ,'").Append(SqlText.Literal(item.DesignationCode)).Append("'");
+            Sql.Append(" ,'").Append(SqlText.Literal(item.CategoryCode)).Append("'");
+            Sql.Append(" ,'").Append(SqlText.Literal(item.ItemBranchId)).Append("'");
+            Sql.Append(" ,'").Append(SqlText.Literal(item.Salary)).Append("'");
+            Sql.Append(" ,'").Append(SqlText.Literal(item.SumCovered)).Append("'");
+            Sql.Append(" ,'").Append(SqlText.Literal(item.PersonalId)).Append("'");
+            Sql.Append(" ,'").Append(SqlText.Literal(item.SmokerType)).Append("'");
 
             if (!string.IsNullOrEmpty(item.BasicContribution))
-                Sql.Append(" ,'").Append(SqlText(item.BasicContribution)).Append("'");
+                Sql.Append(" ,'").Append(SqlText.Literal(item.BasicContribution)).Append("'");
             else
                 Sql.Append(" ,null");
 
             if (!string.IsNullOrEmpty(item.GrossContribution))
-                Sql.Append(" ,'").Append(SqlText(item.GrossContribution)).Append("'");
+                Sql.Append(" ,'").Append(SqlText.Literal(item.GrossContribution)).Append("'");
             else
                 Sql.Append(" ,null");
 
             if (!string.IsNullOrEmpty(item.IsOverAge))
-                Sql.Append(" ,'").Append(SqlText(item.IsOverAge)).Append("'");
+                Sql.Append(" ,'").Append(SqlText.Literal(item.IsOverAge)).Append("'");
             else
                 Sql.Append(" ,null");
             if (!string.IsNullOrEmpty(item.OverAgeTag))
-                Sql.Append(" ,'").Append(SqlText(item.OverAgeTag)).Append("'");
+                Sql.Append(" ,'").Append(SqlText.Literal(item.OverAgeTag)).Append("'");
             else
                 Sql.Append(" ,null");
 
             if (!string.IsNullOrEmpty(item.BelowAgeTag))
-                Sql.Append(" ,'").Append(SqlText(item.BelowAgeTag)).Append("'");
+                Sql.Append(" ,'").Append(SqlText.Literal(item.BelowAgeTag)).Append("'");
             else
                 Sql.Append(" ,null");
 
             if (!string.IsNullOrEmpty(item.FCL))
-                Sql.Append(" ,'").Append(SqlText(item.FCL)).Append("'");
+                Sql.Append(" ,'").Append(SqlText.Literal(item.FCL)).Append("'");
             else
                 Sql.Append(" ,null");
 
             if (!string.IsNullOrEmpty(item.OverFCLTag))
-                Sql.Append(" ,'").Append(SqlText(item.OverFCLTag)).Append("'");
+                Sql.Append(" ,'").Append(SqlText.Literal(item.OverFCLTag)).Append("'");
             else
                 Sql.Append(" ,null");
 
@@ -964,26 +960,26 @@ namespace FenleRex.WelneLix.Services.GLAS
             else
                 Sql.Append(" ,null");
 
-            Sql.Append(" ,'").Append(SqlText(item.EmailAddress)).Append("'");
-            Sql.Append(" ,'").Append(SqlText(item.ContactNo)).Append("'");
-            Sql.Append(" ,'").Append(SqlText(item.CNICNo)).Append("'");
-            Sql.Append(" ,'").Append(SqlText(item.OccupationalClass)).Append("'");
+            Sql.Append(" ,'").Append(SqlText.Literal(item.EmailAddress)).Append("'");
+            Sql.Append(" ,'").Append(SqlText.Literal(item.ContactNo)).Append("'");
+            Sql.Append(" ,'").Append(SqlText.Literal(item.CNICNo)).Append("'");
+            Sql.Append(" ,'").Append(SqlText.Literal(item.OccupationalClass)).Append("'");
             if (!DocObj.IsAlteration)
                 Sql.Append(" ,null");
             else
             {
                 if (!string.IsNullOrEmpty(item.ItemStatus))
-                    Sql.Append(" ,'").Append(SqlText(item.ItemStatus)).Append("'");
+                    Sql.Append(" ,'").Append(SqlText.Literal(item.ItemStatus)).Append("'");
                 else
                     Sql.Append(" ,'N'");
             }
             if (!string.IsNullOrEmpty(item.UWMandatoryFlag))
-                Sql.Append(" ,'").Append(SqlText(item.UWMandatoryFlag)).Append("'");
+                Sql.Append(" ,'").Append(SqlText.Literal(item.UWMandatoryFlag)).Append("'");
             else
                 Sql.Append(" ,null");
 
-            Sql.Append(" ,'").Append(SqlText(item.ITEM_AGE)).Append("'");
-            Sql.Append(" ,'").Append(SqlText(item.POLICY_ITEM)).Append("'");
+            Sql.Append(" ,'").Append(SqlText.Literal(item.ITEM_AGE)).Append("'");
+            Sql.Append(" ,'").Append(SqlText.Literal(item.POLICY_ITEM)).Append("'");
             Sql.Append(", '" + FenleRex.BelvaVia.Utils.UserGlobals.GetUserName()).Append("'");
             Sql.Append(", " + FenleRex.DordaTia.Utils.MilaRo.GetSysdateSyntax());
             Sql.Append(") ");

@@ -1,6 +1,6 @@
 -- ENTITY_ADDRESS_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: DB.cs, AMReport.aspx.cs, AMLLetter.2.aspx.cs, AMLLetter.aspx.cs and 56 more
+-- Used by: DB.cs, AMReport.aspx.cs, AMLLetter.aspx.cs, AMLLetterWelcome.aspx.cs and 56 more
 create table entity_address_t (
     org_id         numeric,
     address1       varchar,

@@ -1,6 +1,6 @@
 -- TK_DOC_HEADER_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: ClaimRegisterPivotGrid.aspx.cs, GroupLifePivotGrid.aspx.cs, AMLLetter.2.aspx.cs, AMLLetter.aspx.cs and 125 more
+-- Used by: ClaimRegisterPivotGrid.aspx.cs, GroupLifePivotGrid.aspx.cs, AMLLetter.aspx.cs, AMLLetterWelcome.aspx.cs and 125 more
 -- ITEM_NO and SHORT_DESC are not columns here: the group life calculation selects a bare ITEM_NO from
 -- GLAS_DOC_INSURED_ITEMS_T joined with this table (InsuredCalculationService.GetInsuredPersons), and the pending
 -- members report a bare SHORT_DESC of GLAS_UNDWT_REQ_SETUP_T (CommonParamsGLASService.ListOfPendingMemberExcelReport).

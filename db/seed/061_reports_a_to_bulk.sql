@@ -1,8 +1,8 @@
 -- Reports, folders ADNTPSS to BulkPrintingPROR: one entry per parameter page, and one per report page that no
 -- parameter page opens (application 34 and the Aging Report entry come from 060_reports.sql).
 select pg_temp.seed_menu(34, 'ADNT PSS', 'ADNT PSS', 'Reports/ADNTPSS/ADNTPSS.aspx');
-select pg_temp.seed_menu(34, 'AML Letter', 'AML Welcome Letter', 'Reports/AMLLetter/AMLLetter.aspx');
-select pg_temp.seed_menu(34, 'AML Letter', 'AML Letter', 'Reports/AMLLetter/AMLLetter.2.aspx');
+select pg_temp.seed_menu(34, 'AML Letter', 'AML Welcome Letter', 'Reports/AMLLetter/AMLLetterWelcome.aspx');
+select pg_temp.seed_menu(34, 'AML Letter', 'AML Letter', 'Reports/AMLLetter/AMLLetter.aspx');
 select pg_temp.seed_menu(34, 'AML Letter New', 'AML Letter', 'Reports/AMLLetterNew/AMLLetterNew.aspx');
 select pg_temp.seed_menu(34, 'AML Param Letter', 'AML Letter', 'Reports/AMLParamLetter/AMLParamLetterParam.aspx');
 select pg_temp.seed_menu(34, 'Advice Inquiry', 'Advice Inquiry', 'Reports/AdviceInquiry/AdviceInquery.aspx');

@@ -24,7 +24,7 @@ select pg_temp.seed_menu(34, 'VELMEBEX Illustartion', 'VELMEBEX Illustration', '
 select pg_temp.seed_menu(34, 'VELMEBEX Welcome Letter', 'VELMEBEX Welcome Letter', 'Reports/VELMEBEXWelcomeLetter/VELMEBEXWelcomeLetter.aspx');
 select pg_temp.seed_menu(34, 'Web Search', 'Search History', 'Reports/WebSearch/SearchHistory.aspx');
 select pg_temp.seed_menu(34, 'Welcome Letter', 'Welcome Letter', 'Reports/WelcomeLetter/Welcome_Letter.aspx');
-select pg_temp.seed_menu(34, 'uw Sheet Report', 'Underwriting Sheet', 'Reports/uwSheetReport/uwSheetReport.2.aspx');
+select pg_temp.seed_menu(34, 'uw Sheet Report', 'Underwriting Sheet', 'Reports/uwSheetReport/uwSheetReportParam.aspx');
 
 -- The report registrations that ObtaRa.ExecuteReport reads (ReportsService.GetRDLCPath): the layout and the class that
 -- fills it, for each page of these folders that runs through it.

@@ -111,7 +111,7 @@ namespace FenleRex.Tests
                 yield return new object[] { p, "data-open=\"Reports/" };
             // report pages with a menu entry of their own that show without a posted form
             foreach (string p in new[] {
-                "AMLLetter/AMLLetter.aspx", "AMLLetter/AMLLetter.2.aspx", "AMLLetterNew/AMLLetterNew.aspx",
+                "AMLLetter/AMLLetterWelcome.aspx", "AMLLetter/AMLLetter.aspx", "AMLLetterNew/AMLLetterNew.aspx",
                 "AgentWiseBusinessReport/AgentWiseBusiness.aspx", "ApologyLetter/ApologyLetter.aspx", "AttendanceReport/AttendanceReport.rdlc.aspx",
                 "BankRevenue/BankRevenue.rdlc.aspx", "BanksRevenue/BankRevenue.rdlc.aspx", "BillSummary/BillSummary.aspx",
                 "BranchWiseBussiness/Branch_Wise_Bussiness.rdlc.aspx", "BranchWiseCommissionCirculation/Branch_Wise_Commission_Circulation.aspx" })
@@ -135,7 +135,7 @@ namespace FenleRex.Tests
                 "values (1, {N}, {N}, '{T} Contact', 'Manager', 'P', 'P')");
             Sql("insert into ENTITY_ADDRESS_T (ORG_ID, ENTITY_TYPE, ENTITY_CODE, ADDRESS1) values (1, 'CLT', {N}, '{T} Street'), (1, 'CLTBR', {N}, '{T} Branch Street')");
             Sql("insert into DOC_PRINTING_DOC_MAPPING_T (ORG_ID, DOCTYPE_CODE, PERSON_NAME, DESIGNATION) values (1, 'P', '{T} Signer', 'CEO')");
-            foreach (string page in new[] { "AMLLetter/AMLLetter.aspx", "AMLLetter/AMLLetter.2.aspx" })
+            foreach (string page in new[] { "AMLLetter/AMLLetterWelcome.aspx", "AMLLetter/AMLLetter.aspx" })
             {
                 string html = Report("Reports/" + page, false, "r", "{T}-REF", "o", "1");
                 Assert.Contains("ClientDetailsDS (", html);

@@ -61,7 +61,7 @@ namespace FenleRex.Tests
         {
             foreach (string page in new[] { "TaskCountReport/TaskCountParams", "TaskDataExtractReport/TaskDataExtractParams",
                 "TaskPercentageReport/TaskPercentageParams", "TaskRegister/UserProjectReport", "TaxCertificateIL/TaxCertificateILParams",
-                "TravelPolicy/TravelPolicyParam", "ULIPContributionReport/ULIPContributionReport", "UnitReports/UnitReportParam", "uwSheetReport/uwSheetReport.2",
+                "TravelPolicy/TravelPolicyParam", "ULIPContributionReport/ULIPContributionReport", "UnitReports/UnitReportParam", "uwSheetReport/uwSheetReportParam",
                 "TaxCertificate/TaxCertificate", "TerminationLetter/TerminationLetterClientForm", "TerminationLetter/Termination_Letter",
                 "TopupAddition/TopupAdditionReportForm", "TravelPolicyInvoiceReport/TravelPolicyInvoiceReport", "UND/UnderWriting",
                 "UWDecisionLetter/UWDecisionLetter", "UWReports/UWReport", "UndActivity/UndActivity", "UnitAccountStatement/UnitAccountStatement",

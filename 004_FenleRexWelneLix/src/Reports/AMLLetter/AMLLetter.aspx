@@ -1,11 +1,11 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="AMLLetter.aspx.cs" Inherits="FenleRex.WelneLix.Reports.AMLLetter.AMLLetterWelcome" %>
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="AMLLetter.aspx.cs" Inherits="FenleRex.WelneLix.Reports.AMLLetter.AMLLetter" %>
 <%@ Register Assembly="Microsoft.ReportViewer.WebForms" Namespace="Microsoft.Reporting.WebForms" TagPrefix="rsweb" %>
 
 <!DOCTYPE html>
 <html>
 <head runat="server">
     <meta charset="utf-8" />
-    <title>AML Welcome Letter</title>
+    <title>AML Letter</title>
 </head>
 <body>
     <form id="form1" runat="server">

@@ -1,11 +1,11 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="AMLLetter.2.aspx.cs" Inherits="FenleRex.WelneLix.Reports.AMLLetter.AMLLetter" %>
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="AMLLetterWelcome.aspx.cs" Inherits="FenleRex.WelneLix.Reports.AMLLetter.AMLLetterWelcome" %>
 <%@ Register Assembly="Microsoft.ReportViewer.WebForms" Namespace="Microsoft.Reporting.WebForms" TagPrefix="rsweb" %>
 
 <!DOCTYPE html>
 <html>
 <head runat="server">
     <meta charset="utf-8" />
-    <title>AML Letter</title>
+    <title>AML Welcome Letter</title>
 </head>
 <body>
     <form id="form1" runat="server">

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" MasterPageFile="~/AdminLTE.Master" AutoEventWireup="true" CodeBehind="uwSheetReport.2.aspx.cs" Inherits="FenleRex.WelneLix.Reports.uwSheetReport.uwSheetReportParam" Title="Underwriting Sheet" %>
+<%@ Page Language="C#" MasterPageFile="~/AdminLTE.Master" AutoEventWireup="true" CodeBehind="uwSheetReportParam.aspx.cs" Inherits="FenleRex.WelneLix.Reports.uwSheetReport.uwSheetReportParam" Title="Underwriting Sheet" %>
 
 <asp:Content ID="Title" ContentPlaceHolderID="TitleContent" runat="server">Underwriting Sheet</asp:Content>
 <asp:Content ID="Main" ContentPlaceHolderID="MainContent" runat="server">

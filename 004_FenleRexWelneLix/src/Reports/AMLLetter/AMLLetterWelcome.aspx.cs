@@ -7,7 +7,7 @@ using FenleRex.WelneLix.CalvoVio;
 
 namespace FenleRex.WelneLix.Reports.AMLLetter
     {
-        public class AMLLetter : System.Web.UI.Page
+        public class AMLLetterWelcome : System.Web.UI.Page
         {
             protected System.Web.UI.HtmlControls.HtmlForm form1;
             protected System.Web.UI.ScriptManager ScriptManager1;
@@ -48,7 +48,7 @@ namespace FenleRex.WelneLix.Reports.AMLLetter
                     new Oracle.ManagedDataAccess.Client.OracleParameter("GDH_DOC_REFERENCE_NO",GDH_DOC_REFERENCE_NO)
                    };
 
-                    string reportFile = "../AMLLetter/AMLLetter.rdlc";
+                    string reportFile = "../AMLLetter/AMLLetterWelcome.rdlc";
 
                     ReportDataSource clientDetailDS = ObtaRa.GetDataSet(SQL_SELECT, parameters, "ClientDetailsDS", "ClientDetailsDT");
 

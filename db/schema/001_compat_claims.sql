@@ -1,4 +1,4 @@
--- Compatibility functions for the claims area (issue 11).
+-- Compatibility functions for the claims area.
 -- ora_dmy_text: Oracle's TO_DATE(value, 'dd/mm/yyyy') also reads a month name where the format says MM
 -- ("01-Dec-2026"); the Oracle stand-in passes such a bound value through this function, which puts the month's
 -- number for its name and leaves any other text as it is; '' it reads as NULL, as Oracle does (TO_DATE('', ...) is NULL).

@@ -1,4 +1,4 @@
--- General Parameters (issue 8, helper "sysparams"): application 12, which the reserve word
+-- General Parameters: application 12, which the reserve word
 -- GENERAL_PARAMETER_APP_ID names (BriroTo.GetReserveWord; ProjectGlobalValues.GlobalParameterAppId and
 -- SiteMasterDataModel.GeneralParameterAppId read it). Its routes (SystemParameters, Setups) have no pages;
 -- TaskRegister and Ticketing add their menus under it in their own files.

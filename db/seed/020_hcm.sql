@@ -1,4 +1,4 @@
--- HCM and payroll (issue 9, helper "hcm"): applications, menus and setup rows of HCM, HCM/Setups and OnBoarding.
+-- HCM and payroll: applications, menus and setup rows of HCM, HCM/Setups and OnBoarding.
 --
 -- HR application ids (decided here; the other HR helper's file 021_hr.sql only adds menus under them):
 --   22  Human Capital Management  HRMS_APP_ID, ZEAL_HCM_APP_ID, ONBOARDING_APP_ID

@@ -1,4 +1,4 @@
--- HR: attendance, leave, loans, recruitment, candidates, appraisal templates, LMS (issue 9, helper "hr-other").
+-- HR: attendance, leave, loans, recruitment, candidates, appraisal templates, LMS.
 -- Menus under the HR applications that 020_hcm.sql makes (22 HCM, 16 Recruitment, 28 LMS), the general
 -- parameter setups these screens and their services read, and the mandatory fields of their generic saves.
 

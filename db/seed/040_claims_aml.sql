@@ -1,4 +1,4 @@
--- Claims, AML, investment and travel (issue 11): one application per area and the menu entries of their pages.
+-- Claims, AML, investment and travel: one application per area and the menu entries of their pages.
 -- Risk management has no pages, so it gets no application.
 select pg_temp.seed_app(30, 'Claims', 'CLM');
 select pg_temp.seed_app(31, 'Anti Money Laundering', 'AML');

@@ -1,4 +1,4 @@
--- Agency management, group life, general ledger and their dashboards (issue 12, helper "agency-gl").
+-- Agency management, group life, general ledger and their dashboards.
 -- Application ids (decided): 20 Agency Management (AGENCY_MANAGEMENT_APP_ID), 8 General Ledger
 -- (ZEAL_FINANCIAL_APP_ID), 11 Group Life (GLAS_APP_ID). Dashboards sit under the application whose data they show,
 -- the individual-life and claim ones under 8.

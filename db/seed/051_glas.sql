@@ -1,4 +1,4 @@
--- Group life (issue 12, helper "glas"): setup rows the group life jobs read. Application 11 (GLAS_APP_ID) and the
+-- Group life: setup rows the group life jobs read. Application 11 (GLAS_APP_ID) and the
 -- document numbering come from 050_agency_gl.sql.
 
 -- Document types (DOCUMENT_TYPE_SETUP_T): the commission cycle entry and share lists join them.

@@ -1,4 +1,4 @@
--- Generic-save child classes, accounting to claims (issue 32): setup rows that no screen or route of this project writes.
+-- Generic-save child classes, accounting to claims: setup rows that no screen or route of this project writes.
 
 -- A group health document's benefit (GHAS_DOC_BENEFIT_T, written by the document entry of group health) with its
 -- per-member limit 10000 and peril limit 50000, which its relation-wise family limits

@@ -1,4 +1,4 @@
--- Generic-save child classes ClaimCancellation .. GHBenefits (issue 32, part "ClaimsToGroupHealth"): setup rows
+-- Generic-save child classes ClaimCancellation .. GHBenefits: setup rows
 -- that no screen or route of this project writes alone (a claim's benefits and assessments come from the claim's
 -- registration and processing on a policy; a feedback's questions from a screen not in this project).
 

@@ -1,4 +1,4 @@
--- Generic-save child classes GHInsuredPerson .. PersonalInfo (issue 32, part "GroupHealthToPersonal"): setup rows
+-- Generic-save child classes GHInsuredPerson .. PersonalInfo: setup rows
 -- that no screen or route of the program writes.
 
 -- The payroll's 'Fiscal Year' parameter (application 22): DBServiceChildPayrollSetup.GetPeriodType reads the month

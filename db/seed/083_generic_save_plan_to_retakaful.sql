@@ -1,4 +1,4 @@
--- Generic-save child classes, plan to re-takaful (issue 32): setup rows that no screen or route of this project writes.
+-- Generic-save child classes, plan to re-takaful: setup rows that no screen or route of this project writes.
 
 -- The reserve word the need analysis reads before its agent KYC check (DBServiceChildProposalNeedAnalysis;
 -- BriroTo.GetReserveWord throws when it is missing): the check on.

@@ -1,4 +1,4 @@
--- Generic-save child classes RecAssQuestionCategory .. TreatySumInsuredRates (issue 32): rows their hooks read
+-- Generic-save child classes RecAssQuestionCategory .. TreatySumInsuredRates: rows their hooks read
 -- that no screen or route of the program writes.
 
 -- A question of assessment 840401 under category P4CAT1 (DBServiceChildRecAssQuestionCategory.BeforeDelete

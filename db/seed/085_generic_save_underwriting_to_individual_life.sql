@@ -1,4 +1,4 @@
--- Generic-save child classes of issue 32 (part UnderwritingToIndividualLife): setup rows that no screen or route writes.
+-- Generic-save child classes, underwriting to individual life: setup rows that no screen or route writes.
 
 -- Service provider numbers (DBServiceChildServiceProviderSetup: DocHeaderUtility.GetNewSPNo, key SP_CODE of
 -- ServiceProviderDataModel, numbered per organisation) and their reference numbers (GetNewSPRef, format SP_REFERENCE_NO:

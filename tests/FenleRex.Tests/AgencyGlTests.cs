@@ -14,7 +14,7 @@ using Xunit;
 namespace FenleRex.Tests
 {
     /// <summary>
-    /// Agency management, group life, general ledger and their dashboards (issue 12): every screen opened from the
+    /// Agency management, group life, general ledger and their dashboards: every screen opened from the
     /// menu, and the jobs over HTTP signed in as admin, each on rows the test makes itself. Screens post what their
     /// markup holds (the generic save takes the page's own hidden fields: encrypted table, child class, serial field).
     /// </summary>

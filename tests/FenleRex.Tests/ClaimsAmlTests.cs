@@ -13,7 +13,7 @@ using Xunit;
 namespace FenleRex.Tests
 {
     /// <summary>
-    /// Claims, AML, investment and travel screens (issue 11) opened from the menu, and their jobs over HTTP signed in
+    /// Claims, AML, investment and travel screens opened from the menu, and their jobs over HTTP signed in
     /// as admin: generic saves through the screen's own hidden fields, the area routes, and the code's own messages.
     /// </summary>
     public class ClaimsAmlTests : IDisposable

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace FenleRex.Tests
 {
-    /// <summary>The generic-save child classes from DBServiceChildGHInsuredPerson to DBServiceChildPersonalInfo (issue 32).</summary>
+    /// <summary>The generic-save child classes from DBServiceChildGHInsuredPerson to DBServiceChildPersonalInfo.</summary>
     public partial class GenericSaveTests
     {
         /// <summary>The document key columns of the group documents' detail tables (DocHeaderUtility.GetPKCols), document docNo, then the rest.</summary>

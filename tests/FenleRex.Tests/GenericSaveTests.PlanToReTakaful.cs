@@ -4,7 +4,7 @@ using Xunit;
 
 namespace FenleRex.Tests
 {
-    /// <summary>The generic-save child classes from DBServiceChildPlanBeneficiary to DBServiceChildReTakaful (issue 32).</summary>
+    /// <summary>The generic-save child classes from DBServiceChildPlanBeneficiary to DBServiceChildReTakaful.</summary>
     public partial class GenericSaveTests
     {
         /// <summary>A free Int32 value for a varchar key column whose values are numbers.</summary>

@@ -10,7 +10,7 @@ using FenleRex.DordaTia.Utils;
 namespace FenleRex.Tests
 {
     /// <summary>
-    /// The generic-save child classes that no page names (issue 32): each case saves through api/DB/SaveDataSecure
+    /// The generic-save child classes that no page names: each case saves through api/DB/SaveDataSecure
     /// (UpdateDataSecure, DeleteDataSecure) with its table and child class encrypted as the pages encrypt them,
     /// checks the code's answer and the rows, tries the refusal its class makes, and deletes its rows by exact key.
     /// The cases stand in the partial files GenericSaveTests.*.cs (static methods named Cases*). The cases of the parts

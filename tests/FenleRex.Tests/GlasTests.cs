@@ -12,7 +12,7 @@ using Xunit;
 namespace FenleRex.Tests
 {
     /// <summary>
-    /// Group life (issue 12, helper "glas"): the GLAS controllers' jobs over HTTP signed in with the admin's bearer
+    /// Group life: the GLAS controllers' jobs over HTTP signed in with the admin's bearer
     /// token, each on a group life document the test enters itself through the document entry's save (a client and a
     /// sub product of its own), with benefit and member rows where the job needs them. Dispose deletes every row the
     /// test made or its jobs wrote, by the keys the test generated.

@@ -13,7 +13,7 @@ namespace FenleRex.Tests
 {
     /// <summary>
     /// Statements that the code builds from a parameter list (DB.InsertRecord, DB.UpdateRecord, DB.GetInsertQueryFromParam:
-    /// the column list is the parameters' names), outside the upload utility (issue 28): each job run over HTTP as admin
+    /// the column list is the parameters' names), outside the upload utility: each job run over HTTP as admin
     /// on rows the test makes itself (keys 9808...), and the row it writes read back by its key. Dispose deletes
     /// every row the test made or the job wrote, in reverse order.
     /// </summary>

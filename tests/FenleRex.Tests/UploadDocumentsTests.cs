@@ -14,7 +14,7 @@ using static FenleRex.Tests.UploadUtilityTests;
 namespace FenleRex.Tests
 {
     /// <summary>
-    /// The upload utility's setups that work on a document or a receipt (issue 28): what they need is first entered
+    /// The upload utility's setups that work on a document or a receipt: what they need is first entered
     /// through the program's own routes (the generic save of the screens with their child classes, the period and
     /// upload routes), then one workbook row goes through api/ZealUploadUtility/ExcelUpload, the rows it leaves are
     /// checked, and everything is deleted again by its exact key.

@@ -170,7 +170,7 @@ namespace FenleRex.DordaTia
         {
             try
             {
-                if (BriroTo.UserInfo[UserGlobals.GetUserName()].Rows[0]["DEBUG_MODE"].ToString() == "Y")
+                if (CacheManager.UserInfo[UserGlobals.GetUserName()].Rows[0]["DEBUG_MODE"].ToString() == "Y")
                     return ex.Message;
             }
             catch (Exception) { }
@@ -249,7 +249,7 @@ namespace FenleRex.DordaTia
             string tls_version = "all";
             try
             {
-                tls_version = BriroTo.GetReserveWord("TLS_VERSION");
+                tls_version = CacheManager.GetReserveWord("TLS_VERSION");
             }
             catch (Exception) { }
             if(tls_version == "1.2")

@@ -219,7 +219,7 @@ namespace FenleRex.WelneLix
         {
             if(PelnoLor.GetFileSession()){
                 String token = UserService.GetAuthTokenFromCookie(Request);
-                UserSessionDataModel userSession = BriroTo.UserSessionValues[token];
+                UserSessionDataModel userSession = CacheManager.UserSessionValues[token];
                 Dictionary<String, Object> sessionValues = userSession.SessionValues;
                 foreach (Object key in Session.Keys)
                 {
@@ -227,8 +227,8 @@ namespace FenleRex.WelneLix
                         sessionValues.Remove(key.ToString());
                     sessionValues[key.ToString()] = Session[key.ToString()];
                 }
-                BriroTo.UserSessionValues[token] = userSession;
-                BriroTo.RefreshFileSession();
+                CacheManager.UserSessionValues[token] = userSession;
+                CacheManager.RefreshFileSession();
             }
             Response.Redirect("~/NewSecurity/Dashboard.aspx", false);
         }

@@ -1,5 +1,5 @@
 -- General Parameters: application 12, which the reserve word
--- GENERAL_PARAMETER_APP_ID names (BriroTo.GetReserveWord; ProjectGlobalValues.GlobalParameterAppId and
+-- GENERAL_PARAMETER_APP_ID names (CacheManager.GetReserveWord; ProjectGlobalValues.GlobalParameterAppId and
 -- SiteMasterDataModel.GeneralParameterAppId read it). Its routes (SystemParameters, Setups) have no pages;
 -- TaskRegister and Ticketing add their menus under it in their own files.
 select pg_temp.seed_app(12, 'General Parameters', 'GP');

@@ -1,5 +1,5 @@
 -- Task register, ticketing and the common routes (attachments, mobile application, WhatsApp hook).
--- Reserve words the code reads through BriroTo.GetReserveWord: where attachments are kept
+-- Reserve words the code reads through CacheManager.GetReserveWord: where attachments are kept
 -- (ProjectGlobalValues.GetFilingUploadPath for UploadController/DownloadController and the task files
 -- of UserProjectController; the ticket attachments of TicketController and TicketTypeController).
 insert into sm_application_config_t (config_name, config_value)

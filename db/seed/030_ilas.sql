@@ -162,7 +162,7 @@ insert into il_doc_history_type_t (history_type_id, history_type_desc)
 select h.id, h.descr from (values (1, 'Status Changed'), (2, 'Decision Changed')) h(id, descr)
  where not exists (select 1 from il_doc_history_type_t t where t.history_type_id = h.id);
 
--- Reserve words the individual life jobs read (BriroTo.GetReserveWord throws when one is missing): the proposal
+-- Reserve words the individual life jobs read (CacheManager.GetReserveWord throws when one is missing): the proposal
 -- lock's mandatory tabs, underwriting's mandatory entries, numbering and allocation switches.
 insert into sm_application_config_t (config_name, config_value)
 select w.n, w.v from (values ('MANDATORY_FAMILY_HISTORY', 'N'), ('MANDATORY_INSURANCE_HISTORY', 'N'), ('MANDATORY_NEED_ANALYSIS', 'N'),

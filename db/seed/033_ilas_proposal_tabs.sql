@@ -2,7 +2,7 @@
 -- its selects read and the medical questionnaire whose answers the proposal's lock asks for
 -- (PostingServiceILAS.LockDocument: a communication channel in the contact, CHECKLIST_ANSWERS_T of the member).
 
--- Reserve words the tabs' child classes read (BriroTo.GetReserveWord throws when one is missing): the occupation's
+-- Reserve words the tabs' child classes read (CacheManager.GetReserveWord throws when one is missing): the occupation's
 -- income source checks off, the beneficiary's CNIC check on (as BENEFICIARY_CNIC_MANDATORY for the lock).
 insert into sm_application_config_t (config_name, config_value)
 select w.n, w.v from (values ('VALIDATE_INCOME_SOURCE', 'N'), ('CNIC_MAND_ON_BENEFICIARY', 'Y')) w(n, v)

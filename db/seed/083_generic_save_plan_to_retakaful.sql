@@ -1,7 +1,7 @@
 -- Generic-save child classes, plan to re-takaful: setup rows that no screen or route of this project writes.
 
 -- The reserve word the need analysis reads before its agent KYC check (DBServiceChildProposalNeedAnalysis;
--- BriroTo.GetReserveWord throws when it is missing): the check on.
+-- CacheManager.GetReserveWord throws when it is missing): the check on.
 insert into sm_application_config_t (config_name, config_value)
 select 'AGENT_KYC_MANDATORY', 'Y' where not exists (select 1 from sm_application_config_t c where c.config_name = 'AGENT_KYC_MANDATORY');
 

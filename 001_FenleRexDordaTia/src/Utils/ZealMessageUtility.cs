@@ -26,7 +26,7 @@ namespace FenleRex.DordaTia.Utils
             FenleRex.DordaTia.Models.EmailMessageDataModel EmailModel = new FenleRex.DordaTia.Models.EmailMessageDataModel();
             EmailModel.SUBJECT = Subject;
             EmailModel.BODY = Body;
-            EmailModel.FROMEMAIL = BriroTo.GetReserveWord("DEFAULT_SENDER_EMAIL");
+            EmailModel.FROMEMAIL = CacheManager.GetReserveWord("DEFAULT_SENDER_EMAIL");
             EmailModel.TOEMAIL = RecipientEmail;
             EmailModel.STATUS_ID = ZealMessageStatus.Pending;
             // This overload, which takes no command, always queues the message as a ZEAL_SHARIAH
@@ -51,7 +51,7 @@ namespace FenleRex.DordaTia.Utils
             FenleRex.DordaTia.Models.EmailMessageDataModel EmailModel = new FenleRex.DordaTia.Models.EmailMessageDataModel();
             EmailModel.SUBJECT = Subject;
             EmailModel.BODY = Body;
-            EmailModel.FROMEMAIL = BriroTo.GetReserveWord("DEFAULT_SENDER_EMAIL");
+            EmailModel.FROMEMAIL = CacheManager.GetReserveWord("DEFAULT_SENDER_EMAIL");
             EmailModel.TOEMAIL = RecipientEmail;
             EmailModel.EMAIL_CC = CCEmail;
             EmailModel.STATUS_ID = ZealMessageStatus.Pending;
@@ -332,7 +332,7 @@ namespace FenleRex.DordaTia.Utils
                     FenleRex.DordaTia.Models.EmailMessageDataModel EmailModel = new FenleRex.DordaTia.Models.EmailMessageDataModel();
                     EmailModel.SUBJECT = Subject;
                     EmailModel.BODY = Body;
-                    EmailModel.FROMEMAIL = BriroTo.GetReserveWord("DEFAULT_SENDER_EMAIL");
+                    EmailModel.FROMEMAIL = CacheManager.GetReserveWord("DEFAULT_SENDER_EMAIL");
                     EmailModel.TOEMAIL = ToEmail;
                     EmailModel.EMAIL_CC = CCEmail;
                     EmailModel.STATUS_ID = ZealMessageStatus.Pending;
@@ -414,7 +414,7 @@ namespace FenleRex.DordaTia.Utils
             // This is the target folder, taken from the reserve word. The file is copied from the
             // config path only when the target has no copy yet and the config path has one, so an existing target file is
             // never overwritten.
-            StoragePath = BriroTo.GetReserveWord("URDU_UPLOAD_PATH");
+            StoragePath = CacheManager.GetReserveWord("URDU_UPLOAD_PATH");
             exists = Directory.Exists(StoragePath);
             if (!exists)
                 Directory.CreateDirectory(StoragePath);

@@ -59,13 +59,13 @@ namespace FenleRex.BelvaVia.Utils
 
             DataTable dt = new DataTable();
 
-            if (BriroTo.UserInfo.ContainsKey(UserGlobals.GetUserName().ToUpper()))
-                dt = BriroTo.UserInfo[UserGlobals.GetUserName().ToUpper()];
+            if (CacheManager.UserInfo.ContainsKey(UserGlobals.GetUserName().ToUpper()))
+                dt = CacheManager.UserInfo[UserGlobals.GetUserName().ToUpper()];
             else
             {
                 UserService userService = new UserService();
                 dt = userService.GetUserInfo(UserGlobals.GetUserName());
-                BriroTo.UserInfo.Add(UserGlobals.GetUserName().ToUpper(), dt);
+                CacheManager.UserInfo.Add(UserGlobals.GetUserName().ToUpper(), dt);
             }
 
 
@@ -89,13 +89,13 @@ namespace FenleRex.BelvaVia.Utils
 
             DataTable dt = new DataTable();
 
-            if (BriroTo.UserInfo.ContainsKey(UserGlobals.GetUserName().ToUpper()))
-                dt = BriroTo.UserInfo[UserGlobals.GetUserName().ToUpper()];
+            if (CacheManager.UserInfo.ContainsKey(UserGlobals.GetUserName().ToUpper()))
+                dt = CacheManager.UserInfo[UserGlobals.GetUserName().ToUpper()];
             else
             {
                 UserService userService = new UserService();
                 dt = userService.GetUserInfo(UserGlobals.GetUserName());
-                BriroTo.UserInfo.Add(UserGlobals.GetUserName().ToUpper(), dt);
+                CacheManager.UserInfo.Add(UserGlobals.GetUserName().ToUpper(), dt);
             }
 
 

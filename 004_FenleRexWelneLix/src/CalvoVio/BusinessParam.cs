@@ -1,7 +1,7 @@
 namespace FenleRex.WelneLix.CalvoVio
 {
     /// <summary>
-    /// Reserve-word names read through BriroTo.GetReserveWord; each value is the name the rest of
+    /// Reserve-word names read through CacheManager.GetReserveWord; each value is the name the rest of
     /// the code passes as a literal.
     /// </summary>
     public static class BusinessParam

@@ -32,7 +32,7 @@ namespace FenleRex.WelneLix.CalvoVio
             {
                 // An APP_ID is compared as text with the reserved word, so a missing key gives
                 // false rather than an exception.
-                return Session["APP_ID"].ToString() == BriroTo.GetReserveWord("SECURITY_MODULE_APP_ID");
+                return Session["APP_ID"].ToString() == CacheManager.GetReserveWord("SECURITY_MODULE_APP_ID");
             }
             else
                 return false;
@@ -50,7 +50,7 @@ namespace FenleRex.WelneLix.CalvoVio
 
         public static string GetFilingUploadPath()
         {
-            return BriroTo.GetReserveWord("CLIENT_ATTACHMENT_PATH");
+            return CacheManager.GetReserveWord("CLIENT_ATTACHMENT_PATH");
         }
 
         public static string GetEmailTag()
@@ -68,14 +68,14 @@ namespace FenleRex.WelneLix.CalvoVio
         #region Application ids
 
         // Read from the same reserve words as SiteMasterDataModel, so they follow the database.
-        public static int GlobalParameterAppId => BriroTo.GetReserveWord("GENERAL_PARAMETER_APP_ID").ToInt32();
-        public static int ILASAppId => BriroTo.GetReserveWord("ILAS_APP_ID").ToInt32();
-        public static int GroupLifeAppId => BriroTo.GetReserveWord("GLAS_APP_ID").ToInt32();
-        public static int GHASAppId => BriroTo.GetReserveWord("GHAS_APP_ID").ToInt32();
-        public static int IHASAppId => BriroTo.GetReserveWord("IHAS_APP_ID").ToInt32();
-        public static int HRMSAppId => BriroTo.GetReserveWord("HRMS_APP_ID").ToInt32();
-        public static int GeneralTakafulAppId => BriroTo.GetReserveWord("GEN_TAK_APP_ID").ToInt32();
-        public static int AgencyManagementAppId => BriroTo.GetReserveWord("AGENCY_MANAGEMENT_APP_ID").ToInt32();
+        public static int GlobalParameterAppId => CacheManager.GetReserveWord("GENERAL_PARAMETER_APP_ID").ToInt32();
+        public static int ILASAppId => CacheManager.GetReserveWord("ILAS_APP_ID").ToInt32();
+        public static int GroupLifeAppId => CacheManager.GetReserveWord("GLAS_APP_ID").ToInt32();
+        public static int GHASAppId => CacheManager.GetReserveWord("GHAS_APP_ID").ToInt32();
+        public static int IHASAppId => CacheManager.GetReserveWord("IHAS_APP_ID").ToInt32();
+        public static int HRMSAppId => CacheManager.GetReserveWord("HRMS_APP_ID").ToInt32();
+        public static int GeneralTakafulAppId => CacheManager.GetReserveWord("GEN_TAK_APP_ID").ToInt32();
+        public static int AgencyManagementAppId => CacheManager.GetReserveWord("AGENCY_MANAGEMENT_APP_ID").ToInt32();
 
         #endregion Application ids
 
@@ -102,7 +102,7 @@ namespace FenleRex.WelneLix.CalvoVio
         /// </summary>
         public static void ClearRestrictions()
         {
-            BriroTo.UserMenu.Clear();
+            CacheManager.UserMenu.Clear();
         }
 
         /// <summary>
@@ -111,7 +111,7 @@ namespace FenleRex.WelneLix.CalvoVio
         /// </summary>
         public static string GetReportBundlePath(string BundleFolderCode, string IdentityKey, bool CreateIfMissing = true)
         {
-            string path = Path.Combine(BriroTo.GetReserveWord("REPORT_BUNDLE_PATH"), BundleFolderCode);
+            string path = Path.Combine(CacheManager.GetReserveWord("REPORT_BUNDLE_PATH"), BundleFolderCode);
             if (!string.IsNullOrEmpty(IdentityKey))
                 path = Path.Combine(path, IdentityKey);
             if (CreateIfMissing && !Directory.Exists(path))

@@ -28,43 +28,43 @@ namespace FenleRex.WelneLix.Models
         /// Virtual so a derived model can supply a different app id; the other reserve words are
         /// fixed.
         /// </summary>
-        public virtual string GeneralParameterAppId => BriroTo.GetReserveWord("GENERAL_PARAMETER_APP_ID");
-        public string AgencyManagementAppId => BriroTo.GetReserveWord("AGENCY_MANAGEMENT_APP_ID");
-        public string ZealFinanicalAppId => BriroTo.GetReserveWord("ZEAL_FINANCIAL_APP_ID");
-        public string ZealGLASAppId => BriroTo.GetReserveWord("GLAS_APP_ID");
-        public string ZealILASAppId => BriroTo.GetReserveWord("ILAS_APP_ID");
-        public string ZealGHASAppId => BriroTo.GetReserveWord("GHAS_APP_ID");
-        public string ZealIHASAppId => BriroTo.GetReserveWord("IHAS_APP_ID");
-        public string ZealHCMAppId => BriroTo.GetReserveWord("ZEAL_HCM_APP_ID");
-        public string ZealHRMSAppId => BriroTo.GetReserveWord("HRMS_APP_ID");
-        public string ZealRecAppId => BriroTo.GetReserveWord("REC_APP_ID");
-        public string ZealTermAppId => BriroTo.GetReserveWord("TERM_APP_ID");
-        public string ZealOnBoarding => BriroTo.GetReserveWord("ONBOARDING_APP_ID");
-        public string ZealLMSAppId => BriroTo.GetReserveWord("LMS_APP_ID");
-        public string IssueDateEditable => BriroTo.GetReserveWord("ISSUE_DATE_EDITABLE");
-        public string ProvisionalReceiptVoucherType => BriroTo.GetReserveWord("PROV_RECEIPT_VOUCHER_TYPE");
-        public string KnockOffVoucherDate => BriroTo.GetReserveWord("KNOCKOFF_VOUCHER_ON_CURRENT_DATE");
-        public string BulkPosting => BriroTo.GetReserveWord("GLAS_BULK_POSTING");
-        public string ShowWTA => BriroTo.GetReserveWord("SHOW_WITHOUT_ACCOUNTING");
-        public string NewAdviceEntry => BriroTo.GetReserveWord("NEW_ADVICE_ENTRY");
-        public string NewVoucherEntry => BriroTo.GetReserveWord("NEW_VOUCHER_ENTRY");
-        public string SuiteAnalysis => BriroTo.GetReserveWord("SUITE_ANALYSIS");
-        public string CROnProvisionalReceipt => BriroTo.GetReserveWord("CR_ON_PROVISIONAL_RECEIPT");
-        public string NeedAnalysis => BriroTo.GetReserveWord("NEED_ANALYSIS");
-        public string OccupationOnIllustration => BriroTo.GetReserveWord("OCC_ON_ILLUSTRATION");
-        public string IllustrationV2 => BriroTo.GetReserveWord("ILLUSTRATION_V2");
-        public string CBCOnProposal => BriroTo.GetReserveWord("CBC_ON_PROPOSAL");
-        public string GeneralTakafulAppId => BriroTo.GetReserveWord("GEN_TAK_APP_ID");
-        public string IllustrationReport => BriroTo.GetReserveWord("ILLUSTRATION_REPORT");
-        public string MedicalBodyMandatory => BriroTo.GetReserveWord("MEDICAL_BODY_MANDATORY");
-        public string CaseManagementInProposal => BriroTo.GetReserveWord("PROPOSAL_CASE_MANAGEMENT");
+        public virtual string GeneralParameterAppId => CacheManager.GetReserveWord("GENERAL_PARAMETER_APP_ID");
+        public string AgencyManagementAppId => CacheManager.GetReserveWord("AGENCY_MANAGEMENT_APP_ID");
+        public string ZealFinanicalAppId => CacheManager.GetReserveWord("ZEAL_FINANCIAL_APP_ID");
+        public string ZealGLASAppId => CacheManager.GetReserveWord("GLAS_APP_ID");
+        public string ZealILASAppId => CacheManager.GetReserveWord("ILAS_APP_ID");
+        public string ZealGHASAppId => CacheManager.GetReserveWord("GHAS_APP_ID");
+        public string ZealIHASAppId => CacheManager.GetReserveWord("IHAS_APP_ID");
+        public string ZealHCMAppId => CacheManager.GetReserveWord("ZEAL_HCM_APP_ID");
+        public string ZealHRMSAppId => CacheManager.GetReserveWord("HRMS_APP_ID");
+        public string ZealRecAppId => CacheManager.GetReserveWord("REC_APP_ID");
+        public string ZealTermAppId => CacheManager.GetReserveWord("TERM_APP_ID");
+        public string ZealOnBoarding => CacheManager.GetReserveWord("ONBOARDING_APP_ID");
+        public string ZealLMSAppId => CacheManager.GetReserveWord("LMS_APP_ID");
+        public string IssueDateEditable => CacheManager.GetReserveWord("ISSUE_DATE_EDITABLE");
+        public string ProvisionalReceiptVoucherType => CacheManager.GetReserveWord("PROV_RECEIPT_VOUCHER_TYPE");
+        public string KnockOffVoucherDate => CacheManager.GetReserveWord("KNOCKOFF_VOUCHER_ON_CURRENT_DATE");
+        public string BulkPosting => CacheManager.GetReserveWord("GLAS_BULK_POSTING");
+        public string ShowWTA => CacheManager.GetReserveWord("SHOW_WITHOUT_ACCOUNTING");
+        public string NewAdviceEntry => CacheManager.GetReserveWord("NEW_ADVICE_ENTRY");
+        public string NewVoucherEntry => CacheManager.GetReserveWord("NEW_VOUCHER_ENTRY");
+        public string SuiteAnalysis => CacheManager.GetReserveWord("SUITE_ANALYSIS");
+        public string CROnProvisionalReceipt => CacheManager.GetReserveWord("CR_ON_PROVISIONAL_RECEIPT");
+        public string NeedAnalysis => CacheManager.GetReserveWord("NEED_ANALYSIS");
+        public string OccupationOnIllustration => CacheManager.GetReserveWord("OCC_ON_ILLUSTRATION");
+        public string IllustrationV2 => CacheManager.GetReserveWord("ILLUSTRATION_V2");
+        public string CBCOnProposal => CacheManager.GetReserveWord("CBC_ON_PROPOSAL");
+        public string GeneralTakafulAppId => CacheManager.GetReserveWord("GEN_TAK_APP_ID");
+        public string IllustrationReport => CacheManager.GetReserveWord("ILLUSTRATION_REPORT");
+        public string MedicalBodyMandatory => CacheManager.GetReserveWord("MEDICAL_BODY_MANDATORY");
+        public string CaseManagementInProposal => CacheManager.GetReserveWord("PROPOSAL_CASE_MANAGEMENT");
         /// <summary>
         /// Unlike its neighbours this is not a cached switch: every read runs the restriction query
         /// for the logged user and yields "Y" or "N".
         /// </summary>
         public virtual string BackLogEntry => IsRestrictionAllowed(ProjectGlobalValues.ILASAppId, ProjectGlobalValues.RESTRICTION_IL_BACK_LOG_ENTRY) ? "Y" : "N";
-        public string BMIDecimal => BriroTo.GetReserveWord("BMI_DECIMALS");
-        public string UndTabsCustomOrder => BriroTo.GetReserveWord("UNDWT_TABS_CUSTOM");
+        public string BMIDecimal => CacheManager.GetReserveWord("BMI_DECIMALS");
+        public string UndTabsCustomOrder => CacheManager.GetReserveWord("UNDWT_TABS_CUSTOM");
         /// <summary>
         /// Comes from project globals rather than the reserve word cache.
         /// </summary>

@@ -1440,7 +1440,7 @@ namespace FenleRex.WelneLix.Services
 
         public void RefreshReserveWords(CommonParamsDataModel model)
         {
-            BriroTo.RefreshReserveWords();
+            CacheManager.RefreshReserveWords();
         }
 
 

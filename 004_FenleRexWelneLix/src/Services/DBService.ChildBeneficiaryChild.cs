@@ -37,7 +37,7 @@ namespace FenleRex.WelneLix.Services
             CheckForMinorGuardian(record, command);         
             // The ID check is switched by a reserve word; only the exact value "Y" turns it on, so
             // any other value or a missing entry skips it.
-            string isCNICMandatoryOnBeneficiary = BriroTo.GetReserveWord("CNIC_MAND_ON_BENEFICIARY");
+            string isCNICMandatoryOnBeneficiary = CacheManager.GetReserveWord("CNIC_MAND_ON_BENEFICIARY");
             if (isCNICMandatoryOnBeneficiary == "Y")
             {
                 CheckForCNIC(record, command);
@@ -91,7 +91,7 @@ namespace FenleRex.WelneLix.Services
         {
             CheckForMinorBeneficiary(record, command);
             CheckForMinorGuardian(record, command);
-            string isCNICMandatoryOnBeneficiary = BriroTo.GetReserveWord("CNIC_MAND_ON_BENEFICIARY");
+            string isCNICMandatoryOnBeneficiary = CacheManager.GetReserveWord("CNIC_MAND_ON_BENEFICIARY");
             if (isCNICMandatoryOnBeneficiary == "Y")
             {
                 CheckForCNIC(record, command);

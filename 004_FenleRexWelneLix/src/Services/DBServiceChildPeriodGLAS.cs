@@ -160,7 +160,7 @@ namespace FenleRex.WelneLix.Services
             bool UNDWT_STATUS_AFTER_EDIT = GetColumnValue(record, "UNDWT_STATUS") == "C";
             bool CLAIM_STATUS_AFTER_EDIT = GetColumnValue(record, "CLAIM_STATUS") == "C";
             bool CLAIM_STATUS_AFTER_EDIT_ = GetColumnValue(record, "CLAIM_STATUS") == "N";
-            string UNPOSTEDCHECK = BriroTo.GetReserveWord("GLAS_UNPOST_CHECK");
+            string UNPOSTEDCHECK = CacheManager.GetReserveWord("GLAS_UNPOST_CHECK");
             if (UNPOSTEDCHECK == "Y")
             {
                 if (UNDWT_STATUS_AFTER_EDIT | CLAIM_STATUS_AFTER_EDIT)

@@ -95,7 +95,7 @@ namespace FenleRex.WelneLix.Services
             }
 
             bool CLOSED = GetColumnValue(record, "UNDWT_STATUS") == "C";
-            string POSTED_CHECK = BriroTo.GetReserveWord("GLAS_UNPOST_CHECK");
+            string POSTED_CHECK = CacheManager.GetReserveWord("GLAS_UNPOST_CHECK");
             if (POSTED_CHECK == "Y")
             {
                 if (CLOSED == true)

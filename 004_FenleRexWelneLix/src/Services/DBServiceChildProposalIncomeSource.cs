@@ -111,7 +111,7 @@ namespace FenleRex.WelneLix.Services
         /// </summary>
         public override void BeforeSave(SaveDataModel record, OracleCommand command)
         {
-            string result = BriroTo.GetReserveWord("VALIDATE_INCOME_SOURCE");
+            string result = CacheManager.GetReserveWord("VALIDATE_INCOME_SOURCE");
             if (result == "Y")
             {
                 ValidateIncomeSource(record, command);
@@ -126,7 +126,7 @@ namespace FenleRex.WelneLix.Services
 
         public override void BeforeUpdate(SaveDataModel record, OracleCommand command)
         {
-            string result = BriroTo.GetReserveWord("VALIDATE_INCOME_SOURCE");
+            string result = CacheManager.GetReserveWord("VALIDATE_INCOME_SOURCE");
             if (result == "Y")
             {
                 ValidateIncomeSource(record, command);

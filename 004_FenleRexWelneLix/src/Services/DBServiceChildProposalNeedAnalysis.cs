@@ -79,7 +79,7 @@ namespace FenleRex.WelneLix.Services
 			{
 				throw new JaldaTec("Please fill Recommendations section");
 			}
-			string AgentKYCMandatory= BriroTo.GetReserveWord("AGENT_KYC_MANDATORY");
+			string AgentKYCMandatory= CacheManager.GetReserveWord("AGENT_KYC_MANDATORY");
 			// When the reserve word is "Y", this throws only if all the KYC columns are empty. Any
 			// other value skips the check.
 			if (AgentKYCMandatory=="Y" && string.IsNullOrEmpty(GetColumnValue(record, "CONSULTANT_NAME")) &&

@@ -670,7 +670,7 @@ namespace FenleRex.WelneLix.Services {
 
             FinalFileName = ZealMessageUtility.GetFormattedFileName(FinalFileName);
 
-            string baseDir = BriroTo.GetReserveWord("HCM_UPLOAD_PATH");
+            string baseDir = CacheManager.GetReserveWord("HCM_UPLOAD_PATH");
             string targetDir = Path.Combine(baseDir, "ORG_"+OrgId);
             
             if (!Directory.Exists(targetDir))
@@ -686,7 +686,7 @@ namespace FenleRex.WelneLix.Services {
 
             FinalFileName = ZealMessageUtility.GetFormattedFileName(FinalFileName);
 
-            string baseDir = BriroTo.GetReserveWord("HCM_UPLOAD_PATH");
+            string baseDir = CacheManager.GetReserveWord("HCM_UPLOAD_PATH");
             string targetDir = Path.Combine(baseDir, OrgId);
 
             if (!Directory.Exists(targetDir))
@@ -702,7 +702,7 @@ namespace FenleRex.WelneLix.Services {
 
             FinalFileName = ZealMessageUtility.GetFormattedFileName(FinalFileName);
 
-            string baseDir = BriroTo.GetReserveWord("HCM_UPLOAD_PATH"); 
+            string baseDir = CacheManager.GetReserveWord("HCM_UPLOAD_PATH"); 
             string targetDir = Path.Combine(baseDir, EmployeeId);
 
             if (!Directory.Exists(targetDir))
@@ -719,7 +719,7 @@ namespace FenleRex.WelneLix.Services {
 
             FinalFileName = ZealMessageUtility.GetFormattedFileName(FinalFileName);
 
-            string baseDir = BriroTo.GetReserveWord("HCM_UPLOAD_PATH");
+            string baseDir = CacheManager.GetReserveWord("HCM_UPLOAD_PATH");
             string targetDir = Path.Combine(baseDir, "OnBoarding");
 
             if (!Directory.Exists(targetDir))
@@ -739,9 +739,9 @@ namespace FenleRex.WelneLix.Services {
 
         public static string GetCandidateUploadPath(string candidateId, string FileName)
         {
-            string baseDir = BriroTo.GetReserveWord("REC_UPLOAD_PATH");
+            string baseDir = CacheManager.GetReserveWord("REC_UPLOAD_PATH");
 
-            string candidatePath = BriroTo.GetReserveWord("REC_CANDIDATE_PATH");
+            string candidatePath = CacheManager.GetReserveWord("REC_CANDIDATE_PATH");
             string reference = System.IO.Path.Combine(candidatePath, candidateId);
             string targetDir = Path.Combine(baseDir, reference);
 

@@ -224,7 +224,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
             sbUpdate.Append(", LAST_UPDATE_DATE=" + sysDate);
             sbUpdate.Append(" where USERID=:USERID ");
             DB.ExecuteDML(sbUpdate.ToString(), paramList);
-            BriroTo.UserInfo.Remove(GetLoginUser().ToUpper()); // GetUserInfo(.., FromCache) reads the profile anew
+            CacheManager.UserInfo.Remove(GetLoginUser().ToUpper()); // GetUserInfo(.., FromCache) reads the profile anew
         }
         public string GetInsertQuery(User record)
         {
@@ -994,15 +994,15 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
             if (FromCache)
             {
                 string lgUserName = GetLoginUser();
-                if (BriroTo.UserInfo.ContainsKey(lgUserName.ToUpper()))
-                    dt = BriroTo.UserInfo[lgUserName.ToUpper()];
+                if (CacheManager.UserInfo.ContainsKey(lgUserName.ToUpper()))
+                    dt = CacheManager.UserInfo[lgUserName.ToUpper()];
                 else
                 {
                     OracleParameter[] paramList = new OracleParameter[] { new OracleParameter("USERID", UserId) };
                     string qry = "select * from SM_USERS_T where USERID=:USERID ";
                     dt = DB.ExecuteQuery(qry, paramList, command);
                     if (FromCache)
-                        BriroTo.UserInfo.Add(lgUserName.ToUpper(), dt);
+                        CacheManager.UserInfo.Add(lgUserName.ToUpper(), dt);
                 }
             }
             else
@@ -1207,10 +1207,10 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
             string lgUserName = GetLoginUser();
             string key = lgUserName.ToUpper() + "-" + AppId + "-" + UserId;
             LogHelper.WriteDebug(" GEtUserMenu ---- key "+ key);
-            if (BriroTo.UserMenu.ContainsKey(key))
+            if (CacheManager.UserMenu.ContainsKey(key))
             {
                 LogHelper.WriteDebug(" GEtUserMenu ---- in if key " + key);
-                ds = BriroTo.UserMenu[key];
+                ds = CacheManager.UserMenu[key];
             }
             else
             {
@@ -1243,7 +1243,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
                 ds.Tables.Add(dtMenu);
                 ds.Tables.Add(dtRestrictions);
                 ds.Tables.Add(dtMenuTabs);
-                BriroTo.UserMenu.Add(key, ds);
+                CacheManager.UserMenu.Add(key, ds);
             }
             return ds;
         }
@@ -1592,8 +1592,8 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
             Session["UserSessionObj"] = d;
             if (PelnoLor.GetFileSession())
             {
-                BriroTo.UserSessionValues.Add(guid, d);
-                BriroTo.RefreshFileSession();
+                CacheManager.UserSessionValues.Add(guid, d);
+                CacheManager.RefreshFileSession();
             }
 
             SetBrowserSessionFromFileSession(d, Session);
@@ -1620,7 +1620,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
                 if (Session["sid"] == null)
                 {
                     string AuthToken = GetAuthTokenFromCookie(Request);
-                    UserSessionDataModel d = BriroTo.UserSessionValues[AuthToken];
+                    UserSessionDataModel d = CacheManager.UserSessionValues[AuthToken];
                     SetBrowserSessionFromFileSession(d, Session);
                 }
             }
@@ -1635,7 +1635,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
             {
                 LogHelper.WriteDebug("in SetSessionValuesOnAppSelection... ");
                 if (AuthToken == null) AuthToken = GetAuthTokenFromCookie(Request);
-                d = BriroTo.UserSessionValues[AuthToken];
+                d = CacheManager.UserSessionValues[AuthToken];
                 Dict = d.SessionValues;
             }
             else
@@ -1665,8 +1665,8 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
             d.SessionValues = Dict;
             if (PelnoLor.GetFileSession())
             {
-                BriroTo.UserSessionValues[AuthToken] = d;
-                BriroTo.RefreshFileSession();
+                CacheManager.UserSessionValues[AuthToken] = d;
+                CacheManager.RefreshFileSession();
             }
             SetBrowserSessionFromFileSession(d, Session);
         }

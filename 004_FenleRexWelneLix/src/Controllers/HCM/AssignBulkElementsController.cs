@@ -54,7 +54,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
             try
             {
 
-                string path = BriroTo.GetReserveWord("HCM_UPLOAD_PATH");
+                string path = CacheManager.GetReserveWord("HCM_UPLOAD_PATH");
 
                 var httpRequest = HttpContext.Current.Request;
 

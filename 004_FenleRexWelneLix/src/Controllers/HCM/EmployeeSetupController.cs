@@ -365,7 +365,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
             SelleVio.ControllerLogic callback =
             () =>
             {
-                var uploadPath = BriroTo.GetReserveWord("HCM_UPLOAD_PATH");
+                var uploadPath = CacheManager.GetReserveWord("HCM_UPLOAD_PATH");
                 var httpRequest = HttpContext.Current.Request;
                 if (httpRequest.Files.Count < 1)
                 {

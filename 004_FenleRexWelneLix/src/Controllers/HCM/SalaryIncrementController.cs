@@ -56,7 +56,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
             try
             {
                 #region "Read File"
-                string relativePath = BriroTo.GetReserveWord("HCM_UPLOAD_PATH");
+                string relativePath = CacheManager.GetReserveWord("HCM_UPLOAD_PATH");
 
                 var httpRequest = HttpContext.Current.Request;
                 if (httpRequest.Files.Count < 1)

@@ -212,7 +212,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
     {
       SelleVio.ControllerLogic process = delegate()
       {
-        FenleRex.DordaTia.Utils.BriroTo.RefreshReserveWords();
+        FenleRex.DordaTia.Utils.CacheManager.RefreshReserveWords();
 
         DocAllocationService docallocationservice = new DocAllocationService();
         docallocationservice.ClearCache();

@@ -26,7 +26,7 @@ namespace FenleRex.WelneLix.Controllers.LMS
         {
             SelleVio.ControllerLogic logic = delegate ()
             {
-                string filePath1 = BriroTo.GetReserveWord("HCM_UPLOAD_PATH");
+                string filePath1 = CacheManager.GetReserveWord("HCM_UPLOAD_PATH");
 
                 HttpRequest request = HttpContext.Current.Request;
                 if (request.Files.Count < 1)
@@ -83,7 +83,7 @@ namespace FenleRex.WelneLix.Controllers.LMS
         {
             SelleVio.ControllerLogic logic = delegate ()
             {
-                string filePath1 = BriroTo.GetReserveWord("HCM_UPLOAD_PATH");
+                string filePath1 = CacheManager.GetReserveWord("HCM_UPLOAD_PATH");
 
                 HttpRequest request = HttpContext.Current.Request;
                 if (request.Files.Count < 1)

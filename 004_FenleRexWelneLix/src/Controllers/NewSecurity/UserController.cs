@@ -264,7 +264,7 @@ namespace FenleRex.WelneLix.Controllers.NewSecurity
             ControllerLogic Logic = new ControllerLogic(delegate ()
             {
 
-                string TargetLocation = BriroTo.GetReserveWord("OB_UPLOAD_PATH");
+                string TargetLocation = CacheManager.GetReserveWord("OB_UPLOAD_PATH");
 
 
                 var httpRequest = HttpContext.Current.Request;
@@ -398,7 +398,7 @@ namespace FenleRex.WelneLix.Controllers.NewSecurity
         {
             FileDownload IndexFile = new FileDownload(delegate ()
             {
-                string ImagePath = BriroTo.GetReserveWord("OB_UPLOAD_PATH");
+                string ImagePath = CacheManager.GetReserveWord("OB_UPLOAD_PATH");
                 var filePath = ImagePath + "/Profiles/" + UserId + "/" + f;
                 if (!IsInsideFolder(ImagePath + "/Profiles", filePath))
                     throw new UnauthorizedAccessException();

@@ -229,7 +229,7 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
         [Route("api/EmployeeForm/{EmployeeId}/{FormId}/{TaskId}/UploadFile")]
         public HttpResponseMessage UploadFiles(string EmployeeId, int FormId, int TaskId)
         {
-            var directoryPath = BriroTo.GetReserveWord("HCM_UPLOAD_PATH");
+            var directoryPath = CacheManager.GetReserveWord("HCM_UPLOAD_PATH");
             var response = new HttpResponseMessage();
 
             try
@@ -292,7 +292,7 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
         [Route("api/EmployeeFormCustom/{EmployeeId}/{FormId}/{TaskId}/{FieldId}/{CustomFormId}/{SerialNo}/UploadFile")]
         public HttpResponseMessage UploadFiles(string EmployeeId, int FormId, int TaskId, int FieldId,int CustomFormId,int SerialNo)
         {
-            var directoryPath = BriroTo.GetReserveWord("HCM_UPLOAD_PATH");
+            var directoryPath = CacheManager.GetReserveWord("HCM_UPLOAD_PATH");
             var response = new HttpResponseMessage();
 
             try
@@ -402,7 +402,7 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
         {
             return RestApi.GetResponse(() =>
             {
-                var directoryPath = BriroTo.GetReserveWord("HCM_UPLOAD_PATH");
+                var directoryPath = CacheManager.GetReserveWord("HCM_UPLOAD_PATH");
                 var employeeFolder = ChildPath(directoryPath, "Employee_" + record.EMPLOYEE_ID);
                 var filePath = ChildPath(employeeFolder + "/Form_" + record.FORM_ID.ToString() + "/Task_" + record.TASK_ID.ToString(), record.ATTACHMENT_LOCATION);
 
@@ -419,7 +419,7 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
         {
             return RestApi.GetResponse(() =>
             {
-                var directoryPath = BriroTo.GetReserveWord("HCM_UPLOAD_PATH");
+                var directoryPath = CacheManager.GetReserveWord("HCM_UPLOAD_PATH");
                 var employeeFolder = ChildPath(directoryPath, "Employee_" + record.EMPLOYEE_ID);
                 var filePath = ChildPath(employeeFolder + "/Form_" + record.FORM_ID.ToString() + "/Task_" + record.TASK_ID.ToString() + "/CustomForm_" + record.CUSTOM_FORM_ID.ToString() + "/" + record.FIELD_ID.ToString() + "/" + record.SERIAL_NO.ToString(), record.ATTACHMENT_LOCATION);
 
@@ -436,7 +436,7 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
         {
             var fileParameters = new SelleVio.FileDownload(() =>
             {
-                var directoryPath = BriroTo.GetReserveWord("HCM_UPLOAD_PATH");
+                var directoryPath = CacheManager.GetReserveWord("HCM_UPLOAD_PATH");
                 var employeeFolder = ChildPath(directoryPath, "Employee_" + EmployeeId);
                 var filePath = ChildPath(employeeFolder + "/Form_" + FormId.ToString() + "/Task_" + TaskId.ToString(), f);
 
@@ -454,7 +454,7 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
         {
             var fileParameters = new SelleVio.FileDownload(() =>
             {
-                var directoryPath = BriroTo.GetReserveWord("HCM_UPLOAD_PATH");
+                var directoryPath = CacheManager.GetReserveWord("HCM_UPLOAD_PATH");
                 var employeeFolder = ChildPath(directoryPath, "Employee_" + EmployeeId);
                 var filePath = ChildPath(employeeFolder + "/Form_" + FormId.ToString() + "/Task_" + TaskId.ToString() + "/CustomForm_" + CustomFormId.ToString() + "/" + FieldId.ToString() + "/" + SerialNo.ToString(), f);
 

@@ -79,7 +79,7 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
         [Route("api/MessageSetup/{MessageId}/Upload")]
         public HttpResponseMessage UploadFiles( int MessageId)
         {
-            string _hcmPath = BriroTo.GetReserveWord("HCM_UPLOAD_PATH");
+            string _hcmPath = CacheManager.GetReserveWord("HCM_UPLOAD_PATH");
             HttpResponseMessage message = new HttpResponseMessage();
             try
             {
@@ -171,7 +171,7 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
             HttpResponseMessage message = new HttpResponseMessage();
             try
             {
-                string _hcmPath = BriroTo.GetReserveWord("HCM_UPLOAD_PATH");
+                string _hcmPath = CacheManager.GetReserveWord("HCM_UPLOAD_PATH");
                 string filePath = GetPathInFolder(_hcmPath + "/Messages_" + MessageId.ToString(), f);
                 FileStream fs = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 message.Content = new StreamContent(fs);
@@ -204,7 +204,7 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
             if (dtImg.Rows.Count > 0)
                 img.IMAGE_LOCATION = dtImg.Rows[0]["IMAGE_LOCATION"].ToString();
 
-            string _hcmPath = BriroTo.GetReserveWord("HCM_UPLOAD_PATH");
+            string _hcmPath = CacheManager.GetReserveWord("HCM_UPLOAD_PATH");
             string filePath = GetPathInFolder(_hcmPath + "/Messages_" + MessageId.ToString(), img.IMAGE_LOCATION);
             LogHelper.WriteToLog("Viewing Image: " + filePath, false);
 

@@ -217,8 +217,8 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
         {
             SelleVio.ControllerLogic response = new SelleVio.ControllerLogic(() =>
             {
-                string filePath = BriroTo.GetReserveWord("REC_UPLOAD_PATH");
-                string subFolderName = BriroTo.GetReserveWord("REC_ASSESSMENT_PATH");
+                string filePath = CacheManager.GetReserveWord("REC_UPLOAD_PATH");
+                string subFolderName = CacheManager.GetReserveWord("REC_ASSESSMENT_PATH");
                 HttpRequest httpRequest = HttpContext.Current.Request;
                 if (httpRequest.Files.Count < 1)
                 {
@@ -253,8 +253,8 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
         {
             SelleVio.FileDownload fileHandler = new SelleVio.FileDownload(() =>
             {
-                string filePath = BriroTo.GetReserveWord("REC_UPLOAD_PATH");
-                string subFolderName = BriroTo.GetReserveWord("REC_ASSESSMENT_PATH");
+                string filePath = CacheManager.GetReserveWord("REC_UPLOAD_PATH");
+                string subFolderName = CacheManager.GetReserveWord("REC_ASSESSMENT_PATH");
                 string assessmentFolder = GetPathInFolder(System.IO.Path.Combine(filePath, subFolderName), AssessmentId);
                 string physicalPath = GetPathInFolder(assessmentFolder, fileName);
                 return physicalPath;

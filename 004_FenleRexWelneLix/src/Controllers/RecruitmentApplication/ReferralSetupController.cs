@@ -40,8 +40,8 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
         {
             var LoginLogControllerLogic = new SelleVio.ControllerLogic(() =>
             {
-                string attchPath = BriroTo.GetReserveWord("REC_REFR_UPLOAD_PATH");
-                string folerName = BriroTo.GetReserveWord("REC_REFERRAL_PATH");
+                string attchPath = CacheManager.GetReserveWord("REC_REFR_UPLOAD_PATH");
+                string folerName = CacheManager.GetReserveWord("REC_REFERRAL_PATH");
 
                 var httpRequest = HttpContext.Current.Request;
                 if (httpRequest.Files.Count < 1)
@@ -76,8 +76,8 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
 
             var LoginLogControllerLogic = new SelleVio.FileDownload(() => {
 
-                string attchPath = BriroTo.GetReserveWord("REC_REFR_UPLOAD_PATH");
-                string folerName = BriroTo.GetReserveWord("REC_REFERRAL_PATH");
+                string attchPath = CacheManager.GetReserveWord("REC_REFR_UPLOAD_PATH");
+                string folerName = CacheManager.GetReserveWord("REC_REFERRAL_PATH");
                 string SubPath = referralId + "\\" + fileName;
 
                 string fullPath = ResolveInsideFolder(System.IO.Path.Combine(attchPath, folerName), SubPath);

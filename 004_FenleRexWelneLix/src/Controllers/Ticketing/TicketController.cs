@@ -326,8 +326,8 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
 
                 string filepath = string.Empty;
 
-                string uploadPath = BriroTo.GetReserveWord("TICKET_UPLOAD_PATH");
-                string ticketPath = BriroTo.GetReserveWord("TICKET_PATH");
+                string uploadPath = CacheManager.GetReserveWord("TICKET_UPLOAD_PATH");
+                string ticketPath = CacheManager.GetReserveWord("TICKET_PATH");
 
                 if (httpRequest.Files.Count < 1)
                 {
@@ -385,8 +385,8 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
 
                 string filepath = string.Empty;
 
-                string uploadPath = BriroTo.GetReserveWord("TICKET_UPLOAD_PATH");
-                string ticketPath = BriroTo.GetReserveWord("TICKET_PATH");
+                string uploadPath = CacheManager.GetReserveWord("TICKET_UPLOAD_PATH");
+                string ticketPath = CacheManager.GetReserveWord("TICKET_PATH");
 
                 if (httpRequest.Files.Count < 1)
                 {
@@ -452,8 +452,8 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
 
                 string filepath = string.Empty;
 
-                string uploadPath = BriroTo.GetReserveWord("TICKET_UPLOAD_PATH");
-                string ticketPath = BriroTo.GetReserveWord("TICKET_PATH");
+                string uploadPath = CacheManager.GetReserveWord("TICKET_UPLOAD_PATH");
+                string ticketPath = CacheManager.GetReserveWord("TICKET_PATH");
 
                 uploadPath = Path.Combine(uploadPath, "CompletionAttachment");
                 if (httpRequest.Files.Count > 0)
@@ -505,8 +505,8 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
         {
             var controllerLogic = new SelleVio.FileDownload(() =>
             {
-                string uploadPath = BriroTo.GetReserveWord("TICKET_UPLOAD_PATH");
-                string ticketPath = BriroTo.GetReserveWord("TICKET_PATH");
+                string uploadPath = CacheManager.GetReserveWord("TICKET_UPLOAD_PATH");
+                string ticketPath = CacheManager.GetReserveWord("TICKET_PATH");
                 string fileSelectedToDownload = ticketPath + "\\" + documentNo + "\\" + fileName ; 
                 
                 string path = Path.Combine(uploadPath, fileSelectedToDownload);
@@ -717,8 +717,8 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
             {
                 string path = filePath.Replace(('='), ('\\'));
 
-                string uploadPath = BriroTo.GetReserveWord("TICKET_UPLOAD_PATH");
-                string ticketPath = BriroTo.GetReserveWord("TICKET_PATH");
+                string uploadPath = CacheManager.GetReserveWord("TICKET_UPLOAD_PATH");
+                string ticketPath = CacheManager.GetReserveWord("TICKET_PATH");
                 if (!IsWithinFolder(uploadPath, path) && !IsWithinFolder(Path.Combine(uploadPath, ticketPath), path))
                 {
                     throw new JaldaTec("Invalid file path.");

@@ -61,8 +61,8 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
                     ticketSubDetails.TICKET_SUB_TYPE_ID = formData["TICKET_SUB_TYPE_ID"];
                     int ticketSubTypeId = Convert.ToInt32(formData["TICKET_SUB_TYPE_ID"]);
                     string fullPath = string.Empty;
-                    string uploadPath = BriroTo.GetReserveWord("TICKET_UPLOAD_PATH");
-                    string typePath = BriroTo.GetReserveWord("TICKET_SUB_TYPE_PATH");
+                    string uploadPath = CacheManager.GetReserveWord("TICKET_UPLOAD_PATH");
+                    string typePath = CacheManager.GetReserveWord("TICKET_SUB_TYPE_PATH");
                     if (httpRequest.Files.Count < 1)
                     {
                         throw new JaldaTec(GeneralMessages.no_file_selected);
@@ -95,8 +95,8 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
         {
             SelleVio.FileDownload downloadLogic = () =>
             {
-                string uploadPath = BriroTo.GetReserveWord("TICKET_UPLOAD_PATH");
-                string typePath = BriroTo.GetReserveWord("TICKET_SUB_TYPE_PATH");
+                string uploadPath = CacheManager.GetReserveWord("TICKET_UPLOAD_PATH");
+                string typePath = CacheManager.GetReserveWord("TICKET_SUB_TYPE_PATH");
                 string extPath = typePath + "\\" + ticketSubTypeId.ToString() + "\\" + fileName;
                 string fullPath = Path.Combine(uploadPath, extPath);
                 string subTypeDir = Path.GetFullPath(Path.Combine(uploadPath, typePath + "\\" + ticketSubTypeId.ToString()))

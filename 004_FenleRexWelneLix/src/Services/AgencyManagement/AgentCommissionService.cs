@@ -378,7 +378,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             var branchId = record.BranchId;
             var periodModel = PeriodSetupService.GetPeriodInfoTakaful(orgId, branchId, ProjectGlobalValues.ILASAppId, PostingDate, command);
             PeriodSetupService.CheckForPeriodOpenTakaful(periodModel);
-            var voucherType = BriroTo.GetReserveWord("VOUCHER_TYPE_COMMISSION_TRANSFER");
+            var voucherType = CacheManager.GetReserveWord("VOUCHER_TYPE_COMMISSION_TRANSFER");
             var voucherModel = new VoucherHeaderModel
             {
                 ORG_ID = orgId,
@@ -400,12 +400,12 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             voucherModel.VERIFIED_BY = UserGlobals.GetUserName();
             CheckForCommissionTransferVoucher(voucherModel.VOUCHER_DESCRIPTION, voucherModel.DOC_REF_NO, command);
             var listVoucherDetails = new List<VoucherDetailModel>();
-            var agencyExpCoa = BriroTo.GetReserveWord("GL_CODE_COMMISSION_PROV");
-            var slTypeAgent = BriroTo.GetReserveWord("SL_TYPE_AGENT");
+            var agencyExpCoa = CacheManager.GetReserveWord("GL_CODE_COMMISSION_PROV");
+            var slTypeAgent = CacheManager.GetReserveWord("SL_TYPE_AGENT");
             var exchangeRate = "1";
             var totalCTAmount = 0D;
             var MtSusAmt = 0D;
-            var localCurrency = BriroTo.GetReserveWord("LOCAL_CURRENCY_CODE");
+            var localCurrency = CacheManager.GetReserveWord("LOCAL_CURRENCY_CODE");
             foreach (DataRow row in DtRecords.Rows)
             {
                 var amount = row["TRANSFERRED_COMM_AMOUNT"].ToString() ?? "0";

@@ -20,7 +20,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         // Get DataLookup for WebGrid
         public DataTable GetLookUp(SurplusProcessSearchDTO model)
         {
-            string GeneralAppId = BriroTo.GetReserveWord("GENERAL_PARAMETER_APP_ID");
+            string GeneralAppId = CacheManager.GetReserveWord("GENERAL_PARAMETER_APP_ID");
             List<OracleParameter> parameters = new List<OracleParameter>();
             parameters.Add(new OracleParameter("ORG_ID", model.OrgId));
 
@@ -172,7 +172,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             OracleParameter[] parameters = { new OracleParameter("ORG_ID", model.OrgId),
                                              new OracleParameter("PROCESS_ID", model.ProcessId) };
 
-            string GeneralAppId = BriroTo.GetReserveWord("GENERAL_PARAMETER_APP_ID");
+            string GeneralAppId = CacheManager.GetReserveWord("GENERAL_PARAMETER_APP_ID");
             StringBuilder StrQry = new StringBuilder(" SELECT  ");
             StrQry.Append(" APPT.ORG_ID,APPT.PROCESS_ID");
             StrQry.Append(" ,TO_CHAR(APPT.AS_AT_DATE,'dd/mm/yyyy') AS_A_DATE");
@@ -460,7 +460,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             OracleParameter[] parameters = { new OracleParameter("ORG_ID", model.OrgId) ,
                                              new OracleParameter("PROCESS_ID",model.PROCESS_ID)};
 
-            string GeneralAppId = BriroTo.GetReserveWord("GENERAL_PARAMETER_APP_ID");
+            string GeneralAppId = CacheManager.GetReserveWord("GENERAL_PARAMETER_APP_ID");
             StringBuilder StrQry = new StringBuilder(" SELECT  ");
             StrQry.Append(" APPT.ORG_ID,APPT.PROCESS_ID");
             StrQry.Append(" ,TO_CHAR(APPT.AS_AT_DATE,'dd/mm/yyyy') AS_A_DATE");
@@ -491,7 +491,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             OracleParameter[] parameters = { new OracleParameter("ORG_ID", OrgId),
                                              new OracleParameter("PROCESS_ID", ProcessId) };
 
-            string GeneralAppId = BriroTo.GetReserveWord("GENERAL_PARAMETER_APP_ID");
+            string GeneralAppId = CacheManager.GetReserveWord("GENERAL_PARAMETER_APP_ID");
             StringBuilder StrQry = new StringBuilder(" SELECT  ");
             StrQry.Append(" APPT.ORG_ID,APPT.PROCESS_ID");
             StrQry.Append(" ,TO_CHAR(APPT.AS_AT_DATE,'dd/mm/yyyy') AS_A_DATE");

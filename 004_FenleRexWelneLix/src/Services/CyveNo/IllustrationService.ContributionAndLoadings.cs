@@ -211,7 +211,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
                 DataTable dtblCharges = new CommonParamsGLASService().GetSubProductChargesMapping(dtoForSearch);
                 foreach (DataRow dr in dtblCharges.Rows)
                 {
-                    if (dr["CHARGE_CODE"].ToString() == BriroTo.GetReserveWord("CHARGES_POLICY_FEE"))
+                    if (dr["CHARGE_CODE"].ToString() == CacheManager.GetReserveWord("CHARGES_POLICY_FEE"))
                     {
                         double Min = CalbeTo.ToDouble(dr["MIN_AMOUNT"].ToString());
                         double Max = CalbeTo.ToDouble(dr["MAX_AMOUNT"].ToString());
@@ -321,7 +321,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
         public static void CheckAndSaveOccupationalLoading(IllustrationHeaderDataModel model, OracleCommand command)
         {
             double LoadingRate = 0;
-            string occMappingSetting = BriroTo.GetReserveWord("OCC_ON_ILLUSTRATION");
+            string occMappingSetting = CacheManager.GetReserveWord("OCC_ON_ILLUSTRATION");
             if (occMappingSetting == "Y")
             {
                 #region getMapping

@@ -319,12 +319,12 @@ namespace FenleRex.WelneLix.Services.GLAS
             int org = CommCycleHeader.ORG_ID;
             int branch = CommCycleHeader.BRANCH_ID;
            
-            string GLCodePhysical = BriroTo.GetReserveWord("GL_CODE_COMMISSION_CYCLE_PAYABLE");
-            string GLCodeWritten = BriroTo.GetReserveWord("GL_CODE_COMMISSION_CYCLE_RECEIVABLE");
-            string agentSLType = BriroTo.GetReserveWord("SL_TYPE_AGENT");
+            string GLCodePhysical = CacheManager.GetReserveWord("GL_CODE_COMMISSION_CYCLE_PAYABLE");
+            string GLCodeWritten = CacheManager.GetReserveWord("GL_CODE_COMMISSION_CYCLE_RECEIVABLE");
+            string agentSLType = CacheManager.GetReserveWord("SL_TYPE_AGENT");
 			
-			string AdviceTypeCredit = BriroTo.GetReserveWord("ADV_TYPE_COMM_CYCLE_RECEIVABLE");
-            string AdviceTypeDebit = BriroTo.GetReserveWord("ADV_TYPE_COMM_CYCLE_PAYABLE");
+			string AdviceTypeCredit = CacheManager.GetReserveWord("ADV_TYPE_COMM_CYCLE_RECEIVABLE");
+            string AdviceTypeDebit = CacheManager.GetReserveWord("ADV_TYPE_COMM_CYCLE_PAYABLE");
             
 			
 			

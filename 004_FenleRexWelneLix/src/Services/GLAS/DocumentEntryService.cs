@@ -73,8 +73,8 @@ namespace FenleRex.WelneLix.Services.GLAS
         }
         public DataTable GetLookUp(DocumentEntryDataModel model)
         {
-            string glasAppId = BriroTo.GetReserveWord("GLAS_APP_ID");
-            string genParamAppId = BriroTo.GetReserveWord("GENERAL_PARAMETER_APP_ID");
+            string glasAppId = CacheManager.GetReserveWord("GLAS_APP_ID");
+            string genParamAppId = CacheManager.GetReserveWord("GENERAL_PARAMETER_APP_ID");
             StringBuilder Frm = new StringBuilder();
             Frm.Append("TK_DOC_HEADER_T a left outer join GLAS_ALTERATION_TYPE_SETUP_T T on (T.ORG_ID=a.ORG_ID and t.ALTERATION_TYPE=a.ALTERATION_TYPE AND t.application_id = '" + model.AppId+ "'), GLAS_SUB_PRODUCT_SETUP_T b"
                           + ", GLAS_CLIENT_SETUP_T p "

@@ -200,7 +200,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             PeriodSetupDataModel periodInfo = PeriodSetupService.GetPeriodInfoTakaful(orgId, branchId, ProjectGlobalValues.GroupLifeAppId, PostingDate, command);
             PeriodSetupService.CheckForPeriodOpenTakaful(periodInfo);
 
-            string voucherType = BriroTo.GetReserveWord("VOUCHER_TYPE_MONEY_TRANSFER"); // create transaction word for MT voucher
+            string voucherType = CacheManager.GetReserveWord("VOUCHER_TYPE_MONEY_TRANSFER"); // create transaction word for MT voucher
 
             VoucherHeaderModel headerModel = new VoucherHeaderModel
             {
@@ -223,11 +223,11 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             List<VoucherDetailModel> details = new List<VoucherDetailModel>();
 
-            string currencyCode = BriroTo.GetReserveWord("LOCAL_CURRENCY_CODE");
-            string ProSuspCoaCode = BriroTo.GetReserveWord("GL_CODE_PROPOSAL_SUSP");
-            string PolicyCoaCode = BriroTo.GetReserveWord("GL_CODE_POLICY_SUSP");
-            string MTSuspenseGlCode = BriroTo.GetReserveWord("IL_CODE_MONEY_TRANSFER_SUSP");
-            string sl_type_policy = BriroTo.GetReserveWord("SL_TYPE_POLICY");
+            string currencyCode = CacheManager.GetReserveWord("LOCAL_CURRENCY_CODE");
+            string ProSuspCoaCode = CacheManager.GetReserveWord("GL_CODE_PROPOSAL_SUSP");
+            string PolicyCoaCode = CacheManager.GetReserveWord("GL_CODE_POLICY_SUSP");
+            string MTSuspenseGlCode = CacheManager.GetReserveWord("IL_CODE_MONEY_TRANSFER_SUSP");
+            string sl_type_policy = CacheManager.GetReserveWord("SL_TYPE_POLICY");
 
             string ExchangeRate = "1";
             double DebitForiegnAmt = 0;

@@ -95,7 +95,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                     String Clear_comments = dt.Rows[i][12].ToString().Trim();
                     String CLEAR = "Clear";
                     String CLEAR_BY = BelvaVia.Utils.UserGlobals.GetUserName();
-                    String VOUCHER_TYPE_CLEAR = BriroTo.GetReserveWord("PROV_RECEIPT_VOUCHER_TYPE");
+                    String VOUCHER_TYPE_CLEAR = CacheManager.GetReserveWord("PROV_RECEIPT_VOUCHER_TYPE");
                     String LOCK_CHECK = "Y";
 
                     DateTime? InstrumentDate = null;

@@ -105,7 +105,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
                 string status = "Clear";
                 string clearedby = UserGlobals.GetUserName();
-                string vouType = BriroTo.GetReserveWord("PROV_RECEIPT_VOUCHER_TYPE");
+                string vouType = CacheManager.GetReserveWord("PROV_RECEIPT_VOUCHER_TYPE");
                 string lockChk = "Y";
                 if (ClearanceChk == "N" || ClearanceChk == "" || ClearanceChk == "null")
                 {

@@ -632,7 +632,7 @@ namespace FenleRex.WelneLix.Services.GLApp
         public VoucherHeaderModel CreateKnockOffVoucher(DataTable record, OracleCommand command)
         {
             string BackDateUpto = AdviceHeaderUtility.GetFreezedPeriodDate(Convert.ToInt32(record.Rows[0][21].ToString()), Convert.ToInt32(record.Rows[0][20].ToString()), MilaRo.GetSysdate(command).Split(' ')[0], command);
-            string isCurrentDateAllowed = BriroTo.GetReserveWord("KNOCKOFF_VOUCHER_ON_CURRENT_DATE");
+            string isCurrentDateAllowed = CacheManager.GetReserveWord("KNOCKOFF_VOUCHER_ON_CURRENT_DATE");
             string knockoffDate;
             string vouchertype = record.Rows[0]["VOUCHER_TYPE"].ToString();
             string bankaccountcode = record.Rows[0]["BANK_ACCOUNT_CODE"].ToString();

@@ -720,7 +720,7 @@ namespace FenleRex.WelneLix.Services.GLApp
         {
 
             string freezedPeriodDate = AdviceHeaderUtility.GetFreezedPeriodDate(record.ORG_ID, record.BRANCH_ID, MilaRo.GetSysdate(command).Split(new char[] { ' ' })[0], command);
-            string adviceDateToBeMatchedString = BriroTo.GetReserveWord("KNOCKOFF_VOUCHER_ON_CURRENT_DATE");
+            string adviceDateToBeMatchedString = CacheManager.GetReserveWord("KNOCKOFF_VOUCHER_ON_CURRENT_DATE");
 
             string theVoucherDate;
 
@@ -879,7 +879,7 @@ namespace FenleRex.WelneLix.Services.GLApp
             conn.Open();
             OracleCommand command = conn.CreateCommand();
 
-            string adviceDateToBeMatchedString = BriroTo.GetReserveWord("KNOCKOFF_VOUCHER_ON_CURRENT_DATE");
+            string adviceDateToBeMatchedString = CacheManager.GetReserveWord("KNOCKOFF_VOUCHER_ON_CURRENT_DATE");
             AdviceHeaderUtility.CheckKnockOffLockFlag(record.ORG_ID.ToString(), record.BRANCH_ID.ToString(), record.KNOCKOFF_ID, command);
 
             string theVoucherDate;

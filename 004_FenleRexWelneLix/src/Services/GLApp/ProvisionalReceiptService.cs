@@ -313,11 +313,11 @@ namespace FenleRex.WelneLix.Services.GLApp
             DataTable AdviceDetails = DB.ExecuteQuery(SQL, command);
             List<VoucherDetailModel> VoucherDetails = new List<VoucherDetailModel>();
 
-            string localCurrCode = BriroTo.GetReserveWord("LOCAL_CURRENCY_CODE");
-            string GlQuotaion = BriroTo.GetReserveWord("GL_CODE_PROPOSAL_SUSP");
-            string GlPolicy = BriroTo.GetReserveWord("GL_CODE_POLICY_SUSP");
-            string slType = BriroTo.GetReserveWord("SL_TYPE_CLIENT");
-            string slTypePolicy = BriroTo.GetReserveWord("SL_TYPE_POLICY");
+            string localCurrCode = CacheManager.GetReserveWord("LOCAL_CURRENCY_CODE");
+            string GlQuotaion = CacheManager.GetReserveWord("GL_CODE_PROPOSAL_SUSP");
+            string GlPolicy = CacheManager.GetReserveWord("GL_CODE_POLICY_SUSP");
+            string slType = CacheManager.GetReserveWord("SL_TYPE_CLIENT");
+            string slTypePolicy = CacheManager.GetReserveWord("SL_TYPE_POLICY");
             string ExchangeRate = "1";
 
             double TotalDebit = 0;

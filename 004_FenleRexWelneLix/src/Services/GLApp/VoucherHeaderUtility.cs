@@ -626,7 +626,7 @@ namespace FenleRex.WelneLix.Services.GLApp
             
             try
             {
-                vMV_VOUCHER_DEBIT_CREDIT_CHECK = BriroTo.GetReserveWord("VOUCHER_DEBIT_CREDIT_CHECK");
+                vMV_VOUCHER_DEBIT_CREDIT_CHECK = CacheManager.GetReserveWord("VOUCHER_DEBIT_CREDIT_CHECK");
             }
             catch (Exception)
             {

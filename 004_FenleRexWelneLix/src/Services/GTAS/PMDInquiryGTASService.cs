@@ -17,8 +17,8 @@ namespace FenleRex.WelneLix.Services.GTAS
     {
         public DataTable GetLookUp(DocumentEntryDataModel model)
         {
-            string GLAS_APP_ID = FenleRex.DordaTia.Utils.BriroTo.GetReserveWord("GLAS_APP_ID");
-            string GENERAL_PARAMETER_APP_ID = FenleRex.DordaTia.Utils.BriroTo.GetReserveWord("GENERAL_PARAMETER_APP_ID");
+            string GLAS_APP_ID = FenleRex.DordaTia.Utils.CacheManager.GetReserveWord("GLAS_APP_ID");
+            string GENERAL_PARAMETER_APP_ID = FenleRex.DordaTia.Utils.CacheManager.GetReserveWord("GENERAL_PARAMETER_APP_ID");
             StringBuilder from = new StringBuilder(
                 "TK_DOC_HEADER_T a left outer join GLAS_ALTERATION_TYPE_SETUP_T T on (T.ORG_ID=a.ORG_ID and t.ALTERATION_TYPE=a.ALTERATION_TYPE AND t.application_id = '" + GLAS_APP_ID + "'), GLAS_SUB_PRODUCT_SETUP_T b, GLAS_CLIENT_SETUP_T p ,GEN_PARAM_SETUPHD_T g ,GEN_PARAM_SETUP_DTL_T gp "
             );

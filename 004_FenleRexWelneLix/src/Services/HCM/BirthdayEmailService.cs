@@ -246,7 +246,7 @@ namespace FenleRex.WelneLix.Services.HCM
                         message.IsBodyHtml = true;
                         if (!string.IsNullOrEmpty(img))
                         {
-                            string clientAttachmentPath = BriroTo.GetReserveWord("CLIENT_ATTACHMENT_PATH");
+                            string clientAttachmentPath = CacheManager.GetReserveWord("CLIENT_ATTACHMENT_PATH");
                             // The picture path is resolved against the client attachment root
                             // under fixed subfolders, so the stored IMAGE_NAME must be a file name
                             // relative to that folder.

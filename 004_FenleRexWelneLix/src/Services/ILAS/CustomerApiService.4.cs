@@ -29,8 +29,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             // I N I T . . .
             var orgId = 5;
-            var glasAppId = BriroTo.GetReserveWord("GLAS_APP_ID");
-            var genParamAppId = BriroTo.GetReserveWord("GENERAL_PARAMETER_APP_ID");
+            var glasAppId = CacheManager.GetReserveWord("GLAS_APP_ID");
+            var genParamAppId = CacheManager.GetReserveWord("GENERAL_PARAMETER_APP_ID");
 
             // F R O M
             StringBuilder sqlFrom = new StringBuilder("TK_DOC_HEADER_T a left outer join GLAS_ALTERATION_TYPE_SETUP_T T on (T.ORG_ID=a.ORG_ID and t.ALTERATION_TYPE=a.ALTERATION_TYPE AND t.application_id = '")

@@ -530,7 +530,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         public BenefitDataModel GetTreatyInfo(DocumentHeaderModelILAS model, int BenefitCode, OracleCommand command)
         {
             var TreatyCode = new ProposalEntryService().GetTreatyCode(model, command);
-            int BENEFIT_GEN_PARAM_APP_ID = Convert.ToInt32(BriroTo.GetReserveWord("GENERAL_PARAMETER_APP_ID"));
+            int BENEFIT_GEN_PARAM_APP_ID = Convert.ToInt32(CacheManager.GetReserveWord("GENERAL_PARAMETER_APP_ID"));
             OracleParameter[] param = new OracleParameter[] { new OracleParameter("ORG_ID", model.OrgId), new OracleParameter("APPLICATION_ID", model.ApplicationId), new OracleParameter("TREATY_DETAIL_CODE", TreatyCode), new OracleParameter("BENEFIT_CODE", BenefitCode) };
 
             var str = new StringBuilder(@"select b.BENEFIT_CODE, a.BENEFIT_DESC, b.COMPANY_RETENTION, b.QUOTA_SHARE, b.QUOTA_SHARE_LIMIT,  b.ORG_ID, b.TREATY_CODE, b.TREATY_DETAIL_CODE, CHARGE_RATE_TYPE ");

@@ -660,7 +660,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             objAllocModel.FromSeparateTopupAllocation = fromSeparateTopupAllocation;
             objAllocModel.IssueDate = model.CommDate;
 
-            objAllocModel.IsRiderAllocationEnabled = BriroTo.GetReserveWord("RIDER_ALLOCATION") == "Y";
+            objAllocModel.IsRiderAllocationEnabled = CacheManager.GetReserveWord("RIDER_ALLOCATION") == "Y";
             // The stored offer spread is the complement of the configured spread, rounded to 2
             // decimals. Example: a spread of 0.05 is stored as 0.95.
             double offerSpread = DaldeVik.Round((1 - GetOfferSpread(model, command)), 2);
@@ -685,7 +685,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             objAllocModel.IsAlterationTypePaidUpRequested = IsAlterationTypePaidUpRequested;
             objAllocModel.IsAlterationTypeReInstatement = IsAlterationTypeReInstatement;
             objAllocModel.IsAlterationTypePMDRelease = IsAlterationTypePMDRelease;
-            objAllocModel.IsRiderAllocationEnabled = BriroTo.GetReserveWord("RIDER_ALLOCATION") == "Y";
+            objAllocModel.IsRiderAllocationEnabled = CacheManager.GetReserveWord("RIDER_ALLOCATION") == "Y";
             
             // With a top-up allocation percentage of 0, the wakala and after-wakala amounts are
             // left unset.

@@ -61,7 +61,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             qry.Append(" and a.FUND_CODE = b.FUND_CODE order by a.fund_code ");
             DataTable dbData = DB.ExecuteQuery(qry.ToString(), DocObj.GetWhereParams, command);
             AdviceHeaderModel newAdvice = null;
-            bool SingleAdvice = BriroTo.GetReserveWord("SINGLE_ADVICE_FOR_UNIT_ALLOC") == "Y";
+            bool SingleAdvice = CacheManager.GetReserveWord("SINGLE_ADVICE_FOR_UNIT_ALLOC") == "Y";
             if (dbData.Rows.Count > 0)
             {
                 foreach (DataRow row in dbData.Rows)
@@ -282,7 +282,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             DataTable dbData = DB.ExecuteQuery(qry.ToString(), DocObj.GetWhereParams, command);
             AdviceHeaderModel newAdvice=null;
             bool SurrenderFound = false;
-            bool SingleAdvice = BriroTo.GetReserveWord("SINGLE_ADVICE_FOR_UNIT_ALLOC") == "Y";
+            bool SingleAdvice = CacheManager.GetReserveWord("SINGLE_ADVICE_FOR_UNIT_ALLOC") == "Y";
             if (dbData.Rows.Count > 0)
             {
                 foreach (DataRow row in dbData.Rows)

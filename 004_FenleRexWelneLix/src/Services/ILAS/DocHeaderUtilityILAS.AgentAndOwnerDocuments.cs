@@ -28,7 +28,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             List<DocumentHeaderModelILAS> resultObj = new List<DocumentHeaderModelILAS>();
 
             CommonParamsService paramServices = new CommonParamsService();
-            int GeneralParameterAppId = Convert.ToInt32(BriroTo.GetReserveWord(BusinessParam.GENERAL_PARAMETER_APP_ID));
+            int GeneralParameterAppId = Convert.ToInt32(CacheManager.GetReserveWord(BusinessParam.GENERAL_PARAMETER_APP_ID));
 
             StringBuilder strSQL = new StringBuilder("select  ");
             strSQL.Append(" a." + DBFields.ORG_ID + ",a." + DBFields.BRANCH_ID + ",a." + DBFields.MAIN_PRODUCT_CODE + ",a." + DBFields.SUB_PRODUCT_CODE + ",a." + DBFields.TAKAFUL_TYPE + ",a." + DBFields.DOCUMENT_TYPE + ",a." + DBFields.DOCUMENT_NO + ",a." + DBFields.RECORD_TYPE + ",b." + DBFields.DESCRIPTION + " ");
@@ -142,7 +142,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             List<DocumentHeaderModelILAS> resultObj = new List<DocumentHeaderModelILAS>();
 
             CommonParamsService paramServices = new CommonParamsService();
-            int GeneralParameterAppId = Convert.ToInt32(BriroTo.GetReserveWord(BusinessParam.GENERAL_PARAMETER_APP_ID));
+            int GeneralParameterAppId = Convert.ToInt32(CacheManager.GetReserveWord(BusinessParam.GENERAL_PARAMETER_APP_ID));
 
             StringBuilder strSQL = new StringBuilder("select  ");
             strSQL.Append(" a." + DBFields.ORG_ID + ",a." + DBFields.BRANCH_ID + ",a." + DBFields.MAIN_PRODUCT_CODE + ",a." + DBFields.SUB_PRODUCT_CODE + ",a." + DBFields.TAKAFUL_TYPE + ",a." + DBFields.DOCUMENT_TYPE + ",a." + DBFields.DOCUMENT_NO + ",a." + DBFields.RECORD_TYPE + ",b." + DBFields.DESCRIPTION + " ");

@@ -123,7 +123,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         private static void UpdateOccupationFromIllustration(DocumentHeaderModelILAS NewDocObj, IllustrationHeaderDataModel Illustration, string ClientCode, OracleCommand command)
         {
-            string OccOnIllustration = BriroTo.GetReserveWord("OCC_ON_ILLUSTRATION");
+            string OccOnIllustration = CacheManager.GetReserveWord("OCC_ON_ILLUSTRATION");
 
 
             if (OccOnIllustration == "Y")

@@ -254,7 +254,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             List<OracleParameter> para = new List<OracleParameter>();
             List<DocumentHeaderModelILAS> messageList = new List<DocumentHeaderModelILAS>();
             CommonParamsService cpService = new CommonParamsService();
-            int GeneralParameterAppId = Convert.ToInt32(BriroTo.GetReserveWord("GENERAL_PARAMETER_APP_ID"));
+            int GeneralParameterAppId = Convert.ToInt32(CacheManager.GetReserveWord("GENERAL_PARAMETER_APP_ID"));
             object cnicValue = (object)docHeader.CNICNo ?? DBNull.Value;
 
             StringBuilder sbSQL = new StringBuilder("select  ");

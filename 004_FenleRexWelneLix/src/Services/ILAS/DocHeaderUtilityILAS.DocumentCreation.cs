@@ -23,7 +23,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         public static DocumentHeaderModelILAS CreateDocument(PostingDataModel model, Oracle.ManagedDataAccess.Client.OracleCommand command)
         {
             ValidatePostingModel(model);
-            string sameDocNoPolicy = BriroTo.GetReserveWord("SAME_DOC_NO_POLICY");
+            string sameDocNoPolicy = CacheManager.GetReserveWord("SAME_DOC_NO_POLICY");
             DocumentHeaderModelILAS baseObj = GetDocObj(model.PostingDocILAS.ReferenceKey, "O", model.DOC_TYPE, command);
 
             //For Alteration & Clone Number of the Original Document is necessary as it will be used in finding Gross Premium and other values

@@ -254,7 +254,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 // The join to the general-parameter tables supplies the payment-mode description.
                 // If no 'PAYMENT MODE' detail matches a.PAYMENT_MODE, no row is returned and none
                 // of the header values below are copied.
-                string paymentModeAppId = BriroTo.GetReserveWord("GENERAL_PARAMETER_APP_ID");
+                string paymentModeAppId = CacheManager.GetReserveWord("GENERAL_PARAMETER_APP_ID");
                 var sb = new StringBuilder("SELECT gp.DESCRIPTION, AGE1");
                 sb.Append(" ,to_char(DOB1,'").Append(EvteTec.DD_MM_YYYY).Append("') DOB1");
                 sb.Append(" ,to_char(ALTERATION_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') ALTERATION_DATE");

@@ -49,7 +49,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     .Append(container).Append("' ");
                 // When the SUITE_ANALYSIS reserve word is "Y", only fields flagged VISIBLE are
                 // enforced.
-                if (BriroTo.GetReserveWord("SUITE_ANALYSIS") == "Y")
+                if (CacheManager.GetReserveWord("SUITE_ANALYSIS") == "Y")
                     mandatoryFieldsQuery.Append(" and VISIBLE='Y' ");
                 DataTable mandatoryFields = DB.ExecuteQuery(mandatoryFieldsQuery.ToString(), command);
                 if (mandatoryFields.Rows.Count > 0)

@@ -88,7 +88,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         private static PersonalInfoDataModel FillPersonalInfo(DocumentHeaderModelILAS model, DataRow row)
         {
             CommonParamsService srvcCommonParams = new CommonParamsService();
-            int generalParamAppId = Convert.ToInt32(BriroTo.GetReserveWord("GENERAL_PARAMETER_APP_ID"));
+            int generalParamAppId = Convert.ToInt32(CacheManager.GetReserveWord("GENERAL_PARAMETER_APP_ID"));
 
 
             PersonalInfoDataModel personalInfo = new PersonalInfoDataModel();
@@ -285,7 +285,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             // A missing effective date defaults to today in dd/MM/yyyy form.
             if (string.IsNullOrEmpty(EffectiveDate)) EffectiveDate = DateTime.Now.ToString("dd/MM/yyyy");
             CommonParamsService srvcCommonParams = new CommonParamsService();
-            int generalParamAppId = Convert.ToInt32(BriroTo.GetReserveWord("GENERAL_PARAMETER_APP_ID"));
+            int generalParamAppId = Convert.ToInt32(CacheManager.GetReserveWord("GENERAL_PARAMETER_APP_ID"));
             // The header must be filled first, because every later lookup reads the org, product
             // and key fields it sets.
             model = FillHeader(row, model, transaction);

@@ -614,7 +614,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     EmailMessageDataModel EmailModel = new EmailMessageDataModel();
                     EmailModel.REF_NO = Description + "-" + DayEndDate;
                     EmailModel.SUBJECT = Description + " Letters " + DayEndDate;
-                    EmailModel.TOEMAIL = BriroTo.GetReserveWord("PSD_EMAIL");
+                    EmailModel.TOEMAIL = CacheManager.GetReserveWord("PSD_EMAIL");
                     EmailModel.BODY = letters.Count + " letter(s) of " + Description + " for " + DayEndDate + " are attached.";
                     EmailModel.STATUS_ID = ZealMessageStatus.Pending;
                     EmailModel.EMAIL_TYPE_ID = ZealEmailTypesEnum.TEXT;

@@ -300,9 +300,9 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             CheckForConverted(DocObj, command);
             ProductSetupDataModel productObj = ProductSetupService.GetProductInfo(DocObj, null);
-            string RiskProfileMandatoryTag = BriroTo.GetReserveWord("UNDWT_RISK_PROF_MANDATORY");
-            string NotesMandatoryTag = BriroTo.GetReserveWord("UNDWT_NOTES_MANDATORY");
-            string CBCMandatoryTag = BriroTo.GetReserveWord("UNDWT_CBC_MANDATORY");
+            string RiskProfileMandatoryTag = CacheManager.GetReserveWord("UNDWT_RISK_PROF_MANDATORY");
+            string NotesMandatoryTag = CacheManager.GetReserveWord("UNDWT_NOTES_MANDATORY");
+            string CBCMandatoryTag = CacheManager.GetReserveWord("UNDWT_CBC_MANDATORY");
             DocHeaderUtilityILAS docutiltiyilas = new DocHeaderUtilityILAS();
             string AllowDecisionConvert = docutiltiyilas.CheckForRequirementTagfromDecisionSetup(DocObj, command);
 
@@ -408,7 +408,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public static void CheckForAuthorityLimitScore(DocumentHeaderModelILAS DocObj, OracleCommand command) {
             if (PelnoLor.GetTestingMode()) return;
-            if (BriroTo.GetReserveWord("SUITE_ANALYSIS") != "Y") return;
+            if (CacheManager.GetReserveWord("SUITE_ANALYSIS") != "Y") return;
 
             double Score = DocObj.TotalScore;
             string userName = UserGlobals.GetUserName();

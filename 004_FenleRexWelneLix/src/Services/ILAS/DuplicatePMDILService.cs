@@ -220,8 +220,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             {
                 int OrgId = docHeader.OrgId;
                 int BranchId = docHeader.BranchId;
-                string Adv_CODE = BriroTo.GetReserveWord("ADV_TYPE_PMD_CHARGE");
-                string SL_TYPE = BriroTo.GetReserveWord("SL_TYPE_POLICY");
+                string Adv_CODE = CacheManager.GetReserveWord("ADV_TYPE_PMD_CHARGE");
+                string SL_TYPE = CacheManager.GetReserveWord("SL_TYPE_POLICY");
                 // Base and foreign amounts are equal because the rate is fixed at 1.
                 string EXCHANGE_RATE = "1";
 
@@ -285,9 +285,9 @@ namespace FenleRex.WelneLix.Services.ILAS
 
 
                 int DETAIL_SR_NO = 1;
-                string ReceivablePolicy = BriroTo.GetReserveWord("IL_CODE_POLICY_SUSP");
+                string ReceivablePolicy = CacheManager.GetReserveWord("IL_CODE_POLICY_SUSP");
 
-                string ReceivableDuplicatePMD = BriroTo.GetReserveWord("IL_CODE_DUPLICATE_PMD_CHARGE");
+                string ReceivableDuplicatePMD = CacheManager.GetReserveWord("IL_CODE_DUPLICATE_PMD_CHARGE");
 
 
                 string COST_CENTER_CODE = DocHeaderUtilityILAS.GetCostCenterFromProduct(docHeader, transaction);

@@ -527,11 +527,11 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             int orgId = CommCycleHeader.ORG_ID;
             int branchId = CommCycleHeader.BRANCH_ID;
-            string GlCode_Comm_Cycle_Payable = BriroTo.GetReserveWord("GL_CODE_COMMISSION_CYCLE_PAYABLE");
-            string GlCode_Comm_Prov = BriroTo.GetReserveWord("GL_CODE_COMMISSION_PROV");
-            string SL_TYPE_Agent = BriroTo.GetReserveWord("SL_TYPE_AGENT");
-            string Adv_Type_Receivable = BriroTo.GetReserveWord("IL_ADV_TYPE_COMM_CYCLE_RECEIVABLE");
-            string Adv_Type_Payable = BriroTo.GetReserveWord("IL_ADV_TYPE_COMM_CYCLE_PAYABLE");
+            string GlCode_Comm_Cycle_Payable = CacheManager.GetReserveWord("GL_CODE_COMMISSION_CYCLE_PAYABLE");
+            string GlCode_Comm_Prov = CacheManager.GetReserveWord("GL_CODE_COMMISSION_PROV");
+            string SL_TYPE_Agent = CacheManager.GetReserveWord("SL_TYPE_AGENT");
+            string Adv_Type_Receivable = CacheManager.GetReserveWord("IL_ADV_TYPE_COMM_CYCLE_RECEIVABLE");
+            string Adv_Type_Payable = CacheManager.GetReserveWord("IL_ADV_TYPE_COMM_CYCLE_PAYABLE");
 
 
             foreach (String AgentCode in CommCycleRecords.Keys)//Start of Record loop

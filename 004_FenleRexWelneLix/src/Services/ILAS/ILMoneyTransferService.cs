@@ -297,7 +297,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             // Check if Period is Open
             PeriodSetupService.CheckForPeriodOpenTakaful(Period);
 
-            string VOUCHER_TYPE = BriroTo.GetReserveWord("VOUCHER_TYPE_MONEY_TRANSFER");
+            string VOUCHER_TYPE = CacheManager.GetReserveWord("VOUCHER_TYPE_MONEY_TRANSFER");
             VoucherHeaderModel HeaderModel = new VoucherHeaderModel
             {
                 ORG_ID = ORG_ID,
@@ -324,15 +324,15 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             // I.3 Add new Detail Entries
             List<VoucherDetailModel> Details = new List<VoucherDetailModel>();
-            string LocalCurrency = BriroTo.GetReserveWord("LOCAL_CURRENCY_CODE");
-            string Dr_COA_CODE_Prop_Susp = BriroTo.GetReserveWord("IL_CODE_PROPOSAL_SUSP");
-            string Dr_COA_CODE_Policy_Susp = BriroTo.GetReserveWord("IL_CODE_POLICY_SUSP");
-            string Dr_COA_CODE_Susp_Refund = BriroTo.GetReserveWord("IL_CODE_SUSP_REFUND");
-            string Dr_COA_CODE_Surr_Refund = BriroTo.GetReserveWord("IL_CODE_SURR_REFUND");
-            string Dr_COA_CODE_TopUp_Prop_Susp = BriroTo.GetReserveWord("IL_CODE_TOPUP_PROPOSAL_SUSP");
-            string Dr_COA_CODE_TopUp_Policy_Susp = BriroTo.GetReserveWord("IL_CODE_TOPUP_POLICY_SUSP");
-            string Cr_COA_CODE = BriroTo.GetReserveWord("IL_CODE_MONEY_TRANSFER_SUSP");
-            string Dr_SL_TYPE = BriroTo.GetReserveWord("SL_TYPE_POLICY");
+            string LocalCurrency = CacheManager.GetReserveWord("LOCAL_CURRENCY_CODE");
+            string Dr_COA_CODE_Prop_Susp = CacheManager.GetReserveWord("IL_CODE_PROPOSAL_SUSP");
+            string Dr_COA_CODE_Policy_Susp = CacheManager.GetReserveWord("IL_CODE_POLICY_SUSP");
+            string Dr_COA_CODE_Susp_Refund = CacheManager.GetReserveWord("IL_CODE_SUSP_REFUND");
+            string Dr_COA_CODE_Surr_Refund = CacheManager.GetReserveWord("IL_CODE_SURR_REFUND");
+            string Dr_COA_CODE_TopUp_Prop_Susp = CacheManager.GetReserveWord("IL_CODE_TOPUP_PROPOSAL_SUSP");
+            string Dr_COA_CODE_TopUp_Policy_Susp = CacheManager.GetReserveWord("IL_CODE_TOPUP_POLICY_SUSP");
+            string Cr_COA_CODE = CacheManager.GetReserveWord("IL_CODE_MONEY_TRANSFER_SUSP");
+            string Dr_SL_TYPE = CacheManager.GetReserveWord("SL_TYPE_POLICY");
             // The rate is fixed at 1, so every foreign-currency amount below equals its base
             // amount. For example, 250 * 1 = 250.
             string Exchange_Rate = "1";

@@ -615,7 +615,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         public static IllustrationHeaderDataModel GetDocObj(String ReferenceKey, OracleCommand transaction = null)
         {
             CommonParamsService commonParamsService = new CommonParamsService();
-            int GenralParamAppId = System.Convert.ToInt32(BriroTo.GetReserveWord("GENERAL_PARAMETER_APP_ID"));
+            int GenralParamAppId = System.Convert.ToInt32(CacheManager.GetReserveWord("GENERAL_PARAMETER_APP_ID"));
 
             IllustrationHeaderDataModel DocObj = GetDocObjFromReferenceKey(ReferenceKey);
 

@@ -416,7 +416,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     throw new JaldaTec("PMD is Lapsed, Only Reinstatement Alteration is Allowed");
             }
 
-            bool AlterationDayEndCheck = BriroTo.GetReserveWord("ALT_DAY_END_CHECK") == "Y";
+            bool AlterationDayEndCheck = CacheManager.GetReserveWord("ALT_DAY_END_CHECK") == "Y";
             var LastDayEndDate = new ProposalEntryService().GetLastDayEndDate(command);
             if (!AlterationDayEndCheck)
                 LastDayEndDate = new ProposalEntryService().GetLastDayEndDate(command, ParentDocObj);
@@ -992,7 +992,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 throw new JaldaTec("Please fill Contact details (with Email).");
             }
 
-            string FamilyHistory = BriroTo.GetReserveWord("MANDATORY_FAMILY_HISTORY");
+            string FamilyHistory = CacheManager.GetReserveWord("MANDATORY_FAMILY_HISTORY");
             if (FamilyHistory == "Y")
             {
                 sql = new StringBuilder("select count(*) from IL_DOC_CLIENT_FAM_HIST_T ");
@@ -1134,7 +1134,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 throw new JaldaTec("Please fill Contact details (with Email).");
             }
 
-            string FamilyHistory = BriroTo.GetReserveWord("MANDATORY_FAMILY_HISTORY");
+            string FamilyHistory = CacheManager.GetReserveWord("MANDATORY_FAMILY_HISTORY");
             if (FamilyHistory == "Y")
             {
                 sql1 = new StringBuilder("select count(*) from IL_DOC_CLIENT_FAM_HIST_T ");
@@ -1147,7 +1147,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 }
             }
 
-            string InsuranceHistory = BriroTo.GetReserveWord("MANDATORY_INSURANCE_HISTORY");
+            string InsuranceHistory = CacheManager.GetReserveWord("MANDATORY_INSURANCE_HISTORY");
             if (InsuranceHistory == "Y")
             {
                 sql1 = new StringBuilder("select count(*) from INSURANCE_HISTORY_T ");
@@ -1194,7 +1194,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             }
 
             //Beneficiary Informtion
-            string CheckBenfCNIc = BriroTo.GetReserveWord("BENEFICIARY_CNIC_MANDATORY");
+            string CheckBenfCNIc = CacheManager.GetReserveWord("BENEFICIARY_CNIC_MANDATORY");
             sql1 = new StringBuilder("select * from IL_DOC_BENEFICIARY_T ");
             sql1.Append(DB.GetWhereFromParam(doc.GetWhereParams));
             DataTable dt2 = DB.ExecuteQuery(sql1.ToString(), doc.GetWhereParams, command);
@@ -1231,8 +1231,8 @@ namespace FenleRex.WelneLix.Services.ILAS
                 throw new JaldaTec("Total Beneficiary percentage must be 100");
 
             //Need Analysis Checking
-            string NeedAnalysis = BriroTo.GetReserveWord("NEED_ANALYSIS");
-            string NeedAnalysisMandatory = BriroTo.GetReserveWord("MANDATORY_NEED_ANALYSIS");
+            string NeedAnalysis = CacheManager.GetReserveWord("NEED_ANALYSIS");
+            string NeedAnalysisMandatory = CacheManager.GetReserveWord("MANDATORY_NEED_ANALYSIS");
             if (NeedAnalysis == "Y" && NeedAnalysisMandatory == "Y" && ProductInfo.NEED_ANALYSIS_REQD == "Y")
             {
                 //Need Analysis Header
@@ -1273,7 +1273,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             }
 
             //Suite Analysis Checking
-            string CheckSuiteAnalysis = BriroTo.GetReserveWord("SUITE_ANALYSIS");
+            string CheckSuiteAnalysis = CacheManager.GetReserveWord("SUITE_ANALYSIS");
             CheckSuiteAnalysisMandatory(doc, command);
 
             DocHeaderUtilityILAS.ValidateProposalMandatoryFields(doc, command);
@@ -2260,7 +2260,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 }
                 if (HasFlags)
                 {
-                    string CheckSuiteAnalysis = BriroTo.GetReserveWord("SUITE_ANALYSIS");
+                    string CheckSuiteAnalysis = CacheManager.GetReserveWord("SUITE_ANALYSIS");
                     if (CheckSuiteAnalysis == "Y") docHeader.DecisionCode = UNDWT_DECISION_SUB_STANDARD;
                     DocHeaderUtilityILAS.ChangeDocDecision(docHeader, "Decision Changed during Underwriting Flags Checking - " + string.Join(",", Flags), UNDWT_DECISION_SUB_STANDARD, true, string.Join(", ", Flags), null, transaction);
                 }
@@ -2299,7 +2299,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 updateToPosted.Append(" , DOC_REFERENCE_NO= '").Append(doc.RefNo).Append("' ");
                 if (doc.IsQuotation)
                 {
-                    string CheckSuiteAnalysis = BriroTo.GetReserveWord("SUITE_ANALYSIS");
+                    string CheckSuiteAnalysis = CacheManager.GetReserveWord("SUITE_ANALYSIS");
                     if (CheckSuiteAnalysis == "Y")
                     {  if(DocStatus == DOC_STATUS_REQUIREMENT) DecisionCode = UNDWT_DECISION_SUB_STANDARD; }
                     else
@@ -2465,7 +2465,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     string INSTRUMENT_AMOUNT = PRAmount;
                     string PRIORITY_FLAG = "0";
                     string SL0 = "Y";
-                    string VoucherNumber = "-", VOUCHER_TYPE1 = "Clear", CLEAR_BY1 = UserGlobals.GetUserName(), VOUCHER_TYPE = BriroTo.GetReserveWord("PROV_RECEIPT_VOUCHER_TYPE");
+                    string VoucherNumber = "-", VOUCHER_TYPE1 = "Clear", CLEAR_BY1 = UserGlobals.GetUserName(), VOUCHER_TYPE = CacheManager.GetReserveWord("PROV_RECEIPT_VOUCHER_TYPE");
                     string LOCK_CHECK = "Y";
                     if ((SL0 == "N" || SL0 == "") || SL0 == "null")
                     {

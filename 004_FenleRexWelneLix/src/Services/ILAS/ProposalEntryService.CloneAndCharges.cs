@@ -417,7 +417,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             var IllustrationDoc = docObj.GetIllustration();
 
             CommonParamsService oCommonParamsService = new CommonParamsService();
-            Int32 p2 = Convert.ToInt32(BriroTo.GetReserveWord("GENERAL_PARAMETER_APP_ID"));
+            Int32 p2 = Convert.ToInt32(CacheManager.GetReserveWord("GENERAL_PARAMETER_APP_ID"));
 
             var mainProduct = ProductSetupService.GetProductInfo(IllustrationDoc.OrgId, IllustrationDoc.MainProductCode, IllustrationDoc.SubProductCode);
 

@@ -237,7 +237,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         /// </summary>
         public List<DocCommissionDataModel> GetCommissionsFromProduct(DocumentHeaderModelILAS model, OracleCommand command) //GET COMMISSION BASED ON CONFIGURATION
         {
-            int AgencyMgmtAppId = Convert.ToInt32(BriroTo.GetReserveWord("AGENCY_MANAGEMENT_APP_ID"));
+            int AgencyMgmtAppId = Convert.ToInt32(CacheManager.GetReserveWord("AGENCY_MANAGEMENT_APP_ID"));
             bool TermBasedCommission = IsTermBasedCommission(model, command);
             List < DocCommissionDataModel > Commissions = new List<DocCommissionDataModel>();
             OracleParameter[] GetHierarchyPrams = new OracleParameter[] { new OracleParameter("ORG_ID" , model.OrgId)

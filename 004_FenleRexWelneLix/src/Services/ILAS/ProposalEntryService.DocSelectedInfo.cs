@@ -163,7 +163,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     SelectedInfo.StatusDescPMD = SelectedInfo.StatusDesc;
 
                     //check for suite analysis 
-                    string SuiteAnalysisFlagYN = BriroTo.GetReserveWord("SUITE_ANALYSIS");
+                    string SuiteAnalysisFlagYN = CacheManager.GetReserveWord("SUITE_ANALYSIS");
                     // With suitability analysis on, the system decision and reason from the
                     // document are shown; otherwise the status text stands in and the processing
                     // status date shows "-".
@@ -522,7 +522,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             SelectedInfo.TotalPaidContribution = SelectedInfo.TotalPaidContributionRegular + SelectedInfo.TotalPaidContributionAdhoc;
             SelectedInfo.CurrentMemberAge = P.GetCurrentMemberAge(docObjForSuspense, DocAllocationService.ALLOCATION_TYPE_REGULAR_CONTRIBUTION, command);
 
-            string SuiteAnalysisFlagYN = BriroTo.GetReserveWord("SUITE_ANALYSIS");
+            string SuiteAnalysisFlagYN = CacheManager.GetReserveWord("SUITE_ANALYSIS");
             if (SuiteAnalysisFlagYN == "Y")
             {
                 // A stored total score of zero is treated as not yet scored and is recomputed; the

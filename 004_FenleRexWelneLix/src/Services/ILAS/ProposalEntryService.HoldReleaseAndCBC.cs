@@ -64,7 +64,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             // The application id comes from the reserved-word cache rather than from the model, so
             // every row belongs to the ILAS application.
-            string _appId = BriroTo.GetReserveWord("ILAS_APP_ID");
+            string _appId = CacheManager.GetReserveWord("ILAS_APP_ID");
             StringBuilder _SbFrom = new StringBuilder("IL_DOC_HEADER_T a  ");
             _SbFrom.Append(" left outer join IL_DOC_STATUS_SETUP_T c on (a.ORG_ID = c.ORG_ID and a.UNDWT_STATUS = c.STATUS_CODE) ");
             _SbFrom.Append(" left outer join IL_DECISION_SETUP_T d on (a.ORG_ID = d.ORG_ID and a.UNDWT_DECISION = d.DECISION_CODE) ");

@@ -200,7 +200,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public DataTable GetPostedPoliciesIL(Models.DTO.BaseDTO model)
         {
-            var ILAppId = BriroTo.GetReserveWord("ILAS_APP_ID");
+            var ILAppId = CacheManager.GetReserveWord("ILAS_APP_ID");
             StringBuilder myTableName = new StringBuilder("IL_DOC_HEADER_T a  ");
             myTableName.Append(" left outer join IL_DOC_STATUS_SETUP_T c on (a.ORG_ID = c.ORG_ID and a.UNDWT_STATUS = c.STATUS_CODE) ");
             myTableName.Append(" left outer join IL_DECISION_SETUP_T d on (a.ORG_ID = d.ORG_ID and a.UNDWT_DECISION = d.DECISION_CODE) ");

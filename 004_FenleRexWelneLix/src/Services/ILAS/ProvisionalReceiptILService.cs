@@ -406,15 +406,15 @@ namespace FenleRex.WelneLix.Services.ILAS
             DataTable dt = DB.ExecuteQuery(Query.ToString(), command);
 
             List<VoucherDetailModel> details = new List<VoucherDetailModel>();
-            string localCurrencyCode = BriroTo.GetReserveWord("LOCAL_CURRENCY_CODE");
+            string localCurrencyCode = CacheManager.GetReserveWord("LOCAL_CURRENCY_CODE");
 
-            string PoliceySuspenseGlCode = BriroTo.GetReserveWord("IL_CODE_PROPOSAL_SUSP");
-            string PoliceyTakefulGlCode = BriroTo.GetReserveWord("IL_CODE_POLICY_SUSP");
-            string TopupPoliceySuspenseGlCode = BriroTo.GetReserveWord("IL_CODE_TOPUP_PROPOSAL_SUSP");
-            string TopupPoliceyTakefulGlCode = BriroTo.GetReserveWord("IL_CODE_TOPUP_POLICY_SUSP");
+            string PoliceySuspenseGlCode = CacheManager.GetReserveWord("IL_CODE_PROPOSAL_SUSP");
+            string PoliceyTakefulGlCode = CacheManager.GetReserveWord("IL_CODE_POLICY_SUSP");
+            string TopupPoliceySuspenseGlCode = CacheManager.GetReserveWord("IL_CODE_TOPUP_PROPOSAL_SUSP");
+            string TopupPoliceyTakefulGlCode = CacheManager.GetReserveWord("IL_CODE_TOPUP_POLICY_SUSP");
 
-            string PolicyType = BriroTo.GetReserveWord("SL_TYPE_CLIENT");
-            string QuoationType = BriroTo.GetReserveWord("SL_TYPE_POLICY");
+            string PolicyType = CacheManager.GetReserveWord("SL_TYPE_CLIENT");
+            string QuoationType = CacheManager.GetReserveWord("SL_TYPE_POLICY");
 
             string ExchangeRate = "1";
             double TotalCreditBaseCurr = 0;

@@ -95,7 +95,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             
             // The occupation loading is applied after the base rate on both paths, so it stacks on
             // whichever rate was found.
-            var OCC_ON_ILLUSTRATION = BriroTo.GetReserveWord("OCC_ON_ILLUSTRATION");
+            var OCC_ON_ILLUSTRATION = CacheManager.GetReserveWord("OCC_ON_ILLUSTRATION");
             if (OCC_ON_ILLUSTRATION == "Y")
             {
                 //Fetch from DB

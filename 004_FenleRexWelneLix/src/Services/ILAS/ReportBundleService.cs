@@ -176,7 +176,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 string filePath = item["FILE_PATH"].ToString() ?? string.Empty;
                 if (!string.IsNullOrEmpty(filePath))
                 {
-                    string rootPath = Path.Combine(BriroTo.GetReserveWord("CLIENT_ATTACHMENT_PATH"), model.RefNo.Replace("/", "_sl_"));
+                    string rootPath = Path.Combine(CacheManager.GetReserveWord("CLIENT_ATTACHMENT_PATH"), model.RefNo.Replace("/", "_sl_"));
 
                     if (Directory.Exists(rootPath))
                     {

@@ -1041,8 +1041,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             int ORG_ID = settRecord.ORG_ID;
             int BRANCH_ID = settRecord.BRANCH_ID;
-            string ADVICE_TYPE = BriroTo.GetReserveWord("ADV_TYPE_SETT_PAYABLE");
-            string SUBLEDGER_TYPE = BriroTo.GetReserveWord("SL_TYPE_POLICY");
+            string ADVICE_TYPE = CacheManager.GetReserveWord("ADV_TYPE_SETT_PAYABLE");
+            string SUBLEDGER_TYPE = CacheManager.GetReserveWord("SL_TYPE_POLICY");
             string EXCHANGE_RATE = "1";
             string ADVICE_DATE = DocHeaderUtilityILAS.GetFreezedPeriodDate(ORG_ID, BRANCH_ID, ProjectGlobalValues.ILASAppId, settRecord.SETT_DATE, transaction);
             PeriodSetupDataModel period = PeriodSetupService.GetPeriodInfoTakaful(ORG_ID, BRANCH_ID, ProjectGlobalValues.ILASAppId, ADVICE_DATE, transaction);
@@ -1093,11 +1093,11 @@ namespace FenleRex.WelneLix.Services.ILAS
             DB.InsertRecord("GL_ADVICE_HEADER_T", para, transaction);
 
             int SL_SR_NO = 1;
-            var ADVICE_TYPE_COA = BriroTo.GetReserveWord("IL_CODE_PROPOSAL_SUSP");
-            var ADVICE_TYPE_COA_POLICY = BriroTo.GetReserveWord("IL_CODE_POLICY_SUSP");
-            var ADVICE_TYPE_COA_REFUND = BriroTo.GetReserveWord("IL_CODE_SUSP_REFUND");
-            var ADVICE_TYPE_COA_TOPUP = BriroTo.GetReserveWord("IL_CODE_TOPUP_PROPOSAL_SUSP");
-            var ADVICE_TYPE_COA_TOPUP_POLICY = BriroTo.GetReserveWord("IL_CODE_TOPUP_POLICY_SUSP");
+            var ADVICE_TYPE_COA = CacheManager.GetReserveWord("IL_CODE_PROPOSAL_SUSP");
+            var ADVICE_TYPE_COA_POLICY = CacheManager.GetReserveWord("IL_CODE_POLICY_SUSP");
+            var ADVICE_TYPE_COA_REFUND = CacheManager.GetReserveWord("IL_CODE_SUSP_REFUND");
+            var ADVICE_TYPE_COA_TOPUP = CacheManager.GetReserveWord("IL_CODE_TOPUP_PROPOSAL_SUSP");
+            var ADVICE_TYPE_COA_TOPUP_POLICY = CacheManager.GetReserveWord("IL_CODE_TOPUP_POLICY_SUSP");
 
             string COSTCENTERCODE = DocHeaderUtilityILAS.GetCostCenterFromProduct(docHeader, transaction);
             if (String.IsNullOrEmpty(COSTCENTERCODE)) throw new JaldaTec("Cost Center Not Found on Product");
@@ -1229,8 +1229,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             int ORG_ID = settRecord.ORG_ID;
             int BRANCH_ID = settRecord.BRANCH_ID;
-            string ADVICE_TYPE = BriroTo.GetReserveWord("ADV_TYPE_SETT_PAYABLE");
-            string SUBLEDGER_TYPE = BriroTo.GetReserveWord("SL_TYPE_POLICY");
+            string ADVICE_TYPE = CacheManager.GetReserveWord("ADV_TYPE_SETT_PAYABLE");
+            string SUBLEDGER_TYPE = CacheManager.GetReserveWord("SL_TYPE_POLICY");
             string EXCHANGE_RATE = "1";
             string ADVICE_DATE = MilaRo.GetSysdate(transaction).Split(new char[] { ' ' })[0];
             string FISCAL_YEAR = DateTime.Now.Year.ToString() ?? "";
@@ -1279,8 +1279,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             DB.InsertRecord("GL_ADVICE_HEADER_T", para, transaction);
 
             int SL_SR_NO = 1;
-            var ADVICE_TYPE_COA = BriroTo.GetReserveWord("IL_CODE_SURR_REFUND");
-            var ADVICE_TYPE_COA_REFUND = BriroTo.GetReserveWord("IL_CODE_ZAKAT_PAYABLE");
+            var ADVICE_TYPE_COA = CacheManager.GetReserveWord("IL_CODE_SURR_REFUND");
+            var ADVICE_TYPE_COA_REFUND = CacheManager.GetReserveWord("IL_CODE_ZAKAT_PAYABLE");
 
             string COSTCENTERCODE = DocHeaderUtilityILAS.GetCostCenterFromProduct(docHeader, transaction);
             if (String.IsNullOrEmpty(COSTCENTERCODE)) throw new JaldaTec("Cost Center Not Found on Product");
@@ -1406,7 +1406,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             string DATE = DocHeaderUtilityILAS.GetFreezedPeriodDate(ORG_ID, BRANCH_ID, ProjectGlobalValues.ILASAppId, record.SETT_DATE, command);
             PeriodSetupDataModel period = PeriodSetupService.GetPeriodInfoTakaful(ORG_ID, BRANCH_ID, ProjectGlobalValues.ILASAppId, DATE, command);
             PeriodSetupService.CheckForPeriodOpenTakaful(period);
-            string VOUCHER_TYPE = BriroTo.GetReserveWord("VOUCHER_TYPE_MONEY_TRANSFER");
+            string VOUCHER_TYPE = CacheManager.GetReserveWord("VOUCHER_TYPE_MONEY_TRANSFER");
             string VOUCHER_DESCRIPTION = "Money Transfer via Settlement No. " + record.SETT_NO.ToString() + " for document no. " + record.doc.MasterRefNo;
 
             VoucherHeaderModel voucherMaster = new VoucherHeaderModel()
@@ -1429,12 +1429,12 @@ namespace FenleRex.WelneLix.Services.ILAS
             voucherMaster.VERIFIED_BY = UserGlobals.GetUserName();
             CheckForMoneyTransferVoucher(VOUCHER_DESCRIPTION, voucherMaster.DOC_REF_NO, command);
             List<VoucherDetailModel> voucherDetailList = new List<VoucherDetailModel>();
-            string CURRENCY_CODE_LOCAL = BriroTo.GetReserveWord("LOCAL_CURRENCY_CODE");
-            var ADVICE_TYPE_COA = BriroTo.GetReserveWord("IL_CODE_PROPOSAL_SUSP");
-            var ADVICE_TYPE_COA_POLICY = BriroTo.GetReserveWord("IL_CODE_POLICY_SUSP");
-            var ADVICE_TYPE_COA_TOPUP = BriroTo.GetReserveWord("IL_CODE_TOPUP_PROPOSAL_SUSP");
-            var ADVICE_TYPE_COA_TOPUP_POLICY = BriroTo.GetReserveWord("IL_CODE_TOPUP_POLICY_SUSP");
-            var SUBLEDGER_TYPE = BriroTo.GetReserveWord("SL_TYPE_POLICY");
+            string CURRENCY_CODE_LOCAL = CacheManager.GetReserveWord("LOCAL_CURRENCY_CODE");
+            var ADVICE_TYPE_COA = CacheManager.GetReserveWord("IL_CODE_PROPOSAL_SUSP");
+            var ADVICE_TYPE_COA_POLICY = CacheManager.GetReserveWord("IL_CODE_POLICY_SUSP");
+            var ADVICE_TYPE_COA_TOPUP = CacheManager.GetReserveWord("IL_CODE_TOPUP_PROPOSAL_SUSP");
+            var ADVICE_TYPE_COA_TOPUP_POLICY = CacheManager.GetReserveWord("IL_CODE_TOPUP_POLICY_SUSP");
+            var SUBLEDGER_TYPE = CacheManager.GetReserveWord("SL_TYPE_POLICY");
             string EXCHANGE_RATE = "1";
 
             double SL_DEBIT = 0, SL_CREDIT = 0;
@@ -1653,7 +1653,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             string DATE = DocHeaderUtilityILAS.GetFreezedPeriodDate(ORG_ID, BRANCH_ID, ProjectGlobalValues.ILASAppId, record.SETT_DATE, command);
             PeriodSetupDataModel period = PeriodSetupService.GetPeriodInfoTakaful(ORG_ID, BRANCH_ID, ProjectGlobalValues.ILASAppId, DATE, command);
             PeriodSetupService.CheckForPeriodOpenTakaful(period);
-            string VOUCHER_TYPE = BriroTo.GetReserveWord("VOUCHER_TYPE_MONEY_TRANSFER");
+            string VOUCHER_TYPE = CacheManager.GetReserveWord("VOUCHER_TYPE_MONEY_TRANSFER");
             string VOUCHER_DESCRIPTION = "Money Transfer for Zakat Refund via Settlement No. " + record.SETT_NO.ToString() + " for document no. " + record.doc.MasterRefNo;
 
             VoucherHeaderModel voucherMaster = new VoucherHeaderModel()
@@ -1676,13 +1676,13 @@ namespace FenleRex.WelneLix.Services.ILAS
             voucherMaster.VERIFIED_BY = UserGlobals.GetUserName();
             CheckForMoneyTransferVoucher(VOUCHER_DESCRIPTION, voucherMaster.DOC_REF_NO, command);
             List<VoucherDetailModel> voucherDetailList = new List<VoucherDetailModel>();
-            string CURRENCY_CODE_LOCAL = BriroTo.GetReserveWord("LOCAL_CURRENCY_CODE");
-            var ADVICE_TYPE_COA = BriroTo.GetReserveWord("IL_CODE_PROPOSAL_SUSP");
-            var ADVICE_TYPE_COA_POLICY = BriroTo.GetReserveWord("IL_CODE_POLICY_SUSP");
-            var ADVICE_TYPE_COA_REFUND = BriroTo.GetReserveWord("IL_CODE_ZAKAT_PAYABLE");
-            var ADVICE_TYPE_COA_TOPUP = BriroTo.GetReserveWord("IL_CODE_TOPUP_PROPOSAL_SUSP");
-            var ADVICE_TYPE_COA_TOPUP_POLICY = BriroTo.GetReserveWord("IL_CODE_TOPUP_POLICY_SUSP");
-            var SUBLEDGER_TYPE = BriroTo.GetReserveWord("SL_TYPE_POLICY");
+            string CURRENCY_CODE_LOCAL = CacheManager.GetReserveWord("LOCAL_CURRENCY_CODE");
+            var ADVICE_TYPE_COA = CacheManager.GetReserveWord("IL_CODE_PROPOSAL_SUSP");
+            var ADVICE_TYPE_COA_POLICY = CacheManager.GetReserveWord("IL_CODE_POLICY_SUSP");
+            var ADVICE_TYPE_COA_REFUND = CacheManager.GetReserveWord("IL_CODE_ZAKAT_PAYABLE");
+            var ADVICE_TYPE_COA_TOPUP = CacheManager.GetReserveWord("IL_CODE_TOPUP_PROPOSAL_SUSP");
+            var ADVICE_TYPE_COA_TOPUP_POLICY = CacheManager.GetReserveWord("IL_CODE_TOPUP_POLICY_SUSP");
+            var SUBLEDGER_TYPE = CacheManager.GetReserveWord("SL_TYPE_POLICY");
             string EXCHANGE_RATE = "1";
 
             double SL_DEBIT = 0, SL_CREDIT = 0;
@@ -1930,7 +1930,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public DataTable GetPostedPolicies(CommonParamsDataModel model)
         {
-            string ILAS_APP_ID = BriroTo.GetReserveWord("ILAS_APP_ID");
+            string ILAS_APP_ID = CacheManager.GetReserveWord("ILAS_APP_ID");
             StringBuilder tableName = new StringBuilder("IL_DOC_HEADER_T a  ");
             tableName.Append(" left outer join IL_DOC_STATUS_SETUP_T c on (a.ORG_ID = c.ORG_ID and a.UNDWT_STATUS = c.STATUS_CODE) ");
             tableName.Append(" left outer join IL_DECISION_SETUP_T d on (a.ORG_ID = d.ORG_ID and a.UNDWT_DECISION = d.DECISION_CODE) ");

@@ -1240,7 +1240,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         public CustomerProfileDataModel GetCustomerProfiles(DocumentHeaderModelILAS doc, OracleCommand command)
         {
             CommonParamsService service = new CommonParamsService();
-            int ReserveAppId = Convert.ToInt32(BriroTo.GetReserveWord("GENERAL_PARAMETER_APP_ID"));
+            int ReserveAppId = Convert.ToInt32(CacheManager.GetReserveWord("GENERAL_PARAMETER_APP_ID"));
             DocumentHeaderModelILAS doc2 = DocHeaderUtilityILAS.GetDocObj(doc.ReferenceKey, "O", doc.DocType, command);
             doc2.PayerCode = DocHeaderUtilityILAS.GetPayerCode( doc2, command);
             DocumentHeaderModelILAS doc3 = DocHeaderUtilityILAS.GetDocObj(doc.ReferenceKey, "O", doc.DocType, command);

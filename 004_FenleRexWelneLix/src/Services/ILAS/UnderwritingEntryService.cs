@@ -1559,7 +1559,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         public CustomerProfileDataModel GetCustomerProfiles(DocumentHeaderModelILAS doc, OracleCommand command)
         {
             CommonParamsService service = new CommonParamsService();
-            int appId = Convert.ToInt32(BriroTo.GetReserveWord("GENERAL_PARAMETER_APP_ID"));
+            int appId = Convert.ToInt32(CacheManager.GetReserveWord("GENERAL_PARAMETER_APP_ID"));
             DocumentHeaderModelILAS doc1 = DocHeaderUtilityILAS.GetDocObj(doc.ReferenceKey, "O", doc.DocType, command, false, true);
             doc1.PayerCode = DocHeaderUtilityILAS.GetPayerCode(doc1, command);
 

@@ -423,22 +423,22 @@ namespace FenleRex.WelneLix.Services.KnockOffPolicy
 
 
 
-            string LocalCurrency = DordaTia.Utils.BriroTo.GetReserveWord("LOCAL_CURRENCY_CODE");
-            string GlCodePolicySuspense =  DordaTia.Utils.BriroTo.GetReserveWord("GL_CODE_POLICY_SUSP");
+            string LocalCurrency = DordaTia.Utils.CacheManager.GetReserveWord("LOCAL_CURRENCY_CODE");
+            string GlCodePolicySuspense =  DordaTia.Utils.CacheManager.GetReserveWord("GL_CODE_POLICY_SUSP");
 
-            string GlCodeGroupLifePTF = DordaTia.Utils.BriroTo.GetReserveWord("GL_CODE_GRP_LIFE_PTF");
-            string GlCodeGroupLifeOSF = DordaTia.Utils.BriroTo.GetReserveWord("GL_CODE_GRP_LIFE_OSF");
-            string GlCodeGroupLifeOSFPayable = DordaTia.Utils.BriroTo.GetReserveWord("GL_CODE_GRP_LIFE_OSF_PAYABLE");
-            string GlCodeGroupLifePTFReceivable = DordaTia.Utils.BriroTo.GetReserveWord("GL_CODE_GRP_LIFE_PTF_RECEIVABLE");
+            string GlCodeGroupLifePTF = DordaTia.Utils.CacheManager.GetReserveWord("GL_CODE_GRP_LIFE_PTF");
+            string GlCodeGroupLifeOSF = DordaTia.Utils.CacheManager.GetReserveWord("GL_CODE_GRP_LIFE_OSF");
+            string GlCodeGroupLifeOSFPayable = DordaTia.Utils.CacheManager.GetReserveWord("GL_CODE_GRP_LIFE_OSF_PAYABLE");
+            string GlCodeGroupLifePTFReceivable = DordaTia.Utils.CacheManager.GetReserveWord("GL_CODE_GRP_LIFE_PTF_RECEIVABLE");
 
-            string voucherType = DordaTia.Utils.BriroTo.GetReserveWord("VOUCHER_TYPE_KO");
+            string voucherType = DordaTia.Utils.CacheManager.GetReserveWord("VOUCHER_TYPE_KO");
 
-            string SubledgerTypeClient = DordaTia.Utils.BriroTo.GetReserveWord("SL_TYPE_CLIENT");
-            string SubledgerTypePolicy = DordaTia.Utils.BriroTo.GetReserveWord("SL_TYPE_POLICY");
+            string SubledgerTypeClient = DordaTia.Utils.CacheManager.GetReserveWord("SL_TYPE_CLIENT");
+            string SubledgerTypePolicy = DordaTia.Utils.CacheManager.GetReserveWord("SL_TYPE_POLICY");
 
-            string GLCodeCommProv = DordaTia.Utils.BriroTo.GetReserveWord("GL_CODE_COMMISSION_PROV");
-            string GLCodeCommPayable = DordaTia.Utils.BriroTo.GetReserveWord("GL_CODE_COMMISSION_PAYABLE");
-            string SubledgerTypeAgent = DordaTia.Utils.BriroTo.GetReserveWord("SL_TYPE_AGENT");
+            string GLCodeCommProv = DordaTia.Utils.CacheManager.GetReserveWord("GL_CODE_COMMISSION_PROV");
+            string GLCodeCommPayable = DordaTia.Utils.CacheManager.GetReserveWord("GL_CODE_COMMISSION_PAYABLE");
+            string SubledgerTypeAgent = DordaTia.Utils.CacheManager.GetReserveWord("SL_TYPE_AGENT");
 
 
             

@@ -715,7 +715,7 @@ new OracleParameter("SERIAL_NO",SerialNo)
                 string COMMENTS = "-";
                 string STATUS = "Clear";
                 string LockBy = UserGlobals.GetUserName();
-                string VoucherType = BriroTo.GetReserveWord("PROV_RECEIPT_VOUCHER_TYPE");
+                string VoucherType = CacheManager.GetReserveWord("PROV_RECEIPT_VOUCHER_TYPE");
                 string ApplicationNeedToClear = "Y";
                 if (CLEARENCE_CHECK == "N" || CLEARENCE_CHECK == "" || CLEARENCE_CHECK == "null")
                 {
@@ -820,7 +820,7 @@ new OracleParameter("SERIAL_NO",SerialNo)
                         headerModel.PR_YEAR = PRILModel.PR_YEAR;
                         headerModel.PR_MONTH = PRILModel.PR_MONTH;
                         headerModel.CLEARENCE_DATE = DateTime.Now.ToString("dd/MM/yyyy");
-                        headerModel.VOUCHER_TYPE = BriroTo.GetReserveWord("PROV_RECEIPT_VOUCHER_TYPE");
+                        headerModel.VOUCHER_TYPE = CacheManager.GetReserveWord("PROV_RECEIPT_VOUCHER_TYPE");
                         headerModel.POLICY_HOLDER_NAME = null;
                         headerModel.INSTRUMENT_AMOUNT = 0;
                         headerModel.BANK_CODE = BankCode;

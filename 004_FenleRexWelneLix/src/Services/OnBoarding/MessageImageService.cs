@@ -73,7 +73,7 @@ namespace FenleRex.WelneLix.Services.OnBoarding
 
             // First Physically Delete Image
 
-            String uploaddir = BriroTo.GetReserveWord("HCM_UPLOAD_PATH");
+            String uploaddir = CacheManager.GetReserveWord("HCM_UPLOAD_PATH");
 
             String messagedir = uploaddir + "/Messages_" + record.MESSAGE_ID.ToString();
 

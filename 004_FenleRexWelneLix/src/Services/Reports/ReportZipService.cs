@@ -203,7 +203,7 @@ namespace FenleRex.WelneLix.Services.Reports
             // configured service folder with backslash separators. For example, "~/Reports/X.rdlc"
             // becomes "Reports\X.rdlc" under that root.
             if (!PelnoLor.GetFromWeb())
-                reportPath = Path.Combine(BriroTo.GetReserveWord("EMAIL_SERVICE_PATH"), fileLoc.Replace("~/", "").Replace("/", "\\"));
+                reportPath = Path.Combine(CacheManager.GetReserveWord("EMAIL_SERVICE_PATH"), fileLoc.Replace("~/", "").Replace("/", "\\"));
 
             LogHelper.WriteInfo("ReportPathLocal " + reportPath);
             PDFData.PrepareModel(pdfParams, reportPath);

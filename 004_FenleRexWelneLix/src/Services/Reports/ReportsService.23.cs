@@ -154,7 +154,7 @@ namespace FenleRex.WelneLix.Services.Reports
 
         public DataTable GetBundleTypes(CommonParamsOrgDTO record)
         {
-            var rootPath = BriroTo.GetReserveWord("REPORT_BUNDLE_PATH");
+            var rootPath = CacheManager.GetReserveWord("REPORT_BUNDLE_PATH");
 
             DataTable dt = new DataTable();
             dt.Columns.Add("CODE");
@@ -183,7 +183,7 @@ namespace FenleRex.WelneLix.Services.Reports
         public DataTable GetBundleFiles(CommonParamsOrgDTO record)
         {
 
-            var rootPath = BriroTo.GetReserveWord("REPORT_BUNDLE_PATH");
+            var rootPath = CacheManager.GetReserveWord("REPORT_BUNDLE_PATH");
             string reportType = record.p1;
             // p2 must be in dd/MM/yyyy form. If the conversion yields null, .Value throws.
             DateTime dt = record.p2.ToDateTime("dd/MM/yyyy").Value;

@@ -13,7 +13,7 @@ namespace FenleRex.DordaTia.Utils
     /// Process-wide static caches. Configuration values are loaded from SM_APPLICATION_CONFIG_T,
     /// and the session dictionary is mirrored to a daily JSON file.
     /// </summary>
-    public class BriroTo
+    public class CacheManager
     {
         private static readonly object balanceLock = new object();
         public static Dictionary<string, string> CompliantStatusCache = new Dictionary<string, string>();

@@ -130,26 +130,26 @@ namespace FenleRex.WelneLix
                                     {
                                         DataRow dr = dt.Rows[0];
                                         var agentdto = new AgentDTO();
-                                        agentdto.OrgId = CalbeTo.ToInt32(OrgId);
-                                        agentdto.AgentId = CalbeTo.ToInt32(dr["AGENT_ID"].ToString());
+                                        agentdto.OrgId = ConversionExtensions.ToInt32(OrgId);
+                                        agentdto.AgentId = ConversionExtensions.ToInt32(dr["AGENT_ID"].ToString());
                                         agentdto.UserName = UserName;
                                         var serviceSSC = new CommonParamsILASService();
                                         DataTable dtChannel = serviceSSC.GetDistributionChannelOfAgent(agentdto);
                                         AgentChannelCount = dtChannel.Rows.Count;
                                         if (AgentChannelCount == 1)
                                         {
-                                            agentdto.ChannelId = CalbeTo.ToInt32(dtChannel.Rows[0][0].ToString());
+                                            agentdto.ChannelId = ConversionExtensions.ToInt32(dtChannel.Rows[0][0].ToString());
                                             DataTable dtModel = serviceSSC.GetChannelModelOfAgent(agentdto);
                                             ChannelModelCount = dtModel.Rows.Count;
                                             if (ChannelModelCount == 1)
                                             {
-                                                agentdto.ModelId = CalbeTo.ToInt32(dtModel.Rows[0][0].ToString());
+                                                agentdto.ModelId = ConversionExtensions.ToInt32(dtModel.Rows[0][0].ToString());
                                             }
                                             DataTable dtPartner = serviceSSC.GetChannelAgentPartner(agentdto);
                                             partnerCount = dtPartner.Rows.Count;
                                             if (partnerCount == 1)
                                             {
-                                                agentdto.PartnerId = CalbeTo.ToInt32(dtPartner.Rows[0][0].ToString());
+                                                agentdto.PartnerId = ConversionExtensions.ToInt32(dtPartner.Rows[0][0].ToString());
 
                                                 SetAgentLoginValues(OrgId, UserName, agentdto.ChannelId, agentdto.ModelId, agentdto.PartnerId, Session);
                                             }
@@ -419,7 +419,7 @@ namespace FenleRex.WelneLix
 
                             Session["FREEZE_DATE"] = null;
                             Session["CLAIM_FREEZE_DATE"] = null;
-                            SetAgentLoginValues(OrgId, UserName, CalbeTo.ToInt32(SelectedChannel), CalbeTo.ToInt32(SelectedChannelModel), CalbeTo.ToInt32(SelectedPartner), Session);
+                            SetAgentLoginValues(OrgId, UserName, ConversionExtensions.ToInt32(SelectedChannel), ConversionExtensions.ToInt32(SelectedChannelModel), ConversionExtensions.ToInt32(SelectedPartner), Session);
 
                             SetSessionValues(UserId, UserName, AppId, APP_DESC, OrgId, OrgDesc, LoginBranchId, BranchDesc, BRANCH_REQUIRED);
                             if (DefPg.Rows.Count > 0)

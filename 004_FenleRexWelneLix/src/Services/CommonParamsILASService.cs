@@ -503,7 +503,7 @@ namespace FenleRex.WelneLix.Services
                 {
                     // If several rows are marked 'B', the last one in DISPLAY_ORDER wins.
                     if (benefitData["MAPPING_TYPE"].ToString() == "B")
-                        basicBenefitCode = CalbeTo.ToInt32(benefitData["BENEFIT_CODE"].ToString());
+                        basicBenefitCode = ConversionExtensions.ToInt32(benefitData["BENEFIT_CODE"].ToString());
                 }
             }
 

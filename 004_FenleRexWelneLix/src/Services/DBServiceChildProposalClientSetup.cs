@@ -22,7 +22,7 @@ namespace FenleRex.WelneLix.Services
     {
         public override void AfterSave(SaveDataModel record, OracleCommand command)
         {
-            int orgId = CalbeTo.ToInt32(GetColumnValue(record,"ORG_ID"));
+            int orgId = ConversionExtensions.ToInt32(GetColumnValue(record,"ORG_ID"));
             string entryType = GetColumnValue(record, "ENTRY_TYPE");
             
             if (entryType == "PY")
@@ -34,7 +34,7 @@ namespace FenleRex.WelneLix.Services
         }
         public override void AfterUpdate(SaveDataModel record, OracleCommand command)
         {
-            int orgId = CalbeTo.ToInt32(GetColumnValue(record, "ORG_ID"));
+            int orgId = ConversionExtensions.ToInt32(GetColumnValue(record, "ORG_ID"));
             string entryType = GetColumnValue(record, "ENTRY_TYPE");
             if (entryType == "PY")
             {
@@ -112,7 +112,7 @@ namespace FenleRex.WelneLix.Services
             string orgId = GetColumnValue(record, "ORG_ID");
             string cDesc = GetColumnValue(record, "CLIENT_DESC");
             if (entryType == "PY")
-                ClientSetupService.UpdateDescriptionOnly(CalbeTo.ToInt32(orgId), CalbeTo.ToInt32(payerId), cDesc, command);
+                ClientSetupService.UpdateDescriptionOnly(ConversionExtensions.ToInt32(orgId), ConversionExtensions.ToInt32(payerId), cDesc, command);
         }
 
         /// <summary>
@@ -121,7 +121,7 @@ namespace FenleRex.WelneLix.Services
         /// </summary>
         public string GetMaximumClientCode(string orgId, OracleCommand command)
         {
-            string sql = "select " + MilaRo.NVL + "(max("+ MilaRo.NVL + "(CLIENT_CODE,0)),0)+1 FROM GLAS_CLIENT_SETUP_T WHERE ORG_ID=" + CalbeTo.ToInt32(orgId);
+            string sql = "select " + MilaRo.NVL + "(max("+ MilaRo.NVL + "(CLIENT_CODE,0)),0)+1 FROM GLAS_CLIENT_SETUP_T WHERE ORG_ID=" + ConversionExtensions.ToInt32(orgId);
             return DB.ExecuteQuery(sql, command).Rows[0][0].ToString();
         }
     }

@@ -20,7 +20,7 @@ namespace FenleRex.WelneLix.Services
        /// </summary>
        public void ValidateIncomeSource(SaveDataModel record, OracleCommand command)
         {
-            int typeOfEmployment = CalbeTo.ToInt32(GetColumnValue(record, "TYPE_OF_EMPLOYMENT"));
+            int typeOfEmployment = ConversionExtensions.ToInt32(GetColumnValue(record, "TYPE_OF_EMPLOYMENT"));
             string natureOfBusiness = GetColumnValue(record, "NATURE_OF_BUSINESS");
             string clientCategory = GetColumnValue(record, "CLIENT_CATEGORY");
             string occupation = GetColumnValue(record, "OCCUPATION");
@@ -29,7 +29,7 @@ namespace FenleRex.WelneLix.Services
             string annualSalary = GetColumnValue(record, "ANNUAL_SALARY");
             string lengthOfService = GetColumnValue(record, "LENGTH_OF_SERVICE");
             string emloyerDetail = GetColumnValue(record, "EMPLOYER_DETAIL");
-            int employmentClass = CalbeTo.ToInt32(GetColumnValue(record, "EMPLOYMENT_CLASS"));
+            int employmentClass = ConversionExtensions.ToInt32(GetColumnValue(record, "EMPLOYMENT_CLASS"));
             // Non-finance classes require length of service as well. The other list below does
             // not.
             if (employmentClass == (int)CalvoVio.enumOccupationClass.NonFinance)
@@ -296,7 +296,7 @@ namespace FenleRex.WelneLix.Services
 
             // Only endorsements are logged. An empty or zero ENDORSEMENT_NO means the original
             // proposal, and nothing is logged for it.
-            if (CalbeTo.ToInt32(endorsementNo) > 0)
+            if (ConversionExtensions.ToInt32(endorsementNo) > 0)
             {
                 ILAS.ILNonFinancialLoggerService loggerService = new ILAS.ILNonFinancialLoggerService();
 

@@ -62,7 +62,7 @@ namespace FenleRex.WelneLix.Services
             //number of days 
             string creatinDate = record.custom_field3;
             int numberOfDays= GetNumberOfDays(USERID, ORG_ID, branchId, command);
-            DateTime lastUpdate = CalbeTo.ToDateTime(creatinDate, "dd/MM/yyyy").Value;
+            DateTime lastUpdate = ConversionExtensions.ToDateTime(creatinDate, "dd/MM/yyyy").Value;
             DateTime currentDate = DateTime.Now;
             TimeSpan difference= currentDate.Subtract(lastUpdate);
             int diff = (int)difference.TotalDays;

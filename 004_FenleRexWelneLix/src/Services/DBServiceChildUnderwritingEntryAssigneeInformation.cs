@@ -96,8 +96,8 @@ namespace FenleRex.WelneLix.Services
                 throw new JaldaTec("Please Select Assignee Date");
             }
 
-            DateTime date = CalbeTo.ToDateTime(SysDate, "dd/MM/yyyy").Value;
-            DateTime CommDate = CalbeTo.ToDateTime(DocMaster.CommDate, "dd/MM/yyyy").Value;
+            DateTime date = ConversionExtensions.ToDateTime(SysDate, "dd/MM/yyyy").Value;
+            DateTime CommDate = ConversionExtensions.ToDateTime(DocMaster.CommDate, "dd/MM/yyyy").Value;
             DateTime ExpiryDate = CommDate.AddYears(DocMaster.PolicyTerm);
 
             if (date < CommDate || date > ExpiryDate)

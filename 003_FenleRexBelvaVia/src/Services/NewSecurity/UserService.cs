@@ -1351,7 +1351,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
                 {
                     DataRow r = dt.Rows[0];
                     string token = r[0].ToString();
-                    DateTime createdDate = CalbeTo.ToDateTime(r[1].ToString(), "dd/MM/yyyy HH:mm:ss").Value;
+                    DateTime createdDate = ConversionExtensions.ToDateTime(r[1].ToString(), "dd/MM/yyyy HH:mm:ss").Value;
                     if ((DateTime.Now - createdDate).TotalMinutes < 1)
                     {
                         LogHelper.WriteToLog("************* Old Un-Used Token Found.. *************");

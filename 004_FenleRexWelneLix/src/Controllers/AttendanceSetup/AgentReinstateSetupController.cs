@@ -6,7 +6,7 @@ using FenleRex.WelneLix.Services.AttendanceSetup;
 using FenleRex.DordaTia.Utils;
 using System.Net.Http;
 using FenleRex.WelneLix.Models.DTO;
-using static FenleRex.DordaTia.Utils.CalbeTo;
+using static FenleRex.DordaTia.Utils.ConversionExtensions;
 using FenleRex.WelneLix.Models.AgencyManagement;
 
 namespace FenleRex.WelneLix.Controllers.AttendanceSetup
@@ -83,7 +83,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
             {
                 var token = new CommonParamsDataModel();
                 token.AgentId = record.p1;
-                token.REINSTATE_ID = CalbeTo.ToInt32(record.p2);
+                token.REINSTATE_ID = ConversionExtensions.ToInt32(record.p2);
                 token.OrgId = Convert.ToInt32(record.o);
 
                 return this.Service.GetTerminatedChannelModelByAgent(token);

@@ -46,10 +46,10 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
             var controllerLogic = new SelleVio.ControllerLogic(() =>
             {
                 COASetupGLModel model = new COASetupGLModel();
-                // This action converts the org id with CalbeTo.ToInt32, while GetCoaCode
+                // This action converts the org id with ConversionExtensions.ToInt32, while GetCoaCode
                 // and GetCoaLevelDefinition use Convert.ToInt32. The two may not treat null or bad
                 // input the same way.
-                model.OrgId = CalbeTo.ToInt32(record.o);
+                model.OrgId = ConversionExtensions.ToInt32(record.o);
                 // Level and code are passed as text in this order: p1 is the level and p2 is the
                 // code.
                 model.COA_LEVEL = record.p1;
@@ -97,7 +97,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
 
-                model.OrgId = CalbeTo.ToInt32(record.o);
+                model.OrgId = ConversionExtensions.ToInt32(record.o);
                 // The order is the reverse of GetMaxLevel: here p1 is the code and p2 is the
                 // level. Clients must not share one parameter layout between the two.
                 model.COA_CODE = record.p1;
@@ -136,7 +136,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
 
-                model.OrgId = CalbeTo.ToInt32(record.o);
+                model.OrgId = ConversionExtensions.ToInt32(record.o);
                 return Service.GetDimensions(model);
             });
 

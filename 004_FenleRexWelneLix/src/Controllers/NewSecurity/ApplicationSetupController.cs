@@ -58,7 +58,7 @@ namespace FenleRex.WelneLix.Controllers.NewSecurity
             {
                 string datename = DateTime.Now.ToString("dd-MM-yyyy");
                 if(!string.IsNullOrEmpty(date))
-                    datename = CalbeTo.ToDateTime(date, "dd/MM/yyyy").Value.ToString("dd-MM-yyyy");
+                    datename = ConversionExtensions.ToDateTime(date, "dd/MM/yyyy").Value.ToString("dd-MM-yyyy");
                 return Path.Combine(PelnoLor.GetLogFileLocation(), PelnoLor.GetLogFileName() + "_" + datename + ".txt");
             }); return RestApi.GetFile(fDownload);
         }
@@ -72,7 +72,7 @@ namespace FenleRex.WelneLix.Controllers.NewSecurity
             {
                 string datename = DateTime.Now.ToString("dd-MM-yyyy");
                 if (!string.IsNullOrEmpty(date))
-                    datename = CalbeTo.ToDateTime(date, "dd/MM/yyyy").Value.ToString("dd-MM-yyyy");
+                    datename = ConversionExtensions.ToDateTime(date, "dd/MM/yyyy").Value.ToString("dd-MM-yyyy");
                 return Path.Combine(PelnoLor.GetLogFileLocation(), PelnoLor.GetLogFileName() + "_error_" + datename + ".txt");
             }); return RestApi.GetFile(fDownload);
         }
@@ -86,7 +86,7 @@ namespace FenleRex.WelneLix.Controllers.NewSecurity
             {
                 string datename = DateTime.Now.ToString("dd-MM-yyyy");
                 if (!string.IsNullOrEmpty(date))
-                    datename = CalbeTo.ToDateTime(date, "dd/MM/yyyy").Value.ToString("dd-MM-yyyy");
+                    datename = ConversionExtensions.ToDateTime(date, "dd/MM/yyyy").Value.ToString("dd-MM-yyyy");
                 return Path.Combine(PelnoLor.GetLogFileLocation(), PelnoLor.GetLogFileName() + "_info_" + datename + ".txt");
             }); return RestApi.GetFile(fDownload);
         }
@@ -218,7 +218,7 @@ namespace FenleRex.WelneLix.Controllers.NewSecurity
             ControllerLogic cLogic = new ControllerLogic(delegate ()
             {
                 CommonParamsDataModel prm = new CommonParamsDataModel();
-                prm.OrgId = CalbeTo.ToInt32(record.o);
+                prm.OrgId = ConversionExtensions.ToInt32(record.o);
                 return new DashboardService().GetSystemStatus(prm);
             }); return RestApi.GetResponse(cLogic);
         }
@@ -232,8 +232,8 @@ namespace FenleRex.WelneLix.Controllers.NewSecurity
             {
                 CommonParamsDataModel prm = new CommonParamsDataModel();
 
-                prm.AppId = CalbeTo.ToInt32(record.a);
-                prm.MenuId = CalbeTo.ToInt32(record.a);
+                prm.AppId = ConversionExtensions.ToInt32(record.a);
+                prm.MenuId = ConversionExtensions.ToInt32(record.a);
 
                 return Services.GetTabs(prm);
             }); return RestApi.GetResponse(cLogic);
@@ -247,7 +247,7 @@ namespace FenleRex.WelneLix.Controllers.NewSecurity
             ControllerLogic cLogic = new ControllerLogic(delegate ()
             {
                 CommonParamsDataModel prm = new CommonParamsDataModel();
-                prm.AppId = CalbeTo.ToInt32(record.a);
+                prm.AppId = ConversionExtensions.ToInt32(record.a);
 
                 return Services.GetRestrictions(prm);
             }); return RestApi.GetResponse(cLogic);
@@ -261,7 +261,7 @@ namespace FenleRex.WelneLix.Controllers.NewSecurity
             ControllerLogic cLogic = new ControllerLogic(delegate ()
             {
                 CommonParamsDataModel prm = new CommonParamsDataModel();
-                prm.AppId = CalbeTo.ToInt32(record.a);
+                prm.AppId = ConversionExtensions.ToInt32(record.a);
 
                 return Services.GetMenuOptions(prm);
             }); return RestApi.GetResponse(cLogic);
@@ -275,7 +275,7 @@ namespace FenleRex.WelneLix.Controllers.NewSecurity
             ControllerLogic cLogic = new ControllerLogic(delegate ()
             {
                 CommonParamsDataModel prm = new CommonParamsDataModel();
-                prm.AppId = CalbeTo.ToInt32(record.a);
+                prm.AppId = ConversionExtensions.ToInt32(record.a);
                 Services.RefreshReserveWords(prm);
                 return "Reserve Words Refreshed Successfully";
 

@@ -670,7 +670,7 @@ namespace FenleRex.WelneLix.Controllers.Reports
                      {
                            string destnation = CacheManager.GetReserveWord("REPORT_BUNDLE_PATH");
                         string type = p1;
-                        var date = CalbeTo.ToDateTime(p2, "dd/MM/yyyy");
+                        var date = ConversionExtensions.ToDateTime(p2, "dd/MM/yyyy");
                         var path = System.IO.Path.Combine(destnation, type,date.Value.Year.ToString(),date.Value.Month.ToString(),date.Value.Day.ToString(), p3);
 
                         if (!IsInsideFolder(destnation, path))

@@ -63,7 +63,7 @@ namespace FenleRex.WelneLix.Reports.ProvisionalReportILAS
                     CommonParamsILASService CommonList = new CommonParamsILASService();
                     BaseDTO objBaseDTO = new BaseDTO()
                     {
-                        OrgId = CalbeTo.ToInt32(OrgId)
+                        OrgId = ConversionExtensions.ToInt32(OrgId)
                     };
 
                     DataTable channel = (CommonList).GetDistributionChannel(objBaseDTO);

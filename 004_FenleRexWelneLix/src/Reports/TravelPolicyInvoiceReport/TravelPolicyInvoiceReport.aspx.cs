@@ -86,7 +86,7 @@ namespace FenleRex.WelneLix.Reports.TravelPolicyInvoiceReport
                         if (dr["EFFECTIVE_DATE"] != System.DBNull.Value)
                         {
                             String dt = dr["EFFECTIVE_DATE"].ToString();
-                            DateTime dtStart = CalbeTo.ToDateTime(dt, "dd-MMM-yyyy").Value;
+                            DateTime dtStart = ConversionExtensions.ToDateTime(dt, "dd-MMM-yyyy").Value;
                             if (dr["TENURE"] != System.DBNull.Value)
                             {
                                 DateTime dtEnd = dtStart.AddDays(Convert.ToInt32(dr["TENURE"].ToString()));

@@ -271,7 +271,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             {
                 OracleParameter[] to_Update = {  new OracleParameter("LEVEL_CHANGE_REASON", model.LevelChangeReason), 
                                                  new OracleParameter("LEVEL_CHANGE_TYPE", model.LevelType), 
-                                                 new OracleParameter("LEVEL_CHANGE_DATE", CalbeTo.ToDateTime(model.ChangeDate,"dd/MM/yyyy"))};
+                                                 new OracleParameter("LEVEL_CHANGE_DATE", ConversionExtensions.ToDateTime(model.ChangeDate,"dd/MM/yyyy"))};
                 OracleParameter[] where_Clause = { new OracleParameter("ORG_ID", model.OrgId),
                                                    new OracleParameter("LEVEL_CHANGE_ID", model.LevelChangeId)};
                 DB.UpdateRecord("AM_AGENT_LEVEL_CHANGE_T", to_Update, where_Clause, command);

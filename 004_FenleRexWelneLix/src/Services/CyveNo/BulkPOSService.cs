@@ -592,7 +592,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
             string cnic = model.BeneficiaryModel.CNIC;
             string Beneficiarydob = model.BeneficiaryModel.DOB;
             InsuredCalculationService Calc = new InsuredCalculationService();
-            int Age = CalbeTo.ToInt32(Calc.GetItemAge(CalbeTo.ToDateTime(Beneficiarydob, "dd/MM/yyyy").Value, DateTime.Now, "NA", "A").ToString());
+            int Age = ConversionExtensions.ToInt32(Calc.GetItemAge(ConversionExtensions.ToDateTime(Beneficiarydob, "dd/MM/yyyy").Value, DateTime.Now, "NA", "A").ToString());
             if (string.IsNullOrEmpty(cnic) && Age >= 18)
             {
                 throw new JaldaTec("Please Enter " + label.CNICNo);
@@ -608,7 +608,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
         {
             string Beneficiarydob = model.BeneficiaryModel.DOB;
             InsuredCalculationService Calc = new InsuredCalculationService();
-            int Age = CalbeTo.ToInt32(Calc.GetItemAge(CalbeTo.ToDateTime(Beneficiarydob, "dd/MM/yyyy").Value, DateTime.Now, "NA", "A").ToString());
+            int Age = ConversionExtensions.ToInt32(Calc.GetItemAge(ConversionExtensions.ToDateTime(Beneficiarydob, "dd/MM/yyyy").Value, DateTime.Now, "NA", "A").ToString());
             if (Age < 18 && model.BeneficiaryModel.IsGuardian == "N")
             {
                 throw new JaldaTec("Age is less than 18, Guardian is required ");
@@ -624,7 +624,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
             if (!string.IsNullOrEmpty(Beneficiaryguardiandob))
             {
                 InsuredCalculationService Calc = new InsuredCalculationService();
-                int guardianage = CalbeTo.ToInt32(Calc.GetItemAge(CalbeTo.ToDateTime(Beneficiaryguardiandob, "dd/MM/yyyy").Value, DateTime.Now, "NA", "A").ToString());
+                int guardianage = ConversionExtensions.ToInt32(Calc.GetItemAge(ConversionExtensions.ToDateTime(Beneficiaryguardiandob, "dd/MM/yyyy").Value, DateTime.Now, "NA", "A").ToString());
                 if (guardianage < 18)
                 {
                     throw new JaldaTec("Unable to Save/Update, Guardian Age is less than 18");

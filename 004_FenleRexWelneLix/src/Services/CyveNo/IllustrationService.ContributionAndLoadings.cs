@@ -149,16 +149,16 @@ namespace FenleRex.WelneLix.Services.CyveNo
             ProductContributionRateDataModel output = new ProductContributionRateDataModel();
             CommonParamsDataModel progRate = new CommonParamsDataModel();
             progRate.OrgId = Convert.ToInt32(record.o);
-            progRate.MainProductCode = CalbeTo.ToInt32(record.p1);
-            progRate.SubProductCode = CalbeTo.ToInt32(record.p2);
-            progRate.PolicyTerm = CalbeTo.ToInt32(record.p3);
-            progRate.age = CalbeTo.ToInt32(record.p4);
-            progRate.SumCovered = CalbeTo.ToDouble(record.p5);
-            progRate.ApplicationId = CalbeTo.ToInt32(record.p12.ToString());
+            progRate.MainProductCode = ConversionExtensions.ToInt32(record.p1);
+            progRate.SubProductCode = ConversionExtensions.ToInt32(record.p2);
+            progRate.PolicyTerm = ConversionExtensions.ToInt32(record.p3);
+            progRate.age = ConversionExtensions.ToInt32(record.p4);
+            progRate.SumCovered = ConversionExtensions.ToDouble(record.p5);
+            progRate.ApplicationId = ConversionExtensions.ToInt32(record.p12.ToString());
             if (string.IsNullOrEmpty(record.p6))
                 throw new JaldaTec("Please Select Payment Mode");
             progRate.PaymentMode = record.p6.ToString();
-            progRate.PaymentTerm = CalbeTo.ToInt32(record.p9.ToString());
+            progRate.PaymentTerm = ConversionExtensions.ToInt32(record.p9.ToString());
             progRate.SmokerTag = record.p10.ToString();
             progRate.Gender = record.p11.ToString();
             progRate.PolicyYear = 1;
@@ -175,7 +175,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
             DataTable tblProductContribution = new CommonParamsGLASService().GetContributionRate(progRate);
             if (tblProductContribution.Rows.Count == 0)
                 throw new JaldaTec(string.Format("Contribution Rate not found in Rating Table on Term: {0}  And Age: {1} ", progRate.PolicyTerm, progRate.age));
-            ContributionRate = CalbeTo.ToDouble(tblProductContribution.Rows[0]["RATE"].ToString());
+            ContributionRate = ConversionExtensions.ToDouble(tblProductContribution.Rows[0]["RATE"].ToString());
 
             IllustrationRiderDataModel rider = new IllustrationRiderDataModel()
             {
@@ -213,9 +213,9 @@ namespace FenleRex.WelneLix.Services.CyveNo
                 {
                     if (dr["CHARGE_CODE"].ToString() == CacheManager.GetReserveWord("CHARGES_POLICY_FEE"))
                     {
-                        double Min = CalbeTo.ToDouble(dr["MIN_AMOUNT"].ToString());
-                        double Max = CalbeTo.ToDouble(dr["MAX_AMOUNT"].ToString());
-                        PolicyFeeRate = CalbeTo.ToDouble(dr["CHARGE_RATE"].ToString());
+                        double Min = ConversionExtensions.ToDouble(dr["MIN_AMOUNT"].ToString());
+                        double Max = ConversionExtensions.ToDouble(dr["MAX_AMOUNT"].ToString());
+                        PolicyFeeRate = ConversionExtensions.ToDouble(dr["CHARGE_RATE"].ToString());
                         PolicyFeeAmount = DaldeVik.Round((progRate.SumCovered * PolicyFeeRate), 0) / 1000;
                         if (PolicyFeeAmount < Min)
                             PolicyFeeAmount = Min;
@@ -234,7 +234,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
                 double baseLineBonusRate = 0;
                 DataTable tblBonus = new CommonParamsGLASService().GetBonusRate(progRate);
                 if (tblBonus.Rows.Count > 0)
-                    baseLineBonusRate = CalbeTo.ToDouble(tblBonus.Rows[0]["BONUS_RATE"].ToString());
+                    baseLineBonusRate = ConversionExtensions.ToDouble(tblBonus.Rows[0]["BONUS_RATE"].ToString());
                 Contribution = ProductSetupService.Round(productSetup, Contribution * progRate.PolicyTerm * (1 - baseLineBonusRate / 100));
             }
 
@@ -344,7 +344,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
                 IllustrationHeaderDataModel mymodel = new IllustrationHeaderDataModel()
                 {
                     OrgId= model.OrgId,
-                    AppId= CalbeTo.ToInt32(model.ApplicationId),
+                    AppId= ConversionExtensions.ToInt32(model.ApplicationId),
                     BasicBenefitCode= model.BasicBenefitCode,
                     OccupationalIndustry= model.OccupationalIndustry,
                     Occupation= model.Occupation,

@@ -143,7 +143,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
                 throw new JaldaTec("Issue Date not found... ");
             }
             var ci = CultureInfo.InvariantCulture;
-            var da = CalbeTo.ToDateTime(model.IssueDate, PelnoLor.GetGlobalInputDateFormat().ToLower());
+            var da = ConversionExtensions.ToDateTime(model.IssueDate, PelnoLor.GetGlobalInputDateFormat().ToLower());
             var monthName = da.Value.ToString("MMM");
             return GetSubProductDescription(model.SubProductCode) + "/" + model.DocType + "/" + model.Year + "/" + this.GetBranchShortCode(model.OrgId.ToString(), model.BranchId.ToString()) + "/" + monthName + "/" + model.DocNo;
         }

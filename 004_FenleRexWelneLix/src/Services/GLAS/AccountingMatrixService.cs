@@ -136,7 +136,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 detailData.SUBLEDGER_TYPE = row["SUBLEDGER_TYPE"].ToString();
                 detailData.SUBLEDGER_CODE = row["SUBLEDGER_CODE"].ToString();
                 detailData.IGNORE_ZERO_VARIABLE = row["IGNORE_ZERO_VARIABLE"].ToString();
-                detailData.DISPLAY_ORDER = CalbeTo.ToInt32(row["DISPLAY_ORDER"].ToString());
+                detailData.DISPLAY_ORDER = ConversionExtensions.ToInt32(row["DISPLAY_ORDER"].ToString());
                 detailData.IGNORE_KNOCKOFF = row["IGNORE_KNOCKOFF"].ToString();
                 if (string.IsNullOrEmpty(detailData.IGNORE_KNOCKOFF))
                     detailData.IGNORE_KNOCKOFF = "N";

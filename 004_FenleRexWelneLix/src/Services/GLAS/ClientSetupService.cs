@@ -249,7 +249,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             if (CLIENT_CODE_DT.Rows.Count > 0)
             {
                 // Throws through GetClientInfo when the code is not in GLAS_CLIENT_SETUP_T.
-                int ClientCode = CalbeTo.ToInt32(CLIENT_CODE_DT.Rows[0]["CLIENT_CODE"].ToString());
+                int ClientCode = ConversionExtensions.ToInt32(CLIENT_CODE_DT.Rows[0]["CLIENT_CODE"].ToString());
                 return GetClientInfo(OrgId, ClientCode, command);
             }
             else
@@ -352,7 +352,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                         ,LastName = Personal_Info_Row["LAST_NAME"].ToString()
                         ,Gender = Personal_Info_Row["GENDER"].ToString()
                         ,TitleCode = Personal_Info_Row["TITLE"].ToString()
-                        ,Age = CalbeTo.ToInt32(Personal_Info_Row["AGE"].ToString())
+                        ,Age = ConversionExtensions.ToInt32(Personal_Info_Row["AGE"].ToString())
                         ,DOB = Personal_Info_Row["DOB"].ToString()
                     };
                 }
@@ -412,7 +412,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 , new OracleParameter("MIDDLE_NAME", PersonalInfo.MiddleName)
                 , new OracleParameter("LAST_NAME", PersonalInfo.LastName)
                 , new OracleParameter("GENDER", PersonalInfo.Gender)
-                , new OracleParameter("DOB", CalbeTo.ToDateTime(PersonalInfo.DOB, "dd/MM/yyyy"))                                          
+                , new OracleParameter("DOB", ConversionExtensions.ToDateTime(PersonalInfo.DOB, "dd/MM/yyyy"))                                          
             };
 
             DB.UpdateRecord("GLAS_CLIENT_SETUP_T", update_params.ToArray(), where_params.ToArray(), command);
@@ -426,7 +426,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         public static void UpdateClientSetupFromIllustration(string ClientCode, IllustrationHeaderDataModel Illustration, OracleCommand command)
         {
             // Getting Client Personal Info from GLAS_CLIENT_PERS_INFO_T
-            PersonalInfoDataModel PersonalInfo = GetClientPersonalInfo(Illustration.OrgId, CalbeTo.ToInt32(ClientCode), command);
+            PersonalInfoDataModel PersonalInfo = GetClientPersonalInfo(Illustration.OrgId, ConversionExtensions.ToInt32(ClientCode), command);
 
             PersonalInfo.CNICNo = Illustration.CNICNo;
             PersonalInfo.FirstName = Illustration.Name1;
@@ -440,8 +440,8 @@ namespace FenleRex.WelneLix.Services.GLAS
             // The personal info version is written before GLAS_CLIENT_SETUP_T is updated, and both
             // use the same command. Both steps then fall inside whatever transaction the caller
             // holds on it.
-            UpdateClientSetupPersonalInfo(Illustration.OrgId, CalbeTo.ToInt32(ClientCode), PersonalInfo, command);
-            UpdateClientSetup(Illustration.OrgId, CalbeTo.ToInt32(ClientCode), PersonalInfo, command);
+            UpdateClientSetupPersonalInfo(Illustration.OrgId, ConversionExtensions.ToInt32(ClientCode), PersonalInfo, command);
+            UpdateClientSetup(Illustration.OrgId, ConversionExtensions.ToInt32(ClientCode), PersonalInfo, command);
         }
 
         /// <summary>
@@ -452,7 +452,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         public static void UpdateClientSetupFromDoc(DocumentHeaderModelILAS doc, OracleCommand command)
         {
             // Getting Client Personal Info from GLAS_CLIENT_PERS_INFO_T
-            PersonalInfoDataModel PersonalInfo = GetClientPersonalInfo(doc.OrgId, CalbeTo.ToInt32(doc.ClientCode), command);
+            PersonalInfoDataModel PersonalInfo = GetClientPersonalInfo(doc.OrgId, ConversionExtensions.ToInt32(doc.ClientCode), command);
 
             PersonalInfo.CNICNo = doc.CNICNo;
             PersonalInfo.FirstName = doc.FirstName1;
@@ -462,8 +462,8 @@ namespace FenleRex.WelneLix.Services.GLAS
             PersonalInfo.Age = doc.Age1;
             PersonalInfo.DOB = doc.DOB1;
 
-            UpdateClientSetupPersonalInfo(doc.OrgId, CalbeTo.ToInt32(doc.ClientCode), PersonalInfo, command);
-            UpdateClientSetup(doc.OrgId, CalbeTo.ToInt32(doc.ClientCode), PersonalInfo, command);
+            UpdateClientSetupPersonalInfo(doc.OrgId, ConversionExtensions.ToInt32(doc.ClientCode), PersonalInfo, command);
+            UpdateClientSetup(doc.OrgId, ConversionExtensions.ToInt32(doc.ClientCode), PersonalInfo, command);
         }
 
         /// <summary>
@@ -562,7 +562,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 if (dt.Rows.Count > 0)
                 {
                     if (dt.Rows[0][0] != DBNull.Value)
-                        canAllow = CalbeTo.ToInt32(dt.Rows[0][0].ToString()) == 0;
+                        canAllow = ConversionExtensions.ToInt32(dt.Rows[0][0].ToString()) == 0;
                 }
             }
             else
@@ -680,7 +680,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             // and are parsed here with "dd/MM/yyyy". The two formats must agree, or copying a
             // version into a new one breaks.
             if (!string.IsNullOrEmpty(PersonalInfo.DOB))
-                update_params.Add(new OracleParameter("DOB", CalbeTo.ToDateTime(PersonalInfo.DOB, "dd/MM/yyyy")));
+                update_params.Add(new OracleParameter("DOB", ConversionExtensions.ToDateTime(PersonalInfo.DOB, "dd/MM/yyyy")));
 
 
             // Non Mandatory Fields
@@ -701,22 +701,22 @@ namespace FenleRex.WelneLix.Services.GLAS
                 update_params.Add(new OracleParameter("SPOUSE_CNIC_NO", PersonalInfo.SpouseCNICNo));
 
             if (!string.IsNullOrEmpty(PersonalInfo.CNICIssueDate))
-                update_params.Add(new OracleParameter("CNIC_ISSUE_DATE", CalbeTo.ToDateTime(PersonalInfo.CNICIssueDate, "dd/MM/yyyy")));
+                update_params.Add(new OracleParameter("CNIC_ISSUE_DATE", ConversionExtensions.ToDateTime(PersonalInfo.CNICIssueDate, "dd/MM/yyyy")));
 
             if (!string.IsNullOrEmpty(PersonalInfo.CNICExpiryDate))
-                update_params.Add(new OracleParameter("CNIC_EXPIRY_DATE", CalbeTo.ToDateTime(PersonalInfo.CNICExpiryDate, "dd/MM/yyyy")));
+                update_params.Add(new OracleParameter("CNIC_EXPIRY_DATE", ConversionExtensions.ToDateTime(PersonalInfo.CNICExpiryDate, "dd/MM/yyyy")));
 
             if (!string.IsNullOrEmpty(PersonalInfo.FatherCNICIssueDate))
-                update_params.Add(new OracleParameter("FATHER_CNIC_ISSUE_DATE", CalbeTo.ToDateTime(PersonalInfo.FatherCNICIssueDate, "dd/MM/yyyy")));
+                update_params.Add(new OracleParameter("FATHER_CNIC_ISSUE_DATE", ConversionExtensions.ToDateTime(PersonalInfo.FatherCNICIssueDate, "dd/MM/yyyy")));
 
             if (!string.IsNullOrEmpty(PersonalInfo.FatherCNICExpiryDate))
-                update_params.Add(new OracleParameter("FATHER_CNIC_EXPIRY_DATE", CalbeTo.ToDateTime(PersonalInfo.FatherCNICExpiryDate, "dd/MM/yyyy")));
+                update_params.Add(new OracleParameter("FATHER_CNIC_EXPIRY_DATE", ConversionExtensions.ToDateTime(PersonalInfo.FatherCNICExpiryDate, "dd/MM/yyyy")));
 
             if (!string.IsNullOrEmpty(PersonalInfo.SpouseCNICIssueDate))
-                update_params.Add(new OracleParameter("SPOUSE_CNIC_ISSUE_DATE", CalbeTo.ToDateTime(PersonalInfo.SpouseCNICIssueDate, "dd/MM/yyyy")));
+                update_params.Add(new OracleParameter("SPOUSE_CNIC_ISSUE_DATE", ConversionExtensions.ToDateTime(PersonalInfo.SpouseCNICIssueDate, "dd/MM/yyyy")));
 
             if (!string.IsNullOrEmpty(PersonalInfo.SpouseCNICExpiryDate))
-                update_params.Add(new OracleParameter("SPOUSE_CNIC_EXPIRY_DATE", CalbeTo.ToDateTime(PersonalInfo.SpouseCNICExpiryDate, "dd/MM/yyyy")));
+                update_params.Add(new OracleParameter("SPOUSE_CNIC_EXPIRY_DATE", ConversionExtensions.ToDateTime(PersonalInfo.SpouseCNICExpiryDate, "dd/MM/yyyy")));
 
             if (!string.IsNullOrEmpty(PersonalInfo.CountryOfBirth))
                 update_params.Add(new OracleParameter("COUNTRY_OF_BIRTH", PersonalInfo.CountryOfBirth));
@@ -898,17 +898,17 @@ namespace FenleRex.WelneLix.Services.GLAS
 
                 PersonalInfoDataModel PersonalInfo = new PersonalInfoDataModel()
                 {
-                    ClientCode = CalbeTo.ToInt32(Personal_Info_DR["CLIENT_CODE"].ToString())
-                    , HeaderId = CalbeTo.ToInt32(Personal_Info_DR["HEADER_ID"].ToString())
-                    , InfoId = CalbeTo.ToInt32(Personal_Info_DR["INFO_ID"].ToString())
+                    ClientCode = ConversionExtensions.ToInt32(Personal_Info_DR["CLIENT_CODE"].ToString())
+                    , HeaderId = ConversionExtensions.ToInt32(Personal_Info_DR["HEADER_ID"].ToString())
+                    , InfoId = ConversionExtensions.ToInt32(Personal_Info_DR["INFO_ID"].ToString())
                     , FirstName = Personal_Info_DR["FIRST_NAME"].ToString()
                     , MiddleName = Personal_Info_DR["MIDDLE_NAME"].ToString()
                     , LastName = Personal_Info_DR["LAST_NAME"].ToString()
                     , TitleCode = Personal_Info_DR["TITLE"].ToString()
                     , Gender = Personal_Info_DR["GENDER"].ToString()
-                    , Age = CalbeTo.ToInt32(Personal_Info_DR["AGE"].ToString())
+                    , Age = ConversionExtensions.ToInt32(Personal_Info_DR["AGE"].ToString())
                     , MaritalStatus = Personal_Info_DR["MARITAL_STATUS"].ToString()
-                    , BMI = CalbeTo.ToDouble(Personal_Info_DR["BMI"].ToString())
+                    , BMI = ConversionExtensions.ToDouble(Personal_Info_DR["BMI"].ToString())
                     , CNICNo = Personal_Info_DR["CNIC_NO"].ToString()
                     , CNICIssueDate = Personal_Info_DR["CNIC_ISSUE_DATE"].ToString()
                     , CNICExpiryDate = Personal_Info_DR["CNIC_EXPIRY_DATE"].ToString()
@@ -918,20 +918,20 @@ namespace FenleRex.WelneLix.Services.GLAS
                     , FatherCNICNo = Personal_Info_DR["FATHER_CNIC_NO"].ToString()
                     , FatherCNICIssueDate = Personal_Info_DR["FATHER_CNIC_ISSUE_DATE"].ToString()
                     , FatherCNICExpiryDate = Personal_Info_DR["FATHER_CNIC_EXPIRY_DATE"].ToString()
-                    , Height = CalbeTo.ToInt32(Personal_Info_DR["HEIGHT"].ToString())
+                    , Height = ConversionExtensions.ToInt32(Personal_Info_DR["HEIGHT"].ToString())
                     , HeightScale = Personal_Info_DR["HEIGHT_SCALE"].ToString()
-                    , Waste = CalbeTo.ToInt32(Personal_Info_DR["WASTE"].ToString())
+                    , Waste = ConversionExtensions.ToInt32(Personal_Info_DR["WASTE"].ToString())
                     , WasteScale = Personal_Info_DR["WASTE_SCALE"].ToString()
                     , Weight = Personal_Info_DR["WEIGHT"].ToString()
                     , WeightScale = Personal_Info_DR["WEIGHT_SCALE"].ToString()
                     , MaidenName = Personal_Info_DR["MAIDEN_NAME"].ToString()
                     , MotherName = Personal_Info_DR["MOTHER_NAME"].ToString()
-                    , NationalityCode = CalbeTo.ToInt32(Personal_Info_DR["NATIONALITY_CODE"].ToString())
-                    , NoOfDependents = CalbeTo.ToInt32(Personal_Info_DR["NO_OF_DEPENDENTS"].ToString())
+                    , NationalityCode = ConversionExtensions.ToInt32(Personal_Info_DR["NATIONALITY_CODE"].ToString())
+                    , NoOfDependents = ConversionExtensions.ToInt32(Personal_Info_DR["NO_OF_DEPENDENTS"].ToString())
                     , NRPTag = Personal_Info_DR["NRP_TAG"].ToString()
                     , PassportNo = Personal_Info_DR["PASSPORT_NO"].ToString()
                     , PlaceOfBirth = Personal_Info_DR["PLACE_OF_BIRTH"].ToString()
-                    , ReligionCode = CalbeTo.ToInt32(Personal_Info_DR["RELIGION_CODE"].ToString())
+                    , ReligionCode = ConversionExtensions.ToInt32(Personal_Info_DR["RELIGION_CODE"].ToString())
                     , SpouseName = Personal_Info_DR["SPOUSE_NAME"].ToString()
                     , SpouseCNICNo = Personal_Info_DR["SPOUSE_CNIC_NO"].ToString()
                     , SpouseCNICIssueDate = Personal_Info_DR["SPOUSE_CNIC_ISSUE_DATE"].ToString()

@@ -55,10 +55,10 @@ namespace FenleRex.WelneLix.Services.GLAS
 
                 // Value throws if EFFECTIVE_DATE is not dd/MM/yyyy; an empty date is checked as
                 // the commencement date.
-                DateTime effectivedate = CalbeTo.ToDateTime(effectdate, "dd/MM/yyyy").Value;
+                DateTime effectivedate = ConversionExtensions.ToDateTime(effectdate, "dd/MM/yyyy").Value;
 
-                DateTime commdate = CalbeTo.ToDateTime(strCommdate, "dd/MM/yyyy").Value;
-                DateTime expirydate = CalbeTo.ToDateTime(strExpirydate, "dd/MM/yyyy").Value;
+                DateTime commdate = ConversionExtensions.ToDateTime(strCommdate, "dd/MM/yyyy").Value;
+                DateTime expirydate = ConversionExtensions.ToDateTime(strExpirydate, "dd/MM/yyyy").Value;
 
                 // Both bounds are inclusive: a date equal to the start or expiry date is accepted.
                 if (effectivedate < commdate)
@@ -137,7 +137,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             if (string.IsNullOrEmpty(strdob))
                 throw new JaldaTec("Date of Birth Not Entered, Please Re-Check");
 
-                DateTime dob = CalbeTo.ToDateTime(strdob, "dd/MM/yyyy").Value;
+                DateTime dob = ConversionExtensions.ToDateTime(strdob, "dd/MM/yyyy").Value;
                 DateTime effectiveDate = DateTime.Now;
                 string strEffectiveDate = GetColumnValue(record, "EFFECTIVE_DATE");
                 // An empty effective date is replaced with the commencement date and written back
@@ -146,16 +146,16 @@ namespace FenleRex.WelneLix.Services.GLAS
                 {
                     strEffectiveDate = strCommdate;
                     SetColumnValue(record, "EFFECTIVE_DATE", strCommdate);
-                    effectiveDate = CalbeTo.ToDateTime(strEffectiveDate, "dd/MM/yyyy").Value;
+                    effectiveDate = ConversionExtensions.ToDateTime(strEffectiveDate, "dd/MM/yyyy").Value;
                 }
 
                 // The date may come as dd-MMM-yyyy or dd/MM/yyyy; any other form keeps the value
                 // set earlier, or the current time.
                 if (strEffectiveDate.Contains("-"))
-                effectiveDate = CalbeTo.ToDateTime(strEffectiveDate, "dd-MMM-yyyy").Value;
+                effectiveDate = ConversionExtensions.ToDateTime(strEffectiveDate, "dd-MMM-yyyy").Value;
 
                 else if (strEffectiveDate.Contains("/"))
-                    effectiveDate = CalbeTo.ToDateTime(strEffectiveDate, "dd/MM/yyyy").Value;
+                    effectiveDate = ConversionExtensions.ToDateTime(strEffectiveDate, "dd/MM/yyyy").Value;
 
             double age = new InsuredCalculationService().GetItemAge(dob, effectiveDate, agebasis, calculationagetype);
 
@@ -292,7 +292,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 PKCols.Add("CREATION_DATE");
 
                 string strEffectiveDate = GetColumnValue(record, "EFFECTIVE_DATE");
-                DateTime effectiveDate = CalbeTo.ToDateTime(strEffectiveDate, "dd/MM/yyyy").Value;
+                DateTime effectiveDate = ConversionExtensions.ToDateTime(strEffectiveDate, "dd/MM/yyyy").Value;
                 insuredcalservice.ValidateEffectiveDate(itemno, effectiveDate, docheadermodel);
             }
 
@@ -365,10 +365,10 @@ namespace FenleRex.WelneLix.Services.GLAS
             // make .Value throw.
             string effectdate = GetColumnValue(record, "EFFECTIVE_DATE");
 
-            DateTime effectivedate = CalbeTo.ToDateTime(effectdate, "dd/MM/yyyy").Value;
+            DateTime effectivedate = ConversionExtensions.ToDateTime(effectdate, "dd/MM/yyyy").Value;
 
-            DateTime commdate = CalbeTo.ToDateTime(strCommdate, "dd/MM/yyyy").Value;
-            DateTime expirydate = CalbeTo.ToDateTime(strExpirydate, "dd/MM/yyyy").Value;
+            DateTime commdate = ConversionExtensions.ToDateTime(strCommdate, "dd/MM/yyyy").Value;
+            DateTime expirydate = ConversionExtensions.ToDateTime(strExpirydate, "dd/MM/yyyy").Value;
 
             if (effectivedate < commdate)
             {

@@ -120,7 +120,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                     foreach (DataRow dr in dtableItems.Rows)
                     {
                         var itemNo = dr["ITEM_NO"].ToString();
-                        EffectiveDate = CalbeTo.ToDateTime(dr["EFFECTIVE_DATE"].ToString(), "dd/MM/yyyy").Value;
+                        EffectiveDate = ConversionExtensions.ToDateTime(dr["EFFECTIVE_DATE"].ToString(), "dd/MM/yyyy").Value;
                         policyItem = dr["POLICY_ITEM"].ToString();
                         wherecond1 = " AND ITEM_NO ='" + itemNo + "' ";
                         ValidateEffectiveDate(itemNo, EffectiveDate, model);
@@ -254,7 +254,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                             {
 
 
-                                var childAge = CalbeTo.ToInt32(row["AGE"].ToString());
+                                var childAge = ConversionExtensions.ToInt32(row["AGE"].ToString());
 
 
                                 var planCode = row["PLAN_CODE"].ToString();
@@ -511,7 +511,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             {
 
                 itemno = Convert.ToInt32(dr["ITEM_NO"].ToString());
-                benefitDate = CalbeTo.ToDateTime(dr["EFFECTIVE_DATE"].ToString(), "dd/MM/yyyy").Value;
+                benefitDate = ConversionExtensions.ToDateTime(dr["EFFECTIVE_DATE"].ToString(), "dd/MM/yyyy").Value;
                 foreach (BenefitDataModel ben in dtableBen)
                 {
                     CreateItemBenefitInstallments(model_D, itemno, ben.BENEFIT_CODE, GROSS_CONTRIBUTION_AMOUNT, SPECIAL_DISCOUNT_AMOUNT, benefitDate, command);

@@ -96,7 +96,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             //P21 QUOTA_SHARE_CONTRIBUTION (NUMBER)
             //P22 ACTUAL_RI_RATE (NUMBER)
 
-            bool isGeneralTakaful = CalbeTo.ToInt32(model.ApplicationId) == ProjectGlobalValues.GeneralTakafulAppId;
+            bool isGeneralTakaful = ConversionExtensions.ToInt32(model.ApplicationId) == ProjectGlobalValues.GeneralTakafulAppId;
 
             double QuotaSharePer = Benefit.QUOTA_SHARE;
             double RetentionAmt = Benefit.COMPANY_RETENTION;

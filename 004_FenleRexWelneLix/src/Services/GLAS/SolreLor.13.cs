@@ -9,7 +9,7 @@ using FenleRex.WelneLix.Models.GLAS;
 using FenleRex.WelneLix.Models.CyveNo;
 using static Newtonsoft.Json.JsonConvert;
 using static FenleRex.DordaTia.Utils.DB;
-using static FenleRex.DordaTia.Utils.CalbeTo;
+using static FenleRex.DordaTia.Utils.ConversionExtensions;
 
 namespace FenleRex.WelneLix.Services.GLAS
 {

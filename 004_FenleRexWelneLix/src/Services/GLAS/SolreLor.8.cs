@@ -320,8 +320,8 @@ namespace FenleRex.WelneLix.Services.GLAS
                 Parameters.Add(new OracleParameter("ORG_ID", OrgId));
                 Parameters.Add(new OracleParameter("RATE_CODE", RateCode));
                 Parameters.Add(new OracleParameter("RATE_NAME", RateName));
-                Parameters.Add(new OracleParameter("EFFECTIVE_START_DATE", CalbeTo.ToDateTime(EffectiveStartDate, "dd/MM/yyyy")));
-                Parameters.Add(new OracleParameter("EFFECTIVE_END_DATE", CalbeTo.ToDateTime(EffectiveEndDate, "dd/MM/yyyy")));                
+                Parameters.Add(new OracleParameter("EFFECTIVE_START_DATE", ConversionExtensions.ToDateTime(EffectiveStartDate, "dd/MM/yyyy")));
+                Parameters.Add(new OracleParameter("EFFECTIVE_END_DATE", ConversionExtensions.ToDateTime(EffectiveEndDate, "dd/MM/yyyy")));                
                 Parameters.Add(new OracleParameter("CREATED_BY", UserGlobals.GetUserName()));
                 Parameters.Add(new OracleParameter("CREATION_DATE", DateTime.Now));
 

@@ -44,7 +44,7 @@ namespace FenleRex.WelneLix.Services.GTAS
                 productDoc.RecordType = "O";
                 productDoc.IssueDate = DateTime.Now.ToString("dd/MM/yyyy");
                 productDoc.CommDate = dm.CoverStartDate;
-                productDoc.ExpiryDate = CalbeTo.ToDateTime(dm.CoverStartDate, "dd/MM/yyyy").Value.AddYears(1).ToString("dd/MM/yyyy");
+                productDoc.ExpiryDate = ConversionExtensions.ToDateTime(dm.CoverStartDate, "dd/MM/yyyy").Value.AddYears(1).ToString("dd/MM/yyyy");
                 productDoc.PartyCode = DocHeaderUtilityILAS.CheckAndInsertClient(productDoc.OrgId, dm.InsuredFirstName, null, dm.InsuredLastName, dm.MobileNo, null, null, null, null, dm.InsuredDOB, dm.InsuredTitle.ToString() ?? "", command);
                 productDoc.FolioCode = productDoc.PartyCode;
                 productDoc.IssueCount = "1";
@@ -171,7 +171,7 @@ dm.EmploymentStatus, dm.IsJointPolicyHolder, dm.IsInterestedParty, dm.PaymentMod
                     BranchId = productDoc.BranchId,
                     RefNo = productDoc.RefNo,
                     Issue_Count = productDoc.IssueCount,
-                    ApplicationId = CalbeTo.ToInt32(productDoc.ApplicationId),
+                    ApplicationId = ConversionExtensions.ToInt32(productDoc.ApplicationId),
                     CalcMode = "N"
                 };
                 new InsuredCalculationService().CalculationProcess(rm, command);

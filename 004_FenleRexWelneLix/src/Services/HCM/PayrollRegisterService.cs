@@ -190,7 +190,7 @@ namespace FenleRex.WelneLix.Services.HCM
 
                     foreach(DataRow dataRow in dataTable1.Rows)
                     {
-                        listPayPeriodsDatesID.Add(CalbeTo.ToInt32(dataRow[0].ToString()));
+                        listPayPeriodsDatesID.Add(ConversionExtensions.ToInt32(dataRow[0].ToString()));
                     }
                 }
             }

@@ -231,7 +231,7 @@ and h2.endorsement_no=h.endorsement_no and h2.application_id=h.application_id an
                             // This pattern must match the CLOSED_AT to_char format in the select
                             // ('DD/MM/YYYY HH24:MI:SS'). Calling .Value assumes the parse
                             // succeeded.
-                            var endDate  =  CalbeTo.ToDateTime(closedAt, "dd/MM/yyyy HH:mm:ss").Value;
+                            var endDate  =  ConversionExtensions.ToDateTime(closedAt, "dd/MM/yyyy HH:mm:ss").Value;
                             TimeSpan diff = endDate - ticketEndDate;
                             
                             // TimeSpan.Days truncates toward zero. Closing 30 hours after the due

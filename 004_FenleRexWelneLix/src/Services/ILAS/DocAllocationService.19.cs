@@ -210,7 +210,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 model_alloc.IsInLapsePeriod = false;
                 if (string.IsNullOrEmpty(Duedt) == false)
                 {
-                    DateTime DueDateTime = CalbeTo.ToDateTime(Duedt, "dd/MM/yyyy").Value;
+                    DateTime DueDateTime = ConversionExtensions.ToDateTime(Duedt, "dd/MM/yyyy").Value;
 
                     DateTime? ReinstatementDT = GetDateFromHistory(model, ProjectGlobalValues.DOC_STATUS_INFORCE_REINSTATED, command);
                     if (ReinstatementDT != null)
@@ -416,8 +416,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             {
                 int Count = Convert.ToInt32(Dt.Rows[0][0].ToString());
 
-                DateTime prs_dt = CalbeTo.ToDateTime(ProcessModel.MonthAllocationDate, "dd/MM/yyyy").Value;
-                DateTime tntl_month_aloc_dt = CalbeTo.ToDateTime(installment.DUE_DATE, "dd/MM/yyyy").Value;
+                DateTime prs_dt = ConversionExtensions.ToDateTime(ProcessModel.MonthAllocationDate, "dd/MM/yyyy").Value;
+                DateTime tntl_month_aloc_dt = ConversionExtensions.ToDateTime(installment.DUE_DATE, "dd/MM/yyyy").Value;
 
                 bool HasSuspense = model.TotalDueSuspenseAmount(installment, false) > 0;
                 if (HasSuspense && ExistingInstallment == false

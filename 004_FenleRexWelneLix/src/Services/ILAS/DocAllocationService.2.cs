@@ -296,7 +296,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                             // generic catch reports the alteration. The date moves back one month
                             // with day clamping: 15/03/2024 becomes 15/02/2024, and 31/03/2024
                             // becomes 29/02/2024.
-                            DateTime? dt1 = CalbeTo.ToDateTime(PostingDate, "dd/MM/yyyy");
+                            DateTime? dt1 = ConversionExtensions.ToDateTime(PostingDate, "dd/MM/yyyy");
                             DateTime dt2 = dt1.Value;
                             dt2 = dt2.AddMonths(-1);
                             string months = dt2.ToString("dd/MM/yyyy");
@@ -345,7 +345,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                             RunAllocationOnExisting(model, PostingDate, true, command);
                             ReasonForDayEndProcessLog = "Process for PMD Release Alteration no. " + model.RefNo;
 
-                            DateTime? dt1 = CalbeTo.ToDateTime(PostingDate, "dd/MM/yyyy");
+                            DateTime? dt1 = ConversionExtensions.ToDateTime(PostingDate, "dd/MM/yyyy");
                             DateTime dt2 = dt1.Value;
                             dt2 = dt2.AddMonths(-1);
                             string months = dt2.ToString("dd/MM/yyyy");

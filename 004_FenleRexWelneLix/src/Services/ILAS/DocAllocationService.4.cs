@@ -66,10 +66,10 @@ namespace FenleRex.WelneLix.Services.ILAS
                 detailItem.AllocationType = Convert.ToInt32(row["ALLOCATION_TYPE"].ToString());
 
                 detailItem.UnitPrice = GetUnitPrice(model, tModel, detailItem, OfferSpread, ProductInfo.IsBidOfferPriceSame, command);
-                detailItem.TotalNetAmountNIV = CalbeTo.ToDouble(row["TOTAL_NET_AMOUNT"].ToString());
-                detailItem.RINetAmount = CalbeTo.ToDouble(row["RI_NET_AMOUNT"].ToString());
-                detailItem.BidOfferSpreadRate = CalbeTo.ToDouble(row["BID_OFFER_RATE"].ToString());
-                detailItem.BidOfferSpreadAmount = CalbeTo.ToDouble(row["BID_OFFER_AMOUNT"].ToString());
+                detailItem.TotalNetAmountNIV = ConversionExtensions.ToDouble(row["TOTAL_NET_AMOUNT"].ToString());
+                detailItem.RINetAmount = ConversionExtensions.ToDouble(row["RI_NET_AMOUNT"].ToString());
+                detailItem.BidOfferSpreadRate = ConversionExtensions.ToDouble(row["BID_OFFER_RATE"].ToString());
+                detailItem.BidOfferSpreadAmount = ConversionExtensions.ToDouble(row["BID_OFFER_AMOUNT"].ToString());
 
                 // A zero price means no price was found for the date; the row is still passed to
                 // UpdateFund but keeps no units and no process date, so it is picked up again by

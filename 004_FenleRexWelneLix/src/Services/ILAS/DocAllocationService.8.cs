@@ -132,7 +132,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                         // The date is rebuilt from the commencement date each time rather than
                         // added to the previous one. This way month-end days (e.g. 31st) are not
                         // permanently shortened by an earlier short month.
-                        MonthAllocationDate = CalbeTo.ToDateTime(model.CommDate, "dd/MM/yyyy").Value.AddMonths(ctx.MonthNo);
+                        MonthAllocationDate = ConversionExtensions.ToDateTime(model.CommDate, "dd/MM/yyyy").Value.AddMonths(ctx.MonthNo);
                         ctx.MonthAllocationDate = MonthAllocationDate.ToString("dd/MM/yyyy");
                         // The loop stops once the next allocation date passes the payment date.
                         // The month count alone does not bound it, because skipped months still
@@ -171,7 +171,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     bool AllocationAlreadyRun = UnitAllocationAlreadyRunForMonth(model, m, ctx, dInst, ctx.Existing, command);
                     if (AllocationAlreadyRun == true && IsAlterationTypeReInstatement == false && IsAlterationTypePMDRelease == false)
                     {
-                        MonthAllocationDate = CalbeTo.ToDateTime(model.CommDate, "dd/MM/yyyy").Value.AddMonths(ctx.MonthNo);
+                        MonthAllocationDate = ConversionExtensions.ToDateTime(model.CommDate, "dd/MM/yyyy").Value.AddMonths(ctx.MonthNo);
                         ctx.MonthAllocationDate = MonthAllocationDate.ToString("dd/MM/yyyy");
                         if (MonthAllocationDate > CurrentPaymentDate)
                             return;
@@ -189,7 +189,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 // Accounting is booked per month, after that month's allocation and before the
                 // date moves on.
                 if (RunProcessWithAcounting) CallAccountingProcess(model, ctx, ctx.TransTypes, command);
-                MonthAllocationDate = CalbeTo.ToDateTime(model.CommDate, "dd/MM/yyyy").Value.AddMonths(ctx.MonthNo);
+                MonthAllocationDate = ConversionExtensions.ToDateTime(model.CommDate, "dd/MM/yyyy").Value.AddMonths(ctx.MonthNo);
                 ctx.MonthAllocationDate = MonthAllocationDate.ToString("dd/MM/yyyy");
 
                 if (MonthAllocationDate > CurrentPaymentDate)

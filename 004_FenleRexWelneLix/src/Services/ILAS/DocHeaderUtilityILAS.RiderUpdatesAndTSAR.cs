@@ -64,11 +64,11 @@ namespace FenleRex.WelneLix.Services.ILAS
                     // that matches both ways still adds only once, but several rows in one value
                     // set can each add.
                     if (dr2["VALUESET_ID"].ToString() == valueSetId && (valueCode == savedAnswer || (
-                        CalbeTo.IsValidStringNumber(savedAnswer)
-                        && CalbeTo.IsValidStringNumber(valueFrom)
-                        && CalbeTo.IsValidStringNumber(valueTo)
-                        && (CalbeTo.ToInt32(savedAnswer) >= CalbeTo.ToInt32(valueFrom) && CalbeTo.ToInt32(savedAnswer) <= CalbeTo.ToInt32(valueTo)))))
-                        analysisScore += CalbeTo.ToInt32(dr2["VALUE_SCORE"].ToString());
+                        ConversionExtensions.IsValidStringNumber(savedAnswer)
+                        && ConversionExtensions.IsValidStringNumber(valueFrom)
+                        && ConversionExtensions.IsValidStringNumber(valueTo)
+                        && (ConversionExtensions.ToInt32(savedAnswer) >= ConversionExtensions.ToInt32(valueFrom) && ConversionExtensions.ToInt32(savedAnswer) <= ConversionExtensions.ToInt32(valueTo)))))
+                        analysisScore += ConversionExtensions.ToInt32(dr2["VALUE_SCORE"].ToString());
                 }
             }
 
@@ -401,7 +401,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 // The next-year value is rounded up, so a fractional year counts as the following
                 // whole year.
                 int nextYear = (int)Math.Ceiling(docAllocSer.GetNextYearVal(model, InstallmenNo));
-                DocInstallmentDataModel installment = new DocInstallmentDataModel { INSTALLMENT_YEAR = nextYear, ALTERATION_YEAR = DocAllocationService.GetAlterationYear(CalbeTo.ToInt32(model.EndorsementNo), model.CommDate, model.AlterationDate, command) };
+                DocInstallmentDataModel installment = new DocInstallmentDataModel { INSTALLMENT_YEAR = nextYear, ALTERATION_YEAR = DocAllocationService.GetAlterationYear(ConversionExtensions.ToInt32(model.EndorsementNo), model.CommDate, model.AlterationDate, command) };
                 double newIndexedSumCovered = DaldeVik.Round(docAllocSer.GetIndexedAmount(model, model.SumCoveredIndexation, SumAssured, installment), ProjectGlobalValues.DECIMALS_INSTALLMENTS);
                 q = new StringBuilder(@"update IL_DOC_INSTALLMENTS_ALLOC_T set SUM_COVERED=").Append(newIndexedSumCovered).Append(@" ");
                 q.Append(DB.GetWhereFromParam(model.GetWhereParams));
@@ -514,7 +514,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             bool FIN_TAG = false;
             // ALTERATION TYPE - IN TOP
             if (!String.IsNullOrEmpty(doc.AlterationType))
-                FIN_TAG = AlterationTypeService.GetAlterationTypeInfo(doc.OrgId, doc.AlterationType, CalbeTo.ToInt32(doc.ApplicationId), command)
+                FIN_TAG = AlterationTypeService.GetAlterationTypeInfo(doc.OrgId, doc.AlterationType, ConversionExtensions.ToInt32(doc.ApplicationId), command)
                     .FINANCIAL_TAG == "Y";
             return FIN_ACT_TAG || FIN_TAG;
         }
@@ -532,7 +532,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     , doc.NonFinancialSubActivityCode, command).UNDWT_REQUIRED_TAG == "Y");
             //ALTERATION TYPE - IN TOP
             else if (!String.IsNullOrEmpty(doc.AlterationType))
-                return AlterationTypeService.GetAlterationTypeInfo(doc.OrgId, doc.AlterationType, CalbeTo.ToInt32(doc.ApplicationId), command).UNDWT_REQUIRED_TAG == "Y";
+                return AlterationTypeService.GetAlterationTypeInfo(doc.OrgId, doc.AlterationType, ConversionExtensions.ToInt32(doc.ApplicationId), command).UNDWT_REQUIRED_TAG == "Y";
             else return false;
         }
 
@@ -548,7 +548,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     , doc.NonFinancialSubActivityCode, command).REVISE_IL_TAG == "Y");
             //ALTERATION TYPE - IN TOP
             else if (!String.IsNullOrEmpty(doc.AlterationType))
-                return AlterationTypeService.GetAlterationTypeInfo(doc.OrgId, doc.AlterationType, CalbeTo.ToInt32(doc.ApplicationId), command).REVISE_IL_TAG == "Y";
+                return AlterationTypeService.GetAlterationTypeInfo(doc.OrgId, doc.AlterationType, ConversionExtensions.ToInt32(doc.ApplicationId), command).REVISE_IL_TAG == "Y";
             else return false;
         }
 
@@ -557,7 +557,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         /// </summary>
         public static bool IsFinancialAlteration(DocumentHeaderModelILAS doc, OracleCommand command)
         {
-            return AlterationTypeService.GetAlterationTypeInfo(doc.OrgId, doc.AlterationType, CalbeTo.ToInt32(doc.ApplicationId), command).FINANCIAL_TAG
+            return AlterationTypeService.GetAlterationTypeInfo(doc.OrgId, doc.AlterationType, ConversionExtensions.ToInt32(doc.ApplicationId), command).FINANCIAL_TAG
                 == "Y";
         }
 

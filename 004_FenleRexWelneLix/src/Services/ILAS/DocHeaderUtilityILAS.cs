@@ -354,11 +354,11 @@ namespace FenleRex.WelneLix.Services.ILAS
                     double dblCharges_Amount = 0.0;
                     double dblCharge_Rate = 0.0;
                     string strCharge_Code = drCharges["CHARGE_CODE"].ToString();
-                    dblCharge_Rate = CalbeTo.ToDouble(drCharges["CHARGE_RATE"].ToString());
+                    dblCharge_Rate = ConversionExtensions.ToDouble(drCharges["CHARGE_RATE"].ToString());
                     string strCharge_Rate_Type = drCharges["CHARGE_RATE_TYPE"].ToString();
                     string strApply_On = drCharges["APPLY_ON"].ToString();
-                    double dblMin_Amount = CalbeTo.ToDouble(drCharges["MIN_AMOUNT"].ToString());
-                    double dblMax_Amount = CalbeTo.ToDouble(drCharges["MAX_AMOUNT"].ToString());
+                    double dblMin_Amount = ConversionExtensions.ToDouble(drCharges["MIN_AMOUNT"].ToString());
+                    double dblMax_Amount = ConversionExtensions.ToDouble(drCharges["MAX_AMOUNT"].ToString());
 
                     // Apply-on "S" works on the modal sum covered, and anything else works on the
                     // modal basic contribution. Rate type "PC" is per hundred, and any other type
@@ -368,22 +368,22 @@ namespace FenleRex.WelneLix.Services.ILAS
                     {
                         if (strCharge_Rate_Type == "PC")
                         {
-                            dblCharges_Amount = CalbeTo.ToDouble((modelIll.SumCoveredModal * dblCharge_Rate / 100).ToString());
+                            dblCharges_Amount = ConversionExtensions.ToDouble((modelIll.SumCoveredModal * dblCharge_Rate / 100).ToString());
                         }
                         else
                         {
-                            dblCharges_Amount = CalbeTo.ToDouble((modelIll.SumCoveredModal * dblCharge_Rate / 1000).ToString());
+                            dblCharges_Amount = ConversionExtensions.ToDouble((modelIll.SumCoveredModal * dblCharge_Rate / 1000).ToString());
                         }
                     }
                     else // Premium
                     {
                         if (strCharge_Rate_Type == "PC")
                         {
-                            dblCharges_Amount = CalbeTo.ToDouble((modelIll.BasicContributionModal * dblCharge_Rate / 100).ToString());
+                            dblCharges_Amount = ConversionExtensions.ToDouble((modelIll.BasicContributionModal * dblCharge_Rate / 100).ToString());
                         }
                         else
                         {
-                            dblCharges_Amount = CalbeTo.ToDouble((modelIll.BasicContributionModal * dblCharge_Rate / 1000).ToString());
+                            dblCharges_Amount = ConversionExtensions.ToDouble((modelIll.BasicContributionModal * dblCharge_Rate / 1000).ToString());
                         }
                     }
                     // The amount is rounded to a whole number before the limits are applied. A

@@ -582,7 +582,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                                                         ,new OracleParameter("ADVICE_TYPE",adviceHeader.ADVICE_TYPE)
                                                         ,new OracleParameter("FISCAL_YEAR",adviceHeader.FISCAL_YEAR)
                                                         ,new OracleParameter("ADVICE_NO",adviceHeader.ADVICE_NO)
-                                                        ,new OracleParameter("ADVICE_DATE",CalbeTo.ToDateTime(adviceHeader.ADVICE_DATE,"dd/MM/yyyy"))
+                                                        ,new OracleParameter("ADVICE_DATE",ConversionExtensions.ToDateTime(adviceHeader.ADVICE_DATE,"dd/MM/yyyy"))
                                                         ,new OracleParameter("ADVICE_DESCRIPTION",adviceHeader.ADVICE_DESCRIPTION)
                                                         ,new OracleParameter("ADVICE_STATUS","A")
                                                         ,new OracleParameter("CREATED_BY",UserGlobals.GetUserName())

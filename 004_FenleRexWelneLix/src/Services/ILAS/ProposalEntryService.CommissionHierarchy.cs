@@ -308,8 +308,8 @@ namespace FenleRex.WelneLix.Services.ILAS
                 DocCommissionDataModel docComm = new DocCommissionDataModel();
                 docComm.CHANNEL_ID = model.ChannelId;
                 docComm.MODEL_ID = model.ModelId;
-                docComm.DESIGNATION_ID = CalbeTo.ToInt32(dr["DESIGNATION_ID"].ToString());
-                docComm.DESIGNATION_LEVEL = CalbeTo.ToDouble(dr["DESIGNATION_LEVEL"].ToString());
+                docComm.DESIGNATION_ID = ConversionExtensions.ToInt32(dr["DESIGNATION_ID"].ToString());
+                docComm.DESIGNATION_LEVEL = ConversionExtensions.ToDouble(dr["DESIGNATION_LEVEL"].ToString());
                 List<DocCommissionDataModel> Comm = GetLevelCommissionRate(model, docComm, TermBasedCommission, command);
 
                 foreach (DocCommissionDataModel comm in Comm)
@@ -317,8 +317,8 @@ namespace FenleRex.WelneLix.Services.ILAS
                     docComm = new DocCommissionDataModel();
                     docComm.CHANNEL_ID = model.ChannelId;
                     docComm.MODEL_ID = model.ModelId;
-                    docComm.DESIGNATION_ID = CalbeTo.ToInt32(dr["DESIGNATION_ID"].ToString());
-                    docComm.DESIGNATION_LEVEL = CalbeTo.ToDouble(dr["DESIGNATION_LEVEL"].ToString());
+                    docComm.DESIGNATION_ID = ConversionExtensions.ToInt32(dr["DESIGNATION_ID"].ToString());
+                    docComm.DESIGNATION_LEVEL = ConversionExtensions.ToDouble(dr["DESIGNATION_LEVEL"].ToString());
                     docComm.COMMISSION_RATE = comm.COMMISSION_RATE;
                     docComm.COMMISSION_RATE_TOPUP = comm.COMMISSION_RATE_TOPUP;
                     docComm.POLICY_TERM = comm.POLICY_TERM;

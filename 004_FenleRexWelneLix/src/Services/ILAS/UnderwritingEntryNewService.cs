@@ -1587,7 +1587,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     ChangeDocDecisionDataModel model2 = new ChangeDocDecisionDataModel();
                     model2.doc = model;
                     model2.Remarks = "Decision Changed on Saving Riders";
-                    model2.DecisionCode = CalbeTo.ToInt32(rider.DecisionCode);
+                    model2.DecisionCode = ConversionExtensions.ToInt32(rider.DecisionCode);
                     model2.ProcessId = ProcessId;
                     model2.FromNewUnderwriting = true;
                     model.DecisionCode = DocHeaderUtilityILAS.ChangeDocDecision(model2, command);

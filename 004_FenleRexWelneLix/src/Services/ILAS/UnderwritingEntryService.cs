@@ -1144,15 +1144,15 @@ namespace FenleRex.WelneLix.Services.ILAS
 
                  if (!string.IsNullOrEmpty(model.TEST_DATE))
                  {
-                     UpdateParams.Add(new OracleParameter("TEST_DATE", CalbeTo.ToDateTime(model.TEST_DATE, "dd/MM/yyyy")));
+                     UpdateParams.Add(new OracleParameter("TEST_DATE", ConversionExtensions.ToDateTime(model.TEST_DATE, "dd/MM/yyyy")));
                  }
                  if (!string.IsNullOrEmpty(model.RECIEVED_DATE))
                  {
-                     UpdateParams.Add(new OracleParameter("RECIEVED_DATE", CalbeTo.ToDateTime(model.RECIEVED_DATE, "dd/MM/yyyy")));
+                     UpdateParams.Add(new OracleParameter("RECIEVED_DATE", ConversionExtensions.ToDateTime(model.RECIEVED_DATE, "dd/MM/yyyy")));
                  }
                  if (!string.IsNullOrEmpty(model.COMPLETE_DATE))
                  {
-                     UpdateParams.Add(new OracleParameter("COMPLETE_DATE", CalbeTo.ToDateTime(model.COMPLETE_DATE, "dd/MM/yyyy")));
+                     UpdateParams.Add(new OracleParameter("COMPLETE_DATE", ConversionExtensions.ToDateTime(model.COMPLETE_DATE, "dd/MM/yyyy")));
                  }
 
                  List<OracleParameter> WhereParams = model.HeaderILAS.GetWhereParams.ToList();
@@ -1387,11 +1387,11 @@ namespace FenleRex.WelneLix.Services.ILAS
                 Insert_Params.Add(new OracleParameter("HISTORY_REMARKS", HistoryRemarks));
                 Insert_Params.Add(new OracleParameter("UW_DETAIL_SRNO", drt["SERIAL_NO"].ToString()));
                 if (drt["TEST_DATE"] != DBNull.Value)
-                    Insert_Params.Add(new OracleParameter("TEST_DATE", CalbeTo.ToDateTime(drt["TEST_DATE"].ToString(), "dd/MM/yyyy")));
+                    Insert_Params.Add(new OracleParameter("TEST_DATE", ConversionExtensions.ToDateTime(drt["TEST_DATE"].ToString(), "dd/MM/yyyy")));
                 if (drt["RECIEVED_DATE"] != DBNull.Value)
-                    Insert_Params.Add(new OracleParameter("RECIEVED_DATE", CalbeTo.ToDateTime(drt["RECIEVED_DATE"].ToString(), "dd/MM/yyyy")));
+                    Insert_Params.Add(new OracleParameter("RECIEVED_DATE", ConversionExtensions.ToDateTime(drt["RECIEVED_DATE"].ToString(), "dd/MM/yyyy")));
                 if (drt["COMPLETE_DATE"] != DBNull.Value)
-                    Insert_Params.Add(new OracleParameter("COMPLETE_DATE", CalbeTo.ToDateTime(drt["COMPLETE_DATE"].ToString(), "dd/MM/yyyy")));
+                    Insert_Params.Add(new OracleParameter("COMPLETE_DATE", ConversionExtensions.ToDateTime(drt["COMPLETE_DATE"].ToString(), "dd/MM/yyyy")));
 
                 DB.InsertRecord("IL_DOC_MED_DTL_HIST_T", Insert_Params.ToArray(), command);
                 REQUIREMENT_SERIAL++;
@@ -1925,7 +1925,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     CommonParamsGLASService commonParamsGLAS = new CommonParamsGLASService();
                     CommonParamsDataModel cpObj = new CommonParamsDataModel();
                     cpObj.OrgId = model.OrgId;
-                    cpObj.AppId= CalbeTo.ToInt32(model.ApplicationId);
+                    cpObj.AppId= ConversionExtensions.ToInt32(model.ApplicationId);
                     cpObj.MainProductCode = model.MainProductCode;
                     cpObj.SubProductCode = model.SubProductCode;
                     cpObj.CalculationOrder = rider.CalculationOrder;
@@ -1936,7 +1936,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
                     foreach (DataRow row in data)
                     {
-                        mappedRiderIDs.Add(CalbeTo.ToInt32(row["RIDER_MAPPING_CODE"].ToString()));
+                        mappedRiderIDs.Add(ConversionExtensions.ToInt32(row["RIDER_MAPPING_CODE"].ToString()));
                     }
 
                     List<IllustrationRiderDataModel> mappedRidersList = model.Riders.Where(c => mappedRiderIDs.Contains(c.RiderCode)).ToList();

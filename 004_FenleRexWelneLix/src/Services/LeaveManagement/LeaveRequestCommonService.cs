@@ -17,8 +17,8 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
 
         public void SendEmail(LeaveRequestModel model, OracleCommand command)
         {
-            string fromEMailId = this.commonService.GetEmployeeOfficialEmailByEmployeeId(CalbeTo.ToInt32(model.ORG_ID), model.TO_EMPLOYEE_ID, command);
-            string toEMailId = this.commonService.GetEmployeeOfficialEmailByEmployeeId(CalbeTo.ToInt32(model.ORG_ID), CalbeTo.ToInt32(model.EMPLOYEE_ID), command);
+            string fromEMailId = this.commonService.GetEmployeeOfficialEmailByEmployeeId(ConversionExtensions.ToInt32(model.ORG_ID), model.TO_EMPLOYEE_ID, command);
+            string toEMailId = this.commonService.GetEmployeeOfficialEmailByEmployeeId(ConversionExtensions.ToInt32(model.ORG_ID), ConversionExtensions.ToInt32(model.EMPLOYEE_ID), command);
             if (string.IsNullOrEmpty(toEMailId))
                 return;
 

@@ -117,7 +117,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
 
         public void SaveCustomData(NotificationModel model)
         {
-            int ToEmployeeID = CalbeTo.ToInt32(model.TO_EMPLOYEEID);
+            int ToEmployeeID = ConversionExtensions.ToInt32(model.TO_EMPLOYEEID);
             string strERR = string.Empty;
             int max_id = -1;
             string query2 = "";
@@ -149,7 +149,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
                     {
                         if ((hie.Rows[0]["HIERARCHY_TYPE"].ToString() == ProjectGlobalValues.HIERARCHY_SUPERVISOR_LEVEL || hie.Rows[0]["HIERARCHY_TYPE"].ToString() == ProjectGlobalValues.HIERARCHY_UPTO_SUPERVISOR_HOD) && model.CURRENT_SEQUENCE == 1)
                         {
-                            nextLevel = CalbeTo.ToInt32(hie.Rows[0]["HIERARCHY_SEQUENCE"].ToString());
+                            nextLevel = ConversionExtensions.ToInt32(hie.Rows[0]["HIERARCHY_SEQUENCE"].ToString());
                             nextLevelType = hie.Rows[0]["HIERARCHY_TYPE"].ToString();
                             nextLevelPosition = hie.Rows[0]["POSITION"].ToString();
                             nextLevelEmployeeId = hie.Rows[0]["EMPLOYEE_NAME"].ToString();
@@ -160,9 +160,9 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
                             {
                                 if (row["HIERARCHY_SEQUENCE"] != DBNull.Value)
                                 {
-                                    if (CalbeTo.ToInt32(row["HIERARCHY_SEQUENCE"].ToString()) == model.CURRENT_SEQUENCE + 1)
+                                    if (ConversionExtensions.ToInt32(row["HIERARCHY_SEQUENCE"].ToString()) == model.CURRENT_SEQUENCE + 1)
                                     {
-                                        nextLevel = CalbeTo.ToInt32(row["HIERARCHY_SEQUENCE"].ToString());
+                                        nextLevel = ConversionExtensions.ToInt32(row["HIERARCHY_SEQUENCE"].ToString());
                                         nextLevelType = row["HIERARCHY_TYPE"].ToString();
                                         nextLevelPosition = row["POSITION"].ToString();
                                         nextLevelEmployeeId = row["EMPLOYEE_NAME"].ToString();
@@ -174,7 +174,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
                     }
                 }
                 
-                IsLastSequence = model.CURRENT_SEQUENCE == CalbeTo.ToInt32(hie.Rows[hie.Rows.Count - 1]["HIERARCHY_SEQUENCE"].ToString());
+                IsLastSequence = model.CURRENT_SEQUENCE == ConversionExtensions.ToInt32(hie.Rows[hie.Rows.Count - 1]["HIERARCHY_SEQUENCE"].ToString());
                 if (IsLastSequence && (nextLevelType != ProjectGlobalValues.HIERARCHY_SUPERVISOR_LEVEL && nextLevelType != ProjectGlobalValues.HIERARCHY_UPTO_SUPERVISOR_HOD))
                 {
                     
@@ -188,7 +188,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
                     var PositionDetails = service.GetEmployeeByPositionId(model.ORG_ID, nextLevelPosition, command);
                     var employeeId = PositionDetails?.Rows[0]["EMPLOYEEID"]?.ToString();
                     var isNotificationSent = IsNotificationAlreadySent(model.ORG_ID, model.APPLC_ID, employeeId, command);
-                    requestModel.TO_EMPLOYEE_ID = CalbeTo.ToInt32(employeeId);
+                    requestModel.TO_EMPLOYEE_ID = ConversionExtensions.ToInt32(employeeId);
                     requestModel.CURRENT_SEQUENCE = nextLevel;
                     requestModel.EMPLOYEE_ID = fromEmployeeId;
                     requestModel.LEAV_REQ_ID = model.APPLC_ID;
@@ -200,7 +200,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
                     requestModel.END_DATE = model.END_DATE;
                     if (isNotificationSent)
                     {
-                        if (requestModel.CURRENT_SEQUENCE == CalbeTo.ToInt32(hie.Rows[hie.Rows.Count - 1]["HIERARCHY_SEQUENCE"].ToString()))
+                        if (requestModel.CURRENT_SEQUENCE == ConversionExtensions.ToInt32(hie.Rows[hie.Rows.Count - 1]["HIERARCHY_SEQUENCE"].ToString()))
                         {
                             
                             ApproveLeaveRequestAndNotify(model, command, IsLastSequence);
@@ -221,7 +221,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
                     model.APPROV_STATUS = "FRW";
                     UpdateNotification(model, command);
                     requestModel.CURRENT_SEQUENCE = nextLevel;
-                    requestModel.TO_EMPLOYEE_ID = CalbeTo.ToInt32(nextLevelEmployeeId);
+                    requestModel.TO_EMPLOYEE_ID = ConversionExtensions.ToInt32(nextLevelEmployeeId);
                     var isNotificationSent = IsNotificationAlreadySent(model.ORG_ID, model.APPLC_ID, nextLevelEmployeeId, command);
                     requestModel.EMPLOYEE_ID = fromEmployeeId;
                     requestModel.LEAV_REQ_ID = model.APPLC_ID;
@@ -233,7 +233,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
                     requestModel.END_DATE = model.END_DATE;
                     if (isNotificationSent)
                     {
-                        if (requestModel.CURRENT_SEQUENCE == CalbeTo.ToInt32(hie.Rows[hie.Rows.Count - 1]["HIERARCHY_SEQUENCE"].ToString()))
+                        if (requestModel.CURRENT_SEQUENCE == ConversionExtensions.ToInt32(hie.Rows[hie.Rows.Count - 1]["HIERARCHY_SEQUENCE"].ToString()))
                         {
 
                             ApproveLeaveRequestAndNotify(model, command, IsLastSequence);
@@ -251,8 +251,8 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
                     requestModel.CURRENT_HIERARCHY_TYPE = nextLevelType;
                     var supervisorLevel = service.GetLevelByEmployeeSupervisors(requestModel, command, false);
                     string currentSupervisorLevel = supervisorLevel.Where(c => c.Value == ToEmployeeID).Select(c => c.Key).FirstOrDefault();
-                    requestModel.CURRENT_HIERARCHY_LEVEL = CalbeTo.ToInt32(currentSupervisorLevel);
-                    var levelCondition = supervisorLevel.Count == 1 ? true : !supervisorLevel.Any(c => c.Value != ToEmployeeID && CalbeTo.ToInt32(c.Key) > CalbeTo.ToInt32(currentSupervisorLevel));
+                    requestModel.CURRENT_HIERARCHY_LEVEL = ConversionExtensions.ToInt32(currentSupervisorLevel);
+                    var levelCondition = supervisorLevel.Count == 1 ? true : !supervisorLevel.Any(c => c.Value != ToEmployeeID && ConversionExtensions.ToInt32(c.Key) > ConversionExtensions.ToInt32(currentSupervisorLevel));
                     if (levelCondition)
                     {
                         if (IsLastSequence)
@@ -272,7 +272,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
                                 UpdateNotification(model, command);
                                 var PositionDetails = service.GetEmployeeByPositionId(model.ORG_ID, nextLevelPosition, command);
                                 var employeeId = PositionDetails?.Rows[0]["EMPLOYEEID"]?.ToString();
-                                requestModel.TO_EMPLOYEE_ID = CalbeTo.ToInt32(employeeId);
+                                requestModel.TO_EMPLOYEE_ID = ConversionExtensions.ToInt32(employeeId);
                                 requestModel.CURRENT_SEQUENCE = nextSequence;
                                 var isNotificationSent = IsNotificationAlreadySent(model.ORG_ID, model.APPLC_ID, employeeId, command);
                                 requestModel.EMPLOYEE_ID = fromEmployeeId;
@@ -285,7 +285,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
                                 requestModel.END_DATE = model.END_DATE;
                                 if (isNotificationSent)
                                 {
-                                    if (requestModel.CURRENT_SEQUENCE == CalbeTo.ToInt32(hie.Rows[hie.Rows.Count - 1]["HIERARCHY_SEQUENCE"].ToString()))
+                                    if (requestModel.CURRENT_SEQUENCE == ConversionExtensions.ToInt32(hie.Rows[hie.Rows.Count - 1]["HIERARCHY_SEQUENCE"].ToString()))
                                     {
                                         ApproveLeaveRequestAndNotify(model, command, IsLastSequence);
                                     }
@@ -305,7 +305,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
                                 UpdateNotification(model, command);
                                 var isNotificationSent = IsNotificationAlreadySent(model.ORG_ID, model.APPLC_ID, nextLevelEmployeeId, command);
                                 requestModel.CURRENT_SEQUENCE = nextSequence;
-                                requestModel.TO_EMPLOYEE_ID = CalbeTo.ToInt32(nextLevelEmployeeId);
+                                requestModel.TO_EMPLOYEE_ID = ConversionExtensions.ToInt32(nextLevelEmployeeId);
                                 requestModel.EMPLOYEE_ID = fromEmployeeId;
                                 requestModel.LEAV_REQ_ID = model.APPLC_ID;
                                 requestModel.EMPLOYEENAME = commonService.GetEmployeeNameByEmpId(model.ORG_ID, fromEmployeeId);
@@ -316,7 +316,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
                                 requestModel.END_DATE = model.END_DATE;
                                 if (isNotificationSent)
                                 {
-                                    if (requestModel.CURRENT_SEQUENCE == CalbeTo.ToInt32(hie.Rows[hie.Rows.Count - 1]["HIERARCHY_SEQUENCE"].ToString()))
+                                    if (requestModel.CURRENT_SEQUENCE == ConversionExtensions.ToInt32(hie.Rows[hie.Rows.Count - 1]["HIERARCHY_SEQUENCE"].ToString()))
                                     {
 
                                         ApproveLeaveRequestAndNotify(model, command, IsLastSequence);
@@ -336,7 +336,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
                         model.NOTF_STATUS = "FRW";
                         model.APPROV_STATUS = "FRW";
                         UpdateNotification(model, command);
-                        var supervisorId = supervisorLevel.Where(c => CalbeTo.ToInt32(c.Key) == CalbeTo.ToInt32(currentSupervisorLevel) + 1).Select(c => c.Value).FirstOrDefault();
+                        var supervisorId = supervisorLevel.Where(c => ConversionExtensions.ToInt32(c.Key) == ConversionExtensions.ToInt32(currentSupervisorLevel) + 1).Select(c => c.Value).FirstOrDefault();
                         var supervisorName = commonService.GetEmployeeNameByEmpId(model.ORG_ID, supervisorId.ToString());
                         CreateForwardNotification(model, supervisorName, command);
                         requestModel.TO_EMPLOYEE_ID = supervisorId;
@@ -382,7 +382,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
             DB.ExecuteDML(query5, command);
             LeaveRequestModel requestModel = new LeaveRequestModel();
             requestModel.ORG_ID = model.ORG_ID;
-            requestModel.TO_EMPLOYEE_ID = CalbeTo.ToInt32(model.TO_EMPLOYEEID);
+            requestModel.TO_EMPLOYEE_ID = ConversionExtensions.ToInt32(model.TO_EMPLOYEEID);
             requestModel.EMPLOYEE_ID = model.FROM_EMPLOYEEID;
             requestModel.EmailTemplateId = 95;
             requestModel.START_DATE = model.START_DATE;
@@ -542,7 +542,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
                 new OracleParameter("leaveRequestId", leaveRequestId),
                 new OracleParameter("toEmployeeId", toEmployeeId)
             };
-            var rowCount = CalbeTo.ToInt32(DB.ExecuteQuery(sb.ToString(), sentParams).Rows[0][0].ToString());
+            var rowCount = ConversionExtensions.ToInt32(DB.ExecuteQuery(sb.ToString(), sentParams).Rows[0][0].ToString());
             if (rowCount > 0) return true;
             return false;
         }
@@ -622,7 +622,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
                 DB.ExecuteDML(query2, command);
                 LeaveRequestModel requestModel = new LeaveRequestModel();
                 requestModel.ORG_ID = model.ORG_ID;
-                requestModel.TO_EMPLOYEE_ID = CalbeTo.ToInt32(model.TO_EMPLOYEEID);
+                requestModel.TO_EMPLOYEE_ID = ConversionExtensions.ToInt32(model.TO_EMPLOYEEID);
                 requestModel.EMPLOYEE_ID = model.FROM_EMPLOYEEID;
                 requestModel.EmailTemplateId = 97;
                 requestModel.START_DATE = model.START_DATE;
@@ -679,7 +679,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
                 DB.ExecuteDML(query2, command);
                 LoanRequestModel requestModel = new LoanRequestModel();
                 requestModel.ORG_ID = model.ORG_ID;
-                requestModel.TO_EMPLOYEE_ID = CalbeTo.ToInt32(model.TO_EMPLOYEEID);
+                requestModel.TO_EMPLOYEE_ID = ConversionExtensions.ToInt32(model.TO_EMPLOYEEID);
                 requestModel.EMPLOYEE_ID = model.FROM_EMPLOYEEID;
                 requestModel.EmailTemplateId = 97;
                 requestModel.LOAN_START_DATE = model.START_DATE;
@@ -694,7 +694,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
 
         public void ApproveLoanRequest(NotificationModel model)
         {
-            int ToEmployeeID = CalbeTo.ToInt32(model.TO_EMPLOYEEID);
+            int ToEmployeeID = ConversionExtensions.ToInt32(model.TO_EMPLOYEEID);
             string strERR = string.Empty;
             int max_id = -1;
             string query2 = "";
@@ -727,7 +727,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
                     {
                         if ((hie.Rows[0]["HIERARCHY_TYPE"].ToString() == ProjectGlobalValues.HIERARCHY_SUPERVISOR_LEVEL || hie.Rows[0]["HIERARCHY_TYPE"].ToString() == ProjectGlobalValues.HIERARCHY_UPTO_SUPERVISOR_HOD) && model.CURRENT_SEQUENCE == 1)
                         {
-                            nextLevel = CalbeTo.ToInt32(hie.Rows[0]["HIERARCHY_SEQUENCE"].ToString());
+                            nextLevel = ConversionExtensions.ToInt32(hie.Rows[0]["HIERARCHY_SEQUENCE"].ToString());
                             nextLevelType = hie.Rows[0]["HIERARCHY_TYPE"].ToString();
                             nextLevelPosition = hie.Rows[0]["POSITION"].ToString();
                             nextLevelEmployeeId = hie.Rows[0]["EMPLOYEE_NAME"].ToString();
@@ -738,9 +738,9 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
                             {
                                 if (row["HIERARCHY_SEQUENCE"] != DBNull.Value)
                                 {
-                                    if (CalbeTo.ToInt32(row["HIERARCHY_SEQUENCE"].ToString()) == model.CURRENT_SEQUENCE + 1)
+                                    if (ConversionExtensions.ToInt32(row["HIERARCHY_SEQUENCE"].ToString()) == model.CURRENT_SEQUENCE + 1)
                                     {
-                                        nextLevel = CalbeTo.ToInt32(row["HIERARCHY_SEQUENCE"].ToString());
+                                        nextLevel = ConversionExtensions.ToInt32(row["HIERARCHY_SEQUENCE"].ToString());
                                         nextLevelType = row["HIERARCHY_TYPE"].ToString();
                                         nextLevelPosition = row["POSITION"].ToString();
                                         nextLevelEmployeeId = row["EMPLOYEE_NAME"].ToString();
@@ -752,7 +752,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
                     }
                 }
 
-                IsLastSequence = model.CURRENT_SEQUENCE == CalbeTo.ToInt32(hie.Rows[hie.Rows.Count - 1]["HIERARCHY_SEQUENCE"].ToString());
+                IsLastSequence = model.CURRENT_SEQUENCE == ConversionExtensions.ToInt32(hie.Rows[hie.Rows.Count - 1]["HIERARCHY_SEQUENCE"].ToString());
                 if (IsLastSequence && (nextLevelType != ProjectGlobalValues.HIERARCHY_SUPERVISOR_LEVEL && nextLevelType != ProjectGlobalValues.HIERARCHY_UPTO_SUPERVISOR_HOD))
                 {
 
@@ -765,7 +765,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
                     UpdateNotification(model, command);
                     var PositionDetails = service.GetEmployeeByPositionId(model.ORG_ID, nextLevelPosition, command);
                     var employeeId = PositionDetails?.Rows[0]["EMPLOYEEID"]?.ToString();
-                    requestModel.TO_EMPLOYEE_ID = CalbeTo.ToInt32(employeeId);
+                    requestModel.TO_EMPLOYEE_ID = ConversionExtensions.ToInt32(employeeId);
                     requestModel.CURRENT_SEQUENCE = nextLevel;
                     requestModel.EMPLOYEE_ID = fromEmployeeId;
                     requestModel.LOAN_REQ_ID = model.APPLC_ID;
@@ -785,7 +785,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
                     model.APPROV_STATUS = "FRW";
                     UpdateNotification(model, command);
                     requestModel.CURRENT_SEQUENCE = nextLevel;
-                    requestModel.TO_EMPLOYEE_ID = CalbeTo.ToInt32(nextLevelEmployeeId);
+                    requestModel.TO_EMPLOYEE_ID = ConversionExtensions.ToInt32(nextLevelEmployeeId);
                     requestModel.EMPLOYEE_ID = fromEmployeeId;
                     requestModel.LOAN_REQ_ID = model.APPLC_ID;
                     requestModel.EMPLOYEENAME = commonService.GetEmployeeNameByEmpId(model.ORG_ID, fromEmployeeId);
@@ -802,8 +802,8 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
                     requestModel.CURRENT_HIERARCHY_TYPE = nextLevelType;
                     var supervisorLevel = service.GetLevelByEmployeeSupervisorsforLoan(requestModel, command, false);
                     string currentSupervisorLevel = supervisorLevel.Where(c => c.Value == ToEmployeeID).Select(c => c.Key).FirstOrDefault();
-                    requestModel.CURRENT_HIERARCHY_LEVEL = CalbeTo.ToInt32(currentSupervisorLevel);
-                    var levelCondition = supervisorLevel.Count == 1 ? true : !supervisorLevel.Any(c => c.Value != ToEmployeeID && CalbeTo.ToInt32(c.Key) > CalbeTo.ToInt32(currentSupervisorLevel));
+                    requestModel.CURRENT_HIERARCHY_LEVEL = ConversionExtensions.ToInt32(currentSupervisorLevel);
+                    var levelCondition = supervisorLevel.Count == 1 ? true : !supervisorLevel.Any(c => c.Value != ToEmployeeID && ConversionExtensions.ToInt32(c.Key) > ConversionExtensions.ToInt32(currentSupervisorLevel));
                     if (levelCondition)
                     {
                         if (IsLastSequence)
@@ -823,7 +823,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
                                 UpdateNotification(model, command);
                                 var PositionDetails = service.GetEmployeeByPositionId(model.ORG_ID, nextLevelPosition, command);
                                 var employeeId = PositionDetails?.Rows[0]["EMPLOYEEID"]?.ToString();
-                                requestModel.TO_EMPLOYEE_ID = CalbeTo.ToInt32(employeeId);
+                                requestModel.TO_EMPLOYEE_ID = ConversionExtensions.ToInt32(employeeId);
                                 requestModel.CURRENT_SEQUENCE = nextSequence;
                                 requestModel.EMPLOYEE_ID = fromEmployeeId;
                                 requestModel.LOAN_REQ_ID = model.APPLC_ID;
@@ -841,7 +841,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
                                 model.APPROV_STATUS = "FRW";
                                 UpdateNotification(model, command);
                                 requestModel.CURRENT_SEQUENCE = nextSequence;
-                                requestModel.TO_EMPLOYEE_ID = CalbeTo.ToInt32(nextLevelEmployeeId);
+                                requestModel.TO_EMPLOYEE_ID = ConversionExtensions.ToInt32(nextLevelEmployeeId);
                                 requestModel.EMPLOYEE_ID = fromEmployeeId;
                                 requestModel.LOAN_REQ_ID = model.APPLC_ID;
                                 requestModel.EMPLOYEENAME = commonService.GetEmployeeNameByEmpId(model.ORG_ID, fromEmployeeId);
@@ -857,7 +857,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
                                 model.NOTF_STATUS = "FRW";
                                 model.APPROV_STATUS = "FRW";
                                 UpdateNotification(model, command);
-                                var supervisorId = supervisorLevel.Where(c => CalbeTo.ToInt32(c.Key) == CalbeTo.ToInt32(currentSupervisorLevel) + 1).Select(c => c.Value).FirstOrDefault();
+                                var supervisorId = supervisorLevel.Where(c => ConversionExtensions.ToInt32(c.Key) == ConversionExtensions.ToInt32(currentSupervisorLevel) + 1).Select(c => c.Value).FirstOrDefault();
                                 var supervisorName = commonService.GetEmployeeNameByEmpId(model.ORG_ID, supervisorId.ToString());
                                 CreateForwardNotification(model, supervisorName, command);
                                 requestModel.TO_EMPLOYEE_ID = supervisorId;
@@ -881,7 +881,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
                         model.NOTF_STATUS = "FRW";
                         model.APPROV_STATUS = "FRW";
                         UpdateNotification(model, command);
-                        var supervisorId = supervisorLevel.Where(c => CalbeTo.ToInt32(c.Key) == CalbeTo.ToInt32(currentSupervisorLevel) + 1).Select(c => c.Value).FirstOrDefault();
+                        var supervisorId = supervisorLevel.Where(c => ConversionExtensions.ToInt32(c.Key) == ConversionExtensions.ToInt32(currentSupervisorLevel) + 1).Select(c => c.Value).FirstOrDefault();
                         var supervisorName = commonService.GetEmployeeNameByEmpId(model.ORG_ID, supervisorId.ToString());
                         CreateForwardNotification(model, supervisorName, command);
                         requestModel.TO_EMPLOYEE_ID = supervisorId;
@@ -940,7 +940,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
             DB.ExecuteDML(query5, command);
             LoanRequestModel requestModel = new LoanRequestModel();
             requestModel.ORG_ID = model.ORG_ID;
-            requestModel.TO_EMPLOYEE_ID = CalbeTo.ToInt32(model.TO_EMPLOYEEID);
+            requestModel.TO_EMPLOYEE_ID = ConversionExtensions.ToInt32(model.TO_EMPLOYEEID);
             requestModel.EMPLOYEE_ID = model.FROM_EMPLOYEEID;
             requestModel.LOAN_START_DATE = model.START_DATE;
             requestModel.PAY_BACK_DATE = model.END_DATE;

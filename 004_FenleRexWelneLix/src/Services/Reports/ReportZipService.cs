@@ -188,7 +188,7 @@ namespace FenleRex.WelneLix.Services.Reports
 
             string fileLoc;
             string type;
-            (fileLoc, type) = ReportsService.GetRDLCPath(OrgId: CalbeTo.ToInt32(pdfParams["OrgId"].ToString()),
+            (fileLoc, type) = ReportsService.GetRDLCPath(OrgId: ConversionExtensions.ToInt32(pdfParams["OrgId"].ToString()),
                 ReportPath: TemplateName,
                 command: null);
 

@@ -27,8 +27,8 @@ namespace FenleRex.WelneLix.Services.Setups
             if (tb.Rows.Count > 0)
             {
                 //1. Check current effective date is Greater than previouse effective date
-                DateTime CrntEffeStDate = CalbeTo.ToDateTime(GetColumnValue(record, "EFFECTIVE_START_DATE"), "dd/MM/yyyy").Value; 
-                DateTime PrevEffeStDate = CalbeTo.ToDateTime(tb.Rows[0]["EFFECTIVE_START_DATE"].ToString(), "dd/MM/yyyy").Value; 
+                DateTime CrntEffeStDate = ConversionExtensions.ToDateTime(GetColumnValue(record, "EFFECTIVE_START_DATE"), "dd/MM/yyyy").Value; 
+                DateTime PrevEffeStDate = ConversionExtensions.ToDateTime(tb.Rows[0]["EFFECTIVE_START_DATE"].ToString(), "dd/MM/yyyy").Value; 
 
                 if (CrntEffeStDate <= PrevEffeStDate)
                 {

@@ -5,7 +5,7 @@ using System.ComponentModel;
 
 namespace FenleRex.DordaTia.Utils
 {
-   public static class CalbeTo
+   public static class ConversionExtensions
     {
         /// <summary>
         /// Null or empty becomes 0. Parsing uses the current culture.

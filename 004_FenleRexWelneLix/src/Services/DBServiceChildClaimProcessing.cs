@@ -74,8 +74,8 @@ namespace FenleRex.WelneLix.Services
                 int totalDays = Convert.ToInt32(GetColumnValue(record, "TOTAL_DAYS"));
                 int monthlyMaxAmount = GetMonthlyMaxAmount(claimModel, benefitCode);
                 int roundingValue = utilService.GetClaimAmountRounding(compModel.OrgId, Convert.ToInt32(compModel.SubProductCode), compModel.AppId);
-                double claimAmount = DaldeVik.Round(Convert.ToDouble(monthlyMaxAmount * 12d / 365d * totalDays), roundingValue);
-                claimAmount = DaldeVik.Round(claimAmount, 0);
+                double claimAmount = RoundingExtensions.Round(Convert.ToDouble(monthlyMaxAmount * 12d / 365d * totalDays), roundingValue);
+                claimAmount = RoundingExtensions.Round(claimAmount, 0);
                 claimModel.BENEFIT_CODE = benefitCode;
                 DataTable breakUpdt = utilService.GetClaimBreakUp(claimModel);
                 if (breakUpdt.Rows.Count > 0)

@@ -342,7 +342,7 @@ public class CashValueDataModel
 	/// Valued at bid price and rounded to 4 places, e.g. 80 units at 12.3456 gives 987.648. It uses
 	/// only allocated units.
 	/// </summary>
-	public double TotalNIVAllocated { get { return DaldeVik.Round(TotalNoOfUnitsAllocated * BidPrice,4); } }
+	public double TotalNIVAllocated { get { return RoundingExtensions.Round(TotalNoOfUnitsAllocated * BidPrice,4); } }
 	/// <summary>
 	/// Adds the NIV of the unallocated units to TotalNIVAllocated.
 	/// </summary>

@@ -394,7 +394,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 // ratio below needs the grand total before any detail row is written. Each share
                 // is 55% of the summed contribution, rounded to 6 places, and that rounded value
                 // is what gets added up.
-                ActualAmount = ActualAmount + DaldeVik.Round(dr["PIA_AMOUNT"].ToString().ToDouble() * TakafulOperatorShare, 6);
+                ActualAmount = ActualAmount + RoundingExtensions.Round(dr["PIA_AMOUNT"].ToString().ToDouble() * TakafulOperatorShare, 6);
             }
 
             // The second pass repeats the same 55% and 6-place rounding, so each row's PTF matches
@@ -403,12 +403,12 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             // amount of 10000 splits into 2500 and 7500.
             foreach (DataRow dr in unitAllocationTransactionDtTbl.Rows)
             {
-                double _PTF = DaldeVik.Round(dr["PIA_AMOUNT"].ToString().ToDouble() * TakafulOperatorShare, 6);
+                double _PTF = RoundingExtensions.Round(dr["PIA_AMOUNT"].ToString().ToDouble() * TakafulOperatorShare, 6);
                 // The ratio is rounded to 4 places before it is applied, so the surplus amounts
                 // can sum to slightly more or less than the entered total amount. With no
                 // allocation rows, neither loop runs and no detail rows are written.
-                double _SurplusRatio = DaldeVik.Round(_PTF / ActualAmount, 4);
-                double _SurplusAmount = DaldeVik.Round(model.TotalAmount * _SurplusRatio, 6);
+                double _SurplusRatio = RoundingExtensions.Round(_PTF / ActualAmount, 4);
+                double _SurplusAmount = RoundingExtensions.Round(model.TotalAmount * _SurplusRatio, 6);
                 List<OracleParameter> parameters = new List<OracleParameter>();
                 parameters.Add(new OracleParameter("ORG_ID", model.OrgId));
                 parameters.Add(new OracleParameter("PROCESS_ID", model.ProcessId));

@@ -84,9 +84,9 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
 
                 // Amounts are rounded to the product's configured precision. For example, with a
                 // rounding of 2, 1234.567 is stored as 1234.57.
-                model.RETENTION_CLAIM_AMOUNT = DaldeVik.Round((double)model.RETENTION_CLAIM_AMOUNT, amountRounding);
-                model.QUOTA_SHARE_AMOUNT = DaldeVik.Round((double)model.QUOTA_SHARE_AMOUNT, amountRounding);
-                model.EXCESS_AMOUNT = DaldeVik.Round((double)model.EXCESS_AMOUNT, amountRounding);
+                model.RETENTION_CLAIM_AMOUNT = RoundingExtensions.Round((double)model.RETENTION_CLAIM_AMOUNT, amountRounding);
+                model.QUOTA_SHARE_AMOUNT = RoundingExtensions.Round((double)model.QUOTA_SHARE_AMOUNT, amountRounding);
+                model.EXCESS_AMOUNT = RoundingExtensions.Round((double)model.EXCESS_AMOUNT, amountRounding);
 
                 if (model.ASSESSMENT_ID == 0)
                 {

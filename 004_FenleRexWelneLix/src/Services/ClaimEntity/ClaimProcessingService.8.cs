@@ -258,8 +258,8 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
         {
             int PRECISION = claimUtilityService.GetClaimAmountRounding(model.OrgId, Convert.ToInt32(model.SubProductCode), model.AppId);
             var (SUM_INSURED, INTIMATION_AMOUNT) = GetClaimAmount(model, command);
-            SUM_INSURED = DaldeVik.Round(SUM_INSURED, PRECISION);
-            INTIMATION_AMOUNT = DaldeVik.Round(INTIMATION_AMOUNT, PRECISION);
+            SUM_INSURED = RoundingExtensions.Round(SUM_INSURED, PRECISION);
+            INTIMATION_AMOUNT = RoundingExtensions.Round(INTIMATION_AMOUNT, PRECISION);
 
             double AssessmentTotal = 0;
             double ApprovedClaimabelAmount = 0;
@@ -282,9 +282,9 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
             if (result.Rows.Count > 0)
             {
                 DataRow dr1 = result.Rows[0];
-                AssessmentTotal = DaldeVik.Round(Convert.ToDouble(dr1[0].ToString()), PRECISION);
-                ApprovedClaimabelAmount = DaldeVik.Round(Convert.ToDouble(dr1["RETENTION_CLAIM_AMOUNT"].ToString()), PRECISION);
-                quotaShareTotal = DaldeVik.Round(Convert.ToDouble(dr1["QUOTA_SHARE_AMOUNT"].ToString()), PRECISION);
+                AssessmentTotal = RoundingExtensions.Round(Convert.ToDouble(dr1[0].ToString()), PRECISION);
+                ApprovedClaimabelAmount = RoundingExtensions.Round(Convert.ToDouble(dr1["RETENTION_CLAIM_AMOUNT"].ToString()), PRECISION);
+                quotaShareTotal = RoundingExtensions.Round(Convert.ToDouble(dr1["QUOTA_SHARE_AMOUNT"].ToString()), PRECISION);
             }
 
             if (AssessmentTotal <= SUM_INSURED)

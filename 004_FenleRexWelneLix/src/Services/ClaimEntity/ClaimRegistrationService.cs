@@ -1360,7 +1360,7 @@ iNNER JOIN BENEFIT_TYPE_T B ON B.ORG_ID = LB.ORG_ID AND B.BENEFIT_TYPE_CODE = LB
                         model.QUOTA_SHARE_SA = Convert.ToDouble(dtBreakUp.Rows[0]["QUOTA_SHARE_SA"].ToString());
                 }
                 row.TotalDays = model.TotalDays;
-                model.SumInsuredAmount = DaldeVik.Round(benefitSA,rounding);
+                model.SumInsuredAmount = RoundingExtensions.Round(benefitSA,rounding);
                 
                 StringBuilder sbQuery = new StringBuilder(@"select ir.REINSURER_CODE,  DB.TREATY_TYPE,DB.TREATY_DETAIL_CODE,B.ttda_flag,a.RETENTION_SA,a.QUOTA_SHARE_SA,nvl(a.sum_assured,0)sum_assured,case when db.SUM_INSURED_BASIS='5' then CAT.MONTHLY_MAX_AMOUNT when (db.sum_insured_basis='2' or db.sum_insured_basis='1'  or db.sum_insured_basis='6'  or db.sum_insured_basis='3') then db.MONTHLY_MAX_AMOUNT  when db.SUM_INSURED_BASIS='7' THEN SALARY_CAT.MONTHLY_MAX_AMOUNT when db.SUM_INSURED_BASIS='4' THEN SALARY_CAT.MONTHLY_MAX_AMOUNT     end as monthly_max_amount,b.PAYMENT_BASIS from GLAS_DOC_INSURED_BENEFIT_T a
                 inner join tk_doc_header_t tk ON a.org_id=tk.org_id and a.branch_id=tk.branch_id and a.sub_product_code=tk.sub_product_code and a.application_id=tk.application_id AND tk.takaful_type = a.takaful_type  
@@ -1414,21 +1414,21 @@ iNNER JOIN BENEFIT_TYPE_T B ON B.ORG_ID = LB.ORG_ID AND B.BENEFIT_TYPE_CODE = LB
                     }
                     else if (dtInsuredBenefits.Rows[0]["TTDA_FLAG"] != System.DBNull.Value && dtInsuredBenefits.Rows[0]["TTDA_FLAG"].ToString() == "Y")
                     {
-                        sumAssured = DaldeVik.Round(GetTTDCalculatedAmount(row),rounding); // Super class BenefitModel has required paarameter for TTD
+                        sumAssured = RoundingExtensions.Round(GetTTDCalculatedAmount(row),rounding); // Super class BenefitModel has required paarameter for TTD
                     }
                     else if (dtInsuredBenefits.Rows[0]["PAYMENT_BASIS"] != System.DBNull.Value && dtInsuredBenefits.Rows[0]["PAYMENT_BASIS"].ToString() == "SB")
                     {
-                        sumAssured = DaldeVik.Round((Convert.ToDouble(row.PERCENTAGE) * model.SumInsuredAmount / 100).Value, rounding);
+                        sumAssured = RoundingExtensions.Round((Convert.ToDouble(row.PERCENTAGE) * model.SumInsuredAmount / 100).Value, rounding);
                     }
                     else
                     {
-                        sumAssured = DaldeVik.Round(Convert.ToDouble(model.SumInsuredAmount), rounding);
+                        sumAssured = RoundingExtensions.Round(Convert.ToDouble(model.SumInsuredAmount), rounding);
                     }
                 }
 
-                double retentionAmount =DaldeVik.Round((sumAssured * Convert.ToDouble(model.RETENTION_SA)) / Convert.ToDouble(model.SumInsuredAmount),rounding);
-                double quotaShareAmount =DaldeVik.Round((sumAssured * Convert.ToDouble(model.QUOTA_SHARE_SA)) / Convert.ToDouble(model.SumInsuredAmount), rounding);
-                double excessAmount = DaldeVik.Round(sumAssured - retentionAmount - quotaShareAmount,0);
+                double retentionAmount =RoundingExtensions.Round((sumAssured * Convert.ToDouble(model.RETENTION_SA)) / Convert.ToDouble(model.SumInsuredAmount),rounding);
+                double quotaShareAmount =RoundingExtensions.Round((sumAssured * Convert.ToDouble(model.QUOTA_SHARE_SA)) / Convert.ToDouble(model.SumInsuredAmount), rounding);
+                double excessAmount = RoundingExtensions.Round(sumAssured - retentionAmount - quotaShareAmount,0);
 
 
 
@@ -1575,7 +1575,7 @@ iNNER JOIN BENEFIT_TYPE_T B ON B.ORG_ID = LB.ORG_ID AND B.BENEFIT_TYPE_CODE = LB
             double dailyMaxAmount = model.MonthlyMaxAmount * 12 / 365;
             sumAssured = Convert.ToDouble(dailyMaxAmount * model.TotalDays);
 
-            return DaldeVik.Round(sumAssured,3);
+            return RoundingExtensions.Round(sumAssured,3);
         }
 
         #region Update Calim Registration Status

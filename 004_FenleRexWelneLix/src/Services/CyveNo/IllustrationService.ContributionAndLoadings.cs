@@ -216,7 +216,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
                         double Min = ConversionExtensions.ToDouble(dr["MIN_AMOUNT"].ToString());
                         double Max = ConversionExtensions.ToDouble(dr["MAX_AMOUNT"].ToString());
                         PolicyFeeRate = ConversionExtensions.ToDouble(dr["CHARGE_RATE"].ToString());
-                        PolicyFeeAmount = DaldeVik.Round((progRate.SumCovered * PolicyFeeRate), 0) / 1000;
+                        PolicyFeeAmount = RoundingExtensions.Round((progRate.SumCovered * PolicyFeeRate), 0) / 1000;
                         if (PolicyFeeAmount < Min)
                             PolicyFeeAmount = Min;
                         if (PolicyFeeAmount > Max && Max != 0)
@@ -238,7 +238,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
                 Contribution = ProductSetupService.Round(productSetup, Contribution * progRate.PolicyTerm * (1 - baseLineBonusRate / 100));
             }
 
-            ModalAmount = DaldeVik.Round(Contribution + PolicyFeeAmount, 0);
+            ModalAmount = RoundingExtensions.Round(Contribution + PolicyFeeAmount, 0);
 
             PaymentModeInfo = ProductSetupService.GetPaymentModeInfo(progRate.OrgId, progRate.MainProductCode, progRate.SubProductCode, paymentMode);
             if (PaymentModeInfo.LOADING_RATE != 0)
@@ -281,8 +281,8 @@ namespace FenleRex.WelneLix.Services.CyveNo
                 Contribution_ModalBefore = ProductSetupService.Round(productSetup, Contribution_ModalBefore);
                 Contribution_Modal = ProductSetupService.Round(productSetup, Contribution_Modal);
             }
-            output.BasicContributionModalBefore = DaldeVik.Round(Contribution_ModalBefore, 0);
-            output.BasicContributionModal = DaldeVik.Round(Contribution_Modal, 0);
+            output.BasicContributionModalBefore = RoundingExtensions.Round(Contribution_ModalBefore, 0);
+            output.BasicContributionModal = RoundingExtensions.Round(Contribution_Modal, 0);
            
             if (paymentMode != "A")
             {
@@ -308,8 +308,8 @@ namespace FenleRex.WelneLix.Services.CyveNo
                 Contribution = ProductSetupService.Round(productSetup, Contribution);
                 ModalAmount = ProductSetupService.Round(productSetup, ModalAmount);
             }
-            output.BasicContributionAnnualBefore = DaldeVik.Round(Contribution, 0);
-            output.BasicContributionAnnual = DaldeVik.Round(ModalAmount, 0);
+            output.BasicContributionAnnualBefore = RoundingExtensions.Round(Contribution, 0);
+            output.BasicContributionAnnual = RoundingExtensions.Round(ModalAmount, 0);
             output.ContributionRate = ContributionRate;
             output.PolicyFeeRate = PolicyFeeRate;
             output.PolicyFeeAmount = PolicyFeeAmount;

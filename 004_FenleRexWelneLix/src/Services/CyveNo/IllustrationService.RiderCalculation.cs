@@ -200,7 +200,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
             // amounts. Calling this twice on the same rider would apply the percentage twice. For
             // example, BaseVal 1000000 with MaxSA 50 gives 500000.
             double realRiderMaxSA = BaseVal * rider.MaxSA / 100;
-            realRiderMaxSA = DaldeVik.Round(realRiderMaxSA, 0);
+            realRiderMaxSA = RoundingExtensions.Round(realRiderMaxSA, 0);
             rider.MaxSA = realRiderMaxSA;
 
             if (rider.MaxSACap != 0 && rider.MaxSA > rider.MaxSACap)
@@ -217,7 +217,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
             }
 
             double realRiderMinSA = BaseVal * rider.MinSA / 100;
-            realRiderMinSA = DaldeVik.Round(realRiderMinSA, 0);
+            realRiderMinSA = RoundingExtensions.Round(realRiderMinSA, 0);
             rider.MinSA = realRiderMinSA;
 
             if (rider.MinSACap != 0 && rider.MinSA < rider.MinSACap)
@@ -394,12 +394,12 @@ namespace FenleRex.WelneLix.Services.CyveNo
                     // For flat-amount riders the rate is the contribution itself, and the sum
                     // covered is ignored.
                     rider.RiderContribution = rider.RiderRate;
-                    rider.RiderNetContribution = DaldeVik.Round((rider.RiderContribution * rider.RiderNetRate) / 100, ProjectGlobalValues.DECIMALS_NIV);
+                    rider.RiderNetContribution = RoundingExtensions.Round((rider.RiderContribution * rider.RiderNetRate) / 100, ProjectGlobalValues.DECIMALS_NIV);
                 }
                 else
                 {
                     rider.RiderContribution = rider.RiderSA * rider.RiderRate;
-                    rider.RiderNetContribution = DaldeVik.Round((rider.RiderContribution * rider.RiderNetRate) / 100, ProjectGlobalValues.DECIMALS_NIV);
+                    rider.RiderNetContribution = RoundingExtensions.Round((rider.RiderContribution * rider.RiderNetRate) / 100, ProjectGlobalValues.DECIMALS_NIV);
                 }
             }
 

@@ -229,7 +229,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 }
                 else if (rateType == "PB")
                 {
-                    SA = DaldeVik.Round((BasicSA * rateValue) / 100, 0);
+                    SA = RoundingExtensions.Round((BasicSA * rateValue) / 100, 0);
                     if (minRate != 0 && SA < minRate)
                         SA = minRate;
                     else if (maxRate != 0 && SA > maxRate)
@@ -273,7 +273,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 }
                 else if (rateType == "PB")
                 {
-                    SA = DaldeVik.Round((BasicSA * rateValue) / 100, 0);
+                    SA = RoundingExtensions.Round((BasicSA * rateValue) / 100, 0);
                     if (minRate != 0 && SA < minRate)
                         SA = minRate;
                     else if (maxRate != 0 && SA > maxRate)
@@ -374,17 +374,17 @@ namespace FenleRex.WelneLix.Services.GLAS
                 {
                     net_rate = mdl_CurrentBenefit.NET_RATE;
                     gross_rate = mdl_CurrentBenefit.GROSS_RATE;
-                    net_contribution = DaldeVik.Round((changedSA * net_rate / 1000), 4);
-                    gross_contribution = DaldeVik.Round((changedSA * gross_rate / 1000), 4);
+                    net_contribution = RoundingExtensions.Round((changedSA * net_rate / 1000), 4);
+                    gross_contribution = RoundingExtensions.Round((changedSA * gross_rate / 1000), 4);
                     if (DocObj.IsCreditSheildProduct)
                     {
-                        net_contribution = DaldeVik.Round(net_contribution / 12, 2);
-                        gross_contribution = DaldeVik.Round(gross_contribution / 12, 2);
+                        net_contribution = RoundingExtensions.Round(net_contribution / 12, 2);
+                        gross_contribution = RoundingExtensions.Round(gross_contribution / 12, 2);
                     }
                     else if (DocObj.IsAlteration && remainingDaysItem < remainingDaysDoc)
                     {
-                        net_contribution = DaldeVik.Round(net_contribution * remainingDaysItem / 365.25, 2);
-                        gross_contribution = DaldeVik.Round(gross_contribution * remainingDaysItem / 365.25, 2);
+                        net_contribution = RoundingExtensions.Round(net_contribution * remainingDaysItem / 365.25, 2);
+                        gross_contribution = RoundingExtensions.Round(gross_contribution * remainingDaysItem / 365.25, 2);
                     }
                 }
                 else if (item.DECISION_CODE == "sub-standard")
@@ -402,9 +402,9 @@ namespace FenleRex.WelneLix.Services.GLAS
                         {
                             wakalaRate = item.ITEM_OVERAGE_WAKALA_RATE;
                         }
-                        net_contribution = DaldeVik.Round((changedSA * net_rate / 1000), 4);
+                        net_contribution = RoundingExtensions.Round((changedSA * net_rate / 1000), 4);
                         gross_contribution = (net_contribution / (1 - (wakalaRate) / 100));
-                        gross_rate = DaldeVik.Round(((gross_contribution / changedSA) * 1000), 4);
+                        gross_rate = RoundingExtensions.Round(((gross_contribution / changedSA) * 1000), 4);
 
 
                     }
@@ -412,32 +412,32 @@ namespace FenleRex.WelneLix.Services.GLAS
                     {
                         net_rate = mdl_CurrentBenefit.NET_RATE;
                         gross_rate = mdl_CurrentBenefit.GROSS_RATE;
-                        net_contribution = DaldeVik.Round((changedSA * net_rate / 1000), 4);
-                        gross_contribution = DaldeVik.Round((changedSA * gross_rate / 1000), 4);
+                        net_contribution = RoundingExtensions.Round((changedSA * net_rate / 1000), 4);
+                        gross_contribution = RoundingExtensions.Round((changedSA * gross_rate / 1000), 4);
                     }
                   
 
                     InsuredPersonDataModel itemInCategory = item;
                     gross_dedlresrate_premium = uwNetRate * (itemInCategory.UW_LOADING_RATE / 100);
-                    net_dedlresrate_premium = DaldeVik.Round((changedSA * gross_dedlresrate_premium / 1000), 4);
+                    net_dedlresrate_premium = RoundingExtensions.Round((changedSA * gross_dedlresrate_premium / 1000), 4);
                     gross_contribution_new = net_dedlresrate_premium / (1 - (wakalaRate  / 100));
-                    surpulsRate = DaldeVik.Round(((gross_contribution_new / changedSA) * 1000), 4);
+                    surpulsRate = RoundingExtensions.Round(((gross_contribution_new / changedSA) * 1000), 4);
 
 
 
                     if (DocObj.IsCreditSheildProduct)
                     {
-                        net_contribution = DaldeVik.Round(net_contribution / 12, 2);
-                        gross_contribution = DaldeVik.Round(gross_contribution / 12, 2);
-                        net_dedlresrate_premium = DaldeVik.Round(net_dedlresrate_premium / 12, 2);
-                        gross_contribution_new = DaldeVik.Round(gross_contribution_new / 12, 2);
+                        net_contribution = RoundingExtensions.Round(net_contribution / 12, 2);
+                        gross_contribution = RoundingExtensions.Round(gross_contribution / 12, 2);
+                        net_dedlresrate_premium = RoundingExtensions.Round(net_dedlresrate_premium / 12, 2);
+                        gross_contribution_new = RoundingExtensions.Round(gross_contribution_new / 12, 2);
                     }
                     else if (DocObj.IsAlteration && remainingDaysItem < remainingDaysDoc)
                     {
-                        net_contribution = DaldeVik.Round(net_contribution * remainingDaysItem / 365.25, 2);
-                        gross_contribution = DaldeVik.Round(gross_contribution * remainingDaysItem / 365.25, 2);
-                        net_dedlresrate_premium = DaldeVik.Round(net_dedlresrate_premium * remainingDaysItem / 365.25, 2);
-                        gross_contribution_new = DaldeVik.Round(gross_contribution_new * remainingDaysItem / 365.25, 2);
+                        net_contribution = RoundingExtensions.Round(net_contribution * remainingDaysItem / 365.25, 2);
+                        gross_contribution = RoundingExtensions.Round(gross_contribution * remainingDaysItem / 365.25, 2);
+                        net_dedlresrate_premium = RoundingExtensions.Round(net_dedlresrate_premium * remainingDaysItem / 365.25, 2);
+                        gross_contribution_new = RoundingExtensions.Round(gross_contribution_new * remainingDaysItem / 365.25, 2);
                     }
                 }
                 UpdateBenefitContributionUW(mdl_CurrentBenefit, item, changedSA, net_rate, net_contribution, gross_dedlresrate_premium, net_dedlresrate_premium, gross_rate, gross_contribution, surpulsRate, gross_contribution_new, cond1, condDoc, command);
@@ -512,7 +512,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 }
                 else if (rateType == "PB")
                 {
-                    SA = DaldeVik.Round((BasicSA * rateValue) / 100, 0);
+                    SA = RoundingExtensions.Round((BasicSA * rateValue) / 100, 0);
                     if (minRate != 0 && SA < minRate)
                         SA = minRate;
                     else if (maxRate != 0 && SA > maxRate)

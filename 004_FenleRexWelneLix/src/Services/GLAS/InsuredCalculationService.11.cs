@@ -49,7 +49,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             else if (model.SUM_INSURED_BASIS == "6" && BasicSA != 0)
             {
                 double p = model.PERCENT_OF_BASIC;
-                SumAssured = DaldeVik.Round((BasicSA * p) / 100, 0);
+                SumAssured = RoundingExtensions.Round((BasicSA * p) / 100, 0);
                 if (model.SA_FROM != 0 && SumAssured < model.SA_FROM)
                 {
                     SumAssured = model.SA_FROM;
@@ -253,20 +253,20 @@ namespace FenleRex.WelneLix.Services.GLAS
                 }
 
                 SumAssured = Convert.ToDouble(ApprovedSA);
-                double companyShare = DaldeVik.Round(quotaSharePercent * SumAssured / 100, 4);
+                double companyShare = RoundingExtensions.Round(quotaSharePercent * SumAssured / 100, 4);
                 companyShare = quotaShareLimit >= 0 ? quotaShareLimit : companyShare;
 
-                double retention = DaldeVik.Round((100 - quotaSharePercent) * SumAssured / 100, 4);
+                double retention = RoundingExtensions.Round((100 - quotaSharePercent) * SumAssured / 100, 4);
                 retention = retention > companyRetention ? companyRetention : retention;
 
                 double ReinsuranceApprovedSA = SumAssured - retention;
                 ReinsuranceApprovedSA = ReinsuranceApprovedSA > companyShare ? companyShare : ReinsuranceApprovedSA;
 
                 double RetentionApprovedCont = 0;
-                if (SumAssured != 0) RetentionApprovedCont = DaldeVik.Round(NetContribution * retention / SumAssured, 4);
+                if (SumAssured != 0) RetentionApprovedCont = RoundingExtensions.Round(NetContribution * retention / SumAssured, 4);
 
                 double ReinsuranceApprovedCont = 0;
-                if (SumAssured != 0) ReinsuranceApprovedCont = DaldeVik.Round(NetContribution * ReinsuranceApprovedSA / SumAssured, 4);
+                if (SumAssured != 0) ReinsuranceApprovedCont = RoundingExtensions.Round(NetContribution * ReinsuranceApprovedSA / SumAssured, 4);
 
                 sql = new StringBuilder("Update GLAS_DOC_INSURED_BENEFIT_T")
                 .Append(" Set ")

@@ -221,12 +221,12 @@ namespace FenleRex.WelneLix.Services.GLAS
 
                 // The quota share cap is qsRate% of the sum assured. A QUOTA_SHARE_LIMIT of zero
                 // or more replaces it.
-                Limit = DaldeVik.Round((qsRate * proratedSa) / 100, 4);
+                Limit = RoundingExtensions.Round((qsRate * proratedSa) / 100, 4);
                 Limit = (quotaShareLimit >= 0 ? quotaShareLimit : Limit);
                 // Worked split with SA 1,000,000, qsRate 70, retention cap 200,000 and no fixed
                 // limit. Retention is 30% = 300,000, capped to 200,000. The quota share is
                 // 800,000, capped at 700,000. Any remainder falls in neither share.
-                retSa = DaldeVik.Round(((100 - qsRate) * proratedSa) / 100, 4);
+                retSa = RoundingExtensions.Round(((100 - qsRate) * proratedSa) / 100, 4);
                 retSa = (retSa > retentionSumAssured ? retentionSumAssured : retSa);
                 qshareSa = proratedSa - retSa;
                 qshareSa = (qshareSa > Limit ? Limit : qshareSa);
@@ -235,10 +235,10 @@ namespace FenleRex.WelneLix.Services.GLAS
                 // 200,000 / 1,000,000 = 1000 and quota share is 3500. A zero sum assured leaves
                 // both shares at 0 instead of dividing by zero.
                 if (proratedSa != 0)
-                    sharesAmt = DaldeVik.Round((netContribution * retSa) / proratedSa, 4);
+                    sharesAmt = RoundingExtensions.Round((netContribution * retSa) / proratedSa, 4);
                 var qsAmt = 0d;
                 if (proratedSa != 0)
-                    qsAmt = DaldeVik.Round((netContribution * qshareSa) / proratedSa, 4);
+                    qsAmt = RoundingExtensions.Round((netContribution * qshareSa) / proratedSa, 4);
 
                 // Amounts are written as negatives so the deletion rows offset the earlier
                 // positive ones when summed. The rates are negated in place, so running this twice

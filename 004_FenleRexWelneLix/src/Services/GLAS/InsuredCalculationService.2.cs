@@ -266,25 +266,25 @@ namespace FenleRex.WelneLix.Services.GLAS
                             GrossRateXXX = GrossRateXXX - (GR * benefitModel[j].ClaimDiscount) / 100;
                         }
 
-                        GrossRate = DaldeVik.Round(GrossRateXXX, Convert.ToInt32(benefitModel[j].NetRounding));
-                        NetRate = DaldeVik.Round(NetRateXXX, Convert.ToInt32(benefitModel[j].NetRounding));
+                        GrossRate = RoundingExtensions.Round(GrossRateXXX, Convert.ToInt32(benefitModel[j].NetRounding));
+                        NetRate = RoundingExtensions.Round(NetRateXXX, Convert.ToInt32(benefitModel[j].NetRounding));
 
 
                         strQuery = new StringBuilder("Update GLAS_DOC_BENEFIT_T GDBT ");
                         strQuery.Append(" Set  NET_RATE = ").Append(NetRate);
                         strQuery.Append(" , GROSS_RATE = ").Append(GrossRate);
-                        strQuery.Append(", COMMISION_AMOUNT =").Append(DaldeVik.Round(expense, 2));
-                        strQuery.Append(", EXPENSE_MARGIN_AMOUNT =").Append(DaldeVik.Round(expenseMarginAmount, 2));
+                        strQuery.Append(", COMMISION_AMOUNT =").Append(RoundingExtensions.Round(expense, 2));
+                        strQuery.Append(", EXPENSE_MARGIN_AMOUNT =").Append(RoundingExtensions.Round(expenseMarginAmount, 2));
 
                         if (!model.IsPeriodTypeAnnual && model.EndorsementNo == "0" && !model.IsCreditSheildProduct)
                         {
-                            strQuery.Append(", NET_CONTRIBUTION =").Append(DaldeVik.Round((totalContribution * model.DocumentDays) / 365.25, 4));
-                            strQuery.Append(", GROSS_CONTRIBUTION =").Append(DaldeVik.Round((totalContributionGrossRate * model.DocumentDays) / 365.25, 4));
+                            strQuery.Append(", NET_CONTRIBUTION =").Append(RoundingExtensions.Round((totalContribution * model.DocumentDays) / 365.25, 4));
+                            strQuery.Append(", GROSS_CONTRIBUTION =").Append(RoundingExtensions.Round((totalContributionGrossRate * model.DocumentDays) / 365.25, 4));
                         }
                         else
                         {
-                            strQuery.Append(", NET_CONTRIBUTION =").Append(DaldeVik.Round(totalContribution, 4));
-                            strQuery.Append(", GROSS_CONTRIBUTION =").Append(DaldeVik.Round(totalContributionGrossRate, 4));
+                            strQuery.Append(", NET_CONTRIBUTION =").Append(RoundingExtensions.Round(totalContribution, 4));
+                            strQuery.Append(", GROSS_CONTRIBUTION =").Append(RoundingExtensions.Round(totalContributionGrossRate, 4));
                         }
 
 
@@ -295,7 +295,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
                         strQuery.Append(", BENEFIT_TOTAL_SA =").Append(TotalSA);
                         strQuery.Append(", BASIC_BENEFIT_SA =").Append(BasicBenefitSA);
-                        strQuery.Append(", RATE_BASED_ON_BASIC_SA =").Append(DaldeVik.Round(GrossRate * (TotalSA / (BasicBenefitSA)), Convert.ToInt32(benefitModel[j].NetRounding)));
+                        strQuery.Append(", RATE_BASED_ON_BASIC_SA =").Append(RoundingExtensions.Round(GrossRate * (TotalSA / (BasicBenefitSA)), Convert.ToInt32(benefitModel[j].NetRounding)));
                         strQuery.Append(", LOADING_PERCENT =").Append(ExpenseMargin);
 
                         strQuery.Append(whereClause).Append(" ANd GDBT.BENEFIT_CODE=").Append(benefitModel[j].BENEFIT_CODE);
@@ -309,21 +309,21 @@ namespace FenleRex.WelneLix.Services.GLAS
 
                         strQuery = new StringBuilder("Update GLAS_DOC_BENEFIT_T GDBT ");
                         strQuery.Append(" Set  ");
-                        strQuery.Append(" EXPENSE_MARGIN_AMOUNT =").Append(DaldeVik.Round(expense, 2));
+                        strQuery.Append(" EXPENSE_MARGIN_AMOUNT =").Append(RoundingExtensions.Round(expense, 2));
                         if (!model.IsPeriodTypeAnnual && model.EndorsementNo == "0" && !model.IsCreditSheildProduct)
                         {
-                            strQuery.Append(", NET_CONTRIBUTION =").Append(DaldeVik.Round((totalContribution * model.DocumentDays) / 365.25, 4));
-                            strQuery.Append(", GROSS_CONTRIBUTION =").Append(DaldeVik.Round((totalContributionGrossRate * model.DocumentDays) / 365.25, 4));
+                            strQuery.Append(", NET_CONTRIBUTION =").Append(RoundingExtensions.Round((totalContribution * model.DocumentDays) / 365.25, 4));
+                            strQuery.Append(", GROSS_CONTRIBUTION =").Append(RoundingExtensions.Round((totalContributionGrossRate * model.DocumentDays) / 365.25, 4));
                         }
                         else
                         {
-                            strQuery.Append(", NET_CONTRIBUTION =").Append(DaldeVik.Round(totalContribution, 4));
-                            strQuery.Append(", GROSS_CONTRIBUTION =").Append(DaldeVik.Round(totalContributionGrossRate, 4));
+                            strQuery.Append(", NET_CONTRIBUTION =").Append(RoundingExtensions.Round(totalContribution, 4));
+                            strQuery.Append(", GROSS_CONTRIBUTION =").Append(RoundingExtensions.Round(totalContributionGrossRate, 4));
                         }
 
                         strQuery.Append(", BENEFIT_TOTAL_SA =").Append(TotalSA);
                         strQuery.Append(", BASIC_BENEFIT_SA =").Append(BasicBenefitSA);
-                        strQuery.Append(", RATE_BASED_ON_BASIC_SA =").Append(DaldeVik.Round(benefitModel[j].GROSS_RATE * (TotalSA / (BasicBenefitSA)), Convert.ToInt32(benefitModel[j].NetRounding)));
+                        strQuery.Append(", RATE_BASED_ON_BASIC_SA =").Append(RoundingExtensions.Round(benefitModel[j].GROSS_RATE * (TotalSA / (BasicBenefitSA)), Convert.ToInt32(benefitModel[j].NetRounding)));
 
                         strQuery.Append(whereClause + " ANd GDBT.BENEFIT_CODE=").Append(benefitModel[j].BENEFIT_CODE);
                         DB.ExecuteDML(strQuery.ToString(), command);

@@ -97,10 +97,10 @@ namespace FenleRex.WelneLix.Services.GLAS
                                     // 1000. A benefit with gross 4000 then gets 1000 * 4000 /
                                     // 20000 = 200.
                                     if (SPECIAL_DISCOUNT_AMT > 0)
-                                        GENERAL_DISCOUNT_AMT = DaldeVik.Round((GrossPremiumTotal * SPECIAL_DISCOUNT_AMT) / 100);
+                                        GENERAL_DISCOUNT_AMT = RoundingExtensions.Round((GrossPremiumTotal * SPECIAL_DISCOUNT_AMT) / 100);
 
                                     if (GrossPremiumTotal > 0)
-                                        DISCOUNT = DaldeVik.Round((GENERAL_DISCOUNT_AMT * GROSS_CONTRIBUTION) / GrossPremiumTotal, 4);
+                                        DISCOUNT = RoundingExtensions.Round((GENERAL_DISCOUNT_AMT * GROSS_CONTRIBUTION) / GrossPremiumTotal, 4);
                                 }
                             }
                         }
@@ -108,7 +108,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                         {
                             // The caller's discount is shared pro rata by gross. Example: total
                             // 10000, discount 500, gross 2000 gives 100, rounded to 4 places.
-                            DISCOUNT = DaldeVik.Round((SpecialDiscountTotal * GROSS_CONTRIBUTION) / GrossPremiumTotal, 4);
+                            DISCOUNT = RoundingExtensions.Round((SpecialDiscountTotal * GROSS_CONTRIBUTION) / GrossPremiumTotal, 4);
                         }
                     }
                     // OSF is the net part (gross minus wakala). PTF is the wakala part after the
@@ -183,15 +183,15 @@ namespace FenleRex.WelneLix.Services.GLAS
                             // Each amount is its full value times Days / Totdays, rounded to 8
                             // places. Example: 1200 over 365 days, with 90 days in the period,
                             // gives 295.89041096.
-                            temp_cont = DaldeVik.Round((GROSS_CONTRIBUTION * Days) / Totdays, 8);
-                            temp_comm_prem = DaldeVik.Round((COMM_PREMIUM * Days) / Totdays, 8);
+                            temp_cont = RoundingExtensions.Round((GROSS_CONTRIBUTION * Days) / Totdays, 8);
+                            temp_comm_prem = RoundingExtensions.Round((COMM_PREMIUM * Days) / Totdays, 8);
 
-                            WAKALA_FEE = DaldeVik.Round((WAKALA_AMOUNT * Days) / Totdays, 8);
+                            WAKALA_FEE = RoundingExtensions.Round((WAKALA_AMOUNT * Days) / Totdays, 8);
 
-                            temp_quotashare_con = DaldeVik.Round((QUOTA_SHARE_CONTRIBUTION * Days) / Totdays, 8);
-                            temp_osf = DaldeVik.Round((OSF * Days) / Totdays, 8);
-                            temp_PTF = DaldeVik.Round((PTF * Days) / Totdays, 8);
-                            tempDISC = DaldeVik.Round((DISCOUNT * Days) / Totdays, 8);
+                            temp_quotashare_con = RoundingExtensions.Round((QUOTA_SHARE_CONTRIBUTION * Days) / Totdays, 8);
+                            temp_osf = RoundingExtensions.Round((OSF * Days) / Totdays, 8);
+                            temp_PTF = RoundingExtensions.Round((PTF * Days) / Totdays, 8);
+                            tempDISC = RoundingExtensions.Round((DISCOUNT * Days) / Totdays, 8);
 
                             tempContb4Disc = temp_cont - tempDISC;
 
@@ -203,13 +203,13 @@ namespace FenleRex.WelneLix.Services.GLAS
                             ToDate = ExpiryDate;
                             Days = (ToDate - EffectiveDate).TotalDays + 1;
 
-                            temp_cont = DaldeVik.Round(GROSS_CONTRIBUTION, 8);
-                            temp_comm_prem = DaldeVik.Round(COMM_PREMIUM, 8);
-                            WAKALA_FEE = DaldeVik.Round(WAKALA_AMOUNT, 8);
-                            temp_quotashare_con = DaldeVik.Round(QUOTA_SHARE_CONTRIBUTION, 8);
-                            temp_osf = DaldeVik.Round(OSF, 8);
-                            temp_PTF = DaldeVik.Round(PTF, 8);
-                            tempDISC = DaldeVik.Round(DISCOUNT, 8);
+                            temp_cont = RoundingExtensions.Round(GROSS_CONTRIBUTION, 8);
+                            temp_comm_prem = RoundingExtensions.Round(COMM_PREMIUM, 8);
+                            WAKALA_FEE = RoundingExtensions.Round(WAKALA_AMOUNT, 8);
+                            temp_quotashare_con = RoundingExtensions.Round(QUOTA_SHARE_CONTRIBUTION, 8);
+                            temp_osf = RoundingExtensions.Round(OSF, 8);
+                            temp_PTF = RoundingExtensions.Round(PTF, 8);
+                            tempDISC = RoundingExtensions.Round(DISCOUNT, 8);
 
                             tempContb4Disc = temp_cont - tempDISC;
                         }
@@ -337,7 +337,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 QUOTA_SHARE_CONTRIBUTION = Convert.ToDouble(dsinsure.Rows[0][2].ToString());
                 // There is no zero check on GrossPremiumTotal. With a zero total the double
                 // division gives Infinity or NaN instead of throwing.
-                DISCOUNT = DaldeVik.Round((SpecialDiscountTotal * GROSS_CONTRIBUTION) / GrossPremiumTotal, 4);
+                DISCOUNT = RoundingExtensions.Round((SpecialDiscountTotal * GROSS_CONTRIBUTION) / GrossPremiumTotal, 4);
                 OSF = GROSS_CONTRIBUTION - WAKALA_AMOUNT;
                 PTF = WAKALA_AMOUNT - DISCOUNT;
                 EffectiveDate = dsinsure.Rows[0][3].ToString().ToDateTime("dd/MM/yyyy").Value;
@@ -391,12 +391,12 @@ namespace FenleRex.WelneLix.Services.GLAS
 
                     if (PayFreq > 1)
                     {
-                        temp_cont = DaldeVik.Round((GROSS_CONTRIBUTION * Days) / Totdays, 8);
-                        WAKALA_FEE = DaldeVik.Round((WAKALA_AMOUNT * Days) / Totdays, 8);
-                        temp_quotashare_con = DaldeVik.Round((QUOTA_SHARE_CONTRIBUTION * Days) / Totdays, 8);
-                        temp_osf = DaldeVik.Round((OSF * Days) / Totdays, 8);
-                        temp_PTF = DaldeVik.Round((PTF * Days) / Totdays, 8);
-                        tempDISC = DaldeVik.Round((DISCOUNT * Days) / Totdays, 8);
+                        temp_cont = RoundingExtensions.Round((GROSS_CONTRIBUTION * Days) / Totdays, 8);
+                        WAKALA_FEE = RoundingExtensions.Round((WAKALA_AMOUNT * Days) / Totdays, 8);
+                        temp_quotashare_con = RoundingExtensions.Round((QUOTA_SHARE_CONTRIBUTION * Days) / Totdays, 8);
+                        temp_osf = RoundingExtensions.Round((OSF * Days) / Totdays, 8);
+                        temp_PTF = RoundingExtensions.Round((PTF * Days) / Totdays, 8);
+                        tempDISC = RoundingExtensions.Round((DISCOUNT * Days) / Totdays, 8);
                         tempContAfterDisc = temp_cont - tempDISC;
                     }
                     else
@@ -405,12 +405,12 @@ namespace FenleRex.WelneLix.Services.GLAS
                         // With a single installment, the due date is moved to the effective date.
                         tempFromDate = EffectiveDate;
                         Days = (ToDate - tempFromDate).TotalDays + 1;
-                        temp_cont = DaldeVik.Round(GROSS_CONTRIBUTION, 8);
-                        WAKALA_FEE = DaldeVik.Round(WAKALA_AMOUNT, 8);
-                        temp_quotashare_con = DaldeVik.Round(QUOTA_SHARE_CONTRIBUTION, 8);
-                        temp_osf = DaldeVik.Round(OSF, 8);
-                        temp_PTF = DaldeVik.Round(PTF, 8);
-                        tempDISC = DaldeVik.Round(DISCOUNT, 8);
+                        temp_cont = RoundingExtensions.Round(GROSS_CONTRIBUTION, 8);
+                        WAKALA_FEE = RoundingExtensions.Round(WAKALA_AMOUNT, 8);
+                        temp_quotashare_con = RoundingExtensions.Round(QUOTA_SHARE_CONTRIBUTION, 8);
+                        temp_osf = RoundingExtensions.Round(OSF, 8);
+                        temp_PTF = RoundingExtensions.Round(PTF, 8);
+                        tempDISC = RoundingExtensions.Round(DISCOUNT, 8);
                         tempContAfterDisc = temp_cont - tempDISC;
                     }
 

@@ -157,16 +157,16 @@ namespace FenleRex.WelneLix.Services.GLAS
                 // Inclusive day count. 15/03/2024 to 14/03/2025 is 364 + 1 = 365 days.
                 doc_ins.INSTALLMENT_DAYS = (PERIOD_END_DATE - EFFECTIVE_DATE).TotalDays + 1;
 
-                doc_ins.GROSS_CONTRIBUTION = DaldeVik.Round(GROSS_CONTRIBUTION);
+                doc_ins.GROSS_CONTRIBUTION = RoundingExtensions.Round(GROSS_CONTRIBUTION);
 
-                doc_ins.WAKALA_AMOUNT = DaldeVik.Round(WAKALA_FEE);
-                doc_ins.QUOTA_SHARE_CONTRIBUTION = DaldeVik.Round(Retakaful_contribution);
-                doc_ins.OSF = DaldeVik.Round(calculated_wakala_amount);
-                doc_ins.PTF = DaldeVik.Round(Net_Contribution);                
-                doc_ins.DISCOUNT = DaldeVik.Round(special_discount);
+                doc_ins.WAKALA_AMOUNT = RoundingExtensions.Round(WAKALA_FEE);
+                doc_ins.QUOTA_SHARE_CONTRIBUTION = RoundingExtensions.Round(Retakaful_contribution);
+                doc_ins.OSF = RoundingExtensions.Round(calculated_wakala_amount);
+                doc_ins.PTF = RoundingExtensions.Round(Net_Contribution);                
+                doc_ins.DISCOUNT = RoundingExtensions.Round(special_discount);
                 // Both terms are rounded before subtracting, so this matches the stored rounded
                 // columns exactly.
-                doc_ins.GROSS_AFTER_DISCOUNT = DaldeVik.Round(GROSS_CONTRIBUTION) - DaldeVik.Round(special_discount); 
+                doc_ins.GROSS_AFTER_DISCOUNT = RoundingExtensions.Round(GROSS_CONTRIBUTION) - RoundingExtensions.Round(special_discount); 
 
 
                 string whrCol = DocHeaderUtility.GetPKColsForInsert();

@@ -264,7 +264,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                     // fractional factor to the nearest integer, with halves going to the even one.
                     int factor = Convert.ToInt32(dt.Rows[0]["FACTOR"]);
                     double maxLimit = Convert.ToDouble(dt.Rows[0]["MAX_LIMIT"]);
-                    double currentValue = DaldeVik.Round(SA / TotalInsuredPerson, 0);
+                    double currentValue = RoundingExtensions.Round(SA / TotalInsuredPerson, 0);
                     calculateFLC = currentValue * factor;
                     if (calculateFLC > maxLimit)
                         calculateFLC = maxLimit;

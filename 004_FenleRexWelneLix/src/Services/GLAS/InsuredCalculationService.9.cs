@@ -188,17 +188,17 @@ namespace FenleRex.WelneLix.Services.GLAS
             double QuotaShareContribution = 0.0;
             if (SA > 0)
             {
-                QuotaShareAmt = DaldeVik.Round(QuotaSharePer * SA / 100, 4);
+                QuotaShareAmt = RoundingExtensions.Round(QuotaSharePer * SA / 100, 4);
                 QuotaShareAmt = QuotaShareAmtLimit > 0 ? QuotaShareAmtLimit : QuotaShareAmt; // treaty limit overrides percentage
-                NetContribution = DaldeVik.Round((SA * NetRate / 1000), 2);
-                NetContribution = model.IsCreditSheildProduct ? DaldeVik.Round(NetContribution / 12, 2) : ( model.IsAlteration ? DaldeVik.Round(NetContribution * itemEffectiveDays / docTotalDays, 2) : NetContribution );
+                NetContribution = RoundingExtensions.Round((SA * NetRate / 1000), 2);
+                NetContribution = model.IsCreditSheildProduct ? RoundingExtensions.Round(NetContribution / 12, 2) : ( model.IsAlteration ? RoundingExtensions.Round(NetContribution * itemEffectiveDays / docTotalDays, 2) : NetContribution );
 
-                retentionSaAmt = DaldeVik.Round((( 100 - QuotaSharePer ) * SA / 100), 4);
+                retentionSaAmt = RoundingExtensions.Round((( 100 - QuotaSharePer ) * SA / 100), 4);
                 retentionSaAmt = retentionSaAmt > RetentionAmt ? RetentionAmt : retentionSaAmt;
                 QuotaShareSA = SA - retentionSaAmt;
                 QuotaShareSA = QuotaShareSA > QuotaShareAmt ? QuotaShareAmt : QuotaShareSA;
-                RetentionSA = DaldeVik.Round(NetContribution * retentionSaAmt / SA, 4); // Share of contribution
-                QuotaShareContribution = DaldeVik.Round(NetContribution * QuotaShareSA / SA, 4); // Share of contribution
+                RetentionSA = RoundingExtensions.Round(NetContribution * retentionSaAmt / SA, 4); // Share of contribution
+                QuotaShareContribution = RoundingExtensions.Round(NetContribution * QuotaShareSA / SA, 4); // Share of contribution
             }
 
             glasDocInsuredBenefitModel.Values = new string[]{
@@ -447,19 +447,19 @@ namespace FenleRex.WelneLix.Services.GLAS
                 totQuotaShareSA = string.IsNullOrEmpty(baseBenefit.Rows[0][2].ToString()) ? 0 : Convert.ToDouble(baseBenefit.Rows[0][2].ToString());
             }
             double SA = TotalBenefitSA + SA_UW;
-            double QuotaShareAmt = DaldeVik.Round(QuotaSharePer * SA / 100, 4);
+            double QuotaShareAmt = RoundingExtensions.Round(QuotaSharePer * SA / 100, 4);
             QuotaShareAmt = QuotaShareAmtLimit > 0 ? QuotaShareAmtLimit : QuotaShareAmt;
-            double retentionSaAmt = DaldeVik.Round(((100 - QuotaSharePer) * SA / 100), 4);
-            retentionSaAmt = DaldeVik.Round(((100 - QuotaSharePer) * SA / 100), 4) > RetentionAmt ? RetentionAmt : DaldeVik.Round(((100 - QuotaSharePer) * SA / 100), 4);
+            double retentionSaAmt = RoundingExtensions.Round(((100 - QuotaSharePer) * SA / 100), 4);
+            retentionSaAmt = RoundingExtensions.Round(((100 - QuotaSharePer) * SA / 100), 4) > RetentionAmt ? RetentionAmt : RoundingExtensions.Round(((100 - QuotaSharePer) * SA / 100), 4);
             double QuotaShareAmt_SA = SA - retentionSaAmt;
             QuotaShareAmt_SA = QuotaShareAmt_SA > QuotaShareAmt ? QuotaShareAmt : QuotaShareAmt_SA;
 
             retentionSaAmt = retentionSaAmt - totRetentionSaAmt;
             QuotaShareAmt_SA = QuotaShareAmt_SA - totQuotaShareSA;
             if (SA_UW != 0)
-                RetentionSA = DaldeVik.Round(TotalNetContribution * retentionSaAmt / SA_UW, 4);
+                RetentionSA = RoundingExtensions.Round(TotalNetContribution * retentionSaAmt / SA_UW, 4);
             if (SA_UW != 0)
-                QuotaShareSA = DaldeVik.Round(TotalNetContribution * QuotaShareAmt_SA / SA_UW, 4);
+                QuotaShareSA = RoundingExtensions.Round(TotalNetContribution * QuotaShareAmt_SA / SA_UW, 4);
             string updateSql = "update GLAS_DOC_INSURED_BENEFIT_UW_T set ";
             updateSql = updateSql + " NET_RATE='" + NetRate.ToString() + "' ";
             updateSql = updateSql + " ,NET_CONTRIBUTION='" + NetContribution.ToString() + "' ";

@@ -154,7 +154,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 /*-------------------------------------*/
                 // age in anual basis
                 double age_in_anual = (Total_Month_Diff) / 12;
-                int age_in_anual_floored = (int)DaldeVik.Round(age_in_anual, 0); // floored value
+                int age_in_anual_floored = (int)RoundingExtensions.Round(age_in_anual, 0); // floored value
                 // These are the whole months left after the completed years. With 359 months this
                 // is 359 - 29 * 12 = 11.
                 int month_after_anual = Total_Month_Diff - (age_in_anual_floored * 12);

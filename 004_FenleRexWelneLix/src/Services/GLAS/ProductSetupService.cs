@@ -738,7 +738,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         /// <summary>
         /// Rounds a contribution to a whole number using the product's rule. 'C' always rounds up,
         /// so 12.01 becomes 13. Every other value, including 'R' and an unset value, goes to
-        /// DaldeVik.Round with 0 decimals.
+        /// RoundingExtensions.Round with 0 decimals.
         /// </summary>
         public static double Round(ProductSetupDataModel model, double val)
         {
@@ -746,7 +746,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             if (model.TERM_CONT_ROUNDING_TYPE == "C")
                 return Math.Ceiling(val);
             else
-                return DaldeVik.Round(val, 0);
+                return RoundingExtensions.Round(val, 0);
         }
     }
 }

@@ -615,8 +615,8 @@ namespace FenleRex.WelneLix.Services.GLApp
             
             // Both totals are rounded to DecimalPlaces before comparing. For example, 100.004 and
             // 100.001 both become 100.00 and count as equal.
-            vDrTotal = DaldeVik.Round(vDrTotal, DecimalPlaces);
-            vCrTotal = DaldeVik.Round(vCrTotal, DecimalPlaces);
+            vDrTotal = RoundingExtensions.Round(vDrTotal, DecimalPlaces);
+            vCrTotal = RoundingExtensions.Round(vCrTotal, DecimalPlaces);
 
             LogHelper.WriteToLog("After Rounding .. Voucher " + record.VOUCHER_REF_NO + ", Total Debit: " + vDrTotal.ToString() + ", Total Credit: " + vCrTotal.ToString(), false);
 

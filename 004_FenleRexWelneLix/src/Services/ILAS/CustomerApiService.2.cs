@@ -199,7 +199,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             // places. A spread of 0.05 is stored as 0.95. It must be set before
             // FillPolicyFundDetails runs, because the cash value calls read
             // docObjForSuspense.OfferSpread.
-            double dblOfferSpread = DaldeVik.Round(1 - ServiceAllocation.GetOfferSpread(docObjForSuspense), 2);
+            double dblOfferSpread = RoundingExtensions.Round(1 - ServiceAllocation.GetOfferSpread(docObjForSuspense), 2);
             docObjForSuspense.OfferSpread = dblOfferSpread;
 
             FillPolicyAgentInfo(policy, docObjForSuspense);
@@ -263,7 +263,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             // This must also precede FillPolicyFundDetails, because the fund cash values read
             // OfferSpread.
-            double dblOfferSpread = DaldeVik.Round(1 - ServiceAllocation.GetOfferSpread(docObjForSuspense), 2);
+            double dblOfferSpread = RoundingExtensions.Round(1 - ServiceAllocation.GetOfferSpread(docObjForSuspense), 2);
             docObjForSuspense.OfferSpread = dblOfferSpread;
 
             FillPolicyAgentInfo(policy, docObjForSuspense);

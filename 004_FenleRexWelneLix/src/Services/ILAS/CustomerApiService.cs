@@ -69,9 +69,9 @@ namespace FenleRex.WelneLix.Services.ILAS
             {
                 CustomerApiPolicyProjectionInfo projection = new CustomerApiPolicyProjectionInfo()
                 {
-                    CashValue1 = DaldeVik.Round(row["CASH_VALUE1"].ToString().ToDouble(), 0),
-                    CashValue2 = DaldeVik.Round(row["CASH_VALUE2"].ToString().ToDouble(), 0),
-                    CashValue3 = DaldeVik.Round(row["CASH_VALUE3"].ToString().ToDouble(), 0),
+                    CashValue1 = RoundingExtensions.Round(row["CASH_VALUE1"].ToString().ToDouble(), 0),
+                    CashValue2 = RoundingExtensions.Round(row["CASH_VALUE2"].ToString().ToDouble(), 0),
+                    CashValue3 = RoundingExtensions.Round(row["CASH_VALUE3"].ToString().ToDouble(), 0),
                     TotalPaid = row["INVESTED_CONTRIBUTION"].ToString().ToDouble(),
                     ClosingCV = GetCashValue(docObjForSuspense,  docObjForSuspense.CommDate.ToDateTime("dd/MM/yyyy").Value.AddMonths(row["POLICY_YEAR"].ToString().ToInt32() * 12).ToString(EvteTec.DD_MM_YYYY)),
                     Year = row["POLICY_YEAR"].ToString().ToInt32()

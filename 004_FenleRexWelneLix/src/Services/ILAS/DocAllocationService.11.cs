@@ -165,7 +165,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 if (installment.INSTALLMENT_YEAR == installment.ALTERATION_YEAR)
                     installment.SUM_COVERED = SumCovered;
                 else
-                    installment.SUM_COVERED = DaldeVik.Round(GetIndexedAmount(model, model.SumCoveredIndexation, SumCovered, installment), ProjectGlobalValues.DECIMALS_INSTALLMENTS);
+                    installment.SUM_COVERED = RoundingExtensions.Round(GetIndexedAmount(model, model.SumCoveredIndexation, SumCovered, installment), ProjectGlobalValues.DECIMALS_INSTALLMENTS);
 
                 UpdateInstallmentRow(model, installment, command);
             }
@@ -375,11 +375,11 @@ namespace FenleRex.WelneLix.Services.ILAS
             {
                 if (FundBidPrice.PriceType == "O")
                 {
-                    FundBidPrice.BidPrice = DaldeVik.Round(FundBidPrice.Price * OfferSpread, ProjectGlobalValues.DECIMALS_NIV);
+                    FundBidPrice.BidPrice = RoundingExtensions.Round(FundBidPrice.Price * OfferSpread, ProjectGlobalValues.DECIMALS_NIV);
                 }
                 else
                 {
-                    FundBidPrice.OfferPrice = DaldeVik.Round(FundBidPrice.Price / OfferSpread, ProjectGlobalValues.DECIMALS_NIV);
+                    FundBidPrice.OfferPrice = RoundingExtensions.Round(FundBidPrice.Price / OfferSpread, ProjectGlobalValues.DECIMALS_NIV);
                 }
             }
 

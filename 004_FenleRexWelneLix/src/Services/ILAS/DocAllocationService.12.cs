@@ -97,11 +97,11 @@ namespace FenleRex.WelneLix.Services.ILAS
                 // DECIMALS_NIV. Both are rounded to DECIMALS_NIV.
                 if (fund.PriceType == "O")
                 {
-                    fund.BidPrice = DaldeVik.Round((fund.Price * offerspread), ProjectGlobalValues.DECIMALS_NIV);//fund.BidPrice not used in funds allocations
+                    fund.BidPrice = RoundingExtensions.Round((fund.Price * offerspread), ProjectGlobalValues.DECIMALS_NIV);//fund.BidPrice not used in funds allocations
                 }
                 else
                 {
-                    fund.OfferPrice = DaldeVik.Round((fund.Price / offerspread), ProjectGlobalValues.DECIMALS_NIV);
+                    fund.OfferPrice = RoundingExtensions.Round((fund.Price / offerspread), ProjectGlobalValues.DECIMALS_NIV);
                 }
 
                 double Niv = fund.BidPrice;
@@ -167,10 +167,10 @@ namespace FenleRex.WelneLix.Services.ILAS
                 // Amounts of offer-price types are scaled by the spread before being added. For
                 // example, 100 × 0.95 adds 95.
                 if (transtype.IsCalculationOnOfferPrice)
-                    Niv += DaldeVik.Round((Convert.ToDouble(alloAdmin["TOTAL_NET_AMOUNT"].ToString()) * offerspread),
+                    Niv += RoundingExtensions.Round((Convert.ToDouble(alloAdmin["TOTAL_NET_AMOUNT"].ToString()) * offerspread),
                         ProjectGlobalValues.DECIMALS_NIV);
                 else
-                    Niv += DaldeVik.Round(Convert.ToDouble(alloAdmin["TOTAL_NET_AMOUNT"].ToString()),
+                    Niv += RoundingExtensions.Round(Convert.ToDouble(alloAdmin["TOTAL_NET_AMOUNT"].ToString()),
                         ProjectGlobalValues.DECIMALS_NIV);
 
                 CashValueDataModel cashvalue = new CashValueDataModel();
@@ -219,10 +219,10 @@ namespace FenleRex.WelneLix.Services.ILAS
                 AllocationTransactionTypeDataModel transtype =
                     transtypes.FindAll(f => f.Code == Convert.ToInt32(transDeductionFee["TRANSACTION_TYPE"].ToString())).First();
                 if (transtype.IsCalculationOnOfferPrice)
-                    Niv += DaldeVik.Round((Convert.ToDouble(transDeductionFee["TOTAL_NET_AMOUNT"].ToString()) * offerspread),
+                    Niv += RoundingExtensions.Round((Convert.ToDouble(transDeductionFee["TOTAL_NET_AMOUNT"].ToString()) * offerspread),
                         ProjectGlobalValues.DECIMALS_NIV);
                 else
-                    Niv += DaldeVik.Round(Convert.ToDouble(transDeductionFee["TOTAL_NET_AMOUNT"].ToString()),
+                    Niv += RoundingExtensions.Round(Convert.ToDouble(transDeductionFee["TOTAL_NET_AMOUNT"].ToString()),
                         ProjectGlobalValues.DECIMALS_NIV);
 
                 CashValueDataModel cashvalue = new CashValueDataModel();
@@ -287,13 +287,13 @@ namespace FenleRex.WelneLix.Services.ILAS
                 // Retained cover is rounded to whole units and capped at the company retention.
                 // For example, 500000 × 40 / 100 = 200000, capped at 150000 when the retention is
                 // 150000.
-                AllocationReTakafulDetails.RetentionSA = DaldeVik.Round(((Details.SumCovered * PerSA) / 100), 0);
+                AllocationReTakafulDetails.RetentionSA = RoundingExtensions.Round(((Details.SumCovered * PerSA) / 100), 0);
                 if (AllocationReTakafulDetails.RetentionSA > Retention)
                     AllocationReTakafulDetails.RetentionSA = Retention;
 
                 // The contribution follows the cover split in proportion. For example, 1200 ×
                 // 150000 / 500000 = 360.
-                AllocationReTakafulDetails.RetentionContribution = DaldeVik.Round((Details.PIANetAmount * (AllocationReTakafulDetails.RetentionSA / Details.SumCovered)), ProjectGlobalValues.DECIMALS_NIV);
+                AllocationReTakafulDetails.RetentionContribution = RoundingExtensions.Round((Details.PIANetAmount * (AllocationReTakafulDetails.RetentionSA / Details.SumCovered)), ProjectGlobalValues.DECIMALS_NIV);
 
                 // The quota share takes the rest of the cover, capped at the quota share limit.
                 // Any cover above retention plus limit is in neither share. For example, 500000 −
@@ -302,7 +302,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 if (AllocationReTakafulDetails.QuotaShareSA > QuotaShareLimit)
                     AllocationReTakafulDetails.QuotaShareSA = QuotaShareLimit;
 
-                AllocationReTakafulDetails.QuotaShareContribution = DaldeVik.Round((Details.PIANetAmount * (AllocationReTakafulDetails.QuotaShareSA / Details.SumCovered)), ProjectGlobalValues.DECIMALS_NIV);
+                AllocationReTakafulDetails.QuotaShareContribution = RoundingExtensions.Round((Details.PIANetAmount * (AllocationReTakafulDetails.QuotaShareSA / Details.SumCovered)), ProjectGlobalValues.DECIMALS_NIV);
 
                 AllocationReTakafulDetails.CompanyRetention = Retention;
                 AllocationReTakafulDetails.QuotaShare = TreatyInfo.QUOTA_SHARE;
@@ -381,10 +381,10 @@ namespace FenleRex.WelneLix.Services.ILAS
                     if (AllocationReTakafulDetails.SumCovered != 0)
                     {
                         var NetRate = GetRiderRIRateForRider(model, rider, AllocationReTakafulDetails.TransactionDate, command);
-                        var NetContribution = DaldeVik.Round(Details.PIANetAmount, ProjectGlobalValues.DECIMALS_NIV);
+                        var NetContribution = RoundingExtensions.Round(Details.PIANetAmount, ProjectGlobalValues.DECIMALS_NIV);
                         // The retention rule is the same as for the main cover, but applied to the
                         // rider cover worked out above rather than Details.SumCovered.
-                        AllocationReTakafulDetails.RetentionSA = DaldeVik.Round(((AllocationReTakafulDetails.SumCovered) * (PerSA) / 100), 0);
+                        AllocationReTakafulDetails.RetentionSA = RoundingExtensions.Round(((AllocationReTakafulDetails.SumCovered) * (PerSA) / 100), 0);
                         if (AllocationReTakafulDetails.RetentionSA > Retention)
                             AllocationReTakafulDetails.RetentionSA = Retention;
 
@@ -397,7 +397,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                         // cover, rounded, then divided by the payment mode value to give a
                         // per-installment amount. Only the rate × cover product is rounded, not
                         // the quotient.
-                        AllocationReTakafulDetails.QuotaShareContribution = DaldeVik.Round((AllocationReTakafulDetails.QuotaShareSA * NetRate), ProjectGlobalValues.DECIMALS_NIV) / DocHeaderUtilityILAS.GetPaymentModeVal(model);
+                        AllocationReTakafulDetails.QuotaShareContribution = RoundingExtensions.Round((AllocationReTakafulDetails.QuotaShareSA * NetRate), ProjectGlobalValues.DECIMALS_NIV) / DocHeaderUtilityILAS.GetPaymentModeVal(model);
                         AllocationReTakafulDetails.CompanyRetention = Retention;
                         AllocationReTakafulDetails.QuotaShare = TreatyInfo.QUOTA_SHARE;
                         AllocationReTakafulDetails.QuotaShareLimit = QuotaShareLimit;
@@ -413,17 +413,17 @@ namespace FenleRex.WelneLix.Services.ILAS
                 else
                 {
 
-                    AllocationReTakafulDetails.RetentionSA = DaldeVik.Round(((Details.SumCovered * PerSA) / 100), 0);
+                    AllocationReTakafulDetails.RetentionSA = RoundingExtensions.Round(((Details.SumCovered * PerSA) / 100), 0);
                     if (AllocationReTakafulDetails.RetentionSA > Retention)
                         AllocationReTakafulDetails.RetentionSA = Retention;
 
-                    AllocationReTakafulDetails.RetentionContribution = DaldeVik.Round((Details.PIANetAmount * (AllocationReTakafulDetails.RetentionSA / Details.SumCovered)), ProjectGlobalValues.DECIMALS_NIV);
+                    AllocationReTakafulDetails.RetentionContribution = RoundingExtensions.Round((Details.PIANetAmount * (AllocationReTakafulDetails.RetentionSA / Details.SumCovered)), ProjectGlobalValues.DECIMALS_NIV);
 
                     AllocationReTakafulDetails.QuotaShareSA = Details.SumCovered - AllocationReTakafulDetails.RetentionSA;
                     if (AllocationReTakafulDetails.QuotaShareSA > QuotaShareLimit)
                         AllocationReTakafulDetails.QuotaShareSA = QuotaShareLimit;
 
-                    AllocationReTakafulDetails.QuotaShareContribution = DaldeVik.Round((Details.PIANetAmount * (AllocationReTakafulDetails.QuotaShareSA / Details.SumCovered)), ProjectGlobalValues.DECIMALS_NIV);
+                    AllocationReTakafulDetails.QuotaShareContribution = RoundingExtensions.Round((Details.PIANetAmount * (AllocationReTakafulDetails.QuotaShareSA / Details.SumCovered)), ProjectGlobalValues.DECIMALS_NIV);
 
                     AllocationReTakafulDetails.CompanyRetention = Retention;
                     AllocationReTakafulDetails.QuotaShare = TreatyInfo.QUOTA_SHARE;
@@ -451,7 +451,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 decimal COM1 = Convert.ToDecimal(agent.COMMISSION_RATE);
                 decimal COM2 = Convert.ToDecimal(Details.ContributionPaidAmount);
                 decimal COM3 = COM1 * COM2 / 100;
-                AllocationAgentDetails.CommissionAmount = DaldeVik.Round(CommissionValue, 0);
+                AllocationAgentDetails.CommissionAmount = RoundingExtensions.Round(CommissionValue, 0);
 
             }
             else
@@ -460,7 +460,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 decimal COM1 = Convert.ToDecimal(agent.COMMISSION_RATE_TOPUP);
                 decimal COM2 = Convert.ToDecimal(Details.ContributionPaidAmount);
                 decimal COM3 = COM1 * COM2 / 100;
-                AllocationAgentDetails.CommissionAmount = DaldeVik.Round(CommissionValue, 0);
+                AllocationAgentDetails.CommissionAmount = RoundingExtensions.Round(CommissionValue, 0);
             }
             AllocationAgentDetails.TransactionDate = Details.TransactionDate;
             AllocationAgentDetails.MonthNo = Details.MonthNo;
@@ -544,13 +544,13 @@ namespace FenleRex.WelneLix.Services.ILAS
                     {
                         double CommissionValue = ((d.COMMISSION_RATE) * (rider_charge.Amount)) / 100;
                         decimal COM1 = Convert.ToDecimal(((d.COMMISSION_RATE) * (rider_charge.Amount)) / 100);
-                        AllocationAgentDetails.CommissionAmount = DaldeVik.Round(CommissionValue, 0);
+                        AllocationAgentDetails.CommissionAmount = RoundingExtensions.Round(CommissionValue, 0);
                     }
                     else
                     {
                         double CommissionValue = ((d.COMMISSION_RATE_TOPUP) * (rider_charge.Amount)) / 100;
                         decimal COM1 = Convert.ToDecimal(((d.COMMISSION_RATE_TOPUP) * (rider_charge.Amount)) / 100);
-                        AllocationAgentDetails.CommissionAmount = DaldeVik.Round(CommissionValue, 0);
+                        AllocationAgentDetails.CommissionAmount = RoundingExtensions.Round(CommissionValue, 0);
                     }
                     AllocationAgentDetails.TransactionDate = rider_charge.TransactionDate;
                     AllocationAgentDetails.MonthNo = rider_charge.MonthNo;

@@ -101,7 +101,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 // type, so every type processed here must be present in that list.
                 AllocationTransactionTypeDataModel TransType = ProcessModel.TransTypes.FindAll(f => f.Code == breakup.TransactionType).First();
                 if (TransType.IsCalculationOnOfferPrice)
-                    breakup.BidOfferSpreadAmount = DaldeVik.Round(breakup.BidOfferSpreadRate * Details.PIAAmount, ProjectGlobalValues.DECIMALS_NIV); // Bid-Offer Spread should be deducted from Investment Component
+                    breakup.BidOfferSpreadAmount = RoundingExtensions.Round(breakup.BidOfferSpreadRate * Details.PIAAmount, ProjectGlobalValues.DECIMALS_NIV); // Bid-Offer Spread should be deducted from Investment Component
 
 
                 // When bid and offer prices are the same, the spread is taken out of the amount
@@ -110,18 +110,18 @@ namespace FenleRex.WelneLix.Services.ILAS
                 {
 
                     breakup.PIAAmount = Details.PIAAmount;
-                    breakup.TotalNetAmountNIV = DaldeVik.Round(((Details.PIAAmount - breakup.BidOfferSpreadAmount) * breakup.FundShare) / 100, ProjectGlobalValues.DECIMALS_NIV);
+                    breakup.TotalNetAmountNIV = RoundingExtensions.Round(((Details.PIAAmount - breakup.BidOfferSpreadAmount) * breakup.FundShare) / 100, ProjectGlobalValues.DECIMALS_NIV);
                 }
                 else
-                    breakup.TotalNetAmountNIV = DaldeVik.Round((Details.PIAAmount * breakup.FundShare) / 100, ProjectGlobalValues.DECIMALS_NIV);
+                    breakup.TotalNetAmountNIV = RoundingExtensions.Round((Details.PIAAmount * breakup.FundShare) / 100, ProjectGlobalValues.DECIMALS_NIV);
 
-                breakup.RINetAmount = DaldeVik.Round((Details.PIANetAmount * breakup.FundShare) / 100, ProjectGlobalValues.DECIMALS_NIV);
+                breakup.RINetAmount = RoundingExtensions.Round((Details.PIANetAmount * breakup.FundShare) / 100, ProjectGlobalValues.DECIMALS_NIV);
                 // A zero price leaves NoOfUnits unset. An exception is thrown only when
                 // ErrorIfPriceNotFound is true.
                 if (breakup.UnitPrice != 0)
                 {
                     breakup.UnitProcessDate = GetSysdate(command);
-                    breakup.NoOfUnits = DaldeVik.Round(breakup.TotalNetAmountNIV / breakup.UnitPrice, ProjectGlobalValues.DECIMALS_UNIT);
+                    breakup.NoOfUnits = RoundingExtensions.Round(breakup.TotalNetAmountNIV / breakup.UnitPrice, ProjectGlobalValues.DECIMALS_UNIT);
                 }
                 else
                     if (Details.ErrorIfPriceNotFound)
@@ -149,7 +149,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                                                     command);
                     double NoOfUnitsNeeded = 0;
                     if (UnitPrice != 0)
-                        NoOfUnitsNeeded = DaldeVik.Round(surrenderAmt / UnitPrice, ProjectGlobalValues.DECIMALS_NIV);
+                        NoOfUnitsNeeded = RoundingExtensions.Round(surrenderAmt / UnitPrice, ProjectGlobalValues.DECIMALS_NIV);
                     else
                         if (Details.ErrorIfPriceNotFound)
                         throw new JaldaTec("Unit Price Not found for " + fundData.FundDesc + " on date " + ProcessModel.TransactionDateRequested);
@@ -166,7 +166,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                                                      command);
                     double NoOfUnitsAvailable = 0;
                     if (UnitPrice1 != 0)
-                        NoOfUnitsAvailable = DaldeVik.Round(surrenderAmt / UnitPrice1, ProjectGlobalValues.DECIMALS_NIV);
+                        NoOfUnitsAvailable = RoundingExtensions.Round(surrenderAmt / UnitPrice1, ProjectGlobalValues.DECIMALS_NIV);
                     else
                         if (Details.ErrorIfPriceNotFound)
                         throw new JaldaTec("Unit Price Not found for " + fundData.FundDesc + " on date " + ProcessModel.TransactionDate);
@@ -177,7 +177,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     // fell. The result is rounded to DECIMALS_NIV, not DECIMALS_UNIT.
                     breakup.NoOfUnits = NoOfUnitsNeeded - NoOfUnitsAvailable;
 
-                    breakup.TotalNetAmountNIV = DaldeVik.Round(breakup.NoOfUnits * breakup.UnitPrice, ProjectGlobalValues.DECIMALS_NIV);
+                    breakup.TotalNetAmountNIV = RoundingExtensions.Round(breakup.NoOfUnits * breakup.UnitPrice, ProjectGlobalValues.DECIMALS_NIV);
                     // Details was zeroed before the loop for this type, so it builds up as the
                     // sum of all fund values.
                     breakup.RINetAmount = breakup.TotalNetAmountNIV;
@@ -208,7 +208,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     double TotalNetAmountNIV_SV = 0;
 
                     if (UnitPrice != 0)
-                        TotalNetAmountNIV_SV = DaldeVik.Round(NoOfUnits * UnitPrice, ProjectGlobalValues.DECIMALS_NIV);
+                        TotalNetAmountNIV_SV = RoundingExtensions.Round(NoOfUnits * UnitPrice, ProjectGlobalValues.DECIMALS_NIV);
                     else
                         if (Details.ErrorIfPriceNotFound)
                         throw new JaldaTec("Unit Price Not found for " + fundData.FundDesc + " on date " + ProcessModel.TransactionDateRequested);
@@ -225,7 +225,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
                     double TotalNetAmountNIV_TODATE = 0;
                     if (UnitPrice1 != 0)
-                        TotalNetAmountNIV_TODATE = DaldeVik.Round(NoOfUnits * UnitPrice1, ProjectGlobalValues.DECIMALS_NIV);
+                        TotalNetAmountNIV_TODATE = RoundingExtensions.Round(NoOfUnits * UnitPrice1, ProjectGlobalValues.DECIMALS_NIV);
                     else
                         if (Details.ErrorIfPriceNotFound)
                         throw new JaldaTec("Unit Price Not found for " + fundData.FundDesc + " on date " + Details.TransactionDate);
@@ -233,9 +233,9 @@ namespace FenleRex.WelneLix.Services.ILAS
                     breakup.UnitPrice = UnitPrice1;
                     // Units stay zero when UnitPrice1 is zero and ErrorIfPriceNotFound is false.
                     if (UnitPrice1 != 0)
-                        breakup.NoOfUnits = DaldeVik.Round(((TotalNetAmountNIV_SV - TotalNetAmountNIV_TODATE) / UnitPrice1), ProjectGlobalValues.DECIMALS_NIV);
+                        breakup.NoOfUnits = RoundingExtensions.Round(((TotalNetAmountNIV_SV - TotalNetAmountNIV_TODATE) / UnitPrice1), ProjectGlobalValues.DECIMALS_NIV);
 
-                    breakup.TotalNetAmountNIV = DaldeVik.Round((TotalNetAmountNIV_SV - TotalNetAmountNIV_TODATE), ProjectGlobalValues.DECIMALS_NIV);
+                    breakup.TotalNetAmountNIV = RoundingExtensions.Round((TotalNetAmountNIV_SV - TotalNetAmountNIV_TODATE), ProjectGlobalValues.DECIMALS_NIV);
                     breakup.RINetAmount = breakup.TotalNetAmountNIV;
                     Details.PIAAmount += breakup.TotalNetAmountNIV;
                     Details.PIANetAmount += breakup.TotalNetAmountNIV;
@@ -253,7 +253,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     // Details is not reduced for this fund.
                     if (breakup.UnitPrice != 0)
                     {
-                        breakup.TotalNetAmountNIV = DaldeVik.Round(breakup.NoOfUnits * breakup.UnitPrice, ProjectGlobalValues.DECIMALS_NIV);
+                        breakup.TotalNetAmountNIV = RoundingExtensions.Round(breakup.NoOfUnits * breakup.UnitPrice, ProjectGlobalValues.DECIMALS_NIV);
                         breakup.RINetAmount = breakup.TotalNetAmountNIV;
 
                         breakup.RINetAmount = breakup.TotalNetAmountNIV;
@@ -295,11 +295,11 @@ namespace FenleRex.WelneLix.Services.ILAS
                         double NET_AMT_F_OLD = ((ProcessModel.CurrentCashValue) * FUND_SHARE_OLD / 100);
                         double NET_AMT_F_NEW = ((ProcessModel.CurrentCashValue) * FUND_SHARE_NEW / 100);
 
-                        breakup.TotalNetAmountNIV = DaldeVik.Round((NET_AMT_F_NEW - NET_AMT_F_OLD), ProjectGlobalValues.DECIMALS_NIV);
+                        breakup.TotalNetAmountNIV = RoundingExtensions.Round((NET_AMT_F_NEW - NET_AMT_F_OLD), ProjectGlobalValues.DECIMALS_NIV);
 
                         if (breakup.UnitPrice != 0)
                         {
-                            breakup.NoOfUnits = DaldeVik.Round(breakup.TotalNetAmountNIV / breakup.UnitPrice, ProjectGlobalValues.DECIMALS_UNIT);
+                            breakup.NoOfUnits = RoundingExtensions.Round(breakup.TotalNetAmountNIV / breakup.UnitPrice, ProjectGlobalValues.DECIMALS_UNIT);
                             breakup.RINetAmount = breakup.TotalNetAmountNIV;
                             Details.PIAAmount += breakup.TotalNetAmountNIV;
                             Details.PIANetAmount += breakup.TotalNetAmountNIV;
@@ -334,12 +334,12 @@ namespace FenleRex.WelneLix.Services.ILAS
 
                             if (breakup.UnitPrice != 0)
                             {
-                                breakup.TotalNetAmountNIV = DaldeVik.Round(breakup.NoOfUnits * breakup.UnitPrice, ProjectGlobalValues.DECIMALS_NIV);
+                                breakup.TotalNetAmountNIV = RoundingExtensions.Round(breakup.NoOfUnits * breakup.UnitPrice, ProjectGlobalValues.DECIMALS_NIV);
                                 Details.PIAAmount += breakup.TotalNetAmountNIV;
                                 Details.PIANetAmount += breakup.TotalNetAmountNIV;
                                 // Uses Details.PIANetAmount after this fund's value has already
                                 // been added, so the result depends on fund order.
-                                breakup.RINetAmount = DaldeVik.Round((Details.PIANetAmount * breakup.FundShare) / 100, ProjectGlobalValues.DECIMALS_NIV);
+                                breakup.RINetAmount = RoundingExtensions.Round((Details.PIANetAmount * breakup.FundShare) / 100, ProjectGlobalValues.DECIMALS_NIV);
                             }
                             else
                                 if (Details.ErrorIfPriceNotFound)
@@ -349,12 +349,12 @@ namespace FenleRex.WelneLix.Services.ILAS
                         {
                             breakup.TotalNetAmountNIV = UnitAdjustmentRequestObj.details.Where(d => d.FUND_CODE == breakup.FundCode && d.ALLOCATION_TYPE == breakup.AllocationType).First().FUND_NIV;
 
-                            breakup.RINetAmount = DaldeVik.Round((Details.PIANetAmount * breakup.FundShare) / 100, ProjectGlobalValues.DECIMALS_NIV);
+                            breakup.RINetAmount = RoundingExtensions.Round((Details.PIANetAmount * breakup.FundShare) / 100, ProjectGlobalValues.DECIMALS_NIV);
 
                             if (breakup.UnitPrice != 0)
                             {
                                 breakup.UnitProcessDate = GetSysdate(command);
-                                breakup.NoOfUnits = DaldeVik.Round(breakup.TotalNetAmountNIV / breakup.UnitPrice, ProjectGlobalValues.DECIMALS_UNIT);
+                                breakup.NoOfUnits = RoundingExtensions.Round(breakup.TotalNetAmountNIV / breakup.UnitPrice, ProjectGlobalValues.DECIMALS_UNIT);
                             }
                             else
                                 if (Details.ErrorIfPriceNotFound)
@@ -378,8 +378,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             // rounding.
             if (Details.TransactionType == TRANSACTION_TYPE_SURRENDER || Details.TransactionType == TRANSACTION_TYPE_ADHOC_FULL_SURRENDER)
             {
-                Details.PIAAmount = DaldeVik.Round(Details.PIAAmount, 0);
-                Details.PIANetAmount = DaldeVik.Round(Details.PIANetAmount, 0);
+                Details.PIAAmount = RoundingExtensions.Round(Details.PIAAmount, 0);
+                Details.PIANetAmount = RoundingExtensions.Round(Details.PIANetAmount, 0);
             }
 
             // An empty result means every fund had a zero share (or zero old share for switch

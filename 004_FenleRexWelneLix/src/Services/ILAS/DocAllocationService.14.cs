@@ -80,52 +80,52 @@ namespace FenleRex.WelneLix.Services.ILAS
                 
                 
                 model_detail.PIARate = loading.LoadingPercentTotal;
-                model_detail.PIAAmount = DaldeVik.Round(model_detail.SumCovered * model_detail.PIARate / ProcessModel.ProcessTypeMonths, ProjectGlobalValues.DECIMALS_NIV);
+                model_detail.PIAAmount = RoundingExtensions.Round(model_detail.SumCovered * model_detail.PIARate / ProcessModel.ProcessTypeMonths, ProjectGlobalValues.DECIMALS_NIV);
 
                 // Under SA-only the rated amount is replaced by the loading's own contribution,
                 // scaled by allocation percent and offer spread and then split per period.
                 if (ProcessModel.IsTabarruCalculationTypeSAOnly)
                 {
                     model_detail.PIAAmount = loading.LoadingContribution;
-                    model_detail.PIAAmount = DaldeVik.Round(model_detail.PIAAmount * ProcessModel.AllocationPercent * ProcessModel.OfferSpread / ProcessModel.ProcessTypeMonths, ProjectGlobalValues.DECIMALS_NIV);
+                    model_detail.PIAAmount = RoundingExtensions.Round(model_detail.PIAAmount * ProcessModel.AllocationPercent * ProcessModel.OfferSpread / ProcessModel.ProcessTypeMonths, ProjectGlobalValues.DECIMALS_NIV);
                 }
 
 
                 // For rating-class loadings the retakaful amount comes from its own rate on the
                 // sum covered, not as a share of PIAAmount as in the other branches.
                 model_detail.PIANetRate = RatingService.GetLoadingRIRate(model_calc, loading);
-                model_detail.PIANetAmount = DaldeVik.Round(model_detail.SumCovered * model_detail.PIANetRate / ProcessModel.ProcessTypeMonths, ProjectGlobalValues.DECIMALS_NIV);
+                model_detail.PIANetAmount = RoundingExtensions.Round(model_detail.SumCovered * model_detail.PIANetRate / ProcessModel.ProcessTypeMonths, ProjectGlobalValues.DECIMALS_NIV);
             }
             else if(loading.IsAdditionalLoading)
             {
                 model_detail.PIARate = loading.LoadingPercentTotal;
-                model_detail.PIAAmount = DaldeVik.Round(model_detail.SumCovered * model_detail.PIARate / ProcessModel.ProcessTypeMonths, ProjectGlobalValues.DECIMALS_NIV);
+                model_detail.PIAAmount = RoundingExtensions.Round(model_detail.SumCovered * model_detail.PIARate / ProcessModel.ProcessTypeMonths, ProjectGlobalValues.DECIMALS_NIV);
 
                 if (ProcessModel.IsTabarruCalculationTypeSAOnly)
                 {
                     // Unlike the rating-class branch, no division by ProcessTypeMonths is applied
                     // here, because PIAAmount has already been divided once above.
-                    model_detail.PIAAmount = DaldeVik.Round(model_detail.PIAAmount * ProcessModel.AllocationPercent * ProcessModel.OfferSpread, ProjectGlobalValues.DECIMALS_NIV);
+                    model_detail.PIAAmount = RoundingExtensions.Round(model_detail.PIAAmount * ProcessModel.AllocationPercent * ProcessModel.OfferSpread, ProjectGlobalValues.DECIMALS_NIV);
                 }
 
                 model_detail.PIANetRate = loading.LoadingPercentRI;
                 // LoadingPercentRI is a percentage of the gross amount; e.g. a gross of 20 with 40
                 // gives a net of 8.
-                model_detail.PIANetAmount = DaldeVik.Round(model_detail.PIAAmount * model_detail.PIANetRate / 100.00F, ProjectGlobalValues.DECIMALS_NIV);
+                model_detail.PIANetAmount = RoundingExtensions.Round(model_detail.PIAAmount * model_detail.PIANetRate / 100.00F, ProjectGlobalValues.DECIMALS_NIV);
                 loading.LoadingPercentTotal = model_detail.PIARate;
             }
             else
             {
                 model_detail.PIARate = loading.LoadingPercentTotal;
-                model_detail.PIAAmount = DaldeVik.Round(model_detail.SumCovered * model_detail.PIARate / ProcessModel.ProcessTypeMonths, ProjectGlobalValues.DECIMALS_NIV);
+                model_detail.PIAAmount = RoundingExtensions.Round(model_detail.SumCovered * model_detail.PIARate / ProcessModel.ProcessTypeMonths, ProjectGlobalValues.DECIMALS_NIV);
 
                 if (ProcessModel.IsTabarruCalculationTypeSAOnly)
                 {
-                    model_detail.PIAAmount = DaldeVik.Round(model_detail.PIAAmount * ProcessModel.AllocationPercent * ProcessModel.OfferSpread, ProjectGlobalValues.DECIMALS_NIV);
+                    model_detail.PIAAmount = RoundingExtensions.Round(model_detail.PIAAmount * ProcessModel.AllocationPercent * ProcessModel.OfferSpread, ProjectGlobalValues.DECIMALS_NIV);
                 }
 
                 model_detail.PIANetRate = loading.LoadingPercentRI;
-                model_detail.PIANetAmount = DaldeVik.Round(model_detail.PIAAmount * model_detail.PIANetRate / 100.00F, ProjectGlobalValues.DECIMALS_NIV);
+                model_detail.PIANetAmount = RoundingExtensions.Round(model_detail.PIAAmount * model_detail.PIANetRate / 100.00F, ProjectGlobalValues.DECIMALS_NIV);
                 loading.LoadingPercentTotal = model_detail.PIARate;
             }
 
@@ -193,10 +193,10 @@ namespace FenleRex.WelneLix.Services.ILAS
             model_detail.PIARate = ProcessModel.RiderRate;
             // Annual rate spread over the process period; e.g. 65000 × 0.0012 / 12 = 6.5 per month
             // when ProcessTypeMonths is 12.
-            model_detail.PIAAmount = DaldeVik.Round(model_detail.SumCovered * model_detail.PIARate / ProcessModel.ProcessTypeMonths, ProjectGlobalValues.DECIMALS_NIV);
+            model_detail.PIAAmount = RoundingExtensions.Round(model_detail.SumCovered * model_detail.PIARate / ProcessModel.ProcessTypeMonths, ProjectGlobalValues.DECIMALS_NIV);
             model_detail.Narration = string.Format("{0} per milli {1} for {2} Year ", model_detail.PIARate * 1000, transType.DeductionTypeDesc, AddOrdinal(ProcessModel.PolicyYear));
             model_detail.PIANetRate = ProcessModel.NetRate;
-            model_detail.PIANetAmount = DaldeVik.Round(model_detail.SumCovered * model_detail.PIANetRate / ProcessModel.ProcessTypeMonths, ProjectGlobalValues.DECIMALS_NIV);
+            model_detail.PIANetAmount = RoundingExtensions.Round(model_detail.SumCovered * model_detail.PIANetRate / ProcessModel.ProcessTypeMonths, ProjectGlobalValues.DECIMALS_NIV);
             // SAR is written back to the process model here; later loading lines read it as their
             // SumCovered, so this method has to run before PrepareAndInsertTabarruLoading for the
             // same month.
@@ -247,7 +247,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             if (model_detail.SumCovered < 0 || IsAlterationTypeReInstatementAfterProcess)
                 model_detail.PIAAmount = 0;
 
-            model_detail.Narration = string.Format("{0}% {1} for {2} Year ", DaldeVik.Round(Convert.ToDouble(model_detail.PIARate) * 100.00, 2), transType.DeductionTypeDesc, AddOrdinal(ProcessModel.PolicyYear));
+            model_detail.Narration = string.Format("{0}% {1} for {2} Year ", RoundingExtensions.Round(Convert.ToDouble(model_detail.PIARate) * 100.00, 2), transType.DeductionTypeDesc, AddOrdinal(ProcessModel.PolicyYear));
             model_detail.MemberAge = ProcessModel.Age;
             model_detail.FundBreakUpDetails = GetFundBreakUp(model, transType, ProcessModel.OfferSpread, model_detail, ProcessModel, command).ToArray();
 
@@ -284,7 +284,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             model_detail.CurrentCashValue = ProcessModel.CurrentCashValue;
             model_detail.ContributionPaidAmount = 0;
             model_detail.PIARate = ProcessModel.IMCRate;
-            model_detail.PIAAmount = DaldeVik.Round(model_detail.SumCovered * ProcessModel.IMCRate / ProcessModel.ProcessTypeMonths, ProjectGlobalValues.DECIMALS_NIV);
+            model_detail.PIAAmount = RoundingExtensions.Round(model_detail.SumCovered * ProcessModel.IMCRate / ProcessModel.ProcessTypeMonths, ProjectGlobalValues.DECIMALS_NIV);
 
             if (model_detail.SumCovered < 0 || IsAlterationTypeReInstatementAfterProcess)
             {
@@ -294,7 +294,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             }
                 
 
-            model_detail.Narration = string.Format("{0}% {1} for {2} Year ", DaldeVik.Round(Convert.ToDouble(model_detail.PIARate) * 100.00, 2), transType.DeductionTypeDesc, AddOrdinal(ProcessModel.PolicyYear));
+            model_detail.Narration = string.Format("{0}% {1} for {2} Year ", RoundingExtensions.Round(Convert.ToDouble(model_detail.PIARate) * 100.00, 2), transType.DeductionTypeDesc, AddOrdinal(ProcessModel.PolicyYear));
             // This overrides the member age taken from ProcessModel.Age a few lines earlier.
             model_detail.MemberAge = model_alloc.MemberAge;
             model_detail.FundBreakUpDetails = GetFundBreakUp(model, transType, ProcessModel.OfferSpread, model_detail, ProcessModel, command).ToArray();

@@ -47,7 +47,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             model_alloc_detail.PIARate = ProcessModel.AllocationPercent;
             // PIAAmount is the part of the paid contribution that is allocated to units. For
             // example, 10,000 paid at a rate of 0.85 gives 8,500.
-            model_alloc_detail.PIAAmount = DaldeVik.Round(model_alloc_detail.ContributionPaidAmount * model_alloc_detail.PIARate, ProjectGlobalValues.DECIMALS_NIV);
+            model_alloc_detail.PIAAmount = RoundingExtensions.Round(model_alloc_detail.ContributionPaidAmount * model_alloc_detail.PIARate, ProjectGlobalValues.DECIMALS_NIV);
             model_alloc_detail.PIANetRate = ProcessModel.NetRate;
             // The net amount is the yearly net rate on the sum covered spread over the
             // process-type months. For example, 1,000,000 × 0.002 / 12 is about 166.67. This value

@@ -46,7 +46,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                         // inclusively, so due 01/03 and paid 31/03 gives 31 days, which passes a
                         // 30-day grace period. A zero grace period with a payment date equal to
                         // the due date counts as reached at once.
-                        isGracePeriodReached = (ProcessModel.GracePeriodDays == 0 && actDate == tDate) || (DaldeVik.Round((tDate - lastActualDueDate).TotalDays + 1, 0) > ProcessModel.GracePeriodDays);
+                        isGracePeriodReached = (ProcessModel.GracePeriodDays == 0 && actDate == tDate) || (RoundingExtensions.Round((tDate - lastActualDueDate).TotalDays + 1, 0) > ProcessModel.GracePeriodDays);
                     }
                 }
             }

@@ -256,7 +256,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
                         // The result is rounded to 2 places. For example, a spread of 0.05 gives
                         // 0.95.
-                        double OfferSpread = DaldeVik.Round((1 - GetOfferSpread(model, command)), 2);
+                        double OfferSpread = RoundingExtensions.Round((1 - GetOfferSpread(model, command)), 2);
 
                         IsAlterationTypeFundChange = true;
 

@@ -267,13 +267,13 @@ namespace FenleRex.WelneLix.Services.ILAS
                                     // a whole payment period, so it is spread evenly over the
                                     // months in that period; e.g. 120 on a quarterly policy gives
                                     // 40 per month.
-                                    double AmoutPerContribution = DaldeVik.Round((GetPTFAmountForRider(model, BreakUp, command)) / MonthsPerPayment, ProjectGlobalValues.DECIMALS_NIV);
+                                    double AmoutPerContribution = RoundingExtensions.Round((GetPTFAmountForRider(model, BreakUp, command)) / MonthsPerPayment, ProjectGlobalValues.DECIMALS_NIV);
 
                                     // Retention is the retained percentage of cover, rounded to
                                     // whole units and capped at the treaty's company retention;
                                     // e.g. cover 500,000 at 30% gives 150,000, capped to 100,000
                                     // if COMPANY_RETENTION is 100,000.
-                                    BreakUp.RetentionSA = DaldeVik.Round((BreakUp.SumCovered * QuotaSharePercentage) / 100, 0);
+                                    BreakUp.RetentionSA = RoundingExtensions.Round((BreakUp.SumCovered * QuotaSharePercentage) / 100, 0);
                                     if (BreakUp.RetentionSA > CompanyRetention)
                                     {
                                         BreakUp.RetentionSA = CompanyRetention;
@@ -292,7 +292,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                                     // divided by 12 for one month's reinsurance contribution; the
                                     // rounding happens before the division, so this value itself
                                     // is not rounded.
-                                    BreakUp.QuotaShareContribution = DaldeVik.Round((BreakUp.QuotaShareSA * RiderRIRate), ProjectGlobalValues.DECIMALS_NIV) / 12.0;
+                                    BreakUp.QuotaShareContribution = RoundingExtensions.Round((BreakUp.QuotaShareSA * RiderRIRate), ProjectGlobalValues.DECIMALS_NIV) / 12.0;
                                     BreakUp.CompanyRetention = CompanyRetention;
                                     BreakUp.QuotaShare = MainPlanTreaty.QUOTA_SHARE;
                                     BreakUp.QuotaShareLimit = QuotaShareLimit;

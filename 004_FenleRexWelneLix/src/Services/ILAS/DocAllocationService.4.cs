@@ -80,7 +80,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     // Units are the net amount divided by the unit price, rounded to DECIMALS_UNIT
                     // places. For example, 1000.00 at a price of 1.2345 gives about 810.04 units
                     // before rounding to that precision.
-                    detailItem.NoOfUnits = DaldeVik.Round(detailItem.TotalNetAmountNIV / detailItem.UnitPrice, ProjectGlobalValues.DECIMALS_UNIT);
+                    detailItem.NoOfUnits = RoundingExtensions.Round(detailItem.TotalNetAmountNIV / detailItem.UnitPrice, ProjectGlobalValues.DECIMALS_UNIT);
                 }
 
                 // During a cancellation alteration, every row in this run is marked as a reversal

@@ -136,7 +136,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                                     if (breakup.UnitPrice != 0)
                                     {
                                         breakup.UnitProcessDate = GetSysdate(command);
-                                        breakup.NoOfUnits = DaldeVik.Round(breakup.TotalNetAmountNIV / breakup.UnitPrice, ProjectGlobalValues.DECIMALS_UNIT);
+                                        breakup.NoOfUnits = RoundingExtensions.Round(breakup.TotalNetAmountNIV / breakup.UnitPrice, ProjectGlobalValues.DECIMALS_UNIT);
                                     }
                                 }
                                 else

@@ -93,7 +93,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             // Cash value is computed at the posting date, not the requested date, using the offer
             // spread from the process model.
             double rnd = GetTotalCashValue(model, objAllocModel.OfferSpread, command, ALLOCATION_TYPE_REGULAR_CONTRIBUTION, objAllocModel.TransactionDate).GrandTotalCashValue;
-            rnd = DaldeVik.Round(rnd, ProjectGlobalValues.DECIMALS_NIV);
+            rnd = RoundingExtensions.Round(rnd, ProjectGlobalValues.DECIMALS_NIV);
             // Surrender amounts are stored negative because units leave the fund. Example: a cash
             // value of 1234.5678 rounded to 2 decimals becomes -1234.57.
             objAllocModel.SurrenderAmount = rnd * -1;
@@ -123,7 +123,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             if (allocHAdhoc.AllocationId != 0)
             {
                 double rndAdhoc = GetTotalCashValue(model, objAllocModel.OfferSpread, command, ALLOCATION_TYPE_ADHOC_CONTRIBUTION, objAllocModel.TransactionDate).GrandTotalCashValue;
-                rndAdhoc = DaldeVik.Round(rndAdhoc, ProjectGlobalValues.DECIMALS_NIV);
+                rndAdhoc = RoundingExtensions.Round(rndAdhoc, ProjectGlobalValues.DECIMALS_NIV);
                 objAllocModel.SurrenderAmountAdhoc = rndAdhoc * -1;
 
                 int subSerialNoAdhoc = GetMaxSubSerialNo(model, allocHAdhoc.AllocationId, command);
@@ -193,7 +193,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             objAllocModel.Age = GetCurrentMemberAge(model, ALLOCATION_TYPE_REGULAR_CONTRIBUTION, command);
 
             double rndAdhoc = GetTotalCashValue(model, objAllocModel.OfferSpread, command, ALLOCATION_TYPE_ADHOC_CONTRIBUTION, objAllocModel.TransactionDate).GrandTotalCashValue;
-            rndAdhoc = DaldeVik.Round(rndAdhoc, ProjectGlobalValues.DECIMALS_NIV);
+            rndAdhoc = RoundingExtensions.Round(rndAdhoc, ProjectGlobalValues.DECIMALS_NIV);
             // The adhoc cash value is rounded and negated the same way as in regular full
             // surrender.
             objAllocModel.SurrenderAmountAdhoc = rndAdhoc * -1;
@@ -295,7 +295,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             // The regular cash value is taken after PolicyYear is set from the regular header. Its
             // rounded negative becomes the surrender amount.
             double rnd = GetTotalCashValue(model, objAllocModel.OfferSpread, command, ALLOCATION_TYPE_REGULAR_CONTRIBUTION, objAllocModel.TransactionDate).GrandTotalCashValue;
-            rnd = DaldeVik.Round(rnd, ProjectGlobalValues.DECIMALS_NIV);
+            rnd = RoundingExtensions.Round(rnd, ProjectGlobalValues.DECIMALS_NIV);
 
             objAllocModel.SurrenderAmount = rnd * -1;
 
@@ -313,7 +313,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             if (allocHAdhoc.AllocationId != 0)
             {
                 double rndAdhoc = GetTotalCashValue(model, objAllocModel.OfferSpread, command, ALLOCATION_TYPE_ADHOC_CONTRIBUTION, objAllocModel.TransactionDate).GrandTotalCashValue;
-                rndAdhoc = DaldeVik.Round(rndAdhoc, ProjectGlobalValues.DECIMALS_NIV);
+                rndAdhoc = RoundingExtensions.Round(rndAdhoc, ProjectGlobalValues.DECIMALS_NIV);
                 objAllocModel.SurrenderAmountAdhoc = rndAdhoc * -1;
                 int subSerialNoAdhoc = GetMaxSubSerialNo(model, allocHAdhoc.AllocationId, command);
 
@@ -346,7 +346,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             AllocationHeaderDataModel allocH = GetAllocationHeaderForSpecialProcess(model, ALLOCATION_TYPE_REGULAR_CONTRIBUTION, objAllocModel, command);
             objAllocModel.PolicyYear = allocH.PolicyYear;
             double rnd = GetTotalCashValue(model, objAllocModel.OfferSpread, command, ALLOCATION_TYPE_REGULAR_CONTRIBUTION, objAllocModel.TransactionDate).GrandTotalCashValue;
-            rnd = DaldeVik.Round(rnd, ProjectGlobalValues.DECIMALS_NIV);
+            rnd = RoundingExtensions.Round(rnd, ProjectGlobalValues.DECIMALS_NIV);
             objAllocModel.SurrenderAmount = rnd * -1;
 
             AllocationHeaderDataModel allocHAdhoc = GetAllocationHeaderForSpecialProcess(model, ALLOCATION_TYPE_ADHOC_CONTRIBUTION, objAllocModel, command);
@@ -360,7 +360,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             if (allocHAdhoc.AllocationId != 0)
             {
                 double rndAdhoc = GetTotalCashValue(model, objAllocModel.OfferSpread, command, ALLOCATION_TYPE_ADHOC_CONTRIBUTION, objAllocModel.TransactionDate).GrandTotalCashValue;
-                rndAdhoc = DaldeVik.Round(rndAdhoc, ProjectGlobalValues.DECIMALS_NIV);
+                rndAdhoc = RoundingExtensions.Round(rndAdhoc, ProjectGlobalValues.DECIMALS_NIV);
                 objAllocModel.SurrenderAmountAdhoc = rndAdhoc * -1;
                 int subSerialNoAdhoc = GetMaxSubSerialNo(model, allocHAdhoc.AllocationId, command);
 
@@ -663,7 +663,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             objAllocModel.IsRiderAllocationEnabled = CacheManager.GetReserveWord("RIDER_ALLOCATION") == "Y";
             // The stored offer spread is the complement of the configured spread, rounded to 2
             // decimals. Example: a spread of 0.05 is stored as 0.95.
-            double offerSpread = DaldeVik.Round((1 - GetOfferSpread(model, command)), 2);
+            double offerSpread = RoundingExtensions.Round((1 - GetOfferSpread(model, command)), 2);
             // The document is given the same value, so later calls that take the model see the
             // adjusted spread.
             model.OfferSpread = offerSpread;
@@ -695,7 +695,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 // suspense 1000 at 95% gives a committed share of 5, wakala 50, and 950 left after
                 // wakala.
                 double committedAllocPercentage = 100 - objAllocModel.TopUpAllocationPercentage;
-                objAllocModel.TopUpWakalaAmount = DaldeVik.Round((objAllocModel.TopUpSuspenseAmount * committedAllocPercentage) / 100, 0);
+                objAllocModel.TopUpWakalaAmount = RoundingExtensions.Round((objAllocModel.TopUpSuspenseAmount * committedAllocPercentage) / 100, 0);
                 objAllocModel.TopUpSuspenseAmountAfterWakala = objAllocModel.TopUpSuspenseAmount - objAllocModel.TopUpWakalaAmount;
             }
 

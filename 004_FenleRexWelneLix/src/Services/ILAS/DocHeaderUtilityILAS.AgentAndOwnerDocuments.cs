@@ -375,7 +375,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             // The current document's offer spread is rounded once to two places and then applied
             // to every existing document. For example, a spread of 0.0525 gives round(0.9475, 2) =
             // 0.95.
-            double TotalNAR = 0, CurrentOfferSpread = DaldeVik.Round(1 - new DocAllocationService().GetOfferSpread(DocObj, command), 2);
+            double TotalNAR = 0, CurrentOfferSpread = RoundingExtensions.Round(1 - new DocAllocationService().GetOfferSpread(DocObj, command), 2);
             foreach (DocumentHeaderModelILAS doc in ExistingRecords)
             {
                 DocumentHeaderModelILAS ExistingDoc = GetDocCopy(doc);

@@ -86,7 +86,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     // 30-day grace period. An alteration date before the due date gives a negative
                     // count, which always counts as within grace.
                     double diffdt = (insdt1 - insdt).TotalDays;
-                    WithinGracePeriod = (DaldeVik.Round(diffdt, 0) <= GracePeriod);
+                    WithinGracePeriod = (RoundingExtensions.Round(diffdt, 0) <= GracePeriod);
                 }
 
                 // A grace period of zero turns off the within-grace amount even when the day count

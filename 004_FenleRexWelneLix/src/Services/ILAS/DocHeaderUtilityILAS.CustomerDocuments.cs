@@ -174,7 +174,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     {
                         // CALCULATION_VALUE is a percentage of the rider sum covered, rounded to
                         // whole units. For example, RiderSA 500000 at 10 gives 50000.
-                        r_TSARAmount = DaldeVik.Round(((rider.RiderSA * Convert.ToDouble(drow["CALCULATION_VALUE"].ToString())) / 100), 0);
+                        r_TSARAmount = RoundingExtensions.Round(((rider.RiderSA * Convert.ToDouble(drow["CALCULATION_VALUE"].ToString())) / 100), 0);
 
                     }
                     // For a formula type, the value comes from the accounting matrix variable,

@@ -503,7 +503,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             double SumCoveredRatio = FaceValue / TotalTermContribution;
             double SumCoveredAmount = SurrenderAmount * SumCoveredRatio;
 
-            SumCovered = DaldeVik.Round(FaceValue - SumCoveredAmount,0);
+            SumCovered = RoundingExtensions.Round(FaceValue - SumCoveredAmount,0);
 
             FaceValueDataModel obj = new FaceValueDataModel();
             obj.SumCovered = SumCovered;

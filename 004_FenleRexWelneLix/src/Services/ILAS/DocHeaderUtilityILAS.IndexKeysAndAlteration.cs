@@ -51,7 +51,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
                 grosCont = inst.GROSS_CONTRIBUTION;
                 sumCov = inst.SUM_COVERED;
-                annualCont = (DaldeVik.Round(grosCont * payMode.GetPaymentModeVal(), 0));
+                annualCont = (RoundingExtensions.Round(grosCont * payMode.GetPaymentModeVal(), 0));
             }
             else if (insts.Exists(d => d.IsPosted))
             {
@@ -59,7 +59,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
                 grosCont = inst.GROSS_CONTRIBUTION;
                 sumCov = inst.SUM_COVERED;
-                annualCont = (DaldeVik.Round(grosCont * payMode.GetPaymentModeVal(), 0));
+                annualCont = (RoundingExtensions.Round(grosCont * payMode.GetPaymentModeVal(), 0));
             }
 
 

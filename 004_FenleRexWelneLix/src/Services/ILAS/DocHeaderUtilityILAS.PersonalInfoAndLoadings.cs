@@ -472,7 +472,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             // places, "C" takes the ceiling to a whole number and ignores RoundDecimals, and any
             // other value returns the unrounded quotient.
             amt = (amt / divideAmt);
-            if (RoundType == "R") return DaldeVik.Round(amt, RoundDecimals);
+            if (RoundType == "R") return RoundingExtensions.Round(amt, RoundDecimals);
             else if (RoundType == "C") return Math.Ceiling(amt);
             else return amt;
 
@@ -485,7 +485,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             // This is the inverse of GetModeWiseAmount: 1000 per instalment with a mode value of
             // 12 gives 12000 a year. The result is always rounded, to RoundPrecisions places.
             double val = amt * multipleAmt;
-            return DaldeVik.Round(val, RoundPrecisions);
+            return RoundingExtensions.Round(val, RoundPrecisions);
         }
 
         public static string GetRefNo(DocumentHeaderModelILAS model, OracleCommand command = null)

@@ -344,7 +344,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             var basic = GetRiders(model, command, false, 0, null).Where(r => r.IsRider);
             foreach (IllustrationRiderDataModel rider in basic)
             {
-                rider.RiderContributionModal = DaldeVik.Round(rider.RiderContribution / GetPaymentModeVal(model), 0);
+                rider.RiderContributionModal = RoundingExtensions.Round(rider.RiderContribution / GetPaymentModeVal(model), 0);
                 UpdateRider(model, rider, command);
                 UpdateRiderTotals(model, rider, command);
             }
@@ -402,7 +402,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 // whole year.
                 int nextYear = (int)Math.Ceiling(docAllocSer.GetNextYearVal(model, InstallmenNo));
                 DocInstallmentDataModel installment = new DocInstallmentDataModel { INSTALLMENT_YEAR = nextYear, ALTERATION_YEAR = DocAllocationService.GetAlterationYear(ConversionExtensions.ToInt32(model.EndorsementNo), model.CommDate, model.AlterationDate, command) };
-                double newIndexedSumCovered = DaldeVik.Round(docAllocSer.GetIndexedAmount(model, model.SumCoveredIndexation, SumAssured, installment), ProjectGlobalValues.DECIMALS_INSTALLMENTS);
+                double newIndexedSumCovered = RoundingExtensions.Round(docAllocSer.GetIndexedAmount(model, model.SumCoveredIndexation, SumAssured, installment), ProjectGlobalValues.DECIMALS_INSTALLMENTS);
                 q = new StringBuilder(@"update IL_DOC_INSTALLMENTS_ALLOC_T set SUM_COVERED=").Append(newIndexedSumCovered).Append(@" ");
                 q.Append(DB.GetWhereFromParam(model.GetWhereParams));
                 q.Append(@" and INSTALLMENT_NO=").Append(InstallmenNo).Append(@" ");

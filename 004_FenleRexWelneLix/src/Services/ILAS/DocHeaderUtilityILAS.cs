@@ -389,7 +389,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     // The amount is rounded to a whole number before the limits are applied. A
                     // limit of zero means no limit. Only one of the two limits can apply: if a
                     // minimum is set and the amount is below it, the maximum is not checked.
-                    dblCharges_Amount = DaldeVik.Round(dblCharges_Amount, 0);
+                    dblCharges_Amount = RoundingExtensions.Round(dblCharges_Amount, 0);
                     if (dblMin_Amount != 0 && dblCharges_Amount < dblMin_Amount)
                         dblCharges_Amount = dblMin_Amount;
                     else if (dblMax_Amount != 0 && dblCharges_Amount > dblMax_Amount)

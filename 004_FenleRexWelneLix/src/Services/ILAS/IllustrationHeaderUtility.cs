@@ -515,7 +515,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 benefit.RiderRate = RatingService.GetRiderRate(Plan, benefit, command, IgnoreException);
                 benefit.RiderNetRate = RatingService.GetRIRate(Plan, benefit, command);
 
-                benefit.RiderNetContributionModal = DaldeVik.Round((Illustration.SumCoveredModal * benefit.RiderNetRate), ProjectGlobalValues.DECIMALS_NIV);
+                benefit.RiderNetContributionModal = RoundingExtensions.Round((Illustration.SumCoveredModal * benefit.RiderNetRate), ProjectGlobalValues.DECIMALS_NIV);
             }
 
             return benefit;

@@ -374,7 +374,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             P.ShowLastEnteredDatePrice = true;
             // Offer spread is taken off 1 and rounded to two places, so a spread of 0.05 gives a
             // rate of 0.95, and the same rate values both the regular and the ad hoc units below.
-            double ExchangeRate = DaldeVik.Round(1 - P.GetOfferSpread(docObj, command), 2);
+            double ExchangeRate = RoundingExtensions.Round(1 - P.GetOfferSpread(docObj, command), 2);
             double firstYearTopUp = 0;
 
             // Get Doc Type Description

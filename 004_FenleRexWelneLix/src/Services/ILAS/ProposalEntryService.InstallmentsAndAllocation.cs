@@ -285,9 +285,9 @@ namespace FenleRex.WelneLix.Services.ILAS
             // this instance.
             docAlloc.ClearCache();
             // This is a bid factor, not the spread itself. Example: a spread of 0.05 gives
-            // DaldeVik.Round(0.95, 2) = 0.95. Rounding to 2 places also rounds a spread of 0.055
+            // RoundingExtensions.Round(0.95, 2) = 0.95. Rounding to 2 places also rounds a spread of 0.055
             // to a factor of 0.95 or 0.94.
-            double offerSpread = DaldeVik.Round(1 - docAlloc.GetOfferSpread(model), 2);
+            double offerSpread = RoundingExtensions.Round(1 - docAlloc.GetOfferSpread(model), 2);
 
             List<string> funds = new List<string>();
             if (string.IsNullOrEmpty(TransactionDate))

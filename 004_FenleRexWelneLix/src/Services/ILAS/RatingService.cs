@@ -606,7 +606,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 {
                     var EM_Rate = GetMortalityEMRateRI(model, loading);
                     LoadingRate = Convert.ToDouble(result.Rows[0][0].ToString());
-                    loading.LoadingPercentRI = DaldeVik.Round((LoadingRate * EM_Rate) / 100, 6);
+                    loading.LoadingPercentRI = RoundingExtensions.Round((LoadingRate * EM_Rate) / 100, 6);
                     loading.LoadingEMRateRI = EM_Rate;
                 }
             }

@@ -314,7 +314,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             DocAllocationService service = new DocAllocationService();
             service.ShowLastEnteredDatePrice = true;
-            double bidOffer = DaldeVik.Round(1 - service.GetOfferSpread(model.doc, command), 2);
+            double bidOffer = RoundingExtensions.Round(1 - service.GetOfferSpread(model.doc, command), 2);
             CashValueDataModel docCashValueRegular = service.GetTotalCashValue(model.doc, bidOffer, null, DocAllocationService.ALLOCATION_TYPE_REGULAR_CONTRIBUTION, model.SETT_DATE);
             CashValueDataModel docCashValueAdhoc = service.GetTotalCashValue(model.doc, bidOffer, null, DocAllocationService.ALLOCATION_TYPE_ADHOC_CONTRIBUTION, model.SETT_DATE);
             CashValueDataModel cvAdhocCurrent = service.GetTotalCashValue(model.doc, bidOffer, null, DocAllocationService.ALLOCATION_TYPE_ADHOC_CONTRIBUTION, DateTime.Now.ToString("dd/MM/yyyy"));

@@ -144,7 +144,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 // The spread factor is one minus the offer spread, rounded to two places; an offer
                 // spread of 0.05 gives 0.95, which then scales the cash value of both the regular
                 // and the adhoc allocations.
-                double spreadFactorBasedOnInvCode = DaldeVik.Round(1 - docAllService.GetOfferSpread(doc, command),2);
+                double spreadFactorBasedOnInvCode = RoundingExtensions.Round(1 - docAllService.GetOfferSpread(doc, command),2);
 
 
                 // Cash values are worked out for both allocation types before the settlement type

@@ -1392,7 +1392,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             double totalAnnualPremium = DocHeaderUtilityILAS.GetTotalAnnualPremium(existingCustomerDocs, command);
             double AnnualIncome = model.AnnualIncome;
             if (AnnualIncome != 0)
-                model.AP_AI = DaldeVik.Round((totalAnnualPremium / AnnualIncome) * 100.0, 2);
+                model.AP_AI = RoundingExtensions.Round((totalAnnualPremium / AnnualIncome) * 100.0, 2);
             model.ExistingRecords = existingCustomerDocs.ToArray();
             model.ExistingRecordsOwner = existingCustomerDocsOwn.ToArray();
             model.TotalInforce = model.ExistingRecords.Length;

@@ -1730,7 +1730,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             // places. Example: 60000 over 400000 gives 15. It is left unset when income is 0, so
             // there is no division by zero.
             if (annualincome != 0)
-                data.AP_AI = DaldeVik.Round((TotalAnnualPremium / annualincome) * 100, 2);
+                data.AP_AI = RoundingExtensions.Round((TotalAnnualPremium / annualincome) * 100, 2);
             data.ExistingRecords = records.ToArray();
             data.ExistingRecordsOwner = records_owner.ToArray();
             data.TotalInforce = data.ExistingRecords.Length;
@@ -1859,7 +1859,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 double totalAmountForCalculation = (_TemporaryModel.TotalContributionModal - _TemporaryModel.TotalMainPlanLoadingContributionModal - _TemporaryModel.TotalRidersLoadingContributionModal);//exclude all loadings on rider as well, these are flat amount deductions
                 double totalAmountCollected = _TemporaryModel.TotalContributionModal;
                 double divisionFactor = (totalAmountForCalculation / totalAmountCollected);
-                double discountEnhancementSArValue = (DaldeVik.Round(_TemporaryModel.SumCoveredOriginal * divisionFactor, 0));
+                double discountEnhancementSArValue = (RoundingExtensions.Round(_TemporaryModel.SumCoveredOriginal * divisionFactor, 0));
                 DocHeaderUtilityILAS.UpdateBasicBenefitSAOnly(_TemporaryModel, discountEnhancementSArValue, command);
             };
             _dradaVio.ExecuteTransaction(TransBody);

@@ -445,7 +445,7 @@ namespace FenleRex.WelneLix.Services.ILCLaim
             double dailyIncomeCalc =  model.MonthlyMaxAmount * 12 / 365;
             calculatedAmount = Convert.ToDouble( dailyIncomeCalc * model.TotalDays);
 
-            return DaldeVik.Round(calculatedAmount, 3);
+            return RoundingExtensions.Round(calculatedAmount, 3);
         }
        
         public void SaveRequiredAttachments(ClaimIntimationDataModel model, OracleCommand command)

@@ -393,7 +393,7 @@ where a.Org_id=" + model.OrgId + " and a.BRANCH_ID=" + model.BranchId + " AND a.
 
                 if (model.PAYCON_NO != null && model.PAYCON_NO != 0)
                 {
-                    double amountpay = DaldeVik.Round(Convert.ToDouble(sum_approved) / Convert.ToDouble(model.PAYCON_NO), 0);
+                    double amountpay = RoundingExtensions.Round(Convert.ToDouble(sum_approved) / Convert.ToDouble(model.PAYCON_NO), 0);
                     for (int i = 1; i <= model.PAYCON_NO; i++)
                     {
                         if (i == model.PAYCON_NO)

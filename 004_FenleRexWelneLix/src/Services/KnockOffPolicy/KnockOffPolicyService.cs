@@ -248,13 +248,13 @@ namespace FenleRex.WelneLix.Services.KnockOffPolicy
             VoucherDetailModel Row = GetDetailRow(docHeader, GlCodeGroupLifeOSF, CurrencyCode, ExchangeRate);
             if (ReceivedAmount >= 0)
             {
-                Row.CREDIT_BASE_CURR = DordaTia.Utils.DaldeVik.Round((ReceivedAmount * Installment.PTF) / Installment.GROSS_AFTER_DISCOUNT, 2);
-                Row.CREDIT_FOREIGN_CURR = DordaTia.Utils.DaldeVik.Round(Row.CREDIT_BASE_CURR * Convert.ToDouble(ExchangeRate), 2); 
+                Row.CREDIT_BASE_CURR = DordaTia.Utils.RoundingExtensions.Round((ReceivedAmount * Installment.PTF) / Installment.GROSS_AFTER_DISCOUNT, 2);
+                Row.CREDIT_FOREIGN_CURR = DordaTia.Utils.RoundingExtensions.Round(Row.CREDIT_BASE_CURR * Convert.ToDouble(ExchangeRate), 2); 
             }
             else
             {
-                Row.DEBIT_BASE_CURR = DordaTia.Utils.DaldeVik.Round((System.Math.Abs(ReceivedAmount) * System.Math.Abs(Installment.PTF)) / System.Math.Abs(Installment.GROSS_AFTER_DISCOUNT), 2);
-                Row.DEBIT_FOREIGN_CURR= DordaTia.Utils.DaldeVik.Round(Row.DEBIT_BASE_CURR * Convert.ToDouble(ExchangeRate), 2);
+                Row.DEBIT_BASE_CURR = DordaTia.Utils.RoundingExtensions.Round((System.Math.Abs(ReceivedAmount) * System.Math.Abs(Installment.PTF)) / System.Math.Abs(Installment.GROSS_AFTER_DISCOUNT), 2);
+                Row.DEBIT_FOREIGN_CURR= DordaTia.Utils.RoundingExtensions.Round(Row.DEBIT_BASE_CURR * Convert.ToDouble(ExchangeRate), 2);
             }
              
             VoucherSubDetailModel[] subDetails = new VoucherSubDetailModel[1];
@@ -286,11 +286,11 @@ namespace FenleRex.WelneLix.Services.KnockOffPolicy
         {
             VoucherDetailModel Row = GetDetailRow(docHeader, GLCodeCommProv, CurrencyCode, ExchangeRate);
             
-            double comm_amount = DordaTia.Utils.DaldeVik.Round(comm_data.COMMISSION_RATE * System.Math.Abs(ReceivedAmount) / 100 * (comm_data.COMM_PERCENT_SHARE / 100), 2);
+            double comm_amount = DordaTia.Utils.RoundingExtensions.Round(comm_data.COMMISSION_RATE * System.Math.Abs(ReceivedAmount) / 100 * (comm_data.COMM_PERCENT_SHARE / 100), 2);
             if (ReceivedAmount >= 0)
             {
                 Row.DEBIT_BASE_CURR = comm_amount;
-                Row.DEBIT_FOREIGN_CURR = DordaTia.Utils.DaldeVik.Round(Row.DEBIT_BASE_CURR * Convert.ToDouble(ExchangeRate), 2);
+                Row.DEBIT_FOREIGN_CURR = DordaTia.Utils.RoundingExtensions.Round(Row.DEBIT_BASE_CURR * Convert.ToDouble(ExchangeRate), 2);
                 Row.CREDIT_BASE_CURR = 0;
                 Row.CREDIT_FOREIGN_CURR = 0;
             }
@@ -299,7 +299,7 @@ namespace FenleRex.WelneLix.Services.KnockOffPolicy
                 Row.DEBIT_BASE_CURR = 0;
                 Row.DEBIT_FOREIGN_CURR = 0;
                 Row.CREDIT_BASE_CURR = comm_amount;
-                Row.CREDIT_FOREIGN_CURR = DordaTia.Utils.DaldeVik.Round(Row.CREDIT_BASE_CURR * Convert.ToDouble(ExchangeRate), 2);
+                Row.CREDIT_FOREIGN_CURR = DordaTia.Utils.RoundingExtensions.Round(Row.CREDIT_BASE_CURR * Convert.ToDouble(ExchangeRate), 2);
             }
             
             VoucherSubDetailModel[] subDetails = new VoucherSubDetailModel[1];
@@ -312,7 +312,7 @@ namespace FenleRex.WelneLix.Services.KnockOffPolicy
                                                    CommmisionCycleProcessDetailModel comm_data, DocumentHeaderModel docHeader)
         {
             VoucherDetailModel Row = GetDetailRow(docHeader, GLCodeCommPayable, CurrencyCode, ExchangeRate);
-            double comm_amount = DordaTia.Utils.DaldeVik.Round(comm_data.COMMISSION_RATE * System.Math.Abs(ReceivedAmount) / 100 * (comm_data.COMM_PERCENT_SHARE / 100), 2);
+            double comm_amount = DordaTia.Utils.RoundingExtensions.Round(comm_data.COMMISSION_RATE * System.Math.Abs(ReceivedAmount) / 100 * (comm_data.COMM_PERCENT_SHARE / 100), 2);
                 
             if (ReceivedAmount >= 0)
             {
@@ -320,12 +320,12 @@ namespace FenleRex.WelneLix.Services.KnockOffPolicy
                 Row.DEBIT_FOREIGN_CURR = 0;
 
                 Row.CREDIT_BASE_CURR = comm_amount;
-                Row.CREDIT_FOREIGN_CURR = DordaTia.Utils.DaldeVik.Round(Row.CREDIT_BASE_CURR * Convert.ToDouble(ExchangeRate), 2);
+                Row.CREDIT_FOREIGN_CURR = DordaTia.Utils.RoundingExtensions.Round(Row.CREDIT_BASE_CURR * Convert.ToDouble(ExchangeRate), 2);
             }
             else
             {
                 Row.DEBIT_BASE_CURR = comm_amount;
-                Row.DEBIT_FOREIGN_CURR = DordaTia.Utils.DaldeVik.Round(Row.DEBIT_BASE_CURR * Convert.ToDouble(ExchangeRate), 2);
+                Row.DEBIT_FOREIGN_CURR = DordaTia.Utils.RoundingExtensions.Round(Row.DEBIT_BASE_CURR * Convert.ToDouble(ExchangeRate), 2);
                 Row.CREDIT_BASE_CURR = 0;
                 Row.CREDIT_FOREIGN_CURR = 0;
             }
@@ -363,26 +363,26 @@ namespace FenleRex.WelneLix.Services.KnockOffPolicy
             {
                 if (ReceivedAmount >= 0)
                 {
-                    Row.CREDIT_BASE_CURR = DordaTia.Utils.DaldeVik.Round((ReceivedAmount * Installment.OSF) / Installment.GROSS_AFTER_DISCOUNT, 2);
-                    Row.CREDIT_FOREIGN_CURR = DordaTia.Utils.DaldeVik.Round(Row.CREDIT_BASE_CURR * Convert.ToDouble(ExchangeRate), 2);
+                    Row.CREDIT_BASE_CURR = DordaTia.Utils.RoundingExtensions.Round((ReceivedAmount * Installment.OSF) / Installment.GROSS_AFTER_DISCOUNT, 2);
+                    Row.CREDIT_FOREIGN_CURR = DordaTia.Utils.RoundingExtensions.Round(Row.CREDIT_BASE_CURR * Convert.ToDouble(ExchangeRate), 2);
                 }
                 else
                 {
-                    Row.DEBIT_BASE_CURR = DordaTia.Utils.DaldeVik.Round((System.Math.Abs(ReceivedAmount) * System.Math.Abs(Installment.OSF)) / System.Math.Abs(Installment.GROSS_AFTER_DISCOUNT), 2);
-                    Row.DEBIT_FOREIGN_CURR = DordaTia.Utils.DaldeVik.Round(Row.DEBIT_BASE_CURR * Convert.ToDouble(ExchangeRate), 2);
+                    Row.DEBIT_BASE_CURR = DordaTia.Utils.RoundingExtensions.Round((System.Math.Abs(ReceivedAmount) * System.Math.Abs(Installment.OSF)) / System.Math.Abs(Installment.GROSS_AFTER_DISCOUNT), 2);
+                    Row.DEBIT_FOREIGN_CURR = DordaTia.Utils.RoundingExtensions.Round(Row.DEBIT_BASE_CURR * Convert.ToDouble(ExchangeRate), 2);
                 }
             }
             else if (Installment.DISCOUNT_WITH_NO_WAKALA != 0)
             {
                 if (ReceivedAmount >= 0)
                 {
-                    Row.DEBIT_BASE_CURR = DordaTia.Utils.DaldeVik.Round((ReceivedAmount * Installment.DISCOUNT_WITH_NO_WAKALA) / Installment.GROSS_AFTER_DISCOUNT, 2);
-                    Row.DEBIT_FOREIGN_CURR = DordaTia.Utils.DaldeVik.Round(Row.DEBIT_BASE_CURR * Convert.ToDouble(ExchangeRate), 2);
+                    Row.DEBIT_BASE_CURR = DordaTia.Utils.RoundingExtensions.Round((ReceivedAmount * Installment.DISCOUNT_WITH_NO_WAKALA) / Installment.GROSS_AFTER_DISCOUNT, 2);
+                    Row.DEBIT_FOREIGN_CURR = DordaTia.Utils.RoundingExtensions.Round(Row.DEBIT_BASE_CURR * Convert.ToDouble(ExchangeRate), 2);
                 }
                 else
                 {
-                    Row.CREDIT_BASE_CURR = DordaTia.Utils.DaldeVik.Round((System.Math.Abs(ReceivedAmount) * System.Math.Abs(Installment.DISCOUNT_WITH_NO_WAKALA)) / System.Math.Abs(Installment.GROSS_AFTER_DISCOUNT), 2);
-                    Row.CREDIT_FOREIGN_CURR = DordaTia.Utils.DaldeVik.Round(Row.CREDIT_BASE_CURR * Convert.ToDouble(ExchangeRate), 2);
+                    Row.CREDIT_BASE_CURR = DordaTia.Utils.RoundingExtensions.Round((System.Math.Abs(ReceivedAmount) * System.Math.Abs(Installment.DISCOUNT_WITH_NO_WAKALA)) / System.Math.Abs(Installment.GROSS_AFTER_DISCOUNT), 2);
+                    Row.CREDIT_FOREIGN_CURR = DordaTia.Utils.RoundingExtensions.Round(Row.CREDIT_BASE_CURR * Convert.ToDouble(ExchangeRate), 2);
                 }
             }
             VoucherSubDetailModel[] subDetails = new VoucherSubDetailModel[1];
@@ -401,14 +401,14 @@ namespace FenleRex.WelneLix.Services.KnockOffPolicy
             
             if (ReceivedAmount >= 0)
             {
-                Row.DEBIT_BASE_CURR = DordaTia.Utils.DaldeVik.Round(ReceivedAmount, 2);
-                Row.DEBIT_FOREIGN_CURR = DordaTia.Utils.DaldeVik.Round(Row.DEBIT_BASE_CURR * Convert.ToDouble(ExchangeRate), 2);
+                Row.DEBIT_BASE_CURR = DordaTia.Utils.RoundingExtensions.Round(ReceivedAmount, 2);
+                Row.DEBIT_FOREIGN_CURR = DordaTia.Utils.RoundingExtensions.Round(Row.DEBIT_BASE_CURR * Convert.ToDouble(ExchangeRate), 2);
                 Row.KNOCKOFF_AMOUNT = Row.DEBIT_BASE_CURR;
             }
             else
             {
-                Row.CREDIT_BASE_CURR = DordaTia.Utils.DaldeVik.Round(System.Math.Abs(ReceivedAmount), 2);
-                Row.CREDIT_FOREIGN_CURR = DordaTia.Utils.DaldeVik.Round(Row.CREDIT_BASE_CURR * Convert.ToDouble(ExchangeRate), 2);
+                Row.CREDIT_BASE_CURR = DordaTia.Utils.RoundingExtensions.Round(System.Math.Abs(ReceivedAmount), 2);
+                Row.CREDIT_FOREIGN_CURR = DordaTia.Utils.RoundingExtensions.Round(Row.CREDIT_BASE_CURR * Convert.ToDouble(ExchangeRate), 2);
                 Row.KNOCKOFF_AMOUNT = Row.CREDIT_BASE_CURR;
             }
             VoucherSubDetailModel[] subDetails = new VoucherSubDetailModel[1];
@@ -512,12 +512,12 @@ namespace FenleRex.WelneLix.Services.KnockOffPolicy
                 if(ReceivedAmount >= 0 && row_OSF.CREDIT_BASE_CURR != 0)
                 {
                     row_PTF.CREDIT_BASE_CURR = ReceivedAmount - row_OSF.CREDIT_BASE_CURR;
-                    row_PTF.CREDIT_FOREIGN_CURR = DordaTia.Utils.DaldeVik.Round(row_PTF.CREDIT_BASE_CURR * Convert.ToDouble(ExchangeRate), 2);
+                    row_PTF.CREDIT_FOREIGN_CURR = DordaTia.Utils.RoundingExtensions.Round(row_PTF.CREDIT_BASE_CURR * Convert.ToDouble(ExchangeRate), 2);
                 }
                 else if(ReceivedAmount < 0 && row_OSF.DEBIT_BASE_CURR != 0)
                 {
                     row_PTF.DEBIT_BASE_CURR = System.Math.Abs(ReceivedAmount) - row_OSF.DEBIT_BASE_CURR;
-                    row_PTF.DEBIT_FOREIGN_CURR = DordaTia.Utils.DaldeVik.Round(row_PTF.DEBIT_BASE_CURR * Convert.ToDouble(ExchangeRate), 2);
+                    row_PTF.DEBIT_FOREIGN_CURR = DordaTia.Utils.RoundingExtensions.Round(row_PTF.DEBIT_BASE_CURR * Convert.ToDouble(ExchangeRate), 2);
                 }
 
 

@@ -193,7 +193,7 @@ namespace FenleRex.WelneLix.Services.MyPerformancePlan
 
 
 
-            return DaldeVik.Round(SUM_EMPLOYEE_RATING, 2) + "-" + DaldeVik.Round(SUM_MANAGER_RATING, 2);
+            return RoundingExtensions.Round(SUM_EMPLOYEE_RATING, 2) + "-" + RoundingExtensions.Round(SUM_MANAGER_RATING, 2);
         }
         /// <summary>
         /// Same calculation as GetCalculatedValue, but only manager appraisal rows whose MANAGER_ID
@@ -252,7 +252,7 @@ namespace FenleRex.WelneLix.Services.MyPerformancePlan
 
 
 
-            return DaldeVik.Round(SUM_EMPLOYEE_RATING, 2) + "-" + DaldeVik.Round(SUM_MANAGER_RATING, 2);
+            return RoundingExtensions.Round(SUM_EMPLOYEE_RATING, 2) + "-" + RoundingExtensions.Round(SUM_MANAGER_RATING, 2);
         }
 
         /// <summary>

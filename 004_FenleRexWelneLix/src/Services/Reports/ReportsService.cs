@@ -129,7 +129,7 @@ namespace FenleRex.WelneLix.Services.Reports
 
             // The future bid price is 1 minus the offer spread, rounded to 2 places. For example,
             // a spread of 0.05 gives 0.95.
-            double FutureBidPrice = DaldeVik.Round(1 - allocSvc.GetOfferSpread(model, null), 2);
+            double FutureBidPrice = RoundingExtensions.Round(1 - allocSvc.GetOfferSpread(model, null), 2);
 
             List<string> lstFunds = new List<string>();
             string BidPriceDate = null;

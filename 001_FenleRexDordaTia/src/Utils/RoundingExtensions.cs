@@ -3,7 +3,7 @@ using System;
 
 namespace FenleRex.DordaTia.Utils
 {
-    public static class DaldeVik
+    public static class RoundingExtensions
     {
         /// <summary>
         /// AwayFromZero: 2.5 becomes 3 and -2.5 becomes -3, whereas the default banker's rounding

@@ -20,19 +20,19 @@ namespace FenleRex.IntegrationService
         {
             var service = new InsuredCalculationService();
             var doc = new InsuredItemsUploadService().GetDocObj(model.Org, model.BranchId, model.RefNo, "O", null, false, model.ApplicationId);
-            new DradaVio().ExecuteTransaction(command =>
+            new TransactionHandler().ExecuteTransaction(command =>
             {
                 service.InsertCalculationProcess(doc, command);
                 service.UpdateProcessPendingTag("Y", doc, command);
             });
             try
             {
-                new DradaVio().ExecuteTransaction(command => service.CalculationProcessAsync(model, command).GetAwaiter().GetResult());
+                new TransactionHandler().ExecuteTransaction(command => service.CalculationProcessAsync(model, command).GetAwaiter().GetResult());
             }
             catch (System.Exception e)
             {
                 // the calculation's own record of its failure went with its rollback
-                new DradaVio().ExecuteTransaction(command =>
+                new TransactionHandler().ExecuteTransaction(command =>
                 {
                     service.UpdateProcessPendingTag("N", doc, command);
                     service.UpdateCalculationProcess(doc, command, e.Message);

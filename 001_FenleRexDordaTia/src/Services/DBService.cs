@@ -338,9 +338,9 @@ namespace FenleRex.DordaTia.Services
                 {
                     throw new Exception("No. of Columns and Values not Match, Please Re-check");
                 }
-                var th = new DradaVio();
+                var th = new TransactionHandler();
                 th.PrintTransactionErrorLog = true;
-                DradaVio.TransactionBody body = command =>
+                TransactionHandler.TransactionBody body = command =>
                 {
                     record.Message = "Record Saved Successfully";
                     CheckMandatoryValues(record, command);
@@ -433,9 +433,9 @@ namespace FenleRex.DordaTia.Services
                 {
                     throw new Exception("Where Clause not Found, Please Re-check");
                 }
-                var th = new DradaVio();
+                var th = new TransactionHandler();
                 th.PrintTransactionErrorLog = true;
-                DradaVio.TransactionBody body = command =>
+                TransactionHandler.TransactionBody body = command =>
                 {
                     record.Message = "Record Updated Successfully";
                     CheckMandatoryValues(record, command);
@@ -505,9 +505,9 @@ namespace FenleRex.DordaTia.Services
                 {
                     throw new Exception("Where Clause not Found, Please Re-check");
                 }
-                var th = new DradaVio();
+                var th = new TransactionHandler();
                 th.PrintTransactionErrorLog = true;
-                DradaVio.TransactionBody body = command =>
+                TransactionHandler.TransactionBody body = command =>
                 {
                     record.Message = "Record Deleted Successfully";
                     //To Check if the record is system generated

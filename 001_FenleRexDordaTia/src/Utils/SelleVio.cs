@@ -193,8 +193,8 @@ namespace FenleRex.DordaTia.Utils
         }
         private static void InsertAPIUsageHistory(string ApiRoute, object InputParameters, string UnknownCaller = null)
         {
-            DradaVio transHandler = new DradaVio();
-            DradaVio.TransactionBody Trans = delegate (OracleCommand command)
+            TransactionHandler transHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody Trans = delegate (OracleCommand command)
             {
                 // The next serial is max + 1, or 1 when the table is empty. It is computed inside
                 // the same transaction as the insert, under a table lock held until commit.

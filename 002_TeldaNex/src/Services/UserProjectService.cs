@@ -127,8 +127,8 @@ namespace TeldaNex.Services
 
             int task_id = -1;
 
-            DradaVio transactionHandler = new DradaVio();
-            DradaVio.TransactionBody transactionBody = (command) =>
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = (command) =>
             {
                 task_id = this.SaveTask(model, command);
             };
@@ -251,8 +251,8 @@ namespace TeldaNex.Services
         }
         public void CloseTask(TaskModel record)
         {
-            DradaVio transactionHandler = new DradaVio();
-            DradaVio.TransactionBody transactionBody = (command) =>
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = (command) =>
             {
                 this.CloseTask(record, command);
             };
@@ -301,8 +301,8 @@ namespace TeldaNex.Services
         }
         public void ReassignTask(TaskModel record)
         {
-            DradaVio transactionHandler = new DradaVio();
-            DradaVio.TransactionBody transactionBody = (command) =>
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = (command) =>
             {
                 this.ReassignTask(record, command);
             };
@@ -369,8 +369,8 @@ namespace TeldaNex.Services
         }
         public void HoldUnHoldTask(TaskModel record)
         {
-            DradaVio transactionHandler = new DradaVio();
-            DradaVio.TransactionBody transactionBody = (command) =>
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = (command) =>
             {
                 this.HoldUnHoldTask(record, command);
             };
@@ -427,8 +427,8 @@ namespace TeldaNex.Services
         }
         public void ReopenTask(TaskModel record)
         {
-            DradaVio transactionHandler = new DradaVio();
-            DradaVio.TransactionBody transactionBody = (command) =>
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = (command) =>
             {
                 this.ReopenTask(record, command);
             };
@@ -542,8 +542,8 @@ namespace TeldaNex.Services
         }
         public void DeleteTask(TaskModel record)
         {
-            DradaVio transactionHandler = new DradaVio();
-            DradaVio.TransactionBody transactionBody = (command) =>
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = (command) =>
             {
                 DeleteTask(record, command);
             };
@@ -633,8 +633,8 @@ namespace TeldaNex.Services
         public void SaveTaskUpdate(UserProjectModel model, bool FileExist)
         {
 
-            DradaVio transactionHandler = new DradaVio();
-            DradaVio.TransactionBody transactionBody = (command) =>
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = (command) =>
             {
                 this.SaveTaskUpdate(model, FileExist, command);
             };
@@ -660,8 +660,8 @@ namespace TeldaNex.Services
         }
         public void DeleteTaskUpdate(UserProjectModel model)
         {
-            DradaVio transactionHandler = new DradaVio();
-            DradaVio.TransactionBody transactionBody = (command) =>
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = (command) =>
             {
                 this.DeleteTaskUpdate(model, command);
             };
@@ -1026,8 +1026,8 @@ namespace TeldaNex.Services
         {
 
 
-            DradaVio transactionHandler = new DradaVio();
-            DradaVio.TransactionBody transactionBody = (command) =>
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = (command) =>
             {
                 this.ValidateProjectStageClosing(model);
 

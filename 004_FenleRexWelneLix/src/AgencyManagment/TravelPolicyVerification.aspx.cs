@@ -31,8 +31,8 @@ namespace FenleRex.WelneLix.AgencyManagment
             string passportNumber = Page.Request.Form["PASSPORT_NUMBER"];
             if (!string.IsNullOrEmpty(policyNo) && !string.IsNullOrEmpty(passportNumber))
             {
-                DradaVio dradaVio = new DradaVio();
-                DradaVio.TransactionBody body = (command) =>
+                TransactionHandler transactionHandler = new TransactionHandler();
+                TransactionHandler.TransactionBody body = (command) =>
                 {
 
                     string qry = @"SELECT P.ORG_ID,P.BRANCH_ID,P.POLICY_NUMBER,P.CNIC_NO,P.PASSPORT_NO,P.FULL_NAME,P.MOBILE_NO,P.EMAIL,P.ADDRESS,P.CREATED_BY,
@@ -91,7 +91,7 @@ namespace FenleRex.WelneLix.AgencyManagment
                     tablediv.InnerHtml = table.ToString();
                 };
 
-                dradaVio.ExecuteTransaction(body);
+                transactionHandler.ExecuteTransaction(body);
             }
             else
             {

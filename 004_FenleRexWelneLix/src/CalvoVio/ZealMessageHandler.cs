@@ -113,8 +113,8 @@ namespace FenleRex.WelneLix.CalvoVio
             // join the caller's transaction, so rollback belongs to the caller.
             if (command == null)
             {
-                DradaVio dradaVio = new DradaVio();
-                DradaVio.TransactionBody transactionBody = delegate (OracleCommand cmd)
+                TransactionHandler transactionHandler = new TransactionHandler();
+                TransactionHandler.TransactionBody transactionBody = delegate (OracleCommand cmd)
                 {
                     ZealMessageUtility.InsertEmailData(EmailModel, cmd);
                     if (!string.IsNullOrEmpty(message_other_lanuage))
@@ -130,7 +130,7 @@ namespace FenleRex.WelneLix.CalvoVio
                         ZealMessageUtility.InsertEmailData(EmailModel, cmd);
                     }
                 };
-                dradaVio.ExecuteTransaction(transactionBody);
+                transactionHandler.ExecuteTransaction(transactionBody);
             }
             else
             {
@@ -247,8 +247,8 @@ namespace FenleRex.WelneLix.CalvoVio
 
             if (command == null)
             {
-                DradaVio dradaVio = new DradaVio();
-                DradaVio.TransactionBody transactionBody = delegate (OracleCommand command1)
+                TransactionHandler transactionHandler = new TransactionHandler();
+                TransactionHandler.TransactionBody transactionBody = delegate (OracleCommand command1)
                 {
                     ZealMessageUtility.InsertSMSData(SMSModel, command1);
 
@@ -262,7 +262,7 @@ namespace FenleRex.WelneLix.CalvoVio
                         ZealMessageUtility.InsertSMSData(SMSModel, command1);
                     }
                 };
-                dradaVio.ExecuteTransaction(transactionBody);
+                transactionHandler.ExecuteTransaction(transactionBody);
             }
             else
             {
@@ -382,12 +382,12 @@ namespace FenleRex.WelneLix.CalvoVio
 
             if (command == null)
             {
-                DradaVio dradaVio = new DradaVio();
-                DradaVio.TransactionBody transactionBody = delegate (OracleCommand cmd)
+                TransactionHandler transactionHandler = new TransactionHandler();
+                TransactionHandler.TransactionBody transactionBody = delegate (OracleCommand cmd)
                 {
                     SendCourier(EmailModel, cmd);
                 };
-                dradaVio.ExecuteTransaction(transactionBody);
+                transactionHandler.ExecuteTransaction(transactionBody);
             }
             else
             {

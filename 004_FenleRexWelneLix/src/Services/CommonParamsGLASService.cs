@@ -192,8 +192,8 @@ namespace FenleRex.WelneLix.Services
         #endregion
         public void SaveBeniftMappingAttachments(CommonParamsDataModel model, String file_path)
         {
-            var trxn = new DradaVio();
-            var handler = new DradaVio.TransactionBody(command => {
+            var trxn = new TransactionHandler();
+            var handler = new TransactionHandler.TransactionBody(command => {
                 string sql = @"Update GLAS_SUB_PROD_BENEFIT_MAP_T  ";
                 sql += " set ATTACHMENT='"+ (file_path ?? "").Replace("'", "''") + "'";
                 sql += " where org_id="+ model.OrgId.ToString() + " and BENEFIT_CODE=" + model.BenefitCode.ToString() ;

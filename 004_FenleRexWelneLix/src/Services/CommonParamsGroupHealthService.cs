@@ -5,7 +5,7 @@ using System.Linq;
 using System.Text;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Services.CyveNo;
-using static FenleRex.DordaTia.Utils.DradaVio;
+using static FenleRex.DordaTia.Utils.TransactionHandler;
 
 namespace FenleRex.WelneLix.Services
 {
@@ -14,8 +14,8 @@ namespace FenleRex.WelneLix.Services
         public void ResetGhBenefitLimit(string whereCondition, string benefitLimitType)
         {
             string query = string.Empty;
-            DradaVio handler = new DradaVio();
-            DradaVio.TransactionBody transactionBody = delegate (OracleCommand command)
+            TransactionHandler handler = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = delegate (OracleCommand command)
             {
                 if (benefitLimitType == "M")
                 {

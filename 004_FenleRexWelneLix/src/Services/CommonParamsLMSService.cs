@@ -11,7 +11,7 @@ using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 using Oracle.ManagedDataAccess.Client;
 using System.Text;
 using FenleRex.WelneLix.Models.LMS;
-using static FenleRex.DordaTia.Utils.DradaVio;
+using static FenleRex.DordaTia.Utils.TransactionHandler;
 using SecurityUser = FenleRex.BelvaVia.Models.NewSecurity.User;
 
 namespace FenleRex.WelneLix.Services
@@ -143,7 +143,7 @@ namespace FenleRex.WelneLix.Services
 
         public void ExtendLearnerCourseDuration(LMSDataModel model)
         {
-            DradaVio transactionHandler = new DradaVio();
+            TransactionHandler transactionHandler = new TransactionHandler();
             TransactionBody body = delegate (OracleCommand command)
             {
                 OracleParameter[] prms = { new OracleParameter("ORG_ID", model.ORG_ID), new OracleParameter("COURSE_ID", model.COURSE_ID), new OracleParameter("PERSON_ID", model.PERSON_ID)};
@@ -155,7 +155,7 @@ namespace FenleRex.WelneLix.Services
 
         public void UnpublishCourse(string OrgId, string CourseId,string UNPUBLISH_TAG)
         {
-            DradaVio transactionHandler = new DradaVio();            
+            TransactionHandler transactionHandler = new TransactionHandler();            
             TransactionBody body = delegate (OracleCommand command)
             {
                 StringBuilder sbQuery = new StringBuilder("UPDATE LMS_COURSE_T SET UNPUBLISH_TAG=:UNPUBLISH_TAG,UNPUBLISH_DATE=:UNPUBLISH_DATE,UNPUBLISH_BY=:UNPUBLISH_BY WHERE ORG_ID=:ORG_ID AND COURSE_ID=:COURSE_ID ");
@@ -167,7 +167,7 @@ namespace FenleRex.WelneLix.Services
 
         public void PublishCourse(string OrgId, string CourseId)
         {
-            DradaVio transactionHandler = new DradaVio();
+            TransactionHandler transactionHandler = new TransactionHandler();
             TransactionBody body = delegate (OracleCommand command)
             {
                 //First of all check module exist against this course
@@ -215,7 +215,7 @@ namespace FenleRex.WelneLix.Services
 
         public void UpdateOverview(CommonParamsDataModelForPost model)
         {
-            DradaVio transactionHandler = new DradaVio();
+            TransactionHandler transactionHandler = new TransactionHandler();
             TransactionBody body = delegate (OracleCommand command)
             {
                 int OrgId = Convert.ToInt32(model.o);
@@ -233,7 +233,7 @@ namespace FenleRex.WelneLix.Services
 
         public void SaveCourseMappedFeedback(CommonParamsDataModelForPost model)
         {
-            DradaVio transactionHandler = new DradaVio();
+            TransactionHandler transactionHandler = new TransactionHandler();
             TransactionBody body = delegate (OracleCommand command)
             {
                 int OrgId = Convert.ToInt32(model.o);
@@ -387,7 +387,7 @@ namespace FenleRex.WelneLix.Services
 
         public void DeleteBulkQuestionBankQuestion(LMSDataModel model)
         {
-            DradaVio transactionHandler = new DradaVio();
+            TransactionHandler transactionHandler = new TransactionHandler();
             TransactionBody body = delegate (OracleCommand command)
             {
                 
@@ -405,7 +405,7 @@ namespace FenleRex.WelneLix.Services
 
         public void AllowQuizzRetake(LMSDataModel model)
         {
-            DradaVio transactionHandler = new DradaVio();
+            TransactionHandler transactionHandler = new TransactionHandler();
             TransactionBody body = delegate (OracleCommand command)
             {
 
@@ -486,7 +486,7 @@ namespace FenleRex.WelneLix.Services
 
         public void MarkModuleComplete(LMSDataModel model)
         {
-            DradaVio transactionHandler = new DradaVio();
+            TransactionHandler transactionHandler = new TransactionHandler();
             TransactionBody body = delegate (OracleCommand command)
             {
                 StringBuilder query = new StringBuilder("DELETE FROM LMS_LEARNER_MODULE_TRACK_T ").Append(DB.GetWhereFromParam(model.GetParamList.ToArray()));
@@ -523,7 +523,7 @@ namespace FenleRex.WelneLix.Services
 
         public void DeleteCourse(LMSDataModel model)
         {
-            DradaVio transactionHandler = new DradaVio();
+            TransactionHandler transactionHandler = new TransactionHandler();
             TransactionBody body = delegate (OracleCommand command)
             {
                 StringBuilder query = new StringBuilder();
@@ -558,7 +558,7 @@ namespace FenleRex.WelneLix.Services
 
         public void SaveQuizFeedback(LMSDataModel model)
         {
-            DradaVio transactionHandler = new DradaVio();
+            TransactionHandler transactionHandler = new TransactionHandler();
             TransactionBody body = delegate (OracleCommand command)
             {
                 StringBuilder query = new StringBuilder("select nvl(max(TAKE_ID),0) FROM LMS_QUIZZ_MARKS_T WHERE ORG_ID=")
@@ -580,7 +580,7 @@ namespace FenleRex.WelneLix.Services
 
         public void SaveQuizzQuestionAnswer(LMSDataModel model)
         {
-            DradaVio transactionHandler = new DradaVio();
+            TransactionHandler transactionHandler = new TransactionHandler();
             TransactionBody body = delegate (OracleCommand command)
             {
                 StringBuilder query = new StringBuilder();
@@ -619,7 +619,7 @@ namespace FenleRex.WelneLix.Services
         public string RequestForEnroll(LMSDataModel model)
         {
             string outputMsg = "";
-            DradaVio transactionHandler = new DradaVio();
+            TransactionHandler transactionHandler = new TransactionHandler();
             TransactionBody body = delegate (OracleCommand command)
             {
                 List<OracleParameter> prms = new List<OracleParameter>();
@@ -662,7 +662,7 @@ namespace FenleRex.WelneLix.Services
 
         public void AcceptCourseEnrollmentRequest(LMSDataModel model)
         {
-            DradaVio transactionHandler = new DradaVio();
+            TransactionHandler transactionHandler = new TransactionHandler();
             TransactionBody body = delegate (OracleCommand command)
             {
                 List<OracleParameter> prms = new List<OracleParameter>();
@@ -685,7 +685,7 @@ namespace FenleRex.WelneLix.Services
 
         public void BulkAssignCourse(string ORG_ID, string COURSES,string PERSONS)
         {
-            DradaVio transactionHandler = new DradaVio();
+            TransactionHandler transactionHandler = new TransactionHandler();
             TransactionBody body = delegate (OracleCommand command)
             {
                 LMSDataModel model = new LMSDataModel();
@@ -788,7 +788,7 @@ namespace FenleRex.WelneLix.Services
 
         public void SaveFeedbackQuestionAnswer(LMSDataModel model)
         {
-            DradaVio transactionHandler = new DradaVio();
+            TransactionHandler transactionHandler = new TransactionHandler();
             TransactionBody body = delegate (OracleCommand command)
             {
                 StringBuilder query = new StringBuilder();
@@ -825,7 +825,7 @@ namespace FenleRex.WelneLix.Services
 
         public void CopyQuestionToQuestionBank(LMSDataModel model, string QuestionId)
         {
-            DradaVio transactionHandler = new DradaVio();
+            TransactionHandler transactionHandler = new TransactionHandler();
             TransactionBody body = delegate (OracleCommand command)
             {
                 OracleParameter[] prms = {new OracleParameter("ORG_ID", model.ORG_ID)};
@@ -849,7 +849,7 @@ namespace FenleRex.WelneLix.Services
         }
         public void SaveQuestionFromQuestionBank(LMSDataModel model)
         {
-            DradaVio transactionHandler = new DradaVio();
+            TransactionHandler transactionHandler = new TransactionHandler();
             TransactionBody body = delegate (OracleCommand command)
             {
                 OracleParameter[] prms = { new OracleParameter("ORG_ID", model.ORG_ID), new OracleParameter("COURSE_ID", model.COURSE_ID), new OracleParameter("QUIZZ_ID", model.QUIZZ_ID) };
@@ -958,7 +958,7 @@ namespace FenleRex.WelneLix.Services
 
         public void SaveCourseFeedback(CommonParamsDataModelForPost model)
         {
-            DradaVio transactionHandler = new DradaVio();
+            TransactionHandler transactionHandler = new TransactionHandler();
             TransactionBody body = delegate (OracleCommand command)
             {
                 int OrgId = Convert.ToInt32(model.o);
@@ -1212,7 +1212,7 @@ namespace FenleRex.WelneLix.Services
         }
         public void UploadExcel(int OrgId, DataTable dt, string ass)
         {
-            DradaVio transactionHandler = new DradaVio();
+            TransactionHandler transactionHandler = new TransactionHandler();
             TransactionBody body = delegate (OracleCommand command)
             {
 

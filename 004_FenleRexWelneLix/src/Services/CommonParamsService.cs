@@ -480,8 +480,8 @@ namespace FenleRex.WelneLix.Services
         public void SaveOrganizationAttachment(CommonParamsDataModel model, String file_path)
         {
 
-            DradaVio Zth = new DradaVio();
-            DradaVio.TransactionBody trb = delegate (OracleCommand command)
+            TransactionHandler Zth = new TransactionHandler();
+            TransactionHandler.TransactionBody trb = delegate (OracleCommand command)
             {
                 string query = "Update TK_ORGANIZATION_SETUP_T  ";
                 query += " set LOGO_IMAGE='" + EscapeLiteral(file_path) + "'";
@@ -494,8 +494,8 @@ namespace FenleRex.WelneLix.Services
         public void SaveDocPrintingAttachment(CommonParamsDataModel model, String file_path)
         {
 
-            DradaVio Zth = new DradaVio();
-            DradaVio.TransactionBody trb = delegate (OracleCommand command)
+            TransactionHandler Zth = new TransactionHandler();
+            TransactionHandler.TransactionBody trb = delegate (OracleCommand command)
             {
                 string query = "Update DOC_PRINTING_SETUP_T  ";
                 query += " set ATTACHMENT='" + EscapeLiteral(file_path) + "'";
@@ -508,8 +508,8 @@ namespace FenleRex.WelneLix.Services
         public void SaveUnderwritingRequirementsSetupAttachment(CommonParamsDataModel model, String file_path)
         {
 
-            DradaVio Zth = new DradaVio();
-            DradaVio.TransactionBody trb = delegate (OracleCommand command)
+            TransactionHandler Zth = new TransactionHandler();
+            TransactionHandler.TransactionBody trb = delegate (OracleCommand command)
             {
                 string query = "Update GLAS_UNDWT_REQ_DTL_SETUP_T  ";
                 query += " set ATTACHMENT='" + EscapeLiteral(file_path) + "'";
@@ -662,8 +662,8 @@ namespace FenleRex.WelneLix.Services
         {
             bool isAlterationExist = false;
 
-            DradaVio Zth = new DradaVio();
-            DradaVio.TransactionBody trb = delegate (OracleCommand command)
+            TransactionHandler Zth = new TransactionHandler();
+            TransactionHandler.TransactionBody trb = delegate (OracleCommand command)
             {
 
                 string query = "Select count(*) from il_doc_header_t where ORG_ID=:ORG_ID and master_ref_no=:MASTER_REF_NO and endorsement_no=:ENDORSEMENT_NO ";
@@ -1763,8 +1763,8 @@ namespace FenleRex.WelneLix.Services
         public void SavePartnerAttachment(CommonParamsDataModel model, String file_path)
         {
 
-            DradaVio Zth = new DradaVio();
-            DradaVio.TransactionBody trb = delegate (OracleCommand command)
+            TransactionHandler Zth = new TransactionHandler();
+            TransactionHandler.TransactionBody trb = delegate (OracleCommand command)
             {
                 string query = "Update AM_PARTNER_T  ";
                 query += " set LOGO_ATTACHMENT='" + EscapeLiteral(file_path) + "'";

@@ -30,8 +30,8 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
             if (record.APPLICATION_ID == 0)
             {
                
-                DradaVio transactionHandler_class = new DradaVio();
-                DradaVio.TransactionBody T1 = delegate (OracleCommand command)
+                TransactionHandler transactionHandler_class = new TransactionHandler();
+                TransactionHandler.TransactionBody T1 = delegate (OracleCommand command)
                 {
                     // The next ID is one above the current maximum, and an empty table counts as
                     // 0. So the first application gets ID 1, and after IDs 1..4 the next is 5.
@@ -59,8 +59,8 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
             else
             {
                
-                DradaVio transactionHandler_class = new DradaVio();
-                DradaVio.TransactionBody T1 = delegate (OracleCommand command)
+                TransactionHandler transactionHandler_class = new TransactionHandler();
+                TransactionHandler.TransactionBody T1 = delegate (OracleCommand command)
                 {
                     List<OracleParameter> OracleParameterList = new List<OracleParameter>();
                     OracleParameterList.Add(new OracleParameter("APPLICATION_DESC",record.APPLICATION_DESC));

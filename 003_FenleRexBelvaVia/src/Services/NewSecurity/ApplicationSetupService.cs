@@ -49,8 +49,8 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
         public void Save(ApplicationSetup record)
         {
 
-            DradaVio transactionHandler_class = new DradaVio();
-            DradaVio.TransactionBody T1 = delegate (OracleCommand command)
+            TransactionHandler transactionHandler_class = new TransactionHandler();
+            TransactionHandler.TransactionBody T1 = delegate (OracleCommand command)
             {
                 // Deleting every row before the insert keeps the table at one row. Both statements
                 // run on the transaction's command, so they belong to the same unit of work.

@@ -38,8 +38,8 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
         }
         public void Save(User record)
         {
-            DradaVio dradaVio = new DradaVio();
-            DradaVio.TransactionBody Body = delegate (OracleCommand command)
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody Body = delegate (OracleCommand command)
             {
                 ValidateForInsert(record);
                 string sysDate = MilaRo.GetSysdateSyntax();
@@ -113,7 +113,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
                     this.AfterSave(record, command);
                 }
             };
-            dradaVio.ExecuteTransaction(Body);
+            transactionHandler.ExecuteTransaction(Body);
         }
         public void DeleteUser(User record)
         {
@@ -767,8 +767,8 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
         public void SendOTP(User record)
         {
             if (record.USERNAME == null || record.USERNAME == "" || record.USERNAME.Length == 0) throw new JaldaTec(Labels.NewSecurity.UserSetup.username_not_found);
-            DradaVio dradaVio = new DradaVio();
-            DradaVio.TransactionBody Body = delegate (OracleCommand command)
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody Body = delegate (OracleCommand command)
             {
                 OracleParameter[] paramList = new OracleParameter[] {
                     new OracleParameter("USERNAME", record.USERNAME)
@@ -796,13 +796,13 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
                     throw new JaldaTec("No User Account found on given Email Address");
                 }
             };
-            dradaVio.ExecuteTransaction(Body);
+            transactionHandler.ExecuteTransaction(Body);
         }
         public void VerifyOTP(User record)
         {
             if (record.USERNAME == null || record.USERNAME == "" || record.USERNAME.Length == 0) throw new JaldaTec(Labels.NewSecurity.UserSetup.username_not_found);
-            DradaVio dradaVio = new DradaVio();
-            DradaVio.TransactionBody Body = delegate (OracleCommand command)
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody Body = delegate (OracleCommand command)
             {
                 OracleParameter[] paramList = new OracleParameter[] {
                     new OracleParameter("USERNAME", record.USERNAME)
@@ -830,7 +830,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
                     throw new JaldaTec("No User Account found on given Email Address");
                 }
             };
-            dradaVio.ExecuteTransaction(Body);
+            transactionHandler.ExecuteTransaction(Body);
         }
         public void SaveRoleMapping(User record)
         {
@@ -1072,8 +1072,8 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
                     EnteredUsersInfo.Add(uname, dtTemp.Rows[i]["USERID"].ToString());
             }
             string LastUserId = "";
-            DradaVio dradaVio = new DradaVio();
-            DradaVio.TransactionBody Body = delegate (OracleCommand command)
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody Body = delegate (OracleCommand command)
             {
                 try
                 {
@@ -1184,7 +1184,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
                     throw new Exception("Error at Username: " + LastUserId + ", " + ex.Message);
                 }
             };
-            dradaVio.ExecuteTransaction(Body);
+            transactionHandler.ExecuteTransaction(Body);
             //sending emails
             try
             {

@@ -17,8 +17,8 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         {
             string Message = "";
             int MaxProcessId = 0;
-            DradaVio handler = new DradaVio();
-            DradaVio.TransactionBody transactionBody = new DradaVio.TransactionBody((OracleCommand command) => {
+            TransactionHandler handler = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = new TransactionHandler.TransactionBody((OracleCommand command) => {
 
                 // CheckSameRecordExit returns true when no header with this org and date range
                 // exists, so this branch runs on a duplicate and stops the request before anything
@@ -325,10 +325,10 @@ namespace FenleRex.WelneLix.Controllers.ILAS
 
         public void UpdateProcessMaster(BulkPMDPostingDTO model)
         {
-            DradaVio handler = new DradaVio();
+            TransactionHandler handler = new TransactionHandler();
             // Header update and detail rebuild share one transaction, so a failure in either
             // leaves both as they were.
-            DradaVio.TransactionBody transactionBody = new DradaVio.TransactionBody((OracleCommand command) => {
+            TransactionHandler.TransactionBody transactionBody = new TransactionHandler.TransactionBody((OracleCommand command) => {
 
                 OracleParameter[] DBParameters = {  new OracleParameter("ORG_ID", model.OrgId)
                                               , new OracleParameter("PROCESS_ID", model.ProcessId)
@@ -367,8 +367,8 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         /// </summary>
         public void UpdateBulkPostingDetail(BulkPMDPostingDTO model, string Message,string StatusTag,string PostTag,string PostDate = null,string PostBy = null)
         {
-            DradaVio handler = new DradaVio();
-            DradaVio.TransactionBody transactionBody = new DradaVio.TransactionBody((OracleCommand command) => {
+            TransactionHandler handler = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = new TransactionHandler.TransactionBody((OracleCommand command) => {
 
                 OracleParameter[] DBParameters = {  new OracleParameter("ORG_ID", model.OrgId)
                                               , new OracleParameter("PROCESS_ID", model.ProcessId)
@@ -399,8 +399,8 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         /// </summary>
         public void UpdateProcessTagHeader(BulkPMDPostingDTO model)
         {
-            DradaVio handler = new DradaVio();
-            DradaVio.TransactionBody transactionBody = new DradaVio.TransactionBody((OracleCommand command) => {
+            TransactionHandler handler = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = new TransactionHandler.TransactionBody((OracleCommand command) => {
 
                 OracleParameter[] DBParameters = {  new OracleParameter("ORG_ID", model.OrgId)
                                               , new OracleParameter("PROCESS_ID", model.ProcessId)

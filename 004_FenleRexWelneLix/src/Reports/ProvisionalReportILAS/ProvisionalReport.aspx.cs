@@ -19,7 +19,7 @@ using FenleRex.WelneLix.Services;
 using FenleRex.WelneLix.Services.HCM;
 using FenleRex.WelneLix.Services.Reports;
 using FenleRex.WelneLix.CalvoVio;
-using static FenleRex.DordaTia.Utils.DradaVio;
+using static FenleRex.DordaTia.Utils.TransactionHandler;
 
 namespace FenleRex.WelneLix.Reports.ProvisionalReportILAS
 {
@@ -199,8 +199,8 @@ namespace FenleRex.WelneLix.Reports.ProvisionalReportILAS
 
         private void UpdateOriginal(string OrgId, string BranchId, string AppId, string No,string Month, string Year)
         {
-            DradaVio handler = new DradaVio();
-            DradaVio.TransactionBody body = new DradaVio.TransactionBody((OracleCommand command) =>
+            TransactionHandler handler = new TransactionHandler();
+            TransactionHandler.TransactionBody body = new TransactionHandler.TransactionBody((OracleCommand command) =>
             {
                 string TranDtailSql = "Update IL_PR_HEADER_T ";
 
@@ -215,8 +215,8 @@ namespace FenleRex.WelneLix.Reports.ProvisionalReportILAS
         }
         private void UpdateOriginalGL(string OrgId, string BranchId, string AppId, string No, string Month, string Year)
         {
-            DradaVio handler = new DradaVio();
-            DradaVio.TransactionBody body = new DradaVio.TransactionBody((OracleCommand command) =>
+            TransactionHandler handler = new TransactionHandler();
+            TransactionHandler.TransactionBody body = new TransactionHandler.TransactionBody((OracleCommand command) =>
             {
                 string TranDtailSql = "Update IL_PR_HEADER_T ";
 

@@ -98,8 +98,8 @@ namespace FenleRex.WelneLix.Services.AML
         public static void BulkInsert(DataSet ds)
         {
 
-            var handler = new DradaVio();
-            var body = new DradaVio.TransactionBody(delegate (OracleCommand command)
+            var handler = new TransactionHandler();
+            var body = new TransactionHandler.TransactionBody(delegate (OracleCommand command)
             {
                 foreach (DataTable dt in ds.Tables)
                 {

@@ -145,8 +145,8 @@ namespace FenleRex.WelneLix.Services.AML
         public static void BulkInsert(DataTable dt)
         {
 
-            var handler = new DradaVio();
-            var body = new DradaVio.TransactionBody(delegate (OracleCommand command)
+            var handler = new TransactionHandler();
+            var body = new TransactionHandler.TransactionBody(delegate (OracleCommand command)
             {
                 string sql = "delete from " + dt.TableName;
                 DB.ExecuteDML(sql, command);

@@ -741,10 +741,10 @@ namespace FenleRex.WelneLix.Services.AML
         private int MaxID = 0;
         public void ExecuteQuery(string query)
         {
-            DradaVio Handler = new DradaVio();
+            TransactionHandler Handler = new TransactionHandler();
             // The body receives the command of the handler's transaction, so the SELECT or DML
             // runs inside that transaction.
-            DradaVio.TransactionBody Body = delegate (OracleCommand command)
+            TransactionHandler.TransactionBody Body = delegate (OracleCommand command)
             {
                 // The check is case-sensitive and looks for "SELECT" anywhere in the text. Only
                 // statements with that uppercase word are read as the max-serial query. Anything

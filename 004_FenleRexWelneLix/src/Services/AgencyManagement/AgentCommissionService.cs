@@ -63,8 +63,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
 
         public string UpdateAgentRecord(CommonParamsDataModel model)
         {
-            var trans = new DradaVio();
-            var body = new DradaVio.TransactionBody(command =>
+            var trans = new TransactionHandler();
+            var body = new TransactionHandler.TransactionBody(command =>
             {
                 var parentTableParam = new[]
                 {
@@ -118,8 +118,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 default:
                     throw new JaldaTec("Invalid Record Type");
             }
-            var trans = new DradaVio();
-            var body = new DradaVio.TransactionBody(command =>
+            var trans = new TransactionHandler();
+            var body = new TransactionHandler.TransactionBody(command =>
             {
                 var parentTableParam = new List<OracleParameter>
                 {
@@ -171,8 +171,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
 
         public string DeleteTransferDocument(AgentTransferModel model)
         {
-            var trans = new DradaVio();
-            var body = new DradaVio.TransactionBody(command =>
+            var trans = new TransactionHandler();
+            var body = new TransactionHandler.TransactionBody(command =>
             {
                 var strQuery = new StringBuilder("DELETE FROM AM_AGENT_COM_TRANSFER_DTL_T WHERE (ORG_ID,PROCESS_ID,BRANCH_ID,MAIN_PRODUCT_CODE,SUB_PRODUCT_CODE,TAKAFUL_TYPE,DOCUMENT_TYPE,DOCUMENT_NO,RECORD_TYPE,DOCUMENT_YEAR,ISSUE_COUNT,");
                 strQuery.Append("ENDORSEMENT_NO,APPLICATION_ID,SERIAL_NO,COMMISSION_CYCLE_ID,CHANNEL_ID,CHANNEL_MODEL_ID,AGENT_CODE,TRANSFER_TO_AGENT,INSTALLMENT_NO) IN ");
@@ -187,8 +187,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
 
         public string SaveCommissionDetails(CommonParamsDataModel[] Model)
         {
-            var trans = new DradaVio();
-            var body = new DradaVio.TransactionBody(command =>
+            var trans = new TransactionHandler();
+            var body = new TransactionHandler.TransactionBody(command =>
             {
                 foreach (var records in Model)
                 {
@@ -272,8 +272,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
 
         public string PostRecord(CommonParamsDataModel ReqModel)
         {
-            var trans = new DradaVio();
-            var body = new DradaVio.TransactionBody(command =>
+            var trans = new TransactionHandler();
+            var body = new TransactionHandler.TransactionBody(command =>
             {
 
                 var strQuery = new StringBuilder("SELECT ORG_ID,BRANCH_ID,MAIN_PRODUCT_CODE,SUB_PRODUCT_CODE,TAKAFUL_TYPE,DOCUMENT_TYPE,DOCUMENT_NO,RECORD_TYPE,DOCUMENT_YEAR,");

@@ -87,8 +87,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         /// </summary>
         public string DeleteDetailModel(CommonParamsDataModel model)
         {
-            DradaVio txn = new DradaVio();
-            DradaVio.TransactionBody body = (OracleCommand command) =>
+            TransactionHandler txn = new TransactionHandler();
+            TransactionHandler.TransactionBody body = (OracleCommand command) =>
             {
                 OracleParameter[] values = { new OracleParameter("ORG_ID", model.OrgId),
                                              new OracleParameter("LEVEL_CHANGE_ID", model.LevelChangeId),
@@ -105,8 +105,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         /// </summary>
         public string UpdateAgentRecord(CommonParamsDataModel model)
         {
-            DradaVio txn = new DradaVio();
-            DradaVio.TransactionBody body = (OracleCommand command) =>
+            TransactionHandler txn = new TransactionHandler();
+            TransactionHandler.TransactionBody body = (OracleCommand command) =>
             {
                 OracleParameter[] to_Update = { new OracleParameter("AGENT_ID", model.AgentId) };
                 OracleParameter[] where_Clause = { new OracleParameter("ORG_ID", model.OrgId),
@@ -227,8 +227,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         /// </summary>
         public string SaveChildRecords(CommonParamsDataModel model)
         {
-            DradaVio txn = new DradaVio();
-            DradaVio.TransactionBody body = (OracleCommand command) =>
+            TransactionHandler txn = new TransactionHandler();
+            TransactionHandler.TransactionBody body = (OracleCommand command) =>
             {
                 OracleParameter[] values = {
                                                new OracleParameter("ORG_ID",model.OrgId),
@@ -266,8 +266,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         /// </summary>
         public string UpdateLevelHeader(CommonParamsDataModel model)
         {
-            DradaVio txn = new DradaVio();
-            DradaVio.TransactionBody body = (OracleCommand command) =>
+            TransactionHandler txn = new TransactionHandler();
+            TransactionHandler.TransactionBody body = (OracleCommand command) =>
             {
                 OracleParameter[] to_Update = {  new OracleParameter("LEVEL_CHANGE_REASON", model.LevelChangeReason), 
                                                  new OracleParameter("LEVEL_CHANGE_TYPE", model.LevelType), 
@@ -285,8 +285,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             string RecordDate = "LOCKED_DATE";
             string RecordBy = "LOCKED_BY";
             string Message = "";
-            DradaVio txn = new DradaVio();
-            DradaVio.TransactionBody body = (OracleCommand command) =>
+            TransactionHandler txn = new TransactionHandler();
+            TransactionHandler.TransactionBody body = (OracleCommand command) =>
             {
                 List<OracleParameter> to_update = new List<OracleParameter>();
                 // RecordType supplies the column name and DocType its value, so the same call can
@@ -377,8 +377,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                     break;
             }
 
-            DradaVio txn = new DradaVio();
-            DradaVio.TransactionBody body = (OracleCommand command) =>
+            TransactionHandler txn = new TransactionHandler();
+            TransactionHandler.TransactionBody body = (OracleCommand command) =>
             {
                 List<OracleParameter> to_update = new List<OracleParameter>();
                 to_update.Add(new OracleParameter(model.RecordType, model.DocType));
@@ -426,8 +426,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                     // "P"), which picks the supervisor handling below.
                     model.LevelChangeReason = rowSub["LEVEL_CHANGE_TYPE"].ToString();
 
-                    DradaVio txn = new DradaVio();
-                    DradaVio.TransactionBody body = (OracleCommand command) =>
+                    TransactionHandler txn = new TransactionHandler();
+                    TransactionHandler.TransactionBody body = (OracleCommand command) =>
                     {
                         OracleParameter[] to_Update = { new OracleParameter("DESIGNATION_ID", model.NewLevelId) };
                         OracleParameter[] where_Clause = { new OracleParameter("ORG_ID",model.OrgId),

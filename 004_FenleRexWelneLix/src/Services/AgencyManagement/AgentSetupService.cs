@@ -8,7 +8,7 @@ using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Models;
 using Oracle.ManagedDataAccess.Client;
 using FenleRex.BelvaVia.Utils;
-using static FenleRex.DordaTia.Utils.DradaVio;
+using static FenleRex.DordaTia.Utils.TransactionHandler;
 using FenleRex.WelneLix.Models.AgencyManagement;
 
 namespace FenleRex.WelneLix.Services.AgencyManagement
@@ -592,7 +592,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
          */
         public void SaveAgentHierarchy(AgentHierarchyLogModel model)
         {
-            DradaVio transaction = new DradaVio();
+            TransactionHandler transaction = new TransactionHandler();
             TransactionBody body = delegate (OracleCommand command)
             {
 
@@ -615,7 +615,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 DB.ExecuteDML(strBuilder.ToString(), command);
 
             };
-            // The body runs inside DradaVio, so the RECORD_ID read and the insert
+            // The body runs inside TransactionHandler, so the RECORD_ID read and the insert
             // share one command and are committed or rolled back together.
             transaction.ExecuteTransaction(body);
         }

@@ -30,10 +30,10 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             String Message = "";
             int MaxProcessId = 0;
 
-            FenleRex.DordaTia.Utils.DradaVio transactionHandler =
-                                                    new FenleRex.DordaTia.Utils.DradaVio();
+            FenleRex.DordaTia.Utils.TransactionHandler transactionHandler =
+                                                    new FenleRex.DordaTia.Utils.TransactionHandler();
 
-            FenleRex.DordaTia.Utils.DradaVio.TransactionBody transactionBody =
+            FenleRex.DordaTia.Utils.TransactionHandler.TransactionBody transactionBody =
               (command) =>
               {
                   #region UPDATE
@@ -257,9 +257,9 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                     break;
             }
 
-            FenleRex.DordaTia.Utils.DradaVio transactionHandler = new FenleRex.DordaTia.Utils.DradaVio();
+            FenleRex.DordaTia.Utils.TransactionHandler transactionHandler = new FenleRex.DordaTia.Utils.TransactionHandler();
 
-            FenleRex.DordaTia.Utils.DradaVio.TransactionBody transactionBody =
+            FenleRex.DordaTia.Utils.TransactionHandler.TransactionBody transactionBody =
               (command) =>
               {
                   // DocType "N" clears the flag. The message then reads "Un Locked" whichever flag

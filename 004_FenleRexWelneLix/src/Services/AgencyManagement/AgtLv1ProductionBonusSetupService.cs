@@ -26,8 +26,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         {
             string Message = "";
             int MaxProcessId = 0;
-            DradaVio transaction = new DradaVio();
-            DradaVio.TransactionBody body = delegate (OracleCommand command)
+            TransactionHandler transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody body = delegate (OracleCommand command)
             {
                 if (model.ProcessId > 0)
                 {
@@ -222,8 +222,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                     throw new ArgumentException("Invalid record type.", "model");
             }
 
-            DradaVio transaction = new DradaVio();
-            DradaVio.TransactionBody body = delegate (OracleCommand command)
+            TransactionHandler transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody body = delegate (OracleCommand command)
             {
                 // Setting the flag to N reports "Un Locked" for either flag type.
                 if (model.DocType == "N")

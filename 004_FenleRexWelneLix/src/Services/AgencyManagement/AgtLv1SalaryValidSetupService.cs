@@ -85,9 +85,9 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         {
             string Message = "";
             int MaxProcessId = 0;
-            DradaVio handler = new DradaVio();
+            TransactionHandler handler = new TransactionHandler();
 
-            DradaVio.TransactionBody txBody = (OracleCommand command) =>
+            TransactionHandler.TransactionBody txBody = (OracleCommand command) =>
             {
                 if (model.ProcessId > 0)
                 {
@@ -249,9 +249,9 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                     break;
             }
 
-            DradaVio handler = new DradaVio();
+            TransactionHandler handler = new TransactionHandler();
 
-            DradaVio.TransactionBody txBody = (OracleCommand command) =>
+            TransactionHandler.TransactionBody txBody = (OracleCommand command) =>
             {
                 if (model.DocType == "N")
                     FlagType = "Un Locked";

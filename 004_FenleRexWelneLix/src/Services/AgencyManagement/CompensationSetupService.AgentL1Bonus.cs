@@ -9,7 +9,7 @@ using FenleRex.WelneLix.Models.AgencyManagement;
 using FenleRex.BelvaVia.Utils;
 using System.Data;
 using FenleRex.DordaTia;
-using static FenleRex.DordaTia.Utils.DradaVio;
+using static FenleRex.DordaTia.Utils.TransactionHandler;
 using Oracle.ManagedDataAccess.Client;
 using FenleRex.BelvaVia.Models;
 
@@ -174,7 +174,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         public string SaveAgtL1ProductionBonus(AgentCompensationModel model)
         {
             string Message = "";
-            DradaVio transaction = new DradaVio();
+            TransactionHandler transaction = new TransactionHandler();
             TransactionBody body = delegate (OracleCommand command)
             {
                 StringBuilder sbQuery = new StringBuilder();
@@ -209,7 +209,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
 
         public string DeleteAgtL1ProductionBonus(AgentCompensationModel model)
         {
-            DradaVio transaction = new DradaVio();
+            TransactionHandler transaction = new TransactionHandler();
             TransactionBody body = delegate (OracleCommand command)
             {
                 List<OracleParameter> param = new List<OracleParameter>();
@@ -246,7 +246,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         public string SaveAgtL1ProductionBonusCriteria(AgentCompensationModel model)
         {
             string Message = "";
-            DradaVio transaction = new DradaVio();
+            TransactionHandler transaction = new TransactionHandler();
             TransactionBody body = delegate (OracleCommand command)
             {
                 StringBuilder sbQuery = new StringBuilder();
@@ -273,7 +273,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
 
         public string DeleteAgtL1ProductionBonusCriteria(AgentCompensationModel model)
         {
-            DradaVio transaction = new DradaVio();
+            TransactionHandler transaction = new TransactionHandler();
             TransactionBody body = delegate (OracleCommand command)
             {
                 List<OracleParameter> param = new List<OracleParameter>();

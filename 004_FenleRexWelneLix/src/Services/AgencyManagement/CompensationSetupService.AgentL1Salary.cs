@@ -20,8 +20,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         public string SaveAgtL1PersistancyPromotionTargets(AgentCompensationModel model)
         {
             string Message = "";
-            DradaVio transactionHandler = new DradaVio();
-            DradaVio.TransactionBody transactionBody = delegate (OracleCommand command)
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = delegate (OracleCommand command)
             {
                 StringBuilder strBuilder = new StringBuilder();
 
@@ -103,8 +103,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
 
         public string DeleteAgtL1PersistencyPromotionTargetsRecord(AgentCompensationModel model)
         {
-            DradaVio transactionHandler = new DradaVio();
-            DradaVio.TransactionBody transactionBody = delegate (OracleCommand command)
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = delegate (OracleCommand command)
             {
                 List<OracleParameter> parameterList = new List<OracleParameter>();
                 parameterList.Add(new OracleParameter("ORG_ID", model.ORG_ID));
@@ -130,8 +130,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             string Message = "";
             int MaxSrNo = 0;
 
-            DradaVio transactionHandler = new DradaVio();
-            DradaVio.TransactionBody transactionBody = delegate (OracleCommand command)
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = delegate (OracleCommand command)
             {
                 StringBuilder strBuilder = new StringBuilder();
 
@@ -191,8 +191,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             string Message = "";
             int MaxSrNo = 0;
 
-            DradaVio transactionHandler = new DradaVio();
-            DradaVio.TransactionBody transactionBody = delegate (OracleCommand command)
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = delegate (OracleCommand command)
             {
                 StringBuilder strBuilder = new StringBuilder();
 
@@ -275,8 +275,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         #region D E L E T E
         public string DeleteAgtL1SalaryValidation(AgentCompensationModel model)
         {
-            DradaVio transactionHandler = new DradaVio();
-            DradaVio.TransactionBody transactionBody = delegate (OracleCommand command)
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = delegate (OracleCommand command)
             {
                 List<OracleParameter> parameterList = new List<OracleParameter>();
                 parameterList.Add(new OracleParameter("ORG_ID", model.ORG_ID));
@@ -292,8 +292,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         }
         public string DeleteAgtL1SalaryPersistancy(AgentCompensationModel model)
         {
-            DradaVio transactionHandler = new DradaVio();
-            DradaVio.TransactionBody transactionBody = delegate (OracleCommand command)
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = delegate (OracleCommand command)
             {
                 List<OracleParameter> parameterList = new List<OracleParameter>();
                 parameterList.Add(new OracleParameter("ORG_ID", model.ORG_ID));

@@ -35,8 +35,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         {
             string Message = "";
             int MaxSrNo = 0;
-            DradaVio tx = new DradaVio();
-            DradaVio.TransactionBody body = delegate (OracleCommand command)
+            TransactionHandler tx = new TransactionHandler();
+            TransactionHandler.TransactionBody body = delegate (OracleCommand command)
             {
                 System.Text.StringBuilder builder = new System.Text.StringBuilder();
 
@@ -108,8 +108,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
 
         public string UpdateAgtL1ContributionTargets(AgentCompensationModel model)
         {
-            DradaVio tx = new DradaVio();
-            DradaVio.TransactionBody body = delegate (OracleCommand command)
+            TransactionHandler tx = new TransactionHandler();
+            TransactionHandler.TransactionBody body = delegate (OracleCommand command)
             {
                 System.Text.StringBuilder builder = new System.Text.StringBuilder("UPDATE AM_L1_AGT_CONT_TARGETS_T SET DESIGNATION_LEVEL=").Append(model.DESIGNATION_LEVEL).Append(",FREQEUNCY_MODE=:FREQEUNCY_MODE");
                 builder.Append(",NO_OF_CASES=");
@@ -129,8 +129,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         }
         public string UpdateAgtL1PersistancyTargets(AgentCompensationModel model)
         {
-            DradaVio tx = new DradaVio();
-            DradaVio.TransactionBody body = delegate (OracleCommand command)
+            TransactionHandler tx = new TransactionHandler();
+            TransactionHandler.TransactionBody body = delegate (OracleCommand command)
             {
                 System.Text.StringBuilder builder = new System.Text.StringBuilder("UPDATE AM_L1_AGT_PERS_TARGETS_T SET DESIGNATION_LEVEL=").Append(model.DESIGNATION_LEVEL).Append(",YEAR_NUMBER=");
 
@@ -146,9 +146,9 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         }
         public string DeleteAgtL1ContributionTargetsRecord(AgentCompensationModel model)
         {
-            DradaVio tx = new DradaVio();
+            TransactionHandler tx = new TransactionHandler();
 
-            DradaVio.TransactionBody body = delegate (OracleCommand command)
+            TransactionHandler.TransactionBody body = delegate (OracleCommand command)
             {
                 List<OracleParameter> parameters = new List<OracleParameter>();
 
@@ -169,9 +169,9 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
 
         public string DeleteAgtL1PersistencyTargetsRecord(AgentCompensationModel model)
         {
-            DradaVio tx = new DradaVio();
+            TransactionHandler tx = new TransactionHandler();
 
-            DradaVio.TransactionBody body = delegate (OracleCommand command)
+            TransactionHandler.TransactionBody body = delegate (OracleCommand command)
             {
                 List<OracleParameter> parameters = new List<OracleParameter>();
 
@@ -192,8 +192,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         public string SaveAgtL1PromotionTargets(AgentCompensationModel model)
         {
             string Message = "";
-            DradaVio tx = new DradaVio();
-            DradaVio.TransactionBody body = delegate (OracleCommand command)
+            TransactionHandler tx = new TransactionHandler();
+            TransactionHandler.TransactionBody body = delegate (OracleCommand command)
             {
                 DataTable dtPromotion = CheckAgtL1PromotionRecord(model, command);
                 if (dtPromotion.Rows.Count > 0)
@@ -232,8 +232,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         public string SaveAgtL1ContributionPromotionTargets(AgentCompensationModel model)
         {
             string Message = "";
-            DradaVio tx = new DradaVio();
-            DradaVio.TransactionBody body = delegate (OracleCommand command)
+            TransactionHandler tx = new TransactionHandler();
+            TransactionHandler.TransactionBody body = delegate (OracleCommand command)
             {
                 System.Text.StringBuilder builder = new System.Text.StringBuilder();
 
@@ -338,9 +338,9 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
 
         public string DeleteAgtL1ContributionPromotionTargetsRecord(AgentCompensationModel model)
         {
-            DradaVio tx = new DradaVio();
+            TransactionHandler tx = new TransactionHandler();
 
-            DradaVio.TransactionBody body = delegate (OracleCommand command)
+            TransactionHandler.TransactionBody body = delegate (OracleCommand command)
             {
                 List<OracleParameter> parameters = new List<OracleParameter>();
 

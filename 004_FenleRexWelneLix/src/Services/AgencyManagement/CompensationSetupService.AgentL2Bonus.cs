@@ -2,7 +2,7 @@ using Oracle.ManagedDataAccess.Client;
 using System.Collections.Generic;
 using System.Data;
 using System.Text;
-using static FenleRex.DordaTia.Utils.DradaVio;
+using static FenleRex.DordaTia.Utils.TransactionHandler;
 using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.CalvoVio;
@@ -17,7 +17,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         public string SaveAgtL2ProductionBonus(AgentCompensationModel model)
         {
             string Message = "";
-            DradaVio handler = new DradaVio();
+            TransactionHandler handler = new TransactionHandler();
             TransactionBody body = delegate (OracleCommand command)
             {
                 StringBuilder sb = new StringBuilder();
@@ -51,7 +51,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         }
         public string DeleteAgtL2ProductionBonus(AgentCompensationModel model)
         {
-            DradaVio handler = new DradaVio();
+            TransactionHandler handler = new TransactionHandler();
             TransactionBody body = delegate (OracleCommand command)
             {
                 List<OracleParameter> lstOracleParams = new List<OracleParameter>();
@@ -86,7 +86,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         public string SaveAgtL2ProductionBonusCriteria(AgentCompensationModel model)
         {
             string Message = "";
-            DradaVio handler = new DradaVio();
+            TransactionHandler handler = new TransactionHandler();
             TransactionBody body = delegate (OracleCommand command)
             {
                 StringBuilder sb = new StringBuilder();
@@ -112,7 +112,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         }
         public string DeleteAgtL2ProductionBonusCriteria(AgentCompensationModel model)
         {
-            DradaVio handler = new DradaVio();
+            TransactionHandler handler = new TransactionHandler();
             TransactionBody body = delegate (OracleCommand command)
             {
                 List<OracleParameter> lstOracleParams = new List<OracleParameter>();
@@ -127,7 +127,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         }
         public string DeleteAgtL2ParameterizedTargetCriteria(AgentCompensationModel model)
         {
-            DradaVio handler = new DradaVio();
+            TransactionHandler handler = new TransactionHandler();
             TransactionBody body = delegate (OracleCommand command)
             {
                 List<OracleParameter> lstOracleParams = new List<OracleParameter>();
@@ -143,7 +143,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         public string SaveAgtL2ParameterizedTargetCriteria(AgentCompensationModel model)
         {
             string Message = "";
-            DradaVio handler = new DradaVio();
+            TransactionHandler handler = new TransactionHandler();
             TransactionBody body = delegate (OracleCommand command)
             {
                 StringBuilder sb = new StringBuilder();
@@ -176,7 +176,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         public string SaveAgtL2ParameterizedTarget(AgentCompensationModel model)
         {
             string Message = "";
-            DradaVio handler = new DradaVio();
+            TransactionHandler handler = new TransactionHandler();
             TransactionBody body = delegate (OracleCommand command)
             {
                 StringBuilder sb = new StringBuilder();
@@ -211,7 +211,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         }
         public string DeleteAgtL2ParameterizedTarget(AgentCompensationModel model)
         {
-            DradaVio handler = new DradaVio();
+            TransactionHandler handler = new TransactionHandler();
             TransactionBody body = delegate (OracleCommand command)
             {
                 List<OracleParameter> lstOracleParams = new List<OracleParameter>();
@@ -277,7 +277,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         public string SaveGLAgentValidationTarget(AgentCompensationModel model)
         {
             string Message = "";
-            DradaVio handler = new DradaVio();
+            TransactionHandler handler = new TransactionHandler();
             TransactionBody body = delegate (OracleCommand command)
             {
                 StringBuilder sb = new StringBuilder();

@@ -23,8 +23,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         {
             string Message = "";
             int MaxSrNo = 0;
-            DradaVio txnHandler = new DradaVio();
-            DradaVio.TransactionBody transactionBody = delegate (OracleCommand command)
+            TransactionHandler txnHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = delegate (OracleCommand command)
             {
                 StringBuilder sb = new StringBuilder();
 
@@ -74,8 +74,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         public string DeleteAgtL1SalaryPersistancyNewJoin(AgentCompensationModel model)
         {
             //Used Whenever We Delete or No Because Of Transactions Handling.
-            DradaVio txnHandler = new DradaVio();
-            DradaVio.TransactionBody transactionBody = delegate (OracleCommand command)
+            TransactionHandler txnHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = delegate (OracleCommand command)
             {
                 List<OracleParameter> parameters = new List<OracleParameter>();
                 parameters.Add(new OracleParameter("ORG_ID", model.ORG_ID));
@@ -126,8 +126,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             string Message = "";
 
             //Used Whenever We Delete or No Because Of Transactions Handling.
-            DradaVio txnHandler = new DradaVio();
-            DradaVio.TransactionBody transactionBody = delegate (OracleCommand command)
+            TransactionHandler txnHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = delegate (OracleCommand command)
             {
                 StringBuilder sb = new StringBuilder();
 
@@ -178,8 +178,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         public string DeleteAgtL2PromotionsTargetsRecord(AgentCompensationModel model)
         {
             //Used Whenever We Delete or No Because Of Transactions Handling.
-            DradaVio txnHandler = new DradaVio();
-            DradaVio.TransactionBody transactionBody = delegate (OracleCommand command)
+            TransactionHandler txnHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = delegate (OracleCommand command)
             {
                 DeleteAgtL2PromotionsDetailTargetsAllRecord(model, command);
                 List<OracleParameter> parameters = new List<OracleParameter>();
@@ -198,8 +198,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         public string DeleteAgtL2PromotionsTargetDetails(AgentCompensationModel model)
         {
             //Used Whenever We Delete or No Because Of Transactions Handling.
-            DradaVio txnHandler = new DradaVio();
-            DradaVio.TransactionBody transactionBody = delegate (OracleCommand command)
+            TransactionHandler txnHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = delegate (OracleCommand command)
             {
                 DeleteAgtL2PromotionsDetailTargetsRecord(model, command);
             };
@@ -335,8 +335,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         {
             string Message = "";
             //Used Whenever We Delete or No Because Of Transactions Handling.
-            DradaVio txnHandler = new DradaVio();
-            DradaVio.TransactionBody transactionBody = delegate (OracleCommand command)
+            TransactionHandler txnHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = delegate (OracleCommand command)
             {
                 #region Inserting Values in Dictionary
                 Dictionary<string, int> dictionary = new Dictionary<string, int>();
@@ -441,8 +441,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         {
             string Message = "";
             //Used Whenever We Delete or No Because Of Transactions Handling.
-            DradaVio txnHandler = new DradaVio();
-            DradaVio.TransactionBody transactionBody = delegate (OracleCommand command)
+            TransactionHandler txnHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = delegate (OracleCommand command)
             {
                 StringBuilder sb = new StringBuilder();
                 int Record_ID = 0;

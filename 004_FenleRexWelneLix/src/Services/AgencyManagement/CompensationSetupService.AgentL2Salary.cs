@@ -199,8 +199,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         public string SaveAgtL2SalaryValidationsDetails(AgentCompensationModel model)
         {
             string Message="";
-            DradaVio objUtil = new DradaVio();
-            DradaVio.TransactionBody objBody = delegate (OracleCommand command)
+            TransactionHandler objUtil = new TransactionHandler();
+            TransactionHandler.TransactionBody objBody = delegate (OracleCommand command)
             {
 
                 Dictionary<string, int> listData = new Dictionary<string, int>();
@@ -316,8 +316,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         }
         public string DeleteAgtL2SalaryValidationTargets(AgentCompensationModel model)
         {
-            DradaVio objUtil = new DradaVio();
-            DradaVio.TransactionBody objBody = delegate (OracleCommand command)
+            TransactionHandler objUtil = new TransactionHandler();
+            TransactionHandler.TransactionBody objBody = delegate (OracleCommand command)
             {
                 // Detail rows are removed before their header so no detail row is left pointing at
                 // a deleted header. Both deletes run in the same transaction. A failed detail
@@ -345,8 +345,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         }
         public string DeleteAgtL2SalaryValidationDetailTargets(AgentCompensationModel model)
         {
-            DradaVio objUtil = new DradaVio();
-            DradaVio.TransactionBody objBody = delegate (OracleCommand command)
+            TransactionHandler objUtil = new TransactionHandler();
+            TransactionHandler.TransactionBody objBody = delegate (OracleCommand command)
             {
                 DeleteAgtL2SalaryValidationDetail(model, command);
 

@@ -56,8 +56,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         public string InsertInAgentIndividualTargetAmount(AgentCompensationModel model)
         {
             string Message = "";
-            FenleRex.DordaTia.Utils.DradaVio transactionHandler = new FenleRex.DordaTia.Utils.DradaVio();
-            FenleRex.DordaTia.Utils.DradaVio.TransactionBody logMessageTransaction = delegate (OracleCommand command)
+            FenleRex.DordaTia.Utils.TransactionHandler transactionHandler = new FenleRex.DordaTia.Utils.TransactionHandler();
+            FenleRex.DordaTia.Utils.TransactionHandler.TransactionBody logMessageTransaction = delegate (OracleCommand command)
             {
                 Dictionary<string, int> tDict = new Dictionary<string, int>();
                 tDict.Add("TARGET_AMOUNT_1", model.TARGET_AMOUNT_1);
@@ -121,8 +121,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
 
         public string DeleteGLAgentValidation(AgentCompensationModel model)
         {
-            FenleRex.DordaTia.Utils.DradaVio transactionHandler = new FenleRex.DordaTia.Utils.DradaVio();
-            FenleRex.DordaTia.Utils.DradaVio.TransactionBody logMessageTransaction = delegate (OracleCommand command)
+            FenleRex.DordaTia.Utils.TransactionHandler transactionHandler = new FenleRex.DordaTia.Utils.TransactionHandler();
+            FenleRex.DordaTia.Utils.TransactionHandler.TransactionBody logMessageTransaction = delegate (OracleCommand command)
             {
                 List<OracleParameter> oracleParameters = new List<OracleParameter>();
                 oracleParameters.Add(new OracleParameter("ORG_ID", model.ORG_ID));

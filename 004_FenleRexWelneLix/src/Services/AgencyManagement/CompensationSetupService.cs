@@ -86,8 +86,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             int MaxSrNo = 0;
             string Message = "";
 
-            DradaVio Transaction = new DradaVio();
-            DradaVio.TransactionBody body = new DradaVio.TransactionBody(delegate (OracleCommand command)
+            TransactionHandler Transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody body = new TransactionHandler.TransactionBody(delegate (OracleCommand command)
             {
                 List<OracleParameter> objCollection = new List<OracleParameter>();
 
@@ -165,8 +165,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         * */
         public string DeleteValidationPolicyRecord(AgentCompensationModel model)
         {
-            DradaVio Transaction = new DradaVio();
-            DradaVio.TransactionBody body = new DradaVio.TransactionBody(delegate (OracleCommand command)
+            TransactionHandler Transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody body = new TransactionHandler.TransactionBody(delegate (OracleCommand command)
             {
                 // All deletion work is delegated to DeletePolicyChild, inside one transaction.
                 DeletePolicyChild(model, command);
@@ -240,8 +240,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             string Message = "";
             int MaxSrNo = 0;
 
-            DradaVio Transaction = new DradaVio();
-            DradaVio.TransactionBody body = new DradaVio.TransactionBody(delegate (OracleCommand command)
+            TransactionHandler Transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody body = new TransactionHandler.TransactionBody(delegate (OracleCommand command)
             {
                 StringBuilder sbSQLQuery = new StringBuilder();
 
@@ -420,8 +420,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         {
             string Message = "";
 
-            DradaVio Transaction = new DradaVio();
-            DradaVio.TransactionBody body = new DradaVio.TransactionBody(delegate (OracleCommand command)
+            TransactionHandler Transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody body = new TransactionHandler.TransactionBody(delegate (OracleCommand command)
             {
                 // The dictionaries are keyed by column name, so the loops below can look up a
                 // value for slot n using the same string they write into the SQL.

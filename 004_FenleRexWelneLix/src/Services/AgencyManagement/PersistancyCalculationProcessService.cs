@@ -197,8 +197,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         {
             string Message = "";
             int MaxProcessId = 0;
-            DradaVio _DradaVio = new DradaVio();
-            DradaVio.TransactionBody _TransactionBody = delegate (OracleCommand command)
+            TransactionHandler _TransactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody _TransactionBody = delegate (OracleCommand command)
             {
                 if (!CheckSameRecordExit(model, command))
                 {
@@ -245,7 +245,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 SaveProcessChild(model, command);
                 Message = "Record Has Been Saved";
             };
-            _DradaVio.ExecuteTransaction(_TransactionBody);
+            _TransactionHandler.ExecuteTransaction(_TransactionBody);
             return Message;
         }
         #endregion
@@ -313,13 +313,13 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         /// </summary>
         public string DeleteProcessChild(CommonParamsDataModel model)
         {
-            DradaVio _DradaVio = new DradaVio();
-            DradaVio.TransactionBody _TransactionBody = delegate (OracleCommand command)
+            TransactionHandler _TransactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody _TransactionBody = delegate (OracleCommand command)
             {
                 StringBuilder query = new StringBuilder("DELETE FROM IL_PROD_COMM_PROCESS_DTL_T WHERE ORG_ID= ").Append(model.OrgId).Append("AND PROCESS_ID= ").Append(model.ProcessTypeId);
                 DB.ExecuteDML(query.ToString(), command);
             };
-            _DradaVio.ExecuteTransaction(_TransactionBody);
+            _TransactionHandler.ExecuteTransaction(_TransactionBody);
             return "Record Has Been Deleted";
         }
 
@@ -328,8 +328,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         /// </summary>
         public string UpdateProcessMaster(CommonParamsDataModel model)
         {
-            DradaVio _DradaVio = new DradaVio();
-            DradaVio.TransactionBody _TransactionBody = delegate (OracleCommand command)
+            TransactionHandler _TransactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody _TransactionBody = delegate (OracleCommand command)
             {
                 StringBuilder SqlQ = new StringBuilder(@"UPDATE AM_PERSISTANCY_PROCESS_T SET AS_AT_DATE=TO_DATE('")
                 .Append(SqlText(model.AsAtDate)).Append("', 'dd-MM-yyyy'),PARTNER_ID=").Append(model.PartnerId).Append(",CHANNEL_ID=").Append(model.ChannelId).Append(",MODEL_ID=")
@@ -343,15 +343,15 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 SaveProcessChild(model, command);
 
             };
-            _DradaVio.ExecuteTransaction(_TransactionBody);
+            _TransactionHandler.ExecuteTransaction(_TransactionBody);
             return "Record has been updated";
         }
 
         public DataTable GetProcessMaster(CommonParamsDataModel model)
         {
             DataTable _responseDataTable = new DataTable();
-            DradaVio _DradaVio = new DradaVio();
-            DradaVio.TransactionBody _TransactionBody = delegate (OracleCommand command)
+            TransactionHandler _TransactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody _TransactionBody = delegate (OracleCommand command)
             {
                 StringBuilder SqlQ = new StringBuilder("SELECT ORG_ID,PROCESS_ID,TO_CHAR(PROCESS_DATE_FROM,'dd-MON-yyyy') AS PROCESS_DATE_FROM,TO_CHAR(PROCESS_DATE_TO,'dd-MON-yyyy') AS PROCESS_DATE_TO,PARTNER_ID,CHANNEL_ID,MODEL_ID,LEVEL_ID");
 
@@ -360,7 +360,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 SqlQ.Append(" WHERE PROCESS_ID=").Append(model.ProcessTypeId).Append(" AND ORG_ID=").Append(model.OrgId);
                 _responseDataTable = DB.ExecuteQuery(SqlQ.ToString(), command);
             };
-            _DradaVio.ExecuteTransaction(_TransactionBody);
+            _TransactionHandler.ExecuteTransaction(_TransactionBody);
             return _responseDataTable;
         }
 
@@ -390,8 +390,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 default:
                     break;
             }
-            DradaVio _DradaVio = new DradaVio();
-            DradaVio.TransactionBody _TransactionBody = delegate (OracleCommand command)
+            TransactionHandler _TransactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody _TransactionBody = delegate (OracleCommand command)
             {
                 // Posting first copies the detail rows into the summary tables. Because this runs
                 // in the same transaction, a failed copy leaves POST_FLAG unchanged.
@@ -415,7 +415,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 SqlQ.Append(" AND PROCESS_ID=").Append(model.ProcessTypeId);
                 DB.ExecuteDML(SqlQ.ToString(), command);
             };
-            _DradaVio.ExecuteTransaction(_TransactionBody);
+            _TransactionHandler.ExecuteTransaction(_TransactionBody);
             return "Record Has Been " + FlagType;
         }
         /// <summary>

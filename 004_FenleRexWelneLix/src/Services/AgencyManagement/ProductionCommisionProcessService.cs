@@ -74,8 +74,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         public int SaveProcessMaster(CommonParamsDataModel model)
         {
             int MaxProcessId = 1;
-            DradaVio transactionHandlerObject = new DradaVio();
-            DradaVio.TransactionBody body = delegate (Oracle.ManagedDataAccess.Client.OracleCommand command)
+            TransactionHandler transactionHandlerObject = new TransactionHandler();
+            TransactionHandler.TransactionBody body = delegate (Oracle.ManagedDataAccess.Client.OracleCommand command)
             {
                 string sQuery = "SELECT MAX(PROCESS_ID) AS PROCESS_ID FROM IL_PRODUCTION_COMM_PROCESS_T WHERE ORG_ID=" + model.OrgId.ToString();
                 DataTable dt = DB.ExecuteQuery(sQuery);
@@ -183,8 +183,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                             BUS_CREDIT = "100";
                             break;
                     }
-                    DradaVio transactionHandlerObject = new DradaVio();
-                    DradaVio.TransactionBody body = delegate (Oracle.ManagedDataAccess.Client.OracleCommand command)
+                    TransactionHandler transactionHandlerObject = new TransactionHandler();
+                    TransactionHandler.TransactionBody body = delegate (Oracle.ManagedDataAccess.Client.OracleCommand command)
                     {
                         StringBuilder sbQuery = new StringBuilder("INSERT INTO IL_PROD_COMM_PROCESS_DTL_T(ORG_ID,BRANCH_ID,MAIN_PRODUCT_CODE,SUB_PRODUCT_CODE,TAKAFUL_TYPE,DOCUMENT_TYPE,DOCUMENT_NO,RECORD_TYPE,DOCUMENT_YEAR,ISSUE_COUNT");
                         sbQuery.Append(" ,ENDORSEMENT_NO,APPLICATION_ID,ALLOCATION_ID,SUB_SERIAL_NO,SERIAL_NO,CHANNEL_ID,MODEL_ID,PARTNER_ID,DESIGNATION_ID,DESIGNATION_LEVEL,COMMISSION_RATE");
@@ -202,8 +202,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         }
         public string UpdateProcessChild(CommonParamsDataModel model)
         {
-            DradaVio transactionHandlerObject = new DradaVio();
-            DradaVio.TransactionBody body = delegate (Oracle.ManagedDataAccess.Client.OracleCommand command)
+            TransactionHandler transactionHandlerObject = new TransactionHandler();
+            TransactionHandler.TransactionBody body = delegate (Oracle.ManagedDataAccess.Client.OracleCommand command)
             {
                 StringBuilder selectQuery = new StringBuilder("SELECT  NVL(QRYB.REGULAR_RATE,0),QRYA.CONTRIBUTION_PAID_AMT,QRYA.AGENT_ID,QRYA.MAIN_PRODUCT_CODE,QRYA.SUB_PRODUCT_CODE,QRYA.CHANNEL_ID,QRYA.MODEL_ID,QRYA.DESIGNATION_ID,QRYA.DESIGNATION_LEVEL,QRYA.POLICY_YEAR,NVL(QRYB.ADHOC_RATE,0) FROM");
                 selectQuery.Append(" (SELECT SUM(IPCT.CONTRIBUTION_PAID_AMT*NVL(IPCT.BUS_CREDIT,0)/100) AS CONTRIBUTION_PAID_AMT,IPCT.AGENT_ID,IPCT.MAIN_PRODUCT_CODE,IPCT.SUB_PRODUCT_CODE,IPCT.PARTNER_ID,IPCT.CHANNEL_ID,IPCT.MODEL_ID,DESIGNATION_ID,DESIGNATION_LEVEL,NVL(FLOOR(MONTHS_BETWEEN(IDIAT.DUE_DATE,IDHT.COMM_DATE)/12)+1,1) POLICY_YEAR");
@@ -255,8 +255,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         }
         public string DeleteProcessChild(CommonParamsDataModel model)
         {
-            DradaVio transactionHandlerObject = new DradaVio();
-            DradaVio.TransactionBody body = delegate (Oracle.ManagedDataAccess.Client.OracleCommand command)
+            TransactionHandler transactionHandlerObject = new TransactionHandler();
+            TransactionHandler.TransactionBody body = delegate (Oracle.ManagedDataAccess.Client.OracleCommand command)
             {
                 StringBuilder sbQuery = new StringBuilder("DELETE FROM IL_PROD_COMM_PROCESS_DTL_T WHERE ORG_ID= ").Append(model.OrgId).Append("AND PROCESS_ID= ").Append(model.ProcessTypeId);
                 DB.ExecuteDML(sbQuery.ToString(), command);
@@ -266,8 +266,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         }
         public string UpdateProcessMaster(CommonParamsDataModel model)
         {
-            DradaVio transactionHandlerObject = new DradaVio();
-            DradaVio.TransactionBody body = delegate (Oracle.ManagedDataAccess.Client.OracleCommand command)
+            TransactionHandler transactionHandlerObject = new TransactionHandler();
+            TransactionHandler.TransactionBody body = delegate (Oracle.ManagedDataAccess.Client.OracleCommand command)
             {
                 StringBuilder sbQuery = new StringBuilder("UPDATE IL_PRODUCTION_COMM_PROCESS_T SET ");
                 sbQuery.Append("PROCESS_DATE_FROM = TO_DATE('").Append(SqlText.Literal(model.DateFrom)).Append("', 'dd-MM-yyyy'), ");
@@ -300,8 +300,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         public DataTable GetProcessMaster(CommonParamsDataModel model)
         {
             DataTable _responseDataTable = new DataTable();
-            DradaVio transactionHandlerObject = new DradaVio();
-            DradaVio.TransactionBody body = delegate (Oracle.ManagedDataAccess.Client.OracleCommand command)
+            TransactionHandler transactionHandlerObject = new TransactionHandler();
+            TransactionHandler.TransactionBody body = delegate (Oracle.ManagedDataAccess.Client.OracleCommand command)
             {
                 StringBuilder sbQuery = new StringBuilder("SELECT ORG_ID,PROCESS_ID,TO_CHAR(PROCESS_DATE_FROM,'dd-MON-yyyy') AS PROCESS_DATE_FROM,TO_CHAR(PROCESS_DATE_TO,'dd-MON-yyyy') AS PROCESS_DATE_TO,PARTNER_ID,CHANNEL_ID,MODEL_ID,LEVEL_ID");
                 sbQuery.Append(" ,AGENT_ID,MASTER_REF_NO,PERSISTENCY_TYPE,CREATED_BY,CREATION_DATE,LAST_UPDATED_BY,LAST_UPDATE_DATE FROM IL_PRODUCTION_COMM_PROCESS_T ");

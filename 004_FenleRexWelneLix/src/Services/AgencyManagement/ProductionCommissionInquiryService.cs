@@ -66,8 +66,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 default:
                     throw new JaldaTec("Invalid record type");
             }
-            DradaVio ZTH = new DradaVio();
-            var transactionBody = new DradaVio.TransactionBody(delegate (OracleCommand command)
+            TransactionHandler ZTH = new TransactionHandler();
+            var transactionBody = new TransactionHandler.TransactionBody(delegate (OracleCommand command)
             {
                 var updateQuery = new StringBuilder("UPDATE ");
                 updateQuery.Append(" IL_PRODUCTION_COMM_PROCESS_T SET ").Append(model.RecordType).Append("='").Append((model.DocType ?? "").Replace("'", "''")).Append("',").Append(RecordBy).Append("='" + UserGlobals.GetUserName()).Append("',").Append(RecordDate).Append("=" + MilaRo.GetSysdateSyntax()).Append(" WHERE ORG_ID=" + model.OrgId + "");
@@ -88,8 +88,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         /*Posting from IL_PROD_COMM_PROCESS_DTL_T to IL_DOC_ALLOC_DTL_COMM_T*/
         public string UpdateMainProcess(CommonParamsDataModel model)
         {
-            DradaVio ZTH = new DradaVio();
-            var transactionBody = new DradaVio.TransactionBody(delegate (OracleCommand command)
+            TransactionHandler ZTH = new TransactionHandler();
+            var transactionBody = new TransactionHandler.TransactionBody(delegate (OracleCommand command)
             {
                
                 OracleParameter[] GetWhereParams =

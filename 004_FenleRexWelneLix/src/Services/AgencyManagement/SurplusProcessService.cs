@@ -76,8 +76,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                     break;
             }
 
-            var transaction = new DradaVio();
-            DradaVio.TransactionBody m = delegate (OracleCommand command)
+            var transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody m = delegate (OracleCommand command)
             {
                 // When DocType is "N", the message always reads "Un Locked", even for POST_FLAG.
                 // DocType itself is the value written into the flag column.
@@ -206,8 +206,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         {
             string Message = "";
             int MaxProcessId = 0;
-            var transaction = new DradaVio();
-            DradaVio.TransactionBody obj = delegate (OracleCommand command)
+            var transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody obj = delegate (OracleCommand command)
             {
                 // The check returns true when no header exists yet for this organisation and as-at
                 // date.
@@ -290,8 +290,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         }
         public void DeleteProcessChild(SurplusProcessSearchDTO model)
         {
-            var transaction = new DradaVio();
-            DradaVio.TransactionBody obj = delegate (OracleCommand command)
+            var transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody obj = delegate (OracleCommand command)
             {
                 DeleteRecord(model, command);
             };
@@ -325,8 +325,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         }
         public void UpdateProcessMaster(SurplusProcessSearchDTO model)
         {
-            var transaction = new DradaVio();
-            DradaVio.TransactionBody obj = delegate (OracleCommand command)
+            var transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody obj = delegate (OracleCommand command)
             {
                 OracleParameter[] parameters = { new OracleParameter("ORG_ID", model.OrgId) ,
                                              new OracleParameter("PROCESS_ID",model.ProcessId)};
@@ -352,8 +352,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         public DataTable GetProcessMaster(SurplusProcessSearchDTO model)
         {
             DataTable _responseDataTable = new DataTable();
-            var transaction = new DradaVio();
-            DradaVio.TransactionBody obj = delegate (OracleCommand command)
+            var transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody obj = delegate (OracleCommand command)
             {
                 _responseDataTable = GetHeaderSelectedInfo(model);
             };

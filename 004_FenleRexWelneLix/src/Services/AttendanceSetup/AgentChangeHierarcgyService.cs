@@ -57,8 +57,8 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
 
         public string UpdateHierarchyHeader(CommonParamsDataModel model)
 		{
-            DradaVio transactionRecord = new DradaVio();
-			DradaVio.TransactionBody trBody = (command) =>
+            TransactionHandler transactionRecord = new TransactionHandler();
+			TransactionHandler.TransactionBody trBody = (command) =>
 			{
                 OracleParameter[] param = new OracleParameter[] {
                 new OracleParameter("CHANGE_REASON",  model.ChangeReason),
@@ -107,8 +107,8 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
 
         public string SaveChildRecords(CommonParamsDataModel model)
         {
-            DradaVio transactionRecord = new DradaVio();
-            DradaVio.TransactionBody trBody = (command) =>
+            TransactionHandler transactionRecord = new TransactionHandler();
+            TransactionHandler.TransactionBody trBody = (command) =>
             {
                 OracleParameter[] param = new OracleParameter[] {
                  new OracleParameter("ORG_ID",  model.OrgId),
@@ -149,8 +149,8 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
                 default:
                     break;
             }
-            DradaVio transactionRecord = new DradaVio();
-            DradaVio.TransactionBody trBody = (command) =>
+            TransactionHandler transactionRecord = new TransactionHandler();
+            TransactionHandler.TransactionBody trBody = (command) =>
             {
                 string sql = "UPDATE AM_AGENT_HIERARCHY_CHANGE_T SET " + model.RecordType + "='" + (model.DocType ?? "").Replace("'", "''") + "'," + RecordBy + "='" + UserGlobals.GetUserName() + "'," + RecordDate + "=" + MilaRo.GetSysdateSyntax() + " WHERE ORG_ID=" + model.OrgId;
                 sql += " AND CHANGE_ID=" + model.TerminationId;
@@ -168,8 +168,8 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
         }
         public string UpdateAgentRecord(CommonParamsDataModel model)
         {
-            DradaVio transactionRecord = new DradaVio();
-            DradaVio.TransactionBody trBody = (command) =>
+            TransactionHandler transactionRecord = new TransactionHandler();
+            TransactionHandler.TransactionBody trBody = (command) =>
             {
                 OracleParameter[] param = new OracleParameter[] {
                 new OracleParameter("AGENT_ID",  model.AgentId),
@@ -219,8 +219,8 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
                 default:
                     break;
             }
-            DradaVio transactionRecord = new DradaVio();
-            DradaVio.TransactionBody trBody = (command) =>
+            TransactionHandler transactionRecord = new TransactionHandler();
+            TransactionHandler.TransactionBody trBody = (command) =>
             {
                 List<OracleParameter> param = new List<OracleParameter>();
                 param.Add(new OracleParameter(model.RecordType, model.DocType));
@@ -258,8 +258,8 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
 
         public string DeleteDetailModel(CommonParamsDataModel model)
         {
-            DradaVio transactionRecord = new DradaVio();
-            DradaVio.TransactionBody trBody = (command) =>
+            TransactionHandler transactionRecord = new TransactionHandler();
+            TransactionHandler.TransactionBody trBody = (command) =>
             {
                 OracleParameter[] keyValues = {
                      new OracleParameter("ORG_ID", model.OrgId),
@@ -318,8 +318,8 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
                     model.PreviousSupervisorId = Convert.ToInt32(dr["PREVIOUS_SUPERVISOR_ID"].ToString());
 
 
-                    DradaVio transactionRecord = new DradaVio();
-                    DradaVio.TransactionBody trBody = (command) =>
+                    TransactionHandler transactionRecord = new TransactionHandler();
+                    TransactionHandler.TransactionBody trBody = (command) =>
                     {
                         StringBuilder sbSql = new StringBuilder("UPDATE AM_AGENT_DESIGNATION_T SET SUPERVISOR_ID=" + model.NewSupervisorId + " WHERE ORG_ID=" + model.OrgId + " AND");
                         sbSql.Append(" PARTNER_ID=" + model.PartnerId + " AND AGENT_ID=" + Convert.ToInt32(model.AgentId) + " AND CHANNEL_ID=" + model.ChannelId + " AND MODEL_ID=" + model.ModelId );

@@ -14,8 +14,8 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
     {
         public string UpdateAgentReinstation(CommonParamsDataModel model)
         {
-            var dradaVio = new DradaVio();
-            DradaVio.TransactionBody t = command =>
+            var transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody t = command =>
             {
 
                 var dataSet = new List<OracleParameter>
@@ -33,7 +33,7 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
                 // left as they are.
                 DB.UpdateRecord("AM_AGENT_REINSTATE_HEADER_T", dataSet.ToArray(),conditionSet.ToArray(), command);
             };
-            dradaVio.ExecuteTransaction(t);
+            transactionHandler.ExecuteTransaction(t);
 
             return "Record Has Been Updated";
 
@@ -61,8 +61,8 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
                     throw new ArgumentException("Unknown record type.", nameof(model));
             }
 
-            var dradaVio = new DradaVio();
-            DradaVio.TransactionBody t = command =>
+            var transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody t = command =>
             {
 
                 // The flag column name comes from RecordType, which the switch above has already
@@ -92,7 +92,7 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
                     UpdateChannelModel(model, command);
                 }
             };
-            dradaVio.ExecuteTransaction(t);
+            transactionHandler.ExecuteTransaction(t);
 
             // A DocType of "N" is reported as "Un Locked" whatever RecordType was given, so
             // clearing POST_FLAG with "N" also returns "Record Has Been Un Locked".
@@ -105,8 +105,8 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
         }
         public string UpdateReinstateAgentRecord(CommonParamsDataModel model)
         {
-            var dradaVio = new DradaVio();
-            DradaVio.TransactionBody t = command =>
+            var transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody t = command =>
             {
                 var dataSet = new List<OracleParameter>
                 {
@@ -121,7 +121,7 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
                 // reinstatement keep the AGENT_ID they were stored with.
                 DB.UpdateRecord("AM_AGENT_REINSTATE_HEADER_T", dataSet.ToArray(), conditionSet.ToArray(), command);
             };
-            dradaVio.ExecuteTransaction(t);
+            transactionHandler.ExecuteTransaction(t);
 
             return "Agent Has Been Updated";
         }
@@ -173,8 +173,8 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
         }
         public string SaveTerminatedChannelModel(ReinstateChannelModel model)
         {
-            var dradaVio = new DradaVio();
-            DradaVio.TransactionBody t = command =>
+            var transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody t = command =>
             {
 
                 var dataSet = new List<OracleParameter>
@@ -194,7 +194,7 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
                 // GetTerminatedChannelModelByAgent.
                 DB.InsertRecord("AM_REINSTATE_CHANNEL_MODEL_T", dataSet.ToArray(), command);
             };
-            dradaVio.ExecuteTransaction(t);
+            transactionHandler.ExecuteTransaction(t);
 
             return "Record has been Reinstated";
         }
@@ -217,9 +217,9 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
         }
         public string DeleteReinstatedModelChannel(ReinstateChannelModel model)
         {
-            var dradaVio = new DradaVio();
+            var transactionHandler = new TransactionHandler();
 
-            DradaVio.TransactionBody t = command =>
+            TransactionHandler.TransactionBody t = command =>
             {
 
                 var conditionSet = new List<OracleParameter>
@@ -239,7 +239,7 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
                 DB.DeleteRecord("AM_REINSTATE_CHANNEL_MODEL_T", conditionSet.ToArray(), command);
             };
 
-            dradaVio.ExecuteTransaction(t);
+            transactionHandler.ExecuteTransaction(t);
 
             return "Record Has Been Deleted";
         }

@@ -76,8 +76,8 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
         /// <returns></returns>
         public string SaveTerminatedChannelModel(TerminatedChannelModel model)
         {
-            DradaVio transactionHandler = new DradaVio();
-            DradaVio.TransactionBody body = command =>
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody body = command =>
             {
 
                 OracleParameter[] _params = new OracleParameter[]
@@ -143,8 +143,8 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
         /// <returns></returns>
         public string UpdateTerminatedModelChannel(TerminatedChannelModel model)
         {
-            DradaVio transactionHandler = new DradaVio();
-            DradaVio.TransactionBody body = command =>
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody body = command =>
             {
 
 
@@ -239,8 +239,8 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
         /// <returns></returns>
         public string UpdateTransferAgent(CommonParamsDataModel model)
         {
-            DradaVio transactionHandler = new DradaVio();
-            DradaVio.TransactionBody body = command =>
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody body = command =>
             {
                 OracleParameter[] _params = new OracleParameter[]
            {
@@ -266,8 +266,8 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
         /// <returns></returns>
         public string UpdateAgentRecord(CommonParamsDataModel model)
         {
-            DradaVio transactionHandler = new DradaVio();
-            DradaVio.TransactionBody body = command =>
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody body = command =>
             {
                 OracleParameter[] _params = new OracleParameter[]
            {
@@ -331,8 +331,8 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
 
 
             bool result = false;
-            DradaVio transactionHandler = new DradaVio();
-            DradaVio.TransactionBody body = command =>
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody body = command =>
             {
                 if (model.RecordType == "LOCK_FLAG" && model.DocType == "N")
                 {
@@ -370,8 +370,8 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
 
         public string UpdateTerminationRecord(AgentTerminationModel model)
         {
-            DradaVio transactionHandler = new DradaVio();
-            DradaVio.TransactionBody body = command =>
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody body = command =>
             {
                 List<OracleParameter> updateParams = new List<OracleParameter>();
                 updateParams.Add(new OracleParameter("TERMINATION_REASON", model.TERMINATION_REASON));
@@ -437,8 +437,8 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
         /// <returns></returns>
         public bool PostPendingDocument(CommonParamsDataModel model)
         {
-            DradaVio transactionHandler = new DradaVio();
-            DradaVio.TransactionBody body = command =>
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody body = command =>
             {
                 //Saving To Table AM_TERMINATION_DOC_DETAIL_T 
                 List<OracleParameter> insertParams = new List<OracleParameter>();
@@ -582,8 +582,8 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
         /// <returns></returns>
         public string UpdateGLTransferAgent(AgentTerminationDocDetailGLModel[] model)
         {
-            DradaVio transactionHandler = new DradaVio();
-            DradaVio.TransactionBody body = command =>
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody body = command =>
             {
                 foreach (var result in model)
                 {

@@ -93,8 +93,8 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
 
         public string UpdateTransferAgent(CommonParamsDataModel model)
         {
-            DradaVio TransactionHandlerObject = new DradaVio();
-            DradaVio.TransactionBody Transaction = delegate (OracleCommand command)
+            TransactionHandler TransactionHandlerObject = new TransactionHandler();
+            TransactionHandler.TransactionBody Transaction = delegate (OracleCommand command)
             {
                 OracleParameter[] parameterValues = new OracleParameter[]
                     {
@@ -113,8 +113,8 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
 
         public string UpdateAgentRecord(CommonParamsDataModel model)
         {
-            DradaVio TransactionHandlerObject = new DradaVio();
-            DradaVio.TransactionBody Transaction = delegate (OracleCommand command)
+            TransactionHandler TransactionHandlerObject = new TransactionHandler();
+            TransactionHandler.TransactionBody Transaction = delegate (OracleCommand command)
             {
                 OracleParameter[] parameterValues = new OracleParameter[]
                     {
@@ -167,8 +167,8 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
                 default:
                     throw new ArgumentException("Invalid record type.", nameof(model));
             }
-            DradaVio TransactionHandlerObject = new DradaVio();
-            DradaVio.TransactionBody Transaction = delegate (OracleCommand command)
+            TransactionHandler TransactionHandlerObject = new TransactionHandler();
+            TransactionHandler.TransactionBody Transaction = delegate (OracleCommand command)
             {
                 List<OracleParameter> parameterValues = new List<OracleParameter>();
                 parameterValues.Add(new OracleParameter(model.RecordType, model.DocType));
@@ -191,8 +191,8 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
 
         public string UpdateTransferRecord(AgentTransferModel model)
         {
-            DradaVio TransactionHandlerObject = new DradaVio();
-            DradaVio.TransactionBody Transaction = delegate (OracleCommand command)
+            TransactionHandler TransactionHandlerObject = new TransactionHandler();
+            TransactionHandler.TransactionBody Transaction = delegate (OracleCommand command)
             {
                 OracleParameter[] parameterValues = new OracleParameter[]
                     {
@@ -212,8 +212,8 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
 
         public string PostPendingDocument(CommonParamsDataModel model)
         {
-            DradaVio TransactionHandlerObject = new DradaVio();
-            DradaVio.TransactionBody Transaction = delegate (OracleCommand command)
+            TransactionHandler TransactionHandlerObject = new TransactionHandler();
+            TransactionHandler.TransactionBody Transaction = delegate (OracleCommand command)
             {
                 OracleParameter[] parameterValues = new OracleParameter[]
                     {
@@ -273,8 +273,8 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
 
         public string DeleteTransferDocument(AgentTransferModel model)
         {
-            DradaVio TransactionHandlerObject = new DradaVio();
-            DradaVio.TransactionBody Transaction = delegate (OracleCommand command)
+            TransactionHandler TransactionHandlerObject = new TransactionHandler();
+            TransactionHandler.TransactionBody Transaction = delegate (OracleCommand command)
             {
                 OracleParameter[] parameterCond = new OracleParameter[]
                 {
@@ -373,8 +373,8 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
 
         public string UpdateGLTransferAgent(AgentTransferDocDetailGLModel[] model)
         {
-            DradaVio TransactionHandlerObject = new DradaVio();
-            DradaVio.TransactionBody Transaction = delegate (OracleCommand command)
+            TransactionHandler TransactionHandlerObject = new TransactionHandler();
+            TransactionHandler.TransactionBody Transaction = delegate (OracleCommand command)
             {
                 foreach (AgentTransferDocDetailGLModel items in model)
                 {
@@ -423,8 +423,8 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
 
         public string DeleteTransferGLDocument(AgentTransferDocDetailGLModel model)
         {
-            DradaVio TransactionHandlerObject = new DradaVio();
-            DradaVio.TransactionBody Transaction = delegate (OracleCommand command)
+            TransactionHandler TransactionHandlerObject = new TransactionHandler();
+            TransactionHandler.TransactionBody Transaction = delegate (OracleCommand command)
             {
                 OracleParameter[] parameterCond = new OracleParameter[]
                 {

@@ -28,8 +28,8 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
 		}
 		public void UpdateException(HRViewModel model)
 		{
-			DradaVio obj = new DradaVio();
-			DradaVio.TransactionBody trnBody = delegate (OracleCommand command)
+			TransactionHandler obj = new TransactionHandler();
+			TransactionHandler.TransactionBody trnBody = delegate (OracleCommand command)
 			{
 				string strKeyField = string.Empty;
 

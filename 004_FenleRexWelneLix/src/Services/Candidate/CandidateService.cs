@@ -70,8 +70,8 @@ namespace FenleRex.WelneLix.Services.Candidate
         }
         public void MarkCandidateRelevant(CandidateModel model)
         {
-            DradaVio tr = new DradaVio();
-            DradaVio.TransactionBody transBody = delegate (OracleCommand command)
+            TransactionHandler tr = new TransactionHandler();
+            TransactionHandler.TransactionBody transBody = delegate (OracleCommand command)
             {
                 string query = "update APPLICANT_SCREENING_HEADER_T set IS_VALID='1' WHERE ORG_ID=" + SqlLiteral(model.ORG_ID) + " AND CANDIDATE_ID=" + SqlLiteral(model.CANDIDATE_ID);
                 DB.ExecuteDML(query, command);
@@ -117,8 +117,8 @@ namespace FenleRex.WelneLix.Services.Candidate
         }
         public void MarkCandidateIrrelevant(CandidateModel model)
         {
-            DradaVio tr = new DradaVio();
-            DradaVio.TransactionBody transBody = delegate (OracleCommand command)
+            TransactionHandler tr = new TransactionHandler();
+            TransactionHandler.TransactionBody transBody = delegate (OracleCommand command)
             {
                 string query = "update APPLICANT_SCREENING_HEADER_T set IS_VALID='0' WHERE ORG_ID=" + SqlLiteral(model.ORG_ID) + " AND CANDIDATE_ID=" + SqlLiteral(model.CANDIDATE_ID);
                 DB.ExecuteDML(query);

@@ -41,9 +41,9 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
         {
             DataTable dt = new DataTable();
             var query = new StringBuilder();
-            var executor = new DradaVio();
+            var executor = new TransactionHandler();
 
-            var body = new DradaVio.TransactionBody((OracleCommand command) =>
+            var body = new TransactionHandler.TransactionBody((OracleCommand command) =>
             {
 
                 // This sets AppId on the caller's model as a side effect, copied from

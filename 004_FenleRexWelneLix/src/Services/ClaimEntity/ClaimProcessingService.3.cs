@@ -162,8 +162,8 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
         {
             string query = "";
             int serial_code = -1;
-            DradaVio transactionHandler = new DradaVio();
-            DradaVio.TransactionBody transactionBody = new DradaVio.TransactionBody(command =>
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = new TransactionHandler.TransactionBody(command =>
             {
                 if (model.SERIAL_CODE == 0)
                 {
@@ -253,8 +253,8 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
         public void MarkRequiredDocCompleted(ClaimModel model)
         {
 
-            DradaVio transactionHandler = new DradaVio();
-            DradaVio.TransactionBody transactionBody = new DradaVio.TransactionBody(command =>
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = new TransactionHandler.TransactionBody(command =>
             {
                 string query = " update TK_CLAIM_REQ_DOCUMENTS_T set STATUS='C',RECEIVE_DATE=SYSDATE,LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + ",LAST_UPDATED_BY='" + ToSqlText(System.Web.HttpContext.Current.User.Identity?.Name) + "'  WHERE ORG_ID='" + ToSqlText(model.OrgId) + "' and BRANCH_ID='" + ToSqlText(model.BranchId) + "' AND SUB_PRODUCT_CODE='" + ToSqlText(model.SubProductCode) + "' AND CLAIM_NO='" + ToSqlText(model.ClaimNo) + "' AND APPLICATION_ID='" + ToSqlText(model.AppId) + "' and CLAIM_YEAR='" + ToSqlText(model.CLAIM_YEAR) + "' and status not in ('C','W')";
                 DB.ExecuteDML(query, command);

@@ -19,8 +19,8 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
         public int SaveAssessment(ClaimModel model)
         {
             int assessment_id = -1;
-            DradaVio dradaVio = new DradaVio();
-            DradaVio.TransactionBody tansactionBody = (command) =>
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody tansactionBody = (command) =>
             {
 
                 int amountRounding = claimUtilityService.GetClaimAmountRounding(
@@ -235,7 +235,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
             };
             // Every step in the body shares one transaction, so any JaldaTec thrown above
             // undoes the insert or update and the status changes.
-            dradaVio.ExecuteTransaction(tansactionBody);
+            transactionHandler.ExecuteTransaction(tansactionBody);
             return assessment_id;
         }
 
@@ -365,8 +365,8 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
             // These are assigned inside the transaction lambda, which captures them. The row
             // itself is added only after the transaction has run.
             pendingLimit = default; memberBenefitLimit = default;
-            DradaVio dradaVio = new DradaVio();
-            DradaVio.TransactionBody tansactionBody = (command) =>
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody tansactionBody = (command) =>
             {
                 if (model.IsClaimNormal)
                 {
@@ -411,7 +411,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
 
                 }
             };
-            dradaVio.ExecuteTransaction(tansactionBody);
+            transactionHandler.ExecuteTransaction(tansactionBody);
             ghBenefitLimitTable.Rows.Add(benefitLimitRow);
             return ghBenefitLimitTable;
 

@@ -10,7 +10,7 @@ using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Services.GLAS;
 using FenleRex.BelvaVia.Utils;
-using static FenleRex.DordaTia.Utils.DradaVio;
+using static FenleRex.DordaTia.Utils.TransactionHandler;
 using FenleRex.WelneLix.Models.Claim;
 
 namespace FenleRex.WelneLix.Services.ClaimEntity
@@ -23,7 +23,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
         /// </summary>
         public void CancelClaim(ClaimModel model)
         {
-            DradaVio TransctionHandler = new DradaVio();
+            TransactionHandler TransctionHandler = new TransactionHandler();
 
             TransactionBody Transaction = delegate (OracleCommand command)
             {
@@ -175,7 +175,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
         /// </summary>
         public void PostSettlement(ClaimModel model)
         {
-            DradaVio TransctionHandler = new DradaVio();
+            TransactionHandler TransctionHandler = new TransactionHandler();
 
             TransactionBody Transaction = delegate (OracleCommand command)
             {
@@ -213,7 +213,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
 
         public void ReverseSettlement(ClaimModel model)
         {
-            DradaVio TransctionHandler = new DradaVio();
+            TransactionHandler TransctionHandler = new TransactionHandler();
 
             TransactionBody Transaction = delegate (OracleCommand command)
             {
@@ -292,7 +292,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
 
         public void PostInvestigatorReimbrusement(ClaimModel model)
         {
-            DradaVio TransctionHandler = new DradaVio();
+            TransactionHandler TransctionHandler = new TransactionHandler();
 
             TransactionBody Transaction = delegate (OracleCommand command)
             {
@@ -332,7 +332,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
 
         public void ReverseInvestigatorReimbrusement(ClaimModel model)
         {
-            DradaVio TransctionHandler = new DradaVio();
+            TransactionHandler TransctionHandler = new TransactionHandler();
 
             TransactionBody Transaction = delegate (OracleCommand command)
             {
@@ -374,7 +374,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
         /// </summary>
         public void PostOSReserve(ClaimModel model)
         {
-            DradaVio TransctionHandler = new DradaVio();
+            TransactionHandler TransctionHandler = new TransactionHandler();
 
             TransactionBody Transaction = delegate (OracleCommand command)
             {
@@ -549,7 +549,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
         public void DeleteAssessment(ClaimModel model)
         {
 
-            DradaVio TransctionHandler = new DradaVio();
+            TransactionHandler TransctionHandler = new TransactionHandler();
 
             TransactionBody Transaction = delegate (OracleCommand command)
             {

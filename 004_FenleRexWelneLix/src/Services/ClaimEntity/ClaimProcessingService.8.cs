@@ -59,8 +59,8 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
 
         public void ReopenClaim(ClaimModel model)
         {
-            DradaVio transactionHandler = new DradaVio();
-            DradaVio.TransactionBody body = command =>
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody body = command =>
             {
                 StringBuilder sb = new StringBuilder();
                 string reopenedBenefit = "";
@@ -329,8 +329,8 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
 
         public void SaveCheckListValidation(ClaimModel model)
         {
-            DradaVio tr = new DradaVio();
-            DradaVio.TransactionBody body = command =>
+            TransactionHandler tr = new TransactionHandler();
+            TransactionHandler.TransactionBody body = command =>
             {
                 string strsql = "";
                 if (model.SelectedValidationCheckList.Count > 0)

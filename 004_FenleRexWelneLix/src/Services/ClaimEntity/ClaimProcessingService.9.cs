@@ -209,8 +209,8 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
         public void SaveClaimSubBenefits(ClaimModel claimModel)
         {
 
-            DradaVio transactionHandler = new DradaVio();
-            DradaVio.TransactionBody transactionBody = delegate (Oracle.ManagedDataAccess.Client.OracleCommand command)
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = delegate (Oracle.ManagedDataAccess.Client.OracleCommand command)
             {
                 if (!string.IsNullOrEmpty(claimModel.ClaimNo))
                 {

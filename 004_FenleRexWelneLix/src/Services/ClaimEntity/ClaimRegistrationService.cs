@@ -952,8 +952,8 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
 
         public void CancelClaimRegistration(ClaimModel model)
         {
-            DradaVio txnHandler = new DradaVio();
-            DradaVio.TransactionBody myTxnBody = new DradaVio.TransactionBody(delegate(OracleCommand command)
+            TransactionHandler txnHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody myTxnBody = new TransactionHandler.TransactionBody(delegate(OracleCommand command)
             {
                 StringBuilder sbQuery = new StringBuilder("update claim_registration_t set CANCEL_TAG=:CANCEL_TAG , CANCEL_BY=:CANCEL_BY, CANCEL_DATE=:CANCEL_DATE WHERE");
                 sbQuery.Append(" ORG_ID=:ORG_ID AND BRANCH_ID=:BRANCH_ID AND APPLICATION_ID=:APPLICATION_ID AND SUB_PRODUCT_CODE=:SUB_PRODUCT_CODE");
@@ -1059,9 +1059,9 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
 
         public void SaveClaimIntimation(ClaimModel claimModel)
         {
-            DradaVio txnHandler = new DradaVio();
+            TransactionHandler txnHandler = new TransactionHandler();
 
-            DradaVio.TransactionBody myTxnBody = delegate(OracleCommand command)
+            TransactionHandler.TransactionBody myTxnBody = delegate(OracleCommand command)
             {
 
 
@@ -1601,8 +1601,8 @@ iNNER JOIN BENEFIT_TYPE_T B ON B.ORG_ID = LB.ORG_ID AND B.BENEFIT_TYPE_CODE = LB
 
         public void DeleteClaimRequestBenefits(ClaimModel claimModel)
         {
-            DradaVio txnHandler = new DradaVio();
-            DradaVio.TransactionBody myTxnBody = new DradaVio.TransactionBody(delegate(OracleCommand command)
+            TransactionHandler txnHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody myTxnBody = new TransactionHandler.TransactionBody(delegate(OracleCommand command)
             {
                 string query = "delete from TK_CLAIM_REQUEST_BENEFITS_T where org_id='" + claimModel.OrgId.ToString() + "' and branch_id='" + claimModel.BranchId.ToString() + "' and sub_product_code=:SUB_PRODUCT_CODE ";
                 query += " and claim_no=:CLAIM_NO and application_id=:APPLICATION_ID AND CLAIM_YEAR=:CLAIM_YEAR";
@@ -1618,8 +1618,8 @@ iNNER JOIN BENEFIT_TYPE_T B ON B.ORG_ID = LB.ORG_ID AND B.BENEFIT_TYPE_CODE = LB
 
         public void DeleteClaimRequestRequiredDocuments(ClaimModel claimModel)
         {
-            DradaVio txnHandler = new DradaVio();
-            DradaVio.TransactionBody myTxnBody = new DradaVio.TransactionBody(delegate(OracleCommand command)
+            TransactionHandler txnHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody myTxnBody = new TransactionHandler.TransactionBody(delegate(OracleCommand command)
             {
                 string query = "delete from TK_CLAIM_REGIS_DOCUMENTS_T where org_id='" + claimModel.OrgId.ToString() + "' and branch_id='" + claimModel.BranchId.ToString() + "' and sub_product_code=:SUB_PRODUCT_CODE ";
                 query += " and claim_no=:CLAIM_NO and application_id=:APPLICATION_ID AND CLAIM_YEAR=:CLAIM_YEAR";
@@ -1646,8 +1646,8 @@ iNNER JOIN BENEFIT_TYPE_T B ON B.ORG_ID = LB.ORG_ID AND B.BENEFIT_TYPE_CODE = LB
 
         public void SaveClaimRequestBenefits(ClaimModel claimModel)
         {
-            DradaVio txnHandler = new DradaVio();
-            DradaVio.TransactionBody myTxnBody = new DradaVio.TransactionBody(delegate(OracleCommand command)
+            TransactionHandler txnHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody myTxnBody = new TransactionHandler.TransactionBody(delegate(OracleCommand command)
             {
                 if (!string.IsNullOrEmpty(claimModel.ClaimNo))
                 {
@@ -1723,8 +1723,8 @@ iNNER JOIN BENEFIT_TYPE_T B ON B.ORG_ID = LB.ORG_ID AND B.BENEFIT_TYPE_CODE = LB
             query.Append("WHERE CP.ORG_ID=:ORG_ID AND CP.CLIENT_CODE=:CLIENT_CODE and CP.CONTACT_TYPE='P' AND CP.CATEGORY='P' ");
             OracleParameter[] query_param ={ new OracleParameter("ORG_ID", model.OrgId),
                 new OracleParameter("CLIENT_CODE",model.PolicyHolderId)};
-            DradaVio txnHandler = new DradaVio();
-            DradaVio.TransactionBody myTxnBody = new DradaVio.TransactionBody(delegate (OracleCommand command)
+            TransactionHandler txnHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody myTxnBody = new TransactionHandler.TransactionBody(delegate (OracleCommand command)
             {
                 dt = DB.ExecuteQuery(query.ToString(), query_param, command);
             });
@@ -1743,8 +1743,8 @@ iNNER JOIN BENEFIT_TYPE_T B ON B.ORG_ID = LB.ORG_ID AND B.BENEFIT_TYPE_CODE = LB
                 new OracleParameter("POLICY_NO",model.PolicyNo),
                 new OracleParameter("ENDORSEMENT_NO", model.EndorsmentNo),
                 new OracleParameter("EVENT_DATE", model.EventDate)};
-            DradaVio txnHandler = new DradaVio();
-            DradaVio.TransactionBody myTxnBody = new DradaVio.TransactionBody(delegate (OracleCommand command)
+            TransactionHandler txnHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody myTxnBody = new TransactionHandler.TransactionBody(delegate (OracleCommand command)
             {
                 dt = DB.ExecuteQuery(query.ToString(), query_param, command);
             });

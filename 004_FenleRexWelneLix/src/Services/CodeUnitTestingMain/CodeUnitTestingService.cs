@@ -69,8 +69,8 @@ namespace FenleRex.WelneLix.Services.CodeUnitTestingMain
             TestCaseMethod TestMethod = delegate ()
                 {
                     DocAllocationService ServiceAllocation = new DocAllocationService();
-                    DradaVio transactionHandler = new DradaVio();
-                    DradaVio.TransactionBody transactionBody = delegate (OracleCommand command)
+                    TransactionHandler transactionHandler = new TransactionHandler();
+                    TransactionHandler.TransactionBody transactionBody = delegate (OracleCommand command)
                     {
                         CodeUnitTestingDataModel model = test_input.input;
                         DocumentHeaderModelILAS doc = DocHeaderUtilityILAS.GetDocObj(model.ReferenceKey, model.RecordType, model.DocType, null, false, true, false, false, null);
@@ -142,8 +142,8 @@ namespace FenleRex.WelneLix.Services.CodeUnitTestingMain
             CodeUnitTestingService.TestCaseMethod TestMethod = delegate ()
                 {
                     DocAllocationService ServiceAllocation = new DocAllocationService();
-                    DradaVio transactionHandler = new DradaVio();
-                    DradaVio.TransactionBody transactionBody = delegate (OracleCommand command)
+                    TransactionHandler transactionHandler = new TransactionHandler();
+                    TransactionHandler.TransactionBody transactionBody = delegate (OracleCommand command)
                     {
                         CodeUnitTestingDataModel model = test_input.input;
                         DocumentHeaderModelILAS doc = DocHeaderUtilityILAS.GetDocObj(model.ReferenceKey, model.RecordType, model.DocType, null, false, true, false, false, null);
@@ -168,8 +168,8 @@ namespace FenleRex.WelneLix.Services.CodeUnitTestingMain
             CodeUnitTestingService.TestCaseMethod TestMethod = delegate ()
                 {
                     DocAllocationService ServiceAllocation = new DocAllocationService();
-                    DradaVio transactionHandler = new DradaVio();
-                    DradaVio.TransactionBody transactionBody = delegate (OracleCommand command)
+                    TransactionHandler transactionHandler = new TransactionHandler();
+                    TransactionHandler.TransactionBody transactionBody = delegate (OracleCommand command)
                     {
                         CodeUnitTestingDataModel model = test_input.input;
                         DocumentHeaderModelILAS doc = DocHeaderUtilityILAS.GetDocObj(model.ReferenceKey, model.RecordType, model.DocType, null, false, true, false, false, null);
@@ -195,8 +195,8 @@ namespace FenleRex.WelneLix.Services.CodeUnitTestingMain
             CodeUnitTestingService.TestCaseMethod TestMethod = delegate ()
                 {
                     DocAllocationService ServiceAllocation = new DocAllocationService();
-                    DradaVio transactionHandler = new DradaVio();
-                    DradaVio.TransactionBody transactionBody = delegate (OracleCommand command)
+                    TransactionHandler transactionHandler = new TransactionHandler();
+                    TransactionHandler.TransactionBody transactionBody = delegate (OracleCommand command)
                     {
                         CodeUnitTestingDataModel model = test_input.input;
                         DocumentHeaderModelILAS doc = DocHeaderUtilityILAS.GetDocObj(model.ReferenceKey, model.RecordType, model.DocType, null, false, true, false, false, null);
@@ -220,8 +220,8 @@ namespace FenleRex.WelneLix.Services.CodeUnitTestingMain
             CodeUnitTestingService.TestCaseMethod TestMethod = delegate ()
                 {
                     DocAllocationService ServiceAllocation = new DocAllocationService();
-                    DradaVio transactionHandler = new DradaVio();
-                    DradaVio.TransactionBody transactionBody = delegate (OracleCommand command)
+                    TransactionHandler transactionHandler = new TransactionHandler();
+                    TransactionHandler.TransactionBody transactionBody = delegate (OracleCommand command)
                     {
                         CodeUnitTestingDataModel model = test_input.input;
                         DocumentHeaderModelILAS doc = DocHeaderUtilityILAS.GetDocObj(model.ReferenceKey, model.RecordType, model.DocType, null, false, true, false, false, null);
@@ -245,8 +245,8 @@ namespace FenleRex.WelneLix.Services.CodeUnitTestingMain
             CodeUnitTestingService.TestCaseMethod TestMethod = delegate ()
                 {
                     DocAllocationService ServiceAllocation = new DocAllocationService();
-                    DradaVio transactionHandler = new DradaVio();
-                    DradaVio.TransactionBody transactionBody = delegate (OracleCommand command)
+                    TransactionHandler transactionHandler = new TransactionHandler();
+                    TransactionHandler.TransactionBody transactionBody = delegate (OracleCommand command)
                     {
                         CodeUnitTestingDataModel model = test_input.input;
                         DocumentHeaderModelILAS doc = DocHeaderUtilityILAS.GetDocObj(model.ReferenceKey, model.RecordType, model.DocType, null, false, true, false, false, null);

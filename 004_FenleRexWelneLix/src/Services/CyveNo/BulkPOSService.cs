@@ -45,8 +45,8 @@ namespace FenleRex.WelneLix.Services.CyveNo
         public int SaveHeader(BulkPosHeaderModel ReqModel)
         {
             int MaxRecordNumber = 0;
-            DradaVio trns = new DradaVio();
-            DradaVio.TransactionBody trnsDef = delegate (OracleCommand command)
+            TransactionHandler trns = new TransactionHandler();
+            TransactionHandler.TransactionBody trnsDef = delegate (OracleCommand command)
             {
                 string SysDate = MilaRo.GetSysdateSyntax();
                 // The next batch id is the current maximum plus one, read inside the same
@@ -126,8 +126,8 @@ namespace FenleRex.WelneLix.Services.CyveNo
         /// </summary>
         public string UpdateRecord(BulkPosHeaderModel ReqModel)
         {
-            DradaVio trns = new DradaVio();
-            DradaVio.TransactionBody trnsDef = delegate (OracleCommand command)
+            TransactionHandler trns = new TransactionHandler();
+            TransactionHandler.TransactionBody trnsDef = delegate (OracleCommand command)
             {
                 StringBuilder Query_header = new StringBuilder("UPDATE BULK_POSHD_T SET IS_PROCESS='Y'").Append(" WHERE ORG_ID=").Append(ReqModel.OrgId)
                     .Append(" AND BULK_POS_ID=").Append(ReqModel.BulkPosId);
@@ -180,8 +180,8 @@ namespace FenleRex.WelneLix.Services.CyveNo
                 // the batch.
                 try
                 {
-                    DradaVio trns = new DradaVio();
-                    DradaVio.TransactionBody trnsDef = delegate (OracleCommand command)
+                    TransactionHandler trns = new TransactionHandler();
+                    TransactionHandler.TransactionBody trnsDef = delegate (OracleCommand command)
                     {
                         IllustrationHeaderDataModel model = new IllustrationHeaderDataModel();
                         model.OrgId = Convert.ToInt32(Row["ORG_ID"]);
@@ -296,8 +296,8 @@ namespace FenleRex.WelneLix.Services.CyveNo
             {
                 try
                 {
-                    DradaVio trns = new DradaVio();
-                    DradaVio.TransactionBody trnsDef = delegate (OracleCommand command)
+                    TransactionHandler trns = new TransactionHandler();
+                    TransactionHandler.TransactionBody trnsDef = delegate (OracleCommand command)
                     {
                         var ReferenceKey = Row["ILLUSTRATION_REF_NO_KEY"].ToString();
                         // The illustration is found again through the reference key that
@@ -362,8 +362,8 @@ namespace FenleRex.WelneLix.Services.CyveNo
             {
                 try
                 {
-                    DradaVio trns = new DradaVio();
-                    DradaVio.TransactionBody trnsDef = delegate (OracleCommand command)
+                    TransactionHandler trns = new TransactionHandler();
+                    TransactionHandler.TransactionBody trnsDef = delegate (OracleCommand command)
                     {
                         // The proposal is loaded through the key that ConvertToProposal stored in
                         // PROPOSAL_NO_KEY.
@@ -393,8 +393,8 @@ namespace FenleRex.WelneLix.Services.CyveNo
         public IllustrationHeaderDataModel SaveIllustration(DataTable DtRecords, string ApplicationId)
         {
             IllustrationHeaderDataModel ResponseHeaderModel = new IllustrationHeaderDataModel();
-            DradaVio trns = new DradaVio();
-            DradaVio.TransactionBody trnsDef = delegate (OracleCommand command)
+            TransactionHandler trns = new TransactionHandler();
+            TransactionHandler.TransactionBody trnsDef = delegate (OracleCommand command)
             {
                 foreach (DataRow Row in DtRecords.Rows)
                 {

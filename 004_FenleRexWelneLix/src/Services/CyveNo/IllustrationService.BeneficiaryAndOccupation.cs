@@ -15,8 +15,8 @@ namespace FenleRex.WelneLix.Services.CyveNo
     {
         public ILBeneficiaryDataModel SaveIllustrationBeneficiary(ILBeneficiaryDataModel model)
         {
-            DradaVio txHandler = new DradaVio();
-            DradaVio.TransactionBody txBody = delegate (OracleCommand command)
+            TransactionHandler txHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody txBody = delegate (OracleCommand command)
             {
                 DB.ExecuteDML("LOCK TABLE IL_DOC_BENEFICIARY_T IN EXCLUSIVE MODE", new OracleParameter[0], command);
                 foreach (var Data in model.BasicInfo)

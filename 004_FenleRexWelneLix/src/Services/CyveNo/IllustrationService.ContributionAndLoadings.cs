@@ -21,8 +21,8 @@ namespace FenleRex.WelneLix.Services.CyveNo
     {
         public IllustrationHeaderDataModel SaveIllustrationTopUps(IllustrationHeaderDataModel model)
         {
-            DradaVio objFactory = new DradaVio();
-            DradaVio.TransactionBody objTransactionBody = delegate (OracleCommand command)
+            TransactionHandler objFactory = new TransactionHandler();
+            TransactionHandler.TransactionBody objTransactionBody = delegate (OracleCommand command)
             {
                 #region Delete Detail
                 IllustrationHeaderUtility.DeleteFAP(model, command);
@@ -112,8 +112,8 @@ namespace FenleRex.WelneLix.Services.CyveNo
 
         public IllustrationHeaderDataModel SaveIllustrationOccupation(IllustrationHeaderDataModel model)
         {
-            DradaVio objFactory = new DradaVio();
-            DradaVio.TransactionBody objTransactionBody = delegate (OracleCommand command)
+            TransactionHandler objFactory = new TransactionHandler();
+            TransactionHandler.TransactionBody objTransactionBody = delegate (OracleCommand command)
             {
                 StringBuilder sbInsertILL = new StringBuilder("UPDATE TK_ILLUSTRATIONHD_POS SET OCCUPATIONAL_INDUSTRY='").Append(EscapeSql(model.OccupationalIndustry)).Append("',");
                 sbInsertILL.Append("OCCUPATION='").Append(EscapeSql(model.Occupation)).Append("' ").Append(model.GetWhereCond);
@@ -128,8 +128,8 @@ namespace FenleRex.WelneLix.Services.CyveNo
         public void SaveClientInfoAfterConvert(IllustrationHeaderDataModel ReqModel)
         {
 
-            DradaVio objFactory = new DradaVio();
-            DradaVio.TransactionBody objTransactionBody = delegate (OracleCommand command)
+            TransactionHandler objFactory = new TransactionHandler();
+            TransactionHandler.TransactionBody objTransactionBody = delegate (OracleCommand command)
             {
                 #region Insert IL_DOC
                 StringBuilder sbInsertILL = new StringBuilder("INSERT INTO IL_DOC_CLIENT_T (ORG_ID,BRANCH_ID,MAIN_PRODUCT_CODE,SUB_PRODUCT_CODE,TAKAFUL_TYPE,DOCUMENT_TYPE,DOCUMENT_NO,RECORD_TYPE,DOCUMENT_YEAR,");

@@ -204,8 +204,8 @@ namespace FenleRex.WelneLix.Services.CyveNo
         }
         public void CancelIllustration(PostingDataModel model)
         {
-            DradaVio ZealTransaction = new DradaVio();
-            DradaVio.TransactionBody TransactionBody = (command) =>
+            TransactionHandler ZealTransaction = new TransactionHandler();
+            TransactionHandler.TransactionBody TransactionBody = (command) =>
             {
                 CommonParamsDataModelForPost PostRecArr = model.ParamsPost;
                 IllustrationHeaderDataModel PosModel = new IllustrationHeaderDataModel()
@@ -229,9 +229,9 @@ namespace FenleRex.WelneLix.Services.CyveNo
         }
        public IllustrationHeaderDataModel SaveIllustrationHeader(IllustrationHeaderDataModel model)
         {
-            DradaVio ZealTransaction = new DradaVio();
+            TransactionHandler ZealTransaction = new TransactionHandler();
             
-            DradaVio.TransactionBody TransactionBody = (command) =>
+            TransactionHandler.TransactionBody TransactionBody = (command) =>
             {
                 string Result = CheckPolicyAndPaymentTerm(model,command);
                 string MinMaxResult = CheckMinMaxContribution(model,command);
@@ -372,9 +372,9 @@ namespace FenleRex.WelneLix.Services.CyveNo
         } 
         public IllustrationHeaderDataModel SaveIllustrationFunds(IllustrationHeaderDataModel model)
         {
-            DradaVio ZealTransaction = new DradaVio();
+            TransactionHandler ZealTransaction = new TransactionHandler();
             
-            DradaVio.TransactionBody TransactionBody = (command) =>
+            TransactionHandler.TransactionBody TransactionBody = (command) =>
             {
                 IllustrationHeaderUtility.DeleteFunds(model, command);
                 var Sysdate = MilaRo.GetSysdateSyntax();
@@ -444,9 +444,9 @@ namespace FenleRex.WelneLix.Services.CyveNo
         }
         public IllustrationHeaderDataModel SaveIllustrationRiders(IllustrationHeaderDataModel model)
         {
-            DradaVio ZealTransaction = new DradaVio();
+            TransactionHandler ZealTransaction = new TransactionHandler();
             
-            DradaVio.TransactionBody TransactionBody = (command) =>
+            TransactionHandler.TransactionBody TransactionBody = (command) =>
             {
                 var Sysdate = MilaRo.GetSysdateSyntax();
                 var PKCols = IllustrationHeaderUtility.GetPKCols();

@@ -12,7 +12,7 @@ using FenleRex.WelneLix.Services.GLAS;
 using FenleRex.WelneLix.Services.ILAS;
 using FenleRex.WelneLix.CalvoVio;
 using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
-using static FenleRex.DordaTia.Utils.DradaVio;
+using static FenleRex.DordaTia.Utils.TransactionHandler;
 
 namespace FenleRex.WelneLix.Services.CyveNo
 {
@@ -70,13 +70,13 @@ namespace FenleRex.WelneLix.Services.CyveNo
         public void RunReverseCalculationProcess(IllustrationCalculationDataModel record)
         {
 
-            var dradaVio = new DradaVio();
+            var transactionHandler = new TransactionHandler();
 
             TransactionBody body = (OracleCommand command) =>
             {
                 RunReverseCalculationProcess(record, command);
             };
-            dradaVio.ExecuteTransaction(body);
+            transactionHandler.ExecuteTransaction(body);
 
         }
 
@@ -266,7 +266,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
 
             bool duplicateFound = false;
 
-            var dradaVio = new DradaVio();
+            var transactionHandler = new TransactionHandler();
 
             TransactionBody body = (OracleCommand command) =>
             {
@@ -291,7 +291,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
 
                 }
             };
-            dradaVio.ExecuteTransaction(body);
+            transactionHandler.ExecuteTransaction(body);
             return duplicateFound;
         }
 

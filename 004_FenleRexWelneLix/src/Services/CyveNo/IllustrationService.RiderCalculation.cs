@@ -131,7 +131,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
             IllustrationCalculationDataModel CalcModel = new IllustrationCalculationDataModel();
             // The overload that takes a command does all the work inside one transaction, so a
             // failure partway leaves no riders half saved.
-            var TransactionHandler = new DradaVio(); var TransactionBody = new DradaVio.TransactionBody((command) =>
+            var TransactionHandler = new TransactionHandler(); var TransactionBody = new TransactionHandler.TransactionBody((command) =>
             {
                 CalcModel = CalculationProcess(model, command, fromPOS);
             });

@@ -83,8 +83,8 @@ namespace FenleRex.WelneLix.Services.CyveNo
                 ApplicationId = record.APPLICATION_ID.ToString() ?? "",
                 IssueCount = record.ISSUE_COUNT.ToString() ?? ""
             };
-            DradaVio Ztrans = new DradaVio();
-            DradaVio.TransactionBody body = new DradaVio.TransactionBody((command1) =>
+            TransactionHandler Ztrans = new TransactionHandler();
+            TransactionHandler.TransactionBody body = new TransactionHandler.TransactionBody((command1) =>
             {
                 IllustrationObj = IllustrationHeaderUtility.GetDocObj(IllustrationObj.ReferenceKey, command1);
                 IllustrationHeaderUtility.UpdateTotalContributionOnHeader(IllustrationObj, command1);

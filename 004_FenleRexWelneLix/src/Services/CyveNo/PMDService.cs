@@ -159,9 +159,9 @@ namespace FenleRex.WelneLix.Services.CyveNo
         public string CreatePolicy(DocumentHeaderModel model)
         {
             CheckForMandatoryValues(model);
-            DradaVio txHandler = new DradaVio();
+            TransactionHandler txHandler = new TransactionHandler();
 
-            DradaVio.TransactionBody txBody = delegate (OracleCommand command)
+            TransactionHandler.TransactionBody txBody = delegate (OracleCommand command)
             {
                 model.DocNo = DocHeaderUtility.GetNewDocNo(model, command);
                 model.RefNo = DocHeaderUtility.GetRefNo(model, DocHeaderUtility.DocNoKey, command);

@@ -10,8 +10,8 @@ namespace FenleRex.WelneLix.Services.CyveNo
     {
         public void Save(TakafulRateDataModel model)
         {
-            DradaVio txHandler = new DradaVio();
-            DradaVio.TransactionBody txBody = command => Save(model, command);
+            TransactionHandler txHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody txBody = command => Save(model, command);
             txHandler.ExecuteTransaction(txBody);
         }
 

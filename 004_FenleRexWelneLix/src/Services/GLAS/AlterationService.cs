@@ -61,8 +61,8 @@ namespace FenleRex.WelneLix.Services.GLAS
             DocumentHeaderModel PolicyDocObj = new InsuredItemsUploadService().GetDocObj(model.ORG_ID, model.BRANCH_ID, model.REF_NO, "O", null, false, model.APPLICATION_ID);
             int MaxEndorsementNo = GetLastAlterationDocNo(PolicyDocObj);
             string MaxDocRefNo = GetLastAlterationRefNo(PolicyDocObj, MaxEndorsementNo);
-            DradaVio TxnHandler = new DradaVio();
-            DradaVio.TransactionBody TxnBody = delegate (Oracle.ManagedDataAccess.Client.OracleCommand command)
+            TransactionHandler TxnHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody TxnBody = delegate (Oracle.ManagedDataAccess.Client.OracleCommand command)
             {
                 model.REF_NO = MaxDocRefNo;
                 model.IsAlteration = true;
@@ -83,8 +83,8 @@ namespace FenleRex.WelneLix.Services.GLAS
 
         internal static void RefreshFCLFromEndorsement(CommonParamsDataModel model)
         {
-            DradaVio TxnHandler = new DradaVio();
-            DradaVio.TransactionBody TxnBody = delegate (Oracle.ManagedDataAccess.Client.OracleCommand command)
+            TransactionHandler TxnHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody TxnBody = delegate (Oracle.ManagedDataAccess.Client.OracleCommand command)
             {
                 InsuredItemsUploadService svc = new InsuredItemsUploadService();
                 InsuredCalculationService calculationService = new InsuredCalculationService();

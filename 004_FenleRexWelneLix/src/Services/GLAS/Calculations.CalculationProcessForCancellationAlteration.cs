@@ -20,8 +20,8 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             // Runs the cancellation inside its own transaction, so the update below is applied in
             // full or not at all.
-            DradaVio objTransaction = new DradaVio();
-            DradaVio.TransactionBody objBody = (command) =>
+            TransactionHandler objTransaction = new TransactionHandler();
+            TransactionHandler.TransactionBody objBody = (command) =>
             {
 
                 CalculationCancellationProcess(RunCalculationModel, command);

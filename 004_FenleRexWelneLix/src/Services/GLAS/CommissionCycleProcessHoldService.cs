@@ -20,8 +20,8 @@ namespace FenleRex.WelneLix.Services.GLAS
 
 		public void UpdateHoldRelease(CommisionCycleProcessHeader record)
 		{
-			var tH = new DradaVio();
-			var trans = new DradaVio.TransactionBody(
+			var tH = new TransactionHandler();
+			var trans = new TransactionHandler.TransactionBody(
 				command =>
 				{
                     foreach (var Detail in record.Details)

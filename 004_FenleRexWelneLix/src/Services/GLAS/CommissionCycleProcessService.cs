@@ -144,8 +144,8 @@ namespace FenleRex.WelneLix.Services.GLAS
 
         public void SaveDetail(CommisionCycleProcessHeader record)
         {
-            DradaVio handler = new DradaVio();
-            DradaVio.TransactionBody body = command =>
+            TransactionHandler handler = new TransactionHandler();
+            TransactionHandler.TransactionBody body = command =>
             {
                 string maxSrNoSql = "select to_number(" + MilaRo.NVL + "(max(S_NO),0)) from COMM_CYCLE_DETAIL_T  where org_id= '" + record.ORG_ID.ToString() + "' and branch_id='" + record.BRANCH_ID.ToString() + "' AND BATCH_NO=" + record.BATCH_NO.ToString();
 
@@ -237,8 +237,8 @@ namespace FenleRex.WelneLix.Services.GLAS
 
         public void DeleteCommissionCycleHeaderAndDetail(CommisionCycleProcessHeader record)
         {
-            DradaVio handler = new DradaVio();
-            DradaVio.TransactionBody body = command =>
+            TransactionHandler handler = new TransactionHandler();
+            TransactionHandler.TransactionBody body = command =>
             {
                 StringBuilder dlt1 = new StringBuilder("delete from COMM_CYCLE_DETAIL_T  WHERE ORG_ID=");
                 dlt1.Append(record.ORG_ID).Append(" AND BRANCH_ID=");
@@ -262,8 +262,8 @@ namespace FenleRex.WelneLix.Services.GLAS
 
         public void DeleteDetail(CommisionCycleProcessHeader record)
         {
-            DradaVio handler = new DradaVio();
-            DradaVio.TransactionBody body = command =>
+            TransactionHandler handler = new TransactionHandler();
+            TransactionHandler.TransactionBody body = command =>
             {
                 StringBuilder dlt = new StringBuilder("delete from COMM_CYCLE_DETAIL_T  ");
                 dlt.Append("where ORG_ID=").Append(record.ORG_ID).Append("  ");
@@ -285,8 +285,8 @@ namespace FenleRex.WelneLix.Services.GLAS
 
         public void UpdateDetail(CommisionCycleProcessHeader record)
         {
-            DradaVio handler = new DradaVio();
-            DradaVio.TransactionBody body = command =>
+            TransactionHandler handler = new TransactionHandler();
+            TransactionHandler.TransactionBody body = command =>
             {
                 foreach (CommmisionCycleProcessDetailModel r in record.Details)
                 {
@@ -577,8 +577,8 @@ namespace FenleRex.WelneLix.Services.GLAS
 
         public void PostRecord(CommisionCycleProcessHeader record)
         {
-            DradaVio handler = new DradaVio();
-            DradaVio.TransactionBody body = command =>
+            TransactionHandler handler = new TransactionHandler();
+            TransactionHandler.TransactionBody body = command =>
             {
 
 
@@ -679,8 +679,8 @@ namespace FenleRex.WelneLix.Services.GLAS
 
         public void CheckHoldFlagOnLock(CommisionCycleProcessHeader record)
         {
-            DradaVio handler = new DradaVio();
-            DradaVio.TransactionBody body = command =>
+            TransactionHandler handler = new TransactionHandler();
+            TransactionHandler.TransactionBody body = command =>
             {
 
                 foreach (CommmisionCycleProcessDetailModel r in record.Details)
@@ -720,8 +720,8 @@ namespace FenleRex.WelneLix.Services.GLAS
 
         public void UnlockRecord(CommisionCycleProcessHeader record)
         {
-            DradaVio handler = new DradaVio();
-            DradaVio.TransactionBody body = command =>
+            TransactionHandler handler = new TransactionHandler();
+            TransactionHandler.TransactionBody body = command =>
             {
                 string postSQRY = "update COMM_CYCLE_HEADER_T SET ";
                 postSQRY += "LOCK_FLAG='N' ";

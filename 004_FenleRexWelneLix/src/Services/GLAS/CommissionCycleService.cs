@@ -14,8 +14,8 @@ namespace FenleRex.WelneLix.Services.GLAS
 
         public void PostRecord(CommissionCycleHeaderDataModel posting)
         {
-            DradaVio trans = new DradaVio();
-            DradaVio.TransactionBody transactionBody = (OracleCommand command) =>
+            TransactionHandler trans = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = (OracleCommand command) =>
             {
                 var com_share = 0.0;
 
@@ -96,8 +96,8 @@ namespace FenleRex.WelneLix.Services.GLAS
 
         public void PostRecordWithBusinessShare(CommissionCycleHeaderDataModel posting)
         {
-            DradaVio trans = new DradaVio();
-            DradaVio.TransactionBody transactionBody = (OracleCommand command) =>
+            TransactionHandler trans = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = (OracleCommand command) =>
             {
                 var shres = 0.0;
 

@@ -1016,8 +1016,8 @@ namespace FenleRex.WelneLix.Services.GLAS
 
         public static void DeleteDocument(DocumentHeaderModel DocObj)
         {
-            DradaVio helper = new DradaVio();
-            DradaVio.TransactionBody body = delegate (OracleCommand command)
+            TransactionHandler helper = new TransactionHandler();
+            TransactionHandler.TransactionBody body = delegate (OracleCommand command)
             {
                 CheckForPosted(DocObj, command);
                 string WhereCond = DocObj.GetWhereCond;
@@ -1186,8 +1186,8 @@ namespace FenleRex.WelneLix.Services.GLAS
             DocumentHeaderModel NewDoc=null;
             try
             {
-                DradaVio helper = new DradaVio();
-                DradaVio.TransactionBody body = delegate (OracleCommand command)
+                TransactionHandler helper = new TransactionHandler();
+                TransactionHandler.TransactionBody body = delegate (OracleCommand command)
                 {
                     if (model.FromCopyDocument)
                         model.IsRenewalQuotation = false;

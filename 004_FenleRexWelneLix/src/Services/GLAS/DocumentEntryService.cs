@@ -1531,8 +1531,8 @@ namespace FenleRex.WelneLix.Services.GLAS
         }
         public void CopyBenefitMaxAgeFromProduct(DocumentHeaderModel model)
         {
-            DradaVio transactionHandler = new DradaVio();
-            DradaVio.TransactionBody transactionBody = delegate (OracleCommand command)
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = delegate (OracleCommand command)
             {
                 List<OracleParameter> paramsList = model.GetWhereParamsList;
                 paramsList.Add(new OracleParameter("PLAN_CODE", model.PlanCode));

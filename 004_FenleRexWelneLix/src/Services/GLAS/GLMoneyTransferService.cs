@@ -109,8 +109,8 @@ namespace FenleRex.WelneLix.Services.GLAS
         }
         public void PostRecord(GLMoneyTransferDataModel model)
         {
-            DradaVio transactionHandler = new DradaVio();
-            DradaVio.TransactionBody transactionBody = delegate (OracleCommand command)
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = delegate (OracleCommand command)
             {
                 StringBuilder sb = new StringBuilder("");
 

@@ -313,8 +313,8 @@ namespace FenleRex.WelneLix.Services.GLAS
 
         public void ReCalculateItems(int Org, int BranchId, String RefNo, String Issue_Count, String Occupation_Class, InsuredPersonDataModel[] Benefits)
         {
-            DradaVio transHandler = new DradaVio();
-            DradaVio.TransactionBody transactionBody = (command) =>
+            TransactionHandler transHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = (command) =>
             {
                 ReCalculateItems(Org, BranchId, RefNo, Issue_Count, Occupation_Class, Benefits, command);
             };

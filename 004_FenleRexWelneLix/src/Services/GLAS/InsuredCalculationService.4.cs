@@ -734,8 +734,8 @@ namespace FenleRex.WelneLix.Services.GLAS
         public void CalculationProcess(FenleRex.WelneLix.Models.GLAS.RunCalculationDataModel RunCalculationModel)
         {
 
-            DradaVio trans = new DradaVio();
-            var trans_body = new DradaVio.TransactionBody
+            TransactionHandler trans = new TransactionHandler();
+            var trans_body = new TransactionHandler.TransactionBody
                                 ((command) =>
                                 {
                                     CalculationProcess(RunCalculationModel, command);

@@ -28,7 +28,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         public async Task<string> CalculationProcessAsync(RunCalculationDataModel RunCalculationModel)
         {
             string result = "Calculation Process Executed Successfully";
-            var transaction = new DradaVio();
+            var transaction = new TransactionHandler();
             transaction.PrintTransactionErrorLog = true;
             transaction.ExecuteTransaction(command =>
             {
@@ -58,7 +58,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             var model = docService.GetDocObj(calculationModel.Org, calculationModel.BranchId, calculationModel.RefNo, "O", null, false, calculationModel.ApplicationId);
             DateTime EffectiveDate = new DateTime();
             var wherecond = model.GetWhereCondWithAlias("ii", false);
-            var transaction = new DradaVio();
+            var transaction = new TransactionHandler();
             transaction.ExecuteTransaction(command =>
             {
                 if (!model.IsAlterationTypeFinancial)

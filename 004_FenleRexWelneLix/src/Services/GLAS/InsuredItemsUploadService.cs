@@ -153,8 +153,8 @@ namespace FenleRex.WelneLix.Services.GLAS
 
         public void AddToAlteration(PostingDataModel model)
         {
-            DradaVio objTraHandler = new DradaVio();
-            DradaVio.TransactionBody objTransactionBody = (OracleCommand command) =>
+            TransactionHandler objTraHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody objTransactionBody = (OracleCommand command) =>
             {
 
                 DocumentHeaderModel OldDocObj = new InsuredItemsUploadService().GetDocObj(model.ORG_ID, model.BRANCH_ID, model.REF_NO, "O", command);
@@ -168,8 +168,8 @@ namespace FenleRex.WelneLix.Services.GLAS
         }
         public void AddToAlterationAndDelete(PostingDataModel model)
         {
-            DradaVio objTraHandler = new DradaVio();
-            DradaVio.TransactionBody objTransactionBody = (OracleCommand command) =>
+            TransactionHandler objTraHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody objTransactionBody = (OracleCommand command) =>
             {
                 DocumentHeaderModel OldDocObj = new InsuredItemsUploadService().GetDocObj(model.ORG_ID, model.BRANCH_ID, model.REF_NO, "O", command);
                 DocumentHeaderModel BaseDocObj = new InsuredItemsUploadService().GetDocObj(model.ORG_ID, model.BRANCH_ID, model.REF_NO, "P", command);
@@ -461,8 +461,8 @@ namespace FenleRex.WelneLix.Services.GLAS
         {
             DocHeaderUtility.CheckForMandatoryValues(model);
             int itemCnt = 1;
-            DradaVio objTraHandler = new DradaVio();
-            DradaVio.TransactionBody objTransactionBody = (OracleCommand command) =>
+            TransactionHandler objTraHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody objTransactionBody = (OracleCommand command) =>
             {
                 DocumentHeaderModel OldDocObj = new InsuredItemsUploadService().GetDocObj(Convert.ToInt32(model.OrgId), Convert.ToInt32(model.BranchId), model.RefNo, "O", command,false,model.AppId);
                 DocumentHeaderModel BaseDocObj = new InsuredItemsUploadService().GetDocObj(Convert.ToInt32(model.OrgId), Convert.ToInt32(model.BranchId), model.RefNo, "P", command,false,model.AppId);

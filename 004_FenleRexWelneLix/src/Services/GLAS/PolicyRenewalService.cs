@@ -92,9 +92,9 @@ namespace FenleRex.WelneLix.Services.GLAS
             string newExpiryDate = string.Empty;
             string newCommDate = string.Empty;
 
-            DradaVio handler = new DradaVio();
+            TransactionHandler handler = new TransactionHandler();
 
-            DradaVio.TransactionBody body = new DradaVio.TransactionBody(command =>
+            TransactionHandler.TransactionBody body = new TransactionHandler.TransactionBody(command =>
             {
                 DataTable dt = GetNewExpiryAndCommencementDate(model, command);
                 // With no matching row both new dates stay empty strings. With several rows the

@@ -1178,8 +1178,8 @@ namespace FenleRex.WelneLix.Services.GLAS
             DataTable dt = null;
             PostingDataModel model = new PostingDataModel();
             model.MODULE_CODE = ProjectGlobalValues.MODULE_UNDERWRITING; // can be either Underwriting or Claim
-            DradaVio zth = new DradaVio();
-            DradaVio.TransactionBody tBody = delegate (OracleCommand command)
+            TransactionHandler zth = new TransactionHandler();
+            TransactionHandler.TransactionBody tBody = delegate (OracleCommand command)
             {
                 lock (balanceLock)
                 {
@@ -1243,8 +1243,8 @@ namespace FenleRex.WelneLix.Services.GLAS
 
         public void Post(PostingDataModel model)
         {
-            DradaVio zth = new DradaVio();
-            DradaVio.TransactionBody tBody = delegate (OracleCommand command)
+            TransactionHandler zth = new TransactionHandler();
+            TransactionHandler.TransactionBody tBody = delegate (OracleCommand command)
             {
                 lock (balanceLock)
                 {
@@ -1273,8 +1273,8 @@ namespace FenleRex.WelneLix.Services.GLAS
 
         public void LockDocument(PostingDataModel model)
         {
-            DradaVio zth = new DradaVio();
-            DradaVio.TransactionBody tBody = delegate (OracleCommand command)
+            TransactionHandler zth = new TransactionHandler();
+            TransactionHandler.TransactionBody tBody = delegate (OracleCommand command)
             {
                 lock (balanceLock)
                 {
@@ -1392,8 +1392,8 @@ namespace FenleRex.WelneLix.Services.GLAS
 
         public void ApproveDocument(PostingDataModel model)
         {
-            DradaVio zth = new DradaVio();
-            DradaVio.TransactionBody tBody = delegate (OracleCommand command)
+            TransactionHandler zth = new TransactionHandler();
+            TransactionHandler.TransactionBody tBody = delegate (OracleCommand command)
             {
                 lock (balanceLock)
                 {
@@ -1557,8 +1557,8 @@ namespace FenleRex.WelneLix.Services.GLAS
         /// <param name="NewProductCode"></param>
         public void UpdateSubProduct(PostingDataModel model, string NewProductCode)
         {
-            DradaVio zth = new DradaVio();
-            DradaVio.TransactionBody tBody = delegate (OracleCommand command)
+            TransactionHandler zth = new TransactionHandler();
+            TransactionHandler.TransactionBody tBody = delegate (OracleCommand command)
             {
                 //Fetch Document Info like Org_Id, Branch_ID, Reference_No etc
                 DataTable dt_DocInfo = GetDocData(model, command);
@@ -1668,8 +1668,8 @@ namespace FenleRex.WelneLix.Services.GLAS
 
         public void UpdateAMLRiskProfile(DocumentHeaderModel DocObj, string AmlRiskProfile)
         {
-            DradaVio zth = new DradaVio();
-            DradaVio.TransactionBody tBody = delegate (OracleCommand command)
+            TransactionHandler zth = new TransactionHandler();
+            TransactionHandler.TransactionBody tBody = delegate (OracleCommand command)
             {
                 #region Update Aml Risk Profile on Document
 

@@ -438,9 +438,9 @@ namespace FenleRex.WelneLix.Services.GLAS
         /// </summary>
         public void CloneProduct(CommonParamsDataModel model,string CopyType)
         {
-            DradaVio transactionHandler = new DradaVio();
+            TransactionHandler transactionHandler = new TransactionHandler();
 
-            DradaVio.TransactionBody trnBody = new DradaVio.TransactionBody((command) =>
+            TransactionHandler.TransactionBody trnBody = new TransactionHandler.TransactionBody((command) =>
             {
 
                 OracleParameter[] oldProductParam = new OracleParameter[]

@@ -32,10 +32,10 @@ namespace FenleRex.WelneLix.Services.GLAS
 
         public void UnLockSettlement(SettlementEntryILDataModel record)
         {
-            DradaVio dradaVio = new DradaVio();
+            TransactionHandler transactionHandler = new TransactionHandler();
             // The update runs inside the handler's transaction on the command it supplies, so it
             // commits or rolls back as one unit.
-            DradaVio.TransactionBody transBody = delegate (OracleCommand command)
+            TransactionHandler.TransactionBody transBody = delegate (OracleCommand command)
             {
                 string sql = "update TK_DOC_SETTLEMENT_HD_T SET ";
                 sql += "LOCK_FLAG='N' ";
@@ -47,7 +47,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 DB.ExecuteDML(sql,command);
             };
 
-            dradaVio.ExecuteTransaction(transBody);
+            transactionHandler.ExecuteTransaction(transBody);
         }
 
         /// <summary>
@@ -175,8 +175,8 @@ namespace FenleRex.WelneLix.Services.GLAS
 
         public void CancelSettlement(SettlementEntryILDataModel record)
         {
-            DradaVio dradaVio = new DradaVio();
-            DradaVio.TransactionBody transBody = delegate (OracleCommand command)
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody transBody = delegate (OracleCommand command)
             {
                 string sql = "update TK_DOC_SETTLEMENT_HD_T SET ";
                 sql += "CANCEL_FLAG= 'Y', ";
@@ -189,7 +189,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 DB.ExecuteDML(sql, command);
             };
 
-            dradaVio.ExecuteTransaction(transBody);
+            transactionHandler.ExecuteTransaction(transBody);
         }
 
         public DataTable GetHeaderSavedData(CommonParamsDataModel record)

@@ -688,8 +688,8 @@ namespace FenleRex.WelneLix.Services.GLAS
             }
             try
             {
-                DradaVio zth = new DradaVio();
-                DradaVio.TransactionBody tb = delegate (OracleCommand command)
+                TransactionHandler zth = new TransactionHandler();
+                TransactionHandler.TransactionBody tb = delegate (OracleCommand command)
                 {
                     if (model.MultiSheetsUpload)
                     {

@@ -20,9 +20,9 @@ namespace FenleRex.WelneLix.Services.GLAS
 
         public void UpdateParentStatus(UnderwritingMedicalRequirementsDataModel model)
         {
-            DradaVio transactionHandler = new DradaVio();
-            DradaVio.TransactionBody transactionBody = new
-               DradaVio.TransactionBody(
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = new
+               TransactionHandler.TransactionBody(
                delegate (OracleCommand command)
                {
                    string strSql = "";
@@ -56,15 +56,15 @@ namespace FenleRex.WelneLix.Services.GLAS
                    DB.ExecuteDML(strSql, command);
 
                });
-            //This will call ExecuteTransaction method of DradaVio.
+            //This will call ExecuteTransaction method of TransactionHandler.
             transactionHandler.ExecuteTransaction(transactionBody);
         }
 
         public void UpdateUnerWritingStatus(UnderwritingMedicalRequirementsDataModel model)
         {
-            DradaVio transactionHandler = new DradaVio();
-            DradaVio.TransactionBody transactionBody = new
-               DradaVio.TransactionBody(
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = new
+               TransactionHandler.TransactionBody(
                delegate (OracleCommand command)
                {
                    string strSql = "";
@@ -105,15 +105,15 @@ namespace FenleRex.WelneLix.Services.GLAS
 
 
                });
-            //This will call ExecuteTransaction method of DradaVio.
+            //This will call ExecuteTransaction method of TransactionHandler.
             transactionHandler.ExecuteTransaction(transactionBody);
         }
 
         public void GenerateCounterOffer(DocumentHeaderModel model)
         {
-            DradaVio transactionHandler = new DradaVio();
-            DradaVio.TransactionBody transactionBody = new
-               DradaVio.TransactionBody(
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = new
+               TransactionHandler.TransactionBody(
                delegate (OracleCommand command)
                {
                    string strSql = "";
@@ -126,14 +126,14 @@ namespace FenleRex.WelneLix.Services.GLAS
                    DB.ExecuteDML(strSql, command);
 
                });
-            //This will call ExecuteTransaction method of DradaVio.
+            //This will call ExecuteTransaction method of TransactionHandler.
             transactionHandler.ExecuteTransaction(transactionBody);
         }
         public void InsertUWRequirment(UnderwritingMedicalRequirementsDataModel model)
         {
-            DradaVio transactionHandler = new DradaVio();
-            DradaVio.TransactionBody transactionBody = new
-               DradaVio.TransactionBody(
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = new
+               TransactionHandler.TransactionBody(
                delegate (OracleCommand command)
                {
                    string strSql = "";
@@ -168,15 +168,15 @@ namespace FenleRex.WelneLix.Services.GLAS
                    DB.ExecuteDML(str, command);
 
                });
-            //This will call ExecuteTransaction method of DradaVio.
+            //This will call ExecuteTransaction method of TransactionHandler.
             transactionHandler.ExecuteTransaction(transactionBody);
         }
 
         public void InsertChildRecords(UnderwritingMedicalRequirementsDataModel model)
         {
-            DradaVio transactionHandler = new DradaVio();
-            DradaVio.TransactionBody transactionBody = new
-                DradaVio.TransactionBody(
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = new
+                TransactionHandler.TransactionBody(
                 delegate (OracleCommand command)
                 {
                     string str;
@@ -205,7 +205,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                     }
 
                 });
-            //This will call ExecuteTransaction method of DradaVio.
+            //This will call ExecuteTransaction method of TransactionHandler.
             transactionHandler.ExecuteTransaction(transactionBody);
         }
     }

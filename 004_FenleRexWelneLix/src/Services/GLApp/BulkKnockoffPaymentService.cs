@@ -201,8 +201,8 @@ namespace FenleRex.WelneLix.Services.GLApp
 
             int MaxKnockOffNumber = 0;
 
-            DradaVio _objDradaVio = new DradaVio();
-            DradaVio.TransactionBody _objTransactionBody = (OracleCommand command) =>
+            TransactionHandler _objTransactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody _objTransactionBody = (OracleCommand command) =>
             {
                 if (model.KnockOffId != 0)
                 {
@@ -215,7 +215,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                 }
             };
 
-            _objDradaVio.ExecuteTransaction(_objTransactionBody);
+            _objTransactionHandler.ExecuteTransaction(_objTransactionBody);
             return MaxKnockOffNumber.ToString();
 
         }
@@ -297,8 +297,8 @@ namespace FenleRex.WelneLix.Services.GLApp
         public DataTable GetKnockOffDetailRecordById(BulkKnockOffModel model)
         {
             DataTable DtDetailRecords = null;
-            DradaVio _objDradaVio = new DradaVio();
-            DradaVio.TransactionBody _objTransactionBody = (OracleCommand command) =>
+            TransactionHandler _objTransactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody _objTransactionBody = (OracleCommand command) =>
             {
                 DataTable SubAgentType = DB.ExecuteQuery(@"SELECT SL_TYPE FROM BULK_KO_HEADER_T WHERE ORG_ID=" + model.OrgId + " AND KNOCKOFF_ID=" + model.KnockOffId.ToString(), command);
                 StringBuilder query = new StringBuilder(@"SELECT BKDT.ADVICE_TYPE,BKDT.FISCAL_YEAR,BKDT.ADVICE_NO,BKDT.SL_SR_NO,BKDT.COST_CENTER_CODE,BKDT.COA_CODE,BKDT.SL_TYPE,CASE WHEN BKDT.SL_TYPE='AGT'");
@@ -318,7 +318,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                 DtDetailRecords = DB.ExecuteQuery(query.ToString(), command);
 
             };
-            _objDradaVio.ExecuteTransaction(_objTransactionBody);
+            _objTransactionHandler.ExecuteTransaction(_objTransactionBody);
 
             return DtDetailRecords;
         }
@@ -430,8 +430,8 @@ namespace FenleRex.WelneLix.Services.GLApp
         public void UpdateRecord(BulkKnockOffModel model)
         {
             string DateNow = MilaRo.GetSysdateSyntax();
-            DradaVio _objDradaVio = new DradaVio();
-            DradaVio.TransactionBody _objTransactionBody = (OracleCommand command) =>
+            TransactionHandler _objTransactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody _objTransactionBody = (OracleCommand command) =>
             {
                 StringBuilder query = new StringBuilder(@"UPDATE BULK_KO_HEADER_T SET SL_TYPE='" + model.SubledgerType + "',");
                 if (!string.IsNullOrEmpty(model.FromDate) && !string.IsNullOrEmpty(model.ToDate))
@@ -446,7 +446,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                 StringBuilder query1 = new StringBuilder(@"DELETE FROM BULK_KO_DETAIL_T WHERE ORG_ID=" + model.OrgId + " AND KNOCKOFF_ID=" + model.KnockOffId.ToString());
                 DB.ExecuteDML(query1.ToString(), command);
             };
-            _objDradaVio.ExecuteTransaction(_objTransactionBody);
+            _objTransactionHandler.ExecuteTransaction(_objTransactionBody);
         }
         public DataTable GetBulkKnockOffHeader(BulkKnockOffModel model)
         {
@@ -493,8 +493,8 @@ namespace FenleRex.WelneLix.Services.GLApp
         public bool PreLockCheck(BulkKnockOffModel model)
         {
             bool CheckResponse = false;
-            DradaVio _objDradaVio = new DradaVio();
-            DradaVio.TransactionBody _objTransactionBody = (OracleCommand command) =>
+            TransactionHandler _objTransactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody _objTransactionBody = (OracleCommand command) =>
             {
                 DataTable result = DB.ExecuteQuery(@"SELECT * FROM BULK_KO_DETAIL_T WHERE ERROR_MSG IS NOT NULL AND ORG_ID=" + model.OrgId + " AND KNOCKOFF_ID=" + model.KnockOffId.ToString(), command);
                 if (result.Rows.Count > 0)
@@ -507,7 +507,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                 }
             };
 
-            _objDradaVio.ExecuteTransaction(_objTransactionBody);
+            _objTransactionHandler.ExecuteTransaction(_objTransactionBody);
 
             return CheckResponse;
         }
@@ -528,8 +528,8 @@ namespace FenleRex.WelneLix.Services.GLApp
                     break;
             }
             bool issave = false;
-            DradaVio _objDradaVio = new DradaVio();
-            DradaVio.TransactionBody _objTransactionBody = (OracleCommand command) =>
+            TransactionHandler _objTransactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody _objTransactionBody = (OracleCommand command) =>
             {
 
                 StringBuilder Query = new StringBuilder("UPDATE BULK_KO_HEADER_T SET ").Append(model.RecordType).Append("='").Append(model.DocType)
@@ -540,14 +540,14 @@ namespace FenleRex.WelneLix.Services.GLApp
                 DB.ExecuteDML(Query.ToString(), command);
             };
 
-            _objDradaVio.ExecuteTransaction(_objTransactionBody);
+            _objTransactionHandler.ExecuteTransaction(_objTransactionBody);
             issave = true;
             return issave;
         }
         public void CancelKnockOff(BulkKnockOffModel model)
         {
-            DradaVio _objDradaVio = new DradaVio();
-            DradaVio.TransactionBody _objTransactionBody = (OracleCommand command) =>
+            TransactionHandler _objTransactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody _objTransactionBody = (OracleCommand command) =>
             {
                 StringBuilder delquery = new StringBuilder(@"DELETE FROM BULK_KO_DETAIL_T WHERE ORG_ID=" + model.OrgId + " AND KNOCKOFF_ID=" + model.KnockOffId.ToString());
                 DB.ExecuteDML(delquery.ToString(), command);
@@ -556,12 +556,12 @@ namespace FenleRex.WelneLix.Services.GLApp
                 query.Append(@" WHERE KNOCKOFF_ID='" + model.KnockOffId.ToString() + "' AND ORG_ID=" + model.OrgId + "");
                 DB.ExecuteDML(query.ToString(), command);
             };
-            _objDradaVio.ExecuteTransaction(_objTransactionBody);
+            _objTransactionHandler.ExecuteTransaction(_objTransactionBody);
         }
         public void VerifyRecord(BulkKnockOffModel record)
         {
-            DradaVio _objDradaVio = new DradaVio();
-            DradaVio.TransactionBody _objTransactionBody = (OracleCommand command) =>
+            TransactionHandler _objTransactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody _objTransactionBody = (OracleCommand command) =>
             {
                 string Query = "update BULK_KO_HEADER_T SET ";
                 Query += "VERIFIED_FLAG= 'Y', ";
@@ -579,14 +579,14 @@ namespace FenleRex.WelneLix.Services.GLApp
 
             };
 
-            _objDradaVio.ExecuteTransaction(_objTransactionBody);
+            _objTransactionHandler.ExecuteTransaction(_objTransactionBody);
 
 
         }
         public void UnlockRecord(BulkKnockOffModel record)
         {
-            DradaVio _objDradaVio = new DradaVio();
-            DradaVio.TransactionBody _objTransactionBody = (OracleCommand command) =>
+            TransactionHandler _objTransactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody _objTransactionBody = (OracleCommand command) =>
             {
 
                 string Query = "update BULK_KO_HEADER_T SET ";
@@ -602,14 +602,14 @@ namespace FenleRex.WelneLix.Services.GLApp
 
             };
 
-            _objDradaVio.ExecuteTransaction(_objTransactionBody);
+            _objTransactionHandler.ExecuteTransaction(_objTransactionBody);
 
 
         }
         public void UnVerifyRecord(BulkKnockOffModel record)
         {
-            DradaVio _objDradaVio = new DradaVio();
-            DradaVio.TransactionBody _objTransactionBody = (OracleCommand command) =>
+            TransactionHandler _objTransactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody _objTransactionBody = (OracleCommand command) =>
             {
 
                 string Query = "update BULK_KO_HEADER_T SET ";
@@ -626,7 +626,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 
             };
 
-            _objDradaVio.ExecuteTransaction(_objTransactionBody);
+            _objTransactionHandler.ExecuteTransaction(_objTransactionBody);
         }
 
         public VoucherHeaderModel CreateKnockOffVoucher(DataTable record, OracleCommand command)
@@ -923,8 +923,8 @@ namespace FenleRex.WelneLix.Services.GLApp
         public VoucherHeaderModel PostRecord(BulkKnockOffModel record)
         {
             VoucherHeaderModel NewVoucher = null;
-            DradaVio _objDradaVio = new DradaVio();
-            DradaVio.TransactionBody _objTransactionBody = (OracleCommand command) =>
+            TransactionHandler _objTransactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody _objTransactionBody = (OracleCommand command) =>
             {
 
                 StringBuilder query = new StringBuilder(@"SELECT KNOCKOFF_ID FROM BULK_KO_HEADER_T WHERE ORG_ID=" + record.OrgId + " AND KNOCKOFF_ID=" + record.KnockOffId.ToString() + " AND POST_FLAG='Y'");
@@ -1078,7 +1078,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 
             };
 
-            _objDradaVio.ExecuteTransaction(_objTransactionBody);
+            _objTransactionHandler.ExecuteTransaction(_objTransactionBody);
             return NewVoucher;
         }
 
@@ -1170,8 +1170,8 @@ namespace FenleRex.WelneLix.Services.GLApp
         public void UpdateHeader(BulkKnockOffModel model)
         {
             string DateNow = MilaRo.GetSysdateSyntax();
-            DradaVio _objDradaVio = new DradaVio();
-            DradaVio.TransactionBody _objTransactionBody = (OracleCommand command) =>
+            TransactionHandler _objTransactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody _objTransactionBody = (OracleCommand command) =>
             {
                 StringBuilder query = new StringBuilder(@"UPDATE BULK_KO_HEADER_T SET");
                 query.Append(" KNOCKOFF_DATE=to_date('" + model.KnockoffDate + "','dd/mm/yyyy hh:mi:ss'),INSTRUMENT_DATE=to_date('" + model.InstrumentDate + "','dd/mm/yyyy hh:mi:ss'),");
@@ -1180,7 +1180,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                 DB.ExecuteDML(query.ToString(), command);
 
             };
-            _objDradaVio.ExecuteTransaction(_objTransactionBody);
+            _objTransactionHandler.ExecuteTransaction(_objTransactionBody);
         }
 
         public DataTable GetBatchNumber(Models.DTO.BaseDTO model)

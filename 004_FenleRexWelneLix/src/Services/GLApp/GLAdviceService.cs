@@ -24,9 +24,9 @@ namespace FenleRex.WelneLix.Services.GLApp
 		
 		public void UpdateAdviceVerifyStatus(AdviceHeaderModel recoord)
 		{
-			DradaVio zealTrans = new DradaVio();
+			TransactionHandler zealTrans = new TransactionHandler();
 			
-			DradaVio.TransactionBody transactionBody =  delegate(OracleCommand command)
+			TransactionHandler.TransactionBody transactionBody =  delegate(OracleCommand command)
 			{
 				
 				
@@ -61,9 +61,9 @@ namespace FenleRex.WelneLix.Services.GLApp
 		
 		public void UpdateBulkAdviceVerifyStatus(AdviceHeaderModel record)
 		{
-			DradaVio zealTrans = new DradaVio();
+			TransactionHandler zealTrans = new TransactionHandler();
 			
-			DradaVio.TransactionBody transactionBody =  delegate(OracleCommand command)
+			TransactionHandler.TransactionBody transactionBody =  delegate(OracleCommand command)
 			{
 				
 				int valid=0;
@@ -152,9 +152,9 @@ namespace FenleRex.WelneLix.Services.GLApp
 		
 		public void AddAdviceDetailDimensions(AdviceDetailModel record)
 		{
-			DradaVio zealTrans = new DradaVio();
+			TransactionHandler zealTrans = new TransactionHandler();
 			
-			DradaVio.TransactionBody transactionBody =  delegate(OracleCommand command)
+			TransactionHandler.TransactionBody transactionBody =  delegate(OracleCommand command)
 			{							
 				StringBuilder strBuilder = new StringBuilder("Update GL_ADVICE_DETAIL_T  ");
 				strBuilder.Append("  set BU='").Append(record.BU).Append("',");
@@ -177,9 +177,9 @@ namespace FenleRex.WelneLix.Services.GLApp
 		
 		public void AddSubLedgerDimension(AdviceDetailModel record)
 		{
-			DradaVio zealTrans = new DradaVio();
+			TransactionHandler zealTrans = new TransactionHandler();
 			
-			DradaVio.TransactionBody transactionBody =  delegate(OracleCommand command)
+			TransactionHandler.TransactionBody transactionBody =  delegate(OracleCommand command)
 			{							
 				StringBuilder strBuilder = new StringBuilder("Update GL_ADVICE_SUB_LEDGER_T  ");
 				strBuilder.Append("  set BU='").Append(record.BU).Append("',");
@@ -200,10 +200,10 @@ namespace FenleRex.WelneLix.Services.GLApp
 		}
 		public void UpdateAdviceHeaderApproval(AdviceHeaderModel recoord)
 		{
-			DradaVio zealTrans = new DradaVio();
+			TransactionHandler zealTrans = new TransactionHandler();
 			List<OracleParameter> query_params = new List<OracleParameter>();
 			
-			DradaVio.TransactionBody transactionBody =  delegate(OracleCommand command)
+			TransactionHandler.TransactionBody transactionBody =  delegate(OracleCommand command)
 			{
 				
 				StringBuilder strBuilder = new StringBuilder("Update GL_ADVICE_HEADER_T  ");
@@ -259,8 +259,8 @@ namespace FenleRex.WelneLix.Services.GLApp
 		
 		public void BulksUpdateAdviceApproval(AdviceHeaderModel recoord)
 		{
-			DradaVio zealTrans = new DradaVio();
-			DradaVio.TransactionBody transactionBody =  delegate(OracleCommand command)
+			TransactionHandler zealTrans = new TransactionHandler();
+			TransactionHandler.TransactionBody transactionBody =  delegate(OracleCommand command)
 			{				
 				
 				for (int i = 0; i < recoord.Details.Length; i++) {
@@ -322,9 +322,9 @@ namespace FenleRex.WelneLix.Services.GLApp
 		
 		public void SaveAdviceAttachment(AdviceHeaderModel model, string attachment_no, string file_path)
 		{
-			DradaVio zealTrans = new DradaVio();
+			TransactionHandler zealTrans = new TransactionHandler();
 			
-			DradaVio.TransactionBody transactionBody =  delegate(OracleCommand command)
+			TransactionHandler.TransactionBody transactionBody =  delegate(OracleCommand command)
 			{
 				if(int.Parse(attachment_no)>0){
 					StringBuilder strBuilder = new StringBuilder("Update GL_ADVICE_ATTACHMENT_T  ");
@@ -355,9 +355,9 @@ namespace FenleRex.WelneLix.Services.GLApp
 		
 		public void DeleteAdviceAttachment(AdviceHeaderModel model,string Attachment_no)
 		{
-			DradaVio zealTrans = new DradaVio();
+			TransactionHandler zealTrans = new TransactionHandler();
 			
-			DradaVio.TransactionBody transactionBody =  delegate(OracleCommand command)
+			TransactionHandler.TransactionBody transactionBody =  delegate(OracleCommand command)
 			{
 				string query= "delete from GL_ADVICE_ATTACHMENT_T "+ model.GetWhereCond + " and ATTACHMENT_NO='"+ SqlText.Literal(Attachment_no) + "'";				
 				DB.ExecuteDML(query, command);
@@ -370,9 +370,9 @@ namespace FenleRex.WelneLix.Services.GLApp
 		{
 			VoucherHeaderModel NewVoucher=null;
 			
-			DradaVio zealTrans = new DradaVio();
+			TransactionHandler zealTrans = new TransactionHandler();
 			
-			DradaVio.TransactionBody transactionBody =  delegate(OracleCommand command)
+			TransactionHandler.TransactionBody transactionBody =  delegate(OracleCommand command)
 			{
 				
 				NewVoucher= AdviceHeaderUtility.CreateVoucherOnAdvice(record,command, false);
@@ -399,9 +399,9 @@ namespace FenleRex.WelneLix.Services.GLApp
 		
 		public void DuplicateAdvice(AdviceHeaderModel record)
 		{
-			DradaVio zealTrans = new DradaVio();
+			TransactionHandler zealTrans = new TransactionHandler();
 			
-			DradaVio.TransactionBody transactionBody =  delegate(OracleCommand command)
+			TransactionHandler.TransactionBody transactionBody =  delegate(OracleCommand command)
 			{
 				string adviceType="RA";
 				AdviceHeaderModel advice = new AdviceHeaderModel
@@ -517,9 +517,9 @@ namespace FenleRex.WelneLix.Services.GLApp
 		}
 		public void UpdateVoucherCancelSatus(AdviceHeaderModel recoord)
 		{
-			DradaVio zealTrans = new DradaVio();
+			TransactionHandler zealTrans = new TransactionHandler();
 			
-			DradaVio.TransactionBody transactionBody =  delegate(OracleCommand command)
+			TransactionHandler.TransactionBody transactionBody =  delegate(OracleCommand command)
 			{
 				
 				StringBuilder strBuilder = new StringBuilder("Update GL_ADVICE_HEADER_T  ");
@@ -549,9 +549,9 @@ namespace FenleRex.WelneLix.Services.GLApp
 		}
 		public void ExcludeAdvice(AdviceHeaderModel recoord)
 		{
-			DradaVio zealTrans = new DradaVio();
+			TransactionHandler zealTrans = new TransactionHandler();
 			
-			DradaVio.TransactionBody transactionBody =  delegate(OracleCommand command)
+			TransactionHandler.TransactionBody transactionBody =  delegate(OracleCommand command)
 			{				
 				if(recoord.Details !=null){
 					StringBuilder strBuilder = new StringBuilder("Update GL_ADVICE_HEADER_T  ");
@@ -989,9 +989,9 @@ namespace FenleRex.WelneLix.Services.GLApp
 		public AdviceDetailModel AddAdviceDetail(AdviceDetailModel record)
 			
 		{
-			DradaVio zealTrans = new DradaVio();
+			TransactionHandler zealTrans = new TransactionHandler();
 			
-			DradaVio.TransactionBody transactionBody =  delegate(OracleCommand command)
+			TransactionHandler.TransactionBody transactionBody =  delegate(OracleCommand command)
 			{
 				if(!string.IsNullOrEmpty(record.DETAIL_SR_NO) && record.DETAIL_SR_NO!="null")
 					DeleteInAdviceDetail(record,command);
@@ -1067,9 +1067,9 @@ namespace FenleRex.WelneLix.Services.GLApp
 		
 		public AdviceDetailModel DeleteAdviceDetail(AdviceDetailModel record)
 		{
-			DradaVio zealTrans = new DradaVio();
+			TransactionHandler zealTrans = new TransactionHandler();
 			
-			DradaVio.TransactionBody transactionBody =  delegate(OracleCommand command)
+			TransactionHandler.TransactionBody transactionBody =  delegate(OracleCommand command)
 			{
 				if(!string.IsNullOrEmpty(record.DETAIL_SR_NO) && record.DETAIL_SR_NO!="null")
 					DeleteInAdviceDetail(record, command);
@@ -1084,9 +1084,9 @@ namespace FenleRex.WelneLix.Services.GLApp
 		}
 		public bool DeleteSelectedAdviceDetail(AdviceDetailModel[] record)
 		{
-			DradaVio zealTrans = new DradaVio();
+			TransactionHandler zealTrans = new TransactionHandler();
 			
-			DradaVio.TransactionBody transactionBody =  delegate(OracleCommand command)
+			TransactionHandler.TransactionBody transactionBody =  delegate(OracleCommand command)
 			{
 				foreach (AdviceDetailModel model in record) {
 					

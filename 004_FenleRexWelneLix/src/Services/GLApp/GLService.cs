@@ -37,8 +37,8 @@ namespace FenleRex.WelneLix.Services.GLApp
 
         public void SaveVouhcerHeader(VoucherHeaderModel record)
         {
-            DradaVio transaction = new DradaVio();
-            DradaVio.TransactionBody transBody = delegate (OracleCommand command)
+            TransactionHandler transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody transBody = delegate (OracleCommand command)
             {
                 string docno = VoucherHeaderUtility.GetNewDocNo(record, command);
                 StringBuilder query = new StringBuilder("Insert into GL_VOUCHER_HEADER_T (ORG_ID, BRANCH_ID, VOUCHER_TYPE, FISCAL_YEAR, VOUCHER_NO, VOUCHER_DATE, VOUCHER_AMOUNT, VOUCHER_DESCRIPTION, VOUCHER_STATUS,CREATED_BY, CREATION_DATE)");
@@ -76,8 +76,8 @@ namespace FenleRex.WelneLix.Services.GLApp
         public VoucherHeaderModel ReverseVouhcerHeader(VoucherHeaderModel record)
         {
             VoucherHeaderModel NewVoucherModel = null;
-            DradaVio transaction = new DradaVio();
-            DradaVio.TransactionBody transBody = delegate (OracleCommand command)
+            TransactionHandler transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody transBody = delegate (OracleCommand command)
             {
                 NewVoucherModel = ReverseVouhcerHeader(record, command);
             };
@@ -232,8 +232,8 @@ namespace FenleRex.WelneLix.Services.GLApp
         public VoucherHeaderModel ReverseReceiptBulk(VoucherHeaderModel[] record)
         {
             VoucherHeaderModel NewVoucherModel = null;
-            DradaVio transaction = new DradaVio();
-            DradaVio.TransactionBody transBody = delegate (OracleCommand command)
+            TransactionHandler transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody transBody = delegate (OracleCommand command)
             {
                 NewVoucherModel = ReverseReceiptBulk(record, command);
             };
@@ -385,8 +385,8 @@ namespace FenleRex.WelneLix.Services.GLApp
 
         public void UpdateVoucherVerifyStatus(VoucherHeaderModel recoord)
         {
-            DradaVio transaction = new DradaVio();
-            DradaVio.TransactionBody transBody = delegate (OracleCommand command)
+            TransactionHandler transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody transBody = delegate (OracleCommand command)
             {
                 VoucherHeaderUtility.VerifyVoucher(recoord, command);
             };
@@ -395,8 +395,8 @@ namespace FenleRex.WelneLix.Services.GLApp
         }
         public void BulkUpdateHeaderVerify(VoucherHeaderModel recoord)
         {
-            DradaVio transaction = new DradaVio();
-            DradaVio.TransactionBody transBody = delegate (OracleCommand command)
+            TransactionHandler transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody transBody = delegate (OracleCommand command)
             {
                 VoucherHeaderUtility.BulkVerifyVoucher(recoord, command);
             };
@@ -530,8 +530,8 @@ namespace FenleRex.WelneLix.Services.GLApp
 
         public void DeletePeriods(PeriodSetupDataModel record)
         {
-            DradaVio transaction = new DradaVio();
-            DradaVio.TransactionBody transBody = delegate (OracleCommand command)
+            TransactionHandler transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody transBody = delegate (OracleCommand command)
             {
                 var periods = GetPeriods(record.ORG_ID, record.BRANCH_ID, record.FISCAL_YEAR, command);
                 foreach (var PeriodInfo in periods)
@@ -569,8 +569,8 @@ namespace FenleRex.WelneLix.Services.GLApp
 
         public void GeneratePeriods(PeriodSetupDataModel record)
         {
-            DradaVio transaction = new DradaVio();
-            DradaVio.TransactionBody transBody = delegate (OracleCommand command)
+            TransactionHandler transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody transBody = delegate (OracleCommand command)
             {
                 CheckPeriodsNotGenerated(record, command);
 
@@ -604,8 +604,8 @@ namespace FenleRex.WelneLix.Services.GLApp
         }
         public void GeneratePeriodsBK(PeriodSetupDataModel record) //Backup
         {
-            DradaVio transaction = new DradaVio();
-            DradaVio.TransactionBody transBody = delegate (OracleCommand command)
+            TransactionHandler transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody transBody = delegate (OracleCommand command)
             {
                 Dictionary<string, string> months = new Dictionary<string, string>();
                 months.Add("", "31");
@@ -688,8 +688,8 @@ namespace FenleRex.WelneLix.Services.GLApp
         }
         public void DeleteGLASPeriods(PeriodSetupDataModel record)
         {
-            DradaVio transaction = new DradaVio();
-            DradaVio.TransactionBody transBody = delegate (OracleCommand command)
+            TransactionHandler transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody transBody = delegate (OracleCommand command)
             {
                 var periods = GetPeriodsGLAS(record.ORG_ID, record.BRANCH_ID, record.FISCAL_YEAR, record.APPLICATION_ID, command);
                 foreach (var PeriodInfo in periods)
@@ -714,8 +714,8 @@ namespace FenleRex.WelneLix.Services.GLApp
 
         public void GenerateGLASPeriods(PeriodSetupDataModel record)
         {
-            DradaVio transaction = new DradaVio();
-            DradaVio.TransactionBody transBody = delegate (OracleCommand command)
+            TransactionHandler transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody transBody = delegate (OracleCommand command)
             {
                 string query = "select *   from TK_PERIOD_SETUP_T " + record.GetWhereCondWithoutPeriodNo;
                 DataTable dt = DB.ExecuteQuery(query, command);
@@ -804,8 +804,8 @@ namespace FenleRex.WelneLix.Services.GLApp
 
         public void UpdateVoucherApproveStatus(VoucherHeaderModel recoord)
         {
-            DradaVio transaction = new DradaVio();
-            DradaVio.TransactionBody transBody = delegate (OracleCommand command)
+            TransactionHandler transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody transBody = delegate (OracleCommand command)
             {
                 VoucherHeaderUtility.ApproveVoucher(recoord, command, false);
             };
@@ -814,8 +814,8 @@ namespace FenleRex.WelneLix.Services.GLApp
         }
         public void BulksUpdateHeaderApproval(VoucherHeaderModel recoord)
         {
-            DradaVio transaction = new DradaVio();
-            DradaVio.TransactionBody transBody = delegate (OracleCommand command)
+            TransactionHandler transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody transBody = delegate (OracleCommand command)
             {
                 VoucherHeaderUtility.BulkApproveVoucher(recoord, command, false);
             };
@@ -825,8 +825,8 @@ namespace FenleRex.WelneLix.Services.GLApp
 
         public void UpdateVoucherCancelSatus(VoucherHeaderModel recoord)
         {
-            DradaVio transaction = new DradaVio();
-            DradaVio.TransactionBody transBody = delegate (OracleCommand command)
+            TransactionHandler transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody transBody = delegate (OracleCommand command)
             {
                 string query = "Update GL_VOUCHER_HEADER_T  ";
                 query += "  set VOUCHER_STATUS=:VOUCHER_STATUS,";
@@ -868,8 +868,8 @@ namespace FenleRex.WelneLix.Services.GLApp
 
         public void CopyAndInsertAdviceDetail(AdviceDetailModel record)
         {
-            DradaVio transaction = new DradaVio();
-            DradaVio.TransactionBody transBody = delegate (OracleCommand command)
+            TransactionHandler transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody transBody = delegate (OracleCommand command)
             {
                 string SQL = "select " + MilaRo.NVL + "(max(DETAIL_SR_NO),0)+1 from GL_ADVICE_DETAIL_T where ORG_ID=:ORG_ID and BRANCH_ID=:BRANCH_ID and ADVICE_NO=:ADVICE_NO and  ADVICE_TYPE=:ADVICE_TYPE ";
                 OracleParameter[] keyParameters =
@@ -1064,8 +1064,8 @@ namespace FenleRex.WelneLix.Services.GLApp
         }
         public void CopyAndInsertAdviceSubLedger(AdviceDetailModel record)
         {
-            DradaVio transaction = new DradaVio();
-            DradaVio.TransactionBody transBody = delegate (OracleCommand command)
+            TransactionHandler transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody transBody = delegate (OracleCommand command)
             {
 
                 string SQL = "select " + MilaRo.NVL + "(max(SL_SR_NO),0)+1 from GL_ADVICE_SUB_LEDGER_T where ORG_ID=:ORG_ID and BRANCH_ID=:BRANCH_ID and ADVICE_NO=:ADVICE_NO and  ADVICE_TYPE=:ADVICE_TYPE  ";
@@ -1250,8 +1250,8 @@ namespace FenleRex.WelneLix.Services.GLApp
 
         public void UpdateVouhcerHeader(VoucherHeaderModel record)
         {
-            DradaVio transaction = new DradaVio();
-            DradaVio.TransactionBody transBody = delegate (OracleCommand command)
+            TransactionHandler transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody transBody = delegate (OracleCommand command)
             {
                 string query = "Update GL_VOUCHER_HEADER_T ";
                 query += "set  VOUCHER_DATE = " + DateNow + ", ";
@@ -1276,8 +1276,8 @@ namespace FenleRex.WelneLix.Services.GLApp
         }
         public void UpdateVoucherDetail(VoucherDetailModel record)
         {
-            DradaVio transaction = new DradaVio();
-            DradaVio.TransactionBody transBody = delegate (OracleCommand command)
+            TransactionHandler transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody transBody = delegate (OracleCommand command)
             {
                 string query = "Update GL_VOUCHER_DETAIL_T ";
                 query += "set  COST_CENTER_CODE = :COST_CENTER_CODE, ";
@@ -1314,8 +1314,8 @@ namespace FenleRex.WelneLix.Services.GLApp
 
         public void DeleteVoucheretail(VoucherDetailModel record)
         {
-            DradaVio transaction = new DradaVio();
-            DradaVio.TransactionBody transBody = delegate (OracleCommand command)
+            TransactionHandler transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody transBody = delegate (OracleCommand command)
             {
                 string query = "delete from  GL_VOUCHER_DETAIL_T ";
                 query += record.GetWhereCond;
@@ -1330,8 +1330,8 @@ namespace FenleRex.WelneLix.Services.GLApp
 
         public void DeleteVoucherHeader(VoucherHeaderModel record)
         {
-            DradaVio transaction = new DradaVio();
-            DradaVio.TransactionBody transBody = delegate (OracleCommand command)
+            TransactionHandler transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody transBody = delegate (OracleCommand command)
             {
                 string query = "Delete from  GL_VOUCHER_HEADER_T ";
                 query += record.GetWhereCond;
@@ -1346,8 +1346,8 @@ namespace FenleRex.WelneLix.Services.GLApp
         public ZealRestApiResponseDataModel VerifySumDebitAndCreditOfAdvice(AdviceHeaderModel model)
         {
             ZealRestApiResponseDataModel response = new ZealRestApiResponseDataModel();
-            DradaVio transaction = new DradaVio();
-            DradaVio.TransactionBody transBody = delegate (OracleCommand command)
+            TransactionHandler transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody transBody = delegate (OracleCommand command)
             {
                 string[] Dimentions = { "BU", "POLICY_YEAR", "POLICY_NO", "ENDORSEMENT_NO", "CLAIM_NO", "LOB", "LOCATION", "EMPLOYEE", "CHANNEL", "AGENT" };
 
@@ -1423,8 +1423,8 @@ namespace FenleRex.WelneLix.Services.GLApp
 
         public void RunYearEndProcess(string OrgId, string FiscalYear)
         {
-            DradaVio transaction = new DradaVio();
-            DradaVio.TransactionBody transBody = delegate (OracleCommand command)
+            TransactionHandler transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody transBody = delegate (OracleCommand command)
             {
                 string query = "SELECT * FROM GL_PERIOD_SETUP_T WHERE ORG_ID =  :ORG_ID AND " + MilaRo.NVL + "(STATUS,'N') <> 'C' and FISCAL_YEAR = :FISCAL_YEAR";
                 OracleParameter[] queryParameters =
@@ -1451,8 +1451,8 @@ namespace FenleRex.WelneLix.Services.GLApp
 
         public void CloseFiscalYear(string OrgId, string FiscalYear)
         {
-            DradaVio transaction = new DradaVio();
-            DradaVio.TransactionBody transBody = delegate (OracleCommand command)
+            TransactionHandler transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody transBody = delegate (OracleCommand command)
             {
                 string query = "Update GL_FISCAL_YEAR_SETUP_T ";
                 query += "set YEAR_END_FLAG = 'Y'";
@@ -1576,8 +1576,8 @@ namespace FenleRex.WelneLix.Services.GLApp
         {
             bool ErrorFound = false;
             string ErrorMessage = "";
-            DradaVio transaction = new DradaVio();
-            DradaVio.TransactionBody transBody = delegate (OracleCommand command)
+            TransactionHandler transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody transBody = delegate (OracleCommand command)
             {
                 if (AdviceUsedInKnockOff(model, command))
                 {
@@ -1601,8 +1601,8 @@ namespace FenleRex.WelneLix.Services.GLApp
             bool ErrorFound = false;
             string ErrorMessage = "";
             VoucherHeaderModel ResponseModel = null;
-            DradaVio transaction = new DradaVio();
-            DradaVio.TransactionBody transBody = delegate (OracleCommand command)
+            TransactionHandler transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody transBody = delegate (OracleCommand command)
             {
                 if (AdviceUsedInKnockOff(model, command))
                 {
@@ -1639,8 +1639,8 @@ namespace FenleRex.WelneLix.Services.GLApp
         public VoucherHeaderModel ReverseReceiptAdviceBulk(AdviceHeaderModel[] model)
         {
             VoucherHeaderModel ResponseModel = null;
-            DradaVio transaction = new DradaVio();
-            DradaVio.TransactionBody transBody = delegate (OracleCommand command)
+            TransactionHandler transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody transBody = delegate (OracleCommand command)
             {
                 foreach (AdviceHeaderModel AdviceHeaderModel in model)
                 {

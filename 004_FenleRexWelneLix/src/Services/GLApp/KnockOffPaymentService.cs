@@ -304,8 +304,8 @@ namespace FenleRex.WelneLix.Services.GLApp
         }
         public void CopyAndInsertKnockOffPaymentBankDetail(KnockOffPaymentTaxDataModel record)
         {
-            DradaVio zealTran = new DradaVio();
-            DradaVio.TransactionBody theTransactionBody = delegate (OracleCommand command)
+            TransactionHandler zealTran = new TransactionHandler();
+            TransactionHandler.TransactionBody theTransactionBody = delegate (OracleCommand command)
             {
                 StringBuilder Query = new StringBuilder("select " + MilaRo.NVL + "(max(KO_SR_NO),0)+1 from KNOCKOFF_BANK_DETAILS where ORG_ID=:ORG_ID and BRANCH_ID=:BRANCH_ID");
                 int recNo = Convert.ToInt32(QueryWithParams(Query.ToString(), command,
@@ -524,8 +524,8 @@ namespace FenleRex.WelneLix.Services.GLApp
         }
         public void CopyAndInsertKnockOffPaymentAdjustDetail(KnockOffPaymentTaxDataModel record)
         {
-            DradaVio zealTran = new DradaVio();
-            DradaVio.TransactionBody theTransactionBody = delegate (OracleCommand command)
+            TransactionHandler zealTran = new TransactionHandler();
+            TransactionHandler.TransactionBody theTransactionBody = delegate (OracleCommand command)
             {
                 StringBuilder Query = new StringBuilder("select " + MilaRo.NVL + "(max(SR_NO),0)+1 from KNOCKOFF_ADJUSTMENT where ORG_ID=:ORG_ID and BRANCH_ID=:BRANCH_ID");
                 int recNo = Convert.ToInt32(QueryWithParams(Query.ToString(), command,
@@ -688,8 +688,8 @@ namespace FenleRex.WelneLix.Services.GLApp
         public void SaveTaxRow(KnockOffPaymentTaxDataModel record)
         {
 
-            DradaVio zealTran = new DradaVio();
-            DradaVio.TransactionBody theTransactionBody = delegate (OracleCommand command)
+            TransactionHandler zealTran = new TransactionHandler();
+            TransactionHandler.TransactionBody theTransactionBody = delegate (OracleCommand command)
             {
                 if (record.TAX_SAVE_TYPE == "B")
                     InsertTaxInBankDetail(record, command);
@@ -1000,8 +1000,8 @@ namespace FenleRex.WelneLix.Services.GLApp
         public void SaveKnockOffPaymentPreviewVoucher(VoucherHeaderModel record, string KNOCKOFF_ID)
         {
 
-            DradaVio zealTran = new DradaVio();
-            DradaVio.TransactionBody theTransactionBody = delegate (OracleCommand command)
+            TransactionHandler zealTran = new TransactionHandler();
+            TransactionHandler.TransactionBody theTransactionBody = delegate (OracleCommand command)
             {
                 InsertInKnockOffPaymentPreviewVoucher(record, command, KNOCKOFF_ID);
             }
@@ -1097,8 +1097,8 @@ namespace FenleRex.WelneLix.Services.GLApp
 
         public void UnLockRecord(KnockOffHeaderDataModel record)
         {
-            DradaVio zealTran = new DradaVio();
-            DradaVio.TransactionBody theTransactionBody = delegate (OracleCommand command)
+            TransactionHandler zealTran = new TransactionHandler();
+            TransactionHandler.TransactionBody theTransactionBody = delegate (OracleCommand command)
             {
                 string Sql = "update KNOCKOFF_PAYMENTS_HEADER_T SET ";
                 Sql += "LOCK_FLAG='N' ";
@@ -1133,8 +1133,8 @@ namespace FenleRex.WelneLix.Services.GLApp
         public VoucherHeaderModel PostRecord(KnockOffHeaderDataModel record)
         {
             VoucherHeaderModel NewVoucher = null;
-            DradaVio zealTran = new DradaVio();
-            DradaVio.TransactionBody theTransactionBody = delegate (OracleCommand command)
+            TransactionHandler zealTran = new TransactionHandler();
+            TransactionHandler.TransactionBody theTransactionBody = delegate (OracleCommand command)
             {
                 #region Update Advice
                 foreach (VoucherDetailModel GridDetailMdl in record.Details)
@@ -1177,8 +1177,8 @@ namespace FenleRex.WelneLix.Services.GLApp
 
         public void CancelRecord(KnockOffHeaderDataModel record)
         {
-            DradaVio zealTran = new DradaVio();
-            DradaVio.TransactionBody theTransactionBody = delegate (OracleCommand command)
+            TransactionHandler zealTran = new TransactionHandler();
+            TransactionHandler.TransactionBody theTransactionBody = delegate (OracleCommand command)
             {
                 string Sql = "delete from KNOCKOFF_PAYMENTS_DETAIL_T where ORG_ID=:ORG_ID and BRANCH_ID=:BRANCH_ID and KNOCKOFF_ID=:KNOCKOFF_ID ";
                 ExecuteWithParams(Sql, command,
@@ -1206,8 +1206,8 @@ namespace FenleRex.WelneLix.Services.GLApp
 
         public void UnVerifyRecord(KnockOffHeaderDataModel record)
         {
-            DradaVio zealTran = new DradaVio();
-            DradaVio.TransactionBody theTransactionBody = delegate (OracleCommand command)
+            TransactionHandler zealTran = new TransactionHandler();
+            TransactionHandler.TransactionBody theTransactionBody = delegate (OracleCommand command)
             {
                 string Sql = "update KNOCKOFF_PAYMENTS_HEADER_T SET ";
                 Sql += "VERIFIED_FLAG= 'N' ";
@@ -1225,8 +1225,8 @@ namespace FenleRex.WelneLix.Services.GLApp
         }
         public void VerifyRecord(KnockOffHeaderDataModel record)
         {
-            DradaVio zealTran = new DradaVio();
-            DradaVio.TransactionBody theTransactionBody = delegate (OracleCommand command)
+            TransactionHandler zealTran = new TransactionHandler();
+            TransactionHandler.TransactionBody theTransactionBody = delegate (OracleCommand command)
             {
                 string Sql = "update KNOCKOFF_PAYMENTS_HEADER_T SET ";
                 Sql += "VERIFIED_FLAG= 'Y', ";
@@ -1388,8 +1388,8 @@ namespace FenleRex.WelneLix.Services.GLApp
         }
         public void SaveDetail(KnockOffHeaderDataModel record)
         {
-            DradaVio zealTran = new DradaVio();
-            DradaVio.TransactionBody theTransactionBody = delegate (OracleCommand command)
+            TransactionHandler zealTran = new TransactionHandler();
+            TransactionHandler.TransactionBody theTransactionBody = delegate (OracleCommand command)
             {
                 InsertInKnockPaymentDetail(record, command);
             }
@@ -1399,8 +1399,8 @@ namespace FenleRex.WelneLix.Services.GLApp
         }
         public void UpdateDetail(KnockOffHeaderDataModel record)
         {
-            DradaVio zealTran = new DradaVio();
-            DradaVio.TransactionBody theTransactionBody = delegate (OracleCommand command)
+            TransactionHandler zealTran = new TransactionHandler();
+            TransactionHandler.TransactionBody theTransactionBody = delegate (OracleCommand command)
             {
                 AdviceHeaderUtility.CheckKnockOffLockFlag(record.ORG_ID.ToString(), record.BRANCH_ID.ToString() , record.KNOCKOFF_ID, command);
                 string Sql = "delete from KNOCKOFF_PAYMENTS_DETAIL_T where ORG_ID=:ORG_ID and BRANCH_ID=:BRANCH_ID and KNOCKOFF_ID=:KNOCKOFF_ID ";
@@ -1416,8 +1416,8 @@ namespace FenleRex.WelneLix.Services.GLApp
         }
         public void DeleteDetail(KnockOffHeaderDataModel record)
         {
-            DradaVio zealTran = new DradaVio();
-            DradaVio.TransactionBody theTransactionBody = delegate (OracleCommand command)
+            TransactionHandler zealTran = new TransactionHandler();
+            TransactionHandler.TransactionBody theTransactionBody = delegate (OracleCommand command)
             {
                 foreach (VoucherDetailModel GridDetailMdl in record.Details)
                 {

@@ -23,8 +23,8 @@ namespace FenleRex.WelneLix.Services.GLApp
 
         public void SaveProvisonalReceiptDetail(ProvisionalReceiptHeaderModel record)
         {
-            DradaVio handler = new DradaVio();
-            DradaVio.TransactionBody body = new DradaVio.TransactionBody((command) =>
+            TransactionHandler handler = new TransactionHandler();
+            TransactionHandler.TransactionBody body = new TransactionHandler.TransactionBody((command) =>
             {
                 string SQL = "select to_number(" + MilaRo.NVL + "(max(S_NO),0)) from provisional_receipt_detail_t  ";
                 SQL += " where org_id= '" + record.ORG_ID.ToString() + "'  ";
@@ -161,8 +161,8 @@ namespace FenleRex.WelneLix.Services.GLApp
         }
         public void ClearReceiptBulk(ProvisionalReceiptHeaderModel[] record)
         {
-            DradaVio handler = new DradaVio();
-            DradaVio.TransactionBody body = new DradaVio.TransactionBody((command) =>
+            TransactionHandler handler = new TransactionHandler();
+            TransactionHandler.TransactionBody body = new TransactionHandler.TransactionBody((command) =>
             {
                 foreach (ProvisionalReceiptHeaderModel model in record)
                 {
@@ -209,8 +209,8 @@ namespace FenleRex.WelneLix.Services.GLApp
         }
         public void ClearReceipt(ProvisionalReceiptHeaderModel record)
         {
-            DradaVio handler = new DradaVio();
-            DradaVio.TransactionBody body = new DradaVio.TransactionBody((command) =>
+            TransactionHandler handler = new TransactionHandler();
+            TransactionHandler.TransactionBody body = new TransactionHandler.TransactionBody((command) =>
             {
                 ClearReceipt(record, command);
             });
@@ -436,8 +436,8 @@ namespace FenleRex.WelneLix.Services.GLApp
 
         public void UpdateProvisonalReceiptDetail(ProvisionalReceiptHeaderModel record)
         {
-            DradaVio handler = new DradaVio();
-            DradaVio.TransactionBody body = new DradaVio.TransactionBody((command) =>
+            TransactionHandler handler = new TransactionHandler();
+            TransactionHandler.TransactionBody body = new TransactionHandler.TransactionBody((command) =>
             {
                 foreach (ProvisionalReceiptDetailModel model in record.Details)
                 {
@@ -460,8 +460,8 @@ namespace FenleRex.WelneLix.Services.GLApp
 
         public void DeleteFromProvisionalReceiptDetail(ProvisionalReceiptHeaderModel record)
         {
-            DradaVio handler = new DradaVio();
-            DradaVio.TransactionBody body = new DradaVio.TransactionBody((command) =>
+            TransactionHandler handler = new TransactionHandler();
+            TransactionHandler.TransactionBody body = new TransactionHandler.TransactionBody((command) =>
             {
                 string SQL = "delete from PROVISIONAL_RECEIPT_DETAIL_T  ";
                 SQL += " where ORG_ID=" + record.ORG_ID.ToString() + "  ";
@@ -478,8 +478,8 @@ namespace FenleRex.WelneLix.Services.GLApp
 
         public void UnLockedPrvisionalReceipt(ProvisionalReceiptHeaderModel record)
         {
-            DradaVio handler = new DradaVio();
-            DradaVio.TransactionBody body = new DradaVio.TransactionBody((command) =>
+            TransactionHandler handler = new TransactionHandler();
+            TransactionHandler.TransactionBody body = new TransactionHandler.TransactionBody((command) =>
             {
                 string SQL = "update PROVISIONAL_RECEIPT_HEADER_T SET ";
                 SQL += "LOCK_CHECK='N' ";
@@ -496,8 +496,8 @@ namespace FenleRex.WelneLix.Services.GLApp
 
         public void CancelPrvisionalReceipt(ProvisionalReceiptHeaderModel record)
         {
-            DradaVio handler = new DradaVio();
-            DradaVio.TransactionBody body = new DradaVio.TransactionBody((command) =>
+            TransactionHandler handler = new TransactionHandler();
+            TransactionHandler.TransactionBody body = new TransactionHandler.TransactionBody((command) =>
             {
                 string DateNow = MilaRo.GetSysdateSyntax();
                 string SQL = "update PROVISIONAL_RECEIPT_HEADER_T SET ";
@@ -645,8 +645,8 @@ namespace FenleRex.WelneLix.Services.GLApp
             string QuotationConvertStatus = "No";
             string DateNow = MilaRo.GetSysdateSyntax();
 
-            DradaVio handler = new DradaVio();
-            DradaVio.TransactionBody body = new DradaVio.TransactionBody((command) =>
+            TransactionHandler handler = new TransactionHandler();
+            TransactionHandler.TransactionBody body = new TransactionHandler.TransactionBody((command) =>
             {
                 foreach (ProvisionalReceiptHeaderModel model in record)
                 {

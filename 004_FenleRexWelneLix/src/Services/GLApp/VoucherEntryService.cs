@@ -90,8 +90,8 @@ namespace FenleRex.WelneLix.Services.GLApp
         }
         public void SaveVoucherAttachment(VoucherHeaderModel model, string attachment_no,string file_path)
         {
-            var transaction = new DradaVio();
-            var body = new DradaVio.TransactionBody((OracleCommand command) => {
+            var transaction = new TransactionHandler();
+            var body = new TransactionHandler.TransactionBody((OracleCommand command) => {
                 if (int.Parse(attachment_no)>0)
                 {                    
                     StringBuilder sb1 = new StringBuilder("Update GL_VOUCHER_ATTACHMENT_T  ");
@@ -124,8 +124,8 @@ namespace FenleRex.WelneLix.Services.GLApp
 
         public void DeleteVoucherAttachment(VoucherHeaderModel model, string Attachment_no)
         {
-            var transaction = new DradaVio();
-            var body = new DradaVio.TransactionBody((OracleCommand command) => {
+            var transaction = new TransactionHandler();
+            var body = new TransactionHandler.TransactionBody((OracleCommand command) => {
                 StringBuilder sb1 = new StringBuilder("delete from GL_VOUCHER_ATTACHMENT_T ");
                     sb1.Append(model.GetWhereCond).Append(" and ATTACHMENT_NO='").Append(SqlText(Attachment_no)).Append("'");
                 DB.ExecuteDML(sb1.ToString(), command);                
@@ -134,8 +134,8 @@ namespace FenleRex.WelneLix.Services.GLApp
         }
         public void SaveDimensions(VoucherDetailModel record)
         {
-            var transaction = new DradaVio();
-            var body = new DradaVio.TransactionBody((OracleCommand command) => {
+            var transaction = new TransactionHandler();
+            var body = new TransactionHandler.TransactionBody((OracleCommand command) => {
                 StringBuilder sb = new StringBuilder("Update GL_VOUCHER_DETAIL_T ");
                 sb.Append("set  POLICY_YEAR = '").Append(SqlText(record.POLICY_YEAR)).Append("', ");
                 sb.Append(" POLICY_NO = '").Append(SqlText(record.POLICY_NO)).Append("', ");
@@ -158,8 +158,8 @@ namespace FenleRex.WelneLix.Services.GLApp
 
         public void SaveVOouhcerDetail(VoucherDetailModel record)
         {
-            var transaction = new DradaVio();
-            var body = new DradaVio.TransactionBody((OracleCommand command) => {
+            var transaction = new TransactionHandler();
+            var body = new TransactionHandler.TransactionBody((OracleCommand command) => {
 
                 StringBuilder sqlstr1 = new StringBuilder("select * from GL_VOUCHER_DETAIL_T WHT where TAX_DETAIL_CODE=").Append(record.TAX_DETAIL_CODE).Append(" AND Voucher_no ='").Append(SqlText(record.VOUCHER_NO)).Append("' AND WHT.ORG_ID='").Append(SqlText(record.ORG_ID)).Append("' AND WHT.BRANCH_ID='").Append(SqlText(record.BRANCH_ID)).Append("' AND WHT.VOUCHER_TYPE='").Append(SqlText(record.VOUCHER_TYPE)).Append("' AND WHT.FISCAL_YEAR='").Append(SqlText(record.FISCAL_YEAR)).Append("' and REF_DTL_NO=").Append(record.DETAIL_SR_NO);
               DataTable dt_str = DB.ExecuteQuery(sqlstr1.ToString(), command);
@@ -279,8 +279,8 @@ namespace FenleRex.WelneLix.Services.GLApp
         public ZealRestApiResponseDataModel VerifySumDebitAndCredit(VoucherHeaderModel model)
         {
             ZealRestApiResponseDataModel response = new ZealRestApiResponseDataModel();
-            var transaction = new DradaVio();
-            var body = new DradaVio.TransactionBody((OracleCommand command) => {
+            var transaction = new TransactionHandler();
+            var body = new TransactionHandler.TransactionBody((OracleCommand command) => {
 
                 string[] Dimensions = new[] { "BU", "POLICY_YEAR", "POLICY_NO", "ENDORSEMENT_NO", "CLAIM_NO", "LOB", "LOCATION", "EMPLOYEE", "CHANNEL", "AGENT" };
 
@@ -365,8 +365,8 @@ namespace FenleRex.WelneLix.Services.GLApp
         }
         public void CopyAndInsertVoucherDetail(VoucherDetailModel record)
         {
-            var transaction = new DradaVio();
-            var body = new DradaVio.TransactionBody((OracleCommand command) => { 
+            var transaction = new TransactionHandler();
+            var body = new TransactionHandler.TransactionBody((OracleCommand command) => { 
                 StringBuilder sb1 = new StringBuilder("select "+MilaRo.NVL+"(max(DETAIL_SR_NO),0)+1 from GL_VOUCHER_DETAIL_T where ORG_ID='").Append(SqlText(record.ORG_ID)).Append("' and BRANCH_ID='").Append(SqlText(record.BRANCH_ID)).Append("' and VOUCHER_NO='").Append(SqlText(record.VOUCHER_NO)).Append("' and  VOUCHER_TYPE='").Append(SqlText(record.VOUCHER_TYPE)).Append("' ");
                 int id = Convert.ToInt32(DB.ExecuteQuery(sb1.ToString(), command).Rows[0][0].ToString());
                 string seqsql = MilaRo.GetSysdateSyntax();
@@ -536,8 +536,8 @@ namespace FenleRex.WelneLix.Services.GLApp
         }
         public void CopyAndInsertVoucherSubLedger(VoucherDetailModel record)
         {
-            var transaction = new DradaVio();
-            var body = new DradaVio.TransactionBody((OracleCommand command) => {
+            var transaction = new TransactionHandler();
+            var body = new TransactionHandler.TransactionBody((OracleCommand command) => {
                 StringBuilder sb1 = new StringBuilder("select "+MilaRo.NVL+"(max(SL_SR_NO),0)+1 from GL_SUB_LEDGER_DETAIL_T where ORG_ID='").Append(SqlText(record.ORG_ID)).Append("' and BRANCH_ID='").Append(SqlText(record.BRANCH_ID)).Append("' and VOUCHER_NO='").Append(SqlText(record.VOUCHER_NO)).Append("' and  VOUCHER_TYPE='").Append(SqlText(record.VOUCHER_TYPE)).Append("'  ");
                 int id = Convert.ToInt32(DB.ExecuteQuery(sb1.ToString(), command).Rows[0][0].ToString());
                 string seqsql = MilaRo.GetSysdateSyntax();
@@ -590,8 +590,8 @@ namespace FenleRex.WelneLix.Services.GLApp
 
         public void ExcludeVoucher(VoucherHeaderModel recoord)
         {
-            var transaction = new DradaVio();
-            var body = new DradaVio.TransactionBody((OracleCommand command) => {
+            var transaction = new TransactionHandler();
+            var body = new TransactionHandler.TransactionBody((OracleCommand command) => {
                 
                 if (recoord.Details != null)
                 {
@@ -749,8 +749,8 @@ namespace FenleRex.WelneLix.Services.GLApp
         }
         public VoucherDetailModel AddVoucherDetail(VoucherDetailModel record)
         {
-            var transaction = new DradaVio();
-            var body = new DradaVio.TransactionBody((OracleCommand command) => {
+            var transaction = new TransactionHandler();
+            var body = new TransactionHandler.TransactionBody((OracleCommand command) => {
 
                 if (record.DETAIL_SR_NO > 0)
                 {
@@ -1101,8 +1101,8 @@ namespace FenleRex.WelneLix.Services.GLApp
 
         public VoucherDetailModel DeleteVoucherDetail(VoucherDetailModel record)
         {
-            var transaction = new DradaVio();
-            var body = new DradaVio.TransactionBody((OracleCommand command) => {
+            var transaction = new TransactionHandler();
+            var body = new TransactionHandler.TransactionBody((OracleCommand command) => {
                 // check if subledger exists,delete them
                 if (record.DETAIL_SR_NO > 0)
                     DeleteInSubLedger(record, command);
@@ -1113,8 +1113,8 @@ namespace FenleRex.WelneLix.Services.GLApp
         }
         public bool DeleteSelectedVoucherDetail(VoucherDetailModel[] record)
         {
-            var transaction = new DradaVio();
-            var body = new DradaVio.TransactionBody((OracleCommand command) => {
+            var transaction = new TransactionHandler();
+            var body = new TransactionHandler.TransactionBody((OracleCommand command) => {
                 foreach (VoucherDetailModel detailModel in record)
                 {
                     // check if subledger exists,delete them

@@ -25,8 +25,8 @@ namespace FenleRex.WelneLix.Services.GTAS
         {
             DocumentHeaderModel productDoc = new DocumentHeaderModel();
 
-            DradaVio transactionHandler = new DradaVio();
-            DradaVio.TransactionBody transactionBody = delegate (OracleCommand command)
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = delegate (OracleCommand command)
             {
             
                 DocumentHeaderModelPOS dm = DocHeaderUtilityPOS.GetDocObj(OrgId, ProductId, QuotationId, command);

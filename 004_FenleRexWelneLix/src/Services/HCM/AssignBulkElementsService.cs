@@ -118,8 +118,8 @@ namespace FenleRex.WelneLix.Services.HCM
         /// </summary>
         public void UploadExcel(int OrgId, DataTable dt, String pathToExcelFile)
         {
-            DradaVio handler = new DradaVio();
-            DradaVio.TransactionBody body = delegate (OracleCommand command) {
+            TransactionHandler handler = new TransactionHandler();
+            TransactionHandler.TransactionBody body = delegate (OracleCommand command) {
 
                 string curDate = MilaRo.GetSysdateSyntax();
 

@@ -173,8 +173,8 @@ namespace FenleRex.WelneLix.Services.HCM
 
         public static void SentBirthdayEmail(int OrgId)
         {
-            DradaVio trans = new DradaVio();
-            DradaVio.TransactionBody trBody = delegate (OracleCommand command) 
+            TransactionHandler trans = new TransactionHandler();
+            TransactionHandler.TransactionBody trBody = delegate (OracleCommand command) 
             {
                 DataTable dt = CheckBirthdayEmailLog(OrgId, command);
                 DataTable orgInfo = GetOrgLogo(OrgId, command);

@@ -120,16 +120,16 @@ namespace FenleRex.WelneLix.Services.HCM
         }
 
         /// <summary>
-        /// The update runs inside a DradaVio body on the command that the handler
+        /// The update runs inside a TransactionHandler body on the command that the handler
         /// supplies. The row is matched by DetailId together with calendar, period and org. If none
         /// of these match, no row changes and the success message is still returned.
         /// </summary>
         public string Update(ElementEntriesDetailModel record)
         {
 
-            DradaVio ObjTransaction = new DradaVio();
+            TransactionHandler ObjTransaction = new TransactionHandler();
 
-            FenleRex.DordaTia.Utils.DradaVio.TransactionBody ObjTransCreateEvent = (OracleCommand command) =>
+            FenleRex.DordaTia.Utils.TransactionHandler.TransactionBody ObjTransCreateEvent = (OracleCommand command) =>
             {
                 // Get the Sysdate SQL Syntax
                 string sysDateSyntax = MilaRo.GetSysdateSyntax();
@@ -160,9 +160,9 @@ namespace FenleRex.WelneLix.Services.HCM
         /// </summary>
         public string Delete(int ElementEntriesDetailID, string ORG_ID)
         {
-            DradaVio ObjTransaction = new DradaVio();
+            TransactionHandler ObjTransaction = new TransactionHandler();
 
-            FenleRex.DordaTia.Utils.DradaVio.TransactionBody ObjTransCreateEvent = (OracleCommand command) =>
+            FenleRex.DordaTia.Utils.TransactionHandler.TransactionBody ObjTransCreateEvent = (OracleCommand command) =>
             {
                 string strQry = "delete from ElementEntriesDetail where ElementEntriesDetailID='" + ElementEntriesDetailID + "' and ORG_ID=  '" + EscapeSql(ORG_ID) + "'";
                 DB.ExecuteDML(strQry, command);

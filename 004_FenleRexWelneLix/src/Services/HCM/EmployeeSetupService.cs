@@ -288,8 +288,8 @@ namespace FenleRex.WelneLix.Services.HCM
         {
             DateTime FromDate = model.FromDate.ToDateTime("dd/MM/yyyy").Value;
             string user = UserGlobals.GetUserName();
-            DradaVio handler = new DradaVio();
-            DradaVio.TransactionBody body = command =>
+            TransactionHandler handler = new TransactionHandler();
+            TransactionHandler.TransactionBody body = command =>
             {
                 DB.ExecuteDML("update per_pay_salary set ToDate = :TODATE where ORG_ID = :ORG_ID and EmployeeID = :EMPLOYEEID and ToDate is null",
                     new OracleParameter[] { new OracleParameter("TODATE", FromDate.AddDays(-1)), new OracleParameter("ORG_ID", model.ORG_ID), new OracleParameter("EMPLOYEEID", model.EmployeeID) }, command);
@@ -328,8 +328,8 @@ namespace FenleRex.WelneLix.Services.HCM
         /// </summary>
         public void DeleteSalary(EmployeeSalaryModel model)
         {
-            DradaVio handler = new DradaVio();
-            DradaVio.TransactionBody body = command =>
+            TransactionHandler handler = new TransactionHandler();
+            TransactionHandler.TransactionBody body = command =>
             {
                 DB.ExecuteDML("delete from per_pay_salary_components where SalaryID = :SALARYID",
                     new OracleParameter[] { new OracleParameter("SALARYID", model.SalaryID) }, command);
@@ -356,8 +356,8 @@ namespace FenleRex.WelneLix.Services.HCM
         /// </summary>
         public void RestoreEmployment(string OrgId, string EmployeeId)
         {
-            DradaVio handler = new DradaVio();
-            DradaVio.TransactionBody body = command =>
+            TransactionHandler handler = new TransactionHandler();
+            TransactionHandler.TransactionBody body = command =>
             {
                 OracleParameter[] Keys() => new OracleParameter[] { new OracleParameter("ORG_ID", OrgId), new OracleParameter("EMPLOYEEID", EmployeeId) };
                 DB.ExecuteDML("delete from EndEmployment where ORG_ID = :ORG_ID and EmployeeID = :EMPLOYEEID", Keys(), command);

@@ -81,8 +81,8 @@ namespace FenleRex.WelneLix.Services.HCM
         /// </summary>
         public void CloseCurrentPeriod(int OrgId, int PayrollCalanderID)
         {
-            DradaVio handler = new DradaVio();
-            DradaVio.TransactionBody body = command =>
+            TransactionHandler handler = new TransactionHandler();
+            TransactionHandler.TransactionBody body = command =>
             {
                 DataTable open = GetOpenPeriod(OrgId, PayrollCalanderID, command);
                 if (open.Rows.Count == 0)

@@ -129,8 +129,8 @@ namespace FenleRex.WelneLix.Services.HCM
 
         public void UploadExcel(int OrgId, int AppId, DataTable dt, string pathToExcelFile)
         {
-            var transactionHandler = new DradaVio();
-            DradaVio.TransactionBody transactionBody = delegate (OracleCommand command)
+            var transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = delegate (OracleCommand command)
             {
                 string dateTimeNowSyntax = MilaRo.GetSysdateSyntax();
 

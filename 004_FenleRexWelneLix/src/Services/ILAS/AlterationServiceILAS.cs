@@ -194,8 +194,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             int MaxEndorsementNo = GetLastAlterationDocNo(PolicyDocObj);
             string MaxDocRefNo = GetLastAlterationRefNo(PolicyDocObj, MaxEndorsementNo);
 
-            DradaVio tranMain = new DradaVio();
-            DradaVio.TransactionBody tranBodyMain =
+            TransactionHandler tranMain = new TransactionHandler();
+            TransactionHandler.TransactionBody tranBodyMain =
             delegate (OracleCommand command)
             {
 

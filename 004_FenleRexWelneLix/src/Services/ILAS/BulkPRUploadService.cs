@@ -24,8 +24,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         public int SaveHeader(BulkPRHeaderModel ReqModel)
         {
             int MaxRecordNumber = 0;
-            DradaVio TransHandler = new DradaVio();
-            DradaVio.TransactionBody TransBody = (OracleCommand command) =>
+            TransactionHandler TransHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody TransBody = (OracleCommand command) =>
             {
                 string SysDateSyntax = MilaRo.GetSysdateSyntax();
 

@@ -73,8 +73,8 @@ namespace FenleRex.WelneLix.Services.ILAS
                 {
                     throw new JaldaTec("Please Select the Policy");
                 }
-                DradaVio solletixTransaction = new DradaVio();
-                DradaVio.TransactionBody trxBody = delegate (OracleCommand command)
+                TransactionHandler solletixTransaction = new TransactionHandler();
+                TransactionHandler.TransactionBody trxBody = delegate (OracleCommand command)
                 {
                     StringBuilder maxSrNoQry = new StringBuilder("select  " + MilaRo.NVL + "(max(PROCESS_ID),0)+1 from il_comm_unit_process_hd_t where ORG_ID=" + model.ORG_ID + " and BRANCH_ID=" + model.BRANCH_ID);
                     MaxSrNo = Convert.ToInt32(DB.ExecuteQuery(maxSrNoQry.ToString(), command).Rows[0][0].ToString());
@@ -112,8 +112,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             try
             {
-                DradaVio solletixTransaction = new DradaVio();
-                DradaVio.TransactionBody trxBody = delegate (OracleCommand command)
+                TransactionHandler solletixTransaction = new TransactionHandler();
+                TransactionHandler.TransactionBody trxBody = delegate (OracleCommand command)
                 {
                     string updateMasterTr = "UPDATE IL_COMM_UNIT_PROCESS_HD_T SET DOC_REFERENCE_NO='" + Quote(model.DOC_REFERENCE_NO) + "', DOC_REFERENCE_NO_KEY='" + Quote(model.DOC_REFERENCE_NO_KEY) + "'";
                     updateMasterTr += " ,PROCESS_DATE=to_date('" + Quote(model.PROCESS_DATE) + "','dd/mm/yyyy hh:mi:ss') WHERE PROCESS_ID=" + model.PROCESS_ID + " AND ORG_ID=" + model.ORG_ID + " AND BRANCH_ID=" + model.BRANCH_ID;
@@ -133,8 +133,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             try
             {
-                DradaVio solletixTransaction = new DradaVio();
-                DradaVio.TransactionBody trxBody = delegate (OracleCommand command)
+                TransactionHandler solletixTransaction = new TransactionHandler();
+                TransactionHandler.TransactionBody trxBody = delegate (OracleCommand command)
                 {
                     string maxSrNo = "select to_number(" + MilaRo.NVL + "(max(SERIAL_NO),0)) from IL_COMM_UNIT_PROCESS_DTL_T where ORG_ID=" + model.ORG_ID + " and BRANCH_ID=" + model.BRANCH_ID + "and PROCESS_ID=" + model.PROCESS_ID + "";
                     DataTable maxDT = DB.ExecuteQuery(maxSrNo, command);
@@ -198,8 +198,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         }
         public void UpdateDetail(CommissionUnitProcess record)
         {
-            DradaVio solletixTransaction = new DradaVio();
-            DradaVio.TransactionBody trxBody = delegate (OracleCommand command)
+            TransactionHandler solletixTransaction = new TransactionHandler();
+            TransactionHandler.TransactionBody trxBody = delegate (OracleCommand command)
             {
                 foreach (var details in record.Details)
                 {
@@ -223,8 +223,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public void DeleteDetail(CommissionUnitProcess record)
         {
-            DradaVio solletixTransaction = new DradaVio();
-            DradaVio.TransactionBody trxBody = delegate (OracleCommand command)
+            TransactionHandler solletixTransaction = new TransactionHandler();
+            TransactionHandler.TransactionBody trxBody = delegate (OracleCommand command)
             {
                 StringBuilder updateQry = new StringBuilder("delete from IL_COMM_UNIT_PROCESS_DTL_T  ");
                 updateQry.Append("where ORG_ID=" + record.ORG_ID + "  ");
@@ -238,8 +238,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public void LockRecord(CommissionUnitProcess record)
         {
-            DradaVio solletixTransaction = new DradaVio();
-            DradaVio.TransactionBody trxBody = delegate (OracleCommand command)
+            TransactionHandler solletixTransaction = new TransactionHandler();
+            TransactionHandler.TransactionBody trxBody = delegate (OracleCommand command)
             {
                 UpdateDetail(record);
                 StringBuilder updateQry = new StringBuilder("UPDATE IL_COMM_UNIT_PROCESS_HD_T SET  ");
@@ -256,8 +256,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public void PostRecord(CommissionUnitProcess record)
         {
-            DradaVio solletixTransaction = new DradaVio();
-            DradaVio.TransactionBody trxBody = delegate (OracleCommand command)
+            TransactionHandler solletixTransaction = new TransactionHandler();
+            TransactionHandler.TransactionBody trxBody = delegate (OracleCommand command)
             {
                 double TotalCommissionAmount = 0;
                 StringBuilder updateAdviceQry = new StringBuilder("");
@@ -288,8 +288,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public void UnLockRecord(CommissionUnitProcess record)
         {
-            DradaVio solletixTransaction = new DradaVio();
-            DradaVio.TransactionBody trxBody = delegate (OracleCommand command)
+            TransactionHandler solletixTransaction = new TransactionHandler();
+            TransactionHandler.TransactionBody trxBody = delegate (OracleCommand command)
             {
                 string updateQry = "UPDATE IL_COMM_UNIT_PROCESS_HD_T SET  ";
                 updateQry += "LOCK_TAG='" + Quote(record.LOCK_TAG) + "' , ";

@@ -27,8 +27,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             try
             {
                 List<OracleParameter> query_params = new List<OracleParameter>();
-                DradaVio ZealTranObj = new DradaVio();
-                DradaVio.TransactionBody TranBody = new DradaVio.TransactionBody(delegate(OracleCommand command)
+                TransactionHandler ZealTranObj = new TransactionHandler();
+                TransactionHandler.TransactionBody TranBody = new TransactionHandler.TransactionBody(delegate(OracleCommand command)
                 {
                     #region Validations
                     if (string.IsNullOrEmpty(input.FirstName))

@@ -301,8 +301,8 @@ namespace FenleRex.WelneLix.Services.ILAS
                 List<DayEndProcessLogDataModel> ErrorModels = new List<DayEndProcessLogDataModel>();
                 bool MessagesFoundForFail = false;
                 bool MessagesFoundForSuccess = false;
-                DradaVio TransactionHandler = new DradaVio();
-                DradaVio.TransactionBody TransactionBody = command2 =>
+                TransactionHandler TransactionHandler = new TransactionHandler();
+                TransactionHandler.TransactionBody TransactionBody = command2 =>
                 {
                     int SerialNo = 1;
                     RunProcessWithAcounting = true;
@@ -412,8 +412,8 @@ namespace FenleRex.WelneLix.Services.ILAS
                 // Inserting error in separate transaction
                 if (ErrorModels.Count > 0)
                 {
-                    DradaVio TransactionHandlerError = new DradaVio();
-                    DradaVio.TransactionBody TransactionBodyError = command2 =>
+                    TransactionHandler TransactionHandlerError = new TransactionHandler();
+                    TransactionHandler.TransactionBody TransactionBodyError = command2 =>
                     {
                         foreach (DayEndProcessLogDataModel Model in ErrorModels)
                         {

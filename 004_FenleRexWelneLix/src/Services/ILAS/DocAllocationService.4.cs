@@ -107,13 +107,13 @@ namespace FenleRex.WelneLix.Services.ILAS
         }
 
         /// <summary>
-        /// Runs the allocation inside one transaction via DradaVio, so an exception
+        /// Runs the allocation inside one transaction via TransactionHandler, so an exception
         /// thrown in the body stops the whole allocation and nothing is committed.
         /// </summary>
         public void RunAllocationOnExisting(DocumentHeaderModelILAS model, string CurrentDueDate, bool FromDayEndProcess = false)
         {
-            DradaVio th = new DradaVio();
-            DradaVio.TransactionBody body = delegate (OracleCommand command)
+            TransactionHandler th = new TransactionHandler();
+            TransactionHandler.TransactionBody body = delegate (OracleCommand command)
             {
 
 
@@ -133,8 +133,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public void RefreshAllocationData(DocumentHeaderModelILAS model)
         {
-            DradaVio th = new DradaVio();
-            DradaVio.TransactionBody body = delegate (OracleCommand command)
+            TransactionHandler th = new TransactionHandler();
+            TransactionHandler.TransactionBody body = delegate (OracleCommand command)
             {
                 DocHeaderUtilityILAS.ValidateDocInputValues(model);
                 // The document is reloaded without a due date before its allocation data is

@@ -286,8 +286,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         }
         public void RunMonthlyProcessReversal(DocumentHeaderModelILAS model, int AllocationId, int SubSerialNo)
         {
-            DradaVio handle = new DradaVio();
-            DradaVio.TransactionBody transaction = delegate (OracleCommand command)
+            TransactionHandler handle = new TransactionHandler();
+            TransactionHandler.TransactionBody transaction = delegate (OracleCommand command)
             {
                 DocHeaderUtilityILAS.ValidateDocInputValues(model);
                 model = model.GetDocOnIssueCountOne(command);

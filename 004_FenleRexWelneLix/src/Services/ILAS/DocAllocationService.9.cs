@@ -483,8 +483,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         public void RunMonthlyProcess(DocumentHeaderModelILAS model, string CurrentDueDate)
         {
 
-            DradaVio t = new DradaVio();
-            DradaVio.TransactionBody body = delegate (OracleCommand command)
+            TransactionHandler t = new TransactionHandler();
+            TransactionHandler.TransactionBody body = delegate (OracleCommand command)
             {
                 RunMonthlyProcess(model, CurrentDueDate, false, command, false);
             };

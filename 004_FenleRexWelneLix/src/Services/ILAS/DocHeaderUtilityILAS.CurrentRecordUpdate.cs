@@ -175,8 +175,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         public static DocumentHeaderModelILAS ConvertToProposal(PostingDataModel model)
         {
             DocumentHeaderModelILAS NewDocObj = null;
-            DradaVio TransactionHandler = new DradaVio();
-            DradaVio.TransactionBody TransactionBody = delegate (OracleCommand command)
+            TransactionHandler TransactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody TransactionBody = delegate (OracleCommand command)
             {
                 NewDocObj = ConvertToProposal(model, command);
 

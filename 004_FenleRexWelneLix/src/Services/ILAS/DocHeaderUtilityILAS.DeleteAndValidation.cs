@@ -108,9 +108,9 @@ namespace FenleRex.WelneLix.Services.ILAS
         /// </summary>
         public static void DeleteDocument(DocumentHeaderModelILAS DocObj)
         {
-            DradaVio transaction = new DradaVio();
+            TransactionHandler transaction = new TransactionHandler();
 
-            DradaVio.TransactionBody body = delegate (OracleCommand command)
+            TransactionHandler.TransactionBody body = delegate (OracleCommand command)
             {
                 DeleteDocument(DocObj, command);
             };

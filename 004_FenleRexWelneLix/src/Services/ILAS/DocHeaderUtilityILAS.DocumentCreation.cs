@@ -278,8 +278,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             DocumentHeaderModelILAS NewDoc = null;
 
-            DradaVio transHandler = new DradaVio();
-            DradaVio.TransactionBody transBody = delegate (Oracle.ManagedDataAccess.Client.OracleCommand command)
+            TransactionHandler transHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody transBody = delegate (Oracle.ManagedDataAccess.Client.OracleCommand command)
             {
                 NewDoc = CreateDocument(model, command);
                 if (model.ConvertToPolicy)
@@ -312,8 +312,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public void RejectProposal(PostingDataModel model)
         {
-            DradaVio transHandler = new DradaVio();
-            DradaVio.TransactionBody transBody = delegate (Oracle.ManagedDataAccess.Client.OracleCommand command)
+            TransactionHandler transHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody transBody = delegate (Oracle.ManagedDataAccess.Client.OracleCommand command)
             {
                 StringBuilder sb = new StringBuilder("update IL_DOC_HEADER_T set REJECTED_TAG='Y', UNDWT_DECISION=:UNDWT_DECISION ")
                     .Append(",LAST_UPDATED_BY=:LAST_UPDATED_BY")

@@ -64,7 +64,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             // Each of these overloads opens and owns its own transaction. The overloads that take
             // an OracleCommand join the caller's transaction instead.
             IllustrationHeaderDataModel doc = null;
-            (new DradaVio()).ExecuteTransaction((OracleCommand command) =>
+            (new TransactionHandler()).ExecuteTransaction((OracleCommand command) =>
             {
                 doc = ReviseIllustrationFromProposal(model, command, NewSubProductCode); 
 
@@ -74,7 +74,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         public static IllustrationHeaderDataModel ReviseIllustrationFromAlteration(DocumentHeaderModelILAS model)
         {
             IllustrationHeaderDataModel doc = null;
-            (new DradaVio()).ExecuteTransaction((OracleCommand command) =>
+            (new TransactionHandler()).ExecuteTransaction((OracleCommand command) =>
             {
                 doc = ReviseIllustrationFromAlteration(model, command);
 
@@ -91,7 +91,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         public static IllustrationHeaderDataModel RefreshIllustrationFromAlteration(DocumentHeaderModelILAS model)
         {
             IllustrationHeaderDataModel doc = null;
-            (new DradaVio()).ExecuteTransaction((OracleCommand command) =>
+            (new TransactionHandler()).ExecuteTransaction((OracleCommand command) =>
             {
                 doc = RefreshIllustrationFromAlteration(model, command);
 
@@ -111,7 +111,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         /// </summary>
         public static void SendMessage(DocumentHeaderModelILAS model,string message, string OtherLangTag = "N")
         {
-            (new DradaVio()).ExecuteTransaction((OracleCommand command) =>
+            (new TransactionHandler()).ExecuteTransaction((OracleCommand command) =>
             {
                 DocMessagingService.SendDocSMSAndEmailGeneral(model, message, OtherLangTag, command);
 
@@ -121,7 +121,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         public static IllustrationHeaderDataModel RollbackIllustration(DocumentHeaderModelILAS model)
         {
             IllustrationHeaderDataModel IllustrationObject = null; ;
-            (new DradaVio()).ExecuteTransaction((OracleCommand command) =>
+            (new TransactionHandler()).ExecuteTransaction((OracleCommand command) =>
             {
                 PostingDataModel postingDataObj = new PostingDataModel();
                 PostingDataModel postingDataObjOld = new PostingDataModel();
@@ -239,7 +239,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             // the proposal update below fails.
             IlustrationService.GenerateIllustrationDataForPOS(record);
 
-            (new DradaVio()).ExecuteTransaction((OracleCommand command) =>
+            (new TransactionHandler()).ExecuteTransaction((OracleCommand command) =>
             {
                 UpdateProposalFromIllustration(Illustration, command);
 

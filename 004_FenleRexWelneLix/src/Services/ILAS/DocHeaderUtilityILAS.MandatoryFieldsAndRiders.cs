@@ -236,9 +236,9 @@ namespace FenleRex.WelneLix.Services.ILAS
         /// </summary>
         public static void DeleteRiderFromAlteration(DocumentHeaderModelILAS doc, int RiderCode)
         {
-            var trnHandler = new DordaTia.Utils.DradaVio();
+            var trnHandler = new DordaTia.Utils.TransactionHandler();
 
-            DordaTia.Utils.DradaVio.TransactionBody body = (command) =>
+            DordaTia.Utils.TransactionHandler.TransactionBody body = (command) =>
             {
                 var basicBenefit = GetBasicBenefitCode(doc, command);
                 if (RiderCode == basicBenefit.BENEFIT_CODE) throw new JaldaTec("Main Plan cannot be Deleted");
@@ -262,9 +262,9 @@ namespace FenleRex.WelneLix.Services.ILAS
         /// </summary>
         public static void DeleteUndoRiderFromAlteration(DocumentHeaderModelILAS doc, int RiderCode)
         {
-            var trnHandler = new DordaTia.Utils.DradaVio();
+            var trnHandler = new DordaTia.Utils.TransactionHandler();
 
-            DordaTia.Utils.DradaVio.TransactionBody body = (command) =>
+            DordaTia.Utils.TransactionHandler.TransactionBody body = (command) =>
             {
                 var whereParams =
                     doc.GetWhereParams.ToList();

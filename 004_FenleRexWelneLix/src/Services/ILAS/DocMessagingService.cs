@@ -342,7 +342,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             if (command == null)
             {
-                new DradaVio().ExecuteTransaction(cmd => Send(input, cmd, extra, reportParams, AttachmentPath, EffectiveDate));
+                new TransactionHandler().ExecuteTransaction(cmd => Send(input, cmd, extra, reportParams, AttachmentPath, EffectiveDate));
                 return;
             }
 
@@ -566,7 +566,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         /// </summary>
         public void SendLetters(string DayEndDate, DocumentHeaderModelILAS SingleDoc, string Description, DocMessagingEventDataModel ev)
         {
-            new DradaVio().ExecuteTransaction(command =>
+            new TransactionHandler().ExecuteTransaction(command =>
             {
                 List<OracleParameter> param = new List<OracleParameter>()
                 {

@@ -176,8 +176,8 @@ namespace FenleRex.WelneLix.Services.ILAS
                 var NewDocObj = FillPKOnlyFromRow(row, new DocumentHeaderModelILAS(), null);
                 try
                 {
-                    FenleRex.DordaTia.Utils.DradaVio transactionHandler = new FenleRex.DordaTia.Utils.DradaVio();
-                    DradaVio.TransactionBody body = delegate (OracleCommand command)
+                    FenleRex.DordaTia.Utils.TransactionHandler transactionHandler = new FenleRex.DordaTia.Utils.TransactionHandler();
+                    TransactionHandler.TransactionBody body = delegate (OracleCommand command)
                     {
                         NewDocObj.ClientCode = row["CLIENT_CODE"].ToString();
 

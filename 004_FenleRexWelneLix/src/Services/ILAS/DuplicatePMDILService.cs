@@ -19,7 +19,7 @@ namespace FenleRex.WelneLix.Services.ILAS
     /// <summary>
     /// Service for duplicate policy-document requests held in IL_DUPLICATE_POLICY_HD_T. The
     /// overloads that take an OracleCommand run inside the caller's transaction. The overloads
-    /// without one open their own transaction through DradaVio.
+    /// without one open their own transaction through TransactionHandler.
     /// </summary>
     public class DuplicatePMDILService
     {
@@ -200,8 +200,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         /// </summary>
         public void ClearDuplicatePMD(DuplicatePMDILDataModel record)
         {
-            DradaVio handler = new DradaVio();
-            DradaVio.TransactionBody body = (command) =>
+            TransactionHandler handler = new TransactionHandler();
+            TransactionHandler.TransactionBody body = (command) =>
             {
                 ClearDuplicatePMD(record, command);
 
@@ -428,8 +428,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         /// </summary>
         public void UnLockDuplicatePMD(DuplicatePMDILDataModel record)
         {
-            DradaVio handler = new DradaVio();
-            DradaVio.TransactionBody body = (command) =>
+            TransactionHandler handler = new TransactionHandler();
+            TransactionHandler.TransactionBody body = (command) =>
             {
                 StringBuilder sb = new StringBuilder("update IL_DUPLICATE_POLICY_HD_T SET ");
                 sb.Append("LOCK_FLAG='N' ");
@@ -458,8 +458,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         }
         public void CancelDuplicatePMD(DuplicatePMDILDataModel record)
         {
-            DradaVio handler = new DradaVio();
-            DradaVio.TransactionBody body = (command) =>
+            TransactionHandler handler = new TransactionHandler();
+            TransactionHandler.TransactionBody body = (command) =>
             {
                 CancelDuplicatePMD(record, command);
 

@@ -21,8 +21,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         #region UnlockRecord
         public void UnlockRecord(CommisionCycleProcessHeader record)
         {
-            DradaVio dradaVio = new DradaVio();
-            DradaVio.TransactionBody transactionBody = delegate (OracleCommand command)
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = delegate (OracleCommand command)
             {
 
                 StringBuilder query = new StringBuilder("update IL_COMM_CYCLE_HEADER_T SET ");
@@ -34,15 +34,15 @@ namespace FenleRex.WelneLix.Services.ILAS
                 DB.ExecuteDML(query.ToString(), command);
             };
 
-            dradaVio.ExecuteTransaction(transactionBody);
+            transactionHandler.ExecuteTransaction(transactionBody);
         }
         #endregion
 
         #region CheckHoldFlagOnLock
         public void CheckHoldFlagOnLock(CommisionCycleProcessHeader record)
         {
-            DradaVio dradaVio = new DradaVio();
-            DradaVio.TransactionBody transactionBody = delegate (OracleCommand command)
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = delegate (OracleCommand command)
             {
                 Dictionary<string, List<CommmisionCycleProcessDetailModel>> postiveList = new Dictionary<string, List<CommmisionCycleProcessDetailModel>>();
                 Dictionary<string, List<CommmisionCycleProcessDetailModel>> NegativeList = new Dictionary<string, List<CommmisionCycleProcessDetailModel>>();
@@ -82,7 +82,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 }
             };
 
-            dradaVio.ExecuteTransaction(transactionBody);
+            transactionHandler.ExecuteTransaction(transactionBody);
         }
         #endregion
 
@@ -275,8 +275,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         public void SaveDetail(CommisionCycleProcessHeader record)
         {
 
-            DradaVio dradaVio = new DradaVio();
-            DradaVio.TransactionBody transactionBody = delegate (OracleCommand command)
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = delegate (OracleCommand command)
             {
 
 
@@ -432,7 +432,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             };
 
-            dradaVio.ExecuteTransaction(transactionBody);
+            transactionHandler.ExecuteTransaction(transactionBody);
         }
 
         #endregion
@@ -441,8 +441,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         public void DeleteDetail(CommisionCycleProcessHeader record)
         {
 
-            DradaVio dradaVio = new DradaVio();
-            DradaVio.TransactionBody transactionBody = delegate (OracleCommand command)
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = delegate (OracleCommand command)
             {
                 OracleParameter[] deleteParams = {
                     new OracleParameter("ORG_ID", record.ORG_ID),
@@ -471,7 +471,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             };
 
-            dradaVio.ExecuteTransaction(transactionBody);
+            transactionHandler.ExecuteTransaction(transactionBody);
         }
         #endregion
 
@@ -479,8 +479,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         public void UpdateDetail(CommisionCycleProcessHeader record)
         {
 
-            DradaVio dradaVio = new DradaVio();
-            DradaVio.TransactionBody transactionBody = delegate (OracleCommand command)
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = delegate (OracleCommand command)
             {
                 foreach (CommmisionCycleProcessDetailModel obj in record.Details)
                 {
@@ -517,7 +517,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             };
 
-            dradaVio.ExecuteTransaction(transactionBody);
+            transactionHandler.ExecuteTransaction(transactionBody);
         }
         #endregion
 
@@ -802,8 +802,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public void UpdateILCommisionHeader(CommisionCycleProcessHeader record)
         {
-            DradaVio dradaVio = new DradaVio();
-            DradaVio.TransactionBody transactionBody = delegate (OracleCommand command)
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = delegate (OracleCommand command)
             {
                 Dictionary<string, List<CommmisionCycleProcessDetailModel>> postiveList = new Dictionary<string, List<CommmisionCycleProcessDetailModel>>();
                 Dictionary<string, List<CommmisionCycleProcessDetailModel>> NegativeList = new Dictionary<string, List<CommmisionCycleProcessDetailModel>>();
@@ -941,7 +941,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             };
 
-            dradaVio.ExecuteTransaction(transactionBody);
+            transactionHandler.ExecuteTransaction(transactionBody);
         }
 
         #endregion
@@ -973,8 +973,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         #region UpdateDocCommisionCycleUlip
         public void UpdateDocCommisionCycleUlip(CommisionCycleProcessHeader record)
         {
-            DradaVio dradaVio = new DradaVio();
-            DradaVio.TransactionBody transactionBody = delegate (OracleCommand command)
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = delegate (OracleCommand command)
             {
                 foreach (CommmisionCycleProcessDetailModel obj in record.Details)
                 {
@@ -1132,7 +1132,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 }
             };
 
-            dradaVio.ExecuteTransaction(transactionBody);
+            transactionHandler.ExecuteTransaction(transactionBody);
         }
         #endregion
     }

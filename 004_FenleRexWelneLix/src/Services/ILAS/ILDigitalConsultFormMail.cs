@@ -276,8 +276,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public string SentBulkPosMail(BulkPosHeaderModel ReqModel)
         {
-            DradaVio ZTM = new DradaVio();
-            DradaVio.TransactionBody myFunction = delegate (OracleCommand command) {
+            TransactionHandler ZTM = new TransactionHandler();
+            TransactionHandler.TransactionBody myFunction = delegate (OracleCommand command) {
                 for (var i = 0; i < ReqModel.BulkPosHeadersData.Length; i++)
                 {
                     StringBuilder strSQLMap = new StringBuilder("SELECT NAME1,EMAIL_ADDRESS FROM BULK_POSDTL_T WHERE ORG_ID=").Append(ReqModel.BulkPosHeadersData[i].OrgId);
@@ -294,8 +294,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public string SentProposalMail(BulkPosHeaderModel ReqModel)
         {
-            DradaVio ZTM = new DradaVio();
-            DradaVio.TransactionBody myFunction = delegate (OracleCommand command)
+            TransactionHandler ZTM = new TransactionHandler();
+            TransactionHandler.TransactionBody myFunction = delegate (OracleCommand command)
             {
                 for (var i = 0; i < ReqModel.BulkPosHeadersData.Length; i++)
                 {

@@ -21,7 +21,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public string SaveConsentHeader(DigitalConsentModel ConsentModel)
         {
-            new DradaVio().ExecuteTransaction((command) =>
+            new TransactionHandler().ExecuteTransaction((command) =>
             {
                 string AuthenticationCode = String.Format("{0:N}", Guid.NewGuid());
                 String Timer = "30";
@@ -121,7 +121,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             string result = string.Empty;
             try
             {
-                new DradaVio().ExecuteTransaction((command) =>
+                new TransactionHandler().ExecuteTransaction((command) =>
                 {
                     StringBuilder sb = new StringBuilder("SELECT EMAIL_ADDRESS,NAME1 FROM BULK_POSDTL_T WHERE ORG_ID=").Append(model.OrgId).Append(" AND MASTER_REF_NO='").Append((model.ProposalMasterRefNo ?? string.Empty).Replace("'", "''")).Append("'");
                     DataTable dt = DB.ExecuteQuery(sb.ToString(),command);

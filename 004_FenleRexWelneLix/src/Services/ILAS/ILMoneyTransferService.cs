@@ -89,10 +89,10 @@ namespace FenleRex.WelneLix.Services.ILAS
         public void PostRecord(ILMoneyTransferModel model)
         {
             // Create Transaction handler
-            DradaVio TRX = new DradaVio();
+            TransactionHandler TRX = new TransactionHandler();
 
             // Create action to be executed in the transaction
-            DradaVio.TransactionBody TRX_Body = command =>
+            TransactionHandler.TransactionBody TRX_Body = command =>
             {
                 StringBuilder SQL = new StringBuilder("");
                 foreach (ILMoneyTransferDetailModel dt in model.ILMoneyTransferDetails)

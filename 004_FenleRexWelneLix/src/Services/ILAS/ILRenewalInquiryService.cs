@@ -115,8 +115,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             Dictionary<string, DocumentHeaderModelILAS> DocCache = ReportDataModelForWebForm.DocCache ?? new Dictionary<string, DocumentHeaderModelILAS>();
 
             bool MessagesFound = false;
-            DradaVio tx = new DradaVio();
-            DradaVio.TransactionBody transaction = (command) =>
+            TransactionHandler tx = new TransactionHandler();
+            TransactionHandler.TransactionBody transaction = (command) =>
             {
                 ILRenewalInquiryService IRIS = new ILRenewalInquiryService();
                 DataTable dataTable = IRIS.GetRenewalDocumentsForSMSOrEmail(model, command);

@@ -130,9 +130,9 @@ namespace FenleRex.WelneLix.Services.ILAS
 		{
 			#region Save Data 
 
-			DradaVio tranHandler = new DradaVio();
+			TransactionHandler tranHandler = new TransactionHandler();
 
-			DradaVio.TransactionBody transactionBody = new DradaVio.TransactionBody(command =>
+			TransactionHandler.TransactionBody transactionBody = new TransactionHandler.TransactionBody(command =>
 			{
 				// Each existence check runs on the same command as the earlier writes. A field
 				// listed twice as "TO" is therefore inserted only once.

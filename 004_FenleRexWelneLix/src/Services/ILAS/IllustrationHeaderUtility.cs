@@ -204,8 +204,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public static void SaveDetail(IllustrationHeaderDataModel model)
         {
-            DradaVio handler = new DradaVio();
-            DradaVio.TransactionBody body = new DradaVio.TransactionBody(delegate (OracleCommand command)
+            TransactionHandler handler = new TransactionHandler();
+            TransactionHandler.TransactionBody body = new TransactionHandler.TransactionBody(delegate (OracleCommand command)
             {
 
                 ProductSetupDataModel Product = ProductSetupService.GetProductInfo(model, command);
@@ -766,8 +766,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             IllustrationHeaderDataModel NewDoc = null;
             try
             {
-                DradaVio handler = new DradaVio();
-                DradaVio.TransactionBody body = new DradaVio.TransactionBody(delegate (OracleCommand command)
+                TransactionHandler handler = new TransactionHandler();
+                TransactionHandler.TransactionBody body = new TransactionHandler.TransactionBody(delegate (OracleCommand command)
                 {
 
                     IllustrationHeaderDataModel _DocObj = GetDocObj(model.REF_NO_KEY, command);

@@ -150,8 +150,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             DocMessagingEventDataModel MessageModel = DocMessagingService.POLICY_QUARTERLY_ACCOUNT_STATEMENT;
 
-            DradaVio tranHandler = new DradaVio();
-            DradaVio.TransactionBody transactionBody = new DradaVio.TransactionBody(command =>
+            TransactionHandler tranHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = new TransactionHandler.TransactionBody(command =>
             {
                 DataTable dt = GetLookUp(model, command);
                 LogHelper.WriteInfo(dt.Rows.Count + " Documents(s) Found For Unit Statement Bundle.");

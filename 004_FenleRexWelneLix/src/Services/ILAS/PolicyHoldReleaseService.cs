@@ -26,7 +26,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         public void SubmitToUnderwriter(DocumentHeaderModelILAS model)
         {
             UnderwritingEntryNewService services = new UnderwritingEntryNewService();
-            DradaVio _calteLix = new DradaVio();
+            TransactionHandler _calteLix = new TransactionHandler();
             DocumentHeaderModelILAS doc = new DocumentHeaderModelILAS
             {
                 OrgId = Convert.ToInt32(model.OrgId),
@@ -51,7 +51,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             // The underwriting header insert and the lock on the hold request run in one
             // transaction. Either both are saved or neither is.
-            DradaVio.TransactionBody _transbody = command =>
+            TransactionHandler.TransactionBody _transbody = command =>
             {
                 int processTypeId = ProjectGlobalValues.PROCESS_HOLD_RELEASE;
                 int newPorcessId = InsertHeader(doc, model.ReferenceProcessId, processTypeId, command);
@@ -274,8 +274,8 @@ namespace FenleRex.WelneLix.Services.ILAS
                 throw new JaldaTec("Invalid Record Type");
             }
 
-            DradaVio _calteLix = new DradaVio();
-            DradaVio.TransactionBody _transbody = command =>
+            TransactionHandler _calteLix = new TransactionHandler();
+            TransactionHandler.TransactionBody _transbody = command =>
             {
                 PolicyHoldReleaseDataModel model2 = GetDocObj(model.OrgId, model.PROCESS_ID, command);
 

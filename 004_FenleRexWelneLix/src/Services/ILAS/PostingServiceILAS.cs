@@ -741,9 +741,9 @@ namespace FenleRex.WelneLix.Services.ILAS
             };
             try
             {
-                DradaVio transaction = new DradaVio();
+                TransactionHandler transaction = new TransactionHandler();
                 transaction.PrintTransactionErrorLog = true;
-                DradaVio.TransactionBody body = delegate (OracleCommand command)
+                TransactionHandler.TransactionBody body = delegate (OracleCommand command)
                 {
                     Post(model, doc, param.p15 == "WTA", param.p16, command);
                 };
@@ -810,10 +810,10 @@ namespace FenleRex.WelneLix.Services.ILAS
                         };
 
 
-                        DradaVio transaction = new DradaVio();
+                        TransactionHandler transaction = new TransactionHandler();
                         transaction.PrintTransactionErrorLog = true;
 
-                        DradaVio.TransactionBody body = delegate (OracleCommand command)
+                        TransactionHandler.TransactionBody body = delegate (OracleCommand command)
                         {
 
                             Post(model, doc, true, model.PROCESS_DATE, command);
@@ -1413,8 +1413,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             string message = "";
             try
             {
-                DradaVio transaction = new DradaVio();
-                DradaVio.TransactionBody body = delegate (OracleCommand command)
+                TransactionHandler transaction = new TransactionHandler();
+                TransactionHandler.TransactionBody body = delegate (OracleCommand command)
                 {
                     CommonParamsDataModelForPost param = model.ParamsPost;
                     DocumentHeaderModelILAS doc = new DocumentHeaderModelILAS()
@@ -1456,8 +1456,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             string message = "";
             try
             {
-                DradaVio transaction = new DradaVio();
-                DradaVio.TransactionBody body = delegate (OracleCommand command)
+                TransactionHandler transaction = new TransactionHandler();
+                TransactionHandler.TransactionBody body = delegate (OracleCommand command)
                 {
                     CommonParamsDataModelForPost param = model.ParamsPost;
                     DocumentHeaderModelILAS doc = new DocumentHeaderModelILAS()
@@ -1509,8 +1509,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         public string UpdateDispatchInformation(PostingDataModel model)
         {
             string message = "";
-            DradaVio transaction = new DradaVio();
-            DradaVio.TransactionBody body = delegate (OracleCommand command)
+            TransactionHandler transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody body = delegate (OracleCommand command)
             {
                 CommonParamsDataModelForPost param = model.ParamsPost;
                 DocumentHeaderModelILAS doc = new DocumentHeaderModelILAS()
@@ -1589,8 +1589,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         /// <returns></returns>
         public string UpdateBankRepresentativeInformation(PostingDataModel model)
         {
-            DradaVio transaction = new DradaVio();
-            DradaVio.TransactionBody body = delegate (OracleCommand command)
+            TransactionHandler transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody body = delegate (OracleCommand command)
             {
                 CommonParamsDataModelForPost param = model.ParamsPost;
                 DocumentHeaderModelILAS doc = new DocumentHeaderModelILAS()
@@ -1644,8 +1644,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         #region Supervisor Approval Save
         public string SaveRejectProposalInfo(PostingDataModel model)
         {
-            DradaVio transaction = new DradaVio();
-            DradaVio.TransactionBody body = delegate (OracleCommand command)
+            TransactionHandler transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody body = delegate (OracleCommand command)
             {
                 CommonParamsDataModelForPost param = model.ParamsPost;
                 DocumentHeaderModelILAS doc = new DocumentHeaderModelILAS()
@@ -1685,8 +1685,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         }
         public string SaveForwardForCBC(PostingDataModel model)
         {
-            DradaVio transaction = new DradaVio();
-            DradaVio.TransactionBody body = delegate (OracleCommand command)
+            TransactionHandler transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody body = delegate (OracleCommand command)
             {
                 CommonParamsDataModelForPost param = model.ParamsPost;
                 DocumentHeaderModelILAS doc = new DocumentHeaderModelILAS()
@@ -1721,8 +1721,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         }
         public string SaveApproveProposal(PostingDataModel model)
         {
-            DradaVio transaction = new DradaVio();
-            DradaVio.TransactionBody body = delegate (OracleCommand command)
+            TransactionHandler transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody body = delegate (OracleCommand command)
             {
                 CommonParamsDataModelForPost param = model.ParamsPost;
                 DocumentHeaderModelILAS doc = new DocumentHeaderModelILAS()
@@ -1756,8 +1756,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         }
         public string SaveForwardForRBH(PostingDataModel model)
         {
-            DradaVio transaction = new DradaVio();
-            DradaVio.TransactionBody body = delegate (OracleCommand command)
+            TransactionHandler transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody body = delegate (OracleCommand command)
             {
                 CommonParamsDataModelForPost param = model.ParamsPost;
                 DocumentHeaderModelILAS doc = new DocumentHeaderModelILAS()
@@ -1795,8 +1795,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         public string WaiveInstallment(PostingDataModel model)
         {
             string message = "";
-            DradaVio transaction = new DradaVio();
-            DradaVio.TransactionBody body = delegate (OracleCommand command)
+            TransactionHandler transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody body = delegate (OracleCommand command)
             {
                 CommonParamsDataModelForPost param = model.ParamsPost;
                 DocumentHeaderModelILAS doc = new DocumentHeaderModelILAS()
@@ -1839,8 +1839,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         public string UnWaiveInstallment(PostingDataModel model)
         {
             string message = "";
-            DradaVio transaction = new DradaVio();
-            DradaVio.TransactionBody body = delegate (OracleCommand command)
+            TransactionHandler transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody body = delegate (OracleCommand command)
             {
                 CommonParamsDataModelForPost param = model.ParamsPost;
                 DocumentHeaderModelILAS doc = new DocumentHeaderModelILAS()
@@ -2681,8 +2681,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             dateParams[0] = new OracleParameter("FROM_DATE", model.FromDate);
             dateParams[1] = new OracleParameter("TO_DATE", model.ToDate);
             DataTable dt = null;
-            DradaVio queryTransaction = new DradaVio();
-            DradaVio.TransactionBody queryBody = delegate (OracleCommand command)
+            TransactionHandler queryTransaction = new TransactionHandler();
+            TransactionHandler.TransactionBody queryBody = delegate (OracleCommand command)
             {
                 dt = DB.ExecuteQuery(sql.ToString(), dateParams, command);
             };
@@ -2694,8 +2694,8 @@ namespace FenleRex.WelneLix.Services.ILAS
                 DocumentHeaderModelILAS doc = DocHeaderUtilityILAS.GetDocObjFromReferenceKey(REF_NO);
                 PostingDataModel PostModel = new PostingDataModel { ORG_ID = doc.OrgId, BRANCH_ID = doc.BranchId, TAKAFUL_TYPE = doc.InsuType, COLS = DocHeaderUtilityILAS.GetPKColsArray(), VALS = DocHeaderUtilityILAS.GetPKValsArray(doc), REF_NO = model.RefNo, MODULE_CODE = MODULE_UNDERWRITING };
                 DocHeaderUtilityILAS.FillKeys(PostModel);
-                DradaVio transaction = new DradaVio();
-                DradaVio.TransactionBody body = delegate (OracleCommand command)
+                TransactionHandler transaction = new TransactionHandler();
+                TransactionHandler.TransactionBody body = delegate (OracleCommand command)
                 {
                     Post(PostModel, doc, false, null, command);
                 };

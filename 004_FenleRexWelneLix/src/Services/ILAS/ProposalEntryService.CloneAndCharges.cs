@@ -130,9 +130,9 @@ namespace FenleRex.WelneLix.Services.ILAS
         public DocumentHeaderModelILAS ClonePolicy(string ReferenceKey)
         {
             DocumentHeaderModelILAS NewPolicy = null;
-            DradaVio zealTransObj = new DradaVio();
+            TransactionHandler zealTransObj = new TransactionHandler();
 
-            DradaVio.TransactionBody transactionbody = new DradaVio.TransactionBody(delegate (OracleCommand command)
+            TransactionHandler.TransactionBody transactionbody = new TransactionHandler.TransactionBody(delegate (OracleCommand command)
             {
                 var oldPolicyDoc = DocHeaderUtilityILAS.GetDocObjFromReferenceKey(ReferenceKey);
                 // The source is always the issue-count-one version of the document behind the key,
@@ -305,9 +305,9 @@ namespace FenleRex.WelneLix.Services.ILAS
         public DocumentHeaderModelILAS CloneProposal(string ReferenceKey,bool FromProposal = false)
         {
             DocumentHeaderModelILAS NewProposal = null;
-            DradaVio zealTransObj = new DradaVio();
+            TransactionHandler zealTransObj = new TransactionHandler();
 
-            DradaVio.TransactionBody transactionbody = new DradaVio.TransactionBody(delegate (OracleCommand command)
+            TransactionHandler.TransactionBody transactionbody = new TransactionHandler.TransactionBody(delegate (OracleCommand command)
             {
                 var oldPolicyDoc = DocHeaderUtilityILAS.GetDocObjFromReferenceKey(ReferenceKey);
                 var OldPolicy = DocHeaderUtilityILAS.GetDocObjWithIssueCountOne(oldPolicyDoc.ReferenceKey, oldPolicyDoc.RecordType, oldPolicyDoc.DocType, command);

@@ -83,8 +83,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         /// </summary>
         public DataTable RefreshAndGetInstallments(DocumentHeaderModelILAS model)
         {
-            DradaVio transactionHandler = new DradaVio();
-            DradaVio.TransactionBody TransBody = delegate (OracleCommand command)
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody TransBody = delegate (OracleCommand command)
             {
                 DocAllocationService docAllocationService = new DocAllocationService();
                 // The document is re-read with the transaction's command, so the validity check

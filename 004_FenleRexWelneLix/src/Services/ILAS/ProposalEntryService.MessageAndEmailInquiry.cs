@@ -19,8 +19,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         public DocCommissionViewDataModel RefreshDocCommissionsTillPolicyYear(DocumentHeaderModelILAS model)
         {
             DocCommissionViewDataModel Commissions = new DocCommissionViewDataModel();
-            DradaVio Handler = new DradaVio();
-            DradaVio.TransactionBody Body = (OracleCommand command) =>
+            TransactionHandler Handler = new TransactionHandler();
+            TransactionHandler.TransactionBody Body = (OracleCommand command) =>
             {
                 model = DocHeaderUtilityILAS.GetDocObj(model.ReferenceKey, "O", model.DocType, command);
                 int CurrentPolicyYear = new DocAllocationService().GetCurrentPolicyYear(model, DocAllocationService.ALLOCATION_TYPE_REGULAR_CONTRIBUTION, command);

@@ -201,8 +201,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             DocumentHeaderModelILAS doc = null;
 
-            DradaVio tx = new DradaVio();
-            DradaVio.TransactionBody txBody = delegate (OracleCommand command)
+            TransactionHandler tx = new TransactionHandler();
+            TransactionHandler.TransactionBody txBody = delegate (OracleCommand command)
             {
                 model.FromDocEntry = true;
                 doc = ReviseProposalFromUnderwriting(model, command);
@@ -263,8 +263,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             DocumentHeaderModelILAS doc = null;
 
-            DradaVio tx = new DradaVio();
-            DradaVio.TransactionBody txBody = delegate (OracleCommand command)
+            TransactionHandler tx = new TransactionHandler();
+            TransactionHandler.TransactionBody txBody = delegate (OracleCommand command)
             {
 
                 model.FromDocEntry = true;

@@ -249,8 +249,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         public DocCommissionViewDataModel GetDocCommissions(DocumentHeaderModelILAS model, bool RefreshComissions = false)
         {
             DocCommissionViewDataModel Commissions = new DocCommissionViewDataModel();
-            DradaVio th = new DradaVio();
-            DradaVio.TransactionBody cm = delegate (OracleCommand command)
+            TransactionHandler th = new TransactionHandler();
+            TransactionHandler.TransactionBody cm = delegate (OracleCommand command)
             {
                 model = DocHeaderUtilityILAS.GetDocObj(model.ReferenceKey, "O", model.DocType, command);
 

@@ -267,8 +267,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         }
         public DocAfterPostDataModel UpdateSuspenseAmt(DocumentHeaderModelILAS model, double SuspenseAmount)
         {
-            DradaVio oTranHandler = new DradaVio();
-            DradaVio.TransactionBody objTransaction = delegate (Oracle.ManagedDataAccess.Client.OracleCommand command)
+            TransactionHandler oTranHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody objTransaction = delegate (Oracle.ManagedDataAccess.Client.OracleCommand command)
             {
                 DocAllocationService allocationService = new DocAllocationService();
                 allocationService.UpdateRegularSuspenseAmount(model, SuspenseAmount, command,false);
@@ -279,8 +279,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         }
         public DocAfterPostDataModel UpdateTopupSuspenseAmount(DocumentHeaderModelILAS model, double topUpSuspenseAmount)
         {
-            DradaVio oTranHandler = new DradaVio();
-            DradaVio.TransactionBody objTransaction = delegate (Oracle.ManagedDataAccess.Client.OracleCommand command)
+            TransactionHandler oTranHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody objTransaction = delegate (Oracle.ManagedDataAccess.Client.OracleCommand command)
             {
                 DocAllocationService allocationService = new DocAllocationService();
                 allocationService.UpdateTopUpSuspenseAmount(model, topUpSuspenseAmount, command, false);

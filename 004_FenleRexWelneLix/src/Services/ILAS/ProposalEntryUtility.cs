@@ -12,14 +12,14 @@ namespace FenleRex.WelneLix.Services.ILAS
     {
 
         /// <summary>
-        /// The query runs inside its own DradaVio transaction. The value is captured
+        /// The query runs inside its own TransactionHandler transaction. The value is captured
         /// from the delegate and only read after ExecuteTransaction returns.
         /// </summary>
         public string GetSavingNeedField(ProposalEntryHeaderModel model)
         {
             string dt = null;
-            DradaVio transaction = new DradaVio();
-            DradaVio.TransactionBody transactionBody = new DradaVio.TransactionBody(delegate (OracleCommand command)
+            TransactionHandler transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = new TransactionHandler.TransactionBody(delegate (OracleCommand command)
             {
 
                 dt = RunSavingNeedQuery(model, command);
@@ -60,8 +60,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         public DataTable GetSavedFinancialPriorities(ProposalEntryHeaderModel model)
         {
             DataTable dt = null;
-            DradaVio transaction = new DradaVio();
-            DradaVio.TransactionBody transactionBody = new DradaVio.TransactionBody(delegate (OracleCommand command)
+            TransactionHandler transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = new TransactionHandler.TransactionBody(delegate (OracleCommand command)
             {
 
                 dt = RunSavedFinancialPriorityQuery(model, command);
@@ -86,8 +86,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         public DataTable GetSavedFinancialDetails(ProposalEntryHeaderModel model)
         {
             DataTable dt = null;
-            DradaVio transaction = new DradaVio();
-            DradaVio.TransactionBody transactionBody = new DradaVio.TransactionBody(delegate (OracleCommand command)
+            TransactionHandler transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = new TransactionHandler.TransactionBody(delegate (OracleCommand command)
             {
 
                 dt = RunSavedFinancialSavedQuery(model, command);
@@ -112,8 +112,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         public DataTable GetSavedInsuranceNeeds(ProposalEntryHeaderModel model)
         {
             DataTable dt = null;
-            DradaVio transaction = new DradaVio();
-            DradaVio.TransactionBody transactionBody = new DradaVio.TransactionBody(delegate (OracleCommand command)
+            TransactionHandler transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = new TransactionHandler.TransactionBody(delegate (OracleCommand command)
             {
 
                 dt = RunSavedInsuranceNeedsQuery(model, command);
@@ -137,8 +137,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         public DataTable GetSavedSourceOfIncome(ProposalEntryHeaderModel model)
         {
             DataTable dt = null;
-            DradaVio transaction = new DradaVio();
-            DradaVio.TransactionBody transactionBody = new DradaVio.TransactionBody(delegate (OracleCommand command)
+            TransactionHandler transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = new TransactionHandler.TransactionBody(delegate (OracleCommand command)
             {
 
                 dt = RunSavedSourceOfIncomeQuery(model, command);

@@ -123,8 +123,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public void UpdateProvisonalReceiptDetail(ProvisionalReceiptILHeaderModel record)
         {
-            DradaVio transHandler = new DradaVio();
-            DradaVio.TransactionBody myBody = new DradaVio.TransactionBody((command) =>
+            TransactionHandler transHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody myBody = new TransactionHandler.TransactionBody((command) =>
             {
                 foreach (var model in record.Details)
                 {
@@ -161,8 +161,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public void SaveProvisonalReceiptDetail(ProvisionalReceiptILHeaderModel record)
         {
-            DradaVio transHandler = new DradaVio();
-            DradaVio.TransactionBody myBody = new DradaVio.TransactionBody((command) =>
+            TransactionHandler transHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody myBody = new TransactionHandler.TransactionBody((command) =>
             {
                 StringBuilder tempQry = new StringBuilder("select to_number(").Append(MilaRo.NVL).Append("(max(S_NO),0)) from IL_PR_DETAIL_T  ");
                 tempQry.Append(record.GetWhereCond);
@@ -201,8 +201,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public void DeleteFromProvisionalReceiptDetail(ProvisionalReceiptHeaderModel record)
         {
-            DradaVio transHandler = new DradaVio();
-            DradaVio.TransactionBody myBody = new DradaVio.TransactionBody((command) =>
+            TransactionHandler transHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody myBody = new TransactionHandler.TransactionBody((command) =>
             {
                 StringBuilder strquery = new StringBuilder("delete from IL_PR_DETAIL_T  ");
                 strquery.Append(" where ORG_ID=" + record.ORG_ID + "  ");
@@ -240,8 +240,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public void ClearReceipt(ProvisionalReceiptILHeaderModel record)
         {
-            DradaVio transHandler = new DradaVio();
-            DradaVio.TransactionBody myBody = new DradaVio.TransactionBody((command) =>
+            TransactionHandler transHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody myBody = new TransactionHandler.TransactionBody((command) =>
             {
                 ClearReceipt(record, command);
             });
@@ -898,8 +898,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         }
         public void UnLockedPrvisionalReceipt(ProvisionalReceiptILHeaderModel record)
         {
-            DradaVio transHandler = new DradaVio();
-            DradaVio.TransactionBody myBody = new DradaVio.TransactionBody((command) =>
+            TransactionHandler transHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody myBody = new TransactionHandler.TransactionBody((command) =>
             {
                 StringBuilder Query = new StringBuilder("update IL_PR_HEADER_T SET ");
                 Query.Append("LOCK_CHECK='N' ");
@@ -910,8 +910,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         }
         public void CancelReceipt(ProvisionalReceiptILHeaderModel record)
         {
-            DradaVio transHandler = new DradaVio();
-            DradaVio.TransactionBody myBody = new DradaVio.TransactionBody((command) =>
+            TransactionHandler transHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody myBody = new TransactionHandler.TransactionBody((command) =>
             {
                 List<OracleParameter> paramCollList = new List<OracleParameter>();
                 paramCollList.Add(new OracleParameter("STATUS", "Cancel"));
@@ -954,8 +954,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         }
         public void ClearReceiptBulk(ProvisionalReceiptILHeaderModel[] record)
         {
-            DradaVio transHandler = new DradaVio();
-            DradaVio.TransactionBody myBody = new DradaVio.TransactionBody((command) =>
+            TransactionHandler transHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody myBody = new TransactionHandler.TransactionBody((command) =>
             {
                 foreach (var modelPR in record)
                 {
@@ -1009,8 +1009,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             StringBuilder query = new StringBuilder("");
             string Status = "No";
             string DateNow = MilaRo.GetSysdateSyntax();
-            DradaVio transHandler = new DradaVio();
-            DradaVio.TransactionBody myBody = new DradaVio.TransactionBody((command) =>
+            TransactionHandler transHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody myBody = new TransactionHandler.TransactionBody((command) =>
             {
                 foreach (var modelPR in record)
                 {

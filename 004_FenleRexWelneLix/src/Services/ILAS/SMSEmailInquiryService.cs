@@ -234,10 +234,10 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public void ReleaseMessage(SMSEmailInquiryModel record)
         {
-            DradaVio dradaVio = new DradaVio();
+            TransactionHandler transactionHandler = new TransactionHandler();
 
             // The update runs inside the handler's transaction on the command it supplies.
-            var tedBody = new DradaVio.TransactionBody(delegate (Oracle.ManagedDataAccess.Client.OracleCommand command)
+            var tedBody = new TransactionHandler.TransactionBody(delegate (Oracle.ManagedDataAccess.Client.OracleCommand command)
             {
                 StringBuilder query = new StringBuilder("update SMS_MESSAGES_T SET ");
                 query.Append(" HOLD_TAG='N' ,LAST_UPDATED_BY='").Append(EscapeSqlValue(BelvaVia.Utils.UserGlobals.GetUserName())).Append("', LAST_UPDATE_DATE=").Append(MilaRo.GetSysdateSyntax()).Append(" ");
@@ -246,28 +246,28 @@ namespace FenleRex.WelneLix.Services.ILAS
                 query.Append(" where MESSAGE_ID IN (").Append(ToNumericIdList(record.MESSAGE_ID)).Append(")");
                 DB.ExecuteDML(query.ToString(), command);
             });
-            dradaVio.ExecuteTransaction(tedBody);
+            transactionHandler.ExecuteTransaction(tedBody);
         }
 
         public void ReleaseEmail(SMSEmailInquiryModel record)
         {
-            DradaVio dradaVio = new DradaVio();
+            TransactionHandler transactionHandler = new TransactionHandler();
 
-            var tedBody = new DradaVio.TransactionBody(delegate (Oracle.ManagedDataAccess.Client.OracleCommand command)
+            var tedBody = new TransactionHandler.TransactionBody(delegate (Oracle.ManagedDataAccess.Client.OracleCommand command)
             {
                 StringBuilder query = new StringBuilder("update EMAIL_MESSAGES_T SET ");
                 query.Append(" HOLD_TAG='N' ,LAST_UPDATED_BY='").Append(EscapeSqlValue(BelvaVia.Utils.UserGlobals.GetUserName())).Append("', LAST_UPDATE_DATE=").Append(MilaRo.GetSysdateSyntax()).Append(" ");
                 query.Append(" where MESSAGE_ID IN (").Append(ToNumericIdList(record.MESSAGE_ID)).Append(")");
                 DB.ExecuteDML(query.ToString(), command);
             });
-            dradaVio.ExecuteTransaction(tedBody);
+            transactionHandler.ExecuteTransaction(tedBody);
         }
 
         public void RejectMessage(SMSEmailInquiryModel record)
         {
-            DradaVio dradaVio = new DradaVio();
+            TransactionHandler transactionHandler = new TransactionHandler();
 
-            var tedBody = new DradaVio.TransactionBody(delegate (Oracle.ManagedDataAccess.Client.OracleCommand command)
+            var tedBody = new TransactionHandler.TransactionBody(delegate (Oracle.ManagedDataAccess.Client.OracleCommand command)
             {
                 StringBuilder query = new StringBuilder("update SMS_MESSAGES_T SET ");
                 // The current user is stored both as last updater and as rejecter, with the same
@@ -276,21 +276,21 @@ namespace FenleRex.WelneLix.Services.ILAS
                 query.Append(" where MESSAGE_ID IN (").Append(ToNumericIdList(record.MESSAGE_ID)).Append(")");
                 DB.ExecuteDML(query.ToString(), command);
             });
-            dradaVio.ExecuteTransaction(tedBody);
+            transactionHandler.ExecuteTransaction(tedBody);
         }
 
         public void RejectEmail(SMSEmailInquiryModel record)
         {
-            DradaVio dradaVio = new DradaVio();
+            TransactionHandler transactionHandler = new TransactionHandler();
 
-            var tedBody = new DradaVio.TransactionBody(delegate (Oracle.ManagedDataAccess.Client.OracleCommand command)
+            var tedBody = new TransactionHandler.TransactionBody(delegate (Oracle.ManagedDataAccess.Client.OracleCommand command)
             {
                 StringBuilder query = new StringBuilder("update EMAIL_MESSAGES_T SET ");
                 query.Append(" REJECT_TAG='Y' ,LAST_UPDATED_BY='").Append(EscapeSqlValue(BelvaVia.Utils.UserGlobals.GetUserName())).Append("',Rejected_by='").Append(EscapeSqlValue(BelvaVia.Utils.UserGlobals.GetUserName())).Append("', LAST_UPDATE_DATE=").Append(MilaRo.GetSysdateSyntax()).Append(", Reject_Date=").Append(MilaRo.GetSysdateSyntax()).Append(" ");
                 query.Append(" where MESSAGE_ID IN (").Append(ToNumericIdList(record.MESSAGE_ID)).Append(")");
                 DB.ExecuteDML(query.ToString(), command);
             });
-            dradaVio.ExecuteTransaction(tedBody);
+            transactionHandler.ExecuteTransaction(tedBody);
         }
 
         private static string EscapeSqlValue(object value)

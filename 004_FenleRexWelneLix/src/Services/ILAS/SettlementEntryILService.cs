@@ -26,8 +26,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public void UnLockSettlement(FenleRex.WelneLix.Models.ILAS.SettlementEntryILDataModel record)
         {
-            DradaVio tansHand = new DradaVio();
-            DradaVio.TransactionBody tans = delegate (OracleCommand command)
+            TransactionHandler tansHand = new TransactionHandler();
+            TransactionHandler.TransactionBody tans = delegate (OracleCommand command)
             {
                 List<OracleParameter> updateParams = new List<OracleParameter>();
                 updateParams.Add(new OracleParameter("LOCK_FLAG", "N"));
@@ -40,8 +40,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public void UnLockZakatRefund(FenleRex.WelneLix.Models.ILAS.SettlementEntryILDataModel record)
         {
-            DradaVio tansHand = new DradaVio();
-            DradaVio.TransactionBody tans = delegate (OracleCommand command)
+            TransactionHandler tansHand = new TransactionHandler();
+            TransactionHandler.TransactionBody tans = delegate (OracleCommand command)
             {
                 List<OracleParameter> updateParams = new List<OracleParameter>();
                 updateParams.Add(new OracleParameter("LOCK_FLAG_ZAKAT", "N"));
@@ -63,8 +63,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public void LockSettlement(FenleRex.WelneLix.Models.ILAS.SettlementEntryILDataModel record)
         {
-            DradaVio tansHand = new DradaVio();
-            DradaVio.TransactionBody tans = delegate (OracleCommand command)
+            TransactionHandler tansHand = new TransactionHandler();
+            TransactionHandler.TransactionBody tans = delegate (OracleCommand command)
             {
                 LockSettlement(record, command);
             };
@@ -287,8 +287,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public void UnPostSettlement(FenleRex.WelneLix.Models.ILAS.SettlementEntryILDataModel record)
         {
-            DradaVio tansHand = new DradaVio();
-            DradaVio.TransactionBody tans = delegate (OracleCommand command)
+            TransactionHandler tansHand = new TransactionHandler();
+            TransactionHandler.TransactionBody tans = delegate (OracleCommand command)
             {
                 UnPostSettlement(record, command);
             };
@@ -671,8 +671,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public void CancelSettlement(FenleRex.WelneLix.Models.ILAS.SettlementEntryILDataModel record)
         {
-            DradaVio tansHand = new DradaVio();
-            DradaVio.TransactionBody tans = delegate (OracleCommand command)
+            TransactionHandler tansHand = new TransactionHandler();
+            TransactionHandler.TransactionBody tans = delegate (OracleCommand command)
             {
                 CancelSettlement(record, command);
             };
@@ -822,8 +822,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public void ClearSettlement(FenleRex.WelneLix.Models.ILAS.SettlementEntryILDataModel record)
         {
-            DradaVio tansHand = new DradaVio();
-            DradaVio.TransactionBody tans = delegate (OracleCommand command)
+            TransactionHandler tansHand = new TransactionHandler();
+            TransactionHandler.TransactionBody tans = delegate (OracleCommand command)
             {
                 ClearSettlement(record, command);
             };
@@ -913,8 +913,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public void GetZakatRefund(FenleRex.WelneLix.Models.ILAS.SettlementEntryILDataModel record)
         {
-            DradaVio tansHand = new DradaVio();
-            DradaVio.TransactionBody tans = delegate (OracleCommand command)
+            TransactionHandler tansHand = new TransactionHandler();
+            TransactionHandler.TransactionBody tans = delegate (OracleCommand command)
             {
                 GetZakatRefund(record, command);
             };
@@ -977,8 +977,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public void LockZakatRefund(FenleRex.WelneLix.Models.ILAS.SettlementEntryILDataModel record)
         {
-            DradaVio tansHand = new DradaVio();
-            DradaVio.TransactionBody tans = delegate (OracleCommand command)
+            TransactionHandler tansHand = new TransactionHandler();
+            TransactionHandler.TransactionBody tans = delegate (OracleCommand command)
             {
                 LockZakatRefund(record, command);
             };
@@ -987,8 +987,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public void SaveZakatRefund(FenleRex.WelneLix.Models.ILAS.SettlementEntryILDataModel record)
         {
-            DradaVio tansHand = new DradaVio();
-            DradaVio.TransactionBody tans = delegate (OracleCommand command)
+            TransactionHandler tansHand = new TransactionHandler();
+            TransactionHandler.TransactionBody tans = delegate (OracleCommand command)
             {
                 SaveZakatRefund(record, command);
             };
@@ -1029,8 +1029,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public void PostZakatRefund(FenleRex.WelneLix.Models.ILAS.SettlementEntryILDataModel record)
         {
-            DradaVio tansHand = new DradaVio();
-            DradaVio.TransactionBody tans = delegate (OracleCommand command)
+            TransactionHandler tansHand = new TransactionHandler();
+            TransactionHandler.TransactionBody tans = delegate (OracleCommand command)
             {
                 PostZakatRefund(record, command);
             };
@@ -1990,8 +1990,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public static void SaveZakatExcemptionAttachment(FenleRex.WelneLix.Models.ILAS.SettlementEntryILDataModel model, string file_path)
         {
-            DradaVio tansHand = new DradaVio();
-            DradaVio.TransactionBody tans = delegate (OracleCommand command)
+            TransactionHandler tansHand = new TransactionHandler();
+            TransactionHandler.TransactionBody tans = delegate (OracleCommand command)
             {
                 List<OracleParameter> updateParams = new List<OracleParameter>();
                 updateParams.Add(new OracleParameter("ATTACHMENT_ZAKAT_EXCEMPTION", file_path));
@@ -2004,8 +2004,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public static void SaveZakatExcemptionAttachment_Zakat(FenleRex.WelneLix.Models.ILAS.SettlementEntryILDataModel model, string file_path)
         {
-            DradaVio tansHand = new DradaVio();
-            DradaVio.TransactionBody tans = delegate (OracleCommand command)
+            TransactionHandler tansHand = new TransactionHandler();
+            TransactionHandler.TransactionBody tans = delegate (OracleCommand command)
             {
                 List<OracleParameter> updateParams = new List<OracleParameter>();
                 updateParams.Add(new OracleParameter("ATTACHMENT_ZAKAT_EXEMPT_ZAKAT", file_path));
@@ -2018,8 +2018,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public static void SaveSettlementAttachment(FenleRex.WelneLix.Models.ILAS.SettlementEntryILDataModel model, string file_path)
         {
-            DradaVio tansHand = new DradaVio();
-            DradaVio.TransactionBody tans = delegate (OracleCommand command)
+            TransactionHandler tansHand = new TransactionHandler();
+            TransactionHandler.TransactionBody tans = delegate (OracleCommand command)
             {
                 List<OracleParameter> updateParams = new List<OracleParameter>();
                 updateParams.Add(new OracleParameter("SETTLEMENT_ATTACHMENT", file_path));

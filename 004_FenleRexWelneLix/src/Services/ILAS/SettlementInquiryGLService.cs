@@ -32,8 +32,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         /// </summary>
         public void UnLockSettlement(SettlementEntryILDataModel record)
         {
-            DradaVio transaction = new DradaVio();
-            DradaVio.TransactionBody transactionSteps = delegate (OracleCommand command)
+            TransactionHandler transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionSteps = delegate (OracleCommand command)
             {
                 string sqlHead = "";
                 sqlHead = "update TK_DOC_SETTLEMENT_HD_T SET ";
@@ -256,8 +256,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         /// </summary>
         public void CancelSettlement(SettlementEntryILDataModel record)
         {
-            DradaVio transaction = new DradaVio();
-            DradaVio.TransactionBody transactionSteps = delegate (OracleCommand command)
+            TransactionHandler transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionSteps = delegate (OracleCommand command)
             {
 
                 string sqlHead = "";
@@ -279,8 +279,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         /// </summary>
         public void ClearSettlement(SettlementEntryILDataModel record)
         {
-            DradaVio transaction = new DradaVio();
-            DradaVio.TransactionBody transactionSteps = delegate (OracleCommand command)
+            TransactionHandler transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionSteps = delegate (OracleCommand command)
             {
 
                 PostingDataModel postModel = new PostingDataModel();

@@ -139,8 +139,8 @@ namespace FenleRex.WelneLix.Services.ILAS
                 return;
             }
 
-            DradaVio transactionObj = new DradaVio();
-            DradaVio.TransactionBody body = delegate (OracleCommand command)
+            TransactionHandler transactionObj = new TransactionHandler();
+            TransactionHandler.TransactionBody body = delegate (OracleCommand command)
             {
                 CheckValidStatusAfterTopUpAllocationInternal(model, PostingDate, command);
             };
@@ -154,8 +154,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         public static void PostTopUpRequest(ILTopUpRequestModel model, string NewRequestDate)
         {
             CheckValidStatusAfterTopUpAllocation(model, NewRequestDate, null);
-            DradaVio transactionObj = new DradaVio();
-            DradaVio.TransactionBody body = delegate (OracleCommand command)
+            TransactionHandler transactionObj = new TransactionHandler();
+            TransactionHandler.TransactionBody body = delegate (OracleCommand command)
             {
                 PostTopUpRequest(model, NewRequestDate, command);
             };

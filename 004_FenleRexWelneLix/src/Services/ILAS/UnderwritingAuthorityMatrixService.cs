@@ -159,8 +159,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public void SaveMatrix(UnderwritingAuthorityMatrixDataModel[] Loadings)
         {
-            DradaVio objHandler = new DradaVio();
-            DradaVio.TransactionBody body = new DradaVio.TransactionBody(delegate (Oracle.ManagedDataAccess.Client.OracleCommand command)
+            TransactionHandler objHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody body = new TransactionHandler.TransactionBody(delegate (Oracle.ManagedDataAccess.Client.OracleCommand command)
             {
                 // This is the database's current-date syntax. It is appended as SQL text rather
                 // than bound, so closing, updating and inserting all use the server clock.

@@ -119,7 +119,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public void SubmitToUnderwriterReInstatement(PostingDataModel model)
         {
-            DradaVio trans = new DradaVio();
+            TransactionHandler trans = new TransactionHandler();
             CommonParamsDataModelForPost record = model.ParamsPost;
             DocumentHeaderModelILAS doc = new DocumentHeaderModelILAS()
             {
@@ -150,7 +150,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             }
 
             // Update Alteration Date in Document
-            DradaVio.TransactionBody body = command =>
+            TransactionHandler.TransactionBody body = command =>
             {
                 if (String.IsNullOrEmpty(record.p18))
                     throw new JaldaTec("Please Select Alteration Type");
@@ -164,7 +164,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             };
             trans.ExecuteTransaction(body);
 
-            DradaVio.TransactionBody body1 = command =>
+            TransactionHandler.TransactionBody body1 = command =>
                 {
                     if (record.p18 == ProjectGlobalValues.ALTERATION_TYPE_REINSTATEMENT ||
                         record.p18 == ProjectGlobalValues.ALTERATION_TYPE_PMD_RELEASE)
@@ -286,10 +286,10 @@ namespace FenleRex.WelneLix.Services.ILAS
         public List<UnderwritingMedicalRequirementsDataModel> GetMappedRequirements(int orgId, int decisionCode)
         {
             List<UnderwritingMedicalRequirementsDataModel> requirements = new List<UnderwritingMedicalRequirementsDataModel>();
-            DradaVio trans = new DradaVio();
+            TransactionHandler trans = new TransactionHandler();
 
             // insert transction logics in lamda expression
-            DradaVio.TransactionBody body = command =>
+            TransactionHandler.TransactionBody body = command =>
             {
                 string strQuery = "select B.REQ_CODE,B.REQ_TYPE_CODE,B.DESCRIPTION from IL_DECISION_REQ_MAP_T A";
                 strQuery += " LEFT JOIN GLAS_UNDWT_REQ_SETUP_T B ON A.ORG_ID=B.ORG_ID AND A.REQ_CODE=B.REQ_CODE AND A.REQ_TYPE_CODE=B.REQ_TYPE_CODE";
@@ -352,8 +352,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public string ChangeDecision(PostingDataModel model)
         {
-            DradaVio trans = new DradaVio();
-            DradaVio.TransactionBody body = command =>
+            TransactionHandler trans = new TransactionHandler();
+            TransactionHandler.TransactionBody body = command =>
             {
                 DocHeaderUtilityILAS.FillKeys(model);
                 model.MODULE_CODE = ProjectGlobalValues.MODULE_UNDERWRITING;
@@ -418,8 +418,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         }
         public string ApproveProposal(PostingDataModel model)
         {
-            DradaVio trans = new DradaVio();
-            DradaVio.TransactionBody body = command =>
+            TransactionHandler trans = new TransactionHandler();
+            TransactionHandler.TransactionBody body = command =>
             {
                 DocHeaderUtilityILAS.FillKeys(model);
                 model.MODULE_CODE = ProjectGlobalValues.MODULE_UNDERWRITING;
@@ -500,8 +500,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public string RejectedProposal(PostingDataModel model)
         {
-            DradaVio trans = new DradaVio();
-            DradaVio.TransactionBody body = command =>
+            TransactionHandler trans = new TransactionHandler();
+            TransactionHandler.TransactionBody body = command =>
             {
                 DocHeaderUtilityILAS.FillKeys(model);
                 model.MODULE_CODE = ProjectGlobalValues.MODULE_UNDERWRITING;
@@ -568,8 +568,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         }
         public string ReturnProposal(PostingDataModel model)
         {
-            DradaVio trans = new DradaVio();
-            DradaVio.TransactionBody body = command =>
+            TransactionHandler trans = new TransactionHandler();
+            TransactionHandler.TransactionBody body = command =>
             {
                 DocHeaderUtilityILAS.FillKeys(model);
                 model.MODULE_CODE = ProjectGlobalValues.MODULE_UNDERWRITING;
@@ -636,8 +636,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public string UpdateRiskProfile(PostingDataModel model)
         {
-            DradaVio trans = new DradaVio();
-            DradaVio.TransactionBody body = command =>
+            TransactionHandler trans = new TransactionHandler();
+            TransactionHandler.TransactionBody body = command =>
             {
                 DocHeaderUtilityILAS.FillKeys(model);
                 model.MODULE_CODE = ProjectGlobalValues.MODULE_UNDERWRITING;
@@ -752,8 +752,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public string UpdateCustomerProfileComments(PostingDataModel model)
         {
-            DradaVio trans = new DradaVio();
-            DradaVio.TransactionBody body = command =>
+            TransactionHandler trans = new TransactionHandler();
+            TransactionHandler.TransactionBody body = command =>
             {
                 DocHeaderUtilityILAS.FillKeys(model);
                 model.MODULE_CODE = ProjectGlobalValues.MODULE_UNDERWRITING;
@@ -868,8 +868,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         }
         public void UpdateParentStatus(UnderwritingMedicalRequirementsDataModel model)
         {
-            DradaVio trans = new DradaVio();
-            DradaVio.TransactionBody body = command =>
+            TransactionHandler trans = new TransactionHandler();
+            TransactionHandler.TransactionBody body = command =>
             {
                 DocHeaderUtilityILAS.CheckForConverted(model.HeaderILAS, command);
                 UpdateParentStatus(model, command);
@@ -950,8 +950,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public void UpdateUnerWritingStatus(UnderwritingMedicalRequirementsDataModel model)
         {
-            DradaVio trans = new DradaVio();
-            DradaVio.TransactionBody body = command =>
+            TransactionHandler trans = new TransactionHandler();
+            TransactionHandler.TransactionBody body = command =>
             {
                 OracleParameter[] parameters = { new OracleParameter("ORG_ID", model.HeaderILAS.OrgId), new OracleParameter("BRANCH_ID", model.HeaderILAS.BranchId)
                                                     , new OracleParameter("PROCESS_ID", model.ProcessId) };
@@ -996,8 +996,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         }
         public void InsertUWRequirment(UnderwritingMedicalRequirementsDataModel model)
         {
-            DradaVio trans = new DradaVio();
-            DradaVio.TransactionBody body = command =>
+            TransactionHandler trans = new TransactionHandler();
+            TransactionHandler.TransactionBody body = command =>
             {
                 DocHeaderUtilityILAS.CheckForConverted(model.HeaderILAS, command);
                
@@ -1057,8 +1057,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public void PostUWRequirment(DocumentHeaderModelILAS model, int ProcessId, int ProcessTypeId)
         {
-            DradaVio trans = new DradaVio();
-            DradaVio.TransactionBody body = command =>
+            TransactionHandler trans = new TransactionHandler();
+            TransactionHandler.TransactionBody body = command =>
             {
                 OracleParameter[] param = { new OracleParameter("ORG_ID", model.OrgId), new OracleParameter("BRANCH_ID", model.BranchId), new OracleParameter("PROCESS_ID", ProcessId) };
                 StringBuilder query = new StringBuilder("");
@@ -1079,8 +1079,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         }
         public void DeleteUWRequirment(UnderwritingMedicalRequirementsDataModel model)
         {
-            DradaVio trans = new DradaVio();
-            DradaVio.TransactionBody body = command =>
+            TransactionHandler trans = new TransactionHandler();
+            TransactionHandler.TransactionBody body = command =>
             {
                 OracleParameter[] param = { new OracleParameter("ORG_ID", model.HeaderILAS.OrgId), new OracleParameter("BRANCH_ID", model.HeaderILAS.BranchId), new OracleParameter("PROCESS_ID", model.ProcessId) };
                 StringBuilder query = new StringBuilder("");
@@ -1215,8 +1215,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         }
         public void InsertChildRecords(UnderwritingMedicalRequirementsDataModel model)
         {
-            DradaVio trans = new DradaVio();
-            DradaVio.TransactionBody body = command =>
+            TransactionHandler trans = new TransactionHandler();
+            TransactionHandler.TransactionBody body = command =>
             {
                 InsertChildRecords(model, command);
             };
@@ -1437,8 +1437,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public void SaveLoadings(DocumentHeaderModelILAS model, int ProcessId)
         {
-            DradaVio trans = new DradaVio();
-            DradaVio.TransactionBody body = command =>
+            TransactionHandler trans = new TransactionHandler();
+            TransactionHandler.TransactionBody body = command =>
             {
                 DocHeaderUtilityILAS.CheckForConverted(model, command);
                 string SysDate = MilaRo.GetSysdateSyntax();
@@ -1492,8 +1492,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public void RemoveLoadings(DocumentHeaderModelILAS model)
         {
-            DradaVio trans = new DradaVio();
-            DradaVio.TransactionBody body = command =>
+            TransactionHandler trans = new TransactionHandler();
+            TransactionHandler.TransactionBody body = command =>
             {
                 DocHeaderUtilityILAS.CheckForConverted(model, command);
                 IllustrationRiderDataModel Rider = new IllustrationRiderDataModel();
@@ -1612,8 +1612,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public void SaveRiders(DocumentHeaderModelILAS model, int ProcessId)
         {
-            DradaVio trans = new DradaVio();
-            DradaVio.TransactionBody body = command =>
+            TransactionHandler trans = new TransactionHandler();
+            TransactionHandler.TransactionBody body = command =>
             {
                 SaveRiders(model, ProcessId, command);
                 DocHeaderUtilityILAS.UpdateTotalContributionOnHeader(model, command);
@@ -1623,8 +1623,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public void SaveCBCAttachment(CommonParamsDataModel model, string file_path)
         {
-            DradaVio trans = new DradaVio();
-            DradaVio.TransactionBody body = command =>
+            TransactionHandler trans = new TransactionHandler();
+            TransactionHandler.TransactionBody body = command =>
             {
                 StringBuilder query = new StringBuilder("Update TK_ILL_DOC_CBC_T  ");
                 query.Append(" set FILE_PATH='").Append(EscapeLiteral(file_path)).Append("',LAST_UPDATED_BY='")

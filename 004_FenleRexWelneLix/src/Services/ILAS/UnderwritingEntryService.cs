@@ -71,8 +71,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         public List<UnderwritingMedicalRequirementsDataModel> GetMappedRequirements(int orgId, int decisionCode)
         {
             List<UnderwritingMedicalRequirementsDataModel> requirements = new List<UnderwritingMedicalRequirementsDataModel>();
-            DradaVio _dradaVio = new DradaVio();
-            DradaVio.TransactionBody TransBody = delegate (OracleCommand command)
+            TransactionHandler _transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody TransBody = delegate (OracleCommand command)
             {
                 string querynew = "select B.REQ_CODE,B.REQ_TYPE_CODE,B.DESCRIPTION from IL_DECISION_REQ_MAP_T A";
                 querynew += " LEFT JOIN GLAS_UNDWT_REQ_SETUP_T B ON A.ORG_ID=B.ORG_ID AND A.REQ_CODE=B.REQ_CODE AND A.REQ_TYPE_CODE=B.REQ_TYPE_CODE";
@@ -94,7 +94,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     requirements.Add(data);
                 }
             };
-            _dradaVio.ExecuteTransaction(TransBody);
+            _transactionHandler.ExecuteTransaction(TransBody);
             return requirements;
         }
         public void InsertRequirements(int ItemNo,string Notes,UnderwritingMedicalRequirementsDataModel[] requirements, DocumentHeaderModelILAS docHeader, OracleCommand command,bool AutoRequirement = false)
@@ -865,8 +865,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         /// </summary>
         public string ChangeDecision(PostingDataModel model)
         {
-            DradaVio _dradaVio = new DradaVio();
-            DradaVio.TransactionBody TransBody = delegate (OracleCommand command)
+            TransactionHandler _transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody TransBody = delegate (OracleCommand command)
              {
 
                  DocHeaderUtilityILAS.FillKeys(model);
@@ -906,7 +906,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
              };
 
-            _dradaVio.ExecuteTransaction(TransBody);
+            _transactionHandler.ExecuteTransaction(TransBody);
             return "Status Updated Successfully";
         }
 
@@ -917,8 +917,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         /// </summary>
         public string ApproveProposal(PostingDataModel model)
         {
-            DradaVio _dradaVio = new DradaVio();
-            DradaVio.TransactionBody TransBody = delegate (OracleCommand command)
+            TransactionHandler _transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody TransBody = delegate (OracleCommand command)
             {
                 DocHeaderUtilityILAS.FillKeys(model);
 
@@ -946,15 +946,15 @@ namespace FenleRex.WelneLix.Services.ILAS
                 DocHeaderUtilityILAS.ResetReviseTag(docHeader,docHeader.GetIllustration(command),command);
                 DocMessagingService.SendProposalAprovalSMSAndEmail(docHeader, command);
             };
-            _dradaVio.ExecuteTransaction(TransBody);
+            _transactionHandler.ExecuteTransaction(TransBody);
             return "Proposal Approved Successfully";
         }
 
 
         public string UpdateRiskProfile(PostingDataModel model)
         {
-            DradaVio _dradaVio = new DradaVio();
-            DradaVio.TransactionBody TransBody = delegate (OracleCommand command)
+            TransactionHandler _transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody TransBody = delegate (OracleCommand command)
             {
                 DocHeaderUtilityILAS.FillKeys(model);
 
@@ -986,7 +986,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 DB.ExecuteDML(q.ToString(), parameters.ToArray(), command);
 
             };
-            _dradaVio.ExecuteTransaction(TransBody);
+            _transactionHandler.ExecuteTransaction(TransBody);
             return "Risk Profile Updated Successfully";
 
         }
@@ -994,8 +994,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public string UpdateCustomerProfileComments(PostingDataModel model)
         {
-            DradaVio _dradaVio = new DradaVio();
-            DradaVio.TransactionBody TransBody = delegate (OracleCommand command)
+            TransactionHandler _transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody TransBody = delegate (OracleCommand command)
              {
                  DocHeaderUtilityILAS.FillKeys(model);
 
@@ -1024,7 +1024,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                  DB.ExecuteDML(q.ToString(), parameters.ToArray(), command);
 
              };
-            _dradaVio.ExecuteTransaction(TransBody);
+            _transactionHandler.ExecuteTransaction(TransBody);
             return "Comments Updated Successfully";
         }
 
@@ -1083,14 +1083,14 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public void UpdateParentStatus(UnderwritingMedicalRequirementsDataModel model)
         {
-            DradaVio _dradaVio = new DradaVio();
-            DradaVio.TransactionBody TransBody = delegate (OracleCommand command)
+            TransactionHandler _transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody TransBody = delegate (OracleCommand command)
              {
                  DocHeaderUtilityILAS.CheckForConverted(model.HeaderILAS, command);
                  UpdateParentStatus(model, command);
              };
 
-            _dradaVio.ExecuteTransaction(TransBody);
+            _transactionHandler.ExecuteTransaction(TransBody);
 
         }
 
@@ -1126,8 +1126,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public void UpdateUnerWritingStatus(UnderwritingMedicalRequirementsDataModel model)
         {
-            DradaVio _dradaVio = new DradaVio();
-            DradaVio.TransactionBody TransBody = delegate (OracleCommand command)
+            TransactionHandler _transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody TransBody = delegate (OracleCommand command)
              {
 
                  DocHeaderUtilityILAS.CheckForConverted(model.HeaderILAS, command);
@@ -1183,13 +1183,13 @@ namespace FenleRex.WelneLix.Services.ILAS
                  }
              };
 
-            _dradaVio.ExecuteTransaction(TransBody);
+            _transactionHandler.ExecuteTransaction(TransBody);
         }
 
         public void InsertUWRequirment(UnderwritingMedicalRequirementsDataModel model)
         {
-            DradaVio _dradaVio = new DradaVio();
-            DradaVio.TransactionBody TransBody = delegate (OracleCommand command)
+            TransactionHandler _transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody TransBody = delegate (OracleCommand command)
              {
                  DocHeaderUtilityILAS.CheckForConverted(model.HeaderILAS, command);
                  StringBuilder q = new StringBuilder("");
@@ -1254,12 +1254,12 @@ namespace FenleRex.WelneLix.Services.ILAS
                  }
                  UpdateDocStatus(model.HeaderILAS, "Status Changed from New Requirement", command);
              };
-            _dradaVio.ExecuteTransaction(TransBody);
+            _transactionHandler.ExecuteTransaction(TransBody);
         }
         public void PostUWRequirment(PostingDataModel model)
         {
-            DradaVio _dradaVio = new DradaVio();
-            DradaVio.TransactionBody TransBody = delegate (OracleCommand command)
+            TransactionHandler _transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody TransBody = delegate (OracleCommand command)
             {
                 DocHeaderUtilityILAS.FillKeys(model);
 
@@ -1283,14 +1283,14 @@ namespace FenleRex.WelneLix.Services.ILAS
 
                 DocMessagingService.SendProposalRequirementPostSMSAndEmail(_TemporaryModel, command);
             };
-            _dradaVio.ExecuteTransaction(TransBody);
+            _transactionHandler.ExecuteTransaction(TransBody);
 
 
         }
         public void DeleteUWRequirment(UnderwritingMedicalRequirementsDataModel model)
         {
-            DradaVio _dradaVio = new DradaVio();
-            DradaVio.TransactionBody TransBody = delegate (OracleCommand command)
+            TransactionHandler _transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody TransBody = delegate (OracleCommand command)
             {
                 StringBuilder q = new StringBuilder("");
                 DocumentHeaderModelILAS docHeader = model.HeaderILAS;
@@ -1324,7 +1324,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 UpdateDocStatus(model.HeaderILAS, "Status Changed From Requirement", command);
             };
 
-            _dradaVio.ExecuteTransaction(TransBody);
+            _transactionHandler.ExecuteTransaction(TransBody);
         }
 
 
@@ -1454,12 +1454,12 @@ namespace FenleRex.WelneLix.Services.ILAS
         }
         public void InsertChildRecords(UnderwritingMedicalRequirementsDataModel model)
         {
-            DradaVio _dradaVio = new DradaVio();
-            DradaVio.TransactionBody TransBody = delegate (OracleCommand command)
+            TransactionHandler _transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody TransBody = delegate (OracleCommand command)
            {
               InsertChildRecords(model, command);
            };
-            _dradaVio.ExecuteTransaction(TransBody);
+            _transactionHandler.ExecuteTransaction(TransBody);
         }
         public string GetOccupationDesc(string OccupationCode)
         {
@@ -1843,8 +1843,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public void ReverseCalculateContribution(PostingDataModel model)
         {
-            DradaVio _dradaVio = new DradaVio();
-            DradaVio.TransactionBody TransBody = delegate (OracleCommand command)
+            TransactionHandler _transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody TransBody = delegate (OracleCommand command)
             {
                 CommonParamsDataModelForPost _TemporaryParams = model.ParamsPost;
                 DocumentHeaderModelILAS _TemporaryModel = new DocumentHeaderModelILAS { OrgId = Convert.ToInt32(_TemporaryParams.o), BranchId = Convert.ToInt32(_TemporaryParams.p2), MainProductCode = Convert.ToInt32(_TemporaryParams.p3), SubProductCode = Convert.ToInt32(_TemporaryParams.p4), InsuType = _TemporaryParams.p5, DocType = _TemporaryParams.p6, DocNo = _TemporaryParams.p7, RecordType = _TemporaryParams.p8, Year = _TemporaryParams.p9, IssueCount = _TemporaryParams.p10, EndorsementNo = _TemporaryParams.p11, ApplicationId = _TemporaryParams.p12, PaymentMode = _TemporaryParams.p14 };
@@ -1862,13 +1862,13 @@ namespace FenleRex.WelneLix.Services.ILAS
                 double discountEnhancementSArValue = (RoundingExtensions.Round(_TemporaryModel.SumCoveredOriginal * divisionFactor, 0));
                 DocHeaderUtilityILAS.UpdateBasicBenefitSAOnly(_TemporaryModel, discountEnhancementSArValue, command);
             };
-            _dradaVio.ExecuteTransaction(TransBody);
+            _transactionHandler.ExecuteTransaction(TransBody);
         }
 
         public void UndoReverseCalculateContribution(PostingDataModel model)
         {
-            DradaVio _dradaVio = new DradaVio();
-            DradaVio.TransactionBody TransBody = delegate (OracleCommand command)
+            TransactionHandler _transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody TransBody = delegate (OracleCommand command)
             {
                 CommonParamsDataModelForPost _TemporaryParams = model.ParamsPost;
                 DocumentHeaderModelILAS _TemporaryModel = new DocumentHeaderModelILAS { OrgId = Convert.ToInt32(_TemporaryParams.o), BranchId = Convert.ToInt32(_TemporaryParams.p2), MainProductCode = Convert.ToInt32(_TemporaryParams.p3), SubProductCode = Convert.ToInt32(_TemporaryParams.p4), InsuType = _TemporaryParams.p5, DocType = _TemporaryParams.p6, DocNo = _TemporaryParams.p7, RecordType = _TemporaryParams.p8, Year = _TemporaryParams.p9, IssueCount = _TemporaryParams.p10, EndorsementNo = _TemporaryParams.p11, ApplicationId = _TemporaryParams.p12, PaymentMode = _TemporaryParams.p14 };
@@ -1878,7 +1878,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 // calculation.
                 DocHeaderUtilityILAS.UpdateBasicBenefitSAOnly(_TemporaryModel, _TemporaryModel.SumCoveredOriginal, command);
             };
-            _dradaVio.ExecuteTransaction(TransBody);
+            _transactionHandler.ExecuteTransaction(TransBody);
         }
 
         public void SaveLoadingsInternal(DocumentHeaderModelILAS model, OracleCommand command)
@@ -1903,12 +1903,12 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public void SaveLoadings(DocumentHeaderModelILAS model)
         {
-            DradaVio _dradaVio = new DradaVio();
-            DradaVio.TransactionBody TransBody = delegate (OracleCommand command)
+            TransactionHandler _transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody TransBody = delegate (OracleCommand command)
              {
                  SaveLoadingsInternal(model, command);
              };
-            _dradaVio.ExecuteTransaction(TransBody);
+            _transactionHandler.ExecuteTransaction(TransBody);
         }
 
         /// <summary>
@@ -1978,8 +1978,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public void RemoveLoadings(DocumentHeaderModelILAS model)
         {
-            DradaVio _dradaVio = new DradaVio();
-            DradaVio.TransactionBody TransBody = delegate (OracleCommand command)
+            TransactionHandler _transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody TransBody = delegate (OracleCommand command)
              {
                  DocHeaderUtilityILAS.CheckForConverted(model, command);
                  IllustrationRiderDataModel rider = new IllustrationRiderDataModel();
@@ -1987,7 +1987,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                  DocHeaderUtilityILAS.UpdateRiderRemoveLoading(model, rider, command);
                  DocHeaderUtilityILAS.UpdateTotalContributionOnHeader(model, command);
              };
-            _dradaVio.ExecuteTransaction(TransBody);
+            _transactionHandler.ExecuteTransaction(TransBody);
         }
         public void SaveRiders(DocumentHeaderModelILAS model, OracleCommand command)
         {
@@ -2074,8 +2074,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         }
         public void SaveRiders(DocumentHeaderModelILAS model)
         {
-            DradaVio _dradaVio = new DradaVio();
-            DradaVio.TransactionBody TransBody = delegate (OracleCommand command)
+            TransactionHandler _transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody TransBody = delegate (OracleCommand command)
             {
                 DocumentHeaderModelILAS docModel = DocHeaderUtilityILAS.GetDocObj(model.ReferenceKey, model.RecordType, model.DocType, command, false, true);
 
@@ -2088,13 +2088,13 @@ namespace FenleRex.WelneLix.Services.ILAS
                 SaveRiders(docModel, command);
                 DocHeaderUtilityILAS.UpdateTotalContributionOnHeader(model, command);
             };
-            _dradaVio.ExecuteTransaction(TransBody);
+            _transactionHandler.ExecuteTransaction(TransBody);
         }
 
         public void SaveCBCAttachment(DocumentHeaderModelILAS model, string file_path)
         {
-            DradaVio _dradaVio = new DradaVio();
-            DradaVio.TransactionBody TransBody = delegate (OracleCommand command)
+            TransactionHandler _transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody TransBody = delegate (OracleCommand command)
             {
                 StringBuilder q = new StringBuilder("Update TK_ILL_DOC_CBC_T  ");
                 q.Append(" set FILE_PATH=:FILE_PATH,")
@@ -2130,7 +2130,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 };
                 DB.ExecuteDML(q.ToString(), parameters, command);
             };
-            _dradaVio.ExecuteTransaction(TransBody);
+            _transactionHandler.ExecuteTransaction(TransBody);
         }
 
         //CBC Process and Status report
@@ -2232,14 +2232,14 @@ namespace FenleRex.WelneLix.Services.ILAS
         //Delete All Decisions
         public void DeleteDecisions(DocumentHeaderModelILAS model)
         {
-            DradaVio _dradaVio = new DradaVio();
-            DradaVio.TransactionBody TransBody = delegate (OracleCommand command)
+            TransactionHandler _transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody TransBody = delegate (OracleCommand command)
             {
                 // Every decision reason for the document is removed.
                 StringBuilder q = new StringBuilder("DELETE FROM TK_ILL_DOC_UNDWT_REASONS a").Append(DB.GetWhereFromParamWithAlias(model.GetWhereParams, "a"));
                 DB.ExecuteDML(q.ToString(), model.GetWhereParams, command);
             };
-            _dradaVio.ExecuteTransaction(TransBody);
+            _transactionHandler.ExecuteTransaction(TransBody);
         }
     }
 }

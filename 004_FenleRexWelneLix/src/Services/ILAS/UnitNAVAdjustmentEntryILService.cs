@@ -270,9 +270,9 @@ namespace FenleRex.WelneLix.Services.ILAS
         /// </summary>
         public void UnLockUnitNAVAdjustment(UnitNAVAdjustmentEntryILModel record)
         {
-            DradaVio TransactionHandler = new DradaVio();
+            TransactionHandler TransactionHandler = new TransactionHandler();
 
-            DradaVio.TransactionBody body = delegate (OracleCommand command)
+            TransactionHandler.TransactionBody body = delegate (OracleCommand command)
             {
 
                 OracleParameter[] HParams = new OracleParameter[] {
@@ -292,9 +292,9 @@ namespace FenleRex.WelneLix.Services.ILAS
         /// </summary>
         public void CancelUnitNAVAdjustment(UnitNAVAdjustmentEntryILModel record)
         {
-            DradaVio TransactionHandler = new DradaVio();
+            TransactionHandler TransactionHandler = new TransactionHandler();
 
-            DradaVio.TransactionBody body = delegate (OracleCommand command)
+            TransactionHandler.TransactionBody body = delegate (OracleCommand command)
             {
                 OracleParameter[] HParams = new OracleParameter[] {
                                                         new OracleParameter("CANCEL_FLAG", "Y"),
@@ -317,9 +317,9 @@ namespace FenleRex.WelneLix.Services.ILAS
         /// </summary>
         public void ClearUnitNAVAdjustment(UnitNAVAdjustmentEntryILModel record)
         {
-            DradaVio TransactionHandler = new DradaVio();
+            TransactionHandler TransactionHandler = new TransactionHandler();
 
-            DradaVio.TransactionBody body = delegate (OracleCommand command)
+            TransactionHandler.TransactionBody body = delegate (OracleCommand command)
             {
                 // The lookup runs on the transaction's command so it reads within the same
                 // transaction as the update below; .Value throws if the returned date cannot be
@@ -361,9 +361,9 @@ namespace FenleRex.WelneLix.Services.ILAS
         /// </summary>
         public void UnPostUnitNAVAdjustment(UnitNAVAdjustmentEntryILModel record)
         {
-            DradaVio TransactionHandler = new DradaVio();
+            TransactionHandler TransactionHandler = new TransactionHandler();
 
-            DradaVio.TransactionBody body = delegate (OracleCommand command)
+            TransactionHandler.TransactionBody body = delegate (OracleCommand command)
             {
                 OracleParameter[] HParams = new OracleParameter[] {
                                                         new OracleParameter("POST_FLAG", null),

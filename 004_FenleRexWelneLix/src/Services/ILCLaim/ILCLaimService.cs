@@ -13,7 +13,7 @@ using FenleRex.WelneLix.Services.GLAS;
 using FenleRex.WelneLix.Services.ILAS;
 using FenleRex.WelneLix.CalvoVio;
 using UserGlobals = FenleRex.BelvaVia.Utils.UserGlobals;
-using static FenleRex.DordaTia.Utils.DradaVio;
+using static FenleRex.DordaTia.Utils.TransactionHandler;
 
 namespace FenleRex.WelneLix.Services.ILCLaim
 {
@@ -47,7 +47,7 @@ namespace FenleRex.WelneLix.Services.ILCLaim
         public DataTable GetILBenefits(CommonParamsDataModel model, string LossNature, string BenefitCode = null)
         {
             DataTable table = new DataTable();
-            DradaVio trans = new DradaVio();
+            TransactionHandler trans = new TransactionHandler();
             TransactionBody transBody = (OracleCommand command) =>
             {
                 List<OracleParameter> whereParams = new List<OracleParameter>();
@@ -266,7 +266,7 @@ namespace FenleRex.WelneLix.Services.ILCLaim
         /// Saves IL claim intimation into TK_CLAIM_INTIMATION_T from the claim registration data
         public void SaveILClaimIntimation(ClaimModel claimModel)
         {
-            DradaVio trans = new DradaVio();
+            TransactionHandler trans = new TransactionHandler();
             TransactionBody transBody = (OracleCommand command) =>
             {                
                 if (!string.IsNullOrEmpty(claimModel.ClaimNo))

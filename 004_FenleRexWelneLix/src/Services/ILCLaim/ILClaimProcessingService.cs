@@ -102,8 +102,8 @@ where a.Org_id=" + model.OrgId + " and a.BRANCH_ID=" + model.BranchId + " AND a.
         }
         public void ReprocessAnnuities(ClaimModel model)
         {
-            var trans = new DradaVio();
-            var body = new DradaVio.TransactionBody((OracleCommand command) =>
+            var trans = new TransactionHandler();
+            var body = new TransactionHandler.TransactionBody((OracleCommand command) =>
             {
                 var sql = new StringBuilder(@"select TO_CHAR(min(settlement_date),'DD/MM/YYYY')AS SETTLEMENT_DATE from tk_claim_settlement_t ")
                     .Append(DB.GetWhereFromParam(model.GetWhereParamsWithBenefits));
@@ -173,8 +173,8 @@ where a.Org_id=" + model.OrgId + " and a.BRANCH_ID=" + model.BranchId + " AND a.
         public int SaveAssessment(ClaimModel model)
         {
             int assessment_id = -1;
-            var trans = new DradaVio();
-            var body = new DradaVio.TransactionBody((OracleCommand command) =>
+            var trans = new TransactionHandler();
+            var body = new TransactionHandler.TransactionBody((OracleCommand command) =>
             {
                 int count = 0;
                 StringBuilder sql = new StringBuilder("select count(*) as count from TK_CLAIM_ASSESSMENT_T");
@@ -477,8 +477,8 @@ where a.Org_id=" + model.OrgId + " and a.BRANCH_ID=" + model.BranchId + " AND a.
         }
         public void ReopenClaim(ClaimModel model)
         {
-            var trans = new DradaVio();
-            var body = new DradaVio.TransactionBody((OracleCommand command) =>
+            var trans = new TransactionHandler();
+            var body = new TransactionHandler.TransactionBody((OracleCommand command) =>
             {
 
                 string sql = "";

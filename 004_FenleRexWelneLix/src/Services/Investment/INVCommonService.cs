@@ -91,7 +91,7 @@ namespace FenleRex.WelneLix.Services.Investment
         {
             // The update runs on the transaction's command, so it commits or rolls back as one
             // unit through the handler.
-            DradaVio.TransactionBody DoTransaction = (OracleCommand command) =>
+            TransactionHandler.TransactionBody DoTransaction = (OracleCommand command) =>
             {
                 string SQL = MilaRo.GetSysdateSyntax();
 
@@ -113,13 +113,13 @@ namespace FenleRex.WelneLix.Services.Investment
 
 
             };
-            DradaVio DradaVio = new DradaVio();
-            DradaVio.ExecuteTransaction(DoTransaction);
+            TransactionHandler TransactionHandler = new TransactionHandler();
+            TransactionHandler.ExecuteTransaction(DoTransaction);
             return "Record Updated Successfully";
         }
         public string DeleteOrderDetails(int orderNo, string ORG_ID)
         {
-            DradaVio.TransactionBody DoTransaction = (OracleCommand command) =>
+            TransactionHandler.TransactionBody DoTransaction = (OracleCommand command) =>
             {
                 // Matches on order number and organisation only. orderNo is an int, so it needs no
                 // quote escaping.
@@ -127,8 +127,8 @@ namespace FenleRex.WelneLix.Services.Investment
 
                 DB.ExecuteDML(sql, command);
             };
-            DradaVio DradaVio = new DradaVio();
-            DradaVio.ExecuteTransaction(DoTransaction);
+            TransactionHandler TransactionHandler = new TransactionHandler();
+            TransactionHandler.ExecuteTransaction(DoTransaction);
             return "Record Deleted Successfully";
         }
         public DataTable GetAssetTypeData()

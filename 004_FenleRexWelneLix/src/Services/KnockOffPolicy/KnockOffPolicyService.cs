@@ -23,9 +23,9 @@ namespace FenleRex.WelneLix.Services.KnockOffPolicy
         private OracleCommand command = new OracleCommand();
         public void SavePolicyKnockOffDetail(PolicyKnockOffHeader record)
         {
-            DradaVio transaction = new DradaVio();
+            TransactionHandler transaction = new TransactionHandler();
 
-            DradaVio.TransactionBody body = new DradaVio.TransactionBody(delegate (OracleCommand command) {
+            TransactionHandler.TransactionBody body = new TransactionHandler.TransactionBody(delegate (OracleCommand command) {
                     string sql = "select to_number(" + DordaTia.Utils.MilaRo.NVL + "(max(S_NO),0)) from POLICY_KNOCKOFF_DETAIL_T  ";
                     sql += " where org_id= '" + record.ORG_ID.ToString() + "'  ";
                     sql += " and branch_id='" + record.BRANCH_ID.ToString() + "'  ";
@@ -81,9 +81,9 @@ namespace FenleRex.WelneLix.Services.KnockOffPolicy
         }
         public void DeleteFromPolicyKnockOffDetail(PolicyKnockOffHeader record)
         {
-            DradaVio transaction = new DradaVio();
+            TransactionHandler transaction = new TransactionHandler();
 
-            DradaVio.TransactionBody body = new DradaVio.TransactionBody(delegate (OracleCommand command) {
+            TransactionHandler.TransactionBody body = new TransactionHandler.TransactionBody(delegate (OracleCommand command) {
                 string sql = "delete from POLICY_KNOCKOFF_DETAIL_T  ";
                 sql += "where ORG_ID=" + record.ORG_ID.ToString() + "  ";
                 sql += "and BRANCH_ID=" + record.BRANCH_ID.ToString() + "  ";
@@ -101,9 +101,9 @@ namespace FenleRex.WelneLix.Services.KnockOffPolicy
 
         public void UpdateKnockOffPolicyDetail(PolicyKnockOffHeader record)
         {
-            DradaVio transaction = new DradaVio();
+            TransactionHandler transaction = new TransactionHandler();
 
-            DradaVio.TransactionBody body = new DradaVio.TransactionBody(delegate (OracleCommand command) {
+            TransactionHandler.TransactionBody body = new TransactionHandler.TransactionBody(delegate (OracleCommand command) {
                 foreach (var row in record.Details)
                 {
                     string sql = "UPDATE POLICY_KNOCKOFF_DETAIL_T SET  ";
@@ -602,9 +602,9 @@ namespace FenleRex.WelneLix.Services.KnockOffPolicy
         public VoucherHeaderModel UpdateDocHeaderTandDocCommision(PolicyKnockOffHeader record)
         {
             VoucherHeaderModel NewVoucher = null  ;
-            DradaVio transaction = new DradaVio();
+            TransactionHandler transaction = new TransactionHandler();
 
-            DradaVio.TransactionBody body = new DradaVio.TransactionBody(delegate (OracleCommand command) {
+            TransactionHandler.TransactionBody body = new TransactionHandler.TransactionBody(delegate (OracleCommand command) {
                 double RECEIVED_AMOUNT = 0;
                 DocumentHeaderModel docHeader = null ;
                 string Policy = "";
@@ -671,9 +671,9 @@ namespace FenleRex.WelneLix.Services.KnockOffPolicy
 
         public void UnLockedKOPolicy(PolicyKnockOffHeader record)
         {
-            DradaVio transaction = new DradaVio();
+            TransactionHandler transaction = new TransactionHandler();
 
-            DradaVio.TransactionBody body = new DradaVio.TransactionBody(delegate (OracleCommand command) {
+            TransactionHandler.TransactionBody body = new TransactionHandler.TransactionBody(delegate (OracleCommand command) {
                 
 
                 string STRSQL = "update POLICY_KNOCKOFF_HEADER_T SET ";

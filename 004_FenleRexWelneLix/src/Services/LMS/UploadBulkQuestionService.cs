@@ -30,8 +30,8 @@ namespace FenleRex.WelneLix.Services.LMS
 
             // Code for inserting question
 
-            DradaVio transactionHandler = new DradaVio();
-            DradaVio.TransactionBody transactionBody = delegate (OracleCommand command)
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = delegate (OracleCommand command)
             {
                 StringBuilder queryBuilder = new StringBuilder("");
                 OracleParameter[] insertParams;
@@ -145,8 +145,8 @@ namespace FenleRex.WelneLix.Services.LMS
 
         public void UploadBulkCourseQuestion(int OrgId, int CourseId, int QuizId, DataTable QuestionDt, DataTable AnswerDt, string AppendRecords)
         {
-            DradaVio transactionHandler = new DradaVio();
-            DradaVio.TransactionBody transactionBody = delegate (OracleCommand command)
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = delegate (OracleCommand command)
             {
                 StringBuilder queryBuilder = new StringBuilder("");
                 OracleParameter[] insertParams = new OracleParameter[] { new OracleParameter("ORG_ID", OrgId), new OracleParameter("COURSE_ID", CourseId), new OracleParameter("QUIZZ_ID", QuizId) };

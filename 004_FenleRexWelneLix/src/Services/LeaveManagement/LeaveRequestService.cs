@@ -47,8 +47,8 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
 
         private static void ExecuteDML(string sql, OracleParameter[] parameters)
         {
-            DradaVio tran = new DradaVio();
-            tran.ExecuteTransaction(new DradaVio.TransactionBody(delegate (OracleCommand command)
+            TransactionHandler tran = new TransactionHandler();
+            tran.ExecuteTransaction(new TransactionHandler.TransactionBody(delegate (OracleCommand command)
             {
                 ExecuteDML(sql, parameters, command);
             }));
@@ -288,9 +288,9 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
             
             model.EMPLOYEENAME = GetEmployeeFullName(model.ORG_ID);
 
-            DradaVio tran = new DradaVio();
+            TransactionHandler tran = new TransactionHandler();
 
-            var transactionBody = new DradaVio.TransactionBody(delegate (OracleCommand command)
+            var transactionBody = new TransactionHandler.TransactionBody(delegate (OracleCommand command)
             {
 
                 serial_code = GetMaxInvestigatorId(model, null) + 1;
@@ -889,9 +889,9 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
 
             model.EMPLOYEENAME = GetEmployeeFullName(model.ORG_ID);
 
-            DradaVio tran = new DradaVio();
+            TransactionHandler tran = new TransactionHandler();
 
-            var transactionBody = new DradaVio.TransactionBody(delegate (OracleCommand command)
+            var transactionBody = new TransactionHandler.TransactionBody(delegate (OracleCommand command)
             {
 
                 serial_code = GetMaxInvestigatorIdForLoan(model,null) + 1;

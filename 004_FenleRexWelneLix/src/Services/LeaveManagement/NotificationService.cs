@@ -127,8 +127,8 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
             LeaveRequestService requestService = new LeaveRequestService();
             max_id = GetMaxInvestigatorId(model) + 1;
             query2 = commonService.GetEmployeeNameByEmpId(model.ORG_ID, fromEmployeeId);
-            DradaVio handle = new DradaVio();
-            var trBody = new DradaVio.TransactionBody(command =>
+            TransactionHandler handle = new TransactionHandler();
+            var trBody = new TransactionHandler.TransactionBody(command =>
             {
                 LeaveRequestService service = new LeaveRequestService();
                 LeaveRequestModel requestModel = new LeaveRequestModel();
@@ -562,8 +562,8 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
         public void SaveReadOnlyData(NotificationModel model)
         {
             string query3 = "";
-            DradaVio handle = new DradaVio();
-            var trBody = new DradaVio.TransactionBody(command =>
+            TransactionHandler handle = new TransactionHandler();
+            var trBody = new TransactionHandler.TransactionBody(command =>
             {
 
                 query3 = "update LM_NOTIFICATIONS_T set";
@@ -591,8 +591,8 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
             MyPerformancePlanServices MyPerformancePlanServices = new MyPerformancePlanServices();
             serial_code = GetMaxInvestigatorId(model) + 1;
             EmployeeName = commonService.GetEmployeeNameByEmpId(model.ORG_ID, model.TO_EMPLOYEEID);
-            DradaVio handle = new DradaVio();
-            var trBody = new DradaVio.TransactionBody(command =>
+            TransactionHandler handle = new TransactionHandler();
+            var trBody = new TransactionHandler.TransactionBody(command =>
             {
                 query2 = "update LEAVE_REQUEST_T set";
                 query2 += " APROVAL_STATUS='REJCT'";
@@ -651,8 +651,8 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
             MyPerformancePlanServices MyPerformancePlanServices = new MyPerformancePlanServices();
             serial_code = GetMaxInvestigatorId(model) + 1;
             EmployeeName = commonService.GetEmployeeNameByEmpId(model.ORG_ID, model.TO_EMPLOYEEID);
-            DradaVio handle = new DradaVio();
-            var trBody = new DradaVio.TransactionBody(command =>
+            TransactionHandler handle = new TransactionHandler();
+            var trBody = new TransactionHandler.TransactionBody(command =>
             {
                 query2 = "update HCM.LOAN_REQUEST_T set";
                 query2 += " APROVAL_STATUS='REJCT'";
@@ -704,8 +704,8 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
             LeaveRequestService requestService = new LeaveRequestService();
             max_id = GetMaxInvestigatorId(model) + 1;
             query2 = commonService.GetEmployeeNameByEmpId(model.ORG_ID, fromEmployeeId);
-            DradaVio handle = new DradaVio();
-            var trBody = new DradaVio.TransactionBody(command =>
+            TransactionHandler handle = new TransactionHandler();
+            var trBody = new TransactionHandler.TransactionBody(command =>
             {
                 LeaveRequestService service = new LeaveRequestService();
                 LoanRequestModel requestModel = new LoanRequestModel();

@@ -35,8 +35,8 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
         /// </summary>
         public void UploadExcel(int OrgId, DataTable dt)
         {
-            DradaVio tran = new DradaVio();
-            DradaVio.TransactionBody transactionBody = delegate (OracleCommand command)
+            TransactionHandler tran = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = delegate (OracleCommand command)
             {
                 // New ids continue from the current maximum for the organisation, starting at 1
                 // when none exist. The maximum is read once, so ids are assigned in memory for the

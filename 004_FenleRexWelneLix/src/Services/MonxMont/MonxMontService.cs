@@ -30,9 +30,9 @@ namespace FenleRex.WelneLix.Services.MonxMont
         #region Get Data For PRC File
         public List<string> GetPrdData(MonxMontDataModel record)
         {
-            DradaVio handler = new DradaVio();
+            TransactionHandler handler = new TransactionHandler();
             List<string> NewRefNo = new List<string>();
-            DradaVio.TransactionBody del = new DradaVio.TransactionBody(command =>
+            TransactionHandler.TransactionBody del = new TransactionHandler.TransactionBody(command =>
             {
                 DataTable getMaxHeader = GetPartnerDetails(record.PARTNER_ID, record.ORG_ID); 
                 string fromDate = record.FROM_DATE?.Replace("'", "''");
@@ -578,8 +578,8 @@ namespace FenleRex.WelneLix.Services.MonxMont
         }
         public string UploadMont(UploadUtilityDataModel model)
         {
-            DradaVio handler = new DradaVio();
-            DradaVio.TransactionBody tr = new DradaVio.TransactionBody(oracleCommand =>
+            TransactionHandler handler = new TransactionHandler();
+            TransactionHandler.TransactionBody tr = new TransactionHandler.TransactionBody(oracleCommand =>
             {
                 UploadMont(model, oracleCommand);
             });

@@ -471,8 +471,8 @@ namespace FenleRex.WelneLix.Services.MyPerformancePlan
         /// </summary>
         public void SubmitObjectives(string ORG_ID, string EMPLOYEE_PLAN_ID, string USER_ID, string SUBMIT_COMMENTS)
         {
-            DradaVio dradaVio = new DradaVio();
-            DradaVio.TransactionBody transactionBody = (OracleCommand command) =>
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = (OracleCommand command) =>
             {
 
                 PerformancePlanManagerDashboardModel performancePlanManagerDashboardModel = new PerformancePlanManagerDashboardModel();
@@ -491,7 +491,7 @@ namespace FenleRex.WelneLix.Services.MyPerformancePlan
 
                 service.UpdateManagerStatus(performancePlanManagerDashboardModel, command);
             };
-            dradaVio.ExecuteTransaction(transactionBody);
+            transactionHandler.ExecuteTransaction(transactionBody);
         }
 
         /// <summary>

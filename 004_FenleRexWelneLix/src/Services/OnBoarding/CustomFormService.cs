@@ -31,9 +31,9 @@ namespace FenleRex.WelneLix.Services.OnBoarding
         /// </summary>
         public void DeleteAssField(CustomFormField[] records)
         {
-            DradaVio zealTransaction = new DradaVio();
+            TransactionHandler zealTransaction = new TransactionHandler();
 
-            DradaVio.TransactionBody transactionBody = delegate (OracleCommand command)
+            TransactionHandler.TransactionBody transactionBody = delegate (OracleCommand command)
             {
                 foreach (CustomFormField record in records)
                 {

@@ -526,8 +526,8 @@ namespace FenleRex.WelneLix.Services.OnBoarding
         public void SubmitForm(EmployeeForm[] records)
         {
 
-            DradaVio trans = new DradaVio();
-            DradaVio.TransactionBody sqlBody = delegate(Oracle.ManagedDataAccess.Client.OracleCommand command)
+            TransactionHandler trans = new TransactionHandler();
+            TransactionHandler.TransactionBody sqlBody = delegate(Oracle.ManagedDataAccess.Client.OracleCommand command)
             {
                 //Check For Parent Form is Submitted or Not
                 this.CheckForParentformSubmitted(records[0]);
@@ -649,8 +649,8 @@ namespace FenleRex.WelneLix.Services.OnBoarding
 
         public void ReturnFormToEmployee(EmployeeForm record)
         {
-            DradaVio trans = new DradaVio();
-            DradaVio.TransactionBody sqlBody = delegate(Oracle.ManagedDataAccess.Client.OracleCommand command)
+            TransactionHandler trans = new TransactionHandler();
+            TransactionHandler.TransactionBody sqlBody = delegate(Oracle.ManagedDataAccess.Client.OracleCommand command)
             {
                 string query = " update HCM.EMPLOYEE_FORMS_T set RETURN_REASON='" + EscapeSql(record.RETURN_REASON) + "',SUBMIT_TAG=null, SUBMIT_DATE=null"
                     + ",NEW_END_DATE=TO_DATE('" + EscapeSql(record.NEW_END_DATE) + "', '" + EvteTec.DD_MM_YYYY + "'), LAST_UPDATED_BY='" + EscapeSql(GetLoginUser()) + "',LAST_UPDATE_DATE=" + DateNow + " where EMPLOYEE_ID ='"

@@ -102,8 +102,8 @@ namespace FenleRex.WelneLix.Services.OnBoarding
         }
         public void DeleteSalary(EmployeeSalaryModel model)
         {
-            DradaVio handler = new DradaVio();
-            DradaVio.TransactionBody body = (command) =>
+            TransactionHandler handler = new TransactionHandler();
+            TransactionHandler.TransactionBody body = (command) =>
             {
                 string sql = "delete from per_pay_salary_components where SalaryID=" + model.SalaryID.ToString();
                 DB.ExecuteDML(sql, command);

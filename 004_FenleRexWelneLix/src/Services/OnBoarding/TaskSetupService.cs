@@ -62,14 +62,14 @@ namespace FenleRex.WelneLix.Services.OnBoarding
         }
 
         /// <summary>
-        /// Removes one task by TASK_ID inside a transaction from DradaVio, using a
+        /// Removes one task by TASK_ID inside a transaction from TransactionHandler, using a
         /// bound parameter.
         /// </summary>
         public void Delete(TaskSetup record)
         {
-            DradaVio trx_handler = new DradaVio();
+            TransactionHandler trx_handler = new TransactionHandler();
 
-            DradaVio.TransactionBody trx_body = (command) =>
+            TransactionHandler.TransactionBody trx_body = (command) =>
             {
                 Oracle.ManagedDataAccess.Client.OracleParameter[] p = new Oracle.ManagedDataAccess.Client.OracleParameter[] {
                     new Oracle.ManagedDataAccess.Client.OracleParameter("TASK_ID",record.TASK_ID)
@@ -86,9 +86,9 @@ namespace FenleRex.WelneLix.Services.OnBoarding
         /// </summary>
         public void DeleteBulkTask(TaskSetup[] records)
         {
-            DradaVio trx_handler = new DradaVio();
+            TransactionHandler trx_handler = new TransactionHandler();
 
-            DradaVio.TransactionBody trx_body = (command) =>
+            TransactionHandler.TransactionBody trx_body = (command) =>
             {
                 foreach (TaskSetup record in records)
                 {

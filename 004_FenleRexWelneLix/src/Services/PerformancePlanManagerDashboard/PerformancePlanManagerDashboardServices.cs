@@ -33,9 +33,9 @@ namespace FenleRex.WelneLix.Services.PerformancePlanManagerDashboard
         }
         public void UpdateStatus(PerformancePlanManagerDashboardModel model)
         {
-            DradaVio tHandler = new DradaVio();
+            TransactionHandler tHandler = new TransactionHandler();
 
-            DradaVio.TransactionBody dtls = delegate (OracleCommand command)
+            TransactionHandler.TransactionBody dtls = delegate (OracleCommand command)
             {
 
                 string q = string.Empty;
@@ -59,9 +59,9 @@ namespace FenleRex.WelneLix.Services.PerformancePlanManagerDashboard
         }
         public void UpdateAppraisalStatus(PerformancePlanManagerDashboardModel model)
         {
-            DradaVio tHandler = new DradaVio();
+            TransactionHandler tHandler = new TransactionHandler();
 
-            DradaVio.TransactionBody dtls = delegate (OracleCommand command)
+            TransactionHandler.TransactionBody dtls = delegate (OracleCommand command)
             {
 
                 string q = "UPDATE HR_APPRAISAL_STATUS_T set  ";
@@ -102,9 +102,9 @@ namespace FenleRex.WelneLix.Services.PerformancePlanManagerDashboard
         }
         public void UpdateObjectiveStatus(PerformancePlanManagerDashboardModel model)
         {
-            DradaVio tHandler = new DradaVio();
+            TransactionHandler tHandler = new TransactionHandler();
 
-            DradaVio.TransactionBody dtls = delegate (OracleCommand command)
+            TransactionHandler.TransactionBody dtls = delegate (OracleCommand command)
             {
                 service.UpdateObjectiveHistory(model, "MANAGER", command);
 

@@ -39,8 +39,8 @@ namespace FenleRex.WelneLix.Services.PlanSetup
         /// </summary>
         public void UpdateStatus(PerformancePlanManagerDashboardModel model)
         {
-            DradaVio transaction = new DradaVio();
-            DradaVio.TransactionBody transactionBody = delegate (Oracle.ManagedDataAccess.Client.OracleCommand command)
+            TransactionHandler transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = delegate (Oracle.ManagedDataAccess.Client.OracleCommand command)
             {
                 string insertQuery = string.Empty;
                 if (model.OBJECTIVE_ID != 0)
@@ -93,8 +93,8 @@ namespace FenleRex.WelneLix.Services.PlanSetup
         /// </summary>
         public void UpdateObjectiveStatus(PerformancePlanManagerDashboardModel model)
         {
-            DradaVio transaction = new DradaVio();
-            DradaVio.TransactionBody transactionBody = delegate (Oracle.ManagedDataAccess.Client.OracleCommand command)
+            TransactionHandler transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = delegate (Oracle.ManagedDataAccess.Client.OracleCommand command)
             {
                 // History is recorded first with role "HR". Its code is the next number after the
                 // employee's highest code for the plan.

@@ -14,8 +14,8 @@ namespace FenleRex.WelneLix.Services.PlanSetup
     {
         public string PublishPlan(string ORG_ID, string PlanSetupId)
         {
-            DradaVio objUpd = new DradaVio();
-            DradaVio.TransactionBody body = delegate (OracleCommand command)
+            TransactionHandler objUpd = new TransactionHandler();
+            TransactionHandler.TransactionBody body = delegate (OracleCommand command)
             {
 
 

@@ -173,8 +173,8 @@ namespace FenleRex.WelneLix.Services.RecruitmentApplication
         public void SaveAdminDecision(AssessmentModel model)
         {
           
-            var zth = new DradaVio();
-            DradaVio.TransactionBody transBody = (command) =>
+            var zth = new TransactionHandler();
+            TransactionHandler.TransactionBody transBody = (command) =>
             {
                 var dbCmd = new StringBuilder();
                 
@@ -201,8 +201,8 @@ namespace FenleRex.WelneLix.Services.RecruitmentApplication
         /// </summary>
         public void SaveFeedbackQuestionAnswer(AssessmentModel model)
         {
-            var zth = new DradaVio();
-            DradaVio.TransactionBody transBody = (command) =>
+            var zth = new TransactionHandler();
+            TransactionHandler.TransactionBody transBody = (command) =>
             {
                 var dbCmd = new StringBuilder();
 

@@ -19,8 +19,8 @@ namespace FenleRex.WelneLix.Services.RecruitmentApplication
         public int SaveApplicantInfo(ApplicationForm form)
         {
             int MaxId = 0;
-            DradaVio tran = new DradaVio();
-            DradaVio.TransactionBody body = new DradaVio.TransactionBody((command) =>
+            TransactionHandler tran = new TransactionHandler();
+            TransactionHandler.TransactionBody body = new TransactionHandler.TransactionBody((command) =>
             {
                 // A candidate may apply to a given job only once per org, matched on org, job id
                 // and CNIC. The check runs before the id is read, so a repeat application inserts
@@ -120,8 +120,8 @@ namespace FenleRex.WelneLix.Services.RecruitmentApplication
         /// </summary>
         public void SaveApplicantExperience(EmpExperience expe)
         {
-            DradaVio tran = new DradaVio();
-            DradaVio.TransactionBody body = new DradaVio.TransactionBody((command) =>
+            TransactionHandler tran = new TransactionHandler();
+            TransactionHandler.TransactionBody body = new TransactionHandler.TransactionBody((command) =>
             {
                 // This max query is run without the transaction command, unlike the insert below,
                 // so it is not part of the same transaction.
@@ -158,8 +158,8 @@ namespace FenleRex.WelneLix.Services.RecruitmentApplication
         /// </summary>
         public void SaveApplicantQualification(EmpQualification qual)
         {
-            DradaVio tran = new DradaVio();
-            DradaVio.TransactionBody body = new DradaVio.TransactionBody((command) =>
+            TransactionHandler tran = new TransactionHandler();
+            TransactionHandler.TransactionBody body = new TransactionHandler.TransactionBody((command) =>
             {
                 var query = $"select {MilaRo.NVL}(max(QUALIFICATION_ID),0) FROM APP_SCREENING_QUALIFICATION_T WHERE ORG_ID=:ORG_ID and CANDIDATE_ID=:CANDIDATE_ID";
                 var MaxId = Convert.ToInt32(DB.ExecuteQuery(query.ToString(), new[] {
@@ -194,8 +194,8 @@ namespace FenleRex.WelneLix.Services.RecruitmentApplication
         /// </summary>
         public void SubmitApplication(string ORG_ID, string CANDIDATE_ID)
         {
-            DradaVio tran = new DradaVio();
-            DradaVio.TransactionBody body = new DradaVio.TransactionBody((command) =>
+            TransactionHandler tran = new TransactionHandler();
+            TransactionHandler.TransactionBody body = new TransactionHandler.TransactionBody((command) =>
             {
                 var parameters = new[]
                 {
@@ -218,8 +218,8 @@ namespace FenleRex.WelneLix.Services.RecruitmentApplication
         /// </summary>
         public void SaveApplicantAttach(EmpAttachment attachment)
         {
-            DradaVio tran = new DradaVio();
-            DradaVio.TransactionBody body = new DradaVio.TransactionBody((command) =>
+            TransactionHandler tran = new TransactionHandler();
+            TransactionHandler.TransactionBody body = new TransactionHandler.TransactionBody((command) =>
             {
                 var query = $"select {MilaRo.NVL}(max(SERIAL_NO),0) FROM APPLICANT_ATTACHMENT_T WHERE ORG_ID=:ORG_ID and CANDIDATE_ID=:CANDIDATE_ID";
                 var m = DB.ExecuteQuery(query.ToString(), new[] {
@@ -321,8 +321,8 @@ namespace FenleRex.WelneLix.Services.RecruitmentApplication
     public DataTable GetJobDetail(JobOpeningModel model)
         {
             DataTable dt=new DataTable();
-            DradaVio tran = new DradaVio();
-            DradaVio.TransactionBody body = new DradaVio.TransactionBody((command) =>
+            TransactionHandler tran = new TransactionHandler();
+            TransactionHandler.TransactionBody body = new TransactionHandler.TransactionBody((command) =>
             {
                 string query = "select c.COUNTRY_DESC,s.STATE_NAME,cc.CITY_NAME,a.* from " +
                     " REC_JOB_OPENING_T a" +

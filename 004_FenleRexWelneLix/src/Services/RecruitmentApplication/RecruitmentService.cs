@@ -46,8 +46,8 @@ namespace FenleRex.WelneLix.Services.RecruitmentApplication
         /// </summary>
         public void SendEmailToCandidate(RecInterviewModel model)
         {
-            DradaVio transaction = new DradaVio();
-            DradaVio.TransactionBody transactionBody = delegate (OracleCommand command)
+            TransactionHandler transaction = new TransactionHandler();
+            TransactionHandler.TransactionBody transactionBody = delegate (OracleCommand command)
             {
                 StringBuilder stringBuilder = new StringBuilder("SELECT A.*,CASE A.INTERVIEW_TYPE WHEN 'O' THEN 'Online' when 'P' THEN 'Physical' else '' end as INTERVIEW_CONDUCT_TYPE,TO_CHAR(A.INTRVIEW_DATE,'DD/MM/YYYY') AS INTERVIEW_DATE,C.FIRSTNAME||' '||C.MIDDLE_NAME||' '||C.LAST_NAME AS CANDIDATE_FULL_NAME ,C.PERSNL_EMAIL AS EMAIL FROM REC_INTERVIEW_T A");
                 stringBuilder.Append(" INNER JOIN CANDIDATE C ON (A.ORG_ID=C.ORG_ID AND A.CANDIDATE_NAME=C.CANDIDATE_ID) where A.ORG_ID=:ORG_ID AND A.INTERVIEW_ID=:INTERVIEW_ID");

@@ -157,9 +157,9 @@ namespace FenleRex.WelneLix.Services.RiskManagement
         public void SaveChecklistIH(ChecklistDataModel record)
         {
 
-            DradaVio dradaVio = new DradaVio();
+            TransactionHandler transactionHandler = new TransactionHandler();
 
-            DradaVio.TransactionBody transactionBody = new DradaVio.TransactionBody((command) =>
+            TransactionHandler.TransactionBody transactionBody = new TransactionHandler.TransactionBody((command) =>
             {
                 string sysDateSyntax = MilaRo.GetSysdateSyntax();
 
@@ -184,7 +184,7 @@ namespace FenleRex.WelneLix.Services.RiskManagement
 
             });
 
-            dradaVio.ExecuteTransaction(transactionBody);
+            transactionHandler.ExecuteTransaction(transactionBody);
         }
 
         private static void InsertAnswer(ChecklistDataModel record, ChecklistQuestionDataModel question, string sysDateSyntax, OracleCommand command)
@@ -213,9 +213,9 @@ namespace FenleRex.WelneLix.Services.RiskManagement
         public void SaveChecklist(ChecklistDataModel record)
         {
 
-            DradaVio dradaVio = new DradaVio();
+            TransactionHandler transactionHandler = new TransactionHandler();
 
-            DradaVio.TransactionBody transactionBody = new DradaVio.TransactionBody((command) =>
+            TransactionHandler.TransactionBody transactionBody = new TransactionHandler.TransactionBody((command) =>
             {
                 string sysDateSyntax = MilaRo.GetSysdateSyntax();
 
@@ -279,7 +279,7 @@ namespace FenleRex.WelneLix.Services.RiskManagement
 
             });
 
-            dradaVio.ExecuteTransaction(transactionBody);
+            transactionHandler.ExecuteTransaction(transactionBody);
         }
 
 

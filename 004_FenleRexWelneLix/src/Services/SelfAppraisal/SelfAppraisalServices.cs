@@ -123,8 +123,8 @@ namespace FenleRex.WelneLix.Services.SelfAppraisal
             ORG_ID = SqlNumber(ORG_ID);
             EMPLOYEE_PLAN_ID = SqlNumber(EMPLOYEE_PLAN_ID);
             USER_ID = SqlNumber(USER_ID);
-            DradaVio zth = new DradaVio();
-            DradaVio.TransactionBody doIt = delegate (OracleCommand command)
+            TransactionHandler zth = new TransactionHandler();
+            TransactionHandler.TransactionBody doIt = delegate (OracleCommand command)
             {
                 string sql = "SELECT " + MilaRo.NVL + "(MAX(CODE),0) FROM HR_APPRAISAL_STATUS_T where org_id=" + ORG_ID + " AND USER_ID=" + USER_ID + " AND EMPLOYEE_PLAN_ID=" + EMPLOYEE_PLAN_ID;
                 int maxID = Convert.ToInt32(DB.ExecuteQuery(sql, command).Rows[0][0].ToString());

@@ -184,8 +184,8 @@ namespace FenleRex.WelneLix.Services.Ticket
 
         public void SaveTicketSubtypeFilePath(FenleRex.WelneLix.Models.Ticket.TicketModel model)
         {
-            DradaVio zealTxnHandler = new DradaVio();
-            DradaVio.TransactionBody body = new DradaVio.TransactionBody(delegate (OracleCommand command)
+            TransactionHandler zealTxnHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody body = new TransactionHandler.TransactionBody(delegate (OracleCommand command)
             {
                 string sql = "Update TICKET_SUB_TYPE_T  ";
                 sql = sql + " set ATTACHMENT_LINK='" + SqlText(model.SUB_TYP_FILE_PATH) + "'";
@@ -329,8 +329,8 @@ and h2.endorsement_no=h.endorsement_no and h2.application_id=h.application_id an
 
         public void SaveTicketFilePath(FenleRex.WelneLix.Models.Ticket.TicketModel model)
         {
-            DradaVio zealTxnHandler = new DradaVio();
-            DradaVio.TransactionBody body = new DradaVio.TransactionBody(delegate (OracleCommand command)
+            TransactionHandler zealTxnHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody body = new TransactionHandler.TransactionBody(delegate (OracleCommand command)
             {
                 string sql = "Update TICKET_T  ";
                 sql = sql + " set FILE_PATH='" + SqlText(model.TICKET_FILE_PATH) + "'";
@@ -344,8 +344,8 @@ and h2.endorsement_no=h.endorsement_no and h2.application_id=h.application_id an
 
         public void SaveTicketUpdateFilePath(FenleRex.WelneLix.Models.Ticket.TicketModel model)
         {
-            DradaVio zealTxnHandler = new DradaVio();
-            DradaVio.TransactionBody body = new DradaVio.TransactionBody(delegate (OracleCommand command)
+            TransactionHandler zealTxnHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody body = new TransactionHandler.TransactionBody(delegate (OracleCommand command)
             {
                 string sql = "Update HCM_TICKET_UPDATE_T  ";
                 sql = sql + " set ATTACHMENT_LINK='" + SqlText(model.TICKET_FILE_PATH) + "'";
@@ -699,8 +699,8 @@ and h2.endorsement_no=h.endorsement_no and h2.application_id=h.application_id an
 
         public void AssignTicketToOtherEmployee(FenleRex.WelneLix.Models.Ticket.TicketModel model)
         {
-            DradaVio zealTxnHandler = new DradaVio();
-            DradaVio.TransactionBody body = new DradaVio.TransactionBody(delegate (OracleCommand command)
+            TransactionHandler zealTxnHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody body = new TransactionHandler.TransactionBody(delegate (OracleCommand command)
             {
                 string sql = "Update TICKET_T ";
                 sql = sql + " set RESPONSIBLE_PERSON=" + SqlLiteral(model.RESPONSIBLE_PERSON);
@@ -714,8 +714,8 @@ and h2.endorsement_no=h.endorsement_no and h2.application_id=h.application_id an
 
         public void TransferToOtherDepartment(FenleRex.WelneLix.Models.Ticket.TicketModel model)
         {
-            DradaVio zealTxnHandler = new DradaVio();
-            DradaVio.TransactionBody body = new DradaVio.TransactionBody(delegate (OracleCommand command)
+            TransactionHandler zealTxnHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody body = new TransactionHandler.TransactionBody(delegate (OracleCommand command)
             {
                 string sql = "Update TICKET_T ";
                 sql = sql + " set RESPONSIBLE_DEPT=" + SqlLiteral(model.RESPONSIBLE_DEPT);
@@ -728,8 +728,8 @@ and h2.endorsement_no=h.endorsement_no and h2.application_id=h.application_id an
         }
         public void AddTicketUpdate(FenleRex.WelneLix.Models.Ticket.TicketModel model)
         {
-            DradaVio zealTxnHandler = new DradaVio();
-            DradaVio.TransactionBody body = new DradaVio.TransactionBody(delegate (OracleCommand command)
+            TransactionHandler zealTxnHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody body = new TransactionHandler.TransactionBody(delegate (OracleCommand command)
             {
                 var updateid = GetMaxTicketUpdateId(model) + 1;
 
@@ -750,8 +750,8 @@ and h2.endorsement_no=h.endorsement_no and h2.application_id=h.application_id an
 
         public void CompleteTicket(FenleRex.WelneLix.Models.Ticket.TicketModel model)
         {
-            DradaVio zealTxnHandler = new DradaVio();
-            DradaVio.TransactionBody body = new DradaVio.TransactionBody(delegate (OracleCommand command)
+            TransactionHandler zealTxnHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody body = new TransactionHandler.TransactionBody(delegate (OracleCommand command)
             {
                 string sql = "Update TICKET_T ";
                 sql = sql + " set TICKET_STATUS='C',CLOSED_AT=" + DordaTia.Utils.MilaRo.GetSysdateSyntax() + ",COMP_COMMENTS='" + SqlText(model.COMP_COMMENTS) + "' ,COMPLETION_ATTACHMENT='" + SqlText(model.COMP_UPLOAD_PATH) + "' ";

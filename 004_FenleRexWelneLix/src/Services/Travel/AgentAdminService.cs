@@ -10,7 +10,7 @@ using FenleRex.DordaTia.Services;
 using System.Web.UI;
 using Oracle.ManagedDataAccess.Client;
 using FenleRex.DordaTia.Utils;
-using static FenleRex.DordaTia.Utils.DradaVio;
+using static FenleRex.DordaTia.Utils.TransactionHandler;
 using FenleRex.BelvaVia.Utils;
 using Dapper;
 using DevExpress.XtraReports.UI;
@@ -42,10 +42,10 @@ namespace FenleRex.WelneLix.Services.Travel
         {
             DataTable dt = new DataTable();
             
-            DradaVio dradaVio = new DradaVio();
+            TransactionHandler transactionHandler = new TransactionHandler();
             // All branch lookups run through the command of one transaction, so dt is filled only
             // after ExecuteTransaction returns.
-            DradaVio.TransactionBody transactionBody = delegate (OracleCommand command)
+            TransactionHandler.TransactionBody transactionBody = delegate (OracleCommand command)
             {
                 
                 StringBuilder query = new StringBuilder(
@@ -92,7 +92,7 @@ namespace FenleRex.WelneLix.Services.Travel
                 }
 
             };
-            dradaVio.ExecuteTransaction(transactionBody);
+            transactionHandler.ExecuteTransaction(transactionBody);
             return dt;
         }
     }

@@ -9,7 +9,7 @@ using FenleRex.DordaTia.Services;
 using System.Web.UI;
 using Oracle.ManagedDataAccess.Client;
 using FenleRex.DordaTia.Utils;
-using static FenleRex.DordaTia.Utils.DradaVio;
+using static FenleRex.DordaTia.Utils.TransactionHandler;
 using QRCoder;
 using FenleRex.BelvaVia.Utils;
 using Dapper;

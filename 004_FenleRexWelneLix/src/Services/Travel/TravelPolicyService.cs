@@ -17,12 +17,12 @@ namespace FenleRex.WelneLix.Services.Travel
     {
         public void ClearPolicy(TravelModel travelModel)
         {
-            DradaVio dradaVio = new DradaVio();
-            DradaVio.TransactionBody dbCode = delegate (OracleCommand command)
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody dbCode = delegate (OracleCommand command)
             {
                 UpdatePolicy(travelModel, command);
             };
-            dradaVio.ExecuteTransaction(dbCode);
+            transactionHandler.ExecuteTransaction(dbCode);
         }
 
         public void UpdatePolicy(TravelModel travelModel, OracleCommand command)
@@ -90,12 +90,12 @@ namespace FenleRex.WelneLix.Services.Travel
         {
             string query = "update travle_policy_t set allow_over_age='Y' WHERE ORG_ID=:ORG_ID AND BRANCH_ID=:BRANCH_ID AND POLICY_NUMBER=:POLICY_NUMBER";
             OracleParameter[] OPARAM = { new OracleParameter("ORG_ID", OrgId), new OracleParameter("BRANCH_ID", BranchId), new OracleParameter("POLICY_NUMBER", PolicyNumber) };
-            DradaVio dradaVio = new DradaVio();
-            DradaVio.TransactionBody dbCode = delegate (OracleCommand command)
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody dbCode = delegate (OracleCommand command)
             {
                 FenleRex.DordaTia.Utils.DB.ExecuteDML(query, OPARAM, command);
             };
-            dradaVio.ExecuteTransaction(dbCode);
+            transactionHandler.ExecuteTransaction(dbCode);
         }
 
         public DataTable GetSavedFamilyInfo(int ORG_ID, int branchId, string DOCUMENT_NUMBER,string POLICY_NUMBER)
@@ -180,8 +180,8 @@ namespace FenleRex.WelneLix.Services.Travel
         public DataTable GetTravelPolicyDataAgainstAgent(TravelModel model)
         {
             DataTable dt = new DataTable();
-            DradaVio dradaVio = new DradaVio();
-            DradaVio.TransactionBody dbCode = delegate (OracleCommand command)
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody dbCode = delegate (OracleCommand command)
             {
 
                 var param = new List<OracleParameter>();
@@ -217,15 +217,15 @@ namespace FenleRex.WelneLix.Services.Travel
 
             };
 
-            dradaVio.ExecuteTransaction(dbCode);
+            transactionHandler.ExecuteTransaction(dbCode);
             return dt;
         }
 
         public DataTable GetTravelReceiptDataAgainstAgent(TravelModel model)
         {
             DataTable dt = new DataTable();
-            DradaVio dradaVio = new DradaVio();
-            DradaVio.TransactionBody dbCode = delegate (OracleCommand command)
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody dbCode = delegate (OracleCommand command)
             {
                 StringBuilder sfTravel = new StringBuilder("SELECT  I.ORG_ID, I.INVOICE_NO, to_char(I.INVOICE_DATE, '" + EvteTec.DD_MM_YYYY + "') INVOICE_DATE,  to_char(I.FROM_DATE, '" + EvteTec.DD_MM_YYYY + "') FROM_DATE,  to_char(I.TO_DATE, '" + EvteTec.DD_MM_YYYY + "') TO_DATE, I.AGENT, ");
                 sfTravel.Append("                        I.TOTAL_CONTRIBUTION,I.TOTAL_PAYABLE," + MilaRo.NVL + "(SUM(H.INSTRUMENT_AMOUNT),0) PAID_AMOUNT,(I.TOTAL_PAYABLE-(" + MilaRo.NVL + "(SUM(H.INSTRUMENT_AMOUNT),0)))AS REMAINING_AMOUNT ,CASE WHEN I.LOCK_FLAG='Y' THEN 'Yes' WHEN I.LOCK_FLAG ='N' THEN 'No' ELSE NULL END LOCK_FLAG,I.POSTED_USER_NAME,CASE WHEN I.POST_FLAG='Y' THEN 'Yes' WHEN I.POST_FLAG ='N' THEN 'No' ELSE NULL END POST_FLAG");
@@ -247,15 +247,15 @@ namespace FenleRex.WelneLix.Services.Travel
 
             };
 
-            dradaVio.ExecuteTransaction(dbCode);
+            transactionHandler.ExecuteTransaction(dbCode);
             return dt;
         }
 
         public DataTable GetLookUp(TravelModel model)
         {
             DataTable dt = new DataTable();
-            DradaVio dradaVio = new DradaVio();
-            DradaVio.TransactionBody dbCode = delegate (OracleCommand command)
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody dbCode = delegate (OracleCommand command)
             {
                 StringBuilder sfTravel = new StringBuilder("select  A.agent as USERNAME,to_char(a.INVOICE_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') INVOICE_DATE_DISPLAY,to_char(a.POST_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') POST_DATE_DISPLAY,to_char(a.CREATION_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') CREATION_DATE_DISPLAY,a.* from TRAVEL_INVOICE_HEADER_T a ");
                 sfTravel.Append("WHERE a.ORG_ID=:ORG_ID and a.BRANCH_ID=:BRANCH_ID ORDER BY A.INVOICE_NO ASC");
@@ -289,7 +289,7 @@ namespace FenleRex.WelneLix.Services.Travel
                 }
             };
 
-            dradaVio.ExecuteTransaction(dbCode);
+            transactionHandler.ExecuteTransaction(dbCode);
             return dt;
         }
 
@@ -304,8 +304,8 @@ namespace FenleRex.WelneLix.Services.Travel
         public DataTable LoadTravelInvoiceDetailGrid(TravelModel model)
         {
             DataTable dt = new DataTable();
-            DradaVio dradaVio = new DradaVio();
-            DradaVio.TransactionBody dbCode = delegate (OracleCommand command)
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody dbCode = delegate (OracleCommand command)
             {
                 StringBuilder sfTravel = new StringBuilder("select b.AGENT_COMISSION,uu.USERNAME,a.* from TRAVEL_INVOICE_DETAIL_T a ");
                 sfTravel.Append("LEFT JOIN AGENT_AUTHORITY_T b on a.CREATED_BY=(SELECT USERNAME FROM SM_USERS_T u WHERE u.USERID=b.USER_ID)AND A.BRANCH_ID=B.BRANCH_ID LEFT JOIN SM_USERS_T UU ON A.AGENT=UU.USERID ");
@@ -317,15 +317,15 @@ namespace FenleRex.WelneLix.Services.Travel
                 dt = FenleRex.DordaTia.Utils.DB.ExecuteQuery(sfTravel.ToString(), param.ToArray(), command);
             };
 
-            dradaVio.ExecuteTransaction(dbCode);
+            transactionHandler.ExecuteTransaction(dbCode);
             return dt;
         }
 
         public DataTable LoadTravelPRDetailGrid(TravelModel model)
         {
             DataTable dt = new DataTable();
-            DradaVio dradaVio = new DradaVio();
-            DradaVio.TransactionBody dbCode = delegate (OracleCommand command)
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody dbCode = delegate (OracleCommand command)
             {
                 string SELECTQUERY = "SELECT A.ORG_ID,A.PR_NO,A.INVOICE_NO,A.TOTAL_CONTRIBUTION,A.TOTAL_PAYABLE,A.INSTRUMENT_AMOUNT,SUM(B.INSTRUMENT_AMOUNT) AS SETTLED_AMOUNT,(A.TOTAL_PAYABLE-" + MilaRo.NVL + "(SUM(B.INSTRUMENT_AMOUNT),0)) AS PAYABLE_LEFT,A.CREATED_BY,A.CREATION_DATE,";
                 SELECTQUERY += "                        A.LAST_UPDATED_BY,A.LAST_UPDATE_DATE FROM TRAVEL_PR_DETAIL_T A";
@@ -335,7 +335,7 @@ namespace FenleRex.WelneLix.Services.Travel
                 dt = FenleRex.DordaTia.Utils.DB.ExecuteQuery(SELECTQUERY, command);
             };
 
-            dradaVio.ExecuteTransaction(dbCode);
+            transactionHandler.ExecuteTransaction(dbCode);
             return dt;
         }
 
@@ -349,8 +349,8 @@ namespace FenleRex.WelneLix.Services.Travel
 
         public void SaveTravelInvoiceDetail(TravelModel record)
         {
-            DradaVio dradaVio = new DradaVio();
-            DradaVio.TransactionBody dbCode = delegate (OracleCommand command)
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody dbCode = delegate (OracleCommand command)
             {
 
                 string Query = "select to_number(" + MilaRo.NVL + "(max(SERIAL_NO),0)) from TRAVEL_INVOICE_DETAIL_T  where org_id= '" + record.OrgId.ToString() + "' and BRANCH_ID=" + record.BranchId.ToString() + " AND INVOICE_NO=" + record.INVOICE_NO.ToString() + "";
@@ -395,7 +395,7 @@ namespace FenleRex.WelneLix.Services.Travel
                     newSerial++;
                 }
             };
-            dradaVio.ExecuteTransaction(dbCode);
+            transactionHandler.ExecuteTransaction(dbCode);
         }
 
         public DataTable GetBusinessClass(TravelModel model)
@@ -427,8 +427,8 @@ namespace FenleRex.WelneLix.Services.Travel
 
         public void DeleteTravelInvoiceDetail(TravelModel model)
         {
-            DradaVio dradaVio = new DradaVio();
-            DradaVio.TransactionBody dbCode = delegate (OracleCommand command)
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody dbCode = delegate (OracleCommand command)
             {
                 foreach (var invoiceD in model.InvoiceDetails)
                 {
@@ -442,15 +442,15 @@ namespace FenleRex.WelneLix.Services.Travel
                 }
                 
             };
-            dradaVio.ExecuteTransaction(dbCode);
+            transactionHandler.ExecuteTransaction(dbCode);
         }
 
 
 
         public void SaveTravelPRDetail(TravelModel record)
         {
-            DradaVio dradaVio = new DradaVio();
-            DradaVio.TransactionBody dbCode = delegate (OracleCommand command)
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody dbCode = delegate (OracleCommand command)
             {
                 
                 foreach (var pr in record.PRDetails)
@@ -489,13 +489,13 @@ namespace FenleRex.WelneLix.Services.Travel
                     FenleRex.DordaTia.Utils.DB.ExecuteDML(query, param.ToArray(), command);
                 }
             };
-            dradaVio.ExecuteTransaction(dbCode);
+            transactionHandler.ExecuteTransaction(dbCode);
         }
 
         public void DeleteTravelPRDetail(TravelModel model)
         {
-            DradaVio dradaVio = new DradaVio();
-            DradaVio.TransactionBody dbCode = delegate (OracleCommand command)
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody dbCode = delegate (OracleCommand command)
             {
                 foreach (var pr in model.PRDetails)
                 {
@@ -507,14 +507,14 @@ namespace FenleRex.WelneLix.Services.Travel
                     FenleRex.DordaTia.Utils.DB.ExecuteDML(query, param.ToArray(), command);
                 }
             };
-            dradaVio.ExecuteTransaction(dbCode);
+            transactionHandler.ExecuteTransaction(dbCode);
         }
 
         public DataTable CheckHeaderLockFlag(TravelModel model)
         {
             DataTable dt = new DataTable();
-            DradaVio dradaVio = new DradaVio();
-            DradaVio.TransactionBody dbCode = delegate (OracleCommand command)
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody dbCode = delegate (OracleCommand command)
             {
                 string query = "select LOCK_FLAG FROM TRAVEL_INVOICE_HEADER_T WHERE ORG_ID=:ORG_ID AND BRANCH_ID=:BRANCH_ID AND INVOICE_NO=:INVOICE_NO";
                 var param = new List<OracleParameter>();
@@ -523,28 +523,28 @@ namespace FenleRex.WelneLix.Services.Travel
                 param.Add(new OracleParameter("INVOICE_NO", model.INVOICE_NO));
                 dt = FenleRex.DordaTia.Utils.DB.ExecuteQuery(query, param.ToArray());
             };
-            dradaVio.ExecuteTransaction(dbCode);
+            transactionHandler.ExecuteTransaction(dbCode);
             return dt;
         }
 
         public DataTable CheckHeaderLockFlagPR(TravelModel model)
         {
             DataTable dt = new DataTable();
-            DradaVio dradaVio = new DradaVio();
-            DradaVio.TransactionBody dbCode = delegate (OracleCommand command)
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody dbCode = delegate (OracleCommand command)
             {
                 string query = "select nvl(LOCK_FLAG,'N')LOCK_FLAG FROM TRAVEL_PR_HEADER_T WHERE ORG_ID=" + model.OrgId.ToString() + " AND BRANCH_ID=" + model.BranchId.ToString() + " AND PR_NO=" + model.PR_NO.ToString() + "";
                 dt = FenleRex.DordaTia.Utils.DB.ExecuteQuery(query, command);
             };
-            dradaVio.ExecuteTransaction(dbCode);
+            transactionHandler.ExecuteTransaction(dbCode);
             return dt;
 
         }
 
         public void UpdateInvoicePostTag(TravelModel model)
         {
-            DradaVio dradaVio = new DradaVio();
-            DradaVio.TransactionBody dbCode = delegate (OracleCommand command)
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody dbCode = delegate (OracleCommand command)
             {
                 string SELECTQUERY = "update TRAVEL_INVOICE_HEADER_T set POST_FLAG='Y' , POSTED_USER_NAME='" + FenleRex.BelvaVia.Utils.UserGlobals.GetUserName() + "', POST_DATE=" + FenleRex.DordaTia.Utils.MilaRo.GetSysdateSyntax() + " where ORG_ID=:ORG_ID and BRANCH_ID=:BRANCH_ID AND INVOICE_NO=:INVOICE_NO ";
                 var param = new List<OracleParameter>();
@@ -556,7 +556,7 @@ namespace FenleRex.WelneLix.Services.Travel
                 UpdateTravelPolicyInvoiceTag(model, command);
 
             };
-            dradaVio.ExecuteTransaction(dbCode);
+            transactionHandler.ExecuteTransaction(dbCode);
         }
 
         public void UpdateTravelPolicyInvoiceTag(TravelModel model, OracleCommand command)
@@ -576,8 +576,8 @@ namespace FenleRex.WelneLix.Services.Travel
 
         public void DeleteInvoice(TravelModel model)
         {
-            DradaVio dradaVio = new DradaVio();
-            DradaVio.TransactionBody dbCode = delegate (OracleCommand command)
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody dbCode = delegate (OracleCommand command)
             {
                 string SELECTQUERY = "delete from  TRAVEL_INVOICE_HEADER_T where ORG_ID=" + model.OrgId.ToString() + " AND BRANCH_ID=" + model.BranchId.ToString() + " AND INVOICE_NO= " + model.INVOICE_NO.ToString() + "";
                 FenleRex.DordaTia.Utils.DB.ExecuteDML(SELECTQUERY, command);
@@ -585,13 +585,13 @@ namespace FenleRex.WelneLix.Services.Travel
                 SELECTQUERY = "delete from  TRAVEL_INVOICE_DETAIL_T where ORG_ID=" + model.OrgId.ToString() + " AND BRANCH_ID=" + model.BranchId.ToString() + " AND INVOICE_NO= " + model.INVOICE_NO.ToString() + "";
                 FenleRex.DordaTia.Utils.DB.ExecuteDML(SELECTQUERY, command);
             };
-            dradaVio.ExecuteTransaction(dbCode);
+            transactionHandler.ExecuteTransaction(dbCode);
         }
 
         public void DeletePR(TravelModel model)
         {
-            DradaVio dradaVio = new DradaVio();
-            DradaVio.TransactionBody dbCode = delegate (OracleCommand command)
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody dbCode = delegate (OracleCommand command)
             {
                 string SELECTQUERY = "delete from  TRAVEL_PR_HEADER_T where ORG_ID=" + model.OrgId.ToString() + " and BRANCH_ID=" + model.BranchId.ToString() + " AND PR_NO= " + model.PR_NO.ToString() + "";
                 FenleRex.DordaTia.Utils.DB.ExecuteDML(SELECTQUERY, command);
@@ -599,24 +599,24 @@ namespace FenleRex.WelneLix.Services.Travel
                 SELECTQUERY = "delete from  travel_pr_detail_t where ORG_ID=" + model.OrgId.ToString() + " and BRANCH_ID=" + model.BranchId.ToString() + " AND PR_NO= " + model.PR_NO.ToString() + "";
                 FenleRex.DordaTia.Utils.DB.ExecuteDML(SELECTQUERY, command);
             };
-            dradaVio.ExecuteTransaction(dbCode);
+            transactionHandler.ExecuteTransaction(dbCode);
         }
 
         public void UnlockPR(TravelModel model)
         {
-            DradaVio dradaVio = new DradaVio();
-            DradaVio.TransactionBody dbCode = delegate (OracleCommand command)
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody dbCode = delegate (OracleCommand command)
             {
                 string SELECTQUERY = "update TRAVEL_PR_HEADER_T set lock_flag='',lock_check='',lock_by='',lock_date='' where ORG_ID=" + model.OrgId.ToString() + " and BRANCH_ID=" + model.BranchId.ToString() + " AND PR_NO= " + model.PR_NO.ToString() + "";
                 FenleRex.DordaTia.Utils.DB.ExecuteDML(SELECTQUERY, command);
             };
-            dradaVio.ExecuteTransaction(dbCode);
+            transactionHandler.ExecuteTransaction(dbCode);
         }
 
         public void ClearPR(TravelModel model)
         {
-            DradaVio dradaVio = new DradaVio();
-            DradaVio.TransactionBody dbCode = delegate (OracleCommand command)
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody dbCode = delegate (OracleCommand command)
             {
                 double totalPaidNow = GetSettledAmountAgainstInvoice(model, command) + Convert.ToDouble(model.INSTRUMENT_AMOUNT);
                 double payableAmount = GetPayableAmountAgainstInvoice(model, command);
@@ -639,7 +639,7 @@ namespace FenleRex.WelneLix.Services.Travel
                 FenleRex.DordaTia.Utils.DB.ExecuteDML(SELECTQUERY, command);
 
             };
-            dradaVio.ExecuteTransaction(dbCode);
+            transactionHandler.ExecuteTransaction(dbCode);
 
         }
 
@@ -668,8 +668,8 @@ namespace FenleRex.WelneLix.Services.Travel
         public DataTable GetSavedInvoiceHeader(TravelModel model)
         {
             DataTable dt = new DataTable();
-            DradaVio dradaVio = new DradaVio();
-            DradaVio.TransactionBody dbCode = delegate (OracleCommand command)
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody dbCode = delegate (OracleCommand command)
             {
                 string SELECTQUERY = "select to_char(a.INVOICE_DATE,'" + EvteTec.DD_MM_YYYY + "') INVOICE_DATE,COMMISSION_TYPE,to_char(a.FROM_DATE,'" + EvteTec.DD_MM_YYYY + "') FROM_DATE,to_char(a.TO_DATE,'" + EvteTec.DD_MM_YYYY + "') TO_DATE,a.ORG_ID,a.INVOICE_NO,a.AGENT,a.TOTAL_CONTRIBUTION,a.TOTAL_PAYABLE,a.LOCK_FLAG,a.POSTED_USER_NAME,a.POST_FLAG,a.POST_DATE,a.CREATED_BY,a.CREATION_DATE,a.LAST_UPDATED_BY,a.LAST_UPDATE_DATE FROM TRAVEL_INVOICE_HEADER_T a WHERE ORG_ID=:ORG_ID and BRANCH_ID=:BRANCH_ID AND INVOICE_NO=:INVOICE_NO";
                 var param = new List<OracleParameter>();
@@ -678,15 +678,15 @@ namespace FenleRex.WelneLix.Services.Travel
                 param.Add(new OracleParameter("INVOICE_NO", model.INVOICE_NO));
                 dt = FenleRex.DordaTia.Utils.DB.ExecuteQuery(SELECTQUERY, param.ToArray());
             };
-            dradaVio.ExecuteTransaction(dbCode);
+            transactionHandler.ExecuteTransaction(dbCode);
             return dt;
         }
 
         public DataTable GetSavedPRHeader(TravelModel model)
         {
             DataTable dt = new DataTable();
-            DradaVio dradaVio = new DradaVio();
-            DradaVio.TransactionBody dbCode = delegate (OracleCommand command)
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody dbCode = delegate (OracleCommand command)
             {
                 string SELECTQUERY = "select ORG_ID,PR_NO,to_char(PR_DATE, '" + EvteTec.DD_MM_YYYY + "') PR_DATE,AGENT,to_char(FROM_DATE, '" + EvteTec.DD_MM_YYYY + "') FROM_DATE,to_char(TO_DATE, '" + EvteTec.DD_MM_YYYY + "') TO_DATE,BANK_CODE,BRANCH_CODE,BANK_ACCOUNT,INSTRUMENT_TYPE,INSTRUMENT_TYPE,INSTRUMENT_NUMBER,to_char(INSTRUMENT_DATE, '" + EvteTec.DD_MM_YYYY + "') INSTRUMENT_DATE,INSTRUMENT_AMOUNT,DRAWN_ON,DRAWN_ON_BANK,REASON,CREATED_BY,to_char(CREATION_DATE, 'DD-Mon-YY HH24:MI:SS') CREATION_DATE,LAST_UPDATED_BY,LAST_UPDATE_DATE,LOCK_FLAG,POST_FLAG,LOCK_CHECK,LOCK_DATE,INVOICE_NO,REMARKS,SETTLED_TAG FROM TRAVEL_PR_HEADER_T a WHERE ORG_ID=:ORG_ID AND PR_NO=:PR_NO and BRANCH_ID=:BRANCH_ID";
                 var param = new List<OracleParameter>();
@@ -695,7 +695,7 @@ namespace FenleRex.WelneLix.Services.Travel
                 param.Add(new OracleParameter("BRANCH_ID", model.BranchId));
                 dt = FenleRex.DordaTia.Utils.DB.ExecuteQuery(SELECTQUERY, param.ToArray());
             };
-            dradaVio.ExecuteTransaction(dbCode);
+            transactionHandler.ExecuteTransaction(dbCode);
             return dt;
         }
 
@@ -720,8 +720,8 @@ namespace FenleRex.WelneLix.Services.Travel
 
         public void UpdateTravelPolicyPRTag(TravelModel model)
         {
-            DradaVio dradaVio = new DradaVio();
-            DradaVio.TransactionBody dbCode = delegate (OracleCommand command)
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody dbCode = delegate (OracleCommand command)
             {
                 string SELECTQUERY = "update TRAVEL_PR_HEADER_T set POST_FLAG='Y' , POSTED_USER_NAME='" + FenleRex.BelvaVia.Utils.UserGlobals.GetUserName() + "', POST_DATE=" + FenleRex.DordaTia.Utils.MilaRo.GetSysdateSyntax() + " where ORG_ID=:ORG_ID AND BRANCH_ID=:BRANCH_ID AND PR_NO=:PR_NO ";
                 var param = new List<OracleParameter>();
@@ -731,13 +731,13 @@ namespace FenleRex.WelneLix.Services.Travel
                 FenleRex.DordaTia.Utils.DB.ExecuteDML(SELECTQUERY, param.ToArray(), command);
                 UpdateTravelPolicyInvoiceTag(model, command);
             };
-            dradaVio.ExecuteTransaction(dbCode);
+            transactionHandler.ExecuteTransaction(dbCode);
         }
 
         public void UpdatePRClearanceTag(TravelModel model)
         {
-            DradaVio dradaVio = new DradaVio();
-            DradaVio.TransactionBody dbCode = delegate (OracleCommand command)
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody dbCode = delegate (OracleCommand command)
             {
                 string SELECTQUERY = "update TRAVEL_PR_HEADER_T set SETTLED_TAG='Y' where ORG_ID=:ORG_ID AND PR_NO=:PR_NO ";
                 var param = new List<OracleParameter>();
@@ -751,14 +751,14 @@ namespace FenleRex.WelneLix.Services.Travel
                 param.Add(new OracleParameter("INVOICE_NO", model.INVOICE_NO));
                 FenleRex.DordaTia.Utils.DB.ExecuteDML(SELECTQUERY2, param.ToArray(), command);
             };
-            dradaVio.ExecuteTransaction(dbCode);
+            transactionHandler.ExecuteTransaction(dbCode);
         }
 
         public DataTable GetInvoiceDataAgainstAgent(TravelModel model)
         {
             DataTable dt = new DataTable();
-            DradaVio dradaVio = new DradaVio();
-            DradaVio.TransactionBody dbCode = delegate (OracleCommand command)
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody dbCode = delegate (OracleCommand command)
             {
                 string SELECTQUERY = "SELECT I.ORG_ID, I.INVOICE_NO, I.INVOICE_DATE, I.FROM_DATE,I.TO_DATE, I.AGENT, I.TOTAL_CONTRIBUTION,I.TOTAL_PAYABLE,";
                 SELECTQUERY += "                                CASE WHEN I.LOCK_FLAG='Y' THEN 'Yes' WHEN I.LOCK_FLAG ='N' THEN 'No' ELSE NULL END LOCK_FLAG,I.POSTED_USER_NAME,CASE WHEN I.POST_FLAG='Y' THEN 'Yes' WHEN I.POST_FLAG ='N' THEN 'No' ELSE NULL END POST_FLAG,";
@@ -768,7 +768,7 @@ namespace FenleRex.WelneLix.Services.Travel
                 param.Add(new OracleParameter("AGENT_ID", model.AGENT_ID));
                 dt = FenleRex.DordaTia.Utils.DB.ExecuteQuery(SELECTQUERY, param.ToArray());
             };
-            dradaVio.ExecuteTransaction(dbCode);
+            transactionHandler.ExecuteTransaction(dbCode);
             return dt;
         }
 

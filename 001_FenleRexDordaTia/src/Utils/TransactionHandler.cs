@@ -3,7 +3,7 @@ using Oracle.ManagedDataAccess.Client;
 
 namespace FenleRex.DordaTia.Utils
 {
-    public class DradaVio {
+    public class TransactionHandler {
 
         OracleCommand command;
 

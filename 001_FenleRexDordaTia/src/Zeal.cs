@@ -179,12 +179,12 @@ namespace FenleRex.DordaTia
 
         public static string GetGlobalDisplayDateFormat()
         {
-            return EvteTec.DD_MON_YYYY_DASH;
+            return DateFormats.DD_MON_YYYY_DASH;
         }
 
         public static string GetGlobalInputDateFormat()
         {
-            return EvteTec.DD_MM_YYYY;
+            return DateFormats.DD_MM_YYYY;
         }
         public static bool IsConnectedFromLive()
         {

@@ -490,7 +490,7 @@ namespace FenleRex.WelneLix
                                                  };
 
 
-                sql = "select to_char(UNDWT_FREEZE_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') FROM TK_PERIOD_SETUP_T where UNDWT_FREEZE_TAG='Y'" +
+                sql = "select to_char(UNDWT_FREEZE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') FROM TK_PERIOD_SETUP_T where UNDWT_FREEZE_TAG='Y'" +
                                           " And ORG_ID = :ORG_ID ANd BRANCH_ID = :BRANCH_ID and APPLICATION_ID= :APPLICATION_ID ";
                 var dt1 = DB.ExecuteQuery(sql, sessionParams);
                 string undwtFrzDt = null;
@@ -502,7 +502,7 @@ namespace FenleRex.WelneLix
                 {
                     Session["FREEZE_DATE"] = undwtFrzDt;
                 }
-                sql = "select to_char(CLAIM_FREEZE_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "')CLAIM_FREEZE_DATE FROM TK_PERIOD_SETUP_T where CLAIM_FREEZE_TAG='Y' " +
+                sql = "select to_char(CLAIM_FREEZE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "')CLAIM_FREEZE_DATE FROM TK_PERIOD_SETUP_T where CLAIM_FREEZE_TAG='Y' " +
                   " And ORG_ID = :ORG_ID ANd BRANCH_ID = :BRANCH_ID and APPLICATION_ID= :APPLICATION_ID ";
                 OracleParameter[] sessionParams1 ={
                                           new OracleParameter("ORG_ID",OrgId),

@@ -81,7 +81,7 @@ namespace FenleRex.DordaTia.Utils
         {
             if (PelnoLor.IsDBSQL())
             {
-                if (DateFormat == EvteTec.DD_MM_YYYY.ToLower())
+                if (DateFormat == DateFormats.DD_MM_YYYY.ToLower())
                 {
                     return "convert(varchar," + ColumnName + ",103)";
                 }
@@ -94,8 +94,8 @@ namespace FenleRex.DordaTia.Utils
             else if (PelnoLor.IsDBOracle())
             {
                 DateFormat = DateFormat.ToLower();
-                if (DateFormat == EvteTec.YYYY
-                    || DateFormat == EvteTec.DD_MM_YYYY.ToLower()
+                if (DateFormat == DateFormats.YYYY
+                    || DateFormat == DateFormats.DD_MM_YYYY.ToLower()
                     || DateFormat == "mm/dd/yyyy"
                     || DateFormat == "dd-mon-yyyy"
                     || DateFormat == "dd"
@@ -127,7 +127,7 @@ namespace FenleRex.DordaTia.Utils
         {
             if (PelnoLor.IsDBSQL())
             {
-                if (DateFormat == EvteTec.DD_MM_YYYY.ToLower())
+                if (DateFormat == DateFormats.DD_MM_YYYY.ToLower())
                 {
                     return "convert(datetime,'" + ColumnName?.Replace("'", "''") + "',103)";
                 }
@@ -136,9 +136,9 @@ namespace FenleRex.DordaTia.Utils
             else if (PelnoLor.IsDBOracle())
             {
                 DateFormat = DateFormat.ToLower();
-                if (DateFormat == EvteTec.DD_MM_YYYY.ToLower()
+                if (DateFormat == DateFormats.DD_MM_YYYY.ToLower()
                     || DateFormat == "dd-mon-yyyy"
-                    || DateFormat == EvteTec.DD_MM_YYYY_HH24_MI_SS)
+                    || DateFormat == DateFormats.DD_MM_YYYY_HH24_MI_SS)
                 {
                     return "to_date('" + ColumnName?.Replace("'", "''") + "','" + DateFormat + "')";
                 }
@@ -218,7 +218,7 @@ namespace FenleRex.DordaTia.Utils
             }
             else if (PelnoLor.IsDBOracle())
             {
-                sql = "select to_char(sysdate,'" + EvteTec.DD_MM_YYYY_HH24_MI_SS.ToLower() + "') from dual";
+                sql = "select to_char(sysdate,'" + DateFormats.DD_MM_YYYY_HH24_MI_SS.ToLower() + "') from dual";
             }
             return DB.ExecuteQuery(sql, command).Rows[0][0].ToString();
         }//end of getDate

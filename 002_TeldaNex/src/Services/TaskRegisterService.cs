@@ -64,7 +64,7 @@ namespace TeldaNex.Services
 
         public DataTable GetDailyHistoryData(TaskRegisterSetupModel model)
         {
-            String columnstr = "to_char(T_DATE,'" + EvteTec.DD_MM_YYYY + "') T_DATE";
+            String columnstr = "to_char(T_DATE,'" + DateFormats.DD_MM_YYYY + "') T_DATE";
             // ENTER_TIME repeats TIME_IN in 24-hour form next to the 12-hour display value.
             columnstr += ",to_char(TIME_IN,'HH12:MI:SS AM') TIME_IN,to_char(TIME_IN,'HH24:MI:SS') ENTER_TIME";
             columnstr += ",to_char(TIME_OUT,'HH12:MI:SS AM') TIME_OUT";
@@ -82,7 +82,7 @@ namespace TeldaNex.Services
             {
                 // The date is matched as text, so TASK_DATE must use the same DD_MM_YYYY format as
                 // the to_char on this line.
-                whereclause = whereclause + "and to_char(T_DATE,'" + EvteTec.DD_MM_YYYY + "')='" + EscapeSql(model.TASK_DATE) + "'";
+                whereclause = whereclause + "and to_char(T_DATE,'" + DateFormats.DD_MM_YYYY + "')='" + EscapeSql(model.TASK_DATE) + "'";
             }
             else
             {

@@ -137,7 +137,7 @@ namespace TeldaNex.Services
         }
         public DataTable GetUpdateHistoryData(UserProjectModel model)
         {
-            StringBuilder query = new StringBuilder(" select distinct u.ORG_ID,u.PROJECT_ID,u.FILE_PATH ,u.TASK_ID,u.UPADTE_DESC,u.TASK_UPDATE_ID,u.UPDATE_SUMMARY,t.TASK_NAME,p.PROJECT_NAME,u.CREATED_BY,to_char(u.CREATION_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "')CREATION_DATE");
+            StringBuilder query = new StringBuilder(" select distinct u.ORG_ID,u.PROJECT_ID,u.FILE_PATH ,u.TASK_ID,u.UPADTE_DESC,u.TASK_UPDATE_ID,u.UPDATE_SUMMARY,t.TASK_NAME,p.PROJECT_NAME,u.CREATED_BY,to_char(u.CREATION_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "')CREATION_DATE");
             query.Append(" from ZP_USER_TASK_UPDATE_T u,TASK_MANAGER_T t,USER_PROJECT_T p");
             query.Append(" where u.ORG_ID=" + model.ORG_ID + " and u.TASK_ID=t.TASK_ID and u.PROJECT_ID=p.PROJECT_ID and u.PROJECT_ID=" + model.PROJECT_ID);
             query.Append(" and u.TASK_ID=" + model.TASK_ID + " and u.ORG_ID=t.ORG_ID AND t.ORG_ID=p.ORG_ID AND p.PROJECT_ID=t.PROJECT_ID AND u.PROJECT_ID = p.PROJECT_ID  and u.TASK_ID = t.TASK_ID");
@@ -490,8 +490,8 @@ namespace TeldaNex.Services
             List<OracleParameter> parameters = new List<OracleParameter>();
             parameters.Add(new OracleParameter("ORG_ID", OrgId));
             parameters.Add(new OracleParameter("PROJECT_ID", ProjectId));
-            string Query = @"SELECT A.TASK_ID,A.PROJECT_ID,A.TASK_NAME,A.TASK_DESC,TO_CHAR(A.TASK_START_DATE,'" + EvteTec.DD_MM_YYYY + @"') TASK_START_DATE,TO_CHAR(A.TASK_TARGET_DATE,'" + EvteTec.DD_MM_YYYY + @"')TASK_TARGET_DATE, 
-                TO_CHAR(A.TASK_ACTUAL_END_DATE,'" + EvteTec.DD_MM_YYYY + @"')TASK_ACTUAL_END_DATE,A.TASK_CATEGORY ,U.USERNAME ASSIGNED_TO
+            string Query = @"SELECT A.TASK_ID,A.PROJECT_ID,A.TASK_NAME,A.TASK_DESC,TO_CHAR(A.TASK_START_DATE,'" + DateFormats.DD_MM_YYYY + @"') TASK_START_DATE,TO_CHAR(A.TASK_TARGET_DATE,'" + DateFormats.DD_MM_YYYY + @"')TASK_TARGET_DATE, 
+                TO_CHAR(A.TASK_ACTUAL_END_DATE,'" + DateFormats.DD_MM_YYYY + @"')TASK_ACTUAL_END_DATE,A.TASK_CATEGORY ,U.USERNAME ASSIGNED_TO
                 FROM TASK_MANAGER_T A
                 LEFT JOIN SM_USERS_T U ON (U.USERID=A.TASK_ASSIGNEE)
                 WHERE A.ORG_ID=:ORG_ID AND A.PROJECT_ID=:PROJECT_ID AND A.TASK_STATUS!='C'";
@@ -1069,7 +1069,7 @@ namespace TeldaNex.Services
         public DataTable CustomQueryForProjectStage(TaskModel model)
         {
             string date = "dd-mon-yyyy hh24:mi:ss";
-            string query = "select b.TASK_STAGE_DESCRIPTION, a.CLOSE_FLAG,case a.close_flag when 'Y' then 'Yes' else 'No' end as close_flag_desc, to_char(a.START_DATE,'" + EvteTec.DD_MM_YYYY + "') AS START_DATE, to_char(a.START_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') AS START_DATE_DISP,to_char(a.END_DATE,'" + EvteTec.DD_MM_YYYY + "') AS END_DATE, to_char(a.END_DATE,'" + date + "') AS END_DATE_DISP,";
+            string query = "select b.TASK_STAGE_DESCRIPTION, a.CLOSE_FLAG,case a.close_flag when 'Y' then 'Yes' else 'No' end as close_flag_desc, to_char(a.START_DATE,'" + DateFormats.DD_MM_YYYY + "') AS START_DATE, to_char(a.START_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') AS START_DATE_DISP,to_char(a.END_DATE,'" + DateFormats.DD_MM_YYYY + "') AS END_DATE, to_char(a.END_DATE,'" + date + "') AS END_DATE_DISP,";
             query += "a.ORG_ID,a.PROJECT_ID,a.TASK_STAGE_ID,a.STAGE_CLOSED_BY ";
             query += " from ZP_PROJECT_STAGE_T a left join TASK_STAGE_T b on a.org_id=b.org_id and a.TASK_STAGE_ID=b.TASK_STAGE_ID where a.org_id='" + model.ORG_ID.ToString() + "' and a.project_id='" + model.PROJECT_ID.ToString() + "' ";
 
@@ -1090,7 +1090,7 @@ namespace TeldaNex.Services
         public DataTable CustomQueryForUserProject(string OrgId, string UserId, string AppId)
         {
             List<OracleParameter> parameters = new List<OracleParameter>();
-            StringBuilder query = new StringBuilder("select distinct p.ORG_ID,p.PROJECT_ID,p.PROJECT_NAME,p.PROJECT_DESC,p.PROJECT_CATEGORY,p.PROJECT_TYPE,to_char(p.PROJECT_START_DATE,'" + EvteTec.DD_MM_YYYY + "')PROJECT_START_DATE,to_char(p.PROJECT_END_DATE,'" + EvteTec.DD_MM_YYYY + "')PROJECT_END_DATE,p.CREATED_BY,to_char(p.CREATION_DATE,'" + EvteTec.DD_MM_YYYY + "')CREATION_DATE FROM USER_PROJECT_T p");
+            StringBuilder query = new StringBuilder("select distinct p.ORG_ID,p.PROJECT_ID,p.PROJECT_NAME,p.PROJECT_DESC,p.PROJECT_CATEGORY,p.PROJECT_TYPE,to_char(p.PROJECT_START_DATE,'" + DateFormats.DD_MM_YYYY + "')PROJECT_START_DATE,to_char(p.PROJECT_END_DATE,'" + DateFormats.DD_MM_YYYY + "')PROJECT_END_DATE,p.CREATED_BY,to_char(p.CREATION_DATE,'" + DateFormats.DD_MM_YYYY + "')CREATION_DATE FROM USER_PROJECT_T p");
             if (Convert.ToInt32(AppId) != ServiceDeskAppId)
             {
                 query.Append(" inner join ZP_PROJECT_TEAM_T u on u.USER_ID=:USER_ID and p.PROJECT_ID=u.PROJECT_ID ");
@@ -1115,9 +1115,9 @@ namespace TeldaNex.Services
                     isProjectHiden = true;
 
             }
-            sqlQry = new StringBuilder(@" SELECT u.USERNAME,trunc(sysdate - up.creation_date)AGE_SINCE_LAST_UPDATE,TRUNC(SYSDATE-T.CREATION_DATE) AS AGE_SINCE_INCEPTION,UP.TASK_UPDATE_ID,TO_CHAR(up.creation_date,'DD-MM-YYYY')LAST_UDATE_DATE,t.ORG_ID, t.PROJECT_ID,st.TASK_STAGE_DESCRIPTION,tg.GROUP_NAME, t.TASK_ID,t.PARENT_TASK_ID, t.TASK_NAME, t.TASK_DESC,t.TASK_ASSIGNEE,t.TASK_GROUP_ID,t.TASK_PRIORITY,to_char(t.TASK_START_DATE, '" + EvteTec.DD_MM_YYYY + @"')TASK_START_DATE, ");
+            sqlQry = new StringBuilder(@" SELECT u.USERNAME,trunc(sysdate - up.creation_date)AGE_SINCE_LAST_UPDATE,TRUNC(SYSDATE-T.CREATION_DATE) AS AGE_SINCE_INCEPTION,UP.TASK_UPDATE_ID,TO_CHAR(up.creation_date,'DD-MM-YYYY')LAST_UDATE_DATE,t.ORG_ID, t.PROJECT_ID,st.TASK_STAGE_DESCRIPTION,tg.GROUP_NAME, t.TASK_ID,t.PARENT_TASK_ID, t.TASK_NAME, t.TASK_DESC,t.TASK_ASSIGNEE,t.TASK_GROUP_ID,t.TASK_PRIORITY,to_char(t.TASK_START_DATE, '" + DateFormats.DD_MM_YYYY + @"')TASK_START_DATE, ");
 
-            sqlQry.Append(@" to_char(t.TASK_TARGET_DATE, '" + EvteTec.DD_MM_YYYY + @"')TASK_TARGET_DATE, t.FILE_PATH, to_char(t.TASK_ACTUAL_END_DATE, '" + EvteTec.DD_MON_YYYY_DASH + @"')TASK_ACTUAL_END_DATE, t.TASK_CATEGORY,T.TASK_STAGE_ID, t.TASK_STATUS");
+            sqlQry.Append(@" to_char(t.TASK_TARGET_DATE, '" + DateFormats.DD_MM_YYYY + @"')TASK_TARGET_DATE, t.FILE_PATH, to_char(t.TASK_ACTUAL_END_DATE, '" + DateFormats.DD_MON_YYYY_DASH + @"')TASK_ACTUAL_END_DATE, t.TASK_CATEGORY,T.TASK_STAGE_ID, t.TASK_STATUS");
 
             sqlQry.Append(@",t.CREATED_BY, t.CREATION_DATE, t.LAST_UPDATED_BY, t.LAST_UPDATE_DATE, (b.DESCRIPTION)CATEGORY, (d.DESCRIPTION)PRIORITY, (f.DESCRIPTION)STATUS,t.PARENT_TASK_ID");
 
@@ -1169,9 +1169,9 @@ namespace TeldaNex.Services
         }
         public DataTable GetMyTasksData(TaskModel model)
         {
-            StringBuilder sqlQry = new StringBuilder(@"select distinct t.ORG_ID,P.PROJECT_NAME,t.PROJECT_ID,t.TASK_ID ,t.TASK_NAME,t.TASK_PRIORITY ,t.TASK_DESC,t.CREATED_BY,t.TASK_ASSIGNEE,u.username as TASK_ASSIGNEE_DESC,to_char(t.TASK_START_DATE,'" + EvteTec.DD_MON_YYYY_DASH + @"')TASK_START_DATE,  ");
+            StringBuilder sqlQry = new StringBuilder(@"select distinct t.ORG_ID,P.PROJECT_NAME,t.PROJECT_ID,t.TASK_ID ,t.TASK_NAME,t.TASK_PRIORITY ,t.TASK_DESC,t.CREATED_BY,t.TASK_ASSIGNEE,u.username as TASK_ASSIGNEE_DESC,to_char(t.TASK_START_DATE,'" + DateFormats.DD_MON_YYYY_DASH + @"')TASK_START_DATE,  ");
 
-            sqlQry.Append(@" to_char(t.TASK_TARGET_DATE, '" + EvteTec.DD_MON_YYYY_DASH + @"')TASK_TARGET_DATE, t.TASK_CATEGORY,t.PARENT_TASK_ID, t.TASK_STATUS,(b.DESCRIPTION)CATEGORY, (d.DESCRIPTION)PRIORITY, (f.DESCRIPTION)STATUS");
+            sqlQry.Append(@" to_char(t.TASK_TARGET_DATE, '" + DateFormats.DD_MON_YYYY_DASH + @"')TASK_TARGET_DATE, t.TASK_CATEGORY,t.PARENT_TASK_ID, t.TASK_STATUS,(b.DESCRIPTION)CATEGORY, (d.DESCRIPTION)PRIORITY, (f.DESCRIPTION)STATUS");
 
             sqlQry.Append(@" from TASK_MANAGER_T t");
             sqlQry.Append(@" inner join USER_PROJECT_T P ON T.ORG_ID=P.ORG_ID AND T.PROJECT_ID=P.PROJECT_ID");
@@ -1200,8 +1200,8 @@ namespace TeldaNex.Services
         }
         public DataTable GetAssignedByMeData(TaskModel model)
         {
-            StringBuilder sqlQry = new StringBuilder(@"select distinct t.ORG_ID,P.PROJECT_NAME,t.PROJECT_ID,t.TASK_ID ,t.TASK_NAME ,t.TASK_DESC,t.CREATED_BY,u.USERNAME,t.TASK_ASSIGNEE ,to_char(t.TASK_START_DATE,'" + EvteTec.DD_MON_YYYY_DASH + @"')TASK_START_DATE,");
-            sqlQry.Append(@"to_char(t.TASK_TARGET_DATE, '" + EvteTec.DD_MON_YYYY_DASH + @"')TASK_TARGET_DATE, t.TASK_CATEGORY, t.TASK_STATUS,(b.DESCRIPTION)CATEGORY, (d.DESCRIPTION)PRIORITY, (f.DESCRIPTION)STATUS");
+            StringBuilder sqlQry = new StringBuilder(@"select distinct t.ORG_ID,P.PROJECT_NAME,t.PROJECT_ID,t.TASK_ID ,t.TASK_NAME ,t.TASK_DESC,t.CREATED_BY,u.USERNAME,t.TASK_ASSIGNEE ,to_char(t.TASK_START_DATE,'" + DateFormats.DD_MON_YYYY_DASH + @"')TASK_START_DATE,");
+            sqlQry.Append(@"to_char(t.TASK_TARGET_DATE, '" + DateFormats.DD_MON_YYYY_DASH + @"')TASK_TARGET_DATE, t.TASK_CATEGORY, t.TASK_STATUS,(b.DESCRIPTION)CATEGORY, (d.DESCRIPTION)PRIORITY, (f.DESCRIPTION)STATUS");
 
             sqlQry.Append(@" from TASK_MANAGER_T t");
             sqlQry.Append(@" inner join USER_PROJECT_T P ON P.ORG_ID=t.org_id and p.PROJECT_ID=T.PROJECT_ID");

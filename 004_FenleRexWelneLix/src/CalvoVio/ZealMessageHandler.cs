@@ -82,7 +82,7 @@ namespace FenleRex.WelneLix.CalvoVio
             EmailModel.EFFECTIVE_DATE = EffectiveDate;
             EmailModel.ATTACHMENT_PATH = AttachmentPath;
             // Defaults to today in dd/MM/yyyy form; a caller-supplied DayEndDate overrides it.
-            EmailModel.DAY_END_DATE = DateTime.Now.ToString(EvteTec.DD_MM_YYYY);
+            EmailModel.DAY_END_DATE = DateTime.Now.ToString(DateFormats.DD_MM_YYYY);
             if (!string.IsNullOrEmpty(DayEndDate))
                 EmailModel.DAY_END_DATE = DayEndDate;
             // Report parameters are stored only when a report path is set, and RPT_GENERATED_TAG
@@ -365,7 +365,7 @@ namespace FenleRex.WelneLix.CalvoVio
             EmailModel.TEMPLATE_ID = TemplateId;
             EmailModel.EFFECTIVE_DATE = EffectiveDate;
             EmailModel.ATTACHMENT_PATH = AttachmentPath;
-            EmailModel.DAY_END_DATE = DateTime.Now.ToString(EvteTec.DD_MM_YYYY);
+            EmailModel.DAY_END_DATE = DateTime.Now.ToString(DateFormats.DD_MM_YYYY);
             if (!string.IsNullOrEmpty(DayEndDate))
                 EmailModel.DAY_END_DATE = DayEndDate;
             if (ReportParametersModel != null && !string.IsNullOrEmpty(ReportParametersModel.ReportPath))

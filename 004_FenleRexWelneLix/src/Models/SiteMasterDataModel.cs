@@ -17,7 +17,7 @@ namespace FenleRex.WelneLix.Models
     /// </summary>
     public class SiteMasterDataModel
     {
-        public string DateTimeFormat => EvteTec.DD_MM_YYYY_HH24_MI_SS;
+        public string DateTimeFormat => DateFormats.DD_MM_YYYY_HH24_MI_SS;
         /// <summary>
         /// Both date formats are lowercased, so the display and input patterns are always lower
         /// case whatever case the global setting uses.

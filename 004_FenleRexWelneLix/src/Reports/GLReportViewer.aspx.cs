@@ -160,7 +160,7 @@ namespace FenleRex.WelneLix.Reports
                         string query = "SELECT " +
                                         "GPD.DESCRIPTION INSTRUMENT_TYPE, " +
                                         "WHT.INSTRUMENT_TYPE abc, " +
-                                        "nvl(TO_CHAR(wht.INSTRUMENT_DATE, '" + EvteTec.DD_MM_YYYY + "'), ' ') INSTRUMENT_DATE , " +
+                                        "nvl(TO_CHAR(wht.INSTRUMENT_DATE, '" + DateFormats.DD_MM_YYYY + "'), ' ') INSTRUMENT_DATE , " +
                                         "nvl(INSTRUMENT_NUMBER, ' ') INSTRUMENT_NUMBER, " +
                                         "br.branch_desc, " +
                                         "org.ORG_DESC, " +
@@ -168,7 +168,7 @@ namespace FenleRex.WelneLix.Reports
                                         "VH.VOUCHER_REF_NO, " +
                                         "VH.VOUCHER_DESCRIPTION, " +
                                         "COA_DESC, " +
-                                        "to_char(VH.VOUCHER_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') VOUCHER_DATE, " +
+                                        "to_char(VH.VOUCHER_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') VOUCHER_DATE, " +
                                         "WHT.BRANCH_ID, " +
                                         "WHT.VOUCHER_TYPE, " +
                                         "WHT.FISCAL_YEAR, " +

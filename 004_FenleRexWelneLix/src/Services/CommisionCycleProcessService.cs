@@ -382,7 +382,7 @@ namespace FenleRex.WelneLix.Services
                     sqlUpdate = sqlUpdate + "POSTED_USER_NAME=:p_posted_user_name, ";
                     // POST_DATE is written into the SQL text from the record's string in
                     // DD_MM_YYYY form, not bound as a parameter.
-                    sqlUpdate = sqlUpdate + "POST_DATE=" + MilaRo.GetStringAsDate(record.POST_DATE, EvteTec.DD_MM_YYYY) + ",  ";
+                    sqlUpdate = sqlUpdate + "POST_DATE=" + MilaRo.GetStringAsDate(record.POST_DATE, DateFormats.DD_MM_YYYY) + ",  ";
                     sqlUpdate = sqlUpdate + "LOCK_FLAG=:p_lock_flag,  ";
                     sqlUpdate = sqlUpdate + "POST_FLAG=:p_post_flag  ";
                     sqlUpdate = sqlUpdate + "where ORG_ID=:p_org_id  ";
@@ -487,7 +487,7 @@ namespace FenleRex.WelneLix.Services
 
                     string sql = "UPDATE GLAS_DOC_COMMISSION_CYCLE_T  SET  ";
                     sql = sql + "POSTING_TAG='Y', ";
-                    sql = sql + "POSTED_DATE=" + MilaRo.GetStringAsDate(posting.POSTED_DATE, EvteTec.DD_MM_YYYY) + ",  ";
+                    sql = sql + "POSTED_DATE=" + MilaRo.GetStringAsDate(posting.POSTED_DATE, DateFormats.DD_MM_YYYY) + ",  ";
                     sql = sql + "POSTED_BY=:p_posted_by  ";
                     sql = sql + GetPostingTagCondition();
                     // POSTED_BY is the signed-in web user, not a value sent with the posting
@@ -573,7 +573,7 @@ namespace FenleRex.WelneLix.Services
 
                     string sql = "UPDATE GLAS_DOC_COMMISSION_CYCLE_T  SET  ";
                     sql = sql + "POSTING_TAG='Y', ";
-                    sql = sql + "POSTED_DATE=" + MilaRo.GetStringAsDate(posting.POSTED_DATE, EvteTec.DD_MM_YYYY) + ",  ";
+                    sql = sql + "POSTED_DATE=" + MilaRo.GetStringAsDate(posting.POSTED_DATE, DateFormats.DD_MM_YYYY) + ",  ";
                     sql = sql + "POSTED_BY=:p_posted_by ";
                     sql = sql + GetPostingTagCondition();
                     AddParam(oCmd, "p_posted_by", GetUserName());

@@ -109,7 +109,7 @@ namespace FenleRex.WelneLix.Services
             // Dates are formatted as text in the database with the shared day-month-year pattern,
             // so callers receive strings rather than DateTime values. EMP_NUMBER is also returned
             // a second time under the alias PEROSNAL_ID, which callers read by that spelling.
-            var columnsToSelect = "EMP_DET_CODE,EMP_NAME, EMP_NUMBER PEROSNAL_ID,   EMP_FATHER_NAME, EMP_GENDER, EMP_NATIONALITY , to_char(EMP_DOB, '" + EvteTec.DD_MM_YYYY + "') EMP_DOB, EMP_NUMBER, EMP_DESIGNATION, CNIC_NO, to_char(CNIC_ISSUE_DATE, '" + EvteTec.DD_MM_YYYY + "') CNIC_ISSUE_DATE ,  to_char(CNIC_EXPIRY_DATE, '" + EvteTec.DD_MM_YYYY + "') CNIC_EXPIRY_DATE";
+            var columnsToSelect = "EMP_DET_CODE,EMP_NAME, EMP_NUMBER PEROSNAL_ID,   EMP_FATHER_NAME, EMP_GENDER, EMP_NATIONALITY , to_char(EMP_DOB, '" + DateFormats.DD_MM_YYYY + "') EMP_DOB, EMP_NUMBER, EMP_DESIGNATION, CNIC_NO, to_char(CNIC_ISSUE_DATE, '" + DateFormats.DD_MM_YYYY + "') CNIC_ISSUE_DATE ,  to_char(CNIC_EXPIRY_DATE, '" + DateFormats.DD_MM_YYYY + "') CNIC_EXPIRY_DATE";
             var wherecond = " where ORG_ID=:ORG_ID and CLIENT_CODE=:CLIENT_CODE order by EMP_DET_CODE ";
 
             var query = new StringBuilder("select ").Append(columnsToSelect).Append(" from ").Append(tableName).Append(" ").Append(wherecond).ToString();

@@ -33,7 +33,7 @@ namespace FenleRex.WelneLix.Services
 
             string query = @"select 
                                 c.ORG_ID, c.TREATY_CODE, c.TREATY_DETAIL_CODE 
-                                ,to_char(EFFECTIVE_START_DATE,'"+ EvteTec.DD_MM_YYYY + @"') EFFECTIVE_DATE
+                                ,to_char(EFFECTIVE_START_DATE,'"+ DateFormats.DD_MM_YYYY + @"') EFFECTIVE_DATE
                                 ,b.ABBREVIATION,b.DESCRIPTION
                           from 
                                 GEN_PARAM_SETUPHD_T a, GEN_PARAM_SETUP_DTL_T b, GLAS_TREATY_DTL_SETUP_T c " +
@@ -392,8 +392,8 @@ namespace FenleRex.WelneLix.Services
             var sb = new StringBuilder("SELECT ");
             // Both columns carry the same underwriting freeze date under two names. Callers may
             // read either alias, so both must be kept.
-            sb.Append(" to_char(UNDWT_FREEZE_DATE, '" + EvteTec.DD_MM_YYYY + @"') TO_DATE  ");
-            sb.Append(" ,to_char(UNDWT_FREEZE_DATE, '" + EvteTec.DD_MM_YYYY + @"') TO_DATE_FOR_PR  ");
+            sb.Append(" to_char(UNDWT_FREEZE_DATE, '" + DateFormats.DD_MM_YYYY + @"') TO_DATE  ");
+            sb.Append(" ,to_char(UNDWT_FREEZE_DATE, '" + DateFormats.DD_MM_YYYY + @"') TO_DATE_FOR_PR  ");
             sb.Append(" FROM TK_PERIOD_SETUP_T   ");
             sb.Append(" where ORG_ID=:ORG_ID  ");
             sb.Append(" AND APPLICATION_ID=:APPLICATION_ID  ");
@@ -422,7 +422,7 @@ namespace FenleRex.WelneLix.Services
               new OracleParameter("CLAIM_FREEZE_TAG", "Y")
             };
             var sb = new StringBuilder("SELECT ");
-            sb.Append(" to_char(CLAIM_FREEZE_DATE, '" + EvteTec.DD_MM_YYYY + @"') TO_DATE  ");
+            sb.Append(" to_char(CLAIM_FREEZE_DATE, '" + DateFormats.DD_MM_YYYY + @"') TO_DATE  ");
             sb.Append(" FROM TK_PERIOD_SETUP_T   ");
             sb.Append(" where ORG_ID=:ORG_ID  ");
             sb.Append(" AND APPLICATION_ID=:APPLICATION_ID  ");

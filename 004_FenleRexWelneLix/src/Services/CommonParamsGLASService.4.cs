@@ -459,7 +459,7 @@ namespace FenleRex.WelneLix.Services
                                           };
 
             StringBuilder strSql = new StringBuilder("select a.ORG_ID,a.MAIN_PRODUCT_CODE, a.SUB_PRODUCT_CODE, a.FUND_CODE, a.FUND_SHARE, b.FUND_DESC , a.FUND_SHARE_MAX ");
-            strSql.Append(" , to_char(EFFECTIVE_START_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') EFFECTIVE_START_DATE, to_char(EFFECTIVE_END_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') EFFECTIVE_END_DATE," + MilaRo.NVL + "(a.DEFAULT_TAG,'N') DEFAULT_TAG ");
+            strSql.Append(" , to_char(EFFECTIVE_START_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') EFFECTIVE_START_DATE, to_char(EFFECTIVE_END_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') EFFECTIVE_END_DATE," + MilaRo.NVL + "(a.DEFAULT_TAG,'N') DEFAULT_TAG ");
             strSql.Append(" from GLAS_SUB_PRODUCT_FUND_T a, FUND_SETUP_T b ");
             strSql.Append(" where  a.FUND_CODE = b.FUND_CODE and a.org_id = b.Org_id ");
 
@@ -509,7 +509,7 @@ namespace FenleRex.WelneLix.Services
                                           new OracleParameter("SUB_PRODUCT_CODE", model.SubProductCode),
                                           };
 
-            StringBuilder strSql = new StringBuilder("select ORG_ID,MAIN_PRODUCT_CODE, SUB_PRODUCT_CODE, HD_CODE, to_char(EFFECTIVE_START_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') EFFECTIVE_START_DATE, to_char(EFFECTIVE_END_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') EFFECTIVE_END_DATE,  REMARKS");
+            StringBuilder strSql = new StringBuilder("select ORG_ID,MAIN_PRODUCT_CODE, SUB_PRODUCT_CODE, HD_CODE, to_char(EFFECTIVE_START_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') EFFECTIVE_START_DATE, to_char(EFFECTIVE_END_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') EFFECTIVE_END_DATE,  REMARKS");
             strSql.Append("  ");
 
             strSql.Append(" from GLAS_SUB_PROD_REFUND_PREM_HD_T a");

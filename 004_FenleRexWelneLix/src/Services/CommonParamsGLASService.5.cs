@@ -23,7 +23,7 @@ namespace FenleRex.WelneLix.Services
 
             // Dates are formatted in SQL so callers get the same text layout whatever the client
             // culture is.
-            StringBuilder sb = new StringBuilder("select ORG_ID,MAIN_PRODUCT_CODE, SUB_PRODUCT_CODE, HD_CODE, DTL_CODE, ATTAINED_PERIOD,REFUND_PREM_PERCENTAGE, to_char(EFFECTIVE_START_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') EFFECTIVE_START_DATE,to_char( EFFECTIVE_END_DATE,  '" + EvteTec.DD_MON_YYYY_DASH + "') EFFECTIVE_END_DATE ");
+            StringBuilder sb = new StringBuilder("select ORG_ID,MAIN_PRODUCT_CODE, SUB_PRODUCT_CODE, HD_CODE, DTL_CODE, ATTAINED_PERIOD,REFUND_PREM_PERCENTAGE, to_char(EFFECTIVE_START_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') EFFECTIVE_START_DATE,to_char( EFFECTIVE_END_DATE,  '" + DateFormats.DD_MON_YYYY_DASH + "') EFFECTIVE_END_DATE ");
 
             sb.Append("  ");
             sb.Append(" from GLAS_SUB_PROD_REFUND_PRM_DTL_T a");

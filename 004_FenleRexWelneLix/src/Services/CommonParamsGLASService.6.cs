@@ -76,9 +76,9 @@ namespace FenleRex.WelneLix.Services
             strbuil.Append(" ELSE 'Persistency Based Slab' END AS COMMISSION_VAL");
             strbuil.Append(" , a.SUB_PRODUCT_CODE, a.COMM_RATE_ID,a.POLICY_TERM,a.RATE,a.DISTRIBUTIN_CHANNEL,a.CHANNEL_MODEL,a.JUMP_TAG,a.JUMP_TAG_ADHOC");
             strbuil.Append(" ,a.JUMP_TAG_BUS_CREDIT_ADHOC,a.JUMP_TAG_BUS_CREDIT_REGULAR,a.BUS_CREDIT_REGULAR,a.BUS_CREDIT_ADHOC,a.RATE_TOPUP");
-            // The date is formatted in SQL with the shared EvteTec.DD_MM_YYYY mask, so callers
+            // The date is formatted in SQL with the shared DateFormats.DD_MM_YYYY mask, so callers
             // get text, not a DateTime.
-            strbuil.Append(" , to_char(a.EFFECTIVE_START_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') EFFECTIVE_START_DATE");
+            strbuil.Append(" , to_char(a.EFFECTIVE_START_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') EFFECTIVE_START_DATE");
             strbuil.Append(" , b.CHANNEL_NAME,a.DESIGNATION_LEVEL,a.DESIGNATION_MODEL, a.HEADER_ID ");
             strbuil.Append(" from ILAS_SUB_PROD_COMM_SETUP_T a  ");
             // An inner join, so commission rows whose channel has no AM_DISTRIBUTION_CHANNEL_T row
@@ -103,8 +103,8 @@ namespace FenleRex.WelneLix.Services
             StringBuilder strbuil = new StringBuilder(@"select ");
             strbuil.Append(" a.SUB_PRODUCT_CODE,a.HEADER_ID,a.ORG_ID, a.MAIN_PRODUCT_CODE,b.CHANNEL_NAME,a.CHANNEL_ID,a.MODEL_ID");
             strbuil.Append(" , c.MODEL_NAME,to_char(a.EFFECTIVE_END_DATE");
-            strbuil.Append(" ,'").Append(EvteTec.DD_MM_YYYY).Append("') EFFECTIVE_END_DATE");
-            strbuil.Append(" ,to_char(a.EFFECTIVE_START_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') EFFECTIVE_START_DATE");
+            strbuil.Append(" ,'").Append(DateFormats.DD_MM_YYYY).Append("') EFFECTIVE_END_DATE");
+            strbuil.Append(" ,to_char(a.EFFECTIVE_START_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') EFFECTIVE_START_DATE");
             strbuil.Append(" ,a.TERM_WISE_TAG,a.PERSISTENCY_BASIS");
             // Values other than 'Y'/'N' or 'P'/'C', null included, are shown as '-'.
             strbuil.Append(" ,CASE WHEN a.TERM_WISE_TAG  = 'Y' THEN  'Yes' WHEN a.TERM_WISE_TAG = 'N' THEN 'No' ELSE '-' END AS TERM_WISE_TAG_DISP");

@@ -328,7 +328,7 @@ namespace FenleRex.WelneLix.Services
              };
             // The date format is joined into the SQL text from a constant rather than bound.
             // Entity and filer codes outside the listed letters show as 'N/A'.
-            StringBuilder query = new StringBuilder("select ORG_ID, SL_SR_NO,   SL_TYPE,SL_CODE , ENTITY_TYPE, Case ENTITY_TYPE when 'C' then 'Company' When 'I' then 'Individual' when 'A' then 'AOP' else 'N/A' end ENTITYDESC,  case FILER_TYPE when 'F' then 'Filer' when 'N' then 'Non-Filer' else 'N/A' end FILERDESC, FILER_TYPE, NTN, SSTN, GSTN, to_char(EFFECTIVE_START_DATE,'" + EvteTec.DD_MM_YYYY + "') EFFECTIVE_START_DATE, to_char(EFFECTIVE_END_DATE,'" + EvteTec.DD_MM_YYYY + "') EFFECTIVE_END_DATE,CNIC,PAYMENT_MODE  ");
+            StringBuilder query = new StringBuilder("select ORG_ID, SL_SR_NO,   SL_TYPE,SL_CODE , ENTITY_TYPE, Case ENTITY_TYPE when 'C' then 'Company' When 'I' then 'Individual' when 'A' then 'AOP' else 'N/A' end ENTITYDESC,  case FILER_TYPE when 'F' then 'Filer' when 'N' then 'Non-Filer' else 'N/A' end FILERDESC, FILER_TYPE, NTN, SSTN, GSTN, to_char(EFFECTIVE_START_DATE,'" + DateFormats.DD_MM_YYYY + "') EFFECTIVE_START_DATE, to_char(EFFECTIVE_END_DATE,'" + DateFormats.DD_MM_YYYY + "') EFFECTIVE_END_DATE,CNIC,PAYMENT_MODE  ");
             query.Append(" from GL_SUBLEDGER_ACC_DETAIL_T WHT ");
             // Newest serial number first, so row 0 is the latest detail record.
             query.Append("   where WHT.Org_Id =:ORG_ID And WHT.SL_TYPE =:SL_TYPE and SL_CODE=:SL_CODE order by sl_sr_no desc");

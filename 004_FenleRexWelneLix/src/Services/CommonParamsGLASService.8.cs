@@ -71,7 +71,7 @@ namespace FenleRex.WelneLix.Services
             OracleParameter[] objParam = { new OracleParameter("ORG_ID", model.OrgId.ToString()),
                                            new OracleParameter("BRANCH_ID", model.BranchId.ToString())
             };
-            var sbSql = new StringBuilder("select distinct to_char(FROM_DATE, '" + EvteTec.DD_MM_YYYY + "') FROM_DATE, to_char(TO_DATE, '" + EvteTec.DD_MM_YYYY + "') TO_DATE, STATUS, BRANCH_ID ");
+            var sbSql = new StringBuilder("select distinct to_char(FROM_DATE, '" + DateFormats.DD_MM_YYYY + "') FROM_DATE, to_char(TO_DATE, '" + DateFormats.DD_MM_YYYY + "') TO_DATE, STATUS, BRANCH_ID ");
             sbSql.Append(" from GL_PERIOD_SETUP_T ");
             sbSql.Append(" Where org_Id =:ORG_ID AND BRANCH_ID =:BRANCH_ID and START_PERIOD ='Y'");
 
@@ -233,15 +233,15 @@ namespace FenleRex.WelneLix.Services
             sbSql.AppendLine("SELECT \r\n" +
                 "            initcap(" + MilaRo.NVL + "(i.FIRST_NAME, '-')) EmployeeName,\r\n" +
             "            i.item_no CertificateNo,\r\n" +
-            "            to_char(i.DATE_OF_BIRTH, '" + EvteTec.DD_MON_YYYY_DASH + "') DOB,\r\n" +
+            "            to_char(i.DATE_OF_BIRTH, '" + DateFormats.DD_MON_YYYY_DASH + "') DOB,\r\n" +
             "            i.age Age,\r\n" +
             "            i.SUM_INSURED RequestedTakafulSum,\r\n" +
             "            CASE WHEN " + MilaRo.NVL + "(i.SUM_INSURED,0) > " + MilaRo.NVL + "(i.FCL,0) THEN i.FCL ELSE i.SUM_INSURED END AS ApprovedTakafulSum,\r\n" +
             "            CASE WHEN " + MilaRo.NVL + "(i.SUM_INSURED,0) > " + MilaRo.NVL + "(i.FCL,0) THEN (i.SUM_INSURED - i.FCL) ELSE 0 END AS PendingTakaful,\r\n" +
             "            ben.gross_rate GrossRate,\r\n" +
             "            b.CLIENT_DESC ParticipantName,\r\n" +
-            "            to_char(a.GDH_COMM_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') PolicyStartDate,\r\n" +
-            "            to_char(a.GDH_EXPIRY_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') PolicyEndDate,\r\n" +
+            "            to_char(a.GDH_COMM_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') PolicyStartDate,\r\n" +
+            "            to_char(a.GDH_EXPIRY_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') PolicyEndDate,\r\n" +
             "            ch.AGENT_NAME agentname,\r\n" +
             "            LISTAGG(DISTINCT SHORT_DESC, ', ') WITHIN GROUP (ORDER BY med.display_order ASC) AS InfoReq\r\n" +
             "            FROM TK_DOC_HEADER_T a \r\n" +

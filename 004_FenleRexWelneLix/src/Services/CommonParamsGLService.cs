@@ -154,7 +154,7 @@ namespace FenleRex.WelneLix.Services
             // The same freeze date is returned in three shapes: as dd-Mon-yy, in the shared
             // DD_MM_YYYY format, and as the year alone. All three columns derive from the single
             // FREEZE_DATE value.
-            string columns = " to_char(FREEZE_DATE, 'dd-Mon-yy') TO_DATE,to_char(FREEZE_DATE, '" + EvteTec.DD_MM_YYYY + "') TO_DATE_FOR_PR,to_char(FREEZE_DATE,'YYYY') TO_DATE_YEAR ";
+            string columns = " to_char(FREEZE_DATE, 'dd-Mon-yy') TO_DATE,to_char(FREEZE_DATE, '" + DateFormats.DD_MM_YYYY + "') TO_DATE_FOR_PR,to_char(FREEZE_DATE,'YYYY') TO_DATE_YEAR ";
             string clause = " where FREEZE_TAG='Y' and ORG_ID=:ORG_ID AND BRANCH_ID=:BRANCH_ID";
             var sb = new StringBuilder("select ").Append(columns).Append(" from ").Append(tablesList).Append(" ").Append(clause);
             string sql = sb.ToString();

@@ -199,9 +199,9 @@ namespace FenleRex.WelneLix.Services
             StringBuilder sql = new StringBuilder();
             sql.Append("select ass.SUPERVISORNO, emp.FirstName || ' ' || emp.MiddleName || ' ' || emp.LastName as SUPERVISOR_NAME, ");
             sql.Append("c.DESCRIPTION AS APPROVAL_STATUS_DESC, lv.DESCRIPTION AS LOAN_TYPE_DESC, lrt.DESCRIPTION AS LOAN_REASON_TYPE_DESC, ");
-            sql.Append("to_char(tk.LOAN_START_DATE, '").Append(EvteTec.DD_MM_YYYY).Append("') as LOAN_START_DATE, ");
-            sql.Append("to_char(tk.PAY_BACK_DATE, '").Append(EvteTec.DD_MM_YYYY).Append("') as PAY_BACK_DATE, ");
-            sql.Append("to_char(tk.CREATION_DATE, '").Append(EvteTec.DD_MM_YYYY).Append("') as CREATION_DATE, tk.* ");
+            sql.Append("to_char(tk.LOAN_START_DATE, '").Append(DateFormats.DD_MM_YYYY).Append("') as LOAN_START_DATE, ");
+            sql.Append("to_char(tk.PAY_BACK_DATE, '").Append(DateFormats.DD_MM_YYYY).Append("') as PAY_BACK_DATE, ");
+            sql.Append("to_char(tk.CREATION_DATE, '").Append(DateFormats.DD_MM_YYYY).Append("') as CREATION_DATE, tk.* ");
             sql.Append("from HCM.LOAN_REQUEST_T tk ");
             sql.Append("left join GEN_PARAM_SETUPHD_T b on tk.ORG_ID=b.ORG_ID and b.SETUP_NAME='APPROVAL STATUS' ");
             sql.Append("left join GEN_PARAM_SETUP_DTL_T c ON b.ORG_ID=c.ORG_ID and b.APPLICATION_ID=c.APPLICATION_ID and b.SETUP_ID=c.SETUP_ID and tk.APROVAL_STATUS = c.ABBREVIATION ");
@@ -224,7 +224,7 @@ namespace FenleRex.WelneLix.Services
         public DataTable GetOrganizationWithParent(CommonParamsDataModel  model)
         {
             StringBuilder query = new StringBuilder(" select  a.ORG_ID,a.OrganizationName, a.OrganizationType,a.LocationID, a.Address, a.ParentOrganizationID,a.PHONE_NUM,a.EXTENSION,a.EMAIL  ,a.NTN, a.SalesTaxNo, a.Active, a.OrganizationID, ");
-            query.Append("  b.OrganizationName ParentOrganization  ," + "to_char(a.DateFrom,'" + EvteTec.DD_MM_YYYY + "') DateFrom," + "to_char(a.DateTo,'" + EvteTec.DD_MM_YYYY + "') DateTo, e.DESCRIPTION ORG_TYPE_DESC, c.NAME LOCATION_DESC  ");
+            query.Append("  b.OrganizationName ParentOrganization  ," + "to_char(a.DateFrom,'" + DateFormats.DD_MM_YYYY + "') DateFrom," + "to_char(a.DateTo,'" + DateFormats.DD_MM_YYYY + "') DateTo, e.DESCRIPTION ORG_TYPE_DESC, c.NAME LOCATION_DESC  ");
             query.Append("  from Organizations a " +
                                 " left outer join Organizations b on (a.ParentOrganizationID = b.OrganizationID) " +
                                 " left join Locations c on (a.LocationID = c.ID) " +
@@ -255,8 +255,8 @@ namespace FenleRex.WelneLix.Services
          public DataTable GetPaytimePeriods(CommonParamsDataModel model)
         {
             StringBuilder SQL = new StringBuilder(" select PayPeriodsDatesID,PeriodName,PeriodNumber,PeriodType,Status," +
-                "to_char(StartDate,'" + EvteTec.DD_MM_YYYY + "') StartDate, trim(TO_CHAR(StartDate, 'Month'))||'-'||TO_CHAR(StartDate, 'yyyy') StartDateMonthFormatted," +
-                " to_char(StartDate,'mon-yyyy') StartDateMonth, to_char(EndDate,'" + EvteTec.DD_MM_YYYY + "') EndDate, c.DESCRIPTION PeriodTypeDesc ");
+                "to_char(StartDate,'" + DateFormats.DD_MM_YYYY + "') StartDate, trim(TO_CHAR(StartDate, 'Month'))||'-'||TO_CHAR(StartDate, 'yyyy') StartDateMonthFormatted," +
+                " to_char(StartDate,'mon-yyyy') StartDateMonth, to_char(EndDate,'" + DateFormats.DD_MM_YYYY + "') EndDate, c.DESCRIPTION PeriodTypeDesc ");
             SQL.Append(" from PayTimePeriodsDates a, GEN_PARAM_SETUPHD_T b, GEN_PARAM_SETUP_DTL_T c");
             SQL.Append(" where PayrollCalanderID='" + model.PayrollCalanderID.ToString() + "' and a.Status in ('Open','Close') ");
             SQL.Append(" AND b.ORG_ID='" + model.OrgId.ToString() + "' and b.ORG_ID = c.ORG_ID and b.APPLICATION_ID = c.APPLICATION_ID ");
@@ -294,7 +294,7 @@ namespace FenleRex.WelneLix.Services
          public DataTable GetTasksData(CommonParamsDataModel model)
          {
              StringBuilder sql = new StringBuilder("select P.PLAN_NAME,O.OBJECTIVE_ID,O.EMPLOYEE_PLAN_ID,O.SUBMISSION_STATUS,O.ORG_ID,O.USER_ID,O.NAME," +
-                 "TO_CHAR(O.START_DATE,'" + EvteTec.DD_MM_YYYY + "') START_DATE,TO_CHAR(O.TARGET_COMPLETION_DATE,'" + EvteTec.DD_MM_YYYY + "') TARGET_COMPLETION_DATE , O.DETAILS, O.KPI ");
+                 "TO_CHAR(O.START_DATE,'" + DateFormats.DD_MM_YYYY + "') START_DATE,TO_CHAR(O.TARGET_COMPLETION_DATE,'" + DateFormats.DD_MM_YYYY + "') TARGET_COMPLETION_DATE , O.DETAILS, O.KPI ");
              sql.Append(" from HR_EMPLOYEE_PLAN_OBJECTIVES_T O INNER JOIN HR_PLAN_SETUP_T P" +
                                " ON P.ORG_ID = O.ORG_ID AND P.PLAN_SETUP_ID = O.EMPLOYEE_PLAN_ID");
              sql.Append(" where O.USER_ID=" + model.LoggedUserId + " AND O.ORG_ID=" + model.OrgId.ToString() + "  AND O.EMPLOYEE_PLAN_ID=" + model.PlanId);
@@ -305,7 +305,7 @@ namespace FenleRex.WelneLix.Services
 
          public DataTable GetHistory(CommonParamsDataModel model)
          {
-             StringBuilder sql = new StringBuilder("select h.code,H.USER_ROLE,H.CREATED_BY,to_char(H.CREATION_DATE,'" + EvteTec.DD_MM_YYYY + "')CREATION_DATE,B.DESCRIPTION,H.RETURN_REASON");
+             StringBuilder sql = new StringBuilder("select h.code,H.USER_ROLE,H.CREATED_BY,to_char(H.CREATION_DATE,'" + DateFormats.DD_MM_YYYY + "')CREATION_DATE,B.DESCRIPTION,H.RETURN_REASON");
              sql.Append(" from HR_EMPLOYEE_PLAN_OBJ_HISTORY_T H");
              sql.Append(" left outer join GEN_PARAM_SETUPHD_T a on a.ORG_ID = h.org_id" +
                     "   AND a.APPLICATION_ID = '" + model.AppId.ToString() + "' and a.SETUP_NAME = 'SUBMISSION STATUS' ");
@@ -365,7 +365,7 @@ namespace FenleRex.WelneLix.Services
 
          public DataTable GetHistry(CommonParamsDataModel model)
          {
-             StringBuilder sql = new StringBuilder("select h.code,H.USER_ROLE,H.CREATED_BY,to_char(H.CREATION_DATE,'" + EvteTec.DD_MM_YYYY + "')CREATION_DATE,B.DESCRIPTION,H.RETURN_REASON");
+             StringBuilder sql = new StringBuilder("select h.code,H.USER_ROLE,H.CREATED_BY,to_char(H.CREATION_DATE,'" + DateFormats.DD_MM_YYYY + "')CREATION_DATE,B.DESCRIPTION,H.RETURN_REASON");
              sql.Append(" from HR_EMPLOYEE_PLAN_OBJ_HISTORY_T H");
              sql.Append(" left outer join GEN_PARAM_SETUPHD_T a on a.ORG_ID = h.org_id" +
                     "   AND a.APPLICATION_ID = '" + model.AppId.ToString() + "' and a.SETUP_NAME = 'SUBMISSION STATUS' ");
@@ -390,7 +390,7 @@ namespace FenleRex.WelneLix.Services
          public DataTable GetObjectiveData(CommonParamsDataModel model)
          {
              StringBuilder sql = new StringBuilder(" select distinct o.ORG_ID, o.EMPLOYEE_PLAN_ID,o.OBJECTIVE_ID, o.NAME,o.USER_ID,o.DETAILS, o.CATEGORY, f.DESCRIPTION as CATEGORY_NAME,o.KPI," + 
-                 "to_char(o.TARGET_COMPLETION_DATE,'" + EvteTec.DD_MM_YYYY + "')TARGET_COMPLETION_DATE,to_char(O.START_DATE,'" + EvteTec.DD_MM_YYYY + "')START_DATE,p.PLAN_NAME, ");
+                 "to_char(o.TARGET_COMPLETION_DATE,'" + DateFormats.DD_MM_YYYY + "')TARGET_COMPLETION_DATE,to_char(O.START_DATE,'" + DateFormats.DD_MM_YYYY + "')START_DATE,p.PLAN_NAME, ");
              sql.Append(" o.WEIGHTAGE,o.COMPLETION_PERCENTAGE,o.REMARKS, '' as COMMENTS, '' as Action ");
              sql.Append(" from HR_EMPLOYEE_PLAN_OBJECTIVES_T o ");
              sql.Append(" left outer join GEN_PARAM_SETUPHD_T a on a.ORG_ID = O.org_id" +

@@ -127,11 +127,11 @@ namespace FenleRex.WelneLix.Services
                             };
 
             var query = new StringBuilder(" select * from TK_NOMINAL_RATE_SETUP_T ");
-            // EventDate is bound as text and parsed with the EvteTec.DD_MM_YYYY mask, so it must
+            // EventDate is bound as text and parsed with the DateFormats.DD_MM_YYYY mask, so it must
             // be in that format. The start date is truncated, so a rate that starts on the event
             // date still matches even if it has a time part. A null end date is open-ended up to
             // today.
-            query.Append(" where ORG_ID = :ORG_ID AND TO_DATE(:EFFECTIVE_DATE, '" + EvteTec.DD_MM_YYYY + "') BETWEEN trunc(EFFECTIVE_START_DATE) AND nvl(EFFECTIVE_END_DATE, sysdate) ");
+            query.Append(" where ORG_ID = :ORG_ID AND TO_DATE(:EFFECTIVE_DATE, '" + DateFormats.DD_MM_YYYY + "') BETWEEN trunc(EFFECTIVE_START_DATE) AND nvl(EFFECTIVE_END_DATE, sysdate) ");
             query.Append(" ORDER BY RATE ");
 
             return DB.ExecuteQuery(query.ToString(), parameters);
@@ -156,7 +156,7 @@ namespace FenleRex.WelneLix.Services
             var query = new StringBuilder(" select * from TK_INFLATION_RATE_SETUP_T ");
             // Uses the same date window rule as GetGrowthRates: start truncated to the day, a null
             // end date read as sysdate.
-            query.Append(" where ORG_ID = :ORG_ID AND TO_DATE(:EFFECTIVE_DATE, '" + EvteTec.DD_MM_YYYY + "') BETWEEN trunc(EFFECTIVE_START_DATE) AND nvl(EFFECTIVE_END_DATE, sysdate) ");
+            query.Append(" where ORG_ID = :ORG_ID AND TO_DATE(:EFFECTIVE_DATE, '" + DateFormats.DD_MM_YYYY + "') BETWEEN trunc(EFFECTIVE_START_DATE) AND nvl(EFFECTIVE_END_DATE, sysdate) ");
             query.Append(" ORDER BY RATE ");
             return DB.ExecuteQuery(query.ToString(), parameters);
 

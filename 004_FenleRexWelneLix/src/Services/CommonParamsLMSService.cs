@@ -55,7 +55,7 @@ namespace FenleRex.WelneLix.Services
         public DataTable CustomQueryCourseTeam(CommonParamsDataModelForPost model)
         {
 
-            StringBuilder sbQuery = new StringBuilder("select TO_CHAR(A.JOINING_DATE,'DD/MM/YYYY')JOINING_DATE,TO_CHAR(A.END_DATE,'DD/MM/YYYY')END_DATE,TO_CHAR(A.END_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "')END_DATE_DISPLAY,IS_ADMIN,TO_CHAR(A.JOINING_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "')JOINING_DATE_DISPLAY, a.*,FirstName||' '||MiddleName||' '||LastName ||' ('|| EMPLOYEENUMBER ||')'  AS FULLNAME,0 AS PERCENATAGE,A.PERSON_ID,B.PROFILE_PIC from lms_course_team_t a");
+            StringBuilder sbQuery = new StringBuilder("select TO_CHAR(A.JOINING_DATE,'DD/MM/YYYY')JOINING_DATE,TO_CHAR(A.END_DATE,'DD/MM/YYYY')END_DATE,TO_CHAR(A.END_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "')END_DATE_DISPLAY,IS_ADMIN,TO_CHAR(A.JOINING_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "')JOINING_DATE_DISPLAY, a.*,FirstName||' '||MiddleName||' '||LastName ||' ('|| EMPLOYEENUMBER ||')'  AS FULLNAME,0 AS PERCENATAGE,A.PERSON_ID,B.PROFILE_PIC from lms_course_team_t a");
             sbQuery.Append(" left join employee b on(a.org_id = b.org_id and a.person_id = b.employeeid)");
             sbQuery.Append(" WHERE A.ORG_ID = :ORG_ID AND A.COURSE_ID = :COURSE_ID");
             OracleParameter[] prms = { new OracleParameter("ORG_ID", model.o), new OracleParameter("COURSE_ID", model.p1) };
@@ -90,7 +90,7 @@ namespace FenleRex.WelneLix.Services
              * p1 = course Id
              * p2 = Person id
              */
-            StringBuilder sbQuery = new StringBuilder("select NVL(a.PUBLISH_TAG,'N')PUBLISH_TAG,NVL(a.UNPUBLISH_TAG,'N')UNPUBLISH_TAG,A.UNPUBLISH_BY,TO_CHAR(A.UNPUBLISH_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("')UNPUBLISH_DATE,A.EXTENSION_ALLOWED,nvl(b.EXTENSION_DAYS,0)EXTENSION_DAYS,a.BRANDING,a.LEARNING_OUTCOMES,a.DESCRIPTION,a.CREATED_BY,TO_CHAR(a.COURSE_END_DATE,'DD/MM/YYYY')COURSE_END_DATE_DISPLAY,TO_CHAR(a.CREATION_DATE,'DD/MM/YYYY')CREATION_DATE,TO_CHAR(a.PUBLISHED_DATE,'DD/MM/YYYY')PUBLISHED_DATE,a.COURSE_NAME,a.PUBLISH_BY,a.COURSE_ACCESS_TYPE from lms_course_t a");
+            StringBuilder sbQuery = new StringBuilder("select NVL(a.PUBLISH_TAG,'N')PUBLISH_TAG,NVL(a.UNPUBLISH_TAG,'N')UNPUBLISH_TAG,A.UNPUBLISH_BY,TO_CHAR(A.UNPUBLISH_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("')UNPUBLISH_DATE,A.EXTENSION_ALLOWED,nvl(b.EXTENSION_DAYS,0)EXTENSION_DAYS,a.BRANDING,a.LEARNING_OUTCOMES,a.DESCRIPTION,a.CREATED_BY,TO_CHAR(a.COURSE_END_DATE,'DD/MM/YYYY')COURSE_END_DATE_DISPLAY,TO_CHAR(a.CREATION_DATE,'DD/MM/YYYY')CREATION_DATE,TO_CHAR(a.PUBLISHED_DATE,'DD/MM/YYYY')PUBLISHED_DATE,a.COURSE_NAME,a.PUBLISH_BY,a.COURSE_ACCESS_TYPE from lms_course_t a");
             sbQuery.Append(" LEFT JOIN  LMS_COURSE_TEAM_T b ON a.ORG_ID=b.ORG_ID AND a.COURSE_ID=b.COURSE_ID AND B.IS_ADMIN='Y' ");
             sbQuery.Append(" where a.org_id=:ORG_ID and (a.created_by=:CREATED_BY or b.person_id=:PERSON_ID) and a.COURSE_ID=:COURSE_ID");
             OracleParameter[] prms = { new OracleParameter("ORG_ID", model.o), new OracleParameter("CREATED_BY", System.Web.HttpContext.Current.User.Identity.Name), new OracleParameter("PERSON_ID", model.p2), new OracleParameter("COURSE_ID", model.p1) };
@@ -107,7 +107,7 @@ namespace FenleRex.WelneLix.Services
             OracleParameter[] prms = {new OracleParameter("LAST_ACCESS_DATE", MilaRo.GetSysdateObject()),new OracleParameter("ORG_ID",model.o),new OracleParameter("COURSE_ID", model.p1 ), new OracleParameter("PERSON_ID", model.p2) };
             DB.ExecuteDML(sbQuery.ToString(), prms);
 
-            sbQuery = new StringBuilder("SELECT a.*,TO_CHAR(a.CREATION_DATE, 'DD/MM/YYYY') AS FORMATTED_CREATION_DATE,TO_CHAR((a.COURSE_END_DATE+nvl(B.EXTENSION_DAYS,0)), '").Append(EvteTec.DD_MM_YYYY).Append("') AS COURSE_END_DATE_DISPLAY,TO_CHAR(a.PUBLISHED_DATE, 'DD/MM/YYYY') AS FORMATTED_PUBLISHED_DATE,A.EXTENSION_ALLOWED,nvl(B.EXTENSION_DAYS,0)EXTENSION_DAYS FROM LMS_COURSE_T a ");
+            sbQuery = new StringBuilder("SELECT a.*,TO_CHAR(a.CREATION_DATE, 'DD/MM/YYYY') AS FORMATTED_CREATION_DATE,TO_CHAR((a.COURSE_END_DATE+nvl(B.EXTENSION_DAYS,0)), '").Append(DateFormats.DD_MM_YYYY).Append("') AS COURSE_END_DATE_DISPLAY,TO_CHAR(a.PUBLISHED_DATE, 'DD/MM/YYYY') AS FORMATTED_PUBLISHED_DATE,A.EXTENSION_ALLOWED,nvl(B.EXTENSION_DAYS,0)EXTENSION_DAYS FROM LMS_COURSE_T a ");
             sbQuery.Append(" INNER JOIN  LMS_COURSE_TEAM_T b ON a.ORG_ID=b.ORG_ID AND a.COURSE_ID=b.COURSE_ID");
             sbQuery.Append("  where  a.ORG_ID =:ORG_ID AND a.PUBLISH_TAG ='Y' AND b.PERSON_ID=:PERSON_ID and a.course_id=:COURSE_ID");
             prms = new OracleParameter[] { new OracleParameter("ORG_ID", model.o), new OracleParameter("PERSON_ID", model.p2), new OracleParameter("COURSE_ID", model.p1) };
@@ -918,8 +918,8 @@ namespace FenleRex.WelneLix.Services
         }
         public DataTable GetLMSReport(string ORG_ID,string COURSES, string PERSONS)
         {
-            StringBuilder sbQuery = new StringBuilder("select B.EMPLOYEENUMBER,to_char(a.LAST_ACCESS_DATE,'").Append (EvteTec.DD_MON_YYYY_DASH).Append("') as LAST_ACCESS_DATE,c.course_name,B.FirstName||' '||B.MiddleName||' '||B.LastName ||' ('|| b.EMPLOYEENUMBER ||')'  AS FULLNAME,A.PERSON_ID ,");
-            sbQuery.Append(" O.ORGANIZATIONNAME,b.OFFICIALEMAIL AS EMAIL,TO_CHAR(B.DATEOFJOINING,'").Append(EvteTec.DD_MON_YYYY_DASH).Append("') AS DATE_OF_JOINING,TO_CHAR(a.JOINING_DATE,'").Append(EvteTec.DD_MON_YYYY_DASH).Append("') AS ENROLLMENT_DATE,C.COURSE_CODE,");
+            StringBuilder sbQuery = new StringBuilder("select B.EMPLOYEENUMBER,to_char(a.LAST_ACCESS_DATE,'").Append (DateFormats.DD_MON_YYYY_DASH).Append("') as LAST_ACCESS_DATE,c.course_name,B.FirstName||' '||B.MiddleName||' '||B.LastName ||' ('|| b.EMPLOYEENUMBER ||')'  AS FULLNAME,A.PERSON_ID ,");
+            sbQuery.Append(" O.ORGANIZATIONNAME,b.OFFICIALEMAIL AS EMAIL,TO_CHAR(B.DATEOFJOINING,'").Append(DateFormats.DD_MON_YYYY_DASH).Append("') AS DATE_OF_JOINING,TO_CHAR(a.JOINING_DATE,'").Append(DateFormats.DD_MON_YYYY_DASH).Append("') AS ENROLLMENT_DATE,C.COURSE_CODE,");
             sbQuery.Append(" L.NAME AS LOCATION,P.POSITIONNAME AS DESIGNATION,M.FirstName||' '||M.MiddleName||' '||M.LastName ||' ('|| M.EMPLOYEENUMBER ||')'  AS LINE_MANAGER,");
             sbQuery.Append(" ASS.STATUS,dtl.description as EMPLOYEE_STATUS,");
             sbQuery.Append(" (((SELECT COUNT(TT.MODULE_ID) FROM LMS_LEARNER_MODULE_TRACK_T TT WHERE TT.ORG_ID=A.ORG_ID AND TT.COURSE_ID=A.COURSE_ID AND TT.PERSON_ID=A.PERSON_ID AND TT.COMPLETED='Y') /(SELECT case when COUNT(MM.MODULE_ID)=0 then 1 else COUNT(MM.MODULE_ID)end FROM lms_course_module_t MM WHERE MM.ORG_ID=A.ORG_ID AND MM.COURSE_ID=A.COURSE_ID ))*100) AS PROGRESS_PERCENATAGE");

@@ -264,7 +264,7 @@ namespace FenleRex.WelneLix.Services
         {
             OracleParameter[] _params = new OracleParameter[] { new OracleParameter("ORG_ID", model.OrgId) };
 
-            string query = "SELECT DISTINCT  TO_CHAR(SUBMIT_DATE ,'" + EvteTec.DD_MON_YYYY_DASH + "') SUBMIT_DATE FROM IL_DOC_HEADER_T WHERE ORG_ID ='" + model.OrgId + "'  ORDER BY SUBMIT_DATE ";
+            string query = "SELECT DISTINCT  TO_CHAR(SUBMIT_DATE ,'" + DateFormats.DD_MON_YYYY_DASH + "') SUBMIT_DATE FROM IL_DOC_HEADER_T WHERE ORG_ID ='" + model.OrgId + "'  ORDER BY SUBMIT_DATE ";
 
 
             return DB.ExecuteQuery(query);
@@ -304,7 +304,7 @@ namespace FenleRex.WelneLix.Services
             string c = " HOLIDAY_T b  ";
 
             string condition = " where b.ORG_ID= :ORG_ID order by b.HOLD_DATE ";
-            string columns = "b.HOLIDAY_NAME as HolidayName,to_char(b.HOLD_DATE,'" + EvteTec.DD_MM_YYYY + "') as HOLD_DATE,to_char(b.HOLD_DATE,'yyyy-mm-dd') as HOLDLIDAY_DATE, b.* ";
+            string columns = "b.HOLIDAY_NAME as HolidayName,to_char(b.HOLD_DATE,'" + DateFormats.DD_MM_YYYY + "') as HOLD_DATE,to_char(b.HOLD_DATE,'yyyy-mm-dd') as HOLDLIDAY_DATE, b.* ";
 
 
             StringBuilder sb = new StringBuilder("select ").Append(columns).Append(" from ").Append(c).Append(" ").Append(condition);
@@ -955,7 +955,7 @@ namespace FenleRex.WelneLix.Services
                 new OracleParameter("ACCOUNT_CODE", model.BankAccountCode),
                 new OracleParameter("VOUCHER_CODE", model.VoucherCode)
             };
-            string query = "select ORG_ID, BANK_CODE, BRANCH_CODE, ACCOUNT_CODE, CHEQUE_SERIES_NO, STARTING_NO, ENDING_NO, CURRENT_NO, to_char(EFFECITVE_START_DATE, '" + EvteTec.DD_MM_YYYY + "') EFFECITVE_START_DATE, Case ACTIVE When 'Y'  then 'Yes' Else 'No' End ACTIVEDESC, ACTIVE,VOUCHER_CODE";
+            string query = "select ORG_ID, BANK_CODE, BRANCH_CODE, ACCOUNT_CODE, CHEQUE_SERIES_NO, STARTING_NO, ENDING_NO, CURRENT_NO, to_char(EFFECITVE_START_DATE, '" + DateFormats.DD_MM_YYYY + "') EFFECITVE_START_DATE, Case ACTIVE When 'Y'  then 'Yes' Else 'No' End ACTIVEDESC, ACTIVE,VOUCHER_CODE";
             query += " from GL_CHEQUE_SERIES_T WHT ";
             query += " WHERE ORG_ID=" + model.OrgId.ToString() + " and WHT.BANK_CODE=" + model.BankCode.ToString() + " and wht.BRANCH_CODE=:BRANCH_CODE ANd WHT.ACCOUNT_CODE = :ACCOUNT_CODE and VOUCHER_CODE=:VOUCHER_CODE ";
 
@@ -1016,7 +1016,7 @@ namespace FenleRex.WelneLix.Services
                 new OracleParameter("ACCOUNT_CODE", model.AccountCode),
                 new OracleParameter("VOUCHER_CODE", model.VoucherCode)
             };
-            string query = "select ORG_ID, BANK_CODE, BRANCH_CODE, ACCOUNT_CODE, CHEQUE_SERIES_NO, STARTING_NO, ENDING_NO, CURRENT_NO, to_char(EFFECITVE_START_DATE, '" + EvteTec.DD_MM_YYYY + "') EFFECITVE_START_DATE, Case ACTIVE When '1'  then 'Yes' Else 'No' End ACTIVEDESC, ACTIVE,VOUCHER_CODE";
+            string query = "select ORG_ID, BANK_CODE, BRANCH_CODE, ACCOUNT_CODE, CHEQUE_SERIES_NO, STARTING_NO, ENDING_NO, CURRENT_NO, to_char(EFFECITVE_START_DATE, '" + DateFormats.DD_MM_YYYY + "') EFFECITVE_START_DATE, Case ACTIVE When '1'  then 'Yes' Else 'No' End ACTIVEDESC, ACTIVE,VOUCHER_CODE";
             query += " from GL_CHEQUE_SERIES_T WHT ";
             query += " WHERE ORG_ID=" + model.OrgId.ToString() + " and WHT.BANK_CODE=" + model.BankCode.ToString() + " and wht.BRANCH_CODE=:BRANCH_CODE and WHT.ACCOUNT_CODE = :ACCOUNT_CODE and VOUCHER_CODE=:VOUCHER_CODE ";
 
@@ -1462,8 +1462,8 @@ namespace FenleRex.WelneLix.Services
             List<OracleParameter> _params = new List<OracleParameter>();
             StringBuilder query = new StringBuilder("select DOCUMENT_NO,a.DOCUMENT_TYPE,d.DESCRIPTION,A.COMMISSIONABLE_GROSS,a.AGENT_CODE,AGENCY_TYPE,f.DESCRIPTION,b.AGENT_NAME,a.SHARES,a.ENDORSEMENT_NO,a.SERIAL_NO,a.COMMISSION_CYCLE_ID,a.COMMISSION_RATE,NVL(a.COMMISSION_AMOUNT,0) COMMISSION_AMOUNT,GROSS_CONTRIBUTION," +
                 "case  a.ACTIVITY_TYPE WHEN 'S' THEN 'Business Share Change' when 'A' then 'Agency / Share change' END ACTIVITY_TYPE ,a.GDH_DOC_REFERENCE_NO,a.COMM_PERCENT_SHARE,"
-                + "TO_CHAR(ACTIVITY_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') ACTIVITY_DATE,COMM_PERCENT_SHARE, " +
-                "TO_CHAR(POSTED_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') POSTED_DATE,POSTED_BY,POSTING_TAG,INSTALLMENT_NO ");
+                + "TO_CHAR(ACTIVITY_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') ACTIVITY_DATE,COMM_PERCENT_SHARE, " +
+                "TO_CHAR(POSTED_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') POSTED_DATE,POSTED_BY,POSTING_TAG,INSTALLMENT_NO ");
             query.Append(" from GLAS_DOC_COMMISSION_CYCLE_T a inner join AM_AGENT_T b on (b.AGENT_ID=a.AGENT_CODE and a.ORG_ID=b.ORG_ID) INNER JOIN DOCUMENT_TYPE_SETUP_T d on (a.DOCUMENT_TYPE=d.DOCUMENT_TYPE and a.ORG_ID=d.ORG_ID) ");
             query.Append(" inner join GEN_PARAM_SETUPHD_T c on (c.ORG_ID=a.ORG_ID AND c.APPLICATION_ID = a.APPLICATION_ID AND C.SETUP_NAME='AGENCY TYPE') ");
             query.Append(" INNER JOIN GEN_PARAM_SETUP_DTL_T f ON (    f.Org_id = c.Org_id AND f.APPLICATION_ID = c.APPLICATION_ID and f.SETUP_ID=c.SETUP_ID AND f.ABBREVIATION = a.AGENCY_TYPE )");

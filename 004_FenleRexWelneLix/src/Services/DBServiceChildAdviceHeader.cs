@@ -29,7 +29,7 @@ namespace FenleRex.WelneLix.Services
 
             String fyear = "";
             String date = GetColumnValue(record, "ADVICE_DATE");
-            String fiscalyear = "SELECT FISCAL_YEAR FROM GL_PERIOD_SETUP_T where trunc(TO_DATE('" + (date ?? "").Replace("'", "''") + "','"+ EvteTec.DD_MM_YYYY+ "')) between trunc(FROM_DATE) and trunc(TO_DATE) and org_id=" + Model_ADVICE_HEADER.ORG_ID.ToString();
+            String fiscalyear = "SELECT FISCAL_YEAR FROM GL_PERIOD_SETUP_T where trunc(TO_DATE('" + (date ?? "").Replace("'", "''") + "','"+ DateFormats.DD_MM_YYYY+ "')) between trunc(FROM_DATE) and trunc(TO_DATE) and org_id=" + Model_ADVICE_HEADER.ORG_ID.ToString();
             DataTable dtFiscalYear = DB.ExecuteQuery(fiscalyear, command);
             if (dtFiscalYear.Rows.Count > 0)
             {
@@ -62,7 +62,7 @@ namespace FenleRex.WelneLix.Services
 
             String fyear = "";
             String date = GetColumnValue(record, "ADVICE_DATE");
-            String fiscalyear = "SELECT FISCAL_YEAR FROM GL_PERIOD_SETUP_T where trunc(TO_DATE('" + (date ?? "").Replace("'", "''") + "','"+ EvteTec.DD_MM_YYYY+ "')) between trunc(FROM_DATE) and trunc(TO_DATE) and org_id=" + Model_ADVICE_HEADER.ORG_ID.ToString();
+            String fiscalyear = "SELECT FISCAL_YEAR FROM GL_PERIOD_SETUP_T where trunc(TO_DATE('" + (date ?? "").Replace("'", "''") + "','"+ DateFormats.DD_MM_YYYY+ "')) between trunc(FROM_DATE) and trunc(TO_DATE) and org_id=" + Model_ADVICE_HEADER.ORG_ID.ToString();
             DataTable dtFiscalYear = DB.ExecuteQuery(fiscalyear, command);
             if (dtFiscalYear.Rows.Count > 0)
             {

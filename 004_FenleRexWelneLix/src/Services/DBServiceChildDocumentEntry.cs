@@ -256,7 +256,7 @@ namespace FenleRex.WelneLix.Services
                         }
 
                         Qry4ItemStatus = new StringBuilder(" update  GLAS_DOC_INSURED_ITEMS_T set ITEM_STATUS ='D',EFFECTIVE_DATE= to_date('")
-                        .Append((AlterationDate).ToString("dd/MM/yyyy")).Append("','" + EvteTec.DD_MM_YYYY + "') ").Append(query);
+                        .Append((AlterationDate).ToString("dd/MM/yyyy")).Append("','" + DateFormats.DD_MM_YYYY + "') ").Append(query);
                     }
 
                     DB.ExecuteDML(Qry4ItemStatus.ToString(), command);
@@ -323,8 +323,8 @@ namespace FenleRex.WelneLix.Services
 
                 insrt.Append(",").Append(monthNo).Append(",");
 
-                insrt.Append("ADD_MONTHS(TO_DATE(:commDate,'" + EvteTec.DD_MM_YYYY + "')," + i + ")" + ",");
-                insrt.Append("ADD_MONTHS(TO_DATE(:commDate,'" + EvteTec.DD_MM_YYYY + "')," + (monthNo) + ")" + "-1");
+                insrt.Append("ADD_MONTHS(TO_DATE(:commDate,'" + DateFormats.DD_MM_YYYY + "')," + i + ")" + ",");
+                insrt.Append("ADD_MONTHS(TO_DATE(:commDate,'" + DateFormats.DD_MM_YYYY + "')," + (monthNo) + ")" + "-1");
                 insrt.Append(",'C'");
 
                 insrt.Append(",").Append(MilaRo.GetSysdateSyntax());

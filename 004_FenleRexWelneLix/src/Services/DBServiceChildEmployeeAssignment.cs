@@ -38,7 +38,7 @@ namespace FenleRex.WelneLix.Services
 
             q = "insert into AssignmentHistory ";
             q += "(AssignmentHistoryID, EmployeeID,AssignmentID,PositionTitle,DateFrom,DateTo,OrganizationID,LocationID,PositionID,Status,EmployeeFunction,GradeID,PayRollCalanderID,SupervisorNo, ORG_ID,persontype,employeenumber) ";
-            q = q + " select " + nextvalue.ToString() + ", EmployeeID,AssignmentID,PositionTitle,DateFrom, to_date(:DATE_TO,'" + EvteTec.DD_MM_YYYY + "')" + ",OrganizationID,LocationID,PositionID,Status,EmployeeFunction,GradeID,PayRollCalanderID,SupervisorNo,'" + ORG_ID.ToString() + "',persontype,employeenumber from Assignments where ORG_ID='" + ORG_ID.ToString() + "' and EmployeeID=:EMPLOYEE_ID";
+            q = q + " select " + nextvalue.ToString() + ", EmployeeID,AssignmentID,PositionTitle,DateFrom, to_date(:DATE_TO,'" + DateFormats.DD_MM_YYYY + "')" + ",OrganizationID,LocationID,PositionID,Status,EmployeeFunction,GradeID,PayRollCalanderID,SupervisorNo,'" + ORG_ID.ToString() + "',persontype,employeenumber from Assignments where ORG_ID='" + ORG_ID.ToString() + "' and EmployeeID=:EMPLOYEE_ID";
             OracleParameter[] p = new OracleParameter[] {
                                                         new OracleParameter("DATE_TO", DateTocustom),
                                                         new OracleParameter("EMPLOYEE_ID", GetColumnValue(record, "EmployeeID"))
@@ -77,7 +77,7 @@ namespace FenleRex.WelneLix.Services
             q = q + " LEFT OUTER JOIN ASSIGNMENTS b ON (a.PositionID = b.PositionID and a.OrganizationID = b.OrganizationID and a.ORG_ID=B.Org_id AND S.employeeid=b.EMPLOYEEID AND  (B.DATETO>=" + MilaRo.GetSysdateSyntax() + " OR B.DATETO IS NULL)  AND B.AssignmentID!=:ASSIGNMENT_ID)";
             q = q + " where a.ORG_ID =:ORG_ID and a.POSITIONID = :POSITION_ID  group by a.PositionID,a.ORG_ID,a.PositionName,";
             q += " a.PositionCount, a.Enforced, a.GradeRange ,a.PositionType, a.Permanent, a.OrganizationID, a.JobID, a.LocationID, a.Status";
-            q = q + ",a.HOD, a.ExcludeNoticePeriod ,to_char(a.StartDate, '" + EvteTec.DD_MM_YYYY + "'),to_char(a.FromDate, '" + EvteTec.DD_MM_YYYY + "'),to_char(a.ToDate, '" + EvteTec.DD_MM_YYYY + "') ";
+            q = q + ",a.HOD, a.ExcludeNoticePeriod ,to_char(a.StartDate, '" + DateFormats.DD_MM_YYYY + "'),to_char(a.FromDate, '" + DateFormats.DD_MM_YYYY + "'),to_char(a.ToDate, '" + DateFormats.DD_MM_YYYY + "') ";
             OracleParameter[] p = new OracleParameter[] {
                                                         new OracleParameter("ORG_ID_INNER", ORG_ID),
                                                         new OracleParameter("ASSIGNMENT_ID", AssignmentID),

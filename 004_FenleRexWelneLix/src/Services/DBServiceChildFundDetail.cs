@@ -34,7 +34,7 @@ namespace FenleRex.WelneLix.Services
             // The stored date is formatted as dd/MM/yyyy text and compared as a string. This
             // ignores the time part, and the input must be in that exact format to match.
             var SQL = new StringBuilder($"select count(*) from IL_FUND_PRICE_HISTORY_T WHERE ORG_ID=:ORG_ID AND FUND_CODE=:FUND_CODE" +
-                $"\r\n             AND TO_CHAR(TRANSACTION_DATE,'{EvteTec.DD_MM_YYYY}')=:TRANSACTION_DATE and SERIAL_NO!=:SERIAL_NO");
+                $"\r\n             AND TO_CHAR(TRANSACTION_DATE,'{DateFormats.DD_MM_YYYY}')=:TRANSACTION_DATE and SERIAL_NO!=:SERIAL_NO");
             OracleParameter[] parameters = new OracleParameter[4]
                 {
                     new OracleParameter("ORG_ID", ORG_ID),

@@ -297,7 +297,7 @@ namespace FenleRex.WelneLix.Services
             InsuredCalculationService service = new InsuredCalculationService();
             DocumentHeaderModel docObj = DocHeaderUtility.GetDocObjForDBService(record);
 
-            string strQry = "select to_char(GDH_COMM_DATE,'" + EvteTec.DD_MM_YYYY + "') GDH_COMM_DATE, to_char(GDH_EXPIRY_DATE,'" + EvteTec.DD_MM_YYYY + "') GDH_EXPIRY_DATE, GDH_DOC_REFERENCE_NO ";
+            string strQry = "select to_char(GDH_COMM_DATE,'" + DateFormats.DD_MM_YYYY + "') GDH_COMM_DATE, to_char(GDH_EXPIRY_DATE,'" + DateFormats.DD_MM_YYYY + "') GDH_EXPIRY_DATE, GDH_DOC_REFERENCE_NO ";
             strQry = strQry + " from TK_DOC_HEADER_T " + docObj.GetOriginalWhereCond;
             DataTable dtDate = DB.ExecuteQuery(strQry, command);
             if (dtDate.Rows.Count > 0)
@@ -339,7 +339,7 @@ namespace FenleRex.WelneLix.Services
             string itemNo = GetColumnValue(record, "ITEM_NO");
 
 
-            string strQry = "select to_char(GDH_COMM_DATE,'" + EvteTec.DD_MM_YYYY + "') GDH_COMM_DATE, to_char(GDH_EXPIRY_DATE,'" + EvteTec.DD_MM_YYYY + "') GDH_EXPIRY_DATE, GDH_DOC_REFERENCE_NO ";
+            string strQry = "select to_char(GDH_COMM_DATE,'" + DateFormats.DD_MM_YYYY + "') GDH_COMM_DATE, to_char(GDH_EXPIRY_DATE,'" + DateFormats.DD_MM_YYYY + "') GDH_EXPIRY_DATE, GDH_DOC_REFERENCE_NO ";
             strQry = strQry + " from TK_DOC_HEADER_T " + docObj.GetOriginalWhereCond;
             DataTable dtDate = DB.ExecuteQuery(strQry, command);
             if (dtDate.Rows.Count > 0)

@@ -13,7 +13,7 @@ namespace FenleRex.WelneLix.Services
         {
             int orgId = Convert.ToInt32(GetColumnValue(record, "ORG_ID"));
             string holiDate = GetColumnValue(record, "HOLD_DATE");
-            string query = "update HR_EMPLOYEE_ATTENDANCE_T set DAY_COUNT = 1, EXCEPTION_CODE = '17' WHERE ORG_ID = " + orgId + " and to_char(WEEK_DATE,'" + EvteTec.DD_MM_YYYY + "') ='" + EscapeSql(holiDate) + "'";
+            string query = "update HR_EMPLOYEE_ATTENDANCE_T set DAY_COUNT = 1, EXCEPTION_CODE = '17' WHERE ORG_ID = " + orgId + " and to_char(WEEK_DATE,'" + DateFormats.DD_MM_YYYY + "') ='" + EscapeSql(holiDate) + "'";
             DB.ExecuteDML(query, command);
         }
 

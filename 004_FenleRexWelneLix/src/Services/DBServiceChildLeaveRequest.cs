@@ -56,7 +56,7 @@ namespace FenleRex.WelneLix.Services
                     {
                         String LoanInstallement = " select * ";
                         LoanInstallement += " from LEAVE_REQUEST_T ";
-                        LoanInstallement += "where ORG_ID='" + SqlText.Literal(ORG_ID) + "'and EMPLOYEE_ID='" + SqlText.Literal(EMPLOYEE_ID) + "'and ABS_TYPE='" + SqlText.Literal(merged_array5[i]) + "' and  TO_CHAR(END_DATE,'"+ EvteTec.DD_MM_YYYY+"')='" + datetime1 + "'and (APROVAL_STATUS='APRV' OR APROVAL_STATUS='PA')";
+                        LoanInstallement += "where ORG_ID='" + SqlText.Literal(ORG_ID) + "'and EMPLOYEE_ID='" + SqlText.Literal(EMPLOYEE_ID) + "'and ABS_TYPE='" + SqlText.Literal(merged_array5[i]) + "' and  TO_CHAR(END_DATE,'"+ DateFormats.DD_MM_YYYY+"')='" + datetime1 + "'and (APROVAL_STATUS='APRV' OR APROVAL_STATUS='PA')";
 
                         DataTable dtLoanInstallement = DB.ExecuteQuery(LoanInstallement, command);
 

@@ -12,7 +12,7 @@ namespace FenleRex.WelneLix.Services
     {
         public void CheckForDateValidation(SaveDataModel record, Oracle.ManagedDataAccess.Client.OracleCommand command)
         {
-            String Query = " select to_char(START_DATE,'" + EvteTec.DD_MM_YYYY + "')START_DATE, to_char(END_DATE,'" + EvteTec.DD_MM_YYYY + "')END_DATE from HR_PLAN_SETUP_T ";
+            String Query = " select to_char(START_DATE,'" + DateFormats.DD_MM_YYYY + "')START_DATE, to_char(END_DATE,'" + DateFormats.DD_MM_YYYY + "')END_DATE from HR_PLAN_SETUP_T ";
             Query += " where ORG_ID='" + SqlText.Literal(GetColumnValue(record, "ORG_ID")) + "' ";
             Query += " and PLAN_SETUP_ID='" + SqlText.Literal(GetColumnValue(record, "EMPLOYEE_PLAN_ID")) + "' ";
 

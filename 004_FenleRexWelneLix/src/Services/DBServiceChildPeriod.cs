@@ -52,7 +52,7 @@ namespace FenleRex.WelneLix.Services
         {
             string query = "SELECT voucher_No, VOUCHER_STATUS FROM GL_VOUCHER_HEADER_T  ";
             query += " where   ";
-            query += " trunc(voucher_date) between to_DATE('" + SqlValue(record, "FROM_DATE") + "','" + EvteTec.DD_MM_YYYY + "') and TO_DATE('" + SqlValue(record, "TO_DATE") + "','" + EvteTec.DD_MM_YYYY + "')  ";
+            query += " trunc(voucher_date) between to_DATE('" + SqlValue(record, "FROM_DATE") + "','" + DateFormats.DD_MM_YYYY + "') and TO_DATE('" + SqlValue(record, "TO_DATE") + "','" + DateFormats.DD_MM_YYYY + "')  ";
             query += " And ORG_ID ='" + SqlValue(record, "ORG_ID") + "'  ";
             query += " AND BRANCH_ID = '" + SqlValue(record, "BRANCH_ID") + "'";
 
@@ -72,7 +72,7 @@ namespace FenleRex.WelneLix.Services
         {
             string query = "SELECT ADVICE_NO, ADVICE_STATUS FROM GL_ADVICE_HEADER_T   ";
             query += " where   ";
-            query += " trunc(advice_date) between to_date('" + SqlValue(record, "FROM_DATE") + "','" + EvteTec.DD_MM_YYYY + "') and TO_DATE('" + SqlValue(record, "TO_DATE") + "','" + EvteTec.DD_MM_YYYY + "')   ";
+            query += " trunc(advice_date) between to_date('" + SqlValue(record, "FROM_DATE") + "','" + DateFormats.DD_MM_YYYY + "') and TO_DATE('" + SqlValue(record, "TO_DATE") + "','" + DateFormats.DD_MM_YYYY + "')   ";
             query += " And ORG_ID ='" + SqlValue(record, "ORG_ID") + "'   ";
             query += " AND BRANCH_ID = '" + SqlValue(record, "BRANCH_ID") + "'";
 

@@ -321,7 +321,7 @@ namespace FenleRex.WelneLix.Services
                         sql += ",'" + counter++ + "' ";
                         sql += ",'" + SqlText(row.Split(',')[0]) + "' ";
                         sql += ",'" + SqlText(row.Split(',')[1]) + "' ";
-                        sql += ",TO_DATE('" + SqlText(row.Split(',')[2]) + "','" + EvteTec.DD_MM_YYYY + "') ";
+                        sql += ",TO_DATE('" + SqlText(row.Split(',')[2]) + "','" + DateFormats.DD_MM_YYYY + "') ";
                         sql += ",'" + SqlText(row.Split(',')[3]) + "' ";
                         sql += ",'" + SqlText(row.Split(',')[4]) + "' ";
                         sql += ", '" + SqlText(UserGlobals.GetUserName()) + "'";

@@ -311,7 +311,7 @@ namespace FenleRex.WelneLix.Services
                     sql = sql + ", :p16";     // INSTRUMENT_TYPE
                     sql = sql + ", :p17";    // INSTRUMENT_NUMBER
 
-                    sql = sql + " , to_date(:p18,'" + EvteTec.DD_MM_YYYY + "') "; // INSTRUMENT_DATE
+                    sql = sql + " , to_date(:p18,'" + DateFormats.DD_MM_YYYY + "') "; // INSTRUMENT_DATE
                     sql = sql + ", :p19";
                     sql = sql + ", :p20";
 

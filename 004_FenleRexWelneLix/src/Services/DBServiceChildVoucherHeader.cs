@@ -41,7 +41,7 @@ namespace FenleRex.WelneLix.Services
 
             string ValidatedFiscalYear = "";
             string VoucherDate = GetColumnValue(record, "VOUCHER_DATE");
-            string sqlQuery = "SELECT FISCAL_YEAR FROM GL_PERIOD_SETUP_T where trunc(TO_DATE(:p0,'" + EvteTec.DD_MM_YYYY + "')) between trunc(FROM_DATE) and trunc(TO_DATE) and org_id=" + headerModel.ORG_ID.ToString();
+            string sqlQuery = "SELECT FISCAL_YEAR FROM GL_PERIOD_SETUP_T where trunc(TO_DATE(:p0,'" + DateFormats.DD_MM_YYYY + "')) between trunc(FROM_DATE) and trunc(TO_DATE) and org_id=" + headerModel.ORG_ID.ToString();
 
             DataTable dt = QueryWithBinds(command, sqlQuery, VoucherDate);
             if (dt.Rows.Count > 0)
@@ -85,7 +85,7 @@ namespace FenleRex.WelneLix.Services
 
             string ValidatedFiscalYear = "";
             string VoucherDate = GetColumnValue(record, "VOUCHER_DATE");
-            string sqlQuery = "SELECT FISCAL_YEAR FROM GL_PERIOD_SETUP_T where trunc(TO_DATE(:p0,'" + EvteTec.DD_MM_YYYY + "')) between trunc(FROM_DATE) and trunc(TO_DATE) and org_id=" + headerModel.ORG_ID.ToString() ;
+            string sqlQuery = "SELECT FISCAL_YEAR FROM GL_PERIOD_SETUP_T where trunc(TO_DATE(:p0,'" + DateFormats.DD_MM_YYYY + "')) between trunc(FROM_DATE) and trunc(TO_DATE) and org_id=" + headerModel.ORG_ID.ToString() ;
 
             DataTable dt=QueryWithBinds(command, sqlQuery, VoucherDate);
             if(dt.Rows.Count>0)

@@ -17,7 +17,7 @@ namespace FenleRex.WelneLix.Services
         {
             OracleParameter[] parameters = { new OracleParameter("ORG_ID", GetColumnValue(record, "ORG_ID")), new OracleParameter("SL_TYPE", GetColumnValue(record, "SL_TYPE")), new OracleParameter("SL_CODE", GetColumnValue(record, "SL_CODE")), new OracleParameter("EFFECTIVE_START_DATE", GetColumnValue(record, "EFFECTIVE_START_DATE")) };
 
-            string sql = "select to_char(EFFECTIVE_END_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') EFFECTIVE_END_DATE   from GL_SUBLEDGER_ACC_DETAIL_T  ";
+            string sql = "select to_char(EFFECTIVE_END_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') EFFECTIVE_END_DATE   from GL_SUBLEDGER_ACC_DETAIL_T  ";
             sql += " Where  ";
             sql += " ORG_ID =:ORG_ID";
             sql += " AND SL_TYPE= :SL_TYPE  ";

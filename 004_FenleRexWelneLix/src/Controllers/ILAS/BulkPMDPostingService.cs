@@ -271,9 +271,9 @@ namespace FenleRex.WelneLix.Controllers.ILAS
              .Append(MilaRo.NVL)
              .Append("(A.POSTING_TAG,'N') <> 'Y' AND A.POST_DATE IS NULL ")
              .Append(" AND trunc(A.CREATION_DATE) between to_date(:FROM_DATE, '")
-            .Append(EvteTec.DD_MM_YYYY)
+            .Append(DateFormats.DD_MM_YYYY)
             .Append("') and to_date(:TO_DATE,'")
-            .Append(EvteTec.DD_MM_YYYY)
+            .Append(DateFormats.DD_MM_YYYY)
             .Append("') ");
             return DB.ExecuteQuery(query.ToString(), DBParameters);
         }

@@ -81,27 +81,27 @@ namespace FenleRex.WelneLix.FintechAnalysis.PivotGrids
             // under Cancelled, so a 'C' row counts in both the outstanding and cancelled columns.
             StringBuilder StrBuild = new StringBuilder(
                         "SELECT" +
-                        " to_char(ant.Reporting_Date, '"+ EvteTec.DD_MON_YYYY_DASH + "') AS Activity_Date_R" +
+                        " to_char(ant.Reporting_Date, '"+ DateFormats.DD_MON_YYYY_DASH + "') AS Activity_Date_R" +
                         ", apct.CHANNEL_NAME AS Channel_R" +
                         ",aprg.PARTNER_REGION_NAME AS Region_R" +
                         ", A.PRODUCER_CODE AS Marketing_Executive_R" +
                         ",initcap(nvl(b.client_desc, '-')) Participant_Name_R" +
                         ",ant.POLICY_NO AS Policy_Number_R" +
                         ",i.FCL AS Free_Cover_Limit_Fcl_" +
-                        ", to_char(A.GDH_ISSUE_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') AS Policy_Start_Date_R" +
-                        ",to_char( A.GDH_EXPIRY_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') AS Policy_End_Date_R" +
+                        ", to_char(A.GDH_ISSUE_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') AS Policy_Start_Date_R" +
+                        ",to_char( A.GDH_EXPIRY_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') AS Policy_End_Date_R" +
                         ", CASE WHEN A.GDH_EXPIRY_DATE >= SYSDATE THEN 'ACTIVE' ELSE 'EXPIRED' END AS STATUS_R" +
                         ",ant.CLAIM_NO AS Claim_Code_R" +
                         ", ant.CLAIM_REFERENCE_NO AS System_Claim_R" +
                         ", i.FIRST_Name || ' ' || i.Last_Name Member_Name_R" +
                         ",i.Gender AS Gender_R" +
-                        ",to_char(i.DATE_OF_BIRTH, '" + EvteTec.DD_MON_YYYY_DASH + "') AS Date_Of_Birth_R" +
+                        ",to_char(i.DATE_OF_BIRTH, '" + DateFormats.DD_MON_YYYY_DASH + "') AS Date_Of_Birth_R" +
                         ", i.AGE Age_R" +
                         ",i.CNIC_NO AS Cnic_R" +
                         ",i.PERSONAL_ID AS E_ID_R" +
                         ",i.ITEM_NO AS Cert_ID_R" +
                         ",i.ITEM_STATUS AS Status_Insured_R" +
-                        ", to_char(i.Effective_Date, '" + EvteTec.DD_MON_YYYY_DASH + "') AS Effective_Date_R" +
+                        ", to_char(i.Effective_Date, '" + DateFormats.DD_MON_YYYY_DASH + "') AS Effective_Date_R" +
                         ", FLOOR(MONTHS_BETWEEN( ant.EVENT_DATE, i.Effective_Date) / 12) || ' Year  ' ||" +
                         "FLOOR(MOD(MONTHS_BETWEEN(ant.EVENT_DATE, i.Effective_Date), 12)) || ' Months  ' ||" +
                         "TRUNC(ant.EVENT_DATE - ADD_MONTHS(i.Effective_Date, FLOOR(MONTHS_BETWEEN(ant.EVENT_DATE, i.Effective_Date)))) || ' Days  ' AS Aging_Effective_Event_R" +
@@ -109,15 +109,15 @@ namespace FenleRex.WelneLix.FintechAnalysis.PivotGrids
                         ",ben.BENEFIT_DESC AS Benefit_Description_R" +
                         ",ant.CAUSE_OF_LOSS AS Cause_of_Event_R" +
                         ",ant.PROXIMATE_CAUSE AS Proximate_Cause_R" +
-                        ",to_char(ant.EVENT_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') AS Date_of_Event_R" +
+                        ",to_char(ant.EVENT_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') AS Date_of_Event_R" +
                         ",ant.EVENT_PLACE AS Place_of_Event_R" +
-                        ",to_char(ant.REPORTING_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') AS Claim_Intimation_Date_R" +
-                        ",to_char(ant.RE_OPEN_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') AS Claim_Reopen_Date_R" +
+                        ",to_char(ant.REPORTING_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') AS Claim_Intimation_Date_R" +
+                        ",to_char(ant.RE_OPEN_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') AS Claim_Reopen_Date_R" +
                         ",FLOOR(MONTHS_BETWEEN( ant.REPORTING_DATE, ant.RE_OPEN_DATE) / 12) || ' Year  ' ||" +
                         " FLOOR(MOD(MONTHS_BETWEEN(ant.REPORTING_DATE, ant.RE_OPEN_DATE), 12)) || ' Months  ' ||" +
                         "TRUNC(ant.REPORTING_DATE - ADD_MONTHS(ant.RE_OPEN_DATE, FLOOR(MONTHS_BETWEEN(ant.REPORTING_DATE, ant.RE_OPEN_DATE)))) || ' Days  ' AS Duration_Intimation_Event_R" +
                         ",ant.CLAIM_STATUS AS Claim_Status" +
-                        ",to_char(tcs.Settlement_date, '" + EvteTec.DD_MON_YYYY_DASH + "') AS settlement_date" +
+                        ",to_char(tcs.Settlement_date, '" + DateFormats.DD_MON_YYYY_DASH + "') AS settlement_date" +
                         ",FLOOR(MONTHS_BETWEEN(tcs.Settlement_date, ant.EVENT_DATE) / 12) || ' Year  ' ||" +
                         "FLOOR(MOD(MONTHS_BETWEEN(tcs.Settlement_date, ant.EVENT_DATE), 12)) || ' Months  ' ||" +
                         "TRUNC(tcs.Settlement_date - ADD_MONTHS(ant.EVENT_DATE, FLOOR(MONTHS_BETWEEN(tcs.Settlement_date, ant.EVENT_DATE)))) || ' Days  ' AS Duration_Decision_Intimation_R" +

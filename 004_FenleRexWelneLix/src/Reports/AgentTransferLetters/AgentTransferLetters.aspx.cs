@@ -37,7 +37,7 @@ namespace FenleRex.WelneLix.Reports.AgentTransferLetters
                                                                             IDHT.MASTER_REF_NO AS MEMBERSHIPNUMBER,
                                                                             AGT1.AGENT_CODE AS OLDAGENTCODE,
                                                                             AGT1.AGENT_NAME AS OLDAGENTNAME,
-                                                                            TO_CHAR(AATT.TRANSFER_DATE, '" + EvteTec.DD_MM_YYYY + @"') AS TRANSFEREFFDATE,
+                                                                            TO_CHAR(AATT.TRANSFER_DATE, '" + DateFormats.DD_MM_YYYY + @"') AS TRANSFEREFFDATE,
                                                                             IDCT.CLIENT_DESC AS PARTICIPANTNAME,
                                                                             IDAT.ADDRESS_DESCRIPTION AS ADDRESS,
                                                                             CCT.CITY_NAME AS CITYNAME,

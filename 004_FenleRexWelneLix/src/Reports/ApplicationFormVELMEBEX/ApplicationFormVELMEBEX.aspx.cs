@@ -73,9 +73,9 @@ namespace FenleRex.WelneLix.Reports.ApplicationFormVELMEBEX
                 StringBuilder SQL = new StringBuilder(" SELECT CASE WHEN A.SMOKER_TAG = 'Y' THEN 'Smoker' ELSE 'Non-Smoker' END AS smok, nob6.description title,C.PASSPORT_NO,nvl(to_char(c.PASSPORT_EXPIRY_DATE, 'dd-Mon-yyyy'), '') PASSPORT_EXPIRY_DATE,a.ILLUSTRATION_REF_NO,a.BANK_REF_NO AS Proposal_Ref_No, a.Master_ref_No as Application_No,a.CONVERTED_POLICY_NO AS Policy_No, a.Issue_Count,a.CURRENCY_CODE, c.spouse_name spousename, c.height || ' ft, ' || c.height_INCHES || ' Inches' AS Height, c.bmi, c.WEIGHT || ' ' || c.WEIGHT_SCALE AS Weight, CASE WHEN ad.ADDRESS_TYPE = 5 THEN ad.address_description ELSE '' END AS BusinessAddress, ");
                 SQL.Append(" CASE WHEN ad.ADDRESS_TYPE = 2 THEN ad.address_description ELSE '' END AS ResidentialAddress, nvl(A.PAYER_SAME_TAG,'-') AS SingleLife, ");
                 SQL.Append(" pro.ANNUAL_SALARY,C.AGE,amt.PARTNER_NAME,APBT.PARTNER_BRANCH_NAME AS BranchName, apbt.branch_manual_code AS BranchCode, E.OCCUPATION_DESC AS Occupation,F.DESCRIPTION AS OccupationDes,G.ACCOUNT_NO AS AccountNo,G.ACCOUNT_TITLE As AccountTitle,GB.BANK_NAME As BankName, G.BRANCH_CODE as BranchCode, nob5.description TitleofBusiness, cont.email,CASE WHEN cont.Home_phone is NULL THEN cont.mobile_phone ELSE cont.Home_phone END AS MobileNo, cont.Home_phone ResidentialNo,pro.DESIGNATION Designation,pro.EMPLOYER_DETAIL EmpName,pro.DAILY_DUTIES ExactDailyDuties,");
-                SQL.Append(" con.country_desc addCountry, ci.city_name addCity, CO.COUNTRY_DESC AS NATIONALITY, c.PLACE_OF_BIRTH,A.BASE_DOC_NO, B.DOC_REFERENCE_NO, (a.NAME1 ||' '|| a.MIDDLE_NAME1) AS NAME,a.LAST_NAME1, A.CLIENT_CODE, A.PAYER_SAME_TAG,TO_CHAR(Trunc(A.PROPOSAL_ENTRY_DATE), '" + EvteTec.DD_MON_YYYY_DASH + "') AS PROPOSAL_ENTRY_DATE,C.FATHER_NAME, C.MOTHER_NAME,TO_CHAR(C.DOB,'" + EvteTec.DD_MON_YYYY_DASH + "') AS DOB, ");
+                SQL.Append(" con.country_desc addCountry, ci.city_name addCity, CO.COUNTRY_DESC AS NATIONALITY, c.PLACE_OF_BIRTH,A.BASE_DOC_NO, B.DOC_REFERENCE_NO, (a.NAME1 ||' '|| a.MIDDLE_NAME1) AS NAME,a.LAST_NAME1, A.CLIENT_CODE, A.PAYER_SAME_TAG,TO_CHAR(Trunc(A.PROPOSAL_ENTRY_DATE), '" + DateFormats.DD_MON_YYYY_DASH + "') AS PROPOSAL_ENTRY_DATE,C.FATHER_NAME, C.MOTHER_NAME,TO_CHAR(C.DOB,'" + DateFormats.DD_MON_YYYY_DASH + "') AS DOB, ");
                 SQL.Append(" CASE WHEN B.GENDER1 = 'M' THEN 'Male' ELSE 'Female' END AS GENDER,CASE WHEN a.PAYMENT_MODE = 'A' THEN TO_CHAR(ADD_MONTHS(trunc(a.PROPOSAL_DATE), 12), 'Mon-DD-YYYY') WHEN a.PAYMENT_MODE = 'H' THEN TO_CHAR(ADD_MONTHS(trunc(a.PROPOSAL_DATE), 6), 'Mon-DD-YYYY') WHEN a.PAYMENT_MODE = 'Q' THEN TO_CHAR(ADD_MONTHS(trunc(a.PROPOSAL_DATE), 3), 'Mon-DD-YYYY') ELSE TO_CHAR(ADD_MONTHS(trunc(a.PROPOSAL_DATE), 1), 'Mon-DD-YYYY') END AS NextDueDate, cont.COMMUNICATION_CHANNEL COMMCHANNEL,");
-                SQL.Append(" nob3.DESCRIPTION AS RELIGION, nob4.DESCRIPTION AS MARITAL_STATUS_DESC, TO_CHAR(c.CNIC_ISSUE_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') CNIC_ISSUE_DATE, TO_CHAR(c.CNIC_EXPIRY_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') CNIC_EXPIRY_DATE,nvl(to_char(a.COMM_DATE, 'dd-Mon-yyyy'), '') as COMM_DATE,TO_CHAR(ADD_MONTHS(a.COMM_DATE,a.POLICY_TERM *12) -1,'DD-Mon-YYYY') MATURITY_DATE,c.CNIC_NO,");
+                SQL.Append(" nob3.DESCRIPTION AS RELIGION, nob4.DESCRIPTION AS MARITAL_STATUS_DESC, TO_CHAR(c.CNIC_ISSUE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') CNIC_ISSUE_DATE, TO_CHAR(c.CNIC_EXPIRY_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') CNIC_EXPIRY_DATE,nvl(to_char(a.COMM_DATE, 'dd-Mon-yyyy'), '') as COMM_DATE,TO_CHAR(ADD_MONTHS(a.COMM_DATE,a.POLICY_TERM *12) -1,'DD-Mon-YYYY') MATURITY_DATE,c.CNIC_NO,");
                 SQL.Append(" TO_CHAR(B.CREATION_DATE, 'DD-MM-YYYY') as Illustration_create_date,TO_CHAR(B.PROPOSAL_ENTRY_DATE, 'DD-MM-YYYY') as PROPOSAL_ENTRY_DATE ");
                 SQL.Append(" FROM IL_DOC_HEADER_T A");
                 SQL.Append(" LEFT JOIN TK_ILLUSTRATIONHD_POS B ON (a.BASE_DOC_NO_KEY = B.org_id || ',' || B.branch_id || ',' || B.main_product_code || ',' || B.sub_product_code || ',' || B.document_year || ',' || B.issue_count || ',' || B.application_id || ',' || B.document_no)");
@@ -123,8 +123,8 @@ namespace FenleRex.WelneLix.Reports.ApplicationFormVELMEBEX
                 SQL1.Append(@"  , " + MilaRo.NVL + "(ci.city_name,'') City ");
                 SQL1.Append(@"  , (c.FIRST_NAME ||' '|| c.MIDDLE_NAME ||' '|| c.LAST_NAME) AS NAME ");
                 SQL1.Append(@"  , nob.DESCRIPTION as Title ");
-                SQL1.Append(@"  , TO_CHAR(C.CNIC_ISSUE_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') CNIC_ISSUE_DATE ");
-                SQL1.Append(@"  , TO_CHAR(C.CNIC_EXPIRY_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') CNIC_EXPIRY_DATE ");
+                SQL1.Append(@"  , TO_CHAR(C.CNIC_ISSUE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') CNIC_ISSUE_DATE ");
+                SQL1.Append(@"  , TO_CHAR(C.CNIC_EXPIRY_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') CNIC_EXPIRY_DATE ");
                 SQL1.Append(@"  , C.CNIC_NO, nob3.description Relation ");
                 SQL1.Append(@"  FROM IL_DOC_HEADER_T A  ");
                 SQL1.Append(@"  LEFT OUTER JOIN IL_DOC_ADDRESS_T ad ON (" + DocHeaderUtilityILAS.GetRelationWhere("a", "ad") + " AND ad.address_type = " + Value + " AND ad.CLIENT_CODE = '" + ClientCode + "')  ");
@@ -148,8 +148,8 @@ namespace FenleRex.WelneLix.Reports.ApplicationFormVELMEBEX
                 SQL2.Append(@" , " + MilaRo.NVL + "(con.country_desc,'') Country ");
                 SQL2.Append(@" , " + MilaRo.NVL + "(ci.city_name,'') City ");
                 SQL2.Append(@" , (c.FIRST_NAME ||' '|| c.MIDDLE_NAME ||' '|| c.LAST_NAME) AS NAME ");
-                SQL2.Append(@" , TO_CHAR(C.CNIC_ISSUE_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') CNIC_ISSUE_DATE ");
-                SQL2.Append(@" ,TO_CHAR(C.CNIC_EXPIRY_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') CNIC_EXPIRY_DATE ");
+                SQL2.Append(@" , TO_CHAR(C.CNIC_ISSUE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') CNIC_ISSUE_DATE ");
+                SQL2.Append(@" ,TO_CHAR(C.CNIC_EXPIRY_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') CNIC_EXPIRY_DATE ");
                 SQL2.Append(@" ,C.CNIC_NO,p.STATE_NAME, nob3.description Relation ");
                 SQL2.Append(@" FROM IL_DOC_HEADER_T A  ");
                 SQL2.Append(@" INNER JOIN IL_DOC_ADDRESS_T ad ON (" + DocHeaderUtilityILAS.GetRelationWhere("a", "ad") + " and ad.CLIENT_CODE = a.CLIENT_CODE)  ");
@@ -317,7 +317,7 @@ namespace FenleRex.WelneLix.Reports.ApplicationFormVELMEBEX
 
                 // ------------NOMINEE---------------------//
 
-                StringBuilder SQL13 = new StringBuilder(@" SELECT b.IS_GUARDIAN, b.age Age,b.BENEFICIARY_NAME,b.CNIC_NO AS CNICNo,TO_CHAR(b.cnic_issue_date,'" + EvteTec.DD_MON_YYYY_DASH + "') CNICID,nob3.DESCRIPTION Relation,");
+                StringBuilder SQL13 = new StringBuilder(@" SELECT b.IS_GUARDIAN, b.age Age,b.BENEFICIARY_NAME,b.CNIC_NO AS CNICNo,TO_CHAR(b.cnic_issue_date,'" + DateFormats.DD_MON_YYYY_DASH + "') CNICID,nob3.DESCRIPTION Relation,");
                 SQL13.Append(@" b.PERCENTAGE || CASE WHEN b.PERCENTAGE  <> '' THEN '' ELSE '%' END AS SharePerc,b.mobile_no MobileNo,b.BENEFICIARY_EMAIL,");
                 SQL13.Append(@" TO_CHAR(trunc(b.DOB),'dd-Mon-yyyy') as DOB, CASE WHEN b.IS_GUARDIAN = 'Y' THEN b.GUARDIAN_NAME ELSE NULL END AS GUARDIAN_NAME,CASE WHEN b.IS_GUARDIAN = 'Y' THEN FLOOR(MONTHS_BETWEEN(TRUNC(NVL(TO_DATE('" + proposal_entry_date + "', 'DD-MM-YYYY'),TO_DATE('" + illustration_Create_Date + "', 'DD-MM-YYYY'))), b.GUARDIAN_DOB) / 12) ELSE NULL END AS Guardian_Age, CASE WHEN b.IS_GUARDIAN = 'Y' THEN b.GUARDIAN_CNIC_NO ELSE NULL END AS GUARDIAN_CNIC_NO, CASE WHEN b.IS_GUARDIAN = 'Y' THEN nob4.description ELSE NULL END AS Guardian_Relation FROM IL_DOC_HEADER_T a");
                 SQL13.Append(@" LEFT OUTER JOIN IL_DOC_BENEFICIARY_T b ON (" + DocHeaderUtilityILAS.GetRelationWhere("a", "b") + ") ");
@@ -348,7 +348,7 @@ namespace FenleRex.WelneLix.Reports.ApplicationFormVELMEBEX
                 // ------- PAYMENT METHOD ---- K ------//
 
                 StringBuilder SQL16 = new StringBuilder(@" SELECT nob3.description PaymentMethod, ");
-                SQL16.Append(@" a.INSTRUMENT_NUMBER ChequeNo,b.BANK_NAME BANKNAME,DRAWN_ON BranchNoName,to_char(a.KNOCKOFF_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') PR_DATE ,INSTRUMENT_AMOUNT INST_AMOUNT");
+                SQL16.Append(@" a.INSTRUMENT_NUMBER ChequeNo,b.BANK_NAME BANKNAME,DRAWN_ON BranchNoName,to_char(a.KNOCKOFF_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') PR_DATE ,INSTRUMENT_AMOUNT INST_AMOUNT");
                 SQL16.Append(@" FROM IL_PR_HEADER_T a ");
                 SQL16.Append(@" inner join IL_PR_DETAIL_T pd on (a.org_id=pd.org_id and a.BRANCH_ID= pd.BRANCH_ID and  a.RECEIPT_NO = pd.RECEIPT_NO and a.PR_YEAR=pd.PR_YEAR and a.PR_MONTH=pd.PR_MONTH) ");
                 SQL16.Append(@" LEFT JOIN GL_BANK_SETUP_T b ON (b.ORG_ID = a.ORG_ID AND b.BANK_CODE = a.DRAWN_ON_BANK)");

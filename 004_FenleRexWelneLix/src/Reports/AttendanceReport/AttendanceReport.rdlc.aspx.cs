@@ -124,7 +124,7 @@ namespace FenleRex.WelneLix.Reports.AttendanceReport
                 }
                 if (!string.IsNullOrEmpty(rptDate))
                 {
-                    sqlQry += @$" and to_char(WEEK_DATE,'{EvteTec.DD_MM_YYYY}')='{EscapeSqlLiteral(rptDate)}' ";
+                    sqlQry += @$" and to_char(WEEK_DATE,'{DateFormats.DD_MM_YYYY}')='{EscapeSqlLiteral(rptDate)}' ";
                 }
 
                 sqlQry += "   order by week_date,emp_id";

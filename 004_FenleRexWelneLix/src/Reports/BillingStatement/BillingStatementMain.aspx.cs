@@ -101,7 +101,7 @@ namespace FenleRex.WelneLix.Reports.BillingStatement
                     string BillType = Request.Form["BillType"].ToString();
 
 
-                string DataTable1Query = @"SELECT to_char(GDH_COMM_DATE,'" + EvteTec.DD_MON_YYYY_DASH + @"') GDH_COMM_DATE, to_char(GDH_EXPIRY_DATE,'" + EvteTec.DD_MON_YYYY_DASH + @"') GDH_EXPIRY_DATE, 
+                string DataTable1Query = @"SELECT to_char(GDH_COMM_DATE,'" + DateFormats.DD_MON_YYYY_DASH + @"') GDH_COMM_DATE, to_char(GDH_EXPIRY_DATE,'" + DateFormats.DD_MON_YYYY_DASH + @"') GDH_EXPIRY_DATE, 
                  " + MilaRo.NVL + @"(a.MASTER_REF_NO, '-') GDH_DOC_REFERENCE_NO,
 	            " + MilaRo.NVL + @"(e.contact_name, '-') contact_name,
 	            " + MilaRo.NVL + @"(e.designation, '-') designation,
@@ -109,7 +109,7 @@ namespace FenleRex.WelneLix.Reports.BillingStatement
                 " + MilaRo.NVL + @"(ea.address2, '-') CompanyAddress2,
                 " + MilaRo.NVL + @"(t.city_name, '-') City,
                 " + MilaRo.NVL + @"(b.CLIENT_DESC, '-') Name_of_Participan,
-                " + MilaRo.NVL + @"(to_char(a.GDH_COMM_DATE, '" + EvteTec.DD_MON_YYYY_DASH + @"'), '-') || ' to '  Scheme_Period,
+                " + MilaRo.NVL + @"(to_char(a.GDH_COMM_DATE, '" + DateFormats.DD_MON_YYYY_DASH + @"'), '-') || ' to '  Scheme_Period,
                 '-' Billing_Period,
 				initcap( " + MilaRo.NVL + @"(nob3.description, '-')) Mode_of_Payment,
     			" + MilaRo.NVL + @"(bu.bus_unit_desc, '-') bus_unit_desc,
@@ -159,7 +159,7 @@ namespace FenleRex.WelneLix.Reports.BillingStatement
                 string DataTable3Query = @"SELECT 
 				ROW_NUMBER() OVER (ORDER BY ins.due_date ASC) AS SrNo,
                 count(" + MilaRo.NVL + @"(i.ITEM_STATUS,'N'))  NoofLives,
-			    to_char(ins.due_date, '" + EvteTec.DD_MON_YYYY_DASH + @"') DueDate, 
+			    to_char(ins.due_date, '" + DateFormats.DD_MON_YYYY_DASH + @"') DueDate, 
 				" + MilaRo.NVL + @"(to_number(ins.GROSS_CONTRIBUTION),0) Amount,
 				sum(" + MilaRo.NVL + @"(ins.GROSS_CONTRIBUTION,0)) Total
                 ,sum(" + MilaRo.NVL + @"(i.SUM_INSURED,0)) SUM_INSURED

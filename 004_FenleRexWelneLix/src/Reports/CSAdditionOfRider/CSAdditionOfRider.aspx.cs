@@ -47,7 +47,7 @@ namespace FenleRex.WelneLix.Reports.CSAdditionOfRider
                 // Payment mode becomes months per instalment: 'M' gives '1', 'Q' '3', 'H' '6', and
                 // anything else or null gives '12', returned as text.
                 string q = @"  SELECT 
-                                     to_char(trunc(hd.ALTERATION_DATE),'" + EvteTec.DD_MON_YYYY_DASH + @"')  AS Datee,
+                                     to_char(trunc(hd.ALTERATION_DATE),'" + DateFormats.DD_MON_YYYY_DASH + @"')  AS Datee,
                                      hd.basic_contribution Amount,
                                      CASE hd.PAYMENT_MODE  
                                     WHEN 'M' THEN '1'  

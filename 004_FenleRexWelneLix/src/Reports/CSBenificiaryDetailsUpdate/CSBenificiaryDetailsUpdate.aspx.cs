@@ -54,7 +54,7 @@ namespace FenleRex.WelneLix.Reports.CSBenificiaryDetailsUpdate
                 // Relation null but keeps the row. The personal info join adds no columns, and
                 // DISTINCT drops the repeated beneficiary rows it would otherwise give.
                 string q = @"  SELECT DISTINCT
-                        to_char(trunc(a.ALTERATION_DATE),'" + EvteTec.DD_MON_YYYY_DASH + @"')  AS Datee,
+                        to_char(trunc(a.ALTERATION_DATE),'" + DateFormats.DD_MON_YYYY_DASH + @"')  AS Datee,
 					    a.document_no,
 						nob3.Description AS Relation,
 						BEN.BENEFICIARY_NAME BenificiaryName,

@@ -46,7 +46,7 @@ namespace FenleRex.WelneLix.Reports.CSChangeInName
                 // any other value or null gives '12'. The column is named Months here, unlike
                 // Modee in the deletion letter.
                 string q = @"  SELECT 
-                                     to_char(trunc(hd.ALTERATION_DATE),'" + EvteTec.DD_MON_YYYY_DASH + @"')  AS Datee,
+                                     to_char(trunc(hd.ALTERATION_DATE),'" + DateFormats.DD_MON_YYYY_DASH + @"')  AS Datee,
                                      hd.basic_contribution Amount,
                                      CASE hd.PAYMENT_MODE  
                                     WHEN 'M' THEN '1'  

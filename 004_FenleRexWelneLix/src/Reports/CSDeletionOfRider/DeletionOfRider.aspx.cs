@@ -47,7 +47,7 @@ namespace FenleRex.WelneLix.Reports.CSDeletionOfRider
                 // anything else, null included, '12'. Values are strings, so the report must not
                 // sum them as numbers.
                 string q = @"  SELECT 
-                                     to_char(trunc(hd.ALTERATION_DATE),'" + EvteTec.DD_MON_YYYY_DASH + @"')  AS Datee,
+                                     to_char(trunc(hd.ALTERATION_DATE),'" + DateFormats.DD_MON_YYYY_DASH + @"')  AS Datee,
                                      hd.basic_contribution Amount,
                                      CASE hd.PAYMENT_MODE  
                                     WHEN 'M' THEN '1'  

@@ -87,7 +87,7 @@ namespace FenleRex.WelneLix.Reports.CSFundTransfer
                 // fund columns. Any RISK_PROFILE other than 'H' or 'M', including null, prints as
                 // 'Low'.
                 string q = @"  SELECT
-                        to_char(trunc(a.ALTERATION_DATE),'" + EvteTec.DD_MON_YYYY_DASH + @"')  AS Datee,
+                        to_char(trunc(a.ALTERATION_DATE),'" + DateFormats.DD_MON_YYYY_DASH + @"')  AS Datee,
 					    a.document_no,
 						fst.fund_desc,
 						tidf.fund_share_new,

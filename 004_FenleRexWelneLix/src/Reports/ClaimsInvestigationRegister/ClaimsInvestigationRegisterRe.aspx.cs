@@ -253,7 +253,7 @@ namespace FenleRex.WelneLix.Reports.ClaimsInvestigationRegister
                         // Both bounds are inclusive and parsed with the same day-month-year
                         // format, so the posted dates must match that format or Oracle raises an
                         // error that the catch below reports.
-                        _query += " AND tki." + _rbnttype + " BETWEEN TO_DATE('" + SqlText(_FromDate) + "','" + EvteTec.DD_MM_YYYY + "') AND  TO_DATE('" + SqlText(_ToDate) + "','" + EvteTec.DD_MM_YYYY + "')";
+                        _query += " AND tki." + _rbnttype + " BETWEEN TO_DATE('" + SqlText(_FromDate) + "','" + DateFormats.DD_MM_YYYY + "') AND  TO_DATE('" + SqlText(_ToDate) + "','" + DateFormats.DD_MM_YYYY + "')";
 
                     }
                 }

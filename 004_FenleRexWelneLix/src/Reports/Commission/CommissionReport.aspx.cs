@@ -66,8 +66,8 @@ select distinct  ROW_NUMBER() OVER (ORDER BY A.GDH_COMM_DATE, a.MASTER_REF_NO) S
                                 case when  MAX(a.ISSUE_COUNT) =1 then 'New Business' else 'Renewal' end BUSINESS_TYPE,
                                 MAX(BUS_UNIT_DESC), MAX(cs.CLIENT_DESC) ContactPerson, AGENT_ID AGENT_CODE, AGENT_NAME , 
                                 " + MilaRo.NVL + @"(SUM(instl.RECEIVED_AMOUNT),0) RECEIVED_CONTRIBUTION, 
-                                nob3.Description RiskCategorization, to_char(GDH_EXPIRY_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') END_DATE," +
-                                " to_CHAR(GDH_COMM_DATE,'" + EvteTec.DD_MON_YYYY_DASH + @"') START_DATE, to_char(GDH_COMM_DATE,'" + EvteTec.DD_MON_YYYY_DASH + @"') FirstStartDate,
+                                nob3.Description RiskCategorization, to_char(GDH_EXPIRY_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') END_DATE," +
+                                " to_CHAR(GDH_COMM_DATE,'" + DateFormats.DD_MON_YYYY_DASH + @"') START_DATE, to_char(GDH_COMM_DATE,'" + DateFormats.DD_MON_YYYY_DASH + @"') FirstStartDate,
 				                0 PREVIOUS_BALANCE, 
                                 sum(instl.GROSS_CONTRIBUTION)     BILLED_CONTRIBUTION, 
                                 ct.CONTACT_NAME , a.MASTER_REF_NO POLICY , cs.CLIENT_DESC PARTICIPANT_NAME ,

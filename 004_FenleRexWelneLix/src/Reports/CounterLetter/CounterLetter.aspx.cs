@@ -84,7 +84,7 @@ namespace FenleRex.WelneLix.Reports.CounterLetter
                                 i.item_no,
                                 initcap(" + MilaRo.NVL + @"(i.FIRST_NAME, '-')) Name_Of_Member,
                                 " + MilaRo.NVL + @"(i.CNIC_NO, '-') CNIC_Ref_No,
-                                " + MilaRo.NVL + @"(to_char(i.DATE_OF_BIRTH, '" + EvteTec.DD_MON_YYYY_DASH + @"'), '-') DOB,
+                                " + MilaRo.NVL + @"(to_char(i.DATE_OF_BIRTH, '" + DateFormats.DD_MON_YYYY_DASH + @"'), '-') DOB,
 	                            " + MilaRo.NVL + @"(i.GENDER, '-') Gender,
                                 " + MilaRo.NVL + @"(a.MASTER_REF_NO, '-') GDH_DOC_REFERENCE_NO,
 	                            " + MilaRo.NVL + @"(i.age, 0) Age,
@@ -98,7 +98,7 @@ namespace FenleRex.WelneLix.Reports.CounterLetter
                                 " + MilaRo.NVL + @"(t.city_name, '-') City,
                                 " + MilaRo.NVL + @"(TRIM(TO_CHAR(to_number(i.fcl), '999,999,999,999,999')),0) fcl,
                                 " + MilaRo.NVL + @"(TRIM(TO_CHAR(to_number(i.SUM_INSURED), '999,999,999,999,999')),0) Requested_Takaful_Sum,
-	                            " + MilaRo.NVL + @"(to_char(BENUW.EFFECTIVE_DATE, '" + EvteTec.DD_MON_YYYY_DASH + @"'), '-') Effective_Date,
+	                            " + MilaRo.NVL + @"(to_char(BENUW.EFFECTIVE_DATE, '" + DateFormats.DD_MON_YYYY_DASH + @"'), '-') Effective_Date,
 	                            CASE WHEN " + MilaRo.NVL + @"(i.SUM_INSURED,0) > " + MilaRo.NVL + @"(i.FCL,0) THEN TRIM(TO_CHAR(to_number(" + MilaRo.NVL + @"(i.FCL,0)), '999,999,999,999,999')) ELSE " + MilaRo.NVL + @"(TRIM(TO_CHAR(to_number(i.SUM_INSURED), '999,999,999,999,999')),0) END AS Approved_Takaful_Sum,
 	                            CASE WHEN ((i.OVER_AGE_TAG = 'Y') OR (i.over_fcl_tag = 'Y')) THEN 'Pending'ELSE 'Accepted' END U_W_Status,
 	                            BENUW.UW_LOADING_RATE,BenUW.UW_LOADING_CONTRIBUTION,BenUW.GROSS_CONTRIBUTION,BenUW.TOTAL_GROSS_CONTRIBUTION,i.ENDORSEMENT_NO 

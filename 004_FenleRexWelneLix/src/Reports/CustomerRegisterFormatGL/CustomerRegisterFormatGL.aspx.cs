@@ -68,8 +68,8 @@ namespace FenleRex.WelneLix.Reports.CustomerRegisterFormatGL
                             CHANN.CHANNEL_ID CHANNELID,
                             IND.DETAIL_CODE,
                             INDG.DESCRIPTION || ' ' || IND.DESCRIPTION || ' ' || PARADTL.DESCRIPTION AS RiskCategorization,
-                            TO_CHAR(HD.GDH_COMM_DATE,'" + EvteTec.DD_MON_YYYY_DASH + @"') PolStartDate,
-                            TO_CHAR(HD.GDH_EXPIRY_DATE,'" + EvteTec.DD_MON_YYYY_DASH + @"') PolEndDate,
+                            TO_CHAR(HD.GDH_COMM_DATE,'" + DateFormats.DD_MON_YYYY_DASH + @"') PolStartDate,
+                            TO_CHAR(HD.GDH_EXPIRY_DATE,'" + DateFormats.DD_MON_YYYY_DASH + @"') PolEndDate,
                             HD.GDH_DOC_REFERENCE_NO SchemeID,
                             " + MilaRo.NVL + @"(HD.GDH_GROSS_PREMIUM,0) GrossContribution,
                             (SELECT count(*) totalLives

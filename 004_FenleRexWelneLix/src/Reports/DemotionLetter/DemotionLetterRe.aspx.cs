@@ -36,7 +36,7 @@ namespace FenleRex.WelneLix.Reports.DemotionLetter
                 DorroTec model = new DorroTec();
 
                 string query = $@"SELECT
-	to_char(ALCMT.CREATION_DATE, '{EvteTec.DD_MON_YYYY_DASH}') CREATION_DATE,
+	to_char(ALCMT.CREATION_DATE, '{DateFormats.DD_MON_YYYY_DASH}') CREATION_DATE,
 	ALCMT.LEVEL_CHANGE_ID,
 	GPSDT.DESCRIPTION PREVIOUS_LEVEL,
 	GPSDT1.DESCRIPTION NEW_LEVEL,

@@ -34,8 +34,8 @@ namespace FenleRex.WelneLix.Reports.DocProposalReport
                 var RecordType = SqlText(Request.QueryString["DT"]);
 
                 String ClientDetailsSQL = @"	SELECT 
-	            to_char(a.GDH_ISSUE_DATE,'" + DordaTia.Utils.EvteTec.DD_MON_YYYY_DASH + @"') ProposalIssueDate,
-                to_char(a.GDH_EXPIRY_DATE,'" + DordaTia.Utils.EvteTec.DD_MON_YYYY_DASH + @"') ProposalValidity,
+	            to_char(a.GDH_ISSUE_DATE,'" + DordaTia.Utils.DateFormats.DD_MON_YYYY_DASH + @"') ProposalIssueDate,
+                to_char(a.GDH_EXPIRY_DATE,'" + DordaTia.Utils.DateFormats.DD_MON_YYYY_DASH + @"') ProposalValidity,
                 " + DordaTia.Utils.MilaRo.NVL + @"(e.CONTACT_NAME,'-') CONTACT_NAME,
                 " + DordaTia.Utils.MilaRo.NVL + @"(e.DESIGNATION,'-') DESIGNATION,
 	            " + DordaTia.Utils.MilaRo.NVL + @"(e.LANDLINE_NO,'-') PHONE_NO,

@@ -84,7 +84,7 @@ namespace FenleRex.WelneLix.Reports.DoctorSupoort
                                 " else 'Ms.' || ' ' || " + MilaRo.NVL + "(initcap(i.FIRST_NAME) , '-') End " +
                                 " PendingPerName, ";
                 qrySP = qrySP
-                                + MilaRo.NVL + "(to_char(i.DATE_OF_BIRTH, '" + EvteTec.DD_MON_YYYY_DASH + "') " + ", '-') DOB "
+                                + MilaRo.NVL + "(to_char(i.DATE_OF_BIRTH, '" + DateFormats.DD_MON_YYYY_DASH + "') " + ", '-') DOB "
                                 + ", " + "case when med.UW_CODE = 3 then " + MilaRo.NVL + "(u.description, '-') " +
                                 " else '-' end" +
                                 " Descriptions "

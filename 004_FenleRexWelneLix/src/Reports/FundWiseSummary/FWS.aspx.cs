@@ -84,8 +84,8 @@ namespace FenleRex.WelneLix.Reports.FundWiseSummary
 
                 plan.Append(@" CASE WHEN a.PAYMENT_MODE='A' THEN 'ANNUALLY' WHEN a.PAYMENT_MODE='H' THEN 'HALF YEARLY' WHEN a.PAYMENT_MODE='M' THEN 'MONTHLY' WHEN a.PAYMENT_MODE='Q' THEN 'QUATERLY' ELSE '-' END AS PAYMENT_MODE,");
 
-                plan.Append("INITCAP(to_char(a.COMM_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "')) COMM_DATE, ");
-                plan.Append(@" a.BASIC_CONTRIBUTION_MODAL,INITCAP(TO_CHAR(ADD_MONTHS(a.comm_date,a.POLICY_TERM *12),'" + EvteTec.DD_MON_YYYY_DASH + @"' )) MATURITY_DATE from IL_DOC_HEADER_T a ");
+                plan.Append("INITCAP(to_char(a.COMM_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "')) COMM_DATE, ");
+                plan.Append(@" a.BASIC_CONTRIBUTION_MODAL,INITCAP(TO_CHAR(ADD_MONTHS(a.comm_date,a.POLICY_TERM *12),'" + DateFormats.DD_MON_YYYY_DASH + @"' )) MATURITY_DATE from IL_DOC_HEADER_T a ");
 
                 plan.Append(@" left JOIN IL_DOC_ADDRESS_T b ON (" + DocHeaderUtilityILAS.GetRelationWhere("a", "b") + ")");
                 plan.Append(@" INNER JOIN GLAS_SUB_PRODUCT_SETUP_T c ON (a.ORG_ID=c.ORG_ID AND a.MAIN_PRODUCT_CODE=c.MAIN_PRODUCT_CODE AND a.SUB_PRODUCT_CODE=c.SUB_PRODUCT_CODE)");

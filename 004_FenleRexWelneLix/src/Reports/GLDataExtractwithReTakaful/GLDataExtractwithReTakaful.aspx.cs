@@ -32,12 +32,12 @@ namespace FenleRex.WelneLix.Reports.GLDataExtractwithReTakaful
                 i.item_No,
                 i.first_name,
                 i.cnic_no,
-                TO_CHAR(i.date_of_birth,'{EvteTec.DD_MON_YYYY_DASH}') date_of_birth,
+                TO_CHAR(i.date_of_birth,'{DateFormats.DD_MON_YYYY_DASH}') date_of_birth,
                 i.age,
-                TO_CHAR(dh.gdh_comm_date,'{EvteTec.DD_MON_YYYY_DASH}') POLICYSTARTDATE,
-                TO_CHAR(dh.gdh_expiry_date,'{EvteTec.DD_MON_YYYY_DASH}') POLICYENDDATE,
-                TO_CHAR(i.effective_date,'{EvteTec.DD_MON_YYYY_DASH}') CONTRACTSTARTDATE,
-                TO_CHAR(dh.gdh_expiry_date,'{EvteTec.DD_MON_YYYY_DASH}') CONTRACTENDDATE,
+                TO_CHAR(dh.gdh_comm_date,'{DateFormats.DD_MON_YYYY_DASH}') POLICYSTARTDATE,
+                TO_CHAR(dh.gdh_expiry_date,'{DateFormats.DD_MON_YYYY_DASH}') POLICYENDDATE,
+                TO_CHAR(i.effective_date,'{DateFormats.DD_MON_YYYY_DASH}') CONTRACTSTARTDATE,
+                TO_CHAR(dh.gdh_expiry_date,'{DateFormats.DD_MON_YYYY_DASH}') CONTRACTENDDATE,
                 dh.payment_mode,
                 dh.endorsement_no,
                 b.LOADING_PERCENT,
@@ -50,8 +50,8 @@ namespace FenleRex.WelneLix.Reports.GLDataExtractwithReTakaful
                 ibs.RETENTION_SA,
                 ibs.QUOTA_SHARE_SA,
                 ib.SERIAL_NO installment_no,
-                TO_CHAR(ib.DUE_DATE,'{EvteTec.DD_MON_YYYY_DASH}') inst_date_from,
-                TO_CHAR(ib.PERIOD_END_DATE,'{EvteTec.DD_MON_YYYY_DASH}') inst_date_to,
+                TO_CHAR(ib.DUE_DATE,'{DateFormats.DD_MON_YYYY_DASH}') inst_date_from,
+                TO_CHAR(ib.PERIOD_END_DATE,'{DateFormats.DD_MON_YYYY_DASH}') inst_date_to,
                 ib.INSTALLMENT_DAYS,
                 ib.GROSS_CONTRIBUTION,
                 ib.WAKALA_AMOUNT,
@@ -62,7 +62,7 @@ namespace FenleRex.WelneLix.Reports.GLDataExtractwithReTakaful
                 ib.PTF,
                 ib.POSTING_TAG,
                 ib.POST_USER,
-                TO_CHAR(ib.POST_DATE,'{EvteTec.DD_MON_YYYY_DASH}') post_date
+                TO_CHAR(ib.POST_DATE,'{DateFormats.DD_MON_YYYY_DASH}') post_date
                 FROM tk_doc_header_t dh
                 INNER JOIN GLAS_DOC_INSURED_ITEMS_T i ON (dh.org_id = i.org_id AND dh.branch_id = i.branch_id AND dh.product_code = i.product_code AND dh.SUB_PRODUCT_CODE = i.SUB_PRODUCT_CODE AND dh.TAKAFUL_TYPE = i.TAKAFUL_TYPE AND dh.DOCUMENT_TYPE = i.DOCUMENT_TYPE AND dh.DOCUMENT_NO = i.DOCUMENT_NO AND dh.record_type = i.record_type AND dh.DOCUMENT_YEAR = i.DOCUMENT_YEAR AND dh.ISSUE_COUNT = i.ISSUE_COUNT AND dh.ENDORSEMENT_NO = i.ENDORSEMENT_NO AND dh.APPLICATION_ID = i.APPLICATION_ID)
                 INNER JOIN GLAS_DOC_ITEM_BENEFIT_INSTMT_T ib ON (i.org_id = ib.org_id AND i.branch_id = ib.branch_id AND i.product_code = ib.product_code AND i.SUB_PRODUCT_CODE = ib.SUB_PRODUCT_CODE AND i.TAKAFUL_TYPE = ib.TAKAFUL_TYPE AND i.DOCUMENT_TYPE = ib.DOCUMENT_TYPE AND i.DOCUMENT_NO = ib.DOCUMENT_NO AND i.record_type = ib.record_type AND i.DOCUMENT_YEAR = ib.DOCUMENT_YEAR AND i.ISSUE_COUNT = ib.ISSUE_COUNT AND i.ENDORSEMENT_NO = ib.ENDORSEMENT_NO AND i.APPLICATION_ID = ib.APPLICATION_ID AND i.item_no = ib.item_no)

@@ -10,7 +10,7 @@ using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.Reports;
 using FenleRex.WelneLix.CalvoVio;
-using static FenleRex.DordaTia.Utils.EvteTec;
+using static FenleRex.DordaTia.Utils.DateFormats;
 using System.Web.UI;
 using static FenleRex.DordaTia.Utils.MilaRo;
 
@@ -127,10 +127,10 @@ namespace FenleRex.WelneLix.Reports.GLPSS
                        $@"select      tk.gdh_doc_reference_no  PlanNumber ,
             cl.client_desc ParticipantName,
             TO_CHAR(GDH_COMM_DATE,
-            '{EvteTec.DD_MON_YYYY_DASH}') CommencementDate, 
+            '{DateFormats.DD_MON_YYYY_DASH}') CommencementDate, 
             TO_CHAR(GDH_EXPIRY_DATE,
-            '{EvteTec.DD_MON_YYYY_DASH}') || ' and every year thereafter' PlanAnniversaries,
-            TO_CHAR(GDH_ISSUE_DATE, '{EvteTec.DD_MON_YYYY_DASH}') ContributionDueDate,
+            '{DateFormats.DD_MON_YYYY_DASH}') || ' and every year thereafter' PlanAnniversaries,
+            TO_CHAR(GDH_ISSUE_DATE, '{DateFormats.DD_MON_YYYY_DASH}') ContributionDueDate,
             'Non-Contributory' BasisofContribution, 
             'Compulsory to Participate' BasisofParticipation,
             BA.AGE_TO RetirementAge,
@@ -397,8 +397,8 @@ LEFT OUTER  JOIN GLAS_BENEFIT_SETUP_T benifit ON(benifit.ORG_ID= ben.ORG_ID AND 
                 // Same SQL as the header query in getdata, split into fragments. Each appended
                 // fragment starts with a space or follows a comma, so tokens do not run together.
                 // Changes to one copy of a query should be made in the other too.
-                StringBuilder queryHeader = new StringBuilder($@"select tk.gdh_doc_reference_no  PlanNumber,cl.client_desc ParticipantName,TO_CHAR(GDH_COMM_DATE,'{EvteTec.DD_MON_YYYY_DASH}') CommencementDate,TO_CHAR(GDH_EXPIRY_DATE,'{EvteTec.DD_MON_YYYY_DASH}') || ' and every year thereafter' PlanAnniversaries,");
-                queryHeader.Append($@" TO_CHAR(GDH_ISSUE_DATE, '{EvteTec.DD_MON_YYYY_DASH}') ContributionDueDate,'Non-Contributory' BasisofContribution,'Compulsory to Participate' BasisofParticipation,BA.AGE_TO RetirementAge,CASE WHEN PAYMENT_MODE = 'Q' THEN 'QUARTERLY' WHEN PAYMENT_MODE = 'A' THEN 'ANNUALLY'");
+                StringBuilder queryHeader = new StringBuilder($@"select tk.gdh_doc_reference_no  PlanNumber,cl.client_desc ParticipantName,TO_CHAR(GDH_COMM_DATE,'{DateFormats.DD_MON_YYYY_DASH}') CommencementDate,TO_CHAR(GDH_EXPIRY_DATE,'{DateFormats.DD_MON_YYYY_DASH}') || ' and every year thereafter' PlanAnniversaries,");
+                queryHeader.Append($@" TO_CHAR(GDH_ISSUE_DATE, '{DateFormats.DD_MON_YYYY_DASH}') ContributionDueDate,'Non-Contributory' BasisofContribution,'Compulsory to Participate' BasisofParticipation,BA.AGE_TO RetirementAge,CASE WHEN PAYMENT_MODE = 'Q' THEN 'QUARTERLY' WHEN PAYMENT_MODE = 'A' THEN 'ANNUALLY'");
                 queryHeader.Append($@" WHEN PAYMENT_MODE = 'F' THEN 'FULL' WHEN PAYMENT_MODE = 'H' THEN 'HALF YEARLY' WHEN PAYMENT_MODE = 'M' THEN 'MONTHLY' ELSE '-' END Frequency,bEN.BENEFIT_DESC,BA.FREE_COVER_LIMIT FreeCoverLimitAmount from TK_DOC_HEADER_T tk inner JOIN GLAS_CLIENT_SETUP_T cl");
                 queryHeader.Append($@" on (tk.org_id = cl.org_id  and tk.PPS_PARTY_CODE = cl.CLIENT_CODE) INNER JOIN glas_doc_benefit_t BA ON (tk.org_id = BA.org_id) AND (tk.sub_product_code = BA.sub_product_code) AND(tk.product_code = BA.product_code)  AND (tk.document_type = BA.document_type)");
                 queryHeader.Append($@" AND (tk.document_no = BA.document_no) AND (tk.record_type = BA.record_type) AND (tk.document_year = BA.document_year) AND (tk.issue_count = BA.issue_count) AND(tk.endorsement_no = BA.endorsement_no)  AND (tk.application_id = BA.application_id) AND (tk.takaful_type = BA.takaful_type)");

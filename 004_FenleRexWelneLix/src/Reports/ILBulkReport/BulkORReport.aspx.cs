@@ -76,7 +76,7 @@ namespace FenleRex.WelneLix.Reports.ILBulkReport
 										CONTACT_NAME,
 										MOBILE_NO,
 										CREATION_DATE,
-										to_char(CREATION_DATE, '" + EvteTec.DD_MON_YYYY_DASH + @"') ISSUEDATE,
+										to_char(CREATION_DATE, '" + DateFormats.DD_MON_YYYY_DASH + @"') ISSUEDATE,
 										AGENT_NAME,
 										AGENT_TYPE,
 										AGENT_ID,
@@ -102,7 +102,7 @@ namespace FenleRex.WelneLix.Reports.ILBulkReport
 										(
 										SELECT
 											DISTINCT dc.CLIENT_DESC CLIENT_OWNER,
-											to_char(prd.DUE_DATE, '" + EvteTec.DD_MON_YYYY_DASH + @"') DUEDATES,
+											to_char(prd.DUE_DATE, '" + DateFormats.DD_MON_YYYY_DASH + @"') DUEDATES,
 											nod5.DESCRIPTION INSTRUMENT_DESCRIPTION,
 											INITCAP(nod4.DEscription) PAYMENT_MODE,
 											br.BRANCH_NAME,
@@ -116,7 +116,7 @@ namespace FenleRex.WelneLix.Reports.ILBulkReport
 											CONTACT_NAME,
 											MOBILE_NO,
 											hdr.CREATION_DATE,
-											to_char(a.COMM_DATE, '" + EvteTec.DD_MON_YYYY_DASH + @"') ISSUEDATE,
+											to_char(a.COMM_DATE, '" + DateFormats.DD_MON_YYYY_DASH + @"') ISSUEDATE,
 											agt.AGENT_NAME AGENT_NAME,
 											agt.AGENT_TYPE AGENT_TYPE,
 											agt.AGENT_ID AGENT_ID,

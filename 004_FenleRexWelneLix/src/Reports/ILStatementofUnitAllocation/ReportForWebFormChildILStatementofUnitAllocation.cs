@@ -40,7 +40,7 @@ namespace FenleRex.WelneLix.Reports.ILStatementofUnitAllocation
 
 
             string qry = @"SELECT 
-                    a.ALLOCATION_ID,a.CONTRIBUTION_PAID_AMT as amount,to_char(a.TRANSACTION_DATE,'"+EvteTec.DD_MON_YYYY_DASH+ @"') TransactionDate 
+                    a.ALLOCATION_ID,a.CONTRIBUTION_PAID_AMT as amount,to_char(a.TRANSACTION_DATE,'"+DateFormats.DD_MON_YYYY_DASH+ @"') TransactionDate 
                     FROM IL_DOC_ALLOCATIONDTL_T a" + FenleRex.DordaTia.Utils.DB.GetWhereFromParamWithAlias(objDocHeader.GetWhereParams, "a") +
                     " and a.transaction_type = '1' and a.allocation_id = '"+ allocationId + "' ";
             LogHelper.WriteToLog(qry, true);
@@ -67,7 +67,7 @@ namespace FenleRex.WelneLix.Reports.ILStatementofUnitAllocation
 
 
             string sqlQuery = @" SELECT 
-                    to_char(TRUNC(bd.TRANSACTION_DATE),'"+EvteTec.DD_MON_YYYY_DASH+ @"') BidPriceDate,
+                    to_char(TRUNC(bd.TRANSACTION_DATE),'"+DateFormats.DD_MON_YYYY_DASH+ @"') BidPriceDate,
                     CASE
                     WHEN ff.price_type = 'O'
                     THEN

@@ -88,8 +88,8 @@ namespace FenleRex.WelneLix.Reports.Illustration
             
             
             //GET ILLUSTRATION BASIC DETAIL
-            StringBuilder HeadSql = new StringBuilder("SELECT IDHT.Master_ref_No AS Application_No, TO_CHAR(a.creation_DATE+ sbpro.validity_days,'" + EvteTec.DD_MON_YYYY_DASH + "') AS ExpiryDate," + MilaRo.NVL + "(a.TaxStatus,'-') TaxStatus," + MilaRo.NVL + "(INITCAP(a.NAME1), '') ParticipantName, " + MilaRo.NVL + "(INITCAP(a.MIDDLE_NAME1), '') MiddleName, " + MilaRo.NVL + "(INITCAP(a.LAST_NAME1), '') LastName, ");
-            HeadSql.Append(" " + MilaRo.NVL + "(a.AGE1, 0) Age, " + MilaRo.NVL + "(a.CNIC_NO, 0) CNIC_NO, " + MilaRo.NVL + "(a.GENDER1, 0) Gender, " + MilaRo.NVL + "(to_char(a.COMM_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "'), '') COMM_DATE, " + MilaRo.NVL + "(to_char(a.DOB1, '" + EvteTec.DD_MON_YYYY_DASH + "'), '') DOB, ");
+            StringBuilder HeadSql = new StringBuilder("SELECT IDHT.Master_ref_No AS Application_No, TO_CHAR(a.creation_DATE+ sbpro.validity_days,'" + DateFormats.DD_MON_YYYY_DASH + "') AS ExpiryDate," + MilaRo.NVL + "(a.TaxStatus,'-') TaxStatus," + MilaRo.NVL + "(INITCAP(a.NAME1), '') ParticipantName, " + MilaRo.NVL + "(INITCAP(a.MIDDLE_NAME1), '') MiddleName, " + MilaRo.NVL + "(INITCAP(a.LAST_NAME1), '') LastName, ");
+            HeadSql.Append(" " + MilaRo.NVL + "(a.AGE1, 0) Age, " + MilaRo.NVL + "(a.CNIC_NO, 0) CNIC_NO, " + MilaRo.NVL + "(a.GENDER1, 0) Gender, " + MilaRo.NVL + "(to_char(a.COMM_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '') COMM_DATE, " + MilaRo.NVL + "(to_char(a.DOB1, '" + DateFormats.DD_MON_YYYY_DASH + "'), '') DOB, ");
             HeadSql.Append(" " + MilaRo.NVL + "(a.DOC_REFERENCE_NO, '-') ReferenceNo, " + MilaRo.NVL + "(a.POLICY_TERM, 0) MembershipTerm, " + MilaRo.NVL + "(a.PAYMENT_TERM, 0) ContTerm, " + MilaRo.NVL + "(INITCAP(nob3.description) , '-') ModeofPayment, ");
             HeadSql.Append("  org.org_desc, 'PKR' Currency, b.AGENT_NAME || ' - ' || a.AGENT_ID  AgentNamecode, INITCAP(nob4.description) || ' ' || a.NAME1 || ' ' || a.MIDDLE_NAME1 || ' ' || a.LAST_NAME1 clientName, TO_CHAR(a.CREATION_DATE, 'DD-MM-YYYY') as Illustration_create_date, TO_CHAR(a.PROPOSAL_ENTRY_DATE, 'DD-MM-YYYY') as Illustration_ProposalEntry_Date ");
             HeadSql.Append(" FROM TK_ILLUSTRATIONHD_POS a LEFT JOIN IL_DOC_HEADER_T IDHT ON (idht.DOC_REFERENCE_NO = a.converted_doc_no AND idht.document_type = 'Q' AND idht.record_type = 'O') LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM ");
@@ -226,7 +226,7 @@ namespace FenleRex.WelneLix.Reports.Illustration
 
 
             StringBuilder fundsql = new StringBuilder("SELECT nob3.description, c.FUND_DESC,CASE WHEN c.RISK_PROFILE ='H' THEN 'High' WHEN c.RISK_PROFILE ='M' THEN 'Medium' WHEN c.RISK_PROFILE ='L' THEN 'Low'  ELSE '-' END AS RiskProfile,");
-            fundsql.Append(" FUND_TYPE,TO_CHAR(c.LAUNCH_DATE,'"+ EvteTec.DD_MON_YYYY_DASH + "') LDate FROM GLAS_SUB_PRODUCT_FUND_T a ");
+            fundsql.Append(" FUND_TYPE,TO_CHAR(c.LAUNCH_DATE,'"+ DateFormats.DD_MON_YYYY_DASH + "') LDate FROM GLAS_SUB_PRODUCT_FUND_T a ");
             fundsql.Append(" INNER JOIN FUND_SETUP_T c ON (c.ORG_ID = a.ORG_ID AND c.FUND_CODE = a.FUND_CODE)");
             fundsql.Append(" LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID ");
             fundsql.Append(" and e.SETUP_NAME='FUND TYPE' ) nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = 13 AND nob3.ABBREVIATION = c.FUND_TYPE)");
@@ -272,7 +272,7 @@ namespace FenleRex.WelneLix.Reports.Illustration
 
             //GET VFUNDS
             StringBuilder fsql1 = new StringBuilder("SELECT * from (SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, ");
-            fsql1.Append(" f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory ");
+            fsql1.Append(" f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory ");
             fsql1.Append(" FROM TK_ILL_POS_FUNDS a LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM ");
             fsql1.Append(" GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID ");
             fsql1.Append(" and e.SETUP_NAME='FUND TYPE') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
@@ -282,7 +282,7 @@ namespace FenleRex.WelneLix.Reports.Illustration
 
 
             StringBuilder fsql2 = new StringBuilder("SELECT * from (SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, ");
-            fsql2.Append(" f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
+            fsql2.Append(" f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
             fsql2.Append(" LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM ");
             fsql2.Append(" GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID ");
             fsql2.Append(" and e.SETUP_NAME='FUND TYPE') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
@@ -292,7 +292,7 @@ namespace FenleRex.WelneLix.Reports.Illustration
 
 
             StringBuilder fsql3 = new StringBuilder(" SELECT * from (SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, ");
-            fsql3.Append(" f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
+            fsql3.Append(" f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
             fsql3.Append(" LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f ");
             fsql3.Append(" where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID and e.SETUP_NAME='FUND TYPE') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
             fsql3.Append("  " + Doc.GetWhereCondWithAlias("a") + " ) WHERE SerialNo = 3");
@@ -301,7 +301,7 @@ namespace FenleRex.WelneLix.Reports.Illustration
 
 
             StringBuilder fsql4 = new StringBuilder(" SELECT * from (SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, ");
-            fsql4.Append(" f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
+            fsql4.Append(" f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
             fsql4.Append(" LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f ");
             fsql4.Append(" where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID and e.SETUP_NAME='FUND TYPE') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
             fsql4.Append("  " + Doc.GetWhereCondWithAlias("a") + " ) WHERE SerialNo = 4");
@@ -309,7 +309,7 @@ namespace FenleRex.WelneLix.Reports.Illustration
             ds.Add(ObtaRa.GetDataSet(tb4, "Illustration_Fund4"));
 
             StringBuilder fsql5 = new StringBuilder("SELECT * from (SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, ");
-            fsql5.Append(" f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) ");
+            fsql5.Append(" f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) ");
             fsql5.Append(" LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID ");
             fsql5.Append(" and e.SETUP_NAME='FUND TYPE') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) " + Doc.GetWhereCondWithAlias("a") + " ) WHERE SerialNo = 5");
             DataTable tb5 = DB.ExecuteQuery(fsql5.ToString());

@@ -106,14 +106,14 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                 Reports.Add(ObtaRa.GetDataSet(OrgDs, "ORG_DATASET"));
                 ReportsService.SetImagePath(OrgDs);
 
-                StringBuilder BasicIllustrationDetails = new StringBuilder("SELECT CASE WHEN NVL(SBPRO.ILLUSTRATION_DETAILS_BASES,'M')= 'M' THEN 'MONTHLY' ELSE 'ANNUALLY' END AS ILLUSTRATION_DETAILS_BASES ,sbpro.DESCRIPTION AS PLAN, IDHT.Master_ref_No AS Application_No, TO_CHAR(a.creation_DATE+ sbpro.validity_days,'" + EvteTec.DD_MON_YYYY_DASH + "') AS ExpiryDate," + MilaRo.NVL + "(a.TaxStatus,'-') TaxStatus," + MilaRo.NVL
+                StringBuilder BasicIllustrationDetails = new StringBuilder("SELECT CASE WHEN NVL(SBPRO.ILLUSTRATION_DETAILS_BASES,'M')= 'M' THEN 'MONTHLY' ELSE 'ANNUALLY' END AS ILLUSTRATION_DETAILS_BASES ,sbpro.DESCRIPTION AS PLAN, IDHT.Master_ref_No AS Application_No, TO_CHAR(a.creation_DATE+ sbpro.validity_days,'" + DateFormats.DD_MON_YYYY_DASH + "') AS ExpiryDate," + MilaRo.NVL + "(a.TaxStatus,'-') TaxStatus," + MilaRo.NVL
                     + "(INITCAP(a.NAME1), '') ParticipantName, "
                     + MilaRo.NVL + "(INITCAP(a.MIDDLE_NAME1), '') MiddleName, "
                     + MilaRo.NVL + "(INITCAP(a.LAST_NAME1), '') LastName, ");
                 BasicIllustrationDetails.Append(" " + MilaRo.NVL + "(a.AGE1, 0) Age, "
                     + MilaRo.NVL + "(a.CNIC_NO, 0) CNIC_NO, "
                     + MilaRo.NVL + "(a.GENDER1, 0) Gender, "
-                    + MilaRo.NVL + "(to_char(a.COMM_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "'), '') COMM_DATE, " + MilaRo.NVL + "(to_char(a.DOB1, '" + EvteTec.DD_MON_YYYY_DASH + "'), '') DOB, ");
+                    + MilaRo.NVL + "(to_char(a.COMM_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '') COMM_DATE, " + MilaRo.NVL + "(to_char(a.DOB1, '" + DateFormats.DD_MON_YYYY_DASH + "'), '') DOB, ");
                 BasicIllustrationDetails.Append(" " + MilaRo.NVL + "(a.DOC_REFERENCE_NO, '-') ReferenceNo, "
                     + MilaRo.NVL + "(a.POLICY_TERM, 0) MembershipTerm, "//Membership Term
                     + MilaRo.NVL + "(a.PAYMENT_TERM, 0) ContTerm, "
@@ -279,7 +279,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
 
                 StringBuilder Fundsdetails = new StringBuilder("SELECT nob3.description, c.FUND_DESC,CASE WHEN c.RISK_PROFILE ='H' THEN 'High' WHEN c.RISK_PROFILE ='M' THEN 'Medium' " +
                     "WHEN c.RISK_PROFILE ='L' THEN 'Low'  ELSE '-' END AS RiskProfile,");
-                Fundsdetails.Append(" FUND_TYPE,TO_CHAR(c.LAUNCH_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') LDate FROM GLAS_SUB_PRODUCT_FUND_T a  " +
+                Fundsdetails.Append(" FUND_TYPE,TO_CHAR(c.LAUNCH_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') LDate FROM GLAS_SUB_PRODUCT_FUND_T a  " +
                     "INNER JOIN FUND_SETUP_T c ON (c.ORG_ID = a.ORG_ID AND c.FUND_CODE = a.FUND_CODE)");
                 Fundsdetails.Append(" LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID ");
                 Fundsdetails.Append(" and e.SETUP_NAME='FUND TYPE' ) nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = 13 AND nob3.ABBREVIATION = c.FUND_TYPE)");
@@ -320,7 +320,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                 StringBuilder fundsDetails = new StringBuilder("SELECT * from (SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, " +
                    "CASE WHEN f.RISK_PROFILE = 'M' " +
                    "THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, ");
-                fundsDetails.Append(" f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory ");
+                fundsDetails.Append(" f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory ");
                 fundsDetails.Append(" FROM TK_ILL_POS_FUNDS a LEFT OUTER JOIN " +
                     "FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM ");
                 fundsDetails.Append(" GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID ");
@@ -332,7 +332,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                 //fund 2
                 StringBuilder fundsDetails2 = new StringBuilder("SELECT * from (SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, " +
                     "CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, ");
-                fundsDetails2.Append(" f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
+                fundsDetails2.Append(" f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
                 fundsDetails2.Append(" LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM ");
                 fundsDetails2.Append(" GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID ");
                 fundsDetails2.Append(" and e.SETUP_NAME='" + "FUND TYPE" + "') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
@@ -343,7 +343,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                 //fund3
                 StringBuilder fundsDetails3 = new StringBuilder(" SELECT * from (SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, " +
                     "CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, ");
-                fundsDetails3.Append(" f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
+                fundsDetails3.Append(" f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
                 fundsDetails3.Append(" LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM ");
                 fundsDetails3.Append(" GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID ");
                 fundsDetails3.Append(" and e.SETUP_NAME='" + "FUND TYPE" + "') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
@@ -354,7 +354,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                 //fund4
                 StringBuilder fundsDetails4 = new StringBuilder(" SELECT * from (SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, " +
                     "CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, ");
-                fundsDetails4.Append(" f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
+                fundsDetails4.Append(" f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
                 fundsDetails4.Append(" LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM ");
                 fundsDetails4.Append(" GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID ");
                 fundsDetails4.Append(" and e.SETUP_NAME='" + "FUND TYPE" + "') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
@@ -366,7 +366,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                 StringBuilder fundsDetails5 = new StringBuilder("SELECT * from (SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, " +
                     "CASE WHEN f.RISK_PROFILE = 'M' " +
                     "THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, ");
-                fundsDetails5.Append(" f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a LEFT OUTER JOIN " +
+                fundsDetails5.Append(" f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a LEFT OUTER JOIN " +
                     "FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM ");
                 fundsDetails5.Append(" GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID ");
                 fundsDetails5.Append(" and e.SETUP_NAME='" + "FUND TYPE" + "') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) " + DocObj.GetWhereCondWithAlias("a") + " ) WHERE SerialNo = 5");
@@ -441,14 +441,14 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                 string POLICY_TERM = DocObj.PolicyTerm.ToString() ?? "";
                 string AppId = DocObj.ApplicationId;
 
-                StringBuilder BasicIllustrationDetails = new StringBuilder("SELECT IDHT.Master_ref_No AS Application_No,TO_CHAR(a.creation_DATE+ sbpro.validity_days,'" + EvteTec.DD_MON_YYYY_DASH + "') AS ExpiryDate," + MilaRo.NVL + "(a.TaxStatus,'-') TaxStatus," + MilaRo.NVL
+                StringBuilder BasicIllustrationDetails = new StringBuilder("SELECT IDHT.Master_ref_No AS Application_No,TO_CHAR(a.creation_DATE+ sbpro.validity_days,'" + DateFormats.DD_MON_YYYY_DASH + "') AS ExpiryDate," + MilaRo.NVL + "(a.TaxStatus,'-') TaxStatus," + MilaRo.NVL
                     + "(INITCAP(a.NAME1), '') ParticipantName, "
                     + MilaRo.NVL + "(INITCAP(a.MIDDLE_NAME1), '') MiddleName, "
                     + MilaRo.NVL + "(INITCAP(a.LAST_NAME1), '') LastName, ");
                 BasicIllustrationDetails.Append(" " + MilaRo.NVL + "(a.AGE1, 0) Age, "
                     + MilaRo.NVL + "(a.CNIC_NO, 0) CNIC_NO, "
                     + MilaRo.NVL + "(a.GENDER1, 0) Gender, "
-                    + MilaRo.NVL + "(to_char(a.COMM_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "'), '') COMM_DATE, " + MilaRo.NVL + "(to_char(a.DOB1, '" + EvteTec.DD_MON_YYYY_DASH + "'), '') DOB, ");
+                    + MilaRo.NVL + "(to_char(a.COMM_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '') COMM_DATE, " + MilaRo.NVL + "(to_char(a.DOB1, '" + DateFormats.DD_MON_YYYY_DASH + "'), '') DOB, ");
                 BasicIllustrationDetails.Append(" " + MilaRo.NVL + "(a.DOC_REFERENCE_NO, '-') ReferenceNo, "
                     + MilaRo.NVL + "(a.POLICY_TERM, 0) MembershipTerm, "
                     + MilaRo.NVL + "(a.PAYMENT_TERM, 0) ContTerm, "
@@ -586,7 +586,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
 
                 StringBuilder Fundsdetails = new StringBuilder("SELECT nob3.description, c.FUND_DESC,CASE WHEN c.RISK_PROFILE ='H' THEN 'High' WHEN c.RISK_PROFILE ='M' THEN 'Medium' " +
                     "WHEN c.RISK_PROFILE ='L' THEN 'Low'  ELSE '-' END AS RiskProfile,");
-                Fundsdetails.Append(" FUND_TYPE,TO_CHAR(c.LAUNCH_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') LDate FROM GLAS_SUB_PRODUCT_FUND_T a  " +
+                Fundsdetails.Append(" FUND_TYPE,TO_CHAR(c.LAUNCH_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') LDate FROM GLAS_SUB_PRODUCT_FUND_T a  " +
                     "INNER JOIN FUND_SETUP_T c ON (c.ORG_ID = a.ORG_ID AND c.FUND_CODE = a.FUND_CODE)");
                 Fundsdetails.Append(" LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID ");
                 Fundsdetails.Append(" and e.SETUP_NAME='" + "FUND TYPE" + "' ) nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = 13 AND nob3.ABBREVIATION = c.FUND_TYPE)");
@@ -621,7 +621,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                 StringBuilder fundsDetails = new StringBuilder("SELECT * from (SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, " +
                     "CASE WHEN f.RISK_PROFILE = " +
                     "'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, ");
-                fundsDetails.Append(" f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory ");
+                fundsDetails.Append(" f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory ");
                 fundsDetails.Append(" FROM TK_ILL_POS_FUNDS a LEFT OUTER JOIN " +
                     "FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM ");
                 fundsDetails.Append(" GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID ");
@@ -633,7 +633,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                 //fund 2
                 StringBuilder fundsDetails2 = new StringBuilder("SELECT * from (SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, " +
                     "CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, ");
-                fundsDetails2.Append(" f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
+                fundsDetails2.Append(" f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
                 fundsDetails2.Append(" LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM ");
                 fundsDetails2.Append(" GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID ");
                 fundsDetails2.Append(" and e.SETUP_NAME='" + "FUND TYPE" + "') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
@@ -644,7 +644,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                 //fund3
                 StringBuilder fundsDetails3 = new StringBuilder(" SELECT * from (SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, " +
                     "CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, ");
-                fundsDetails3.Append(" f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
+                fundsDetails3.Append(" f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
                 fundsDetails3.Append(" LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM ");
                 fundsDetails3.Append(" GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID ");
                 fundsDetails3.Append(" and e.SETUP_NAME='" + "FUND TYPE" + "') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
@@ -655,7 +655,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                 //fund4
                 StringBuilder fundsDetails4 = new StringBuilder(" SELECT * from (SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, " +
                     "CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, ");
-                fundsDetails4.Append(" f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
+                fundsDetails4.Append(" f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
                 fundsDetails4.Append(" LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM ");
                 fundsDetails4.Append(" GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID ");
                 fundsDetails4.Append(" and e.SETUP_NAME='" + "FUND TYPE" + "') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
@@ -667,7 +667,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                 StringBuilder fundsDetails5 = new StringBuilder("SELECT * from (SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, " +
                     "CASE WHEN f.RISK_PROFILE = 'M' " +
                     "THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, ");
-                fundsDetails5.Append(" f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a LEFT OUTER JOIN " +
+                fundsDetails5.Append(" f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a LEFT OUTER JOIN " +
                     "FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM ");
                 fundsDetails5.Append(" GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID ");
                 fundsDetails5.Append(" and e.SETUP_NAME='" + "FUND TYPE" + "') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) " + DocObj.GetWhereCondWithAlias("a") + " ) WHERE SerialNo = 5");

@@ -150,7 +150,7 @@ namespace FenleRex.WelneLix.Reports.KnockOffReportNew
             sb.Append("WHERE KPHT.POST_FLAG = 'Y'");
             if (!string.IsNullOrEmpty(DateFrom) && !string.IsNullOrEmpty(DateTo))
             {
-                sb.Append(" AND TRUNC(KPHT.KNOCKOFF_DATE) BETWEEN TO_DATE('").Append(DateFrom).Append("', '" + EvteTec.DD_MM_YYYY + "') and TO_DATE('").Append(DateTo).Append("', '" + EvteTec.DD_MM_YYYY + "')");
+                sb.Append(" AND TRUNC(KPHT.KNOCKOFF_DATE) BETWEEN TO_DATE('").Append(DateFrom).Append("', '" + DateFormats.DD_MM_YYYY + "') and TO_DATE('").Append(DateTo).Append("', '" + DateFormats.DD_MM_YYYY + "')");
             }
             sb.Append("UNION ");
             sb.Append("SELECT BKDT.KNOCKOFF_ID,BKDT.KNOCKOFF_AMOUNT, BKDT.ADVICE_NO, BKDT.VOUCHER_REF_NO, ");
@@ -163,7 +163,7 @@ namespace FenleRex.WelneLix.Reports.KnockOffReportNew
             sb.Append("WHERE POST_FLAG = 'Y'");
             if (!string.IsNullOrEmpty(DateFrom) && !string.IsNullOrEmpty(DateTo))
             {
-                sb.Append(" AND TRUNC(BKHD.KNOCKOFF_DATE) BETWEEN TO_DATE('").Append(DateFrom).Append("', '" + EvteTec.DD_MM_YYYY + "') and TO_DATE('").Append(DateTo).Append("', '" + EvteTec.DD_MM_YYYY + "')");
+                sb.Append(" AND TRUNC(BKHD.KNOCKOFF_DATE) BETWEEN TO_DATE('").Append(DateFrom).Append("', '" + DateFormats.DD_MM_YYYY + "') and TO_DATE('").Append(DateTo).Append("', '" + DateFormats.DD_MM_YYYY + "')");
             }
             return DB.ExecuteQuery(sb.ToString());
         }
@@ -262,7 +262,7 @@ namespace FenleRex.WelneLix.Reports.KnockOffReportNew
             
             if (!string.IsNullOrEmpty(DateFrom) && !string.IsNullOrEmpty(DateTo))
             {
-                sb.Append(" AND TRUNC(prht.CREATION_DATE) BETWEEN TO_DATE('").Append(DateFrom).Append("', '" + EvteTec.DD_MM_YYYY + "') and TO_DATE('").Append(DateTo).Append("', '" + EvteTec.DD_MM_YYYY + "')");
+                sb.Append(" AND TRUNC(prht.CREATION_DATE) BETWEEN TO_DATE('").Append(DateFrom).Append("', '" + DateFormats.DD_MM_YYYY + "') and TO_DATE('").Append(DateTo).Append("', '" + DateFormats.DD_MM_YYYY + "')");
             }
             sb.Append("UNION ");
             sb.Append("SELECT ");
@@ -292,7 +292,7 @@ namespace FenleRex.WelneLix.Reports.KnockOffReportNew
             sb.Append(" WHERE ipht.ORG_ID = ").Append(OrgId).Append("");
             if (!string.IsNullOrEmpty(DateFrom) && !string.IsNullOrEmpty(DateTo))
             {
-                sb.Append(" AND TRUNC(ipht.CREATION_DATE) BETWEEN TO_DATE('").Append(DateFrom).Append("', '" + EvteTec.DD_MM_YYYY + "') and TO_DATE('").Append(DateTo).Append("', '" + EvteTec.DD_MM_YYYY + "')");
+                sb.Append(" AND TRUNC(ipht.CREATION_DATE) BETWEEN TO_DATE('").Append(DateFrom).Append("', '" + DateFormats.DD_MM_YYYY + "') and TO_DATE('").Append(DateTo).Append("', '" + DateFormats.DD_MM_YYYY + "')");
             }
                 return DB.ExecuteQuery(sb.ToString());
         }
@@ -322,7 +322,7 @@ namespace FenleRex.WelneLix.Reports.KnockOffReportNew
             sb.AppendLine("VDT.INSTRUMENT_TYPE='CHQ'");
             if (!string.IsNullOrEmpty(DateFrom) && !string.IsNullOrEmpty(DateTo))
             {
-                sb.Append(" AND VHT.VOUCHER_DATE BETWEEN TO_DATE('").Append(DateFrom).Append("', '" + EvteTec.DD_MM_YYYY + "') and TO_DATE('").Append(DateTo).Append("', '" + EvteTec.DD_MM_YYYY + "')");
+                sb.Append(" AND VHT.VOUCHER_DATE BETWEEN TO_DATE('").Append(DateFrom).Append("', '" + DateFormats.DD_MM_YYYY + "') and TO_DATE('").Append(DateTo).Append("', '" + DateFormats.DD_MM_YYYY + "')");
             }
             return DB.ExecuteQuery(sb.ToString());
         }

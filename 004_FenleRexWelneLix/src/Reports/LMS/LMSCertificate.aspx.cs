@@ -67,7 +67,7 @@ namespace FenleRex.WelneLix.Reports.LMS
                 query.Append("b.COURSE_NAME AS CourseNames, ");
                 // The certificate date is the latest module-track creation date; with no track
                 // rows the left join leaves it null.
-                query.Append("TO_CHAR(MAX(d.CREATION_DATE), '" + EvteTec.DD_MON_YYYY_DASH + "') AS CREATIONDATE ");
+                query.Append("TO_CHAR(MAX(d.CREATION_DATE), '" + DateFormats.DD_MON_YYYY_DASH + "') AS CREATIONDATE ");
                 query.Append("FROM LMS_COURSE_TEAM_T a ");
                 query.Append("LEFT OUTER JOIN LMS_COURSE_T b ON a.ORG_ID = b.ORG_ID AND a.COURSE_ID = b.COURSE_ID ");
                 query.Append("LEFT OUTER JOIN Employee c ON a.ORG_ID = c.ORG_ID AND a.PERSON_ID = c.EMPLOYEEID ");

@@ -28,7 +28,7 @@ namespace FenleRex.WelneLix.Reports.LapseLetter
             #region Data Source
 
             // Single quotes are doubled because the dates are spliced into SQL literals; the text
-            // must match EvteTec.DD_MM_YYYY or TO_DATE fails on the server.
+            // must match DateFormats.DD_MM_YYYY or TO_DATE fails on the server.
             string fromdate = Form["FromDate"].ToString().Replace("'", "''");
             LogHelper.WriteError("DateFrom " + fromdate);
             string todate = Form["ToDate"].ToString().Replace("'", "''");
@@ -154,7 +154,7 @@ namespace FenleRex.WelneLix.Reports.LapseLetter
                 // The range mode is fixed to org 5, document type 'P', base endorsement 0,
                 // application 13 and underwriting status 20, ignoring the OrgId sent in the form.
                 qryHeaderSelect.Append(" WHERE HEAD.ORG_ID = 5 AND HEAD.DOCUMENT_TYPE = 'P' AND HEAD.ENDORSEMENT_NO = 0 AND HEAD.APPLICATION_ID = 13 AND HEAD.UNDWT_STATUS = 20 ");
-                qryHeaderSelect.Append(" AND TRUNC(IDH.STATUS_DATE) BETWEEN TO_DATE('" + fromdate + "', '" + EvteTec.DD_MM_YYYY + "') AND TO_DATE('" + todate + "', '" + EvteTec.DD_MM_YYYY + "') ");
+                qryHeaderSelect.Append(" AND TRUNC(IDH.STATUS_DATE) BETWEEN TO_DATE('" + fromdate + "', '" + DateFormats.DD_MM_YYYY + "') AND TO_DATE('" + todate + "', '" + DateFormats.DD_MM_YYYY + "') ");
             }
             else
             {
@@ -234,7 +234,7 @@ namespace FenleRex.WelneLix.Reports.LapseLetter
             if (isDocumentno == "false")
             {
                 dueQuery2.Append(" WHERE A.ORG_ID = 5 AND A.DOCUMENT_TYPE = 'P' AND A.ENDORSEMENT_NO = 0 AND A.APPLICATION_ID = 13 AND b.UNDWT_STATUS = 20 ");
-                dueQuery2.Append(" AND TRUNC(A.STATUS_DATE) BETWEEN TO_DATE('" + fromdate + "', '" + EvteTec.DD_MM_YYYY + "') AND TO_DATE('" + todate + "', '" + EvteTec.DD_MM_YYYY + "') ");
+                dueQuery2.Append(" AND TRUNC(A.STATUS_DATE) BETWEEN TO_DATE('" + fromdate + "', '" + DateFormats.DD_MM_YYYY + "') AND TO_DATE('" + todate + "', '" + DateFormats.DD_MM_YYYY + "') ");
                 dtTblLapseLetter = DB.ExecuteQuery(dueQuery2.ToString());
             }
             else
@@ -257,7 +257,7 @@ namespace FenleRex.WelneLix.Reports.LapseLetter
             {
                 dueQuery.Append(" LEFT OUTER JOIN IL_DOC_HISTORY_T A ON A.ORG_ID = b.ORG_ID AND A.BRANCH_ID = b.BRANCH_ID AND A.MAIN_PRODUCT_CODE = b.MAIN_PRODUCT_CODE AND A.SUB_PRODUCT_CODE = b.SUB_PRODUCT_CODE AND A.TAKAFUL_TYPE = b.TAKAFUL_TYPE AND A.DOCUMENT_TYPE = b.DOCUMENT_TYPE AND A.DOCUMENT_NO = b.DOCUMENT_NO AND A.RECORD_TYPE = b.RECORD_TYPE AND A.DOCUMENT_YEAR = b.DOCUMENT_YEAR AND A.ISSUE_COUNT = b.ISSUE_COUNT AND A.ENDORSEMENT_NO = b.ENDORSEMENT_NO AND A.APPLICATION_ID = b.APPLICATION_ID ");
                 dueQuery.Append(" WHERE instp.ORG_ID = 5 AND instp.DOCUMENT_TYPE = 'P' AND instp.ENDORSEMENT_NO = 0 AND instp.APPLICATION_ID = 13 AND b.UNDWT_STATUS = 20 ");
-                dueQuery.Append(" AND TRUNC(A.STATUS_DATE) BETWEEN TO_DATE('" + fromdate + "', '" + EvteTec.DD_MM_YYYY + "') AND TO_DATE('" + todate + "', '" + EvteTec.DD_MM_YYYY + "') ");
+                dueQuery.Append(" AND TRUNC(A.STATUS_DATE) BETWEEN TO_DATE('" + fromdate + "', '" + DateFormats.DD_MM_YYYY + "') AND TO_DATE('" + todate + "', '" + DateFormats.DD_MM_YYYY + "') ");
                 dtInstallment = DB.ExecuteQuery(dueQuery.ToString());
             }
             else
@@ -279,7 +279,7 @@ namespace FenleRex.WelneLix.Reports.LapseLetter
             if (isDocumentno == "false")
             {
                 dueDateQuery.Append(" WHERE i.ORG_ID = 5 AND i.DOCUMENT_TYPE = 'P' AND i.ENDORSEMENT_NO = 0 AND i.APPLICATION_ID = 13 AND b.UNDWT_STATUS = 20 ");
-                dueDateQuery.Append(" AND TRUNC(A.STATUS_DATE) BETWEEN TO_DATE('" + fromdate + "', '" + EvteTec.DD_MM_YYYY + "') AND TO_DATE('" + todate + "', '" + EvteTec.DD_MM_YYYY + "') ");
+                dueDateQuery.Append(" AND TRUNC(A.STATUS_DATE) BETWEEN TO_DATE('" + fromdate + "', '" + DateFormats.DD_MM_YYYY + "') AND TO_DATE('" + todate + "', '" + DateFormats.DD_MM_YYYY + "') ");
                 dtDueDate = DB.ExecuteQuery(dueDateQuery.ToString());
             }
             else

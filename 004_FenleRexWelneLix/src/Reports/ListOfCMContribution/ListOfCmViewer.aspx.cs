@@ -49,7 +49,7 @@ namespace FenleRex.WelneLix.Reports.ListOfCMContribution
                 string getproposaldetails = " select GDH_DOC_REFERENCE_NO MASTER_REF_NO," +
                 " Case a.GENDER when 'M' then 'Male' else 'Female' end GENDERDESC, " +
 " CNIC, CNIC_NO, ITEM_NO, FIRST_NAME, PERSONAL_ID, to_char( DATE_OF_BIRTH, '" +
-                 EvteTec.DD_MON_YYYY_DASH + "') DATE_OF_BIRTH, AGE, d.CATEGORY_DESC , g.RELATION_DESC, ";
+                 DateFormats.DD_MON_YYYY_DASH + "') DATE_OF_BIRTH, AGE, d.CATEGORY_DESC , g.RELATION_DESC, ";
 
                 getproposaldetails = getproposaldetails +
              "  a.BASIC_CONTRIBUTION, a.GROSS_CONTRIBUTION, " + MilaRo.NVL + "(a.SUM_INSURED,0) SUM_INSURED, " + MilaRo.NVL +

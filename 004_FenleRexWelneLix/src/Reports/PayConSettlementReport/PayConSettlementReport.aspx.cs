@@ -156,7 +156,7 @@ namespace FenleRex.WelneLix.Reports.PayConSettlementReport
                                 AND ant.BRANCH_ID = '" + SqlText(branchId) + @"'
                                 AND (ant.CLAIM_REFERENCE_NO = '" + SqlText(claimRef) + @"' OR '" + SqlText(claimRef) + @"' = 'ALL')
                                 AND (ant.POLICY_NO = '" + SqlText(PolicyNo) + @"' OR '" + SqlText(PolicyNo) + @"' = 'ALL')
-                                " + ((!string.IsNullOrEmpty(date_from) && !string.IsNullOrEmpty(date_to)) ? ("AND (tcs." + SqlIdentifier(SearchOnBasisOf) + " BETWEEN TO_DATE('" + SqlText(date_from) + "','" + FenleRex.DordaTia.Utils.EvteTec.DD_MM_YYYY + "') AND TO_DATE('" + SqlText(date_to) + "','" + FenleRex.DordaTia.Utils.EvteTec.DD_MM_YYYY + "'))") : "") + @"
+                                " + ((!string.IsNullOrEmpty(date_from) && !string.IsNullOrEmpty(date_to)) ? ("AND (tcs." + SqlIdentifier(SearchOnBasisOf) + " BETWEEN TO_DATE('" + SqlText(date_from) + "','" + FenleRex.DordaTia.Utils.DateFormats.DD_MM_YYYY + "') AND TO_DATE('" + SqlText(date_to) + "','" + FenleRex.DordaTia.Utils.DateFormats.DD_MM_YYYY + "'))") : "") + @"
                                 AND tcs.POST_TAG = 'P'                            
                                 AND ci.Benefit_code = 16
                                 AND i.ITEM_NO IS NOT NULL

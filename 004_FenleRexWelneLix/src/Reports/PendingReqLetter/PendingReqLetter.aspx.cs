@@ -135,7 +135,7 @@ namespace FenleRex.WelneLix.Reports.PendingReqLetter
 	            i.item_no CertificateNo,
 	            --('Re : Group Family Takaful Coverage - '|| a.MASTER_REF_NO || ', Cert. ID - ' || i.item_no || ' Head Office (for Pending Membership)') Subject,
 	            i.CNIC_NO CNIC_Ref_No,
-                to_char(i.DATE_OF_BIRTH, '" + EvteTec.DD_MON_YYYY_DASH + "') DOB,\r\n";
+                to_char(i.DATE_OF_BIRTH, '" + DateFormats.DD_MON_YYYY_DASH + "') DOB,\r\n";
                 query += @"                a.MASTER_REF_NO || '-' || a.ISSUE_COUNT DocRef,
 	            i.GENDER Gender,
 	            i.age Age,

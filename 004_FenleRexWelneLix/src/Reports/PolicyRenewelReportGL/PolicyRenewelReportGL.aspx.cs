@@ -185,7 +185,7 @@ namespace FenleRex.WelneLix.Reports.PolicyRenewelReportGL
                     hd.pps_party_code,
                     nvl(Dcc.GrossContribution,0) AS Annualized,
                     hd.master_ref_no PolicyNo,
-                    TO_CHAR(HD.GDH_EXPIRY_DATE + 1, '" + EvteTec.DD_MON_YYYY_DASH + @"') AS Renewal,
+                    TO_CHAR(HD.GDH_EXPIRY_DATE + 1, '" + DateFormats.DD_MON_YYYY_DASH + @"') AS Renewal,
                     INS.totalLives ,
                     hd.ISSUE_COUNT,
                     CASE
@@ -196,8 +196,8 @@ namespace FenleRex.WelneLix.Reports.PolicyRenewelReportGL
                         ELSE 'ANUALLY'
                     END AS PaymentMode,
                     CLT.CLIENT_DESC Participant,
-                    TO_CHAR(HD.GDH_COMM_DATE, '" + EvteTec.DD_MON_YYYY_DASH + @"') PolStartDate,
-                    TO_CHAR(HD.GDH_EXPIRY_DATE, '" + EvteTec.DD_MON_YYYY_DASH + @"') PolEndDate,
+                    TO_CHAR(HD.GDH_COMM_DATE, '" + DateFormats.DD_MON_YYYY_DASH + @"') PolStartDate,
+                    TO_CHAR(HD.GDH_EXPIRY_DATE, '" + DateFormats.DD_MON_YYYY_DASH + @"') PolEndDate,
                     
                     nvl(CLT.VAT_REG_NO, '-') ntnNo,
                     AGT.AGENT_NAME Marketing,

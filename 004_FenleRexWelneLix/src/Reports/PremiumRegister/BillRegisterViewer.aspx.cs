@@ -73,7 +73,7 @@ namespace FenleRex.WelneLix.Reports.PremiumRegister
 
                 // ISSUE_MONTH comes from the installment post date, so amounts land in the month
                 // they were posted, whatever the due or issue date.
-                query += " select  b.DESCRIPTION PAYMENT_MODE_DESC, GDH_DOC_REFERENCE_NO POLICYNO,AGENT_NAME CHANNEL,CLIENT_DESC PARTICIPANTNAME,   instl.GROSS_CONTRIBUTION, instl.WAKALA_AMOUNT, GDH_GROSS_PREMIUM, PPS_PARTY_CODE,to_char( DUE_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') GDH_COMM_DATE,to_char(GDH_EXPIRY_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') GDH_EXPIRY_DATE,to_char( instl.POST_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "')  PSTDATE, GDH_ISSUE_DATE,   EXTRACT( MONTH from instl.POST_DATE) ISSUE_MONTH";
+                query += " select  b.DESCRIPTION PAYMENT_MODE_DESC, GDH_DOC_REFERENCE_NO POLICYNO,AGENT_NAME CHANNEL,CLIENT_DESC PARTICIPANTNAME,   instl.GROSS_CONTRIBUTION, instl.WAKALA_AMOUNT, GDH_GROSS_PREMIUM, PPS_PARTY_CODE,to_char( DUE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') GDH_COMM_DATE,to_char(GDH_EXPIRY_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') GDH_EXPIRY_DATE,to_char( instl.POST_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "')  PSTDATE, GDH_ISSUE_DATE,   EXTRACT( MONTH from instl.POST_DATE) ISSUE_MONTH";
 
                 query += " from TK_DOC_HEADER_T tk  Inner join GLAS_CLIENT_SETUP_T cs on tk.PPS_PARTY_CODE = cs.CLIENT_CODE and tk.org_id = cs.org_id";
 
@@ -146,7 +146,7 @@ namespace FenleRex.WelneLix.Reports.PremiumRegister
 
                     query += " " + MilaRo.NVL + "(OCTOBER,0) OCTOBER, " + MilaRo.NVL + "(OCTOBER_WF,0) OCTOBER_WF, " + MilaRo.NVL + "(NOVEMBER,0) NOVEMBER, " + MilaRo.NVL + "(NOVEMBER_WF,0) NOVEMBER_WF, " + MilaRo.NVL + "(DECEMBER,0) DECEMBER, " + MilaRo.NVL + "(DECEMBER_WF,0) DECEMBER_WF from (";
 
-                    query += " select GDH_DOC_REFERENCE_NO POLICYNO,AGENT_NAME CHANNEL,CLIENT_DESC PARTICIPANTNAME, instl.GROSS_CONTRIBUTION, instl.WAKALA_AMOUNT,    PPS_PARTY_CODE,to_char( DUE_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') GDH_COMM_DATE,to_char(GDH_EXPIRY_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') GDH_EXPIRY_DATE,to_char( instl.POST_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') PSTDATE,to_char( GDH_ISSUE_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') GDH_ISSUE_DATE,    EXTRACT( MONTH from instl.POST_DATE) ISSUE_MONTH";
+                    query += " select GDH_DOC_REFERENCE_NO POLICYNO,AGENT_NAME CHANNEL,CLIENT_DESC PARTICIPANTNAME, instl.GROSS_CONTRIBUTION, instl.WAKALA_AMOUNT,    PPS_PARTY_CODE,to_char( DUE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') GDH_COMM_DATE,to_char(GDH_EXPIRY_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') GDH_EXPIRY_DATE,to_char( instl.POST_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') PSTDATE,to_char( GDH_ISSUE_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') GDH_ISSUE_DATE,    EXTRACT( MONTH from instl.POST_DATE) ISSUE_MONTH";
 
                     query += " from TK_DOC_HEADER_T tk  Inner join GLAS_CLIENT_SETUP_T cs on tk.PPS_PARTY_CODE = cs.CLIENT_CODE and tk.org_id = cs.org_id";
 

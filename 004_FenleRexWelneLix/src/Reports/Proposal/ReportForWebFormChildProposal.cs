@@ -50,9 +50,9 @@ namespace FenleRex.WelneLix.Reports.Proposal
             StringBuilder s = new StringBuilder(" SELECT nob6.description title,a.ILLUSTRATION_REF_NO, a.Master_ref_No as Application_No, a.Issue_Count, c.spouse_name spousename, c.height || ' ft, ' || c.height_INCHES || ' Inches' AS Height, c.bmi, c.WEIGHT || ' ' || c.WEIGHT_SCALE AS Weight, CASE WHEN ad.ADDRESS_TYPE = 5 THEN ad.address_description ELSE '' END AS BusinessAddress, ");
             s.Append(" CASE WHEN ad.ADDRESS_TYPE = 2 THEN ad.address_description ELSE '' END AS ResidentialAddress,");
             s.Append(" pro.ANNUAL_SALARY, nob5.description TitleofBusiness, cont.email, cont.mobile_phone MobileNo, cont.Home_phone ResidentialNo,	pro.DESIGNATION Designation,pro.EMPLOYER_DETAIL EmpName,pro.DAILY_DUTIES ExactDailyDuties,");
-            s.Append(" con.country_desc addCountry, ci.city_name addCity, CO.COUNTRY_DESC AS NATIONALITY, c.PLACE_OF_BIRTH,A.BASE_DOC_NO, B.DOC_REFERENCE_NO, (B.NAME1 ||' '|| B.MIDDLE_NAME1 ||' '|| B.LAST_NAME1) AS NAME, A.CLIENT_CODE, A.PAYER_SAME_TAG, C.FATHER_NAME, C.MOTHER_NAME,TO_CHAR(B.DOB1,'" + EvteTec.DD_MON_YYYY_DASH + "') AS DOB, ");
+            s.Append(" con.country_desc addCountry, ci.city_name addCity, CO.COUNTRY_DESC AS NATIONALITY, c.PLACE_OF_BIRTH,A.BASE_DOC_NO, B.DOC_REFERENCE_NO, (B.NAME1 ||' '|| B.MIDDLE_NAME1 ||' '|| B.LAST_NAME1) AS NAME, A.CLIENT_CODE, A.PAYER_SAME_TAG, C.FATHER_NAME, C.MOTHER_NAME,TO_CHAR(B.DOB1,'" + DateFormats.DD_MON_YYYY_DASH + "') AS DOB, ");
             s.Append(" CASE WHEN B.GENDER1 = 'M' THEN 'Male' ELSE 'Female' END AS GENDER, cont.COMMUNICATION_CHANNEL COMMCHANNEL,");
-            s.Append(" nob3.DESCRIPTION AS RELIGION, nob4.DESCRIPTION AS MARITAL_STATUS_DESC, TO_CHAR(c.CNIC_ISSUE_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') CNIC_ISSUE_DATE, TO_CHAR(c.CNIC_EXPIRY_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') CNIC_EXPIRY_DATE,c.CNIC_NO");
+            s.Append(" nob3.DESCRIPTION AS RELIGION, nob4.DESCRIPTION AS MARITAL_STATUS_DESC, TO_CHAR(c.CNIC_ISSUE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') CNIC_ISSUE_DATE, TO_CHAR(c.CNIC_EXPIRY_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') CNIC_EXPIRY_DATE,c.CNIC_NO");
             s.Append(" FROM IL_DOC_HEADER_T A");
             s.Append(" LEFT JOIN TK_ILLUSTRATIONHD_POS B ON (a.BASE_DOC_NO_KEY = b.org_id || ',' || b.branch_id || ',' || b.main_product_code || ',' || b.sub_product_code || ',' || b.document_year || ',' || b.issue_count || ',' || b.application_id || ',' || b.document_no)");
             s.Append(" LEFT JOIN IL_DOC_CLIENT_PERS_INFO_T C ON (" + DocHeaderUtilityILAS.GetRelationWhere("a", "c") + " AND A.CLIENT_CODE=C.CLIENT_CODE)");
@@ -81,8 +81,8 @@ namespace FenleRex.WelneLix.Reports.Proposal
             CmdOwnerInfo.Append("  , " + MilaRo.NVL + "(ci.city_name,'') City ");
             CmdOwnerInfo.Append("  , (c.FIRST_NAME ||' '|| c.MIDDLE_NAME ||' '|| c.LAST_NAME) AS NAME ");
             CmdOwnerInfo.Append("  , nob.DESCRIPTION as Title ");
-            CmdOwnerInfo.Append("  , TO_CHAR(C.CNIC_ISSUE_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') CNIC_ISSUE_DATE ");
-            CmdOwnerInfo.Append("  , TO_CHAR(C.CNIC_EXPIRY_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') CNIC_EXPIRY_DATE ");
+            CmdOwnerInfo.Append("  , TO_CHAR(C.CNIC_ISSUE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') CNIC_ISSUE_DATE ");
+            CmdOwnerInfo.Append("  , TO_CHAR(C.CNIC_EXPIRY_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') CNIC_EXPIRY_DATE ");
             CmdOwnerInfo.Append("  , C.CNIC_NO, nob3.description Relation ");
             CmdOwnerInfo.Append("  FROM IL_DOC_HEADER_T A  ");
             CmdOwnerInfo.Append("  LEFT OUTER JOIN IL_DOC_ADDRESS_T ad ON (" + DocHeaderUtilityILAS.GetRelationWhere("a", "ad") + " AND ad.address_type = 5 AND ad.CLIENT_CODE = '" + reqCode + "')  ");
@@ -103,8 +103,8 @@ namespace FenleRex.WelneLix.Reports.Proposal
             Cmd110.Append(" , " + MilaRo.NVL + "(con.country_desc,'') Country ");
             Cmd110.Append(" , " + MilaRo.NVL + "(ci.city_name,'') City ");
             Cmd110.Append(" , (c.FIRST_NAME ||' '|| c.MIDDLE_NAME ||' '|| c.LAST_NAME) AS NAME ");
-            Cmd110.Append(" , TO_CHAR(C.CNIC_ISSUE_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') CNIC_ISSUE_DATE ");
-            Cmd110.Append(" ,TO_CHAR(C.CNIC_EXPIRY_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') CNIC_EXPIRY_DATE ");
+            Cmd110.Append(" , TO_CHAR(C.CNIC_ISSUE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') CNIC_ISSUE_DATE ");
+            Cmd110.Append(" ,TO_CHAR(C.CNIC_EXPIRY_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') CNIC_EXPIRY_DATE ");
             Cmd110.Append(" ,C.CNIC_NO, nob3.description Relation ");
             Cmd110.Append(" FROM IL_DOC_HEADER_T A  ");
             Cmd110.Append(" INNER JOIN IL_DOC_ADDRESS_T ad ON (" + DocHeaderUtilityILAS.GetRelationWhere("a", "ad") + " and ad.CLIENT_CODE = a.CLIENT_CODE)  ");
@@ -233,7 +233,7 @@ namespace FenleRex.WelneLix.Reports.Proposal
             DataTable dtcmd4 = DB.ExecuteQuery(cmd4.ToString(), IllustrationObj.GetWhereParams);
             DataSources.Add(ObtaRa.GetDataSet(dtcmd4, "SelectedFunds"));
 
-            StringBuilder CmdbenInfo = new StringBuilder("SELECT b.age Age,b.BENEFICIARY_NAME,b.CNIC_NO AS CNICNo,TO_CHAR(b.cnic_issue_date,'" + EvteTec.DD_MON_YYYY_DASH + "') CNICID,nob3.DESCRIPTION Relation,");
+            StringBuilder CmdbenInfo = new StringBuilder("SELECT b.age Age,b.BENEFICIARY_NAME,b.CNIC_NO AS CNICNo,TO_CHAR(b.cnic_issue_date,'" + DateFormats.DD_MON_YYYY_DASH + "') CNICID,nob3.DESCRIPTION Relation,");
             CmdbenInfo.Append(" b.PERCENTAGE || CASE WHEN b.PERCENTAGE  <> '' THEN '' ELSE '%' END AS SharePerc,b.mobile_no MobileNo,b.BENEFICIARY_EMAIL,b.GUARDIAN_NAME,");
             CmdbenInfo.Append(" b.GUARDIAN_CNIC_NO,b.GUARDIAN_MOBILE_NO,nob4.description  GuardianRel FROM IL_DOC_HEADER_T a");
             CmdbenInfo.Append(" LEFT OUTER JOIN IL_DOC_BENEFICIARY_T b ON (" + DocHeaderUtilityILAS.GetRelationWhere("a", "b") + ") ");
@@ -257,7 +257,7 @@ namespace FenleRex.WelneLix.Reports.Proposal
             DataSources.Add(ObtaRa.GetDataSet(dt1, "TakafulBenefits"));
 
             StringBuilder CmdPaymentMethod = new StringBuilder(" SELECT nob3.description PaymentMethod, ");
-            CmdPaymentMethod.Append(" a.INSTRUMENT_NUMBER ChequeNo,b.BANK_NAME BANKNAME,DRAWN_ON BranchNoName,to_char(a.KNOCKOFF_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') PR_DATE ,INSTRUMENT_AMOUNT INST_AMOUNT");
+            CmdPaymentMethod.Append(" a.INSTRUMENT_NUMBER ChequeNo,b.BANK_NAME BANKNAME,DRAWN_ON BranchNoName,to_char(a.KNOCKOFF_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') PR_DATE ,INSTRUMENT_AMOUNT INST_AMOUNT");
             CmdPaymentMethod.Append(" FROM IL_PR_HEADER_T a ");
             CmdPaymentMethod.Append(" inner join IL_PR_DETAIL_T pd on (a.org_id=pd.org_id and a.BRANCH_ID= pd.BRANCH_ID and  a.RECEIPT_NO = pd.RECEIPT_NO and a.PR_YEAR=pd.PR_YEAR and a.PR_MONTH=pd.PR_MONTH) ");
             CmdPaymentMethod.Append(" LEFT JOIN GL_BANK_SETUP_T b ON (b.ORG_ID = a.ORG_ID AND b.BANK_CODE = a.DRAWN_ON_BANK)");

@@ -86,11 +86,11 @@ namespace FenleRex.WelneLix.Reports.ProposalReportGBA
                                 E.OCCUPATION_DESC AS Occupation,F.DESCRIPTION AS OccupationDes,G.ACCOUNT_NO AS AccountNo,G.ACCOUNT_TITLE As AccountTitle,GB.BANK_NAME As BankName, G.BRANCH_CODE as BranchCode,
                                 nob5.description TitleofBusiness, cont.email,CASE WHEN cont.Home_phone is NULL THEN cont.mobile_phone ELSE cont.Home_phone END AS MobileNo, cont.Home_phone ResidentialNo,");
                 sbParticipantDetails.Append(@"pro.DESIGNATION Designation,pro.EMPLOYER_DETAIL EmpName,pro.DAILY_DUTIES ExactDailyDuties,");
-                sbParticipantDetails.Append(@" con.country_desc addCountry, ci.city_name addCity, CO.COUNTRY_DESC AS NATIONALITY, c.PLACE_OF_BIRTH,A.BASE_DOC_NO, a.DOC_REFERENCE_NO, (a.NAME1 ||' '|| a.MIDDLE_NAME1 ||' '|| a.LAST_NAME1) AS NAME, A.CLIENT_CODE, A.PAYER_SAME_TAG,TO_CHAR(Trunc(nvl(A.PROPOSAL_ENTRY_DATE,a.PROPOSAL_DATE)),'" + EvteTec.DD_MON_YYYY_DASH + "') AS PROPOSAL_ENTRY_DATE, ");
-                sbParticipantDetails.Append(@"C.FATHER_NAME, C.MOTHER_NAME,TO_CHAR(a.DOB1,'" + EvteTec.DD_MON_YYYY_DASH + "') AS DOB, ");
+                sbParticipantDetails.Append(@" con.country_desc addCountry, ci.city_name addCity, CO.COUNTRY_DESC AS NATIONALITY, c.PLACE_OF_BIRTH,A.BASE_DOC_NO, a.DOC_REFERENCE_NO, (a.NAME1 ||' '|| a.MIDDLE_NAME1 ||' '|| a.LAST_NAME1) AS NAME, A.CLIENT_CODE, A.PAYER_SAME_TAG,TO_CHAR(Trunc(nvl(A.PROPOSAL_ENTRY_DATE,a.PROPOSAL_DATE)),'" + DateFormats.DD_MON_YYYY_DASH + "') AS PROPOSAL_ENTRY_DATE, ");
+                sbParticipantDetails.Append(@"C.FATHER_NAME, C.MOTHER_NAME,TO_CHAR(a.DOB1,'" + DateFormats.DD_MON_YYYY_DASH + "') AS DOB, ");
                 sbParticipantDetails.Append(@" CASE WHEN a.GENDER1 = 'M' THEN 'Male' ELSE 'Female' END AS GENDER,CASE WHEN a.PAYMENT_MODE = 'A' THEN TO_CHAR(ADD_MONTHS(trunc(a.PROPOSAL_DATE), 12), 'Mon-DD-YYYY') WHEN a.PAYMENT_MODE = 'H' THEN TO_CHAR(ADD_MONTHS(trunc(a.PROPOSAL_DATE), 6), 'Mon-DD-YYYY') WHEN a.PAYMENT_MODE = 'Q' THEN TO_CHAR(ADD_MONTHS(trunc(a.PROPOSAL_DATE), 3), 'Mon-DD-YYYY') ELSE TO_CHAR(ADD_MONTHS(trunc(a.PROPOSAL_DATE), 1), 'Mon-DD-YYYY') END AS NextDueDate, ");
                 sbParticipantDetails.Append(@"cont.COMMUNICATION_CHANNEL COMMCHANNEL,");
-                sbParticipantDetails.Append(@" nob3.DESCRIPTION AS RELIGION, nob4.DESCRIPTION AS MARITAL_STATUS_DESC, nvl(TO_CHAR(c.CNIC_ISSUE_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "'),'') CNIC_ISSUE_DATE, TO_CHAR(c.CNIC_EXPIRY_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') CNIC_EXPIRY_DATE,TO_CHAR(ADD_MONTHS(a.COMM_DATE,a.POLICY_TERM *12) -1,'DD-MM-YYYY') MATURITY_DATE, ");
+                sbParticipantDetails.Append(@" nob3.DESCRIPTION AS RELIGION, nob4.DESCRIPTION AS MARITAL_STATUS_DESC, nvl(TO_CHAR(c.CNIC_ISSUE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "'),'') CNIC_ISSUE_DATE, TO_CHAR(c.CNIC_EXPIRY_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') CNIC_EXPIRY_DATE,TO_CHAR(ADD_MONTHS(a.COMM_DATE,a.POLICY_TERM *12) -1,'DD-MM-YYYY') MATURITY_DATE, ");
 
                 sbParticipantDetails.Append(@"c.CNIC_NO, ");
                 sbParticipantDetails.Append(@"TO_CHAR(B.CREATION_DATE, 'DD-MM-YYYY') as Illustration_create_date");
@@ -140,8 +140,8 @@ namespace FenleRex.WelneLix.Reports.ProposalReportGBA
                     "  , " + MilaRo.NVL + "(ci.city_name,'') City " +
                     "  , (c.FIRST_NAME ||' '|| c.MIDDLE_NAME ||' '|| c.LAST_NAME) AS NAME " +
                     "  , nob.DESCRIPTION as Title " +
-                    "  , TO_CHAR(C.CNIC_ISSUE_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') CNIC_ISSUE_DATE " +
-                    "  , TO_CHAR(C.CNIC_EXPIRY_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') CNIC_EXPIRY_DATE " +
+                    "  , TO_CHAR(C.CNIC_ISSUE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') CNIC_ISSUE_DATE " +
+                    "  , TO_CHAR(C.CNIC_EXPIRY_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') CNIC_EXPIRY_DATE " +
                     "  , C.CNIC_NO, nob3.description Relation " +
 
                     "  FROM IL_DOC_HEADER_T A  " +
@@ -186,8 +186,8 @@ namespace FenleRex.WelneLix.Reports.ProposalReportGBA
                     " , " + MilaRo.NVL + "(con.country_desc,'') Country " +
                     " , " + MilaRo.NVL + "(ci.city_name,'') City " +
                     " , (c.FIRST_NAME ||' '|| c.MIDDLE_NAME ||' '|| c.LAST_NAME) AS NAME " +
-                    " , TO_CHAR(C.CNIC_ISSUE_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') CNIC_ISSUE_DATE " +
-                    " ,TO_CHAR(C.CNIC_EXPIRY_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') CNIC_EXPIRY_DATE " +
+                    " , TO_CHAR(C.CNIC_ISSUE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') CNIC_ISSUE_DATE " +
+                    " ,TO_CHAR(C.CNIC_EXPIRY_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') CNIC_EXPIRY_DATE " +
                     " ,C.CNIC_NO,p.STATE_NAME, nob3.description Relation " +
 
                     //ADDRESS TYPE 2 PERMANANET
@@ -410,7 +410,7 @@ namespace FenleRex.WelneLix.Reports.ProposalReportGBA
 
                 #region Nominee 
                 StringBuilder sbBeneficiary = new StringBuilder
-                    (" SELECT b.IS_GUARDIAN, b.age Age,b.BENEFICIARY_NAME,b.CNIC_NO AS CNICNo,TO_CHAR(b.cnic_issue_date,'" + EvteTec.DD_MON_YYYY_DASH + "') CNICID,nob3.DESCRIPTION Relation,");
+                    (" SELECT b.IS_GUARDIAN, b.age Age,b.BENEFICIARY_NAME,b.CNIC_NO AS CNICNo,TO_CHAR(b.cnic_issue_date,'" + DateFormats.DD_MON_YYYY_DASH + "') CNICID,nob3.DESCRIPTION Relation,");
                 sbBeneficiary.Append(" b.PERCENTAGE || CASE WHEN b.PERCENTAGE  <> '' THEN '' ELSE '%' END AS SharePerc,b.mobile_no MobileNo,b.BENEFICIARY_EMAIL,");
                 sbBeneficiary.Append(" TO_CHAR(trunc(b.DOB),'dd-mm-yyyy') as DOB, ");
                 sbBeneficiary.Append(" CASE WHEN b.IS_GUARDIAN = 'Y' THEN b.GUARDIAN_NAME ELSE NULL END AS GUARDIAN_NAME,");
@@ -451,7 +451,7 @@ namespace FenleRex.WelneLix.Reports.ProposalReportGBA
 
                 StringBuilder DocumentQuerypm = new StringBuilder(
                 " SELECT nob3.description PaymentMethod, ");
-                DocumentQuerypm.Append(" a.INSTRUMENT_NUMBER ChequeNo,b.BANK_NAME BANKNAME,DRAWN_ON BranchNoName,to_char(a.KNOCKOFF_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') PR_DATE ,INSTRUMENT_AMOUNT INST_AMOUNT");
+                DocumentQuerypm.Append(" a.INSTRUMENT_NUMBER ChequeNo,b.BANK_NAME BANKNAME,DRAWN_ON BranchNoName,to_char(a.KNOCKOFF_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') PR_DATE ,INSTRUMENT_AMOUNT INST_AMOUNT");
                 DocumentQuerypm.Append(" FROM IL_PR_HEADER_T a ");
                 DocumentQuerypm.Append(" inner join IL_PR_DETAIL_T pd on (a.org_id=pd.org_id and a.BRANCH_ID= pd.BRANCH_ID" +
                     " and  a.RECEIPT_NO = pd.RECEIPT_NO and a.PR_YEAR=pd.PR_YEAR and a.PR_MONTH=pd.PR_MONTH) ");

@@ -72,7 +72,7 @@ namespace FenleRex.WelneLix.Reports.Recruitement
 
                 strSql.Append(" case a.INSTITUTE when  'O' then A.OTHER_INSTITUTE ELSE E.DESCRIPTION end AS INSTITUTE,");
 
-                strSql.Append(" to_char(a.STARTDATE,'"+EvteTec.DD_MON_YYYY_DASH+"') as STARTDATE,to_char(a.COMPLETIONDATE,'" + EvteTec.DD_MON_YYYY_DASH + "') as COMPLETIONDATE");
+                strSql.Append(" to_char(a.STARTDATE,'"+DateFormats.DD_MON_YYYY_DASH+"') as STARTDATE,to_char(a.COMPLETIONDATE,'" + DateFormats.DD_MON_YYYY_DASH + "') as COMPLETIONDATE");
                 strSql.Append(" FROM REC_CANDIDATE_QUALIFICATION_T a");
                 strSql.Append(" left join GEN_PARAM_SETUPHD_T b on a.ORG_ID=b.ORG_ID and b.APPLICATION_ID=:APP_ID and b.SETUP_NAME='Degree' ");
                 strSql.Append(" left join GEN_PARAM_SETUP_DTL_T c ON to_char(a.DEGREE) = c.ABBREVIATION  and b.ORG_ID=c.ORG_ID and b.APPLICATION_ID=c.APPLICATION_ID and b.SETUP_ID=c.SETUP_ID ");
@@ -91,7 +91,7 @@ namespace FenleRex.WelneLix.Reports.Recruitement
                 rptDataSources.Add(ObtaRa.GetDataSet(dt_Qual, "CandidateQualification"));
 
 
-                strSql = new StringBuilder(" SELECT TO_CHAR(EXP_START_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "')EXP_START_DATE,TO_CHAR(EXP_END_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "')AS EXP_END_DATE,A.*");
+                strSql = new StringBuilder(" SELECT TO_CHAR(EXP_START_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "')EXP_START_DATE,TO_CHAR(EXP_END_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "')AS EXP_END_DATE,A.*");
                 strSql.Append(" FROM REC_CANDIDATE_EXPERIENCE_T A WHERE ORG_ID=:ORG_ID AND CANDIDATE_ID=:CANDIDATE_ID");
 
                 OracleParameter[] param_Exp = { 

@@ -37,7 +37,7 @@ namespace FenleRex.WelneLix.Reports.ReinstatementLetter
 
                 DocumentHeaderModelILAS docObj = DocHeaderUtilityILAS.GetDocObjForReport(Request);
 
-                StringBuilder sbMainQuery = new StringBuilder("SELECT AARH.ORG_ID,AARH.REINSTATE_ID,AARH.AGENT_ID,AAT.AGENT_CODE AGENT_CODE,to_char(REINSTATE_DATE,'" + EvteTec.DD_MM_YYYY + "') REINSTATE_DATE,AAT.AGENT_NAME," +
+                StringBuilder sbMainQuery = new StringBuilder("SELECT AARH.ORG_ID,AARH.REINSTATE_ID,AARH.AGENT_ID,AAT.AGENT_CODE AGENT_CODE,to_char(REINSTATE_DATE,'" + DateFormats.DD_MM_YYYY + "') REINSTATE_DATE,AAT.AGENT_NAME," +
                                                                 "ACMT.MODEL_NAME AS CHANNEL_MODEL,ACT.CHANNEL_NAME CHANNEL,APBT.PARTNER_BRANCH_NAME BRANCH_NAME," +
                                                                 "nob3.DESCRIPTION DESIGNATION_NAME,AGT_LM.AGENT_ID SupervisorCode,initcap(agt_lm.AGENT_NAME) SupervisorName," +
                                                                 "GPSDT.DESCRIPTION AS AGENT_TITLE FROM AM_AGENT_REINSTATE_HEADER_T AARH");

@@ -53,7 +53,7 @@ namespace FenleRex.WelneLix.Reports.ReinstatementReq
                 DataTable mainTable;
 
                 sql = @"SELECT
-                    a.ADVANCE_AMOUNT as ADVANCE_AMOUNT, 0 DIFF_AMOUNT, to_char(a.ALTERATION_DATE,'" + EvteTec.DD_MON_YYYY_DASH + @"') ALTERATION_DATE,a.master_ref_no membership_number,
+                    a.ADVANCE_AMOUNT as ADVANCE_AMOUNT, 0 DIFF_AMOUNT, to_char(a.ALTERATION_DATE,'" + DateFormats.DD_MON_YYYY_DASH + @"') ALTERATION_DATE,a.master_ref_no membership_number,
                     '"+ newDateString + @"' CURR_STATUS_DATE,
                     (SELECT NVL(SUM(inst.BASIC_CONTRIBUTION_MODAL), 0) AS TOTAL_DUE_CONTRIBUTUION
                     FROM IL_DOC_INSTALLMENTS_ALLOC_T inst WHERE " + DocHeaderUtilityILAS.GetRelationWhere("inst", "a").Replace("and inst.ENDORSEMENT_NO = a.ENDORSEMENT_NO", "and inst.ENDORSEMENT_NO = 0") + " AND NVL(inst.POSTING_TAG, 'N') <> 'Y' AND trunc(DUE_DATE) < trunc(" + MilaRo.GetSysdateSyntax() + @")) TOTAL_DUE_CONTRIBUTUION

@@ -71,7 +71,7 @@ namespace FenleRex.WelneLix.Reports.RenewalEndorsementLetter
                 DorroTec reportModelData = new DorroTec();
 
                 string sql = @"SELECT DISTINCT
-                    a.GENDER1 Gender, initcap(" + MilaRo.NVL + @"(b.client_desc, '-')) ParticipantName, ea.ADDRESS1 as Address1, ea.ADDRESS2 Address2, initcap(" + MilaRo.NVL + @"(t.city_name, '-')) City, a.MASTER_REF_NO MembershipNo, to_char(a.GDH_ISSUE_DATE, '" + EvteTec.DD_MON_YYYY_DASH + @"') IssueDate, to_char(a.GDH_EXPIRY_DATE, '" + EvteTec.DD_MON_YYYY_DASH + @"') ExpiryDate, to_char(a.GDH_COMM_DATE, '" + EvteTec.DD_MON_YYYY_DASH + @"') CommencementDate, a.GROSS_CONTRIBUTION GrossContribution, a.ADVANCE_AMOUNT SuspenseAmount 
+                    a.GENDER1 Gender, initcap(" + MilaRo.NVL + @"(b.client_desc, '-')) ParticipantName, ea.ADDRESS1 as Address1, ea.ADDRESS2 Address2, initcap(" + MilaRo.NVL + @"(t.city_name, '-')) City, a.MASTER_REF_NO MembershipNo, to_char(a.GDH_ISSUE_DATE, '" + DateFormats.DD_MON_YYYY_DASH + @"') IssueDate, to_char(a.GDH_EXPIRY_DATE, '" + DateFormats.DD_MON_YYYY_DASH + @"') ExpiryDate, to_char(a.GDH_COMM_DATE, '" + DateFormats.DD_MON_YYYY_DASH + @"') CommencementDate, a.GROSS_CONTRIBUTION GrossContribution, a.ADVANCE_AMOUNT SuspenseAmount 
                     FROM tk_doc_header_t a
                     LEFT OUTER JOIN GLAS_DOC_INSURED_ITEMS_T i ON (a.ORG_ID = i.ORG_ID AND a.BRANCH_ID = i.BRANCH_ID AND a.product_code = i.product_code AND a.sub_product_code = i.sub_product_code AND a.takaful_type = i.takaful_type AND a.document_type = i.document_type AND a.record_type = i.record_type AND a.document_no = i.document_no AND a.document_year = i.document_year AND a.issue_count = i.issue_count AND a.endorsement_no = i.endorsement_no AND a.application_id = i.application_id)
                     LEFT OUTER JOIN GLAS_CLIENT_SETUP_T b ON (a.ORG_ID = b.ORG_ID AND a.PPS_PARTY_CODE = b.CLIENT_CODE)
@@ -122,8 +122,8 @@ namespace FenleRex.WelneLix.Reports.RenewalEndorsementLetter
 	                                        expense.LOADING_PERCENT Wakala,
 	                                        b.CLIENT_DESC Participant,
 	                                        a.ISSUE_COUNT Version,
-	                                        TO_CHAR(a.GDH_COMM_DATE,'" + EvteTec.DD_MON_YYYY_DASH + @"') SchemeStartDate,
-                                            TO_CHAR(a.gdh_expiry_date,'" + EvteTec.DD_MON_YYYY_DASH + @"') SchemeEndDate,
+	                                        TO_CHAR(a.GDH_COMM_DATE,'" + DateFormats.DD_MON_YYYY_DASH + @"') SchemeStartDate,
+                                            TO_CHAR(a.gdh_expiry_date,'" + DateFormats.DD_MON_YYYY_DASH + @"') SchemeEndDate,
 	                                        initcap(" + MilaRo.NVL + @"(nob3.description, '-')) ModeOfPayment ,
 	                                        " + MilaRo.NVL + @"(initcap(nob.DESCRIPTION), '-') TypeofBusiness,
 	                                        initcap(" + MilaRo.NVL + @"(nob2.description,'-')) IndustryClass,

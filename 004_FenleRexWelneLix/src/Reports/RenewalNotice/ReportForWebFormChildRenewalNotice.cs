@@ -60,8 +60,8 @@ namespace FenleRex.WelneLix.Reports.RenewalNotice
             SBRenewalNotice.Append(" HEAD.DOC_REFERENCE_KEY,");
             SBRenewalNotice.Append(" ALLOC.INSTALLMENT_NO,");
             SBRenewalNotice.Append(" amt.IS_PARTNER,");
-            SBRenewalNotice.Append(" to_char(HEAD.COMM_DATE, '" + EvteTec.DD_MM_YYYY + "') comm_date,");
-            SBRenewalNotice.Append(" to_char(ALLOC.DUE_DATE, '" + EvteTec.DD_MM_YYYY + "') Expiry_Date,");
+            SBRenewalNotice.Append(" to_char(HEAD.COMM_DATE, '" + DateFormats.DD_MM_YYYY + "') comm_date,");
+            SBRenewalNotice.Append(" to_char(ALLOC.DUE_DATE, '" + DateFormats.DD_MM_YYYY + "') Expiry_Date,");
             SBRenewalNotice.Append(" HEAD.master_ref_no AS membership_no,");
             SBRenewalNotice.Append(" idcts.client_desc AS member_name,");
             SBRenewalNotice.Append(" ad.address_description AS address_1,");
@@ -179,7 +179,7 @@ namespace FenleRex.WelneLix.Reports.RenewalNotice
                 // Selects instalments whose intimation date (due date minus the mode's notice
                 // days) falls in the range, e.g. due 30-06 with 30 days notice is picked up by a
                 // range covering 31-05.
-                SBRenewalNotice.Append(" AND TRUNC(ALLOC.DUE_DATE - PMODE.DAYS_RENEW_INTIMATION_BEFORE) BETWEEN to_date('" + SqlLiteral(fromDate) + "', '" + EvteTec.DD_MM_YYYY + "') AND to_date('" + SqlLiteral(toDate) + "', '" + EvteTec.DD_MM_YYYY + "') ");
+                SBRenewalNotice.Append(" AND TRUNC(ALLOC.DUE_DATE - PMODE.DAYS_RENEW_INTIMATION_BEFORE) BETWEEN to_date('" + SqlLiteral(fromDate) + "', '" + DateFormats.DD_MM_YYYY + "') AND to_date('" + SqlLiteral(toDate) + "', '" + DateFormats.DD_MM_YYYY + "') ");
 
             }
             else

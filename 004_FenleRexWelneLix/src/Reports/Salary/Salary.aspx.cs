@@ -82,7 +82,7 @@ namespace FenleRex.WelneLix.Reports.Salary
 
                 String Query = " SELECT org.ORG_DESC, org.ORGANIZATION_ADDRESS, org.logo_image, e.employeenumber,\r\n" +
                 "                e.firstname || ' ' || middlename || ' ' || lastname employeename,\r\n" +
-                "                " + MilaRo.NVL + "(to_char(e.dateofjoining, '" + EvteTec.DD_MON_YYYY_DASH + "'), '-') doj, loc.NAME AS LOCATION, g.NAME grade, coalesce(e.OfficialEmail,'') Email,\r\n" +
+                "                " + MilaRo.NVL + "(to_char(e.dateofjoining, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') doj, loc.NAME AS LOCATION, g.NAME grade, coalesce(e.OfficialEmail,'') Email,\r\n" +
                 "                p.positionname POSITION,  o.OrganizationName ORGANIZATION\r\n" +
                 "                FROM employee e, assignments a, locations loc, grades g, POSITION p, Organizations o,TK_ORGANIZATION_SETUP_T org\r\n" +
                 "                WHERE e.employeeid = a.employeeid and e.org_id=a.org_id \r\n" +

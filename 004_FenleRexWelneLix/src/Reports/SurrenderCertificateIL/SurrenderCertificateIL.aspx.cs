@@ -46,10 +46,10 @@ namespace FenleRex.WelneLix.Reports.SurrenderCertificateIL
                 dataSourceList.Add(ObtaRa.GetDataSet(dt, "WL"));
 
                 string Query = @" SELECT 
-                                        TO_CHAR(b.SETT_DATE,'"+ EvteTec.DD_MON_YYYY_DASH +@"')SETT_DATE,
+                                        TO_CHAR(b.SETT_DATE,'"+ DateFormats.DD_MON_YYYY_DASH +@"')SETT_DATE,
                                         b.NET_SETTLEMENT_AMOUNT,
                                         Round(c.BASIC_CONTRIBUTION_MODAL) BASIC_CONTRIBUTION_MODAL,
-                                        TO_CHAR(MAX(c.POST_DATE),'" + EvteTec.DD_MON_YYYY_DASH + @"') POST_DATE
+                                        TO_CHAR(MAX(c.POST_DATE),'" + DateFormats.DD_MON_YYYY_DASH + @"') POST_DATE
                                         FROM il_doc_header_t a
                                         INNER JOIN IL_DOC_SETTLEMENT_HD_T b ON (a.ORG_ID = b.ORG_ID AND a.BRANCH_ID = b.BRANCH_ID AND a.DOC_REFERENCE_KEY = b.PMD_REF_NO_KEY)
                                         INNER JOIN IL_DOC_INSTALLMENTS_ALLOC_T c ON 

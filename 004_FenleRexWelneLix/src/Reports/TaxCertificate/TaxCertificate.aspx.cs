@@ -41,7 +41,7 @@ namespace FenleRex.WelneLix.Reports.TaxCertificate
                 reportDataSourceCol.Add(ObtaRa.GetDataSet(dtWL, "WL"));
  
                 // Settlment Date
-                StringBuilder sb = new StringBuilder(" SELECT  TO_CHAR(REQUEST_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "'),TO_CHAR(SETT_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "'), SETT_AMOUNT ");
+                StringBuilder sb = new StringBuilder(" SELECT  TO_CHAR(REQUEST_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "'),TO_CHAR(SETT_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "'), SETT_AMOUNT ");
                 sb.Append(" FROM IL_DOC_SETTLEMENT_HD_T ");
                 sb.Append(" WHERE org_id ='" + ORG_ID + "' AND BRANCH_ID ='" + BRANCH_ID + "' AND SETT_NO ='" + SETT_NO + "' ");
 

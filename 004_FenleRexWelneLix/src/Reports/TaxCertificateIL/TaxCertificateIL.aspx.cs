@@ -45,8 +45,8 @@ namespace FenleRex.WelneLix.Reports.TaxCertificateIL
                 var queryDetail = @"SELECT
                                             
                                                 SUM(IDI.TOTAL_CONTRIBUTION_MODAL) AS CONTRIBUTION,
-                                                To_Char(TRUNC(CTS.FROMDATE), '"+ EvteTec.DD_MON_YYYY_DASH + @"') AS FromDate,
-                                                To_Char(TRUNC(CTS.TODATE), '"+ EvteTec.DD_MON_YYYY_DASH + @"') AS ToDate,
+                                                To_Char(TRUNC(CTS.FROMDATE), '"+ DateFormats.DD_MON_YYYY_DASH + @"') AS FromDate,
+                                                To_Char(TRUNC(CTS.TODATE), '"+ DateFormats.DD_MON_YYYY_DASH + @"') AS ToDate,
                                                 a.CNIC_NO
                                             FROM 
                                                 IL_DOC_HEADER_T a

@@ -40,7 +40,7 @@ namespace FenleRex.WelneLix.Reports.TerminationLetter
 	                                    ATDDT.DOC_REF_NO MembershipNumber,
 	                                    AGT1.AGENT_CODE OldAgentCode,
 	                                    AGT1.AGENT_NAME OldAgentName,
-	                                    to_char(AATT.TERMINATION_DATE,'"+EvteTec.DD_MM_YYYY+ @"') TerminationDate,
+	                                    to_char(AATT.TERMINATION_DATE,'"+DateFormats.DD_MM_YYYY+ @"') TerminationDate,
 	                                    AGT2.AGENT_CODE NewAgentCode,
 	                                    AGT2.AGENT_NAME NewAgentName,
 										AGT2.EMAIL_ID AS NewAgentEmail,

@@ -41,7 +41,7 @@ namespace FenleRex.WelneLix.Reports.TopupAddition
 
                 string quaeyslni = @"SELECT
 	                                itr.TOPUP_AMOUNT topupAmount,
-                                    to_char(itr.TRANSFER_DATE,'"+ EvteTec.DD_MON_YYYY_DASH + @"') transferdate
+                                    to_char(itr.TRANSFER_DATE,'"+ DateFormats.DD_MON_YYYY_DASH + @"') transferdate
 	                                FROM
                                 IL_TOPUP_REQUEST_T 	itr 
                                 WHERE itr.ORG_ID = '" + orgId.ToString() + @"' AND itr.BRANCH_ID = '" + branchId.ToString() + @"' AND itr.TOP_UP_ID = '" + TopUpId.ToString() + @"'";

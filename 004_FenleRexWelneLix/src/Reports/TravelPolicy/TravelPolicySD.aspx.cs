@@ -107,15 +107,15 @@ namespace FenleRex.WelneLix.Reports.TravelPolicy
                  tp.GEOGRAPHICAL_MAPPING,
                  r.CONTACT AGENT_PHONE,
                  p.ADDRESS INSURED_ADDRESS,
-                 to_char(p.CREATION_DATE,'" + EvteTec.DD_MON_YYYY_DASH + @"') ISSUE_DATE,
+                 to_char(p.CREATION_DATE,'" + DateFormats.DD_MON_YYYY_DASH + @"') ISSUE_DATE,
                  b.DESCRIPTION TRAVEL_PURPOSE,
                  CASE p.PLAN_TYPE WHEN '15' THEN 'Family' WHEN '16' THEN 'Individual' ELSE '' END as PLAN_TYPE," +
                 MilaRo.NVL + "(TRIM(TO_CHAR(" + MilaRo.NVL + "(p.CONTRIBUTION_AMOUNT,0), '999,999,999,999,999')),0) CONTRIBUTION_AMOUNT, "
-                + @"to_char(p.START_DATE,'" + EvteTec.DD_MON_YYYY_DASH + @"') START_DATE, 
+                + @"to_char(p.START_DATE,'" + DateFormats.DD_MON_YYYY_DASH + @"') START_DATE, 
                  p.MOBILE_NO, 
                  p.FULL_NAME as PARTICIPANT_NAME, 
                  p.EMAIL, 
-                 to_char(p.DATE_OF_BIRTH,'" + EvteTec.DD_MON_YYYY_DASH + @"') DATE_OF_BIRTH, to_char(p.DATE_OF_BIRTH,'" + EvteTec.DD_MM_YYYY + @"') DATE_OF_BIRTH2, 
+                 to_char(p.DATE_OF_BIRTH,'" + DateFormats.DD_MON_YYYY_DASH + @"') DATE_OF_BIRTH, to_char(p.DATE_OF_BIRTH,'" + DateFormats.DD_MM_YYYY + @"') DATE_OF_BIRTH2, 
                  p.CREATED_BY as AGENT,R.address as AGENT_ADDRESS, p.PASSPORT_NO, c.COUNTRY_DESC DESTINATION,cc.COUNTRY_DESC DESTINATION2, p.CNIC_NO,p.NM_OF_DAYS as TENURE,
                  p.ORG_ID,p.DOCUMENT_NUMBER, p.POLICY_NUMBER,(p.AGE_AT_ENTRY||' '||case P.AGE_TYPE  whEN 'M' then 'Month' when 'Y' then 'Year' else '' End ) AS AGE
                  from TRAVLE_POLICY_T p 
@@ -162,7 +162,7 @@ namespace FenleRex.WelneLix.Reports.TravelPolicy
                 // Adding Family Info.
                 #region Family Info
                 String qFamilyInfo =
-                             @"select p.NAME,to_char(p.DATE_OF_BIRTH,'" + EvteTec.DD_MM_YYYY + @"')DATE_OF_BIRTH,c.DESCRIPTION AS RELATION,e.DESCRIPTION AS  GENDER,p.PASSPORT_NUMBER
+                             @"select p.NAME,to_char(p.DATE_OF_BIRTH,'" + DateFormats.DD_MM_YYYY + @"')DATE_OF_BIRTH,c.DESCRIPTION AS RELATION,e.DESCRIPTION AS  GENDER,p.PASSPORT_NUMBER
                 from TRAVEL_INSURED_FAMILY_INFO_T p  left join GEN_PARAM_SETUPHD_T b on p.ORG_ID=b.ORG_ID
                 left join GEN_PARAM_SETUP_DTL_T c  on p.RELATION = c.ABBREVIATION and b.ORG_ID=c.ORG_ID and b.APPLICATION_ID=c.APPLICATION_ID and b.SETUP_ID=c.SETUP_ID
                 left join GEN_PARAM_SETUPHD_T d on p.ORG_ID=d.ORG_ID and d.APPLICATION_ID=b.APPLICATION_ID and d.SETUP_NAME='Gender'

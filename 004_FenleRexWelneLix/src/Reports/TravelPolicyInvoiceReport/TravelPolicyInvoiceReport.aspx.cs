@@ -39,10 +39,10 @@ namespace FenleRex.WelneLix.Reports.TravelPolicyInvoiceReport
                 string query = @"  SELECT 
                                     TIH.ORG_ID AS ORG_ID,
 	                                TIH.invoice_no AS INVOICE_NO,
-                                    to_char(TP.CREATION_DATE,'"+EvteTec.DD_MON_YYYY_DASH+ @"') AS SALES_DATE,
+                                    to_char(TP.CREATION_DATE,'"+DateFormats.DD_MON_YYYY_DASH+ @"') AS SALES_DATE,
 	                                TP.POLICY_NUMBER AS POLICY_NO,
                                     TP.FULL_NAME AS INSURED_PERSON,
-	                                to_char(TP.START_DATE,'" + EvteTec.DD_MON_YYYY_DASH + @"') AS EFFECTIVE_DATE,
+	                                to_char(TP.START_DATE,'" + DateFormats.DD_MON_YYYY_DASH + @"') AS EFFECTIVE_DATE,
 	                                C.COUNTRY_DESC AS DESTINATION,
                                     initcap(" + MilaRo.NVL + @"(P.PLAN_NAME, '-')) AS PLAN_NAME,
                                     TP.NM_OF_DAYS AS TENURE,

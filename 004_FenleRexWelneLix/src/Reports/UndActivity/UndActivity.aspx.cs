@@ -265,7 +265,7 @@ namespace FenleRex.WelneLix.Reports.UndActivity
 	                initcap({MilaRo.NVL}(b.client_desc, '-')) participantName,
 	                i.item_no cNo,
 	                initcap({MilaRo.NVL}(i.FIRST_NAME, '-')) memName,
-	                            {MilaRo.NVL}(to_char(i.DATE_OF_BIRTH, '{EvteTec.DD_MON_YYYY_DASH}'), '-') dob,
+	                            {MilaRo.NVL}(to_char(i.DATE_OF_BIRTH, '{DateFormats.DD_MON_YYYY_DASH}'), '-') dob,
 	                            {MilaRo.NVL}(i.age, 0) age,
 	                            {MilaRo.NVL}(i.CNIC_NO, '-') crNo,
 	                i.SUM_INSURED AS reqTakSum,
@@ -279,7 +279,7 @@ namespace FenleRex.WelneLix.Reports.UndActivity
 	                END appTakSum,
 	                a.gdh_comm_date || ' TO ' || a.gdh_expiry_date schemePeriod,
 	                IB.UW_LOADING_RATE loading,
-		                TO_CHAR( IB.EFFECTIVE_DATE,'{EvteTec.DD_MM_YYYY}') effdate, 
+		                TO_CHAR( IB.EFFECTIVE_DATE,'{DateFormats.DD_MM_YYYY}') effdate, 
 		                IB.DECISION_CODE decision
                 FROM
 	                TK_DOC_HEADER_T a

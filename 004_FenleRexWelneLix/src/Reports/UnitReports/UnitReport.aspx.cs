@@ -61,7 +61,7 @@ namespace FenleRex.WelneLix.Reports.UnitReports
                     queryBuilder.Append(" INNER JOIN IL_ALLOC_TYPE_SETUP_T alloc_type  ON(a.ORG_ID = alloc_type.ORG_ID  AND a.ALLOCATION_TYPE = alloc_type.TYPE_CODE)");
                     queryBuilder.Append(" INNER JOIN FUND_SETUP_T F ON(a.ORG_ID = F.ORG_ID AND a.FUND_CODE = F.FUND_CODE)");
                     queryBuilder.Append(" LEFT OUTER JOIN fund_current_bid_price fc ON(fc.fund_code = f.fund_code)");
-                    queryBuilder.Append(" WHERE a.record_type = 'O' AND DH.DOC_REFERENCE_KEY IS NOT NULL and DH.REVISED_TAG IS NULL  AND A.ISSUE_COUNT = 1 AND A.ENDORSEMENT_NO = 0 ANd trunc(a.TRANSACTION_DATE) <=  to_date('" + DateTo + "','" + EvteTec.DD_MON_YYYY_DASH + "')");
+                    queryBuilder.Append(" WHERE a.record_type = 'O' AND DH.DOC_REFERENCE_KEY IS NOT NULL and DH.REVISED_TAG IS NULL  AND A.ISSUE_COUNT = 1 AND A.ENDORSEMENT_NO = 0 ANd trunc(a.TRANSACTION_DATE) <=  to_date('" + DateTo + "','" + DateFormats.DD_MON_YYYY_DASH + "')");
                     queryBuilder.Append(" ORDER BY fund_desc, master_ref_no )tab ");
                     queryBuilder.Append(" group by fund_desc, closing_date, closing_price ");
                     queryBuilder.Append(" ORDER BY fund_desc, closing_date ");
@@ -85,7 +85,7 @@ namespace FenleRex.WelneLix.Reports.UnitReports
                     queryBuilder.Append(" INNER JOIN IL_ALLOC_TYPE_SETUP_T alloc_type ON (    a.ORG_ID = alloc_type.ORG_ID AND a.ALLOCATION_TYPE = alloc_type.TYPE_CODE)");
                     queryBuilder.Append(" INNER JOIN FUND_SETUP_T F ON (a.ORG_ID = F.ORG_ID AND a.FUND_CODE = F.FUND_CODE)");
                     queryBuilder.Append(" LEFT OUTER JOIN fund_current_bid_price fc ON (fc.fund_code = f.fund_code)");
-                    queryBuilder.Append(" WHERE a.record_type='O' AND DH.DOC_REFERENCE_KEY IS NOT NULL and DH.REVISED_TAG IS NULL AND A.ISSUE_COUNT=1 AND A.ENDORSEMENT_NO=0 AND trunc(a.TRANSACTION_DATE) <= to_date( '" + DateTo + "','" + EvteTec.DD_MON_YYYY_DASH + "')");
+                    queryBuilder.Append(" WHERE a.record_type='O' AND DH.DOC_REFERENCE_KEY IS NOT NULL and DH.REVISED_TAG IS NULL AND A.ISSUE_COUNT=1 AND A.ENDORSEMENT_NO=0 AND trunc(a.TRANSACTION_DATE) <= to_date( '" + DateTo + "','" + DateFormats.DD_MON_YYYY_DASH + "')");
                     queryBuilder.Append(" ORDER BY fund_desc, master_ref_no)tab");
                     queryBuilder.Append(" group by fund_desc,policy_no ,policy_status,closing_date, closing_price");
                     queryBuilder.Append(" ORDER BY fund_desc, policy_no ,policy_status, closing_date");

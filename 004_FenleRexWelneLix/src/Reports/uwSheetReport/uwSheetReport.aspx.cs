@@ -109,7 +109,7 @@ namespace FenleRex.WelneLix.Reports.uwSheetReport
                 i.item_no cNo,
 	            " + MilaRo.NVL + @"(i.CNIC_NO, '-') crNo,
 	            " + MilaRo.NVL + @"(i.age, 0) age,
-	            " + MilaRo.NVL + @"(to_char(i.DATE_OF_BIRTH, '" + EvteTec.DD_MON_YYYY_DASH + @"'), '-') dob,
+	            " + MilaRo.NVL + @"(to_char(i.DATE_OF_BIRTH, '" + DateFormats.DD_MON_YYYY_DASH + @"'), '-') dob,
 	            i.GENDER,
 	            i.SMOKER_TYPE,
                 i.OVER_AGE_TAG overage,
@@ -122,7 +122,7 @@ namespace FenleRex.WelneLix.Reports.uwSheetReport
 	            nob3.short_code indClass,
 	            nob3.description indClassDesc,
 	            nob4.group_desc||' - '||nob4.description|| ' - '||nob4.class_description nOfBusiness,
-                 " + MilaRo.NVL + @"(to_char(i.Effective_Date, '" + EvteTec.DD_MON_YYYY_DASH + @"'), '-') Effective_Date
+                 " + MilaRo.NVL + @"(to_char(i.Effective_Date, '" + DateFormats.DD_MON_YYYY_DASH + @"'), '-') Effective_Date
 	            FROM TK_DOC_HEADER_T a
                 INNER JOIN AM_AGENT_T agt ON (agt.ORG_ID = a.ORG_ID AND agt.AGENT_ID = a.PRODUCER_CODE)
 	            left outer join GLAS_DOC_INSURED_ITEMS_T i ON (a.ORG_ID = i.ORG_ID and a.BRANCH_ID = i.BRANCH_ID and a.product_code = i.product_code and

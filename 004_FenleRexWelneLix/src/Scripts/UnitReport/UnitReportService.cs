@@ -110,7 +110,7 @@ namespace FenleRex.WelneLix.Scripts.UnitReport
                     ON(a.ORG_ID = F.ORG_ID AND a.FUND_CODE = F.FUND_CODE)
                  LEFT OUTER JOIN fund_current_bid_price fc
                     ON(fc.fund_code = f.fund_code)
-           WHERE a.record_type = 'O' AND DH.DOC_REFERENCE_KEY IS NOT NULL and DH.REVISED_TAG IS NULL AND A.ISSUE_COUNT = 1 AND A.ENDORSEMENT_NO = 0 AND trunc(a.TRANSACTION_DATE) <= to_date('" + DateTo + @"', '" + EvteTec.DD_MON_YYYY_DASH + @"')
+           WHERE a.record_type = 'O' AND DH.DOC_REFERENCE_KEY IS NOT NULL and DH.REVISED_TAG IS NULL AND A.ISSUE_COUNT = 1 AND A.ENDORSEMENT_NO = 0 AND trunc(a.TRANSACTION_DATE) <= to_date('" + DateTo + @"', '" + DateFormats.DD_MON_YYYY_DASH + @"')
         ORDER BY fund_desc,
                  master_ref_no
                  )tab
@@ -245,7 +245,7 @@ SELECT
                     ON(a.ORG_ID = F.ORG_ID AND a.FUND_CODE = F.FUND_CODE)
                  LEFT OUTER JOIN fund_current_bid_price fc
                     ON(fc.fund_code = f.fund_code)
-           WHERE a.record_type = 'O' AND DH.DOC_REFERENCE_KEY IS NOT NULL and DH.REVISED_TAG IS NULL  AND A.ISSUE_COUNT = 1 AND A.ENDORSEMENT_NO = 0 ANd trunc(a.TRANSACTION_DATE) <=  to_date('" + DateTo + @"','" + EvteTec.DD_MON_YYYY_DASH + @"')
+           WHERE a.record_type = 'O' AND DH.DOC_REFERENCE_KEY IS NOT NULL and DH.REVISED_TAG IS NULL  AND A.ISSUE_COUNT = 1 AND A.ENDORSEMENT_NO = 0 ANd trunc(a.TRANSACTION_DATE) <=  to_date('" + DateTo + @"','" + DateFormats.DD_MON_YYYY_DASH + @"')
         ORDER BY fund_desc,
                  master_ref_no
                  )tab

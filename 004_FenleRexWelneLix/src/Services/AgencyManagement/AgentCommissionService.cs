@@ -156,15 +156,15 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
 
         public DataTable GetTransferInquiryLookup(CommonParamsDataModel model)
         {
-            var strQuery = new StringBuilder("SELECT AMGT.PROCESS_ID,to_char(TRANSFER_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') AS TRANSFER_DATE,ATMR.DESCRIPTION AS TRANSFER_REASON,AMGT.TRANSFER_TO_AGENT,POST_FLAG,LOCK_FLAG,POST_FLAG,AMGT.AGENT_ID,AGT.AGENT_NAME FROM AM_AGENT_COM_TRANSFER_T AMGT");
+            var strQuery = new StringBuilder("SELECT AMGT.PROCESS_ID,to_char(TRANSFER_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') AS TRANSFER_DATE,ATMR.DESCRIPTION AS TRANSFER_REASON,AMGT.TRANSFER_TO_AGENT,POST_FLAG,LOCK_FLAG,POST_FLAG,AMGT.AGENT_ID,AGT.AGENT_NAME FROM AM_AGENT_COM_TRANSFER_T AMGT");
             strQuery.Append(" LEFT JOIN AM_AGENT_TRANSFER_REASON_T ATMR ON AMGT.TRANSFER_REASON = ATMR.CODE");
             strQuery.Append(" LEFT JOIN AM_AGENT_T AGT ON AMGT.ORG_ID = AGT.ORG_ID AND AMGT.AGENT_ID = AGT.AGENT_ID");
             strQuery.Append(" WHERE AMGT.ORG_ID = " + model.OrgId.ToString() + " AND AMGT.AGENT_ID IS NOT NULL");
 
             if (!string.IsNullOrEmpty(model.FromDate) && !string.IsNullOrEmpty(model.ToDate))
             {
-                strQuery.Append(" AND AMGT.TRANSFER_DATE  BETWEEN  TO_DATE('" + EscapeSqlLiteral(model.FromDate) + "', '" + EvteTec.DD_MM_YYYY + "') AND  TO_DATE('" + EscapeSqlLiteral(model.ToDate) +
-                                "', '" + EvteTec.DD_MM_YYYY + "') + 1");
+                strQuery.Append(" AND AMGT.TRANSFER_DATE  BETWEEN  TO_DATE('" + EscapeSqlLiteral(model.FromDate) + "', '" + DateFormats.DD_MM_YYYY + "') AND  TO_DATE('" + EscapeSqlLiteral(model.ToDate) +
+                                "', '" + DateFormats.DD_MM_YYYY + "') + 1");
             }
             return DB.ExecuteQuery(strQuery.ToString());
         }
@@ -351,7 +351,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                     var postingDate = PeriodSetupService.GetFreezedPeriodDateUnderwriting(ReqModel.OrgId, ReqModel.BranchId, ProjectGlobalValues.ILASAppId, DateTime.Now.ToString("dd/MM/yyyy"), command);
                     var updBatchFlag = new StringBuilder("UPDATE AM_AGENT_COM_TRANSFER_T SET POST_FLAG='Y',POSTED_BY='" + EscapeSqlLiteral(UserGlobals.GetUserName()) + "'");
 
-                    updBatchFlag.Append(",POSTED_DATE=").Append(MilaRo.GetStringAsDate(postingDate, EvteTec.DD_MM_YYYY)).Append(" WHERE ORG_ID=").Append(ReqModel.OrgId).Append(" AND PROCESS_ID=").Append(ReqModel.ProcessId);
+                    updBatchFlag.Append(",POSTED_DATE=").Append(MilaRo.GetStringAsDate(postingDate, DateFormats.DD_MM_YYYY)).Append(" WHERE ORG_ID=").Append(ReqModel.OrgId).Append(" AND PROCESS_ID=").Append(ReqModel.ProcessId);
                     DB.ExecuteDML(updBatchFlag.ToString(), command);
                     CreateCommissionTransferVoucher(ReqModel, dtRecords, transferFromAgent, postingDate, command);
 

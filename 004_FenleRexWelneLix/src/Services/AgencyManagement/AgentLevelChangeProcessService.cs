@@ -33,7 +33,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             // and are read as dd/MM/yyyy.
             if (!string.IsNullOrEmpty(model.FromDate) && !string.IsNullOrEmpty(model.ToDate))
             {
-                sql.Append(" AND LEVEL_CHANGE_DATE  >=  TO_DATE(:DATE_FROM, '" + EvteTec.DD_MM_YYYY + "') AND LEVEL_CHANGE_DATE <= TO_DATE(:DATE_TO, '" + EvteTec.DD_MM_YYYY + "')");
+                sql.Append(" AND LEVEL_CHANGE_DATE  >=  TO_DATE(:DATE_FROM, '" + DateFormats.DD_MM_YYYY + "') AND LEVEL_CHANGE_DATE <= TO_DATE(:DATE_TO, '" + DateFormats.DD_MM_YYYY + "')");
                 parameters.Add(new OracleParameter("DATE_FROM", model.FromDate));
                 parameters.Add(new OracleParameter("DATE_TO", model.ToDate));
             }
@@ -655,7 +655,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         public DataTable GetDesignationLog(CommonParamsDataModel model)
         {
             OracleParameter[] parameters = { new OracleParameter("AGENT_ID", model.AgentId) };
-            StringBuilder sql = new StringBuilder(@"SELECT GPSDT.DESCRIPTION PREVIOUS_DESIGNATION,GPSDT1.DESCRIPTION NEW_DESIGNATION,TO_CHAR(ALCT.CREATION_DATE,'" + EvteTec.DD_MON_YYYY_DASH + @"')");
+            StringBuilder sql = new StringBuilder(@"SELECT GPSDT.DESCRIPTION PREVIOUS_DESIGNATION,GPSDT1.DESCRIPTION NEW_DESIGNATION,TO_CHAR(ALCT.CREATION_DATE,'" + DateFormats.DD_MON_YYYY_DASH + @"')");
             sql.Append(" CHANGE_DATE,CASE WHEN ALCT.LEVEL_CHANGE_TYPE='D' THEN 'DEMOTION' ELSE 'PROMOTION' END AS PROCESS_TYPE FROM AM_LEVEL_CHANNEL_MODEL_T ALCMT");
             sql.Append(" INNER JOIN AM_AGENT_LEVEL_CHANGE_T ALCT ON ALCMT.ORG_ID=ALCT.ORG_ID AND ALCMT.LEVEL_CHANGE_ID=ALCT.LEVEL_CHANGE_ID INNER JOIN AM_DESIGNATION_T ADT");
             sql.Append(" ON ALCMT.ORG_ID=ADT.ORG_ID  AND ALCMT.PREVIOUS_LEVEL=ADT.DESIGNATION_ID INNER JOIN AM_DESIGNATION_T ADT1 ON  ALCMT.ORG_ID=ADT1.ORG_ID  AND ALCMT.NEW_LEVEL=ADT1.DESIGNATION_ID");

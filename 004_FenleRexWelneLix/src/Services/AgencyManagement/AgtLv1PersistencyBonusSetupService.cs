@@ -196,9 +196,9 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             {
                 QRYMAIN.Append(" AND APPT.CREATION_DATE BETWEEN TO_DATE('");
                 QRYMAIN.Append(SqlText(model.FromDate));
-                QRYMAIN.Append("','" + EvteTec.DD_MM_YYYY + "') AND TO_DATE('");
+                QRYMAIN.Append("','" + DateFormats.DD_MM_YYYY + "') AND TO_DATE('");
                 QRYMAIN.Append(SqlText(model.ToDate));
-                QRYMAIN.Append("','" + EvteTec.DD_MM_YYYY + "')");
+                QRYMAIN.Append("','" + DateFormats.DD_MM_YYYY + "')");
             }
 
             return DB.ExecuteQuery(QRYMAIN.ToString());

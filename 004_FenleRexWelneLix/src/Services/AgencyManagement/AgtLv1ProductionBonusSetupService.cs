@@ -157,8 +157,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             if (!String.IsNullOrEmpty(model.FromDate) && !String.IsNullOrEmpty(model.ToDate))
             {
                 Query.Append(" AND APPT.CREATION_DATE BETWEEN TO_DATE(:P_FROM_DATE");
-                Query.Append(",'" + EvteTec.DD_MM_YYYY + "') AND TO_DATE(:P_TO_DATE");
-                Query.Append(",'" + EvteTec.DD_MM_YYYY + "')");
+                Query.Append(",'" + DateFormats.DD_MM_YYYY + "') AND TO_DATE(:P_TO_DATE");
+                Query.Append(",'" + DateFormats.DD_MM_YYYY + "')");
                 parameters.Add(new OracleParameter("P_FROM_DATE", model.FromDate));
                 parameters.Add(new OracleParameter("P_TO_DATE", model.ToDate));
             }                     

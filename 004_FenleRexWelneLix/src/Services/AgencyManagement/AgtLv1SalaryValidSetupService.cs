@@ -199,9 +199,9 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             {
                 sqlQuery.Append(" AND APPT.CREATION_DATE BETWEEN TO_DATE('");
                 sqlQuery.Append(EscapeSql(model.FromDate));
-                sqlQuery.Append("','" + EvteTec.DD_MM_YYYY + "') AND TO_DATE('");
+                sqlQuery.Append("','" + DateFormats.DD_MM_YYYY + "') AND TO_DATE('");
                 sqlQuery.Append(EscapeSql(model.ToDate));
-                sqlQuery.Append("','" + EvteTec.DD_MM_YYYY + "')");
+                sqlQuery.Append("','" + DateFormats.DD_MM_YYYY + "')");
             }
             return DB.ExecuteQuery(sqlQuery.ToString());
         }

@@ -65,9 +65,9 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             StringBuilder sbSQLQuery = new StringBuilder("Select * FROM AM_AGT_VALIDATION_POLICY_T WHERE ORG_ID = ").Append(model.ORG_ID).Append(" AND CHANNEL_ID = ").Append(model.CHANNEL_ID).Append(" AND MODEL_ID = ").Append(model.MODEL_ID);
             // Any existing policy whose end date is after the new start date counts as an overlap.
             // This includes later periods as well as the previous one. The date string is parsed
-            // with the EvteTec.DD_MM_YYYY format, and single quotes are doubled before it is
+            // with the DateFormats.DD_MM_YYYY format, and single quotes are doubled before it is
             // embedded in the SQL.
-            sbSQLQuery.Append(" AND TO_DATE('").Append((model.POLICY_START_DATE ?? "").Replace("'", "''")).Append("', '" + EvteTec.DD_MM_YYYY + "') < POLICY_END_DATE");
+            sbSQLQuery.Append(" AND TO_DATE('").Append((model.POLICY_START_DATE ?? "").Replace("'", "''")).Append("', '" + DateFormats.DD_MM_YYYY + "') < POLICY_END_DATE");
 
             DataTable dtRecord = DB.ExecuteQuery(sbSQLQuery.ToString(), command);
 
@@ -93,7 +93,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
 
                 objCollection.Add(new OracleParameter("POLICY_DESCRIPTION", model.POLICY_DESCRIPTION));
                 // The start and end dates are parsed as dd/MM/yyyy here. The overlap check instead
-                // passes the raw string to EvteTec.DD_MM_YYYY, so both must accept the same
+                // passes the raw string to DateFormats.DD_MM_YYYY, so both must accept the same
                 // input.
                 objCollection.Add(new OracleParameter("POLICY_START_DATE", model.POLICY_START_DATE.ToDateTime("dd/MM/yyyy")));
                 objCollection.Add(new OracleParameter("POLICY_END_DATE", model.POLICY_END_DATE.ToDateTime("dd/MM/yyyy")));

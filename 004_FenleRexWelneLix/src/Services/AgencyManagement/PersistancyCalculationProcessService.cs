@@ -91,7 +91,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             // Without an as-at date, installments are not limited by due date at all.
             if (!string.IsNullOrEmpty(model.AsAtDate))
             {
-                SqlQuery.Append(" AND IDAT.DUE_DATE <= TO_DATE(:P_AS_AT_DATE2, '").Append(EvteTec.DD_MM_YYYY).Append("')");
+                SqlQuery.Append(" AND IDAT.DUE_DATE <= TO_DATE(:P_AS_AT_DATE2, '").Append(DateFormats.DD_MM_YYYY).Append("')");
                 Parameters.Add(new OracleParameter("P_AS_AT_DATE2", model.AsAtDate));
             }
             if (model.PartnerId > 0)
@@ -697,9 +697,9 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             {
                 SqlQuery.Append(" AND APPT.PROCESS_DATE BETWEEN TO_DATE(:P_FROM_DATE");
                 Parameters.Add(new OracleParameter("P_FROM_DATE", model.FromDate));
-                SqlQuery.Append(",'" + EvteTec.DD_MM_YYYY + "') AND TO_DATE(:P_TO_DATE");
+                SqlQuery.Append(",'" + DateFormats.DD_MM_YYYY + "') AND TO_DATE(:P_TO_DATE");
                 Parameters.Add(new OracleParameter("P_TO_DATE", model.ToDate));
-                SqlQuery.Append(",'" + EvteTec.DD_MM_YYYY + "')");
+                SqlQuery.Append(",'" + DateFormats.DD_MM_YYYY + "')");
             }
 
             return DB.ExecuteQuery(SqlQuery.ToString(), Parameters.ToArray());

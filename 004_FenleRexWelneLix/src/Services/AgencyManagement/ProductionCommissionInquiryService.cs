@@ -40,9 +40,9 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             {
                 lookUpQuery.Append(" AND IPCPT.PROCESS_DATE_FROM >= TO_DATE('");
                 lookUpQuery.Append(model.FromDate.Replace("'", "''"));
-                lookUpQuery.Append("','" + EvteTec.DD_MM_YYYY + "') AND IPCPT.PROCESS_DATE_TO <= TO_DATE('");
+                lookUpQuery.Append("','" + DateFormats.DD_MM_YYYY + "') AND IPCPT.PROCESS_DATE_TO <= TO_DATE('");
                 lookUpQuery.Append(model.ToDate.Replace("'", "''"));
-                lookUpQuery.Append("','" + EvteTec.DD_MM_YYYY + "')");
+                lookUpQuery.Append("','" + DateFormats.DD_MM_YYYY + "')");
             }
             return DB.ExecuteQuery(lookUpQuery.ToString());
         }

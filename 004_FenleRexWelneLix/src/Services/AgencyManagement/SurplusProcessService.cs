@@ -50,7 +50,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             {
                 parameters.Add(new OracleParameter("FROM_DT", model.FromDate));
                 parameters.Add(new OracleParameter("TO_DT", model.ToDate));
-                StrQry.Append(" AND APPT.AS_AT_DATE BETWEEN TO_DATE(:FROM_DT,'" + EvteTec.DD_MM_YYYY + "') AND TO_DATE(:TO_DT,'" + EvteTec.DD_MM_YYYY + "')");
+                StrQry.Append(" AND APPT.AS_AT_DATE BETWEEN TO_DATE(:FROM_DT,'" + DateFormats.DD_MM_YYYY + "') AND TO_DATE(:TO_DT,'" + DateFormats.DD_MM_YYYY + "')");
             }
 
             return DB.ExecuteQuery(StrQry.ToString(), parameters.ToArray());
@@ -143,9 +143,9 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             StrQry.Append(DB.GetWhereFromParamWithAlias(parameters, "a"));
             // The transaction date is truncated, so both ends of the window count as whole days.
             StrQry.Append(" and trunc(a.TRANSACTION_DATE) between ");
-            StrQry.Append(" to_date('" + _fromDate + "','" + EvteTec.DD_MM_YYYY + "') ");
+            StrQry.Append(" to_date('" + _fromDate + "','" + DateFormats.DD_MM_YYYY + "') ");
             StrQry.Append(" and ");
-            StrQry.Append(" to_date('" + _toDate + "','" + EvteTec.DD_MM_YYYY + "') ");
+            StrQry.Append(" to_date('" + _toDate + "','" + DateFormats.DD_MM_YYYY + "') ");
             // Only first-issue documents with no endorsement count, and reversed allocations and
             // reversal sub-rows are left out.
             StrQry.Append(" and doc_header.ENDORSEMENT_NO=0 and doc_header.ISSUE_COUNT = 1 ");
@@ -261,7 +261,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             query.Append(" FROM IL_DOC_SURPLUS_PROCESS_HD_T ");
             query.Append(" WHERE LOCK_FLAG='Y' ");
             query.Append(" AND ORG_ID = :ORG_ID ");
-            query.Append(" AND AS_AT_DATE > TO_DATE(:AS_AT_DATE, '" + EvteTec.DD_MM_YYYY + "')");
+            query.Append(" AND AS_AT_DATE > TO_DATE(:AS_AT_DATE, '" + DateFormats.DD_MM_YYYY + "')");
             DataTable dtMaxProcess = DB.ExecuteQuery(query.ToString(), parameters);
             if (dtMaxProcess.Rows.Count > 0)
             {

@@ -192,7 +192,7 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
             sbSql.Append(" WHERE AAHCT.ORG_ID = ").Append(model.OrgId).Append(" AND AAHCT.AGENT_ID IS NOT NULL");
             if (!String.IsNullOrEmpty(model.FromDate) && !String.IsNullOrEmpty(model.ToDate))
             {
-                sbSql.Append(" AND CHANGE_DATE  >=  TO_DATE(:FROM_DATE, '" + EvteTec.DD_MM_YYYY + "') AND CHANGE_DATE <= TO_DATE(:TO_DATE, '" + EvteTec.DD_MM_YYYY + "')");
+                sbSql.Append(" AND CHANGE_DATE  >=  TO_DATE(:FROM_DATE, '" + DateFormats.DD_MM_YYYY + "') AND CHANGE_DATE <= TO_DATE(:TO_DATE, '" + DateFormats.DD_MM_YYYY + "')");
                 param.Add(new OracleParameter("FROM_DATE", model.FromDate));
                 param.Add(new OracleParameter("TO_DATE", model.ToDate));
             }      

@@ -261,7 +261,7 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
         public DataTable GetReinstateInquiryLookup(CommonParamsDataModel model)
         {
             // REINSTATE_DATE is sent back as text in day-month-year form, not as a date value.
-            var builder = new StringBuilder(@"SELECT ARHT.ORG_ID, ARHT.REINSTATE_ID, ARHT.AGENT_ID, AGT.AGENT_NAME, TO_CHAR(ARHT.REINSTATE_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') AS REINSTATE_DATE, ARHT.REINSTATE_REASON, ARRT.DESCRIPTION AS REASON_DESCRIPTION, ARHT.LOCK_FLAG, ARHT.LOCKED_DATE, ARHT.LOCKED_BY, ARHT.POST_FLAG, ARHT.POSTED_DATE, ARHT.POSTED_BY FROM AM_AGENT_REINSTATE_HEADER_T ARHT");
+            var builder = new StringBuilder(@"SELECT ARHT.ORG_ID, ARHT.REINSTATE_ID, ARHT.AGENT_ID, AGT.AGENT_NAME, TO_CHAR(ARHT.REINSTATE_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') AS REINSTATE_DATE, ARHT.REINSTATE_REASON, ARRT.DESCRIPTION AS REASON_DESCRIPTION, ARHT.LOCK_FLAG, ARHT.LOCKED_DATE, ARHT.LOCKED_BY, ARHT.POST_FLAG, ARHT.POSTED_DATE, ARHT.POSTED_BY FROM AM_AGENT_REINSTATE_HEADER_T ARHT");
             builder.Append(@" LEFT JOIN AM_AGENT_REINSTATE_REASON_T ARRT ON ARHT.REINSTATE_REASON=ARRT.CODE");
             builder.Append(@" LEFT JOIN AM_AGENT_T AGT ON ARHT.AGENT_ID = AGT.AGENT_ID AND ARHT.ORG_ID = AGT.ORG_ID");
             builder.Append(@" WHERE ARHT.ORG_ID='").Append(model.OrgId).Append("'");
@@ -273,7 +273,7 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
                 // BETWEEN is inclusive at both ends, and the dates are read in day/month/year
                 // form, so "01/03/2024" to "31/03/2024" covers all of March when the stored dates
                 // have no time part.
-                builder.Append(@" AND ARHT.REINSTATE_DATE BETWEEN TO_DATE('").Append(model.FromDate.Replace("'", "''")).Append("', '"+EvteTec.DD_MM_YYYY+"') and TO_DATE('").Append(model.ToDate.Replace("'", "''")).Append("', '"+EvteTec.DD_MM_YYYY+"')");
+                builder.Append(@" AND ARHT.REINSTATE_DATE BETWEEN TO_DATE('").Append(model.FromDate.Replace("'", "''")).Append("', '"+DateFormats.DD_MM_YYYY+"') and TO_DATE('").Append(model.ToDate.Replace("'", "''")).Append("', '"+DateFormats.DD_MM_YYYY+"')");
             }
 
             builder.Append(" order by ARHT.REINSTATE_ID");

@@ -219,7 +219,7 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
         public DataTable GetGLTerminatedModelChannelDocument(CommonParamsDataModel model)
         {
             DataTable dt = new DataTable(); 
-            StringBuilder str = new StringBuilder(@"SELECT a.ORG_ID, a.BRANCH_ID, a.DOCUMENT_TYPE, CASE WHEN a.DOCUMENT_TYPE = 'Q' THEN 'QOUTATION/PROPOSAL' WHEN a.DOCUMENT_TYPE = 'P' THEN 'POLICY' END AS DOC_TYPE, a.PRODUCT_CODE, a.SUB_PRODUCT_CODE, a.TAKAFUL_TYPE, a.DOCUMENT_TYPE, a.DOCUMENT_NO, b.DESCRIPTION, a.RECORD_TYPE, a.DOCUMENT_YEAR, a.ISSUE_COUNT, a.ENDORSEMENT_NO, a.APPLICATION_ID, a.MASTER_REF_NO, a.PPS_PARTY_CODE, TO_CHAR (a.ISSUE_DATE, '" + EvteTec.DD_MM_YYYY + "') ISSUE_DATE, TO_CHAR (a.ISSUE_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') ISSUE_DATE_DISPLAY, TO_CHAR (a.COMM_DATE, '" + EvteTec.DD_MM_YYYY + "') COMM_DATE, TO_CHAR (a.COMM_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') COMM_DATE_DISPLAY,a.PAYMENT_MODE,TO_CHAR (a.CREATION_DATE, '" + EvteTec.DD_MM_YYYY + "') CREATION_DATE, a.GDH_DOC_REFERENCE_NO FROM TK_DOC_HEADER_T a ");
+            StringBuilder str = new StringBuilder(@"SELECT a.ORG_ID, a.BRANCH_ID, a.DOCUMENT_TYPE, CASE WHEN a.DOCUMENT_TYPE = 'Q' THEN 'QOUTATION/PROPOSAL' WHEN a.DOCUMENT_TYPE = 'P' THEN 'POLICY' END AS DOC_TYPE, a.PRODUCT_CODE, a.SUB_PRODUCT_CODE, a.TAKAFUL_TYPE, a.DOCUMENT_TYPE, a.DOCUMENT_NO, b.DESCRIPTION, a.RECORD_TYPE, a.DOCUMENT_YEAR, a.ISSUE_COUNT, a.ENDORSEMENT_NO, a.APPLICATION_ID, a.MASTER_REF_NO, a.PPS_PARTY_CODE, TO_CHAR (a.ISSUE_DATE, '" + DateFormats.DD_MM_YYYY + "') ISSUE_DATE, TO_CHAR (a.ISSUE_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') ISSUE_DATE_DISPLAY, TO_CHAR (a.COMM_DATE, '" + DateFormats.DD_MM_YYYY + "') COMM_DATE, TO_CHAR (a.COMM_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') COMM_DATE_DISPLAY,a.PAYMENT_MODE,TO_CHAR (a.CREATION_DATE, '" + DateFormats.DD_MM_YYYY + "') CREATION_DATE, a.GDH_DOC_REFERENCE_NO FROM TK_DOC_HEADER_T a ");
             str.Append(@" LEFT OUTER JOIN AM_AGENT_T agent ON (agent.ORG_ID = a.ORG_ID AND agent.AGENT_ID = a.PRODUCER_CODE),GLAS_SUB_PRODUCT_SETUP_T b");
             str.Append(" WHERE a.ORG_ID = b.ORG_ID AND a.APPLICATION_ID = b.APPLICATION_ID AND a.SUB_PRODUCT_CODE = b.SUB_PRODUCT_CODE AND ");
             str.Append(" a.ORG_ID = " + model.OrgId + " AND PRODUCER_CODE = :PRODUCER_CODE AND RECORD_TYPE='O'");
@@ -294,12 +294,12 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
         {
             List<OracleParameter> _params = new List<OracleParameter>();
             StringBuilder sbSql = new StringBuilder();
-            sbSql = new StringBuilder(@"SELECT AMGT.TERMINATION_ID,AMGT.TERMINATION_TYPE,to_char(TERMINATION_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') AS TERMINATION_DATE,ATMR.DESCRIPTION AS TERMINATION_REASON,POST_FLAG,LOCK_FLAG,POST_FLAG,AMGT.AGENT_ID,AGT.AGENT_NAME");
+            sbSql = new StringBuilder(@"SELECT AMGT.TERMINATION_ID,AMGT.TERMINATION_TYPE,to_char(TERMINATION_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') AS TERMINATION_DATE,ATMR.DESCRIPTION AS TERMINATION_REASON,POST_FLAG,LOCK_FLAG,POST_FLAG,AMGT.AGENT_ID,AGT.AGENT_NAME");
             sbSql.Append(@" FROM AM_AGENT_TERMINATION_T AMGT LEFT JOIN AM_TERMINATION_REASON_T ATMR ON AMGT.TERMINATION_REASON=ATMR.CODE LEFT JOIN AM_AGENT_T AGT ON AMGT.ORG_ID=AGT.ORG_ID AND AMGT.AGENT_ID=AGT.AGENT_ID WHERE AMGT.ORG_ID='" + model.OrgId + "' ");
             sbSql.Append(@" AND AMGT.AGENT_ID IS NOT NULL");
             if (!string.IsNullOrEmpty(model.FromDate) && !string.IsNullOrEmpty(model.ToDate))
             {
-                sbSql.Append(" AND trunc(AMGT.TERMINATION_DATE ) >=  TO_DATE(:FROM_DT, '" + EvteTec.DD_MM_YYYY + "') AND trunc(TERMINATION_DATE) <= TO_DATE(:TO_DT, '" + EvteTec.DD_MM_YYYY + "')  ");
+                sbSql.Append(" AND trunc(AMGT.TERMINATION_DATE ) >=  TO_DATE(:FROM_DT, '" + DateFormats.DD_MM_YYYY + "') AND trunc(TERMINATION_DATE) <= TO_DATE(:TO_DT, '" + DateFormats.DD_MM_YYYY + "')  ");
                 _params.Add(new OracleParameter("FROM_DT", model.FromDate));
                 _params.Add(new OracleParameter("TO_DT", model.ToDate));
             }
@@ -477,7 +477,7 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
         public DataTable GetTransferredProposal(CommonParamsDataModel model)
         {
             StringBuilder sql = new StringBuilder(@"SELECT CASE WHEN ATDDT.DOC_TYPE='Q' THEN 'PROPOSAL/QOUTATION' WHEN ATDDT.DOC_TYPE='P' THEN 'POLICY' END AS DOCUMENT_TYPE,");
-            sql.Append(" ATDDT.DOC_REF_NO,ATDDT.CREATED_BY,AGT.AGENT_NAME AS TRANSFER_TO,to_char(ATDDT.CREATION_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') AS CREATION_DATE");
+            sql.Append(" ATDDT.DOC_REF_NO,ATDDT.CREATED_BY,AGT.AGENT_NAME AS TRANSFER_TO,to_char(ATDDT.CREATION_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') AS CREATION_DATE");
             sql.Append(" FROM AM_TERMINATION_DOC_DETAIL_T ATDDT LEFT JOIN AM_AGENT_T AGT ON ATDDT.TRANSFER_TO_AGENT=AGT.AGENT_ID AND ATDDT.ORG_ID=AGT.ORG_ID WHERE TERMINATION_ID=" + model.TerminationId + "");
 
             return DB.ExecuteQuery(sql.ToString());
@@ -491,7 +491,7 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
         public DataTable GetTransferredGLProposal(CommonParamsDataModel model)
         {
             StringBuilder sql = new StringBuilder(@"SELECT CASE WHEN ATDDT.DOCUMENT_TYPE='Q' THEN 'PROPOSAL/QOUTATION' WHEN ATDDT.DOCUMENT_TYPE='P' THEN 'POLICY' END AS DOCUMENT_TYPE,");
-            sql.Append(" ATDDT.MASTER_REF_NO,ATDDT.CREATED_BY,AGT.AGENT_NAME AS TRANSFER_TO,to_char(ATDDT.CREATION_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') AS CREATION_DATE");
+            sql.Append(" ATDDT.MASTER_REF_NO,ATDDT.CREATED_BY,AGT.AGENT_NAME AS TRANSFER_TO,to_char(ATDDT.CREATION_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') AS CREATION_DATE");
             sql.Append(" FROM AM_TERMINATION_DOC_DETAIL_GL_T ATDDT LEFT JOIN AM_AGENT_T AGT ON ATDDT.TRANSFER_TO_AGENT=AGT.AGENT_ID AND ATDDT.ORG_ID=AGT.ORG_ID WHERE TERMINATION_ID=" + model.TerminationId + "");
 
             return DB.ExecuteQuery(sql.ToString());

@@ -239,7 +239,7 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
         public DataTable GetTransferredProposal(CommonParamsDataModel model)
         {
             StringBuilder builder = new StringBuilder(@"SELECT CASE WHEN ATDDT.DOC_TYPE='Q' THEN 'QUOTATION' WHEN ATDDT.DOC_TYPE='P' THEN 'PROPOSAL' END AS DOCUMENT_TYPE,");
-            builder.Append(" ATDDT.DOC_REF_NO,ATDDT.CREATED_BY,AGT.AGENT_NAME AS TRANSFER_TO,to_char(ATDDT.CREATION_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') AS CREATION_DATE,TRANSFER_ID");
+            builder.Append(" ATDDT.DOC_REF_NO,ATDDT.CREATED_BY,AGT.AGENT_NAME AS TRANSFER_TO,to_char(ATDDT.CREATION_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') AS CREATION_DATE,TRANSFER_ID");
             builder.Append(" FROM AM_TRANSFER_DOC_DETAIL_T ATDDT LEFT JOIN AM_AGENT_T AGT ON ATDDT.TRANSFER_TO_AGENT=AGT.AGENT_ID AND ATDDT.ORG_ID=AGT.ORG_ID WHERE ATDDT.ORG_ID=").Append(model.OrgId).Append(" AND ATDDT.TRANSFER_ID=").Append(model.TRANSFER_ID);
             return DB.ExecuteQuery(builder.ToString());
         }
@@ -259,13 +259,13 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
 
         public DataTable GetTransferInquiryLookup(CommonParamsDataModel model)
         {
-            StringBuilder SB = new StringBuilder("SELECT AMGT.TRANSFER_ID,AMGT.TRANSFER_TYPE,to_char(TRANSFER_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') AS TRANSFER_DATE,ATMR.DESCRIPTION AS TRANSFER_REASON,AMGT.TRANSFER_TO_AGENT,POST_FLAG,LOCK_FLAG,POST_FLAG,AMGT.AGENT_ID,AGT.AGENT_NAME FROM AM_AGENT_TRANSFER_T AMGT");
+            StringBuilder SB = new StringBuilder("SELECT AMGT.TRANSFER_ID,AMGT.TRANSFER_TYPE,to_char(TRANSFER_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') AS TRANSFER_DATE,ATMR.DESCRIPTION AS TRANSFER_REASON,AMGT.TRANSFER_TO_AGENT,POST_FLAG,LOCK_FLAG,POST_FLAG,AMGT.AGENT_ID,AGT.AGENT_NAME FROM AM_AGENT_TRANSFER_T AMGT");
             SB.Append(" LEFT JOIN AM_AGENT_TRANSFER_REASON_T ATMR ON AMGT.TRANSFER_REASON = ATMR.CODE");
             SB.Append(" LEFT JOIN AM_AGENT_T AGT ON AMGT.ORG_ID = AGT.ORG_ID AND AMGT.AGENT_ID = AGT.AGENT_ID");
             SB.Append(" WHERE AMGT.ORG_ID = " + model.OrgId + " AND AMGT.AGENT_ID IS NOT NULL");
             if (!string.IsNullOrEmpty(model.FromDate) && !string.IsNullOrEmpty(model.ToDate))
             {
-                SB.Append(" AND AMGT.TRANSFER_DATE  BETWEEN  TO_DATE('" + model.FromDate.Replace("'", "''") + "', '" + EvteTec.DD_MM_YYYY + "') AND  TO_DATE('" + model.ToDate.Replace("'", "''") + "', '" + EvteTec.DD_MM_YYYY + "')");
+                SB.Append(" AND AMGT.TRANSFER_DATE  BETWEEN  TO_DATE('" + model.FromDate.Replace("'", "''") + "', '" + DateFormats.DD_MM_YYYY + "') AND  TO_DATE('" + model.ToDate.Replace("'", "''") + "', '" + DateFormats.DD_MM_YYYY + "')");
             }
             SB.Append(" order by AMGT.TRANSFER_ID");
             return DB.ExecuteQuery(SB.ToString());
@@ -416,7 +416,7 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
         public DataTable GetTransferredGLProposal(CommonParamsDataModel model)
         {
             StringBuilder builder = new StringBuilder(@"SELECT CASE WHEN ATDDT.DOCUMENT_TYPE='Q' THEN 'QUOTATION' WHEN ATDDT.DOCUMENT_TYPE='P' THEN 'POLICY' END AS DOCUMENT_TYPE,");
-            builder.Append(" ATDDT.MASTER_REF_NO,ATDDT.CREATED_BY,AGT.AGENT_NAME AS TRANSFER_TO,to_char(ATDDT.CREATION_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') AS CREATION_DATE,TRANSFER_ID");
+            builder.Append(" ATDDT.MASTER_REF_NO,ATDDT.CREATED_BY,AGT.AGENT_NAME AS TRANSFER_TO,to_char(ATDDT.CREATION_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') AS CREATION_DATE,TRANSFER_ID");
             builder.Append(" FROM AM_TRANSFER_DETAIL_GL_T ATDDT LEFT JOIN AM_AGENT_T AGT ON ATDDT.TRANSFER_TO_AGENT=AGT.AGENT_ID AND ATDDT.ORG_ID=AGT.ORG_ID WHERE ATDDT.ORG_ID=").Append(model.OrgId).Append(" AND ATDDT.TRANSFER_ID=").Append(model.TRANSFER_ID);
             return DB.ExecuteQuery(builder.ToString());
         }

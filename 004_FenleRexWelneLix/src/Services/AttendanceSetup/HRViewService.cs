@@ -12,7 +12,7 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
 
 		public DataTable GridData(HRViewModel model)
 		{
-			string strQuery ="select sh.SHIFT_NAME as ShiftName , dc.EMPLOYEENUMBER || '- ' || dc.FirstName || ' ' || dc.MiddleName || ' ' || dc.LastName EMPLOYEE_FULLNAME, bc.EXCEPTION_NAME as ExceptionNameDesc, to_char(b.WEEK_DATE,'" + EvteTec.DD_MM_YYYY + "') as WEEK_DATE, b.* from HR_EMPLOYEE_ATTENDANCE_T b  ";
+			string strQuery ="select sh.SHIFT_NAME as ShiftName , dc.EMPLOYEENUMBER || '- ' || dc.FirstName || ' ' || dc.MiddleName || ' ' || dc.LastName EMPLOYEE_FULLNAME, bc.EXCEPTION_NAME as ExceptionNameDesc, to_char(b.WEEK_DATE,'" + DateFormats.DD_MM_YYYY + "') as WEEK_DATE, b.* from HR_EMPLOYEE_ATTENDANCE_T b  ";
 			strQuery += "left join Exception_T bc on bc.EXCP_ID=b.EXCEPTION_CODE ";
 			strQuery += "left join ATT_SHIFT_T sh on sh.SHIFT_ID=b.SHIFT_ID ";
 			strQuery += "left join Employee dc on dc.EMPLOYEEID=b.EMPLOYEE_ID ";
@@ -33,7 +33,7 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
 			{
 				string strKeyField = string.Empty;
 
-				string strQuery = "update HR_EMPLOYEE_ATTENDANCE_T set remarks='" + EscapeSql( model.REMARKS ) + "',EXCEPTION_CODE='" + EscapeSql( model.EXCEPTION_CODE ) + "' , DAY_COUNT=1 where org_id='" + EscapeSql( model.ORG_ID ) + "' and EMP_ID='" + EscapeSql( model.EMP_ID ) + "' and  to_char(WEEK_DATE,'" + EvteTec.DD_MM_YYYY + "') ='" + EscapeSql( model.WEEK_DATE ) + "' ";
+				string strQuery = "update HR_EMPLOYEE_ATTENDANCE_T set remarks='" + EscapeSql( model.REMARKS ) + "',EXCEPTION_CODE='" + EscapeSql( model.EXCEPTION_CODE ) + "' , DAY_COUNT=1 where org_id='" + EscapeSql( model.ORG_ID ) + "' and EMP_ID='" + EscapeSql( model.EMP_ID ) + "' and  to_char(WEEK_DATE,'" + DateFormats.DD_MM_YYYY + "') ='" + EscapeSql( model.WEEK_DATE ) + "' ";
 				DB.ExecuteDML( strQuery, command );
 			};
 
@@ -43,7 +43,7 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
 		{
 			string strQuery = "select b.org_id,org.ORGANIZATIONNAME as DeptName,sh.SHIFT_NAME as ShiftName ,to_char(b.WEEK_DATE,'DL') as CustomDate, ";
 			strQuery += " CASE WHEN dc.EMPLOYEENUMBER IS NOT NULL then dc.FirstName || ' ' || dc.MiddleName || ' ' || dc.LastName  end EMPLOYEE_FULLNAME, bc.EXCEPTION_NAME as ExceptionNameDesc, ";
-			strQuery += " to_char(b.WEEK_DATE, '" + EvteTec.DD_MM_YYYY + "') as WEEK_DATE,to_char(b.WEEK_DATE,'d')WEEK_DAY, CASE WHEN TIMEIN IS NOT NULL THEN SUBSTR(B.TIMEIN, 0, 2) || ':' || SUBSTR(B.TIMEIN, 3, 2) END TIMEIN, ";
+			strQuery += " to_char(b.WEEK_DATE, '" + DateFormats.DD_MM_YYYY + "') as WEEK_DATE,to_char(b.WEEK_DATE,'d')WEEK_DAY, CASE WHEN TIMEIN IS NOT NULL THEN SUBSTR(B.TIMEIN, 0, 2) || ':' || SUBSTR(B.TIMEIN, 3, 2) END TIMEIN, ";
 			strQuery += " CASE WHEN TIMEIN IS NOT NULL THEN SUBSTR(B.TIMEOUT, 0, 2) || ':' || SUBSTR(B.TIMEOUT, 3, 2) END TIMEOUT, ";
 			strQuery += " B.SHIFT_ID, CASE WHEN sh.on_duty_hr IS NOT NULL THEN LPAD(sh.on_duty_hr, 2, '0') || ':' || LPAD(sh.on_duty_mn, 2, '0') END SHIFT_ON_DUTY_TIME, ";
 			strQuery += " CASE WHEN sh.off_duty_hr IS NOT NULL THEN LPAD(sh.off_duty_hr, 2, '0') || ':' || LPAD(sh.off_duty_mn, 2, '0') END SHIFT_OFF_DUTY_TIME, ";
@@ -56,7 +56,7 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
 			strQuery += "WHERE b.ORG_ID=" + model.OrgId.ToString() + " ";
 			if (!string.IsNullOrEmpty(model.TaskDate))
 			{
-				strQuery += " and to_char(WEEK_DATE,'" + EvteTec.DD_MM_YYYY + "')='" + EscapeSql( model.TaskDate ) + "'";
+				strQuery += " and to_char(WEEK_DATE,'" + DateFormats.DD_MM_YYYY + "')='" + EscapeSql( model.TaskDate ) + "'";
 			}
 			if (!string.IsNullOrEmpty(model.EmployeeIdStr))
 			{
@@ -78,7 +78,7 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
 		{
 			string strQuery = "select to_char(WEEK_DATE,'DD')DAY,to_char(WEEK_DATE,'D')AS WEEK_DAY,dc.OFFICIALEMAIL ,b.org_id,org.ORGANIZATIONNAME as DeptName,sh.SHIFT_NAME as ShiftName ,to_char(b.WEEK_DATE,'DL') as CustomDate,  ";
 			strQuery += " CASE WHEN dc.EMPLOYEENUMBER IS NOT NULL then dc.FirstName || ' ' || dc.MiddleName || ' ' || dc.LastName  end EMPLOYEE_FULLNAME, bc.EXCEPTION_NAME as ExceptionNameDesc, ";
-			strQuery += " to_char(b.WEEK_DATE, '" + EvteTec.DD_MM_YYYY + "') as WEEK_DATE, CASE WHEN TIMEIN IS NOT NULL THEN SUBSTR(B.TIMEIN, 0, 2) || ':' || SUBSTR(B.TIMEIN, 3, 2) END TIMEIN, ";
+			strQuery += " to_char(b.WEEK_DATE, '" + DateFormats.DD_MM_YYYY + "') as WEEK_DATE, CASE WHEN TIMEIN IS NOT NULL THEN SUBSTR(B.TIMEIN, 0, 2) || ':' || SUBSTR(B.TIMEIN, 3, 2) END TIMEIN, ";
 			strQuery += " CASE WHEN TIMEIN IS NOT NULL THEN SUBSTR(B.TIMEOUT, 0, 2) || ':' || SUBSTR(B.TIMEOUT, 3, 2) END TIMEOUT, B.SHIFT_ID, ";
 			strQuery += " CASE WHEN sh.on_duty_hr IS NOT NULL THEN LPAD(sh.on_duty_hr, 2, '0') || ':' || LPAD(sh.on_duty_mn, 2, '0') END SHIFT_ON_DUTY_TIME, ";
 			strQuery += " CASE WHEN sh.off_duty_hr IS NOT NULL THEN LPAD(sh.off_duty_hr, 2, '0') || ':' || LPAD(sh.off_duty_mn, 2, '0') END SHIFT_OFF_DUTY_TIME, TOTAL_EMP_TIME, LATE_ARRIVAL_MINUTES, ";
@@ -92,7 +92,7 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
 			strQuery += "WHERE b.ORG_ID=" + model.OrgId.ToString() + " and u.USERNAME='" + EscapeSql( model.LoggedUserId ) + "'  ";
 			if (!string.IsNullOrEmpty(model.TaskDate))
 			{
-				strQuery += " and to_char(WEEK_DATE,'" + EvteTec.DD_MM_YYYY + "')='" + EscapeSql( model.TaskDate ) + "'";
+				strQuery += " and to_char(WEEK_DATE,'" + DateFormats.DD_MM_YYYY + "')='" + EscapeSql( model.TaskDate ) + "'";
 			}
 			if (!string.IsNullOrEmpty(model.TaskMonth))
 			{

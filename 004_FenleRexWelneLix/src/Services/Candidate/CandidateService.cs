@@ -133,14 +133,14 @@ namespace FenleRex.WelneLix.Services.Candidate
             {
                 //getEmployeeInfo Starts
                 string QueryString = @"select 
-                            a.Title,mlc.DESCRIPTION MARITAL_STATUS_DESC,blc.DESCRIPTION BloodGroup_DESC,rrc.DESCRIPTION Relegion_DESC, nrc.DESCRIPTION NATION_DESC, brc.DESCRIPTION BIRTHCITY_DESC, vrc.DESCRIPTION BIRTHCOUNTRY_DESC,shift.SHIFT_NAME as SHIFTNAME_DESC,to_char(b.DateFrom,'" + EvteTec.DD_MM_YYYY + @"')DateFrom, a.FirstName,b.EmployeeFunction, a.MiddleName, a.LastName,shift.SHIFT_NAME, gc.DESCRIPTION GENDER, hc.DESCRIPTION EMPSTATUS, a.PersonType, a.NationalIdentifier
+                            a.Title,mlc.DESCRIPTION MARITAL_STATUS_DESC,blc.DESCRIPTION BloodGroup_DESC,rrc.DESCRIPTION Relegion_DESC, nrc.DESCRIPTION NATION_DESC, brc.DESCRIPTION BIRTHCITY_DESC, vrc.DESCRIPTION BIRTHCOUNTRY_DESC,shift.SHIFT_NAME as SHIFTNAME_DESC,to_char(b.DateFrom,'" + DateFormats.DD_MM_YYYY + @"')DateFrom, a.FirstName,b.EmployeeFunction, a.MiddleName, a.LastName,shift.SHIFT_NAME, gc.DESCRIPTION GENDER, hc.DESCRIPTION EMPSTATUS, a.PersonType, a.NationalIdentifier
                             , a.EmployeeNumber, a.OldEmployeeNumber,a.PROFILE_PIC 
                             , a.EmployeeStatus, a.ProfilePic,a.MARITAL_STATUS,a.PersonalCellNo2,a.LINKED_IN_ADDRESS,a.DRIVING_LICENSE
                             ,a.BirthCity, a.MaritalStatus, a.BirthCountry, a.Nationality, a.Religion, a.BloodGroup
                             ,a.FatherName, a.MotherName, a.CurrentAddress, a.PermanentAddress, a.EOBI, a.MedicalID, a.InsuranceID, a.Email
                             ,a.OfficialAddress, a.OfficialEmail, a.Extension, a.LandLine, a.PersonalCellNo, a.OfficialCellNo
                             ,a.FBID, a.SkypeID, a.WhatsApp, a.Active, a.EmployeeID
-                            ,to_char(a.LICENSE_EXPIRY_DATE,'" + EvteTec.DD_MM_YYYY + @"')LICENSE_EXPIRY_DATE,a.EC_NAME_1,a.EC_PHONE_1,a.EC_RELATION_1,a.EC_ADDRESS_1,a.EC_NAME_2,a.EC_PHONE_2,a.EC_RELATION_2,a.EC_ADDRESS_2,
+                            ,to_char(a.LICENSE_EXPIRY_DATE,'" + DateFormats.DD_MM_YYYY + @"')LICENSE_EXPIRY_DATE,a.EC_NAME_1,a.EC_PHONE_1,a.EC_RELATION_1,a.EC_ADDRESS_1,a.EC_NAME_2,a.EC_PHONE_2,a.EC_RELATION_2,a.EC_ADDRESS_2,
                             c.OrganizationName,e.PositionName
                             ,b.SupervisorNo,f.Name GradeName, d.Name LocationName, g.Name PayrollName, a.ORG_ID ";
                 QueryString += " ," + MilaRo.GetDateAsString("a.CNICExpiry", "dd/mm/yyyy") + " CNICExpiry";
@@ -240,7 +240,7 @@ namespace FenleRex.WelneLix.Services.Candidate
             string EmployeeId = GetEmployeeId();
             if (EmployeeId != "")
             {
-                string QueryString = @"select c.DESCRIPTION AS DEGREE,gc.DESCRIPTION AS INSTITUTE_DESC,to_char(e.STARTDATE,'" + EvteTec.DD_MM_YYYY + "') as STARTDATE,to_char(e.COMPLETIONDATE,'" + EvteTec.DD_MM_YYYY + @"') as COMPLETIONDATE, e.* from Qualifications e ";
+                string QueryString = @"select c.DESCRIPTION AS DEGREE,gc.DESCRIPTION AS INSTITUTE_DESC,to_char(e.STARTDATE,'" + DateFormats.DD_MM_YYYY + "') as STARTDATE,to_char(e.COMPLETIONDATE,'" + DateFormats.DD_MM_YYYY + @"') as COMPLETIONDATE, e.* from Qualifications e ";
                 QueryString += "left join GEN_PARAM_SETUPHD_T b on e.ORG_ID=b.ORG_ID ";
                 QueryString += "left join GEN_PARAM_SETUP_DTL_T c ON to_char(e.DEGREE) = to_char(c.ABBREVIATION) ";
                 QueryString += "and b.ORG_ID=c.ORG_ID and b.APPLICATION_ID=c.APPLICATION_ID and b.SETUP_ID=c.SETUP_ID ";
@@ -258,7 +258,7 @@ namespace FenleRex.WelneLix.Services.Candidate
             string EmployeeId = GetEmployeeId();
             if (EmployeeId != "")
             {
-                string QueryString = @"  select c.DESCRIPTION AS COUNTRY,to_char(e.STARTDATE,'" + EvteTec.DD_MM_YYYY + "') as STARTDATE,to_char(e.ENDDATE,'" + EvteTec.DD_MM_YYYY + @"') as ENDDATE, e.* from PreviousEmployments e ";
+                string QueryString = @"  select c.DESCRIPTION AS COUNTRY,to_char(e.STARTDATE,'" + DateFormats.DD_MM_YYYY + "') as STARTDATE,to_char(e.ENDDATE,'" + DateFormats.DD_MM_YYYY + @"') as ENDDATE, e.* from PreviousEmployments e ";
                 QueryString += "left join GEN_PARAM_SETUPHD_T b on e.ORG_ID=b.ORG_ID ";
                 QueryString += "left join GEN_PARAM_SETUP_DTL_T c ON to_char(e.COUNTRY) = to_char(c.ABBREVIATION) ";
                 QueryString += "and b.ORG_ID=c.ORG_ID and b.APPLICATION_ID=c.APPLICATION_ID and b.SETUP_ID=c.SETUP_ID ";
@@ -273,7 +273,7 @@ namespace FenleRex.WelneLix.Services.Candidate
             string EmployeeId = GetEmployeeId();
             if (EmployeeId != "")
             {
-                string QueryString = @"select B.DESCRIPTION GENDER,d.DESCRIPTION RELATION,f.EMPLOYEEID,f.NAME,f.RELATIONSHIP,TO_CHAR(f.BIRTHDATE,'" + EvteTec.DD_MM_YYYY + "')BIRTHDATE,f.RELATIVEGENDER,f.CNICOFFAMILYMEMBER,f.ELIGIBLEFORMEDICAL,F.ADDBY,F.ADDDATE,F.EDITBY,F.EDITDATE,F.FAMILYDETAILID,F.ORG_ID from FamilyDetails F";
+                string QueryString = @"select B.DESCRIPTION GENDER,d.DESCRIPTION RELATION,f.EMPLOYEEID,f.NAME,f.RELATIONSHIP,TO_CHAR(f.BIRTHDATE,'" + DateFormats.DD_MM_YYYY + "')BIRTHDATE,f.RELATIVEGENDER,f.CNICOFFAMILYMEMBER,f.ELIGIBLEFORMEDICAL,F.ADDBY,F.ADDDATE,F.EDITBY,F.EDITDATE,F.FAMILYDETAILID,F.ORG_ID from FamilyDetails F";
                 QueryString += " left outer join GEN_PARAM_SETUPHD_T a on a.ORG_ID = f.org_id   AND a.APPLICATION_ID = 22 and a.SETUP_NAME = 'Gender'";
                 QueryString += " left outer join GEN_PARAM_SETUP_DTL_T b on a.ORG_ID = b.ORG_ID and a.SETUP_ID = b.SETUP_ID AND a.APPLICATION_ID = b.APPLICATION_ID and to_char(b.ABBREVIATION) = to_char( F.RELATIVEGENDER)";
                 QueryString += @"  left outer join GEN_PARAM_SETUPHD_T c on a.ORG_ID = c.org_id   AND c.APPLICATION_ID = a.APPLICATION_ID and c.SETUP_NAME = 'Relationship'";
@@ -338,7 +338,7 @@ namespace FenleRex.WelneLix.Services.Candidate
         {
             var SqlCommand = new System.Text.StringBuilder();
             SqlCommand.Append("select ct.CITY_NAME as CityName, c.DESCRIPTION AS CANDIDATE_STATUS_DESC, j.is_bsr,tk.CREATED_BY AS CandidateOwner, ");
-            SqlCommand.Append("to_char(tk.DOB,'" + EvteTec.DD_MM_YYYY + "') as DOB,to_char(tk.CNI_EXPIRY_DATE,'" + EvteTec.DD_MM_YYYY + "') CNI_EXPIRY_DATE, tk.*, 'CA-100' || tk.CANDIDATE_ID AS CID, ");
+            SqlCommand.Append("to_char(tk.DOB,'" + DateFormats.DD_MM_YYYY + "') as DOB,to_char(tk.CNI_EXPIRY_DATE,'" + DateFormats.DD_MM_YYYY + "') CNI_EXPIRY_DATE, tk.*, 'CA-100' || tk.CANDIDATE_ID AS CID, ");
             SqlCommand.Append("tk.firstname || ' ' || tk.middle_name || ' ' || tk.last_name as fullname ");
             SqlCommand.Append(" from CANDIDATE tk ");
             SqlCommand.Append(" left join APPLICANT_SCREENING_HEADER_T ash on ash.CANDIDATE_ID=tk.APP_CANDIDATE_ID and ash.ORG_ID=tk.ORG_ID ");
@@ -352,8 +352,8 @@ namespace FenleRex.WelneLix.Services.Candidate
             if (model.IsVoucherDateSelected)
             {
                 SqlCommand.Append(" AND trim(tk.CREATION_DATE)  between  TO_DATE("
-                    + SqlLiteral(model.FromDate) + ", '" + EvteTec.DD_MM_YYYY + "') "
-                    + " and TO_DATE(" + SqlLiteral(model.ToDate) + ", '" + EvteTec.DD_MM_YYYY + "')  ");
+                    + SqlLiteral(model.FromDate) + ", '" + DateFormats.DD_MM_YYYY + "') "
+                    + " and TO_DATE(" + SqlLiteral(model.ToDate) + ", '" + DateFormats.DD_MM_YYYY + "')  ");
             }
             if (model.IsCandidateSelected)
             {
@@ -372,7 +372,7 @@ namespace FenleRex.WelneLix.Services.Candidate
             SqlCommand.Append(" WITH DegreeInfo AS ( SELECT Qualifi.CANDIDATE_ID, LISTAGG(cc.DESCRIPTION, ', ') WITHIN GROUP (ORDER BY cc.DESCRIPTION) AS DEGREE_DESCRIPTION, LISTAGG(Qualifi.OTHER_DEGREE, ', ') WITHIN GROUP (ORDER BY Qualifi.QUALIFICATION_ID) AS Other_Degrees FROM REC_CANDIDATE_QUALIFICATION_T Qualifi LEFT JOIN GEN_PARAM_SETUPHD_T bb ON Qualifi.ORG_ID = bb.ORG_ID AND bb.SETUP_NAME = 'Degree' and bb.APPLICATION_ID=22 LEFT JOIN GEN_PARAM_SETUP_DTL_T cc ON TO_CHAR(Qualifi.DEGREE) = cc.ABBREVIATION AND bb.ORG_ID = cc.ORG_ID AND bb.APPLICATION_ID = cc.APPLICATION_ID AND bb.SETUP_ID = cc.SETUP_ID WHERE Qualifi.ORG_ID = " + SqlLiteral(model.OrgId) + " GROUP BY Qualifi.CANDIDATE_ID ), ");
             SqlCommand.Append(" ExperienceInfo AS ( SELECT Experi.CANDIDATE_ID, LISTAGG(Experi.EMPLOYER, ', ') WITHIN GROUP (ORDER BY Experi.EXP_ID) AS EMPLOYER, LISTAGG(Experi.EMPJOBTITLE, ', ') WITHIN GROUP (ORDER BY Experi.EXP_ID) AS JOB_TITLE, LISTAGG(Experi.EXPERIENCE, ', ') WITHIN GROUP (ORDER BY Experi.EXP_ID) AS EXPERIENCE FROM REC_CANDIDATE_EXPERIENCE_T Experi WHERE Experi.ORG_ID = " + SqlLiteral(model.OrgId) + " GROUP BY Experi.CANDIDATE_ID ) ");
             SqlCommand.Append(" select  'CA-100' || tk.CANDIDATE_ID AS CID,TitleSub.DESCRIPTION Title,tk.firstname || ' ' || tk.middle_name || ' ' || tk.last_name AS full_Name, tk.FATHER_NAME,tk.PERSNL_CELL AS Cell_No, ");
-            SqlCommand.Append(" tk.PERSNL_EMAIL AS Personal_Email, CASE WHEN tk.GENDER = 'M' THEN 'Male' WHEN tk.GENDER = 'F' THEN 'Female' END AS GENDER,tk.CNIC,to_char(tk.CNI_EXPIRY_DATE,'" + EvteTec.DD_MM_YYYY + "') CNI_EXPIRY_DATE, ");
+            SqlCommand.Append(" tk.PERSNL_EMAIL AS Personal_Email, CASE WHEN tk.GENDER = 'M' THEN 'Male' WHEN tk.GENDER = 'F' THEN 'Female' END AS GENDER,tk.CNIC,to_char(tk.CNI_EXPIRY_DATE,'" + DateFormats.DD_MM_YYYY + "') CNI_EXPIRY_DATE, ");
             SqlCommand.Append(" RELIGIONSub.DESCRIPTION AS RELIGION,BLOODSub.DESCRIPTION AS BLOOD_Group,TO_CHAR(tk.DOB,'DD-MON-YYYY') Date_OF_Birth,NATIONALITYSub.DESCRIPTION AS NATIONALITY,MARITALSTATUSSub.DESCRIPTION MARITAL_STATUS,con.COUNTRY_DESC Country,st.STATE_NAME State,");
             SqlCommand.Append(" ct.CITY_NAME as City,tk.CURRENT_ADDRESS, c.DESCRIPTION AS CANDIDATE_STATUS_DESC,");
             SqlCommand.Append(" DegreeInfo.DEGREE_DESCRIPTION AS Degree,DegreeInfo.Other_Degrees,ExperienceInfo.EMPLOYER,ExperienceInfo.JOB_TITLE,ExperienceInfo.EXPERIENCE ");
@@ -415,8 +415,8 @@ namespace FenleRex.WelneLix.Services.Candidate
             if (model.IsVoucherDateSelected)
             {
                 SqlCommand.Append(" AND trim(tk.CREATION_DATE)  between  TO_DATE("
-                    + SqlLiteral(model.FromDate) + ", '" + EvteTec.DD_MM_YYYY + "') "
-                    + " and TO_DATE(" + SqlLiteral(model.ToDate) + ", '" + EvteTec.DD_MM_YYYY + "')  ");
+                    + SqlLiteral(model.FromDate) + ", '" + DateFormats.DD_MM_YYYY + "') "
+                    + " and TO_DATE(" + SqlLiteral(model.ToDate) + ", '" + DateFormats.DD_MM_YYYY + "')  ");
             }
             if (model.IsCandidateSelected)
             {
@@ -436,7 +436,7 @@ namespace FenleRex.WelneLix.Services.Candidate
         {
             var SqlCommand = new System.Text.StringBuilder();
             SqlCommand.Append("select TK.IS_VALID, J.IS_BSR, b.DESCRIPTION AS CAND_GENDER, b2.DESCRIPTION AS CAND_BLOOD, b3.DESCRIPTION AS CAND_MARITAL_STATUS, ");
-            SqlCommand.Append("tk.CREATED_BY AS CandidateOwner, to_char(tk.DOB, '" + EvteTec.DD_MM_YYYY + "') as DOB,TRUNC(MONTHS_BETWEEN(SYSDATE, tk.DOB) / 12) AS Total_Age,to_char(tk.CNIC_EXPIRY_DATE, '" + EvteTec.DD_MM_YYYY + "') as CNIC_EXPIRY_DATE, ");
+            SqlCommand.Append("tk.CREATED_BY AS CandidateOwner, to_char(tk.DOB, '" + DateFormats.DD_MM_YYYY + "') as DOB,TRUNC(MONTHS_BETWEEN(SYSDATE, tk.DOB) / 12) AS Total_Age,to_char(tk.CNIC_EXPIRY_DATE, '" + DateFormats.DD_MM_YYYY + "') as CNIC_EXPIRY_DATE, ");
             SqlCommand.Append("tk.*, 'CA-100' || tk.CANDIDATE_ID AS CID, tk.firstname || ' ' || tk.middle_name || ' ' || tk.last_name as fullname ");
             SqlCommand.Append(" ,MAX(E.EXPERIENCE) AS EXPERIENCE ");
             SqlCommand.Append(" ,LISTAGG(b4.DESCRIPTION, ', ') WITHIN GROUP (ORDER BY b4.CODE DESC) AS DEGREE_LIST ");
@@ -456,8 +456,8 @@ namespace FenleRex.WelneLix.Services.Candidate
             if (model.IsVoucherDateSelected)
             {
                 SqlCommand.Append(" AND trim(tk.CREATION_DATE)  between  TO_DATE("
-                    + SqlLiteral(model.FromDate) + ", '" + EvteTec.DD_MM_YYYY + "') "
-                    + " and TO_DATE(" + SqlLiteral(model.ToDate) + ", '" + EvteTec.DD_MM_YYYY + "')  ");
+                    + SqlLiteral(model.FromDate) + ", '" + DateFormats.DD_MM_YYYY + "') "
+                    + " and TO_DATE(" + SqlLiteral(model.ToDate) + ", '" + DateFormats.DD_MM_YYYY + "')  ");
             }
             if (model.IsJobSelected)
             {
@@ -470,7 +470,7 @@ namespace FenleRex.WelneLix.Services.Candidate
         }
         public DataTable GetQualifGridData(CandidateModel model)
         {
-            string QueryString = "SELECT c.DESCRIPTION AS DEGREE_DESCRIPTION,to_char(a.STARTDATE,'" + EvteTec.DD_MM_YYYY + "') as STARTDATE,to_char(a.COMPLETIONDATE,'" + EvteTec.DD_MM_YYYY + @"') as COMPLETIONDATE, a.* FROM REC_CANDIDATE_QUALIFICATION_T a ";
+            string QueryString = "SELECT c.DESCRIPTION AS DEGREE_DESCRIPTION,to_char(a.STARTDATE,'" + DateFormats.DD_MM_YYYY + "') as STARTDATE,to_char(a.COMPLETIONDATE,'" + DateFormats.DD_MM_YYYY + @"') as COMPLETIONDATE, a.* FROM REC_CANDIDATE_QUALIFICATION_T a ";
             QueryString += "left join GEN_PARAM_SETUPHD_T b on a.ORG_ID=b.ORG_ID and b.APPLICATION_ID=22  and b.SETUP_NAME='Degree' ";
             QueryString += "left join GEN_PARAM_SETUP_DTL_T c ON to_char(a.DEGREE) = c.ABBREVIATION ";
             QueryString += "and b.ORG_ID=c.ORG_ID and b.APPLICATION_ID=c.APPLICATION_ID and b.SETUP_ID=c.SETUP_ID ";

@@ -57,8 +57,8 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
                 {
                     query = new StringBuilder("select ");
 
-                    query.Append(" a.claim_no,a.reporting_time,a.claim_year,a.INSURED_ID,a.claim_reference_no,rel.RELATION_DESC,ins.first_name,a.insured_id,a.employee_id,c.DESCRIPTION CLAIM_STATUS_DESC,to_char(A.REPORTING_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') as FORMATTED_INTIMATION_DATE,A.*,");
-                    query.Append(" to_char(A.EVENT_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') as FORMATTED_EVENT_DATE");
+                    query.Append(" a.claim_no,a.reporting_time,a.claim_year,a.INSURED_ID,a.claim_reference_no,rel.RELATION_DESC,ins.first_name,a.insured_id,a.employee_id,c.DESCRIPTION CLAIM_STATUS_DESC,to_char(A.REPORTING_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') as FORMATTED_INTIMATION_DATE,A.*,");
+                    query.Append(" to_char(A.EVENT_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') as FORMATTED_EVENT_DATE");
                     query.Append(" ,to_char(a.CREATION_DATE,'DD-Mon-YYYY HH12:MI:SS AM') AS CREATED_DISPLAY,");
                     query.Append(" d.TITLE AS LOSS_TYPE_DESC from TK_CLAIM_INTIMATION_T A");
                     // The claim status description comes from the CLAIM_STATUS parameter setup,
@@ -102,9 +102,9 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
                 {
                     query = new StringBuilder("select ");
                     query.Append(" c.DESCRIPTION CLAIM_STATUS_DESC");
-                    query.Append(" ,to_char(A.REPORTING_DATE,'").Append(EvteTec.DD_MON_YYYY_DASH).Append("') as FORMATTED_INTIMATION_DATE");
+                    query.Append(" ,to_char(A.REPORTING_DATE,'").Append(DateFormats.DD_MON_YYYY_DASH).Append("') as FORMATTED_INTIMATION_DATE");
                     query.Append(" ,A.*");
-                    query.Append(" ,to_char(A.EVENT_DATE,'").Append(EvteTec.DD_MON_YYYY_DASH).Append("') as FORMATTED_EVENT_DATE");
+                    query.Append(" ,to_char(A.EVENT_DATE,'").Append(DateFormats.DD_MON_YYYY_DASH).Append("') as FORMATTED_EVENT_DATE");
                     query.Append(" ,to_char(a.CREATION_DATE,'DD-Mon-YYYY HH12:MI:SS AM')AS CREATED_DISPLAY");
                     query.Append(" ,d.TITLE AS LOSS_TYPE_DESC ");
                     query.Append(" from TK_CLAIM_INTIMATION_T A ");

@@ -110,7 +110,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
             strCmdText.Append(" where org_id=:ORG_ID ");
             // EventDate must be a string in the DD_MM_YYYY format. A string in any other layout
             // makes Oracle raise a conversion error.
-            strCmdText.Append(" and gdh_issue_date <= to_date(:EVENT_DATE,'"+EvteTec.DD_MM_YYYY+"') ");
+            strCmdText.Append(" and gdh_issue_date <= to_date(:EVENT_DATE,'"+DateFormats.DD_MM_YYYY+"') ");
             strCmdText.Append(" AND record_type='P' ");
             strCmdText.Append(" and MASTER_REF_NO=:MASTER_REF_NO ");
             strCmdText.Append(" AND POSTING_TAG='Y' ");
@@ -191,9 +191,9 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
             strCmdText.Append(" ,i.SERIAL_CODE,i.INVESTIGATOR_CODE,i.claim_year,");
             // Dates are returned twice: once as DD_MM_YYYY for editing and once as
             // DD_MON_YYYY_DASH for display.
-            strCmdText.Append(" to_char(i.APPOINTMENT_DATE, '"+EvteTec.DD_MM_YYYY+"') APPOINTMENT_DATE");
-            strCmdText.Append(" ,to_char(i.APPOINTMENT_DATE, '"+EvteTec.DD_MON_YYYY_DASH+"') APPOINTMENT_DATE_DISPLAY");
-            strCmdText.Append(" , to_char(i.SUBMISSION_DATE, '"+EvteTec.DD_MM_YYYY+"') SUBMISSION_DATE_FORMATTED");
+            strCmdText.Append(" to_char(i.APPOINTMENT_DATE, '"+DateFormats.DD_MM_YYYY+"') APPOINTMENT_DATE");
+            strCmdText.Append(" ,to_char(i.APPOINTMENT_DATE, '"+DateFormats.DD_MON_YYYY_DASH+"') APPOINTMENT_DATE_DISPLAY");
+            strCmdText.Append(" , to_char(i.SUBMISSION_DATE, '"+DateFormats.DD_MM_YYYY+"') SUBMISSION_DATE_FORMATTED");
             // The status text comes from the 'SUBMISSION STATUS' setup. An investigator whose
             // status code has no setup entry is left out entirely.
             strCmdText.Append(" , i.FILE_NAME, sp.SP_DESC,sp.SP_TYPE,(b.DESCRIPTION)STATUS");
@@ -234,7 +234,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
         {
             StringBuilder strCmdText = new StringBuilder("select ");
             strCmdText.Append(" VOUCHER_NO AS VOUCHER_REF_NO");
-            strCmdText.Append(" ,to_char(CREATION_DATE,'"+EvteTec.DD_MM_YYYY+"') AS VOUCHER_DATE");
+            strCmdText.Append(" ,to_char(CREATION_DATE,'"+DateFormats.DD_MM_YYYY+"') AS VOUCHER_DATE");
             strCmdText.Append(" , SETTLEMENT_AMOUNT AS VOUCHER_AMOUNT,'' AS CHEQUE_AMOUNT ,'' AS CHEQUE_DATE ");
             strCmdText.Append(" from tk_claim_settlement_t");
             strCmdText.Append(" where ORG_ID=:ORG_ID ");
@@ -414,8 +414,8 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
             StringBuilder strCmdText = new StringBuilder("SELECT ");
             strCmdText.Append(" distinct i.RETENTION_CLAIM_AMOUNT,i.QUOTA_SHARE_AMOUNT,i.EXCESS_AMOUNT,i.ORG_ID,i.BRANCH_ID,i.SUB_PRODUCT_CODE");
             strCmdText.Append(" ,i.NOTES,i.CLAIM_NO,i.BENEFIT_CODE,i.PAYCON_NO, i.ASSESSMENT_ID,i.ASSESSMENT_AMOUNT,ib.RETENTION_SA,ib.QUOTA_SHARE_SA,");
-            strCmdText.Append(" to_char(i.ASSESSMENT_DATE, '" + EvteTec.DD_MM_YYYY + "') ASSESSMENT_DATE");
-            strCmdText.Append(" ,to_char(i.ASSESSMENT_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') ASSESSMENT_DATE_DISPLAY");
+            strCmdText.Append(" to_char(i.ASSESSMENT_DATE, '" + DateFormats.DD_MM_YYYY + "') ASSESSMENT_DATE");
+            strCmdText.Append(" ,to_char(i.ASSESSMENT_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') ASSESSMENT_DATE_DISPLAY");
             // Any amount above 9,999,999.999 does not fit this mask, and Oracle then fills the
             // field with '#' characters. For example, 12,000,000 displays as hashes. Values also
             // round to three decimals.

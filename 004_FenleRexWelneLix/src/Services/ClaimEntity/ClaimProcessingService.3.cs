@@ -175,7 +175,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
                     query = "insert into TK_CLAIM_INVESTIGATOR_T (ORG_ID,CLAIM_YEAR,APPLICATION_ID,BENEFIT_CODE,ASSESSMENT_ID,BRANCH_ID,SUB_PRODUCT_CODE,CLAIM_NO,SERIAL_CODE,SUBMISSION_STATUS,INVESTIGATOR_CODE,APPOINTMENT_DATE,FILE_NAME";
                     query += ",CREATED_BY,CREATION_DATE) VALUES(";
                     query += "'" + ToSqlText(model.OrgId) + "'" + "," + "'" + ToSqlText(model.CLAIM_YEAR) + "'" + "," + "'" + ToSqlText(model.APPLICATION_ID) + "'" + "," + "'" + ToSqlText(model.BENEFIT_CODE) + "'" + "," + "'" + ToSqlText(model.ASSESSMENT_ID) + "'" + ",'" + ToSqlText(model.BranchId) + "'" + ",'" + ToSqlText(model.SubProductCode) + "'" + ",'" + ToSqlText(model.ClaimNo) + "'" + ",";
-                    query += serial_code.ToString() + "," + "'" + ToSqlText(model.SUBMISSION_STATUS) + "'" + "," + "'" + ToSqlText(model.INVESTIGATOR_CODE) + "'" + "," + "to_date(" + "'" + ToSqlText(model.APPOINTMENT_DATE) + "'" + ",'" + EvteTec.DD_MM_YYYY + "')";
+                    query += serial_code.ToString() + "," + "'" + ToSqlText(model.SUBMISSION_STATUS) + "'" + "," + "'" + ToSqlText(model.INVESTIGATOR_CODE) + "'" + "," + "to_date(" + "'" + ToSqlText(model.APPOINTMENT_DATE) + "'" + ",'" + DateFormats.DD_MM_YYYY + "')";
                     query += "," + "'" + ToSqlText(model.FILE_NAME) + "'";
                     query += "," + "'" + ToSqlText(UserGlobals.GetUserName()) + "'";
                     query += "," + DateNow + ")";
@@ -184,7 +184,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
                 {
                     query = "update TK_CLAIM_INVESTIGATOR_T set";
                     query += " INVESTIGATOR_CODE=" + "'" + ToSqlText(model.INVESTIGATOR_CODE) + "'";
-                    query += ", APPOINTMENT_DATE=to_date(" + "'" + ToSqlText(model.APPOINTMENT_DATE) + "', '" + EvteTec.DD_MM_YYYY + "')";
+                    query += ", APPOINTMENT_DATE=to_date(" + "'" + ToSqlText(model.APPOINTMENT_DATE) + "', '" + DateFormats.DD_MM_YYYY + "')";
                     if (model.FILE_NAME != "")
                     {
                         query += ", FILE_NAME='" + ToSqlText(model.FILE_NAME) + "'";

@@ -103,7 +103,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
                         asst_sql.Append(",CANCEL_BY,CANCEL_DATE");
                     asst_sql.Append(",RETENTION_CLAIM_AMOUNT,QUOTA_SHARE_AMOUNT,EXCESS_AMOUNT,ADDITIONAL_PAYMENT) VALUES( ");
                     asst_sql.Append(model.OrgId + "," + SqlLiteral(model.BranchId) + "," + SqlLiteral(model.CLAIM_YEAR) + "," + SqlLiteral(model.SubProductCode) + "," + SqlLiteral(model.PAYCON_NO) + "," + SqlLiteral(model.ClaimNo) + ", ");
-                    asst_sql.Append(assessment_id + "," + SqlLiteral(model.ASSESSMENT_STATUS) + "," + SqlLiteral(model.BENEFIT_CODE) + ",to_date(" + SqlLiteral(model.ASSESSMENT_DATE) + ",'" + EvteTec.DD_MM_YYYY + "')");
+                    asst_sql.Append(assessment_id + "," + SqlLiteral(model.ASSESSMENT_STATUS) + "," + SqlLiteral(model.BENEFIT_CODE) + ",to_date(" + SqlLiteral(model.ASSESSMENT_DATE) + ",'" + DateFormats.DD_MM_YYYY + "')");
                     asst_sql.Append("," + SqlLiteral(model.FILE_NAME) + "," + SqlLiteral(model.NOTES) + "," + SqlLiteral(model.INSTALLMENT_TYPE) + ", " + SqlLiteral(model.AppId) + " ");
                     asst_sql.Append("," + SqlLiteral(UserGlobals.GetUserName()));
                     asst_sql.Append("," + DateNow + "," + SqlLiteral(model.ASSESSMENT_AMOUNT) + "," + SqlLiteral(model.CLAIM_CANCELLATION_REASON) + ",");
@@ -124,7 +124,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
                 else
                 {
                     asst_sql.Append("update TK_CLAIM_ASSESSMENT_T set");
-                    asst_sql.Append(" ASSESSMENT_DATE=to_date(" + SqlLiteral(model.ASSESSMENT_DATE) + ", '" + EvteTec.DD_MM_YYYY + "')");
+                    asst_sql.Append(" ASSESSMENT_DATE=to_date(" + SqlLiteral(model.ASSESSMENT_DATE) + ", '" + DateFormats.DD_MM_YYYY + "')");
                     asst_sql.Append(", FILE_NAME=" + SqlLiteral(model.FILE_NAME));
                     asst_sql.Append(", RETENTION_CLAIM_AMOUNT=" + SqlLiteral(model.RETENTION_CLAIM_AMOUNT));
                     asst_sql.Append(", QUOTA_SHARE_AMOUNT=" + SqlLiteral(model.QUOTA_SHARE_AMOUNT));
@@ -453,7 +453,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
         {
             StringBuilder sb = new StringBuilder("SELECT ");
             sb.Append(" b.description as R_STATUS,s.sp_desc as investigator_desc");
-            sb.Append(" ,to_char(r.POST_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "')POST_DATE,r.* ");
+            sb.Append(" ,to_char(r.POST_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "')POST_DATE,r.* ");
             sb.Append(" FROM TK_INVEST_Reimbursement_T r");
             sb.Append(" LEFT JOIN GLAS_SERVICE_PROVIDER_T s on r.org_id=s.org_id and r.INVESTIGATOR_CODE=s.sp_code");
             sb.Append(" left outer join GEN_PARAM_SETUPHD_T a on a.ORG_ID = r.org_id   AND a.APPLICATION_ID=r.APPLICATION_ID and a.SETUP_NAME='ASSESSMENT STATUS'");

@@ -45,7 +45,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
             int version = Convert.ToInt32(DB.ExecuteQuery(sbSql.ToString(), settlementParams, command).Rows[0][0].ToString());
             DateTime SettlementDate = default(DateTime);
             string VoucherNo = "";
-            sbSql = new StringBuilder("select TO_CHAR(EVENT_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("'),POLICY_HOLDER ");
+            sbSql = new StringBuilder("select TO_CHAR(EVENT_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("'),POLICY_HOLDER ");
             sbSql.Append(" FROM TK_CLAIM_INTIMATION_T ").Append(DB.GetWhereFromParam(model.GetWhereParams));
             DataTable dtb = DB.ExecuteQuery(sbSql.ToString(), model.GetWhereParams, command);
             if (dtb.Rows.Count > 0)

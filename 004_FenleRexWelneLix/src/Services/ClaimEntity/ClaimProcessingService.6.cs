@@ -286,7 +286,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
             {
                 if (model.DateFrom != "" && model.DateFrom != null && model.DateTo != "" && model.DateTo != null)
                 {
-                    query = query + @" AND tki." + model.SearchOnBasisOf + " BETWEEN TO_DATE('" + EscapeSqlLiteral(model.DateFrom) + @"','" + EvteTec.DD_MM_YYYY + @"') AND  TO_DATE('" + EscapeSqlLiteral(model.DateTo) + @"','" + EvteTec.DD_MM_YYYY + @"')";
+                    query = query + @" AND tki." + model.SearchOnBasisOf + " BETWEEN TO_DATE('" + EscapeSqlLiteral(model.DateFrom) + @"','" + DateFormats.DD_MM_YYYY + @"') AND  TO_DATE('" + EscapeSqlLiteral(model.DateTo) + @"','" + DateFormats.DD_MM_YYYY + @"')";
                 }
             }
             if (model.ClaimNo != "ALL")
@@ -396,7 +396,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
                             WHERE
                                 (ant.CLAIM_REFERENCE_NO = '" + EscapeSqlLiteral(model.ClaimNo) + @"' OR '" + EscapeSqlLiteral(model.ClaimNo) + @"' = 'ALL')
                                 AND (ant.POLICY_NO = '" + EscapeSqlLiteral(model.PolicyNo) + @"' OR '" + EscapeSqlLiteral(model.PolicyNo) + @"' = 'ALL')
-                                " + (string.IsNullOrEmpty(model.DateFrom) == false && string.IsNullOrEmpty(model.DateTo) == false && IsSqlIdentifier(model.SearchOnBasisOf) ? @"AND (tcs." + model.SearchOnBasisOf + " BETWEEN TO_DATE('" + EscapeSqlLiteral(model.DateFrom) + @"','" + EvteTec.DD_MM_YYYY + @"') AND TO_DATE('" + EscapeSqlLiteral(model.DateTo) + @"','" + EvteTec.DD_MM_YYYY + @"'))" : "") + @"
+                                " + (string.IsNullOrEmpty(model.DateFrom) == false && string.IsNullOrEmpty(model.DateTo) == false && IsSqlIdentifier(model.SearchOnBasisOf) ? @"AND (tcs." + model.SearchOnBasisOf + " BETWEEN TO_DATE('" + EscapeSqlLiteral(model.DateFrom) + @"','" + DateFormats.DD_MM_YYYY + @"') AND TO_DATE('" + EscapeSqlLiteral(model.DateTo) + @"','" + DateFormats.DD_MM_YYYY + @"'))" : "") + @"
                                 AND tcs.POST_TAG = 'P'                            
                                 AND ci.Benefit_code = 16
                                 AND i.ITEM_NO IS NOT NULL

@@ -24,7 +24,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
             strQuery.Append(" , b.BENEFIT_CODE, c.BENEFIT_DESC, b.SUM_ASSURED,b.BASIC_CONTRIBUTION, b.NET_RATE,b.GROSS_CONTRIBUTION, b.NET_CONTRIBUTION  ");
             strQuery.Append(" , b.GROSS_RATE, b.UW_LOADING_RATE, b.UW_LOADING_CONTRIBUTION, b.TOTAL_GROSS_CONTRIBUTION ");
             strQuery.Append(" , b.TOTAL_NET_CONTRIBUTION, b.ITEM_NO, b.DECISION_CODE ");
-            strQuery.Append(" , to_char(b.EFFECTIVE_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') EFFECTIVE_DATE  ");
+            strQuery.Append(" , to_char(b.EFFECTIVE_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') EFFECTIVE_DATE  ");
             strQuery.Append(" from GLAS_DOC_BENEFIT_T a, GLAS_DOC_INSURED_BENEFIT_UW_T b, GLAS_BENEFIT_SETUP_T c  ");
             strQuery.Append(" where a.ORG_ID = b.ORG_ID  and a.BRANCH_ID = b.BRANCH_ID  and a.PRODUCT_CODE = b.PRODUCT_CODE  ");
             strQuery.Append(" and a.SUB_PRODUCT_CODE = b.SUB_PRODUCT_CODE  and a.TAKAFUL_TYPE = b.TAKAFUL_TYPE and a.DOCUMENT_TYPE = b.DOCUMENT_TYPE  ");
@@ -96,19 +96,19 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
             insuredQuery.Append(" , a.PRODUCT_CODE, a.OVER_AGE_TAG, a.OVER_FCL_TAG,     a.SUB_PRODUCT_CODE, a.SMOKER_TYPE, a.TAKAFUL_TYPE, a.DOCUMENT_TYPE ");
             insuredQuery.Append(" , a.SUM_INSURED, a.DOCUMENT_NO, a.RECORD_TYPE, a.DOCUMENT_YEAR, a.ISSUE_COUNT, a.ENDORSEMENT_NO, a.APPLICATION_ID, ITEM_NO ");
             insuredQuery.Append(" , ITEM_TYPE, PERSONAL_ID, a.INSURED_ID , FATHER_NAME, a.GENDER, NATIONALITY_CODE ");
-            insuredQuery.Append(" , to_char(RETIREMENT_DATE, '").Append(EvteTec.DD_MM_YYYY).Append("') RETIREMENT_DATE ");
-            insuredQuery.Append(" ,to_char(RETIREMENT_DATE, '").Append(EvteTec.DD_MON_YYYY_DASH).Append("') RETIREMENT_DATE_FORMATTED ");
-            insuredQuery.Append(" ,to_char(DATE_OF_BIRTH, '").Append(EvteTec.DD_MM_YYYY).Append("')  DATE_OF_BIRTH ");
-            insuredQuery.Append(" ,to_char(DATE_OF_BIRTH, '").Append(EvteTec.DD_MON_YYYY_DASH).Append("')  DATE_OF_BIRTH_FORMATTED ");
-            insuredQuery.Append(" , to_char(JOINING_DATE, '").Append(EvteTec.DD_MM_YYYY).Append("') JOINING_DATE ");
-            insuredQuery.Append(" , to_char(JOINING_DATE, '").Append(EvteTec.DD_MON_YYYY_DASH).Append("') JOINING_DATE_FORMATTED ");
-            insuredQuery.Append(" ,to_char(EFFECTIVE_DATE, '").Append(EvteTec.DD_MM_YYYY).Append("')  EFFECTIVE_DATE ");
-            insuredQuery.Append(" ,to_char(EFFECTIVE_DATE, '").Append(EvteTec.DD_MON_YYYY_DASH).Append("')  EFFECTIVE_DATE_FORMATTED ");
+            insuredQuery.Append(" , to_char(RETIREMENT_DATE, '").Append(DateFormats.DD_MM_YYYY).Append("') RETIREMENT_DATE ");
+            insuredQuery.Append(" ,to_char(RETIREMENT_DATE, '").Append(DateFormats.DD_MON_YYYY_DASH).Append("') RETIREMENT_DATE_FORMATTED ");
+            insuredQuery.Append(" ,to_char(DATE_OF_BIRTH, '").Append(DateFormats.DD_MM_YYYY).Append("')  DATE_OF_BIRTH ");
+            insuredQuery.Append(" ,to_char(DATE_OF_BIRTH, '").Append(DateFormats.DD_MON_YYYY_DASH).Append("')  DATE_OF_BIRTH_FORMATTED ");
+            insuredQuery.Append(" , to_char(JOINING_DATE, '").Append(DateFormats.DD_MM_YYYY).Append("') JOINING_DATE ");
+            insuredQuery.Append(" , to_char(JOINING_DATE, '").Append(DateFormats.DD_MON_YYYY_DASH).Append("') JOINING_DATE_FORMATTED ");
+            insuredQuery.Append(" ,to_char(EFFECTIVE_DATE, '").Append(DateFormats.DD_MM_YYYY).Append("')  EFFECTIVE_DATE ");
+            insuredQuery.Append(" ,to_char(EFFECTIVE_DATE, '").Append(DateFormats.DD_MON_YYYY_DASH).Append("')  EFFECTIVE_DATE_FORMATTED ");
             insuredQuery.Append(" , b.DESIGNATION_CODE, DESIGNATION_DESC, a.CATEGORY_CODE, SALARY, a.ITEM_BRANCH_ID,ACCOUNT_NO ");
             insuredQuery.Append(" , a.REMARKS, a.OVER_FCL_TAG, a.BELOW_AGE_TAG, a.OVER_AGE_TAG,a.EMPLOYEE_CONTACT,a.EMPLOYEE_EMAIL_ADDRESS ");
             insuredQuery.Append(" , a.PLAN_CODE,a.RELATION_CODE, f.PLAN_DESCRIPTION,g.RELATION_DESC,a.IS_OVER_AGE ");
-            insuredQuery.Append(" , to_char(a.CNIC_ISSUE_DATE, '").Append(EvteTec.DD_MM_YYYY).Append("') CNIC_ISSUE_DATE ");
-            insuredQuery.Append(" , to_char(a.CNIC_EXPIRY_DATE, '").Append(EvteTec.DD_MM_YYYY).Append("') CNIC_EXPIRY_DATE, a.DECISION_CODE ");
+            insuredQuery.Append(" , to_char(a.CNIC_ISSUE_DATE, '").Append(DateFormats.DD_MM_YYYY).Append("') CNIC_ISSUE_DATE ");
+            insuredQuery.Append(" , to_char(a.CNIC_EXPIRY_DATE, '").Append(DateFormats.DD_MM_YYYY).Append("') CNIC_EXPIRY_DATE, a.DECISION_CODE ");
 
             insuredQuery.Append(" from GLAS_DOC_INSURED_ITEMS_T a, GLAS_CLIENT_DESIGNATION_T b ");
             insuredQuery.Append(" ,  TK_DOC_HEADER_T e, GHAS_DOC_PLANS_T f, GLAS_RELATION_SETUP_T g ");

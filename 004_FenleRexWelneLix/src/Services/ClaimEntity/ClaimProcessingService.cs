@@ -30,20 +30,20 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
             query.Append(" , a.ORG_ID,a.BRANCH_ID,DH.PRODUCT_CODE, a.SUB_PRODUCT_CODE,a.CLAIM_NO,a.CLAIM_REQUEST_NO,a.APPLICATION_ID,a.CLAIM_STATUS,a.TOTAL_DAYS,");
             query.Append(" a.REPORTED_CNIC, a.PROXIMATE_CAUSE,a.district,a.REPORTED_MOB_NM,a.REPORTED_RELATION,dh.TAKAFUL_TYPE,dh.RECORD_TYPE" );
             query.Append(" ,dh.DOCUMENT_TYPE,dh.DOCUMENT_NO,dh.DOCUMENT_YEAR,dh.ISSUE_COUNT,dh.ENDORSEMENT_NO,a.REPORTED_EMAIL,a.INSURED_ADDRESS,a.EVENT_PLACE" );
-            query.Append(" ,TO_CHAR (a.ISSUE_DATE, '" + EvteTec.DD_MM_YYYY + "') ISSUE_DATE");
-            query.Append(" ,TO_CHAR (a.ADMISSION_DATE, '" + EvteTec.DD_MM_YYYY + "') ADMISSION_DATE");
-            query.Append(" ,TO_CHAR (a.LAST_SALARY_PAID_DATE, '" + EvteTec.DD_MM_YYYY + "') LAST_SALARY_PAID_DATE");
-            query.Append(" ,TO_CHAR (a.LAST_ACTIVE_AT_WORK_DATE, '" + EvteTec.DD_MM_YYYY + "') LAST_ACTIVE_AT_WORK_DATE");
-            query.Append(" ,TO_CHAR (a.DISCHARGE_DATE, '" + EvteTec.DD_MM_YYYY + "') DISCHARGE_DATE, a.CAUSE_DETAIL");
-            query.Append(" ,TO_CHAR (a.CREATION_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') CREATION_DATE_DISPLAY,");
+            query.Append(" ,TO_CHAR (a.ISSUE_DATE, '" + DateFormats.DD_MM_YYYY + "') ISSUE_DATE");
+            query.Append(" ,TO_CHAR (a.ADMISSION_DATE, '" + DateFormats.DD_MM_YYYY + "') ADMISSION_DATE");
+            query.Append(" ,TO_CHAR (a.LAST_SALARY_PAID_DATE, '" + DateFormats.DD_MM_YYYY + "') LAST_SALARY_PAID_DATE");
+            query.Append(" ,TO_CHAR (a.LAST_ACTIVE_AT_WORK_DATE, '" + DateFormats.DD_MM_YYYY + "') LAST_ACTIVE_AT_WORK_DATE");
+            query.Append(" ,TO_CHAR (a.DISCHARGE_DATE, '" + DateFormats.DD_MM_YYYY + "') DISCHARGE_DATE, a.CAUSE_DETAIL");
+            query.Append(" ,TO_CHAR (a.CREATION_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') CREATION_DATE_DISPLAY,");
             query.Append(" a.CLAIM_REFERENCE_NO,a.REPORTED_BY,A.FAX_NO,a.POLICY_HOLDER,(c.DESCRIPTION) C_STATUS");
-            query.Append(" ,TO_CHAR (REPORTING_DATE, '" + EvteTec.DD_MM_YYYY + "') REPORTING_DATE");
-            query.Append(" ,TO_CHAR (REPORTING_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') REPORTING_DATE_DISPLAY");
-            query.Append(" ,TO_CHAR (EVENT_DATE, '" + EvteTec.DD_MM_YYYY + "') EVENT_DATE");
-            query.Append(" ,TO_CHAR (EVENT_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') EVENT_DATE_DISPLAY");
-            query.Append(" ,TO_CHAR (a.CREATION_DATE, '" + EvteTec.DD_MM_YYYY + "') CREATION_DATE");
-            query.Append(" ,TO_CHAR (a.RE_OPEN_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') RE_OPEN_DATE_DISPLAY");
-            query.Append(" ,TO_CHAR (a.RE_OPEN_DATE, '" + EvteTec.DD_MM_YYYY + "') RE_OPEN_DATE");
+            query.Append(" ,TO_CHAR (REPORTING_DATE, '" + DateFormats.DD_MM_YYYY + "') REPORTING_DATE");
+            query.Append(" ,TO_CHAR (REPORTING_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') REPORTING_DATE_DISPLAY");
+            query.Append(" ,TO_CHAR (EVENT_DATE, '" + DateFormats.DD_MM_YYYY + "') EVENT_DATE");
+            query.Append(" ,TO_CHAR (EVENT_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') EVENT_DATE_DISPLAY");
+            query.Append(" ,TO_CHAR (a.CREATION_DATE, '" + DateFormats.DD_MM_YYYY + "') CREATION_DATE");
+            query.Append(" ,TO_CHAR (a.RE_OPEN_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') RE_OPEN_DATE_DISPLAY");
+            query.Append(" ,TO_CHAR (a.RE_OPEN_DATE, '" + DateFormats.DD_MM_YYYY + "') RE_OPEN_DATE");
             query.Append(" ,a.ENDORSEMENT_NO,a.POLICY_NO, a.LOSS_TYPE,a.INSURED_ID,a.LOSS_NATURE,a.CAUSE_OF_LOSS,a.REMARKS,a.CREATED_BY,a.HOSPITAL_TYPE");
             query.Append(" ,a.PANEL_HOSPITAL,a.NON_PANEL_HOSPITAL ");
             query.Append(" FROM TK_CLAIM_INTIMATION_T a  ");
@@ -84,8 +84,8 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
             }
             if (!string.IsNullOrEmpty(model.DateFrom) && !string.IsNullOrEmpty(model.DateTo))
                 query.Append(" AND trunc(a.CREATION_DATE) between  to_date('" + EscapeSqlLiteral(model.DateFrom) + "','" +
-                             EvteTec.DD_MM_YYYY + "') and to_date('" + EscapeSqlLiteral(model.DateTo) + "','" +
-                             EvteTec.DD_MM_YYYY + "')  ");
+                             DateFormats.DD_MM_YYYY + "') and to_date('" + EscapeSqlLiteral(model.DateTo) + "','" +
+                             DateFormats.DD_MM_YYYY + "')  ");
 
             query.Append(" GROUP BY(I.FIRST_NAME ,I.LAST_NAME,a.REPORTING_TIME,a.EMPLOYEE_ID,cl.CLIENT_DESC,a.CLAIM_TYPE,a.CLAIM_POOL,a.CLAIM_YEAR,a.EVENT_COUNTRY,a.EVENT_STATE, a.ORG_ID,a.BRANCH_ID,DH.PRODUCT_CODE, a.SUB_PRODUCT_CODE,a.CLAIM_NO,a.CLAIM_REQUEST_NO,a.APPLICATION_ID,a.CLAIM_STATUS,a.TOTAL_DAYS,");
             query.Append(" a.REPORTED_CNIC, a.PROXIMATE_CAUSE,a.district,a.REPORTED_MOB_NM,a.REPORTED_RELATION,dh.TAKAFUL_TYPE,dh.RECORD_TYPE,dh.DOCUMENT_TYPE,dh.DOCUMENT_NO,dh.DOCUMENT_YEAR,dh.ISSUE_COUNT,dh.ENDORSEMENT_NO,a.REPORTED_EMAIL");
@@ -111,8 +111,8 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
             query.Append(" a.BRANCH_ID='" + EscapeSqlLiteral(BranchId) + "' ");
             query.Append(" and a.ORG_ID='" + EscapeSqlLiteral(OrgId) + "' ");
             query.Append(" and a.SUB_PRODUCT_CODE='" + EscapeSqlLiteral(SubProductCode) + "' ");
-            query.Append(" and ((to_date('" + EscapeSqlLiteral(EventDate) + "','"+EvteTec.DD_MM_YYYY+"') >= TO_DATE(a.GDH_COMM_DATE) ");
-            query.Append(" and to_date('" + EscapeSqlLiteral(EventDate) + "','"+EvteTec.DD_MM_YYYY+"')<= TO_DATE(a.gdh_expiry_date))) ");
+            query.Append(" and ((to_date('" + EscapeSqlLiteral(EventDate) + "','"+DateFormats.DD_MM_YYYY+"') >= TO_DATE(a.GDH_COMM_DATE) ");
+            query.Append(" and to_date('" + EscapeSqlLiteral(EventDate) + "','"+DateFormats.DD_MM_YYYY+"')<= TO_DATE(a.gdh_expiry_date))) ");
             query.Append(" and a.POSTING_TAG='Y' and a.DOCUMENT_TYPE='P' and a.record_type='O' and a.ENDORSEMENT_NO=0  ");
             query.Append(" and a.PPS_PARTY_CODE='"+EscapeSqlLiteral(PolicyHolder)+"'");
             return DB.ExecuteQuery(query.ToString());
@@ -123,9 +123,9 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
             var query = new StringBuilder("select ");
             query.Append(" ROW_NUMBER() over (order by ");
             query.Append(" a.ATTACHMENT_CODE asc) AS SR_NO,BG.DESCRIPTION AS DOC_STATUS");
-            query.Append(" ,to_char(A.RECEIVE_DATE,'" + EvteTec.DD_MM_YYYY + "') as RECEIVE_DATE");
-            query.Append(" ,to_char(A.CREATION_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') as REQUEST_DATE");
-            query.Append(" ,to_char(A.RECEIVE_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') as RECEIVE_DATE_FORMATTED");
+            query.Append(" ,to_char(A.RECEIVE_DATE,'" + DateFormats.DD_MM_YYYY + "') as RECEIVE_DATE");
+            query.Append(" ,to_char(A.CREATION_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') as REQUEST_DATE");
+            query.Append(" ,to_char(A.RECEIVE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') as RECEIVE_DATE_FORMATTED");
             query.Append(" ,A.*,D.REQUIRED_DOCUMENT from TK_CLAIM_REQ_DOCUMENTS_T A ");
             query.Append(" left outer join GEN_PARAM_SETUPHD_T AG on AG.ORG_ID = A.org_id   AND AG.APPLICATION_ID = A.APPLICATION_ID and AG.SETUP_NAME = 'REQUIRED DOCUMENT STATUS' ");
             query.Append(" left outer join GEN_PARAM_SETUP_DTL_T BG on AG.ORG_ID = BG.ORG_ID and  AG.SETUP_ID = BG.SETUP_ID AND AG.APPLICATION_ID = BG.APPLICATION_ID and BG.ABBREVIATION = A.STATUS ");
@@ -161,11 +161,11 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
         {
             var query = new StringBuilder("select ");
             query.Append(" distinct cd.ORG_ID,cd.CD_ATTACHMENT_FILE,cd.BRANCH_ID,cd.APPLICATION_ID,cd.BENEFIT_CODE");
-            query.Append(" ,to_char(cd.SUBMISSION_DATE,'" + EvteTec.DD_MM_YYYY + "') as SUBMISSION_DATE");
-            query.Append(" ,to_char(cd.SUBMISSION_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') as FORMATTED_SUBMISSION_DATE");
+            query.Append(" ,to_char(cd.SUBMISSION_DATE,'" + DateFormats.DD_MM_YYYY + "') as SUBMISSION_DATE");
+            query.Append(" ,to_char(cd.SUBMISSION_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') as FORMATTED_SUBMISSION_DATE");
             query.Append(" ,cd.ASSESSMENT_ID,cd.SUB_PRODUCT_CODE,cd.CLAIM_NO,cd.C_DECISION_ID,cd.DECISION_VALUE,cd.DECISION_STATUS");
-            query.Append(" ,to_char(cd.DECISION_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') DECISION_DATE_DISPLAY");
-            query.Append(" ,to_char(cd.DECISION_DATE,'" + EvteTec.DD_MM_YYYY + "') DECISION_DATE");
+            query.Append(" ,to_char(cd.DECISION_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') DECISION_DATE_DISPLAY");
+            query.Append(" ,to_char(cd.DECISION_DATE,'" + DateFormats.DD_MM_YYYY + "') DECISION_DATE");
             query.Append(" ,(b.DESCRIPTION) CD_STATUS,CLAIM_YEAR ");
             query.Append(" from  TK_CLAIM_COMMITTE_DECISION_T cd,GEN_PARAM_SETUPHD_T a, GEN_PARAM_SETUP_DTL_T b ");
             query.Append(" wHERE a.ORG_ID=b.ORG_ID AND a.APPLICATION_ID=b.APPLICATION_ID AND A.APPLICATION_ID=CD.APPLICATION_ID AND A.SETUP_ID=B.SETUP_ID AND cd.ORG_ID=a.ORG_ID AND a.SETUP_NAME='COMMITTE DECISION STATUS' ");
@@ -185,11 +185,11 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
         {
             var query = new StringBuilder("select ");
             query.Append(" distinct cd.ORG_ID,cd.REMARKS,CD.AUDIT_ATTACHMENT_FILE,cd.BRANCH_ID,cd.APPLICATION_ID,cd.BENEFIT_CODE");
-            query.Append(" ,to_char(cd.SUBMISSION_DATE,'" + EvteTec.DD_MM_YYYY + "') as SUBMISSION_DATE");
-            query.Append(" ,to_char(cd.SUBMISSION_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') as FORMATTED_SUBMISSION_DATE");
+            query.Append(" ,to_char(cd.SUBMISSION_DATE,'" + DateFormats.DD_MM_YYYY + "') as SUBMISSION_DATE");
+            query.Append(" ,to_char(cd.SUBMISSION_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') as FORMATTED_SUBMISSION_DATE");
             query.Append(" ,cd.ASSESSMENT_ID,cd.SUB_PRODUCT_CODE,cd.CLAIM_NO,cd.AUDIT_ID,cd.DECISION_STATUS");
-            query.Append(" ,to_char(cd.DECISION_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') DECISION_DATE_DISPLAY");
-            query.Append(" ,to_char(cd.DECISION_DATE,'" + EvteTec.DD_MM_YYYY + "') DECISION_DATE");
+            query.Append(" ,to_char(cd.DECISION_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') DECISION_DATE_DISPLAY");
+            query.Append(" ,to_char(cd.DECISION_DATE,'" + DateFormats.DD_MM_YYYY + "') DECISION_DATE");
             query.Append(" ,(b.DESCRIPTION)CD_STATUS,CLAIM_YEAR ");
             query.Append(" from  TK_CLAIM_INTERNAL_AUDIT_T cd,GEN_PARAM_SETUPHD_T a, GEN_PARAM_SETUP_DTL_T b ");
             query.Append(" wHERE ");

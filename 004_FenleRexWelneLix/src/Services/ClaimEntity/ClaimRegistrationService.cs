@@ -44,20 +44,20 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
             sbQuery.Append(" ,a.ORG_ID,a.BRANCH_ID,a.SUB_PRODUCT_CODE,a.CLAIM_NO, a.APPLICATION_ID,a.INITIAL_CLAIM_AMOUNT, a.CLAIM_INTIMATION_NM,a.TOTAL_DAYS, ");
             sbQuery.Append(" a.REPORTED_MOB_NM, a.REPORTED_CNIC,a.CAUSE_DETAIL,a.REPORTED_EMAIL,A.DISTRICT,a.REPORTED_RELATION ");
             sbQuery.Append(" ,a.CLAIM_REGISTRATION_NO,a.REPORTED_BY,a.POLICY_HOLDER ");
-            sbQuery.Append(" , TO_CHAR (REPORTING_DATE, '").Append(EvteTec.DD_MM_YYYY).Append("') REPORTING_DATE ");
-            sbQuery.Append(" , TO_CHAR (REPORTING_DATE, '").Append(EvteTec.DD_MON_YYYY_DASH).Append("') REPORTING_DATE_DISPLAY ");
-            sbQuery.Append(" ,TO_CHAR (A.EVENT_DATE, '").Append(EvteTec.DD_MM_YYYY).Append("') EVENT_DATE ");
-            sbQuery.Append(" ,TO_CHAR (A.EVENT_DATE, '").Append(EvteTec.DD_MM_YYYY).Append("') EVENT_DATE_DISPLAY ");
+            sbQuery.Append(" , TO_CHAR (REPORTING_DATE, '").Append(DateFormats.DD_MM_YYYY).Append("') REPORTING_DATE ");
+            sbQuery.Append(" , TO_CHAR (REPORTING_DATE, '").Append(DateFormats.DD_MON_YYYY_DASH).Append("') REPORTING_DATE_DISPLAY ");
+            sbQuery.Append(" ,TO_CHAR (A.EVENT_DATE, '").Append(DateFormats.DD_MM_YYYY).Append("') EVENT_DATE ");
+            sbQuery.Append(" ,TO_CHAR (A.EVENT_DATE, '").Append(DateFormats.DD_MM_YYYY).Append("') EVENT_DATE_DISPLAY ");
             sbQuery.Append(" ,a.INSURED_NAME_REPORTED, a.POLICY_NO,a.ENDORSEMENT_NO,a.INSURED_ID,(i.FIRST_NAME||i.last_name) INSURED_PERSON ");
             sbQuery.Append(" ,a.LOSS_NATURE,a.LOSS_TYPE,A.PROXIMATE_CAUSE,a.CAUSE_OF_LOSS,a.REMARKS,a.CREATED_BY,a.IS_TRANSFERRED ");
             sbQuery.Append(" ,a.CLAIM_INTIMATION_NM ");
-            sbQuery.Append(" , TO_CHAR (a.CREATION_DATE, '").Append(EvteTec.DD_MM_YYYY).Append("') CREATION_DATE ");
-            sbQuery.Append(" , TO_CHAR (a.CREATION_DATE, '").Append(EvteTec.DD_MON_YYYY_DASH).Append("') CREATION_DATE_DISPLAY ");
-            sbQuery.Append(" ,TO_CHAR (a.ADMISSION_DATE, '").Append(EvteTec.DD_MM_YYYY).Append("') ADMISSION_DATE ");
-            sbQuery.Append(" ,TO_CHAR (a.DISCHARGE_DATE, '").Append(EvteTec.DD_MM_YYYY).Append("') DISCHARGE_DATE ");
-            sbQuery.Append(" ,TO_CHAR (a.ISSUE_DATE, '").Append(EvteTec.DD_MM_YYYY).Append("') ISSUE_DATE ");
-            sbQuery.Append(" ,TO_CHAR(a.LAST_ACTIVE_AT_WORK_DATE, '").Append(EvteTec.DD_MM_YYYY).Append("') LAST_ACTIVE_AT_WORK_DATE ");
-            sbQuery.Append(" , TO_CHAR(a.LAST_SALARY_PAID_DATE, '").Append(EvteTec.DD_MM_YYYY).Append("') LAST_SALARY_PAID_DATE ");
+            sbQuery.Append(" , TO_CHAR (a.CREATION_DATE, '").Append(DateFormats.DD_MM_YYYY).Append("') CREATION_DATE ");
+            sbQuery.Append(" , TO_CHAR (a.CREATION_DATE, '").Append(DateFormats.DD_MON_YYYY_DASH).Append("') CREATION_DATE_DISPLAY ");
+            sbQuery.Append(" ,TO_CHAR (a.ADMISSION_DATE, '").Append(DateFormats.DD_MM_YYYY).Append("') ADMISSION_DATE ");
+            sbQuery.Append(" ,TO_CHAR (a.DISCHARGE_DATE, '").Append(DateFormats.DD_MM_YYYY).Append("') DISCHARGE_DATE ");
+            sbQuery.Append(" ,TO_CHAR (a.ISSUE_DATE, '").Append(DateFormats.DD_MM_YYYY).Append("') ISSUE_DATE ");
+            sbQuery.Append(" ,TO_CHAR(a.LAST_ACTIVE_AT_WORK_DATE, '").Append(DateFormats.DD_MM_YYYY).Append("') LAST_ACTIVE_AT_WORK_DATE ");
+            sbQuery.Append(" , TO_CHAR(a.LAST_SALARY_PAID_DATE, '").Append(DateFormats.DD_MM_YYYY).Append("') LAST_SALARY_PAID_DATE ");
             sbQuery.Append(" , a.EVENT_PLACE,a.REPORTED_MOB_NM,a.EVENT_COUNTRY,a.EVENT_STATE,a.HOSPITAL_TYPE,a.PANEL_HOSPITAL,a.NON_PANEL_HOSPITAL  ");
             sbQuery.Append(" FROM CLAIM_REGISTRATION_T a  ");
             sbQuery.Append(" left join GLAS_CLIENT_SETUP_T cl on a.org_id=cl.org_id and a.POLICY_HOLDER=cl.client_code  ");
@@ -103,7 +103,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
 
             if (!string.IsNullOrEmpty(model.DateFrom) && !string.IsNullOrEmpty(model.DateTo))
             {
-                sbQuery.Append(" AND trunc(a.CREATION_DATE) between  to_date(:DATE_FROM,'").Append(EvteTec.DD_MM_YYYY).Append("') and to_date(:DATE_TO,'").Append(EvteTec.DD_MM_YYYY).Append("')  ");
+                sbQuery.Append(" AND trunc(a.CREATION_DATE) between  to_date(:DATE_FROM,'").Append(DateFormats.DD_MM_YYYY).Append("') and to_date(:DATE_TO,'").Append(DateFormats.DD_MM_YYYY).Append("')  ");
                 queryParams.Add(new OracleParameter("DATE_FROM", model.DateFrom));
                 queryParams.Add(new OracleParameter("DATE_TO", model.DateTo));
             }
@@ -793,7 +793,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
             {
                 if (model.DateFrom != "" && model.DateFrom != null && model.DateTo != "" && model.DateTo != null)
                 {
-                    query += " AND ant." + model.SearchOnBasisOf + " BETWEEN TO_DATE(:DATE_FROM,'" + EvteTec.DD_MM_YYYY + "') AND TO_DATE(:DATE_TO,'" + EvteTec.DD_MM_YYYY + "')";
+                    query += " AND ant." + model.SearchOnBasisOf + " BETWEEN TO_DATE(:DATE_FROM,'" + DateFormats.DD_MM_YYYY + "') AND TO_DATE(:DATE_TO,'" + DateFormats.DD_MM_YYYY + "')";
                     queryParams.Add(new OracleParameter("DATE_FROM", model.DateFrom));
                     queryParams.Add(new OracleParameter("DATE_TO", model.DateTo));
                 }
@@ -1135,7 +1135,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
         public DataTable GetPolicyDetail(ClaimModel model)
         {
             List<OracleParameter> queryParams = new List<OracleParameter>();
-            string query = "SELECT a.ORG_ID, a.BRANCH_ID,a.ISSUE_COUNT,a.MASTER_REF_NO, a.PRODUCT_CODE, a.SUB_PRODUCT_CODE, a.TAKAFUL_TYPE, a.DOCUMENT_TYPE, a.DOCUMENT_NO, a.RECORD_TYPE, a.DOCUMENT_YEAR\r\n            ,a.POSTING_TAG,a.GDH_DOC_REFERENCE_NO, a.PPS_PARTY_CODE,GDH_SUM_INSURED,GDH_GROSS_PREMIUM,GDH_NET_PREMIUM\r\n            ,to_char(GDH_ISSUE_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') GDH_ISSUE_DATE_DISPLAY,to_char(GDH_ISSUE_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') GDH_ISSUE_DATE\r\n            ,to_char(GDH_COMM_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') GDH_COMM_DATE_DISPLAY,to_char(GDH_COMM_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') GDH_COMM_DATE\r\n            ,to_char(GDH_EXPIRY_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') GDH_EXPIRY_DATE_DISPLAY,to_char(GDH_EXPIRY_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') GDH_EXPIRY_DATE,s.CLIENT_DESC\r\n            from TK_DOC_HEADER_T a,GLAS_CLIENT_SETUP_T s\r\n            where a.ORG_ID='" + model.OrgId.ToString() + "' AND a.BRANCH_ID=" + model.BranchId.ToString() + " and a.SUB_PRODUCT_CODE=:SUB_PRODUCT_CODE\r\n            and (a.GDH_DOC_REFERENCE_NO=:POLICY_NO or a.MASTER_REF_NO=:POLICY_NO2) and a.PPS_PARTY_CODE=s.CLIENT_CODE and a.ORG_ID=s.ORG_ID ";
+            string query = "SELECT a.ORG_ID, a.BRANCH_ID,a.ISSUE_COUNT,a.MASTER_REF_NO, a.PRODUCT_CODE, a.SUB_PRODUCT_CODE, a.TAKAFUL_TYPE, a.DOCUMENT_TYPE, a.DOCUMENT_NO, a.RECORD_TYPE, a.DOCUMENT_YEAR\r\n            ,a.POSTING_TAG,a.GDH_DOC_REFERENCE_NO, a.PPS_PARTY_CODE,GDH_SUM_INSURED,GDH_GROSS_PREMIUM,GDH_NET_PREMIUM\r\n            ,to_char(GDH_ISSUE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') GDH_ISSUE_DATE_DISPLAY,to_char(GDH_ISSUE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') GDH_ISSUE_DATE\r\n            ,to_char(GDH_COMM_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') GDH_COMM_DATE_DISPLAY,to_char(GDH_COMM_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') GDH_COMM_DATE\r\n            ,to_char(GDH_EXPIRY_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') GDH_EXPIRY_DATE_DISPLAY,to_char(GDH_EXPIRY_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') GDH_EXPIRY_DATE,s.CLIENT_DESC\r\n            from TK_DOC_HEADER_T a,GLAS_CLIENT_SETUP_T s\r\n            where a.ORG_ID='" + model.OrgId.ToString() + "' AND a.BRANCH_ID=" + model.BranchId.ToString() + " and a.SUB_PRODUCT_CODE=:SUB_PRODUCT_CODE\r\n            and (a.GDH_DOC_REFERENCE_NO=:POLICY_NO or a.MASTER_REF_NO=:POLICY_NO2) and a.PPS_PARTY_CODE=s.CLIENT_CODE and a.ORG_ID=s.ORG_ID ";
             queryParams.Add(new OracleParameter("SUB_PRODUCT_CODE", model.SubProductCode));
             queryParams.Add(new OracleParameter("POLICY_NO", model.PolicyNo));
             queryParams.Add(new OracleParameter("POLICY_NO2", model.PolicyNo));
@@ -1154,7 +1154,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
         #region GetInsuredSummary
         public DataTable GetSummaryInsuredDetail(ClaimModel model)
         {
-            string query = "select a.ITEM_NO, a.DESIGNATION_CODE, a.AGE, a.RETIREMENT_DATE,to_char(DATE_OF_BIRTH,'" + EvteTec.DD_MON_YYYY_DASH + "') DATE_OF_BIRTH\r\n            ,to_char(DATE_OF_BIRTH,'" + EvteTec.DD_MON_YYYY_DASH + "') DATE_OF_BIRTH_DISPLAY,to_char(JOINING_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') JOINING_DATE\r\n            ,to_char(JOINING_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') JOINING_DATE_DISPLAY,to_char(EFFECTIVE_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') EFFECTIVE_DATE\r\n            ,to_char(EFFECTIVE_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') EFFECTIVE_DATE_DISPLAY,to_char(RETIREMENT_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') RETIREMENT_DATE_D\r\n            from CL_DOC_CLAIM_INSURED_ITEMS_T a where a.ORG_ID='" + model.OrgId.ToString() + "' \r\n            and a.BRANCH_ID=" + model.BranchId.ToString() + " and a.SUB_PRODUCT_CODE=:SUB_PRODUCT_CODE\r\n            and a.ITEM_NO='" + model.InsuredId.ToString() + "' ";
+            string query = "select a.ITEM_NO, a.DESIGNATION_CODE, a.AGE, a.RETIREMENT_DATE,to_char(DATE_OF_BIRTH,'" + DateFormats.DD_MON_YYYY_DASH + "') DATE_OF_BIRTH\r\n            ,to_char(DATE_OF_BIRTH,'" + DateFormats.DD_MON_YYYY_DASH + "') DATE_OF_BIRTH_DISPLAY,to_char(JOINING_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') JOINING_DATE\r\n            ,to_char(JOINING_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') JOINING_DATE_DISPLAY,to_char(EFFECTIVE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') EFFECTIVE_DATE\r\n            ,to_char(EFFECTIVE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') EFFECTIVE_DATE_DISPLAY,to_char(RETIREMENT_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') RETIREMENT_DATE_D\r\n            from CL_DOC_CLAIM_INSURED_ITEMS_T a where a.ORG_ID='" + model.OrgId.ToString() + "' \r\n            and a.BRANCH_ID=" + model.BranchId.ToString() + " and a.SUB_PRODUCT_CODE=:SUB_PRODUCT_CODE\r\n            and a.ITEM_NO='" + model.InsuredId.ToString() + "' ";
 
             DataTable dtInsured = DB.ExecuteQuery(query, new OracleParameter[] { new OracleParameter("SUB_PRODUCT_CODE", model.SubProductCode) });
             return dtInsured;
@@ -1179,13 +1179,13 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
         public DataTable GetInsuredDetail(ClaimModel model)
         {
             StringBuilder sbQuery = new StringBuilder("select A.ITEM_BRANCH_ID,PROD.AGE_BASIS,PROD.CALCULATION_AGE_TYPE,CASE m.UW_STATUS WHEN 'N' THEN 'Completed' else  '' END AS UW_STATUS,a.ITEM_NO, a.PLAN_CODE,p.PLAN_DESCRIPTION,a.DESIGNATION_CODE,A.ITEM_NO,a.CNIC_NO,a.EMPLOYEE_EMAIL_ADDRESS,a.GENDER,a.AGE, a.RETIREMENT_DATE,d.DESIGNATION_DESC,c.CATEGORY_DESC,(a.FIRST_NAME||' '|| a.LAST_NAME)FULLNAME");
-            sbQuery.Append(",to_char(a.DATE_OF_BIRTH,'" + EvteTec.DD_MM_YYYY + "') DATE_OF_BIRTH");
-            sbQuery.Append(", to_char(a.DATE_OF_BIRTH,'" + EvteTec.DD_MON_YYYY_DASH + "') DATE_OF_BIRTH_DISPLAY");
-            sbQuery.Append(",to_char(a.JOINING_DATE,'" + EvteTec.DD_MM_YYYY + "') JOINING_DATE");
-            sbQuery.Append(", to_char(a.JOINING_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') JOINING_DATE_DISPLAY");
-            sbQuery.Append(",to_char(a.EFFECTIVE_DATE,'" + EvteTec.DD_MM_YYYY + "') EFFECTIVE_DATE");
-            sbQuery.Append(", to_char(a.EFFECTIVE_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') EFFECTIVE_DATE_DISPLAY");
-            sbQuery.Append(",to_char(a.RETIREMENT_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') RETIREMENT_DATE_D,");
+            sbQuery.Append(",to_char(a.DATE_OF_BIRTH,'" + DateFormats.DD_MM_YYYY + "') DATE_OF_BIRTH");
+            sbQuery.Append(", to_char(a.DATE_OF_BIRTH,'" + DateFormats.DD_MON_YYYY_DASH + "') DATE_OF_BIRTH_DISPLAY");
+            sbQuery.Append(",to_char(a.JOINING_DATE,'" + DateFormats.DD_MM_YYYY + "') JOINING_DATE");
+            sbQuery.Append(", to_char(a.JOINING_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') JOINING_DATE_DISPLAY");
+            sbQuery.Append(",to_char(a.EFFECTIVE_DATE,'" + DateFormats.DD_MM_YYYY + "') EFFECTIVE_DATE");
+            sbQuery.Append(", to_char(a.EFFECTIVE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') EFFECTIVE_DATE_DISPLAY");
+            sbQuery.Append(",to_char(a.RETIREMENT_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') RETIREMENT_DATE_D,");
             sbQuery.Append("a.FOLIO_NO,a.PERSONAL_ID,");
             sbQuery.Append("a.FCL,a.SUM_INSURED,rel.RELATION_DESC,rel.relation_code as dependent_relation,a.BANK_NAME,a.ACCOUNT_NO,a.EMPLOYEE_CONTACT,a.EMPLOYEE_EMAIL_ADDRESS ");
             if(model.IsGroupHealth)
@@ -1308,17 +1308,17 @@ iNNER JOIN BENEFIT_TYPE_T B ON B.ORG_ID = LB.ORG_ID AND B.BENEFIT_TYPE_CODE = LB
             StringBuilder query = new StringBuilder("select  ");
             query.Append(" ORG_ID,EMPLOYEE_ID,BRANCH_ID,SUB_PRODUCT_CODE,reporting_time,PROXIMATE_CAUSE,TOTAL_DAYS,CLAIM_NO ");
             query.Append(" ,CLAIM_REGISTRATION_NO,CAUSE_DETAIL,REPORTED_BY,POLICY_HOLDER ");
-            query.Append(" ,TO_CHAR(REPORTING_DATE,'").Append(EvteTec.DD_MON_YYYY_DASH).Append("') AS REPORTING_DATE ");
-            query.Append(" ,TO_CHAR(EVENT_DATE, '").Append(EvteTec.DD_MON_YYYY_DASH).Append("') AS EVENT_DATE ");
+            query.Append(" ,TO_CHAR(REPORTING_DATE,'").Append(DateFormats.DD_MON_YYYY_DASH).Append("') AS REPORTING_DATE ");
+            query.Append(" ,TO_CHAR(EVENT_DATE, '").Append(DateFormats.DD_MON_YYYY_DASH).Append("') AS EVENT_DATE ");
             query.Append(" , INSURED_NAME_REPORTED, POLICY_NO, LOSS_TYPE, INSURED_ID, LOSS_NATURE ");
             query.Append(" , CAUSE_OF_LOSS, REMARKS ");
             query.Append(" ,").Append(MilaRo.NVL).Append("(INITIAL_CLAIM_AMOUNT,0) INITIAL_CLAIM_AMOUNT ");
             query.Append(" , IS_TRANSFERRED, ");
-            query.Append(" TO_CHAR (ADMISSION_DATE, '").Append(EvteTec.DD_MON_YYYY_DASH).Append("') ADMISSION_DATE ");
-            query.Append(" ,TO_CHAR (DISCHARGE_DATE, '").Append(EvteTec.DD_MON_YYYY_DASH).Append("') DISCHARGE_DATE ");
-            query.Append(" ,TO_CHAR (ISSUE_DATE, '").Append(EvteTec.DD_MON_YYYY_DASH).Append("') ISSUE_DATE, ");
-            query.Append(" TO_CHAR(LAST_ACTIVE_AT_WORK_DATE, '").Append(EvteTec.DD_MM_YYYY).Append("') LAST_ACTIVE_AT_WORK_DATE ");
-            query.Append(" , TO_CHAR(LAST_SALARY_PAID_DATE, '").Append(EvteTec.DD_MM_YYYY).Append("') LAST_SALARY_PAID_DATE ");
+            query.Append(" TO_CHAR (ADMISSION_DATE, '").Append(DateFormats.DD_MON_YYYY_DASH).Append("') ADMISSION_DATE ");
+            query.Append(" ,TO_CHAR (DISCHARGE_DATE, '").Append(DateFormats.DD_MON_YYYY_DASH).Append("') DISCHARGE_DATE ");
+            query.Append(" ,TO_CHAR (ISSUE_DATE, '").Append(DateFormats.DD_MON_YYYY_DASH).Append("') ISSUE_DATE, ");
+            query.Append(" TO_CHAR(LAST_ACTIVE_AT_WORK_DATE, '").Append(DateFormats.DD_MM_YYYY).Append("') LAST_ACTIVE_AT_WORK_DATE ");
+            query.Append(" , TO_CHAR(LAST_SALARY_PAID_DATE, '").Append(DateFormats.DD_MM_YYYY).Append("') LAST_SALARY_PAID_DATE ");
             query.Append(" , EVENT_PLACE, ");
             query.Append(" CLAIM_INTIMATION_NM, REPORTED_MOB_NM, EVENT_COUNTRY,EVENT_STATE,REPORTED_CNIC,CLAIM_PAYMENT_TYPE,DISTRICT ");
             query.Append(" , REPORTED_EMAIL, REPORTED_RELATION,FAX_NO, APPLICATION_ID, ENDORSEMENT_NO,HOSPITAL_TYPE,PANEL_HOSPITAL ");
@@ -1635,7 +1635,7 @@ iNNER JOIN BENEFIT_TYPE_T B ON B.ORG_ID = LB.ORG_ID AND B.BENEFIT_TYPE_CODE = LB
 
         public DataTable CustomQueryRegRequiredDocuments(ClaimModel model)
         {
-            StringBuilder columns = new StringBuilder("select ROW_NUMBER() over (order by a.ATTACHMENT_CODE asc) AS SR_NO,BG.DESCRIPTION AS DOC_STATUS,to_char(A.RECEIVE_DATE,'" + EvteTec.DD_MM_YYYY  + "') as RECEIVE_DATE,to_char(A.CREATION_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') as REQUEST_DATE,to_char(A.RECEIVE_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') as RECEIVE_DATE_FORMATTED,A.*,D.REQUIRED_DOCUMENT from TK_CLAIM_REGIS_DOCUMENTS_T A\r\n            left outer join GEN_PARAM_SETUPHD_T AG on AG.ORG_ID = A.org_id   AND AG.APPLICATION_ID = A.APPLICATION_ID and AG.SETUP_NAME = 'REQUIRED DOCUMENT STATUS'\r\n            left outer join GEN_PARAM_SETUP_DTL_T BG on AG.ORG_ID = BG.ORG_ID and  AG.SETUP_ID = BG.SETUP_ID AND AG.APPLICATION_ID = BG.APPLICATION_ID and BG.ABBREVIATION = A.STATUS\r\n\r\n             INNER JOIN CLAIM_REGISTRATION_T C ON A.ORG_ID = C.ORG_ID AND A.BRANCH_ID = C.BRANCH_ID AND A.SUB_PRODUCT_CODE = C.SUB_PRODUCT_CODE AND A.APPLICATION_ID = C.APPLICATION_ID AND A.CLAIM_NO = C.CLAIM_NO and a.claim_year=c.claim_year\r\n            INNER JOIN LT_DOCUMENT_REQUIREMENT_MAP_T D ON A.ORG_ID = D.ORG_ID AND A.ATTACHMENT_CODE = D.DOC_REQUIREMENT_CODE AND D.LOSS_TYPE_CODE = C.LOSS_TYPE\r\n             WHERE A.ORG_ID=" + model.OrgId.ToString() + " AND A.APPLICATION_ID=" + model.AppId.ToString() +" AND A.CLAIM_NO=:CLAIM_NO and a.claim_year=:CLAIM_YEAR");
+            StringBuilder columns = new StringBuilder("select ROW_NUMBER() over (order by a.ATTACHMENT_CODE asc) AS SR_NO,BG.DESCRIPTION AS DOC_STATUS,to_char(A.RECEIVE_DATE,'" + DateFormats.DD_MM_YYYY  + "') as RECEIVE_DATE,to_char(A.CREATION_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') as REQUEST_DATE,to_char(A.RECEIVE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') as RECEIVE_DATE_FORMATTED,A.*,D.REQUIRED_DOCUMENT from TK_CLAIM_REGIS_DOCUMENTS_T A\r\n            left outer join GEN_PARAM_SETUPHD_T AG on AG.ORG_ID = A.org_id   AND AG.APPLICATION_ID = A.APPLICATION_ID and AG.SETUP_NAME = 'REQUIRED DOCUMENT STATUS'\r\n            left outer join GEN_PARAM_SETUP_DTL_T BG on AG.ORG_ID = BG.ORG_ID and  AG.SETUP_ID = BG.SETUP_ID AND AG.APPLICATION_ID = BG.APPLICATION_ID and BG.ABBREVIATION = A.STATUS\r\n\r\n             INNER JOIN CLAIM_REGISTRATION_T C ON A.ORG_ID = C.ORG_ID AND A.BRANCH_ID = C.BRANCH_ID AND A.SUB_PRODUCT_CODE = C.SUB_PRODUCT_CODE AND A.APPLICATION_ID = C.APPLICATION_ID AND A.CLAIM_NO = C.CLAIM_NO and a.claim_year=c.claim_year\r\n            INNER JOIN LT_DOCUMENT_REQUIREMENT_MAP_T D ON A.ORG_ID = D.ORG_ID AND A.ATTACHMENT_CODE = D.DOC_REQUIREMENT_CODE AND D.LOSS_TYPE_CODE = C.LOSS_TYPE\r\n             WHERE A.ORG_ID=" + model.OrgId.ToString() + " AND A.APPLICATION_ID=" + model.AppId.ToString() +" AND A.CLAIM_NO=:CLAIM_NO and a.claim_year=:CLAIM_YEAR");
             columns.Append(" and a.BRANCH_ID=").Append(model.BranchId).Append(" and a.SUB_PRODUCT_CODE=:SUB_PRODUCT_CODE");
             OracleParameter[] queryParams = { new OracleParameter("CLAIM_NO", model.ClaimNo),
                 new OracleParameter("CLAIM_YEAR", model.CLAIM_YEAR),
@@ -1738,7 +1738,7 @@ iNNER JOIN BENEFIT_TYPE_T B ON B.ORG_ID = LB.ORG_ID AND B.BENEFIT_TYPE_CODE = LB
             StringBuilder query = new StringBuilder("select DISTINCT " + MilaRo.NVL + "(B.FREE_COVER_LIMIT,0) FCL from GLAS_DOC_BENEFIT_T B LEFT JOIN TK_DOC_HEADER_T A ON a.ORG_ID = b.ORG_ID and a.BRANCH_ID = b.BRANCH_ID and a.PRODUCT_CODE = b.PRODUCT_CODE and a.SUB_PRODUCT_CODE = b.SUB_PRODUCT_CODE and a.TAKAFUL_TYPE = b.TAKAFUL_TYPE and a.DOCUMENT_TYPE = b.DOCUMENT_TYPE and a.DOCUMENT_NO = b.DOCUMENT_NO and a.RECORD_TYPE = b.RECORD_TYPE and a.DOCUMENT_YEAR = b.DOCUMENT_YEAR and a.ISSUE_COUNT = b.ISSUE_COUNT and a.ENDORSEMENT_NO = b.ENDORSEMENT_NO and a.APPLICATION_ID = b.APPLICATION_ID  ");
             query.Append("WHERE B.BENEFIT_TYPE='B' AND A.ORG_ID=:ORG_ID AND A.MASTER_REF_NO=:POLICY_NO AND A.ENDORSEMENT_NO=:ENDORSEMENT_NO ");
             query.Append("and b.record_type= case A.endorsement_no when  0 then 'O' else 'P' end  ");
-            query.Append("and trunc(to_date(:EVENT_DATE,'"+EvteTec.DD_MM_YYYY+"')) between trunc(a.GDH_COMM_DATE) AND TRUNC(a.GDH_EXPIRY_DATE) ");
+            query.Append("and trunc(to_date(:EVENT_DATE,'"+DateFormats.DD_MM_YYYY+"')) between trunc(a.GDH_COMM_DATE) AND TRUNC(a.GDH_EXPIRY_DATE) ");
             OracleParameter[] query_param = {new OracleParameter("ORG_ID", model.OrgId),
                 new OracleParameter("POLICY_NO",model.PolicyNo),
                 new OracleParameter("ENDORSEMENT_NO", model.EndorsmentNo),

@@ -212,10 +212,10 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
             query += ",:BENEFIT_CODE";
 
             // New reserves are inserted with RESERVE_TYPE 1 and POST_TAG 'P'. REPORTING_DATE must
-            // be in EvteTec.DD_MM_YYYY form for to_date to accept it.
+            // be in DateFormats.DD_MM_YYYY form for to_date to accept it.
             query += ",1,'P',:POST_BY," + MilaRo.GetSysdateSyntax()
 
-                    + ",to_date(:RESERVE_DATE,'" + EvteTec.DD_MM_YYYY + "')";
+                    + ",to_date(:RESERVE_DATE,'" + DateFormats.DD_MM_YYYY + "')";
 
             query += ",:APPLICATION_ID";
             query += "," + MilaRo.GetSysdateSyntax();
@@ -231,7 +231,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
         }
         public string GetClaimIntimationDate(ClaimModel model, OracleCommand command)
         {
-            string query = "select to_char(REPORTING_DATE,'" + EvteTec.DD_MM_YYYY + "') FROM TK_CLAIM_INTIMATION_T "
+            string query = "select to_char(REPORTING_DATE,'" + DateFormats.DD_MM_YYYY + "') FROM TK_CLAIM_INTIMATION_T "
                 + "where ORG_ID=:ORG_ID AND BRANCH_ID=:BRANCH_ID "
                 + "AND CLAIM_NO=:CLAIM_NO AND APPLICATION_ID=:APPLICATION_ID";
             OracleParameter[] paramList = new OracleParameter[] { new OracleParameter("ORG_ID", model.OrgId), new OracleParameter("BRANCH_ID", model.BranchId),

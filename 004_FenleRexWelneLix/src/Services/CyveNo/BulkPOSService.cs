@@ -644,7 +644,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
             QueryDetail.Append(" BPHT.PROCESS_DATE,");
             // The raw PROCESS_DATE is kept for editing, and this second column carries the
             // formatted text for display.
-            QueryDetail.Append(" to_char(BPHT.PROCESS_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') AS PROCESS_DATE_DISP,");
+            QueryDetail.Append(" to_char(BPHT.PROCESS_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') AS PROCESS_DATE_DISP,");
             QueryDetail.Append(" BPHT.MAIN_PRODUCT_CODE,");
             QueryDetail.Append(" BPHT.SUB_PRODUCT_CODE,");
             QueryDetail.Append(" BPHT.IS_PROCESS,");
@@ -844,7 +844,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
             QueryDetail.Append("SELECT");
             QueryDetail.Append(" BPHT.ORG_ID,");
             QueryDetail.Append(" BPHT.BULK_POS_ID,");
-            QueryDetail.Append(" to_char(BPHT.PROCESS_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') AS PROCESS_DATE,");
+            QueryDetail.Append(" to_char(BPHT.PROCESS_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') AS PROCESS_DATE,");
             QueryDetail.Append(" BPHT.MAIN_PRODUCT_CODE,");
             QueryDetail.Append(" BPHT.SUB_PRODUCT_CODE,");
             QueryDetail.Append(" c.DESCRIPTION||' - '||a.DESCRIPTION as DESCRIPTION,");
@@ -871,7 +871,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
             // inside SQL literals, and they are parsed in dd/MM/yyyy form.
             if (!string.IsNullOrEmpty(ReqModel.FromDate) && !string.IsNullOrEmpty(ReqModel.ToDate))
             {
-                QueryDetail.Append(" AND BPHT.PROCESS_DATE BETWEEN TO_DATE('").Append(ReqModel.FromDate.Replace("'", "''")).Append("', '" + EvteTec.DD_MM_YYYY + "') and TO_DATE('").Append(ReqModel.ToDate.Replace("'", "''")).Append("', '" + EvteTec.DD_MM_YYYY + "')");
+                QueryDetail.Append(" AND BPHT.PROCESS_DATE BETWEEN TO_DATE('").Append(ReqModel.FromDate.Replace("'", "''")).Append("', '" + DateFormats.DD_MM_YYYY + "') and TO_DATE('").Append(ReqModel.ToDate.Replace("'", "''")).Append("', '" + DateFormats.DD_MM_YYYY + "')");
             }
             // Results are sorted by batch id, which with max+1 ids matches creation order.
             QueryDetail.Append(" order by BPHT.BULK_POS_ID");

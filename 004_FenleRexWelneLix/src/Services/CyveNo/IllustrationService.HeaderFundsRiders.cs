@@ -258,7 +258,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
                         .Append(EscapeSqlLiteral(model.Name1)).Append("','")
                         .Append(EscapeSqlLiteral(model.MiddleName1)).Append("','")
                         .Append(EscapeSqlLiteral(model.LastName1)).Append("',")
-                        .Append("to_date('").Append(EscapeSqlLiteral(model.DOB)).Append("','" + EvteTec.DD_MM_YYYY + " hh:mi:ss AM'),'")
+                        .Append("to_date('").Append(EscapeSqlLiteral(model.DOB)).Append("','" + DateFormats.DD_MM_YYYY + " hh:mi:ss AM'),'")
                         .Append(model.Age1).Append("','")
                         .Append(EscapeSqlLiteral(model.MobileNo)).Append("',")
                         .Append(model.PolicyTerm).Append(",")
@@ -266,7 +266,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
                     SaveString.Append(",").Append(model.BasicContributionModal).Append(",")
                         .Append(model.SumCoveredModal).Append(",")
                         .Append(model.BasicContributionAnnual).Append(",")
-                        .Append("to_date('").Append(EscapeSqlLiteral(model.CommDate)).Append("','" + EvteTec.DD_MM_YYYY + " hh:mi:ss AM'),")
+                        .Append("to_date('").Append(EscapeSqlLiteral(model.CommDate)).Append("','" + DateFormats.DD_MM_YYYY + " hh:mi:ss AM'),")
                         .Append(model.SubProductCode).Append(",")
                         .Append(model.ChannelId).Append(",")
                         .Append(model.TotalContributionModal).Append(",'")
@@ -284,7 +284,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
                         .Append(EscapeSqlLiteral(model.TaxStatus)).Append("','")
                         .Append(BelvaVia.Utils.UserGlobals.GetUserName())
                         .Append("',")
-                        .Append("to_date('").Append(DateTime.Now.ToString("dd/MM/yyyy")).Append("','" + EvteTec.DD_MM_YYYY + " hh:mi:ss AM'),")
+                        .Append("to_date('").Append(DateTime.Now.ToString("dd/MM/yyyy")).Append("','" + DateFormats.DD_MM_YYYY + " hh:mi:ss AM'),")
                         .Append(model.SumCovered.ToString()+")");
                     DB.ExecuteDML(SaveString.ToString(), command);
 
@@ -329,7 +329,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
                     .Append(EscapeSqlLiteral(model.Name1)).Append("','")
                     .Append(EscapeSqlLiteral(model.MiddleName1)).Append("','")
                     .Append(EscapeSqlLiteral(model.LastName1)).Append("',")
-                    .Append("to_date('").Append(EscapeSqlLiteral(model.DOB)).Append("','" + EvteTec.DD_MM_YYYY + " hh:mi:ss AM'),'")
+                    .Append("to_date('").Append(EscapeSqlLiteral(model.DOB)).Append("','" + DateFormats.DD_MM_YYYY + " hh:mi:ss AM'),'")
                     .Append(model.Age1).Append("','")
                     .Append(EscapeSqlLiteral(model.MobileNo)).Append("',")
                     .Append(model.PolicyTerm).Append(",")
@@ -337,7 +337,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
                 SaveString.Append(",").Append(model.BasicContributionModal).Append(",")
                     .Append(model.SumCoveredModal).Append(",")
                     .Append(model.BasicContributionAnnual).Append(",")
-                    .Append("to_date('").Append(EscapeSqlLiteral(model.CommDate)).Append("','" + EvteTec.DD_MM_YYYY + " hh:mi:ss AM'),")
+                    .Append("to_date('").Append(EscapeSqlLiteral(model.CommDate)).Append("','" + DateFormats.DD_MM_YYYY + " hh:mi:ss AM'),")
                     .Append(model.SubProductCode).Append(",")
                     .Append(model.ChannelId).Append(",")
                     .Append(model.TotalContributionModal).Append(",'")
@@ -355,7 +355,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
                     .Append(EscapeSqlLiteral(model.TaxStatus)).Append("','")
                     .Append(BelvaVia.Utils.UserGlobals.GetUserName())
                     .Append("',")
-                    .Append("to_date('").Append(DateTime.Now.ToString("dd/MM/yyyy")).Append("','" + EvteTec.DD_MM_YYYY + " hh:mi:ss AM'),")
+                    .Append("to_date('").Append(DateTime.Now.ToString("dd/MM/yyyy")).Append("','" + DateFormats.DD_MM_YYYY + " hh:mi:ss AM'),")
                     .Append(model.SumCovered.ToString() + ")");
                 DB.ExecuteDML(SaveString.ToString(), command);
 

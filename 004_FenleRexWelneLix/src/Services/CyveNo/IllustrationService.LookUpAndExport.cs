@@ -247,29 +247,29 @@ namespace FenleRex.WelneLix.Services.CyveNo
             if (!string.IsNullOrEmpty(model.AgentId) && model.AgentId != "0") whereString.Append(" and a.AGENT_ID in (").Append(ToQuotedInList(model.AgentId)).Append(") ");
             // The date range applies only when both ends are given. trunc makes the end date
             // include the whole of that day.
-            if (!string.IsNullOrEmpty(model.FromDate) && !string.IsNullOrEmpty(model.ToDate)) whereString.Append(" AND trunc(a.CREATION_DATE) between  to_date('" + model.FromDate.Replace("'", "''") + "','" + EvteTec.DD_MM_YYYY + "') and to_date('" + model.ToDate.Replace("'", "''") + "','" + EvteTec.DD_MM_YYYY + "') ");
+            if (!string.IsNullOrEmpty(model.FromDate) && !string.IsNullOrEmpty(model.ToDate)) whereString.Append(" AND trunc(a.CREATION_DATE) between  to_date('" + model.FromDate.Replace("'", "''") + "','" + DateFormats.DD_MM_YYYY + "') and to_date('" + model.ToDate.Replace("'", "''") + "','" + DateFormats.DD_MM_YYYY + "') ");
             // The ORDER BY stays inside the query text, and the count and paging wrappers depend
             // on this.
             whereString.Append(" order by DOCUMENT_NO desc, ISSUE_COUNT desc");
             StringBuilder selectString = new StringBuilder("a.ORG_ID,nvl(a.CANCEL_TAG,'N') CANCEL_TAG, a.MAIN_PRODUCT_CODE, a.SUB_PRODUCT_CODE, a.ISSUE_COUNT, a.BRANCH_ID, a.APPLICATION_ID, a.DOCUMENT_YEAR, a.DOCUMENT_NO, a.DOC_REFERENCE_NO, a.CREATED_BY,a.OCCUPATIONAL_INDUSTRY,a.OCCUPATION ");
             selectString.Append(",a.POSTING_TAG, a.SEND_TO_QUOTATION, gen_paramdtl.DESCRIPTION||' - '||b.DESCRIPTION as DESCRIPTION,a.MIDDLE_NAME1,a.LAST_NAME1, a.CONVERTED_DOC_NO, " + MilaRo.NVL + "(a.REVISED_TAG,'N')REVISED_TAG, " + MilaRo.NVL + "(a.CONVERT_TAG,'N')CONVERT_TAG, a.PAYMENT_TERM, a.PAYMENT_MODE, a.CNIC_NO,b.VALIDITY_DAYS,a.TAXSTATUS,a.TITLE");
-            selectString.Append(",to_char(ISSUE_DATE,'").Append(EvteTec.DD_MON_YYYY_DASH).Append("') ISSUE_DATE_DISPLAY");
-            selectString.Append(",to_char(ISSUE_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') ISSUE_DATE");
-            selectString.Append(",to_char(COMM_DATE,'").Append(EvteTec.DD_MON_YYYY_DASH).Append("') COMM_DATE_DISPLAY");
-            selectString.Append(",to_char(COMM_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') COMM_DATE");
-            selectString.Append(",to_char(EXPIRY_DATE,'").Append(EvteTec.DD_MON_YYYY_DASH).Append("') EXPIRY_DATE_DISPLAY");
-            selectString.Append(",to_char(EXPIRY_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') EXPIRY_DATE");
-            selectString.Append(",to_char(DOB1,'").Append(EvteTec.DD_MON_YYYY_DASH).Append("') DOB1_DISPLAY");
-            selectString.Append(",to_char(DOB1,'").Append(EvteTec.DD_MM_YYYY).Append("') DOB1");
-            selectString.Append(",to_char(DOB2,'").Append(EvteTec.DD_MON_YYYY_DASH).Append("') DOB2_DISPLAY");
-            selectString.Append(",to_char(DOB2,'").Append(EvteTec.DD_MM_YYYY).Append("') DOB2");
-            selectString.Append(",to_char(a.CREATION_DATE,'").Append(EvteTec.DD_MON_YYYY_DASH).Append("') CREATION_DATE_DISPLAY");
-            selectString.Append(",to_char(a.CREATION_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') CREATION_DATE");
-            selectString.Append(",to_char(a.CNIC_ISSUE_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') CNIC_ISSUE_DATE");
-            selectString.Append(",to_char(a.CNIC_EXPIRY_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') CNIC_EXPIRY_DATE");
-            selectString.Append(",to_char(a.CNIC_ISSUE_DATE2,'").Append(EvteTec.DD_MM_YYYY).Append("') CNIC_ISSUE_DATE2");
-            selectString.Append(",to_char(a.CNIC_EXPIRY_DATE2,'").Append(EvteTec.DD_MM_YYYY).Append("') CNIC_EXPIRY_DATE2");
-            selectString.Append(",to_char(a.PROPOSAL_ENTRY_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') PROPOSAL_ENTRY_DATE");
+            selectString.Append(",to_char(ISSUE_DATE,'").Append(DateFormats.DD_MON_YYYY_DASH).Append("') ISSUE_DATE_DISPLAY");
+            selectString.Append(",to_char(ISSUE_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') ISSUE_DATE");
+            selectString.Append(",to_char(COMM_DATE,'").Append(DateFormats.DD_MON_YYYY_DASH).Append("') COMM_DATE_DISPLAY");
+            selectString.Append(",to_char(COMM_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') COMM_DATE");
+            selectString.Append(",to_char(EXPIRY_DATE,'").Append(DateFormats.DD_MON_YYYY_DASH).Append("') EXPIRY_DATE_DISPLAY");
+            selectString.Append(",to_char(EXPIRY_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') EXPIRY_DATE");
+            selectString.Append(",to_char(DOB1,'").Append(DateFormats.DD_MON_YYYY_DASH).Append("') DOB1_DISPLAY");
+            selectString.Append(",to_char(DOB1,'").Append(DateFormats.DD_MM_YYYY).Append("') DOB1");
+            selectString.Append(",to_char(DOB2,'").Append(DateFormats.DD_MON_YYYY_DASH).Append("') DOB2_DISPLAY");
+            selectString.Append(",to_char(DOB2,'").Append(DateFormats.DD_MM_YYYY).Append("') DOB2");
+            selectString.Append(",to_char(a.CREATION_DATE,'").Append(DateFormats.DD_MON_YYYY_DASH).Append("') CREATION_DATE_DISPLAY");
+            selectString.Append(",to_char(a.CREATION_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') CREATION_DATE");
+            selectString.Append(",to_char(a.CNIC_ISSUE_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') CNIC_ISSUE_DATE");
+            selectString.Append(",to_char(a.CNIC_EXPIRY_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') CNIC_EXPIRY_DATE");
+            selectString.Append(",to_char(a.CNIC_ISSUE_DATE2,'").Append(DateFormats.DD_MM_YYYY).Append("') CNIC_ISSUE_DATE2");
+            selectString.Append(",to_char(a.CNIC_EXPIRY_DATE2,'").Append(DateFormats.DD_MM_YYYY).Append("') CNIC_EXPIRY_DATE2");
+            selectString.Append(",to_char(a.PROPOSAL_ENTRY_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') PROPOSAL_ENTRY_DATE");
             selectString.Append(",a.SECOND_LIFE,a.SMOKER_TAG,a.NAME1, a.NAME2, a.AGE1, a.AGE2, a.GENDER1, a.GENDER2,a.CNIC_NO2,a.RELATION_CODE, a.POLICY_TERM");
             selectString.Append(", a.REVISED_FROM_PROPOSAL, a.SUM_COVERED,PB.PARTNER_BRANCH_NAME , a.SUM_COVERED_INDEX, a.CONTRIBUTION_INDEX");
             selectString.Append(", a.BASIC_CONTRIBUTION, a.GROSS_CONTRIBUTION, a.NET_CONTRIBUTION");

@@ -34,9 +34,9 @@ namespace FenleRex.WelneLix.Services.CyveNo
             // Code joins the names with no separators, while FullName pads missing parts with
             // spaces.
             sqlStr.Append(@" 	nvl(b.FIRST_NAME, '') || nvl(b.MIDDLE_NAME, '') || nvl(b.LAST_NAME, '') Code,");
-            sqlStr.Append(@" 	to_char(b.CNIC_ISSUE_DATE, '").Append(EvteTec.DD_MM_YYYY).Append("') CNIC_ISSUE_DATE ,");
-            sqlStr.Append(@" 	to_char(b.CNIC_EXPIRY_DATE, '").Append(EvteTec.DD_MM_YYYY).Append("') CNIC_EXPIRY_DATE ,");
-            sqlStr.Append(@" 	to_char(b.DOB, '").Append(EvteTec.DD_MM_YYYY).Append("') DOB");
+            sqlStr.Append(@" 	to_char(b.CNIC_ISSUE_DATE, '").Append(DateFormats.DD_MM_YYYY).Append("') CNIC_ISSUE_DATE ,");
+            sqlStr.Append(@" 	to_char(b.CNIC_EXPIRY_DATE, '").Append(DateFormats.DD_MM_YYYY).Append("') CNIC_EXPIRY_DATE ,");
+            sqlStr.Append(@" 	to_char(b.DOB, '").Append(DateFormats.DD_MM_YYYY).Append("') DOB");
             sqlStr.Append(@" FROM");
             sqlStr.Append(@" 	GLAS_CLIENT_SETUP_T a,");
             sqlStr.Append(@" 	GLAS_CLIENT_PERS_INFO_T b");
@@ -64,9 +64,9 @@ namespace FenleRex.WelneLix.Services.CyveNo
 				sqlStr.Append(@" 	b.LAST_NAME ,");
 				sqlStr.Append(@" 	nvl(b.NAME, ' ') || ' ' || nvl(b.MIDDLE_NAME, ' ') || ' ' || nvl(b.LAST_NAME, ' ') FullName,");
 				sqlStr.Append(@" 	nvl(b.NAME, '') || nvl(b.MIDDLE_NAME, '') || nvl(b.LAST_NAME, '') Code,");
-				sqlStr.Append(@" 	to_char(b.CNIC_ISSUE_DATE, '").Append(EvteTec.DD_MM_YYYY).Append("') CNIC_ISSUE_DATE ,");
-				sqlStr.Append(@" 	to_char(b.CNIC_EXPIRY_DATE, '").Append(EvteTec.DD_MM_YYYY).Append("') CNIC_EXPIRY_DATE ,");
-				sqlStr.Append(@" 	to_char(b.DOB, '").Append(EvteTec.DD_MM_YYYY).Append("') DOB");
+				sqlStr.Append(@" 	to_char(b.CNIC_ISSUE_DATE, '").Append(DateFormats.DD_MM_YYYY).Append("') CNIC_ISSUE_DATE ,");
+				sqlStr.Append(@" 	to_char(b.CNIC_EXPIRY_DATE, '").Append(DateFormats.DD_MM_YYYY).Append("') CNIC_EXPIRY_DATE ,");
+				sqlStr.Append(@" 	to_char(b.DOB, '").Append(DateFormats.DD_MM_YYYY).Append("') DOB");
 				sqlStr.Append(@" FROM");
 				sqlStr.Append(@" 	TK_ILL_ADHOC_CLIENT_T b");
 				sqlStr.Append(" 	WHERE b.ORG_ID = :ORG_ID ");

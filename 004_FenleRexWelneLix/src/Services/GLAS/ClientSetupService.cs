@@ -53,7 +53,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             // An inner join to the relation setup means a family member whose RELATION_CODE has no
             // setup row is not returned.
-            StringBuilder SBQuery = new StringBuilder("select a.FAM_NAME,to_char(a.FAM_DOB, '" + EvteTec.DD_MM_YYYY + "') FAM_DOB,a.RELATION_CODE, b.RELATION_DESC from GLAS_CLIENT_EMP_FAM_T a, GLAS_RELATION_SETUP_T b ");
+            StringBuilder SBQuery = new StringBuilder("select a.FAM_NAME,to_char(a.FAM_DOB, '" + DateFormats.DD_MM_YYYY + "') FAM_DOB,a.RELATION_CODE, b.RELATION_DESC from GLAS_CLIENT_EMP_FAM_T a, GLAS_RELATION_SETUP_T b ");
             SBQuery.Append(" where a.ORG_ID = b.ORG_ID ");
             SBQuery.Append(" and a.RELATION_CODE=b.RELATION_CODE");
             SBQuery.Append(" and a.ORG_ID=:ORG_ID ");
@@ -187,7 +187,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             StringBuilder SBQuery = new StringBuilder("select c.ORG_ID, c.CLIENT_CODE, c.CLIENT_DESC, c.CLIENT_SHORT_DESC, c.ADDRESS, c.EMAIL, c.PHONE, c.ACTIVE,c.AML_TYPE, c.CREATED_BY, c.CLIENT_TYPE, c.VAT_REG_NO,b.DESCRIPTION ");
             SBQuery.Append(" , c.NATURE_OF_BUSINESS, c.NAME_IN_ARABIC, c.CONTACT_PERSON_NAME, c.CONTACT_PERSON_NO, c.COMMUNICATION_CHANNEL ");
             SBQuery.Append(" , c.CONTACT_PERSON_DESIGNATION, c.GROUP_CODE, c.CLIENT_NATURE, c.CLIENT_CATEGORY, c.CREDIT_LIMIT, c.CREDIT_LIMIT_DAYS,c.CREDIT_LIMIT_TAG ");
-            SBQuery.Append(" , to_char(VAT_REG_DATE, '" + EvteTec.DD_MM_YYYY + "') VAT_REG_DATE,c.RESIDENCEY,c.USCitizen,c.TaxStatus ");
+            SBQuery.Append(" , to_char(VAT_REG_DATE, '" + DateFormats.DD_MM_YYYY + "') VAT_REG_DATE,c.RESIDENCEY,c.USCitizen,c.TaxStatus ");
             SBQuery.Append(" from   GLAS_CLIENT_SETUP_T c ");
             SBQuery.Append(" LEFT OUTER JOIN GEN_PARAM_SETUPHD_T a on ( a.ORG_ID= c.ORG_ID and a.APPLICATION_ID = :APPLICATION_ID and a.SETUP_NAME='CLIENT TYPE' )");
             SBQuery.Append(" LEFT OUTER JOIN GEN_PARAM_SETUP_DTL_T b on (b.ORG_ID=a.ORG_ID and b.ORG_ID= c.ORG_ID AND b.ABBREVIATION = to_char(c.CLIENT_TYPE) and a.SETUP_ID = b.SETUP_ID ) ");
@@ -212,7 +212,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             StringBuilder SBQuery = new StringBuilder(" select ");
             SBQuery.Append(" CNIC_NO, FIRST_NAME, MIDDLE_NAME, LAST_NAME, GENDER, TITLE, AGE ");
-            SBQuery.Append(" ,to_char(DOB, '" + EvteTec.DD_MM_YYYY + "') DOB ");
+            SBQuery.Append(" ,to_char(DOB, '" + DateFormats.DD_MM_YYYY + "') DOB ");
             SBQuery.Append(" from GLAS_CLIENT_PERS_INFO_T ");
             SBQuery.Append(DB.GetWhereFromParam(where_params));
             SBQuery.Append(" order by INFO_ID desc ");
@@ -271,13 +271,13 @@ namespace FenleRex.WelneLix.Services.GLAS
                 ,"INFO_ID"
                 ,"AGE"
                 ,"BMI"
-                ,"to_char(CNIC_EXPIRY_DATE,'" + EvteTec.DD_MM_YYYY + "') CNIC_EXPIRY_DATE"
-                ,"to_char(CNIC_ISSUE_DATE,'" + EvteTec.DD_MM_YYYY + "') CNIC_ISSUE_DATE"
+                ,"to_char(CNIC_EXPIRY_DATE,'" + DateFormats.DD_MM_YYYY + "') CNIC_EXPIRY_DATE"
+                ,"to_char(CNIC_ISSUE_DATE,'" + DateFormats.DD_MM_YYYY + "') CNIC_ISSUE_DATE"
                 ,"CNIC_NO"
                 ,"COUNTRY_OF_BIRTH"
-                ,"to_char(DOB,'" + EvteTec.DD_MM_YYYY + "') DOB"
-                ,"to_char(FATHER_CNIC_EXPIRY_DATE,'" + EvteTec.DD_MM_YYYY + "') FATHER_CNIC_EXPIRY_DATE"
-                ,"to_char(FATHER_CNIC_ISSUE_DATE,'" + EvteTec.DD_MM_YYYY + "') FATHER_CNIC_ISSUE_DATE"
+                ,"to_char(DOB,'" + DateFormats.DD_MM_YYYY + "') DOB"
+                ,"to_char(FATHER_CNIC_EXPIRY_DATE,'" + DateFormats.DD_MM_YYYY + "') FATHER_CNIC_EXPIRY_DATE"
+                ,"to_char(FATHER_CNIC_ISSUE_DATE,'" + DateFormats.DD_MM_YYYY + "') FATHER_CNIC_ISSUE_DATE"
                 ,"FATHER_CNIC_NO"
                 ,"FATHER_NAME"
                 ,"FIRST_NAME"
@@ -298,8 +298,8 @@ namespace FenleRex.WelneLix.Services.GLAS
                 ,"PLACE_OF_BIRTH"
                 ,"RELIGION_CODE"
                 ,"SMOKING_STATUS"
-                ,"to_char(SPOUSE_CNIC_EXPIRY_DATE,'" + EvteTec.DD_MM_YYYY + "') SPOUSE_CNIC_EXPIRY_DATE"
-                ,"to_char(SPOUSE_CNIC_ISSUE_DATE,'" + EvteTec.DD_MM_YYYY + "') SPOUSE_CNIC_ISSUE_DATE"
+                ,"to_char(SPOUSE_CNIC_EXPIRY_DATE,'" + DateFormats.DD_MM_YYYY + "') SPOUSE_CNIC_EXPIRY_DATE"
+                ,"to_char(SPOUSE_CNIC_ISSUE_DATE,'" + DateFormats.DD_MM_YYYY + "') SPOUSE_CNIC_ISSUE_DATE"
                 ,"SPOUSE_CNIC_NO"
                 ,"SPOUSE_NAME"
                 ,"TITLE"
@@ -676,7 +676,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             update_params.Add(new OracleParameter("TITLE", PersonalInfo.TitleCode));
             update_params.Add(new OracleParameter("AGE", PersonalInfo.Age));
 
-            // DOB and the CNIC dates are read back through to_char with EvteTec.DD_MM_YYYY
+            // DOB and the CNIC dates are read back through to_char with DateFormats.DD_MM_YYYY
             // and are parsed here with "dd/MM/yyyy". The two formats must agree, or copying a
             // version into a new one breaks.
             if (!string.IsNullOrEmpty(PersonalInfo.DOB))

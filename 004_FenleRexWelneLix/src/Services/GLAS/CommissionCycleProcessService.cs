@@ -113,9 +113,9 @@ namespace FenleRex.WelneLix.Services.GLAS
             StringBuilder builder = new StringBuilder("select ");
             builder.Append("rownum as sr_no");
             builder.Append(",BATCH_NO");
-            builder.Append(",to_char(FROM_DATE,'"+ EvteTec.DD_MM_YYYY + "') FROM_DATE");
-            builder.Append(",to_char(TO_DATE,'" + EvteTec.DD_MM_YYYY + "') TO_DATE");
-            builder.Append(",to_char(BATCH_DATE,'" + EvteTec.DD_MM_YYYY + "') BATCH_DATE");
+            builder.Append(",to_char(FROM_DATE,'"+ DateFormats.DD_MM_YYYY + "') FROM_DATE");
+            builder.Append(",to_char(TO_DATE,'" + DateFormats.DD_MM_YYYY + "') TO_DATE");
+            builder.Append(",to_char(BATCH_DATE,'" + DateFormats.DD_MM_YYYY + "') BATCH_DATE");
             builder.Append(",DESCRIPTION,"+ MilaRo.NVL + "(LOCK_FLAG,'N') LOCK_FLAG,BATCH_NAME from COMM_CYCLE_HEADER_T");
             builder.Append(DB.GetWhereFromParam(parameters));
             return DB.ExecuteQuery(builder.ToString(), parameters);
@@ -659,7 +659,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
                 StringBuilder builder = new StringBuilder("UPDATE COMM_CYCLE_HEADER_T  SET  ");
                 builder.Append("POSTED_USER_NAME='").Append(EscapeSqlText(record.POSTED_USER_NAME)).Append("', ");
-                builder.Append("POST_DATE=").Append(MilaRo.GetStringAsDate(record.POST_DATE, EvteTec.DD_MM_YYYY)).Append(",  ");
+                builder.Append("POST_DATE=").Append(MilaRo.GetStringAsDate(record.POST_DATE, DateFormats.DD_MM_YYYY)).Append(",  ");
                 builder.Append("LOCK_FLAG='").Append(EscapeSqlText(record.LOCK_FLAG)).Append("',  ");
                 builder.Append("POST_FLAG='").Append(EscapeSqlText(record.POST_FLAG)).Append("'  ");
                 builder.Append("where ORG_ID=").Append(record.ORG_ID).Append("  ");

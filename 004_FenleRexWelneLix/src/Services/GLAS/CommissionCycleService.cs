@@ -44,7 +44,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
                 StringBuilder query = new StringBuilder("UPDATE GLAS_DOC_COMMISSION_CYCLE_T  SET  ");
                 query.Append("POSTING_TAG='Y', ");
-                query.Append("POSTED_DATE=").Append(MilaRo.GetStringAsDate(posting.POSTED_DATE, EvteTec.DD_MM_YYYY)).Append(",  ");
+                query.Append("POSTED_DATE=").Append(MilaRo.GetStringAsDate(posting.POSTED_DATE, DateFormats.DD_MM_YYYY)).Append(",  ");
                 query.Append("POSTED_BY=:POSTED_BY  ");
                 query.Append(PostingWhereClause);
                 query.Append("AND POSTING_TAG IS NULL ");
@@ -122,7 +122,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
                 StringBuilder query = new StringBuilder("UPDATE GLAS_DOC_COMMISSION_CYCLE_T  SET  ");
                 query.Append("POSTING_TAG='Y', ");
-                query.Append("POSTED_DATE=").Append(MilaRo.GetStringAsDate(posting.POSTED_DATE, EvteTec.DD_MM_YYYY)).Append(",  ");
+                query.Append("POSTED_DATE=").Append(MilaRo.GetStringAsDate(posting.POSTED_DATE, DateFormats.DD_MM_YYYY)).Append(",  ");
                 query.Append("POSTED_BY='").Append((UserGlobals.GetUserName() ?? "").Replace("'", "''")).Append("' ");
                 query.Append(DB.GetWhereFromParam(posting.GetWhereParams));
                 query.Append(" AND POSTING_TAG IS NULL ");
@@ -171,7 +171,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                "A.AGENT_CODE,A.AGENCY_TYPE,f.DESCRIPTION,a.SHARES,b.AGENT_NAME,a.PRODUCT_CODE,a.SUB_PRODUCT_CODE,a.TAKAFUL_TYPE,a.DOCUMENT_TYPE,a.DOCUMENT_NO,a.RECORD_TYPE" +
                ",a.DOCUMENT_YEAR,a.ISSUE_COUNT,a.ENDORSEMENT_NO,a.APPLICATION_ID,a.COMMISSION_RATE, a.COMMISSION_FLAT_AMT,a.COMMISSION_AMOUNT,a.AGENCY_TYPE,a.BRANCH_ID" +
                ",A.GROSS_CONTRIBUTION ,A.ACTIVITY_TYPE, A.GDH_DOC_REFERENCE_NO,case A.POSTING_TAG when 'Y' then 'Yes' when 'N' then 'No' end POSTING_TAG," +
-               "A.COMM_PERCENT_SHARE,TO_CHAR(A.ACTIVITY_DATE, '"+EvteTec.DD_MON_YYYY_DASH+"') ACTIVITY_DATE , TO_CHAR(A.POSTED_DATE, '"+EvteTec.DD_MON_YYYY_DASH+"') POSTED_DATE," +
+               "A.COMM_PERCENT_SHARE,TO_CHAR(A.ACTIVITY_DATE, '"+DateFormats.DD_MON_YYYY_DASH+"') ACTIVITY_DATE , TO_CHAR(A.POSTED_DATE, '"+DateFormats.DD_MON_YYYY_DASH+"') POSTED_DATE," +
                "A.POSTED_BY , A.INSTALLMENT_NO ");
             qry.Append(" from GLAS_DOC_COMMISSION_CYCLE_T a inner join AM_AGENT_T b on (b.AGENT_ID=a.AGENT_CODE and a.ORG_ID=b.ORG_ID) INNER JOIN DOCUMENT_TYPE_SETUP_T d " +
                 "on (a.DOCUMENT_TYPE=d.DOCUMENT_TYPE and a.ORG_ID=d.ORG_ID) ");
@@ -194,7 +194,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 "a.SHARES,b.AGENT_NAME,a.PRODUCT_CODE,a.SUB_PRODUCT_CODE,a.TAKAFUL_TYPE,a.DOCUMENT_TYPE,a.DOCUMENT_NO,a.RECORD_TYPE,a.DOCUMENT_YEAR,a.ISSUE_COUNT," +
                 "a.ENDORSEMENT_NO,a.APPLICATION_ID,a.COMMISSION_RATE, a.COMMISSION_FLAT_AMT,a.COMMISSION_AMOUNT,a.AGENCY_TYPE,a.COMMISSION_CYCLE_ID,a.BRANCH_ID,A.GROSS_CONTRIBUTION," +
                 "A.ACTIVITY_TYPE,a.COMM_PERCENT_SHARE,A.GDH_DOC_REFERENCE_NO,case A.POSTING_TAG when 'Y' then 'Yes' when 'N' then 'No' end POSTING_TAG,A.COMM_PERCENT_SHARE," +
-                "TO_CHAR(A.ACTIVITY_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "')ACTIVITY_DATE , TO_CHAR(A.POSTED_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "')POSTED_DATE,"+
+                "TO_CHAR(A.ACTIVITY_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "')ACTIVITY_DATE , TO_CHAR(A.POSTED_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "')POSTED_DATE,"+
                 "A.POSTED_BY, A.INSTALLMENT_NO ");
             qry.Append(" from GLAS_DOC_COMMISSION_CYCLE_T a inner join AM_AGENT_T b on (b.AGENT_ID=a.AGENT_CODE and a.ORG_ID=b.ORG_ID) INNER JOIN DOCUMENT_TYPE_SETUP_T d " +
                 "on (a.DOCUMENT_TYPE=d.DOCUMENT_TYPE and a.ORG_ID=d.ORG_ID) ");

@@ -38,7 +38,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             // Dates come back as dd/MM/yyyy text so they can be parsed with the same pattern as
             // the record's EFFECTIVE_DATE.
-            string query = "select to_char(GDH_COMM_DATE,'" + EvteTec.DD_MM_YYYY + "') GDH_COMM_DATE, to_char(GDH_EXPIRY_DATE,'" + EvteTec.DD_MM_YYYY + "') GDH_EXPIRY_DATE ";
+            string query = "select to_char(GDH_COMM_DATE,'" + DateFormats.DD_MM_YYYY + "') GDH_COMM_DATE, to_char(GDH_EXPIRY_DATE,'" + DateFormats.DD_MM_YYYY + "') GDH_EXPIRY_DATE ";
             query += " from TK_DOC_HEADER_T DH " + where;
 
             DataTable dt = FenleRex.DordaTia.Utils.DB.ExecuteQuery(query, command);
@@ -116,7 +116,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             // A missing MAX_AGE_LIMIT becomes 0, so any age above 0 is rejected;
             // CALCULATION_AGE_TYPE defaults to 'A'.
-            string query = "select " + MilaRo.NVL + "(MAX_AGE_LIMIT, 0) MAX_AGE_LIMIT,to_char(GDH_COMM_DATE,'" + EvteTec.DD_MM_YYYY + "') GDH_COMM_DATE,AGE_BASIS," + MilaRo.NVL + "(CALCULATION_AGE_TYPE ,'A') CALCULATION_AGE_TYPE ";
+            string query = "select " + MilaRo.NVL + "(MAX_AGE_LIMIT, 0) MAX_AGE_LIMIT,to_char(GDH_COMM_DATE,'" + DateFormats.DD_MM_YYYY + "') GDH_COMM_DATE,AGE_BASIS," + MilaRo.NVL + "(CALCULATION_AGE_TYPE ,'A') CALCULATION_AGE_TYPE ";
             query += " from TK_DOC_HEADER_T DH,GLAS_SUB_PRODUCT_SETUP_T P " + where;
             query += " AND P.ORG_ID = DH.ORG_ID AND P.MAIN_PRODUCT_CODE = DH.PRODUCT_CODE AND P.SUB_PRODUCT_CODE = DH.SUB_PRODUCT_CODE";
 
@@ -267,7 +267,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 docheadermodell.IssueDate = GetColumnValue(record, "GDH_ISSUE_DATE");
                 docheadermodell.RecordType = "P";
 
-                string query1 = "select to_char(GDH_COMM_DATE,'" + EvteTec.DD_MM_YYYY + "') GDH_COMM_DATE, to_char(GDH_EXPIRY_DATE,'" + EvteTec.DD_MM_YYYY + "') GDH_EXPIRY_DATE, GDH_DOC_REFERENCE_NO ";
+                string query1 = "select to_char(GDH_COMM_DATE,'" + DateFormats.DD_MM_YYYY + "') GDH_COMM_DATE, to_char(GDH_EXPIRY_DATE,'" + DateFormats.DD_MM_YYYY + "') GDH_EXPIRY_DATE, GDH_DOC_REFERENCE_NO ";
                 // The dates come from the original document, not the alteration, and are copied
                 // onto both header models.
                 query1 += " from TK_DOC_HEADER_T " + docheadermodel.GetOriginalWhereCond;
@@ -349,7 +349,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             where += PMDService.GetDocPK(record, "DH");
 
-            string query = "select to_char(GDH_COMM_DATE,'" + EvteTec.DD_MM_YYYY + "') GDH_COMM_DATE, to_char(GDH_EXPIRY_DATE,'" + EvteTec.DD_MM_YYYY + "') GDH_EXPIRY_DATE ";
+            string query = "select to_char(GDH_COMM_DATE,'" + DateFormats.DD_MM_YYYY + "') GDH_COMM_DATE, to_char(GDH_EXPIRY_DATE,'" + DateFormats.DD_MM_YYYY + "') GDH_EXPIRY_DATE ";
             // The join to the insured items table can return several rows; only the first is read.
             query += " from TK_DOC_HEADER_T DH,GLAS_DOC_INSURED_ITEMS_T P " + where;
             query += " AND P.ORG_ID = DH.ORG_ID AND P.PRODUCT_CODE = DH.PRODUCT_CODE AND P.SUB_PRODUCT_CODE = DH.SUB_PRODUCT_CODE";

@@ -37,7 +37,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             string vdate = GetColumnValue(record, "VOUCHER_DATE");
             // The voucher date must fall in a period of the fiscal year entered; with no matching
             // period, fy stays empty and the save is rejected.
-            string query1 = "SELECT FISCAL_YEAR FROM GL_PERIOD_SETUP_T where trunc(TO_DATE(:VOUCHER_DATE,'"+EvteTec.DD_MM_YYYY+"')) between trunc(FROM_DATE) and trunc(TO_DATE) and org_id=:ORG_ID";
+            string query1 = "SELECT FISCAL_YEAR FROM GL_PERIOD_SETUP_T where trunc(TO_DATE(:VOUCHER_DATE,'"+DateFormats.DD_MM_YYYY+"')) between trunc(FROM_DATE) and trunc(TO_DATE) and org_id=:ORG_ID";
 
             OracleParameter[] par = new OracleParameter[]
             {

@@ -596,7 +596,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         public static string GetItemAdditionDate(string whereCondition, OracleCommand command)
         {
             string AdditionDate = string.Empty;
-            string Sql = "select to_char(EFFECTIVE_DATE,'" + EvteTec.DD_MM_YYYY + "') EFFECTIVE_DATE  from GLAS_DOC_INSURED_ITEMS_T " + whereCondition;
+            string Sql = "select to_char(EFFECTIVE_DATE,'" + DateFormats.DD_MM_YYYY + "') EFFECTIVE_DATE  from GLAS_DOC_INSURED_ITEMS_T " + whereCondition;
             DataTable dt = DB.ExecuteQuery(Sql, command);
             if (dt.Rows.Count > 0)
             {

@@ -107,7 +107,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             if (!string.IsNullOrEmpty(model.FromDate) && !string.IsNullOrEmpty(model.ToDate))
             {
-                whe.Append(" AND trunc(a.CREATION_DATE) between  to_date(:FROM_DATE,'" + EvteTec.DD_MM_YYYY + "') and to_date(:TO_DATE,'" + EvteTec.DD_MM_YYYY + "') ");
+                whe.Append(" AND trunc(a.CREATION_DATE) between  to_date(:FROM_DATE,'" + DateFormats.DD_MM_YYYY + "') and to_date(:TO_DATE,'" + DateFormats.DD_MM_YYYY + "') ");
                 paramList.Add(BindValue("FROM_DATE", model.FromDate));
                 paramList.Add(BindValue("TO_DATE", model.ToDate));
             }
@@ -124,30 +124,30 @@ namespace FenleRex.WelneLix.Services.GLAS
                 paramList.Add(BindValue("MASTER_REF_NO", model.MasterRef));
             }
             whe.Append(" order by DOCUMENT_YEAR,DOCUMENT_NO,endorsement_no");
-            StringBuilder Columns = new StringBuilder("to_char(a.IFRS_DATE,'" + EvteTec.DD_MM_YYYY + "') IFRS_DATE, a.CONVERT_TAG, a.REVISED_TAG, a.OCCUPATIONAL_CLASS, a.COVER_TYPE,a.CONVERTED_POLICY_NO, a.DOCUMENT_DAYS,a.PERIOD_TYPE");
+            StringBuilder Columns = new StringBuilder("to_char(a.IFRS_DATE,'" + DateFormats.DD_MM_YYYY + "') IFRS_DATE, a.CONVERT_TAG, a.REVISED_TAG, a.OCCUPATIONAL_CLASS, a.COVER_TYPE,a.CONVERTED_POLICY_NO, a.DOCUMENT_DAYS,a.PERIOD_TYPE");
             Columns.Append(" ,a.ORG_ID, a.BRANCH_ID, a.PRODUCT_CODE,a.RECEIVABLE_FROM, a.SUB_PRODUCT_CODE, a.TAKAFUL_TYPE, a.DOCUMENT_TYPE, a.DOCUMENT_NO");
             Columns.Append(" ,a.RECORD_TYPE, a.DOCUMENT_YEAR, a.ISSUE_COUNT, a.ENDORSEMENT_NO, a.APPLICATION_ID,a.PROCESS_PENDING_TAG, p.CLIENT_DESC as PolicyHolder");
             Columns.Append(" ,a.POSTING_TAG,a.ORG_BRANCH_ID");
             Columns.Append(" ,a.GDH_DOC_REFERENCE_NO, a.PPS_PARTY_CODE,GDH_SUM_INSURED," + MilaRo.NVL + "(GDH_GROSS_PREMIUM,0) GDH_GROSS_PREMIUM,GDH_NET_PREMIUM, b.DESCRIPTION");
-            Columns.Append(" ,to_char(GDH_ISSUE_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') GDH_ISSUE_DATE_DISPLAY");
-            Columns.Append(" ,to_char(GDH_ISSUE_DATE,'" + EvteTec.DD_MM_YYYY + "') GDH_ISSUE_DATE");
-            Columns.Append(" ,to_char(GDH_COMM_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') GDH_COMM_DATE_DISPLAY");
-            Columns.Append(" ,to_char(GDH_COMM_DATE,'" + EvteTec.DD_MM_YYYY + "') GDH_COMM_DATE");
-            Columns.Append(" ,to_char(ALTERATION_DATE,'" + EvteTec.DD_MM_YYYY + "') ALTERATION_DATE");
-            Columns.Append(" ,to_char(ALTERATION_ISSUE_DATE,'" + EvteTec.DD_MM_YYYY + "') ALTERATION_ISSUE_DATE");
-            Columns.Append(" ,to_char(GDH_EXPIRY_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') GDH_EXPIRY_DATE_DISPLAY");
-            Columns.Append(" ,to_char(GDH_EXPIRY_DATE,'" + EvteTec.DD_MM_YYYY + "') GDH_EXPIRY_DATE");
-            Columns.Append(" ,to_char(GDH_EXPIRY_DATE,'" + EvteTec.DD_MM_YYYY + "') GDH_EXPIRY_DATE_FORMATTED");
+            Columns.Append(" ,to_char(GDH_ISSUE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') GDH_ISSUE_DATE_DISPLAY");
+            Columns.Append(" ,to_char(GDH_ISSUE_DATE,'" + DateFormats.DD_MM_YYYY + "') GDH_ISSUE_DATE");
+            Columns.Append(" ,to_char(GDH_COMM_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') GDH_COMM_DATE_DISPLAY");
+            Columns.Append(" ,to_char(GDH_COMM_DATE,'" + DateFormats.DD_MM_YYYY + "') GDH_COMM_DATE");
+            Columns.Append(" ,to_char(ALTERATION_DATE,'" + DateFormats.DD_MM_YYYY + "') ALTERATION_DATE");
+            Columns.Append(" ,to_char(ALTERATION_ISSUE_DATE,'" + DateFormats.DD_MM_YYYY + "') ALTERATION_ISSUE_DATE");
+            Columns.Append(" ,to_char(GDH_EXPIRY_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') GDH_EXPIRY_DATE_DISPLAY");
+            Columns.Append(" ,to_char(GDH_EXPIRY_DATE,'" + DateFormats.DD_MM_YYYY + "') GDH_EXPIRY_DATE");
+            Columns.Append(" ,to_char(GDH_EXPIRY_DATE,'" + DateFormats.DD_MM_YYYY + "') GDH_EXPIRY_DATE_FORMATTED");
 
             Columns.Append(" ,a.REMARKS, a.MEMBER_ID_TYPE, a.PREMIUM_BASIS, a.PRODUCER_CODE, a.CURRENCY_CODE, a.PAYMENT_MODE, a.PAYER_TYPE, a.RATE_BASED_ON, a.DATA_TYPE,a.COST_CENTER_CODE");
             Columns.Append(" ,a.MEMBER_ID_LABEL, a.WAKALA_FEE,a.AML_RISK_PROFILE, a.LOADING_OVRD_RATE, a.LOADING_RATE, a.POLICY_FEE, a.OVERRIDING_RATE, a.EXCHANGE_RATE");
             Columns.Append(" ,a.LOADING_RATE, a.SUB_DOCUMENT_NO, a.CREATED_BY, a.SPECIALDISCOUNT, a.SPECIALDISCOUNTAMOUNT, a.BASE_DOC_NO, a.MAX_AGE_LIMIT,a.CLASS_LOAD_BASIS,a.MASTER_REF_NO ");
             Columns.Append(" ,a.SUB_PRODUCT_CODE, a.STANDARD_TREATY ");
-            Columns.Append(" ,to_char(NEXT_DUE_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') NEXT_DUE_DATE");
-            Columns.Append(" ,to_char(QUOTATION_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') QUOTATION_DATE");
-            Columns.Append(" ,to_char(a.CREATION_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') CREATION_DATE");
-            Columns.Append(" ,to_char(a.POST_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') POST_DATE");
-            Columns.Append(" ,a.LAST_UPDATED_BY ,to_char(a.LAST_UPDATE_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') LAST_UPDATE_DATE");
+            Columns.Append(" ,to_char(NEXT_DUE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') NEXT_DUE_DATE");
+            Columns.Append(" ,to_char(QUOTATION_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') QUOTATION_DATE");
+            Columns.Append(" ,to_char(a.CREATION_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') CREATION_DATE");
+            Columns.Append(" ,to_char(a.POST_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') POST_DATE");
+            Columns.Append(" ,a.LAST_UPDATED_BY ,to_char(a.LAST_UPDATE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') LAST_UPDATE_DATE");
             Columns.Append(" ,to_char(a.CREATION_DATE,'dd')||to_char(a.CREATION_DATE,'mm')||to_char(a.CREATION_DATE,'yyyy') SORT_ID , a.CREATED_BY, a.BASE_DOC_NO, a.ALTERATION_TYPE,t.DESCRIPTION alteration,gp.ABBREVIATION,gp.DESCRIPTION Payment_Type ,DISCOUNT_PCT_NO_WAKALA ,DISCOUNT_AMOUNT_NO_WAKALA,BUSINESS_TYPE");
             Columns.Append(" ,case when trunc(GDH_EXPIRY_DATE)>=trunc(sysdate) then 'Active' when ADD_MONTHS(trunc(GDH_EXPIRY_DATE),1)>=TRUNC(SYSDATE) THEN 'Grace' else 'In-Active' end as POLICY_STATUS,LOCK_TAG,LOCK_USER,LOCK_DATE,APPROVE_TAG,a.MAX_CHILD,a.MAX_MATERNITY,a.IS_BRANCH_WISE_DISCOUNT ");
             Columns.Append(" ,(SELECT approver FROM GLAS_DOC_APPROVAL_T da WHERE NVL(da.APPROVAL_STATUS,'N')<>'Y' AND ROWNUM=1 and da.org_id=a.org_id and da.branch_id=a.branch_id and da.product_code=a.product_code and da.sub_product_code=a.sub_product_code and da.takaful_type=a.takaful_type and da.document_type=a.document_type and da.document_no=a.document_no and da.record_type=a.record_type and da.document_year=a.document_year and da.issue_count=a.issue_count and da.endorsement_no=a.endorsement_no and da.application_id=a.application_id) as APPROVER ");
@@ -187,7 +187,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             .Append(MilaRo.NVL).Append("(WHT.CLAIM_NO,' ') CLAIM_NO,SA.SL_DESC,WHT.BU,BU.BU_NAME,WHT.LOB,LOB.LOB_NAME,WHT.LOCATION,WHT.EMPLOYEE,WHT.CHANNEL,WHT.AGENT,BS.BRANCH_DESC,DC.CHANNEL_NAME,A.AGENT_NAME, WHT.ORG_ID, WHT.BRANCH_ID, WHT.VOUCHER_TYPE, WHT.FISCAL_YEAR, WHT.VOUCHER_NO,WHT.DETAIL_SR_NO, ")
             .Append(MilaRo.NVL).Append("(WHT.MANUAL_TAG,'Y') MANUAL_TAG,  ");
             str.Append(" WHT.ROW_DESCRIPTION,STH.COST_CENTER_DESCRIPTION COSTCENTERDESCRIPTION, coa.COA_DESC,  wht.COST_CENTER_CODe,    wht.COA_CODE, wht.DEBIT_BASE_CURR,   wht.CREDIT_BASE_CURR, wht.CURRENCY_CODE, EXCHANGE_RATE, DEBIT_FOREIGN_CURR, WHT.INSTRUMENT_TYPE,  CREDIT_FOREIGN_CURR,  ")
-            .Append(MilaRo.NVL).Append("(TO_CHAR(wht.INSTRUMENT_DATE,'").Append(EvteTec.DD_MM_YYYY)
+            .Append(MilaRo.NVL).Append("(TO_CHAR(wht.INSTRUMENT_DATE,'").Append(DateFormats.DD_MM_YYYY)
             .Append("'), ' ')  INSTRUMENT_DATE , ")
             .Append(MilaRo.NVL).Append("(INSTRUMENT_NUMBER, ' ') INSTRUMENT_NUMBER,")
             .Append(MilaRo.NVL).Append("( INSTRUMENT_NARRATION, ' ') INSTRUMENT_NARRATION, det2.DESCRIPTION INSTRUMENTTYPEDESC ,CURRENCY_NAME  ");
@@ -248,7 +248,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             whe.Append(" and b.RECORD_TYPE='O' and b.DOCUMENT_YEAR=:DOCUMENT_YEAR");
             whe.Append(" and b.ISSUE_COUNT=:ISSUE_COUNT and b.APPLICATION_ID=:APPLICATION_ID and a.ITEM_NO=:ITEM_NO");
             StringBuilder columns = new StringBuilder("b.ENDORSEMENT_NO ,case WHEN b.ENDORSEMENT_NO = 0 THEN 'Policy Inception' else b.ALTERATION_TYPE  END ALTERATION_TYPE ," +
-                     "to_char(b.POST_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') POST_DATE ");
+                     "to_char(b.POST_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') POST_DATE ");
             string stSQl = "select " + columns + " from " + frm + whe;
             return DB.ExecuteQuery(stSQl, BindValue("ORG_ID", model.OrgId), BindValue("BRANCH_ID", model.BranchId), BindValue("PRODUCT_CODE", model.MainProductCode),
                 BindValue("SUB_PRODUCT_CODE", model.SubProductCode), BindValue("TAKAFUL_TYPE", model.InsuType),
@@ -259,8 +259,8 @@ namespace FenleRex.WelneLix.Services.GLAS
         }
         public DataTable GetInstallments(DocumentHeaderModel model)
         {
-            StringBuilder columns = new StringBuilder("SERIAL_NO,to_char(DUE_DATE,'"+EvteTec.DD_MM_YYYY+ "') DUE_DATE,to_char(PERIOD_END_DATE,'" + EvteTec.DD_MM_YYYY + "') END_DATE,INSTALLMENT_DAYS,GROSS_CONTRIBUTION,WAKALA_AMOUNT,QUOTA_SHARE_CONTRIBUTION,OSF,PTF ,SPECIAL_DISCOUNT");
-            columns.Append(" ,GROSS_CONT_AFTER_DISC,POST_USER,to_char(POST_DATE,'" + EvteTec.DD_MM_YYYY + "') POST_DATE,case INSTALLMENT_TYPE when 'P' THEN 'Policy items' when 'A' then 'Alteraion items' else '' end INSTALLMENT_TYPE  ,DISCOUNT_WITH_NO_WAKALA ");
+            StringBuilder columns = new StringBuilder("SERIAL_NO,to_char(DUE_DATE,'"+DateFormats.DD_MM_YYYY+ "') DUE_DATE,to_char(PERIOD_END_DATE,'" + DateFormats.DD_MM_YYYY + "') END_DATE,INSTALLMENT_DAYS,GROSS_CONTRIBUTION,WAKALA_AMOUNT,QUOTA_SHARE_CONTRIBUTION,OSF,PTF ,SPECIAL_DISCOUNT");
+            columns.Append(" ,GROSS_CONT_AFTER_DISC,POST_USER,to_char(POST_DATE,'" + DateFormats.DD_MM_YYYY + "') POST_DATE,case INSTALLMENT_TYPE when 'P' THEN 'Policy items' when 'A' then 'Alteraion items' else '' end INSTALLMENT_TYPE  ,DISCOUNT_WITH_NO_WAKALA ");
             columns.Append(",").Append(MilaRo.NVL).Append("(a.COMMISSION_AMOUNT,0)COMMISSION_AMOUNT");
             StringBuilder frm = new StringBuilder(" GLAS_DOC_INSTALLMENTS_T a");
             StringBuilder whe = new StringBuilder(" " + DB.GetWhereFromParam(model.GetWhereParams) + "");
@@ -270,8 +270,8 @@ namespace FenleRex.WelneLix.Services.GLAS
 
         public DataTable GetBranchWiseInstallments(DocumentHeaderModel model)
         {
-            StringBuilder columns = new StringBuilder("a.SERIAL_NO,to_char(a.DUE_DATE,'" + EvteTec.DD_MM_YYYY 
-                + "') DUE_DATE,to_char(a.PERIOD_END_DATE,'" + EvteTec.DD_MM_YYYY 
+            StringBuilder columns = new StringBuilder("a.SERIAL_NO,to_char(a.DUE_DATE,'" + DateFormats.DD_MM_YYYY 
+                + "') DUE_DATE,to_char(a.PERIOD_END_DATE,'" + DateFormats.DD_MM_YYYY 
                 + "') END_DATE,a.INSTALLMENT_DAYS,"+ MilaRo.NVL + "(a.COMMISSION_AMOUNT,0) COMMISSION_AMOUNT, "
 
                 + MilaRo.NVL + "(a.GROSS_CONTRIBUTION,0) GROSS_CONTRIBUTION ,"
@@ -288,7 +288,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
 
             columns.Append(" ,"+MilaRo.NVL + "(a.GROSS_CONT_AFTER_DISC,0) GROSS_CONT_AFTER_DISC ,a.POST_USER,to_char(a.POST_DATE,'"
-                + EvteTec.DD_MM_YYYY + "') POST_DATE,case a.INSTALLMENT_TYPE when 'P' THEN 'Policy items' when 'A' then 'Alteraion items' else '' end " +
+                + DateFormats.DD_MM_YYYY + "') POST_DATE,case a.INSTALLMENT_TYPE when 'P' THEN 'Policy items' when 'A' then 'Alteraion items' else '' end " +
                 "INSTALLMENT_TYPE,c.BUS_UNIT_DESC ,"+ MilaRo.NVL + "(DISCOUNT_WITH_NO_WAKALA,0) DISCOUNT_WITH_NO_WAKALA ");
             StringBuilder frm = new StringBuilder(" GLAS_DOC_ITEM_BRANCH_INSTMT_T a INNER JOIN TK_DOC_HEADER_T b on(a.ORG_ID=b.ORG_ID  AND a.BRANCH_ID=b.BRANCH_ID AND a.PRODUCT_CODE=b.PRODUCT_CODE " +
                                  "AND a.SUB_PRODUCT_CODE =b.SUB_PRODUCT_CODE  AND a.TAKAFUL_TYPE =b.TAKAFUL_TYPE AND a.DOCUMENT_TYPE =b.DOCUMENT_TYPE AND a.DOCUMENT_NO =b.DOCUMENT_NO AND a.RECORD_TYPE =b.RECORD_TYPE " +
@@ -303,11 +303,11 @@ namespace FenleRex.WelneLix.Services.GLAS
 
         public DataTable GetItemWiseInstallments(DocumentHeaderModel model)
         {
-            StringBuilder columns = new StringBuilder("a.SERIAL_NO,to_char(a.DUE_DATE,'" + EvteTec.DD_MM_YYYY
-                + "') DUE_DATE,to_char(a.PERIOD_END_DATE,'" + EvteTec.DD_MM_YYYY
+            StringBuilder columns = new StringBuilder("a.SERIAL_NO,to_char(a.DUE_DATE,'" + DateFormats.DD_MM_YYYY
+                + "') DUE_DATE,to_char(a.PERIOD_END_DATE,'" + DateFormats.DD_MM_YYYY
                 + "') END_DATE,a.INSTALLMENT_DAYS,a.GROSS_CONTRIBUTION,a.WAKALA_AMOUNT,a.QUOTA_SHARE_CONTRIBUTION,a.OSF,PTF ,a.SPECIAL_DISCOUNT");
 
-            columns.Append(" ,a.GROSS_CONT_AFTER_DISC,"+MilaRo.NVL + "(a.COMMISSION_AMOUNT,0)COMMISSION_AMOUNT,a.POST_USER,to_char(a.POST_DATE,'" + EvteTec.DD_MM_YYYY + "') POST_DATE,case a.INSTALLMENT_TYPE when 'P' THEN 'Policy items' when 'A' then 'Alteraion items' else '' end INSTALLMENT_TYPE,b.FIRST_NAME,b.ITEM_NO  ");
+            columns.Append(" ,a.GROSS_CONT_AFTER_DISC,"+MilaRo.NVL + "(a.COMMISSION_AMOUNT,0)COMMISSION_AMOUNT,a.POST_USER,to_char(a.POST_DATE,'" + DateFormats.DD_MM_YYYY + "') POST_DATE,case a.INSTALLMENT_TYPE when 'P' THEN 'Policy items' when 'A' then 'Alteraion items' else '' end INSTALLMENT_TYPE,b.FIRST_NAME,b.ITEM_NO  ");
             if (!(model.AppId == ProjectGlobalValues.IHASAppId)) columns.Append(",c.BUS_UNIT_DESC ,c.BUS_UNIT_CODE ");
 
             StringBuilder frm = new StringBuilder(" GLAS_DOC_ITEM_INSTALLMENTS_T a INNER JOIN GLAS_DOC_INSURED_ITEMS_T b " +
@@ -451,7 +451,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         {
             StringBuilder frm = new StringBuilder("TK_DOC_HEADER_T");
             StringBuilder columns = new StringBuilder(
-                "Distinct ISSUE_COUNT GDH_DOC_REFERENCE_NO, ISSUE_COUNT GDH_DOC_REFERENCE_NO, to_char(GDH_COMM_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') GDH_COMM_DATE,DOCUMENT_NO DOCUMENT_NO,DOCUMENT_YEAR DOCUMENT_YEAR"
+                "Distinct ISSUE_COUNT GDH_DOC_REFERENCE_NO, ISSUE_COUNT GDH_DOC_REFERENCE_NO, to_char(GDH_COMM_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') GDH_COMM_DATE,DOCUMENT_NO DOCUMENT_NO,DOCUMENT_YEAR DOCUMENT_YEAR"
                 );
             StringBuilder whe = new StringBuilder(" Where org_Id =:ORG_ID And  PPS_PARTY_CODE =:PPS_PARTY_CODE"
                                      + " AND MASTER_REF_NO=:MASTER_REF_NO ORDER BY ISSUE_COUNT ASC "                 
@@ -540,7 +540,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         {
             string frm = "TK_DOC_HEADER_T";
             string whe = "where  ORG_ID =" + model.OrgId.ToString() + "  and BRANCH_ID=" + model.BranchId.ToString() + " AND DOCUMENT_TYPE='P'  AND ISSUE_COUNT=1 and ENDORSEMENT_NO =0 AND POSTING_TAG='Y'";
-            string columns = "MASTER_REF_NO,PPS_PARTY_CODE, " + MilaRo.NVL + "(ADVANCE_AMOUNT,0) ADVANCE_AMOUNT,to_char(GDH_COMM_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') GDH_COMM_DATE,to_char(GDH_EXPIRY_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') GDH_EXPIRY_DATE,DOCUMENT_TYPE,";
+            string columns = "MASTER_REF_NO,PPS_PARTY_CODE, " + MilaRo.NVL + "(ADVANCE_AMOUNT,0) ADVANCE_AMOUNT,to_char(GDH_COMM_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') GDH_COMM_DATE,to_char(GDH_EXPIRY_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') GDH_EXPIRY_DATE,DOCUMENT_TYPE,";
             columns += "ORG_ID,BRANCH_ID,PRODUCT_CODE AS MAIN_PRODUCT_CODE,SUB_PRODUCT_CODE,TAKAFUL_TYPE,DOCUMENT_TYPE,RECORD_TYPE,DOCUMENT_YEAR,ISSUE_COUNT,ENDORSEMENT_NO,APPLICATION_ID,DOCUMENT_NO\r\n\r\n";
             string stSQl = "select " + columns + " from " + frm + " " + whe;
             return DB.ExecuteQuery(stSQl);
@@ -575,7 +575,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             whe.Append(" 	AND " + MilaRo.NVL + "(POSTING_TAG, 'N') = 'Y'  ");
             whe.Append(" AND " + MilaRo.NVL + "(convert_tag,'N')<>'Y' and ISSUE_COUNT = 1 AND ENDORSEMENT_NO=0 ");
             StringBuilder columns = new StringBuilder(" MASTER_REF_NO,PPS_PARTY_CODE, " + MilaRo.NVL + "(ADVANCE_AMOUNT,0) ADVANCE_AMOUNT " +
-                                        ",to_char(GDH_COMM_DATE, '"+ EvteTec.DD_MON_YYYY_DASH + "') GDH_COMM_DATE,to_char(GDH_EXPIRY_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') GDH_EXPIRY_DATE,DOCUMENT_TYPE,");
+                                        ",to_char(GDH_COMM_DATE, '"+ DateFormats.DD_MON_YYYY_DASH + "') GDH_COMM_DATE,to_char(GDH_EXPIRY_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') GDH_EXPIRY_DATE,DOCUMENT_TYPE,");
             columns.Append("ORG_ID,BRANCH_ID,PRODUCT_CODE AS MAIN_PRODUCT_CODE,SUB_PRODUCT_CODE,TAKAFUL_TYPE,DOCUMENT_TYPE,RECORD_TYPE,DOCUMENT_YEAR,ISSUE_COUNT,ENDORSEMENT_NO,APPLICATION_ID,DOCUMENT_NO" +
                                                       "\r\n\r\n");               
             string stSQl = "select " + columns + " from " + frm + " " + whe;
@@ -739,7 +739,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             StringBuilder whe = new StringBuilder(" where  a.Org_id = :ORG_ID and a.ISSUE_COUNT = :ISSUE_COUNT");
             whe.Append(" and a.master_ref_no = :MASTER_REF_NO and a.Document_type = 'P' ");
             StringBuilder columns = new StringBuilder(
-                "distinct to_char(a.GDH_COMM_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') GDH_COMM_DATE, to_char(a.GDH_COMM_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') GDH_COMM_DATE"
+                "distinct to_char(a.GDH_COMM_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') GDH_COMM_DATE, to_char(a.GDH_COMM_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') GDH_COMM_DATE"
                 );
             string stSQl = "select " + columns + " from " + frm + " " + whe;
             return DB.ExecuteQuery(stSQl, new OracleParameter("ORG_ID", model.OrgId), BindValue("ISSUE_COUNT", model.IssueCount), BindValue("MASTER_REF_NO", model.MasterRefNo));
@@ -821,20 +821,20 @@ namespace FenleRex.WelneLix.Services.GLAS
             columns.Append(" ,a.PRODUCT_CODE, a.OVER_AGE_TAG, a.OVER_FCL_TAG,    a.SUB_PRODUCT_CODE, a.SMOKER_TYPE, a.TAKAFUL_TYPE, a.DOCUMENT_TYPE ");
             columns.Append(" ,a.SUM_INSURED, a.DOCUMENT_NO, a.RECORD_TYPE, a.DOCUMENT_YEAR, a.ISSUE_COUNT, a.ENDORSEMENT_NO, a.APPLICATION_ID, a.ITEM_NO,a.FOLIO_NO ");
             columns.Append(" ,ITEM_TYPE, PERSONAL_ID, a.INSURED_ID , FATHER_NAME, a.GENDER, NATIONALITY_CODE ");
-            columns.Append(" ,to_char(RETIREMENT_DATE,'"+EvteTec.DD_MM_YYYY+"') RETIREMENT_DATE  ");
-            columns.Append(" ,to_char(RETIREMENT_DATE,'"+ EvteTec.DD_MON_YYYY_DASH + "') RETIREMENT_DATE_FORMATTED  ");
-            columns.Append(" ,to_char(DATE_OF_BIRTH,'" + EvteTec.DD_MM_YYYY + "')  DATE_OF_BIRTH ");
-            columns.Append(" ,to_char(DATE_OF_BIRTH,'" + EvteTec.DD_MON_YYYY_DASH + "')  DATE_OF_BIRTH_FORMATTED ");
-            columns.Append(" ,to_char(JOINING_DATE,'" + EvteTec.DD_MM_YYYY + "') JOINING_DATE ");
-            columns.Append(" ,to_char(JOINING_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') JOINING_DATE_FORMATTED ");
-            columns.Append(" ,to_char(EFFECTIVE_DATE,'" + EvteTec.DD_MM_YYYY + "')  EFFECTIVE_DATE ");
-            columns.Append(" ,to_char(EFFECTIVE_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "')  EFFECTIVE_DATE_FORMATTED ");
+            columns.Append(" ,to_char(RETIREMENT_DATE,'"+DateFormats.DD_MM_YYYY+"') RETIREMENT_DATE  ");
+            columns.Append(" ,to_char(RETIREMENT_DATE,'"+ DateFormats.DD_MON_YYYY_DASH + "') RETIREMENT_DATE_FORMATTED  ");
+            columns.Append(" ,to_char(DATE_OF_BIRTH,'" + DateFormats.DD_MM_YYYY + "')  DATE_OF_BIRTH ");
+            columns.Append(" ,to_char(DATE_OF_BIRTH,'" + DateFormats.DD_MON_YYYY_DASH + "')  DATE_OF_BIRTH_FORMATTED ");
+            columns.Append(" ,to_char(JOINING_DATE,'" + DateFormats.DD_MM_YYYY + "') JOINING_DATE ");
+            columns.Append(" ,to_char(JOINING_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') JOINING_DATE_FORMATTED ");
+            columns.Append(" ,to_char(EFFECTIVE_DATE,'" + DateFormats.DD_MM_YYYY + "')  EFFECTIVE_DATE ");
+            columns.Append(" ,to_char(EFFECTIVE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "')  EFFECTIVE_DATE_FORMATTED ");
             columns.Append(" ,b.DESIGNATION_CODE, DESIGNATION_DESC, a.CATEGORY_CODE, nvl(SALARY,0) SALARY, a.ITEM_BRANCH_ID,ACCOUNT_NO, C.BUS_UNIT_CODE, C.BUS_UNIT_DESC ");
             columns.Append(" ,a.REMARKS, a.OVER_FCL_TAG, a.BELOW_AGE_TAG, a.OVER_AGE_TAG,a.EMPLOYEE_CONTACT,a.EMPLOYEE_EMAIL_ADDRESS ");
 
             columns.Append(" ,a.PLAN_CODE,a.RELATION_CODE, f.PLAN_DESCRIPTION,g.RELATION_DESC,a.IS_OVER_AGE,a.OCCUPATIONAL_CLASS ");
-            columns.Append(" ,to_char(a.CNIC_ISSUE_DATE,'" + EvteTec.DD_MM_YYYY + "') CNIC_ISSUE_DATE  ");
-            columns.Append(" ,to_char(a.CNIC_EXPIRY_DATE,'" + EvteTec.DD_MM_YYYY + "') CNIC_EXPIRY_DATE, a.DECISION_CODE, a.ITEM_STATUS ");
+            columns.Append(" ,to_char(a.CNIC_ISSUE_DATE,'" + DateFormats.DD_MM_YYYY + "') CNIC_ISSUE_DATE  ");
+            columns.Append(" ,to_char(a.CNIC_EXPIRY_DATE,'" + DateFormats.DD_MM_YYYY + "') CNIC_EXPIRY_DATE, a.DECISION_CODE, a.ITEM_STATUS ");
             columns.Append(" ,case  ");
             columns.Append(" when a.ITEM_STATUS = 'E' then 'Existing'  ");
             columns.Append(" when a.ITEM_STATUS='N' then 'New'  ");
@@ -879,20 +879,20 @@ namespace FenleRex.WelneLix.Services.GLAS
             columns.Append(" ,a.PRODUCT_CODE, a.OVER_AGE_TAG, a.OVER_FCL_TAG,    a.SUB_PRODUCT_CODE, a.SMOKER_TYPE, a.TAKAFUL_TYPE, a.DOCUMENT_TYPE ");
             columns.Append(" ,a.SUM_INSURED, a.DOCUMENT_NO, a.RECORD_TYPE, a.DOCUMENT_YEAR, a.ISSUE_COUNT, a.ENDORSEMENT_NO, a.APPLICATION_ID, a.ITEM_NO ");
             columns.Append(" ,ITEM_TYPE, PERSONAL_ID, a.INSURED_ID , FATHER_NAME, a.GENDER, NATIONALITY_CODE ");
-            columns.Append(" ,to_char(RETIREMENT_DATE,'" + EvteTec.DD_MM_YYYY + "') RETIREMENT_DATE  ");
-            columns.Append(" ,to_char(RETIREMENT_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') RETIREMENT_DATE_FORMATTED  ");
-            columns.Append(" ,to_char(DATE_OF_BIRTH,'" + EvteTec.DD_MM_YYYY + "')  DATE_OF_BIRTH ");
-            columns.Append(" ,to_char(DATE_OF_BIRTH,'" + EvteTec.DD_MON_YYYY_DASH + "')  DATE_OF_BIRTH_FORMATTED ");
-            columns.Append(" ,to_char(JOINING_DATE,'" + EvteTec.DD_MM_YYYY + "') JOINING_DATE ");
-            columns.Append(" ,to_char(JOINING_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') JOINING_DATE_FORMATTED ");
-            columns.Append(" ,to_char(EFFECTIVE_DATE,'" + EvteTec.DD_MM_YYYY + "')  EFFECTIVE_DATE ");
-            columns.Append(" ,to_char(EFFECTIVE_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "')  EFFECTIVE_DATE_FORMATTED ");
+            columns.Append(" ,to_char(RETIREMENT_DATE,'" + DateFormats.DD_MM_YYYY + "') RETIREMENT_DATE  ");
+            columns.Append(" ,to_char(RETIREMENT_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') RETIREMENT_DATE_FORMATTED  ");
+            columns.Append(" ,to_char(DATE_OF_BIRTH,'" + DateFormats.DD_MM_YYYY + "')  DATE_OF_BIRTH ");
+            columns.Append(" ,to_char(DATE_OF_BIRTH,'" + DateFormats.DD_MON_YYYY_DASH + "')  DATE_OF_BIRTH_FORMATTED ");
+            columns.Append(" ,to_char(JOINING_DATE,'" + DateFormats.DD_MM_YYYY + "') JOINING_DATE ");
+            columns.Append(" ,to_char(JOINING_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') JOINING_DATE_FORMATTED ");
+            columns.Append(" ,to_char(EFFECTIVE_DATE,'" + DateFormats.DD_MM_YYYY + "')  EFFECTIVE_DATE ");
+            columns.Append(" ,to_char(EFFECTIVE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "')  EFFECTIVE_DATE_FORMATTED ");
             columns.Append(" ,b.DESIGNATION_CODE, DESIGNATION_DESC, a.CATEGORY_CODE, SALARY, a.ITEM_BRANCH_ID,ACCOUNT_NO, C.BUS_UNIT_CODE, C.BUS_UNIT_DESC ");
             columns.Append(" ,a.REMARKS, a.OVER_FCL_TAG, a.BELOW_AGE_TAG, a.OVER_AGE_TAG,a.EMPLOYEE_CONTACT,a.EMPLOYEE_EMAIL_ADDRESS ");
 
             columns.Append(" ,a.PLAN_CODE,a.RELATION_CODE, f.PLAN_DESCRIPTION,g.RELATION_DESC,a.IS_OVER_AGE,a.OCCUPATIONAL_CLASS ");
-            columns.Append(" ,to_char(a.CNIC_ISSUE_DATE,'" + EvteTec.DD_MM_YYYY + "') CNIC_ISSUE_DATE  ");
-            columns.Append(" ,to_char(a.CNIC_EXPIRY_DATE,'" + EvteTec.DD_MM_YYYY + "') CNIC_EXPIRY_DATE, a.DECISION_CODE, a.ITEM_STATUS ");
+            columns.Append(" ,to_char(a.CNIC_ISSUE_DATE,'" + DateFormats.DD_MM_YYYY + "') CNIC_ISSUE_DATE  ");
+            columns.Append(" ,to_char(a.CNIC_EXPIRY_DATE,'" + DateFormats.DD_MM_YYYY + "') CNIC_EXPIRY_DATE, a.DECISION_CODE, a.ITEM_STATUS ");
             columns.Append(" ,case  ");
             columns.Append(" when a.ITEM_STATUS = 'E' then 'Existing'  ");
             columns.Append(" when a.ITEM_STATUS='N' then 'New'  ");
@@ -968,8 +968,8 @@ namespace FenleRex.WelneLix.Services.GLAS
             StringBuilder columns = new StringBuilder("SELECT E.DESCRIPTION AS OLD_MARITAL_STATUS,G.DESCRIPTION AS NEW_MARITAL_STATUS,B.RELATION_DESC AS OLD_RELATION_DESC,C.RELATION_DESC AS NEW_RELATION_DESC");
             columns.Append(",I.DESCRIPTION AS OLD_GENDER,K.DESCRIPTION AS NEW_GENDER,L.PLAN_DESCRIPTION AS OLD_PLAN,M.PLAN_DESCRIPTION AS NEW_PLAN,O.BUS_UNIT_DESC AS OLD_BRANCH,")
                 .Append("P.BUS_UNIT_DESC AS NEW_BRANCH,TO_CHAR(A.OLD_DATE_OF_BIRTH,'")
-                .Append(EvteTec.DD_MM_YYYY).Append("') AS OLD_DATE_OF_BIRTH,TO_CHAR(A.NEW_DATE_OF_BIRTH,'")
-                .Append(EvteTec.DD_MM_YYYY).Append("')AS NEW_DATE_OF_BIRTH");
+                .Append(DateFormats.DD_MM_YYYY).Append("') AS OLD_DATE_OF_BIRTH,TO_CHAR(A.NEW_DATE_OF_BIRTH,'")
+                .Append(DateFormats.DD_MM_YYYY).Append("')AS NEW_DATE_OF_BIRTH");
             columns.Append(" FROM GLAS_DOC_INSURED_ITEMS_LOG_T A ");
             columns.Append(" LEFT OUTER JOIN GLAS_RELATION_SETUP_T B on B.ORG_ID =A.ORG_ID  and B.RELATION_CODE = a.OLD_RELATION_CODE ");
             columns.Append(" LEFT OUTER JOIN GLAS_RELATION_SETUP_T C on C.ORG_ID =A.ORG_ID  and C.RELATION_CODE = a.NEW_RELATION_CODE ");
@@ -997,19 +997,19 @@ namespace FenleRex.WelneLix.Services.GLAS
             columns.Append(" ,a.PRODUCT_CODE, a.OVER_AGE_TAG, a.OVER_FCL_TAG,    a.SUB_PRODUCT_CODE, a.SMOKER_TYPE, a.TAKAFUL_TYPE, a.DOCUMENT_TYPE ");
             columns.Append(" ,a.SUM_INSURED, a.DOCUMENT_NO, a.RECORD_TYPE, a.DOCUMENT_YEAR, a.ISSUE_COUNT, a.ENDORSEMENT_NO, a.APPLICATION_ID, a.ITEM_NO ");
             columns.Append(" ,ITEM_TYPE, PERSONAL_ID, a.INSURED_ID , FATHER_NAME, a.GENDER, NATIONALITY_CODE,a.OCCUPATIONAL_CLASS ");
-            columns.Append(" ,to_char(RETIREMENT_DATE,'" + EvteTec.DD_MM_YYYY + "') RETIREMENT_DATE  ");
-            columns.Append(" ,to_char(RETIREMENT_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') RETIREMENT_DATE_FORMATTED  ");
-            columns.Append(" ,to_char(DATE_OF_BIRTH,'" + EvteTec.DD_MM_YYYY + "')  DATE_OF_BIRTH ");
-            columns.Append(" ,to_char(DATE_OF_BIRTH,'" + EvteTec.DD_MON_YYYY_DASH + "')  DATE_OF_BIRTH_FORMATTED ");
-            columns.Append(" ,to_char(JOINING_DATE,'" + EvteTec.DD_MM_YYYY + "') JOINING_DATE ");
-            columns.Append(" ,to_char(JOINING_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') JOINING_DATE_FORMATTED ");
-            columns.Append(" ,to_char(EFFECTIVE_DATE,'" + EvteTec.DD_MM_YYYY + "')  EFFECTIVE_DATE ");
-            columns.Append(" ,to_char(EFFECTIVE_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "')  EFFECTIVE_DATE_FORMATTED ");
+            columns.Append(" ,to_char(RETIREMENT_DATE,'" + DateFormats.DD_MM_YYYY + "') RETIREMENT_DATE  ");
+            columns.Append(" ,to_char(RETIREMENT_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') RETIREMENT_DATE_FORMATTED  ");
+            columns.Append(" ,to_char(DATE_OF_BIRTH,'" + DateFormats.DD_MM_YYYY + "')  DATE_OF_BIRTH ");
+            columns.Append(" ,to_char(DATE_OF_BIRTH,'" + DateFormats.DD_MON_YYYY_DASH + "')  DATE_OF_BIRTH_FORMATTED ");
+            columns.Append(" ,to_char(JOINING_DATE,'" + DateFormats.DD_MM_YYYY + "') JOINING_DATE ");
+            columns.Append(" ,to_char(JOINING_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') JOINING_DATE_FORMATTED ");
+            columns.Append(" ,to_char(EFFECTIVE_DATE,'" + DateFormats.DD_MM_YYYY + "')  EFFECTIVE_DATE ");
+            columns.Append(" ,to_char(EFFECTIVE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "')  EFFECTIVE_DATE_FORMATTED ");
             columns.Append(" ,b.DESIGNATION_CODE, DESIGNATION_DESC, a.CATEGORY_CODE,h.CATEGORY_DESC, SALARY, a.ITEM_BRANCH_ID,ACCOUNT_NO, C.BUS_UNIT_CODE, C.BUS_UNIT_DESC ");
             columns.Append(" ,a.REMARKS, a.OVER_FCL_TAG, a.BELOW_AGE_TAG, a.OVER_AGE_TAG,a.EMPLOYEE_CONTACT,a.EMPLOYEE_EMAIL_ADDRESS ");
             columns.Append(" ,a.PLAN_CODE,a.RELATION_CODE, f.PLAN_DESCRIPTION,g.RELATION_DESC,a.IS_OVER_AGE ");
-            columns.Append(" ,to_char(a.CNIC_ISSUE_DATE,'" + EvteTec.DD_MM_YYYY + "') CNIC_ISSUE_DATE  ");
-            columns.Append(" ,to_char(a.CNIC_EXPIRY_DATE,'" + EvteTec.DD_MM_YYYY + "') CNIC_EXPIRY_DATE, a.DECISION_CODE, a.ITEM_STATUS,    ");
+            columns.Append(" ,to_char(a.CNIC_ISSUE_DATE,'" + DateFormats.DD_MM_YYYY + "') CNIC_ISSUE_DATE  ");
+            columns.Append(" ,to_char(a.CNIC_EXPIRY_DATE,'" + DateFormats.DD_MM_YYYY + "') CNIC_EXPIRY_DATE, a.DECISION_CODE, a.ITEM_STATUS,    ");
             columns.Append(" (SELECT MAX (CASE m.UW_STATUS WHEN 'N' THEN 'Completed' ELSE 'Pending' END)");
             columns.Append(" FROM GLAS_DOC_MED_DTL_T m WHERE     a.ORG_ID = m.ORG_ID AND a.BRANCH_ID = m.BRANCH_ID AND a.PRODUCT_CODE = m.PRODUCT_CODE AND a.SUB_PRODUCT_CODE = m.SUB_PRODUCT_CODE");
             columns.Append(" AND a.TAKAFUL_TYPE = m.TAKAFUL_TYPE AND a.DOCUMENT_TYPE = m.DOCUMENT_TYPE AND a.DOCUMENT_NO = m.DOCUMENT_NO AND a.RECORD_TYPE = m.RECORD_TYPE");
@@ -1118,7 +1118,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             columns.Append(" ,CASE a.BENEFIT_TYPE when 'B' then 'Basic' else 'Rider'  end BENEFIT_TYPE_DESC ");
             columns.Append(" ,b.BENEFIT_CODE, c.BENEFIT_DESC, b.SUM_ASSURED,b.BASIC_CONTRIBUTION, b.NET_RATE,b.GROSS_CONTRIBUTION, b.NET_CONTRIBUTION ");
             columns.Append(" ,b.GROSS_RATE, b.UW_LOADING_RATE,b.UW_LOADING_NET_RATE, b.UW_LOADING_NET_CONTRIBUTION, b.UW_LOADING_CONTRIBUTION, b.TOTAL_GROSS_CONTRIBUTION, b.TOTAL_NET_CONTRIBUTION ");
-            columns.Append(" ,b.ITEM_NO, b.DECISION_CODE, to_char(b.EFFECTIVE_DATE,'" + EvteTec.DD_MM_YYYY + "') EFFECTIVE_DATE,b.WAKALA_FEE ");
+            columns.Append(" ,b.ITEM_NO, b.DECISION_CODE, to_char(b.EFFECTIVE_DATE,'" + DateFormats.DD_MM_YYYY + "') EFFECTIVE_DATE,b.WAKALA_FEE ");
             columns.Append(" from GLAS_DOC_BENEFIT_T a, GLAS_DOC_INSURED_BENEFIT_UW_T b, GLAS_BENEFIT_SETUP_T c, GLAS_SUB_PROD_BENEFIT_MAP_T d ");
             columns.Append(DB.GetWhereFromParamWithAlias(model.GetWhereParams, "a"));
             columns.Append(" and a.ORG_ID = b.ORG_ID ");
@@ -1152,7 +1152,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         public void UpdateUWDocBenefit(DocumentHeaderModel model, OracleCommand command)
         {
             StringBuilder updateSql = new StringBuilder("update GLAS_DOC_INSURED_BENEFIT_UW_T " +
-                                "set DECISION_CODE='standard',EFFECTIVE_DATE=to_date(:EFFECTIVE_DATE,'"+EvteTec.DD_MM_YYYY+"')");
+                                "set DECISION_CODE='standard',EFFECTIVE_DATE=to_date(:EFFECTIVE_DATE,'"+DateFormats.DD_MM_YYYY+"')");
             updateSql.Append(model.GetWhereCond + " and ITEM_NO=:ITEM_NO and BENEFIT_CODE=:BENEFIT_CODE");
             OracleParameter[] updateParams = new OracleParameter[] { BindValue("EFFECTIVE_DATE", model.EffectiveDate),
                                                         BindValue("ITEM_NO", model.ItemNo), BindValue("BENEFIT_CODE", model.BenefitCode) };
@@ -1477,7 +1477,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 }
                     StringBuilder columns = new StringBuilder(
                                 " c.ORG_ID, c.TREATY_CODE,c.DESCRIPTION TREATYDETAILDESCRIPTION, c.TREATY_DETAIL_CODE, c.AGE_BASIS,  ");
-                    columns.Append(" to_char(EFFECTIVE_START_DATE,'"+EvteTec.DD_MM_YYYY+"') EFFECTIVE_DATE");
+                    columns.Append(" to_char(EFFECTIVE_START_DATE,'"+DateFormats.DD_MM_YYYY+"') EFFECTIVE_DATE");
                 columns.Append(" ,b.ABBREVIATION,b.DESCRIPTION");
 
                     string stSQl = "select " + columns + " from " + frm + " " + whe;
@@ -1494,7 +1494,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 whe.Append(" ) and c.APPLICATION_ID = " + model.AppId);
                 StringBuilder columns = new StringBuilder(
                         " c.ORG_ID, c.TREATY_CODE,c.DESCRIPTION TREATYDETAILDESCRIPTION, c.TREATY_DETAIL_CODE, c.AGE_BASIS,  ");
-                    columns.Append(" to_char(EFFECTIVE_START_DATE,'"+EvteTec.DD_MM_YYYY+"') EFFECTIVE_DATE");
+                    columns.Append(" to_char(EFFECTIVE_START_DATE,'"+DateFormats.DD_MM_YYYY+"') EFFECTIVE_DATE");
                 columns.Append(" ,b.ABBREVIATION,b.DESCRIPTION");
 
                     string stSQl = "select " + columns + " from " + frm + " " + whe;
@@ -1523,7 +1523,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         public DataTable CustomQueryForPolicyMonths(DocumentHeaderModel model)
         {
 
-            StringBuilder columns = new StringBuilder("select a.ORG_ID,a.branch_id,a.product_code,a.sub_product_code,a.takaful_type,a.document_type,a.document_no,a.record_type,a.document_year,a.issue_count,a.endorsement_no,a.application_id,a.month_id,to_char(a.MONTH_START,'" + EvteTec.DD_MM_YYYY + "') MONTH_START,to_char(a.MONTH_END,'" + EvteTec.DD_MM_YYYY + "') MONTH_END,a.status,a.creation_date,a.created_by,a.last_update_date,a.last_updated_by,case a.STATUS WHEN 'O' THEN 'OPEN' WHEN 'C' THEN 'CLOSE' ELSE 'NOT STARTED' END AS STATUS_DISP,to_char(a.MONTH_START, 'DD-Mon-YY') MONTH_START_DISPLAY,to_char(a.MONTH_END, 'DD-Mon-YY') MONTH_END_DISPLAY ");
+            StringBuilder columns = new StringBuilder("select a.ORG_ID,a.branch_id,a.product_code,a.sub_product_code,a.takaful_type,a.document_type,a.document_no,a.record_type,a.document_year,a.issue_count,a.endorsement_no,a.application_id,a.month_id,to_char(a.MONTH_START,'" + DateFormats.DD_MM_YYYY + "') MONTH_START,to_char(a.MONTH_END,'" + DateFormats.DD_MM_YYYY + "') MONTH_END,a.status,a.creation_date,a.created_by,a.last_update_date,a.last_updated_by,case a.STATUS WHEN 'O' THEN 'OPEN' WHEN 'C' THEN 'CLOSE' ELSE 'NOT STARTED' END AS STATUS_DISP,to_char(a.MONTH_START, 'DD-Mon-YY') MONTH_START_DISPLAY,to_char(a.MONTH_END, 'DD-Mon-YY') MONTH_END_DISPLAY ");
             columns.Append(" from TK_DOC_HEADER_MONTH_T a ");
             columns.Append(model.GetWhereCond);
             columns.Append(" order by a.MONTH_ID");

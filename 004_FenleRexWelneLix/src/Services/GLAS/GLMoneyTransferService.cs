@@ -103,7 +103,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         public DataTable GetSavedHeader(GLMoneyTransferDataModel model)
         {
             StringBuilder sb = new StringBuilder();
-            sb.Append("select to_char(a.TRANSFER_DATE,'" + EvteTec.DD_MM_YYYY + "') TRANSFER_DATE,a.ORG_ID,a.BRANCH_ID,a.MONEY_TRANSFER_ID,a.TRANSFER_TO_DOC_NO,a.TRANSFER_TO_AMOUNT,a.MONEY_TRANSFER_DESC,a.LOCK_FLAG,a.POST_FLAG,to_char(REQUEST_DATE,'" + EvteTec.DD_MM_YYYY + "') REQUEST_DATE,SETT_REASON FROM TK_MONEY_TRANSFER_HEADER_T a ");
+            sb.Append("select to_char(a.TRANSFER_DATE,'" + DateFormats.DD_MM_YYYY + "') TRANSFER_DATE,a.ORG_ID,a.BRANCH_ID,a.MONEY_TRANSFER_ID,a.TRANSFER_TO_DOC_NO,a.TRANSFER_TO_AMOUNT,a.MONEY_TRANSFER_DESC,a.LOCK_FLAG,a.POST_FLAG,to_char(REQUEST_DATE,'" + DateFormats.DD_MM_YYYY + "') REQUEST_DATE,SETT_REASON FROM TK_MONEY_TRANSFER_HEADER_T a ");
             sb.Append(DB.GetWhereFromParamWithAlias(model.GetWhereParams, "a"));
             return DB.ExecuteQuery(sb.ToString(), model.GetWhereParams);
         }
@@ -172,7 +172,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 sb = new StringBuilder(" UPDATE TK_MONEY_TRANSFER_HEADER_T  SET  ");
                 sb.Append("POSTED_USER_NAME='").Append(EscapeSql(model.POSTED_USER_NAME)).Append("', ");
                 sb.Append("POST_FLAG='").Append(EscapeSql(model.POST_FLAG)).Append("'  ");
-                sb.Append(",POST_DATE=").Append(MilaRo.GetStringAsDate(postingDate, EvteTec.DD_MM_YYYY)).Append("  ");
+                sb.Append(",POST_DATE=").Append(MilaRo.GetStringAsDate(postingDate, DateFormats.DD_MM_YYYY)).Append("  ");
                 sb.Append(" where ORG_ID='").Append(EscapeSql(Convert.ToString(model.ORG_ID))).Append("'  ");
                 sb.Append("and BRANCH_ID='").Append(EscapeSql(Convert.ToString(model.BRANCH_ID))).Append("'  ");
                 sb.Append("AND MONEY_TRANSFER_ID='").Append(EscapeSql(Convert.ToString(model.MONEY_TRANSFER_ID))).Append("'  ");

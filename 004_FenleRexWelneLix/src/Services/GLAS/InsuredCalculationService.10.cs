@@ -74,12 +74,12 @@ namespace FenleRex.WelneLix.Services.GLAS
 
         public void ValidateDependentEffectiveDate(string itemNo, int selfRelationCode, string employeeNo, DateTime dt_itemEffectiveDate, DocumentHeaderModel DocObj, OracleCommand command = null)
         {
-            StringBuilder sbQuery = new StringBuilder("select to_char(CREATION_DATE, '" + EvteTec.DD_MM_YYYY + "') CREATION_DATE_FORMAT from GLAS_DOC_INSURED_ITEMS_T ").Append(DocObj.GetWhereCondWihoutRecordType);
+            StringBuilder sbQuery = new StringBuilder("select to_char(CREATION_DATE, '" + DateFormats.DD_MM_YYYY + "') CREATION_DATE_FORMAT from GLAS_DOC_INSURED_ITEMS_T ").Append(DocObj.GetWhereCondWihoutRecordType);
             sbQuery.Append(string.Format(" and RECORD_TYPE IN ('O','P') AND PERSONAL_ID='{0}' and RELATION_CODE='{1}' ", EscapeSqlLiteral(employeeNo), selfRelationCode));
             DataTable dtCreationDate = DB.ExecuteQuery(sbQuery.ToString(), command);
             if (dtCreationDate.Rows.Count > 0)
             {
-                DateTime dt_creationDate = DateTime.ParseExact(dtCreationDate.Rows[0][0].ToString(), EvteTec.DD_MM_YYYY, System.Globalization.CultureInfo.InvariantCulture);
+                DateTime dt_creationDate = DateTime.ParseExact(dtCreationDate.Rows[0][0].ToString(), DateFormats.DD_MM_YYYY, System.Globalization.CultureInfo.InvariantCulture);
                 int comparisonResult = DateTime.Compare(dt_itemEffectiveDate, dt_creationDate);
                 if (comparisonResult < 0)
                     throw new JaldaTec("Unable to Process Item No. " + itemNo + ", Effective Date (" + dt_itemEffectiveDate.ToString("dd/MM/yyyy") + ") must be later than the Employee's entry date " + dt_creationDate.ToString("dd/MM/yyyy") + " ");
@@ -89,12 +89,12 @@ namespace FenleRex.WelneLix.Services.GLAS
 
         public void ValidateDependentAndEmployeeEffectiveDate(string itemNo, int selfRelationCode, string employeeNo, DateTime dt_itemEffectiveDate, DocumentHeaderModel DocObj, OracleCommand command = null)
         {
-            StringBuilder sbQuery = new StringBuilder("select to_char(EFFECTIVE_DATE, '" + EvteTec.DD_MM_YYYY + "') CREATION_DATE_FORMAT from GLAS_DOC_INSURED_ITEMS_T ").Append(DocObj.GetWhereCondWihoutRecordType);
+            StringBuilder sbQuery = new StringBuilder("select to_char(EFFECTIVE_DATE, '" + DateFormats.DD_MM_YYYY + "') CREATION_DATE_FORMAT from GLAS_DOC_INSURED_ITEMS_T ").Append(DocObj.GetWhereCondWihoutRecordType);
             sbQuery.Append(string.Format(" and RECORD_TYPE IN ('O','P') AND PERSONAL_ID='{0}' and RELATION_CODE='{1}' ", EscapeSqlLiteral(employeeNo), selfRelationCode));
             DataTable dtCreationDate = DB.ExecuteQuery(sbQuery.ToString(), command);
             if (dtCreationDate.Rows.Count > 0)
             {
-                DateTime dt_creationDate = DateTime.ParseExact(dtCreationDate.Rows[0][0].ToString(), EvteTec.DD_MM_YYYY, System.Globalization.CultureInfo.InvariantCulture);
+                DateTime dt_creationDate = DateTime.ParseExact(dtCreationDate.Rows[0][0].ToString(), DateFormats.DD_MM_YYYY, System.Globalization.CultureInfo.InvariantCulture);
                 int comparisonResult = DateTime.Compare(dt_itemEffectiveDate, dt_creationDate);
                 if (comparisonResult < 0)
                     throw new JaldaTec("Unable to Process Item No. " + itemNo + ", Effective Date (" + dt_itemEffectiveDate.ToString("dd/MM/yyyy") + ") must be later than the Employee's effective date " + dt_creationDate.ToString("dd/MM/yyyy") + " ");

@@ -303,7 +303,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                         // text form of a double depends on the current culture, so a decimal comma
                         // would change what Oracle receives.
                         insertSql.Append("Values (").Append(strSQlPKVals).Append(",").Append(item_no).Append(",").Append(benefit_code).Append(",'").Append(oinst.SERIAL_NO).Append("',to_date('");
-                        insertSql.Append(oinst.DUE_DATE).Append("','" + EvteTec.DD_MM_YYYY + "'),to_date('").Append(oinst.PERIOD_END_DATE).Append("','" + EvteTec.DD_MM_YYYY + "'),'");
+                        insertSql.Append(oinst.DUE_DATE).Append("','" + DateFormats.DD_MM_YYYY + "'),to_date('").Append(oinst.PERIOD_END_DATE).Append("','" + DateFormats.DD_MM_YYYY + "'),'");
                         insertSql.Append(oinst.INSTALLMENT_DAYS).Append("','").Append(oinst.GROSS_CONTRIBUTION).Append("','").Append(oinst.WAKALA_AMOUNT).Append("','").Append(oinst.QUOTA_SHARE_CONTRIBUTION).Append("','").Append(oinst.OSF).Append("','").Append(oinst.PTF).Append("','").Append(oinst.DISCOUNT).Append("','").Append(oinst.GROSS_AFTER_DISCOUNT).Append("','").Append(oinst.COMMISSION_AMOUNT).Append("',:created_by," + MilaRo.GetSysdateSyntax() + ",'P')");
                         ExecuteDMLWithBindParameters(insertSql.ToString(), command, new OracleParameter("created_by", UserGlobals.GetUserName()));
                     }
@@ -326,7 +326,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             DateTime EffectiveDate = CommDate;
 
             string sql = "SELECT TOTAL_GROSS_CONTRIBUTION GROSS_CONTRIBUTION, " + MilaRo.NVL + "(TOTAL_GROSS_CONTRIBUTION,0) - " + MilaRo.NVL + "(TOTAL_NET_CONTRIBUTION ,0) WAKALA_FEE,";
-            sql = sql + MilaRo.NVL + "(QUOTA_SHARE_CONTRIBUTION,0) QUOTA_SHARE_CONTRIBUTION, to_char(EFFECTIVE_DATE, '"+EvteTec.DD_MM_YYYY+"') EFFECTIVE_DATE FROM GLAS_DOC_INSURED_BENEFIT_UW_T " + model.GetWhereCond;
+            sql = sql + MilaRo.NVL + "(QUOTA_SHARE_CONTRIBUTION,0) QUOTA_SHARE_CONTRIBUTION, to_char(EFFECTIVE_DATE, '"+DateFormats.DD_MM_YYYY+"') EFFECTIVE_DATE FROM GLAS_DOC_INSURED_BENEFIT_UW_T " + model.GetWhereCond;
             sql = sql + " and ITEM_NO=" + item_no.ToString() + " and BENEFIT_CODE= " + benefit_code.ToString();
             DataTable dsinsure = DB.ExecuteQuery(sql, command);
             if (dsinsure.Rows.Count > 0)
@@ -515,7 +515,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                     var insertSql = new StringBuilder(" Insert into GLAS_DOC_ITEM_BENEFIT_INSTMT_T(");
                     insertSql.Append(strSQlPKCols).Append(",ITEM_NO,BENEFIT_CODE, SERIAL_NO, DUE_DATE,PERIOD_END_DATE, INSTALLMENT_DAYS,GROSS_CONTRIBUTION, WAKALA_AMOUNT,QUOTA_SHARE_CONTRIBUTION,OSF,PTF, SPECIAL_DISCOUNT,GROSS_CONT_AFTER_DISC\t,CREATED_BY, CREATION_DATE,installment_type)");
                     insertSql.Append("Values (").Append(strSQlPKVals).Append(",").Append(item_no).Append(",").Append(benefit_code).Append(",'").Append(oinst.SERIAL_NO).Append("',to_date('");
-                    insertSql.Append(oinst.DUE_DATE).Append("','" + EvteTec.DD_MM_YYYY + "'),to_date('").Append(oinst.PERIOD_END_DATE).Append("','" + EvteTec.DD_MM_YYYY + "'),'");
+                    insertSql.Append(oinst.DUE_DATE).Append("','" + DateFormats.DD_MM_YYYY + "'),to_date('").Append(oinst.PERIOD_END_DATE).Append("','" + DateFormats.DD_MM_YYYY + "'),'");
                     insertSql.Append(oinst.INSTALLMENT_DAYS).Append("','").Append(oinst.GROSS_CONTRIBUTION).Append("','").Append(oinst.WAKALA_AMOUNT).Append("','").Append(oinst.QUOTA_SHARE_CONTRIBUTION).Append("','").Append(oinst.OSF).Append("','").Append(oinst.PTF).Append("','").Append(oinst.DISCOUNT).Append("','").Append(oinst.GROSS_AFTER_DISCOUNT).Append("',:created_by," + MilaRo.GetSysdateSyntax() + ",'P')");
                     ExecuteDMLWithBindParameters(insertSql.ToString(), command, new OracleParameter("created_by", UserGlobals.GetUserName()));
                 }
@@ -589,7 +589,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 var insertSql = new StringBuilder(" Insert into GLAS_DOC_ITEM_BENEFIT_INSTMT_T(");
                 insertSql.Append(strSQlPKCols).Append(",ITEM_NO,BENEFIT_CODE, SERIAL_NO, DUE_DATE,PERIOD_END_DATE, INSTALLMENT_DAYS,GROSS_CONTRIBUTION, WAKALA_AMOUNT,QUOTA_SHARE_CONTRIBUTION,OSF,PTF, SPECIAL_DISCOUNT,GROSS_CONT_AFTER_DISC\t,CREATED_BY, CREATION_DATE,installment_type)");
                 insertSql.Append("Values (").Append(strSQlPKVals).Append(",").Append(item_no).Append(",").Append(benefit_code).Append(",'").Append(oDocInst.SERIAL_NO).Append("',to_date('");
-                insertSql.Append(oDocInst.DUE_DATE).Append("','" + EvteTec.DD_MM_YYYY + "'),to_date('").Append(oDocInst.PERIOD_END_DATE).Append("','" + EvteTec.DD_MM_YYYY + "'),'");
+                insertSql.Append(oDocInst.DUE_DATE).Append("','" + DateFormats.DD_MM_YYYY + "'),to_date('").Append(oDocInst.PERIOD_END_DATE).Append("','" + DateFormats.DD_MM_YYYY + "'),'");
                 insertSql.Append(oDocInst.INSTALLMENT_DAYS).Append("','").Append(oDocInst.GROSS_CONTRIBUTION).Append("','").Append(oDocInst.WAKALA_AMOUNT).Append("','").Append(oDocInst.QUOTA_SHARE_CONTRIBUTION).Append("','").Append(oDocInst.OSF).Append("','").Append(oDocInst.PTF).Append("','").Append(oDocInst.DISCOUNT).Append("','").Append(oDocInst.GROSS_AFTER_DISCOUNT).Append("',:created_by,").Append(MilaRo.GetSysdateSyntax()).Append(",'A')");
                 ExecuteDMLWithBindParameters(insertSql.ToString(), command, new OracleParameter("created_by", UserGlobals.GetUserName()));
             }

@@ -38,7 +38,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             // The wakala fee is not stored here. It is derived as gross minus net contribution,
             // with NVL turning missing values into 0.
             string Query = "SELECT TOTAL_GROSS_CONTRIBUTION GROSS_CONTRIBUTION, " + MilaRo.NVL + "(TOTAL_GROSS_CONTRIBUTION,0) - " + MilaRo.NVL + "(TOTAL_NET_CONTRIBUTION ,0) WAKALA_FEE, " +
-                MilaRo.NVL + "(QUOTA_SHARE_CONTRIBUTION,0) QUOTA_SHARE_CONTRIBUTION , to_char(EFFECTIVE_DATE, '"+ EvteTec.DD_MM_YYYY +"') EFFECTIVE_DATE FROM GLAS_DOC_INSURED_BENEFIT_UW_T  " + model.GetWhereCond;
+                MilaRo.NVL + "(QUOTA_SHARE_CONTRIBUTION,0) QUOTA_SHARE_CONTRIBUTION , to_char(EFFECTIVE_DATE, '"+ DateFormats.DD_MM_YYYY +"') EFFECTIVE_DATE FROM GLAS_DOC_INSURED_BENEFIT_UW_T  " + model.GetWhereCond;
                 Query += " and ITEM_NO=" + item_no.ToString() + " and BENEFIT_CODE= " + benefit_code.ToString();
 
 
@@ -90,7 +90,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                         "QUOTA_SHARE_CONTRIBUTION,OSF,PTF, SPECIAL_DISCOUNT,GROSS_CONT_AFTER_DISC\t,CREATED_BY, CREATION_DATE,installment_type)");
                     str.Append("Values (").Append(whrValues).Append(",").Append(item_no).Append(",").Append(benefit_code).
                         Append(",'").Append(doc_ins.SERIAL_NO).
-                        Append("',to_date('").Append(doc_ins.DUE_DATE).Append("','"+ EvteTec.DD_MM_YYYY +"'),to_date('").Append(doc_ins.PERIOD_END_DATE).Append("','" + EvteTec.DD_MM_YYYY + "'),'").
+                        Append("',to_date('").Append(doc_ins.DUE_DATE).Append("','"+ DateFormats.DD_MM_YYYY +"'),to_date('").Append(doc_ins.PERIOD_END_DATE).Append("','" + DateFormats.DD_MM_YYYY + "'),'").
                         Append(doc_ins.INSTALLMENT_DAYS).Append("','").
                         Append(doc_ins.GROSS_CONTRIBUTION).Append("','").Append(doc_ins.WAKALA_AMOUNT).Append("','").Append(doc_ins.QUOTA_SHARE_CONTRIBUTION).Append("','").
                         Append(doc_ins.OSF).Append("','").Append(doc_ins.PTF).Append("','").Append(doc_ins.DISCOUNT).Append("','").
@@ -175,7 +175,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 str.Append(whrCol).Append(", SERIAL_NO, DUE_DATE,PERIOD_END_DATE, INSTALLMENT_DAYS,GROSS_CONTRIBUTION, WAKALA_AMOUNT," +
                     "QUOTA_SHARE_CONTRIBUTION,OSF,PTF, SPECIAL_DISCOUNT,GROSS_CONT_AFTER_DISC\t,CREATED_BY, CREATION_DATE,installment_type)");
                 str.Append("Values (").Append(whrValues).Append(",'").Append(doc_ins.SERIAL_NO). 
-                    Append("',to_date('").Append(doc_ins.DUE_DATE).Append("','" + EvteTec.DD_MM_YYYY + "'),to_date('").Append(doc_ins.PERIOD_END_DATE).Append("','" + EvteTec.DD_MM_YYYY + "'),'"). 
+                    Append("',to_date('").Append(doc_ins.DUE_DATE).Append("','" + DateFormats.DD_MM_YYYY + "'),to_date('").Append(doc_ins.PERIOD_END_DATE).Append("','" + DateFormats.DD_MM_YYYY + "'),'"). 
                     Append(doc_ins.INSTALLMENT_DAYS).Append("','").
                     Append(doc_ins.GROSS_CONTRIBUTION).Append("','").Append(doc_ins.WAKALA_AMOUNT).Append("','").Append(doc_ins.QUOTA_SHARE_CONTRIBUTION).Append("','").
                     Append(doc_ins.OSF).Append("','").Append(doc_ins.PTF).Append("','").Append(doc_ins.DISCOUNT).Append("','").

@@ -184,7 +184,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                             + "ip.AGE as INSURED_PERSON_AGE, ip.GENDER AS INSURED_PERSON_GENDER , "
                             + "B.GH_BENEFIT_CODE AS BENEFIT_CODE, BA.MAX_AGE as BENEFIT_MAX_AGE, "
                             + " BC.BEN_CONTRIBUTION as NET_CONTRIBUTION, BC.WAKALA_AMOUNT, BC.GROSS_CONTRIBUTION_AMOUNT, BC.COMMISSION_AMOUNT,"
-                            + "to_char(ip.EFFECTIVE_DATE, '" + EvteTec.DD_MM_YYYY + "') AS MEMBER_EFFECTIVE_DATE, ";
+                            + "to_char(ip.EFFECTIVE_DATE, '" + DateFormats.DD_MM_YYYY + "') AS MEMBER_EFFECTIVE_DATE, ";
 
             colSql += "(case when B.BENEFIT_TYPE='M' THEN nvl(B.BENEFIT_LIMIT,0) ";
             colSql += "when b.benefit_type='F' and FAM.FAM_BENEFIT_LIMIT IS NOT NULL THEN FAM.FAM_BENEFIT_LIMIT ELSE B.BENEFIT_LIMIT END) AS BEN_SUM_ASSURED ";
@@ -284,11 +284,11 @@ namespace FenleRex.WelneLix.Services.GLAS
                                 string ADDITION_CHARGE_BASIS_NEW_BORN = row["ADDITION_CHARGE_BASIS_NEW_BORN"].ToString();
                                 string DELETION_REFUND_BASIS = (row["DELETION_REFUND_BASIS"]).ToString();
                                 CultureInfo provider = CultureInfo.InvariantCulture;
-                                var expiry_date = DateTime.ParseExact(model.ExpiryDate, EvteTec.DD_MM_YYYY, provider);
+                                var expiry_date = DateTime.ParseExact(model.ExpiryDate, DateFormats.DD_MM_YYYY, provider);
                                 var efect_date = DateTime.Now;
                                 if (!string.IsNullOrEmpty(model.EffectiveDate))
                                 {
-                                    efect_date = DateTime.ParseExact(model.EffectiveDate, EvteTec.DD_MM_YYYY, provider);
+                                    efect_date = DateTime.ParseExact(model.EffectiveDate, DateFormats.DD_MM_YYYY, provider);
                                 }
                                 string maritalStatus = row["MARITAL_STATUS"].ToString();
                                 string relationCode = row["RELATION_CODE"].ToString();

@@ -32,7 +32,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             string docColValue = DocHeaderUtility.GetPKValsForInsert(model_D);
 
 
-            string sql = "select '" + (model.CommDate ?? "").Replace("'", "''") + "' as INSURED_EFFECTIVE_DATE,ip.AGE,ip.MARITAL_STATUS,ben.IS_MATERNITY,ip.RELATION_CODE,b.ADDITION_CHARGE_BASIS,b.ADDITION_CHARGE_BASIS_NEW_BORN,b.DELETION_REFUND_BASIS,b.BEN_PAYMENT_BASIS AS PAYMENT_BASIS,p.PLAN_CODE, p.PLAN_DESCRIPTION, ip.FIRST_NAME, ip.PERSONAL_ID, ip.ITEM_NO, ip.AGE as INSURED_PERSON_AGE, ip.GENDER AS INSURED_PERSON_GENDER , B.GH_BENEFIT_CODE AS BENEFIT_CODE, BA.MAX_AGE as BENEFIT_MAX_AGE,  BC.BEN_CONTRIBUTION as NET_CONTRIBUTION, BC.WAKALA_AMOUNT, BC.GROSS_CONTRIBUTION_AMOUNT , BC.COMMISSION_AMOUNT ,to_char(ip.EFFECTIVE_DATE, '" + EvteTec.DD_MM_YYYY + "') AS MEMBER_EFFECTIVE_DATE, ";
+            string sql = "select '" + (model.CommDate ?? "").Replace("'", "''") + "' as INSURED_EFFECTIVE_DATE,ip.AGE,ip.MARITAL_STATUS,ben.IS_MATERNITY,ip.RELATION_CODE,b.ADDITION_CHARGE_BASIS,b.ADDITION_CHARGE_BASIS_NEW_BORN,b.DELETION_REFUND_BASIS,b.BEN_PAYMENT_BASIS AS PAYMENT_BASIS,p.PLAN_CODE, p.PLAN_DESCRIPTION, ip.FIRST_NAME, ip.PERSONAL_ID, ip.ITEM_NO, ip.AGE as INSURED_PERSON_AGE, ip.GENDER AS INSURED_PERSON_GENDER , B.GH_BENEFIT_CODE AS BENEFIT_CODE, BA.MAX_AGE as BENEFIT_MAX_AGE,  BC.BEN_CONTRIBUTION as NET_CONTRIBUTION, BC.WAKALA_AMOUNT, BC.GROSS_CONTRIBUTION_AMOUNT , BC.COMMISSION_AMOUNT ,to_char(ip.EFFECTIVE_DATE, '" + DateFormats.DD_MM_YYYY + "') AS MEMBER_EFFECTIVE_DATE, ";
             sql += "(case when B.BENEFIT_TYPE='M' THEN nvl(B.BENEFIT_LIMIT,0) ";
 
             sql += "when b.benefit_type='F' and FAM.FAM_BENEFIT_LIMIT IS NOT NULL THEN FAM.FAM_BENEFIT_LIMIT ELSE B.BENEFIT_LIMIT END) AS BEN_SUM_ASSURED ";
@@ -91,7 +91,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
                     CultureInfo provider = CultureInfo.InvariantCulture;
 
-                    DateTime doctExpiry = DateTime.ParseExact(model.ExpiryDate, EvteTec.DD_MM_YYYY, provider);
+                    DateTime doctExpiry = DateTime.ParseExact(model.ExpiryDate, DateFormats.DD_MM_YYYY, provider);
 
                     // Calculate Diff & Contributions for Refund 
                     TimeSpan delta = doctExpiry - ItemEffectiveDate;
@@ -137,7 +137,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             string docColValue = DocHeaderUtility.GetPKValsForInsert(model_A);
             
 
-            string sql = "select '" + (model.CommDate ?? "").Replace("'", "''") + "' as INSURED_EFFECTIVE_DATE,ip.AGE,ip.MARITAL_STATUS,ben.IS_MATERNITY,ip.RELATION_CODE,b.ADDITION_CHARGE_BASIS,b.ADDITION_CHARGE_BASIS_NEW_BORN,b.DELETION_REFUND_BASIS,b.BEN_PAYMENT_BASIS AS PAYMENT_BASIS,p.PLAN_CODE, p.PLAN_DESCRIPTION, ip.FIRST_NAME, ip.PERSONAL_ID, ip.ITEM_NO, ip.AGE as INSURED_PERSON_AGE, ip.GENDER AS INSURED_PERSON_GENDER , B.GH_BENEFIT_CODE AS BENEFIT_CODE, BA.MAX_AGE as BENEFIT_MAX_AGE,  BC.BEN_CONTRIBUTION as NET_CONTRIBUTION, BC.WAKALA_AMOUNT, BC.GROSS_CONTRIBUTION_AMOUNT , BC.COMMISSION_AMOUNT ,to_char(ip.EFFECTIVE_DATE, '" + EvteTec.DD_MM_YYYY + "') AS MEMBER_EFFECTIVE_DATE, ";
+            string sql = "select '" + (model.CommDate ?? "").Replace("'", "''") + "' as INSURED_EFFECTIVE_DATE,ip.AGE,ip.MARITAL_STATUS,ben.IS_MATERNITY,ip.RELATION_CODE,b.ADDITION_CHARGE_BASIS,b.ADDITION_CHARGE_BASIS_NEW_BORN,b.DELETION_REFUND_BASIS,b.BEN_PAYMENT_BASIS AS PAYMENT_BASIS,p.PLAN_CODE, p.PLAN_DESCRIPTION, ip.FIRST_NAME, ip.PERSONAL_ID, ip.ITEM_NO, ip.AGE as INSURED_PERSON_AGE, ip.GENDER AS INSURED_PERSON_GENDER , B.GH_BENEFIT_CODE AS BENEFIT_CODE, BA.MAX_AGE as BENEFIT_MAX_AGE,  BC.BEN_CONTRIBUTION as NET_CONTRIBUTION, BC.WAKALA_AMOUNT, BC.GROSS_CONTRIBUTION_AMOUNT , BC.COMMISSION_AMOUNT ,to_char(ip.EFFECTIVE_DATE, '" + DateFormats.DD_MM_YYYY + "') AS MEMBER_EFFECTIVE_DATE, ";
             sql += "(case when B.BENEFIT_TYPE='M' THEN nvl(B.BENEFIT_LIMIT,0) ";
 
             sql += "when b.benefit_type='F' and FAM.FAM_BENEFIT_LIMIT IS NOT NULL THEN FAM.FAM_BENEFIT_LIMIT ELSE B.BENEFIT_LIMIT END) AS BEN_SUM_ASSURED ";
@@ -194,7 +194,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                         benefitLimit = Convert.ToDecimal(row["BEN_SUM_ASSURED"].ToString());
                     CultureInfo provider = CultureInfo.InvariantCulture;
 
-                    DateTime doctExpiry = DateTime.ParseExact(model.ExpiryDate, EvteTec.DD_MM_YYYY, provider);
+                    DateTime doctExpiry = DateTime.ParseExact(model.ExpiryDate, DateFormats.DD_MM_YYYY, provider);
                     TimeSpan delta = doctExpiry - ItemEffectiveDate;
                     decimal diff = delta.Days + 1;
 

@@ -46,8 +46,8 @@ namespace FenleRex.WelneLix.Services.GLAS
            stb.Append(" SELECT II.ORG_ID,II.BRANCH_ID,II.PRODUCT_CODE,II.SUB_PRODUCT_CODE,II.TAKAFUL_TYPE,II.DOCUMENT_TYPE,II.DOCUMENT_NO,II.RECORD_TYPE,II.DOCUMENT_YEAR,II.ISSUE_COUNT, " );
            stb.Append(" II.ENDORSEMENT_NO,II.APPLICATION_ID,I.ITEM_BRANCH_ID, II.SERIAL_NO,   ");
            string alterationDate = ToSqlStringLiteralContent(model.AlterationDate);
-           stb.Append("  case when ii.INSTALLMENT_TYPE = 'A' then to_date('").Append ( alterationDate).Append("','" + EvteTec.DD_MM_YYYY + "') else min(II.DUE_DATE) end ,  ");
-           stb.Append("  case when ii.INSTALLMENT_TYPE = 'A' then ( II.PERIOD_END_DATE - to_date('").Append( alterationDate).Append("','" + EvteTec.DD_MM_YYYY + "') +1 ) else max(II.INSTALLMENT_DAYS) end ,  ");
+           stb.Append("  case when ii.INSTALLMENT_TYPE = 'A' then to_date('").Append ( alterationDate).Append("','" + DateFormats.DD_MM_YYYY + "') else min(II.DUE_DATE) end ,  ");
+           stb.Append("  case when ii.INSTALLMENT_TYPE = 'A' then ( II.PERIOD_END_DATE - to_date('").Append( alterationDate).Append("','" + DateFormats.DD_MM_YYYY + "') +1 ) else max(II.INSTALLMENT_DAYS) end ,  ");
            stb.Append("  II.PERIOD_END_DATE,  II.INSTALLMENT_TYPE,II.CREATED_BY, ").Append(MilaRo.GetSysdateSyntax() ).Append( " CREATION_DATE,  ");
            stb.Append("      ROUND(sum(ii.GROSS_CONTRIBUTION),0) GC,ROUND(sum(ii.SPECIAL_DISCOUNT),0) sd ,ROUND(sum(ii.GROSS_CONT_AFTER_DISC),0) GCAFTERDS, ROUND(sum(ii.WAKALA_AMOUNT),0) WAKALA, ");
            stb.Append("      ROUND(sum(ii.QUOTA_SHARE_CONTRIBUTION),0) QS, ROUND(sum(ii.OSF),0) OSF, ROUND(sum(ii.PTF),0) PTF, ROUND(sum(ii.COMMISSION_AMOUNT), 8) COMMISSION_AMOUNT  ");

@@ -24,9 +24,9 @@ namespace FenleRex.WelneLix.Services.GLAS
             strbuff.Append(",FATHER_NAME");
             strbuff.Append(",GENDER");
             strbuff.Append(",NATIONALITY_CODE");
-            strbuff.Append(", to_char(DATE_OF_BIRTH,'" + EvteTec.DD_MM_YYYY + "') DATE_OF_BIRTH");
-            strbuff.Append(", to_char(JOINING_DATE,'" + EvteTec.DD_MM_YYYY + "') JOINING_DATE");
-            strbuff.Append(", to_char(EFFECTIVE_DATE,'" + EvteTec.DD_MM_YYYY + "') EFFECTIVE_DATE");
+            strbuff.Append(", to_char(DATE_OF_BIRTH,'" + DateFormats.DD_MM_YYYY + "') DATE_OF_BIRTH");
+            strbuff.Append(", to_char(JOINING_DATE,'" + DateFormats.DD_MM_YYYY + "') JOINING_DATE");
+            strbuff.Append(", to_char(EFFECTIVE_DATE,'" + DateFormats.DD_MM_YYYY + "') EFFECTIVE_DATE");
             strbuff.Append(",DESIGNATION_CODE");
             strbuff.Append(",CATEGORY_CODE");
             strbuff.Append(",ITEM_BRANCH_ID");
@@ -40,9 +40,9 @@ namespace FenleRex.WelneLix.Services.GLAS
             strbuff.Append(",BELOW_AGE_TAG");
             strbuff.Append(",FCL");
             strbuff.Append(",OVER_FCL_TAG");
-            strbuff.Append(", to_char(RETIREMENT_DATE,'" + EvteTec.DD_MM_YYYY + "') RETIREMENT_DATE");
-            strbuff.Append(", to_char(CNIC_ISSUE_DATE,'" + EvteTec.DD_MM_YYYY + "') CNIC_ISSUE_DATE");
-            strbuff.Append(", to_char(CNIC_EXPIRY_DATE,'" + EvteTec.DD_MM_YYYY + "') CNIC_EXPIRY_DATE");
+            strbuff.Append(", to_char(RETIREMENT_DATE,'" + DateFormats.DD_MM_YYYY + "') RETIREMENT_DATE");
+            strbuff.Append(", to_char(CNIC_ISSUE_DATE,'" + DateFormats.DD_MM_YYYY + "') CNIC_ISSUE_DATE");
+            strbuff.Append(", to_char(CNIC_EXPIRY_DATE,'" + DateFormats.DD_MM_YYYY + "') CNIC_EXPIRY_DATE");
             strbuff.Append(",EMPLOYEE_EMAIL_ADDRESS");
             strbuff.Append(",EMPLOYEE_CONTACT");
             strbuff.Append(",CNIC_NO");
@@ -253,7 +253,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         public string GetCoveredMemberAdditionDate(string whereCondition, OracleCommand command)
         {
             string additionDate = string.Empty;
-            string queryStatement = "select to_char(EFFECTIVE_DATE,'" + EvteTec.DD_MM_YYYY + "') from GLAS_DOC_INSURED_ITEMS_T " + whereCondition;
+            string queryStatement = "select to_char(EFFECTIVE_DATE,'" + DateFormats.DD_MM_YYYY + "') from GLAS_DOC_INSURED_ITEMS_T " + whereCondition;
             DataTable result = DB.ExecuteQuery(queryStatement, command);
             if (result.Rows[0][0] != DBNull.Value)
             {
@@ -316,10 +316,10 @@ namespace FenleRex.WelneLix.Services.GLAS
 			StringBuilder bldr = new StringBuilder("select  ");
             bldr.Append(" ORG_ID,BRANCH_ID,PRODUCT_CODE,SUB_PRODUCT_CODE,TAKAFUL_TYPE,DOCUMENT_TYPE,DOCUMENT_NO,RECORD_TYPE ");
             bldr.Append(" ,DOCUMENT_YEAR,ISSUE_COUNT,APPLICATION_ID,ENDORSEMENT_NO,PPS_PARTY_CODE,GDH_DOC_REFERENCE_NO,ADVANCE_AMOUNT,PERIOD_TYPE,DOCUMENT_DAYS," + MilaRo.NVL + "(GDH_GROSS_PREMIUM,0) GDH_GROSS_PREMIUM  ");
-			bldr.Append(" ,to_char(GDH_ISSUE_DATE,'" + EvteTec.DD_MM_YYYY + "') GDH_ISSUE_DATE ");
-			bldr.Append(" ,to_char(GDH_COMM_DATE,'" + EvteTec.DD_MM_YYYY + "') GDH_COMM_DATE ");
-			bldr.Append(" ,to_char(ALTERATION_DATE,'" + EvteTec.DD_MM_YYYY + "') ALTERATION_DATE ");
-			bldr.Append(" ,to_char(GDH_EXPIRY_DATE,'" + EvteTec.DD_MM_YYYY + "') GDH_EXPIRY_DATE,CLASS_LOAD_BASIS,COST_CENTER_CODE,CONVERT_TAG,PAYMENT_MODE ");
+			bldr.Append(" ,to_char(GDH_ISSUE_DATE,'" + DateFormats.DD_MM_YYYY + "') GDH_ISSUE_DATE ");
+			bldr.Append(" ,to_char(GDH_COMM_DATE,'" + DateFormats.DD_MM_YYYY + "') GDH_COMM_DATE ");
+			bldr.Append(" ,to_char(ALTERATION_DATE,'" + DateFormats.DD_MM_YYYY + "') ALTERATION_DATE ");
+			bldr.Append(" ,to_char(GDH_EXPIRY_DATE,'" + DateFormats.DD_MM_YYYY + "') GDH_EXPIRY_DATE,CLASS_LOAD_BASIS,COST_CENTER_CODE,CONVERT_TAG,PAYMENT_MODE ");
 			bldr.Append(" ,OCCUPATIONAL_CLASS,MASTER_REF_NO,BASE_DOC_NO,ALTERATION_TYPE,CURRENCY_CODE," + MilaRo.NVL + "(POSTING_TAG,'N') POSTING_TAG,DISCOUNT_AMOUNT_NO_WAKALA ");
 			bldr.Append(" , NVL(ORG_BRANCH_ID,'KHO') ORG_BRANCH_ID, nvl(IS_BRANCH_WISE_DISCOUNT,'N') IS_BRANCH_WISE_DISCOUNT ");
 			bldr.Append(" from TK_DOC_HEADER_T  ");
@@ -551,7 +551,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             _InsuredCalculationService.ValidateEffectiveDate(itemNo, dt_EffectiveDate, model);
 
             string itm_qry = "Update GLAS_DOC_INSURED_ITEMS_T set ";
-            itm_qry = itm_qry + " EFFECTIVE_DATE= to_date('" + dt_EffectiveDate.ToString("dd/MM/yyyy") + "','" + EvteTec.DD_MM_YYYY + "')";
+            itm_qry = itm_qry + " EFFECTIVE_DATE= to_date('" + dt_EffectiveDate.ToString("dd/MM/yyyy") + "','" + DateFormats.DD_MM_YYYY + "')";
             itm_qry += " ,ITEM_STATUS='D' ";
             itm_qry += condItem;
             DB.ExecuteDML(itm_qry, command);

@@ -280,8 +280,8 @@ namespace FenleRex.WelneLix.Services.GLAS
             builder.Append(" FROM TK_DOC_HEADER_T  ");
             builder.Append(" where GDH_ISSUE_DATE  ");
             // FROM_DATE and TO_DATE must be strings in the DD_MM_YYYY format, or to_date fails.
-            builder.Append(" between to_date(:P_FROM_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("')  ");
-            builder.Append(" and to_date(:P_TO_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("')  ");
+            builder.Append(" between to_date(:P_FROM_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("')  ");
+            builder.Append(" and to_date(:P_TO_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("')  ");
             builder.Append(" And ORG_ID = :P_ORG_ID  ");
             builder.Append(" AND APPLICATION_ID = :P_APPLICATION_ID  ");
             builder.Append(" AND BRANCH_ID = :P_BRANCH_ID  ");
@@ -316,8 +316,8 @@ namespace FenleRex.WelneLix.Services.GLAS
             builder.Append(" CLAIM_NO  ");
             builder.Append(" FROM TK_CLAIM_SETTLEMENT_T ");
             builder.Append(" where SETTLEMENT_DATE ");
-            builder.Append(" between to_date(:P_FROM_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') ");
-            builder.Append(" and to_date(:P_TO_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') ");
+            builder.Append(" between to_date(:P_FROM_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') ");
+            builder.Append(" and to_date(:P_TO_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') ");
             builder.Append(" And ORG_ID = :P_ORG_ID ");
             builder.Append(" AND APPLICATION_ID = :P_APPLICATION_ID ");
             builder.Append(" AND BRANCH_ID = :P_BRANCH_ID ");
@@ -348,8 +348,8 @@ namespace FenleRex.WelneLix.Services.GLAS
         {
             StringBuilder builder = new StringBuilder("select  ");
             builder.Append(" ORG_ID,APPLICATION_ID,BRANCH_ID,FISCAL_YEAR,PERIOND_NUMBER,START_PERIOD,UNDWT_STATUS,CLAIM_STATUS,UNDWT_FREEZE_TAG,CLAIM_FREEZE_TAG ");
-            builder.Append(" ,to_char(CLAIM_FREEZE_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') CLAIM_FREEZE_DATE ");
-            builder.Append(" ,to_char(UNDWT_FREEZE_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') UNDWT_FREEZE_DATE ");
+            builder.Append(" ,to_char(CLAIM_FREEZE_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') CLAIM_FREEZE_DATE ");
+            builder.Append(" ,to_char(UNDWT_FREEZE_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') UNDWT_FREEZE_DATE ");
             builder.Append("  From TK_PERIOD_SETUP_T ");
             builder.Append(" where Org_id=").Append(OrgId).Append("  ");
             builder.Append(" and Branch_id =").Append(BranchId).Append("  ");
@@ -381,15 +381,15 @@ namespace FenleRex.WelneLix.Services.GLAS
             PeriodSetupDataModel model = new PeriodSetupDataModel();
             StringBuilder builder = new StringBuilder("select  ");
             builder.Append(" ORG_ID,APPLICATION_ID,BRANCH_ID,FISCAL_YEAR,PERIOND_NUMBER,START_PERIOD,UNDWT_STATUS,CLAIM_STATUS,UNDWT_FREEZE_TAG,CLAIM_FREEZE_TAG ");
-            builder.Append(" ,to_char(CLAIM_FREEZE_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') CLAIM_FREEZE_DATE ");
-            builder.Append(" ,to_char(UNDWT_FREEZE_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') UNDWT_FREEZE_DATE ");
+            builder.Append(" ,to_char(CLAIM_FREEZE_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') CLAIM_FREEZE_DATE ");
+            builder.Append(" ,to_char(UNDWT_FREEZE_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') UNDWT_FREEZE_DATE ");
             builder.Append("  From TK_PERIOD_SETUP_T ");
             builder.Append(" where Org_id=").Append(OrgId).Append("  ");
             builder.Append(" and Branch_id =").Append(BranchId).Append("  ");
             builder.Append(" and APPLICATION_ID='").Append(ApplicationId).Append("'  ");
             // trunc drops the time part on both bounds, so any time on the last day of a period
             // still falls inside it.
-            builder.Append(" And to_date(:ISSUE_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') between  trunc(FROM_DATE) and trunc(TO_DATE) ");
+            builder.Append(" And to_date(:ISSUE_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') between  trunc(FROM_DATE) and trunc(TO_DATE) ");
             OracleParameter[] parameter = new OracleParameter[] {
                 new OracleParameter("ISSUE_DATE", IssueDate)
             };
@@ -431,13 +431,13 @@ namespace FenleRex.WelneLix.Services.GLAS
             }
             PeriodSetupDataModel model = new PeriodSetupDataModel();
             StringBuilder builder = new StringBuilder("select ");
-            builder.Append(" ORG_ID,BRANCH_ID,FISCAL_YEAR,PERIOND_NUMBER,START_PERIOD,STATUS,FREEZE_TAG,to_char(FREEZE_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') FREEZE_DATE ");
+            builder.Append(" ORG_ID,BRANCH_ID,FISCAL_YEAR,PERIOND_NUMBER,START_PERIOD,STATUS,FREEZE_TAG,to_char(FREEZE_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') FREEZE_DATE ");
             
             builder.Append(" From GL_PERIOD_SETUP_T  ");
             // This reads the ledger period table, which has one status and one freeze tag rather
             // than separate underwriting and claim values.
             builder.Append(" where ORG_ID= :ORG_ID and BRANCH_ID = :BRANCH_ID ");
-            builder.Append(" And to_date(:ISSUE_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') between  trunc(FROM_DATE) and trunc(TO_DATE) ");
+            builder.Append(" And to_date(:ISSUE_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') between  trunc(FROM_DATE) and trunc(TO_DATE) ");
             OracleParameter[] parameter = new OracleParameter[] { 
                 new OracleParameter("ORG_ID", OrgId),
                 new OracleParameter("BRANCH_ID", BranchId),
@@ -472,7 +472,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             if (string.IsNullOrEmpty(EntryDate))
                 throw new JaldaTec("Date for Period Checking not found");
             // The select list has one unnamed column, so GetAdviceDate reads it by index 0.
-            StringBuilder builder = new StringBuilder("select to_char(UNDWT_FREEZE_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') FROM TK_PERIOD_SETUP_T where UNDWT_FREEZE_TAG='Y'  And ORG_ID = :ORG_ID ANd BRANCH_ID = :BRANCH_ID and APPLICATION_ID= :APPLICATION_ID ");
+            StringBuilder builder = new StringBuilder("select to_char(UNDWT_FREEZE_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') FROM TK_PERIOD_SETUP_T where UNDWT_FREEZE_TAG='Y'  And ORG_ID = :ORG_ID ANd BRANCH_ID = :BRANCH_ID and APPLICATION_ID= :APPLICATION_ID ");
             return GetAdviceDate(OrgId, BranchId, ApplicationId, EntryDate, builder.ToString(), command);
         }
         /// <summary>
@@ -488,7 +488,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         {
             if (string.IsNullOrEmpty(EntryDate))
                 throw new JaldaTec("Date for Period Checking not found");
-            StringBuilder builder = new StringBuilder("select to_char(CLAIM_FREEZE_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') FROM TK_PERIOD_SETUP_T where CLAIM_FREEZE_TAG='Y'  And ORG_ID = :ORG_ID ANd BRANCH_ID = :BRANCH_ID and APPLICATION_ID= :APPLICATION_ID ");
+            StringBuilder builder = new StringBuilder("select to_char(CLAIM_FREEZE_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') FROM TK_PERIOD_SETUP_T where CLAIM_FREEZE_TAG='Y'  And ORG_ID = :ORG_ID ANd BRANCH_ID = :BRANCH_ID and APPLICATION_ID= :APPLICATION_ID ");
             // true makes the open check look at the claim statuses instead of the underwriting
             // ones.
             return GetAdviceDate(OrgId, BranchId, ApplicationId, EntryDate, builder.ToString(), command, true);
@@ -505,7 +505,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         {
             if (string.IsNullOrEmpty(EntryDate))
                 throw new JaldaTec("Date for Period Checking not found");
-            StringBuilder builder = new StringBuilder("select to_char(FREEZE_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') FROM GL_PERIOD_SETUP_T where FREEZE_TAG='Y' And ORG_ID = :ORG_ID ANd BRANCH_ID = :BRANCH_ID ");
+            StringBuilder builder = new StringBuilder("select to_char(FREEZE_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') FROM GL_PERIOD_SETUP_T where FREEZE_TAG='Y' And ORG_ID = :ORG_ID ANd BRANCH_ID = :BRANCH_ID ");
             OracleParameter[] parameter = new OracleParameter[] { 
                         new OracleParameter("ORG_ID", OrgId),
                         new OracleParameter("BRANCH_ID", BranchId)

@@ -56,28 +56,28 @@ namespace FenleRex.WelneLix.Services.GLAS
             criteria += " order by DOCUMENT_YEAR,DOCUMENT_NO";
 
 
-            string column = "to_char(a.IFRS_DATE,'" + EvteTec.DD_MM_YYYY + "') IFRS_DATE,a.POLICY_RENEWAL_REFERENCE_NO, a.CONVERT_TAG,  a.REVISED_TAG, a.OCCUPATIONAL_CLASS, a.COVER_TYPE,a.CONVERTED_POLICY_NO, a.DOCUMENT_DAYS,a.PERIOD_TYPE";
+            string column = "to_char(a.IFRS_DATE,'" + DateFormats.DD_MM_YYYY + "') IFRS_DATE,a.POLICY_RENEWAL_REFERENCE_NO, a.CONVERT_TAG,  a.REVISED_TAG, a.OCCUPATIONAL_CLASS, a.COVER_TYPE,a.CONVERTED_POLICY_NO, a.DOCUMENT_DAYS,a.PERIOD_TYPE";
             column += ",  a.ORG_ID, a.BRANCH_ID, a.PRODUCT_CODE, a.SUB_PRODUCT_CODE, a.TAKAFUL_TYPE, a.DOCUMENT_TYPE, a.DOCUMENT_NO";
             column += ", a.RECORD_TYPE, a.DOCUMENT_YEAR, a.ISSUE_COUNT, a.ENDORSEMENT_NO, a.APPLICATION_ID, p.CLIENT_DESC as PolicyHolder";
             column += ",a.POSTING_TAG";
             column += ",a.GDH_DOC_REFERENCE_NO, a.PPS_PARTY_CODE,GDH_SUM_INSURED," + MilaRo.NVL + "(GDH_GROSS_PREMIUM,0) GDH_GROSS_PREMIUM,GDH_NET_PREMIUM, b.DESCRIPTION";
-            column += ",to_char(GDH_ISSUE_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') GDH_ISSUE_DATE_DISPLAY";
-            column += ",to_char(GDH_ISSUE_DATE,'" + EvteTec.DD_MM_YYYY + "') GDH_ISSUE_DATE";
-            column += ",to_char(GDH_COMM_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') GDH_COMM_DATE_DISPLAY";
-            column += ",to_char(GDH_COMM_DATE,'" + EvteTec.DD_MM_YYYY + "') GDH_COMM_DATE";
+            column += ",to_char(GDH_ISSUE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') GDH_ISSUE_DATE_DISPLAY";
+            column += ",to_char(GDH_ISSUE_DATE,'" + DateFormats.DD_MM_YYYY + "') GDH_ISSUE_DATE";
+            column += ",to_char(GDH_COMM_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') GDH_COMM_DATE_DISPLAY";
+            column += ",to_char(GDH_COMM_DATE,'" + DateFormats.DD_MM_YYYY + "') GDH_COMM_DATE";
 
-            column += ",to_char(ALTERATION_DATE,'" + EvteTec.DD_MM_YYYY + "') ALTERATION_DATE";
+            column += ",to_char(ALTERATION_DATE,'" + DateFormats.DD_MM_YYYY + "') ALTERATION_DATE";
 
-            column += ",to_char(GDH_EXPIRY_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') GDH_EXPIRY_DATE_DISPLAY";
-            column += ",to_char(GDH_EXPIRY_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') GDH_EXPIRY_DATE";
+            column += ",to_char(GDH_EXPIRY_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') GDH_EXPIRY_DATE_DISPLAY";
+            column += ",to_char(GDH_EXPIRY_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') GDH_EXPIRY_DATE";
             column += ",a.REMARKS, a.MEMBER_ID_TYPE, a.PREMIUM_BASIS, a.PRODUCER_CODE, a.CURRENCY_CODE, a.PAYMENT_MODE, a.PAYER_TYPE, a.RATE_BASED_ON, a.DATA_TYPE";
             column += ",a.MEMBER_ID_LABEL, a.WAKALA_FEE, a.LOADING_OVRD_RATE, a.LOADING_RATE, a.POLICY_FEE, a.OVERRIDING_RATE, a.EXCHANGE_RATE";
             column += ",a.LOADING_RATE, a.SUB_DOCUMENT_NO, a.CREATED_BY, a.SPECIALDISCOUNT, a.SPECIALDISCOUNTAMOUNT, a.BASE_DOC_NO, a.MAX_AGE_LIMIT,a.CLASS_LOAD_BASIS,a.MASTER_REF_NO ";
             column += ",a.SUB_PRODUCT_CODE, a.STANDARD_TREATY ";
-            column += ",to_char(NEXT_DUE_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') NEXT_DUE_DATE";
-            column += ",to_char(QUOTATION_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') QUOTATION_DATE";
-            column += " ,to_char(a.CREATION_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') CREATION_DATE";
-            column += " , a.LAST_UPDATED_BY ,to_char(a.LAST_UPDATE_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') LAST_UPDATE_DATE";
+            column += ",to_char(NEXT_DUE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') NEXT_DUE_DATE";
+            column += ",to_char(QUOTATION_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') QUOTATION_DATE";
+            column += " ,to_char(a.CREATION_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') CREATION_DATE";
+            column += " , a.LAST_UPDATED_BY ,to_char(a.LAST_UPDATE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') LAST_UPDATE_DATE";
             column += ", to_char(a.CREATION_DATE,'dd')||to_char(a.CREATION_DATE,'mm')||to_char(a.CREATION_DATE,'yyyy') SORT_ID , a.CREATED_BY, a.BASE_DOC_NO, a.ALTERATION_TYPE";
 
 

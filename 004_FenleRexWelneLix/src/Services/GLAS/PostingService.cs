@@ -72,7 +72,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 sql += "  ORG_ID,BRANCH_ID,PRODUCT_CODE,SUB_PRODUCT_CODE,TAKAFUL_TYPE,DOCUMENT_TYPE,DOCUMENT_NO,RECORD_TYPE,DOCUMENT_YEAR,ISSUE_COUNT,ENDORSEMENT_NO,GDH_DOC_REFERENCE_NO,PPS_PARTY_CODE, ";
                 sql += " PPS_FOLIO_CODE,";
                 sql += MilaRo.GetDateAsString("GDH_ISSUE_DATE", PelnoLor.GetGlobalInputDateFormat()) + " GDH_ISSUE_DATE"; sql += " ,";
-                sql += MilaRo.GetDateAsString("GDH_ISSUE_DATE", EvteTec.YYYY) + " ISSUE_DATE_YEAR"; sql += " ,";
+                sql += MilaRo.GetDateAsString("GDH_ISSUE_DATE", DateFormats.YYYY) + " ISSUE_DATE_YEAR"; sql += " ,";
                 sql += MilaRo.GetDateAsString("GDH_COMM_DATE", PelnoLor.GetGlobalInputDateFormat()) + " GDH_COMM_DATE"; sql += " ,";
                 sql += MilaRo.GetDateAsString("GDH_EXPIRY_DATE", PelnoLor.GetGlobalInputDateFormat()) + " GDH_EXPIRY_DATE"; sql += " ,GDH_SUM_INSURED,GDH_GROSS_PREMIUM,GDH_NET_PREMIUM,GDH_POLICYCHARGES,";
                 sql += MilaRo.GetDateAsString("CREATION_DATE", PelnoLor.GetGlobalInputDateFormat()) + " CREATION_DATE"; sql += " , ";
@@ -101,7 +101,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             else if (model.MODULE_CODE == ProjectGlobalValues.MODULE_GL_CLAIM)
             {
                 //fetching additional columns for claims
-                var sql = new StringBuilder("select ").Append(MilaRo.GetDateAsString("a.REPORTING_DATE", EvteTec.YYYY) + " AS ISSUE_DATE_YEAR,");
+                var sql = new StringBuilder("select ").Append(MilaRo.GetDateAsString("a.REPORTING_DATE", DateFormats.YYYY) + " AS ISSUE_DATE_YEAR,");
                 sql.Append("b.CURRENCY_CODE,b.EXCHANGE_RATE, 'PKR' BASE_CURRENCY_CODE ");
                 sql.Append(" from TK_CLAIM_INTIMATION_T a left join tk_doc_header_t b on a.org_id=b.org_id and a.branch_id=b.branch_id and a.application_id=b.application_id and a.policy_no=b.master_ref_no and a.endorsement_no=b.endorsement_no ");
                 sql.Append(" where 1=1 ");
@@ -522,18 +522,18 @@ namespace FenleRex.WelneLix.Services.GLAS
             sql += " ,LAST_NAME ";
             sql += " ,GENDER ";
             sql += " ,NATIONALITY_CODE ";
-            sql += " ,to_char(DATE_OF_BIRTH,'" + EvteTec.DD_MON_YYYY_DASH + "') DATE_OF_BIRTH ";
-            sql += " ,to_char(JOINING_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') JOINING_DATE ";
-            sql += " ,to_char(EFFECTIVE_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') EFFECTIVE_DATE ";
+            sql += " ,to_char(DATE_OF_BIRTH,'" + DateFormats.DD_MON_YYYY_DASH + "') DATE_OF_BIRTH ";
+            sql += " ,to_char(JOINING_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') JOINING_DATE ";
+            sql += " ,to_char(EFFECTIVE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') EFFECTIVE_DATE ";
             sql += " ,DESIGNATION_CODE ";
             sql += " ,ITEM_BRANCH_ID ";
             sql += " ,ACCOUNT_NO ";
             sql += " ,PERSONAL_ID ";
             sql += " ,AGE ";
-            sql += " ,to_char(RETIREMENT_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') RETIREMENT_DATE ";
+            sql += " ,to_char(RETIREMENT_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') RETIREMENT_DATE ";
             sql += " ,CNIC_NO ";
-            sql += " ,to_char(CNIC_ISSUE_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') CNIC_ISSUE_DATE ";
-            sql += " ,to_char(CNIC_EXPIRY_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') CNIC_EXPIRY_DATE ";
+            sql += " ,to_char(CNIC_ISSUE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') CNIC_ISSUE_DATE ";
+            sql += " ,to_char(CNIC_EXPIRY_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') CNIC_EXPIRY_DATE ";
 
             sql += " ,EMPLOYEE_EMAIL_ADDRESS ";
             sql += " ,EMPLOYEE_CONTACT ";
@@ -1348,7 +1348,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 string sql = "update TK_DOC_HEADER_T set  ";
                 sql += " LOCK_TAG='Y' ";
                 sql += " , LOCK_USER='" + UserName + "' ";
-                sql += " , LOCK_DATE= to_date('" + PostingDate + "','" + EvteTec.DD_MM_YYYY + "') ";
+                sql += " , LOCK_DATE= to_date('" + PostingDate + "','" + DateFormats.DD_MM_YYYY + "') ";
                 sql += " ,LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " ";
                 sql += " ";
                 sql += docObj.GetWhereCond;
@@ -1361,7 +1361,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                     sql = "update TK_DOC_HEADER_T set  ";
                     sql += " LOCK_TAG='Y' ";
                     sql += " , LOCK_USER='" + UserName + "' ";
-                    sql += " , LOCK_DATE= to_date('" + PostingDate + "','" + EvteTec.DD_MM_YYYY + "') ";
+                    sql += " , LOCK_DATE= to_date('" + PostingDate + "','" + DateFormats.DD_MM_YYYY + "') ";
                     sql += " ";
                     sql += originalDocObj.GetWhereCond;
                     DB.ExecuteDML(sql, transaction);
@@ -1484,32 +1484,32 @@ namespace FenleRex.WelneLix.Services.GLAS
             StringBuilder sql = new StringBuilder(" update GLAS_DOC_INSTALLMENTS_T set ");
             sql.Append(" POSTING_TAG='Y' ");
             sql.Append(" , POST_USER='").Append(UserName).Append("' ");
-            sql.Append(" , DUE_DATE= case when INSTALLMENT_TYPE='A'  then to_date('").Append(PostingDate).Append("','" + EvteTec.DD_MM_YYYY + "') else DUE_DATE end ");
-            sql.Append(" , POST_DATE= to_date('").Append(PostingDate).Append("','" + EvteTec.DD_MM_YYYY + "'), LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " ");
+            sql.Append(" , DUE_DATE= case when INSTALLMENT_TYPE='A'  then to_date('").Append(PostingDate).Append("','" + DateFormats.DD_MM_YYYY + "') else DUE_DATE end ");
+            sql.Append(" , POST_DATE= to_date('").Append(PostingDate).Append("','" + DateFormats.DD_MM_YYYY + "'), LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " ");
             sql.Append(docHeader.GetWhereCond).Append(" and SERIAL_NO = '").Append(InstallmentNo).Append("' ");
             DB.ExecuteDML(sql.ToString(), command);
 
             sql = new StringBuilder(" update GLAS_DOC_ITEM_BRANCH_INSTMT_T set ");
             sql.Append(" POSTING_TAG='Y' ");
             sql.Append(" , POST_USER='").Append(UserName).Append("' ");
-            sql.Append(" , DUE_DATE= case when INSTALLMENT_TYPE='A'  then to_date('").Append(PostingDate).Append("','" + EvteTec.DD_MM_YYYY + "') else DUE_DATE end ");
-            sql.Append(" , POST_DATE= to_date('").Append(PostingDate).Append("','" + EvteTec.DD_MM_YYYY + "'), LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " ");
+            sql.Append(" , DUE_DATE= case when INSTALLMENT_TYPE='A'  then to_date('").Append(PostingDate).Append("','" + DateFormats.DD_MM_YYYY + "') else DUE_DATE end ");
+            sql.Append(" , POST_DATE= to_date('").Append(PostingDate).Append("','" + DateFormats.DD_MM_YYYY + "'), LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " ");
             sql.Append(docHeader.GetWhereCond).Append(" and SERIAL_NO = '").Append(InstallmentNo).Append("' ");
             DB.ExecuteDML(sql.ToString(), command);
 
             sql = new StringBuilder(" update GLAS_DOC_ITEM_INSTALLMENTS_T set ");
             sql.Append(" POSTING_TAG='Y' ");
             sql.Append(" , POST_USER='").Append(UserName).Append("' ");
-            sql.Append(" , DUE_DATE= case when INSTALLMENT_TYPE='A'  then to_date('").Append(PostingDate).Append("','" + EvteTec.DD_MM_YYYY + "') else DUE_DATE end ");
-            sql.Append(" , POST_DATE= to_date('").Append(PostingDate).Append("','" + EvteTec.DD_MM_YYYY + "'), LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " ");
+            sql.Append(" , DUE_DATE= case when INSTALLMENT_TYPE='A'  then to_date('").Append(PostingDate).Append("','" + DateFormats.DD_MM_YYYY + "') else DUE_DATE end ");
+            sql.Append(" , POST_DATE= to_date('").Append(PostingDate).Append("','" + DateFormats.DD_MM_YYYY + "'), LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " ");
             sql.Append(docHeader.GetWhereCond).Append(" and SERIAL_NO = '").Append(InstallmentNo).Append("' ");
             DB.ExecuteDML(sql.ToString(), command);
 
             sql = new StringBuilder(" update GLAS_DOC_ITEM_BENEFIT_INSTMT_T set ");
             sql.Append(" POSTING_TAG='Y' ");
             sql.Append(" , POST_USER='").Append(UserName).Append("' ");
-            sql.Append(" , DUE_DATE= case when INSTALLMENT_TYPE='A'  then to_date('").Append(PostingDate).Append("','" + EvteTec.DD_MM_YYYY + "') else DUE_DATE end ");
-            sql.Append(" , POST_DATE= to_date('").Append(PostingDate).Append("','" + EvteTec.DD_MM_YYYY + "'), LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " ");
+            sql.Append(" , DUE_DATE= case when INSTALLMENT_TYPE='A'  then to_date('").Append(PostingDate).Append("','" + DateFormats.DD_MM_YYYY + "') else DUE_DATE end ");
+            sql.Append(" , POST_DATE= to_date('").Append(PostingDate).Append("','" + DateFormats.DD_MM_YYYY + "'), LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " ");
             sql.Append(docHeader.GetWhereCond).Append(" and SERIAL_NO = '").Append(InstallmentNo).Append("' ");
             DB.ExecuteDML(sql.ToString(), command);
 
@@ -1529,7 +1529,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         {
             List<DocInstallmentDataModel> Installments = new List<DocInstallmentDataModel>();
 
-            StringBuilder sql = new StringBuilder("select SERIAL_NO INSTALLMENT_NO,to_char(DUE_DATE,'" + EvteTec.DD_MM_YYYY + "') DUE_DATE, "
+            StringBuilder sql = new StringBuilder("select SERIAL_NO INSTALLMENT_NO,to_char(DUE_DATE,'" + DateFormats.DD_MM_YYYY + "') DUE_DATE, "
                 + MilaRo.NVL + "(POSTING_TAG,'N') POSTING_TAG , " + MilaRo.NVL + "(GROSS_CONT_AFTER_DISC,0) GROSS_AFTER_DISCOUNT from GLAS_DOC_INSTALLMENTS_T ").Append(docHeader.GetWhereCond).Append(" and DUE_DATE <= trunc(" + MilaRo.GetSysdateSyntax() + ") ");
 
             DataTable dt = DB.ExecuteQuery(sql.ToString(), command);
@@ -2323,8 +2323,8 @@ namespace FenleRex.WelneLix.Services.GLAS
                 string sql = "update TK_DOC_HEADER_T set  ";
                 sql += " POSTING_TAG='Y' ";
                 sql += " , POST_USER='" + UserName + "' ";
-                sql += " , POST_DATE= to_date('" + PostingDate + "','" + EvteTec.DD_MM_YYYY + "') ";
-                sql += " , GDH_ISSUE_DATE= to_date('" + PostingDate + "','" + EvteTec.DD_MM_YYYY + "') ";
+                sql += " , POST_DATE= to_date('" + PostingDate + "','" + DateFormats.DD_MM_YYYY + "') ";
+                sql += " , GDH_ISSUE_DATE= to_date('" + PostingDate + "','" + DateFormats.DD_MM_YYYY + "') ";
                 docObj.RefNo = DocHeaderUtility.GetRefNo(docObj, DocHeaderUtility.RefNoKey, transaction);
                 sql += " , GDH_DOC_REFERENCE_NO= '" + docObj.RefNo + "',LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " ";
                 sql += " ";
@@ -2339,8 +2339,8 @@ namespace FenleRex.WelneLix.Services.GLAS
                     sql = "update TK_DOC_HEADER_T set  ";
                     sql += " POSTING_TAG='Y' ";
                     sql += " , POST_USER='" + UserName + "' ";
-                    sql += " , POST_DATE= to_date('" + PostingDate + "','" + EvteTec.DD_MM_YYYY + "') ";
-                    sql += " , GDH_ISSUE_DATE= to_date('" + PostingDate + "','" + EvteTec.DD_MM_YYYY + "') ";
+                    sql += " , POST_DATE= to_date('" + PostingDate + "','" + DateFormats.DD_MM_YYYY + "') ";
+                    sql += " , GDH_ISSUE_DATE= to_date('" + PostingDate + "','" + DateFormats.DD_MM_YYYY + "') ";
                     originalDocObj.RefNo = DocHeaderUtility.GetRefNo(originalDocObj, DocHeaderUtility.RefNoKey, transaction);
                     sql += " , GDH_DOC_REFERENCE_NO= '" + originalDocObj.RefNo + "' ";
                     sql += " ";
@@ -2565,7 +2565,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 + PKCols
                 + ",SERIAL_NO,POST_BY, POST_DATE,MATRIX_ID,VOUCHER_NO,ADVICE_NO,CREATED_BY,CREATION_DATE) "
 
-                + "values(" + PKVals + " ,'" + SERIAL_NO.ToString() + "' ,'" + UserGlobals.GetUserName() + "' , to_date('" + VoucherInfo.VOUCHER_DATE + "','" + EvteTec.DD_MM_YYYY + "'),'"
+                + "values(" + PKVals + " ,'" + SERIAL_NO.ToString() + "' ,'" + UserGlobals.GetUserName() + "' , to_date('" + VoucherInfo.VOUCHER_DATE + "','" + DateFormats.DD_MM_YYYY + "'),'"
                 + VoucherInfo.MATRIX_ID + "', '" + VOUCHER_NO + "','" + ADVICE_NO + "','" + UserGlobals.GetUserName() + "'," + _SYSDATE + ")";
             DB.ExecuteDML(sql, command);
         }

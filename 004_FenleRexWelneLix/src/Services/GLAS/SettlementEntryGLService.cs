@@ -122,15 +122,15 @@ namespace FenleRex.WelneLix.Services.GLAS
         /// </summary>
         public DataTable GetLookUp(CommonParamsDataModel model)
         {
-            string query = "select SETT_NO, to_char(SETT_DATE,'" + EvteTec.DD_MM_YYYY + "') SETT_DATE, to_char(SETT_DATE,'" + EvteTec.DD_MON_YYYY_DASH +
-                "') SETT_DATE_DISPLAY, SETT_AMOUNT, POST_FLAG, LOCK_FLAG, SETT_REMARKS,CANCEL_FLAG,to_char(CANCEL_DATE,'" + EvteTec.DD_MM_YYYY + "') CANCEL_DATE, PMD_REF_NO ";
+            string query = "select SETT_NO, to_char(SETT_DATE,'" + DateFormats.DD_MM_YYYY + "') SETT_DATE, to_char(SETT_DATE,'" + DateFormats.DD_MON_YYYY_DASH +
+                "') SETT_DATE_DISPLAY, SETT_AMOUNT, POST_FLAG, LOCK_FLAG, SETT_REMARKS,CANCEL_FLAG,to_char(CANCEL_DATE,'" + DateFormats.DD_MM_YYYY + "') CANCEL_DATE, PMD_REF_NO ";
             query += " from GL_DOC_SETTLEMENT_HD_T where ORG_ID='" + model.OrgId.ToString() + "' and BRANCH_ID='" + model.BranchId.ToString() + "' ";
             
             if (model.IsVoucherDateSelected)
             {//Sett Date
                 // SETT_DATE is truncated so rows timed late on ToDate still fall inside the
                 // inclusive range.
-                query += " AND trunc(SETT_DATE)  between  TO_DATE('" + SqlText(model.FromDate) + "', '" + EvteTec.DD_MM_YYYY + "') and TO_DATE('" + SqlText(model.ToDate) + "', '" + EvteTec.DD_MM_YYYY + "')  ";
+                query += " AND trunc(SETT_DATE)  between  TO_DATE('" + SqlText(model.FromDate) + "', '" + DateFormats.DD_MM_YYYY + "') and TO_DATE('" + SqlText(model.ToDate) + "', '" + DateFormats.DD_MM_YYYY + "')  ";
             }
             query += "order by SETT_NO";
             return DB.ExecuteQuery(query);
@@ -143,8 +143,8 @@ namespace FenleRex.WelneLix.Services.GLAS
         public DataTable GetLookUpPaymentReciepts(CommonParamsDataModel model)
         {
             StringBuilder query = new StringBuilder("select SETTIN.SETT_NO "); ;
-            query.Append(" , to_char(SETTIN.SETT_DATE,'" + EvteTec.DD_MM_YYYY + "') SETT_DATE ");
-            query.Append(" , SETTIN.SETT_AMOUNT, SETTIN.POST_FLAG,SETTIN.CREATED_BY,SETTIN.LOCK_FLAG,SETTIN.SETT_REMARKS,SETTIN.CANCEL_FLAG,to_char(SETTIN.CANCEL_DATE,'" + EvteTec.DD_MM_YYYY + "') CANCEL_DATE ");
+            query.Append(" , to_char(SETTIN.SETT_DATE,'" + DateFormats.DD_MM_YYYY + "') SETT_DATE ");
+            query.Append(" , SETTIN.SETT_AMOUNT, SETTIN.POST_FLAG,SETTIN.CREATED_BY,SETTIN.LOCK_FLAG,SETTIN.SETT_REMARKS,SETTIN.CANCEL_FLAG,to_char(SETTIN.CANCEL_DATE,'" + DateFormats.DD_MM_YYYY + "') CANCEL_DATE ");
             query.Append(" , SETTIN.PMD_REF_NO, SETTIN.SETT_TYPE ");
             query.Append(" ,SETTSETUP.TYPE_CODE, SETTSETUP.TYPE_DESCRIPTION SETTLEMENT_TYPE_DESCRIPTION ");
             query.Append(" FROM TK_DOC_SETTLEMENT_HD_T SETTIN LEFT JOIN IL_SETTLEMENT_TYPE_SETUP_T SETTSETUP ON SETTIN.SETT_TYPE = SETTSETUP.TYPE_CODE where SETTIN.ORG_ID='");
@@ -153,8 +153,8 @@ namespace FenleRex.WelneLix.Services.GLAS
             {//Sett Date
                 // As in GetLookUp, SETT_DATE is truncated so rows timed late on ToDate still fall
                 // inside the inclusive range.
-                query.Append(" AND trunc(SETTIN.SETT_DATE)  between  TO_DATE('").Append(SqlText(model.FromDate)).Append("', '" + EvteTec.DD_MM_YYYY + "') and TO_DATE('")
-                    .Append(SqlText(model.ToDate)).Append("', '" + EvteTec.DD_MM_YYYY + "')  ");
+                query.Append(" AND trunc(SETTIN.SETT_DATE)  between  TO_DATE('").Append(SqlText(model.FromDate)).Append("', '" + DateFormats.DD_MM_YYYY + "') and TO_DATE('")
+                    .Append(SqlText(model.ToDate)).Append("', '" + DateFormats.DD_MM_YYYY + "')  ");
             }
             // A document number filter takes precedence. In that case the SETT_NO filter is
             // ignored, and SETT_NO 0 means no type filter.
@@ -194,7 +194,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
         public DataTable GetHeaderSavedData(CommonParamsDataModel record)
         {
-            StringBuilder query = new StringBuilder("SELECT ORG_ID,BRANCH_ID,SETT_NO,to_char(SETT_DATE,'" + EvteTec.DD_MM_YYYY + "') SETT_DATE,to_char(REQUEST_DATE,'" + EvteTec.DD_MM_YYYY + "') REQUEST_DATE,SETT_TYPE,SETT_AMOUNT,SETT_REMARKS,PMD_REF_NO,LOCK_FLAG,POST_FLAG,POSTED_DATE,POSTED_BY from TK_DOC_SETTLEMENT_HD_T ");
+            StringBuilder query = new StringBuilder("SELECT ORG_ID,BRANCH_ID,SETT_NO,to_char(SETT_DATE,'" + DateFormats.DD_MM_YYYY + "') SETT_DATE,to_char(REQUEST_DATE,'" + DateFormats.DD_MM_YYYY + "') REQUEST_DATE,SETT_TYPE,SETT_AMOUNT,SETT_REMARKS,PMD_REF_NO,LOCK_FLAG,POST_FLAG,POSTED_DATE,POSTED_BY from TK_DOC_SETTLEMENT_HD_T ");
             query.Append(" where  Org_id ='"+ SqlText(record.OrgId) + "'  and BRANCH_ID='"+SqlText(record.BranchId)+ "' AND SETT_NO='"+ SqlText(record.SETT_NO)+"'");
             return DB.ExecuteQuery(query.ToString());
         }

@@ -394,7 +394,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         {
 
             string ValidateTransDateQry = "select count(*) from IL_FUND_PRICE_HISTORY_T WHERE ORG_ID=:ORG_ID AND FUND_CODE=:FUND_CODE" + @"
-             AND TO_CHAR(TRANSACTION_DATE,'" + EvteTec.DD_MM_YYYY + "')=:TRANSACTION_DATE";
+             AND TO_CHAR(TRANSACTION_DATE,'" + DateFormats.DD_MM_YYYY + "')=:TRANSACTION_DATE";
 
             OracleParameter[] ValidateParams = new OracleParameter[3];
             ValidateParams[0] = new OracleParameter("ORG_ID", OrgId);

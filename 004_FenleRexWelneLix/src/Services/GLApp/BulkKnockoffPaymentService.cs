@@ -40,14 +40,14 @@ namespace FenleRex.WelneLix.Services.GLApp
             }
 
             //selected column
-            StringBuilder columns = new StringBuilder("" + MilaRo.NVL + "(R.INSTRUMENT_AMOUNT,0)+ SUM(" + MilaRo.NVL + "(bk.INSTRUMENT_AMOUNT,0)) as InstrumentAmount,R.ORG_ID,R.BRANCH_ID,R.KNOCKOFF_ID,R.VOUCHER_TYPE,to_char(R.KNOCKOFF_DATE,'" + EvteTec.DD_MM_YYYY + "') KNOCKOFF_DATE,to_char(R.KNOCKOFF_DATE,'yyyy/mm/dd') KNOCKOFF_DATE_DISPLAY,R.POST_FLAG,R.LOCK_FLAG, R.BANK_CODE, R.MULTI_BANK, R.SL_TYPE, R.SL_CODE, R.VOUCHER_TYPE,SUB.SL_DESC," + MilaRo.NVL + "(VH.REVERSED_TAG,'N') REVERSED_TAG," + MilaRo.NVL + "(R.VERIFIED_FLAG,'N') VERIFIED_FLAG," + MilaRo.NVL + "(R.CANCEL_FLAG,'N') CANCEL_FLAG,R.CREATED_BY,R.VERIFIED_BY,det1.DESCRIPTION SUBLEDGER_TYPE_DESC");
+            StringBuilder columns = new StringBuilder("" + MilaRo.NVL + "(R.INSTRUMENT_AMOUNT,0)+ SUM(" + MilaRo.NVL + "(bk.INSTRUMENT_AMOUNT,0)) as InstrumentAmount,R.ORG_ID,R.BRANCH_ID,R.KNOCKOFF_ID,R.VOUCHER_TYPE,to_char(R.KNOCKOFF_DATE,'" + DateFormats.DD_MM_YYYY + "') KNOCKOFF_DATE,to_char(R.KNOCKOFF_DATE,'yyyy/mm/dd') KNOCKOFF_DATE_DISPLAY,R.POST_FLAG,R.LOCK_FLAG, R.BANK_CODE, R.MULTI_BANK, R.SL_TYPE, R.SL_CODE, R.VOUCHER_TYPE,SUB.SL_DESC," + MilaRo.NVL + "(VH.REVERSED_TAG,'N') REVERSED_TAG," + MilaRo.NVL + "(R.VERIFIED_FLAG,'N') VERIFIED_FLAG," + MilaRo.NVL + "(R.CANCEL_FLAG,'N') CANCEL_FLAG,R.CREATED_BY,R.VERIFIED_BY,det1.DESCRIPTION SUBLEDGER_TYPE_DESC");
 
             //Where Conditions
             StringBuilder whereConditions = new StringBuilder(" where R.ORG_ID='" + model.OrgId + "' and R.BRANCH_ID='" + model.BranchId + "' ");
 
             if (model.IsVoucherDateSelected == true)
             {
-                whereConditions.Append(" AND trim(R.KNOCKOFF_DATE)  between  TO_DATE('" + model.FromDate + "', '" + EvteTec.DD_MM_YYYY + "') and TO_DATE('" + model.ToDate + "', '" + EvteTec.DD_MM_YYYY + "')  ");
+                whereConditions.Append(" AND trim(R.KNOCKOFF_DATE)  between  TO_DATE('" + model.FromDate + "', '" + DateFormats.DD_MM_YYYY + "') and TO_DATE('" + model.ToDate + "', '" + DateFormats.DD_MM_YYYY + "')  ");
             }
             if (model.IsAdviceNoSelected == true)
             {
@@ -107,7 +107,7 @@ namespace FenleRex.WelneLix.Services.GLApp
             columns.Append(" WHT.ORG_ID,WHT.BRANCH_ID,WHT.ADVICE_NO, WHT.ADVICE_TYPE,WHT.FISCAL_YEAR ");
             columns.Append(" ,STH.COST_CENTER_DESCRIPTION COSTCENTERDESCRIPTION," + MilaRo.NVL + "(SB.ADJUSTED_AMOUNT,0) ADJUSTED_AMOUNT ");
             columns.Append(" , 1 DETAIL_SR_NO,SB.SL_SR_NO,WHT.ADVICE_DESCRIPTION, ABS(" + MilaRo.NVL + "(SB.DEBIT_BASE_CURR,0)-" + MilaRo.NVL + "(SB.CREDIT_BASE_CURR,0)) ADVICE_AMOUNT ");
-            columns.Append(" ,TO_CHAR(WHT.ADVICE_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') ADVICE_DATE,TO_CHAR(WHT.ADVICE_DATE, 'YYYY/MM/DD') ADVICE_DATE_DISPLAY ");
+            columns.Append(" ,TO_CHAR(WHT.ADVICE_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') ADVICE_DATE,TO_CHAR(WHT.ADVICE_DATE, 'YYYY/MM/DD') ADVICE_DATE_DISPLAY ");
             columns.Append(" ,SB.SL_CODE");
             columns.Append(" ,CASE WHEN SB.SL_TYPE='AGT' THEN (SELECT AGT.AGENT_CODE FROM AM_AGENT_T AGT WHERE SB.ORG_ID=AGT.ORG_ID AND SB.SL_CODE=AGT.AGENT_ID ) ELSE SB.SL_CODE END SL_CODE_NEW");
             columns.Append(" ,SB.SL_TYPE,SB.COA_CODE,SUB.SL_DESC AS LEDGER_DESCRIPTION,AC.COA_DESC," + MilaRo.NVL + "(SB.DOCUMENT_REFERENCE,'') DOCUMENT_REFERENCE, SB.CURRENCY_CODE ");
@@ -154,10 +154,10 @@ namespace FenleRex.WelneLix.Services.GLApp
             if (!string.IsNullOrEmpty(model.FromDate) && !string.IsNullOrEmpty(model.ToDate))
             {
                 whereConditions.Append(" AND trunc(WHT.ADVICE_DATE) between ");
-                whereConditions.Append(" TO_DATE('" + model.FromDate + "',' dd/mm/yyyy') AND TO_DATE('" + model.ToDate + "', '" + EvteTec.DD_MM_YYYY + "')");
+                whereConditions.Append(" TO_DATE('" + model.FromDate + "',' dd/mm/yyyy') AND TO_DATE('" + model.ToDate + "', '" + DateFormats.DD_MM_YYYY + "')");
             }
             if (!string.IsNullOrEmpty(model.KnockoffDate.ToString()))
-                whereConditions.Append(" AND trunc(WHT.ADVICE_DATE) <= TO_DATE('" + model.KnockoffDate + "', '" + EvteTec.DD_MM_YYYY + "')");
+                whereConditions.Append(" AND trunc(WHT.ADVICE_DATE) <= TO_DATE('" + model.KnockoffDate + "', '" + DateFormats.DD_MM_YYYY + "')");
             if (!string.IsNullOrEmpty(model.RefNo))
                 whereConditions.Append(" AND SB.DOCUMENT_REFERENCE like '%" + _DocHeaderModel.RefNo + "%' ");
             if (!string.IsNullOrEmpty(model.AdviceNumber))
@@ -358,7 +358,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 
 
             //Selected Column
-            StringBuilder columns = new StringBuilder("R.ORG_ID,R.BRANCH_ID,R.KNOCKOFF_ID,R.VOUCHER_TYPE,to_char(R.KNOCKOFF_DATE,'" + EvteTec.DD_MM_YYYY + "') KNOCKOFF_DATE,to_char(R.KNOCKOFF_DATE,'yyyy/mm/dd') KNOCKOFF_DATE_DISPLAY,R.POST_FLAG,R.LOCK_FLAG, R.SL_TYPE, R.SL_CODE, R.VOUCHER_TYPE," + MilaRo.NVL + "(R.REVERSE_FLAG,'N') REVERSE_TAG," + MilaRo.NVL + "(R.VERIFIED_FLAG,'N') VERIFIED_FLAG," + MilaRo.NVL + "(R.CANCEL_FLAG,'N') CANCEL_FLAG,R.CREATED_BY,R.VERIFIED_BY");
+            StringBuilder columns = new StringBuilder("R.ORG_ID,R.BRANCH_ID,R.KNOCKOFF_ID,R.VOUCHER_TYPE,to_char(R.KNOCKOFF_DATE,'" + DateFormats.DD_MM_YYYY + "') KNOCKOFF_DATE,to_char(R.KNOCKOFF_DATE,'yyyy/mm/dd') KNOCKOFF_DATE_DISPLAY,R.POST_FLAG,R.LOCK_FLAG, R.SL_TYPE, R.SL_CODE, R.VOUCHER_TYPE," + MilaRo.NVL + "(R.REVERSE_FLAG,'N') REVERSE_TAG," + MilaRo.NVL + "(R.VERIFIED_FLAG,'N') VERIFIED_FLAG," + MilaRo.NVL + "(R.CANCEL_FLAG,'N') CANCEL_FLAG,R.CREATED_BY,R.VERIFIED_BY");
             columns.Append(@",R.HEADER_DESCRIPTION, NVL(SUM(DTLQRY.PAYABLE_AMOUNT),0) DEBIT_AMOUNT,NVL(SUM(DTLQRY.RECOVERABLE_AMOUNT),0)+NVL(SUM(DTLQRY.TOTAL_TAXES),0) AS CREDIT_AMOUNT,R.REVERSE_FLAG");
 
             //Where Conditions
@@ -366,7 +366,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 
             if (model.IsVoucherDateSelected == true)
             {
-                whereConditions.Append(" AND trim(R.KNOCKOFF_DATE)  between  TO_DATE('" + model.FromDate + "', '" + EvteTec.DD_MM_YYYY + "') and TO_DATE('" + model.ToDate + "', '" + EvteTec.DD_MM_YYYY + "')  ");
+                whereConditions.Append(" AND trim(R.KNOCKOFF_DATE)  between  TO_DATE('" + model.FromDate + "', '" + DateFormats.DD_MM_YYYY + "') and TO_DATE('" + model.ToDate + "', '" + DateFormats.DD_MM_YYYY + "')  ");
             }
             if (model.IsAdviceNoSelected == true)
             {
@@ -934,7 +934,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                 {
                     //Get Details for Voucher
                     StringBuilder query1 = new StringBuilder(@"SELECT BKDT.ADVICE_TYPE,BKDT.FISCAL_YEAR,BKDT.ADVICE_NO,BKDT.SL_SR_NO,BKDT.COST_CENTER_CODE,BKDT.COA_CODE,BKDT.SL_TYPE,BKDT.SL_CODE,BKDT.TAX_CODE1,BKDT.TAX_VALUE1,BKDT.TAX_CODE2,BKDT.TAX_VALUE2,");
-                    query1.Append("BKDT.TAX_CODE3,BKDT.TAX_VALUE3,BKDT.TAX_CODE4,BKDT.TAX_VALUE4,BKDT.KNOCK_OFF_AMOUNT,BKDT.ADVICE_PAYMENT_TYPE,BKDT.PAYMENT_MODE,BKDT.KO_SR_NO,BKDT.BRANCH_ID,BKDT.ORG_ID,BKDT.KNOCKOFF_ID,to_char(BKHT.KNOCKOFF_DATE,'" + EvteTec.DD_MM_YYYY + "'),to_char(BKHT.INSTRUMENT_DATE,'" + EvteTec.DD_MM_YYYY + "') INSTRUMENT_DATE,");
+                    query1.Append("BKDT.TAX_CODE3,BKDT.TAX_VALUE3,BKDT.TAX_CODE4,BKDT.TAX_VALUE4,BKDT.KNOCK_OFF_AMOUNT,BKDT.ADVICE_PAYMENT_TYPE,BKDT.PAYMENT_MODE,BKDT.KO_SR_NO,BKDT.BRANCH_ID,BKDT.ORG_ID,BKDT.KNOCKOFF_ID,to_char(BKHT.KNOCKOFF_DATE,'" + DateFormats.DD_MM_YYYY + "'),to_char(BKHT.INSTRUMENT_DATE,'" + DateFormats.DD_MM_YYYY + "') INSTRUMENT_DATE,");
                     query1.Append("BKHT.BANK_ACCOUNT_CODE,BKHT.VOUCHER_TYPE,BKHT.VERIFIED_BY,BKHT.CREATED_BY,BKDT.POLICY_YEAR,BKDT.POLICY_NO,BKDT.CLAIM_NO,BKDT.BU,BKDT.LOB,BKDT.LOCATION,BKDT.EMPLOYEE,BKDT.CHANNEL,BKDT.AGENT,BKDT.ROW_DESCRIPTION,1 AS EXCHANGE_RATE,'PKR' CURRENCY_CODE,");
                     query1.Append("BKDT.CREDIT_FOREIGN_CURR,BKDT.DEBIT_FOREIGN_CURR,BKDT.ENDORSEMENT_NO,BKDT.KNOCKOFF_AMOUNT,BKDT.ADVICE_AMOUNT,BKDT.ADJUSTED_AMOUNT,BKDT.ADVICE_PAYMENT_TYPE,BKDT.SL_SR_NO,BKDT.INSTRUMENT_NUMBER FROM BULK_KO_DETAIL_T BKDT INNER JOIN BULK_KO_HEADER_T BKHT ON BKDT.ORG_ID=BKHT.ORG_ID AND");
                     query1.Append(" BKDT.KNOCKOFF_ID=BKHT.KNOCKOFF_ID  WHERE BKHT.ORG_ID=" + record.OrgId + " AND BKHT.KNOCKOFF_ID=" + record.KnockOffId.ToString());

@@ -461,7 +461,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 
             List<PeriodSetupDataModel> listPeriods = new List<PeriodSetupDataModel>();
             StringBuilder query = new StringBuilder("select ")
-                .Append(" ORG_ID,BRANCH_ID,FISCAL_YEAR,PERIOND_NUMBER,START_PERIOD,STATUS,FREEZE_TAG, to_char(FROM_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') FROM_DATE, to_char(TO_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') TO_DATE ")
+                .Append(" ORG_ID,BRANCH_ID,FISCAL_YEAR,PERIOND_NUMBER,START_PERIOD,STATUS,FREEZE_TAG, to_char(FROM_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') FROM_DATE, to_char(TO_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') TO_DATE ")
                 .Append(" From GL_PERIOD_SETUP_T where ORG_ID= :ORG_ID and BRANCH_ID = :BRANCH_ID And FISCAL_YEAR=:FISCAL_YEAR ");
 
             OracleParameter[] parameters =
@@ -496,7 +496,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 
             List<PeriodSetupDataModel> listPeriods = new List<PeriodSetupDataModel>();
             StringBuilder query = new StringBuilder("select ")
-                .Append(" ORG_ID,BRANCH_ID,FISCAL_YEAR,PERIOND_NUMBER,START_PERIOD,UNDWT_STATUS STATUS,UNDWT_FREEZE_TAG FREEZE_TAG, to_char(FROM_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') FROM_DATE, to_char(TO_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') TO_DATE,APPLICATION_ID ")
+                .Append(" ORG_ID,BRANCH_ID,FISCAL_YEAR,PERIOND_NUMBER,START_PERIOD,UNDWT_STATUS STATUS,UNDWT_FREEZE_TAG FREEZE_TAG, to_char(FROM_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') FROM_DATE, to_char(TO_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') TO_DATE,APPLICATION_ID ")
                 .Append(" From TK_PERIOD_SETUP_T where ORG_ID= :ORG_ID and BRANCH_ID = :BRANCH_ID And FISCAL_YEAR=:FISCAL_YEAR and APPLICATION_ID=:APPLICATION_ID ");
 
             OracleParameter[] parameters =
@@ -586,7 +586,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                     int j = i + 1;
                     string query = "Insert into GL_PERIOD_SETUP_T (ORG_ID, BRANCH_ID, FISCAL_YEAR, PERIOND_NUMBER, FROM_DATE, TO_DATE, STATUS, CREATED_BY,CREATION_DATE,LAST_UPDATED_BY,LAST_UPDATE_DATE,START_PERIOD)";
                     query += "values (:ORG_ID,:BRANCH_ID,:FISCAL_YEAR," + j.ToString();
-                    query += ",trunc(ADD_MONTHS(TO_DATE(:FROM_DATE,'" + EvteTec.DD_MM_YYYY + "')," + i.ToString() + ")), trunc(ADD_MONTHS(TO_DATE(:FROM_DATE_TO,'" + EvteTec.DD_MM_YYYY + "')," + j.ToString() + ")-1) ,'N','" + UserGlobals.GetUserName() + "'," + DateNow + ",'" + UserGlobals.GetUserName() + "'," + DateNow + ",'" + startperiod + "')";
+                    query += ",trunc(ADD_MONTHS(TO_DATE(:FROM_DATE,'" + DateFormats.DD_MM_YYYY + "')," + i.ToString() + ")), trunc(ADD_MONTHS(TO_DATE(:FROM_DATE_TO,'" + DateFormats.DD_MM_YYYY + "')," + j.ToString() + ")-1) ,'N','" + UserGlobals.GetUserName() + "'," + DateNow + ",'" + UserGlobals.GetUserName() + "'," + DateNow + ",'" + startperiod + "')";
                     OracleParameter[] insertParameters =
                     {
                         new OracleParameter("ORG_ID", record.ORG_ID),
@@ -1724,10 +1724,10 @@ namespace FenleRex.WelneLix.Services.GLApp
         public DataTable GetPeriodsDetailData(CommonParamsDataModel model)
         {
             StringBuilder query = new StringBuilder("select distinct  WHT.ORG_ID,WHT.BRANCH_ID, WHT.UNDWT_FREEZE_TAG,wht.CLAIM_FREEZE_TAG, WHT.APPLICATION_ID, FISCAL_YEAR, PERIOND_NUMBER, decode(CLAIM_STATUS, 'N' , 'Not Started', 'O' , 'Open', 'C', 'Close')  CLAIM_DESC, CLAIM_STATUS,  decode(UNDWT_STATUS,'N' , 'Not Started',  'O' , 'Open', 'C', 'Close')  UW_DESC, UNDWT_STATUS   ");
-            query.Append(" , to_char(FROM_DATE, 'DD-Mon-YY') FROM_DATE_DISPLAY, to_char(FROM_DATE, '" + EvteTec.DD_MM_YYYY + "') FROM_DATE  ");
-            query.Append(" , to_char(TO_DATE, 'DD-Mon-YY') TO_DATE_DISPLAY, to_char(TO_DATE, '" + EvteTec.DD_MM_YYYY + "') TO_DATE  ");
-            query.Append(" , to_char(UNDWT_FREEZE_DATE, 'DD-Mon-YY') UNDWT_FREEZE_DATE_DISPLAY, to_char(UNDWT_FREEZE_DATE, '" + EvteTec.DD_MM_YYYY + "') UNDWT_FREEZE_DATE  ");
-            query.Append(" , to_char(CLAIM_FREEZE_DATE, 'DD-Mon-YY') CLAIM_FREEZE_DATE_DISPLAY, to_char(CLAIM_FREEZE_DATE, '" + EvteTec.DD_MM_YYYY + "') CLAIM_FREEZE_DATE  ");
+            query.Append(" , to_char(FROM_DATE, 'DD-Mon-YY') FROM_DATE_DISPLAY, to_char(FROM_DATE, '" + DateFormats.DD_MM_YYYY + "') FROM_DATE  ");
+            query.Append(" , to_char(TO_DATE, 'DD-Mon-YY') TO_DATE_DISPLAY, to_char(TO_DATE, '" + DateFormats.DD_MM_YYYY + "') TO_DATE  ");
+            query.Append(" , to_char(UNDWT_FREEZE_DATE, 'DD-Mon-YY') UNDWT_FREEZE_DATE_DISPLAY, to_char(UNDWT_FREEZE_DATE, '" + DateFormats.DD_MM_YYYY + "') UNDWT_FREEZE_DATE  ");
+            query.Append(" , to_char(CLAIM_FREEZE_DATE, 'DD-Mon-YY') CLAIM_FREEZE_DATE_DISPLAY, to_char(CLAIM_FREEZE_DATE, '" + DateFormats.DD_MM_YYYY + "') CLAIM_FREEZE_DATE  ");
             query.Append(" from TK_PERIOD_SETUP_T WHT  ");
             query.Append(" where  WHT.FISCAL_YEAR=" + model.FiscalYear.ToString() + " AND WHT.ORG_ID=" + model.OrgId.ToString() + " and WHT.APPLICATION_ID= " + model.AppId.ToString() + " AND  WHT.BRANCH_ID=" + model.BranchId.ToString() + " order by PERIOND_NUMBER ");
 
@@ -1737,9 +1737,9 @@ namespace FenleRex.WelneLix.Services.GLApp
         public DataTable GetPeriodsSetupDetailData(CommonParamsDataModel model)
         {
             string query = "select  WHT.ORG_ID, FISCAL_YEAR, PERIOND_NUMBER, STATUS, b.DESCRIPTION , nvl(FREEZE_TAG ,'N') FREEZE_TAG ";
-            query = query + " , to_char(FROM_DATE, 'DD-Mon-YY') FROM_DATE_DISPLAY, to_char(FROM_DATE, '" + EvteTec.DD_MM_YYYY + "') FROM_DATE  ";
-            query = query + " , to_char(TO_DATE, 'DD-Mon-YY') TO_DATE_DISPLAY, to_char(TO_DATE, '" + EvteTec.DD_MM_YYYY + "') TO_DATE  ";
-            query = query + " , to_char(FREEZE_DATE, 'DD-Mon-YY') FREEZE_DATE_DISPLAY, to_char(FREEZE_DATE, '" + EvteTec.DD_MM_YYYY + "') FREEZE_DATE  ";
+            query = query + " , to_char(FROM_DATE, 'DD-Mon-YY') FROM_DATE_DISPLAY, to_char(FROM_DATE, '" + DateFormats.DD_MM_YYYY + "') FROM_DATE  ";
+            query = query + " , to_char(TO_DATE, 'DD-Mon-YY') TO_DATE_DISPLAY, to_char(TO_DATE, '" + DateFormats.DD_MM_YYYY + "') TO_DATE  ";
+            query = query + " , to_char(FREEZE_DATE, 'DD-Mon-YY') FREEZE_DATE_DISPLAY, to_char(FREEZE_DATE, '" + DateFormats.DD_MM_YYYY + "') FREEZE_DATE  ";
             query = query + " from GL_PERIOD_SETUP_T WHT ";
             query = query + " left outer join  GEN_PARAM_SETUPHD_T a on  WHT.ORG_ID = a.ORG_ID and a.APPLICATION_ID='" + model.AppId.ToString() + "' and a.SETUP_NAME='PERIOD STATUS'  ";
             query = query + " left outer join  GEN_PARAM_SETUP_DTL_T  b on  a.ORG_ID=b.ORG_ID and a.APPLICATION_ID=b.APPLICATION_ID and a.SETUP_ID=b.SETUP_ID and b.ABBREVIATION = WHT.STATUS ";

@@ -41,7 +41,7 @@ namespace FenleRex.WelneLix.Services.GLApp
             whereField.Append(" WHT.ORG_ID,WHT.BRANCH_ID,WHT.ADVICE_NO, WHT.ADVICE_TYPE,WHT.FISCAL_YEAR ");
             whereField.Append(" ,STH.COST_CENTER_DESCRIPTION COSTCENTERDESCRIPTION," + MilaRo.NVL + "(SB.ADJUSTED_AMOUNT,0) ADJUSTED_AMOUNT ");
             whereField.Append(" , 1 DETAIL_SR_NO,SB.SL_SR_NO,WHT.ADVICE_DESCRIPTION, ABS(" + MilaRo.NVL + "(SB.DEBIT_BASE_CURR,0)-" + MilaRo.NVL + "(SB.CREDIT_BASE_CURR,0)) ADVICE_AMOUNT ");
-            whereField.Append(" ,TO_CHAR(WHT.ADVICE_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') ADVICE_DATE,TO_CHAR(WHT.ADVICE_DATE, 'YYYY/MM/DD') ADVICE_DATE_DISPLAY ");
+            whereField.Append(" ,TO_CHAR(WHT.ADVICE_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') ADVICE_DATE,TO_CHAR(WHT.ADVICE_DATE, 'YYYY/MM/DD') ADVICE_DATE_DISPLAY ");
             whereField.Append(" ,SB.SL_CODE,SB.SL_TYPE,SB.COA_CODE,SUB.SL_DESC,AC.COA_DESC," + MilaRo.NVL + "(SB.DOCUMENT_REFERENCE,'') DOCUMENT_REFERENCE, SB.CURRENCY_CODE ");
             whereField.Append(" ,STH.COST_CENTER_CODE, SB.POLICY_YEAR, SB.POLICY_NO, SB.ENDORSEMENT_NO, SB.BU, SB.LOB, SB.LOCATION, SB.AGENT,SB.CHANNEL ");
             whereField.Append(" ,BU.BU_NAME,LOB.LOB_NAME,BS.SL_DESC BRANCH_DESC,DC.CHANNEL_NAME,AG.AGENT_NAME,SA.SL_DESC EMPLOYEE_NAME,SB.EMPLOYEE,SB.CLAIM_NO ");
@@ -71,13 +71,13 @@ namespace FenleRex.WelneLix.Services.GLApp
             if (!string.IsNullOrEmpty(model.FromDate) && !string.IsNullOrEmpty(model.ToDate))
             {
                 whereStr.Append(" AND trunc(WHT.ADVICE_DATE) between ");
-                whereStr.Append(" TO_DATE(:DATE_FROM,' dd/mm/yyyy') AND TO_DATE(:DATE_TO, '" + EvteTec.DD_MM_YYYY + "')");
+                whereStr.Append(" TO_DATE(:DATE_FROM,' dd/mm/yyyy') AND TO_DATE(:DATE_TO, '" + DateFormats.DD_MM_YYYY + "')");
                 queryParams.Add(new OracleParameter("DATE_FROM", model.DateFrom));
                 queryParams.Add(new OracleParameter("DATE_TO", model.DateTo));
             }
             if (!string.IsNullOrEmpty(model.KnockoffDate))
             {
-                whereStr.Append(" AND trunc(WHT.ADVICE_DATE) <= TO_DATE(:KNOCKOFF_DATE, '" + EvteTec.DD_MM_YYYY + "')");
+                whereStr.Append(" AND trunc(WHT.ADVICE_DATE) <= TO_DATE(:KNOCKOFF_DATE, '" + DateFormats.DD_MM_YYYY + "')");
                 queryParams.Add(new OracleParameter("KNOCKOFF_DATE", model.KnockoffDate));
             }
             if (!string.IsNullOrEmpty(model.RefNo))
@@ -171,7 +171,7 @@ namespace FenleRex.WelneLix.Services.GLApp
             Query.Append(" ,:KNOCKOFF_ID ");
             Query.Append(" ,:COA_CODE ");
             Query.Append(" ,:INSTRUMENT_NUMBER ");
-            Query.Append(" , to_date(:INSTRUMENT_DATE,'" + EvteTec.DD_MM_YYYY + "') ");
+            Query.Append(" , to_date(:INSTRUMENT_DATE,'" + DateFormats.DD_MM_YYYY + "') ");
             Query.Append(" ,:INSTRUMENT_AMOUNT ");
             Query.Append(" ,:DRAWN_ON ");
             Query.Append(" ,:EXCHANGE_RATE ");
@@ -500,7 +500,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                 }
                 else
                 {
-                    Query.Append(" ,   TO_DATE(:INSTRUMENT_DATE,'" + EvteTec.DD_MM_YYYY + "') ");
+                    Query.Append(" ,   TO_DATE(:INSTRUMENT_DATE,'" + DateFormats.DD_MM_YYYY + "') ");
                     parameters.Add(BindValue("INSTRUMENT_DATE", record.INSTRUMENT_DATE));
                 }
 
@@ -1453,7 +1453,7 @@ namespace FenleRex.WelneLix.Services.GLApp
             }
 
             StringBuilder whereField = new StringBuilder(MilaRo.NVL + "(R.INSTRUMENT_AMOUNT,0)" + "+ SUM(" + MilaRo.NVL + "(bk.INSTRUMENT_AMOUNT,0)) as InstrumentAmount,");
-            whereField.Append("R.ORG_ID,R.BRANCH_ID,R.KNOCKOFF_ID,R.VOUCHER_TYPE,to_char(R.KNOCKOFF_DATE,'" + EvteTec.DD_MM_YYYY + "') KNOCKOFF_DATE,to_char(R.KNOCKOFF_DATE,'yyyy/mm/dd') KNOCKOFF_DATE_DISPLAY,R.POST_FLAG,R.LOCK_FLAG, R.BANK_CODE, R.MULTI_BANK,R.INSTRUMENT_TYPE,R.INSTRUMENT_NUMBER,to_char(R.INSTRUMENT_DATE,'" + EvteTec.DD_MM_YYYY + "') INSTRUMENT_DATE, R.SL_TYPE, R.SL_CODE, R.VOUCHER_TYPE,SUB.SL_DESC," + MilaRo.NVL + "(VH.REVERSED_TAG,'N') REVERSED_TAG," + MilaRo.NVL + "(R.VERIFIED_FLAG,'N') VERIFIED_FLAG," + MilaRo.NVL + "(R.CANCEL_FLAG,'N') CANCEL_FLAG,R.CREATED_BY,R.VERIFIED_BY,det1.DESCRIPTION SUBLEDGER_TYPE_DESC");
+            whereField.Append("R.ORG_ID,R.BRANCH_ID,R.KNOCKOFF_ID,R.VOUCHER_TYPE,to_char(R.KNOCKOFF_DATE,'" + DateFormats.DD_MM_YYYY + "') KNOCKOFF_DATE,to_char(R.KNOCKOFF_DATE,'yyyy/mm/dd') KNOCKOFF_DATE_DISPLAY,R.POST_FLAG,R.LOCK_FLAG, R.BANK_CODE, R.MULTI_BANK,R.INSTRUMENT_TYPE,R.INSTRUMENT_NUMBER,to_char(R.INSTRUMENT_DATE,'" + DateFormats.DD_MM_YYYY + "') INSTRUMENT_DATE, R.SL_TYPE, R.SL_CODE, R.VOUCHER_TYPE,SUB.SL_DESC," + MilaRo.NVL + "(VH.REVERSED_TAG,'N') REVERSED_TAG," + MilaRo.NVL + "(R.VERIFIED_FLAG,'N') VERIFIED_FLAG," + MilaRo.NVL + "(R.CANCEL_FLAG,'N') CANCEL_FLAG,R.CREATED_BY,R.VERIFIED_BY,det1.DESCRIPTION SUBLEDGER_TYPE_DESC");
 
             StringBuilder whereStr = new StringBuilder(" where R.ORG_ID=:ORG_ID and R.BRANCH_ID=:BRANCH_ID ");
             queryParams.Add(new OracleParameter("ORG_ID", model.OrgId));
@@ -1461,7 +1461,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 
             if (model.IsVoucherDateSelected)
             {
-                whereStr.Append(" AND trim(R.KNOCKOFF_DATE)  between  TO_DATE(:DATE_FROM, '" + EvteTec.DD_MM_YYYY + "') and TO_DATE(:DATE_TO, '" + EvteTec.DD_MM_YYYY + "')  ");
+                whereStr.Append(" AND trim(R.KNOCKOFF_DATE)  between  TO_DATE(:DATE_FROM, '" + DateFormats.DD_MM_YYYY + "') and TO_DATE(:DATE_TO, '" + DateFormats.DD_MM_YYYY + "')  ");
                 queryParams.Add(new OracleParameter("DATE_FROM", model.FromDate));
                 queryParams.Add(new OracleParameter("DATE_TO", model.ToDate));
             }
@@ -1530,7 +1530,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 
             StringBuilder sqlQuery = new StringBuilder();
             sqlQuery.Append(" select a.ORG_ID,a.BRANCH_ID,a.KNOCKOFF_ID, a.KO_SR_NO, a.BANK_CODE, a.BRANCH_CODE, a.BANK_ACCOUNT, a.INSTRUMENT_TYPE, a.INSTRUMENT_NUMBER");
-            sqlQuery.Append(" ,to_char(a.INSTRUMENT_DATE,'" + EvteTec.DD_MM_YYYY + "') INSTRUMENT_DATE,INSTRUMENT_AMOUNT, b.COA_DESC, STH.COST_CENTER_DESCRIPTION ");
+            sqlQuery.Append(" ,to_char(a.INSTRUMENT_DATE,'" + DateFormats.DD_MM_YYYY + "') INSTRUMENT_DATE,INSTRUMENT_AMOUNT, b.COA_DESC, STH.COST_CENTER_DESCRIPTION ");
             sqlQuery.Append(" , " + MilaRo.NVL + "(a.CREDIT_BASE_CURR,0) CREDIT_BASE_CURR ");
             sqlQuery.Append(" , " + MilaRo.NVL + "(a.DEBIT_BASE_CURR,0) DEBIT_BASE_CURR ");
             sqlQuery.Append(" , " + MilaRo.NVL + "(a.DEBIT_FOREIGN_CURR,0) DEBIT_FOREIGN_CURR ");
@@ -1563,7 +1563,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 
             StringBuilder sqlQuery = new StringBuilder();
             sqlQuery.Append("select a.ORG_ID,a.BRANCH_ID,a.KNOCKOFF_ID, a.KO_SR_NO, a.BANK_CODE, a.BRANCH_CODE, a.BANK_ACCOUNT, a.INSTRUMENT_TYPE, a.INSTRUMENT_NUMBER ");
-            sqlQuery.Append(" ,to_char(a.INSTRUMENT_DATE,'" + EvteTec.DD_MM_YYYY + "') INSTRUMENT_DATE,INSTRUMENT_AMOUNT, b.COA_DESC, STH.COST_CENTER_DESCRIPTION ");
+            sqlQuery.Append(" ,to_char(a.INSTRUMENT_DATE,'" + DateFormats.DD_MM_YYYY + "') INSTRUMENT_DATE,INSTRUMENT_AMOUNT, b.COA_DESC, STH.COST_CENTER_DESCRIPTION ");
             sqlQuery.Append(" , " + MilaRo.NVL + "(a.CREDIT_BASE_CURR,0) CREDIT_BASE_CURR ");
             sqlQuery.Append(" , " + MilaRo.NVL + "(a.DEBIT_BASE_CURR,0) DEBIT_BASE_CURR ");
             sqlQuery.Append(" , " + MilaRo.NVL + "(a.DEBIT_FOREIGN_CURR,0) DEBIT_FOREIGN_CURR ");
@@ -1717,7 +1717,7 @@ namespace FenleRex.WelneLix.Services.GLApp
             };
 
             StringBuilder sqlQuery = new StringBuilder();
-            sqlQuery.Append("select ORG_ID,BRANCH_ID,KNOCKOFF_ID,to_char(KNOCKOFF_DATE,'" + EvteTec.DD_MM_YYYY + "') KNOCKOFF_DATE,to_char(FROM_DATE,'" + EvteTec.DD_MM_YYYY + "') FROM_DATE,to_char(TO_DATE,'" + EvteTec.DD_MM_YYYY + "') TO_DATE,SL_TYPE,SL_CODE,FILTER,MULTI_BANK,BANK_CODE,BRANCH_CODE,BANK_ACCOUNT,INSTRUMENT_TYPE,INSTRUMENT_NUMBER,to_char(INSTRUMENT_DATE,'" + EvteTec.DD_MM_YYYY + "') INSTRUMENT_DATE ,INSTRUMENT_AMOUNT,VOUCHER_TYPE,LOCK_FLAG,POST_FLAG,POSTED_DATE,POSTED_BY,DRAWN_ON,POLICY_NO,POLICY_YEAR,BU,LOB,LOCATION,EMPLOYEE,AGENT,CHANNEL,CLAIM_NO,ENDORSEMENT_NO,COST_CENTER_CODE,DRAWN_ON_BANK,BANK_ACCOUNT_CODE ");
+            sqlQuery.Append("select ORG_ID,BRANCH_ID,KNOCKOFF_ID,to_char(KNOCKOFF_DATE,'" + DateFormats.DD_MM_YYYY + "') KNOCKOFF_DATE,to_char(FROM_DATE,'" + DateFormats.DD_MM_YYYY + "') FROM_DATE,to_char(TO_DATE,'" + DateFormats.DD_MM_YYYY + "') TO_DATE,SL_TYPE,SL_CODE,FILTER,MULTI_BANK,BANK_CODE,BRANCH_CODE,BANK_ACCOUNT,INSTRUMENT_TYPE,INSTRUMENT_NUMBER,to_char(INSTRUMENT_DATE,'" + DateFormats.DD_MM_YYYY + "') INSTRUMENT_DATE ,INSTRUMENT_AMOUNT,VOUCHER_TYPE,LOCK_FLAG,POST_FLAG,POSTED_DATE,POSTED_BY,DRAWN_ON,POLICY_NO,POLICY_YEAR,BU,LOB,LOCATION,EMPLOYEE,AGENT,CHANNEL,CLAIM_NO,ENDORSEMENT_NO,COST_CENTER_CODE,DRAWN_ON_BANK,BANK_ACCOUNT_CODE ");
             sqlQuery.Append("FROM KNOCKOFF_PAYMENTS_HEADER_T ");
             sqlQuery.Append("where  Org_id =:ORG_ID  and BRANCH_ID=:BRANCH_ID AND KNOCKOFF_ID=:KNOCKOFF_ID");
 

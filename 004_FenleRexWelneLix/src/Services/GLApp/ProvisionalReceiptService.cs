@@ -149,7 +149,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                 LogHelper.WriteToLog("New Voucher Created " + VoucherNumber.VOUCHER_TYPE + "-" + VoucherNumber.FISCAL_YEAR.Trim() + "-" + VoucherNumber.VOUCHER_NO, false);
             }
             SQL = "update PROVISIONAL_RECEIPT_HEADER_T SET ";
-            SQL += " CLEARENCE_DATE=" + MilaRo.GetStringAsDate(record.CLEARENCE_DATE, EvteTec.DD_MM_YYYY) + ",  ";
+            SQL += " CLEARENCE_DATE=" + MilaRo.GetStringAsDate(record.CLEARENCE_DATE, DateFormats.DD_MM_YYYY) + ",  ";
             SQL += " VOUCHER_TYPE='" + SqlText.Literal(record.VOUCHER_TYPE) + "',  ";
             SQL += " STATUS='" + SqlText.Literal(record.STATUS) + " ' ,";
             SQL += " REASON='" + SqlText.Literal(record.REASON) + " ' ,";
@@ -539,7 +539,7 @@ namespace FenleRex.WelneLix.Services.GLApp
             }
             if (!string.IsNullOrEmpty(model.DateFrom) && !string.IsNullOrEmpty(model.DateTo))
             {
-                strSQL.Append(" AND TRUNC(R.KNOCKOFF_DATE) BETWEEN TO_DATE('" + SqlText.Literal(model.DateFrom.ToLower()) + "','" + EvteTec.DD_MM_YYYY + "') AND TO_DATE('" + SqlText.Literal(model.DateTo.ToLower()) + "','" + EvteTec.DD_MM_YYYY + "')");
+                strSQL.Append(" AND TRUNC(R.KNOCKOFF_DATE) BETWEEN TO_DATE('" + SqlText.Literal(model.DateFrom.ToLower()) + "','" + DateFormats.DD_MM_YYYY + "') AND TO_DATE('" + SqlText.Literal(model.DateTo.ToLower()) + "','" + DateFormats.DD_MM_YYYY + "')");
             }
             if (!string.IsNullOrEmpty(model.ClearTag))
             {
@@ -565,7 +565,7 @@ namespace FenleRex.WelneLix.Services.GLApp
         {
             string tblName = "PROVISIONAL_RECEIPT_HEADER_T ";
             string whereCond = DB.GetWhereFromParam(record.GetWhereParams);
-            string fieldNames = MilaRo.NVL + "(LOCK_CHECK,'N') LOCK_CHECK, SL_TYPE,SL_CODE,POLICY,BANK_CODE,BRANCH_CODE,BANK_ACCOUNT,INSTRUMENT_TYPE,INSTRUMENT_AMOUNT,INSTRUMENT_NUMBER,DRAWN_ON,to_char(KNOCKOFF_DATE,'" + EvteTec.DD_MM_YYYY + "') KNOCKOFF_DATE,to_char(FROM_DATE,'DD-MM-yyyy') FROM_DATE,to_char(TO_DATE,'DD-MM-yyyy') TO_DATE,to_char(INSTRUMENT_DATE,'" + EvteTec.DD_MM_YYYY + "') INSTRUMENT_DATE,DRAWN_ON_BANK,PR_YEAR,PR_MONTH,PR_REF_NO,BANK_ACCOUNT_CODE,CLIENT_BRANCH_CODE";
+            string fieldNames = MilaRo.NVL + "(LOCK_CHECK,'N') LOCK_CHECK, SL_TYPE,SL_CODE,POLICY,BANK_CODE,BRANCH_CODE,BANK_ACCOUNT,INSTRUMENT_TYPE,INSTRUMENT_AMOUNT,INSTRUMENT_NUMBER,DRAWN_ON,to_char(KNOCKOFF_DATE,'" + DateFormats.DD_MM_YYYY + "') KNOCKOFF_DATE,to_char(FROM_DATE,'DD-MM-yyyy') FROM_DATE,to_char(TO_DATE,'DD-MM-yyyy') TO_DATE,to_char(INSTRUMENT_DATE,'" + DateFormats.DD_MM_YYYY + "') INSTRUMENT_DATE,DRAWN_ON_BANK,PR_YEAR,PR_MONTH,PR_REF_NO,BANK_ACCOUNT_CODE,CLIENT_BRANCH_CODE";
 
             string queryString = new StringBuilder("select ").Append(fieldNames).Append(" from ").Append(tblName).Append(" ").Append(whereCond).ToString();
 
@@ -596,7 +596,7 @@ namespace FenleRex.WelneLix.Services.GLApp
             }
             if (!string.IsNullOrEmpty(record.DateFrom) && !string.IsNullOrEmpty(record.DateTo))
             {
-                builder.Append(" AND GDH_ISSUE_DATE between to_date('").Append(record.DateFrom).Append("','" + EvteTec.DD_MM_YYYY + "') and to_date('").Append(record.DateTo).Append("','" + EvteTec.DD_MM_YYYY + "') ");
+                builder.Append(" AND GDH_ISSUE_DATE between to_date('").Append(record.DateFrom).Append("','" + DateFormats.DD_MM_YYYY + "') and to_date('").Append(record.DateTo).Append("','" + DateFormats.DD_MM_YYYY + "') ");
             }
             builder.Append(" AND " + MilaRo.NVL + "(POSTING_TAG, 'N') = 'Y'");
             builder.Append(" AND " + MilaRo.NVL + "(convert_tag,'N')<>'Y' AND ISSUE_COUNT = 1 AND ENDORSEMENT_NO=0");
@@ -739,7 +739,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 
                     #region Reversal Voucher Creation
 
-                    builder = new StringBuilder("SELECT ORG_ID,BRANCH_ID,VOUCHER_NO,VOUCHER_TYPE,VOUCHER_REF_NO,FISCAL_YEAR,TO_CHAR (VOUCHER_DATE,'" + EvteTec.DD_MM_YYYY + "') VOUCHER_DATE FROM GL_VOUCHER_HEADER_T");
+                    builder = new StringBuilder("SELECT ORG_ID,BRANCH_ID,VOUCHER_NO,VOUCHER_TYPE,VOUCHER_REF_NO,FISCAL_YEAR,TO_CHAR (VOUCHER_DATE,'" + DateFormats.DD_MM_YYYY + "') VOUCHER_DATE FROM GL_VOUCHER_HEADER_T");
                     builder.Append(" WHERE ORG_ID = " + model.ORG_ID.ToString() + " AND BRANCH_ID = " + model.BRANCH_ID.ToString() + " AND DOC_REF_NO='" + model.PR_REF_NO + "'");
 
                     DataTable dt = DB.ExecuteQuery(builder.ToString(), command);

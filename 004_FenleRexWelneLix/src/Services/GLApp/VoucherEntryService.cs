@@ -30,7 +30,7 @@ namespace FenleRex.WelneLix.Services.GLApp
         public DataTable GetVoucherHeaders(CommonParamsDataModel model)
         {
             StringBuilder sb = new StringBuilder("select STH.VOUCHER_PAYMENT_TYPE, WHT.ORG_ID, WHT.BRANCH_ID,WHT.VOUCHER_TYPE,WHT.FISCAL_YEAR, wht.VOUCHER_STATUS, WHT.VOUCHER_NO  ");
-            sb.Append(" , WHT.VOUCHER_AMOUNT,to_char(WHT.VOUCHER_DATE, '" + EvteTec.DD_MM_YYYY + "') VOUCHER_DATE,to_char(WHT.VOUCHER_DATE, 'yyyy/mm/dd') VOUCHER_DATE_Display ");
+            sb.Append(" , WHT.VOUCHER_AMOUNT,to_char(WHT.VOUCHER_DATE, '" + DateFormats.DD_MM_YYYY + "') VOUCHER_DATE,to_char(WHT.VOUCHER_DATE, 'yyyy/mm/dd') VOUCHER_DATE_Display ");
             sb.Append(" , STH.VOUCHER_DESCRIPTION  TYPEDESCRIPTION,  WHT.VOUCHER_DESCRIPTION VOUCHER_DESCRIPTION,CASE WHEN NVL(WHT.REVERSED_TAG,'N')='R' THEN 'Reversed' ELSE det1.DESCRIPTION END AS VOUCHER_STATUS_DESC ");
  
             sb.Append(" , " + MilaRo.NVL + "(REVERSAL_REF_VCH_NO,'-') REFVOUCHERNO, MANUAL_TAG, " + MilaRo.NVL + "(VOUCHER_REF_NO ,wht.VOUCHER_NO) VOUCHER_REF_NO  ");
@@ -55,7 +55,7 @@ namespace FenleRex.WelneLix.Services.GLApp
             StringBuilder sb = new StringBuilder("select ");
             sb.Append(" WHT.POLICY_YEAR,WHT.POLICY_NO,WHT.ENDORSEMENT_NO,WHT.CLAIM_NO,SA.SL_DESC,WHT.BU,BU.BU_NAME,WHT.LOB,LOB.LOB_NAME,WHT.LOCATION,WHT.EMPLOYEE,WHT.CHANNEL,WHT.AGENT,BS.SL_DESC BRANCH_DESC,DC.CHANNEL_NAME,A.AGENT_NAME, WHT.ORG_ID, WHT.BRANCH_ID, WHT.VOUCHER_TYPE, WHT.FISCAL_YEAR, WHT.VOUCHER_NO,WHT.DETAIL_SR_NO, " + MilaRo.NVL + "(WHT.MANUAL_TAG,'Y') MANUAL_TAG,  ");
 
-            sb.Append(" WHT.ROW_DESCRIPTION,STH.COST_CENTER_DESCRIPTION COSTCENTERDESCRIPTION, coa.COA_DESC,  wht.COST_CENTER_CODe,    wht.COA_CODE, wht.DEBIT_BASE_CURR,   wht.CREDIT_BASE_CURR, wht.CURRENCY_CODE, EXCHANGE_RATE, DEBIT_FOREIGN_CURR, WHT.INSTRUMENT_TYPE,  CREDIT_FOREIGN_CURR,  " + MilaRo.NVL + "(TO_CHAR(wht.INSTRUMENT_DATE,'" + EvteTec.DD_MM_YYYY + "'), ' ')  INSTRUMENT_DATE , " + MilaRo.NVL + "(INSTRUMENT_NUMBER, ' ') INSTRUMENT_NUMBER," + MilaRo.NVL + "( INSTRUMENT_NARRATION, ' ') INSTRUMENT_NARRATION, det2.DESCRIPTION INSTRUMENTTYPEDESC ,CURRENCY_NAME  ");
+            sb.Append(" WHT.ROW_DESCRIPTION,STH.COST_CENTER_DESCRIPTION COSTCENTERDESCRIPTION, coa.COA_DESC,  wht.COST_CENTER_CODe,    wht.COA_CODE, wht.DEBIT_BASE_CURR,   wht.CREDIT_BASE_CURR, wht.CURRENCY_CODE, EXCHANGE_RATE, DEBIT_FOREIGN_CURR, WHT.INSTRUMENT_TYPE,  CREDIT_FOREIGN_CURR,  " + MilaRo.NVL + "(TO_CHAR(wht.INSTRUMENT_DATE,'" + DateFormats.DD_MM_YYYY + "'), ' ')  INSTRUMENT_DATE , " + MilaRo.NVL + "(INSTRUMENT_NUMBER, ' ') INSTRUMENT_NUMBER," + MilaRo.NVL + "( INSTRUMENT_NARRATION, ' ') INSTRUMENT_NARRATION, det2.DESCRIPTION INSTRUMENTTYPEDESC ,CURRENCY_NAME  ");
             sb.Append(" from  GL_VOUCHER_DETAIL_T   WHT ");
             sb.Append(" left outer  join TK_COST_CENTER_SETUP_T STH on STH.ORG_ID = WHT.ORG_ID and STH.COST_CENTER_CODE = wht.COST_CENTER_CODE ");
             sb.Append(" left outer join GEN_PARAM_SETUPHD_T STH1 on STH1.ORG_ID = WHT.ORG_ID and STH1.Application_id = " + model.AppId + "and STH1.SETUP_NAME = 'INSTRUMENT TYPE' ");
@@ -249,7 +249,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 
 
                 sqlsb.Append(",'").Append(SqlText(record.INSTRUMENT_TYPE)).Append("' ");
-                sqlsb.Append(" ,TO_DATE('").Append(SqlText(record.INSTRUMENT_DATE)).Append("','"+ EvteTec.DD_MM_YYYY + "') ");
+                sqlsb.Append(" ,TO_DATE('").Append(SqlText(record.INSTRUMENT_DATE)).Append("','"+ DateFormats.DD_MM_YYYY + "') ");
                 sqlsb.Append(" ,'").Append(SqlText(record.INSTRUMENT_NUMBER)).Append("' ");
                 sqlsb.Append(" ,'").Append(SqlText(record.INSTRUMENT_NARRATION)).Append("' ");
                 sqlsb.Append(" ,'").Append(SqlText(record.MANUAL_TAG)).Append("' ");
@@ -522,7 +522,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                 }
                 else
                 {
-                    sb1.Append(" ,   TO_DATE('").Append(SqlText(record.INSTRUMENT_DATE)).Append("','"+ EvteTec.DD_MM_YYYY + "') ");
+                    sb1.Append(" ,   TO_DATE('").Append(SqlText(record.INSTRUMENT_DATE)).Append("','"+ DateFormats.DD_MM_YYYY + "') ");
                 }               
                 sb1.Append(", '").Append(SqlText(record.INSTRUMENT_NUMBER)).Append("'");
                 sb1.Append(", '").Append(SqlText(record.INSTRUMENT_NARRATION)).Append("'");
@@ -625,7 +625,7 @@ namespace FenleRex.WelneLix.Services.GLApp
         public DataTable GetLookUp( CommonParamsDataModel model)
         {
             StringBuilder sb = new StringBuilder("select ");
-            sb.Append(" WHT.ORG_ID, " + MilaRo.NVL + "(VOUCHER_REF_NO,WHT.VOUCHER_NO) VOUCHER_REF_NO,WHT.VOUCHER_NO, to_char (wht.VOUCHER_DATE, '" + EvteTec.DD_MM_YYYY + "')  VOUCHER_DATE");
+            sb.Append(" WHT.ORG_ID, " + MilaRo.NVL + "(VOUCHER_REF_NO,WHT.VOUCHER_NO) VOUCHER_REF_NO,WHT.VOUCHER_NO, to_char (wht.VOUCHER_DATE, '" + DateFormats.DD_MM_YYYY + "')  VOUCHER_DATE");
             sb.Append(",to_char(WHT.VOUCHER_DATE, 'yyyy/mm/dd') VOUCHER_DATE_Display,WHT.BRANCH_ID,WHT.VOUCHER_TYPE,WHT.MATRIX_ID, WHT.FISCAL_YEAR, " + MilaRo.NVL + "( WHT.REVERSED_TAG, 'N') REVERSED_TAG");
             sb.Append(",  WHT.VOUCHER_NO, WHT.VOUCHER_AMOUNT,to_char(WHT.VOUCHER_DATE, 'DD-Mon-YY') VOUCHER_DATE, STH.VOUCHER_DESCRIPTION  TYPEDESCRIPTION");
             sb.Append(",  WHT.VOUCHER_DESCRIPTION VOUCHER_DESCRIPTION");
@@ -676,7 +676,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                 sb.Append(" AND  WHT.Created_By= '" + SqlText(model.CREATED_BY) + "'");
 
             if (!string.IsNullOrEmpty(model.DateFrom) && !string.IsNullOrEmpty(model.DateTo))
-                sb.Append(" AND trunc(WHT.VOUCHER_DATE)  between  TO_DATE('" + SqlText(model.DateFrom) + "', '" + EvteTec.DD_MM_YYYY + "') and TO_DATE('" + SqlText(model.DateTo) + "', '" + EvteTec.DD_MM_YYYY + "')  ");
+                sb.Append(" AND trunc(WHT.VOUCHER_DATE)  between  TO_DATE('" + SqlText(model.DateFrom) + "', '" + DateFormats.DD_MM_YYYY + "') and TO_DATE('" + SqlText(model.DateTo) + "', '" + DateFormats.DD_MM_YYYY + "')  ");
 
             if (!string.IsNullOrEmpty(model.AdviceNoFrom) && !string.IsNullOrEmpty(model.AdviceNoTo))
                 sb.Append(" AND WHT.ADVICE_NO between '" + SqlText(model.AdviceNoFrom) + "' and '" + SqlText(model.AdviceNoTo) + "' ");
@@ -723,11 +723,11 @@ namespace FenleRex.WelneLix.Services.GLApp
             B =B+ " and br.branch_id= '" + SqlText(model.BRANCH_ID) + "'";
             B += " order by WHT.DETAIL_SR_NO";
 
-            string S = "br.branch_desc,org.ORG_DESC,WHT.ORG_ID,VH.VOUCHER_REF_NO, VH.VOUCHER_DESCRIPTION, COA_DESC, to_char(VH.VOUCHER_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') VOUCHER_DATE, WHT.BRANCH_ID, WHT.VOUCHER_TYPE, WHT.FISCAL_YEAR,WHT.DETAIL_SR_NO, NVL(WHT.MANUAL_TAG,'Y') MANUAL_TAG, VH.CREATED_BY,  VH.VERIFIED_BY, VH.APPROVED_BY, VH.VERIFIED_BY,  det2.DESCRIPTION VOUCHER_STATUS_DESC,case WHEN sd.sl_type='AGT' AND sd.SL_CODE IS NOT NULL THEN 'AGT-'||LPAD(sd.SL_CODE,7,'0')  ELSE sd.SL_CODE END SL_CODE,det4.SL_DESC, ";
+            string S = "br.branch_desc,org.ORG_DESC,WHT.ORG_ID,VH.VOUCHER_REF_NO, VH.VOUCHER_DESCRIPTION, COA_DESC, to_char(VH.VOUCHER_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') VOUCHER_DATE, WHT.BRANCH_ID, WHT.VOUCHER_TYPE, WHT.FISCAL_YEAR,WHT.DETAIL_SR_NO, NVL(WHT.MANUAL_TAG,'Y') MANUAL_TAG, VH.CREATED_BY,  VH.VERIFIED_BY, VH.APPROVED_BY, VH.VERIFIED_BY,  det2.DESCRIPTION VOUCHER_STATUS_DESC,case WHEN sd.sl_type='AGT' AND sd.SL_CODE IS NOT NULL THEN 'AGT-'||LPAD(sd.SL_CODE,7,'0')  ELSE sd.SL_CODE END SL_CODE,det4.SL_DESC, ";
             S += " det1.DESCRIPTION SUBLEDGER_TYPE_DESC,det3.SL_DESC SL_DESCRIPTION , WHT.ROW_DESCRIPTION,STH.COST_CENTER_DESCRIPTION COSTCENTERDESCRIPTION ,STH1.VOUCHER_DESCRIPTION VOUCHER_TYPE_DESCRIPTION,nvl(STH1.PRINT_AUDIT_TRAIL ,'Y') PRINT_AUDIT_TRAIL,   wht.COST_CENTER_CODe,    wht.COA_CODE, nvl(sd.DEBIT_BASE_CURR, wht.DEBIT_BASE_CURR) DEBIT_BASE_CURR,   nvl(sd.CREDIT_BASE_CURR,wht.CREDIT_BASE_CURR) CREDIT_BASE_CURR, nvl(sd.DEBIT_FOREIGN_CURR,wht.DEBIT_FOREIGN_CURR) DEBIT_FOREIGN_CURR,nvl(sd.CREDIT_FOREIGN_CURR,wht.CREDIT_FOREIGN_CURR) CREDIT_FOREIGN_CURR , wht.CURRENCY_CODE, wht.EXCHANGE_RATE, WHT.INSTRUMENT_TYPE,   WHT.DETAIL_SR_NO  ";
             S += ",WHT.BU,WHT.LOB,WHT.LOCATION,WHT.EMPLOYEE,WHT.POLICY_NO,WHT.POLICY_YEAR,WHT.ENDORSEMENT_NO,DC.CHANNEL_SHORT_CODE CHANNEL,case when WHT.AGENT is not null then 'AGT-'||LPAD(WHT.AGENT,7,'0') else NULL END AGENT,WHT.CLAIM_NO";
 
-            S += " ,BU.BU_NAME,LOB.LOB_NAME,BS.SL_DESC LOCATION_NAME,DC.CHANNEL_NAME,A.AGENT_NAME,VH.DOC_REF_NO,to_char(WHT.INSTRUMENT_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') INSTRUMENT_DATE, WHT.INSTRUMENT_TYPE, GPD.DESCRIPTION INSTRUMENT_TYPE_DESC, WHT.INSTRUMENT_NUMBER";
+            S += " ,BU.BU_NAME,LOB.LOB_NAME,BS.SL_DESC LOCATION_NAME,DC.CHANNEL_NAME,A.AGENT_NAME,VH.DOC_REF_NO,to_char(WHT.INSTRUMENT_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') INSTRUMENT_DATE, WHT.INSTRUMENT_TYPE, GPD.DESCRIPTION INSTRUMENT_TYPE_DESC, WHT.INSTRUMENT_NUMBER";
 
 
             string query = new StringBuilder("select ").Append(S.ToString()).Append(" from ").Append(A.ToString()).Append(" ").Append(B.ToString()).ToString();
@@ -740,7 +740,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 
         public DataTable GetVoucherHeader(VoucherHeaderModel model)
         {
-            StringBuilder sb = new StringBuilder("select ORG_ID,BRANCH_ID,VOUCHER_TYPE,FISCAL_YEAR,VOUCHER_NO,to_char(VOUCHER_DATE, '"+EvteTec.DD_MM_YYYY+"') VOUCHER_DATE,VOUCHER_AMOUNT,VOUCHER_DESCRIPTION,VOUCHER_STATUS,VOUCHER_REF_NO ");
+            StringBuilder sb = new StringBuilder("select ORG_ID,BRANCH_ID,VOUCHER_TYPE,FISCAL_YEAR,VOUCHER_NO,to_char(VOUCHER_DATE, '"+DateFormats.DD_MM_YYYY+"') VOUCHER_DATE,VOUCHER_AMOUNT,VOUCHER_DESCRIPTION,VOUCHER_STATUS,VOUCHER_REF_NO ");
             sb.Append(" from GL_VOUCHER_HEADER_T");
             sb.Append(" WHERE ORG_ID = '").Append(SqlText(model.ORG_ID)).Append("' AND BRANCH_ID = '").Append(SqlText(model.BRANCH_ID)).Append("' AND VOUCHER_NO ='").Append(SqlText(model.VOUCHER_NO)).Append("' AND VOUCHER_TYPE = '").Append(SqlText(model.VOUCHER_TYPE)).Append("' AND FISCAL_YEAR = '").Append(SqlText(model.FISCAL_YEAR)).Append("'");
 
@@ -867,7 +867,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 
             if (record.INSTRUMENT_DATE == "null")
             { sb1.Append(" ,''"); }
-            else { sb1.Append(", TO_DATE('").Append(SqlText(record.INSTRUMENT_DATE)).Append("','"+ EvteTec.DD_MM_YYYY + "')"); }
+            else { sb1.Append(", TO_DATE('").Append(SqlText(record.INSTRUMENT_DATE)).Append("','"+ DateFormats.DD_MM_YYYY + "')"); }
 
             if (record.INSTRUMENT_NUMBER == "null")
             { sb1.Append(" ,''"); }
@@ -956,7 +956,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 
             if (record.INSTRUMENT_DATE == "null")
             { sb1.Append(" ,''"); }
-            else { sb1.Append(", TO_DATE('").Append(SqlText(record.INSTRUMENT_DATE)).Append("','" + EvteTec.DD_MM_YYYY + "')"); }
+            else { sb1.Append(", TO_DATE('").Append(SqlText(record.INSTRUMENT_DATE)).Append("','" + DateFormats.DD_MM_YYYY + "')"); }
 
             if (record.INSTRUMENT_NUMBER == "null")
             { sb1.Append(" ,''"); }
@@ -1075,7 +1075,7 @@ namespace FenleRex.WelneLix.Services.GLApp
         }
         public DataTable GetVoucherDetail1(VoucherDetailModel model)
         {
-            StringBuilder sb = new StringBuilder("select WHT.ORG_ID, WHT.BRANCH_ID, SA.SL_DESC EMP_DESC, WHT.BU, BU.BU_NAME, WHT.LOB, LOB.LOB_NAME, WHT.LOCATION, WHT.EMPLOYEE, BS.SL_DESC BRANCH_DESC, WHT.FISCAL_YEAR, WHT.VOUCHER_NO, WHT.DETAIL_SR_NO,  NULL AS SL_SR_NO, nvl(WHT.MANUAL_TAG, 'Y') MANUAL_TAG, WHT.ROW_DESCRIPTION, wht.COST_CENTER_CODE, STH.COST_CENTER_DESCRIPTION COST_CENTER_DESCRIPTION,  wht.COA_CODE, coa.COA_DESC, nvl(WHT.SL_TYPE, '') SL_TYPE, nvl(WHT.SL_CODE, '') SL_CODE, SL.SL_DESC, WHT.OFFSET_COA_CODE, OFCOA.COA_DESC OFF_COA_DESC, WHT.OFFSET_SL_TYPE, WHT.OFFSET_SL_CODE, OFSL.SL_DESC OFF_SL_DESC, NVL(wht.DEBIT_BASE_CURR,0) DEBIT_BASE_CURR, NVL(wht.CREDIT_BASE_CURR,0) CREDIT_BASE_CURR, wht.CURRENCY_CODE, EXCHANGE_RATE, DEBIT_FOREIGN_CURR, CREDIT_FOREIGN_CURR, CURRENCY_NAME, VHT.VOUCHER_TYPE, VHT.VOUCHER_STATUS, WHT.REFRENCE_SR_NO, WHT.INSTRUMENT_TYPE, GPD.DESCRIPTION  INSTRUMENT_TYPE_DESC, nvl(TO_CHAR(wht.INSTRUMENT_DATE, '" + EvteTec.DD_MM_YYYY + "'), '') INSTRUMENT_DATE, WHT.INSTRUMENT_NUMBER");
+            StringBuilder sb = new StringBuilder("select WHT.ORG_ID, WHT.BRANCH_ID, SA.SL_DESC EMP_DESC, WHT.BU, BU.BU_NAME, WHT.LOB, LOB.LOB_NAME, WHT.LOCATION, WHT.EMPLOYEE, BS.SL_DESC BRANCH_DESC, WHT.FISCAL_YEAR, WHT.VOUCHER_NO, WHT.DETAIL_SR_NO,  NULL AS SL_SR_NO, nvl(WHT.MANUAL_TAG, 'Y') MANUAL_TAG, WHT.ROW_DESCRIPTION, wht.COST_CENTER_CODE, STH.COST_CENTER_DESCRIPTION COST_CENTER_DESCRIPTION,  wht.COA_CODE, coa.COA_DESC, nvl(WHT.SL_TYPE, '') SL_TYPE, nvl(WHT.SL_CODE, '') SL_CODE, SL.SL_DESC, WHT.OFFSET_COA_CODE, OFCOA.COA_DESC OFF_COA_DESC, WHT.OFFSET_SL_TYPE, WHT.OFFSET_SL_CODE, OFSL.SL_DESC OFF_SL_DESC, NVL(wht.DEBIT_BASE_CURR,0) DEBIT_BASE_CURR, NVL(wht.CREDIT_BASE_CURR,0) CREDIT_BASE_CURR, wht.CURRENCY_CODE, EXCHANGE_RATE, DEBIT_FOREIGN_CURR, CREDIT_FOREIGN_CURR, CURRENCY_NAME, VHT.VOUCHER_TYPE, VHT.VOUCHER_STATUS, WHT.REFRENCE_SR_NO, WHT.INSTRUMENT_TYPE, GPD.DESCRIPTION  INSTRUMENT_TYPE_DESC, nvl(TO_CHAR(wht.INSTRUMENT_DATE, '" + DateFormats.DD_MM_YYYY + "'), '') INSTRUMENT_DATE, WHT.INSTRUMENT_NUMBER");
             sb.Append(" from  GL_VOUCHER_DETAIL_T WHT");
             sb.Append(" INNER JOIN GL_VOUCHER_HEADER_T VHT ON WHT.ORG_ID = VHT.ORG_ID AND WHT.BRANCH_ID = VHT.BRANCH_ID AND WHT.VOUCHER_NO = VHT.VOUCHER_NO AND WHT.VOUCHER_TYPE = VHT.VOUCHER_TYPE AND WHT.FISCAL_YEAR = VHT.FISCAL_YEAR");
             sb.Append(" INNER JOIN TK_COST_CENTER_SETUP_T STH ON STH.ORG_ID = WHT.ORG_ID AND STH.COST_CENTER_CODE = wht.COST_CENTER_CODE");
@@ -1255,7 +1255,7 @@ namespace FenleRex.WelneLix.Services.GLApp
         
         public DataTable GetPDFData(VoucherHeaderModel model, string AppId, int branchId)
         {
-            StringBuilder sb = new StringBuilder(" SELECT  br.branch_desc,org.ORG_DESC,WHT.ORG_ID,VH.VOUCHER_REF_NO, VH.VOUCHER_DESCRIPTION, COA_DESC, to_char(VH.VOUCHER_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') VOUCHER_DATE, WHT.BRANCH_ID, WHT.VOUCHER_TYPE, WHT.FISCAL_YEAR,WHT.DETAIL_SR_NO, NVL(WHT.MANUAL_TAG,'Y') MANUAL_TAG, VH.CREATED_BY,  VH.VERIFIED_BY, VH.APPROVED_BY, VH.VERIFIED_BY,  det2.DESCRIPTION VOUCHER_STATUS_DESC,case WHEN sd.sl_type='AGT' AND sd.SL_CODE IS NOT NULL THEN 'AGT-'||LPAD(sd.SL_CODE,7,'0')  ELSE sd.SL_CODE END SL_CODE,det4.SL_DESC, ");
+            StringBuilder sb = new StringBuilder(" SELECT  br.branch_desc,org.ORG_DESC,WHT.ORG_ID,VH.VOUCHER_REF_NO, VH.VOUCHER_DESCRIPTION, COA_DESC, to_char(VH.VOUCHER_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') VOUCHER_DATE, WHT.BRANCH_ID, WHT.VOUCHER_TYPE, WHT.FISCAL_YEAR,WHT.DETAIL_SR_NO, NVL(WHT.MANUAL_TAG,'Y') MANUAL_TAG, VH.CREATED_BY,  VH.VERIFIED_BY, VH.APPROVED_BY, VH.VERIFIED_BY,  det2.DESCRIPTION VOUCHER_STATUS_DESC,case WHEN sd.sl_type='AGT' AND sd.SL_CODE IS NOT NULL THEN 'AGT-'||LPAD(sd.SL_CODE,7,'0')  ELSE sd.SL_CODE END SL_CODE,det4.SL_DESC, ");
             sb.Append(" det1.DESCRIPTION SUBLEDGER_TYPE_DESC,det3.SL_DESC SL_DESCRIPTION , WHT.ROW_DESCRIPTION,STH.COST_CENTER_DESCRIPTION COSTCENTERDESCRIPTION ,STH1.VOUCHER_DESCRIPTION VOUCHER_TYPE_DESCRIPTION,nvl(STH1.PRINT_AUDIT_TRAIL ,'Y') PRINT_AUDIT_TRAIL,   wht.COST_CENTER_CODe,    wht.COA_CODE, nvl(sd.DEBIT_BASE_CURR, wht.DEBIT_BASE_CURR) DEBIT_BASE_CURR,   nvl(sd.CREDIT_BASE_CURR,wht.CREDIT_BASE_CURR) CREDIT_BASE_CURR, nvl(sd.DEBIT_FOREIGN_CURR,wht.DEBIT_FOREIGN_CURR) DEBIT_FOREIGN_CURR,nvl(sd.CREDIT_FOREIGN_CURR,wht.CREDIT_FOREIGN_CURR) CREDIT_FOREIGN_CURR , wht.CURRENCY_CODE, wht.EXCHANGE_RATE, WHT.INSTRUMENT_TYPE,   WHT.DETAIL_SR_NO  ");
             sb.Append(" ,WHT.BU,WHT.LOB,WHT.LOCATION,WHT.EMPLOYEE,WHT.POLICY_NO,WHT.POLICY_YEAR,WHT.ENDORSEMENT_NO,DC.CHANNEL_SHORT_CODE CHANNEL,case when WHT.AGENT is not null then 'AGT-'||LPAD(WHT.AGENT,7,'0') else NULL END AGENT,WHT.CLAIM_NO");
             sb.Append(" ,BU.BU_NAME,LOB.LOB_NAME,BS.SL_DESC LOCATION_NAME,DC.CHANNEL_NAME,A.AGENT_NAME");

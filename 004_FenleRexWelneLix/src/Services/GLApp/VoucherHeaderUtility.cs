@@ -362,7 +362,7 @@ namespace FenleRex.WelneLix.Services.GLApp
             // The date is read back from the stored header in dd/MM/yyyy form, so the reference
             // key is built from the saved date rather than whatever the caller's model holds.
             // Rows[0] throws if the header is not found.
-            String query = " select to_char(VOUCHER_DATE,'" + EvteTec.DD_MM_YYYY + "') VOUCHER_DATE from GL_VOUCHER_HEADER_T ";
+            String query = " select to_char(VOUCHER_DATE,'" + DateFormats.DD_MM_YYYY + "') VOUCHER_DATE from GL_VOUCHER_HEADER_T ";
             query += record.GetWhereCond;
             DataTable dtable = DB.ExecuteQuery(query, command);
             record.VOUCHER_DATE = dtable.Rows[0][0].ToString();
@@ -391,7 +391,7 @@ namespace FenleRex.WelneLix.Services.GLApp
             sbUpdate.Append("  APPROVED_BY=:P_APPROVED_BY,");
             // APPROVAL_DATE is bound as a string and converted in SQL with to_date, unlike
             // VERIFIED_DATE, which takes the database sysdate expression directly.
-            sbUpdate.Append("  APPROVAL_DATE= to_date(:P_APPROVAL_DATE,'"+EvteTec.DD_MM_YYYY+"')");
+            sbUpdate.Append("  APPROVAL_DATE= to_date(:P_APPROVAL_DATE,'"+DateFormats.DD_MM_YYYY+"')");
             sbUpdate.Append(record.GetWhereCond);
             ExecuteBoundDML(sbUpdate.ToString(), command,
                 Bind("P_VOUCHER_STATUS", record.VOUCHER_STATUS),
@@ -445,7 +445,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                 {
                     sbUpdate.Append("  APPROVED_BY=:P_APPROVED_BY,");
                     binds.Add(Bind("P_APPROVED_BY", UserGlobals.GetUserName()));
-                    sbUpdate.Append("  APPROVAL_DATE= to_date(:P_APPROVAL_DATE,'"+EvteTec.DD_MM_YYYY+"')");
+                    sbUpdate.Append("  APPROVAL_DATE= to_date(:P_APPROVAL_DATE,'"+DateFormats.DD_MM_YYYY+"')");
                     binds.Add(Bind("P_APPROVAL_DATE", freezedAppDate));
                 }
                 sbUpdate.Append("  WHERE ORG_ID=:P_ORG_ID");

@@ -22,9 +22,9 @@ namespace FenleRex.WelneLix.Services.GTAS
             StringBuilder strSql = new StringBuilder("select ");
             strSql.Append("ORG_ID,PRODUCT_ID,QUOTATION_ID,HOUSE_NUMBER,POSTAL_CODE,OWN_HOME,COVER_TYPE,PROPERTY_TYPE,NO_OF_BEDROOM,NO_OF_BATHROOM,");
             strSql.Append("NO_OF_OTHR_ROOM,");
-            strSql.Append("to_char(BUILD_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') BUILD_DATE,");
-            strSql.Append("to_char(COVER_START_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') COVER_START_DATE,");
-            strSql.Append("to_char(INSURED_DOB,'").Append(EvteTec.DD_MM_YYYY).Append("') INSURED_DOB ");
+            strSql.Append("to_char(BUILD_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') BUILD_DATE,");
+            strSql.Append("to_char(COVER_START_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') COVER_START_DATE,");
+            strSql.Append("to_char(INSURED_DOB,'").Append(DateFormats.DD_MM_YYYY).Append("') INSURED_DOB ");
             strSql.Append(",EXTERNAL_WALL_MADE,ROOF_MADE,ROOF_FLAT_PERCENT,HOME_FLOODED,LAND_SLIPPED,LISTED_BUILDING,NO_OF_PERSON_18_AND_ABOVE,");
             strSql.Append("NO_OF_PERSON_BELOW_18,AT_HOME_TIME,BUSINESS_DONE_AT_HOME,CLAIM_IN_LAST_5YEARS,NO_CLAIM_PERIOD_BUILDING,NO_CLAIM_PERIOD_CONTENT,INSURED_TITLE,INSURED_FIRST_NAME,");
             strSql.Append("INSURED_SUR_NAME,EMPLOYMENT_STATUS,IS_JOINT_POLICY_HOLDER,IS_INTERESTED_PARTY,PAYMENT_MODE,EMAIL_ADDRESS,MOBILE_NUMBER,PROMOTIONAL_CODE,TOTAL_AMOUNT");

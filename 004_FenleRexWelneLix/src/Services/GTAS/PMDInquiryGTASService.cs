@@ -41,7 +41,7 @@ namespace FenleRex.WelneLix.Services.GTAS
             where.Append(" and g.SETUP_NAME='PAYMENT MODE' AND g.APPLICATION_ID  = '").Append(GENERAL_PARAMETER_APP_ID).Append("' ");
             if (!string.IsNullOrEmpty(model.FromDate) && !string.IsNullOrEmpty(model.ToDate))
             {
-                where.Append(" AND trunc(a.CREATION_DATE) between  to_date(:FROM_DATE,'" + EvteTec.DD_MM_YYYY + "') and to_date(:TO_DATE,'" + EvteTec.DD_MM_YYYY + "') ");
+                where.Append(" AND trunc(a.CREATION_DATE) between  to_date(:FROM_DATE,'" + DateFormats.DD_MM_YYYY + "') and to_date(:TO_DATE,'" + DateFormats.DD_MM_YYYY + "') ");
                 parameters.Add(new OracleParameter("FROM_DATE", model.FromDate));
                 parameters.Add(new OracleParameter("TO_DATE", model.ToDate));
             }
@@ -58,29 +58,29 @@ namespace FenleRex.WelneLix.Services.GTAS
             where.Append(" order by DOCUMENT_YEAR,DOCUMENT_NO,endorsement_no");
 
             StringBuilder select = new StringBuilder(
-                "to_char(a.IFRS_DATE,'" + EvteTec.DD_MM_YYYY + "') IFRS_DATE, a.CONVERT_TAG, a.REVISED_TAG, a.OCCUPATIONAL_CLASS, a.COVER_TYPE,a.CONVERTED_POLICY_NO, a.DOCUMENT_DAYS,a.PERIOD_TYPE" +
+                "to_char(a.IFRS_DATE,'" + DateFormats.DD_MM_YYYY + "') IFRS_DATE, a.CONVERT_TAG, a.REVISED_TAG, a.OCCUPATIONAL_CLASS, a.COVER_TYPE,a.CONVERTED_POLICY_NO, a.DOCUMENT_DAYS,a.PERIOD_TYPE" +
                 " ,a.ORG_ID, a.BRANCH_ID, a.PRODUCT_CODE,a.RECEIVABLE_FROM, a.SUB_PRODUCT_CODE, a.TAKAFUL_TYPE, a.DOCUMENT_TYPE, a.DOCUMENT_NO" +
                 " ,a.RECORD_TYPE, a.DOCUMENT_YEAR, a.ISSUE_COUNT, a.ENDORSEMENT_NO, a.APPLICATION_ID, p.CLIENT_DESC as PolicyHolder" +
                 " ,a.POSTING_TAG,a.ORG_BRANCH_ID" +
                 " ,a.GDH_DOC_REFERENCE_NO, a.PPS_PARTY_CODE,GDH_SUM_INSURED," + MilaRo.NVL + "(GDH_GROSS_PREMIUM,0) GDH_GROSS_PREMIUM,GDH_NET_PREMIUM, b.DESCRIPTION" +
-                " ,to_char(GDH_ISSUE_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') GDH_ISSUE_DATE_DISPLAY" +
-                " ,to_char(GDH_ISSUE_DATE,'" + EvteTec.DD_MM_YYYY + "') GDH_ISSUE_DATE" +
-                " ,to_char(GDH_COMM_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') GDH_COMM_DATE_DISPLAY" +
-                " ,to_char(GDH_COMM_DATE,'" + EvteTec.DD_MM_YYYY + "') GDH_COMM_DATE" +
-                " ,to_char(ALTERATION_DATE,'" + EvteTec.DD_MM_YYYY + "') ALTERATION_DATE" +
-                " ,to_char(ALTERATION_ISSUE_DATE,'" + EvteTec.DD_MM_YYYY + "') ALTERATION_ISSUE_DATE" +
-                " ,to_char(GDH_EXPIRY_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') GDH_EXPIRY_DATE_DISPLAY" +
-                " ,to_char(GDH_EXPIRY_DATE,'" + EvteTec.DD_MM_YYYY + "') GDH_EXPIRY_DATE" +
-                " ,to_char(GDH_EXPIRY_DATE,'" + EvteTec.DD_MM_YYYY + "') GDH_EXPIRY_DATE_FORMATTED" +
+                " ,to_char(GDH_ISSUE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') GDH_ISSUE_DATE_DISPLAY" +
+                " ,to_char(GDH_ISSUE_DATE,'" + DateFormats.DD_MM_YYYY + "') GDH_ISSUE_DATE" +
+                " ,to_char(GDH_COMM_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') GDH_COMM_DATE_DISPLAY" +
+                " ,to_char(GDH_COMM_DATE,'" + DateFormats.DD_MM_YYYY + "') GDH_COMM_DATE" +
+                " ,to_char(ALTERATION_DATE,'" + DateFormats.DD_MM_YYYY + "') ALTERATION_DATE" +
+                " ,to_char(ALTERATION_ISSUE_DATE,'" + DateFormats.DD_MM_YYYY + "') ALTERATION_ISSUE_DATE" +
+                " ,to_char(GDH_EXPIRY_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') GDH_EXPIRY_DATE_DISPLAY" +
+                " ,to_char(GDH_EXPIRY_DATE,'" + DateFormats.DD_MM_YYYY + "') GDH_EXPIRY_DATE" +
+                " ,to_char(GDH_EXPIRY_DATE,'" + DateFormats.DD_MM_YYYY + "') GDH_EXPIRY_DATE_FORMATTED" +
                 " ,a.REMARKS, a.MEMBER_ID_TYPE, a.PREMIUM_BASIS, a.PRODUCER_CODE, a.CURRENCY_CODE, a.PAYMENT_MODE, a.PAYER_TYPE, a.RATE_BASED_ON, a.DATA_TYPE,a.COST_CENTER_CODE" +
                 " ,a.MEMBER_ID_LABEL, a.WAKALA_FEE, a.LOADING_OVRD_RATE, a.LOADING_RATE, a.POLICY_FEE, a.OVERRIDING_RATE, a.EXCHANGE_RATE" +
                 " ,a.LOADING_RATE, a.SUB_DOCUMENT_NO, a.CREATED_BY, a.SPECIALDISCOUNT, a.SPECIALDISCOUNTAMOUNT, a.BASE_DOC_NO, a.MAX_AGE_LIMIT,a.CLASS_LOAD_BASIS,a.MASTER_REF_NO " +
                 " ,a.SUB_PRODUCT_CODE, a.STANDARD_TREATY " +
-                " ,to_char(NEXT_DUE_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') NEXT_DUE_DATE" +
-                " ,to_char(QUOTATION_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') QUOTATION_DATE" +
-                " ,to_char(a.CREATION_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') CREATION_DATE" +
-                " ,to_char(a.POST_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') POST_DATE" +
-                " ,a.LAST_UPDATED_BY ,to_char(a.LAST_UPDATE_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') LAST_UPDATE_DATE" +
+                " ,to_char(NEXT_DUE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') NEXT_DUE_DATE" +
+                " ,to_char(QUOTATION_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') QUOTATION_DATE" +
+                " ,to_char(a.CREATION_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') CREATION_DATE" +
+                " ,to_char(a.POST_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') POST_DATE" +
+                " ,a.LAST_UPDATED_BY ,to_char(a.LAST_UPDATE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') LAST_UPDATE_DATE" +
                 " ,to_char(a.CREATION_DATE,'dd')||to_char(a.CREATION_DATE,'mm')||to_char(a.CREATION_DATE,'yyyy') SORT_ID , a.CREATED_BY, a.BASE_DOC_NO, a.ALTERATION_TYPE,t.DESCRIPTION alteration,gp.ABBREVIATION,gp.DESCRIPTION Payment_Type ,DISCOUNT_PCT_NO_WAKALA ,DISCOUNT_AMOUNT_NO_WAKALA,BUSINESS_TYPE" +
                 " ,case when trunc(GDH_EXPIRY_DATE)>=trunc(sysdate) then 'Active' when ADD_MONTHS(trunc(GDH_EXPIRY_DATE),1)>=TRUNC(SYSDATE) THEN 'Grace' else 'In-Active' end as POLICY_STATUS,LOCK_TAG,LOCK_USER,LOCK_DATE,APPROVE_TAG " +
                 " ,(SELECT approver FROM GLAS_DOC_APPROVAL_T da WHERE NVL(da.APPROVAL_STATUS,'N')<>'Y' AND ROWNUM=1 and da.org_id=a.org_id and da.branch_id=a.branch_id and da.product_code=a.product_code and da.sub_product_code=a.sub_product_code and da.takaful_type=a.takaful_type and da.document_type=a.document_type and da.document_no=a.document_no and da.record_type=a.record_type and da.document_year=a.document_year and da.issue_count=a.issue_count and da.endorsement_no=a.endorsement_no and da.application_id=a.application_id) as APPROVER " +
@@ -95,7 +95,7 @@ namespace FenleRex.WelneLix.Services.GTAS
         {
             StringBuilder query = new StringBuilder(
             "select SETTIN.*, SETTIN.SETT_NO ");
-            query.Append(" , to_char(SETTIN.SETT_DATE,'" + EvteTec.DD_MM_YYYY + "') SETT_DATE_DISPLAY ,SETTSETUP.TYPE_CODE, SETTSETUP.TYPE_DESCRIPTION SETTLEMENT_TYPE_DESCRIPTION ");
+            query.Append(" , to_char(SETTIN.SETT_DATE,'" + DateFormats.DD_MM_YYYY + "') SETT_DATE_DISPLAY ,SETTSETUP.TYPE_CODE, SETTSETUP.TYPE_DESCRIPTION SETTLEMENT_TYPE_DESCRIPTION ");
             query.Append(" FROM TK_DOC_SETTLEMENT_HD_T SETTIN LEFT JOIN IL_SETTLEMENT_TYPE_SETUP_T SETTSETUP ON SETTIN.SETT_TYPE = SETTSETUP.TYPE_CODE where SETTIN.ORG_ID=:ORG_ID");
             query.Append(" and SETTIN.BRANCH_ID=:BRANCH_ID");
             query.Append(" AND SETTIN.PMD_REF_NO = :PMD_REF_NO ");

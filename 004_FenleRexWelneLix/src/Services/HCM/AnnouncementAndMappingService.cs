@@ -31,8 +31,8 @@ namespace FenleRex.WelneLix.Services.HCM
         public System.Data.DataTable GetDataForEventTile(string OrgId, string EmployeeID)
         {
             var sql = new StringBuilder("select ORG_ID,APPLICATION_ID,EVENT_ID,EMPLOYEE_ID,EVENT_NAME,DESCRIPTION ");
-            sql.Append(" ,to_char(DATE_FROM,'").Append(EvteTec.DD_MM_YYYY).Append("') DATE_FROM ");
-            sql.Append(" ,to_char(DATE_TO,'").Append(EvteTec.DD_MM_YYYY).Append("') DATE_TO ");
+            sql.Append(" ,to_char(DATE_FROM,'").Append(DateFormats.DD_MM_YYYY).Append("') DATE_FROM ");
+            sql.Append(" ,to_char(DATE_TO,'").Append(DateFormats.DD_MM_YYYY).Append("') DATE_TO ");
             sql.Append(" ,DATE_FROM as DATE_FROM_E,DATE_TO AS DATE_TO_E");
             sql.Append(" from HCM.MY_EVENTS_T ");
             sql.Append("WHERE");

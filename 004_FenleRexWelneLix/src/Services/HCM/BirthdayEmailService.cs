@@ -116,7 +116,7 @@ namespace FenleRex.WelneLix.Services.HCM
             sbQry.Append(" WHERE ORG_ID = " + OrgId.ToString() + " ");
             // Comparing formatted dates matches any log row written earlier today. This makes the
             // log a once-per-day guard no matter how often the service is called.
-            sbQry.Append(" AND to_char(EMAIL_DATE,'" + EvteTec.DD_MM_YYYY + "') = to_char(sysdate,'" + EvteTec.DD_MM_YYYY + "')");
+            sbQry.Append(" AND to_char(EMAIL_DATE,'" + DateFormats.DD_MM_YYYY + "') = to_char(sysdate,'" + DateFormats.DD_MM_YYYY + "')");
             DataTable dt = DB.ExecuteQuery(sbQry.ToString(), command);
             // No row for today yet, so a log row is written first. The mail is then built from
             // that row, not from the live setup, and later calls the same day reuse it.

@@ -55,25 +55,25 @@ namespace FenleRex.WelneLix.Services.HCM
             // CONFIRMATIONDATE uses the dash DD-MON-YYYY format, while the other date columns use
             // DD_MM_YYYY or a literal 'DD/MM/YYYY'.
             if (model.ReportHeaders.Contains("CONFIRMATIONDATE"))
-                sb.Append(" to_char(E.CONFIRMATIONDATE,'").Append(EvteTec.DD_MON_YYYY_DASH).Append("') as CONFIRMATIONDATE ,");
+                sb.Append(" to_char(E.CONFIRMATIONDATE,'").Append(DateFormats.DD_MON_YYYY_DASH).Append("') as CONFIRMATIONDATE ,");
 
             if (model.ReportHeaders.Contains("BIRTH_DATE"))
-                sb.Append(" to_char(E.BIRTHDATE,'" + EvteTec.DD_MM_YYYY + "') AS BIRTH_DATE,");
+                sb.Append(" to_char(E.BIRTHDATE,'" + DateFormats.DD_MM_YYYY + "') AS BIRTH_DATE,");
 
             if (model.ReportHeaders.Contains("NAME"))
                 sb.Append(" (E.FIRSTNAME ||  ' ' || E.MIDDLENAME ||  ' ' || E.LASTNAME) NAME,");
 
             if (model.ReportHeaders.Contains("JOINING_DATE"))
-                sb.Append(" to_char(E.DATEOFJOINING ,'" + EvteTec.DD_MM_YYYY + "') AS JOINING_DATE,");
+                sb.Append(" to_char(E.DATEOFJOINING ,'" + DateFormats.DD_MM_YYYY + "') AS JOINING_DATE,");
 
             if (model.ReportHeaders.Contains("CNIC"))
                 sb.Append(" E.NATIONALIDENTIFIER AS CNIC,B.DESCRIPTION GENDER,");
 
             if (model.ReportHeaders.Contains("CNIC_EXPIRY_DATE"))
-                sb.Append(" to_char(E.CNICEXPIRY,'" + EvteTec.DD_MM_YYYY + "') AS CNIC_EXPIRY_DATE,");
+                sb.Append(" to_char(E.CNICEXPIRY,'" + DateFormats.DD_MM_YYYY + "') AS CNIC_EXPIRY_DATE,");
 
             if (model.ReportHeaders.Contains("PROBATION_END_DATE"))
-                sb.Append("to_char(E.PROBATIONENDDATE,'" + EvteTec.DD_MM_YYYY + "') AS PROBATION_END_DATE,");
+                sb.Append("to_char(E.PROBATIONENDDATE,'" + DateFormats.DD_MM_YYYY + "') AS PROBATION_END_DATE,");
 
             if (model.ReportHeaders.Contains("CURRENT_ADDRESS"))
                 sb.Append(" E.CURRENTADDRESS AS CURRENT_ADDRESS,");
@@ -124,7 +124,7 @@ namespace FenleRex.WelneLix.Services.HCM
                 sb.Append(" I.DESCRIPTION AS DEGREE_NAME,");
 
             if (model.ReportHeaders.Contains("DEGREE_END_DATE"))
-                sb.Append("to_char(QA.COMPLETIONDATE,'" + EvteTec.DD_MM_YYYY + "') DEGREE_END_DATE,");
+                sb.Append("to_char(QA.COMPLETIONDATE,'" + DateFormats.DD_MM_YYYY + "') DEGREE_END_DATE,");
 
             if (model.ReportHeaders.Contains("PREVIOUS_EMP_NAME"))
                 sb.Append(" pe.Employer as PREVIOUS_EMP_NAME,");

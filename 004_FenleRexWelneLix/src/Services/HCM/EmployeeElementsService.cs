@@ -301,7 +301,7 @@ namespace FenleRex.WelneLix.Services.HCM
         public DataTable GetPaytimePeriod(CommonParamsDataModel model)
         {
             StringBuilder sbQry = new StringBuilder(@"Select PayPeriodsDatesID,PeriodName,PeriodNumber,PeriodType,Status,to_char(StartDate,'"
-                + EvteTec.DD_MM_YYYY + @"') StartDate, to_char(EndDate,'" + EvteTec.DD_MM_YYYY + @"') EndDate, c.DESCRIPTION PeriodTypeDesc ");
+                + DateFormats.DD_MM_YYYY + @"') StartDate, to_char(EndDate,'" + DateFormats.DD_MM_YYYY + @"') EndDate, c.DESCRIPTION PeriodTypeDesc ");
             sbQry.Append(@" from PayTimePeriodsDates a, GEN_PARAM_SETUPHD_T b, GEN_PARAM_SETUP_DTL_T c ");
             // Only periods with status Open or Close are listed. ORDER BY ID descending puts the
             // most recently created period first.

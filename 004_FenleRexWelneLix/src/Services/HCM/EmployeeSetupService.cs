@@ -126,7 +126,7 @@ namespace FenleRex.WelneLix.Services.HCM
         public DataTable GetQualificationGrid(string OrgId, string EmployeeId, string AppId)
         {
             StringBuilder sb = new StringBuilder("select c.DESCRIPTION DEGREE_DESC, gc.DESCRIPTION INSTITUTE_DESC,");
-            sb.Append(" to_char(q.STARTDATE, '" + EvteTec.DD_MM_YYYY + "') STARTDATE_DISP, to_char(q.COMPLETIONDATE, '" + EvteTec.DD_MM_YYYY + "') COMPLETIONDATE_DISP, q.*");
+            sb.Append(" to_char(q.STARTDATE, '" + DateFormats.DD_MM_YYYY + "') STARTDATE_DISP, to_char(q.COMPLETIONDATE, '" + DateFormats.DD_MM_YYYY + "') COMPLETIONDATE_DISP, q.*");
             sb.Append(" from Qualifications q");
             sb.Append(SetupJoin("b", "c", "q.ORG_ID", "q.DEGREE", "Degree", ":APP_DEGREE"));
             sb.Append(SetupJoin("gb", "gc", "q.ORG_ID", "q.INSTITUTE", "Institute", ":APP_INSTITUTE"));
@@ -140,7 +140,7 @@ namespace FenleRex.WelneLix.Services.HCM
         public DataTable GetPreviousEmploymentGrid(string OrgId, string EmployeeId, string AppId)
         {
             StringBuilder sb = new StringBuilder("select c.DESCRIPTION COUNTRY_DESC,");
-            sb.Append(" to_char(pe.STARTDATE, '" + EvteTec.DD_MM_YYYY + "') STARTDATE_DISP, to_char(pe.ENDDATE, '" + EvteTec.DD_MM_YYYY + "') ENDDATE_DISP, pe.*");
+            sb.Append(" to_char(pe.STARTDATE, '" + DateFormats.DD_MM_YYYY + "') STARTDATE_DISP, to_char(pe.ENDDATE, '" + DateFormats.DD_MM_YYYY + "') ENDDATE_DISP, pe.*");
             sb.Append(" from PreviousEmployments pe");
             sb.Append(SetupJoin("b", "c", "pe.ORG_ID", "pe.COUNTRY", "Country", ":APPLICATION_ID"));
             sb.Append(" where pe.ORG_ID = :ORG_ID and pe.EMPLOYEEID = :EMPLOYEEID");
@@ -152,7 +152,7 @@ namespace FenleRex.WelneLix.Services.HCM
         /// </summary>
         public DataTable GetFamilyDetail(string OrgId, string EmployeeId)
         {
-            StringBuilder sb = new StringBuilder("select b.DESCRIPTION GENDER, d.DESCRIPTION RELATION, to_char(f.BIRTHDATE, '" + EvteTec.DD_MM_YYYY + "') BIRTHDATE_DISP, f.*");
+            StringBuilder sb = new StringBuilder("select b.DESCRIPTION GENDER, d.DESCRIPTION RELATION, to_char(f.BIRTHDATE, '" + DateFormats.DD_MM_YYYY + "') BIRTHDATE_DISP, f.*");
             sb.Append(" from FamilyDetails f");
             sb.Append(SetupJoin("a", "b", "f.ORG_ID", "f.RELATIVEGENDER", "Gender", ":APP_GENDER"));
             sb.Append(SetupJoin("c", "d", "f.ORG_ID", "f.RELATIONSHIP", "Relationship", ":APP_RELATION"));
@@ -405,7 +405,7 @@ namespace FenleRex.WelneLix.Services.HCM
         public DataTable GetEndEmployment(CommonParamsDataModel model)
         {
             string sql = "select e.EmployeeNumber, e.EmployeeNumber||'-'||" + EmployeeName + " EmployeeName,"
-                + " to_char(ee.NotifyDate, '" + EvteTec.DD_MM_YYYY + "') NotifyDate_DISP, to_char(ee.LastDate, '" + EvteTec.DD_MM_YYYY + "') LastDate_DISP, ee.*"
+                + " to_char(ee.NotifyDate, '" + DateFormats.DD_MM_YYYY + "') NotifyDate_DISP, to_char(ee.LastDate, '" + DateFormats.DD_MM_YYYY + "') LastDate_DISP, ee.*"
                 + " from EndEmployment ee inner join Employee e on (e.EmployeeID = ee.EmployeeID and e.ORG_ID = ee.ORG_ID)"
                 + " where ee.ORG_ID = :ORG_ID order by ee.LastDate desc";
             return Query(sql, new OracleParameter("ORG_ID", model.OrgId));
@@ -441,8 +441,8 @@ namespace FenleRex.WelneLix.Services.HCM
         public DataTable GetEndEmploymentFS(CommonParamsDataModel model)
         {
             StringBuilder sb = new StringBuilder("select d.DESCRIPTION ReasonName,");
-            sb.Append(" to_char(b.LAST_DATE, '" + EvteTec.DD_MM_YYYY + "') LastDate_DISP, to_char(b.NOTIFY_DATE, '" + EvteTec.DD_MM_YYYY + "') NotifyDate_DISP,");
-            sb.Append(" to_char(b.FINAL_PROCESS_DATE, '" + EvteTec.DD_MM_YYYY + "') FinalProcessDate_DISP, b.*");
+            sb.Append(" to_char(b.LAST_DATE, '" + DateFormats.DD_MM_YYYY + "') LastDate_DISP, to_char(b.NOTIFY_DATE, '" + DateFormats.DD_MM_YYYY + "') NotifyDate_DISP,");
+            sb.Append(" to_char(b.FINAL_PROCESS_DATE, '" + DateFormats.DD_MM_YYYY + "') FinalProcessDate_DISP, b.*");
             sb.Append(" from FINAL_SETTLEMENT_PROCESS_T b");
             sb.Append(SetupJoin("h", "d", "b.ORG_ID", "b.REASON", "Reason", ":APPLICATION_ID"));
             sb.Append(" where b.ORG_ID = :ORG_ID and b.EMPLOYEE_ID = :EMPLOYEE_ID");

@@ -104,7 +104,7 @@ namespace FenleRex.WelneLix.Services.HCM
             strSB.Append(" and b.SETUP_NAME='Period Type' and (a.PUBLISHSALARY='1' ) ");
             // Periods that ended before the date of joining are left out. The date text must match
             // the DD_MM_YYYY pattern given to to_date.
-            strSB.Append(" AND a.ENDDATE>=to_date('"+dt.Rows[0]["DATEOFJOINING"]+"','"+EvteTec.DD_MM_YYYY+"')");
+            strSB.Append(" AND a.ENDDATE>=to_date('"+dt.Rows[0]["DATEOFJOINING"]+"','"+DateFormats.DD_MM_YYYY+"')");
             // Rows are ordered by status, then the latest end date, then the highest period
             // number, all descending.
             strSB.Append(" order by a.Status desc,a.EndDate desc,a.PeriodNumber desc ");

@@ -80,11 +80,11 @@ namespace FenleRex.WelneLix.Services.HCM
                 " ,CATEGORY='" + EscapeSql(model.CATEGORY) + "'" +
                 " ,WEIGHTAGE='" + EscapeSql(model.WEIGHTAGE) + "'" +
                 " ,PRIORITY='" + EscapeSql(model.PRIORITY) + "'" +
-                ",TARGET_COMPLETION_DATE=to_date('" + EscapeSql(model.TARGET_COMPLETION_DATE) + "','" + EvteTec.DD_MM_YYYY + "')" +
+                ",TARGET_COMPLETION_DATE=to_date('" + EscapeSql(model.TARGET_COMPLETION_DATE) + "','" + DateFormats.DD_MM_YYYY + "')" +
                 ",DETAILS='" + EscapeSql(model.DETAILS) + "'" +
                 ",KPI='" + EscapeSql(model.KPI) + "'" +
                 ",COMPLETION_PERCENTAGE='" + EscapeSql(model.COMPLETION_PERCENTAGE) + "'" +
-                ",START_DATE=to_date('" + EscapeSql(model.START_DATE) + "','" + EvteTec.DD_MM_YYYY + "')" + 
+                ",START_DATE=to_date('" + EscapeSql(model.START_DATE) + "','" + DateFormats.DD_MM_YYYY + "')" + 
                 " WHERE ORG_ID =" + SqlNumber(model.ORG_ID.ToString()) +
                 " AND USER_ID=" + SqlNumber(model.USER_ID.ToString()) +
                 " AND EMPLOYEE_PLAN_ID =" + SqlNumber(model.EMPLOYEE_PLAN_ID.ToString()) +
@@ -320,7 +320,7 @@ namespace FenleRex.WelneLix.Services.HCM
             lp += " TO_CHAR( p.START_DATE, 'DD/MM/YYYY' ) as StartDate,app.STATUS, ";
             lp += " TO_CHAR(p.END_DATE, 'DD/MM/YYYY' ) as EndDate, ap.COMMENT_ID,";
             lp += " TO_CHAR(p.OBJECTIVE_SETTING_END_DATE, 'DD/MM/YYYY' ) as ObjSetEndDate, ";
-            lp += " d.DESCRIPTION, TO_CHAR(P.APPRAISAL_START_DATE,'" + EvteTec.DD_MM_YYYY + "')APPRAISAL_START_DATE,";
+            lp += " d.DESCRIPTION, TO_CHAR(P.APPRAISAL_START_DATE,'" + DateFormats.DD_MM_YYYY + "')APPRAISAL_START_DATE,";
             lp += " p.COMPETENCY_TEMPLATE_ID as COMPETENCYID,";
             lp += " p.OVERALL_RATTING_SCALE as SCALEID";
             lp += " from HR_EMPLOYEE_PLAN_OBJECTIVES_T o ";

@@ -27,7 +27,7 @@ namespace FenleRex.WelneLix.Services.HCM
             DataTable dt = DB.ExecuteQuery(strsql);
             foreach (DataRow r in dt.Rows)
             {
-                strsql = @"select SALARYID,TO_CHAR(FROMDATE,'" + EvteTec.DD_MM_YYYY + @"')FROMDATE,SALARY from per_pay_salary where employeeid=" + r["EMPLOYEEID"].ToString() + @" AND ORG_ID=" + OrgId + @" AND
+                strsql = @"select SALARYID,TO_CHAR(FROMDATE,'" + DateFormats.DD_MM_YYYY + @"')FROMDATE,SALARY from per_pay_salary where employeeid=" + r["EMPLOYEEID"].ToString() + @" AND ORG_ID=" + OrgId + @" AND
                           SALARYID = (SELECT MAX(SALARYID) FROM PER_PAY_SALARY WHERE ORG_ID = " + OrgId + " AND EMPLOYEEID = " + r["EMPLOYEEID"].ToString() + ") ";
                 DataTable dt2 = DB.ExecuteQuery(strsql);
                 if (dt2.Rows.Count > 0)

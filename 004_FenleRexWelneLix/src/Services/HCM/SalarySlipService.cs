@@ -206,12 +206,12 @@ namespace FenleRex.WelneLix.Services.HCM
             OracleParameter[] sqlParams = { new OracleParameter("ORG_ID", OrgId) };
             StringBuilder strSql = new StringBuilder(" select ");
             strSql.Append(" PayPeriodsDatesID,PeriodName,PeriodNumber,PeriodType,Status ");
-            strSql.Append(" ,to_char(StartDate,'").Append(EvteTec.DD_MM_YYYY).Append("') StartDate ");
+            strSql.Append(" ,to_char(StartDate,'").Append(DateFormats.DD_MM_YYYY).Append("') StartDate ");
             strSql.Append(" , trim(TO_CHAR(StartDate, 'Month'))||'-'||TO_CHAR(StartDate, 'yyyy') StartDateMonth ");
             // This repeats the alias StartDateMonth; the returned table's column naming for the
             // duplicate depends on the data layer.
             strSql.Append(" , to_char(StartDate,'mon-yyyy') StartDateMonth ");
-            strSql.Append(" , to_char(EndDate,'").Append(EvteTec.DD_MM_YYYY).Append("') EndDate ");
+            strSql.Append(" , to_char(EndDate,'").Append(DateFormats.DD_MM_YYYY).Append("') EndDate ");
             strSql.Append(" , c.DESCRIPTION PeriodTypeDesc ");
             strSql.Append(" from PayTimePeriodsDates a, GEN_PARAM_SETUPHD_T b, GEN_PARAM_SETUP_DTL_T c ");
             strSql.Append(" where PayrollCalanderID='").Append(dt.Rows[0]["PAYROLLCALANDERID"].ToString()).Append("'  ");
@@ -221,7 +221,7 @@ namespace FenleRex.WelneLix.Services.HCM
 
             // The joining date is passed as text in DD_MM_YYYY and parsed back with the same
             // format, so both sides must use one format constant.
-            strSql.Append(" AND a.ENDDATE>=to_date('").Append(dt.Rows[0]["DATEOFJOINING"]).Append("','").Append(EvteTec.DD_MM_YYYY).Append("')");
+            strSql.Append(" AND a.ENDDATE>=to_date('").Append(dt.Rows[0]["DATEOFJOINING"]).Append("','").Append(DateFormats.DD_MM_YYYY).Append("')");
             strSql.Append(" order by a.Status desc,a.EndDate desc,a.PeriodNumber desc ");
 
 
@@ -234,7 +234,7 @@ namespace FenleRex.WelneLix.Services.HCM
         public DataTable GetPayRollParams()
         {
             OracleParameter[] sqlParams = { new OracleParameter("USERNAME", UserGlobals.GetUserName()) };
-            var strSql = "select a.payrollcalanderid,e.EMPLOYEEID,extract(month from dateofjoining)JOINING_MONTH,extract(year from dateofjoining)JOINING_YEAR,to_char(dateofjoining,'"+EvteTec.DD_MM_YYYY+"')DATEOFJOINING from employee e,sm_users_t u,assignments a  where u.email=e.OFFICIALEMAIL and u.USERNAME=:USERNAME and e.EMPLOYEEID=a.employeeid";
+            var strSql = "select a.payrollcalanderid,e.EMPLOYEEID,extract(month from dateofjoining)JOINING_MONTH,extract(year from dateofjoining)JOINING_YEAR,to_char(dateofjoining,'"+DateFormats.DD_MM_YYYY+"')DATEOFJOINING from employee e,sm_users_t u,assignments a  where u.email=e.OFFICIALEMAIL and u.USERNAME=:USERNAME and e.EMPLOYEEID=a.employeeid";
             DataTable dt = DB.ExecuteQuery(strSql, sqlParams);
             if (dt.Rows.Count == 0)
                 throw new JaldaTec("User email does not match with employee email");

@@ -97,7 +97,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 strSql.Append(" and POSTING_TAG='Y' ");
             // Alterations dated after the effective date are excluded; the comparison is on the
             // truncated date, so any time of day on the effective date still qualifies.
-            strSql.Append(" and trunc(ALTERATION_DATE) <= to_date(:P_EFFECTIVE_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') ");
+            strSql.Append(" and trunc(ALTERATION_DATE) <= to_date(:P_EFFECTIVE_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') ");
             bindParams.Add(new OracleParameter("P_EFFECTIVE_DATE", EffectiveDate));
 
             DataTable dt = DB.ExecuteQuery(strSql.ToString(), bindParams.ToArray(), command);
@@ -752,7 +752,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             strsql.Append(@" , ADVANCE_AMOUNT = " + MilaRo.NVL + "(ADVANCE_AMOUNT,0) - " + AdvanceAmount.ToString());
             strsql.Append(@" , CANCEL_TAG='Y' ");
             strsql.Append(@" , CANCEL_BY=:P_CANCEL_BY ");
-            strsql.Append(@" , CANCEL_DATE=to_date(:P_CANCEL_DATE,'" + EvteTec.DD_MM_YYYY + @"') ");
+            strsql.Append(@" , CANCEL_DATE=to_date(:P_CANCEL_DATE,'" + DateFormats.DD_MM_YYYY + @"') ");
             strsql.Append(@" , LAST_UPDATED_BY=:P_LAST_UPDATED_BY ");
             strsql.Append(@" , LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + @"  ");
             // The filter leaves out the endorsement number, so every endorsement row of this

@@ -48,7 +48,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             SQuery.Append(" BPHT.ORG_ID,");
             SQuery.Append(" BPHT.BULK_PR_ID,");
             SQuery.Append(" BPHT.PROCESS_DATE,");
-            SQuery.Append(" to_char(BPHT.PROCESS_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') AS PROCESS_DATE_DISP,");
+            SQuery.Append(" to_char(BPHT.PROCESS_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') AS PROCESS_DATE_DISP,");
             SQuery.Append(" BPHT.REMARKS");
             SQuery.Append(" FROM");
             SQuery.Append(" BULK_PR_HD_T BPHT");

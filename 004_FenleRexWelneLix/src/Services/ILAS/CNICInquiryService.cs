@@ -109,8 +109,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             {
                 IsDocNoGiven = true;
                 whereQuery.Append(" and trunc(a.SUBMIT_DATE) BETWEEN to_date('")
-                .Append(EscapeSql(model.FromDateSubmit)).Append("','" + EvteTec.DD_MM_YYYY + "') AND to_date('")
-                .Append(EscapeSql(model.ToDateSubmit)).Append("','" + EvteTec.DD_MM_YYYY + "') ");
+                .Append(EscapeSql(model.FromDateSubmit)).Append("','" + DateFormats.DD_MM_YYYY + "') AND to_date('")
+                .Append(EscapeSql(model.ToDateSubmit)).Append("','" + DateFormats.DD_MM_YYYY + "') ");
             }
             if (!string.IsNullOrEmpty(model.Status) && model.Status != "All")
             {
@@ -153,8 +153,8 @@ namespace FenleRex.WelneLix.Services.ILAS
                 TimeSpan dif = (fromDate - toDate);
                 if (Math.Abs(dif.TotalDays) > 30)
                     throw new JaldaTec("Not a Valid From and To Date, only 30 days records are allowed, please check dates ");
-                whereQuery.Append(" AND trunc(a.CREATION_DATE) between  to_date('" + EscapeSql(model.FromDate) + "','" + EvteTec.DD_MM_YYYY);
-                whereQuery.Append("') and to_date('" + EscapeSql(model.ToDate) + "','" + EvteTec.DD_MM_YYYY + "') ");
+                whereQuery.Append(" AND trunc(a.CREATION_DATE) between  to_date('" + EscapeSql(model.FromDate) + "','" + DateFormats.DD_MM_YYYY);
+                whereQuery.Append("') and to_date('" + EscapeSql(model.ToDate) + "','" + DateFormats.DD_MM_YYYY + "') ");
             }
             else
             {

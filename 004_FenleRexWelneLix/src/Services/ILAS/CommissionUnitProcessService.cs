@@ -34,11 +34,11 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             StringBuilder qryStr = new StringBuilder("select ");
             qryStr.Append(" ORG_ID, BRANCH_ID, PROCESS_ID, DOC_REFERENCE_NO, " + MilaRo.NVL + "(LOCK_TAG,'N') LOCK_TAG, " + MilaRo.NVL + "(POSTING_TAG,'N') POSTING_TAG, DOC_REFERENCE_NO_KEY ");
-            qryStr.Append(" ,to_char(PROCESS_DATE, '" + EvteTec.DD_MM_YYYY + "') PROCESS_DATE ");
-            qryStr.Append(" ,to_char(LOCK_DATE, '" + EvteTec.DD_MM_YYYY + "') LOCK_DATE ");
-            qryStr.Append(" ,to_char(POST_DATE, '" + EvteTec.DD_MM_YYYY + "') POST_DATE ");
-            qryStr.Append(" ,to_char(LOCK_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') LOCK_DATE_DISPLAY ");
-            qryStr.Append(" ,to_char(POST_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') POST_DATE_DISPLAY ");
+            qryStr.Append(" ,to_char(PROCESS_DATE, '" + DateFormats.DD_MM_YYYY + "') PROCESS_DATE ");
+            qryStr.Append(" ,to_char(LOCK_DATE, '" + DateFormats.DD_MM_YYYY + "') LOCK_DATE ");
+            qryStr.Append(" ,to_char(POST_DATE, '" + DateFormats.DD_MM_YYYY + "') POST_DATE ");
+            qryStr.Append(" ,to_char(LOCK_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') LOCK_DATE_DISPLAY ");
+            qryStr.Append(" ,to_char(POST_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') POST_DATE_DISPLAY ");
             qryStr.Append(" from IL_COMM_UNIT_PROCESS_HD_T ");
             qryStr.Append(DB.GetWhereFromParam(oraParams));
             qryStr.Append(" order by PROCESS_ID desc");
@@ -54,7 +54,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                                                };
 
             StringBuilder qryStr = new StringBuilder();
-            qryStr.Append("select rownum as SR_NO, a.ADVICE_NO,to_char(a.ADVICE_DATE,'" + EvteTec.DD_MM_YYYY + "') ADVICE_DATE,a.ADVICE_TYPE,a.ADVICE_AMOUNT from GL_ADVICE_HEADER_T a ");
+            qryStr.Append("select rownum as SR_NO, a.ADVICE_NO,to_char(a.ADVICE_DATE,'" + DateFormats.DD_MM_YYYY + "') ADVICE_DATE,a.ADVICE_TYPE,a.ADVICE_AMOUNT from GL_ADVICE_HEADER_T a ");
             qryStr.Append("where a.org_id = :ORG_ID and a.branch_id = :BRANCH_ID and  a.advice_description like :ADVICE_DESCRIPTION");
 
             return DB.ExecuteQuery(qryStr.ToString(), oraParams);
@@ -102,7 +102,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             };
 
             StringBuilder qryStr = new StringBuilder();
-            qryStr.Append("select to_char(a.PROCESS_DATE,'" + EvteTec.DD_MM_YYYY + "') PROCESS_DATE,a.ORG_ID,a.BRANCH_ID,a.PROCESS_ID,a.DOC_REFERENCE_NO,a.LOCK_TAG,a.POSTING_TAG,a.DOC_REFERENCE_NO_KEY FROM IL_COMM_UNIT_PROCESS_HD_T a ");
+            qryStr.Append("select to_char(a.PROCESS_DATE,'" + DateFormats.DD_MM_YYYY + "') PROCESS_DATE,a.ORG_ID,a.BRANCH_ID,a.PROCESS_ID,a.DOC_REFERENCE_NO,a.LOCK_TAG,a.POSTING_TAG,a.DOC_REFERENCE_NO_KEY FROM IL_COMM_UNIT_PROCESS_HD_T a ");
             qryStr.Append("where a.ORG_ID = :ORG_ID and a.BRANCH_ID = :BRANCH_ID and a.PROCESS_ID= :PROCESS_ID");
 
             return DB.ExecuteQuery(qryStr.ToString(), oraParams);

@@ -23,8 +23,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             // SQL so they reach the model as dd-mm-yyyy strings.
             string sql = @"select 
                                         BENEFICIARY_NAME,PERCENTAGE,CNIC_NO
-                                        , to_char(DOB,'" + EvteTec.DD_MM_YYYY + @"') DOB
-                                        , to_char(GUARDIAN_DOB,'" + EvteTec.DD_MM_YYYY + @"') GUARDIAN_DOB
+                                        , to_char(DOB,'" + DateFormats.DD_MM_YYYY + @"') DOB
+                                        , to_char(GUARDIAN_DOB,'" + DateFormats.DD_MM_YYYY + @"') GUARDIAN_DOB
                                         ,AGE,MOBILE_NO,GUARDIAN_NAME,GUARDIAN_RELATION_CODE
                                         , IS_GUARDIAN, RELATION_CODE,GUARDIAN_CNIC_NO,GUARDIAN_MOBILE_NO
                                         , nob3.DESCRIPTION RELATION_DESC , nob4.DESCRIPTION GUARDIAN_RELATION_DESC 

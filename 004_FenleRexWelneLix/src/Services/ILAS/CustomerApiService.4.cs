@@ -49,29 +49,29 @@ namespace FenleRex.WelneLix.Services.ILAS
             sqlWhere.Append(" order by DOCUMENT_YEAR,DOCUMENT_NO,endorsement_no");
 
             // S E L E C T
-            StringBuilder sqlSelect = new StringBuilder("to_char(a.IFRS_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') IFRS_DATE, a.CONVERT_TAG, a.REVISED_TAG, a.OCCUPATIONAL_CLASS, a.COVER_TYPE,a.CONVERTED_POLICY_NO, a.DOCUMENT_DAYS,a.PERIOD_TYPE");
+            StringBuilder sqlSelect = new StringBuilder("to_char(a.IFRS_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') IFRS_DATE, a.CONVERT_TAG, a.REVISED_TAG, a.OCCUPATIONAL_CLASS, a.COVER_TYPE,a.CONVERTED_POLICY_NO, a.DOCUMENT_DAYS,a.PERIOD_TYPE");
             sqlSelect.Append(" ,a.ORG_ID, a.BRANCH_ID, a.PRODUCT_CODE,a.RECEIVABLE_FROM, a.SUB_PRODUCT_CODE, a.TAKAFUL_TYPE, a.DOCUMENT_TYPE, a.DOCUMENT_NO");
             sqlSelect.Append(" ,a.RECORD_TYPE, a.DOCUMENT_YEAR, a.ISSUE_COUNT, a.ENDORSEMENT_NO, a.APPLICATION_ID, p.CLIENT_DESC as PolicyHolder");
             sqlSelect.Append(" ,a.POSTING_TAG,a.ORG_BRANCH_ID");
             sqlSelect.Append(" ,a.GDH_DOC_REFERENCE_NO, a.PPS_PARTY_CODE,GDH_SUM_INSURED,").Append(MilaRo.NVL).Append("(GDH_GROSS_PREMIUM,0) GDH_GROSS_PREMIUM,GDH_NET_PREMIUM, b.DESCRIPTION");
-            sqlSelect.Append(" ,to_char(GDH_ISSUE_DATE,'").Append(EvteTec.DD_MON_YYYY_DASH).Append("') GDH_ISSUE_DATE_DISPLAY");
-            sqlSelect.Append(" ,to_char(GDH_ISSUE_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') GDH_ISSUE_DATE");
-            sqlSelect.Append(" ,to_char(GDH_COMM_DATE,'").Append(EvteTec.DD_MON_YYYY_DASH).Append("') GDH_COMM_DATE_DISPLAY");
-            sqlSelect.Append(" ,to_char(GDH_COMM_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') GDH_COMM_DATE");
-            sqlSelect.Append(" ,to_char(ALTERATION_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') ALTERATION_DATE");
-            sqlSelect.Append(" ,to_char(ALTERATION_ISSUE_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') ALTERATION_ISSUE_DATE");
-            sqlSelect.Append(" ,to_char(GDH_EXPIRY_DATE,'").Append(EvteTec.DD_MON_YYYY_DASH).Append("') GDH_EXPIRY_DATE_DISPLAY");
-            sqlSelect.Append(" ,to_char(GDH_EXPIRY_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') GDH_EXPIRY_DATE");
-            sqlSelect.Append(" ,to_char(GDH_EXPIRY_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') GDH_EXPIRY_DATE_FORMATTED");
+            sqlSelect.Append(" ,to_char(GDH_ISSUE_DATE,'").Append(DateFormats.DD_MON_YYYY_DASH).Append("') GDH_ISSUE_DATE_DISPLAY");
+            sqlSelect.Append(" ,to_char(GDH_ISSUE_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') GDH_ISSUE_DATE");
+            sqlSelect.Append(" ,to_char(GDH_COMM_DATE,'").Append(DateFormats.DD_MON_YYYY_DASH).Append("') GDH_COMM_DATE_DISPLAY");
+            sqlSelect.Append(" ,to_char(GDH_COMM_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') GDH_COMM_DATE");
+            sqlSelect.Append(" ,to_char(ALTERATION_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') ALTERATION_DATE");
+            sqlSelect.Append(" ,to_char(ALTERATION_ISSUE_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') ALTERATION_ISSUE_DATE");
+            sqlSelect.Append(" ,to_char(GDH_EXPIRY_DATE,'").Append(DateFormats.DD_MON_YYYY_DASH).Append("') GDH_EXPIRY_DATE_DISPLAY");
+            sqlSelect.Append(" ,to_char(GDH_EXPIRY_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') GDH_EXPIRY_DATE");
+            sqlSelect.Append(" ,to_char(GDH_EXPIRY_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') GDH_EXPIRY_DATE_FORMATTED");
             sqlSelect.Append(" ,a.REMARKS, a.MEMBER_ID_TYPE, a.PREMIUM_BASIS, a.PRODUCER_CODE, a.CURRENCY_CODE, a.PAYMENT_MODE, a.PAYER_TYPE, a.RATE_BASED_ON, a.DATA_TYPE,a.COST_CENTER_CODE");
             sqlSelect.Append(" ,a.MEMBER_ID_LABEL, a.WAKALA_FEE, a.LOADING_OVRD_RATE, a.LOADING_RATE, a.POLICY_FEE, a.OVERRIDING_RATE, a.EXCHANGE_RATE");
             sqlSelect.Append(" ,a.LOADING_RATE, a.SUB_DOCUMENT_NO, a.CREATED_BY, a.SPECIALDISCOUNT, a.SPECIALDISCOUNTAMOUNT, a.BASE_DOC_NO, a.MAX_AGE_LIMIT,a.CLASS_LOAD_BASIS,a.MASTER_REF_NO ");
             sqlSelect.Append(" ,a.SUB_PRODUCT_CODE, a.STANDARD_TREATY ");
-            sqlSelect.Append(" ,to_char(NEXT_DUE_DATE,'").Append(EvteTec.DD_MON_YYYY_DASH).Append("') NEXT_DUE_DATE");
-            sqlSelect.Append(" ,to_char(QUOTATION_DATE,'").Append(EvteTec.DD_MON_YYYY_DASH).Append("') QUOTATION_DATE");
-            sqlSelect.Append(" ,to_char(a.CREATION_DATE,'").Append(EvteTec.DD_MON_YYYY_DASH).Append("') CREATION_DATE");
-            sqlSelect.Append(" ,to_char(a.POST_DATE,'").Append(EvteTec.DD_MON_YYYY_DASH).Append("') POST_DATE");
-            sqlSelect.Append(" ,a.LAST_UPDATED_BY ,to_char(a.LAST_UPDATE_DATE,'").Append(EvteTec.DD_MON_YYYY_DASH).Append("') LAST_UPDATE_DATE");
+            sqlSelect.Append(" ,to_char(NEXT_DUE_DATE,'").Append(DateFormats.DD_MON_YYYY_DASH).Append("') NEXT_DUE_DATE");
+            sqlSelect.Append(" ,to_char(QUOTATION_DATE,'").Append(DateFormats.DD_MON_YYYY_DASH).Append("') QUOTATION_DATE");
+            sqlSelect.Append(" ,to_char(a.CREATION_DATE,'").Append(DateFormats.DD_MON_YYYY_DASH).Append("') CREATION_DATE");
+            sqlSelect.Append(" ,to_char(a.POST_DATE,'").Append(DateFormats.DD_MON_YYYY_DASH).Append("') POST_DATE");
+            sqlSelect.Append(" ,a.LAST_UPDATED_BY ,to_char(a.LAST_UPDATE_DATE,'").Append(DateFormats.DD_MON_YYYY_DASH).Append("') LAST_UPDATE_DATE");
             sqlSelect.Append(" ,to_char(a.CREATION_DATE,'dd')||to_char(a.CREATION_DATE,'mm')||to_char(a.CREATION_DATE,'yyyy') SORT_ID , a.CREATED_BY, a.BASE_DOC_NO, a.ALTERATION_TYPE,t.DESCRIPTION alteration,gp.ABBREVIATION,gp.DESCRIPTION Payment_Type ,DISCOUNT_PCT_NO_WAKALA ,DISCOUNT_AMOUNT_NO_WAKALA,BUSINESS_TYPE");
             // Status is worked out against the database clock, not the app server's. A policy is
             // Active through its expiry day, Grace for one calendar month after that, and
@@ -104,11 +104,11 @@ namespace FenleRex.WelneLix.Services.ILAS
             // DISTINCT collapses the duplicate rows that appear when more than one header or
             // insured item matches the same claim.
             sql = @"SELECT DISTINCT (s.DESCRIPTION) SUB_PRODUCT,a.reporting_time,NVL(A.CANCEL_TAG,'N')CANCEL_TAG,a.CANCEL_BY,a.EMPLOYEE_ID,cl.CLIENT_DESC, A.CLAIM_YEAR,A.FAX_NO,a.ORG_ID,a.BRANCH_ID,a.SUB_PRODUCT_CODE,a.CLAIM_NO, a.APPLICATION_ID,a.INITIAL_CLAIM_AMOUNT, a.CLAIM_INTIMATION_NM,a.TOTAL_DAYS,  
-        a.REPORTED_MOB_NM, a.REPORTED_CNIC,a.REPORTED_EMAIL,A.DISTRICT,a.REPORTED_RELATION,a.CLAIM_REGISTRATION_NO,a.REPORTED_BY,a.POLICY_HOLDER, TO_CHAR (REPORTING_DATE, '" + EvteTec.DD_MM_YYYY + "') REPORTING_DATE, TO_CHAR (REPORTING_DATE, '" + EvteTec.DD_MON_YYYY_DASH + @"') REPORTING_DATE_DISPLAY,
-        TO_CHAR (A.EVENT_DATE, '" + EvteTec.DD_MM_YYYY + "') EVENT_DATE,TO_CHAR (A.EVENT_DATE, '" + EvteTec.DD_MM_YYYY + @"') EVENT_DATE_DISPLAY,a.INSURED_NAME_REPORTED, a.POLICY_NO,a.ENDORSEMENT_NO,a.INSURED_ID,(i.FIRST_NAME||i.last_name) INSURED_PERSON,
-        a.LOSS_NATURE,a.LOSS_TYPE,A.PROXIMATE_CAUSE,a.CAUSE_OF_LOSS,a.REMARKS,a.CREATED_BY,a.IS_TRANSFERRED,a.CLAIM_INTIMATION_NM, TO_CHAR (a.CREATION_DATE, '" + EvteTec.DD_MM_YYYY + "') CREATION_DATE, TO_CHAR (a.CREATION_DATE, '" + EvteTec.DD_MON_YYYY_DASH + @"') CREATION_DATE_DISPLAY,
-         TO_CHAR (a.ADMISSION_DATE, '" + EvteTec.DD_MM_YYYY + "') ADMISSION_DATE,TO_CHAR (a.DISCHARGE_DATE, '" + EvteTec.DD_MM_YYYY + "') DISCHARGE_DATE,TO_CHAR (a.ISSUE_DATE, '" + EvteTec.DD_MM_YYYY + @"') ISSUE_DATE,
-         TO_CHAR(a.LAST_ACTIVE_AT_WORK_DATE, '" + EvteTec.DD_MM_YYYY + "') LAST_ACTIVE_AT_WORK_DATE, TO_CHAR(a.LAST_SALARY_PAID_DATE, '" + EvteTec.DD_MM_YYYY + @"') LAST_SALARY_PAID_DATE, a.EVENT_PLACE,a.REPORTED_MOB_NM,a.EVENT_COUNTRY,a.EVENT_STATE,a.HOSPITAL_TYPE,a.PANEL_HOSPITAL,a.NON_PANEL_HOSPITAL 
+        a.REPORTED_MOB_NM, a.REPORTED_CNIC,a.REPORTED_EMAIL,A.DISTRICT,a.REPORTED_RELATION,a.CLAIM_REGISTRATION_NO,a.REPORTED_BY,a.POLICY_HOLDER, TO_CHAR (REPORTING_DATE, '" + DateFormats.DD_MM_YYYY + "') REPORTING_DATE, TO_CHAR (REPORTING_DATE, '" + DateFormats.DD_MON_YYYY_DASH + @"') REPORTING_DATE_DISPLAY,
+        TO_CHAR (A.EVENT_DATE, '" + DateFormats.DD_MM_YYYY + "') EVENT_DATE,TO_CHAR (A.EVENT_DATE, '" + DateFormats.DD_MM_YYYY + @"') EVENT_DATE_DISPLAY,a.INSURED_NAME_REPORTED, a.POLICY_NO,a.ENDORSEMENT_NO,a.INSURED_ID,(i.FIRST_NAME||i.last_name) INSURED_PERSON,
+        a.LOSS_NATURE,a.LOSS_TYPE,A.PROXIMATE_CAUSE,a.CAUSE_OF_LOSS,a.REMARKS,a.CREATED_BY,a.IS_TRANSFERRED,a.CLAIM_INTIMATION_NM, TO_CHAR (a.CREATION_DATE, '" + DateFormats.DD_MM_YYYY + "') CREATION_DATE, TO_CHAR (a.CREATION_DATE, '" + DateFormats.DD_MON_YYYY_DASH + @"') CREATION_DATE_DISPLAY,
+         TO_CHAR (a.ADMISSION_DATE, '" + DateFormats.DD_MM_YYYY + "') ADMISSION_DATE,TO_CHAR (a.DISCHARGE_DATE, '" + DateFormats.DD_MM_YYYY + "') DISCHARGE_DATE,TO_CHAR (a.ISSUE_DATE, '" + DateFormats.DD_MM_YYYY + @"') ISSUE_DATE,
+         TO_CHAR(a.LAST_ACTIVE_AT_WORK_DATE, '" + DateFormats.DD_MM_YYYY + "') LAST_ACTIVE_AT_WORK_DATE, TO_CHAR(a.LAST_SALARY_PAID_DATE, '" + DateFormats.DD_MM_YYYY + @"') LAST_SALARY_PAID_DATE, a.EVENT_PLACE,a.REPORTED_MOB_NM,a.EVENT_COUNTRY,a.EVENT_STATE,a.HOSPITAL_TYPE,a.PANEL_HOSPITAL,a.NON_PANEL_HOSPITAL 
         FROM CLAIM_REGISTRATION_T a 
 left join GLAS_CLIENT_SETUP_T cl on a.org_id=cl.org_id and a.POLICY_HOLDER=cl.client_code 
          LEFT JOIN GLAS_SUB_PRODUCT_SETUP_T s  ON s.ORG_ID = a.ORG_ID AND s.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE 

@@ -73,7 +73,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     CashValue2 = RoundingExtensions.Round(row["CASH_VALUE2"].ToString().ToDouble(), 0),
                     CashValue3 = RoundingExtensions.Round(row["CASH_VALUE3"].ToString().ToDouble(), 0),
                     TotalPaid = row["INVESTED_CONTRIBUTION"].ToString().ToDouble(),
-                    ClosingCV = GetCashValue(docObjForSuspense,  docObjForSuspense.CommDate.ToDateTime("dd/MM/yyyy").Value.AddMonths(row["POLICY_YEAR"].ToString().ToInt32() * 12).ToString(EvteTec.DD_MM_YYYY)),
+                    ClosingCV = GetCashValue(docObjForSuspense,  docObjForSuspense.CommDate.ToDateTime("dd/MM/yyyy").Value.AddMonths(row["POLICY_YEAR"].ToString().ToInt32() * 12).ToString(DateFormats.DD_MM_YYYY)),
                     Year = row["POLICY_YEAR"].ToString().ToInt32()
                 };
                 fundStats.Add(projection);

@@ -50,7 +50,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             stQuery.Append((GetColumnValue(record, "MODEL_ID") ?? string.Empty).Replace("'", "''"));
             stQuery.Append("' and trunc(EFFECTIVE_START_DATE) = to_date('");
             stQuery.Append((GetColumnValue(record, "EFFECTIVE_START_DATE") ?? string.Empty).Replace("'", "''"));
-            stQuery.Append("','").Append(EvteTec.DD_MM_YYYY).Append("') ");
+            stQuery.Append("','").Append(DateFormats.DD_MM_YYYY).Append("') ");
             if (UpdateMode)
             {
                 stQuery.Append(" and HEADER_ID <> '");

@@ -107,11 +107,11 @@ namespace FenleRex.WelneLix.Services.ILAS
             // and one at 12 months gives year 2. If no row comes back, 1 is returned.
             StringBuilder _SQLQRY = new StringBuilder("select FLOOR(MONTHS_BETWEEN(to_date(");
             _SQLQRY.Append(":DUE_DATE").Append(",'");
-            _SQLQRY.Append(EvteTec.DD_MM_YYYY);
+            _SQLQRY.Append(DateFormats.DD_MM_YYYY);
             _SQLQRY.Append("'),to_date(");
             _SQLQRY.Append(":COMM_DATE");
             _SQLQRY.Append(",'");
-            _SQLQRY.Append(EvteTec.DD_MM_YYYY);
+            _SQLQRY.Append(DateFormats.DD_MM_YYYY);
             _SQLQRY.Append("'))/12)+1 from dual ");
 
             var _Params = new[] { new OracleParameter("DUE_DATE", (object)DueDate ?? DBNull.Value), new OracleParameter("COMM_DATE", (object)CommDate ?? DBNull.Value) };
@@ -129,11 +129,11 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             StringBuilder _SQLQRY = new StringBuilder("select FLOOR(MONTHS_BETWEEN(to_date(");
             _SQLQRY.Append(":DUE_DATE").Append(",'");
-            _SQLQRY.Append(EvteTec.DD_MM_YYYY);
+            _SQLQRY.Append(DateFormats.DD_MM_YYYY);
             _SQLQRY.Append("'),to_date(");
             _SQLQRY.Append(":COMM_DATE");
             _SQLQRY.Append(",'");
-            _SQLQRY.Append(EvteTec.DD_MM_YYYY);
+            _SQLQRY.Append(DateFormats.DD_MM_YYYY);
             _SQLQRY.Append("')))+1 from dual ");
 
             var _Params = new[] { new OracleParameter("DUE_DATE", (object)DueDate ?? DBNull.Value), new OracleParameter("COMM_DATE", (object)CommDate ?? DBNull.Value) };
@@ -154,11 +154,11 @@ namespace FenleRex.WelneLix.Services.ILAS
             _SQLQRY.Append(" ELSE CEIL ( MONTHS_BETWEEN (TRUNC (to_date(");
             _SQLQRY.Append(":ALTERATION_DATE");
             _SQLQRY.Append(",'");
-            _SQLQRY.Append(EvteTec.DD_MM_YYYY);
+            _SQLQRY.Append(DateFormats.DD_MM_YYYY);
             _SQLQRY.Append("')) + 1,TRUNC (to_date(");
             _SQLQRY.Append(":COMM_DATE");
             _SQLQRY.Append(",'");
-            _SQLQRY.Append(EvteTec.DD_MM_YYYY);
+            _SQLQRY.Append(DateFormats.DD_MM_YYYY);
             _SQLQRY.Append("')))/ 12) END ) as LN_ALTERATION_YEAR ");
             _SQLQRY.Append(" from dual ");
 
@@ -426,7 +426,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             {
                 // For an alteration only installments due on or after the effective date are
                 // replaced. Earlier unpaid ones stay.
-                _SQLQRY.Append(" and trunc(DUE_DATE) >= to_date(:ALTERATION_EFF_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("')");
+                _SQLQRY.Append(" and trunc(DUE_DATE) >= to_date(:ALTERATION_EFF_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("')");
                 _DelParams.Add(new OracleParameter("ALTERATION_EFF_DATE", (object)AlterationEffectiveDate ?? DBNull.Value));
             }
             _SQLQRY.Append(")");
@@ -438,7 +438,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             _SQLQRY.Append(" and (").Append(MilaRo.NVL).Append("(POSTING_TAG,'N')='N' or ").Append(MilaRo.NVL).Append("(WAIVED_TAG,'N')='Y') ");
             if (model.IsAlteration)
             {
-                _SQLQRY.Append(" and trunc(DUE_DATE) >=  to_date(:ALTERATION_EFF_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("')");
+                _SQLQRY.Append(" and trunc(DUE_DATE) >=  to_date(:ALTERATION_EFF_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("')");
                 _DelParams.Add(new OracleParameter("ALTERATION_EFF_DATE", (object)AlterationEffectiveDate ?? DBNull.Value));
             }
             DordaTia.Utils.DB.ExecuteDML(_SQLQRY.ToString(), _DelParams.ToArray(), command);

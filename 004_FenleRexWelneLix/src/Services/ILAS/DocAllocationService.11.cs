@@ -181,7 +181,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             StringBuilder sql = new StringBuilder("select ");
             sql.Append(" nvl(TOTAL_CONTRIBUTION_MODAL,0) TOTAL_CONTRIBUTION_MODAL");
             sql.Append(" ,INSTALLMENT_NO,WAIVED_TAG ");
-            sql.Append(" ,to_char(DUE_DATE,'" + EvteTec.DD_MM_YYYY + "') DUE_DATE_FORMATTED");
+            sql.Append(" ,to_char(DUE_DATE,'" + DateFormats.DD_MM_YYYY + "') DUE_DATE_FORMATTED");
             sql.Append(" , " + MilaRo.NVL + "(BASIC_CONTRIBUTION_MODAL,0) BASIC_CONTRIBUTION_MODAL");
             sql.Append(" , " + MilaRo.NVL + "(RIDER_CONTRIBUTION_MODAL,0) RIDER_CONTRIBUTION_MODAL");
             sql.Append(" ," + MilaRo.NVL + "(SUM_COVERED,0) SUM_COVERED");
@@ -200,14 +200,14 @@ namespace FenleRex.WelneLix.Services.ILAS
                 sql = new StringBuilder("select ");
                 sql.Append(" nvl(TOTAL_CONTRIBUTION_MODAL,0) TOTAL_CONTRIBUTION_MODAL");
                 sql.Append(" ,INSTALLMENT_NO,WAIVED_TAG ");
-                sql.Append(" ,to_char(DUE_DATE,'" + EvteTec.DD_MM_YYYY + "') DUE_DATE_FORMATTED");
+                sql.Append(" ,to_char(DUE_DATE,'" + DateFormats.DD_MM_YYYY + "') DUE_DATE_FORMATTED");
                 sql.Append(" , " + MilaRo.NVL + "(BASIC_CONTRIBUTION_MODAL,0) BASIC_CONTRIBUTION_MODAL");
                 sql.Append(" , " + MilaRo.NVL + "(RIDER_CONTRIBUTION_MODAL,0) RIDER_CONTRIBUTION_MODAL");
                 sql.Append(" ," + MilaRo.NVL + "(SUM_COVERED,0) SUM_COVERED");
                 sql.Append(" ," + MilaRo.NVL + "(POSTING_TAG,'N') POSTING_TAG ");
                 sql.Append(" from IL_DOC_INSTALLMENTS_ALLOC_T ");
                 sql.Append(DB.GetWhereFromParam(model.GetWhereParams));
-                sql.Append("  and trunc(DUE_DATE) <= to_date(:UP_TO_DATE,'" + EvteTec.DD_MM_YYYY + "') ");
+                sql.Append("  and trunc(DUE_DATE) <= to_date(:UP_TO_DATE,'" + DateFormats.DD_MM_YYYY + "') ");
                 queryParams.Add(new OracleParameter("UP_TO_DATE", string.IsNullOrEmpty(UpToDate) ? (object)DBNull.Value : UpToDate));
             }
             // Waived installments are always excluded from every variant of the query.
@@ -273,14 +273,14 @@ namespace FenleRex.WelneLix.Services.ILAS
             DateTime? MaxDate = null;
             List<OracleParameter> queryParams = model.GetWhereParams.ToList();
             StringBuilder sql = new StringBuilder(" select  ");
-            sql.Append(" to_char(max(DUE_DATE),'" + EvteTec.DD_MM_YYYY + "')  ");
+            sql.Append(" to_char(max(DUE_DATE),'" + DateFormats.DD_MM_YYYY + "')  ");
             sql.Append(" from IL_DOC_INSTALLMENTS_ALLOC_T ").Append(DB.GetWhereFromParam(model.GetWhereParams)).Append("  ");
             sql.Append(" and " + MilaRo.NVL + "(POSTING_TAG,'N')='Y' ");
             sql.Append(" and " + MilaRo.NVL + "(WAIVED_TAG,'N')='N' ");
             if (IsAlteration)
             {
                 // Strictly before the alteration date, so an installment on that date is left out.
-                sql.Append(" and trunc(DUE_DATE) < to_date(:ALTERATION_DATE,'" + EvteTec.DD_MM_YYYY + "')");
+                sql.Append(" and trunc(DUE_DATE) < to_date(:ALTERATION_DATE,'" + DateFormats.DD_MM_YYYY + "')");
                 queryParams.Add(new OracleParameter("ALTERATION_DATE", string.IsNullOrEmpty(AlterationDate) ? (object)DBNull.Value : AlterationDate));
             }
             DataTable dt = DB.ExecuteQuery(sql.ToString(), queryParams.ToArray(), command);
@@ -303,13 +303,13 @@ namespace FenleRex.WelneLix.Services.ILAS
             DateTime? MinDate = null;
             List<OracleParameter> queryParams = model.GetWhereParams.ToList();
             StringBuilder sql = new StringBuilder(" select  ");
-            sql.Append(" to_char(min(DUE_DATE),'" + EvteTec.DD_MM_YYYY + "')  ");
+            sql.Append(" to_char(min(DUE_DATE),'" + DateFormats.DD_MM_YYYY + "')  ");
             sql.Append(" from IL_DOC_INSTALLMENTS_ALLOC_T ").Append(DB.GetWhereFromParam(model.GetWhereParams)).Append("  ");
             sql.Append(" and " + MilaRo.NVL + "(POSTING_TAG,'N')='N' ");
             sql.Append(" and " + MilaRo.NVL + "(WAIVED_TAG,'N')='N' ");
             if (IsAlteration)
             {
-                sql.Append(" and trunc(DUE_DATE) < to_date(:ALTERATION_DATE,'" + EvteTec.DD_MM_YYYY + "')");
+                sql.Append(" and trunc(DUE_DATE) < to_date(:ALTERATION_DATE,'" + DateFormats.DD_MM_YYYY + "')");
                 queryParams.Add(new OracleParameter("ALTERATION_DATE", string.IsNullOrEmpty(AlterationDate) ? (object)DBNull.Value : AlterationDate));
             }
             DataTable dt = DB.ExecuteQuery(sql.ToString(), queryParams.ToArray(), command);
@@ -331,7 +331,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             StringBuilder sql = new StringBuilder("select  ");
             sql.Append(" INSTALLMENT_NO ");
-            sql.Append(" ,to_char(DUE_DATE,'" + EvteTec.DD_MM_YYYY + "') DUE_DATE_FORMATTED ");
+            sql.Append(" ,to_char(DUE_DATE,'" + DateFormats.DD_MM_YYYY + "') DUE_DATE_FORMATTED ");
             sql.Append(" , " + MilaRo.NVL + "(BASIC_CONTRIBUTION_MODAL,0) BASIC_CONTRIBUTION_MODAL ");
             sql.Append(" ," + MilaRo.NVL + "(SUM_COVERED,0) SUM_COVERED  ");
             sql.Append(" from IL_DOC_INSTALLMENTS_ALLOC_T ").Append(DB.GetWhereFromParam(model.GetWhereParams)).Append("  ");

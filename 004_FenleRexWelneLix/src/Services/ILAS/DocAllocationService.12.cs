@@ -64,12 +64,12 @@ namespace FenleRex.WelneLix.Services.ILAS
             string TransactionDateSql = (TransactionDate ?? string.Empty).Replace("'", "''");
             // This opens a bracket around the OR alternatives added below, so they stay inside the
             // AND of the header filters.
-            _SQL.Append(" and ((trunc(TRANSACTION_DATE) <= trunc(to_date('").Append(TransactionDateSql).Append("','").Append(EvteTec.DD_MM_YYYY).Append("'))) ");
+            _SQL.Append(" and ((trunc(TRANSACTION_DATE) <= trunc(to_date('").Append(TransactionDateSql).Append("','").Append(DateFormats.DD_MM_YYYY).Append("'))) ");
             // For re-instatement, rows that are due by the cut-off also count even when their
             // transaction date is later. After re-instatement processing, anything transacted up
             // to today counts as well.
             if (IsAlterationTypeReInstatement || IsAlterationTypeReInstatementAfterProcess)//for re-instatement case
-                _SQL.Append(" or (trunc(DUE_DATE) <= trunc(to_date('").Append(TransactionDateSql).Append("','").Append(EvteTec.DD_MM_YYYY).Append("'))) ");
+                _SQL.Append(" or (trunc(DUE_DATE) <= trunc(to_date('").Append(TransactionDateSql).Append("','").Append(DateFormats.DD_MM_YYYY).Append("'))) ");
             if (IsAlterationTypeReInstatementAfterProcess)
                 _SQL.Append(" or (trunc(TRANSACTION_DATE) <= trunc(sysdate)) ");
             // This closes the bracket opened for the date alternatives. Without it the query is
@@ -150,7 +150,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             // DEDUCTION_TYPE 'A' with no UNIT_PROCESS_DATE picks allocation admin fees that have
             // not yet been turned into units. This date filter has no re-instatement alternatives.
             _SQL.Append(" and DEDUCTION_TYPE='A' and UNIT_PROCESS_DATE is null ");
-            _SQL.Append(" and trunc(TRANSACTION_DATE) <= trunc(to_date('").Append(TransactionDateSql).Append("','").Append(EvteTec.DD_MM_YYYY).Append("')) ");
+            _SQL.Append(" and trunc(TRANSACTION_DATE) <= trunc(to_date('").Append(TransactionDateSql).Append("','").Append(DateFormats.DD_MM_YYYY).Append("')) ");
             _SQL.Append(" group by FUND_CODE,TRANSACTION_TYPE ");
 
 
@@ -206,7 +206,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             // Same pattern as the admin fees, but for deduction fees (DEDUCTION_TYPE 'D') not yet
             // unitised.
             _SQL.Append(" and DEDUCTION_TYPE='D' and UNIT_PROCESS_DATE is null ");
-            _SQL.Append(" and trunc(TRANSACTION_DATE) <= trunc(to_date('").Append(TransactionDateSql).Append("','").Append(EvteTec.DD_MM_YYYY).Append("')) ");
+            _SQL.Append(" and trunc(TRANSACTION_DATE) <= trunc(to_date('").Append(TransactionDateSql).Append("','").Append(DateFormats.DD_MM_YYYY).Append("')) ");
 
             _SQL.Append(" group by FUND_CODE,TRANSACTION_TYPE");
 

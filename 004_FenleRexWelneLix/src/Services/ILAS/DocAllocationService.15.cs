@@ -152,7 +152,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     // Reads the earliest premium line of an existing ad hoc header. Ordering by
                     // SUB_SERIAL_NO ascending makes row 0 the first contribution, and its date
                     // becomes the ad hoc transaction date.
-                    StringBuilder SqlText = new StringBuilder("select to_char(TRANSACTION_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') from IL_DOC_ALLOCATIONDTL_T ");
+                    StringBuilder SqlText = new StringBuilder("select to_char(TRANSACTION_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') from IL_DOC_ALLOCATIONDTL_T ");
                     SqlText.Append(DB.GetWhereFromParam(model.GetWhereParams));
                     SqlText.Append(" and ALLOCATION_ID='").Append(model_alloc.AllocationId).Append("' ");
                     SqlText.Append(" and TRANSACTION_TYPE='").Append(TRANSACTION_TYPE_PREMIUM).Append("' ");

@@ -270,8 +270,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             ProcessModel.InstallmentNo = installment.SERIAL_NO;
             ProcessModel.PremiumCharged = false;
 
-            var transactionDate = ConversionExtensions.ToDateTime(ProcessModel.MonthAllocationDate, EvteTec.DD_MM_YYYY).Value;
-            var installmentDueDate = ConversionExtensions.ToDateTime(installment.DUE_DATE, EvteTec.DD_MM_YYYY).Value;
+            var transactionDate = ConversionExtensions.ToDateTime(ProcessModel.MonthAllocationDate, DateFormats.DD_MM_YYYY).Value;
+            var installmentDueDate = ConversionExtensions.ToDateTime(installment.DUE_DATE, DateFormats.DD_MM_YYYY).Value;
             // When no date is requested, the installment due date is used, and this feeds the
             // lapse-period test below.
             if (String.IsNullOrEmpty(ProcessModel.TransactionDateRequested))
@@ -290,8 +290,8 @@ namespace FenleRex.WelneLix.Services.ILAS
                 // on the posting date, with the commencement date as the requested date.
                 if (FromPMDPosting)
                 {
-                    if (ConversionExtensions.ToDateTime(model.CommDate, EvteTec.DD_MM_YYYY).Value.Date
-                      < ConversionExtensions.ToDateTime(PostingDatePMD, EvteTec.DD_MM_YYYY).Value.Date)
+                    if (ConversionExtensions.ToDateTime(model.CommDate, DateFormats.DD_MM_YYYY).Value.Date
+                      < ConversionExtensions.ToDateTime(PostingDatePMD, DateFormats.DD_MM_YYYY).Value.Date)
                     {
                         ProcessModel.TransactionDate = PostingDatePMD;
                         ProcessModel.TransactionDateRequested = model.CommDate;
@@ -338,12 +338,12 @@ namespace FenleRex.WelneLix.Services.ILAS
                             // The installment is in the lapse period when either the actual date
                             // or the requested date falls after the due date. Later types check
                             // this flag.
-                            if (ConversionExtensions.ToDateTime(ProcessModel.TransactionDate, EvteTec.DD_MM_YYYY).Value.Date
+                            if (ConversionExtensions.ToDateTime(ProcessModel.TransactionDate, DateFormats.DD_MM_YYYY).Value.Date
                               > installmentDueDate.Date)
                                 model_alloc.IsInLapsePeriod = true;
                             if (!String.IsNullOrEmpty(ProcessModel.TransactionDateRequested))
                             {
-                                if (ConversionExtensions.ToDateTime(ProcessModel.TransactionDateRequested, EvteTec.DD_MM_YYYY).Value.Date
+                                if (ConversionExtensions.ToDateTime(ProcessModel.TransactionDateRequested, DateFormats.DD_MM_YYYY).Value.Date
                               > installmentDueDate.Date)
                                     model_alloc.IsInLapsePeriod = true;
                             }
@@ -396,7 +396,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                             reinstatementAdvanceQry.Append(" set POSTING_TAG='Y' ");
                             reinstatementAdvanceQry.Append(" ,POST_USER='" + UserGlobals.GetUserName() + "' ");
                             reinstatementAdvanceQry.Append(" ,POST_DATE=to_date('" + AllocationDetail.TransactionDate + "' ");
-                            reinstatementAdvanceQry.Append(" ,'" + EvteTec.DD_MM_YYYY + "') ");
+                            reinstatementAdvanceQry.Append(" ,'" + DateFormats.DD_MM_YYYY + "') ");
                             reinstatementAdvanceQry.Append(" " + DB.GetWhereFromParam(model.GetWhereParams) + "  ");
                             reinstatementAdvanceQry.Append(" and INSTALLMENT_NO='" + installment.SERIAL_NO + "' ");
                             DB.ExecuteDML(reinstatementAdvanceQry.ToString(), model.GetWhereParams, command);

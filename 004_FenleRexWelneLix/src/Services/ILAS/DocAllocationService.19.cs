@@ -189,7 +189,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             StringBuilder str = new StringBuilder("select  ");
             str.Append(" ALLOCATION_ID,AMOUNT,MONTH_NO ");
-            str.Append(", to_char(DUE_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') DUE_DATE  ");
+            str.Append(", to_char(DUE_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') DUE_DATE  ");
             str.Append(" from IL_DOC_ALLOCATIONHD_T ").Append(DB.GetWhereFromParam(model.GetWhereParams)).Append(" ");
             str.Append(" and ALLOCATION_TYPE='").Append(model_alloc.AllocationType).Append("' ");
             if (model_alloc.AllocationType == ALLOCATION_TYPE_REGULAR_CONTRIBUTION) str.Append(" and INSTALLMENT_NO='").Append(model_alloc.InstallmentNo).Append("' ");

@@ -36,7 +36,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             SettlementEntryILService settlementEntryILService = new SettlementEntryILService();
 
             StringBuilder sb = new StringBuilder("");
-            sb.Append("select ORG_ID, BRANCH_ID, SETT_NO,SETTLEMENT_CATEGORY_CODE, REGULAR_AMOUNT,TOPUP_AMOUNT, SETT_AMOUNT, PMD_REF_NO, SETT_TYPE , to_char(SETT_DATE,'" + EvteTec.DD_MM_YYYY + "') SETT_DATE,PMD_REF_NO_KEY from IL_DOC_SETTLEMENT_HD_T ");
+            sb.Append("select ORG_ID, BRANCH_ID, SETT_NO,SETTLEMENT_CATEGORY_CODE, REGULAR_AMOUNT,TOPUP_AMOUNT, SETT_AMOUNT, PMD_REF_NO, SETT_TYPE , to_char(SETT_DATE,'" + DateFormats.DD_MM_YYYY + "') SETT_DATE,PMD_REF_NO_KEY from IL_DOC_SETTLEMENT_HD_T ");
             // Picks up only settlements that are posted (POST_FLAG 'Y') and not yet processed
             // (PROCESS_TAG null or 'N'). Only the surrender types listed below are taken.
             sb.Append("where\tORG_ID='" + OrgId + "' and " + MilaRo.NVL + "(PROCESS_TAG,'N') = 'N' and " + MilaRo.NVL + "(POST_FLAG,'N') = 'Y' and SETT_TYPE in (");
@@ -47,7 +47,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             sb.Append("," + ProjectGlobalValues.SETTLEMENT_TYPE_ADHOC_SURRENDER_TO_PMD_SUSPENSE);
             // Rows need both a policy key and a settlement date, because both are read without a
             // null check below. Settlements cancelled or posted after PostingDate are excluded.
-            sb.Append(") AND PMD_REF_NO_KEY IS not NULL AND SETT_DATE IS NOT null and trunc(POSTED_DATE) <= to_date('" + EscapeSqlLiteral(PostingDate) + "','" + EvteTec.DD_MM_YYYY + "') and nvl(CANCEL_FLAG,'N')='N' ");
+            sb.Append(") AND PMD_REF_NO_KEY IS not NULL AND SETT_DATE IS NOT null and trunc(POSTED_DATE) <= to_date('" + EscapeSqlLiteral(PostingDate) + "','" + DateFormats.DD_MM_YYYY + "') and nvl(CANCEL_FLAG,'N')='N' ");
             // When SingleDoc is given, the run is limited to that one policy's settlements.
             if (SingleDoc != null) sb.Append(" and PMD_REF_NO_KEY='").Append(EscapeSqlLiteral(SingleDoc.ReferenceKey)).Append("' ");
             // SETT_NO order makes several settlements on one policy apply in the order they were
@@ -184,8 +184,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             StringBuilder sb = new StringBuilder("");
             sb.Append("SELECT a.*, f.CLIENT_DESC ");
-            sb.Append(" ,to_char(ALTERATION_DATE,'" + EvteTec.DD_MM_YYYY + "') ALTERATION_DATE_FORMATTED ");
-            sb.Append(" ,to_char(CANCELLATION_DATE,'" + EvteTec.DD_MM_YYYY + "') CANCELLATION_DATE_FORMATTED ");
+            sb.Append(" ,to_char(ALTERATION_DATE,'" + DateFormats.DD_MM_YYYY + "') ALTERATION_DATE_FORMATTED ");
+            sb.Append(" ,to_char(CANCELLATION_DATE,'" + DateFormats.DD_MM_YYYY + "') CANCELLATION_DATE_FORMATTED ");
             sb.Append(" ,DESCRIPTION ALTERATION_DESCRIPTION");
             sb.Append(" from IL_DOC_HEADER_T a ");
             sb.Append("\tleft join GLAS_CLIENT_SETUP_T f on (a.ORG_ID = f.ORG_ID and a.CLIENT_CODE = f.CLIENT_CODE)  ");
@@ -203,7 +203,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             sb.Append(" and a.DOC_REFERENCE_KEY IS NOT NULL ");
             sb.Append(" AND a.REVISED_TAG IS NULL  ");
             sb.Append(" and " + MilaRo.NVL + "(a.DAY_END_PROCESS_TAG,'N')='N'  ");
-            sb.Append(" and trunc(POST_DATE) <= to_date('" + EscapeSqlLiteral(PostingDate) + "','" + EvteTec.DD_MM_YYYY + "') ");
+            sb.Append(" and trunc(POST_DATE) <= to_date('" + EscapeSqlLiteral(PostingDate) + "','" + DateFormats.DD_MM_YYYY + "') ");
             if (SingleDoc != null) sb.Append(SingleDoc.GetWhereCondWihoutIssueCountAndEndorsementWithAlias("a").Replace("where", " and "));
             // TO_NUMBER sorts document numbers numerically within a year, so 10 comes after 9.
             sb.Append("  order by a.DOCUMENT_YEAR,to_number(a.DOCUMENT_NO) ");

@@ -337,7 +337,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         /// </summary>
         public string GetLastEnteredPriceDate(int OrgId, OracleCommand command)
         {
-            StringBuilder str = new StringBuilder("select to_char(max(TRANSACTION_DATE),'").Append(EvteTec.DD_MM_YYYY).Append("') TRANSACTION_DATE ");
+            StringBuilder str = new StringBuilder("select to_char(max(TRANSACTION_DATE),'").Append(DateFormats.DD_MM_YYYY).Append("') TRANSACTION_DATE ");
             str.Append("   from IL_FUND_PRICE_HISTORY_T ");
             str.Append(" where ORG_ID='").Append(OrgId).Append("'  ");
             DataTable dt = DB.ExecuteQuery(str.ToString(), command);

@@ -30,7 +30,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 var param = new List<OracleParameter>();
                 // The column is read by position as Rows[0][0] below, so BID_PRICE must stay first
                 // in this select list.
-                var strBid = new StringBuilder(@"select PH.BID_PRICE,to_char(PH.TRANSACTION_DATE,'" + EvteTec.DD_MM_YYYY + "') TRANSACTION_DATE  , F.PRICE_TYPE  ");
+                var strBid = new StringBuilder(@"select PH.BID_PRICE,to_char(PH.TRANSACTION_DATE,'" + DateFormats.DD_MM_YYYY + "') TRANSACTION_DATE  , F.PRICE_TYPE  ");
                 strBid.Append("   from IL_FUND_PRICE_HISTORY_T  PH INNER JOIN fund_setup_t F  ON (PH.ORG_ID=F.ORG_ID AND PH.FUND_CODE=F.FUND_CODE)  ");
                 strBid.Append(" where PH.ORG_ID=:ORG_ID  ");
                 param.Add(new OracleParameter("ORG_ID", OrgId));
@@ -41,7 +41,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 // empty. In that case the bind value is empty and the match is made against that.
                 if (FetchExactDatePrice == true)
                 {
-                    strBid.Append(" and trunc(PH.TRANSACTION_DATE) = to_date(:TRANSACTION_DATE,'" + EvteTec.DD_MM_YYYY + "') ");
+                    strBid.Append(" and trunc(PH.TRANSACTION_DATE) = to_date(:TRANSACTION_DATE,'" + DateFormats.DD_MM_YYYY + "') ");
                     param.Add(new OracleParameter("TRANSACTION_DATE", fund.TransactionDate));
                 }
                 else if (string.IsNullOrEmpty(fund.TransactionDate))
@@ -52,12 +52,12 @@ namespace FenleRex.WelneLix.Services.ILAS
                 }
                 else if (ShowLastEnteredDatePrice == true)
                 {
-                    strBid.Append(" and trunc(PH.TRANSACTION_DATE) <= to_date(:TRANSACTION_DATE,'" + EvteTec.DD_MM_YYYY + "') order by trunc(PH.TRANSACTION_DATE) DESC FETCH NEXT 1 ROWS ONLY  ");
+                    strBid.Append(" and trunc(PH.TRANSACTION_DATE) <= to_date(:TRANSACTION_DATE,'" + DateFormats.DD_MM_YYYY + "') order by trunc(PH.TRANSACTION_DATE) DESC FETCH NEXT 1 ROWS ONLY  ");
                     param.Add(new OracleParameter("TRANSACTION_DATE", fund.TransactionDate));
                 }
                 else
                 {
-                    strBid.Append(" and trunc(PH.TRANSACTION_DATE) = (select max(trunc(TRANSACTION_DATE)) from IL_FUND_PRICE_HISTORY_T where ORG_ID=:SUB_ORG_ID and FUND_CODE=:SUB_FUND_CODE  and trunc(TRANSACTION_DATE) <= trunc(to_date(:TRANSACTION_DATE,'" + EvteTec.DD_MM_YYYY + "'))) ");
+                    strBid.Append(" and trunc(PH.TRANSACTION_DATE) = (select max(trunc(TRANSACTION_DATE)) from IL_FUND_PRICE_HISTORY_T where ORG_ID=:SUB_ORG_ID and FUND_CODE=:SUB_FUND_CODE  and trunc(TRANSACTION_DATE) <= trunc(to_date(:TRANSACTION_DATE,'" + DateFormats.DD_MM_YYYY + "'))) ");
                     param.Add(new OracleParameter("SUB_ORG_ID", OrgId));
                     param.Add(new OracleParameter("SUB_FUND_CODE", fund.FundCode));
                     param.Add(new OracleParameter("TRANSACTION_DATE", fund.TransactionDate));

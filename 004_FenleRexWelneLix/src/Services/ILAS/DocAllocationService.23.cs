@@ -176,7 +176,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             var query = new StringBuilder("select ");
             query.Append(" ALLOCATION_ID,ALLOCATION_TYPE,SUB_SERIAL_NO, MONTH_NO,");
             query.Append(MilaRo.NVL + "((PIA_AMOUNT),0), ");
-            query.Append("to_char(TRANSACTION_DATE,'" + EvteTec.DD_MM_YYYY + "') TRANSACTION_DATE ");
+            query.Append("to_char(TRANSACTION_DATE,'" + DateFormats.DD_MM_YYYY + "') TRANSACTION_DATE ");
             query.Append(" from IL_DOC_ALLOCATIONDTL_T " + DB.GetWhereFromParam(model.GetWhereParams) + " ");
             query.Append(" and " + MilaRo.NVL + "(REVERSAL_TAG,'N')='N' ");
             query.Append(" and " + MilaRo.NVL + "(SUB_SERIAL_NO_REV,0)=0 ");

@@ -42,8 +42,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             strSql.Append(" and ").Append(MilaRo.NVL).Append("(a.CANCEL_TAG,'N')='N' ");
             // A policy qualifies if either its post date or its alteration date is on or before
             // the day-end date.
-            strSql.Append(" and ((trunc(a.POST_DATE) <= to_date('").Append(PostingDate).Append("','").Append(EvteTec.DD_MM_YYYY).Append("')) ");
-            strSql.Append(" or (trunc(a.ALTERATION_DATE) <= to_date('").Append(PostingDate).Append("','").Append(EvteTec.DD_MM_YYYY).Append("'))) ");
+            strSql.Append(" and ((trunc(a.POST_DATE) <= to_date('").Append(PostingDate).Append("','").Append(DateFormats.DD_MM_YYYY).Append("')) ");
+            strSql.Append(" or (trunc(a.ALTERATION_DATE) <= to_date('").Append(PostingDate).Append("','").Append(DateFormats.DD_MM_YYYY).Append("'))) ");
             strSql.Append(" and nvl(a.AUTO_RENEWAL_TOPUP_TAG,'N') = 'Y' ");
 
             // The single-document filter is turned from a WHERE clause into an AND condition so it
@@ -205,7 +205,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             strSql.Append(" AND a.ENDORSEMENT_NO=0 and a.DOC_REFERENCE_KEY IS NOT NULL AND a.REVISED_TAG IS NULL  ");
             strSql.Append(" and ").Append(MilaRo.NVL).Append("(a.POSTING_TAG,'N')='Y'  ");
             strSql.Append(" and ").Append(MilaRo.NVL).Append("(a.CANCEL_TAG,'N')='N' ");
-            strSql.Append(" and trunc(a.POST_DATE) <= to_date('").Append(PostingDate).Append("','").Append(EvteTec.DD_MM_YYYY).Append("') ");
+            strSql.Append(" and trunc(a.POST_DATE) <= to_date('").Append(PostingDate).Append("','").Append(DateFormats.DD_MM_YYYY).Append("') ");
 
             if (SingleDoc != null)
                 strSql.Append(SingleDoc.GetWhereCondWithAlias("a").Replace("where", " and "));

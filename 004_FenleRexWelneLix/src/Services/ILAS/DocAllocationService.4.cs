@@ -34,7 +34,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             StringBuilder query = new StringBuilder("select ");
             query.Append(" ALLOCATION_ID, SUB_SERIAL_NO, FUND_CODE, TOTAL_NET_AMOUNT, RI_NET_AMOUNT, BID_OFFER_RATE, BID_OFFER_AMOUNT ");
-            query.Append(" , to_char(TRANSACTION_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') TRANSACTION_DATE,TRANSACTION_TYPE,ALLOCATION_TYPE ");
+            query.Append(" , to_char(TRANSACTION_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') TRANSACTION_DATE,TRANSACTION_TYPE,ALLOCATION_TYPE ");
             query.Append(" ,MONTH_NO from IL_DOC_ALLOC_DTL_BREAKUP_T ").Append(DB.GetWhereFromParam(model.GetWhereParams)).Append("  ");
             // Only rows not yet unitised are picked: no process date, a non-zero net amount, no
             // posting tag and zero units. Rerunning the allocation therefore skips rows already
@@ -281,14 +281,14 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             // max() always returns one row, so this gives an empty string, not null, when no
             // premium was paid on or after the reinstatement date.
-            StringBuilder query = new StringBuilder("select to_char(max(REQUESTED_DATE),'").Append(EvteTec.DD_MM_YYYY).Append("') REQUEST_DATE ");
+            StringBuilder query = new StringBuilder("select to_char(max(REQUESTED_DATE),'").Append(DateFormats.DD_MM_YYYY).Append("') REQUEST_DATE ");
             query.Append(" from IL_DOC_ALLOCATIONDTL_T ").Append(DB.GetWhereFromParam(model.GetWhereParams)).Append(" ");
             query.Append(" and ").Append(MilaRo.NVL).Append("(REVERSAL_TAG,'N')='N' ");
             query.Append(" and ").Append(MilaRo.NVL).Append("(SUB_SERIAL_NO_REV,0)=0 ");
             query.Append(" and TRANSACTION_TYPE='").Append(TRANSACTION_TYPE_PREMIUM).Append("'");
             // Single quotes in the date are doubled before it is built into the SQL literal; the
             // date must be in DD_MM_YYYY form for to_date.
-            query.Append(" and trunc(TRANSACTION_DATE) >= to_date('").Append(ReinstatementDate?.Replace("'", "''")).Append("','").Append(EvteTec.DD_MM_YYYY).Append("') ");
+            query.Append(" and trunc(TRANSACTION_DATE) >= to_date('").Append(ReinstatementDate?.Replace("'", "''")).Append("','").Append(DateFormats.DD_MM_YYYY).Append("') ");
             query.Append(" and ALLOCATION_TYPE='").Append(AllocationType).Append("'");
             query.Append(" and ").Append(MilaRo.NVL).Append("(PIA_AMOUNT,0) <> 0 ");
             DataTable dt = DB.ExecuteQuery(query.ToString(), model.GetWhereParams, command);

@@ -35,8 +35,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             sql.Append(", ").Append(MilaRo.NVL).Append("(ADMIN_CHARGES,0) ADMIN_CHARGES ");
             sql.Append(", ").Append(MilaRo.NVL).Append("(ADMIN_INDEXATION,0) ADMIN_INDEXATION,INSTALLMENT_NO ");
             //Transaction Date & Due Date formatted
-            sql.Append(" , to_char(TRANSACTION_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') TRANSACTION_DATE ");
-            sql.Append(" , to_char(DUE_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') DUE_DATE_FORMATTED ");
+            sql.Append(" , to_char(TRANSACTION_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') TRANSACTION_DATE ");
+            sql.Append(" , to_char(DUE_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') DUE_DATE_FORMATTED ");
             // The clauses appended below all begin with "and", so they rely on GetWhereFromParam
             // producing a WHERE clause. The same GetWhereParams are passed to ExecuteQuery for
             // every query built in this method.
@@ -90,7 +90,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     // A null commission processed tag is reported as 'N'.
                     sql.Append(", ").Append(MilaRo.NVL).Append("(COMM_PROCESSED_TAG,'N') COMM_PROCESSED_TAG ");
                     sql.Append(", NARRATION ");
-                    sql.Append(", to_char(TRANSACTION_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') TRANSACTION_DATE ");
+                    sql.Append(", to_char(TRANSACTION_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') TRANSACTION_DATE ");
 
                     sql.Append(" from IL_DOC_ALLOCATIONDTL_T ").Append(DB.GetWhereFromParam(model.GetWhereParams)).Append(" ");
                     sql.Append(" and ALLOCATION_ID='").Append(AllocationId).Append("'  ");
@@ -112,7 +112,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     // mask, so TransactionDate must be filled before this line. trunc drops the
                     // time part, so IMC rows on that same day are excluded.
                     if (SubSerialNo != 0 && allocationMonthly.AllocationType == ALLOCATION_TYPE_ADHOC_CONTRIBUTION)
-                        sql.Append(" and ((SUB_SERIAL_NO='").Append(SubSerialNo).Append("') or (trunc(TRANSACTION_DATE) > to_date('").Append(allocationMonthly.TransactionDate).Append("','").Append(EvteTec.DD_MM_YYYY).Append("') and TRANSACTION_TYPE='").Append(TRANSACTION_TYPE_IMC).Append("' )) ");
+                        sql.Append(" and ((SUB_SERIAL_NO='").Append(SubSerialNo).Append("') or (trunc(TRANSACTION_DATE) > to_date('").Append(allocationMonthly.TransactionDate).Append("','").Append(DateFormats.DD_MM_YYYY).Append("') and TRANSACTION_TYPE='").Append(TRANSACTION_TYPE_IMC).Append("' )) ");
 
 
                     DataTable dtD = DB.ExecuteQuery(sql.ToString(), model.GetWhereParams, command);
@@ -147,7 +147,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                             sql.Append(", ").Append(MilaRo.NVL).Append("(CHARGE_AMOUNT, '0') CHARGE_AMOUNT ");
                             sql.Append(", ").Append(MilaRo.NVL).Append("(RIDER_CODE, '0') RIDER_CODE ");
                             sql.Append(", ").Append(MilaRo.NVL).Append("(CHARGE_CODE, '0') CHARGE_CODE ");
-                            sql.Append(", to_char(TRANSACTION_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') TRANSACTION_DATE ");
+                            sql.Append(", to_char(TRANSACTION_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') TRANSACTION_DATE ");
                             sql.Append(" from IL_DOC_ALLOC_DTL_CHARGES_NEW_T ").Append(DB.GetWhereFromParam(model.GetWhereParams)).Append(" ");
                             sql.Append(" and ALLOCATION_ID='").Append(AllocationId).Append("'  ");
                             // Charges are matched to the current detail row by its sub serial
@@ -204,8 +204,8 @@ namespace FenleRex.WelneLix.Services.ILAS
                             sql.Append(", ").Append(MilaRo.NVL).Append("(RI_NET_AMOUNT,0) RI_NET_AMOUNT");
                             sql.Append(", ").Append(MilaRo.NVL).Append("(BID_OFFER_RATE,0) BID_OFFER_RATE");
                             sql.Append(", ").Append(MilaRo.NVL).Append("(BID_OFFER_AMOUNT,0) BID_OFFER_AMOUNT ");
-                            sql.Append(", to_char(TRANSACTION_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') TRANSACTION_DATE ");
-                            sql.Append(", to_char(UNIT_PROCESS_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') UNIT_PROCESS_DATE ");
+                            sql.Append(", to_char(TRANSACTION_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') TRANSACTION_DATE ");
+                            sql.Append(", to_char(UNIT_PROCESS_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') UNIT_PROCESS_DATE ");
                             sql.Append(" from IL_DOC_ALLOC_DTL_BREAKUP_T ").Append(DB.GetWhereFromParam(model.GetWhereParams)).Append(" ");
                             sql.Append(" and ALLOCATION_ID='").Append(AllocationId).Append("'  ");
                             sql.Append(" and SUB_SERIAL_NO='").Append(allocation.SubSerialNo).Append("'  ");
@@ -278,7 +278,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                             sql.Append(", ").Append(MilaRo.NVL).Append("(INSTALLMENT_NO,'0') INSTALLMENT_NO ");
                             sql.Append(", ").Append(MilaRo.NVL).Append("(GROSS_CONTRIBUTION,'0') GROSS_CONTRIBUTION ");
 
-                            sql.Append(" , to_char(TRANSACTION_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') TRANSACTION_DATE ");
+                            sql.Append(" , to_char(TRANSACTION_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') TRANSACTION_DATE ");
                             sql.Append(" from IL_DOC_ALLOC_DTL_COMM_T ").Append(DB.GetWhereFromParam(model.GetWhereParams)).Append(" ");
                             sql.Append(" and ALLOCATION_ID='").Append(AllocationId).Append("'  ");
                             sql.Append(" and SUB_SERIAL_NO='").Append(allocation.SubSerialNo).Append("'  ");
@@ -357,7 +357,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                             sql.Append(", ").Append(MilaRo.NVL).Append("(SUM_COVERED,0) SUM_COVERED");
                             sql.Append(", ").Append(MilaRo.NVL).Append("(NET_CONTRIBUTION,0) NET_CONTRIBUTION");
                             sql.Append(", ").Append(MilaRo.NVL).Append("(NET_RATE,0) NET_RATE ");
-                            sql.Append(", to_char(TRANSACTION_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') TRANSACTION_DATE ");
+                            sql.Append(", to_char(TRANSACTION_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') TRANSACTION_DATE ");
                             sql.Append(" from IL_DOC_ALLOC_DTL_REINS_T ").Append(DB.GetWhereFromParam(model.GetWhereParams)).Append(" ");
                             sql.Append(" and ALLOCATION_ID='").Append(AllocationId).Append("'  ");
                             sql.Append(" and SUB_SERIAL_NO='").Append(allocation.SubSerialNo).Append("'  ");

@@ -260,11 +260,11 @@ namespace FenleRex.WelneLix.Services.ILAS
                     sb.Append(", ").Append(MilaRo.NVL).Append(@"(PIA_NET_AMOUNT,0) PIA_NET_AMOUNT ");
                     sb.Append(", ").Append(MilaRo.NVL).Append(@"(COMM_PROCESSED_TAG,'N') COMM_PROCESSED_TAG ");
                     sb.Append(", NARRATION ");
-                    sb.Append(", to_char(TRANSACTION_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') TRANSACTION_DATE ");
+                    sb.Append(", to_char(TRANSACTION_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') TRANSACTION_DATE ");
                     sb.Append(" from IL_DOC_ALLOCATIONDTL_T ").Append(DB.GetWhereFromParam(model.GetWhereParams)).Append(" ");
                     sb.Append(" and ALLOCATION_ID='").Append(AllocationId).Append("'  ");
                     sb.Append(" and SUB_SERIAL_NO in (").Append(string.Join(",",ReverseIMCSubSerialNo)).Append(") ");
-                    sb.Append(" and trunc(TRANSACTION_DATE) > to_date('").Append(ReverseIMCTransactionDate).Append("','").Append(EvteTec.DD_MM_YYYY).Append("') and TRANSACTION_TYPE='").Append(TRANSACTION_TYPE_IMC).Append("'  ");
+                    sb.Append(" and trunc(TRANSACTION_DATE) > to_date('").Append(ReverseIMCTransactionDate).Append("','").Append(DateFormats.DD_MM_YYYY).Append("') and TRANSACTION_TYPE='").Append(TRANSACTION_TYPE_IMC).Append("'  ");
                     DataTable dt = DB.ExecuteQuery(sb.ToString(), model.GetWhereParams, command);
                     if (dt.Rows.Count > 0)
                     {

@@ -206,7 +206,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             sb.Append(DB.GetWhereFromParam(doc.GetWhereParams));
             // This checks for a unit-posted premium row dated on the first installment's due date.
             // It is used to tell whether the first day-end run has happened.
-            sb.Append(" and trunc(TRANSACTION_DATE) = to_date('").Append(firstInstallment.DUE_DATE).Append("','").Append(EvteTec.DD_MM_YYYY).Append("') ");
+            sb.Append(" and trunc(TRANSACTION_DATE) = to_date('").Append(firstInstallment.DUE_DATE).Append("','").Append(DateFormats.DD_MM_YYYY).Append("') ");
             sb.Append(" and TRANSACTION_TYPE='").Append(TRANSACTION_TYPE_PREMIUM).Append("' ");
             sb.Append(" and ").Append(MilaRo.NVL).Append("(UNIT_POSTING_TAG,'N')='Y' ");
             DataTable dt = DB.ExecuteQuery(sb.ToString(), doc.GetWhereParams, command);

@@ -47,7 +47,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             StringBuilder qry = new StringBuilder("select  ");
             qry.Append(" ALLOCATION_ID, SUB_SERIAL_NO, TRANSACTION_TYPE, ALLOCATION_TYPE, a.FUND_CODE, b.FUND_DESC ");
-            qry.Append(" , to_char(TRANSACTION_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') TRANSACTION_DATE  ");
+            qry.Append(" , to_char(TRANSACTION_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') TRANSACTION_DATE  ");
             qry.Append(" ,alloc_type.TYPE_DESC ALLOCATION_TYPE_DESC, trans_type.TYPE_DESC TRANSACTION_TYPE_DESC,MONTH_NO ");
             qry.Append(" from IL_DOC_ALLOC_DTL_BREAKUP_T a ");
             qry.Append(" INNER JOIN IL_ALLOC_TYPE_SETUP_T alloc_type ON (a.ORG_ID = alloc_type.ORG_ID AND a.ALLOCATION_TYPE = alloc_type.TYPE_CODE) ");
@@ -232,7 +232,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             StringBuilder qry = new StringBuilder("select  ");
             qry.Append(" ALLOCATION_ID, SUB_SERIAL_NO, TRANSACTION_TYPE, ALLOCATION_TYPE ");
-            qry.Append(" , to_char(TRANSACTION_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') TRANSACTION_DATE, '' FUND_CODE  ");
+            qry.Append(" , to_char(TRANSACTION_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') TRANSACTION_DATE, '' FUND_CODE  ");
             qry.Append(" ,alloc_type.TYPE_DESC ALLOCATION_TYPE_DESC, trans_type.TYPE_DESC TRANSACTION_TYPE_DESC, a.SOURCE_REF_NO, a.BENEFIT_CODE ");
             qry.Append(" from IL_DOC_ALLOCATIONDTL_T a ");
             qry.Append(" INNER JOIN IL_ALLOC_TYPE_SETUP_T alloc_type ON (a.ORG_ID = alloc_type.ORG_ID AND a.ALLOCATION_TYPE = alloc_type.TYPE_CODE) ");

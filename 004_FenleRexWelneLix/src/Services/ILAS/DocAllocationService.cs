@@ -152,7 +152,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             sbSql.Append(" and ").Append(FenleRex.DordaTia.Utils.MilaRo.NVL).Append("(POSTING_TAG,'N') = 'Y'  ");
             // Uses <= so requests posted on earlier days that were never processed are picked up
             // on this run too.
-            sbSql.Append(" and trunc(POST_DATE) <= to_date('" + EscapeSqlValue(PostingDate) + "','" + EvteTec.DD_MM_YYYY + "')  ");
+            sbSql.Append(" and trunc(POST_DATE) <= to_date('" + EscapeSqlValue(PostingDate) + "','" + DateFormats.DD_MM_YYYY + "')  ");
 
             // With a single document, only that policy's top-up requests are processed.
             if (SingleDoc != null)
@@ -243,7 +243,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             sbSql.Append(" and ").Append(FenleRex.DordaTia.Utils.MilaRo.NVL).Append("(PROCESS_TAG,'N') = 'N'  ");
             sbSql.Append(" and ").Append(FenleRex.DordaTia.Utils.MilaRo.NVL).Append("(POST_FLAG,'N') = 'Y'  ");
             // As with top-ups, <= picks up surplus headers posted on earlier, unprocessed dates.
-            sbSql.Append(" and trunc(POSTED_DATE) <= to_date('" + EscapeSqlValue(PostingDate) + "','" + EvteTec.DD_MM_YYYY + "')  ");
+            sbSql.Append(" and trunc(POSTED_DATE) <= to_date('" + EscapeSqlValue(PostingDate) + "','" + DateFormats.DD_MM_YYYY + "')  ");
 
             sbSql.Append(" ORDER BY PROCESS_ID ");
 
@@ -356,7 +356,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             sbSql.Append(" and ").Append(FenleRex.DordaTia.Utils.MilaRo.NVL).Append("(POST_FLAG,'N') = 'Y'  ");
             // Uses = rather than <=, so only requests posted on exactly this posting date are
             // processed.
-            sbSql.Append(" and trunc(POSTED_DATE) = to_date('" + EscapeSqlValue(PostingDate) + "','" + EvteTec.DD_MM_YYYY + "')  ");
+            sbSql.Append(" and trunc(POSTED_DATE) = to_date('" + EscapeSqlValue(PostingDate) + "','" + DateFormats.DD_MM_YYYY + "')  ");
             if (SingleDoc != null)
                 sbSql.Append(" and PMD_REF_NO_KEY='").Append(EscapeSqlValue(SingleDoc.ReferenceKey)).Append("' ");
 
@@ -445,7 +445,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             sbSql.Append(" where ORG_ID='").Append(OrgId).Append("'  ");
             sbSql.Append(" and ").Append(FenleRex.DordaTia.Utils.MilaRo.NVL).Append("(PROCESS_TAG,'N') = 'N'  ");
             sbSql.Append(" and ").Append(FenleRex.DordaTia.Utils.MilaRo.NVL).Append("(POST_FLAG,'N') = 'Y'  ");
-            sbSql.Append(" and trunc(POSTED_DATE) = to_date('" + EscapeSqlValue(PostingDate) + "','" + EvteTec.DD_MM_YYYY + "')  ");
+            sbSql.Append(" and trunc(POSTED_DATE) = to_date('" + EscapeSqlValue(PostingDate) + "','" + DateFormats.DD_MM_YYYY + "')  ");
             if (SingleDoc != null)
                 sbSql.Append(" and DOCUMENT_REF_KEY='").Append(EscapeSqlValue(SingleDoc.ReferenceKey)).Append("' ");
 

@@ -113,7 +113,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             sbDocHeaderInsert.Append("FAP_AMOUNT FROM TK_ILL_POS_FAP WHERE ORG_ID = o.ORG_ID AND BRANCH_ID = o.BRANCH_ID AND MAIN_PRODUCT_CODE = o.MAIN_PRODUCT_CODE ");
             sbDocHeaderInsert.Append("AND SUB_PRODUCT_CODE = o.SUB_PRODUCT_CODE AND DOCUMENT_NO = o.DOCUMENT_NO AND DOCUMENT_YEAR = o.DOCUMENT_YEAR AND ISSUE_COUNT = o.ISSUE_COUNT ");
             sbDocHeaderInsert.Append("AND APPLICATION_ID = o.APPLICATION_ID AND FAP_YEAR = '1'), ").Append(MilaRo.NVL).Append("(SMOKER_TAG,'N') SMOKER_TAG, SUM_COVERED");
-            if (BackLogEntry == "Y") sbDocHeaderInsert.Append(",to_date('").Append(ProposalEntryDate?.Replace("'", "''")).Append("','").Append(EvteTec.DD_MM_YYYY).Append("')");
+            if (BackLogEntry == "Y") sbDocHeaderInsert.Append(",to_date('").Append(ProposalEntryDate?.Replace("'", "''")).Append("','").Append(DateFormats.DD_MM_YYYY).Append("')");
             sbDocHeaderInsert.Append(" from TK_ILLUSTRATIONHD_POS o ").Append(Illustration.GetWhereCond);
 
 
@@ -201,7 +201,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             IllustrationHeaderUtility.UpdateBasicBenefit(NewDocObj, command);
 
             StringBuilder sbToUpdateIllustrationHeader = new StringBuilder("update TK_ILLUSTRATIONHD_POS  ");
-            sbToUpdateIllustrationHeader.Append(" set DOB1=to_date('" + NewDocObj.DOB1 + "','" + EvteTec.DD_MM_YYYY + "') ");
+            sbToUpdateIllustrationHeader.Append(" set DOB1=to_date('" + NewDocObj.DOB1 + "','" + DateFormats.DD_MM_YYYY + "') ");
             sbToUpdateIllustrationHeader.Append(" , AGE1='" + NewDocObj.Age1 + "' ");
             sbToUpdateIllustrationHeader.Append(" , GENDER1='" + NewDocObj.Gender1 + "'");
             sbToUpdateIllustrationHeader.Append(" , PAYMENT_TERM='" + NewDocObj.PaymentTerm + "'");
@@ -246,8 +246,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             UpdateIllustrationProjectionFieldsOnPosting(OriginalDocObj, Illustration, command, false);
 
 
-            StringBuilder sbSql = new StringBuilder("SELECT AGE1, to_char(DOB1,'" + EvteTec.DD_MM_YYYY + "') DOB1, to_char(ALTERATION_DATE,'" + EvteTec.DD_MM_YYYY + "') ALTERATION_DATE, GENDER1, POLICY_TERM, PAYMENT_TERM, PAYMENT_MODE, SUM_COVERED_MODAL, " +
-                " COVER_MULTIPLE,BASIC_CONTRIBUTION_MODAL,BASIC_CONTRIBUTION,SUM_COVERED,ILLUSTRATION_REF_NO,ILLUSTRATION_REF_NO_KEY,TOTAL_CONTRIBUTION_MODAL,CNIC_NO,to_char(CNIC_ISSUE_DATE,'" + EvteTec.DD_MM_YYYY + "') CNIC_ISSUE_DATE,to_char(CNIC_EXPIRY_DATE,'" + EvteTec.DD_MM_YYYY + "') CNIC_EXPIRY_DATE,UNDWT_DECISION,");
+            StringBuilder sbSql = new StringBuilder("SELECT AGE1, to_char(DOB1,'" + DateFormats.DD_MM_YYYY + "') DOB1, to_char(ALTERATION_DATE,'" + DateFormats.DD_MM_YYYY + "') ALTERATION_DATE, GENDER1, POLICY_TERM, PAYMENT_TERM, PAYMENT_MODE, SUM_COVERED_MODAL, " +
+                " COVER_MULTIPLE,BASIC_CONTRIBUTION_MODAL,BASIC_CONTRIBUTION,SUM_COVERED,ILLUSTRATION_REF_NO,ILLUSTRATION_REF_NO_KEY,TOTAL_CONTRIBUTION_MODAL,CNIC_NO,to_char(CNIC_ISSUE_DATE,'" + DateFormats.DD_MM_YYYY + "') CNIC_ISSUE_DATE,to_char(CNIC_EXPIRY_DATE,'" + DateFormats.DD_MM_YYYY + "') CNIC_EXPIRY_DATE,UNDWT_DECISION,");
             sbSql.Append(" SUM_COVERED_INDEX,CONTRIBUTION_INDEX,AUTO_RENEWAL_TOPUP_TAG FROM IL_DOC_HEADER_T");
             sbSql.Append(DB.GetWhereFromParam(OriginalDocObj.GetWhereParams));
             DataTable dtIllDocHd = DB.ExecuteQuery(sbSql.ToString(), OriginalDocObj.GetWhereParams, command);
@@ -257,7 +257,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 DataRow drIllHd = dtIllDocHd.Rows[0];
                 sbSql = new StringBuilder("update IL_DOC_HEADER_T ");
                 sbSql.Append("set AGE1 = '" + drIllHd["AGE1"] + "' ");
-                sbSql.Append(" ,DOB1 = to_date('" + drIllHd["DOB1"] + "','" + EvteTec.DD_MM_YYYY + "') ");
+                sbSql.Append(" ,DOB1 = to_date('" + drIllHd["DOB1"] + "','" + DateFormats.DD_MM_YYYY + "') ");
                 sbSql.Append(" ,GENDER1 = '" + drIllHd["GENDER1"] + "' ");
                 sbSql.Append(" ,POLICY_TERM = '" + drIllHd["POLICY_TERM"] + "' ");
                 sbSql.Append(" ,PAYMENT_TERM = '" + drIllHd["PAYMENT_TERM"] + "' ");
@@ -272,14 +272,14 @@ namespace FenleRex.WelneLix.Services.ILAS
                 sbSql.Append(" ,ILLUSTRATION_REF_NO_KEY = '" + drIllHd["ILLUSTRATION_REF_NO_KEY"] + "' ");
                 sbSql.Append(" ,UNDWT_DECISION = '" + drIllHd["UNDWT_DECISION"] + "' ");
                 sbSql.Append(" ,AUTO_RENEWAL_TOPUP_TAG = '" + drIllHd["AUTO_RENEWAL_TOPUP_TAG"] + "' ");
-                sbSql.Append(" ,ALTERATION_DATE = to_date('" + drIllHd["ALTERATION_DATE"] + "','" + EvteTec.DD_MM_YYYY + "') ");
+                sbSql.Append(" ,ALTERATION_DATE = to_date('" + drIllHd["ALTERATION_DATE"] + "','" + DateFormats.DD_MM_YYYY + "') ");
 
                 if (drIllHd["CNIC_NO"] != DBNull.Value)
                     sbSql.Append(" ,CNIC_NO = '" + drIllHd["CNIC_NO"] + "' ");
                 if (drIllHd["CNIC_ISSUE_DATE"] != DBNull.Value)
-                    sbSql.Append(" ,CNIC_ISSUE_DATE = to_date('" + drIllHd["CNIC_ISSUE_DATE"] + "','" + EvteTec.DD_MM_YYYY + "') ");
+                    sbSql.Append(" ,CNIC_ISSUE_DATE = to_date('" + drIllHd["CNIC_ISSUE_DATE"] + "','" + DateFormats.DD_MM_YYYY + "') ");
                 if (drIllHd["CNIC_EXPIRY_DATE"] != DBNull.Value)
-                    sbSql.Append(" ,CNIC_EXPIRY_DATE = to_date('" + drIllHd["CNIC_EXPIRY_DATE"] + "','" + EvteTec.DD_MM_YYYY + "') ");
+                    sbSql.Append(" ,CNIC_EXPIRY_DATE = to_date('" + drIllHd["CNIC_EXPIRY_DATE"] + "','" + DateFormats.DD_MM_YYYY + "') ");
                 if (drIllHd["SUM_COVERED_INDEX"] != DBNull.Value)
                     sbSql.Append(",SUM_COVERED_INDEX=" + drIllHd["SUM_COVERED_INDEX"]);
                 if (drIllHd["CONTRIBUTION_INDEX"] != DBNull.Value)

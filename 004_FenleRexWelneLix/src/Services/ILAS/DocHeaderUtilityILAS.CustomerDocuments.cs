@@ -32,7 +32,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             {
                 // MAX is taken over the date column before to_char, and the
                 // result is parsed back with the same dd/MM/yyyy pattern.
-                StringBuilder sbWhere = new StringBuilder("SELECT to_char(MAX(ALTERATION_DATE),'" + EvteTec.DD_MM_YYYY + "') MAX_ALTERATION_DATE FROM IL_DOC_HEADER_T ");
+                StringBuilder sbWhere = new StringBuilder("SELECT to_char(MAX(ALTERATION_DATE),'" + DateFormats.DD_MM_YYYY + "') MAX_ALTERATION_DATE FROM IL_DOC_HEADER_T ");
                 sbWhere.Append(doc.GetWhereCondWihoutIssueCountAndEndorsement);
                 // The current endorsement is left out so that only other endorsements of the same
                 // issue count set the lower bound.
@@ -108,7 +108,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             StringBuilder sbSQL = new StringBuilder("select ");
             sbSQL.Append(" nvl(TOTAL_CONTRIBUTION_MODAL,0) TOTAL_CONTRIBUTION_MODAL");
             sbSQL.Append(" ,INSTALLMENT_NO,WAIVED_TAG ");
-            sbSQL.Append(" ,to_char(DUE_DATE,'" + EvteTec.DD_MM_YYYY + "') DUE_DATE_FORMATTED");
+            sbSQL.Append(" ,to_char(DUE_DATE,'" + DateFormats.DD_MM_YYYY + "') DUE_DATE_FORMATTED");
             sbSQL.Append(" , " + MilaRo.NVL + "(BASIC_CONTRIBUTION_MODAL,0) BASIC_CONTRIBUTION_MODAL");
             sbSQL.Append(" , " + MilaRo.NVL + "(RIDER_CONTRIBUTION_MODAL,0) RIDER_CONTRIBUTION_MODAL");
             sbSQL.Append(" ," + MilaRo.NVL + "(SUM_COVERED,0) SUM_COVERED");
@@ -260,19 +260,19 @@ namespace FenleRex.WelneLix.Services.ILAS
             StringBuilder sbSQL = new StringBuilder("select  ");
             sbSQL.Append(" a.ORG_ID,a.BRANCH_ID,a.MAIN_PRODUCT_CODE,a.SUB_PRODUCT_CODE,a.TAKAFUL_TYPE,a.DOCUMENT_TYPE,a.DOCUMENT_NO,a.RECORD_TYPE,b.DESCRIPTION ");
             sbSQL.Append(" ,a.DOCUMENT_YEAR,a.ISSUE_COUNT,a.APPLICATION_ID,a.ENDORSEMENT_NO,a.CLIENT_CODE,DOC_REFERENCE_NO,ADVANCE_AMOUNT,a.COVER_MULTIPLE  ");
-            sbSQL.Append(" ,a.AGE1_OLD,to_char(a.DOB1_OLD,'" + EvteTec.DD_MM_YYYY + "') DOB1_OLD,a.GENDER1_OLD,a.POLICY_TERM_OLD,a.PAYMENT_TERM_OLD,a.PAYMENT_MODE_OLD");
+            sbSQL.Append(" ,a.AGE1_OLD,to_char(a.DOB1_OLD,'" + DateFormats.DD_MM_YYYY + "') DOB1_OLD,a.GENDER1_OLD,a.POLICY_TERM_OLD,a.PAYMENT_TERM_OLD,a.PAYMENT_MODE_OLD");
             sbSQL.Append(" ,a.SUM_COVERED_MODAL_OLD,a.COVER_MULTIPLE_OLD,a.BASIC_CONTRIBUTION_MODAL_OLD,a.FUND_SWITCH_CHARGES,a.FUND_CHANGE_TAG,a.UNDERWRITING_IL_CREATE  ");
             sbSQL.Append(" ,a.CNIC_NO_OLD,a.NAME1_OLD, a.MIDDLE_NAME1_OLD, a.LAST_NAME1_OLD, a.IL_REVISE_TAG  ");
-            sbSQL.Append(" ,to_char(ISSUE_DATE,'" + EvteTec.DD_MM_YYYY + "') ISSUE_DATE ");
-            sbSQL.Append(" ,to_char(COMM_DATE,'" + EvteTec.DD_MM_YYYY + "') COMM_DATE ");
-            sbSQL.Append(" ,to_char(ALTERATION_DATE,'" + EvteTec.DD_MM_YYYY + "') ALTERATION_DATE ");
-            sbSQL.Append(" ,to_char(DOC_DISPATCH_DATE,'" + EvteTec.DD_MM_YYYY + "') DOC_DISPATCH_DATE ");
-            sbSQL.Append(" ,to_char(DOC_RECEIVE_DATE,'" + EvteTec.DD_MM_YYYY + "') DOC_RECEIVE_DATE ");
-            sbSQL.Append(" ,to_char(RECEIVE_ACK_DATE,'" + EvteTec.DD_MM_YYYY + "') RECEIVE_ACK_DATE ");
-            sbSQL.Append(" ,to_char(CANCELLATION_DATE,'" + EvteTec.DD_MM_YYYY + "') CANCELLATION_DATE ");
-            sbSQL.Append(" ,to_char(FIRST_SUBMISSION_DATE,'" + EvteTec.DD_MM_YYYY + "') FIRST_SUBMISSION_DATE ");
-            sbSQL.Append(" ,to_char(DOB1,'" + EvteTec.DD_MM_YYYY + "') DOB1 ");
-            sbSQL.Append(" ,to_char(EXPIRY_DATE,'" + EvteTec.DD_MM_YYYY + "') EXPIRY_DATE,a.COST_CENTER_CODE,CONVERT_TAG,REVISED_TAG,PAYMENT_MODE, ILLUSTRATION_REF_NO");
+            sbSQL.Append(" ,to_char(ISSUE_DATE,'" + DateFormats.DD_MM_YYYY + "') ISSUE_DATE ");
+            sbSQL.Append(" ,to_char(COMM_DATE,'" + DateFormats.DD_MM_YYYY + "') COMM_DATE ");
+            sbSQL.Append(" ,to_char(ALTERATION_DATE,'" + DateFormats.DD_MM_YYYY + "') ALTERATION_DATE ");
+            sbSQL.Append(" ,to_char(DOC_DISPATCH_DATE,'" + DateFormats.DD_MM_YYYY + "') DOC_DISPATCH_DATE ");
+            sbSQL.Append(" ,to_char(DOC_RECEIVE_DATE,'" + DateFormats.DD_MM_YYYY + "') DOC_RECEIVE_DATE ");
+            sbSQL.Append(" ,to_char(RECEIVE_ACK_DATE,'" + DateFormats.DD_MM_YYYY + "') RECEIVE_ACK_DATE ");
+            sbSQL.Append(" ,to_char(CANCELLATION_DATE,'" + DateFormats.DD_MM_YYYY + "') CANCELLATION_DATE ");
+            sbSQL.Append(" ,to_char(FIRST_SUBMISSION_DATE,'" + DateFormats.DD_MM_YYYY + "') FIRST_SUBMISSION_DATE ");
+            sbSQL.Append(" ,to_char(DOB1,'" + DateFormats.DD_MM_YYYY + "') DOB1 ");
+            sbSQL.Append(" ,to_char(EXPIRY_DATE,'" + DateFormats.DD_MM_YYYY + "') EXPIRY_DATE,a.COST_CENTER_CODE,CONVERT_TAG,REVISED_TAG,PAYMENT_MODE, ILLUSTRATION_REF_NO");
             sbSQL.Append(" ,OCCUPATIONAL_CLASS,MASTER_REF_NO,BASE_DOC_NO,ALTERATION_TYPE,SUM_COVERED_MODAL,POSTING_TAG,AGE1 ");
             sbSQL.Append(" , GENDER1,UNDWT_STATUS,UNDWT_DECISION,BASIC_CONTRIBUTION_MODAL,SUBMIT_TAG,POLICY_TERM,PAYMENT_TERM ");
             sbSQL.Append(" ,RISK_PROFILE, CONTRIBUTION_TYPE, RISK_PROFILE_COMMENTS, CUSTOMER_PROFILE_COMMENTS,BASIC_CONTRIBUTION,c.STATUS_DESC,a.CONVERT_PROPOSAL  ");

@@ -30,20 +30,20 @@ namespace FenleRex.WelneLix.Services.ILAS
             query.Append(" a.ORG_ID,a.BRANCH_ID,a.MAIN_PRODUCT_CODE,a.SUB_PRODUCT_CODE,a.TAKAFUL_TYPE,DOCUMENT_TYPE,DOCUMENT_NO,RECORD_TYPE,a.NON_FINANCIAL_SUB_ACTIVITY,a.NON_FINANCIAL_ACTIVITY ");
             query.Append(" ,DOCUMENT_YEAR,ISSUE_COUNT,APPLICATION_ID,ENDORSEMENT_NO,a.CLIENT_CODE,DOC_REFERENCE_NO,ADVANCE_AMOUNT,a.COVER_MULTIPLE  ");
             //new columns information regarding alteration
-            query.Append(" ,a.AGE1_OLD,to_char(a.DOB1_OLD,'" + EvteTec.DD_MM_YYYY + "') DOB1_OLD,a.GENDER1_OLD,a.POLICY_TERM_OLD,a.PAYMENT_TERM_OLD,a.PAYMENT_MODE_OLD");
+            query.Append(" ,a.AGE1_OLD,to_char(a.DOB1_OLD,'" + DateFormats.DD_MM_YYYY + "') DOB1_OLD,a.GENDER1_OLD,a.POLICY_TERM_OLD,a.PAYMENT_TERM_OLD,a.PAYMENT_MODE_OLD");
             query.Append(" ,a.SUM_COVERED_MODAL_OLD,a.COVER_MULTIPLE_OLD,a.BASIC_CONTRIBUTION_MODAL_OLD,a.FUND_SWITCH_CHARGES,a.FUND_CHANGE_TAG,a.UNDERWRITING_IL_CREATE  ");
             query.Append(" ,a.CNIC_NO_OLD,a.NAME1_OLD, a.MIDDLE_NAME1_OLD, a.LAST_NAME1_OLD, a.IL_REVISE_TAG  ");
             // end new column
-            query.Append(" ,to_char(ISSUE_DATE,'" + EvteTec.DD_MM_YYYY + "') ISSUE_DATE ");
-            query.Append(" ,to_char(COMM_DATE,'" + EvteTec.DD_MM_YYYY + "') COMM_DATE ");
-            query.Append(" ,to_char(ALTERATION_DATE,'" + EvteTec.DD_MM_YYYY + "') ALTERATION_DATE ");
-            query.Append(" ,to_char(DOC_DISPATCH_DATE,'" + EvteTec.DD_MM_YYYY + "') DOC_DISPATCH_DATE ");
-            query.Append(" ,to_char(DOC_RECEIVE_DATE,'" + EvteTec.DD_MM_YYYY + "') DOC_RECEIVE_DATE ");
-            query.Append(" ,to_char(RECEIVE_ACK_DATE,'" + EvteTec.DD_MM_YYYY + "') RECEIVE_ACK_DATE ");
-            query.Append(" ,to_char(CANCELLATION_DATE,'" + EvteTec.DD_MM_YYYY + "') CANCELLATION_DATE ");
-            query.Append(" ,to_char(FIRST_SUBMISSION_DATE,'" + EvteTec.DD_MM_YYYY + "') FIRST_SUBMISSION_DATE ");
-            query.Append(" ,to_char(DOB1,'" + EvteTec.DD_MM_YYYY + "') DOB1 ");
-            query.Append(" ,to_char(EXPIRY_DATE,'" + EvteTec.DD_MM_YYYY + "') EXPIRY_DATE");
+            query.Append(" ,to_char(ISSUE_DATE,'" + DateFormats.DD_MM_YYYY + "') ISSUE_DATE ");
+            query.Append(" ,to_char(COMM_DATE,'" + DateFormats.DD_MM_YYYY + "') COMM_DATE ");
+            query.Append(" ,to_char(ALTERATION_DATE,'" + DateFormats.DD_MM_YYYY + "') ALTERATION_DATE ");
+            query.Append(" ,to_char(DOC_DISPATCH_DATE,'" + DateFormats.DD_MM_YYYY + "') DOC_DISPATCH_DATE ");
+            query.Append(" ,to_char(DOC_RECEIVE_DATE,'" + DateFormats.DD_MM_YYYY + "') DOC_RECEIVE_DATE ");
+            query.Append(" ,to_char(RECEIVE_ACK_DATE,'" + DateFormats.DD_MM_YYYY + "') RECEIVE_ACK_DATE ");
+            query.Append(" ,to_char(CANCELLATION_DATE,'" + DateFormats.DD_MM_YYYY + "') CANCELLATION_DATE ");
+            query.Append(" ,to_char(FIRST_SUBMISSION_DATE,'" + DateFormats.DD_MM_YYYY + "') FIRST_SUBMISSION_DATE ");
+            query.Append(" ,to_char(DOB1,'" + DateFormats.DD_MM_YYYY + "') DOB1 ");
+            query.Append(" ,to_char(EXPIRY_DATE,'" + DateFormats.DD_MM_YYYY + "') EXPIRY_DATE");
             query.Append(" ,COST_CENTER_CODE,CONVERT_TAG,REVISED_TAG,PAYMENT_MODE, ILLUSTRATION_REF_NO");
             query.Append(" ,OCCUPATIONAL_CLASS,MASTER_REF_NO,BASE_DOC_NO,ALTERATION_TYPE,SUM_COVERED_MODAL,POSTING_TAG,AGE1, GENDER1");
             query.Append(" ,UNDWT_STATUS,UNDWT_DECISION,BASIC_CONTRIBUTION_MODAL,SUBMIT_TAG,POLICY_TERM,PAYMENT_TERM ");
@@ -172,11 +172,11 @@ namespace FenleRex.WelneLix.Services.ILAS
                                    /*client_code,
                                    doc_reference_no,*/
                                    advance_amount,
-                                   To_char(issue_date, '" + EvteTec.DD_MM_YYYY + @"')      ISSUE_DATE,
-                                   To_char(comm_date, '" + EvteTec.DD_MM_YYYY + @"')       COMM_DATE,
-                                   To_char(alteration_date, '" + EvteTec.DD_MM_YYYY + @"') ALTERATION_DATE,
-                                   To_char(dob1, '" + EvteTec.DD_MM_YYYY + @"')            DOB1,
-                                   To_char(expiry_date, '" + EvteTec.DD_MM_YYYY + @"')     EXPIRY_DATE,
+                                   To_char(issue_date, '" + DateFormats.DD_MM_YYYY + @"')      ISSUE_DATE,
+                                   To_char(comm_date, '" + DateFormats.DD_MM_YYYY + @"')       COMM_DATE,
+                                   To_char(alteration_date, '" + DateFormats.DD_MM_YYYY + @"') ALTERATION_DATE,
+                                   To_char(dob1, '" + DateFormats.DD_MM_YYYY + @"')            DOB1,
+                                   To_char(expiry_date, '" + DateFormats.DD_MM_YYYY + @"')     EXPIRY_DATE,
                                    cost_center_code,
                                    convert_tag,
                                    payment_mode,

@@ -222,7 +222,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 // Setting IL ref. no and new document ref. no for tracking converted proposal
                 sb.Append(", ILLUSTRATION_REF_NO='").Append(baseObj.BaseDocNo).Append("', ILLUSTRATION_REF_NO_KEY='")
                     .Append(baseObj.BaseDocNoKey)
-                    .Append("', COMM_DATE=to_date('").Append(doc.CommDate).Append("','" + EvteTec.DD_MM_YYYY + "') ");
+                    .Append("', COMM_DATE=to_date('").Append(doc.CommDate).Append("','" + DateFormats.DD_MM_YYYY + "') ");
             }
 
             sb.Append("  ").Append(DB.GetWhereFromParam(doc.GetWhereParams));

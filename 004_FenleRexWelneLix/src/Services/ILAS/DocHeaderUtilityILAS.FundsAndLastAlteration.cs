@@ -256,8 +256,8 @@ namespace FenleRex.WelneLix.Services.ILAS
                 // of the header values below are copied.
                 string paymentModeAppId = CacheManager.GetReserveWord("GENERAL_PARAMETER_APP_ID");
                 var sb = new StringBuilder("SELECT gp.DESCRIPTION, AGE1");
-                sb.Append(" ,to_char(DOB1,'").Append(EvteTec.DD_MM_YYYY).Append("') DOB1");
-                sb.Append(" ,to_char(ALTERATION_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') ALTERATION_DATE");
+                sb.Append(" ,to_char(DOB1,'").Append(DateFormats.DD_MM_YYYY).Append("') DOB1");
+                sb.Append(" ,to_char(ALTERATION_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') ALTERATION_DATE");
                 sb.Append(" ,GENDER1, POLICY_TERM, PAYMENT_TERM, PAYMENT_MODE, BASIC_CONTRIBUTION, SUM_COVERED_MODAL");
                 sb.Append(" ,SUM_COVERED, TOTAL_CONTRIBUTION_MODAL, COVER_MULTIPLE,BASIC_CONTRIBUTION_MODAL,ILLUSTRATION_REF_NO,ILLUSTRATION_REF_NO_KEY ");
                 sb.Append(" ,a.CNIC_NO, a.NAME1, a.MIDDLE_NAME1, a.LAST_NAME1, a.UNDWT_DECISION, a.SUM_COVERED_INDEX, a.CONTRIBUTION_INDEX, a.AUTO_RENEWAL_TOPUP_TAG ");

@@ -143,7 +143,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             // Dates are returned as text in the shared formats. The _DISPLAY variants of COMM_DATE
             // and ISSUE_DATE give the same date in the dash month-name format next to the numeric
             // one.
-            ColNames.Add("to_char(a.DOB1_OLD,'" + EvteTec.DD_MM_YYYY + "') DOB1_OLD");
+            ColNames.Add("to_char(a.DOB1_OLD,'" + DateFormats.DD_MM_YYYY + "') DOB1_OLD");
             ColNames.Add("agent.AGENT_NAME");
             ColNames.Add("gen_paramdtl.DESCRIPTION||' - '||b.DESCRIPTION as DESCRIPTION");
             ColNames.Add("f.CLIENT_DESC");
@@ -170,25 +170,25 @@ namespace FenleRex.WelneLix.Services.ILAS
             ColNames.Add(MilaRo.NVL + "(sub.UNDWT_REQUIRED_TAG,'N') UNDWT_REQUIRED_TAG_NF ");
             ColNames.Add(MilaRo.NVL + "(sub.REVISE_IL_TAG,'N') REVISE_IL_TAG_NF ");
 
-            ColNames.Add("to_char(a.ALTERATION_DATE,'" + EvteTec.DD_MM_YYYY + "') ALTERATION_DATE");
-            ColNames.Add("to_char(a.ALTERATION_ISSUE_DATE,'" + EvteTec.DD_MM_YYYY + "') ALTERATION_ISSUE_DATE");
-            ColNames.Add("to_char(a.CANCEL_DATE,'" + EvteTec.DD_MM_YYYY + "') CANCEL_DATE");
-            ColNames.Add("to_char(a.CANCELLATION_DATE,'" + EvteTec.DD_MM_YYYY + "') CANCELLATION_DATE");
-            ColNames.Add("to_char(a.COMM_DATE,'" + EvteTec.DD_MM_YYYY + "') COMM_DATE");
-            ColNames.Add("to_char(a.COMM_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') COMM_DATE_DISPLAY");
-            ColNames.Add("to_char(a.DOB1,'" + EvteTec.DD_MM_YYYY + "') DOB1");
-            ColNames.Add("to_char(a.DOB2,'" + EvteTec.DD_MM_YYYY + "') DOB2");
-            ColNames.Add("to_char(a.DOC_DISPATCH_DATE,'" + EvteTec.DD_MM_YYYY + "') DOC_DISPATCH_DATE");
-            ColNames.Add("to_char(a.DOC_RECEIVE_DATE,'" + EvteTec.DD_MM_YYYY + "') DOC_RECEIVE_DATE");
-            ColNames.Add("to_char(a.ISSUE_DATE,'" + EvteTec.DD_MM_YYYY + "') ISSUE_DATE");
-            ColNames.Add("to_char(a.ISSUE_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') ISSUE_DATE_DISPLAY");
-            ColNames.Add("to_char(a.LAST_UPDATE_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') LAST_UPDATE_DATE");
-            ColNames.Add("to_char(a.NEXT_DUE_DATE,'" + EvteTec.DD_MM_YYYY + "') NEXT_DUE_DATE");
-            ColNames.Add("to_char(a.PROPOSAL_DATE,'" + EvteTec.DD_MM_YYYY + "') PROPOSAL_DATE");
-            ColNames.Add("to_char(a.QUOTATION_DATE,'" + EvteTec.DD_MM_YYYY + "') QUOTATION_DATE");
-            ColNames.Add("to_char(a.RECEIVE_ACK_DATE,'" + EvteTec.DD_MM_YYYY + "') RECEIVE_ACK_DATE");
-            ColNames.Add("to_char(a.PROPOSAL_ENTRY_DATE,'" + EvteTec.DD_MM_YYYY + "') PROPOSAL_ENTRY_DATE");
-            ColNames.Add("to_char(a.SUBMIT_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') SUBMIT_DATE");
+            ColNames.Add("to_char(a.ALTERATION_DATE,'" + DateFormats.DD_MM_YYYY + "') ALTERATION_DATE");
+            ColNames.Add("to_char(a.ALTERATION_ISSUE_DATE,'" + DateFormats.DD_MM_YYYY + "') ALTERATION_ISSUE_DATE");
+            ColNames.Add("to_char(a.CANCEL_DATE,'" + DateFormats.DD_MM_YYYY + "') CANCEL_DATE");
+            ColNames.Add("to_char(a.CANCELLATION_DATE,'" + DateFormats.DD_MM_YYYY + "') CANCELLATION_DATE");
+            ColNames.Add("to_char(a.COMM_DATE,'" + DateFormats.DD_MM_YYYY + "') COMM_DATE");
+            ColNames.Add("to_char(a.COMM_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') COMM_DATE_DISPLAY");
+            ColNames.Add("to_char(a.DOB1,'" + DateFormats.DD_MM_YYYY + "') DOB1");
+            ColNames.Add("to_char(a.DOB2,'" + DateFormats.DD_MM_YYYY + "') DOB2");
+            ColNames.Add("to_char(a.DOC_DISPATCH_DATE,'" + DateFormats.DD_MM_YYYY + "') DOC_DISPATCH_DATE");
+            ColNames.Add("to_char(a.DOC_RECEIVE_DATE,'" + DateFormats.DD_MM_YYYY + "') DOC_RECEIVE_DATE");
+            ColNames.Add("to_char(a.ISSUE_DATE,'" + DateFormats.DD_MM_YYYY + "') ISSUE_DATE");
+            ColNames.Add("to_char(a.ISSUE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') ISSUE_DATE_DISPLAY");
+            ColNames.Add("to_char(a.LAST_UPDATE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') LAST_UPDATE_DATE");
+            ColNames.Add("to_char(a.NEXT_DUE_DATE,'" + DateFormats.DD_MM_YYYY + "') NEXT_DUE_DATE");
+            ColNames.Add("to_char(a.PROPOSAL_DATE,'" + DateFormats.DD_MM_YYYY + "') PROPOSAL_DATE");
+            ColNames.Add("to_char(a.QUOTATION_DATE,'" + DateFormats.DD_MM_YYYY + "') QUOTATION_DATE");
+            ColNames.Add("to_char(a.RECEIVE_ACK_DATE,'" + DateFormats.DD_MM_YYYY + "') RECEIVE_ACK_DATE");
+            ColNames.Add("to_char(a.PROPOSAL_ENTRY_DATE,'" + DateFormats.DD_MM_YYYY + "') PROPOSAL_ENTRY_DATE");
+            ColNames.Add("to_char(a.SUBMIT_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') SUBMIT_DATE");
             ColNames.Add("c.STATUS_DESC");
             ColNames.Add("d.DECISION_DESC");
             ColNames.Add("d.DECISION_CODE");

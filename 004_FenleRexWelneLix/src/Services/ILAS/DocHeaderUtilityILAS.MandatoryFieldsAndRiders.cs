@@ -390,7 +390,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 "select a.ORG_ID,a.BRANCH_ID,a.PRODUCT_CODE,a.SUB_PRODUCT_CODE,a.TAKAFUL_TYPE,a.DOCUMENT_TYPE,a.DOCUMENT_NO,a.RECORD_TYPE,a.DOCUMENT_YEAR,a.ISSUE_COUNT,a.APPLICATION_ID,a.ENDORSEMENT_NO, GCST.CLIENT_CODE,GCST.CLIENT_DESC,GCST.CLIENT_SHORT_DESC,a.BASE_DOC_NO,a.GDH_COMM_DATE, ");
             sqlString.Append(" a.GDH_DOC_REFERENCE_NO,a.MASTER_REF_NO ");
             sqlString.Append(" ,to_char(a.EXPIRY_DATE,'")
-                .Append(EvteTec.DD_MM_YYYY)
+                .Append(DateFormats.DD_MM_YYYY)
                 .Append("') EXPIRY_DATE");
             sqlString.Append(" from TK_DOC_HEADER_T a ");
             // The left join keeps documents without a client setup; CLIENT_CODE then comes

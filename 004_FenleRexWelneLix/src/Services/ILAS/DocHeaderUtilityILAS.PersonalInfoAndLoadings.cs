@@ -22,7 +22,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             // Only instalments due on or after the event date are returned. EventDate must be in
             // dd/mm/yyyy form.
-            StringBuilder q = new StringBuilder("select TO_CHAR(DUE_DATE,'" + EvteTec.DD_MM_YYYY + "') AS DUE_DATE,BASIC_CONTRIBUTION_MODAL,TOTAL_CONTRIBUTION_MODAL from IL_DOC_INSTALLMENTS_ALLOC_T ")
+            StringBuilder q = new StringBuilder("select TO_CHAR(DUE_DATE,'" + DateFormats.DD_MM_YYYY + "') AS DUE_DATE,BASIC_CONTRIBUTION_MODAL,TOTAL_CONTRIBUTION_MODAL from IL_DOC_INSTALLMENTS_ALLOC_T ")
                                 .Append(model.GetWhereCond).Append("   AND  due_date>=to_date(:EVENT_DATE,'dd/mm/yyyy')");
             OracleParameter[] eventParams = new OracleParameter[]
             {
@@ -79,8 +79,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             // value.
             q.Append(" null HEADER_ID,a.INFO_ID,FIRST_NAME,MIDDLE_NAME,LAST_NAME,HEIGHT,HEIGHT_INCHES,HEIGHT_SCALE,WEIGHT,WEIGHT_SCALE,BMI,CNIC_NO ");
             q.Append(" ,CNIC_NO_OLD,HEIGHT_OLD,WEIGHT_OLD,WEIGHT_SCALE_OLD,HEIGHT_INCHES_OLD ");
-            q.Append(" ,to_char(DOB, '").Append(EvteTec.DD_MM_YYYY).Append("') DOB ");
-            q.Append(" ,to_char(CNIC_EXPIRY_DATE, '").Append(EvteTec.DD_MM_YYYY).Append("') CNIC_EXPIRY_DATE ");
+            q.Append(" ,to_char(DOB, '").Append(DateFormats.DD_MM_YYYY).Append("') DOB ");
+            q.Append(" ,to_char(CNIC_EXPIRY_DATE, '").Append(DateFormats.DD_MM_YYYY).Append("') CNIC_EXPIRY_DATE ");
             q.Append(" ,a.GENDER,a.AGE,a.TITLE from IL_DOC_CLIENT_PERS_INFO_T a ");
             return q;
         }

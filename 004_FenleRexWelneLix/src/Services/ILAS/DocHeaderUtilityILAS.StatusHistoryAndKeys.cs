@@ -214,7 +214,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         public static DataTable GetDocStatus(DocumentHeaderModelILAS docObj, OracleCommand command)
         {
             StringBuilder query_sql = new StringBuilder("select a.STATUS_CODE, c.STATUS_DESC, d.DECISION_DESC, d.DECISION_CODE, to_char(a.STATUS_DATE,'" 
-                + EvteTec.DD_MM_YYYY + "') CREATION_DATE, to_char(a.STATUS_DATE,'dd/mm/yyyy hh24:mi:ss') CREATION_DATE_DISPLAY ");
+                + DateFormats.DD_MM_YYYY + "') CREATION_DATE, to_char(a.STATUS_DATE,'dd/mm/yyyy hh24:mi:ss') CREATION_DATE_DISPLAY ");
             query_sql.Append(" from IL_DOC_HISTORY_T a ");
             query_sql.Append(" left outer join IL_DOC_STATUS_SETUP_T c on (a.ORG_ID = c.ORG_ID and a.STATUS_CODE = c.STATUS_CODE) ");
             query_sql.Append(" left outer join IL_DECISION_SETUP_T d on (a.ORG_ID = d.ORG_ID and a.DECISION_CODE = d.DECISION_CODE) ");
@@ -227,10 +227,10 @@ namespace FenleRex.WelneLix.Services.ILAS
         public static DateTime? GetStatusDateFromHistory(DocumentHeaderModelILAS model, int StatusCode, OracleCommand command = null)
         {
             DateTime? dt = null;
-            StringBuilder query_sql = new StringBuilder("select to_char(STATUS_DATE,'" + EvteTec.DD_MM_YYYY + "') CREATION_DATE from IL_DOC_HISTORY_T ");
+            StringBuilder query_sql = new StringBuilder("select to_char(STATUS_DATE,'" + DateFormats.DD_MM_YYYY + "') CREATION_DATE from IL_DOC_HISTORY_T ");
             query_sql.Append(DB.GetWhereFromParam(model.GetWhereParams));
             // Takes the most recent row with this status; the date string is parsed back with
-            // dd/MM/yyyy, so EvteTec.DD_MM_YYYY must produce that layout. Returns null
+            // dd/MM/yyyy, so DateFormats.DD_MM_YYYY must produce that layout. Returns null
             // when the status never occurred.
             query_sql.Append(" and STATUS_CODE='").Append(StatusCode).Append("' order by SERIAL_NO desc ");
             DataTable dtDoc = DB.ExecuteQuery(query_sql.ToString(), model.GetWhereParams, command);

@@ -25,18 +25,18 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             StringBuilder sb = new StringBuilder("select ");
             sb.Append(" b.PROCESS_DATE, b.PROCESS_STATUS, b.PROCESS_MESSAGE,a.BASE_DOC_NO,b.DOC_REFERENCE_KEY");
-            sb.Append(" ,to_char(b.DAYEND_DATE,'").Append(EvteTec.DD_MON_YYYY_DASH).Append("') DAYEND_DATE ");
-            sb.Append(" ,to_char(b.DUE_DATE,'").Append(EvteTec.DD_MON_YYYY_DASH).Append("') DUE_DATE ");
+            sb.Append(" ,to_char(b.DAYEND_DATE,'").Append(DateFormats.DD_MON_YYYY_DASH).Append("') DAYEND_DATE ");
+            sb.Append(" ,to_char(b.DUE_DATE,'").Append(DateFormats.DD_MON_YYYY_DASH).Append("') DUE_DATE ");
 
-            sb.Append(" ,to_char(b.TOPUP_EFF_DATE,'").Append(EvteTec.DD_MON_YYYY_DASH).Append("') TOPUP_EFF_DATE ");
+            sb.Append(" ,to_char(b.TOPUP_EFF_DATE,'").Append(DateFormats.DD_MON_YYYY_DASH).Append("') TOPUP_EFF_DATE ");
 
             sb.Append(" from IL_AUTO_RENEWAL_LOG_T b LEFT OUTER JOIN IL_DOC_HEADER_T a ON b.ORG_ID = a.ORG_ID");
             sb.Append(" AND b.DOC_REFERENCE_KEY = a.DOC_REFERENCE_KEY where 1=1 ");
 
             if (!string.IsNullOrEmpty(model.AsAtDate))
             {
-                sb.Append(" and ((trunc(b.PROCESS_DATE) = to_date('").Append(SqlLiteral(model.AsAtDate)).Append("','").Append(EvteTec.DD_MM_YYYY).Append("'))");
-                sb.Append(" or (trunc(b.DAYEND_DATE) = to_date('").Append(SqlLiteral(model.AsAtDate)).Append("','").Append(EvteTec.DD_MM_YYYY).Append("'))) ");
+                sb.Append(" and ((trunc(b.PROCESS_DATE) = to_date('").Append(SqlLiteral(model.AsAtDate)).Append("','").Append(DateFormats.DD_MM_YYYY).Append("'))");
+                sb.Append(" or (trunc(b.DAYEND_DATE) = to_date('").Append(SqlLiteral(model.AsAtDate)).Append("','").Append(DateFormats.DD_MM_YYYY).Append("'))) ");
             }
 
             if (!string.IsNullOrEmpty(model.DocumentNo) && model.DocumentNo != "0")
@@ -51,7 +51,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             DocObj.EndorsementNo = "0";
             DocObj.RecordType = "O";
 
-            StringBuilder sb = new StringBuilder("select PROCESS_DATE, PROCESS_STATUS, PROCESS_MESSAGE,to_char(DAYEND_DATE,'").Append(EvteTec.DD_MON_YYYY_DASH).Append("') DAYEND_DATE from IL_DAY_END_PROCESS_T ");
+            StringBuilder sb = new StringBuilder("select PROCESS_DATE, PROCESS_STATUS, PROCESS_MESSAGE,to_char(DAYEND_DATE,'").Append(DateFormats.DD_MON_YYYY_DASH).Append("') DAYEND_DATE from IL_DAY_END_PROCESS_T ");
             sb.Append(" where DOC_REFERENCE_KEY like '").Append(SqlLiteral(DocObj.ReferenceKey)).Append("%").Append("'");
 
             return DB.ExecuteQuery(sb.ToString());
@@ -76,7 +76,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             model.EndorsementNo = "0";
             model.IssueCount = "1";
 
-            StringBuilder sb = new StringBuilder("SELECT gl.ORG_ID,gl.PROCESS_DATE,gl.MASTER_REF_NO,gl.PMD_YEAR,gl.ALLOCATION_TYPE,gl.FUND_CODE,gl.NO_OF_UNTS,gl.LAST_DAY_PRICE,gl.CURRENT_DAY_PRICE,gl.LAST_DAY_AMOUNT,gl.CURRENT_DAY_AMOUNT,gl.GAINLOSS_AMOUNT,gl.POST_TAG,to_char(gl.POST_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') POST_DATE,gl.CREATED_BY,gl.CREATION_DATE,gl.COST_CENTER_CODE,gl.CURRENCY_CODE,gl.BU,gl.LOB,gl.LOCATION,gl.CHANNEL,gl.AGENT,gl.BRANCH_ID,fs.FUND_DESC,ats.TYPE_DESC");
+            StringBuilder sb = new StringBuilder("SELECT gl.ORG_ID,gl.PROCESS_DATE,gl.MASTER_REF_NO,gl.PMD_YEAR,gl.ALLOCATION_TYPE,gl.FUND_CODE,gl.NO_OF_UNTS,gl.LAST_DAY_PRICE,gl.CURRENT_DAY_PRICE,gl.LAST_DAY_AMOUNT,gl.CURRENT_DAY_AMOUNT,gl.GAINLOSS_AMOUNT,gl.POST_TAG,to_char(gl.POST_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') POST_DATE,gl.CREATED_BY,gl.CREATION_DATE,gl.COST_CENTER_CODE,gl.CURRENCY_CODE,gl.BU,gl.LOB,gl.LOCATION,gl.CHANNEL,gl.AGENT,gl.BRANCH_ID,fs.FUND_DESC,ats.TYPE_DESC");
             sb.Append(" FROM IL_POLICYWISE_DAILY_GAINLOSS_T gl");
             sb.Append(" LEFT OUTER JOIN fund_setup_t fs ON (gl.ORG_ID = fs.ORG_ID AND gl.FUND_CODE = fs.FUND_CODE)");
             sb.Append(" LEFT OUTER JOIN IL_ALLOC_TYPE_SETUP_T ats ON (gl.ORG_ID = ats.ORG_ID AND gl.ALLOCATION_TYPE = ats.TYPE_CODE)");
@@ -139,7 +139,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         public DataTable GetAssigneeInfoHistory(CommonParamsDataModel model)
         {
             StringBuilder sb = new StringBuilder("SELECT ASSIGNEE.*");
-            sb.Append(",to_char(ASSIGNEE.ASSIGNMENT_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') ASSIGNMENT_DATE_DISPLAY");
+            sb.Append(",to_char(ASSIGNEE.ASSIGNMENT_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') ASSIGNMENT_DATE_DISPLAY");
             sb.Append(",HEAD.ALTERATION_TYPE,HEAD.ENDORSEMENT_NO ALTERATION_NO,ASSIGNEESETUP.ASSIGNEE_NAME,ALTTYPE.DESCRIPTION ");
             sb.Append("FROM IL_DOC_ASSIGNEE_T ASSIGNEE ");
             sb.Append("LEFT OUTER JOIN IL_DOC_HEADER_T HEAD ON (").Append(DocHeaderUtilityILAS.GetRelationWhere("ASSIGNEE", "HEAD").Replace("where", "")).Append(") ");

@@ -214,7 +214,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 EmailModel.CATEGORY_CODE = ev.CategoryCode;
                 EmailModel.EVENT_CODE = ev.EventCode;
                 EmailModel.OTHER_LANG_TAG = OtherLangTag;
-                EmailModel.DAY_END_DATE = DateTime.Now.ToString(EvteTec.DD_MM_YYYY);
+                EmailModel.DAY_END_DATE = DateTime.Now.ToString(DateFormats.DD_MM_YYYY);
                 EmailModel.HOLD_TAG = "N";
                 ZealMessageUtility.InsertEmailData(EmailModel, command);
             }
@@ -283,8 +283,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         /// </summary>
         public static void SendUnitStatementSMSAndEMail(DocumentHeaderModelILAS doc, string AsONDate, OracleCommand command)
         {
-            DateTime toDate = AsONDate.ToDateTime(EvteTec.DD_MM_YYYY).Value;
-            string DateFrom = toDate.AddMonths(-3).AddDays(1).ToString(EvteTec.DD_MM_YYYY);
+            DateTime toDate = AsONDate.ToDateTime(DateFormats.DD_MM_YYYY).Value;
+            string DateFrom = toDate.AddMonths(-3).AddDays(1).ToString(DateFormats.DD_MM_YYYY);
             var input = new DocMessagingInputDataModel() { model = doc, EventModel = POLICY_QUARTERLY_ACCOUNT_STATEMENT, DayEndDate = AsONDate, RefNoExtra = AsONDate };
             var extra = new Dictionary<string, string>() { { "[DATE_FROM]", DateFrom }, { "[DATE_TO]", AsONDate } };
             var reportParams = new Dictionary<string, string>() { { "DateFrom", DateFrom }, { "FromDate", DateFrom }, { "ToDate", AsONDate } };
@@ -400,12 +400,12 @@ namespace FenleRex.WelneLix.Services.ILAS
                 foreach (var p in extra)
                     placeHolders[p.Key] = p.Value ?? "";
 
-            string BaseDate = string.IsNullOrEmpty(input.DayEndDate) ? DateTime.Now.ToString(EvteTec.DD_MM_YYYY) : input.DayEndDate;
+            string BaseDate = string.IsNullOrEmpty(input.DayEndDate) ? DateTime.Now.ToString(DateFormats.DD_MM_YYYY) : input.DayEndDate;
             foreach (DataRow row in templates.Rows)
             {
                 string MessageDate = EffectiveDate;
                 if (string.IsNullOrEmpty(MessageDate))
-                    MessageDate = BaseDate.ToDateTime(EvteTec.DD_MM_YYYY).Value.AddDays(row["EFFECTIVE_DAYS_AFTER"].ToString().ToInt32()).ToString(EvteTec.DD_MM_YYYY);
+                    MessageDate = BaseDate.ToDateTime(DateFormats.DD_MM_YYYY).Value.AddDays(row["EFFECTIVE_DAYS_AFTER"].ToString().ToInt32()).ToString(DateFormats.DD_MM_YYYY);
 
                 int SMSTemplateId = row["TEMPLATE_CODE_SMS"].ToString().ToInt32();
                 int EmailTemplateId = row["TEMPLATE_CODE_EMAIL"].ToString().ToInt32();
@@ -445,7 +445,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 { "[RECEIPT_NO]", input.ReceiptNo ?? "" },
                 { "[RECEIPT_AMOUNT]", input.ReceiptAmount.ToString("#,##0.00") },
                 { "[DUE_DATE]", input.DueDate ?? "" },
-                { "[DATE]", string.IsNullOrEmpty(input.DayEndDate) ? DateTime.Now.ToString(EvteTec.DD_MM_YYYY) : input.DayEndDate }
+                { "[DATE]", string.IsNullOrEmpty(input.DayEndDate) ? DateTime.Now.ToString(DateFormats.DD_MM_YYYY) : input.DayEndDate }
             };
         }
 
@@ -579,7 +579,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 StringBuilder sql = new StringBuilder("select MESSAGE_ID, REF_NO, RPT_PARAMETERS from COURIER_MESSAGES_T ");
                 sql.Append(DB.GetWhereFromParam(param.ToArray()));
                 sql.Append(" and trunc(DAY_END_DATE) = :DAY_END_DATE ");
-                param.Add(new OracleParameter("DAY_END_DATE", DayEndDate.ToDateTime(EvteTec.DD_MM_YYYY).Value.Date));
+                param.Add(new OracleParameter("DAY_END_DATE", DayEndDate.ToDateTime(DateFormats.DD_MM_YYYY).Value.Date));
                 if (SingleDoc != null)
                 {
                     sql.Append(" and REF_NO like :REF_NO ");
@@ -605,7 +605,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
                 if (letters.Count > 0)
                 {
-                    DateTime day = DayEndDate.ToDateTime(EvteTec.DD_MM_YYYY).Value;
+                    DateTime day = DayEndDate.ToDateTime(DateFormats.DD_MM_YYYY).Value;
                     string folder = ProjectGlobalValues.GetReportBundlePath(Description, Path.Combine(day.Year.ToString(), day.Month.ToString(), day.Day.ToString()));
                     string zipPath = Path.Combine(folder, Description + "-" + day.ToString("ddMMyyyy") + ".zip");
                     File.WriteAllBytes(zipPath, ReportZipService.CreateZipFile(ReportZipService.WriteAllFilePdf(letters)));

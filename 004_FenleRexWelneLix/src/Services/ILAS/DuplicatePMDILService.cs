@@ -32,8 +32,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         public DataTable GetLookUp(CommonParamsDataModel model)
         {
 
-            StringBuilder sb = new StringBuilder("select a.PROCESS_ID,a.LOCK_FLAG,a.POST_FLAG,a.CANCEL_FLAG,to_char(a.SETT_DATE,'" + EvteTec.DD_MM_YYYY + "') SETT_DATE, to_char(a.SETT_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') PROCESS_DATE_DISPLAY");
-            sb.Append(" ,a.SETT_AMOUNT,a.PMD_REF_NO,a.PMD_REF_NO_KEY,to_char(a.REQUEST_DATE,'" + EvteTec.DD_MM_YYYY + "') REQUEST_DATE, to_char(a.REQUEST_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') REQUEST_DATE_DISPLAY,a.CHARGES_APPLICABLE_TAG,a.SURRENDER_CHARGES,a.CREATED_BY,b.*,c.STATUS_DESC, d.DECISION_DESC, d.DECISION_CODE ");
+            StringBuilder sb = new StringBuilder("select a.PROCESS_ID,a.LOCK_FLAG,a.POST_FLAG,a.CANCEL_FLAG,to_char(a.SETT_DATE,'" + DateFormats.DD_MM_YYYY + "') SETT_DATE, to_char(a.SETT_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') PROCESS_DATE_DISPLAY");
+            sb.Append(" ,a.SETT_AMOUNT,a.PMD_REF_NO,a.PMD_REF_NO_KEY,to_char(a.REQUEST_DATE,'" + DateFormats.DD_MM_YYYY + "') REQUEST_DATE, to_char(a.REQUEST_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') REQUEST_DATE_DISPLAY,a.CHARGES_APPLICABLE_TAG,a.SURRENDER_CHARGES,a.CREATED_BY,b.*,c.STATUS_DESC, d.DECISION_DESC, d.DECISION_CODE ");
             sb.Append(" from IL_DUPLICATE_POLICY_HD_T a LEFT OUTER JOIN IL_DOC_HEADER_T b");
             sb.Append(" ON a.ORG_ID = b.ORG_ID ");
             sb.Append(" AND a.BRANCH_ID = b.BRANCH_ID ");
@@ -52,7 +52,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 // The date range is inclusive at both ends and applies only when
                 // IsVoucherDateSelected is set. FromDate and ToDate must be text in the DD_MM_YYYY
                 // pattern, or TO_DATE fails.
-                sb.Append(" AND a.SETT_DATE between TO_DATE('").Append(SqlLiteral(model.FromDate)).Append("', '" + EvteTec.DD_MM_YYYY + "') and TO_DATE('").Append(SqlLiteral(model.ToDate)).Append("', '" + EvteTec.DD_MM_YYYY + "')  ");
+                sb.Append(" AND a.SETT_DATE between TO_DATE('").Append(SqlLiteral(model.FromDate)).Append("', '" + DateFormats.DD_MM_YYYY + "') and TO_DATE('").Append(SqlLiteral(model.ToDate)).Append("', '" + DateFormats.DD_MM_YYYY + "')  ");
             }
             if (!string.IsNullOrEmpty(model.DocNo))
             {
@@ -93,8 +93,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             //Get Details
             StringBuilder sb = new StringBuilder("select  ");
-            sb.Append(" ORG_ID,BRANCH_ID,PROCESS_ID,SETT_NO,to_char(SETT_DATE,'" + EvteTec.DD_MM_YYYY + "') SETT_DATE,SETT_TYPE,SETT_AMOUNT,SETT_REMARKS,SETT_PAYABLE_TO,PMD_REF_NO,PMD_REF_NO_KEY,PAYER_CODE ");
-            sb.Append(" ,LOCK_FLAG,CANCEL_FLAG,POST_FLAG,LOCK_FLAG_ZAKAT,POSTED_DATE,POSTED_BY,to_char(REQUEST_DATE,'" + EvteTec.DD_MM_YYYY + "') REQUEST_DATE,SETT_REASON,AMOUNT_TYPE,PERCENTAGE,BANK_NAME ");
+            sb.Append(" ORG_ID,BRANCH_ID,PROCESS_ID,SETT_NO,to_char(SETT_DATE,'" + DateFormats.DD_MM_YYYY + "') SETT_DATE,SETT_TYPE,SETT_AMOUNT,SETT_REMARKS,SETT_PAYABLE_TO,PMD_REF_NO,PMD_REF_NO_KEY,PAYER_CODE ");
+            sb.Append(" ,LOCK_FLAG,CANCEL_FLAG,POST_FLAG,LOCK_FLAG_ZAKAT,POSTED_DATE,POSTED_BY,to_char(REQUEST_DATE,'" + DateFormats.DD_MM_YYYY + "') REQUEST_DATE,SETT_REASON,AMOUNT_TYPE,PERCENTAGE,BANK_NAME ");
             sb.Append(" ,BANK_BRANCH,BANK_ACCOUNT,ZAKAT_EXCEMPTION,SETTLEMENT_CATEGORY_CODE,PAYMENT_TYPE,CHARGES_APPLICABLE_TAG,CHARGES_TO,SURRENDER_CHARGES,ZAKAT_CHARGES,NET_SETTLEMENT_AMOUNT,ATTACHMENT_ZAKAT_EXCEMPTION ");
             sb.Append(" ,trim(SETTLEMENT_ATTACHMENT) SETTLEMENT_ATTACHMENT,REGULAR_AMOUNT,TOPUP_AMOUNT from IL_DUPLICATE_POLICY_HD_T ");
             sb.Append(DB.GetWhereFromParam(record.GetWhereParams));
@@ -175,7 +175,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             ValidateDuplicatePMD(record, command);
             StringBuilder sb = new StringBuilder("update IL_DUPLICATE_POLICY_HD_T SET ");
             sb.Append("POST_FLAG = 'Y', ");
-            sb.Append("POSTED_DATE=to_date('" + PostingServiceILAS.PostingDateExternal + "','" + EvteTec.DD_MM_YYYY + "'),  ");
+            sb.Append("POSTED_DATE=to_date('" + PostingServiceILAS.PostingDateExternal + "','" + DateFormats.DD_MM_YYYY + "'),  ");
             sb.Append("POSTED_BY='").Append(UserGlobals.GetUserName()).Append("'  ");
             sb.Append(record.GetWhereCond);
             DB.ExecuteDML(sb.ToString(), command);
@@ -513,7 +513,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             StringBuilder sb = new StringBuilder();
             sb.Append(" select ORG_ID, BRANCH_ID, SERIAL_NO, PROCESS_ID ");
-            sb.Append(" ,COMMENTS, CREATED_BY, to_char(CREATION_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') CREATION_DATE,to_char(CREATION_DATE,'hh24:mi:ss') As CREATION_DATE_TIME");
+            sb.Append(" ,COMMENTS, CREATED_BY, to_char(CREATION_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') CREATION_DATE,to_char(CREATION_DATE,'hh24:mi:ss') As CREATION_DATE_TIME");
             sb.Append(" from IL_DOC_DUP_PMD_COMMENTS_T ");
             sb.Append(DB.GetWhereFromParam(model.GetWhereParams));
             sb.Append(" order by SERIAL_NO ");

@@ -21,8 +21,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             sql.Append("DOCUMENT_NO,a.DOCUMENT_TYPE,d.DESCRIPTION,a.AGENT_CODE,AGENCY_TYPE,f.DESCRIPTION,b.AGENT_NAME");
             sql.Append(",a.SHARES,a.ENDORSEMENT_NO,a.SERIAL_NO,a.COMMISSION_CYCLE_ID,a.COMMISSION_RATE," + MilaRo.NVL + "(a.COMMISSION_AMOUNT,0) COMMISSION_AMOUNT, ");
             sql.Append(" GROSS_CONTRIBUTION,case  a.ACTIVITY_TYPE WHEN 'S' THEN 'Business Share Change' when 'A' then 'Agency / Share change' END ACTIVITY_TYPE ");
-            sql.Append(",a.DOC_REFERENCE_NO,a.COMM_PERCENT_SHARE,TO_CHAR(ACTIVITY_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') ACTIVITY_DATE,COMM_PERCENT_SHARE");
-            sql.Append(", TO_CHAR(POSTED_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') POSTED_DATE,POSTED_BY,INSTALLMENT_NO, a.CYCLE_LEVEL,a.CYCLE_NATURE ");
+            sql.Append(",a.DOC_REFERENCE_NO,a.COMM_PERCENT_SHARE,TO_CHAR(ACTIVITY_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') ACTIVITY_DATE,COMM_PERCENT_SHARE");
+            sql.Append(", TO_CHAR(POSTED_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') POSTED_DATE,POSTED_BY,INSTALLMENT_NO, a.CYCLE_LEVEL,a.CYCLE_NATURE ");
             sql.Append(",case when a.CYCLE_NATURE = 'B' then 'Basic' when a.CYCLE_NATURE ='O' then 'Overriding' else 'N/A' end as COMMISSION_NATURE_NAME ");
             sql.Append(",case when a.AGENCY_TYPE = 'P' then 'Primary' when a.AGENCY_TYPE ='O' then 'Overriding' else 'N/A' end as AGENCY_TYPE_DESC");
             sql.Append(",alloc_type.TYPE_DESC ALLOCATION_TYPE_DESC,ACMT.MODEL_NAME,ADCT.CHANNEL_NAME,GSPST.DESCRIPTION AS PROD_DESC,nvl(a.COMM_SETTLED,0) COMM_SETTLED,nvl(a.TRANSFERRED_COMM_AMOUNT,0) TRANSFERRED_COMM_AMOUNT ");

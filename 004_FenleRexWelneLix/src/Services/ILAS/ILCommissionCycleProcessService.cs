@@ -153,7 +153,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             if (!string.IsNullOrEmpty(model.DateFrom) && !string.IsNullOrEmpty(model.DateTo))
             {
-                query.Append(" AND TRUNC(NVL(a.TRANSACTION_DATE,NVL(dc.TRANSACTION_DATE,docalo.TRANSACTION_DATE))) BETWEEN TO_DATE('" + model.DateFrom.ToLower().Replace("'", "''") + "','" + EvteTec.DD_MM_YYYY + "') AND TO_DATE('" + model.DateTo.ToLower().Replace("'", "''") + "','" + EvteTec.DD_MM_YYYY + "')");
+                query.Append(" AND TRUNC(NVL(a.TRANSACTION_DATE,NVL(dc.TRANSACTION_DATE,docalo.TRANSACTION_DATE))) BETWEEN TO_DATE('" + model.DateFrom.ToLower().Replace("'", "''") + "','" + DateFormats.DD_MM_YYYY + "') AND TO_DATE('" + model.DateTo.ToLower().Replace("'", "''") + "','" + DateFormats.DD_MM_YYYY + "')");
             }
             return DB.ExecuteQuery(query.ToString());
         }
@@ -223,7 +223,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             if (!string.IsNullOrEmpty(model.DateFrom) && !string.IsNullOrEmpty(model.DateTo))
             {
-                query.Append(" AND TRUNC(R.CREATION_DATE) BETWEEN TO_DATE('" + model.DateFrom.ToLower().Replace("'", "''") + "','" + EvteTec.DD_MM_YYYY + "') AND TO_DATE('" + model.DateTo.ToLower().Replace("'", "''") + "','" + EvteTec.DD_MM_YYYY + "')");
+                query.Append(" AND TRUNC(R.CREATION_DATE) BETWEEN TO_DATE('" + model.DateFrom.ToLower().Replace("'", "''") + "','" + DateFormats.DD_MM_YYYY + "') AND TO_DATE('" + model.DateTo.ToLower().Replace("'", "''") + "','" + DateFormats.DD_MM_YYYY + "')");
             }
             query.Append(" group by R.BATCH_NO,R.BATCH_NAME,R.DESCRIPTION,R.BATCH_DATE,R.LOCK_FLAG,R.POST_FLAG,R.CREATION_DATE ,R.POSTED_USER_NAME,R.POST_DATE,R.CREATED_BY,R.FROM_DATE,R.TO_DATE, R.ALLOCATION_TYPE,alloc_type.TYPE_DESC ");
             query.Append(" ORDER BY R.BATCH_NO DESC");
@@ -241,10 +241,10 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             StringBuilder query = new StringBuilder("select ");
             query.Append("rownum as sr_no,R.BATCH_NO,R.BATCH_NAME,R.DESCRIPTION");
-            query.Append(",to_char(R.BATCH_DATE,'" + EvteTec.DD_MM_YYYY + "') BATCH_DATE");
+            query.Append(",to_char(R.BATCH_DATE,'" + DateFormats.DD_MM_YYYY + "') BATCH_DATE");
             query.Append(",to_char(R.BATCH_DATE,'yyyy-MM-DD') BATCH_DATE_DISPLAY");
-            query.Append(",to_char(R.FROM_DATE,'" + EvteTec.DD_MM_YYYY + "') FROM_DATE");
-            query.Append(",to_char(R.TO_DATE,'" + EvteTec.DD_MM_YYYY + "') TO_DATE");
+            query.Append(",to_char(R.FROM_DATE,'" + DateFormats.DD_MM_YYYY + "') FROM_DATE");
+            query.Append(",to_char(R.TO_DATE,'" + DateFormats.DD_MM_YYYY + "') TO_DATE");
             query.Append(",R.LOCK_FLAG,R.POST_FLAG");
             query.Append(",to_char(R.CREATION_DATE,'yyyy-MM-DD') CREATION_DATE ");
             query.Append(",R.POSTED_USER_NAME,to_char(R.POST_DATE,'yyyy-MM-DD') POST_DATE");
@@ -918,13 +918,13 @@ namespace FenleRex.WelneLix.Services.ILAS
                 {
                     if (freezedPeriod.Rows[0][0] != DBNull.Value)
                     {
-                        updateCommCycleheader.Append(",POST_DATE=").Append(MilaRo.GetStringAsDate(freezedPeriod.Rows[0][0].ToString(), EvteTec.DD_MM_YYYY)).Append(" ");
-                        updateCommCycleheader.Append(",BATCH_DATE=").Append(MilaRo.GetStringAsDate(freezedPeriod.Rows[0][0].ToString(), EvteTec.DD_MM_YYYY)).Append(" ");
+                        updateCommCycleheader.Append(",POST_DATE=").Append(MilaRo.GetStringAsDate(freezedPeriod.Rows[0][0].ToString(), DateFormats.DD_MM_YYYY)).Append(" ");
+                        updateCommCycleheader.Append(",BATCH_DATE=").Append(MilaRo.GetStringAsDate(freezedPeriod.Rows[0][0].ToString(), DateFormats.DD_MM_YYYY)).Append(" ");
                     }
                 }
                 else
                 {
-                    updateCommCycleheader.Append(",POST_DATE=").Append(MilaRo.GetStringAsDate(record.POST_DATE, EvteTec.DD_MM_YYYY)).Append("  ");
+                    updateCommCycleheader.Append(",POST_DATE=").Append(MilaRo.GetStringAsDate(record.POST_DATE, DateFormats.DD_MM_YYYY)).Append("  ");
 
                 }
 

@@ -61,7 +61,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             StringBuilder sql = new StringBuilder();
             // The dates come back as DD_MM_YYYY text rather than as date values.
-            sql.Append("select to_char(a.TRANSFER_DATE,'" + EvteTec.DD_MM_YYYY + "') TRANSFER_DATE,to_char(a.REQUEST_DATE,'" + EvteTec.DD_MM_YYYY + "') REQUEST_DATE,a.TRANSFER_REASON,a.ORG_ID,a.BRANCH_ID,a.MONEY_TRANSFER_ID,a.TRANSFER_TO_DOC_NO,a.TRANSFER_TO_REG_AMOUNT,a.TRANSFER_TO_ADHOC_AMOUNT,a.MONEY_TRANSFER_DESC,a.LOCK_FLAG,a.POST_FLAG,a.LOCKED_BY_USER_NAME,a.POSTED_USER_NAME FROM IL_MONEY_TRANSFER_HEADER_T a ");
+            sql.Append("select to_char(a.TRANSFER_DATE,'" + DateFormats.DD_MM_YYYY + "') TRANSFER_DATE,to_char(a.REQUEST_DATE,'" + DateFormats.DD_MM_YYYY + "') REQUEST_DATE,a.TRANSFER_REASON,a.ORG_ID,a.BRANCH_ID,a.MONEY_TRANSFER_ID,a.TRANSFER_TO_DOC_NO,a.TRANSFER_TO_REG_AMOUNT,a.TRANSFER_TO_ADHOC_AMOUNT,a.MONEY_TRANSFER_DESC,a.LOCK_FLAG,a.POST_FLAG,a.LOCKED_BY_USER_NAME,a.POSTED_USER_NAME FROM IL_MONEY_TRANSFER_HEADER_T a ");
             sql.Append(DB.GetWhereFromParamWithAlias(model.GetWhereParams, "a"));
             return DB.ExecuteQuery(sql.ToString(), model.GetWhereParams);
         }
@@ -238,7 +238,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 SQL.Append("POST_FLAG=:POST_FLAG  ");
                 // The date is written into the SQL text as a literal rather than bound. It is
                 // built from PostingDate in DD_MM_YYYY form.
-                SQL.Append(",POST_DATE=").Append(MilaRo.GetStringAsDate(PostingDate, EvteTec.DD_MM_YYYY)).Append("  ");
+                SQL.Append(",POST_DATE=").Append(MilaRo.GetStringAsDate(PostingDate, DateFormats.DD_MM_YYYY)).Append("  ");
                 SQL.Append("where ORG_ID=:ORG_ID  ");
                 SQL.Append("and BRANCH_ID=:BRANCH_ID  ");
                 SQL.Append("AND MONEY_TRANSFER_ID=:MONEY_TRANSFER_ID  ");
@@ -928,7 +928,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             sql.Append(" select ORG_ID, BRANCH_ID, SERIAL_NO, MONEY_TRANSFER_ID ");
             // The date and the time of day are returned as two separate text columns. The time
             // uses a 24-hour clock.
-            sql.Append(" ,COMMENTS, CREATED_BY, to_char(CREATION_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') CREATION_DATE,to_char(CREATION_DATE,'hh24:mi:ss') As CREATION_DATE_TIME");
+            sql.Append(" ,COMMENTS, CREATED_BY, to_char(CREATION_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') CREATION_DATE,to_char(CREATION_DATE,'hh24:mi:ss') As CREATION_DATE_TIME");
             sql.Append(" from IL_DOC_MONEY_TR_COMMENTS_T ");
             // There is no alias here because only one table is queried.
             sql.Append(DB.GetWhereFromParam(model.GetWhereParams));

@@ -16,11 +16,11 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             string Status = model.Status;
             StringBuilder sb = new StringBuilder("SELECT HEAD.DOC_REFERENCE_NO ,HEAD.CNIC_NO,to_char(HEAD.CREATION_DATE,'")
-                  .Append(EvteTec.DD_MON_YYYY_DASH)
+                  .Append(DateFormats.DD_MON_YYYY_DASH)
                   .Append("') CREATION_DATE_DISPLAY,to_char(HEAD.COMM_DATE,'")
-                  .Append(EvteTec.DD_MON_YYYY_DASH)
+                  .Append(DateFormats.DD_MON_YYYY_DASH)
                   .Append("') COMM_DATE_DISPLAY, STATUS.STATUS_DESC POLICY_STATUS, STATUS.REPORT_PATH REPORTPATH,to_char(STATUSHSITORY.STATUS_DATE,'")
-                  .Append(EvteTec.DD_MON_YYYY_DASH)
+                  .Append(DateFormats.DD_MON_YYYY_DASH)
                   .Append("') STATUS_DATE_DISPLAY,");
 
             sb.Append("HEAD.ORG_ID,HEAD.BRANCH_ID,HEAD.DOCUMENT_YEAR,HEAD.DOCUMENT_TYPE,HEAD.SUB_PRODUCT_CODE,HEAD.MAIN_PRODUCT_CODE,HEAD.TAKAFUL_TYPE,HEAD.RECORD_TYPE,");
@@ -51,7 +51,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 sb.Append(" and HEAD.CNIC_NO like '%").Append(EscapeSql(model.CNIC)).Append("%' ");
 
             if (model.FromDate != "0" && model.ToDate != "0")
-                sb.Append(" AND TRUNC(STATUSHSITORY.STATUS_DATE) between  to_date('").Append(EscapeSql(model.FromDate)).Append("','").Append(EvteTec.DD_MM_YYYY).Append("') and to_date('").Append(EscapeSql(model.ToDate)).Append("','").Append(EvteTec.DD_MM_YYYY).Append("') ");
+                sb.Append(" AND TRUNC(STATUSHSITORY.STATUS_DATE) between  to_date('").Append(EscapeSql(model.FromDate)).Append("','").Append(DateFormats.DD_MM_YYYY).Append("') and to_date('").Append(EscapeSql(model.ToDate)).Append("','").Append(DateFormats.DD_MM_YYYY).Append("') ");
 
             DataTable dt = DB.ExecuteQuery(sb.ToString());
 

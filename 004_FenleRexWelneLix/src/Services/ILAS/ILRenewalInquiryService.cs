@@ -193,7 +193,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             String asAtDate = SqlText(model.AsAtDate);
             StringBuilder sb = new StringBuilder("select ALLOC.INSTALLMENT_NO");
-            sb.Append(",to_char(ALLOC.DUE_DATE,'").Append(EvteTec.DD_MON_YYYY_DASH).Append("') DUE_DATE");
+            sb.Append(",to_char(ALLOC.DUE_DATE,'").Append(DateFormats.DD_MON_YYYY_DASH).Append("') DUE_DATE");
             sb.Append(",HEAD.DOC_REFERENCE_NO,ALLOC.BASIC_CONTRIBUTION_MODAL,ALLOC.RIDER_CONTRIBUTION_MODAL,ALLOC.TOTAL_CONTRIBUTION_MODAL");
             sb.Append(",CASE ");
             sb.Append("WHEN PMODE.PAYMENT_MODE = 'M' THEN 'Monthly' ");
@@ -211,8 +211,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             sb.Append(", PMODE.DAYS_RENEW_INTIMATION_AFTER AS AFTERDAYS_PRODUCT");
             sb.Append(", TRUNC(ALLOC.DUE_DATE + PMODE.DAYS_RENEW_INTIMATION_AFTER) AS AFTERDAYS");
             sb.Append(", HEAD.DOC_REFERENCE_KEY,HEAD.POSTING_TAG, ");
-            sb.Append("CASE WHEN(to_date('").Append(asAtDate).Append("', '").Append(EvteTec.DD_MM_YYYY).Append("') - ALLOC.DUE_DATE) < 0 THEN 0 ELSE(to_date('").Append(asAtDate).Append("', '").Append(EvteTec.DD_MM_YYYY).Append("') - ALLOC.DUE_DATE) END AGING");
-            sb.Append(",(to_date('").Append(asAtDate).Append("', '").Append(EvteTec.DD_MM_YYYY).Append("') - ALLOC.DUE_DATE) AGING_BEFORE");
+            sb.Append("CASE WHEN(to_date('").Append(asAtDate).Append("', '").Append(DateFormats.DD_MM_YYYY).Append("') - ALLOC.DUE_DATE) < 0 THEN 0 ELSE(to_date('").Append(asAtDate).Append("', '").Append(DateFormats.DD_MM_YYYY).Append("') - ALLOC.DUE_DATE) END AGING");
+            sb.Append(",(to_date('").Append(asAtDate).Append("', '").Append(DateFormats.DD_MM_YYYY).Append("') - ALLOC.DUE_DATE) AGING_BEFORE");
             sb.Append(",CASE ");
             sb.Append("WHEN CNTCT.COMMUNICATION_CHANNEL = 'E' THEN 'Email' ");
             sb.Append("WHEN CNTCT.COMMUNICATION_CHANNEL = 'P' THEN 'Postal' ");
@@ -228,7 +228,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             sb.Append(",HEAD.CONVERTED_POLICY_NO");
             sb.Append(",HEAD.LOCK_TAG");
             sb.Append(",HEAD.RETURN_TAG");
-            sb.Append(", to_char(HEAD.RECEIVE_ACK_DATE, '").Append(EvteTec.DD_MON_YYYY_DASH).Append("') RECEIVE_ACK_DATE");
+            sb.Append(", to_char(HEAD.RECEIVE_ACK_DATE, '").Append(DateFormats.DD_MON_YYYY_DASH).Append("') RECEIVE_ACK_DATE");
             sb.Append(",HEAD.POLICY_POSTED,c.STATUS_DESC, d.DECISION_DESC, d.DECISION_CODE ");
             sb.Append(" from IL_DOC_HEADER_T HEAD  ");
             sb.Append(" INNER JOIN IL_DOC_INSTALLMENTS_ALLOC_T ALLOC  ON (").Append(DocHeaderUtilityILAS.GetRelationWhere("HEAD", "ALLOC").Replace("where", "")).Append(")  ");
@@ -263,8 +263,8 @@ namespace FenleRex.WelneLix.Services.ILAS
                     sb.Append(" AND HEAD.RECEIVE_ACK_DATE IS NULL ");
                 }
             }
-            sb.Append(" AND ((TRUNC(ALLOC.DUE_DATE - PMODE.DAYS_RENEW_INTIMATION_BEFORE) = to_date('").Append(asAtDate).Append("','").Append(EvteTec.DD_MM_YYYY).Append("')) ");
-            sb.Append(" OR (TRUNC(ALLOC.DUE_DATE + PMODE.DAYS_RENEW_INTIMATION_AFTER) = to_date('").Append(asAtDate).Append("','").Append(EvteTec.DD_MM_YYYY).Append("'))) ");
+            sb.Append(" AND ((TRUNC(ALLOC.DUE_DATE - PMODE.DAYS_RENEW_INTIMATION_BEFORE) = to_date('").Append(asAtDate).Append("','").Append(DateFormats.DD_MM_YYYY).Append("')) ");
+            sb.Append(" OR (TRUNC(ALLOC.DUE_DATE + PMODE.DAYS_RENEW_INTIMATION_AFTER) = to_date('").Append(asAtDate).Append("','").Append(DateFormats.DD_MM_YYYY).Append("'))) ");
             sb.Append(" order by HEAD.DOC_REFERENCE_NO ");
 
             DataTable data = DB.ExecuteQuery(sb.ToString(), command);
@@ -304,11 +304,11 @@ namespace FenleRex.WelneLix.Services.ILAS
         #region Paid Renewal Inquiry DataTable
         public DataTable GetPaidData(RenewalInquiryDTO model)
         {
-            StringBuilder sb = new StringBuilder("SELECT ALLOC.INSTALLMENT_NO,ALLOCAT.ALLOCATION_ID ,ALLOCAT.TRANSACTION_DATE, to_char(ALLOC.DUE_DATE,'").Append(EvteTec.DD_MON_YYYY_DASH).Append("') DUE_DATE,to_char(ALLOC.POST_DATE,'").Append(EvteTec.DD_MON_YYYY_DASH).Append("') POST_DATE,HEAD.DOC_REFERENCE_NO,HEAD.DOC_REFERENCE_KEY,CASE WHEN HEAD.PAYMENT_MODE = 'M' THEN 'Monthly' WHEN HEAD.PAYMENT_MODE = 'H' THEN 'Half Yearly' WHEN HEAD.PAYMENT_MODE = 'A' THEN 'Annually' WHEN HEAD.PAYMENT_MODE = 'Q' THEN 'Quarterly'ELSE '-' END PAYMENTMODE,to_char(HEAD.RECEIVE_ACK_DATE, '").Append(EvteTec.DD_MON_YYYY_DASH).Append("') RECEIVE_ACK_DATE, ");
+            StringBuilder sb = new StringBuilder("SELECT ALLOC.INSTALLMENT_NO,ALLOCAT.ALLOCATION_ID ,ALLOCAT.TRANSACTION_DATE, to_char(ALLOC.DUE_DATE,'").Append(DateFormats.DD_MON_YYYY_DASH).Append("') DUE_DATE,to_char(ALLOC.POST_DATE,'").Append(DateFormats.DD_MON_YYYY_DASH).Append("') POST_DATE,HEAD.DOC_REFERENCE_NO,HEAD.DOC_REFERENCE_KEY,CASE WHEN HEAD.PAYMENT_MODE = 'M' THEN 'Monthly' WHEN HEAD.PAYMENT_MODE = 'H' THEN 'Half Yearly' WHEN HEAD.PAYMENT_MODE = 'A' THEN 'Annually' WHEN HEAD.PAYMENT_MODE = 'Q' THEN 'Quarterly'ELSE '-' END PAYMENTMODE,to_char(HEAD.RECEIVE_ACK_DATE, '").Append(DateFormats.DD_MON_YYYY_DASH).Append("') RECEIVE_ACK_DATE, ");
             sb.Append("ALLOC.POSTING_TAG FROM IL_DOC_HEADER_T HEAD ");
             sb.Append("INNER JOIN IL_DOC_INSTALLMENTS_ALLOC_T ALLOC ON HEAD.ORG_ID = ALLOC.ORG_ID AND HEAD.BRANCH_ID = ALLOC.BRANCH_ID AND HEAD.MAIN_PRODUCT_CODE = ALLOC.MAIN_PRODUCT_CODE AND HEAD.SUB_PRODUCT_CODE = ALLOC.SUB_PRODUCT_CODE AND HEAD.TAKAFUL_TYPE = ALLOC.TAKAFUL_TYPE AND HEAD.DOCUMENT_TYPE = ALLOC.DOCUMENT_TYPE AND HEAD.DOCUMENT_NO = ALLOC.DOCUMENT_NO AND HEAD.RECORD_TYPE = ALLOC.RECORD_TYPE AND HEAD.DOCUMENT_YEAR = ALLOC.DOCUMENT_YEAR AND HEAD.ISSUE_COUNT = ALLOC.ISSUE_COUNT AND HEAD.ENDORSEMENT_NO = ALLOC.ENDORSEMENT_NO AND HEAD.APPLICATION_ID = ALLOC.APPLICATION_ID ");
             sb.Append("INNER JOIN IL_DOC_ALLOCATIONHD_T ALLOCAT ON ALLOCAT.ORG_ID = ALLOC.ORG_ID AND ALLOCAT.BRANCH_ID = ALLOC.BRANCH_ID AND ALLOCAT.MAIN_PRODUCT_CODE = ALLOC.MAIN_PRODUCT_CODE AND ALLOCAT.SUB_PRODUCT_CODE = ALLOC.SUB_PRODUCT_CODE AND ALLOCAT.TAKAFUL_TYPE = ALLOC.TAKAFUL_TYPE AND ALLOCAT.DOCUMENT_TYPE = ALLOC.DOCUMENT_TYPE AND ALLOCAT.DOCUMENT_NO = ALLOC.DOCUMENT_NO AND ALLOCAT.RECORD_TYPE = ALLOC.RECORD_TYPE AND ALLOCAT.DOCUMENT_YEAR = ALLOC.DOCUMENT_YEAR AND ALLOCAT.ISSUE_COUNT = ALLOC.ISSUE_COUNT AND ALLOCAT.ENDORSEMENT_NO = ALLOC.ENDORSEMENT_NO AND ALLOCAT.APPLICATION_ID = ALLOC.APPLICATION_ID AND ALLOCAT.INSTALLMENT_NO = ALLOC.INSTALLMENT_NO ");
-            sb.Append("WHERE ALLOC.POSTING_TAG = 'Y' AND ALLOCAT.ALLOCATION_TYPE = ").Append(DocAllocationService.ALLOCATION_TYPE_REGULAR_CONTRIBUTION).Append(" AND ALLOC.INSTALLMENT_NO != 1 AND HEAD.ENDORSEMENT_NO = 0 AND TRUNC(ALLOC.POST_DATE) =  to_date('").Append(SqlText(model.AsAtDate)).Append("','").Append(EvteTec.DD_MM_YYYY).Append("') ");
+            sb.Append("WHERE ALLOC.POSTING_TAG = 'Y' AND ALLOCAT.ALLOCATION_TYPE = ").Append(DocAllocationService.ALLOCATION_TYPE_REGULAR_CONTRIBUTION).Append(" AND ALLOC.INSTALLMENT_NO != 1 AND HEAD.ENDORSEMENT_NO = 0 AND TRUNC(ALLOC.POST_DATE) =  to_date('").Append(SqlText(model.AsAtDate)).Append("','").Append(DateFormats.DD_MM_YYYY).Append("') ");
 
             if (model.ChannelId != 0)
                 sb.Append(" AND HEAD.CHANNEL_ID = '").Append(model.ChannelId).Append("' ");

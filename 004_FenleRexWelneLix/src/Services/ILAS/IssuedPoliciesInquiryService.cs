@@ -67,13 +67,13 @@ namespace FenleRex.WelneLix.Services.ILAS
             strQuery.Append("WHEN HEAD.PAYMENT_MODE = 'A' THEN 'Annually' ");
             strQuery.Append("WHEN HEAD.PAYMENT_MODE = 'Q' THEN 'Quarterly' ");
             strQuery.Append("ELSE '-' END AS PAYMENTMODE");
-            strQuery.Append(", to_char(HEAD.COMM_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') COMMDATE_DISPLAY");
-            strQuery.Append(",to_char(HEAD.COMM_DATE,'" + EvteTec.DD_MM_YYYY + "') COMMDATE_DISPLAY_REPORT");
-            strQuery.Append(",to_char(HEAD.DOB1,'" + EvteTec.DD_MON_YYYY_DASH + "') DOB_DISPLAY");
+            strQuery.Append(", to_char(HEAD.COMM_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') COMMDATE_DISPLAY");
+            strQuery.Append(",to_char(HEAD.COMM_DATE,'" + DateFormats.DD_MM_YYYY + "') COMMDATE_DISPLAY_REPORT");
+            strQuery.Append(",to_char(HEAD.DOB1,'" + DateFormats.DD_MON_YYYY_DASH + "') DOB_DISPLAY");
             strQuery.Append(",CLIENT.FIRST_NAME,HEAD.CNIC_NO,HEAD.DOB1,HEAD.AGE1");
             // Policy year counts from 1. For example, with COMM_DATE 15-01-2020 and AsONDate
             // 15-01-2023, the query gives 36 months, 36/12 = 3, plus 1 = 4.
-            strQuery.Append(",(floor(MONTHS_BETWEEN(TO_DATE('" + EscapeSqlLiteral(model.AsONDate) + "', '" + EvteTec.DD_MM_YYYY + "'), HEAD.COMM_DATE)/12 )) +1 POLICY_YEAR");
+            strQuery.Append(",(floor(MONTHS_BETWEEN(TO_DATE('" + EscapeSqlLiteral(model.AsONDate) + "', '" + DateFormats.DD_MM_YYYY + "'), HEAD.COMM_DATE)/12 )) +1 POLICY_YEAR");
             strQuery.Append(",c.STATUS_DESC, d.DECISION_DESC, d.DECISION_CODE");
             strQuery.Append(",CASE ");
             strQuery.Append("WHEN CNTCT.COMMUNICATION_CHANNEL  = 'E' THEN 'Email' ");
@@ -100,12 +100,12 @@ namespace FenleRex.WelneLix.Services.ILAS
             // The months since commencement must be a whole multiple of the interval.
             // MONTHS_BETWEEN is fractional unless the day of month matches, so an off-day date
             // fails here. For example, 36 months with an interval of 3 passes.
-            strQuery.Append("AND MOD(MONTHS_BETWEEN(TO_DATE('" + EscapeSqlLiteral(model.AsONDate) + "', '" + EvteTec.DD_MM_YYYY + "'), HEAD.COMM_DATE)," + PaymentModeDivisorPerYear + ") = 0 ");
+            strQuery.Append("AND MOD(MONTHS_BETWEEN(TO_DATE('" + EscapeSqlLiteral(model.AsONDate) + "', '" + DateFormats.DD_MM_YYYY + "'), HEAD.COMM_DATE)," + PaymentModeDivisorPerYear + ") = 0 ");
             // This keeps only dates that fall exactly on a monthly anniversary of COMM_DATE.
-            strQuery.Append("and trunc(ADD_MONTHS_F (HEAD.COMM_DATE, floor(MONTHS_BETWEEN(TO_DATE('" + EscapeSqlLiteral(model.AsONDate) + "', '" + EvteTec.DD_MM_YYYY + "'), HEAD.COMM_DATE)))) = TO_DATE('" + EscapeSqlLiteral(model.AsONDate) + "', '" + EvteTec.DD_MM_YYYY + "') ");
+            strQuery.Append("and trunc(ADD_MONTHS_F (HEAD.COMM_DATE, floor(MONTHS_BETWEEN(TO_DATE('" + EscapeSqlLiteral(model.AsONDate) + "', '" + DateFormats.DD_MM_YYYY + "'), HEAD.COMM_DATE)))) = TO_DATE('" + EscapeSqlLiteral(model.AsONDate) + "', '" + DateFormats.DD_MM_YYYY + "') ");
             // The date must fall strictly after commencement, so month 0 never produces a
             // statement.
-            strQuery.Append("AND TO_DATE('" + EscapeSqlLiteral(model.AsONDate) + "', '" + EvteTec.DD_MM_YYYY + "') > TRUNC(HEAD.COMM_DATE) ");
+            strQuery.Append("AND TO_DATE('" + EscapeSqlLiteral(model.AsONDate) + "', '" + DateFormats.DD_MM_YYYY + "') > TRUNC(HEAD.COMM_DATE) ");
 
             // An empty value or "0" in any optional filter means no filter.
             if (!string.IsNullOrEmpty(model.CNIC) && model.CNIC != "0") strQuery.Append(" AND HEAD.CNIC_NO = '" + EscapeSqlLiteral(model.CNIC) + "' ");

@@ -79,7 +79,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 s2.Append(" and a.AGENT_ID in (").Append(SqlList(model.AgentId)).Append(") ");
             }
             if (!string.IsNullOrEmpty(model.FromDateSubmit))
-                s2.Append(" and trunc(a.SUBMIT_DATE) BETWEEN to_date('").Append(SqlValue(model.FromDateSubmit)).Append("','" + EvteTec.DD_MM_YYYY + "') AND to_date('").Append(SqlValue(model.ToDateSubmit)).Append("','" + EvteTec.DD_MM_YYYY + "') ");
+                s2.Append(" and trunc(a.SUBMIT_DATE) BETWEEN to_date('").Append(SqlValue(model.FromDateSubmit)).Append("','" + DateFormats.DD_MM_YYYY + "') AND to_date('").Append(SqlValue(model.ToDateSubmit)).Append("','" + DateFormats.DD_MM_YYYY + "') ");
 
             if (!string.IsNullOrEmpty(model.Status))
             {
@@ -105,7 +105,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 s2.Append(" and a.ENDORSEMENT_NO= '0' ");
             if (!string.IsNullOrEmpty(model.FromDate) &&
               !string.IsNullOrEmpty(model.ToDate))
-                s2.Append(" AND trunc(a.CREATION_DATE) between  to_date('" + SqlValue(model.FromDate) + "','" + EvteTec.DD_MM_YYYY + "') and to_date('" + SqlValue(model.ToDate) + "','" + EvteTec.DD_MM_YYYY + "') ");
+                s2.Append(" AND trunc(a.CREATION_DATE) between  to_date('" + SqlValue(model.FromDate) + "','" + DateFormats.DD_MM_YYYY + "') and to_date('" + SqlValue(model.ToDate) + "','" + DateFormats.DD_MM_YYYY + "') ");
             StringBuilder s3 = new StringBuilder(string.Join(",", DocHeaderUtilityILAS.GetProposalLookUpColumns(false)));
             StringBuilder s5 = new StringBuilder("select ").Append(s3.ToString()).Append(" from ").Append(s1.ToString()).Append(" ").Append(s2.ToString());
             if (model.IsFromAgentView == true)
@@ -136,14 +136,14 @@ namespace FenleRex.WelneLix.Services.ILAS
         public DataTable GetLookUpSettlement(CommonParamsDataModel model)
         {
             StringBuilder s3 = new StringBuilder("select SETTIN.SETT_NO ");
-            s3.Append(" , to_char(SETTIN.SETT_DATE,'" + EvteTec.DD_MM_YYYY + "') SETT_DATE ");
-            s3.Append(" , to_char(SETTIN.SETT_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') SETT_DATE_DISPLAY ");
-            s3.Append(" , to_char(SETT_DATE_ZAKAT,'" + EvteTec.DD_MM_YYYY + "') SETT_DATE_ZAKAT ");
-            s3.Append(" , to_char(SETT_DATE_ZAKAT,'" + EvteTec.DD_MON_YYYY_DASH + "') SETT_DATE_ZAKAT_DISPLAY ");
-            s3.Append(" , to_char(REQUEST_DATE_ZAKAT,'" + EvteTec.DD_MM_YYYY + "') REQUEST_DATE_ZAKAT ");
-            s3.Append(" , to_char(REQUEST_DATE_ZAKAT,'" + EvteTec.DD_MON_YYYY_DASH + "') REQUEST_DATE_ZAKAT_DISPLAY ");
+            s3.Append(" , to_char(SETTIN.SETT_DATE,'" + DateFormats.DD_MM_YYYY + "') SETT_DATE ");
+            s3.Append(" , to_char(SETTIN.SETT_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') SETT_DATE_DISPLAY ");
+            s3.Append(" , to_char(SETT_DATE_ZAKAT,'" + DateFormats.DD_MM_YYYY + "') SETT_DATE_ZAKAT ");
+            s3.Append(" , to_char(SETT_DATE_ZAKAT,'" + DateFormats.DD_MON_YYYY_DASH + "') SETT_DATE_ZAKAT_DISPLAY ");
+            s3.Append(" , to_char(REQUEST_DATE_ZAKAT,'" + DateFormats.DD_MM_YYYY + "') REQUEST_DATE_ZAKAT ");
+            s3.Append(" , to_char(REQUEST_DATE_ZAKAT,'" + DateFormats.DD_MON_YYYY_DASH + "') REQUEST_DATE_ZAKAT_DISPLAY ");
             s3.Append(" , to_char(SETTIN.POST_ZAKAT_REFUND_DATE,'yyyy-mm-dd hh24:mi:ss') POST_ZAKAT_REFUND_DATE_DISPLAY ");
-            s3.Append(" , SETTIN.SETT_AMOUNT,SETTIN.POST_ZAKAT_REFUND_BY, SETTIN.POST_FLAG,SETTIN.CREATED_BY,SETTIN.LOCK_FLAG, SETTIN.LOCK_FLAG_ZAKAT,SETTIN.POST_FLAG_ZAKAT,SETTIN.SETT_REMARKS,SETTIN.CANCEL_FLAG,to_char(SETTIN.CANCEL_DATE,'" + EvteTec.DD_MM_YYYY + "') CANCEL_DATE ");
+            s3.Append(" , SETTIN.SETT_AMOUNT,SETTIN.POST_ZAKAT_REFUND_BY, SETTIN.POST_FLAG,SETTIN.CREATED_BY,SETTIN.LOCK_FLAG, SETTIN.LOCK_FLAG_ZAKAT,SETTIN.POST_FLAG_ZAKAT,SETTIN.SETT_REMARKS,SETTIN.CANCEL_FLAG,to_char(SETTIN.CANCEL_DATE,'" + DateFormats.DD_MM_YYYY + "') CANCEL_DATE ");
             s3.Append(" , SETTIN.PMD_REF_NO, SETTIN.SETT_TYPE,SETTIN.SURRENDER_CHARGES,SETTIN.ZAKAT_CHARGES,SETTIN.NET_SETTLEMENT_AMOUNT,SETTIN.PMD_REF_NO_KEY,SETTIN.ZAKAT_REFUND_TAG,SETTIN.ZAKAT_REFUND_ID,SETTIN.SETTLEMENT_CATEGORY_CODE ");
             s3.Append(" ,SETTIN.SETT_PAYABLE_TO_ZAKAT,SETTIN.PAYER_CODE_ZAKAT,SETTIN.SETT_CATEGORY_CODE_ZAKAT,SETTIN.PAYMENT_TYPE_ZAKAT,SETTIN.BANK_NAME_ZAKAT,SETTIN.BANK_BRANCH_ZAKAT,SETTIN.BANK_ACCOUNT_ZAKAT ");
             s3.Append(" ,SETTIN.REGULAR_AMOUNT_ZAKAT,SETTIN.TOPUP_AMOUNT_ZAKAT,SETTIN.ZAKAT_EXCEMPTION_ZAKAT,SETTIN.ATTACHMENT_ZAKAT_EXEMPT_ZAKAT,SETTIN.PROCESS_TAG_ZAKAT,SETTIN.PROCESS_TAG ");
@@ -156,9 +156,9 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public DataTable GetClaimLookUp(CommonParamsDataModel model)
         {
-            StringBuilder s3 = new StringBuilder("SELECT DISTINCT s.description as SUB_PRODUCT,A.CLAIM_YEAR ,a.CANCEL_TAG,A.CANCEL_BY,TO_CHAR(A.CANCEL_DATE,'" + EvteTec.DD_MM_YYYY + "')CANCEL_DATE,A.fax_no,a.org_id,a.branch_id,a.sub_product_code,a.claim_no,a.application_id,a.initial_claim_amount,a.claim_intimation_nm,a.total_days,a.reported_mob_nm,a.reported_cnic,a.reported_email,A.district,a.reported_relation,a.claim_registration_no,a.reported_by,a.policy_holder,To_char (reporting_date, '" + EvteTec.DD_MM_YYYY + "') REPORTING_DATE,To_char (reporting_date, '" + EvteTec.DD_MON_YYYY_DASH + "') REPORTING_DATE_DISPLAY,To_char (A.event_date, '" + EvteTec.DD_MM_YYYY + "') EVENT_DATE,To_char (A.event_date, '" + EvteTec.DD_MM_YYYY + "') EVENT_DATE_DISPLAY,a.insured_name_reported,a.policy_no,a.endorsement_no,a.insured_id, ");
+            StringBuilder s3 = new StringBuilder("SELECT DISTINCT s.description as SUB_PRODUCT,A.CLAIM_YEAR ,a.CANCEL_TAG,A.CANCEL_BY,TO_CHAR(A.CANCEL_DATE,'" + DateFormats.DD_MM_YYYY + "')CANCEL_DATE,A.fax_no,a.org_id,a.branch_id,a.sub_product_code,a.claim_no,a.application_id,a.initial_claim_amount,a.claim_intimation_nm,a.total_days,a.reported_mob_nm,a.reported_cnic,a.reported_email,A.district,a.reported_relation,a.claim_registration_no,a.reported_by,a.policy_holder,To_char (reporting_date, '" + DateFormats.DD_MM_YYYY + "') REPORTING_DATE,To_char (reporting_date, '" + DateFormats.DD_MON_YYYY_DASH + "') REPORTING_DATE_DISPLAY,To_char (A.event_date, '" + DateFormats.DD_MM_YYYY + "') EVENT_DATE,To_char (A.event_date, '" + DateFormats.DD_MM_YYYY + "') EVENT_DATE_DISPLAY,a.insured_name_reported,a.policy_no,a.endorsement_no,a.insured_id, ");
             s3.Append(" a.loss_nature,a.loss_type,A.proximate_cause,a.cause_of_loss,a.remarks,a.created_by,a.is_transferred,a.claim_intimation_nm, ");
-            s3.Append("  To_char (a.creation_date, '" + EvteTec.DD_MM_YYYY + "') CREATION_DATE,To_char (a.creation_date, '" + EvteTec.DD_MON_YYYY_DASH + "') CREATION_DATE_DISPLAY,To_char (a.admission_date, '" + EvteTec.DD_MM_YYYY + "') ADMISSION_DATE,To_char (a.discharge_date, '" + EvteTec.DD_MM_YYYY + "') DISCHARGE_DATE,To_char (a.issue_date, '" + EvteTec.DD_MM_YYYY + "') ISSUE_DATE,To_char(a.last_active_at_work_date, '" + EvteTec.DD_MM_YYYY + "') LAST_ACTIVE_AT_WORK_DATE,To_char(a.last_salary_paid_date, '" + EvteTec.DD_MM_YYYY + "') LAST_SALARY_PAID_DATE,a.event_place,a.reported_mob_nm,a.event_country,a.event_state,a.item_cnic_no,per.first_name||' '||per.middle_name||' '||per.last_name as INSURED_PERSON ");
+            s3.Append("  To_char (a.creation_date, '" + DateFormats.DD_MM_YYYY + "') CREATION_DATE,To_char (a.creation_date, '" + DateFormats.DD_MON_YYYY_DASH + "') CREATION_DATE_DISPLAY,To_char (a.admission_date, '" + DateFormats.DD_MM_YYYY + "') ADMISSION_DATE,To_char (a.discharge_date, '" + DateFormats.DD_MM_YYYY + "') DISCHARGE_DATE,To_char (a.issue_date, '" + DateFormats.DD_MM_YYYY + "') ISSUE_DATE,To_char(a.last_active_at_work_date, '" + DateFormats.DD_MM_YYYY + "') LAST_ACTIVE_AT_WORK_DATE,To_char(a.last_salary_paid_date, '" + DateFormats.DD_MM_YYYY + "') LAST_SALARY_PAID_DATE,a.event_place,a.reported_mob_nm,a.event_country,a.event_state,a.item_cnic_no,per.first_name||' '||per.middle_name||' '||per.last_name as INSURED_PERSON ");
             s3.Append("  FROM CLAIM_REGISTRATION_T a ");
             s3.Append("  LEFT JOIN glas_sub_product_setup_t s ON s.org_id = a.org_id AND s.sub_product_code = a.sub_product_code and a.application_id=s.application_id ");
             s3.Append("  LEFT JOIN il_doc_header_t dh ON dh.org_id = a.org_id AND dh.branch_id = a.branch_id AND dh.master_ref_no = a.policy_no  AND DH.DOCUMENT_TYPE='P'  AND DH.RECORD_type='O'  and dh.application_id=a.application_id AND DH.ENDORSEMENT_NO=(SELECT MAX(ENDORSEMENT_NO) FROM IL_DOC_HEADER_T WHERE ORG_ID=DH.ORG_ID ");

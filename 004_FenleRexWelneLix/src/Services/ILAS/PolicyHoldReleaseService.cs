@@ -196,9 +196,9 @@ namespace FenleRex.WelneLix.Services.ILAS
             query.Append(", IPHT.DOCUMENT_REF_NO, IPHT.DOCUMENT_REF_KEY, IPHT.PROCESS_COMMENTS, IPHT.LOCK_FLAG, IPHT.LOCKED_DATE, IPHT.POST_FLAG,IPHT.CREATED_BY");
             query.Append(", IPHT.POSTED_DATE, IPHT.PROCESS_DATE");
             query.Append(", ").Append(MilaRo.NVL).Append("(IPHT.PROCESS_TAG,'N') PROCESS_TAG").Append(" ");
-            query.Append(",to_char(IPHT.PROCESS_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') PROCESS_DATE_DISP");
+            query.Append(",to_char(IPHT.PROCESS_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') PROCESS_DATE_DISP");
             query.Append(", IPHT.REQUEST_DATE, IPHT.RETURN_DATE");
-            query.Append(",to_char(IPHT.REQUEST_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') REQUEST_DATE_DISP");
+            query.Append(",to_char(IPHT.REQUEST_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') REQUEST_DATE_DISP");
             query.Append(", IPHT.RETURN_TAG, IPHT.REJECT_TAG");
             query.Append(", IPHT.REJECT_DATE ");
             query.Append(" FROM IL_POLICY_HOLD_T IPHT ");
@@ -211,8 +211,8 @@ namespace FenleRex.WelneLix.Services.ILAS
                 // TRUNC drops the time part, so requests processed at any time on ToDate are
                 // included.
                 query.Append(" AND TRUNC(IPHT.PROCESS_DATE) BETWEEN ");
-                query.Append("TO_DATE(:FROM_DATE, '" + EvteTec.DD_MM_YYYY + "') ");
-                query.Append("and TO_DATE(:TO_DATE, '" + EvteTec.DD_MM_YYYY + "')");
+                query.Append("TO_DATE(:FROM_DATE, '" + DateFormats.DD_MM_YYYY + "') ");
+                query.Append("and TO_DATE(:TO_DATE, '" + DateFormats.DD_MM_YYYY + "')");
                 _params.Add(new OracleParameter("FROM_DATE", (object)model.FromDate));
                 _params.Add(new OracleParameter("TO_DATE", (object)model.ToDate));
             }

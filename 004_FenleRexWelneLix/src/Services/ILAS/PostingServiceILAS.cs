@@ -76,13 +76,13 @@ namespace FenleRex.WelneLix.Services.ILAS
 	                        DOC_REFERENCE_NO,
 	                        CLIENT_CODE,
 	                        FOLIO_CODE,
-	                        to_char(ISSUE_DATE, '" + EvteTec.DD_MM_YYYY + @"') ISSUE_DATE ,
+	                        to_char(ISSUE_DATE, '" + DateFormats.DD_MM_YYYY + @"') ISSUE_DATE ,
 	                        to_char(ISSUE_DATE, 'yyyy') ISSUE_DATE_YEAR ,
-	                        to_char(COMM_DATE, '" + EvteTec.DD_MM_YYYY + @"') COMM_DATE ,
-	                        to_char(EXPIRY_DATE, '" + EvteTec.DD_MM_YYYY + @"') EXPIRY_DATE ,
-	                        to_char(CREATION_DATE, '" + EvteTec.DD_MM_YYYY + @"') CREATION_DATE ,
+	                        to_char(COMM_DATE, '" + DateFormats.DD_MM_YYYY + @"') COMM_DATE ,
+	                        to_char(EXPIRY_DATE, '" + DateFormats.DD_MM_YYYY + @"') EXPIRY_DATE ,
+	                        to_char(CREATION_DATE, '" + DateFormats.DD_MM_YYYY + @"') CREATION_DATE ,
 	                        CREATED_BY,
-	                        to_char(LAST_UPDATE_DATE, '" + EvteTec.DD_MM_YYYY + @"') LAST_UPDATE_DATE ,
+	                        to_char(LAST_UPDATE_DATE, '" + DateFormats.DD_MM_YYYY + @"') LAST_UPDATE_DATE ,
 	                        LAST_UPDATED_BY,
 	                        REMARKS,
 	                        PREMIUM_BASIS,
@@ -91,12 +91,12 @@ namespace FenleRex.WelneLix.Services.ILAS
 	                        PAYMENT_MODE,
 	                        WAKALA_FEE,
 	                        EXCHANGE_RATE,
-	                        to_char(NEXT_DUE_DATE, '" + EvteTec.DD_MM_YYYY + @"') NEXT_DUE_DATE ,
-	                        to_char(QUOTATION_DATE, '" + EvteTec.DD_MM_YYYY + @"') QUOTATION_DATE ,
+	                        to_char(NEXT_DUE_DATE, '" + DateFormats.DD_MM_YYYY + @"') NEXT_DUE_DATE ,
+	                        to_char(QUOTATION_DATE, '" + DateFormats.DD_MM_YYYY + @"') QUOTATION_DATE ,
 	                        SUB_DOCUMENT_NO,
 	                        ISSUE_COUNT,
 	                        STANDARD_TREATY,
-	                        to_char(POST_DATE, '" + EvteTec.DD_MM_YYYY + @"') POST_DATE ,
+	                        to_char(POST_DATE, '" + DateFormats.DD_MM_YYYY + @"') POST_DATE ,
 	                        POSTING_TAG,
 	                        POST_USER,
 	                        'PKR' BASE_CURRENCY_CODE");
@@ -137,7 +137,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             }
             if (model.MODULE_CODE == MODULE_PR_IL)
             {
-                StringBuilder sqlSelect = new StringBuilder("select " + MilaRo.NVL + "(LOCK_CHECK, 'N') LOCK_CHECK, SL_TYPE,SL_CODE,POLICY,BANK_CODE,BRANCH_CODE,BANK_ACCOUNT,INSTRUMENT_TYPE,INSTRUMENT_AMOUNT,INSTRUMENT_NUMBER,DRAWN_ON,to_char(KNOCKOFF_DATE, '" + EvteTec.DD_MM_YYYY + @"') KNOCKOFF_DATE,to_char(FROM_DATE, 'DD-MM-yyyy') FROM_DATE,to_char(TO_DATE, 'DD-MM-yyyy') TO_DATE,to_char(INSTRUMENT_DATE, '" + EvteTec.DD_MM_YYYY + @"') INSTRUMENT_DATE,DRAWN_ON_BANK,REMARKS,PR_YEAR,PR_MONTH,PR_REF_NO,BANK_ACCOUNT_CODE, 'PKR' CURRENCY_CODE, 'PKR' BASE_CURRENCY_CODE from IL_PR_HEADER_T where 1=1 ");
+                StringBuilder sqlSelect = new StringBuilder("select " + MilaRo.NVL + "(LOCK_CHECK, 'N') LOCK_CHECK, SL_TYPE,SL_CODE,POLICY,BANK_CODE,BRANCH_CODE,BANK_ACCOUNT,INSTRUMENT_TYPE,INSTRUMENT_AMOUNT,INSTRUMENT_NUMBER,DRAWN_ON,to_char(KNOCKOFF_DATE, '" + DateFormats.DD_MM_YYYY + @"') KNOCKOFF_DATE,to_char(FROM_DATE, 'DD-MM-yyyy') FROM_DATE,to_char(TO_DATE, 'DD-MM-yyyy') TO_DATE,to_char(INSTRUMENT_DATE, '" + DateFormats.DD_MM_YYYY + @"') INSTRUMENT_DATE,DRAWN_ON_BANK,REMARKS,PR_YEAR,PR_MONTH,PR_REF_NO,BANK_ACCOUNT_CODE, 'PKR' CURRENCY_CODE, 'PKR' BASE_CURRENCY_CODE from IL_PR_HEADER_T where 1=1 ");
 
                 List<OracleParameter> whereParams = new List<OracleParameter>();
                 foreach (var item in model.keys)
@@ -2288,12 +2288,12 @@ namespace FenleRex.WelneLix.Services.ILAS
                 updateToPosted.Append(" POSTING_TAG='Y' ");
                 updateToPosted.Append(" , POST_USER='").Append(UserName).Append("',LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " ");
                 List<OracleParameter> postParams = new List<OracleParameter>();
-                updateToPosted.Append(" , POST_DATE= to_date(:POST_DATE,'" + EvteTec.DD_MM_YYYY + "') ");
+                updateToPosted.Append(" , POST_DATE= to_date(:POST_DATE,'" + DateFormats.DD_MM_YYYY + "') ");
                 postParams.Add(new OracleParameter("POST_DATE", PostingDate));
                 SiteMasterDataModel site = new SiteMasterDataModel();
                 if (site.BackLogEntry == "N")
                 {
-                    updateToPosted.Append(" , ISSUE_DATE= to_date(:ISSUE_DATE,'" + EvteTec.DD_MM_YYYY + "') ");
+                    updateToPosted.Append(" , ISSUE_DATE= to_date(:ISSUE_DATE,'" + DateFormats.DD_MM_YYYY + "') ");
                     postParams.Add(new OracleParameter("ISSUE_DATE", PostingDate));
                 }
                 updateToPosted.Append(" , DOC_REFERENCE_NO= '").Append(doc.RefNo).Append("' ");
@@ -2308,10 +2308,10 @@ namespace FenleRex.WelneLix.Services.ILAS
 
                     updateToPosted.Append(" , UNDWT_STATUS = '").Append(DocStatus).Append("' ");
                     updateToPosted.Append(" , SUBMIT_TAG = 'Y'");
-                    updateToPosted.Append(" , SUBMIT_DATE = to_date(:SUBMIT_DATE,'" + EvteTec.DD_MM_YYYY + "')").Append("");
+                    updateToPosted.Append(" , SUBMIT_DATE = to_date(:SUBMIT_DATE,'" + DateFormats.DD_MM_YYYY + "')").Append("");
                     postParams.Add(new OracleParameter("SUBMIT_DATE", PostingDate));
                     updateToPosted.Append(" , SUBMIT_BY = '").Append(UserName).Append("'");
-                    updateToPosted.Append(" , FIRST_SUBMISSION_DATE = CASE WHEN FIRST_SUBMISSION_DATE IS NULL THEN to_date(:FIRST_SUBMISSION_DATE,'" + EvteTec.DD_MM_YYYY + "') ELSE FIRST_SUBMISSION_DATE END ");
+                    updateToPosted.Append(" , FIRST_SUBMISSION_DATE = CASE WHEN FIRST_SUBMISSION_DATE IS NULL THEN to_date(:FIRST_SUBMISSION_DATE,'" + DateFormats.DD_MM_YYYY + "') ELSE FIRST_SUBMISSION_DATE END ");
                     postParams.Add(new OracleParameter("FIRST_SUBMISSION_DATE", PostingDate));
                     updateToPosted.Append(" , UNDWT_DECISION = '").Append(DecisionCode).Append("' ");
 
@@ -2366,7 +2366,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             StringBuilder updateToPosted = new StringBuilder("update IL_DOC_HEADER_T set  ");
             updateToPosted.Append(" POSTING_TAG='Y' ");
             updateToPosted.Append(" , POST_USER='").Append(UserName).Append("',LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE=").Append(MilaRo.GetSysdateSyntax()).Append(" ");
-            updateToPosted.Append(" , POST_DATE= to_date('").Append(Sysdate).Append("','" + EvteTec.DD_MM_YYYY + "') ");
+            updateToPosted.Append(" , POST_DATE= to_date('").Append(Sysdate).Append("','" + DateFormats.DD_MM_YYYY + "') ");
             updateToPosted.Append(" ");
             updateToPosted.Append(docHeader.GetWhereCond);
             DB.ExecuteDML(updateToPosted.ToString(), transaction);
@@ -2395,7 +2395,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             string PKVals = DocHeaderUtilityILAS.GetPKValsForInsert(docHeader);
             StringBuilder sqlInsert = new StringBuilder("Insert into IL_DOC_POSTING_HISTORY_T  (")
                 .Append(PKCols).Append(",SERIAL_NO,POST_BY, POST_DATE,MATRIX_ID,VOUCHER_NO,ADVICE_NO,CREATED_BY,CREATION_DATE) ");
-            sqlInsert.Append("values(").Append(PKVals).Append(" ,'").Append(SerialNo).Append("' ,'").Append(UserGlobals.GetUserName()).Append("' , to_date('").Append(VoucherInfo.VOUCHER_DATE).Append("','" + EvteTec.DD_MM_YYYY + "'),'").Append(VoucherInfo.MATRIX_ID).Append("', '").Append(VoucherKey).Append("','").Append(AdviceKey).Append("','").Append(UserGlobals.GetUserName()).Append("',").Append(Sysdate).Append(")");
+            sqlInsert.Append("values(").Append(PKVals).Append(" ,'").Append(SerialNo).Append("' ,'").Append(UserGlobals.GetUserName()).Append("' , to_date('").Append(VoucherInfo.VOUCHER_DATE).Append("','" + DateFormats.DD_MM_YYYY + "'),'").Append(VoucherInfo.MATRIX_ID).Append("', '").Append(VoucherKey).Append("','").Append(AdviceKey).Append("','").Append(UserGlobals.GetUserName()).Append("',").Append(Sysdate).Append(")");
             DB.ExecuteDML(sqlInsert.ToString(), command);
         }
 
@@ -2601,7 +2601,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                         int SNOPRHE1 = Convert.ToInt32(DB.ExecuteQuery(sqlqry.ToString(), command).Rows[0][0].ToString());
                         string queryinst1 = "insert into IL_PR_DETAIL_T (S_NO,ORG_ID, BRANCH_ID, RECEIPT_NO, PR_YEAR,PR_MONTH, DOCUMENT_NO, DOCUMENT_TYPE, ENDORSEMENT_NO,GDH_DOC_REFERENCE_NO, ADVANCE_AMOUNT, ADVANCE_AMOUNT_ADHOC, ISSUE_COUNT, MASTER_REF_NO,RECEIVED_AMOUNT,RECEIVED_AMOUNT_ADHOC,GDH_DOC_REF_NO_KEY,DUE_DATE,APPLICATION_ID)";
                         queryinst1 += "SELECT " + SNOPRHE1 + ",'" + DocHeaderModel.OrgId + "', '" + BranchId + "', '" + PR.RECEIPT_NO + "', '" + PR.PR_YEAR + "', '" + PR.PR_MONTH + "',DOCUMENT_NO,DOCUMENT_TYPE, ENDORSEMENT_NO,";
-                        queryinst1 += "DOC_REFERENCE_NO, ADVANCE_AMOUNT, TOPUP_AMOUNT, ISSUE_COUNT, MASTER_REF_NO,'" + INSTRUMENT_AMOUNT + "','" + PRIORITY_FLAG + "','" + Ref_No + "', " + MilaRo.GetStringAsDate(Date, EvteTec.DD_MM_YYYY) + "," + WelneLix.CalvoVio.ProjectGlobalValues.ILASAppId;
+                        queryinst1 += "DOC_REFERENCE_NO, ADVANCE_AMOUNT, TOPUP_AMOUNT, ISSUE_COUNT, MASTER_REF_NO,'" + INSTRUMENT_AMOUNT + "','" + PRIORITY_FLAG + "','" + Ref_No + "', " + MilaRo.GetStringAsDate(Date, DateFormats.DD_MM_YYYY) + "," + WelneLix.CalvoVio.ProjectGlobalValues.ILASAppId;
                         queryinst1 += " FROM IL_DOC_HEADER_T " + DB.GetWhereFromParam(docObj.GetWhereParams) + " and MASTER_REF_NO  = '" + MASTER_REF_NO + "' ";
                         DB.ExecuteDML(queryinst1, docObj.GetWhereParams, command);
                         if (SL0 == "Y")
@@ -2675,8 +2675,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             sql.Append(" from IL_DOC_HEADER_T ");
             sql.Append(" where nvl(POSTING_TAG, 'N')='N' ");
             sql.Append(" AND DOCUMENT_TYPE='P' and trunc(CREATION_DATE) between ");
-            sql.Append(" to_date(:FROM_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') ");
-            sql.Append(" and to_date(:TO_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') ");
+            sql.Append(" to_date(:FROM_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') ");
+            sql.Append(" and to_date(:TO_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') ");
             OracleParameter[] dateParams = new OracleParameter[2];
             dateParams[0] = new OracleParameter("FROM_DATE", model.FromDate);
             dateParams[1] = new OracleParameter("TO_DATE", model.ToDate);

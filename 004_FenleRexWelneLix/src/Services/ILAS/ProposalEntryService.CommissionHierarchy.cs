@@ -281,7 +281,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             sb.Append(" and header.MODEL_ID = :H_MODEL_ID ");
             // COMM_DATE is passed as text and parsed with the same day-month-year format used to
             // build it. An open-ended setup, with no end date, counts as effective up to today.
-            sb.Append(" and to_date(:COMM_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("')  ");
+            sb.Append(" and to_date(:COMM_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("')  ");
             sb.Append(" between trunc(header.EFFECTIVE_START_DATE) and trunc(").Append(MilaRo.NVL).Append("(header.EFFECTIVE_END_DATE,sysdate)) ");
             sb.Append(" and header.ORG_ID = detail.ORG_ID ");
             sb.Append(" and header.MAIN_PRODUCT_CODE = detail.MAIN_PRODUCT_CODE ");

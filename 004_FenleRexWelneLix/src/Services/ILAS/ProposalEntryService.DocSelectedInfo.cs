@@ -329,7 +329,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             // The date is formatted in SQL, so the result is already display text in the
             // DD_MON_YYYY_DASH format.
-            StringBuilder SB = new StringBuilder(@"SELECT TO_CHAR(MAX(DAYEND_DATE), '" + EvteTec.DD_MON_YYYY_DASH + @"') AS DAYEND_DATE FROM IL_DAY_END_PROCESS_T ");
+            StringBuilder SB = new StringBuilder(@"SELECT TO_CHAR(MAX(DAYEND_DATE), '" + DateFormats.DD_MON_YYYY_DASH + @"') AS DAYEND_DATE FROM IL_DAY_END_PROCESS_T ");
             OracleParameter[] P = new OracleParameter[0];
             if (doc != null)
             {

@@ -32,7 +32,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             sbSQLInner.Append(" ,a.DOCUMENT_NO, a.RECORD_TYPE, a.DOCUMENT_YEAR, a.ISSUE_COUNT, a.ENDORSEMENT_NO, a.APPLICATION_ID, b.SERIAL_NO ");
             // The creation date and time are returned as two separate text columns, so callers get
             // a display date and a 24-hour time.
-            sbSQLInner.Append(" ,b.COMMENTS, b.CREATED_BY, to_char(b.CREATION_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') CREATION_DATE,to_char(b.CREATION_DATE,'hh24:mi:ss') As CREATION_DATE_TIME");
+            sbSQLInner.Append(" ,b.COMMENTS, b.CREATED_BY, to_char(b.CREATION_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') CREATION_DATE,to_char(b.CREATION_DATE,'hh24:mi:ss') As CREATION_DATE_TIME");
             sbSQLInner.Append(" from IL_DOC_HEADER_T a, IL_DOC_ALT_COMMENTS_T b ");
             // The join conditions below all begin with AND, so they rely on this text already
             // opening the WHERE clause.
@@ -89,23 +89,23 @@ namespace FenleRex.WelneLix.Services.ILAS
             _SbColumns.Append(", a.WAKALA_FEE, a.LOADING_OVRD_RATE, a.LOADING_RATE, a.POLICY_FEE, a.OVERRIDING_RATE, a.EXCHANGE_RATE");
             _SbColumns.Append(",a.LOADING_RATE, a.SUB_DOCUMENT_NO, a.ISSUE_COUNT, a.CREATED_BY ");
             _SbColumns.Append(",a.SUB_PRODUCT_CODE, a.STANDARD_TREATY ");
-            _SbColumns.Append(",to_char(NEXT_DUE_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') NEXT_DUE_DATE");
-            _SbColumns.Append(",to_char(QUOTATION_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') QUOTATION_DATE");
-            _SbColumns.Append(",to_char(a.CREATION_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') CREATION_DATE");
-            _SbColumns.Append(",to_char(a.DOB1,'").Append(EvteTec.DD_MM_YYYY).Append("') DOB1");
-            _SbColumns.Append(",to_char(a.DOB2,'").Append(EvteTec.DD_MM_YYYY).Append("') DOB2");
-            _SbColumns.Append(",to_char(a.ISSUE_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') ISSUE_DATE");
-            _SbColumns.Append(",to_char(a.ISSUE_DATE,'").Append(EvteTec.DD_MON_YYYY_DASH).Append("') ISSUE_DATE_DISPLAY");
-            _SbColumns.Append(",to_char(a.COMM_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') COMM_DATE");
-            _SbColumns.Append(",to_char(a.COMM_DATE,'").Append(EvteTec.DD_MON_YYYY_DASH).Append("') COMM_DATE_DISPLAY");
-            _SbColumns.Append(",to_char(a.PROPOSAL_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') PROPOSAL_DATE");
-            _SbColumns.Append(",to_char(a.DOC_DISPATCH_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') DOC_DISPATCH_DATE");
-            _SbColumns.Append(",to_char(a.DOC_RECEIVE_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') DOC_RECEIVE_DATE");
-            _SbColumns.Append(",to_char(a.RECEIVE_ACK_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') RECEIVE_ACK_DATE");
-            _SbColumns.Append(",to_char(a.CANCELLATION_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') CANCELLATION_DATE");
-            _SbColumns.Append(",to_char(a.CANCEL_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') CANCEL_DATE");
-            _SbColumns.Append(",to_char(a.ALTERATION_ISSUE_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') ALTERATION_ISSUE_DATE");
-            _SbColumns.Append(",to_char(a.ALTERATION_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') ALTERATION_DATE");
+            _SbColumns.Append(",to_char(NEXT_DUE_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') NEXT_DUE_DATE");
+            _SbColumns.Append(",to_char(QUOTATION_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') QUOTATION_DATE");
+            _SbColumns.Append(",to_char(a.CREATION_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') CREATION_DATE");
+            _SbColumns.Append(",to_char(a.DOB1,'").Append(DateFormats.DD_MM_YYYY).Append("') DOB1");
+            _SbColumns.Append(",to_char(a.DOB2,'").Append(DateFormats.DD_MM_YYYY).Append("') DOB2");
+            _SbColumns.Append(",to_char(a.ISSUE_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') ISSUE_DATE");
+            _SbColumns.Append(",to_char(a.ISSUE_DATE,'").Append(DateFormats.DD_MON_YYYY_DASH).Append("') ISSUE_DATE_DISPLAY");
+            _SbColumns.Append(",to_char(a.COMM_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') COMM_DATE");
+            _SbColumns.Append(",to_char(a.COMM_DATE,'").Append(DateFormats.DD_MON_YYYY_DASH).Append("') COMM_DATE_DISPLAY");
+            _SbColumns.Append(",to_char(a.PROPOSAL_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') PROPOSAL_DATE");
+            _SbColumns.Append(",to_char(a.DOC_DISPATCH_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') DOC_DISPATCH_DATE");
+            _SbColumns.Append(",to_char(a.DOC_RECEIVE_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') DOC_RECEIVE_DATE");
+            _SbColumns.Append(",to_char(a.RECEIVE_ACK_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') RECEIVE_ACK_DATE");
+            _SbColumns.Append(",to_char(a.CANCELLATION_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') CANCELLATION_DATE");
+            _SbColumns.Append(",to_char(a.CANCEL_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') CANCEL_DATE");
+            _SbColumns.Append(",to_char(a.ALTERATION_ISSUE_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') ALTERATION_ISSUE_DATE");
+            _SbColumns.Append(",to_char(a.ALTERATION_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') ALTERATION_DATE");
             // SORT_ID is the creation date as plain ddmmyyyy text, so 5 March 2024 gives
             // "05032024".
             _SbColumns.Append(", to_char(a.CREATION_DATE,'dd')||to_char(a.CREATION_DATE,'mm')||to_char(a.CREATION_DATE,'yyyy') SORT_ID");
@@ -128,7 +128,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         public DataTable GetPolicyHoldRelease(CommonParamsDataModel model)
         {
             // 'R', 'H' and 'D' map to readable labels. Any other code yields a null PROCESS_TYPE.
-            StringBuilder sbMain = new StringBuilder("SELECT CASE WHEN PROCESS_TYPE='R' THEN 'RELEASE' WHEN PROCESS_TYPE='H' THEN 'HOLD' WHEN PROCESS_TYPE = 'D' THEN 'Hold with De-Unitization' END AS PROCESS_TYPE,DOCUMENT_REF_NO,to_char(REQUEST_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') REQUEST_DATE_DISPLAY,PROCESS_DATE, to_char(PROCESS_DATE , '" + EvteTec.DD_MON_YYYY_DASH + "') PROCESS_DATE_DISPLAY,");
+            StringBuilder sbMain = new StringBuilder("SELECT CASE WHEN PROCESS_TYPE='R' THEN 'RELEASE' WHEN PROCESS_TYPE='H' THEN 'HOLD' WHEN PROCESS_TYPE = 'D' THEN 'Hold with De-Unitization' END AS PROCESS_TYPE,DOCUMENT_REF_NO,to_char(REQUEST_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') REQUEST_DATE_DISPLAY,PROCESS_DATE, to_char(PROCESS_DATE , '" + DateFormats.DD_MON_YYYY_DASH + "') PROCESS_DATE_DISPLAY,");
             sbMain.Append("REQUEST_DATE,PROCESS_COMMENTS FROM IL_POLICY_HOLD_T WHERE POST_FLAG='Y' AND ORG_ID=" + model.OrgId.ToString() + " AND DOCUMENT_REF_NO='" + EscapeSqlLiteral(model.MasterRefNo) + "' ORDER BY PROCESS_DATE DESC");
 
             return DB.ExecuteQuery(sbMain.ToString());
@@ -155,7 +155,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             StringBuilder sbQuery = new StringBuilder();
             // The inner query reduces each installment year to its earliest due date. The outer
             // query keeps only those later than the latest due date that is posted or waived.
-            sbQuery.Append(" SELECT min(to_char(DUE_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("')) AS DUEDATE FROM (");
+            sbQuery.Append(" SELECT min(to_char(DUE_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("')) AS DUEDATE FROM (");
             // The endorsement-free key is used so that installments are matched across every
             // endorsement of the policy.
             sbQuery.Append(" SELECT installment_year,min (due_date) due_date FROM IL_DOC_INSTALLMENTS_ALLOC_T ").Append(DB.GetWhereFromParam(header.GetWhereParamsWihoutEndorsement)).Append(" group by installment_year) a where a.due_date > (SELECT MAX(due_date) due_date FROM IL_DOC_INSTALLMENTS_ALLOC_T ");
@@ -177,7 +177,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             sbSQLInner.Append(" select a.ORG_ID, a.BRANCH_ID, a.MAIN_PRODUCT_CODE, a.SUB_PRODUCT_CODE, a.TAKAFUL_TYPE, a.DOCUMENT_TYPE, a.DOCUMENT_NO, a.RECORD_TYPE, a.DOCUMENT_YEAR, a.ISSUE_COUNT, a.ENDORSEMENT_NO,a.APPLICATION_ID,a.SERIAL_NO,a.CBC_STATUS_CODE,a.CBC_REASON_CODE ");
             // FILE_PATH is selected twice, the second time under a separate alias, so a caller can
             // reformat one copy and keep the raw path.
-            sbSQLInner.Append(" ,TO_CHAR(a.REMINDER_DATE, '" + EvteTec.DD_MM_YYYY + "') REMINDER_DATE,a.REMARKS ,b.STATUS_DESC,c.REASON_DESC,FILE_PATH,FILE_PATH FILE_PATH_FORMATTED ");
+            sbSQLInner.Append(" ,TO_CHAR(a.REMINDER_DATE, '" + DateFormats.DD_MM_YYYY + "') REMINDER_DATE,a.REMARKS ,b.STATUS_DESC,c.REASON_DESC,FILE_PATH,FILE_PATH FILE_PATH_FORMATTED ");
             sbSQLInner.Append(" from TK_ILL_DOC_CBC_T a  ");
             sbSQLInner.Append(" left outer join IL_CBC_STATUS_SETUP_T b on (a.ORG_ID = b.ORG_ID and a.CBC_STATUS_CODE=b.STATUS_ID) ");
             sbSQLInner.Append(" left outer join IL_CBC_REASON_SETUP_T c on ( a.ORG_ID = c.ORG_ID and a.CBC_REASON_CODE=c.REASON_ID) ");

@@ -43,12 +43,12 @@ namespace FenleRex.WelneLix.Services.ILAS
             // changed by this reassignment, but the assignments above already changed it in place.
             model = DocHeaderUtilityILAS.GetDocObjHeaderOnly(model.ReferenceKey, model.RecordType, model.DocType);
 
-            StringBuilder fields = new StringBuilder("INSTALLMENT_NO,to_char(DUE_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') DUE_DATE,").Append(MilaRo.NVL).Append("(BASIC_CONTRIBUTION_MODAL,0) BASIC_CONTRIBUTION_MODAL ");
-            fields.Append(" ,to_char(PERIOD_END_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') END_DATE,INSTALLMENT_DAYS,INSTALLMENT_YEAR,WAKALA_AMOUNT");
+            StringBuilder fields = new StringBuilder("INSTALLMENT_NO,to_char(DUE_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') DUE_DATE,").Append(MilaRo.NVL).Append("(BASIC_CONTRIBUTION_MODAL,0) BASIC_CONTRIBUTION_MODAL ");
+            fields.Append(" ,to_char(PERIOD_END_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') END_DATE,INSTALLMENT_DAYS,INSTALLMENT_YEAR,WAKALA_AMOUNT");
             fields.Append(" ,").Append(MilaRo.NVL).Append("(RIDER_CONTRIBUTION_MODAL, 0) RIDER_CONTRIBUTION_MODAL ");
             fields.Append(" ,").Append(MilaRo.NVL).Append("(TOTAL_CONTRIBUTION_MODAL, 0) TOTAL_CONTRIBUTION_MODAL ");
             fields.Append(" ,case INSTALLMENT_TYPE when 'P' THEN 'Policy items' when 'A' then 'Alteraion items' else '' end INSTALLMENT_TYPE ");
-            fields.Append(" ,to_char(POST_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') POST_DATE").Append(", ").Append(MilaRo.NVL + "(WAIVED_TAG,'N') WAIVED_TAG, ").Append(MilaRo.NVL + "(POSTING_TAG,'N') POSTING_TAG ");
+            fields.Append(" ,to_char(POST_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') POST_DATE").Append(", ").Append(MilaRo.NVL + "(WAIVED_TAG,'N') WAIVED_TAG, ").Append(MilaRo.NVL + "(POSTING_TAG,'N') POSTING_TAG ");
 
             // IS_DUE is 'Y' for instalments due on or before today. For reinstatement, when a
             // posted instalment exists, the flag also requires the due date to fall after the last
@@ -62,7 +62,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 // The date string is placed straight into the SQL text, not bound as a parameter.
                 // It must already be in DD_MM_YYYY form for to_date to parse it.
                 if (!string.IsNullOrEmpty(LastPostedInstallmentDate))
-                    fields.Append(" and trunc(DUE_DATE) > to_date('").Append(LastPostedInstallmentDate).Append("','").Append(EvteTec.DD_MM_YYYY).Append("') ");
+                    fields.Append(" and trunc(DUE_DATE) > to_date('").Append(LastPostedInstallmentDate).Append("','").Append(DateFormats.DD_MM_YYYY).Append("') ");
             }
             else
                 fields.Append(" , case when trunc(DUE_DATE) <= trunc(").Append(MilaRo.GetSysdateSyntax()).Append(") ");
@@ -144,8 +144,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             model.RecordType = "O";
             DataSet dataSet = new DataSet();
             StringBuilder query = new StringBuilder("select ALLOCATION_ID,ALLOCATION_TYPE,AMOUNT,POLICY_YEAR,MEMBER_AGE,alloc_type.TYPE_DESC ALLOCATION_TYPE_DESC ");
-            query.Append(" ,to_char(DUE_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') DUE_DATE");
-            query.Append(" ,to_char(TRANSACTION_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') TRANSACTION_DATE, TYPE_DESC, a.MONTH_NO");
+            query.Append(" ,to_char(DUE_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') DUE_DATE");
+            query.Append(" ,to_char(TRANSACTION_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') TRANSACTION_DATE, TYPE_DESC, a.MONTH_NO");
             query.Append(" from IL_DOC_ALLOCATIONHD_T a, IL_ALLOC_TYPE_SETUP_T alloc_type  ");
             query.Append(" ").Append(DB.GetWhereFromParamWithAlias(model.GetWhereParams, "a")).Append(" ");
             query.Append(" and a.ORG_ID = alloc_type.ORG_ID  ");
@@ -159,8 +159,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             query.Append(" , b.TYPE_DESC TRANSACTION_TYPE_DESC, a.MONTH_NO,a.ALLOCATION_TYPE,alloc_type.TYPE_DESC ALLOCATION_TYPE_DESC,a.REVERSAL_TAG ");
             query.Append(" ,a.SUB_SERIAL_NO_REV,a.PREV_CASH_VALUE,a.CURRENT_CASH_VALUE,a.MEMBER_AGE ");
             query.Append(" , case when b.DEDUCTION_TYPE = 'A' then 'Allocation' else 'Deduction' end as DEDUCTION_DESC ");
-            query.Append(" ,to_char(TRANSACTION_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') TRANSACTION_DATE ");
-            query.Append(" ,to_char(REQUESTED_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') REQUESTED_DATE ");
+            query.Append(" ,to_char(TRANSACTION_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') TRANSACTION_DATE ");
+            query.Append(" ,to_char(REQUESTED_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') REQUESTED_DATE ");
             query.Append(" , ben.BENEFIT_DESC RIDER_DESC ");
 
             query.Append(" from IL_DOC_ALLOCATIONDTL_T a");
@@ -182,8 +182,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             detailsTable.TableName = "AllocationDetails";
 
             query = new StringBuilder("select ALLOCATION_ID, SUB_SERIAL_NO,a.CHARGE_RATE,a.CHARGE_AMOUNT,a.CHARGE_NET_RATE,a.CHARGE_NET_AMOUNT,a.RIDER_CODE, a.CHARGE_CODE, ben.BENEFIT_DESC RIDER_DESC  ");
-            query.Append(" , to_char(a.CREATION_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') CREATION_DATE ");
-            query.Append(" ,to_char(TRANSACTION_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') TRANSACTION_DATE ");
+            query.Append(" , to_char(a.CREATION_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') CREATION_DATE ");
+            query.Append(" ,to_char(TRANSACTION_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') TRANSACTION_DATE ");
             query.Append(" , c.TYPE_DESC TRANSACTION_TYPE_DESC ");
             query.Append(" , a.MONTH_NO,a.ALLOCATION_TYPE,alloc_type.TYPE_DESC ALLOCATION_TYPE_DESC ");
             query.Append(" from IL_DOC_ALLOC_DTL_CHARGES_NEW_T a ");
@@ -199,9 +199,9 @@ namespace FenleRex.WelneLix.Services.ILAS
             chargesdetailsTable.TableName = "AllocationChargesDetails";
 
             query = new StringBuilder("select ALLOCATION_ID, SUB_SERIAL_NO, FUND_DESC, FUND_SHARE, TOTAL_NET_AMOUNT, UNIT_PRICE, round(").Append(MilaRo.NVL).Append("(NO_OF_UNITS,0),").Append(ProjectGlobalValues.DECIMALS_UNIT).Append(") NO_OF_UNITS,a.REVERSAL_TAG, a.RI_NET_AMOUNT,a.BID_OFFER_RATE,a.BID_OFFER_AMOUNT ");
-            query.Append(" , to_char(a.CREATION_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') CREATION_DATE ");
-            query.Append(" ,INITCAP(to_char(UNIT_PROCESS_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("')) UNIT_PROCESS_DATE ");
-            query.Append(" ,to_char(TRANSACTION_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') TRANSACTION_DATE ");
+            query.Append(" , to_char(a.CREATION_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') CREATION_DATE ");
+            query.Append(" ,INITCAP(to_char(UNIT_PROCESS_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("')) UNIT_PROCESS_DATE ");
+            query.Append(" ,to_char(TRANSACTION_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') TRANSACTION_DATE ");
             query.Append(" , case when c.DEDUCTION_TYPE = 'A' then 'Allocation' else 'Deduction' end as DEDUCTION_DESC ");
             query.Append(" , c.TYPE_DESC TRANSACTION_TYPE_DESC ");
             query.Append(" , a.MONTH_NO,a.ALLOCATION_TYPE,alloc_type.TYPE_DESC ALLOCATION_TYPE_DESC,a.UNIT_POSTING_TAG, a.ALLOCATION_POSTING_TAG ");
@@ -225,8 +225,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             query.Append(" , b.AGENT_NAME, agc.CHANNEL_NAME, agd.MODEL_NAME, agds.DESIGNATION_NAME, agds.DESIGNATION_LEVEL ");
             query.Append(" , case when a.AGENCY_TYPE = 'P' then 'Primary' when a.AGENCY_TYPE ='O' then 'Overriding' else '-' end as AGENCY_TYPE_DESC ");
             query.Append(" , a.AGENCY_TYPE,a.REVERSAL_TAG,a.ALLOCATION_TYPE    ");
-            query.Append(" , to_char(a.CREATION_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') CREATION_DATE ");
-            query.Append(" ,to_char(TRANSACTION_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') TRANSACTION_DATE ");
+            query.Append(" , to_char(a.CREATION_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') CREATION_DATE ");
+            query.Append(" ,to_char(TRANSACTION_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') TRANSACTION_DATE ");
             query.Append(" , case when c.DEDUCTION_TYPE = 'A' then 'Allocation' else 'Deduction' end as DEDUCTION_DESC ");
             query.Append(" , c.TYPE_DESC TRANSACTION_TYPE_DESC, a.MONTH_NO,alloc_type.TYPE_DESC ALLOCATION_TYPE_DESC, a.COMMISSION_NATURE,a.DEFERRED_TAG ");
             query.Append(" , a.JUMP_TAG, a.JUMP_TAG_ADHOC, a.JUMP_TAG_BUS_CREDIT_REGULAR, a.JUMP_TAG_BUS_CREDIT_ADHOC, a.BUS_CREDIT_ADHOC, a.BUS_CREDIT_REGULAR ");
@@ -365,7 +365,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             query.Append(" , QUOTA_SHARE_SA,QUOTA_SHARE_CONTRIBUTION,QUOTA_SHARE_LIMIT,TREATY_LIMIT, a.TRANSACTION_TYPE, b.TYPE_DESC TRANSACTION_TYPE_DESC,a.REVERSAL_TAG,a.NET_RATE ");
             query.Append(" , a.MONTH_NO,a.ALLOCATION_TYPE,alloc_type.TYPE_DESC ALLOCATION_TYPE_DESC ");
             query.Append(" , case when b.DEDUCTION_TYPE = 'A' then 'Allocation' else 'Deduction' end as DEDUCTION_DESC ");
-            query.Append(" ,to_char(TRANSACTION_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') TRANSACTION_DATE ");
+            query.Append(" ,to_char(TRANSACTION_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') TRANSACTION_DATE ");
             query.Append(" from IL_DOC_ALLOC_DTL_REINS_T a  ");
             query.Append(" left outer join GLAS_BENEFIT_SETUP_T ben on (ben.ORG_ID = a.ORG_ID  and ben.BENEFIT_CODE=a.RIDER_CODE and a.MAIN_PRODUCT_CODE=:BEN_MAIN_PRODUCT_CODE and a.SUB_PRODUCT_CODE=:BEN_SUB_PRODUCT_CODE AND ben.APPLICATION_ID=:BEN_APPLICATION_ID) ");
             query.Append(" , IL_ALLOC_TRANS_TYPE_T b, IL_ALLOC_TYPE_SETUP_T alloc_type  ");

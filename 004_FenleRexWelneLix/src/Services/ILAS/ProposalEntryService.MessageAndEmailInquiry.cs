@@ -225,23 +225,23 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             colName.Append(",a.SUB_PRODUCT_CODE, a.STANDARD_TREATY ");
 
-            colName.Append(",to_char(NEXT_DUE_DATE,'" + EvteTec.DD_MM_YYYY + "') NEXT_DUE_DATE");
-            colName.Append(",to_char(QUOTATION_DATE,'" + EvteTec.DD_MM_YYYY + "') QUOTATION_DATE");
-            colName.Append(",to_char(a.CREATION_DATE,'" + EvteTec.DD_MM_YYYY + "') CREATION_DATE");
-            colName.Append(",to_char(a.DOB1,'" + EvteTec.DD_MM_YYYY + "') DOB1");
-            colName.Append(",to_char(a.DOB2,'" + EvteTec.DD_MM_YYYY + "') DOB2");
-            colName.Append(",to_char(a.ISSUE_DATE,'" + EvteTec.DD_MM_YYYY + "') ISSUE_DATE");
-            colName.Append(",to_char(a.ISSUE_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') ISSUE_DATE_DISPLAY");
-            colName.Append(",to_char(a.COMM_DATE,'" + EvteTec.DD_MM_YYYY + "') COMM_DATE");
-            colName.Append(",to_char(a.COMM_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') COMM_DATE_DISPLAY");
-            colName.Append(",to_char(a.PROPOSAL_DATE,'" + EvteTec.DD_MM_YYYY + "') PROPOSAL_DATE");
-            colName.Append(",to_char(a.DOC_DISPATCH_DATE,'" + EvteTec.DD_MM_YYYY + "') DOC_DISPATCH_DATE");
-            colName.Append(",to_char(a.DOC_RECEIVE_DATE,'" + EvteTec.DD_MM_YYYY + "') DOC_RECEIVE_DATE");
-            colName.Append(",to_char(a.RECEIVE_ACK_DATE,'" + EvteTec.DD_MM_YYYY + "') RECEIVE_ACK_DATE");
-            colName.Append(",to_char(a.CANCELLATION_DATE,'" + EvteTec.DD_MM_YYYY + "') CANCELLATION_DATE");
-            colName.Append(",to_char(a.CANCEL_DATE,'" + EvteTec.DD_MM_YYYY + "') CANCEL_DATE");
-            colName.Append(",to_char(a.ALTERATION_ISSUE_DATE,'" + EvteTec.DD_MM_YYYY + "') ALTERATION_ISSUE_DATE");
-            colName.Append(",to_char(a.ALTERATION_DATE,'" + EvteTec.DD_MM_YYYY + "') ALTERATION_DATE");
+            colName.Append(",to_char(NEXT_DUE_DATE,'" + DateFormats.DD_MM_YYYY + "') NEXT_DUE_DATE");
+            colName.Append(",to_char(QUOTATION_DATE,'" + DateFormats.DD_MM_YYYY + "') QUOTATION_DATE");
+            colName.Append(",to_char(a.CREATION_DATE,'" + DateFormats.DD_MM_YYYY + "') CREATION_DATE");
+            colName.Append(",to_char(a.DOB1,'" + DateFormats.DD_MM_YYYY + "') DOB1");
+            colName.Append(",to_char(a.DOB2,'" + DateFormats.DD_MM_YYYY + "') DOB2");
+            colName.Append(",to_char(a.ISSUE_DATE,'" + DateFormats.DD_MM_YYYY + "') ISSUE_DATE");
+            colName.Append(",to_char(a.ISSUE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') ISSUE_DATE_DISPLAY");
+            colName.Append(",to_char(a.COMM_DATE,'" + DateFormats.DD_MM_YYYY + "') COMM_DATE");
+            colName.Append(",to_char(a.COMM_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') COMM_DATE_DISPLAY");
+            colName.Append(",to_char(a.PROPOSAL_DATE,'" + DateFormats.DD_MM_YYYY + "') PROPOSAL_DATE");
+            colName.Append(",to_char(a.DOC_DISPATCH_DATE,'" + DateFormats.DD_MM_YYYY + "') DOC_DISPATCH_DATE");
+            colName.Append(",to_char(a.DOC_RECEIVE_DATE,'" + DateFormats.DD_MM_YYYY + "') DOC_RECEIVE_DATE");
+            colName.Append(",to_char(a.RECEIVE_ACK_DATE,'" + DateFormats.DD_MM_YYYY + "') RECEIVE_ACK_DATE");
+            colName.Append(",to_char(a.CANCELLATION_DATE,'" + DateFormats.DD_MM_YYYY + "') CANCELLATION_DATE");
+            colName.Append(",to_char(a.CANCEL_DATE,'" + DateFormats.DD_MM_YYYY + "') CANCEL_DATE");
+            colName.Append(",to_char(a.ALTERATION_ISSUE_DATE,'" + DateFormats.DD_MM_YYYY + "') ALTERATION_ISSUE_DATE");
+            colName.Append(",to_char(a.ALTERATION_DATE,'" + DateFormats.DD_MM_YYYY + "') ALTERATION_DATE");
             colName.Append(", to_char(a.CREATION_DATE,'dd')||to_char(a.CREATION_DATE,'mm')||to_char(a.CREATION_DATE,'yyyy') SORT_ID");
 
             colName.Append(",a.SECOND_LIFE,a.NAME1, a.NAME2, a.AGE1, a.AGE2, a.GENDER1, a.GENDER2, a.POLICY_TERM, a.SUM_COVERED, a.SUM_COVERED_INDEX");

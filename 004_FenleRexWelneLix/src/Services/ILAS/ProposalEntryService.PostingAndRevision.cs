@@ -615,7 +615,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             // The commencement date is passed as a string and parsed with the DD_MM_YYYY mask, so
             // Convert.ToString of CommDate must give that format under the server culture or
             // to_date fails.
-            query.Append(" and to_date(:COMM_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') ");
+            query.Append(" and to_date(:COMM_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') ");
             // A header with no end date counts as open up to today, so a commencement date in the
             // future does not match an open header.
             query.Append(" between trunc(header.EFFECTIVE_START_DATE) and trunc(").Append(MilaRo.NVL).Append("(header.EFFECTIVE_END_DATE,sysdate)) ");

@@ -398,7 +398,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             List<OracleParameter> _parameters = new List<OracleParameter>(model.GetWhereParams);
             StringBuilder sbSql = new StringBuilder("select a.ORG_ID, a.BRANCH_ID, a.MAIN_PRODUCT_CODE, a.SUB_PRODUCT_CODE, a.TAKAFUL_TYPE, a.DOCUMENT_TYPE, a.DOCUMENT_NO, a.RECORD_TYPE, a.DOCUMENT_YEAR, a.ISSUE_COUNT, a.ENDORSEMENT_NO,a.APPLICATION_ID,a.IMMUNIZATION_ID,a.CLIENT_CODE,a.IMMUNIZATION_TYPE, ");
-            sbSql.Append(" case a.IMMUNIZATION_DOSE when '1' then '1st Dose' when '2' then '2nd Dose' when '3' then 'Booster' end IMMUNIZATION_DOS ,a.IMMUNIZATION_DOSE, TO_CHAR(a.IMMUNIZATION_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') IMMUNIZATION_DATE,c.DESCRIPTION IMMUNIZATION  ");
+            sbSql.Append(" case a.IMMUNIZATION_DOSE when '1' then '1st Dose' when '2' then '2nd Dose' when '3' then 'Booster' end IMMUNIZATION_DOS ,a.IMMUNIZATION_DOSE, TO_CHAR(a.IMMUNIZATION_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') IMMUNIZATION_DATE,c.DESCRIPTION IMMUNIZATION  ");
             sbSql.Append(" from IL_DOC_CLIENT_IMMN_HIST_T a , GEN_PARAM_SETUPHD_T b, GEN_PARAM_SETUP_DTL_T c ");
             sbSql.Append(DB.GetWhereFromParamWithAlias(model.GetWhereParams, "a"));
             if (fromSource == "CL")

@@ -119,7 +119,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             if (!string.IsNullOrEmpty(model.FromDateSubmit))
             {
                 bReverseSearch = true;
-                lsWhere.Append(" and trunc(a.SUBMIT_DATE) BETWEEN to_date('").Append(EscapeSqlLiteral(model.FromDateSubmit)).Append("','" + EvteTec.DD_MM_YYYY + "') AND to_date('").Append(EscapeSqlLiteral(model.ToDateSubmit)).Append("','" + EvteTec.DD_MM_YYYY + "') ");
+                lsWhere.Append(" and trunc(a.SUBMIT_DATE) BETWEEN to_date('").Append(EscapeSqlLiteral(model.FromDateSubmit)).Append("','" + DateFormats.DD_MM_YYYY + "') AND to_date('").Append(EscapeSqlLiteral(model.ToDateSubmit)).Append("','" + DateFormats.DD_MM_YYYY + "') ");
             }
             if (!string.IsNullOrEmpty(model.Status) && model.Status != "All")
             {
@@ -167,7 +167,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 {
                     throw new JaldaTec("Not a Valid From and To Date, only 30 days records are allowed, please check dates ");
                 }
-                lsWhere.Append(" AND trunc(a.CREATION_DATE) between  to_date('" + EscapeSqlLiteral(model.FromDate) + "','" + EvteTec.DD_MM_YYYY + "') and to_date('" + EscapeSqlLiteral(model.ToDate) + "','" + EvteTec.DD_MM_YYYY + "') ");
+                lsWhere.Append(" AND trunc(a.CREATION_DATE) between  to_date('" + EscapeSqlLiteral(model.FromDate) + "','" + DateFormats.DD_MM_YYYY + "') and to_date('" + EscapeSqlLiteral(model.ToDate) + "','" + DateFormats.DD_MM_YYYY + "') ");
             }
             else
             {
@@ -317,8 +317,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             System.Text.StringBuilder lsSQLBuilder = new System.Text.StringBuilder("");
             lsSQLBuilder.Append("SELECT a.*, f.CLIENT_DESC ");
-            lsSQLBuilder.Append(" ,to_char(ALTERATION_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') ALTERATION_DATE_FORMATTED ");
-            lsSQLBuilder.Append(" ,to_char(CANCELLATION_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') CANCELLATION_DATE_FORMATTED ");
+            lsSQLBuilder.Append(" ,to_char(ALTERATION_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') ALTERATION_DATE_FORMATTED ");
+            lsSQLBuilder.Append(" ,to_char(CANCELLATION_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') CANCELLATION_DATE_FORMATTED ");
             lsSQLBuilder.Append(" ,DESCRIPTION ALTERATION_DESCRIPTION");
             lsSQLBuilder.Append(" from IL_DOC_HEADER_T a ");
             lsSQLBuilder.Append("	left join GLAS_CLIENT_SETUP_T f on (a.ORG_ID = f.ORG_ID and a.CLIENT_CODE = f.CLIENT_CODE)  ");
@@ -467,7 +467,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         public string GetLastInstallmentPostingDate(DocumentHeaderModelILAS model)
         {
             string result = null;
-            string lsSQL = new System.Text.StringBuilder("select to_char(POST_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') from IL_DOC_INSTALLMENTS_T ").Append(DB.GetWhereFromParam(model.GetWhereParams)).Append(" and ").Append(MilaRo.NVL).Append("(POSTING_TAG,'N')='Y' and POST_DATE is not null order by INSTALLMENT_NO desc ").ToString();
+            string lsSQL = new System.Text.StringBuilder("select to_char(POST_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') from IL_DOC_INSTALLMENTS_T ").Append(DB.GetWhereFromParam(model.GetWhereParams)).Append(" and ").Append(MilaRo.NVL).Append("(POSTING_TAG,'N')='Y' and POST_DATE is not null order by INSTALLMENT_NO desc ").ToString();
             DataTable ldtbData = DB.ExecuteQuery(lsSQL, model.GetWhereParams);
             if (ldtbData.Rows.Count > 0)
             {

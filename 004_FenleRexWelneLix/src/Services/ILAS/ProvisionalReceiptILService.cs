@@ -49,8 +49,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             if (!String.IsNullOrEmpty(model.FromDate) && !String.IsNullOrEmpty(model.ToDate))
             {
                 whereClause.Append(" AND TRUNC(ISSUE_DATE)  ");
-                whereClause.Append(" BETWEEN TO_DATE(:FROM_DATE,'" + EvteTec.DD_MM_YYYY + "')  ");
-                whereClause.Append(" AND TO_DATE(:TO_DATE,'" + EvteTec.DD_MM_YYYY + "')");
+                whereClause.Append(" BETWEEN TO_DATE(:FROM_DATE,'" + DateFormats.DD_MM_YYYY + "')  ");
+                whereClause.Append(" AND TO_DATE(:TO_DATE,'" + DateFormats.DD_MM_YYYY + "')");
                 paramList.Add(new OracleParameter("FROM_DATE", model.FromDate.ToLower()));
                 paramList.Add(new OracleParameter("TO_DATE", model.ToDate.ToLower()));
             }
@@ -76,10 +76,10 @@ namespace FenleRex.WelneLix.Services.ILAS
             Query.Append(MilaRo.NVL).Append("(LOCK_CHECK,'N') LOCK_CHECK");
             Query.Append(", SL_TYPE,SL_CODE,POLICY,BANK_CODE,BRANCH_CODE,BANK_ACCOUNT,INSTRUMENT_TYPE,INSTRUMENT_AMOUNT");
             Query.Append(",INSTRUMENT_NUMBER,DRAWN_ON,to_char(KNOCKOFF_DATE");
-            Query.Append(",'" + EvteTec.DD_MM_YYYY + "') KNOCKOFF_DATE");
+            Query.Append(",'" + DateFormats.DD_MM_YYYY + "') KNOCKOFF_DATE");
             Query.Append(",to_char(FROM_DATE,'DD-MM-yyyy') FROM_DATE");
             Query.Append(",to_char(TO_DATE,'DD-MM-yyyy') TO_DATE");
-            Query.Append(",to_char(INSTRUMENT_DATE,'" + EvteTec.DD_MM_YYYY + "') INSTRUMENT_DATE");
+            Query.Append(",to_char(INSTRUMENT_DATE,'" + DateFormats.DD_MM_YYYY + "') INSTRUMENT_DATE");
             Query.Append(",DRAWN_ON_BANK,REMARKS,PR_YEAR,PR_MONTH,PR_REF_NO,BANK_ACCOUNT_CODE");
             Query.Append(" from "); Query.Append("IL_PR_HEADER_T");
             Query.Append(" "); Query.Append(DB.GetWhereFromParam(record.GetWhereILParams)).ToString();
@@ -351,7 +351,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             StringBuilder strbQuery = new StringBuilder(" select ");
             strbQuery.Append(" ORG_ID,BRANCH_ID,RECEIPT_NO,PR_YEAR,PR_MONTH ");
-            strbQuery.Append(" , to_char(KNOCKOFF_DATE,'" + EvteTec.DD_MM_YYYY + "') KNOCKOFF_DATE ");
+            strbQuery.Append(" , to_char(KNOCKOFF_DATE,'" + DateFormats.DD_MM_YYYY + "') KNOCKOFF_DATE ");
             strbQuery.Append(" from IL_PR_HEADER_T ");
             strbQuery.Append(DB.GetWhereFromParam(record.GetWhereILParams));
             DataTable dt = DB.ExecuteQuery(strbQuery.ToString(), record.GetWhereILParams, command);
@@ -857,7 +857,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             }
             if (!String.IsNullOrEmpty(model.DateFrom) && !String.IsNullOrEmpty(model.DateTo))
             {
-                Query.Append(" AND TRUNC(R.KNOCKOFF_DATE) BETWEEN TO_DATE(:DATE_FROM,'" + EvteTec.DD_MM_YYYY + "') AND TO_DATE(:DATE_TO,'" + EvteTec.DD_MM_YYYY + "')");
+                Query.Append(" AND TRUNC(R.KNOCKOFF_DATE) BETWEEN TO_DATE(:DATE_FROM,'" + DateFormats.DD_MM_YYYY + "') AND TO_DATE(:DATE_TO,'" + DateFormats.DD_MM_YYYY + "')");
                 paramList.Add(new OracleParameter("DATE_FROM", model.DateFrom.ToLower()));
                 paramList.Add(new OracleParameter("DATE_TO", model.DateTo.ToLower()));
             }
@@ -1088,7 +1088,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     }
                     StringBuilder Querys = new StringBuilder("SELECT ");
                     Querys.Append("ORG_ID,BRANCH_ID,VOUCHER_NO,VOUCHER_TYPE,VOUCHER_REF_NO,FISCAL_YEAR");
-                    Querys.Append(",TO_CHAR (VOUCHER_DATE,'" + EvteTec.DD_MM_YYYY + "') VOUCHER_DATE ");
+                    Querys.Append(",TO_CHAR (VOUCHER_DATE,'" + DateFormats.DD_MM_YYYY + "') VOUCHER_DATE ");
                     Querys.Append("FROM GL_VOUCHER_HEADER_T");
                     Querys.Append(" WHERE ORG_ID = " + modelPR.ORG_ID + " AND BRANCH_ID = " + modelPR.BRANCH_ID+ " AND DOC_REF_NO=:DOC_REF_NO");
                     OracleParameter[] voucherParams = new OracleParameter[] { new OracleParameter("DOC_REF_NO", (object)modelPR.PR_REF_NO ?? DBNull.Value) };
@@ -1180,16 +1180,16 @@ namespace FenleRex.WelneLix.Services.ILAS
             List<OracleParameter> paramList = new List<OracleParameter>();
             StringBuilder Query = new StringBuilder("SELECT ");
             Query.Append(" PULT.ORG_ID ,PULT.RECORD_ID,TO_CHAR(PULT.PR_DATE");
-            Query.Append(" ,'" + EvteTec.DD_MM_YYYY + "') AS PR_DATE");
+            Query.Append(" ,'" + DateFormats.DD_MM_YYYY + "') AS PR_DATE");
             Query.Append(" ,PULT.POLICY_NO,ERROR_MESSAGE");
-            Query.Append(" ,TO_CHAR(PULT.CREATION_DATE,'" + EvteTec.DD_MM_YYYY + "') AS CREATION_DATE  ");
+            Query.Append(" ,TO_CHAR(PULT.CREATION_DATE,'" + DateFormats.DD_MM_YYYY + "') AS CREATION_DATE  ");
             Query.Append(" FROM IL_PR_UPLOAD_LOG_T PULT ");
             Query.Append(" WHERE PULT.ORG_ID =" + model.OrgId);
             if (!String.IsNullOrEmpty(model.DateFrom) && !String.IsNullOrEmpty(model.DateTo))
             {
                 Query.Append(" AND TRUNC(PULT.CREATION_DATE)  ");
-                Query.Append(" BETWEEN TO_DATE(:DATE_FROM,'" + EvteTec.DD_MM_YYYY + "')  ");
-                Query.Append(" AND TO_DATE(:DATE_TO,'" + EvteTec.DD_MM_YYYY + "')");
+                Query.Append(" BETWEEN TO_DATE(:DATE_FROM,'" + DateFormats.DD_MM_YYYY + "')  ");
+                Query.Append(" AND TO_DATE(:DATE_TO,'" + DateFormats.DD_MM_YYYY + "')");
                 paramList.Add(new OracleParameter("DATE_FROM", model.DateFrom.ToLower()));
                 paramList.Add(new OracleParameter("DATE_TO", model.DateTo.ToLower()));
             }

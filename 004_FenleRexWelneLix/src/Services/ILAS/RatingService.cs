@@ -695,10 +695,10 @@ namespace FenleRex.WelneLix.Services.ILAS
             // like allocation and Expense Management. Since this function is only used for bonus and allocation, it is skiped.
             var sb = new StringBuilder(" select ").Append(MilaRo.NVL).Append("(RATE,0) from ILAS_SUB_PROD_RATES_SETUP_T  ")
                 .Append(DB.GetWhereFromParam(param));
-            sb.Append(" and to_date(:ISSUE_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') ");
+            sb.Append(" and to_date(:ISSUE_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') ");
             // An open-ended setup falls back to the issue date itself, so it always covers that
             // date. ISSUE_DATE is bound a second time under its own name for that fallback.
-            sb.Append(" Between trunc(EFFECTIVE_START_DATE) and nvl(trunc(EFFECTIVE_END_DATE), to_date(:ISSUE_DATE_END,'").Append(EvteTec.DD_MM_YYYY).Append("')) ");
+            sb.Append(" Between trunc(EFFECTIVE_START_DATE) and nvl(trunc(EFFECTIVE_END_DATE), to_date(:ISSUE_DATE_END,'").Append(DateFormats.DD_MM_YYYY).Append("')) ");
             // These parameters are added after the WHERE text from GetWhereFromParam is built, so
             // they bind only the date placeholders and are not turned into equality filters.
             parameters.Add(new OracleParameter("ISSUE_DATE", ProcessModel.IssueDate));

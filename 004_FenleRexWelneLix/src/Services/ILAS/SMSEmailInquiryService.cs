@@ -22,7 +22,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             query.Append("a.CREATED_BY,a.CREATION_DATE,a.LAST_UPDATED_BY,a.LAST_UPDATE_DATE,a.REF_NO,a.HOLD_TAG");
             query.Append(",idht.DOC_REFERENCE_NO,a.OTHER_LANG_TAG,a.TEMPLATE_ID ");
             query.Append(" ,to_char(").Append(MilaRo.NVL).Append("(a.EFFECTIVE_DATE,a.CREATION_DATE) ");
-            query.Append(" ,'").Append(EvteTec.DD_MM_YYYY).Append("') EFFECTIVE_DATE ");
+            query.Append(" ,'").Append(DateFormats.DD_MM_YYYY).Append("') EFFECTIVE_DATE ");
             query.Append(" ,EVENT.DESCRIPTION EVENT_DESCRIPTION, '' REF_NO_DISPLAY ");
             query.Append(" FROM SMS_MESSAGES_T a ");
             query.Append(" inner join  MESSAGE_STATUS_SETUP_T b  ON (a.STATUS_ID = b.STATUS_ID) ");
@@ -36,7 +36,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 query.Append(" a.HOLD_TAG = 'Y' ");
             // Dates are compared on the day only and must be text in the DD_MM_YYYY format.
             if (model.IsVoucherDateSelected)
-                query.Append(" AND trunc(a.CREATION_DATE) between  TO_DATE('").Append(EscapeSqlValue(model.FromDate)).Append("', '").Append(EvteTec.DD_MM_YYYY).Append("') and TO_DATE('").Append(EscapeSqlValue(model.ToDate)).Append("', '").Append(EvteTec.DD_MM_YYYY).Append("')  ");
+                query.Append(" AND trunc(a.CREATION_DATE) between  TO_DATE('").Append(EscapeSqlValue(model.FromDate)).Append("', '").Append(DateFormats.DD_MM_YYYY).Append("') and TO_DATE('").Append(EscapeSqlValue(model.ToDate)).Append("', '").Append(DateFormats.DD_MM_YYYY).Append("')  ");
             // "0" for a code and 0 for the event code mean no filter.
             if(model.GroupCode != "0")
                 query.Append(" and a.GROUP_CODE = '").Append(EscapeSqlValue(model.GroupCode)).Append("' ");
@@ -165,7 +165,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             query.Append("MESSAGE_ID,MESSAGE_TEXT,a.STATUS_ID,RETRY_COUNT,REASON,SUBJECT,FROMEMAIL,TOEMAIL,BCCEMAIL,a.REJECT_TAG,a.HOLD_TAG");
             query.Append(",EMAIL_TYPE_ID,EMAIL_CC,EMAIL_BCC,a.CREATED_BY,a.CREATION_DATE,a.LAST_UPDATED_BY,a.LAST_UPDATE_DATE,a.REF_NO ");
             query.Append(" ,to_char(").Append(MilaRo.NVL).Append("(a.EFFECTIVE_DATE,a.CREATION_DATE)");
-            query.Append(",'").Append(EvteTec.DD_MM_YYYY).Append("') EFFECTIVE_DATE, a.ATTACHMENT_PATH ");
+            query.Append(",'").Append(DateFormats.DD_MM_YYYY).Append("') EFFECTIVE_DATE, a.ATTACHMENT_PATH ");
             query.Append(" ,b.DOC_REFERENCE_NO,EVENT.DESCRIPTION EVENT_DESCRIPTION, '' REF_NO_DISPLAY,a.OTHER_LANG_TAG,a.TEMPLATE_ID ");
             query.Append(" ,st.STATUS_DESCRIPTION ");
             query.Append(" FROM EMAIL_MESSAGES_T a ");
@@ -181,7 +181,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             if (model.Status == "H")
                 query.Append(" and a.HOLD_TAG = 'Y' ");
             if (model.IsVoucherDateSelected)
-                query.Append(" AND trunc(a.CREATION_DATE) between TO_DATE('").Append(EscapeSqlValue(model.FromDate)).Append("', '").Append(EvteTec.DD_MM_YYYY).Append("') and TO_DATE('").Append(EscapeSqlValue(model.ToDate)).Append("', '").Append(EvteTec.DD_MM_YYYY).Append("')  ");
+                query.Append(" AND trunc(a.CREATION_DATE) between TO_DATE('").Append(EscapeSqlValue(model.FromDate)).Append("', '").Append(DateFormats.DD_MM_YYYY).Append("') and TO_DATE('").Append(EscapeSqlValue(model.ToDate)).Append("', '").Append(DateFormats.DD_MM_YYYY).Append("')  ");
             if (model.GroupCode != "0")
                 query.Append(" and a.GROUP_CODE = '").Append(EscapeSqlValue(model.GroupCode)).Append("' ");
             if (model.EventCode != 0)

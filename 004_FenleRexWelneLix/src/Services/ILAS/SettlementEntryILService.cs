@@ -75,11 +75,11 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             StringBuilder query = new StringBuilder("select  ");
             query.Append(" ORG_ID,BRANCH_ID,SETT_NO ");
-            query.Append(" ,to_char(SETT_DATE,'" + EvteTec.DD_MM_YYYY + "') SETT_DATE,SETT_TYPE,SETT_AMOUNT,SETT_REMARKS,SETT_PAYABLE_TO,PMD_REF_NO,PAYER_CODE ");
+            query.Append(" ,to_char(SETT_DATE,'" + DateFormats.DD_MM_YYYY + "') SETT_DATE,SETT_TYPE,SETT_AMOUNT,SETT_REMARKS,SETT_PAYABLE_TO,PMD_REF_NO,PAYER_CODE ");
             query.Append(" ,LOCK_FLAG,POST_FLAG,POSTED_DATE ");
-            query.Append(" ,to_char(REQUEST_DATE,'" + EvteTec.DD_MM_YYYY + "') REQUEST_DATE ");
-            query.Append(" ,to_char(SETT_DATE_ZAKAT,'" + EvteTec.DD_MM_YYYY + "') SETT_DATE_ZAKAT ");
-            query.Append(" ,to_char(REQUEST_DATE_ZAKAT,'" + EvteTec.DD_MM_YYYY + "') REQUEST_DATE_ZAKAT ");
+            query.Append(" ,to_char(REQUEST_DATE,'" + DateFormats.DD_MM_YYYY + "') REQUEST_DATE ");
+            query.Append(" ,to_char(SETT_DATE_ZAKAT,'" + DateFormats.DD_MM_YYYY + "') SETT_DATE_ZAKAT ");
+            query.Append(" ,to_char(REQUEST_DATE_ZAKAT,'" + DateFormats.DD_MM_YYYY + "') REQUEST_DATE_ZAKAT ");
             query.Append(" ,POSTED_BY ");
             query.Append(" ,SETT_REASON,AMOUNT_TYPE,PERCENTAGE,BANK_NAME ");
             query.Append(" ,BANK_BRANCH,BANK_ACCOUNT,ZAKAT_EXCEMPTION,SETTLEMENT_CATEGORY_CODE,PAYMENT_TYPE,SURRENDER_CHARGES,ZAKAT_CHARGES,NET_SETTLEMENT_AMOUNT ");
@@ -271,7 +271,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 query.Append("SURRENDER_CHARGES =  round(" + record.SETT_AMOUNT_REGULAR + " * " + MilaRo.NVL + "(SURRENDER_CHARGES_RATE,0),0) , ");
             else if (record.SETT_TYPE == ProjectGlobalValues.SETTLEMENT_TYPE_ADHOC_FULL_SURRENDER)
                 query.Append("SURRENDER_CHARGES =  round(" + record.SETT_AMOUNT_ADHOC + " * " + MilaRo.NVL + "(SURRENDER_CHARGES_RATE,0),0) , ");
-            query.Append("PROCESS_DATE=to_date('" + PostingDate + "','" + EvteTec.DD_MM_YYYY + "')  ");
+            query.Append("PROCESS_DATE=to_date('" + PostingDate + "','" + DateFormats.DD_MM_YYYY + "')  ");
             query.Append(record.GetWhereCond);
             DB.ExecuteDML(query.ToString(), command);
             UpdateNetSettlementAmount(record, command);
@@ -333,10 +333,10 @@ namespace FenleRex.WelneLix.Services.ILAS
             record.SETT_NO = SettNo;
             StringBuilder selquery = new StringBuilder("select ");
             selquery.Append(" SETT_AMOUNT, SETTLEMENT_CATEGORY_CODE, PMD_REF_NO, SETT_TYPE,PMD_REF_NO_KEY,NET_SETTLEMENT_AMOUNT,REGULAR_AMOUNT,TOPUP_AMOUNT,PERCENTAGE  ");
-            selquery.Append(" ,to_char(REQUEST_DATE,'"+EvteTec.DD_MM_YYYY+"') REQUEST_DATE ");
-            selquery.Append(" ,to_char(SETT_DATE,'"+EvteTec.DD_MM_YYYY+"') SETT_DATE ");
-            selquery.Append(" ,to_char(SETT_DATE_ZAKAT,'"+EvteTec.DD_MM_YYYY+"') SETT_DATE_ZAKAT ");
-            selquery.Append(" ,to_char(REQUEST_DATE_ZAKAT,'"+EvteTec.DD_MM_YYYY+"') REQUEST_DATE_ZAKAT ");
+            selquery.Append(" ,to_char(REQUEST_DATE,'"+DateFormats.DD_MM_YYYY+"') REQUEST_DATE ");
+            selquery.Append(" ,to_char(SETT_DATE,'"+DateFormats.DD_MM_YYYY+"') SETT_DATE ");
+            selquery.Append(" ,to_char(SETT_DATE_ZAKAT,'"+DateFormats.DD_MM_YYYY+"') SETT_DATE_ZAKAT ");
+            selquery.Append(" ,to_char(REQUEST_DATE_ZAKAT,'"+DateFormats.DD_MM_YYYY+"') REQUEST_DATE_ZAKAT ");
             selquery.Append(" ,LOCK_FLAG,POST_FLAG ");
             selquery.Append(" ,SETT_PAYABLE_TO_ZAKAT,PAYER_CODE_ZAKAT,SETT_CATEGORY_CODE_ZAKAT,PAYMENT_TYPE_ZAKAT,BANK_NAME_ZAKAT,BANK_BRANCH_ZAKAT,BANK_ACCOUNT_ZAKAT ");
             selquery.Append(" ,REGULAR_AMOUNT_ZAKAT,TOPUP_AMOUNT_ZAKAT,ZAKAT_EXCEMPTION_ZAKAT,ATTACHMENT_ZAKAT_EXEMPT_ZAKAT,PROCESS_TAG_ZAKAT,ZAKAT_CHARGES ");
@@ -573,16 +573,16 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             List<OracleParameter> lookupParams = new List<OracleParameter>();
             StringBuilder query = new StringBuilder("select SETTIN.SETT_NO ");
-            query.Append(" , to_char(SETTIN.SETT_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') SETT_DATE ");
-            query.Append(" , to_char(SETTIN.SETT_DATE,'").Append(EvteTec.DD_MON_YYYY_DASH).Append("') SETT_DATE_DISPLAY ");
-            query.Append(" , to_char(SETT_DATE_ZAKAT,'").Append(EvteTec.DD_MM_YYYY).Append("') SETT_DATE_ZAKAT ");
-            query.Append(" , to_char(SETT_DATE_ZAKAT,'").Append(EvteTec.DD_MON_YYYY_DASH).Append("') SETT_DATE_ZAKAT_DISPLAY ");
-            query.Append(" , to_char(REQUEST_DATE_ZAKAT,'").Append(EvteTec.DD_MM_YYYY).Append("') REQUEST_DATE_ZAKAT ");
-            query.Append(" , to_char(REQUEST_DATE_ZAKAT,'").Append(EvteTec.DD_MON_YYYY_DASH).Append("') REQUEST_DATE_ZAKAT_DISPLAY ");
+            query.Append(" , to_char(SETTIN.SETT_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') SETT_DATE ");
+            query.Append(" , to_char(SETTIN.SETT_DATE,'").Append(DateFormats.DD_MON_YYYY_DASH).Append("') SETT_DATE_DISPLAY ");
+            query.Append(" , to_char(SETT_DATE_ZAKAT,'").Append(DateFormats.DD_MM_YYYY).Append("') SETT_DATE_ZAKAT ");
+            query.Append(" , to_char(SETT_DATE_ZAKAT,'").Append(DateFormats.DD_MON_YYYY_DASH).Append("') SETT_DATE_ZAKAT_DISPLAY ");
+            query.Append(" , to_char(REQUEST_DATE_ZAKAT,'").Append(DateFormats.DD_MM_YYYY).Append("') REQUEST_DATE_ZAKAT ");
+            query.Append(" , to_char(REQUEST_DATE_ZAKAT,'").Append(DateFormats.DD_MON_YYYY_DASH).Append("') REQUEST_DATE_ZAKAT_DISPLAY ");
             query.Append(" , to_char(SETTIN.POST_ZAKAT_REFUND_DATE,'yyyy-mm-dd hh24:mi:ss') POST_ZAKAT_REFUND_DATE_DISPLAY ");
             query.Append(" , SETTIN.SETT_AMOUNT,SETTIN.POST_ZAKAT_REFUND_BY, SETTIN.POST_FLAG,SETTIN.CREATED_BY,SETTIN.LOCK_FLAG");
             query.Append(" , SETTIN.LOCK_FLAG_ZAKAT,SETTIN.POST_FLAG_ZAKAT,SETTIN.SETT_REMARKS,SETTIN.CANCEL_FLAG");
-            query.Append(" ,to_char(SETTIN.CANCEL_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') CANCEL_DATE ");
+            query.Append(" ,to_char(SETTIN.CANCEL_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') CANCEL_DATE ");
             query.Append(" , SETTIN.PMD_REF_NO, SETTIN.SETT_TYPE,SETTIN.SURRENDER_CHARGES,SETTIN.ZAKAT_CHARGES,SETTIN.NET_SETTLEMENT_AMOUNT");
             query.Append(" ,SETTIN.PMD_REF_NO_KEY,SETTIN.ZAKAT_REFUND_TAG,SETTIN.ZAKAT_REFUND_ID,SETTIN.SETTLEMENT_CATEGORY_CODE ");
             query.Append(" ,SETTIN.SETT_PAYABLE_TO_ZAKAT,SETTIN.PAYER_CODE_ZAKAT,SETTIN.SETT_CATEGORY_CODE_ZAKAT,SETTIN.PAYMENT_TYPE_ZAKAT");
@@ -600,8 +600,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             if (model.IsVoucherDateSelected)
             {
                 query.Append(" AND trunc(SETTIN.SETT_DATE)  ");
-                query.Append(" between  TO_DATE(:FROM_DATE, '").Append(EvteTec.DD_MM_YYYY).Append("') ");
-                query.Append(" and TO_DATE(:TO_DATE, '").Append(EvteTec.DD_MM_YYYY).Append("')  ");
+                query.Append(" between  TO_DATE(:FROM_DATE, '").Append(DateFormats.DD_MM_YYYY).Append("') ");
+                query.Append(" and TO_DATE(:TO_DATE, '").Append(DateFormats.DD_MM_YYYY).Append("')  ");
                 lookupParams.Add(new OracleParameter("FROM_DATE", (object)model.FromDate ?? DBNull.Value));
                 lookupParams.Add(new OracleParameter("TO_DATE", (object)model.ToDate ?? DBNull.Value));
             }
@@ -1959,23 +1959,23 @@ namespace FenleRex.WelneLix.Services.ILAS
             selectCol.Append(", a.WAKALA_FEE, a.LOADING_OVRD_RATE, a.LOADING_RATE, a.POLICY_FEE, a.OVERRIDING_RATE, a.EXCHANGE_RATE");
             selectCol.Append(",a.LOADING_RATE, a.SUB_DOCUMENT_NO, a.ISSUE_COUNT, a.CREATED_BY ");
             selectCol.Append(",a.SUB_PRODUCT_CODE, a.STANDARD_TREATY ");
-            selectCol.Append(",to_char(NEXT_DUE_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') NEXT_DUE_DATE");
-            selectCol.Append(",to_char(QUOTATION_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') QUOTATION_DATE");
-            selectCol.Append(",to_char(a.CREATION_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') CREATION_DATE");
-            selectCol.Append(",to_char(a.DOB1,'").Append(EvteTec.DD_MM_YYYY).Append("') DOB1");
-            selectCol.Append(",to_char(a.DOB2,'").Append(EvteTec.DD_MM_YYYY).Append("') DOB2");
-            selectCol.Append(",to_char(a.ISSUE_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') ISSUE_DATE");
-            selectCol.Append(",to_char(a.ISSUE_DATE,'").Append(EvteTec.DD_MON_YYYY_DASH).Append("') ISSUE_DATE_DISPLAY");
-            selectCol.Append(",to_char(a.COMM_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') COMM_DATE");
-            selectCol.Append(",to_char(a.COMM_DATE,'").Append(EvteTec.DD_MON_YYYY_DASH).Append("') COMM_DATE_DISPLAY");
-            selectCol.Append(",to_char(a.PROPOSAL_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') PROPOSAL_DATE");
-            selectCol.Append(",to_char(a.DOC_DISPATCH_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') DOC_DISPATCH_DATE");
-            selectCol.Append(",to_char(a.DOC_RECEIVE_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') DOC_RECEIVE_DATE");
-            selectCol.Append(",to_char(a.RECEIVE_ACK_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') RECEIVE_ACK_DATE");
-            selectCol.Append(",to_char(a.CANCELLATION_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') CANCELLATION_DATE");
-            selectCol.Append(",to_char(a.CANCEL_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') CANCEL_DATE");
-            selectCol.Append(",to_char(a.ALTERATION_ISSUE_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') ALTERATION_ISSUE_DATE");
-            selectCol.Append(",to_char(a.ALTERATION_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') ALTERATION_DATE");
+            selectCol.Append(",to_char(NEXT_DUE_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') NEXT_DUE_DATE");
+            selectCol.Append(",to_char(QUOTATION_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') QUOTATION_DATE");
+            selectCol.Append(",to_char(a.CREATION_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') CREATION_DATE");
+            selectCol.Append(",to_char(a.DOB1,'").Append(DateFormats.DD_MM_YYYY).Append("') DOB1");
+            selectCol.Append(",to_char(a.DOB2,'").Append(DateFormats.DD_MM_YYYY).Append("') DOB2");
+            selectCol.Append(",to_char(a.ISSUE_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') ISSUE_DATE");
+            selectCol.Append(",to_char(a.ISSUE_DATE,'").Append(DateFormats.DD_MON_YYYY_DASH).Append("') ISSUE_DATE_DISPLAY");
+            selectCol.Append(",to_char(a.COMM_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') COMM_DATE");
+            selectCol.Append(",to_char(a.COMM_DATE,'").Append(DateFormats.DD_MON_YYYY_DASH).Append("') COMM_DATE_DISPLAY");
+            selectCol.Append(",to_char(a.PROPOSAL_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') PROPOSAL_DATE");
+            selectCol.Append(",to_char(a.DOC_DISPATCH_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') DOC_DISPATCH_DATE");
+            selectCol.Append(",to_char(a.DOC_RECEIVE_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') DOC_RECEIVE_DATE");
+            selectCol.Append(",to_char(a.RECEIVE_ACK_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') RECEIVE_ACK_DATE");
+            selectCol.Append(",to_char(a.CANCELLATION_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') CANCELLATION_DATE");
+            selectCol.Append(",to_char(a.CANCEL_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') CANCEL_DATE");
+            selectCol.Append(",to_char(a.ALTERATION_ISSUE_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') ALTERATION_ISSUE_DATE");
+            selectCol.Append(",to_char(a.ALTERATION_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') ALTERATION_DATE");
             selectCol.Append(", to_char(a.CREATION_DATE,'dd')||to_char(a.CREATION_DATE,'mm')||to_char(a.CREATION_DATE,'yyyy') SORT_ID");
             selectCol.Append(",a.SECOND_LIFE,a.NAME1, a.NAME2, a.AGE1, a.AGE2, a.GENDER1, a.GENDER2, a.POLICY_TERM, a.SUM_COVERED, a.SUM_COVERED_INDEX");
             selectCol.Append(", a.CONTRIBUTION_INDEX, a.BASIC_CONTRIBUTION, a.GROSS_CONTRIBUTION, a.NET_CONTRIBUTION, a.MASTER_REF_NO MASTER_REF_NO ");

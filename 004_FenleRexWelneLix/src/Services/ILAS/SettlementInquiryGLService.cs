@@ -54,7 +54,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         public DocumentHeaderModelILAS UpdateSuspenseAmount(SettlementEntryILDataModel record, OracleCommand command)
         {
             string sqlHead = "select SETT_AMOUNT, PMD_REF_NO, SETT_TYPE," +
-                "PMD_REF_NO_KEY , to_char(SETT_DATE,'" + EvteTec.DD_MM_YYYY +"') SETT_DATE from TK_DOC_SETTLEMENT_HD_T ";
+                "PMD_REF_NO_KEY , to_char(SETT_DATE,'" + DateFormats.DD_MM_YYYY +"') SETT_DATE from TK_DOC_SETTLEMENT_HD_T ";
             sqlHead += "where ORG_ID=" + record.ORG_ID.ToString() + "  ";
             sqlHead += "and BRANCH_ID=" + record.BRANCH_ID.ToString() + "  ";
             sqlHead += "AND SETT_NO='" + EscapeSql(record.SETT_NO.ToString()) + "'  ";
@@ -231,10 +231,10 @@ namespace FenleRex.WelneLix.Services.ILAS
         public DataTable GetLookUp(CommonParamsDataModel model)
         {
             var sql = new System.Text.StringBuilder(
-                    "select SETT_NO, to_char(SETT_DATE,'" + EvteTec.DD_MM_YYYY + "') SETT_DATE," +
-                    " to_char(SETT_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') SETT_DATE_DISPLAY, " +
+                    "select SETT_NO, to_char(SETT_DATE,'" + DateFormats.DD_MM_YYYY + "') SETT_DATE," +
+                    " to_char(SETT_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') SETT_DATE_DISPLAY, " +
                     "SETT_AMOUNT, POST_FLAG, LOCK_FLAG, SETT_REMARKS,CANCEL_FLAG," +
-                    "to_char(CANCEL_DATE,'" + EvteTec.DD_MM_YYYY + "') CANCEL_DATE, " +
+                    "to_char(CANCEL_DATE,'" + DateFormats.DD_MM_YYYY + "') CANCEL_DATE, " +
                     "PMD_REF_NO ");
             sql.Append(" from TK_DOC_SETTLEMENT_HD_T where ORG_ID='").Append(EscapeSql(model.OrgId)).Append("' " +
                 "and BRANCH_ID='").Append(EscapeSql(model.BranchId)).Append("' ");
@@ -242,8 +242,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             if (model.IsVoucherDateSelected)
             {
                 sql.Append(" AND trunc(SETT_DATE)  between " +
-                    " TO_DATE('").Append(EscapeSql(model.FromDate)).Append("', '" + EvteTec.DD_MM_YYYY + "') and " +
-                    "TO_DATE('").Append(EscapeSql(model.ToDate)).Append("', '"+EvteTec.DD_MM_YYYY+"')  ");
+                    " TO_DATE('").Append(EscapeSql(model.FromDate)).Append("', '" + DateFormats.DD_MM_YYYY + "') and " +
+                    "TO_DATE('").Append(EscapeSql(model.ToDate)).Append("', '"+DateFormats.DD_MM_YYYY+"')  ");
             }
             sql.Append("order by SETT_NO");
             return DB.ExecuteQuery(sql.ToString());
@@ -319,10 +319,10 @@ namespace FenleRex.WelneLix.Services.ILAS
                 // The settlement date is overwritten with the posting date, so once posted the
                 // settlement shows the date it was posted rather than the date it was entered.
                 sqlHead += "SETT_DATE = to_date('" + EscapeSql(PostingServiceILAS.PostingDateExternal)
-                    + "','" + EvteTec.DD_MM_YYYY + "'), ";
+                    + "','" + DateFormats.DD_MM_YYYY + "'), ";
                 sqlHead += "POST_FLAG= 'Y', ";
                 sqlHead += "POSTED_DATE=to_date('" + EscapeSql(PostingServiceILAS.PostingDateExternal)
-                    + "','" + EvteTec.DD_MM_YYYY + "'),  ";
+                    + "','" + DateFormats.DD_MM_YYYY + "'),  ";
                 sqlHead += "POSTED_BY='" + EscapeSql(UserGlobals.GetUserName()) + "'  ";
                 sqlHead += ", ADVICE_KEY='" + EscapeSql(adviceKey) + "'  ";
                 sqlHead += "where ORG_ID=" + record.ORG_ID.ToString() + "  ";

@@ -34,8 +34,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             sb.Append(MilaRo.NVL + "(TOPUP_AMOUNT,0) TOPUP_AMOUNT ");
             // Dates come back as text in the form the ToDateTime("dd/MM/yyyy") calls elsewhere in
             // this class parse.
-            sb.Append(" , to_char(TRANSFER_DATE,'" + EvteTec.DD_MM_YYYY + "') TRANSFER_DATE ");
-            sb.Append(" , to_char(REQUEST_DATE,'" + EvteTec.DD_MM_YYYY + "') REQUEST_DATE ");
+            sb.Append(" , to_char(TRANSFER_DATE,'" + DateFormats.DD_MM_YYYY + "') TRANSFER_DATE ");
+            sb.Append(" , to_char(REQUEST_DATE,'" + DateFormats.DD_MM_YYYY + "') REQUEST_DATE ");
             sb.Append(" ,TOPUP_DOC_NO_KEY, SUBMIT_FLAG ");
             sb.Append(" from IL_TOPUP_REQUEST_T ");
             sb.Append(" where org_id = :ORG_ID and branch_id = :BRANCH_ID and TOP_UP_ID=:TOP_UP_ID");
@@ -327,7 +327,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 new OracleParameter("TOP_UP_ID",model.TOP_UP_ID),
             };
             StringBuilder strQry = new StringBuilder();
-            strQry.Append("select to_char(a.TRANSFER_DATE,'" + EvteTec.DD_MM_YYYY + "') TRANSFER_DATE,to_char(a.REQUEST_DATE,'" + EvteTec.DD_MM_YYYY + "') REQUEST_DATE,a.ORG_ID,a.BRANCH_ID,a.TOP_UP_ID,a.TOPUP_DOC_NO,a.TOPUP_AMOUNT,a.TOPUP_DESC,a.SUBMIT_FLAG,a.POSTING_TAG,a.REJECTED_TAG, a.RETURN_TAG FROM IL_TOPUP_REQUEST_T a ");
+            strQry.Append("select to_char(a.TRANSFER_DATE,'" + DateFormats.DD_MM_YYYY + "') TRANSFER_DATE,to_char(a.REQUEST_DATE,'" + DateFormats.DD_MM_YYYY + "') REQUEST_DATE,a.ORG_ID,a.BRANCH_ID,a.TOP_UP_ID,a.TOPUP_DOC_NO,a.TOPUP_AMOUNT,a.TOPUP_DESC,a.SUBMIT_FLAG,a.POSTING_TAG,a.REJECTED_TAG, a.RETURN_TAG FROM IL_TOPUP_REQUEST_T a ");
             strQry.Append(DB.GetWhereFromParamWithAlias(whereParam, "a"));
             return DB.ExecuteQuery(strQry.ToString(), whereParam);
         }
@@ -353,7 +353,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             {
                 // trunc drops the time part, so requests created at any time on the TO_DATE day
                 // are included.
-                strQry.Append(" AND trunc(a.CREATION_DATE) between  to_date(:FROM_DATE,'" + EvteTec.DD_MM_YYYY + "') and to_date(:TO_DATE,'" + EvteTec.DD_MM_YYYY + "') ");
+                strQry.Append(" AND trunc(a.CREATION_DATE) between  to_date(:FROM_DATE,'" + DateFormats.DD_MM_YYYY + "') and to_date(:TO_DATE,'" + DateFormats.DD_MM_YYYY + "') ");
                 lookUpParams.Add(new OracleParameter("FROM_DATE", model.FromDate));
                 lookUpParams.Add(new OracleParameter("TO_DATE", model.ToDate));
             }
@@ -424,7 +424,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             StringBuilder strQry = new StringBuilder();
             strQry.Append(" select ORG_ID, BRANCH_ID, SERIAL_NO, TOP_UP_ID ");
-            strQry.Append(" ,COMMENTS, CREATED_BY, to_char(CREATION_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') CREATION_DATE,to_char(CREATION_DATE,'hh24:mi:ss') As CREATION_DATE_TIME");
+            strQry.Append(" ,COMMENTS, CREATED_BY, to_char(CREATION_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') CREATION_DATE,to_char(CREATION_DATE,'hh24:mi:ss') As CREATION_DATE_TIME");
             strQry.Append(" from IL_DOC_TOP_UP_COMMENTS_T ");
             strQry.Append(DB.GetWhereFromParam(model.GetWhereParams));
             strQry.Append(" order by SERIAL_NO ");

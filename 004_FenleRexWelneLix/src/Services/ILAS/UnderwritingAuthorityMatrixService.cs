@@ -28,12 +28,12 @@ namespace FenleRex.WelneLix.Services.ILAS
             var sbQuery = new StringBuilder("SELECT ");
 
             sbQuery.Append("distinct SERIAL_NO");
-            sbQuery.Append(", to_char(EFFECTIVE_START_DATE,'" + EvteTec.DD_MM_YYYY + "') EFFECTIVE_START_DATE");
+            sbQuery.Append(", to_char(EFFECTIVE_START_DATE,'" + DateFormats.DD_MM_YYYY + "') EFFECTIVE_START_DATE");
             sbQuery.Append(", USERNAME, TSAR, SCORE_FROM, SCORE_TO ");
             sbQuery.Append(", case when ACTIVE='Y' then 'Yes' else 'No' end as ACTIVE_DESC");
             sbQuery.Append(",ACTIVE");
 
-            sbQuery.Append(", to_char(EFFECTIVE_END_DATE,'" + EvteTec.DD_MM_YYYY + "') EFFECTIVE_END_DATE ");
+            sbQuery.Append(", to_char(EFFECTIVE_END_DATE,'" + DateFormats.DD_MM_YYYY + "') EFFECTIVE_END_DATE ");
 
 
             sbQuery.Append("FROM IL_UNDWT_AUTH_MATRIXDTL_T ");
@@ -64,12 +64,12 @@ namespace FenleRex.WelneLix.Services.ILAS
             var sbQuery = new StringBuilder("SELECT ");
 
             sbQuery.Append("distinct SERIAL_NO");
-            sbQuery.Append(", to_char(EFFECTIVE_START_DATE,'" + EvteTec.DD_MM_YYYY + "') EFFECTIVE_START_DATE");
+            sbQuery.Append(", to_char(EFFECTIVE_START_DATE,'" + DateFormats.DD_MM_YYYY + "') EFFECTIVE_START_DATE");
             sbQuery.Append(", USERNAME, TSAR, SCORE_FROM, SCORE_TO ");
             sbQuery.Append(", case when ACTIVE='Y' then 'Yes' else 'No' end as ACTIVE_DESC");
             sbQuery.Append(",ACTIVE");
 
-            sbQuery.Append(", to_char(EFFECTIVE_END_DATE,'" + EvteTec.DD_MM_YYYY + "') EFFECTIVE_END_DATE ");
+            sbQuery.Append(", to_char(EFFECTIVE_END_DATE,'" + DateFormats.DD_MM_YYYY + "') EFFECTIVE_END_DATE ");
 
 
             sbQuery.Append("FROM IL_UNDWT_AUTH_MATRIXDTL_T ");
@@ -95,8 +95,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             var sbQuery = new StringBuilder("SELECT ");
 
             sbQuery.Append(" SERIAL_NO");
-            sbQuery.Append(", to_char(EFFECTIVE_START_DATE,'" + EvteTec.DD_MM_YYYY + "') EFFECTIVE_START_DATE");
-            sbQuery.Append(",to_char(EFFECTIVE_END_DATE,'" + EvteTec.DD_MM_YYYY + "') EFFECTIVE_END_DATE");
+            sbQuery.Append(", to_char(EFFECTIVE_START_DATE,'" + DateFormats.DD_MM_YYYY + "') EFFECTIVE_START_DATE");
+            sbQuery.Append(",to_char(EFFECTIVE_END_DATE,'" + DateFormats.DD_MM_YYYY + "') EFFECTIVE_END_DATE");
             sbQuery.Append(" ,USERNAME , TSAR, SCORE_FROM, SCORE_TO ");
             sbQuery.Append(",CASE LOADING_TYPE ");
             sbQuery.Append(" WHEN 'RT' THEN 'Extra Mortality' ");

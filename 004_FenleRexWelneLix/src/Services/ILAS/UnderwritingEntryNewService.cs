@@ -158,7 +158,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     doc.BranchId, Convert.ToInt32(doc.ApplicationId), DateTime.Now.ToString("dd/MM/yyyy"), command);
                 StringBuilder query = new StringBuilder("update IL_DOC_HEADER_T set ");
                 query.Append(" ALTERATION_TYPE='").Append(EscapeLiteral(record.p18)).Append("' ");
-                query.Append(" ,ALTERATION_ISSUE_DATE= to_date('").Append(LastPostedDate).Append("','").Append(EvteTec.DD_MM_YYYY).Append("') ");
+                query.Append(" ,ALTERATION_ISSUE_DATE= to_date('").Append(LastPostedDate).Append("','").Append(DateFormats.DD_MM_YYYY).Append("') ");
                 query.Append(DB.GetWhereFromParam(doc.GetWhereParams));
                 DB.ExecuteDML(query.ToString(), doc.GetWhereParams);
             };
@@ -743,7 +743,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     query.Append(", UNDWT_DECISION='").Append(DecisionCode).Append("' ");
                 query.Append(" ,LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("' ");
                 query.Append(" ,LAST_UPDATE_DATE=").Append(MilaRo.GetSysdateSyntax()).Append("  ");
-                query.Append(" ,APPROVED_DATE= to_date('").Append(PostingDate).Append("','").Append(EvteTec.DD_MM_YYYY).Append("')  ");
+                query.Append(" ,APPROVED_DATE= to_date('").Append(PostingDate).Append("','").Append(DateFormats.DD_MM_YYYY).Append("')  ");
                 query.Append(" ").Append(DB.GetWhereFromParam(model.GetWhereParams));
                 DB.ExecuteDML(query.ToString(), model.GetWhereParams, command);
 
@@ -905,7 +905,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             sb.Append(" a.ORG_ID, a.BRANCH_ID, a.MAIN_PRODUCT_CODE, a.SUB_PRODUCT_CODE, a.TAKAFUL_TYPE, a.DOCUMENT_TYPE  ");
             sb.Append("  ,a.DOCUMENT_NO, a.RECORD_TYPE, a.DOCUMENT_YEAR, a.ISSUE_COUNT, a.ENDORSEMENT_NO, a.APPLICATION_ID ");
             sb.Append(" , A.SERIAL_NO, a.PROCESS_ID, A.COMMENTS, A.CREATED_BY ");
-            sb.Append(" , to_char(A.CREATION_DATE, '").Append(EvteTec.DD_MON_YYYY_DASH).Append("') CREATION_DATE ");
+            sb.Append(" , to_char(A.CREATION_DATE, '").Append(DateFormats.DD_MON_YYYY_DASH).Append("') CREATION_DATE ");
             sb.Append(" , to_char(A.CREATION_DATE, 'hh24:mi:ss') As CREATION_DATE_TIME ");
             sb.Append("  from IL_DOC_UW_COMMENTS_UND_T A ");
             sb.Append(DB.GetWhereFromParamWithAlias(model.GetWhereParams, "a"));
@@ -963,11 +963,11 @@ namespace FenleRex.WelneLix.Services.ILAS
             if (!string.IsNullOrEmpty(model.FilePath))
                 query.Append(", FILE_ATTACHED ='").Append(EscapeLiteral(model.FilePath)).Append("'");
             if (!string.IsNullOrEmpty(model.TEST_DATE))
-                query.Append(", TEST_DATE = to_date('").Append(EscapeLiteral(model.TEST_DATE)).Append("','").Append( EvteTec.DD_MM_YYYY).Append("')");
+                query.Append(", TEST_DATE = to_date('").Append(EscapeLiteral(model.TEST_DATE)).Append("','").Append( DateFormats.DD_MM_YYYY).Append("')");
             if (!string.IsNullOrEmpty(model.RECIEVED_DATE))
-                query.Append(", RECIEVED_DATE = to_date('").Append(EscapeLiteral(model.RECIEVED_DATE)).Append("','").Append(EvteTec.DD_MM_YYYY).Append("')");
+                query.Append(", RECIEVED_DATE = to_date('").Append(EscapeLiteral(model.RECIEVED_DATE)).Append("','").Append(DateFormats.DD_MM_YYYY).Append("')");
             if (!string.IsNullOrEmpty(model.COMPLETE_DATE))
-                query.Append(", COMPLETE_DATE = to_date('").Append(EscapeLiteral(model.COMPLETE_DATE)).Append("','").Append(EvteTec.DD_MM_YYYY).Append("')");
+                query.Append(", COMPLETE_DATE = to_date('").Append(EscapeLiteral(model.COMPLETE_DATE)).Append("','").Append(DateFormats.DD_MM_YYYY).Append("')");
             query.Append(", LAST_UPDATED_BY ='").Append(UserGlobals.GetUserName()).Append("'");
             query.Append(", LAST_UPDATE_DATE =").Append(MilaRo.GetSysdateSyntax()).Append(" ");
             query.Append(DB.GetWhereFromParam(parameters));
@@ -1114,9 +1114,9 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             // inserts records from proposal into History
             query = new StringBuilder("select SERIAL_NO,REQUIREMENT_NUMBER,ITEM_NO, UW_CODE, UW_DTL_CODE, UW_STATUS,REMARKS,").Append( MilaRo.NVL).Append("(FILE_ATTACHED,'') FILE_ATTACHED");
-            query.Append(", to_char(TEST_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') TEST_DATE");
-            query.Append(", to_char(RECIEVED_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') RECIEVED_DATE");
-            query.Append(", to_char(COMPLETE_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') COMPLETE_DATE");
+            query.Append(", to_char(TEST_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') TEST_DATE");
+            query.Append(", to_char(RECIEVED_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') RECIEVED_DATE");
+            query.Append(", to_char(COMPLETE_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') COMPLETE_DATE");
             query.Append(" from IL_DOC_MED_DTL_CHLD_UND_T ");
             query.Append(DB.GetWhereFromParam(param1));
             query.Append(" ANd ITEM_NO= '").Append(model.ItemNo).Append("'");
@@ -1252,8 +1252,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             model.PaymentMode = service.GetGeneralParameterDesc(doc2.OrgId, ReserveAppId, "PAYMENT MODE", doc2.PaymentMode);
 
             StringBuilder query = new StringBuilder("select b.client_desc,a.FIRST_NAME,a.FATHER_NAME,a.MOTHER_NAME,a.AGE,a.BMI,a.CNIC_NO " +
-                " ,to_char(a.CNIC_ISSUE_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') CNIC_ISSUE_DATE " +
-                " ,to_char(a.CNIC_EXPIRY_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') CNIC_EXPIRY_DATE " +
+                " ,to_char(a.CNIC_ISSUE_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') CNIC_ISSUE_DATE " +
+                " ,to_char(a.CNIC_EXPIRY_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') CNIC_EXPIRY_DATE " +
                 " from IL_DOC_CLIENT_PERS_INFO_T a ");
             query.Append(" left join GLAS_CLIENT_SETUP_T b on (a.org_id=b.org_id and a.client_code=b.client_code) ");
             query.Append(DB.GetWhereFromParamWithAlias(doc2.GetWhereParams, "a")).Append(" ");
@@ -1342,12 +1342,12 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             //Beneficiaries
             query = new StringBuilder(" select BENEFICIARY_NAME,RELATION_CODE,PERCENTAGE,MOBILE_NO,BENEFICIARY_EMAIL,IS_GUARDIAN,GUARDIAN_NAME,GUARDIAN_RELATION_CODE,GUARDIAN_CNIC_NO,CNIC_NO");
-            query.Append(" ,to_char(DOB,'").Append(EvteTec.DD_MM_YYYY).Append("') DOB ");
-            query.Append(" ,to_char(GUARDIAN_DOB,'").Append(EvteTec.DD_MM_YYYY).Append("') GUARDIAN_DOB ");
-            query.Append(" ,to_char(CNIC_ISSUE_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') CNIC_ISSUE_DATE ");
-            query.Append(" ,to_char(GUARDIAN_CNIC_ISSUE_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') GUARDIAN_CNIC_ISSUE_DATE ");
-            query.Append(" ,to_char(CNIC_EXPIRY_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') CNIC_EXPIRY_DATE ");
-            query.Append(" ,to_char(GUARDIAN_CNIC_EXPIRY_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') GUARDIAN_CNIC_EXPIRY_DATE ");
+            query.Append(" ,to_char(DOB,'").Append(DateFormats.DD_MM_YYYY).Append("') DOB ");
+            query.Append(" ,to_char(GUARDIAN_DOB,'").Append(DateFormats.DD_MM_YYYY).Append("') GUARDIAN_DOB ");
+            query.Append(" ,to_char(CNIC_ISSUE_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') CNIC_ISSUE_DATE ");
+            query.Append(" ,to_char(GUARDIAN_CNIC_ISSUE_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') GUARDIAN_CNIC_ISSUE_DATE ");
+            query.Append(" ,to_char(CNIC_EXPIRY_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') CNIC_EXPIRY_DATE ");
+            query.Append(" ,to_char(GUARDIAN_CNIC_EXPIRY_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') GUARDIAN_CNIC_EXPIRY_DATE ");
             query.Append(" from IL_DOC_BENEFICIARY_T ").Append(doc2.GetWhereCond).Append(" ");
             dt = DB.ExecuteQuery(query.ToString(), command);
             List<CustomerProfileFamilyMemberDataModel> list2 = new List<CustomerProfileFamilyMemberDataModel>();
@@ -1418,7 +1418,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             OracleParameter[] parameters1 = { new OracleParameter("ORG_ID", model.OrgId), new OracleParameter("BRANCH_ID", model.BranchId)
                                                   , new OracleParameter("PROCESS_ID", ProcessId) };
-            String selectQuery = "select to_char(CREATION_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') CREATION_DATE,to_char(CREATION_DATE,'hh24:mi:ss') AS CREATION_DATE_TIME, CREATED_BY, COMMENTS from IL_DOC_UW_COMMENTS_UND_T " + DB.GetWhereFromParam(parameters1);
+            String selectQuery = "select to_char(CREATION_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') CREATION_DATE,to_char(CREATION_DATE,'hh24:mi:ss') AS CREATION_DATE_TIME, CREATED_BY, COMMENTS from IL_DOC_UW_COMMENTS_UND_T " + DB.GetWhereFromParam(parameters1);
             return DB.ExecuteQuery(selectQuery, parameters1);
         }
 

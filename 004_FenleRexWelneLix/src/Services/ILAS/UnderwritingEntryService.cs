@@ -1340,9 +1340,9 @@ namespace FenleRex.WelneLix.Services.ILAS
             string PKColsForInsert = DocHeaderUtilityILAS.GetPKColsForInsert();
             string PKValsForInsert = DocHeaderUtilityILAS.GetPKValsForInsert(model.HeaderILAS);
             q = new StringBuilder("select SERIAL_NO,REQUIREMENT_NUMBER,ITEM_NO, UW_CODE, UW_DTL_CODE, UW_STATUS,REMARKS," + MilaRo.NVL + "(FILE_ATTACHED,'') FILE_ATTACHED");
-            q.Append(", to_char(TEST_DATE,'" + EvteTec.DD_MM_YYYY + "') TEST_DATE");
-            q.Append(", to_char(RECIEVED_DATE,'" + EvteTec.DD_MM_YYYY + "') RECIEVED_DATE");
-            q.Append(", to_char(COMPLETE_DATE,'" + EvteTec.DD_MM_YYYY + "') COMPLETE_DATE");
+            q.Append(", to_char(TEST_DATE,'" + DateFormats.DD_MM_YYYY + "') TEST_DATE");
+            q.Append(", to_char(RECIEVED_DATE,'" + DateFormats.DD_MM_YYYY + "') RECIEVED_DATE");
+            q.Append(", to_char(COMPLETE_DATE,'" + DateFormats.DD_MM_YYYY + "') COMPLETE_DATE");
             q.Append(" from IL_DOC_MED_DTL_CHLD_T ");
             q.Append(DB.GetWhereFromParam(model.HeaderILAS.GetWhereParams));
             List<OracleParameter> selectParams = model.HeaderILAS.GetWhereParams.ToList();
@@ -1574,8 +1574,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             data.PaymentMode = service.GetGeneralParameterDesc(doc1.OrgId, appId, "PAYMENT MODE", doc1.PaymentMode);
 
             StringBuilder q = new StringBuilder("select b.client_desc,a.FIRST_NAME,a.FATHER_NAME,a.MOTHER_NAME,a.AGE,a.BMI,a.CNIC_NO ");
-            q.Append(" ,to_char(a.CNIC_ISSUE_DATE,'"+EvteTec.DD_MM_YYYY+"') CNIC_ISSUE_DATE ");
-            q.Append(" ,to_char(a.CNIC_EXPIRY_DATE,'" + EvteTec.DD_MM_YYYY + "') CNIC_EXPIRY_DATE ");
+            q.Append(" ,to_char(a.CNIC_ISSUE_DATE,'"+DateFormats.DD_MM_YYYY+"') CNIC_ISSUE_DATE ");
+            q.Append(" ,to_char(a.CNIC_EXPIRY_DATE,'" + DateFormats.DD_MM_YYYY + "') CNIC_EXPIRY_DATE ");
             q.Append(" from IL_DOC_CLIENT_PERS_INFO_T a ");
             q.Append(" left join GLAS_CLIENT_SETUP_T b on (a.org_id=b.org_id and a.client_code=b.client_code) ");
             q.Append(DB.GetWhereFromParamWithAlias(doc1.GetWhereParams,"a")).Append(" ");
@@ -1670,12 +1670,12 @@ namespace FenleRex.WelneLix.Services.ILAS
             data.Dependents = tempList.ToArray();
 
             q = new StringBuilder(" select BENEFICIARY_NAME,RELATION_CODE,PERCENTAGE,MOBILE_NO,BENEFICIARY_EMAIL,IS_GUARDIAN,GUARDIAN_NAME,GUARDIAN_RELATION_CODE,GUARDIAN_CNIC_NO,CNIC_NO");
-            q.Append(" ,to_char(DOB,'"+EvteTec.DD_MM_YYYY+"') DOB ");
-            q.Append(" ,to_char(GUARDIAN_DOB,'" + EvteTec.DD_MM_YYYY + "') GUARDIAN_DOB ");
-            q.Append(" ,to_char(CNIC_ISSUE_DATE,'" + EvteTec.DD_MM_YYYY + "') CNIC_ISSUE_DATE ");
-            q.Append(" ,to_char(GUARDIAN_CNIC_ISSUE_DATE,'" + EvteTec.DD_MM_YYYY + "') GUARDIAN_CNIC_ISSUE_DATE ");
-            q.Append(" ,to_char(CNIC_EXPIRY_DATE,'" + EvteTec.DD_MM_YYYY + "') CNIC_EXPIRY_DATE ");
-            q.Append(" ,to_char(GUARDIAN_CNIC_EXPIRY_DATE,'" + EvteTec.DD_MM_YYYY + "') GUARDIAN_CNIC_EXPIRY_DATE ");
+            q.Append(" ,to_char(DOB,'"+DateFormats.DD_MM_YYYY+"') DOB ");
+            q.Append(" ,to_char(GUARDIAN_DOB,'" + DateFormats.DD_MM_YYYY + "') GUARDIAN_DOB ");
+            q.Append(" ,to_char(CNIC_ISSUE_DATE,'" + DateFormats.DD_MM_YYYY + "') CNIC_ISSUE_DATE ");
+            q.Append(" ,to_char(GUARDIAN_CNIC_ISSUE_DATE,'" + DateFormats.DD_MM_YYYY + "') GUARDIAN_CNIC_ISSUE_DATE ");
+            q.Append(" ,to_char(CNIC_EXPIRY_DATE,'" + DateFormats.DD_MM_YYYY + "') CNIC_EXPIRY_DATE ");
+            q.Append(" ,to_char(GUARDIAN_CNIC_EXPIRY_DATE,'" + DateFormats.DD_MM_YYYY + "') GUARDIAN_CNIC_EXPIRY_DATE ");
             q.Append(" from IL_DOC_BENEFICIARY_T ").Append(DB.GetWhereFromParam(doc1.GetWhereParams)).Append(" ");
             dt = DB.ExecuteQuery(q.ToString(), doc1.GetWhereParams, command);
             tempList = new List<CustomerProfileFamilyMemberDataModel>();
@@ -1753,7 +1753,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         }
         public DataTable GetSavedUWNotes(DocumentHeaderModelILAS model)
         {
-            string q = "select to_char(CREATION_DATE,'"+EvteTec.DD_MON_YYYY_DASH+"') CREATION_DATE,to_char(CREATION_DATE,'hh24:mi:ss') AS CREATION_DATE_TIME, CREATED_BY, COMMENTS from IL_DOC_UW_COMMENTS_T " + DB.GetWhereFromParam(model.GetWhereParams);
+            string q = "select to_char(CREATION_DATE,'"+DateFormats.DD_MON_YYYY_DASH+"') CREATION_DATE,to_char(CREATION_DATE,'hh24:mi:ss') AS CREATION_DATE_TIME, CREATED_BY, COMMENTS from IL_DOC_UW_COMMENTS_T " + DB.GetWhereFromParam(model.GetWhereParams);
             return DB.ExecuteQuery(q, model.GetWhereParams);
         }
         public DataTable GetSavedRiders(DocumentHeaderModelILAS model)
@@ -2138,7 +2138,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             StringBuilder q = new StringBuilder();
             q.Append(" select a.ORG_ID, a.BRANCH_ID, a.MAIN_PRODUCT_CODE, a.SUB_PRODUCT_CODE, a.TAKAFUL_TYPE, a.DOCUMENT_TYPE, a.DOCUMENT_NO, a.RECORD_TYPE, a.DOCUMENT_YEAR, a.ISSUE_COUNT, a.ENDORSEMENT_NO,a.APPLICATION_ID,a.SERIAL_NO,a.CBC_STATUS_CODE,a.CBC_REASON_CODE ");
-            q.Append(" ,TO_CHAR(a.REMINDER_DATE, '"+EvteTec.DD_MM_YYYY+"') REMINDER_DATE,a.REMARKS ");
+            q.Append(" ,TO_CHAR(a.REMINDER_DATE, '"+DateFormats.DD_MM_YYYY+"') REMINDER_DATE,a.REMARKS ");
             q.Append(" ,b.STATUS_DESC,c.REASON_DESC,FILE_PATH,FILE_PATH FILE_PATH_FORMATTED ");
             q.Append(" from TK_ILL_DOC_CBC_T a  ");
             q.Append(" left outer join IL_CBC_STATUS_SETUP_T b on (a.ORG_ID = b.ORG_ID and a.CBC_STATUS_CODE=b.STATUS_ID) ");
@@ -2165,7 +2165,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             StringBuilder q = new StringBuilder();
             q.Append("select a.ORG_ID, a.BRANCH_ID, b.EX_CODE, a.MAIN_PRODUCT_CODE, a.SUB_PRODUCT_CODE, a.TAKAFUL_TYPE, a.DOCUMENT_TYPE ");
             q.Append(" ,a.DOCUMENT_NO, a.RECORD_TYPE, a.DOCUMENT_YEAR, a.ISSUE_COUNT, a.ENDORSEMENT_NO, a.APPLICATION_ID ");
-            q.Append(" ,c.EX_DESC,b.CREATED_BY,to_char(b.CREATION_DATE,'"+EvteTec.DD_MON_YYYY_DASH+"') CREATION_DATE, b.DEFAULT_TAG, b.ENDORSEMENT_TAG ");
+            q.Append(" ,c.EX_DESC,b.CREATED_BY,to_char(b.CREATION_DATE,'"+DateFormats.DD_MON_YYYY_DASH+"') CREATION_DATE, b.DEFAULT_TAG, b.ENDORSEMENT_TAG ");
             q.Append(" from IL_DOC_HEADER_T a, IL_DOC_EXCULUSION_MAP_T b, TK_EXCLUSION_SETUP_T c ");
             q.Append(DB.GetWhereFromParamWithAlias(model.GetWhereParams, "a"));
             q.Append(" AND ");
@@ -2182,7 +2182,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             StringBuilder q = new StringBuilder();
             q.Append(" select a.ORG_ID, a.BRANCH_ID, a.MAIN_PRODUCT_CODE, a.SUB_PRODUCT_CODE, a.TAKAFUL_TYPE, a.DOCUMENT_TYPE ");
             q.Append(" ,a.DOCUMENT_NO, a.RECORD_TYPE, a.DOCUMENT_YEAR, a.ISSUE_COUNT, a.ENDORSEMENT_NO, a.APPLICATION_ID, b.SERIAL_NO ");
-            q.Append(" ,REPLACE(REPLACE(b.COMMENTS,'amp;',''),chr(10),'<br />') COMMENTS, b.CREATED_BY, to_char(b.CREATION_DATE,'"+EvteTec.DD_MON_YYYY_DASH+"') CREATION_DATE,to_char(b.CREATION_DATE,'hh24:mi:ss') As CREATION_DATE_TIME");
+            q.Append(" ,REPLACE(REPLACE(b.COMMENTS,'amp;',''),chr(10),'<br />') COMMENTS, b.CREATED_BY, to_char(b.CREATION_DATE,'"+DateFormats.DD_MON_YYYY_DASH+"') CREATION_DATE,to_char(b.CREATION_DATE,'hh24:mi:ss') As CREATION_DATE_TIME");
             q.Append(" from IL_DOC_HEADER_T a, IL_DOC_UW_COMMENTS_T b ");
             q.Append(DB.GetWhereFromParamWithAlias(model.GetWhereParams, "a"));
             q.Append(" AND ");
@@ -2198,7 +2198,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             StringBuilder q = new StringBuilder();
             q.Append(" select a.ORG_ID, a.BRANCH_ID, b.CN_CODE, a.MAIN_PRODUCT_CODE, a.SUB_PRODUCT_CODE, a.TAKAFUL_TYPE, a.DOCUMENT_TYPE ");
             q.Append(" ,a.DOCUMENT_NO, a.RECORD_TYPE, a.DOCUMENT_YEAR, a.ISSUE_COUNT, a.ENDORSEMENT_NO, a.APPLICATION_ID ");
-            q.Append(" ,c.CN_DESC, b.ENDORSEMENT_TAG, b.CREATED_BY, to_char(b.CREATION_DATE,'"+EvteTec.DD_MON_YYYY_DASH+"') CREATION_DATE,to_char(b.CREATION_DATE,'hh24:mi:ss') As CREATION_DATE_TIME ");
+            q.Append(" ,c.CN_DESC, b.ENDORSEMENT_TAG, b.CREATED_BY, to_char(b.CREATION_DATE,'"+DateFormats.DD_MON_YYYY_DASH+"') CREATION_DATE,to_char(b.CREATION_DATE,'hh24:mi:ss') As CREATION_DATE_TIME ");
             q.Append(" from IL_DOC_HEADER_T a, IL_DOC_CONDITIONS_MAP_T b, TK_CONDITION_SETUP_T c ");
             q.Append(DB.GetWhereFromParamWithAlias(model.GetWhereParams, "a"));
             q.Append(" AND ");
@@ -2212,7 +2212,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         //Attachments
         public DataTable SetCustomQueryForAttachment(DocumentHeaderModelILAS model)
         {
-            StringBuilder q = new StringBuilder("select a.ORG_ID, a.BRANCH_ID, a.MAIN_PRODUCT_CODE, a.SUB_PRODUCT_CODE, a.TAKAFUL_TYPE, a.DOCUMENT_TYPE, a.DOCUMENT_NO, a.RECORD_TYPE, a.DOCUMENT_YEAR, a.ISSUE_COUNT, a.ENDORSEMENT_NO,a.APPLICATION_ID,a.FILE_PATH,a.ATTACHMENT_CODE,a.ATTACHMENT_TYPE,a.ATTACHMENT_DESC,c.DESCRIPTION Attachment_Description,e.DESCRIPTION DocForDescription,e.ABBREVIATION,a.DOCUMENT_FOR,a.UW_TAG,a.TOPUP_TAG,a.CREATED_BY ,to_char(a.CREATION_DATE ,'"+EvteTec.DD_MM_YYYY+"') CREATION_DATE,to_char(a.CREATION_DATE,'hh24:mi:ss') As CREATION_DATE_TIME ");
+            StringBuilder q = new StringBuilder("select a.ORG_ID, a.BRANCH_ID, a.MAIN_PRODUCT_CODE, a.SUB_PRODUCT_CODE, a.TAKAFUL_TYPE, a.DOCUMENT_TYPE, a.DOCUMENT_NO, a.RECORD_TYPE, a.DOCUMENT_YEAR, a.ISSUE_COUNT, a.ENDORSEMENT_NO,a.APPLICATION_ID,a.FILE_PATH,a.ATTACHMENT_CODE,a.ATTACHMENT_TYPE,a.ATTACHMENT_DESC,c.DESCRIPTION Attachment_Description,e.DESCRIPTION DocForDescription,e.ABBREVIATION,a.DOCUMENT_FOR,a.UW_TAG,a.TOPUP_TAG,a.CREATED_BY ,to_char(a.CREATION_DATE ,'"+DateFormats.DD_MM_YYYY+"') CREATION_DATE,to_char(a.CREATION_DATE,'hh24:mi:ss') As CREATION_DATE_TIME ");
             q.Append(" from IL_DOC_ATTACH_T a,GEN_PARAM_SETUPHD_T b, GEN_PARAM_SETUP_DTL_T c ,GEN_PARAM_SETUPHD_T d, GEN_PARAM_SETUP_DTL_T e ");
             q.Append(DB.GetWhereFromParamWithAlias(model.GetWhereParams, "a"));
             q.Append(" and b.SETUP_NAME='ATTACHMENT TYPE' and b.ORG_ID = a.ORG_ID ");

@@ -41,8 +41,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             Query.Append(MilaRo.NVL + "(NIV_ADJUSTMENT_UNITS_ADHOC,0) NIV_ADJUSTMENT_UNITS_ADHOC ");
             // Dates come back as text in DD_MM_YYYY so the model holds them as strings in the same
             // shape the date helpers in this service parse with "dd/MM/yyyy".
-            Query.Append(@" , to_char(PROCESS_DATE,'" + EvteTec.DD_MM_YYYY + "') PROCESS_DATE ");
-            Query.Append(@" , to_char(REQUEST_DATE,'" + EvteTec.DD_MM_YYYY + "') REQUEST_DATE ");
+            Query.Append(@" , to_char(PROCESS_DATE,'" + DateFormats.DD_MM_YYYY + "') PROCESS_DATE ");
+            Query.Append(@" , to_char(REQUEST_DATE,'" + DateFormats.DD_MM_YYYY + "') REQUEST_DATE ");
             Query.Append(" ,PMD_REF_NO, PMD_REF_NO_KEY, ADJUSTMENT_TYPE, PROCESS_COMMENTS ");
             Query.Append(" ,LOCK_FLAG,POST_FLAG,CANCEL_FLAG ");
             Query.Append(" from IL_NIV_ADJUSTMENT_HD_T ");
@@ -147,11 +147,11 @@ namespace FenleRex.WelneLix.Services.ILAS
             // ADJUSTMENT_TYPE is relabelled for display: 'U' and 'A' get names and any other
             // value, including null, shows as '-'.
             Query.Append("a.PROCESS_ID,a.LOCK_FLAG,a.POST_FLAG,a.CANCEL_FLAG,CASE WHEN a.ADJUSTMENT_TYPE = 'U' THEN 'Unit Adjustment' WHEN a.ADJUSTMENT_TYPE = 'A' THEN 'NIV Amount Adjustment' ELSE '-' END ADJUSTMENT_TYPE");
-            Query.Append(@",to_char(a.PROCESS_DATE,'" + EvteTec.DD_MM_YYYY + "') PROCESS_DATE");
-            Query.Append(@", to_char(a.PROCESS_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') PROCESS_DATE_DISPLAY");
+            Query.Append(@",to_char(a.PROCESS_DATE,'" + DateFormats.DD_MM_YYYY + "') PROCESS_DATE");
+            Query.Append(@", to_char(a.PROCESS_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') PROCESS_DATE_DISPLAY");
             Query.Append(@" ,a.NIV_ADJUSTMENT_AMOUNT_REGULAR,a.NIV_ADJUSTMENT_AMOUNT_ADHOC,a.PMD_REF_NO,a.PMD_REF_NO_KEY");
-            Query.Append(@",to_char(a.REQUEST_DATE,'" + EvteTec.DD_MM_YYYY + "') REQUEST_DATE");
-            Query.Append(@", to_char(a.REQUEST_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') REQUEST_DATE_DISPLAY");
+            Query.Append(@",to_char(a.REQUEST_DATE,'" + DateFormats.DD_MM_YYYY + "') REQUEST_DATE");
+            Query.Append(@", to_char(a.REQUEST_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') REQUEST_DATE_DISPLAY");
             // b.* pulls every document header column into the result, so a column added to
             // IL_DOC_HEADER_T appears here too and may clash with names already selected from a.
             Query.Append(",a.CREATED_BY,b.*,c.STATUS_DESC, d.DECISION_DESC, d.DECISION_CODE, a.PROCESS_TAG ");
@@ -190,8 +190,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         public DataTable GetHeaderSavedData(UnitNAVAdjustmentEntryILModel record)
         {
             StringBuilder Query = new StringBuilder(@"select  ");
-            Query.Append(" to_char(a.PROCESS_DATE,'" + EvteTec.DD_MM_YYYY + "') PROCESS_DATE");
-            Query.Append(",to_char(a.REQUEST_DATE,'" + EvteTec.DD_MM_YYYY + "') REQUEST_DATE");
+            Query.Append(" to_char(a.PROCESS_DATE,'" + DateFormats.DD_MM_YYYY + "') PROCESS_DATE");
+            Query.Append(",to_char(a.REQUEST_DATE,'" + DateFormats.DD_MM_YYYY + "') REQUEST_DATE");
             Query.Append(",a.LOCK_FLAG,a.POST_FLAG,a.CANCEL_FLAG,a.NIV_ADJUSTMENT_UNITS_REGULAR,a.NIV_ADJUSTMENT_UNITS_ADHOC");
             Query.Append(",a.ADJUSTMENT_TYPE, a.PROCESS_COMMENTS,a.PMD_REF_NO_KEY,a.PMD_REF_NO,a.NIV_ADJUSTMENT_AMOUNT_REGULAR,a.NIV_ADJUSTMENT_AMOUNT_ADHOC");
             Query.Append(",a.ORG_ID,a.BRANCH_ID,a.PROCESS_ID ");

@@ -23,10 +23,10 @@ namespace FenleRex.WelneLix.Services.ILCLaim
         public DataTable GetILClaimProcessingLookUp(ClaimModel model)
         {
             string sql = @"SELECT s.description as SUB_PRODUCT,per.first_name||' '||per.middle_name||' '||per.last_name as INSURED_PERSON,A.ITEM_CNIC_NO,a.claim_year,CC.DESCRIPTION AS MAIN_PRODUCT,a.EVENT_COUNTRY,a.EVENT_STATE, a.ORG_ID,a.BRANCH_ID,DH.MAIN_PRODUCT_CODE, a.SUB_PRODUCT_CODE,a.CLAIM_NO,a.CLAIM_REQUEST_NO,a.APPLICATION_ID,a.CLAIM_STATUS,a.TOTAL_DAYS,
-            a.REPORTED_CNIC, a.PROXIMATE_CAUSE,a.district,a.REPORTED_MOB_NM,a.REPORTED_RELATION,dh.TAKAFUL_TYPE,dh.RECORD_TYPE,dh.DOCUMENT_NO,dh.DOCUMENT_YEAR,dh.ISSUE_COUNT,dh.ENDORSEMENT_NO,a.REPORTED_EMAIL,a.INSURED_ADDRESS,a.EVENT_PLACE,TO_CHAR (a.ISSUE_DATE, '" + EvteTec.DD_MM_YYYY + @"') ISSUE_DATE,
-            TO_CHAR (a.ADMISSION_DATE, '" + EvteTec.DD_MM_YYYY + @"') ADMISSION_DATE,TO_CHAR (a.LAST_SALARY_PAID_DATE, '" + EvteTec.DD_MM_YYYY + @"') LAST_SALARY_PAID_DATE,TO_CHAR (a.LAST_ACTIVE_AT_WORK_DATE, '" + EvteTec.DD_MM_YYYY + @"') LAST_ACTIVE_AT_WORK_DATE,TO_CHAR (a.DISCHARGE_DATE, '" + EvteTec.DD_MM_YYYY + @"') DISCHARGE_DATE, a.CAUSE_DETAIL,TO_CHAR (a.CREATION_DATE, '" + EvteTec.DD_MON_YYYY_DASH + @"') CREATION_DATE_DISPLAY,
-            a.CLAIM_REFERENCE_NO,a.REPORTED_BY,A.FAX_NO,a.POLICY_HOLDER,(c.DESCRIPTION) C_STATUS,TO_CHAR (REPORTING_DATE, '" + EvteTec.DD_MM_YYYY + @"') REPORTING_DATE,TO_CHAR (REPORTING_DATE, '" + EvteTec.DD_MON_YYYY_DASH + @"') REPORTING_DATE_DISPLAY, TO_CHAR (EVENT_DATE, '" + EvteTec.DD_MM_YYYY + @"') EVENT_DATE,TO_CHAR (EVENT_DATE, '" + EvteTec.DD_MON_YYYY_DASH + @"') EVENT_DATE_DISPLAY,
-            TO_CHAR (a.CREATION_DATE, '" + EvteTec.DD_MM_YYYY + @"') CREATION_DATE,TO_CHAR (a.RE_OPEN_DATE, '" + EvteTec.DD_MON_YYYY_DASH + @"') RE_OPEN_DATE_DISPLAY,TO_CHAR (a.RE_OPEN_DATE, '" + EvteTec.DD_MM_YYYY + @"') RE_OPEN_DATE,a.ENDORSEMENT_NO,a.POLICY_NO, a.LOSS_TYPE,a.INSURED_ID,a.LOSS_NATURE,a.CAUSE_OF_LOSS,a.REMARKS,a.CREATED_BY
+            a.REPORTED_CNIC, a.PROXIMATE_CAUSE,a.district,a.REPORTED_MOB_NM,a.REPORTED_RELATION,dh.TAKAFUL_TYPE,dh.RECORD_TYPE,dh.DOCUMENT_NO,dh.DOCUMENT_YEAR,dh.ISSUE_COUNT,dh.ENDORSEMENT_NO,a.REPORTED_EMAIL,a.INSURED_ADDRESS,a.EVENT_PLACE,TO_CHAR (a.ISSUE_DATE, '" + DateFormats.DD_MM_YYYY + @"') ISSUE_DATE,
+            TO_CHAR (a.ADMISSION_DATE, '" + DateFormats.DD_MM_YYYY + @"') ADMISSION_DATE,TO_CHAR (a.LAST_SALARY_PAID_DATE, '" + DateFormats.DD_MM_YYYY + @"') LAST_SALARY_PAID_DATE,TO_CHAR (a.LAST_ACTIVE_AT_WORK_DATE, '" + DateFormats.DD_MM_YYYY + @"') LAST_ACTIVE_AT_WORK_DATE,TO_CHAR (a.DISCHARGE_DATE, '" + DateFormats.DD_MM_YYYY + @"') DISCHARGE_DATE, a.CAUSE_DETAIL,TO_CHAR (a.CREATION_DATE, '" + DateFormats.DD_MON_YYYY_DASH + @"') CREATION_DATE_DISPLAY,
+            a.CLAIM_REFERENCE_NO,a.REPORTED_BY,A.FAX_NO,a.POLICY_HOLDER,(c.DESCRIPTION) C_STATUS,TO_CHAR (REPORTING_DATE, '" + DateFormats.DD_MM_YYYY + @"') REPORTING_DATE,TO_CHAR (REPORTING_DATE, '" + DateFormats.DD_MON_YYYY_DASH + @"') REPORTING_DATE_DISPLAY, TO_CHAR (EVENT_DATE, '" + DateFormats.DD_MM_YYYY + @"') EVENT_DATE,TO_CHAR (EVENT_DATE, '" + DateFormats.DD_MON_YYYY_DASH + @"') EVENT_DATE_DISPLAY,
+            TO_CHAR (a.CREATION_DATE, '" + DateFormats.DD_MM_YYYY + @"') CREATION_DATE,TO_CHAR (a.RE_OPEN_DATE, '" + DateFormats.DD_MON_YYYY_DASH + @"') RE_OPEN_DATE_DISPLAY,TO_CHAR (a.RE_OPEN_DATE, '" + DateFormats.DD_MM_YYYY + @"') RE_OPEN_DATE,a.ENDORSEMENT_NO,a.POLICY_NO, a.LOSS_TYPE,a.INSURED_ID,a.LOSS_NATURE,a.CAUSE_OF_LOSS,a.REMARKS,a.CREATED_BY
             FROM TK_CLAIM_INTIMATION_T a  
             LEFT JOIN GEN_PARAM_SETUPHD_T b ON b.ORG_ID = a.ORG_ID AND b.APPLICATION_ID = a.APPLICATION_ID AND b.SETUP_NAME = 'CLAIM_STATUS'
             LEFT JOIN GEN_PARAM_SETUP_DTL_T c ON  c.ORG_ID = a.ORG_ID AND c.APPLICATION_ID = a.APPLICATION_ID AND b.SETUP_ID = c.SETUP_ID AND c.ABBREVIATION = A.CLAIM_STATUS
@@ -93,7 +93,7 @@ where a.Org_id=" + model.OrgId + " and a.BRANCH_ID=" + model.BranchId + " AND a.
         }
         public DataTable CustomQueryILRequiredDocuments(ClaimModel model)
         {
-            string sql = @"select ROW_NUMBER() over (order by a.ATTACHMENT_CODE asc) AS SR_NO,to_char(A.CREATION_DATE,'" + EvteTec.DD_MON_YYYY_DASH + @"') as REQUEST_DATE,to_char(A.RECEIVE_DATE,'" + EvteTec.DD_MON_YYYY_DASH + @"') as RECEIVE_DATE_FORMATTED,A.*,D.REQUIRED_DOCUMENT from TK_CLAIM_REQ_DOCUMENTS_T A
+            string sql = @"select ROW_NUMBER() over (order by a.ATTACHMENT_CODE asc) AS SR_NO,to_char(A.CREATION_DATE,'" + DateFormats.DD_MON_YYYY_DASH + @"') as REQUEST_DATE,to_char(A.RECEIVE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + @"') as RECEIVE_DATE_FORMATTED,A.*,D.REQUIRED_DOCUMENT from TK_CLAIM_REQ_DOCUMENTS_T A
              INNER JOIN TK_CLAIM_INTIMATION_T C ON A.ORG_ID = C.ORG_ID AND A.BRANCH_ID = C.BRANCH_ID AND A.SUB_PRODUCT_CODE = C.SUB_PRODUCT_CODE AND A.APPLICATION_ID = C.APPLICATION_ID AND A.CLAIM_NO = C.CLAIM_NO
             INNER JOIN LT_DOCUMENT_REQUIREMENT_MAP_T D ON A.ORG_ID = D.ORG_ID AND A.ATTACHMENT_CODE = D.DOC_REQUIREMENT_CODE  AND D.LOSS_TYPE_CODE=C.LOSS_TYPE
              WHERE A.ORG_ID=" + model.OrgId + " AND A.APPLICATION_ID=" + model.AppId + " AND A.CLAIM_NO='" + SqlText.Literal(model.ClaimNo) + "' and a.CLAIM_YEAR='" + SqlText.Literal(model.CLAIM_YEAR) + "'";
@@ -207,7 +207,7 @@ where a.Org_id=" + model.OrgId + " and a.BRANCH_ID=" + model.BranchId + " AND a.
                     sql.Append("insert into TK_CLAIM_ASSESSMENT_T (ORG_ID,BRANCH_ID,CLAIM_YEAR,SUB_PRODUCT_CODE,PAYCON_NO,CLAIM_NO,ASSESSMENT_ID,ASSESSMENT_STATUS,BENEFIT_CODE,ASSESSMENT_DATE,FILE_NAME,NOTES,INSTALLMENT_TYPE,APPLICATION_ID");
                     sql.Append(",CREATED_BY,CREATION_DATE,ASSESSMENT_AMOUNT,CLAIM_CANCELLATION_REASON,RETENTION_CLAIM_AMOUNT,QUOTA_SHARE_AMOUNT,EXCESS_AMOUNT) VALUES(");
                     sql.Append(model.OrgId + ",'" + model.BranchId + @"','" + SqlText.Literal(model.CLAIM_YEAR) + @"','" + SqlText.Literal(model.SubProductCode) + @"','" + model.PAYCON_NO + @"','" + SqlText.Literal(model.ClaimNo) + @"', ");
-                    sql.Append(assessment_id + @",'" + SqlText.Literal(model.ASSESSMENT_STATUS) + @"'," + model.BENEFIT_CODE + @",to_date('" + model.ASSESSMENT_DATE + @"','" + EvteTec.DD_MM_YYYY + @"')");
+                    sql.Append(assessment_id + @",'" + SqlText.Literal(model.ASSESSMENT_STATUS) + @"'," + model.BENEFIT_CODE + @",to_date('" + model.ASSESSMENT_DATE + @"','" + DateFormats.DD_MM_YYYY + @"')");
                     sql.Append(@",:FILE_NAME,:NOTES,'" + SqlText.Literal(model.INSTALLMENT_TYPE) + "', '" + model.AppId + "' ");
                     sql.Append(@",'" + UserGlobals.GetUserName() + @"'");
                     sql.Append(@"," + DateNow + ",'" + model.ASSESSMENT_AMOUNT + "',:CLAIM_CANCELLATION_REASON,'" + model.RETENTION_CLAIM_AMOUNT + @"','" + model.QUOTA_SHARE_AMOUNT + @"','" + model.EXCESS_AMOUNT + @"')");
@@ -215,7 +215,7 @@ where a.Org_id=" + model.OrgId + " and a.BRANCH_ID=" + model.BranchId + " AND a.
                 else
                 {
                     sql.Append("update TK_CLAIM_ASSESSMENT_T set");
-                    sql.Append(@" ASSESSMENT_DATE=to_date('" + model.ASSESSMENT_DATE + @"', '" + EvteTec.DD_MM_YYYY + @"')");
+                    sql.Append(@" ASSESSMENT_DATE=to_date('" + model.ASSESSMENT_DATE + @"', '" + DateFormats.DD_MM_YYYY + @"')");
                     sql.Append(@", FILE_NAME=:FILE_NAME");
                     sql.Append(", RETENTION_CLAIM_AMOUNT='" + model.RETENTION_CLAIM_AMOUNT + @"'");
                     sql.Append(", QUOTA_SHARE_AMOUNT='" + model.QUOTA_SHARE_AMOUNT + @"'");
@@ -273,7 +273,7 @@ where a.Org_id=" + model.OrgId + " and a.BRANCH_ID=" + model.BranchId + " AND a.
         }
         public DataTable GetILClaimAssessment(ClaimModel model)
         {
-            string sql = @"select C.DESCRIPTION AS STATUS,TO_CHAR(A.ASSESSMENT_DATE,'" + EvteTec.DD_MON_YYYY_DASH + @"') AS ASSESSMENT_DATE_DISPLAY,TO_CHAR(A.ASSESSMENT_DATE,'" + EvteTec.DD_MM_YYYY + @"') AS ASSESSMENT_DATE,TO_CHAR(A.ASSESSMENT_AMOUNT,'999,999,999.999')AS ASSESSMENT_AMOUNT_DISPLAY,a.* from TK_CLAIM_ASSESSMENT_T a 
+            string sql = @"select C.DESCRIPTION AS STATUS,TO_CHAR(A.ASSESSMENT_DATE,'" + DateFormats.DD_MON_YYYY_DASH + @"') AS ASSESSMENT_DATE_DISPLAY,TO_CHAR(A.ASSESSMENT_DATE,'" + DateFormats.DD_MM_YYYY + @"') AS ASSESSMENT_DATE,TO_CHAR(A.ASSESSMENT_AMOUNT,'999,999,999.999')AS ASSESSMENT_AMOUNT_DISPLAY,a.* from TK_CLAIM_ASSESSMENT_T a 
             LEFT JOIN GEN_PARAM_SETUPHD_T b ON b.ORG_ID = a.ORG_ID AND b.APPLICATION_ID = a.APPLICATION_ID AND b.SETUP_NAME = 'ASSESSMENT STATUS'
             LEFT JOIN GEN_PARAM_SETUP_DTL_T c ON  c.ORG_ID = a.ORG_ID AND c.APPLICATION_ID = a.APPLICATION_ID AND b.SETUP_ID = c.SETUP_ID AND c.ABBREVIATION = A.ASSESSMENT_STATUS
             where a.ORG_ID=" + model.OrgId + " AND A.BRANCH_ID=" + model.BranchId + " and a.claim_year='" + model.CLAIM_YEAR + "' AND A.SUB_PRODUCT_CODE=" + model.SubProductCode + " AND A.CLAIM_NO='" + model.ClaimNo + "' AND A.BENEFIT_CODE=" + model.BENEFIT_CODE + " AND a.application_id=" + model.AppId;
@@ -297,7 +297,7 @@ where a.Org_id=" + model.OrgId + " and a.BRANCH_ID=" + model.BranchId + " AND a.
                 calc_type = dt.Rows[0][0].ToString();
 
             int settlement_count = 0;
-            sql = new StringBuilder("select TO_CHAR(EVENT_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("'),POLICY_NO,LOSS_TYPE FROM TK_CLAIM_INTIMATION_T WHERE ORG_ID=").Append(model.OrgId).Append(" and BRANCH_ID=").Append(model.BranchId).Append(" and SUB_PRODUCT_CODE=").Append(model.SubProductCode).Append(" and claim_no='").Append(model.ClaimNo).Append("' and claim_year='").Append(model.CLAIM_YEAR).Append("'");
+            sql = new StringBuilder("select TO_CHAR(EVENT_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("'),POLICY_NO,LOSS_TYPE FROM TK_CLAIM_INTIMATION_T WHERE ORG_ID=").Append(model.OrgId).Append(" and BRANCH_ID=").Append(model.BranchId).Append(" and SUB_PRODUCT_CODE=").Append(model.SubProductCode).Append(" and claim_no='").Append(model.ClaimNo).Append("' and claim_year='").Append(model.CLAIM_YEAR).Append("'");
             dt = DB.ExecuteQuery(sql.ToString());
             string eventdate = dt.Rows[0][0].ToString();
 
@@ -325,7 +325,7 @@ where a.Org_id=" + model.OrgId + " and a.BRANCH_ID=" + model.BranchId + " AND a.
                     sql = new StringBuilder("INSERT INTO TK_CLAIM_SETTLEMENT_T (ORG_ID,BRANCH_ID,CLAIM_YEAR,SUB_PRODUCT_CODE,ASSESSMENT_ID,CLAIM_NO,SETTLEMENT_ID,");
                     sql.Append(" SETTLEMENT_AMOUNT,SETTLEMENT_DATE,CREATED_BY,CREATION_DATE,APPLICATION_ID,BENEFIT_CODE,SYSTEM_GENERATED,EXGRATIA_TAG,PAYEE_TYPE,PAYEE_NAME)");
                     sql.Append("   VALUES(").Append(model.OrgId).Append(", ").Append(model.BranchId).Append(", '").Append(model.CLAIM_YEAR).Append("',").Append(model.SubProductCode).Append(",").Append(model.ASSESSMENT_ID).Append(" ,'").Append(model.ClaimNo).Append("', ").Append(settlement_count = settlement_count + 1).Append(",");
-                    sql.Append(dr[ContriAmount].ToString()).Append(", TO_DATE('").Append(dr["DUE_DATE"].ToString()).Append("', '" + EvteTec.DD_MM_YYYY).Append("'), '").Append(UserGlobals.GetUserName()).Append("', ").Append(MilaRo.GetSysdateSyntax()).Append(", ").Append(model.AppId).Append(", ").Append(model.BENEFIT_CODE);
+                    sql.Append(dr[ContriAmount].ToString()).Append(", TO_DATE('").Append(dr["DUE_DATE"].ToString()).Append("', '" + DateFormats.DD_MM_YYYY).Append("'), '").Append(UserGlobals.GetUserName()).Append("', ").Append(MilaRo.GetSysdateSyntax()).Append(", ").Append(model.AppId).Append(", ").Append(model.BENEFIT_CODE);
                     sql.Append(",'Y','N'");
                     sql.Append(",'A','").Append(masterrefno).Append("') ");
 
@@ -375,7 +375,7 @@ where a.Org_id=" + model.OrgId + " and a.BRANCH_ID=" + model.BranchId + " AND a.
             {
                 sql = new StringBuilder("SELECT COMM_DATE, POLICY_TERM, ADD_MONTHS(COMM_DATE, POLICY_TERM * 12)expiry_date,MASTER_REF_NO,");
                 sql.Append("trunc((ADD_MONTHS(COMM_DATE, POLICY_TERM * 12) - TO_DATE('").Append(eventdate).Append("', '")
-                    .Append(EvteTec.DD_MM_YYYY).Append(@"')) / 30.437)REMAINING_POLICY_MONTHS,PAYMENT_MODE");
+                    .Append(DateFormats.DD_MM_YYYY).Append(@"')) / 30.437)REMAINING_POLICY_MONTHS,PAYMENT_MODE");
                 sql.Append("   FROM IL_DOC_HEADER_T WHERE ORG_ID = ").Append(model.OrgId).Append(" AND BRANCH_ID = ").Append(model.BranchId).Append(" AND SUB_PRODUCT_CODE = ").Append(model.SubProductCode);
                 sql.Append("     AND MASTER_REF_NO = '").Append(masterrefno).Append("' AND ENDORSEMENT_NO = 0 AND RECORD_TYPE = 'O' AND DOCUMENT_TYPE = 'P' and application_id=").Append(model.AppId);
                 dt = DB.ExecuteQuery(sql.ToString());

@@ -68,7 +68,7 @@ namespace FenleRex.WelneLix.Services.KnockOffPolicy
                         sql2 += ",'" + row.KNOCKOFF_AMOUNT.ToString() + "'  ";
                         sql2 += ",'" + row.ADVANCE_AMOUNT.ToString() + "'  ";
                         sql2 += ",'" + row.INSTALLMENT_NO.ToString() + "'  ";
-                        sql2 += " ,to_date('" + EscapeSql(row.DUE_DATE) + "','" + EvteTec.DD_MM_YYYY + "')  ";
+                        sql2 += " ,to_date('" + EscapeSql(row.DUE_DATE) + "','" + DateFormats.DD_MM_YYYY + "')  ";
                         sql2 += ")";
                         DB.ExecuteDML(sql2, command);
 
@@ -130,7 +130,7 @@ namespace FenleRex.WelneLix.Services.KnockOffPolicy
         public WelneLix.Models.GLAS.DocInstallmentDataModel GetInstallmentInfo(int itemBranchId,  int InstallmentNo, 
              WelneLix.Models.CyveNo.DocumentHeaderModel docHeader, OracleCommand command)
         {
-            string STRSQL = " select SERIAL_NO, to_char(DUE_DATE,'" + EvteTec.DD_MM_YYYY + "') DUE_DATE, GROSS_CONTRIBUTION, ( NVL(OSF,0) +  NVL( PTF,0) - nvl(DISCOUNT_WITH_NO_WAKALA,0)) GROSS_CONT_AFTER_DISC,SPECIAL_DISCOUNT ";
+            string STRSQL = " select SERIAL_NO, to_char(DUE_DATE,'" + DateFormats.DD_MM_YYYY + "') DUE_DATE, GROSS_CONTRIBUTION, ( NVL(OSF,0) +  NVL( PTF,0) - nvl(DISCOUNT_WITH_NO_WAKALA,0)) GROSS_CONT_AFTER_DISC,SPECIAL_DISCOUNT ";
             STRSQL += " ,DISCOUNT_WITH_NO_WAKALA , WAKALA_AMOUNT, QUOTA_SHARE_CONTRIBUTION, OSF, PTF , RECEIVED_AMOUNT";
             STRSQL += " from GLAS_DOC_ITEM_BRANCH_INSTMT_T ";
             STRSQL += docHeader.GetWhereCond + " and SERIAL_NO='" + InstallmentNo.ToString() + "'  and item_branch_id= " + itemBranchId.ToString();

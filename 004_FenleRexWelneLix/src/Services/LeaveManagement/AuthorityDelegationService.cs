@@ -21,7 +21,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
         public DataTable GetGridData(CommonParamsDataModelForPost model)
         {
 
-            String QueryBuilder = "select to_char(tk.FROM_DATE,'"+ EvteTec.DD_MM_YYYY + "') as FROM_DATE,to_char(tk.TO_DATE,'" + EvteTec.DD_MM_YYYY + "') as TO_DATE ,a.EMPLOYEENUMBER || '- ' || a.FirstName || ' ' || a.MiddleName || ' ' || a.LastName FRM_EMP_FULLNAME,ab.EMPLOYEENUMBER || '- ' || ab.FirstName || ' ' || ab.MiddleName || ' ' || ab.LastName TO_EMP_FULLNAME, tk.* from LM_AUTH_DEL_T tk ";
+            String QueryBuilder = "select to_char(tk.FROM_DATE,'"+ DateFormats.DD_MM_YYYY + "') as FROM_DATE,to_char(tk.TO_DATE,'" + DateFormats.DD_MM_YYYY + "') as TO_DATE ,a.EMPLOYEENUMBER || '- ' || a.FirstName || ' ' || a.MiddleName || ' ' || a.LastName FRM_EMP_FULLNAME,ab.EMPLOYEENUMBER || '- ' || ab.FirstName || ' ' || ab.MiddleName || ' ' || ab.LastName TO_EMP_FULLNAME, tk.* from LM_AUTH_DEL_T tk ";
             QueryBuilder += "left join Employee a on a.EMPLOYEEID=tk.FROM_EMP ";
             QueryBuilder += "left join Employee ab on ab.EMPLOYEEID=tk.TO_EMP ";
             QueryBuilder += "where tk.org_id='" + ("" + model.o).Replace("'", "''") + "'  ";

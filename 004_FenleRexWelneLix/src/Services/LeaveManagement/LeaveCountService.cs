@@ -152,9 +152,9 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
             };
             var employeeQuery = new StringBuilder(" SELECT ");
             // Dates are formatted in the database and parsed back with "dd/MM/yyyy", which assumes
-            // EvteTec.DD_MM_YYYY yields that same layout.
-            employeeQuery.Append(" to_char(DATEOFJOINING,'").Append(EvteTec.DD_MM_YYYY).Append("') DATEOFJOINING, ");
-            employeeQuery.Append(" to_char(CONFIRMATIONDATE,'").Append(EvteTec.DD_MM_YYYY).Append("') CONFIRMATIONDATE ");
+            // DateFormats.DD_MM_YYYY yields that same layout.
+            employeeQuery.Append(" to_char(DATEOFJOINING,'").Append(DateFormats.DD_MM_YYYY).Append("') DATEOFJOINING, ");
+            employeeQuery.Append(" to_char(CONFIRMATIONDATE,'").Append(DateFormats.DD_MM_YYYY).Append("') CONFIRMATIONDATE ");
             employeeQuery.Append(" FROM employee ");
             employeeQuery.Append(" WHERE ORG_ID = :orgId AND EMPLOYEEID = :employeeId");
             var employeeData = DB.ExecuteQuery(employeeQuery.ToString(), employeeParams);
@@ -299,7 +299,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
             sqlSB.Append("  AND a.EMPLOYEE_ID=:EMPLOYEE_ID  ");
             // START_DATE must be passed as text in the same DD_MM_YYYY layout, since the
             // comparison is on strings.
-            sqlSB.Append(" AND to_char(a.START_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') =:START_DATE  ");
+            sqlSB.Append(" AND to_char(a.START_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') =:START_DATE  ");
             sqlSB.Append(" and a.APROVAL_STATUS != 'REJCT' ");
             var query = sqlSB.ToString();
             var parameters = new OracleParameter[]
@@ -406,8 +406,8 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
             sqlSB.Append(" ,emp.FirstName||' '||emp.MiddleName||' '|| emp.LastName SUPERVISOR_NAME ");
             sqlSB.Append(" ,lt.Name as AbsenseType  ");
             sqlSB.Append(" , c.DESCRIPTION AS APPROVAL_STATUS_DESC ");
-            sqlSB.Append(" , to_char(tk.START_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') as START_DATE ");
-            sqlSB.Append(" , to_char(tk.END_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') as END_DATE  ");
+            sqlSB.Append(" , to_char(tk.START_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') as START_DATE ");
+            sqlSB.Append(" , to_char(tk.END_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') as END_DATE  ");
             sqlSB.Append(" , tk.* from LEAVE_REQUEST_T tk  ");
             sqlSB.Append(" left join LM_LeaveType_T lt on tk.ABS_TYPE=lt.LEAVETYPE_ID  and tk.ORG_ID=lt.ORG_ID ");
             sqlSB.Append(" left join GEN_PARAM_SETUPHD_T b on tk.ORG_ID=b.ORG_ID  and b.SETUP_NAME='APPROVAL STATUS'  ");

@@ -24,7 +24,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
 
         public System.Data.DataTable GetGridData(CommonParamsDataModelForPost model)
         {
-            string sql = @"select  c.DESCRIPTION AS ABSENCE_TYPE_DESC, to_char(tk.START_DATE,'" + EvteTec.DD_MM_YYYY + "') as START_DATE, to_char(tk.END_DATE,'" + EvteTec.DD_MM_YYYY + @"') as END_DATE , tk.* from LEAVE_REQUEST_T tk  ";
+            string sql = @"select  c.DESCRIPTION AS ABSENCE_TYPE_DESC, to_char(tk.START_DATE,'" + DateFormats.DD_MM_YYYY + "') as START_DATE, to_char(tk.END_DATE,'" + DateFormats.DD_MM_YYYY + @"') as END_DATE , tk.* from LEAVE_REQUEST_T tk  ";
             sql +=  @"left join GEN_PARAM_SETUPHD_T b on tk.ORG_ID=b.ORG_ID ";
             sql +=  @"left join GEN_PARAM_SETUP_DTL_T c ON tk.ABS_TYPE = c.ABBREVIATION ";
             sql +=  @"and b.ORG_ID=c.ORG_ID and b.APPLICATION_ID=c.APPLICATION_ID and b.SETUP_ID=c.SETUP_ID ";
@@ -226,8 +226,8 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
 
             string strEmpData = @"
         SELECT 
-    to_char(DATEOFJOINING,'" + EvteTec.DD_MM_YYYY + "') DATEOFJOINING, " + @"
-    to_char(CONFIRMATIONDATE,'" + EvteTec.DD_MM_YYYY + "') CONFIRMATIONDATE" + @"
+    to_char(DATEOFJOINING,'" + DateFormats.DD_MM_YYYY + "') DATEOFJOINING, " + @"
+    to_char(CONFIRMATIONDATE,'" + DateFormats.DD_MM_YYYY + "') CONFIRMATIONDATE" + @"
         FROM employee 
         WHERE ORG_ID = :orgId AND EMPLOYEEID = :employeeId";
 
@@ -246,7 +246,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
             string queryLeaveDate = @"
         SELECT *
         FROM LEAVE_REQUEST_T  
-        WHERE ORG_ID = :orgId AND ABS_TYPE = '1' and EMPLOYEE_ID= :employeeId and to_char(START_DATE,'" + EvteTec.YYYY + "')= :leaveYear and (APROVAL_STATUS= 'APRV' OR APROVAL_STATUS='PA') ";
+        WHERE ORG_ID = :orgId AND ABS_TYPE = '1' and EMPLOYEE_ID= :employeeId and to_char(START_DATE,'" + DateFormats.YYYY + "')= :leaveYear and (APROVAL_STATUS= 'APRV' OR APROVAL_STATUS='PA') ";
 
             OracleParameter[] leaveParams =
             {
@@ -312,7 +312,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
                 sql1 += ",CREATED_BY,CREATION_DATE,ACTION_DATE,BEGIN_DATE,END_DATE,STATUS,NOTF_TYPEID,SUBJECT,APP_TYPE) VALUES(";
                 sql1 += ":ORG_ID,:APPLC_ID,:EMPLOYEE_ID,:EMPLOYEENAME,:NOTIFICATION_ID,:ACTION_VALUE,:APPROV_STATUS,:EMPLOYEE_ID ";
                 sql1 += ",:CREATED_BY";
-                sql1 +=  "," + this.DateNow + "," + this.DateNow + ",to_date(:START_DATE,'" + EvteTec.DD_MM_YYYY + "'),to_date(:END_DATE,'" + EvteTec.DD_MM_YYYY + "'),'OP','INF',:SUBJECT ,'Leave Request')";
+                sql1 +=  "," + this.DateNow + "," + this.DateNow + ",to_date(:START_DATE,'" + DateFormats.DD_MM_YYYY + "'),to_date(:END_DATE,'" + DateFormats.DD_MM_YYYY + "'),'OP','INF',:SUBJECT ,'Leave Request')";
                 OracleParameter[] notificationParams =
                 {
                     new OracleParameter("ORG_ID", model.ORG_ID),
@@ -384,7 +384,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
             sql +=  ",CREATED_BY,CREATION_DATE,ACTION_DATE,BEGIN_DATE,END_DATE,STATUS,NOTF_TYPEID,SUBJECT,APP_TYPE) VALUES";
             sql += "(:ORG_ID,:APPLC_ID,:TO_EMPLOYEE_ID,:EMPLOYEENAME,:NOTIFICATION_ID,:ACTION_VALUE,:APPROV_STATUS,:EMPLOYEE_ID ";
             sql += ",:CREATED_BY";
-            sql +=  "," + this.DateNow + "," + this.DateNow + ",to_date(:START_DATE,'" + EvteTec.DD_MM_YYYY + "'),to_date(:END_DATE,'" + EvteTec.DD_MM_YYYY + "'),'OP','ACT',:SUBJECT, 'Leave Request')";
+            sql +=  "," + this.DateNow + "," + this.DateNow + ",to_date(:START_DATE,'" + DateFormats.DD_MM_YYYY + "'),to_date(:END_DATE,'" + DateFormats.DD_MM_YYYY + "'),'OP','ACT',:SUBJECT, 'Leave Request')";
             OracleParameter[] notificationParams =
             {
                 new OracleParameter("ORG_ID", model.ORG_ID),
@@ -667,7 +667,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
 
                 string sql3 = " select * ";
                 sql3 += " from LEAVE_REQUEST_T ";
-                sql3 +=  "where ORG_ID=:ORG_ID and EMPLOYEE_ID=:EMPLOYEE_ID and ABS_TYPE=:ABS_TYPE and  TO_CHAR(END_DATE,'" + EvteTec.DD_MM_YYYY + "')=:END_DATE and (APROVAL_STATUS='SAV' OR APROVAL_STATUS='APRV' OR APROVAL_STATUS='PA')";
+                sql3 +=  "where ORG_ID=:ORG_ID and EMPLOYEE_ID=:EMPLOYEE_ID and ABS_TYPE=:ABS_TYPE and  TO_CHAR(END_DATE,'" + DateFormats.DD_MM_YYYY + "')=:END_DATE and (APROVAL_STATUS='SAV' OR APROVAL_STATUS='APRV' OR APROVAL_STATUS='PA')";
 
                 OracleParameter[] leaveParams =
                 {
@@ -913,7 +913,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
                 sql1 += ",CREATED_BY,CREATION_DATE,ACTION_DATE,BEGIN_DATE,END_DATE,STATUS,NOTF_TYPEID,SUBJECT,APP_TYPE) VALUES(";
                 sql1 += ":ORG_ID,:APPLC_ID,:EMPLOYEE_ID,:EMPLOYEENAME,:NOTIFICATION_ID,:ACTION_VALUE,:APPROV_STATUS,:EMPLOYEE_ID ";
                 sql1 += ",:CREATED_BY";
-                sql1 += "," + this.DateNow + "," + this.DateNow + ",to_date(:START_DATE,'" + EvteTec.DD_MM_YYYY + "'),to_date(:END_DATE,'" + EvteTec.DD_MM_YYYY + "'),'OP','INF',:SUBJECT,'Loan Request')";
+                sql1 += "," + this.DateNow + "," + this.DateNow + ",to_date(:START_DATE,'" + DateFormats.DD_MM_YYYY + "'),to_date(:END_DATE,'" + DateFormats.DD_MM_YYYY + "'),'OP','INF',:SUBJECT,'Loan Request')";
                 OracleParameter[] notificationParams =
                 {
                     new OracleParameter("ORG_ID", model.ORG_ID),
@@ -987,7 +987,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
             sql += ",CREATED_BY,CREATION_DATE,ACTION_DATE,BEGIN_DATE,END_DATE,STATUS,NOTF_TYPEID,SUBJECT,APP_TYPE) VALUES";
             sql += "(:ORG_ID,:APPLC_ID,:TO_EMPLOYEE_ID,:EMPLOYEENAME,:NOTIFICATION_ID,:ACTION_VALUE,:APPROV_STATUS,:EMPLOYEE_ID ";
             sql += ",:CREATED_BY";
-            sql += "," + this.DateNow + "," + this.DateNow + ",to_date(:START_DATE,'" + EvteTec.DD_MM_YYYY + "'),to_date(:END_DATE,'" + EvteTec.DD_MM_YYYY + "'),'OP','ACT',:SUBJECT,'Loan Request')";
+            sql += "," + this.DateNow + "," + this.DateNow + ",to_date(:START_DATE,'" + DateFormats.DD_MM_YYYY + "'),to_date(:END_DATE,'" + DateFormats.DD_MM_YYYY + "'),'OP','ACT',:SUBJECT,'Loan Request')";
 
             ExecuteDML(sql, new OracleParameter[]
             {

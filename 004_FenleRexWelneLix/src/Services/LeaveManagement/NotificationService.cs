@@ -33,7 +33,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
 
         public DataTable GetGridData(Models.CommonParamsDataModelForPost model)
         {
-            string query1 = "select  tk.APP_TYPE,lb.ABS_TYPE,c.DESCRIPTION AS APRVL_STATUS_DESC, to_char(tk.BEGIN_DATE,'" + EvteTec.DD_MM_YYYY + "') as BEGIN_DATE, to_char(tk.END_DATE,'" + EvteTec.DD_MM_YYYY + "') as END_DATE ,gd.DESCRIPTION AS STATUS, (select e.employeenumber ||' - '||e.FIRSTNAME||' '||e.LASTNAME from employee e where e.org_id=tk.org_id and e.employeeid=tk.FROM_EMPLOYEEID) as NEW_EMP_NAME, tk.* from LM_NOTIFICATIONS_T tk  ";
+            string query1 = "select  tk.APP_TYPE,lb.ABS_TYPE,c.DESCRIPTION AS APRVL_STATUS_DESC, to_char(tk.BEGIN_DATE,'" + DateFormats.DD_MM_YYYY + "') as BEGIN_DATE, to_char(tk.END_DATE,'" + DateFormats.DD_MM_YYYY + "') as END_DATE ,gd.DESCRIPTION AS STATUS, (select e.employeenumber ||' - '||e.FIRSTNAME||' '||e.LASTNAME from employee e where e.org_id=tk.org_id and e.employeeid=tk.FROM_EMPLOYEEID) as NEW_EMP_NAME, tk.* from LM_NOTIFICATIONS_T tk  ";
             query1 += "left join LEAVE_REQUEST_T lb on tk.APPLC_ID=lb.LEAV_REQ_ID ";
             query1 += "left join GEN_PARAM_SETUPHD_T b on tk.ORG_ID=b.ORG_ID and b.SETUP_NAME='APPROVAL STATUS' ";
             query1 += "left join GEN_PARAM_SETUP_DTL_T c ON tk.APPROV_STATUS = c.ABBREVIATION ";
@@ -72,7 +72,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
             }
             if (model.APP_TYPE == "Loan Request")
             {
-                query1 = "select tk.APP_TYPE,lb.LOAN_REASON,cb.DESCRIPTION AS APRVL_STATUS_DESC, lb.REMARKS,lb.*,c.DESCRIPTION AS LOAN_TYPE_DESC,to_char(lb.LOAN_START_DATE,'" + EvteTec.DD_MM_YYYY + "') as START_DATE,to_char(lb.PAY_BACK_DATE,'" + EvteTec.DD_MM_YYYY + "') as END_DATE,to_char(lb.CREATION_DATE, 'dd/mm/yyyy hh24:mi:ss') AS LOAN_APPLY_DATE,to_char(tk.BEGIN_DATE,'dd-mm-yyyy') AS NOT_BEGIN_DATE,to_char(tk.END_DATE,'dd-mm-yyyy') AS NOT_END_DATE,b.*, tk.*,(select fe.firstname ||' '|| fe.middlename ||' '||fe.lastname from employee fe where fe.employeeid=tk.from_employeeid) as FromEmployeeName from LM_NOTIFICATIONS_T tk  ";
+                query1 = "select tk.APP_TYPE,lb.LOAN_REASON,cb.DESCRIPTION AS APRVL_STATUS_DESC, lb.REMARKS,lb.*,c.DESCRIPTION AS LOAN_TYPE_DESC,to_char(lb.LOAN_START_DATE,'" + DateFormats.DD_MM_YYYY + "') as START_DATE,to_char(lb.PAY_BACK_DATE,'" + DateFormats.DD_MM_YYYY + "') as END_DATE,to_char(lb.CREATION_DATE, 'dd/mm/yyyy hh24:mi:ss') AS LOAN_APPLY_DATE,to_char(tk.BEGIN_DATE,'dd-mm-yyyy') AS NOT_BEGIN_DATE,to_char(tk.END_DATE,'dd-mm-yyyy') AS NOT_END_DATE,b.*, tk.*,(select fe.firstname ||' '|| fe.middlename ||' '||fe.lastname from employee fe where fe.employeeid=tk.from_employeeid) as FromEmployeeName from LM_NOTIFICATIONS_T tk  ";
                 query1 += "left join LOAN_REQUEST_T lb on tk.APPLC_ID=lb.LOAN_REQ_ID ";
                 query1 += "left join GEN_PARAM_SETUPHD_T hb on hb.ORG_ID=lb.ORG_ID ";
                 query1 += "left join GEN_PARAM_SETUP_DTL_T c ON lb.LOAN_TYPE = c.ABBREVIATION ";
@@ -85,7 +85,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
             }
             else
             {
-                query1 = "select lb.ABS_COMMENTS,cb.DESCRIPTION AS APRVL_STATUS_DESC, lb.REMARKS,lt.Name as LEAVE_TYPE_DESC,lb.*,c.DESCRIPTION AS LEAVE_STATUS_DESC,gd.DESCRIPTION AS ABS_REASON_DESC,to_char(lb.START_DATE,'" + EvteTec.DD_MM_YYYY + "') as LEAVE_START_DATE,to_char(lb.END_DATE,'" + EvteTec.DD_MM_YYYY + "') as LEAVE_END_DATE,to_char(lb.CREATION_DATE, 'dd/mm/yyyy hh24:mi:ss') AS LEAVE_APPLY_DATE,to_char(tk.BEGIN_DATE,'dd-mm-yyyy') AS NOT_BEGIN_DATE,to_char(tk.END_DATE,'dd-mm-yyyy') AS NOT_END_DATE,b.*, tk.*,(select fe.firstname ||' '|| fe.middlename ||' '||fe.lastname from employee fe where fe.employeeid=tk.from_employeeid) as FromEmployeeName from LM_NOTIFICATIONS_T tk  ";
+                query1 = "select lb.ABS_COMMENTS,cb.DESCRIPTION AS APRVL_STATUS_DESC, lb.REMARKS,lt.Name as LEAVE_TYPE_DESC,lb.*,c.DESCRIPTION AS LEAVE_STATUS_DESC,gd.DESCRIPTION AS ABS_REASON_DESC,to_char(lb.START_DATE,'" + DateFormats.DD_MM_YYYY + "') as LEAVE_START_DATE,to_char(lb.END_DATE,'" + DateFormats.DD_MM_YYYY + "') as LEAVE_END_DATE,to_char(lb.CREATION_DATE, 'dd/mm/yyyy hh24:mi:ss') AS LEAVE_APPLY_DATE,to_char(tk.BEGIN_DATE,'dd-mm-yyyy') AS NOT_BEGIN_DATE,to_char(tk.END_DATE,'dd-mm-yyyy') AS NOT_END_DATE,b.*, tk.*,(select fe.firstname ||' '|| fe.middlename ||' '||fe.lastname from employee fe where fe.employeeid=tk.from_employeeid) as FromEmployeeName from LM_NOTIFICATIONS_T tk  ";
                 query1 += "left join LEAVE_REQUEST_T lb on tk.APPLC_ID=lb.LEAV_REQ_ID ";
                 query1 += "left join GEN_PARAM_SETUPHD_T hb on hb.ORG_ID=lb.ORG_ID ";
                 query1 += "left join GEN_PARAM_SETUP_DTL_T c ON lb.ABS_STATUS = c.ABBREVIATION ";

@@ -39,7 +39,7 @@ namespace FenleRex.WelneLix.Services.MonxMont
                 string toDate = record.TO_DATE?.Replace("'", "''");
                 System.Text.StringBuilder PrdDataQuery = new System.Text.StringBuilder("SELECT 1 AS VERSION_NO,");
                 PrdDataQuery.Append("IDHT.MASTER_REF_NO,IDHT.PARTNER_ID,1 AS ROW_COUNT," +
-                   "TO_CHAR (IDHT.ISSUE_DATE, '"+EvteTec.DD_MM_YYYY+"') AS ISSUE_DATE," +
+                   "TO_CHAR (IDHT.ISSUE_DATE, '"+DateFormats.DD_MM_YYYY+"') AS ISSUE_DATE," +
                    "CASE WHEN idht.document_type = 'Q' THEN");
                 PrdDataQuery.Append(" NVL (IDHT.BASIC_CONTRIBUTION, 0) ELSE sum(I.TOTAL_CONTRIBUTION_MODAL *1) END BASIC_CONTRIBUTION," +
                     "IDHT.CURRENCY_CODE,IDHT.PAYMENT_MODE,CASE WHEN IDCB.IBAN IS NULL THEN IDCB.ACCOUNT_NO WHEN IDCB.ACCOUNT_NO IS NULL THEN IDCB.IBAN ELSE IDCB.ACCOUNT_NO END AS CUSTOMER_ACC_NO," +
@@ -51,12 +51,12 @@ namespace FenleRex.WelneLix.Services.MonxMont
                     "WHEN IDHT.PAYMENT_MODE ='M' THEN 12 END AS NO_OF_INSTALLMENT,GCST.CLIENT_DESC AS OWNER_NAME,");
                 if (getMaxHeader.Rows[0][7].ToString() == "Y")
                 {
-                PrdDataQuery.Append("CASE WHEN idht.document_type = 'Q' THEN TO_CHAR(IDHT.COMM_DATE , '" + EvteTec.DD_MM_YYYY + "') ELSE TO_CHAR(MIN(I.DUE_DATE),'" + EvteTec.DD_MM_YYYY + "') END AS MIN_DUE_DATE," +
+                PrdDataQuery.Append("CASE WHEN idht.document_type = 'Q' THEN TO_CHAR(IDHT.COMM_DATE , '" + DateFormats.DD_MM_YYYY + "') ELSE TO_CHAR(MIN(I.DUE_DATE),'" + DateFormats.DD_MM_YYYY + "') END AS MIN_DUE_DATE," +
                         "APT.PMD_TYPE,APT.CONTRIBUTION_TYPE,");
                 }
                 else
                 {
-                PrdDataQuery.Append("CASE WHEN idht.document_type = 'Q' THEN TO_CHAR(IDHT.COMM_DATE , '" + EvteTec.DD_MM_YYYY + "') ELSE TO_CHAR(I.DUE_DATE,'" + EvteTec.DD_MM_YYYY + "') END AS MIN_DUE_DATE," +
+                PrdDataQuery.Append("CASE WHEN idht.document_type = 'Q' THEN TO_CHAR(IDHT.COMM_DATE , '" + DateFormats.DD_MM_YYYY + "') ELSE TO_CHAR(I.DUE_DATE,'" + DateFormats.DD_MM_YYYY + "') END AS MIN_DUE_DATE," +
                         "APT.PMD_TYPE,APT.CONTRIBUTION_TYPE,");
                 }
                 PrdDataQuery.Append(" CASE WHEN idht.document_type = 'Q' " +
@@ -806,7 +806,7 @@ new OracleParameter("SERIAL_NO",SerialNo)
                     string InsertQry = "insert into IL_PR_DETAIL_T (S_NO,ORG_ID, BRANCH_ID,APPLICATION_ID, RECEIPT_NO, PR_YEAR,PR_MONTH, DOCUMENT_NO, DOCUMENT_TYPE, ENDORSEMENT_NO,"
                         + "GDH_DOC_REFERENCE_NO, ADVANCE_AMOUNT, ADVANCE_AMOUNT_ADHOC, ISSUE_COUNT, MASTER_REF_NO,RECEIVED_AMOUNT,RECEIVED_AMOUNT_ADHOC,GDH_DOC_REF_NO_KEY,DUE_DATE)";
                     InsertQry += "SELECT " + SNo + ",'" + OrgId + "', '" + BID + "','" + ApplicationId + "', '" + PRILModel.RECEIPT_NO + "', '" + PRILModel.PR_YEAR + "', '" + PRILModel.PR_MONTH + "',DOCUMENT_NO,DOCUMENT_TYPE, ENDORSEMENT_NO,"
-                        + "DOC_REFERENCE_NO, ADVANCE_AMOUNT, TOPUP_AMOUNT, ISSUE_COUNT, MASTER_REF_NO,'" + InstAmt + "','" + AdvanceAmt + "','" + docReferenceKey + "', " + MilaRo.GetStringAsDate(DueDate, EvteTec.DD_MM_YYYY);
+                        + "DOC_REFERENCE_NO, ADVANCE_AMOUNT, TOPUP_AMOUNT, ISSUE_COUNT, MASTER_REF_NO,'" + InstAmt + "','" + AdvanceAmt + "','" + docReferenceKey + "', " + MilaRo.GetStringAsDate(DueDate, DateFormats.DD_MM_YYYY);
                     InsertQry += " FROM IL_DOC_HEADER_T Where MASTER_REF_NO  = '" + polNumVal + "' and BRANCH_ID = " + BID + " and ORG_ID = '" + OrgId + "'  AND MAIN_PRODUCT_CODE='" + referenceKey[2] + "' and SUB_PRODUCT_CODE='" + referenceKey[3] + "' and TAKAFUL_TYPE='" + referenceKey[4] + "' and DOCUMENT_TYPE='" + referenceKey[5] + "' and RECORD_TYPE='" + referenceKey[6] + "' and DOCUMENT_YEAR='" + referenceKey[7] + "' and ISSUE_COUNT='" + referenceKey[8] + "' and ENDORSEMENT_NO='" + referenceKey[9] + "' and APPLICATION_ID='" + referenceKey[10] + "' and DOCUMENT_NO='" + referenceKey[11] + "' ";
                     DB.ExecuteDML(InsertQry, command);
                     System.Text.StringBuilder MontUpdate = new System.Text.StringBuilder("UPDATE IL_PRC_DATA SET STATUS='POSTED' WHERE MASTER_REF_NO=").Append("'"+polNumVal+"'");

@@ -155,10 +155,10 @@ namespace FenleRex.WelneLix.Services.OnBoarding
                         // Otherwise it is parsed with the DD_MM_YYYY format, the same format the
                         // read queries use in to_char.
                         if (record.EFFECTIVE_START_DATE != null && record.EFFECTIVE_START_DATE.Trim().Length > 0)
-                            sEffectiveStartDate = "to_date('" + SqlText(record.EFFECTIVE_START_DATE) + "', '" + EvteTec.DD_MM_YYYY + "')";
+                            sEffectiveStartDate = "to_date('" + SqlText(record.EFFECTIVE_START_DATE) + "', '" + DateFormats.DD_MM_YYYY + "')";
                         string sEffectiveEndDate = null;
                         if (record.EFFECTIVE_END_DATE != null && record.EFFECTIVE_END_DATE.Trim().Length > 0)
-                            sEffectiveEndDate = "to_date('" + SqlText(record.EFFECTIVE_END_DATE) + "', '" + EvteTec.DD_MM_YYYY + "')";
+                            sEffectiveEndDate = "to_date('" + SqlText(record.EFFECTIVE_END_DATE) + "', '" + DateFormats.DD_MM_YYYY + "')";
 
                         string strQry = "insert into HCM.CUSTOM_FORM_FIELDS_MAPPING_T (FORM_ID,FIELD_ID,FIELD_TYPE,VALUE_SET_ID,ORDER_SEQUENCE,ADMIN_USE_ONLY,EFFECTIVE_START_DATE,EFFECTIVE_END_DATE,CREATED_BY,CREATION_DATE,ATTACHMENT_BY_USER,ADMIN_EDITABLE,FIELD_MANDATORY)";
                         // A null VALUE_SET_ID goes in as an unquoted SQL null, not as the text
@@ -189,10 +189,10 @@ namespace FenleRex.WelneLix.Services.OnBoarding
                         // A blank date here sets the stored date to null and clears any earlier
                         // value. To keep a date, the caller has to send it back.
                         if (record.EFFECTIVE_START_DATE != null && record.EFFECTIVE_START_DATE.Trim().Length > 0)
-                            sEffectiveStartDate = "to_date('" + SqlText(record.EFFECTIVE_START_DATE) + "', '" + EvteTec.DD_MM_YYYY + "')";
+                            sEffectiveStartDate = "to_date('" + SqlText(record.EFFECTIVE_START_DATE) + "', '" + DateFormats.DD_MM_YYYY + "')";
                         string sEffectiveEndDate = null;
                         if (record.EFFECTIVE_END_DATE != null && record.EFFECTIVE_END_DATE.Trim().Length > 0)
-                            sEffectiveEndDate = "to_date('" + SqlText(record.EFFECTIVE_END_DATE) + "', '" + EvteTec.DD_MM_YYYY + "')";
+                            sEffectiveEndDate = "to_date('" + SqlText(record.EFFECTIVE_END_DATE) + "', '" + DateFormats.DD_MM_YYYY + "')";
 
                         string strQry = "update HCM.CUSTOM_FORM_FIELDS_MAPPING_T set FIELD_TYPE='" + SqlText(record.FIELD_TYPE) + "'";
                         strQry += ", VALUE_SET_ID='" + record.VALUE_SET_ID.ToString() + "'";
@@ -244,7 +244,7 @@ namespace FenleRex.WelneLix.Services.OnBoarding
             // A mapping with no FIELD_TYPE reads as 6, and one with no ADMIN_USE_ONLY reads as
             // 'N'.
             string strQry = "select a.FORM_ID, a.FORM_DESC,b.FIELD_ID,c.FIELD_DESC, nvl(b.FIELD_TYPE ,6) FIELD_TYPE, a.FORM_TYPE, b.VALUE_SET_ID ";
-            strQry += ",b.ORDER_SEQUENCE,nvl(b.ADMIN_USE_ONLY,'N') ADMIN_USE_ONLY,to_char(EFFECTIVE_START_DATE,'" + EvteTec.DD_MM_YYYY + "') EFFECTIVE_START_DATE,to_char(EFFECTIVE_END_DATE,'" + EvteTec.DD_MM_YYYY + "') EFFECTIVE_END_DATE,ADMIN_EDITABLE ";
+            strQry += ",b.ORDER_SEQUENCE,nvl(b.ADMIN_USE_ONLY,'N') ADMIN_USE_ONLY,to_char(EFFECTIVE_START_DATE,'" + DateFormats.DD_MM_YYYY + "') EFFECTIVE_START_DATE,to_char(EFFECTIVE_END_DATE,'" + DateFormats.DD_MM_YYYY + "') EFFECTIVE_END_DATE,ADMIN_EDITABLE ";
             strQry += " ,ATTACHMENT_BY_USER,FIELD_MANDATORY";
             strQry += " from HCM.CUSTOM_FORMS_SETUP_T a, HCM.CUSTOM_FORM_FIELDS_MAPPING_T b, HCM.CUSTOM_FORMS_FIELDS_T c ";
             strQry += " where a.FORM_ID = b.FORM_ID and b.FIELD_ID = c.FIELD_ID ";
@@ -418,7 +418,7 @@ namespace FenleRex.WelneLix.Services.OnBoarding
                             new OracleParameter("FORM_ID", model.FormId)                            
                      };
 
-            System.Text.StringBuilder strQryBuilder = new System.Text.StringBuilder("select FIELD_ID,ORDER_SEQUENCE,ADMIN_USE_ONLY ,to_char(EFFECTIVE_START_DATE,'" + EvteTec.DD_MM_YYYY + "') EFFECTIVE_START_DATE,to_char(EFFECTIVE_END_DATE,'" + EvteTec.DD_MM_YYYY + "') EFFECTIVE_END_DATE");
+            System.Text.StringBuilder strQryBuilder = new System.Text.StringBuilder("select FIELD_ID,ORDER_SEQUENCE,ADMIN_USE_ONLY ,to_char(EFFECTIVE_START_DATE,'" + DateFormats.DD_MM_YYYY + "') EFFECTIVE_START_DATE,to_char(EFFECTIVE_END_DATE,'" + DateFormats.DD_MM_YYYY + "') EFFECTIVE_END_DATE");
             strQryBuilder.Append(" ,ATTACHMENT_BY_USER,ADMIN_EDITABLE ,FIELD_MANDATORY,VALUE_SET_ID,FIELD_TYPE ");
             strQryBuilder.Append(" from HCM.CUSTOM_FORM_FIELDS_MAPPING_T ");
             strQryBuilder.Append(" Where FORM_ID=:FORM_ID order by ORDER_SEQUENCE");
@@ -443,8 +443,8 @@ namespace FenleRex.WelneLix.Services.OnBoarding
                                          new OracleParameter("FORM_ID", model.FormId)
                                       };
             System.Text.StringBuilder strQryBuilder = new System.Text.StringBuilder("SELECT U.USERNAME RETURN_BY,A.UPDATE_ID,TO_CHAR(A.SUBMIT_DATE,'")
-            .Append(EvteTec.DD_MON_YYYY_DASH).Append("')AS SUBMIT_DATE,TO_CHAR(A.RETURN_DATE,'")
-            .Append(EvteTec.DD_MON_YYYY_DASH).Append("')AS RETURN_DATE,A.RETURN_REASON ");
+            .Append(DateFormats.DD_MON_YYYY_DASH).Append("')AS SUBMIT_DATE,TO_CHAR(A.RETURN_DATE,'")
+            .Append(DateFormats.DD_MON_YYYY_DASH).Append("')AS RETURN_DATE,A.RETURN_REASON ");
             strQryBuilder.Append(" FROM EMPLOYEE_FORM_HISTORY_T A LEFT JOIN SM_USERS_T U ON(A.RETURN_BY=U.USERID) WHERE EMPLOYEE_ID=:EMPLOYEE_ID AND FORM_ID=:FORM_ID ");
             return DB.ExecuteQuery(strQryBuilder.ToString(), param);
         }

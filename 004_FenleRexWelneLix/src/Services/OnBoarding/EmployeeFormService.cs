@@ -104,8 +104,8 @@ namespace FenleRex.WelneLix.Services.OnBoarding
 
         public DataTable GetData(string EmployeeId, int FormId)
         {
-            string query = "select TO_CHAR(a.START_DATE, '" + EvteTec.DD_MM_YYYY + "') AS START_DATE,";
-            query += "b.TASK_ID, b.ANSWER,nvl(SUBMIT_TAG,'N') SUBMIT_TAG,RETURN_REASON,COMPLETED_TAG,TO_CHAR(a.NEW_END_DATE, '" + EvteTec.DD_MM_YYYY + "') AS NEW_END_DATE ";
+            string query = "select TO_CHAR(a.START_DATE, '" + DateFormats.DD_MM_YYYY + "') AS START_DATE,";
+            query += "b.TASK_ID, b.ANSWER,nvl(SUBMIT_TAG,'N') SUBMIT_TAG,RETURN_REASON,COMPLETED_TAG,TO_CHAR(a.NEW_END_DATE, '" + DateFormats.DD_MM_YYYY + "') AS NEW_END_DATE ";
             query += " from HCM.EMPLOYEE_FORMS_T a, HCM.EMPLOYEE_FORMS_TASKS_T b where a.EMPLOYEE_ID = b.EMPLOYEE_ID and a.FORM_ID = b.FORM_ID ";
             query = query + " and a.EMPLOYEE_ID='" + EscapeSql(EmployeeId) + "' and a.FORM_ID='" + FormId.ToString() + "' order by a.FORM_ID ";
             return DB.ExecuteQuery(query);
@@ -120,8 +120,8 @@ namespace FenleRex.WelneLix.Services.OnBoarding
 
         public DataTable GetTaskData(string EmployeeId, int FormId, int TaskId)
         {
-            string query = "select TO_CHAR(a.START_DATE, '" + EvteTec.DD_MM_YYYY + "') AS START_DATE, ";
-            query += "b.TASK_ID, b.ANSWER,nvl(SUBMIT_TAG,'N') SUBMIT_TAG,RETURN_REASON,COMPLETED_TAG,TO_CHAR(a.NEW_END_DATE, '" + EvteTec.DD_MM_YYYY + "') AS NEW_END_DATE ";
+            string query = "select TO_CHAR(a.START_DATE, '" + DateFormats.DD_MM_YYYY + "') AS START_DATE, ";
+            query += "b.TASK_ID, b.ANSWER,nvl(SUBMIT_TAG,'N') SUBMIT_TAG,RETURN_REASON,COMPLETED_TAG,TO_CHAR(a.NEW_END_DATE, '" + DateFormats.DD_MM_YYYY + "') AS NEW_END_DATE ";
             query += " from HCM.EMPLOYEE_FORMS_T a, HCM.EMPLOYEE_FORMS_TASKS_T b where a.EMPLOYEE_ID = b.EMPLOYEE_ID and a.FORM_ID = b.FORM_ID ";
             query = query + " and a.EMPLOYEE_ID='" + EscapeSql(EmployeeId) + "' and a.FORM_ID='" + FormId.ToString() + "' and b.TASK_ID='" + TaskId.ToString() + "' order by a.FORM_ID ";
             return DB.ExecuteQuery(query);
@@ -135,11 +135,11 @@ namespace FenleRex.WelneLix.Services.OnBoarding
             string LogginEmployee = GetLoginUser();
             if (LoggedUser != null && LoggedUser.Length > 0) LogginEmployee = LoggedUser;
 
-            string query = "SELECT a.EMPLOYEE_ID, usr.First_NAME || ' ' || usr.Last_Name AS EMPLOYEE_NAME, a.FORM_ID, to_char(START_DATE, '" + EvteTec.DD_MM_YYYY + "') START_DATE, c.PARENT_FORM_ID, FORM_DESC, round(count(b.TASK_ID) / nullif((SELECT count(TASK_ID) FROM HCM.FORM_TASK_MAPPING_T WHERE FORM_ID = a.FORM_ID), 0) * 100, 2) TASK_COMPLETED_PERCENT, to_char(count(b.TASK_ID)) || ' out of ' || to_char((SELECT count(TASK_ID) FROM HCM.FORM_TASK_MAPPING_T WHERE FORM_ID = a.FORM_ID AND COALESCE(ADMIN_USE_ONLY, 'N') = 'N')) TASK_COMPLETED, CASE WHEN a.SUBMIT_TAG = 'Y' THEN 'Submitted' ELSE 'Not Submitted' END STATUS, a.SUBMIT_TAG, a.RETURN_REASON, to_char(NEW_END_DATE, '" + EvteTec.DD_MM_YYYY + "') NEW_END_DATE" +
+            string query = "SELECT a.EMPLOYEE_ID, usr.First_NAME || ' ' || usr.Last_Name AS EMPLOYEE_NAME, a.FORM_ID, to_char(START_DATE, '" + DateFormats.DD_MM_YYYY + "') START_DATE, c.PARENT_FORM_ID, FORM_DESC, round(count(b.TASK_ID) / nullif((SELECT count(TASK_ID) FROM HCM.FORM_TASK_MAPPING_T WHERE FORM_ID = a.FORM_ID), 0) * 100, 2) TASK_COMPLETED_PERCENT, to_char(count(b.TASK_ID)) || ' out of ' || to_char((SELECT count(TASK_ID) FROM HCM.FORM_TASK_MAPPING_T WHERE FORM_ID = a.FORM_ID AND COALESCE(ADMIN_USE_ONLY, 'N') = 'N')) TASK_COMPLETED, CASE WHEN a.SUBMIT_TAG = 'Y' THEN 'Submitted' ELSE 'Not Submitted' END STATUS, a.SUBMIT_TAG, a.RETURN_REASON, to_char(NEW_END_DATE, '" + DateFormats.DD_MM_YYYY + "') NEW_END_DATE" +
                             " FROM HCM.EMPLOYEE_FORMS_T a LEFT OUTER JOIN HCM.EMPLOYEE_FORMS_TASKS_T b ON (a.EMPLOYEE_ID = b.EMPLOYEE_ID AND a.FORM_ID = b.FORM_ID AND b.COMPLETED_TAG = 'Y') LEFT OUTER JOIN HCM.FORM_SETUP_T c ON (a.FORM_ID = c.FORM_ID AND c.FORM_TYPE_ID = '" + TaskEntryType.ToString() + @"')" +
                             @" JOIN SM_USERS_T usr ON a.EMPLOYEE_ID = usr.USERID WHERE a.FORM_ID = '" + FormId.ToString() + "'" +
                                 "AND a.EMPLOYEE_ID IN ( SELECT USERID FROM SM_USERS_T WHERE USER_HRBP = '" + EscapeSql(LogginEmployee) + "')  AND (a.EMPLOYEE_ID = usr.USERID OR (a.EMPLOYEE_ID = usr.USERID AND b.CREATED_BY = usr.USERID))" +
-                                " GROUP BY a.EMPLOYEE_ID, usr.First_NAME || ' ' || usr.Last_Name, a.FORM_ID, to_char(a.START_DATE, '" + EvteTec.DD_MM_YYYY + "'), FORM_DESC, a.SUBMIT_TAG, a.RETURN_REASON, to_char(a.NEW_END_DATE, '" + EvteTec.DD_MM_YYYY + "'), c.PARENT_FORM_ID ORDER BY a.FORM_ID";
+                                " GROUP BY a.EMPLOYEE_ID, usr.First_NAME || ' ' || usr.Last_Name, a.FORM_ID, to_char(a.START_DATE, '" + DateFormats.DD_MM_YYYY + "'), FORM_DESC, a.SUBMIT_TAG, a.RETURN_REASON, to_char(a.NEW_END_DATE, '" + DateFormats.DD_MM_YYYY + "'), c.PARENT_FORM_ID ORDER BY a.FORM_ID";
 
             return DB.ExecuteQuery(query);
         }
@@ -157,7 +157,7 @@ namespace FenleRex.WelneLix.Services.OnBoarding
               " usr.First_NAME || ' ' || usr.Last_Name AS EMPLOYEE_NAME," +
               " usr.EMAIL," +
               " usr.USERNAME," +
-              " TO_CHAR(a.CREATION_DATE, '" + EvteTec.DD_MM_YYYY + "') AS CREATION_DATE," +
+              " TO_CHAR(a.CREATION_DATE, '" + DateFormats.DD_MM_YYYY + "') AS CREATION_DATE," +
               " a.FORM_ID," +
               " tsk.TASK_ID," +
               " tsk.TASK_DESC," +
@@ -185,20 +185,20 @@ namespace FenleRex.WelneLix.Services.OnBoarding
             string LogginEmployee = GetLoginUser();
             if (LoggedUser != null && LoggedUser.Length > 0) LogginEmployee = LoggedUser;
 
-            string query = "SELECT a.EMPLOYEE_ID, usr.First_NAME || ' ' || usr.Last_Name AS EMPLOYEE_NAME, a.FORM_ID, TO_CHAR(a.START_DATE, '" + EvteTec.DD_MM_YYYY + "') AS START_DATE, " +
+            string query = "SELECT a.EMPLOYEE_ID, usr.First_NAME || ' ' || usr.Last_Name AS EMPLOYEE_NAME, a.FORM_ID, TO_CHAR(a.START_DATE, '" + DateFormats.DD_MM_YYYY + "') AS START_DATE, " +
            "c.PARENT_FORM_ID, FORM_DESC, ROUND(COUNT(b.TASK_ID) / TO_NUMBER((SELECT case when COUNT(TASK_ID)=0 then 1 else COUNT(TASK_ID)end FROM HCM.FORM_TASK_MAPPING_T WHERE FORM_ID = a.FORM_ID)), 2) AS TASK_COMPLETED_PERCENT, " +
            "TO_CHAR(COUNT(b.TASK_ID)) || ' out of ' || TO_CHAR((SELECT COUNT(TASK_ID) FROM HCM.FORM_TASK_MAPPING_T WHERE FORM_ID = a.FORM_ID AND NVL(ADMIN_USE_ONLY, 'N') = 'N')) AS TASK_COMPLETED, " +
            "CASE "+ 
            "   WHEN a.SUBMIT_TAG = 'Y' THEN 'Submitted' "+
-           "   ELSE 'Not Submitted' END AS STATUS, a.SUBMIT_TAG, a.RETURN_REASON, TO_CHAR(a.NEW_END_DATE, '" + EvteTec.DD_MM_YYYY + "') AS NEW_END_DATE " +
+           "   ELSE 'Not Submitted' END AS STATUS, a.SUBMIT_TAG, a.RETURN_REASON, TO_CHAR(a.NEW_END_DATE, '" + DateFormats.DD_MM_YYYY + "') AS NEW_END_DATE " +
            "FROM HCM.EMPLOYEE_FORMS_T a " +
            "LEFT OUTER JOIN HCM.EMPLOYEE_FORMS_TASKS_T b ON (a.EMPLOYEE_ID = b.EMPLOYEE_ID AND a.FORM_ID = b.FORM_ID AND b.COMPLETED_TAG = 'Y') " +
            "LEFT OUTER JOIN HCM.FORM_SETUP_T c ON (a.FORM_ID = c.FORM_ID AND c.FORM_TYPE_ID = '" + TaskEntryType.ToString() + "') " +
            "JOIN SM_USERS_T usr ON a.EMPLOYEE_ID = usr.USERID " +
            "WHERE a.EMPLOYEE_ID IN (SELECT USERID FROM SM_USERS_T WHERE USER_HRBP = '" + EscapeSql(LogginEmployee) + "') " +
            "AND (a.EMPLOYEE_ID = usr.USERID OR (a.EMPLOYEE_ID = usr.USERID AND b.CREATED_BY = usr.USERID)) " +
-           "GROUP BY a.EMPLOYEE_ID, usr.First_NAME || ' ' || usr.Last_Name, a.FORM_ID, TO_CHAR(a.START_DATE, '" + EvteTec.DD_MM_YYYY + "'), FORM_DESC, a.SUBMIT_TAG, " +
-           "a.RETURN_REASON, TO_CHAR(a.NEW_END_DATE, '" + EvteTec.DD_MM_YYYY + "'), c.PARENT_FORM_ID ORDER BY a.FORM_ID";
+           "GROUP BY a.EMPLOYEE_ID, usr.First_NAME || ' ' || usr.Last_Name, a.FORM_ID, TO_CHAR(a.START_DATE, '" + DateFormats.DD_MM_YYYY + "'), FORM_DESC, a.SUBMIT_TAG, " +
+           "a.RETURN_REASON, TO_CHAR(a.NEW_END_DATE, '" + DateFormats.DD_MM_YYYY + "'), c.PARENT_FORM_ID ORDER BY a.FORM_ID";
 
             return DB.ExecuteQuery(query);
         }
@@ -212,12 +212,12 @@ namespace FenleRex.WelneLix.Services.OnBoarding
             if (LoggedUser != null && LoggedUser.Length > 0) LogginEmployee = LoggedUser;
 
 
-            string query = "SELECT a.EMPLOYEE_ID, usr.First_NAME || ' ' || usr.Last_Name AS EMPLOYEE_NAME, a.FORM_ID, TO_CHAR(a.START_DATE, '" + EvteTec.DD_MM_YYYY + "') AS START_DATE, " +
+            string query = "SELECT a.EMPLOYEE_ID, usr.First_NAME || ' ' || usr.Last_Name AS EMPLOYEE_NAME, a.FORM_ID, TO_CHAR(a.START_DATE, '" + DateFormats.DD_MM_YYYY + "') AS START_DATE, " +
           "c.PARENT_FORM_ID, FORM_DESC, ROUND(COUNT(b.TASK_ID) / TO_NUMBER((SELECT case when COUNT(TASK_ID)=0 then 1 else COUNT(TASK_ID)end FROM HCM.FORM_TASK_MAPPING_T WHERE FORM_ID = a.FORM_ID)), 2) AS TASK_COMPLETED_PERCENT, " +
           "TO_CHAR(COUNT(b.TASK_ID)) || ' out of ' || TO_CHAR((SELECT COUNT(TASK_ID) FROM HCM.FORM_TASK_MAPPING_T WHERE FORM_ID = a.FORM_ID AND NVL(ADMIN_USE_ONLY, 'N') = 'N')) AS TASK_COMPLETED, " +
           "CASE " +
           "   WHEN a.SUBMIT_TAG = 'Y' THEN 'Submitted' " +
-          "   ELSE 'Not Submitted' END AS STATUS, a.SUBMIT_TAG, a.RETURN_REASON, TO_CHAR(a.NEW_END_DATE, '" + EvteTec.DD_MM_YYYY + "') AS NEW_END_DATE " +
+          "   ELSE 'Not Submitted' END AS STATUS, a.SUBMIT_TAG, a.RETURN_REASON, TO_CHAR(a.NEW_END_DATE, '" + DateFormats.DD_MM_YYYY + "') AS NEW_END_DATE " +
           "FROM HCM.EMPLOYEE_FORMS_T a " +
           "LEFT OUTER JOIN HCM.EMPLOYEE_FORMS_TASKS_T b ON (a.EMPLOYEE_ID = b.EMPLOYEE_ID AND a.FORM_ID = b.FORM_ID AND b.COMPLETED_TAG = 'Y') " +
           ", HCM.FORM_SETUP_T c, SM_USERS_T usr " +
@@ -228,8 +228,8 @@ namespace FenleRex.WelneLix.Services.OnBoarding
           "AND c.FORM_TYPE_ID = '" + TaskEntryType.ToString() + "'" +
           "AND a.EMPLOYEE_ID = '" + EscapeSql(LogginEmployee) + "'" +
           "AND a.EMPLOYEE_ID = usr.USERID " +
-          "GROUP BY a.EMPLOYEE_ID, usr.First_NAME || ' ' || usr.Last_Name, a.FORM_ID, TO_CHAR(a.START_DATE, '" + EvteTec.DD_MM_YYYY + "'), FORM_DESC, a.SUBMIT_TAG, " +
-          "a.RETURN_REASON, TO_CHAR(a.NEW_END_DATE, '" + EvteTec.DD_MM_YYYY + "'), a.First_NAME || ' ' || a.Last_Name, c.PARENT_FORM_ID ORDER BY a.FORM_ID"; 
+          "GROUP BY a.EMPLOYEE_ID, usr.First_NAME || ' ' || usr.Last_Name, a.FORM_ID, TO_CHAR(a.START_DATE, '" + DateFormats.DD_MM_YYYY + "'), FORM_DESC, a.SUBMIT_TAG, " +
+          "a.RETURN_REASON, TO_CHAR(a.NEW_END_DATE, '" + DateFormats.DD_MM_YYYY + "'), a.First_NAME || ' ' || a.Last_Name, c.PARENT_FORM_ID ORDER BY a.FORM_ID"; 
             return DB.ExecuteQuery(query);
         }
 
@@ -653,7 +653,7 @@ namespace FenleRex.WelneLix.Services.OnBoarding
             TransactionHandler.TransactionBody sqlBody = delegate(Oracle.ManagedDataAccess.Client.OracleCommand command)
             {
                 string query = " update HCM.EMPLOYEE_FORMS_T set RETURN_REASON='" + EscapeSql(record.RETURN_REASON) + "',SUBMIT_TAG=null, SUBMIT_DATE=null"
-                    + ",NEW_END_DATE=TO_DATE('" + EscapeSql(record.NEW_END_DATE) + "', '" + EvteTec.DD_MM_YYYY + "'), LAST_UPDATED_BY='" + EscapeSql(GetLoginUser()) + "',LAST_UPDATE_DATE=" + DateNow + " where EMPLOYEE_ID ='"
+                    + ",NEW_END_DATE=TO_DATE('" + EscapeSql(record.NEW_END_DATE) + "', '" + DateFormats.DD_MM_YYYY + "'), LAST_UPDATED_BY='" + EscapeSql(GetLoginUser()) + "',LAST_UPDATE_DATE=" + DateNow + " where EMPLOYEE_ID ='"
                     + EscapeSql(record.EMPLOYEE_ID) + "' and FORM_ID='" + record.FORM_ID.ToString() + "' ";
                 this.SendFormReturnEmail(record);
                 DB.ExecuteDML(query, command);

@@ -94,11 +94,11 @@ namespace FenleRex.WelneLix.Services.OnBoarding
 
             String effstartdate = null;
             if (record.EFFECTIVE_START_DATE != null && record.EFFECTIVE_START_DATE.Trim().Length > 0)
-                effstartdate = "to_date('" + SqlText(record.EFFECTIVE_START_DATE) + "', '" + EvteTec.DD_MM_YYYY + "')";
+                effstartdate = "to_date('" + SqlText(record.EFFECTIVE_START_DATE) + "', '" + DateFormats.DD_MM_YYYY + "')";
 
             String effenddate = null;
             if (record.EFFECTIVE_END_DATE != null && record.EFFECTIVE_END_DATE.Trim().Length > 0)
-                effenddate = "to_date('" + SqlText(record.EFFECTIVE_END_DATE) + "', '" + EvteTec.DD_MM_YYYY + "')";
+                effenddate = "to_date('" + SqlText(record.EFFECTIVE_END_DATE) + "', '" + DateFormats.DD_MM_YYYY + "')";
 
 
             query = "insert into HCM.FORM_TASK_MAPPING_T (FORM_ID,TASK_ID,TASK_TYPE,VALUE_SET_ID,ORDER_SEQUENCE,ADMIN_USE_ONLY,EFFECTIVE_START_DATE,EFFECTIVE_END_DATE,CREATED_BY,CREATION_DATE,TASK_DURATION,TASK_SCORE,PARENT_TASK,ATTACHMENT_BY_USER,ADMIN_EDITABLE,TASK_URL,TASK_MANDATORY,USERID_PERFORMER,CUSTOM_FORM_ID) ";
@@ -122,11 +122,11 @@ namespace FenleRex.WelneLix.Services.OnBoarding
 
             String effstartdate = null;
             if (record.EFFECTIVE_START_DATE != null && record.EFFECTIVE_START_DATE.Trim().Length > 0)
-                effstartdate = "to_date('" + SqlText(record.EFFECTIVE_START_DATE) + "', '" + EvteTec.DD_MM_YYYY + "')";
+                effstartdate = "to_date('" + SqlText(record.EFFECTIVE_START_DATE) + "', '" + DateFormats.DD_MM_YYYY + "')";
 
             String effenddate = null;
             if (record.EFFECTIVE_END_DATE != null && record.EFFECTIVE_END_DATE.Trim().Length > 0)
-                effenddate = "to_date('" + SqlText(record.EFFECTIVE_END_DATE) + "', '" + EvteTec.DD_MM_YYYY + "')";
+                effenddate = "to_date('" + SqlText(record.EFFECTIVE_END_DATE) + "', '" + DateFormats.DD_MM_YYYY + "')";
 
 
             query = "update HCM.FORM_TASK_MAPPING_T set ";
@@ -191,7 +191,7 @@ namespace FenleRex.WelneLix.Services.OnBoarding
 
         public DataTable GetData(int FormId, int TaskId)
         {
-            String query = "select FORM_ID,TASK_ID,TASK_TYPE,VALUE_SET_ID,ORDER_SEQUENCE,ATTACHMENT_ID,ADMIN_USE_ONLY,to_char(EFFECTIVE_START_DATE,'" + EvteTec.DD_MM_YYYY + "') EFFECTIVE_START_DATE,to_char(EFFECTIVE_END_DATE,'" + EvteTec.DD_MM_YYYY + "') EFFECTIVE_END_DATE,ADMIN_EDITABLE,TASK_URL ";
+            String query = "select FORM_ID,TASK_ID,TASK_TYPE,VALUE_SET_ID,ORDER_SEQUENCE,ATTACHMENT_ID,ADMIN_USE_ONLY,to_char(EFFECTIVE_START_DATE,'" + DateFormats.DD_MM_YYYY + "') EFFECTIVE_START_DATE,to_char(EFFECTIVE_END_DATE,'" + DateFormats.DD_MM_YYYY + "') EFFECTIVE_END_DATE,ADMIN_EDITABLE,TASK_URL ";
             query += " ,PARENT_TASK,TASK_DURATION,TASK_SCORE,ATTACHMENT_BY_USER,TASK_MANDATORY,USERID_PERFORMER,CUSTOM_FORM_ID";
             query += " from HCM.FORM_TASK_MAPPING_T ";
             query += " where FORM_ID='" + FormId.ToString() + "' ";

@@ -29,11 +29,11 @@ namespace FenleRex.WelneLix.Services.OnBoarding
 
             String effstartdate = null;
             if (record.MESSAGE_START_DATE != null && record.MESSAGE_START_DATE.Trim().Length > 0)
-                effstartdate = "to_date('" + SqlText(record.MESSAGE_START_DATE) + "', '" + EvteTec.DD_MM_YYYY + "')";
+                effstartdate = "to_date('" + SqlText(record.MESSAGE_START_DATE) + "', '" + DateFormats.DD_MM_YYYY + "')";
 
             String effenddate = null;
             if (record.MESSAGE_END_DATE != null && record.MESSAGE_END_DATE.Trim().Length > 0)
-                effenddate = "to_date('" + SqlText(record.MESSAGE_END_DATE) + "', '" + EvteTec.DD_MM_YYYY + "')";
+                effenddate = "to_date('" + SqlText(record.MESSAGE_END_DATE) + "', '" + DateFormats.DD_MM_YYYY + "')";
 
 
             query = null;
@@ -124,7 +124,7 @@ namespace FenleRex.WelneLix.Services.OnBoarding
             String query = "select  ";
             query += " MESSAGE_ID,a.MESSAGE_TYPE_ID, MESSAGE_TYPE_DESC,MESSAGE_TITLE,MESSAGE_TEXT,MESSAGE_DESIGNATION ";
             query += " ,URL2,URL3,URL4,URL5,URL6,URL7,URL8,URL9,URL10";
-            query += " ,to_char(MESSAGE_START_DATE,'" + EvteTec.DD_MM_YYYY + "') as MESSAGE_START_DATE,to_char(MESSAGE_END_DATE,'" + EvteTec.DD_MM_YYYY + "') as MESSAGE_END_DATE,MESSAGE_URL ";
+            query += " ,to_char(MESSAGE_START_DATE,'" + DateFormats.DD_MM_YYYY + "') as MESSAGE_START_DATE,to_char(MESSAGE_END_DATE,'" + DateFormats.DD_MM_YYYY + "') as MESSAGE_END_DATE,MESSAGE_URL ";
             query += " from HCM.MESSAGE_SETUP_T a,HCM.MESSAGE_TYPE_SETUP_T b where a.MESSAGE_TYPE_ID=b.MESSAGE_TYPE_ID  order by MESSAGE_ID ";
             return DB.ExecuteQuery(query);
         }
@@ -137,7 +137,7 @@ namespace FenleRex.WelneLix.Services.OnBoarding
             query = "select ";
             query += " MESSAGE_ID,a.MESSAGE_TYPE_ID, MESSAGE_TYPE_DESC,MESSAGE_TITLE,MESSAGE_TEXT,MESSAGE_DESIGNATION ";
             query += " ,URL2,URL3,URL4,URL5,URL6,URL7,URL8,URL9,URL10";
-            query += " ,to_char(MESSAGE_START_DATE,'" + EvteTec.DD_MM_YYYY + "') as MESSAGE_START_DATE,to_char(MESSAGE_END_DATE,'" + EvteTec.DD_MM_YYYY + "') as MESSAGE_END_DATE,MESSAGE_URL ";
+            query += " ,to_char(MESSAGE_START_DATE,'" + DateFormats.DD_MM_YYYY + "') as MESSAGE_START_DATE,to_char(MESSAGE_END_DATE,'" + DateFormats.DD_MM_YYYY + "') as MESSAGE_END_DATE,MESSAGE_URL ";
             query += " from HCM.MESSAGE_SETUP_T a,HCM.MESSAGE_TYPE_SETUP_T b where a.MESSAGE_TYPE_ID=b.MESSAGE_TYPE_ID  ";
             query += " and MESSAGE_START_DATE <= " + sysdate + " and ((MESSAGE_END_DATE > " + sysdate + ") or (MESSAGE_END_DATE is null)) order by MESSAGE_ID ";
             return DB.ExecuteQuery(query);
@@ -151,7 +151,7 @@ namespace FenleRex.WelneLix.Services.OnBoarding
             query = "select ";
             query += " MESSAGE_ID,a.MESSAGE_TYPE_ID, MESSAGE_TYPE_DESC,MESSAGE_TITLE,MESSAGE_TEXT,MESSAGE_DESIGNATION ";
             query += " ,URL2,URL3,URL4,URL5,URL6,URL7,URL8,URL9,URL10";
-            query += " ,to_char(MESSAGE_START_DATE,'" + EvteTec.DD_MM_YYYY + "') as MESSAGE_START_DATE,to_char(MESSAGE_END_DATE,'" + EvteTec.DD_MM_YYYY + "') as MESSAGE_END_DATE,MESSAGE_URL ";
+            query += " ,to_char(MESSAGE_START_DATE,'" + DateFormats.DD_MM_YYYY + "') as MESSAGE_START_DATE,to_char(MESSAGE_END_DATE,'" + DateFormats.DD_MM_YYYY + "') as MESSAGE_END_DATE,MESSAGE_URL ";
             query += " from HCM.MESSAGE_SETUP_T a,HCM.MESSAGE_TYPE_SETUP_T b where a.MESSAGE_TYPE_ID=b.MESSAGE_TYPE_ID  ";
             query += " and MESSAGE_START_DATE <= " + sysdate + " and ((MESSAGE_END_DATE > " + sysdate + ") or (MESSAGE_END_DATE is null)) order by MESSAGE_ID ";
             return DB.ExecuteQuery(query);

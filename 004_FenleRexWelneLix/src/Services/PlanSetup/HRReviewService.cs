@@ -116,7 +116,7 @@ namespace FenleRex.WelneLix.Services.PlanSetup
         public DataTable GetManagerComments(string OrgId, string ObjectiveId, string PlanId,string UserId)
         {
             // The creation date is formatted as text, so callers receive a string and not a date.
-            string selquery = "select OBJECTIVE_ID,EMPLOYEE_PLAN_ID,ORG_ID,USER_ID,COMMENT_ID,MANAGER_COMMENT,CREATED_BY,TO_CHAR(CREATION_DATE,'" + EvteTec.DD_MM_YYYY + "')CREATION_DATE from  HR_PLAN_OBJ_COMMENT_HISTORY_T\r\n            where ORG_ID=" + SqlNumber(OrgId)+ " AND OBJECTIVE_ID=" + SqlNumber(ObjectiveId)+ " and EMPLOYEE_PLAN_ID=" + SqlNumber(PlanId) + " AND USER_ID=" + SqlNumber(UserId);
+            string selquery = "select OBJECTIVE_ID,EMPLOYEE_PLAN_ID,ORG_ID,USER_ID,COMMENT_ID,MANAGER_COMMENT,CREATED_BY,TO_CHAR(CREATION_DATE,'" + DateFormats.DD_MM_YYYY + "')CREATION_DATE from  HR_PLAN_OBJ_COMMENT_HISTORY_T\r\n            where ORG_ID=" + SqlNumber(OrgId)+ " AND OBJECTIVE_ID=" + SqlNumber(ObjectiveId)+ " and EMPLOYEE_PLAN_ID=" + SqlNumber(PlanId) + " AND USER_ID=" + SqlNumber(UserId);
             return DB.ExecuteQuery(selquery);
         }
 
@@ -127,7 +127,7 @@ namespace FenleRex.WelneLix.Services.PlanSetup
         public DataTable GetEmployeePlans(string ORG_ID, string APP_ID, string EMPLOYEE_ID,string plan_id,string DEPARTMENT)
         {
 
-            string selquery = "select P.OBJECTIVE_MULTIRATOR,AEF.FEEDBACK_STATUS,AEF.FEEDBACK_COMMENT,p.COMPETENCY_MULTIRATOR, H.CREATED_BY APPROVED_BY,P.MULTIRATOR,TO_CHAR(P.MULTIRATE_FROM_DATE,'YYYY-MM-DD')MULTIRATE_FROM_DATE,TO_CHAR(P.MULTIRATE_TO_DATE,'YYYY-MM-DD')MULTIRATE_TO_DATE,TO_CHAR(H.CREATION_DATE,'" + EvteTec.DD_MM_YYYY + "')APPROVED_DATE,gb.DESCRIPTION STATUS_VAL,b.DESCRIPTION SUBMISSION,O.SUBMISSION_STATUS,P.OBJECTIVE_PERCENTAGE,P.ORG_ID,P.PLAN_SETUP_ID,P.PLAN_NAME,P.PLAN_YEAR,P.COMPETENCY_PERCENTAGE , SUM(O.WEIGHTAGE)WEIGHTAGE,MB.DESCRIPTION MANAGER_STATUS,O.USER_ID,O.CREATED_BY SUBMITTED_BY,(E.FIRSTNAME||' '||E.MIDDLENAME||' '||E.LASTNAME)USER_NAME";
+            string selquery = "select P.OBJECTIVE_MULTIRATOR,AEF.FEEDBACK_STATUS,AEF.FEEDBACK_COMMENT,p.COMPETENCY_MULTIRATOR, H.CREATED_BY APPROVED_BY,P.MULTIRATOR,TO_CHAR(P.MULTIRATE_FROM_DATE,'YYYY-MM-DD')MULTIRATE_FROM_DATE,TO_CHAR(P.MULTIRATE_TO_DATE,'YYYY-MM-DD')MULTIRATE_TO_DATE,TO_CHAR(H.CREATION_DATE,'" + DateFormats.DD_MM_YYYY + "')APPROVED_DATE,gb.DESCRIPTION STATUS_VAL,b.DESCRIPTION SUBMISSION,O.SUBMISSION_STATUS,P.OBJECTIVE_PERCENTAGE,P.ORG_ID,P.PLAN_SETUP_ID,P.PLAN_NAME,P.PLAN_YEAR,P.COMPETENCY_PERCENTAGE , SUM(O.WEIGHTAGE)WEIGHTAGE,MB.DESCRIPTION MANAGER_STATUS,O.USER_ID,O.CREATED_BY SUBMITTED_BY,(E.FIRSTNAME||' '||E.MIDDLENAME||' '||E.LASTNAME)USER_NAME";
             selquery += " from HR_EMPLOYEE_PLAN_OBJECTIVES_T O";
             // The history join picks the latest HR-role entry for the current submission status,
             // giving the approver and the approval date. With no such entry the code is 0, so no

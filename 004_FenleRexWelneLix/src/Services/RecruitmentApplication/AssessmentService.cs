@@ -80,7 +80,7 @@ namespace FenleRex.WelneLix.Services.RecruitmentApplication
             // pendingDays subtracts the current time from the target date at midnight, so it is
             // fractional and can be negative. For a target date of tomorrow, run at 18:00 today,
             // it is 0.25; once the target date has passed it goes below zero.
-            dbCmd.Append(" TO_CHAR(A.INTRVIEW_DATE,'DD-MON-YYYY')AS INTERVIEW_DATE,TO_CHAR(B.TARGET_DATE,'"+EvteTec.DD_MON_YYYY_DASH+"')AS TARGET_DATE,A.TIME_FROM,(trunc(b.target_date)-sysdate)as pendingDays FROM REC_INTERVIEW_T A ");
+            dbCmd.Append(" TO_CHAR(A.INTRVIEW_DATE,'DD-MON-YYYY')AS INTERVIEW_DATE,TO_CHAR(B.TARGET_DATE,'"+DateFormats.DD_MON_YYYY_DASH+"')AS TARGET_DATE,A.TIME_FROM,(trunc(b.target_date)-sysdate)as pendingDays FROM REC_INTERVIEW_T A ");
             dbCmd.Append(" LEFT JOIN REC_JOB_OPENING_T B ON (A.ORG_ID=B.ORG_ID AND B.JOB_OPENING_ID=A.POSTING_TITLE) ");
             dbCmd.Append(" LEFT JOIN CANDIDATE C ON (A.ORG_ID=C.ORG_ID AND A.CANDIDATE_NAME=C.CANDIDATE_ID) ");
             // Only interviews with no admin decision count as still open for time to hire.
@@ -98,7 +98,7 @@ namespace FenleRex.WelneLix.Services.RecruitmentApplication
             // AGE is whole days since publishing; a job published three days ago shows 3 at any
             // hour today. OFFER_COUNT counts only interviews joined with ADMIN_DECISION 'H',
             // despite the column name.
-            var dbCmd = new StringBuilder("SELECT A.POSTING_TITLE,A.JOB_OPENING_ID,A.NO_OF_APPLICATION,TO_CHAR(PUBLISH_DATE,'"+EvteTec.DD_MON_YYYY_DASH+"')PUBLISH_DATE,TO_CHAR(TARGET_DATE,'"+EvteTec.DD_MON_YYYY_DASH+"')TARGET_DATE,(TRUNC(SYSDATE)-TRUNC(A.PUBLISH_DATE)) AS AGE ,COUNT(B.POSTING_TITLE) AS OFFER_COUNT");
+            var dbCmd = new StringBuilder("SELECT A.POSTING_TITLE,A.JOB_OPENING_ID,A.NO_OF_APPLICATION,TO_CHAR(PUBLISH_DATE,'"+DateFormats.DD_MON_YYYY_DASH+"')PUBLISH_DATE,TO_CHAR(TARGET_DATE,'"+DateFormats.DD_MON_YYYY_DASH+"')TARGET_DATE,(TRUNC(SYSDATE)-TRUNC(A.PUBLISH_DATE)) AS AGE ,COUNT(B.POSTING_TITLE) AS OFFER_COUNT");
             // Delay is 0 when the target is still ahead, or when the target has passed and the
             // hired count equals NO_OF_APPLICATION. Otherwise it is the whole days past target:
             // ten days past with 2 of 5 hired gives 10.

@@ -253,7 +253,7 @@ namespace FenleRex.WelneLix.Services.RecruitmentApplication
             // The code 'O' means the value was typed in by hand: the OTHER_ column is shown
             // instead of a lookup description. The outer joins keep rows whose code has no setup
             // entry, and DEGREE or INSTITUTE is then null.
-            var query = $@"select q.ORG_ID,q.CANDIDATE_ID,q.QUALIFICATION_ID,CASE Q.DEGREE WHEN 'O' THEN Q.OTHER_DEGREE ELSE b.description END as DEGREE,case q.Institute WHEN 'O' THEN Q.OTHER_Institute ELSE D.description END as Institute,q.MAJORSUBJECTS,q.GRADE,to_char(q.STARTDATE,'{EvteTec.DD_MM_YYYY}')STARTDATE,to_char(q.COMPLETIONDATE,'{EvteTec.DD_MM_YYYY}')COMPLETIONDATE from APP_SCREENING_QUALIFICATION_T q
+            var query = $@"select q.ORG_ID,q.CANDIDATE_ID,q.QUALIFICATION_ID,CASE Q.DEGREE WHEN 'O' THEN Q.OTHER_DEGREE ELSE b.description END as DEGREE,case q.Institute WHEN 'O' THEN Q.OTHER_Institute ELSE D.description END as Institute,q.MAJORSUBJECTS,q.GRADE,to_char(q.STARTDATE,'{DateFormats.DD_MM_YYYY}')STARTDATE,to_char(q.COMPLETIONDATE,'{DateFormats.DD_MM_YYYY}')COMPLETIONDATE from APP_SCREENING_QUALIFICATION_T q
                      left outer join GEN_PARAM_SETUPHD_T a on a.ORG_ID = q.org_id   AND a.APPLICATION_ID = :App_id and a.SETUP_NAME = 'Degree'
                      left outer join GEN_PARAM_SETUP_DTL_T b on a.ORG_ID = b.ORG_ID and a.SETUP_ID = b.SETUP_ID AND a.APPLICATION_ID = b.APPLICATION_ID and b.ABBREVIATION = q.Degree
                      left outer join GEN_PARAM_SETUPHD_T C on c.ORG_ID = q.org_id   AND c.APPLICATION_ID = a.APPLICATION_ID and c.SETUP_NAME = 'Institute'
@@ -299,7 +299,7 @@ namespace FenleRex.WelneLix.Services.RecruitmentApplication
         public DataTable GetApplicationStatus(JobOpeningModel model)
         {
             // JOBID is a display id: opening 7 shows as "JO-1007".
-            var query = $@"SELECT ct.COUNTRY_CODE,ct.STATE_CODE,ct.CITY_CODE,ct.CITY_NAME as CityName, to_char(a.TARGET_DATE,'{EvteTec.DD_MM_YYYY}') as TARGET_DATE,to_char(a.PUBLISH_DATE,'{EvteTec.DD_MM_YYYY}') as PUBLISH_DATE, a.*,'JO-100' || a.JOB_OPENING_ID AS JOBID,c.DESCRIPTION AS JOB_OPENING_DESC,gd.DESCRIPTION AS DEPARTMENT_NAME_DESC FROM REC_JOB_OPENING_T a ";
+            var query = $@"SELECT ct.COUNTRY_CODE,ct.STATE_CODE,ct.CITY_CODE,ct.CITY_NAME as CityName, to_char(a.TARGET_DATE,'{DateFormats.DD_MM_YYYY}') as TARGET_DATE,to_char(a.PUBLISH_DATE,'{DateFormats.DD_MM_YYYY}') as PUBLISH_DATE, a.*,'JO-100' || a.JOB_OPENING_ID AS JOBID,c.DESCRIPTION AS JOB_OPENING_DESC,gd.DESCRIPTION AS DEPARTMENT_NAME_DESC FROM REC_JOB_OPENING_T a ";
             query += "left join GEN_PARAM_SETUPHD_T b on a.ORG_ID=b.ORG_ID ";
             query += "left join COUNTRY_CITY_T ct on ct.STATE_CODE=a.STATE_PROVINCE and ct.country_code=a.country and ct.CITY_CODE=a.city ";
             query += "left join GEN_PARAM_SETUP_DTL_T c ON a.JOB_OPENING_STATUS = c.ABBREVIATION ";

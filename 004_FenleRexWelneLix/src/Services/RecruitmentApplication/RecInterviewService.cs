@@ -17,7 +17,7 @@ namespace FenleRex.WelneLix.Services.RecruitmentApplication
         {
             // In Oracle, || with a null part skips that part, so a missing middle name leaves a
             // double space but does not blank the whole name.
-            var query = "SELECT d.POSTING_TITLE as JobName,f.firstname || ' ' || f.middle_name|| ' ' || f.last_name as CandidateName,to_char(a.INTRVIEW_DATE,'" + EvteTec.DD_MM_YYYY + "') as INTRVIEW_DATE,a.* FROM REC_INTERVIEW_T a ";
+            var query = "SELECT d.POSTING_TITLE as JobName,f.firstname || ' ' || f.middle_name|| ' ' || f.last_name as CandidateName,to_char(a.INTRVIEW_DATE,'" + DateFormats.DD_MM_YYYY + "') as INTRVIEW_DATE,a.* FROM REC_INTERVIEW_T a ";
             query += "left join REC_JOB_OPENING_T d on a.POSTING_TITLE=d.JOB_OPENING_ID ";
             query += "left join CANDIDATE f on a.CANDIDATE_NAME=f.CANDIDATE_ID ";
             query = query + "WHERE a.ORG_ID=:ORG_ID ";

@@ -280,7 +280,7 @@ namespace FenleRex.WelneLix.Services.Reports
 
             string slBreakUp = EscapeLiteral(model.SubledgerBreakUp);
 
-            string dsqColumns = " VOUCHER_DATE VOUCHER_DATE_orignal,to_char(VOUCHER_DATE,'" + EvteTec.DD_MM_YYYY + "') VOUCHER_DATE_EXCEL,to_char(VOUCHER_DATE,'" + EvteTec.DD_MM_YYYY + "') VOUCHER_DATE"
+            string dsqColumns = " VOUCHER_DATE VOUCHER_DATE_orignal,to_char(VOUCHER_DATE,'" + DateFormats.DD_MM_YYYY + "') VOUCHER_DATE_EXCEL,to_char(VOUCHER_DATE,'" + DateFormats.DD_MM_YYYY + "') VOUCHER_DATE"
                 + ", org.org_desc,BRANCHTAB.BRANCH_ID, BranchTab.BRANCH_DESC"
                 +
                     ", ( SELECT det3.DESCRIPTION " +

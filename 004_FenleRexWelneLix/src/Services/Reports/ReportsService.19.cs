@@ -84,10 +84,10 @@ namespace FenleRex.WelneLix.Services.Reports
             sb.Append("END Gender, ");
             sb.Append("GDIT.FOLIO_NO FolioId, ");
             sb.Append("GDIT.PERSONAL_ID EmpId, ");
-            sb.Append("to_char(GDIT.DATE_OF_BIRTH, '" + EvteTec.DD_MM_YYYY + "') DOB,");
+            sb.Append("to_char(GDIT.DATE_OF_BIRTH, '" + DateFormats.DD_MM_YYYY + "') DOB,");
             sb.Append("RELA.RELATION_DESC Relationship, ");
             sb.Append("GDIT.AGE Age, ");
-            sb.Append("TO_CHAR(GDIT.EFFECTIVE_DATE, '" + EvteTec.DD_MM_YYYY + "') EffectiveDate,");
+            sb.Append("TO_CHAR(GDIT.EFFECTIVE_DATE, '" + DateFormats.DD_MM_YYYY + "') EffectiveDate,");
             sb.Append("PLANS.PLAN_DESCRIPTION Plan, ");
             sb.Append("CASE ");
             sb.Append("WHEN GDIT.MARITAL_STATUS = 'S' THEN 'Single' ");
@@ -255,12 +255,12 @@ namespace FenleRex.WelneLix.Services.Reports
             // each column independently takes the largest value.
             sb.Append("    MAX(CASE WHEN RELA.RELATION_DESC = 'Self' THEN GDIT.FIRST_NAME END) AS EmployeeName, ");
             sb.Append("    MAX(CASE WHEN RELA.RELATION_DESC = 'Self' THEN GDIT.CNIC_NO END) AS CNICNumber, ");
-            sb.Append("    MAX(CASE WHEN RELA.RELATION_DESC = 'Self' THEN to_char(GDIT.DATE_OF_BIRTH, '" + EvteTec.DD_MM_YYYY + "') END) AS DOB, ");
+            sb.Append("    MAX(CASE WHEN RELA.RELATION_DESC = 'Self' THEN to_char(GDIT.DATE_OF_BIRTH, '" + DateFormats.DD_MM_YYYY + "') END) AS DOB, ");
             sb.Append("    GDIT.PERSONAL_ID AS EmployeeNo, ");
             sb.Append("    MAX(CASE WHEN RELA.RELATION_DESC = 'Self' THEN GDIT.ITEM_NO  END) AS CertificateNo, ");
             sb.Append("    MAX(CASE WHEN RELA.RELATION_DESC = 'Self' THEN CLINT.CLIENT_DESC  END) AS ParticipentName, ");
             sb.Append("    MAX(CASE WHEN RELA.RELATION_DESC = 'Self' THEN BENEFIT.SUB_BEN_LIMIT  END) AS RoomLimit, ");
-            sb.Append("    MAX(CASE WHEN RELA.RELATION_DESC = 'Self' THEN to_char(TDH.GDH_EXPIRY_DATE, '" + EvteTec.DD_MM_YYYY + "') END) AS DOB, ");
+            sb.Append("    MAX(CASE WHEN RELA.RELATION_DESC = 'Self' THEN to_char(TDH.GDH_EXPIRY_DATE, '" + DateFormats.DD_MM_YYYY + "') END) AS DOB, ");
 
             sb.Append("    MAX(CASE WHEN RELA.RELATION_DESC = 'Spouse' THEN GDIT.FIRST_NAME END) AS Dependent1, ");
             sb.Append("    MAX(CASE WHEN RELA.RELATION_DESC = 'Spouse' THEN GDIT.AGE END) AS Age, ");

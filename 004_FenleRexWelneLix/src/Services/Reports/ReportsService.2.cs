@@ -21,7 +21,7 @@ namespace FenleRex.WelneLix.Services.Reports
                                 SELECT
 	
                                                        
-	                                TO_CHAR(A.New_Transaction_date, '" + EvteTec.DD_MON_YYYY_DASH + @"') TransactionDate,
+	                                TO_CHAR(A.New_Transaction_date, '" + DateFormats.DD_MON_YYYY_DASH + @"') TransactionDate,
 	                                A.fund_Code AS fund_Code,
 	                                F.FUND_DESC AS FUND_DESC,
 	                                A.ALLOCATION_ID AS ALLOCATION_ID,
@@ -90,8 +90,8 @@ namespace FenleRex.WelneLix.Services.Reports
                                                      INNER JOIN FUND_SETUP_T F ON (a.ORG_ID = F.ORG_ID  AND a.FUND_CODE = F.FUND_CODE)
                                                     LEFT OUTER JOIN IL_FUND_PRICE_HISTORY_T ph on(PH.ORG_ID= F.ORG_ID AND PH.FUND_CODE= F.FUND_CODE) 
                                                     where trunc(ph.transaction_date) =
-                                                    ( SELECT max(trunc(fph.transaction_date)) FROM IL_FUND_PRICE_HISTORY_T fph WHERE fph.org_id=ph.org_id AND fph.fund_code= ph.fund_code AND trunc(fph.transaction_date) < =case when TO_DATE('" + ToDate + @"' ,'" + EvteTec.DD_MM_YYYY + @"') < add_months(trunc(A.New_Transaction_date), 1)-1 then TO_DATE('" + ToDate + @"' ,'" + EvteTec.DD_MM_YYYY + @"') else add_months(trunc(A.New_Transaction_date), 1)-1 end )  
-                                                    AND trunc(a.TRANSACTION_DATE) between TO_DATE('" + DateFrom + @"' ,'" + EvteTec.DD_MM_YYYY + @"') and TO_DATE('" + ToDate + @"' ,'" + EvteTec.DD_MM_YYYY + @"') and nvl(a.fund_share,0) <> 0
+                                                    ( SELECT max(trunc(fph.transaction_date)) FROM IL_FUND_PRICE_HISTORY_T fph WHERE fph.org_id=ph.org_id AND fph.fund_code= ph.fund_code AND trunc(fph.transaction_date) < =case when TO_DATE('" + ToDate + @"' ,'" + DateFormats.DD_MM_YYYY + @"') < add_months(trunc(A.New_Transaction_date), 1)-1 then TO_DATE('" + ToDate + @"' ,'" + DateFormats.DD_MM_YYYY + @"') else add_months(trunc(A.New_Transaction_date), 1)-1 end )  
+                                                    AND trunc(a.TRANSACTION_DATE) between TO_DATE('" + DateFrom + @"' ,'" + DateFormats.DD_MM_YYYY + @"') and TO_DATE('" + ToDate + @"' ,'" + DateFormats.DD_MM_YYYY + @"') and nvl(a.fund_share,0) <> 0
                                                      GROUP BY A.New_Transaction_date,A.OFFER_SPREAD_RATE,A.fund_Code,F.FUND_DESC, A.fund_share ,A.ALLOCATION_ID,a.allocation_type,f.price_type,PH.BID_PRICE
                                                      ORDER BY A.New_Transaction_date";
             return DB.ExecuteQuery(query);
@@ -106,7 +106,7 @@ namespace FenleRex.WelneLix.Services.Reports
                                 SELECT
 	
                                                        
-	                                TO_CHAR(A.New_Transaction_date, '" + EvteTec.DD_MON_YYYY_DASH + @"') TransactionDate1,
+	                                TO_CHAR(A.New_Transaction_date, '" + DateFormats.DD_MON_YYYY_DASH + @"') TransactionDate1,
 	                                A.fund_Code AS fund_Code1,
 	                                F.FUND_DESC AS FUND_DESC1,
 	                                A.ALLOCATION_ID AS ALLOCATION_ID1,
@@ -169,8 +169,8 @@ namespace FenleRex.WelneLix.Services.Reports
                                                       
                                                     LEFT OUTER JOIN IL_FUND_PRICE_HISTORY_T ph on(PH.ORG_ID= F.ORG_ID AND PH.FUND_CODE= F.FUND_CODE) 
                                                     where trunc(ph.transaction_date) = 
-                                                    ( SELECT max(trunc(fph.transaction_date)) FROM IL_FUND_PRICE_HISTORY_T fph WHERE fph.org_id=ph.org_id AND fph.fund_code= ph.fund_code AND trunc(fph.transaction_date) < =case when TO_DATE('" + ToDate + @"' ,'" + EvteTec.DD_MM_YYYY + @"') < add_months(trunc(A.New_Transaction_date), 1)-1 then TO_DATE('" + ToDate + @"' ,'" + EvteTec.DD_MM_YYYY + @"') else add_months(trunc(A.New_Transaction_date), 1)-1 end )  
-                                                    AND trunc(a.TRANSACTION_DATE) between TO_DATE('" + DateFrom + @"' ,'" + EvteTec.DD_MM_YYYY + @"') and TO_DATE('" + ToDate + @"' ,'" + EvteTec.DD_MM_YYYY + @"')
+                                                    ( SELECT max(trunc(fph.transaction_date)) FROM IL_FUND_PRICE_HISTORY_T fph WHERE fph.org_id=ph.org_id AND fph.fund_code= ph.fund_code AND trunc(fph.transaction_date) < =case when TO_DATE('" + ToDate + @"' ,'" + DateFormats.DD_MM_YYYY + @"') < add_months(trunc(A.New_Transaction_date), 1)-1 then TO_DATE('" + ToDate + @"' ,'" + DateFormats.DD_MM_YYYY + @"') else add_months(trunc(A.New_Transaction_date), 1)-1 end )  
+                                                    AND trunc(a.TRANSACTION_DATE) between TO_DATE('" + DateFrom + @"' ,'" + DateFormats.DD_MM_YYYY + @"') and TO_DATE('" + ToDate + @"' ,'" + DateFormats.DD_MM_YYYY + @"')
                                                      GROUP BY A.New_Transaction_date,A.OFFER_SPREAD_RATE,A.fund_Code,F.FUND_DESC, A.fund_share ,A.ALLOCATION_ID,a.allocation_type,f.price_type,PH.BID_PRICE
                                                      ORDER BY A.New_Transaction_date";
             return DB.ExecuteQuery(query);
@@ -178,9 +178,9 @@ namespace FenleRex.WelneLix.Services.Reports
         public DataTable GetReportFundWise(DocumentHeaderModelILAS model)
         {
             string sql = @"select ALLOCATION_ID, SUB_SERIAL_NO, FUND_DESC, FUND_SHARE, TOTAL_NET_AMOUNT, UNIT_PRICE, round(" + MilaRo.NVL + @"(NO_OF_UNITS,0)," + ProjectGlobalValues.DECIMALS_UNIT.ToString() + @") NO_OF_UNITS, a.REVERSAL_TAG, a.RI_NET_AMOUNT ";
-            sql += @" , to_char(a.CREATION_DATE,'" + EvteTec.DD_MM_YYYY + @"') CREATION_DATE ";
-            sql += @" ,to_char(UNIT_PROCESS_DATE,'" + EvteTec.DD_MON_YYYY_DASH + @"') UNIT_PROCESS_DATE ";
-            sql += @" ,INITCAP(to_char(TRANSACTION_DATE,'" + EvteTec.DD_MON_YYYY_DASH + @"')) TRANSACTION_DATE ";
+            sql += @" , to_char(a.CREATION_DATE,'" + DateFormats.DD_MM_YYYY + @"') CREATION_DATE ";
+            sql += @" ,to_char(UNIT_PROCESS_DATE,'" + DateFormats.DD_MON_YYYY_DASH + @"') UNIT_PROCESS_DATE ";
+            sql += @" ,INITCAP(to_char(TRANSACTION_DATE,'" + DateFormats.DD_MON_YYYY_DASH + @"')) TRANSACTION_DATE ";
             sql += @" , case when c.DEDUCTION_TYPE = 'A' then 'Allocation' else 'Deduction' end as DEDUCTION_DESC ";
             sql += @" , c.TYPE_DESC TRANSACTION_TYPE_DESC ";
             sql += @" , a.MONTH_NO,a.ALLOCATION_TYPE,alloc_type.TYPE_DESC ALLOCATION_TYPE_DESC,a.UNIT_POSTING_TAG, a.ALLOCATION_POSTING_TAG ";

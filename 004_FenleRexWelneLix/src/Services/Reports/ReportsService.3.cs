@@ -80,7 +80,7 @@ namespace FenleRex.WelneLix.Services.Reports
             // the formatted DD-MM-YYYY text. AGT codes are padded to seven digits with a prefix,
             // for example SL_CODE 42 becomes 'AGT-0000042'. This select list has 35 columns, and
             // the opening-only branch appended after UNION ALL must match it in count and order.
-            StringBuilder columns = new StringBuilder(" VOUCHER_DATE VOUCHER_DATE_orignal,to_char(VOUCHER_DATE,'"+EvteTec.DD_MM_YYYY+ "') VOUCHER_DATE, org.org_desc,BRANCHTAB.BRANCH_ID, BranchTab.BRANCH_DESC,det3.DESCRIPTION VOUCHER_STATUS, VD.VOUCHER_TYPE, STH2.VOUCHER_DESCRIPTION VOUCHER_DESCRIPTION,vd.COST_CENTER_CODE,")
+            StringBuilder columns = new StringBuilder(" VOUCHER_DATE VOUCHER_DATE_orignal,to_char(VOUCHER_DATE,'"+DateFormats.DD_MM_YYYY+ "') VOUCHER_DATE, org.org_desc,BRANCHTAB.BRANCH_ID, BranchTab.BRANCH_DESC,det3.DESCRIPTION VOUCHER_STATUS, VD.VOUCHER_TYPE, STH2.VOUCHER_DESCRIPTION VOUCHER_DESCRIPTION,vd.COST_CENTER_CODE,")
                 .Append(" VD.VOUCHER_NO,    STH.COST_CENTER_DESCRIPTION COST_CENTER, COA.COA_CODE,     COA.COA_DESC,   ROW_DESCRIPTION,SA.SL_DESC,'").Append(slbreakUp).Append("' SLBREAKUP,")
                  .Append("SL.SL_TYPE SL_TYPE,")
                 .Append("	case WHEN sl.sl_type='AGT' AND SL.SL_CODE IS NOT NULL THEN 'AGT-'||LPAD(SL.SL_CODE,7,'0')  ELSE SL.SL_CODE END SL_CODE ,")
@@ -130,7 +130,7 @@ namespace FenleRex.WelneLix.Services.Reports
                 + "	(SELECT trunc(from_dATE) FROM GL_PERIOD_SETUP_T "
                 + "	WHERE FISCAL_YEAR = '").Append(SqlNumber(model.FiscalYear)).Append("' AND PERIOND_NUMBER = 1 ")
                 .Append(" and Org_Id=").Append(SqlNumber(model.OrgId)).Append("  and branch_id = ").Append(SqlNumber(model.BranchId)).Append(" ) AND TO_DATE('")
-                .Append(EscapeSqlLiteral(model.DateFrom)).Append("', '" + EvteTec.DD_MM_YYYY + "')-1")
+                .Append(EscapeSqlLiteral(model.DateFrom)).Append("', '" + DateFormats.DD_MM_YYYY + "')-1")
                 .Append(" AND wht.ORG_ID = ").Append(SqlNumber(model.OrgId))
                 .Append(" AND wht.branch_id BETWEEN ").Append(SqlNumber(model.BranchFrom)).Append(" AND ").Append(SqlNumber(model.BranchTo))
                 .Append(" AND WHT.FISCAL_YEAR = '").Append(SqlNumber(model.FiscalYear)).Append("' ")
@@ -182,8 +182,8 @@ namespace FenleRex.WelneLix.Services.Reports
             // DateTo inclusive, since both sides are compared after trunc, whereas the opening
             // window ends the day before DateFrom.
             StringBuilder whereCondition1 = new StringBuilder(voucherStatus1)
-                .Append(" AND trunc(wht.voucher_date) BETWEEN  TO_DATE('").Append(EscapeSqlLiteral(model.DateFrom)).Append("','" + EvteTec.DD_MM_YYYY + "') ")
-                .Append(" AND TO_DATE('"+ EscapeSqlLiteral(model.DateTo) + "', '" + EvteTec.DD_MM_YYYY + "')")
+                .Append(" AND trunc(wht.voucher_date) BETWEEN  TO_DATE('").Append(EscapeSqlLiteral(model.DateFrom)).Append("','" + DateFormats.DD_MM_YYYY + "') ")
+                .Append(" AND TO_DATE('"+ EscapeSqlLiteral(model.DateTo) + "', '" + DateFormats.DD_MM_YYYY + "')")
                 .Append(" AND wht.ORG_ID = ").Append(SqlNumber(model.OrgId))
                 .Append(" AND wht.branch_id BETWEEN ").Append(SqlNumber(model.BranchFrom)).Append(" AND ").Append(SqlNumber(model.BranchTo))
                 .Append(slfilter2)
@@ -226,7 +226,7 @@ namespace FenleRex.WelneLix.Services.Reports
                 + "	(SELECT trunc(from_dATE) FROM GL_PERIOD_SETUP_T PS "
                 + "	WHERE PS.FISCAL_YEAR = '").Append(SqlNumber(model.FiscalYear)).Append("' AND PS.PERIOND_NUMBER = 1 ")
                 .Append(" AND PS.Org_Id= ").Append(SqlNumber(model.OrgId)).Append(" and PS.branch_id = ").Append(SqlNumber(model.BranchId)).Append(" ) AND TO_DATE('")
-                .Append(EscapeSqlLiteral(model.DateFrom)).Append("', '" + EvteTec.DD_MM_YYYY + "')-1")
+                .Append(EscapeSqlLiteral(model.DateFrom)).Append("', '" + DateFormats.DD_MM_YYYY + "')-1")
                 .Append(" AND wht.ORG_ID = ").Append(SqlNumber(model.OrgId))
                 .Append(" AND wht.branch_id BETWEEN ").Append(SqlNumber(model.BranchFrom)).Append(" AND ").Append(SqlNumber(model.BranchTo))
                 .Append(" AND WHT.FISCAL_YEAR = '").Append(SqlNumber(model.FiscalYear)).Append("' ")
@@ -272,8 +272,8 @@ namespace FenleRex.WelneLix.Services.Reports
                     + "	AND VD.FISCAL_YEAR = SL.FISCAL_YEAR "
                     + "	AND VD.VOUCHER_NO = SL.VOUCHER_NO AND VD.DETAIL_SR_NO = SL.DETAIL_SR_NO ")
                 .Append(voucherStatus1)
-                .Append(" AND trunc(wht.voucher_date) BETWEEN  TO_DATE('").Append(EscapeSqlLiteral(model.DateFrom)).Append("','" + EvteTec.DD_MM_YYYY + "') ")
-                .Append(" AND TO_DATE('").Append(EscapeSqlLiteral(model.DateTo)).Append("', '" + EvteTec.DD_MM_YYYY + "')")
+                .Append(" AND trunc(wht.voucher_date) BETWEEN  TO_DATE('").Append(EscapeSqlLiteral(model.DateFrom)).Append("','" + DateFormats.DD_MM_YYYY + "') ")
+                .Append(" AND TO_DATE('").Append(EscapeSqlLiteral(model.DateTo)).Append("', '" + DateFormats.DD_MM_YYYY + "')")
                 .Append(" AND wht.branch_id BETWEEN ").Append(SqlNumber(model.BranchFrom)).Append(" AND ").Append(SqlNumber(model.BranchTo))
                 .Append(" AND wht.ORG_ID = ").Append(SqlNumber(model.OrgId)).Append(" AND WHT.FISCAL_YEAR = ").Append(SqlNumber(model.FiscalYear)).Append(""
                   + " AND vd.COST_CENTER_CODE BETWEEN '").Append(EscapeSqlLiteral(model.CostCenterFrom)).Append("' AND '").Append(EscapeSqlLiteral(model.CostCenterTo)).Append("'")

@@ -181,7 +181,7 @@ namespace FenleRex.WelneLix.Services.Reports
                 .Append("SELECT    VD.COA_CODE, 0 opening_DEBIT_BASE_CURR, 0 opening_CREDIT_BASE_CURR, SUM(VD.DEBIT_BASE_CURR) DEBIT_BASE_CURR, SUM(VD.CREDIT_BASE_CURR) CREDIT_BASE_CURR, ")
                                         .Append("  wht.org_id ").Append(CC).Append(" FROM GL_VOUCHER_HEADER_T wht INNER JOIN GL_VOUCHER_DETAIL_T VD ON     VD.ORG_ID = wht.org_id AND Vd.BRANCH_ID = WHT.BRANCH_ID ")
                                         .Append("  AND VD.VOUCHER_TYPE = WHT.VOUCHER_TYPE     AND VD.FISCAL_YEAR = WHT.FISCAL_YEAR  AND VD.VOUCHER_NO = wht.VOUCHER_NO ").Append(status)
-                                        .Append(" AND trunc(wht.voucher_date) BETWEEN  TO_DATE('").Append(model.DateFrom.Replace("'", "''")).Append("','" + EvteTec.DD_MM_YYYY + "')  AND TO_DATE('").Append(model.DateTo.Replace("'", "''")).Append("', '" + EvteTec.DD_MM_YYYY + "')")
+                                        .Append(" AND trunc(wht.voucher_date) BETWEEN  TO_DATE('").Append(model.DateFrom.Replace("'", "''")).Append("','" + DateFormats.DD_MM_YYYY + "')  AND TO_DATE('").Append(model.DateTo.Replace("'", "''")).Append("', '" + DateFormats.DD_MM_YYYY + "')")
                                             .Append(" AND wht.ORG_ID = ").Append(model.OrgId)
                                             .Append(" AND WHT.FISCAL_YEAR = ").Append(model.FiscalYear)
                                         .Append(" GROUP BY  VD.COA_CODE, wht.org_id").Append(CC).Append(" UNION ")
@@ -192,7 +192,7 @@ namespace FenleRex.WelneLix.Services.Reports
                                         .Append(" AND trunc(wht.voucher_date) BETWEEN   (SELECT from_dATE FROM GL_PERIOD_SETUP_T PS WHERE FISCAL_YEAR = ").Append(model.FiscalYear).Append(" AND PERIOND_NUMBER = 1 ")
                                             .Append(" AND PS.Org_Id= ").Append(model.OrgId)
                                             .Append(" and PS.branch_id = ").Append(model.BranchId)
-                                            .Append(" ) AND TO_DATE('").Append(model.DateFrom.Replace("'", "''")).Append("', '" + EvteTec.DD_MM_YYYY + "')")
+                                            .Append(" ) AND TO_DATE('").Append(model.DateFrom.Replace("'", "''")).Append("', '" + DateFormats.DD_MM_YYYY + "')")
                                         .Append(" AND wht.ORG_ID = ").Append(model.OrgId)
                                             .Append(" AND WHT.FISCAL_YEAR = ").Append(model.FiscalYear)
                                         .Append(" GROUP BY VD.COA_CODE, wht.org_id").Append(CC).Append(" UNION ALL ")
@@ -264,7 +264,7 @@ namespace FenleRex.WelneLix.Services.Reports
                .Append(" a.document_no,")
                .Append(" a.ILLUSTRATION_REF_NO,")
 
-               .Append(" To_Char(a.COMM_DATE, '").Append(EvteTec.DD_MON_YYYY_DASH).Append("') COMM_DATE,")
+               .Append(" To_Char(a.COMM_DATE, '").Append(DateFormats.DD_MON_YYYY_DASH).Append("') COMM_DATE,")
 
 
 
@@ -336,13 +336,13 @@ namespace FenleRex.WelneLix.Services.Reports
                .Append(" rset.REASON_DESC ReasonDesc,")
                .Append(" a.SUM_COVERED_INDEX * 100  SUMCOVEREDINDEX,")
                .Append(" a.CONTRIBUTION_INDEX * 100 CONTRIBUTIONINDEX,")
-               .Append(" to_char(a.DOB1,'").Append(EvteTec.DD_MON_YYYY_DASH).Append("') DOB,")
+               .Append(" to_char(a.DOB1,'").Append(DateFormats.DD_MON_YYYY_DASH).Append("') DOB,")
 
 
                .Append(" c.DESCRIPTION  SUBPRODUCTNAME,")
-               .Append(" to_char(a.ISSUE_DATE,'").Append(EvteTec.DD_MON_YYYY_DASH).Append("') ISSUEDATE,")
+               .Append(" to_char(a.ISSUE_DATE,'").Append(DateFormats.DD_MON_YYYY_DASH).Append("') ISSUEDATE,")
                .Append(" NAME1 NAME,")
-               .Append(" TO_CHAR(ADD_MONTHS(COMM_DATE,POLICY_TERM *12) -1, '").Append(EvteTec.DD_MON_YYYY_DASH).Append("' ) AS MMD,")
+               .Append(" TO_CHAR(ADD_MONTHS(COMM_DATE,POLICY_TERM *12) -1, '").Append(DateFormats.DD_MON_YYYY_DASH).Append("' ) AS MMD,")
                .Append(" a.TOTAL_CONTRIBUTION_MODAL *12 AnnualCon,")
                .Append("")
                .Append(" to_char(a.ALTERATION_DATE,'dd-mm-yyyy') AS ALTER_DATE,")
@@ -430,7 +430,7 @@ namespace FenleRex.WelneLix.Services.Reports
               .Append(" SELECT MAX(inst.INSTALLMENT_NO)")
               .Append(" FROM IL_DOC_INSTALLMENTS_ALLOC_T inst where ").Append(DocHeaderUtilityILAS.GetRelationWhere("a", "inst"))
               .Append(" AND NVL(inst.POSTING_TAG,'N') = 'Y'")
-              .Append(" AND trunc(INST.DUE_DATE) between TO_DATE('").Append(DateFrom?.Replace("'", "''")).Append("' ,'").Append(EvteTec.DD_MM_YYYY).Append("') and TO_DATE('").Append(ToDate?.Replace("'", "''")).Append("' ,'").Append(EvteTec.DD_MM_YYYY).Append("'))")
+              .Append(" AND trunc(INST.DUE_DATE) between TO_DATE('").Append(DateFrom?.Replace("'", "''")).Append("' ,'").Append(DateFormats.DD_MM_YYYY).Append("') and TO_DATE('").Append(ToDate?.Replace("'", "''")).Append("' ,'").Append(DateFormats.DD_MM_YYYY).Append("'))")
               .Append(" GROUP BY a.document_no, a.ILLUSTRATION_REF_NO, a.COMM_DATE, a.UNDWT_DECISION, a.master_ref_no, a.client_code, a.AGE1_OLD, a.GENDER1_OLD, a.PAYMENT_MODE_OLD, a.PAYMENT_TERM_OLD, a.POLICY_TERM_OLD, a.SUM_COVERED_OLD, a.TOPUP_AMOUNT, x.amount, c.description, b.CURRENT_ADDRESS, b.address_description, b.CURRENT_ADDRESS_DESC,clnt.client_desc, clnt.FIRST_NAME, clnt.MIDDLE_NAME, clnt.LAST_NAME, clnt1.FIRST_NAME, clnt1.MIDDLE_NAME, clnt1.LAST_NAME, clnt1.client_desc, e.HOME_PHONE, e.mobile_phone, nob3.DESCRIPTION, b.CURRENT_CITY, city.CITY_NAME, CTY.CITY_NAME, CNTRY.COUNTRY_DESC, R.CONTRIBUTION_MODAL, INSTA.BASIC_CONTRIBUTION_MODAL, CASE a.PAYMENT_MODE WHEN 'M' THEN a.TOTAL_CONTRIBUTION_MODAL * 12 WHEN 'Q' THEN a.TOTAL_CONTRIBUTION_MODAL * 4  WHEN 'H' THEN a.TOTAL_CONTRIBUTION_MODAL * 2 ELSE a.TOTAL_CONTRIBUTION_MODAL END, a.DOC_REFERENCE_NO, nob.description, a.AGE1, a.POLICY_TERM, a.PAYMENT_TERM, a.SUM_COVERED_MODAL, rset.REASON_DESC, a.SUM_COVERED_INDEX, a.CONTRIBUTION_INDEX, a.DOB1, c.DESCRIPTION, a.ISSUE_DATE, NAME1, a.TOTAL_CONTRIBUTION_MODAL, a.ALTERATION_DATE, a.ORG_ID, a.BRANCH_ID, a.MAIN_PRODUCT_CODE, a.SUB_PRODUCT_CODE, a.TAKAFUL_TYPE, a.DOCUMENT_TYPE, a.DOCUMENT_NO, a.RECORD_TYPE, a.DOCUMENT_YEAR, a.ISSUE_COUNT, a.ENDORSEMENT_NO, a.APPLICATION_ID, pers_info.DOB ");
 
             DataTable dt = DB.ExecuteQuery(query.ToString());

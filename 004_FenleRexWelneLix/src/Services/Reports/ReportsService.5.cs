@@ -29,7 +29,7 @@ namespace FenleRex.WelneLix.Services.Reports
             sb.Append(" SELECT");
             sb.Append(" a.document_no,");
             sb.Append(" a.ILLUSTRATION_REF_NO,");
-            sb.Append(" To_Char(a.COMM_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') COMM_DATE,");
+            sb.Append(" To_Char(a.COMM_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') COMM_DATE,");
             sb.Append(" a.UNDWT_DECISION Decision,");
             sb.Append(" a.master_ref_no membership_number,");
             sb.Append(" a.client_code,");
@@ -79,11 +79,11 @@ namespace FenleRex.WelneLix.Services.Reports
             sb.Append("  rset.REASON_DESC ReasonDesc,");
             sb.Append("  a.SUM_COVERED_INDEX * 100  SUMCOVEREDINDEX,");
             sb.Append("  a.CONTRIBUTION_INDEX * 100 CONTRIBUTIONINDEX,");
-            sb.Append("  to_char(a.DOB1,'" + EvteTec.DD_MON_YYYY_DASH + "') DOB,");
+            sb.Append("  to_char(a.DOB1,'" + DateFormats.DD_MON_YYYY_DASH + "') DOB,");
             sb.Append("  c.DESCRIPTION  SUBPRODUCTNAME,");
-            sb.Append("  to_char(a.ISSUE_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') ISSUEDATE,");
+            sb.Append("  to_char(a.ISSUE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') ISSUEDATE,");
             sb.Append("  NAME1 NAME,");
-            sb.Append("  TO_CHAR(ADD_MONTHS(COMM_DATE,POLICY_TERM *12), '" + EvteTec.DD_MON_YYYY_DASH + "' ) AS MMD,");
+            sb.Append("  TO_CHAR(ADD_MONTHS(COMM_DATE,POLICY_TERM *12), '" + DateFormats.DD_MON_YYYY_DASH + "' ) AS MMD,");
             sb.Append("  a.TOTAL_CONTRIBUTION_MODAL *12 AnnualCon,");
             sb.Append(" ");
             sb.Append("  to_char(a.ALTERATION_DATE,'dd-mm-yyyy') AS ALTER_DATE,");
@@ -153,7 +153,7 @@ namespace FenleRex.WelneLix.Services.Reports
             string toDate = model.ToDate?.Replace("'", "''");
             string partnerCode = model.PARTNER?.Replace("'", "''");
             string groupCode = model.GROUP?.Replace("'", "''");
-            string sysDate = !string.IsNullOrEmpty(toDate) ? "TO_DATE('" + toDate + "' ,'" + EvteTec.DD_MM_YYYY + "')" : MilaRo.GetSysdateSyntax();
+            string sysDate = !string.IsNullOrEmpty(toDate) ? "TO_DATE('" + toDate + "' ,'" + DateFormats.DD_MM_YYYY + "')" : MilaRo.GetSysdateSyntax();
 
             string sb = $@" SELECT
 	                                        DISTINCT 
@@ -248,7 +248,7 @@ namespace FenleRex.WelneLix.Services.Reports
 	                                           
                                             WHERE
 
-                                                 trunc(T.Creation_Date) BETWEEN TO_DATE('" + fromDate + "' ,'" + EvteTec.DD_MM_YYYY + "') AND " + sysDate;
+                                                 trunc(T.Creation_Date) BETWEEN TO_DATE('" + fromDate + "' ,'" + DateFormats.DD_MM_YYYY + "') AND " + sysDate;
 
             if (!string.IsNullOrEmpty(PolicyNumber))
             {

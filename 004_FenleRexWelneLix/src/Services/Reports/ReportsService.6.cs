@@ -28,7 +28,7 @@ namespace FenleRex.WelneLix.Services.Reports
             // The upper date bound falls back to the database's current date when no to-date is
             // given. The same expression is reused for the prior-year window, shifted back 12
             // months.
-            string scopeTill = !string.IsNullOrEmpty(dto) ? $"TO_DATE('{dto}' ,'{EvteTec.DD_MM_YYYY}')" : MilaRo.GetSysdateSyntax() ?? "";
+            string scopeTill = !string.IsNullOrEmpty(dto) ? $"TO_DATE('{dto}' ,'{DateFormats.DD_MM_YYYY}')" : MilaRo.GetSysdateSyntax() ?? "";
 
             // A closed ticket counts as within turnaround when whole days from creation to closing
             // do not exceed the sub-type's turnaround time. Example: created 1 Mar, closed 4 Mar
@@ -77,7 +77,7 @@ namespace FenleRex.WelneLix.Services.Reports
 	                                                WHERE
                                                         T.TICKET_STATUS = 'C'
                                                        
-	                                               AND trunc(T.Creation_Date) BETWEEN TO_DATE('{dfrom}' ,'{EvteTec.DD_MM_YYYY}') AND {scopeTill}";
+	                                               AND trunc(T.Creation_Date) BETWEEN TO_DATE('{dfrom}' ,'{DateFormats.DD_MM_YYYY}') AND {scopeTill}";
 
 
             // An empty or "0" membership adds no condition. The same rule is repeated in each of
@@ -127,7 +127,7 @@ namespace FenleRex.WelneLix.Services.Reports
 	                                                WHERE
 		                                               T.TICKET_STATUS = 'C'
                                                        
-                                                       AND trunc(T.Creation_Date) BETWEEN ADD_MONTHS(TO_DATE('{dfrom}', '{EvteTec.DD_MM_YYYY}'), -12) AND ADD_MONTHS({scopeTill},-12)";
+                                                       AND trunc(T.Creation_Date) BETWEEN ADD_MONTHS(TO_DATE('{dfrom}', '{DateFormats.DD_MM_YYYY}'), -12) AND ADD_MONTHS({scopeTill},-12)";
 
 
             // These must match the current-year filters. Otherwise the year-over-year comparison
@@ -186,7 +186,7 @@ namespace FenleRex.WelneLix.Services.Reports
 	                                                WHERE
                                                         T.TICKET_STATUS = 'C'
                                                         
-		                                                AND trunc(T.Creation_Date) BETWEEN TO_DATE('{dfrom}' ,'{EvteTec.DD_MM_YYYY}') AND {scopeTill}";
+		                                                AND trunc(T.Creation_Date) BETWEEN TO_DATE('{dfrom}' ,'{DateFormats.DD_MM_YYYY}') AND {scopeTill}";
 
 
             // These must match the filters in the department subqueries. If they differ, the issue
@@ -351,11 +351,11 @@ namespace FenleRex.WelneLix.Services.Reports
             }
 			// The date range is appended last because the ORDER BY in the next step must come
 			// after all WHERE conditions.
-			sQry = sQry + "AND trunc(T.Creation_Date) BETWEEN TO_DATE('" + dfrom + "' ,'" + EvteTec.DD_MM_YYYY + "') AND ";
+			sQry = sQry + "AND trunc(T.Creation_Date) BETWEEN TO_DATE('" + dfrom + "' ,'" + DateFormats.DD_MM_YYYY + "') AND ";
             // ORDER BY month then day of creation is appended only when a to-date is given. The
             // year is ignored, so the same day in different years sorts together. Without a
             // to-date, the range ends at the current date and the rows are left unordered.
-            sQry = sQry + (!string.IsNullOrEmpty(dto) ? " TO_DATE('" + dto + "' ,'" + EvteTec.DD_MM_YYYY + "')\r\n\r\n                ORDER BY to_number(" + MilaRo.NVL + "(to_char(trunc(T.Creation_Date), 'mm'), 0)), to_number(" + MilaRo.NVL + "(to_char(trunc(T.Creation_Date), 'dd'), 0)) " : MilaRo.GetSysdateSyntax() ?? "");
+            sQry = sQry + (!string.IsNullOrEmpty(dto) ? " TO_DATE('" + dto + "' ,'" + DateFormats.DD_MM_YYYY + "')\r\n\r\n                ORDER BY to_number(" + MilaRo.NVL + "(to_char(trunc(T.Creation_Date), 'mm'), 0)), to_number(" + MilaRo.NVL + "(to_char(trunc(T.Creation_Date), 'dd'), 0)) " : MilaRo.GetSysdateSyntax() ?? "");
 
             return sQry;
 

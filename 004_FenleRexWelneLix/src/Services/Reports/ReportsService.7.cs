@@ -35,7 +35,7 @@ namespace FenleRex.WelneLix.Services.Reports
 
             if (!String.IsNullOrEmpty(dateFrom) && !String.IsNullOrEmpty(todate))
             {
-                where += " AND TRUNC(SETT.SETT_DATE) BETWEEN to_date('" + dateFrom.ToLower().Replace("'", "''") + "','" + EvteTec.DD_MON_YYYY_DASH + "') AND to_date('" + todate.ToLower().Replace("'", "''") + "','" + EvteTec.DD_MON_YYYY_DASH + "') ";
+                where += " AND TRUNC(SETT.SETT_DATE) BETWEEN to_date('" + dateFrom.ToLower().Replace("'", "''") + "','" + DateFormats.DD_MON_YYYY_DASH + "') AND to_date('" + todate.ToLower().Replace("'", "''") + "','" + DateFormats.DD_MON_YYYY_DASH + "') ";
             }
 
             if (!String.IsNullOrEmpty(settlementType) && settlementType != "All")

@@ -330,10 +330,10 @@ namespace FenleRex.WelneLix.Services.Reports
 	                            DH.MODEL_ID,
 	                            DH.CHANNEL_ID,
 	                            DH.PARTNER_ID,
-	                            TO_CHAR(DH.FIRST_SUBMISSION_DATE, '" + EvteTec.DD_MON_YYYY_DASH + @"')SUBMIT_DATE,
-	                            TO_CHAR(DH.LOCK_DATE, '" + EvteTec.DD_MON_YYYY_DASH + @"')LOCK_DATE,
-	                            TO_CHAR(idit1.POST_DATE, '" + EvteTec.DD_MON_YYYY_DASH + @"') POST_DATE,
-	                            To_char(idit.DUE_DATE, '" + EvteTec.DD_MON_YYYY_DASH + @"') AS NextDue,
+	                            TO_CHAR(DH.FIRST_SUBMISSION_DATE, '" + DateFormats.DD_MON_YYYY_DASH + @"')SUBMIT_DATE,
+	                            TO_CHAR(DH.LOCK_DATE, '" + DateFormats.DD_MON_YYYY_DASH + @"')LOCK_DATE,
+	                            TO_CHAR(idit1.POST_DATE, '" + DateFormats.DD_MON_YYYY_DASH + @"') POST_DATE,
+	                            To_char(idit.DUE_DATE, '" + DateFormats.DD_MON_YYYY_DASH + @"') AS NextDue,
                                 (    SELECT
 		                            instp.TOTAL_CONTRIBUTION_MODAL
 	FROM
@@ -358,7 +358,7 @@ namespace FenleRex.WelneLix.Services.Reports
 	                            nvl(
                                                             (
                                                             SELECT
-                                                            TO_CHAR(idiat.POST_DATE, '" + EvteTec.DD_MON_YYYY_DASH + @"')
+                                                            TO_CHAR(idiat.POST_DATE, '" + DateFormats.DD_MON_YYYY_DASH + @"')
                                                             FROM
                                                                 IL_DOC_INSTALLMENTS_ALLOC_T idiat
                                                             WHERE
@@ -375,7 +375,7 @@ namespace FenleRex.WelneLix.Services.Reports
                                                                 AND DH.APPLICATION_ID = idiat.APPLICATION_ID
                                                                 AND DH.DOCUMENT_NO = idiat.DOCUMENT_NO
                                                                 AND idiat.INSTALLMENT_NO = idit1.INSTALLMENT_NO - 1
-                                                          ), TO_CHAR(idit1.POST_DATE, '" + EvteTec.DD_MON_YYYY_DASH + @"')) AS PERIOD_END_DATE,
+                                                          ), TO_CHAR(idit1.POST_DATE, '" + DateFormats.DD_MON_YYYY_DASH + @"')) AS PERIOD_END_DATE,
 	                            DH.master_ref_no ProposalNo,
 	                            amt.PARTNER_NAME PartnerName,
 	                            LISTAGG(DISTINCT IDBT.BENEFICIARY_NAME, ', ') WITHIN GROUP(
@@ -429,14 +429,14 @@ namespace FenleRex.WelneLix.Services.Reports
 	                            DH.master_ref_no,
 	                            2,
 	                            TRUNC (sysdate)) TopupCashvalue,
-	                            TO_CHAR(DH.DOC_DISPATCH_DATE, '" + EvteTec.DD_MON_YYYY_DASH + @"') DispatchDate,
+	                            TO_CHAR(DH.DOC_DISPATCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + @"') DispatchDate,
 	                            DH.CONSIGNMENT_NO CNNO,
 	                            DH.COVER_MULTIPLE CoverMultiple,
-	                            TO_CHAR(DH.DOC_RECEIVE_DATE, '" + EvteTec.DD_MON_YYYY_DASH + @"') Documentdeliverydate,
-	                            TO_CHAR(DH.RECEIVE_ACK_DATE, '" + EvteTec.DD_MON_YYYY_DASH + @"') ReceiveacknowledgementDate,
+	                            TO_CHAR(DH.DOC_RECEIVE_DATE, '" + DateFormats.DD_MON_YYYY_DASH + @"') Documentdeliverydate,
+	                            TO_CHAR(DH.RECEIVE_ACK_DATE, '" + DateFormats.DD_MON_YYYY_DASH + @"') ReceiveacknowledgementDate,
 	                            DH.ADVANCE_AMOUNT CreditBalanceRegular,
 	                            DH.CANCEL_DATE PolicyCancellationDate,
-	                            to_char(DH.COMM_DATE, '" + EvteTec.DD_MON_YYYY_DASH + @"') CommencementDate,
+	                            to_char(DH.COMM_DATE, '" + DateFormats.DD_MON_YYYY_DASH + @"') CommencementDate,
 	                            DH.CNIC_NO MemberCNIC,
 	                            DH.POLICY_TERM Contributionterm,
 	                            DH.PAYMENT_TERM BenefitTerm,
@@ -452,17 +452,17 @@ namespace FenleRex.WelneLix.Services.Reports
 	                            CASE
 		                            WHEN 
                                                             DH.DOCUMENT_TYPE = 'Q' THEN NULL
-		                            ELSE to_char(DH.ISSUE_DATE, '" + EvteTec.DD_MON_YYYY_DASH + @"')
+		                            ELSE to_char(DH.ISSUE_DATE, '" + DateFormats.DD_MON_YYYY_DASH + @"')
 	                            END IssuedDate,
-	                            to_char(DH.DOB1, '" + EvteTec.DD_MON_YYYY_DASH + @"') DateofBirth,
-	                            TO_CHAR(DH.CREATION_DATE, '" + EvteTec.DD_MON_YYYY_DASH + @"') SubmissionDate,
+	                            to_char(DH.DOB1, '" + DateFormats.DD_MON_YYYY_DASH + @"') DateofBirth,
+	                            TO_CHAR(DH.CREATION_DATE, '" + DateFormats.DD_MON_YYYY_DASH + @"') SubmissionDate,
 	                            DH.SUM_COVERED_MODAL SumCovered,
-	                            TO_CHAR(DH.NEXT_DUE_DATE, '" + EvteTec.DD_MON_YYYY_DASH + @"') AS NextDueDate,
-	                            TO_CHAR(DH.APPROVED_DATE, '" + EvteTec.DD_MON_YYYY_DASH + @"') AS Approved_by_UND_Date,
+	                            TO_CHAR(DH.NEXT_DUE_DATE, '" + DateFormats.DD_MON_YYYY_DASH + @"') AS NextDueDate,
+	                            TO_CHAR(DH.APPROVED_DATE, '" + DateFormats.DD_MON_YYYY_DASH + @"') AS Approved_by_UND_Date,
 	                            CASE
 		                            WHEN dss.STATUS_CODE IN (1, 9, 2) THEN NULL
 		                            WHEN dss.STATUS_CODE IS NULL THEN NULL
-		                            ELSE TO_CHAR(ADD_MONTHS(DH.COMM_DATE, DH.POLICY_TERM * 12), '" + EvteTec.DD_MON_YYYY_DASH + @"' )
+		                            ELSE TO_CHAR(ADD_MONTHS(DH.COMM_DATE, DH.POLICY_TERM * 12), '" + DateFormats.DD_MON_YYYY_DASH + @"' )
 	                            END MaturityDate,
 	                            IDCONTACTT.HOME_PHONE Telephone,
 	                            IDCONTACTT.phone1 phone,

@@ -94,7 +94,7 @@ namespace FenleRex.WelneLix.Services.Reports
             // date filter is used. trunc drops the time of day so the ToDate day is included in
             // full. Each bound must match the DD_MM_YYYY format, or to_date fails in the database.
             if (!string.IsNullOrEmpty(FromDate) && !string.IsNullOrEmpty(ToDate))
-                sbSQLFund.Append(@" and trunc(a.TRANSACTION_DATE) between to_date('" + FromDate.Replace("'", "''") + "','" + EvteTec.DD_MM_YYYY + "') and to_date('" + ToDate.Replace("'", "''") + "','" + EvteTec.DD_MM_YYYY + "')");
+                sbSQLFund.Append(@" and trunc(a.TRANSACTION_DATE) between to_date('" + FromDate.Replace("'", "''") + "','" + DateFormats.DD_MM_YYYY + "') and to_date('" + ToDate.Replace("'", "''") + "','" + DateFormats.DD_MM_YYYY + "')");
 
             sbSQLFund.Append(@" group by FUND_DESC,a.FUND_CODE, a.ALLOCATION_TYPE, d.TYPE_DESC,a.REVERSAL_TAG ");
             // The same where parameters are passed again so the placeholders from the clause above

@@ -13,19 +13,19 @@ namespace FenleRex.WelneLix.Services.Reports
             string WHEREPolicies, string WHEREStatus, string DateFrom, string DateTo)
         {
 
-            var DateToo = (!string.IsNullOrEmpty(DateTo)) ? "TO_DATE('" + EscapeSqlLiteral(DateTo) + "' ,'" + EvteTec.DD_MON_YYYY_DASH + "')" : MilaRo.GetSysdateSyntax() ?? "";
+            var DateToo = (!string.IsNullOrEmpty(DateTo)) ? "TO_DATE('" + EscapeSqlLiteral(DateTo) + "' ,'" + DateFormats.DD_MON_YYYY_DASH + "')" : MilaRo.GetSysdateSyntax() ?? "";
 
             System.Text.StringBuilder query = new System.Text.StringBuilder(
                @" SELECT DISTINCT SETT.SETT_NO settlement_number,"
              + @"SETT_T.TYPE_DESCRIPTION settlement_type, "
-             + @" to_char(sett.SETT_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "')  AS settlement_date, "
+             + @" to_char(sett.SETT_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "')  AS settlement_date, "
              + @"rn.PARTNER_REGION_NAME Region, "
              + @"apbt.PARTNER_BRANCH_NAME branchname, "
              + @"ch.agent_code DataColumn11, "
              + @"a.master_ref_no MembershipNumber, "
              + MilaRo.NVL + "(clt_OW.CLIENT_DESC, '') AS OwnerName, " + MilaRo.NVL + "(clnt.CLIENT_DESC, '') InsuredPerson, "
              + @"ow.CNIC_NO  MemberCNIC, "
-             + @"TO_CHAR(a.ISSUE_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') MembershipIssueDate, "
+             + @"TO_CHAR(a.ISSUE_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') MembershipIssueDate, "
              + @"dss.STATUS_DESC MembershipStatus,");
 
             query.Append(
@@ -38,12 +38,12 @@ namespace FenleRex.WelneLix.Services.Reports
                + "sett.SURRENDER_CHARGES SurrenderCharges, "
                + "sett.NET_SETTLEMENT_AMOUNT NetSettlementAmount, "
                + "cty.city_name City, "
-               + "to_char(sett.SETT_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') AS PartialWithdrawlDate, "
+               + "to_char(sett.SETT_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') AS PartialWithdrawlDate, "
                + "z.channel_name AgencyName, "
                + "CASE "
                + " WHEN sett_t.CONTRIBUTION_TYPE = 'R' THEN 'Basic' ELSE 'Topup' END Basicortopup, "
                + " SUM(ts.TOPUP_AMOUNT) topupamm, "
-               + "to_char(ts.TOPUP_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') topupIssueDate,");
+               + "to_char(ts.TOPUP_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') topupIssueDate,");
 
             query.Append(
                 @" get_policy_cashvalue_f(a.ORG_ID, a.master_ref_no, 1, TRUNC(" + MilaRo.GetSysdateSyntax() + ")) cash_value_regular, "
@@ -69,7 +69,7 @@ namespace FenleRex.WelneLix.Services.Reports
 
             query.Append(WHEREPolicies);
             query.Append(
-                 " AND TRUNC(sett.SETT_DATE) BETWEEN TO_DATE('" + EscapeSqlLiteral(DateFrom) + "' ,'" + EvteTec.DD_MON_YYYY_DASH + "') " +
+                 " AND TRUNC(sett.SETT_DATE) BETWEEN TO_DATE('" + EscapeSqlLiteral(DateFrom) + "' ,'" + DateFormats.DD_MON_YYYY_DASH + "') " +
                 "AND " + DateToo + "");
             if (Status != "All")
             {
@@ -79,18 +79,18 @@ namespace FenleRex.WelneLix.Services.Reports
             query.Append(WHERECity);
             query.Append(
                 "  GROUP BY sett.POST_FLAG, sett.process_tag, sett.CANCEL_FLAG, "
-               + "SETT.SETT_NO, SETT_T.TYPE_DESCRIPTION, to_char(sett.SETT_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "'), "
+               + "SETT.SETT_NO, SETT_T.TYPE_DESCRIPTION, to_char(sett.SETT_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), "
                + "rn.PARTNER_REGION_NAME, apbt.PARTNER_BRANCH_NAME, ch.agent_code, "
                + "a.master_ref_no, nvl(clt_OW.CLIENT_DESC, ''), nvl(clnt.CLIENT_DESC, ''), ow.CNIC_NO, "
-               + "TO_CHAR(a.ISSUE_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "'), dss.STATUS_DESC,"
+               + "TO_CHAR(a.ISSUE_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), dss.STATUS_DESC,"
                + " CASE"
                + " WHEN a.PAYMENT_MODE = 'A' THEN 'ANNUALLY' WHEN a.PAYMENT_MODE = 'H' THEN 'HALF YEARLY' WHEN a.PAYMENT_MODE = 'M' THEN 'MONTHLY' WHEN a.PAYMENT_MODE = 'Q' THEN 'QUATERLY' ELSE '-' END,"
                + " a.BASIC_CONTRIBUTION_MODAL, sett.SETT_AMOUNT, sett.SURRENDER_PROCESSING_FEE,"
                + " sett.ZAKAT_CHARGES, sett.SURRENDER_CHARGES, sett.NET_SETTLEMENT_AMOUNT, cty.city_name,"
-               + "to_char(sett.SETT_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "'), z.channel_name,"
+               + "to_char(sett.SETT_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), z.channel_name,"
                + " CASE"
                + " WHEN sett_t.CONTRIBUTION_TYPE = 'R' THEN 'Basic' ELSE 'Topup' END, "
-               + "to_char(ts.TOPUP_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "'), a.ORG_ID,"
+               + "to_char(ts.TOPUP_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), a.ORG_ID,"
                + " a.BRANCH_ID, a.MAIN_PRODUCT_CODE, a.SUB_PRODUCT_CODE, a.TAKAFUL_TYPE," +
                " a.DOCUMENT_TYPE, a.RECORD_TYPE, a.DOCUMENT_YEAR, a.ISSUE_COUNT, a.ENDORSEMENT_NO, a.APPLICATION_ID, a.DOCUMENT_NO");
 
@@ -121,7 +121,7 @@ namespace FenleRex.WelneLix.Services.Reports
             query.Append(
                  " SELECT DISTINCT a.master_ref_no MembershipNumber,"
                 + MilaRo.NVL + "(clnt.first_name, '') || ' ' || " + MilaRo.NVL + "(clnt.middle_name, '') || ' ' || " + MilaRo.NVL + "(clnt.last_name, '') AS MemberName, "
-                + " to_char(clntd.dob,'" + EvteTec.DD_MON_YYYY_DASH + "') DOB, a.CNIC_NO MemberCNIC, a.basic_contribution_modal BasicContribution,"
+                + " to_char(clntd.dob,'" + DateFormats.DD_MON_YYYY_DASH + "') DOB, a.CNIC_NO MemberCNIC, a.basic_contribution_modal BasicContribution,"
                 + " (SELECT SUM(Y.AMOUNT) FROM IL_DOC_ALLOCATIONHD_T Y WHERE "
                 + " Y.ORG_ID = a.ORG_ID AND Y.BRANCH_ID = a.BRANCH_ID AND Y.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE "
                 + " AND Y.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE AND Y.TAKAFUL_TYPE = a.TAKAFUL_TYPE AND Y.DOCUMENT_TYPE = a.DOCUMENT_TYPE AND Y.RECORD_TYPE = a.RECORD_TYPE AND Y.DOCUMENT_YEAR = a.DOCUMENT_YEAR AND Y.ISSUE_COUNT = a.ISSUE_COUNT AND Y.ENDORSEMENT_NO = a.ENDORSEMENT_NO AND Y.APPLICATION_ID = a.APPLICATION_ID AND Y.DOCUMENT_NO = a.DOCUMENT_NO"
@@ -143,8 +143,8 @@ namespace FenleRex.WelneLix.Services.Reports
                 + " CASE "
                 + " WHEN a.PAYMENT_MODE = 'A' THEN 'ANNUALLY' WHEN a.PAYMENT_MODE = 'H' THEN 'HALF YEARLY' WHEN a.PAYMENT_MODE = 'M' THEN 'MONTHLY' WHEN a.PAYMENT_MODE = 'Q' THEN 'QUATERLY' ELSE '-' END AS ModeofContribution,"
                 + " A.POLICY_TERM MembershipTerm, A.PAYMENT_TERM ContributionTerm, "
-                + " e.EMAIL Email, RiderContribution, Face, RiderTerm, RiderDesc, to_char(a.ISSUE_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') IssueDate, TO_CHAR(a.COMM_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') CommDate,"
-                + " ( SELECT TO_CHAR(min(i.DUE_DATE), '" + EvteTec.DD_MON_YYYY_DASH + "') FROM "
+                + " e.EMAIL Email, RiderContribution, Face, RiderTerm, RiderDesc, to_char(a.ISSUE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') IssueDate, TO_CHAR(a.COMM_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') CommDate,"
+                + " ( SELECT TO_CHAR(min(i.DUE_DATE), '" + DateFormats.DD_MON_YYYY_DASH + "') FROM "
                 + " IL_DOC_INSTALLMENTS_ALLOC_T i WHERE i.ORG_ID=a.ORG_ID and i.BRANCH_ID=a.BRANCH_ID and i.MAIN_PRODUCT_CODE=a.MAIN_PRODUCT_CODE and i.SUB_PRODUCT_CODE=a.SUB_PRODUCT_CODE "
                 + " and i.TAKAFUL_TYPE=a.TAKAFUL_TYPE and i.DOCUMENT_TYPE=a.DOCUMENT_TYPE and i.RECORD_TYPE=a.RECORD_TYPE and i.DOCUMENT_YEAR=a.DOCUMENT_YEAR "
                 + " and i.ISSUE_COUNT=a.ISSUE_COUNT and i.ENDORSEMENT_NO=a.ENDORSEMENT_NO and i.APPLICATION_ID=a.APPLICATION_ID and i.DOCUMENT_NO=a.DOCUMENT_NO "

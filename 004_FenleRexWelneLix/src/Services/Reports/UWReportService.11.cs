@@ -12,14 +12,14 @@ namespace FenleRex.WelneLix.Services.Reports
             query_UAL = @"SELECT
 				ch.MODEL_NAME CommisionModel, 
 	            a.master_ref_no MembershipNumber,
-				TO_CHAR(xx.DUE_DATE,'" + DordaTia.Utils.EvteTec.DD_MON_YYYY_DASH + @"') DUEDATE,
-				TO_CHAR(a.ISSUE_DATE,'" + DordaTia.Utils.EvteTec.DD_MON_YYYY_DASH + @"') MembershipIssueDate,
+				TO_CHAR(xx.DUE_DATE,'" + DordaTia.Utils.DateFormats.DD_MON_YYYY_DASH + @"') DUEDATE,
+				TO_CHAR(a.ISSUE_DATE,'" + DordaTia.Utils.DateFormats.DD_MON_YYYY_DASH + @"') MembershipIssueDate,
 				xx.INSTALLMENT_NO InstallmentNo,
-				TO_CHAR(alloc.transaction_date,'" + DordaTia.Utils.EvteTec.DD_MON_YYYY_DASH + @"') transactiondate,
+				TO_CHAR(alloc.transaction_date,'" + DordaTia.Utils.DateFormats.DD_MON_YYYY_DASH + @"') transactiondate,
 				z.channel_name Channel,
 				a.DOCUMENT_YEAR MembershipYear,
 				apbt.PARTNER_BRANCH_NAME PartnerBranch,
-	            TO_CHAR(A.COMM_DATE, '" + DordaTia.Utils.EvteTec.DD_MON_YYYY_DASH + @"') CommencementDate,
+	            TO_CHAR(A.COMM_DATE, '" + DordaTia.Utils.DateFormats.DD_MON_YYYY_DASH + @"') CommencementDate,
 				CASE a.PAYMENT_MODE WHEN 'M' THEN a.TOTAL_CONTRIBUTION_MODAL * 12 WHEN 'Q' THEN a.TOTAL_CONTRIBUTION_MODAL * 4 WHEN 'H' THEN a.TOTAL_CONTRIBUTION_MODAL * 2 ELSE a.TOTAL_CONTRIBUTION_MODAL END AS Contribution,
 	            CASE WHEN a.PAYMENT_MODE='A' THEN 'Annually' WHEN a.PAYMENT_MODE='H' THEN 'Half Yearly' WHEN a.PAYMENT_MODE='M' THEN 'Monthly' WHEN a.PAYMENT_MODE='Q' THEN 'Quarter' ELSE '-' END AS PaymentMode,
 	            a.basic_contribution_modal BasicContribution,
@@ -42,14 +42,14 @@ namespace FenleRex.WelneLix.Services.Reports
         public string GetSubmittedBusinessReportQuery(string query_UAL, string Status, string WHEREChannal, string WHEREAgent, string WHERECity, string WHEREState, string WHERECountryCode, string WHEREPartner, string WHEREPolicies, string WHEREStatus, string WHERERegion , string WHEREDateFrom)
         {
             StringBuilder query_UALBuild = new StringBuilder(@" SELECT DISTINCT "+DordaTia.Utils.MilaRo.NVL+ "(apbt.BRANCH_MANUAL_CODE,apbt.PARTNER_BRANCH_NAME) AdditionalLoading_FE,");
-            query_UALBuild.Append(@" apbt.PARTNER_BRANCH_NAME branchName, (SELECT to_char(inst.STATUS_DATE,'" + DordaTia.Utils.EvteTec.DD_MON_YYYY_DASH + @"') " +
+            query_UALBuild.Append(@" apbt.PARTNER_BRANCH_NAME branchName, (SELECT to_char(inst.STATUS_DATE,'" + DordaTia.Utils.DateFormats.DD_MON_YYYY_DASH + @"') " +
                     @" FROM IL_DOC_HISTORY_T inst  WHERE A.ORG_ID = inst.ORG_ID AND A.BRANCH_ID = inst.BRANCH_ID AND A.MAIN_PRODUCT_CODE = inst.MAIN_PRODUCT_CODE AND A.SUB_PRODUCT_CODE = inst.SUB_PRODUCT_CODE " +
                     @" AND A.TAKAFUL_TYPE = inst.TAKAFUL_TYPE AND A.DOCUMENT_TYPE = inst.DOCUMENT_TYPE AND A.DOCUMENT_NO = inst.DOCUMENT_NO AND A.RECORD_TYPE = inst.RECORD_TYPE  AND A.DOCUMENT_YEAR = inst.DOCUMENT_YEAR AND A.ISSUE_COUNT = inst.ISSUE_COUNT AND A.ENDORSEMENT_NO = inst.ENDORSEMENT_NO  AND A.APPLICATION_ID = inst.APPLICATION_ID " +
-                    @" ORDER BY SERIAL_NO DESC FETCH NEXT 1 ROW ONLY) STATUS_DATE, CH.AGENT_NAME || '-' || CH.AGENT_CODE Agent_Code, to_char(ts.TOPUP_DATE,'" + DordaTia.Utils.EvteTec.DD_MON_YYYY_DASH + @"') TopUp_Issue_Date, a.master_ref_no Membership_Number,");
+                    @" ORDER BY SERIAL_NO DESC FETCH NEXT 1 ROW ONLY) STATUS_DATE, CH.AGENT_NAME || '-' || CH.AGENT_CODE Agent_Code, to_char(ts.TOPUP_DATE,'" + DordaTia.Utils.DateFormats.DD_MON_YYYY_DASH + @"') TopUp_Issue_Date, a.master_ref_no Membership_Number,");
             query_UALBuild.Append(@" nvl(IDCTs.first_name, '') || ' ' || nvl(IDCTs.middle_name, '') || ' ' || nvl(IDCTs.last_name, '') AS Member_Name, dss.STATUS_DESC Membership_Status, GSPST.DESCRIPTION Plan_Name,");
             query_UALBuild.Append(@" CASE WHEN a.PAYMENT_MODE = 'A' THEN 'ANNUALLY' WHEN a.PAYMENT_MODE = 'H' THEN 'HALF YEARLY' WHEN a.PAYMENT_MODE = 'M' THEN 'MONTHLY' WHEN a.PAYMENT_MODE = 'Q' THEN 'QUATERLY' ELSE '-' END AS Mode_of_Contribution,");
             query_UALBuild.Append(@" a.BASIC_CONTRIBUTION Total_Contribution, a.ADVANCE_AMOUNT Suspense_Contribution, adct.CHANNEL_NAME Agency_Or_Banca, a.POLICY_TERM Contribution_Term, a.PAYMENT_TERM Membership_Term, ts.TOPUP_AMOUNT TopUp, a.SUM_COVERED_MODAL Face_value,");
-            query_UALBuild.Append(@" to_char(a.COMM_DATE,'" + DordaTia.Utils.EvteTec.DD_MON_YYYY_DASH + @"') Commencement_Date, a.CNIC_NO Member_CNIC, RN.PARTNER_REGION_NAME Region, a.BASIC_CONTRIBUTION_MODAL Basic_Contribution,");
+            query_UALBuild.Append(@" to_char(a.COMM_DATE,'" + DordaTia.Utils.DateFormats.DD_MON_YYYY_DASH + @"') Commencement_Date, a.CNIC_NO Member_CNIC, RN.PARTNER_REGION_NAME Region, a.BASIC_CONTRIBUTION_MODAL Basic_Contribution,");
             query_UALBuild.Append(@" LISTAGG(DISTINCT REPLACE(TO_CHAR(tidrs.CONTRIBUTION, '999,999,999,999'), ' ', ''), ',  ') WITHIN GROUP (ORDER BY tidrs.BENEFIT_CODE) AS Rider_Contribution,");
             query_UALBuild.Append(@" LISTAGG(DISTINCT REPLACE(TO_CHAR(tidrs.SUM_ASSURED, '999,999,999,999'), ' ', ''), ',  ') WITHIN GROUP (ORDER BY tidrs.BENEFIT_CODE) AS Face_Value_of_Rider,");
             query_UALBuild.Append(@" LISTAGG(DISTINCT gbst.SHORT_NAME, ', ') WITHIN GROUP(ORDER BY tidrs.BENEFIT_CODE) Rider, tidrss.SUM_ASSURED FROM il_doc_header_t a");

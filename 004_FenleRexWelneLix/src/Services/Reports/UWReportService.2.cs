@@ -20,15 +20,15 @@ namespace FenleRex.WelneLix.Services.Reports
             query.Append(" (((SELECT SUM(NVL(I.TOTAL_CONTRIBUTION_MODAL, 0)) FROM IL_DOC_INSTALLMENTS_ALLOC_T i WHERE i.ORG_ID = a.ORG_ID AND i.BRANCH_ID = a.BRANCH_ID AND i.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE AND i.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE AND i.TAKAFUL_TYPE = a.TAKAFUL_TYPE AND i.DOCUMENT_TYPE = a.DOCUMENT_TYPE AND i.RECORD_TYPE = a.RECORD_TYPE AND i.DOCUMENT_YEAR = a.DOCUMENT_YEAR AND i.ISSUE_COUNT = a.ISSUE_COUNT AND i.ENDORSEMENT_NO = 0 AND i.APPLICATION_ID = a.APPLICATION_ID AND i.DOCUMENT_NO = a.DOCUMENT_NO AND nvl(i.POSTING_TAG, 'N') = 'Y') + nvl(sum(ITST.TOPUP_AMOUNT), 0)) - nvl(sum(IDDT.DEDUCTION_AMOUNT), 0))  AS BasicContribution, ");
             query.Append(" CASE WHEN TRUNC(ABS(TO_DATE(a.RECEIVE_ACK_DATE,'DD-MM-YYYY') - TO_DATE(a.CANCEL_DATE,'DD-MM-YYYY'))) > NVL(c.FLP_DAYS,14) THEN 'OFLP' ELSE 'FLP' END FLPOFLP,");
             query.Append(" CASE WHEN a.CANCELLATION_TYPE = 1 THEN 'Chargeable' WHEN a.CANCELLATION_TYPE = 2 THEN 'Non-Chargeable' ELSE '' END CancellationType,");
-            query.Append(" TO_CHAR(a.RECEIVE_ACK_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') ReceiveacknowledgementDate, ch.agent_code DataColumn11, rn.PARTNER_REGION_NAME Region, CTY.CITY_NAME City,");
-            query.Append("	TO_CHAR(a.CANCEL_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "')CANCEL_DATE, TO_CHAR(A.COMM_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') RiskCommencementDate, z.channel_name AgencyName,");
+            query.Append(" TO_CHAR(a.RECEIVE_ACK_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') ReceiveacknowledgementDate, ch.agent_code DataColumn11, rn.PARTNER_REGION_NAME Region, CTY.CITY_NAME City,");
+            query.Append("	TO_CHAR(a.CANCEL_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "')CANCEL_DATE, TO_CHAR(A.COMM_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') RiskCommencementDate, z.channel_name AgencyName,");
             query.Append(" (SELECT min(i.DUE_DATE) FROM  IL_DOC_INSTALLMENTS_ALLOC_T i WHERE " + DocHeaderUtilityILAS.GetRelationWhere("i", "a") + " AND " + MilaRo.NVL + "(i.POSTING_TAG, 'N') <> 'Y' ) DUE_DATE,");
             query.Append(" amt.PARTNER_NAME BankName, apbt.PARTNER_BRANCH_NAME branchname, apbt.PARTNER_BRANCH_ID AdditionalLoading_FE, ");
             query.Append("	CASE WHEN a.CANCEL_TAG='Y' THEN 'Cancelled' ELSE dss.STATUS_DESC END MembershipStatus,");
             query.Append("	A.POLICY_TERM DataColumn6, A.PAYMENT_TERM DataColumn9, ");
             query.Append("	CASE WHEN a.PAYMENT_MODE = 'A' THEN 'ANNUALLY' WHEN a.PAYMENT_MODE = 'H' THEN 'HALF YEARLY' WHEN a.PAYMENT_MODE = 'M' THEN 'MONTHLY' WHEN a.PAYMENT_MODE = 'Q' THEN 'QUATERLY' ELSE '-' END AS ModeofContribution,");
             query.Append("	CASE a.PAYMENT_MODE WHEN 'M' THEN a.TOTAL_CONTRIBUTION_MODAL * 12 WHEN 'Q' THEN a.TOTAL_CONTRIBUTION_MODAL * 4 WHEN 'H' THEN a.TOTAL_CONTRIBUTION_MODAL * 2 ELSE a.TOTAL_CONTRIBUTION_MODAL END AS TotalContribution,");
-            query.Append("	TO_CHAR(A.ISSUE_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') ISSUE_DATE, A.TOPUP_AMOUNT TopUpContribution, A.PAYMENT_TERM DataColumn9,   dss.STATUS_DESC MembershipStatus, a.master_ref_no MembershipNumber, a.CNIC_NO MemberCNIC,");
+            query.Append("	TO_CHAR(A.ISSUE_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') ISSUE_DATE, A.TOPUP_AMOUNT TopUpContribution, A.PAYMENT_TERM DataColumn9,   dss.STATUS_DESC MembershipStatus, a.master_ref_no MembershipNumber, a.CNIC_NO MemberCNIC,");
             query.Append(MilaRo.NVL + "(ow.client_desc,clnt.client_desc) as OwnerName,");
             query.Append(MilaRo.NVL + "(clnt.client_desc,'') AS MemberName");
             query.Append(" FROM il_doc_header_t a");

@@ -110,7 +110,7 @@ string query_UAL, string WHEREDateFromProposal, string WHEREDateFrom, string WHE
             }
             else if (ReportParam == "PR Report")
             {
-                query_UAL += @" ch.MODEL_NAME CommissionModel, TO_CHAR(xx.DUE_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') DUEDATE, ";
+                query_UAL += @" ch.MODEL_NAME CommissionModel, TO_CHAR(xx.DUE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') DUEDATE, ";
             }
             query_UAL += @" a.ILLUSTRATION_REF_NO AS Illustration_No,
 
@@ -128,13 +128,13 @@ string query_UAL, string WHEREDateFromProposal, string WHEREDateFrom, string WHE
 							        	prof_info.ANNUAL_SALARY,
                                         a.CNIC_NO MemberCNIC,
 								        a.AGE1 AS AGE,
-                                        TO_CHAR(a.ISSUE_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') MembershipIssueDate, ";
+                                        TO_CHAR(a.ISSUE_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') MembershipIssueDate, ";
             if (ReportParam == "SD" || ReportParam == "DD")
             {
                 query_UAL += @" i.STATUS_DESC MembershipStatus,
-                        TO_CHAR(a.COMM_DATE, '" + EvteTec.DD_MON_YYYY_DASH + @"') RiskCommencementDate,
-                                                TO_CHAR(a.DOC_RECEIVE_DATE, '" + EvteTec.DD_MON_YYYY_DASH + @"') ReceiveDate,
-                                                TO_CHAR(max(a.RECEIVE_ACK_DATE), '" + EvteTec.DD_MON_YYYY_DASH + @"') AckDate,
+                        TO_CHAR(a.COMM_DATE, '" + DateFormats.DD_MON_YYYY_DASH + @"') RiskCommencementDate,
+                                                TO_CHAR(a.DOC_RECEIVE_DATE, '" + DateFormats.DD_MON_YYYY_DASH + @"') ReceiveDate,
+                                                TO_CHAR(max(a.RECEIVE_ACK_DATE), '" + DateFormats.DD_MON_YYYY_DASH + @"') AckDate,
                                                 a.consignment_no ConsignmentNumber, 
                                                 a.Master_ref_no AS MembershipNumber, ";
             }
@@ -142,10 +142,10 @@ string query_UAL, string WHEREDateFromProposal, string WHEREDateFrom, string WHE
             {
                 query_UAL += @" a.Master_ref_no AS MembershipNumber,
                                 ch.Model_Name CommisionModel,
-                                TO_CHAR(xx.DUE_DATE, '" + EvteTec.DD_MON_YYYY_DASH + @"') DUEDATE,
+                                TO_CHAR(xx.DUE_DATE, '" + DateFormats.DD_MON_YYYY_DASH + @"') DUEDATE,
                                 xx.INSTALLMENT_NO InstallmentNo,
-                                TO_CHAR(alloc.TRANSACTION_DATE, '" + EvteTec.DD_MON_YYYY_DASH + @"') TransactionDate,
-                                TO_CHAR(a.COMM_DATE, '" + EvteTec.DD_MON_YYYY_DASH + @"') CommencementDate,
+                                TO_CHAR(alloc.TRANSACTION_DATE, '" + DateFormats.DD_MON_YYYY_DASH + @"') TransactionDate,
+                                TO_CHAR(a.COMM_DATE, '" + DateFormats.DD_MON_YYYY_DASH + @"') CommencementDate,
                                 y.CHANNEL_NAME Channel,
                                 a.DOCUMENT_YEAR MembershipYear, 
                                 i.STATUS_DESC MembershipStatus,
@@ -159,7 +159,7 @@ string query_UAL, string WHEREDateFromProposal, string WHEREDateFrom, string WHE
                 query_UAL += @" TO_CHAR(a.LAST_UPDATE_DATE, 'dd-Mon-yyyy') StatusChangeDate,
                                 TO_CHAR(A.POST_DATE, 'dd-Mon-yyyy') DataColumn8,
                                 A.ADVANCE_AMOUNT SuspenseAmount,
-                                TO_CHAR(a.COMM_DATE, '" + EvteTec.DD_MON_YYYY_DASH + @"') RiskCommencementDate,
+                                TO_CHAR(a.COMM_DATE, '" + DateFormats.DD_MON_YYYY_DASH + @"') RiskCommencementDate,
                                 a.Master_ref_no AS MembershipNumber,
                                 i.STATUS_DESC MembershipStatus,
                                 A.PAYMENT_TERM DataColumn9,

@@ -17,7 +17,7 @@ namespace FenleRex.WelneLix.Services.Reports
             query.Append(MilaRo.NVL + "(clnt.first_name, '') || ' ' || " + MilaRo.NVL + "(clnt.middle_name, '') || ' ' || " + MilaRo.NVL + "(clnt.last_name, '') AS MemberName, ");
             query.Append(" a.CNIC_NO MemberCNIC, ");
             query.Append(" CASE a.PAYMENT_MODE WHEN 'M' THEN a.TOTAL_CONTRIBUTION_MODAL * 12 WHEN 'Q' THEN a.TOTAL_CONTRIBUTION_MODAL * 4 WHEN 'H' THEN a.TOTAL_CONTRIBUTION_MODAL * 2 ELSE a.TOTAL_CONTRIBUTION_MODAL END AS TotalContribution, ");
-            query.Append(" TO_CHAR(A.COMM_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') RiskCommencementDate, riders.SUM_ASSURED Face, bs.BRANCH_DESC PlaceOfIssue, idct.CHARGE_RATE StampDutyRate,  idct.CHARGES_AMOUNT StampDutyAmount, rn.PARTNER_REGION_NAME Region FROM il_doc_header_t a");
+            query.Append(" TO_CHAR(A.COMM_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') RiskCommencementDate, riders.SUM_ASSURED Face, bs.BRANCH_DESC PlaceOfIssue, idct.CHARGE_RATE StampDutyRate,  idct.CHARGES_AMOUNT StampDutyAmount, rn.PARTNER_REGION_NAME Region FROM il_doc_header_t a");
             query.Append(" LEFT OUTER JOIN IL_DOC_CLIENT_T clnt ON (" + Services.ILAS.DocHeaderUtilityILAS.GetRelationWhere("clnt", "a") + " AND clnt.ENTRY_TYPE = 'CL') ");
             query.Append(" LEFT OUTER JOIN IL_DOC_STATUS_SETUP_T dss ON (dss.ORG_ID = a.ORG_ID AND dss.STATUS_CODE = a.undwt_status)");
             query.Append(" INNER JOIN glas_sub_product_setup_t c ON (a.org_id = c.org_id AND a.main_product_code = c.main_product_code AND a.sub_product_code = c.sub_product_code)");
@@ -48,12 +48,12 @@ namespace FenleRex.WelneLix.Services.Reports
         public string GetDocumentDeliveryReport(string query_UAL, string Status, string WHEREChannal, string WHEREAgent, string WHERECity, string WHEREState, string WHERECountryCode, string WHEREPartner, string WHEREDateFrom)
         {
             StringBuilder query = new StringBuilder(" SELECT " + MilaRo.NVL + "(apbt.BRANCH_MANUAL_CODE,apbt.PARTNER_BRANCH_NAME) AdditionalLoading_FE,");
-            query.Append(" apbt.PARTNER_BRANCH_NAME branchname, ch.agent_code DataColumn11, a.master_ref_no MembershipNumber, TO_CHAR(a.ISSUE_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') MembershipIssueDate,");
+            query.Append(" apbt.PARTNER_BRANCH_NAME branchname, ch.agent_code DataColumn11, a.master_ref_no MembershipNumber, TO_CHAR(a.ISSUE_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') MembershipIssueDate,");
             query.Append(MilaRo.NVL + "(clnt.first_name, '') || ' ' || " + MilaRo.NVL + "(clnt.middle_name, '') || ' ' || " + MilaRo.NVL + "(clnt.last_name,'') AS MemberName,");
-            query.Append(" a.CNIC_NO MemberCNIC, TO_CHAR(A.COMM_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') RiskCommencementDate, dss.STATUS_DESC MembershipStatus,");
+            query.Append(" a.CNIC_NO MemberCNIC, TO_CHAR(A.COMM_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') RiskCommencementDate, dss.STATUS_DESC MembershipStatus,");
             query.Append(" CASE WHEN a.PAYMENT_MODE = 'A' THEN 'ANNUALLY' WHEN a.PAYMENT_MODE = 'H' THEN 'HALF YEARLY' WHEN a.PAYMENT_MODE = 'M' THEN 'MONTHLY' WHEN a.PAYMENT_MODE = 'Q' THEN 'QUATERLY' ELSE '-' END AS ModeofContribution,");
             query.Append(" CASE a.PAYMENT_MODE   WHEN 'M' THEN a.TOTAL_CONTRIBUTION_MODAL * 12 WHEN 'Q' THEN a.TOTAL_CONTRIBUTION_MODAL * 4 WHEN 'H' THEN a.TOTAL_CONTRIBUTION_MODAL * 2 ELSE a.TOTAL_CONTRIBUTION_MODAL END AS TotalContribution, riders.SUM_ASSURED Face, a.TOPUP_AMOUNT TopUpContribution, ch.AGENT_NAME AgentName, ch.agent_id AgentCode, CTY.CITY_NAME City, z.channel_name AgencyName, a.consignment_no ConsignmentNumber,");
-            query.Append(" TO_CHAR(a.DOC_DISPATCH_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') DocumentDeliveryDate, TO_CHAR(a.DOC_RECEIVE_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') ReceiveDate, TO_CHAR(a.RECEIVE_ACK_DATE, '" + EvteTec.DD_MON_YYYY_DASH + "') AckDate, rn.PARTNER_REGION_NAME Region, sps.DESCRIPTION subproductname FROM il_doc_header_t a");
+            query.Append(" TO_CHAR(a.DOC_DISPATCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') DocumentDeliveryDate, TO_CHAR(a.DOC_RECEIVE_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') ReceiveDate, TO_CHAR(a.RECEIVE_ACK_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') AckDate, rn.PARTNER_REGION_NAME Region, sps.DESCRIPTION subproductname FROM il_doc_header_t a");
             query.Append(" LEFT OUTER JOIN il_doc_address_t b ON (" + Services.ILAS.DocHeaderUtilityILAS.GetRelationWhere("b", "a") + " AND b.CORRESPONDENCE_TAG = 'Y' AND b.ENTRY_TYPE = 'CL')");
             query.Append(" LEFT OUTER JOIN IL_DOC_CLIENT_T clnt ON (" + Services.ILAS.DocHeaderUtilityILAS.GetRelationWhere("clnt", "a") + " AND clnt.ENTRY_TYPE = 'CL' )");
             query.Append(" LEFT OUTER JOIN COUNTRY_city_t CTY ON (CTY.COUNTRY_CODE = B.COUNTRY_CODE AND CTY.STATE_CODE = B.STATE_CODE AND CTY.CITY_CODE = B.CITY_CODE)");

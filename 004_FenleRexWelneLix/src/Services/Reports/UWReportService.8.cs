@@ -45,7 +45,7 @@ namespace FenleRex.WelneLix.Services.Reports
             query_UALBuilder.Append("	WHERE inst.ORG_ID=a.ORG_ID and inst.BRANCH_ID=a.BRANCH_ID and inst.MAIN_PRODUCT_CODE=a.MAIN_PRODUCT_CODE and inst.SUB_PRODUCT_CODE=a.SUB_PRODUCT_CODE and inst.TAKAFUL_TYPE=a.TAKAFUL_TYPE and inst.DOCUMENT_TYPE=a.DOCUMENT_TYPE and inst.RECORD_TYPE=a.RECORD_TYPE and inst.DOCUMENT_YEAR=a.DOCUMENT_YEAR  and inst.ISSUE_COUNT=1 and inst.ENDORSEMENT_NO=0 and inst.APPLICATION_ID=a.APPLICATION_ID and inst.DOCUMENT_NO=a.DOCUMENT_NO AND nvl(inst.POSTING_TAG, 'N') = 'Y') TotalContribution, ");
             query_UALBuilder.Append("	CASE a.PAYMENT_MODE   WHEN 'M' THEN a.TOTAL_CONTRIBUTION_MODAL * 12 WHEN 'Q' THEN a.TOTAL_CONTRIBUTION_MODAL * 4 WHEN 'H' THEN a.TOTAL_CONTRIBUTION_MODAL * 2  ELSE a.TOTAL_CONTRIBUTION_MODAL END AS AnnualContribution,");
             query_UALBuilder.Append("	CASE WHEN a.PAYMENT_MODE = 'A' THEN 'ANNUALLY'  WHEN a.PAYMENT_MODE = 'H' THEN 'HALF YEARLY'  WHEN a.PAYMENT_MODE = 'M' THEN 'MONTHLY' WHEN a.PAYMENT_MODE = 'Q' THEN 'QUATERLY'  ELSE '-'  END AS ModeofContribution, b.ADDRESS_DESCRIPTION Address,  contact.MOBILE_PHONE DataColumn8,");
-            query_UALBuilder.Append("	TO_CHAR(A.COMM_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') RiskCommencementDate, z.channel_name AgencyName, ");
+            query_UALBuilder.Append("	TO_CHAR(A.COMM_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') RiskCommencementDate, z.channel_name AgencyName, ");
             query_UALBuilder.Append("	get_policy_cashvalue_f (a.ORG_ID,a.master_ref_no,1,TRUNC (sysdate )) cash_value_regular," +
                                     "  get_policy_cashvalue_f (a.ORG_ID,a.master_ref_no,2,TRUNC (sysdate )) cash_value_topup FROM il_doc_header_t a");
             query_UALBuilder.Append(" LEFT OUTER JOIN il_doc_address_t b ON (b.ORG_ID=a.ORG_ID and b.BRANCH_ID=a.BRANCH_ID and b.MAIN_PRODUCT_CODE=a.MAIN_PRODUCT_CODE and b.SUB_PRODUCT_CODE=a.SUB_PRODUCT_CODE and b.TAKAFUL_TYPE=a.TAKAFUL_TYPE and b.DOCUMENT_TYPE=a.DOCUMENT_TYPE and b.RECORD_TYPE=a.RECORD_TYPE and b.DOCUMENT_YEAR=a.DOCUMENT_YEAR and b.ISSUE_COUNT=a.ISSUE_COUNT and b.ENDORSEMENT_NO=a.ENDORSEMENT_NO and b.APPLICATION_ID=a.APPLICATION_ID and b.DOCUMENT_NO=a.DOCUMENT_NO ");
@@ -73,7 +73,7 @@ namespace FenleRex.WelneLix.Services.Reports
             query_UALBuilder.Append("	dh.ISSUE_COUNT=a.ISSUE_COUNT and dh.APPLICATION_ID=a.APPLICATION_ID and dh.DOCUMENT_NO=a.DOCUMENT_NO AND dh.ALTERATION_TYPE = 'ALT_NF'  AND dh.RECORD_TYPE='O'");
             query_UALBuilder.Append("	AND ( (nvl(dh.PAYER_SAME_TAG, 'N')='Y' AND  dh.NON_FINANCIAL_ACTIVITY =2 AND dh.NON_FINANCIAL_SUB_ACTIVITY IN(7,8) ) OR ");
             query_UALBuilder.Append(" (nvl(dh.PAYER_SAME_TAG, 'N')='N' AND dh.NON_FINANCIAL_ACTIVITY =3 AND dh.NON_FINANCIAL_SUB_ACTIVITY IN(6,29)))  ");
-            query_UALBuilder.Append("  AND DH.ISSUE_DATE BETWEEN TO_DATE('" + DateTo?.Replace("'", "''") + "','" + EvteTec.DD_MM_YYYY + "') AND TO_DATE('" + DateFrom?.Replace("'", "''") + "', '" + EvteTec.DD_MM_YYYY + "'))");
+            query_UALBuilder.Append("  AND DH.ISSUE_DATE BETWEEN TO_DATE('" + DateTo?.Replace("'", "''") + "','" + DateFormats.DD_MM_YYYY + "') AND TO_DATE('" + DateFrom?.Replace("'", "''") + "', '" + DateFormats.DD_MM_YYYY + "'))");
             query_UALBuilder.Append(WHEREPolicies);
 
 

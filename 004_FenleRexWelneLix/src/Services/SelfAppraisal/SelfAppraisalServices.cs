@@ -63,11 +63,11 @@ namespace FenleRex.WelneLix.Services.SelfAppraisal
                 + " ,CATEGORY='" + EscapeSql(model.CATEGORY) + "'"
                 + ",WEIGHTAGE='" + EscapeSql(model.WEIGHTAGE) + "'"
                 + ",PRIORITY='" + EscapeSql(model.PRIORITY) + "'"
-                + ",TARGET_COMPLETION_DATE=to_date('" + EscapeSql(model.TARGET_COMPLETION_DATE) + "','" +EvteTec.DD_MM_YYYY +"')"
+                + ",TARGET_COMPLETION_DATE=to_date('" + EscapeSql(model.TARGET_COMPLETION_DATE) + "','" +DateFormats.DD_MM_YYYY +"')"
                 + ",DETAILS='" + EscapeSql(model.DETAILS) + "'"
                 + ",KPI='" + EscapeSql(model.KPI) + "'"
                 + ",COMPLETION_PERCENTAGE='" + EscapeSql(model.COMPLETION_PERCENTAGE) + "'"
-                + ",START_DATE=to_date('" + EscapeSql(model.START_DATE) + "','" + EvteTec.DD_MM_YYYY + "')"
+                + ",START_DATE=to_date('" + EscapeSql(model.START_DATE) + "','" + DateFormats.DD_MM_YYYY + "')"
                 + " WHERE ORG_ID =" + model.ORG_ID.ToString()
                 + " AND USER_ID=" + model.USER_ID.ToString()
                 + " AND EMPLOYEE_PLAN_ID =" + model.EMPLOYEE_PLAN_ID.ToString()
@@ -195,7 +195,7 @@ namespace FenleRex.WelneLix.Services.SelfAppraisal
             APP_ID = SqlNumber(APP_ID);
             
                 string query = "select ROW_NUMBER() OVER(ORDER BY A.CODE ASC) AS SERIAL_NUMBER,A.USER_ID,A.UPDATE_PERSON_ID,(E1.FIRSTNAME||' '||E1.MIDDLENAME||''||E1.LASTNAME)FULLNAME,D.DESCRIPTION STATUS,";
-                query += " (E2.FIRSTNAME||' '||E2.MIDDLENAME||''||E2.LASTNAME)MANAGER_FULLNAME,A.RETURN_REASON,TO_CHAR(A.CREATION_DATE,'"+EvteTec.DD_MM_YYYY +"')CREATION_DATE";
+                query += " (E2.FIRSTNAME||' '||E2.MIDDLENAME||''||E2.LASTNAME)MANAGER_FULLNAME,A.RETURN_REASON,TO_CHAR(A.CREATION_DATE,'"+DateFormats.DD_MM_YYYY +"')CREATION_DATE";
                 query += " from HR_APPRAISAL_HISTORY_T A";
                 query += " LEFT JOIN EMPLOYEE E1 ON A.ORG_ID=E1.ORG_ID AND A.USER_ID=E1.EMPLOYEEID";
                 query += " LEFT JOIN EMPLOYEE E2 ON A.ORG_ID=E2.ORG_ID AND A.UPDATE_PERSON_ID=E2.EMPLOYEEID";
@@ -289,7 +289,7 @@ namespace FenleRex.WelneLix.Services.SelfAppraisal
             query += " TO_CHAR(p.END_DATE, 'DD/MM/YYYY' ) as EndDate, ";
             query += " TO_CHAR(p.OBJECTIVE_SETTING_END_DATE, 'DD/MM/YYYY' ) as ObjSetEndDate, ";
 
-            query += " d.DESCRIPTION, TO_CHAR(P.APPRAISAL_START_DATE,'"+EvteTec.DD_MM_YYYY+"')APPRAISAL_START_DATE,";
+            query += " d.DESCRIPTION, TO_CHAR(P.APPRAISAL_START_DATE,'"+DateFormats.DD_MM_YYYY+"')APPRAISAL_START_DATE,";
             query += " p.COMPETENCY_TEMPLATE_ID as COMPETENCYID,P.COMPETENCY_PERCENTAGE,P.OBJECTIVE_PERCENTAGE,";
             query += " p.OVERALL_RATTING_SCALE as SCALEID,p.WEIGHTAGE_TYPE,p.PLAN_NAME,rs.NAME SCALE_DESCRIPTION";
             

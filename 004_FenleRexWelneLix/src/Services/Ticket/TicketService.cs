@@ -370,7 +370,7 @@ and h2.endorsement_no=h.endorsement_no and h2.application_id=h.application_id an
 
         public DataTable CustomQueryForTicket(FenleRex.WelneLix.Models.Ticket.TicketModel model)
         {
-            string Query = @"SELECT case a.operation_mode when 'S' then 'Single' when 'T' then 'Team' else '' end as OP_MODE,B.TICKET_TYPE_TITLE,C.TICKET_SUB_TITLE AS TICKET_SUB_TITLE_DESC,d.DEPT_NAME,to_char(a.CREATION_DATE,'" + DordaTia.Utils.EvteTec.DD_MM_YYYY_HH24_MI_SS + "') as CREATION_DATE_U,A.* FROM TICKET_T A ";
+            string Query = @"SELECT case a.operation_mode when 'S' then 'Single' when 'T' then 'Team' else '' end as OP_MODE,B.TICKET_TYPE_TITLE,C.TICKET_SUB_TITLE AS TICKET_SUB_TITLE_DESC,d.DEPT_NAME,to_char(a.CREATION_DATE,'" + DordaTia.Utils.DateFormats.DD_MM_YYYY_HH24_MI_SS + "') as CREATION_DATE_U,A.* FROM TICKET_T A ";
             Query += "LEFT JOIN TICKET_TYPE_T B ON A.ORG_ID=B.ORG_ID AND A.TICKET_TYPE=B.TICKET_TYPE_ID ";
             Query += "LEFT JOIN TICKET_SUB_TYPE_T C ON A.ORG_ID=C.ORG_ID and b.ticket_type_id=c.ticket_type_id AND A.TICKET_SUB_TYPE=C.TICKET_SUB_TYPE_ID ";
             Query += "left join TKT_RESPONSIBLE_DEPT_T d on A.ORG_ID=D.ORG_ID AND A.RESPONSIBLE_DEPT=D.DEPT_ID ";
@@ -494,25 +494,25 @@ and h2.endorsement_no=h.endorsement_no and h2.application_id=h.application_id an
             Columns.Append(", a.WAKALA_FEE, a.LOADING_OVRD_RATE, a.LOADING_RATE, a.POLICY_FEE, a.OVERRIDING_RATE, a.EXCHANGE_RATE");
             Columns.Append(",a.LOADING_RATE, a.SUB_DOCUMENT_NO, a.ISSUE_COUNT, a.CREATED_BY ");
             Columns.Append(",a.SUB_PRODUCT_CODE, a.STANDARD_TREATY ");
-            Columns.Append(",to_char(NEXT_DUE_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') NEXT_DUE_DATE");
-            Columns.Append(",to_char(QUOTATION_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') QUOTATION_DATE");
+            Columns.Append(",to_char(NEXT_DUE_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') NEXT_DUE_DATE");
+            Columns.Append(",to_char(QUOTATION_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') QUOTATION_DATE");
 
-            Columns.Append(",to_char(a.CREATION_DATE,'").Append(EvteTec.DD_MM_YYYY_HH24_MI_SS).Append("') CREATION_DATE");
-            Columns.Append(",to_char(a.DOB1,'").Append(EvteTec.DD_MM_YYYY).Append("') DOB1");
-            Columns.Append(",to_char(a.DOB2,'").Append(EvteTec.DD_MM_YYYY).Append("') DOB2");
+            Columns.Append(",to_char(a.CREATION_DATE,'").Append(DateFormats.DD_MM_YYYY_HH24_MI_SS).Append("') CREATION_DATE");
+            Columns.Append(",to_char(a.DOB1,'").Append(DateFormats.DD_MM_YYYY).Append("') DOB1");
+            Columns.Append(",to_char(a.DOB2,'").Append(DateFormats.DD_MM_YYYY).Append("') DOB2");
 
-            Columns.Append(",to_char(a.ISSUE_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') ISSUE_DATE");
-            Columns.Append(",to_char(a.ISSUE_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') ISSUE_DATE_DISPLAY");
+            Columns.Append(",to_char(a.ISSUE_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') ISSUE_DATE");
+            Columns.Append(",to_char(a.ISSUE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') ISSUE_DATE_DISPLAY");
 
-            Columns.Append(",to_char(a.COMM_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') COMM_DATE");
-            Columns.Append(",to_char(a.COMM_DATE,'").Append(EvteTec.DD_MON_YYYY_DASH).Append("') COMM_DATE_DISPLAY");
-            Columns.Append(",to_char(a.PROPOSAL_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') PROPOSAL_DATE");
-            Columns.Append(",to_char(a.DOC_DISPATCH_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') DOC_DISPATCH_DATE");
-            Columns.Append(",to_char(a.DOC_RECEIVE_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') DOC_RECEIVE_DATE");
-            Columns.Append(",to_char(a.CANCEL_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') CANCEL_DATE");
+            Columns.Append(",to_char(a.COMM_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') COMM_DATE");
+            Columns.Append(",to_char(a.COMM_DATE,'").Append(DateFormats.DD_MON_YYYY_DASH).Append("') COMM_DATE_DISPLAY");
+            Columns.Append(",to_char(a.PROPOSAL_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') PROPOSAL_DATE");
+            Columns.Append(",to_char(a.DOC_DISPATCH_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') DOC_DISPATCH_DATE");
+            Columns.Append(",to_char(a.DOC_RECEIVE_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') DOC_RECEIVE_DATE");
+            Columns.Append(",to_char(a.CANCEL_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') CANCEL_DATE");
 
-            Columns.Append(",to_char(a.ALTERATION_ISSUE_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') ALTERATION_ISSUE_DATE");
-            Columns.Append(",to_char(a.ALTERATION_DATE,'").Append(EvteTec.DD_MM_YYYY).Append("') ALTERATION_DATE");
+            Columns.Append(",to_char(a.ALTERATION_ISSUE_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') ALTERATION_ISSUE_DATE");
+            Columns.Append(",to_char(a.ALTERATION_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') ALTERATION_DATE");
             Columns.Append(", to_char(a.CREATION_DATE,'dd')||to_char(a.CREATION_DATE,'mm')||to_char(a.CREATION_DATE,'yyyy') SORT_ID");
             Columns.Append(",a.SECOND_LIFE,a.NAME1, a.NAME2, a.AGE1, a.AGE2, a.GENDER1, a.GENDER2, a.POLICY_TERM, a.SUM_COVERED, a.SUM_COVERED_INDEX");
             Columns.Append(", a.CONTRIBUTION_INDEX, a.BASIC_CONTRIBUTION, a.GROSS_CONTRIBUTION, a.NET_CONTRIBUTION, " + MilaRo.NVL + "(a.MASTER_REF_NO,a.DOC_REFERENCE_NO) MASTER_REF_NO ");
@@ -529,7 +529,7 @@ and h2.endorsement_no=h.endorsement_no and h2.application_id=h.application_id an
 
         public DataTable GetTicketsForManagerDashboard(FenleRex.WelneLix.Models.Ticket.TicketModel model)
         {
-            StringBuilder Query = new StringBuilder("SELECT t.COMPLETION_ATTACHMENT,TO_CHAR(t.creation_date,'DD-MM-YYYY HH24:MI:SS') as S_DATE,TS.TURN_AROUND_TIME,to_char(T.CREATION_DATE+(" + MilaRo.NVL + "(TS.TURN_AROUND_TIME,0)),'" + EvteTec.DD_MM_YYYY + "') AS TICKET_END_DATE,TS.TURN_AROUND_TIME,'' AS CLOSED_TAT,'' as EXCEED_DAYS,th.CREATED_BY AS LAST_ATTENDED_BY,d.DEPT_NAME,to_char(th.CREATION_DATE,'DD/MM/YYYY HH24:MI:SS')LAST_ATTENDED_AT,to_char(t.CREATION_DATE,'DD/MM/YYYY HH24:MI:SS')CREATION_DATE,to_char(T.CLOSED_AT,'DD/MM/YYYY HH24:MI:SS')CLOSED_DATE,to_char(th.NEXT_FOLLOW_UP,'" + EvteTec.DD_MM_YYYY + "')NEXT_FOLLOW_UP , T.OPERATION_MODE,A.APPLICATION_DESC,TT.TICKET_TYPE_TITLE,TS.TICKET_SUB_TITLE,T.RESPONSIBLE_DEPT,T.RESPONSIBLE_PERSON,T.*,case T.operation_mode when 'S' then 'Single' when 'T' then 'Team' else '' end as OP_MODE FROM TICKET_T T ");
+            StringBuilder Query = new StringBuilder("SELECT t.COMPLETION_ATTACHMENT,TO_CHAR(t.creation_date,'DD-MM-YYYY HH24:MI:SS') as S_DATE,TS.TURN_AROUND_TIME,to_char(T.CREATION_DATE+(" + MilaRo.NVL + "(TS.TURN_AROUND_TIME,0)),'" + DateFormats.DD_MM_YYYY + "') AS TICKET_END_DATE,TS.TURN_AROUND_TIME,'' AS CLOSED_TAT,'' as EXCEED_DAYS,th.CREATED_BY AS LAST_ATTENDED_BY,d.DEPT_NAME,to_char(th.CREATION_DATE,'DD/MM/YYYY HH24:MI:SS')LAST_ATTENDED_AT,to_char(t.CREATION_DATE,'DD/MM/YYYY HH24:MI:SS')CREATION_DATE,to_char(T.CLOSED_AT,'DD/MM/YYYY HH24:MI:SS')CLOSED_DATE,to_char(th.NEXT_FOLLOW_UP,'" + DateFormats.DD_MM_YYYY + "')NEXT_FOLLOW_UP , T.OPERATION_MODE,A.APPLICATION_DESC,TT.TICKET_TYPE_TITLE,TS.TICKET_SUB_TITLE,T.RESPONSIBLE_DEPT,T.RESPONSIBLE_PERSON,T.*,case T.operation_mode when 'S' then 'Single' when 'T' then 'Team' else '' end as OP_MODE FROM TICKET_T T ");
 
             Query.Append(" LEFT JOIN TICKET_TYPE_T TT ON T.TICKET_TYPE=TT.TICKET_TYPE_ID AND T.ORG_ID=TT.ORG_ID ");
             Query.Append(" LEFT JOIN TICKET_SUB_TYPE_T TS ON T.ORG_ID=TS.ORG_ID AND T.TICKET_SUB_TYPE=TS.TICKET_SUB_TYPE_ID AND TT.TICKET_TYPE_ID=TS.TICKET_TYPE_ID");

@@ -42,8 +42,8 @@ namespace FenleRex.WelneLix.Services.Travel
             Tables += " LEFT JOIN TRAVEL_INVOICE_DETAIL_T  D ON (A.ORG_ID=D.ORG_ID AND A.POLICY_NUMBER=D.POLICY_NUMBER AND A.BRANCH_ID=D.BRANCH_ID)";
             Tables += "\r\n            LEFT JOIN travel_invoice_header_t H ON (D.ORG_ID=H.ORG_ID AND D.INVOICE_NO=H.INVOICE_NO AND D.BRANCH_ID=H.BRANCH_ID)";
 
-            string Fields = " H.INVOICE_NO,(D.TOTAL_CONTRIBUTION-D.AGENT_AMOUNT)AS PAYABLE_TO_INSURANCE_COMPANY,H.POST_FLAG,H.SETTLED_TAG,a.ORG_ID,a.branch_id ,B.PLAN_NAME,a.CANCEL_STATUS,a.DOCUMENT_NUMBER,a.EMAIL,a.ADDRESS,a.TRAVEL_PURPOSE,a.DESTINATION_COUNTRY,a.DESTINATION_CITY,a.DESTINATION_STATE ,a.CONTRIBUTION_AMOUNT,a.NM_OF_DAYS,a.POLICY_NUMBER ,a.POLICY_STATUS,a.FULL_NAME , a.MOBILE_NO ,a.PLAN,a.PLAN_TYPE,a.DESTINATION,to_char(a.START_DATE,'" + EvteTec.DD_MM_YYYY + "') START_DATE, to_char(a.DATE_OF_BIRTH,'" + EvteTec.DD_MM_YYYY + "')DATE_OF_BIRTH ,a.FILER , a.CNIC_NO ,to_char(a.CNIC_ISSUE_DATE,'" + EvteTec.DD_MM_YYYY + "')CNIC_ISSUE_DATE ,";
-            Fields += " a.PASSPORT_NO, a.AGE_AT_ENTRY,NVL(A.AGE_TYPE,'Y') AS AGE_TYPE,NVL(A.OVER_AGE,'N') AS OVER_AGE,NVL(A.ALLOW_OVER_AGE,'N')AS ALLOW_OVER_AGE,a.NO_OF_DEPENDENT, a.SPOUSE_NAME,a.CHILD_NAME_1,a.DESTINATION2, a.CHILD_NAME_2, a.CHILD_NAME_3,a.CREATED_BY,to_char(a.CREATION_DATE,'" + EvteTec.DD_MM_YYYY + "')CREATION_DATE";
+            string Fields = " H.INVOICE_NO,(D.TOTAL_CONTRIBUTION-D.AGENT_AMOUNT)AS PAYABLE_TO_INSURANCE_COMPANY,H.POST_FLAG,H.SETTLED_TAG,a.ORG_ID,a.branch_id ,B.PLAN_NAME,a.CANCEL_STATUS,a.DOCUMENT_NUMBER,a.EMAIL,a.ADDRESS,a.TRAVEL_PURPOSE,a.DESTINATION_COUNTRY,a.DESTINATION_CITY,a.DESTINATION_STATE ,a.CONTRIBUTION_AMOUNT,a.NM_OF_DAYS,a.POLICY_NUMBER ,a.POLICY_STATUS,a.FULL_NAME , a.MOBILE_NO ,a.PLAN,a.PLAN_TYPE,a.DESTINATION,to_char(a.START_DATE,'" + DateFormats.DD_MM_YYYY + "') START_DATE, to_char(a.DATE_OF_BIRTH,'" + DateFormats.DD_MM_YYYY + "')DATE_OF_BIRTH ,a.FILER , a.CNIC_NO ,to_char(a.CNIC_ISSUE_DATE,'" + DateFormats.DD_MM_YYYY + "')CNIC_ISSUE_DATE ,";
+            Fields += " a.PASSPORT_NO, a.AGE_AT_ENTRY,NVL(A.AGE_TYPE,'Y') AS AGE_TYPE,NVL(A.OVER_AGE,'N') AS OVER_AGE,NVL(A.ALLOW_OVER_AGE,'N')AS ALLOW_OVER_AGE,a.NO_OF_DEPENDENT, a.SPOUSE_NAME,a.CHILD_NAME_1,a.DESTINATION2, a.CHILD_NAME_2, a.CHILD_NAME_3,a.CREATED_BY,to_char(a.CREATION_DATE,'" + DateFormats.DD_MM_YYYY + "')CREATION_DATE";
             string Conditions = " WHERE a.org_id=" + model.OrgId.ToString() + " and a.BRANCH_ID=" + model.BranchId.ToString() + "";
             var param = new List<OracleParameter>();
             if (!string.IsNullOrEmpty(model.S_POLICY_NUMBER))
@@ -61,12 +61,12 @@ namespace FenleRex.WelneLix.Services.Travel
 
                 if (!string.IsNullOrEmpty(model.FROM_DATE))
                 {
-                    Conditions += " AND (a.CREATION_DATE>to_date(:FROM_DATE,'" + EvteTec.DD_MM_YYYY + "') or to_char(A.CREATION_DATE,'" + EvteTec.DD_MM_YYYY + "')=:FROM_DATE)";
+                    Conditions += " AND (a.CREATION_DATE>to_date(:FROM_DATE,'" + DateFormats.DD_MM_YYYY + "') or to_char(A.CREATION_DATE,'" + DateFormats.DD_MM_YYYY + "')=:FROM_DATE)";
                     param.Add(new OracleParameter("FROM_DATE", model.FROM_DATE));
                 }
                 if (!string.IsNullOrEmpty(model.TO_DATE))
                 {
-                    Conditions += " AND (a.CREATION_DATE<to_date(:TO_DATE,'" + EvteTec.DD_MM_YYYY + "') or to_char(A.CREATION_DATE,'" + EvteTec.DD_MM_YYYY + "')=:TO_DATE)";
+                    Conditions += " AND (a.CREATION_DATE<to_date(:TO_DATE,'" + DateFormats.DD_MM_YYYY + "') or to_char(A.CREATION_DATE,'" + DateFormats.DD_MM_YYYY + "')=:TO_DATE)";
                     param.Add(new OracleParameter("TO_DATE", model.TO_DATE));
                 }
                 if (!string.IsNullOrEmpty(model.PASSPORT_NUMBER))
@@ -102,7 +102,7 @@ namespace FenleRex.WelneLix.Services.Travel
         {
             string Tables = "TRAVEL_INSURED_FAMILY_INFO_T a,GEN_PARAM_SETUPHD_T b, GEN_PARAM_SETUP_DTL_T c";
             string Conditions = " where a.ORG_ID = b.ORG_ID and a.RELATION = c.ABBREVIATION and b.ORG_ID=c.ORG_ID and b.APPLICATION_ID=c.APPLICATION_ID and b.SETUP_ID=c.SETUP_ID and b.APPLICATION_ID='" + ProjectGlobalValues.GlobalParameterAppId.ToString() + "' and  a.ORG_ID='" + ORG_ID.ToString() + "' AND a.DOCUMENT_NUMBER=:DOCUMENT_NUMBER AND a.POLICY_NUMBER=:POLICY_NUMBER and a.BRANCH_ID=" + branchId.ToString() + " and b.SETUP_NAME='RELATION' and c.ACTIVE='Y'";
-            string Fields = " c.DESCRIPTION RELATION_VAL,a.NAME,to_char(a.DATE_OF_BIRTH,'" + EvteTec.DD_MM_YYYY + "')DATE_OF_BIRTH,a.RELATION,a.GENDER,a.PASSPORT_NUMBER";
+            string Fields = " c.DESCRIPTION RELATION_VAL,a.NAME,to_char(a.DATE_OF_BIRTH,'" + DateFormats.DD_MM_YYYY + "')DATE_OF_BIRTH,a.RELATION,a.GENDER,a.PASSPORT_NUMBER";
             string query = new StringBuilder("select ").Append(Fields).Append(" from ").Append(Tables).Append(" ").Append(Conditions).ToString();
             OracleParameter[] OPARAM = { new OracleParameter("DOCUMENT_NUMBER", DOCUMENT_NUMBER), new OracleParameter("POLICY_NUMBER", POLICY_NUMBER) };
             return FenleRex.DordaTia.Utils.DB.ExecuteQuery(query, OPARAM);
@@ -118,16 +118,16 @@ namespace FenleRex.WelneLix.Services.Travel
             param.Add(new OracleParameter("AGENT", Agent));
             if (!string.IsNullOrEmpty(FROM_DATE))
             {
-                Conditions += " AND CREATION_DATE>=TO_DATE(:FROM_DATE,'" + EvteTec.DD_MM_YYYY + "')";
+                Conditions += " AND CREATION_DATE>=TO_DATE(:FROM_DATE,'" + DateFormats.DD_MM_YYYY + "')";
                 param.Add(new OracleParameter("FROM_DATE", FROM_DATE));
             }
 
             if (!string.IsNullOrEmpty(TO_DATE))
             {
-                Conditions += " AND CREATION_DATE<=TO_DATE(:TO_DATE,'" + EvteTec.DD_MM_YYYY + "')";
+                Conditions += " AND CREATION_DATE<=TO_DATE(:TO_DATE,'" + DateFormats.DD_MM_YYYY + "')";
                 param.Add(new OracleParameter("TO_DATE", TO_DATE));
             }
-            string Fields = "ORG_ID ,POLICY_NUMBER ,DOCUMENT_NUMBER,CREATED_BY,to_char(CREATION_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "')CREATION_DATE,CLEAR_BY,TO_CHAR(CLEAR_AT,'" + EvteTec.DD_MON_YYYY_DASH + "')CLEAR_AT,FULL_NAME , MOBILE_NO ,PLAN_TYPE,DESTINATION,to_char(START_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') START_DATE, to_char(DATE_OF_BIRTH,'" + EvteTec.DD_MON_YYYY_DASH + "')DATE_OF_BIRTH ,FILER , CNIC_NO ,to_char(CNIC_ISSUE_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "')CNIC_ISSUE_DATE ,";
+            string Fields = "ORG_ID ,POLICY_NUMBER ,DOCUMENT_NUMBER,CREATED_BY,to_char(CREATION_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "')CREATION_DATE,CLEAR_BY,TO_CHAR(CLEAR_AT,'" + DateFormats.DD_MON_YYYY_DASH + "')CLEAR_AT,FULL_NAME , MOBILE_NO ,PLAN_TYPE,DESTINATION,to_char(START_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') START_DATE, to_char(DATE_OF_BIRTH,'" + DateFormats.DD_MON_YYYY_DASH + "')DATE_OF_BIRTH ,FILER , CNIC_NO ,to_char(CNIC_ISSUE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "')CNIC_ISSUE_DATE ,";
             Fields += " PASSPORT_NO, NO_OF_DEPENDENT, SPOUSE_NAME,CHILD_NAME_1, CHILD_NAME_2, CHILD_NAME_3,POLICY_STATUS,CONTRIBUTION_AMOUNT";
             string query = new StringBuilder("select ").Append(Fields).Append(" from ").Append(Tables).Append(" ").Append(Conditions).ToString();
             return FenleRex.DordaTia.Utils.DB.ExecuteQuery(query, param.ToArray());
@@ -137,7 +137,7 @@ namespace FenleRex.WelneLix.Services.Travel
         {
             string Tables = "TRAVEL_INSURED_FAMILY_INFO_T a,GEN_PARAM_SETUPHD_T b, GEN_PARAM_SETUP_DTL_T c";
             string Conditions = " where a.ORG_ID = b.ORG_ID and a.RELATION = c.ABBREVIATION and b.ORG_ID=c.ORG_ID and b.APPLICATION_ID=c.APPLICATION_ID and b.SETUP_ID=c.SETUP_ID and b.APPLICATION_ID='" + ProjectGlobalValues.GlobalParameterAppId.ToString() + "' and  a.ORG_ID='" + ORG_ID.ToString() + "' AND a.DOCUMENT_NUMBER=:DOCUMENT_NUMBER AND a.POLICY_NUMBER=:POLICY_NUMBER and b.SETUP_NAME='RELATION' and c.ACTIVE='Y'";
-            string Fields = " c.DESCRIPTION RELATION_VAL,a.NAME,to_char(a.DATE_OF_BIRTH,'" + EvteTec.DD_MM_YYYY + "')DATE_OF_BIRTH,a.RELATION,a.GENDER,a.PASSPORT_NUMBER";
+            string Fields = " c.DESCRIPTION RELATION_VAL,a.NAME,to_char(a.DATE_OF_BIRTH,'" + DateFormats.DD_MM_YYYY + "')DATE_OF_BIRTH,a.RELATION,a.GENDER,a.PASSPORT_NUMBER";
             string query = new StringBuilder("select ").Append(Fields).Append(" from ").Append(Tables).Append(" ").Append(Conditions).ToString();
             OracleParameter[] OPARAM = { new OracleParameter("DOCUMENT_NUMBER", DOCUMENT_NUMBER), new OracleParameter("POLICY_NUMBER", POLICY_NUMBER) };
             return FenleRex.DordaTia.Utils.DB.ExecuteQuery(query, OPARAM);
@@ -197,14 +197,14 @@ namespace FenleRex.WelneLix.Services.Travel
                 }
                 string agentList = string.Join(",", agentBinds);
 
-                StringBuilder sfTravel = new StringBuilder("select b.USER_ID AS AGENT_ID,p.AGENT_COMISSION AS PARENT_COMMISSION,b.AGENT_COMISSION,to_char(a.CREATION_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') CREATION_DATE_DISPLAY,a.* from TRAVLE_POLICY_T a ");
+                StringBuilder sfTravel = new StringBuilder("select b.USER_ID AS AGENT_ID,p.AGENT_COMISSION AS PARENT_COMMISSION,b.AGENT_COMISSION,to_char(a.CREATION_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') CREATION_DATE_DISPLAY,a.* from TRAVLE_POLICY_T a ");
                 sfTravel.Append(" LEFT JOIN AGENT_AUTHORITY_T b on a.CREATED_BY=(SELECT USERNAME FROM SM_USERS_T u WHERE u.USERID=b.USER_ID AND b.BRANCH_ID=a.BRANCH_ID) ");
                 sfTravel.Append(" LEFT JOIN AGENT_AUTHORITY_T p on b.PARENT_AGENT=p.USER_ID AND P.BRANCH_ID=A.BRANCH_ID");
                 sfTravel.Append(" WHERE (a.CANCEL_STATUS is null or a.CANCEL_STATUS='') and a.ORG_ID=:ORG_ID AND A.BRANCH_ID=:BRANCH_ID AND (b.USER_ID IN (").Append(agentList).Append(") or b.PARENT_AGENT in (").Append(agentList).Append(")) ");
                 if (!string.IsNullOrEmpty(model.FROM_DATE))
-                    sfTravel.Append("AND (a.CREATION_DATE>to_date(:FROM_DATE,'" + EvteTec.DD_MM_YYYY + "') or to_char(a.CREATION_DATE,'" + EvteTec.DD_MM_YYYY + "')=:FROM_DATE)");
+                    sfTravel.Append("AND (a.CREATION_DATE>to_date(:FROM_DATE,'" + DateFormats.DD_MM_YYYY + "') or to_char(a.CREATION_DATE,'" + DateFormats.DD_MM_YYYY + "')=:FROM_DATE)");
                 if (!string.IsNullOrEmpty(model.TO_DATE))
-                    sfTravel.Append("AND (a.CREATION_DATE<to_date(:TO_DATE,'" + EvteTec.DD_MM_YYYY + "') or to_char(a.CREATION_DATE,'" + EvteTec.DD_MM_YYYY + "')=:TO_DATE)");
+                    sfTravel.Append("AND (a.CREATION_DATE<to_date(:TO_DATE,'" + DateFormats.DD_MM_YYYY + "') or to_char(a.CREATION_DATE,'" + DateFormats.DD_MM_YYYY + "')=:TO_DATE)");
                 sfTravel.Append(" AND A.POLICY_NUMBER NOT IN(SELECT POLICY_NUMBER FROM TRAVEL_INVOICE_DETAIL_T WHERE ORG_ID=:ORG_ID AND BRANCH_ID=:BRANCH_ID)");
                 sfTravel.Append(" order by a.CREATION_DATE ASC");
                 param.Add(new OracleParameter("ORG_ID", model.OrgId));
@@ -227,7 +227,7 @@ namespace FenleRex.WelneLix.Services.Travel
             TransactionHandler transactionHandler = new TransactionHandler();
             TransactionHandler.TransactionBody dbCode = delegate (OracleCommand command)
             {
-                StringBuilder sfTravel = new StringBuilder("SELECT  I.ORG_ID, I.INVOICE_NO, to_char(I.INVOICE_DATE, '" + EvteTec.DD_MM_YYYY + "') INVOICE_DATE,  to_char(I.FROM_DATE, '" + EvteTec.DD_MM_YYYY + "') FROM_DATE,  to_char(I.TO_DATE, '" + EvteTec.DD_MM_YYYY + "') TO_DATE, I.AGENT, ");
+                StringBuilder sfTravel = new StringBuilder("SELECT  I.ORG_ID, I.INVOICE_NO, to_char(I.INVOICE_DATE, '" + DateFormats.DD_MM_YYYY + "') INVOICE_DATE,  to_char(I.FROM_DATE, '" + DateFormats.DD_MM_YYYY + "') FROM_DATE,  to_char(I.TO_DATE, '" + DateFormats.DD_MM_YYYY + "') TO_DATE, I.AGENT, ");
                 sfTravel.Append("                        I.TOTAL_CONTRIBUTION,I.TOTAL_PAYABLE," + MilaRo.NVL + "(SUM(H.INSTRUMENT_AMOUNT),0) PAID_AMOUNT,(I.TOTAL_PAYABLE-(" + MilaRo.NVL + "(SUM(H.INSTRUMENT_AMOUNT),0)))AS REMAINING_AMOUNT ,CASE WHEN I.LOCK_FLAG='Y' THEN 'Yes' WHEN I.LOCK_FLAG ='N' THEN 'No' ELSE NULL END LOCK_FLAG,I.POSTED_USER_NAME,CASE WHEN I.POST_FLAG='Y' THEN 'Yes' WHEN I.POST_FLAG ='N' THEN 'No' ELSE NULL END POST_FLAG");
                 sfTravel.Append("                        ,I.POST_DATE,I.CREATED_BY,I.CREATION_DATE,I.LAST_UPDATED_BY,I.LAST_UPDATE_DATE FROM TRAVEL_INVOICE_HEADER_T I");
                 sfTravel.Append("                        LEFT JOIN TRAVEL_PR_DETAIL_T H ON(I.ORG_ID=H.ORG_ID  AND I.INVOICE_NO=H.INVOICE_NO  AND I.BRANCH_ID=H.BRANCH_ID  )  ");
@@ -257,7 +257,7 @@ namespace FenleRex.WelneLix.Services.Travel
             TransactionHandler transactionHandler = new TransactionHandler();
             TransactionHandler.TransactionBody dbCode = delegate (OracleCommand command)
             {
-                StringBuilder sfTravel = new StringBuilder("select  A.agent as USERNAME,to_char(a.INVOICE_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') INVOICE_DATE_DISPLAY,to_char(a.POST_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') POST_DATE_DISPLAY,to_char(a.CREATION_DATE,'" + EvteTec.DD_MON_YYYY_DASH + "') CREATION_DATE_DISPLAY,a.* from TRAVEL_INVOICE_HEADER_T a ");
+                StringBuilder sfTravel = new StringBuilder("select  A.agent as USERNAME,to_char(a.INVOICE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') INVOICE_DATE_DISPLAY,to_char(a.POST_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') POST_DATE_DISPLAY,to_char(a.CREATION_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') CREATION_DATE_DISPLAY,a.* from TRAVEL_INVOICE_HEADER_T a ");
                 sfTravel.Append("WHERE a.ORG_ID=:ORG_ID and a.BRANCH_ID=:BRANCH_ID ORDER BY A.INVOICE_NO ASC");
                 var param = new List<OracleParameter>();
                 param.Add(new OracleParameter("ORG_ID", model.OrgId));
@@ -671,7 +671,7 @@ namespace FenleRex.WelneLix.Services.Travel
             TransactionHandler transactionHandler = new TransactionHandler();
             TransactionHandler.TransactionBody dbCode = delegate (OracleCommand command)
             {
-                string SELECTQUERY = "select to_char(a.INVOICE_DATE,'" + EvteTec.DD_MM_YYYY + "') INVOICE_DATE,COMMISSION_TYPE,to_char(a.FROM_DATE,'" + EvteTec.DD_MM_YYYY + "') FROM_DATE,to_char(a.TO_DATE,'" + EvteTec.DD_MM_YYYY + "') TO_DATE,a.ORG_ID,a.INVOICE_NO,a.AGENT,a.TOTAL_CONTRIBUTION,a.TOTAL_PAYABLE,a.LOCK_FLAG,a.POSTED_USER_NAME,a.POST_FLAG,a.POST_DATE,a.CREATED_BY,a.CREATION_DATE,a.LAST_UPDATED_BY,a.LAST_UPDATE_DATE FROM TRAVEL_INVOICE_HEADER_T a WHERE ORG_ID=:ORG_ID and BRANCH_ID=:BRANCH_ID AND INVOICE_NO=:INVOICE_NO";
+                string SELECTQUERY = "select to_char(a.INVOICE_DATE,'" + DateFormats.DD_MM_YYYY + "') INVOICE_DATE,COMMISSION_TYPE,to_char(a.FROM_DATE,'" + DateFormats.DD_MM_YYYY + "') FROM_DATE,to_char(a.TO_DATE,'" + DateFormats.DD_MM_YYYY + "') TO_DATE,a.ORG_ID,a.INVOICE_NO,a.AGENT,a.TOTAL_CONTRIBUTION,a.TOTAL_PAYABLE,a.LOCK_FLAG,a.POSTED_USER_NAME,a.POST_FLAG,a.POST_DATE,a.CREATED_BY,a.CREATION_DATE,a.LAST_UPDATED_BY,a.LAST_UPDATE_DATE FROM TRAVEL_INVOICE_HEADER_T a WHERE ORG_ID=:ORG_ID and BRANCH_ID=:BRANCH_ID AND INVOICE_NO=:INVOICE_NO";
                 var param = new List<OracleParameter>();
                 param.Add(new OracleParameter("ORG_ID", model.OrgId));
                 param.Add(new OracleParameter("BRANCH_ID", model.BranchId));
@@ -688,7 +688,7 @@ namespace FenleRex.WelneLix.Services.Travel
             TransactionHandler transactionHandler = new TransactionHandler();
             TransactionHandler.TransactionBody dbCode = delegate (OracleCommand command)
             {
-                string SELECTQUERY = "select ORG_ID,PR_NO,to_char(PR_DATE, '" + EvteTec.DD_MM_YYYY + "') PR_DATE,AGENT,to_char(FROM_DATE, '" + EvteTec.DD_MM_YYYY + "') FROM_DATE,to_char(TO_DATE, '" + EvteTec.DD_MM_YYYY + "') TO_DATE,BANK_CODE,BRANCH_CODE,BANK_ACCOUNT,INSTRUMENT_TYPE,INSTRUMENT_TYPE,INSTRUMENT_NUMBER,to_char(INSTRUMENT_DATE, '" + EvteTec.DD_MM_YYYY + "') INSTRUMENT_DATE,INSTRUMENT_AMOUNT,DRAWN_ON,DRAWN_ON_BANK,REASON,CREATED_BY,to_char(CREATION_DATE, 'DD-Mon-YY HH24:MI:SS') CREATION_DATE,LAST_UPDATED_BY,LAST_UPDATE_DATE,LOCK_FLAG,POST_FLAG,LOCK_CHECK,LOCK_DATE,INVOICE_NO,REMARKS,SETTLED_TAG FROM TRAVEL_PR_HEADER_T a WHERE ORG_ID=:ORG_ID AND PR_NO=:PR_NO and BRANCH_ID=:BRANCH_ID";
+                string SELECTQUERY = "select ORG_ID,PR_NO,to_char(PR_DATE, '" + DateFormats.DD_MM_YYYY + "') PR_DATE,AGENT,to_char(FROM_DATE, '" + DateFormats.DD_MM_YYYY + "') FROM_DATE,to_char(TO_DATE, '" + DateFormats.DD_MM_YYYY + "') TO_DATE,BANK_CODE,BRANCH_CODE,BANK_ACCOUNT,INSTRUMENT_TYPE,INSTRUMENT_TYPE,INSTRUMENT_NUMBER,to_char(INSTRUMENT_DATE, '" + DateFormats.DD_MM_YYYY + "') INSTRUMENT_DATE,INSTRUMENT_AMOUNT,DRAWN_ON,DRAWN_ON_BANK,REASON,CREATED_BY,to_char(CREATION_DATE, 'DD-Mon-YY HH24:MI:SS') CREATION_DATE,LAST_UPDATED_BY,LAST_UPDATE_DATE,LOCK_FLAG,POST_FLAG,LOCK_CHECK,LOCK_DATE,INVOICE_NO,REMARKS,SETTLED_TAG FROM TRAVEL_PR_HEADER_T a WHERE ORG_ID=:ORG_ID AND PR_NO=:PR_NO and BRANCH_ID=:BRANCH_ID";
                 var param = new List<OracleParameter>();
                 param.Add(new OracleParameter("ORG_ID", model.OrgId));
                 param.Add(new OracleParameter("PR_NO", model.PR_NO));
@@ -702,7 +702,7 @@ namespace FenleRex.WelneLix.Services.Travel
         public DataTable LoadLookUpForEntry(CommonParamsDataModel model)
         {
             StringBuilder sf = new StringBuilder("TRAVEL_PR_HEADER_T H\r\n                            LEFT OUTER JOIN TRAVEL_INVOICE_HEADER_T INV ON H.ORG_ID=INV.ORG_ID AND H.AGENT=INV.AGENT AND H.INVOICE_NO=INV.INVOICE_NO\r\n                            LEFT OUTER JOIN TRAVEL_PR_HEADER_T D ON (D.ORG_ID=INV.ORG_ID AND D.INVOICE_NO=INV.INVOICE_NO)                            \r\n                            left outer join GEN_PARAM_SETUPHD_T a on(H.ORG_ID = a.ORG_ID AND a.APPLICATION_ID =").Append(model.AppId).Append(" AND A.SETUP_NAME = 'INSTRUMENT TYPE')\r\n                            LEFT OUTER JOIN GEN_PARAM_SETUP_DTL_T b on(a.ORG_ID = b.ORG_ID AND a.APPLICATION_ID = b.APPLICATION_ID AND a.SETUP_ID = b.SETUP_ID AND H.INSTRUMENT_TYPE = b.ABBREVIATION)");
-            StringBuilder sf2 = new StringBuilder("B.DESCRIPTION  ||' '||H.INSTRUMENT_NUMBER AS I_TYPE,SUM(D.INSTRUMENT_AMOUNT)AS TOTAL_PAID,INV.TOTAL_PAYABLE,(INV.TOTAL_PAYABLE-SUM(D.INSTRUMENT_AMOUNT)) AS REMAINING_AMOUNT,H.ORG_ID,H.PR_NO,to_char(H.PR_DATE, '" + EvteTec.DD_MM_YYYY + "') PR_DATE,H.AGENT,to_char(H.FROM_DATE, '" + EvteTec.DD_MM_YYYY + "') FROM_DATE,to_char(H.TO_DATE, '" + EvteTec.DD_MM_YYYY + "') TO_DATE,H.BANK_CODE,\r\n                        H.BRANCH_CODE, H.BANK_ACCOUNT, H.INSTRUMENT_TYPE, H.INSTRUMENT_NUMBER, to_char(H.INSTRUMENT_DATE, '" + EvteTec.DD_MM_YYYY + "') INSTRUMENT_DATE, H.INSTRUMENT_AMOUNT, H.DRAWN_ON,\r\n                        H.DRAWN_ON_BANK, H.REASON, H.CREATED_BY, to_char(H.CREATION_DATE, 'DD-Mon-YY HH24:MI:SS') CREATION_DATE, H.POSTED_USER_NAME, to_char(H.POST_DATE, 'DD-Mon-YY HH24:MI:SS') POST_DATE,\r\n                        H.LAST_UPDATED_BY, H.LAST_UPDATE_DATE, H.LOCK_FLAG, H.POST_FLAG, H.LOCK_CHECK, H.LOCK_DATE, H.INVOICE_NO, H.REMARKS, " + MilaRo.NVL + "(H.SETTLED_TAG, 'N') SETTLED_TAG");
+            StringBuilder sf2 = new StringBuilder("B.DESCRIPTION  ||' '||H.INSTRUMENT_NUMBER AS I_TYPE,SUM(D.INSTRUMENT_AMOUNT)AS TOTAL_PAID,INV.TOTAL_PAYABLE,(INV.TOTAL_PAYABLE-SUM(D.INSTRUMENT_AMOUNT)) AS REMAINING_AMOUNT,H.ORG_ID,H.PR_NO,to_char(H.PR_DATE, '" + DateFormats.DD_MM_YYYY + "') PR_DATE,H.AGENT,to_char(H.FROM_DATE, '" + DateFormats.DD_MM_YYYY + "') FROM_DATE,to_char(H.TO_DATE, '" + DateFormats.DD_MM_YYYY + "') TO_DATE,H.BANK_CODE,\r\n                        H.BRANCH_CODE, H.BANK_ACCOUNT, H.INSTRUMENT_TYPE, H.INSTRUMENT_NUMBER, to_char(H.INSTRUMENT_DATE, '" + DateFormats.DD_MM_YYYY + "') INSTRUMENT_DATE, H.INSTRUMENT_AMOUNT, H.DRAWN_ON,\r\n                        H.DRAWN_ON_BANK, H.REASON, H.CREATED_BY, to_char(H.CREATION_DATE, 'DD-Mon-YY HH24:MI:SS') CREATION_DATE, H.POSTED_USER_NAME, to_char(H.POST_DATE, 'DD-Mon-YY HH24:MI:SS') POST_DATE,\r\n                        H.LAST_UPDATED_BY, H.LAST_UPDATE_DATE, H.LOCK_FLAG, H.POST_FLAG, H.LOCK_CHECK, H.LOCK_DATE, H.INVOICE_NO, H.REMARKS, " + MilaRo.NVL + "(H.SETTLED_TAG, 'N') SETTLED_TAG");
             string condition = " where h.ORG_ID=" + model.OrgId.ToString() + " and h.BRANCH_ID=" + model.BranchId.ToString() + " GROUP BY(B.DESCRIPTION ,INV.TOTAL_PAYABLE ,H.ORG_ID,H.PR_NO,H.PR_DATE,H.AGENT,H.FROM_DATE,H.TO_DATE,H.BANK_CODE,\r\n                    H.BRANCH_CODE, H.BANK_ACCOUNT, H.INSTRUMENT_TYPE, H.INSTRUMENT_NUMBER,H.INSTRUMENT_DATE, H.INSTRUMENT_AMOUNT, H.DRAWN_ON,\r\n                    H.DRAWN_ON_BANK, H.REASON, H.CREATED_BY, H.CREATION_DATE, H.POSTED_USER_NAME,H.POST_DATE,\r\n                    H.LAST_UPDATED_BY, H.LAST_UPDATE_DATE, H.LOCK_FLAG, H.POST_FLAG, H.LOCK_CHECK, H.LOCK_DATE, H.INVOICE_NO, H.REMARKS,H.SETTLED_TAG) order by h.invoice_no asc";
             string query = new StringBuilder("select ").Append(sf2.ToString()).Append(" from ").Append(sf.ToString()).Append(" ").Append(condition.ToString()).ToString();
             return FenleRex.DordaTia.Utils.DB.ExecuteQuery(query);
@@ -711,7 +711,7 @@ namespace FenleRex.WelneLix.Services.Travel
         public DataTable GetLookUpForEntry(CommonParamsDataModel model)
         {
             StringBuilder sf = new StringBuilder("TRAVEL_PR_HEADER_T");
-            StringBuilder sf2 = new StringBuilder("ORG_ID,PR_NO,to_char(PR_DATE, '" + EvteTec.DD_MM_YYYY + "') PR_DATE,AGENT,to_char(FROM_DATE, '" + EvteTec.DD_MM_YYYY + "') FROM_DATE,to_char(TO_DATE, '" + EvteTec.DD_MM_YYYY + "') TO_DATE,BANK_CODE,BRANCH_CODE,BANK_ACCOUNT,INSTRUMENT_TYPE,INSTRUMENT_TYPE,INSTRUMENT_NUMBER,to_char(INSTRUMENT_DATE, '" + EvteTec.DD_MM_YYYY + "') INSTRUMENT_DATE,INSTRUMENT_AMOUNT,DRAWN_ON,DRAWN_ON_BANK,REASON,CREATED_BY,to_char(CREATION_DATE, 'DD-Mon-YY HH24:MI:SS') CREATION_DATE,LAST_UPDATED_BY,LAST_UPDATE_DATE,LOCK_FLAG,POST_FLAG,LOCK_CHECK,POSTED_USER_NAME,POST_DATE,LOCK_DATE,INVOICE_NO,REMARKS,SETTLED_TAG");
+            StringBuilder sf2 = new StringBuilder("ORG_ID,PR_NO,to_char(PR_DATE, '" + DateFormats.DD_MM_YYYY + "') PR_DATE,AGENT,to_char(FROM_DATE, '" + DateFormats.DD_MM_YYYY + "') FROM_DATE,to_char(TO_DATE, '" + DateFormats.DD_MM_YYYY + "') TO_DATE,BANK_CODE,BRANCH_CODE,BANK_ACCOUNT,INSTRUMENT_TYPE,INSTRUMENT_TYPE,INSTRUMENT_NUMBER,to_char(INSTRUMENT_DATE, '" + DateFormats.DD_MM_YYYY + "') INSTRUMENT_DATE,INSTRUMENT_AMOUNT,DRAWN_ON,DRAWN_ON_BANK,REASON,CREATED_BY,to_char(CREATION_DATE, 'DD-Mon-YY HH24:MI:SS') CREATION_DATE,LAST_UPDATED_BY,LAST_UPDATE_DATE,LOCK_FLAG,POST_FLAG,LOCK_CHECK,POSTED_USER_NAME,POST_DATE,LOCK_DATE,INVOICE_NO,REMARKS,SETTLED_TAG");
             string condition = " where ORG_ID=" + model.OrgId.ToString() + " and AGENT=:AGENT";
             string query = new StringBuilder("select ").Append(sf2.ToString()).Append(" from ").Append(sf.ToString()).Append(" ").Append(condition.ToString()).ToString();
             OracleParameter[] OPARAM = { new OracleParameter("AGENT", model.AgentId) };

@@ -37,7 +37,7 @@ namespace FenleRex.WelneLix
                 {
                     user = service.ValidateUser(new User { USERNAME = txtUsername.Value, PASSWORD = txtPassword.Value });
                 }
-                catch (JaldaTec ex) when (ex.Message == Labels.NewSecurity.UserSetup.invalid_credentials)
+                catch (CustomException ex) when (ex.Message == Labels.NewSecurity.UserSetup.invalid_credentials)
                 {
                     // A wrong password counts towards the lock that CheckForInvalidLoginMaxAttempts applies.
                     service.UpdateUserLoginAttempt(txtUsername.Value);

@@ -49,12 +49,12 @@ namespace FenleRex.Tests
         public void WrongPasswordOrUnknownUserGivesInvalidCredentialsAndErrorHistory()
         {
             string name = NewUser("Secret@123");
-            var ex = Assert.Throws<JaldaTec>(() => Validate(name, "Wrong@123"));
+            var ex = Assert.Throws<CustomException>(() => Validate(name, "Wrong@123"));
             Assert.Equal(FenleRex.WelneLix.Labels.NewSecurity.UserSetup.invalid_credentials, ex.Message);
             Assert.Equal(1, History(name, "E"));
             string ghost = "nobody" + System.Guid.NewGuid().ToString("N").Substring(0, 6);
             users.Add(ghost);
-            ex = Assert.Throws<JaldaTec>(() => Validate(ghost, "Wrong@123"));
+            ex = Assert.Throws<CustomException>(() => Validate(ghost, "Wrong@123"));
             Assert.Equal(FenleRex.WelneLix.Labels.NewSecurity.UserSetup.invalid_credentials, ex.Message);
             Assert.Equal(1, History(ghost, "E"));
         }
@@ -64,9 +64,9 @@ namespace FenleRex.Tests
         {
             string name = NewUser("Secret@123");
             Db.Set(name, "ACTIVE = '0'");
-            Assert.Equal("User Profile is Inactive", Assert.Throws<JaldaTec>(() => Validate(name, "Secret@123")).Message);
+            Assert.Equal("User Profile is Inactive", Assert.Throws<CustomException>(() => Validate(name, "Secret@123")).Message);
             Db.Set(name, "LOCK_TAG = 'Y'");
-            Assert.Equal("User Profile is Locked", Assert.Throws<JaldaTec>(() => Validate(name, "Secret@123")).Message);
+            Assert.Equal("User Profile is Locked", Assert.Throws<CustomException>(() => Validate(name, "Secret@123")).Message);
         }
 
         [Fact]
@@ -90,7 +90,7 @@ namespace FenleRex.Tests
             string name = NewUser("Secret@123");
             Db.Set(name, "LOGIN_ATTEMPTS = 5");
             service.CheckForInvalidLoginMaxAttempts(name);
-            var ex = Assert.Throws<JaldaTec>(() => service.UpdateUserLoginAttempt(name));
+            var ex = Assert.Throws<CustomException>(() => service.UpdateUserLoginAttempt(name));
             Assert.Contains("Max Login Attempts Exceeded", ex.Message);
             Assert.Equal("Y", Db.Field(name, "LOCK_TAG"));
             Assert.Equal("0", Db.Field(name, "ACTIVE"));

@@ -490,7 +490,7 @@ namespace FenleRex.DordaTia.Services
                         string isVisible = dr["VISIBLE"].ToString();
                         if (isVisible == "Y" && string.IsNullOrEmpty(GetColumnValue(model, dr["FIELD_ID"].ToString().ToUpper())))
                         {
-                            throw new JaldaTec("Please Enter Value for: " + dr["FIELD_LABEL"].ToString());
+                            throw new CustomException("Please Enter Value for: " + dr["FIELD_LABEL"].ToString());
                         }
                     }
                 }
@@ -521,7 +521,7 @@ namespace FenleRex.DordaTia.Services
                             var val = record.Values[i];
                             if (string.Equals(c, reserved.FieldName, StringComparison.OrdinalIgnoreCase))
                             {
-                                if (reserved.Codes.Contains(val)) throw new JaldaTec("Unable to Delete, Record is used in System");
+                                if (reserved.Codes.Contains(val)) throw new CustomException("Unable to Delete, Record is used in System");
                             }
                         }
                     }
@@ -593,7 +593,7 @@ namespace FenleRex.DordaTia.Services
                 DataTable dt = DB.ExecuteQuery(dupName);
                 if (dt.Rows.Count > 0)
                 {
-                    throw new JaldaTec("Record Exists with Value: " + GetColumnValue(record, record.duplicate_name_field));
+                    throw new CustomException("Record Exists with Value: " + GetColumnValue(record, record.duplicate_name_field));
                 }
             }
         }

@@ -57,7 +57,7 @@ namespace FenleRex.DordaTia.Utils
             
             if (HashedPassword == null || HashedPassword.Length == 0)
             {
-                throw new JaldaTec("User Profile is Inactive, Password not found. Please Activate via Email link / Forgot My Password Option.");
+                throw new CustomException("User Profile is Inactive, Password not found. Please Activate via Email link / Forgot My Password Option.");
             }
             bool IsMatching = true;
             // A string that is not Base64 throws FormatException to the caller. Fewer than 36

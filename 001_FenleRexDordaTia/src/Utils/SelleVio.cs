@@ -39,12 +39,12 @@ namespace FenleRex.DordaTia.Utils
                 response.Content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
                 response.StatusCode = HttpStatusCode.OK;
             }
-            catch (JaldaTecYesNo ex) { response = FormatResponseForExceptionAsObject(ex, JaldaTecTypes.JaldaTecYesNo, ex.Message, response, "confirm", HttpStatusCode.BadRequest); }
-            catch (JaldaTec ex) { response = FormatResponseForExceptionAsObject(ex, JaldaTecTypes.JaldaTec, ex.Message, response, "warning", HttpStatusCode.BadRequest); }
-            catch (OracleException ex) { response = FormatResponseForExceptionAsText(ex, JaldaTecTypes.OracleException, response); }
-            catch (FileNotFoundException ex) { response = FormatResponseForExceptionAsText(ex, JaldaTecTypes.FileNotFoundException, response); }
-            catch (DirectoryNotFoundException ex) { response = FormatResponseForExceptionAsText(ex, JaldaTecTypes.DirectoryNotFoundException, response); }
-            catch (Exception ex) { response = FormatResponseForExceptionAsText(ex, JaldaTecTypes.Exception, response); }
+            catch (CustomExceptionYesNo ex) { response = FormatResponseForExceptionAsObject(ex, CustomExceptionTypes.CustomExceptionYesNo, ex.Message, response, "confirm", HttpStatusCode.BadRequest); }
+            catch (CustomException ex) { response = FormatResponseForExceptionAsObject(ex, CustomExceptionTypes.CustomException, ex.Message, response, "warning", HttpStatusCode.BadRequest); }
+            catch (OracleException ex) { response = FormatResponseForExceptionAsText(ex, CustomExceptionTypes.OracleException, response); }
+            catch (FileNotFoundException ex) { response = FormatResponseForExceptionAsText(ex, CustomExceptionTypes.FileNotFoundException, response); }
+            catch (DirectoryNotFoundException ex) { response = FormatResponseForExceptionAsText(ex, CustomExceptionTypes.DirectoryNotFoundException, response); }
+            catch (Exception ex) { response = FormatResponseForExceptionAsText(ex, CustomExceptionTypes.Exception, response); }
             return response;
         }
         public HttpResponseMessage GetResponse(ControllerLogic GetDataFromService)
@@ -59,12 +59,12 @@ namespace FenleRex.DordaTia.Utils
                 response.Content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
                 response.StatusCode = HttpStatusCode.OK;
             }
-            catch (JaldaTecYesNo ex) { response = FormatResponseForExceptionAsObject(ex, JaldaTecTypes.JaldaTecYesNo, ex.Message, response, "confirm", HttpStatusCode.BadRequest); }
-            catch (JaldaTec ex) { response = FormatResponseForExceptionAsObject(ex, JaldaTecTypes.JaldaTec, ex.Message, response, "warning", HttpStatusCode.BadRequest); }
-            catch (OracleException ex) { response = FormatResponseForExceptionAsText(ex, JaldaTecTypes.OracleException, response); }
-            catch (FileNotFoundException ex) { response = FormatResponseForExceptionAsText(ex, JaldaTecTypes.FileNotFoundException, response); }
-            catch (DirectoryNotFoundException ex) { response = FormatResponseForExceptionAsText(ex, JaldaTecTypes.DirectoryNotFoundException, response); }
-            catch (Exception ex) { response = FormatResponseForExceptionAsText(ex, JaldaTecTypes.Exception, response); }
+            catch (CustomExceptionYesNo ex) { response = FormatResponseForExceptionAsObject(ex, CustomExceptionTypes.CustomExceptionYesNo, ex.Message, response, "confirm", HttpStatusCode.BadRequest); }
+            catch (CustomException ex) { response = FormatResponseForExceptionAsObject(ex, CustomExceptionTypes.CustomException, ex.Message, response, "warning", HttpStatusCode.BadRequest); }
+            catch (OracleException ex) { response = FormatResponseForExceptionAsText(ex, CustomExceptionTypes.OracleException, response); }
+            catch (FileNotFoundException ex) { response = FormatResponseForExceptionAsText(ex, CustomExceptionTypes.FileNotFoundException, response); }
+            catch (DirectoryNotFoundException ex) { response = FormatResponseForExceptionAsText(ex, CustomExceptionTypes.DirectoryNotFoundException, response); }
+            catch (Exception ex) { response = FormatResponseForExceptionAsText(ex, CustomExceptionTypes.Exception, response); }
             return response;
         }
         public HttpResponseMessage GetResponseWithRateLimit(ControllerLogic GetDataFromService, string ApiRoute, object InputParameters)
@@ -84,14 +84,14 @@ namespace FenleRex.DordaTia.Utils
                 response.Content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
                 response.StatusCode = HttpStatusCode.OK;
             }
-            catch (ZealIPAccessException ex) { response = FormatResponseForExceptionAsObject(ex, JaldaTecTypes.ZealIPAccessException, ex.Message, response, "error", HttpStatusCode.Unauthorized); }
-            catch (ZealRateLimitException ex) { response = FormatResponseForExceptionAsObject(ex, JaldaTecTypes.ZealRateLimitException, ex.Message, response, "error", HttpStatusCode.Forbidden); }
-            catch (JaldaTecYesNo ex) { response = FormatResponseForExceptionAsObject(ex, JaldaTecTypes.JaldaTecYesNo, ex.Message, response, "confirm", HttpStatusCode.BadRequest); }
-            catch (JaldaTec ex) { response = FormatResponseForExceptionAsObject(ex, JaldaTecTypes.JaldaTec, ex.Message, response, "warning", HttpStatusCode.BadRequest); }
-            catch (OracleException ex) { response = FormatResponseForExceptionAsObject(ex, JaldaTecTypes.OracleException, "Database Error. Please Contact Vendor or Refer Logs", response, "error", HttpStatusCode.InternalServerError); }
-            catch (FileNotFoundException ex) { response = FormatResponseForExceptionAsObject(ex, JaldaTecTypes.FileNotFoundException, ex.Message, response, "error", HttpStatusCode.InternalServerError); }
-            catch (DirectoryNotFoundException ex) { response = FormatResponseForExceptionAsText(ex, JaldaTecTypes.DirectoryNotFoundException, response); }
-            catch (Exception ex) { response = FormatResponseForExceptionAsObject(ex, JaldaTecTypes.Exception, ex.Message, response, "error", HttpStatusCode.InternalServerError); }
+            catch (ZealIPAccessException ex) { response = FormatResponseForExceptionAsObject(ex, CustomExceptionTypes.ZealIPAccessException, ex.Message, response, "error", HttpStatusCode.Unauthorized); }
+            catch (ZealRateLimitException ex) { response = FormatResponseForExceptionAsObject(ex, CustomExceptionTypes.ZealRateLimitException, ex.Message, response, "error", HttpStatusCode.Forbidden); }
+            catch (CustomExceptionYesNo ex) { response = FormatResponseForExceptionAsObject(ex, CustomExceptionTypes.CustomExceptionYesNo, ex.Message, response, "confirm", HttpStatusCode.BadRequest); }
+            catch (CustomException ex) { response = FormatResponseForExceptionAsObject(ex, CustomExceptionTypes.CustomException, ex.Message, response, "warning", HttpStatusCode.BadRequest); }
+            catch (OracleException ex) { response = FormatResponseForExceptionAsObject(ex, CustomExceptionTypes.OracleException, "Database Error. Please Contact Vendor or Refer Logs", response, "error", HttpStatusCode.InternalServerError); }
+            catch (FileNotFoundException ex) { response = FormatResponseForExceptionAsObject(ex, CustomExceptionTypes.FileNotFoundException, ex.Message, response, "error", HttpStatusCode.InternalServerError); }
+            catch (DirectoryNotFoundException ex) { response = FormatResponseForExceptionAsText(ex, CustomExceptionTypes.DirectoryNotFoundException, response); }
+            catch (Exception ex) { response = FormatResponseForExceptionAsObject(ex, CustomExceptionTypes.Exception, ex.Message, response, "error", HttpStatusCode.InternalServerError); }
             return response;
         }
         public delegate string FileDownload();
@@ -116,11 +116,11 @@ namespace FenleRex.DordaTia.Utils
                 // sent.
                 response.Content.Headers.ContentLength = fileStream.Length;
             }
-            catch (JaldaTecYesNo ex) { response = FormatResponseForExceptionAsObject(ex, JaldaTecTypes.JaldaTecYesNo, ex.Message, response, "confirm", HttpStatusCode.BadRequest); }
-            catch (JaldaTec ex) { response = FormatResponseForExceptionAsObject(ex, JaldaTecTypes.JaldaTec, ex.Message, response, "warning", HttpStatusCode.BadRequest); }
-            catch (FileNotFoundException ex) { response = FormatResponseForExceptionAsText(ex, JaldaTecTypes.FileNotFoundException, response); }
-            catch (DirectoryNotFoundException ex) { response = FormatResponseForExceptionAsText(ex, JaldaTecTypes.DirectoryNotFoundException, response); }
-            catch (Exception ex) { response = FormatResponseForExceptionAsText(ex, JaldaTecTypes.Exception, response); }
+            catch (CustomExceptionYesNo ex) { response = FormatResponseForExceptionAsObject(ex, CustomExceptionTypes.CustomExceptionYesNo, ex.Message, response, "confirm", HttpStatusCode.BadRequest); }
+            catch (CustomException ex) { response = FormatResponseForExceptionAsObject(ex, CustomExceptionTypes.CustomException, ex.Message, response, "warning", HttpStatusCode.BadRequest); }
+            catch (FileNotFoundException ex) { response = FormatResponseForExceptionAsText(ex, CustomExceptionTypes.FileNotFoundException, response); }
+            catch (DirectoryNotFoundException ex) { response = FormatResponseForExceptionAsText(ex, CustomExceptionTypes.DirectoryNotFoundException, response); }
+            catch (Exception ex) { response = FormatResponseForExceptionAsText(ex, CustomExceptionTypes.Exception, response); }
             return response;
         }
         public HttpResponseMessage GetImage(FileDownload FileLogic)
@@ -135,10 +135,10 @@ namespace FenleRex.DordaTia.Utils
                 // The content type is always image/png, whatever the file holds.
                 response.Content.Headers.ContentType = new MediaTypeHeaderValue("image/png");
             }
-            catch (JaldaTec ex) { response = FormatResponseForExceptionAsObject(ex, JaldaTecTypes.JaldaTec, ex.Message, response, "warning", HttpStatusCode.BadRequest); }
-            catch (FileNotFoundException ex) { response = FormatResponseForExceptionAsText(ex, JaldaTecTypes.FileNotFoundException, response); }
-            catch (DirectoryNotFoundException ex) { response = FormatResponseForExceptionAsText(ex, JaldaTecTypes.DirectoryNotFoundException, response); }
-            catch (Exception ex) { response = FormatResponseForExceptionAsText(ex, JaldaTecTypes.Exception, response); }
+            catch (CustomException ex) { response = FormatResponseForExceptionAsObject(ex, CustomExceptionTypes.CustomException, ex.Message, response, "warning", HttpStatusCode.BadRequest); }
+            catch (FileNotFoundException ex) { response = FormatResponseForExceptionAsText(ex, CustomExceptionTypes.FileNotFoundException, response); }
+            catch (DirectoryNotFoundException ex) { response = FormatResponseForExceptionAsText(ex, CustomExceptionTypes.DirectoryNotFoundException, response); }
+            catch (Exception ex) { response = FormatResponseForExceptionAsText(ex, CustomExceptionTypes.Exception, response); }
             return response;
         }
         private HttpResponseMessage FormatResponseForExceptionAsObject(Exception ex, int ExceptionCode, String message, HttpResponseMessage httpResponseMessage, String status_message = "error", HttpStatusCode status_code = HttpStatusCode.InternalServerError)
@@ -146,7 +146,7 @@ namespace FenleRex.DordaTia.Utils
             httpResponseMessage.StatusCode = status_code;
             // For plain Exception, the "status" field carries the general error message, while
             // "message" keeps ex.Message.
-            if (ExceptionCode == JaldaTecTypes.Exception) status_message = PelnoLor.GetGeneralErrorMessage(ex);
+            if (ExceptionCode == CustomExceptionTypes.Exception) status_message = PelnoLor.GetGeneralErrorMessage(ex);
             ZealRestApiResponseDataModel resp = new ZealRestApiResponseDataModel();
             resp.status = status_message;
             resp.status_code = (int)httpResponseMessage.StatusCode;
@@ -154,7 +154,7 @@ namespace FenleRex.DordaTia.Utils
             httpResponseMessage.Content = new StringContent(JsonConvert.SerializeObject(resp));
             httpResponseMessage.Content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
             // error_type lets clients tell a JSON model reply ("model_resp") from a plain-text one
-            // ("text"). error_obj_code holds the JaldaTecTypes value.
+            // ("text"). error_obj_code holds the CustomExceptionTypes value.
             httpResponseMessage.Content.Headers.Add("error_type", "model_resp");
             httpResponseMessage.Content.Headers.Add("error_obj_code", ExceptionCode.ToString());
             httpResponseMessage.Content.Headers.Add("error_obj_message", message == null ? message : message.Replace("\r", " ").Replace("\n", " "));

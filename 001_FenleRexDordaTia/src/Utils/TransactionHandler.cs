@@ -33,7 +33,7 @@ namespace FenleRex.DordaTia.Utils
                         Transaction.Commit();
 
                 }
-                catch (JaldaTecYesNo ex1)
+                catch (CustomExceptionYesNo ex1)
                 {
                     try { Transaction.Rollback(); }
                     catch (Exception ex2) { }
@@ -42,7 +42,7 @@ namespace FenleRex.DordaTia.Utils
                         LogHelper.WriteError(ex1);
                     throw;
                 }
-                catch (JaldaTec ex1)
+                catch (CustomException ex1)
                 {
                     try { Transaction.Rollback(); }
                     catch (Exception ex2) { }
@@ -104,7 +104,7 @@ namespace FenleRex.DordaTia.Utils
                     Transaction.Rollback();
                     
                 }
-                catch (JaldaTec ex1)
+                catch (CustomException ex1)
                 {
                     try { Transaction.Rollback(); }
                     catch (Exception ex2) { }

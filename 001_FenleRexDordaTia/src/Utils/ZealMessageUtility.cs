@@ -166,11 +166,11 @@ namespace FenleRex.DordaTia.Utils
         {
             MailMessage Message = new MailMessage();
             if (string.IsNullOrEmpty(EmailModel.TOEMAIL))
-                throw new JaldaTec("TOEMAIL not found ");
+                throw new CustomException("TOEMAIL not found ");
             if (string.IsNullOrEmpty(EmailModel.SUBJECT))
-                throw new JaldaTec("SUBJECT not found ");
+                throw new CustomException("SUBJECT not found ");
             if (string.IsNullOrEmpty(EmailModel.BODY))
-                throw new JaldaTec("BODY not found ");
+                throw new CustomException("BODY not found ");
 
             // Recipients are separated by ';'. A trailing ';' leaves an empty entry, and
             // MailAddressCollection.Add rejects it with an exception. The same applies to the CC
@@ -262,7 +262,7 @@ namespace FenleRex.DordaTia.Utils
                 ZealEmail.Credentials = new NetworkCredential(EmailCredentials.Email, EmailCredentials.Password);
                 ZealEmail.EnableSsl = true;
                 // This is a synchronous send. Any SMTP failure is logged and rethrown as a
-                // JaldaTec that carries only a generic message.
+                // CustomException that carries only a generic message.
                 ZealEmail.Send(Message);
                 LogHelper.WriteInfo(" Email Sent Successfully for " + EmailModel.SUBJECT);
             }
@@ -272,7 +272,7 @@ namespace FenleRex.DordaTia.Utils
                 LogHelper.WriteInfo(Msg + ", See Error Log File for Detail ");
                 LogHelper.WriteError(Msg);
                 LogHelper.WriteError(ex);
-                throw new JaldaTec(Msg);
+                throw new CustomException(Msg);
             }
         }
         
@@ -299,7 +299,7 @@ namespace FenleRex.DordaTia.Utils
                 LogHelper.WriteInfo(Msg + ", See Error Log File for Detail ");
                 LogHelper.WriteError(Msg);
                 LogHelper.WriteError(ex);
-                throw new JaldaTec(Msg);
+                throw new CustomException(Msg);
             }
         }
         
@@ -523,29 +523,29 @@ namespace FenleRex.DordaTia.Utils
             // Reads the sender row for this type, not inside the caller's command or transaction.
             // Only the first matching row is used. No row, an empty server, port 0 (including a
             // value that doesn't parse) or an empty address or decrypted password each throw a
-            // JaldaTec naming the type.
+            // CustomException naming the type.
             DataTable _dr = DB.ExecuteQuery(Sql, new OracleParameter[] { new OracleParameter("TYPE_ID", (int)EmailType) });
             if (_dr.Rows.Count > 0)
             {
                 DataRow _row = _dr.Rows[0];
                 ActionResult.SMTPServer = _row["SMTP_SERVER"].ToString();
                 if (string.IsNullOrEmpty(ActionResult.SMTPServer))
-                    throw new JaldaTec("Sender SMTP_SERVER not found for Type: " + (int)EmailType);
+                    throw new CustomException("Sender SMTP_SERVER not found for Type: " + (int)EmailType);
                 ActionResult.SMTPPort = _row["SMTP_PORT"].ToString().ToInt32();
                 if (ActionResult.SMTPPort == 0)
-                    throw new JaldaTec("Sender SMTP_PORT not found for Type: " + (int)EmailType);
+                    throw new CustomException("Sender SMTP_PORT not found for Type: " + (int)EmailType);
                 ActionResult.Email = _row["EMAIL"].ToString();
                 if (string.IsNullOrEmpty(ActionResult.Email))
-                    throw new JaldaTec("Sender EMAIL not found for Type: " + (int)EmailType);
+                    throw new CustomException("Sender EMAIL not found for Type: " + (int)EmailType);
                 ActionResult.Password = ZealEncryption.Decrypt(_row["EMAIL_PWD"].ToString());
                 if (string.IsNullOrEmpty(ActionResult.Password))
-                    throw new JaldaTec("Sender PASSWORD not found for Type: " + (int)EmailType);
+                    throw new CustomException("Sender PASSWORD not found for Type: " + (int)EmailType);
                 ActionResult.EmailTo = _row["EMAIL_TO"].ToString();
                 ActionResult.EmailCC = _row["EMAIL_CC"].ToString();
                 ActionResult.EmailBCC = _row["EMAIL_BCC"].ToString();
             }
             else
-                throw new JaldaTec("Sender Credentials not found for Type: " + (int)EmailType);
+                throw new CustomException("Sender Credentials not found for Type: " + (int)EmailType);
             return ActionResult;
         }
     }

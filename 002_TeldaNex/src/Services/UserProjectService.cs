@@ -117,7 +117,7 @@ namespace TeldaNex.Services
                 }
                 else
                 {
-                    throw new JaldaTec("You can't update this task");
+                    throw new CustomException("You can't update this task");
                 }
             }
             return taskId;
@@ -237,7 +237,7 @@ namespace TeldaNex.Services
             string sql = new StringBuilder("Select COUNT(*) from TASK_MANAGER_T WHERE PARENT_TASK_ID=").Append(record.TASK_ID).Append(" AND ORG_ID=").Append(record.ORG_ID).Append(" AND PROJECT_ID=").Append(record.PROJECT_ID).Append(" AND TASK_STATUS='IP'").ToString();
             if (Convert.ToInt32(DB.ExecuteQuery(sql, command).Rows[0][0].ToString()) > 0)
             {
-                throw new JaldaTec("Please close child tasks first");
+                throw new CustomException("Please close child tasks first");
             }
             sql = new StringBuilder("update TASK_MANAGER_T set TASK_STATUS='C',TASK_CLOSED_BY=:TASK_CLOSED_BY,TASK_ACTUAL_END_DATE=").Append(DateNow).Append(" where TASK_ID=").Append(record.TASK_ID).Append(" AND PROJECT_ID=").Append(record.PROJECT_ID).Append(" AND ORG_ID=").Append(record.ORG_ID).ToString();
             OracleParameter[] parameters = new OracleParameter[]
@@ -401,10 +401,10 @@ namespace TeldaNex.Services
                 sql = "select close_flag from ZP_TASK_STAGE_MAPPING_T where ORG_ID=" + record.ORG_ID.ToString() + " and PROJECT_ID=" + record.PROJECT_ID.ToString() + " and TASK_ID=" + PARENT_TASK_ID + " order by task_stage_id desc";
                 dt = DB.ExecuteQuery(sql, command);
                 if (dt.Rows.Count > 0 && dt.Rows[0][0].ToString() == "Y")
-                    throw new JaldaTec("The stage is closed");
+                    throw new CustomException("The stage is closed");
                 sql = "select TASK_STATUS FROM TASK_MANAGER_T WHERE org_id=" + record.ORG_ID.ToString() + " AND PROJECT_ID=" + record.PROJECT_ID.ToString() + " AND TASK_ID=" + PARENT_TASK_ID;
                 if (DB.ExecuteQuery(sql, command).Rows[0][0].ToString() == "C")
-                    throw new JaldaTec("Parent task is closed. Open parent task first.");
+                    throw new CustomException("Parent task is closed. Open parent task first.");
             }
             else
             {
@@ -412,7 +412,7 @@ namespace TeldaNex.Services
                 dt = DB.ExecuteQuery(sql, command);
                 if (dt.Rows.Count > 0)
                     if (dt.Rows[0][0] != DBNull.Value && dt.Rows[0][0].ToString() == "Y")
-                        throw new JaldaTec("The stage is closed");
+                        throw new CustomException("The stage is closed");
             }
             sql = "update TASK_MANAGER_T set TASK_STATUS='IP',TASK_ACTUAL_END_DATE = null,LAST_UPDATE_DATE=" + DateNow + ",LAST_UPDATED_BY=:LAST_UPDATED_BY";
 
@@ -537,7 +537,7 @@ namespace TeldaNex.Services
             }
             else
             {
-                throw new JaldaTec("You can't delete this record");
+                throw new CustomException("You can't delete this record");
             }
         }
         public void DeleteTask(TaskModel record)
@@ -615,15 +615,15 @@ namespace TeldaNex.Services
             string taskName = record.TASK_NAME;
             if (FileExist)
             {
-                throw new JaldaTec("File already exist");
+                throw new CustomException("File already exist");
             }
             if (record.IsCompleted)
             {
-                throw new JaldaTec("Updates can't be inserted for Completed/Closed tasks .");
+                throw new CustomException("Updates can't be inserted for Completed/Closed tasks .");
             }
             if (loginUserId != taskAssigneeId)
             {
-                throw new JaldaTec("Only task assignee can perform updates.");
+                throw new CustomException("Only task assignee can perform updates.");
             }
 
             this.SaveTaskUpdateFinal(model, record.CREATED_BY, record.TASK_ASSIGNEE, record.TASK_DESC, taskName, command);
@@ -646,11 +646,11 @@ namespace TeldaNex.Services
             TaskModel record = GetTaskInfo(model.TASK_ID, model.ORG_ID, model.PROJECT_ID);
             if (record.IsCompleted)
             {
-                throw new JaldaTec("Updates can't be deleted for a completed/closed task");
+                throw new CustomException("Updates can't be deleted for a completed/closed task");
             }
             if (loginUserId != record.TASK_ASSIGNEE)
             {
-                throw new JaldaTec("Only task assignee can perform updates deletion.");
+                throw new CustomException("Only task assignee can perform updates deletion.");
             }
 
             string sql = "delete from ZP_USER_TASK_UPDATE_T";
@@ -1047,7 +1047,7 @@ namespace TeldaNex.Services
             int uncompletedTasksCount = GetProjectStageUncompletedTasksCount(model);
             if (uncompletedTasksCount > 0)
             {
-                throw new JaldaTec("Project Stage can not be closed because there are some un-completed tasks for this stage. Please complete all tasks before closing the project stage.");
+                throw new CustomException("Project Stage can not be closed because there are some un-completed tasks for this stage. Please complete all tasks before closing the project stage.");
             }
         }
         public void ValidateProjectStageDeletion(TaskModel model)
@@ -1055,7 +1055,7 @@ namespace TeldaNex.Services
             int uncompletedTasksCount = GetProjectStageUncompletedTasksCount(model);
             if (uncompletedTasksCount > 0)
             {
-                throw new JaldaTec("Project Stage can not be deleted because there are some un-completed tasks for this stage. Please complete all tasks before deleting the project stage.");
+                throw new CustomException("Project Stage can not be deleted because there are some un-completed tasks for this stage. Please complete all tasks before deleting the project stage.");
             }
         }
         public int GetProjectStageUncompletedTasksCount(TaskModel model)

@@ -50,7 +50,7 @@ namespace FenleRex.WelneLix.CalvoVio
             return ds;
         }
         /// <summary>
-        /// Writes a JSON error and ends the request. Only the text of a JaldaTec reaches
+        /// Writes a JSON error and ends the request. Only the text of a CustomException reaches
         /// the client; other errors get a generic message.
         /// </summary>
         public static void WriteError(HttpResponse Response, Exception ex)
@@ -60,7 +60,7 @@ namespace FenleRex.WelneLix.CalvoVio
             ZealRestApiResponseDataModel msg = new ZealRestApiResponseDataModel();
             LogHelper.WriteError(ex);
             msg.status = "error";
-            if (ex is JaldaTec)
+            if (ex is CustomException)
                 msg.message = ex.Message;
             else
                 msg.message = "Unable to Open Report, Please Refer logs";

@@ -142,14 +142,14 @@ namespace FenleRex.WelneLix.CalvoVio
         {
             ValidateFileWithoutSize(file);
             if (file.ContentLength > MaxFileSizeBytes)
-                throw new JaldaTec("The file is larger than the allowed size of " + (MaxFileSizeBytes / (1024 * 1024)) + " MB.");
+                throw new CustomException("The file is larger than the allowed size of " + (MaxFileSizeBytes / (1024 * 1024)) + " MB.");
         }
 
         public static void ValidateFileWithoutSize(HttpPostedFile file)
         {
             string extension = Path.GetExtension(file.FileName).ToLower();
             if (!_AllowedExtensions.Contains(extension))
-                throw new JaldaTec("Files of type '" + extension + "' are not allowed. Allowed types: " + AllowedExtensions());
+                throw new CustomException("Files of type '" + extension + "' are not allowed. Allowed types: " + AllowedExtensions());
         }
 
         #endregion Sessions, paths and files

@@ -65,7 +65,7 @@ namespace FenleRex.WelneLix.CalvoVio
             // The address is checked only after the template is found, so a missing template
             // returns quietly even with no address.
             if (string.IsNullOrEmpty(email))
-                throw new JaldaTec("Email Not Found");
+                throw new CustomException("Email Not Found");
 
             EmailMessageDataModel EmailModel = new EmailMessageDataModel();
             EmailModel.ORG_ID = OrgId;

@@ -156,7 +156,7 @@ namespace FenleRex.WelneLix.Controllers
                     if (!string.IsNullOrEmpty(record.Message))
                         apiResponse.message = record.Message;
                 }
-                catch (JaldaTecYesNo ex)
+                catch (CustomExceptionYesNo ex)
                 {
                     LogHelper.WriteError(ex);
                     apiResponse.status = "confirm";
@@ -164,7 +164,7 @@ namespace FenleRex.WelneLix.Controllers
                     apiResponse.message = ex.Message;
                     record.Message = ex.Message;
                 }
-                catch (JaldaTec ex)
+                catch (CustomException ex)
                 {
                     LogHelper.WriteError(ex);
                     apiResponse.status = "warning";
@@ -223,7 +223,7 @@ namespace FenleRex.WelneLix.Controllers
                     if (!string.IsNullOrEmpty(record.Message))
                         apiResponse.message = record.Message;
                 }
-                catch (JaldaTecYesNo ex)
+                catch (CustomExceptionYesNo ex)
                 {
                     LogHelper.WriteError(ex);
                     apiResponse.status = "confirm";
@@ -231,7 +231,7 @@ namespace FenleRex.WelneLix.Controllers
                     apiResponse.message = ex.Message;
                     record.Message = ex.Message;
                 }
-                catch (JaldaTec ex)
+                catch (CustomException ex)
                 {
                     LogHelper.WriteError(ex);
                     apiResponse.status = "warning";
@@ -276,7 +276,7 @@ namespace FenleRex.WelneLix.Controllers
                     if (!string.IsNullOrEmpty(record.Message))
                         apiResponse.message = record.Message;
                 }
-                catch (JaldaTecYesNo ex)
+                catch (CustomExceptionYesNo ex)
                 {
                     LogHelper.WriteError(ex);
                     apiResponse.status = "confirm";
@@ -284,7 +284,7 @@ namespace FenleRex.WelneLix.Controllers
                     apiResponse.message = ex.Message;
                     record.Message = ex.Message;
                 }
-                catch (JaldaTec ex)
+                catch (CustomException ex)
                 {
                     LogHelper.WriteError(ex);
                     apiResponse.status = "warning";

@@ -24,7 +24,7 @@ namespace FenleRex.WelneLix.Controllers
     {
         /// <summary>
         /// Every action wraps its work in a ControllerLogic delegate and hands it to GetResponse. A
-        /// JaldaTec thrown inside the delegate, such as no file or a bad path, reaches that
+        /// CustomException thrown inside the delegate, such as no file or a bad path, reaches that
         /// handler and never escapes the action directly.
         /// </summary>
         private SelleVio RestApi = new SelleVio();
@@ -46,7 +46,7 @@ namespace FenleRex.WelneLix.Controllers
                 DocumentHeaderModelILAS docObj = DocHeaderUtilityILAS.GetDocObjFromReferenceKey(row.p1);
 
                 if (request.Files.Count < 1)
-                    throw new JaldaTec(FenleRex.WelneLix.Labels.GeneralMessages.no_file_selected);
+                    throw new CustomException(FenleRex.WelneLix.Labels.GeneralMessages.no_file_selected);
 
                 string uploadPath = string.Empty;
 
@@ -80,7 +80,7 @@ namespace FenleRex.WelneLix.Controllers
                 DocumentHeaderModelILAS docObj = DocHeaderUtilityILAS.GetDocObjFromReferenceKey(row.p1);
 
                 if (request.Files.Count < 1)
-                    throw new JaldaTec(FenleRex.WelneLix.Labels.GeneralMessages.no_file_selected);
+                    throw new CustomException(FenleRex.WelneLix.Labels.GeneralMessages.no_file_selected);
 
                 string uploadPath = string.Empty;
 
@@ -111,7 +111,7 @@ namespace FenleRex.WelneLix.Controllers
                 string refKey = row.p1;
 
                 if (request.Files.Count < 1)
-                    throw new JaldaTec(FenleRex.WelneLix.Labels.GeneralMessages.no_file_selected);
+                    throw new CustomException(FenleRex.WelneLix.Labels.GeneralMessages.no_file_selected);
 
                 string uploadPath = string.Empty;
 
@@ -159,7 +159,7 @@ namespace FenleRex.WelneLix.Controllers
                 string partnercode = docObj.RefNo;
 
                 if (request.Files.Count < 1)
-                    throw new JaldaTec(FenleRex.WelneLix.Labels.GeneralMessages.no_file_selected);
+                    throw new CustomException(FenleRex.WelneLix.Labels.GeneralMessages.no_file_selected);
 
                 var item = request.Files[0];
                 string uploadPath = Z.GetMainUploadPath(docObj, UploadFileName(item));
@@ -195,7 +195,7 @@ namespace FenleRex.WelneLix.Controllers
                 string partnercode = docObj.RefNo;
 
                 if (request.Files.Count < 1)
-                    throw new JaldaTec(FenleRex.WelneLix.Labels.GeneralMessages.no_file_selected);
+                    throw new CustomException(FenleRex.WelneLix.Labels.GeneralMessages.no_file_selected);
 
                 var item = request.Files[0];
                 // p2 becomes a folder piece, so it goes through PathPart like the file name.
@@ -234,7 +234,7 @@ namespace FenleRex.WelneLix.Controllers
                 string partnercode = docObj.RefNo;
 
                 if (request.Files.Count < 1)
-                    throw new JaldaTec(FenleRex.WelneLix.Labels.GeneralMessages.no_file_selected);
+                    throw new CustomException(FenleRex.WelneLix.Labels.GeneralMessages.no_file_selected);
 
                 var item = request.Files[0];
 
@@ -271,7 +271,7 @@ namespace FenleRex.WelneLix.Controllers
                 docObj = DocHeaderUtilityILAS.GetDocObjHeaderOnly(docObj.ReferenceKey, docObj.RecordType, docObj.DocType, null, false, true, false);
 
                 if (request.Files.Count < 1)
-                    throw new JaldaTec(FenleRex.WelneLix.Labels.GeneralMessages.no_file_selected);
+                    throw new CustomException(FenleRex.WelneLix.Labels.GeneralMessages.no_file_selected);
 
                 var item = request.Files[0];
                 filePath = Z.GetSettlementsUploadPath(docObj, settleid.ToString(), UploadFileName(item));
@@ -304,7 +304,7 @@ namespace FenleRex.WelneLix.Controllers
                 docObj = DocHeaderUtilityILAS.GetDocObjHeaderOnly(docObj.ReferenceKey, docObj.RecordType, docObj.DocType, null, false, true, false); 
 
                 if (request.Files.Count < 1)
-                    throw new JaldaTec(FenleRex.WelneLix.Labels.GeneralMessages.no_file_selected);
+                    throw new CustomException(FenleRex.WelneLix.Labels.GeneralMessages.no_file_selected);
 
                 var item = request.Files[0];
                 filePath = Z.GetTopUpsUploadPath(docObj, PathPart(topupid), UploadFileName(item));
@@ -337,7 +337,7 @@ namespace FenleRex.WelneLix.Controllers
                 docObj = DocHeaderUtilityILAS.GetDocObjHeaderOnly(docObj.ReferenceKey, docObj.RecordType, docObj.DocType, null, false, true, false); 
 
                 if (request.Files.Count < 1)
-                    throw new JaldaTec(FenleRex.WelneLix.Labels.GeneralMessages.no_file_selected);
+                    throw new CustomException(FenleRex.WelneLix.Labels.GeneralMessages.no_file_selected);
 
                 var item = request.Files[0];
                 filePath = Z.GetMoneyTransferUploadPath(docObj, PathPart(moneytransid), UploadFileName(item));
@@ -373,7 +373,7 @@ namespace FenleRex.WelneLix.Controllers
                 docObj = DocHeaderUtilityILAS.GetDocObjHeaderOnly(docObj.ReferenceKey, docObj.RecordType, docObj.DocType, null, false, true, false);
 
                 if (request.Files.Count < 1)
-                    throw new JaldaTec(FenleRex.WelneLix.Labels.GeneralMessages.no_file_selected);
+                    throw new CustomException(FenleRex.WelneLix.Labels.GeneralMessages.no_file_selected);
 
                 var item = request.Files[0];
                 filePath = Z.GetPolicyHoldReleaseUploadPath(docObj, UploadFileName(item));
@@ -410,7 +410,7 @@ namespace FenleRex.WelneLix.Controllers
                 docObj = DocHeaderUtilityILAS.GetDocObjHeaderOnly(docObj.ReferenceKey, docObj.RecordType, docObj.DocType, null, false, true, false);
 
                 if (request.Files.Count < 1)
-                    throw new JaldaTec(FenleRex.WelneLix.Labels.GeneralMessages.no_file_selected);
+                    throw new CustomException(FenleRex.WelneLix.Labels.GeneralMessages.no_file_selected);
 
                 var item = request.Files[0];
                 filePath = Z.GetCaseManagementForProposalUploadPath(docObj, UploadFileName(item));
@@ -446,7 +446,7 @@ namespace FenleRex.WelneLix.Controllers
                 docObj = DocHeaderUtilityILAS.GetDocObjHeaderOnly(docObj.ReferenceKey, docObj.RecordType, docObj.DocType, null, false, true, false);
 
                 if (request.Files.Count < 1)
-                    throw new JaldaTec(FenleRex.WelneLix.Labels.GeneralMessages.no_file_selected);
+                    throw new CustomException(FenleRex.WelneLix.Labels.GeneralMessages.no_file_selected);
 
                 var item = request.Files[0];
                 filePath = Z.GetDuplicatePMDUploadPath(docObj, PathPart(initid), UploadFileName(item));
@@ -478,7 +478,7 @@ namespace FenleRex.WelneLix.Controllers
                 string cd_code = row.p2;
 
                 if (request.Files.Count < 1)
-                    throw new JaldaTec(FenleRex.WelneLix.Labels.GeneralMessages.no_file_selected);
+                    throw new CustomException(FenleRex.WelneLix.Labels.GeneralMessages.no_file_selected);
 
                 var item = request.Files[0];
                 // Both the code and the org come straight from the form and become folder pieces.
@@ -512,7 +512,7 @@ namespace FenleRex.WelneLix.Controllers
                 string code = row.p2;
 
                 if (request.Files.Count < 1)
-                    throw new JaldaTec(FenleRex.WelneLix.Labels.GeneralMessages.no_file_selected);
+                    throw new CustomException(FenleRex.WelneLix.Labels.GeneralMessages.no_file_selected);
 
                 var item = request.Files[0];
                 filePath = Z.GetEffectiveDateforTariff(PathPart(code), UploadFileName(item), PathPart(org));
@@ -544,7 +544,7 @@ namespace FenleRex.WelneLix.Controllers
                 string org = row.p2;
 
                 if (request.Files.Count < 1)
-                    throw new JaldaTec(FenleRex.WelneLix.Labels.GeneralMessages.no_file_selected);
+                    throw new CustomException(FenleRex.WelneLix.Labels.GeneralMessages.no_file_selected);
 
                 var item = request.Files[0];
                 // The file name comes first here, then sub_module, then org. This action calls
@@ -576,7 +576,7 @@ namespace FenleRex.WelneLix.Controllers
                 string org = row.p1;
 
                 if (request.Files.Count < 1)
-                    throw new JaldaTec(FenleRex.WelneLix.Labels.GeneralMessages.no_file_selected);
+                    throw new CustomException(FenleRex.WelneLix.Labels.GeneralMessages.no_file_selected);
 
                 var item = request.Files[0];
 
@@ -584,7 +584,7 @@ namespace FenleRex.WelneLix.Controllers
                 var fileExtension = Path.GetExtension(item.FileName).ToLower();
                 if (!IsValidFileType(fileExtension))
                 {
-                    throw new JaldaTec("Only Image is allowed");
+                    throw new CustomException("Only Image is allowed");
                 }
 
                 // The image-type check above runs before ValidateFile and before the path is
@@ -622,7 +622,7 @@ namespace FenleRex.WelneLix.Controllers
                 (Path.IsPathRooted(value) ||
                  value.Split('/', '\\').Any(s => s.Trim().Length > 1 && s.Trim().TrimEnd('.').Length == 0)))
             {
-                throw new JaldaTec("Invalid file path");
+                throw new CustomException("Invalid file path");
             }
             return value;
         }
@@ -651,7 +651,7 @@ namespace FenleRex.WelneLix.Controllers
                 CommonParamsDataModelForPost row = (CommonParamsDataModelForPost)Newtonsoft.Json.JsonConvert.DeserializeObject<CommonParamsDataModelForPost>(data["UploadDataObj"]);
                 string module = row.p1;
                 if (request.Files.Count < 1)
-                    throw new JaldaTec(FenleRex.WelneLix.Labels.GeneralMessages.no_file_selected);
+                    throw new CustomException(FenleRex.WelneLix.Labels.GeneralMessages.no_file_selected);
                 var item = request.Files[0];
                 var fileExtension = Path.GetExtension(item.FileName).ToLower();
                 filePath = Z.GetPathForInternalAudit(UploadFileName(item), PathPart(module), PathPart(row.p2));
@@ -678,7 +678,7 @@ namespace FenleRex.WelneLix.Controllers
                 CommonParamsDataModelForPost row = (CommonParamsDataModelForPost)Newtonsoft.Json.JsonConvert.DeserializeObject<CommonParamsDataModelForPost>(data["UploadDataObj"]);
                 string claimNo = row.p1;
                 if (request.Files.Count < 1)
-                    throw new JaldaTec(FenleRex.WelneLix.Labels.GeneralMessages.no_file_selected);
+                    throw new CustomException(FenleRex.WelneLix.Labels.GeneralMessages.no_file_selected);
                 var item = request.Files[0];
                 var fileExtension = Path.GetExtension(item.FileName).ToLower();
                 // The first argument is a fixed folder key for this attachment kind. Both the
@@ -707,7 +707,7 @@ namespace FenleRex.WelneLix.Controllers
                 CommonParamsDataModelForPost row = (CommonParamsDataModelForPost)Newtonsoft.Json.JsonConvert.DeserializeObject<CommonParamsDataModelForPost>(data["UploadDataObj"]);
                 string claimNo = row.p1;
                 if (request.Files.Count < 1)
-                    throw new JaldaTec(FenleRex.WelneLix.Labels.GeneralMessages.no_file_selected);
+                    throw new CustomException(FenleRex.WelneLix.Labels.GeneralMessages.no_file_selected);
                 var item = request.Files[0];
                 var fileExtension = Path.GetExtension(item.FileName).ToLower();
                 // The fixed key string chooses the folder for this kind of attachment. Changing
@@ -739,7 +739,7 @@ namespace FenleRex.WelneLix.Controllers
                 string claimNo = row.p1;
 
                 if (request.Files.Count < 1)
-                    throw new JaldaTec(FenleRex.WelneLix.Labels.GeneralMessages.no_file_selected);
+                    throw new CustomException(FenleRex.WelneLix.Labels.GeneralMessages.no_file_selected);
 
                 var item = request.Files[0];
               
@@ -776,7 +776,7 @@ namespace FenleRex.WelneLix.Controllers
                 string claimNo = row.p1;
 
                 if (request.Files.Count < 1)
-                    throw new JaldaTec(FenleRex.WelneLix.Labels.GeneralMessages.no_file_selected);
+                    throw new CustomException(FenleRex.WelneLix.Labels.GeneralMessages.no_file_selected);
 
                 var item = request.Files[0];
 
@@ -814,7 +814,7 @@ namespace FenleRex.WelneLix.Controllers
                 string org = row.p1;
 
                 if (request.Files.Count < 1)
-                    throw new JaldaTec(FenleRex.WelneLix.Labels.GeneralMessages.no_file_selected);
+                    throw new CustomException(FenleRex.WelneLix.Labels.GeneralMessages.no_file_selected);
 
                 var item = request.Files[0];
 
@@ -852,7 +852,7 @@ namespace FenleRex.WelneLix.Controllers
                 string code = row.p2;
 
                 if (request.Files.Count < 1)
-                    throw new JaldaTec(FenleRex.WelneLix.Labels.GeneralMessages.no_file_selected);
+                    throw new CustomException(FenleRex.WelneLix.Labels.GeneralMessages.no_file_selected);
 
                 var item = request.Files[0];
                 // The code and org from the form become folder pieces, with the file name between
@@ -916,7 +916,7 @@ namespace FenleRex.WelneLix.Controllers
                 string code = row.p2;
 
                 if (request.Files.Count < 1)
-                    throw new JaldaTec(FenleRex.WelneLix.Labels.GeneralMessages.no_file_selected);
+                    throw new CustomException(FenleRex.WelneLix.Labels.GeneralMessages.no_file_selected);
 
                 var item = request.Files[0];
                 // The code and org become folder pieces, passed in the same order as the tax

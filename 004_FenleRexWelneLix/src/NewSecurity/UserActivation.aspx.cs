@@ -40,7 +40,7 @@ namespace FenleRex.WelneLix.NewSecurity
             {
                 if (newPass != confirmNewPass)
                 {
-                    throw new JaldaTec(Labels.NewSecurity.UserSetup.passwords_not_match);
+                    throw new CustomException(Labels.NewSecurity.UserSetup.passwords_not_match);
                 }
                 User user = new User();
                 user.USERNAME = username;

@@ -96,7 +96,7 @@ namespace FenleRex.WelneLix.Services
 
         /// <summary>
         /// Sends the request to a lookup by SetupName. Matching is exact and case-sensitive, and an
-        /// unknown name throws JaldaTec. For plain setup tables, the third argument is SQL
+        /// unknown name throws CustomException. For plain setup tables, the third argument is SQL
         /// text appended after the org filter, so it must start with AND or ORDER BY.
         /// </summary>
         public DataTable GetOrgParameterNew(BaseDTO model)
@@ -145,7 +145,7 @@ namespace FenleRex.WelneLix.Services
             else if (model.SetupName == "GetFormula") return GetFormula(model);
             else if (model.SetupName == "LoadBranches") return LoadBranches(model);
 
-            else throw new JaldaTec("Not a valid Parameter Type: " + model.SetupName);
+            else throw new CustomException("Not a valid Parameter Type: " + model.SetupName);
         }
 
         /// <summary>

@@ -654,12 +654,12 @@ namespace FenleRex.WelneLix.Services
         {
             // The SetupName value picks one of the three lookups. Note that "GetTaxCodes" maps to
             // GetTaxCode, not to GetTaxCodes. Any other value, including null, throws a
-            // JaldaTec.
+            // CustomException.
             if (model.SetupName == "GetRegimeIds") return GetRegimeIds(model);
             else if (model.SetupName == "GetTaxCodes") return GetTaxCode(model);
             else if (model.SetupName == "GetJURISDICTIONID") return GetJURISDICTIONID(model);
             else
-                throw new JaldaTec("Not a valid Parameter Type: " + model.SetupName);
+                throw new CustomException("Not a valid Parameter Type: " + model.SetupName);
         }
     }
 }

@@ -369,7 +369,7 @@ namespace FenleRex.WelneLix.Services
             if (dt.Rows.Count > 0)
             {
                 if (Convert.ToInt32(dt.Rows[0][0].ToString()) == 0)
-                    throw new JaldaTec("No module created course can't be published");
+                    throw new CustomException("No module created course can't be published");
             }
         }
 
@@ -381,7 +381,7 @@ namespace FenleRex.WelneLix.Services
             if (dt.Rows.Count > 0)
             {
                 if (Convert.ToInt32(dt.Rows[0][0].ToString()) == 0)
-                    throw new JaldaTec("No feedback mapped against this course.Course can't be published");
+                    throw new CustomException("No feedback mapped against this course.Course can't be published");
             }
         }
 
@@ -414,7 +414,7 @@ namespace FenleRex.WelneLix.Services
                 DataTable dt = DB.ExecuteQuery(query.ToString(),prms);
                 int maxQuizAttempts = Convert.ToInt32(dt.Rows[0][0].ToString());
                 if (maxQuizAttempts == 0)
-                    throw new JaldaTec("Please allow max quiz attempts against this user.");
+                    throw new CustomException("Please allow max quiz attempts against this user.");
 
                 query = new StringBuilder("SELECT * FROM LMS_LEARNER_ALLOW_RETAKE_T").Append(DB.GetWhereFromParam(model.GetParamListWithQuizz.ToArray()));                
                 dt = DB.ExecuteQuery(query.ToString(), model.GetParamListWithQuizz.ToArray(),command);
@@ -448,7 +448,7 @@ namespace FenleRex.WelneLix.Services
                         }
                         else
                         {
-                            throw new JaldaTec("Maximum quiz retake limit for this user is "+ maxQuizAttempts+". Please extend it to allow for retake.");                            
+                            throw new CustomException("Maximum quiz retake limit for this user is "+ maxQuizAttempts+". Please extend it to allow for retake.");                            
                         }
                     }
                 }
@@ -474,11 +474,11 @@ namespace FenleRex.WelneLix.Services
                     {
                         MAX_ATTEMPTS = Convert.ToInt32(dt.Rows[0]["MAX_ATTEMPTS"].ToString());
                         if (TAKE_ID > MAX_ATTEMPTS)
-                            throw new JaldaTec("Quiz retake not allowed");
+                            throw new CustomException("Quiz retake not allowed");
                     }
                     else
                     {
-                        throw new JaldaTec("Quiz retake not allowed");
+                        throw new CustomException("Quiz retake not allowed");
                     }
                 }
             }
@@ -734,7 +734,7 @@ namespace FenleRex.WelneLix.Services
             OracleParameter[] prms = { new OracleParameter("ORG_ID", OrgId), new OracleParameter("COURSE_ID", CourseId) };
             DataTable dt = DB.ExecuteQuery(sbQuery.ToString(), prms, command);
             if (dt.Rows.Count==0)
-                throw new JaldaTec("Course does not exist. Wrong course Id mentioned");
+                throw new CustomException("Course does not exist. Wrong course Id mentioned");
         }
         public void ValidateEmployee(int OrgId, int employeeId, OracleCommand command)
         {
@@ -742,7 +742,7 @@ namespace FenleRex.WelneLix.Services
             OracleParameter[] prms = { new OracleParameter("ORG_ID", OrgId), new OracleParameter("EMPLOYEEID", employeeId) };
             DataTable dt = DB.ExecuteQuery(sbQuery.ToString(), prms, command);
             if (dt.Rows.Count == 0)
-                throw new JaldaTec("Employee does not exist. Wrong Employee Id mentioned");
+                throw new CustomException("Employee does not exist. Wrong Employee Id mentioned");
         }
 
         public DataTable GetOverallQuizzScore(LMSDataModel model)
@@ -985,7 +985,7 @@ namespace FenleRex.WelneLix.Services
             if (dt.Rows.Count > 0)
             {
                 if (Convert.ToInt32(dt.Rows[0][0].ToString()) == 0)
-                    throw new JaldaTec("No Team Member assigned to this courese");
+                    throw new CustomException("No Team Member assigned to this courese");
             }
         }
 

@@ -472,7 +472,7 @@ namespace FenleRex.WelneLix.Services
             OracleParameter[] _params = new OracleParameter[] { new OracleParameter("EMPLOYEEID", employeeId), new OracleParameter("ORG_ID", OrgId) };
             string query = "select Gender from employee WHERE EMPLOYEEID=:EMPLOYEEID AND ORG_ID=:ORG_ID";
             DataTable dt = DB.ExecuteQuery(query, _params);
-            if (dt.Rows.Count == 0) throw new JaldaTec("Employee Gender Not Saved.");
+            if (dt.Rows.Count == 0) throw new CustomException("Employee Gender Not Saved.");
 
             return dt.Rows[0][0].ToString();
         }
@@ -1391,7 +1391,7 @@ namespace FenleRex.WelneLix.Services
             else if (model.SetupName == "LoadCompliance") return LoadCompliance(model);
             else if (model.SetupName == "GetMedicalRequirements") return GetMedicalRequirements(model);
             else if (model.SetupName == "GetCOACode") return GetCOACode(model);
-            else throw new JaldaTec("Not a valid Parameter Type: " + model.SetupName);
+            else throw new CustomException("Not a valid Parameter Type: " + model.SetupName);
 
         }
 

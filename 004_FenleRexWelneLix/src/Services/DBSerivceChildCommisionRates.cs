@@ -22,7 +22,7 @@ namespace FenleRex.WelneLix.Services
             // previous TO_SIZE 500 gives PreVal 500, and a new TO_SIZE of 499 is rejected.
             if (PreVal > 0 && Val < PreVal)
             {
-               throw new FenleRex.DordaTia.Utils.JaldaTec("Commission Rate should be  greater than previous Volumes"); 
+               throw new FenleRex.DordaTia.Utils.CustomException("Commission Rate should be  greater than previous Volumes"); 
             }
         }
 

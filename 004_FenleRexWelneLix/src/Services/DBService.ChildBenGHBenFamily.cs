@@ -29,7 +29,7 @@ namespace FenleRex.WelneLix.Services
             var count = DB.ExecuteQuery(q, command);
             if (Convert.ToInt32(count.Rows[0][0].ToString()) > 0)
             {
-                throw new JaldaTec("Benefit Limit is already applied to this relation.");
+                throw new CustomException("Benefit Limit is already applied to this relation.");
             }
 
             // The duplicate check runs on save only; an update may change the relation without it.
@@ -58,7 +58,7 @@ namespace FenleRex.WelneLix.Services
                 var benefitLimit = memberLimit.Rows[0][0]?.ToString();
                 if (!string.IsNullOrEmpty(benefitLimit))
                 {
-                    throw new JaldaTec("Per Member Benefit Limit is already applied. Please delete it before processing relation wise benefit limit mapping.");
+                    throw new CustomException("Per Member Benefit Limit is already applied. Please delete it before processing relation wise benefit limit mapping.");
 
                 }
             }
@@ -85,7 +85,7 @@ namespace FenleRex.WelneLix.Services
             // A missing or null peril limit reads as 0, so any positive total is then rejected.
             double perilLimit = GetPerilLimit(record,  command);
             if (totalLimit > perilLimit) {
-                throw new JaldaTec($"Sum of all family benefit limit and member limit i-e {totalLimit} can not exceed Peril Limit {perilLimit}.");
+                throw new CustomException($"Sum of all family benefit limit and member limit i-e {totalLimit} can not exceed Peril Limit {perilLimit}.");
             }
         }
 
@@ -135,7 +135,7 @@ namespace FenleRex.WelneLix.Services
             decimal number;
             if (!decimal.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out number))
             {
-                throw new JaldaTec("Invalid numeric value.");
+                throw new CustomException("Invalid numeric value.");
             }
             return number.ToString(CultureInfo.InvariantCulture);
         }

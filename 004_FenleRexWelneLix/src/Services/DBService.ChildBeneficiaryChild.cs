@@ -58,7 +58,7 @@ namespace FenleRex.WelneLix.Services
             var userAge = new InsuredCalculationService().GetItemAge(DOBStr.ToDateTime("dd/MM/yyyy").Value, DateTime.Now, "NA", "A").ToString().ToInt32();
             if (string.IsNullOrEmpty(CNICNo) && userAge >= 18)
             {
-                throw new JaldaTec("Please Enter "+ commonLabels.CNICNo);
+                throw new CustomException("Please Enter "+ commonLabels.CNICNo);
             }
         }
         /// <summary>
@@ -71,7 +71,7 @@ namespace FenleRex.WelneLix.Services
             var userAge = new InsuredCalculationService().GetItemAge(DOBStr.ToDateTime("dd/MM/yyyy").Value, DateTime.Now, "NA", "A").ToString().ToInt32();
             if (userAge < 18 && GetColumnValue(record, "IS_GUARDIAN") == "N")
             {
-                throw new JaldaTec("Age is less than 18, Guardian is required ");
+                throw new CustomException("Age is less than 18, Guardian is required ");
             }
         }
         public void CheckForMinorGuardian(SaveDataModel record, OracleCommand command)
@@ -83,7 +83,7 @@ namespace FenleRex.WelneLix.Services
                 var userAge = new InsuredCalculationService().GetItemAge(DOBStr.ToDateTime("dd/MM/yyyy").Value, DateTime.Now, "NA", "A").ToString().ToInt32();
                 if (userAge < 18)
                 {
-                    throw new JaldaTec("Unable to Save/Update, Guardian Age is less than 18");
+                    throw new CustomException("Unable to Save/Update, Guardian Age is less than 18");
                 }
             }
         }
@@ -113,7 +113,7 @@ namespace FenleRex.WelneLix.Services
             currentSumPercentage = totalPercentageExistingBeneficiaries + currentPolicyHolderPercentage;
             if (currentSumPercentage > 100)
             {
-                throw new JaldaTec("The total percentage must be equal to 100.");
+                throw new CustomException("The total percentage must be equal to 100.");
             }
         }
         /// <summary>

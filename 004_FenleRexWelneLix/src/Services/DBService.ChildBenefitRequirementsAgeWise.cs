@@ -83,7 +83,7 @@ namespace FenleRex.WelneLix.Services
             {
                 if (dt.Rows[0]["ROWCOUNT"].ToString() != "0")
                 {
-                    throw new DordaTia.Utils.JaldaTec("Bigger slab already exists");
+                    throw new DordaTia.Utils.CustomException("Bigger slab already exists");
                 }
             }
         }
@@ -112,7 +112,7 @@ namespace FenleRex.WelneLix.Services
             DataTable dt = DB.ExecuteQuery(sb.ToString(), command);
             if (dt.Rows.Count > 0)
             {
-                throw new DordaTia.Utils.JaldaTec("This Combination already exists ");
+                throw new DordaTia.Utils.CustomException("This Combination already exists ");
             }
         }
 
@@ -153,7 +153,7 @@ namespace FenleRex.WelneLix.Services
             decimal number;
             if (!decimal.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out number))
             {
-                throw new DordaTia.Utils.JaldaTec("Invalid numeric value.");
+                throw new DordaTia.Utils.CustomException("Invalid numeric value.");
             }
             return number.ToString(CultureInfo.InvariantCulture);
         }

@@ -36,7 +36,7 @@ namespace FenleRex.WelneLix.Services
             // Only setting "Y" is blocked; any other value saves whatever the count.
             if (results >= 1 && currentValue == "Y")
             {
-                throw new JaldaTec("A Benefit is already saved with Death Benefit = Yes.  Only one Death Benefit is allowed.");
+                throw new CustomException("A Benefit is already saved with Death Benefit = Yes.  Only one Death Benefit is allowed.");
                 
             }
         }

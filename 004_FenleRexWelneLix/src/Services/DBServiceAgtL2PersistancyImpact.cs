@@ -20,20 +20,20 @@ namespace FenleRex.WelneLix.Services
             // throws on a non-integer IMPACT.
             if ( ! CheckPercentage(record)) // Check Percentage is greater than 100
             {
-                throw new FenleRex.DordaTia.Utils.JaldaTec("Impact Percentage value cannot be greater than 100");
+                throw new FenleRex.DordaTia.Utils.CustomException("Impact Percentage value cannot be greater than 100");
             }
 
             // Equal From and To values pass; only From greater than To is rejected.
             if (! CheckNumber(record)) // Check Figure From is not greater than Figure To
             {
-                throw new FenleRex.DordaTia.Utils.JaldaTec("Figure To should be greater than Figure From");
+                throw new FenleRex.DordaTia.Utils.CustomException("Figure To should be greater than Figure From");
             }
 
             // This check runs on insert only. BeforeUpdate skips it, so an edited range is never
             // compared with its neighbours.
             if (!CheckRecordToValue(record, command)) // Check Figure From is greater than previous Figure To
             {
-                throw new FenleRex.DordaTia.Utils.JaldaTec("Figure From should be greater than previous Figure To");
+                throw new FenleRex.DordaTia.Utils.CustomException("Figure From should be greater than previous Figure To");
             }
         }
         /// <summary>
@@ -43,11 +43,11 @@ namespace FenleRex.WelneLix.Services
         {
             if (! CheckPercentage(record)) // Check Percentage is greater than 100
             {
-                throw new FenleRex.DordaTia.Utils.JaldaTec("Impact Percentage value cannot be greater than 100");
+                throw new FenleRex.DordaTia.Utils.CustomException("Impact Percentage value cannot be greater than 100");
             }
             if (! CheckNumber(record)) // Check Figure From is not greater than Figure To
             {
-                throw new FenleRex.DordaTia.Utils.JaldaTec("Figure To should be greater than Figure From");
+                throw new FenleRex.DordaTia.Utils.CustomException("Figure To should be greater than Figure From");
             }
             
         }

@@ -17,7 +17,7 @@ namespace FenleRex.WelneLix.Services
             {
                 if (string.IsNullOrEmpty(chQID))
                 {
-                    throw new JaldaTec("Please Enter Dependent Question");
+                    throw new CustomException("Please Enter Dependent Question");
                 }
             }
         }
@@ -30,7 +30,7 @@ namespace FenleRex.WelneLix.Services
             {
                 if (string.IsNullOrEmpty(chQID))
                 {
-                    throw new JaldaTec("Please Enter Dependent Question");
+                    throw new CustomException("Please Enter Dependent Question");
                 }
             }
         }

@@ -27,12 +27,12 @@ namespace FenleRex.WelneLix.Services
             {
                 if (GetColumnValue(record, "OFFSET_SL_TYPE") == "")
                 {
-                    throw new JaldaTec("Please Select SL Type");
+                    throw new CustomException("Please Select SL Type");
                 }
 
                 if (GetColumnValue(record, "OFFSET_SL_CODE") == "")
                 {
-                    throw new JaldaTec("Please Select SL Account");
+                    throw new CustomException("Please Select SL Account");
                 }
             }
         }
@@ -51,7 +51,7 @@ namespace FenleRex.WelneLix.Services
                 double currentrecordamount = Convert.ToDouble(s.GetColumnValue(record, "CREDIT_BASE_CURR")) + Convert.ToDouble(s.GetColumnValue(record, "DEBIT_BASE_CURR"));
                 if (currentrecordamount > actualAmount)
                 {
-                    throw new JaldaTec("Total Advice Detail Amount(" + currentrecordamount + ") is greater than Advice Header Amount(" + actualAmount + ")");
+                    throw new CustomException("Total Advice Detail Amount(" + currentrecordamount + ") is greater than Advice Header Amount(" + actualAmount + ")");
                 }
             }
         }
@@ -80,7 +80,7 @@ namespace FenleRex.WelneLix.Services
                     double finalAmt = d2 + currentrecordamount;
                     if (finalAmt > actualAmount)
                     {
-                        throw new JaldaTec("Total Advice Detail Amount(" + finalAmt + ") is greater than Advice Header Amount(" + actualAmount + ")");
+                        throw new CustomException("Total Advice Detail Amount(" + finalAmt + ") is greater than Advice Header Amount(" + actualAmount + ")");
                     }
                 }
             }

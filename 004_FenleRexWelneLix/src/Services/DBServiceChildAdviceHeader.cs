@@ -39,7 +39,7 @@ namespace FenleRex.WelneLix.Services
             if (fyear != Model_ADVICE_HEADER.FISCAL_YEAR)
             {
 
-                throw new JaldaTec("Fiscal Year and Advice date fiscal year are not same");
+                throw new CustomException("Fiscal Year and Advice date fiscal year are not same");
             }
 
             string adviceLockDateCheck = AdviceHeaderUtility.GetFreezedPeriodDate(Model_ADVICE_HEADER.ORG_ID, Model_ADVICE_HEADER.BRANCH_ID, GetColumnValue(record, "ADVICE_DATE"), command);
@@ -72,12 +72,12 @@ namespace FenleRex.WelneLix.Services
             if (fyear != Model_ADVICE_HEADER.FISCAL_YEAR)
             {
 
-                throw new JaldaTec("Fiscal Year and Advice date fiscal year are not same");
+                throw new CustomException("Fiscal Year and Advice date fiscal year are not same");
             }
 
             if (float.Parse(GetColumnValue(record, "ADVICE_AMOUNT")) < 0)
             {
-                throw new JaldaTec("Advice Amount cannot be negative");
+                throw new CustomException("Advice Amount cannot be negative");
             }
 
             string adviceLockDateCheck = AdviceHeaderUtility.GetFreezedPeriodDate(Model_ADVICE_HEADER.ORG_ID, Model_ADVICE_HEADER.BRANCH_ID, GetColumnValue(record, "ADVICE_DATE"), command);
@@ -98,9 +98,9 @@ namespace FenleRex.WelneLix.Services
                 String montH = dt.Rows[0]["V_MONTH"].ToString();
                 String yeaR = dt.Rows[0]["V_YEAR"].ToString();
                 if (yeaR != UpdateYear)
-                    throw new JaldaTec("Advice Year Must Be Same!");
+                    throw new CustomException("Advice Year Must Be Same!");
                 else if (montH != UpdateMonth)
-                    throw new JaldaTec("Advice Month Must Be Same!");
+                    throw new CustomException("Advice Month Must Be Same!");
             }
             #endregion
         }

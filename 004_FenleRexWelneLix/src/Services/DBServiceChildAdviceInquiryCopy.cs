@@ -39,7 +39,7 @@ namespace FenleRex.WelneLix.Services
             if (fyear != Model_ADVICE_HEADER.FISCAL_YEAR)
             {
 
-                throw new JaldaTec("Fiscal Year and Advice date fiscal year are not same");
+                throw new CustomException("Fiscal Year and Advice date fiscal year are not same");
             }
 
             string adviceLockDateCheck = AdviceHeaderUtility.GetFreezedPeriodDate(Model_ADVICE_HEADER.ORG_ID, Model_ADVICE_HEADER.BRANCH_ID, GetColumnValue(record, "ADVICE_DATE"), command);

@@ -96,7 +96,7 @@ namespace FenleRex.WelneLix.Services
 
             if (dt.Rows.Count > 0)
             {
-                throw new JaldaTec("This Combination already exists ");
+                throw new CustomException("This Combination already exists ");
             }
 
 
@@ -119,7 +119,7 @@ namespace FenleRex.WelneLix.Services
 
             if (dt.Rows.Count > 0)
             {
-                if (dt.Rows[0]["ROWCOUNT"].ToString() != "0") throw new JaldaTec("Bigger slab already exists");
+                if (dt.Rows[0]["ROWCOUNT"].ToString() != "0") throw new CustomException("Bigger slab already exists");
             }
         }
 
@@ -147,7 +147,7 @@ namespace FenleRex.WelneLix.Services
 
             if (dt.Rows.Count > 0)
             {
-                throw new JaldaTec("This Combination already exists ");
+                throw new CustomException("This Combination already exists ");
             }
 
 
@@ -170,7 +170,7 @@ namespace FenleRex.WelneLix.Services
 
             if (dt.Rows.Count > 0)
             {
-                if (dt.Rows[0]["ROWCOUNT"].ToString() != "0") throw new JaldaTec("Bigger slab already exists");
+                if (dt.Rows[0]["ROWCOUNT"].ToString() != "0") throw new CustomException("Bigger slab already exists");
             }
         }
     }

@@ -102,7 +102,7 @@ namespace FenleRex.WelneLix.Services
             // the row count.
             if (dt.Rows.Count > 0)
             {
-                throw new JaldaTec("This Combination already exists ");
+                throw new CustomException("This Combination already exists ");
             }
 
             query = "select count(*) ROWCOUNT from GLAS_TREATY_BENEFIT_RATES_T  ";
@@ -122,7 +122,7 @@ namespace FenleRex.WelneLix.Services
 
                 if (dt.Rows[0]["ROWCOUNT"].ToString()  != "0")
                 {
-                    throw new JaldaTec("Bigger slab already exists");
+                    throw new CustomException("Bigger slab already exists");
                 }
             }
         }
@@ -149,7 +149,7 @@ namespace FenleRex.WelneLix.Services
 
             if (dt.Rows.Count > 0)
             {
-                throw new JaldaTec("This Combination already exists ");
+                throw new CustomException("This Combination already exists ");
             }
 
             query = "select count(*) ROWCOUNT from GLAS_TREATY_BENEFIT_RATES_T  ";

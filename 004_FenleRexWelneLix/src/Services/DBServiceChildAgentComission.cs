@@ -47,7 +47,7 @@ namespace FenleRex.WelneLix.Services
             if (dtExist.Rows.Count > 0)
             {
                 if (GetColumnValue(record, "AGENCY_TYPE") == "P") //Allow only for new record
-                    throw new FenleRex.DordaTia.Utils.JaldaTec("Primary Commission already exists");
+                    throw new FenleRex.DordaTia.Utils.CustomException("Primary Commission already exists");
             }
 
             // Check Agent Code
@@ -61,7 +61,7 @@ namespace FenleRex.WelneLix.Services
             var dtAgent = DB.ExecuteQuery(strAgent, command);
 
             if (dtAgent.Rows.Count > 0)
-                throw new FenleRex.DordaTia.Utils.JaldaTec("This Agent Is already exists");
+                throw new FenleRex.DordaTia.Utils.CustomException("This Agent Is already exists");
             
         }
 
@@ -166,7 +166,7 @@ namespace FenleRex.WelneLix.Services
             if (dtExist.Rows.Count > 0)
             {
                 if (GetColumnValue(record, "AGENCY_TYPE") == "P")
-                    throw new FenleRex.DordaTia.Utils.JaldaTec("Primary comssion already exists");
+                    throw new FenleRex.DordaTia.Utils.CustomException("Primary comssion already exists");
             }
         }
 
@@ -185,7 +185,7 @@ namespace FenleRex.WelneLix.Services
             if (dtExist.Rows.Count > 0)
             {
                 if (GetColumnValue(record, "AGENCY_TYPE") == "P")
-                    throw new FenleRex.DordaTia.Utils.JaldaTec("Primary comssion already exists");
+                    throw new FenleRex.DordaTia.Utils.CustomException("Primary comssion already exists");
             }
 
             // PMD - Auto Supervisor  Commission Scheme - Calculate Commission

@@ -17,21 +17,21 @@ namespace FenleRex.WelneLix.Services
         {
             if (!CheckPercentage(record)) // Check Percentage is greater than 100
             {
-                throw new FenleRex.DordaTia.Utils.JaldaTec("Impact Percentage value cannot be greater than 100");
+                throw new FenleRex.DordaTia.Utils.CustomException("Impact Percentage value cannot be greater than 100");
             }
 
             if (!CheckNumber(record)) // Check Number From is not greater than Number To
             {
-                throw new FenleRex.DordaTia.Utils.JaldaTec("Number To should be greater than Number From");
+                throw new FenleRex.DordaTia.Utils.CustomException("Number To should be greater than Number From");
             }
             // The error text depends on the category: PRD reports Number fields, and any other
             // category reports Figure fields.
             if (!CheckRecordToValue(record, command)) // Check Number From is greater than previous Number To
             {
                 if (GetColumnValue(record, "IMPACT_CATEGORY")=="PRD")
-                    throw new FenleRex.DordaTia.Utils.JaldaTec("Number From should be greater than previous Number To");
+                    throw new FenleRex.DordaTia.Utils.CustomException("Number From should be greater than previous Number To");
                 else
-                    throw new FenleRex.DordaTia.Utils.JaldaTec("Figure From should be greater than previous Figure To");
+                    throw new FenleRex.DordaTia.Utils.CustomException("Figure From should be greater than previous Figure To");
             }
 
         }
@@ -42,11 +42,11 @@ namespace FenleRex.WelneLix.Services
         {
             if (!CheckPercentage(record)) // Check Percentage is greater than 100
             {
-                throw new FenleRex.DordaTia.Utils.JaldaTec("Impact Percentage value cannot be greater than 100");
+                throw new FenleRex.DordaTia.Utils.CustomException("Impact Percentage value cannot be greater than 100");
             }
             if (!CheckNumber(record)) // Check Number From is not greater than Number To
             {
-                throw new FenleRex.DordaTia.Utils.JaldaTec("Number To should be greater than Number From");
+                throw new FenleRex.DordaTia.Utils.CustomException("Number To should be greater than Number From");
             }
          }
         public bool CheckPercentage(SaveDataModel record)

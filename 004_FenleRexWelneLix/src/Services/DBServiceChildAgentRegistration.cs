@@ -49,7 +49,7 @@ namespace FenleRex.WelneLix.Services
                     foreach (var column in record.Columns)
                     {
                         if(column != "ACTIVE" && base.GetColumnValue(record,column) != res.Rows[0][column].ToString())
-                            throw new JaldaTec("Record can't be updated.");
+                            throw new CustomException("Record can't be updated.");
                     }
                 }    
             }
@@ -78,11 +78,11 @@ namespace FenleRex.WelneLix.Services
                 // is required before any row is written.
                 if (string.IsNullOrEmpty(record.custom_field3))
                 {
-                    throw new JaldaTec("Please select at least one branch for mapping. ");
+                    throw new CustomException("Please select at least one branch for mapping. ");
                 }
                 if (UserNameExist(USERNAME, command))
                 {
-                    throw new JaldaTec("This username already exist");
+                    throw new CustomException("This username already exist");
                 }
 
                 //user creation
@@ -135,7 +135,7 @@ namespace FenleRex.WelneLix.Services
                                 " + SqlText(USERNAME) + "," + SqlText(ORG_ID) + "," + SqlText(branch_id) + ",'" + UserGlobals.GetUserName() + "'," + MilaRo.GetSysdateSyntax() + ",'U')";
                     DB.ExecuteDML(query, command);
                 }
-                // If sending fails, a JaldaTec is thrown after the inserts above, so whether they
+                // If sending fails, a CustomException is thrown after the inserts above, so whether they
                 // persist depends on the caller's handling of the command's transaction.
                 SendActivationEmail(USERNAME, AGENT_NAME, EMAIL, command);
                 SetColumnValue(record, "ACTIVE", "Y");
@@ -187,7 +187,7 @@ namespace FenleRex.WelneLix.Services
             catch (Exception e)
             {
                 LogHelper.WriteError(e);
-                throw new JaldaTec(UserSetup.unable_to_send_act_email);
+                throw new CustomException(UserSetup.unable_to_send_act_email);
             }
         }
 

@@ -15,7 +15,7 @@ namespace FenleRex.WelneLix.Services
             // throw before the check.
             if (Convert.ToInt32(GetColumnValue(record, "BONUS_PERCENTAGE")) > 100) // Check Commission persantage is greater than 100
             {
-                throw new FenleRex.DordaTia.Utils.JaldaTec("Commission Percentage value cannot be greater than 100");
+                throw new FenleRex.DordaTia.Utils.CustomException("Commission Percentage value cannot be greater than 100");
             }
 
         }
@@ -23,7 +23,7 @@ namespace FenleRex.WelneLix.Services
         {
             if (Convert.ToInt32(GetColumnValue(record, "BONUS_PERCENTAGE")) > 100) // Check Commission persantage is greater than 100
             {
-                throw new FenleRex.DordaTia.Utils.JaldaTec("Commission Percentage value cannot be greater than 100");
+                throw new FenleRex.DordaTia.Utils.CustomException("Commission Percentage value cannot be greater than 100");
             }
         }
     }

@@ -22,7 +22,7 @@ namespace FenleRex.WelneLix.Services
           
             if (!CheckRecordToValue(record, command)) // Check same ratio range already exists
               {
-                throw new FenleRex.DordaTia.Utils.JaldaTec("Same Ratio From And To Already Exists");
+                throw new FenleRex.DordaTia.Utils.CustomException("Same Ratio From And To Already Exists");
             }
         }
        /// <summary>

@@ -37,7 +37,7 @@ namespace FenleRex.WelneLix.Services
             DataTable dt = DB.ExecuteQuery(query, parameters, command);
             if (Convert.ToInt32(dt.Rows[0][0].ToString()) > 0)
             {
-                throw new JaldaTec("Record already exists.");
+                throw new CustomException("Record already exists.");
             }
         }
 

@@ -21,7 +21,7 @@ namespace FenleRex.WelneLix.Services
         {
             if (CheckMappingExist(record, command))
             {
-                throw new JaldaTec("Line of business mapping already exist for this application ");
+                throw new CustomException("Line of business mapping already exist for this application ");
             }
         }
         public override void AfterUpdate(SaveDataModel record, OracleCommand command)

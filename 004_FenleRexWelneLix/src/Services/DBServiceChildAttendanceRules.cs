@@ -36,12 +36,12 @@ namespace FenleRex.WelneLix.Services
             // This check runs only on save. An update keeps its flag without being tested here.
             if (reminderRowCount > 0)
             {
-                throw new JaldaTec("Unable to save record because an Active Attendance Rule already exists.");
+                throw new CustomException("Unable to save record because an Active Attendance Rule already exists.");
             }
 
             if (arrWeekend.Length == 0)
             {
-                throw new JaldaTec("Select Weekend");
+                throw new CustomException("Select Weekend");
             }
 
             // Both columns get the same text, e.g. entries "a" and "b" give "a,b".
@@ -61,7 +61,7 @@ namespace FenleRex.WelneLix.Services
 
             if (arrWeekend.Length == 0)
             {
-                throw new JaldaTec("Select Weekend");
+                throw new CustomException("Select Weekend");
             }
 
             string combinedValues = string.Join(",", arrWeekend);

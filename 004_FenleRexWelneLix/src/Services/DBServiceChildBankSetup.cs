@@ -40,7 +40,7 @@ namespace FenleRex.WelneLix.Services
                 bool isCorrectEmail = Regex.IsMatch(GetColumnValue(record, "EMAIL"), @"\A(?:[a-z0-9!#$%&'*+/=?^_`{|}~-]+(?:\.[a-z0-9!#$%&'*+/=?^_`{|}~-]+)*@(?:[a-z0-9](?:[a-z0-9-]*[a-z0-9])?\.)+[a-z0-9](?:[a-z0-9-]*[a-z0-9])?)\Z", RegexOptions.IgnoreCase);
                 if (!isCorrectEmail)
                 {
-                    throw new JaldaTec("Invalid Email Address");
+                    throw new CustomException("Invalid Email Address");
                 }
             }
             if (!string.IsNullOrEmpty(GetColumnValue(record, "FAX_NUMBER")))
@@ -51,7 +51,7 @@ namespace FenleRex.WelneLix.Services
                 bool isCorrectFaxNumber = Regex.IsMatch(GetColumnValue(record, "FAX_NUMBER"), @"^\+?(\d[\d-. ]+)?(\([\d-. ]+\))?[\d-. ]+\d$");
                 if (!isCorrectFaxNumber)
                 {
-                    throw new JaldaTec("Invalid Contact Number ");
+                    throw new CustomException("Invalid Contact Number ");
                 }
             }
             if (!string.IsNullOrEmpty(GetColumnValue(record, "CONTACT_NUMBER")))
@@ -59,7 +59,7 @@ namespace FenleRex.WelneLix.Services
                 bool isCorrectContactNumber = Regex.IsMatch(GetColumnValue(record, "CONTACT_NUMBER"), @"^\+?(\d[\d-. ]+)?(\([\d-. ]+\))?[\d-. ]+\d$");
                 if (!isCorrectContactNumber)
                 {
-                    throw new JaldaTec("Invalid Contact Number ");
+                    throw new CustomException("Invalid Contact Number ");
                 }
             }
 

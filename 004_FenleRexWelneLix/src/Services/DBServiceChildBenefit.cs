@@ -28,7 +28,7 @@ namespace FenleRex.WelneLix.Services
 
             if (isOpd == "Y" && isMaternity == "Y")
             {
-                throw new JaldaTec("Either OPD or Maternity may be marked as YES.");
+                throw new CustomException("Either OPD or Maternity may be marked as YES.");
             }
 
         }

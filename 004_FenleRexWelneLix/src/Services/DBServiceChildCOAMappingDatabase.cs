@@ -19,7 +19,7 @@ namespace FenleRex.WelneLix.Services {
             qry = qry + " and MAPPING_KEY='" + EscapeSqlValue(GetColumnValue(record, "MAPPING_KEY")) + "' ";
             DataTable dt = DB.ExecuteQuery(qry, command);
             if (dt.Rows.Count > 0) {
-                throw new JaldaTec("Record Exists in Stage2. Unable to Delete This Record. ");
+                throw new CustomException("Record Exists in Stage2. Unable to Delete This Record. ");
             }
         }
 

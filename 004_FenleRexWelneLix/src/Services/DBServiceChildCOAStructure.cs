@@ -21,7 +21,7 @@ namespace FenleRex.WelneLix.Services {
             if (dt.Rows.Count > 0) {
                 // Example: previous length 4 means 4 or less is rejected and 5 or more passes.
                 if (Int32.Parse(dt.Rows[0]["LEVEL_LENGTH"].ToString())>=Int32.Parse(GetColumnValue(record, "LEVEL_LENGTH"))) {
-                    throw new JaldaTec("Level Lenght must be greater than previous level's level length");
+                    throw new CustomException("Level Lenght must be greater than previous level's level length");
                 }
             }
         }
@@ -36,7 +36,7 @@ namespace FenleRex.WelneLix.Services {
             DataTable dt =DB.ExecuteQuery(qry, orclParams);
             if (dt.Rows.Count > 0) {
                 if (Int32.Parse(dt.Rows[0]["LEVEL_LENGTH"].ToString()) >= Int32.Parse(GetColumnValue(record, "LEVEL_LENGTH"))) {
-                    throw new JaldaTec("Level Lenght must be greater than previous level's level length");
+                    throw new CustomException("Level Lenght must be greater than previous level's level length");
                 }
             }
         }

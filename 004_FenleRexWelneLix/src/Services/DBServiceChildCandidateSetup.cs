@@ -38,7 +38,7 @@ namespace FenleRex.WelneLix.Services
             Int32 countCnic= Convert.ToInt32(DB.ExecuteQuery(cnicExistingCandidate, parameters, command).Rows[0][0]);
             if (countCnic > 0)
             {
-                throw new JaldaTec("Candidate already exists with same CNIC");
+                throw new CustomException("Candidate already exists with same CNIC");
             }
             
 

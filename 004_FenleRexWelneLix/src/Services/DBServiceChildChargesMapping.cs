@@ -30,7 +30,7 @@ namespace FenleRex.WelneLix.Services
 
                 // Equal amounts are rejected, so min must be strictly below max.
                 if (min >= max)
-                    throw new JaldaTec("Minimum amount must always be less than the Maximum Amount.");
+                    throw new CustomException("Minimum amount must always be less than the Maximum Amount.");
             }
 
         }

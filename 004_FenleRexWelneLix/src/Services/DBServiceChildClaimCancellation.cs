@@ -31,7 +31,7 @@ namespace FenleRex.WelneLix.Services
             int count = Convert.ToInt32(dt.Rows[0][0].ToString());
             if (count > 0)
             {
-                throw new JaldaTec("Title already exists. Please enter some other title.");
+                throw new CustomException("Title already exists. Please enter some other title.");
             }
         }
 

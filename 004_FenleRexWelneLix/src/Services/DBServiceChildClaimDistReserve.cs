@@ -41,7 +41,7 @@ namespace FenleRex.WelneLix.Services
             int reserveAmount = GetReserveAmount(orgId, branchId, subProductCode, claimNo, reserveId);
             if (benefitAmount > reserveAmount)
             {
-                throw new JaldaTec("Benefit Amount must be less than Reserve Amount.");
+                throw new CustomException("Benefit Amount must be less than Reserve Amount.");
             }
 
             int previouslyBenefitAmount = GetTotalBenefitAmount(orgId, branchId, subProductCode, claimNo, reserveId);
@@ -50,13 +50,13 @@ namespace FenleRex.WelneLix.Services
                 previouslyBenefitAmount -= GetReplacedBenefitAmount(record, orgId, branchId, subProductCode, claimNo, reserveId, command);
             if (previouslyBenefitAmount > reserveAmount)
             {
-                throw new JaldaTec("Cannot save because the previously saved Benefit amount is greater than the Reserve Amount.");
+                throw new CustomException("Cannot save because the previously saved Benefit amount is greater than the Reserve Amount.");
             }
 
             int sumBenefitAmount = previouslyBenefitAmount + benefitAmount;
             if (sumBenefitAmount > reserveAmount)
             {
-                throw new JaldaTec("Cannot Save because the Entered Benefit Amount and the Sum of Previously Saved Benefit Amount is greater than the Reserve Amount.");
+                throw new CustomException("Cannot Save because the Entered Benefit Amount and the Sum of Previously Saved Benefit Amount is greater than the Reserve Amount.");
             }
         }
 

@@ -107,17 +107,17 @@ namespace FenleRex.WelneLix.Services
             int settlementAmount = GetSettlementAmount(orgId, branchId, subProductCode, claimNo, setlementId);
             if (benefitAmount > settlementAmount)
             {
-                throw new JaldaTec("Benefit Amount must be less than Settlement Amount.");
+                throw new CustomException("Benefit Amount must be less than Settlement Amount.");
             }
             int previouslyBenefitAmount = GetTotalBenefitAmount(orgId, branchId, subProductCode, claimNo, setlementId);
             if (previouslyBenefitAmount > settlementAmount)
             {
-                throw new JaldaTec("Cannot save because the previously saved Benefit amount is greater than the Settlement Amount.");
+                throw new CustomException("Cannot save because the previously saved Benefit amount is greater than the Settlement Amount.");
             }
             int sumBenefitAmount = previouslyBenefitAmount + benefitAmount;
             if (sumBenefitAmount > settlementAmount)
             {
-                throw new JaldaTec("Cannot Save because the Entered Benefit Amount and the Sum of Previously Saved Benefit Amount is greater than the Settlement Amount.");
+                throw new CustomException("Cannot Save because the Entered Benefit Amount and the Sum of Previously Saved Benefit Amount is greater than the Settlement Amount.");
             }
         }
 

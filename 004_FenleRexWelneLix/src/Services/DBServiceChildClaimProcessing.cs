@@ -70,7 +70,7 @@ namespace FenleRex.WelneLix.Services
                 claimModel.EndorsmentNo = Convert.ToInt32(record.custom_field1);
                 claimModel.CLAIM_YEAR = compModel.CLAIM_YEAR;
                 if (GetColumnValue(record, "TOTAL_DAYS") == "" || GetColumnValue(record, "TOTAL_DAYS") == null)
-                    throw new JaldaTec("Total Days not found");
+                    throw new CustomException("Total Days not found");
                 int totalDays = Convert.ToInt32(GetColumnValue(record, "TOTAL_DAYS"));
                 int monthlyMaxAmount = GetMonthlyMaxAmount(claimModel, benefitCode);
                 int roundingValue = utilService.GetClaimAmountRounding(compModel.OrgId, Convert.ToInt32(compModel.SubProductCode), compModel.AppId);
@@ -183,19 +183,19 @@ namespace FenleRex.WelneLix.Services
             bool isAlreadyRetired = IsAlreadyRetired(compModel.InsuredId, compModel.OrgId, compModel.BranchId, compModel.EventDate, policyDataType, command);
             if (isAlreadyRetired)
             {
-                throw new JaldaTec("Claim Registration Cancelled because the Insured Person is already retired.");
+                throw new CustomException("Claim Registration Cancelled because the Insured Person is already retired.");
             }
 
             bool hasJoinedAfterEvent = IsJoinedBeforeEvent(compModel.InsuredId, compModel.OrgId, compModel.BranchId, compModel.EventDate, policyDataType, command);
             if (!hasJoinedAfterEvent)
             {
-                throw new JaldaTec("Claim Registration Cancelled because the Insured Person has joined after the Event has happened.");
+                throw new CustomException("Claim Registration Cancelled because the Insured Person has joined after the Event has happened.");
             }
 
             bool hasEffectiveAfterEvent = IsEffectiveBeforeEvent(compModel.InsuredId, compModel.OrgId, compModel.BranchId, compModel.EventDate, policyDataType, command);
             if (!hasEffectiveAfterEvent)
             {
-                throw new JaldaTec("Claim Registration Cancelled because the Effective Date of Insured Person is later than the Event Date. Effective Date must be earlier than the Event Date.");
+                throw new CustomException("Claim Registration Cancelled because the Effective Date of Insured Person is later than the Event Date. Effective Date must be earlier than the Event Date.");
             }
 
             PeriodSetupDataModel period = DocHeaderUtility.GetPeriodInfo(compModel.OrgId, compModel.BranchId, compModel.AppId, compModel.EventDate, command);

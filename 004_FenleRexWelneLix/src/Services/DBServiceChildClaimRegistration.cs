@@ -183,15 +183,15 @@ namespace FenleRex.WelneLix.Services {
         public void ValidateEventAndReportingDate(string EventDate, string ReportingDate) {
 
             if (string.IsNullOrEmpty(EventDate))
-                throw new JaldaTec("Please Enter Event Date");
+                throw new CustomException("Please Enter Event Date");
 
             if (string.IsNullOrEmpty(ReportingDate))
-                throw new JaldaTec("Please Enter Reporting Date");
+                throw new CustomException("Please Enter Reporting Date");
 
             // Equal dates pass; only a reporting date strictly earlier than the event date is
             // rejected.
             if (EventDate.ToDateTime("dd/MM/yyyy").Value > ReportingDate.ToDateTime("dd/MM/yyyy").Value)
-                throw new JaldaTec("Reporting Date can't be before event date");
+                throw new CustomException("Reporting Date can't be before event date");
         }
     }
 }

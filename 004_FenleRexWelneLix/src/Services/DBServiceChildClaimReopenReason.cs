@@ -22,7 +22,7 @@ namespace FenleRex.WelneLix.Services {
             qry = qry + " and CLAIM_REOPEN_CODE<>'" + EscapeSqlValue(GetColumnValue(record, "CLAIM_REOPEN_CODE")) + "' ";
             DataTable dt = DB.ExecuteQuery(qry,command);
             if (Convert.ToInt32(dt.Rows[0][0].ToString()) > 0) {
-                throw new JaldaTec("Title already exists. Please enter some other title.");
+                throw new CustomException("Title already exists. Please enter some other title.");
             }
         }
         public override void BeforeSave(SaveDataModel record, OracleCommand command) {

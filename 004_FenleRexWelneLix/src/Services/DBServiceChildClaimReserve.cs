@@ -43,14 +43,14 @@ namespace FenleRex.WelneLix.Services {
             // The limit is the sum over all of the claim's benefits, not only the benefit this
             // reserve is for.
             if (reserveAmount > totalBenefitClaimAmount) {
-                throw new JaldaTec("Entered Reserve Amount is greater than Benefit Claim Amount. It must be smaller than or equal to Total Benefit Claim Amount.");
+                throw new CustomException("Entered Reserve Amount is greater than Benefit Claim Amount. It must be smaller than or equal to Total Benefit Claim Amount.");
             }
             if (previousSavedReserveAmount > totalBenefitClaimAmount) {
-                throw new JaldaTec("Sum of previously save Benefit Claim Amount is greater tha Benefit Claim Amount.");
+                throw new CustomException("Sum of previously save Benefit Claim Amount is greater tha Benefit Claim Amount.");
             }
 
             if (totalReserveAmount > totalBenefitClaimAmount) {
-                throw new JaldaTec("The sum of entered Reserve Amount and Previously saved Reserve amount is greateer than the Benefit Claim Amount.");
+                throw new CustomException("The sum of entered Reserve Amount and Previously saved Reserve amount is greateer than the Benefit Claim Amount.");
             }
         }
 

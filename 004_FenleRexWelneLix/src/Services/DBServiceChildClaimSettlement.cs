@@ -92,13 +92,13 @@ namespace FenleRex.WelneLix.Services {
 
             // Only an assessment with status "A" can be settled against.
             if (status != "A") {
-                throw new JaldaTec("Claim Assessment must be approved in order to create Assessment.");
+                throw new CustomException("Claim Assessment must be approved in order to create Assessment.");
             }
 
             double claimAmount = Convert.ToDouble(DB.ExecuteQuery(qry, command).Rows[0][0].ToString());
             // A total equal to the approved amount passes; only going over it is rejected.
             if (settlementAmount > claimAmount)
-                throw new JaldaTec("Settlement Amount or Sum of All Settlement Amounts must be less than approved assessment Amount");
+                throw new CustomException("Settlement Amount or Sum of All Settlement Amounts must be less than approved assessment Amount");
         }
 
         public void ChangeClaimStatus(SaveDataModel record, string status, OracleCommand command) {

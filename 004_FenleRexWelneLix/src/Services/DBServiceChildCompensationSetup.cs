@@ -25,14 +25,14 @@ namespace FenleRex.WelneLix.Services
                 // saved, since the count does not exclude its own id.
                 if(TargetExist(record) == true )
                 {
-                    throw new JaldaTec("Target already exist for this designation ");
+                    throw new CustomException("Target already exist for this designation ");
                 }
             }
             else if(compensation_id != null)
             {
                 if (CompensationExist(record) == true)
                 {
-                    throw new JaldaTec("Compensation already exist for this designation ");
+                    throw new CustomException("Compensation already exist for this designation ");
                 }
 
             }           

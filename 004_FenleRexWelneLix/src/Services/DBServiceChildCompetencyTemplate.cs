@@ -25,7 +25,7 @@ namespace FenleRex.WelneLix.Services
             // count() always returns one row, so Rows[0] is present even when nothing matches.
             if (Convert.ToInt32(dt.Rows[0][0].ToString()) > 0)
             {
-                throw new JaldaTec("You cannot delete this Record.");
+                throw new CustomException("You cannot delete this Record.");
             }
         }
         public override void BeforeDelete(SaveDataModel record, OracleCommand command)

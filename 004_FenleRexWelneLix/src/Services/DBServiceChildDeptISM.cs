@@ -30,7 +30,7 @@ namespace FenleRex.WelneLix.Services
             int cnt = DB.ExecuteQuery(q, p, command).Rows[0][0].ToString().ToInt32();
             if (cnt > 0)
             {
-                throw new JaldaTec("This ISM is being used in ticket sub type(s). Please delete the related ticket sub type(s) first or remove the dependency.");
+                throw new CustomException("This ISM is being used in ticket sub type(s). Please delete the related ticket sub type(s) first or remove the dependency.");
 
             }
         }

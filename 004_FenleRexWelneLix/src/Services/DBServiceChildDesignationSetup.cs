@@ -62,7 +62,7 @@ namespace FenleRex.WelneLix.Services
             if (Dt.Rows.Count > 0)
             {
                 
-                    throw new FenleRex.DordaTia.Utils.JaldaTec("Same Designation And Level Already Exits !");
+                    throw new FenleRex.DordaTia.Utils.CustomException("Same Designation And Level Already Exits !");
                 
             }
 

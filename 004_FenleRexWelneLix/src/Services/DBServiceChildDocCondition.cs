@@ -34,7 +34,7 @@ namespace FenleRex.WelneLix.Services
             if (dt.Rows.Count > 0)
             {
                 if (Convert.ToInt32(dt.Rows[0][0].ToString()) > 0) 
-                    throw new FenleRex.DordaTia.Utils.JaldaTec("Condition already exist");
+                    throw new FenleRex.DordaTia.Utils.CustomException("Condition already exist");
             }
         }
 

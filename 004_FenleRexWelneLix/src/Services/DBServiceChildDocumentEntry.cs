@@ -173,7 +173,7 @@ namespace FenleRex.WelneLix.Services
             }
 
             if (wakalaPerc > 0 && (discNoWk > 0 || discAmtNoWk > 0)) {
-                throw new JaldaTec("Discount With No Wakala Is Not Applicable For Wakala Percentage Greather Then Zero");
+                throw new CustomException("Discount With No Wakala Is Not Applicable For Wakala Percentage Greather Then Zero");
             }
 
 
@@ -243,7 +243,7 @@ namespace FenleRex.WelneLix.Services
                     {
                         if (string.IsNullOrEmpty(dhm.AlterationDate))
                         {
-                            throw new JaldaTec("Alteration Effective Date not found.");
+                            throw new CustomException("Alteration Effective Date not found.");
                         }
 
                         DateTime AlterationDate = (dhm.AlterationDate.ToDateTime("dd/MM/yyyy")).Value;

@@ -26,7 +26,7 @@ namespace FenleRex.WelneLix.Services
                 new OracleParameter("docType", GetColumnValue(record, "DOC_TYPE")));
             if (Convert.ToInt32(dt.Rows[0][0].ToString()) > 0)
             {
-                throw new JaldaTec("Record already exists.");
+                throw new CustomException("Record already exists.");
             }
         }
 

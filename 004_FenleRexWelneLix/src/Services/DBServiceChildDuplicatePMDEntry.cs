@@ -20,7 +20,7 @@ namespace FenleRex.WelneLix.Services
             DateTime CheckDateR = RequestDate.ToDateTime("dd/MM/yyyy").Value;
             if (CheckDateS < CheckDateR)
             {
-                throw new JaldaTec("Request Date must be Less than or equal to Process Date");
+                throw new CustomException("Request Date must be Less than or equal to Process Date");
             }
         }
         public override void BeforeSave(SaveDataModel record, OracleCommand command)
@@ -42,18 +42,18 @@ namespace FenleRex.WelneLix.Services
                 {
                     if (!(SURRENDER_CHARGES > 0))
                     {
-                        throw new JaldaTec("Duplicate PMD Charges must be Greater than 0");
+                        throw new CustomException("Duplicate PMD Charges must be Greater than 0");
                     }
                     if (string.IsNullOrEmpty(CHARGES_TO))
                     {
-                        throw new JaldaTec("Please Select Charge To");
+                        throw new CustomException("Please Select Charge To");
                     }
                 }
                 if (CHARGES_APPLICABLE_TAG == "Y")
                 {
                     if (string.IsNullOrEmpty(SETT_REMARKS))
                     {
-                        throw new JaldaTec("Please Enter Waived Reason");
+                        throw new CustomException("Please Enter Waived Reason");
                     }
                 }
             }

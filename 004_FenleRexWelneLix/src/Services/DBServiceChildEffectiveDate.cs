@@ -30,7 +30,7 @@ namespace FenleRex.WelneLix.Services
             DataTable dtRes = DB.ExecuteQuery(query, command);
             if (Convert.ToInt32(dtRes.Rows[0][0].ToString()) > 0)
             {
-                throw new JaldaTec("The selected record has Medical Test Tariff records too. Please delete the related Medical Test Tariff records first.");
+                throw new CustomException("The selected record has Medical Test Tariff records too. Please delete the related Medical Test Tariff records first.");
             }
         }
 
@@ -46,7 +46,7 @@ namespace FenleRex.WelneLix.Services
             DataTable dtRes = DB.ExecuteQuery(query, command);
             if (Convert.ToInt32(dtRes.Rows[0][0].ToString()) > 0)
             {
-                throw new JaldaTec("Effective Date already exists against this Service Provider / Tariff. Please enter some other date.");
+                throw new CustomException("Effective Date already exists against this Service Provider / Tariff. Please enter some other date.");
             }
         }
 

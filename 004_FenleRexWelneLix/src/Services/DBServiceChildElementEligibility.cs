@@ -20,7 +20,7 @@ namespace FenleRex.WelneLix.Services
             string EMPLOYEE_CONFIRMATION = GetColumnValue(record, "EMPLOYEE_CONFIRMATION");
             if (string.IsNullOrEmpty(LocationIDs) && string.IsNullOrEmpty(OrganizationIDs) && string.IsNullOrEmpty(GradeIDs) && string.IsNullOrEmpty(PayrollIDs) && string.IsNullOrEmpty(EMPLOYEE_CONFIRMATION))
             {
-                throw new JaldaTec("Please Select Location or Organization or Grade or Payroll or Assignment");
+                throw new CustomException("Please Select Location or Organization or Grade or Payroll or Assignment");
             }
         }
         public override void BeforeSave(SaveDataModel record, OracleCommand command)
@@ -34,7 +34,7 @@ namespace FenleRex.WelneLix.Services
             if (DB.ExecuteQuery(q, p, command).Rows.Count > 0)
             {
                 //exist
-                throw new JaldaTec("Record already Exists with Selected Element");
+                throw new CustomException("Record already Exists with Selected Element");
             }
 
         }

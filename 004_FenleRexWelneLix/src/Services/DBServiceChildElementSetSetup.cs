@@ -19,7 +19,7 @@ namespace FenleRex.WelneLix.Services
             ElementIDs = model.custom_field1;
             if (string.IsNullOrEmpty(ElementIDs))
             {
-                throw new JaldaTec("Please Select at least 1 Element");
+                throw new CustomException("Please Select at least 1 Element");
             }
             String q = "delete from ElementSetDetail where ElementSetID=:ELEMENT_SET_ID and ORG_ID= :ORG_ID";
             OracleParameter[] p = new OracleParameter[] {

@@ -34,7 +34,7 @@ namespace FenleRex.WelneLix.Services
                                                         };
             int count = Convert.ToInt32(DB.ExecuteQuery(q, p, command).Rows[0][0].ToString());
             if (count > 0)
-                throw new JaldaTec("Employee number '" + employeeNumber + "' already exist");
+                throw new CustomException("Employee number '" + employeeNumber + "' already exist");
 
         }
         public override void AfterSaveAndCommit(SaveDataModel record)

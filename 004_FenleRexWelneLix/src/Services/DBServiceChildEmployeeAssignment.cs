@@ -24,7 +24,7 @@ namespace FenleRex.WelneLix.Services
                 DateTime ToDate = StringDateTo.ToDateTime("dd/MM/yyyy").Value;
                 if (DateFrom > ToDate)
                 {
-                    throw new JaldaTec("Date From cannot be greater than Date To");
+                    throw new CustomException("Date From cannot be greater than Date To");
                 }
             }
         }
@@ -96,7 +96,7 @@ namespace FenleRex.WelneLix.Services
         public void ValidatePosition(SaveDataModel record, OracleCommand command)
         {
             if (!CheckPositionExist(record, command))
-                throw new JaldaTec("No post available at this position");
+                throw new CustomException("No post available at this position");
 
             String PostioID = GetColumnValue(record, "PositionID");
 
@@ -117,7 +117,7 @@ namespace FenleRex.WelneLix.Services
                     DateTime? dateFROM = DateFrom.ToDateTime("dd/MM/yyyy");
                     if (checkDateFrom > dateFROM)
                     {
-                        throw new JaldaTec("Date From should be greater than or equal to Position Date: " + dateFrom);
+                        throw new CustomException("Date From should be greater than or equal to Position Date: " + dateFrom);
                     }
                 }
             }
@@ -141,7 +141,7 @@ namespace FenleRex.WelneLix.Services
                 int count = Convert.ToInt32(DB.ExecuteQuery(q, p, command).Rows[0][0].ToString());
                 if (count != 0)
                 {
-                    throw new JaldaTec("There is already a relationship of Employee and Supervisor.");
+                    throw new CustomException("There is already a relationship of Employee and Supervisor.");
                 }
             }
         }

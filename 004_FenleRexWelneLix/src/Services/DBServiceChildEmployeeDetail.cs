@@ -22,7 +22,7 @@ namespace FenleRex.WelneLix.Services
             DataTable dt = DB.ExecuteQuery(q, p, command);
             if (dt.Rows.Count > 0)
             {
-                throw new JaldaTec("Duplicate CNIC Numbers are not allowed");
+                throw new CustomException("Duplicate CNIC Numbers are not allowed");
             }
         }
     }

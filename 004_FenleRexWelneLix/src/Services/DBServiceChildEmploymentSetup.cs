@@ -32,7 +32,7 @@ namespace FenleRex.WelneLix.Services
                                                         new OracleParameter("EMPLOYMENT_CLASS", employment_class)
                                                         };
             int count = Convert.ToInt32(DB.ExecuteQuery(q, p, command).Rows[0][0].ToString());
-            if (count > 0) throw new JaldaTec("This Employment Class already exist");
+            if (count > 0) throw new CustomException("This Employment Class already exist");
 
         }
     }

@@ -29,7 +29,7 @@ namespace FenleRex.WelneLix.Services
                 // rejected.
                 if(dtNotifyDate>dtLastDate)
                 {
-                    throw new JaldaTec($"Notify Date cannot be greater than Last Date");
+                    throw new CustomException($"Notify Date cannot be greater than Last Date");
                 }
             }
         }
@@ -61,7 +61,7 @@ namespace FenleRex.WelneLix.Services
             // COUNT(*) always returns exactly one row, so Rows[0] is always present.
             if (Convert.ToInt32(DB.ExecuteQuery(SQL, parameters.ToArray(), command).Rows[0][0].ToString())>0)
             {
-                throw new JaldaTec("Employement already ended for this user");
+                throw new CustomException("Employement already ended for this user");
             }
         }
 

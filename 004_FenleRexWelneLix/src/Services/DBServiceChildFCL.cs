@@ -117,7 +117,7 @@ namespace FenleRex.WelneLix.Services
             DataTable dt = DB.ExecuteQuery(SQL, parameters, command);
             if (dt.Rows.Count > 0)
             {
-                throw new JaldaTec("This Combination already exists ");
+                throw new CustomException("This Combination already exists ");
             }
             SQL = "select count(*) ROWCOUNT from GLAS_TREATY_FCL_T  ";
             SQL += " Where  ";
@@ -133,7 +133,7 @@ namespace FenleRex.WelneLix.Services
                 // Compares the count as text, so any value other than "0" counts as a conflict.
                 if (dt.Rows[0]["ROWCOUNT"].ToString() != "0")
                 {
-                    throw new JaldaTec("Bigger slab already exists");
+                    throw new CustomException("Bigger slab already exists");
                 }
             }
         }
@@ -155,7 +155,7 @@ namespace FenleRex.WelneLix.Services
             DataTable dt = DB.ExecuteQuery(SQL, parameters, command);
             if (dt.Rows.Count > 0)
             {
-                throw new JaldaTec("This Combination already exists ");
+                throw new CustomException("This Combination already exists ");
             }
 
             SQL = "select count(*) ROWCOUNT from GLAS_TREATY_FCL_T  ";

@@ -29,7 +29,7 @@ namespace FenleRex.WelneLix.Services
             {
                 Int32 Cnt = Convert.ToInt32(dt.Rows[0][0]);
                 if (Cnt > 0) // Those Records cannot be delete selected feedback type has quiz not empty 
-                    throw new FenleRex.DordaTia.Utils.JaldaTec("This Feedback is not Empty ");
+                    throw new FenleRex.DordaTia.Utils.CustomException("This Feedback is not Empty ");
             }
           
         }

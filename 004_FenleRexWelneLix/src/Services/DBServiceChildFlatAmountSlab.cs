@@ -43,7 +43,7 @@ namespace FenleRex.WelneLix.Services
             DataTable dt = DB.ExecuteQuery(SQL, parameters, command);
             if (dt.Rows.Count > 0)
             {
-                throw new JaldaTec("This Combination already exists ");
+                throw new CustomException("This Combination already exists ");
             }
         }
 
@@ -67,7 +67,7 @@ namespace FenleRex.WelneLix.Services
             DataTable dt = DB.ExecuteQuery(SQL, parameters, command);
             if (dt.Rows.Count > 0)
             {
-                throw new JaldaTec("This Combination already exists ");
+                throw new CustomException("This Combination already exists ");
             }
         }
     }

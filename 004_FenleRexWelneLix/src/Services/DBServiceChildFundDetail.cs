@@ -45,7 +45,7 @@ namespace FenleRex.WelneLix.Services
             // SERIAL_NO excludes the row being updated. For a new row, an empty serial makes the
             // != test match nothing in Oracle, since empty behaves as null.
             if (Convert.ToInt32(DB.ExecuteQuery(SQL.ToString(), parameters, command).Rows[0][0].ToString()) > 0)
-                throw new JaldaTec($"Transaction Date '{TRANSACTION_DATE}' Already added");
+                throw new CustomException($"Transaction Date '{TRANSACTION_DATE}' Already added");
         }
 
     }

@@ -64,7 +64,7 @@ namespace FenleRex.WelneLix.Services
 
             if (dt.Rows[0][0].ToString().ToInt32() > 0)
             {
-                   throw new JaldaTec("Can not change Price Type because Fund Price History already exists against this fund.");
+                   throw new CustomException("Can not change Price Type because Fund Price History already exists against this fund.");
                 
             }
         }

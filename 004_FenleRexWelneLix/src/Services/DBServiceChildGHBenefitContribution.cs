@@ -61,7 +61,7 @@ namespace FenleRex.WelneLix.Services
             DataTable dt = DB.ExecuteQuery(SQL.ToString(), parameters, command);
             if (dt.Rows[0][0].ToString().ToInt32() > 0)
             {
-                throw new JaldaTec("Age band for this relation already exists.");
+                throw new CustomException("Age band for this relation already exists.");
             }
         }
         /// <summary>

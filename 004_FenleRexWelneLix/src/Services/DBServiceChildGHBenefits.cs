@@ -37,13 +37,13 @@ namespace FenleRex.WelneLix.Services
             // guard.
             if (Convert.ToInt32(familLimitDT.Rows[0][0].ToString()) > 0)
             {
-                throw new JaldaTec("Please delete all related Benefit Family Limit.");
+                throw new CustomException("Please delete all related Benefit Family Limit.");
             }
 
             DataTable benefitDT = IsBenefitPresentInInsuredPerson(record, command);
             if (Convert.ToInt32(benefitDT.Rows[0][0].ToString()) > 0)
             {
-                throw new JaldaTec("This benefit is being used by Insured Person. Please delete its relation from Insured Person first.");
+                throw new CustomException("This benefit is being used by Insured Person. Please delete its relation from Insured Person first.");
             }
         }
 
@@ -105,7 +105,7 @@ namespace FenleRex.WelneLix.Services
             if (dt.Rows.Count > 0)
             {
                 if (Convert.ToInt32(dt.Rows[0][0].ToString()) > 0)
-                    throw new JaldaTec("Benefit already exist");
+                    throw new CustomException("Benefit already exist");
             }
         }
 
@@ -117,7 +117,7 @@ namespace FenleRex.WelneLix.Services
             {
                 if (perilLimit.ToDouble() > planLimit)
                 {
-                    throw new JaldaTec("Peril limit can not exceed Plan Limit.");
+                    throw new CustomException("Peril limit can not exceed Plan Limit.");
                 }
             }
         }
@@ -157,7 +157,7 @@ namespace FenleRex.WelneLix.Services
                 // when it is exceeded by itself.
                 if (memberLimit > perilLimit.ToDouble())
                 {
-                    throw new JaldaTec("Member Limit can not exceed Peril Limit.");
+                    throw new CustomException("Member Limit can not exceed Peril Limit.");
                 }
                 else
                 {
@@ -165,7 +165,7 @@ namespace FenleRex.WelneLix.Services
                     double sum = totalFamilyBenefitLimit + memberLimit;
                     if (sum > perilLimit.ToDouble())
                     {
-                        throw new JaldaTec("Sum of Member Limit and Family Benefit Limit can not exceed Peril Limit.");
+                        throw new CustomException("Sum of Member Limit and Family Benefit Limit can not exceed Peril Limit.");
                     }
                 }
             }

@@ -166,7 +166,7 @@ namespace FenleRex.WelneLix.Services
                 DataTable dt = DB.ExecuteQuery(strQry, command);
                 if (Convert.ToInt32(dt.Rows[0][0].ToString()) == 0)
                 {
-                    throw new JaldaTec("Self for Employee " + PersonalId + " not found.");
+                    throw new CustomException("Self for Employee " + PersonalId + " not found.");
                 }
 
             }
@@ -193,7 +193,7 @@ namespace FenleRex.WelneLix.Services
 
                 if (Convert.ToInt32(dt.Rows[0][0].ToString()) > 0)
                 {
-                    throw new JaldaTec("The selected relation for Employee " + PersonalId + " is already present. Please select some other relation from Relation Dropdown.");
+                    throw new CustomException("The selected relation for Employee " + PersonalId + " is already present. Please select some other relation from Relation Dropdown.");
                 }
             }
         }
@@ -439,7 +439,7 @@ namespace FenleRex.WelneLix.Services
             {
                 if (Gender != gender)
                 {
-                    throw new JaldaTec("Selected gender does not match with relation's gender " + gender);
+                    throw new CustomException("Selected gender does not match with relation's gender " + gender);
                 }
             }
 
@@ -465,7 +465,7 @@ namespace FenleRex.WelneLix.Services
                 string genderInDb = dt.Rows[0][0].ToString();
                 if (Gender == genderInDb)
                 {
-                    throw new JaldaTec("Spouse and Self gender must be different");
+                    throw new CustomException("Spouse and Self gender must be different");
                 }
 
             }
@@ -482,7 +482,7 @@ namespace FenleRex.WelneLix.Services
             {
                 if (MaritalStatus != maritalStatus)
                 {
-                    throw new JaldaTec("Selected marital status does not match with relation's marital status " + maritalStatus);
+                    throw new CustomException("Selected marital status does not match with relation's marital status " + maritalStatus);
                 }
             }
 
@@ -509,7 +509,7 @@ namespace FenleRex.WelneLix.Services
                 enteredChild = enteredChild + 1;
                 if (enteredChild > maxChild)
                 {
-                    throw new JaldaTec(string.Format("Maximum children allowed: {0}", maxChild));
+                    throw new CustomException(string.Format("Maximum children allowed: {0}", maxChild));
                 }
             }
 

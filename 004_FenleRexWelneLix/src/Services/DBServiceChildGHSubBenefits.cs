@@ -30,7 +30,7 @@ namespace FenleRex.WelneLix.Services
             if (dt.Rows.Count > 0)
             {
                 if (Convert.ToInt32(dt.Rows[0][0].ToString()) > 0)
-                    throw new JaldaTec("Sub Benefit already exist");
+                    throw new CustomException("Sub Benefit already exist");
             }
 
 

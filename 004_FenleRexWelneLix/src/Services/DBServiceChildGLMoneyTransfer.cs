@@ -22,7 +22,7 @@ namespace FenleRex.WelneLix.Services
 
             if (regularAmount > documentAmount)
             {
-                throw new JaldaTec("Input Regular Amount must not be greater than the Document Regular Amount");
+                throw new CustomException("Input Regular Amount must not be greater than the Document Regular Amount");
             }
         }
     }

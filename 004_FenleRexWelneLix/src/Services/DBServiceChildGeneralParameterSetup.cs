@@ -26,7 +26,7 @@ namespace FenleRex.WelneLix.Services
 
             if (Convert.ToInt32(dataTable.Rows[0][0].ToString()) > 1)
             {
-                throw new JaldaTec("Unable to Save/Update, only one value can be set as default.");
+                throw new CustomException("Unable to Save/Update, only one value can be set as default.");
             }
         }
         public void CheckForAbbreviation(SaveDataModel record, OracleCommand command)
@@ -42,7 +42,7 @@ namespace FenleRex.WelneLix.Services
 
             if (Convert.ToInt32(dataTable.Rows[0][0].ToString()) > 0)
             {
-                throw new JaldaTec("The record already exists with the same Abbreviation.");
+                throw new CustomException("The record already exists with the same Abbreviation.");
             }
         }
         public void CheckForName(SaveDataModel record, OracleCommand command)
@@ -58,7 +58,7 @@ namespace FenleRex.WelneLix.Services
 
             if (Convert.ToInt32(dataTable.Rows[0][0].ToString()) > 0)
             {
-                throw new JaldaTec("The record already exists with the same Name.");
+                throw new CustomException("The record already exists with the same Name.");
             }
         }
         public override void AfterSave(SaveDataModel record, OracleCommand command)

@@ -140,13 +140,13 @@ namespace FenleRex.WelneLix.Services
 
             if (Status != "A")
             {
-                throw new JaldaTec("Claim Assessment must be approved in order to create Assessment.");
+                throw new CustomException("Claim Assessment must be approved in order to create Assessment.");
             }
 
             double assessmentAmount = Convert.ToDouble(DB.ExecuteQuery(strSelect, param(), command).Rows[0][0].ToString());
 
             if (settlementAmount > assessmentAmount)
-                throw new JaldaTec("Settlement Amount or Sum of All Settlement Amounts must be less than approved assessment Amount");
+                throw new CustomException("Settlement Amount or Sum of All Settlement Amounts must be less than approved assessment Amount");
         }
 
         public void ChangeClaimStatus(SaveDataModel record, string status, OracleCommand command)

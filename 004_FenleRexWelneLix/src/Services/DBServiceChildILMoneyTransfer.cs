@@ -46,7 +46,7 @@ namespace FenleRex.WelneLix.Services
 
             if (count > 0)
             {
-                throw new JaldaTec("The document already exists.");
+                throw new CustomException("The document already exists.");
             }
         }
 
@@ -54,7 +54,7 @@ namespace FenleRex.WelneLix.Services
         {
             if (string.IsNullOrEmpty(GetColumnValue(record, "TRANSFER_FROM_REG_AMOUNT")) && string.IsNullOrEmpty(GetColumnValue(record, "TRANSFER_FROM_ADHOC_AMOUNT")))
             {
-                throw new JaldaTec("Please enter either Regular or Adhoc amount. Both can not be empty.");
+                throw new CustomException("Please enter either Regular or Adhoc amount. Both can not be empty.");
             }
 
             double InputFromRegAmount = GetColumnValue(record, "TRANSFER_FROM_REG_AMOUNT").ToDouble();
@@ -64,12 +64,12 @@ namespace FenleRex.WelneLix.Services
 
             if (InputFromRegAmount > MaxFromRegAmount)
             {
-                throw new JaldaTec("Input Regular Amount must not be greater than the Document Regular Amount");
+                throw new CustomException("Input Regular Amount must not be greater than the Document Regular Amount");
             }
 
             if (InputFromAdhocAmount > MaxFromAdhocAmount)
             {
-                throw new JaldaTec("Input Adhoc Amount must not be greater than the Document Adhoc Amount");
+                throw new CustomException("Input Adhoc Amount must not be greater than the Document Adhoc Amount");
             }
 
         }
@@ -107,7 +107,7 @@ namespace FenleRex.WelneLix.Services
 
             if (x > MaxRegAmount)
             {
-                throw new JaldaTec("The sum of all the Regular Amounts must not be greater than the Header Regular Amount.");
+                throw new CustomException("The sum of all the Regular Amounts must not be greater than the Header Regular Amount.");
             }
 
         }
@@ -145,7 +145,7 @@ namespace FenleRex.WelneLix.Services
 
             if (x > MaxAdhocAmount)
             {
-                throw new JaldaTec("The sum of all the Adhoc Amounts must not be greater than the Header Adhoc Amount.");
+                throw new CustomException("The sum of all the Adhoc Amounts must not be greater than the Header Adhoc Amount.");
             }
         }
     }

@@ -15,7 +15,7 @@ namespace FenleRex.WelneLix.Services
 
             if(string.IsNullOrEmpty(TransferToAdhocAmnt) && string.IsNullOrEmpty(TransferToRegAmnt))
             {
-                throw new JaldaTec("Please enter either Regular or Adhoc amount. Both can not be empty.");
+                throw new CustomException("Please enter either Regular or Adhoc amount. Both can not be empty.");
             }
         }
         
@@ -26,7 +26,7 @@ namespace FenleRex.WelneLix.Services
 
             if (string.IsNullOrEmpty(TransferToAdhocAmnt) && string.IsNullOrEmpty(TransferToRegAmnt))
             {
-                throw new JaldaTec("Please enter either Regular or Adhoc amount. Both can not be empty.");
+                throw new CustomException("Please enter either Regular or Adhoc amount. Both can not be empty.");
             }
         }
     }

@@ -48,7 +48,7 @@ namespace FenleRex.WelneLix.Services
             DataTable dt = DB.ExecuteQuery(sql.ToString(), param);
             if (dt.Rows.Count > 0)
             {
-                if (Convert.ToInt32(dt.Rows[0][0].ToString()) > 0) throw new JaldaTec("This mapping already exist");
+                if (Convert.ToInt32(dt.Rows[0][0].ToString()) > 0) throw new CustomException("This mapping already exist");
             }
         }
     }

@@ -21,7 +21,7 @@ namespace FenleRex.WelneLix.Services
 
                 if (dtfrom > dtTo)
                 {
-                    throw new JaldaTec("Date From cannot be greater than Date To");
+                    throw new CustomException("Date From cannot be greater than Date To");
                 }
             }
         }

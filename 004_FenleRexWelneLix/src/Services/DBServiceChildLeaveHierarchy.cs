@@ -66,7 +66,7 @@ namespace FenleRex.WelneLix.Services
                 DataTable dt = DB.ExecuteQuery(sql.ToString(), oParam, command);
                 if (dt.Rows.Count > 0)
                 {
-                    throw new JaldaTec("Can not save the sequence. A hierarchy already exists related to Supervisor");
+                    throw new CustomException("Can not save the sequence. A hierarchy already exists related to Supervisor");
                 }
             }
         }

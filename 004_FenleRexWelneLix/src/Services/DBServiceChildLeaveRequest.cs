@@ -62,7 +62,7 @@ namespace FenleRex.WelneLix.Services
 
                         if (dtLoanInstallement.Rows.Count > 0)
                         {
-                            throw new JaldaTec("You Cannot Apply These Types Of Leave Together,Please Contact Admin.");
+                            throw new CustomException("You Cannot Apply These Types Of Leave Together,Please Contact Admin.");
                         }
                     }
 
@@ -90,7 +90,7 @@ namespace FenleRex.WelneLix.Services
                 {
                     if (Convert.ToInt32(DURATION) < Convert.ToInt32(MIN_LEAVES))
                     {
-                        throw new JaldaTec("You are not allowed to apply less than " + MIN_LEAVES + " " + NAME + " leaves.");
+                        throw new CustomException("You are not allowed to apply less than " + MIN_LEAVES + " " + NAME + " leaves.");
 
                     }
                 }
@@ -98,7 +98,7 @@ namespace FenleRex.WelneLix.Services
                 {
                     if (Convert.ToInt32(DURATION) > Convert.ToInt32(MAX_LEAVES))
                     {
-                        throw new JaldaTec("You are not allowed to apply more than " + MAX_LEAVES + " " + NAME + " leaves.");
+                        throw new CustomException("You are not allowed to apply more than " + MAX_LEAVES + " " + NAME + " leaves.");
 
                     }
                 }
@@ -134,7 +134,7 @@ namespace FenleRex.WelneLix.Services
                 {
                     if (Convert.ToInt32(DURATION) < Convert.ToInt32(MIN_LEAVES))
                     {
-                        throw new JaldaTec("You are not allowed to apply less than " + MIN_LEAVES + " " + NAME + " leaves.");
+                        throw new CustomException("You are not allowed to apply less than " + MIN_LEAVES + " " + NAME + " leaves.");
 
                     }
                 }
@@ -142,7 +142,7 @@ namespace FenleRex.WelneLix.Services
                 {
                     if (Convert.ToInt32(DURATION) > Convert.ToInt32(MAX_LEAVES))
                     {
-                        throw new JaldaTec("You are not allowed to apply more than " + MAX_LEAVES + " " + NAME + " leaves.");
+                        throw new CustomException("You are not allowed to apply more than " + MAX_LEAVES + " " + NAME + " leaves.");
 
                     }
                 }

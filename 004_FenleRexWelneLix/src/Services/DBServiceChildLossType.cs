@@ -23,7 +23,7 @@ namespace FenleRex.WelneLix.Services
 
             if (Convert.ToInt32(dataTable.Rows[0][0].ToString()) > 0)
             {
-                throw new JaldaTec("The title already exists. Please enter some other title.");
+                throw new CustomException("The title already exists. Please enter some other title.");
             }
         }
         public override void BeforeDelete(SaveDataModel record, OracleCommand command)

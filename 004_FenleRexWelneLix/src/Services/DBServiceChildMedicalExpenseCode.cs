@@ -24,7 +24,7 @@ namespace FenleRex.WelneLix.Services
 
             if (Convert.ToInt32(dataTable.Rows[0][0].ToString()) > 0)
             {
-                throw new JaldaTec("Title already exists. Please enter some other title.");
+                throw new CustomException("Title already exists. Please enter some other title.");
             }
         }
         public override void BeforeSave(SaveDataModel record, OracleCommand command)

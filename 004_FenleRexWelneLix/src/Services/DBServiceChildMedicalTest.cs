@@ -24,7 +24,7 @@ namespace FenleRex.WelneLix.Services
 
             if (Convert.ToInt32(dataTable.Rows[0][0].ToString()) > 0)
             {
-                throw new JaldaTec("Medical Service already exists. Please add some other service.");
+                throw new CustomException("Medical Service already exists. Please add some other service.");
             }
         }
         public override void BeforeSave(SaveDataModel record, OracleCommand command)

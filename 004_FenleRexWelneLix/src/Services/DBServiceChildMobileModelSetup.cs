@@ -25,7 +25,7 @@ namespace FenleRex.WelneLix.Services
             System.Data.DataTable ResultTable = DB.ExecuteQuery(query.ToString(), command);
             if (ResultTable.Rows.Count > 0)
             {
-                throw new JaldaTec("Conatiner Id Already Exits !");
+                throw new CustomException("Conatiner Id Already Exits !");
             }
         }
     }

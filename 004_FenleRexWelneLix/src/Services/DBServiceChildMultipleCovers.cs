@@ -78,7 +78,7 @@ namespace FenleRex.WelneLix.Services
             DataTable dtable = QueryWithParameters(Query, command, GetColumnValue(record, "ORG_ID"), GetColumnValue(record, "SUB_PRODUCT_CODE"), GetColumnValue(record, "COVER_CODE"), GetColumnValue(record, "AGE_TO"));
             if (dtable.Rows.Count > 0)
             {
-                throw new JaldaTec("This Combination already exists ");
+                throw new CustomException("This Combination already exists ");
             }
             Query = "select count(*) ROWCOUNT from TK_SUB_PRODUCT_COVER_T  ";
             Query = Query + " Where  ";
@@ -91,7 +91,7 @@ namespace FenleRex.WelneLix.Services
             {
                 if (dtable.Rows[0]["ROWCOUNT"].ToString() != "0")
                 {
-                    throw new JaldaTec("Bigger Age Bracket already exists");
+                    throw new CustomException("Bigger Age Bracket already exists");
                 }
             }
         }
@@ -107,7 +107,7 @@ namespace FenleRex.WelneLix.Services
             DataTable dtable = QueryWithParameters(Query, command, GetColumnValue(record, "ORG_ID"), GetColumnValue(record, "SUB_PRODUCT_CODE"), GetColumnValue(record, "COVER_CODE"), GetColumnValue(record, "AGE_TO"));
             if (dtable.Rows.Count > 0)
             {
-                throw new JaldaTec("This Combination already exists ");
+                throw new CustomException("This Combination already exists ");
             }
             Query = "select count(*) ROWCOUNT from TK_SUB_PRODUCT_COVER_T  ";
             Query = Query + " Where  ";
@@ -121,7 +121,7 @@ namespace FenleRex.WelneLix.Services
             {
                 if (dtable.Rows[0]["ROWCOUNT"].ToString() != "0")
                 {
-                    throw new JaldaTec("Bigger Age Bracket already exists");
+                    throw new CustomException("Bigger Age Bracket already exists");
                 }
             }
         }

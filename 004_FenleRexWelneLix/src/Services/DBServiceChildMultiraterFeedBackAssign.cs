@@ -36,7 +36,7 @@ namespace FenleRex.WelneLix.Services
             Int32 Count = Convert.ToInt32(DB.ExecuteQuery(Query, p, command).Rows[0][0].ToString());
             if (Count > 0)
             {
-                throw new JaldaTec("Same Multirator can't be added twice");
+                throw new CustomException("Same Multirator can't be added twice");
             }
         }
 

@@ -25,11 +25,11 @@ namespace FenleRex.WelneLix.Services
 
             if (START_DATE < PLAN_START_DATE || START_DATE > PLAN_END_DATE)
             {
-                throw new JaldaTec ("Start Date Must be Between Plan Start and End Date.");
+                throw new CustomException ("Start Date Must be Between Plan Start and End Date.");
             }
             if (TARGET_DATE < PLAN_START_DATE || TARGET_DATE > PLAN_END_DATE)
             {
-                throw new JaldaTec("Target Date Must be Between Plan  Start and End Date.");
+                throw new CustomException("Target Date Must be Between Plan  Start and End Date.");
             }
 
         }
@@ -38,7 +38,7 @@ namespace FenleRex.WelneLix.Services
             int WEIGHTAGE = Convert.ToInt32(GetColumnValue(record, "WEIGHTAGE"));
             if (WEIGHTAGE <= 0 || WEIGHTAGE > 101)
             {
-                throw new JaldaTec("Weightage Percentage must be between 1 to 100.");
+                throw new CustomException("Weightage Percentage must be between 1 to 100.");
             }
 
             if (!String.IsNullOrEmpty(GetColumnValue(record, "COMPLETION_PERCENTAGE")))
@@ -46,7 +46,7 @@ namespace FenleRex.WelneLix.Services
                 int COMPLETION_PERCENTAGE = Convert.ToInt32(GetColumnValue(record, "COMPLETION_PERCENTAGE"));
                 if (COMPLETION_PERCENTAGE < 0 || COMPLETION_PERCENTAGE > 101)
                 {
-                    throw new JaldaTec("Completion Percentage must be between 1 to 100.");
+                    throw new CustomException("Completion Percentage must be between 1 to 100.");
                 }
             }
         }
@@ -74,7 +74,7 @@ namespace FenleRex.WelneLix.Services
 
                     if (Weightage + EnteredWeighage > DefinedWeightage)
                     {
-                        throw new JaldaTec("Sum Weightage can't be greater than "+ DefinedWeightage);
+                        throw new CustomException("Sum Weightage can't be greater than "+ DefinedWeightage);
                     }
                 }
             }
@@ -85,7 +85,7 @@ namespace FenleRex.WelneLix.Services
                 Int32 EnteredWeighage = Convert.ToInt32(GetColumnValue(record, "WEIGHTAGE"));
                 if (Weightage + EnteredWeighage > 100)
                 {
-                    throw new JaldaTec("Sum Weightage can't be greater than 100");
+                    throw new CustomException("Sum Weightage can't be greater than 100");
                 }
             }
             #endregion

@@ -16,7 +16,7 @@ namespace FenleRex.WelneLix.Services
             double age = dif.TotalDays / 365;
             if (age < 18 && (GetColumnValue(record, "IS_GUARDIAN") == "N"))
             {
-                throw new JaldaTec("Age is less than 18, Guardian is required ");
+                throw new CustomException("Age is less than 18, Guardian is required ");
             }
             
         }
@@ -28,7 +28,7 @@ namespace FenleRex.WelneLix.Services
             double age = dif.TotalDays / 365;
             if (age < 18 && (GetColumnValue(record, "IS_GUARDIAN") == "N"))
             {
-                throw new JaldaTec("Age is less than 18, Guardian is required ");
+                throw new CustomException("Age is less than 18, Guardian is required ");
             }
         }
     }

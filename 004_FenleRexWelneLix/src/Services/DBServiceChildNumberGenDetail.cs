@@ -25,7 +25,7 @@ namespace FenleRex.WelneLix.Services
 
             if (Convert.ToInt32(dataTable.Rows[0][0].ToString()) > 0)
             {
-                throw new JaldaTec("The Description already exists. Please enter some other Description.");
+                throw new CustomException("The Description already exists. Please enter some other Description.");
             }
         }
         public override void BeforeSave(SaveDataModel record, OracleCommand command)

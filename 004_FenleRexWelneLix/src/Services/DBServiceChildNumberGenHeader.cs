@@ -23,7 +23,7 @@ namespace FenleRex.WelneLix.Services
 
             if (Convert.ToInt32(dataTable.Rows[0][0].ToString()) > 0)
             {
-                throw new JaldaTec("Code already exists. Please enter some other Code.");
+                throw new CustomException("Code already exists. Please enter some other Code.");
             }
         }
         public void CheckForRelateDetailCode(SaveDataModel record, OracleCommand command)
@@ -36,7 +36,7 @@ namespace FenleRex.WelneLix.Services
 
             if (Convert.ToInt32(dataTable.Rows[0][0].ToString()) > 0)
             {
-                throw new JaldaTec("The selected record has Detail records too. Please delete the related Detail records first.");
+                throw new CustomException("The selected record has Detail records too. Please delete the related Detail records first.");
             }
         }
         public override void BeforeDelete(SaveDataModel record, OracleCommand command)

@@ -22,7 +22,7 @@ namespace FenleRex.WelneLix.Services
 
                 if (dateFrom > dateTo)
                 {
-                    throw new JaldaTec("Date From cannot be greater than Date To");
+                    throw new CustomException("Date From cannot be greater than Date To");
                 }
             }
         }
@@ -45,7 +45,7 @@ namespace FenleRex.WelneLix.Services
 
                     if (PARENT_DATE > DATE_FROM)
                     {
-                        throw new JaldaTec("Date From should be greater than or equal to Parent Organization Date: " + ParentDateStr);
+                        throw new CustomException("Date From should be greater than or equal to Parent Organization Date: " + ParentDateStr);
                     }
                 }
             }

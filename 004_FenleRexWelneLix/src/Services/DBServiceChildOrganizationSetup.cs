@@ -19,7 +19,7 @@ namespace FenleRex.WelneLix.Services
             DataTable AddressTable = DB.ExecuteQuery(query, command);
             if (Convert.ToInt32(AddressTable.Rows[0][0].ToString()) > 1)
             {
-                throw new JaldaTec("Unable to Save/Update, only one value can be set as default.");
+                throw new CustomException("Unable to Save/Update, only one value can be set as default.");
             }
         }
         public override void AfterSave(SaveDataModel record, Oracle.ManagedDataAccess.Client.OracleCommand command)

@@ -197,11 +197,11 @@ namespace FenleRex.WelneLix.Services
             int payTerm = Convert.ToInt32(GetColumnValue(record, "PAYMENT_TERM"));
             if (polTerm == 0)
             {
-                throw new JaldaTec(policyTerm + " must not be 0.");
+                throw new CustomException(policyTerm + " must not be 0.");
             }
             if (payTerm == 0)
             {
-                throw new JaldaTec(paymentTerm + " must not be 0.");
+                throw new CustomException(paymentTerm + " must not be 0.");
             }
         }
 
@@ -210,9 +210,9 @@ namespace FenleRex.WelneLix.Services
             double maxCont = ModeWiseModel.MAX_CONTRIBUTION;
             double minCont = ModeWiseModel.MIN_CONTRIBUTION;
             if (maxCont != 0 && BasicContributionModal > maxCont)
-                throw new JaldaTec(string.Format("Basic Contribution cannot be Greater Than Payment Mode wise Max Contribution ({0}) ", maxCont));
+                throw new CustomException(string.Format("Basic Contribution cannot be Greater Than Payment Mode wise Max Contribution ({0}) ", maxCont));
             if (BasicContributionModal < minCont)
-                throw new JaldaTec(string.Format("Basic Contribution cannot be Less Than Payment Mode wise Min Contribution ({0}) ", minCont));
+                throw new CustomException(string.Format("Basic Contribution cannot be Less Than Payment Mode wise Min Contribution ({0}) ", minCont));
         }
         public void CheckMinMaxContribution(SaveDataModel record, OracleCommand command)
         {
@@ -302,7 +302,7 @@ namespace FenleRex.WelneLix.Services
                     string GenderAccToCNICValidation = LastDigit % 2 == 0 ? "F" : "M";
                     if (GenderAccToCNICValidation != Gender.ToString())
                     {
-                        throw new JaldaTec("CNIC definition mismatch with Selected Gender. Please correct Gender and Title according to CNIC definition");
+                        throw new CustomException("CNIC definition mismatch with Selected Gender. Please correct Gender and Title according to CNIC definition");
                     }
                 }
             }

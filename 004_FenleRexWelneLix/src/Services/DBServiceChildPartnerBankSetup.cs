@@ -35,7 +35,7 @@ namespace FenleRex.WelneLix.Services
                 {
                     int DefaultCount = Convert.ToInt32(dt.Rows[0][0]);
                     if (DefaultCount > 1)
-                        throw new JaldaTec("Only One Bank can be default!");
+                        throw new CustomException("Only One Bank can be default!");
 
                 }
             }
@@ -63,7 +63,7 @@ namespace FenleRex.WelneLix.Services
                 {
                     int DefaultCount = Convert.ToInt32(dt.Rows[0][0]);
                     if (DefaultCount > 1)
-                        throw new JaldaTec("Only One Bank can be default!");
+                        throw new CustomException("Only One Bank can be default!");
 
                 }
             }

@@ -32,7 +32,7 @@ namespace FenleRex.WelneLix.Services
 				DataTable dtF = ExecuteBoundQuery(command, sbD.ToString(), orgId, partnerId, branchId);
 				if (dtF.Rows.Count > 0)
 					if (dtF.Rows[0][0].ToString().ToInt32() > 0)
-						throw new JaldaTec("Only one branch can set as 'Default'.");
+						throw new CustomException("Only one branch can set as 'Default'.");
 			}
 		}
 

@@ -39,7 +39,7 @@ namespace FenleRex.WelneLix.Services
                 }
                 if (PartnerCount >= 1)
                 {
-                    throw new JaldaTec("Only one partner can be set to no ");
+                    throw new CustomException("Only one partner can be set to no ");
                 }
             }
         }

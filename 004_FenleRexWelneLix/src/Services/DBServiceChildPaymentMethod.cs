@@ -12,7 +12,7 @@ namespace FenleRex.WelneLix.Services
 	{
 		public override void BeforeSave(SaveDataModel record, OracleCommand command)
 		{
-			if (ExistRecord(record, command)) throw new JaldaTec("One payment method is already set.");
+			if (ExistRecord(record, command)) throw new CustomException("One payment method is already set.");
 		}
 
 		public bool ExistRecord(SaveDataModel record, OracleCommand command)

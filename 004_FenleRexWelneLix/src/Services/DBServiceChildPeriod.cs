@@ -27,7 +27,7 @@ namespace FenleRex.WelneLix.Services
             DataTable dataTable = DB.ExecuteQuery(query, command);
             if (int.Parse(dataTable.Rows[0]["COUNTER"].ToString()) >= 2)
             {
-                throw new JaldaTec("Only two periods can be opened in same fiscal year");
+                throw new CustomException("Only two periods can be opened in same fiscal year");
 
             }
         }
@@ -44,7 +44,7 @@ namespace FenleRex.WelneLix.Services
             DataTable dataTable = DB.ExecuteQuery(query, command);
             if (dataTable.Rows.Count > 0)
             {
-                throw new JaldaTec("Only 1 period can be freezed in same branch, check Period No. " + dataTable.Rows[0]["PERIOND_NUMBER"].ToString() + " and year " + dataTable.Rows[0]["FISCAL_YEAR"].ToString());
+                throw new CustomException("Only 1 period can be freezed in same branch, check Period No. " + dataTable.Rows[0]["PERIOND_NUMBER"].ToString() + " and year " + dataTable.Rows[0]["FISCAL_YEAR"].ToString());
 
             }
         }
@@ -100,7 +100,7 @@ namespace FenleRex.WelneLix.Services
             {
                 if (String.IsNullOrEmpty(FreezeDate))
                 {
-                    throw new JaldaTec("Freeze Date Cannot Be Empty");
+                    throw new CustomException("Freeze Date Cannot Be Empty");
                 }
                 DateTime FreezeDt = FreezeDate.ToDateTime("dd/MM/yyyy").Value;
                 DateTime ToDate = ((string)GetColumnValue(record, "TO_DATE")).ToDateTime("dd/MM/yyyy").Value;
@@ -108,7 +108,7 @@ namespace FenleRex.WelneLix.Services
 
                 if (FreezeDt < FromDate || FreezeDt > ToDate)
                 {
-                    throw new JaldaTec("Freeze Date must in Between From and To Date");
+                    throw new CustomException("Freeze Date must in Between From and To Date");
                 }
                 CheckFreezePeriods(record, command, true);
             }
@@ -119,7 +119,7 @@ namespace FenleRex.WelneLix.Services
                 bool UnPostedVouchers = UnPostedVouchersExists(record, command);
                 bool UnPostedAdvice = UnPostedAdviceExists(record, command);
                 if (UnPostedVouchers || UnPostedAdvice)
-                    throw new JaldaTec("Period Cannot be closed because unposted vouchers/advices found");
+                    throw new CustomException("Period Cannot be closed because unposted vouchers/advices found");
 
             }
             if (IsPending)
@@ -127,7 +127,7 @@ namespace FenleRex.WelneLix.Services
                 bool UnPostedVouchers = UnPostedVouchersExists(record, command);
                 bool UnPostedAdvice = UnPostedAdviceExists(record, command);
                 if (UnPostedVouchers || UnPostedAdvice)
-                    throw new JaldaTec("Period cannot be reverted  to Not Start because vouchers exist in the period");
+                    throw new CustomException("Period cannot be reverted  to Not Start because vouchers exist in the period");
 
             }
         }
@@ -142,7 +142,7 @@ namespace FenleRex.WelneLix.Services
             {
                 if (String.IsNullOrEmpty(FreezeDate))
                 {
-                    throw new JaldaTec("Freeze Date Cannot Be Empty");
+                    throw new CustomException("Freeze Date Cannot Be Empty");
                 }
                 DateTime FreezeDt = FreezeDate.ToDateTime("dd/MM/yyyy").Value;
                 DateTime ToDate = ((string)GetColumnValue(record, "TO_DATE")).ToDateTime("dd/MM/yyyy").Value;
@@ -150,7 +150,7 @@ namespace FenleRex.WelneLix.Services
 
                 if (FreezeDt < FromDate || FreezeDt > ToDate)
                 {
-                    throw new JaldaTec("Freeze Date must in Between From and To Date");
+                    throw new CustomException("Freeze Date must in Between From and To Date");
                 }
                 CheckFreezePeriods(record, command, false);
             }

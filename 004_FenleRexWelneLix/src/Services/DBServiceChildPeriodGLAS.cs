@@ -33,7 +33,7 @@ namespace FenleRex.WelneLix.Services
             {
                 if (String.IsNullOrEmpty(UNDWT_FREEZE_DATE))
                 {
-                    throw new JaldaTec("Underwriting Freeze Date Cannot Be Empty");
+                    throw new CustomException("Underwriting Freeze Date Cannot Be Empty");
                 }
                
                 if (!string.IsNullOrEmpty(UNDWT_FREEZE_DATE))
@@ -43,20 +43,20 @@ namespace FenleRex.WelneLix.Services
                     DateTime From_Date = GetColumnValue(record, "FROM_DATE").ToDateTime("dd/MM/yyyy").Value;
                     if (Undwt_Freeze_Date < From_Date || Undwt_Freeze_Date > To_Date)
                     {
-                        throw new JaldaTec("Underwriting Freeze Date must in Between From and To Date");
+                        throw new CustomException("Underwriting Freeze Date must in Between From and To Date");
                     }
                 }
                 Service.CheckFreezePeriodsUnderwriting(record, command);
                 if (UNDWT_STATUS == false)
                 {
-                    throw new JaldaTec("CLOSE OR NOT STARTED PERIOD  CAN NOT BE FREEZED");
+                    throw new CustomException("CLOSE OR NOT STARTED PERIOD  CAN NOT BE FREEZED");
                 }
 
             }
             if (CLAIM_FREEZE_TAG)
             {
                if (String.IsNullOrEmpty(CLAIM_FREEZE_DATE))
-                    throw new JaldaTec("Claim Freeze Date Cannot Be Empty");
+                    throw new CustomException("Claim Freeze Date Cannot Be Empty");
                 if (!string.IsNullOrEmpty(CLAIM_FREEZE_DATE))
                 {
                     DateTime Claim_Freeze_Date = GetColumnValue(record, "CLAIM_FREEZE_DATE").ToDateTime("dd/MM/yyyy").Value;
@@ -64,14 +64,14 @@ namespace FenleRex.WelneLix.Services
                     DateTime From_Date = GetColumnValue(record, "FROM_DATE").ToDateTime("dd/MM/yyyy").Value;
                     if (Claim_Freeze_Date < From_Date || Claim_Freeze_Date > To_Date)
                     {
-                        throw new JaldaTec("Claim Freeze Date must in Between From and To Date");
+                        throw new CustomException("Claim Freeze Date must in Between From and To Date");
                     }
                 }
 
                 Service.CheckFreezePeriodsClaim(record, command);
                 if (CLAIM_STATUS == false)
                 {
-                    throw new JaldaTec("CLOSE OR NOT STARTED PERIOD  CAN NOT BE FREEZED");
+                    throw new CustomException("CLOSE OR NOT STARTED PERIOD  CAN NOT BE FREEZED");
                 }
             }
            
@@ -100,7 +100,7 @@ namespace FenleRex.WelneLix.Services
             {
                 if (String.IsNullOrEmpty(UNDWT_FREEZE_DATE))
                 {
-                    throw new JaldaTec("Underwriting Freeze Date Cannot Be Empty");
+                    throw new CustomException("Underwriting Freeze Date Cannot Be Empty");
                 }
                 if (!string.IsNullOrEmpty(UNDWT_FREEZE_DATE))
                 {
@@ -109,7 +109,7 @@ namespace FenleRex.WelneLix.Services
                     DateTime From_Date = GetColumnValue(record, "FROM_DATE").ToDateTime("dd/MM/yyyy").Value;
                     if (Undwt_Freeze_Date < From_Date || Undwt_Freeze_Date > To_Date)
                     {
-                        throw new JaldaTec("Underwriting Freeze Date must in Between From and To Date");
+                        throw new CustomException("Underwriting Freeze Date must in Between From and To Date");
                     }
                 }
                 Service.CheckFreezePeriodsUnderwriting(record, command, true);
@@ -119,7 +119,7 @@ namespace FenleRex.WelneLix.Services
             if (CLAIM_FREEZE_TAG)
             {
                 if (String.IsNullOrEmpty(CLAIM_FREEZE_DATE))
-                    throw new JaldaTec("Claim Freeze Date Cannot Be Empty");
+                    throw new CustomException("Claim Freeze Date Cannot Be Empty");
                 if (!string.IsNullOrEmpty(CLAIM_FREEZE_DATE))
                 {
                     DateTime Claim_Freeze_Date = GetColumnValue(record, "CLAIM_FREEZE_DATE").ToDateTime("dd/MM/yyyy").Value;
@@ -127,7 +127,7 @@ namespace FenleRex.WelneLix.Services
                     DateTime From_Date = GetColumnValue(record, "FROM_DATE").ToDateTime("dd/MM/yyyy").Value;
                     if (Claim_Freeze_Date < From_Date || Claim_Freeze_Date > To_Date)
                     {
-                        throw new JaldaTec("Claim Freeze Date must in Between From and To Date");
+                        throw new CustomException("Claim Freeze Date must in Between From and To Date");
                     }
                 }
                 Service.CheckFreezePeriodsClaim(record, command, true);
@@ -145,11 +145,11 @@ namespace FenleRex.WelneLix.Services
             }
             if (UNDWT_STATUS_STATUS == "C" && GLAS_U_Status != "C")
             {
-                throw new JaldaTec("THIS UNDERWRITING PERIOD IS ALREADY CLOSE CAN'T CHANGE THIS PERIOD");
+                throw new CustomException("THIS UNDERWRITING PERIOD IS ALREADY CLOSE CAN'T CHANGE THIS PERIOD");
             }
             if (CLAIM_STATUS == "C" && GLAS_C_Status != "C")
             {
-                throw new JaldaTec("THIS CLAIM PERIOD IS ALREADY CLOSE CAN'T CHANGE THIS PERIOD");
+                throw new CustomException("THIS CLAIM PERIOD IS ALREADY CLOSE CAN'T CHANGE THIS PERIOD");
             }
 
             bool CLAIM_STATUS_CHECK = GetColumnValue(record, "CLAIM_STATUS") == "O";
@@ -178,7 +178,7 @@ namespace FenleRex.WelneLix.Services
                             custRes.message = Msg;
                             custRes.data = JsonConvert.SerializeObject(unpostedDocs);
                             record.CustomResponse = custRes;
-                            throw new JaldaTec(Msg);
+                            throw new CustomException(Msg);
                         }
                     }
                 }
@@ -193,7 +193,7 @@ namespace FenleRex.WelneLix.Services
                         custRes.message = Msg;
                         custRes.data = JsonConvert.SerializeObject(unpostedDocs);
                         record.CustomResponse = custRes;
-                        throw new JaldaTec(Msg);
+                        throw new CustomException(Msg);
                     }
                 }
             }

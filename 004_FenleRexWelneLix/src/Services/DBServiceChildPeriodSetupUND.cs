@@ -24,7 +24,7 @@ namespace FenleRex.WelneLix.Services
             {
                 if (string.IsNullOrEmpty(FREZZEDATE))
                 {
-                    throw new JaldaTec("Underwriting Freeze Date Cannot Be Empty");
+                    throw new CustomException("Underwriting Freeze Date Cannot Be Empty");
                 }
 
                 if (!string.IsNullOrEmpty(FREZZEDATE))
@@ -34,14 +34,14 @@ namespace FenleRex.WelneLix.Services
                     DateTime FromDate = GetColumnValue(record, "FROM_DATE").ToDateTime("dd/MM/yyyy").Value;
                     if (FREEZEDATE < FromDate || FREEZEDATE > ToDate)
                     {
-                        throw new JaldaTec("Underwriting Freeze Date must in Between From and To Date");
+                        throw new CustomException("Underwriting Freeze Date must in Between From and To Date");
                     }
                 }
                 Service.CheckFreezePeriodsUnderwriting(record, command, false);
 
                 if (OPEN == false)
                 {
-                    throw new JaldaTec("CLOSE OR NOT STARTED PERIOD  CAN NOT BE FREEZED");
+                    throw new CustomException("CLOSE OR NOT STARTED PERIOD  CAN NOT BE FREEZED");
                 }
             }
         }
@@ -65,7 +65,7 @@ namespace FenleRex.WelneLix.Services
             {
                 if (string.IsNullOrEmpty(FREZZEDATE))
                 {
-                    throw new JaldaTec("Underwriting Freeze Date Cannot Be Empty");
+                    throw new CustomException("Underwriting Freeze Date Cannot Be Empty");
                 }
 
                 if (!string.IsNullOrEmpty(FREZZEDATE))
@@ -75,7 +75,7 @@ namespace FenleRex.WelneLix.Services
                     DateTime FromDate = GetColumnValue(record, "FROM_DATE").ToDateTime("dd/MM/yyyy").Value;
                     if (FREEZEDATE < FromDate || FREEZEDATE > ToDate)
                     {
-                        throw new JaldaTec("Underwriting Freeze Date must in Between From and To Date");
+                        throw new CustomException("Underwriting Freeze Date must in Between From and To Date");
                     }
                 }
                 Service.CheckFreezePeriodsUnderwriting(record, command, true);
@@ -91,7 +91,7 @@ namespace FenleRex.WelneLix.Services
 
             if (CURRENTSTATUS == "C" && UPDATEPERIODSTATUS != "C")
             {
-                throw new JaldaTec("THIS UNDERWRITING PERIOD IS ALREADY CLOSE CAN'T CHANGE THIS PERIOD");
+                throw new CustomException("THIS UNDERWRITING PERIOD IS ALREADY CLOSE CAN'T CHANGE THIS PERIOD");
             }
 
             bool CLOSED = GetColumnValue(record, "UNDWT_STATUS") == "C";
@@ -109,7 +109,7 @@ namespace FenleRex.WelneLix.Services
                         {
                             string MESSAGE = "Period Cannot be closed because unposted Documents exists";
                             record.CustomResponse = new DBServiceResponseDataModel { status = 400, message = MESSAGE, data = Newtonsoft.Json.JsonConvert.SerializeObject(LIST) };
-                            throw new JaldaTec(MESSAGE);
+                            throw new CustomException(MESSAGE);
                         }
                     }
                 }

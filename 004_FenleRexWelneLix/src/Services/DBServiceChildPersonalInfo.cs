@@ -58,7 +58,7 @@ namespace FenleRex.WelneLix.Services
                 string MaleFemale = (CNICDigit % 2 == 0) ? "F" : "M";
                 if (MaleFemale != Gender.ToString())
                 {
-                    throw new JaldaTec("CNIC definition mismatch with Selected Gender. Please correct Gender and Title according to CNIC\u00A0definition");
+                    throw new CustomException("CNIC definition mismatch with Selected Gender. Please correct Gender and Title according to CNIC\u00A0definition");
                 }
             }
         }

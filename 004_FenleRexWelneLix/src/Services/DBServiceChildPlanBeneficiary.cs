@@ -31,7 +31,7 @@ namespace FenleRex.WelneLix.Services
             finalpercent = TotalPercentage + percent;
             if (finalpercent > 100)
             { 
-                throw new JaldaTec("The total percentage must less than 100.");
+                throw new CustomException("The total percentage must less than 100.");
             }
         }
 

@@ -11,13 +11,13 @@ namespace FenleRex.WelneLix.Services
         public override void BeforeSave(SaveDataModel record, OracleCommand command)
         {
             if (CheckOrderExist(record, command))
-                throw new JaldaTec("Order already exist");
+                throw new CustomException("Order already exist");
         }
 
         public override void BeforeUpdate(SaveDataModel record, OracleCommand command)
         {
             if (CheckOrderExist(record, command))
-                throw new JaldaTec("Order already exist");
+                throw new CustomException("Order already exist");
         }
 
         public bool CheckOrderExist(SaveDataModel record, OracleCommand command)

@@ -12,7 +12,7 @@ namespace FenleRex.WelneLix.Services
         public override void BeforeSave(SaveDataModel record, OracleCommand command)
         {
             if (GetCount(record, command) > 0)
-                throw new JaldaTec("Can't contain same objective twice");
+                throw new CustomException("Can't contain same objective twice");
         }
 
         public int GetCount(SaveDataModel record, OracleCommand command)

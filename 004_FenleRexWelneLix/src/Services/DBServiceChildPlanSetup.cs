@@ -23,20 +23,20 @@ namespace FenleRex.WelneLix.Services
                 DateTime MultiFromDate = GetColumnValue(record, "MULTIRATE_FROM_DATE").ToDateTime("dd/MM/yyyy").Value;
                 DateTime MulitToDate = GetColumnValue(record, "MULTIRATE_TO_DATE").ToDateTime("dd/MM/yyyy").Value;
                 if (MultiFromDate > MulitToDate)
-                    throw new JaldaTec("Multirate From Date must be earlier than Multirate To Date ");
+                    throw new CustomException("Multirate From Date must be earlier than Multirate To Date ");
                 if (AppraisalStartDate > MultiFromDate || MultiFromDate > AppraisalEndDate)
-                    throw new JaldaTec("Multriate From Date must be equal or between Appraisal Start and End Date");
+                    throw new CustomException("Multriate From Date must be equal or between Appraisal Start and End Date");
                 if (AppraisalStartDate > MulitToDate || MulitToDate > AppraisalEndDate)
-                    throw new JaldaTec("Multriate To Date must be equal or between Appraisal Start and End Date");
+                    throw new CustomException("Multriate To Date must be equal or between Appraisal Start and End Date");
             }
             if (ObjSetEndDate < StartDate || ObjSetEndDate > EndDate)
-                throw new JaldaTec("Objective setting end date must fall between plan start and end date.");
+                throw new CustomException("Objective setting end date must fall between plan start and end date.");
             if (AppraisalStartDate < StartDate || AppraisalStartDate > EndDate)
-                throw new JaldaTec("Appraisal Start Date must fall between Plan start and end date.");
+                throw new CustomException("Appraisal Start Date must fall between Plan start and end date.");
             if (AppraisalStartDate < ObjSetEndDate)
-                throw new JaldaTec("Appraisal Start date can not be earlier than objective setting end date.");
+                throw new CustomException("Appraisal Start date can not be earlier than objective setting end date.");
             if (AppraisalEndDate < AppraisalStartDate)
-                throw new JaldaTec("Appraisal End date can not be earlier than Appraisal Start date.");
+                throw new CustomException("Appraisal End date can not be earlier than Appraisal Start date.");
         }
 
         public void CheckForNumberValidation(SaveDataModel record, OracleCommand command)
@@ -45,11 +45,11 @@ namespace FenleRex.WelneLix.Services
             int ObjectivePercentage = System.Convert.ToInt32(GetColumnValue(record, "OBJECTIVE_PERCENTAGE"));
             if (CompetencyPercentage <= 0 || CompetencyPercentage > 101)
             {
-                throw new JaldaTec("Competency Percentage must be between 1 to 100.");
+                throw new CustomException("Competency Percentage must be between 1 to 100.");
             }
             if (ObjectivePercentage <= 0 || ObjectivePercentage > 101)
             {
-                throw new JaldaTec("Objective Percentage must be between 1 to 100.");
+                throw new CustomException("Objective Percentage must be between 1 to 100.");
             }
         }
 
@@ -60,7 +60,7 @@ namespace FenleRex.WelneLix.Services
             int TotalPercentage = CompetencyPercentage + ObjectivePercentage;
             if (TotalPercentage != 100)
             {
-                throw new JaldaTec("Sum of Competency Percentage and Objective Percentage must be 100.");
+                throw new CustomException("Sum of Competency Percentage and Objective Percentage must be 100.");
             }
         }
 
@@ -71,15 +71,15 @@ namespace FenleRex.WelneLix.Services
             {
                 string MultiratorFromDate = GetColumnValue(record, "MULTIRATE_FROM_DATE");
                 if (string.IsNullOrEmpty(MultiratorFromDate))
-                    throw new JaldaTec("Please enter multirator from date");
+                    throw new CustomException("Please enter multirator from date");
                 string MultiratorToDate = GetColumnValue(record, "MULTIRATE_TO_DATE");
                 if (string.IsNullOrEmpty(MultiratorToDate))
-                    throw new JaldaTec("Please enter multirator to date");
+                    throw new CustomException("Please enter multirator to date");
 
                 DateTime MFromDate = MultiratorFromDate.ToDateTime("dd/MM/yyyy").Value;
                 DateTime MToDate = MultiratorToDate.ToDateTime("dd/MM/yyyy").Value;
                 if (MFromDate > MToDate)
-                    throw new JaldaTec("Multirator From Date Can not be after Multirator To Date");
+                    throw new CustomException("Multirator From Date Can not be after Multirator To Date");
             }
         }
 

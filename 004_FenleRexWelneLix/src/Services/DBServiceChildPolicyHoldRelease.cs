@@ -16,7 +16,7 @@ namespace FenleRex.WelneLix.Services
             DateTime RDate = RequestDate.ToDateTime("dd/MM/yyyy").Value;
             if (PDate < RDate)
             {
-                throw new JaldaTec("Request Date must be Less than or equal to Process Date");
+                throw new CustomException("Request Date must be Less than or equal to Process Date");
             }
         }
 

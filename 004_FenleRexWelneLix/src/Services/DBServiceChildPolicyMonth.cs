@@ -39,7 +39,7 @@ namespace FenleRex.WelneLix.Services
 
                 int i = System.Convert.ToInt32(ExecuteBoundQuery(command, sql, ORG_ID, BRANCH_ID, PRODUCT_CODE, SUB_PRODUCT_CODE, TAKAFUL_TYPE, DOCUMENT_TYPE, DOCUMENT_NO, RECORD_TYPE, DOCUMENT_YEAR, ISSUE_COUNT, ENDORSEMENT_NO, APPLICATION_ID).Rows[0][0].ToString());
                 if (i > 0)
-                    throw new JaldaTec("There is already an open period exist.");
+                    throw new CustomException("There is already an open period exist.");
 
             }
 

@@ -36,7 +36,7 @@ namespace FenleRex.WelneLix.Services
             DataTable dtRes = DB.ExecuteQuery(query, command);
             if (Convert.ToInt32(dtRes.Rows[0][0].ToString()) > 0)
             {
-                throw new JaldaTec("A pool can have only one distribution.");
+                throw new CustomException("A pool can have only one distribution.");
             }
         }
 
@@ -52,7 +52,7 @@ namespace FenleRex.WelneLix.Services
             DataTable dtRes = DB.ExecuteQuery(query, command);
             if (Convert.ToInt32(dtRes.Rows[0][0].ToString()) > 0)
             {
-                throw new JaldaTec("The relation has already been mapped. Please select some other relation.");
+                throw new CustomException("The relation has already been mapped. Please select some other relation.");
             }
         }
     }

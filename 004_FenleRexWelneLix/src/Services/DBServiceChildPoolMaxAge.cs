@@ -29,7 +29,7 @@ namespace FenleRex.WelneLix.Services
             DataTable dtRes = DB.ExecuteQuery(query, command);
             if (Convert.ToInt32(dtRes.Rows[0][0].ToString()) > 0)
             {
-                throw new JaldaTec("The max age is already applied to this relation.");
+                throw new CustomException("The max age is already applied to this relation.");
             }
         }
     }

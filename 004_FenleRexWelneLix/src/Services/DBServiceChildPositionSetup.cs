@@ -28,7 +28,7 @@ namespace FenleRex.WelneLix.Services
                 DateTime effectiveToDt = effectiveTo.ToDateTime("dd/MM/yyyy").Value;
                 if (effectiveFromDt > effectiveToDt)
                 {
-                    throw new JaldaTec("Date From cannot be greater than Date To");
+                    throw new CustomException("Date From cannot be greater than Date To");
                 }
             }
         }
@@ -52,7 +52,7 @@ namespace FenleRex.WelneLix.Services
             string sHOD = GetColumnValue(record, "HOD");
             if ((sHOD == "Y" || sHOD == "1") && iPositionCount > 1)
             {
-                throw new JaldaTec("Position count for HOD can't be greater than 1");
+                throw new CustomException("Position count for HOD can't be greater than 1");
             }
         }
     }

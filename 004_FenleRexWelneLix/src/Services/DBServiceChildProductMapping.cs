@@ -22,7 +22,7 @@ namespace FenleRex.WelneLix.Services
 
             if (!CheckCategory(record,command))
             {
-                throw new JaldaTec("Duplicate Category Not Allowed ");
+                throw new CustomException("Duplicate Category Not Allowed ");
             }
             
              
@@ -31,7 +31,7 @@ namespace FenleRex.WelneLix.Services
         {
             if (!CheckCategory(record, command))
             {
-                throw new JaldaTec("Duplicate Category Not Allowed ");
+                throw new CustomException("Duplicate Category Not Allowed ");
             }
         }
         /// <summary>

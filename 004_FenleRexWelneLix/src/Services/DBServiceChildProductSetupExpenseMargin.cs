@@ -25,7 +25,7 @@ namespace FenleRex.WelneLix.Services
             {
                 if (currentVolumeSizeTo < previousVolumeSizeTo)
                 {
-                    throw new JaldaTec("Volume to Size should greater than previous Volumes");
+                    throw new CustomException("Volume to Size should greater than previous Volumes");
                 }
             }
         }

@@ -18,7 +18,7 @@ namespace FenleRex.WelneLix.Services
             string RATE_TYPE_ID = GetColumnValue(record, "RATE_TYPE_ID");
             if (RATE_TYPE_ID == null || RATE_TYPE_ID.Length == 0)
             {
-                throw new JaldaTec("Please Select Rate Type");
+                throw new CustomException("Please Select Rate Type");
             }
         }
     }

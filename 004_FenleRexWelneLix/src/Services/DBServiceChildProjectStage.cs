@@ -34,7 +34,7 @@ namespace FenleRex.WelneLix.Services
             if (dtCheckOpenStages.Rows[0][0] != DBNull.Value) recordCount = Convert.ToInt32(dtCheckOpenStages.Rows[0][0].ToString());
             if(recordCount > 0)
             {
-                throw new JaldaTec("An open Project Stage is already present. Please close the existing project stage to create a new one.");
+                throw new CustomException("An open Project Stage is already present. Please close the existing project stage to create a new one.");
             }
         }
         public override void BeforeDelete(SaveDataModel record, OracleCommand command)
@@ -56,7 +56,7 @@ namespace FenleRex.WelneLix.Services
             if (dtCheckOpenTasks.Rows[0][0] != DBNull.Value) recordCount = Convert.ToInt32(dtCheckOpenTasks.Rows[0][0].ToString());
             if (recordCount > 0)
             {
-                throw new JaldaTec("Project Stage can not be deleted because there are some un-completed tasks for this stage. Please complete all tasks before deleting the project stage.");
+                throw new CustomException("Project Stage can not be deleted because there are some un-completed tasks for this stage. Please complete all tasks before deleting the project stage.");
             }
         }
         private static string SqlLiteral(string value)

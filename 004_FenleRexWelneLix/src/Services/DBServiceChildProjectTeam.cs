@@ -15,7 +15,7 @@ namespace FenleRex.WelneLix.Services
             int ProjectId = Convert.ToInt32(GetColumnValue(record, "PROJECT_ID"));
             if (GetUserIdFromTeamId(OrgId,ProjectId,TeamId) == GetLoginUserId())
             {
-                throw new JaldaTec("You can't perform any update on your record");
+                throw new CustomException("You can't perform any update on your record");
             }
         }
         public override void BeforeSave(SaveDataModel record, OracleCommand command)
@@ -24,7 +24,7 @@ namespace FenleRex.WelneLix.Services
             int ProjectId = Convert.ToInt32(GetColumnValue(record, "PROJECT_ID"));
             int UserId = Convert.ToInt32(GetColumnValue(record, "USER_ID"));
             if (IfExist(OrgId, ProjectId, UserId))
-                throw new JaldaTec("User aleardy exist in the team");
+                throw new CustomException("User aleardy exist in the team");
 
         }
 
@@ -33,7 +33,7 @@ namespace FenleRex.WelneLix.Services
             int UserId = Convert.ToInt32(GetColumnValue(record, "USER_ID"));
             if (UserId == GetLoginUserId())
             {
-                throw new JaldaTec("You can't remove yourself from team");
+                throw new CustomException("You can't remove yourself from team");
             }
         }
         public int GetUserIdFromTeamId(int orgId, int projectId, int TeamId)

@@ -131,7 +131,7 @@ namespace FenleRex.WelneLix.Services
                 int rowCount = Convert.ToInt32(dtResultSet.Rows[0][0].ToString());
                 if (rowCount > 0)
                 {
-                    throw new JaldaTec("Corresponding Tag can be 'Yes' only for one address.");
+                    throw new CustomException("Corresponding Tag can be 'Yes' only for one address.");
                 }
             }
         }
@@ -150,7 +150,7 @@ namespace FenleRex.WelneLix.Services
                 int rowCount = Convert.ToInt32(dtResultSet.Rows[0][0].ToString());
                 if (rowCount > 0)
                 {
-                    throw new JaldaTec("Current Address can be 'Yes' only for one address.");
+                    throw new CustomException("Current Address can be 'Yes' only for one address.");
                 }
             }
         }
@@ -168,7 +168,7 @@ namespace FenleRex.WelneLix.Services
             int rowCount = Convert.ToInt32(dtResultSet.Rows[0][0].ToString());
             if (rowCount > 0)
             {
-                throw new JaldaTec("Address for this Address Type is already present.");
+                throw new CustomException("Address for this Address Type is already present.");
             }
         }
         /// <summary>

@@ -31,7 +31,7 @@ namespace FenleRex.WelneLix.Services
             {
                 if (string.IsNullOrEmpty(ACCOUNT_TITLE) || string.IsNullOrEmpty(ACCOUNT_NO))
                 {
-                    throw new JaldaTec("Account Title/Number can not be Empty");
+                    throw new CustomException("Account Title/Number can not be Empty");
                 }
             }
         }
@@ -76,7 +76,7 @@ namespace FenleRex.WelneLix.Services
             int costCenterCount = Convert.ToInt32(dtData.Rows[0][0].ToString());
             if (costCenterCount > 0)
             {
-                throw new JaldaTec("Account No. for this Bank already exists. Please enter some other Bank Account No.");
+                throw new CustomException("Account No. for this Bank already exists. Please enter some other Bank Account No.");
             }
 
         }
@@ -126,7 +126,7 @@ namespace FenleRex.WelneLix.Services
             int costCenterCount = Convert.ToInt32(dtData.Rows[0][0].ToString());
             if (costCenterCount > 0)
             {
-                throw new JaldaTec("Bank already exists. Please enter some other Bank");
+                throw new CustomException("Bank already exists. Please enter some other Bank");
             }
 
         }

@@ -41,8 +41,8 @@ namespace FenleRex.WelneLix.Services
             {
                 if(string.IsNullOrEmpty(email))
                 {
-                    if(communication == "B") throw new JaldaTec("Email Must not be Empty when Communication Channel is Both");
-                    throw new JaldaTec("Email Must not be Empty when Communication Channel is Email");
+                    if(communication == "B") throw new CustomException("Email Must not be Empty when Communication Channel is Both");
+                    throw new CustomException("Email Must not be Empty when Communication Channel is Email");
                 }
             }
         }
@@ -57,8 +57,8 @@ namespace FenleRex.WelneLix.Services
             {
                 if (string.IsNullOrEmpty(email))
                 {
-                    if (communication == "B") throw new JaldaTec("Email Must not be Empty when Communication Channel is Both");
-                    throw new JaldaTec("Email Must not be Empty when Communication Channel is Email");
+                    if (communication == "B") throw new CustomException("Email Must not be Empty when Communication Channel is Both");
+                    throw new CustomException("Email Must not be Empty when Communication Channel is Email");
                 }
             }
         }

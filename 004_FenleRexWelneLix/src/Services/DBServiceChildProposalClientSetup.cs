@@ -58,7 +58,7 @@ namespace FenleRex.WelneLix.Services
                 // Only an exact empty string fails here. A null address passes.
                 if (RiskyBordersAddress == "")
                 {
-                    throw new JaldaTec("Please Enter Address");
+                    throw new CustomException("Please Enter Address");
                 }
             }
         }

@@ -41,13 +41,13 @@ namespace FenleRex.WelneLix.Services
             // chargeable above paid contributions, or the owner's share above paid contributions.
             if (cancellationChargableInfo.NetRefundableAmount < 0 || cancellationChargableInfo.TotalChargable > cancellationChargableInfo.TotalPaidContribution || cancellationChargableInfo.TotalChargableToOwner > cancellationChargableInfo.TotalPaidContribution)
             {
-                throw new JaldaTec("Total Deduction Amount Is Greater Than Paid Amount " + cancellationChargableInfo.TotalPaidContribution.ToString());
+                throw new CustomException("Total Deduction Amount Is Greater Than Paid Amount " + cancellationChargableInfo.TotalPaidContribution.ToString());
             }
             // A single deduction may not exceed one modal basic contribution, whatever was paid
             // overall.
             if (deductionAmount > docObj.BasicContributionModal)
             {
-                throw new JaldaTec("Entered Deduction Amount Is Greater Than Basic Contribution Modal " + docObj.BasicContributionModal.ToString());
+                throw new CustomException("Entered Deduction Amount Is Greater Than Basic Contribution Modal " + docObj.BasicContributionModal.ToString());
             }
             // Runs only after both checks pass, so a rejected deduction never changes
             // CHARGEABLE_AMOUNT on the header.

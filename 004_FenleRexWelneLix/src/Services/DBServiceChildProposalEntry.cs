@@ -60,12 +60,12 @@ namespace FenleRex.WelneLix.Services
                 if (model.IsAlterationTypeRenewalTopupAddition
                     && model.AutoRenewalTopupTagOld == "Y")
                 {
-                    throw new JaldaTec("No changes found");
+                    throw new CustomException("No changes found");
                 }
                 if (model.IsAlterationTypeRenewalTopupRemoval
                     && model.AutoRenewalTopupTagOld == "N")
                 {
-                    throw new JaldaTec("No changes found");
+                    throw new CustomException("No changes found");
                 }
                 // An indexation decrease needs something to decrease: it is rejected only when the
                 // posted change type is empty and both old indexation amounts are zero.
@@ -74,7 +74,7 @@ namespace FenleRex.WelneLix.Services
                     && model.SumCoveredIndexationOld == 0
                     && model.ContributionIndexationOld == 0)
                 {
-                    throw new JaldaTec("Not a Valid Alteration Type, Indexation Not Found on Document");
+                    throw new CustomException("Not a Valid Alteration Type, Indexation Not Found on Document");
                 }
 
                 if (model.IsAlterationTypeAssigneeInformationDelete)
@@ -153,7 +153,7 @@ namespace FenleRex.WelneLix.Services
                     var _IsFinancialAlteration = DocHeaderUtilityILAS.IsFinancialAlteration(model, command);
 
                     if (_IsFinancialAlteration)
-                        throw new JaldaTec("PMD is Lapsed, Only Reinstatement Alteration is Allowed");
+                        throw new CustomException("PMD is Lapsed, Only Reinstatement Alteration is Allowed");
                 }
                 if (model.IsStatusHold && !model.IsAlterationTypePMDRelease)
                 {
@@ -163,7 +163,7 @@ namespace FenleRex.WelneLix.Services
                     var _IsFinancialAlteration = DocHeaderUtilityILAS.IsFinancialAlteration(model, command);
 
                     if (_IsFinancialAlteration)
-                        throw new JaldaTec("PMD status is Hold, Only PMD Release Alteration is Allowed");
+                        throw new CustomException("PMD status is Hold, Only PMD Release Alteration is Allowed");
                 }
             }
         }
@@ -213,7 +213,7 @@ namespace FenleRex.WelneLix.Services
                                                         .Count > 0;
 
                     if (!IsRidersAvailable && model.IsAlterationTypeDeletionOfRider)
-                        throw new JaldaTec("No Riders Found, Not a Valid Alteration Type");
+                        throw new CustomException("No Riders Found, Not a Valid Alteration Type");
 
                     if (!String.IsNullOrEmpty(record.custom_field1))
                     {
@@ -235,7 +235,7 @@ namespace FenleRex.WelneLix.Services
                                                         .Count > 0;
 
                     if (!IsRidersAvailable)
-                        throw new JaldaTec("No Riders Found, Not a Valid Alteration Type");
+                        throw new CustomException("No Riders Found, Not a Valid Alteration Type");
 
                     if (!String.IsNullOrEmpty(record.custom_field1))
                     {
@@ -264,7 +264,7 @@ namespace FenleRex.WelneLix.Services
                         if (productModel.PAY_TERM == "Y")
                         {
                             if (IsPaymentDecrease)
-                                throw new JaldaTec(fieldNamePayTerm + " Change is not Allowed on Product");
+                                throw new CustomException(fieldNamePayTerm + " Change is not Allowed on Product");
 
                         }
                     }
@@ -303,11 +303,11 @@ namespace FenleRex.WelneLix.Services
                             {
                                 if (CM < MinimumCoverMultiple)
                                 {
-                                    throw new JaldaTec("Not A Valid Contribution, Cover Multiple Value (" + CM + ") Not Allowed in Product with Member Age " + MemberAge);
+                                    throw new CustomException("Not A Valid Contribution, Cover Multiple Value (" + CM + ") Not Allowed in Product with Member Age " + MemberAge);
                                 }
                                 if (CM > MaximumCoverMultiple)
                                 {
-                                    throw new JaldaTec("Not A Valid Contribution, Cover Multiple Value (" + CM + ") Not Allowed in Product with Member Age " + MemberAge);
+                                    throw new CustomException("Not A Valid Contribution, Cover Multiple Value (" + CM + ") Not Allowed in Product with Member Age " + MemberAge);
                                 }
                             }
                         }
@@ -325,7 +325,7 @@ namespace FenleRex.WelneLix.Services
             // The charges tag is required even when no fund grid is posted.
             if (String.IsNullOrEmpty(GetColumnValue(record, "FUND_CHANGE_TAG")))
             {
-                throw new JaldaTec("Please Select Charges Applicable");
+                throw new CustomException("Please Select Charges Applicable");
             }
             if (!String.IsNullOrEmpty(record.custom_field2))
             {
@@ -352,7 +352,7 @@ namespace FenleRex.WelneLix.Services
                     // A fund code may appear only once in the posted grid; the error stops the
                     // loop after earlier rows were inserted.
                     if (fundsTracker.Contains(funds.FundCode))
-                        throw new JaldaTec("Duplicate Fund Found");
+                        throw new CustomException("Duplicate Fund Found");
 
                     fundsTracker.Add(funds.FundCode);
 
@@ -406,10 +406,10 @@ namespace FenleRex.WelneLix.Services
                     DB.ExecuteDML(sbInsert.ToString(), command);
                 }
                 if (Diff != 0)
-                    throw new JaldaTec("Total Difference must be equal to 0");
+                    throw new CustomException("Total Difference must be equal to 0");
 
                 if (Total != 100)
-                    throw new JaldaTec("Total Distribution (New) must be equal to 100");
+                    throw new CustomException("Total Distribution (New) must be equal to 100");
             }
         }
 
@@ -437,7 +437,7 @@ namespace FenleRex.WelneLix.Services
                 foreach (UnitNAVAdjustmentDataModel unitNAV in grid_data)
                 {
                     if (fundsTracker.Contains(unitNAV.FUND_CODE))
-                        throw new JaldaTec("Duplicate Fund Found");
+                        throw new CustomException("Duplicate Fund Found");
 
                     fundsTracker.Add(unitNAV.FUND_CODE);
 
@@ -476,7 +476,7 @@ namespace FenleRex.WelneLix.Services
                 foreach (UnitNAVAdjustmentDataModel unitNAV in grid_data)
                 {
                     if (adhocFundsTracker.Contains(unitNAV.FUND_CODE))
-                        throw new JaldaTec("Duplicate Fund Found");
+                        throw new CustomException("Duplicate Fund Found");
 
                     adhocFundsTracker.Add(unitNAV.FUND_CODE);
 
@@ -523,7 +523,7 @@ namespace FenleRex.WelneLix.Services
 
             // NVL maps a null tag to N, so only a stored non-N tag counts as assignee information.
             if (String.IsNullOrEmpty(tag) || tag == "N")
-                throw new JaldaTec("Assignee Information Not Found, Not a Valid Alteration Type.");
+                throw new CustomException("Assignee Information Not Found, Not a Valid Alteration Type.");
         }
 
         // DeleteFunds
@@ -602,7 +602,7 @@ namespace FenleRex.WelneLix.Services
                         doc.SumCoveredModal = NewSumCovered;
                     }
 
-                    if (CM > MaximumCoverMultiple) throw new JaldaTec("Not A Valid Contribution, Cover Multiple Value (" + CM + ") Not Allowed in Product with Member Age " + MemberAge);
+                    if (CM > MaximumCoverMultiple) throw new CustomException("Not A Valid Contribution, Cover Multiple Value (" + CM + ") Not Allowed in Product with Member Age " + MemberAge);
                 }
 
                 SetColumnValue(record, "COVER_MULTIPLE", CM.ToString() ?? "");

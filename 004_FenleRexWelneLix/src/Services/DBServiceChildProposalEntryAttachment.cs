@@ -18,12 +18,12 @@ namespace FenleRex.WelneLix.Services
         public override void BeforeSave(SaveDataModel record, OracleCommand command)
         {
             if (String.IsNullOrEmpty(GetColumnValue(record,"FILE_PATH")))
-                throw new JaldaTec("Please Attach a File ");
+                throw new CustomException("Please Attach a File ");
         }
         public override void BeforeUpdate(SaveDataModel record, OracleCommand command)
         {
             if (String.IsNullOrEmpty(GetColumnValue(record, "FILE_PATH")))
-                throw new JaldaTec("Please Attach a File ");
+                throw new CustomException("Please Attach a File ");
         }
 
     }

@@ -38,35 +38,35 @@ namespace FenleRex.WelneLix.Services
                 {
                     if (string.IsNullOrEmpty(natureOfBusiness))
                     {
-                        throw new JaldaTec("Employer's Business cannot be Empty");
+                        throw new CustomException("Employer's Business cannot be Empty");
                     }
                     if (string.IsNullOrEmpty(clientCategory))
                     {
-                        throw new JaldaTec("Occupational Industry cannot be Empty");
+                        throw new CustomException("Occupational Industry cannot be Empty");
                     }
                     if (string.IsNullOrEmpty(occupation))
                     {
-                        throw new JaldaTec("Occupation cannot be Empty");
+                        throw new CustomException("Occupation cannot be Empty");
                     }
                     if (string.IsNullOrEmpty(designation))
                     {
-                        throw new JaldaTec("Designation cannot be Empty");
+                        throw new CustomException("Designation cannot be Empty");
                     }
                     if (string.IsNullOrEmpty(dailyDuties))
                     {
-                        throw new JaldaTec("Daily Duties cannot be Empty");
+                        throw new CustomException("Daily Duties cannot be Empty");
                     }
                     if (string.IsNullOrEmpty(annualSalary))
                     {
-                        throw new JaldaTec("Annual Salary cannot be Empty");
+                        throw new CustomException("Annual Salary cannot be Empty");
                     }
                     if (string.IsNullOrEmpty(emloyerDetail))
                     {
-                        throw new JaldaTec("Employer / Business Name cannot be Empty");
+                        throw new CustomException("Employer / Business Name cannot be Empty");
                     }
                     if (string.IsNullOrEmpty(lengthOfService))
                     {
-                        throw new JaldaTec("Lenght of Service cannot be Empty");
+                        throw new CustomException("Lenght of Service cannot be Empty");
                     }
                 }
             }
@@ -76,31 +76,31 @@ namespace FenleRex.WelneLix.Services
                {
                    if (string.IsNullOrEmpty(natureOfBusiness))
                    {
-                       throw new JaldaTec("Employer's Business cannot be Empty");
+                       throw new CustomException("Employer's Business cannot be Empty");
                    }
                    if (string.IsNullOrEmpty(clientCategory))
                    {
-                       throw new JaldaTec("Occupational Industry cannot be Empty");
+                       throw new CustomException("Occupational Industry cannot be Empty");
                    }
                    if (string.IsNullOrEmpty(occupation))
                    {
-                       throw new JaldaTec("Occupation cannot be Empty");
+                       throw new CustomException("Occupation cannot be Empty");
                    }
                    if (string.IsNullOrEmpty(designation))
                    {
-                       throw new JaldaTec("Designation cannot be Empty");
+                       throw new CustomException("Designation cannot be Empty");
                    }
                    if (string.IsNullOrEmpty(dailyDuties))
                    {
-                       throw new JaldaTec("Daily Duties cannot be Empty");
+                       throw new CustomException("Daily Duties cannot be Empty");
                    }
                    if (string.IsNullOrEmpty(annualSalary))
                    {
-                       throw new JaldaTec("Annual Salary cannot be Empty");
+                       throw new CustomException("Annual Salary cannot be Empty");
                    }
                     if (string.IsNullOrEmpty(emloyerDetail))
                     {
-                        throw new JaldaTec("Employer / Business Name cannot be Empty");
+                        throw new CustomException("Employer / Business Name cannot be Empty");
                     }
                 }
             }
@@ -118,7 +118,7 @@ namespace FenleRex.WelneLix.Services
                 // A null MappingValues1 is treated as no selection, as in SaveNAFinancialPriorities.
                 if (record.MappingValues1 == null || record.MappingValues1.Length == 0)
                 {
-                    throw new JaldaTec("Please select Source of Income.");
+                    throw new CustomException("Please select Source of Income.");
                 }
             }
 
@@ -132,7 +132,7 @@ namespace FenleRex.WelneLix.Services
                 ValidateIncomeSource(record, command);
                 if (record.MappingValues1 == null || record.MappingValues1.Length == 0)
                 {
-                    throw new JaldaTec("Please select Source of Income.");
+                    throw new CustomException("Please select Source of Income.");
                 }
             }
 

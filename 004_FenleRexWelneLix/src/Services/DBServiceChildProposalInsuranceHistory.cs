@@ -33,7 +33,7 @@ namespace FenleRex.WelneLix.Services
                 DataTable dt = DB.ExecuteQuery(sql, docObj.GetWhereParams, command);
                 if (dt.Rows.Count > 0)
                 {
-                    throw new JaldaTec("Record found in Insurance Takaful History Detail Tab. Please Delete it first.");
+                    throw new CustomException("Record found in Insurance Takaful History Detail Tab. Please Delete it first.");
                 }
             }
         }

@@ -38,26 +38,26 @@ namespace FenleRex.WelneLix.Services
 		{
 			if(string.IsNullOrEmpty(record.custom_field3))
 			{
-				throw new JaldaTec("Please fill Financial Info detail");
+				throw new CustomException("Please fill Financial Info detail");
 			}
 			if (string.IsNullOrEmpty(record.custom_field1))
-				throw new JaldaTec("Please select Saving need");
+				throw new CustomException("Please select Saving need");
 
 			if (string.IsNullOrEmpty(record.custom_field2))
 			{
-				throw new JaldaTec("Please enter Financial Priority.");
+				throw new CustomException("Please enter Financial Priority.");
 			}
 			// Priorities arrive as comma-separated "id-value" pairs. At least seven entries are
 			// required; extra entries pass.
 			string[] NFPlist = record.custom_field2.Split(Convert.ToChar(","));
 			if (NFPlist.Count() < 7)
 			{
-				throw new JaldaTec("Please fill all Financial Priority fields.");
+				throw new CustomException("Please fill all Financial Priority fields.");
 			}
 
 			if (string.IsNullOrEmpty(record.custom_field4))
 			{
-				throw new JaldaTec("Please enter Insurance Needs.");
+				throw new CustomException("Please enter Insurance Needs.");
 			}
 
 			// Insurance needs arrive as comma-separated "id-option-value" triples, and at least
@@ -65,7 +65,7 @@ namespace FenleRex.WelneLix.Services
 			string[] NINlist = record.custom_field4.Split(Convert.ToChar(","));
 			if (NINlist.Count() < 8)
 			{
-				throw new JaldaTec("Please fill all Insurance Need fields.");
+				throw new CustomException("Please fill all Insurance Need fields.");
 			}
 			// This throws only when every recommendation column is empty; any single filled column
 			// satisfies it.
@@ -77,7 +77,7 @@ namespace FenleRex.WelneLix.Services
 				string.IsNullOrEmpty(GetColumnValue(record, "RISK_ELEMENTS")) &&			
 				string.IsNullOrEmpty(GetColumnValue(record, "MEMBERSHIP_RECOM")))
 			{
-				throw new JaldaTec("Please fill Recommendations section");
+				throw new CustomException("Please fill Recommendations section");
 			}
 			string AgentKYCMandatory= CacheManager.GetReserveWord("AGENT_KYC_MANDATORY");
 			// When the reserve word is "Y", this throws only if all the KYC columns are empty. Any
@@ -93,7 +93,7 @@ namespace FenleRex.WelneLix.Services
 				string.IsNullOrEmpty(GetColumnValue(record, "COVERED_INCOME")) &&
 				string.IsNullOrEmpty(GetColumnValue(record, "UNFAVORABLE_DETAIL")))
 			{
-				throw new JaldaTec("Please fill Agent KYC section");
+				throw new CustomException("Please fill Agent KYC section");
 			}
 		}
 
@@ -173,7 +173,7 @@ namespace FenleRex.WelneLix.Services
 						// A zero value is rejected with the same message used for duplicates.
 						if(Convert.ToInt32(priority.Split(Convert.ToChar("-"))[1]) == 0)
 						{
-							throw new JaldaTec("Financial Priority value can not be same for more than one. Neither it can be 0.");
+							throw new CustomException("Financial Priority value can not be same for more than one. Neither it can be 0.");
 						}
 
 						int Val= Convert.ToInt32(priority.Split(Convert.ToChar("-"))[1]);
@@ -181,7 +181,7 @@ namespace FenleRex.WelneLix.Services
 						// Values must be distinct: "1-3,2-3" fails on the second entry.
 						if(check_duplicate_value.Count > 0 && check_duplicate_value.Contains((Convert.ToInt32(priority.Split(Convert.ToChar("-"))[1]))))
                         {
-							throw new JaldaTec("Financial Priority value can not be same for more than one.");
+							throw new CustomException("Financial Priority value can not be same for more than one.");
 						}
 						check_duplicate_value.Add(Convert.ToInt32(priority.Split(Convert.ToChar("-"))[1]));
 

@@ -34,14 +34,14 @@ namespace FenleRex.WelneLix.Services
 				{
 					if (string.IsNullOrEmpty(AgeAtDeath) || string.IsNullOrEmpty(CauseDeath))
 					{
-						throw new JaldaTec("Age and Cause of Death must not be Empty.");
+						throw new CustomException("Age and Cause of Death must not be Empty.");
 					}
 				}
 				else
 				{
 					if (string.IsNullOrEmpty(StateOfHealth))
 					{
-						throw new JaldaTec("State of Health must not be Empty.");
+						throw new CustomException("State of Health must not be Empty.");
 					}
 				}
 
@@ -88,7 +88,7 @@ namespace FenleRex.WelneLix.Services
 				{
 					foreach (DataRow rw in FHData.Rows)
 					{
-						throw new JaldaTec("Relation already exists.");
+						throw new CustomException("Relation already exists.");
 					}
 				}
 			}

@@ -49,7 +49,7 @@ namespace FenleRex.WelneLix.Services
 
 			if (FHData.Rows.Count > 0)
 			{
-				throw new JaldaTec("Disease already exists..");
+				throw new CustomException("Disease already exists..");
 			}
 		}
 

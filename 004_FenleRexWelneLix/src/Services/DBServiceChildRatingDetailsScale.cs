@@ -60,7 +60,7 @@ namespace FenleRex.WelneLix.Services
             {
                 // The exception aborts the save, because BeforeSave runs before the row is
                 // written.
-                throw new JaldaTec("Limit exceed! You cannot insert another record.");
+                throw new CustomException("Limit exceed! You cannot insert another record.");
             }
         }
 
@@ -72,7 +72,7 @@ namespace FenleRex.WelneLix.Services
 
             if (SCALE_LEVEL <=0 || SCALE_LEVEL >5)
             {
-                throw new JaldaTec("Scale Must be between 1 to 5.");
+                throw new CustomException("Scale Must be between 1 to 5.");
             }
         }
 

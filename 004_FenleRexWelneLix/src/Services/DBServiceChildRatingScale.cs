@@ -55,7 +55,7 @@ namespace FenleRex.WelneLix.Services
             System.Data.DataTable dt = QueryTable(query, param, command);
             if ( Convert.ToInt32(dt.Rows[0][0].ToString()) > 0)
             {
-                throw new JaldaTec("You cannot delete this Record.");
+                throw new CustomException("You cannot delete this Record.");
             }
         }
         /// <summary>

@@ -47,7 +47,7 @@ namespace FenleRex.WelneLix.Services
 
 
             if (Convert.ToInt32(DB.ExecuteQuery(strQuery, paramArray, command).Rows[0][0].ToString()) > 0)
-                throw new JaldaTec("Record already exist");
+                throw new CustomException("Record already exist");
         }
 
         public override void BeforeSave(SaveDataModel record, OracleCommand command)

@@ -33,7 +33,7 @@ namespace FenleRex.WelneLix.Services
 
             DataTable dataTable = DB.ExecuteQuery(sqlQueryCheck.ToString(), parameters, command);
             if (dataTable.Rows.Count > 0)
-                throw new JaldaTec("Question exist for this category. It can't be deleted.");
+                throw new CustomException("Question exist for this category. It can't be deleted.");
         }
         
     }

@@ -24,7 +24,7 @@ namespace FenleRex.WelneLix.Services
 
             if(count>0)
             {
-                throw new JaldaTec("Only one Register/Task Summary can be saved per day.");
+                throw new CustomException("Only one Register/Task Summary can be saved per day.");
             }
         }
 

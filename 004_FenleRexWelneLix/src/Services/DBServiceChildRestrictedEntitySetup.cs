@@ -21,7 +21,7 @@ namespace FenleRex.WelneLix.Services
 
             if (Convert.ToInt32(dt.Rows[0][0].ToString()) > 0)
             {
-                throw new JaldaTec("Entity Code already exists against this Entity Type.");
+                throw new CustomException("Entity Code already exists against this Entity Type.");
             }
         }
 

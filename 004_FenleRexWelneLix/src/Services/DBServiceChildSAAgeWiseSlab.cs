@@ -79,7 +79,7 @@ namespace FenleRex.WelneLix.Services
             DataTable dt = DB.ExecuteQuery(sql, command);
             if (dt.Rows.Count > 0)
             {
-                throw new JaldaTec("This Combination already exists ");
+                throw new CustomException("This Combination already exists ");
             }
 
             sql = "select count(*) ROWCOUNT from GLAS_TREATY_BNFT_SA_AGE_RATES  ";
@@ -98,7 +98,7 @@ namespace FenleRex.WelneLix.Services
             {
                 if (dt.Rows[0]["ROWCOUNT"].ToString() != "0")
                 {
-                    throw new JaldaTec("Bigger slab already exists");
+                    throw new CustomException("Bigger slab already exists");
                 }
             }
 
@@ -121,7 +121,7 @@ namespace FenleRex.WelneLix.Services
             DataTable dt = DB.ExecuteQuery(sql, command);
             if (dt.Rows.Count > 0)
             {
-                throw new JaldaTec("This Combination already exists ");
+                throw new CustomException("This Combination already exists ");
             }
             sql = "select count(*) ROWCOUNT from GLAS_TREATY_BNFT_SA_AGE_RATES  ";
             sql += " Where  ";
@@ -140,7 +140,7 @@ namespace FenleRex.WelneLix.Services
             {
                 if (dt.Rows[0]["ROWCOUNT"].ToString() != "0")
                 {
-                    throw new JaldaTec("Bigger slab already exists");
+                    throw new CustomException("Bigger slab already exists");
                 }
             }
         }

@@ -23,7 +23,7 @@ namespace FenleRex.WelneLix.Services
 
             if(oSettDate < oReqDate)
             {
-                throw new JaldaTec("Request Date must be Less than or equal to Settlement Date");
+                throw new CustomException("Request Date must be Less than or equal to Settlement Date");
             }
         }
 
@@ -41,7 +41,7 @@ namespace FenleRex.WelneLix.Services
                 if(docObj.DocStatus != ProjectGlobalValues.DOC_STATUS_LAPSE_CHARGED 
                     && (docObj.DocStatus != ProjectGlobalValues.DOC_STATUS_LAPSE_NON_PAYMENT) )
                 {
-                    throw new JaldaTec("This Settlement Type is allowed only for Lapsed Policies.");
+                    throw new CustomException("This Settlement Type is allowed only for Lapsed Policies.");
                 }
             }
         }

@@ -32,7 +32,7 @@ namespace FenleRex.WelneLix.Services
 
             if(string.IsNullOrEmpty(AttachmentType))
             {
-                throw new JaldaTec("Please Select Attachment Type");
+                throw new CustomException("Please Select Attachment Type");
             }
 
             if (DocumentFor == "M" || DocumentFor == "O")
@@ -43,7 +43,7 @@ namespace FenleRex.WelneLix.Services
 
                 if (table.Rows.Count > 0)
                 {
-                    throw new JaldaTec("Duplicate Document is not allowed on same type.");
+                    throw new CustomException("Duplicate Document is not allowed on same type.");
                 }
             }
         }

@@ -57,7 +57,7 @@ namespace FenleRex.WelneLix.Services
                     double TotalAmount = SubAmount + CurrentAmount;
                     if (TotalAmount > AdviceAmount)
                     {
-                        throw new JaldaTec("Total Advice Subledger Amount(" + TotalAmount.ToString() + ") is greater than Advice Header Amount(" + AdviceAmount.ToString() + ")");
+                        throw new CustomException("Total Advice Subledger Amount(" + TotalAmount.ToString() + ") is greater than Advice Header Amount(" + AdviceAmount.ToString() + ")");
                     }
                 }
             }

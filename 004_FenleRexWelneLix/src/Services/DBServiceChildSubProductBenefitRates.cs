@@ -123,7 +123,7 @@ namespace FenleRex.WelneLix.Services
             DataTable table = DB.ExecuteQuery(Query, command);
             if (table.Rows.Count > 0)
             {
-                throw new JaldaTec("This Combination already exists ");
+                throw new CustomException("This Combination already exists ");
             }
 
 
@@ -142,7 +142,7 @@ namespace FenleRex.WelneLix.Services
             {
                 if (table.Rows[0]["ROWCOUNT"].ToString() != "0")
                 {
-                    throw new JaldaTec("Bigger slab already exists");
+                    throw new CustomException("Bigger slab already exists");
                 }
             }
         }
@@ -164,7 +164,7 @@ namespace FenleRex.WelneLix.Services
             DataTable table = DB.ExecuteQuery(Query, command);
             if (table.Rows.Count > 0)
             {
-                throw new JaldaTec("This Combination already exists ");
+                throw new CustomException("This Combination already exists ");
             }
 
 
@@ -184,7 +184,7 @@ namespace FenleRex.WelneLix.Services
             {
                 if (table.Rows[0]["ROWCOUNT"].ToString() != "0")
                 {
-                    throw new JaldaTec("Bigger slab already exists");
+                    throw new CustomException("Bigger slab already exists");
                 }
             }
 

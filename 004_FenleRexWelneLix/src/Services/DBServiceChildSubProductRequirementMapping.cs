@@ -67,7 +67,7 @@ namespace FenleRex.WelneLix.Services
             {
                 if (rows.Rows[0]["ROWCOUNT"].ToString() != "0")
                 {
-                    throw new JaldaTec("Bigger slab already exists");
+                    throw new CustomException("Bigger slab already exists");
                 }
             }
         }
@@ -89,7 +89,7 @@ namespace FenleRex.WelneLix.Services
             var rows = DB.ExecuteQuery(query.ToString(), parameters, command);
             if (rows.Rows.Count > 0)
             {
-                throw new JaldaTec("This Combination already exists ");
+                throw new CustomException("This Combination already exists ");
 
             }
         }

@@ -43,7 +43,7 @@ namespace FenleRex.WelneLix.Services
             var rows = DB.ExecuteQuery(query.ToString(), parameters, command);
             if (rows.Rows.Count > 0)
             {
-                throw new JaldaTec("This Combination already exists ");
+                throw new CustomException("This Combination already exists ");
 
             }
         }

@@ -26,19 +26,19 @@ namespace FenleRex.WelneLix.Services
             var userandSupervisorCheck = IsUserAndSupervisorSame(userId, supervisorId);
             if (userandSupervisorCheck)
             {
-                throw new JaldaTec("User and Supervisor must be different.");
+                throw new CustomException("User and Supervisor must be different.");
             }
 
             var datesValidate = ValidateDates(startDate, endDate);
             if (!datesValidate)
             {
-                throw new JaldaTec("End Date must be after start date");
+                throw new CustomException("End Date must be after start date");
             }
 
             var userCount = GetUserCount(orgId, userId);
             if (userCount > 0)
             {
-                throw new JaldaTec("User already have a supervisor and can't assigned a new supervisor until end date occur.");
+                throw new CustomException("User already have a supervisor and can't assigned a new supervisor until end date occur.");
 
             }
 
@@ -55,7 +55,7 @@ namespace FenleRex.WelneLix.Services
             var userandSupervisorCheck = IsUserAndSupervisorSame(userId, supervisorId);
             if (userandSupervisorCheck)
             {
-                throw new JaldaTec("User and Supervisor must be different.");
+                throw new CustomException("User and Supervisor must be different.");
             }
 
             ValidateCyclicData(orgId, userId, supervisorId);
@@ -90,7 +90,7 @@ namespace FenleRex.WelneLix.Services
 
             if (dupCount > 0)
             {
-                throw new JaldaTec("There is already relation between User and Supervisor.");
+                throw new CustomException("There is already relation between User and Supervisor.");
             }
         }
 

@@ -22,7 +22,7 @@ namespace FenleRex.WelneLix.Services
             var dt1 = DB.ExecuteQuery(occ_qry, command);
             if (Convert.ToInt32(dt1.Rows[0][0].ToString()) > 0)
             {
-                throw new JaldaTec("Title already exists. Please enter some other title.");
+                throw new CustomException("Title already exists. Please enter some other title.");
             }
         }
 
@@ -34,7 +34,7 @@ namespace FenleRex.WelneLix.Services
             var dt1 = DB.ExecuteQuery(occ_qry, command);
             if (Convert.ToInt32(dt1.Rows[0][0].ToString()) > 0)
             {
-                throw new JaldaTec("The selected record has Effective Date records too. Please delete the related Effective Date records first.");
+                throw new CustomException("The selected record has Effective Date records too. Please delete the related Effective Date records first.");
             }
         }
 

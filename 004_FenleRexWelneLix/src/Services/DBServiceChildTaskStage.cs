@@ -34,7 +34,7 @@ namespace FenleRex.WelneLix.Services
 
             if ((DB.ExecuteQuery(qryString, command).Rows[0][0].ToString().ToInt32() > 0))
             {
-                throw new JaldaTec("Please close the existing task stage. A new stage can only be created when all the stages are closed.");
+                throw new CustomException("Please close the existing task stage. A new stage can only be created when all the stages are closed.");
             }
         }
 

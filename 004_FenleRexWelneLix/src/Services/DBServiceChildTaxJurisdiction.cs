@@ -22,7 +22,7 @@ namespace FenleRex.WelneLix.Services
             var dataTable = DB.ExecuteQuery(query);
             if (dataTable.Rows.Count > 0)
             {
-                throw new JaldaTec(FenleRex.WelneLix.Labels.Setups.TaxtSetup.Jurisdiction_Name_Exists);
+                throw new CustomException(FenleRex.WelneLix.Labels.Setups.TaxtSetup.Jurisdiction_Name_Exists);
             }
         }
 
@@ -34,7 +34,7 @@ namespace FenleRex.WelneLix.Services
             var dataTable = DB.ExecuteQuery(query);
             if (dataTable.Rows.Count > 0)
             {
-                throw new JaldaTec(FenleRex.WelneLix.Labels.Setups.TaxtSetup.Jurisdiction_Name_Exists);
+                throw new CustomException(FenleRex.WelneLix.Labels.Setups.TaxtSetup.Jurisdiction_Name_Exists);
             }
         }
     }

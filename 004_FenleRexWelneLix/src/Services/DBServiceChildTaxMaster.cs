@@ -19,7 +19,7 @@ namespace FenleRex.WelneLix.Services
             var dataTable = DB.ExecuteQuery(query);
             if (dataTable.Rows.Count > 0)
             {
-                throw new JaldaTec(FenleRex.WelneLix.Labels.Setups.TaxtSetup.Tax_Name_Exists);
+                throw new CustomException(FenleRex.WelneLix.Labels.Setups.TaxtSetup.Tax_Name_Exists);
             }
         }
 
@@ -29,7 +29,7 @@ namespace FenleRex.WelneLix.Services
             var dataTable = DB.ExecuteQuery(query);
             if (dataTable.Rows.Count > 0)
             {
-                throw new JaldaTec(FenleRex.WelneLix.Labels.Setups.TaxtSetup.Tax_Name_Exists);
+                throw new CustomException(FenleRex.WelneLix.Labels.Setups.TaxtSetup.Tax_Name_Exists);
             }
         }
     }

@@ -23,7 +23,7 @@ namespace FenleRex.WelneLix.Services
             var dataTable = DB.ExecuteQuery(checkCount, command);
             if (Convert.ToInt32(dataTable.Rows[0][0].ToString()) > 0)
             {
-                throw new JaldaTec("You can not delete this Responsible Department. This is already being used in Ticket Sub Type. Please delete the reference first.");
+                throw new CustomException("You can not delete this Responsible Department. This is already being used in Ticket Sub Type. Please delete the reference first.");
             }
 
         }

@@ -24,7 +24,7 @@ namespace FenleRex.WelneLix.Services
             var dataTable = DB.ExecuteQuery(checkCount, command);
             if (Convert.ToInt32(dataTable.Rows[0][0].ToString()) > 0)
             {
-                throw new JaldaTec("You can not delete this Ticket Sub Type. This is already being used in Ticket Setup. Please delete the reference first.");
+                throw new CustomException("You can not delete this Ticket Sub Type. This is already being used in Ticket Setup. Please delete the reference first.");
             }
 
         }

@@ -23,7 +23,7 @@ namespace FenleRex.WelneLix.Services
             var dataTable = DB.ExecuteQuery(checkCount, command);
             if (Convert.ToInt32(dataTable.Rows[0][0].ToString()) > 0)
             {
-                throw new JaldaTec("You can not delete this Ticket Type. This is already being used in Ticket Sub Type Setup. Please delete the reference first.");
+                throw new CustomException("You can not delete this Ticket Type. This is already being used in Ticket Sub Type Setup. Please delete the reference first.");
             }
 
             checkCount = "select count(*) from TICKET_T where ORG_ID='" + SqlValue(orgId) + "' and TICKET_TYPE='" + SqlValue(ticketTypeId) + "' ";
@@ -31,7 +31,7 @@ namespace FenleRex.WelneLix.Services
             var dataTable1 = DB.ExecuteQuery(checkCount, command);
             if (Convert.ToInt32(dataTable1.Rows[0][0].ToString()) > 0)
             {
-                throw new JaldaTec("You can not delete this Ticket Type. This is already being used in Ticket Setup. Please delete the reference first.");
+                throw new CustomException("You can not delete this Ticket Type. This is already being used in Ticket Setup. Please delete the reference first.");
             }
         }
     }

@@ -39,7 +39,7 @@ namespace FenleRex.WelneLix.Services
                 var rows = DB.ExecuteQuery(query.ToString(), parameters, command);
                 if (rows.Rows.Count > 0)
                 {
-                    throw new JaldaTec("Duplicate Document is not allowed on same type.");
+                    throw new CustomException("Duplicate Document is not allowed on same type.");
                 }
             }
         }

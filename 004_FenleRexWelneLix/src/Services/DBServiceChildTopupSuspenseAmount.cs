@@ -50,13 +50,13 @@ namespace FenleRex.WelneLix.Services
             DocumentHeaderModelILAS objDocument = DocHeaderUtilityILAS.GetDocObjForDBService(record);
             double documentTopupAmount = DocAllocationService.GetTopUpAmount(objDocument, command);
             if (documentTopupAmount == 0)
-                throw new JaldaTec("Topup Amount not found.");
+                throw new CustomException("Topup Amount not found.");
 
             double enteredTopupAmount = Convert.ToDouble(GetColumnValue(record, "TOPUP_AMOUNT"));
 
             if (enteredTopupAmount > documentTopupAmount)
             {
-                throw new JaldaTec("The entered topup amount must be less or equal to the Suspense Topup amount " + documentTopupAmount.ToString());
+                throw new CustomException("The entered topup amount must be less or equal to the Suspense Topup amount " + documentTopupAmount.ToString());
             }
         }
     }

@@ -22,7 +22,7 @@ namespace FenleRex.WelneLix.Services
             decimal remaining_amount = Convert.ToDecimal(record.custom_field3);
             if (instrument_amount > remaining_amount)
             {
-                throw new JaldaTec("Instrument Amount can't be greater than Remaining Amount");
+                throw new CustomException("Instrument Amount can't be greater than Remaining Amount");
             }
 
             string insqry = "insert into TRAVEL_PR_DETAIL_T(ORG_ID,BRANCH_ID,INVOICE_NO,PR_NO,TOTAL_CONTRIBUTION,TOTAL_PAYABLE,INSTRUMENT_AMOUNT,CREATED_BY,CREATION_DATE) "+

@@ -68,7 +68,7 @@ namespace FenleRex.WelneLix.Services
             int diff = (int)difference.TotalDays;
             if(diff >= numberOfDays)
             {
-                throw new JaldaTec("Number of days finished to make changes");
+                throw new CustomException("Number of days finished to make changes");
             }
 
             SavePersonalInfo(record, command);
@@ -154,7 +154,7 @@ namespace FenleRex.WelneLix.Services
                 totalAmount = inprogressAmount + _policyAmount;
                 if (totalAmount > _creditLimit)
                 {
-                    throw new JaldaTec("The maximum allowed amount is " + creditLimit +
+                    throw new CustomException("The maximum allowed amount is " + creditLimit +
                         "\\. You have already Policies amount of " +inprogressAmount+
                         "\\. and adding more " + _policyAmount + "\\. will result in " + totalAmount +
                         "\\. which is greater than " + creditLimit + "\\.");

@@ -21,7 +21,7 @@ namespace FenleRex.WelneLix.Services
             System.Data.DataTable dt = DB.ExecuteQuery(sql, command);
             if (Convert.ToInt32(dt.Rows[0][0].ToString()) > 1)
             {
-                throw new JaldaTec("Unable to Save/Update, only one value can be set as default.");
+                throw new CustomException("Unable to Save/Update, only one value can be set as default.");
             }
         }
 
@@ -37,7 +37,7 @@ namespace FenleRex.WelneLix.Services
             System.Data.DataTable dt = DB.ExecuteQuery(sql, command);
             if (Convert.ToInt32(dt.Rows[0][0].ToString()) > 0)
             {
-                throw new JaldaTec("The record already exists with the same Abbreviation.");
+                throw new CustomException("The record already exists with the same Abbreviation.");
             }
         }
 
@@ -52,7 +52,7 @@ namespace FenleRex.WelneLix.Services
             System.Data.DataTable dt = DB.ExecuteQuery(sql, command);
             if (Convert.ToInt32(dt.Rows[0][0].ToString()) > 0)
             {
-                throw new JaldaTec("The record already exists with the same Name.");
+                throw new CustomException("The record already exists with the same Name.");
             }
         }
 

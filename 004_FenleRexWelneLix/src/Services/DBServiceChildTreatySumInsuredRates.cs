@@ -85,7 +85,7 @@ namespace FenleRex.WelneLix.Services
 
             if (dt1.Rows.Count > 0)
             {
-                throw new JaldaTec("This Combination already exists ");
+                throw new CustomException("This Combination already exists ");
             }
 
             sql = "select count(*) ROWCOUNT from GLAS_TREATY_BENEFIT_RATES_T  ";
@@ -105,7 +105,7 @@ namespace FenleRex.WelneLix.Services
             {
                 if (dt2.Rows[0]["ROWCOUNT"].ToString() != "0")
                 {
-                    throw new JaldaTec("Bigger slab already exists");
+                    throw new CustomException("Bigger slab already exists");
                 }
             }
 
@@ -138,7 +138,7 @@ namespace FenleRex.WelneLix.Services
 
             if (dt1.Rows.Count > 0)
             {
-                throw new JaldaTec("This Combination already exists ");
+                throw new CustomException("This Combination already exists ");
             }
 
             sql = "select count(*) ROWCOUNT from GLAS_TREATY_BENEFIT_RATES_T  ";
@@ -159,7 +159,7 @@ namespace FenleRex.WelneLix.Services
             {
                 if (dt2.Rows[0]["ROWCOUNT"].ToString() != "0")
                 {
-                    throw new JaldaTec("Bigger slab already exists");
+                    throw new CustomException("Bigger slab already exists");
                 }
             }
 

@@ -17,7 +17,7 @@ namespace FenleRex.WelneLix.Services
             var assignee = GetColumnValue(record, "ASSIGNEE_CODE");
             if (string.IsNullOrEmpty(assignee))
             {
-                throw new JaldaTec("Please Select Assignee");
+                throw new CustomException("Please Select Assignee");
             }
 
             CheckDate(record, command);
@@ -31,7 +31,7 @@ namespace FenleRex.WelneLix.Services
 
             if (string.IsNullOrEmpty(assignee))
             {
-                throw new JaldaTec("Please Select Assignee");
+                throw new CustomException("Please Select Assignee");
             }
 
             CheckDate(record, command);
@@ -93,7 +93,7 @@ namespace FenleRex.WelneLix.Services
 
             if (string.IsNullOrEmpty(SysDate))
             {
-                throw new JaldaTec("Please Select Assignee Date");
+                throw new CustomException("Please Select Assignee Date");
             }
 
             DateTime date = ConversionExtensions.ToDateTime(SysDate, "dd/MM/yyyy").Value;
@@ -102,7 +102,7 @@ namespace FenleRex.WelneLix.Services
 
             if (date < CommDate || date > ExpiryDate)
             {
-                throw new JaldaTec("Assignee Date must be in between Expiry and Commencement Date");
+                throw new CustomException("Assignee Date must be in between Expiry and Commencement Date");
             }
 
 

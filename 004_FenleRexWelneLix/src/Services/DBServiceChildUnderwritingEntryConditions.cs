@@ -23,7 +23,7 @@ namespace FenleRex.WelneLix.Services
 
             if (dt.Rows.Count > 0)
             {
-                throw new JaldaTec("Condition already added.");
+                throw new CustomException("Condition already added.");
             }
             DocHeaderUtilityILAS.CheckForPosted(docObj, command, true);
         }

@@ -22,7 +22,7 @@ namespace FenleRex.WelneLix.Services
 
             if (dt.Rows.Count > 0)
             {
-                throw new JaldaTec("Exclusion already added.");
+                throw new CustomException("Exclusion already added.");
             }
             DocHeaderUtilityILAS.CheckForPosted(docObj, command, true);
         }

@@ -38,7 +38,7 @@ namespace FenleRex.WelneLix.Services
 
             if (PROCESS_DATE < REQUEST_DATE)
             {
-                throw new JaldaTec("Request Date must be Less than or equal to Process Date");
+                throw new CustomException("Request Date must be Less than or equal to Process Date");
             }
 
         }
@@ -57,7 +57,7 @@ namespace FenleRex.WelneLix.Services
             if (AdjustmentType == "U")
             {
                 if (string.IsNullOrEmpty(GetColumnValue(record, "NIV_ADJUSTMENT_UNITS_ADHOC")) && string.IsNullOrEmpty(GetColumnValue(record, "NIV_ADJUSTMENT_UNITS_REGULAR")))
-                    throw new JaldaTec("Please Enter either Regular or Adhoc Unit Adjustment");
+                    throw new CustomException("Please Enter either Regular or Adhoc Unit Adjustment");
 
                 double NIV_ADJUSTMENT_UNITS_ADHOC = 0;
                 if (!string.IsNullOrEmpty(GetColumnValue(record, "NIV_ADJUSTMENT_UNITS_ADHOC")))
@@ -79,7 +79,7 @@ namespace FenleRex.WelneLix.Services
                     }
 
                     if (UnitNavAdjustmentDetailObjRegular.Sum(i => (decimal)i.FUND_UNITS) != (decimal)NIV_ADJUSTMENT_UNITS_REGULAR)
-                        throw new JaldaTec("Regular Unit Adjustment must be equal to Total No. Of Units");
+                        throw new CustomException("Regular Unit Adjustment must be equal to Total No. Of Units");
 
                     //DELETE REGULAR ADJUSTMENTS
                     DeleteUnitNAVRegularAdjustments(doc, command);
@@ -88,7 +88,7 @@ namespace FenleRex.WelneLix.Services
                     foreach (UnitNAVAdjustmentEntryDetailModel item in UnitNavAdjustmentDetailObjRegular)
                     {
                         if (regualrFundInts.Contains(item.FUND_CODE))
-                            throw new JaldaTec("Duplicate Fund Found");
+                            throw new CustomException("Duplicate Fund Found");
 
                         regualrFundInts.Add(item.FUND_CODE);
 
@@ -109,7 +109,7 @@ namespace FenleRex.WelneLix.Services
                     }
 
                     if (UnitNavAdjustmentDetailObjAdhoc.Sum(i => (decimal)i.FUND_UNITS) != (decimal)NIV_ADJUSTMENT_UNITS_ADHOC)
-                        throw new JaldaTec("Adhoc Unit Adjustment must be equal to Total No. Of Units");
+                        throw new CustomException("Adhoc Unit Adjustment must be equal to Total No. Of Units");
 
                     DeleteUnitNAVAdhocAdjustments(doc, command);
 
@@ -117,7 +117,7 @@ namespace FenleRex.WelneLix.Services
                     foreach (UnitNAVAdjustmentEntryDetailModel item in UnitNavAdjustmentDetailObjAdhoc)
                     {
                         if (fundInts.Contains(item.FUND_CODE))
-                            throw new JaldaTec("Duplicate Fund Found");
+                            throw new CustomException("Duplicate Fund Found");
 
                         fundInts.Add(item.FUND_CODE);
                         InsertData(item, DocAllocationService.ALLOCATION_TYPE_ADHOC_CONTRIBUTION, command);
@@ -129,7 +129,7 @@ namespace FenleRex.WelneLix.Services
             else
             {
                 if (string.IsNullOrEmpty(GetColumnValue(record, "NIV_ADJUSTMENT_AMOUNT_ADHOC")) && string.IsNullOrEmpty(GetColumnValue(record, "NIV_ADJUSTMENT_AMOUNT_REGULAR")))
-                    throw new JaldaTec("Please Enter either Regular or Adhoc Amount Adjustment");
+                    throw new CustomException("Please Enter either Regular or Adhoc Amount Adjustment");
 
                 double NIV_ADJUSTMENT_AMOUNT_ADHOC = 0;
                 if (!string.IsNullOrEmpty(GetColumnValue(record, "NIV_ADJUSTMENT_AMOUNT_ADHOC")))
@@ -150,7 +150,7 @@ namespace FenleRex.WelneLix.Services
                     }
 
                     if (UnitNavAdjustmentDetailObjRegular.Sum(i => (decimal)i.FUND_NIV) != (decimal)NIV_ADJUSTMENT_AMOUNT_REGULAR)
-                        throw new JaldaTec("Regular Adjustment Amount must be equal to Total Net Amount (NIV)");
+                        throw new CustomException("Regular Adjustment Amount must be equal to Total Net Amount (NIV)");
 
                     DeleteUnitNAVRegularAdjustments(doc, command);
 
@@ -158,7 +158,7 @@ namespace FenleRex.WelneLix.Services
                     foreach (UnitNAVAdjustmentEntryDetailModel item in UnitNavAdjustmentDetailObjRegular)
                     {
                         if (regualrFundInts.Contains(item.FUND_CODE))
-                            throw new JaldaTec("Duplicate Fund Found");
+                            throw new CustomException("Duplicate Fund Found");
 
                         regualrFundInts.Add(item.FUND_CODE);
                         InsertData(item, DocAllocationService.ALLOCATION_TYPE_REGULAR_CONTRIBUTION, command);
@@ -176,7 +176,7 @@ namespace FenleRex.WelneLix.Services
                     }
 
                     if (UnitNavAdjustmentDetailObjAdhoc.Sum(i => (decimal)i.FUND_NIV) != (decimal)NIV_ADJUSTMENT_AMOUNT_ADHOC)
-                        throw new JaldaTec("Adhoc Adjustment Amount must be equal to Total Net Amount (NIV)");
+                        throw new CustomException("Adhoc Adjustment Amount must be equal to Total Net Amount (NIV)");
 
                     DeleteUnitNAVAdhocAdjustments(doc, command);
 
@@ -184,7 +184,7 @@ namespace FenleRex.WelneLix.Services
                     foreach (UnitNAVAdjustmentEntryDetailModel item in UnitNavAdjustmentDetailObjAdhoc)
                     {
                         if (fundInts.Contains(item.FUND_CODE))
-                            throw new JaldaTec("Duplicate Fund Found");
+                            throw new CustomException("Duplicate Fund Found");
 
                         fundInts.Add(item.FUND_CODE);
                         InsertData(item, DocAllocationService.ALLOCATION_TYPE_ADHOC_CONTRIBUTION, command);

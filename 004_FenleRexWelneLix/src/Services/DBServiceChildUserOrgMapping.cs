@@ -21,7 +21,7 @@ namespace FenleRex.WelneLix.Services
             
             if (Convert.ToInt32(dtChecking.Rows[0][0].ToString()) > 0)
             {
-                throw new JaldaTec("Unable to Save. Only one Organization can be assigned to a user.");
+                throw new CustomException("Unable to Save. Only one Organization can be assigned to a user.");
             }
 
 

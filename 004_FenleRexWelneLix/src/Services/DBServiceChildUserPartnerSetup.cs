@@ -23,7 +23,7 @@ namespace FenleRex.WelneLix.Services
             };
 
             if (Convert.ToInt32(DB.ExecuteQuery(strQuery, paramArray, command).Rows[0][0].ToString()) > 0)
-                throw new JaldaTec("Partner already exist");
+                throw new CustomException("Partner already exist");
         }
         public override void BeforeSave(SaveDataModel record, OracleCommand command)
         {

@@ -69,7 +69,7 @@ namespace FenleRex.WelneLix.Services
             DataTable dt = DB.ExecuteQuery(strQry, paramArray, command);
             if (dt.Rows.Count > 0)
             {
-                throw new JaldaTec("This Combination already exists ");
+                throw new CustomException("This Combination already exists ");
             }
 
             strQry = "select count(*) ROWCOUNT from GLAS_TREATY_VOL_DISC_T  ";
@@ -89,7 +89,7 @@ namespace FenleRex.WelneLix.Services
             {
                 if (dt.Rows[0]["ROWCOUNT"].ToString() != "0")
                 {
-                    throw new JaldaTec("Bigger slab already exists");
+                    throw new CustomException("Bigger slab already exists");
                 }
             }
         }
@@ -113,7 +113,7 @@ namespace FenleRex.WelneLix.Services
             DataTable dt = DB.ExecuteQuery(strQry, paramArray, command);
             if (dt.Rows.Count > 0)
             {
-                throw new JaldaTec("This Combination already exists ");
+                throw new CustomException("This Combination already exists ");
             }
 
             strQry = "select count(*) ROWCOUNT from GLAS_TREATY_VOL_DISC_T  ";
@@ -135,7 +135,7 @@ namespace FenleRex.WelneLix.Services
             {
                 if (dt.Rows[0]["ROWCOUNT"].ToString() != "0")
                 {
-                    throw new JaldaTec("Bigger slab already exists");
+                    throw new CustomException("Bigger slab already exists");
                 }
             }
         }

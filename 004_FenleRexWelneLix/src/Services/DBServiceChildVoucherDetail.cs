@@ -49,7 +49,7 @@ namespace FenleRex.WelneLix.Services
             string debitBaseCurr = GetColumnValue(record, "DEBIT_BASE_CURR");
 
             if (debitBaseCurr == "0" && creditBaseCurr == "0")
-                throw new JaldaTec("Debit And Credit Both Value Should Not Be 0");
+                throw new CustomException("Debit And Credit Both Value Should Not Be 0");
 
 
 
@@ -74,7 +74,7 @@ namespace FenleRex.WelneLix.Services
             string exchangeRate = GetColumnValue(record, "EXCHANGE_RATE");
             string debitBaseCurr = GetColumnValue(record, "DEBIT_BASE_CURR");
             if (debitBaseCurr == "0" && creditBaseCurr == "0")
-                throw new JaldaTec("Debit And Credit Both Value Should Not Be 0");
+                throw new CustomException("Debit And Credit Both Value Should Not Be 0");
             if (creditBaseCurr != null)
 			{
                 double cfc = Convert.ToDouble(creditBaseCurr) * Convert.ToDouble(exchangeRate);
@@ -114,7 +114,7 @@ namespace FenleRex.WelneLix.Services
 
             if (!ok)
             {
-                throw new JaldaTec(msg);
+                throw new CustomException(msg);
             }
 
         }
@@ -142,7 +142,7 @@ namespace FenleRex.WelneLix.Services
 
                 if (amountUnderValidation > voucherAmount)
                 {
-                    throw new JaldaTec("Total Voucher Detail Amount(" + amountUnderValidation +
+                    throw new CustomException("Total Voucher Detail Amount(" + amountUnderValidation +
                                             ") is greater than Voucher Header Amount(" + voucherAmount + ")");
                 }
             }
@@ -180,7 +180,7 @@ namespace FenleRex.WelneLix.Services
 
                     if (total > voucherAmount)
                     {
-                        throw new JaldaTec("Total Voucher Detail Amount(" + total +
+                        throw new CustomException("Total Voucher Detail Amount(" + total +
                                                 ") is greater than Voucher Header Amount(" + voucherAmount + ")");
                     }
                 }
@@ -205,7 +205,7 @@ namespace FenleRex.WelneLix.Services
                 {
                     if (GetColumnValue(record, field) == null || GetColumnValue(record, field) == "")
                     {
-                        throw new JaldaTec("Dimension: " + field.ToString() + " is mandatory for this Chart Of Account.");
+                        throw new CustomException("Dimension: " + field.ToString() + " is mandatory for this Chart Of Account.");
                     }
                 }
             }
@@ -374,7 +374,7 @@ namespace FenleRex.WelneLix.Services
             DataTable dataTable = QueryWithBinds(command, sql, GetColumnValue(record, "ORG_ID"), GetColumnValue(record, "BRANCH_ID"), GetColumnValue(record, "VOUCHER_TYPE"), GetColumnValue(record, "FISCAL_YEAR"), GetColumnValue(record, "VOUCHER_NO"), GetColumnValue(record, "DETAIL_SR_NO"));
             if (dataTable.Rows.Count>0)
             {
-                throw new JaldaTec("Sub Ledger entries exist for this serial number, so this cannot be deleted unless subledger entry deleted");
+                throw new CustomException("Sub Ledger entries exist for this serial number, so this cannot be deleted unless subledger entry deleted");
             }
         }
     }

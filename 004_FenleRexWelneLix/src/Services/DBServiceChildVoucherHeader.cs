@@ -50,7 +50,7 @@ namespace FenleRex.WelneLix.Services
             }
             if (ValidatedFiscalYear != headerModel.FISCAL_YEAR)
             {
-                throw new JaldaTec("Fiscal Year and Voucher date fiscal year are not same");
+                throw new CustomException("Fiscal Year and Voucher date fiscal year are not same");
             }
 
 
@@ -72,7 +72,7 @@ namespace FenleRex.WelneLix.Services
 
             if (float.Parse(GetColumnValue(record, "VOUCHER_AMOUNT")) < 0)
             {
-                throw new JaldaTec("Voucher Amount cannot be negative");
+                throw new CustomException("Voucher Amount cannot be negative");
             }
 
             VoucherHeaderModel headerModel = new VoucherHeaderModel
@@ -94,7 +94,7 @@ namespace FenleRex.WelneLix.Services
             }
             if(ValidatedFiscalYear!=headerModel.FISCAL_YEAR)
             {
-                throw new JaldaTec("Fiscal Year and Voucher date fiscal year are not same");
+                throw new CustomException("Fiscal Year and Voucher date fiscal year are not same");
             }
             PeriodSetupService.CheckForPeriodOpenFinancials(headerModel.ORG_ID, headerModel.BRANCH_ID, GetColumnValue(record, "VOUCHER_DATE"), command);
 
@@ -114,11 +114,11 @@ namespace FenleRex.WelneLix.Services
                 string year = dt.Rows[0]["V_YEAR"].ToString();
                 if (year != vYear)
                 {
-                    throw new JaldaTec("Voucher Year Must Be Same!");
+                    throw new CustomException("Voucher Year Must Be Same!");
                 }
                 if (mnth != vMonth)
                 {
-                    throw new JaldaTec("Voucher Month Must Be Same!");
+                    throw new CustomException("Voucher Month Must Be Same!");
                 }
             }
 

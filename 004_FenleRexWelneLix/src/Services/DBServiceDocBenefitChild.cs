@@ -28,7 +28,7 @@ namespace FenleRex.WelneLix.Services
             {
                 if (GetColumnValue(record, "BENEFIT_TYPE") == "B")
                 {
-                    throw new JaldaTec("Basic Benefit already Exists in current document");
+                    throw new CustomException("Basic Benefit already Exists in current document");
                 }
             }
 
@@ -37,7 +37,7 @@ namespace FenleRex.WelneLix.Services
             {
                 if (GetColumnValue(record, "BENEFIT_TYPE") == "R")
                 {
-                    throw new JaldaTec("First select Basic Benefit in current document then you can add Rider.");
+                    throw new CustomException("First select Basic Benefit in current document then you can add Rider.");
                 }
             }
         }

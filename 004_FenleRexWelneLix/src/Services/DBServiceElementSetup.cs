@@ -20,7 +20,7 @@ namespace FenleRex.WelneLix.Services
             }
             if (DB.ExecuteQuery(sql, parameters.ToArray(), command).Rows.Count > 0)
             {
-                throw new JaldaTec("Record Exists with Element Name. Please Enter Different Element Name.");
+                throw new CustomException("Record Exists with Element Name. Please Enter Different Element Name.");
             }
 
             parameters = new List<OracleParameter> { new OracleParameter("ReportingName", GetColumnValue(record, "ReportingName")), new OracleParameter("ORG_ID", GetColumnValue(record, "ORG_ID")) };
@@ -32,7 +32,7 @@ namespace FenleRex.WelneLix.Services
             }
             if (DB.ExecuteQuery(sql, parameters.ToArray(), command).Rows.Count > 0)
             {
-                throw new JaldaTec("Record Exists with Reporting Name. Please Enter Different Reporting Name.");
+                throw new CustomException("Record Exists with Reporting Name. Please Enter Different Reporting Name.");
             }
         }
         public override void BeforeUpdate(SaveDataModel record, OracleCommand command)

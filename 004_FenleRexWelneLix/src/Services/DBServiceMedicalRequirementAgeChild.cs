@@ -86,7 +86,7 @@ namespace FenleRex.WelneLix.Services
 
                 if (dt.Rows[0]["ROWCOUNT"].ToString() != "0")
                 {
-                    throw new JaldaTec("Bigger slab already exists");
+                    throw new CustomException("Bigger slab already exists");
                 }
 
             }
@@ -112,7 +112,7 @@ namespace FenleRex.WelneLix.Services
             if (dt.Rows.Count > 0)
             {
 
-                throw new JaldaTec("This Combination already exists ");
+                throw new CustomException("This Combination already exists ");
 
             }
         }

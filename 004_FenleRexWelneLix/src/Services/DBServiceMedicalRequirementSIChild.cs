@@ -69,7 +69,7 @@ namespace FenleRex.WelneLix.Services
 
                 if (dt.Rows[0]["ROWCOUNT"].ToString() != "0")
                 {
-                    throw new JaldaTec("Bigger slab already exists");
+                    throw new CustomException("Bigger slab already exists");
                 }
 
             }
@@ -95,7 +95,7 @@ namespace FenleRex.WelneLix.Services
             if (dt.Rows.Count > 0)
             {
 
-                throw new JaldaTec("This Combination already exists ");
+                throw new CustomException("This Combination already exists ");
 
             }
         }

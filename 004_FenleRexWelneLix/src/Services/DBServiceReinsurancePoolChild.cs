@@ -23,7 +23,7 @@ namespace FenleRex.WelneLix.Services
             totalShare += float.Parse(GetColumnValue(record, "POOL_SHARE"));
             if (totalShare > 100)
             {
-                throw new JaldaTec("Total Share Cannot be greater than 100 percent");
+                throw new CustomException("Total Share Cannot be greater than 100 percent");
             }
 
         }
@@ -42,7 +42,7 @@ namespace FenleRex.WelneLix.Services
             totalShare += float.Parse(GetColumnValue(record, "POOL_SHARE"));
             if (totalShare > 100)
             {
-                throw new JaldaTec("Total Share Cannot be greater than 100 percent");
+                throw new CustomException("Total Share Cannot be greater than 100 percent");
             }
         }
 

@@ -30,7 +30,7 @@ namespace FenleRex.WelneLix.Services
 
             if (Convert.ToInt32(dt.Rows[0][0].ToString()) > 0)
             {
-                throw new JaldaTec("The selected record has child records. Please delete the related Detail records first.");
+                throw new CustomException("The selected record has child records. Please delete the related Detail records first.");
             }
         }
         public void CheckChildAddressRecord(SaveDataModel record, OracleCommand command)
@@ -48,7 +48,7 @@ namespace FenleRex.WelneLix.Services
 
             if (Convert.ToInt32(dt.Rows[0][0].ToString()) > 0)
             {
-                throw new JaldaTec("The selected record has child records. Please delete the related Address records first.");
+                throw new CustomException("The selected record has child records. Please delete the related Address records first.");
             }
         }
 

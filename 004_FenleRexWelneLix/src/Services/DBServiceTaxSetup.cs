@@ -26,7 +26,7 @@ namespace FenleRex.WelneLix.Services
 
                 if (dtFrom > dtTo)
                 {
-                    throw new JaldaTec("Date From cannot be greater than Date To");
+                    throw new CustomException("Date From cannot be greater than Date To");
 
                 }
             }
@@ -44,13 +44,13 @@ namespace FenleRex.WelneLix.Services
             DataTable dt = DB.ExecuteQuery(sqlString.ToString(), parameters, command);
             if (dt.Rows.Count > 0)
                 if (Convert.ToInt32(dt.Rows[0][0].ToString()) > 0)
-                    throw new JaldaTec("Please delete tax slabs before deletion.");
+                    throw new CustomException("Please delete tax slabs before deletion.");
 
             sqlString = new StringBuilder("SELECT count(*) FROM CUST_TAX_RATE_FOR_SP").Append(DB.GetWhereFromParam(parameters));
             dt = DB.ExecuteQuery(sqlString.ToString(), parameters, command);
             if (dt.Rows.Count > 0)
                 if (Convert.ToInt32(dt.Rows[0][0].ToString()) > 0)
-                    throw new JaldaTec("Please delete tax rate for service provider before deletion.");
+                    throw new CustomException("Please delete tax rate for service provider before deletion.");
         }
 
         public void CheckForAlreadyOnYear(SaveDataModel record, OracleCommand command)
@@ -63,7 +63,7 @@ namespace FenleRex.WelneLix.Services
 
             if (dt2.Rows.Count > 0)
             {
-                throw new JaldaTec("YEAR or TAX Name already Exits in DataBase...");
+                throw new CustomException("YEAR or TAX Name already Exits in DataBase...");
             }
 
 

@@ -68,7 +68,7 @@ namespace FenleRex.WelneLix.Services
 
             if (dtSumInsuredRate.Rows.Count > 0)
             {
-                throw new JaldaTec("This Combination already exists ");
+                throw new CustomException("This Combination already exists ");
             }
 
 
@@ -87,7 +87,7 @@ namespace FenleRex.WelneLix.Services
             {
                 if (dtSumInsuredRate.Rows[0]["ROWCOUNT"].ToString() != "0")
                 {
-                    throw new JaldaTec("Bigger slab already exists");
+                    throw new CustomException("Bigger slab already exists");
                 }
             }
         }
@@ -106,7 +106,7 @@ namespace FenleRex.WelneLix.Services
 
             if (dtSumInsuredRate.Rows.Count > 0)
             {
-                throw new JaldaTec("This Combination already exists ");
+                throw new CustomException("This Combination already exists ");
             }
 
 
@@ -125,7 +125,7 @@ namespace FenleRex.WelneLix.Services
             {
                 if (dtSumInsuredRate.Rows[0]["ROWCOUNT"].ToString() != "0")
                 {
-                    throw new JaldaTec("Bigger slab already exists");
+                    throw new CustomException("Bigger slab already exists");
                 }
             }
         }

@@ -21,7 +21,7 @@ namespace FenleRex.WelneLix.Services
             DataTable dataTable = DB.ExecuteQuery(strQuery, paramters);
             if(dataTable != null && dataTable.Rows.Count > 0)
             {
-                throw new FenleRex.DordaTia.Utils.JaldaTec(" Record Already Exist..");
+                throw new FenleRex.DordaTia.Utils.CustomException(" Record Already Exist..");
             }
         }
     }

@@ -22,7 +22,7 @@ namespace FenleRex.WelneLix.Services
             DataTable dt = DB.ExecuteQuery(querycount);
             if (dt.Rows.Count > 0 && GetColumnValue(record, "MAPPING_TYPE") == "B")
             {
-                throw new JaldaTec("Basic Benefit already Exists in current document");
+                throw new CustomException("Basic Benefit already Exists in current document");
             }
             
         }

@@ -18,13 +18,13 @@ namespace FenleRex.WelneLix.Services
             // Check if both debit and credit codes are provided
             if (!string.IsNullOrEmpty(debitCODEcheck) && !string.IsNullOrEmpty(creditCODEcheck))
             {
-                throw new JaldaTec("Only one of the COA is allowed. Please select either Debit or Credit Code.");
+                throw new CustomException("Only one of the COA is allowed. Please select either Debit or Credit Code.");
             }
 
             // Check if both debit and credit codes are missing
             if (string.IsNullOrEmpty(debitCODEcheck) && string.IsNullOrEmpty(creditCODEcheck))
             {
-                throw new JaldaTec("Please select either Debit or Credit Code.");
+                throw new CustomException("Please select either Debit or Credit Code.");
             }
 
         }

@@ -20,7 +20,7 @@ namespace FenleRex.WelneLix.Services
             DataTable dt = DB.ExecuteQuery(query, command);
             if (Convert.ToInt32(dt.Rows[0][0].ToString()) > 0)
             {
-                throw new JaldaTec("The selected record has child records. Please delete the related Account Matrix Detail records first.");
+                throw new CustomException("The selected record has child records. Please delete the related Account Matrix Detail records first.");
             }
         }
 

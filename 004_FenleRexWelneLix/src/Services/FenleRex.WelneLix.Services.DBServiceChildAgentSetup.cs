@@ -33,12 +33,12 @@ namespace FenleRex.WelneLix.Services
                 cnic = cnic.Replace("-", "");
                 if (cnic.Count() < 13)
                 {
-                    throw new JaldaTec("CNIC must be 13 digit");
+                    throw new CustomException("CNIC must be 13 digit");
                 }
                 SetColumnValue(record, "CNIC", cnic);
                 StringBuilder qCNIcCheck = new StringBuilder(" select CNIC from AM_AGENT_T where CNIC='" + cnic.Replace("'", "''") + "' ");
                 if (UpdateMode) qCNIcCheck.Append(" and AGENT_ID <> '").Append(GetColumnValue(record, "AGENT_ID")?.Replace("'", "''")).Append("'");
-                if (DB.ExecuteQuery(qCNIcCheck.ToString(), command).Rows.Count > 0) throw new JaldaTec("Agent found on CNIC No. " + cnic);
+                if (DB.ExecuteQuery(qCNIcCheck.ToString(), command).Rows.Count > 0) throw new CustomException("Agent found on CNIC No. " + cnic);
 
             }
 

@@ -28,7 +28,7 @@ namespace FenleRex.WelneLix.Services
             if (dt.Rows.Count > 0)
             {
                 if (Convert.ToInt32(dt.Rows[0][0].ToString()) > 0)
-                    throw new JaldaTec("Charge already exist");
+                    throw new CustomException("Charge already exist");
             }
         }
     }

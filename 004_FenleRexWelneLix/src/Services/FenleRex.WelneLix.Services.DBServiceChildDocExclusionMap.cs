@@ -27,7 +27,7 @@ namespace FenleRex.WelneLix.Services
             if (dt.Rows.Count > 0)
             {
                 if (Convert.ToInt32(dt.Rows[0][0].ToString()) > 0)
-                    throw new JaldaTec("Exclusion already exist");
+                    throw new CustomException("Exclusion already exist");
             }
         }
     }

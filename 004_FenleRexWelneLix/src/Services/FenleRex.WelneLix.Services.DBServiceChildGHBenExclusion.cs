@@ -24,7 +24,7 @@ namespace FenleRex.WelneLix.Services
             DataTable dt = DB.ExecuteQuery(qGetCount, command);
             if (Convert.ToInt32(dt.Rows[0][0].ToString()) > 0)
             {
-                throw new JaldaTec("This Exclusion already exists.");
+                throw new CustomException("This Exclusion already exists.");
             }
         }
     }

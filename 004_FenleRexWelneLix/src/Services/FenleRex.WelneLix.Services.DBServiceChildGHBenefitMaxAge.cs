@@ -35,7 +35,7 @@ namespace FenleRex.WelneLix.Services
             DataTable dt = DB.ExecuteQuery(qGetCount.ToString(), command);
             if (dt.Rows[0][0].ToString().ToInt32() > 0)
             {
-                throw new JaldaTec("Relation already exists.");
+                throw new CustomException("Relation already exists.");
             }
         }
     }

@@ -28,7 +28,7 @@ namespace FenleRex.WelneLix.Services
             DataTable dt = DB.ExecuteQuery(qGetCount.ToString(), command);
             if (dt.Rows[0][0].ToString().ToInt32() > 0)
             {
-                throw new JaldaTec("This Medical Entity already exists.");
+                throw new CustomException("This Medical Entity already exists.");
             }
         }
     }

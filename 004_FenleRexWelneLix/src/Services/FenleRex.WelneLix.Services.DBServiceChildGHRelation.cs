@@ -41,7 +41,7 @@ namespace FenleRex.WelneLix.Services
                 DataTable dt = DB.ExecuteQuery(qGetCount, command);
                 if (dt.Rows[0][0].ToString().ToInt32() > 0)
                 {
-                    throw new JaldaTec("Self is already defined. There can only be a single relation with Self Relation marked as Yes.");
+                    throw new CustomException("Self is already defined. There can only be a single relation with Self Relation marked as Yes.");
 
                 }
             }

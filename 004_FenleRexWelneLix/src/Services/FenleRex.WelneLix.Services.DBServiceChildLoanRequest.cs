@@ -49,11 +49,11 @@ namespace FenleRex.WelneLix.Services
                 DateTime oneYearAfterJoining = joining.AddYears(1);
                 if (DateTime.Today < oneYearAfterJoining)
                 {
-                    throw new JaldaTec("Cannot Apply Loan Request. You have not completed 1 year from the date of joining yet.");
+                    throw new CustomException("Cannot Apply Loan Request. You have not completed 1 year from the date of joining yet.");
                 }
                 if (personType=="2")
                 {
-                    throw new JaldaTec("Cannot Apply Loan Request. You are a Contractual Employee.");
+                    throw new CustomException("Cannot Apply Loan Request. You are a Contractual Employee.");
                 }
             }
             if (getGrosSalaryResult.Rows.Count > 0)
@@ -62,7 +62,7 @@ namespace FenleRex.WelneLix.Services
                 string salaryDate = dr["SALARY"].ToString();
                 if(Convert.ToDecimal(loanAmount)> Convert.ToDecimal(salaryDate))
                 {
-                    throw new JaldaTec("Sorry you cannot apply more than 2 Gross salaries.");
+                    throw new CustomException("Sorry you cannot apply more than 2 Gross salaries.");
                 }
             }
             if (getlaoanbackdateResult.Rows.Count > 0)
@@ -75,7 +75,7 @@ namespace FenleRex.WelneLix.Services
 
                 if (DateTime.Today <= laonpaibackdate)
                 {
-                    throw new JaldaTec("Cannot Apply Another Loan Request before the end of all Installment of previous Loan Request.");
+                    throw new CustomException("Cannot Apply Another Loan Request before the end of all Installment of previous Loan Request.");
                 }
                 }
             }

@@ -107,7 +107,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
                         }
                         catch (Exception)
                         {
-                            throw new JaldaTec("User Has been created successfully, But Unable to Send Activation Email");
+                            throw new CustomException("User Has been created successfully, But Unable to Send Activation Email");
                         }
                     }
                     this.AfterSave(record, command);
@@ -181,7 +181,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
                 string ErrMsg = "Unable to Send Email, Please Try Again Later..";
                 LogHelper.WriteToLog(ErrMsg);
                 LogHelper.WriteToLog(ex.ToString());
-                throw new DordaTia.Utils.JaldaTec(ErrMsg);
+                throw new DordaTia.Utils.CustomException(ErrMsg);
             }
         }
         public void SendOTPOnEmail(string UserName, string UserFullName, string Email, OracleCommand command)
@@ -308,10 +308,10 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
         }
         public void ValidateForInsert(User record)
         {
-            if (record.USERNAME == null || record.USERNAME == "" || record.USERNAME.Length == 0) throw new JaldaTec(Labels.NewSecurity.UserSetup.username_not_found);
-            if (record.EMAIL == null || record.EMAIL == "" || record.EMAIL.Length == 0) throw new JaldaTec("Please Enter Email");
-            if (record.FIRST_NAME == null || record.FIRST_NAME == "" || record.FIRST_NAME.Length == 0) throw new JaldaTec("Please Enter First Name");
-            if (record.LAST_NAME == null || record.LAST_NAME == "" || record.LAST_NAME.Length == 0) throw new JaldaTec("Please Enter Last Name"); ;
+            if (record.USERNAME == null || record.USERNAME == "" || record.USERNAME.Length == 0) throw new CustomException(Labels.NewSecurity.UserSetup.username_not_found);
+            if (record.EMAIL == null || record.EMAIL == "" || record.EMAIL.Length == 0) throw new CustomException("Please Enter Email");
+            if (record.FIRST_NAME == null || record.FIRST_NAME == "" || record.FIRST_NAME.Length == 0) throw new CustomException("Please Enter First Name");
+            if (record.LAST_NAME == null || record.LAST_NAME == "" || record.LAST_NAME.Length == 0) throw new CustomException("Please Enter Last Name"); ;
         }
 
         public User Login(string UserId, string password)
@@ -383,7 +383,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
         }
         public void CreateSecurityTokenOnUser(string UserName, string SecurityToken, string TokenReason, OracleCommand command)
         {
-            if (SecurityToken == null || SecurityToken.Length == 0) throw new JaldaTec("Error in Generating New Token");
+            if (SecurityToken == null || SecurityToken.Length == 0) throw new CustomException("Error in Generating New Token");
             LogHelper.WriteToLog("************* New Token Generation On User " + UserName + " *************");
             DataTable dtUser = GetUserInfo(UserName, command);
             if (dtUser.Rows.Count > 0)
@@ -414,7 +414,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
                     ChangeUserStatus(UserName, 0);
                     LockUserProfile(UserName);
                     InsertUserLoginHistory(UserName, null, "E", "Max Login Attempts Exceeded, User Profile is De-Activated and Locked.",null);
-                    throw new JaldaTec("Max Login Attempts Exceeded, User Profile is De-Activated and Locked.");
+                    throw new CustomException("Max Login Attempts Exceeded, User Profile is De-Activated and Locked.");
                 }
             }
         }
@@ -427,8 +427,8 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
 
         public void ActivateUser(User record, string SecurityToken)
         {
-            if (record.USERNAME == null || record.USERNAME == "" || record.USERNAME.Length == 0) throw new JaldaTec(Labels.NewSecurity.UserSetup.username_not_found);
-            if (record.PASSWORD == null || record.PASSWORD == "" || record.PASSWORD.Length == 0) throw new JaldaTec(Labels.NewSecurity.UserSetup.pwd_not_found);
+            if (record.USERNAME == null || record.USERNAME == "" || record.USERNAME.Length == 0) throw new CustomException(Labels.NewSecurity.UserSetup.username_not_found);
+            if (record.PASSWORD == null || record.PASSWORD == "" || record.PASSWORD.Length == 0) throw new CustomException(Labels.NewSecurity.UserSetup.pwd_not_found);
 
 
             LogHelper.WriteToLog(" ***************** Activating User .. " + record.USERNAME + " *****************");
@@ -456,20 +456,20 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
                     string ErrMsg = "Not a Valid Security Token Provided";
                     LogHelper.WriteToLog(" ***************** Activating Un-Successfull for User .. " + record.USERNAME + ", Message: " + ErrMsg + " *****************");
                     LogHelper.WriteToLog(ErrMsg);
-                    throw new JaldaTec(ErrMsg);
+                    throw new CustomException(ErrMsg);
                 }
             }
             else
-                throw new JaldaTec(Labels.NewSecurity.UserSetup.invalid_credentials);
+                throw new CustomException(Labels.NewSecurity.UserSetup.invalid_credentials);
         }
 
         public User ValidateUser(User record)
         {
             if (record.USERID == 0)
             {
-                if (record.USERNAME == null || record.USERNAME == "" || record.USERNAME.Length == 0) throw new JaldaTec("Please Enter User Id");
+                if (record.USERNAME == null || record.USERNAME == "" || record.USERNAME.Length == 0) throw new CustomException("Please Enter User Id");
             }
-            if (record.PASSWORD == null || record.PASSWORD == "" || record.PASSWORD.Length == 0) throw new JaldaTec(Labels.NewSecurity.UserSetup.pwd_not_found);
+            if (record.PASSWORD == null || record.PASSWORD == "" || record.PASSWORD.Length == 0) throw new CustomException(Labels.NewSecurity.UserSetup.pwd_not_found);
             User u = null;
 
             DataTable dt = GetUserInfo(record.USERNAME);
@@ -524,7 +524,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
                     else
                     {
                         InsertUserLoginHistory(username, password, "E", Labels.NewSecurity.UserSetup.invalid_credentials,null);
-                        throw new JaldaTec(Labels.NewSecurity.UserSetup.invalid_credentials);
+                        throw new CustomException(Labels.NewSecurity.UserSetup.invalid_credentials);
                     }
                 }
                 else
@@ -532,31 +532,31 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
                     if(dr["LOCK_TAG"].ToString()=="Y")
                     {
                         InsertUserLoginHistory(username, password, "E", "User Profile is Locked", null);
-                        throw new JaldaTec("User Profile is Locked");
+                        throw new CustomException("User Profile is Locked");
                     }
                     else
                     {
                         InsertUserLoginHistory(username, password, "E", "User Profile is Inactive", null);
-                        throw new JaldaTec("User Profile is Inactive");
+                        throw new CustomException("User Profile is Inactive");
                     }
                 }
             }
             else
             {
                 InsertUserLoginHistory(username, password, "E", Labels.NewSecurity.UserSetup.invalid_credentials,null);
-                throw new JaldaTec(Labels.NewSecurity.UserSetup.invalid_credentials);
+                throw new CustomException(Labels.NewSecurity.UserSetup.invalid_credentials);
             }
             return u;
         }
 
         public void CheckForAlreadyExists(User record, OracleCommand command)
         {
-            if (record.USERNAME == null || record.USERNAME == "" || record.USERNAME.Length == 0) throw new JaldaTec(Labels.NewSecurity.UserSetup.username_not_found);
+            if (record.USERNAME == null || record.USERNAME == "" || record.USERNAME.Length == 0) throw new CustomException(Labels.NewSecurity.UserSetup.username_not_found);
             String selectQry = "select * from SM_USERS_T where upper(USERNAME)=upper('" + EscapeSql(record.USERNAME) + "')";
             DataTable dt = DB.ExecuteQuery(selectQry,command);
             if (dt.Rows.Count > 0 )
             {
-                throw new JaldaTec("User Already Exists with given Username: " + record.USERNAME);
+                throw new CustomException("User Already Exists with given Username: " + record.USERNAME);
             }
         }
         public void ChangePassword(User record)
@@ -569,13 +569,13 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
             DataTable dt = DB.ExecuteQuery(selectQry);
             if (!FromActivate)
             {
-                if (dt.Rows.Count == 0 || Utils.UserGlobals.GetLoggedUserName().ToLower() != record.USERNAME.ToLower()) throw new JaldaTec("User Not Found");
+                if (dt.Rows.Count == 0 || Utils.UserGlobals.GetLoggedUserName().ToLower() != record.USERNAME.ToLower()) throw new CustomException("User Not Found");
                 if (dt.Rows.Count > 0)
                 {
                     bool passFound = PasswordUtility.ValidatePassword(record.PASSWORD_OLD, dt.Rows[0]["PASSWORD"].ToString());
                     if (!passFound)
                     {
-                        throw new JaldaTec("Old Password is Incorrect");
+                        throw new CustomException("Old Password is Incorrect");
                     }
                 }
             }
@@ -607,7 +607,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
                     record.USERNAME = dt1.Rows[0]["USERNAME"].ToString();
                 }
             }
-            if (record.USERNAME == null || record.USERNAME == "" || record.USERNAME.Length == 0) throw new JaldaTec("Please Enter Username ");
+            if (record.USERNAME == null || record.USERNAME == "" || record.USERNAME.Length == 0) throw new CustomException("Please Enter Username ");
             String selectQry = " select * from SM_USERS_T where upper(USERNAME) = upper('" + EscapeSql(record.USERNAME) + "')";
             DataTable dt = DB.ExecuteQuery(selectQry);
             if (dt.Rows.Count > 0)
@@ -629,7 +629,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
             }
             else
             {
-                throw new JaldaTec("User Not Found");
+                throw new CustomException("User Not Found");
             }
 
         }
@@ -640,7 +640,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
             {
                 string selectQry = "select 'y' from AM_AGENT_T where lower(USERNAME)='" + EscapeSql(record.USERNAME.ToLower()) + "'";
                 DataTable dt = DB.ExecuteQuery(selectQry);
-                if (dt.Rows.Count == 0) throw new JaldaTec("Agent Id not found on your user.");
+                if (dt.Rows.Count == 0) throw new CustomException("Agent Id not found on your user.");
             }
         }
         public void CheckForPasswordExpiry(User record)
@@ -704,12 +704,12 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
                 }
             }
             else
-                throw new JaldaTec(Labels.NewSecurity.UserSetup.invalid_credentials);
+                throw new CustomException(Labels.NewSecurity.UserSetup.invalid_credentials);
         }
         public void ForgetPassword(User record)
         {
-            if (record.EMAIL == null || record.EMAIL == "" || record.EMAIL.Length == 0) throw new JaldaTec("Please Enter Email");
-            if (record.USERNAME == null || record.USERNAME == "" || record.USERNAME.Length == 0) throw new JaldaTec(Labels.NewSecurity.UserSetup.username_not_found);
+            if (record.EMAIL == null || record.EMAIL == "" || record.EMAIL.Length == 0) throw new CustomException("Please Enter Email");
+            if (record.USERNAME == null || record.USERNAME == "" || record.USERNAME.Length == 0) throw new CustomException(Labels.NewSecurity.UserSetup.username_not_found);
 
             OracleParameter[] paramList = new OracleParameter[] {
                     new OracleParameter("EMAIL", record.EMAIL) ,
@@ -729,7 +729,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
 
                 if (!isActive)
                 {
-                    throw new JaldaTec("User Profile is Inactive.");
+                    throw new CustomException("User Profile is Inactive.");
                 }
 
                 string SecurityToken = GetOldToken(userName, null);
@@ -756,17 +756,17 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
                     string ErrMsg = "Unable to Send Email, Please Try Again Later..";
                     LogHelper.WriteError(ErrMsg);
                     LogHelper.WriteError(ex.ToString());
-                    throw new DordaTia.Utils.JaldaTec(ErrMsg);
+                    throw new DordaTia.Utils.CustomException(ErrMsg);
                 }
             }
             else
             {
-                throw new JaldaTec("No User Account found on given Email Address");
+                throw new CustomException("No User Account found on given Email Address");
             }
         }
         public void SendOTP(User record)
         {
-            if (record.USERNAME == null || record.USERNAME == "" || record.USERNAME.Length == 0) throw new JaldaTec(Labels.NewSecurity.UserSetup.username_not_found);
+            if (record.USERNAME == null || record.USERNAME == "" || record.USERNAME.Length == 0) throw new CustomException(Labels.NewSecurity.UserSetup.username_not_found);
             TransactionHandler transactionHandler = new TransactionHandler();
             TransactionHandler.TransactionBody Body = delegate (OracleCommand command)
             {
@@ -784,23 +784,23 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
                     bool isActive = dt.Rows[0]["ACTIVE"].ToString() == "1";
 
                     if (!isActive)
-                        throw new JaldaTec("User Profile is Inactive.");
+                        throw new CustomException("User Profile is Inactive.");
                     if (string.IsNullOrEmpty(emailTo))
-                        throw new JaldaTec("Email Address Not found For Sending OTP");
+                        throw new CustomException("Email Address Not found For Sending OTP");
 
                     this.SendOTPOnEmail(userName, userFullName, emailTo,command);
 
                 }
                 else
                 {
-                    throw new JaldaTec("No User Account found on given Email Address");
+                    throw new CustomException("No User Account found on given Email Address");
                 }
             };
             transactionHandler.ExecuteTransaction(Body);
         }
         public void VerifyOTP(User record)
         {
-            if (record.USERNAME == null || record.USERNAME == "" || record.USERNAME.Length == 0) throw new JaldaTec(Labels.NewSecurity.UserSetup.username_not_found);
+            if (record.USERNAME == null || record.USERNAME == "" || record.USERNAME.Length == 0) throw new CustomException(Labels.NewSecurity.UserSetup.username_not_found);
             TransactionHandler transactionHandler = new TransactionHandler();
             TransactionHandler.TransactionBody Body = delegate (OracleCommand command)
             {
@@ -819,15 +819,15 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
                     bool isActive = dt.Rows[0]["ACTIVE"].ToString() == "1";
 
                     if (!isActive)
-                        throw new JaldaTec("User Profile is Inactive.");
+                        throw new CustomException("User Profile is Inactive.");
                     if (oldToken == record.OTP)
                         this.UpdateTokenUsed(oldToken,command);
                     else
-                        throw new JaldaTec("Not a Valid OTP");
+                        throw new CustomException("Not a Valid OTP");
                 }
                 else
                 {
-                    throw new JaldaTec("No User Account found on given Email Address");
+                    throw new CustomException("No User Account found on given Email Address");
                 }
             };
             transactionHandler.ExecuteTransaction(Body);
@@ -902,7 +902,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
         }
         public void ForgetUser(User record)
         {
-            if (record.EMAIL == null || record.EMAIL == "" || record.EMAIL.Length == 0) throw new JaldaTec("Please Enter Email");
+            if (record.EMAIL == null || record.EMAIL == "" || record.EMAIL.Length == 0) throw new CustomException("Please Enter Email");
 
             OracleParameter[] paramList = new OracleParameter[] {
                     new OracleParameter("EMAIL", record.EMAIL) 
@@ -920,7 +920,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
 
                 if (!isActive)
                 {
-                    throw new JaldaTec("User Profile is Inactive.");
+                    throw new CustomException("User Profile is Inactive.");
                 }
                 string Subject = "Solletix Portal - User Info Request";
                 string MessageBody = "Hi " + userFullName + ",<br /><br />You recently requested UserId Info for your Solletix Portal Account.<br /><br />Your UserId(s) Registered with us:";
@@ -938,12 +938,12 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
                     string ErrMsg = "Unable to Send Email, Please Try Again Later..";
                     LogHelper.WriteToLog(ErrMsg);
                     LogHelper.WriteToLog(ex.ToString());
-                    throw new DordaTia.Utils.JaldaTec(ErrMsg);
+                    throw new DordaTia.Utils.CustomException(ErrMsg);
                 }
             }
             else
             {
-                throw new JaldaTec("No User Account found on given Email Address");
+                throw new CustomException("No User Account found on given Email Address");
             }
         }
         public DataTable GetData()
@@ -1119,7 +1119,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
                         catch (Exception ex)
                         {
                             LogHelper.WriteError(ex);
-                            throw new JaldaTec("Please Check Supervisor or BP Username are not Valid");
+                            throw new CustomException("Please Check Supervisor or BP Username are not Valid");
                         }
                         string Application = dt.Rows[i][6].ToString();
                         string Roles = dt.Rows[i][7].ToString();
@@ -1153,16 +1153,16 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
                             catch (Exception ex1)
                             {
                                 LogHelper.WriteError(ex1);
-                                throw new JaldaTec("Issue in Application Id / Roles Value");
+                                throw new CustomException("Issue in Application Id / Roles Value");
                             }
                         }
                         else
-                            throw new JaldaTec("Roles or Application Id Not found. Please Check Roles/Application Id Column");
+                            throw new CustomException("Roles or Application Id Not found. Please Check Roles/Application Id Column");
                         ValidateForInsert(record);
                         if (AlreadyEnteredUsers.Contains(record.USERNAME.ToUpper()))
-                            throw new JaldaTec("Account with Username Already Exists");
+                            throw new CustomException("Account with Username Already Exists");
                         if (AlreadyEnteredEmails.Contains(record.EMAIL.ToUpper()))
-                            throw new JaldaTec("Account with Email Already Exists");
+                            throw new CustomException("Account with Email Already Exists");
                         AlreadyEnteredUsers.Add(record.USERNAME.ToUpper());
                         AlreadyEnteredEmails.Add(record.EMAIL.ToUpper());
                         DB.ExecuteDML(GetInsertQuery(record),command);
@@ -1173,10 +1173,10 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
                         userId++;
                     }
                 }
-                catch (JaldaTec ex)
+                catch (CustomException ex)
                 {
                     LogHelper.WriteError(ex);
-                    throw new JaldaTec("Error at Username: " + LastUserId+", "+ex.Message);
+                    throw new CustomException("Error at Username: " + LastUserId+", "+ex.Message);
                 }
                 catch (Exception ex)
                 {
@@ -1290,7 +1290,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
         {
             string newPass = record.PASSWORD;
             if (record.PASSWORD == record.USERNAME)
-                throw new JaldaTec("UserID and Password must not be same ");
+                throw new CustomException("UserID and Password must not be same ");
 
             ApplicationSetupService appObj = new ApplicationSetupService();
             DataTable dt = appObj.GetData();
@@ -1299,7 +1299,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
             {
                 if (newPass.Length < minPassLength)
                 {
-                    throw new JaldaTec("Minimum Password Length should be " + minPassLength.ToString() + " Characters.");
+                    throw new CustomException("Minimum Password Length should be " + minPassLength.ToString() + " Characters.");
                 }
             }
             bool uc = dt.Rows[0]["PASS_INCL_ALPH_UC"].ToString() == "Y";
@@ -1307,7 +1307,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
             {
                 if (!newPass.Any(c => Char.IsUpper(c)))
                 {
-                    throw new JaldaTec("Password Must Contain at Least 1 Upper case Character");
+                    throw new CustomException("Password Must Contain at Least 1 Upper case Character");
                 }
             }
             bool lc = dt.Rows[0]["PASS_INCL_ALPH_LC"].ToString() == "Y";
@@ -1315,7 +1315,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
             {
                 if (!newPass.Any(c => Char.IsLower(c)))
                 {
-                    throw new JaldaTec("Password Must Contain at Least 1 Lower case Character");
+                    throw new CustomException("Password Must Contain at Least 1 Lower case Character");
                 }
             }
             bool num = dt.Rows[0]["PASS_INCL_NUM"].ToString() == "Y";
@@ -1323,7 +1323,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
             {
                 if (!newPass.Any(c => Char.IsNumber(c)))
                 {
-                    throw new JaldaTec("Password Must Contain at Least 1 Number digit");
+                    throw new CustomException("Password Must Contain at Least 1 Number digit");
                 }
             }
             bool sc = dt.Rows[0]["PASS_INCL_SC"].ToString() == "Y";
@@ -1333,7 +1333,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
                 if (SpecialCharactersAllowed != null && SpecialCharactersAllowed.Length > 0)
                     if (!newPass.Any(c => SpecialCharactersAllowed.Contains(c)))
                     {
-                        throw new JaldaTec("Password Must Contain at least One Special Character. Allowed Characters: " + SpecialCharactersAllowed);
+                        throw new CustomException("Password Must Contain at least One Special Character. Allowed Characters: " + SpecialCharactersAllowed);
                     }
             }
         }
@@ -1689,7 +1689,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
             DataTable dt = DB.ExecuteQuery(query, paramList);
             if (dt.Rows.Count == 0)
             {
-                throw new JaldaTec("No Applications Mapped for User");
+                throw new CustomException("No Applications Mapped for User");
             }
             paramList = new OracleParameter[] { new OracleParameter("USERID", u.USERNAME) };
             query = "select ORG_ID from SM_USER_ORG_MAPPING_T b where upper(USERID) = upper(:USERID) ";
@@ -1697,7 +1697,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
             dt = DB.ExecuteQuery(query, paramList);
             if (dt.Rows.Count == 0)
             {
-                throw new JaldaTec("No Org Mapped for User");
+                throw new CustomException("No Org Mapped for User");
             }
         }
         public DataTable GetOrgMapping(string UserName)

@@ -43,7 +43,7 @@ namespace FenleRex.WelneLix.Controllers.Candidate
                 HttpRequest request = HttpContext.Current.Request;
                 if (request.Files.Count < 1)
                 {
-                    throw new JaldaTec (Labels.Analysis.CompanyFiling.no_file_selected);
+                    throw new CustomException (Labels.Analysis.CompanyFiling.no_file_selected);
                 }
 
                 foreach (string file in request.Files)
@@ -53,7 +53,7 @@ namespace FenleRex.WelneLix.Controllers.Candidate
                     string baseDir = System.IO.Path.GetFullPath("C:\\AAK\\FenleRexTest\\Uploads\\RecruitmentUploads\\CandidateAttachments");
                     string filePath = System.IO.Path.GetFullPath(System.IO.Path.Combine(baseDir, "cand_" + candidateId));
                     if (!IsDirectChild(baseDir, filePath))
-                        throw new JaldaTec("Invalid candidate");
+                        throw new CustomException("Invalid candidate");
                     bool exists = System.IO.Directory.Exists(filePath);
                     if (!exists)
                         System.IO.Directory.CreateDirectory(filePath);
@@ -61,7 +61,7 @@ namespace FenleRex.WelneLix.Controllers.Candidate
                     string fileName = System.IO.Path.GetFileName(postedFile.FileName);
                     string targetPath = System.IO.Path.GetFullPath(System.IO.Path.Combine(filePath, fileName));
                     if (string.IsNullOrEmpty(fileName) || !IsDirectChild(filePath, targetPath))
-                        throw new JaldaTec("Invalid file name");
+                        throw new CustomException("Invalid file name");
                     filePath = targetPath;
                     postedFile.SaveAs(filePath);
                 }

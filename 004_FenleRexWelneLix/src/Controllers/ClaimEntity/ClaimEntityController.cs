@@ -1093,7 +1093,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
             HttpRequest request = HttpContext.Current.Request;
             if (request.Files.Count < 1)
             {
-                throw new JaldaTec(GeneralMessages.no_file_selected);
+                throw new CustomException(GeneralMessages.no_file_selected);
             }
 
             foreach (string file in request.Files)
@@ -1114,7 +1114,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
             HttpRequest request = HttpContext.Current.Request;
             if (request.Files.Count < 1)
             {
-                throw new JaldaTec(GeneralMessages.no_file_selected);
+                throw new CustomException(GeneralMessages.no_file_selected);
             }
 
             foreach (string file in request.Files)
@@ -1140,7 +1140,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
                 HttpRequest request = HttpContext.Current.Request;
                 if (request.Files.Count < 1)
                 {
-                    throw new JaldaTec(GeneralMessages.no_file_selected);
+                    throw new CustomException(GeneralMessages.no_file_selected);
                 }
 
                 foreach (string file in request.Files)
@@ -1294,7 +1294,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
             HttpRequest request = HttpContext.Current.Request;
             if (request.Files.Count < 1)
             {
-                throw new JaldaTec(GeneralMessages.no_file_selected);
+                throw new CustomException(GeneralMessages.no_file_selected);
             }
 
             foreach (string file in request.Files)
@@ -1315,7 +1315,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
             HttpRequest request = HttpContext.Current.Request;
             if (request.Files.Count < 1)
             {
-                throw new JaldaTec(GeneralMessages.no_file_selected);
+                throw new CustomException(GeneralMessages.no_file_selected);
             }
 
             foreach (string file in request.Files)

@@ -91,7 +91,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
 
                 if (request.Files.Count < 1)
                 {
-                    throw new JaldaTec(GeneralMessages.no_file_selected);
+                    throw new CustomException(GeneralMessages.no_file_selected);
                 }
                 foreach (string file in request.Files)
                 {

@@ -46,7 +46,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
                 var httpRequest = HttpContext.Current.Request;
                 if (httpRequest.Files.Count < 1)
                 {
-                    throw new JaldaTec(GeneralMessages.no_file_selected);
+                    throw new CustomException(GeneralMessages.no_file_selected);
                 }
 
                 // DataObj must be present as JSON in the form. A missing or malformed value fails

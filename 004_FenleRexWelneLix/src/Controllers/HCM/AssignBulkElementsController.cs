@@ -60,7 +60,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
 
                 if (httpRequest.Files.Count < 1)
                 {
-                    throw new JaldaTec(Labels.GeneralMessages.no_file_selected);
+                    throw new CustomException(Labels.GeneralMessages.no_file_selected);
                 }
 
                 foreach (string file in httpRequest.Files)

@@ -369,7 +369,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
                 var httpRequest = HttpContext.Current.Request;
                 if (httpRequest.Files.Count < 1)
                 {
-                    throw new JaldaTec(Labels.GeneralMessages.no_file_selected);
+                    throw new CustomException(Labels.GeneralMessages.no_file_selected);
                 }
                 foreach (string file in httpRequest.Files)
                 {
@@ -398,7 +398,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
                 var httpRequest = HttpContext.Current.Request;
                 if (httpRequest.Files.Count < 1)
                 {
-                    throw new JaldaTec(Labels.GeneralMessages.no_file_selected);
+                    throw new CustomException(Labels.GeneralMessages.no_file_selected);
                 }
                 foreach (string file in httpRequest.Files)
                 {
@@ -451,7 +451,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
                 var httpRequest = HttpContext.Current.Request;
                 if (httpRequest.Files.Count < 1)
                 {
-                    throw new JaldaTec(Labels.GeneralMessages.no_file_selected);
+                    throw new CustomException(Labels.GeneralMessages.no_file_selected);
                 }
                 foreach (string file in httpRequest.Files)
                 {

@@ -23,7 +23,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
                 string dataFolder = HttpContext.Current.Server.MapPath("~/PF_Uploads");
                 var result = Service.ExportToExcel(OrgId, ElementSetID, PayRollCalanderID, PayPeriodsDatesID, EmployeeID,dataFolder,fileName,StartDate,EndDate);
                 if (!result)
-                    throw new JaldaTec(" No data is found against this criteria.");
+                    throw new CustomException(" No data is found against this criteria.");
                 var path = Path.Combine(dataFolder, fileName);
 
                 return path;

@@ -24,7 +24,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
                 string PhysicalPath = HttpContext.Current.Server.MapPath("~/PF_Uploads");
 
                 bool recordExist = Service.ExportTaxRegister(OrgId, PayRollCalanderID, PayPeriodsDatesID, EmployeeID, PhysicalPath, FileName);
-                if (!recordExist) throw new JaldaTec(" No data is found against this criteria.");
+                if (!recordExist) throw new CustomException(" No data is found against this criteria.");
 
                 string FilePath = Path.Combine(PhysicalPath, FileName);
                 return FilePath;

@@ -26,7 +26,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                 if (!CheckSameRecordExit(model, command))
                 {
                     Message = "Same Parameter Record Already Exits";
-                    throw new JaldaTec(Message);
+                    throw new CustomException(Message);
                 }
 
                 // All three checks run before the new id is read, so a rejected request throws
@@ -91,17 +91,17 @@ namespace FenleRex.WelneLix.Controllers.ILAS
             // Each date is required; a null or empty string stops the request with a message
             // naming the missing field.
             if (string.IsNullOrEmpty(model.FromDate))
-                throw new JaldaTec("Please Select From Date.");
+                throw new CustomException("Please Select From Date.");
             if (string.IsNullOrEmpty(model.ToDate))
-                throw new JaldaTec("Please Select To Date.");
+                throw new CustomException("Please Select To Date.");
             if (string.IsNullOrEmpty(model.ProcessDate))
-                throw new JaldaTec("Please Select Process Date");
+                throw new CustomException("Please Select Process Date");
 
         }
 
         /// <summary>
         /// Dates are parsed as dd/MM/yyyy; a string that does not parse to a value throws when
-        /// .Value is read, not a JaldaTec.
+        /// .Value is read, not a CustomException.
         /// </summary>
         public void CheckFromToDate(BulkPMDPostingDTO model)
         {
@@ -112,7 +112,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
             // Equal dates pass, so a single-day range is allowed.
             if (FromDate > ToDate)
             {
-                throw new JaldaTec("From Date must be Less than or equal to To Date");
+                throw new CustomException("From Date must be Less than or equal to To Date");
             }
         }
 
@@ -131,12 +131,12 @@ namespace FenleRex.WelneLix.Controllers.ILAS
 
             if (FromDate > ProcessDate)
             {
-                throw new JaldaTec("From Date must be Less than or equal to Process Date");
+                throw new CustomException("From Date must be Less than or equal to Process Date");
             }
 
             if (ToDate > ProcessDate)
             {
-                throw new JaldaTec("To Date must be Less than or equal to Process Date");
+                throw new CustomException("To Date must be Less than or equal to Process Date");
             }
         }
 

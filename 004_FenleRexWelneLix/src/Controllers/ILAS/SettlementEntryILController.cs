@@ -448,7 +448,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
 
                 if ((request.Files.Count < 1))
                 {
-                    throw new JaldaTec("No file selected.");
+                    throw new CustomException("No file selected.");
                 }
                 foreach (string key in request.Files)
                 {
@@ -514,7 +514,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                 
                 if ((request.Files.Count < 1))
                 {
-                    throw new JaldaTec("No file selected for Upload.");
+                    throw new CustomException("No file selected for Upload.");
                 }
                 foreach (string key in request.Files)
                 {
@@ -582,7 +582,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
 
                 if ((request.Files.Count < 1))
                 {
-                    throw new JaldaTec("No file selected.");
+                    throw new CustomException("No file selected.");
                 }
                 foreach (string key in request.Files)
                 {

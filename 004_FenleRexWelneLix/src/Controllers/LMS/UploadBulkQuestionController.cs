@@ -31,7 +31,7 @@ namespace FenleRex.WelneLix.Controllers.LMS
                 HttpRequest request = HttpContext.Current.Request;
                 if (request.Files.Count < 1)
                 {
-                    throw new JaldaTec(Labels.GeneralMessages.no_file_selected);
+                    throw new CustomException(Labels.GeneralMessages.no_file_selected);
                 }
 
                 foreach (string file in request.Files)
@@ -88,7 +88,7 @@ namespace FenleRex.WelneLix.Controllers.LMS
                 HttpRequest request = HttpContext.Current.Request;
                 if (request.Files.Count < 1)
                 {
-                    throw new JaldaTec(Labels.GeneralMessages.no_file_selected);
+                    throw new CustomException(Labels.GeneralMessages.no_file_selected);
                 }
 
                 foreach (string file in request.Files)

@@ -47,7 +47,7 @@ namespace FenleRex.WelneLix.Controllers.LeaveManagement
 			{
 				string uploadPath = HttpContext.Current.Server.MapPath("~/PF_Uploads");
 				var httpRequest = HttpContext.Current.Request;
-				if (httpRequest.Files.Count < 1) { throw new JaldaTec(GeneralMessages.no_file_selected); }
+				if (httpRequest.Files.Count < 1) { throw new CustomException(GeneralMessages.no_file_selected); }
 
 				foreach (string value in httpRequest.Files)
 				{

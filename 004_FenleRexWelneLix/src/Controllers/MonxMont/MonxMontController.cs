@@ -80,7 +80,7 @@ namespace FenleRex.WelneLix.Controllers.MonxMont
 
                 if (request.Files.Count < 1)
                 {
-                    throw new JaldaTec(GeneralMessages.no_file_selected);
+                    throw new CustomException(GeneralMessages.no_file_selected);
                 }
 
                 foreach (string file in request.Files)
@@ -109,7 +109,7 @@ namespace FenleRex.WelneLix.Controllers.MonxMont
                     catch (Exception e)
                     {
                         LogHelper.WriteError(e);
-                        throw new JaldaTec("Server error occured");
+                        throw new CustomException("Server error occured");
                     }
                 }
                 if (HttpContext.Current.Request.Form["PartnerId"] != null)

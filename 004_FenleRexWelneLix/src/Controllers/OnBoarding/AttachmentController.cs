@@ -101,7 +101,7 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
                 var httpRequest = HttpContext.Current.Request;
                 if (httpRequest.Files.Count < 1)
                 {
-                    throw new JaldaTec(GeneralMessages.no_file_selected);
+                    throw new CustomException(GeneralMessages.no_file_selected);
                 }
 
                 foreach (string file in httpRequest.Files)

@@ -237,7 +237,7 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
                 var request = System.Web.HttpContext.Current.Request;
                 if (request.Files.Count < 1)
                 {
-                    throw new JaldaTec(WelneLix.Labels.GeneralMessages.no_file_selected);
+                    throw new CustomException(WelneLix.Labels.GeneralMessages.no_file_selected);
                 }
                 foreach (string key in request.Files)
                 {
@@ -300,7 +300,7 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
                 var request = System.Web.HttpContext.Current.Request;
                 if (request.Files.Count < 1)
                 {
-                    throw new JaldaTec(WelneLix.Labels.GeneralMessages.no_file_selected);
+                    throw new CustomException(WelneLix.Labels.GeneralMessages.no_file_selected);
                 }
                 foreach (string key in request.Files)
                 {

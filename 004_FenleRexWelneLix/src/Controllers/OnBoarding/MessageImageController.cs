@@ -87,7 +87,7 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
 
                 if (_httpRequest.Files.Count < 1)
                 {
-                    throw new JaldaTec(GeneralMessages.no_file_selected);
+                    throw new CustomException(GeneralMessages.no_file_selected);
                 }
 
                 foreach (string key in _httpRequest.Files)

@@ -222,7 +222,7 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
                 HttpRequest httpRequest = HttpContext.Current.Request;
                 if (httpRequest.Files.Count < 1)
                 {
-                    throw new JaldaTec(Labels.GeneralMessages.no_file_selected);
+                    throw new CustomException(Labels.GeneralMessages.no_file_selected);
                 }
                 else
                 {

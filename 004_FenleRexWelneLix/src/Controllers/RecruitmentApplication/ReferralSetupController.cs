@@ -46,7 +46,7 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
                 var httpRequest = HttpContext.Current.Request;
                 if (httpRequest.Files.Count < 1)
                 {
-                    throw new JaldaTec(GeneralMessages.no_file_selected);
+                    throw new CustomException(GeneralMessages.no_file_selected);
                 }
 
                 foreach (string file in httpRequest.Files)
@@ -93,7 +93,7 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
             if (!root.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()))
                 root += System.IO.Path.DirectorySeparatorChar;
             if (!full.StartsWith(root, StringComparison.OrdinalIgnoreCase))
-                throw new JaldaTec("Invalid file path");
+                throw new CustomException("Invalid file path");
             return full;
         }
 

@@ -252,7 +252,7 @@ namespace FenleRex.WelneLix.Controllers.TaskRegister
 
                 if (files.Files.Count < 1)
                 {
-                    throw new JaldaTec("No file selected.");
+                    throw new CustomException("No file selected.");
                 }
                 foreach (string file in files.Files)
                 {
@@ -266,7 +266,7 @@ namespace FenleRex.WelneLix.Controllers.TaskRegister
                     folderToUploadSignatures = GetPathInFolder(folderToUploadSignatures, name);
                     if (folderToUploadSignatures == null)
                     {
-                        throw new JaldaTec("Invalid file name.");
+                        throw new CustomException("Invalid file name.");
                     }
 
                     if (System.IO.File.Exists(folderToUploadSignatures))
@@ -298,7 +298,7 @@ namespace FenleRex.WelneLix.Controllers.TaskRegister
 
                 if (files.Files.Count < 1)
                 {
-                    throw new JaldaTec("No file selected.");
+                    throw new CustomException("No file selected.");
                 }
                 foreach (string file in files.Files)
                 {
@@ -312,7 +312,7 @@ namespace FenleRex.WelneLix.Controllers.TaskRegister
                     folderToUploadSignatures = GetPathInFolder(folderToUploadSignatures, name);
                     if (folderToUploadSignatures == null)
                     {
-                        throw new JaldaTec("Invalid file name.");
+                        throw new CustomException("Invalid file name.");
                     }
                     ProjectGlobalValues.ValidateFile(postedFile);
                     postedFile.SaveAs(folderToUploadSignatures);
@@ -367,7 +367,7 @@ namespace FenleRex.WelneLix.Controllers.TaskRegister
                 var path = GetPathInFolder(folder, FileName);
                 if (path == null)
                 {
-                    throw new JaldaTec("Invalid file name.");
+                    throw new CustomException("Invalid file name.");
                 }
                 return path;
             };
@@ -387,7 +387,7 @@ namespace FenleRex.WelneLix.Controllers.TaskRegister
                 var path = GetPathInFolder(folder, FileName);
                 if (path == null)
                 {
-                    throw new JaldaTec("Invalid file name.");
+                    throw new CustomException("Invalid file name.");
                 }
                 return path;
             };

@@ -331,7 +331,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
 
                 if (httpRequest.Files.Count < 1)
                 {
-                   throw new JaldaTec(GeneralMessages.no_file_selected);
+                   throw new CustomException(GeneralMessages.no_file_selected);
                 }
                 else
                 {
@@ -344,7 +344,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
                         filepath = Path.Combine(uploadPath, directory);
                         if (!IsWithinFolder(Path.Combine(uploadPath, ticketPath), filepath))
                         {
-                            throw new JaldaTec("Invalid file path.");
+                            throw new CustomException("Invalid file path.");
                         }
                         bool isExists = Directory.Exists(filepath);
 
@@ -390,7 +390,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
 
                 if (httpRequest.Files.Count < 1)
                 {
-                    throw new JaldaTec(GeneralMessages.no_file_selected);
+                    throw new CustomException(GeneralMessages.no_file_selected);
                 }
                 else
                 {
@@ -406,7 +406,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
                         filepath = Path.Combine(uploadPath, path);
                         if (!IsWithinFolder(Path.Combine(uploadPath, ticketPath), filepath))
                         {
-                            throw new JaldaTec("Invalid file path.");
+                            throw new CustomException("Invalid file path.");
                         }
 
                         bool isExists = Directory.Exists(filepath);
@@ -468,7 +468,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
                         filepath = Path.Combine(uploadPath, directory);
                         if (!IsWithinFolder(Path.Combine(uploadPath, ticketPath), filepath))
                         {
-                            throw new JaldaTec("Invalid file path.");
+                            throw new CustomException("Invalid file path.");
                         }
                         bool isExists = Directory.Exists(filepath);
 
@@ -512,7 +512,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
                 string path = Path.Combine(uploadPath, fileSelectedToDownload);
                 if (!IsWithinFolder(Path.Combine(uploadPath, ticketPath), path))
                 {
-                    throw new JaldaTec("Invalid file path.");
+                    throw new CustomException("Invalid file path.");
                 }
                 return path;
             });
@@ -721,7 +721,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
                 string ticketPath = CacheManager.GetReserveWord("TICKET_PATH");
                 if (!IsWithinFolder(uploadPath, path) && !IsWithinFolder(Path.Combine(uploadPath, ticketPath), path))
                 {
-                    throw new JaldaTec("Invalid file path.");
+                    throw new CustomException("Invalid file path.");
                 }
 
                 return path;

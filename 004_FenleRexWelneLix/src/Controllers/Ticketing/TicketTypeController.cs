@@ -65,7 +65,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
                     string typePath = CacheManager.GetReserveWord("TICKET_SUB_TYPE_PATH");
                     if (httpRequest.Files.Count < 1)
                     {
-                        throw new JaldaTec(GeneralMessages.no_file_selected);
+                        throw new CustomException(GeneralMessages.no_file_selected);
                     }
                     foreach (string file in httpRequest.Files)
                     {

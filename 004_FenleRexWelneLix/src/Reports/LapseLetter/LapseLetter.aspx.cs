@@ -49,7 +49,7 @@ namespace FenleRex.WelneLix.Reports.LapseLetter
             }
             else
             {
-                throw new JaldaTec("Document Not Found");
+                throw new CustomException("Document Not Found");
             }
 
             return Header;

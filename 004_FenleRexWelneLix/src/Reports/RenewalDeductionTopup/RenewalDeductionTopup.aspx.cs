@@ -29,7 +29,7 @@ namespace FenleRex.WelneLix.Reports.RenewalDeductionTopup
         }
 
         /// <summary>
-        /// Returns the first matching header with its payer code set. It throws JaldaTec when
+        /// Returns the first matching header with its payer code set. It throws CustomException when
         /// nothing matches.
         /// </summary>
         public DocumentHeaderModelILAS GetDocObj(DocumentHeaderModelILAS doc)
@@ -52,7 +52,7 @@ namespace FenleRex.WelneLix.Reports.RenewalDeductionTopup
             }
             else
             {
-                throw new JaldaTec("Document Not Found");
+                throw new CustomException("Document Not Found");
             }
             return docRet;
         }

@@ -29,7 +29,7 @@ namespace FenleRex.WelneLix.Reports.RenewalDeductionTopup
         }
 
         /// <summary>
-        /// Loads the first matching header row and adds the payer code. It throws JaldaTec
+        /// Loads the first matching header row and adds the payer code. It throws CustomException
         /// when no row matches, so callers never get an empty header.
         /// </summary>
         public DocumentHeaderModelILAS GetDocObj(DocumentHeaderModelILAS doc)
@@ -52,7 +52,7 @@ namespace FenleRex.WelneLix.Reports.RenewalDeductionTopup
             }
             else
             {
-                throw new JaldaTec("Document Not Found");
+                throw new CustomException("Document Not Found");
             }
             return docRet;
         }

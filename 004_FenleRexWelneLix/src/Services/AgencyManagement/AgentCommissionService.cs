@@ -116,7 +116,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                     message = "Posted";
                     break;
                 default:
-                    throw new JaldaTec("Invalid Record Type");
+                    throw new CustomException("Invalid Record Type");
             }
             var trans = new TransactionHandler();
             var body = new TransactionHandler.TransactionBody(command =>
@@ -214,7 +214,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                     var GetDesignation = DB.ExecuteQuery(strQuery.ToString(), command);
                     if (GetDesignation.Rows.Count == 0)
                     {
-                        throw new JaldaTec("Designation not Found for Transfer To Agent " + records.TransferToAgent.ToString() + " in Document Channel and Model");
+                        throw new CustomException("Designation not Found for Transfer To Agent " + records.TransferToAgent.ToString() + " in Document Channel and Model");
                     }
                     var strInsertQuery = new StringBuilder("SELECT ORG_ID," + records.ProcessId.ToString() + " PROCESS_ID,BRANCH_ID,MAIN_PRODUCT_CODE,SUB_PRODUCT_CODE,TAKAFUL_TYPE,DOCUMENT_TYPE,DOCUMENT_NO,RECORD_TYPE,DOCUMENT_YEAR,");
                     strInsertQuery.Append("ISSUE_COUNT,ENDORSEMENT_NO,APPLICATION_ID,SERIAL_NO,COMMISSION_CYCLE_ID,CHANNEL_ID,CHANNEL_MODEL_ID,AGENT_CODE,CYCLE_LEVEL," + GetDesignation.Rows[0][0].ToString() + " DESIGNATION,CYCLE_TYPE,");
@@ -228,7 +228,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
 
                     if (CheckTranferToAgentRecord(commDocRefModel, records, command))
                     {
-                        throw new JaldaTec("Agent Already Selected In Same Process");
+                        throw new CustomException("Agent Already Selected In Same Process");
                     }
 
                     if (dtComissionCylce.Rows.Count > 0)
@@ -368,7 +368,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             var dtRecords = DB.ExecuteQuery(strQuery.ToString(), command);
             if (dtRecords.Rows.Count > 0)
             {
-                throw new JaldaTec("Unable to Process, Voucher No. " + dtRecords.Rows[0][0].ToString() + " exists.");
+                throw new CustomException("Unable to Process, Voucher No. " + dtRecords.Rows[0][0].ToString() + " exists.");
             }
         }
 
@@ -425,18 +425,18 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                         DocHeaderUtilityILAS.GetDocObj(WhereCond, "O", keyModel.DocType, command).GetDocOnIssueCountOne(command);
 
                     if (string.IsNullOrEmpty(docRefModel.Dimensions.AGENT))
-                        throw new JaldaTec("Primary Agent not Found on Document No. " + docRefModel.RefNo);
+                        throw new CustomException("Primary Agent not Found on Document No. " + docRefModel.RefNo);
 
                     if (string.IsNullOrEmpty(docRefModel.Dimensions.BU))
-                        throw new JaldaTec("Dimension Business Unit not Found in Branch Setup ");
+                        throw new CustomException("Dimension Business Unit not Found in Branch Setup ");
                     if (string.IsNullOrEmpty(docRefModel.Dimensions.LOB))
-                        throw new JaldaTec("Dimension Line of Business not Found in Application Setup ");
+                        throw new CustomException("Dimension Line of Business not Found in Application Setup ");
 
                     if (string.IsNullOrEmpty(docRefModel.CostCenterCode))
                     {
                         docRefModel.CostCenterCode = DocHeaderUtilityILAS.GetCostCenterFromProduct(docRefModel, command);
                         if (string.IsNullOrEmpty(docRefModel.CostCenterCode))
-                            throw new JaldaTec("Cost Center Not Found on Document No. " + docRefModel.RefNo);
+                            throw new CustomException("Cost Center Not Found on Document No. " + docRefModel.RefNo);
                         DocHeaderUtilityILAS.UpdateCostCenterOnDoc(docRefModel, command);
                     }
 
@@ -601,7 +601,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 case "POST_FLAG":
                     return recordType;
                 default:
-                    throw new JaldaTec("Invalid Record Type");
+                    throw new CustomException("Invalid Record Type");
             }
         }
     }

@@ -623,7 +623,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         /// <summary>
         /// Resolves the organisation branch for an agent's selected partner branch. The org's own
         /// partner is the first AM_PARTNER_T row for the org whose IS_PARTNER is '0' or null; if
-        /// none exists, a JaldaTec is thrown. Returns null when the selected partner or branch
+        /// none exists, a CustomException is thrown. Returns null when the selected partner or branch
         /// row is missing; throws when a mapping column is empty.
         /// </summary>
         public virtual string GetAgentBranchId(int OrgId, string SelectedPartner, string SelectedPartnerBranch, OracleCommand command)
@@ -684,7 +684,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                             // AGENCY_BRANCH_ID lands here and stops the process instead of
                             // querying with an empty branch id.
                             if (string.IsNullOrEmpty(selBranchId))
-                                throw new JaldaTec(partnerName+ " Branch not mapped with " + selPartnerName + " Branch " + row["PARTNER_BRANCH_NAME"].ToString());
+                                throw new CustomException(partnerName+ " Branch not mapped with " + selPartnerName + " Branch " + row["PARTNER_BRANCH_NAME"].ToString());
 
                             /*Get the orgnization branch mapped with selected branch of the partner */
 
@@ -707,7 +707,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                                 OrgBranchId = drOrg[2].ToString();
 
                                 if (string.IsNullOrEmpty(OrgBranchId))
-                                    throw new JaldaTec(" No Organization Branch mapped with " + partnerName + " Branch " + drOrg["PARTNER_BRANCH_NAME"].ToString());
+                                    throw new CustomException(" No Organization Branch mapped with " + partnerName + " Branch " + drOrg["PARTNER_BRANCH_NAME"].ToString());
                             }
                         }
                     }
@@ -730,16 +730,16 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                             OrgBranchId = drOrg[2].ToString();
 
                             if (string.IsNullOrEmpty(OrgBranchId))
-                                throw new JaldaTec(partnerName + " Branch not mapped with " + selPartnerName + " Branch " + drOrg["PARTNER_BRANCH_NAME"].ToString());
+                                throw new CustomException(partnerName + " Branch not mapped with " + selPartnerName + " Branch " + drOrg["PARTNER_BRANCH_NAME"].ToString());
                         }
                     }
                 }
             }
             else
-                throw new JaldaTec("No Partner Found with Is_Partner No");
+                throw new CustomException("No Partner Found with Is_Partner No");
 
             // Null when the selected partner or branch row was not found; callers must handle null
-            // as well as a thrown JaldaTec.
+            // as well as a thrown CustomException.
             return OrgBranchId;
         }
     }

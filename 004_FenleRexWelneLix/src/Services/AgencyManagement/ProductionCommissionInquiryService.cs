@@ -64,7 +64,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                     retMessage = "Posted";
                     break;
                 default:
-                    throw new JaldaTec("Invalid record type");
+                    throw new CustomException("Invalid record type");
             }
             TransactionHandler ZTH = new TransactionHandler();
             var transactionBody = new TransactionHandler.TransactionBody(delegate (OracleCommand command)
@@ -226,7 +226,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                     }
                     else
                     {
-                        throw new JaldaTec("Please checked commision already created");
+                        throw new CustomException("Please checked commision already created");
                     }
                 }
             });

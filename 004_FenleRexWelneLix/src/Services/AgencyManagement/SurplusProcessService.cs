@@ -91,7 +91,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 // An unknown RecordType leaves RecordBy null. The throw then happens inside the
                 // transaction, before any update.
                 if (RecordBy == null)
-                    throw new JaldaTec("Invalid Record Type");
+                    throw new CustomException("Invalid Record Type");
 
                 // The parameter names double as the column names: the flag column, plus its
                 // matching by and date columns.
@@ -214,7 +214,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 if (CheckSameRecordExit(model, command) == false)
                 {
                     Message = "Same Parameter Record Already Exits";
-                    throw new JaldaTec(Message);
+                    throw new CustomException(Message);
                 }
 
                 // Validation runs inside the transaction body, so a failed check throws before
@@ -308,20 +308,20 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             DateTime dtProcessDate = ProcessDate.ToDateTime("dd/MM/yyyy").Value;
             if (dtAsAtDate > dtProcessDate)
             {
-                throw new JaldaTec("As at Date must be Less than or equal to Process Date");
+                throw new CustomException("As at Date must be Less than or equal to Process Date");
             }
         }
         public void CheckMandatoryFields(SurplusProcessSearchDTO model)
         {
             if (string.IsNullOrEmpty(model.AsAtDate))
-                throw new JaldaTec("Please Select As At Date.");
+                throw new CustomException("Please Select As At Date.");
             if (string.IsNullOrEmpty(model.ProcessDate))
-                throw new JaldaTec("Please Select Process Date.");
+                throw new CustomException("Please Select Process Date.");
             if (string.IsNullOrEmpty(model.PaymentMode))
-                throw new JaldaTec("Please Select Payment Mode");
+                throw new CustomException("Please Select Payment Mode");
             // Only exactly zero is rejected here; negative amounts pass this check.
             if (model.TotalAmount == 0)
-                throw new JaldaTec("Total Amount can not be 0");
+                throw new CustomException("Total Amount can not be 0");
         }
         public void UpdateProcessMaster(SurplusProcessSearchDTO model)
         {
@@ -448,7 +448,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                     FlagColumn = model.RecordType;
                     break;
                 default:
-                    throw new JaldaTec("Invalid Record Type");
+                    throw new CustomException("Invalid Record Type");
             }
             StringBuilder StrQry = new StringBuilder("Select " + FlagColumn + " FROM IL_DOC_SURPLUS_PROCESS_HD_T ");
             StrQry.Append(DB.GetWhereFromParam(parameters));

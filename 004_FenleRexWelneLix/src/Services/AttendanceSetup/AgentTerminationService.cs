@@ -646,7 +646,7 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
             var results = DB.ExecuteQuery(query.ToString(), command);
             if (results != null && results.Rows.Count > 0)
             {
-                throw new JaldaTec("Please Tranfer all Documents to new Agent before Terminating this Agent.");
+                throw new CustomException("Please Tranfer all Documents to new Agent before Terminating this Agent.");
             }
         }
         /// <summary>
@@ -689,7 +689,7 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
         {
             if (string.IsNullOrEmpty(model.RecordType) || !Regex.IsMatch(model.RecordType, "^[A-Za-z_][A-Za-z0-9_]*$"))
             {
-                throw new JaldaTec("Invalid flag column.");
+                throw new CustomException("Invalid flag column.");
             }
             StringBuilder query = new StringBuilder("Select " + model.RecordType + " FROM AM_AGENT_TERMINATION_T WHERE ORG_ID=" + model.OrgId + " AND TERMINATION_ID=" + model.TerminationId + "");
             return DB.ExecuteQuery(query.ToString());

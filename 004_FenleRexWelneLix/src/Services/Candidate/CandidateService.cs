@@ -64,7 +64,7 @@ namespace FenleRex.WelneLix.Services.Candidate
             string Query = "  select (e.EMPLOYEEID||'.'||e.firstname||' '||e.MIDDLENAME||' '||e.lastname) EMPLOYEE_FULLNAME,e.employeeid from assignments a join  employee e on a.EMPLOYEEID=e.EMPLOYEEID and A.ORG_ID=E.ORG_ID where a.supervisorno=" + Id + " and a.ORG_ID=" + SqlLiteral(OrgId);
             DataTable dtGetEmplpoyees = DB.ExecuteQuery(Query);
             if (dtGetEmplpoyees.Rows.Count == 0)
-                throw new JaldaTec("Employee has no subordinates");
+                throw new CustomException("Employee has no subordinates");
 
             return dtGetEmplpoyees;
         }
@@ -195,7 +195,7 @@ namespace FenleRex.WelneLix.Services.Candidate
                 return DB.ExecuteQuery(QueryString);
             }
             else
-                throw new JaldaTec("Employee has no subordinates");
+                throw new CustomException("Employee has no subordinates");
 
 
         }
@@ -233,7 +233,7 @@ namespace FenleRex.WelneLix.Services.Candidate
                 return DB.ExecuteQuery(QueryString);
             }
             else
-                throw new JaldaTec("Employee has no subordinates");
+                throw new CustomException("Employee has no subordinates");
         }
         public DataTable GetQualifications(BaseDTO model)
         {
@@ -251,7 +251,7 @@ namespace FenleRex.WelneLix.Services.Candidate
                 return DB.ExecuteQuery(QueryString);
             }
             else
-                throw new JaldaTec("Employee has no subordinates");
+                throw new CustomException("Employee has no subordinates");
         }
         public DataTable GetPrevEmployment(BaseDTO model)
         {
@@ -266,7 +266,7 @@ namespace FenleRex.WelneLix.Services.Candidate
                 return DB.ExecuteQuery(QueryString);
             }
             else
-                throw new JaldaTec("Employee has no subordinates");
+                throw new CustomException("Employee has no subordinates");
         }
         public DataTable GetFamilyDetails(BaseDTO model)
         {
@@ -282,7 +282,7 @@ namespace FenleRex.WelneLix.Services.Candidate
                 return DB.ExecuteQuery(QueryString);
             }
             else
-                throw new JaldaTec("Employee has no subordinates");
+                throw new CustomException("Employee has no subordinates");
         }
         public DataTable GetPaymentDetails(BaseDTO model)
         {
@@ -294,7 +294,7 @@ namespace FenleRex.WelneLix.Services.Candidate
                 return DB.ExecuteQuery(QueryString);
             }
             else
-                throw new JaldaTec("Employee has no subordinates");
+                throw new CustomException("Employee has no subordinates");
         }
         public DataTable GetSalaryInfo(BaseDTO model)
         {
@@ -313,7 +313,7 @@ namespace FenleRex.WelneLix.Services.Candidate
                 return DB.ExecuteQuery(QueryString);
             }
             else
-                throw new JaldaTec("Employee has no subordinates");
+                throw new CustomException("Employee has no subordinates");
         }
         public string GetEmployeeId()
         {
@@ -321,7 +321,7 @@ namespace FenleRex.WelneLix.Services.Candidate
 
             DataTable dtGetEmplpoyees = DB.ExecuteQuery(QueryString);
             if (dtGetEmplpoyees.Rows.Count == 0)
-                throw new JaldaTec("User email does not match with employee email");
+                throw new CustomException("User email does not match with employee email");
 
             return dtGetEmplpoyees.Rows[0][0].ToString();
         }
@@ -495,7 +495,7 @@ namespace FenleRex.WelneLix.Services.Candidate
             else if (model.SetupName == "GetMyInfoData")
                 return GetEmployeeInfoData(model);
             else
-                throw new JaldaTec("Not a valid Parameter Type: " + model.SetupName);
+                throw new CustomException("Not a valid Parameter Type: " + model.SetupName);
         }
     }
 }

@@ -169,7 +169,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
                 {
                     if (GetActiveInvestigatorCount(model) >= 1)
                     {
-                        throw new JaldaTec("Already has a active investigator");
+                        throw new CustomException("Already has a active investigator");
                     }
                     serial_code = GetMaxInvestigatorId(model, command) + 1;
                     query = "insert into TK_CLAIM_INVESTIGATOR_T (ORG_ID,CLAIM_YEAR,APPLICATION_ID,BENEFIT_CODE,ASSESSMENT_ID,BRANCH_ID,SUB_PRODUCT_CODE,CLAIM_NO,SERIAL_CODE,SUBMISSION_STATUS,INVESTIGATOR_CODE,APPOINTMENT_DATE,FILE_NAME";

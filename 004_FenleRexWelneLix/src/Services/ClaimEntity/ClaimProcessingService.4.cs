@@ -54,13 +54,13 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
                     count = Convert.ToInt32(exstIstdt.Rows[0][0].ToString());
                 }
                 if (count > 0)
-                    throw new JaldaTec("Unapproved Assessment already exists");
+                    throw new CustomException("Unapproved Assessment already exists");
 
                 // Every required attachment must be present before an assessment is recorded. A
                 // failure throws, which rolls back the whole transaction.
                 if (!ValidateAttachmentFiles(model, command))
                 {
-                    throw new JaldaTec("No required document should be pending before making assessment.");
+                    throw new CustomException("No required document should be pending before making assessment.");
                 }
 
                 if (!model.IsGroupHealth)
@@ -233,7 +233,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
                 }
                 MaintainAssessmentHistory(model, command);
             };
-            // Every step in the body shares one transaction, so any JaldaTec thrown above
+            // Every step in the body shares one transaction, so any CustomException thrown above
             // undoes the insert or update and the status changes.
             transactionHandler.ExecuteTransaction(tansactionBody);
             return assessment_id;
@@ -269,7 +269,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
                     availableLimit = memberBenefitLimit - memberTotalClaimAmount;
                     if (availableLimit < Convert.ToDecimal(model.ASSESSMENT_AMOUNT))
                     {
-                        throw new JaldaTec(string.Format("Limit not available for this Member. The pending/remaining limit is {0}", availableLimit));
+                        throw new CustomException(string.Format("Limit not available for this Member. The pending/remaining limit is {0}", availableLimit));
                     }
 
 
@@ -289,7 +289,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
                         availableLimit = relationBenefitLimit - relationClaimAmt;
                         if (availableLimit < Convert.ToDecimal(model.ASSESSMENT_AMOUNT))
                         {
-                            throw new JaldaTec(string.Format("Limit not available for this Relation. The pending/remaining limit is {0}", availableLimit));
+                            throw new CustomException(string.Format("Limit not available for this Relation. The pending/remaining limit is {0}", availableLimit));
                         }
                     }else
                     {
@@ -299,7 +299,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
                         availableLimit = memberBenefitLimit - memberTotalClaimAmount;
                         if (availableLimit < Convert.ToDecimal(model.ASSESSMENT_AMOUNT))
                         {
-                            throw new JaldaTec(string.Format("Limit not available for this Employee. The pending/remaining limit is {0}", availableLimit));
+                            throw new CustomException(string.Format("Limit not available for this Employee. The pending/remaining limit is {0}", availableLimit));
                         }
                     }
                 }
@@ -332,7 +332,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
             }
             else
             {
-                throw new JaldaTec(
+                throw new CustomException(
                     "Sum of all  assesments must be less than Claim amount");
 
             }
@@ -429,7 +429,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
             if (dt.Rows.Count > 0)
             {
                 if (Convert.ToInt32(dt.Rows[0][0].ToString()) == 0)
-                    throw new JaldaTec("Retakaful does not exist for this benefit");
+                    throw new CustomException("Retakaful does not exist for this benefit");
             }
         }
 

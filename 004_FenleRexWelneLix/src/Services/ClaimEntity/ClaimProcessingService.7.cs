@@ -220,7 +220,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
                 // The voucher check comes before any update, so a settlement with a payment
                 // voucher is refused with nothing written.
                 if (CheckPaymentVoucher(model).Rows.Count > 0)
-                    throw new JaldaTec("Payment Voucher created on this Claim. Settlement can't be reversed.");
+                    throw new CustomException("Payment Voucher created on this Claim. Settlement can't be reversed.");
 
                 UpdateReversalTag(model,command);
                 // Any reversal puts the claim back to "I", whatever its status was before.
@@ -338,7 +338,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
             {
                 // If a payment voucher exists, the reversal is refused before anything is updated.
                 if (CheckInvestigatorPaymentVoucher(model))
-                    throw new JaldaTec("Payment Voucher exists. ");
+                    throw new CustomException("Payment Voucher exists. ");
 
                 string SQL = "update TK_INVEST_Reimbursement_T set";
                 SQL += " REVERSE_TAG='Y'";
@@ -574,19 +574,19 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
                 // Any internal audit, committee decision or investigator row for this assessment
                 // blocks the delete. The checks run before anything is removed.
                 if (dt.Rows.Count > 0)
-                    throw new JaldaTec("Record exist in internal audit. Assessment Can't be deleted.");
+                    throw new CustomException("Record exist in internal audit. Assessment Can't be deleted.");
 
                 sqlQuery = new StringBuilder("select * from TK_CLAIM_COMMITTE_DECISION_T ").Append(WHERE);
                 dt = DB.ExecuteQuery(sqlQuery.ToString(), Param, command);
 
                 if (dt.Rows.Count > 0)
-                    throw new JaldaTec("Record exist in committe decision. Assessment Can't be deleted.");
+                    throw new CustomException("Record exist in committe decision. Assessment Can't be deleted.");
 
                 sqlQuery = new StringBuilder("select * from TK_CLAIM_INVESTIGATOR_T ").Append(WHERE);
                 dt = DB.ExecuteQuery(sqlQuery.ToString(), Param, command);
 
                 if (dt.Rows.Count > 0)
-                    throw new JaldaTec("Record exist in Investigator. Assessment Can't be deleted.");
+                    throw new CustomException("Record exist in Investigator. Assessment Can't be deleted.");
 
 
                 // The assessment and its history are deleted in one transaction, so neither is

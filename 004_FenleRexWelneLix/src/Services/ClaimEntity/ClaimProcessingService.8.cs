@@ -52,7 +52,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
             DataTable result = DB.ExecuteQuery(sb.ToString());
             if (result.Rows.Count > 0)
             {
-                throw new JaldaTec("There is already a claim which covered death benefit for this Insured Person.");
+                throw new CustomException("There is already a claim which covered death benefit for this Insured Person.");
             }
 
         }
@@ -178,7 +178,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
             {
                 DataRow dr = result.Rows[0];
                 if (Convert.ToDouble(dr["APPROVED_ASSESSMENT_AMOUNT"]) == SA)
-                    throw new JaldaTec("Full Sum Insured payed of against benefit " + BenefitDesc + ". It can't be reopen.");
+                    throw new CustomException("Full Sum Insured payed of against benefit " + BenefitDesc + ". It can't be reopen.");
 
 
             }
@@ -299,7 +299,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
                 }
             }
             else
-                throw new JaldaTec("Sum of all assesments must be less than Sum Insured Amount");
+                throw new CustomException("Sum of all assesments must be less than Sum Insured Amount");
 
         }
 

@@ -1045,10 +1045,10 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
             
            
             if (dt.Rows.Count == 0 && (model.AppId != ProjectGlobalValues.GeneralTakafulAppId))
-                throw new JaldaTec("Please Save Benefits from Insured Tab under Claim Entry tab.");
+                throw new CustomException("Please Save Benefits from Insured Tab under Claim Entry tab.");
 
             if (claimModel.InsuredId == 0 || string.IsNullOrEmpty(claimModel.PolicyNo))
-                throw new JaldaTec("Policy Number and insured id can't be null.");
+                throw new CustomException("Policy Number and insured id can't be null.");
 
             if (!model.IsGeneralTakaful && !model.IsGroupHealth)
                 CheckDeathBenefit(model.OrgId, model.BranchId, model.SubProductCode, row["POLICY_HOLDER"].ToString(), row["POLICY_NO"].ToString(), row["INSURED_ID"].ToString(), command);
@@ -1105,7 +1105,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
                         claimModel = GetPolicyInfo(claimModel, command);
                         claimModel.REPORTING_DATE = row["REPORTING_DATE"].ToString();
                         if (claimModel.REPORTING_DATE.ToDateTime("dd-MMM-yyyy") > issueDate.ToDateTime("dd/MM/yyyy"))
-                            throw new JaldaTec("Reporting Time can't be greater than " + issueDate);
+                            throw new CustomException("Reporting Time can't be greater than " + issueDate);
                         claimModel.AppId = model.AppId;
                         ClaimRegistrationDataModel modelClaim = new ClaimRegistrationDataModel() { OrgId = model.OrgId, BranchId = model.BranchId, AppId = model.AppId, SubProductCode = model.SubProductCode, ClaimNo = model.ClaimNo, CLAIM_YEAR = model.CLAIM_YEAR };
                         //Update Issue Count
@@ -1241,7 +1241,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
             };
             DataTable dt = DB.ExecuteQuery(query.ToString(), queryParams, command);
             if (dt.Rows.Count > 0)
-                throw new JaldaTec("Maternity benefit availed in this year");
+                throw new CustomException("Maternity benefit availed in this year");
         }
 
         public void CheckDeathBenefit(int org_id, int branch_id, string sub_product_code, string policyHolder, string policyNo, string insuredPerson, OracleCommand command)
@@ -1258,7 +1258,7 @@ iNNER JOIN BENEFIT_TYPE_T B ON B.ORG_ID = LB.ORG_ID AND B.BENEFIT_TYPE_CODE = LB
             DataTable dt = DB.ExecuteQuery(query, queryParams, command);
             if (dt.Rows.Count > 0)
             {
-                throw new JaldaTec("There is already a claim which covered death benefit for this Insured Person. Please choose another benefit to continue.");
+                throw new CustomException("There is already a claim which covered death benefit for this Insured Person. Please choose another benefit to continue.");
             }
         }
 
@@ -1570,7 +1570,7 @@ iNNER JOIN BENEFIT_TYPE_T B ON B.ORG_ID = LB.ORG_ID AND B.BENEFIT_TYPE_CODE = LB
 
             if (model.TotalDays == null)
             {
-                throw new JaldaTec("Total days not found. Please check Admission date and Discharge date.");
+                throw new CustomException("Total days not found. Please check Admission date and Discharge date.");
             }
             double dailyMaxAmount = model.MonthlyMaxAmount * 12 / 365;
             sumAssured = Convert.ToDouble(dailyMaxAmount * model.TotalDays);

@@ -73,7 +73,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
 
         /// <summary>
         /// This runs a parameterised DML statement on the given command. A duplicate key surfaces
-        /// as a JaldaTec, and any other error is logged and rethrown unchanged.
+        /// as a CustomException, and any other error is logged and rethrown unchanged.
         /// </summary>
         public void ExecuteQuery(string query, OracleParameter[] query_params, OracleCommand command)
         {
@@ -90,7 +90,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
                 // original stack trace is kept.
                 if (ex.Message.Contains("ORA-00001"))
                 {
-                    throw new JaldaTec("Record Already Exists");
+                    throw new CustomException("Record Already Exists");
                 }
                 throw;
             }
@@ -595,7 +595,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
             int Age = ConversionExtensions.ToInt32(Calc.GetItemAge(ConversionExtensions.ToDateTime(Beneficiarydob, "dd/MM/yyyy").Value, DateTime.Now, "NA", "A").ToString());
             if (string.IsNullOrEmpty(cnic) && Age >= 18)
             {
-                throw new JaldaTec("Please Enter " + label.CNICNo);
+                throw new CustomException("Please Enter " + label.CNICNo);
             }
         }
 
@@ -611,7 +611,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
             int Age = ConversionExtensions.ToInt32(Calc.GetItemAge(ConversionExtensions.ToDateTime(Beneficiarydob, "dd/MM/yyyy").Value, DateTime.Now, "NA", "A").ToString());
             if (Age < 18 && model.BeneficiaryModel.IsGuardian == "N")
             {
-                throw new JaldaTec("Age is less than 18, Guardian is required ");
+                throw new CustomException("Age is less than 18, Guardian is required ");
             }
         }
 
@@ -627,7 +627,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
                 int guardianage = ConversionExtensions.ToInt32(Calc.GetItemAge(ConversionExtensions.ToDateTime(Beneficiaryguardiandob, "dd/MM/yyyy").Value, DateTime.Now, "NA", "A").ToString());
                 if (guardianage < 18)
                 {
-                    throw new JaldaTec("Unable to Save/Update, Guardian Age is less than 18");
+                    throw new CustomException("Unable to Save/Update, Guardian Age is less than 18");
                 }
             }
         }

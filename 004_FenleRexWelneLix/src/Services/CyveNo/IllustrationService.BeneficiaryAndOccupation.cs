@@ -145,7 +145,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
                     Parameters.Add(new OracleParameter("CREATED_BY", UserGlobals.GetUserName()));
                     Parameters.Add(new OracleParameter("CREATION_DATE", DateTime.Now));
                     DB.InsertRecord("RIDER_VALIDATION_LOGS_T", Parameters.ToArray(), command);
-                    throw new JaldaTec("Benefit Not Allowed on Selected Occupation");
+                    throw new CustomException("Benefit Not Allowed on Selected Occupation");
                 }
             }
 

@@ -68,12 +68,12 @@ namespace FenleRex.WelneLix.Services.CyveNo
 
                     if (Convert.ToDouble(Amount) < Min)
                     {
-                        throw new JaldaTec(string.Format("FAP Amount {0} cannot be Less than Min Adhoc Contribution {1}", Amount, Min));
+                        throw new CustomException(string.Format("FAP Amount {0} cannot be Less than Min Adhoc Contribution {1}", Amount, Min));
                     }
 
                     if (Max != 0 && Convert.ToDouble(Amount) > Max)
                     {
-                        throw new JaldaTec(string.Format("FAP Amount {0} cannot be Greater than Max Adhoc Contribution {1}", Amount, Max));
+                        throw new CustomException(string.Format("FAP Amount {0} cannot be Greater than Max Adhoc Contribution {1}", Amount, Max));
                     }
 
 
@@ -156,7 +156,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
             progRate.SumCovered = ConversionExtensions.ToDouble(record.p5);
             progRate.ApplicationId = ConversionExtensions.ToInt32(record.p12.ToString());
             if (string.IsNullOrEmpty(record.p6))
-                throw new JaldaTec("Please Select Payment Mode");
+                throw new CustomException("Please Select Payment Mode");
             progRate.PaymentMode = record.p6.ToString();
             progRate.PaymentTerm = ConversionExtensions.ToInt32(record.p9.ToString());
             progRate.SmokerTag = record.p10.ToString();
@@ -174,7 +174,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
 
             DataTable tblProductContribution = new CommonParamsGLASService().GetContributionRate(progRate);
             if (tblProductContribution.Rows.Count == 0)
-                throw new JaldaTec(string.Format("Contribution Rate not found in Rating Table on Term: {0}  And Age: {1} ", progRate.PolicyTerm, progRate.age));
+                throw new CustomException(string.Format("Contribution Rate not found in Rating Table on Term: {0}  And Age: {1} ", progRate.PolicyTerm, progRate.age));
             ContributionRate = ConversionExtensions.ToDouble(tblProductContribution.Rows[0]["RATE"].ToString());
 
             IllustrationRiderDataModel rider = new IllustrationRiderDataModel()
@@ -184,9 +184,9 @@ namespace FenleRex.WelneLix.Services.CyveNo
             DocHeaderUtilityILAS.SetRiderValuesFromProduct(progRate.OrgId, progRate.ApplicationId.ToString(), progRate.SubProductCode, rider);
             string sumCovered = new CommonLabelsDataModel().SumCovered;
             if (rider.MinSACap != 0 && progRate.SumCovered < rider.MinSACap)
-                throw new JaldaTec(string.Format("{0} cannot be less than Product Setup Main Plan Min SA {1}", sumCovered, (rider.MinSACap)));
+                throw new CustomException(string.Format("{0} cannot be less than Product Setup Main Plan Min SA {1}", sumCovered, (rider.MinSACap)));
             if (rider.MaxSACap != 0 && progRate.SumCovered > rider.MaxSACap)
-                throw new JaldaTec(string.Format("{0} cannot be greater than Product Setup Main Plan Max SA {1}", sumCovered, (rider.MaxSACap)));
+                throw new CustomException(string.Format("{0} cannot be greater than Product Setup Main Plan Max SA {1}", sumCovered, (rider.MaxSACap)));
 
             double Contribution = 0;
             double Contribution_Modal = 0;

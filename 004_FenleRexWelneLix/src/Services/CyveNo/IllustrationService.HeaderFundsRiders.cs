@@ -25,20 +25,20 @@ namespace FenleRex.WelneLix.Services.CyveNo
             String PT_Term =  COM.PaymentTerm;
             String PolicyTerm = COM.PolicyTerm;
             if (doc.PolicyTerm == 0)
-                throw new JaldaTec(PolicyTerm + " Cannot be Zero ");
-            if (doc.PaymentTerm == 0) throw new JaldaTec(PT_Term + " Cannot be Zero ");
+                throw new CustomException(PolicyTerm + " Cannot be Zero ");
+            if (doc.PaymentTerm == 0) throw new CustomException(PT_Term + " Cannot be Zero ");
             if (doc.Age1 ==  0)
-                throw new JaldaTec("Age Cannot be Zero ");
+                throw new CustomException("Age Cannot be Zero ");
 
             if (doc.PaymentTerm > doc.PolicyTerm)
-                throw new JaldaTec($"{PT_Term} ({doc.PaymentTerm}) should be less than or equals to {PolicyTerm} ({doc.PolicyTerm}) ");
+                throw new CustomException($"{PT_Term} ({doc.PaymentTerm}) should be less than or equals to {PolicyTerm} ({doc.PolicyTerm}) ");
 
             ProductSetupDataModel product = ProductSetupService.GetProductInfo(doc, command);
             int maxMaturityAge = product.MAX_MATURITY_AGE-doc.Age1;
             if (!fromPOS)
             {
                 if (doc.Funds.Count == 0 && !product.IsProductTermBased)
-                    throw new JaldaTec("Funds not found");
+                    throw new CustomException("Funds not found");
             }
             ProductDTO ProductParams = new ProductDTO()
             {
@@ -113,15 +113,15 @@ namespace FenleRex.WelneLix.Services.CyveNo
                         foreach (var rider in doc.Riders)
                         {
                             if (rider.RiderTerm == 0)
-                                throw new JaldaTec("Rider Term can not be Zero/Empty For Rider " + Dr["BENEFIT_DESC"].ToString());
+                                throw new CustomException("Rider Term can not be Zero/Empty For Rider " + Dr["BENEFIT_DESC"].ToString());
                             if (rider.PaymentTerm == 0 && rider.Chargable)
-                                throw new JaldaTec("Payment Term can not be Zero/Empty For Rider " +  Dr["BENEFIT_DESC"].ToString());
+                                throw new CustomException("Payment Term can not be Zero/Empty For Rider " +  Dr["BENEFIT_DESC"].ToString());
                             if (rider.RiderCode == Convert.ToInt32(Dr["BENEFIT_CODE"]))
                             {
                                 if (doc.Age1 < RiderMinAge)
-                                    throw new JaldaTec(new StringBuilder("Minimum Age Allowed on Selected Product Rider ").Append(Dr["BENEFIT_DESC"].ToString()).Append(" is ").Append(RiderMinAge).ToString());
+                                    throw new CustomException(new StringBuilder("Minimum Age Allowed on Selected Product Rider ").Append(Dr["BENEFIT_DESC"].ToString()).Append(" is ").Append(RiderMinAge).ToString());
                                 if (RiderMaxAge != 0 && doc.Age1 > RiderMaxAge)
-                                    throw new JaldaTec(new StringBuilder("Max Age Allowed on Selected Product Rider ").Append(Dr["BENEFIT_DESC"].ToString()).Append(" is ").Append(RiderMaxAge).ToString());
+                                    throw new CustomException(new StringBuilder("Max Age Allowed on Selected Product Rider ").Append(Dr["BENEFIT_DESC"].ToString()).Append(" is ").Append(RiderMaxAge).ToString());
                                 if (rider.RiderTerm+doc.Age1 > RiderMaturityAge && RiderMaturityAge != 0)
                                 {
                                     if (FromCalculationProcess && ChargableHave)
@@ -130,7 +130,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
                                         if (rider.PaymentTerm >rider.RiderTerm) rider.PaymentTerm = rider.RiderTerm;
                                     }
                                     else
-                                        throw new JaldaTec(new StringBuilder("Max Rider Term Allowed as per Maturity Age for Rider ").Append(Dr["BENEFIT_DESC"].ToString()).Append(" is ").Append(RiderMaturityAge - doc.Age1).Append(", please check Rider Term / Age").ToString());
+                                        throw new CustomException(new StringBuilder("Max Rider Term Allowed as per Maturity Age for Rider ").Append(Dr["BENEFIT_DESC"].ToString()).Append(" is ").Append(RiderMaturityAge - doc.Age1).Append(", please check Rider Term / Age").ToString());
                                 }
                                 if (rider.RiderTerm < RiderMinTerm)
                                 {
@@ -140,7 +140,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
                                         if (rider.PaymentTerm > rider.RiderTerm) rider.PaymentTerm = rider.RiderTerm;
                                     }
                                     else
-                                        throw new JaldaTec(new StringBuilder("Min Term for Rider ").Append(Dr["BENEFIT_DESC"].ToString()).Append(" is ").Append(RiderMinTerm).ToString());
+                                        throw new CustomException(new StringBuilder("Min Term for Rider ").Append(Dr["BENEFIT_DESC"].ToString()).Append(" is ").Append(RiderMinTerm).ToString());
                                 }
                                 if (rider.RiderTerm > RiderMaxTerm && RiderMaxTerm != 0)
                                 {
@@ -150,15 +150,15 @@ namespace FenleRex.WelneLix.Services.CyveNo
                                         if (rider.PaymentTerm > rider.RiderTerm) rider.PaymentTerm = rider.RiderTerm;
                                     }
                                     else
-                                        throw new JaldaTec(new StringBuilder("Max Term for Rider ").Append(Dr["BENEFIT_DESC"].ToString()).Append(" is ").Append(RiderMaxTerm).ToString());
+                                        throw new CustomException(new StringBuilder("Max Term for Rider ").Append(Dr["BENEFIT_DESC"].ToString()).Append(" is ").Append(RiderMaxTerm).ToString());
                                 }
                                     
                                 if (rider.PaymentTerm > rider.RiderTerm && rider.Chargable)
-                                    throw new JaldaTec(new StringBuilder("Payment Term ").Append(rider.PaymentTerm).Append(" for Rider ").Append(Dr["BENEFIT_DESC"].ToString()).Append(" should be less than Rider Term ").Append(rider.RiderTerm).ToString());
+                                    throw new CustomException(new StringBuilder("Payment Term ").Append(rider.PaymentTerm).Append(" for Rider ").Append(Dr["BENEFIT_DESC"].ToString()).Append(" should be less than Rider Term ").Append(rider.RiderTerm).ToString());
                                 if (rider.PaymentTerm < RiderMinPaymentTerm && RiderMinPaymentTerm != 0 && rider.Chargable)
-                                    throw new JaldaTec(new StringBuilder("Minimum Payment Term Allowed on Selected Product Rider ").Append(Dr["BENEFIT_DESC"].ToString()).Append(" is ").Append(RiderMinPaymentTerm).ToString());
+                                    throw new CustomException(new StringBuilder("Minimum Payment Term Allowed on Selected Product Rider ").Append(Dr["BENEFIT_DESC"].ToString()).Append(" is ").Append(RiderMinPaymentTerm).ToString());
                                 if (rider.PaymentTerm > RiderMaxPaymentTerm && RiderMaxPaymentTerm != 0 && rider.Chargable)
-                                    throw new JaldaTec(new StringBuilder("Maximum Payment Term Allowed on Selected Product Rider ").Append(Dr["BENEFIT_DESC"].ToString()).Append(" is ").Append(RiderMaxPaymentTerm).ToString());
+                                    throw new CustomException(new StringBuilder("Maximum Payment Term Allowed on Selected Product Rider ").Append(Dr["BENEFIT_DESC"].ToString()).Append(" is ").Append(RiderMaxPaymentTerm).ToString());
                             }
                         }
                     }
@@ -167,40 +167,40 @@ namespace FenleRex.WelneLix.Services.CyveNo
                 
             }
             if (doc.PolicyTerm < Min_POLICY_TERM)
-                throw new JaldaTec("Minimum " + PolicyTerm + " Allowed on Selected Product Main Plan is " + Min_POLICY_TERM.ToString());
+                throw new CustomException("Minimum " + PolicyTerm + " Allowed on Selected Product Main Plan is " + Min_POLICY_TERM.ToString());
             if (doc.PaymentTerm < Min_PAYMENT_TERM&& Min_PAYMENT_TERM !=0)
-                throw new JaldaTec("Minimum Payment Term Allowed on Selected Product Main Plan is " + Min_PAYMENT_TERM.ToString());
+                throw new CustomException("Minimum Payment Term Allowed on Selected Product Main Plan is " + Min_PAYMENT_TERM.ToString());
             if (doc.PaymentTerm > Max_PAYMENT_TERM && Max_PAYMENT_TERM != 0)
-                throw new JaldaTec("Maximum Payment Term Allowed on Selected Product Main Plan is " + Max_PAYMENT_TERM.ToString());
+                throw new CustomException("Maximum Payment Term Allowed on Selected Product Main Plan is " + Max_PAYMENT_TERM.ToString());
 
             if (doc.PaymentTerm > doc.PolicyTerm)
-                throw new JaldaTec(PT_Term + " must be less than or Equals " + PolicyTerm + " " + doc.PolicyTerm.ToString());
+                throw new CustomException(PT_Term + " must be less than or Equals " + PolicyTerm + " " + doc.PolicyTerm.ToString());
             if (Max_POLICY_TERM != 0)
             {
                 if (doc.PolicyTerm > Max_POLICY_TERM)
-                throw new JaldaTec("Max " + PolicyTerm + " Allowed on Selected Product Main Plan is " + Max_POLICY_TERM.ToString());
+                throw new CustomException("Max " + PolicyTerm + " Allowed on Selected Product Main Plan is " + Max_POLICY_TERM.ToString());
             }
 
                 
 
 
             if (doc.Age1 < Min_AGE)
-                throw new JaldaTec("Minimum Age Allowed on Selected Product is " + Min_AGE.ToString());
+                throw new CustomException("Minimum Age Allowed on Selected Product is " + Min_AGE.ToString());
             if (Max_AGE != 0)
             {
                 if (doc.Age1 > Max_AGE)
-                throw new JaldaTec("Max Age Allowed on Selected Product is " + Max_AGE.ToString());
+                throw new CustomException("Max Age Allowed on Selected Product is " + Max_AGE.ToString());
             }
 
             
             if (maxMaturityAge + doc.Age1 != 0)
             {
                 if (doc.PolicyTerm > maxMaturityAge)
-                    throw new JaldaTec("Max " + PolicyTerm + " Allowed as per Maturity Age is " + maxMaturityAge.ToString());
+                    throw new CustomException("Max " + PolicyTerm + " Allowed as per Maturity Age is " + maxMaturityAge.ToString());
 
             }
             if (doc.BasicContributionModal < product.MIN_CONTRIBUTION)
-                throw new JaldaTec("Basic Contribution Modal cannot be less than Minimum Contribution " + product.MIN_CONTRIBUTION.ToString());
+                throw new CustomException("Basic Contribution Modal cannot be less than Minimum Contribution " + product.MIN_CONTRIBUTION.ToString());
         }
         public void CancelIllustration(PostingDataModel model)
         {
@@ -364,9 +364,9 @@ namespace FenleRex.WelneLix.Services.CyveNo
             else
             {
                 if (string.IsNullOrEmpty(MinMaxResult) == false)
-                    throw new JaldaTec(MinMaxResult);
+                    throw new CustomException(MinMaxResult);
                 if (string.IsNullOrEmpty(Result) == false)
-                    throw new JaldaTec(Result);
+                    throw new CustomException(Result);
             }
             return model;
         } 

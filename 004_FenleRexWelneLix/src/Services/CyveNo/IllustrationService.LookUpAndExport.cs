@@ -20,7 +20,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
         public DataTable GetIllustrationDetailYearWise(IllustrationHeaderDataModel model)
         {
             // This runs before any query is built, so an illustration with a negative projected
-            // cash value throws a JaldaTec and never produces a year-wise table.
+            // cash value throws a CustomException and never produces a year-wise table.
             ValidateNegativeIllustrationValues(model);
 
             StringBuilder query = new StringBuilder("select ");
@@ -103,7 +103,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
             DataTable dt = DB.ExecuteQuery(sqlQuery.ToString());
             if (dt.Rows.Count > 0 && dt.Rows[0][0].ToString() == "invalid")
             {
-                throw new JaldaTec("The illustration cash values are invalid. Please change the illustration parameters and try again.");
+                throw new CustomException("The illustration cash values are invalid. Please change the illustration parameters and try again.");
             }
         }
 

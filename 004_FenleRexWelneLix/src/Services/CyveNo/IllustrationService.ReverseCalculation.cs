@@ -148,7 +148,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
             }
 
             if (!targetCashValue.HasValue)
-                throw new JaldaTec("Reverse calculation process failed. Target value not found for target year: " + targetYear);
+                throw new CustomException("Reverse calculation process failed. Target value not found for target year: " + targetYear);
 
             return targetCashValue;
         }
@@ -165,14 +165,14 @@ namespace FenleRex.WelneLix.Services.CyveNo
                 var lastCashValue2 = GetLastCashValue(model, command);
 
                 if (lastCashValue2 < targetCashValue.Value)
-                    throw new JaldaTec("Reverse Calculation Failed");
+                    throw new CustomException("Reverse Calculation Failed");
 
                 StringBuilder stb = new StringBuilder(" select 'y' from GOAL_SEEK_LOG_T ");
                 stb.Append(model.GetWhereCond);
                 var tb2 = DB.ExecuteQuery(stb.ToString(), command);
 
                 if (tb2.Rows.Count == 0)
-                    throw new JaldaTec("Reverse Calculation Failed");
+                    throw new CustomException("Reverse Calculation Failed");
             }
         }
 
@@ -185,7 +185,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
             var dsLastCashValue = DB.ExecuteQuery(stb.ToString(), command);
 
             if (dsLastCashValue.Rows.Count == 0)
-                throw new JaldaTec("Reverse Calculation Failed");
+                throw new CustomException("Reverse Calculation Failed");
 
             lastCashValue = Convert.ToDouble(dsLastCashValue.Rows[0][0].ToString());
             return lastCashValue;

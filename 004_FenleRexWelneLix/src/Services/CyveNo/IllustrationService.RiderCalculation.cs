@@ -257,10 +257,10 @@ namespace FenleRex.WelneLix.Services.CyveNo
             // A zero term is rejected before any rating, because rates and term multiplications
             // depend on it.
             if (rider.RiderTerm == 0)
-                throw new JaldaTec("Problem in Rider " + rider.RiderDesc + ": Rider Term for any rider can not be 0");
+                throw new CustomException("Problem in Rider " + rider.RiderDesc + ": Rider Term for any rider can not be 0");
 
             if (rider.IsBenefitTermLessThanOrEqualToMainPlanTerm && rider.RiderTerm > Illustration.PolicyTerm)
-                throw new JaldaTec("Problem in Rider " + rider.RiderDesc + ": Rider Term must be less than or equals Membership Term");
+                throw new CustomException("Problem in Rider " + rider.RiderDesc + ": Rider Term must be less than or equals Membership Term");
 
             // Non-chargeable riders keep the rate already loaded from the database.
             if (rider.Chargable) //if not chargable then the rate taken from db is kept
@@ -280,7 +280,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
                 {
                     amtName = "Sum Covered";
                 }
-                if (rider.MonthlyAmount == 0) throw new JaldaTec(amtName + " not found on rider " + rider.RiderDesc + ", please re-check");
+                if (rider.MonthlyAmount == 0) throw new CustomException(amtName + " not found on rider " + rider.RiderDesc + ", please re-check");
 
                 double amount = 0;
                 if (rider.InputBasis == "A" && rider.IsCalculationTypeSABasis)
@@ -323,7 +323,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
             }
             else if (rider.IsCalculationTypeSABasis)
             {
-                if (rider.InputBasis != "A" && rider.SAPercent == 0) throw new JaldaTec("Sum Covered % not found on rider " + rider.RiderDesc + ", please re-check");
+                if (rider.InputBasis != "A" && rider.SAPercent == 0) throw new CustomException("Sum Covered % not found on rider " + rider.RiderDesc + ", please re-check");
 
                 if (rider.SAType == "SAP") CheckAndSetRiderMinMaxSA(model.MainPlanSA, LimitSharingRidersSA, rider);
                 if (rider.SAType == "CP") CheckAndSetRiderMinMaxSA(model.BasicContributionAnnual, LimitSharingRidersSA, rider);

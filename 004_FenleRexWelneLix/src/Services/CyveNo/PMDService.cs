@@ -39,7 +39,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
             DataTable Tbl = DB.ExecuteQuery(query, sqlParams);
             if (Tbl.Rows.Count == 0)
             {
-                throw new JaldaTec("Mapping Value Not Found for Api Parameter: " + MappingType + " and value: " + ApiValue);
+                throw new CustomException("Mapping Value Not Found for Api Parameter: " + MappingType + " and value: " + ApiValue);
             }
             else
             {
@@ -140,7 +140,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
         {
             if (string.IsNullOrEmpty(model.IssueDate))
             {
-                throw new JaldaTec("Issue Date not found... ");
+                throw new CustomException("Issue Date not found... ");
             }
             var ci = CultureInfo.InvariantCulture;
             var da = ConversionExtensions.ToDateTime(model.IssueDate, PelnoLor.GetGlobalInputDateFormat().ToLower());

@@ -257,7 +257,7 @@ namespace FenleRex.WelneLix.Services.GHClaimServices
         {
             if (string.IsNullOrEmpty(model.ClaimPool))
             {
-                throw new JaldaTec("The claim type is Pool Based but Pool not selected. Please select and update a pool from Claim Detail screen");
+                throw new CustomException("The claim type is Pool Based but Pool not selected. Please select and update a pool from Claim Detail screen");
             }
             decimal _dTotalClaimAmount = default(decimal);
             StringBuilder _sbQuery = new StringBuilder("select sum(nvl(CLAIM_AMOUNT,0)) AS TOTAL_CLAIM_AMOUNT FROM tk_claim_benefits_t B LEFT JOIN TK_CLAIM_INTIMATION_T C ON B.ORG_ID=C.ORG_ID AND B.BRANCH_ID=C.BRANCH_ID AND B.SUB_PRODUCT_CODE=C.SUB_PRODUCT_CODE AND B.CLAIM_NO=C.CLAIM_NO AND B.APPLICATION_ID=c.APPLICATION_ID ");

@@ -74,7 +74,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         DataTable dt = DB.ExecuteQuery(strQry.ToString(), command);
             if (dt.Rows.Count == 0 && string.IsNullOrEmpty(FundWiseTag))
             {
-                throw new JaldaTec("Accounting Matrix Mapping Not Found");
+                throw new CustomException("Accounting Matrix Mapping Not Found");
             }
             return dt;
         }
@@ -86,7 +86,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             DataTable dt = DB.ExecuteQuery(strQry.ToString(), command);
             if (dt.Rows.Count == 0)
             {
-                throw new JaldaTec("Accounting Matrix " + MartixId + " Not Found");
+                throw new CustomException("Accounting Matrix " + MartixId + " Not Found");
             }
             return dt;
         }
@@ -109,7 +109,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             DataTable detailRow = DB.ExecuteQuery(strQry.ToString(), transaction);
             if (detailRow.Rows.Count == 0)
             {
-                throw new JaldaTec("Variable Not Found for Name: " + VariableName);
+                throw new CustomException("Variable Not Found for Name: " + VariableName);
             }
             VariableSetupDataModel model = new VariableSetupDataModel();
             model.ORG_ID = org;
@@ -247,7 +247,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 {
                     if (dtData.Rows.Count == 0)
                     {
-                        throw new JaldaTec("No Data found for Variable: " + VariableInfo.VARIABLE_NAME);
+                        throw new CustomException("No Data found for Variable: " + VariableInfo.VARIABLE_NAME);
                     }
                     res = dtData.Rows[0][0].ToString();
                 }
@@ -286,7 +286,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 if (StopLogs) dtData = DB.ExecuteQuerySilent(formula, transaction); else dtData = DB.ExecuteQuery(formula, transaction);
                 if (dtData.Rows.Count == 0)
                 {
-                    throw new JaldaTec("No Data found for Variable: " + VariableInfo.VARIABLE_NAME);
+                    throw new CustomException("No Data found for Variable: " + VariableInfo.VARIABLE_NAME);
                 }
                 foreach (DataRow dr in dtData.Rows)
                 {

@@ -37,7 +37,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 MaxDocId = dt.Rows[0][0].ToString();
                 bool alt_posted = dt.Rows[0]["POSTING_TAG"].ToString() == "Y";
                 if (!alt_posted)
-                    throw new JaldaTec("Unable to Proceed, Last Alteration is not Posted");
+                    throw new CustomException("Unable to Proceed, Last Alteration is not Posted");
             }
             return MaxDocId;
         }

@@ -21,7 +21,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             DataTable dt = DB.ExecuteQuery(query, transaction);
             if (dt.Rows.Count == 0)
             {
-                throw new JaldaTec("Attributes Not Found for Transaction Type: " + TransactionType);
+                throw new CustomException("Attributes Not Found for Transaction Type: " + TransactionType);
             }
 
             VariableSetupDataModel[] attributes = new VariableSetupDataModel[dt.Rows.Count];
@@ -51,7 +51,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             DataTable dt = DB.ExecuteQuery(query, transaction);
             if (dt.Rows.Count == 0)
             {
-                throw new JaldaTec("Attributes Not Found for Transaction Type: " + TransactionType);
+                throw new CustomException("Attributes Not Found for Transaction Type: " + TransactionType);
             }
 
             ConditionDataModel[] conditions = new ConditionDataModel[dt.Rows.Count];
@@ -82,7 +82,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             DataTable dt = DB.ExecuteQuery(query, transaction);
             if (dt.Rows.Count == 0)
             {
-                throw new JaldaTec("Attributes Not Found for Transaction Type: " + TransactionType);
+                throw new CustomException("Attributes Not Found for Transaction Type: " + TransactionType);
             }
 
             GroupDataModel[] attributes = new GroupDataModel[dt.Rows.Count];
@@ -216,7 +216,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 DataTable dt = DB.ExecuteQuery(val1, transaction);
                 if (dt.Rows.Count == 0)
                 {
-                    throw new JaldaTec("No Data found for Variable: " + VariableInfo.VARIABLE_NAME);
+                    throw new CustomException("No Data found for Variable: " + VariableInfo.VARIABLE_NAME);
                 }
                 else
                 {

@@ -27,7 +27,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         public static void CheckForPeriodOpen(PeriodSetupDataModel model)
         {
             if (model.IsClaimClosed || model.IsClaimNotStarted)
-                throw new JaldaTec("Claim Period is either closed or not started");
+                throw new CustomException("Claim Period is either closed or not started");
         }
 
         public static void CheckForPeriodOpen(int OrgId, int BranchId, int ApplicationId, string IssueDate, OracleCommand command)

@@ -358,7 +358,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 }
             }
             else
-                throw new JaldaTec("Client not found in Client Setup");
+                throw new CustomException("Client not found in Client Setup");
 
             return ClientInfo;
         }
@@ -388,7 +388,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             if (dt.Rows.Count > 0)
             {
-                throw new JaldaTec("CNIC Number is duplicated. Please Enter different CNIC No");
+                throw new CustomException("CNIC Number is duplicated. Please Enter different CNIC No");
             }
         }
 
@@ -472,7 +472,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         /// <param name="OrgId"></param>
         /// <param name="ClientCode"></param>
         /// <param name="command"></param>
-        /// <exception cref="JaldaTec"></exception>
+        /// <exception cref="CustomException"></exception>
         /// <returns></returns>
         public static PersonalInfoDataModel GetClientPersonalInfo(int OrgId, int ClientCode, OracleCommand command)
         {
@@ -484,7 +484,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             var PersonalInfo = GetClientPersonalInfoDT("GLAS_CLIENT_PERS_INFO_T", where_params.ToArray(), command);
             if (PersonalInfo == null)
-                throw new JaldaTec("Personal Info Not Found in Client Setup");
+                throw new CustomException("Personal Info Not Found in Client Setup");
 
             return PersonalInfo;
         }
@@ -513,16 +513,16 @@ namespace FenleRex.WelneLix.Services.GLAS
             {
                 // Checking Personal Info Fields is same or not. only Check if more than one illustration proposals exist
                 if (FirstName != Illustration.Name1)
-                    throw new JaldaTec("First Name not matched with our existing Records. Please Contact Customer Services for correction.");
+                    throw new CustomException("First Name not matched with our existing Records. Please Contact Customer Services for correction.");
 
                 if (LastName != Illustration.LastName1)
-                    throw new JaldaTec("Last Name not matched with our existing Records. Please Contact Customer Services for correction.");
+                    throw new CustomException("Last Name not matched with our existing Records. Please Contact Customer Services for correction.");
 
                 if (Gender != Illustration.Gender)
-                    throw new JaldaTec("Gender not matched with our existing Records. Please Contact Customer Services for correction.");
+                    throw new CustomException("Gender not matched with our existing Records. Please Contact Customer Services for correction.");
 
                 if (DOB != Illustration.DOB)
-                    throw new JaldaTec("Date of Birth not matched with our existing Records. Please Contact Customer Services for correction.");
+                    throw new CustomException("Date of Birth not matched with our existing Records. Please Contact Customer Services for correction.");
             }
         }
 
@@ -569,7 +569,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 canAllow = true;
 
             if (!canAllow)
-                throw new JaldaTec("Unable to Update. Documents Found which are submitted to Underwriter.");
+                throw new CustomException("Unable to Update. Documents Found which are submitted to Underwriter.");
         }
 
         /// <summary>
@@ -666,7 +666,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             #region Check For Null Data
 
             if (PersonalInfo == null)
-                throw new JaldaTec("Personal Info Not Found in Client Setup");
+                throw new CustomException("Personal Info Not Found in Client Setup");
 
             #endregion
             List<OracleParameter> update_params = new List<OracleParameter>();

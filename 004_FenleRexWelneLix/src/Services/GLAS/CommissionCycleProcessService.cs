@@ -364,7 +364,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
                     string advTypeSQL = "select * from GL_ADVICE_TYPE_T where ORG_ID='" + org + "' and ADVICE_TYPE='" + newAdvice.ADVICE_TYPE + "'";
                     DataTable dtAdviceType = DB.ExecuteQuery(advTypeSQL, transaction);
-                    if (dtAdviceType.Rows.Count == 0) throw new JaldaTec("Advice Type " + newAdvice.ADVICE_TYPE + " not found ");
+                    if (dtAdviceType.Rows.Count == 0) throw new CustomException("Advice Type " + newAdvice.ADVICE_TYPE + " not found ");
 
                     OracleParameter[] parameters = new OracleParameter[] {
                                         new OracleParameter("ORG_ID",newAdvice.ORG_ID),
@@ -397,7 +397,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                         DocumentHeaderModel docHeader = new InsuredItemsUploadService().GetDocObj(org, branch, detRow.GDH_DOC_REFERENCE_NO, "O", transaction);
                         string conid = DocHeaderUtility.GetCostCenterFromProduct(docHeader, transaction);
                         if (string.IsNullOrEmpty(conid))
-                            throw new JaldaTec("Cost Center Not Found on Product");
+                            throw new CustomException("Cost Center Not Found on Product");
 
 
                         string rowDetailo = null;
@@ -405,9 +405,9 @@ namespace FenleRex.WelneLix.Services.GLAS
 
                         string glcodeo = null;
                         string currency = docHeader.CurrencyCode;
-                        if (string.IsNullOrEmpty(currency)) throw new JaldaTec("Currency not found");
+                        if (string.IsNullOrEmpty(currency)) throw new CustomException("Currency not found");
                         string exchngRateObj = "1";
-                        if (string.IsNullOrEmpty(exchngRateObj)) throw new JaldaTec("Exchange Rate not found");
+                        if (string.IsNullOrEmpty(exchngRateObj)) throw new CustomException("Exchange Rate not found");
                         double debitBaseCurr = 0;
                         double creditBaseCurr = 0;
                         double debitForignCurr = 0;
@@ -485,7 +485,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                         string slCode = detRow.AGENT_CODE;
                         string conid = DocHeaderUtility.GetCostCenterFromProduct(docHeader, transaction);
                         if (string.IsNullOrEmpty(conid))
-                            throw new JaldaTec("Cost Center Not Found on Product");
+                            throw new CustomException("Cost Center Not Found on Product");
 
 
                         string strSubledger = remarks + "-" + detRow.GDH_DOC_REFERENCE_NO;
@@ -494,9 +494,9 @@ namespace FenleRex.WelneLix.Services.GLAS
                         string docTypeo = agentSLType;
                         string docRefo = detRow.GDH_DOC_REFERENCE_NO;
                         string currency = docHeader.CurrencyCode;
-                        if (string.IsNullOrEmpty(currency)) throw new JaldaTec("Currency not found");
+                        if (string.IsNullOrEmpty(currency)) throw new CustomException("Currency not found");
                         string exchngRateObj = "1";
-                        if (string.IsNullOrEmpty(exchngRateObj)) throw new JaldaTec("Exchange Rate not found");
+                        if (string.IsNullOrEmpty(exchngRateObj)) throw new CustomException("Exchange Rate not found");
                         double debitBaseCurr = 0;
                         double creditBaseCurr = 0;
                         double debitForignCurr = 0;
@@ -608,7 +608,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                     }
                     if (holdFlag == "Y")
                     {
-                        throw new JaldaTec("Document Is Hold Commision Cannot Be Posted ");
+                        throw new CustomException("Document Is Hold Commision Cannot Be Posted ");
                     }
 
 
@@ -705,7 +705,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                     }
                     if (holdFlag == "Y")
                     {
-                        throw new JaldaTec("Document Is Hold Commision Cannot Be Lock!");
+                        throw new CustomException("Document Is Hold Commision Cannot Be Lock!");
                     }
 
 

@@ -36,7 +36,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
                 if (com_share != 0)
                 {
-                    throw new JaldaTec("COMM_PERCENT_SHARE Must be Zero Then Posting ");
+                    throw new CustomException("COMM_PERCENT_SHARE Must be Zero Then Posting ");
                 }
 
 
@@ -115,7 +115,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
                 if (shres != 0)
                 {
-                    throw new JaldaTec("SHARES Must be Zero Then Posting ");
+                    throw new CustomException("SHARES Must be Zero Then Posting ");
 
                 }
 

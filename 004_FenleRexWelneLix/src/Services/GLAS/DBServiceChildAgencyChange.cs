@@ -40,7 +40,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             if (totalMshare1 > 0)
             {
-                throw new JaldaTec("COMM_PERCENT_SHARE can not be Grether then 0");
+                throw new CustomException("COMM_PERCENT_SHARE can not be Grether then 0");
 
             }
 
@@ -71,7 +71,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             if (com_per_share_db + com_per_share_New < 0)
             {
-                throw new JaldaTec("Commision for this Agent cannot be made less than zero");
+                throw new CustomException("Commision for this Agent cannot be made less than zero");
             }
 
 
@@ -122,7 +122,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             if (totalMshare1 > 0)
             {
-                throw new JaldaTec("COMM_PERCENT_SHARE can not be Grether then 0");
+                throw new CustomException("COMM_PERCENT_SHARE can not be Grether then 0");
 
             }
 
@@ -154,7 +154,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             if (com_per_share_db + com_per_share_New < 0)
             {
-                throw new JaldaTec("Commision for this Agent cannot be made less than zero");
+                throw new CustomException("Commision for this Agent cannot be made less than zero");
             }
 
 

@@ -40,7 +40,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             if (totalMshare1 > 0)
             {
-                throw new JaldaTec("Business Share can not be Grether then 0");
+                throw new CustomException("Business Share can not be Grether then 0");
 
             }
 
@@ -71,7 +71,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             if (shres_db + shares_new < 0)
             {
-                throw new JaldaTec("Business Share cannot be made less than zero");
+                throw new CustomException("Business Share cannot be made less than zero");
             }
 
         }
@@ -108,7 +108,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             if (totalMshare1 > 0)
             {
-                throw new JaldaTec("Share can not be Grether then 0");
+                throw new CustomException("Share can not be Grether then 0");
 
             }
 
@@ -140,7 +140,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             if (shres_db + shares_new < 0)
             {
-                throw new JaldaTec("Business Share cannot be made less than zero");
+                throw new CustomException("Business Share cannot be made less than zero");
             }
         }
     }

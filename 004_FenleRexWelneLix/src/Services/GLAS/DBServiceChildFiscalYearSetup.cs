@@ -20,7 +20,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 DataTable dt1 = DB.ExecuteQuery(qry1, prms1);
                 if (dt1.Rows.Count > 0)
                 {
-                    throw new JaldaTec("Only One Fiscal Year Default Tag Yes Allow");
+                    throw new CustomException("Only One Fiscal Year Default Tag Yes Allow");
                 }
             }
 
@@ -36,7 +36,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             DataTable dt1 = DB.ExecuteQuery(qry1, prms1);
             if (dt1.Rows.Count > 0 && GetColumnValue(record, "DEFAULT_TAG") == "Y")
             {
-                throw new JaldaTec("Only One Fiscal Year Default Tag Yes Allow");
+                throw new CustomException("Only One Fiscal Year Default Tag Yes Allow");
             }
         }
     }

@@ -63,12 +63,12 @@ namespace FenleRex.WelneLix.Services.GLAS
                 // Both bounds are inclusive: a date equal to the start or expiry date is accepted.
                 if (effectivedate < commdate)
                 {
-                    throw new JaldaTec("effective date cannot be less than Start Date ");
+                    throw new CustomException("effective date cannot be less than Start Date ");
                 }
 
                 if (effectivedate > expirydate)
                 {
-                    throw new JaldaTec("effective date cannot be greater than Expiry date ");
+                    throw new CustomException("effective date cannot be greater than Expiry date ");
                 }
             }
 
@@ -135,7 +135,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             string strdob = GetColumnValue(record, "DATE_OF_BIRTH");
 
             if (string.IsNullOrEmpty(strdob))
-                throw new JaldaTec("Date of Birth Not Entered, Please Re-Check");
+                throw new CustomException("Date of Birth Not Entered, Please Re-Check");
 
                 DateTime dob = ConversionExtensions.ToDateTime(strdob, "dd/MM/yyyy").Value;
                 DateTime effectiveDate = DateTime.Now;
@@ -162,7 +162,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             // Strictly greater: a person whose age equals the limit is allowed.
             if (age > maxage)
             {
-                throw new JaldaTec("Person Age Greater Than Limit");
+                throw new CustomException("Person Age Greater Than Limit");
             }
         }
         #endregion BeforeSave Event
@@ -225,7 +225,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             if (result > 0)
             {
-                throw new JaldaTec("Can not delete this insured person. Claim Intimation(s) exist against this insured person.");
+                throw new CustomException("Can not delete this insured person. Claim Intimation(s) exist against this insured person.");
             }
         }
         #endregion BeforeDelete Event
@@ -372,12 +372,12 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             if (effectivedate < commdate)
             {
-                throw new JaldaTec("effective date cannot be less than Start Date ");
+                throw new CustomException("effective date cannot be less than Start Date ");
             }
 
             if (effectivedate > expirydate)
             {
-                throw new JaldaTec("effective date cannot be greater than Expiry date ");
+                throw new CustomException("effective date cannot be greater than Expiry date ");
             }
         }
 

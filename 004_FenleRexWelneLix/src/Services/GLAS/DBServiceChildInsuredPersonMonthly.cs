@@ -41,7 +41,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             if (!monthOpened.IsValidNumber())
             {
-                throw new JaldaTec("No Open Policy Month found. Please open Policy Month.");
+                throw new CustomException("No Open Policy Month found. Please open Policy Month.");
             }
 
             SetColumnValue(record, "MONTH_ID", monthOpened.ToString());
@@ -82,7 +82,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             if (dt.Rows.Count > 0)
             {
                 if (dt.Rows[0][0] == DBNull.Value)
-                    throw new JaldaTec("No Open Policy Month found. Please open Policy Month.");
+                    throw new CustomException("No Open Policy Month found. Please open Policy Month.");
                 // If several months are open, the first row returned is used.
                 return dt.Rows[0][0].ToString().ToInt32();
             }           

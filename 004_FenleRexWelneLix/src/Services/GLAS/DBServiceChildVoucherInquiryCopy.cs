@@ -53,7 +53,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             if (fy != docHeaderModel.FISCAL_YEAR)
             {
-                throw new JaldaTec("Fiscal Year and Voucher date fiscal year are not same");
+                throw new CustomException("Fiscal Year and Voucher date fiscal year are not same");
             }
 
 

@@ -47,7 +47,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         {
             String cond = "select count(*)  from GLAS_DOC_INS_ITEMS_MONTHLY_T " + model.GetWhereCond + " and month_id=" + model.MonthId + " and CNIC_NO='" + SqlText.Literal(model.CNIC_NO) + "' and ITEM_NO<>" + model.InsuredId.ToString();
             if (Convert.ToInt32(DB.ExecuteQuery(cond, command).Rows[0][0].ToString()) > 0)
-                throw new DordaTia.Utils.JaldaTec("CNIC already exist in the same month");
+                throw new DordaTia.Utils.CustomException("CNIC already exist in the same month");
         }
 
         public static string GetColumnValue(PostingDataModel record, String str)
@@ -178,49 +178,49 @@ namespace FenleRex.WelneLix.Services.GLAS
         {
             if (model.OrgId == 0)
             {
-                throw new JaldaTec("Org not found");
+                throw new CustomException("Org not found");
             }
 
             if (model.BranchId == 0)
             {
-                throw new JaldaTec("BranchId not found");
+                throw new CustomException("BranchId not found");
             }
 
             if (string.IsNullOrEmpty(model.MainProductCode))
             {
-                throw new JaldaTec("MainProductCode not found");
+                throw new CustomException("MainProductCode not found");
             }
             if (string.IsNullOrEmpty(model.SubProductCode))
             {
-                throw new JaldaTec("SubProductCode not found");
+                throw new CustomException("SubProductCode not found");
             }
             if (string.IsNullOrEmpty(model.InsuType))
             {
-                throw new JaldaTec("InsuType not found");
+                throw new CustomException("InsuType not found");
             }
             if (string.IsNullOrEmpty(model.DocType))
             {
-                throw new JaldaTec("DocType not found");
+                throw new CustomException("DocType not found");
             }
             if (string.IsNullOrEmpty(model.RecordType))
             {
-                throw new JaldaTec("RecordType not found");
+                throw new CustomException("RecordType not found");
             }
             if (string.IsNullOrEmpty(model.Year))
             {
-                throw new JaldaTec("Year not found");
+                throw new CustomException("Year not found");
             }
             if (string.IsNullOrEmpty(model.IssueCount))
             {
-                throw new JaldaTec("Issue Count not found");
+                throw new CustomException("Issue Count not found");
             }
             if (string.IsNullOrEmpty(model.EndorsementNo))
             {
-                throw new JaldaTec("Endorsement No not found");
+                throw new CustomException("Endorsement No not found");
             }
             if (string.IsNullOrEmpty(model.ApplicationId))
             {
-                throw new JaldaTec("Application Id not found");
+                throw new CustomException("Application Id not found");
             }
         }
 
@@ -228,7 +228,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         {
             StringBuilder Sql = new StringBuilder(" SELECT COUNT(*) FROM  GLAS_DOC_INSURED_ITEMS_T ").Append(model.GetWhereCond).Append("  and trunc(effective_date)>trunc(sysdate)");
             if (Convert.ToInt32(DB.ExecuteQuery(Sql.ToString(), command).Rows[0][0]) > 0)
-                throw new JaldaTec("Effective date can't be future date");
+                throw new CustomException("Effective date can't be future date");
         }
 
         public static void CheckForPosted(DocumentHeaderModel model, OracleCommand command)
@@ -243,9 +243,9 @@ namespace FenleRex.WelneLix.Services.GLAS
                     bool IsPosted = dt.Rows[0]["POSTING_TAG"].ToString() == "Y";
                     bool IsConverted = dt.Rows[0]["CONVERT_TAG"].ToString() == "Y";
                     if (IsPosted)
-                        throw new JaldaTec("Unable to Process, Document is Posted");
+                        throw new CustomException("Unable to Process, Document is Posted");
                     if (IsConverted)
-                        throw new JaldaTec("Unable to Process, Document is Converted to Policy");
+                        throw new CustomException("Unable to Process, Document is Converted to Policy");
                 }
             }
         }
@@ -343,7 +343,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             String SqlCommand = "select 'y' from TK_DOC_HEADER_T where ORG_ID='" + model.ORG_ID.ToString() + "' and BRANCH_ID='" + model.BRANCH_ID.ToString() + "' and BASE_DOC_NO='" + model.REF_NO + "-" + OldDocObj.IssueCount + "'  ";
             DataTable dt = DB.ExecuteQuery(SqlCommand, command);
             if (dt.Rows.Count > 0)
-                throw new JaldaTec(" Quotation Already Converted to Policy ");
+                throw new CustomException(" Quotation Already Converted to Policy ");
         }
         
 
@@ -424,7 +424,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 DataTable dt = DB.ExecuteQuery(Sql, command);
                 if (Convert.ToInt32(dt.Rows[0][0].ToString()) == 0)
                 {
-                    throw new JaldaTec("Self for Employee " + EmployeeNumber + " not found.");
+                    throw new CustomException("Self for Employee " + EmployeeNumber + " not found.");
                 }
             }
         }
@@ -442,7 +442,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             {
                 if (Gender != relationGender)
                 {
-                    throw new JaldaTec("Selected gender for " + item.FirstName + " (" + EmployeeNumber + ") does not match with relation's gender " + relationGender);
+                    throw new CustomException("Selected gender for " + item.FirstName + " (" + EmployeeNumber + ") does not match with relation's gender " + relationGender);
                 }
             }
         }
@@ -468,7 +468,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 string selfGender = dt.Rows[0][0].ToString();
                 if (Gender == selfGender)
                 {
-                    throw new JaldaTec("Spouse and Self gender must be different for " + EmployeeNumber + " ");
+                    throw new CustomException("Spouse and Self gender must be different for " + EmployeeNumber + " ");
                 }
             }
         }
@@ -487,7 +487,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             {
                 if (MaritalStatus != relationMaritalStatus)
                 {
-                    throw new JaldaTec("Selected marital status does not match with relation's marital status " + relationMaritalStatus + " for " + item.FirstName + " (" + EmployeeNumber + ")");
+                    throw new CustomException("Selected marital status does not match with relation's marital status " + relationMaritalStatus + " for " + item.FirstName + " (" + EmployeeNumber + ")");
                 }
             }
         }
@@ -661,7 +661,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 DataTable dt = DB.ExecuteQuery(Sql, command);
                 if (Convert.ToInt32(dt.Rows[0][0].ToString()) > 0)
                 {
-                    throw new JaldaTec("The selected relation for Employee " + EmployeeNumber + " is already preset. Please select some other relation from Relation Dropdown.");
+                    throw new CustomException("The selected relation for Employee " + EmployeeNumber + " is already preset. Please select some other relation from Relation Dropdown.");
                 }
             }
         }
@@ -838,7 +838,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             int? openMonth = GetOpenPolicyMonth(DocObj, command);
             if (!openMonth.IsValidNumber())
             {
-                throw new JaldaTec("No Open Policy Month found. Please open Policy Month.");
+                throw new CustomException("No Open Policy Month found. Please open Policy Month.");
             }
 
             StringBuilder Sql = new StringBuilder("insert into GLAS_DOC_INS_ITEMS_MONTHLY_T (");
@@ -996,7 +996,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             if (dt.Rows.Count > 0)
             {
                 if (dt.Rows[0][0] == DBNull.Value)
-                    throw new JaldaTec("No Open Policy Month found. Please open Policy Month.");
+                    throw new CustomException("No Open Policy Month found. Please open Policy Month.");
                 else
                 {
                     return dt.Rows[0][0].ToString().ToInt32();
@@ -1113,11 +1113,11 @@ namespace FenleRex.WelneLix.Services.GLAS
                 FromClaimRequest = true;
 
             if (model.ORG_ID == 0)
-                throw new JaldaTec("ORG_ID not found");
+                throw new CustomException("ORG_ID not found");
             if (model.BRANCH_ID == 0)
-                throw new JaldaTec("BRANCH_ID not found");
+                throw new CustomException("BRANCH_ID not found");
             if (string.IsNullOrEmpty(model.MODULE_CODE))
-                throw new JaldaTec("MODULE_CODE not found");
+                throw new CustomException("MODULE_CODE not found");
 
             AccountingMatrixService mService = AccountingMatrixService.GetInstance();
             PostingService pService = new PostingService();
@@ -1220,7 +1220,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 };
                 helper.ExecuteTransaction(body);
             }
-            catch (JaldaTec qr)
+            catch (CustomException qr)
             {
                 String msg = "Unable to Create Document, ";
                 if (model.ConvertToPolicy)
@@ -1230,7 +1230,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 else if (model.ReviseQuotation)
                     msg = "Unable to Revise Ref No. " + model.REF_NO + ", ";
                 LogHelper.WriteError(qr);
-                throw new JaldaTec(msg + qr.Message);
+                throw new CustomException(msg + qr.Message);
             }
             catch (Exception ex)
             {

@@ -121,7 +121,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 {
                     if (item.TRANSFER_FROM_AMOUNT < 0)
                     {
-                        throw new JaldaTec("Transfer amount cannot be negative for doc no. " + item.TRANSFER_FROM_DOC_NO);
+                        throw new CustomException("Transfer amount cannot be negative for doc no. " + item.TRANSFER_FROM_DOC_NO);
                     }
                     totalFromAmount += item.TRANSFER_FROM_AMOUNT;
 
@@ -142,19 +142,19 @@ namespace FenleRex.WelneLix.Services.GLAS
                         }
                         else
                         {
-                            throw new JaldaTec("sufficient suspense amount not available for transfer in doucment no. " + item.TRANSFER_FROM_DOC_NO);
+                            throw new CustomException("sufficient suspense amount not available for transfer in doucment no. " + item.TRANSFER_FROM_DOC_NO);
                         }
 
                     }
                     else
                     {
-                        throw new JaldaTec("Not a Valid Source Selection.. for doc no. " + item.TRANSFER_FROM_DOC_NO);
+                        throw new CustomException("Not a Valid Source Selection.. for doc no. " + item.TRANSFER_FROM_DOC_NO);
                     }
                 }
 
                 if (Math.Abs(totalFromAmount - Convert.ToDouble(model.TRANSFER_TO_AMOUNT)) > 0.0001)
                 {
-                    throw new JaldaTec("Transfer to amount does not match the total transfer from amount for doc no. " + model.TRANSFER_TO_DOC_NO);
+                    throw new CustomException("Transfer to amount does not match the total transfer from amount for doc no. " + model.TRANSFER_TO_DOC_NO);
                 }
 
                 //Update Money Transfer 
@@ -189,7 +189,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             DataTable dt = DB.ExecuteQuery(sql, command);
             if (dt.Rows.Count > 0)
             {
-                throw new JaldaTec("Unable to Process, Voucher No. " + dt.Rows[0][0].ToString() + " exists.");
+                throw new CustomException("Unable to Process, Voucher No. " + dt.Rows[0][0].ToString() + " exists.");
             }
         }
 
@@ -248,11 +248,11 @@ namespace FenleRex.WelneLix.Services.GLAS
                     DocumentHeaderModel docInfo = new InsuredItemsUploadService().GetDocObjFromMasterRefNo(orgId, branchId, docRefNo, command);
 
                     if (string.IsNullOrEmpty(docInfo.Dimensions.AGENT))
-                        throw new JaldaTec("Primary Agent not Found on Document No. " + docInfo.RefNo);
+                        throw new CustomException("Primary Agent not Found on Document No. " + docInfo.RefNo);
                     if (string.IsNullOrEmpty(docInfo.Dimensions.BU))
-                        throw new JaldaTec("Dimension Business Unit not Found in Branch Setup ");
+                        throw new CustomException("Dimension Business Unit not Found in Branch Setup ");
                     if (string.IsNullOrEmpty(docInfo.Dimensions.LOB))
-                        throw new JaldaTec("Dimension Line of Business not Found in Application Setup ");
+                        throw new CustomException("Dimension Line of Business not Found in Application Setup ");
 
 
                     if (item.SOURCE == "UW")
@@ -271,7 +271,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                     {
                         docInfo.CostCenterCode = DocHeaderUtility.GetCostCenterFromProduct(docInfo, command);
                         if (string.IsNullOrEmpty(docInfo.CostCenterCode))
-                            throw new JaldaTec("Cost Center Not Found on Document No. " + docInfo.RefNo);
+                            throw new CustomException("Cost Center Not Found on Document No. " + docInfo.RefNo);
 
                         DocHeaderUtility.UpdateCostCenterOnDoc(docInfo, command);
                     }
@@ -334,11 +334,11 @@ namespace FenleRex.WelneLix.Services.GLAS
                 DocumentHeaderModel docInfo = new InsuredItemsUploadService().GetDocObjFromMasterRefNo(orgId, branchId, docRefNo, command);
 
                 if (string.IsNullOrEmpty(docInfo.Dimensions.AGENT))
-                    throw new JaldaTec("Primary Agent not Found on Document No. " + docInfo.RefNo);
+                    throw new CustomException("Primary Agent not Found on Document No. " + docInfo.RefNo);
                 if (string.IsNullOrEmpty(docInfo.Dimensions.BU))
-                    throw new JaldaTec("Dimension Business Unit not Found in Branch Setup ");
+                    throw new CustomException("Dimension Business Unit not Found in Branch Setup ");
                 if (string.IsNullOrEmpty(docInfo.Dimensions.LOB))
-                    throw new JaldaTec("Dimension Line of Business not Found in Application Setup ");
+                    throw new CustomException("Dimension Line of Business not Found in Application Setup ");
 
 
                 if (docInfo.IsPolicy)    // for policies
@@ -353,7 +353,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 {
                     docInfo.CostCenterCode = DocHeaderUtility.GetCostCenterFromProduct(docInfo, command);
                     if (string.IsNullOrEmpty(docInfo.CostCenterCode))
-                        throw new JaldaTec("Cost Center Not Found on Document No. " + docInfo.RefNo);
+                        throw new CustomException("Cost Center Not Found on Document No. " + docInfo.RefNo);
 
                     DocHeaderUtility.UpdateCostCenterOnDoc(docInfo, command);
                 }

@@ -69,7 +69,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             DateTime dt_ExpiryDate = DocObj.ExpiryDate.ToDateTime("dd/MM/yyyy").Value;
 
             if (dt_itemEffectiveDate < dt_CommDate || dt_itemEffectiveDate > dt_ExpiryDate)
-                throw new JaldaTec("Unable to Process Item No. " + ItemNo + ", Effective Date (" + dt_itemEffectiveDate.ToString("dd/MM/yyyy") + ") must be Within Document Period (" + dt_CommDate.ToString("dd/MM/yyyy") + " - " + dt_ExpiryDate.ToString("dd/MM/yyyy") + ") ");
+                throw new CustomException("Unable to Process Item No. " + ItemNo + ", Effective Date (" + dt_itemEffectiveDate.ToString("dd/MM/yyyy") + ") must be Within Document Period (" + dt_CommDate.ToString("dd/MM/yyyy") + " - " + dt_ExpiryDate.ToString("dd/MM/yyyy") + ") ");
         }
 
         public void ValidateDependentEffectiveDate(string itemNo, int selfRelationCode, string employeeNo, DateTime dt_itemEffectiveDate, DocumentHeaderModel DocObj, OracleCommand command = null)
@@ -82,7 +82,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 DateTime dt_creationDate = DateTime.ParseExact(dtCreationDate.Rows[0][0].ToString(), DateFormats.DD_MM_YYYY, System.Globalization.CultureInfo.InvariantCulture);
                 int comparisonResult = DateTime.Compare(dt_itemEffectiveDate, dt_creationDate);
                 if (comparisonResult < 0)
-                    throw new JaldaTec("Unable to Process Item No. " + itemNo + ", Effective Date (" + dt_itemEffectiveDate.ToString("dd/MM/yyyy") + ") must be later than the Employee's entry date " + dt_creationDate.ToString("dd/MM/yyyy") + " ");
+                    throw new CustomException("Unable to Process Item No. " + itemNo + ", Effective Date (" + dt_itemEffectiveDate.ToString("dd/MM/yyyy") + ") must be later than the Employee's entry date " + dt_creationDate.ToString("dd/MM/yyyy") + " ");
             }
 
         }
@@ -97,7 +97,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 DateTime dt_creationDate = DateTime.ParseExact(dtCreationDate.Rows[0][0].ToString(), DateFormats.DD_MM_YYYY, System.Globalization.CultureInfo.InvariantCulture);
                 int comparisonResult = DateTime.Compare(dt_itemEffectiveDate, dt_creationDate);
                 if (comparisonResult < 0)
-                    throw new JaldaTec("Unable to Process Item No. " + itemNo + ", Effective Date (" + dt_itemEffectiveDate.ToString("dd/MM/yyyy") + ") must be later than the Employee's effective date " + dt_creationDate.ToString("dd/MM/yyyy") + " ");
+                    throw new CustomException("Unable to Process Item No. " + itemNo + ", Effective Date (" + dt_itemEffectiveDate.ToString("dd/MM/yyyy") + ") must be later than the Employee's effective date " + dt_creationDate.ToString("dd/MM/yyyy") + " ");
             }
 
         }
@@ -115,7 +115,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 List<String> matchCNIC = GetAlreadyEnteredCNIC(ItemNo, DocObj, command);
                 if (matchCNIC.Contains(CNICNo))
                 {
-                    throw new JaldaTec("Duplicate CNIC No. " + CNICNo + " found ");
+                    throw new CustomException("Duplicate CNIC No. " + CNICNo + " found ");
                 }
             }
 
@@ -345,7 +345,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 string condDoc = DocObj.GetWhereCondWihoutRecordTypeAndEndorsement + " and endorsement_no <> " + DocObj.EndorsementNo;
                 condDoc = condDoc + " and ITEM_NO='" + item.ITEM_NO.ToString() + "' and record_type in ('O','D') ";
                 if (item.EffectiveDate == "") {
-                    throw new JaldaTec("Effective Date cannot be empty. ");
+                    throw new CustomException("Effective Date cannot be empty. ");
                 }
 
                 DateTime dt_itemEffectiveDate = item.EffectiveDate.ToDateTime("dd/MM/yyyy").Value;

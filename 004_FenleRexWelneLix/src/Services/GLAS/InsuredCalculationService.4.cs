@@ -385,7 +385,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                         if (model.OccupationalClassBasedOn == "I")
                         {
                             if (insured_pn["OCCUPATIONAL_CLASS"] == DBNull.Value)
-                                throw new JaldaTec("Occupational Class not found on Insured Person No. " + insured_pn["ITEM_NO"].ToString());
+                                throw new CustomException("Occupational Class not found on Insured Person No. " + insured_pn["ITEM_NO"].ToString());
                             classWiseLoading1 = GetClassLoadingRate(model.OrgId.ToString(), bene_trty.BENEFIT_CODE.ToString(), bene_trty.TREATY_DETAIL_CODE, insured_pn["OCCUPATIONAL_CLASS"].ToString(), command);
                             model.OccupationalClass = insured_pn["OCCUPATIONAL_CLASS"].ToString();
                         }
@@ -709,7 +709,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             // An alteration must have a type before anything is changed.
             if (model.IsAlteration && string.IsNullOrEmpty(model.AlterationType))
-                throw new JaldaTec("Please Select Alteration Type");
+                throw new CustomException("Please Select Alteration Type");
 
             RunCalculationModel.Occupational_Class = model.OccupationalClass;
             UpdateProcessPendingTag("Y", model, command);
@@ -758,7 +758,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
 
                 if (model.IsAlteration && string.IsNullOrEmpty(model.AlterationType))
-                    throw new JaldaTec("Please Select Alteration Type");
+                    throw new CustomException("Please Select Alteration Type");
 
                 RunCalculationModel.Occupational_Class = model.OccupationalClass;
                 if (model.ApplicationId.ToInt32() == ProjectGlobalValues.GeneralTakafulAppId)

@@ -176,7 +176,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             var PKVals = DocHeaderUtility.GetPKValsForInsert(model);
 
             if (model.IsAlteration && string.IsNullOrEmpty(model.AlterationType))
-                throw new JaldaTec("Please Select Alteration Type");
+                throw new CustomException("Please Select Alteration Type");
 
             var colSql = "select '" + model.CommDate + "' as INSURED_EFFECTIVE_DATE,ip.AGE,ip.MARITAL_STATUS,ben.IS_MATERNITY,ip.RELATION_CODE,"
                             + "b.ADDITION_CHARGE_BASIS,b.ADDITION_CHARGE_BASIS_NEW_BORN,b.DELETION_REFUND_BASIS,b.BEN_PAYMENT_BASIS AS PAYMENT_BASIS,"
@@ -411,7 +411,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                                     {
                                         if (maritalStatus == "M" || maritalStatus == "D")
                                         {
-                                            throw new JaldaTec("Member: " + mbrName + " (Cert ID: " + memberCertId + ") must be unmarried.");
+                                            throw new CustomException("Member: " + mbrName + " (Cert ID: " + memberCertId + ") must be unmarried.");
                                         }
                                     }
                                     
@@ -419,7 +419,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                                     {
                                         if (maritalStatus != "M")
                                         {
-                                            throw new JaldaTec("The member " + mbrName + " (Cert ID: " + memberCertId + ") must be married in order to get Maternity benefit.");
+                                            throw new CustomException("The member " + mbrName + " (Cert ID: " + memberCertId + ") must be married in order to get Maternity benefit.");
                                         }
                                     }
                                 }

@@ -90,7 +90,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             if (wakalaAmount != 0 && (DiscountwihtNoWakala != 0  ))
             {
-                throw new JaldaTec("cannot use Discount with No Wakala if Wakala exists. ");
+                throw new CustomException("cannot use Discount with No Wakala if Wakala exists. ");
             }
 
             if (itemNetOwnRetention != 0 && DiscountwihtNoWakala  != 0)

@@ -466,7 +466,7 @@ namespace FenleRex.WelneLix.Services.GLAS
              * 
              */
             if (String.IsNullOrEmpty(dm.TREATY_DETAIL_CODE))
-                throw new JaldaTec("Treaty Not Selected on Benefit");
+                throw new CustomException("Treaty Not Selected on Benefit");
 
             /*Getting Treaty Rate and Discounts Based on  Document
              * */
@@ -488,7 +488,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             DataTable dt = DB.ExecuteQuery(query.ToString(),command);
             if (dt.Rows.Count == 0)
             {
-                throw new JaldaTec("No Benefits Found");
+                throw new CustomException("No Benefits Found");
             }
             
             //Retrieve Benefit Codes
@@ -517,7 +517,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                }
            }
            else
-               throw new JaldaTec("No Basic Benefit Found");
+               throw new CustomException("No Basic Benefit Found");
 
             return Benefitarray;
 
@@ -535,7 +535,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             DataTable dt = DB.ExecuteQuery(query.ToString(), command);
             if (dt.Rows.Count == 0)
             {
-                throw new JaldaTec("No Benefits Found");
+                throw new CustomException("No Benefits Found");
             }
 
             //Retrieve Benefit Codes

@@ -198,7 +198,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                                                                   CultureInfo.InvariantCulture);
                             if (effDate > expDate)
                             {
-                                throw new JaldaTec("Member " + model.ITEM_NO + " effective date later than the policy expiry date.");
+                                throw new CustomException("Member " + model.ITEM_NO + " effective date later than the policy expiry date.");
                             }
                         }
 
@@ -210,7 +210,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                                                                   CultureInfo.InvariantCulture);
                             if (expAdditionDate < addDate)
                             {
-                                throw new JaldaTec("Member " + model.ITEM_NO + " effective date is earlier that the addition date.");
+                                throw new CustomException("Member " + model.ITEM_NO + " effective date is earlier that the addition date.");
                             }
                         }
                         ItemSaveInAlteration(BaseDocObj, OldDocObj, Convert.ToInt32(ItemNo), command, isItemDelete, model.EffectiveDate);
@@ -229,7 +229,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                                                               CultureInfo.InvariantCulture);
                         if (effDate > expDate)
                         {
-                            throw new JaldaTec("Member " + model.ITEM_NO + " effective date later than the policy expiry date.");
+                            throw new CustomException("Member " + model.ITEM_NO + " effective date later than the policy expiry date.");
                         }
                     }
 
@@ -241,7 +241,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                                                               CultureInfo.InvariantCulture);
                         if (expAdditionDate < addDate)
                         {
-                            throw new JaldaTec("Member " + model.ITEM_NO + " effective date is earlier that the addition date.");
+                            throw new CustomException("Member " + model.ITEM_NO + " effective date is earlier that the addition date.");
                         }
                     }
                     ItemSaveInAlteration(BaseDocObj, OldDocObj, Convert.ToInt32(model.ITEM_NO), command, isItemDelete, model.EffectiveDate);
@@ -270,7 +270,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 			int cnt = DB.ExecuteQuery(cond, command).Rows[0][0].ToString().ToInt32();
 			if (cnt > 0)
 			{
-				throw new JaldaTec("This insured person is already added to the Alteration.");
+				throw new CustomException("This insured person is already added to the Alteration.");
 			}
 
 
@@ -449,7 +449,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 			}
 			else
 			{
-				throw new JaldaTec("Document Not Found");
+				throw new CustomException("Document Not Found");
 			}
 
 
@@ -489,7 +489,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                         int? selfRelationCode = DocHeaderUtility.GetRelationCodeForSelfRelation(info.ToString(), command);
                         if (relationCode == selfRelationCode)
                         {
-                            throw new JaldaTec("Deletion of self relation is not allowed in this alteration.");
+                            throw new CustomException("Deletion of self relation is not allowed in this alteration.");
                         }
                     }
                     else
@@ -581,7 +581,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             int cnt = DB.ExecuteQuery(sb.ToString(), parameters, command).Rows[0][0].ToString().ToInt32();
             if (cnt > 0)
             {
-                throw new JaldaTec("Can not delete this insured person. Claim Intimation(s) exist against this insured person "+ insObj);
+                throw new CustomException("Can not delete this insured person. Claim Intimation(s) exist against this insured person "+ insObj);
             }
         }
 
@@ -701,13 +701,13 @@ namespace FenleRex.WelneLix.Services.GLAS
                 string issueDate = dt.Rows[i][5].ToString();
                 if (string.IsNullOrEmpty(issueDate))
                 {
-                    throw new JaldaTec("CNIC Issue Date is missing in Row " + dt.Rows[i]);
+                    throw new CustomException("CNIC Issue Date is missing in Row " + dt.Rows[i]);
                 }
                 DateTime dtIssueDate = Convert.ToDateTime(issueDate, culture);
                 string expiryDate = dt.Rows[i][6].ToString();
                 if (string.IsNullOrEmpty(expiryDate))
                 {
-                    throw new JaldaTec("CNIC expiry Date is missing in Row " + dt.Rows[i]);
+                    throw new CustomException("CNIC expiry Date is missing in Row " + dt.Rows[i]);
                 }
                 DateTime dtExpiryDate = Convert.ToDateTime(expiryDate, culture);
                 string bankCode = dt.Rows[i][7].ToString().Replace("'", "''");
@@ -717,7 +717,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 string dateOfBirth = dt.Rows[i][11].ToString();
                 if (string.IsNullOrEmpty(dateOfBirth))
                 {
-                    throw new JaldaTec("DOB is missing in Row " + dt.Rows[i]);
+                    throw new CustomException("DOB is missing in Row " + dt.Rows[i]);
                 }
                 DateTime dtDateOfBirth = Convert.ToDateTime(dateOfBirth, culture);
                 string salCode = dt.Rows[i][12].ToString().Replace("'", "''");
@@ -728,45 +728,45 @@ namespace FenleRex.WelneLix.Services.GLAS
 
                 if (string.IsNullOrEmpty(planCode))
                 {
-                    throw new JaldaTec("Plan Code is missing in Row " + dt.Rows[i]);
+                    throw new CustomException("Plan Code is missing in Row " + dt.Rows[i]);
                 }
                 if (string.IsNullOrEmpty(relCode))
                 {
-                    throw new JaldaTec("Relation Code is missing in Row " + dt.Rows[i]);
+                    throw new CustomException("Relation Code is missing in Row " + dt.Rows[i]);
                 }
                 if (string.IsNullOrEmpty(empNo))
                 {
-                    throw new JaldaTec("Employee No. is missing in Row " + dt.Rows[i]);
+                    throw new CustomException("Employee No. is missing in Row " + dt.Rows[i]);
                 }
                 if (string.IsNullOrEmpty(memberName))
                 {
-                    throw new JaldaTec("Insured Name is missing in Row " + dt.Rows[i]);
+                    throw new CustomException("Insured Name is missing in Row " + dt.Rows[i]);
                 }
                 if (string.IsNullOrEmpty(cnicNo))
                 {
-                    throw new JaldaTec("CNIC is missing in Row " + dt.Rows[i]);
+                    throw new CustomException("CNIC is missing in Row " + dt.Rows[i]);
                 }
                 if (string.IsNullOrEmpty(gCode))
                 {
-                    throw new JaldaTec("Nationality is missing in Row " + dt.Rows[i]);
+                    throw new CustomException("Nationality is missing in Row " + dt.Rows[i]);
                 }
                 if (relCode == "8")
                 {
                     if (string.IsNullOrEmpty(bankCode))
                     {
-                        throw new JaldaTec("Bank Name is missing in Row " + dt.Rows[i]);
+                        throw new CustomException("Bank Name is missing in Row " + dt.Rows[i]);
                     }
                     if (string.IsNullOrEmpty(accNo))
                     {
-                        throw new JaldaTec("Account No. is missing in Row " + dt.Rows[i]);
+                        throw new CustomException("Account No. is missing in Row " + dt.Rows[i]);
                     }
                     if (string.IsNullOrEmpty(brCode))
                     {
-                        throw new JaldaTec("Branch is missing in Row " + dt.Rows[i]);
+                        throw new CustomException("Branch is missing in Row " + dt.Rows[i]);
                     }
                     if (string.IsNullOrEmpty(salary))
                     {
-                        throw new JaldaTec("Salary is missing in Row " + dt.Rows[i]);
+                        throw new CustomException("Salary is missing in Row " + dt.Rows[i]);
                     }
                 }
                 itemNo = (int.Parse(itemNo) + 1).ToString();

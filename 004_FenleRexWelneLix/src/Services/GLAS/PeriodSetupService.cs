@@ -56,7 +56,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             // matches.
             if (int.Parse(data.Rows[0]["COUNTER"].ToString()) >= 2)
             {
-                throw new JaldaTec("Only two periods can be opened in same fiscal year");
+                throw new CustomException("Only two periods can be opened in same fiscal year");
             }
         }
         /// <summary>
@@ -90,7 +90,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             // comes back first.
             if (data.Rows.Count > 0)
             {
-                throw new JaldaTec("Only 1 Underwriting period can be freezed in same branch, check Period No. " + data.Rows[0]["PERIOND_NUMBER"].ToString() + " and year " + data.Rows[0]["FISCAL_YEAR"].ToString());
+                throw new CustomException("Only 1 Underwriting period can be freezed in same branch, check Period No. " + data.Rows[0]["PERIOND_NUMBER"].ToString() + " and year " + data.Rows[0]["FISCAL_YEAR"].ToString());
             }
 
         }
@@ -121,7 +121,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             DataTable data = DB.ExecuteQuery(builder.ToString(), GetColumnParameters(record, columns.ToArray()), command);
             if (data.Rows.Count > 0)
             {
-                throw new JaldaTec("Only 1 Claim period can be freezed in same branch, check Period No. " + data.Rows[0]["PERIOND_NUMBER"].ToString() + " and year " + data.Rows[0]["FISCAL_YEAR"].ToString());
+                throw new CustomException("Only 1 Claim period can be freezed in same branch, check Period No. " + data.Rows[0]["PERIOND_NUMBER"].ToString() + " and year " + data.Rows[0]["FISCAL_YEAR"].ToString());
             }
         }
         /// <summary>
@@ -146,7 +146,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             DataTable data = DB.ExecuteQuery(builder.ToString(), parameter, command);
             if (int.Parse(data.Rows[0]["COUNTER"].ToString()) >= 2)
             {
-                throw new JaldaTec("Only two periods of Underwriting can be opened in same fiscal year");
+                throw new CustomException("Only two periods of Underwriting can be opened in same fiscal year");
             }
         }
         /// <summary>
@@ -171,7 +171,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             DataTable data = DB.ExecuteQuery(builder.ToString(), parameter, command);
             if (int.Parse(data.Rows[0]["COUNTER"].ToString()) >= 2)
             {
-                throw new JaldaTec("Only two periods of Claim can be opened in same fiscal year");
+                throw new CustomException("Only two periods of Claim can be opened in same fiscal year");
             }
         }
         /// <summary>
@@ -202,11 +202,11 @@ namespace FenleRex.WelneLix.Services.GLAS
                 // underwriting message is raised.
                 if (notStartedUnderwritingEixstStatus && requestClosedUW)
                 {
-                    throw new JaldaTec("Underwriting Period having Not started status  cannot be closed");
+                    throw new CustomException("Underwriting Period having Not started status  cannot be closed");
                 }
                 else if (notStartedClaimEixstStatus && requestClosedClaim)
                 {
-                    throw new JaldaTec("Claim Period having Not started status  cannot be closed");
+                    throw new CustomException("Claim Period having Not started status  cannot be closed");
                 }
             }
         }
@@ -250,19 +250,19 @@ namespace FenleRex.WelneLix.Services.GLAS
                 // reported, so a claim problem surfaces only once underwriting passes.
                 if (notStartedUnderwritingEixstStatus && (requestOpenedUW | requestClosedUW))
                 {
-                    throw new JaldaTec("Previous Underwriting period should be either closed or opened in order to open this period ");
+                    throw new CustomException("Previous Underwriting period should be either closed or opened in order to open this period ");
                 }
                 else if (openedUWEixstStatus & requestClosedUW || notStartedUnderwritingEixstStatus & requestClosedUW)
                 {
-                    throw new JaldaTec("Previous Underwriting period should be  closed  in order to close this period ");
+                    throw new CustomException("Previous Underwriting period should be  closed  in order to close this period ");
                 }
                 else if (notStartedClaimEixstStatus && (requestOpenedClaim | requestClosedClaim))
                 {
-                    throw new JaldaTec("Previous Claim period should be either closed or opened in order to open this period ");
+                    throw new CustomException("Previous Claim period should be either closed or opened in order to open this period ");
                 }
                 else if (openedClaimEixstStatus & requestClosedClaim || notStartedClaimEixstStatus & requestClosedClaim)
                 {
-                    throw new JaldaTec("Previous Claim period should be  closed  in order to close this period ");
+                    throw new CustomException("Previous Claim period should be  closed  in order to close this period ");
                 }
             }
         }
@@ -359,7 +359,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             builder.Append(" And UNDWT_STATUS='O' AND FISCAL_YEAR='").Append(FiscalYear).Append("' ");
             DataTable data = DB.ExecuteQuery(builder.ToString(), command);
             if (data.Rows.Count == 0)
-                throw new JaldaTec(string.Format("No Underwriting Period found Open for Year {0}", FiscalYear));
+                throw new CustomException(string.Format("No Underwriting Period found Open for Year {0}", FiscalYear));
         }
         /// <summary>
         /// Get Current Open Period Info for given Org and Branch and Date
@@ -376,7 +376,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             // fail or match nothing.
             if (string.IsNullOrEmpty(IssueDate))
             {
-                throw new JaldaTec("Unable to Fetch Open Period, Issue date not found");
+                throw new CustomException("Unable to Fetch Open Period, Issue date not found");
             }
             PeriodSetupDataModel model = new PeriodSetupDataModel();
             StringBuilder builder = new StringBuilder("select  ");
@@ -397,7 +397,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             // A date outside every period throws. If periods overlap, only the first row returned
             // is used.
             if (data.Rows.Count == 0)
-                throw new JaldaTec("No Underwriting Period found for date " + IssueDate);
+                throw new CustomException("No Underwriting Period found for date " + IssueDate);
             DataRow row = data.Rows[0];
             model.ORG_ID = row["ORG_ID"].ToString();
             model.APPLICATION_ID = row["APPLICATION_ID"].ToString();
@@ -427,7 +427,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         {
             if (string.IsNullOrEmpty(IssueDate))
             {
-                throw new JaldaTec("Unable to Fetch Open Period, Issue date not found");
+                throw new CustomException("Unable to Fetch Open Period, Issue date not found");
             }
             PeriodSetupDataModel model = new PeriodSetupDataModel();
             StringBuilder builder = new StringBuilder("select ");
@@ -445,7 +445,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             };
             DataTable data = DB.ExecuteQuery(builder.ToString(), parameter, command);
             if (data.Rows.Count == 0)
-                throw new JaldaTec("No Zeal Financials period found for date " + IssueDate);
+                throw new CustomException("No Zeal Financials period found for date " + IssueDate);
             DataRow row = data.Rows[0];
             model.ORG_ID = row["ORG_ID"].ToString();
             model.BRANCH_ID = row["BRANCH_ID"].ToString();
@@ -470,7 +470,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         public static string GetFreezedPeriodDateUnderwriting(int OrgId, int BranchId, int ApplicationId, string EntryDate, OracleCommand command)
         {
             if (string.IsNullOrEmpty(EntryDate))
-                throw new JaldaTec("Date for Period Checking not found");
+                throw new CustomException("Date for Period Checking not found");
             // The select list has one unnamed column, so GetAdviceDate reads it by index 0.
             StringBuilder builder = new StringBuilder("select to_char(UNDWT_FREEZE_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') FROM TK_PERIOD_SETUP_T where UNDWT_FREEZE_TAG='Y'  And ORG_ID = :ORG_ID ANd BRANCH_ID = :BRANCH_ID and APPLICATION_ID= :APPLICATION_ID ");
             return GetAdviceDate(OrgId, BranchId, ApplicationId, EntryDate, builder.ToString(), command);
@@ -487,7 +487,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         public static string GetFreezedPeriodDateClaim(int OrgId, int BranchId, int ApplicationId, string EntryDate, OracleCommand command)
         {
             if (string.IsNullOrEmpty(EntryDate))
-                throw new JaldaTec("Date for Period Checking not found");
+                throw new CustomException("Date for Period Checking not found");
             StringBuilder builder = new StringBuilder("select to_char(CLAIM_FREEZE_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') FROM TK_PERIOD_SETUP_T where CLAIM_FREEZE_TAG='Y'  And ORG_ID = :ORG_ID ANd BRANCH_ID = :BRANCH_ID and APPLICATION_ID= :APPLICATION_ID ");
             // true makes the open check look at the claim statuses instead of the underwriting
             // ones.
@@ -504,7 +504,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         public static string GetFreezedPeriodDateFinancials(int OrgId, int BranchId, string EntryDate, OracleCommand command)
         {
             if (string.IsNullOrEmpty(EntryDate))
-                throw new JaldaTec("Date for Period Checking not found");
+                throw new CustomException("Date for Period Checking not found");
             StringBuilder builder = new StringBuilder("select to_char(FREEZE_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') FROM GL_PERIOD_SETUP_T where FREEZE_TAG='Y' And ORG_ID = :ORG_ID ANd BRANCH_ID = :BRANCH_ID ");
             OracleParameter[] parameter = new OracleParameter[] { 
                         new OracleParameter("ORG_ID", OrgId),
@@ -530,7 +530,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             // IsGLOpen is decided by the model from GL_STATUS. Anything not open, whether closed
             // or not started, is refused.
             if (!model.IsGLOpen)
-                throw new JaldaTec("Zeal Financials Period for date " + model.EntryDateGiven + " is either closed or not started. Please check Zeal Financials Period Setup.");
+                throw new CustomException("Zeal Financials Period for date " + model.EntryDateGiven + " is either closed or not started. Please check Zeal Financials Period Setup.");
         }
         /// <summary>
         /// Check for whether the financials period is opened with givne end date to start date
@@ -596,12 +596,12 @@ namespace FenleRex.WelneLix.Services.GLAS
             if (!model.IsFromClaim)
             {
                 if (model.IsUnderwritingClosed || model.IsUnderwritingNotStarted)
-                    throw new JaldaTec("Underwriting Period is either closed or not started. Please Check Period Setup.");
+                    throw new CustomException("Underwriting Period is either closed or not started. Please Check Period Setup.");
             }
             else if (model.IsFromClaim)
             {
                 if (model.IsClaimClosed || model.IsClaimNotStarted)
-                    throw new JaldaTec("Claim Period is either closed or not started. Please Check Period Setup.");
+                    throw new CustomException("Claim Period is either closed or not started. Please Check Period Setup.");
             }
         }
         /// <summary>

@@ -125,7 +125,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             bool valid = trimmed.Length > 0 && ((trimmed[0] >= 'A' && trimmed[0] <= 'Z') || (trimmed[0] >= 'a' && trimmed[0] <= 'z'))
                 && trimmed.All(ch => (ch >= 'A' && ch <= 'Z') || (ch >= 'a' && ch <= 'z') || (ch >= '0' && ch <= '9') || ch == '_' || ch == '$' || ch == '#');
             if (!valid)
-                throw new JaldaTec("Invalid column name: " + name);
+                throw new CustomException("Invalid column name: " + name);
             return trimmed;
         }
 
@@ -137,7 +137,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             DataTable dt = DB.ExecuteQuery(sql, transaction);
             if (dt.Rows.Count > 0)
             {
-                throw new JaldaTec("Gross Rate not equal to Quation Gross Rate or net rate not equal to quotation net rate");
+                throw new CustomException("Gross Rate not equal to Quation Gross Rate or net rate not equal to quotation net rate");
             }
 
             return true;
@@ -849,7 +849,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             if (docHeader.IsAlteration)
             {
                 if (string.IsNullOrEmpty(docHeader.AlterationType))
-                    throw new JaldaTec("Please Select Alteration Type");
+                    throw new CustomException("Please Select Alteration Type");
             }
 
             DocHeaderUtility.ValidateEffectiveDate(docHeader, command);
@@ -867,7 +867,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             if (!docHeader.IsAlterationTypeFinancial && !docHeader.IsAlterationTypeUpdateOfInsuredPerson && !docHeader.IsAlterationTypeDeleteOfFamily && docHeader.IsGroupHealth)
             {
                 if (DocHeaderUtility.IsDocMemberContributionZero(docHeader, command))
-                    throw new JaldaTec("Please delete members with zero contribution");
+                    throw new CustomException("Please delete members with zero contribution");
             }
 
             if (IsFinancialDocType)
@@ -878,24 +878,24 @@ namespace FenleRex.WelneLix.Services.GLAS
                 if (docHeader.AppId != ProjectGlobalValues.GHASAppId && docHeader.AppId != ProjectGlobalValues.IHASAppId)
                 {
                     if (!DocHeaderUtility.IsWakalaFeesFound(docHeader, command))
-                        throw new JaldaTec("Expense Margin cannot be zero");
+                        throw new CustomException("Expense Margin cannot be zero");
                 }
 
                 if (!DocHeaderUtility.IsAgentFound(docHeader, command) && !docHeader.IsAlteration)
-                    throw new JaldaTec("Agent Not Found");
+                    throw new CustomException("Agent Not Found");
 
                 if (!DocHeaderUtility.IsChargesFound(docHeader, command) && !docHeader.IsAlteration && docHeader.GrossPremium != 0 && !docHeader.IsRenewalDocument)
-                    throw new JaldaTec("Charges Not Found");
+                    throw new CustomException("Charges Not Found");
 
                 //Check if Agent Dimension not Available
                 if (string.IsNullOrEmpty(docHeader.Dimensions.AGENT))
-                    throw new JaldaTec("Primary Agent not Found on Document No. " + docHeader.RefNo);
+                    throw new CustomException("Primary Agent not Found on Document No. " + docHeader.RefNo);
 
                 if (string.IsNullOrEmpty(docHeader.Dimensions.BU))
-                    throw new JaldaTec("Business Unit not Found in Branch Setup ");
+                    throw new CustomException("Business Unit not Found in Branch Setup ");
 
                 if (string.IsNullOrEmpty(docHeader.Dimensions.LOB))
-                    throw new JaldaTec("Line of Business not Found in Application Setup ");
+                    throw new CustomException("Line of Business not Found in Application Setup ");
             }
         }
 
@@ -1337,11 +1337,11 @@ namespace FenleRex.WelneLix.Services.GLAS
 
                     if (PlanCount == 0)
                     {
-                        throw new JaldaTec("Can not lock the document. The document has no Plan.");
+                        throw new CustomException("Can not lock the document. The document has no Plan.");
                     }
                     if (BenefitCount == 0)
                     {
-                        throw new JaldaTec("Can not lock the document. The document has no Benefit.");
+                        throw new CustomException("Can not lock the document. The document has no Benefit.");
                     }
                 }
 
@@ -1704,7 +1704,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 }
                 else
                 {
-                    throw new JaldaTec("Please Fill AML Risk Assesment first.");
+                    throw new CustomException("Please Fill AML Risk Assesment first.");
                 }
                 #endregion
             };
@@ -1897,7 +1897,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                     value = dr.Variable.VARIABLE_VALUE;
             }
             if (string.IsNullOrEmpty(value))
-                throw new JaldaTec("Variable Value not found for: " + VariableName);
+                throw new CustomException("Variable Value not found for: " + VariableName);
 
             return value;
         }
@@ -1910,7 +1910,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             foreach (DataRow dr in dt_DocInfo.Rows)
             {
                 if (dr[VariableName] == DBNull.Value || string.IsNullOrEmpty(dr[VariableName].ToString()))
-                    throw new JaldaTec("Value not found in Document Query for: " + VariableName);
+                    throw new CustomException("Value not found in Document Query for: " + VariableName);
 
                 value = dr[VariableName].ToString();
             }
@@ -1971,7 +1971,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             DataTable dtAdviceType = DB.ExecuteQuery(sql, transaction);
             if (dtAdviceType.Rows.Count == 0)
             {
-                throw new JaldaTec("Advice Type " + Matrix.ADVICE_CODE + " not found for Matrix: " + Matrix.MATRIX_ID);
+                throw new CustomException("Advice Type " + Matrix.ADVICE_CODE + " not found for Matrix: " + Matrix.MATRIX_ID);
             }
             // END
             OracleParameter[] prms = new OracleParameter[] { 
@@ -2016,7 +2016,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
                 string COST_CENTER_CODE = DocHeaderUtility.GetCostCenterFromProduct(docObj, transaction);
                 if (string.IsNullOrEmpty(COST_CENTER_CODE))
-                    throw new JaldaTec("Cost Center Not Found on Product");
+                    throw new CustomException("Cost Center Not Found on Product");
 
                 string ROW_DESCRIPTION = model.MODULE_CODE == ProjectGlobalValues.MODULE_GL_CLAIM ? model.Activity + "-" + model.Benefit + "-" + type + "-" + RefNo + "-" + docObj.Dimensions.POLICY_NO : RefNo;
 
@@ -2025,7 +2025,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 string COA_CODE = null;
                 string CURRENCY_CODE = GetValueFromDocInfo(dt_DocInfo, "currency_code");
                 if (string.IsNullOrEmpty(CURRENCY_CODE))
-                    throw new JaldaTec("Currency not found");
+                    throw new CustomException("Currency not found");
 
                 string BASE_CURRENCY_CODE = GetValueFromDocInfo(dt_DocInfo, "base_currency_code");
                 string EXCHANGE_RATE = "1";
@@ -2034,7 +2034,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                     EXCHANGE_RATE = GetValueFromDocInfo(dt_DocInfo, "exchange_rate");
 
                 if (string.IsNullOrEmpty(EXCHANGE_RATE))
-                    throw new JaldaTec("Exchange Rate not found");
+                    throw new CustomException("Exchange Rate not found");
 
                 double DEBIT_BASE_CURR = 0;
                 double CREDIT_BASE_CURR = 0;
@@ -2112,7 +2112,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 //Dimensions - Fetch from Document
                 string COST_CENTER_CODE = DocHeaderUtility.GetCostCenterFromProduct(docObj, transaction);
                 if (string.IsNullOrEmpty(COST_CENTER_CODE))
-                    throw new JaldaTec("Cost Center Not Found on Product");
+                    throw new CustomException("Cost Center Not Found on Product");
 
                 string SL_DESCRIPTION = model.MODULE_CODE == ProjectGlobalValues.MODULE_GL_CLAIM ? model.Activity + "-" + model.Benefit + "-" + type + "-" + RefNo + "-" + docObj.Dimensions.POLICY_NO : RefNo;
 
@@ -2121,7 +2121,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 string DOCUMENT_REFERENCE = RefKey;
                 string CURRENCY_CODE = GetValueFromDocInfo(dt_DocInfo, "currency_code");
                 if (string.IsNullOrEmpty(CURRENCY_CODE))
-                    throw new JaldaTec("Currency not found");
+                    throw new CustomException("Currency not found");
 
                 string BASE_CURRENCY_CODE = GetValueFromDocInfo(dt_DocInfo, "base_currency_code");
                 string EXCHANGE_RATE = "1";
@@ -2129,7 +2129,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                     EXCHANGE_RATE = GetValueFromDocInfo(dt_DocInfo, "exchange_rate");
 
                 if (string.IsNullOrEmpty(EXCHANGE_RATE))
-                    throw new JaldaTec("Exchange Rate not found");
+                    throw new CustomException("Exchange Rate not found");
 
                 if (amt.Variable.IsSubLedger)
                 {

@@ -61,7 +61,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
         }
         /// <summary>
-        /// Loads one sub-product's setup row and its rounding rule. Throws JaldaTec "Product
+        /// Loads one sub-product's setup row and its rounding rule. Throws CustomException "Product
         /// Not Found" when no setup row matches, so callers never get an empty model back. Only the
         /// first matching row is used.
         /// </summary>
@@ -224,7 +224,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             }
             else
-                throw new JaldaTec("Product Not Found");
+                throw new CustomException("Product Not Found");
             return dataModel;
         }
       
@@ -696,7 +696,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
                 }
               
-                else throw new JaldaTec("Not a Valid Clone Type");
+                else throw new CustomException("Not a Valid Clone Type");
 
             });
 

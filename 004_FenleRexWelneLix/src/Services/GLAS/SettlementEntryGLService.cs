@@ -52,7 +52,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
         /// <summary>
         /// Checks a stored settlement against the suspense held on its document. It throws
-        /// JaldaTec on the first rule broken. If no row matches the keys, nothing is checked
+        /// CustomException on the first rule broken. If no row matches the keys, nothing is checked
         /// and no error is raised.
         /// </summary>
         public void ValidateSettlement(SettlementEntryILDataModel record, OracleCommand command)
@@ -68,13 +68,13 @@ namespace FenleRex.WelneLix.Services.GLAS
                 // These checks run before any conversion, so a missing column gives a named error
                 // rather than a conversion failure.
                 if (dr["PMD_REF_NO"] == DBNull.Value)
-                    throw new JaldaTec("PMD Not Found on Settlement");
+                    throw new CustomException("PMD Not Found on Settlement");
 
                 if (dr["SETT_TYPE"] == DBNull.Value || String.IsNullOrEmpty(dr["SETT_TYPE"].ToString()))
-                    throw new JaldaTec("Settlement Type Not Found on Settlement");
+                    throw new CustomException("Settlement Type Not Found on Settlement");
 
                 if (dr["SETT_AMOUNT"] == DBNull.Value || string.IsNullOrEmpty(dr["SETT_AMOUNT"].ToString()))
-                    throw new JaldaTec("Settlement Amount Not Found on Settlement");
+                    throw new CustomException("Settlement Amount Not Found on Settlement");
 
                 string PMD_REF_NO = dr["PMD_REF_NO"].ToString();
                 // Convert throws FormatException if SETT_TYPE holds non-numeric text; only null
@@ -94,24 +94,24 @@ namespace FenleRex.WelneLix.Services.GLAS
                 // that suspense.
                 if (docr.IsPolicy && (SETT_TYPE == ProjectGlobalValues.SETTLEMENT_TYPE_REGULAR_PROPOSAL_SUSPENSE || SETT_TYPE == ProjectGlobalValues.SETTLEMENT_TYPE_ADHOC_PROPOSAL_SUSPENSE))
                 {
-                    throw new JaldaTec("cannot select Proposal settlement type on Policy");
+                    throw new CustomException("cannot select Proposal settlement type on Policy");
                 }
                 if (docr.IsQuotation && (SETT_TYPE == ProjectGlobalValues.SETTLEMENT_TYPE_REGULAR_PMD_SUSPENSE || SETT_TYPE == ProjectGlobalValues.SETTLEMENT_TYPE_ADHOC_PMD_SUSPENSE))
                 {
-                    throw new JaldaTec("cannot select Policy settlement type on Proposal");
+                    throw new CustomException("cannot select Policy settlement type on Proposal");
                 }
 
                 // The settlement may equal the available suspense but not exceed it; e.g. 500
                 // against a suspense of 500 passes, 500.01 fails.
                 if (SETT_TYPE == ProjectGlobalValues.SETTLEMENT_TYPE_REGULAR_PMD_SUSPENSE && SETT_AMOUNT > docr.SuspenseAmountRegular)
-                    throw new JaldaTec("Settlement Amount (" + SETT_AMOUNT.ToString() + ") must be less than or equal to Regular Suspense (" + docr.SuspenseAmountRegular.ToString() + ")");
+                    throw new CustomException("Settlement Amount (" + SETT_AMOUNT.ToString() + ") must be less than or equal to Regular Suspense (" + docr.SuspenseAmountRegular.ToString() + ")");
                 if (SETT_TYPE == ProjectGlobalValues.SETTLEMENT_TYPE_REGULAR_PROPOSAL_SUSPENSE && SETT_AMOUNT > docrp.SuspenseAmountRegular)
-                    throw new JaldaTec("Settlement Amount (" + SETT_AMOUNT.ToString() + ") must be less than or equal to Proposal Regular Suspense (" + docrp.SuspenseAmountRegular.ToString() + ")");
+                    throw new CustomException("Settlement Amount (" + SETT_AMOUNT.ToString() + ") must be less than or equal to Proposal Regular Suspense (" + docrp.SuspenseAmountRegular.ToString() + ")");
 
                 if (SETT_TYPE == ProjectGlobalValues.SETTLEMENT_TYPE_ADHOC_PMD_SUSPENSE && SETT_AMOUNT > docr.SuspenseAmountTopUp)
-                    throw new JaldaTec("Settlement Amount (" + SETT_AMOUNT.ToString() + ") must be less than or equal to Adhoc Suspense (" + docr.SuspenseAmountTopUp.ToString() + ")");
+                    throw new CustomException("Settlement Amount (" + SETT_AMOUNT.ToString() + ") must be less than or equal to Adhoc Suspense (" + docr.SuspenseAmountTopUp.ToString() + ")");
                 if (SETT_TYPE == ProjectGlobalValues.SETTLEMENT_TYPE_ADHOC_PROPOSAL_SUSPENSE && SETT_AMOUNT > docrp.SuspenseAmountTopUp)
-                    throw new JaldaTec("Settlement Amount (" + SETT_AMOUNT.ToString() + ") must be less than or equal to Proposal Adhoc Suspense (" + docrp.SuspenseAmountTopUp.ToString() + ")");
+                    throw new CustomException("Settlement Amount (" + SETT_AMOUNT.ToString() + ") must be less than or equal to Proposal Adhoc Suspense (" + docrp.SuspenseAmountTopUp.ToString() + ")");
             }
         }
 

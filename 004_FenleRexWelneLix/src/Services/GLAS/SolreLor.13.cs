@@ -302,12 +302,12 @@ namespace FenleRex.WelneLix.Services.GLAS
                 }
 
                 if (dr["Smoker Type"]?.ToString() == "" || dr["Smoker Type"]?.ToString() == null) {
-                    throw new JaldaTec("Can not insert null in smoker type for " + dr["First Name"].ToString());
+                    throw new CustomException("Can not insert null in smoker type for " + dr["First Name"].ToString());
                 }
                 var CNICVal = dr["CNIC No"].ToString();
                 if (string.IsNullOrEmpty(CNICVal))
                 {
-                    throw new JaldaTec("Can not insert null in CNIC for " + dr["First Name"].ToString());
+                    throw new CustomException("Can not insert null in CNIC for " + dr["First Name"].ToString());
                 }
 
 
@@ -355,12 +355,12 @@ namespace FenleRex.WelneLix.Services.GLAS
                         }
                         else
                         {
-                            throw new JaldaTec("Cert id not found");
+                            throw new CustomException("Cert id not found");
                         }
                     }
                     else
                     {
-                        throw new JaldaTec("Cert id can't be null");
+                        throw new CustomException("Cert id can't be null");
                     }
                 }
                 else
@@ -370,7 +370,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                     if (!string.IsNullOrEmpty(InsuredObj.CNICNo))
                     {
                         if (alreadyUploadedCNICNos.Contains(InsuredObj.CNICNo))
-                            throw new JaldaTec("Duplicate CNIC No. " + InsuredObj.CNICNo + " found ");
+                            throw new CustomException("Duplicate CNIC No. " + InsuredObj.CNICNo + " found ");
                         alreadyUploadedCNICNos.Add(InsuredObj.CNICNo);
                     }
                    
@@ -378,7 +378,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
                 if (string.IsNullOrEmpty(InsuredObj.ItemBranchId))
                 {
-                    throw new JaldaTec("Branch Code Not be Null");
+                    throw new CustomException("Branch Code Not be Null");
                 }
 
                
@@ -437,12 +437,12 @@ namespace FenleRex.WelneLix.Services.GLAS
                 // and any age above 0 is then rejected.
                 if (InsuredObj.ITEM_AGE > PlanMaxValue && !record.IsAlteration)
                 {
-                    throw new JaldaTec("Member Age Greater Than Limit");
+                    throw new CustomException("Member Age Greater Than Limit");
                 }
 
                 if (InsuredObj.ITEM_AGE > PlanMaxValue && record.IsAlteration && record.IsAlterationTypeAdditionOfInsuredPerson)
                 {
-                    throw new JaldaTec("Member Age Greater Than Limit");
+                    throw new CustomException("Member Age Greater Than Limit");
                 }
 
 
@@ -606,17 +606,17 @@ namespace FenleRex.WelneLix.Services.GLAS
                 // Every cell of the row is checked for DBNull before use, so a blank Age To,
                 // Gender, Relation or contribution fails the whole upload rather than inserting a
                 // partial band.
-                if (dt.Rows[i][0] == DBNull.Value) throw new JaldaTec("Age To not found");
+                if (dt.Rows[i][0] == DBNull.Value) throw new CustomException("Age To not found");
                 AgeTo = dt.Rows[i][0].ToString().Trim();
 
-                if (dt.Rows[i][1] == DBNull.Value) throw new JaldaTec("Gender not found");
+                if (dt.Rows[i][1] == DBNull.Value) throw new CustomException("Gender not found");
                 Gender = dt.Rows[i][1].ToString().Trim();
 
 
-                if (dt.Rows[i][2] == DBNull.Value) throw new JaldaTec("Relation not found");
+                if (dt.Rows[i][2] == DBNull.Value) throw new CustomException("Relation not found");
                 Relation = dt.Rows[i][2].ToString().Trim();
 
-                if (dt.Rows[i][3] == DBNull.Value) throw new JaldaTec("Benefit Contribution not found");
+                if (dt.Rows[i][3] == DBNull.Value) throw new CustomException("Benefit Contribution not found");
                 BenContribution = dt.Rows[i][3].ToString().Trim().ToDouble(); ;
                 // The Wakala and commission lookups run once per row, and inside the same command,
                 // so they see the document state of this upload.
@@ -717,14 +717,14 @@ namespace FenleRex.WelneLix.Services.GLAS
             for (var i = 0; i < dt.Rows.Count; i++)
             {
 
-                if (dt.Rows[i][0] == DBNull.Value) throw new JaldaTec("Branch Code not found");
+                if (dt.Rows[i][0] == DBNull.Value) throw new CustomException("Branch Code not found");
                 BranchCode = dt.Rows[i][0].ToString().Trim();
 
-                if (dt.Rows[i][1] == DBNull.Value) throw new JaldaTec("Discount % not found");
+                if (dt.Rows[i][1] == DBNull.Value) throw new CustomException("Discount % not found");
                 SpecialDiscount = dt.Rows[i][1].ToString().Trim();
 
 
-                if (dt.Rows[i][2] == DBNull.Value) throw new JaldaTec("Discount amount not found");
+                if (dt.Rows[i][2] == DBNull.Value) throw new CustomException("Discount amount not found");
                 SpeciaDiscountAmount = dt.Rows[i][2].ToString().Trim();
 
                 List<OracleParameter> Params = Docrecord.GetWhereParamsList;

@@ -63,26 +63,26 @@ namespace FenleRex.WelneLix.Services.GLAS
                 detailCode++;
 
                 if (dt.Rows[j][(0)]== DBNull.Value)
-                { throw new JaldaTec("Plan Code not found"); }
+                { throw new CustomException("Plan Code not found"); }
                 record.PlanCode = dt.Rows[j][(0)].ToString().Trim();
 
                 if (dt.Rows[j][(1)] == DBNull.Value)
-                { throw new JaldaTec("Benefit Code not found"); }
+                { throw new CustomException("Benefit Code not found"); }
                 record.GHBenefitCode = dt.Rows[j][(1)].ToString().Trim();
 
                 if (dt.Rows[j][(2)] == DBNull.Value)
-                { throw new JaldaTec("Age To not found"); }
+                { throw new CustomException("Age To not found"); }
                 benefitAgeTo = dt.Rows[j][(2)].ToString().Trim();
                 if (dt.Rows[j][(3)] == DBNull.Value)
-                { throw new JaldaTec("Gender not found"); }
+                { throw new CustomException("Gender not found"); }
                 benefitGender = dt.Rows[j][(3)].ToString().Trim();
 
                 if (dt.Rows[j][(4)] == DBNull.Value)
-                { throw new JaldaTec("Relation not found"); }
+                { throw new CustomException("Relation not found"); }
                 benefitRelation = dt.Rows[j][(4)].ToString().Trim();
 
                 if (dt.Rows[j][(5)] == DBNull.Value)
-                { throw new JaldaTec("Benefit Contribution not found"); }
+                { throw new CustomException("Benefit Contribution not found"); }
                 benefitContribution = dt.Rows[j][(5)].ToString().Trim().ToDouble();
 
                 wakalaAmount = GetWakalaAmount(record, benefitContribution, command);
@@ -280,7 +280,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                         }
                         else
                         {
-                            throw new JaldaTec("Can not insert null in Date of Birth for " + rowValue["First Name"].ToString());
+                            throw new CustomException("Can not insert null in Date of Birth for " + rowValue["First Name"].ToString());
                         }
 
                         string CNICIssueDateStr = rowValue["CNIC Issue Date"]?.ToString();
@@ -303,7 +303,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                         string cnicNo = rowValue["CNIC"].ToString();
                         if (string.IsNullOrEmpty(cnicNo))
                         {
-                            throw new JaldaTec("Can not insert null in CNIC for " + rowValue["First Name"].ToString());
+                            throw new CustomException("Can not insert null in CNIC for " + rowValue["First Name"].ToString());
                         }
                         int SelfRelationCode = DocHeaderUtility.GetRelationCodeForSelfRelation(cols.ORG_ID.ToString(), command);
                         InsuredPersonDataModel obj = new InsuredPersonDataModel()
@@ -384,10 +384,10 @@ namespace FenleRex.WelneLix.Services.GLAS
                                     if (insuredCalculationService.isAlreadyEnteredItem(csertid, docHeader, command))
                                     { obj.ITEM_NO = Convert.ToInt32(csertid); }
                                     else
-                                    { throw new JaldaTec("Cert id not found"); }
+                                    { throw new CustomException("Cert id not found"); }
                                 }
                                 else
-                                { throw new JaldaTec("Cert id can't be null"); }
+                                { throw new CustomException("Cert id can't be null"); }
                                
                             }
                             else
@@ -395,7 +395,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                                 if (!string.IsNullOrEmpty(obj.CNICNo))
                                 {
                                     if (insuredCNIC.Contains(obj.CNICNo))
-                                        throw new JaldaTec("Duplicate CNIC No. " + obj.CNICNo + " found ");
+                                        throw new CustomException("Duplicate CNIC No. " + obj.CNICNo + " found ");
                                     else
                                         insuredCNIC.Add(obj.CNICNo);
                                 }

@@ -51,7 +51,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             // which the later queries and inserts for this document use.
             if (!OpenPolicyMonth.IsValidNumber())
             {
-                throw new JaldaTec("No Open Policy Month found. Please open Policy Month.");
+                throw new CustomException("No Open Policy Month found. Please open Policy Month.");
 
             }
             documentHeaderModel.MonthId = OpenPolicyMonth.ToString() ?? "";
@@ -109,12 +109,12 @@ namespace FenleRex.WelneLix.Services.GLAS
                 // first name still fails here if either is empty.
                 if (string.IsNullOrEmpty(SmokerType))
                 {
-                    throw new JaldaTec("Can not insert null in smoker type for " + row["First Name"].ToString());
+                    throw new CustomException("Can not insert null in smoker type for " + row["First Name"].ToString());
                 }
                 var CNIC = row["CNIC No"].ToString();
                 if (string.IsNullOrEmpty(CNIC))
                 {
-                    throw new JaldaTec("Can not insert null in CNIC for " + row["First Name"].ToString());
+                    throw new CustomException("Can not insert null in CNIC for " + row["First Name"].ToString());
                 }
                 // "NA" means the CNIC has no item in this month yet. Any other value is the item
                 // number to reuse for that member.
@@ -156,13 +156,13 @@ namespace FenleRex.WelneLix.Services.GLAS
                     // alreadyList starts with the CNICs already entered for the month. A CNIC
                     // found there, or seen earlier in this file, stops the whole upload.
                     if (alreadyList.Contains(person.CNICNo))
-                        throw new JaldaTec("Duplicate CNIC No. " + person.CNICNo + " found in the same month.");
+                        throw new CustomException("Duplicate CNIC No. " + person.CNICNo + " found in the same month.");
                     else
                         alreadyList.Add(person.CNICNo);
                 }
                 if (string.IsNullOrEmpty( person.ItemBranchId))
                 {
-                    throw new JaldaTec("Branch Code Not be Null");
+                    throw new CustomException("Branch Code Not be Null");
                 }
                 // The age date depends on the case. A new policy uses the commencement date. A
                 // member added by alteration uses the effective date. Any other alteration keeps
@@ -221,11 +221,11 @@ namespace FenleRex.WelneLix.Services.GLAS
                 // only. Other alterations keep existing members whatever their age.
                 if (person.ITEM_AGE > MaxAgeLimit && !documentHeaderModel.IsAlteration)
                 {
-                    throw new JaldaTec("Member Age Greater Than Limit");
+                    throw new CustomException("Member Age Greater Than Limit");
                 }
                 else if (person.ITEM_AGE > MaxAgeLimit && documentHeaderModel.IsAlteration && documentHeaderModel.IsAlterationTypeAdditionOfInsuredPerson)
                 {
-                    throw new JaldaTec("Member Age Greater Than Limit");
+                    throw new CustomException("Member Age Greater Than Limit");
                 }
 
 
@@ -323,7 +323,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             // another organization is rejected before anything is deleted.
             if (!string.Equals(fileOrgId, (OrgId ?? "").Trim(), StringComparison.Ordinal))
             {
-                throw new JaldaTec("Organization in the file does not match the current organization");
+                throw new CustomException("Organization in the file does not match the current organization");
             }
             applicationId = dt.Rows[0][1].ToString().Trim();
             setupId = dt.Rows[0][2].ToString().Trim();  
@@ -356,7 +356,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 // the rows of this file, not those already in the table.
                 if(nonDupList.Contains(Abbreviation) && AppendRecords == true)
                 {
-                    throw new JaldaTec("Abbreviation repeated");
+                    throw new CustomException("Abbreviation repeated");
                 }
                 nonDupList.Add(Abbreviation);
                 // RowCounter is 1-based here and set from the row index, not accumulated.

@@ -98,7 +98,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 String debitBaseCurr = dt.Rows[i][17].ToString().Trim() != "" ? dt.Rows[i][17].ToString() : "0",
                     creditBaseCurr = dt.Rows[i][18].ToString().Trim() != "" ? dt.Rows[i][18].ToString() : "0";
                 if (debitBaseCurr == "0" && creditBaseCurr == "0")
-                    throw new FenleRex.DordaTia.Utils.JaldaTec("Debit And Credit Both Value Should Not Be 0");
+                    throw new FenleRex.DordaTia.Utils.CustomException("Debit And Credit Both Value Should Not Be 0");
 
                 String InstrumentType = dt.Rows[i][14].ToString().Trim(),
                          InstrumentNumber = dt.Rows[i][15].ToString().Trim(),
@@ -142,7 +142,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
                 if (String.IsNullOrEmpty(detailCoaCode))
                 {
-                    throw new FenleRex.DordaTia.Utils.JaldaTec("Please check that cost center is empty");
+                    throw new FenleRex.DordaTia.Utils.CustomException("Please check that cost center is empty");
                 }
                 if (!String.IsNullOrEmpty(detailCoaCode))
                 {
@@ -151,7 +151,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                         DataTable dataIsshown = ExecuteSelect("SELECT * FROM TK_COST_CENTER_SETUP_T WHERE COST_CENTER_CODE LIKE '%' || :COST_CENTER_CODE || '%'", new OracleParameter("COST_CENTER_CODE", detailCoaCode), command);
                         if (dataIsshown.Rows.Count == 0)
                         {
-                            throw new FenleRex.DordaTia.Utils.JaldaTec("Please check Cost Center value");
+                            throw new FenleRex.DordaTia.Utils.CustomException("Please check Cost Center value");
                         }
                     
                    }

@@ -164,7 +164,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                     string DepTotAdv = dt.Rows[i][10].ToString().Trim() != "" ? dt.Rows[i][10].ToString() : "0";
                     string WLAccCode = dt.Rows[i][11].ToString().Trim() != "" ? dt.Rows[i][11].ToString() : "0";
                     if (DepTotAdv == "0" && WLAccCode == "0")
-                        throw new JaldaTec("Debit And Credit Both Value Should Not Be 0"); //show error message
+                        throw new CustomException("Debit And Credit Both Value Should Not Be 0"); //show error message
 
                     string InsType = dt.Rows[i][12].ToString().Trim();
                     string InsNo = dt.Rows[i][13].ToString().Trim();
@@ -371,7 +371,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                     if (!string.IsNullOrEmpty(SL_CODE))
                     {
                         if (SL_DEP_TOT_ADV == "0" && SL_WL_ACC_CODE == "0")
-                            throw new JaldaTec("SL Debit And SL Credit Both Value Should Not Be 0");
+                            throw new CustomException("SL Debit And SL Credit Both Value Should Not Be 0");
                     }
 
                     List<OracleParameter> parms_sl_detail = new List<OracleParameter>();
@@ -438,7 +438,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 {
                     // Cost center, BU and location are all required, and one missing field stops
                     // the whole import.
-                    throw new JaldaTec("Cost Center Code Or BU  Or Location Is Empty !");
+                    throw new CustomException("Cost Center Code Or BU  Or Location Is Empty !");
                 }
             }
         }

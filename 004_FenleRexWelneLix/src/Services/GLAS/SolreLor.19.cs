@@ -82,7 +82,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 string Debit = (dt.Rows[i][4].ToString().Trim() != "" ? dt.Rows[i][4].ToString() : "0");
                 string Credit = dt.Rows[i][5].ToString().Trim() != "" ? dt.Rows[i][5].ToString() : "0";
                 if(Debit == "0" && Credit == "0")
-                    throw new JaldaTec("Debit And Credit Both Value Should Not Be 0");
+                    throw new CustomException("Debit And Credit Both Value Should Not Be 0");
 
                 // The currency is fixed and the rate is 1, so the foreign amounts below always
                 // equal the base amounts.
@@ -131,7 +131,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
                 if (string.IsNullOrEmpty(CostCenter))
                 {
-                    throw new JaldaTec("Please check that cost center is empty");
+                    throw new CustomException("Please check that cost center is empty");
                 }
 
                 if(!string.IsNullOrEmpty(CostCenter))
@@ -143,7 +143,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
                     if (dtSlType.Rows.Count==0)
                     {
-                        throw new JaldaTec("Please check Cost Center value");
+                        throw new CustomException("Please check Cost Center value");
                     }
                 }
                 // A detail line is written only when both SL type and SL code are empty. A
@@ -341,7 +341,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 // The message uses the zero-based index i, while RowCounter holds i + 1.
                 if (string.IsNullOrEmpty(SlType) || string.IsNullOrEmpty(SlCode))
                 {
-                    throw new JaldaTec("SL Type Or SL Code Not Found In Advice SL Sheet at Row:'" + i.ToString());
+                    throw new CustomException("SL Type Or SL Code Not Found In Advice SL Sheet at Row:'" + i.ToString());
                 }
 
                 StringBuilder condition = new StringBuilder(" where ORG_ID = :ORG_ID")

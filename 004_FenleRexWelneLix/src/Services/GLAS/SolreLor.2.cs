@@ -443,10 +443,10 @@ namespace FenleRex.WelneLix.Services.GLAS
                 // carries a bank code. The exception is thrown before anything is deleted, so a
                 // refused upload leaves every bank table untouched.
                 if (RecordFoundInBank("GLAS_DOC_CLIENT_BANK_T", Params, command))
-                    throw new JaldaTec("Record Found in Transaction, Unable to Overwrite");
+                    throw new CustomException("Record Found in Transaction, Unable to Overwrite");
 
                 if (RecordFoundInBank("IL_DOC_CLIENT_BANK_T", Params, command))
-                    throw new JaldaTec("Record Found in Transaction, Unable to Overwrite");
+                    throw new CustomException("Record Found in Transaction, Unable to Overwrite");
 
 
                 // These deletes run only after both checks above have passed. All of them share

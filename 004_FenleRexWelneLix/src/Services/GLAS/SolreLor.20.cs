@@ -385,7 +385,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             {
                 FenleRex.DordaTia.Utils.LogHelper.WriteError(e);
 
-                throw new JaldaTec("Error.. " + e.Message);
+                throw new CustomException("Error.. " + e.Message);
             }
         }
 

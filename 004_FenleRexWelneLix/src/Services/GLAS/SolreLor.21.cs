@@ -93,7 +93,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 }
                 else
                 {
-                    throw new DordaTia.Utils.JaldaTec("Drawn Bank Not Found");
+                    throw new DordaTia.Utils.CustomException("Drawn Bank Not Found");
                 }
                 string bankRef = branchCode.Rows[0][0].ToString().Trim();
                 string branchRef = branchCode.Rows[0][1].ToString().Trim();
@@ -129,7 +129,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 }               
                 else
                 {
-                    throw new JaldaTec("Invalid Documment No: " + policyNo);
+                    throw new CustomException("Invalid Documment No: " + policyNo);
                 }
 
                 DocumentHeaderModel doc = new InsuredItemsUploadService().GetDocObj(Convert.ToInt32(OrgId), Convert.ToInt32(branchId), appId);
@@ -157,7 +157,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
                         if (dtBankAccount.Rows.Count > 1)
                         {
-                            throw new JaldaTec("Multiple Account Code Found Against Branch Code: " + branchRef + "..Please Enter Manually in Excel");
+                            throw new CustomException("Multiple Account Code Found Against Branch Code: " + branchRef + "..Please Enter Manually in Excel");
                         }
                         else
                         {
@@ -285,7 +285,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 }
                 else
                 {
-                    throw new JaldaTec("DOC REFERENCE KEY Not Found For The Selected Policy");
+                    throw new CustomException("DOC REFERENCE KEY Not Found For The Selected Policy");
                 }
             }
         }

@@ -516,7 +516,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 // A blank branch name aborts the upload at this row. Rows inserted earlier on the
                 // same command are undone only if the caller rolls back.
                 if (string.IsNullOrEmpty(PARTNER_BRANCH_NAME))
-                    throw new JaldaTec("Branch Name is mandatory,please enter");
+                    throw new CustomException("Branch Name is mandatory,please enter");
                 string ORG_BRANCH_ID = dt.Rows[i][2].ToString();
                 string EXTRA_INFORMATION = dt.Rows[i][3].ToString();
                 string AGENCY_BRANCH_ID = dt.Rows[i][4].ToString();

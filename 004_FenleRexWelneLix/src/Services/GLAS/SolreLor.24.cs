@@ -231,7 +231,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                                 // flagging the single line.
                                 if (string.IsNullOrEmpty(PaymentMode))
                                 {
-                                    throw new JaldaTec("Payment mode is mandatory,please enter");
+                                    throw new CustomException("Payment mode is mandatory,please enter");
 
                                 }
 
@@ -348,7 +348,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                         }
                         else
                         {
-                            throw new JaldaTec("Please fill instrument number");
+                            throw new CustomException("Please fill instrument number");
 
                         }
                     }

@@ -269,7 +269,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
                         // The first duplicate throws and ends the loop, so no later rows are
                         // processed.
-                        throw new JaldaTec("Record with CNIC: " + CNIC + " already exists.");
+                        throw new CustomException("Record with CNIC: " + CNIC + " already exists.");
                     }
                 }
             }
@@ -328,7 +328,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 // Already Exists". Any other error is rethrown with its original stack.
                 if (ex.Message.Contains("ORA-00001"))
                 {
-                    throw new JaldaTec("Record Already Exists");
+                    throw new CustomException("Record Already Exists");
                 }
                 else
                 {

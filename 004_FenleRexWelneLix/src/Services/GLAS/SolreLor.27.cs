@@ -649,7 +649,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             // connection is opened.
             if (model.SheetName != null && model.SheetName.IndexOfAny(new[] { '[', ']' }) >= 0)
             {
-                throw new JaldaTec("Invalid sheet name: " + model.SheetName);
+                throw new CustomException("Invalid sheet name: " + model.SheetName);
             }
             dt = ExcelSheetReader.ReadSheetFromOleDb(conString, model.SheetName);
 
@@ -751,7 +751,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 // RowCounter is an instance field that the import routines update. Reusing one
                 // service instance carries the last value into the next upload's message.
                 LogHelper.WriteError("Error.. in Sheet: " + CurrentSheetName + " at Row No:" + RowCounter + " " + ex.Message);
-                throw new JaldaTec("Error.. in Sheet: " + CurrentSheetName + " at Row No:" + RowCounter + " " + ex.Message);
+                throw new CustomException("Error.. in Sheet: " + CurrentSheetName + " at Row No:" + RowCounter + " " + ex.Message);
 
             }
         }
@@ -813,7 +813,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                     {
                         if (String.IsNullOrEmpty(Values[1].ToString()))
                         {
-                            throw new JaldaTec(Values[0].ToString() + " is empty while it is mandatory");
+                            throw new CustomException(Values[0].ToString() + " is empty while it is mandatory");
                         }
                     }
                     if (!String.IsNullOrEmpty(Values[1].ToString()))
@@ -827,14 +827,14 @@ namespace FenleRex.WelneLix.Services.GLAS
                                 DataTable dt1 = DB.ExecuteQuery("SELECT * FROM BUSINESS_UNIT_T WHERE BU_REF = '" + dimensionValue + "' ", command);
                                 if (dt1.Rows.Count == 0)
                                 {
-                                    throw new JaldaTec("Please check BU value");
+                                    throw new CustomException("Please check BU value");
                                 }
                                 break;
                             case "LOB":
                                 DataTable dt2 = DB.ExecuteQuery("SELECT * FROM  LINE_OF_BUSINESS_T WHERE LOB_REF ='" + dimensionValue + "'", command);
                                 if (dt2.Rows.Count == 0)
                                 {
-                                    throw new JaldaTec("Please check LOB value");
+                                    throw new CustomException("Please check LOB value");
                                 }
                                 break;
                             case "LOCATION":
@@ -843,28 +843,28 @@ namespace FenleRex.WelneLix.Services.GLAS
                                 DataTable dt3 = DB.ExecuteQuery("SELECT * FROM  GL_SUBLEDGER_ACCOUNTS WHERE SL_CODE='" + dimensionValue + "'", command);
                                 if (dt3.Rows.Count == 0)
                                 {
-                                    throw new JaldaTec("Please check Location value");
+                                    throw new CustomException("Please check Location value");
                                 }
                                 break;
                             case "EMPLOYEE":
                                 DataTable dt4 = DB.ExecuteQuery("SELECT * FROM  GL_SUBLEDGER_ACCOUNTS WHERE SL_CODE ='" + dimensionValue + "'", command);
                                 if (dt4.Rows.Count == 0)
                                 {
-                                    throw new JaldaTec("Please check Employee value");
+                                    throw new CustomException("Please check Employee value");
                                 }
                                 break;
                             case "CHANNEL":
                                 DataTable dt5 = DB.ExecuteQuery("SELECT * FROM  AM_DISTRIBUTION_CHANNEL_T WHERE CHANNEL_SHORT_CODE = '" + dimensionValue + "'", command);
                                 if (dt5.Rows.Count == 0)
                                 {
-                                    throw new JaldaTec("Please check Channel value");
+                                    throw new CustomException("Please check Channel value");
                                 }
                                 break;
                             case "AGENT":
                                 DataTable dt6 = DB.ExecuteQuery("SELECT * FROM  AM_AGENT_T WHERE AGENT_CODE = '" + dimensionValue + "'", command);
                                 if (dt6.Rows.Count == 0)
                                 {
-                                    throw new JaldaTec("Please check Agent value");
+                                    throw new CustomException("Please check Agent value");
                                 }
                                 break;
 

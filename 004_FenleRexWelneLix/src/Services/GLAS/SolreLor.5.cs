@@ -268,12 +268,12 @@ namespace FenleRex.WelneLix.Services.GLAS
                 // check.
                 if (dt.Rows[i][1] == System.DBNull.Value)
                 {
-                    throw new JaldaTec("Fund Abbreviation not found");
+                    throw new CustomException("Fund Abbreviation not found");
                 }
 
                 if (dt.Rows[i][0] == System.DBNull.Value)
                 {
-                    throw new JaldaTec("Fund Description not found");
+                    throw new CustomException("Fund Description not found");
                 }
 
                 string Description = dt.Rows[i][0].ToString();
@@ -351,7 +351,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                     }
                     else
                     {
-                        throw new JaldaTec("Not a valid abbreviation");
+                        throw new CustomException("Not a valid abbreviation");
                     }
 
 
@@ -404,7 +404,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             int duplicateTransDateCount = System.Convert.ToInt32(DB.ExecuteQuery(ValidateTransDateQry, ValidateParams, command).Rows[0][0].ToString());
 
             if (duplicateTransDateCount > 0)
-                throw new JaldaTec("Transaction Date '" + TransactionDate + "' Already added");
+                throw new CustomException("Transaction Date '" + TransactionDate + "' Already added");
 
         }
 
@@ -608,7 +608,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 // names stop the upload here.
                 if (string.IsNullOrEmpty(CountryDesc))
                 {
-                    throw new JaldaTec("Country name not found.");
+                    throw new CustomException("Country name not found.");
                 }
 
                 string Active = dt.Rows[i][1].ToString();
@@ -647,7 +647,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             DataTable dt = DB.ExecuteQuery(Query, QueryParams, command);
             if (dt.Rows.Count > 0)
             {
-                throw new JaldaTec("Country Exists with Description: " + CountryDesc);
+                throw new CustomException("Country Exists with Description: " + CountryDesc);
             }
         }
 

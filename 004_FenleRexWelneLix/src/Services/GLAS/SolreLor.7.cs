@@ -430,7 +430,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         #endregion
 
         /// <summary>
-        /// Throws JaldaTec if any loss type with this exact title exists for the org and
+        /// Throws CustomException if any loss type with this exact title exists for the org and
         /// application, and returns normally otherwise.
         /// </summary>
         public void CheckForDuplicateTitle(string OrgId, string ApplicationId, string Title, OracleCommand command)
@@ -442,7 +442,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             DataTable dt = DB.ExecuteQuery(strCountQry, countParams, command);
             if (Convert.ToInt32(dt.Rows[0][0].ToString()) > 0)
             {
-                throw new FenleRex.DordaTia.Utils.JaldaTec("The title already exists. Please enter some other title.");
+                throw new FenleRex.DordaTia.Utils.CustomException("The title already exists. Please enter some other title.");
             }
         }
 

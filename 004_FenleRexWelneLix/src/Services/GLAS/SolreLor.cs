@@ -111,12 +111,12 @@ namespace FenleRex.WelneLix.Services.GLAS
                     var validateQry = new StringBuilder("select 'y' from GL_ADVICE_SUB_LEDGER_T ").Append(whereCondForSubLedger);
                     if (DB.ExecuteQuery(validateQry.ToString(), command).Rows.Count > 0)
                     {
-                        throw new FenleRex.DordaTia.Utils.JaldaTec("Unable to Overwrite, Records found in Advice with Subledger Type: " + SL_TYPE + " Code: " + SL_CODE);
+                        throw new FenleRex.DordaTia.Utils.CustomException("Unable to Overwrite, Records found in Advice with Subledger Type: " + SL_TYPE + " Code: " + SL_CODE);
                     }
                     validateQry = new StringBuilder("select 'y' from GL_SUB_LEDGER_DETAIL_T ").Append(whereCondForSubLedger);
                     if (DB.ExecuteQuery(validateQry.ToString(), command).Rows.Count > 0)
                     {
-                        throw new FenleRex.DordaTia.Utils.JaldaTec("Unable to Overwrite, Records found in Voucher with Subledger Type: " + SL_TYPE + " Code: " + SL_CODE);
+                        throw new FenleRex.DordaTia.Utils.CustomException("Unable to Overwrite, Records found in Voucher with Subledger Type: " + SL_TYPE + " Code: " + SL_CODE);
                     }
 
                     query = new StringBuilder("delete from GL_SUBLEDGER_ACCOUNTS ").Append(whereCondForSubLedger);

@@ -99,7 +99,7 @@ namespace FenleRex.WelneLix.Services.GLApp {
 
             DataTable dt = DB.ExecuteQuery(Query, parameters, command);
             if (dt.Rows.Count == 0)
-                throw new JaldaTec("Target Voucher Type Not Found");
+                throw new CustomException("Target Voucher Type Not Found");
             return dt.Rows[0]["TARGET_VOUCHER_TYPE"].ToString();
 
         }
@@ -155,7 +155,7 @@ namespace FenleRex.WelneLix.Services.GLApp {
 
              foreach (DataRow dr in dt_DocInfo.Rows) {
                  if (dr[VariableName] == DBNull.Value || string.IsNullOrEmpty(dr[VariableName].ToString()))
-                     throw new JaldaTec("Value not found in Document Query for: " + VariableName);
+                     throw new CustomException("Value not found in Document Query for: " + VariableName);
                  Val = dr[VariableName].ToString();
              }
 
@@ -285,7 +285,7 @@ namespace FenleRex.WelneLix.Services.GLApp {
             DataTable dt = DB.ExecuteQuery(AdviceTypeCheckQeury, AdviceTypeParameters, transaction);
             if (dt.Rows.Count == 0)
             {
-                 throw new JaldaTec("Advice Type " + Matrix.ADVICE_CODE + " not found for Matrix: " + Matrix.MATRIX_ID);
+                 throw new CustomException("Advice Type " + Matrix.ADVICE_CODE + " not found for Matrix: " + Matrix.MATRIX_ID);
               
             }
 
@@ -338,7 +338,7 @@ namespace FenleRex.WelneLix.Services.GLApp {
                 // the whole advice.
                 string CURRENCY_CODE = GetValueFromDocInfo(dt_DocInfo, "currency_code");
                 if (string.IsNullOrEmpty(CURRENCY_CODE))
-                    throw new JaldaTec("Currency not found");
+                    throw new CustomException("Currency not found");
                 string BASE_CURRENCY_CODE = GetValueFromDocInfo(dt_DocInfo, "base_currency_code");
                 // The rate stays 1 when the document currency equals the base currency or the base
                 // currency is empty. Only a differing base currency causes exchange_rate to be
@@ -347,7 +347,7 @@ namespace FenleRex.WelneLix.Services.GLApp {
                 if (!string.IsNullOrEmpty(CURRENCY_CODE) && !string.IsNullOrEmpty(BASE_CURRENCY_CODE) && CURRENCY_CODE != BASE_CURRENCY_CODE)
                     EXCHANGE_RATE = GetValueFromDocInfo(dt_DocInfo, "exchange_rate");
                 if (string.IsNullOrEmpty(EXCHANGE_RATE))
-                    throw new JaldaTec("Exchange Rate not found");
+                    throw new CustomException("Exchange Rate not found");
 
                 double DEBIT_BASE_CURR = 0;
                 double CREDIT_BASE_CURR = 0;
@@ -470,13 +470,13 @@ namespace FenleRex.WelneLix.Services.GLApp {
                 string DOCUMENT_REFERENCE_NO = RefKey;
                 string CURRENCY_CODE = GetValueFromDocInfo(dt_DocInfo, "currency_code");
                 if (string.IsNullOrEmpty(CURRENCY_CODE))
-                    throw new JaldaTec("Currency not found");
+                    throw new CustomException("Currency not found");
                 string BASE_CURRENCY_CODE = GetValueFromDocInfo(dt_DocInfo, "base_currency_code");
                 string EXCHANGE_RATE = "1";
                 if (!string.IsNullOrEmpty(CURRENCY_CODE) && !string.IsNullOrEmpty(BASE_CURRENCY_CODE) && CURRENCY_CODE != BASE_CURRENCY_CODE)
                     EXCHANGE_RATE = GetValueFromDocInfo(dt_DocInfo, "exchange_rate");
                 if (string.IsNullOrEmpty(EXCHANGE_RATE))
-                    throw new JaldaTec("Exchange Rate not found");
+                    throw new CustomException("Exchange Rate not found");
 
                 // A variable flagged as subledger expands into one line per entry in
                 // VARIABLE_VALUES_FOR_SL. Each entry brings its own type, code and amount. SL_TYPE
@@ -776,7 +776,7 @@ namespace FenleRex.WelneLix.Services.GLApp {
 
             if (dt_TargetVoucher.Rows.Count == 0)
             {
-                 throw new JaldaTec("Voucher Type " + TargetVoucherType + " not found in Voucher Type Setup");
+                 throw new CustomException("Voucher Type " + TargetVoucherType + " not found in Voucher Type Setup");
             }
 
             // Only the creator and verifier are refreshed from the stored header here.
@@ -1173,7 +1173,7 @@ namespace FenleRex.WelneLix.Services.GLApp {
             {
                 if (service.GetColumnValue(record, Dimension) == null || service.GetColumnValue(record, Dimension) == "")
                 {
-                    throw new JaldaTec("Dimension: "+Dimension + " is mandatory for this Chart Of Account.");
+                    throw new CustomException("Dimension: "+Dimension + " is mandatory for this Chart Of Account.");
                 }
             }
 
@@ -1191,7 +1191,7 @@ namespace FenleRex.WelneLix.Services.GLApp {
             {
                 if (!DimensionsFromData.ContainsKey(Key) || string.IsNullOrEmpty(DimensionsFromData[Key]))
                 {
-                    throw new JaldaTec("Dimension: " + Key+ " is mandatory for this Chart Of Account.");
+                    throw new CustomException("Dimension: " + Key+ " is mandatory for this Chart Of Account.");
                 }
             }
 
@@ -1209,7 +1209,7 @@ namespace FenleRex.WelneLix.Services.GLApp {
             {
                 if (!DimensionsFromData.ContainsKey(Key) || string.IsNullOrEmpty(DimensionsFromData[Key]))
                 {
-                    throw new JaldaTec("Dimension: " + Key+" is mandatory");
+                    throw new CustomException("Dimension: " + Key+" is mandatory");
                 }
             }
 
@@ -1224,7 +1224,7 @@ namespace FenleRex.WelneLix.Services.GLApp {
             {
                 if (service.GetColumnValue(record, Dimension.ToUpper()) == null || service.GetColumnValue(record, Dimension.ToUpper()) == "")
                 {
-                    throw new JaldaTec("Dimension: " +Dimension+ " Is Mandatory.");
+                    throw new CustomException("Dimension: " +Dimension+ " Is Mandatory.");
                 }
             }
 
@@ -1251,7 +1251,7 @@ namespace FenleRex.WelneLix.Services.GLApp {
                 LOCK_FLAG = dt.Rows[0][0].ToString();
                 if (LOCK_FLAG.Equals("Y"))
                 {
-                    throw new JaldaTec("KnockOff: " + KNOCKOFF_ID + " is Locked!");
+                    throw new CustomException("KnockOff: " + KNOCKOFF_ID + " is Locked!");
                 }
             }
         }
@@ -1268,7 +1268,7 @@ namespace FenleRex.WelneLix.Services.GLApp {
             string EXCHANGE_RATE = service.GetColumnValue(record, "EXCHANGE_RATE");
             string DebitBase = service.GetColumnValue(record, "DEBIT_BASE_CURR");
 
-            if ((string.IsNullOrEmpty(DebitBase) || DebitBase=="0") && (string.IsNullOrEmpty(CreditBase) || CreditBase == "0")) throw new JaldaTec("Debit And Credit Both Value Should Not Be 0");
+            if ((string.IsNullOrEmpty(DebitBase) || DebitBase=="0") && (string.IsNullOrEmpty(CreditBase) || CreditBase == "0")) throw new CustomException("Debit And Credit Both Value Should Not Be 0");
 
             if (!string.IsNullOrEmpty(CreditBase))
             {
@@ -1294,7 +1294,7 @@ namespace FenleRex.WelneLix.Services.GLApp {
             double DebitBase = record.DEBIT_BASE_CURR;
             string EXCHANGE_RATE = record.EXCHANGE_RATE;
 
-            if (DebitBase==0 && CreditBase==0) throw new JaldaTec("Debit And Credit Both Value Should Not Be 0");
+            if (DebitBase==0 && CreditBase==0) throw new CustomException("Debit And Credit Both Value Should Not Be 0");
 
             if (CreditBase!=0)
             {
@@ -1320,7 +1320,7 @@ namespace FenleRex.WelneLix.Services.GLApp {
             double DebitBase = record.DEBIT_BASE_CURR;
             double EXCHANGE_RATE = record.EXCHANGE_RATE;
 
-            if (CreditBase == 0 && DebitBase == 0) throw new JaldaTec("Debit And Credit Both Value Should Not Be 0");
+            if (CreditBase == 0 && DebitBase == 0) throw new CustomException("Debit And Credit Both Value Should Not Be 0");
 
             if (CreditBase!=0)
             {
@@ -1374,7 +1374,7 @@ namespace FenleRex.WelneLix.Services.GLApp {
 
             if (dt_TargetVoucher.Rows.Count == 0)
             {
-                throw new JaldaTec("Voucher Type " + TargetVoucherType + " not found in Voucher Type Setup");
+                throw new CustomException("Voucher Type " + TargetVoucherType + " not found in Voucher Type Setup");
             }
 
             // Any header values passed in are overwritten by the stored ones. When no header row

@@ -333,7 +333,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                 LogHelper.WriteError(ex);
                 if (ex.Message.Contains("ORA-00001"))
                 {
-                    throw new JaldaTec("Record Already Exists");
+                    throw new CustomException("Record Already Exists");
                 }
                 else
                 {
@@ -1045,7 +1045,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                                 double AmountAdvice2 = Convert.ToDouble(AdjustedAmount) + Convert.ToDouble(KnockOffSrAmount);
                                 if (AmountAdvice <= AmountAdvice2)
                                 {
-                                    throw new JaldaTec("Advice Number " + ADVICE_NO + " already knockoff please remove it from process then proceed");
+                                    throw new CustomException("Advice Number " + ADVICE_NO + " already knockoff please remove it from process then proceed");
 
                                 }
                                 else
@@ -1072,7 +1072,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                 }
                 else
                 {
-                    throw new JaldaTec("KnockOff already posted");
+                    throw new CustomException("KnockOff already posted");
                 }
 
 
@@ -1133,7 +1133,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                                 }
                                 else
                                 {
-                                    throw new JaldaTec("Current cheque series has been exhausted");
+                                    throw new CustomException("Current cheque series has been exhausted");
                                 }
                             }
                             else

@@ -143,7 +143,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 						                    +"'," + RecordId.ToString() + ",'Verified ','V','"+ UserGlobals.GetUserName() +"'," + DateNow + ",'Bulk Verify')");
 						DB.ExecuteDML(insertString.ToString(), command);}
 				} else {
-					throw new JaldaTec("Total Debit Amount not equal to Total Credit Amount..Advices : "+ errorMsg[0]+ " ");
+					throw new CustomException("Total Debit Amount not equal to Total Credit Amount..Advices : "+ errorMsg[0]+ " ");
 				}
 			};
 			
@@ -390,7 +390,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 			
 			if(dt.Rows.Count == 0)
 			{
-				throw new JaldaTec("Bank Account Not Found");
+				throw new CustomException("Bank Account Not Found");
 			}
 			
 			return dt.Rows[0][0].ToString();
@@ -1134,7 +1134,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 					
 					if (TotalAmountAfterRowInsert > HeaderAmount)
 					{
-						throw new JaldaTec("Total Advice Detail Amount(" + TotalAmountAfterRowInsert.ToString()
+						throw new CustomException("Total Advice Detail Amount(" + TotalAmountAfterRowInsert.ToString()
 						                        + ") is greater than Advice Header Amount(" + HeaderAmount.ToString() + ")");
 					}
 				}
@@ -1941,7 +1941,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 					return GetAdviceTypes(model);
 					
 				default:
-					throw new JaldaTec("Not a valid Parameter Type: " + model.SetupName);
+					throw new CustomException("Not a valid Parameter Type: " + model.SetupName);
 			}
 			
 		}

@@ -472,7 +472,7 @@ namespace FenleRex.WelneLix.Services.GLApp
             };
 
             var result = DB.ExecuteQuery(query.ToString(), parameters, command);
-            if (result.Rows.Count == 0) throw new JaldaTec("No GL period found ");
+            if (result.Rows.Count == 0) throw new CustomException("No GL period found ");
 
             foreach (DataRow dr in result.Rows)
             {
@@ -508,7 +508,7 @@ namespace FenleRex.WelneLix.Services.GLApp
             };
 
             var result = DB.ExecuteQuery(query.ToString(), parameters, command);
-            if (result.Rows.Count == 0) throw new JaldaTec("No Underwriting period found ");
+            if (result.Rows.Count == 0) throw new CustomException("No Underwriting period found ");
 
             foreach (DataRow dr in result.Rows)
             {
@@ -539,7 +539,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                     bool doc1 = UnPostedVouchersExists(PeriodInfo, command);
                     bool doc2 = UnPostedAdviceExists(PeriodInfo, command);
                         if ( doc1 | doc2)
-                            throw new JaldaTec("Period Cannot be closed because unposted vouchers/advices found in period no. " + PeriodInfo.PERIOND_NUMBER);
+                            throw new CustomException("Period Cannot be closed because unposted vouchers/advices found in period no. " + PeriodInfo.PERIOND_NUMBER);
 
                 }
 
@@ -563,7 +563,7 @@ namespace FenleRex.WelneLix.Services.GLApp
             DataTable dt = DB.ExecuteQuery(query, selectParameters, command);
             if (dt.Rows.Count > 0)
             {
-                throw new JaldaTec("Periods already generated for that fiscal year");
+                throw new CustomException("Periods already generated for that fiscal year");
             }
         }
 
@@ -703,7 +703,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                         .Append(" and record_type='O' and  " + MilaRo.NVL + "(POSTING_TAG,'N') <> 'Y'");
                     var dtResult = DB.ExecuteQuery(query1.ToString(), command);
                     if (dtResult.Rows.Count > 0)
-                        throw new JaldaTec("Unposted Documents Exists in period no. " + PeriodInfo.PERIOND_NUMBER);
+                        throw new CustomException("Unposted Documents Exists in period no. " + PeriodInfo.PERIOND_NUMBER);
                 }
                 string query = "delete from TK_PERIOD_SETUP_T " + record.GetWhereCondWithoutPeriodNo;
                 DB.ExecuteDML(query, command);
@@ -721,7 +721,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                 DataTable dt = DB.ExecuteQuery(query, command);
                 if (dt.Rows.Count > 0)
                 {
-                    throw new JaldaTec("Periods already generated for that fiscal year");
+                    throw new CustomException("Periods already generated for that fiscal year");
                 }
 
                 Dictionary<string, string> months = new Dictionary<string, string>();
@@ -1435,7 +1435,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                 DataTable dt = DB.ExecuteQuery(query, queryParameters, command);
                 if (dt.Rows.Count > 0)
                 {
-                    throw new JaldaTec("All Periods Must be Closed Before Running Year End Process.");
+                    throw new CustomException("All Periods Must be Closed Before Running Year End Process.");
                 }
 
                 OracleParameter[] parameters = {
@@ -1592,7 +1592,7 @@ namespace FenleRex.WelneLix.Services.GLApp
             };
             transaction.ExecuteTransaction(transBody);
             if (ErrorFound)
-                throw new JaldaTec(ErrorMessage);
+                throw new CustomException(ErrorMessage);
         }
 
 
@@ -1632,7 +1632,7 @@ namespace FenleRex.WelneLix.Services.GLApp
             };
             transaction.ExecuteTransaction(transBody);
             if (ErrorFound)
-                throw new JaldaTec(ErrorMessage);
+                throw new CustomException(ErrorMessage);
             return ResponseModel;
         }
 
@@ -1676,14 +1676,14 @@ namespace FenleRex.WelneLix.Services.GLApp
             var dt = DB.ExecuteQuery(query.ToString(), parameters.ToArray(), command);
             if (dt.Rows.Count > 0)
             {
-                throw new JaldaTec(Labels.Setups.BankSetup.bank_name_already_message);
+                throw new CustomException(Labels.Setups.BankSetup.bank_name_already_message);
             }
         }
 
         public static void CheckForDuplicateBankAbbreviation(string BankAbbreviation, OracleCommand command, string BankCode = null)
         {
             if (BankAbbreviation.Count() != 4)
-                throw new JaldaTec("Bank Code Should Be Four Letter/Digit");
+                throw new CustomException("Bank Code Should Be Four Letter/Digit");
 
             StringBuilder query = new StringBuilder("select 'y' from GL_BANK_SETUP_T where ABBREVIATION =:ABBREVIATION");
             List<OracleParameter> parameters = new List<OracleParameter> { new OracleParameter("ABBREVIATION", BankAbbreviation) };
@@ -1698,7 +1698,7 @@ namespace FenleRex.WelneLix.Services.GLApp
             var dt = DB.ExecuteQuery(query.ToString(), parameters.ToArray(), command);
             if (dt.Rows.Count > 0)
             {
-                throw new JaldaTec(Labels.Setups.BankSetup.abbr_already_message);
+                throw new CustomException(Labels.Setups.BankSetup.abbr_already_message);
             }
         }
 
@@ -1717,7 +1717,7 @@ namespace FenleRex.WelneLix.Services.GLApp
             var dt = DB.ExecuteQuery(query.ToString(), parameters.ToArray(), command);
             if (dt.Rows.Count > 0)
             {
-                throw new JaldaTec("Bank Account Code Already Exits !");
+                throw new CustomException("Bank Account Code Already Exits !");
             }
         }
 

@@ -119,7 +119,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                 BindValue("REF_SR_NO", model.REF_SR_NO));
             if (dt.Rows.Count > 0)
             {
-                throw new JaldaTec("Tax Already appplied on this record");
+                throw new CustomException("Tax Already appplied on this record");
             }
 
             Query = new StringBuilder(" select " + MilaRo.NVL + "(max(KO_SR_NO),0)+1 from KNOCKOFF_BANK_DETAILS ");
@@ -245,7 +245,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                 BindValue("REF_SR_NO", model.REF_SR_NO));
             if (dt.Rows.Count > 0)
             {
-                throw new JaldaTec("Tax Already appplied on this record");
+                throw new CustomException("Tax Already appplied on this record");
             }            
             
             Query = new StringBuilder(" select " + MilaRo.NVL + "(max(SR_NO),0)+1 from KNOCKOFF_ADJUSTMENT ");
@@ -713,7 +713,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                 BindValue("KNOCKOFF_ID", record.KNOCKOFF_ID));
             if (dtVoucherNo.Rows.Count > 0)
             {
-                throw new JaldaTec("Knockoff Already Posted. Voucher No. " + dtVoucherNo.Rows[0][0].ToString() + " exists on this KnockOff.");
+                throw new CustomException("Knockoff Already Posted. Voucher No. " + dtVoucherNo.Rows[0][0].ToString() + " exists on this KnockOff.");
             }
         }
         public VoucherHeaderModel CreateKnockOffVoucher(KnockOffHeaderDataModel record, OracleCommand command)

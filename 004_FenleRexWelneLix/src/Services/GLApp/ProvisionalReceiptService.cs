@@ -243,7 +243,7 @@ namespace FenleRex.WelneLix.Services.GLApp
             DataTable dtTransactionData = DB.ExecuteQuery(SQL, command);
             if (dtTransactionData.Rows.Count == 0)
             {
-                throw new JaldaTec("Bank Account Not Found");
+                throw new CustomException("Bank Account Not Found");
             }
 
             return dtTransactionData.Rows[0][0].ToString();
@@ -251,13 +251,13 @@ namespace FenleRex.WelneLix.Services.GLApp
         public void CheckAlreadyCleared(string PRRefNo, string PRStatus, OracleCommand command)
         {
             if (!string.IsNullOrEmpty(PRStatus) && PRStatus.ToLower().Trim() == "clear")
-                throw new JaldaTec("Receipt Already Cleared");
+                throw new CustomException("Receipt Already Cleared");
 
             StringBuilder builder = new StringBuilder("select VOUCHER_REF_NO from GL_VOUCHER_HEADER_T where DOC_REF_NO = '").Append(PRRefNo).Append("' and ").Append(MilaRo.NVL).Append("(VOUCHER_STATUS,'N')<> 'C' ");
             DataTable dataTable = DB.ExecuteQuery(builder.ToString(), command);
             if (dataTable.Rows.Count > 0)
             {
-                throw new JaldaTec("Already Cleared. Voucher No. " + dataTable.Rows[0][0].ToString() + " exists on this Receipt.");
+                throw new CustomException("Already Cleared. Voucher No. " + dataTable.Rows[0][0].ToString() + " exists on this Receipt.");
             }
         }
 
@@ -349,9 +349,9 @@ namespace FenleRex.WelneLix.Services.GLApp
                     TempDoc = new InsuredItemsUploadService().GetDocObj(OrgId, BranchId, DocRefNo, "O", command);
                 }
 
-                if (String.IsNullOrEmpty(TempDoc.Dimensions.AGENT)) throw new JaldaTec("Primary Agent not Found on Document No. " + TempDoc.RefNo);
-                if (String.IsNullOrEmpty(TempDoc.Dimensions.BU)) throw new JaldaTec("Dimension Business Unit not Found in Branch Setup ");
-                if (String.IsNullOrEmpty(TempDoc.Dimensions.LOB)) throw new JaldaTec("Dimension Line of Business not Found in Application Setup ");
+                if (String.IsNullOrEmpty(TempDoc.Dimensions.AGENT)) throw new CustomException("Primary Agent not Found on Document No. " + TempDoc.RefNo);
+                if (String.IsNullOrEmpty(TempDoc.Dimensions.BU)) throw new CustomException("Dimension Business Unit not Found in Branch Setup ");
+                if (String.IsNullOrEmpty(TempDoc.Dimensions.LOB)) throw new CustomException("Dimension Line of Business not Found in Application Setup ");
 
                 if (TempDoc.IsPolicy)
                 {
@@ -362,7 +362,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                     detail.COA_CODE = GlQuotaion;
                 }
 
-                if (String.IsNullOrEmpty(TempDoc.CostCenterCode)) throw new JaldaTec("Cost Center Not Found on Document No. " + TempDoc.RefNo);
+                if (String.IsNullOrEmpty(TempDoc.CostCenterCode)) throw new CustomException("Cost Center Not Found on Document No. " + TempDoc.RefNo);
                 detail.COST_CENTER_CODE = TempDoc.CostCenterCode;
                 detail.CURRENCY_CODE = localCurrCode;
                 detail.CREDIT_BASE_CURR = Convert.ToDouble(row["RECEIVED_AMOUNT"].ToString());
@@ -692,7 +692,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                         DocumentHeaderModel TempDoc = new InsuredItemsUploadService().GetDocObj(model1.ORG_ID, model1.BRANCH_ID, model1.GDH_DOC_REFERENCE_NO);
                         if (!(TempDoc.AdvanceAmount >= model1.RECEIVED_AMOUNT))
                         {
-                            throw new JaldaTec("Cannot reverse due to insufficient amount in\u00A0suspense");
+                            throw new CustomException("Cannot reverse due to insufficient amount in\u00A0suspense");
                         }
 
                         QuotationConvertStatus = "N";

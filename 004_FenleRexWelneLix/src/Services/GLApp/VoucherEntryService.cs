@@ -165,7 +165,7 @@ namespace FenleRex.WelneLix.Services.GLApp
               DataTable dt_str = DB.ExecuteQuery(sqlstr1.ToString(), command);
                 if (dt_str.Rows.Count > 0)
                 {
-                    throw new JaldaTec("Tax Already appplied on this record");
+                    throw new CustomException("Tax Already appplied on this record");
                 }
 
                 sqlstr1 = new StringBuilder("select "+MilaRo.NVL+"( MAX (DETAIL_SR_NO),0) DETAIL_SR_NO from GL_VOUCHER_DETAIL_T WHT");

@@ -179,7 +179,7 @@ namespace FenleRex.WelneLix.Services.GLApp
             {
                 if (!(PreVoucherDetailCheck(record)))
                 {
-                    throw new JaldaTec("Cannot Verify Without Any Data");
+                    throw new CustomException("Cannot Verify Without Any Data");
                 }
             }
 
@@ -354,7 +354,7 @@ namespace FenleRex.WelneLix.Services.GLApp
             }
             else
             {
-                throw new JaldaTec("Total Debit Amount not equal to Total Credit Amount.." + "Voucher No. : " + Message[0] + " ");
+                throw new CustomException("Total Debit Amount not equal to Total Credit Amount.." + "Voucher No. : " + Message[0] + " ");
             }
         }
         public static void UpdateRefNo(VoucherHeaderModel record, OracleCommand command)
@@ -550,17 +550,17 @@ namespace FenleRex.WelneLix.Services.GLApp
         public static void ValidateVoucher(VoucherHeaderModel record)
         {
             if (record.ORG_ID == 0)
-                throw new JaldaTec("ORG_ID not found");
+                throw new CustomException("ORG_ID not found");
             if (record.BRANCH_ID == 0)
-                throw new JaldaTec("BRANCH_ID not found");
+                throw new CustomException("BRANCH_ID not found");
             if (String.IsNullOrEmpty(record.VOUCHER_TYPE))
-                throw new JaldaTec("VOUCHER_TYPE not found");
+                throw new CustomException("VOUCHER_TYPE not found");
             if (String.IsNullOrEmpty(record.FISCAL_YEAR))
-                throw new JaldaTec("FISCAL_YEAR not found");
+                throw new CustomException("FISCAL_YEAR not found");
             if (String.IsNullOrEmpty(record.VOUCHER_NO))
-                throw new JaldaTec("VOUCHER_NO not found");
+                throw new CustomException("VOUCHER_NO not found");
             if (String.IsNullOrEmpty(record.VOUCHER_REF_NO))
-                throw new JaldaTec("VOUCHER_REF_NO not found");
+                throw new CustomException("VOUCHER_REF_NO not found");
 
 
             // The balance check uses foreign-currency amounts, while VOUCHER_AMOUNT in
@@ -577,13 +577,13 @@ namespace FenleRex.WelneLix.Services.GLApp
                 if (!(record.ReverseVoucher))
                 {
                     if (String.IsNullOrEmpty(Detail.COST_CENTER_CODE))
-                        throw new JaldaTec("Cost Center not found in Voucher Detail");
+                        throw new CustomException("Cost Center not found in Voucher Detail");
                     if (String.IsNullOrEmpty(Detail.COA_CODE))
-                        throw new JaldaTec("Chart of Account not found in Voucher Detail");
+                        throw new CustomException("Chart of Account not found in Voucher Detail");
                     if (Detail.EXCHANGE_RATE == 0d)
-                        throw new JaldaTec("Exchange Rate not found in Voucher Detail");
+                        throw new CustomException("Exchange Rate not found in Voucher Detail");
                     if (String.IsNullOrEmpty(Detail.CURRENCY_CODE))
-                        throw new JaldaTec("Currency not found in Voucher Detail");
+                        throw new CustomException("Currency not found in Voucher Detail");
                 }
 
                 // Sub-detail amounts are never added to the totals. Only the detail lines have to
@@ -595,15 +595,15 @@ namespace FenleRex.WelneLix.Services.GLApp
                         if (!(record.ReverseVoucher))
                         {
                             if (String.IsNullOrEmpty(SubDetail.COST_CENTER_CODE))
-                                throw new JaldaTec("Cost Center not found in Voucher Detail");
+                                throw new CustomException("Cost Center not found in Voucher Detail");
                             if (String.IsNullOrEmpty(SubDetail.COA_CODE))
-                                throw new JaldaTec("Chart of Account not found in Voucher Sub Detail");
+                                throw new CustomException("Chart of Account not found in Voucher Sub Detail");
                             if (SubDetail.EXCHANGE_RATE == 0d)
-                                throw new JaldaTec("Exchange Rate not found in Voucher Sub Detail");
+                                throw new CustomException("Exchange Rate not found in Voucher Sub Detail");
                             if (String.IsNullOrEmpty(SubDetail.SL_TYPE))
-                                throw new JaldaTec("Sub ledger type not found in Voucher Sub Detail");
+                                throw new CustomException("Sub ledger type not found in Voucher Sub Detail");
                             if (String.IsNullOrEmpty(SubDetail.SL_CODE))
-                                throw new JaldaTec("Sub ledger code not found in Voucher Sub Detail");
+                                throw new CustomException("Sub ledger code not found in Voucher Sub Detail");
                         }
                     }
                 }
@@ -639,11 +639,11 @@ namespace FenleRex.WelneLix.Services.GLApp
             if (vMV_VOUCHER_DEBIT_CREDIT_CHECK == "Y")
             {
                 if (vDrTotal != vCrTotal)
-                    throw new JaldaTec("Total Debit Amount (" + vDrTotal.ToString() + ") not equal to Total Credit Amount (" + vCrTotal.ToString() + ") ");
+                    throw new CustomException("Total Debit Amount (" + vDrTotal.ToString() + ") not equal to Total Credit Amount (" + vCrTotal.ToString() + ") ");
                 // The first check passes when both totals are 0, so this second test is what
                 // rejects a voucher that is empty or all-zero.
                 if ((vCrTotal == 0) && (vDrTotal == 0))
-                    throw new JaldaTec("Total Debit Amount (" + vDrTotal.ToString() + ") not equal to Total Credit Amount (" + vCrTotal.ToString() + ") ");
+                    throw new CustomException("Total Debit Amount (" + vDrTotal.ToString() + ") not equal to Total Credit Amount (" + vCrTotal.ToString() + ") ");
             }
         }
         public static VoucherHeaderModel CreateVoucher(VoucherHeaderModel model, OracleCommand command, bool CalledFromNonGLModule = false)

@@ -32,7 +32,7 @@ namespace FenleRex.WelneLix.Services.GTAS
                 DocumentHeaderModelPOS dm = DocHeaderUtilityPOS.GetDocObj(OrgId, ProductId, QuotationId, command);
 
                 if (string.IsNullOrEmpty(dm.MobileNo))
-                    throw new JaldaTec("Please Enter Mobile No");
+                    throw new CustomException("Please Enter Mobile No");
 
                 var prodInfo = ProductSetupService.GetProductInfo(dm.OrgId, 0, dm.ProductId, command);
                 productDoc.OrgId = dm.OrgId;

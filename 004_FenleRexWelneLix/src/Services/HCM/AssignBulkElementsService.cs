@@ -150,7 +150,7 @@ namespace FenleRex.WelneLix.Services.HCM
                         // aborts the whole upload.
                         if (CheckPayrollRun(OrgId, model.PayRollCalanderID, model.PayPeriodsDatesID))
                         {
-                            throw new JaldaTec("Payroll already run,Please Rollback Payroll");
+                            throw new CustomException("Payroll already run,Please Rollback Payroll");
                         }
                         model.EmployeeID = row.EmployeeID;
                         model.OverwriteValue = row.OverrideValue;

@@ -38,7 +38,7 @@ namespace FenleRex.WelneLix.Services.HCM
 
                 // The exception stops the save before the row is written.
                 if (RowCount > (Convert.ToString(GetColumnValue(record, "ACTIVE")) == "Y" ? 0 : 1))
-                    throw new JaldaTec("Only One Email can stay Active!");
+                    throw new CustomException("Only One Email can stay Active!");
 
             }
         }

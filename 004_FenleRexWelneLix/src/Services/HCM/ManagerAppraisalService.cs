@@ -115,7 +115,7 @@ namespace FenleRex.WelneLix.Services.HCM
 
                     if (sum + weigthage > eq_value)
                     {
-                        throw new JaldaTec("Sum Weightage can't be greater than "+ eq_value.ToString());
+                        throw new CustomException("Sum Weightage can't be greater than "+ eq_value.ToString());
                     }
                 }
             }
@@ -129,7 +129,7 @@ namespace FenleRex.WelneLix.Services.HCM
                 weigthage = Convert.ToInt32(model.WEIGHTAGE);
                 if (sum + weigthage > 100)
                 {
-                    throw new JaldaTec("Sum Weightage can't be greater than 100");
+                    throw new CustomException("Sum Weightage can't be greater than 100");
                 }
             }
             
@@ -181,7 +181,7 @@ namespace FenleRex.WelneLix.Services.HCM
             string query = "select e.EMPLOYEEID from employee e,sm_users_t u where u.email=e.OFFICIALEMAIL " +
                 "and u.USERNAME='" + EscapeSql(UserGlobals.GetUserName()) + "' ";
             DataTable dt = DB.ExecuteQuery(query);
-            if (dt.Rows.Count == 0) throw new JaldaTec("User email does not match with employee email");
+            if (dt.Rows.Count == 0) throw new CustomException("User email does not match with employee email");
             return dt.Rows[0][0].ToString();
         }
         public DataTable GetEmployeeSubordinates(string OrgId)
@@ -193,7 +193,7 @@ namespace FenleRex.WelneLix.Services.HCM
                 " employee e on a.EMPLOYEEID=e.EMPLOYEEID and A.ORG_ID=E.ORG_ID" +
                 " where a.supervisorno=" + employeeId + " and a.ORG_ID=" + SqlNumber(OrgId);
             DataTable dt = DB.ExecuteQuery(query);
-            if (dt.Rows.Count == 0) throw new JaldaTec("Employee has no subordinates");
+            if (dt.Rows.Count == 0) throw new CustomException("Employee has no subordinates");
             return dt;
         }
         public DataTable GetRatingScales(int id, string org_id)

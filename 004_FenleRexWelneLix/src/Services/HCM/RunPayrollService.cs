@@ -38,7 +38,7 @@ namespace FenleRex.WelneLix.Services.HCM
         {
             DataTable open = GetOpenPeriod(record.OrgId, record.PayrollCalanderID, null);
             if (open.Rows.Count == 0 || Convert.ToInt32(open.Rows[0]["PayPeriodsDatesID"]) != record.PaytimePeriodID)
-                throw new JaldaTec("Payroll can only be run for the open period of the payroll");
+                throw new CustomException("Payroll can only be run for the open period of the payroll");
 
             string sysdate = MilaRo.GetSysdateSyntax();
             string historyId = DB.ExecuteQuery("select " + MilaRo.NVL + "(max(RUNPAYROLLHISTORYID),0)+1 from RunPayrollHistory where ORG_ID = :ORG_ID",
@@ -86,9 +86,9 @@ namespace FenleRex.WelneLix.Services.HCM
             {
                 DataTable open = GetOpenPeriod(OrgId, PayrollCalanderID, command);
                 if (open.Rows.Count == 0)
-                    throw new JaldaTec("There is no open period for this payroll");
+                    throw new CustomException("There is no open period for this payroll");
                 if (Convert.ToString(open.Rows[0]["PayrollRunStatus"]) != "1")
-                    throw new JaldaTec("Run the payroll of the current period before closing it");
+                    throw new CustomException("Run the payroll of the current period before closing it");
 
                 object periodId = open.Rows[0]["PayPeriodsDatesID"];
                 DB.ExecuteDML("update PayTimePeriodsDates set Status = 'Close' where ORG_ID = :ORG_ID and PayrollCalanderID = :PAYROLLCALANDERID and PayPeriodsDatesID = :PAYPERIODSDATESID",
@@ -155,7 +155,7 @@ namespace FenleRex.WelneLix.Services.HCM
         {
             DataTable open = GetOpenPeriod(OrgId, PayrollCalanderID, null);
             if (open.Rows.Count == 0)
-                throw new JaldaTec("There is no open period for this payroll");
+                throw new CustomException("There is no open period for this payroll");
             SetPublishSalary(OrgId, PayrollCalanderID, Convert.ToInt32(open.Rows[0]["PayPeriodsDatesID"]), 1);
         }
 

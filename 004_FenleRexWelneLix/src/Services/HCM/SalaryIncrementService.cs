@@ -155,7 +155,7 @@ namespace FenleRex.WelneLix.Services.HCM
                         effectiveDate = model.EffectiveDate.ToDateTime("dd/MM/yyyy").Value;
 
                         if (effectiveDate < startDate)
-                            throw new JaldaTec("Effective date must be after start date");
+                            throw new CustomException("Effective date must be after start date");
 
                         model.ChangeAmount = item.ChangeAmount;
                         model.PresentSalary = item.PresentSalary;
@@ -173,7 +173,7 @@ namespace FenleRex.WelneLix.Services.HCM
                             }
                             else
                             {
-                                throw new JaldaTec("Please Enter Change Amount or Change Percentage");
+                                throw new CustomException("Please Enter Change Amount or Change Percentage");
                             }
                         }
                         model.SalaryType = GetSalaryTypeAbbreviation(salaryTypes, item.SalaryType);
@@ -191,7 +191,7 @@ namespace FenleRex.WelneLix.Services.HCM
                     model.EmployeeID = item.EmployeeID;
                     int department = Convert.ToInt32(item.Department);
                     if (department != OrgId)
-                        throw new JaldaTec("Department does not match the organization");
+                        throw new CustomException("Department does not match the organization");
                     model.Department = department.ToString();
 
                     /*Per_Pay_Salary*/

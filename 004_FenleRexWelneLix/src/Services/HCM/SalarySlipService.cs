@@ -237,7 +237,7 @@ namespace FenleRex.WelneLix.Services.HCM
             var strSql = "select a.payrollcalanderid,e.EMPLOYEEID,extract(month from dateofjoining)JOINING_MONTH,extract(year from dateofjoining)JOINING_YEAR,to_char(dateofjoining,'"+DateFormats.DD_MM_YYYY+"')DATEOFJOINING from employee e,sm_users_t u,assignments a  where u.email=e.OFFICIALEMAIL and u.USERNAME=:USERNAME and e.EMPLOYEEID=a.employeeid";
             DataTable dt = DB.ExecuteQuery(strSql, sqlParams);
             if (dt.Rows.Count == 0)
-                throw new JaldaTec("User email does not match with employee email");
+                throw new CustomException("User email does not match with employee email");
                 return dt;
         }
 

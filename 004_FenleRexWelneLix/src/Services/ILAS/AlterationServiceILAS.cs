@@ -131,7 +131,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 // rejected, unless that latest endorsement is the one being worked on
                 // (CurrentRefNo). A returned but unposted endorsement still blocks.
                 if (!PostedTag && MaxRefNo != CurrentRefNo && !RejectTag)
-                    throw new JaldaTec("Unable to Proceed, Last Alteration is not Posted");
+                    throw new CustomException("Unable to Proceed, Last Alteration is not Posted");
             }
             // Returns null when no header row carries MaxEndorsementNo, for example a policy with
             // no endorsements yet.
@@ -318,9 +318,9 @@ namespace FenleRex.WelneLix.Services.ILAS
                 // Both activity and sub-activity must be chosen before the setup lookup; a missing
                 // or blank configured table name also throws.
                 if (string.IsNullOrEmpty(model.NON_FINANCIAL_ACTIVITY))
-                    throw new JaldaTec("Non Financial Activity not Selected");
+                    throw new CustomException("Non Financial Activity not Selected");
                 if (string.IsNullOrEmpty(model.NON_FINANCIAL_SUB_ACTIVITY))
-                    throw new JaldaTec("Non Financial Sub Activity not Selected");
+                    throw new CustomException("Non Financial Sub Activity not Selected");
 
                 string sql = "select TABLE_NAME FROM NON_FINANCIAL_SUB_ACTIVITY_T " +
             "WHERE ORG_ID=:ORG_ID AND ACTIVITY_CODE=:ACTIVITY_CODE and SUB_ACTIVITY_CODE=:SUB_ACTIVITY_CODE";
@@ -338,7 +338,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 }
 
                 if (string.IsNullOrEmpty(TableName))
-                    throw new JaldaTec("Table Not configured in Non Financial Activity Setup");
+                    throw new CustomException("Table Not configured in Non Financial Activity Setup");
             }
             else
             {
@@ -378,7 +378,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             {
                 DataRow row = dtFundShareDiff.Rows[0];
                 if (Convert.ToDouble(row[0].ToString()) != 0)
-                    throw new JaldaTec("Share Difference is not Zero");
+                    throw new CustomException("Share Difference is not Zero");
             }
 
             //delete old record from 'I'ssue recordtype
@@ -641,7 +641,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             string IllTableNames = GetNFActivityTableName(docHeader, model, command);
 
             if (string.IsNullOrEmpty(IllTableNames))
-                throw new JaldaTec("Table Not configured in Non Financial Activity Setup");
+                throw new CustomException("Table Not configured in Non Financial Activity Setup");
 
             DocumentHeaderModelILAS doc = DocHeaderUtilityILAS.GetDocObj(model.PostingDocILAS.ReferenceKey
                             , "O", model.DOC_TYPE, command);
@@ -734,7 +734,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             // Cancellation needs the policy's first day-end process to have run.
             if (!docAllocationservice.IsPolicyFirstDayEndRun(doc, command))
-                throw new JaldaTec("First Day End Process Pending on PMD, Unable to Post");
+                throw new CustomException("First Day End Process Pending on PMD, Unable to Post");
 
             docAllocationservice.IsAlterationTypeCancellation = true;
             docAllocationservice.AlterationEffectiveDate = docHeader.AlterationDate;

@@ -51,7 +51,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             }
             else
             {
-                throw new JaldaTec("Not a valid Non Fincancial Activity Type");
+                throw new CustomException("Not a valid Non Fincancial Activity Type");
             }
         }
 
@@ -86,7 +86,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             }
             else
             {
-                throw new JaldaTec("Not a Valid Alteration Type " + AlterationType);
+                throw new CustomException("Not a Valid Alteration Type " + AlterationType);
             }
         }
     }

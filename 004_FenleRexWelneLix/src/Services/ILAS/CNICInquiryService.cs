@@ -152,14 +152,14 @@ namespace FenleRex.WelneLix.Services.ILAS
                 DateTime toDate = (model.ToDate).ToDateTime("dd/MM/yyyy").Value;
                 TimeSpan dif = (fromDate - toDate);
                 if (Math.Abs(dif.TotalDays) > 30)
-                    throw new JaldaTec("Not a Valid From and To Date, only 30 days records are allowed, please check dates ");
+                    throw new CustomException("Not a Valid From and To Date, only 30 days records are allowed, please check dates ");
                 whereQuery.Append(" AND trunc(a.CREATION_DATE) between  to_date('" + EscapeSql(model.FromDate) + "','" + DateFormats.DD_MM_YYYY);
                 whereQuery.Append("') and to_date('" + EscapeSql(model.ToDate) + "','" + DateFormats.DD_MM_YYYY + "') ");
             }
             else
             {
                 if (!IsDocNoGiven && !model.FromUnitSimulator)
-                    throw new JaldaTec("Please Enter From and To Date");
+                    throw new CustomException("Please Enter From and To Date");
             }
 
            whereQuery.Append(" and ").Append(MilaRo.NVL).Append("(a.VALID_TAG,'Y') = 'Y' ");
@@ -176,7 +176,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             }
             DataTable dt = DB.ExecuteQuery(query.ToString());
             if (dt.Rows.Count > 1000)
-                throw new JaldaTec("More than 1000 Documents Found, Please change your searching values to narrow down Documents.");
+                throw new CustomException("More than 1000 Documents Found, Please change your searching values to narrow down Documents.");
             return dt;
         }
     }

@@ -67,11 +67,11 @@ namespace FenleRex.WelneLix.Services.ILAS
             {
                 if (model.PROCESS_DATE == "")
                 {
-                    throw new JaldaTec("Please Insert Process Date ");
+                    throw new CustomException("Please Insert Process Date ");
                 }
                 if (model.DOC_REFERENCE_NO == "")
                 {
-                    throw new JaldaTec("Please Select the Policy");
+                    throw new CustomException("Please Select the Policy");
                 }
                 TransactionHandler solletixTransaction = new TransactionHandler();
                 TransactionHandler.TransactionBody trxBody = delegate (OracleCommand command)
@@ -206,7 +206,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     if (details.COMMISSION_AMOUNT > (details.ADVICE_AMOUNT - details.ADJUSTED_AMOUNT))
                     {
                         double b = (details.ADVICE_AMOUNT - details.ADJUSTED_AMOUNT);
-                        throw new JaldaTec("Commission Amount (" + details.COMMISSION_AMOUNT + ") cannot be greater then (A-B) Remaining Amount (" + b + ") on Serial # " + details.SERIAL_NO);
+                        throw new CustomException("Commission Amount (" + details.COMMISSION_AMOUNT + ") cannot be greater then (A-B) Remaining Amount (" + b + ") on Serial # " + details.SERIAL_NO);
                     }
                     StringBuilder updateQry = new StringBuilder("UPDATE IL_COMM_UNIT_PROCESS_DTL_T SET  ");
                     updateQry.Append("COMMISSION_AMOUNT=" + details.COMMISSION_AMOUNT + " , ");

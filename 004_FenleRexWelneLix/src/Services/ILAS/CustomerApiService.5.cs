@@ -22,10 +22,10 @@ namespace FenleRex.WelneLix.Services.ILAS
             CustomerApiOutputDataModel output = new CustomerApiOutputDataModel() { message = "success",status_code = "000",status = "success"};
             try
             {
-                if (input == null) throw new JaldaTec("Not a valid json Input");
-                if (string.IsNullOrEmpty(input.CustomerCNIC) && string.IsNullOrEmpty(input.CustomerMobileNumber) && input.CustomerId == 0)  throw new JaldaTec("Please enter either CustomerMobileNumber or CustomerCNIC or CustomerId");
-                if (string.IsNullOrEmpty(input.SearchType)) throw new JaldaTec("SearchType not found");
-                if (!string.IsNullOrEmpty(input.SearchType) && input.SearchType.ToLower() != "owner" && input.SearchType.ToLower() != "insured") throw new JaldaTec("Not a valid SearchType, valid values are Owner or Insured only");
+                if (input == null) throw new CustomException("Not a valid json Input");
+                if (string.IsNullOrEmpty(input.CustomerCNIC) && string.IsNullOrEmpty(input.CustomerMobileNumber) && input.CustomerId == 0)  throw new CustomException("Please enter either CustomerMobileNumber or CustomerCNIC or CustomerId");
+                if (string.IsNullOrEmpty(input.SearchType)) throw new CustomException("SearchType not found");
+                if (!string.IsNullOrEmpty(input.SearchType) && input.SearchType.ToLower() != "owner" && input.SearchType.ToLower() != "insured") throw new CustomException("Not a valid SearchType, valid values are Owner or Insured only");
 
                 #region "Private Variables"
                 var clientInfoModel = new DocumentHeaderModelILAS();
@@ -127,7 +127,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 }
 
             }
-            catch (JaldaTec ex)
+            catch (CustomException ex)
             {
                 LogHelper.WriteError(ex);
                 output.status_code = "002";
@@ -148,10 +148,10 @@ namespace FenleRex.WelneLix.Services.ILAS
             CustomerApiOutputDataModel output = new CustomerApiOutputDataModel() { message = "success", status_code = "000", status = "success" };
             try
             {
-                if (input == null) throw new JaldaTec("Not a valid json Input");
-                if (string.IsNullOrEmpty(input.CustomerCNIC) && string.IsNullOrEmpty(input.CustomerMobileNumber) && input.CustomerId == 0) throw new JaldaTec("Please enter either CustomerMobileNumber or CustomerCNIC or CustomerId");
-                if (string.IsNullOrEmpty(input.SearchType)) throw new JaldaTec("SearchType not found");
-                if (!string.IsNullOrEmpty(input.SearchType) && input.SearchType.ToLower() != "owner" && input.SearchType.ToLower() != "insured") throw new JaldaTec("Not a valid SearchType, valid values are Owner or Insured only");
+                if (input == null) throw new CustomException("Not a valid json Input");
+                if (string.IsNullOrEmpty(input.CustomerCNIC) && string.IsNullOrEmpty(input.CustomerMobileNumber) && input.CustomerId == 0) throw new CustomException("Please enter either CustomerMobileNumber or CustomerCNIC or CustomerId");
+                if (string.IsNullOrEmpty(input.SearchType)) throw new CustomException("SearchType not found");
+                if (!string.IsNullOrEmpty(input.SearchType) && input.SearchType.ToLower() != "owner" && input.SearchType.ToLower() != "insured") throw new CustomException("Not a valid SearchType, valid values are Owner or Insured only");
 
                 #region "Private Variables"
                 var clientInfoModel = new DocumentHeaderModelILAS();
@@ -253,7 +253,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 }
 
             }
-            catch (JaldaTec ex)
+            catch (CustomException ex)
             {
                 LogHelper.WriteError(ex);
                 output.status_code = "002";
@@ -276,8 +276,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             try
             {
                 
-                if (input == null) throw new JaldaTec("Not a valid json Input");
-                if (string.IsNullOrEmpty(input.AgentCNIC) && string.IsNullOrEmpty(input.AgentCode) && string.IsNullOrEmpty(input.AgentMobile)) throw new JaldaTec("Please enter either AgentCNIC or AgentCode or AgentMobile, both not found");
+                if (input == null) throw new CustomException("Not a valid json Input");
+                if (string.IsNullOrEmpty(input.AgentCNIC) && string.IsNullOrEmpty(input.AgentCode) && string.IsNullOrEmpty(input.AgentMobile)) throw new CustomException("Please enter either AgentCNIC or AgentCode or AgentMobile, both not found");
 
                 #region "Private Variables"
                 var clientInfoModel = new DocumentHeaderModelILAS();
@@ -377,7 +377,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 }
 
             }
-            catch (JaldaTec ex)
+            catch (CustomException ex)
             {
                 LogHelper.WriteError(ex);
                 output.status_code = "002";
@@ -399,8 +399,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             try
             {
 
-                if (input == null) throw new JaldaTec("Not a valid json Input");
-                if (string.IsNullOrEmpty(input.AgentCNIC) && string.IsNullOrEmpty(input.AgentCode) && string.IsNullOrEmpty(input.AgentMobile)) throw new JaldaTec("Please enter either AgentCNIC or AgentCode or AgentMobile, both not found");
+                if (input == null) throw new CustomException("Not a valid json Input");
+                if (string.IsNullOrEmpty(input.AgentCNIC) && string.IsNullOrEmpty(input.AgentCode) && string.IsNullOrEmpty(input.AgentMobile)) throw new CustomException("Please enter either AgentCNIC or AgentCode or AgentMobile, both not found");
 
                 #region "Private Variables"
                 var clientInfoModel = new DocumentHeaderModelILAS();
@@ -500,7 +500,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 }
 
             }
-            catch (JaldaTec ex)
+            catch (CustomException ex)
             {
                 LogHelper.WriteError(ex);
                 output.status_code = "002";

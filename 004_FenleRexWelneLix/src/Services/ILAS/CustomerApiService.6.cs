@@ -32,11 +32,11 @@ namespace FenleRex.WelneLix.Services.ILAS
                 {
                     #region Validations
                     if (string.IsNullOrEmpty(input.FirstName))
-                        throw new JaldaTec("FirstName is required");
+                        throw new CustomException("FirstName is required");
                     if (string.IsNullOrEmpty(input.DateOfBirth))
-                        throw new JaldaTec("DateOfBirth is required");
+                        throw new CustomException("DateOfBirth is required");
                     if (string.IsNullOrEmpty(input.Cnic))
-                        throw new JaldaTec("Cnic is required");
+                        throw new CustomException("Cnic is required");
                     #endregion
 
                     #region Agent Id
@@ -74,11 +74,11 @@ namespace FenleRex.WelneLix.Services.ILAS
                     foreach (CustomerApiAgentEducationDetailDataModel dr in input.EducationDetails)
                     {
                         if (dr.DegreeName == null)
-                            throw new JaldaTec("DegreeName is required in EducationDetails");
+                            throw new CustomException("DegreeName is required in EducationDetails");
                         if (dr.TypeId == 0)
-                            throw new JaldaTec("TypeId is required in EducationDetails");
+                            throw new CustomException("TypeId is required in EducationDetails");
                         if (dr.TypeId != 1 && dr.TypeId != 2 && dr.TypeId != 3 && dr.TypeId != 4 && dr.TypeId != 5)
-                            throw new JaldaTec("Not a valid value for TypeId, valid values are only (1,2,3,4,5) in EducationDetails");
+                            throw new CustomException("Not a valid value for TypeId, valid values are only (1,2,3,4,5) in EducationDetails");
                         query_params = new List<OracleParameter>();
                         query_params.Add(new OracleParameter("ORG_ID", Org_id));
                         query_params.Add(new OracleParameter("AGENT_ID", AGENT_ID));
@@ -101,9 +101,9 @@ namespace FenleRex.WelneLix.Services.ILAS
                     foreach (CustomerApiAgentBankDetailDataModel dr in input.BankDetails)
                     {
                         if (string.IsNullOrEmpty(dr.BankCode))
-                            throw new JaldaTec("BankCode is required in BankDetails");
+                            throw new CustomException("BankCode is required in BankDetails");
                         if (string.IsNullOrEmpty(dr.AccountNumber))
-                            throw new JaldaTec("AccountNumber is required in BankDetails");
+                            throw new CustomException("AccountNumber is required in BankDetails");
                         query_params = new List<OracleParameter>();
                         query_params.Add(new OracleParameter("ORG_ID", Org_id));
                         query_params.Add(new OracleParameter("AGENT_ID", AGENT_ID));
@@ -125,11 +125,11 @@ namespace FenleRex.WelneLix.Services.ILAS
                     foreach (CustomerApiAgentEmploymentDetailDataModel dr in input.EmploymentDetails)
                     {
                         if (string.IsNullOrEmpty(dr.EmployerName))
-                            throw new JaldaTec("EmployerName is required in EmploymentDetails");
+                            throw new CustomException("EmployerName is required in EmploymentDetails");
                         if (string.IsNullOrEmpty(dr.Designation))
-                            throw new JaldaTec("Designation is required in EmploymentDetails");
+                            throw new CustomException("Designation is required in EmploymentDetails");
                         if (string.IsNullOrEmpty(dr.FromDate))
-                            throw new JaldaTec("FromDate is required (valid format is dd/mm/yyyy) in EmploymentDetails");
+                            throw new CustomException("FromDate is required (valid format is dd/mm/yyyy) in EmploymentDetails");
                         query_params = new List<OracleParameter>();
                         query_params.Add(new OracleParameter("ORG_ID", Org_id));
                         query_params.Add(new OracleParameter("AGENT_ID", AGENT_ID));
@@ -153,17 +153,17 @@ namespace FenleRex.WelneLix.Services.ILAS
                     foreach (CustomerApiAgentAddressDetailDataModel dr in input.AddressDetails)
                     {
                         if (dr.AddressType == 0)
-                            throw new JaldaTec("AddressType is required in AddressDetails");
+                            throw new CustomException("AddressType is required in AddressDetails");
                         if (string.IsNullOrEmpty(dr.Address1))
-                            throw new JaldaTec("Address1 is required in AddressDetails");
+                            throw new CustomException("Address1 is required in AddressDetails");
                         if (string.IsNullOrEmpty(dr.CountryCode))
-                            throw new JaldaTec("CountryCode is required in AddressDetails");
+                            throw new CustomException("CountryCode is required in AddressDetails");
                         if (string.IsNullOrEmpty(dr.StateCode))
-                            throw new JaldaTec("StateCode is required in AddressDetails");
+                            throw new CustomException("StateCode is required in AddressDetails");
                         if (string.IsNullOrEmpty(dr.CityCode))
-                            throw new JaldaTec("CityCode is required in AddressDetails");
+                            throw new CustomException("CityCode is required in AddressDetails");
                         if (string.IsNullOrEmpty(dr.PhoneMobile))
-                            throw new JaldaTec("PhoneMobile is required in AddressDetails");
+                            throw new CustomException("PhoneMobile is required in AddressDetails");
                         dr.EntityCode = AGENT_ID.ToString();
                         query_params = new List<OracleParameter>();
                         query_params.Add(new OracleParameter("ORG_ID", Org_id));
@@ -197,7 +197,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 ZealTranObj.ExecuteTransaction(TranBody);
                 outputData.status = "success";
             }
-            catch (JaldaTec ex)
+            catch (CustomException ex)
             {
                 LogHelper.WriteError(ex);
                 outputData.status_code = "002";
@@ -221,9 +221,9 @@ namespace FenleRex.WelneLix.Services.ILAS
             try
             {
                 if (input == null)
-                    throw new JaldaTec("Not a valid json Input");
+                    throw new CustomException("Not a valid json Input");
                 if (string.IsNullOrEmpty(input.PMDNo))
-                    throw new JaldaTec("PMDNo parameter not found");
+                    throw new CustomException("PMDNo parameter not found");
                 string pmdNo = input.PMDNo.Replace("'", "''");
                 StringBuilder query = new StringBuilder("select * from IL_DOC_HEADER_T ");
                 query.Append(" where ((DOC_REFERENCE_NO='").Append(pmdNo).Append("') or (MASTER_REF_NO='").Append(pmdNo).Append("')) ");
@@ -257,7 +257,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                             lstData.Add(temp);
                         }
                         if (lstData.Count == 0)
-                            throw new JaldaTec("No Attachments Found with Customer Access Yes");
+                            throw new CustomException("No Attachments Found with Customer Access Yes");
                         outputData = new CustomerApiAttachmentOutputDataModel()
                         {
                             message = "Documents generated successfully",
@@ -267,12 +267,12 @@ namespace FenleRex.WelneLix.Services.ILAS
                         };
                     }
                     else
-                        throw new JaldaTec("No Attachments Found with Customer Access Yes");
+                        throw new CustomException("No Attachments Found with Customer Access Yes");
                 }
                 else
-                    throw new JaldaTec("Document Not Found");
+                    throw new CustomException("Document Not Found");
             }
-            catch (JaldaTec ex)
+            catch (CustomException ex)
             {
                 LogHelper.WriteError(ex);
                 outputData.status_code = "002";
@@ -293,9 +293,9 @@ namespace FenleRex.WelneLix.Services.ILAS
             try
             {
                 if (input == null)
-                    throw new JaldaTec("Not a valid json Input");
+                    throw new CustomException("Not a valid json Input");
                 if (string.IsNullOrEmpty(input.PMDNo))
-                    throw new JaldaTec("PMDNo parameter not found");
+                    throw new CustomException("PMDNo parameter not found");
                 string pmdNo = input.PMDNo.Replace("'", "''");
                 StringBuilder query = new StringBuilder("select * from IL_DOC_HEADER_T ");
                 query.Append(" where ((DOC_REFERENCE_NO='").Append(pmdNo).Append("') or (MASTER_REF_NO='").Append(pmdNo).Append("')) ");
@@ -328,7 +328,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                             lstData.Add(temp);
                         }
                         if (lstData.Count == 0)
-                            throw new JaldaTec("No Attachments Found with Customer Access Yes");
+                            throw new CustomException("No Attachments Found with Customer Access Yes");
                         outputData = new CustomerApiAttachmentOutputDataModelV2()
                         {
                             message = "Documents generated successfully",
@@ -338,12 +338,12 @@ namespace FenleRex.WelneLix.Services.ILAS
                         };
                     }
                     else
-                        throw new JaldaTec("No Attachments Found with Customer Access Yes");
+                        throw new CustomException("No Attachments Found with Customer Access Yes");
                 }
                 else
-                    throw new JaldaTec("Document Not Found");
+                    throw new CustomException("Document Not Found");
             }
-            catch (JaldaTec ex)
+            catch (CustomException ex)
             {
                 LogHelper.WriteError(ex);
                 outputData.status_code = "002";
@@ -364,9 +364,9 @@ namespace FenleRex.WelneLix.Services.ILAS
             try
             {
                 if (input == null)
-                    throw new JaldaTec("Not a valid json Input");
+                    throw new CustomException("Not a valid json Input");
                 if (string.IsNullOrEmpty(input.PMDNo))
-                    throw new JaldaTec("PMDNo parameter not found");
+                    throw new CustomException("PMDNo parameter not found");
                 string pmdNo = input.PMDNo.Replace("'", "''");
                 StringBuilder query = new StringBuilder("select * from IL_DOC_HEADER_T ");
                 query.Append(" where ((DOC_REFERENCE_NO='").Append(pmdNo).Append("') or (MASTER_REF_NO='").Append(pmdNo).Append("')) ");
@@ -395,7 +395,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                             lstData.Add(temp);
                         }
                         if (lstData.Count == 0)
-                            throw new JaldaTec("No Attachments Found with Customer Access Yes");
+                            throw new CustomException("No Attachments Found with Customer Access Yes");
                         outputData = new CustomerApiAttachmentDownloadOutputDataModel()
                         {
                             message = "Documents generated successfully",
@@ -405,12 +405,12 @@ namespace FenleRex.WelneLix.Services.ILAS
                         };
                     }
                     else
-                        throw new JaldaTec("No Attachments Found with Customer Access Yes");
+                        throw new CustomException("No Attachments Found with Customer Access Yes");
                 }
                 else
-                    throw new JaldaTec("Document Not Found");
+                    throw new CustomException("Document Not Found");
             }
-            catch (JaldaTec ex)
+            catch (CustomException ex)
             {
                 LogHelper.WriteError(ex);
                 outputData.status_code = "002";

@@ -84,8 +84,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             List<CustomerApiRequirementsAttachmentDownloadDataModel> items = new List<CustomerApiRequirementsAttachmentDownloadDataModel>();
             try
             {
-                if (input == null) throw new JaldaTec("Not a valid json Input");
-                if (String.IsNullOrEmpty(input.PMDNo)) throw new JaldaTec("PMDNo parameter not found");
+                if (input == null) throw new CustomException("Not a valid json Input");
+                if (String.IsNullOrEmpty(input.PMDNo)) throw new CustomException("PMDNo parameter not found");
                 string pmdNo = input.PMDNo.Replace("'", "''");
                 StringBuilder sv = new StringBuilder("select * from IL_DOC_HEADER_T ");
                 sv.Append(" where ((DOC_REFERENCE_NO='" + pmdNo + "') or (MASTER_REF_NO='" + pmdNo + "')) ");
@@ -114,7 +114,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                             items.Add(filebytes);
                         }
                         if (items.Count == 0)
-                            throw new JaldaTec("No Attachments Found with Customer Access Yes");
+                            throw new CustomException("No Attachments Found with Customer Access Yes");
                         data = new CustomerApiRequirementsAttachmentDownloadOutputDataModel
                         {
                             message = "Documents generated successfully",
@@ -123,11 +123,11 @@ namespace FenleRex.WelneLix.Services.ILAS
                             data = items.ToArray()
                         };
                     }
-                    else throw new JaldaTec("No Attachments Found with Customer Access Yes");
+                    else throw new CustomException("No Attachments Found with Customer Access Yes");
                 }
-                else throw new JaldaTec("Document Not Found");
+                else throw new CustomException("Document Not Found");
             }
-            catch (JaldaTec ax)
+            catch (CustomException ax)
             {
                 LogHelper.WriteError(ax);
                 data.status_code = "002";
@@ -146,11 +146,11 @@ namespace FenleRex.WelneLix.Services.ILAS
             CustomerApiAccountStatementOutputModel data = new CustomerApiAccountStatementOutputModel();
             try
             {
-                if (input == null) throw new JaldaTec("Not a valid json Input");
-                if (String.IsNullOrEmpty(input.AllocationType)) throw new JaldaTec("AllocationType parameter not found, valid values are 1 (Regular) and 2 (Adhoc)");
-                if (String.IsNullOrEmpty(input.DateFrom)) throw new JaldaTec("DateFrom parameter not found, valid date format is dd/mm/yyyy ");
-                if (String.IsNullOrEmpty(input.DateTo)) throw new JaldaTec("DateTo parameter not found, valid date format is dd/mm/yyyy ");
-                if (String.IsNullOrEmpty(input.PMDNo)) throw new JaldaTec("PMDNo parameter not found");
+                if (input == null) throw new CustomException("Not a valid json Input");
+                if (String.IsNullOrEmpty(input.AllocationType)) throw new CustomException("AllocationType parameter not found, valid values are 1 (Regular) and 2 (Adhoc)");
+                if (String.IsNullOrEmpty(input.DateFrom)) throw new CustomException("DateFrom parameter not found, valid date format is dd/mm/yyyy ");
+                if (String.IsNullOrEmpty(input.DateTo)) throw new CustomException("DateTo parameter not found, valid date format is dd/mm/yyyy ");
+                if (String.IsNullOrEmpty(input.PMDNo)) throw new CustomException("PMDNo parameter not found");
                 string pmdNo = input.PMDNo.Replace("'", "''");
                 StringBuilder sv = new StringBuilder("select * from IL_DOC_HEADER_T ");
                 sv.Append(" where ((DOC_REFERENCE_NO='" + pmdNo + "') or (MASTER_REF_NO='" + pmdNo + "')) ");
@@ -188,11 +188,11 @@ namespace FenleRex.WelneLix.Services.ILAS
                             }
                         };
                     }
-                    else throw new JaldaTec("Problem in Generating PDF");
+                    else throw new CustomException("Problem in Generating PDF");
                 }
-                else throw new JaldaTec("Document Not Found");
+                else throw new CustomException("Document Not Found");
             }
-            catch (JaldaTec ax)
+            catch (CustomException ax)
             {
                 LogHelper.WriteError(ax);
                 data.status_code = "002";
@@ -216,8 +216,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             };
             try
             {
-                if (input == null) throw new JaldaTec("Not a valid json Input");
-                if (String.IsNullOrEmpty(input.CustomerId.ToString())) throw new JaldaTec("Please Enter  Client  Code , not found");
+                if (input == null) throw new CustomException("Not a valid json Input");
+                if (String.IsNullOrEmpty(input.CustomerId.ToString())) throw new CustomException("Please Enter  Client  Code , not found");
                 DocumentHeaderModel docObj = new DocumentHeaderModel();
                 var dt = new UserService().GetOrgMapping(UserGlobals.GetUserName());
                 if (dt.Rows.Count > 0)
@@ -246,7 +246,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 
                 
             }
-            catch (JaldaTec ax)
+            catch (CustomException ax)
             {
                 LogHelper.WriteError(ax);
                 data.status_code = "002";

@@ -156,13 +156,13 @@ namespace FenleRex.WelneLix.Services.ILAS
             try
             {
                 if (input == null)
-                    throw new JaldaTec("Not a valid json Input");
+                    throw new CustomException("Not a valid json Input");
 
                 if (string.IsNullOrEmpty(input.CustomerCNIC) && string.IsNullOrEmpty(input.CustomerMobileNumber) && input.CustomerId == 0)
-                    throw new JaldaTec("Please enter either CustomerMobileNumber or CustomerCNIC or CustomerId");
+                    throw new CustomException("Please enter either CustomerMobileNumber or CustomerCNIC or CustomerId");
 
                 if (string.IsNullOrEmpty(input.SearchType))
-                    throw new JaldaTec("SearchType not found");
+                    throw new CustomException("SearchType not found");
 
                 var result = new IllustrationHeaderDataModel();
                 if (input.SearchType.ToLower() == "illustration")
@@ -179,7 +179,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
                 }
             }
-            catch (JaldaTec ex)
+            catch (CustomException ex)
             {
                 LogHelper.WriteError(ex);
                 output.status_code = "002";

@@ -59,7 +59,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             DataTable dtCount = DB.ExecuteQuery(stQuery.ToString(), command);
             if (dtCount.Rows.Count > 0)
             {
-                throw new JaldaTec("Record with Effective Date " + GetColumnValue(record, "EFFECTIVE_START_DATE") + " already Exists, Please Enter Different Effective Date");
+                throw new CustomException("Record with Effective Date " + GetColumnValue(record, "EFFECTIVE_START_DATE") + " already Exists, Please Enter Different Effective Date");
             }
         }
         #endregion

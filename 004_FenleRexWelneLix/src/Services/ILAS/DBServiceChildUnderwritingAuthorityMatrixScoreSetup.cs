@@ -37,7 +37,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             if (dtCount.Rows.Count > 0)
             {
                 if(Convert.ToInt32(dtCount.Rows[0][0].ToString()) > 0)
-                throw new JaldaTec("User Already Exits!");
+                throw new CustomException("User Already Exits!");
             }
 
             

@@ -14,7 +14,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         /// <summary>
         /// Function to check if an attachment of the same type is already tagged in Underwriting Entry for this document
         /// </summary>
-        /// <exception cref="JaldaTec"></exception>
+        /// <exception cref="CustomException"></exception>
         public void CheckDuplicateAttachmentUpload(SaveDataModel record, OracleCommand command)
         {
             DocumentHeaderModelILAS DocHeaderModel = DocHeaderUtilityILAS.GetDocObjForDBService(record);
@@ -27,7 +27,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 DataTable DtCheckAttachment = DB.ExecuteQuery(CheckAttachmentQuery);
                 if (DtCheckAttachment.Rows.Count > 0)
                 {
-                    throw new JaldaTec("Duplicate Document is not allowed on same type.");
+                    throw new CustomException("Duplicate Document is not allowed on same type.");
                 }
             }
         }

@@ -92,7 +92,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             
             // Throws when no installment is left unposted and not waived, because the count of
             // paid years needs a next due date.
-            if (!FromPosting && !nextDueDate.HasValue) throw new JaldaTec("No Due Installments Found");
+            if (!FromPosting && !nextDueDate.HasValue) throw new CustomException("No Due Installments Found");
             int Months = GetDiffInMonths(nextDueDate.Value, Commdate);
             
             // Part years count as a whole year. For example, 13 months gives 2 years paid, and 12

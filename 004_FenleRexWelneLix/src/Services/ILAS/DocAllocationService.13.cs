@@ -125,7 +125,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 }
                 else
                     if (Details.ErrorIfPriceNotFound)
-                    throw new JaldaTec("Unit Price Not found for " + fundData.FundDesc + " on date " + Details.TransactionDate);
+                    throw new CustomException("Unit Price Not found for " + fundData.FundDesc + " on date " + Details.TransactionDate);
 
 
                 // Partial surrender adjustment: the surrender amount is priced at the requested
@@ -152,7 +152,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                         NoOfUnitsNeeded = RoundingExtensions.Round(surrenderAmt / UnitPrice, ProjectGlobalValues.DECIMALS_NIV);
                     else
                         if (Details.ErrorIfPriceNotFound)
-                        throw new JaldaTec("Unit Price Not found for " + fundData.FundDesc + " on date " + ProcessModel.TransactionDateRequested);
+                        throw new CustomException("Unit Price Not found for " + fundData.FundDesc + " on date " + ProcessModel.TransactionDateRequested);
 
 
                     // Restores the transaction date so the stored breakup and the second price
@@ -169,7 +169,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                         NoOfUnitsAvailable = RoundingExtensions.Round(surrenderAmt / UnitPrice1, ProjectGlobalValues.DECIMALS_NIV);
                     else
                         if (Details.ErrorIfPriceNotFound)
-                        throw new JaldaTec("Unit Price Not found for " + fundData.FundDesc + " on date " + ProcessModel.TransactionDate);
+                        throw new CustomException("Unit Price Not found for " + fundData.FundDesc + " on date " + ProcessModel.TransactionDate);
 
 
                     breakup.UnitPrice = UnitPrice1;
@@ -211,7 +211,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                         TotalNetAmountNIV_SV = RoundingExtensions.Round(NoOfUnits * UnitPrice, ProjectGlobalValues.DECIMALS_NIV);
                     else
                         if (Details.ErrorIfPriceNotFound)
-                        throw new JaldaTec("Unit Price Not found for " + fundData.FundDesc + " on date " + ProcessModel.TransactionDateRequested);
+                        throw new CustomException("Unit Price Not found for " + fundData.FundDesc + " on date " + ProcessModel.TransactionDateRequested);
 
 
                     breakup.TransactionDate = Details.TransactionDate;
@@ -228,7 +228,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                         TotalNetAmountNIV_TODATE = RoundingExtensions.Round(NoOfUnits * UnitPrice1, ProjectGlobalValues.DECIMALS_NIV);
                     else
                         if (Details.ErrorIfPriceNotFound)
-                        throw new JaldaTec("Unit Price Not found for " + fundData.FundDesc + " on date " + Details.TransactionDate);
+                        throw new CustomException("Unit Price Not found for " + fundData.FundDesc + " on date " + Details.TransactionDate);
 
                     breakup.UnitPrice = UnitPrice1;
                     // Units stay zero when UnitPrice1 is zero and ErrorIfPriceNotFound is false.
@@ -343,7 +343,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                             }
                             else
                                 if (Details.ErrorIfPriceNotFound)
-                                throw new JaldaTec("Unit Price Not found for " + fundData.FundDesc + " on date " + Details.TransactionDate);
+                                throw new CustomException("Unit Price Not found for " + fundData.FundDesc + " on date " + Details.TransactionDate);
                         }
                         else
                         {
@@ -358,7 +358,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                             }
                             else
                                 if (Details.ErrorIfPriceNotFound)
-                                throw new JaldaTec("Unit Price Not found for " + fundData.FundDesc + " on date " + Details.TransactionDate);
+                                throw new CustomException("Unit Price Not found for " + fundData.FundDesc + " on date " + Details.TransactionDate);
                         }
                     }
                 }
@@ -385,7 +385,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             // An empty result means every fund had a zero share (or zero old share for switch
             // charges), and that is treated as an error.
             if (ret.Count == 0)
-                throw new JaldaTec("Unable to process, Funds not Found in document");
+                throw new CustomException("Unable to process, Funds not Found in document");
 
             return ret;
         }
@@ -456,7 +456,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             else if (loading.IsOccupationalClass) return TRANSACTION_TYPE_OTHER_CHARGES_OCCUPATIONAL_CLASS_LOADING;
             else if (loading.IsCountryWiseLoading) return TRANSACTION_TYPE_OTHER_CHARGES_COUNTRY_LOADING;
             else if (loading.IsAdditionalLoading) return TRANSACTION_TYPE_OTHER_CHARGES_ADDITIONAL_LOADING;
-            else throw new JaldaTec("Invalid Loading Type " + loading.LoadingType);
+            else throw new CustomException("Invalid Loading Type " + loading.LoadingType);
         }
 
         /// <summary>
@@ -474,7 +474,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             }
 
             var fnd = TransTypes.FindAll(f => f.Code == TransactionType).First();
-            throw new JaldaTec("Reversal Transaction Type Not Defined for " + fnd.Description);
+            throw new CustomException("Reversal Transaction Type Not Defined for " + fnd.Description);
         }
     }
 }

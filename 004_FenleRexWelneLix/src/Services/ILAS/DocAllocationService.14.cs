@@ -366,7 +366,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 model_detail.PIAAmount = 0;
                 model_detail.PIANetAmount = 0;
 
-                throw new JaldaTec("Cash value is Insufficient for this surrender amount)");
+                throw new CustomException("Cash value is Insufficient for this surrender amount)");
             }
 
             // Reinstatement and PMD release carry no sum covered or paid amount; only PIAAmount
@@ -506,7 +506,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     double units = Convert.ToDouble(dr["NO_OF_UNITS"].ToString());
                     if (units < 0)
                     {
-                        throw new JaldaTec("Not Enough Units for Surrender");
+                        throw new CustomException("Not Enough Units for Surrender");
                     }
                 }
             }

@@ -48,7 +48,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             {
                 Details.PIAAmount = 0;
                 Details.PIANetAmount = 0;
-                throw new JaldaTec("Cash value is Insufficient for this surrender amount)");
+                throw new CustomException("Cash value is Insufficient for this surrender amount)");
             }
             Details.Narration = TT.DeductionTypeDesc + " for " + AddOrdinal(ProcessModel.PolicyYear) + " Year ";
             Details.MemberAge = model_alloc.MemberAge;

@@ -503,7 +503,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 {
                     if (AnyFundExhausted(model, ProcessModel, command))
                     {
-                        throw new JaldaTec("Funds are Exhausted, Unable to Process");
+                        throw new CustomException("Funds are Exhausted, Unable to Process");
                     }
                 }
             }

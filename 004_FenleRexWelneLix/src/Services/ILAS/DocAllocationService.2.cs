@@ -124,14 +124,14 @@ namespace FenleRex.WelneLix.Services.ILAS
                     settlementEntryILService.ProcessSettlement(settlementData, this, PostingDate, command);
 
                     // For surrenders moved to PMD suspense, the top-up bundle renewal is told the
-                    // outcome. This happens on success and again below on a JaldaTec.
+                    // outcome. This happens on success and again below on a CustomException.
                     if (settlementData.IsPartialSurrenderAdhocToPMDSuspense)
                         SendAutoRenewalFromTopUpBundle(baseDoc, "success", PostingDate, command);
 
                     InsertDayEndLog(baseDoc.OrgId, baseDoc.ReferenceKey, "success", "Process for Ref no. " + baseDoc.RefNo + " - Settlement no. " + settlementData.SETT_NO, PostingDate, command);
 
                 }
-                catch (JaldaTec ex)
+                catch (CustomException ex)
                 {
                     // settlementData flags are still readable here even when the failure happened
                     // after GetDocObj.
@@ -393,7 +393,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
                 }
 
-                catch (JaldaTec ex)
+                catch (CustomException ex)
                 {
                     LogHelper.WriteError(ex);
 

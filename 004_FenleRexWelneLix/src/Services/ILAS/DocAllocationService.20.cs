@@ -221,7 +221,7 @@ namespace FenleRex.WelneLix.Services.ILAS
       // day-end posting date is set, and compares calendar dates only, so a transaction dated on
       // the posting day itself passes.
       if (!this.FromUnitSimulator && !string.IsNullOrEmpty(this.PostingDateDayEnd) && detail.TransactionDate.ToDateTime("dd/MM/yyyy").Value.Date < this.PostingDateDayEnd.ToDateTime("dd/MM/yyyy").Value.Date)
-        throw new JaldaTec("Backdated Transaction Date Cannot be Processed");
+        throw new CustomException("Backdated Transaction Date Cannot be Processed");
       DB.InsertRecord("IL_DOC_ALLOCATIONDTL_T", list.ToArray(), command);
       // A detail written while reversing gets no charges, fund, commission or reinsurance
       // children; those are left to the reversal path.

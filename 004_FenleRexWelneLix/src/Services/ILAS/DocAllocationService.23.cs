@@ -158,7 +158,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             //If Main Plan Has ReTaKaful
             var MainPlanTreaty = GetTreatyInfo(model, model.BasicBenefitCode, command);
             if (MainPlanTreaty == null)
-                throw new JaldaTec("Treaty Not Found on Main Plan");
+                throw new CustomException("Treaty Not Found on Main Plan");
             // The main plan's treaty QUOTA_SHARE is the reinsured percentage, so the retained
             // percentage is its complement; e.g. QUOTA_SHARE 70 gives 30.
             double QuotaSharePercentage = 100 - MainPlanTreaty.QUOTA_SHARE;

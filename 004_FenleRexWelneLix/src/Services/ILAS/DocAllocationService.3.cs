@@ -148,7 +148,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                         }
                     }
                 }
-                catch (JaldaTec ex)
+                catch (CustomException ex)
                 {
                     LogHelper.WriteError(ex);
 
@@ -248,7 +248,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
                     InsertDayEndLog(doc.OrgId, doc.ReferenceKey, "success", "Process for Day End Ref no. " + doc.RefNo, PostingDate, command);
                 }
-                catch (JaldaTec ex)
+                catch (CustomException ex)
                 {
                     LogHelper.WriteError(ex);
 
@@ -333,7 +333,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     if (SingleDoc != null && FromUnitSimulator)
                     {
                         if (DocHeaderUtilityILAS.IsUnPostedAlterationFound(SingleDoc, command2))
-                            throw new JaldaTec("Un-Posted Alteration Exist, Please Delete Alteration First");
+                            throw new CustomException("Un-Posted Alteration Exist, Please Delete Alteration First");
                     }
                     LogHelper.WriteInfo("Day End Process " + PostingDate + " Started by " + UserGlobals.GetUserName() + " ...");
 
@@ -349,7 +349,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     if (!ReturnFlag)
                     {
                         ErrorModels.Add(ExceptionRow);
-                        throw new JaldaTec(ExceptionRow.ProcessMessage);
+                        throw new CustomException(ExceptionRow.ProcessMessage);
                     }
 
                     // Settlement Processing...
@@ -357,42 +357,42 @@ namespace FenleRex.WelneLix.Services.ILAS
                     if (!ReturnFlag)
                     {
                         ErrorModels.Add(ExceptionRow);
-                        throw new JaldaTec(ExceptionRow.ProcessMessage);
+                        throw new CustomException(ExceptionRow.ProcessMessage);
                     }
 
                     (ReturnFlag, SerialNo, ExceptionRow) = RunDayEndForTopUpRequests(OrgId, SerialNo, SingleDoc, PostingDate, command2);
                     if (!ReturnFlag)
                     {
                         ErrorModels.Add(ExceptionRow);
-                        throw new JaldaTec(ExceptionRow.ProcessMessage);
+                        throw new CustomException(ExceptionRow.ProcessMessage);
                     }
 
                     (ReturnFlag, SerialNo, ExceptionRow) = RunDayEndForUnitAdjustmentRequests(OrgId, SerialNo, SingleDoc, PostingDate, command2);
                     if (!ReturnFlag)
                     {
                         ErrorModels.Add(ExceptionRow);
-                        throw new JaldaTec(ExceptionRow.ProcessMessage);
+                        throw new CustomException(ExceptionRow.ProcessMessage);
                     }
 
                     (ReturnFlag, SerialNo, ExceptionRow) = RunDayEndForHoldWithDeUnitizationRequests(OrgId, SerialNo, SingleDoc, PostingDate, command2);
                     if (!ReturnFlag)
                     {
                         ErrorModels.Add(ExceptionRow);
-                        throw new JaldaTec(ExceptionRow.ProcessMessage);
+                        throw new CustomException(ExceptionRow.ProcessMessage);
                     }
 
                     (ReturnFlag, SerialNo, ExceptionRow) = RunDayEndForSurplusRequests(OrgId, SerialNo, SingleDoc, PostingDate, command2);
                     if (!ReturnFlag)
                     {
                         ErrorModels.Add(ExceptionRow);
-                        throw new JaldaTec(ExceptionRow.ProcessMessage);
+                        throw new CustomException(ExceptionRow.ProcessMessage);
                     }
 
                     (ReturnFlag, SerialNo, ExceptionRow, MessagesFoundForFail,MessagesFoundForSuccess) = RunDayEndForAutoRenewalFromTopup(OrgId, SerialNo, SingleDoc, PostingDate, command2);
                     if (!ReturnFlag)
                     {
                         ErrorModels.Add(ExceptionRow);
-                        throw new JaldaTec(ExceptionRow.ProcessMessage);
+                        throw new CustomException(ExceptionRow.ProcessMessage);
                     }
 
                     // Policy Processing...
@@ -400,7 +400,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     if (!ReturnFlag)
                     {
                         ErrorModels.Add(ExceptionRow);
-                        throw new JaldaTec(ExceptionRow.ProcessMessage);
+                        throw new CustomException(ExceptionRow.ProcessMessage);
                     }
 
                     LogHelper.WriteInfo("Day End Process " + PostingDate + " Completed...");
@@ -436,7 +436,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                         };
                         DB.ExecuteSP("GAINLOSSDAILYPROCESS", parameters);
                     }
-                    catch (JaldaTec ex)
+                    catch (CustomException ex)
                     {
                         LogHelper.WriteError(ex);
                         // The reference key carries a timestamp so that repeated gain/loss

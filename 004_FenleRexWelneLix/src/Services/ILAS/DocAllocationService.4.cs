@@ -122,7 +122,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 if (FromUnitSimulator)
                 {
                     if (DocHeaderUtilityILAS.IsUnPostedAlterationFound(model, command))
-                        throw new JaldaTec("Un-Posted Alteration Exist, Please Delete Alteration First");
+                        throw new CustomException("Un-Posted Alteration Exist, Please Delete Alteration First");
                 }
 
                 RunAllocationOnExisting(model, CurrentDueDate, FromDayEndProcess, command);

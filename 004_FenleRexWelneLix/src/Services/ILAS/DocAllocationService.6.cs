@@ -68,7 +68,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     foreach (var dtl in Allocation.AllocationDetails)
                     {
                         if ((dtl.TransactionType == TRANSACTION_TYPE_REGULAR_PARTIAL_SURRENDER || dtl.TransactionType == TRANSACTION_TYPE_TOPUP_PARTIAL_SURRENDER))
-                            throw new JaldaTec("Surrender Exists, Unable to Process Reversal");
+                            throw new CustomException("Surrender Exists, Unable to Process Reversal");
 
                         if (dtl.TransactionType == TRANSACTION_TYPE_PREMIUM && SubSerialNo != 0 && AllocationId != 0 && dtl.AllocationType == ALLOCATION_TYPE_ADHOC_CONTRIBUTION)
                             ReverseIMCTransactionDate = dtl.TransactionDate;

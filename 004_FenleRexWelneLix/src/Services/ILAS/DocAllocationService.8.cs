@@ -33,7 +33,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             {
                 // The simulator refuses to run while an unposted alteration exists, since
                 // allocations would be built on outdated policy data.
-                if (DocHeaderUtilityILAS.IsUnPostedAlterationFound(model, command)) throw new JaldaTec("Un-Posted Alteration Exist, Please Delete Alteration First");
+                if (DocHeaderUtilityILAS.IsUnPostedAlterationFound(model, command)) throw new CustomException("Un-Posted Alteration Exist, Please Delete Alteration First");
             }
 
             if (string.IsNullOrEmpty(CurrentDueDate))
@@ -51,7 +51,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 CurrentDueDate = AlterationEffectiveDate;
             model = model.GetDocOnIssueCountOne(command, CurrentDueDate);
 
-            if (model.IsCancelled) throw new JaldaTec("Document is Cancelled");
+            if (model.IsCancelled) throw new CustomException("Document is Cancelled");
 
             IllustrationHeaderDataModel illustration = model.GetIllustration(command);
             model.PolicyTerm = illustration.PolicyTerm;
@@ -84,7 +84,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 && DocStatusValidForMonthlyProcess == false
                 && IsAlterationTypeReInstatement == false
                 && IsAlterationTypeReInstatementAfterProcess == false
-                && IsAlterationTypePMDRelease == false) throw new JaldaTec("Document Status not Valid for Monthly Process");
+                && IsAlterationTypePMDRelease == false) throw new CustomException("Document Status not Valid for Monthly Process");
 
             int InstallmentSerialNumber = 0;
             List<string> RerunDates = new List<string>();
@@ -113,7 +113,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     if (FromPosting && dInst.SERIAL_NO == 1)
                     {
                         if (model.SuspenseAmountRegular < model.TotalDueSuspenseAmount(dInst))
-                            throw new JaldaTec("Not Enough Suspense Amount to Allocate Units, Suspense Amount: " + model.SuspenseAmountRegular + ", Due Amount: " + model.TotalDueSuspenseAmount(dInst));
+                            throw new CustomException("Not Enough Suspense Amount to Allocate Units, Suspense Amount: " + model.SuspenseAmountRegular + ", Due Amount: " + model.TotalDueSuspenseAmount(dInst));
                     }
                     ctx.Existing = false;
                     ctx.MonthNo = m;

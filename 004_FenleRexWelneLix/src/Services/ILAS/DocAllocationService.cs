@@ -188,7 +188,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     // Update Posting / Process Status
                     TopUpRequestService.UpdateProcessTag(topUpDataModel, PostingDate, command);
                 }
-                catch (JaldaTec zealEx)
+                catch (CustomException zealEx)
                 {
                     LogHelper.WriteError(zealEx);
 
@@ -307,7 +307,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     SurplusProcessService.UpdateProcessTag(model, PostingDate, command);
 
                 }
-                catch (JaldaTec zealEx)
+                catch (CustomException zealEx)
                 {
                     LogHelper.WriteError(zealEx);
 
@@ -394,7 +394,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     UnitNAVAdjustmentEntryILService.UpdateProcessTag(model, PostingDate, command);
 
                 }
-                catch (JaldaTec zealEx)
+                catch (CustomException zealEx)
                 {
                     LogHelper.WriteError(zealEx);
 
@@ -493,7 +493,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     PolicyHoldReleaseService.UpdateProcessTag(model, PostingDate, command);
 
                 }
-                catch (JaldaTec zealEx)
+                catch (CustomException zealEx)
                 {
                     LogHelper.WriteError(zealEx);
 

@@ -289,7 +289,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         /// <summary>
         /// Maps an underwriting decision code to its document status code through
-        /// IL_DECISION_SETUP_T. It throws a JaldaTec naming the decision when no row exists or
+        /// IL_DECISION_SETUP_T. It throws a CustomException naming the decision when no row exists or
         /// the status is null or empty, so callers never receive 0 for an unmapped decision. When
         /// several rows exist, only the first one is used.
         /// </summary>
@@ -311,10 +311,10 @@ namespace FenleRex.WelneLix.Services.ILAS
                 if (records.Rows[0][0] != DBNull.Value && !String.IsNullOrEmpty(records.Rows[0][0].ToString()))
                     ResultStatus = Convert.ToInt32(records.Rows[0][0].ToString());
                 else
-                    throw new JaldaTec("Status Mapping not Found Against Decision " + GetDecisionDesc(OrgId, DecisionCode, command));
+                    throw new CustomException("Status Mapping not Found Against Decision " + GetDecisionDesc(OrgId, DecisionCode, command));
             }
             else
-                throw new JaldaTec("Status Mapping not Found Against Decision " + GetDecisionDesc(OrgId, DecisionCode, command));
+                throw new CustomException("Status Mapping not Found Against Decision " + GetDecisionDesc(OrgId, DecisionCode, command));
 
             return ResultStatus;
         }

@@ -124,12 +124,12 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             // A cancellation type of 0 means none was chosen.
             if (docHeader.CancellationType == 0)
-                throw new JaldaTec("Please Select Cancellation Type");
+                throw new CustomException("Please Select Cancellation Type");
 
             if (string.IsNullOrEmpty(docHeader.CancellationRequestDate))
-                throw new JaldaTec("Please Enter Cancellation Request Date");
+                throw new CustomException("Please Enter Cancellation Request Date");
             if (string.IsNullOrEmpty(docHeader.AlterationDate))
-                throw new JaldaTec("Please Enter Alteration Effective Date");
+                throw new CustomException("Please Enter Alteration Effective Date");
 
             // The .Value calls throw if a date does not parse as dd/MM/yyyy.
             DateTime effectivedate = docHeader.AlterationDate.ToDateTime("dd/MM/yyyy").Value;
@@ -137,21 +137,21 @@ namespace FenleRex.WelneLix.Services.ILAS
             DateTime commdt = docHeader.CommDate.ToDateTime("dd/MM/yyyy").Value;
             // A date equal to the commencement date is accepted; only an earlier date is rejected.
             if (effectivedate < commdt)
-                throw new JaldaTec("Alteration Effective Date (" + effectivedate.ToString("dd-MMM-yyyy") + ") must be greateer than or equals Doc. Comm Date (" + commdt.ToString("dd-MMM-yyyy") + ")");
+                throw new CustomException("Alteration Effective Date (" + effectivedate.ToString("dd-MMM-yyyy") + ") must be greateer than or equals Doc. Comm Date (" + commdt.ToString("dd-MMM-yyyy") + ")");
             if (requestdate < commdt)
-                throw new JaldaTec("Cancellation Request Date (" + requestdate.ToString("dd-MMM-yyyy") + ") must be greateer than or equals Doc. Comm Date (" + commdt.ToString("dd-MMM-yyyy") + ")");
+                throw new CustomException("Cancellation Request Date (" + requestdate.ToString("dd-MMM-yyyy") + ") must be greateer than or equals Doc. Comm Date (" + commdt.ToString("dd-MMM-yyyy") + ")");
 
         }
 
         public static void ValidateDispatchDates(DocumentHeaderModelILAS docHeader)
         {
             if (string.IsNullOrEmpty(docHeader.DocDispatchDate))
-                throw new JaldaTec("Please Enter PMD Dispatch Date");
+                throw new CustomException("Please Enter PMD Dispatch Date");
 
             DateTime dispatchdt = docHeader.DocDispatchDate.ToDateTime("dd/MM/yyyy").Value;
             DateTime commdt = docHeader.CommDate.ToDateTime("dd/MM/yyyy").Value;
             if (dispatchdt < commdt)
-                throw new JaldaTec("Dispatch Date (" + dispatchdt.ToString("dd-MMM-yyyy") + ") must be greateer than or equals Doc. Comm Date (" + commdt.ToString("dd-MMM-yyyy") + ")");
+                throw new CustomException("Dispatch Date (" + dispatchdt.ToString("dd-MMM-yyyy") + ") must be greateer than or equals Doc. Comm Date (" + commdt.ToString("dd-MMM-yyyy") + ")");
 
             // The receiving date is optional. The acknowledgement date is only checked when a
             // receiving date is present, and each date in the chain must not come before the one
@@ -160,13 +160,13 @@ namespace FenleRex.WelneLix.Services.ILAS
             {
                 DateTime receivingdt = docHeader.DocReceivingDate.ToDateTime("dd/MM/yyyy").Value;
                 if (receivingdt < dispatchdt)
-                    throw new JaldaTec("Receiving Date (" + receivingdt.ToString("dd-MMM-yyyy") + ") must be greateer than or equals Dispatch Date (" + dispatchdt.ToString("dd-MMM-yyyy") + ")");
+                    throw new CustomException("Receiving Date (" + receivingdt.ToString("dd-MMM-yyyy") + ") must be greateer than or equals Dispatch Date (" + dispatchdt.ToString("dd-MMM-yyyy") + ")");
 
                 if (!string.IsNullOrEmpty(docHeader.DocReceivingAcknowledgementDate))
                 {
                     DateTime receivingackdt = docHeader.DocReceivingAcknowledgementDate.ToDateTime("dd/MM/yyyy").Value;
                     if (receivingackdt < receivingdt)
-                        throw new JaldaTec("Receiving Ack. Date (" + receivingackdt.ToString("dd-MMM-yyyy") + ") must be greateer than or equals Receiving Date (" + receivingdt.ToString("dd-MMM-yyyy") + ")");
+                        throw new CustomException("Receiving Ack. Date (" + receivingackdt.ToString("dd-MMM-yyyy") + ") must be greateer than or equals Receiving Date (" + receivingdt.ToString("dd-MMM-yyyy") + ")");
                 }
 
             }
@@ -198,7 +198,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             // The product must have a basic ('B') mapping. If several rows match, only the first
             // is used.
             if (dt.Rows.Count == 0)
-                throw new JaldaTec("Main Plan Benefit (Type=Basic) Not Found in Product Setup > Benefit Mapping");
+                throw new CustomException("Main Plan Benefit (Type=Basic) Not Found in Product Setup > Benefit Mapping");
 
             benefit.BENEFIT_CODE = Convert.ToInt32(dt.Rows[0][0].ToString());
             benefit.TermWiseTag = dt.Rows[0]["TERM_WISE_TAG"].ToString();
@@ -495,9 +495,9 @@ namespace FenleRex.WelneLix.Services.ILAS
                 foreach (DataRow dr in dt.Rows)
                 {
                     if (doc.IsAlterationTypeFundChange)
-                        throw new JaldaTec("Un-Processed Fund Change Alteration Found, Please run Day End First or Cancel Alteration");
+                        throw new CustomException("Un-Processed Fund Change Alteration Found, Please run Day End First or Cancel Alteration");
                     else if (doc.IsAlterationTypeCancellation)
-                        throw new JaldaTec("Un-Processed Cancellation Alteration Found, Please run Day End First or Cancel Alteration");
+                        throw new CustomException("Un-Processed Cancellation Alteration Found, Please run Day End First or Cancel Alteration");
                 }
             }
             }

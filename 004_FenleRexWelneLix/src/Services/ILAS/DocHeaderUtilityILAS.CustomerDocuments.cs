@@ -56,7 +56,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                         // alteration is accepted.
                         if (dtCurrentAlteration < dtPreviousAlteration)
                         {
-                            throw new JaldaTec("Alteration Date must be Greater OR Equal to Previous Alteration Date.");
+                            throw new CustomException("Alteration Date must be Greater OR Equal to Previous Alteration Date.");
                         }
                     }
                 }
@@ -90,7 +90,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 DataTable dt = DB.ExecuteQuery(sbSQL.ToString(), queryPara, command);
 
                 if (dt.Rows.Count > 0)
-                    throw new JaldaTec("Bank Reference No " + BankRefNo + " is duplicated. Please Enter Unique Bank Ref No");
+                    throw new CustomException("Bank Reference No " + BankRefNo + " is duplicated. Please Enter Unique Bank Ref No");
             }
         }
 

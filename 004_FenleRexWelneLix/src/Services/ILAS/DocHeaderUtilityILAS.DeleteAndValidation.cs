@@ -158,7 +158,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 string strDate = paramsDT.Rows[0][0].ToString();         
                 if (string.IsNullOrEmpty(strDate))
                 {
-                    throw new JaldaTec("Alteration Date must not be empty");
+                    throw new CustomException("Alteration Date must not be empty");
                 }
             }
         }
@@ -173,11 +173,11 @@ namespace FenleRex.WelneLix.Services.ILAS
             string payTerm = labelsModel.PaymentTerm;
             string polTerm = labelsModel.PolicyTerm;
             if (doc.PolicyTerm == 0)
-                throw new JaldaTec(polTerm + " Cannot be Zero ");
+                throw new CustomException(polTerm + " Cannot be Zero ");
             if (doc.PaymentTerm == 0)
-                throw new JaldaTec(payTerm + " Cannot be Zero ");
+                throw new CustomException(payTerm + " Cannot be Zero ");
             if(doc.Age1 == 0)
-                throw new JaldaTec("Age Cannot be Zero ");
+                throw new CustomException("Age Cannot be Zero ");
             if (doc.CoverMultiple == 0)
             {
                 // The cover multiple defaults to the policy term, e.g. a 20-year policy gets
@@ -189,7 +189,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             }
             // Equal terms are allowed, so a payment term of 10 with a policy term of 10 passes.
             if (doc.PaymentTerm > doc.PolicyTerm)
-                throw new JaldaTec(payTerm + " (" + doc.PaymentTerm.ToString() + ") should be less than or equals to " + polTerm + " (" + doc.PolicyTerm.ToString() + ") ");
+                throw new CustomException(payTerm + " (" + doc.PaymentTerm.ToString() + ") should be less than or equals to " + polTerm + " (" + doc.PolicyTerm.ToString() + ") ");
 
             DocAllocationService allocationService = new DocAllocationService();
             // The member's current age from allocation is preferred. When it returns 0, the
@@ -203,7 +203,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             int maxTerm = prodInfo.MAX_MATURITY_AGE - age;
             // Throws a payment-term alteration whenever the product's PAY_TERM flag is "Y".
             if ((doc.IsAlterationTypePaymentTermIncrease || doc.IsAlterationTypePaymentTermDecrease) && prodInfo.PAY_TERM == "Y")
-                throw new JaldaTec(payTerm + " Change Not Allowed on Product");
+                throw new CustomException(payTerm + " Change Not Allowed on Product");
             List<IllustrationRiderDataModel> riders = doc.Riders;
             ProductDTO dto = new ProductDTO();
             dto.OrgId = doc.OrgId;
@@ -266,19 +266,19 @@ namespace FenleRex.WelneLix.Services.ILAS
                                 // riders. The maximum rider term and the age limits below apply to
                                 // every matching rider.
                                 if (rider.RiderTerm < mapParamsRMinTerm && mapParamsRMinTerm != 0 && rider.Chargable)
-                                    throw new JaldaTec(new StringBuilder("Minimum Payment Term Allowed on Selected Product Rider ").Append(item["BENEFIT_DESC"].ToString()).Append(" is ").Append(mapParamsRMinTerm).ToString());
+                                    throw new CustomException(new StringBuilder("Minimum Payment Term Allowed on Selected Product Rider ").Append(item["BENEFIT_DESC"].ToString()).Append(" is ").Append(mapParamsRMinTerm).ToString());
                                 if (rider.PaymentTerm < mapParamsRMinPayTerm && mapParamsRMinPayTerm != 0 && rider.Chargable)
-                                    throw new JaldaTec(new StringBuilder("Minimum Payment Term Allowed on Selected Product Rider ").Append(item["BENEFIT_DESC"].ToString()).Append(" is ").Append(mapParamsRMinPayTerm).ToString());
+                                    throw new CustomException(new StringBuilder("Minimum Payment Term Allowed on Selected Product Rider ").Append(item["BENEFIT_DESC"].ToString()).Append(" is ").Append(mapParamsRMinPayTerm).ToString());
                                 if (rider.PaymentTerm > mapParamsRMaxPayTerm && mapParamsRMaxPayTerm != 0 && rider.Chargable)
-                                    throw new JaldaTec(new StringBuilder("Maximum Payment Term Allowed on Selected Product Rider ").Append(item["BENEFIT_DESC"].ToString()).Append(" is ").Append(mapParamsRMaxPayTerm).ToString());
+                                    throw new CustomException(new StringBuilder("Maximum Payment Term Allowed on Selected Product Rider ").Append(item["BENEFIT_DESC"].ToString()).Append(" is ").Append(mapParamsRMaxPayTerm).ToString());
                                 if (mapParamsRMaxTerm != 0 && rider.RiderTerm > mapParamsRMaxTerm)
-                                    throw new JaldaTec(new StringBuilder("Max Rider Term Allowed on Selected Product Rider ").Append(item["BENEFIT_DESC"].ToString()).Append(" is ").Append(mapParamsRMaxTerm).ToString());
+                                    throw new CustomException(new StringBuilder("Max Rider Term Allowed on Selected Product Rider ").Append(item["BENEFIT_DESC"].ToString()).Append(" is ").Append(mapParamsRMaxTerm).ToString());
                                 // Rider age limits use the same current age as the main plan, not
                                 // the rider's own data.
                                 if (age < mapParamsRMinAge)
-                                    throw new JaldaTec(new StringBuilder("Minimum Age Allowed on Selected Product Rider ").Append(item["BENEFIT_DESC"].ToString()).Append(" is ").Append(mapParamsRMinAge).ToString());
+                                    throw new CustomException(new StringBuilder("Minimum Age Allowed on Selected Product Rider ").Append(item["BENEFIT_DESC"].ToString()).Append(" is ").Append(mapParamsRMinAge).ToString());
                                 if (mapParamsRMaxAge != 0 && age > mapParamsRMaxAge)
-                                    throw new JaldaTec(new StringBuilder("Max Age Allowed on Selected Product Rider ").Append(item["BENEFIT_DESC"].ToString()).Append(" is ").Append(mapParamsRMaxAge).ToString());
+                                    throw new CustomException(new StringBuilder("Max Age Allowed on Selected Product Rider ").Append(item["BENEFIT_DESC"].ToString()).Append(" is ").Append(mapParamsRMaxAge).ToString());
 
                             }
                         }
@@ -290,22 +290,22 @@ namespace FenleRex.WelneLix.Services.ILAS
             // The main-plan minimum term is checked against both the policy term and the payment
             // term.
             if (doc.PolicyTerm < mapParamsMinTerm)
-                throw new JaldaTec(new StringBuilder("Minimum " + polTerm + " Allowed on Selected Product Main Plan is ").Append(mapParamsMinTerm).ToString());
+                throw new CustomException(new StringBuilder("Minimum " + polTerm + " Allowed on Selected Product Main Plan is ").Append(mapParamsMinTerm).ToString());
             if (doc.PaymentTerm < mapParamsMinTerm)
-                throw new JaldaTec(new StringBuilder("Minimum Payment Term Allowed on Selected Product Main Plan is ").Append(mapParamsMinTerm).ToString());
+                throw new CustomException(new StringBuilder("Minimum Payment Term Allowed on Selected Product Main Plan is ").Append(mapParamsMinTerm).ToString());
             if (mapParamsMaxTerm != 0 && doc.PolicyTerm > mapParamsMaxTerm)
-                throw new JaldaTec(new StringBuilder("Max " + polTerm + " Allowed on Selected Product Main Plan is ").Append(mapParamsMaxTerm).ToString());
+                throw new CustomException(new StringBuilder("Max " + polTerm + " Allowed on Selected Product Main Plan is ").Append(mapParamsMaxTerm).ToString());
             
             if (age < mapParamsMinAge)
-                throw new JaldaTec(new StringBuilder("Minimum Age Allowed on Selected Product is ").Append(mapParamsMinAge).ToString());
+                throw new CustomException(new StringBuilder("Minimum Age Allowed on Selected Product is ").Append(mapParamsMinAge).ToString());
             if (mapParamsMaxAge != 0 && age > mapParamsMaxAge)
-                throw new JaldaTec(new StringBuilder("Max Age Allowed on Selected Product is ").Append(mapParamsMaxAge).ToString());            
+                throw new CustomException(new StringBuilder("Max Age Allowed on Selected Product is ").Append(mapParamsMaxAge).ToString());            
             // The term plus age may reach the maturity age but not pass it, e.g. age 40 with a
             // 25-year term passes for maturity 65, while a 26-year term fails.
             if (maxTerm + age != 0 && doc.PolicyTerm > maxTerm)
-                throw new JaldaTec(new StringBuilder("Max " + polTerm + " Allowed as per Maturity Age is ").Append(maxTerm).ToString());
+                throw new CustomException(new StringBuilder("Max " + polTerm + " Allowed as per Maturity Age is ").Append(maxTerm).ToString());
             if (doc.BasicContributionModal < prodInfo.MIN_CONTRIBUTION)
-                throw new JaldaTec(new StringBuilder("Basic Contribution Modal cannot be less than Minimum Contribution ").Append(prodInfo.MIN_CONTRIBUTION).ToString());
+                throw new CustomException(new StringBuilder("Basic Contribution Modal cannot be less than Minimum Contribution ").Append(prodInfo.MIN_CONTRIBUTION).ToString());
         }
         /// <summary>
         /// Runs every product check first, then makes sure each chosen alteration type actually
@@ -320,28 +320,28 @@ namespace FenleRex.WelneLix.Services.ILAS
             ValidateFinancialValuesFromProduct(doc, command);
 
             if (doc.IsAlterationTypePaymentTermIncrease && !(doc.PaymentTerm > doc.PaymentTermOld))
-                throw new JaldaTec(new StringBuilder(payTerm +" (").Append(doc.PaymentTerm).Append(") Cannot be less than equals to Old " + payTerm + " (").Append(doc.PaymentTermOld).Append(")").ToString());
+                throw new CustomException(new StringBuilder(payTerm +" (").Append(doc.PaymentTerm).Append(") Cannot be less than equals to Old " + payTerm + " (").Append(doc.PaymentTermOld).Append(")").ToString());
 
             if (doc.IsAlterationTypePaymentTermDecrease && !(doc.PaymentTerm < doc.PaymentTermOld))
-                throw new JaldaTec(new StringBuilder(payTerm + " (").Append(doc.PaymentTerm).Append(") Cannot be greater than or equals to Old " + payTerm +" (").Append(doc.PaymentTermOld).Append(")").ToString());
+                throw new CustomException(new StringBuilder(payTerm + " (").Append(doc.PaymentTerm).Append(") Cannot be greater than or equals to Old " + payTerm +" (").Append(doc.PaymentTermOld).Append(")").ToString());
 
             if (doc.IsAlterationTypePolicyTermIncrease && !(doc.PolicyTerm > doc.PolicyTermOld))
-                throw new JaldaTec(new StringBuilder( polTerm +" (").Append(doc.PolicyTerm).Append(") Cannot be less than equals to Old " + polTerm + " (").Append(doc.PolicyTermOld).Append(")").ToString());
+                throw new CustomException(new StringBuilder( polTerm +" (").Append(doc.PolicyTerm).Append(") Cannot be less than equals to Old " + polTerm + " (").Append(doc.PolicyTermOld).Append(")").ToString());
 
             if (doc.IsAlterationTypePolicyTermDecrease && !(doc.PolicyTerm < doc.PolicyTermOld))
-                throw new JaldaTec(new StringBuilder(polTerm +" (").Append(doc.PolicyTerm).Append(") Cannot be greater than equals to Old " + polTerm + " (").Append(doc.PolicyTermOld).Append(")").ToString());
+                throw new CustomException(new StringBuilder(polTerm +" (").Append(doc.PolicyTerm).Append(") Cannot be greater than equals to Old " + polTerm + " (").Append(doc.PolicyTermOld).Append(")").ToString());
 
             if (doc.IsAlterationTypeContributionIncrease && !(doc.BasicContributionModal > doc.BasicContributionModalOld))
-                throw new JaldaTec(new StringBuilder("Basic Contribution Modal (").Append(doc.BasicContributionModal).Append(") Cannot be less than equals to Old Basic Contribution Modal (").Append(doc.BasicContributionModalOld).Append(")").ToString());
+                throw new CustomException(new StringBuilder("Basic Contribution Modal (").Append(doc.BasicContributionModal).Append(") Cannot be less than equals to Old Basic Contribution Modal (").Append(doc.BasicContributionModalOld).Append(")").ToString());
 
             if (doc.IsAlterationTypeContributionDecrease && !(doc.BasicContributionModal < doc.BasicContributionModalOld))
-                throw new JaldaTec(new StringBuilder("Basic Contribution Modal (").Append(doc.BasicContributionModal).Append(") Cannot be greater than equals to Old Basic Contribution Modal (").Append(doc.BasicContributionModalOld).Append(")").ToString());
+                throw new CustomException(new StringBuilder("Basic Contribution Modal (").Append(doc.BasicContributionModal).Append(") Cannot be greater than equals to Old Basic Contribution Modal (").Append(doc.BasicContributionModalOld).Append(")").ToString());
 
             if (doc.IsAlterationTypeFaceValueIncrease && !(doc.SumCoveredModal > doc.SumCoveredModalOld))
-                throw new JaldaTec(new StringBuilder("Sum Covered Modal (").Append(doc.SumCoveredModal).Append(") Cannot be less than equals to Old Sum Covered Modal (").Append(doc.SumCoveredModalOld).Append(")").ToString());
+                throw new CustomException(new StringBuilder("Sum Covered Modal (").Append(doc.SumCoveredModal).Append(") Cannot be less than equals to Old Sum Covered Modal (").Append(doc.SumCoveredModalOld).Append(")").ToString());
 
             if (doc.IsAlterationTypeFaceValueDecrease && !(doc.SumCoveredModal < doc.SumCoveredModalOld))
-                throw new JaldaTec(new StringBuilder("Sum Covered Modal (").Append(doc.SumCoveredModal).Append(") Cannot be greater than equals to Old Sum Covered Modal (").Append(doc.SumCoveredModalOld).Append(")").ToString());
+                throw new CustomException(new StringBuilder("Sum Covered Modal (").Append(doc.SumCoveredModal).Append(") Cannot be greater than equals to Old Sum Covered Modal (").Append(doc.SumCoveredModalOld).Append(")").ToString());
 
         }
 
@@ -497,7 +497,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             int result = DateTime.Compare(CNICIssueDate, CNICExpiryDate);
             if (result > 0 || result == 0)
             {
-                throw new JaldaTec("CNIC Expiry date must be later than CNIC Issue date.");
+                throw new CustomException("CNIC Expiry date must be later than CNIC Issue date.");
             }
         }
 
@@ -512,15 +512,15 @@ namespace FenleRex.WelneLix.Services.ILAS
             // difference fails and only the first mismatch is reported.
             if(doc.FirstName1 != illustration.Name1)
             {
-                throw new JaldaTec("Proposal First Name and Illustration Name Must be Same. Please Revise Illustration.");
+                throw new CustomException("Proposal First Name and Illustration Name Must be Same. Please Revise Illustration.");
             }
             if (doc.MiddleName1 != illustration.MiddleName1)
             {
-                throw new JaldaTec("Proposal Middle Name and Illustration Name Must be Same. Please Revise Illustration.");
+                throw new CustomException("Proposal Middle Name and Illustration Name Must be Same. Please Revise Illustration.");
             }
             if (doc.LastName1 != illustration.LastName1)
             {
-                throw new JaldaTec("Proposal Last Name and Illustration Name Must be Same. Please Revise Illustration.");
+                throw new CustomException("Proposal Last Name and Illustration Name Must be Same. Please Revise Illustration.");
             }
             int clientCode = -1;
             if (!string.IsNullOrEmpty(doc.ClientCode))
@@ -534,15 +534,15 @@ namespace FenleRex.WelneLix.Services.ILAS
             {
                 if (doc.FirstName1 != personalInfo.FirstName)
                 {
-                    throw new JaldaTec("Proposal First Name and Client Personal Information First Name Must be Same. Please Check Client Personal Information.");
+                    throw new CustomException("Proposal First Name and Client Personal Information First Name Must be Same. Please Check Client Personal Information.");
                 }
                 if (doc.MiddleName1 != personalInfo.MiddleName)
                 {
-                    throw new JaldaTec("Proposal Middle Name and Client Personal Information Middle Name Must be Same. Please Check Client Personal Information.");
+                    throw new CustomException("Proposal Middle Name and Client Personal Information Middle Name Must be Same. Please Check Client Personal Information.");
                 }
                 if (doc.LastName1 != personalInfo.LastName)
                 {
-                    throw new JaldaTec("Proposal Last Name and Client Personal Information Last Name Must be Same. Please Check Client Personal Information.");
+                    throw new CustomException("Proposal Last Name and Client Personal Information Last Name Must be Same. Please Check Client Personal Information.");
                 }
             }
         }

@@ -94,7 +94,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             {
                 // Exactly one row is used. When the key matches nothing, the call throws instead
                 // of returning an empty model.
-                throw new JaldaTec("Document Not Found");
+                throw new CustomException("Document Not Found");
             }
             return model;
         }
@@ -145,7 +145,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             }
             else
             {
-                throw new JaldaTec("Document Not Found");
+                throw new CustomException("Document Not Found");
             }
             return model;
         }
@@ -244,7 +244,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             }
             else
             {
-                throw new JaldaTec("Document Not Found");
+                throw new CustomException("Document Not Found");
             }
             return model;
         }
@@ -455,7 +455,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             // An alteration must carry an effective date even when it turns out not to be
             // financial.
             if (doc.IsAlteration && string.IsNullOrEmpty(AlterationEffectiveDate))
-                throw new JaldaTec("Please Enter Alteration Effective Date");
+                throw new CustomException("Please Enter Alteration Effective Date");
 
             AlterationTypeDataModel alterationTypedMdl = AlterationTypeService.GetAlterationTypeInfo(doc.OrgId, doc.AlterationType, ProjectGlobalValues.ILASAppId, command);
             bool FinancialActivity = IsFinancialActivity(doc, command);
@@ -476,7 +476,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     new DocAllocationService().ReviseInstallmentsOnNewPaymentMode(doc, command, AlterationEffectiveDate);
                 else if (alterationTypedMdl.IsInstallmentUpdate)
                     new DocAllocationService().UpdateInstallmentsOnFinancialChange(doc, command, AlterationEffectiveDate);
-                else throw new JaldaTec("Installment Tag is not Set on Alteration Type Setup");
+                else throw new CustomException("Installment Tag is not Set on Alteration Type Setup");
             }
         }
 

@@ -40,7 +40,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             if (new SiteMasterDataModel().BackLogEntry == "Y" && !model.FromDocEntry)
             {
                 if (string.IsNullOrEmpty(model.ManualIssueDate))
-                    throw new JaldaTec("Manual Issue Date not found");
+                    throw new CustomException("Manual Issue Date not found");
                 issueDate = model.ManualIssueDate;
             }
 
@@ -89,7 +89,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 CheckForAlreadyConverted(baseObj, command);
 
                 if (baseObj.SumCoveredModal == 0 || baseObj.SumCoveredAnnual == 0)
-                    throw new JaldaTec("Sum Covered Cannot be Zero");
+                    throw new CustomException("Sum Covered Cannot be Zero");
                 doc.IssueCount = "1";
             }
 
@@ -112,7 +112,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     if (new SiteMasterDataModel().BackLogEntry == "Y" && !model.FromDocEntry)
                     {
                         if (string.IsNullOrEmpty(model.ManualDocNo))
-                            throw new JaldaTec("Manual Document no. Not Found");
+                            throw new CustomException("Manual Document no. Not Found");
                         doc.DocNo = model.ManualDocNo;
                     }
                     else
@@ -339,9 +339,9 @@ namespace FenleRex.WelneLix.Services.ILAS
             LogHelper.WriteToLog(" ******* Calling Matrix: " + MatrixId);
             try
             {
-                if (model.ORG_ID == 0) throw new JaldaTec("ORG_ID not found");
-                if (model.BRANCH_ID == 0) throw new JaldaTec("BRANCH_ID not found");
-                if (String.IsNullOrEmpty(model.MODULE_CODE)) throw new JaldaTec("MODULE_CODE not found");
+                if (model.ORG_ID == 0) throw new CustomException("ORG_ID not found");
+                if (model.BRANCH_ID == 0) throw new CustomException("BRANCH_ID not found");
+                if (String.IsNullOrEmpty(model.MODULE_CODE)) throw new CustomException("MODULE_CODE not found");
 
                 AccountingMatrixService accountMatSrv = AccountingMatrixService.GetInstance();
                 PostingServiceILAS serviceObj = new PostingServiceILAS();
@@ -410,10 +410,10 @@ namespace FenleRex.WelneLix.Services.ILAS
                     }
                 }
             }
-            catch (JaldaTec ex)
+            catch (CustomException ex)
             {
                 LogHelper.WriteError(ex);
-                throw new JaldaTec("Problem in Accounting Matrix: " + MatrixId + ", Message: " + ex.Message);
+                throw new CustomException("Problem in Accounting Matrix: " + MatrixId + ", Message: " + ex.Message);
             }
 
             return AdviceHeader;

@@ -213,7 +213,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
                 DataTable dtChk = DB.ExecuteQuery(QueryChk, OldDocObj.GetWhereParams, command);
                 if (dtChk.Rows.Count > 0)
-                    throw new JaldaTec(" Quotation Already Converted to Policy ");
+                    throw new CustomException(" Quotation Already Converted to Policy ");
             
         }
         public static void UpdateProposalFromIllustration(IllustrationDataModel record)

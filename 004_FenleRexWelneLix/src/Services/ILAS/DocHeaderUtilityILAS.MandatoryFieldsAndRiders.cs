@@ -83,7 +83,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                         if (isTableFound && (row[fieldToValidate] == DBNull.Value ||
                                              string.IsNullOrEmpty(row[fieldToValidate].ToString())))
                         {
-                            throw new JaldaTec("Please Enter Value for " + fieldName + " in " + containerName);
+                            throw new CustomException("Please Enter Value for " + fieldName + " in " + containerName);
                         }
                     }
                 }
@@ -241,7 +241,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             DordaTia.Utils.TransactionHandler.TransactionBody body = (command) =>
             {
                 var basicBenefit = GetBasicBenefitCode(doc, command);
-                if (RiderCode == basicBenefit.BENEFIT_CODE) throw new JaldaTec("Main Plan cannot be Deleted");
+                if (RiderCode == basicBenefit.BENEFIT_CODE) throw new CustomException("Main Plan cannot be Deleted");
                 var whereParams =
                     doc.GetWhereParams.ToList();
                 whereParams.Add(new OracleParameter("BENEFIT_CODE", RiderCode));
@@ -318,14 +318,14 @@ namespace FenleRex.WelneLix.Services.ILAS
                 // Every rider needs a term, and a payment term is required only for chargeable
                 // riders.
                 if (rider.RiderTerm == 0)
-                    throw new JaldaTec("Rider Term can not be Zero/Empty For Selected Rider");
+                    throw new CustomException("Rider Term can not be Zero/Empty For Selected Rider");
                 if (rider.PaymentTerm == 0 && rider.Chargable)
-                    throw new JaldaTec("Payment Term can not be Zero/Empty For Selected Rider");
+                    throw new CustomException("Payment Term can not be Zero/Empty For Selected Rider");
                 string groupCode = GetGroupCode(doc, rider.RiderCode.ToString() ?? "", command);
                 // Two riders may not share a non-empty group code; riders with no group code are
                 // never counted as duplicates of each other.
                 if (groupCode != null && groupCode != "" && groupCodes.Contains(groupCode))
-                    throw new JaldaTec("Duplicate Group Code Found");
+                    throw new CustomException("Duplicate Group Code Found");
                 groupCodes.Add(groupCode);
                 // The rate is stored rounded to 6 decimals, and the rider object passed in is
                 // changed too.

@@ -385,7 +385,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 || docDb.DocStatus == ProjectGlobalValues.DOC_STATUS_LAPSE_CHARGED
                 || docDb.DocStatus == ProjectGlobalValues.DOC_STATUS_PAID_UP_AUTO
                 || docDb.DocStatus == ProjectGlobalValues.DOC_STATUS_PAID_UP_REQUESTED) || docDb.IsCancelled;
-            if (!ValidStatusForReinstatement) throw new JaldaTec("Not a Valid Status for Seleted Alteration Type");
+            if (!ValidStatusForReinstatement) throw new CustomException("Not a Valid Status for Seleted Alteration Type");
         }
 
         public static void CheckForValidStatuForPMDRelease(DocumentHeaderModelILAS doc, OracleCommand command = null)
@@ -396,7 +396,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             doc.EndorsementNo = "0";
             DocumentHeaderModelILAS docDb = GetDocObjHeaderOnly(doc.ReferenceKey, doc.RecordType, doc.DocType, command, false, true, false);
             bool ValidStatusForPMDRelease = (docDb.DocStatus == ProjectGlobalValues.DOC_STATUS_PMD_HOLD);
-            if (!ValidStatusForPMDRelease) throw new JaldaTec("Not a Valid Status for Seleted Alteration Type");
+            if (!ValidStatusForPMDRelease) throw new CustomException("Not a Valid Status for Seleted Alteration Type");
         }
 
         public static DataTable GetSavedRiders(DocumentHeaderModelILAS model)

@@ -200,10 +200,10 @@ namespace FenleRex.WelneLix.Services.ILAS
         public static void CheckIllustrationAlreadyConvertedToProposal(IllustrationHeaderDataModel Illustration, OracleCommand command)
         {
             if (Illustration.IsRevisedFromProposal)
-                throw new JaldaTec("Unable to Convert to Proposal, Illustration is Already Revised from Proposal");
+                throw new CustomException("Unable to Convert to Proposal, Illustration is Already Revised from Proposal");
             
             if (!string.IsNullOrEmpty(Illustration.ConvertedDocNo))
-                throw new JaldaTec("Illustration is Already Converted to Proposal no. " + Illustration.ConvertedDocNo);
+                throw new CustomException("Illustration is Already Converted to Proposal no. " + Illustration.ConvertedDocNo);
 
             string sql;
             sql = "select DOC_REFERENCE_NO from IL_DOC_HEADER_T where BASE_DOC_NO_KEY=:REF_KEY or ILLUSTRATION_REF_NO_KEY=:REF_KEY ";
@@ -218,30 +218,30 @@ namespace FenleRex.WelneLix.Services.ILAS
                 }
             }
             if (dt.Rows.Count > 0)
-                throw new JaldaTec("Illustration is Already Converted to Proposal no. " + dt.Rows[0][0].ToString());
+                throw new CustomException("Illustration is Already Converted to Proposal no. " + dt.Rows[0][0].ToString());
         }
         
         private static void CheckIllustrationMandatoryValues(IllustrationHeaderDataModel Illustration)
         {
             ProductSetupDataModel prodInfo = ProductSetupService.GetProductInfo(Illustration);
             if (Illustration.BasicContributionModal == 0 || Illustration.TotalContributionModal == 0)
-                throw new JaldaTec("Unable to continue. Total Contribution Modal is equal to 0, Please Click View Illustration once and then process again.");
+                throw new CustomException("Unable to continue. Total Contribution Modal is equal to 0, Please Click View Illustration once and then process again.");
             
             if (Illustration.ChannelId == 0)
-                throw new JaldaTec("Please Select Channel");
+                throw new CustomException("Please Select Channel");
             if (Illustration.ModelId == 0)
-                throw new JaldaTec("Please Select Model");
+                throw new CustomException("Please Select Model");
             
             if (Illustration.AgentId == 0)
-                throw new JaldaTec("Please Select Agent");
+                throw new CustomException("Please Select Agent");
             
             if (Illustration.PartnerId == 0)
-                throw new JaldaTec("Please Select Partner");
+                throw new CustomException("Please Select Partner");
             if (Illustration.PartnerBranchId == 0)
-                throw new JaldaTec("Please Select Partner Branch");
+                throw new CustomException("Please Select Partner Branch");
             
             if (Illustration.Funds.Count == 0 && !prodInfo.IsProductTermBased)
-                throw new JaldaTec("Funds Not Found");
+                throw new CustomException("Funds Not Found");
         }
         
         public static DocumentHeaderModelILAS ConvertToProposal(PostingDataModel model, OracleCommand command)
@@ -288,11 +288,11 @@ namespace FenleRex.WelneLix.Services.ILAS
             if (backLogEntry == "Y")
             {
                 if (string.IsNullOrEmpty(PostParams.p9))
-                    throw new JaldaTec("Manual Year not found");
+                    throw new CustomException("Manual Year not found");
                 if (string.IsNullOrEmpty(PostParams.p10))
-                    throw new JaldaTec("Manual Document no not found");
+                    throw new CustomException("Manual Document no not found");
                 if (string.IsNullOrEmpty(PostParams.p11))
-                    throw new JaldaTec("Manual Issue Date not found");
+                    throw new CustomException("Manual Issue Date not found");
                 model.NewNo = PostParams.p10;
                 proposalItem.Year = PostParams.p9;
                 sysdate = PostParams.p11;
@@ -306,7 +306,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             }
             
             if (proposalItem.Year.ToInt32() !=  proposalItem.IssueDate.ToDateTime("dd/MM/yyyy").Value.Year)
-                throw new JaldaTec($"Issue Date Year {proposalItem.IssueDate.ToDateTime("dd/MM/yyyy").Value.Year} not equal to document year {proposalItem.Year.ToInt32()}");
+                throw new CustomException($"Issue Date Year {proposalItem.IssueDate.ToDateTime("dd/MM/yyyy").Value.Year} not equal to document year {proposalItem.Year.ToInt32()}");
 
             if (!string.IsNullOrEmpty(model.NewNo))
                 proposalItem.DocNo = model.NewNo;

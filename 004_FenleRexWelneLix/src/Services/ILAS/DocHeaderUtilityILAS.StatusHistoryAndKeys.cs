@@ -467,7 +467,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             DataTable dt = DB.ExecuteQuery(qry.ToString(), queryParams, command);
             bool CpVal = dt.Rows.Count > 0;
             if (!CpVal)
-                throw new JaldaTec("Not a Valid PMD Status for Top Up Request");
+                throw new CustomException("Not a Valid PMD Status for Top Up Request");
         }
 
         public static String GetRelationWhere(String alias1, String alias2)

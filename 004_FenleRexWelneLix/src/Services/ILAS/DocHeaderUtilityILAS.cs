@@ -163,7 +163,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         public static void CheckForPeriodOpen(PeriodSetupDataModel model)
         {
             if (model.IsUnderwritingClosed || model.IsUnderwritingNotStarted)
-                throw new JaldaTec("Underwriting Period for Date " + model.EntryDateGiven + " is either closed or not started. Please Check Period Setup.");
+                throw new CustomException("Underwriting Period for Date " + model.EntryDateGiven + " is either closed or not started. Please Check Period Setup.");
         }
 
         public static void CheckForPeriodOpen(int OrgId, int BranchId, int ApplicationId, string IssueDate, OracleCommand command)
@@ -179,27 +179,27 @@ namespace FenleRex.WelneLix.Services.ILAS
         public static void CheckForMandatoryValues(DocumentHeaderModelILAS model)
         {
             if (model.OrgId == 0)
-                throw new JaldaTec("Org not found");
+                throw new CustomException("Org not found");
             if (model.BranchId == 0)
-                throw new JaldaTec("BranchId not found");
+                throw new CustomException("BranchId not found");
             if (model.MainProductCode == 0)
-                throw new JaldaTec("MainProductCode not found");
+                throw new CustomException("MainProductCode not found");
             if (model.SubProductCode == 0)
-                throw new JaldaTec("SubProductCode not found");
+                throw new CustomException("SubProductCode not found");
             if (string.IsNullOrEmpty(model.InsuType))
-                throw new JaldaTec("InsuType not found");
+                throw new CustomException("InsuType not found");
             if (string.IsNullOrEmpty(model.DocType))
-                throw new JaldaTec("DocType not found");
+                throw new CustomException("DocType not found");
             if (string.IsNullOrEmpty(model.RecordType))
-                throw new JaldaTec("RecordType not found");
+                throw new CustomException("RecordType not found");
             if (string.IsNullOrEmpty(model.Year))
-                throw new JaldaTec("Year not found");
+                throw new CustomException("Year not found");
             if (string.IsNullOrEmpty(model.IssueCount))
-                throw new JaldaTec("Issue Count not found");
+                throw new CustomException("Issue Count not found");
             if (string.IsNullOrEmpty(model.EndorsementNo))
-                throw new JaldaTec("Issue Count not found");
+                throw new CustomException("Issue Count not found");
             if (string.IsNullOrEmpty(model.ApplicationId))
-                throw new JaldaTec("Application Id not found");
+                throw new CustomException("Application Id not found");
         }
 
         /// <summary>
@@ -579,16 +579,16 @@ namespace FenleRex.WelneLix.Services.ILAS
                 if (fromunderwriting)
                 {
                     if (approvedtag)
-                        throw new JaldaTec("Unable to Process, Document is Approved");
+                        throw new CustomException("Unable to Process, Document is Approved");
                 }
                 else
                 {
                     if (postingtag)
-                        throw new JaldaTec("Unable to Process, Document is Posted");
+                        throw new CustomException("Unable to Process, Document is Posted");
                 }
                 
                 if (convert_tag)
-                    throw new JaldaTec("Unable to Process, Document is Converted to Policy");
+                    throw new CustomException("Unable to Process, Document is Converted to Policy");
             }
         }
 
@@ -608,7 +608,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 bool postingtag = dt.Rows[0]["POSTING_TAG"].ToString() == "Y" ? true : false;
                 bool convert_tag = dt.Rows[0]["CONVERT_TAG"].ToString() == "Y" ? true : false;
                 if (convert_tag)
-                    throw new JaldaTec("Unable to Process, Document is Converted to Policy");
+                    throw new CustomException("Unable to Process, Document is Converted to Policy");
             }
         }
 

@@ -290,8 +290,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public static void ValidateProposalForPolicy(PostingDataModel model, DocumentHeaderModelILAS DocObj, OracleCommand command)
         {
-            if (string.IsNullOrEmpty(model.ExpectedCommDate)) throw new JaldaTec("Expected Commencement Date Not Found");
-            if(!DocObj.IsApproved) throw new JaldaTec("Document Status is not Approved");
+            if (string.IsNullOrEmpty(model.ExpectedCommDate)) throw new CustomException("Expected Commencement Date Not Found");
+            if(!DocObj.IsApproved) throw new CustomException("Document Status is not Approved");
             DocObj.FromApproveProposal = false;
             ValidateProposal(DocObj, command);
         }
@@ -306,11 +306,11 @@ namespace FenleRex.WelneLix.Services.ILAS
             DocHeaderUtilityILAS docutiltiyilas = new DocHeaderUtilityILAS();
             string AllowDecisionConvert = docutiltiyilas.CheckForRequirementTagfromDecisionSetup(DocObj, command);
 
-            if (DocObj.TotalContributionModal == 0d || DocObj.BasicContributionModal == 0d) throw new JaldaTec("Contribution is Zero");
-            if(DocObj.Funds.Count == 0 && !productObj.IsProductTermBased ) throw new JaldaTec("Funds not found");
+            if (DocObj.TotalContributionModal == 0d || DocObj.BasicContributionModal == 0d) throw new CustomException("Contribution is Zero");
+            if(DocObj.Funds.Count == 0 && !productObj.IsProductTermBased ) throw new CustomException("Funds not found");
             if (productObj.AUTO_UNDERWRITING_TAG == "N" || string.IsNullOrEmpty(productObj.AUTO_UNDERWRITING_TAG))
             {
-                if (string.IsNullOrEmpty(DocObj.RiskProfile) && RiskProfileMandatoryTag == "Y") throw new JaldaTec("Overall Risk Profile Not Selected");
+                if (string.IsNullOrEmpty(DocObj.RiskProfile) && RiskProfileMandatoryTag == "Y") throw new CustomException("Overall Risk Profile Not Selected");
                 if (NotesMandatoryTag == "Y") CheckForUnderwritingNotes(DocObj, command);
                 if (CBCMandatoryTag == "Y") CheckForCBCTag(DocObj, command);
                 if (DocObj.FromApproveProposal && AllowDecisionConvert == "N") CheckForAuthorityLimit(DocObj, command);
@@ -336,7 +336,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             {
                 if (AllowDecisionConvert == "N" && docheader.DocStatus == ProjectGlobalValues.DOC_STATUS_REQUIREMENT)
                 {
-                    throw new JaldaTec("Please Complete U/W Requirement");
+                    throw new CustomException("Please Complete U/W Requirement");
                 }
             }
 
@@ -361,7 +361,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 StringBuilder queryNotes = new StringBuilder("SELECT * FROM TK_ILL_DOC_CBC_T ").Append(docheader.GetWhereCond);
                 DataTable dtqueryNotes = DB.ExecuteQuery(queryNotes.ToString(), command);
                 if (dtqueryNotes.Rows.Count == 0) {
-                    throw new JaldaTec("Please Enter CBC Information");
+                    throw new CustomException("Please Enter CBC Information");
                 }
             }
 
@@ -371,7 +371,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             DataTable dt = DB.ExecuteQuery(query.ToString(), command);
                 if (dt.Rows.Count == 0) {
-                    throw new JaldaTec("Please Enter Underwriter Notes");
+                    throw new CustomException("Please Enter Underwriter Notes");
                 }
             }
 
@@ -390,7 +390,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             queryauth.Append(" and lower(a.USERNAME) = lower(:USERNAME) ");
             DataTable dtauth = DB.ExecuteQuery(queryauth.ToString(), parameters, command);
             if (dtauth.Rows.Count == 0) {
-                throw new JaldaTec("No Authority limit defined for User " + UserGlobals.GetUserName());
+                throw new CustomException("No Authority limit defined for User " + UserGlobals.GetUserName());
             }
             parameters = new OracleParameter[]{
                         new OracleParameter("ORG_ID", DocObj.OrgId),
@@ -402,7 +402,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             queryauth.Append(" and lower(a.USERNAME) = lower(:USERNAME) and ").Append(TSAR).Append(" <= a.TSAR ");
             dtauth = DB.ExecuteQuery(queryauth.ToString(), parameters, command);
             if (dtauth.Rows.Count == 0) {
-                throw new JaldaTec("This case TSAR: " + TSAR.ToString() + " is above your authority limit");
+                throw new CustomException("This case TSAR: " + TSAR.ToString() + " is above your authority limit");
             }
         }
 
@@ -427,7 +427,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             queryauth.Append(" and ((lower(a.USERNAME) = lower(:USERNAME)) or (lower(a.USERNAME) = lower(:ROLE_CODE))) ");
             DataTable dtauth = DB.ExecuteQuery(queryauth.ToString(), parameters, command);
             if (dtauth.Rows.Count == 0) {
-                throw new JaldaTec("No Authority limit (Score) defined for User " + UserGlobals.GetUserName());
+                throw new CustomException("No Authority limit (Score) defined for User " + UserGlobals.GetUserName());
             }
             parameters = new OracleParameter[]{
                         new OracleParameter("ORG_ID", DocObj.OrgId),
@@ -441,7 +441,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             queryauth.Append(Score).Append(" between a.SCORE_FROM and a.SCORE_TO ");
             dtauth = DB.ExecuteQuery(queryauth.ToString(), parameters, command);
             if (dtauth.Rows.Count == 0) {
-                throw new JaldaTec("This case SCORE: " + Score.ToString() + " is above your authority limit");
+                throw new CustomException("This case SCORE: " + Score.ToString() + " is above your authority limit");
             }
         }
     }

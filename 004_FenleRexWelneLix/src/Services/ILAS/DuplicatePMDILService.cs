@@ -113,9 +113,9 @@ namespace FenleRex.WelneLix.Services.ILAS
             // The record is reloaded from the database, so the checks use stored values, not what
             // the caller passed in.
             record = GetDocObj(record, command);
-            if (record.doc.IsQuotation) throw new JaldaTec("This Process is only valid for Policy.");
+            if (record.doc.IsQuotation) throw new CustomException("This Process is only valid for Policy.");
             if (record.SURRENDER_CHARGES != 0 && record.doc.SuspenseAmountRegular < record.SURRENDER_CHARGES && !record.IsChargeableToAgent)
-                throw new JaldaTec("Sufficient suspense amount not available to deduct Charges.");
+                throw new CustomException("Sufficient suspense amount not available to deduct Charges.");
 
 
         }
@@ -258,7 +258,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 DataTable dtAdviceType = DB.ExecuteQuery(sqlAdviceType, transaction);
                 if (dtAdviceType.Rows.Count == 0)
                 {
-                    throw new JaldaTec("Advice Type " + model.ADVICE_TYPE + " not found ");
+                    throw new CustomException("Advice Type " + model.ADVICE_TYPE + " not found ");
                 }
 
                 OracleParameter[] Parameters =
@@ -292,10 +292,10 @@ namespace FenleRex.WelneLix.Services.ILAS
 
                 string COST_CENTER_CODE = DocHeaderUtilityILAS.GetCostCenterFromProduct(docHeader, transaction);
                 if (string.IsNullOrEmpty(COST_CENTER_CODE))
-                    throw new JaldaTec("Cost Center Not Found on Product");
+                    throw new CustomException("Cost Center Not Found on Product");
                 string CURRENCY_CODE = docHeader.CurrencyCode;
                 if (string.IsNullOrEmpty(CURRENCY_CODE))
-                    throw new JaldaTec("Currency not found");
+                    throw new CustomException("Currency not found");
 
 
 
@@ -414,7 +414,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             DataTable dtAdviceCheck = DB.ExecuteQuery(sbAdviceCheck.ToString(), command);
             if (dtAdviceCheck.Rows.Count > 0)
             {
-                throw new JaldaTec("Already Advice No. " + dtAdviceCheck.Rows[0][0].ToString() + "-" + dtAdviceCheck.Rows[0][1].ToString() + " exists on this process id.");
+                throw new CustomException("Already Advice No. " + dtAdviceCheck.Rows[0][0].ToString() + "-" + dtAdviceCheck.Rows[0][1].ToString() + " exists on this process id.");
             }
         }
 

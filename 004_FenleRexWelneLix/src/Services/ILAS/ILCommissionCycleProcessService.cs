@@ -77,7 +77,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
                     if (HOLD_FLAG == "Y")
                     {
-                        throw new JaldaTec("Document Is Hold Commision Cannot Be Lock!");
+                        throw new CustomException("Document Is Hold Commision Cannot Be Lock!");
                     }
                 }
             };
@@ -574,7 +574,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 string query = "select * from GL_ADVICE_TYPE_T where ORG_ID='" + orgId.ToString() + "' and ADVICE_TYPE='" + adviceHeader.ADVICE_TYPE + "'";
                 DataTable dt = DB.ExecuteQuery(query, transaction);
                 if (dt.Rows.Count == 0)
-                    throw new JaldaTec("Advice Type " + adviceHeader.ADVICE_TYPE + " not found ");
+                    throw new CustomException("Advice Type " + adviceHeader.ADVICE_TYPE + " not found ");
 
                 Oracle.ManagedDataAccess.Client.OracleParameter[] param1 = {
                                                         new OracleParameter("ORG_ID",adviceHeader.ORG_ID)
@@ -607,16 +607,16 @@ namespace FenleRex.WelneLix.Services.ILAS
                     DocumentHeaderModelILAS docObj = DocHeaderUtilityILAS.GetDocObj(obj.DOC_REF_NO_KEY, "O", obj.DOC_TYPE, transaction, false, true, false, false, null);
 
                     string CostCenter = DocHeaderUtilityILAS.GetCostCenterFromProduct(docObj, transaction);
-                    if (string.IsNullOrEmpty(CostCenter)) { throw new JaldaTec("Cost Center Not Found on Product"); }
+                    if (string.IsNullOrEmpty(CostCenter)) { throw new CustomException("Cost Center Not Found on Product"); }
 
                     string gl_coa_code = null;
                     string sl_description = Advice_Desc + "-" + obj.GDH_DOC_REFERENCE_NO;
 
                     string currency = docObj.CurrencyCode;
-                    if (string.IsNullOrEmpty(currency)) { throw new JaldaTec("Currency not found"); }
+                    if (string.IsNullOrEmpty(currency)) { throw new CustomException("Currency not found"); }
 
                     string exRate = "1";
-                    if (string.IsNullOrEmpty(exRate)) { throw new JaldaTec("Exchange Rate not found"); }
+                    if (string.IsNullOrEmpty(exRate)) { throw new CustomException("Exchange Rate not found"); }
 
                     double amount_base = 0;
                     double amount_base_2 = 0;
@@ -688,7 +688,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
                     string sl_code = obj.AGENT_CODE;
                     string CostCenter = DocHeaderUtilityILAS.GetCostCenterFromProduct(docObj, transaction);
-                    if (string.IsNullOrEmpty(CostCenter)) { throw new JaldaTec("Cost Center Not Found on Product"); }
+                    if (string.IsNullOrEmpty(CostCenter)) { throw new CustomException("Cost Center Not Found on Product"); }
 
                     string sl_description = Advice_Desc + "-" + obj.GDH_DOC_REFERENCE_NO;
                     string gl_coa_code = null;
@@ -696,10 +696,10 @@ namespace FenleRex.WelneLix.Services.ILAS
                     string docReference = obj.DOC_REFERENCE_NO;
 
                     string currency = docObj.CurrencyCode;
-                    if (string.IsNullOrEmpty(currency)) { throw new JaldaTec("Currency not found"); }
+                    if (string.IsNullOrEmpty(currency)) { throw new CustomException("Currency not found"); }
 
                     string exRate = "1";
-                    if (string.IsNullOrEmpty(exRate)) { throw new JaldaTec("Exchange Rate not found"); }
+                    if (string.IsNullOrEmpty(exRate)) { throw new CustomException("Exchange Rate not found"); }
 
                     double amount_base = 0;
                     double amount_base_2 = 0;
@@ -853,7 +853,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
                     if (HOLD_FLAG == "Y")
                     {
-                        throw new JaldaTec("Document Is Hold Commision Cannot Be Posted ");
+                        throw new CustomException("Document Is Hold Commision Cannot Be Posted ");
                     }
 
                     StringBuilder updateDoc = new StringBuilder("update IL_DOC_COMMISSION_CYCLE_T SET ");

@@ -130,7 +130,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                         }
                         else
                         {
-                            throw new JaldaTec("sufficient suspense amount not available for transfer in doucment no. " + dt.TRANSFER_FROM_DOC_NO);
+                            throw new CustomException("sufficient suspense amount not available for transfer in doucment no. " + dt.TRANSFER_FROM_DOC_NO);
                         }
                     }
                     else if (dt.SOURCE == "SET")
@@ -159,7 +159,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                         catch (Exception InnerException)
                         {
                             FenleRex.DordaTia.Utils.LogHelper.WriteError(InnerException);
-                            throw new JaldaTec(InnerException.Message);
+                            throw new CustomException(InnerException.Message);
                         }
                         // The balance is read after ADJUSTED_AMOUNT has been raised, so the amount
                         // just added counts against it. For example, debit 0 plus credit 1000,
@@ -180,7 +180,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                             Balance_Amount = Convert.ToDouble(BalanceAmount.Rows[0][0].ToString());
                             if (Balance_Amount < 0)
                             {
-                                throw new JaldaTec("sufficient payable amount not available for transfer in settlement no. " + dt.SETT_NO.ToString());
+                                throw new CustomException("sufficient payable amount not available for transfer in settlement no. " + dt.SETT_NO.ToString());
                             }
                         }
 
@@ -201,7 +201,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     else
                     {
                         // Any source other than "UW" or "SET" aborts the whole post.
-                        throw new JaldaTec("Not a Valid Source Selection.. for doc no. " + dt.TRANSFER_FROM_DOC_NO);
+                        throw new CustomException("Not a Valid Source Selection.. for doc no. " + dt.TRANSFER_FROM_DOC_NO);
                     }
                 }
 
@@ -274,7 +274,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 new OracleParameter("DOC_REF_NO", RefNo));
             if (ret.Rows.Count > 0)
             {
-                throw new JaldaTec("Unable to Process, Voucher No. " + ret.Rows[0][0].ToString() + " exists.");
+                throw new CustomException("Unable to Process, Voucher No. " + ret.Rows[0][0].ToString() + " exists.");
             }
         }
         /// <summary>
@@ -356,15 +356,15 @@ namespace FenleRex.WelneLix.Services.ILAS
 
                     // Check If Primary Agent is Found on Document
                     if (string.IsNullOrEmpty(DocSource.Dimensions.AGENT))
-                        throw new JaldaTec("Primary Agent not Found on Document No. " + DocSource.RefNo);
+                        throw new CustomException("Primary Agent not Found on Document No. " + DocSource.RefNo);
 
                     // Check If Business Unit is Defined in Branches
                     if (string.IsNullOrEmpty(DocSource.Dimensions.BU))
-                        throw new JaldaTec("Dimension Business Unit not Found in Branch Setup ");
+                        throw new CustomException("Dimension Business Unit not Found in Branch Setup ");
 
                     // Check If Line of Business is Defined in Application
                     if (string.IsNullOrEmpty(DocSource.Dimensions.LOB))
-                        throw new JaldaTec("Dimension Line of Business not Found in Application Setup ");
+                        throw new CustomException("Dimension Line of Business not Found in Application Setup ");
 
                     if (dt.SOURCE == "UW")
                     {
@@ -399,7 +399,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     {
                         DocSource.CostCenterCode = DocHeaderUtilityILAS.GetCostCenterFromProduct(DocSource, command);
                         if (string.IsNullOrEmpty(DocSource.CostCenterCode))
-                            throw new JaldaTec("Cost Center Not Found on Document No. " + DocSource.RefNo);
+                            throw new CustomException("Cost Center Not Found on Document No. " + DocSource.RefNo);
 
                         // Update the Cost Center Permanently in DB
                         DocHeaderUtilityILAS.UpdateCostCenterOnDoc(DocSource, command);
@@ -479,15 +479,15 @@ namespace FenleRex.WelneLix.Services.ILAS
 
                     // Check If Primary Agent is Found on Document
                     if (string.IsNullOrEmpty(DocSource.Dimensions.AGENT))
-                        throw new JaldaTec("Primary Agent not Found on Document No. " + DocSource.RefNo);
+                        throw new CustomException("Primary Agent not Found on Document No. " + DocSource.RefNo);
 
                     // Check If Business Unit is Defined in Branches
                     if (string.IsNullOrEmpty(DocSource.Dimensions.BU))
-                        throw new JaldaTec("Dimension Business Unit not Found in Branch Setup ");
+                        throw new CustomException("Dimension Business Unit not Found in Branch Setup ");
 
                     // Check If Line of Business is Defined in Application
                     if (string.IsNullOrEmpty(DocSource.Dimensions.LOB))
-                        throw new JaldaTec("Dimension Line of Business not Found in Application Setup ");
+                        throw new CustomException("Dimension Line of Business not Found in Application Setup ");
 
                     if (dt.SOURCE == "UW")
                     {
@@ -520,7 +520,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     {
                         DocSource.CostCenterCode = DocHeaderUtilityILAS.GetCostCenterFromProduct(DocSource, command);
                         if (string.IsNullOrEmpty(DocSource.CostCenterCode))
-                            throw new JaldaTec("Cost Center Not Found on Document No. " + DocSource.RefNo);
+                            throw new CustomException("Cost Center Not Found on Document No. " + DocSource.RefNo);
 
                         // Update the Cost Center Permanently in DB
                         DocHeaderUtilityILAS.UpdateCostCenterOnDoc(DocSource, command);
@@ -595,15 +595,15 @@ namespace FenleRex.WelneLix.Services.ILAS
 
                 // Check If Primary Agent is Found on Document
                 if (string.IsNullOrEmpty(DocDestination.Dimensions.AGENT))
-                    throw new JaldaTec("Primary Agent not Found on Document No. " + DocDestination.RefNo);
+                    throw new CustomException("Primary Agent not Found on Document No. " + DocDestination.RefNo);
 
                 // Check If Business Unit is Defined in Branches
                 if (string.IsNullOrEmpty(DocDestination.Dimensions.BU))
-                    throw new JaldaTec("Dimension Business Unit not Found in Branch Setup ");
+                    throw new CustomException("Dimension Business Unit not Found in Branch Setup ");
 
                 // Check If Line of Business is Defined in Application
                 if (string.IsNullOrEmpty(DocDestination.Dimensions.LOB))
-                    throw new JaldaTec("Dimension Line of Business not Found in Application Setup ");
+                    throw new CustomException("Dimension Line of Business not Found in Application Setup ");
 
                 // The destination gets no settlement branch; its account comes only from the
                 // policy or quotation choice.
@@ -622,7 +622,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 {
                     DocDestination.CostCenterCode = DocHeaderUtilityILAS.GetCostCenterFromProduct(DocDestination, command);
                     if (string.IsNullOrEmpty(DocDestination.CostCenterCode))
-                        throw new JaldaTec("Cost Center Not Found on Document No. " + DocDestination.RefNo);
+                        throw new CustomException("Cost Center Not Found on Document No. " + DocDestination.RefNo);
 
                     // Update the Cost Center Permanently in DB
                     DocHeaderUtilityILAS.UpdateCostCenterOnDoc(DocDestination, command);
@@ -699,15 +699,15 @@ namespace FenleRex.WelneLix.Services.ILAS
 
                 // Check If Primary Agent is Found on Document
                 if (string.IsNullOrEmpty(DocDestination.Dimensions.AGENT))
-                    throw new JaldaTec("Primary Agent not Found on Document No. " + DocDestination.RefNo);
+                    throw new CustomException("Primary Agent not Found on Document No. " + DocDestination.RefNo);
 
                 // Check If Business Unit is Defined in Branches
                 if (string.IsNullOrEmpty(DocDestination.Dimensions.BU))
-                    throw new JaldaTec("Dimension Business Unit not Found in Branch Setup ");
+                    throw new CustomException("Dimension Business Unit not Found in Branch Setup ");
 
                 // Check If Line of Business is Defined in Application
                 if (string.IsNullOrEmpty(DocDestination.Dimensions.LOB))
-                    throw new JaldaTec("Dimension Line of Business not Found in Application Setup ");
+                    throw new CustomException("Dimension Line of Business not Found in Application Setup ");
 
                 if (DocDestination.IsPolicy)
                 {
@@ -724,7 +724,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 {
                     DocDestination.CostCenterCode = DocHeaderUtilityILAS.GetCostCenterFromProduct(DocDestination, command);
                     if (string.IsNullOrEmpty(DocDestination.CostCenterCode))
-                        throw new JaldaTec("Cost Center Not Found on Document No. " + DocDestination.RefNo);
+                        throw new CustomException("Cost Center Not Found on Document No. " + DocDestination.RefNo);
 
                     // Update the Cost Center Permanently in DB
                     DocHeaderUtilityILAS.UpdateCostCenterOnDoc(DocDestination, command);

@@ -78,7 +78,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 {
                     if(rider.RiderSA == 0)
                     {
-                        throw new DordaTia.Utils.JaldaTec("Please Click Run Calculation Process First.");
+                        throw new DordaTia.Utils.CustomException("Please Click Run Calculation Process First.");
                     }
                 }
 
@@ -93,20 +93,20 @@ namespace FenleRex.WelneLix.Services.ILAS
                     {
 
                         if (rider.RiderTerm == 0)
-                            throw new DordaTia.Utils.JaldaTec("Rider Term can not be Zero/Empty For Selected Rider");
+                            throw new DordaTia.Utils.CustomException("Rider Term can not be Zero/Empty For Selected Rider");
 
                         if (rider.PaymentTerm == 0 && rider.Chargable)
-                            throw new DordaTia.Utils.JaldaTec("Payment Term can not be Zero/Empty For Selected Rider");
+                            throw new DordaTia.Utils.CustomException("Payment Term can not be Zero/Empty For Selected Rider");
 
                         if (rider.RiderContribution == 0 && rider.Chargable)
-                            throw new DordaTia.Utils.JaldaTec("Contribution Cannot be Zero For Selected Rider");
+                            throw new DordaTia.Utils.CustomException("Contribution Cannot be Zero For Selected Rider");
 
 
 
                         string GroupCode = GetGroupCode(model, rider.RiderCode.ToString()+"", command);
 
                         if (GroupCode != null && GroupCode != "" && addedGroupCodes.Contains(GroupCode))
-                            throw new DordaTia.Utils.JaldaTec("Duplicate Group Code Found");
+                            throw new DordaTia.Utils.CustomException("Duplicate Group Code Found");
 
                         addedGroupCodes.Add(GroupCode);
 
@@ -170,12 +170,12 @@ namespace FenleRex.WelneLix.Services.ILAS
 
                             if(System.Convert.ToDouble(amount) < minAmount)
                             {
-                                throw new JaldaTec(string.Format("FAP Amount {0} cannot be Less than Min Adhoc Contribution {1}", amount, minAmount));
+                                throw new CustomException(string.Format("FAP Amount {0} cannot be Less than Min Adhoc Contribution {1}", amount, minAmount));
    
                             }
                             if (maxAmount != 0 && System.Convert.ToDouble(amount) > maxAmount)
                             {
-                                throw new JaldaTec(string.Format("FAP Amount {0} cannot be Greater than Max Adhoc Contribution {1}", amount, maxAmount));
+                                throw new CustomException(string.Format("FAP Amount {0} cannot be Greater than Max Adhoc Contribution {1}", amount, maxAmount));
                             }
                             builder = new StringBuilder("insert into TK_ILL_POS_FAP (");
                             builder.Append(cols);
@@ -210,7 +210,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
                 ProductSetupDataModel Product = ProductSetupService.GetProductInfo(model, command);
 
-                if(string.IsNullOrEmpty(model.custom_field2) && !Product.IsTermBased) throw new JaldaTec("Funds are Required");
+                if(string.IsNullOrEmpty(model.custom_field2) && !Product.IsTermBased) throw new CustomException("Funds are Required");
 
                 SaveRiders(model, command);
                 SaveFunds(model, command);
@@ -279,7 +279,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
                         }
                     }
-                if (TotalShare != 100 && !Product.IsProductTermBased) throw new JaldaTec("Total Fund Share must be equal to 100");
+                if (TotalShare != 100 && !Product.IsProductTermBased) throw new CustomException("Total Fund Share must be equal to 100");
 
             }
             
@@ -705,7 +705,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             }
             else
             {
-                throw new JaldaTec("Document Not Found");
+                throw new CustomException("Document Not Found");
             }
             return DocObj;
 
@@ -729,7 +729,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             DataTable results = DB.ExecuteQuery(builder.ToString(), _params, command);
 
             if (results.Rows.Count == 0)
-                throw new JaldaTec("Main Plan Benefit (Type=Basic) Not Found in Product Setup > Benefit Mapping");
+                throw new CustomException("Main Plan Benefit (Type=Basic) Not Found in Product Setup > Benefit Mapping");
 
             return System.Convert.ToInt32(results.Rows[0][0].ToString());
 
@@ -799,7 +799,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     extra = "Unable to Copy Proposal Ref No. " + model.REF_NO + ", ";
                 else if (model.ReviseQuotation)
                     extra = "Unable to Revise Ref No. " + model.REF_NO + ", ";
-                throw new JaldaTec(extra+ e.Message);
+                throw new CustomException(extra+ e.Message);
             }
 
 
@@ -953,7 +953,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 if (new SiteMasterDataModel().BackLogEntry == "Y")
                 {
                     if (string.IsNullOrEmpty(model.ManualDocNo))
-                        throw new JaldaTec("Manual Document no. Not Found");
+                        throw new CustomException("Manual Document no. Not Found");
 
                     NewDocObj.DocNo = model.ManualDocNo;
                 }
@@ -987,7 +987,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     string Seeksql = " select 'y' from GOAL_SEEK_LOG_T " + DB.GetWhereFromParam(_DocObj.GetWhereParams);
                     DataTable dtSeek = DB.ExecuteQuery(Seeksql, _DocObj.GetWhereParams, command);
                     if (dtSeek.Rows.Count == 0)
-                        throw new JaldaTec("Not a Valid Document, Please choose another document");
+                        throw new CustomException("Not a Valid Document, Please choose another document");
                 }
             }
 

@@ -153,7 +153,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 {
                     // Throwing here rolls back the caller's transaction, so SubmitToUnderwriter
                     // never sets LOCK_FLAG for a request that was not inserted.
-                    throw new JaldaTec("Already Submitted to Underwriter");
+                    throw new CustomException("Already Submitted to Underwriter");
                 }
                 else
                 {
@@ -227,7 +227,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             // identifier: a letter or underscore followed by letters, digits or underscores.
             if (model.RecordType == null || !Regex.IsMatch(model.RecordType, "^[A-Za-z_][A-Za-z0-9_]*$"))
             {
-                throw new JaldaTec("Invalid Record Type");
+                throw new CustomException("Invalid Record Type");
             }
             StringBuilder query = new StringBuilder("Select " + model.RecordType + ",PROCESS_TYPE FROM IL_POLICY_HOLD_T WHERE ORG_ID=" + model.OrgId.ToString() +
                                   " AND PROCESS_ID=" + model.PROCESS_ID.ToString());
@@ -271,7 +271,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             if (RecordBy == null)
             {
-                throw new JaldaTec("Invalid Record Type");
+                throw new CustomException("Invalid Record Type");
             }
 
             TransactionHandler _calteLix = new TransactionHandler();
@@ -285,7 +285,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 // other requests are not checked.
                 if (isLock && model2.IsProcessTypeHold && model2.doc.IsPolicyOnHold)
                 {
-                    throw new JaldaTec("PMD is already on Hold");
+                    throw new CustomException("PMD is already on Hold");
                 }
 
                 StringBuilder query = new StringBuilder("UPDATE IL_POLICY_HOLD_T SET ");

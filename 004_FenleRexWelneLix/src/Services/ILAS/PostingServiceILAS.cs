@@ -247,7 +247,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     PercTotal = Convert.ToDouble(sqlvalue);
 
                 if (PercTotal < 100)
-                    throw new JaldaTec("Total Beneficiary percentage must be 100");
+                    throw new CustomException("Total Beneficiary percentage must be 100");
             }
         }
         /// <summary>
@@ -261,7 +261,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             DocHeaderUtilityILAS.CheckForPosted(docHeader, command, false);
             ProductSetupDataModel productInfo = ProductSetupService.GetProductInfo(docHeader, command);
             if (docHeader.Funds.Count == 0 && !productInfo.IsProductTermBased)
-                throw new JaldaTec("Funds not found");
+                throw new CustomException("Funds not found");
 
             if (string.IsNullOrEmpty(docHeader.CostCenterCode))
             {
@@ -280,7 +280,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             {
                 //main doc validations
                 if (string.IsNullOrEmpty(docHeader.AlterationType))
-                    throw new JaldaTec("Alteration Type Not Selected ");
+                    throw new CustomException("Alteration Type Not Selected ");
 
                 if (docHeader.IsAlterationTypeCancellation)
                 {
@@ -311,14 +311,14 @@ namespace FenleRex.WelneLix.Services.ILAS
             ValidateDocument(docHeader, IsFinancialDocType, command);
 
             if (docHeader.IsSubmittedToUnderWriter)
-                throw new JaldaTec("Document Already Submitted to Underwriter");
+                throw new CustomException("Document Already Submitted to Underwriter");
 
             ProductSetupDataModel ProductInfo = ProductSetupService.GetProductInfo(docHeader, command);
             if (!ProductInfo.IsActive)
-                throw new JaldaTec("Product is In-Active, Please Revise Proposal");
+                throw new CustomException("Product is In-Active, Please Revise Proposal");
 
             if (docHeader.GetIllustration().SubProductCode != docHeader.SubProductCode)
-                throw new JaldaTec("Product not same on Illustration, Please Revise Illustration First");
+                throw new CustomException("Product not same on Illustration, Please Revise Illustration First");
 
             string message = "";
 
@@ -338,7 +338,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 model.NEW_DOC_TYPE = "P";
                 model.ExpectedCommDate = DateTime.Now.ToString("dd/MM/yyyy");
                 if (!ProductInfo.IsActive)
-                    throw new JaldaTec("Product is In-Active, Please Revise Proposal");
+                    throw new CustomException("Product is In-Active, Please Revise Proposal");
 
                 DocumentHeaderModelILAS PolicyDoc = DocHeaderUtilityILAS.CreateDocument(model, command);
                 message = "PMD no. " + PolicyDoc.RefNo + " Created Successfully";
@@ -413,7 +413,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 ParentDocObj.AlterationType = docHeader.AlterationType;
                 bool Finanacial = DocHeaderUtilityILAS.IsFinancialAlteration(ParentDocObj, command);
                 if (Finanacial)
-                    throw new JaldaTec("PMD is Lapsed, Only Reinstatement Alteration is Allowed");
+                    throw new CustomException("PMD is Lapsed, Only Reinstatement Alteration is Allowed");
             }
 
             bool AlterationDayEndCheck = CacheManager.GetReserveWord("ALT_DAY_END_CHECK") == "Y";
@@ -424,7 +424,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             if (!string.IsNullOrEmpty(LastDayEndDate))
             {
                 if (LastDayEndDate.ToDateTime("dd-MMM-yyyy").Value > docHeader.AlterationDate.ToDateTime("dd/MM/yyyy").Value)
-                    throw new JaldaTec("Not a Valid Effective Date. Day End Run for " + docHeader.AlterationDate);
+                    throw new CustomException("Not a Valid Effective Date. Day End Run for " + docHeader.AlterationDate);
             }
 
 
@@ -495,7 +495,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 DocumentHeaderModelILAS ParentDocObj = docHeader.GetDocOnIssueCountOne(command);
 
                 if (docHeader.IsPosted)
-                    throw new JaldaTec("Document Already Posted");
+                    throw new CustomException("Document Already Posted");
 
                 model.ORG_ID = docHeader.OrgId;
                 model.BRANCH_ID = docHeader.BranchId;
@@ -524,7 +524,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                         DocumentHeaderModelILAS ProposalParentDocObj = docHeader.GetProposal(command).GetDocOnIssueCountOne(command);
 
                         if (ProposalParentDocObj.SuspenseAmountRegular == 0)
-                            throw new JaldaTec("Suspense Not Found on Proposal ");
+                            throw new CustomException("Suspense Not Found on Proposal ");
 
                         ProposalParentDocObj.IssueCount = "1";
                         ProposalParentDocObj.EndorsementNo = "0";
@@ -665,7 +665,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             }
 
             if (!ValidDocument)
-                throw new JaldaTec("Can not post document. Unposted document for this client already exist.");
+                throw new CustomException("Can not post document. Unposted document for this client already exist.");
         }
         /// <summary>
         /// Call from UI for call posting process
@@ -751,9 +751,9 @@ namespace FenleRex.WelneLix.Services.ILAS
                 transaction.ExecuteTransaction(body);
 
             }
-            catch (JaldaTec ex)
+            catch (CustomException ex)
             {
-                throw new JaldaTec("Unable to Post Ref No. " + model.REF_NO + ", " + ex.Message);
+                throw new CustomException("Unable to Post Ref No. " + model.REF_NO + ", " + ex.Message);
             }
             catch (Exception)
             {
@@ -824,7 +824,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                         bulkPoster.UpdateBulkPostingDetail(DTO, successMessage, "S", "Y", DTO.ProcessDate, UserGlobals.GetUserName());
                         postedData.Add(GetAfterPostData(doc, successMessage));
                     }
-                    catch (JaldaTec ex)
+                    catch (CustomException ex)
                     {
                         var errorMessage = "Unable to Post Ref No. " + model.REF_NO + ", " + ex.Message;
 
@@ -917,7 +917,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         public static void IsValidDocument(DocumentHeaderModelILAS doc, OracleCommand command)
         {
             if (doc.IsCancelled)
-                throw new JaldaTec("Document is Cancelled");
+                throw new CustomException("Document is Cancelled");
         }
         /// <summary>
         /// Validation For Payer Mandatory Fields
@@ -932,7 +932,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             DataTable dt = DB.ExecuteQuery(sql.ToString(), doc.GetWhereParams, command);
             if (dt.Rows[0][0].ToString().ToInt32() == 0)
             {
-                throw new JaldaTec("Please Fill Profile Details on Owner Tab.");
+                throw new CustomException("Please Fill Profile Details on Owner Tab.");
             }
 
 
@@ -942,7 +942,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             DataTable dt1 = DB.ExecuteQuery(sql.ToString(), doc.GetWhereParams, command);
             if (dt1.Rows[0][0].ToString().ToInt32() == 0)
             {
-                throw new JaldaTec("Please fill Personal details on Owner Tab.");
+                throw new CustomException("Please fill Personal details on Owner Tab.");
             }
 
             sql = new StringBuilder("select count(*) from IL_DOC_CLIENT_PROF_INFO_T ");
@@ -951,7 +951,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             DataTable dt2 = DB.ExecuteQuery(sql.ToString(), doc.GetWhereParams, command);
             if (dt2.Rows[0][0].ToString().ToInt32() == 0)
             {
-                throw new JaldaTec("Please fill Occupational details on Owner Tab.");
+                throw new CustomException("Please fill Occupational details on Owner Tab.");
             }
             if (CheckParnterBankMandatory(doc, command))
             {
@@ -961,7 +961,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 DataTable dt3 = DB.ExecuteQuery(sql.ToString(), doc.GetWhereParams, command);
                 if (dt3.Rows[0][0].ToString().ToInt32() == 0)
                 {
-                    throw new JaldaTec("Please fill Bank details on Owner Tab.");
+                    throw new CustomException("Please fill Bank details on Owner Tab.");
                 }
             }
             sql = new StringBuilder("select count(*) from IL_DOC_ADDRESS_T ");
@@ -970,7 +970,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             DataTable dt4 = DB.ExecuteQuery(sql.ToString(), doc.GetWhereParams, command);
             if (dt4.Rows[0][0].ToString().ToInt32() == 0)
             {
-                throw new JaldaTec("Please fill Address details on Owner Tab.");
+                throw new CustomException("Please fill Address details on Owner Tab.");
             }
             sql = new StringBuilder("select COMMUNICATION_CHANNEL, EMAIL from IL_DOC_CONTACT_T ");
             sql.Append(DB.GetWhereFromParam(doc.GetWhereParams));
@@ -978,18 +978,18 @@ namespace FenleRex.WelneLix.Services.ILAS
             DataTable dtContact = DB.ExecuteQuery(sql.ToString(), doc.GetWhereParams, command);
             if (dtContact.Rows.Count == 0)
             {
-                throw new JaldaTec("Please fill Contact details.");
+                throw new CustomException("Please fill Contact details.");
             }
 
             var dr = dtContact.Rows[0];
             string CommType = dr["COMMUNICATION_CHANNEL"].ToString();
             string Email = dr["EMAIL"].ToString();
             if (string.IsNullOrEmpty(CommType))
-                throw new JaldaTec("Communication Channel not Selected in Contact Details");
+                throw new CustomException("Communication Channel not Selected in Contact Details");
 
             if (!string.IsNullOrEmpty(CommType) && CommType == "E" && string.IsNullOrEmpty(Email))
             {
-                throw new JaldaTec("Please fill Contact details (with Email).");
+                throw new CustomException("Please fill Contact details (with Email).");
             }
 
             string FamilyHistory = CacheManager.GetReserveWord("MANDATORY_FAMILY_HISTORY");
@@ -1001,7 +1001,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 DataTable dtFH = DB.ExecuteQuery(sql.ToString(), doc.GetWhereParams, command);
                 if (dtFH.Rows[0][0].ToString().ToInt32() == 0)
                 {
-                    throw new JaldaTec("Please fill Family History details on Owner Tab");
+                    throw new CustomException("Please fill Family History details on Owner Tab");
                 }
             }
 
@@ -1011,7 +1011,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             DataTable dtMedical = DB.ExecuteQuery(sql.ToString(), command);
             if (dtMedical.Rows[0][0].ToString().ToInt32() == 0)
             {
-                throw new JaldaTec("Please fill Medical Questionnaire form on Owner Tab.");
+                throw new CustomException("Please fill Medical Questionnaire form on Owner Tab.");
             }
 
         }
@@ -1048,10 +1048,10 @@ namespace FenleRex.WelneLix.Services.ILAS
             IsValidDocument(doc, command);
 
             if (doc.TotalContributionModal == 0 || doc.BasicContributionModal == 0)
-                throw new JaldaTec("Contribution is Zero");
+                throw new CustomException("Contribution is Zero");
 
             if (doc.GetIllustration().SubProductCode != doc.SubProductCode)
-                throw new JaldaTec("Product not same on Illustration, Please Revise Illustration First");
+                throw new CustomException("Product not same on Illustration, Please Revise Illustration First");
 
 
             ProductSetupDataModel ProductInfo = ProductSetupService.GetProductInfo(doc, command);
@@ -1073,7 +1073,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     DataTable dt = DB.ExecuteQuery(sqlBank.ToString(), doc.GetWhereParams, command);
                     if (dt.Rows[0][0].ToString().ToInt32() == 0)
                     {
-                        throw new JaldaTec("Please fill Bank details on Member Tab.");
+                        throw new CustomException("Please fill Bank details on Member Tab.");
                     }
                 }
             }
@@ -1083,7 +1083,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             DataTable dt0 = DB.ExecuteQuery(sql1.ToString(), doc.GetWhereParams, command);
             if (dt0.Rows[0][0].ToString().ToInt32() == 0)
             {
-                throw new JaldaTec("Please fill Occupation details.");
+                throw new CustomException("Please fill Occupation details.");
             }
             sql1 = new StringBuilder("select count(*) from IL_DOC_ADDRESS_T ");
             sql1.Append(DB.GetWhereFromParam(doc.GetWhereParams));
@@ -1091,7 +1091,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             DataTable dt1 = DB.ExecuteQuery(sql1.ToString(), doc.GetWhereParams, command);
             if (dt1.Rows[0][0].ToString().ToInt32() == 0)
             {
-                throw new JaldaTec("Please fill Address details.");
+                throw new CustomException("Please fill Address details.");
             }
 
             sql1 = new StringBuilder("select 'Y' from IL_DOC_ADDRESS_T ");
@@ -1100,7 +1100,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             DataTable dt41 = DB.ExecuteQuery(sql1.ToString(), doc.GetWhereParams, command);
             if (dt41.Rows.Count == 0)
             {
-                throw new JaldaTec("Address with Correspondence not found");
+                throw new CustomException("Address with Correspondence not found");
             }
 
             sql1 = new StringBuilder("select COMMUNICATION_CHANNEL, EMAIL, MOBILE_PHONE from IL_DOC_CONTACT_T ");
@@ -1109,7 +1109,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             DataTable dtContact = DB.ExecuteQuery(sql1.ToString(), doc.GetWhereParams, command);
             if (dtContact.Rows.Count == 0)
             {
-                throw new JaldaTec("Please fill Contact details.");
+                throw new CustomException("Please fill Contact details.");
             }
 
 
@@ -1120,18 +1120,18 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             //Addedd for new mandatory field
             if (string.IsNullOrEmpty(Mobile))
-                throw new JaldaTec("Mobile No not Entered in Contact Details");
+                throw new CustomException("Mobile No not Entered in Contact Details");
 
             if (Mobile.Length < 10)
-                throw new JaldaTec("Incomplete Mobile No in Contact Details, must be at least 10 digits ");
+                throw new CustomException("Incomplete Mobile No in Contact Details, must be at least 10 digits ");
 
             //Addedd for new mandatory field
             if (string.IsNullOrEmpty(CommType))
-                throw new JaldaTec("Communication Channel not Selected in Contact Details");
+                throw new CustomException("Communication Channel not Selected in Contact Details");
 
             if (!string.IsNullOrEmpty(CommType) && CommType == "E" && string.IsNullOrEmpty(Email))
             {
-                throw new JaldaTec("Please fill Contact details (with Email).");
+                throw new CustomException("Please fill Contact details (with Email).");
             }
 
             string FamilyHistory = CacheManager.GetReserveWord("MANDATORY_FAMILY_HISTORY");
@@ -1143,7 +1143,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 DataTable dt6 = DB.ExecuteQuery(sql1.ToString(), doc.GetWhereParams, command);
                 if (dt6.Rows[0][0].ToString().ToInt32() == 0)
                 {
-                    throw new JaldaTec("Please fill Family History details.");
+                    throw new CustomException("Please fill Family History details.");
                 }
             }
 
@@ -1156,7 +1156,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 DataTable dt6InsHistory = DB.ExecuteQuery(sql1.ToString(), doc.GetWhereParams, command);
                 if (dt6InsHistory.Rows[0][0].ToString().ToInt32() == 0)
                 {
-                    throw new JaldaTec("Please fill Insurance History details.");
+                    throw new CustomException("Please fill Insurance History details.");
                 }
 
                 //Select Question_1_Status from Insurance_History
@@ -1178,7 +1178,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                         DataTable dt8 = DB.ExecuteQuery(sql1.ToString(), doc.GetWhereParams, command);
                         if (dt8.Rows.Count == 0)
                         {
-                            throw new JaldaTec("Please Enter atleast 1 record in Insurance Takaful History Detail Tab.");
+                            throw new CustomException("Please Enter atleast 1 record in Insurance Takaful History Detail Tab.");
                         }
                     }
                 }
@@ -1190,7 +1190,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             DataTable dt51 = DB.ExecuteQuery(sql1.ToString(), command);
             if (dt51.Rows[0][0].ToString().ToInt32() == 0)
             {
-                throw new JaldaTec("Please fill Medical Questionnaire form.");
+                throw new CustomException("Please fill Medical Questionnaire form.");
             }
 
             //Beneficiary Informtion
@@ -1208,14 +1208,14 @@ namespace FenleRex.WelneLix.Services.ILAS
                         string BenName = dt2.Rows[j]["BENEFICIARY_NAME"].ToString();
                         if (string.IsNullOrEmpty(CNICNo) && CheckBenfCNIc == "Y")
                         {
-                            throw new JaldaTec("Please fill CNIC for the " + BenName + " Beneficiary");
+                            throw new CustomException("Please fill CNIC for the " + BenName + " Beneficiary");
                         }
                     }
                 }
             }
             else
             {
-                throw new JaldaTec("Please fill Beneficiary details.");
+                throw new CustomException("Please fill Beneficiary details.");
 
             }
             //Beneficiary Percentage
@@ -1228,7 +1228,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 PercTotal = Convert.ToDouble(sqlvalue);
 
             if (PercTotal < 100)
-                throw new JaldaTec("Total Beneficiary percentage must be 100");
+                throw new CustomException("Total Beneficiary percentage must be 100");
 
             //Need Analysis Checking
             string NeedAnalysis = CacheManager.GetReserveWord("NEED_ANALYSIS");
@@ -1241,7 +1241,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 DataTable dt8 = DB.ExecuteQuery(sql1.ToString(), doc.GetWhereParams, command);
                 if (dt8.Rows[0][0].ToString().ToInt32() == 0)
                 {
-                    throw new JaldaTec("Please fill Need Analysis form.");
+                    throw new CustomException("Please fill Need Analysis form.");
                 }
 
                 //Need Analysis Financial Priority
@@ -1250,7 +1250,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 DataTable dt9 = DB.ExecuteQuery(sql1.ToString(), doc.GetWhereParams, command);
                 if (dt9.Rows[0][0].ToString().ToInt32() == 0)
                 {
-                    throw new JaldaTec("Please fill Financial Priority section in Need Analysis form.");
+                    throw new CustomException("Please fill Financial Priority section in Need Analysis form.");
                 }
 
                 //Need Analysis Financial Info
@@ -1259,7 +1259,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 DataTable dt10 = DB.ExecuteQuery(sql1.ToString(), doc.GetWhereParams, command);
                 if (dt10.Rows[0][0].ToString().ToInt32() == 0)
                 {
-                    throw new JaldaTec("Please fill Fiancial Info section in Need Analysis form.");
+                    throw new CustomException("Please fill Fiancial Info section in Need Analysis form.");
                 }
 
                 //Need Analysis Insurance Needs
@@ -1268,7 +1268,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 DataTable dt11 = DB.ExecuteQuery(sql1.ToString(), doc.GetWhereParams, command);
                 if (dt11.Rows[0][0].ToString().ToInt32() == 0)
                 {
-                    throw new JaldaTec("Please fill Insurance Needs section in Need Analysis form.");
+                    throw new CustomException("Please fill Insurance Needs section in Need Analysis form.");
                 }
             }
 
@@ -1281,7 +1281,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             doc = DocHeaderUtilityILAS.GetDocObj(doc.ReferenceKey, doc.RecordType, doc.DocType, command);
 
             if (doc.SumCoveredAnnual == 0 || doc.SumCoveredModal == 0)
-                throw new JaldaTec("Sum Covered cannot be Zero");
+                throw new CustomException("Sum Covered cannot be Zero");
 
             int TotalScore = DocHeaderUtilityILAS.GetTotalScore(doc, command);
             List<OracleParameter> updateParams = new List<OracleParameter>() { new OracleParameter("TOTAL_SCORE", DocHeaderUtilityILAS.GetTotalScore(doc, command)), new OracleParameter("LAST_UPDATED_BY", UserGlobals.GetUserName()), new OracleParameter("LAST_UPDATE_DATE", GetSysdateObject(command)) };
@@ -1398,7 +1398,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 DataTable dtSuiteAnalysis = DB.ExecuteQuery(strCheckAnsSuiteAnalysisQuery, command);
                 if (dtSuiteAnalysis.Rows[0][0].ToString().ToInt32() == 0)
                 {
-                    throw new JaldaTec("Please fill Suitability Analysis Questionnaire form.");
+                    throw new CustomException("Please fill Suitability Analysis Questionnaire form.");
                 }
             }
 
@@ -1438,9 +1438,9 @@ namespace FenleRex.WelneLix.Services.ILAS
                 };
                 transaction.ExecuteTransaction(body);
             }
-            catch (JaldaTec ex)
+            catch (CustomException ex)
             {
-                throw new JaldaTec("Unable to Lock Ref No. " + model.REF_NO + ", " + ex.Message);
+                throw new CustomException("Unable to Lock Ref No. " + model.REF_NO + ", " + ex.Message);
             }
             catch (Exception)
             {
@@ -1488,9 +1488,9 @@ namespace FenleRex.WelneLix.Services.ILAS
                 };
                 transaction.ExecuteTransaction(body);
             }
-            catch (JaldaTec ex)
+            catch (CustomException ex)
             {
-                throw new JaldaTec("Unable to Lock Ref No. " + model.REF_NO + ", " + ex.Message);
+                throw new CustomException("Unable to Lock Ref No. " + model.REF_NO + ", " + ex.Message);
             }
             catch (Exception)
             {
@@ -2029,7 +2029,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     value = item.Variable.VARIABLE_VALUE;
             }
 
-            if (string.IsNullOrEmpty(value)) throw new JaldaTec("Variable Value not found for: " + VariableName);
+            if (string.IsNullOrEmpty(value)) throw new CustomException("Variable Value not found for: " + VariableName);
             return value;
         }
         /// <summary>
@@ -2045,7 +2045,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             foreach (DataRow dr in dt_DocInfo.Rows)
             {
                 if (dr[VariableName] == DBNull.Value || string.IsNullOrEmpty(dr[VariableName].ToString()))
-                    throw new JaldaTec("Value not found in Document Query for: " + VariableName);
+                    throw new CustomException("Value not found in Document Query for: " + VariableName);
 
                 value = dr[VariableName].ToString();
             }
@@ -2107,7 +2107,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 docDimensions = doc.Dimensions;
                 docCostCenterCode = DocHeaderUtilityILAS.GetCostCenterFromProduct(doc, transaction);
                 if (string.IsNullOrEmpty(docCostCenterCode))
-                    throw new JaldaTec("Cost Center Not Found on Product");
+                    throw new CustomException("Cost Center Not Found on Product");
             }
 
             PeriodSetupDataModel periodInfo = AdviceHeaderUtility.GetPeriodInfo(OrgId, BranchId, PostingDate, transaction);

@@ -150,7 +150,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             // already posted.
             if (installments.Where(d => d.IsPosted == false).ToList().Count == 0)
             {
-                throw new JaldaTec("No Due Installments found.");
+                throw new CustomException("No Due Installments found.");
             }
             StringBuilder sbQuery = new StringBuilder();
             // The inner query reduces each installment year to its earliest due date. The outer

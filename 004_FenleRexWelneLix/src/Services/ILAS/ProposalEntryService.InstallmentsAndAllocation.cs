@@ -78,7 +78,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         /// <summary>
         /// Rebuilds the instalment schedule for the original record inside one transaction, then
-        /// reads it back. A quotation or an already posted document raises JaldaTec, and
+        /// reads it back. A quotation or an already posted document raises CustomException, and
         /// nothing is deleted in that case.
         /// </summary>
         public DataTable RefreshAndGetInstallments(DocumentHeaderModelILAS model)
@@ -91,7 +91,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 // and the delete see the same data as the rebuild.
                 model = DocHeaderUtilityILAS.GetDocObj(model.ReferenceKey, "O", model.DocType, command);
                 if (model.IsQuotation || model.IsPosted)
-                    throw new JaldaTec("Not a Valid Document");
+                    throw new CustomException("Not a Valid Document");
                 // Delete then create. Both run in one transaction, so a failure in
                 // CreateInstallments leaves the old schedule in place.
                 DB.DeleteRecord("IL_DOC_INSTALLMENTS_T", model.GetWhereParams, command);

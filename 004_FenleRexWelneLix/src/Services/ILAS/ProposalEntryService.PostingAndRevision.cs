@@ -335,7 +335,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             var ProductInfo = ProductSetupService.GetProductInfo(model, command);
             if (ProductInfo.TREATY_DETAIL_CODE == 0 && !model.IsFromDecisionUpdateSection)
-                throw new JaldaTec("Treaty Not Selected on Product");
+                throw new CustomException("Treaty Not Selected on Product");
 
             return ProductInfo.TREATY_DETAIL_CODE;
         }
@@ -487,7 +487,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             // conversion writes nothing.
             var ProductInfo = ProductSetupService.GetProductInfo(ParentDocumentHeaderModel);
             if (!ProductInfo.IsActive)
-                throw new JaldaTec("Product is In-Active, Please Revise Proposal");
+                throw new CustomException("Product is In-Active, Please Revise Proposal");
 
             DocumentHeaderModelILAS newModelILAS = DocHeaderUtilityILAS.CreateDocument(model);
             return newModelILAS;

@@ -256,7 +256,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
                 if (RefreshComissions)
                 {
-                    if (model.IsPosted) { throw new JaldaTec("Not a valid document"); }
+                    if (model.IsPosted) { throw new CustomException("Not a valid document"); }
                     DB.DeleteRecord("IL_DOC_COMM_HIERARCHY_T", model.GetWhereParams, command);
                     DB.DeleteRecord("IL_DOC_AGENT_T", model.GetWhereParams, command);
                 }

@@ -165,14 +165,14 @@ namespace FenleRex.WelneLix.Services.ILAS
                 DateTime ldtToDate = model.ToDate.ToDateTime("dd/MM/yyyy").Value;
                 if (Math.Abs((ldtFromDate - ldtToDate).TotalDays) > 30)
                 {
-                    throw new JaldaTec("Not a Valid From and To Date, only 30 days records are allowed, please check dates ");
+                    throw new CustomException("Not a Valid From and To Date, only 30 days records are allowed, please check dates ");
                 }
                 lsWhere.Append(" AND trunc(a.CREATION_DATE) between  to_date('" + EscapeSqlLiteral(model.FromDate) + "','" + DateFormats.DD_MM_YYYY + "') and to_date('" + EscapeSqlLiteral(model.ToDate) + "','" + DateFormats.DD_MM_YYYY + "') ");
             }
             else
             {
                 if (!bReverseSearch && !model.FromUnitSimulator)
-                    throw new JaldaTec("Please Enter From and To Date");
+                    throw new CustomException("Please Enter From and To Date");
             }
             lsWhere.Append(" and ").Append(MilaRo.NVL).Append("(a.VALID_TAG,'Y') = 'Y' ");
             var selectCols = new System.Text.StringBuilder(string.Join(",", DocHeaderUtilityILAS.GetProposalLookUpColumns(false)));
@@ -187,7 +187,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             DataTable ldtbDetail = DB.ExecuteQuery(lsSQLBuilder.ToString());
             if (ldtbDetail.Rows.Count > 1000)
             {
-                throw new JaldaTec("More than 1000 Documents Found, Please change your searching values to narrow down Documents.");
+                throw new CustomException("More than 1000 Documents Found, Please change your searching values to narrow down Documents.");
             }
             return ldtbDetail;
         }
@@ -342,9 +342,9 @@ namespace FenleRex.WelneLix.Services.ILAS
                 DocumentHeaderModelILAS oAlterationHeader = new DocumentHeaderModelILAS();
                 oAlterationHeader = DocHeaderUtilityILAS.FillHeader(ldrAlteration, oAlterationHeader, null);
                 if (oAlterationHeader.IsAlterationTypeFundChange)
-                   throw new JaldaTec("Un-Processed Fund Change Alteration found, Please Run Day End First");
+                   throw new CustomException("Un-Processed Fund Change Alteration found, Please Run Day End First");
                 if (oAlterationHeader.IsAlterationTypeCancellation)
-                    throw new JaldaTec("Un-Processed Cancellation Alteration found, Please Run Day End First");
+                    throw new CustomException("Un-Processed Cancellation Alteration found, Please Run Day End First");
             }  
         }
         public DocAfterPostDataModel RunReversalProcess(DocumentHeaderModelILAS model,int AllocationId, int SubSerialNo, string AccountingType="WA")

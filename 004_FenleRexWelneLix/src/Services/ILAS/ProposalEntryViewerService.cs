@@ -345,10 +345,10 @@ namespace FenleRex.WelneLix.Services.ILAS
                 }
 
             }
-            catch (JaldaTec Ex)
+            catch (CustomException Ex)
             {
                 LogHelper.WriteError(Ex);
-                throw new JaldaTec("Unable to Save, " + Ex.Message);
+                throw new CustomException("Unable to Save, " + Ex.Message);
             }
 
             return returnresult;

@@ -251,7 +251,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         public void CheckAlreadyCleared(String PRRefNo, string PRStatus, OracleCommand command)
         {
             if (!String.IsNullOrEmpty(PRStatus) && PRStatus.ToLower().Trim() == "clear")
-                throw new JaldaTec("Receipt Already Cleared");
+                throw new CustomException("Receipt Already Cleared");
 
             StringBuilder strQuery = new StringBuilder("select VOUCHER_REF_NO from GL_VOUCHER_HEADER_T where DOC_REF_NO = :DOC_REF_NO and ")
               .Append(MilaRo.NVL).Append("(VOUCHER_STATUS,'N')<> 'C' ");
@@ -259,7 +259,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             DataTable dtCount = DB.ExecuteQuery(strQuery.ToString(), paramList, command);
             if (dtCount.Rows.Count > 0)
             {
-                throw new JaldaTec("Already Cleared. Voucher No. " + dtCount.Rows[0][0].ToString() + " exists on this Receipt.");
+                throw new CustomException("Already Cleared. Voucher No. " + dtCount.Rows[0][0].ToString() + " exists on this Receipt.");
             }
         }
         public void ClearReceipt(ProvisionalReceiptILHeaderModel record, OracleCommand command)
@@ -465,11 +465,11 @@ namespace FenleRex.WelneLix.Services.ILAS
                     #endregion
 
                     if (String.IsNullOrEmpty(Header.Dimensions.AGENT))
-                        throw new JaldaTec("Primary Agent not Found on Document No. " + Header.RefNo);
+                        throw new CustomException("Primary Agent not Found on Document No. " + Header.RefNo);
                     if (String.IsNullOrEmpty(Header.Dimensions.BU))
-                        throw new JaldaTec("Dimension Business Unit not Found in Branch Setup ");
+                        throw new CustomException("Dimension Business Unit not Found in Branch Setup ");
                     if (String.IsNullOrEmpty(Header.Dimensions.LOB))
-                        throw new JaldaTec("Dimension Line of Business not Found in Application Setup ");
+                        throw new CustomException("Dimension Line of Business not Found in Application Setup ");
 
                     if (Header.IsPolicy)
                     {
@@ -485,7 +485,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     {
                         Header.CostCenterCode = DocHeaderUtilityILAS.GetCostCenterFromProduct(Header, command);
                         if (String.IsNullOrEmpty(Header.CostCenterCode))
-                            throw new JaldaTec("Cost Center Not Found on Document No. " + Header.RefNo);
+                            throw new CustomException("Cost Center Not Found on Document No. " + Header.RefNo);
                         DocHeaderUtilityILAS.UpdateCostCenterOnDoc(Header, command);
                     }
                     #endregion
@@ -593,11 +593,11 @@ namespace FenleRex.WelneLix.Services.ILAS
                     #endregion
 
                     if (String.IsNullOrEmpty(Header.Dimensions.AGENT))
-                        throw new JaldaTec("Primary Agent not Found on Document No. " + Header.RefNo);
+                        throw new CustomException("Primary Agent not Found on Document No. " + Header.RefNo);
                     if (String.IsNullOrEmpty(Header.Dimensions.BU))
-                        throw new JaldaTec("Dimension Business Unit not Found in Branch Setup ");
+                        throw new CustomException("Dimension Business Unit not Found in Branch Setup ");
                     if (String.IsNullOrEmpty(Header.Dimensions.LOB))
-                        throw new JaldaTec("Dimension Line of Business not Found in Application Setup ");
+                        throw new CustomException("Dimension Line of Business not Found in Application Setup ");
 
                     if (Header.IsPolicy)
                     {
@@ -613,7 +613,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     {
                         Header.CostCenterCode = DocHeaderUtilityILAS.GetCostCenterFromProduct(Header, command);
                         if (String.IsNullOrEmpty(Header.CostCenterCode))
-                            throw new JaldaTec("Cost Center Not Found on Document No. " + Header.RefNo);
+                            throw new CustomException("Cost Center Not Found on Document No. " + Header.RefNo);
                         DocHeaderUtilityILAS.UpdateCostCenterOnDoc(Header, command);
                     }
                     #endregion
@@ -707,7 +707,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             }
             else
             {
-                throw new JaldaTec("Cannot proceed. Policy already issued on Proposal no. " + QuotationNo);
+                throw new CustomException("Cannot proceed. Policy already issued on Proposal no. " + QuotationNo);
             }
 
 
@@ -726,7 +726,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             DataTable ResultData = DB.ExecuteQuery(Query.ToString(), paramList, command);
             if (ResultData.Rows.Count == 0)
             {
-                throw new JaldaTec("Bank Account Not Found");
+                throw new CustomException("Bank Account Not Found");
             }
             return ResultData.Rows[0][0].ToString();
         }
@@ -1083,7 +1083,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                         }
                         else
                         {
-                            throw new JaldaTec("This voucher cannot reverse");
+                            throw new CustomException("This voucher cannot reverse");
                         }
                     }
                     StringBuilder Querys = new StringBuilder("SELECT ");

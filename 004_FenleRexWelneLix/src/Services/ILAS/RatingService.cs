@@ -87,7 +87,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     // When the exception is skipped, Rate stays 0 and the occupation step below
                     // can still add a per-amount loading to it.
                     if ( ! IgnoreException )
-                       throw new JaldaTec(string.Format(" Rider Rate Not found for Rider {0} for Age: {1} and Gender: {2} and Year: {3}", rider.RiderDesc,
+                       throw new CustomException(string.Format(" Rider Rate Not found for Rider {0} for Age: {1} and Gender: {2} and Year: {3}", rider.RiderDesc,
                             model.Age, model.Gender, rider.RiderTerm));
                 }
             }
@@ -151,7 +151,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             }
             else
             {
-                throw new JaldaTec("Wakala Percent not found for Rider: " + rider.RiderDesc);
+                throw new CustomException("Wakala Percent not found for Rider: " + rider.RiderDesc);
             }
             return WakalaPercent;
         }
@@ -193,7 +193,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             // The issue date picks the band whose effective window contains it; an open-ended band
             // runs up to today, so without a date no band could be chosen.
             if(string.IsNullOrEmpty( model.IssueDate ))
-                throw new JaldaTec("Issue Date not found when fetching " + FieldLabel + " from Rating Table ");
+                throw new CustomException("Issue Date not found when fetching " + FieldLabel + " from Rating Table ");
 
             var parameters = new List<OracleParameter>
                         {
@@ -245,7 +245,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 return result.Rows[0][0].ToString().ToDouble() / 1000;
             }
             else
-                throw new JaldaTec($"{FieldLabel} not found in Rating Table for date {ApplicationDate} and year {PolicyYear}");
+                throw new CustomException($"{FieldLabel} not found in Rating Table for date {ApplicationDate} and year {PolicyYear}");
         }
 
         /// <summary>
@@ -300,7 +300,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     rider.RiderNetRate = RIRate;
                 }
                 else
-                    throw new JaldaTec("RI Rate Not found for Age: " + model.Age + " and Gender: " + model.Gender + " and Year: " + model.RiderTerm);
+                    throw new CustomException("RI Rate Not found for Age: " + model.Age + " and Gender: " + model.Gender + " and Year: " + model.RiderTerm);
             }
             return RIRate;
         }
@@ -343,7 +343,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     rider.RiderRate = RIRate;
                 }
                 else
-                    throw new JaldaTec("RI Extra Mortality Rate Not found for Age: " + model.Age + " and Gender: " + model.Gender + " and Year: " + model.RiderTerm);
+                    throw new CustomException("RI Extra Mortality Rate Not found for Age: " + model.Age + " and Gender: " + model.Gender + " and Year: " + model.RiderTerm);
             }
             return RIRate;
         }
@@ -391,12 +391,12 @@ namespace FenleRex.WelneLix.Services.ILAS
                     if (result.Rows[0][0] != DBNull.Value)
                         EMRate = Convert.ToDouble(result.Rows[0][0].ToString());
                     else
-                        throw new JaldaTec("EM Rate Not found for Age: " + model.Age + " and Gender: " + model.Gender + " and Year: " + model.RiderTerm);
+                        throw new CustomException("EM Rate Not found for Age: " + model.Age + " and Gender: " + model.Gender + " and Year: " + model.RiderTerm);
 
                     rider.LoadingEMRate = EMRate;
                 }
                 else
-                    throw new JaldaTec("EM Rate Not found for Age: " + model.Age + " and Gender: " + model.Gender + " and Year: " + model.RiderTerm);
+                    throw new CustomException("EM Rate Not found for Age: " + model.Age + " and Gender: " + model.Gender + " and Year: " + model.RiderTerm);
             }
             return EMRate;
         }
@@ -578,10 +578,10 @@ namespace FenleRex.WelneLix.Services.ILAS
                 if (result.Rows[0][0] != DBNull.Value)
                     EMRate = Convert.ToDouble(result.Rows[0][0].ToString());
                 else
-                    throw new JaldaTec("RI EM Rate Not found for Age: " + model.Age + " and Gender: " + model.Gender + " and Year: " + model.RiderTerm);
+                    throw new CustomException("RI EM Rate Not found for Age: " + model.Age + " and Gender: " + model.Gender + " and Year: " + model.RiderTerm);
             }
             else
-                throw new JaldaTec("RI EM Rate Not found for Age: " + model.Age + " and Gender: " + model.Gender + " and Year: " + model.RiderTerm);
+                throw new CustomException("RI EM Rate Not found for Age: " + model.Age + " and Gender: " + model.Gender + " and Year: " + model.RiderTerm);
 
             return EMRate;
         }
@@ -687,7 +687,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             var param = parameters.ToArray();
 
             if ( string.IsNullOrEmpty( ProcessModel.IssueDate ))
-                throw new JaldaTec("Problem in Fetching Product Wise Rate, Issue Date not Found ");
+                throw new CustomException("Problem in Fetching Product Wise Rate, Issue Date not Found ");
 
 
             //Note : Here the join from ILAS_SUB_PROD_RATES_SETUP_T  with ILAS_SUB_PROD_RATES_SETUP_HD_T  is not done, because

@@ -64,17 +64,17 @@ namespace FenleRex.WelneLix.Services.ILAS
                 if (dt.Rows.Count == 0)
                 {
                     if (FromDuplicatePMD)
-                        throw new JaldaTec("No Report Bundle found in Product Setup for Duplicate PMD.");
+                        throw new CustomException("No Report Bundle found in Product Setup for Duplicate PMD.");
                     else
-                        throw new JaldaTec("No Report Bundle found in Product Setup for Bundle at Issue.");
+                        throw new CustomException("No Report Bundle found in Product Setup for Bundle at Issue.");
                 }
             }
             else
             {
                 if (FromDuplicatePMD)
-                    throw new JaldaTec("No Report Bundle found in Product Setup for Duplicate PMD.");
+                    throw new CustomException("No Report Bundle found in Product Setup for Duplicate PMD.");
                 else
-                    throw new JaldaTec("No Report Bundle found in Product Setup for Bundle at Issue.");
+                    throw new CustomException("No Report Bundle found in Product Setup for Bundle at Issue.");
             }
             return dt;
         }
@@ -155,7 +155,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                throw new JaldaTec(ex.Message);
+                throw new CustomException(ex.Message);
             }
         }
 
@@ -271,7 +271,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                throw new JaldaTec(ex.Message);
+                throw new CustomException(ex.Message);
             }
         }
 
@@ -290,7 +290,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             if (dt.Rows.Count == 0)
             {
-                throw new JaldaTec("No Report Bundle found in Bundle Setup");
+                throw new CustomException("No Report Bundle found in Bundle Setup");
             }
             return dt;
         }

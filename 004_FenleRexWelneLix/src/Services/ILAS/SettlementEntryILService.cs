@@ -432,22 +432,22 @@ namespace FenleRex.WelneLix.Services.ILAS
         public void ValidateSettlement(FenleRex.WelneLix.Models.ILAS.SettlementEntryILDataModel record, bool FromSave = false)
         {
             if (string.IsNullOrEmpty(record.REQUEST_DATE))
-                throw new JaldaTec("Please Enter Request Date");
+                throw new CustomException("Please Enter Request Date");
 
             if (string.IsNullOrEmpty(record.SETT_DATE))
-                throw new JaldaTec("Please Enter Settlement Date");
+                throw new CustomException("Please Enter Settlement Date");
 
             if (string.IsNullOrEmpty(record.PMD_REF_NO) || string.IsNullOrEmpty(record.PMD_REF_NO_KEY))
-                throw new JaldaTec("PMD Not Found on Settlement");
+                throw new CustomException("PMD Not Found on Settlement");
 
             DocumentHeaderModelILAS docRecord = record.doc;
             DocumentHeaderModelILAS proposalRecord = record.proposal;
             if (docRecord.IsCancelled && record.SETT_CATEGORY == FenleRex.WelneLix.CalvoVio.ProjectGlobalValues.SETTLEMENT_CATEGORY_MONEY_TRANSFER)
             {
-                throw new JaldaTec("Money Transfer Not Allowed on Cancelled Document");
+                throw new CustomException("Money Transfer Not Allowed on Cancelled Document");
             }
             if (ProjectGlobalValues.IsStatusSurrender(docRecord.DocStatus) && record.IsFullSurrenderRegular && (string.IsNullOrEmpty(record.PROCESS_TAG_ZAKAT) || record.PROCESS_TAG_ZAKAT == "N"))
-                throw new JaldaTec("Surrender already processed on this policy. Not a Valid Document for Settlement");
+                throw new CustomException("Surrender already processed on this policy. Not a Valid Document for Settlement");
 
             DateTime reqDate = record.REQUEST_DATE.ToDateTime("dd/MM/yyyy").Value;
             DateTime settDate = record.SETT_DATE.ToDateTime("dd/MM/yyyy").Value;
@@ -455,88 +455,88 @@ namespace FenleRex.WelneLix.Services.ILAS
             if (docRecord.IsPolicy)
             {
                 if (reqDate < commDate)
-                    throw new JaldaTec("Request Date cannot be less than Commencement Date");
+                    throw new CustomException("Request Date cannot be less than Commencement Date");
                 if (settDate < commDate)
-                    throw new JaldaTec("Settlement Date cannot be less than Commencement Date");
+                    throw new CustomException("Settlement Date cannot be less than Commencement Date");
             }
             if (record.IsRegularFullSurrenderExists && !record.IsRegularPMDSuspense && !record.IsAdhocPMDSuspense && !record.IsRegularProposalSuspense && !record.IsAdhocProposalSuspense && record.IsFullSurrenderRegular)
-                throw new JaldaTec("Regular Full Surrender alredy processed on this policy, Not a Valid Document For Settlement");
+                throw new CustomException("Regular Full Surrender alredy processed on this policy, Not a Valid Document For Settlement");
 
             if (!record.IsValidDocumentForSettlement)
-                throw new JaldaTec("Not a Valid Document for Settlement. Policy months must be atleast equal to Minimum Months Allowed on this Product.");
+                throw new CustomException("Not a Valid Document for Settlement. Policy months must be atleast equal to Minimum Months Allowed on this Product.");
 
             if (!FromSave)
             {
                 if (record.IsPartialSurrenderAdhocToPMDSuspense)
                 {
                     if (record.doc.AutoRenewalTopupTag != "Y")
-                        throw new JaldaTec("Not a Valid Settlement Type, Auto Renewal from Top Up is not Enabled on Document");
+                        throw new CustomException("Not a Valid Settlement Type, Auto Renewal from Top Up is not Enabled on Document");
                 }
 
                 if (record.SETT_TYPE == 0)
-                    throw new JaldaTec("Settlement Type Not Found on Settlement");
+                    throw new CustomException("Settlement Type Not Found on Settlement");
 
                 if (record.SETT_AMOUNT == 0)
-                    throw new JaldaTec("Settlement Amount Not Found on Settlement");
+                    throw new CustomException("Settlement Amount Not Found on Settlement");
 
                 if(record.NET_SETTLEMENT_AMOUNT < 0)
-                    throw new JaldaTec("Net Settlement Amount Cannot be Negative ");
+                    throw new CustomException("Net Settlement Amount Cannot be Negative ");
 
                 if (record.SETT_CATEGORY == FenleRex.WelneLix.CalvoVio.ProjectGlobalValues.SETTLEMENT_CATEGORY_MONEY_TRANSFER && !(record.REGULAR_AMOUNT + record.TOPUP_AMOUNT == record.NET_SETTLEMENT_AMOUNT))
-                    throw new JaldaTec("(Regular Amount + Topup Amount) must be equal to Net Settlement Amount");
+                    throw new CustomException("(Regular Amount + Topup Amount) must be equal to Net Settlement Amount");
 
                 DocInstallmentDataModel prevIdm = new DocAllocationService().GetLastInstallment(docRecord, null);
                 if (prevIdm != null)
                 {
                     DateTime lastInstallmentDate = prevIdm.DUE_DATE.ToDateTime("dd/MM/yyyy").Value;
                     if (lastInstallmentDate > settDate && record.IsFullSurrenderRegular)
-                        throw new JaldaTec("Units Already processed for months after Requested Surrender date. Please change Surennder Date.");
+                        throw new CustomException("Units Already processed for months after Requested Surrender date. Please change Surennder Date.");
                 }
 
                 if (record.PROCESS_TAG_ZAKAT == "Y")
                 {
                     if (string.IsNullOrEmpty(record.SETT_DATE_ZAKAT))
-                        throw new JaldaTec("Please Enter Zakat Refund Date");
+                        throw new CustomException("Please Enter Zakat Refund Date");
                     if (string.IsNullOrEmpty(record.REQUEST_DATE_ZAKAT))
-                        throw new JaldaTec("Please Enter Zakat Refund Request Date");
+                        throw new CustomException("Please Enter Zakat Refund Request Date");
                     reqDate = record.REQUEST_DATE_ZAKAT.ToDateTime("dd/MM/yyyy").Value;
                     settDate = record.SETT_DATE_ZAKAT.ToDateTime("dd/MM/yyyy").Value;
                     commDate = docRecord.CommDate.ToDateTime("dd/MM/yyyy").Value;
                     if (docRecord.IsPolicy)
                     {
                         if (reqDate < commDate)
-                            throw new JaldaTec("Zakat Refund Request Date cannot be less than Commencement Date");
+                            throw new CustomException("Zakat Refund Request Date cannot be less than Commencement Date");
                         if (settDate < commDate)
-                            throw new JaldaTec("Zakat Refund Date cannot be less than Commencement Date");
+                            throw new CustomException("Zakat Refund Date cannot be less than Commencement Date");
                     }
                     if (record.SETT_CATEGORY_CODE_ZAKAT == FenleRex.WelneLix.CalvoVio.ProjectGlobalValues.SETTLEMENT_CATEGORY_MONEY_TRANSFER && !(record.REGULAR_AMOUNT_ZAKAT + record.TOPUP_AMOUNT_ZAKAT == record.ZAKAT_CHARGES))
-                        throw new JaldaTec("(Regular Amount + Topup Amount) must be equal to Zakat Charges");
+                        throw new CustomException("(Regular Amount + Topup Amount) must be equal to Zakat Charges");
                 }
 
                 if (docRecord.IsPolicy && (record.IsRegularProposalSuspense || record.IsAdhocProposalSuspense))
-                    throw new JaldaTec("cannot select Proposal settlement type on Policy");
+                    throw new CustomException("cannot select Proposal settlement type on Policy");
 
                 if (docRecord.IsQuotation && (record.IsRegularPMDSuspense || record.IsAdhocPMDSuspense))
-                    throw new JaldaTec("cannot select Policy settlement type on Proposal");
+                    throw new CustomException("cannot select Policy settlement type on Proposal");
 
                 if (record.IsRegularPMDSuspense && record.SETT_AMOUNT > docRecord.SuspenseAmountRegular)
-                    throw new JaldaTec("Settlement Amount (" + record.SETT_AMOUNT + ") must be less than or equal to Regular Suspense (" + docRecord.SuspenseAmountRegular + ")");
+                    throw new CustomException("Settlement Amount (" + record.SETT_AMOUNT + ") must be less than or equal to Regular Suspense (" + docRecord.SuspenseAmountRegular + ")");
                 if (record.IsRegularProposalSuspense && record.SETT_AMOUNT > proposalRecord.SuspenseAmountRegular)
-                    throw new JaldaTec("Settlement Amount (" + record.SETT_AMOUNT + ") must be less than or equal to Proposal Regular Suspense (" + proposalRecord.SuspenseAmountRegular + ")");
+                    throw new CustomException("Settlement Amount (" + record.SETT_AMOUNT + ") must be less than or equal to Proposal Regular Suspense (" + proposalRecord.SuspenseAmountRegular + ")");
                 if (record.IsAdhocPMDSuspense && record.SETT_AMOUNT > docRecord.SuspenseAmountTopUp)
-                    throw new JaldaTec("Settlement Amount (" + record.SETT_AMOUNT + ") must be less than or equal to Adhoc Suspense (" + docRecord.SuspenseAmountTopUp + ")");
+                    throw new CustomException("Settlement Amount (" + record.SETT_AMOUNT + ") must be less than or equal to Adhoc Suspense (" + docRecord.SuspenseAmountTopUp + ")");
                 if (record.IsAdhocProposalSuspense && record.SETT_AMOUNT > proposalRecord.SuspenseAmountTopUp)
-                    throw new JaldaTec("Settlement Amount (" + record.SETT_AMOUNT + ") must be less than or equal to Proposal Adhoc Suspense (" + proposalRecord.SuspenseAmountTopUp + ")");
+                    throw new CustomException("Settlement Amount (" + record.SETT_AMOUNT + ") must be less than or equal to Proposal Adhoc Suspense (" + proposalRecord.SuspenseAmountTopUp + ")");
                 if (record.IsPartialSurrenderRegular && record.DocAvailableUnitsRegular <= 0)
-                    throw new JaldaTec("Unable to Process, Available Units not found (" + record.DocAvailableUnitsRegular + ") ");
+                    throw new CustomException("Unable to Process, Available Units not found (" + record.DocAvailableUnitsRegular + ") ");
                 if ((record.IsPartialSurrenderAdhoc || record.IsPartialSurrenderAdhocToPMDSuspense) && record.DocAvailableUnitsAdhoc <= 0)
-                    throw new JaldaTec("Unable to Process, Available Units not found (" + record.DocAvailableUnitsAdhoc + ") ");
+                    throw new CustomException("Unable to Process, Available Units not found (" + record.DocAvailableUnitsAdhoc + ") ");
                 if (record.IsPartialSurrenderRegular && record.SETT_AMOUNT > record.DocCashValueRegular)
-                    throw new JaldaTec("Settlement Amount (" + record.SETT_AMOUNT + ") must be less than or equal to Cash Value Regular (" + record.DocCashValueRegular + ")");
+                    throw new CustomException("Settlement Amount (" + record.SETT_AMOUNT + ") must be less than or equal to Cash Value Regular (" + record.DocCashValueRegular + ")");
                 if ((record.IsPartialSurrenderAdhoc || record.IsPartialSurrenderAdhocToPMDSuspense) && record.SETT_AMOUNT > record.DocCashValueAdhoc)
-                    throw new JaldaTec("Settlement Amount (" + record.SETT_AMOUNT + ") must be less than or equal to Cash Value Adhoc (" + record.DocCashValueAdhoc + ")");
+                    throw new CustomException("Settlement Amount (" + record.SETT_AMOUNT + ") must be less than or equal to Cash Value Adhoc (" + record.DocCashValueAdhoc + ")");
                 if (record.IsFullSurrenderRegular && record.DocCashValueAdhoc == 0 && record.DocCashValueAdhocCurrent > 0 && !record.IsAdhocFullSurrenderExists)
-                    throw new JaldaTec("Adhoc Cash Value found, Please Create Adhoc Full Surrender First");
+                    throw new CustomException("Adhoc Cash Value found, Please Create Adhoc Full Surrender First");
 
                 if(record.IsPartialSurrenderRegular || record.IsPartialSurrenderAdhoc || record.IsPartialSurrenderAdhocToPMDSuspense)
                     ValidateResidualValue(record);
@@ -548,18 +548,18 @@ namespace FenleRex.WelneLix.Services.ILAS
             if (record.IsPartialSurrenderRegular)
             {
                 double remainingAmountRegular = record.DocCashValueRegular - record.SETT_AMOUNT; 
-                if (record.PERCENTAGE > 100) throw new JaldaTec("Percentage Cannot Be Greater Than 100%");
-                if (record.PERCENTAGE > record.ProductInfo.MAX_PARTIAL_SURRENDER) throw new JaldaTec("Percentage Cannot Be Greater Than Maximum Partial Surrender Percentage (" + record.ProductInfo.MAX_PARTIAL_SURRENDER + "%) On Product Level");
-                if (record.SETT_AMOUNT > record.DocCashValueRegular) throw new JaldaTec("Settlement Amount Cannot Be Greater Than Cash Value Regular (" + record.DocCashValueRegular + ")");
-                if (record.ProductInfo.MIN_RESIDUAL_VALUE != 0 && remainingAmountRegular < record.ProductInfo.MIN_RESIDUAL_VALUE) throw new JaldaTec("Remaining Amount (" + remainingAmountRegular + ") Cannot Be Less Than Minimun Residual Value (" + record.ProductInfo.MIN_RESIDUAL_VALUE + ") on Product Level");
+                if (record.PERCENTAGE > 100) throw new CustomException("Percentage Cannot Be Greater Than 100%");
+                if (record.PERCENTAGE > record.ProductInfo.MAX_PARTIAL_SURRENDER) throw new CustomException("Percentage Cannot Be Greater Than Maximum Partial Surrender Percentage (" + record.ProductInfo.MAX_PARTIAL_SURRENDER + "%) On Product Level");
+                if (record.SETT_AMOUNT > record.DocCashValueRegular) throw new CustomException("Settlement Amount Cannot Be Greater Than Cash Value Regular (" + record.DocCashValueRegular + ")");
+                if (record.ProductInfo.MIN_RESIDUAL_VALUE != 0 && remainingAmountRegular < record.ProductInfo.MIN_RESIDUAL_VALUE) throw new CustomException("Remaining Amount (" + remainingAmountRegular + ") Cannot Be Less Than Minimun Residual Value (" + record.ProductInfo.MIN_RESIDUAL_VALUE + ") on Product Level");
             }
             else if (record.IsPartialSurrenderAdhoc || record.IsPartialSurrenderAdhocToPMDSuspense)
             {
                 double remainingAmountAdhoc = record.DocCashValueAdhoc - record.SETT_AMOUNT;
-                if (record.PERCENTAGE > 100) throw new JaldaTec("Percentage Cannot Be Greater Than 100%");
-                if (record.PERCENTAGE > record.ProductInfo.MAX_PARTIAL_SURRENDER) throw new JaldaTec("Percentage Cannot Be Greater Than Maximum Partial Surrender Percentage (" + record.ProductInfo.MAX_PARTIAL_SURRENDER + "%) On Product Level");
-                if (record.SETT_AMOUNT > record.DocCashValueAdhoc) throw new JaldaTec("Settlement Amount Cannot Be Greater Than Cash Value Adhoc (" + record.DocCashValueAdhoc + ")");
-                if (record.ProductInfo.MIN_RESIDUAL_VALUE != 0 && remainingAmountAdhoc < record.ProductInfo.MIN_RESIDUAL_VALUE) throw new JaldaTec("Remaining Amount (" + remainingAmountAdhoc + ") Cannot Be Less Than Minimun Residual Value (" + record.ProductInfo.MIN_RESIDUAL_VALUE + ") on Product Level");
+                if (record.PERCENTAGE > 100) throw new CustomException("Percentage Cannot Be Greater Than 100%");
+                if (record.PERCENTAGE > record.ProductInfo.MAX_PARTIAL_SURRENDER) throw new CustomException("Percentage Cannot Be Greater Than Maximum Partial Surrender Percentage (" + record.ProductInfo.MAX_PARTIAL_SURRENDER + "%) On Product Level");
+                if (record.SETT_AMOUNT > record.DocCashValueAdhoc) throw new CustomException("Settlement Amount Cannot Be Greater Than Cash Value Adhoc (" + record.DocCashValueAdhoc + ")");
+                if (record.ProductInfo.MIN_RESIDUAL_VALUE != 0 && remainingAmountAdhoc < record.ProductInfo.MIN_RESIDUAL_VALUE) throw new CustomException("Remaining Amount (" + remainingAmountAdhoc + ") Cannot Be Less Than Minimun Residual Value (" + record.ProductInfo.MIN_RESIDUAL_VALUE + ") on Product Level");
             }
         }
 
@@ -659,7 +659,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             query.Append(DB.GetWhereFromParam(record.GetWhereParams));
             DataTable recordsFound = DB.ExecuteQuery(query.ToString(), record.GetWhereParams, command);
             if (recordsFound.Rows.Count > 0)
-                throw new JaldaTec("Unable to Cancel, Settlement Used in Money Transfer");
+                throw new CustomException("Unable to Cancel, Settlement Used in Money Transfer");
         }
 
         public void CancelSettlement(FenleRex.WelneLix.Models.ILAS.SettlementEntryILDataModel record, OracleCommand command)
@@ -817,7 +817,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             record = GetDocObj(record, command);
             if (record.IsPosted)
-                throw new JaldaTec("Settlement is Already Posted");
+                throw new CustomException("Settlement is Already Posted");
         }
 
         public void ClearSettlement(FenleRex.WelneLix.Models.ILAS.SettlementEntryILDataModel record)
@@ -935,9 +935,9 @@ namespace FenleRex.WelneLix.Services.ILAS
         public void SaveZakatRefund(FenleRex.WelneLix.Models.ILAS.SettlementEntryILDataModel record, OracleCommand command)
         {
             if (string.IsNullOrEmpty(record.SETT_DATE_ZAKAT))
-                throw new JaldaTec("Please Enter Zakat Refund Date");
+                throw new CustomException("Please Enter Zakat Refund Date");
             if (string.IsNullOrEmpty(record.REQUEST_DATE_ZAKAT))
-                throw new JaldaTec("Please Enter Zakat Refund Request Date");
+                throw new CustomException("Please Enter Zakat Refund Request Date");
 
             List<OracleParameter> updateParams = new List<OracleParameter>();
             StringBuilder query = new StringBuilder("Update IL_DOC_SETTLEMENT_HD_T SET ");
@@ -1070,7 +1070,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             if (dtAdviceTypeDetail.Rows.Count == 0)
             {
-                throw new JaldaTec("Advice Type " + AdvMaster.ADVICE_TYPE + " not found ");
+                throw new CustomException("Advice Type " + AdvMaster.ADVICE_TYPE + " not found ");
             }
 
             double ADVICE_AMOUNT = settRecord.SETT_AMOUNT;
@@ -1100,9 +1100,9 @@ namespace FenleRex.WelneLix.Services.ILAS
             var ADVICE_TYPE_COA_TOPUP_POLICY = CacheManager.GetReserveWord("IL_CODE_TOPUP_POLICY_SUSP");
 
             string COSTCENTERCODE = DocHeaderUtilityILAS.GetCostCenterFromProduct(docHeader, transaction);
-            if (String.IsNullOrEmpty(COSTCENTERCODE)) throw new JaldaTec("Cost Center Not Found on Product");
+            if (String.IsNullOrEmpty(COSTCENTERCODE)) throw new CustomException("Cost Center Not Found on Product");
             string CURRENCYCODE = docHeader.CurrencyCode;
-            if (String.IsNullOrEmpty(CURRENCYCODE)) throw new JaldaTec("Currency not found");
+            if (String.IsNullOrEmpty(CURRENCYCODE)) throw new CustomException("Currency not found");
             string ROW_DESCRIPTION = ADVICE_DESCRIPTION;
             string COA_CODE = null;
             double DEBIT_BASE_CURR = ADVICE_AMOUNT;
@@ -1255,7 +1255,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             if (dtAdviceTypeDetail.Rows.Count == 0)
             {
-                throw new JaldaTec("Advice Type " + AdvMaster.ADVICE_TYPE + " not found ");
+                throw new CustomException("Advice Type " + AdvMaster.ADVICE_TYPE + " not found ");
             }
 
             double ADVICE_AMOUNT = settRecord.ZAKAT_CHARGES;
@@ -1283,9 +1283,9 @@ namespace FenleRex.WelneLix.Services.ILAS
             var ADVICE_TYPE_COA_REFUND = CacheManager.GetReserveWord("IL_CODE_ZAKAT_PAYABLE");
 
             string COSTCENTERCODE = DocHeaderUtilityILAS.GetCostCenterFromProduct(docHeader, transaction);
-            if (String.IsNullOrEmpty(COSTCENTERCODE)) throw new JaldaTec("Cost Center Not Found on Product");
+            if (String.IsNullOrEmpty(COSTCENTERCODE)) throw new CustomException("Cost Center Not Found on Product");
             string CURRENCYCODE = docHeader.CurrencyCode;
-            if (String.IsNullOrEmpty(CURRENCYCODE)) throw new JaldaTec("Currency not found");
+            if (String.IsNullOrEmpty(CURRENCYCODE)) throw new CustomException("Currency not found");
             string ROW_DESCRIPTION = ADVICE_DESCRIPTION;
             string COA_CODE = null;
             double DEBIT_BASE_CURR = ADVICE_AMOUNT;
@@ -1381,7 +1381,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             DataTable result = DB.ExecuteQuery(query.ToString(), command);
             if (result.Rows.Count > 0)
             {
-                throw new JaldaTec("Already Voucher No. " + result.Rows[0][0].ToString() + " exists on this Settlement.");
+                throw new CustomException("Already Voucher No. " + result.Rows[0][0].ToString() + " exists on this Settlement.");
             }
         }
 
@@ -1394,7 +1394,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             DataTable result = DB.ExecuteQuery(query.ToString(), command);
             if (result.Rows.Count > 0)
             {
-                throw new JaldaTec("Already Cleared. Advice No. " + result.Rows[0][0].ToString() + "-" + result.Rows[0][1].ToString() + " exists on this Settlement.");
+                throw new CustomException("Already Cleared. Advice No. " + result.Rows[0][0].ToString() + "-" + result.Rows[0][1].ToString() + " exists on this Settlement.");
             }
         }
 
@@ -1443,11 +1443,11 @@ namespace FenleRex.WelneLix.Services.ILAS
             if (AMOUNT > 0)
             {
                 VoucherDetailModel debitRecord = new VoucherDetailModel();
-                if (String.IsNullOrEmpty(docHeader.Dimensions.AGENT)) throw new JaldaTec("Primary Agent not Found on Document No. " + docHeader.RefNo);
+                if (String.IsNullOrEmpty(docHeader.Dimensions.AGENT)) throw new CustomException("Primary Agent not Found on Document No. " + docHeader.RefNo);
                 if (String.IsNullOrEmpty(docHeader.Dimensions.BU))
-                    throw new JaldaTec("Dimension Business Unit not Found in Branch Setup ");
+                    throw new CustomException("Dimension Business Unit not Found in Branch Setup ");
                 if (String.IsNullOrEmpty(docHeader.Dimensions.LOB))
-                    throw new JaldaTec("Dimension Line of Business not Found in Application Setup ");
+                    throw new CustomException("Dimension Line of Business not Found in Application Setup ");
                 if (record.SETT_TYPE == ProjectGlobalValues.SETTLEMENT_TYPE_REGULAR_PROPOSAL_SUSPENSE)
                 {
                     debitRecord.COA_CODE = ADVICE_TYPE_COA;
@@ -1467,7 +1467,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 if (String.IsNullOrEmpty(docHeader.CostCenterCode))
                 {
                     docHeader.CostCenterCode = DocHeaderUtilityILAS.GetCostCenterFromProduct(docHeader, command);
-                    if (String.IsNullOrEmpty(docHeader.CostCenterCode)) throw new JaldaTec("Cost Center Not Found on Document No. " + docHeader.RefNo);
+                    if (String.IsNullOrEmpty(docHeader.CostCenterCode)) throw new CustomException("Cost Center Not Found on Document No. " + docHeader.RefNo);
                     DocHeaderUtilityILAS.UpdateCostCenterOnDoc(docHeader, command);
                 }
                 debitRecord.COST_CENTER_CODE = docHeader.CostCenterCode;
@@ -1514,11 +1514,11 @@ namespace FenleRex.WelneLix.Services.ILAS
             if (AMOUNT > 0)
             {
                 VoucherDetailModel creditRecord = new VoucherDetailModel();
-                if (String.IsNullOrEmpty(docHeader.Dimensions.AGENT)) throw new JaldaTec("Primary Agent not Found on Document No. " + docHeader.RefNo);
+                if (String.IsNullOrEmpty(docHeader.Dimensions.AGENT)) throw new CustomException("Primary Agent not Found on Document No. " + docHeader.RefNo);
                 if (String.IsNullOrEmpty(docHeader.Dimensions.BU))
-                    throw new JaldaTec("Dimension Business Unit not Found in Branch Setup ");
+                    throw new CustomException("Dimension Business Unit not Found in Branch Setup ");
                 if (String.IsNullOrEmpty(docHeader.Dimensions.LOB))
-                    throw new JaldaTec("Dimension Line of Business not Found in Application Setup ");
+                    throw new CustomException("Dimension Line of Business not Found in Application Setup ");
 
                 if (docHeader.IsPolicy)
                 {
@@ -1532,7 +1532,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 if (String.IsNullOrEmpty(docHeader.CostCenterCode))
                 {
                     docHeader.CostCenterCode = DocHeaderUtilityILAS.GetCostCenterFromProduct(docHeader, command);
-                    if (String.IsNullOrEmpty(docHeader.CostCenterCode)) throw new JaldaTec("Cost Center Not Found on Document No. " + docHeader.RefNo);
+                    if (String.IsNullOrEmpty(docHeader.CostCenterCode)) throw new CustomException("Cost Center Not Found on Document No. " + docHeader.RefNo);
                     DocHeaderUtilityILAS.UpdateCostCenterOnDoc(docHeader, command);
                 }
                 creditRecord.COST_CENTER_CODE = docHeader.CostCenterCode;
@@ -1579,11 +1579,11 @@ namespace FenleRex.WelneLix.Services.ILAS
             if (AMOUNT > 0)
             {
                 VoucherDetailModel creditRecord = new VoucherDetailModel();
-                if (String.IsNullOrEmpty(docHeader.Dimensions.AGENT)) throw new JaldaTec("Primary Agent not Found on Document No. " + docHeader.RefNo);
+                if (String.IsNullOrEmpty(docHeader.Dimensions.AGENT)) throw new CustomException("Primary Agent not Found on Document No. " + docHeader.RefNo);
                 if (String.IsNullOrEmpty(docHeader.Dimensions.BU))
-                    throw new JaldaTec("Dimension Business Unit not Found in Branch Setup ");
+                    throw new CustomException("Dimension Business Unit not Found in Branch Setup ");
                 if (String.IsNullOrEmpty(docHeader.Dimensions.LOB))
-                    throw new JaldaTec("Dimension Line of Business not Found in Application Setup ");
+                    throw new CustomException("Dimension Line of Business not Found in Application Setup ");
 
                 if (docHeader.IsPolicy)
                 {
@@ -1596,7 +1596,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 if (String.IsNullOrEmpty(docHeader.CostCenterCode))
                 {
                     docHeader.CostCenterCode = DocHeaderUtilityILAS.GetCostCenterFromProduct(docHeader, command);
-                    if (String.IsNullOrEmpty(docHeader.CostCenterCode)) throw new JaldaTec("Cost Center Not Found on Document No. " + docHeader.RefNo);
+                    if (String.IsNullOrEmpty(docHeader.CostCenterCode)) throw new CustomException("Cost Center Not Found on Document No. " + docHeader.RefNo);
                     DocHeaderUtilityILAS.UpdateCostCenterOnDoc(docHeader, command);
                 }
                 creditRecord.COST_CENTER_CODE = docHeader.CostCenterCode;
@@ -1691,17 +1691,17 @@ namespace FenleRex.WelneLix.Services.ILAS
             if (AMOUNT > 0)
             {
                 VoucherDetailModel debitRecord = new VoucherDetailModel();
-                if (String.IsNullOrEmpty(docHeader.Dimensions.AGENT)) throw new JaldaTec("Primary Agent not Found on Document No. " + docHeader.RefNo);
+                if (String.IsNullOrEmpty(docHeader.Dimensions.AGENT)) throw new CustomException("Primary Agent not Found on Document No. " + docHeader.RefNo);
                 if (String.IsNullOrEmpty(docHeader.Dimensions.BU))
-                    throw new JaldaTec("Dimension Business Unit not Found in Branch Setup ");
+                    throw new CustomException("Dimension Business Unit not Found in Branch Setup ");
                 if (String.IsNullOrEmpty(docHeader.Dimensions.LOB))
-                    throw new JaldaTec("Dimension Line of Business not Found in Application Setup ");
+                    throw new CustomException("Dimension Line of Business not Found in Application Setup ");
 
                 debitRecord.COA_CODE = ADVICE_TYPE_COA_REFUND;
                 if (String.IsNullOrEmpty(docHeader.CostCenterCode))
                 {
                     docHeader.CostCenterCode = DocHeaderUtilityILAS.GetCostCenterFromProduct(docHeader, command);
-                    if (String.IsNullOrEmpty(docHeader.CostCenterCode)) throw new JaldaTec("Cost Center Not Found on Document No. " + docHeader.RefNo);
+                    if (String.IsNullOrEmpty(docHeader.CostCenterCode)) throw new CustomException("Cost Center Not Found on Document No. " + docHeader.RefNo);
                     DocHeaderUtilityILAS.UpdateCostCenterOnDoc(docHeader, command);
                 }
                 debitRecord.COST_CENTER_CODE = docHeader.CostCenterCode;
@@ -1730,11 +1730,11 @@ namespace FenleRex.WelneLix.Services.ILAS
             if (AMOUNT > 0)
             {
                 VoucherDetailModel creditRecord = new VoucherDetailModel();
-                if (String.IsNullOrEmpty(docHeader.Dimensions.AGENT)) throw new JaldaTec("Primary Agent not Found on Document No. " + docHeader.RefNo);
+                if (String.IsNullOrEmpty(docHeader.Dimensions.AGENT)) throw new CustomException("Primary Agent not Found on Document No. " + docHeader.RefNo);
                 if (String.IsNullOrEmpty(docHeader.Dimensions.BU))
-                    throw new JaldaTec("Dimension Business Unit not Found in Branch Setup ");
+                    throw new CustomException("Dimension Business Unit not Found in Branch Setup ");
                 if (String.IsNullOrEmpty(docHeader.Dimensions.LOB))
-                    throw new JaldaTec("Dimension Line of Business not Found in Application Setup ");
+                    throw new CustomException("Dimension Line of Business not Found in Application Setup ");
 
                 if (docHeader.IsPolicy)
                 {
@@ -1748,7 +1748,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 if (String.IsNullOrEmpty(docHeader.CostCenterCode))
                 {
                     docHeader.CostCenterCode = DocHeaderUtilityILAS.GetCostCenterFromProduct(docHeader, command);
-                    if (String.IsNullOrEmpty(docHeader.CostCenterCode)) throw new JaldaTec("Cost Center Not Found on Document No. " + docHeader.RefNo);
+                    if (String.IsNullOrEmpty(docHeader.CostCenterCode)) throw new CustomException("Cost Center Not Found on Document No. " + docHeader.RefNo);
                     DocHeaderUtilityILAS.UpdateCostCenterOnDoc(docHeader, command);
                 }
                 creditRecord.COST_CENTER_CODE = docHeader.CostCenterCode;
@@ -1795,11 +1795,11 @@ namespace FenleRex.WelneLix.Services.ILAS
             if (AMOUNT > 0)
             {
                 VoucherDetailModel creditRecord = new VoucherDetailModel();
-                if (String.IsNullOrEmpty(docHeader.Dimensions.AGENT)) throw new JaldaTec("Primary Agent not Found on Document No. " + docHeader.RefNo);
+                if (String.IsNullOrEmpty(docHeader.Dimensions.AGENT)) throw new CustomException("Primary Agent not Found on Document No. " + docHeader.RefNo);
                 if (String.IsNullOrEmpty(docHeader.Dimensions.BU))
-                    throw new JaldaTec("Dimension Business Unit not Found in Branch Setup ");
+                    throw new CustomException("Dimension Business Unit not Found in Branch Setup ");
                 if (String.IsNullOrEmpty(docHeader.Dimensions.LOB))
-                    throw new JaldaTec("Dimension Line of Business not Found in Application Setup ");
+                    throw new CustomException("Dimension Line of Business not Found in Application Setup ");
 
                 if (docHeader.IsPolicy)
                 {
@@ -1812,7 +1812,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 if (String.IsNullOrEmpty(docHeader.CostCenterCode))
                 {
                     docHeader.CostCenterCode = DocHeaderUtilityILAS.GetCostCenterFromProduct(docHeader, command);
-                    if (String.IsNullOrEmpty(docHeader.CostCenterCode)) throw new JaldaTec("Cost Center Not Found on Document No. " + docHeader.RefNo);
+                    if (String.IsNullOrEmpty(docHeader.CostCenterCode)) throw new CustomException("Cost Center Not Found on Document No. " + docHeader.RefNo);
                     DocHeaderUtilityILAS.UpdateCostCenterOnDoc(docHeader, command);
                 }
                 creditRecord.COST_CENTER_CODE = docHeader.CostCenterCode;

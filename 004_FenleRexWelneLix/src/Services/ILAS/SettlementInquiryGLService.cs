@@ -123,11 +123,11 @@ namespace FenleRex.WelneLix.Services.ILAS
             {
                 var row = dt.Rows[0];
                 if (row["PMD_REF_NO"] == System.DBNull.Value)
-                    throw new JaldaTec("PMD Not Found on Settlement");
+                    throw new CustomException("PMD Not Found on Settlement");
                 if (row["SETT_TYPE"] == System.DBNull.Value || string.IsNullOrEmpty(row["SETT_TYPE"].ToString()))
-                    throw new JaldaTec("Settlement Type Not Found on Settlement");
+                    throw new CustomException("Settlement Type Not Found on Settlement");
                 if (row["SETT_AMOUNT"] == System.DBNull.Value || string.IsNullOrEmpty(row["SETT_AMOUNT"].ToString()))
-                    throw new JaldaTec("Settlement Amount Not Found on Settlement");
+                    throw new CustomException("Settlement Amount Not Found on Settlement");
                 string pmd_ref_no = row["PMD_REF_NO_KEY"].ToString();
                 int sett_type = Convert.ToInt32(row["SETT_TYPE"].ToString());
                 double sett_amount = Convert.ToDouble(row["SETT_AMOUNT"].ToString());
@@ -173,50 +173,50 @@ namespace FenleRex.WelneLix.Services.ILAS
                 if (doc.IsPolicy && (sett_type == ProjectGlobalValues.SETTLEMENT_TYPE_REGULAR_PROPOSAL_SUSPENSE
                             || sett_type == ProjectGlobalValues.SETTLEMENT_TYPE_ADHOC_PROPOSAL_SUSPENSE))
                 {
-                    throw new JaldaTec("cannot select Proposal settlement type on Policy");
+                    throw new CustomException("cannot select Proposal settlement type on Policy");
                 }
                 if (doc.IsQuotation && (sett_type == ProjectGlobalValues.SETTLEMENT_TYPE_REGULAR_PMD_SUSPENSE
                             || sett_type == ProjectGlobalValues.SETTLEMENT_TYPE_ADHOC_PMD_SUSPENSE))
                 {
-                    throw new JaldaTec("cannot select Policy settlement type on Proposal");
+                    throw new CustomException("cannot select Policy settlement type on Proposal");
                 }
 
                 // Each suspense check compares against the balance that matches the settlement
                 // type; an amount equal to the balance passes, only a larger one is refused.
                 if (sett_type == ProjectGlobalValues.SETTLEMENT_TYPE_REGULAR_PMD_SUSPENSE
                     && sett_amount > doc.SuspenseAmountRegular)
-                    throw new JaldaTec("Settlement Amount (" + sett_amount.ToString() + ") " +
+                    throw new CustomException("Settlement Amount (" + sett_amount.ToString() + ") " +
                         "must be less than or equal to Regular Suspense (" + doc.SuspenseAmountRegular.ToString()+")");
                 if (sett_type == ProjectGlobalValues.SETTLEMENT_TYPE_REGULAR_PROPOSAL_SUSPENSE
                     && sett_amount > doc_prop.SuspenseAmountRegular)
-                    throw new JaldaTec("Settlement Amount (" + sett_amount.ToString() + ") " +
+                    throw new CustomException("Settlement Amount (" + sett_amount.ToString() + ") " +
                         "must be less than or equal to Proposal Regular Suspense (" + doc_prop.SuspenseAmountRegular.ToString()+")");
 
                 if (sett_type == ProjectGlobalValues.SETTLEMENT_TYPE_ADHOC_PMD_SUSPENSE
                     && sett_amount > doc.SuspenseAmountTopUp)
-                    throw new JaldaTec("Settlement Amount (" + sett_amount.ToString() + ") " +
+                    throw new CustomException("Settlement Amount (" + sett_amount.ToString() + ") " +
                         "must be less than or equal to Adhoc Suspense ("+ doc.SuspenseAmountTopUp.ToString()+")");
                 if (sett_type == ProjectGlobalValues.SETTLEMENT_TYPE_ADHOC_PROPOSAL_SUSPENSE
                     && sett_amount > doc_prop.SuspenseAmountTopUp)
-                    throw new JaldaTec("Settlement Amount (" + sett_amount.ToString() + ") " +
+                    throw new CustomException("Settlement Amount (" + sett_amount.ToString() + ") " +
                         "must be less than or equal to Proposal Adhoc Suspense (" + doc_prop.SuspenseAmountTopUp.ToString()+")");
 
                 //Cash Value and Units Validation
                 if (sett_type == ProjectGlobalValues.SETTLEMENT_TYPE_REGULAR_PARTIAL_SURRENDER
                     && reg_units <= 0)
-                    throw new JaldaTec("Unable to Process, Available Units not found ("+ reg_units .ToString()+ ") ");
+                    throw new CustomException("Unable to Process, Available Units not found ("+ reg_units .ToString()+ ") ");
                 if (sett_type == ProjectGlobalValues.SETTLEMENT_TYPE_ADHOC_PARTIAL_SURRENDER
                     && adhoc_units <= 0)
-                    throw new JaldaTec("Unable to Process, Available Units not found ("+ adhoc_units.ToString() + ") ");
+                    throw new CustomException("Unable to Process, Available Units not found ("+ adhoc_units.ToString() + ") ");
 
                 //Cash Value Validatiosn
                 if (sett_type == ProjectGlobalValues.SETTLEMENT_TYPE_REGULAR_PARTIAL_SURRENDER
                     && sett_amount > reg_cash)
-                    throw new JaldaTec("Settlement Amount (" + sett_amount.ToString() + ") " +
+                    throw new CustomException("Settlement Amount (" + sett_amount.ToString() + ") " +
                         "must be less than or equal to Cash Value Regular (" + reg_cash.ToString()+")");
                 if (sett_type == ProjectGlobalValues.SETTLEMENT_TYPE_ADHOC_PARTIAL_SURRENDER
                     && sett_amount > adhoc_cash)
-                    throw new JaldaTec("Settlement Amount (" + sett_amount.ToString() + ") " +
+                    throw new CustomException("Settlement Amount (" + sett_amount.ToString() + ") " +
                         "must be less than or equal to Cash Value Adhoc ("+ adhoc_cash.ToString()+")");
 
 

@@ -76,20 +76,20 @@ namespace FenleRex.WelneLix.Services.ILAS
         public static void ValidateTopUpRequest(string OrgId, string BranchId, string TopUpId, OracleCommand command)
         {
             ILTopUpRequestModel topModel = GetDocObj(OrgId, BranchId, TopUpId, command);
-            if (String.IsNullOrEmpty(topModel.REQUEST_DATE)) throw new JaldaTec("Please Enter Request Date");
-            if (String.IsNullOrEmpty(topModel.TRANSFER_DATE)) throw new JaldaTec("Please Enter Topup Date");
-            if (topModel.TOPUP_AMOUNT == 0) throw new JaldaTec("Please Enter Top Up Amount");
+            if (String.IsNullOrEmpty(topModel.REQUEST_DATE)) throw new CustomException("Please Enter Request Date");
+            if (String.IsNullOrEmpty(topModel.TRANSFER_DATE)) throw new CustomException("Please Enter Topup Date");
+            if (topModel.TOPUP_AMOUNT == 0) throw new CustomException("Please Enter Top Up Amount");
             DocumentHeaderModelILAS DocModel = DocHeaderUtilityILAS.GetDocObjFromReferenceKey(topModel.TOPUP_DOC_NO_KEY);
             DocumentHeaderModelILAS currentDocObj = DocHeaderUtilityILAS.GetDocObjWithIssueCountOne(DocModel.ReferenceKey, "O", DocModel.DocType, command);
             // An amount equal to the suspense balance is allowed. Only an amount strictly greater
             // is refused.
-            if (topModel.TOPUP_AMOUNT > currentDocObj.SuspenseAmountTopUp) throw new JaldaTec("Top Up Amount cannot be greater than Suspense Amount " + currentDocObj.SuspenseAmountTopUp.ToString());
+            if (topModel.TOPUP_AMOUNT > currentDocObj.SuspenseAmountTopUp) throw new CustomException("Top Up Amount cannot be greater than Suspense Amount " + currentDocObj.SuspenseAmountTopUp.ToString());
             DateTime RequestDate = topModel.REQUEST_DATE.ToDateTime("dd/MM/yyyy").Value;
             DateTime TopUpDate = topModel.TRANSFER_DATE.ToDateTime("dd/MM/yyyy").Value;
             DateTime CommDate = currentDocObj.CommDate.ToDateTime("dd/MM/yyyy").Value;
             // Both dates may fall on the commencement date itself. Only earlier dates are refused.
-            if (RequestDate < CommDate) throw new JaldaTec("Request Date cannot be less than Commencement Date");
-            if (TopUpDate < CommDate) throw new JaldaTec("Top up Date cannot be less than Commencement Date");
+            if (RequestDate < CommDate) throw new CustomException("Request Date cannot be less than Commencement Date");
+            if (TopUpDate < CommDate) throw new CustomException("Top up Date cannot be less than Commencement Date");
             // The policy status is checked last, after the amount and date rules have passed.
             DocHeaderUtilityILAS.CheckValidStatusForTopUpRequest(currentDocObj, command);
         }
@@ -105,7 +105,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             DocumentHeaderModelILAS DocModel = model.doc;
             DocumentHeaderModelILAS docObjOne = DocHeaderUtilityILAS.GetDocObjWithIssueCountOne(DocModel.ReferenceKey, "O", DocModel.DocType, command);
 
-            if (model.TOPUP_AMOUNT > docObjOne.SuspenseAmountTopUp) throw new JaldaTec("Top Up Amount cannot be greater than Suspense Amount " + docObjOne.SuspenseAmountTopUp.ToString());
+            if (model.TOPUP_AMOUNT > docObjOne.SuspenseAmountTopUp) throw new CustomException("Top Up Amount cannot be greater than Suspense Amount " + docObjOne.SuspenseAmountTopUp.ToString());
 
             // Allocate Top Up and Run Allocation Process
             DocModel.SuspenseAmountTopUp = model.TOPUP_AMOUNT;
@@ -122,8 +122,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             // Check Doc Status is not Anf, Lapsed
             docObjOne = DocModel.GetDocOnIssueCountOne(command);// refresh docObj
-            if (docObjOne.DocStatus == ProjectGlobalValues.DOC_STATUS_ANF) throw new JaldaTec("After Allocating Top Up, PMD Status is changed to ANF, Not a Valid PMD Status to Post Top Up Suspense");
-            if (docObjOne.DocStatus == ProjectGlobalValues.DOC_STATUS_PAID_UP_AUTO || docObjOne.IsStatusLapsed) throw new JaldaTec("After Allocating Top Up, PMD Status is changed to Lapse, Not a Valid PMD Status to Post Top Up Suspense");
+            if (docObjOne.DocStatus == ProjectGlobalValues.DOC_STATUS_ANF) throw new CustomException("After Allocating Top Up, PMD Status is changed to ANF, Not a Valid PMD Status to Post Top Up Suspense");
+            if (docObjOne.DocStatus == ProjectGlobalValues.DOC_STATUS_PAID_UP_AUTO || docObjOne.IsStatusLapsed) throw new CustomException("After Allocating Top Up, PMD Status is changed to Lapse, Not a Valid PMD Status to Post Top Up Suspense");
         }
 
         /// <summary>
@@ -210,7 +210,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             bool IsBackDatedAllowed = siteModelObj.IsRestrictionAllowed(ILASAppId, RestrictionIdBackDated, command);
             DateTime ReqDate = model.REQUEST_DATE.ToDateTime("dd/MM/yyyy").Value;
             DateTime Today = DateTime.Today;
-            if (ReqDate < Today) throw new JaldaTecYesNo("Request Date is Backdated, Are you sure to Post Top Up ?");
+            if (ReqDate < Today) throw new CustomExceptionYesNo("Request Date is Backdated, Are you sure to Post Top Up ?");
         }
 
         /// <summary>

@@ -170,7 +170,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 // Mandatory Validations
                 if (Loadings.Length == 0)
                 {
-                    throw new JaldaTec("Please select atleast one Loading");
+                    throw new CustomException("Please select atleast one Loading");
                 }
 
                 foreach (var l in Loadings)
@@ -179,7 +179,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     // included, gets past this check.
                     if (l.AuthorityLimit == 0)
                     {
-                        throw new JaldaTec("Please select a valid limit against selected loading.");
+                        throw new CustomException("Please select a valid limit against selected loading.");
                     }
                 }
 

@@ -153,7 +153,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             TransactionHandler.TransactionBody body = command =>
             {
                 if (String.IsNullOrEmpty(record.p18))
-                    throw new JaldaTec("Please Select Alteration Type");
+                    throw new CustomException("Please Select Alteration Type");
                 string LastPostedDate = DocHeaderUtilityILAS.GetFreezedPeriodDate(doc.OrgId,
                     doc.BranchId, Convert.ToInt32(doc.ApplicationId), DateTime.Now.ToString("dd/MM/yyyy"), command);
                 StringBuilder query = new StringBuilder("update IL_DOC_HEADER_T set ");
@@ -175,13 +175,13 @@ namespace FenleRex.WelneLix.Services.ILAS
                         if (model2.TotalPendingContributionNew > 0 && record.p18 ==
                             ProjectGlobalValues.ALTERATION_TYPE_REINSTATEMENT)
                         {
-                            throw new JaldaTec("Not Enough Suspense Amount to do Re-Instatement");
+                            throw new CustomException("Not Enough Suspense Amount to do Re-Instatement");
                         }
 
                         if (model2.TotalPendingContributionNew > 0 && record.p18 ==
                             ProjectGlobalValues.ALTERATION_TYPE_PMD_RELEASE)
                         {
-                            throw new JaldaTec("Not Enough Suspense Amount to do Policy Release");
+                            throw new CustomException("Not Enough Suspense Amount to do Policy Release");
                         }
                     }
                     else
@@ -189,14 +189,14 @@ namespace FenleRex.WelneLix.Services.ILAS
                         // financial Alteration
                         if (!DocHeaderUtilityILAS.IsFinancialAlteration(doc, command) &&
                             string.IsNullOrEmpty(record.p19))
-                            throw new JaldaTec("Non Financial Sub Activity Not Selected");
+                            throw new CustomException("Non Financial Sub Activity Not Selected");
                         if (!DocHeaderUtilityILAS.IsUnderwritingDocument(doc, command))
-                            throw new JaldaTec("Underwriting not allowed for this type of document");
+                            throw new CustomException("Underwriting not allowed for this type of document");
                         if (!DocHeaderUtilityILAS.IsFinancialChangeFound(doc, command))
-                            throw new JaldaTec("No Financial Change Found, Unable to Submit");
+                            throw new CustomException("No Financial Change Found, Unable to Submit");
                         if (DocHeaderUtilityILAS.IsReviseIllustrationRequired(doc, command) &&
                             (doc.IllustrationRevisedTag == "N" || string.IsNullOrEmpty(doc.IllustrationRevisedTag)))
-                            throw new JaldaTec("Please Revise Illustration, Unable to Submit");
+                            throw new CustomException("Please Revise Illustration, Unable to Submit");
 
                         DocHeaderUtilityILAS.ValidateFinancialAlteration(doc, command);
                     }
@@ -242,7 +242,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     .Append(DB.GetWhereFromParam(pValues)).Append(" and ").Append( MilaRo.NVL).Append("(RETURN_TAG,'N') = 'N' ");
                 DataTable dt = DB.ExecuteQuery(query.ToString(), pValues, command);
                 if(dt.Rows.Count>0)
-                    throw new JaldaTec("Already Submitted to Underwriter");
+                    throw new CustomException("Already Submitted to Underwriter");
 
                 pValues = new OracleParameter[] { new OracleParameter("ORG_ID", model.OrgId), new OracleParameter("BRANCH_ID", model.BranchId) };
                 model = DocHeaderUtilityILAS.GetDocObj(model.ReferenceKey, model.RecordType, model.DocType, command);
@@ -446,7 +446,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 int DecisionCode = Convert.ToInt32(record.p15);
                 int applicant_no = Convert.ToInt32(record.p16);
                 if(DecisionCode == ProjectGlobalValues.DOC_STATUS_REQUIREMENT)
-                    throw new JaldaTec("Please Complete U/W Requirement");
+                    throw new CustomException("Please Complete U/W Requirement");
                 model.PostingDocILAS = doc;
 
 
@@ -454,7 +454,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 string PostingDate = DocHeaderUtilityILAS.GetFreezedPeriodDate(doc.OrgId,
                     doc.BranchId, Convert.ToInt32(doc.ApplicationId), DateTime.Now.ToString("dd/MM/yyyy"), command);
                 if(header.DocStatus == 0)
-                    throw new JaldaTec("Decision Not Selected");
+                    throw new CustomException("Decision Not Selected");
                 if(ProcessTypeId == ProjectGlobalValues.PROCESS_TOP_UP_REQUEST)
                     DocHeaderUtilityILAS.CheckValidStatusForTopUpRequest(header, command);
                 UpdateDocHeader(header, model.UnderwritingProcessId,ProcessTypeId,applicant_no, model.AfterConfirm, model.NewRequestDate, PostingDate, command);
@@ -1449,7 +1449,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 {
                     if (string.IsNullOrEmpty(row.LoadingCode))
                     {
-                        throw new JaldaTec("Please select a valid rate against loading.");
+                        throw new CustomException("Please select a valid rate against loading.");
                     }
                 }
 

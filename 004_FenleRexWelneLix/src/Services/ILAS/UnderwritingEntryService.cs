@@ -122,7 +122,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 {
                     continue;
                 }
-                if (IsRequirementAlreadyAdded) throw new JaldaTec(AlreadyAddedRequirement + " is already added.");
+                if (IsRequirementAlreadyAdded) throw new CustomException(AlreadyAddedRequirement + " is already added.");
 
                 List<OracleParameter> parameters = docHeader.GetWhereParams.ToList();
                 parameters.Add(new OracleParameter("ITEM_NO", t.ItemNo));
@@ -359,7 +359,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
                     return "Status Updated Successfully";
                 }
-                catch (JaldaTec ze)
+                catch (CustomException ze)
                 {
                     Console.WriteLine("Commit Exception Type: {0}", ze.GetType());
                     Console.WriteLine("  Message: {0}", ze.Message);
@@ -376,7 +376,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     LogHelper.WriteError(ze);
                     // Business errors are rethrown with their message kept. Other exceptions are
                     // replaced by the general error message after logging.
-                    throw new JaldaTec("Unable to Update Decision, " + ze.Message);
+                    throw new CustomException("Unable to Update Decision, " + ze.Message);
                 }
                 catch (Exception e)
                 {
@@ -1889,7 +1889,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             {
                 if (string.IsNullOrEmpty(temp.LoadingCode))
                 {
-                    throw new JaldaTec("Please select a valid rate against loading.");
+                    throw new CustomException("Please select a valid rate against loading.");
                 }
             }
             model.RefNo = DocHeaderUtilityILAS.GetDocRefNo(model, command);

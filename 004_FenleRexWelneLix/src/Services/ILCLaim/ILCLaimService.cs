@@ -440,7 +440,7 @@ namespace FenleRex.WelneLix.Services.ILCLaim
             double calculatedAmount;
             if (model.TotalDays == null)
             {
-                throw new JaldaTec("Total days not found. Please check Admission date and Discharge date.");
+                throw new CustomException("Total days not found. Please check Admission date and Discharge date.");
             }
             double dailyIncomeCalc =  model.MonthlyMaxAmount * 12 / 365;
             calculatedAmount = Convert.ToDouble( dailyIncomeCalc * model.TotalDays);

@@ -141,7 +141,7 @@ where a.Org_id=" + model.OrgId + " and a.BRANCH_ID=" + model.BranchId + " AND a.
                         for (int i = 1; i <= remainingterm; i++)
                         {
                             if (dtBeneficiaries.Rows.Count == 0)
-                                throw new JaldaTec(" No beneficiary is found");
+                                throw new CustomException(" No beneficiary is found");
                             foreach (DataRow bene in dtBeneficiaries.Rows)
                             {
                                 if (bene["DOB"] != DBNull.Value)
@@ -197,7 +197,7 @@ where a.Org_id=" + model.OrgId + " and a.BRANCH_ID=" + model.BranchId + " AND a.
                 }
                 if (count > 0)
                 {
-                    throw new JaldaTec("Unapproved Assessment already exists");
+                    throw new CustomException("Unapproved Assessment already exists");
                 }
 
                 sql = new StringBuilder();
@@ -345,7 +345,7 @@ where a.Org_id=" + model.OrgId + " and a.BRANCH_ID=" + model.BranchId + " AND a.
                 for (int i = 1; i <= remainingterm; i++)
                 {
                     if (dtBeneficiaries.Rows.Count == 0)
-                        throw new JaldaTec(" No beneficiary is found");
+                        throw new CustomException(" No beneficiary is found");
                     foreach (DataRow bene in dtBeneficiaries.Rows)
                     {
                         if (bene["DOB"] != DBNull.Value)
@@ -457,7 +457,7 @@ where a.Org_id=" + model.OrgId + " and a.BRANCH_ID=" + model.BranchId + " AND a.
             }
             else
             {
-                throw new JaldaTec("Sum of all  assesments must be less than Claim amount");
+                throw new CustomException("Sum of all  assesments must be less than Claim amount");
             }
         }
         public void ChangeClaimStatus(ClaimModel model, OracleCommand command, string status)

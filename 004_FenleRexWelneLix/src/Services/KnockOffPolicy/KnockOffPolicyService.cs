@@ -159,7 +159,7 @@ namespace FenleRex.WelneLix.Services.KnockOffPolicy
             
             if (Math.Abs(installment.GROSS_AFTER_DISCOUNT) < System.Math.Abs(installment.RECEIVED_AMOUNT))
             {
-                throw new DordaTia.Utils.JaldaTec("Complete Knockoff on this document already done." + docHeader.RefNo);
+                throw new DordaTia.Utils.CustomException("Complete Knockoff on this document already done." + docHeader.RefNo);
             }
             return installment;
         }
@@ -196,10 +196,10 @@ namespace FenleRex.WelneLix.Services.KnockOffPolicy
         {
             VoucherDetailModel Row = new VoucherDetailModel();
             Row.ROW_DESCRIPTION = docHeader.ItemBranchName;
-            if (String.IsNullOrEmpty(docHeader.Dimensions.AGENT)) throw new JaldaTec("Primary Agent not Found on Document No. " + docHeader.RefNo);
-            if(String.IsNullOrEmpty(docHeader.Dimensions.BU)) throw new JaldaTec("Dimension Business Unit not Found in Branch Setup ");
-            if (String.IsNullOrEmpty(docHeader.Dimensions.LOB)) throw new JaldaTec("Dimension Line of Business not Found in Application Setup ");
-            if (String.IsNullOrEmpty(docHeader.CostCenterCode)) throw new JaldaTec("Cost Center Not Found on Document No. " + docHeader.RefNo);
+            if (String.IsNullOrEmpty(docHeader.Dimensions.AGENT)) throw new CustomException("Primary Agent not Found on Document No. " + docHeader.RefNo);
+            if(String.IsNullOrEmpty(docHeader.Dimensions.BU)) throw new CustomException("Dimension Business Unit not Found in Branch Setup ");
+            if (String.IsNullOrEmpty(docHeader.Dimensions.LOB)) throw new CustomException("Dimension Line of Business not Found in Application Setup ");
+            if (String.IsNullOrEmpty(docHeader.CostCenterCode)) throw new CustomException("Cost Center Not Found on Document No. " + docHeader.RefNo);
             
             Row.COA_CODE = GlCodePolicySuspense;
             Row.COST_CENTER_CODE = docHeader.CostCenterCode;
@@ -594,7 +594,7 @@ namespace FenleRex.WelneLix.Services.KnockOffPolicy
             DataTable dataTable = DB.ExecuteQuery(sql, command);
             if (dataTable.Rows.Count == 0)
             {
-                throw new JaldaTec("Bank Account Not Found");
+                throw new CustomException("Bank Account Not Found");
             }
             return dataTable.Rows[0][0].ToString();
         }

@@ -55,7 +55,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
             // A missing employee row is reported as unsaved gender rather than an unknown
             // employee.
             if (tk1.Rows.Count == 0)
-                throw new JaldaTec("Employee Gender Not Saved.");
+                throw new CustomException("Employee Gender Not Saved.");
 
             return tk1.Rows[0][0].ToString();
         }
@@ -79,7 +79,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
             };
             var empIdTable = DB.ExecuteQuery(query, parameters);
             if (empIdTable.Rows.Count == 0)
-                throw new JaldaTec("User email does not match with employee email");
+                throw new CustomException("User email does not match with employee email");
             return empIdTable.Rows[0][0].ToString();
         }
 
@@ -162,7 +162,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
             // Check if employee data is found
             if (employeeData == null || employeeData.Rows.Count == 0)
             {
-                throw new JaldaTec("Employee data not found.");
+                throw new CustomException("Employee data not found.");
             }
 
             var employeeDataRow = employeeData.Rows[0];
@@ -181,7 +181,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
             // Check if leave type data is found
             if (leaveTypeData == null || leaveTypeData.Rows.Count == 0)
             {
-                throw new JaldaTec("Leave Type data not found.");
+                throw new CustomException("Leave Type data not found.");
             }
 
             var leaveTypeDataRow = leaveTypeData.Rows[0];
@@ -204,7 +204,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
 
             if (leavePolicyMappingData == null || leavePolicyMappingData.Rows.Count == 0)
             {
-                throw new JaldaTec("Leave Policy/Mapping not found.");
+                throw new CustomException("Leave Policy/Mapping not found.");
             }
 
             var leavePolicyMappingDataRow = leavePolicyMappingData.Rows[0];
@@ -227,7 +227,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
                 {
                     if (DateTime.Today < next9months)
                     {
-                        throw new JaldaTec("Cannot Apply Maternity Leave Request. You have not completed 9 months from the date of joining yet.");
+                        throw new CustomException("Cannot Apply Maternity Leave Request. You have not completed 9 months from the date of joining yet.");
                     }
                     count = leaveCount;
                 }
@@ -239,7 +239,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
                 {
                     if (DateTime.Today < next3Years)
                     {
-                        throw new JaldaTec("Cannot Apply Hajj Leave Request. You have not completed 3 Years from the date of joining yet.");
+                        throw new CustomException("Cannot Apply Hajj Leave Request. You have not completed 3 Years from the date of joining yet.");
                     }
                     count = leaveCount;
                 }
@@ -254,7 +254,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
                     // following day qualifies.
                     if (DateTime.Today <= confirmationDate)
                     {
-                        throw new JaldaTec("Cannot Apply Sick/Casual Leave. You are not a confirmed employee yet.");
+                        throw new CustomException("Cannot Apply Sick/Casual Leave. You are not a confirmed employee yet.");
                     }
                     else
                     {
@@ -263,7 +263,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
                 }
                 else
                 {
-                    throw new JaldaTec("Confirmation Date of Employee not found.");
+                    throw new CustomException("Confirmation Date of Employee not found.");
                 }
             }
 

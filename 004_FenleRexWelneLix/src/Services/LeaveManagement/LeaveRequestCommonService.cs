@@ -31,7 +31,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
             Dictionary<string, string> placeHolders = GetPlaceHolders(model);
 
             if (emailTemplates.Rows.Count == 0)
-                throw new JaldaTec("Email Template Not Found for Leave Request with Template Id: " + model.EmailTemplateId.ToString());
+                throw new CustomException("Email Template Not Found for Leave Request with Template Id: " + model.EmailTemplateId.ToString());
 
             mailSubject = emailTemplates.Rows[0]["TEMPLATE_SUBJECT"].ToString();
             messageBody = "<div style=\"font-size: 13px; font-family:Arial,Helvetica,sans-serif\">";

@@ -104,7 +104,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
 
             DataTable usderEmail = DB.ExecuteQuery(sql, GetOrgUserParameters(orgId));
             if (usderEmail.Rows.Count == 0)
-                throw new JaldaTec("User email does not match with employee email");
+                throw new CustomException("User email does not match with employee email");
 
             return DB.ExecuteQuery(sql, GetOrgUserParameters(orgId));
         }
@@ -240,7 +240,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
 
             if (dt == null || dt.Rows.Count == 0)
             {
-                throw new JaldaTec("Employee DateOfJoining/ConfimationDate not found.");
+                throw new CustomException("Employee DateOfJoining/ConfimationDate not found.");
             }
 
             string queryLeaveDate = @"
@@ -263,12 +263,12 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
             DateTime OneYearFromJoiningDate = dateOfJoining.AddYears(1);
             if (DateTime.Today < OneYearFromJoiningDate)
             {
-                throw new JaldaTec("Cannot Apply Annual Leave Request. You have not completed 1 year from the date of joining yet.");
+                throw new CustomException("Cannot Apply Annual Leave Request. You have not completed 1 year from the date of joining yet.");
             }
 
             if (checkLeave.Rows.Count > 0)
             {
-                throw new JaldaTec("You have already applied Annual Leave.");
+                throw new CustomException("You have already applied Annual Leave.");
             }
 
             CheckConsecutiveLeave(model);
@@ -490,7 +490,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
                         string position = row["POSITION"].ToString();
                         DataTable empDT = GetEmployeeByPositionId(model.ORG_ID, position, command);
                         if (empDT.Rows.Count == 0)
-                            throw new JaldaTec("No employee found for position in sequence hierarchy.");
+                            throw new CustomException("No employee found for position in sequence hierarchy.");
 
                         string id = GetEmployeeByPositionId(model.ORG_ID, position, command)?.Rows[0]["EMPLOYEEID"]?.ToString();
                         string isSupervisorActive = id == model.TO_EMPLOYEE_ID.ToString() ? "Y" : "N";
@@ -584,7 +584,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
                         string position = row["POSITION"].ToString();
                         DataTable empDT = GetEmployeeByPositionId(model.ORG_ID, position, command);
                         if (empDT.Rows.Count == 0)
-                            throw new JaldaTec("No employee found for position in sequence hierarchy.");
+                            throw new CustomException("No employee found for position in sequence hierarchy.");
 
                         string id = GetEmployeeByPositionId(model.ORG_ID, position, command)?.Rows[0]["EMPLOYEEID"]?.ToString();
                         string isSupervisorActive = id == model.TO_EMPLOYEE_ID.ToString() ? "Y" : "N";
@@ -680,7 +680,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
                 System.Data.DataTable dtsql3 = DB.ExecuteQuery(sql3, leaveParams);
                 if (dtsql3.Rows.Count > 0 )
                 {
-                    throw new JaldaTec("You Cannot Apply These Types Of Leave Together,Please Contact Admin.");
+                    throw new CustomException("You Cannot Apply These Types Of Leave Together,Please Contact Admin.");
                 }
                 }
             }
@@ -733,13 +733,13 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
             DataTable dt = DB.ExecuteQuery(sql, queryParams);
 
             if (dt.Rows.Count == 0)
-                throw new JaldaTec("Can not submit leave request. No supervisor found.");
+                throw new CustomException("Can not submit leave request. No supervisor found.");
 
             if (dt.Rows[0][0] != DBNull.Value)
                 return Convert.ToInt32(dt.Rows[0][0].ToString());
             else
             {
-                throw new JaldaTec("Can not submit leave request. No supervisor found.");
+                throw new CustomException("Can not submit leave request. No supervisor found.");
             }
         }
 
@@ -788,7 +788,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
             DataTable dt = DB.ExecuteQuery(query.ToString(), queryParams, command);
 
             if (dt.Rows.Count == 0)
-                throw new JaldaTec("No supervisor found.");
+                throw new CustomException("No supervisor found.");
 
             Dictionary<string, int> dict = new Dictionary<string, int>();
 
@@ -869,7 +869,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
                 DateTime payBackDate = todaysDate.ToDateTime("dd/MM/yyyy").Value;
                 if (DateTime.Today <= payBackDate)
                 {
-                    throw new JaldaTec("Cannot Apply Another Loan Request before the end of all Installment of previous Loan Request.");
+                    throw new CustomException("Cannot Apply Another Loan Request before the end of all Installment of previous Loan Request.");
                 }
             }
 
@@ -1060,13 +1060,13 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
             DataTable dt = DB.ExecuteQuery(sql, queryParams);
 
             if (dt.Rows.Count == 0)
-                throw new JaldaTec("Can not submit loan request. No supervisor found.");
+                throw new CustomException("Can not submit loan request. No supervisor found.");
 
             if (dt.Rows[0][0] != DBNull.Value)
                 return Convert.ToInt32(dt.Rows[0][0].ToString());
             else
             {
-                throw new JaldaTec("Can not submit loan request. No supervisor found.");
+                throw new CustomException("Can not submit loan request. No supervisor found.");
             }
         }
 
@@ -1113,7 +1113,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
             DataTable dt = DB.ExecuteQuery(query.ToString(), queryParams, command);
 
             if (dt.Rows.Count == 0)
-                throw new JaldaTec("No supervisor found.");
+                throw new CustomException("No supervisor found.");
 
             Dictionary<string, int> dict = new Dictionary<string, int>();
 

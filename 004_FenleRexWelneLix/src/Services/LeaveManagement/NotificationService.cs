@@ -467,7 +467,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
 
                         if (policyTable == null || policyTable.Rows.Count == 0)
                         {
-                            throw new JaldaTec("Leave Policy/Mapping not found.");
+                            throw new CustomException("Leave Policy/Mapping not found.");
                         }
                         var policyRow = policyTable.Rows[0];
 

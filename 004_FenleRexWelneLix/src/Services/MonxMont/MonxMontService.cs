@@ -318,7 +318,7 @@ namespace FenleRex.WelneLix.Services.MonxMont
                 }
                 else
                 {
-                    throw new JaldaTec("Records Not Found Against Selected Parameters..");
+                    throw new CustomException("Records Not Found Against Selected Parameters..");
                 }
             });
             handler.ExecuteTransaction(del);
@@ -373,8 +373,8 @@ namespace FenleRex.WelneLix.Services.MonxMont
                 }
             }
             if (DtFormatExpression.Rows.Count == 0 || DtFormatExpression == null)
-            { throw new JaldaTec("Reference number not configured"); }
-            if (string.IsNullOrEmpty(RetVal)) throw new JaldaTec("Reference No. Format is not Configured Correctly.. ");
+            { throw new CustomException("Reference number not configured"); }
+            if (string.IsNullOrEmpty(RetVal)) throw new CustomException("Reference No. Format is not Configured Correctly.. ");
             return RetVal;
         }
         #endregion
@@ -557,18 +557,18 @@ namespace FenleRex.WelneLix.Services.MonxMont
                     }
                     else
                     {
-                        throw new JaldaTec("Format not configured against this selected partners");
+                        throw new CustomException("Format not configured against this selected partners");
                     }
                 }
                 else
                 {
-                    throw new JaldaTec("Please check file already uploaded");
+                    throw new CustomException("Please check file already uploaded");
                 }
             }
-            catch (JaldaTec ex)
+            catch (CustomException ex)
             {
                 LogHelper.WriteError(ex);
-                throw new JaldaTec(ex.Message);
+                throw new CustomException(ex.Message);
             }
             catch (Exception ex)
             {
@@ -863,7 +863,7 @@ new OracleParameter("SERIAL_NO",SerialNo)
                 }
                 else
                 {
-                    throw new JaldaTec("DOC REFERENCE KEY Not Found For The Selected Policy");
+                    throw new CustomException("DOC REFERENCE KEY Not Found For The Selected Policy");
                 }
             }
         }
@@ -981,7 +981,7 @@ new OracleParameter("SERIAL_NO",SerialNo)
             DataTable DtCheckHeaders = DB.ExecuteQuery(CheckHeaders.ToString(), command);
             if (DtCheckHeaders.Rows.Count > 0)
             {
-                throw new JaldaTec("Duplicate File Found");
+                throw new CustomException("Duplicate File Found");
             }
         }
             #endregion

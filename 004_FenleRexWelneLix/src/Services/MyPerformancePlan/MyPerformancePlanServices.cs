@@ -266,7 +266,7 @@ namespace FenleRex.WelneLix.Services.MyPerformancePlan
             // Callers depend on this throwing rather than returning empty. An unmatched login
             // stops plan and objective lookups instead of running them with no user.
             if (resultDt.Rows.Count == 0)
-                throw new JaldaTec("User email does not match with employee email");
+                throw new CustomException("User email does not match with employee email");
 
             return resultDt.Rows[0][0].ToString();
         }

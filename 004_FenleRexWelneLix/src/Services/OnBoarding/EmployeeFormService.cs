@@ -448,7 +448,7 @@ namespace FenleRex.WelneLix.Services.OnBoarding
                 {
                     query = " select FORM_DESC from HCM.FORM_SETUP_T where FORM_ID='" + ParentFormId + "'";
                     string ParentFormDesc = DB.ExecuteQuery(query).Rows[0][0].ToString();
-                    throw new JaldaTec("Parent Form: " + ParentFormDesc + " is not Submitted. Please Submit Parent Form First.");
+                    throw new CustomException("Parent Form: " + ParentFormDesc + " is not Submitted. Please Submit Parent Form First.");
                 }
             }
         }
@@ -583,7 +583,7 @@ namespace FenleRex.WelneLix.Services.OnBoarding
                 DataTable dtEmployee = userSer.GetUserInfo(Convert.ToInt32(records[0].EMPLOYEE_ID));
                 if (dtEmployee.Rows[0]["USER_HRBP"] == DBNull.Value)
                 {
-                    throw new JaldaTec("BP Not Found Associated with Your User, Unable to Submit");
+                    throw new CustomException("BP Not Found Associated with Your User, Unable to Submit");
                 }
                 DataTable dtHrbp = userSer.GetUserInfo(Convert.ToInt32(dtEmployee.Rows[0]["USER_HRBP"].ToString()));
                 string empName = dtEmployee.Rows[0]["FIRST_NAME"].ToString() + " " + dtEmployee.Rows[0]["LAST_NAME"].ToString();
@@ -606,7 +606,7 @@ namespace FenleRex.WelneLix.Services.OnBoarding
                     string errorMessage = "Unable to Send Email, Please Try Again Later..";
                     LogHelper.WriteError(errorMessage);
                     LogHelper.WriteError(ex);
-                    throw new JaldaTec(errorMessage);
+                    throw new CustomException(errorMessage);
                 }
             }
         }
@@ -642,7 +642,7 @@ namespace FenleRex.WelneLix.Services.OnBoarding
                     string errorMessage = "Unable to Send Email, Please Try Again Later..";
                     LogHelper.WriteError(errorMessage);
                     LogHelper.WriteError(ex);
-                    throw new JaldaTec(errorMessage);
+                    throw new CustomException(errorMessage);
                 }
             }
         }

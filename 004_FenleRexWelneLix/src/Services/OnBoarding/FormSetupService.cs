@@ -129,7 +129,7 @@ namespace FenleRex.WelneLix.Services.OnBoarding
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                throw new JaldaTec("Employee Form Type Not Configured in Application Setup (Global)");
+                throw new CustomException("Employee Form Type Not Configured in Application Setup (Global)");
             }
             string User = GetLoginUser();
             if (LoggedUser != null)

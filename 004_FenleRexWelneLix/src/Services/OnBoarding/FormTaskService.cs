@@ -158,7 +158,7 @@ namespace FenleRex.WelneLix.Services.OnBoarding
             // If Used in Employee Form, Stop Delete
             if (IsTaskExistsinEmployeeSavedform(record))
             {
-                throw new JaldaTec("Unable To Delete Task, Task Used in Employee Forms, Please Enter End Date to Disable Task for Future Forms");
+                throw new CustomException("Unable To Delete Task, Task Used in Employee Forms, Please Enter End Date to Disable Task for Future Forms");
             }
 
 

@@ -172,7 +172,7 @@ namespace FenleRex.WelneLix.Services.PerformancePlanManagerDashboard
 
             DataTable dt = DB.ExecuteQuery(q);
             if (dt.Rows.Count == 0)
-                throw new JaldaTec("Employee has no subordinates");
+                throw new CustomException("Employee has no subordinates");
 
             return dt;
         }
@@ -181,7 +181,7 @@ namespace FenleRex.WelneLix.Services.PerformancePlanManagerDashboard
             string query = "select e.EMPLOYEEID from employee e,sm_users_t u where u.email=e.OFFICIALEMAIL and u.USERNAME='" + UserGlobals.GetUserName() + "' ";
             DataTable dt = DB.ExecuteQuery(query);
             if (dt.Rows.Count == 0)
-                throw new JaldaTec("User email does not match with employee email");
+                throw new CustomException("User email does not match with employee email");
             return dt.Rows[0][0].ToString();
         }
         public DataTable GetPlans(string ORG_ID)

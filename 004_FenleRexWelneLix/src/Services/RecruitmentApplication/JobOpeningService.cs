@@ -102,7 +102,7 @@ namespace FenleRex.WelneLix.Services.RecruitmentApplication
                 {
                     // Throwing inside the body is what aborts the transaction. The caller gets
                     // this message and no header row is written.
-                    throw new JaldaTec("Already applied for this job.");
+                    throw new CustomException("Already applied for this job.");
                 }
 
             });

@@ -21,15 +21,15 @@ namespace FenleRex.WelneLix.Services.Reports
             DimensionService _dimension = new DimensionService();
             if (model.FiscalYear == 0)
             {
-                throw new JaldaTec("Please Select Fiscal Year");
+                throw new CustomException("Please Select Fiscal Year");
             }
             if (string.IsNullOrEmpty(model.DateFrom))
             {
-                throw new JaldaTec("Please Enter Date From");
+                throw new CustomException("Please Enter Date From");
             }
             if (string.IsNullOrEmpty(model.DateTo))
             {
-                throw new JaldaTec("Please Enter Date To");
+                throw new CustomException("Please Enter Date To");
             }
             string voucherwhereCondition = " ";
             if (model.VoucherStatus != "0")
@@ -205,15 +205,15 @@ namespace FenleRex.WelneLix.Services.Reports
             DimensionService _dimension = new DimensionService();
             if (model.FiscalYear == 0)
             {
-                throw new JaldaTec("Please Select Fiscal Year");
+                throw new CustomException("Please Select Fiscal Year");
             }
             if (string.IsNullOrEmpty(model.DateFrom))
             {
-                throw new JaldaTec("Please Enter Date From");
+                throw new CustomException("Please Enter Date From");
             }
             if (string.IsNullOrEmpty(model.DateTo))
             {
-                throw new JaldaTec("Please Enter Date To");
+                throw new CustomException("Please Enter Date To");
             }
             string voucherwhereCondition = " ";
             if (model.VoucherStatus != "0")

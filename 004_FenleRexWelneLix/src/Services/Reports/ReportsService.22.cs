@@ -315,11 +315,11 @@ namespace FenleRex.WelneLix.Services.Reports
 			// error, so the caller always gets two non-empty strings. If there are duplicate rows,
 			// only the first is read.
 			if (DT.Rows.Count == 0)
-				throw new JaldaTec("Report Info not found in RDLC Table for " + ReportPath);
+				throw new CustomException("Report Info not found in RDLC Table for " + ReportPath);
 			if (string.IsNullOrEmpty(DT.Rows[0][0].ToString()))
-                throw new JaldaTec("RDLC Path not found in RDLC Table for " + ReportPath);
+                throw new CustomException("RDLC Path not found in RDLC Table for " + ReportPath);
 			if (string.IsNullOrEmpty(DT.Rows[0][1].ToString()))
-				throw new JaldaTec("Implementation Child Class not found in RDLC Table for " + ReportPath);
+				throw new CustomException("Implementation Child Class not found in RDLC Table for " + ReportPath);
 			return (DT.Rows[0][0].ToString(), DT.Rows[0][1].ToString());
 		}
     }

@@ -18,21 +18,21 @@ namespace FenleRex.WelneLix.Services.Reports
             // to find period 1 and filter balances.
             if (model.FiscalYear is 0)
             {
-                throw new JaldaTec("Please Select Fiscal Year");
+                throw new CustomException("Please Select Fiscal Year");
             }
             if (string.IsNullOrEmpty(model.DateFrom))
             {
-                throw new JaldaTec("Please Enter Date From");
+                throw new CustomException("Please Enter Date From");
             }
             if (string.IsNullOrEmpty(model.DateTo))
             {
-                throw new JaldaTec("Please Enter Date To");
+                throw new CustomException("Please Enter Date To");
             }
             // Because of this check, SubledgerAccountCode is never empty further down, so the code
             // filter below hinges only on SLFrom and on the value "0".
             if (string.IsNullOrEmpty(model.SubledgerAccountCode))
             {
-                throw new JaldaTec("Please Select Sub Ledger Code");
+                throw new CustomException("Please Select Sub Ledger Code");
             }
 
             // Each filter starts with a space so it can be concatenated straight into the SQL

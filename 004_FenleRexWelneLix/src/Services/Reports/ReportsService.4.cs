@@ -35,17 +35,17 @@ namespace FenleRex.WelneLix.Services.Reports
             // A fiscal year of 0 counts as not selected.
             if (model.FiscalYear == default(int))
             {
-                throw new JaldaTec("Please Select Fiscal Year");
+                throw new CustomException("Please Select Fiscal Year");
             }
 
             if (String.IsNullOrEmpty(model.DateFrom))
             {
-                throw new JaldaTec("Please Enter Date From");
+                throw new CustomException("Please Enter Date From");
             }
 
             if (String.IsNullOrEmpty(model.DateTo))
             {
-                throw new JaldaTec("Please Enter Date To");
+                throw new CustomException("Please Enter Date To");
             }
 
             if (!String.IsNullOrEmpty(model.VoucherStatus))

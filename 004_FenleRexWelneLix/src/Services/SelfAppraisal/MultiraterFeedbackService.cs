@@ -22,7 +22,7 @@ namespace FenleRex.WelneLix.Services.SelfAppraisal
             // No employee whose official email matches the login user's email is an error. If
             // several match, the first row is used.
             if(dtEmployee.Rows.Count == 0)
-                throw new JaldaTec("User email does not match with employee email");
+                throw new CustomException("User email does not match with employee email");
             return dtEmployee.Rows[0][0].ToString();
         }
 

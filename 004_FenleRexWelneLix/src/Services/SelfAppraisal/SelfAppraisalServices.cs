@@ -26,7 +26,7 @@ namespace FenleRex.WelneLix.Services.SelfAppraisal
             long number;
             if (!long.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out number))
             {
-                throw new JaldaTec("Invalid numeric value: " + value);
+                throw new CustomException("Invalid numeric value: " + value);
             }
             return number.ToString(CultureInfo.InvariantCulture);
         }
@@ -97,7 +97,7 @@ namespace FenleRex.WelneLix.Services.SelfAppraisal
 
                     if ((newSumWeightage + sumWeightage) > value)
                     {
-                        throw new JaldaTec("Sum Weightage can't be greater than " + value);
+                        throw new CustomException("Sum Weightage can't be greater than " + value);
                     }
                 }
 
@@ -111,7 +111,7 @@ namespace FenleRex.WelneLix.Services.SelfAppraisal
 
                 if ((newSumWeightage + sumWeightage) > 100)
                 {
-                    throw new JaldaTec("Sum Weightage can't be greater than 100");
+                    throw new CustomException("Sum Weightage can't be greater than 100");
                 }
             }
             
@@ -210,7 +210,7 @@ namespace FenleRex.WelneLix.Services.SelfAppraisal
         {
             string sql = "select e.EMPLOYEEID from employee e,sm_users_t u where u.email=e.OFFICIALEMAIL and u.USERNAME='"+ EscapeSql(UserGlobals.GetUserName())+"' ";
             DataTable validateEmailDT = DB.ExecuteQuery(sql);
-            if (validateEmailDT.Rows.Count == 0) throw new JaldaTec("User email does not match with employee email");
+            if (validateEmailDT.Rows.Count == 0) throw new CustomException("User email does not match with employee email");
             return validateEmailDT.Rows[0][0].ToString();
         }
 

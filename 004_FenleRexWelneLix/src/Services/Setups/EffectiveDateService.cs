@@ -32,7 +32,7 @@ namespace FenleRex.WelneLix.Services.Setups
 
                 if (CrntEffeStDate <= PrevEffeStDate)
                 {
-                    throw new JaldaTec("Start Date Should be Greater than last entered start date");
+                    throw new CustomException("Start Date Should be Greater than last entered start date");
                 }
                 string PrevRecordId = tb.Rows[0][PKFieldName].ToString();
                 string PrevEffeEndDate = CrntEffeStDate.AddDays(-1).ToString("dd-MMM-yyyy");

@@ -30,7 +30,7 @@ namespace FenleRex.WelneLix.Services.Setups
         private static string CheckObjectName(string name)
         {
             if (name == null || !Regex.IsMatch(name, @"^[A-Za-z][A-Za-z0-9_$#]*(\.[A-Za-z][A-Za-z0-9_$#]*)?$"))
-                throw new JaldaTec("Invalid object name.");
+                throw new CustomException("Invalid object name.");
             return name;
         }
 
@@ -54,7 +54,7 @@ namespace FenleRex.WelneLix.Services.Setups
 
             if (lst.Count == 0)
             {
-                throw new JaldaTec("Number Generation Columns not Defined against key: " + NumberGenCode);
+                throw new CustomException("Number Generation Columns not Defined against key: " + NumberGenCode);
             }
 
             return lst;
@@ -149,11 +149,11 @@ namespace FenleRex.WelneLix.Services.Setups
                 int number_length = service.GetNumberLength(model.OrgId, NumGenCode);
                 new_number = GetMaxDocNo(whrStr,command, model.TableName, model.DocNoFieldName, number_length);
                     }
-            catch (JaldaTec e) { throw e; }
+            catch (CustomException e) { throw e; }
             catch (Exception e)
             {
                 LogHelper.WriteError(e);
-                throw new JaldaTec("Problem in Number Generation Setup for " + NumGenCode);
+                throw new CustomException("Problem in Number Generation Setup for " + NumGenCode);
             }
             return new_number;
         }
@@ -212,13 +212,13 @@ namespace FenleRex.WelneLix.Services.Setups
                         }
                     }
                 }
-                if (string.IsNullOrEmpty(ref_no)) throw new JaldaTec("Reference No. Format for " + key + " is not Configured Correctly.. ");
+                if (string.IsNullOrEmpty(ref_no)) throw new CustomException("Reference No. Format for " + key + " is not Configured Correctly.. ");
             }
-            catch (JaldaTec e) { throw e; }
+            catch (CustomException e) { throw e; }
             catch (Exception e)
             {
                 LogHelper.WriteError(e);
-                throw new JaldaTec("Problem in Reference No. Format Setup for " + key);                  
+                throw new CustomException("Problem in Reference No. Format Setup for " + key);                  
             }
             return ref_no;
         }
@@ -262,7 +262,7 @@ namespace FenleRex.WelneLix.Services.Setups
                     }
                 }
             }
-            if (string.IsNullOrEmpty(ref_no)) throw new JaldaTec("Reference No. Format is not Configured Correctly.. ");
+            if (string.IsNullOrEmpty(ref_no)) throw new CustomException("Reference No. Format is not Configured Correctly.. ");
             return ref_no;
         }
 

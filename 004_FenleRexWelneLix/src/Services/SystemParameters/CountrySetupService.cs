@@ -180,7 +180,7 @@ namespace FenleRex.WelneLix.Services.SystemParameters
             DataTable tb = DB.ExecuteQuery(query);
             if (tb.Rows.Count > 0)
             {
-                throw new JaldaTec("Country Exists with Description: " + record.COUNTRY_DESC);
+                throw new CustomException("Country Exists with Description: " + record.COUNTRY_DESC);
             }
         }
 
@@ -198,7 +198,7 @@ namespace FenleRex.WelneLix.Services.SystemParameters
             DataTable tb = DB.ExecuteQuery(query);
             if (tb.Rows.Count > 0)
             {
-                throw new JaldaTec("City Exists with Description: " + record.CITY_NAME);
+                throw new CustomException("City Exists with Description: " + record.CITY_NAME);
             }
         }
 
@@ -214,7 +214,7 @@ namespace FenleRex.WelneLix.Services.SystemParameters
             DataTable tb = DB.ExecuteQuery(query);
             if (tb.Rows.Count > 0)
             {
-                throw new JaldaTec("State Exists with Description: " + record.STATE_NAME);
+                throw new CustomException("State Exists with Description: " + record.STATE_NAME);
             }
         }
 

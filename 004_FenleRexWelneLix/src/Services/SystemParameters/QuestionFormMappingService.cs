@@ -69,7 +69,7 @@ namespace FenleRex.WelneLix.Services.SystemParameters
         {
             if (IsTaskExistsinEmployeeSavedform(record))
             {
-                throw new JaldaTec("Unable To Delete Task, Task Used in Employee Forms, Please Enter End Date to Disable Task for Future Forms");
+                throw new CustomException("Unable To Delete Task, Task Used in Employee Forms, Please Enter End Date to Disable Task for Future Forms");
             }
 
             string query = "delete from PF_QUESTION_FORM_MAPPING_T where FORM_ID='" + record.FORM_ID.ToString() + "' and QUESTION_ID='" + record.QUESTION_ID.ToString() + "' ";

@@ -75,7 +75,7 @@ namespace FenleRex.WelneLix.Services.Travel
             // Unknown EXPRESSION_TYPE values add nothing, so a format made only of those ends here
             // as well as a missing format.
             if (string.IsNullOrEmpty(refNo))
-                throw new JaldaTec("Reference No. Format is not Configured Correctly.. ");
+                throw new CustomException("Reference No. Format is not Configured Correctly.. ");
             return refNo;
         }
         public static void FillPostingModel(PostingDataModel model, TravelModel DocObj)

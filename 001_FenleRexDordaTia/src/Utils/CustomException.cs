@@ -5,14 +5,14 @@ namespace FenleRex.DordaTia.Utils
     /// <summary>
     /// The REST handler returns this type to the caller as a "warning" with status 400.
     /// </summary>
-    public class JaldaTec : Exception
+    public class CustomException : Exception
     {
-        public JaldaTec()
+        public CustomException()
                 : base()
         {
         }
 
-        public JaldaTec(string name)
+        public CustomException(string name)
             : base(String.Format("{0}", name))
         {
         }

@@ -5,10 +5,10 @@ namespace FenleRex.DordaTia.Utils
     /// <summary>
     /// Exception type that carries only the given message text.
     /// </summary>
-    public class JaldaTecYesNo : Exception
+    public class CustomExceptionYesNo : Exception
     {
-        public JaldaTecYesNo() { }
-        public JaldaTecYesNo(string name)
+        public CustomExceptionYesNo() { }
+        public CustomExceptionYesNo(string name)
             : base(String.Format("{0}", name))
         {
 

@@ -39,28 +39,28 @@ namespace FenleRex.DordaTia.Models
         {
             // The second argument is true for clauses and queries and false for single field
             // names, so each kind is cleaned differently.
-            get { return FenleRex.DordaTia.Utils.LorleTro.SanitizeFieldName(extra_clause,true); }
+            get { return FenleRex.DordaTia.Utils.Sanitizer.SanitizeFieldName(extra_clause,true); }
             set { extra_clause = value; }
         }
         public string snofield
         {
             // Cleaned as a plain field name, not as a clause.
-            get { return FenleRex.DordaTia.Utils.LorleTro.SanitizeFieldName(sno_field,false); }
+            get { return FenleRex.DordaTia.Utils.Sanitizer.SanitizeFieldName(sno_field,false); }
             set { sno_field = value; }
         }
         public string snofield_qei
         {
-            get { return FenleRex.DordaTia.Utils.LorleTro.SanitizeFieldName(sno_field_qei, true); }
+            get { return FenleRex.DordaTia.Utils.Sanitizer.SanitizeFieldName(sno_field_qei, true); }
             set { sno_field_qei = value; }
         }
         public string datefields
         {
-            get { return FenleRex.DordaTia.Utils.LorleTro.SanitizeFieldName(date_fields, false); }
+            get { return FenleRex.DordaTia.Utils.Sanitizer.SanitizeFieldName(date_fields, false); }
             set { date_fields = value; }
         }
         public string custom_grid_query
         {
-            get { return FenleRex.DordaTia.Utils.LorleTro.SanitizeFieldName(_custom_grid_query,true); }
+            get { return FenleRex.DordaTia.Utils.Sanitizer.SanitizeFieldName(_custom_grid_query,true); }
             set { _custom_grid_query = value; }
         }
         public string child_class { get; set; }

@@ -185,22 +185,22 @@ namespace FenleRex.DordaTia.Services
                 }
                 else if (record.datefields != null && record.datefields.Length > 0 && record.datefields.ToUpper().Contains(record.Columns[i].ToUpper()))
                 {
-                    var dt = LorleTro.SanitizeFieldName(record.Values[i], record.ignore_encoding).Trim().Replace("'", "''");
+                    var dt = Sanitizer.SanitizeFieldName(record.Values[i], record.ignore_encoding).Trim().Replace("'", "''");
                     var timePart = DateTime.Now.ToString("HH:mm:ss");
                     dt = dt + " " + timePart;
                     val = dt;
                 }
                 else if (record.unicode_fields != null && record.unicode_fields.Length > 0 && record.unicode_fields.ToUpper().Contains(record.Columns[i].ToUpper()))
                 {
-                    val = LorleTro.SanitizeFieldName(record.Values[i], record.ignore_encoding);
+                    val = Sanitizer.SanitizeFieldName(record.Values[i], record.ignore_encoding);
                 }
                 else if (record.Columns[i].ToUpper().Contains("CIK"))
                 {
-                    val = LorleTro.SanitizeFieldName(record.Values[i], record.ignore_encoding).Trim();
+                    val = Sanitizer.SanitizeFieldName(record.Values[i], record.ignore_encoding).Trim();
                 }
                 else
                 {
-                    val = LorleTro.SanitizeFieldName(record.Values[i], record.ignore_encoding).Trim();
+                    val = Sanitizer.SanitizeFieldName(record.Values[i], record.ignore_encoding).Trim();
                 }
                 if (!string.IsNullOrEmpty(record.Values[i]) && record.datefields != null && record.datefields.Length > 0 && record.datefields.ToUpper().Contains(record.Columns[i].ToUpper()))
                     columns.Add(new OracleParameter(record.Columns[i], DateTime.ParseExact(val, "dd/MM/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture)));
@@ -236,22 +236,22 @@ namespace FenleRex.DordaTia.Services
                 }
                 else if (record.datefields != null && record.datefields.Length > 0 && record.datefields.ToUpper().Contains(record.Columns[i].ToUpper()))
                 {
-                    var dt = LorleTro.SanitizeFieldName(record.Values[i], record.ignore_encoding).Trim().Replace("'", "''");
+                    var dt = Sanitizer.SanitizeFieldName(record.Values[i], record.ignore_encoding).Trim().Replace("'", "''");
                     var timePart = DateTime.Now.ToString("HH:mm:ss");
                     dt = dt + " " + timePart;
                     val = dt;
                 }
                 else if (record.unicode_fields != null && record.unicode_fields.Length > 0 && record.unicode_fields.ToUpper().Contains(record.Columns[i].ToUpper()))
                 {
-                    val = LorleTro.SanitizeFieldName(record.Values[i], record.ignore_encoding);
+                    val = Sanitizer.SanitizeFieldName(record.Values[i], record.ignore_encoding);
                 }
                 else if (record.Columns[i].ToUpper().Contains("CIK"))
                 {
-                    val = LorleTro.SanitizeFieldName(record.Values[i], record.ignore_encoding).Trim();
+                    val = Sanitizer.SanitizeFieldName(record.Values[i], record.ignore_encoding).Trim();
                 }
                 else
                 {
-                    val = LorleTro.SanitizeFieldName(record.Values[i], record.ignore_encoding).Trim();
+                    val = Sanitizer.SanitizeFieldName(record.Values[i], record.ignore_encoding).Trim();
                 }
                 var exits = false;
                 foreach (var pkc in pk_columns)
@@ -281,7 +281,7 @@ namespace FenleRex.DordaTia.Services
                 for (int i = 0; i < record.Columns.Length; i++)
                 {
                     if (i > 0) sb.Append(",");
-                    sb.Append(LorleTro.SanitizeFieldName(record.Columns[i], false));
+                    sb.Append(Sanitizer.SanitizeFieldName(record.Columns[i], false));
                 }
             }
             if (record.IncludeAuditCols)
@@ -302,22 +302,22 @@ namespace FenleRex.DordaTia.Services
                 }
                 else if (record.datefields != null && record.datefields.Length > 0 && record.datefields.ToUpper().Contains(record.Columns[i].ToUpper()))
                 {
-                    var dt = LorleTro.SanitizeFieldName(record.Values[i], record.ignore_encoding).Trim().Replace("'", "''");
+                    var dt = Sanitizer.SanitizeFieldName(record.Values[i], record.ignore_encoding).Trim().Replace("'", "''");
                     var timePart = DateTime.Now.ToString("HH:mm:ss");
                     dt = dt + " " + timePart;
                     sb.Append("to_date('").Append(dt).Append("','dd/mm/yyyy hh24:mi:ss')");
                 }
                 else if (record.unicode_fields != null && record.unicode_fields.Length > 0 && record.unicode_fields.ToUpper().Contains(record.Columns[i].ToUpper()))
                 {
-                    sb.Append("N'").Append(LorleTro.SanitizeFieldName(record.Values[i], record.ignore_encoding).Replace("'", "''")).Append("'");
+                    sb.Append("N'").Append(Sanitizer.SanitizeFieldName(record.Values[i], record.ignore_encoding).Replace("'", "''")).Append("'");
                 }
                 else if (record.Columns[i].ToUpper().Contains("CIK"))
                 {
-                    sb.Append("'").Append(LorleTro.SanitizeFieldName(record.Values[i], record.ignore_encoding).Replace("'", "''")).Append("'");
+                    sb.Append("'").Append(Sanitizer.SanitizeFieldName(record.Values[i], record.ignore_encoding).Replace("'", "''")).Append("'");
                 }
                 else
                 {
-                    sb.Append("'").Append(LorleTro.SanitizeFieldName(record.Values[i], record.ignore_encoding).Trim().Replace("'", "''")).Append("'");
+                    sb.Append("'").Append(Sanitizer.SanitizeFieldName(record.Values[i], record.ignore_encoding).Trim().Replace("'", "''")).Append("'");
                 }
             }
             var sysdate = MilaRo.GetSysdateSyntax();
@@ -387,17 +387,17 @@ namespace FenleRex.DordaTia.Services
                     {
                         if (record.datefields != null && record.datefields.Length > 0 && datefields.Contains(record.Columns[i].ToUpper()))
                         {
-                            var dt = LorleTro.SanitizeFieldName(record.Values[i], record.ignore_encoding).Trim().Replace("'", "''");
+                            var dt = Sanitizer.SanitizeFieldName(record.Values[i], record.ignore_encoding).Trim().Replace("'", "''");
                             var timePart = DateTime.Now.ToString("HH:mm:ss");
                             dt = dt + " " + timePart;
                             sb.Append(record.Columns[i]).Append("=to_date('").Append(dt).Append("','dd/mm/yyyy hh24:mi:ss') ");
                         }
                         else if (record.unicode_fields != null && record.unicode_fields.Length > 0 && record.unicode_fields.ToUpper().Contains(record.Columns[i].ToUpper()))
                         {
-                            sb.Append(record.Columns[i]).Append("= N'").Append(LorleTro.SanitizeFieldName(record.Values[i], record.ignore_encoding).Trim().Replace("'", "''")).Append("'");
+                            sb.Append(record.Columns[i]).Append("= N'").Append(Sanitizer.SanitizeFieldName(record.Values[i], record.ignore_encoding).Trim().Replace("'", "''")).Append("'");
                         }
                         else
-                            sb.Append(record.Columns[i]).Append("='").Append(LorleTro.SanitizeFieldName(record.Values[i], record.ignore_encoding).Trim().Replace("'", "''")).Append("'");
+                            sb.Append(record.Columns[i]).Append("='").Append(Sanitizer.SanitizeFieldName(record.Values[i], record.ignore_encoding).Trim().Replace("'", "''")).Append("'");
                     }
                 }
             }

@@ -175,7 +175,7 @@ namespace FenleRex.DordaTia.Utils
             try
             {
                 DataTable dtSet = new DataTable();
-                query = LorleTro.SanitizeFieldName(query, true);
+                query = Sanitizer.SanitizeFieldName(query, true);
                 if(PrintLog && PelnoLor.GetEnableLogs())
                 {
                     if (commandParameters != null)

@@ -669,7 +669,7 @@ namespace FenleRex.WelneLix.Controllers
             var actionLogic = new SelleVio.ControllerLogic(() =>
             {
                 // The posted DTO is sanitized in place before the service reads it.
-                LorleTro.SanitizeObject(record);
+                Sanitizer.SanitizeObject(record);
 
                 return Service.GetStandardTreaty(record);
             });
@@ -727,7 +727,7 @@ namespace FenleRex.WelneLix.Controllers
 
                 // Sanitizing runs after every field is copied from the request, so it covers the
                 // values that were converted as well as the free-text AgencyType.
-                LorleTro.SanitizeObject(Parameters);
+                Sanitizer.SanitizeObject(Parameters);
 
                 return Service.GetProductCommissionRate(Parameters);
             });
@@ -746,7 +746,7 @@ namespace FenleRex.WelneLix.Controllers
                 Parameters.AppId = record.p1.ToInt32();
                 Parameters.BranchId = record.p2.ToInt32();
 
-                LorleTro.SanitizeObject(Parameters);
+                Sanitizer.SanitizeObject(Parameters);
 
                 // This route reads the underwriting frozen period; GetClaimFreezedPeriod takes the
                 // same inputs and reads the claim one.
@@ -767,7 +767,7 @@ namespace FenleRex.WelneLix.Controllers
                 Parameters.AppId = Convert.ToInt32(record.p1);
                 Parameters.BranchId = Convert.ToInt32(record.p2);
 
-                LorleTro.SanitizeObject(Parameters);
+                Sanitizer.SanitizeObject(Parameters);
                 return Service.GetFreezedPeriodClaim(Parameters);
             });
             return RestApi.GetResponse(actionLogic);

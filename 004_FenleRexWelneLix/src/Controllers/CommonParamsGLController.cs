@@ -299,7 +299,7 @@ namespace FenleRex.WelneLix.Controllers
         {
             SelleVio.ControllerLogic controllerLogic = () =>
             {
-                LorleTro.SanitizeObject(model);
+                Sanitizer.SanitizeObject(model);
                 return Service.GetSubledgerAccountAll(model);
             };
 
@@ -313,7 +313,7 @@ namespace FenleRex.WelneLix.Controllers
         {
             SelleVio.ControllerLogic controllerLogic = () =>
             {
-                LorleTro.SanitizeObject(model);
+                Sanitizer.SanitizeObject(model);
                 return Service.GetSubledgerAccountManual(model);
             };
 
@@ -327,7 +327,7 @@ namespace FenleRex.WelneLix.Controllers
         {
             SelleVio.ControllerLogic controllerLogic = () =>
             {
-                LorleTro.SanitizeObject(model);
+                Sanitizer.SanitizeObject(model);
                 return Service.GetChartOfAccountGLAll(model);
             };
 
@@ -341,7 +341,7 @@ namespace FenleRex.WelneLix.Controllers
         {
             SelleVio.ControllerLogic controllerLogic = () =>
             {
-                LorleTro.SanitizeObject(model);
+                Sanitizer.SanitizeObject(model);
                 return Service.GetChartOfAccountGLManual(model);
             };
 
@@ -601,7 +601,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetCostCenterSetupData")]
         public HttpResponseMessage GetCostCenterSetupData(BaseDTO model)
         {
-            LorleTro.SanitizeObject(model);
+            Sanitizer.SanitizeObject(model);
             SelleVio.ControllerLogic controllerLogic = () =>
             {
                 return Service.GetCostCenterSetupData(model);
@@ -615,7 +615,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetBranches")]
         public HttpResponseMessage GetBranches(CommonParamsOrgDTO record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controllerLogic = () =>
             {
                 CommonParamsDataModel dataModel = new CommonParamsDataModel();
@@ -632,7 +632,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("LoadSLData")]
         public HttpResponseMessage LoadSLData(CommonParamsOrgDTO record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controllerLogic = () =>
             {
                 CommonParamsDataModel dataModel = new CommonParamsDataModel();

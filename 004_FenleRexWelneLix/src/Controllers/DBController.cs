@@ -35,8 +35,8 @@ namespace FenleRex.WelneLix.Controllers
                 }
                 if (model.p3 == " ")
                     model.p3 = "*";
-                model.p2 = LorleTro.SanitizeFieldName(model.p2, true);
-                model.p3 = LorleTro.SanitizeFieldName(model.p3, true);
+                model.p2 = Sanitizer.SanitizeFieldName(model.p2, true);
+                model.p3 = Sanitizer.SanitizeFieldName(model.p3, true);
                 return service.PrepareAndGetData(model.p1, model.p2, model.p3, null);
             };
 
@@ -66,8 +66,8 @@ namespace FenleRex.WelneLix.Controllers
                 }
                 if (model.p3 == " ")
                     model.p3 = "*";
-                model.p2 = LorleTro.SanitizeFieldName(model.p2, true);
-                model.p3 = LorleTro.SanitizeFieldName(model.p3, true);
+                model.p2 = Sanitizer.SanitizeFieldName(model.p2, true);
+                model.p3 = Sanitizer.SanitizeFieldName(model.p3, true);
                 return service.PrepareAndGetData(model.p1, model.p2, model.p3, model.p4);
             };
 
@@ -93,8 +93,8 @@ namespace FenleRex.WelneLix.Controllers
                 model.p4 = ReplaceParams(model.p4);
                 if (model.p3 == " ")
                     model.p3 = "*";
-                model.p2 = LorleTro.SanitizeFieldName(model.p2, true);
-                model.p3 = LorleTro.SanitizeFieldName(model.p3, true);
+                model.p2 = Sanitizer.SanitizeFieldName(model.p2, true);
+                model.p3 = Sanitizer.SanitizeFieldName(model.p3, true);
                 return service.PrepareAndGetDataSecure(model.p1, model.p2, model.p3, model.p4);
             };
 
@@ -121,8 +121,8 @@ namespace FenleRex.WelneLix.Controllers
                 model.p4 = ReplaceParams(model.p4);
                 if (model.p3 == " ")
                     model.p3 = "*";
-                model.p2 = LorleTro.SanitizeFieldName(model.p2, true);
-                model.p3 = LorleTro.SanitizeFieldName(model.p3, true);
+                model.p2 = Sanitizer.SanitizeFieldName(model.p2, true);
+                model.p3 = Sanitizer.SanitizeFieldName(model.p3, true);
                 return service.PrepareAndGetDataForDBControls(model.p1, model.p2, model.p3, model.p4, model.p5);
 
             };
@@ -148,7 +148,7 @@ namespace FenleRex.WelneLix.Controllers
                         service = (DBService)Activator.CreateInstance(System.Type.GetType(record.child_class));
                         service.InitializeOtherServices();
                     }
-                    record.TableName = LorleTro.SanitizeFieldName(record.TableName, false);
+                    record.TableName = Sanitizer.SanitizeFieldName(record.TableName, false);
                     record = service.SaveSecure(record);
                     apiResponse.status = "success";
                     apiResponse.data = Newtonsoft.Json.JsonConvert.SerializeObject(record);
@@ -215,7 +215,7 @@ namespace FenleRex.WelneLix.Controllers
                         service = (DBService)Activator.CreateInstance(System.Type.GetType(record.child_class));
                         service.InitializeOtherServices();
                     }
-                    record.TableName = LorleTro.SanitizeFieldName(record.TableName, false);
+                    record.TableName = Sanitizer.SanitizeFieldName(record.TableName, false);
                     record = service.UpdateSecure(record);
                     apiResponse.status = "success";
                     apiResponse.data = Newtonsoft.Json.JsonConvert.SerializeObject(record);
@@ -268,7 +268,7 @@ namespace FenleRex.WelneLix.Controllers
                         record.child_class = ZealEncryption.Decrypt(record.child_class);
                         service = (DBService)Activator.CreateInstance(System.Type.GetType(record.child_class));
                     }
-                    record.TableName = LorleTro.SanitizeFieldName(record.TableName, false);
+                    record.TableName = Sanitizer.SanitizeFieldName(record.TableName, false);
                     record = service.DeleteSecure(record);
                     apiResponse.status = "success";
                     apiResponse.data = Newtonsoft.Json.JsonConvert.SerializeObject(record);

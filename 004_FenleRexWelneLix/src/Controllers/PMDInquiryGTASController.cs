@@ -42,7 +42,7 @@ namespace FenleRex.WelneLix.Controllers
                 requestModel.ToDate = record.p10;
                 // Sanitizing runs after every field is copied, so the whole model passed to the
                 // service is covered.
-                LorleTro.SanitizeObject(requestModel);
+                Sanitizer.SanitizeObject(requestModel);
                 return Service.GetLookUp(requestModel);
             });
             // GetResponse runs the delegate above and builds the HTTP response from what it
@@ -87,7 +87,7 @@ namespace FenleRex.WelneLix.Controllers
                 };
                 // Sanitized before the service call so the master reference reaches the service
                 // already cleaned.
-                LorleTro.SanitizeObject(requestModel);
+                Sanitizer.SanitizeObject(requestModel);
                 return Service.GetPolicyPR(requestModel);
             });
             return RestApi.GetResponse(controllerLogic);

@@ -94,7 +94,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         {
             // Sanitizing happens before the delegate is built, so the service always receives the
             // already sanitized model.
-            LorleTro.SanitizeObject(model);
+            Sanitizer.SanitizeObject(model);
             SelleVio.ControllerLogic logic = new SelleVio.ControllerLogic(() =>
             {
                 return Service.UpdateAgentRecord(model);
@@ -107,7 +107,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [System.Web.Http.Route("UpdateTransferFlag")]
         public System.Net.Http.HttpResponseMessage UpdateTransferFlag(CommonParamsDataModel model)
         {
-            LorleTro.SanitizeObject(model);
+            Sanitizer.SanitizeObject(model);
             SelleVio.ControllerLogic logic = new SelleVio.ControllerLogic(() =>
             {
                 return Service.UpdateTransferFlag(model);
@@ -155,7 +155,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         {
             // The delete request body is an AgentTransferModel, not the common parameter model,
             // and is sanitized the same way as the updates.
-            LorleTro.SanitizeObject(model);
+            Sanitizer.SanitizeObject(model);
             SelleVio.ControllerLogic logic = new SelleVio.ControllerLogic(() =>
             {
                 return Service.DeleteTransferDocument(model);

@@ -77,7 +77,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
             // Sanitising happens before the delegate is built and outside GetResponse, so the
             // model is already changed when the service sees it, and any exception from it is not
             // passed through the wrapper.
-            LorleTro.SanitizeObject(model);
+            Sanitizer.SanitizeObject(model);
 
             SelleVio.ControllerLogic ControllerLogic = () =>
             {
@@ -93,7 +93,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Route("DeleteDetailModel")]
         public HttpResponseMessage DeleteDetailModel([FromBody] CommonParamsDataModel model)
         {
-            LorleTro.SanitizeObject(model);
+            Sanitizer.SanitizeObject(model);
 
             SelleVio.ControllerLogic ControllerLogic = () =>
             {
@@ -258,7 +258,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
 		[Route("SaveChildRecords")]
 		public HttpResponseMessage SaveChildRecords([FromBody] CommonParamsDataModel model)
 		{
-			LorleTro.SanitizeObject(model);
+			Sanitizer.SanitizeObject(model);
 
 			SelleVio.ControllerLogic ControllerLogic = () =>
 			{
@@ -301,7 +301,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Route("UpdateLevelHeader")]
         public HttpResponseMessage UpdateLevelHeader([FromBody] CommonParamsDataModel model)
         {
-            LorleTro.SanitizeObject(model);
+            Sanitizer.SanitizeObject(model);
 
             SelleVio.ControllerLogic ControllerLogic = () =>
             {
@@ -317,7 +317,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Route("UpdateLevelFlag")]
         public HttpResponseMessage UpdateLevelFlag([FromBody] CommonParamsDataModel model)
         {
-            LorleTro.SanitizeObject(model);
+            Sanitizer.SanitizeObject(model);
 
             SelleVio.ControllerLogic ControllerLogic = () =>
             {
@@ -333,7 +333,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Route("LockFlag")]
         public HttpResponseMessage LockFlag([FromBody] CommonParamsDataModel model)
         {
-            LorleTro.SanitizeObject(model);
+            Sanitizer.SanitizeObject(model);
 
             SelleVio.ControllerLogic ControllerLogic = () =>
             {

@@ -25,7 +25,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
 
                 CommonParamsDataModel inputs = new CommonParamsDataModel();
                 inputs.OrgId = Convert.ToInt32(record.o);
-                LorleTro.SanitizeObject(inputs);
+                Sanitizer.SanitizeObject(inputs);
                 //mapping manual objects
                 return Service.GetKPIType(inputs); // you need to return the object here after getting
             }
@@ -45,7 +45,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
                 inputs.ChannelId = Convert.ToInt32(record.p1);
                 inputs.ModelId = Convert.ToInt32(record.p2);
 
-                LorleTro.SanitizeObject(inputs);
+                Sanitizer.SanitizeObject(inputs);
                 //mapping manual objects
                 return Service.GetAllValidationPolicies(inputs); // you need to return the object here after getting
             }
@@ -56,7 +56,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("SaveRecord")]
         public System.Net.Http.HttpResponseMessage SaveRecord(AgentCompensationModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
             {
                 return Service.SaveRecord(record);
@@ -68,7 +68,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("DeleteValidationPolicyRecord")]
         public System.Net.Http.HttpResponseMessage DeleteValidationPolicyRecord(AgentCompensationModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
             {
                 return Service.DeleteValidationPolicyRecord(record);
@@ -90,7 +90,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
                 inputs.ChannelId = Convert.ToInt32(record.p1);
                 inputs.ModelId = Convert.ToInt32(record.p2);
                 inputs.PolicyId = Convert.ToInt32(record.p3);
-                LorleTro.SanitizeObject(inputs);
+                Sanitizer.SanitizeObject(inputs);
                 //mapping manual objects
                 return Service.GetAgtL1ContributionTargets(inputs); // you need to return the object here after getting
             }
@@ -101,7 +101,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("SaveAgtL1ContributionTargets")]
         public System.Net.Http.HttpResponseMessage SaveAgtL1ContributionTargets(AgentCompensationModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
             {
                 return Service.SaveAgtL1ContributionTargets(record);
@@ -113,7 +113,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("InsertInAgentIndividualContribution")]
         public System.Net.Http.HttpResponseMessage InsertInAgentIndividualContribution(AgentCompensationModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
             {
                 return Service.InsertInAgentIndividualContribution(record);
@@ -125,7 +125,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("SaveAgtL1PersistancyTargets")]
         public System.Net.Http.HttpResponseMessage SaveAgtL1PersistancyTargets(AgentCompensationModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
             {
                 return Service.SaveAgtL1PersistancyTargets(record);
@@ -148,7 +148,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
                 inputs.MODEL_ID = Convert.ToInt32(record.p2);
                 inputs.POLICY_ID = Convert.ToInt32(record.p3);
 
-                LorleTro.SanitizeObject(inputs);
+                Sanitizer.SanitizeObject(inputs);
                 //mapping manual objects
                 return Service.GetAgtL1PersistancyTargets(inputs); // you need to return the object here after getting
             }
@@ -159,7 +159,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("DeleteAgtL1ContributionTargetsRecord")]
         public System.Net.Http.HttpResponseMessage DeleteAgtL1ContributionTargetsRecord(AgentCompensationModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
             {
                 return Service.DeleteAgtL1ContributionTargetsRecord(record);
@@ -171,7 +171,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("DeleteAgtL1PersistencyTargetsRecord")]
         public System.Net.Http.HttpResponseMessage DeleteAgtL1PersistencyTargetsRecord(AgentCompensationModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
             {
                 return Service.DeleteAgtL1PersistencyTargetsRecord(record);
@@ -195,7 +195,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
                 inputs.MODEL_ID = Convert.ToInt32(record.p2);
                 inputs.POLICY_ID = Convert.ToInt32(record.p3);
 
-                LorleTro.SanitizeObject(inputs);
+                Sanitizer.SanitizeObject(inputs);
                 //mapping manual objects
                 return Service.GetAgtL1PromotionTargets(inputs); // you need to return the object here after getting
             }
@@ -207,7 +207,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("SaveAgtL1PromotionTargets")]
         public System.Net.Http.HttpResponseMessage SaveAgtL1PromotionTargets(AgentCompensationModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
             {
                 return Service.SaveAgtL1PromotionTargets(record);
@@ -219,7 +219,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("SaveAgtL1ContributionPromotionTargets")]
         public System.Net.Http.HttpResponseMessage SaveAgtL1ContributionPromotionTargets(AgentCompensationModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
             {
                 return Service.SaveAgtL1ContributionPromotionTargets(record);
@@ -242,7 +242,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
                 inputs.MODEL_ID = Convert.ToInt32(record.p2);
                 inputs.POLICY_ID = Convert.ToInt32(record.p3);
                 inputs.DESIGNATION_FROM = record.p4;
-                LorleTro.SanitizeObject(inputs);
+                Sanitizer.SanitizeObject(inputs);
                 //mapping manual objects
                 return Service.GetAgtL1ContributionPromotionTargets(inputs); // you need to return the object here after getting
             }
@@ -253,7 +253,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("DeleteAgtL1ContributionPromotionTargetsRecord")]
         public System.Net.Http.HttpResponseMessage DeleteAgtL1ContributionPromotionTargetsRecord(AgentCompensationModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
             {
                 return Service.DeleteAgtL1ContributionPromotionTargetsRecord(record);
@@ -276,7 +276,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
                 inputs.MODEL_ID = Convert.ToInt32(record.p2);
                 inputs.POLICY_ID = Convert.ToInt32(record.p3);
                 inputs.DESIGNATION_FROM = record.p4;
-                LorleTro.SanitizeObject(inputs);
+                Sanitizer.SanitizeObject(inputs);
                 //mapping manual objects
                 return Service.GetAgtL1PersistancyPromotionTargets(inputs); // you need to return the object here after getting
             }
@@ -287,7 +287,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("SaveAgtL1PersistancyPromotionTargets")]
         public System.Net.Http.HttpResponseMessage SaveAgtL1PersistancyPromotionTargets(AgentCompensationModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
             {
                 return Service.SaveAgtL1PersistancyPromotionTargets(record);
@@ -300,7 +300,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("DeleteAgtL1PersistencyPromotionTargetsRecord")]
         public System.Net.Http.HttpResponseMessage DeleteAgtL1PersistencyPromotionTargetsRecord(AgentCompensationModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
             {
                 return Service.DeleteAgtL1PersistencyPromotionTargetsRecord(record);
@@ -313,7 +313,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("SaveAgtL1SalaryValidation")]
         public System.Net.Http.HttpResponseMessage SaveAgtL1SalaryValidation(AgentCompensationModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
             {
                 return Service.SaveAgtL1SalaryValidation(record);
@@ -325,7 +325,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("DeleteAgtL1SalaryValidation")]
         public System.Net.Http.HttpResponseMessage DeleteAgtL1SalaryValidation(AgentCompensationModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
             {
                 return Service.DeleteAgtL1SalaryValidation(record);
@@ -338,7 +338,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("SaveAgtL1SalaryPersistancy")]
         public System.Net.Http.HttpResponseMessage SaveAgtL1SalaryPersistancy(AgentCompensationModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
             {
                 return Service.SaveAgtL1SalaryPersistancy(record);
@@ -350,7 +350,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("SaveAgtL1SalaryPersistancyNewJoin")]
         public System.Net.Http.HttpResponseMessage SaveAgtL1SalaryPersistancyNewJoin(AgentCompensationModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
             {
                 return Service.SaveAgtL1SalaryPersistancyNewJoin(record);
@@ -373,7 +373,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
                 inputs.MODEL_ID = Convert.ToInt32(record.p2);
                 inputs.POLICY_ID = Convert.ToInt32(record.p3);
 
-                LorleTro.SanitizeObject(inputs);
+                Sanitizer.SanitizeObject(inputs);
 
                 return Service.GetAgtL1SalaryValidation(inputs);
             }
@@ -396,7 +396,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
                 inputs.POLICY_ID = Convert.ToInt32(record.p3);
                 inputs.DESIGNATION_LEVEL = record.p4;
                 inputs.MASTER_RECORD_ID = Convert.ToInt32(record.p5);
-                LorleTro.SanitizeObject(inputs);
+                Sanitizer.SanitizeObject(inputs);
 
                 return Service.GetAgtL1SalaryPersistancy(inputs);
             }
@@ -408,7 +408,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("DeleteAgtL1SalaryPersistancy")]
         public System.Net.Http.HttpResponseMessage DeleteAgtL1SalaryPersistancy(AgentCompensationModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
             {
                 return Service.DeleteAgtL1SalaryPersistancy(record);
@@ -432,7 +432,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
                 inputs.POLICY_ID = Convert.ToInt32(record.p3);
                 inputs.DESIGNATION_LEVEL = record.p4;
                 inputs.MASTER_RECORD_ID = Convert.ToInt32(record.p5);
-                LorleTro.SanitizeObject(inputs);
+                Sanitizer.SanitizeObject(inputs);
 
                 return Service.GetAgtL1SalaryPersistancyNewJoin(inputs);
             }
@@ -442,7 +442,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("DeleteAgtL1SalaryPersistancyNewJoin")]
         public System.Net.Http.HttpResponseMessage DeleteAgtL1SalaryPersistancyNewJoin(AgentCompensationModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
             {
                 return Service.DeleteAgtL1SalaryPersistancyNewJoin(record);
@@ -466,7 +466,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
                 inputs.POLICY_ID = Convert.ToInt32(record.p3);
                 inputs.RECORD_TYPE = record.p4;
 
-                LorleTro.SanitizeObject(inputs);
+                Sanitizer.SanitizeObject(inputs);
 
                 return Service.GetAgtL2PromotionsTargets(inputs);
             }
@@ -477,7 +477,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("SaveAgtL2PromotionsTargets")]
         public System.Net.Http.HttpResponseMessage SaveAgtL2PromotionsTargets(AgentCompensationModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
             {
                 return Service.SaveAgtL2PromotionsTargets(record);
@@ -489,7 +489,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("DeleteAgtL2PromotionsTargetsRecord")]
         public System.Net.Http.HttpResponseMessage DeleteAgtL2PromotionsTargetsRecord(AgentCompensationModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
             {
                 return Service.DeleteAgtL2PromotionsTargetsRecord(record);
@@ -501,7 +501,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("SaveAgtL2PromotionsTargetsDetails")]
         public System.Net.Http.HttpResponseMessage SaveAgtL2PromotionsTargetsDetails(AgentCompensationModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
             {
                 return Service.SaveAgtL2PromotionsTargetsDetails(record);
@@ -524,7 +524,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
                 inputs.MODEL_ID = Convert.ToInt32(record.p2);
                 inputs.POLICY_ID = Convert.ToInt32(record.p3);
 
-                LorleTro.SanitizeObject(inputs);
+                Sanitizer.SanitizeObject(inputs);
 
                 return Service.GetAgtL2SalaryValidations(inputs);
             }
@@ -535,7 +535,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("SaveAgtL2SalaryValidations")]
         public System.Net.Http.HttpResponseMessage SaveAgtL2SalaryValidations(AgentCompensationModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
             {
                 return Service.SaveAgtL2SalaryValidations(record);
@@ -547,7 +547,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("SaveAgtL2SalaryValidationsDetails")]
         public System.Net.Http.HttpResponseMessage SaveAgtL2SalaryValidationsDetails(AgentCompensationModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
             {
                 return Service.SaveAgtL2SalaryValidationsDetails(record);
@@ -559,7 +559,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("DeleteAgtL2SalaryValidationTargets")]
         public System.Net.Http.HttpResponseMessage DeleteAgtL2SalaryValidationTargets(AgentCompensationModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
             {
                 return Service.DeleteAgtL2SalaryValidationTargets(record);
@@ -584,7 +584,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
                 inputs.DESIGNATION_ID = Convert.ToInt32(record.p4);
                 inputs.RECORD_TYPE = record.p5;
 
-                LorleTro.SanitizeObject(inputs);
+                Sanitizer.SanitizeObject(inputs);
 
                 return Service.GetAgtL2PromotionsTargetsDetails(inputs);
             }
@@ -595,7 +595,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("DeleteAgtL2PromotionsTargetDetails")]
         public System.Net.Http.HttpResponseMessage DeleteAgtL2PromotionsTargetDetails(AgentCompensationModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
             {
                 return Service.DeleteAgtL2PromotionsTargetDetails(record);
@@ -619,7 +619,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
                 inputs.POLICY_ID = Convert.ToInt32(record.p3);
                 inputs.HD_RECORD_ID = Convert.ToInt32(record.p4);
 
-                LorleTro.SanitizeObject(inputs);
+                Sanitizer.SanitizeObject(inputs);
 
                 return Service.GetAgtL2SalaryValidationDetail(inputs);
             }
@@ -630,7 +630,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("DeleteAgtL2SalaryValidationDetailTargets")]
         public System.Net.Http.HttpResponseMessage DeleteAgtL2SalaryValidationDetailTargets(AgentCompensationModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
             {
                 return Service.DeleteAgtL2SalaryValidationDetailTargets(record);
@@ -703,7 +703,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
                 inputs.ModelId = record.p2.ToInt32();
                 inputs.PolicyId = record.p3.ToInt32();
                 inputs.ImpactCategory = record.p4;
-                LorleTro.SanitizeObject(inputs);
+                Sanitizer.SanitizeObject(inputs);
                 //mapping manual objects
                 return Service.GetSalaryImpactRecord(inputs); // you need to return the object here after getting
             }
@@ -723,7 +723,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
                 inputs.ChannelId = record.p1.ToInt32();
                 inputs.ModelId = record.p2.ToInt32();
                 inputs.PolicyId = record.p3.ToInt32();
-                LorleTro.SanitizeObject(inputs);
+                Sanitizer.SanitizeObject(inputs);
                 //mapping manual objects
                 return Service.GetPersistencyBonusCriteriaRecord(inputs); // you need to return the object here after getting
             }
@@ -744,7 +744,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
                 inputs.ChannelId = Convert.ToInt32(record.p1);
                 inputs.ModelId = Convert.ToInt32(record.p2);
                 inputs.PolicyId = Convert.ToInt32(record.p3);
-                LorleTro.SanitizeObject(inputs);
+                Sanitizer.SanitizeObject(inputs);
                 //mapping manual objects
                 return Service.GetAgtL1ProductionBonus(inputs); // you need to return the object here after getting
             }
@@ -756,7 +756,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("SaveAgtL1ProductionBonus")]
         public System.Net.Http.HttpResponseMessage SaveAgtL1ProductionBonus(AgentCompensationModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
             {
                 return Service.SaveAgtL1ProductionBonus(record);
@@ -768,7 +768,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("DeleteAgtL1ProductionBonus")]
         public System.Net.Http.HttpResponseMessage DeleteAgtL1ProductionBonus(AgentCompensationModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
             {
                 return Service.DeleteAgtL1ProductionBonus(record);
@@ -789,7 +789,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
                 inputs.ChannelId = Convert.ToInt32(record.p1);
                 inputs.ModelId = Convert.ToInt32(record.p2);
                 inputs.PolicyId = Convert.ToInt32(record.p3);
-                LorleTro.SanitizeObject(inputs);
+                Sanitizer.SanitizeObject(inputs);
                 //mapping manual objects
                 return Service.GetAgtL1ProductionBonusCriteria(inputs); // you need to return the object here after getting
             }
@@ -800,7 +800,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("SaveAgtL1ProductionBonusCriteria")]
         public System.Net.Http.HttpResponseMessage SaveAgtL1ProductionBonusCriteria(AgentCompensationModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
             {
                 return Service.SaveAgtL1ProductionBonusCriteria(record);
@@ -812,7 +812,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("DeleteAgtL1ProductionBonusCriteria")]
         public System.Net.Http.HttpResponseMessage DeleteAgtL1ProductionBonusCriteria(AgentCompensationModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
             {
                 return Service.DeleteAgtL1ProductionBonusCriteria(record);
@@ -835,7 +835,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
                 inputs.ChannelId = record.p1.ToInt32();
                 inputs.ModelId = record.p2.ToInt32();
                 inputs.PolicyId = record.p3.ToInt32();
-                LorleTro.SanitizeObject(inputs);
+                Sanitizer.SanitizeObject(inputs);
                 //mapping manual objects
                 return Service.GetAgtLv1ProductivityBonusRecord(inputs); // you need to return the object here after getting
             }
@@ -858,7 +858,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
                 inputs.ChannelId = Convert.ToInt32(record.p1);
                 inputs.ModelId = Convert.ToInt32(record.p2);
                 inputs.PolicyId = Convert.ToInt32(record.p3);
-                LorleTro.SanitizeObject(inputs);
+                Sanitizer.SanitizeObject(inputs);
                 //mapping manual objects
                 return Service.GetAgtL2ProductionBonus(inputs); // you need to return the object here after getting
             }
@@ -868,7 +868,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("SaveAgtL2ProductionBonus")]
         public System.Net.Http.HttpResponseMessage SaveAgtL2ProductionBonus(AgentCompensationModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
             {
                 return Service.SaveAgtL2ProductionBonus(record);
@@ -880,7 +880,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("DeleteAgtL2ProductionBonus")]
         public System.Net.Http.HttpResponseMessage DeleteAgtL2ProductionBonus(AgentCompensationModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
             {
                 return Service.DeleteAgtL2ProductionBonus(record);
@@ -901,7 +901,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
                 inputs.ChannelId = Convert.ToInt32(record.p1);
                 inputs.ModelId = Convert.ToInt32(record.p2);
                 inputs.PolicyId = Convert.ToInt32(record.p3);
-                LorleTro.SanitizeObject(inputs);
+                Sanitizer.SanitizeObject(inputs);
                 //mapping manual objects
                 return Service.GetAgtL2ProductionBonusCriteria(inputs); // you need to return the object here after getting
             }
@@ -912,7 +912,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("SaveAgtL2ProductionBonusCriteria")]
         public System.Net.Http.HttpResponseMessage SaveAgtL2ProductionBonusCriteria(AgentCompensationModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
             {
                 return Service.SaveAgtL2ProductionBonusCriteria(record);
@@ -924,7 +924,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("DeleteAgtL2ProductionBonusCriteria")]
         public System.Net.Http.HttpResponseMessage DeleteAgtL2ProductionBonusCriteria(AgentCompensationModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
             {
                 return Service.DeleteAgtL2ProductionBonusCriteria(record);
@@ -936,7 +936,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("SaveAgtL2ParameterizedTarget")]
         public System.Net.Http.HttpResponseMessage SaveAgtL2ParameterizedTarget(AgentCompensationModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
             {
                 return Service.SaveAgtL2ParameterizedTarget(record);
@@ -948,7 +948,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("SaveAgtL2ParameterizedTargetCriteria")]
         public System.Net.Http.HttpResponseMessage SaveAgtL2ParameterizedTargetCriteria(AgentCompensationModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
             {
                 return Service.SaveAgtL2ParameterizedTargetCriteria(record);
@@ -960,7 +960,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("DeleteAgtL2ParameterizedTargetCriteria")]
         public System.Net.Http.HttpResponseMessage DeleteAgtL2ParameterizedTargetCriteria(AgentCompensationModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
             {
                 return Service.DeleteAgtL2ParameterizedTargetCriteria(record);
@@ -972,7 +972,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("DeleteAgtL2ParameterizedTarget")]
         public System.Net.Http.HttpResponseMessage DeleteAgtL2ParameterizedTarget(AgentCompensationModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
             {
                 return Service.DeleteAgtL2ParameterizedTarget(record);
@@ -993,7 +993,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
                 inputs.ModelId = Convert.ToInt32(record.p2);
                 inputs.PolicyId = Convert.ToInt32(record.p3);
 
-                LorleTro.SanitizeObject(inputs);
+                Sanitizer.SanitizeObject(inputs);
                 //mapping manual objects
                 return Service.GetAgtL2ParameterizedTargetCriteria(inputs); // you need to return the object here after getting
             }
@@ -1014,7 +1014,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
                 inputs.ChannelId = Convert.ToInt32(record.p1);
                 inputs.ModelId = Convert.ToInt32(record.p2);
                 inputs.PolicyId = Convert.ToInt32(record.p3);
-                LorleTro.SanitizeObject(inputs);
+                Sanitizer.SanitizeObject(inputs);
                 //mapping manual objects
                 return Service.GetAgtL2ParameterizedTarget(inputs); // you need to return the object here after getting
             }
@@ -1035,7 +1035,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
                 inputs.ChannelId = Convert.ToInt32(record.p1);
                 inputs.ModelId = Convert.ToInt32(record.p2);
                 inputs.PolicyId = Convert.ToInt32(record.p3);
-                LorleTro.SanitizeObject(inputs);
+                Sanitizer.SanitizeObject(inputs);
                 //mapping manual objects
                 return Service.GetGLAgentValidation(inputs); // you need to return the object here after getting
             }
@@ -1046,7 +1046,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("SaveGLAgentValidationTarget")]
         public System.Net.Http.HttpResponseMessage SaveGLAgentValidationTarget(AgentCompensationModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
             {
                 return Service.SaveGLAgentValidationTarget(record);
@@ -1057,7 +1057,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("InsertInAgentIndividualTargetAmount")]
         public System.Net.Http.HttpResponseMessage InsertInAgentIndividualTargetAmount(AgentCompensationModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
             {
                 return Service.InsertInAgentIndividualTargetAmount(record);
@@ -1069,7 +1069,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("DeleteGLAgentValidation")]
         public System.Net.Http.HttpResponseMessage DeleteGLAgentValidation(AgentCompensationModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
             {
                 return Service.DeleteGLAgentValidation(record);
@@ -1092,7 +1092,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
                 inputs.ModelId = Convert.ToInt32(record.p2);
                 inputs.PolicyId = Convert.ToInt32(record.p3);
                 inputs.DesignationId = Convert.ToInt32(record.p4);
-                LorleTro.SanitizeObject(inputs);
+                Sanitizer.SanitizeObject(inputs);
                 //mapping manual objects
                 return Service.GetAgentPersistencyAmount(inputs); // you need to return the object here after getting
             }
@@ -1112,7 +1112,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
                 inputs.ChannelId = Convert.ToInt32(record.p1);
                 inputs.ModelId = Convert.ToInt32(record.p2);
                 inputs.PolicyId = Convert.ToInt32(record.p3);
-                LorleTro.SanitizeObject(inputs);
+                Sanitizer.SanitizeObject(inputs);
                 //mapping manual objects
                 return Service.GetPartnerMapping(inputs); // you need to return the object here after getting
             }

@@ -76,7 +76,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         public HttpResponseMessage SaveChildRecords(CommonParamsDataModel model)
         {
 
-            LorleTro.SanitizeObject(model);
+            Sanitizer.SanitizeObject(model);
 
             var controller = new SelleVio.ControllerLogic(delegate
             {
@@ -127,7 +127,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         public HttpResponseMessage UpdateTerminationFlag(CommonParamsDataModel model)
         {
 
-            LorleTro.SanitizeObject(model);
+            Sanitizer.SanitizeObject(model);
 
             var controller = new SelleVio.ControllerLogic(delegate
             {
@@ -142,7 +142,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         public HttpResponseMessage UpdateAgentRecord(CommonParamsDataModel model)
         {
 
-            LorleTro.SanitizeObject(model);
+            Sanitizer.SanitizeObject(model);
 
             var controller = new SelleVio.ControllerLogic(delegate
             {
@@ -175,7 +175,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         public HttpResponseMessage UpdateHierarchyFlag(CommonParamsDataModel model)
         {
 
-            LorleTro.SanitizeObject(model);
+            Sanitizer.SanitizeObject(model);
 
             var controller = new SelleVio.ControllerLogic(delegate
             {
@@ -207,7 +207,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         public HttpResponseMessage DeleteDetailModel(CommonParamsDataModel model)
         {
 
-            LorleTro.SanitizeObject(model);
+            Sanitizer.SanitizeObject(model);
 
             var controller = new SelleVio.ControllerLogic(delegate
             {
@@ -239,7 +239,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         public HttpResponseMessage UpdateHierarchyHeader(CommonParamsDataModel model)
         {
 
-            LorleTro.SanitizeObject(model);
+            Sanitizer.SanitizeObject(model);
 
             var controller = new SelleVio.ControllerLogic(delegate
             {

@@ -22,7 +22,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [HttpPost]
         public HttpResponseMessage UpdateReinstateRecord(CommonParamsDataModel model)
         {
-            LorleTro.SanitizeObject(model);
+            Sanitizer.SanitizeObject(model);
 
             var action = new SelleVio.ControllerLogic(() =>
             {
@@ -49,7 +49,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [HttpPost]
         public HttpResponseMessage UpdateReinstateAgentRecord(CommonParamsDataModel model)
         {
-            LorleTro.SanitizeObject(model);
+            Sanitizer.SanitizeObject(model);
 
             var action = new SelleVio.ControllerLogic(() =>
             {
@@ -96,7 +96,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [HttpPost]
         public HttpResponseMessage SaveTerminatedChannelModel(ReinstateChannelModel model)
         {
-            LorleTro.SanitizeObject(model);
+            Sanitizer.SanitizeObject(model);
 
             var action = new SelleVio.ControllerLogic(() =>
             {
@@ -127,7 +127,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [HttpPost]
         public HttpResponseMessage DeleteReinstatedModelChannel(ReinstateChannelModel model)
         {
-            LorleTro.SanitizeObject(model);
+            Sanitizer.SanitizeObject(model);
 
             var action = new SelleVio.ControllerLogic(() =>
             {

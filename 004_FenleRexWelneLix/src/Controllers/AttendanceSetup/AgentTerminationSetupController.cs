@@ -81,7 +81,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [Route("DeleteTerminatedModelChannel")]
         public HttpResponseMessage DeleteFromProvisionalReceiptDetail(TerminatedChannelModel model)
         {
-            LorleTro.SanitizeObject(model);
+            Sanitizer.SanitizeObject(model);
             SelleVio.ControllerLogic controllerLogic = () =>
             {
                 string str;

@@ -91,7 +91,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [Route("UpdateTransferAgent")]
         public System.Net.Http.HttpResponseMessage UpdateTransferAgent(CommonParamsDataModel model)
         {
-            LorleTro.SanitizeObject(model);
+            Sanitizer.SanitizeObject(model);
             return RestApi.GetResponse(() =>
             {
                 return Service.UpdateTransferAgent(model);
@@ -103,7 +103,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [Route("UpdateAgentRecord")]
         public System.Net.Http.HttpResponseMessage UpdateAgentRecord(CommonParamsDataModel model)
         {
-            LorleTro.SanitizeObject(model);
+            Sanitizer.SanitizeObject(model);
             return RestApi.GetResponse(() =>
             {
                 return Service.UpdateAgentRecord(model);
@@ -115,7 +115,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [Route("UpdateTransferFlag")]
         public System.Net.Http.HttpResponseMessage UpdateTransferFlag(CommonParamsDataModel model)
         {
-            LorleTro.SanitizeObject(model);
+            Sanitizer.SanitizeObject(model);
             return RestApi.GetResponse(() =>
             {
                 return Service.UpdateTransferFlag(model);
@@ -127,7 +127,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [Route("UpdateTransferRecord")]
         public System.Net.Http.HttpResponseMessage UpdateTransferRecord(AgentTransferModel model)
         {
-            LorleTro.SanitizeObject(model);
+            Sanitizer.SanitizeObject(model);
             return RestApi.GetResponse(() =>
             {
                 return Service.UpdateTransferRecord(model);
@@ -139,7 +139,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [Route("PostPendingDocument")]
         public System.Net.Http.HttpResponseMessage PostPendingDocument(CommonParamsDataModel model)
         {
-            LorleTro.SanitizeObject(model);
+            Sanitizer.SanitizeObject(model);
             return RestApi.GetResponse(() =>
             {
                 return Service.PostPendingDocument(model);
@@ -178,7 +178,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [Route("DeleteTransferDocument")]
         public System.Net.Http.HttpResponseMessage DeleteTransferDocument(AgentTransferModel model)
         {
-            LorleTro.SanitizeObject(model);
+            Sanitizer.SanitizeObject(model);
             return RestApi.GetResponse(() =>
             {
                 return Service.DeleteTransferDocument(model);
@@ -245,7 +245,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [Route("UpdateGLTransferAgent")]
         public System.Net.Http.HttpResponseMessage UpdateGLTransferAgent(AgentTransferDocDetailGLModel[] model)
         {
-            LorleTro.SanitizeObject(model);
+            Sanitizer.SanitizeObject(model);
             return RestApi.GetResponse(() =>
             {
                 return Service.UpdateGLTransferAgent(model);
@@ -270,7 +270,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [Route("DeleteTransferGLDocument")]
         public System.Net.Http.HttpResponseMessage DeleteTransferGLDocument(AgentTransferDocDetailGLModel model)
         {
-            LorleTro.SanitizeObject(model);
+            Sanitizer.SanitizeObject(model);
             return RestApi.GetResponse(() =>
             {
                 return Service.DeleteTransferGLDocument(model);

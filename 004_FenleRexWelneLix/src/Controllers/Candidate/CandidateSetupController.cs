@@ -227,7 +227,7 @@ namespace FenleRex.WelneLix.Controllers.Candidate
                     IsJobSelected = PostModel.p10 == "Y" ? true : false,
                     JobId = Convert.ToInt32(PostModel.p11)
                 };
-                LorleTro.SanitizeObject(model);
+                Sanitizer.SanitizeObject(model);
 
                 return Service.GetGridData(model);
             });
@@ -264,7 +264,7 @@ namespace FenleRex.WelneLix.Controllers.Candidate
                     IsVoucherDateSelected = PostModel.p8 == "Y" ? true : false,
                     IsJobSelected = PostModel.p9 == "Y" ? true : false,
                 };
-                LorleTro.SanitizeObject(model);
+                Sanitizer.SanitizeObject(model);
 
                 return Service.GetScreeningGrid(model);
             });
@@ -363,7 +363,7 @@ namespace FenleRex.WelneLix.Controllers.Candidate
                     IsCandidateSelected = Convert.ToBoolean(PostModel.p10),
                     IsJobSelected = Convert.ToBoolean(PostModel.p11),
                 };
-                LorleTro.SanitizeObject(model);
+                Sanitizer.SanitizeObject(model);
                 return Service.GetExportToExcelData(model);
             });
 

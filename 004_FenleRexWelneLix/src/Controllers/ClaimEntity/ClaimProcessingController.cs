@@ -194,7 +194,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
                 model.AppId = Convert.ToInt32(record.p1);
                 model.BranchId = Convert.ToInt32(record.p2);
                 model.SubProductCode = Convert.ToInt32(record.p3);
-                LorleTro.SanitizeObject(model);
+                Sanitizer.SanitizeObject(model);
                 return service.GetClaimProcessingNo(model);
             });
             return RestApi.GetResponse(RequestLogic);
@@ -211,7 +211,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
                 model.AppId = Convert.ToInt32(record.p1);
                 model.BranchId = Convert.ToInt32(record.p2);
                 model.SubProductCode = Convert.ToInt32(record.p3);
-                LorleTro.SanitizeObject(model);
+                Sanitizer.SanitizeObject(model);
                 return service.GetFilterPolicyNoForClaimProcessing(model);
             });
             return RestApi.GetResponse(RequestLogic);
@@ -228,7 +228,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
                 model.AppId = Convert.ToInt32(record.p1);
                 model.BranchId = Convert.ToInt32(record.p2);
                 model.SubProductCode = Convert.ToInt32(record.p3);
-                LorleTro.SanitizeObject(model);
+                Sanitizer.SanitizeObject(model);
                 return service.GetFilterPolicyHolderForClaimProcessing(model);
             });
             return RestApi.GetResponse(RequestLogic);

@@ -65,7 +65,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
                 model.BranchId = Convert.ToInt32(record.p2);
                 model.SubProductCode = Convert.ToInt32(record.p3);
 
-                LorleTro.SanitizeObject(model);
+                Sanitizer.SanitizeObject(model);
 
                 return claimRegistrationService.GetClaimRegNo(model);
             };
@@ -86,7 +86,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
                 model.BranchId = Convert.ToInt32(record.p2);
                 model.SubProductCode = Convert.ToInt32(record.p3);
 
-                LorleTro.SanitizeObject(model);
+                Sanitizer.SanitizeObject(model);
                 return claimRegistrationService.GetFilterPolicyNoForClaimRegistration(model);
             };
             return RestApi.GetResponse(ctrlLogic);
@@ -106,7 +106,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
                 model.BranchId = Convert.ToInt32(record.p2);
                 model.SubProductCode = Convert.ToInt32(record.p3);
 
-                LorleTro.SanitizeObject(model);
+                Sanitizer.SanitizeObject(model);
 
                 return claimRegistrationService.GetFilterPolicyHolderForClaimRegistration(model);
             };

@@ -32,7 +32,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
                 // Sanitising runs inside the delegate, before the save, so the header is cleaned
                 // in place before it reaches the service. The other actions that take a full
                 // header skip this step.
-                DordaTia.Utils.LorleTro.SanitizeObject(model);
+                DordaTia.Utils.Sanitizer.SanitizeObject(model);
                 return _BulkPosService.SaveHeader(model);
             });
             return RestApi.GetResponse(logic);

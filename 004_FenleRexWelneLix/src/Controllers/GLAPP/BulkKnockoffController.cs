@@ -55,7 +55,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
                 model.SubledgerAccountName = p11;
                 // Sanitising comes after the model is filled, so it acts on the values the service
                 // will actually use.
-                LorleTro.SanitizeObject(model);
+                Sanitizer.SanitizeObject(model);
 
                 return Service.GetKnockoffPaymentLookUp(model);
             });
@@ -89,7 +89,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
                 model.AdviceNumber = record.p11;
                 model.AdviceType = record.p12;
                 model.BatchNumber = record.p13;
-                LorleTro.SanitizeObject(model);
+                Sanitizer.SanitizeObject(model);
 
                 return Service.GetAdviceData(model);
             });
@@ -107,7 +107,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
             {
                 // The bound body is sanitised in place, inside the delegate, so that a failure
                 // here is reported through the same handler as a failure in the service call.
-                LorleTro.SanitizeObject(model);
+                Sanitizer.SanitizeObject(model);
                 return Service.SaveBulkKnockOff(model);
             });
 
@@ -127,7 +127,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
                 // Here p1 carries the knockoff id, not the branch as it does in the lookup
                 // endpoints. A missing p1 gives id 0.
                 model.KnockOffId = Convert.ToInt32(record.p1);
-                LorleTro.SanitizeObject(model);
+                Sanitizer.SanitizeObject(model);
 
                 return Service.GetKnockOffDetailRecordById(model);
             });
@@ -151,7 +151,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
                 // The knockoff id is read from p3 and p2 is skipped. Clients must send the id in
                 // that position, or it is taken as 0.
                 model.KnockOffId = Convert.ToInt32(record.p3);
-                LorleTro.SanitizeObject(model);
+                Sanitizer.SanitizeObject(model);
 
                 return Service.GetBulkKnockOffHeader(model);
             });
@@ -233,7 +233,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
                 model.VoucherRefNo = PostModel.p25;
                 model.IsBatchNumberSelected = PostModel.p26 == "Y";
                 model.BatchNumber = PostModel.p27;
-                LorleTro.SanitizeObject(model);
+                Sanitizer.SanitizeObject(model);
 
                 return Service.GetLookUp(model);
             });
@@ -248,7 +248,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         {
             var controllerLogic = new SelleVio.ControllerLogic(() =>
             {
-                LorleTro.SanitizeObject(model);
+                Sanitizer.SanitizeObject(model);
                 Service.UpdateRecord(model);
                 // The update returns no value, so the client gets this fixed text once it finishes
                 // without throwing.
@@ -269,7 +269,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
                 BulkKnockOffModel model = new BulkKnockOffModel();
                 model.OrgId = Convert.ToInt32(record.o);
                 model.KnockOffId = Convert.ToInt32(record.p1);
-                LorleTro.SanitizeObject(model);
+                Sanitizer.SanitizeObject(model);
 
 
                 return Service.GetKnockOffSummary(model);
@@ -291,7 +291,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
                 // p1 is passed on as text, with no conversion, so any string reaches the service
                 // as the advice payment type.
                 model.AdvicePaymentType = record.p1;
-                LorleTro.SanitizeObject(model);
+                Sanitizer.SanitizeObject(model);
 
 
                 return Service.GetVoucherRefNoByAdvType(model);
@@ -311,7 +311,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
                 BulkKnockOffModel model = new BulkKnockOffModel();
                 model.OrgId = Convert.ToInt32(record.o);
                 model.KnockOffId = Convert.ToInt32(record.p1);
-                LorleTro.SanitizeObject(model);
+                Sanitizer.SanitizeObject(model);
 
 
                 // The result of the check is returned to the client rather than enforced here.
@@ -346,7 +346,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         {
             var controllerLogic = new SelleVio.ControllerLogic(() =>
             {
-                LorleTro.SanitizeObject(model);
+                Sanitizer.SanitizeObject(model);
                 // The cancel call returns nothing. The confirmation text is sent only if it
                 // completes without an exception.
                 Service.CancelKnockOff(model);
@@ -363,7 +363,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         {
             var controllerLogic = new SelleVio.ControllerLogic(() =>
             {
-                LorleTro.SanitizeObject(model);
+                Sanitizer.SanitizeObject(model);
 
                 // Verification and unlocking are checked separately, so one request can both
                 // change verification and unlock. Verification is always applied first.
@@ -410,7 +410,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         {
             // Sanitising runs before the delegate is built, outside the handler wrapper, and is
             // not repeated inside it.
-            LorleTro.SanitizeObject(model);
+            Sanitizer.SanitizeObject(model);
             var controllerLogic = new SelleVio.ControllerLogic(() =>
             {
                 Service.PostRecord(model);
@@ -430,7 +430,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
                 // because sanitising only runs once both are set.
                 model.AdvicePaymentType = record.p1;
                 model.OrgId = Convert.ToInt32(record.o);
-                LorleTro.SanitizeObject(model);
+                Sanitizer.SanitizeObject(model);
                 return Service.GetAdviceType(model);
             });
 
@@ -445,7 +445,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
 
             var controllerLogic = new SelleVio.ControllerLogic(() =>
             {
-                LorleTro.SanitizeObject(model);
+                Sanitizer.SanitizeObject(model);
                 Service.UpdateHeader(model);
 
                 return "Record has been updated";
@@ -462,7 +462,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
             // The base DTO is sanitised in place and passed on unchanged, with no field mapping.
             var controllerLogic = new SelleVio.ControllerLogic(() =>
             {
-                LorleTro.SanitizeObject(model);
+                Sanitizer.SanitizeObject(model);
                 return Service.GetBatchNumber(model);
             });
 

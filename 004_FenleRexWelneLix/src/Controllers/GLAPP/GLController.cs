@@ -20,7 +20,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("SaveHeader")]
         public HttpResponseMessage UpdateLockVerify(VoucherHeaderModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic debit = () =>
             {
                 Service.SaveVouhcerHeader(record);
@@ -34,7 +34,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("VerifySumDebitAndCreditOfAdvice")]
         public HttpResponseMessage VerifySumDebitAndCreditOfAdvice(AdviceHeaderModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic debit = () =>
             {
                 return Service.VerifySumDebitAndCreditOfAdvice(record);
@@ -47,7 +47,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("UpdateHeaderVerify")]
         public HttpResponseMessage UpdateHeaderVerify(VoucherHeaderModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic debit = () =>
             {
                 Service.UpdateVoucherVerifyStatus(record);
@@ -61,7 +61,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("BulkUpdateHeaderVerify")]
         public HttpResponseMessage BulkUpdateHeaderVerify(VoucherHeaderModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic debit = () =>
             {
                 Service.BulkUpdateHeaderVerify(record);
@@ -75,7 +75,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("CopyAndInsertAdviceDetail")]
         public HttpResponseMessage CopyAndInsertAdviceDetail(AdviceDetailModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic debit = () =>
             {
                 Service.CopyAndInsertAdviceDetail(record);
@@ -89,7 +89,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("CopyAndInsertAdviceSubLedger")]
         public HttpResponseMessage CopyAndInsertAdviceSubLedger(AdviceDetailModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic debit = () =>
             {
                 Service.CopyAndInsertAdviceSubLedger(record);
@@ -117,7 +117,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("DeletePeriods")]
         public HttpResponseMessage DeletePeriods(PeriodSetupDataModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic debit = () =>
             {
                 string message = "Periods for fiscal year deleted";
@@ -132,7 +132,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("ReverseVoucher")]
         public HttpResponseMessage ReverseVoucher(VoucherHeaderModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic debit = () =>
             {
                 var revHeader = Service.ReverseVouhcerHeader(record);
@@ -155,7 +155,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("ReverseReceiptBulk")]
         public HttpResponseMessage ReverseReceiptBulk(VoucherHeaderModel[] record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic debit = () =>
             {
                 var revHeader = Service.ReverseReceiptBulk(record);
@@ -177,7 +177,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("UpdateHeaderApproval")]
         public HttpResponseMessage UpdateHeaderApproval(VoucherHeaderModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic debit = () =>
             {
                 string msg = "Voucher Approved successfully";
@@ -198,7 +198,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("BulksUpdateHeaderApproval")]
         public HttpResponseMessage BulksUpdateHeaderApproval(VoucherHeaderModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic debit = () =>
             {
                 string msg = "Advice Approved successfully";
@@ -218,7 +218,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("UpdateHeaderCancel")]
         public HttpResponseMessage UpdateHeaderCancel(VoucherHeaderModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic debit = () =>
             {
                 Service.UpdateVoucherCancelSatus(record);
@@ -233,7 +233,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("UpdateVoucherHeader")]
         public HttpResponseMessage UpdateHeader(VoucherHeaderModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic debit = () =>
             {
                 Service.UpdateVouhcerHeader(record);
@@ -247,7 +247,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("DeleteeVoucherHeader")]
         public HttpResponseMessage DeleteeVoucherHeader(VoucherHeaderModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic debit = () =>
             {
                 Service.DeleteVoucherHeader(record);
@@ -263,7 +263,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("UpdateVoucherDetail")]
         public HttpResponseMessage UpdateVoucherDetail(VoucherDetailModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
 
             SelleVio.ControllerLogic debit = () =>
             {
@@ -278,7 +278,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("DeleteVoucherDetail")]
         public HttpResponseMessage DeleteVoucherDetail(VoucherDetailModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic debit = () =>
             {
                 Service.DeleteVoucheretail(record);
@@ -319,7 +319,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("CheckAdvicesInDetail")]
         public HttpResponseMessage CheckAdvicesInDetail(AdviceHeaderModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic debit = () =>
             {
                 var revHeader = Service.CheckAdvicesInDetail(record);
@@ -335,7 +335,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("ReverseReceiptAdviceBulk")]
         public HttpResponseMessage ReverseReceiptAdviceBulk(AdviceHeaderModel[] record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic debit = () =>
             {
                 var revHeader = Service.ReverseReceiptAdviceBulk(record);
@@ -350,7 +350,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("CheckSelectedAdvice")]
         public HttpResponseMessage CheckSelectedAdvice(AdviceHeaderModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic debit = () =>
             {
                 Service.CheckSelectedAdvice(record);

@@ -75,7 +75,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
 
                 };
 
-                LorleTro.SanitizeObject(requestModel);
+                Sanitizer.SanitizeObject(requestModel);
                 return Service.GetLookUp(requestModel);
 
             };
@@ -109,7 +109,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
 
                 };
 
-                LorleTro.SanitizeObject(requestModel);
+                Sanitizer.SanitizeObject(requestModel);
                 return Service.GetAdviceData(requestModel);
 
             };
@@ -124,7 +124,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("CopyAndInsertKnockOffPaymentDetail")]
         public HttpResponseMessage CopyAndInsertKnockOffPaymentDetail(KnockOffPaymentTaxDataModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic Logic = delegate ()
             {
                 Service.CopyAndInsertKnockOffPaymentBankDetail(record);
@@ -141,7 +141,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("CopyAndInsertKnockOffPaymentAdjustDetail")]
         public HttpResponseMessage CopyAndInsertKnockOffPaymentAdjustDetail(KnockOffPaymentTaxDataModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic Logic = delegate ()
             {
                 Service.CopyAndInsertKnockOffPaymentAdjustDetail(record);
@@ -157,7 +157,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("CheckDebitCreditMatch")]
         public HttpResponseMessage CheckDebitCreditMatch(KnockOffHeaderDataModel model)
         {
-            LorleTro.SanitizeObject(model);
+            Sanitizer.SanitizeObject(model);
             SelleVio.ControllerLogic Logic = delegate ()
             {
                 Service.CheckDebitCreditMatch(model);
@@ -175,7 +175,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("UnLockRecord")]
         public HttpResponseMessage UnLockRecord(KnockOffHeaderDataModel model)
         {
-            LorleTro.SanitizeObject(model);
+            Sanitizer.SanitizeObject(model);
             SelleVio.ControllerLogic Logic = delegate ()
             {
                 Service.UnLockRecord(model);
@@ -190,7 +190,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("ReverseAutoVoucher")]
         public HttpResponseMessage ReverseAutoVoucher(KnockOffHeaderDataModel model)
         {
-            LorleTro.SanitizeObject(model);
+            Sanitizer.SanitizeObject(model);
             SelleVio.ControllerLogic Logic = delegate ()
             {
                 return Service.ReverseAutoVoucher(model);
@@ -207,7 +207,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("PostRecord")]
         public HttpResponseMessage KnockOffPost(KnockOffHeaderDataModel model)
         {
-            LorleTro.SanitizeObject(model);
+            Sanitizer.SanitizeObject(model);
             SelleVio.ControllerLogic Logic = delegate ()
             {
                 VoucherHeaderModel UpdateModel = null;
@@ -224,7 +224,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("CancelRecord")]
         public HttpResponseMessage CancelRecord(KnockOffHeaderDataModel model)
         {
-            LorleTro.SanitizeObject(model);
+            Sanitizer.SanitizeObject(model);
             SelleVio.ControllerLogic Logic = delegate ()
             {
                 Service.CancelRecord(model);
@@ -241,7 +241,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("UnVerifyRecord")]
         public HttpResponseMessage UnVerify(KnockOffHeaderDataModel model)
         {
-            LorleTro.SanitizeObject(model);
+            Sanitizer.SanitizeObject(model);
             SelleVio.ControllerLogic Logic = delegate ()
             {
                 Service.UnVerifyRecord(model);
@@ -257,7 +257,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("VerifyRecord")]
         public HttpResponseMessage VerifyRecord(KnockOffHeaderDataModel model)
         {
-            LorleTro.SanitizeObject(model);
+            Sanitizer.SanitizeObject(model);
             SelleVio.ControllerLogic Logic = delegate ()
             {
                 Service.VerifyRecord(model);
@@ -273,7 +273,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("SaveDetail")]
         public HttpResponseMessage SaveDetail(KnockOffHeaderDataModel model)
         {
-            LorleTro.SanitizeObject(model);
+            Sanitizer.SanitizeObject(model);
             SelleVio.ControllerLogic Logic = delegate ()
             {
 
@@ -293,7 +293,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("DeleteDetail")]
         public HttpResponseMessage DeleteDetail(KnockOffHeaderDataModel model)
         {
-            LorleTro.SanitizeObject(model);
+            Sanitizer.SanitizeObject(model);
             SelleVio.ControllerLogic Logic = delegate ()
             {
                 Service.DeleteDetail(model);
@@ -308,7 +308,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("UpdateDetail")]
         public HttpResponseMessage UpdateDetail(KnockOffHeaderDataModel model)
         {
-            LorleTro.SanitizeObject(model);
+            Sanitizer.SanitizeObject(model);
             SelleVio.ControllerLogic Logic = delegate ()
             {
                 Service.UpdateDetail(model);

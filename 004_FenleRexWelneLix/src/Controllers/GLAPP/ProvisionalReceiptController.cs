@@ -17,7 +17,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("api/ProvisionalReceipt/ClearReceipt")]
         public HttpResponseMessage UpdateDocHeaderT(ProvisionalReceiptHeaderModel model)
         {
-            LorleTro.SanitizeObject(model);
+            Sanitizer.SanitizeObject(model);
             SelleVio.ControllerLogic fn = () => {
                
                     service.ClearReceipt(model);
@@ -32,7 +32,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("api/ProvisionalReceipt/UpdateProvisonalReceiptDetail")]
         public HttpResponseMessage UpdateProvisonalReceiptDetail(ProvisionalReceiptHeaderModel model)
         {
-            LorleTro.SanitizeObject(model); SelleVio.ControllerLogic fn = () => {
+            Sanitizer.SanitizeObject(model); SelleVio.ControllerLogic fn = () => {
                
                
                     service.UpdateProvisonalReceiptDetail(model);
@@ -45,7 +45,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("api/ProvisionalReceipt/DeleteFromProvisionalReceiptDetail")]
         public HttpResponseMessage DeleteFromProvisionalReceiptDetail(ProvisionalReceiptHeaderModel model)
         {
-            LorleTro.SanitizeObject(model);
+            Sanitizer.SanitizeObject(model);
             SelleVio.ControllerLogic fn = () => {
                
                     service.DeleteFromProvisionalReceiptDetail(model);
@@ -58,7 +58,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("api/ProvisionalReceipt/SaveProvisonalReceiptDetail")]
         public HttpResponseMessage SaveProvisonalReceiptDetail(ProvisionalReceiptHeaderModel model)
         {
-            LorleTro.SanitizeObject(model);
+            Sanitizer.SanitizeObject(model);
             SelleVio.ControllerLogic fn = () => {
                
                     service.SaveProvisonalReceiptDetail(model);
@@ -71,7 +71,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("api/ProvisionalReceipt/UnLockedPrvisionalReceipt")]
         public HttpResponseMessage UnLockedPrvisionalReceipt(ProvisionalReceiptHeaderModel model)
         {
-            LorleTro.SanitizeObject(model);
+            Sanitizer.SanitizeObject(model);
             SelleVio.ControllerLogic fn = () => {
                
                     service.UnLockedPrvisionalReceipt(model);

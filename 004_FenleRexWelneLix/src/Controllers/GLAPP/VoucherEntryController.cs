@@ -31,7 +31,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("GetVoucherHeaders")]
         public HttpResponseMessage GetVoucherHeaders(CommonParamsOrgDTO post_data)
         {
-            LorleTro.SanitizeObject(post_data);
+            Sanitizer.SanitizeObject(post_data);
             SelleVio.ControllerLogic controller = () =>
             {
                 CommonParamsDataModel datamodel = new CommonParamsDataModel();
@@ -48,7 +48,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("GetVoucherDetail")]
         public HttpResponseMessage GetVoucherDetail(CommonParamsDataModelForPost post_data)
         {
-            LorleTro.SanitizeObject(post_data);
+            Sanitizer.SanitizeObject(post_data);
             SelleVio.ControllerLogic controller = () =>
             {
                 CommonParamsDataModel datamodel = new CommonParamsDataModel();
@@ -65,7 +65,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("GetVoucherSubDetail")]
         public HttpResponseMessage GetVoucherSubDetail(CommonParamsDataModelForPost post_data)
         {
-            LorleTro.SanitizeObject(post_data);
+            Sanitizer.SanitizeObject(post_data);
             SelleVio.ControllerLogic controller = () =>
             {
                 CommonParamsDataModel datamodel = new CommonParamsDataModel();
@@ -83,7 +83,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("GetOtherAttachmentFiling")]
         public HttpResponseMessage GetOtherAttachmentFiling(CommonParamsDataModelForPost post_data)
         {
-            LorleTro.SanitizeObject(post_data);
+            Sanitizer.SanitizeObject(post_data);
             SelleVio.ControllerLogic controller = () =>
             {
                 CommonParamsDataModel datamodel = new CommonParamsDataModel();
@@ -223,7 +223,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("SaveDimensions")]
         public HttpResponseMessage SaveDimensions(VoucherDetailModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controller = () =>
             {
                 Service.SaveDimensions(record);
@@ -236,7 +236,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("SaveVoucherDetail")]
         public HttpResponseMessage SaveVoucherDetail(VoucherDetailModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controller = () =>
             {
                 Service.SaveVOouhcerDetail(record);
@@ -250,7 +250,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("VerifySumDebitAndCredit")]
         public HttpResponseMessage VerifySumDebitAndCredit(VoucherHeaderModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controller = () =>
             {
                 return Service.VerifySumDebitAndCredit(record);
@@ -265,7 +265,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("CopyAndInsertVoucherDetail")]
         public HttpResponseMessage CopyAndInsertVoucherDetail(VoucherDetailModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controller = () =>
             {
                 Service.CopyAndInsertVoucherDetail(record);
@@ -278,7 +278,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("CopyAndInsertVoucherSubLedger")]
         public HttpResponseMessage CopyAndInsertVoucherSubLedger(VoucherDetailModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controller = () =>
             {
                 Service.CopyAndInsertVoucherSubLedger(record);
@@ -291,7 +291,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("ExcludeVoucher")]
         public HttpResponseMessage ExcludeVoucher(VoucherHeaderModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controller = () =>
             {
                 Service.ExcludeVoucher(record);
@@ -394,7 +394,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("AddVoucherDetail")]
         public HttpResponseMessage AddVoucherDetail(VoucherDetailModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controller = () =>
             {
                 return Service.AddVoucherDetail(record);
@@ -425,7 +425,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("DeleteVoucherDetail")]
         public HttpResponseMessage DeleteVoucherDetail(VoucherDetailModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controller = () =>
             {
                 return Service.DeleteVoucherDetail(record);
@@ -438,7 +438,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("DeleteSelectedVoucherDetail")]
         public HttpResponseMessage DeleteSelectedVoucherDetail(VoucherDetailModel[] record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controller = () =>
             {
                 return Service.DeleteSelectedVoucherDetail(record);
@@ -450,7 +450,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("GetVoucherTypeData")]
         public HttpResponseMessage GetVoucherTypeData(CommonParamsOrgDTO record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controller = () =>
             {
                 var datamodel = new CommonParamsDataModel();

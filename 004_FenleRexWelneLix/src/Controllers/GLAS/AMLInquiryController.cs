@@ -35,7 +35,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
                 model.OrgId = Convert.ToInt32(PostModel.o);
                 model.CNIC = PostModel.p1;
 
-                LorleTro.SanitizeObject(model);
+                Sanitizer.SanitizeObject(model);
                 return Service.GetLookUp(model);
             };
 

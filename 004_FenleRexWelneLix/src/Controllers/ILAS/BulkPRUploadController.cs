@@ -28,7 +28,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
             // cleaned values, not the posted ones.
             SelleVio.ControllerLogic objControllerLogic = new SelleVio.ControllerLogic(delegate ()
             {
-                LorleTro.SanitizeObject(model);
+                Sanitizer.SanitizeObject(model);
                 return _BulkPRService.SaveHeader(model);
             });
 

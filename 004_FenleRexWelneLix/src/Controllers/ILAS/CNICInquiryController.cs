@@ -101,7 +101,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
 
                 // Sanitizing runs on the built request model after decoding, so it sees the values
                 // the service will use.
-                LorleTro.SanitizeObject(ReqModel);
+                Sanitizer.SanitizeObject(ReqModel);
 
                 return service.GetLookUp(ReqModel);
             });

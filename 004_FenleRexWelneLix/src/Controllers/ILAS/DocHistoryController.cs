@@ -49,7 +49,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                 Params.AlterationType = record.p15;
                 // Sanitizing runs after every field is assigned, so fields set later would skip
                 // it.
-                LorleTro.SanitizeObject(Params);
+                Sanitizer.SanitizeObject(Params);
                 return Service.GetSupervisorApprovalHistory(Params);
             };
             return RestApi.GetResponse(controllerLogic);
@@ -78,7 +78,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                     EndorsementNo = record.p10,
                     ApplicationId = record.p11
                 };
-                LorleTro.SanitizeObject(Params);
+                Sanitizer.SanitizeObject(Params);
                 return Service.GetDayEndProcessLog(Params);
             };
             return RestApi.GetResponse(controllerLogic);
@@ -92,7 +92,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
             SelleVio.ControllerLogic controllerLogic = () =>
             {
                 // The renewal DTO goes through as posted and is sanitized in place.
-                LorleTro.SanitizeObject(record);
+                Sanitizer.SanitizeObject(record);
                 return Service.GetDayEndProcessLogRenewal(record);
             };
             return RestApi.GetResponse(controllerLogic);
@@ -120,7 +120,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                     EndorsementNo = record.p10,
                     ApplicationId = record.p11
                 };
-                LorleTro.SanitizeObject(Params);
+                Sanitizer.SanitizeObject(Params);
                 return Service.GetStatusHistory(Params);
             };
             return RestApi.GetResponse(controllerLogic);
@@ -148,7 +148,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                     EndorsementNo = record.p10,
                     ApplicationId = record.p11
                 };
-                LorleTro.SanitizeObject(Params);
+                Sanitizer.SanitizeObject(Params);
                 return Service.GetFundHistory(Params);
             };
             return RestApi.GetResponse(controllerLogic);
@@ -178,7 +178,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                     EndorsementNo = "0",
                     ApplicationId = record.p11
                 };
-                LorleTro.SanitizeObject(Params);
+                Sanitizer.SanitizeObject(Params);
                 return Service.GetFaceValueHistory(Params);
             };
             return RestApi.GetResponse(controllerLogic);
@@ -197,7 +197,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                     OrgId = Convert.ToInt32(record.o),
                     MasterRefNo = record.p1
                 };
-                LorleTro.SanitizeObject(Params);
+                Sanitizer.SanitizeObject(Params);
                 return Service.GetGainLossHistory(Params);
             };
             return RestApi.GetResponse(controllerLogic);

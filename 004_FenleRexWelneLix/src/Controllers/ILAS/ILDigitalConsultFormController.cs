@@ -21,7 +21,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetCheckListQuestion")]
         public HttpResponseMessage GetCheckListQuestion(CommonParamsOrgDTO record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             ControllerLogic operation = () => {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -37,7 +37,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("SaveConsentHeader")]
         public HttpResponseMessage SaveConsentHeader(DigitalConsentModel model)
         {
-            LorleTro.SanitizeObject(model);
+            Sanitizer.SanitizeObject(model);
             ControllerLogic operation = () => {
                 return Service.SaveConsentHeader(model);
             };
@@ -48,7 +48,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetConsentHeader")]
         public HttpResponseMessage GetConsentHeader(CommonParamsOrgDTO record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             ControllerLogic operation = () => {
 
                 DigitalConsentModel model = new DigitalConsentModel();
@@ -64,7 +64,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("SentConsentOTP")]
         public HttpResponseMessage SentConsentOTP(CommonParamsOrgDTO record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             ControllerLogic operation = () => {
 
                 DigitalConsentModel model = new DigitalConsentModel();

@@ -44,7 +44,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                 model.DocNo = PostModel.p4;
                 model.CNIC = PostModel.p5;
 
-                LorleTro.SanitizeObject(model);
+                Sanitizer.SanitizeObject(model);
 
                 return Service.GetLookUp(model);
             };

@@ -23,7 +23,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
             {
                 PostModel.AsAtDate = SelleVio.GetDecodedValue(PostModel.AsAtDate);
 
-                LorleTro.SanitizeObject(PostModel);
+                Sanitizer.SanitizeObject(PostModel);
 
                 return Service.GetLookUp(PostModel);
             };
@@ -39,7 +39,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
             {
                 PostModel.AsAtDate = SelleVio.GetDecodedValue(PostModel.AsAtDate);
 
-                LorleTro.SanitizeObject(PostModel);
+                Sanitizer.SanitizeObject(PostModel);
 
                 Service.SendLetters(PostModel, true);
 

@@ -21,7 +21,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
             {
                 model.AsONDate = SelleVio.GetDecodedValue(model.AsONDate);
 
-                LorleTro.SanitizeObject(model);
+                Sanitizer.SanitizeObject(model);
 
                 return Service.GetLookUp(model,null);
             };
@@ -37,7 +37,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
             {
                 PostModel.AsONDate = SelleVio.GetDecodedValue(PostModel.AsONDate);
 
-                LorleTro.SanitizeObject(PostModel);
+                Sanitizer.SanitizeObject(PostModel);
 
                 Service.SendLetters(PostModel, true);
 

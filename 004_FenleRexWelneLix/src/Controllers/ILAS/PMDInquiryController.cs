@@ -48,7 +48,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                 Model.ToDate = record.p23;
                 Model.MasterRefNo = record.p24;
 
-                LorleTro.SanitizeObject(Model);
+                Sanitizer.SanitizeObject(Model);
 
                 return Service.GetLookUp(Model);
             };
@@ -67,7 +67,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                 Model.BranchId = Convert.ToInt32(record.p1);
                 Model.MasterRefNo = record.p2;
 
-                LorleTro.SanitizeObject(Model);
+                Sanitizer.SanitizeObject(Model);
 
                 return Service.GetPolicyPR(Model);
 

@@ -65,7 +65,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("SubmitToUnderwriter")]
         public HttpResponseMessage SubmitToUnderwriter(PostingDataModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
     
             SelleVio.ControllerLogic controllerLogic = delegate ()
             {
@@ -120,7 +120,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                 recordModel.POLICY_HOLD_FLAG = record.p2;
                 recordModel.AppId = Convert.ToInt32(record.p3);
                 recordModel.POST_FLAG = record.p4;
-                LorleTro.SanitizeObject(recordModel);
+                Sanitizer.SanitizeObject(recordModel);
 
                 return Service.GetHoldReleaseILPolicies(recordModel);
             };
@@ -134,7 +134,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("UpdateFlag")]
         public HttpResponseMessage UpdateFlag(CommonParamsDataModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controllerLogic = delegate ()
             {
 

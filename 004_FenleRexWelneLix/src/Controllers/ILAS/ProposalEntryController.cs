@@ -29,7 +29,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         {
             ControllerLogic ContollerSpecific = delegate ()
             {
-                LorleTro.SanitizeObject(model);
+                Sanitizer.SanitizeObject(model);
                 return Service.GetPolicies(model);
             };
             return RestApi.GetResponse(ContollerSpecific);
@@ -41,7 +41,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         {
             ControllerLogic ContollerSpecific = delegate ()
             {
-                LorleTro.SanitizeObject(model);
+                Sanitizer.SanitizeObject(model);
                 return Service.GetRECEIPT_NO(model);
             };
             return RestApi.GetResponse(ContollerSpecific);
@@ -53,7 +53,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         {
             ControllerLogic ContollerSpecific = delegate ()
             {
-                LorleTro.SanitizeObject(model);
+                Sanitizer.SanitizeObject(model);
                 return Service.GetPRREFNO(model);
             };
             return RestApi.GetResponse(ContollerSpecific);
@@ -68,7 +68,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                 CommonParamsDataModel dataModel = new CommonParamsDataModel();
                 dataModel.OrgId = Convert.ToInt32(record.o);
                 dataModel.ClientType = record.p1;
-                LorleTro.SanitizeObject(dataModel);
+                Sanitizer.SanitizeObject(dataModel);
                 return Service.GetClientName(dataModel);
             };
             return RestApi.GetResponse(ContollerSpecific);
@@ -152,7 +152,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                 dataModel.DocNo = PostModel.p21;
                 dataModel.FromDate = PostModel.p22;
                 dataModel.ToDate = PostModel.p23;
-                LorleTro.SanitizeObject(dataModel);
+                Sanitizer.SanitizeObject(dataModel);
                 return Service.GetLookUp(dataModel);
             };
             return RestApi.GetResponse(ContollerSpecific);
@@ -186,7 +186,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                 dataModel.Status = record.p17;
                 dataModel.FromDate = record.p18;
                 dataModel.ToDate = record.p19;
-                LorleTro.SanitizeObject(dataModel);
+                Sanitizer.SanitizeObject(dataModel);
                 return Service.GetLookUpForAgentView(dataModel);
             };
             return RestApi.GetResponse(ContollerSpecific);
@@ -482,7 +482,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("PostDocument")]
         public HttpResponseMessage Post(PostingDataModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             ControllerLogic ContollerSpecific = delegate ()
             {
                 DocHeaderUtilityILAS.FillKeys(record);
@@ -497,7 +497,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("UpdateDispatchInformation")]
         public HttpResponseMessage UpdateDispatchInformation(PostingDataModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             ControllerLogic ContollerSpecific = delegate ()
             {
                 DocHeaderUtilityILAS.FillKeys(record);
@@ -512,7 +512,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("UpdateBankRepresentativeInformation")]
         public HttpResponseMessage UpdateBankRepresentativeInformation(PostingDataModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             ControllerLogic ContollerSpecific = delegate ()
             {
                 DocHeaderUtilityILAS.FillKeys(record);
@@ -527,7 +527,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetBankRepresentativeHistory")]
         public HttpResponseMessage GetBankRepresentativeHistory(PostingDataModel Postingmodel)
         {
-            LorleTro.SanitizeObject(Postingmodel);
+            Sanitizer.SanitizeObject(Postingmodel);
             ControllerLogic ContollerSpecific = delegate ()
             {
                 CommonParamsDataModelForPost PostModel = Postingmodel.ParamsPost;
@@ -557,7 +557,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("SaveRejectProposalInfo")]
         public HttpResponseMessage SaveRejectProposalInfo(PostingDataModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             ControllerLogic ContollerSpecific = delegate ()
             {
                 DocHeaderUtilityILAS.FillKeys(record);
@@ -571,7 +571,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("SaveForwardForCBC")]
         public HttpResponseMessage SaveForwardForCBC(PostingDataModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             ControllerLogic ContollerSpecific = delegate ()
             {
                 DocHeaderUtilityILAS.FillKeys(record);
@@ -586,7 +586,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("SaveApproveProposal")]
         public HttpResponseMessage SaveApproveProposal(PostingDataModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             ControllerLogic ContollerSpecific = delegate ()
             {
                 DocHeaderUtilityILAS.FillKeys(record);
@@ -601,7 +601,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("SaveForwardForRBH")]
         public HttpResponseMessage SaveForwardForRBH(PostingDataModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             ControllerLogic ContollerSpecific = delegate ()
             {
                 DocHeaderUtilityILAS.FillKeys(record);
@@ -616,7 +616,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("UnWaiveInstallment")]
         public HttpResponseMessage UnWaiveInstallment(PostingDataModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             ControllerLogic ContollerSpecific = delegate ()
             {
                 DocHeaderUtilityILAS.FillKeys(record);
@@ -631,7 +631,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("WaiveInstallment")]
         public HttpResponseMessage WaiveInstallment(PostingDataModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             ControllerLogic ContollerSpecific = delegate ()
             {
                 DocHeaderUtilityILAS.FillKeys(record);
@@ -646,7 +646,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("LockDocument")]
         public HttpResponseMessage LockDocument(PostingDataModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             ControllerLogic ContollerSpecific = delegate ()
             {
                 DocHeaderUtilityILAS.FillKeys(record);
@@ -661,7 +661,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("CancelDocument")]
         public HttpResponseMessage CancelDocument(PostingDataModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             ControllerLogic ContollerSpecific = delegate ()
             {
                 DocHeaderUtilityILAS.FillKeys(record);
@@ -676,7 +676,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("PostPolicy")]
         public HttpResponseMessage PostPolicy(PostingDataModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             ControllerLogic ContollerSpecific = delegate ()
             {
                 DocHeaderUtilityILAS.FillKeys(record);
@@ -691,7 +691,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("BulkPostingPolicy")]
         public HttpResponseMessage BulkPostingPolicy(PostingDataModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             ControllerLogic ContollerSpecific = delegate ()
             {
                 record.MODULE_CODE = CalvoVio.ProjectGlobalValues.MODULE_UNDERWRITING;
@@ -705,7 +705,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("ReviseProposalFromUnderwriting")]
         public HttpResponseMessage ReviseProposalFromUnderwriting(PostingDataModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             ControllerLogic ContollerSpecific = delegate ()
             {
                 DocHeaderUtilityILAS.FillKeys(record);
@@ -720,7 +720,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("ReviseProposalFromDocEntry")]
         public HttpResponseMessage ReviseProposalFromDocEntry(PostingDataModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             ControllerLogic ContollerSpecific = delegate ()
             {
                 DocHeaderUtilityILAS.FillKeys(record);
@@ -735,7 +735,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("RejectProposal")]
         public HttpResponseMessage RejectProposal(PostingDataModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             ControllerLogic ContollerSpecific = delegate ()
             {
                 Service.RejectProposal(record);
@@ -776,7 +776,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                     ISSUE_COUNT = record.p9,
                     NA_CODE = record.p13,
                 };
-                LorleTro.SanitizeObject(proposalEntryHeaderModel);
+                Sanitizer.SanitizeObject(proposalEntryHeaderModel);
                 string SavingValue = Service.GetSavingNeedField(proposalEntryHeaderModel);
                 return SavingValue;
             };
@@ -790,7 +790,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         {
             ControllerLogic ContollerSpecific = delegate ()
             {
-                LorleTro.SanitizeObject(model);
+                Sanitizer.SanitizeObject(model);
                 return Service.GetPostedPoliciesIL(model);
             };
             return RestApi.GetResponse(ContollerSpecific);
@@ -815,7 +815,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                     ISSUE_COUNT = record.p9,
                     NA_CODE = record.p13,
                 };
-                LorleTro.SanitizeObject(proposalEntryHeaderModel);
+                Sanitizer.SanitizeObject(proposalEntryHeaderModel);
                 DataTable dataTable = Service.GetSavedFinancialPriorities(proposalEntryHeaderModel);
                 return dataTable;
             };
@@ -841,7 +841,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                     ISSUE_COUNT = record.p9,
                     NA_CODE = record.p13,
                 };
-                LorleTro.SanitizeObject(proposalEntryHeaderModel);
+                Sanitizer.SanitizeObject(proposalEntryHeaderModel);
                 DataTable dataTable = Service.GetSavedFinancialDetails(proposalEntryHeaderModel);
                 return dataTable;
             };
@@ -867,7 +867,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                     ISSUE_COUNT = record.p9,
                     NA_CODE = record.p13,
                 };
-                LorleTro.SanitizeObject(proposalEntryHeaderModel);
+                Sanitizer.SanitizeObject(proposalEntryHeaderModel);
                 DataTable dataTable = Service.GetSavedInsuranceNeeds(proposalEntryHeaderModel);
                 return dataTable;
             };
@@ -897,7 +897,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                     ApplicationId = record.p11
                 };
                 dataModelDOC.AlterationType = record.p15;
-                LorleTro.SanitizeObject(dataModelDOC);
+                Sanitizer.SanitizeObject(dataModelDOC);
                 bool isUnderwritingDocument = false;
                 bool isReinstatement = dataModelDOC.AlterationType == CalvoVio.ProjectGlobalValues.ALTERATION_TYPE_REINSTATEMENT;
                 bool isPMDReleased = dataModelDOC.AlterationType == CalvoVio.ProjectGlobalValues.ALTERATION_TYPE_PMD_RELEASE;
@@ -939,7 +939,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                     EndorsementNo = (record.p10),
                     ApplicationId = record.p11
                 };
-                LorleTro.SanitizeObject(dataModelDOC);
+                Sanitizer.SanitizeObject(dataModelDOC);
 
                 bool DisplayAll = record.p15 == "true";
                 return Service.GetIllustrationSelectedInfo(dataModelDOC, DisplayAll);
@@ -969,7 +969,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                     EndorsementNo = (record.p10),
                     ApplicationId = record.p11
                 };
-                LorleTro.SanitizeObject(dataModelDOC);
+                Sanitizer.SanitizeObject(dataModelDOC);
                 return Service.GetSavedFunds(dataModelDOC);
             };
             return RestApi.GetResponse(ContollerSpecific);
@@ -997,7 +997,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                     EndorsementNo = (record.p10),
                     ApplicationId = record.p11
                 };
-                LorleTro.SanitizeObject(dataModelDOC);
+                Sanitizer.SanitizeObject(dataModelDOC);
                 return Service.GetSavedUnitNAVAdjustments(dataModelDOC);
             };
             return RestApi.GetResponse(ContollerSpecific);
@@ -1011,7 +1011,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
             ControllerLogic ContollerSpecific = delegate ()
             {
                 DocumentHeaderModelILAS dataModelDOC = DocHeaderUtilityILAS.GetDocObjFromReferenceKey(p1);
-                LorleTro.SanitizeObject(dataModelDOC);
+                Sanitizer.SanitizeObject(dataModelDOC);
                 return Service.GetDocAgents(dataModelDOC);
             };
             return RestApi.GetResponse(ContollerSpecific);
@@ -1092,7 +1092,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                     EndorsementNo = (record.p10),
                     ApplicationId = record.p11
                 };
-                LorleTro.SanitizeObject(dataModelDOC);
+                Sanitizer.SanitizeObject(dataModelDOC);
                 return Service.RefreshAndGetInstallments(dataModelDOC);
             };
             return RestApi.GetResponse(ContollerSpecific);
@@ -1120,7 +1120,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                     EndorsementNo = (record.p10),
                     ApplicationId = record.p11
                 };
-                LorleTro.SanitizeObject(dataModelDOC);
+                Sanitizer.SanitizeObject(dataModelDOC);
                 return Service.GetSavedRiders(dataModelDOC);
             };
             return RestApi.GetResponse(ContollerSpecific);
@@ -1148,7 +1148,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                     EndorsementNo = (record.p10),
                     ApplicationId = record.p11
                 };
-                LorleTro.SanitizeObject(dataModelDOC);
+                Sanitizer.SanitizeObject(dataModelDOC);
                 return Service.GetSavedRidersForAlteration(dataModelDOC);
             };
             return RestApi.GetResponse(ContollerSpecific);
@@ -1177,7 +1177,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                     ApplicationId = record.p11,
                     BenefitCode = Convert.ToInt32(record.p13)
                 };
-                LorleTro.SanitizeObject(dataModelDOC);
+                Sanitizer.SanitizeObject(dataModelDOC);
                 return Service.GetSavedLoadings(dataModelDOC);
             };
             return RestApi.GetResponse(ContollerSpecific);
@@ -1206,7 +1206,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                     ApplicationId = record.p11,
                     RefNo = record.p13
                 };
-                LorleTro.SanitizeObject(dataModelDOC);
+                Sanitizer.SanitizeObject(dataModelDOC);
                 return Service.GetUnitAllocation(dataModelDOC, record.p14);
             };
             return RestApi.GetResponse(ContollerSpecific);
@@ -1235,7 +1235,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                     ApplicationId = record.p11,
                     RefNo = record.p13
                 };
-                LorleTro.SanitizeObject(dataModelDOC);
+                Sanitizer.SanitizeObject(dataModelDOC);
                 return Service.GetDocCommissions(dataModelDOC, false);
             };
             return RestApi.GetResponse(ContollerSpecific);
@@ -1264,7 +1264,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                     ApplicationId = record.p11,
                     RefNo = record.p13
                 };
-                LorleTro.SanitizeObject(dataModelDOC);
+                Sanitizer.SanitizeObject(dataModelDOC);
                 return Service.GetDocCommissions(dataModelDOC, true);
             };
             return RestApi.GetResponse(ContollerSpecific);
@@ -1294,7 +1294,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                     ClientCode = p13,
                     PersonId = p14
                 };
-                LorleTro.SanitizeObject(dataModelDOC);
+                Sanitizer.SanitizeObject(dataModelDOC);
                 return Service.GetPayerMedicalHistory(dataModelDOC);
             };
             return RestApi.GetResponse(ContollerSpecific);
@@ -1324,7 +1324,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                     RefNo = record.p13,
                     ClientCode = record.p14
                 };
-                LorleTro.SanitizeObject(dataModelDOC);
+                Sanitizer.SanitizeObject(dataModelDOC);
                 return Service.GetSelfMedicalHistoryData(dataModelDOC);
             };
             return RestApi.GetResponse(ContollerSpecific);
@@ -1353,7 +1353,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                     ApplicationId = record.p11,
                     RefNo = record.p13
                 };
-                LorleTro.SanitizeObject(dataModelDOC);
+                Sanitizer.SanitizeObject(dataModelDOC);
                 return Service.GetDocReceipts(dataModelDOC);
             };
             return RestApi.GetResponse(ContollerSpecific);
@@ -1382,7 +1382,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                     ApplicationId = record.p11,
                     RefNo = record.p13
                 };
-                LorleTro.SanitizeObject(dataModelDOC);
+                Sanitizer.SanitizeObject(dataModelDOC);
                 Service.RunAllocationProcess(dataModelDOC, null, "WA", "UD", false);
                 return "Unit Allocation Processed Successfully";
             };
@@ -1409,7 +1409,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                     CLIENT_CODE = record.p13,
                     INFO_ID = record.p10
                 };
-                LorleTro.SanitizeObject(proposalEntryHeaderModel);
+                Sanitizer.SanitizeObject(proposalEntryHeaderModel);
                 DataTable dataTable = Service.GetSavedSourceOfIncome(proposalEntryHeaderModel);
                 return dataTable;
             };
@@ -1511,7 +1511,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                     ApplicationId = record.p11,
                     RefNo = record.p13
                 };
-                LorleTro.SanitizeObject(dataModelDOC);
+                Sanitizer.SanitizeObject(dataModelDOC);
                 return Service.GetPolicyPR(dataModelDOC);
             };
             return RestApi.GetResponse(ContollerSpecific);
@@ -1768,7 +1768,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                     EndorsementNo = (record.p10),
                     ApplicationId = record.p11
                 };
-                LorleTro.SanitizeObject(dataModelDOC);
+                Sanitizer.SanitizeObject(dataModelDOC);
                 return Service.GetDocumentAttachment(dataModelDOC);
             };
             return RestApi.GetResponse(ContollerSpecific);
@@ -2092,7 +2092,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                 dataModel.OrgId = Convert.ToInt32(record.o);
                 dataModel.BranchId = Convert.ToInt32(record.p1);
                 dataModel.POLICY_HOLD_FLAG = record.p2;
-                LorleTro.SanitizeObject(dataModel);
+                Sanitizer.SanitizeObject(dataModel);
                 return Service.GetHoldReleasePoliciesIL(dataModel);
             };
             return RestApi.GetResponse(ContollerSpecific);
@@ -2152,7 +2152,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                 dataModel.AppId = GetDecodedValue(PostModel.p11).ToInt32();
                 dataModel.SubProductCode = GetDecodedValue(PostModel.p12).ToInt32();
                 dataModel.ReferenceKey = PostModel.p13;
-                LorleTro.SanitizeObject(dataModel);
+                Sanitizer.SanitizeObject(dataModel);
                 return Service.GetEffectiveAlterationDateOnAnnualAnniversary(dataModel);
             };
             return RestApi.GetResponse(ContollerSpecific);
@@ -2209,7 +2209,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                 dataModel.MainProductCode = Convert.ToInt32(PostModel.p2);
                 dataModel.AppId = Convert.ToInt32(PostModel.p3);
                 dataModel.TakafulType = PostModel.p4;
-                LorleTro.SanitizeObject(dataModel);
+                Sanitizer.SanitizeObject(dataModel);
                 return Service.GetCBCLookUp(dataModel);
             };
             return RestApi.GetResponse(ContollerSpecific);
@@ -2237,7 +2237,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                     EndorsementNo = (record.p11),
                     ApplicationId = record.p12
                 };
-                LorleTro.SanitizeObject(dataModelDOC);
+                Sanitizer.SanitizeObject(dataModelDOC);
                 return Service.GetOwnerClientCode(dataModelDOC);
             };
             return RestApi.GetResponse(ContollerSpecific);

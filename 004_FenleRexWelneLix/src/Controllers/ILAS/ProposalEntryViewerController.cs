@@ -54,7 +54,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                 CommonParams.PartnerId = Convert.ToInt32(PostModel.p15);
                 CommonParams.PartnerBranchId = Convert.ToInt32(PostModel.p16);
 
-                LorleTro.SanitizeObject(CommonParams);
+                Sanitizer.SanitizeObject(CommonParams);
                 
                 return Service.GetLookUp(CommonParams);
             };
@@ -96,7 +96,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                 CommonParams.PartnerId = Convert.ToInt32(PostModel.p15);
                 CommonParams.PartnerBranchId = Convert.ToInt32(PostModel.p16);
 
-                LorleTro.SanitizeObject(CommonParams);
+                Sanitizer.SanitizeObject(CommonParams);
 
                 return Service.GetUWInquiryLookUp(CommonParams);
             };

@@ -45,7 +45,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         {
             ControllerLogic postLogic = () =>
             {
-                LorleTro.SanitizeObject(model);
+                Sanitizer.SanitizeObject(model);
                 return service.GetILPolicy(model);
             };
             return RestApi.GetResponse(postLogic);
@@ -57,7 +57,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         {
             ControllerLogic postLogic = () =>
             {
-                LorleTro.SanitizeObject(model);
+                Sanitizer.SanitizeObject(model);
                 return service.GetILPolicyForPR(model);
             };
             return RestApi.GetResponse(postLogic);
@@ -118,7 +118,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                 model.RECEIPT_NO = Convert.ToInt32(record.RECEIPT_NO);
                 model.PR_MONTH = record.PR_MONTH;
                 model.PR_YEAR = record.PR_YEAR;
-                LorleTro.SanitizeObject(model);
+                Sanitizer.SanitizeObject(model);
                 return service.GetSavedDetailData(model);
             };
             return RestApi.GetResponse(postLogic);

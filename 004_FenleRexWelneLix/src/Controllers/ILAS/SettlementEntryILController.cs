@@ -422,7 +422,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                     model.SETT_NO = Convert.ToInt32(record.p2);
                 else
                     model.SETT_NO = 0;
-                LorleTro.SanitizeObject(model);
+                Sanitizer.SanitizeObject(model);
                 return Service.GetPostedPolicies(model);
             });
             return RestApi.GetResponse(controllerLogic);

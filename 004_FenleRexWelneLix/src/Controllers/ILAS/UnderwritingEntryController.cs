@@ -70,7 +70,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
             model.ItemNo = httpRequest.Form["item_no"];
             model.REQUIREMENT_NUMBER = httpRequest.Form["uw_serial_no"];
 
-            LorleTro.SanitizeObject(model);
+            Sanitizer.SanitizeObject(model);
             SelleVio.ControllerLogic controllerLogic = () =>
             {
                 Service.InsertChildRecords(model);
@@ -175,7 +175,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         public HttpResponseMessage PostUWRequirement(PostingDataModel row)
         {
 
-            LorleTro.SanitizeObject(row);
+            Sanitizer.SanitizeObject(row);
             SelleVio.ControllerLogic controllerLogic = () =>
             {
                 Service.PostUWRequirment(row);
@@ -305,7 +305,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                     EndorsementNo = record.p11,
                     ApplicationId = record.p12
                 };
-                LorleTro.SanitizeObject(documentHeaderModel);
+                Sanitizer.SanitizeObject(documentHeaderModel);
                 return Service.GetCustomerProfiles(documentHeaderModel);
 
             };
@@ -319,7 +319,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         {
             SelleVio.ControllerLogic controllerLogic = () =>
             {
-                LorleTro.SanitizeObject(record);
+                Sanitizer.SanitizeObject(record);
                 string itemNo = record.p4;
                 int orgId = record.p1.ToInt32();
                 int branchId = record.p2.ToInt32();
@@ -337,7 +337,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         {
             SelleVio.ControllerLogic controllerLogic = () =>
             {
-                LorleTro.SanitizeObject(record);
+                Sanitizer.SanitizeObject(record);
                 string itemNo = record.p3;
                 int applicationId = record.p2.ToInt32();
                 string type = record.p1;
@@ -487,7 +487,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                     ApplicationId = record.p12,
                     BenefitCode = Convert.ToInt32(record.p13)
                 };
-                LorleTro.SanitizeObject(documentHeaderModel);
+                Sanitizer.SanitizeObject(documentHeaderModel);
                 return Service.GetSavedLoadings(documentHeaderModel);
             };
             return RestApi.GetResponse(controllerLogic);
@@ -517,7 +517,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                     EndorsementNo = record.p11,
                     ApplicationId = record.p12
                 };
-                LorleTro.SanitizeObject(documentHeaderModel);
+                Sanitizer.SanitizeObject(documentHeaderModel);
                 return Service.GetSavedUWNotes(documentHeaderModel);
 
             };
@@ -549,7 +549,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                     BenefitCode = record.p13.ToInt32(),
                     Riders = record.Riders.ToList()
                 };
-                LorleTro.SanitizeObject(documentHeaderModel);
+                Sanitizer.SanitizeObject(documentHeaderModel);
                 Service.SaveRiders(documentHeaderModel);
                 return "Riders Saved Successfully";
 
@@ -580,7 +580,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                     EndorsementNo = record.p11,
                     ApplicationId = record.p12
                 };
-                LorleTro.SanitizeObject(documentHeaderModel);
+                Sanitizer.SanitizeObject(documentHeaderModel);
                 return Service.GetSavedRiders(documentHeaderModel);
 
             };
@@ -610,7 +610,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                     EndorsementNo = record.p11,
                     ApplicationId = record.p12
                 };
-                LorleTro.SanitizeObject(documentHeaderModel);
+                Sanitizer.SanitizeObject(documentHeaderModel);
                 return Service.GetIllustrationRiders(documentHeaderModel);
 
             };
@@ -634,7 +634,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("UpdateDecision")]
         public HttpResponseMessage UpdateDecision(PostingDataModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controllerLogic = () =>
             {
                 return Service.UpdateDecision(record);
@@ -647,7 +647,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("ChangeDecision")]
         public HttpResponseMessage ChangeDecision(PostingDataModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controllerLogic = () =>
             {
                 return Service.ChangeDecision(record);
@@ -661,7 +661,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("ApproveProposal")]
         public HttpResponseMessage ApproveProposal(PostingDataModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controllerLogic = () =>
             {
                 return Service.ApproveProposal(record);
@@ -674,7 +674,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("UpdateRiskProfile")]
         public HttpResponseMessage UpdateRiskProfile(PostingDataModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controllerLogic = () =>
             {
                 return Service.UpdateRiskProfile(record);
@@ -687,7 +687,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("UpdateCustomerProfileComments")]
         public HttpResponseMessage UpdateCustomerProfileComments(PostingDataModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic controllerLogic = () =>
             {
                 return Service.UpdateCustomerProfileComments(record);

@@ -80,7 +80,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                 commonParams.PartnerBranchId = Convert.ToInt32(PostModel.p16);
                 commonParams.IsFromDecisionUpdate = PostModel.p14== "true" ? true : false;
                 commonParams.ReferenceKey = PostModel.p17;
-                LorleTro.SanitizeObject(commonParams);
+                Sanitizer.SanitizeObject(commonParams);
                 return this.Service.GetLookUp(commonParams);
             };
             return this.RestApi.GetResponse(delegateInvoker);
@@ -122,7 +122,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                 else
                     model.ProcessId = Convert.ToInt32(objectParams["uw_process_id"].ToString());
                 model.REQUIREMENT_NUMBER = httpRequest.Form["uw_serial_no"];
-                LorleTro.SanitizeObject(model);
+                Sanitizer.SanitizeObject(model);
                 this.Service.InsertChildRecords(model);
                 return "Medical Requirement Status Updated  Successfully";
 
@@ -263,7 +263,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                 if (objectParams["PROCESS_TYPE_ID"] != null)
                     processTypeId = Convert.ToInt32(objectParams["PROCESS_TYPE_ID"].ToString());
 
-                LorleTro.SanitizeObject(objectParams);
+                Sanitizer.SanitizeObject(objectParams);
                 Service.PostUWRequirment(docHeader, processId, processTypeId);
                 return "Medical Requirement Posted Successfully";
             };
@@ -558,7 +558,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                     EndorsementNo = record.p11,
                     ApplicationId = record.p12
                 };
-                LorleTro.SanitizeObject(docHeader);
+                Sanitizer.SanitizeObject(docHeader);
                 return this.Service.GetCustomerProfiles(docHeader);
             };
             return this.RestApi.GetResponse(delegateInvoker);
@@ -675,7 +675,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                     ApplicationId = record.p12,
                     BenefitCode = Convert.ToInt32(record.p13)
                 };
-                LorleTro.SanitizeObject(docHeader);
+                Sanitizer.SanitizeObject(docHeader);
                 return this.Service.GetSavedLoadings(docHeader);
             };
             return this.RestApi.GetResponse(delegateInvoker);
@@ -702,7 +702,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                     EndorsementNo = record.p11,
                     ApplicationId = record.p12
                 };
-                LorleTro.SanitizeObject(docHeader);
+                Sanitizer.SanitizeObject(docHeader);
                 return this.Service.GetSavedUWNotes(docHeader, Convert.ToInt32(record.p13));
             };
             return this.RestApi.GetResponse(delegateInvoker);
@@ -736,7 +736,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
 
               
                 var agentId = Convert.ToInt32(record.p14);
-                LorleTro.SanitizeObject(docHeader);
+                Sanitizer.SanitizeObject(docHeader);
                 this.Service.SaveRiders(docHeader,agentId);
                 return "Riders Saved Successfully";
             };
@@ -766,7 +766,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                     ApplicationId = record.p12
                 };
 
-                LorleTro.SanitizeObject(docHeader);
+                Sanitizer.SanitizeObject(docHeader);
                 return this.Service.GetSavedRiders(docHeader);
             };
             return this.RestApi.GetResponse(delegateInvoker);
@@ -795,7 +795,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                     ApplicationId = record.p12
                 };
 
-                LorleTro.SanitizeObject(docHeader);
+                Sanitizer.SanitizeObject(docHeader);
                 return this.Service.GetIllustrationRiders(docHeader);
             };
             return this.RestApi.GetResponse(delegateInvoker);
@@ -807,7 +807,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("UpdateDecision")]
         public HttpResponseMessage UpdateDecision(PostingDataModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic delegateInvoker = () =>
             {
                 return this.Service.UpdateDecision(record);
@@ -821,7 +821,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("ChangeDecision")]
         public HttpResponseMessage ChangeDecision(PostingDataModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic delegateInvoker = () =>
             {
                 return this.Service.ChangeDecision(record);
@@ -833,7 +833,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("ApproveProposal")]
         public HttpResponseMessage ApproveProposal(PostingDataModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic delegateInvoker = () =>
             {
                 return this.Service.ApproveProposal(record);
@@ -845,7 +845,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("RejectedProposal")]
         public HttpResponseMessage RejectedProposal(PostingDataModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic delegateInvoker = () =>
             {
                 return this.Service.RejectedProposal(record);
@@ -857,7 +857,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("ReturnProposal")]
         public HttpResponseMessage ReturnProposal(PostingDataModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic delegateInvoker = () =>
             {
                 return this.Service.ReturnProposal(record);
@@ -869,7 +869,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("UpdateRiskProfile")]
         public HttpResponseMessage UpdateRiskProfile(PostingDataModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic delegateInvoker = () =>
             {
                 return this.Service.UpdateRiskProfile(record);
@@ -881,7 +881,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("UpdateCustomerProfileComments")]
         public HttpResponseMessage UpdateCustomerProfileComments(PostingDataModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic delegateInvoker = () =>
             {
                 return this.Service.UpdateCustomerProfileComments(record);
@@ -954,7 +954,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("SubmitToUnderwriter")]
         public HttpResponseMessage SubmitToUnderwriter(PostingDataModel record)
         {
-            LorleTro.SanitizeObject(record);
+            Sanitizer.SanitizeObject(record);
             SelleVio.ControllerLogic delegateInvoker = () =>
             {
                 DocHeaderUtilityILAS.FillKeys(record);
@@ -989,7 +989,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                 };
 
                int groupPolicyId = Convert.ToInt32(record.p13);
-                LorleTro.SanitizeObject(docHeader);
+                Sanitizer.SanitizeObject(docHeader);
                 return new WelneLix.Services.ILAS.ProposalEntryService().GetSavedRidersForAlteration(docHeader);
             };
             return this.RestApi.GetResponse(delegateInvoker);

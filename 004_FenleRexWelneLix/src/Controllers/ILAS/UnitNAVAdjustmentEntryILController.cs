@@ -119,7 +119,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS {
                 docHeaderObject.ReferenceProcessId = Convert.ToInt32(record.p2);
                 // Sanitizing runs after every field is filled in, including ReferenceProcessId, so
                 // the service receives the object only in its sanitized form.
-                LorleTro.SanitizeObject(docHeaderObject);
+                Sanitizer.SanitizeObject(docHeaderObject);
                 return Service.GetSavedUnitNAVAdjustments(docHeaderObject);
             };
             return RestApi.GetResponse(c);

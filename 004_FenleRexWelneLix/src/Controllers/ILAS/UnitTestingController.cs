@@ -81,7 +81,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         P.DecisionCode = PostModel.p24;
         P.FromUnitSimulator = true;
 
-        LorleTro.SanitizeObject(P);
+        Sanitizer.SanitizeObject(P);
 
         return Service.GetLookUp(P);
       };

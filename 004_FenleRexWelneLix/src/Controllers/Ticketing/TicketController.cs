@@ -31,7 +31,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
-                LorleTro.SanitizeObject(model);
+                Sanitizer.SanitizeObject(model);
                 return TicketData.GetAssignedTo(model);
             });
 
@@ -74,7 +74,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
-                LorleTro.SanitizeObject(model);
+                Sanitizer.SanitizeObject(model);
                 return TicketData.GetAssignedBy(model);
             });
 
@@ -90,7 +90,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
-                LorleTro.SanitizeObject(model);
+                Sanitizer.SanitizeObject(model);
                 return TicketData.GetPolicies(model);
             });
 
@@ -105,7 +105,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
-                LorleTro.SanitizeObject(model);
+                Sanitizer.SanitizeObject(model);
                 return TicketData.GetTaxYears(model);
             });
 
@@ -122,7 +122,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
                 model.OrgId = Convert.ToInt32(record.o);
                 model.TaxYear = record.p1;
                 
-                LorleTro.SanitizeObject(model);
+                Sanitizer.SanitizeObject(model);
                 return TicketData.GetTaxYear(model);
             });
 

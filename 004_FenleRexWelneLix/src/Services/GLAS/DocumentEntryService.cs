@@ -47,7 +47,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 PlanCode = model.PlanCode,
                 GHBenefitCode = model.GHBenefitCode
             };
-            LorleTro.SanitizeObject(DocObj);
+            Sanitizer.SanitizeObject(DocObj);
             return DocObj;
         }
         public DocumentHeaderModel GetDocObjFromCommonParams(CommonParamsDataModelForPost commonParams)
@@ -68,7 +68,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 AppId = Convert.ToInt32(commonParams.p10),
                 EndorsementNo = commonParams.p9,
             };
-            LorleTro.SanitizeObject(DocObj);
+            Sanitizer.SanitizeObject(DocObj);
             return DocObj;
         }
         public DataTable GetLookUp(DocumentEntryDataModel model)

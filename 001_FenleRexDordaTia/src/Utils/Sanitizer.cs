@@ -7,7 +7,7 @@ using System.Web;
 
 namespace FenleRex.DordaTia.Utils
 {
-    public static class LorleTro
+    public static class Sanitizer
     {
         static string InvalidCharacters = @"\b(insert into|delete from|script|alert)\b";
         /// <summary>

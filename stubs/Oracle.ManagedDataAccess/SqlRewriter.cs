@@ -367,7 +367,7 @@ namespace Oracle.ManagedDataAccess.Client
         }
 
         // Oracle's || joins numbers as text; PostgreSQL finds no single operator for two numbers
-        // (MilaRo.Concat("MENU_ID", "APPLICATION_ID", "ROLE_ID") gives "operator is not unique: numeric || numeric").
+        // (DBSyntax.Concat("MENU_ID", "APPLICATION_ID", "ROLE_ID") gives "operator is not unique: numeric || numeric").
         // A column name that starts a || chain is read as text (col::text), as Oracle does; the rest then joins text.
         static void ConcatFirstAsText(List<N> seq)
         {

@@ -60,7 +60,7 @@ namespace FenleRex.DordaTia.Services
 
         public DateTime GetSysdateObject(OracleCommand command)
         {
-            if (!_SysdateObject.HasValue) _SysdateObject = MilaRo.GetSysdateObject(command);
+            if (!_SysdateObject.HasValue) _SysdateObject = DBSyntax.GetSysdateObject(command);
             return _SysdateObject.Value;
         }
 
@@ -69,7 +69,7 @@ namespace FenleRex.DordaTia.Services
             int maxvalue = 0;
             if (record.snofield != null && record.snofield.Length > 0)
             {
-                StringBuilder countQuery = new StringBuilder("select " + MilaRo.IsNull("max(" + MilaRo.GetStringAsNumber(record.snofield) + ")", "0") + "+1 ");
+                StringBuilder countQuery = new StringBuilder("select " + DBSyntax.IsNull("max(" + DBSyntax.GetStringAsNumber(record.snofield) + ")", "0") + "+1 ");
                 countQuery.Append(" from ");
                 countQuery.Append(record.TableName).Append(" ");
                 if (record.snofield_qei != null && record.snofield_qei.Length > 0) countQuery.Append(record.snofield_qei);
@@ -105,7 +105,7 @@ namespace FenleRex.DordaTia.Services
                         if (i > 0) sb.Append(",");
                         if (record.datefields != null && record.datefields.Length > 0 && datefields.Contains(record.Columns[i].ToUpper()))
                         {
-                            sb.Append(MilaRo.GetDateAsString(record.Columns[i], PelnoLor.GetGlobalInputDateFormat().ToLower())).Append(" ").Append(record.Columns[i]);
+                            sb.Append(DBSyntax.GetDateAsString(record.Columns[i], PelnoLor.GetGlobalInputDateFormat().ToLower())).Append(" ").Append(record.Columns[i]);
                         }
                         else sb.Append(record.Columns[i]);
                     }
@@ -320,7 +320,7 @@ namespace FenleRex.DordaTia.Services
                     sb.Append("'").Append(Sanitizer.SanitizeFieldName(record.Values[i], record.ignore_encoding).Trim().Replace("'", "''")).Append("'");
                 }
             }
-            var sysdate = MilaRo.GetSysdateSyntax();
+            var sysdate = DBSyntax.GetSysdateSyntax();
             if (record.IncludeAuditCols)
             {
                 sb.Append(",'").Append(GetUserName()).Append("',").Append(sysdate).Append(",'").Append(GetUserName()).Append("',").Append(sysdate);
@@ -401,7 +401,7 @@ namespace FenleRex.DordaTia.Services
                     }
                 }
             }
-            var sysdate = MilaRo.GetSysdateSyntax();
+            var sysdate = DBSyntax.GetSysdateSyntax();
             if (record.IncludeAuditCols)
             {
                 sb.Append(",LAST_UPDATED_BY='").Append(GetUserName()).Append("', LAST_UPDATE_DATE=").Append(sysdate);

@@ -276,12 +276,12 @@ namespace FenleRex.DordaTia.Utils
         {
             try
             {
-                var sysdate = MilaRo.GetSysdateSyntax();
+                var sysdate = DBSyntax.GetSysdateSyntax();
                 
               // The next serial number is max+1, treating an empty table as 0, so the first row
               // gets 1. Reading and inserting are separate statements, so two concurrent callers
               // can compute the same number.
-              StringBuilder sql = new StringBuilder("select ").Append(MilaRo.IsNull("max(SERIAL_NO)", "0")).Append("+1 from AUDIT_LOGS_T");
+              StringBuilder sql = new StringBuilder("select ").Append(DBSyntax.IsNull("max(SERIAL_NO)", "0")).Append("+1 from AUDIT_LOGS_T");
                 record.SERIAL_NO = Convert.ToInt32(DB.ExecuteQuery(sql.ToString()).Rows[0][0].ToString());
                 sql = new StringBuilder("insert into AUDIT_LOGS_T (");
 

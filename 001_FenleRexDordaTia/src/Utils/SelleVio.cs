@@ -199,7 +199,7 @@ namespace FenleRex.DordaTia.Utils
                 // The next serial is max + 1, or 1 when the table is empty. It is computed inside
                 // the same transaction as the insert, under a table lock held until commit.
                 DB.ExecuteDML("lock table SM_API_USAGE_HIST_T in share row exclusive mode", new OracleParameter[0], command);
-                string SqlQuery = "select " + FenleRex.DordaTia.Utils.MilaRo.IsNull("max(SERIAL_NO)", "0") + "+1 from SM_API_USAGE_HIST_T ";
+                string SqlQuery = "select " + FenleRex.DordaTia.Utils.DBSyntax.IsNull("max(SERIAL_NO)", "0") + "+1 from SM_API_USAGE_HIST_T ";
                 DataTable DT = DB.ExecuteQuery(SqlQuery, command);
                 int SerialNo = Convert.ToInt32(DT.Rows[0][0].ToString());
                 string user = null;

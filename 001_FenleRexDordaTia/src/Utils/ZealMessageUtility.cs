@@ -85,7 +85,7 @@ namespace FenleRex.DordaTia.Utils
                     // empty table gives 0+1 = 1. Two inserts running at the same time can read the
                     // same max and produce the same id, so callers that batch messages should
                     // share one command.
-                    string Sql1 = "select " + MilaRo.NVL + "(max(MESSAGE_ID),0)+1 from EMAIL_MESSAGES_T where 1=:DEF_PARAM ";
+                    string Sql1 = "select " + DBSyntax.NVL + "(max(MESSAGE_ID),0)+1 from EMAIL_MESSAGES_T where 1=:DEF_PARAM ";
                     // Rows[0][0] is always present because NVL turns the max of an empty table
                     // into 0. The value goes through ToString and is then parsed as Int32, so an
                     // id above Int32.MaxValue throws here.
@@ -111,11 +111,11 @@ namespace FenleRex.DordaTia.Utils
                     _parameter.Add(new OracleParameter("RPT_GENERATED_TAG", EmailModel.RPT_GENERATED_TAG));
                     _parameter.Add(new OracleParameter("RPT_PARAMETERS", EmailModel.RPT_PARAMETERS));
                     _parameter.Add(new OracleParameter("CREATED_BY", UserGlobals.GetUserName()));
-                    _parameter.Add(new OracleParameter("CREATION_DATE", MilaRo.GetSysdateObject(command)));
+                    _parameter.Add(new OracleParameter("CREATION_DATE", DBSyntax.GetSysdateObject(command)));
                     if (!string.IsNullOrEmpty(EmailModel.DAY_END_DATE))
                         _parameter.Add(new OracleParameter("DAY_END_DATE", EmailModel.DAY_END_DATE.ToDateTime("dd/MM/yyyy")));
                     if (string.IsNullOrEmpty(EmailModel.EFFECTIVE_DATE))
-                        _parameter.Add(new OracleParameter("EFFECTIVE_DATE", MilaRo.GetSysdateObject(command)));
+                        _parameter.Add(new OracleParameter("EFFECTIVE_DATE", DBSyntax.GetSysdateObject(command)));
                     else
                         _parameter.Add(new OracleParameter("EFFECTIVE_DATE", DateTime.ParseExact(EmailModel.EFFECTIVE_DATE, "dd/MM/yyyy", CultureInfo.InvariantCulture)));
 
@@ -437,7 +437,7 @@ namespace FenleRex.DordaTia.Utils
             {
                 // SMS ids are allocated the same way as email ids, as max plus one on
                 // SMS_MESSAGES_T, with the same risk of duplicates when inserts run concurrently.
-                string Sql1 = "select " + MilaRo.NVL + "(max(MESSAGE_ID),0)+1 from SMS_MESSAGES_T where 1=:DEF_PARAM ";
+                string Sql1 = "select " + DBSyntax.NVL + "(max(MESSAGE_ID),0)+1 from SMS_MESSAGES_T where 1=:DEF_PARAM ";
                 int MESSAGE_ID = System.Convert.ToInt32(DB.ExecuteQuery(Sql1, new OracleParameter[] { new OracleParameter("DEF_PARAM", 1) }, command).Rows[0][0].ToString());
                 List<OracleParameter> _parameter = new List<OracleParameter>();
                 _parameter.Add(new OracleParameter("MESSAGE_ID", MESSAGE_ID));
@@ -456,9 +456,9 @@ namespace FenleRex.DordaTia.Utils
                 _parameter.Add(new OracleParameter("ATTACHMENT_PATH", SMSModel.ATTACHMENT_PATH));
                 _parameter.Add(new OracleParameter("ORG_ID", SMSModel.ORG_ID));
                 _parameter.Add(new OracleParameter("CREATED_BY", UserGlobals.GetUserName()));
-                _parameter.Add(new OracleParameter("CREATION_DATE", MilaRo.GetSysdateObject(command)));
+                _parameter.Add(new OracleParameter("CREATION_DATE", DBSyntax.GetSysdateObject(command)));
                 if (string.IsNullOrEmpty(SMSModel.EFFECTIVE_DATE))
-                _parameter.Add(new OracleParameter("EFFECTIVE_DATE", MilaRo.GetSysdateObject(command)));
+                _parameter.Add(new OracleParameter("EFFECTIVE_DATE", DBSyntax.GetSysdateObject(command)));
                 else
                  _parameter.Add(new OracleParameter("EFFECTIVE_DATE", DateTime.ParseExact(SMSModel.EFFECTIVE_DATE, "dd/MM/yyyy", CultureInfo.InvariantCulture)));
 
@@ -481,7 +481,7 @@ namespace FenleRex.DordaTia.Utils
             // treated as 0, so a row with null becomes 1. Any other status leaves the count
             // unchanged.
             if (StatusId == ZealMessageStatus.Pending)
-                Sql.Append(" ,RETRY_COUNT= "+ MilaRo.NVL + "(RETRY_COUNT,0)+1 ");         
+                Sql.Append(" ,RETRY_COUNT= "+ DBSyntax.NVL + "(RETRY_COUNT,0)+1 ");         
             Sql.Append(" where MESSAGE_ID=:MESSAGE_ID ");
             DB.ExecuteDML(Sql.ToString(), _parameter, command);
             //Update in Email Table
@@ -491,7 +491,7 @@ namespace FenleRex.DordaTia.Utils
             // keys hold the same value.
             Sql = new StringBuilder("update EMAIL set STATUS = :STATUS_ID, REASON=:REASON ");
             if (StatusId == ZealMessageStatus.Pending)
-                Sql.Append(" ,RETRY_COUNT= " + MilaRo.NVL + "(RETRY_COUNT,0)+1 ");
+                Sql.Append(" ,RETRY_COUNT= " + DBSyntax.NVL + "(RETRY_COUNT,0)+1 ");
             Sql.Append(" where MAILID=:MESSAGE_ID ");
             DB.ExecuteDML(Sql.ToString(), _parameter, command);
         }
@@ -501,7 +501,7 @@ namespace FenleRex.DordaTia.Utils
             OracleParameter[] _parameter = new OracleParameter[] { new OracleParameter("STATUS_ID", StatusId), new OracleParameter("REASON", Reason), new OracleParameter("MESSAGE_ID", MessageId) };
             StringBuilder Sql = new StringBuilder("update SMS_MESSAGES_T set STATUS_ID= :STATUS_ID, REASON=:REASON ");
             if (StatusId == ZealMessageStatus.Pending)
-                Sql.Append(" ,RETRY_COUNT= " + MilaRo.NVL + "(RETRY_COUNT,0)+1 ");
+                Sql.Append(" ,RETRY_COUNT= " + DBSyntax.NVL + "(RETRY_COUNT,0)+1 ");
             Sql.Append(" where MESSAGE_ID=:MESSAGE_ID ");
             DB.ExecuteDML(Sql.ToString(), _parameter, command);
         }

@@ -14,7 +14,7 @@ namespace TeldaNex.Services
         /// The database's current-time expression is used for every timestamp, so times come from
         /// the database server rather than the client.
         /// </summary>
-        string DateNow = MilaRo.GetSysdateSyntax();
+        string DateNow = DBSyntax.GetSysdateSyntax();
 
         /// <summary>
         /// A registerId of 0 means no entry exists yet, so a new one is opened; any other id closes
@@ -24,7 +24,7 @@ namespace TeldaNex.Services
         {
             if (record.registerId == 0)
             {
-                String TotalrecId = "select " + MilaRo.NVL + "(Max(REGISTER_ID),0)REGISTERID from TASK_REGISTER_MAIN_T where ORG_ID=" + record.orgId.ToString();
+                String TotalrecId = "select " + DBSyntax.NVL + "(Max(REGISTER_ID),0)REGISTERID from TASK_REGISTER_MAIN_T where ORG_ID=" + record.orgId.ToString();
                 DataTable TotalrecIdDataTable = new DataTable();
                 TotalrecIdDataTable = DB.ExecuteQuery(TotalrecId);
                 // NVL turns an empty table for this organisation into 0, so the first register

@@ -14,7 +14,7 @@ namespace TeldaNex.Services
 {
     public class UserProjectService
     {
-        private string DateNow = MilaRo.GetSysdateSyntax();
+        private string DateNow = DBSyntax.GetSysdateSyntax();
         private int taskCreatedEmailTemplateId = 6;
         private int taskClosedEmailTemplateId = 7;
         private int taskUpdateEmailTemplateId = 8;
@@ -676,7 +676,7 @@ namespace TeldaNex.Services
                     new OracleParameter("TASK_ID",model.TASK_ID),
 
             };
-            StringBuilder query = new StringBuilder("select ").Append(MilaRo.IsNull("max(TASK_UPDATE_ID)","0")).Append("+1 from ZP_USER_TASK_UPDATE_T")
+            StringBuilder query = new StringBuilder("select ").Append(DBSyntax.IsNull("max(TASK_UPDATE_ID)","0")).Append("+1 from ZP_USER_TASK_UPDATE_T")
                 .Append(" where ORG_ID=:ORG_ID and PROJECT_ID=:PROJECT_ID and TASK_ID=:TASK_ID ");
 
 
@@ -694,7 +694,7 @@ namespace TeldaNex.Services
                     new OracleParameter("PROJECT_ID",model.PROJECT_ID),
             };
 
-            string query = "select " + MilaRo.IsNull("max(TASK_ID)", "0") + " from TASK_MANAGER_T";
+            string query = "select " + DBSyntax.IsNull("max(TASK_ID)", "0") + " from TASK_MANAGER_T";
 
             query += " where ORG_ID=:ORG_ID and PROJECT_ID=:PROJECT_ID ";
 
@@ -1031,7 +1031,7 @@ namespace TeldaNex.Services
             {
                 this.ValidateProjectStageClosing(model);
 
-                string query = "update ZP_PROJECT_STAGE_T set END_DATE=" + MilaRo.GetSysdateSyntax() + ", CLOSE_FLAG='Y', STAGE_CLOSED_BY=:STAGE_CLOSED_BY WHERE ORG_ID='" + model.ORG_ID.ToString() + "' and PROJECT_ID='" + model.PROJECT_ID.ToString() + "' AND TASK_STAGE_ID='" + model.TASK_STAGE_ID.ToString() + "' ";
+                string query = "update ZP_PROJECT_STAGE_T set END_DATE=" + DBSyntax.GetSysdateSyntax() + ", CLOSE_FLAG='Y', STAGE_CLOSED_BY=:STAGE_CLOSED_BY WHERE ORG_ID='" + model.ORG_ID.ToString() + "' and PROJECT_ID='" + model.PROJECT_ID.ToString() + "' AND TASK_STAGE_ID='" + model.TASK_STAGE_ID.ToString() + "' ";
                 OracleParameter[] parameters = new OracleParameter[]
                 {
                     new OracleParameter("STAGE_CLOSED_BY",UserGlobals.GetUserName()),

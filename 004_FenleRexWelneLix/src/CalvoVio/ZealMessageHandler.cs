@@ -290,7 +290,7 @@ namespace FenleRex.WelneLix.CalvoVio
         {
             // The next id is max + 1, or 1 for an empty table. Concurrent writers can read the
             // same max, so uniqueness depends on the database.
-            string sql = "select " + MilaRo.NVL + "(max(MESSAGE_ID),0)+1 from COURIER_MESSAGES_T where 1=:DEF_PARAM ";
+            string sql = "select " + DBSyntax.NVL + "(max(MESSAGE_ID),0)+1 from COURIER_MESSAGES_T where 1=:DEF_PARAM ";
             int id = Convert.ToInt32(DB.ExecuteQuery(sql, new OracleParameter[] { new OracleParameter("DEF_PARAM", 1) }, command).Rows[0][0].ToString());
 
             List<OracleParameter> oracleParameters = new List<OracleParameter>();
@@ -306,13 +306,13 @@ namespace FenleRex.WelneLix.CalvoVio
             oracleParameters.Add(new OracleParameter("RPT_GENERATED_TAG", EmailModel.RPT_GENERATED_TAG));
             oracleParameters.Add(new OracleParameter("RPT_PARAMETERS", EmailModel.RPT_PARAMETERS));
             oracleParameters.Add(new OracleParameter("CREATED_BY", UserGlobals.GetUserName()));
-            oracleParameters.Add(new OracleParameter("CREATION_DATE", MilaRo.GetSysdateObject(command)));
+            oracleParameters.Add(new OracleParameter("CREATION_DATE", DBSyntax.GetSysdateObject(command)));
             // Dates are parsed as dd/MM/yyyy; an empty effective date falls back to the database's
             // current date.
             if (!string.IsNullOrEmpty(EmailModel.DAY_END_DATE))
                 oracleParameters.Add(new OracleParameter("DAY_END_DATE", EmailModel.DAY_END_DATE.ToDateTime("dd/MM/yyyy")));
             if (string.IsNullOrEmpty(EmailModel.EFFECTIVE_DATE))
-                oracleParameters.Add(new OracleParameter("EFFECTIVE_DATE", MilaRo.GetSysdateObject(command)));
+                oracleParameters.Add(new OracleParameter("EFFECTIVE_DATE", DBSyntax.GetSysdateObject(command)));
             else
                 oracleParameters.Add(new OracleParameter("EFFECTIVE_DATE", EmailModel.EFFECTIVE_DATE.ToDateTime("dd/MM/yyyy")));
 

@@ -173,7 +173,7 @@ namespace FenleRex.WelneLix.Reports
                                         "WHT.VOUCHER_TYPE, " +
                                         "WHT.FISCAL_YEAR, " +
                                         "WHT.DETAIL_SR_NO, " +
-                                        "" + MilaRo.NVL + "(WHT.MANUAL_TAG, 'Y') MANUAL_TAG,  " +
+                                        "" + DBSyntax.NVL + "(WHT.MANUAL_TAG, 'Y') MANUAL_TAG,  " +
                                         "VH.CREATED_BY, " +
                                         "VH.VERIFIED_BY, " +
                                         "VH.APPROVED_BY, " +
@@ -190,13 +190,13 @@ namespace FenleRex.WelneLix.Reports
                                         "WHT.ROW_DESCRIPTION, " +
                                         "STH.COST_CENTER_DESCRIPTION COSTCENTERDESCRIPTION , " +
                                         "STH1.VOUCHER_DESCRIPTION VOUCHER_TYPE_DESCRIPTION, " +
-                                        "" + MilaRo.NVL + "(STH1.PRINT_AUDIT_TRAIL , 'Y') PRINT_AUDIT_TRAIL, " +
+                                        "" + DBSyntax.NVL + "(STH1.PRINT_AUDIT_TRAIL , 'Y') PRINT_AUDIT_TRAIL, " +
                                         "wht.COST_CENTER_CODe, " +
                                         "wht.COA_CODE, " +
-                                        "" + MilaRo.NVL + "(sd.DEBIT_BASE_CURR, wht.DEBIT_BASE_CURR) DEBIT_BASE_CURR, " +
-                                        "" + MilaRo.NVL + "(sd.CREDIT_BASE_CURR, wht.CREDIT_BASE_CURR) CREDIT_BASE_CURR, " +
-                                        "" + MilaRo.NVL + "(sd.DEBIT_FOREIGN_CURR, wht.DEBIT_FOREIGN_CURR) DEBIT_FOREIGN_CURR, " +
-                                        "" + MilaRo.NVL + "(sd.CREDIT_FOREIGN_CURR, wht.CREDIT_FOREIGN_CURR) CREDIT_FOREIGN_CURR , " +
+                                        "" + DBSyntax.NVL + "(sd.DEBIT_BASE_CURR, wht.DEBIT_BASE_CURR) DEBIT_BASE_CURR, " +
+                                        "" + DBSyntax.NVL + "(sd.CREDIT_BASE_CURR, wht.CREDIT_BASE_CURR) CREDIT_BASE_CURR, " +
+                                        "" + DBSyntax.NVL + "(sd.DEBIT_FOREIGN_CURR, wht.DEBIT_FOREIGN_CURR) DEBIT_FOREIGN_CURR, " +
+                                        "" + DBSyntax.NVL + "(sd.CREDIT_FOREIGN_CURR, wht.CREDIT_FOREIGN_CURR) CREDIT_FOREIGN_CURR , " +
                                         "wht.CURRENCY_CODE, " +
                                         "wht.EXCHANGE_RATE, " +
                                         "WHT.INSTRUMENT_TYPE, " +

@@ -99,8 +99,8 @@ namespace FenleRex.WelneLix.Services
                         insert_sql += ",:p_gross_contribution  ";
                         insert_sql += ",:p_created_by  ";
                         // The insert takes its creation date from the database clock through
-                        // MilaRo rather than from a bound parameter.
-                        insert_sql += "," + MilaRo.GetSysdateSyntax();
+                        // DBSyntax rather than from a bound parameter.
+                        insert_sql += "," + DBSyntax.GetSysdateSyntax();
                         insert_sql += ",:p_batch_no  ";
                         insert_sql += ")";
                         // These names repeat on every pass; ExecuteDML clears the parameter list
@@ -277,7 +277,7 @@ namespace FenleRex.WelneLix.Services
                         string sql = "UPDATE COMM_CYCLE_DETAIL_T SET  ";
                         sql = sql + "PAYMENT_AMOUNT=:p_payment_amount , ";
                         sql = sql + "LAST_UPDATED_BY=:p_last_updated_by , ";
-                        sql = sql + "LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " ";
+                        sql = sql + "LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + " ";
                         sql = sql + "where ORG_ID=:p_org_id  ";
                         sql = sql + "and BRANCH_ID=:p_branch_id  ";
                         sql = sql + "AND DOCUMENT_NO=:p_document_no  ";
@@ -382,7 +382,7 @@ namespace FenleRex.WelneLix.Services
                     sqlUpdate = sqlUpdate + "POSTED_USER_NAME=:p_posted_user_name, ";
                     // POST_DATE is written into the SQL text from the record's string in
                     // DD_MM_YYYY form, not bound as a parameter.
-                    sqlUpdate = sqlUpdate + "POST_DATE=" + MilaRo.GetStringAsDate(record.POST_DATE, DateFormats.DD_MM_YYYY) + ",  ";
+                    sqlUpdate = sqlUpdate + "POST_DATE=" + DBSyntax.GetStringAsDate(record.POST_DATE, DateFormats.DD_MM_YYYY) + ",  ";
                     sqlUpdate = sqlUpdate + "LOCK_FLAG=:p_lock_flag,  ";
                     sqlUpdate = sqlUpdate + "POST_FLAG=:p_post_flag  ";
                     sqlUpdate = sqlUpdate + "where ORG_ID=:p_org_id  ";
@@ -487,7 +487,7 @@ namespace FenleRex.WelneLix.Services
 
                     string sql = "UPDATE GLAS_DOC_COMMISSION_CYCLE_T  SET  ";
                     sql = sql + "POSTING_TAG='Y', ";
-                    sql = sql + "POSTED_DATE=" + MilaRo.GetStringAsDate(posting.POSTED_DATE, DateFormats.DD_MM_YYYY) + ",  ";
+                    sql = sql + "POSTED_DATE=" + DBSyntax.GetStringAsDate(posting.POSTED_DATE, DateFormats.DD_MM_YYYY) + ",  ";
                     sql = sql + "POSTED_BY=:p_posted_by  ";
                     sql = sql + GetPostingTagCondition();
                     // POSTED_BY is the signed-in web user, not a value sent with the posting
@@ -573,7 +573,7 @@ namespace FenleRex.WelneLix.Services
 
                     string sql = "UPDATE GLAS_DOC_COMMISSION_CYCLE_T  SET  ";
                     sql = sql + "POSTING_TAG='Y', ";
-                    sql = sql + "POSTED_DATE=" + MilaRo.GetStringAsDate(posting.POSTED_DATE, DateFormats.DD_MM_YYYY) + ",  ";
+                    sql = sql + "POSTED_DATE=" + DBSyntax.GetStringAsDate(posting.POSTED_DATE, DateFormats.DD_MM_YYYY) + ",  ";
                     sql = sql + "POSTED_BY=:p_posted_by ";
                     sql = sql + GetPostingTagCondition();
                     AddParam(oCmd, "p_posted_by", GetUserName());

@@ -74,7 +74,7 @@ namespace FenleRex.WelneLix.Services
             var wherecond = "where ORG_ID =:ORG_ID AND CST.BRANCH_ID =:BRANCH_ID";
             // A missing currency name shows as 'N/A', and a missing default tag is read as 'N', so
             // callers never get nulls in these two columns.
-            var columnsToSelect = MilaRo.NVL + "(TBST.CURRENCY_NAME, 'N/A') CURRENCY_NAME, CST.BRANCH_ID , CST.CURRENCY_CODE," + MilaRo.NVL + "(CST.DEFAULT_TAG,'N') DEFAULT_TAG";
+            var columnsToSelect = DBSyntax.NVL + "(TBST.CURRENCY_NAME, 'N/A') CURRENCY_NAME, CST.BRANCH_ID , CST.CURRENCY_CODE," + DBSyntax.NVL + "(CST.DEFAULT_TAG,'N') DEFAULT_TAG";
 
             var query = new StringBuilder("select ").Append(columnsToSelect).Append(" from ").Append(tableName).Append(" ").Append(wherecond).ToString();
             return DB.ExecuteQuery(query, parameters);
@@ -263,7 +263,7 @@ namespace FenleRex.WelneLix.Services
             // kept only when their mapping's calculation order is below the given one, with a null
             // order counted as 0.
             query.Append("WHERE a.ORG_ID=:ORG_ID AND MAIN_PRODUCT_CODE=:MAIN_PRODUCT_CODE AND SUB_PRODUCT_CODE=:SUB_PRODUCT_CODE")
-                .Append(" AND a.APPLICATION_ID=:APPLICATION_ID AND " + MilaRo.NVL + "(B.CALCULATION_ORDER,0)< :CALCULATION_ORDER");
+                .Append(" AND a.APPLICATION_ID=:APPLICATION_ID AND " + DBSyntax.NVL + "(B.CALCULATION_ORDER,0)< :CALCULATION_ORDER");
 
             return DB.ExecuteQuery(query.ToString(), parameters);
         }
@@ -306,11 +306,11 @@ namespace FenleRex.WelneLix.Services
                         // 100; the row adds 9900 to the sum. A null PAYMENT_TERM counts as 1, so
                         // the total becomes a single year and never zero.
                         var query = new StringBuilder(" SELECT sum(TOTAL_RIDER_CONTRIBUTION - MODE_RIDER_CONTRIBUTION)  FROM(SELECT a.RIDER_MAPPING_CODE");
-                        query.Append(",    (" + MilaRo.NVL + "(POS.ANNUAL_LOADING_CONTRIBUTION, 0) ");
-                        query.Append("+" + MilaRo.NVL + "(POS.CONTRIBUTION, 0)) ");
-                        query.Append(" * " + MilaRo.NVL + "(POS.PAYMENT_TERM, 1) TOTAL_RIDER_CONTRIBUTION");
-                        query.Append(", (" + MilaRo.NVL + "(POS.MODE_LOADING_CONTRIBUTION, 0) ");
-                        query.Append("+" + MilaRo.NVL + "(POS.MODE_CONTRIBUTION, 0)) MODE_RIDER_CONTRIBUTION ");
+                        query.Append(",    (" + DBSyntax.NVL + "(POS.ANNUAL_LOADING_CONTRIBUTION, 0) ");
+                        query.Append("+" + DBSyntax.NVL + "(POS.CONTRIBUTION, 0)) ");
+                        query.Append(" * " + DBSyntax.NVL + "(POS.PAYMENT_TERM, 1) TOTAL_RIDER_CONTRIBUTION");
+                        query.Append(", (" + DBSyntax.NVL + "(POS.MODE_LOADING_CONTRIBUTION, 0) ");
+                        query.Append("+" + DBSyntax.NVL + "(POS.MODE_CONTRIBUTION, 0)) MODE_RIDER_CONTRIBUTION ");
                         query.Append(" FROM TK_ILL_POS_RIDERS pos ");
                         query.Append(" INNER JOIN GLAS_SUB_PROD_BEN_RIDER_MAP_T a ON a.ORG_ID = POS.ORG_ID AND a.MAIN_PRODUCT_CODE = POS.MAIN_PRODUCT_CODE AND a.SUB_PRODUCT_CODE = POS.SUB_PRODUCT_CODE AND a.RIDER_MAPPING_CODE = pos.BENEFIT_CODE AND a.BENEFIT_CODE = :BENEFIT_CODE");
                         query.Append(" INNER JOIN GLAS_SUB_PROD_BENEFIT_MAP_T b ON a.ORG_ID = b.ORG_ID AND a.RIDER_MAPPING_CODE = b.BENEFIT_CODE AND a.MAIN_PRODUCT_CODE = b.MAIN_PRODUCT_CODE AND a.SUB_PRODUCT_CODE = b.SUB_PRODUCT_CODE ");
@@ -321,14 +321,14 @@ namespace FenleRex.WelneLix.Services
                         query.Append(wherecond);
                         query.Append(" UNION ALL  ");
                         query.Append(" SELECT a.RIDER_MAPPING_CODE ");
-                        query.Append(" ,("+ MilaRo.NVL + "(pos.BASIC_CONTRIBUTION, 0) ");
-                        query.Append(" +"+ MilaRo.NVL + "(pos.ANNUAL_LOADING_CONTRIBUTION, 0)) ");
+                        query.Append(" ,("+ DBSyntax.NVL + "(pos.BASIC_CONTRIBUTION, 0) ");
+                        query.Append(" +"+ DBSyntax.NVL + "(pos.ANNUAL_LOADING_CONTRIBUTION, 0)) ");
                         // The alias differs from the first half, but UNION ALL takes column names
                         // from the first SELECT, so the outer sum still reads
                         // TOTAL_RIDER_CONTRIBUTION.
-                        query.Append(" * "+ MilaRo.NVL + "(pos.PAYMENT_TERM, 1) TOTAL_RIDER_CONTRIBUTIONv ");
-                        query.Append(" ,(" + MilaRo.NVL + "(pos.BASIC_CONTRIBUTION_MODAL, 0) ");
-                        query.Append(" +"+ MilaRo.NVL + "(pos.MODE_LOADING_CONTRIBUTION, 0)) MODE_RIDER_CONTRIBUTION ");
+                        query.Append(" * "+ DBSyntax.NVL + "(pos.PAYMENT_TERM, 1) TOTAL_RIDER_CONTRIBUTIONv ");
+                        query.Append(" ,(" + DBSyntax.NVL + "(pos.BASIC_CONTRIBUTION_MODAL, 0) ");
+                        query.Append(" +"+ DBSyntax.NVL + "(pos.MODE_LOADING_CONTRIBUTION, 0)) MODE_RIDER_CONTRIBUTION ");
                         query.Append(" FROM TK_ILLUSTRATIONHD_POS pos  ");
                         // This half has no join on RIDER_MAPPING_CODE = pos.BENEFIT_CODE, so every
                         // rider mapped to the benefit pairs with each matching illustration row;

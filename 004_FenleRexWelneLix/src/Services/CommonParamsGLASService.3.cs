@@ -171,8 +171,8 @@ namespace FenleRex.WelneLix.Services
             sb.Append(", a.ALLOW_REVERSE_CALC,a.PAY_TERM,a.AUTO_CALCULATION_TAG ,a.SURRENDER_PROCESSING_FEE,INPUT_BASIS,a.ILLUSTRATION_DETAILS_BASES ");
             // Missing switch charges read as 0 and a missing need-analysis flag as 'N', so callers
             // never see null in these two columns.
-            sb.Append(",").Append(MilaRo.NVL).Append("(a.FUND_SWITCH_CHARGES,0) FUND_SWITCH_CHARGES");
-            sb.Append(",").Append(MilaRo.NVL).Append("(a.NEED_ANALYSIS_REQD,'N') NEED_ANALYSIS_REQD");
+            sb.Append(",").Append(DBSyntax.NVL).Append("(a.FUND_SWITCH_CHARGES,0) FUND_SWITCH_CHARGES");
+            sb.Append(",").Append(DBSyntax.NVL).Append("(a.NEED_ANALYSIS_REQD,'N') NEED_ANALYSIS_REQD");
             sb.Append(" from ");
             sb.Append(" GLAS_SUB_PRODUCT_SETUP_T a");
             // Outer joins keep sub-products whose main product has no description row. The
@@ -341,7 +341,7 @@ namespace FenleRex.WelneLix.Services
             // NEED_ANALYSIS_REQD, SECOND_LIFE and the input/illustration basis columns are not
             // returned.
             string field = @"a.MAIN_PRODUCT_CODE,a.SUB_PRODUCT_CODE, a.DESCRIPTION as DESCRIPTION, a.SUM_COVERED_INDEX, a.CONTRIBUTION_INDEX, a.CONT_MARGIN, a.LAST_AGE_INDEX, a.WAKALA_FEES, a.EXPECTED_CLAIM, a.INVESTMENT_INCOME, a.MIN_CONTRIBUTION, a.ACTIVE ";
-            field += ", a.MAX_MATURITY_AGE, a.BENEFICIARY_TAG, a.OFFER_SPREAD_RATE BID_OFFER, a.CONTRIBUTION_TYPE_IL, a.PRODUCT_TYPE_IL, a.ALLOW_REVERSE_CALC,a.PAY_TERM,a.AUTO_CALCULATION_TAG ,a.SURRENDER_PROCESSING_FEE," + MilaRo.NVL + "(a.FUND_SWITCH_CHARGES,0) FUND_SWITCH_CHARGES";
+            field += ", a.MAX_MATURITY_AGE, a.BENEFICIARY_TAG, a.OFFER_SPREAD_RATE BID_OFFER, a.CONTRIBUTION_TYPE_IL, a.PRODUCT_TYPE_IL, a.ALLOW_REVERSE_CALC,a.PAY_TERM,a.AUTO_CALCULATION_TAG ,a.SURRENDER_PROCESSING_FEE," + DBSyntax.NVL + "(a.FUND_SWITCH_CHARGES,0) FUND_SWITCH_CHARGES";
 
             var sb1 = new StringBuilder("select ").Append(field).Append(" from ").Append(sb).Append(" ").Append(wherec);
 
@@ -359,7 +359,7 @@ namespace FenleRex.WelneLix.Services
         public string GetProductCreditShieldTag(DocumentHeaderModel model, OracleCommand command = null )
         {
             string accVal = "N";
-            var sb1 = new StringBuilder("select " + MilaRo.NVL + "(CREDIT_SHIELD,'N') CREDIT_SHIELD from GLAS_SUB_PRODUCT_SETUP_T where ");
+            var sb1 = new StringBuilder("select " + DBSyntax.NVL + "(CREDIT_SHIELD,'N') CREDIT_SHIELD from GLAS_SUB_PRODUCT_SETUP_T where ");
             sb1.Append("ORG_ID=:ORG_ID AND MAIN_PRODUCT_CODE=:MAIN_PRODUCT_CODE AND SUB_PRODUCT_CODE=:SUB_PRODUCT_CODE ");
 
             var Parameters = new OracleParameter[] {

@@ -264,7 +264,7 @@ namespace FenleRex.WelneLix.Services
 
             string tables = "GLAS_UNDWT_REQ_SETUP_T";
             string columns = "REQ_CODE,DESCRIPTION";
-            string joins = " where " + MilaRo.NVL + "(ACTIVE,'Y')='Y' and ORG_ID=:ORG_ID and APPLICATION_ID=:APPLICATION_ID order by DESCRIPTION ";
+            string joins = " where " + DBSyntax.NVL + "(ACTIVE,'Y')='Y' and ORG_ID=:ORG_ID and APPLICATION_ID=:APPLICATION_ID order by DESCRIPTION ";
 
             string strSql = new StringBuilder("select ").Append(columns).Append(" from ").Append(tables).Append(" ").Append(joins).ToString();
 
@@ -280,7 +280,7 @@ namespace FenleRex.WelneLix.Services
 
             string tables = "GLAS_M_APP_CATEGORY_SETUP_T";
             string columns = "CATEGORY_CODE,CATEGORY_DESC";
-            string joins = " where " + MilaRo.NVL + "(ACTIVE,'Y')='Y' and ORG_ID=:ORG_ID order by CATEGORY_CODE ";
+            string joins = " where " + DBSyntax.NVL + "(ACTIVE,'Y')='Y' and ORG_ID=:ORG_ID order by CATEGORY_CODE ";
 
             string strSql = new StringBuilder("select ").Append(columns).Append(" from ").Append(tables).Append(" ").Append(joins).ToString();
 
@@ -459,7 +459,7 @@ namespace FenleRex.WelneLix.Services
                                           };
 
             StringBuilder strSql = new StringBuilder("select a.ORG_ID,a.MAIN_PRODUCT_CODE, a.SUB_PRODUCT_CODE, a.FUND_CODE, a.FUND_SHARE, b.FUND_DESC , a.FUND_SHARE_MAX ");
-            strSql.Append(" , to_char(EFFECTIVE_START_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') EFFECTIVE_START_DATE, to_char(EFFECTIVE_END_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') EFFECTIVE_END_DATE," + MilaRo.NVL + "(a.DEFAULT_TAG,'N') DEFAULT_TAG ");
+            strSql.Append(" , to_char(EFFECTIVE_START_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') EFFECTIVE_START_DATE, to_char(EFFECTIVE_END_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') EFFECTIVE_END_DATE," + DBSyntax.NVL + "(a.DEFAULT_TAG,'N') DEFAULT_TAG ");
             strSql.Append(" from GLAS_SUB_PRODUCT_FUND_T a, FUND_SETUP_T b ");
             strSql.Append(" where  a.FUND_CODE = b.FUND_CODE and a.org_id = b.Org_id ");
 

@@ -194,18 +194,18 @@ namespace FenleRex.WelneLix.Services
             // Any MAPPING_TYPE other than 'B' is labelled RIDER, null included.
             sb.Append(", case d.MAPPING_TYPE when 'B' then 'BASIC' else 'RIDER' END MAPPING_TYPE_DESC");
             sb.Append(", d.POST_RETIREMENT, d.REMARKS ");
-            sb.Append(" , " + MilaRo.NVL + "(d.MIN_TERM,0) MIN_TERM");
-            sb.Append(", " + MilaRo.NVL + "(d.MAX_TERM,0) MAX_TERM");
-            sb.Append(", " + MilaRo.NVL + "(d.MATURITY_AGE,0) MATURITY_AGE");
-            sb.Append("," + MilaRo.NVL + "(d.BUILT_IN,'N') BUILT_IN");
-            sb.Append(", " + MilaRo.NVL + "(d.CHARGABLE,'Y') CHARGABLE");
-            sb.Append(", " + MilaRo.NVL + "(d.BENEFIT_TERM_TYPE,'N') BENEFIT_TERM_TYPE");
+            sb.Append(" , " + DBSyntax.NVL + "(d.MIN_TERM,0) MIN_TERM");
+            sb.Append(", " + DBSyntax.NVL + "(d.MAX_TERM,0) MAX_TERM");
+            sb.Append(", " + DBSyntax.NVL + "(d.MATURITY_AGE,0) MATURITY_AGE");
+            sb.Append("," + DBSyntax.NVL + "(d.BUILT_IN,'N') BUILT_IN");
+            sb.Append(", " + DBSyntax.NVL + "(d.CHARGABLE,'Y') CHARGABLE");
+            sb.Append(", " + DBSyntax.NVL + "(d.BENEFIT_TERM_TYPE,'N') BENEFIT_TERM_TYPE");
             sb.Append(", MIN_SA, MAX_SA, MIN_AGE, MAX_AGE,TERM_WISE_TAG");
             // TERM_WISE_TAGE is null when TERM_WISE_TAG is neither 'N' nor 'Y'.
             sb.Append(", case TERM_WISE_TAG when 'N' then 'NO' when 'Y' then 'Yes' end TERM_WISE_TAGE");
             sb.Append(", d.CALCULATION_ORDER,d.SA_TYPE,d.MIN_SA_CAP,d.MAX_SA_CAP,a.CALCULATION_TYPE_IL ");
-            sb.Append("," + MilaRo.NVL + "(d.CONT_RATE_BASIS,'N') CONT_RATE_BASIS ");
-            sb.Append("," + MilaRo.NVL + "(d.MAX_DAYS_HCA, 0) MAX_DAYS_HCA ");
+            sb.Append("," + DBSyntax.NVL + "(d.CONT_RATE_BASIS,'N') CONT_RATE_BASIS ");
+            sb.Append("," + DBSyntax.NVL + "(d.MAX_DAYS_HCA, 0) MAX_DAYS_HCA ");
             sb.Append(" from GLAS_BENEFIT_SETUP_T a,  GLAS_SUB_PROD_BENEFIT_MAP_T d");
             sb.Append(" where a.org_id = d.org_id and  a.BENEFIT_CODE = d.BENEFIT_CODE ");
             sb.Append(" and d.ORG_ID=:ORG_ID and a.Application_ID = :APPLICATION_ID ");
@@ -226,7 +226,7 @@ namespace FenleRex.WelneLix.Services
                                             , new OracleParameter("MAIN_PRODUCT_CODE", model.MainProductCode)
                                             , new OracleParameter("SUB_PRODUCT_CODE", model.SubProductCode) };
             StringBuilder sb = new StringBuilder("select a.ORG_ID, b.MAIN_PRODUCT_CODE, b.SUB_PRODUCT_CODE, b.CHARGE_CODE, a.CHARGE_DESC, b.FREQUENCY_CODE  ");
-            sb.Append(" ,b.CHARGE_RATE, " + MilaRo.NVL + "(b.CHARGE_FLAT_AMT,0) CHARGE_FLAT_AMT, " + MilaRo.NVL + "(b.MANDATORY_TAG,'N') MANDATORY_TAG, " + MilaRo.NVL + "(CHARGEABLE_TAG, 'N') CHARGEABLE_TAG,");
+            sb.Append(" ,b.CHARGE_RATE, " + DBSyntax.NVL + "(b.CHARGE_FLAT_AMT,0) CHARGE_FLAT_AMT, " + DBSyntax.NVL + "(b.MANDATORY_TAG,'N') MANDATORY_TAG, " + DBSyntax.NVL + "(CHARGEABLE_TAG, 'N') CHARGEABLE_TAG,");
             // APPLY_ON holds the display label and APPLY_ON_VAL the raw code. A code other than
             // 'C' or 'S' gets an empty label.
             sb.Append(" CASE WHEN APPLY_ON='C' THEN 'Contribution' WHEN APPLY_ON='S' THEN 'Sum Covered' ELSE '' END APPLY_ON, APPLY_ON APPLY_ON_VAL ");

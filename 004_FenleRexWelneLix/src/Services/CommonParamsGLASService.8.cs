@@ -231,13 +231,13 @@ namespace FenleRex.WelneLix.Services
             // approved and 0 pending. The NVL calls only affect the comparison; the values
             // returned are the raw columns.
             sbSql.AppendLine("SELECT \r\n" +
-                "            initcap(" + MilaRo.NVL + "(i.FIRST_NAME, '-')) EmployeeName,\r\n" +
+                "            initcap(" + DBSyntax.NVL + "(i.FIRST_NAME, '-')) EmployeeName,\r\n" +
             "            i.item_no CertificateNo,\r\n" +
             "            to_char(i.DATE_OF_BIRTH, '" + DateFormats.DD_MON_YYYY_DASH + "') DOB,\r\n" +
             "            i.age Age,\r\n" +
             "            i.SUM_INSURED RequestedTakafulSum,\r\n" +
-            "            CASE WHEN " + MilaRo.NVL + "(i.SUM_INSURED,0) > " + MilaRo.NVL + "(i.FCL,0) THEN i.FCL ELSE i.SUM_INSURED END AS ApprovedTakafulSum,\r\n" +
-            "            CASE WHEN " + MilaRo.NVL + "(i.SUM_INSURED,0) > " + MilaRo.NVL + "(i.FCL,0) THEN (i.SUM_INSURED - i.FCL) ELSE 0 END AS PendingTakaful,\r\n" +
+            "            CASE WHEN " + DBSyntax.NVL + "(i.SUM_INSURED,0) > " + DBSyntax.NVL + "(i.FCL,0) THEN i.FCL ELSE i.SUM_INSURED END AS ApprovedTakafulSum,\r\n" +
+            "            CASE WHEN " + DBSyntax.NVL + "(i.SUM_INSURED,0) > " + DBSyntax.NVL + "(i.FCL,0) THEN (i.SUM_INSURED - i.FCL) ELSE 0 END AS PendingTakaful,\r\n" +
             "            ben.gross_rate GrossRate,\r\n" +
             "            b.CLIENT_DESC ParticipantName,\r\n" +
             "            to_char(a.GDH_COMM_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') PolicyStartDate,\r\n" +

@@ -156,7 +156,7 @@ namespace FenleRex.WelneLix.Services
             query.Append(" and d.APPLICATION_ID = e.APPLICATION_ID and e.ABBREVIATION = a.DOCUMENT_FOR ");
             // Settlement and underwriting attachments are excluded in the same way, with a null
             // tag counted as 'N'.
-            query.Append(" and " + MilaRo.NVL + "(a.SETTLEMENT_TAG,'N') = 'N' and " + MilaRo.NVL + "(UW_TAG,'N')='N'  ");
+            query.Append(" and " + DBSyntax.NVL + "(a.SETTLEMENT_TAG,'N') = 'N' and " + DBSyntax.NVL + "(UW_TAG,'N')='N'  ");
             #endregion
 
             return DB.ExecuteQuery(query.ToString(), parameters);

@@ -380,7 +380,7 @@ namespace FenleRex.WelneLix.Services
                         };
             var tblName = "GLAS_SUB_PRODUCT_SETUP_T a";
             var filter = " where a.ORG_ID=:ORG_ID and a.APPLICATION_ID=:APPLICATION_ID and a.MAIN_PRODUCT_CODE=:MAIN_PRODUCT_CODE and SUB_PRODUCT_CODE= :SUB_PRODUCT_CODE ";
-            var fields = "a.AGE_BASIS," + MilaRo.NVL + "(CALCULATION_AGE_TYPE ,'A') CALCULATION_AGE_TYPE  ";
+            var fields = "a.AGE_BASIS," + DBSyntax.NVL + "(CALCULATION_AGE_TYPE ,'A') CALCULATION_AGE_TYPE  ";
             var sql = new StringBuilder("select ")
                 .Append(fields)
                 .Append(" from ")

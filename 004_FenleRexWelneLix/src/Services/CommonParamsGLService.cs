@@ -191,8 +191,8 @@ namespace FenleRex.WelneLix.Services
             // followed by the rate and amounts. A null rate or amount shows as 0; for example, a
             // null RATE prints "( Rate : 0% ...". The inner joins drop any tax detail that lacks a
             // matching account, jurisdiction, tax or regime.
-            string columns = "TAX.DESCRIPTION||'-'|| JUR.JURISDICTION_DESCRIPTION|| '-'|| TAXG.TAX_NAME|| '-'|| RGM.DESCRIPTION || '( Rate : ' || " + MilaRo.NVL + "(TAX.RATE, 0) || '% EXEMPTED AMOUNT : ' || " + MilaRo.NVL + "(EXEMPTED_AMOUNT, 0) || ' FLAT AMOUNT : ' || " + MilaRo.NVL + "(FLAT_AMOUNT, 0) || ')' TAXDESCRITION,";
-            columns = columns + "TAX.TAX_DETAIL_CODE, COA.COA_CODE, COA.COA_DESC, TAX.RATE, " + MilaRo.NVL + "(EXEMPTED_AMOUNT, 0) EXEMPTED_AMOUNT, " + MilaRo.NVL + "(FLAT_AMOUNT, 0) FLAT_AMOUNT";
+            string columns = "TAX.DESCRIPTION||'-'|| JUR.JURISDICTION_DESCRIPTION|| '-'|| TAXG.TAX_NAME|| '-'|| RGM.DESCRIPTION || '( Rate : ' || " + DBSyntax.NVL + "(TAX.RATE, 0) || '% EXEMPTED AMOUNT : ' || " + DBSyntax.NVL + "(EXEMPTED_AMOUNT, 0) || ' FLAT AMOUNT : ' || " + DBSyntax.NVL + "(FLAT_AMOUNT, 0) || ')' TAXDESCRITION,";
+            columns = columns + "TAX.TAX_DETAIL_CODE, COA.COA_CODE, COA.COA_DESC, TAX.RATE, " + DBSyntax.NVL + "(EXEMPTED_AMOUNT, 0) EXEMPTED_AMOUNT, " + DBSyntax.NVL + "(FLAT_AMOUNT, 0) FLAT_AMOUNT";
             string clause = " Where TAX.ORG_ID =:ORG_ID";
             var sb = new StringBuilder("select ").Append(columns).Append(" from ").Append(tablesList).Append(" ").Append(clause);
             string sql = sb.ToString();
@@ -265,7 +265,7 @@ namespace FenleRex.WelneLix.Services
             string tablesList = "GL_SUBLEDGER_ACCOUNTS";
             // Default case: only sub-ledger accounts whose AUTO_TAG is 'N' or null. This query is
             // not filtered by ORG_ID, only by SL_TYPE.
-            string clause = " where sl_type  =:SL_TYPE AND " + MilaRo.NVL + "(AUTO_TAG,'N')='N' ORDER BY SL_DESC";
+            string clause = " where sl_type  =:SL_TYPE AND " + DBSyntax.NVL + "(AUTO_TAG,'N')='N' ORDER BY SL_DESC";
             // For the "AGT" type the filter is reversed to AUTO_TAG 'Y', and each row also carries
             // the AGENT_CODE matched through AM_AGENT_T. The LEFT JOIN keeps accounts that have no
             // agent row, with AGENT_CODE null.
@@ -273,7 +273,7 @@ namespace FenleRex.WelneLix.Services
             {
                 columns += ",AGT.AGENT_CODE";
                 tablesList = "GL_SUBLEDGER_ACCOUNTS  A LEFT JOIN AM_AGENT_T AGT ON A.ORG_ID = AGT.ORG_ID AND A.SL_CODE = AGT.AGENT_ID";
-                clause = " where sl_type  =:SL_TYPE AND " + MilaRo.NVL + "(AUTO_TAG,'N')='Y' ORDER BY SL_DESC";
+                clause = " where sl_type  =:SL_TYPE AND " + DBSyntax.NVL + "(AUTO_TAG,'N')='Y' ORDER BY SL_DESC";
             }
             var sb = new StringBuilder("select ").Append(columns).Append(" from ").Append(tablesList).Append(" ").Append(clause);
             string sql = sb.ToString();
@@ -292,7 +292,7 @@ namespace FenleRex.WelneLix.Services
         {
             // Like GetChartOfAccountGLAll, but also drops automatic accounts. A null AUTO_TAG
             // counts as 'N', so untagged accounts stay in the list.
-            return GetOrgParameter(model, "CHART_OF_ACCOUNT_GL_T", "and COA_TYPE ='D' and " + MilaRo.NVL + "(AUTO_TAG,'N')='N' order by COA_CODE", "*");
+            return GetOrgParameter(model, "CHART_OF_ACCOUNT_GL_T", "and COA_TYPE ='D' and " + DBSyntax.NVL + "(AUTO_TAG,'N')='N' order by COA_CODE", "*");
         }
 
         public DataTable GetAdviceTypeByAutoTag(CommonParamsDataModel model)
@@ -300,7 +300,7 @@ namespace FenleRex.WelneLix.Services
             OracleParameter[] param = { new OracleParameter("ORG_ID", model.OrgId) };
             string columns = "distinct ADVICE_TYPE,ADVICE_DESCRIPTION";
             string tablesList = "GL_ADVICE_TYPE_T";
-            string clause = " where " + MilaRo.NVL + "(ACTIVE,'Y')='Y' AND ORG_ID=:ORG_ID";
+            string clause = " where " + DBSyntax.NVL + "(ACTIVE,'Y')='Y' AND ORG_ID=:ORG_ID";
             // RecordType "A" means all advice types, so no AUTO_TAG filter is applied. Any other
             // value is compared against AUTO_TAG, where a null AUTO_TAG counts as 'N'. A null
             // ACTIVE counts as active in both branches.
@@ -309,7 +309,7 @@ namespace FenleRex.WelneLix.Services
                 // The array is rebuilt because the clause below binds :AUTO_TAG before :ORG_ID,
                 // and this order matches the order of the placeholders in the SQL.
                 param = new OracleParameter[] { new OracleParameter("AUTO_TAG", model.RecordType), new OracleParameter("ORG_ID", model.OrgId) };
-                clause = " where " + MilaRo.NVL + "(AUTO_TAG,'N')=:AUTO_TAG AND " + MilaRo.NVL + "(ACTIVE,'Y')='Y' AND ORG_ID=:ORG_ID";
+                clause = " where " + DBSyntax.NVL + "(AUTO_TAG,'N')=:AUTO_TAG AND " + DBSyntax.NVL + "(ACTIVE,'Y')='Y' AND ORG_ID=:ORG_ID";
             }
             clause = clause + " order by ADVICE_DESCRIPTION";
 
@@ -323,13 +323,13 @@ namespace FenleRex.WelneLix.Services
             OracleParameter[] param = { new OracleParameter("ORG_ID", model.OrgId) };
             string columns = "distinct VOUCHER_TYPE,VOUCHER_DESCRIPTION";
             string tablesList = "GL_VOUCHER_TYPE_T";
-            string clause = " where " + MilaRo.NVL + "(ACTIVE,'Y')='Y' AND ORG_ID=:ORG_ID";
+            string clause = " where " + DBSyntax.NVL + "(ACTIVE,'Y')='Y' AND ORG_ID=:ORG_ID";
             // Same "A"-means-all rule as GetAdviceTypeByAutoTag. Unlike that method, no ORDER BY
             // is added here, so row order is not fixed.
             if (model.RecordType != "A")
             {
                 param = new OracleParameter[] { new OracleParameter("AUTO_TAG", model.RecordType), new OracleParameter("ORG_ID", model.OrgId) };
-                clause = " where " + MilaRo.NVL + "(AUTO_TAG,'N')=:AUTO_TAG AND " + MilaRo.NVL + "(ACTIVE,'Y')='Y' AND ORG_ID=:ORG_ID";
+                clause = " where " + DBSyntax.NVL + "(AUTO_TAG,'N')=:AUTO_TAG AND " + DBSyntax.NVL + "(ACTIVE,'Y')='Y' AND ORG_ID=:ORG_ID";
             }
             var sb = new StringBuilder("select ").Append(columns).Append(" from ").Append(tablesList).Append(" ").Append(clause);
             string sql = sb.ToString();
@@ -341,7 +341,7 @@ namespace FenleRex.WelneLix.Services
             string columns = "ABBREVIATION,DESCRIPTION";
             string tablesList = "GEN_PARAM_SETUP_DTL_T";
             // Setup 470 selects the advice group list. A null ACTIVE flag counts as active.
-            string clause = " where " + MilaRo.NVL + "(ACTIVE,'Y')='Y' AND ORG_ID=:ORG_ID AND SETUP_ID=470";
+            string clause = " where " + DBSyntax.NVL + "(ACTIVE,'Y')='Y' AND ORG_ID=:ORG_ID AND SETUP_ID=470";
             var sb = new StringBuilder("select ").Append(columns).Append(" from ").Append(tablesList).Append(" ").Append(clause);
             string sql = sb.ToString();
             OracleParameter[] param = { new OracleParameter("ORG_ID", model.OrgId) };

@@ -416,7 +416,7 @@ namespace FenleRex.WelneLix.Services
             string tablesToSelectFrom = "GLAS_SUB_PROD_MORT_RT_T a";
             var whereClause = DB.GetWhereFromParamWithAlias(parameters, "a");
             // NVL turns a missing age or rate into 0, so callers always receive numbers.
-            var columnsToSelect = "a.BENEFIT_CODE, " + MilaRo.NVL + "(a.M_AGE,0) M_AGE, a.GENDER, " + MilaRo.NVL + "(a.M_RATE,0) M_RATE ";
+            var columnsToSelect = "a.BENEFIT_CODE, " + DBSyntax.NVL + "(a.M_AGE,0) M_AGE, a.GENDER, " + DBSyntax.NVL + "(a.M_RATE,0) M_RATE ";
 
             var sql = new StringBuilder("select ").Append(columnsToSelect)
                 .Append(" from ").Append(tablesToSelectFrom).Append(" ").Append(whereClause).ToString();
@@ -452,31 +452,31 @@ namespace FenleRex.WelneLix.Services
             // NVL defaults give callers non-null values: 0 for limits, 'N' or 'Y' for flags, and
             // 'A' for SA_TYPE. These differ from the 'N' that GetProductRidersByRiderId uses for
             // SA_TYPE.
-            columnsToSelect.Append("  ").Append(MilaRo.NVL).Append("(b.MIN_TERM,0) MIN_TERM");
-            columnsToSelect.Append(", ").Append(MilaRo.NVL).Append("(b.MAX_TERM,0) MAX_TERM");
-            columnsToSelect.Append(", ").Append(MilaRo.NVL).Append("(b.MATURITY_AGE,0) MATURITY_AGE");
-            columnsToSelect.Append(", ").Append(MilaRo.NVL).Append("(b.BUILT_IN,'N') BUILT_IN");
-            columnsToSelect.Append(", ").Append(MilaRo.NVL).Append("(b.CHARGABLE,'Y') CHARGABLE");
-            columnsToSelect.Append(", ").Append(MilaRo.NVL).Append("(b.MIN_SA,0) MIN_SA");
-            columnsToSelect.Append(", ").Append(MilaRo.NVL).Append("(b.MAX_SA,0) MAX_SA");
+            columnsToSelect.Append("  ").Append(DBSyntax.NVL).Append("(b.MIN_TERM,0) MIN_TERM");
+            columnsToSelect.Append(", ").Append(DBSyntax.NVL).Append("(b.MAX_TERM,0) MAX_TERM");
+            columnsToSelect.Append(", ").Append(DBSyntax.NVL).Append("(b.MATURITY_AGE,0) MATURITY_AGE");
+            columnsToSelect.Append(", ").Append(DBSyntax.NVL).Append("(b.BUILT_IN,'N') BUILT_IN");
+            columnsToSelect.Append(", ").Append(DBSyntax.NVL).Append("(b.CHARGABLE,'Y') CHARGABLE");
+            columnsToSelect.Append(", ").Append(DBSyntax.NVL).Append("(b.MIN_SA,0) MIN_SA");
+            columnsToSelect.Append(", ").Append(DBSyntax.NVL).Append("(b.MAX_SA,0) MAX_SA");
             columnsToSelect.Append(", c.CALCULATION_TYPE_IL");
-            columnsToSelect.Append(", ").Append(MilaRo.NVL).Append("(b.DISPLAY_ORDER,0) DISPLAY_ORDER ");
+            columnsToSelect.Append(", ").Append(DBSyntax.NVL).Append("(b.DISPLAY_ORDER,0) DISPLAY_ORDER ");
             columnsToSelect.Append(",b.ATTACHMENT");
-            columnsToSelect.Append(",").Append(MilaRo.NVL).Append("(b.MIN_AGE,0) MIN_AGE");
-            columnsToSelect.Append(",").Append(MilaRo.NVL).Append("(b.MAX_AGE,0) MAX_AGE");
-            columnsToSelect.Append(",").Append(MilaRo.NVL).Append("(b.INDEXATION_ON,'N') as INDEXATION_ON");
+            columnsToSelect.Append(",").Append(DBSyntax.NVL).Append("(b.MIN_AGE,0) MIN_AGE");
+            columnsToSelect.Append(",").Append(DBSyntax.NVL).Append("(b.MAX_AGE,0) MAX_AGE");
+            columnsToSelect.Append(",").Append(DBSyntax.NVL).Append("(b.INDEXATION_ON,'N') as INDEXATION_ON");
             // INDEXATION_ON is selected twice, once as the aliased NVL form above and once raw
             // here.
             columnsToSelect.Append(", c.INPUT_BASIS ,c.INCLUDE_TERM,b.LOADING_FACTOR_TYPE,b.CALCULATION_ORDER,b.INDEXATION_ON, ");
-            columnsToSelect.Append("").Append(MilaRo.NVL).Append("(b.SA_TYPE,'A') SA_TYPE");
-            columnsToSelect.Append(",").Append(MilaRo.NVL).Append("(b.MIN_SA_CAP,0) MIN_SA_CAP");
-            columnsToSelect.Append(",").Append(MilaRo.NVL).Append("(b.MAX_SA_CAP,0) MAX_SA_CAP ");
-            columnsToSelect.Append(",").Append(MilaRo.NVL).Append("(b.MIN_PAYMENT_TERM,0) MIN_PAYMENT_TERM ");
-            columnsToSelect.Append(",").Append(MilaRo.NVL).Append("(b.MAX_PAYMENT_TERM,0) MAX_PAYMENT_TERM ");
-            columnsToSelect.Append(",").Append(MilaRo.NVL).Append("(b.CONT_RATE_BASIS,'N') CONT_RATE_BASIS ");
-            columnsToSelect.Append(",").Append(MilaRo.NVL).Append("(b.BENEFIT_TERM_TYPE,'N') BENEFIT_TERM_TYPE ");
-            columnsToSelect.Append(",").Append(MilaRo.NVL).Append("(b.MAX_DAYS_HCA,0) MAX_DAYS_HCA ");
-            columnsToSelect.Append(",").Append(MilaRo.NVL).Append("(c.CALCULATION_TYPE_IL,0) CALCULATION_TYPE_IL_BEN ");
+            columnsToSelect.Append("").Append(DBSyntax.NVL).Append("(b.SA_TYPE,'A') SA_TYPE");
+            columnsToSelect.Append(",").Append(DBSyntax.NVL).Append("(b.MIN_SA_CAP,0) MIN_SA_CAP");
+            columnsToSelect.Append(",").Append(DBSyntax.NVL).Append("(b.MAX_SA_CAP,0) MAX_SA_CAP ");
+            columnsToSelect.Append(",").Append(DBSyntax.NVL).Append("(b.MIN_PAYMENT_TERM,0) MIN_PAYMENT_TERM ");
+            columnsToSelect.Append(",").Append(DBSyntax.NVL).Append("(b.MAX_PAYMENT_TERM,0) MAX_PAYMENT_TERM ");
+            columnsToSelect.Append(",").Append(DBSyntax.NVL).Append("(b.CONT_RATE_BASIS,'N') CONT_RATE_BASIS ");
+            columnsToSelect.Append(",").Append(DBSyntax.NVL).Append("(b.BENEFIT_TERM_TYPE,'N') BENEFIT_TERM_TYPE ");
+            columnsToSelect.Append(",").Append(DBSyntax.NVL).Append("(b.MAX_DAYS_HCA,0) MAX_DAYS_HCA ");
+            columnsToSelect.Append(",").Append(DBSyntax.NVL).Append("(c.CALCULATION_TYPE_IL,0) CALCULATION_TYPE_IL_BEN ");
             var joinConditions = new StringBuilder(" where a.org_id = b.org_id  ");
             joinConditions.Append(" and a.MAIN_PRODUCT_CODE = b.MAIN_PRODUCT_CODE  ");
             joinConditions.Append(" and a.SUB_PRODUCT_CODE = b.SUB_PRODUCT_CODE  ");
@@ -568,28 +568,28 @@ namespace FenleRex.WelneLix.Services
             var columnsToSelect = new StringBuilder("b.BENEFIT_CODE, c.BENEFIT_DESC, a.ORG_ID, a.MAIN_PRODUCT_CODE, a.SUB_PRODUCT_CODE");
             columnsToSelect.Append(", b.LOADING_FACTOR_VALUE ");
             columnsToSelect.Append(", b.MAPPING_TYPE, b.DEFAULT_TAG, b.CLASS_TYPE,");
-            columnsToSelect.Append("  ").Append(MilaRo.NVL).Append("(b.MIN_TERM,0) MIN_TERM");
-            columnsToSelect.Append(", ").Append(MilaRo.NVL).Append("(b.MAX_TERM,0) MAX_TERM");
-            columnsToSelect.Append(", ").Append(MilaRo.NVL).Append("(b.MATURITY_AGE,0) MATURITY_AGE");
-            columnsToSelect.Append(", ").Append(MilaRo.NVL).Append("(b.BUILT_IN,'N') BUILT_IN");
-            columnsToSelect.Append(", ").Append(MilaRo.NVL).Append("(b.CHARGABLE,'Y') CHARGABLE");
-            columnsToSelect.Append(", ").Append(MilaRo.NVL).Append("(b.MIN_SA,0) MIN_SA");
-            columnsToSelect.Append(", ").Append(MilaRo.NVL).Append("(b.MAX_SA,0) MAX_SA");
+            columnsToSelect.Append("  ").Append(DBSyntax.NVL).Append("(b.MIN_TERM,0) MIN_TERM");
+            columnsToSelect.Append(", ").Append(DBSyntax.NVL).Append("(b.MAX_TERM,0) MAX_TERM");
+            columnsToSelect.Append(", ").Append(DBSyntax.NVL).Append("(b.MATURITY_AGE,0) MATURITY_AGE");
+            columnsToSelect.Append(", ").Append(DBSyntax.NVL).Append("(b.BUILT_IN,'N') BUILT_IN");
+            columnsToSelect.Append(", ").Append(DBSyntax.NVL).Append("(b.CHARGABLE,'Y') CHARGABLE");
+            columnsToSelect.Append(", ").Append(DBSyntax.NVL).Append("(b.MIN_SA,0) MIN_SA");
+            columnsToSelect.Append(", ").Append(DBSyntax.NVL).Append("(b.MAX_SA,0) MAX_SA");
             // Unlike GetProductRiders, this selects LOADING_FACTOR_VALUE, WAKALA_PERCENT and
             // TERM_WISE_TAG. It defaults SA_TYPE to 'N' instead of 'A'.
-            columnsToSelect.Append(", ").Append(MilaRo.NVL).Append("(b.WAKALA_PERCENT,0) WAKALA_PERCENT");
+            columnsToSelect.Append(", ").Append(DBSyntax.NVL).Append("(b.WAKALA_PERCENT,0) WAKALA_PERCENT");
             columnsToSelect.Append(", c.CALCULATION_TYPE_IL");
-            columnsToSelect.Append(", ").Append(MilaRo.NVL).Append("(b.DISPLAY_ORDER,0) DISPLAY_ORDER ,b.ATTACHMENT");
-            columnsToSelect.Append(",").Append(MilaRo.NVL).Append("(b.MIN_AGE,0) MIN_AGE");
-            columnsToSelect.Append(",").Append(MilaRo.NVL).Append("(b.MAX_AGE,0) MAX_AGE");
-            columnsToSelect.Append(",").Append(MilaRo.NVL).Append("(b.INDEXATION_ON,'N') as INDEXATION_ON");
+            columnsToSelect.Append(", ").Append(DBSyntax.NVL).Append("(b.DISPLAY_ORDER,0) DISPLAY_ORDER ,b.ATTACHMENT");
+            columnsToSelect.Append(",").Append(DBSyntax.NVL).Append("(b.MIN_AGE,0) MIN_AGE");
+            columnsToSelect.Append(",").Append(DBSyntax.NVL).Append("(b.MAX_AGE,0) MAX_AGE");
+            columnsToSelect.Append(",").Append(DBSyntax.NVL).Append("(b.INDEXATION_ON,'N') as INDEXATION_ON");
             columnsToSelect.Append(", c.INPUT_BASIS ,c.INCLUDE_TERM,b.LOADING_FACTOR_TYPE,b.CALCULATION_ORDER ");
-            columnsToSelect.Append(",").Append(MilaRo.NVL).Append("(b.CONT_RATE_BASIS,'N') CONT_RATE_BASIS ");
-            columnsToSelect.Append(",").Append(MilaRo.NVL).Append("(b.TERM_WISE_TAG,'N') TERM_WISE_TAG ");
-            columnsToSelect.Append(", ").Append(MilaRo.NVL).Append("(b.MIN_SA_CAP,0) MIN_SA_CAP ");
-            columnsToSelect.Append(",").Append(MilaRo.NVL).Append("(b.MAX_SA_CAP,0) MAX_SA_CAP ");
-            columnsToSelect.Append(",").Append(MilaRo.NVL).Append("(b.SA_TYPE,'N') SA_TYPE ");
-            columnsToSelect.Append(",").Append(MilaRo.NVL).Append("(b.BENEFIT_TERM_TYPE,'N') BENEFIT_TERM_TYPE ");
+            columnsToSelect.Append(",").Append(DBSyntax.NVL).Append("(b.CONT_RATE_BASIS,'N') CONT_RATE_BASIS ");
+            columnsToSelect.Append(",").Append(DBSyntax.NVL).Append("(b.TERM_WISE_TAG,'N') TERM_WISE_TAG ");
+            columnsToSelect.Append(", ").Append(DBSyntax.NVL).Append("(b.MIN_SA_CAP,0) MIN_SA_CAP ");
+            columnsToSelect.Append(",").Append(DBSyntax.NVL).Append("(b.MAX_SA_CAP,0) MAX_SA_CAP ");
+            columnsToSelect.Append(",").Append(DBSyntax.NVL).Append("(b.SA_TYPE,'N') SA_TYPE ");
+            columnsToSelect.Append(",").Append(DBSyntax.NVL).Append("(b.BENEFIT_TERM_TYPE,'N') BENEFIT_TERM_TYPE ");
             var joinConditions = new StringBuilder(" where a.org_id = b.org_id  ");
             joinConditions.Append(" and a.MAIN_PRODUCT_CODE = b.MAIN_PRODUCT_CODE  ");
             joinConditions.Append(" and a.SUB_PRODUCT_CODE = b.SUB_PRODUCT_CODE  ");
@@ -708,7 +708,7 @@ namespace FenleRex.WelneLix.Services
             var tablesToSelectFrom = "GLAS_SUB_PRODUCT_FUND_T a, FUND_SETUP_T b";
 
             var columnsToSelect = "a.ORG_ID,a.MAIN_PRODUCT_CODE, a.SUB_PRODUCT_CODE, a.FUND_CODE, a.FUND_SHARE, a.FUND_SHARE_MAX, b.FUND_DESC,"
-                + MilaRo.NVL + "(a.DEFAULT_TAG,'N') DEFAULT_TAG";
+                + DBSyntax.NVL + "(a.DEFAULT_TAG,'N') DEFAULT_TAG";
 
             // ORG_ID is filtered on the fund table b. MAIN_PRODUCT_CODE is not a filter, so every
             // main product with this sub product code matches.
@@ -1083,7 +1083,7 @@ namespace FenleRex.WelneLix.Services
             // Only the exact value "Yes" filters to active branches. Branches with a null ACTIVE
             // count as active.
             if (!string.IsNullOrEmpty(model.ActiveBranch) && model.ActiveBranch == "Yes")
-                query += " and " + MilaRo.NVL + "(b.ACTIVE,'Y') = 'Y' ";
+                query += " and " + DBSyntax.NVL + "(b.ACTIVE,'Y') = 'Y' ";
             // AgentId is split on commas and each part bound separately. An empty AgentId binds
             // one empty string, which matches no username.
             query += " and a.AGENT_ID in (select AGENT_ID from AM_AGENT_T where username in (" + AddInListParameters(parameters, "AGENT_NAME_", model.AgentId) + ") ) order by b.partner_branch_name ";
@@ -1129,7 +1129,7 @@ namespace FenleRex.WelneLix.Services
             // The organisation filter sits in the left join's ON clause, not in a WHERE clause.
             query += " and a.ORG_ID=:ORG_ID ";
             if (!string.IsNullOrEmpty(model.ActiveBranch) && model.ActiveBranch == "Yes")
-                query += " and " + MilaRo.NVL + "(b.ACTIVE,'Y') = 'Y' ";
+                query += " and " + DBSyntax.NVL + "(b.ACTIVE,'Y') = 'Y' ";
             // A PartnerId of 0 means every partner. The parameter was added above under the same
             // test.
             if (model.PartnerId != 0)
@@ -1150,7 +1150,7 @@ namespace FenleRex.WelneLix.Services
             // case-insensitively.
             query += " WHERE a.ORG_ID=:ORG_ID  and a.PARTNER_ID = b.PARTNER_ID AND a.PARTNER_BRANCH_ID = b.PARTNER_BRANCH_ID and lower(b.USERNAME) = lower(:USERNAME) ";
             if (!string.IsNullOrEmpty(model.ActiveBranch) && model.ActiveBranch == "Yes")
-                query += " and " + MilaRo.NVL + "(a.ACTIVE,'Y') = 'Y' ";
+                query += " and " + DBSyntax.NVL + "(a.ACTIVE,'Y') = 'Y' ";
             if (model.PartnerId != 0)
             {
                 // A PartnerId of 0 leaves branches of all the user's partners.
@@ -1984,8 +1984,8 @@ namespace FenleRex.WelneLix.Services
             StringBuilder sql = new StringBuilder("SELECT  ");
             sql.Append(" c.ABBREVIATION ");
             // Mandatory attachment types get " (*)" appended to their description for display.
-            sql.Append(" , case when " + MilaRo.NVL + "(c.MANDATORY_TAG,'N')='Y' then " + MilaRo.NVL + "(c.DESCRIPTION,'')||' (*)' else c.DESCRIPTION end as DESCRIPTION ");
-            sql.Append(" , c.DEFAULT_TAG, c.SHORT_CODE,c.MANDATORY_TAG, " + MilaRo.NVL + "(a.UNDWT_TAG,'N') UNDWT_TAG ");
+            sql.Append(" , case when " + DBSyntax.NVL + "(c.MANDATORY_TAG,'N')='Y' then " + DBSyntax.NVL + "(c.DESCRIPTION,'')||' (*)' else c.DESCRIPTION end as DESCRIPTION ");
+            sql.Append(" , c.DEFAULT_TAG, c.SHORT_CODE,c.MANDATORY_TAG, " + DBSyntax.NVL + "(a.UNDWT_TAG,'N') UNDWT_TAG ");
             sql.Append("  FROM GEN_PARAM_SETUPHD_T b ");
             sql.Append("  left join GEN_PARAM_SETUP_DTL_T c on b.ORG_ID = c.ORG_ID and b.SETUP_ID = c.SETUP_ID AND b.APPLICATION_ID = c.APPLICATION_ID ");
             sql.Append("  left join GL_DOC_TYPE_ATTACHMENT_MAP_T a on (c.ORG_ID = a.org_id and c.ABBREVIATION = a.ATTACHMENT_CODE) ");
@@ -1995,7 +1995,7 @@ namespace FenleRex.WelneLix.Services
 
             // Types flagged for underwriting are excluded here.
             // GetMappedAttachmentTypesForUnderwriting keeps them.
-            sql.Append($" AND A.ACTIVE=1 AND b.APPLICATION_ID = {ProjectGlobalValues.GlobalParameterAppId} and b.SETUP_NAME = 'ATTACHMENT TYPE' and " + MilaRo.NVL + "(a.UNDWT_TAG,'N')='N' ");
+            sql.Append($" AND A.ACTIVE=1 AND b.APPLICATION_ID = {ProjectGlobalValues.GlobalParameterAppId} and b.SETUP_NAME = 'ATTACHMENT TYPE' and " + DBSyntax.NVL + "(a.UNDWT_TAG,'N')='N' ");
 
             return DB.ExecuteQuery(sql.ToString(), parameters);
         }
@@ -2124,8 +2124,8 @@ namespace FenleRex.WelneLix.Services
 
             StringBuilder sql = new StringBuilder("SELECT  ");
             sql.Append(" c.ABBREVIATION ");
-            sql.Append(" , case when " + MilaRo.NVL + "(c.MANDATORY_TAG,'N')='Y' then " + MilaRo.NVL + "(c.DESCRIPTION,'')||' (*)' else c.DESCRIPTION end as DESCRIPTION ");
-            sql.Append(" , c.DEFAULT_TAG, c.SHORT_CODE,c.MANDATORY_TAG, " + MilaRo.NVL + "(a.UNDWT_TAG,'N') UNDWT_TAG ");
+            sql.Append(" , case when " + DBSyntax.NVL + "(c.MANDATORY_TAG,'N')='Y' then " + DBSyntax.NVL + "(c.DESCRIPTION,'')||' (*)' else c.DESCRIPTION end as DESCRIPTION ");
+            sql.Append(" , c.DEFAULT_TAG, c.SHORT_CODE,c.MANDATORY_TAG, " + DBSyntax.NVL + "(a.UNDWT_TAG,'N') UNDWT_TAG ");
             sql.Append("  FROM GEN_PARAM_SETUPHD_T b ");
             sql.Append("  left join GEN_PARAM_SETUP_DTL_T c on b.ORG_ID = c.ORG_ID and b.SETUP_ID = c.SETUP_ID AND b.APPLICATION_ID = c.APPLICATION_ID ");
             sql.Append("  left join GL_DOC_TYPE_ATTACHMENT_MAP_T a on (c.ORG_ID = a.org_id and c.ABBREVIATION = a.ATTACHMENT_CODE) ");
@@ -2150,7 +2150,7 @@ namespace FenleRex.WelneLix.Services
             StringBuilder sql = new StringBuilder("select ");
             // A DOC_TYPE other than 'P' or 'Q' gives a null DOCUMENT_TYPE.
             sql.Append(" CASE WHEN a.DOC_TYPE = 'P' THEN 'Policy' WHEN a.DOC_TYPE = 'Q' THEN 'Proposal' END AS DOCUMENT_TYPE,a.ORG_ID,a.APPLICATION_ID,a.DOC_TYPE,a.ATTACHMENT_CODE,a.ACTIVE,a.UNDWT_TAG,a.CUSTOMER_ACCESS ");
-            sql.Append(" , case when " + MilaRo.NVL + "(c.MANDATORY_TAG,'N')='Y' then " + MilaRo.NVL + "(c.DESCRIPTION,'')||' (*)' else c.DESCRIPTION end as DESCRIPTION ");
+            sql.Append(" , case when " + DBSyntax.NVL + "(c.MANDATORY_TAG,'N')='Y' then " + DBSyntax.NVL + "(c.DESCRIPTION,'')||' (*)' else c.DESCRIPTION end as DESCRIPTION ");
             sql.Append("  from GL_DOC_TYPE_ATTACHMENT_MAP_T a ");
             sql.Append("  LEFT OUTER JOIN GEN_PARAM_SETUPHD_T b ON (a.ORG_ID = b.ORG_ID) ");
             sql.Append("  left outer join GEN_PARAM_SETUP_DTL_T c on (b.ORG_ID = c.ORG_ID and b.SETUP_ID = c.SETUP_ID AND b.APPLICATION_ID = c.APPLICATION_ID) ");

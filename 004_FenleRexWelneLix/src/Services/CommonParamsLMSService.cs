@@ -104,7 +104,7 @@ namespace FenleRex.WelneLix.Services
              */
 
             StringBuilder sbQuery = new StringBuilder(" UPDATE LMS_COURSE_TEAM_T SET LAST_ACCESS_DATE=:LAST_ACCESS_DATE WHERE ORG_ID=:ORG_ID AND COURSE_ID=:COURSE_ID AND PERSON_ID=:PERSON_ID");
-            OracleParameter[] prms = {new OracleParameter("LAST_ACCESS_DATE", MilaRo.GetSysdateObject()),new OracleParameter("ORG_ID",model.o),new OracleParameter("COURSE_ID", model.p1 ), new OracleParameter("PERSON_ID", model.p2) };
+            OracleParameter[] prms = {new OracleParameter("LAST_ACCESS_DATE", DBSyntax.GetSysdateObject()),new OracleParameter("ORG_ID",model.o),new OracleParameter("COURSE_ID", model.p1 ), new OracleParameter("PERSON_ID", model.p2) };
             DB.ExecuteDML(sbQuery.ToString(), prms);
 
             sbQuery = new StringBuilder("SELECT a.*,TO_CHAR(a.CREATION_DATE, 'DD/MM/YYYY') AS FORMATTED_CREATION_DATE,TO_CHAR((a.COURSE_END_DATE+nvl(B.EXTENSION_DAYS,0)), '").Append(DateFormats.DD_MM_YYYY).Append("') AS COURSE_END_DATE_DISPLAY,TO_CHAR(a.PUBLISHED_DATE, 'DD/MM/YYYY') AS FORMATTED_PUBLISHED_DATE,A.EXTENSION_ALLOWED,nvl(B.EXTENSION_DAYS,0)EXTENSION_DAYS FROM LMS_COURSE_T a ");
@@ -409,7 +409,7 @@ namespace FenleRex.WelneLix.Services
             TransactionBody body = delegate (OracleCommand command)
             {
 
-                StringBuilder query = new StringBuilder("select ").Append(MilaRo.NVL).Append("(MAX_QUIZ_ATTEMPTS,0)MAX_QUIZ_ATTEMPTS FROM LMS_COURSE_TEAM_T WHERE ORG_ID=:ORG_ID AND COURSE_ID=:COURSE_ID AND PERSON_ID=:PERSON_ID");
+                StringBuilder query = new StringBuilder("select ").Append(DBSyntax.NVL).Append("(MAX_QUIZ_ATTEMPTS,0)MAX_QUIZ_ATTEMPTS FROM LMS_COURSE_TEAM_T WHERE ORG_ID=:ORG_ID AND COURSE_ID=:COURSE_ID AND PERSON_ID=:PERSON_ID");
                 OracleParameter[] prms = { new OracleParameter("ORG_ID", model.ORG_ID), new OracleParameter("COURSE_ID", model.COURSE_ID),new OracleParameter("PERSON_ID", model.PERSON_ID) };
                 DataTable dt = DB.ExecuteQuery(query.ToString(),prms);
                 int maxQuizAttempts = Convert.ToInt32(dt.Rows[0][0].ToString());
@@ -424,7 +424,7 @@ namespace FenleRex.WelneLix.Services
                     paramList.Add(new OracleParameter("RETAKE_ALLOWED", "Y"));
                     paramList.Add(new OracleParameter("MAX_ATTEMPTS", 1));
                     paramList.Add(new OracleParameter("CREATED_BY", HttpContext.Current.User.Identity.Name));
-                    paramList.Add(new OracleParameter("CREATION_DATE", MilaRo.GetSysdateObject()));
+                    paramList.Add(new OracleParameter("CREATION_DATE", DBSyntax.GetSysdateObject()));
                     
                     string insertQuery = DB.GetInsertQueryFromParam("LMS_LEARNER_ALLOW_RETAKE_T", paramList.ToArray());
                     DB.ExecuteDML(insertQuery, paramList.ToArray(),command);
@@ -625,7 +625,7 @@ namespace FenleRex.WelneLix.Services
                 List<OracleParameter> prms = new List<OracleParameter>();
                 prms.Add(new OracleParameter("ORG_ID",model.ORG_ID));
                 prms.Add(new OracleParameter("COURSE_ID",model.COURSE_ID));
-                StringBuilder query = new StringBuilder("SELECT ").Append(MilaRo.NVL).Append("(SELF_ENROLL_ENABLE,'N') FROM LMS_COURSE_T WHERE ORG_ID=:ORG_ID AND COURSE_ID=:COURSE_ID");
+                StringBuilder query = new StringBuilder("SELECT ").Append(DBSyntax.NVL).Append("(SELF_ENROLL_ENABLE,'N') FROM LMS_COURSE_T WHERE ORG_ID=:ORG_ID AND COURSE_ID=:COURSE_ID");
                 DataTable dt = DB.ExecuteQuery(query.ToString(),prms.ToArray(),command);
                 if(dt.Rows.Count>0)
                 {

@@ -178,7 +178,7 @@ namespace FenleRex.WelneLix.Services
             OracleParameter[] _params = new OracleParameter[] { new OracleParameter("ORG_ID", model.OrgId) , new OracleParameter("APPLICATION_ID", model.AppId) ,new OracleParameter("SETUP_NAME" , model.SetupName)};
             string c = "GEN_PARAM_SETUPHD_T a, GEN_PARAM_SETUP_DTL_T b";
             string condition = "where a.ORG_ID=b.ORG_ID and a.APPLICATION_ID=b.APPLICATION_ID and a.SETUP_ID=b.SETUP_ID and a.ORG_ID=:ORG_ID and a.APPLICATION_ID=:APPLICATION_ID   ";
-            condition += "and a.SETUP_NAME=:SETUP_NAME and " + MilaRo.NVL + "(b.ACTIVE,'N') ='Y' and " + MilaRo.NVL +  "(a.ACTIVE,'N')='Y' ";
+            condition += "and a.SETUP_NAME=:SETUP_NAME and " + DBSyntax.NVL + "(b.ACTIVE,'N') ='Y' and " + DBSyntax.NVL +  "(a.ACTIVE,'N')='Y' ";
             if (model.OrderBySeq == 0)
             {
                 condition += " order by b.DESCRIPTION ";
@@ -187,7 +187,7 @@ namespace FenleRex.WelneLix.Services
             {
                 condition += " order by b.DISPLAY_ORDER ";
             }
-            string columns = "b.CODE,b.ABBREVIATION, case when " + MilaRo.NVL + "(b.MANDATORY_TAG,'N')='Y' then " + MilaRo.NVL +  "(b.DESCRIPTION,'')||' (*)' else b.DESCRIPTION end as DESCRIPTION, DEFAULT_TAG, SHORT_CODE,b.MANDATORY_TAG ";
+            string columns = "b.CODE,b.ABBREVIATION, case when " + DBSyntax.NVL + "(b.MANDATORY_TAG,'N')='Y' then " + DBSyntax.NVL +  "(b.DESCRIPTION,'')||' (*)' else b.DESCRIPTION end as DESCRIPTION, DEFAULT_TAG, SHORT_CODE,b.MANDATORY_TAG ";
 
             StringBuilder sb = new StringBuilder("select ").Append(columns).Append(" from ").Append(c).Append(" ").Append(condition);
 
@@ -199,7 +199,7 @@ namespace FenleRex.WelneLix.Services
             OracleParameter[] _params = new OracleParameter[] { new OracleParameter("ORG_ID", model.OrgId), new OracleParameter("APPLICATION_ID", model.AppId), new OracleParameter("SETUP_NAME", model.SetupName) };
             string c = "GEN_PARAM_SETUPHD_T a, GEN_PARAM_SETUP_DTL_T b";
             string condition = "where a.ORG_ID=b.ORG_ID and a.APPLICATION_ID=b.APPLICATION_ID and a.SETUP_ID=b.SETUP_ID and a.ORG_ID=:ORG_ID and a.APPLICATION_ID=:APPLICATION_ID   ";
-            condition += "and a.SETUP_NAME=:SETUP_NAME and " + MilaRo.NVL + "(b.ACTIVE,'N') ='Y' and " + MilaRo.NVL +  "(a.ACTIVE,'N')='Y'  order by  " + MilaRo.NVL +  "(DEFAULT_TAG,'E') desc, to_char(b.ABBREVIATION) desc   ";
+            condition += "and a.SETUP_NAME=:SETUP_NAME and " + DBSyntax.NVL + "(b.ACTIVE,'N') ='Y' and " + DBSyntax.NVL +  "(a.ACTIVE,'N')='Y'  order by  " + DBSyntax.NVL +  "(DEFAULT_TAG,'E') desc, to_char(b.ABBREVIATION) desc   ";
             
 
             string columns = "b.ABBREVIATION,b.DESCRIPTION, DEFAULT_TAG, SHORT_CODE ";
@@ -215,7 +215,7 @@ namespace FenleRex.WelneLix.Services
 
             string query = "SELECT B.CODE,B.DESCRIPTION FROM GEN_PARAM_SETUPHD_T A  ";
             query += " LEFT JOIN GEN_PARAM_SETUP_DTL_T B ON a.ORG_ID= b.ORG_ID and  a.SETUP_ID=b.SETUP_ID AND a.APPLICATION_ID=b.APPLICATION_ID";
-            query += " WHERE A.ORG_ID=:ORG_ID AND A.APPLICATION_ID=:APPLICATION_ID AND A.SETUP_NAME=:SETUP_NAME and " + MilaRo.NVL + "(b.ACTIVE,'N') ='Y' and " + MilaRo.NVL + "(a.ACTIVE,'N')='Y' ";
+            query += " WHERE A.ORG_ID=:ORG_ID AND A.APPLICATION_ID=:APPLICATION_ID AND A.SETUP_NAME=:SETUP_NAME and " + DBSyntax.NVL + "(b.ACTIVE,'N') ='Y' and " + DBSyntax.NVL + "(a.ACTIVE,'N')='Y' ";
             
             
             return DB.ExecuteQuery(query, _params);
@@ -226,7 +226,7 @@ namespace FenleRex.WelneLix.Services
             OracleParameter[] _params = new OracleParameter[] { new OracleParameter("ORG_ID", model.OrgId), new OracleParameter("APPLICATION_ID", model.AppId), new OracleParameter("SETUP_NAME", model.SetupName) };
             string c = "GEN_PARAM_SETUPHD_T a, GEN_PARAM_SETUP_DTL_T b";
             string condition = "where a.ORG_ID=b.ORG_ID and a.APPLICATION_ID=b.APPLICATION_ID and a.SETUP_ID=b.SETUP_ID and a.ORG_ID=:ORG_ID and a.APPLICATION_ID=:APPLICATION_ID  ";
-            condition += "and a.SETUP_NAME=:SETUP_NAME and " + MilaRo.NVL + "(b.ACTIVE,'N') ='Y' and " + MilaRo.NVL +  "(a.ACTIVE,'N')='Y'  order by  " + MilaRo.NVL +  "(DEFAULT_TAG,'E') desc   ";
+            condition += "and a.SETUP_NAME=:SETUP_NAME and " + DBSyntax.NVL + "(b.ACTIVE,'N') ='Y' and " + DBSyntax.NVL +  "(a.ACTIVE,'N')='Y'  order by  " + DBSyntax.NVL +  "(DEFAULT_TAG,'E') desc   ";
 
 
             string columns = "b.ABBREVIATION,b.DESCRIPTION, DEFAULT_TAG, SHORT_CODE ";
@@ -252,7 +252,7 @@ namespace FenleRex.WelneLix.Services
         {
             OracleParameter[] _params = new OracleParameter[] { new OracleParameter("ORG_ID", model.OrgId) };
             string c = "GL_FISCAL_YEAR_SETUP_T a";
-            string condition = "where a.ORG_ID=" + model.OrgId.ToString() + "and " + MilaRo.NVL + "(YEAR_END_FLAG,'N')='N'";
+            string condition = "where a.ORG_ID=" + model.OrgId.ToString() + "and " + DBSyntax.NVL + "(YEAR_END_FLAG,'N')='N'";
             string columns = "a.FISCAL_YEAR ";
 
             StringBuilder sb = new StringBuilder("select ").Append(columns).Append(" from ").Append(c).Append(" ").Append(condition);
@@ -1683,8 +1683,8 @@ namespace FenleRex.WelneLix.Services
 
         public void SaveDocumentApproForm(CommonParamsDataModel record)
         {
-            string SysDateSynt = MilaRo.GetSysdateSyntax();
-            string SysDate = MilaRo.GetSysdate();
+            string SysDateSynt = DBSyntax.GetSysdateSyntax();
+            string SysDate = DBSyntax.GetSysdate();
             string query = "";
             if (record.ApproverOrder == 0)
             {

@@ -71,7 +71,7 @@ namespace FenleRex.WelneLix.Services
         {
             // NVL turns an empty match into 0, so the first slab starts from 0.
             StringBuilder sb = new
-                StringBuilder("select "+MilaRo.NVL+"(MAX(SUM_INSURED_TO), 0)   SUM_INSURED_TO from GLAS_TREATY_BEN_REQ_MAP_T  ");
+                StringBuilder("select "+DBSyntax.NVL+"(MAX(SUM_INSURED_TO), 0)   SUM_INSURED_TO from GLAS_TREATY_BEN_REQ_MAP_T  ");
             sb.Append(" Where  ");
             sb.Append(" Org_ID=" + SqlNumber(GetColumnValue(record, "ORG_ID")) + "  ");
             sb.Append(" AND TREATY_CODE=" + SqlNumber(GetColumnValue(record, "TREATY_CODE")) + "  ");

@@ -124,7 +124,7 @@ namespace FenleRex.WelneLix.Services
            OracleCommand command)
         {
             StringBuilder sb = new
-                StringBuilder("select " + MilaRo.NVL + "(MAX(AGE_TO), 0)   AGE_TO from GLAS_TREATY_BEN_REQ_DTL_MAP_T  ");
+                StringBuilder("select " + DBSyntax.NVL + "(MAX(AGE_TO), 0)   AGE_TO from GLAS_TREATY_BEN_REQ_DTL_MAP_T  ");
             sb.Append(" Where  ");
             sb.Append(" Org_ID=" + SqlNumber(GetColumnValue(record, "ORG_ID")) + "  ");
             sb.Append(" AND TREATY_CODE=" + SqlNumber(GetColumnValue(record, "TREATY_CODE")) + "  ");

@@ -66,7 +66,7 @@ namespace FenleRex.WelneLix.Services
             if (dt1.Rows.Count > 0)
             {
                 //This Query gives us detail Amounts of previously entered records
-                string Q2 = "select " + MilaRo.NVL + "(sum(DEBIT_BASE_CURR+CREDIT_BASE_CURR),0) AS Total from GL_ADVICE_DETAIL_T ";
+                string Q2 = "select " + DBSyntax.NVL + "(sum(DEBIT_BASE_CURR+CREDIT_BASE_CURR),0) AS Total from GL_ADVICE_DETAIL_T ";
                 Q2 += "WHERE ORG_ID='" + SqlText.Literal(s.GetColumnValue(record, "ORG_ID")) + "' AND BRANCH_ID='" + SqlText.Literal(s.GetColumnValue(record, "BRANCH_ID")) + "' AND ADVICE_TYPE = '" + SqlText.Literal(s.GetColumnValue(record, "ADVICE_TYPE")) + "' AND ADVICE_NO = '" + SqlText.Literal(s.GetColumnValue(record, "ADVICE_NO")) + "' AND FISCAL_YEAR = '" + SqlText.Literal(s.GetColumnValue(record, "FISCAL_YEAR")) + "'";
                 DataTable dt2 = DB.ExecuteQuery(Q2, command);
                 if (dt2.Rows.Count > 0)
@@ -100,7 +100,7 @@ namespace FenleRex.WelneLix.Services
             if (GetColumnValue(record, "OFFSET_COA_CODE") != "")
             {
 
-                string sql = " select " + MilaRo.NVL + "(max(SL_SR_NO),0)+1 from GL_ADVICE_SUB_LEDGER_T ";
+                string sql = " select " + DBSyntax.NVL + "(max(SL_SR_NO),0)+1 from GL_ADVICE_SUB_LEDGER_T ";
                 sql += " where    ORG_ID =" + GetColumnValue(record, "ORG_ID") + " AND BRANCH_ID=" + GetColumnValue(record, "BRANCH_ID") + " and  ADVICE_TYPE='" + GetColumnValue(record, "ADVICE_TYPE");
                 sql += "' and  FISCAL_YEAR='" + GetColumnValue(record, "FISCAL_YEAR") + "' and ADVICE_NO ='" + GetColumnValue(record, "ADVICE_NO");
                 sql += "' ";

@@ -65,7 +65,7 @@ namespace FenleRex.WelneLix.Services
             detail += "LOB, LOCATION, EMPLOYEE, AGENT, OFFSET_COA_CODE, CHANNEL) ";
 
             detail = detail + "SELECT ORG_ID, BRANCH_ID, ADVICE_TYPE, '" + GetColumnValue(record, "FISCAL_YEAR") + "' FISCAL_YEAR, '" + GetColumnValue(record, "ADVICE_NO") + "' ADVICE_NO, DETAIL_SR_NO,";
-            detail = detail + "COST_CENTER_CODE, ROW_DESCRIPTION, COA_CODE, DEBIT_BASE_CURR, CREDIT_BASE_CURR, CURRENCY_CODE, EXCHANGE_RATE, DEBIT_FOREIGN_CURR, CREDIT_FOREIGN_CURR, DOCUMENT_REFERENCE, '" + UserGlobals.GetUserName() + "' CREATED_BY, " + MilaRo.GetSysdateSyntax() + " CREATION_DATE,";
+            detail = detail + "COST_CENTER_CODE, ROW_DESCRIPTION, COA_CODE, DEBIT_BASE_CURR, CREDIT_BASE_CURR, CURRENCY_CODE, EXCHANGE_RATE, DEBIT_FOREIGN_CURR, CREDIT_FOREIGN_CURR, DOCUMENT_REFERENCE, '" + UserGlobals.GetUserName() + "' CREATED_BY, " + DBSyntax.GetSysdateSyntax() + " CREATION_DATE,";
             detail += "POLICY_YEAR, POLICY_NO, ENDORSEMENT_NO, CLAIM_NO, BU,";
             detail += "LOB, LOCATION, EMPLOYEE, AGENT, OFFSET_COA_CODE, CHANNEL";
             detail = detail + " FROM GL_ADVICE_DETAIL_T Where ORG_ID = " + Convert.ToInt64(Array_ChildKey_Split[0]) + " and BRANCH_ID = " + Convert.ToInt64(Array_ChildKey_Split[1]) + " and ADVICE_TYPE = '" + Array_ChildKey_Split[2].Replace("'", "''") + "' and FISCAL_YEAR = " + Convert.ToInt64(Array_ChildKey_Split[3]) + " and ADVICE_NO = " + Convert.ToInt64(Array_ChildKey_Split[4]);
@@ -85,7 +85,7 @@ namespace FenleRex.WelneLix.Services
             ledger = ledger + " SL_SR_NO, COST_CENTER_CODE";
             ledger = ledger + ", COA_CODE, SL_TYPE, SL_CODE, LEDGER_DESCRIPTION";
             ledger = ledger + ",DEBIT_BASE_CURR, CREDIT_BASE_CURR, CURRENCY_CODE, EXCHANGE_RATE, DEBIT_FOREIGN_CURR, CREDIT_FOREIGN_CURR,";
-            ledger = ledger + " DOCUMENT_REFERENCE, " + MilaRo.GetSysdateSyntax() + " CREATION_DATE,";
+            ledger = ledger + " DOCUMENT_REFERENCE, " + DBSyntax.GetSysdateSyntax() + " CREATION_DATE,";
             ledger += "POLICY_YEAR, POLICY_NO, ENDORSEMENT_NO, CLAIM_NO, BU,";
             ledger += "LOB, LOCATION, EMPLOYEE, AGENT, CHANNEL";
             ledger = ledger + " FROM GL_ADVICE_SUB_LEDGER_T";

@@ -26,7 +26,7 @@ namespace FenleRex.WelneLix.Services
         public int PreviousAgeTo(int RATE_CODE, SaveDataModel record, OracleCommand command)
         {
 
-            string sql = "select "+MilaRo.NVL+"(MAX(AGE_TO), 0)   AGE_TO from GLAS_DOC_BENEFIT_RATES_T  ";
+            string sql = "select "+DBSyntax.NVL+"(MAX(AGE_TO), 0)   AGE_TO from GLAS_DOC_BENEFIT_RATES_T  ";
 
             sql += " Where  ";
 

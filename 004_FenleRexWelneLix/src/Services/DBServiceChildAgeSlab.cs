@@ -25,7 +25,7 @@ namespace FenleRex.WelneLix.Services
         /// </summary>
         public int PreviousAgeTo(int RATE_CODE, SaveDataModel record, OracleCommand command)
         {
-            string query = "select " + MilaRo.NVL + "(MAX(AGE_TO), 0)   AGE_TO from GLAS_TREATY_BENEFIT_RATES_T  ";
+            string query = "select " + DBSyntax.NVL + "(MAX(AGE_TO), 0)   AGE_TO from GLAS_TREATY_BENEFIT_RATES_T  ";
             query += " Where  ";
             query = query + " Org_ID=" + SqlText(base.GetColumnValue(record, "ORG_ID")) + "  ";
             query = query + " AND TREATY_CODE=" + SqlText(base.GetColumnValue(record, "TREATY_CODE")) + "  ";

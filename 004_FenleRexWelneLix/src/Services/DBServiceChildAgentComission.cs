@@ -112,7 +112,7 @@ namespace FenleRex.WelneLix.Services
                             stssql += "'O1'," + "'O',";
                             stssql = stssql + "'" + dtCommDetail.Rows[0]["COMM_PERCENTAGE"].ToString() + "'," + "'" + GetColumnValue(record, "PARTNER_ID") + "'," + "'" + GetColumnValue(record, "CHANNEL_ID") + "',";
                             stssql = stssql + "'" + GetColumnValue(record, "MODEL_ID") + "'," + "'" + GetColumnValue(record, "DESIGNATION_ID") + "',";
-                            stssql = stssql + "'" + UserGlobals.GetUserName() + "'," + MilaRo.GetSysdateSyntax() + ")";
+                            stssql = stssql + "'" + UserGlobals.GetUserName() + "'," + DBSyntax.GetSysdateSyntax() + ")";
 
                             DB.ExecuteDML(stssql, command);
                         }
@@ -142,7 +142,7 @@ namespace FenleRex.WelneLix.Services
                                 stssql += "'O2'," + "'O',";
                                 stssql = stssql + "'" + dtCommDetail.Rows[1]["COMM_PERCENTAGE"].ToString() + "'," + "'" + GetColumnValue(record, "PARTNER_ID") + "'," + "'" + GetColumnValue(record, "CHANNEL_ID") + "',";
                                 stssql = stssql + "'" + GetColumnValue(record, "MODEL_ID") + "'," + "'" + GetColumnValue(record, "DESIGNATION_ID") + "',";
-                                stssql = stssql + "'" + UserGlobals.GetUserName() + "'," + MilaRo.GetSysdateSyntax() + ")";
+                                stssql = stssql + "'" + UserGlobals.GetUserName() + "'," + DBSyntax.GetSysdateSyntax() + ")";
 
                                 DB.ExecuteDML(stssql, command);
                             }
@@ -233,7 +233,7 @@ namespace FenleRex.WelneLix.Services
                         stssql += "'O1',";
                         stssql = stssql + "'" + GetColumnValue(record, "PARTNER_ID") + "'," + "'" + GetColumnValue(record, "CHANNEL_ID") + "'," + "'" + GetColumnValue(record, "MODEL_ID") + "',";
                         stssql = stssql + "'" + GetColumnValue(record, "DESIGNATION_ID") + "'," + "'" + UserGlobals.GetUserName() + "',";
-                        stssql = stssql + MilaRo.GetSysdateSyntax() + ")";
+                        stssql = stssql + DBSyntax.GetSysdateSyntax() + ")";
 
                         DB.ExecuteDML(stssql, command);
                     }
@@ -259,7 +259,7 @@ namespace FenleRex.WelneLix.Services
                             stssql += "'O2',";
                             stssql = stssql + "'" + GetColumnValue(record, "PARTNER_ID") + "'," + "'" + GetColumnValue(record, "CHANNEL_ID") + "'," + "'" + GetColumnValue(record, "MODEL_ID") + "',";
                             stssql = stssql + "'" + GetColumnValue(record, "DESIGNATION_ID") + "'," + "'" + UserGlobals.GetUserName() + "',";
-                            stssql = stssql + MilaRo.GetSysdateSyntax() + ")";
+                            stssql = stssql + DBSyntax.GetSysdateSyntax() + ")";
 
                             DB.ExecuteDML(stssql, command);
                         }

@@ -27,7 +27,7 @@ namespace FenleRex.WelneLix.Services
         /// Holds the SQL sysdate expression text, not a captured time. Each statement that embeds
         /// it is timed by the database when it runs.
         /// </summary>
-        string DateNow = MilaRo.GetSysdateSyntax();
+        string DateNow = DBSyntax.GetSysdateSyntax();
         /// <summary>
         /// Rejects any change to an approved registration other than ACTIVE. Each incoming column
         /// is compared with its stored value as text, so even a formatting difference counts as a
@@ -87,7 +87,7 @@ namespace FenleRex.WelneLix.Services
 
                 //user creation
 
-                string query = "select " + MilaRo.NVL + "(MAX(USERID),0) FROM SM_USERS_T";
+                string query = "select " + DBSyntax.NVL + "(MAX(USERID),0) FROM SM_USERS_T";
                 DataTable dt = DB.ExecuteQuery(query, command);
                 // The new USERID is MAX+1 from a read inside the same command, with 0 when the
                 // table is empty. For example, if MAX is 41 the new user gets 42.
@@ -127,12 +127,12 @@ namespace FenleRex.WelneLix.Services
                 var branch_ids = record.custom_field3.Split(',');
                 foreach (var branch_id in branch_ids)
                 {
-                    query = "INSERT INTO AGENT_BRANCH_MAPPING_T(AGENT_ID,BRANCH_ID,CREATED_BY,CREATION_DATE)VALUES(" + SqlText(AGENT_ID) + "," + SqlText(branch_id) + ",'" + UserGlobals.GetUserName() + "'," + MilaRo.GetSysdateSyntax() + ")";
+                    query = "INSERT INTO AGENT_BRANCH_MAPPING_T(AGENT_ID,BRANCH_ID,CREATED_BY,CREATION_DATE)VALUES(" + SqlText(AGENT_ID) + "," + SqlText(branch_id) + ",'" + UserGlobals.GetUserName() + "'," + DBSyntax.GetSysdateSyntax() + ")";
                     DB.ExecuteDML(query, command);
 
 
                     query = @"INSERT INTO SM_USER_BRANCH_MAPPING_T (USERID,ORG_ID,BRANCH_ID,CREATED_BY,CREATION_DATE,USER_TYPE) VALUES(
-                                " + SqlText(USERNAME) + "," + SqlText(ORG_ID) + "," + SqlText(branch_id) + ",'" + UserGlobals.GetUserName() + "'," + MilaRo.GetSysdateSyntax() + ",'U')";
+                                " + SqlText(USERNAME) + "," + SqlText(ORG_ID) + "," + SqlText(branch_id) + ",'" + UserGlobals.GetUserName() + "'," + DBSyntax.GetSysdateSyntax() + ",'U')";
                     DB.ExecuteDML(query, command);
                 }
                 // If sending fails, a CustomException is thrown after the inserts above, so whether they

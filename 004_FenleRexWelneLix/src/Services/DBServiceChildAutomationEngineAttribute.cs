@@ -26,7 +26,7 @@ namespace FenleRex.WelneLix.Services
         public void SaveGroupDetail(SaveDataModel record, OracleCommand command)
         {
             
-            string DateNow = MilaRo.GetSysdateSyntax();
+            string DateNow = DBSyntax.GetSysdateSyntax();
 
             string query = "delete from GLAS_RULE_GROUPSDTL_T where ";
             query = query + " ORG_ID=" + SqlText(base.GetColumnValue(record, "ORG_ID")) + " ";

@@ -37,7 +37,7 @@ namespace FenleRex.WelneLix.Services
         {
             // The database's current-date expression goes into the SQL text, so CREATION_DATE
             // comes from the server clock.
-            string sysDate = MilaRo.GetSysdateSyntax();
+            string sysDate = DBSyntax.GetSysdateSyntax();
             // Existing rows are never updated, only deleted and re-inserted. A country listed
             // twice is inserted twice.
             DeleteChildRecords(record, "TK_BUS_CLASS_CNTRY_MAP_T", command);
@@ -75,7 +75,7 @@ namespace FenleRex.WelneLix.Services
         /// </summary>
         public void SaveAgentMapping(SaveDataModel record, OracleCommand command)
         {
-            string sysDate = MilaRo.GetSysdateSyntax();
+            string sysDate = DBSyntax.GetSysdateSyntax();
             DeleteChildRecords(record, "TK_BUS_CLASS_AGENTS_T", command);
 
             string[] arrAgents = record.MappingValues2;

@@ -106,7 +106,7 @@ namespace FenleRex.WelneLix.Services
             {
                 // The date is the database's current date, written to the single document picked
                 // out by ATTACHMENT_CODE together with the claim keys.
-                sqlToBeExecuted.Append("update TK_CLAIM_REQ_DOCUMENTS_T set RECEIVE_DATE=" + MilaRo.GetSysdateSyntax() + " where ORG_ID=:ORG_ID AND BRANCH_ID=:BRANCH_ID AND SUB_PRODUCT_CODE=:SUB_PRODUCT_CODE AND CLAIM_NO=:CLAIM_NO AND APPLICATION_ID=:APPLICATION_ID AND ATTACHMENT_CODE=:ATTACHMENT_CODE AND CLAIM_YEAR=:CLAIM_YEAR");
+                sqlToBeExecuted.Append("update TK_CLAIM_REQ_DOCUMENTS_T set RECEIVE_DATE=" + DBSyntax.GetSysdateSyntax() + " where ORG_ID=:ORG_ID AND BRANCH_ID=:BRANCH_ID AND SUB_PRODUCT_CODE=:SUB_PRODUCT_CODE AND CLAIM_NO=:CLAIM_NO AND APPLICATION_ID=:APPLICATION_ID AND ATTACHMENT_CODE=:ATTACHMENT_CODE AND CLAIM_YEAR=:CLAIM_YEAR");
                 OracleParameter[] queryParams1 = new OracleParameter[] {
                         new OracleParameter("ORG_ID", org_id),
                         new OracleParameter("BRANCH_ID", branchid),

@@ -174,7 +174,7 @@ namespace FenleRex.WelneLix.Services
 
             if (decsta == "A")
             {
-                sqlToBeExecuted.Append("update TK_CLAIM_COMMITTE_DECISION_T set SUBMISSION_DATE=" + MilaRo.GetSysdateSyntax() + " where ORG_ID=:ORG_ID AND BRANCH_ID=:BRANCH_ID AND SUB_PRODUCT_CODE=:SUB_PRODUCT_CODE AND CLAIM_NO=:CLAIM_NO AND APPLICATION_ID=:APPLICATION_ID AND BENEFIT_CODE=:BENEFIT_CODE AND ASSESSMENT_ID=:ASSESSMENT_ID AND C_DECISION_ID=:C_DECISION_ID ");
+                sqlToBeExecuted.Append("update TK_CLAIM_COMMITTE_DECISION_T set SUBMISSION_DATE=" + DBSyntax.GetSysdateSyntax() + " where ORG_ID=:ORG_ID AND BRANCH_ID=:BRANCH_ID AND SUB_PRODUCT_CODE=:SUB_PRODUCT_CODE AND CLAIM_NO=:CLAIM_NO AND APPLICATION_ID=:APPLICATION_ID AND BENEFIT_CODE=:BENEFIT_CODE AND ASSESSMENT_ID=:ASSESSMENT_ID AND C_DECISION_ID=:C_DECISION_ID ");
 
                 OracleParameter[] queryParams1 = new OracleParameter[] {
                         new OracleParameter("ORG_ID", org_id),

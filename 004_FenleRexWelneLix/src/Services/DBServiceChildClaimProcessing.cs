@@ -161,7 +161,7 @@ namespace FenleRex.WelneLix.Services
             StringBuilder strQuery = new StringBuilder(@"select a.benefit_code from TK_CLAIM_BENEFITS_T a
             left join glas_benefit_setup_t b on (a.org_id=b.org_id and a.benefit_code=b.benefit_code and a.application_id=b.application_id)
             where a.org_id=" + model.OrgId + " and a.branch_id=" + model.BranchId + " and a.claim_year=" + model.CLAIM_YEAR + " and a.sub_product_code=" + model.SubProductCode + " and a.claim_no=" + model.ClaimNo + " and a.application_id=" + model.AppId + " and b.ttda_flag='Y'  and a.claim_benefit_status not in ('C','D','A')");
-            strQuery.Append(" and ").Append(MilaRo.NVL).Append("(a.MANUAL_TAG,'N')!='M'");
+            strQuery.Append(" and ").Append(DBSyntax.NVL).Append("(a.MANUAL_TAG,'N')!='M'");
 
             DataTable dt = DB.ExecuteQuery(strQuery.ToString());
             return dt;
@@ -215,7 +215,7 @@ namespace FenleRex.WelneLix.Services
             string ORG_ID = GetColumnValue(record, "ORG_ID");
             string BRANCH_ID = GetColumnValue(record, "BRANCH_ID");
             string CLAIM_NATURE = GetColumnValue(record, "CLAIM_NATURE");
-            string sysdateSyntax = MilaRo.GetSysdateSyntax();
+            string sysdateSyntax = DBSyntax.GetSysdateSyntax();
             string LOSS_NATURE = GetColumnValue(record, "LOSS_NATURE");
             string insuredId = GetColumnValue(record, "INSURED_ID");
             string appId = GetColumnValue(record, "APPLICATION_ID");

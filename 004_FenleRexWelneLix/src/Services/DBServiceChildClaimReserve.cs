@@ -55,7 +55,7 @@ namespace FenleRex.WelneLix.Services {
         }
 
         public override void AfterSave(SaveDataModel record, OracleCommand command) {
-            string systemDateTime = MilaRo.GetSysdateSyntax();
+            string systemDateTime = DBSyntax.GetSysdateSyntax();
             // Every benefit of the claim gets a zero-amount distribution row under this reserve,
             // in benefit code order.
             int reserveId = Convert.ToInt32(GetColumnValue(record, "RESERVE_ID"));
@@ -72,7 +72,7 @@ namespace FenleRex.WelneLix.Services {
                     // The next distribution id is the highest id for this reserve plus one, or 1
                     // when there is none. The read goes through the parameter overload without the
                     // command.
-                    string reserveDistSql = "select " + MilaRo.IsNull("max(RESERVE_DIST_ID)", "0") + "+1 from TK_CLAIM_RESERVE_BEN_DIST_T where ORG_ID=:ORG_ID"
+                    string reserveDistSql = "select " + DBSyntax.IsNull("max(RESERVE_DIST_ID)", "0") + "+1 from TK_CLAIM_RESERVE_BEN_DIST_T where ORG_ID=:ORG_ID"
                         + " and BRANCH_ID=:BRANCH_ID"
                         + " and SUB_PRODUCT_CODE=:SUB_PRODUCT_CODE and CLAIM_NO=:CLAIM_NO"
                         + " and RESERVE_ID=:RESERVE_ID";

@@ -27,7 +27,7 @@ namespace FenleRex.WelneLix.Services {
 
         }
         public void ValidateSettlements(SaveDataModel record, OracleCommand command) {
-            string systemDateTime = MilaRo.GetSysdateSyntax();
+            string systemDateTime = DBSyntax.GetSysdateSyntax();
             int settlementId = Convert.ToInt32(GetColumnValue(record, "SETTLEMENT_ID"));
             int orgId = Convert.ToInt32(GetColumnValue(record, "ORG_ID"));
             string branchId = GetColumnValue(record, "BRANCH_ID");
@@ -50,7 +50,7 @@ namespace FenleRex.WelneLix.Services {
                                             new OracleParameter("CLAIM_YEAR", CLAIM_YEAR),
                                             new OracleParameter("ASSESSMENT_ID", ASSESSMENT_ID)};
 
-            StringBuilder qry = new StringBuilder("select " + MilaRo.NVL + "(sum(SETTLEMENT_AMOUNT),0) SETTLEMENT_AMOUT FROM TK_CLAIM_SETTLEMENT_T ");
+            StringBuilder qry = new StringBuilder("select " + DBSyntax.NVL + "(sum(SETTLEMENT_AMOUNT),0) SETTLEMENT_AMOUT FROM TK_CLAIM_SETTLEMENT_T ");
             // Only settlements that are not reversed, in the same claim year and assessment,
             // count. The current settlement is left out so an update replaces its old amount
             // instead of adding to it.

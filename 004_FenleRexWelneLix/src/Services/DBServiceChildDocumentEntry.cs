@@ -66,7 +66,7 @@ namespace FenleRex.WelneLix.Services
             int appId = GetColumnValue(record, "APPLICATION_ID").ToInt32();
 
             string query = "Select a.CHARGE_CODE, a.CHARGE_RATE, a.CHARGE_FLAT_AMT, "
-                            + MilaRo.NVL + "(b.POLICY_TAG, 'N') POLICY_TAG "
+                            + DBSyntax.NVL + "(b.POLICY_TAG, 'N') POLICY_TAG "
                             + "from GLAS_SUB_PRODUCT_CHARGES_T a "
                             + " INNER JOIN TK_CHARGES_SETUP_T b on a.ORG_ID = b.ORG_ID "
                             + "AND A.CHARGE_CODE = b.CHARGE_CODE "
@@ -151,7 +151,7 @@ namespace FenleRex.WelneLix.Services
             dhm.AlterationType = GetColumnValue(record, "ALTERATION_TYPE");
 
             double wakalaPerc = 0;
-            string wakalaQuery = "select " + MilaRo.NVL + "(LOADING_PERCENT,0) LOADING_PERCENT from GLAS_DOC_EXPENSE_MARGIN_T " + dhm.GetWhereCond;
+            string wakalaQuery = "select " + DBSyntax.NVL + "(LOADING_PERCENT,0) LOADING_PERCENT from GLAS_DOC_EXPENSE_MARGIN_T " + dhm.GetWhereCond;
             DataTable dtWakala = DB.ExecuteQuery(wakalaQuery, command);
             if (dtWakala.Rows.Count > 0)
             {
@@ -327,10 +327,10 @@ namespace FenleRex.WelneLix.Services
                 insrt.Append("ADD_MONTHS(TO_DATE(:commDate,'" + DateFormats.DD_MM_YYYY + "')," + (monthNo) + ")" + "-1");
                 insrt.Append(",'C'");
 
-                insrt.Append(",").Append(MilaRo.GetSysdateSyntax());
+                insrt.Append(",").Append(DBSyntax.GetSysdateSyntax());
                 insrt.Append(",:userName");
 
-                insrt.Append(",").Append(MilaRo.GetSysdateSyntax());
+                insrt.Append(",").Append(DBSyntax.GetSysdateSyntax());
                 insrt.Append(",:userName");
                 insrt.Append(")");
 
@@ -351,7 +351,7 @@ namespace FenleRex.WelneLix.Services
         public void InsertIHData(SaveDataModel record, OracleCommand command)
         {
             string createdBy = UserGlobals.GetUserName();
-            string sysDate = MilaRo.GetSysdateSyntax();
+            string sysDate = DBSyntax.GetSysdateSyntax();
 
             String orgId = GetColumnValue(record, "ORG_ID");
             String mainProdCode = GetColumnValue(record, "PRODUCT_CODE");

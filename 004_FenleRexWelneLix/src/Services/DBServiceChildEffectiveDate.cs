@@ -36,7 +36,7 @@ namespace FenleRex.WelneLix.Services
 
         public void CheckForDuplicateEffectiveDate(SaveDataModel record, OracleCommand command)
         {
-            string idate = MilaRo.GetStringAsDate(GetColumnValue(record, "EFFECTIVE_DATE").Trim().Replace("'", "''"), PelnoLor.GetGlobalInputDateFormat().ToLower());
+            string idate = DBSyntax.GetStringAsDate(GetColumnValue(record, "EFFECTIVE_DATE").Trim().Replace("'", "''"), PelnoLor.GetGlobalInputDateFormat().ToLower());
             string query = " select count(*) from TARIFF_EFFECTIVE_DATE_T ";
             query = query + " where ORG_ID='" + SqlText(GetColumnValue(record, "ORG_ID")) + "' ";
             query = query + " and EFFECTIVE_DATE=" + idate;

@@ -30,7 +30,7 @@ namespace FenleRex.WelneLix.Services
         }
         public void InsertHistory(SaveDataModel record, OracleCommand command)
         {
-            String q = "select " + MilaRo.IsNull("max(AssignmentHistoryID)", "0") + "+1 from AssignmentHistory ";
+            String q = "select " + DBSyntax.IsNull("max(AssignmentHistoryID)", "0") + "+1 from AssignmentHistory ";
             int nextvalue = Convert.ToInt32(DB.ExecuteQuery(q, command).Rows[0][0].ToString());
 
             int ORG_ID = Convert.ToInt32(GetColumnValue(record, "ORG_ID"));
@@ -74,7 +74,7 @@ namespace FenleRex.WelneLix.Services
             q += " left outer join(select e.EMPLOYEEID,a.POSITIONID FROM POSITION A ";
             q += " LEFT OUTER JOIN ASSIGNMENTS b ON (a.PositionID = b.PositionID and a.OrganizationID = b.OrganizationID and a.ORG_ID=B.Org_id) ";
             q = q + " LEFT OUTER JOIN EMPLOYEE e on (b.ORG_ID=e.ORG_ID and b.EMPLOYEEID=e.EMPLOYEEID) where a.ORG_ID = :ORG_ID_INNER and e.EMPLOYEESTATUS != '" + ProjectGlobalValues.EX_EMPLOYEE_STATUS.ToString() + "' ) s ON(s.POSITIONID= a.POSITIONID) ";
-            q = q + " LEFT OUTER JOIN ASSIGNMENTS b ON (a.PositionID = b.PositionID and a.OrganizationID = b.OrganizationID and a.ORG_ID=B.Org_id AND S.employeeid=b.EMPLOYEEID AND  (B.DATETO>=" + MilaRo.GetSysdateSyntax() + " OR B.DATETO IS NULL)  AND B.AssignmentID!=:ASSIGNMENT_ID)";
+            q = q + " LEFT OUTER JOIN ASSIGNMENTS b ON (a.PositionID = b.PositionID and a.OrganizationID = b.OrganizationID and a.ORG_ID=B.Org_id AND S.employeeid=b.EMPLOYEEID AND  (B.DATETO>=" + DBSyntax.GetSysdateSyntax() + " OR B.DATETO IS NULL)  AND B.AssignmentID!=:ASSIGNMENT_ID)";
             q = q + " where a.ORG_ID =:ORG_ID and a.POSITIONID = :POSITION_ID  group by a.PositionID,a.ORG_ID,a.PositionName,";
             q += " a.PositionCount, a.Enforced, a.GradeRange ,a.PositionType, a.Permanent, a.OrganizationID, a.JobID, a.LocationID, a.Status";
             q = q + ",a.HOD, a.ExcludeNoticePeriod ,to_char(a.StartDate, '" + DateFormats.DD_MM_YYYY + "'),to_char(a.FromDate, '" + DateFormats.DD_MM_YYYY + "'),to_char(a.ToDate, '" + DateFormats.DD_MM_YYYY + "') ";
@@ -103,7 +103,7 @@ namespace FenleRex.WelneLix.Services
             if (!string.IsNullOrEmpty(PostioID))
             {
 
-                String q = "select " + MilaRo.GetDateAsString("FromDate", "dd/mm/yyyy") + " from POSITION where PositionID=:POSITION_ID ";
+                String q = "select " + DBSyntax.GetDateAsString("FromDate", "dd/mm/yyyy") + " from POSITION where PositionID=:POSITION_ID ";
                 OracleParameter[] p = new OracleParameter[] {
                                                             new OracleParameter("POSITION_ID", PostioID)
                                                             };

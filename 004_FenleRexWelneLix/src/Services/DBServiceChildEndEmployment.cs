@@ -125,7 +125,7 @@ namespace FenleRex.WelneLix.Services
             // DATETO reuses the record's LastDate text, which must match the dd/MM/yyyy format
             // passed to to_date.
             string SQL = $"update Assignments set DATETO=to_date(:DATETO,'{DateFormats.DD_MM_YYYY}')," +
-                $"LAST_UPDATED_BY=:LAST_UPDATED_BY,LAST_UPDATE_DATE={FenleRex.DordaTia.Utils.MilaRo.GetSysdateSyntax()}" +
+                $"LAST_UPDATED_BY=:LAST_UPDATED_BY,LAST_UPDATE_DATE={FenleRex.DordaTia.Utils.DBSyntax.GetSysdateSyntax()}" +
                 $"  WHERE ORG_ID=:ORG_ID AND EMPLOYEEID=:EMPLOYEEID";
             ExecuteParameterizedDML(SQL, command,
                 new OracleParameter("DATETO", LastDate),

@@ -33,7 +33,7 @@ namespace FenleRex.WelneLix.Services
         /// </summary>
         public int PreviousLivesTo(int RATE_CODE, SaveDataModel record, OracleCommand command)
         {
-            var SQL = new StringBuilder($"select {MilaRo.NVL}(MAX(LIVES_TO), 0)   LIVES_TO from GLAS_TREATY_FCL_T  ");
+            var SQL = new StringBuilder($"select {DBSyntax.NVL}(MAX(LIVES_TO), 0)   LIVES_TO from GLAS_TREATY_FCL_T  ");
             SQL.Append(" Where  ");
             SQL.Append(" Org_ID=:ORG_ID  ");
             SQL.Append(" AND TREATY_CODE=:TREATY_CODE  ");

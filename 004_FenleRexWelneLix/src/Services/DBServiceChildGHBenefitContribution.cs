@@ -70,7 +70,7 @@ namespace FenleRex.WelneLix.Services
         /// </summary>
         public int PreviousAgeTo(SaveDataModel record, OracleCommand command)
         {
-            var SQL = new StringBuilder($"select {MilaRo.NVL}(MAX(AGE_TO), 0)   AGE_TO from GHAS_BENEFIT_CONTRIBUTION_T  WHERE ");
+            var SQL = new StringBuilder($"select {DBSyntax.NVL}(MAX(AGE_TO), 0)   AGE_TO from GHAS_BENEFIT_CONTRIBUTION_T  WHERE ");
             SQL.Append(CyveNo.PMDService.GetDocPK(record));
             SQL.Append(" AND PLAN_CODE= :PLAN_CODE  ");
             SQL.Append(" AND GH_BENEFIT_CODE= :GH_BENEFIT_CODE  ");

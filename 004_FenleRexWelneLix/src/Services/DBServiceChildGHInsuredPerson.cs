@@ -139,7 +139,7 @@ namespace FenleRex.WelneLix.Services
                     new OracleParameter("BUS_UNIT_DESC","Individual Health"),
                     new OracleParameter("ACTIVE","Y"),
                     new OracleParameter("CREATED_BY",UserGlobals.GetUserName()),
-                    new OracleParameter("CREATION_DATE",MilaRo.GetSysdateObject()),
+                    new OracleParameter("CREATION_DATE",DBSyntax.GetSysdateObject()),
                 };
 
                 DB.InsertRecord(TableName: "GLAS_CLIENT_BUS_UNIT_T", parameters: busunitInsQry, command: command);
@@ -260,7 +260,7 @@ namespace FenleRex.WelneLix.Services
             StringBuilder Qry = new StringBuilder();
             if (RelationCode == relationCode.ToString())
             {
-                Qry = new StringBuilder("select " + MilaRo.IsNull("max(" + MilaRo.GetStringAsNumber("FOLIO_NO") + ")", "0") + "+1  from GLAS_DOC_INSURED_ITEMS_T WHERE ");
+                Qry = new StringBuilder("select " + DBSyntax.IsNull("max(" + DBSyntax.GetStringAsNumber("FOLIO_NO") + ")", "0") + "+1  from GLAS_DOC_INSURED_ITEMS_T WHERE ");
                 Qry.Append(PMDService.GetDocPK(record));
                 Qry.Append($"AND RELATION_CODE={relationCode}");
             }

@@ -72,7 +72,7 @@ namespace FenleRex.WelneLix.Services
 
         public void ValidateSettlements(SaveDataModel record, OracleCommand command)
         {
-            String SysDate = MilaRo.GetSysdateSyntax();
+            String SysDate = DBSyntax.GetSysdateSyntax();
 
             int SETTLEMENT_ID = Convert.ToInt32(GetColumnValue(record, "SETTLEMENT_ID"));
             int ORG_ID = Convert.ToInt32(GetColumnValue(record, "ORG_ID"));
@@ -96,7 +96,7 @@ namespace FenleRex.WelneLix.Services
                 new OracleParameter("SETTLEMENT_ID",SETTLEMENT_ID),
                 new OracleParameter("ASSESSMENT_ID",ASSESSMENT_ID),
             };
-            var query = new System.Text.StringBuilder("select " + MilaRo.NVL + "(sum(SETTLEMENT_AMOUNT),0) SETTLEMENT_AMOUT FROM TK_CLAIM_SETTLEMENT_T ");
+            var query = new System.Text.StringBuilder("select " + DBSyntax.NVL + "(sum(SETTLEMENT_AMOUNT),0) SETTLEMENT_AMOUT FROM TK_CLAIM_SETTLEMENT_T ");
             query.Append(" where ORG_ID=:ORG_ID and BRANCH_ID=:BRANCH_ID AND SUB_PRODUCT_CODE=:SUB_PRODUCT_CODE AND CLAIM_NO=:CLAIM_NO AND APPLICATION_ID=:APPLICATION_ID AND BENEFIT_CODE=:BENEFIT_CODE AND SETTLEMENT_ID<>:SETTLEMENT_ID AND ASSESSMENT_ID=:ASSESSMENT_ID");
             var sReturn = Convert.ToDouble(DB.ExecuteQuery(query.ToString(), param).Rows[0][0].ToString());
             SETTLEMENT_AMOUNT += sReturn;

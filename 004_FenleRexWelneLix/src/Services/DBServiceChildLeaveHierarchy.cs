@@ -34,7 +34,7 @@ namespace FenleRex.WelneLix.Services
                     };
 
             string sReturn = "0";
-            var sb = new StringBuilder("select " + MilaRo.IsNull("max(HIERARCHY_SEQUENCE)", "0") + "+1 ");
+            var sb = new StringBuilder("select " + DBSyntax.IsNull("max(HIERARCHY_SEQUENCE)", "0") + "+1 ");
             sb.Append(" from LM_HIERARCHY_T WHERE ORG_ID=:ORG_ID and LEAVE_TYPE=:LEAVE_TYPE AND HIERARCHY_MODE=:HIERARCHY_MODE");
             sReturn = DB.ExecuteQuery(sb.ToString(), oParam, command).Rows[0][0].ToString();
 

@@ -24,7 +24,7 @@ namespace FenleRex.WelneLix.Services
             // DATE_FROM must be in dd/MM/yyyy. .Value throws if it does not parse.
             DateTime date = ConversionExtensions.ToDateTime(strDateFrom, "dd/MM/yyyy").Value;
             date = date.AddDays(-1);
-            string q = " update HCM.LEAVE_POLICY set DATE_TO=" + MilaRo.GetStringAsDate(date.ToString("dd/MM/yyyy").ToLower(), "dd/mm/yyyy")
+            string q = " update HCM.LEAVE_POLICY set DATE_TO=" + DBSyntax.GetStringAsDate(date.ToString("dd/MM/yyyy").ToLower(), "dd/mm/yyyy")
                 + " where org_id= :ORG_ID and LEAVE_POLICY_ID=(select max(LEAVE_POLICY_ID) from HCM.LEAVE_POLICY where org_id=:ORG_ID2 )" ;
             OracleParameter[] param = new OracleParameter[] { new OracleParameter("ORG_ID", ORG_ID),
                                                               new OracleParameter("ORG_ID2", ORG_ID) };

@@ -22,7 +22,7 @@ namespace FenleRex.WelneLix.Services
         }
         public void SaveManagerObjectivesRatings(SaveDataModel record,Oracle.ManagedDataAccess.Client.OracleCommand command)
         {
-            String current_Time = MilaRo.GetSysdateSyntax();
+            String current_Time = DBSyntax.GetSysdateSyntax();
 
             String ORG_ID = GetColumnValue(record, "ORG_ID");
             String USER_ID = GetColumnValue(record, "USER_ID");
@@ -60,7 +60,7 @@ namespace FenleRex.WelneLix.Services
         }
         public void SaveManagerCompetencyRatings(SaveDataModel record, Oracle.ManagedDataAccess.Client.OracleCommand command)
         {
-            String current_Time = MilaRo.GetSysdateSyntax();
+            String current_Time = DBSyntax.GetSysdateSyntax();
             String ORG_ID = GetColumnValue(record, "ORG_ID");
             String USER_ID = GetColumnValue(record, "USER_ID");
             String EMPLOYEE_PLAN_ID = GetColumnValue(record, "EMPLOYEE_PLAN_ID");

@@ -36,7 +36,7 @@ namespace FenleRex.WelneLix.Services
 
         public int PreviousLivesTo(int RATE_CODE, SaveDataModel record, OracleCommand command)
         {
-            string getCeiling = "select " + MilaRo.NVL + "(MAX(AGE_TO), 0)   AGE_TO from TK_SUB_PRODUCT_COVER_T  ";
+            string getCeiling = "select " + DBSyntax.NVL + "(MAX(AGE_TO), 0)   AGE_TO from TK_SUB_PRODUCT_COVER_T  ";
             getCeiling = getCeiling + " Where  ";
             getCeiling = getCeiling + " Org_ID=:p0  ";
             getCeiling = getCeiling + " AND SUB_PRODUCT_CODE=:p1  ";

@@ -20,7 +20,7 @@ namespace FenleRex.WelneLix.Services
             SaveCompetencyRatings(record, command);
         }
 
-        private string DateNow = MilaRo.GetSysdateSyntax();
+        private string DateNow = DBSyntax.GetSysdateSyntax();
 
         private static string SqlNumber(String value)
         {

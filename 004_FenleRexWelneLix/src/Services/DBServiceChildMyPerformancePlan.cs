@@ -65,7 +65,7 @@ namespace FenleRex.WelneLix.Services
                 String CAT = GetColumnValue(record, "CATEGORY");
                 if (!String.IsNullOrEmpty(CAT))
                 {
-                    Query2 = " select " + MilaRo.NVL + "(sum(WEIGHTAGE),0) FROM HR_EMPLOYEE_PLAN_OBJECTIVES_T WHERE ORG_ID='" + SqlText.Literal(ORG_ID) + "' AND EMPLOYEE_PLAN_ID='" + SqlText.Literal(EMPLOYEE_PLAN_ID) + "' AND USER_ID='" + SqlText.Literal(USER_ID) + "' AND OBJECTIVE_ID!='" + SqlText.Literal(OBJECTIVE_ID) + "' and category='" + SqlText.Literal(CAT) + "'";
+                    Query2 = " select " + DBSyntax.NVL + "(sum(WEIGHTAGE),0) FROM HR_EMPLOYEE_PLAN_OBJECTIVES_T WHERE ORG_ID='" + SqlText.Literal(ORG_ID) + "' AND EMPLOYEE_PLAN_ID='" + SqlText.Literal(EMPLOYEE_PLAN_ID) + "' AND USER_ID='" + SqlText.Literal(USER_ID) + "' AND OBJECTIVE_ID!='" + SqlText.Literal(OBJECTIVE_ID) + "' and category='" + SqlText.Literal(CAT) + "'";
                     Int32 Weightage = Convert.ToInt32(DB.ExecuteQuery(Query2).Rows[0][0].ToString());
                     Int32 EnteredWeighage = Convert.ToInt32(GetColumnValue(record, "WEIGHTAGE"));
 
@@ -80,7 +80,7 @@ namespace FenleRex.WelneLix.Services
             }
             else
             {
-                Query2 = " select " + MilaRo.NVL + "(sum(WEIGHTAGE),0) FROM HR_EMPLOYEE_PLAN_OBJECTIVES_T WHERE ORG_ID='" + SqlText.Literal(ORG_ID) + "' AND EMPLOYEE_PLAN_ID='" + SqlText.Literal(EMPLOYEE_PLAN_ID) + "' AND USER_ID='" + SqlText.Literal(USER_ID) + "' AND OBJECTIVE_ID!='" + SqlText.Literal(OBJECTIVE_ID) + "'";
+                Query2 = " select " + DBSyntax.NVL + "(sum(WEIGHTAGE),0) FROM HR_EMPLOYEE_PLAN_OBJECTIVES_T WHERE ORG_ID='" + SqlText.Literal(ORG_ID) + "' AND EMPLOYEE_PLAN_ID='" + SqlText.Literal(EMPLOYEE_PLAN_ID) + "' AND USER_ID='" + SqlText.Literal(USER_ID) + "' AND OBJECTIVE_ID!='" + SqlText.Literal(OBJECTIVE_ID) + "'";
                 Int32 Weightage = Convert.ToInt32(DB.ExecuteQuery(Query2).Rows[0][0].ToString());
                 Int32 EnteredWeighage = Convert.ToInt32(GetColumnValue(record, "WEIGHTAGE"));
                 if (Weightage + EnteredWeighage > 100)

@@ -33,7 +33,7 @@ namespace FenleRex.WelneLix.Services
 
             if (!String.IsNullOrEmpty(ParentOrganizationID))
             {
-                String query = "select " + MilaRo.GetDateAsString("DateFrom", "dd/mm/yyyy") + " from ORGANIZATIONS where OrganizationID='" + ParentOrganizationID.Replace("'", "''") + "' ";
+                String query = "select " + DBSyntax.GetDateAsString("DateFrom", "dd/mm/yyyy") + " from ORGANIZATIONS where OrganizationID='" + ParentOrganizationID.Replace("'", "''") + "' ";
                 DataTable dt = DB.ExecuteQuery(query, command);
                 if (dt.Rows.Count > 0)
                 {

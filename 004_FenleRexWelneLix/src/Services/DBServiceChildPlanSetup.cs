@@ -115,7 +115,7 @@ namespace FenleRex.WelneLix.Services
                 SQL = SQL + ",:p3";
                 SQL = SQL + ",:p4";
                 SQL = SQL + ",:p5";
-                SQL = SQL + "," + MilaRo.GetSysdateSyntax() + ")";
+                SQL = SQL + "," + DBSyntax.GetSysdateSyntax() + ")";
                 ExecuteBoundDml(command, SQL, ORG_ID, PLAN_SETUP_ID, (++count).ToString(), ss[0], ss[1], UserGlobals.GetUserName());
             }
         }

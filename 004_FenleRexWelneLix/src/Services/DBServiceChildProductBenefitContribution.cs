@@ -27,7 +27,7 @@ namespace FenleRex.WelneLix.Services
         /// </summary>
         public int PreviousAgeTo(SaveDataModel record, OracleCommand command)
         {
-            string checkCondition = "select " + MilaRo.NVL + "(MAX(AGE_TO), 0)   AGE_TO from GHAS_PROD_BEN_CONTR_T  WHERE ";
+            string checkCondition = "select " + DBSyntax.NVL + "(MAX(AGE_TO), 0)   AGE_TO from GHAS_PROD_BEN_CONTR_T  WHERE ";
             checkCondition += "  ORG_ID= '" + SqlLiteral(GetColumnValue(record, "ORG_ID")) + "'  ";
             checkCondition += " AND MAIN_PRODUCT_CODE= '" + SqlLiteral(GetColumnValue(record, "MAIN_PRODUCT_CODE")) + "'  ";
             checkCondition += " AND SUB_PRODUCT_CODE= '" + SqlLiteral(GetColumnValue(record, "SUB_PRODUCT_CODE")) + "'  ";

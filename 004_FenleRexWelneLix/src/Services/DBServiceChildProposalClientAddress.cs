@@ -105,7 +105,7 @@ namespace FenleRex.WelneLix.Services
                 if (CORRESPONDENCE_TAG == "Y")
                 {
                     query.Append("insert into ENTITY_ADDRESS_T(SERIAL_NO,ORG_ID,ENTITY_TYPE,ENTITY_CODE,ADDRESS_TYPE,ADDRESS1,COUNTRY_CODE,STATE_CODE,CITY_CODE,ZIP_CODE,CREATED_BY,CREATION_DATE) VALUES(");
-                    query.Append(1.ToString() + " ,'" + SqlLiteral(orgId) + "' ,'CLT' ,'" + SqlLiteral(clientCode) + "' ,'" + SqlLiteral(addressType) + "', '" + SqlLiteral(addressDescription) + "' ,'" + SqlLiteral(COUNTRY_CODE) + "','" + SqlLiteral(STATE_CODE) + "','" + SqlLiteral(CITY_CODE) + "','" + SqlLiteral(ZIP_CODE) + "','" + GetUserName() + "'," + MilaRo.GetSysdateSyntax() + ")");
+                    query.Append(1.ToString() + " ,'" + SqlLiteral(orgId) + "' ,'CLT' ,'" + SqlLiteral(clientCode) + "' ,'" + SqlLiteral(addressType) + "', '" + SqlLiteral(addressDescription) + "' ,'" + SqlLiteral(COUNTRY_CODE) + "','" + SqlLiteral(STATE_CODE) + "','" + SqlLiteral(CITY_CODE) + "','" + SqlLiteral(ZIP_CODE) + "','" + GetUserName() + "'," + DBSyntax.GetSysdateSyntax() + ")");
                     DB.ExecuteDML(query.ToString(), command);
                 }
             }

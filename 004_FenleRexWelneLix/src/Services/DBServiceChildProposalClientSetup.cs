@@ -121,7 +121,7 @@ namespace FenleRex.WelneLix.Services
         /// </summary>
         public string GetMaximumClientCode(string orgId, OracleCommand command)
         {
-            string sql = "select " + MilaRo.NVL + "(max("+ MilaRo.NVL + "(CLIENT_CODE,0)),0)+1 FROM GLAS_CLIENT_SETUP_T WHERE ORG_ID=" + ConversionExtensions.ToInt32(orgId);
+            string sql = "select " + DBSyntax.NVL + "(max("+ DBSyntax.NVL + "(CLIENT_CODE,0)),0)+1 FROM GLAS_CLIENT_SETUP_T WHERE ORG_ID=" + ConversionExtensions.ToInt32(orgId);
             return DB.ExecuteQuery(sql, command).Rows[0][0].ToString();
         }
     }

@@ -320,7 +320,7 @@ namespace FenleRex.WelneLix.Services
         // InsertFunds
         private void InsertFunds(SaveDataModel record, DocumentHeaderModelILAS doc, Oracle.ManagedDataAccess.Client.OracleCommand command)
         {
-            String sysdateSyntax = MilaRo.GetSysdateSyntax();
+            String sysdateSyntax = DBSyntax.GetSysdateSyntax();
             List<int> fundsTracker = new List<int>();
             // The charges tag is required even when no fund grid is posted.
             if (String.IsNullOrEmpty(GetColumnValue(record, "FUND_CHANGE_TAG")))
@@ -416,7 +416,7 @@ namespace FenleRex.WelneLix.Services
         // InsertUnitNAVAdjustments
         private void InsertUnitNAVAdjustments(SaveDataModel record, DocumentHeaderModelILAS doc, Oracle.ManagedDataAccess.Client.OracleCommand command)
         {
-            String sysdateSyntax = MilaRo.GetSysdateSyntax();
+            String sysdateSyntax = DBSyntax.GetSysdateSyntax();
             List<int> fundsTracker = new List<int>();
             List<int> adhocFundsTracker = new List<int>();
 
@@ -513,7 +513,7 @@ namespace FenleRex.WelneLix.Services
         // Check if the value is provided in Assignee Information Header
         public void CheckAssigneeInformationOnHeader(DocumentHeaderModelILAS model, Oracle.ManagedDataAccess.Client.OracleCommand command)
         {
-            var sqlQuery = new StringBuilder("select " + MilaRo.NVL + 
+            var sqlQuery = new StringBuilder("select " + DBSyntax.NVL + 
                 "(ASSIGNEE_TAG,'N') as ASSIGNEE_TAG from IL_DOC_HEADER_T " + model.GetWhereCond);
             // Runs without the save command, outside this save's transaction. Rows[0] assumes the
             // header row exists.

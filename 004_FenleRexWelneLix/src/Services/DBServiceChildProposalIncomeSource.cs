@@ -158,7 +158,7 @@ namespace FenleRex.WelneLix.Services
         /// </summary>
         public void SaveNAFinancialPriorities(SaveDataModel record, OracleCommand command)
         {
-            string sysDate = MilaRo.GetSysdateSyntax();
+            string sysDate = DBSyntax.GetSysdateSyntax();
             DeleteProfessionIncomeSource(record, command);
             if (record.MappingValues1 != null && record.MappingValues1.Length != 0)
             {
@@ -227,7 +227,7 @@ namespace FenleRex.WelneLix.Services
             string infoId = EscapeSql(GetColumnValue(record, "INFO_ID"));
 
             // NVL makes an empty set read as 0, so the first serial number is 1.
-            string sql = "select " + MilaRo.NVL + "(MAX(SERIAL_NO), 0) from IL_PROF_INCOME_SOURCE_T ";
+            string sql = "select " + DBSyntax.NVL + "(MAX(SERIAL_NO), 0) from IL_PROF_INCOME_SOURCE_T ";
             sql += GetPkWhereCondition(record);
             sql += " and CLIENT_CODE='" + clientCode + "' ";
             sql += " and INFO_ID='" + infoId + "' ";

@@ -156,7 +156,7 @@ namespace FenleRex.WelneLix.Services
 			DocumentHeaderModelILAS docObj = DocHeaderUtilityILAS.GetDocObjForDBService(record);
 			string PKCols = DocHeaderUtilityILAS.GetPKColsForInsert();
 			string PKVals = DocHeaderUtilityILAS.GetPKValsForInsert(docObj);
-			string sysdate = MilaRo.GetSysdateSyntax();
+			string sysdate = DBSyntax.GetSysdateSyntax();
 			List<int> check_duplicate_value=new List<int>();
 
 			// Old rows are removed first, so the duplicate check only compares values within this
@@ -230,7 +230,7 @@ namespace FenleRex.WelneLix.Services
 		/// </summary>
 		public void SaveNAInsuranceNeeds(SaveDataModel record, OracleCommand command)
 		{
-			string sysdate = MilaRo.GetSysdateSyntax();
+			string sysdate = DBSyntax.GetSysdateSyntax();
 
 			DocumentHeaderModelILAS docObj = DocHeaderUtilityILAS.GetDocObjForDBService(record);
 			string PKCols = DocHeaderUtilityILAS.GetPKColsForInsert();
@@ -298,7 +298,7 @@ namespace FenleRex.WelneLix.Services
 		/// </summary>
 		public void SaveNAFinancialDetails(SaveDataModel record, OracleCommand command)
 		{
-			string sysdate = MilaRo.GetSysdateSyntax();
+			string sysdate = DBSyntax.GetSysdateSyntax();
 
 			DocumentHeaderModelILAS docObj = DocHeaderUtilityILAS.GetDocObjForDBService(record);
 			string PKCols = DocHeaderUtilityILAS.GetPKColsForInsert();
@@ -382,7 +382,7 @@ namespace FenleRex.WelneLix.Services
 			DocumentHeaderModelILAS docObj = DocHeaderUtilityILAS.GetDocObjForDBService(record);
 			string NACode = GetColumnValue(record, "NA_CODE");
 
-			string sql = "select " + MilaRo.NVL + "(MAX(SR_CODE), 0) from IL_NA_FINANCIAL_T ";
+			string sql = "select " + DBSyntax.NVL + "(MAX(SR_CODE), 0) from IL_NA_FINANCIAL_T ";
 			sql += DB.GetWhereFromParam(docObj.GetWhereParams);
 			sql = sql + " and NA_CODE='" + SqlText(NACode) + "' ";
 			sql = sql + " and FINANCIAL_ID='" + SqlText(financialId) + "' ";

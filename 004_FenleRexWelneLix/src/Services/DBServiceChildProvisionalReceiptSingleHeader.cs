@@ -90,7 +90,7 @@ namespace FenleRex.WelneLix.Services
             // Next S_NO is the highest S_NO for this org, branch and receipt, plus 1. NVL turns an
             // empty set into 0, so the first detail row gets 1 and the query always returns one
             // row.
-            StringBuilder sql = new StringBuilder("select " + MilaRo.NVL + "(max(S_NO),0)+1 from PROVISIONAL_RECEIPT_DETAIL_T where ORG_ID=:ORG_ID")
+            StringBuilder sql = new StringBuilder("select " + DBSyntax.NVL + "(max(S_NO),0)+1 from PROVISIONAL_RECEIPT_DETAIL_T where ORG_ID=:ORG_ID")
             .Append(" and BRANCH_ID=:BRANCH_ID")
             .Append(" and RECEIPT_NO=:RECEIPT_NO")
             .Append(" ");
@@ -155,7 +155,7 @@ namespace FenleRex.WelneLix.Services
                 // number just freed.
                 DB.ExecuteDML(query, param_del, command);
 
-                StringBuilder sql_Sno = new StringBuilder("select " + MilaRo.NVL + "(max(S_NO),0)+1 from PROVISIONAL_RECEIPT_DETAIL_T where ORG_ID=:ORG_ID")
+                StringBuilder sql_Sno = new StringBuilder("select " + DBSyntax.NVL + "(max(S_NO),0)+1 from PROVISIONAL_RECEIPT_DETAIL_T where ORG_ID=:ORG_ID")
                 .Append(" and BRANCH_ID=:BRANCH_ID")
                 .Append(" and RECEIPT_NO=:RECEIPT_NO")
                 .Append(" ");

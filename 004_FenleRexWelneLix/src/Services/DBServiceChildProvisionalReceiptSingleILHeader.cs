@@ -110,7 +110,7 @@ public override void AfterSave(SaveDataModel record, OracleCommand command)
                     }
                     // S_NO counts within org, branch, application, receipt, month and year. NVL
                     // makes the first row 1.
-                    StringBuilder sql = new StringBuilder("select " + MilaRo.NVL + "(max(S_NO),0)+1 from IL_PR_DETAIL_T where ORG_ID=:ORG_ID")
+                    StringBuilder sql = new StringBuilder("select " + DBSyntax.NVL + "(max(S_NO),0)+1 from IL_PR_DETAIL_T where ORG_ID=:ORG_ID")
                     .Append(" and BRANCH_ID=:BRANCH_ID")
                     .Append(" and APPLICATION_ID=:APPLICATION_ID")
                     .Append(" and RECEIPT_NO=:RECEIPT_NO")
@@ -238,7 +238,7 @@ public override void AfterSave(SaveDataModel record, OracleCommand command)
                 // Deleting first frees the S_NO range, so the recount below can return 1 again.
                 DB.ExecuteDML(query1.ToString(), param_del, command);
 
-                StringBuilder sql = new StringBuilder("select " + MilaRo.NVL + "(max(S_NO),0)+1 from IL_PR_DETAIL_T where ORG_ID=:ORG_ID")
+                StringBuilder sql = new StringBuilder("select " + DBSyntax.NVL + "(max(S_NO),0)+1 from IL_PR_DETAIL_T where ORG_ID=:ORG_ID")
                     .Append(" and BRANCH_ID=:BRANCH_ID")
                     .Append(" and APPLICATION_ID=:APPLICATION_ID")
                     .Append(" and RECEIPT_NO=:RECEIPT_NO")

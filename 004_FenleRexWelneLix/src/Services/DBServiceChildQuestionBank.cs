@@ -70,7 +70,7 @@ namespace FenleRex.WelneLix.Services
             ,new OracleParameter("QUESTION_ID", QUESTION_ID)
             ,new OracleParameter("COURSE_ID", selCourseId)
             ,new OracleParameter("CREATED_BY", HttpContext.Current.User.Identity.Name)
-            ,new OracleParameter("CREATION_DATE", MilaRo.GetSysdateObject())
+            ,new OracleParameter("CREATION_DATE", DBSyntax.GetSysdateObject())
             };
                 DB.ExecuteDML(DB.GetInsertQueryFromParam("LMS_QUESTION_BANK_COURSE_MAP_T", param),param, command);
             }

@@ -27,12 +27,12 @@ namespace FenleRex.WelneLix.Services
             string orgId = GetColumnValue(record, "ORG_ID");
 
             //autogenerate CANDIDATE_ID
-            string s = @"select " + MilaRo.IsNull("max(CANDIDATE_ID)", "0") + "+1 FROM CANDIDATE WHERE ORG_ID='" + Quote(orgId) + "'";//here +1 is the increment, ie ,by how many we want to increment by.
+            string s = @"select " + DBSyntax.IsNull("max(CANDIDATE_ID)", "0") + "+1 FROM CANDIDATE WHERE ORG_ID='" + Quote(orgId) + "'";//here +1 is the increment, ie ,by how many we want to increment by.
             Int32 CANDIDATE_ID = Convert.ToInt32(DB.ExecuteQuery(s).Rows[0][0].ToString());
 
             string sql = "insert into CANDIDATE(ORG_ID,CANDIDATE_ID,FIRSTNAME,MIDDLE_NAME,LAST_NAME,PERSNL_EMAIL,CNIC,FATHER_NAME,PERSNL_CELL,CANDIDATE_SOURCE,CREATED_BY,CREATION_DATE)";
             sql += "values('" + Quote(orgId) + "','" + CANDIDATE_ID.ToString() + "','" + Quote(FIRST_NAME) + "','" + Quote(MIDDLE_NAME) + "','" + Quote(LAST_NAME) + "','" + Quote(EMAIL) + "','" + Quote(CNIC) + "','" + Quote(FATHER_NAME) + "','" + Quote(MOBILE) + "','R',";
-            sql += "'" + base.GetUserName() + "'," + MilaRo.GetSysdateSyntax() + ")";
+            sql += "'" + base.GetUserName() + "'," + DBSyntax.GetSysdateSyntax() + ")";
             DB.ExecuteDML(sql, command);
         }
 

@@ -15,7 +15,7 @@ namespace FenleRex.WelneLix.Services
         public int PreviousAgeTo(int RATE_CODE, SaveDataModel record, OracleCommand command)
         {
 
-            string sql = "select " + MilaRo.NVL + "(MAX(AGE_TO), 0)   AGE_TO from GLAS_TREATY_BNFT_SA_AGE_RATES  ";
+            string sql = "select " + DBSyntax.NVL + "(MAX(AGE_TO), 0)   AGE_TO from GLAS_TREATY_BNFT_SA_AGE_RATES  ";
             sql += " Where  ";
             sql += " Org_ID='" + Quote(GetColumnValue(record, "ORG_ID")) + "'  ";
             sql += " AND TREATY_CODE='" + Quote(GetColumnValue(record, "TREATY_CODE")) + "'  ";

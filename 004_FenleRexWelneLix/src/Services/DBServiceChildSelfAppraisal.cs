@@ -36,7 +36,7 @@ namespace FenleRex.WelneLix.Services
         }
         public void SaveObjectivesRatings(SaveDataModel record, OracleCommand command)
         {
-            string SYSDATE = MilaRo.GetSysdateSyntax();
+            string SYSDATE = DBSyntax.GetSysdateSyntax();
             string ORG_ID = base.GetColumnValue(record, "ORG_ID");
             string USER_ID = base.GetColumnValue(record, "USER_ID");
             string EMPLOYEE_PLAN_ID = base.GetColumnValue(record, "EMPLOYEE_PLAN_ID");
@@ -70,7 +70,7 @@ namespace FenleRex.WelneLix.Services
 
         public void UpdateAppraisalHistory(string ORG_ID, string USER_ID, string EMPLOYEE_PLAN_ID, string STATUS, OracleCommand command)
         {
-            string sql = "SELECT " + MilaRo.NVL + "(MAX(CODE),0) FROM HR_APPRAISAL_HISTORY_T WHERE ORG_ID='" + Quote(ORG_ID) + "' AND USER_ID='" + Quote(USER_ID) + "' AND EMPLOYEE_PLAN_ID='" + Quote(EMPLOYEE_PLAN_ID) + "'";
+            string sql = "SELECT " + DBSyntax.NVL + "(MAX(CODE),0) FROM HR_APPRAISAL_HISTORY_T WHERE ORG_ID='" + Quote(ORG_ID) + "' AND USER_ID='" + Quote(USER_ID) + "' AND EMPLOYEE_PLAN_ID='" + Quote(EMPLOYEE_PLAN_ID) + "'";
             var myCode = Convert.ToInt32(DB.ExecuteQuery(sql).Rows[0][0].ToString());
             sql = "INSERT INTO HR_APPRAISAL_HISTORY_T(ORG_ID,USER_ID,EMPLOYEE_PLAN_ID,UPDATE_PERSON_ID,CODE,STATUS,CREATED_BY,CREATION_DATE) VALUES(";
             sql += "'" + Quote(ORG_ID) + "'";
@@ -80,12 +80,12 @@ namespace FenleRex.WelneLix.Services
             sql += ",'" + ++myCode + "'";
             sql += ",'" + Quote(STATUS) + "'";
             sql += ",'" + UserGlobals.GetUserName() + "'";
-            sql += "," + MilaRo.GetSysdateSyntax() + ")";
+            sql += "," + DBSyntax.GetSysdateSyntax() + ")";
             DB.ExecuteDML(sql, command);
         }
         public void SetAppraisalStatus(string ORG_ID, string EMPLOYEE_PLAN_ID, string USER_ID, OracleCommand command)
         {
-            string sql = "SELECT " + MilaRo.NVL + "(MAX(CODE),0) FROM HR_APPRAISAL_STATUS_T where org_id='" + Quote(ORG_ID) + "' AND USER_ID='" + Quote(USER_ID) + "' AND EMPLOYEE_PLAN_ID='" + Quote(EMPLOYEE_PLAN_ID) + "'";
+            string sql = "SELECT " + DBSyntax.NVL + "(MAX(CODE),0) FROM HR_APPRAISAL_STATUS_T where org_id='" + Quote(ORG_ID) + "' AND USER_ID='" + Quote(USER_ID) + "' AND EMPLOYEE_PLAN_ID='" + Quote(EMPLOYEE_PLAN_ID) + "'";
             var myCode = Convert.ToInt32(DB.ExecuteQuery(sql, command).Rows[0][0].ToString());
             if (myCode == 0)
             {
@@ -97,7 +97,7 @@ namespace FenleRex.WelneLix.Services
                 sql += ",'D'";
 
                 sql += ",'" + UserGlobals.GetUserName() + "'";
-                sql += "," + MilaRo.GetSysdateSyntax() + ")";
+                sql += "," + DBSyntax.GetSysdateSyntax() + ")";
                 UpdateAppraisalHistory(ORG_ID, USER_ID, EMPLOYEE_PLAN_ID, "D", command);
             }
             else
@@ -108,7 +108,7 @@ namespace FenleRex.WelneLix.Services
         }
         public void SaveCompetencyRatings(SaveDataModel record, OracleCommand command)
         {
-            string SYSDATE = MilaRo.GetSysdateSyntax();
+            string SYSDATE = DBSyntax.GetSysdateSyntax();
             string ORG_ID = base.GetColumnValue(record, "ORG_ID");
             string USER_ID = base.GetColumnValue(record, "USER_ID");
             string EMPLOYEE_PLAN_ID = base.GetColumnValue(record, "EMPLOYEE_PLAN_ID");

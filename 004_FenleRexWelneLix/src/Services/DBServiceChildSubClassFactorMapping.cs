@@ -14,7 +14,7 @@ namespace FenleRex.WelneLix.Services
         public void SaveFactorMapping(SaveDataModel record, OracleCommand command)
         {
             ////***************to insert sysdate instead of literal(due to multidatase support)*************//
-            string currentdatesyntax = MilaRo.GetSysdateSyntax();
+            string currentdatesyntax = DBSyntax.GetSysdateSyntax();
 
             //***************delete existing class mapping for this category*******************//
             string deleteQuery = "delete from TK_SUB_CLASS_FACTORS_T where ";
@@ -53,7 +53,7 @@ namespace FenleRex.WelneLix.Services
         public void SaveClauseMapping(SaveDataModel record, OracleCommand command)
         {
             ////***************to insert sysdate instead of literal(due to multidatase support)*************//
-            string currentdatesyntax = MilaRo.GetSysdateSyntax();
+            string currentdatesyntax = DBSyntax.GetSysdateSyntax();
 
             //***************delete existing class mapping for this category*******************//
             string deleteQuery = "delete from TK_SUB_CLASS_CLAUSES_T where ";
@@ -92,7 +92,7 @@ namespace FenleRex.WelneLix.Services
         public void SaveChargeMapping(SaveDataModel record, OracleCommand command)
         {
             ////***************to insert sysdate instead of literal(due to multidatase support)*************//
-            string currentdatesyntax = MilaRo.GetSysdateSyntax();
+            string currentdatesyntax = DBSyntax.GetSysdateSyntax();
 
             //***************delete existing class mapping for this category*******************//
             string deleteQuery = "delete from TK_SUB_CLASS_CHARGES_T where ";

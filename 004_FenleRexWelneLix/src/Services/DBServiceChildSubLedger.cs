@@ -41,7 +41,7 @@ namespace FenleRex.WelneLix.Services
             if (Hresult.Rows.Count > 0)
             {
                 /*************VALIDATE HEADER AMOUNT WITH TOTAL SUBLEDGER AMOUNT***********************************/
-                string SubLedgerSql = "select " + MilaRo.NVL + "(sum(DEBIT_BASE_CURR+CREDIT_BASE_CURR),0) AS Total from GL_ADVICE_SUB_LEDGER_T ";
+                string SubLedgerSql = "select " + DBSyntax.NVL + "(sum(DEBIT_BASE_CURR+CREDIT_BASE_CURR),0) AS Total from GL_ADVICE_SUB_LEDGER_T ";
                 SubLedgerSql = SubLedgerSql + "WHERE ORG_ID='" + SqlText.Literal(db.GetColumnValue(record, "ORG_ID")) + "' " +
                     "AND BRANCH_ID='" + SqlText.Literal(db.GetColumnValue(record, "BRANCH_ID")) + "' " +
                     "AND ADVICE_TYPE = '" + SqlText.Literal(db.GetColumnValue(record, "ADVICE_TYPE")) + "' " +

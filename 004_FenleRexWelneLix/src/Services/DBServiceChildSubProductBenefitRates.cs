@@ -14,7 +14,7 @@ namespace FenleRex.WelneLix.Services
     {
         public int PreviousAgeTo(int RATE_CODE, SaveDataModel record, OracleCommand command)
         {
-            string Query = "select " + MilaRo.NVL + "(MAX(AGE_TO), 0) " +
+            string Query = "select " + DBSyntax.NVL + "(MAX(AGE_TO), 0) " +
                "  AGE_TO from GLAS_SUB_PROD_BENEFIT_RATES_T  ";
             Query = Query + " Where  ";
             Query = Query + " Org_ID=" + GetColumnValue(record, "ORG_ID") + "  ";
@@ -47,7 +47,7 @@ namespace FenleRex.WelneLix.Services
 
         public int PreviousSumIsnuredTo(int RATE_CODE, SaveDataModel record, OracleCommand command)
         {
-            string Query = "select " + MilaRo.NVL + "(MAX(SUM_INSURED_TO), 0) " +
+            string Query = "select " + DBSyntax.NVL + "(MAX(SUM_INSURED_TO), 0) " +
                "  SUM_INSURED_TO from GLAS_SUB_PROD_BENEFIT_RATES_T  ";
             Query = Query + " Where  ";
             Query = Query + " Org_ID=" + GetColumnValue(record, "ORG_ID") + "  ";

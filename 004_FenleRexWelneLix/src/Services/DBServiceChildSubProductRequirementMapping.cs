@@ -104,7 +104,7 @@ namespace FenleRex.WelneLix.Services
              
             };
 
-            var query = new System.Text.StringBuilder("select " + MilaRo.NVL + "(MAX(DAYS_TO), 0)   DAYS_TO from IL_SUB_PROD_REQ_MAP_T  ");
+            var query = new System.Text.StringBuilder("select " + DBSyntax.NVL + "(MAX(DAYS_TO), 0)   DAYS_TO from IL_SUB_PROD_REQ_MAP_T  ");
             query.Append(DB.GetWhereFromParam(parameters));
             query.Append(" and DAYS_TO < '" + SqlValue(GetColumnValue(record, "DAYS_TO")) + "'");
 

@@ -73,7 +73,7 @@ namespace FenleRex.WelneLix.Services
 
         public int GetUserCount(string orgId, string userId)
         {
-            string checkCount = "select count(*) from ZP_SUPERVISOR_HIERARCHY_T where ORG_ID='" + SqlValue(orgId) + "' and USER_ID='" + SqlValue(userId) + "' and (EFFECTIVE_END_DATE is NULL  or trunc(EFFECTIVE_END_DATE)>=trunc(" + MilaRo.GetSysdateSyntax() + "))";
+            string checkCount = "select count(*) from ZP_SUPERVISOR_HIERARCHY_T where ORG_ID='" + SqlValue(orgId) + "' and USER_ID='" + SqlValue(userId) + "' and (EFFECTIVE_END_DATE is NULL  or trunc(EFFECTIVE_END_DATE)>=trunc(" + DBSyntax.GetSysdateSyntax() + "))";
 
             var dataTableResult = DB.ExecuteQuery(checkCount);
             int dupCount = Convert.ToInt32(dataTableResult.Rows[0][0].ToString());

@@ -23,7 +23,7 @@ namespace FenleRex.WelneLix.Services
 
         public void SaveCountryMapping(SaveDataModel record, OracleCommand command)
         {
-            var sysDateExpression = MilaRo.GetSysdateSyntax();
+            var sysDateExpression = DBSyntax.GetSysdateSyntax();
             DeleteChildRecords(record, "TK_B_CLASS_PROD_FEAT_MAP_T", command);
 
             var entries = record.MappingValues1;

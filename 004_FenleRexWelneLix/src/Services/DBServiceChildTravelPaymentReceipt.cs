@@ -26,7 +26,7 @@ namespace FenleRex.WelneLix.Services
             }
 
             string insqry = "insert into TRAVEL_PR_DETAIL_T(ORG_ID,BRANCH_ID,INVOICE_NO,PR_NO,TOTAL_CONTRIBUTION,TOTAL_PAYABLE,INSTRUMENT_AMOUNT,CREATED_BY,CREATION_DATE) "+
-                "VALUES('"+SqlText(org_id)+"','"+SqlText(branchId)+"','"+SqlText(invoice_no)+"','"+SqlText(pr_no)+"','"+SqlText(total_contribution)+"','"+SqlText(total_payable)+"','"+instrument_amount.ToString(CultureInfo.InvariantCulture)+"','"+SqlText(UserGlobals.GetUserName())+"',"+MilaRo.GetSysdateSyntax()+")";
+                "VALUES('"+SqlText(org_id)+"','"+SqlText(branchId)+"','"+SqlText(invoice_no)+"','"+SqlText(pr_no)+"','"+SqlText(total_contribution)+"','"+SqlText(total_payable)+"','"+instrument_amount.ToString(CultureInfo.InvariantCulture)+"','"+SqlText(UserGlobals.GetUserName())+"',"+DBSyntax.GetSysdateSyntax()+")";
 
             DB.ExecuteDML(insqry, command);     
         }
@@ -46,7 +46,7 @@ namespace FenleRex.WelneLix.Services
             }
 
             string qry= "UPDATE TRAVEL_PR_DETAIL_T SET INVOICE_NO='" + SqlText(invoice_no) + "', TOTAL_CONTRIBUTION='"+SqlText(total_contribution)+"' ,TOTAL_PAYABLE='"+SqlText(total_payable)+"',INSTRUMENT_AMOUNT='"+instrument_amount.ToString(CultureInfo.InvariantCulture)+"',LAST_UPDATED_BY='"
-                +SqlText(UserGlobals.GetUserName())+"',LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax()+
+                +SqlText(UserGlobals.GetUserName())+"',LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax()+
                         " where ORG_ID = '"+SqlText(org_id)+"' and BRANCH_ID='"+SqlText(branchId)+"' and pr_no ='"+SqlText(pr_no)+"'";
 
             DB.ExecuteDML(qry, command);

@@ -43,7 +43,7 @@ namespace FenleRex.WelneLix.Services
         public string GetMaxDocumentNo(OracleCommand command,string ORG_ID,string branchId, int numberLength = 0)
         {
             
-            string sqlGetMax = "select " + MilaRo.NVL + "(max(DOCUMENT_NUMBER),0)+1 " +
+            string sqlGetMax = "select " + DBSyntax.NVL + "(max(DOCUMENT_NUMBER),0)+1 " +
                 "FROM TRAVLE_POLICY_T WHERE ORG_ID='" + SqlText(ORG_ID) +"' and BRANCH_ID='" + SqlText(branchId) + "'";
             DataTable dtMax = DB.ExecuteQuery(sqlGetMax, command);
             string pageNo = dtMax.Rows[0][0].ToString();
@@ -239,7 +239,7 @@ namespace FenleRex.WelneLix.Services
 
         public void SaveBeneficiaryInfo(SaveDataModel record, OracleCommand command)
         {
-            string sqlNow = MilaRo.GetSysdateSyntax();
+            string sqlNow = DBSyntax.GetSysdateSyntax();
             string ORG_ID = GetColumnValue(record, "ORG_ID");
             string branchId = GetColumnValue(record, "BRANCH_ID");
             string POLICY_NUMBER = GetColumnValue(record, "POLICY_NUMBER");
@@ -287,7 +287,7 @@ namespace FenleRex.WelneLix.Services
 
         public void SavePersonalInfo(SaveDataModel record, OracleCommand command)
         {
-            string sqlNow = MilaRo.GetSysdateSyntax();
+            string sqlNow = DBSyntax.GetSysdateSyntax();
             string ORG_ID = GetColumnValue(record, "ORG_ID");
             string branchId = GetColumnValue(record, "BRANCH_ID");
             string POLICY_NUMBER = GetColumnValue(record, "POLICY_NUMBER");

@@ -15,7 +15,7 @@ namespace FenleRex.WelneLix.Services
         {
             string sql;
 
-            sql = "select " + MilaRo.NVL + "(MAX(SUM_INSURED_TO), 0)   SUM_INSURED_TO from GLAS_TREATY_BENEFIT_RATES_T  ";
+            sql = "select " + DBSyntax.NVL + "(MAX(SUM_INSURED_TO), 0)   SUM_INSURED_TO from GLAS_TREATY_BENEFIT_RATES_T  ";
             sql = sql + " Where  ";
             sql = sql + " Org_ID=" + GetColumnValue(record, "ORG_ID") + "  ";
             sql = sql + " AND TREATY_CODE=" + GetColumnValue(record, "TREATY_CODE") + "  ";

@@ -44,7 +44,7 @@ namespace FenleRex.WelneLix.Services
         }
         private void InsertUnitNAVAdjustments(SaveDataModel record, UnitNAVAdjustmentEntryILModel doc, OracleCommand command)
         {
-            string SysDate = MilaRo.GetSysdateSyntax();
+            string SysDate = DBSyntax.GetSysdateSyntax();
             List<int> regualrFundInts = new List<int>();
             List<int> fundInts = new List<int>();
             var AdjustmentType = GetColumnValue(record, "ADJUSTMENT_TYPE");

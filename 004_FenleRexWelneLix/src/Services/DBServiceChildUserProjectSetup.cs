@@ -10,7 +10,7 @@ namespace FenleRex.WelneLix.Services
 {
     public class DBServiceChildUserProjectSetup : DBService
     {
-        private string DateNow = MilaRo.GetSysdateSyntax();
+        private string DateNow = DBSyntax.GetSysdateSyntax();
         public override void AfterSave(SaveDataModel record, OracleCommand command)
         {
             string orgId = GetColumnValue(record, "ORG_ID");
@@ -30,7 +30,7 @@ namespace FenleRex.WelneLix.Services
 
         public int MaxProjectTeamId(int orgId, int projectId)
         {
-            string strQuery = "select " + MilaRo.IsNull("max(TEAM_ID)", "0") + " from ZP_PROJECT_TEAM_T";
+            string strQuery = "select " + DBSyntax.IsNull("max(TEAM_ID)", "0") + " from ZP_PROJECT_TEAM_T";
             strQuery += " where ORG_ID=" + orgId + " and PROJECT_ID=" + projectId;
 
             return Convert.ToInt32((DB.ExecuteQuery(strQuery).Rows[0][0]).ToString());

@@ -12,7 +12,7 @@ namespace FenleRex.WelneLix.Services
     {
         public int PreviousNoOfLives(int RATE_CODE, SaveDataModel record, OracleCommand command)
         {
-            string strQryPre = "select " + MilaRo.NVL + "(MAX(NO_OF_LIVES_TO), 0)"  + "  NO_OF_LIVES_TO from GLAS_TREATY_VOL_DISC_T  ";
+            string strQryPre = "select " + DBSyntax.NVL + "(MAX(NO_OF_LIVES_TO), 0)"  + "  NO_OF_LIVES_TO from GLAS_TREATY_VOL_DISC_T  ";
             strQryPre += " Where  ";
             strQryPre += " Org_ID=:ORG_ID  ";
             strQryPre += " AND TREATY_CODE=:TREATY_CODE  ";

@@ -91,7 +91,7 @@ namespace FenleRex.WelneLix.Services
 
             string sql ;
 
-            sql = "select  COA_CODE,COST_CENTER_CODE, CURRENCY_CODE, EXCHANGE_RATE, sum("+ MilaRo.NVL + "( DEBIT_BASE_CURR,0)) DEBIT_BASE_CURR, sum("+ MilaRo.NVL + "(CREDIT_BASE_CURR,0))  CREDIT_BASE_CURR  ";
+            sql = "select  COA_CODE,COST_CENTER_CODE, CURRENCY_CODE, EXCHANGE_RATE, sum("+ DBSyntax.NVL + "( DEBIT_BASE_CURR,0)) DEBIT_BASE_CURR, sum("+ DBSyntax.NVL + "(CREDIT_BASE_CURR,0))  CREDIT_BASE_CURR  ";
             sql += " from GL_SUB_LEDGER_DETAIL_T  WHT ";
             sql += " where    WHT.ORG_ID = :p0 AND WHT.BRANCH_ID= :p1 and  WHT.VOUCHER_TYPE= :p2";
             sql += " and  FISCAL_YEAR= :p3 and WHT.Voucher_No = :p4 and WHT.DETAIL_SR_NO = :p5  ";
@@ -164,7 +164,7 @@ namespace FenleRex.WelneLix.Services
 
             if (dt.Rows.Count > 0)
             {
-                sql = "select " + MilaRo.NVL + "(sum(DEBIT_BASE_CURR+CREDIT_BASE_CURR),0) AS Total from GL_VOUCHER_DETAIL_T ";
+                sql = "select " + DBSyntax.NVL + "(sum(DEBIT_BASE_CURR+CREDIT_BASE_CURR),0) AS Total from GL_VOUCHER_DETAIL_T ";
                 sql = sql +
                       "WHERE ORG_ID= :p0 AND BRANCH_ID= :p1 AND VOUCHER_TYPE = :p2 AND VOUCHER_NO = :p3";
                 DataTable dt1 = QueryWithBinds(command, sql, dbservice.GetColumnValue(record, "ORG_ID"),
@@ -249,7 +249,7 @@ namespace FenleRex.WelneLix.Services
             
             if (GetColumnValue(record, "OFFSET_COA_CODE") != "")
             {
-                    string sql1 = " select " + MilaRo.NVL + "(max(DETAIL_SR_NO),0)+1 from GL_VOUCHER_DETAIL_T ";
+                    string sql1 = " select " + DBSyntax.NVL + "(max(DETAIL_SR_NO),0)+1 from GL_VOUCHER_DETAIL_T ";
                     sql1 = sql1 + " where    ORG_ID = :p0 AND BRANCH_ID= :p1 and  VOUCHER_TYPE= :p2";
                     sql1 = sql1 + " and  FISCAL_YEAR= :p3 and Voucher_No = :p4 ";
                     string detail = QueryWithBinds(command, sql1, GetColumnValue(record, "ORG_ID"), GetColumnValue(record, "BRANCH_ID"), GetColumnValue(record, "VOUCHER_TYPE"), GetColumnValue(record, "FISCAL_YEAR"), GetColumnValue(record, "VOUCHER_NO")).Rows[0][0].ToString();
@@ -366,7 +366,7 @@ namespace FenleRex.WelneLix.Services
         public override void BeforeDelete(SaveDataModel record, OracleCommand command)
         {
             string sql;
-            sql = "select  COA_CODE,COST_CENTER_CODE, CURRENCY_CODE, EXCHANGE_RATE, sum("+MilaRo.NVL+ "( DEBIT_BASE_CURR,0)) DEBIT_BASE_CURR, sum("+ MilaRo.NVL + "(CREDIT_BASE_CURR,0))  CREDIT_BASE_CURR  ";
+            sql = "select  COA_CODE,COST_CENTER_CODE, CURRENCY_CODE, EXCHANGE_RATE, sum("+DBSyntax.NVL+ "( DEBIT_BASE_CURR,0)) DEBIT_BASE_CURR, sum("+ DBSyntax.NVL + "(CREDIT_BASE_CURR,0))  CREDIT_BASE_CURR  ";
             sql += " from GL_SUB_LEDGER_DETAIL_T  WHT ";
             sql += " where    WHT.ORG_ID = :p0 AND WHT.BRANCH_ID= :p1 and  WHT.VOUCHER_TYPE= :p2";
             sql += " and  FISCAL_YEAR= :p3 and WHT.Voucher_No = :p4 and WHT.DETAIL_SR_NO = :p5  ";

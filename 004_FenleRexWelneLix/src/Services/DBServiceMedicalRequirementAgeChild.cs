@@ -33,7 +33,7 @@ namespace FenleRex.WelneLix.Services
         {
             OracleParameter[] parameters = { new OracleParameter("ORG_ID", GetColumnValue(record, "ORG_ID")), new OracleParameter("TREATY_CODE", GetColumnValue(record, "TREATY_CODE")), new OracleParameter("TREATY_DETAIL_CODE", GetColumnValue(record, "TREATY_DETAIL_CODE")), new OracleParameter("HD_CODE", GetColumnValue(record, "HD_CODE")) };
 
-            StringBuilder sqlString = new StringBuilder("select " + MilaRo.NVL + "(MAX(AGE_TO), 0)   AGE_TO from GLAS_TREATY_REQ_DTL_MAP_T  ");
+            StringBuilder sqlString = new StringBuilder("select " + DBSyntax.NVL + "(MAX(AGE_TO), 0)   AGE_TO from GLAS_TREATY_REQ_DTL_MAP_T  ");
             sqlString.Append(DB.GetWhereFromParam(parameters));
             List<OracleParameter> queryParameters = new List<OracleParameter>(parameters);
             sqlString.Append(" and AGE_TO < :AGE_TO");

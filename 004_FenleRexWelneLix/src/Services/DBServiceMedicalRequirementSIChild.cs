@@ -103,7 +103,7 @@ namespace FenleRex.WelneLix.Services
         public int PReviousSumInsuredFrom(int RATE_CODE, SaveDataModel record, OracleCommand command)
         {
             OracleParameter[] parameters = { new OracleParameter("ORG_ID", GetColumnValue(record, "ORG_ID")), new OracleParameter("TREATY_CODE", GetColumnValue(record, "TREATY_CODE")), new OracleParameter("TREATY_DETAIL_CODE", GetColumnValue(record, "TREATY_DETAIL_CODE")) };
-            StringBuilder sqlString = new StringBuilder("select " + MilaRo.NVL + "(MAX(SUM_INSURED_TO), 0)   SUM_INSURED_TO from GLAS_TREATY_REQ_MAP_T  ");
+            StringBuilder sqlString = new StringBuilder("select " + DBSyntax.NVL + "(MAX(SUM_INSURED_TO), 0)   SUM_INSURED_TO from GLAS_TREATY_REQ_MAP_T  ");
             sqlString.Append(DB.GetWhereFromParam(parameters));
             List<OracleParameter> queryParameters = new List<OracleParameter>(parameters);
             sqlString.Append(" and SUM_INSURED_TO < :SUM_INSURED_TO");

@@ -12,7 +12,7 @@ namespace FenleRex.WelneLix.Services
     {
         public int PreviousSumIsnuredTo(int RATE_CODE, SaveDataModel record, OracleCommand command)
         {
-            string strQuery = "select " + MilaRo.NVL + "(MAX(SUM_INSURED_TO), 0)   SUM_INSURED_TO from GLAS_TREATY_BENEFIT_RATES_T  ";
+            string strQuery = "select " + DBSyntax.NVL + "(MAX(SUM_INSURED_TO), 0)   SUM_INSURED_TO from GLAS_TREATY_BENEFIT_RATES_T  ";
             strQuery += " Where  ";
             strQuery += " Org_ID=" + GetColumnValue(record, "ORG_ID") + "  ";
             strQuery += " AND TREATY_CODE=" + GetColumnValue(record, "TREATY_CODE") + "  ";

@@ -43,7 +43,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
                 if (records.Length > 0)
                 {
 
-                    string sysdate = MilaRo.GetSysdateSyntax();
+                    string sysdate = DBSyntax.GetSysdateSyntax();
 
                     foreach (RestrictionRoleMapping record in records)
                     {
@@ -87,7 +87,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
                 if (records.Length > 0)
                 {
 
-                    string sysdate = MilaRo.GetSysdateSyntax();
+                    string sysdate = DBSyntax.GetSysdateSyntax();
 
                 // Menus no longer submitted lose their tab rows, so their menu rows are deleted below.
                 string menuIds = string.Join(",", records.Select(r => "'" + r.MENU_ID.ToString() + "'"));
@@ -96,7 +96,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
                 string query = "delete from SM_APP_MENU_ROLE_MAPPING_T where APPLICATION_ID='" + records[0].APPLICATION_ID.ToString() + "' and ROLE_ID='" + records[0].ROLE_ID.ToString() + "'";
                 // Rows for menus that have tab mappings survive the delete. Those rows are updated
                 // below instead of inserted again.
-                query += " and " + MilaRo.Concat("MENU_ID", "APPLICATION_ID", "ROLE_ID") + " not in (select " + MilaRo.Concat("MENU_ID", "APPLICATION_ID", "ROLE_ID") + " from SM_APP_MENU_ROLE_TABS_T where APPLICATION_ID='" + records[0].APPLICATION_ID.ToString() + "' and ROLE_ID='" + records[0].ROLE_ID.ToString() + "')";
+                query += " and " + DBSyntax.Concat("MENU_ID", "APPLICATION_ID", "ROLE_ID") + " not in (select " + DBSyntax.Concat("MENU_ID", "APPLICATION_ID", "ROLE_ID") + " from SM_APP_MENU_ROLE_TABS_T where APPLICATION_ID='" + records[0].APPLICATION_ID.ToString() + "' and ROLE_ID='" + records[0].ROLE_ID.ToString() + "')";
 
                 DB.ExecuteDML(query);
 
@@ -179,7 +179,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
                 if (records.Length > 0)
                 {
 
-                    string sysdate = MilaRo.GetSysdateSyntax();
+                    string sysdate = DBSyntax.GetSysdateSyntax();
 
                     foreach (AppMenuRoleTabMapping record in records)
                     {

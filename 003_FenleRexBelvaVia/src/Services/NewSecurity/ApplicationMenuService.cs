@@ -22,7 +22,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
         /// </summary>
         public void Save(ApplicationMenu record)
         {
-            string sysdate = MilaRo.GetSysdateSyntax();
+            string sysdate = DBSyntax.GetSysdateSyntax();
             string parentMenuId = "null";
             if (record.PARENT_MENU_ID != null)
                 parentMenuId = "'" + record.PARENT_MENU_ID.ToString() + "'";
@@ -31,7 +31,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
             {
                 // The next id is the largest MENU_ID within this application plus one. The first
                 // menu of an application gets 1.
-                query = "select " + MilaRo.IsNull("max(MENU_ID)", "0") + "+1 from SM_APPLICATION_MENU_T where APPLICATION_ID='" + record.APPLICATION_ID.ToString() + "'";
+                query = "select " + DBSyntax.IsNull("max(MENU_ID)", "0") + "+1 from SM_APPLICATION_MENU_T where APPLICATION_ID='" + record.APPLICATION_ID.ToString() + "'";
                 // Writes the new id back into the record so callers such as CopyMenu can use it.
                 record.MENU_ID = Convert.ToInt32(DB.ExecuteQuery(query).Rows[0][0].ToString());
 
@@ -107,7 +107,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
         /// </summary>
         public void SaveTabs(ApplicationMenu record)
         {
-            string sysdate = MilaRo.GetSysdateSyntax();
+            string sysdate = DBSyntax.GetSysdateSyntax();
 
             string query = "select TAB_ID, TAB_DESC, TAB_HTML_ID,ACTIVE from SM_APPLICATION_MENU_TABS_T where APPLICATION_ID='" + record.PREVIOUS_APPLICATION_ID.ToString() + "' and MENU_ID='"+record.PREVIOUS_MENU_ID.ToString()+"' ";
             var dt = DB.ExecuteQuery(query).Rows;
@@ -168,8 +168,8 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
 
             lock (balanceLock)
             {
-            string sysdate = MilaRo.GetSysdateSyntax();
-            string query = "select " + MilaRo.IsNull("max(SEQUENCE_NO)", "0") + "+1 from SM_USER_MENU_ACCESS_HIST_T ";
+            string sysdate = DBSyntax.GetSysdateSyntax();
+            string query = "select " + DBSyntax.IsNull("max(SEQUENCE_NO)", "0") + "+1 from SM_USER_MENU_ACCESS_HIST_T ";
             int SequenceNo = Convert.ToInt32(DB.ExecuteQuery(query).Rows[0][0].ToString());
 
             query = "insert into SM_USER_MENU_ACCESS_HIST_T (";

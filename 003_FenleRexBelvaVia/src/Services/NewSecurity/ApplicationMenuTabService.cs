@@ -21,11 +21,11 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
         /// </summary>
         public void Save(ApplicationMenuTab record)
         {
-            string sysdate = MilaRo.GetSysdateSyntax();
+            string sysdate = DBSyntax.GetSysdateSyntax();
             string query = null;
             if (record.TAB_ID == 0)
             {
-                query = "select " + MilaRo.IsNull("max(TAB_ID)", "0") + "+1 from SM_APPLICATION_MENU_TABS_T where APPLICATION_ID='" + record.APPLICATION_ID.ToString() + "' and MENU_ID='"+record.MENU_ID.ToString()+"' ";
+                query = "select " + DBSyntax.IsNull("max(TAB_ID)", "0") + "+1 from SM_APPLICATION_MENU_TABS_T where APPLICATION_ID='" + record.APPLICATION_ID.ToString() + "' and MENU_ID='"+record.MENU_ID.ToString()+"' ";
                 record.TAB_ID = Convert.ToInt32(DB.ExecuteQuery(query).Rows[0][0].ToString());
 
                 query = "insert into SM_APPLICATION_MENU_TABS_T (APPLICATION_ID";

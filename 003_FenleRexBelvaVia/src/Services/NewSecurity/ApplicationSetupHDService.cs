@@ -22,7 +22,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
 
         public void Save(ApplicationSetupHD record)
         {
-            string sysdate = MilaRo.GetSysdateSyntax();
+            string sysdate = DBSyntax.GetSysdateSyntax();
             string query;
 
             // An APPLICATION_ID of 0 marks a new record. Any other value updates the row with that
@@ -35,7 +35,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
                 {
                     // The next ID is one above the current maximum, and an empty table counts as
                     // 0. So the first application gets ID 1, and after IDs 1..4 the next is 5.
-                    query = "select " + MilaRo.IsNull("max(APPLICATION_ID)", "0") + "+1 from SM_APPLICATION_SETUPHD_T ";
+                    query = "select " + DBSyntax.IsNull("max(APPLICATION_ID)", "0") + "+1 from SM_APPLICATION_SETUPHD_T ";
                     // The new ID is written back onto the record, so the caller can read it after
                     // Save returns.
                     record.APPLICATION_ID = Convert.ToInt32(DB.ExecuteQuery(query).Rows[0][0].ToString());

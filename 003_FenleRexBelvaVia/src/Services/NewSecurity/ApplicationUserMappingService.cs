@@ -124,8 +124,8 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
             string query = "select ";
             // Dates come back as strings in the global input format, lower-cased before it is
             // passed to the SQL helper.
-            query += " APPLICATION_ID,USERID,ROLE_ID,"+ MilaRo.GetDateAsString("ROLE_START_DATE", PelnoLor.GetGlobalInputDateFormat().ToLower()) + " ROLE_START_DATE";
-            query += " ,"+ MilaRo.GetDateAsString("ROLE_END_DATE", PelnoLor.GetGlobalInputDateFormat().ToLower()) + " ROLE_END_DATE ";
+            query += " APPLICATION_ID,USERID,ROLE_ID,"+ DBSyntax.GetDateAsString("ROLE_START_DATE", PelnoLor.GetGlobalInputDateFormat().ToLower()) + " ROLE_START_DATE";
+            query += " ,"+ DBSyntax.GetDateAsString("ROLE_END_DATE", PelnoLor.GetGlobalInputDateFormat().ToLower()) + " ROLE_END_DATE ";
             query += " from SM_USER_ROLE_MAPPING_T ";
             query += " order by APPLICATION_ID,USERID ";
 

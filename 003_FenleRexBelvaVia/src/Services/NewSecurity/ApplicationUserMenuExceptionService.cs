@@ -26,7 +26,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
 
         public void Save(ApplicationUserMenuException[] records)
         {
-            string sysdate = MilaRo.GetSysdateSyntax();
+            string sysdate = DBSyntax.GetSysdateSyntax();
             // All rows for the first record's application and user are cleared, so the records
             // replace the whole stored set for that user.
             string query = "delete from SM_APP_USER_MENU_EXCEPTIONS_T where APPLICATION_ID='" + records[0].APPLICATION_ID.ToString() + "' and USERID='" + EscapeSqlLiteral(Convert.ToString(records[0].USERID)) + "'";

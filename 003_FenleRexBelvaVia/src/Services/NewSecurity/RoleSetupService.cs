@@ -28,28 +28,28 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
 
         public void Save(RoleSetup record)
         {
-            string sysdate = MilaRo.GetSysdateSyntax();
+            string sysdate = DBSyntax.GetSysdateSyntax();
             string RoleStartDate = "null";
             // Dates become SQL date expressions in the global input format. An empty start date
             // becomes today's date.
             if (record.ROLE_START_DATE != null && record.ROLE_START_DATE.Length > 0)
-                RoleStartDate = MilaRo.GetStringAsDate(EscapeSqlLiteral(record.ROLE_START_DATE), PelnoLor.GetGlobalInputDateFormat().ToLower());
+                RoleStartDate = DBSyntax.GetStringAsDate(EscapeSqlLiteral(record.ROLE_START_DATE), PelnoLor.GetGlobalInputDateFormat().ToLower());
 
             else
-                RoleStartDate= MilaRo.GetStringAsDate(DateTime.Now.ToString(PelnoLor.GetGlobalInputDateFormat()), PelnoLor.GetGlobalInputDateFormat().ToLower());
+                RoleStartDate= DBSyntax.GetStringAsDate(DateTime.Now.ToString(PelnoLor.GetGlobalInputDateFormat()), PelnoLor.GetGlobalInputDateFormat().ToLower());
                 
             // Without an end date, the SQL literal null is written, leaving the role with no end
             // date.
             string RoleEndDate = "null";
             if (record.ROLE_END_DATE != null && record.ROLE_END_DATE.Length > 0)
-                RoleEndDate = MilaRo.GetStringAsDate(EscapeSqlLiteral(record.ROLE_END_DATE), PelnoLor.GetGlobalInputDateFormat().ToLower());
+                RoleEndDate = DBSyntax.GetStringAsDate(EscapeSqlLiteral(record.ROLE_END_DATE), PelnoLor.GetGlobalInputDateFormat().ToLower());
 
             string query = null;
             if (record.ROLE_ID == 0)
             {
                 // New role IDs are one above the maximum across all applications, starting at 1
                 // when the table is empty.
-                query = "select " + MilaRo.IsNull("max(ROLE_ID)", "0") + "+1 from SM_ROLE_SETUP_T ";
+                query = "select " + DBSyntax.IsNull("max(ROLE_ID)", "0") + "+1 from SM_ROLE_SETUP_T ";
                 record.ROLE_ID = Convert.ToInt32(DB.ExecuteQuery(query).Rows[0][0].ToString());
 
                 query = "insert into SM_ROLE_SETUP_T (ROLE_ID,ROLE_DESC,ACTIVE,APPLICATION_ID,ROLE_START_DATE,ROLE_END_DATE,CREATED_BY,CREATION_DATE) ";
@@ -75,7 +75,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
         public DataTable GetData()
         {
             string query;
-            query = "select ROLE_ID,ROLE_DESC,ACTIVE,APPLICATION_ID,"+ MilaRo.GetDateAsString("ROLE_START_DATE", PelnoLor.GetGlobalInputDateFormat().ToLower()) + " ROLE_START_DATE,"+ MilaRo.GetDateAsString("ROLE_END_DATE", PelnoLor.GetGlobalInputDateFormat().ToLower()) + " ROLE_END_DATE from SM_ROLE_SETUP_T order by ROLE_ID ";
+            query = "select ROLE_ID,ROLE_DESC,ACTIVE,APPLICATION_ID,"+ DBSyntax.GetDateAsString("ROLE_START_DATE", PelnoLor.GetGlobalInputDateFormat().ToLower()) + " ROLE_START_DATE,"+ DBSyntax.GetDateAsString("ROLE_END_DATE", PelnoLor.GetGlobalInputDateFormat().ToLower()) + " ROLE_END_DATE from SM_ROLE_SETUP_T order by ROLE_ID ";
             return DB.ExecuteQuery(query);
         }
         
@@ -83,7 +83,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
         {
             string query;
             // Only roles whose ACTIVE holds the text '1' are returned.
-            query = "select ROLE_ID,ROLE_DESC,ACTIVE,APPLICATION_ID,"+ MilaRo.GetDateAsString("ROLE_START_DATE", PelnoLor.GetGlobalInputDateFormat().ToLower()) + " ROLE_START_DATE,"+ MilaRo.GetDateAsString("ROLE_END_DATE", PelnoLor.GetGlobalInputDateFormat().ToLower()) + " ROLE_END_DATE from SM_ROLE_SETUP_T where ACTIVE='1' order by ROLE_ID ";
+            query = "select ROLE_ID,ROLE_DESC,ACTIVE,APPLICATION_ID,"+ DBSyntax.GetDateAsString("ROLE_START_DATE", PelnoLor.GetGlobalInputDateFormat().ToLower()) + " ROLE_START_DATE,"+ DBSyntax.GetDateAsString("ROLE_END_DATE", PelnoLor.GetGlobalInputDateFormat().ToLower()) + " ROLE_END_DATE from SM_ROLE_SETUP_T where ACTIVE='1' order by ROLE_ID ";
             return DB.ExecuteQuery(query);
         }
         

@@ -42,7 +42,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
             TransactionHandler.TransactionBody Body = delegate (OracleCommand command)
             {
                 ValidateForInsert(record);
-                string sysDate = MilaRo.GetSysdateSyntax();
+                string sysDate = DBSyntax.GetSysdateSyntax();
                 string superVisor = "null";
                 if (record.USER_SUPERVISOR != null && record.USER_SUPERVISOR != "")
                 {
@@ -154,7 +154,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
                 DB.ExecuteDML(query, paramList,command);
                 foreach (string ctr in record.Countries)
                 {
-                    query = "insert into USER_COUNTRY_WISE (USERID,COUNTRY_ID,ACTIVE,CREATED_BY,CREATION_DATE) values ('" + EscapeSql(record.USERNAME) + "','" + EscapeSql(ctr) + "','1'" + ",'" + EscapeSql(GetLoginUser()) + "'," + MilaRo.GetSysdateSyntax() + ")";
+                    query = "insert into USER_COUNTRY_WISE (USERID,COUNTRY_ID,ACTIVE,CREATED_BY,CREATION_DATE) values ('" + EscapeSql(record.USERNAME) + "','" + EscapeSql(ctr) + "','1'" + ",'" + EscapeSql(GetLoginUser()) + "'," + DBSyntax.GetSysdateSyntax() + ")";
                     DB.ExecuteDML(query, command);
                 }
             }
@@ -212,7 +212,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
         }
         public void EditProfile(User record)
         {
-            string sysDate = MilaRo.GetSysdateSyntax();
+            string sysDate = DBSyntax.GetSysdateSyntax();
             OracleParameter[] paramList = new OracleParameter[] { new OracleParameter("USERID", record.USERID) };
             StringBuilder sbUpdate = new StringBuilder(" update SM_USERS_T set ");
             sbUpdate.Append("FIRST_NAME='" + EscapeSql(record.FIRST_NAME) + "'");
@@ -228,7 +228,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
         }
         public string GetInsertQuery(User record)
         {
-            string sysDate = MilaRo.GetSysdateSyntax();
+            string sysDate = DBSyntax.GetSysdateSyntax();
             string superVisor = "null";
             if (record.USER_SUPERVISOR != null && record.USER_SUPERVISOR != "")
             {
@@ -325,7 +325,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
         {
             OracleParameter[] paramList = new OracleParameter[] { new OracleParameter("USERNAME", UserName) };
             StringBuilder sbUpdate = new StringBuilder("update SM_USERS_T set LOGIN_ATTEMPTS=");
-            sbUpdate.Append(MilaRo.IsNull("LOGIN_ATTEMPTS", "0"));
+            sbUpdate.Append(DBSyntax.IsNull("LOGIN_ATTEMPTS", "0"));
             sbUpdate.Append("+1 where upper(USERNAME) = upper(:USERNAME)");
             DB.ExecuteDML(sbUpdate.ToString(), paramList);
             CheckForInvalidLoginMaxAttempts(UserName);
@@ -339,7 +339,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
         public void UpdateLastLogin(string UserName)
         {
             OracleParameter[] paramList = new OracleParameter[] { new OracleParameter("USERNAME", UserName) };
-            string query = "update SM_USERS_T set LAST_LOGIN=" + MilaRo.GetSysdateSyntax() + " where upper(USERNAME) = upper(:USERNAME)";
+            string query = "update SM_USERS_T set LAST_LOGIN=" + DBSyntax.GetSysdateSyntax() + " where upper(USERNAME) = upper(:USERNAME)";
             DB.ExecuteDML(query, paramList);
         }
         public void ChangeUserStatus(string UserName, int Status)
@@ -368,7 +368,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
         {
             LogHelper.WriteToLog("************* New Token Generation On User " + UserId.ToString() + " *************");
 
-            string selectQry = "select " + MilaRo.IsNull("max(TOKEN_ID)", "0") + "+1 from SM_EMAIL_TOKENS_T ";
+            string selectQry = "select " + DBSyntax.IsNull("max(TOKEN_ID)", "0") + "+1 from SM_EMAIL_TOKENS_T ";
             DataTable dt = DB.ExecuteQuery(selectQry, command);
             int newId = Convert.ToInt32(dt.Rows[0][0].ToString());
             List<OracleParameter> paramList = new List<OracleParameter>();
@@ -581,7 +581,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
             }
             ValidatePasswordPolicy(record);
             record.PASSWORD = PasswordUtility.GetHashedPassword(record.PASSWORD);
-            String sysDate = MilaRo.GetSysdateSyntax();
+            String sysDate = DBSyntax.GetSysdateSyntax();
             selectQry = " update SM_USERS_T set ";
             selectQry = selectQry + "PASSWORD='" + EscapeSql(record.PASSWORD) + "'";
             selectQry += ", FORCE_PASSWORD_CHANGE=null";
@@ -614,7 +614,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
             {
                 this.ValidatePasswordPolicy(record);
                 record.PASSWORD = PasswordUtility.GetHashedPassword(record.PASSWORD);
-                String sysDate = MilaRo.GetSysdateSyntax();
+                String sysDate = DBSyntax.GetSysdateSyntax();
                 selectQry = " update SM_USERS_T set ";
                 selectQry = selectQry + "PASSWORD='" + EscapeSql(record.PASSWORD) + "'";
                 selectQry += ", FORCE_PASSWORD_CHANGE='Y'";
@@ -647,8 +647,8 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
         {
             OracleParameter[] paramList = new OracleParameter[] { new OracleParameter("USERID", record.USERNAME) };
             String query = " select ";
-            query += MilaRo.IsNull(MilaRo.GetDateAsString("PASSWORD_LAST_CHANGE_DATE", "mm/dd/yyyy"), "'N'");
-            query = query + "," + MilaRo.IsNull("PASS_CHANGE_WARNING", "'N'") + " from SM_USERS_T where upper(USERNAME) = upper(:USERID)";
+            query += DBSyntax.IsNull(DBSyntax.GetDateAsString("PASSWORD_LAST_CHANGE_DATE", "mm/dd/yyyy"), "'N'");
+            query = query + "," + DBSyntax.IsNull("PASS_CHANGE_WARNING", "'N'") + " from SM_USERS_T where upper(USERNAME) = upper(:USERID)";
             DataTable dt = DB.ExecuteQuery(query, paramList);
 
             string lastPassChangeDate = dt.Rows[0][0].ToString();
@@ -676,7 +676,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
                     if (passExpiryDays > 0 && noOfDays > passExpiryDays)
                     {
                         
-                        string sysDate = MilaRo.GetSysdateSyntax();
+                        string sysDate = DBSyntax.GetSysdateSyntax();
                         paramList = new OracleParameter[] { new OracleParameter("USERNAME", record.USERNAME) };
                         query = " update SM_USERS_T set ";
                         query += " FORCE_PASSWORD_CHANGE='Y'";
@@ -691,7 +691,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
                     else if (warningIssued != "Y" && passExpiryDays > 0 && passExpiryWarningDays > 0 && passExpiryDaysLeft<=passExpiryWarningDays)
                     {
                         
-                        string sysDate = MilaRo.GetSysdateSyntax();
+                        string sysDate = DBSyntax.GetSysdateSyntax();
                         paramList = new OracleParameter[] { new OracleParameter("USERNAME", record.USERNAME) };
                         query = " update SM_USERS_T set ";
                         query += " PASS_CHANGE_WARNING='Y'";
@@ -849,7 +849,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
                 string deleteQry = "delete from SM_USER_ROLE_MAPPING_T where USERID= :USERID ";
                 DB.ExecuteDML(deleteQry, paramList, command);
                 //delete done
-                string currentDate = MilaRo.GetStringAsDate(DateTime.Now.ToString(DordaTia.PelnoLor.GetGlobalInputDateFormat()), DordaTia.PelnoLor.GetGlobalInputDateFormat().ToLower());
+                string currentDate = DBSyntax.GetStringAsDate(DateTime.Now.ToString(DordaTia.PelnoLor.GetGlobalInputDateFormat()), DordaTia.PelnoLor.GetGlobalInputDateFormat().ToLower());
                 foreach (UserRoleMapping ur in record.Roles)
                 {
                     deleteQry = "insert into SM_USER_ROLE_MAPPING_T (";
@@ -968,7 +968,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
         {
             OracleParameter[] paramList = new OracleParameter[] { new OracleParameter("ACTIVE", "1") };
             string qry = "select USERID,";
-            qry = qry + MilaRo.Concat(MilaRo.IsNull("FIRST_NAME", "''"), "' '", MilaRo.IsNull("LAST_NAME", "''"), "' ('", "USERNAME", "') '") + " as FULLNAME ";
+            qry = qry + DBSyntax.Concat(DBSyntax.IsNull("FIRST_NAME", "''"), "' '", DBSyntax.IsNull("LAST_NAME", "''"), "' ('", "USERNAME", "') '") + " as FULLNAME ";
             qry += " from SM_USERS_T where ACTIVE= :ACTIVE order by USERNAME ";
             return DB.ExecuteQuery(qry, paramList);
         }
@@ -976,7 +976,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
         {
             OracleParameter[] paramList = new OracleParameter[] { new OracleParameter("ACTIVE", "1") };
             string qry = "select USERID,";
-            qry = qry + MilaRo.Concat(MilaRo.IsNull("FIRST_NAME", "''"), "' '", MilaRo.IsNull("LAST_NAME", "''"), "' ('", "USERNAME", "') '", "'('", "(case when isnull(ACTIVE,'1')='1' then 'Active' else 'Inactive' end)", "')'") + " as FULLNAME ";
+            qry = qry + DBSyntax.Concat(DBSyntax.IsNull("FIRST_NAME", "''"), "' '", DBSyntax.IsNull("LAST_NAME", "''"), "' ('", "USERNAME", "') '", "'('", "(case when isnull(ACTIVE,'1')='1' then 'Active' else 'Inactive' end)", "')'") + " as FULLNAME ";
             qry += " from SM_USERS_T where ACTIVE=:ACTIVE order by USERNAME ";
             return DB.ExecuteQuery(qry, paramList);
         }
@@ -1039,15 +1039,15 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
         {
             OracleParameter[] paramList = new OracleParameter[] { new OracleParameter("USERID", UserId) };
             string qry = "select APPLICATION_ID,USERID,ROLE_ID";
-            qry = qry + ", " + MilaRo.GetDateAsString("ROLE_START_DATE", DordaTia.PelnoLor.GetGlobalInputDateFormat().ToLower()) + " ROLE_START_DATE";
-            qry = qry + ", " + MilaRo.GetDateAsString("ROLE_END_DATE", DordaTia.PelnoLor.GetGlobalInputDateFormat().ToLower()) + " ROLE_END_DATE";
+            qry = qry + ", " + DBSyntax.GetDateAsString("ROLE_START_DATE", DordaTia.PelnoLor.GetGlobalInputDateFormat().ToLower()) + " ROLE_START_DATE";
+            qry = qry + ", " + DBSyntax.GetDateAsString("ROLE_END_DATE", DordaTia.PelnoLor.GetGlobalInputDateFormat().ToLower()) + " ROLE_END_DATE";
             qry += " from SM_USER_ROLE_MAPPING_T where USERID=:USERID ";
             return DB.ExecuteQuery(qry, paramList);
         }
 
         public int GetMaxUserId(OracleCommand command)
         {
-            string qry = "select " + MilaRo.IsNull("max(userid)", "0") + "+1 from SM_USERS_T";
+            string qry = "select " + DBSyntax.IsNull("max(userid)", "0") + "+1 from SM_USERS_T";
             DataTable dt = DB.ExecuteQuery(qry, command);
             return Convert.ToInt32(dt.Rows[0][0].ToString());
         }
@@ -1215,16 +1215,16 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
             else
             {
                 LogHelper.WriteDebug(" GEtUserMenu ---- in else key " + key);
-                string sysdate = MilaRo.GetSysdateSyntax();
+                string sysdate = DBSyntax.GetSysdateSyntax();
                 OracleParameter[] paramList = new OracleParameter[] { new OracleParameter("USERID", UserId), new OracleParameter("APPLICATION_ID", AppId), new OracleParameter("USERID2", UserId), new OracleParameter("APPLICATION_ID2", AppId) };
                 StringBuilder sbQry = new StringBuilder("select a.APPLICATION_ID, a.MENU_ID, a.MENU_DESC, a.MENU_URL, a.MENU_CONTROLLER_NAME, a.MENU_ACTION_NAME ");
                 sbQry.Append(" , a.MENU_ICON, a.MENU_TYPE, a.PARENT_MENU_ID, a.DISPLAY_ORDER ");
-                sbQry.Append(" ,").Append(MilaRo.IsNull("CONTROL_VIEW", "'N'")).Append(" CONTROL_VIEW");
-                sbQry.Append(" ,").Append(MilaRo.IsNull("CONTROL_ADD", "'N'")).Append(" CONTROL_ADD");
-                sbQry.Append(" ,").Append(MilaRo.IsNull("CONTROL_UPDATE", "'N'")).Append(" CONTROL_UPDATE");
-                sbQry.Append(" ,").Append(MilaRo.IsNull("CONTROL_DELETE", "'N'")).Append(" CONTROL_DELETE");
-                sbQry.Append(" ,").Append(MilaRo.IsNull("CONTROL_VERIFY", "'N'")).Append(" CONTROL_VERIFY");
-                sbQry.Append(" ,").Append(MilaRo.IsNull("CONTROL_APPROVE", "'N'")).Append(" CONTROL_APPROVE");
+                sbQry.Append(" ,").Append(DBSyntax.IsNull("CONTROL_VIEW", "'N'")).Append(" CONTROL_VIEW");
+                sbQry.Append(" ,").Append(DBSyntax.IsNull("CONTROL_ADD", "'N'")).Append(" CONTROL_ADD");
+                sbQry.Append(" ,").Append(DBSyntax.IsNull("CONTROL_UPDATE", "'N'")).Append(" CONTROL_UPDATE");
+                sbQry.Append(" ,").Append(DBSyntax.IsNull("CONTROL_DELETE", "'N'")).Append(" CONTROL_DELETE");
+                sbQry.Append(" ,").Append(DBSyntax.IsNull("CONTROL_VERIFY", "'N'")).Append(" CONTROL_VERIFY");
+                sbQry.Append(" ,").Append(DBSyntax.IsNull("CONTROL_APPROVE", "'N'")).Append(" CONTROL_APPROVE");
                 sbQry.Append(" from SM_APPLICATION_MENU_T a left outer join SM_APP_USER_MENU_EXCEPTIONS_T b on (");
                 sbQry.Append(" a.APPLICATION_ID = b.APPLICATION_ID and b.USERID=:USERID and a.MENU_ID = b.MENU_ID");
                 sbQry.Append("), SM_APP_MENU_ROLE_MAPPING_T c where a.APPLICATION_ID=:APPLICATION_ID ");
@@ -1232,7 +1232,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
                 sbQry.Append(" and ((c.ROLE_ID in (select ROLE_ID from SM_USER_ROLE_MAPPING_T where USERID=:USERID2 and ROLE_START_DATE <= ").Append(sysdate).Append(" and ((ROLE_END_DATE > ").Append(sysdate).Append(") or (ROLE_END_DATE is null)))) ");
                 sbQry.Append(") and c.ROLE_ID not in (select ROLE_ID from SM_ROLE_SETUP_T where APPLICATION_ID=:APPLICATION_ID2 and ROLE_END_DATE < ").Append(sysdate).Append(")");
                 sbQry.Append(" and ");
-                sbQry.Append(MilaRo.IsNull("b.EXCEPTION_TYPE", "'Include'")).Append("='Include' and a.ACTIVE='1' order by DISPLAY_ORDER ");
+                sbQry.Append(DBSyntax.IsNull("b.EXCEPTION_TYPE", "'Include'")).Append("='Include' and a.ACTIVE='1' order by DISPLAY_ORDER ");
 
                 DataTable dtMenu = DB.ExecuteQuery(sbQry.ToString(), paramList);
                 dtMenu.TableName = "UserMenu";
@@ -1253,7 +1253,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
                     new OracleParameter("APPLICATION_ID", AppId) ,
                     new OracleParameter("USERID", UserId) ,
                     new OracleParameter("APPLICATION_ID2", AppId) };
-            string sysdate = MilaRo.GetSysdateSyntax();
+            string sysdate = DBSyntax.GetSysdateSyntax();
             string query = "select RESTRICTION_ID,RESTRICTION_VALUE ";
             query += " from SM_RESTRICTIONS_ROLE_MAPPING_T a where a.APPLICATION_ID=:APPLICATION_ID ";
             query = query + " and ((ROLE_ID in (select ROLE_ID from SM_USER_ROLE_MAPPING_T where USERID=:USERID and ROLE_START_DATE <= " + sysdate + " and ((ROLE_END_DATE > " + sysdate + ") or (ROLE_END_DATE is null)))) ";
@@ -1267,14 +1267,14 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
                     new OracleParameter("APPLICATION_ID", AppId) ,
                     new OracleParameter("USERID", UserId) ,
                     new OracleParameter("APPLICATION_ID2", AppId) };
-            string sysdate = MilaRo.GetSysdateSyntax();
+            string sysdate = DBSyntax.GetSysdateSyntax();
             string query = "select a.APPLICATION_ID, a.MENU_ID, a.ROLE_ID, a.TAB_ID, TAB_DESC, TAB_HTML_ID ";
-            query = query + " ," + MilaRo.IsNull("CONTROL_VIEW", "'N'") + " CONTROL_VIEW";
-            query = query + " ," + MilaRo.IsNull("CONTROL_ADD", "'N'") + " CONTROL_ADD";
-            query = query + " ," + MilaRo.IsNull("CONTROL_UPDATE", "'N'") + " CONTROL_UPDATE";
-            query = query + " ," + MilaRo.IsNull("CONTROL_DELETE", "'N'") + " CONTROL_DELETE";
-            query = query + " ," + MilaRo.IsNull("CONTROL_VERIFY", "'N'") + " CONTROL_VERIFY";
-            query = query + " ," + MilaRo.IsNull("CONTROL_APPROVE", "'N'") + " CONTROL_APPROVE";
+            query = query + " ," + DBSyntax.IsNull("CONTROL_VIEW", "'N'") + " CONTROL_VIEW";
+            query = query + " ," + DBSyntax.IsNull("CONTROL_ADD", "'N'") + " CONTROL_ADD";
+            query = query + " ," + DBSyntax.IsNull("CONTROL_UPDATE", "'N'") + " CONTROL_UPDATE";
+            query = query + " ," + DBSyntax.IsNull("CONTROL_DELETE", "'N'") + " CONTROL_DELETE";
+            query = query + " ," + DBSyntax.IsNull("CONTROL_VERIFY", "'N'") + " CONTROL_VERIFY";
+            query = query + " ," + DBSyntax.IsNull("CONTROL_APPROVE", "'N'") + " CONTROL_APPROVE";
             query += " from SM_APP_MENU_ROLE_TABS_T a, SM_APPLICATION_MENU_TABS_T b ";
             query += " where a.APPLICATION_ID = b.APPLICATION_ID ";
             query += " and a.MENU_ID = b.MENU_ID ";
@@ -1345,7 +1345,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
             {
                 int userId = Convert.ToInt32(dtUser.Rows[0]["USERID"].ToString());
                 OracleParameter[] paramList = new OracleParameter[] { new OracleParameter("USERID", userId), new OracleParameter("TOKEN_USED", "N") };
-                string qry = "select TOKEN,to_char(CREATION_DATE,'DD/MM/YYYY HH24:MI:SS') CREATION_DATE from SM_EMAIL_TOKENS_T where USERID=:USERID and " + MilaRo.IsNull("TOKEN_USED", "'N'") + "= :TOKEN_USED ";
+                string qry = "select TOKEN,to_char(CREATION_DATE,'DD/MM/YYYY HH24:MI:SS') CREATION_DATE from SM_EMAIL_TOKENS_T where USERID=:USERID and " + DBSyntax.IsNull("TOKEN_USED", "'N'") + "= :TOKEN_USED ";
                 DataTable dt = DB.ExecuteQuery(qry, paramList,command);
                 if (dt.Rows.Count > 0)
                 {
@@ -1367,7 +1367,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
             OracleParameter[] paramList = new OracleParameter[] { new OracleParameter("TOKEN", SecurityToken) };
 
             LogHelper.WriteToLog("*********** Updating Token as Used ***********");
-            string qry = "update SM_EMAIL_TOKENS_T set TOKEN_USED='Y',LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " where TOKEN=:TOKEN ";
+            string qry = "update SM_EMAIL_TOKENS_T set TOKEN_USED='Y',LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + " where TOKEN=:TOKEN ";
             DB.ExecuteDML(qry, paramList,command);
         }
         public void DeleteUnUsedTokens(string UserName)
@@ -1378,14 +1378,14 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
             {
                 int userId = Convert.ToInt32(dtUser.Rows[0]["USERID"].ToString());
                 OracleParameter[] paramList = new OracleParameter[] { new OracleParameter("USERID", userId), new OracleParameter("TOKEN_USED", "N") };
-                string qry = "delete from SM_EMAIL_TOKENS_T where USERID=:USERID and " + MilaRo.IsNull("TOKEN_USED", "'N'") + " = :TOKEN_USED ";
+                string qry = "delete from SM_EMAIL_TOKENS_T where USERID=:USERID and " + DBSyntax.IsNull("TOKEN_USED", "'N'") + " = :TOKEN_USED ";
                 DB.ExecuteDML(qry, paramList);
             }
         }
         public User ValidateToken(string SecurityToken)
         {
             OracleParameter[] paramList = new OracleParameter[] { new OracleParameter("TOKEN", SecurityToken), new OracleParameter("TOKEN_USED", "N") };
-            string qry = "select USERID from SM_EMAIL_TOKENS_T where TOKEN = :TOKEN and " + MilaRo.IsNull("TOKEN_USED", "'N'") + " = :TOKEN_USED ";
+            string qry = "select USERID from SM_EMAIL_TOKENS_T where TOKEN = :TOKEN and " + DBSyntax.IsNull("TOKEN_USED", "'N'") + " = :TOKEN_USED ";
             DataTable dt = DB.ExecuteQuery(qry, paramList);
             if (dt.Rows.Count > 0)
             {
@@ -1419,7 +1419,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
             query += " ,LASTNAME";
             query += " ,COUNTRYCODE";
             query += " ,USERROLE";
-            query = query + "," + MilaRo.GetDateAsString("CREATION_DATE", DordaTia.PelnoLor.GetGlobalInputDateFormat().ToLower()) + " CREATION_DATE";
+            query = query + "," + DBSyntax.GetDateAsString("CREATION_DATE", DordaTia.PelnoLor.GetGlobalInputDateFormat().ToLower()) + " CREATION_DATE";
             query += " from XBRL_USERS where upper(USERNAME) not in (select upper(USERNAME) from SM_USERS_T) ";
 
             DataTable dt1 = DB.ExecuteQuery(query);
@@ -1449,7 +1449,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
                 query = query + ",'" + EscapeSql(dt1.Rows[i]["CONTACTNO"].ToString()) + "'";
                 query = query + ",'" + EscapeSql(PasswordUtility.GetHashedPassword(dt1.Rows[i]["PASSWORD"].ToString())) + "'";
                 query += ",'1'";
-                query = query + "," + MilaRo.GetStringAsDate(dt1.Rows[i]["CREATION_DATE"].ToString(), DordaTia.PelnoLor.GetGlobalInputDateFormat().ToLower());
+                query = query + "," + DBSyntax.GetStringAsDate(dt1.Rows[i]["CREATION_DATE"].ToString(), DordaTia.PelnoLor.GetGlobalInputDateFormat().ToLower());
                 query += ",'1'";
                 query = query + ",'" + EscapeSql(dt1.Rows[i]["USERROLE"].ToString()) + "'";
                 query = query + ",'" + EscapeSql(dt1.Rows[i]["USERNAME"].ToString()) + "'";
@@ -1463,11 +1463,11 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
                 DB.ExecuteDML(query);
 
 
-                query = "insert into SM_APPLICATION_USER_MAPPING_T (APPLICATION_ID,USERID,CREATED_BY,CREATION_DATE) values ('1','" + userId.ToString() + "','1'," + MilaRo.GetStringAsDate(DateTime.Now.ToString(DordaTia.PelnoLor.GetGlobalInputDateFormat()), DordaTia.PelnoLor.GetGlobalInputDateFormat().ToLower()) + ")";
+                query = "insert into SM_APPLICATION_USER_MAPPING_T (APPLICATION_ID,USERID,CREATED_BY,CREATION_DATE) values ('1','" + userId.ToString() + "','1'," + DBSyntax.GetStringAsDate(DateTime.Now.ToString(DordaTia.PelnoLor.GetGlobalInputDateFormat()), DordaTia.PelnoLor.GetGlobalInputDateFormat().ToLower()) + ")";
                 DB.ExecuteDML(query);
 
 
-                query = "insert into SM_APPLICATION_USER_MAPPING_T(APPLICATION_ID, USERID, CREATED_BY, CREATION_DATE) values('2','" + userId.ToString() + "','1'," + MilaRo.GetStringAsDate(DateTime.Now.ToString(DordaTia.PelnoLor.GetGlobalInputDateFormat()), DordaTia.PelnoLor.GetGlobalInputDateFormat().ToLower()) + ")";
+                query = "insert into SM_APPLICATION_USER_MAPPING_T(APPLICATION_ID, USERID, CREATED_BY, CREATION_DATE) values('2','" + userId.ToString() + "','1'," + DBSyntax.GetStringAsDate(DateTime.Now.ToString(DordaTia.PelnoLor.GetGlobalInputDateFormat()), DordaTia.PelnoLor.GetGlobalInputDateFormat().ToLower()) + ")";
                 DB.ExecuteDML(query);
 
 
@@ -1536,7 +1536,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
                 new OracleParameter("USERID2", UserId),
                 new OracleParameter("APPLICATION_ID3", AppId)
                 };
-            string sysdate = MilaRo.GetSysdateSyntax();
+            string sysdate = DBSyntax.GetSysdateSyntax();
             string query = "select DEFAULT_MENU, MENU_URL from SM_APPLICATION_MENU_T where APPLICATION_ID=:APPLICATION_ID and DEFAULT_MENU ='Y' and MENU_ID in ( ";
             query += "select a.MENU_ID ";
             query += " from SM_APPLICATION_MENU_T a left outer join SM_APP_USER_MENU_EXCEPTIONS_T b on (";
@@ -1549,7 +1549,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
                 query = query + " and (c.ROLE_ID in (select ROLE_ID from SM_USER_PRIMARY_ROLE_MAPPING_T where USERID=:USERID2 and APPLICATION_ID='"+EscapeSql(AppId)+"') ";
             query = query + ") and c.ROLE_ID not in (select ROLE_ID from SM_ROLE_SETUP_T where APPLICATION_ID=:APPLICATION_ID3 and ROLE_END_DATE < " + sysdate + ")";
             query += " and ";
-            query = query + MilaRo.IsNull("b.EXCEPTION_TYPE", "'Include'") + "='Include' and a.ACTIVE='1' ) ";
+            query = query + DBSyntax.IsNull("b.EXCEPTION_TYPE", "'Include'") + "='Include' and a.ACTIVE='1' ) ";
 
             return DB.ExecuteQuery(query, paramList);
 
@@ -1713,19 +1713,19 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
 
         public int GetMaxSerialNoLoginHist(OracleCommand command)
         {
-            StringBuilder sbQry = new StringBuilder("select ").Append(MilaRo.NVL).Append("(max(SERIAL_NO),0)+1 from SM_USER_LOGIN_HIST_T ");
+            StringBuilder sbQry = new StringBuilder("select ").Append(DBSyntax.NVL).Append("(max(SERIAL_NO),0)+1 from SM_USER_LOGIN_HIST_T ");
             return Convert.ToInt32(DB.ExecuteQuery(sbQry.ToString(), command).Rows[0][0].ToString());
         }
         public int GetMaxSerialNoPassChangeHist(OracleCommand command)
         {
-            StringBuilder sbQry = new StringBuilder("select ").Append(MilaRo.NVL).Append("(max(SERIAL_NO),0)+1 from SM_USER_PASS_CHANGE_HIST_T ");
+            StringBuilder sbQry = new StringBuilder("select ").Append(DBSyntax.NVL).Append("(max(SERIAL_NO),0)+1 from SM_USER_PASS_CHANGE_HIST_T ");
             return Convert.ToInt32(DB.ExecuteQuery(sbQry.ToString(), command).Rows[0][0].ToString());
         }
         private string _Sysdate = null;
         public string GetSysdate(OracleCommand command)
         {
             if (_Sysdate == null)
-                _Sysdate = MilaRo.GetSysdate(command).Split(' ')[0];
+                _Sysdate = DBSyntax.GetSysdate(command).Split(' ')[0];
             return _Sysdate;
         }
         private DateTime? _SysdateObject = null;
@@ -1733,7 +1733,7 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
         {
             //there is no real need of the sysdate object, so added for user login history table
             if (_SysdateObject == null)
-                _SysdateObject = MilaRo.GetSysdateObject(command);
+                _SysdateObject = DBSyntax.GetSysdateObject(command);
             return _SysdateObject.Value;
         }
 

@@ -161,7 +161,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
             // A null PROCESS_TAG is returned as 'N', so a run never flagged reads as not
             // processed.
             query.Append("SELECT PROCESS_ID ,TO_CHAR(PROCESS_DATE,'dd/mm/yyyy') PROCESSDATE,")
-                .Append(MilaRo.NVL)
+                .Append(DBSyntax.NVL)
                 .Append("(PROCESS_TAG,'N') PROCESS_TAG,PROCESS_BY FROM IL_DOC_BULK_POSTING_HD_T WHERE ORG_ID =:ORG_ID");
             return DB.ExecuteQuery(query.ToString(), DBParameters);
         }
@@ -175,7 +175,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
             StringBuilder query = new StringBuilder();
             // Returns no rows, rather than 'N', when the org and id match no header.
             query.Append("SELECT ")
-                .Append(MilaRo.NVL)
+                .Append(DBSyntax.NVL)
                 .Append("(PROCESS_TAG,'N') PROCESS_TAG FROM IL_DOC_BULK_POSTING_HD_T WHERE ORG_ID =:ORG_ID AND PROCESS_ID=:PROCESS_ID");
             return DB.ExecuteQuery(query.ToString(), DBParameters);
         }
@@ -268,7 +268,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
             .Append(" AND a.ORG_ID = :ORG_ID ")
             .Append(" AND A.DOCUMENT_TYPE = 'P' ")
              .Append(" AND A.ENDORSEMENT_NO = 0 AND ")
-             .Append(MilaRo.NVL)
+             .Append(DBSyntax.NVL)
              .Append("(A.POSTING_TAG,'N') <> 'Y' AND A.POST_DATE IS NULL ")
              .Append(" AND trunc(A.CREATION_DATE) between to_date(:FROM_DATE, '")
             .Append(DateFormats.DD_MM_YYYY)

@@ -246,7 +246,7 @@ namespace FenleRex.WelneLix.Models.AgencyManagement
       StringBuilder stringBuilder = new StringBuilder();
       // Single quotes in the name are doubled so the SQL literal stays intact. A null user name
       // appends nothing and gives ''.
-      stringBuilder.Append("'").Append(UserGlobals.GetUserName()?.Replace("'", "''")).Append("',").Append(MilaRo.GetSysdateSyntax()).Append(")");
+      stringBuilder.Append("'").Append(UserGlobals.GetUserName()?.Replace("'", "''")).Append("',").Append(DBSyntax.GetSysdateSyntax()).Append(")");
       return stringBuilder.ToString();
     }
   }

@@ -88,12 +88,12 @@ namespace FenleRex.WelneLix.Reports.ADNTPSS
                 StringBuilder tranQuery = new StringBuilder("WITH Endorsement_TABLE AS " +
                 " (SELECT b.org_id,max(b.ENDORSEMENT_NO) AS End_No,b.record_type FROM IL_DOC_HEADER_T b");
                 tranQuery.Append(" " + DB.GetWhereFromParamWithAlias(doc.GetWhereParamsWihoutEndorsement, "b") +
-                                 " AND " + MilaRo.NVL + "(b.POSTING_TAG, 'N') = 'Y' " +
+                                 " AND " + DBSyntax.NVL + "(b.POSTING_TAG, 'N') = 'Y' " +
                                  "GROUP BY b.org_id, b.record_type)");
                 tranQuery.Append(" SELECT DISTINCT a.UNDWT_OTHER_EXCULUSIONS AS OTHER_EXCULUSIONS,x.EX_DESC,a.MASTER_REF_NO as DOC_REFERENCE_NO,a.ANF_OPTION,a.age1 age,TO_CHAR(a.issue_date, 'dd-Mon-yyyy' )AS issue_date,clnt.RESIDENCEY,");
-                tranQuery.Append(" TO_CHAR(a.COMM_DATE, 'dd-mm-yyyy' ) AS COMM_DATE,pers_info_payer.PASSPORT_NO,nvl(to_char(pers_info_payer.PASSPORT_EXPIRY_DATE, 'dd-Mon-yyyy'), '') PASSPORT_EXPIRY_DATE,pers_info.CNIC_NO, TO_CHAR(pers_info.CNIC_EXPIRY_DATE,'" + DateFormats.DD_MON_YYYY_DASH +"') CNIC_EXPIRY_DATE ," + MilaRo.NVL + "(clnt.first_name, '') || ' ' ||" + MilaRo.NVL + "(clnt.middle_name, '') || ' ' ||" + MilaRo.NVL + "(clnt.last_name,'') AS Name,");
+                tranQuery.Append(" TO_CHAR(a.COMM_DATE, 'dd-mm-yyyy' ) AS COMM_DATE,pers_info_payer.PASSPORT_NO,nvl(to_char(pers_info_payer.PASSPORT_EXPIRY_DATE, 'dd-Mon-yyyy'), '') PASSPORT_EXPIRY_DATE,pers_info.CNIC_NO, TO_CHAR(pers_info.CNIC_EXPIRY_DATE,'" + DateFormats.DD_MON_YYYY_DASH +"') CNIC_EXPIRY_DATE ," + DBSyntax.NVL + "(clnt.first_name, '') || ' ' ||" + DBSyntax.NVL + "(clnt.middle_name, '') || ' ' ||" + DBSyntax.NVL + "(clnt.last_name,'') AS Name,");
                 tranQuery.Append(" TO_CHAR(pers_info.DOB, 'dd-Mon-yyyy' ) AS DOB, CO.COUNTRY_DESC AS NATIONALITY,CASE WHEN pers_info.GENDER='M' THEN 'Male' WHEN pers_info.GENDER='F' THEN 'Female' ELSE '-' END AS GENDER, CASE WHEN a.PAYMENT_MODE = 'M' THEN a.TOTAL_CONTRIBUTION_MODAL * 12 WHEN a.PAYMENT_MODE = 'Q' THEN a.TOTAL_CONTRIBUTION_MODAL * 4 WHEN a.PAYMENT_MODE = 'H' THEN a.TOTAL_CONTRIBUTION_MODAL * 2 ELSE a.TOTAL_CONTRIBUTION_MODAL END AS TOTAL_CONTRIBUTION_ANNUAL, ");
-                tranQuery.Append(" g.description AS PLAN,pers_info_payer.CNIC_NO as CNIC_NO_ ," + MilaRo.NVL + "(payr.first_name, '') || ' ' || " + MilaRo.NVL + "(payr.middle_name, '') || ' ' || " + MilaRo.NVL + "(payr.last_name,'') AS DataColumn4,TO_CHAR(a.TOTAL_CONTRIBUTION_MODAL,'FM999,999,999,990.00') AS TotalContribution ");
+                tranQuery.Append(" g.description AS PLAN,pers_info_payer.CNIC_NO as CNIC_NO_ ," + DBSyntax.NVL + "(payr.first_name, '') || ' ' || " + DBSyntax.NVL + "(payr.middle_name, '') || ' ' || " + DBSyntax.NVL + "(payr.last_name,'') AS DataColumn4,TO_CHAR(a.TOTAL_CONTRIBUTION_MODAL,'FM999,999,999,990.00') AS TotalContribution ");
                 tranQuery.Append(" FROM IL_DOC_HEADER_T a INNER JOIN Endorsement_TABLE ET ON (ET.ORG_ID = a.ORG_ID AND ET.RECORD_TYPE = a.RECORD_TYPE AND ET.End_No = a.ENDORSEMENT_NO)");                          
                 tranQuery.Append(" LEFT OUTER JOIN IL_DOC_CLIENT_T clnt ON (" + DocHeaderUtilityILAS.GetRelationWhere("clnt", "a") + " AND clnt.ENTRY_TYPE = '" + ClientValue +
                                 "' AND clnt.CLIENT_CODE = '" + EscapeSqlLiteral(doc.ClientCode) + "')");
@@ -106,7 +106,7 @@ namespace FenleRex.WelneLix.Reports.ADNTPSS
                 tranQuery.Append(" INNER JOIN GLAS_SUB_PRODUCT_SETUP_T g ON (g.ORG_ID = a.org_id AND g.MAIN_PRODUCT_CODE=a.MAIN_PRODUCT_CODE AND g.SUB_PRODUCT_CODE=a.SUB_PRODUCT_CODE)");
                 tranQuery.Append(" " + DB.GetWhereFromParamWithAlias(doc.GetWhereParamsWihoutEndorsement, "a") +
                                  " AND a.ENDORSEMENT_NO = ET.End_No AND a.DOCUMENT_TYPE = 'P'" +
-                                 " AND " + MilaRo.NVL + "(a.POSTING_TAG,'N') = 'Y' ");
+                                 " AND " + DBSyntax.NVL + "(a.POSTING_TAG,'N') = 'Y' ");
 
                 DataTable tb = DB.ExecuteQuery(tranQuery.ToString(), doc.GetWhereParamsWihoutEndorsement);
                 if (tb.Rows.Count > 0)
@@ -118,7 +118,7 @@ namespace FenleRex.WelneLix.Reports.ADNTPSS
                 StringBuilder addressQuery = new StringBuilder("WITH Endorsement_TABLE AS " +
                 " (SELECT b.org_id,max(b.ENDORSEMENT_NO) AS End_No,b.record_type FROM IL_DOC_HEADER_T b "
                 + DB.GetWhereFromParamWithAlias(doc.GetWhereParamsWihoutEndorsement, "b") + " AND " +
-                                  MilaRo.NVL + "(b.POSTING_TAG,'N') = 'Y'");
+                                  DBSyntax.NVL + "(b.POSTING_TAG,'N') = 'Y'");
                 addressQuery.Append(" GROUP BY b.org_id, b.record_type)");
                 addressQuery.Append(" SELECT CASE WHEN ad.address_description IS null THEN ad.CURRENT_ADDRESS_DESC  ELSE ad.address_description END Address, ci.city_name AS CITY, ci.CITY_CODE, con.country_desc AS COUNTRY ");
                 addressQuery.Append(" From IL_DOC_HEADER_T a ");
@@ -134,7 +134,7 @@ namespace FenleRex.WelneLix.Reports.ADNTPSS
                 StringBuilder contactQuery = new StringBuilder("WITH Endorsement_TABLE AS " +
                 " (SELECT b.org_id,max(b.ENDORSEMENT_NO) AS End_No,b.record_type FROM IL_DOC_HEADER_T b "
                 + DB.GetWhereFromParamWithAlias(doc.GetWhereParamsWihoutEndorsement, "b") + " AND " +
-                                  MilaRo.NVL + "(b.POSTING_TAG,'N') = 'Y'");
+                                  DBSyntax.NVL + "(b.POSTING_TAG,'N') = 'Y'");
                 contactQuery.Append(" GROUP BY b.org_id, b.record_type)");
                 contactQuery.Append(" SELECT cont.mobile_phone MobileNo FROM IL_DOC_HEADER_T a");
                 contactQuery.Append(" LEFT OUTER JOIN IL_DOC_CONTACT_T cont ON (cont.ORG_ID = a.ORG_ID AND cont.BRANCH_ID = a.BRANCH_ID AND cont.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE AND cont.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE AND cont.TAKAFUL_TYPE = a.TAKAFUL_TYPE AND cont.DOCUMENT_TYPE = a.DOCUMENT_TYPE AND cont.DOCUMENT_NO = a.DOCUMENT_NO AND cont.RECORD_TYPE = a.RECORD_TYPE AND cont.DOCUMENT_YEAR = a.DOCUMENT_YEAR AND cont.ISSUE_COUNT = a.ISSUE_COUNT AND cont.ENDORSEMENT_NO = a.ENDORSEMENT_NO AND cont.APPLICATION_ID = a.APPLICATION_ID AND cont.ENTRY_TYPE = CASE WHEN NVL(a.PAYER_SAME_TAG, 'Y') = 'Y' THEN 'CL' ELSE 'PY' END)");
@@ -146,15 +146,15 @@ namespace FenleRex.WelneLix.Reports.ADNTPSS
                 StringBuilder tranQuery1 = new StringBuilder("WITH Endorsement_TABLE AS "+
                 " (SELECT b.org_id,max(b.ENDORSEMENT_NO) AS End_No,b.record_type FROM IL_DOC_HEADER_T b "
                 + DB.GetWhereFromParamWithAlias(doc.GetWhereParamsWihoutEndorsement, "b") + " AND " +
-                                  MilaRo.NVL + "(b.POSTING_TAG,'N') = 'Y'");
+                                  DBSyntax.NVL + "(b.POSTING_TAG,'N') = 'Y'");
                 tranQuery1.Append(" GROUP BY b.org_id, b.record_type)");
-                tranQuery1.Append(" SELECT SPBM.BUILT_IN,SPBM.MAPPING_TYPE, " + MilaRo.NVL + "(sp.description, '-') PLAN,CASE WHEN SPBM.MAPPING_TYPE = 'B' THEN " + MilaRo.NVL + "(sp.description, '-') ELSE c.BENEFIT_DESC END PLAN_RIDER,");
-                tranQuery1.Append(" CASE WHEN " + MilaRo.NVL + "(C.CALCULATION_TYPE_IL, 0) = 2 THEN " + MilaRo.NVL + "(r.MONTHLY_AMOUNT, 0) WHEN " + MilaRo.NVL + "(C.CALCULATION_TYPE_IL, 0) = 3 THEN 0 " + 
-                                  "ELSE " + MilaRo.NVL + "(r.SUM_ASSURED,0) END FACE_VALUE," + MilaRo.NVL + "(r.CONTRIBUTION_MODAL,0)  BASIC_CONTRIBUTION," +
-                                  MilaRo.NVL + "(r.LOADING_CONTRIBUTION_MODAL, 0) ADDITIONAL_CONTRIBUTION," + MilaRo.NVL + "(r.CONTRIBUTION_MODAL,0) + " + MilaRo.NVL + "(r.LOADING_CONTRIBUTION_MODAL, 0) GROSS_CONTRIBUTION," +
+                tranQuery1.Append(" SELECT SPBM.BUILT_IN,SPBM.MAPPING_TYPE, " + DBSyntax.NVL + "(sp.description, '-') PLAN,CASE WHEN SPBM.MAPPING_TYPE = 'B' THEN " + DBSyntax.NVL + "(sp.description, '-') ELSE c.BENEFIT_DESC END PLAN_RIDER,");
+                tranQuery1.Append(" CASE WHEN " + DBSyntax.NVL + "(C.CALCULATION_TYPE_IL, 0) = 2 THEN " + DBSyntax.NVL + "(r.MONTHLY_AMOUNT, 0) WHEN " + DBSyntax.NVL + "(C.CALCULATION_TYPE_IL, 0) = 3 THEN 0 " + 
+                                  "ELSE " + DBSyntax.NVL + "(r.SUM_ASSURED,0) END FACE_VALUE," + DBSyntax.NVL + "(r.CONTRIBUTION_MODAL,0)  BASIC_CONTRIBUTION," +
+                                  DBSyntax.NVL + "(r.LOADING_CONTRIBUTION_MODAL, 0) ADDITIONAL_CONTRIBUTION," + DBSyntax.NVL + "(r.CONTRIBUTION_MODAL,0) + " + DBSyntax.NVL + "(r.LOADING_CONTRIBUTION_MODAL, 0) GROSS_CONTRIBUTION," +
                                   "r.RIDER_TERM,ITST.TOPUP_AMOUNT AS TopUpContribution,TO_CHAR (a.COMM_DATE,'dd-mm-yyyy') AS COMM_DATE,TO_CHAR (ADD_MONTHS (a.comm_date,r.RIDER_TERM * 12),'dd-mm-yyyy') AS EXP,"+
                                   "d.CONTRIBUTION_INDEX,d.SUM_COVERED_INDEX,a.POLICY_TERM,B.STATUS_DESC UNDWT_STATUS,X.DECISION_DESC TERMS_OF_ACCEPTANCE," +
-                                  "r.PAYMENT_TERM,"+ MilaRo.NVL + "(C.CALCULATION_TYPE_IL, 0) CALCULATION_TYPE," + MilaRo.NVL + "(r.MONTHLY_AMOUNT, 0) MONTHLY_AMOUNT,CASE WHEN d.SMOKER_TAG = 'Y' THEN 'Smoker' ELSE 'Non-Smoker' END AS smok,"+
+                                  "r.PAYMENT_TERM,"+ DBSyntax.NVL + "(C.CALCULATION_TYPE_IL, 0) CALCULATION_TYPE," + DBSyntax.NVL + "(r.MONTHLY_AMOUNT, 0) MONTHLY_AMOUNT,CASE WHEN d.SMOKER_TAG = 'Y' THEN 'Smoker' ELSE 'Non-Smoker' END AS smok,"+
                                   "CASE WHEN a.PAYMENT_MODE = 'A' THEN 'Annually' WHEN a.PAYMENT_MODE = 'H' THEN 'Half Yearly' WHEN a.PAYMENT_MODE = 'M' THEN 'Monthly' WHEN a.PAYMENT_MODE = 'Q' THEN 'Quaterly' ELSE '-' END AS PAYMENT_MODE,");
                 tranQuery1.Append("(SELECT LISTAGG (RATING_CLASS_DESC,', ') WITHIN GROUP (ORDER BY ORDER_BY_ON) RATING_CLASS_DESC FROM (SELECT DISTINCT CASE LOADING_TYPE WHEN 'RT' THEN 1 WHEN 'CTRY' THEN 2 " +
                                   "WHEN 'OC' THEN 3 ELSE 4 END ORDER_BY_ON,CASE LOADING_TYPE WHEN 'RT' THEN RATING_CLASS_DESC ELSE CASE LOADING_TYPE WHEN 'CTRY' THEN 'RE' WHEN 'OC' THEN 'OE' ELSE 'FE' END || ' ' || loading.LOADING_VALUE || '%o' END RATING_CLASS_DESC " +
@@ -166,8 +166,8 @@ namespace FenleRex.WelneLix.Reports.ADNTPSS
                 tranQuery1.Append(" ON (b.ORG_ID = a.ORG_ID AND b.STATUS_CODE = a.undwt_status) LEFT OUTER JOIN IL_DECISION_SETUP_T X ON (X.ORG_ID = a.ORG_ID AND X.DECISION_CODE = r.DECISION_CODE  ) LEFT OUTER JOIN GLAS_SUB_PROD_BENEFIT_MAP_T SPBM ON");
                 tranQuery1.Append(" (r.ORG_ID = SPBM.ORG_ID AND r.MAIN_PRODUCT_CODE = SPBM.MAIN_PRODUCT_CODE AND r.SUB_PRODUCT_CODE = SPBM.SUB_PRODUCT_CODE AND r.BENEFIT_CODE = SPBM.BENEFIT_CODE)");
                 tranQuery1.Append(" LEFT OUTER JOIN IL_TOPUP_SUSPENSE_T ITST ON (ITST.ORG_ID = a.ORG_ID AND ITST.BRANCH_ID = a.BRANCH_ID AND ITST.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE AND ITST.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE AND ITST.TAKAFUL_TYPE = a.TAKAFUL_TYPE AND ITST.DOCUMENT_TYPE = a.DOCUMENT_TYPE AND ITST.RECORD_TYPE = a.RECORD_TYPE AND ITST.DOCUMENT_YEAR = a.DOCUMENT_YEAR AND ITST.ISSUE_COUNT = a.ISSUE_COUNT AND ITST.ENDORSEMENT_NO = a.ENDORSEMENT_NO AND ITST.APPLICATION_ID = a.APPLICATION_ID AND ITST.DOCUMENT_NO = a.DOCUMENT_NO )");
-                tranQuery1.Append(" " + DB.GetWhereFromParamWithAlias(doc.GetWhereParamsWihoutEndorsement, "a") + " AND a.DOCUMENT_TYPE = 'P' AND "+ MilaRo.NVL + " (a.POSTING_TAG,'N') = 'Y' ");
-                tranQuery1.Append(" AND a.ENDORSEMENT_NO = ET.End_No and ((r.DECISION_CODE in ("+ProjectGlobalValues.UNDWT_DECISION_STANDARD+","+ProjectGlobalValues.UNDWT_DECISION_SUB_STANDARD+")) or ("+MilaRo.NVL+"(r.DECISION_CODE,0)=0)) ORDER BY SPBM.DISPLAY_ORDER");
+                tranQuery1.Append(" " + DB.GetWhereFromParamWithAlias(doc.GetWhereParamsWihoutEndorsement, "a") + " AND a.DOCUMENT_TYPE = 'P' AND "+ DBSyntax.NVL + " (a.POSTING_TAG,'N') = 'Y' ");
+                tranQuery1.Append(" AND a.ENDORSEMENT_NO = ET.End_No and ((r.DECISION_CODE in ("+ProjectGlobalValues.UNDWT_DECISION_STANDARD+","+ProjectGlobalValues.UNDWT_DECISION_SUB_STANDARD+")) or ("+DBSyntax.NVL+"(r.DECISION_CODE,0)=0)) ORDER BY SPBM.DISPLAY_ORDER");
                 
                 DataTable tb1 = DB.ExecuteQuery(tranQuery1.ToString(), doc.GetWhereParamsWihoutEndorsement);
                 Datasources.Add(ObtaRa.GetDataSet(tb1, "BEN"));
@@ -175,7 +175,7 @@ namespace FenleRex.WelneLix.Reports.ADNTPSS
                 StringBuilder beneficiaryQuery = new StringBuilder("WITH Endorsement_TABLE AS " +
                 " (SELECT b.org_id,max(b.ENDORSEMENT_NO) AS End_No,b.record_type FROM IL_DOC_HEADER_T b "
                 + DB.GetWhereFromParamWithAlias(doc.GetWhereParamsWihoutEndorsement, "b") + " AND " +
-                                  MilaRo.NVL + "(b.POSTING_TAG,'N') = 'Y'");
+                                  DBSyntax.NVL + "(b.POSTING_TAG,'N') = 'Y'");
                 beneficiaryQuery.Append(" GROUP BY b.org_id, b.record_type) SELECT nob4.DESCRIPTION Relation,TO_CHAR(trunc(b.DOB),'dd-Mon-yyyy') as DOB, b.IS_GUARDIAN,a.CONVERTED_POLICY_NO,a.DOC_REFERENCE_NO,a.DOCUMENT_NO,nob4.DESCRIPTION GUARDIAN_RELATION_CODE," +
                                         "case when b.IS_GUARDIAN = 'Y' then b.GUARDIAN_CNIC_NO else null end as GUARDIAN_CNIC_NO,b.PERCENTAGE || CASE WHEN b.PERCENTAGE  <> '' THEN '' ELSE '%' END as PERCENTAGE ,b.AGE,b.BENEFICIARY_NAME," +
                                         "case when b.IS_GUARDIAN = 'Y' then nob3.DESCRIPTION else null end as GUARDIAN_RELATION,b.CNIC_NO AS CNIC_NO_,case when b.IS_GUARDIAN = 'Y' then b.GUARDIAN_NAME else null end as GUARDIAN_NAME FROM IL_DOC_HEADER_T a");
@@ -188,24 +188,24 @@ namespace FenleRex.WelneLix.Reports.ADNTPSS
                 beneficiaryQuery.Append(" and e.SETUP_NAME='RELATION'  and e.APPLICATION_ID ='" + ProjectGlobalValues.GlobalParameterAppId.ToString() + "' and e.Org_id='" + EscapeSqlLiteral(doc.OrgId.ToString()) + "')  nob4 ON (nob4.ORG_ID = b.org_id  AND nob4.ABBREVIATION = b.RELATION_CODE)");
                 beneficiaryQuery.Append(" " + DB.GetWhereFromParamWithAlias(doc.GetWhereParamsWihoutEndorsement, "a") +
                                         " AND a.ENDORSEMENT_NO = ET.End_No AND a.DOCUMENT_TYPE = 'P'" +
-                                        " AND " + MilaRo.NVL + "(a.POSTING_TAG,'N') = 'Y' ");
+                                        " AND " + DBSyntax.NVL + "(a.POSTING_TAG,'N') = 'Y' ");
                 DataTable beneficiaryTable = DB.ExecuteQuery(beneficiaryQuery.ToString(), doc.GetWhereParamsWihoutEndorsement);
                 Datasources.Add(ObtaRa.GetDataSet(beneficiaryTable, "B"));
 
                 StringBuilder tranQuery1_1 = new StringBuilder("WITH Endorsement_TABLE AS " +
                 " (SELECT b.org_id,max(b.ENDORSEMENT_NO) AS End_No,b.record_type FROM IL_DOC_HEADER_T b "
                 + DB.GetWhereFromParamWithAlias(doc.GetWhereParamsWihoutEndorsement, "b") + " AND " +
-                                  MilaRo.NVL + "(b.POSTING_TAG,'N') = 'Y'");
+                                  DBSyntax.NVL + "(b.POSTING_TAG,'N') = 'Y'");
                 tranQuery1_1.Append(" GROUP BY b.org_id, b.record_type)");
 
-                tranQuery1_1.Append(" SELECT (" + MilaRo.NVL + "(sp.topup_allocation,0) - 100) as TOPUP_CHARGE,"+ MilaRo.NVL+"(sp.description, '-') Plan, "+ MilaRo.NVL +"(a.COVER_MULTIPLE,0) DataColumn7,"+ MilaRo.NVL +"(a.POLICY_TERM,0) MembershipTerm,");
-                tranQuery1_1.Append("  "+ MilaRo.NVL +"(a.PAYMENT_TERM,0) ContTerm,"+ MilaRo.NVL +"(a.SUM_COVERED,0) SumCovered,"+ MilaRo.NVL +"(a.BASIC_CONTRIBUTION_MODAL,0) AnnualContribution,TO_CHAR(a.COMM_DATE, 'dd-Mon-yyyy' ) AS COMM_DATE,");
+                tranQuery1_1.Append(" SELECT (" + DBSyntax.NVL + "(sp.topup_allocation,0) - 100) as TOPUP_CHARGE,"+ DBSyntax.NVL+"(sp.description, '-') Plan, "+ DBSyntax.NVL +"(a.COVER_MULTIPLE,0) DataColumn7,"+ DBSyntax.NVL +"(a.POLICY_TERM,0) MembershipTerm,");
+                tranQuery1_1.Append("  "+ DBSyntax.NVL +"(a.PAYMENT_TERM,0) ContTerm,"+ DBSyntax.NVL +"(a.SUM_COVERED,0) SumCovered,"+ DBSyntax.NVL +"(a.BASIC_CONTRIBUTION_MODAL,0) AnnualContribution,TO_CHAR(a.COMM_DATE, 'dd-Mon-yyyy' ) AS COMM_DATE,");
                 tranQuery1_1.Append("  to_char(ADD_MONTHS(a.comm_date,a.POLICY_TERM *12), 'dd-mm-yyyy' ) AS exp,TO_CHAR(ADD_MONTHS(a.comm_date,12), 'dd-mm-yyyy' ) AS ANNIVERSARY,TO_CHAR(ADD_MONTHS(a.comm_date,POLICY_TERM *12) -1,'dd-Mon-yyyy') AS MMD");
                 tranQuery1_1.Append("  FROM IL_DOC_HEADER_T a INNER JOIN Endorsement_TABLE ET ON (ET.ORG_ID = a.ORG_ID AND ET.RECORD_TYPE = a.RECORD_TYPE AND ET.End_No = a.ENDORSEMENT_NO) LEFT OUTER JOIN GLAS_SUB_PRODUCT_SETUP_T sp ON" +
                                     "(sp.org_id = a.ORG_ID AND sp.APPLICATION_ID = a.application_id AND sp.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE AND sp.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE)");
                 tranQuery1_1.Append(" " + DB.GetWhereFromParamWithAlias(doc.GetWhereParamsWihoutEndorsement, "a") +
                                     " AND a.ENDORSEMENT_NO = ET.End_No  AND a.DOCUMENT_TYPE = 'P'" +
-                                    " AND " + MilaRo.NVL + "(a.POSTING_TAG,'N') = 'Y'");
+                                    " AND " + DBSyntax.NVL + "(a.POSTING_TAG,'N') = 'Y'");
 
                 DataTable tb11 = DB.ExecuteQuery(tranQuery1_1.ToString(), doc.GetWhereParamsWihoutEndorsement);
                 Datasources.Add(ObtaRa.GetDataSet(tb11, "BENN"));
@@ -243,7 +243,7 @@ namespace FenleRex.WelneLix.Reports.ADNTPSS
 
                 StringBuilder tranQuery3 = new StringBuilder("SELECT  b.FUND_SHARE TOPUP_ALLOCATION,f.FUND_DESC FundDesc,a.FUND_SHARE FundDistribution,f.OTHER_LANG_DESC  FROM GLAS_SUB_PRODUCT_FUND_T b LEFT OUTER JOIN TK_ILL_POS_FUNDS a " +
                     " ON (b.org_id = a.ORG_ID AND b.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE AND b.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE and a.fund_code=b.fund_code  " + illustraionModel.GetWhereCondWithAlias("a").Replace("where", "and") + ")" +
-                    " LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = b.ORG_ID AND f.FUND_CODE = b.FUND_CODE) where " + MilaRo.NVL + "(a.FUND_SHARE,0) <> 0 and  b.ORG_ID ='" + EscapeSqlLiteral(doc.OrgId.ToString()) + "' AND b.SUB_PRODUCT_CODE = '" + EscapeSqlLiteral(doc.SubProductCode.ToString()) + "'" +
+                    " LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = b.ORG_ID AND f.FUND_CODE = b.FUND_CODE) where " + DBSyntax.NVL + "(a.FUND_SHARE,0) <> 0 and  b.ORG_ID ='" + EscapeSqlLiteral(doc.OrgId.ToString()) + "' AND b.SUB_PRODUCT_CODE = '" + EscapeSqlLiteral(doc.SubProductCode.ToString()) + "'" +
                     " AND b.MAIN_PRODUCT_CODE = '" + EscapeSqlLiteral(doc.MainProductCode.ToString()) + "'");
 
                 DataTable ta = DB.ExecuteQuery(tranQuery3.ToString());
@@ -252,13 +252,13 @@ namespace FenleRex.WelneLix.Reports.ADNTPSS
                 StringBuilder tranQuery4 = new StringBuilder(" WITH Endorsement_TABLE AS " +
                 " (SELECT  b.org_id, max(b.ENDORSEMENT_NO) AS End_No,b.record_type FROM  IL_DOC_HEADER_T b "
                 +DB.GetWhereFromParamWithAlias(doc.GetWhereParamsWihoutEndorsement, "b") + " AND " +
-                                  MilaRo.NVL + "(b.POSTING_TAG,'N') = 'Y'");
+                                  DBSyntax.NVL + "(b.POSTING_TAG,'N') = 'Y'");
                 tranQuery4.Append(" GROUP BY b.org_id, b.record_type ) SELECT b.Fund_Switch_Charges,a.Fund_Change_Tag FROM IL_DOC_HEADER_T a ");
                 tranQuery4.Append(" INNER JOIN Endorsement_TABLE ET ON (ET.ORG_ID = a.ORG_ID AND ET.RECORD_TYPE = a.RECORD_TYPE AND ET.End_No = a.ENDORSEMENT_NO)");
                 tranQuery4.Append(" LEFT OUTER JOIN GLAS_SUB_PRODUCT_SETUP_T b ON (a.org_id = b.org_id AND a.main_product_code = b.main_product_code AND a.SUB_PRODUCT_CODE = b.SUB_PRODUCT_CODE)");
                 tranQuery4.Append(" " + DB.GetWhereFromParamWithAlias(doc.GetWhereParamsWihoutEndorsement, "a") +
                                   " AND a.ENDORSEMENT_NO = ET.End_No  AND a.DOCUMENT_TYPE = 'P'" +
-                                  " AND " + MilaRo.NVL + "(a.POSTING_TAG,'N') = 'Y' ");
+                                  " AND " + DBSyntax.NVL + "(a.POSTING_TAG,'N') = 'Y' ");
                 DataTable tb4 = DB.ExecuteQuery(tranQuery4.ToString(), doc.GetWhereParamsWihoutEndorsement);
                 Datasources.Add(ObtaRa.GetDataSet(tb4, "FundSwitch"));
 
@@ -274,17 +274,17 @@ namespace FenleRex.WelneLix.Reports.ADNTPSS
                 DataTable tb5 = DB.ExecuteQuery(tranQuery5.ToString());
                 Datasources.Add(ObtaRa.GetDataSet(tb5, "SurrenderCharge"));
 
-                StringBuilder ridersQuery = new StringBuilder("SELECT " + MilaRo.NVL + "(sp.description, '-') Plan, "+ MilaRo.NVL +"(b.BENEFIT_DESC,'-') BENEFIT_CODE,"+ MilaRo.NVL +"(a.RIDER_TERM,0) RIDER_TERM,"+
+                StringBuilder ridersQuery = new StringBuilder("SELECT " + DBSyntax.NVL + "(sp.description, '-') Plan, "+ DBSyntax.NVL +"(b.BENEFIT_DESC,'-') BENEFIT_CODE,"+ DBSyntax.NVL +"(a.RIDER_TERM,0) RIDER_TERM,"+
                     "CASE WHEN c.PAYMENT_MODE = 'A' THEN 'Annually' WHEN c.PAYMENT_MODE  = 'H' THEN 'Half Yearly' WHEN c.PAYMENT_MODE = 'Q' THEN 'Quarterly' WHEN c.PAYMENT_MODE  = 'M' THEN 'Monthly' ELSE '-' END AS ModeOfPayment,"+
-                    "X.DECISION_DESC," + MilaRo.NVL + "(a.PAYMENT_TERM,0) PAYMENT_TERM ," + MilaRo.NVL + "(c.POLICY_TERM, 0) MembershipTerm," + MilaRo.NVL + "(c.PAYMENT_TERM, 0) ContTerm,"+
-                    "" + MilaRo.NVL + "(TRIM (TO_CHAR (TO_NUMBER (a.SUM_ASSURED), '999,999,999,999,999')),0)  FACE_VALUE,"+MilaRo.NVL+"(b.CALCULATION_TYPE_IL,0) CALCULATION_TYPE," + MilaRo.NVL + "(a.MONTHLY_AMOUNT,0) MONTHLY_AMOUNT," +
-                    "" + MilaRo.NVL + "(TRIM (TO_CHAR (TO_NUMBER (c.SUM_COVERED), '999,999,999,999,999')),0) SUM_COVERED," + MilaRo.NVL + "(a.MODE_CONTRIBUTION,0) MODE_CONTRIBUTION," + MilaRo.NVL + "(a.MODE_LOADING_CONTRIBUTION,0) MODE_LOADING_CONTRIBUTION," +
-                    "" + MilaRo.NVL + "(a.MODE_CONTRIBUTION,0) + "+MilaRo.NVL+"(a.MODE_LOADING_CONTRIBUTION,0) CONTRIBUTION,"+MilaRo.NVL+"(TRIM(TO_CHAR(to_number(c.BASIC_CONTRIBUTION_MODAL), '999,999,999,999,999')),0) Contribution_Modal,"+
-                    "" + MilaRo.NVL + " (c.BASIC_CONTRIBUTION,0) ANNUAL_CONTRIBUTION FROM TK_ILLUSTRATIONHD_POS c LEFT JOIN TK_ILL_POS_RIDERS a ON (c.ORG_ID =  a.ORG_ID  AND c.BRANCH_ID = a.BRANCH_ID AND c.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE AND c.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE"+
+                    "X.DECISION_DESC," + DBSyntax.NVL + "(a.PAYMENT_TERM,0) PAYMENT_TERM ," + DBSyntax.NVL + "(c.POLICY_TERM, 0) MembershipTerm," + DBSyntax.NVL + "(c.PAYMENT_TERM, 0) ContTerm,"+
+                    "" + DBSyntax.NVL + "(TRIM (TO_CHAR (TO_NUMBER (a.SUM_ASSURED), '999,999,999,999,999')),0)  FACE_VALUE,"+DBSyntax.NVL+"(b.CALCULATION_TYPE_IL,0) CALCULATION_TYPE," + DBSyntax.NVL + "(a.MONTHLY_AMOUNT,0) MONTHLY_AMOUNT," +
+                    "" + DBSyntax.NVL + "(TRIM (TO_CHAR (TO_NUMBER (c.SUM_COVERED), '999,999,999,999,999')),0) SUM_COVERED," + DBSyntax.NVL + "(a.MODE_CONTRIBUTION,0) MODE_CONTRIBUTION," + DBSyntax.NVL + "(a.MODE_LOADING_CONTRIBUTION,0) MODE_LOADING_CONTRIBUTION," +
+                    "" + DBSyntax.NVL + "(a.MODE_CONTRIBUTION,0) + "+DBSyntax.NVL+"(a.MODE_LOADING_CONTRIBUTION,0) CONTRIBUTION,"+DBSyntax.NVL+"(TRIM(TO_CHAR(to_number(c.BASIC_CONTRIBUTION_MODAL), '999,999,999,999,999')),0) Contribution_Modal,"+
+                    "" + DBSyntax.NVL + " (c.BASIC_CONTRIBUTION,0) ANNUAL_CONTRIBUTION FROM TK_ILLUSTRATIONHD_POS c LEFT JOIN TK_ILL_POS_RIDERS a ON (c.ORG_ID =  a.ORG_ID  AND c.BRANCH_ID = a.BRANCH_ID AND c.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE AND c.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE"+
                     "  AND c.DOCUMENT_NO = a.DOCUMENT_NO AND c.DOCUMENT_YEAR = a.DOCUMENT_YEAR AND c.APPLICATION_ID = a.APPLICATION_ID AND c.ISSUE_COUNT = a.ISSUE_COUNT) LEFT JOIN GLAS_BENEFIT_SETUP_T b ON"+
                     " (a.ORG_ID = b.ORG_ID AND a.BENEFIT_CODE = b.BENEFIT_CODE AND a.APPLICATION_ID = b.APPLICATION_ID) LEFT JOIN GLAS_SUB_PRODUCT_SETUP_T sp ON (sp.ORG_ID = c.ORG_ID AND sp.MAIN_PRODUCT_CODE = c.MAIN_PRODUCT_CODE AND sp.SUB_PRODUCT_CODE = c.SUB_PRODUCT_CODE)" +
                     " LEFT JOIN IL_DECISION_SETUP_T X ON (X.ORG_ID = a.ORG_ID AND X.DECISION_CODE = a.DECISION_CODE)" +
-                    " " + DB.GetWhereFromParamWithAlias(illustraionModel.GetWhereParams,"c")+ " and ((a.DECISION_CODE in ("+ProjectGlobalValues.UNDWT_DECISION_STANDARD+","+ProjectGlobalValues.UNDWT_DECISION_SUB_STANDARD+")) or ("+MilaRo.NVL+"(a.DECISION_CODE,0)=0)) ORDER BY b.BENEFIT_DESC" );
+                    " " + DB.GetWhereFromParamWithAlias(illustraionModel.GetWhereParams,"c")+ " and ((a.DECISION_CODE in ("+ProjectGlobalValues.UNDWT_DECISION_STANDARD+","+ProjectGlobalValues.UNDWT_DECISION_SUB_STANDARD+")) or ("+DBSyntax.NVL+"(a.DECISION_CODE,0)=0)) ORDER BY b.BENEFIT_DESC" );
 
                 DataTable tb6 = DB.ExecuteQuery(ridersQuery.ToString(), illustraionModel.GetWhereParams);
                 Datasources.Add(ObtaRa.GetDataSet(tb6, "Riders"));
@@ -300,9 +300,9 @@ namespace FenleRex.WelneLix.Reports.ADNTPSS
                 StringBuilder benefitsQuery = new StringBuilder("SELECT  c.UNDWT_OTHER_EXCULUSIONS Plan,b.ORG_ID,a.SUB_PRODUCT_ID,a.EX_CODE,a.DEFAULT_TAG,b.EX_DESC Face FROM il_doc_header_t c INNER JOIN TK_SUB_PRODUCT_EXCLUSION_MAP_T a  ON (c.ORG_ID=a.org_id)");
                 benefitsQuery.Append(" INNER JOIN TK_EXCLUSION_SETUP_T b  ON (b.ORG_ID=a.org_id AND a.ex_code = b.ex_code) " + DB.GetWhereFromParamWithAlias(doc.GetWhereParamsWihoutEndorsement, "c") +
                                      " AND c.DOCUMENT_TYPE = 'P' AND c.ENDORSEMENT_NO = (SELECT MAX(e.ENDORSEMENT_NO) FROM IL_DOC_HEADER_T e " + DB.GetWhereFromParamWithAlias(doc.GetWhereParamsWihoutEndorsement, "e") +
-                                     " AND e.RECORD_TYPE = c.RECORD_TYPE AND " + MilaRo.NVL + "(e.POSTING_TAG,'N') = 'Y')" +
+                                     " AND e.RECORD_TYPE = c.RECORD_TYPE AND " + DBSyntax.NVL + "(e.POSTING_TAG,'N') = 'Y')" +
                                      " AND a.ORG_ID = '" + EscapeSqlLiteral(doc.OrgId.ToString()) + "' AND a.ex_code = '" + EscapeSqlLiteral(Ex_Code) + "' and a.org_id = '" + EscapeSqlLiteral(doc.OrgId.ToString()) + "'");
-                benefitsQuery.Append(" AND a.SUB_PRODUCT_ID = '" + EscapeSqlLiteral(SUB_PRODUCT_ID) + "' AND " + MilaRo.NVL + "(c.POSTING_TAG,'N') = 'Y'  ORDER BY a.EX_CODE");
+                benefitsQuery.Append(" AND a.SUB_PRODUCT_ID = '" + EscapeSqlLiteral(SUB_PRODUCT_ID) + "' AND " + DBSyntax.NVL + "(c.POSTING_TAG,'N') = 'Y'  ORDER BY a.EX_CODE");
 
                 DataTable tb8 = DB.ExecuteQuery(benefitsQuery.ToString(), doc.GetWhereParamsWihoutEndorsement);
                 Datasources.Add(ObtaRa.GetDataSet(tb8, "A"));

@@ -33,7 +33,7 @@ namespace FenleRex.WelneLix.Reports.AMLLetter
 	            b.CLIENT_DESC  CLIENT_NAME,
                 e.DESIGNATION DESIGNATION,
                 e.contact_name name,
-	            " + MilaRo.NVL + @"(d.ADDRESS1,'-') Address,
+	            " + DBSyntax.NVL + @"(d.ADDRESS1,'-') Address,
 	            dpp.PERSON_NAME COMPANY_PERSON_NAME,
 	            dpp.DESIGNATION  COMPany_DESIGNATION
 	            FROM TK_DOC_HEADER_T a 

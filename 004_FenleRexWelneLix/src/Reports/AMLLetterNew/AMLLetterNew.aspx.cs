@@ -33,9 +33,9 @@ namespace FenleRex.WelneLix.Reports.AMLLetterNew
 	            b.CLIENT_DESC  CLIENT_NAME,
                 e.DESIGNATION DESIGNATION,
                 e.contact_name NAME,
-	            " + MilaRo.NVL + @"(d.ADDRESS1,'-') ADDRESS,
-                " + MilaRo.NVL + @"(d.ADDRESS2,'-') ADDRESS2,
-                " + MilaRo.NVL + @"(cct.CITY_NAME , '-') CITY_NAME,
+	            " + DBSyntax.NVL + @"(d.ADDRESS1,'-') ADDRESS,
+                " + DBSyntax.NVL + @"(d.ADDRESS2,'-') ADDRESS2,
+                " + DBSyntax.NVL + @"(cct.CITY_NAME , '-') CITY_NAME,
 	            dpp.PERSON_NAME COMPANY_PERSON_NAME,
 	            dpp.DESIGNATION  COMPany_DESIGNATION,
                 nob3.description ContactPerTitle

@@ -43,10 +43,10 @@ namespace FenleRex.WelneLix.Reports.AgentWiseBusinessReport
 	                                            APBT.PARTNER_BRANCH_NAME AS BRANCH_NAME,
 	
 	
-	                                            " + MilaRo.NVL + @"(COUNT(CASE WHEN IDHT.DOCUMENT_TYPE = 'Q' THEN IDHT.DOCUMENT_TYPE END), 0) AS SUBMISSION_COUNT,
-	                                            " + MilaRo.NVL + @"(CASE WHEN IDHT.DOCUMENT_TYPE = 'Q' THEN SUM(IDHT.BASIC_CONTRIBUTION) END, 0) AS SUBMISSION_AMOUNT ,
-	                                            " + MilaRo.NVL + @"(COUNT(CASE WHEN IDHT.POSTING_TAG = 'Y' THEN IDHT.POSTING_TAG END), 0) AS ISSUANCE_COUNT,
-	                                            " + MilaRo.NVL + @"(SUM(CASE WHEN IDHT.POSTING_TAG = 'Y' THEN IDHT.BASIC_CONTRIBUTION END), 0) AS ISSUANCE_AMOUNT
+	                                            " + DBSyntax.NVL + @"(COUNT(CASE WHEN IDHT.DOCUMENT_TYPE = 'Q' THEN IDHT.DOCUMENT_TYPE END), 0) AS SUBMISSION_COUNT,
+	                                            " + DBSyntax.NVL + @"(CASE WHEN IDHT.DOCUMENT_TYPE = 'Q' THEN SUM(IDHT.BASIC_CONTRIBUTION) END, 0) AS SUBMISSION_AMOUNT ,
+	                                            " + DBSyntax.NVL + @"(COUNT(CASE WHEN IDHT.POSTING_TAG = 'Y' THEN IDHT.POSTING_TAG END), 0) AS ISSUANCE_COUNT,
+	                                            " + DBSyntax.NVL + @"(SUM(CASE WHEN IDHT.POSTING_TAG = 'Y' THEN IDHT.BASIC_CONTRIBUTION END), 0) AS ISSUANCE_AMOUNT
 	
                                             FROM
 	                                               IL_DOC_HEADER_T IDHT

@@ -32,7 +32,7 @@ namespace FenleRex.WelneLix.Reports.AnnextureReport
             }
 
             DocumentHeaderModelILAS objDocHeader = DocHeaderUtilityILAS.GetDocObjForReport(Form);
-            StringBuilder query = new StringBuilder(@"SELECT d.*,a.Master_ref_No AS Application_No,"+MilaRo.NVL+"(clnt.first_name,'')|| ' '||  "+MilaRo.NVL+"(clnt.middle_name,'')|| ' '||  "+MilaRo.NVL+"(clnt.last_name,'')  AS YEARR,c.dob CITYY,a.doc_reference_no COUNTRYY,");
+            StringBuilder query = new StringBuilder(@"SELECT d.*,a.Master_ref_No AS Application_No,"+DBSyntax.NVL+"(clnt.first_name,'')|| ' '||  "+DBSyntax.NVL+"(clnt.middle_name,'')|| ' '||  "+DBSyntax.NVL+"(clnt.last_name,'')  AS YEARR,c.dob CITYY,a.doc_reference_no COUNTRYY,");
                 query.Append("'"+member+"'  MEMBEROWNER, c.place_of_birth   PlaceofBirth, g.occupation_desc  OCCUPATION1 FROM il_doc_header_t a "
                 + " LEFT JOIN il_doc_client_pers_info_t c " + " ON (" + DocHeaderUtilityILAS.GetRelationWhere("a", "c") + " AND c.client_code = '" + ClientCode + @"') "
                 + " LEFT JOIN il_doc_client_prof_info_t oc " + " ON (" + DocHeaderUtilityILAS.GetRelationWhere("a", "oc") + " AND oc.client_code = '" + ClientCode + @"')"

@@ -33,7 +33,7 @@ namespace FenleRex.WelneLix.Reports.AnnextureReport
 
             DocumentHeaderModelILAS objDocHeader = DocHeaderUtilityILAS.GetDocObjForReport(Form);
 
-            StringBuilder query = new StringBuilder(@"SELECT a.*,"+MilaRo.NVL+"(a.Master_ref_No, 0) APPLICATION_NO,"+MilaRo.NVL+"(clnt.first_name, '')|| ' ' || "+MilaRo.NVL+"(clnt.middle_name, '')|| ' '|| "+MilaRo.NVL+"(clnt.last_name, '') FULLNAME,");
+            StringBuilder query = new StringBuilder(@"SELECT a.*,"+DBSyntax.NVL+"(a.Master_ref_No, 0) APPLICATION_NO,"+DBSyntax.NVL+"(clnt.first_name, '')|| ' ' || "+DBSyntax.NVL+"(clnt.middle_name, '')|| ' '|| "+DBSyntax.NVL+"(clnt.last_name, '') FULLNAME,");
             query.Append(@"MEMBER_BEARER, POLITICAL_LEADER, POLITICAL_INVOLVEMENT, POLITICAL_DISCUSSION, CONTRIBUTION, PETITION, TRAVEL_FREQUENCY, COURT_OF_LAW, ARM_GUARDS, ATTEMPT,");
             query.Append(" nob3.description Title,'"+member+"' MEMBEROWNER,orgname,titlepositionheld,termofoffice FROM   il_doc_header_t a "
                 + " LEFT JOIN il_doc_client_pers_info_t c " + " ON (" + DocHeaderUtilityILAS.GetRelationWhere("a", "c") + " AND c.client_code = '" + ClientCode + @"')"

@@ -74,11 +74,11 @@ namespace FenleRex.WelneLix.Reports.ApologyLetter
 
                 var strQuery = @"SELECT DISTINCT
                 b.address_description AS address_1,
-                  " + MilaRo.NVL + @"(d.name1,'')
+                  " + DBSyntax.NVL + @"(d.name1,'')
                                 ||' '
-                                ||" + MilaRo.NVL + @"(d.middle_name1,'')
+                                ||" + DBSyntax.NVL + @"(d.middle_name1,'')
                                 ||' '
-                                ||" + MilaRo.NVL + @"(d.last_name1,'') AS Member_name,
+                                ||" + DBSyntax.NVL + @"(d.last_name1,'') AS Member_name,
                 a.master_ref_no                   Membership_number,
                 e.phone1                          phone,
                 e.mobile_phone                    mobile,

@@ -117,10 +117,10 @@ namespace FenleRex.WelneLix.Reports.ApplicationFormVELMEBEX
                 // -------------------- OWNER ---------------------//
 
                 StringBuilder SQL1 = new StringBuilder(@"  SELECT DISTINCT ad.ENTRY_TYPE ");
-                SQL1.Append(@"  ," + MilaRo.NVL + "(A.PAYER_SAME_TAG,'Y') PAYER_SAME_TAG ");
-                SQL1.Append(@"  , " + MilaRo.NVL + "(ad1.address_description, ad.address_description) Address ");
-                SQL1.Append(@"  , " + MilaRo.NVL + "(con.country_desc,'') Country ");
-                SQL1.Append(@"  , " + MilaRo.NVL + "(ci.city_name,'') City ");
+                SQL1.Append(@"  ," + DBSyntax.NVL + "(A.PAYER_SAME_TAG,'Y') PAYER_SAME_TAG ");
+                SQL1.Append(@"  , " + DBSyntax.NVL + "(ad1.address_description, ad.address_description) Address ");
+                SQL1.Append(@"  , " + DBSyntax.NVL + "(con.country_desc,'') Country ");
+                SQL1.Append(@"  , " + DBSyntax.NVL + "(ci.city_name,'') City ");
                 SQL1.Append(@"  , (c.FIRST_NAME ||' '|| c.MIDDLE_NAME ||' '|| c.LAST_NAME) AS NAME ");
                 SQL1.Append(@"  , nob.DESCRIPTION as Title ");
                 SQL1.Append(@"  , TO_CHAR(C.CNIC_ISSUE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') CNIC_ISSUE_DATE ");
@@ -143,10 +143,10 @@ namespace FenleRex.WelneLix.Reports.ApplicationFormVELMEBEX
                 // -------- RESIDENTIAL INFO ----------- //
 
                 StringBuilder SQL2 = new StringBuilder(@" SELECT DISTINCT ad.ENTRY_TYPE, ad.CORRESPONDENCE_TAG ");
-                SQL2.Append(@" ," + MilaRo.NVL + "(A.PAYER_SAME_TAG,'Y') PAYER_SAME_TAG ");
+                SQL2.Append(@" ," + DBSyntax.NVL + "(A.PAYER_SAME_TAG,'Y') PAYER_SAME_TAG ");
                 SQL2.Append(@" ,CASE WHEN ad.CURRENT_ADDRESS = 'Y' THEN ad.address_description ELSE ad.CURRENT_ADDRESS_DESC END Address ");
-                SQL2.Append(@" , " + MilaRo.NVL + "(con.country_desc,'') Country ");
-                SQL2.Append(@" , " + MilaRo.NVL + "(ci.city_name,'') City ");
+                SQL2.Append(@" , " + DBSyntax.NVL + "(con.country_desc,'') Country ");
+                SQL2.Append(@" , " + DBSyntax.NVL + "(ci.city_name,'') City ");
                 SQL2.Append(@" , (c.FIRST_NAME ||' '|| c.MIDDLE_NAME ||' '|| c.LAST_NAME) AS NAME ");
                 SQL2.Append(@" , TO_CHAR(C.CNIC_ISSUE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') CNIC_ISSUE_DATE ");
                 SQL2.Append(@" ,TO_CHAR(C.CNIC_EXPIRY_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') CNIC_EXPIRY_DATE ");
@@ -169,8 +169,8 @@ namespace FenleRex.WelneLix.Reports.ApplicationFormVELMEBEX
                 // ------------ RESIDENTIAL ADDRESS 1 ---------------
 
                 StringBuilder SQL3 = new StringBuilder(@" SELECT DISTINCT CASE WHEN ad.current_address = 'N' THEN ad.current_address_desc ELSE ad.address_description END AS Address_Desc, ad.current_address Current_Address_Tag, ad.ADDRESS_TYPE addresstype ");
-                SQL3.Append(@" , " + MilaRo.NVL + "(con.country_desc, '') Country, ");
-                SQL3.Append(@" " + MilaRo.NVL + "(ci.city_name, '') City ");
+                SQL3.Append(@" , " + DBSyntax.NVL + "(con.country_desc, '') Country, ");
+                SQL3.Append(@" " + DBSyntax.NVL + "(ci.city_name, '') City ");
                 SQL3.Append(@" , cont.mobile_phone MobileNo,cont.email,p.STATE_NAME ");
                 SQL3.Append(@" FROM IL_DOC_HEADER_T A  ");
                 SQL3.Append(@" INNER JOIN IL_DOC_CLIENT_PERS_INFO_T C  ON (" + DocHeaderUtilityILAS.GetRelationWhere("a", "c") + " and c.CLIENT_CODE='" + ClientCode + "') ");
@@ -190,8 +190,8 @@ namespace FenleRex.WelneLix.Reports.ApplicationFormVELMEBEX
                 // ------------ RESIDENTIAL ADDRESS 2 ---------------
 
                 StringBuilder SQL4 = new StringBuilder(@" SELECT DISTINCT ad.address_description Address,p.STATE_NAME, ad.ADDRESS_TYPE addresstype ");
-                SQL4.Append(@" , " + MilaRo.NVL + "(co.country_desc,'') Country ");
-                SQL4.Append(@" , " + MilaRo.NVL + "(ci.city_name,'') City ");
+                SQL4.Append(@" , " + DBSyntax.NVL + "(co.country_desc,'') Country ");
+                SQL4.Append(@" , " + DBSyntax.NVL + "(ci.city_name,'') City ");
                 SQL4.Append(@" FROM IL_DOC_HEADER_T A  ");
                 SQL4.Append(@" INNER JOIN IL_DOC_CLIENT_PERS_INFO_T C  ON (" + DocHeaderUtilityILAS.GetRelationWhere("a", "c") + " and c.CLIENT_CODE = a.CLIENT_CODE) ");
                 SQL4.Append(@" INNER JOIN IL_DOC_ADDRESS_T ad ON (" + DocHeaderUtilityILAS.GetRelationWhere("a", "ad") + " AND ad.CLIENT_CODE = c.CLIENT_CODE )  ");
@@ -257,17 +257,17 @@ namespace FenleRex.WelneLix.Reports.ApplicationFormVELMEBEX
 
                 //-------------TAKAFUL PLAN --------------//
 
-                StringBuilder SQL9 = new StringBuilder(@" SELECT GSP.BUILT_IN, CASE WHEN GSP.MAPPING_TYPE = 'B' THEN " + MilaRo.NVL + "(sp.description, '-') ELSE C.BENEFIT_DESC END AS PLAN,");
+                StringBuilder SQL9 = new StringBuilder(@" SELECT GSP.BUILT_IN, CASE WHEN GSP.MAPPING_TYPE = 'B' THEN " + DBSyntax.NVL + "(sp.description, '-') ELSE C.BENEFIT_DESC END AS PLAN,");
                 SQL9.Append(@" CASE WHEN NVL(C.CALCULATION_TYPE_IL, 0) = " + (int)MappingCalculationType.PER_THOUSAND + " THEN TO_CHAR(NVL(R.MONTHLY_AMOUNT, 0)) WHEN NVL(C.CALCULATION_TYPE_IL, 0) = " + (int)MappingCalculationType.PERCENTAGE + " THEN '0'");
                 SQL9.Append(@" ELSE TO_CHAR(NVL(R.SUM_ASSURED, 0)) END AS FV, TO_CHAR(r.SUM_ASSURED, 'FM999,999,999,990.00') as FACE_VALUE,");
                 SQL9.Append(@" GSP.MAPPING_TYPE,a.SUM_COVERED,NVL(a.POLICY_FEE,0) as Policy_Fee,a.ANF_OPTION as Anf_option,TO_CHAR(a.TOTAL_CONTRIBUTION_MODAL,'FM999,999,999,990.00') AS TotalContribution,c.BENEFIT_DESC Riders,ILP.BASIC_CONTRIBUTION_MODAL as CONTRIBUTION,");
                 SQL9.Append(@" CASE WHEN a.PAYMENT_MODE = 'M' THEN a.TOTAL_CONTRIBUTION_MODAL * 12 WHEN a.PAYMENT_MODE = 'Q' THEN a.TOTAL_CONTRIBUTION_MODAL * 4 WHEN a.PAYMENT_MODE = 'H' THEN a.TOTAL_CONTRIBUTION_MODAL * 2 ELSE a.TOTAL_CONTRIBUTION_MODAL END AS TOTAL_CONTRIBUTION_ANNUAL, ");
-                SQL9.Append(@" " + MilaRo.NVL + "(r.RIDER_TERM, 0) PlanTerm," + MilaRo.NVL + "(r.PAYMENT_TERM, 0) ContributionTerm,");
-                SQL9.Append(@" " + MilaRo.NVL + "(r.CONTRIBUTION_MODAL, 0) + " + MilaRo.NVL + "(r.LOADING_CONTRIBUTION_MODAL, 0) AnnualContribution,");
-                SQL9.Append(@" " + MilaRo.NVL + "(r.CONTRIBUTION_MODAL, 0)  BASIC_CONTRIBUTION,r.contribution_modal MonthlyCont,");
-                SQL9.Append(@" " + MilaRo.NVL + "(ilp.COVER_MULTIPLE, 0) CoverMultiple,");
-                SQL9.Append(@" " + MilaRo.NVL + "(ilp.SUM_COVERED_INDEX * 100,0) AS IndexationSumCovered, ");
-                SQL9.Append(@" " + MilaRo.NVL + "(ilp.CONTRIBUTION_INDEX * 100,0) AS IndexationAnnualCont,");
+                SQL9.Append(@" " + DBSyntax.NVL + "(r.RIDER_TERM, 0) PlanTerm," + DBSyntax.NVL + "(r.PAYMENT_TERM, 0) ContributionTerm,");
+                SQL9.Append(@" " + DBSyntax.NVL + "(r.CONTRIBUTION_MODAL, 0) + " + DBSyntax.NVL + "(r.LOADING_CONTRIBUTION_MODAL, 0) AnnualContribution,");
+                SQL9.Append(@" " + DBSyntax.NVL + "(r.CONTRIBUTION_MODAL, 0)  BASIC_CONTRIBUTION,r.contribution_modal MonthlyCont,");
+                SQL9.Append(@" " + DBSyntax.NVL + "(ilp.COVER_MULTIPLE, 0) CoverMultiple,");
+                SQL9.Append(@" " + DBSyntax.NVL + "(ilp.SUM_COVERED_INDEX * 100,0) AS IndexationSumCovered, ");
+                SQL9.Append(@" " + DBSyntax.NVL + "(ilp.CONTRIBUTION_INDEX * 100,0) AS IndexationAnnualCont,");
                 SQL9.Append(@" CASE WHEN a.PAYMENT_MODE = 'A' THEN 'Annually' WHEN a.PAYMENT_MODE = 'H' THEN 'Half Yearly'");
                 SQL9.Append(@" WHEN a.PAYMENT_MODE = 'Q' THEN 'Quarterly' WHEN a.PAYMENT_MODE = 'M' THEN 'Monthly' ELSE '-' END AS ModeOfPayment FROM IL_DOC_HEADER_T a");
                 SQL9.Append(@" LEFT JOIN TK_ILLUSTRATIONHD_POS ILP ON (a.BASE_DOC_NO_KEY = ILP.org_id || ',' || ILP.branch_id || ',' || ILP.main_product_code || ',' || ILP.sub_product_code || ',' || ILP.document_year || ',' || ILP.issue_count || ',' || ILP.application_id || ',' || ILP.document_no) ");
@@ -293,7 +293,7 @@ namespace FenleRex.WelneLix.Reports.ApplicationFormVELMEBEX
                 SQL10.Append(@" LEFT OUTER JOIN TK_ILL_POS_FUNDS a ON (    b.org_id = a.ORG_ID AND b.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE AND b.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE ");
                 SQL10.Append(@" and a.fund_code=b.fund_code  " + DB.GetWhereFromParamWithAlias(IllustrationHD.GetWhereParams, "a").Replace("where", "and") + ") ");
                 SQL10.Append(@" LEFT OUTER JOIN FUND_SETUP_T f ON(f.ORG_ID = b.ORG_ID AND f.FUND_CODE = b.FUND_CODE) ");
-                SQL10.Append(@" where " + MilaRo.NVL + "(a.FUND_SHARE,0) <> 0 and b.ORG_ID = '" + Header.OrgId.ToString() + "' AND b.SUB_PRODUCT_CODE = '" + Header.SubProductCode.ToString() + "' AND b.MAIN_PRODUCT_CODE = '" + Header.MainProductCode.ToString() + "' ");
+                SQL10.Append(@" where " + DBSyntax.NVL + "(a.FUND_SHARE,0) <> 0 and b.ORG_ID = '" + Header.OrgId.ToString() + "' AND b.SUB_PRODUCT_CODE = '" + Header.SubProductCode.ToString() + "' AND b.MAIN_PRODUCT_CODE = '" + Header.MainProductCode.ToString() + "' ");
 
                 DataTable dt10 = DB.ExecuteQuery(SQL10.ToString(), IllustrationHD.GetWhereParams);
                 lstDataSets.Add(ObtaRa.GetDataSet(dt10, "Funds"));
@@ -385,7 +385,7 @@ namespace FenleRex.WelneLix.Reports.ApplicationFormVELMEBEX
 
                 // ---------------- BENIFICIARY K -------------//
 
-                StringBuilder SQL20 = new StringBuilder("WITH Endorsement_TABLE AS (SELECT b.org_id,max(b.ENDORSEMENT_NO) AS End_No,b.record_type FROM IL_DOC_HEADER_T b " + DB.GetWhereFromParamWithAlias(Header.GetWhereParamsWihoutEndorsement, "b") + " AND " + MilaRo.NVL + "(b.POSTING_TAG,'N') = 'Y'");
+                StringBuilder SQL20 = new StringBuilder("WITH Endorsement_TABLE AS (SELECT b.org_id,max(b.ENDORSEMENT_NO) AS End_No,b.record_type FROM IL_DOC_HEADER_T b " + DB.GetWhereFromParamWithAlias(Header.GetWhereParamsWihoutEndorsement, "b") + " AND " + DBSyntax.NVL + "(b.POSTING_TAG,'N') = 'Y'");
                 SQL20.Append(@" GROUP BY b.org_id, b.record_type) SELECT a.CONVERTED_POLICY_NO,a.DOC_REFERENCE_NO,a.DOCUMENT_NO,nob4.DESCRIPTION GUARDIAN_RELATION_CODE,case when b.IS_GUARDIAN = 'Y' then b.GUARDIAN_CNIC_NO else null end as GUARDIAN_CNIC_NO,b.PERCENTAGE,b.AGE,b.BENEFICIARY_NAME,case when b.IS_GUARDIAN = 'Y' then nob3.DESCRIPTION else null end as GUARDIAN_RELATION,b.CNIC_NO AS CNIC_NO_,case when b.IS_GUARDIAN = 'Y' then b.GUARDIAN_NAME else null end as GUARDIAN_NAME FROM IL_DOC_HEADER_T a");
                 SQL20.Append(@" INNER JOIN Endorsement_TABLE ET ON (ET.ORG_ID = a.ORG_ID AND ET.RECORD_TYPE = a.RECORD_TYPE AND ET.End_No = a.ENDORSEMENT_NO) LEFT OUTER JOIN IL_DOC_BENEFICIARY_T b ON");
                 SQL20.Append(@" a.ORG_ID =b.ORG_ID AND a.BRANCH_ID =b.BRANCH_ID AND a.MAIN_PRODUCT_CODE = b.MAIN_PRODUCT_CODE AND a.SUB_PRODUCT_CODE = b.SUB_PRODUCT_CODE AND a.TAKAFUL_TYPE =b.TAKAFUL_TYPE AND a.DOCUMENT_TYPE =b.DOCUMENT_TYPE ");
@@ -394,7 +394,7 @@ namespace FenleRex.WelneLix.Reports.ApplicationFormVELMEBEX
                 SQL20.Append(@" and e.SETUP_NAME='RELATION'  and e.APPLICATION_ID ='" + ProjectGlobalValues.GlobalParameterAppId.ToString() + "' and e.Org_id='" + Header.OrgId.ToString() + "')  nob3 ON (nob3.ORG_ID = b.org_id  AND nob3.ABBREVIATION = b.GUARDIAN_RELATION_CODE)");
                 SQL20.Append(@" LEFT OUTER JOIN  (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID");
                 SQL20.Append(@" and e.SETUP_NAME='RELATION'  and e.APPLICATION_ID ='" + ProjectGlobalValues.GlobalParameterAppId.ToString() + "' and e.Org_id='" + Header.OrgId.ToString() + "')  nob4 ON (nob4.ORG_ID = b.org_id  AND nob4.ABBREVIATION = b.RELATION_CODE)");
-                SQL20.Append(@" " + DB.GetWhereFromParamWithAlias(Header.GetWhereParamsWihoutEndorsement, "a") + " AND a.ENDORSEMENT_NO = ET.End_No AND " + MilaRo.NVL + "(a.POSTING_TAG,'N') = 'Y' ");
+                SQL20.Append(@" " + DB.GetWhereFromParamWithAlias(Header.GetWhereParamsWihoutEndorsement, "a") + " AND a.ENDORSEMENT_NO = ET.End_No AND " + DBSyntax.NVL + "(a.POSTING_TAG,'N') = 'Y' ");
 
                 DataTable dt20 = DB.ExecuteQuery(SQL20.ToString(), Header.GetWhereParamsWihoutEndorsement);
                 lstDataSets.Add(ObtaRa.GetDataSet(dt20, "B"));
@@ -437,7 +437,7 @@ namespace FenleRex.WelneLix.Reports.ApplicationFormVELMEBEX
 
                 // --------STATEMENT OF AFFAIR ------------//
 
-                StringBuilder SQL22 = new StringBuilder(" SELECT sum(" + MilaRo.NVL + "(trim(b.CURRENT_YEAR_VALUE),0)) as CURRENT_YEAR_VALUE");
+                StringBuilder SQL22 = new StringBuilder(" SELECT sum(" + DBSyntax.NVL + "(trim(b.CURRENT_YEAR_VALUE),0)) as CURRENT_YEAR_VALUE");
                 SQL22.Append(@" FROM IL_DOC_HEADER_T a, IL_NA_FINANCIAL_T b, FINANCIAL_SETUP_T c");
                 SQL22.Append(@" " + DB.GetWhereFromParamWithAlias(Header.GetWhereParams, "a") + "  and " + DocHeaderUtilityILAS.GetRelationWhere("a", "b") + " ");
                 SQL22.Append(@" AND FINANCIAL_TYPE='A' AND B.ORG_ID = C.ORG_id AND b.FINANCIAL_ID  = c.FINANCIAL_ID ");
@@ -497,7 +497,7 @@ namespace FenleRex.WelneLix.Reports.ApplicationFormVELMEBEX
 
                 // ------- LIABILITY ------- // 
 
-                StringBuilder SQL24 = new StringBuilder(" SELECT sum(" + MilaRo.NVL + "(trim(b.CURRENT_YEAR_VALUE),0)) AS SAV ");
+                StringBuilder SQL24 = new StringBuilder(" SELECT sum(" + DBSyntax.NVL + "(trim(b.CURRENT_YEAR_VALUE),0)) AS SAV ");
                 SQL24.Append(@" FROM IL_DOC_HEADER_T a, IL_NA_FINANCIAL_T b, FINANCIAL_SETUP_T c ");
                 SQL24.Append(@" " + DB.GetWhereFromParamWithAlias(Header.GetWhereParams, "a") + "  and " + DocHeaderUtilityILAS.GetRelationWhere("a", "b") + " ");
                 SQL24.Append(@" AND FINANCIAL_TYPE='L' AND B.ORG_ID = C.ORG_id AND b.FINANCIAL_ID  = c.FINANCIAL_ID  ");

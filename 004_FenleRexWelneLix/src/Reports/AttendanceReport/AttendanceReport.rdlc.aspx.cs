@@ -14,7 +14,7 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using static FenleRex.DordaTia.Utils.DB;
-using static FenleRex.DordaTia.Utils.MilaRo;
+using static FenleRex.DordaTia.Utils.DBSyntax;
 using static FenleRex.WelneLix.CalvoVio.ObtaRa;
 
 namespace FenleRex.WelneLix.Reports.AttendanceReport

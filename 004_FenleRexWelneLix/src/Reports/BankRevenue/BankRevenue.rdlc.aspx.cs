@@ -13,7 +13,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using static FenleRex.WelneLix.CalvoVio.ObtaRa;
 using static FenleRex.DordaTia.Utils.DB;
-using static FenleRex.DordaTia.Utils.MilaRo;
+using static FenleRex.DordaTia.Utils.DBSyntax;
 using FenleRex.DordaTia.Utils;
 
 namespace FenleRex.WelneLix.Reports.BankRevenue

@@ -102,17 +102,17 @@ namespace FenleRex.WelneLix.Reports.BillingStatement
 
 
                 string DataTable1Query = @"SELECT to_char(GDH_COMM_DATE,'" + DateFormats.DD_MON_YYYY_DASH + @"') GDH_COMM_DATE, to_char(GDH_EXPIRY_DATE,'" + DateFormats.DD_MON_YYYY_DASH + @"') GDH_EXPIRY_DATE, 
-                 " + MilaRo.NVL + @"(a.MASTER_REF_NO, '-') GDH_DOC_REFERENCE_NO,
-	            " + MilaRo.NVL + @"(e.contact_name, '-') contact_name,
-	            " + MilaRo.NVL + @"(e.designation, '-') designation,
-                " + MilaRo.NVL + @"(ea.address1, '-') CompanyAddress,
-                " + MilaRo.NVL + @"(ea.address2, '-') CompanyAddress2,
-                " + MilaRo.NVL + @"(t.city_name, '-') City,
-                " + MilaRo.NVL + @"(b.CLIENT_DESC, '-') Name_of_Participan,
-                " + MilaRo.NVL + @"(to_char(a.GDH_COMM_DATE, '" + DateFormats.DD_MON_YYYY_DASH + @"'), '-') || ' to '  Scheme_Period,
+                 " + DBSyntax.NVL + @"(a.MASTER_REF_NO, '-') GDH_DOC_REFERENCE_NO,
+	            " + DBSyntax.NVL + @"(e.contact_name, '-') contact_name,
+	            " + DBSyntax.NVL + @"(e.designation, '-') designation,
+                " + DBSyntax.NVL + @"(ea.address1, '-') CompanyAddress,
+                " + DBSyntax.NVL + @"(ea.address2, '-') CompanyAddress2,
+                " + DBSyntax.NVL + @"(t.city_name, '-') City,
+                " + DBSyntax.NVL + @"(b.CLIENT_DESC, '-') Name_of_Participan,
+                " + DBSyntax.NVL + @"(to_char(a.GDH_COMM_DATE, '" + DateFormats.DD_MON_YYYY_DASH + @"'), '-') || ' to '  Scheme_Period,
                 '-' Billing_Period,
-				initcap( " + MilaRo.NVL + @"(nob3.description, '-')) Mode_of_Payment,
-    			" + MilaRo.NVL + @"(bu.bus_unit_desc, '-') bus_unit_desc,
+				initcap( " + DBSyntax.NVL + @"(nob3.description, '-')) Mode_of_Payment,
+    			" + DBSyntax.NVL + @"(bu.bus_unit_desc, '-') bus_unit_desc,
                 case e.TITLE_NAME when '1' then 'Mr'   when '2' then 'Mrs' when '3' then 'Ms' end Title
 	            FROM TK_DOC_HEADER_T a 
 	            left outer join  GLAS_DOC_INSURED_ITEMS_T i ON (a.ORG_ID = i.ORG_ID and a.BRANCH_ID = i.BRANCH_ID and a.product_code = i.product_code and
@@ -138,7 +138,7 @@ namespace FenleRex.WelneLix.Reports.BillingStatement
 
 
                 string DataTable2Query = @"SELECT Distinct 
-                map.display_order, " + MilaRo.NVL + @"(c.benefit_desc, '-') Benefits, SUM(LOADING_PERCENT) LOADING
+                map.display_order, " + DBSyntax.NVL + @"(c.benefit_desc, '-') Benefits, SUM(LOADING_PERCENT) LOADING
          		FROM TK_DOC_HEADER_T a 
                 inner join GLAS_DOC_BENEFIT_T Ben ON (a.ORG_ID = ben.ORG_ID and a.BRANCH_ID = ben.BRANCH_ID and a.product_code = ben.product_code and
                 a.sub_product_code = ben.sub_product_code and a.takaful_type = ben.takaful_type and a.document_type = ben.document_type and a.document_no = ben.document_no 
@@ -158,11 +158,11 @@ namespace FenleRex.WelneLix.Reports.BillingStatement
 
                 string DataTable3Query = @"SELECT 
 				ROW_NUMBER() OVER (ORDER BY ins.due_date ASC) AS SrNo,
-                count(" + MilaRo.NVL + @"(i.ITEM_STATUS,'N'))  NoofLives,
+                count(" + DBSyntax.NVL + @"(i.ITEM_STATUS,'N'))  NoofLives,
 			    to_char(ins.due_date, '" + DateFormats.DD_MON_YYYY_DASH + @"') DueDate, 
-				" + MilaRo.NVL + @"(to_number(ins.GROSS_CONTRIBUTION),0) Amount,
-				sum(" + MilaRo.NVL + @"(ins.GROSS_CONTRIBUTION,0)) Total
-                ,sum(" + MilaRo.NVL + @"(i.SUM_INSURED,0)) SUM_INSURED
+				" + DBSyntax.NVL + @"(to_number(ins.GROSS_CONTRIBUTION),0) Amount,
+				sum(" + DBSyntax.NVL + @"(ins.GROSS_CONTRIBUTION,0)) Total
+                ,sum(" + DBSyntax.NVL + @"(i.SUM_INSURED,0)) SUM_INSURED
 	            FROM TK_DOC_HEADER_T a 
 	            left outer join  GLAS_DOC_INSURED_ITEMS_T i ON (a.ORG_ID = i.ORG_ID and a.BRANCH_ID = i.BRANCH_ID and a.product_code = i.product_code and
             	a.sub_product_code = i.sub_product_code and a.takaful_type = i.takaful_type and a.document_type = i.document_type and a.record_type = i.record_type
@@ -172,7 +172,7 @@ namespace FenleRex.WelneLix.Reports.BillingStatement
             	ins.sub_product_code = a.sub_product_code and ins.takaful_type = a.takaful_type and ins.document_type = a.document_type and ins.record_type = a.record_type
             	and ins.document_no = a.document_no and ins.document_year = a.document_year and ins.issue_count = a.issue_count and ins.endorsement_no = a.endorsement_no and ins.application_id = a.application_id)
                 
-				WHERE a.ORG_ID='" + orgId + @"' and a.record_type='O'  and  " + MilaRo.NVL + @"(a.posting_tag,'N') = 'Y' and a.endorsement_no =0 AND a.MASTER_REF_NO ='" + MasterRef + @"' and " + MilaRo.NVL + @"(i.ITEM_STATUS,'N') ='N' and a.Document_type = 'P' and a.ISSUE_COUNT = '" + issueCnt + @"'
+				WHERE a.ORG_ID='" + orgId + @"' and a.record_type='O'  and  " + DBSyntax.NVL + @"(a.posting_tag,'N') = 'Y' and a.endorsement_no =0 AND a.MASTER_REF_NO ='" + MasterRef + @"' and " + DBSyntax.NVL + @"(i.ITEM_STATUS,'N') ='N' and a.Document_type = 'P' and a.ISSUE_COUNT = '" + issueCnt + @"'
 				and  ins.post_date between '" + DateFrom + @"' and '" + DateTo + @"'  
                 GROUP BY ins.due_date,ins.GROSS_CONTRIBUTION ";
 
@@ -180,8 +180,8 @@ namespace FenleRex.WelneLix.Reports.BillingStatement
 
                 rds.Add(ObtaRa.GetDataSet(dt3, "BillStatement3"));
 
-                string DataTable4Query = @"SELECT " + MilaRo.NVL + @"(sum (item_cnt) , 0) DelNoofLives, " + MilaRo.NVL + @"(SUM (SI), 0) SUM_INSURED, " + MilaRo.NVL + $@"(SUM (gc), 0) DelAmount
-                FROM (SELECT 0 gc, sum({MilaRo.NVL}(i.sum_insured,0)) SI, COUNT (i.item_no) item_cnt 
+                string DataTable4Query = @"SELECT " + DBSyntax.NVL + @"(sum (item_cnt) , 0) DelNoofLives, " + DBSyntax.NVL + @"(SUM (SI), 0) SUM_INSURED, " + DBSyntax.NVL + $@"(SUM (gc), 0) DelAmount
+                FROM (SELECT 0 gc, sum({DBSyntax.NVL}(i.sum_insured,0)) SI, COUNT (i.item_no) item_cnt 
                 FROM TK_DOC_HEADER_T a LEFT OUTER JOIN GLAS_DOC_INSURED_ITEMS_T i ON (a.ORG_ID = i.ORG_ID AND a.BRANCH_ID = i.BRANCH_ID AND a.product_code = i.product_code
                 AND a.sub_product_code = i.sub_product_code AND a.takaful_type = i.takaful_type AND a.document_type = i.document_type AND a.record_type = i.record_type
                 AND a.document_no = i.document_no AND a.document_year = i.document_year AND a.issue_count = i.issue_count AND a.endorsement_no = i.endorsement_no AND a.application_id = i.application_id)
@@ -194,7 +194,7 @@ namespace FenleRex.WelneLix.Reports.BillingStatement
                 AND i.document_no = ins.document_no AND i.document_year = ins.document_year AND i.issue_count = ins.issue_count AND i.endorsement_no = iNS.endorsement_no
                 AND i.application_id = ins.application_id AND ins.ITEM_BRANCH_ID = i.ITEM_BRANCH_ID AND ins.POST_DATE BETWEEN '" + DateFrom + @"' and '" + DateTo + $@"')
                 union 
-                SELECT sum({MilaRo.NVL}(i.gross_cont_after_disc,0)) gc, 0 SI, 0 item_cnt
+                SELECT sum({DBSyntax.NVL}(i.gross_cont_after_disc,0)) gc, 0 SI, 0 item_cnt
                 FROM TK_DOC_HEADER_T a LEFT OUTER JOIN GLAS_DOC_ITEM_BRANCH_INSTMT_T i ON (a.ORG_ID = i.ORG_ID AND a.BRANCH_ID = i.BRANCH_ID AND a.product_code = i.product_code
                 AND a.sub_product_code = i.sub_product_code AND a.takaful_type = i.takaful_type AND a.document_type = i.document_type AND a.record_type = i.record_type AND a.document_no = i.document_no
                 AND a.document_year = i.document_year AND a.issue_count = i.issue_count AND a.endorsement_no = i.endorsement_no AND a.application_id = i.application_id)
@@ -207,8 +207,8 @@ namespace FenleRex.WelneLix.Reports.BillingStatement
 
                 rds.Add(ObtaRa.GetDataSet(dt4, "BillStatement4"));
 
-                string DataTable5Query = @"SELECT " + MilaRo.NVL + @"(sum (item_cnt) , 0) AddNoofLives, " + MilaRo.NVL + @"(SUM (SI), 0) AddSumInsured, " + MilaRo.NVL + $@"(SUM (gc), 0) AddAmount
-                            FROM (SELECT 0 gc, sum({MilaRo.NVL}(i.sum_insured,0)) SI, COUNT (i.item_no) item_cnt
+                string DataTable5Query = @"SELECT " + DBSyntax.NVL + @"(sum (item_cnt) , 0) AddNoofLives, " + DBSyntax.NVL + @"(SUM (SI), 0) AddSumInsured, " + DBSyntax.NVL + $@"(SUM (gc), 0) AddAmount
+                            FROM (SELECT 0 gc, sum({DBSyntax.NVL}(i.sum_insured,0)) SI, COUNT (i.item_no) item_cnt
                             FROM TK_DOC_HEADER_T a LEFT OUTER JOIN GLAS_DOC_INSURED_ITEMS_T i ON (a.ORG_ID = i.ORG_ID AND a.BRANCH_ID = i.BRANCH_ID AND a.product_code = i.product_code
                             AND a.sub_product_code = i.sub_product_code AND a.takaful_type = i.takaful_type AND a.document_type = i.document_type AND a.record_type = i.record_type
                             AND a.document_no = i.document_no AND a.document_year = i.document_year AND a.issue_count = i.issue_count AND a.endorsement_no = i.endorsement_no AND a.application_id = i.application_id)
@@ -222,7 +222,7 @@ namespace FenleRex.WelneLix.Reports.BillingStatement
                             AND i.document_year = ins.document_year AND i.issue_count = ins.issue_count AND i.endorsement_no = iNS.endorsement_no AND i.application_id = ins.application_id
                             AND ins.ITEM_BRANCH_ID = i.ITEM_BRANCH_ID AND ins.POST_DATE BETWEEN '" + DateFrom + @"' and '" + DateTo + $@"')
                             union 
-                            SELECT sum({MilaRo.NVL}(i.gross_cont_after_disc,0)) gc, 0 SI, 0 item_cnt
+                            SELECT sum({DBSyntax.NVL}(i.gross_cont_after_disc,0)) gc, 0 SI, 0 item_cnt
                             FROM TK_DOC_HEADER_T a LEFT OUTER JOIN GLAS_DOC_ITEM_BRANCH_INSTMT_T i ON (a.ORG_ID = i.ORG_ID AND a.BRANCH_ID = i.BRANCH_ID
                             AND a.product_code = i.product_code AND a.sub_product_code = i.sub_product_code AND a.takaful_type = i.takaful_type
                             AND a.document_type = i.document_type AND a.record_type = i.record_type AND a.document_no = i.document_no
@@ -236,7 +236,7 @@ namespace FenleRex.WelneLix.Reports.BillingStatement
 
                 rds.Add(ObtaRa.GetDataSet(dt5, "BillStatement5"));
 
-                string DataTable6Query = @"SELECT " + MilaRo.NVL + @"(sum (item_cnt) , 0) UpdateNoofLives, " + MilaRo.NVL + @"(SUM (SI), 0) UpdateSumInsured, " + MilaRo.NVL + $@"(SUM (gc), 0) UpdateAmount
+                string DataTable6Query = @"SELECT " + DBSyntax.NVL + @"(sum (item_cnt) , 0) UpdateNoofLives, " + DBSyntax.NVL + @"(SUM (SI), 0) UpdateSumInsured, " + DBSyntax.NVL + $@"(SUM (gc), 0) UpdateAmount
                 FROM (SELECT 0 gc, sum(nvl(i.approved_uw_sa,0)) SI, COUNT (i.item_no) item_cnt 
                 FROM TK_DOC_HEADER_T a LEFT OUTER JOIN GLAS_DOC_INSURED_ITEMS_T i ON (a.ORG_ID = i.ORG_ID AND a.BRANCH_ID = i.BRANCH_ID AND a.product_code = i.product_code
                 AND a.sub_product_code = i.sub_product_code AND a.takaful_type = i.takaful_type AND a.document_type = i.document_type AND a.record_type = i.record_type
@@ -250,7 +250,7 @@ namespace FenleRex.WelneLix.Reports.BillingStatement
                 AND i.issue_count = ins.issue_count AND i.endorsement_no = iNS.endorsement_no AND i.application_id = ins.application_id AND ins.ITEM_BRANCH_ID = i.ITEM_BRANCH_ID                        
                 AND ins.POST_DATE BETWEEN '" + DateFrom + @"' and '" + DateTo + $@"')
                 union 
-                SELECT sum({MilaRo.NVL}(i.gross_cont_after_disc,0)) gc, 0 SI, 0 item_cnt
+                SELECT sum({DBSyntax.NVL}(i.gross_cont_after_disc,0)) gc, 0 SI, 0 item_cnt
                 FROM TK_DOC_HEADER_T a LEFT OUTER JOIN GLAS_DOC_ITEM_BRANCH_INSTMT_T i ON (a.ORG_ID = i.ORG_ID AND a.BRANCH_ID = i.BRANCH_ID AND a.product_code = i.product_code
                 AND a.sub_product_code = i.sub_product_code AND a.takaful_type = i.takaful_type AND a.document_type = i.document_type AND a.record_type = i.record_type AND a.document_no = i.document_no
                 AND a.document_year = i.document_year AND a.issue_count = i.issue_count AND a.endorsement_no = i.endorsement_no AND a.application_id = i.application_id)
@@ -263,7 +263,7 @@ namespace FenleRex.WelneLix.Reports.BillingStatement
 
                 rds.Add(ObtaRa.GetDataSet(dt6, "BillStatement6"));
 
-                string DataTable7Query = @"SELECT sum(item_no_cnt)  ChangeNoofLives, " + MilaRo.NVL + $@"(sum(ch_sum_insured),0) ChangeSumInsured, " + MilaRo.NVL + $@"(sum (gc), 0) ChangeAmount
+                string DataTable7Query = @"SELECT sum(item_no_cnt)  ChangeNoofLives, " + DBSyntax.NVL + $@"(sum(ch_sum_insured),0) ChangeSumInsured, " + DBSyntax.NVL + $@"(sum (gc), 0) ChangeAmount
                 FROM (SELECT I.ORG_ID, i.RECORD_type, I.BRANCH_ID, I.product_code, i.sub_product_code, i.takaful_type, i.document_type, i.document_no, i.document_year, i.issue_count, i.endorsement_no, i.application_id,
                 INS.item_BRANCH_ID, ins1.gross_cont_after_disc gc, sum(i.sum_insured) ch_sum_insured, COUNT(DISTINCT i.item_no ) * case i.RECORD_type when 'D' THEN -1 ELSE 1 END  item_no_cnt
                 FROM GLAS_DOC_INSURED_ITEMS_T i LEFT OUTER JOIN GLAS_DOC_INSURED_ITEMS_T ia ON (ia.ORG_ID = i.ORG_ID AND ia.BRANCH_ID = i.BRANCH_ID AND ia.product_code = i.product_code AND ia.sub_product_code = i.sub_product_code AND ia.takaful_type = i.takaful_type
@@ -287,9 +287,9 @@ namespace FenleRex.WelneLix.Reports.BillingStatement
                 rds.Add(ObtaRa.GetDataSet(dt7, "BillStatement7"));
 
                 string DataTable8Query = @"SELECT 
-				sum(" + MilaRo.NVL + @"(ins.RECEIVED_AMOUNT,0)) ContReceived,
+				sum(" + DBSyntax.NVL + @"(ins.RECEIVED_AMOUNT,0)) ContReceived,
 				0 total, 0 TotalContPayable, 0 PreviousBalance, 0 AddNoofLives, 0 Loading,
-				sum(" + MilaRo.NVL + @"(INS.SPECIAL_DISCOUNT,0)) Discount
+				sum(" + DBSyntax.NVL + @"(INS.SPECIAL_DISCOUNT,0)) Discount
 	            FROM TK_DOC_HEADER_T a
 				LEFT OUTER JOIN  GLAS_DOC_ITEM_BRANCH_INSTMT_T ins on (ins.ORG_ID = a.ORG_ID and ins.BRANCH_ID = a.BRANCH_ID and ins.product_code = a.product_code and
             	ins.sub_product_code = a.sub_product_code and ins.takaful_type = a.takaful_type and ins.document_type = a.document_type and ins.record_type = a.record_type

@@ -10,7 +10,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using static FenleRex.WelneLix.CalvoVio.ObtaRa;
 using static FenleRex.DordaTia.Utils.DB;
-using static FenleRex.DordaTia.Utils.MilaRo;
+using static FenleRex.DordaTia.Utils.DBSyntax;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Services.ILAS;
 using FenleRex.DordaTia.Models;

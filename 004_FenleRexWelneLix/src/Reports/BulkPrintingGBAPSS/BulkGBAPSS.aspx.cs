@@ -126,7 +126,7 @@ namespace FenleRex.WelneLix.Reports.BulkPrintingGBAPSS
                     // every later query to the latest posted version of the policy.
                     StringBuilder SQL2 = new StringBuilder("WITH Endorsement_TABLE AS (SELECT b.org_id,max(b.ENDORSEMENT_NO) AS End_No,b.record_type FROM IL_DOC_HEADER_T b "
                                                          + DB.GetWhereFromParamWithAlias(doc.GetWhereParamsWihoutEndorsement, "b")
-                                                         + " AND " + MilaRo.NVL + "(b.POSTING_TAG,'N') = 'Y'");
+                                                         + " AND " + DBSyntax.NVL + "(b.POSTING_TAG,'N') = 'Y'");
                     SQL2.Append(" GROUP BY b.org_id, b.record_type)");
                     // SUBSTR/INSTR take the text before the first '-', so "ABC123-01" gives
                     // "ABC123". When there is no '-', INSTR returns 0, the length becomes -1, and
@@ -144,19 +144,19 @@ namespace FenleRex.WelneLix.Reports.BulkPrintingGBAPSS
 
                     #region WHEN Query For BulkGBAPSS
                     StringBuilder SQL3 = new StringBuilder("WITH Endorsement_TABLE AS (SELECT b.org_id,max(b.ENDORSEMENT_NO) AS End_No,b.record_type FROM IL_DOC_HEADER_T b");
-                    SQL3.Append(" " + DB.GetWhereFromParamWithAlias(doc.GetWhereParamsWihoutEndorsement, "b") + " AND " + MilaRo.NVL + "(b.POSTING_TAG, 'N') = 'Y' GROUP BY b.org_id, b.record_type),Query1 AS (");
+                    SQL3.Append(" " + DB.GetWhereFromParamWithAlias(doc.GetWhereParamsWihoutEndorsement, "b") + " AND " + DBSyntax.NVL + "(b.POSTING_TAG, 'N') = 'Y' GROUP BY b.org_id, b.record_type),Query1 AS (");
                     SQL3.Append(" SELECT DISTINCT a.UNDWT_OTHER_EXCULUSIONS AS OTHER_EXCULUSIONS,x.EX_DESC,a.MASTER_REF_NO as DOC_REFERENCE_NO,SUBSTR(a.BASE_DOC_NO, 1, INSTR(a.BASE_DOC_NO, '-') - 1) AS BASE_DOC_NO,a.ANF_OPTION,a.age1 age,TO_CHAR(a.issue_date, 'dd-mm-yyyy' )AS issue_date,");
-                    SQL3.Append(" TO_CHAR(a.COMM_DATE, 'dd-mm-yyyy' ) AS COMM_DATE,pers_info.CNIC_NO ," + MilaRo.NVL + "(clnt.first_name, '') || ' ' || " + MilaRo.NVL + "(clnt.middle_name, '') || ' ' || " + MilaRo.NVL + "(clnt.last_name,'') AS Name,");
+                    SQL3.Append(" TO_CHAR(a.COMM_DATE, 'dd-mm-yyyy' ) AS COMM_DATE,pers_info.CNIC_NO ," + DBSyntax.NVL + "(clnt.first_name, '') || ' ' || " + DBSyntax.NVL + "(clnt.middle_name, '') || ' ' || " + DBSyntax.NVL + "(clnt.last_name,'') AS Name,");
                     SQL3.Append(" TO_CHAR(pers_info.DOB, 'dd-mm-yyyy' ) AS DOB,CASE WHEN pers_info.GENDER='M' THEN 'Male' WHEN pers_info.GENDER='F' THEN 'Female' ELSE '-' END AS GENDER,");
-                    SQL3.Append(" g.description AS PLAN,pers_info_payer.CNIC_NO as CNIC_NO_ ," + MilaRo.NVL + "(payr.first_name, '') || ' ' || " + MilaRo.NVL + "(payr.middle_name, '') || ' ' || " + MilaRo.NVL + "(payr.last_name,'') AS DataColumn4, ");
+                    SQL3.Append(" g.description AS PLAN,pers_info_payer.CNIC_NO as CNIC_NO_ ," + DBSyntax.NVL + "(payr.first_name, '') || ' ' || " + DBSyntax.NVL + "(payr.middle_name, '') || ' ' || " + DBSyntax.NVL + "(payr.last_name,'') AS DataColumn4, ");
                     SQL3.Append(" CASE WHEN ad.address_description IS NULL THEN ad.CURRENT_ADDRESS_DESC ELSE ad.address_description END Address, ci.city_name AS CITY, ci.CITY_CODE, con.country_desc AS COUNTRY,cont.mobile_phone MobileNo ,cont.OFFICE_PHONE,a.TOTAL_CONTRIBUTION_MODAL AS BASIC_CONTRIBUTION, ");
                     SQL3.Append(" CASE WHEN a.PAYMENT_MODE = 'A' THEN 'Annually' WHEN a.PAYMENT_MODE = 'H' THEN 'Half Yearly' WHEN a.PAYMENT_MODE = 'M' THEN 'Monthly' WHEN a.PAYMENT_MODE = 'Q' THEN 'Quaterly' ELSE '-' END AS PAYMENT_MODE, ");
                     // DueDate comes from the earliest installment due date as day-month.
                     // LastDueDate is the last installment date. TotalAmount is basic plus loading
                     // plus top-up, with nulls counted as 0. For example, 10000 + 500 + 2000 gives
                     // 12500.
-                    SQL3.Append(" MIN(TO_CHAR(INS.DUE_DATE,'DD-Mon')) AS DueDate, TO_CHAR(MAX(TRUNC(INS.DUE_DATE)), 'DD/MM/YYYY') AS LastDueDate,"+ MilaRo.NVL + "(a.TOTAL_CONTRIBUTION_MODAL, 0) + " + MilaRo.NVL + "(r.LOADING_CONTRIBUTION_MODAL, 0) GROSS_CONTRIBUTION,nvl(ITST.TOPUP_AMOUNT,0) AS TopUpContribution,"
-                        + MilaRo.NVL + "(a.TOTAL_CONTRIBUTION_MODAL, 0) + " + MilaRo.NVL + "(r.LOADING_CONTRIBUTION_MODAL, 0) + nvl(ITST.TOPUP_AMOUNT,0) as TotalAmount ");
+                    SQL3.Append(" MIN(TO_CHAR(INS.DUE_DATE,'DD-Mon')) AS DueDate, TO_CHAR(MAX(TRUNC(INS.DUE_DATE)), 'DD/MM/YYYY') AS LastDueDate,"+ DBSyntax.NVL + "(a.TOTAL_CONTRIBUTION_MODAL, 0) + " + DBSyntax.NVL + "(r.LOADING_CONTRIBUTION_MODAL, 0) GROSS_CONTRIBUTION,nvl(ITST.TOPUP_AMOUNT,0) AS TopUpContribution,"
+                        + DBSyntax.NVL + "(a.TOTAL_CONTRIBUTION_MODAL, 0) + " + DBSyntax.NVL + "(r.LOADING_CONTRIBUTION_MODAL, 0) + nvl(ITST.TOPUP_AMOUNT,0) as TotalAmount ");
                     SQL3.Append(" FROM IL_DOC_HEADER_T a INNER JOIN Endorsement_TABLE ET ON (ET.ORG_ID = a.ORG_ID AND ET.RECORD_TYPE = a.RECORD_TYPE AND ET.End_No = a.ENDORSEMENT_NO)");
                     // Client and payer codes are placed into the SQL as literals. EscapeSql
                     // doubles any single quote so the literal stays closed.
@@ -175,7 +175,7 @@ namespace FenleRex.WelneLix.Reports.BulkPrintingGBAPSS
                     SQL3.Append(" LEFT OUTER JOIN IL_TOPUP_SUSPENSE_T ITST ON (" + DocHeaderUtilityILAS.GetRelationWhere("ITST", "a") + ")");
                     SQL3.Append(" LEFT JOIN IL_DOC_INSTALLMENTS_ALLOC_T INS ON (INS.ORG_ID = a.ORG_ID AND INS.BRANCH_ID = a.BRANCH_ID AND INS.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE AND INS.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE AND INS.TAKAFUL_TYPE = a.TAKAFUL_TYPE AND INS.DOCUMENT_TYPE = a.DOCUMENT_TYPE AND INS.DOCUMENT_NO = a.DOCUMENT_NO AND INS.RECORD_TYPE = a.RECORD_TYPE AND INS.DOCUMENT_YEAR = a.DOCUMENT_YEAR AND INS.ISSUE_COUNT = a.ISSUE_COUNT AND INS.ENDORSEMENT_NO = a.ENDORSEMENT_NO AND INS.APPLICATION_ID = a.APPLICATION_ID)");
                     SQL3.Append(" LEFT OUTER JOIN IL_DOC_CONTACT_T cont ON (cont.ORG_ID = a.ORG_ID AND cont.BRANCH_ID = a.BRANCH_ID AND cont.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE AND cont.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE AND cont.TAKAFUL_TYPE = a.TAKAFUL_TYPE AND cont.DOCUMENT_TYPE = a.DOCUMENT_TYPE AND cont.DOCUMENT_NO = a.DOCUMENT_NO AND cont.RECORD_TYPE = a.RECORD_TYPE AND cont.DOCUMENT_YEAR = a.DOCUMENT_YEAR AND cont.ISSUE_COUNT = a.ISSUE_COUNT AND cont.ENDORSEMENT_NO = a.ENDORSEMENT_NO AND cont.APPLICATION_ID = a.APPLICATION_ID AND cont.ENTRY_TYPE = CASE WHEN NVL(a.PAYER_SAME_TAG, 'Y') = 'Y' THEN 'CL' ELSE 'PY' END)");
-                    SQL3.Append(" " + DB.GetWhereFromParamWithAlias(doc.GetWhereParamsWihoutEndorsement, "a") + " AND a.ENDORSEMENT_NO = ET.End_No AND " + MilaRo.NVL + "(a.POSTING_TAG,'N') = 'Y' ");
+                    SQL3.Append(" " + DB.GetWhereFromParamWithAlias(doc.GetWhereParamsWihoutEndorsement, "a") + " AND a.ENDORSEMENT_NO = ET.End_No AND " + DBSyntax.NVL + "(a.POSTING_TAG,'N') = 'Y' ");
                     // The grouping collapses the installment join to one row per distinct
                     // combination of the other selected columns. Every non-aggregated column added
                     // to the SELECT has to be added here too.
@@ -337,21 +337,21 @@ namespace FenleRex.WelneLix.Reports.BulkPrintingGBAPSS
             {
                 StringBuilder SQL = new StringBuilder("WITH Endorsement_TABLE AS (SELECT b.org_id,max(b.ENDORSEMENT_NO) AS End_No,b.record_type FROM IL_DOC_HEADER_T b "
                                 + DB.GetWhereFromParamWithAlias(currentDoc.GetWhereParamsWihoutEndorsement, "b")
-                                + " AND " + MilaRo.NVL + "(b.POSTING_TAG,'N') = 'Y'");
+                                + " AND " + DBSyntax.NVL + "(b.POSTING_TAG,'N') = 'Y'");
                 // PLAN_RIDER shows the plan description on the basic-benefit row (mapping type
                 // 'B') and the benefit description on rider rows.
-                SQL.Append(" GROUP BY b.org_id, b.record_type) SELECT " + MilaRo.NVL + "(sp.description, '-') PLAN,CASE WHEN SPBM.MAPPING_TYPE = 'B' THEN " + MilaRo.NVL
+                SQL.Append(" GROUP BY b.org_id, b.record_type) SELECT " + DBSyntax.NVL + "(sp.description, '-') PLAN,CASE WHEN SPBM.MAPPING_TYPE = 'B' THEN " + DBSyntax.NVL
                  + "(sp.description, '-') ELSE c.BENEFIT_DESC END PLAN_RIDER,");
                 // The face value depends on the benefit's calculation type. Type 2 shows the
                 // monthly amount, type 3 shows 0, and any other type shows the sum assured.
-                SQL.Append(" CASE WHEN " + MilaRo.NVL + "(C.CALCULATION_TYPE_IL, 0) = 2 THEN " + MilaRo.NVL + "(r.MONTHLY_AMOUNT, 0) WHEN " + MilaRo.NVL + "(C.CALCULATION_TYPE_IL, 0) = 3 THEN 0 ");
-                SQL.Append(" ELSE " + MilaRo.NVL + "(R.SUM_ASSURED,0) END FACE_VALUE," + MilaRo.NVL + "(r.CONTRIBUTION_MODAL, 0)  BASIC_CONTRIBUTION,");
-                SQL.Append(" " + MilaRo.NVL + "(r.LOADING_CONTRIBUTION_MODAL, 0) ADDITIONAL_CONTRIBUTION," + MilaRo.NVL + "(r.CONTRIBUTION_MODAL, 0) + " + MilaRo.NVL + "(r.LOADING_CONTRIBUTION_MODAL, 0) GROSS_CONTRIBUTION,");
+                SQL.Append(" CASE WHEN " + DBSyntax.NVL + "(C.CALCULATION_TYPE_IL, 0) = 2 THEN " + DBSyntax.NVL + "(r.MONTHLY_AMOUNT, 0) WHEN " + DBSyntax.NVL + "(C.CALCULATION_TYPE_IL, 0) = 3 THEN 0 ");
+                SQL.Append(" ELSE " + DBSyntax.NVL + "(R.SUM_ASSURED,0) END FACE_VALUE," + DBSyntax.NVL + "(r.CONTRIBUTION_MODAL, 0)  BASIC_CONTRIBUTION,");
+                SQL.Append(" " + DBSyntax.NVL + "(r.LOADING_CONTRIBUTION_MODAL, 0) ADDITIONAL_CONTRIBUTION," + DBSyntax.NVL + "(r.CONTRIBUTION_MODAL, 0) + " + DBSyntax.NVL + "(r.LOADING_CONTRIBUTION_MODAL, 0) GROSS_CONTRIBUTION,");
                 // EXP is the commencement date plus the rider term in years. MMD is the
                 // commencement date plus the policy term in years, minus one day. For example, a
                 // policy starting 01-01-2020 with a 10-year term has an MMD of 31-12-2029.
                 SQL.Append(" r.RIDER_TERM,ITST.TOPUP_AMOUNT AS TopUpContribution,TO_CHAR (a.COMM_DATE,'dd-mm-yyyy') AS COMM_DATE,TO_CHAR (ADD_MONTHS (a.comm_date,r.RIDER_TERM * 12),'dd-mm-yyyy') AS EXP,TO_CHAR(ADD_MONTHS(a.comm_date,a.POLICY_TERM *12) -1, 'dd-mm-yyyy' ) AS MMD,d.CONTRIBUTION_INDEX,d.SUM_COVERED_INDEX,a.POLICY_TERM,B.STATUS_DESC UNDWT_STATUS,");
-                SQL.Append(" X.DECISION_DESC TERMS_OF_ACCEPTANCE,r.PAYMENT_TERM," + MilaRo.NVL + "(C.CALCULATION_TYPE_IL, 0) CALCULATION_TYPE," + MilaRo.NVL + "(r.MONTHLY_AMOUNT, 0) MONTHLY_AMOUNT,");
+                SQL.Append(" X.DECISION_DESC TERMS_OF_ACCEPTANCE,r.PAYMENT_TERM," + DBSyntax.NVL + "(C.CALCULATION_TYPE_IL, 0) CALCULATION_TYPE," + DBSyntax.NVL + "(r.MONTHLY_AMOUNT, 0) MONTHLY_AMOUNT,");
                 SQL.Append(" CASE WHEN a.PAYMENT_MODE = 'A' THEN 'Annually' WHEN a.PAYMENT_MODE = 'H' THEN 'Half Yearly' WHEN a.PAYMENT_MODE = 'M' THEN 'Monthly' WHEN a.PAYMENT_MODE = 'Q' THEN 'Quaterly' ELSE '-' END AS PAYMENT_MODE,");
                 // Loadings for each rider are listed as one string in a fixed order: rating class
                 // first, then residence ('RE'), then occupation ('OE'), then any other type
@@ -366,11 +366,11 @@ namespace FenleRex.WelneLix.Reports.BulkPrintingGBAPSS
                 SQL.Append(" ON (b.ORG_ID = a.ORG_ID AND b.STATUS_CODE = a.undwt_status) LEFT OUTER JOIN IL_DECISION_SETUP_T X ON (X.ORG_ID = a.ORG_ID AND X.DECISION_CODE = r.DECISION_CODE  ) LEFT OUTER JOIN GLAS_SUB_PROD_BENEFIT_MAP_T SPBM ON");
                 SQL.Append(" (r.ORG_ID = SPBM.ORG_ID AND r.MAIN_PRODUCT_CODE = SPBM.MAIN_PRODUCT_CODE AND r.SUB_PRODUCT_CODE = SPBM.SUB_PRODUCT_CODE AND r.BENEFIT_CODE = SPBM.BENEFIT_CODE)");
                 SQL.Append(" LEFT OUTER JOIN IL_TOPUP_SUSPENSE_T ITST ON (ITST.ORG_ID = a.ORG_ID AND ITST.BRANCH_ID = a.BRANCH_ID AND ITST.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE AND ITST.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE AND ITST.TAKAFUL_TYPE = a.TAKAFUL_TYPE AND ITST.DOCUMENT_TYPE = a.DOCUMENT_TYPE AND ITST.RECORD_TYPE = a.RECORD_TYPE AND ITST.DOCUMENT_YEAR = a.DOCUMENT_YEAR AND ITST.ISSUE_COUNT = a.ISSUE_COUNT AND ITST.ENDORSEMENT_NO = a.ENDORSEMENT_NO AND ITST.APPLICATION_ID = a.APPLICATION_ID AND ITST.DOCUMENT_NO = a.DOCUMENT_NO )");
-                SQL.Append(" " + DB.GetWhereFromParamWithAlias(currentDoc.GetWhereParamsWihoutEndorsement, "a") + " AND a.DOCUMENT_TYPE = 'P' AND " + MilaRo.NVL + " (a.POSTING_TAG,'N') = 'Y' ");
+                SQL.Append(" " + DB.GetWhereFromParamWithAlias(currentDoc.GetWhereParamsWihoutEndorsement, "a") + " AND a.DOCUMENT_TYPE = 'P' AND " + DBSyntax.NVL + " (a.POSTING_TAG,'N') = 'Y' ");
                 // Only riders with a standard or sub-standard decision, or no decision (null or
                 // 0), are listed, so riders with any other decision code are left off the
                 // schedule.
-                SQL.Append(" AND a.ENDORSEMENT_NO = ET.End_No and ((r.DECISION_CODE in (" + ProjectGlobalValues.UNDWT_DECISION_STANDARD.ToString() + "," + ProjectGlobalValues.UNDWT_DECISION_SUB_STANDARD.ToString() + ")) or (" + MilaRo.NVL + "(r.DECISION_CODE,0)=0)) ORDER BY SPBM.DISPLAY_ORDER");
+                SQL.Append(" AND a.ENDORSEMENT_NO = ET.End_No and ((r.DECISION_CODE in (" + ProjectGlobalValues.UNDWT_DECISION_STANDARD.ToString() + "," + ProjectGlobalValues.UNDWT_DECISION_SUB_STANDARD.ToString() + ")) or (" + DBSyntax.NVL + "(r.DECISION_CODE,0)=0)) ORDER BY SPBM.DISPLAY_ORDER");
 
                 DataTable dt = DB.ExecuteQuery(SQL.ToString(), currentDoc.GetWhereParamsWihoutEndorsement);
                 dt.AcceptChanges();
@@ -392,7 +392,7 @@ namespace FenleRex.WelneLix.Reports.BulkPrintingGBAPSS
             {
                 StringBuilder SQL = new StringBuilder("WITH Endorsement_TABLE AS (SELECT b.org_id,max(b.ENDORSEMENT_NO) AS End_No,b.record_type FROM IL_DOC_HEADER_T b "
                         + DB.GetWhereFromParamWithAlias(currentDoc.GetWhereParamsWihoutEndorsement, "b")
-                        + " AND " + MilaRo.NVL + "(b.POSTING_TAG,'N') = 'Y'");
+                        + " AND " + DBSyntax.NVL + "(b.POSTING_TAG,'N') = 'Y'");
                 // Guardian name, CNIC and relation are filled only when IS_GUARDIAN is 'Y', so
                 // non-guardian rows show nulls even if those columns hold data.
                 SQL.Append(" GROUP BY b.org_id, b.record_type) SELECT a.ANF_OPTION,b.IS_GUARDIAN,a.CONVERTED_POLICY_NO,a.DOC_REFERENCE_NO,a.DOCUMENT_NO,nob4.DESCRIPTION GUARDIAN_RELATION_CODE,case when b.IS_GUARDIAN = 'Y' then b.GUARDIAN_CNIC_NO else null end as GUARDIAN_CNIC_NO,b.PERCENTAGE,b.AGE,b.BENEFICIARY_NAME,case when b.IS_GUARDIAN = 'Y' then nob3.DESCRIPTION else null end as GUARDIAN_RELATION,b.CNIC_NO AS CNIC_NO_,case when b.IS_GUARDIAN = 'Y' then b.GUARDIAN_NAME else null end as GUARDIAN_NAME FROM IL_DOC_HEADER_T a");
@@ -406,7 +406,7 @@ namespace FenleRex.WelneLix.Reports.BulkPrintingGBAPSS
                 SQL.Append(" and e.SETUP_NAME='RELATION'  and e.APPLICATION_ID ='" + ProjectGlobalValues.GlobalParameterAppId.ToString() + "' and e.Org_id='" + EscapeSql(currentDoc.OrgId.ToString()) + "')  nob3 ON (nob3.ORG_ID = b.org_id  AND nob3.ABBREVIATION = b.GUARDIAN_RELATION_CODE)");
                 SQL.Append(" LEFT OUTER JOIN  (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID");
                 SQL.Append(" and e.SETUP_NAME='RELATION'  and e.APPLICATION_ID ='" + ProjectGlobalValues.GlobalParameterAppId.ToString() + "' and e.Org_id='" + EscapeSql(currentDoc.OrgId.ToString()) + "')  nob4 ON (nob4.ORG_ID = b.org_id  AND nob4.ABBREVIATION = b.RELATION_CODE)");
-                SQL.Append(" " + DB.GetWhereFromParamWithAlias(currentDoc.GetWhereParamsWihoutEndorsement, "a") + " AND a.ENDORSEMENT_NO = ET.End_No AND a.DOCUMENT_TYPE = 'P' AND " + MilaRo.NVL + "(a.POSTING_TAG,'N') = 'Y' ");
+                SQL.Append(" " + DB.GetWhereFromParamWithAlias(currentDoc.GetWhereParamsWihoutEndorsement, "a") + " AND a.ENDORSEMENT_NO = ET.End_No AND a.DOCUMENT_TYPE = 'P' AND " + DBSyntax.NVL + "(a.POSTING_TAG,'N') = 'Y' ");
 
                 DataTable dt = DB.ExecuteQuery(SQL.ToString(), currentDoc.GetWhereParamsWihoutEndorsement);
                 return dt;
@@ -449,7 +449,7 @@ namespace FenleRex.WelneLix.Reports.BulkPrintingGBAPSS
                 SQL2.Append(" ON (b.org_id = a.ORG_ID AND b.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE AND b.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE and a.fund_code=b.fund_code  " + Logger.GetWhereCondWithAlias("a").Replace("where", "and") + ")");
                 // Funds with no share, or a zero share, in the illustration are dropped. Only
                 // funds that actually receive an allocation are printed.
-                SQL2.Append(" LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = b.ORG_ID AND f.FUND_CODE = b.FUND_CODE) where " + MilaRo.NVL + "(a.FUND_SHARE,0) <> 0 and  b.ORG_ID ='" + EscapeSql(currentDoc.OrgId.ToString()) + "' AND b.SUB_PRODUCT_CODE = '" + currentDoc.SubProductCode.ToString() + "'");
+                SQL2.Append(" LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = b.ORG_ID AND f.FUND_CODE = b.FUND_CODE) where " + DBSyntax.NVL + "(a.FUND_SHARE,0) <> 0 and  b.ORG_ID ='" + EscapeSql(currentDoc.OrgId.ToString()) + "' AND b.SUB_PRODUCT_CODE = '" + currentDoc.SubProductCode.ToString() + "'");
                 SQL2.Append(" AND b.MAIN_PRODUCT_CODE = '" + currentDoc.MainProductCode.ToString() + "'");
                 DataTable dt = DB.ExecuteQuery(SQL2.ToString());
 
@@ -522,13 +522,13 @@ namespace FenleRex.WelneLix.Reports.BulkPrintingGBAPSS
             try
             {
                 StringBuilder SQL = new StringBuilder("");
-                SQL.Append(" WITH Endorsement_TABLE AS (SELECT b.org_id,max(b.ENDORSEMENT_NO) AS End_No,b.record_type FROM IL_DOC_HEADER_T b  " + DB.GetWhereFromParamWithAlias(currentDoc.GetWhereParamsWihoutEndorsement, "b ") + " AND  " + MilaRo.NVL + "(b.POSTING_TAG,'N') = 'Y' GROUP BY b.org_id, b.record_type)");
+                SQL.Append(" WITH Endorsement_TABLE AS (SELECT b.org_id,max(b.ENDORSEMENT_NO) AS End_No,b.record_type FROM IL_DOC_HEADER_T b  " + DB.GetWhereFromParamWithAlias(currentDoc.GetWhereParamsWihoutEndorsement, "b ") + " AND  " + DBSyntax.NVL + "(b.POSTING_TAG,'N') = 'Y' GROUP BY b.org_id, b.record_type)");
                 // Loading types other than RT, CTRY, OC and AL get a null LOADING_DESC.
                 SQL.Append(" SELECT load.*, CASE  WHEN load.LOADING_TYPE = 'RT' THEN 'Extra Mortality'  WHEN load.LOADING_TYPE = 'CTRY' THEN 'Residential Class'  WHEN load.LOADING_TYPE = 'OC' THEN 'Occupational Class'  WHEN load.LOADING_TYPE = 'AL' THEN 'Additional Loading' END AS LOADING_DESC, load.LOADING_TYPE, load.LOADING_CONTRIBUTION");
                 SQL.Append(" FROM IL_DOC_HEADER_T a");
                 SQL.Append(" LEFT OUTER JOIN TK_ILL_DOC_LOADING load ON (load.ORG_ID = a.ORG_ID AND load.BRANCH_ID = a.BRANCH_ID AND load.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE AND load.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE AND load.TAKAFUL_TYPE = a.TAKAFUL_TYPE AND load.DOCUMENT_TYPE = a.DOCUMENT_TYPE AND load.RECORD_TYPE = a.RECORD_TYPE AND load.DOCUMENT_YEAR = a.DOCUMENT_YEAR AND load.ISSUE_COUNT = a.ISSUE_COUNT AND load.ENDORSEMENT_NO = a.ENDORSEMENT_NO AND load.APPLICATION_ID = a.APPLICATION_ID AND load.DOCUMENT_NO = a.DOCUMENT_NO )");
                 SQL.Append(" INNER JOIN Endorsement_TABLE ET ON (ET.ORG_ID = a.ORG_ID  AND ET.RECORD_TYPE = a.RECORD_TYPE  AND ET.End_No = a.ENDORSEMENT_NO)");
-                SQL.Append(" " + DB.GetWhereFromParamWithAlias(currentDoc.GetWhereParamsWihoutEndorsement, "a") + " AND a.DOCUMENT_TYPE = 'P' AND " + MilaRo.NVL + " (a.POSTING_TAG,'N') = 'Y' ");
+                SQL.Append(" " + DB.GetWhereFromParamWithAlias(currentDoc.GetWhereParamsWihoutEndorsement, "a") + " AND a.DOCUMENT_TYPE = 'P' AND " + DBSyntax.NVL + " (a.POSTING_TAG,'N') = 'Y' ");
                 DataTable dt = DB.ExecuteQuery(SQL.ToString(), currentDoc.GetWhereParamsWihoutEndorsement);
                 dt.AcceptChanges();
                 return dt;

@@ -215,10 +215,10 @@ FROM
 	LEFT OUTER JOIN IL_DOC_CLIENT_T DC ON (" + DocHeaderUtilityILAS.GetRelationWhere("DC", "a") + @" AND a.RECORD_TYPE = 'O')
 	LEFT OUTER JOIN IL_DOC_ADDRESS_T AD ON (" + DocHeaderUtilityILAS.GetRelationWhere("AD", "a") + @"
 			AND a.RECORD_TYPE = 'O'
-			AND AD.ENTRY_TYPE = CASE WHEN " + MilaRo.NVL + @"(a.PAYER_SAME_TAG, 'Y') = 'Y' THEN 'CL' ELSE 'PY' END AND AD.CORRESPONDENCE_TAG = 'Y')
+			AND AD.ENTRY_TYPE = CASE WHEN " + DBSyntax.NVL + @"(a.PAYER_SAME_TAG, 'Y') = 'Y' THEN 'CL' ELSE 'PY' END AND AD.CORRESPONDENCE_TAG = 'Y')
 	LEFT OUTER JOIN IL_DOC_CONTACT_T cn ON (" + DocHeaderUtilityILAS.GetRelationWhere("cn", "a") + @"
 			AND a.RECORD_TYPE = 'O'
-			AND cn.ENTRY_TYPE = CASE WHEN " + MilaRo.NVL + @"(a.PAYER_SAME_TAG, 'Y') = 'Y' THEN 'CL' ELSE 'PY' END)
+			AND cn.ENTRY_TYPE = CASE WHEN " + DBSyntax.NVL + @"(a.PAYER_SAME_TAG, 'Y') = 'Y' THEN 'CL' ELSE 'PY' END)
 	LEFT OUTER JOIN COUNTRY_CITY_T ccode ON (ccode.COUNTRY_CODE = ad.COUNTRY_CODE
 			AND ccode.STATE_CODE = ad.STATE_CODE AND ccode.CITY_CODE = ad.CITY_CODE )
 	LEFT OUTER JOIN (
@@ -245,7 +245,7 @@ FROM
 	LEFT OUTER JOIN GL_BANK_SETUP_T GBS ON GBS.ORG_ID = hdr.ORG_ID AND TO_CHAR(GBS.BANK_CODE) = hdr.DRAWN_ON_BANK
 	WHERE
 	CL.CLIENT_TYPE = 'ID'
-	 AND prd.ORG_ID = '" + OrgId.ToString() + "' AND HDR.BRANCH_ID = '" + BranchId.ToString() + "' AND HDR.APPLICATION_ID = '" + ApplicationId.ToString() + "' AND HDR.PR_REF_NO IN (" + encArray + @")  AND DC.ENTRY_TYPE = CASE WHEN " + MilaRo.NVL + "(a.PAYER_SAME_TAG, 'Y') = 'Y' THEN 'CL' ELSE 'PY' END)";
+	 AND prd.ORG_ID = '" + OrgId.ToString() + "' AND HDR.BRANCH_ID = '" + BranchId.ToString() + "' AND HDR.APPLICATION_ID = '" + ApplicationId.ToString() + "' AND HDR.PR_REF_NO IN (" + encArray + @")  AND DC.ENTRY_TYPE = CASE WHEN " + DBSyntax.NVL + "(a.PAYER_SAME_TAG, 'Y') = 'Y' THEN 'CL' ELSE 'PY' END)";
 
 								string query1 = @"SELECT
 										DISTINCT sbs.DESCRIPTION SUB_PRODUCT,
@@ -283,7 +283,7 @@ FROM
 										R.BRANCH_ID,
 										R.INSTRUMENT_AMOUNT,
 										hdr.RECEIPT_NO,
-										" + MilaRo.NVL + @"(R.STATUS,
+										" + DBSyntax.NVL + @"(R.STATUS,
 										'Pending') STATUS,
 										a.MASTER_REF_NO,
 										hdr.RECEIVED_AMOUNT
@@ -582,10 +582,10 @@ FROM
 	LEFT OUTER JOIN IL_DOC_CLIENT_T DC ON (" + DocHeaderUtilityILAS.GetRelationWhere("DC", "a") + @" AND a.RECORD_TYPE = 'O')
 	LEFT OUTER JOIN IL_DOC_ADDRESS_T AD ON (" + DocHeaderUtilityILAS.GetRelationWhere("AD", "a") + @"
 			AND a.RECORD_TYPE = 'O'
-			AND AD.ENTRY_TYPE = CASE WHEN " + MilaRo.NVL + @"(a.PAYER_SAME_TAG, 'Y') = 'Y' THEN 'CL' ELSE 'PY' END AND AD.CORRESPONDENCE_TAG = 'Y')
+			AND AD.ENTRY_TYPE = CASE WHEN " + DBSyntax.NVL + @"(a.PAYER_SAME_TAG, 'Y') = 'Y' THEN 'CL' ELSE 'PY' END AND AD.CORRESPONDENCE_TAG = 'Y')
 	LEFT OUTER JOIN IL_DOC_CONTACT_T cn ON (" + DocHeaderUtilityILAS.GetRelationWhere("cn", "a") + @"
 			AND a.RECORD_TYPE = 'O'
-			AND cn.ENTRY_TYPE = CASE WHEN " + MilaRo.NVL + @"(a.PAYER_SAME_TAG, 'Y') = 'Y' THEN 'CL' ELSE 'PY' END)
+			AND cn.ENTRY_TYPE = CASE WHEN " + DBSyntax.NVL + @"(a.PAYER_SAME_TAG, 'Y') = 'Y' THEN 'CL' ELSE 'PY' END)
 	LEFT OUTER JOIN COUNTRY_CITY_T ccode ON (ccode.COUNTRY_CODE = ad.COUNTRY_CODE
 			AND ccode.STATE_CODE = ad.STATE_CODE AND ccode.CITY_CODE = ad.CITY_CODE )
 	LEFT OUTER JOIN (
@@ -612,7 +612,7 @@ FROM
 	LEFT OUTER JOIN GL_BANK_SETUP_T GBS ON GBS.ORG_ID = hdr.ORG_ID AND TO_CHAR(GBS.BANK_CODE) = hdr.DRAWN_ON_BANK
 	WHERE
 	CL.CLIENT_TYPE = 'ID'
-	 AND prd.ORG_ID = '" + OrgId.ToString() + "' AND HDR.BRANCH_ID = '" + BranchId.ToString() + "' AND HDR.APPLICATION_ID = '" + ApplicationId.ToString() + "' AND HDR.PR_REF_NO = '" + SqlEscape(PR_REF_NO) + "'AND DC.ENTRY_TYPE = CASE WHEN " + MilaRo.NVL + "(a.PAYER_SAME_TAG, 'Y') = 'Y' THEN 'CL' ELSE 'PY' END)";
+	 AND prd.ORG_ID = '" + OrgId.ToString() + "' AND HDR.BRANCH_ID = '" + BranchId.ToString() + "' AND HDR.APPLICATION_ID = '" + ApplicationId.ToString() + "' AND HDR.PR_REF_NO = '" + SqlEscape(PR_REF_NO) + "'AND DC.ENTRY_TYPE = CASE WHEN " + DBSyntax.NVL + "(a.PAYER_SAME_TAG, 'Y') = 'Y' THEN 'CL' ELSE 'PY' END)";
 
                 DataTable dt = DB.ExecuteQuery(query);
                 dt.AcceptChanges();

@@ -238,7 +238,7 @@ namespace FenleRex.WelneLix.Reports.CheckList
 	            " + DB.GetWhereFromParamWithAlias(documentHeaderModelILAS.GetWhereParams, "a")
                     + @" and c.BENEFIT_CODE <> 4 and ((r.DECISION_CODE in (" +
                         ProjectGlobalValues.UNDWT_DECISION_STANDARD.ToString() + "," +
-                        ProjectGlobalValues.UNDWT_DECISION_SUB_STANDARD.ToString() + ")) or (" + MilaRo.NVL + "(r.DECISION_CODE,0)=0)) ";
+                        ProjectGlobalValues.UNDWT_DECISION_SUB_STANDARD.ToString() + ")) or (" + DBSyntax.NVL + "(r.DECISION_CODE,0)=0)) ";
 
                 DataTable CAS = DB.ExecuteQuery(CASSES, documentHeaderModelILAS.GetWhereParams);
                 _dataSetsList.Add(FenleRex.WelneLix.CalvoVio.ObtaRa.GetDataSet(CAS, "TakafulBenefits"));
@@ -263,7 +263,7 @@ namespace FenleRex.WelneLix.Reports.CheckList
                 pro.DAILY_DUTIES,
                 sp.DESCRIPTION BasicPlan,
                 a.sum_covered BasicSumCovered,
-                " + MilaRo.NVL + @"(r.CONTRIBUTION_MODAL, 0) + " + MilaRo.NVL + @"(r.LOADING_CONTRIBUTION_MODAL, 0)  contribution,
+                " + DBSyntax.NVL + @"(r.CONTRIBUTION_MODAL, 0) + " + DBSyntax.NVL + @"(r.LOADING_CONTRIBUTION_MODAL, 0)  contribution,
                 CASE WHEN a.payment_mode = 'M' THEN 'Monthly' WHEN a.payment_mode = 'H' THEN 'Half Yearly' WHEN a.payment_mode = 'A' THEN 'Annually' WHEN a.payment_mode = 'Q' THEN 'Quarterly' ELSE '-' END PAYMENT_MODE,
                 listagg(ben.BENEFICIARY_NAME,',') within group(order by ben.BENEFICIARY_NAME) as BENEFICIARY_NAME
                 FROM IL_DOC_HEADER_T A
@@ -276,7 +276,7 @@ namespace FenleRex.WelneLix.Reports.CheckList
                 LEFT JOIN TK_ILL_DOC_RIDERS r ON (a.ORG_ID=r.ORG_ID and a.MAIN_PRODUCT_CODE=r.MAIN_PRODUCT_CODE and a.SUB_PRODUCT_CODE=r.SUB_PRODUCT_CODE and a.TAKAFUL_TYPE=r.TAKAFUL_TYPE and a.DOCUMENT_TYPE=r.DOCUMENT_TYPE and a.RECORD_TYPE=r.RECORD_TYPE and a.DOCUMENT_YEAR=r.DOCUMENT_YEAR and a.ISSUE_COUNT=r.ISSUE_COUNT and a.ENDORSEMENT_NO=r.ENDORSEMENT_NO and a.APPLICATION_ID=r.APPLICATION_ID and a.DOCUMENT_NO=r.DOCUMENT_NO)
                 LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID and e.SETUP_NAME='CONTRIBUTION TYPE IL'  and e.APPLICATION_ID ='" + ProjectGlobalValues.ILASAppId.ToString() + "' and e.Org_id='" + documentHeaderModelILAS.OrgId.ToString() + @"') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID ='" + ProjectGlobalValues.ILASAppId.ToString() + @"' AND nob3.ABBREVIATION = a.CONTRIBUTION_TYPE)
                  " + DB.GetWhereFromParamWithAlias(documentHeaderModelILAS.GetWhereParams, "a") +
-                 @" group by TO_CHAR(a.LAST_UPDATE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + @"'), a.PROPOSAL_APPROVED_BY, CASE WHEN a.RISK_PROFILE = 'H' THEN 'High' WHEN a.RISK_PROFILE = 'MH' THEN 'Medium High' WHEN a.RISK_PROFILE = 'S' THEN 'Standard' WHEN a.RISK_PROFILE = 'ML' THEN 'Medium Low' WHEN a.RISK_PROFILE = 'L' THEN 'Low' ELSE '-' END, nob3.description, TO_CHAR(c.CNIC_EXPIRY_DATE,'" + DateFormats.DD_MON_YYYY_DASH + @"'), TO_CHAR(c.CNIC_ISSUE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + @"'), c.CNIC_NO, a.DOC_REFERENCE_NO, c.FIRST_NAME || ' ' || c.middle_name || ' ' || c.LAST_NAME, c.MOTHER_NAME, c.FATHER_NAME, a.age1, e.occupation_desc, pro.DAILY_DUTIES, sp.DESCRIPTION, a.sum_covered, a.basic_contribution, CASE WHEN a.payment_mode = 'M' THEN 'Monthly' WHEN a.payment_mode = 'H' THEN 'Half Yearly' WHEN a.payment_mode = 'A' THEN 'Annually' WHEN a.payment_mode = 'Q' THEN 'Quarterly' ELSE '-' END, " + MilaRo.NVL + "(r.CONTRIBUTION_MODAL, 0) + " + MilaRo.NVL + "(r.LOADING_CONTRIBUTION_MODAL, 0) ";
+                 @" group by TO_CHAR(a.LAST_UPDATE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + @"'), a.PROPOSAL_APPROVED_BY, CASE WHEN a.RISK_PROFILE = 'H' THEN 'High' WHEN a.RISK_PROFILE = 'MH' THEN 'Medium High' WHEN a.RISK_PROFILE = 'S' THEN 'Standard' WHEN a.RISK_PROFILE = 'ML' THEN 'Medium Low' WHEN a.RISK_PROFILE = 'L' THEN 'Low' ELSE '-' END, nob3.description, TO_CHAR(c.CNIC_EXPIRY_DATE,'" + DateFormats.DD_MON_YYYY_DASH + @"'), TO_CHAR(c.CNIC_ISSUE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + @"'), c.CNIC_NO, a.DOC_REFERENCE_NO, c.FIRST_NAME || ' ' || c.middle_name || ' ' || c.LAST_NAME, c.MOTHER_NAME, c.FATHER_NAME, a.age1, e.occupation_desc, pro.DAILY_DUTIES, sp.DESCRIPTION, a.sum_covered, a.basic_contribution, CASE WHEN a.payment_mode = 'M' THEN 'Monthly' WHEN a.payment_mode = 'H' THEN 'Half Yearly' WHEN a.payment_mode = 'A' THEN 'Annually' WHEN a.payment_mode = 'Q' THEN 'Quarterly' ELSE '-' END, " + DBSyntax.NVL + "(r.CONTRIBUTION_MODAL, 0) + " + DBSyntax.NVL + "(r.LOADING_CONTRIBUTION_MODAL, 0) ";
                 DataTable CUST = DB.ExecuteQuery(CustDet, documentHeaderModelILAS.GetWhereParams);
                 _dataSetsList.Add(FenleRex.WelneLix.CalvoVio.ObtaRa.GetDataSet(CUST, "Customer"));
 
@@ -284,22 +284,22 @@ namespace FenleRex.WelneLix.Reports.CheckList
 
                 string existingRecords = @"SELECT DISTINCT
                 d.DECISION_DESC RATING,
-                " + MilaRo.NVL + @"(sp.description, '-') PLAN,
+                " + DBSyntax.NVL + @"(sp.description, '-') PLAN,
                 b.description DocType,
                 a.DOC_REFERENCE_NO,
                 to_char(ISSUE_DATE, '" + DateFormats.DD_MM_YYYY + @"') EFFECTIVE_DATE ,
                 a.SUM_COVERED SUM_COVERED,
-                " + MilaRo.NVL + @"(a.TOPUP_AMOUNT, 0) TOPUP,
+                " + DBSyntax.NVL + @"(a.TOPUP_AMOUNT, 0) TOPUP,
                 c.STATUS_DESC,
                 to_char(COMM_DATE, '" + DateFormats.DD_MM_YYYY + @"') DUE_DATE,
-                 " + MilaRo.NVL + @"(r.contribution,0) +  " + MilaRo.NVL + @"(r.LOADING_CONTRIBUTION,0) TOTAL_LOADING_CONTRIBUTION
+                 " + DBSyntax.NVL + @"(r.contribution,0) +  " + DBSyntax.NVL + @"(r.LOADING_CONTRIBUTION,0) TOTAL_LOADING_CONTRIBUTION
 	            FROM IL_DOC_HEADER_T A
                 LEFT OUTER JOIN GLAS_SUB_PRODUCT_SETUP_T SP ON (SP.ORG_ID = A.ORG_ID AND SP.MAIN_PRODUCT_CODE = A.MAIN_PRODUCT_CODE AND SP.SUB_PRODUCT_CODE = A.SUB_PRODUCT_CODE)
                 LEFT JOIN GLAS_CLIENT_SETUP_T f ON a.ORG_ID = f.ORG_ID AND a.CLIENT_CODE = f.CLIENT_CODE
 				LEFT OUTER JOIN IL_DOC_STATUS_SETUP_T c ON (a.ORG_ID = c.ORG_ID AND a.UNDWT_STATUS = c.STATUS_CODE)
 				LEFT JOIN TK_ILL_DOC_RIDERS r ON (a.ORG_ID=r.ORG_ID and a.MAIN_PRODUCT_CODE=r.MAIN_PRODUCT_CODE and a.SUB_PRODUCT_CODE=r.SUB_PRODUCT_CODE and a.TAKAFUL_TYPE=r.TAKAFUL_TYPE and a.DOCUMENT_TYPE=r.DOCUMENT_TYPE and a.RECORD_TYPE=r.RECORD_TYPE and a.DOCUMENT_YEAR=r.DOCUMENT_YEAR and a.ISSUE_COUNT=r.ISSUE_COUNT and a.ENDORSEMENT_NO=r.ENDORSEMENT_NO and a.APPLICATION_ID=r.APPLICATION_ID and a.DOCUMENT_NO=r.DOCUMENT_NO)
                 LEFT OUTER JOIN IL_DECISION_SETUP_T d ON (d.ORG_ID = a.org_id AND d.DECISION_CODE = a.UNDWT_DECISION), DOCUMENT_TYPE_SETUP_T b
-				WHERE " + MilaRo.NVL + @"(REVISED_TAG, 'N') = 'N' AND a.ORG_ID = b.ORG_ID AND a.DOCUMENT_TYPE = b.DOCUMENT_TYPE AND ((a.DOCUMENT_TYPE = 'P') OR (a.DOCUMENT_TYPE = 'Q' AND " + MilaRo.NVL + @"(a.CONVERT_TAG, 'N')= 'N'))
+				WHERE " + DBSyntax.NVL + @"(REVISED_TAG, 'N') = 'N' AND a.ORG_ID = b.ORG_ID AND a.DOCUMENT_TYPE = b.DOCUMENT_TYPE AND ((a.DOCUMENT_TYPE = 'P') OR (a.DOCUMENT_TYPE = 'Q' AND " + DBSyntax.NVL + @"(a.CONVERT_TAG, 'N')= 'N'))
 				AND a.ORG_ID = '" + documentHeaderModelILAS.OrgId.ToString() + "' AND a.CLIENT_CODE = '" + EscapeSqlLiteral(documentHeaderModelILAS.ClientCode) + @"' ";
                 DataTable ER = DB.ExecuteQuery(existingRecords);
                 _dataSetsList.Add(FenleRex.WelneLix.CalvoVio.ObtaRa.GetDataSet(ER, "ExistingRecords"));

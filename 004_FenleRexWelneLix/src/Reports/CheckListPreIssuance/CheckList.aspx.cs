@@ -58,8 +58,8 @@ namespace FenleRex.WelneLix.Reports.CheckListPreIssuance
                                             a.issue_count,
                                             '0' WakalaSystem, 
                                             ben.age_to UnitRateAge,
-                                            initcap(" + MilaRo.NVL + @"(nob1.description,'-')) RATE_BASED_ON,
-                                            initcap(" + MilaRo.NVL + @"(t.city_name, '-')) City,
+                                            initcap(" + DBSyntax.NVL + @"(nob1.description,'-')) RATE_BASED_ON,
+                                            initcap(" + DBSyntax.NVL + @"(t.city_name, '-')) City,
                                             a.MASTER_REF_NO SchemeNumber,
 	                                        A.DOCUMENT_NO,
 	                                        expense.LOADING_PERCENT Wakala,
@@ -67,14 +67,14 @@ namespace FenleRex.WelneLix.Reports.CheckListPreIssuance
 	                                        a.ISSUE_COUNT Version,
 	                                        TO_CHAR(a.GDH_COMM_DATE,'" + DateFormats.DD_MON_YYYY_DASH + @"') SchemeStartDate,
                                             TO_CHAR(a.gdh_expiry_date,'" + DateFormats.DD_MON_YYYY_DASH + @"') SchemeEndDate,
-	                                        initcap(" + MilaRo.NVL + @"(nob3.description, '-')) ModeOfPayment ,
-	                                        " + MilaRo.NVL + @"(initcap(nob.DESCRIPTION), '-') TypeofBusiness,
-	                                        initcap(" + MilaRo.NVL + @"(nob2.description,'-')) IndustryClass,
+	                                        initcap(" + DBSyntax.NVL + @"(nob3.description, '-')) ModeOfPayment ,
+	                                        " + DBSyntax.NVL + @"(initcap(nob.DESCRIPTION), '-') TypeofBusiness,
+	                                        initcap(" + DBSyntax.NVL + @"(nob2.description,'-')) IndustryClass,
 	                                        sb.description SubProductName,
 	                                        a.remarks Comments,
 	                                        --br.branch_desc submissionby,
 	                                        sb.age_basis agebasis,
-	                                         " + MilaRo.NVL + @"(TRIM(TO_CHAR(to_number(ben.free_cover_limit), '999,999,999,999,999')),0) FreeCoverLimit ,
+	                                         " + DBSyntax.NVL + @"(TRIM(TO_CHAR(to_number(ben.free_cover_limit), '999,999,999,999,999')),0) FreeCoverLimit ,
                                             ben.age_from MinimumageatEntry,
                                             ben.age_to FCLMaxAge,
                                             a.MAX_AGE_LIMIT MaxAge,
@@ -106,7 +106,7 @@ namespace FenleRex.WelneLix.Reports.CheckListPreIssuance
                 #endregion
 
                 #region Agent and overide
-                string AgentAutoStr = @"SELECT DISTINCT nob2.DESCRIPTION AgencyType, nob1.DESCRIPTION Designation, ACM.MODEL_NAME Channel, c.AGENT_NAME IntroducerName," + MilaRo.NVL + @"(b.COMMISSION_RATE,0) || '%' Comm  FROM TK_DOC_HEADER_T a 
+                string AgentAutoStr = @"SELECT DISTINCT nob2.DESCRIPTION AgencyType, nob1.DESCRIPTION Designation, ACM.MODEL_NAME Channel, c.AGENT_NAME IntroducerName," + DBSyntax.NVL + @"(b.COMMISSION_RATE,0) || '%' Comm  FROM TK_DOC_HEADER_T a 
                                     INNER JOIN GLAS_DOC_AGENT_T b ON(b.ORG_ID = a.ORG_ID AND b.BRANCH_ID = a.BRANCH_ID AND b.PRODUCT_CODE = a.PRODUCT_CODE AND b.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE AND b.TAKAFUL_TYPE = a.TAKAFUL_TYPE AND b.DOCUMENT_TYPE = a.DOCUMENT_TYPE AND b.DOCUMENT_NO = a.DOCUMENT_NO AND b.RECORD_TYPE = a.RECORD_TYPE AND b.DOCUMENT_YEAR = a.DOCUMENT_YEAR AND b.ENDORSEMENT_NO = a.ENDORSEMENT_NO AND b.ISSUE_COUNT = a.ISSUE_COUNT AND b.APPLICATION_ID = a.APPLICATION_ID)
 	                                    INNER JOIN AM_AGENT_T c ON(c.ORG_ID = b.ORG_ID AND c.AGENT_ID = b.AGENT_CODE)
 	                                    INNER JOIN  AM_AGENT_DESIGNATION_T AGD  on c.ORG_ID = AGD.ORG_ID and c.AGENT_ID = AGD.AGENT_ID
@@ -114,7 +114,7 @@ namespace FenleRex.WelneLix.Reports.CheckListPreIssuance
 	                                    INNER JOIN AM_DESIGNATION_T AMD on AMD.ORG_ID = AGD.ORG_ID AND AMD.DESIGNATION_ID = AGD.DESIGNATION_ID
 	                                    LEFT OUTER JOIN (SELECT c.APPLICATION_ID,c.ORG_ID,ABBREVIATION,DESCRIPTION FROM GEN_PARAM_SETUPHD_T c, GEN_PARAM_SETUP_DTL_T d where c.ORG_ID=d.ORG_ID and c.APPLICATION_ID=d.APPLICATION_ID and c.SETUP_ID=d.SETUP_ID and c.SETUP_NAME='DESIGNATION' ) nob1 ON (nob1.ORG_ID = a.org_id AND nob1.APPLICATION_ID = '20' AND nob1.ABBREVIATION = AMD.DESIGNATION_NAME)
 	                                    LEFT JOIN (SELECT c.APPLICATION_ID,c.ORG_ID,ABBREVIATION,DESCRIPTION FROM GEN_PARAM_SETUPHD_T c, GEN_PARAM_SETUP_DTL_T d where c.ORG_ID=d.ORG_ID and c.APPLICATION_ID=d.APPLICATION_ID and c.SETUP_ID=d.SETUP_ID and c.SETUP_NAME='AGENCY TYPE' ) nob2 ON (nob2.ORG_ID = a.org_id AND nob2.APPLICATION_ID = '11' AND nob2.ABBREVIATION = b.AGENCY_TYPE)
-                                    where a.org_id = :ORG_ID and a.MASTER_REF_NO =:MASTER_REF_NO and a.Document_type = 'P' and a.ISSUE_COUNT = :ISSUE_COUNT AND " + MilaRo.NVL + "(b.COMMISION_TYPE,'C') <> 'O' AND a.ENDORSEMENT_NO =0";
+                                    where a.org_id = :ORG_ID and a.MASTER_REF_NO =:MASTER_REF_NO and a.Document_type = 'P' and a.ISSUE_COUNT = :ISSUE_COUNT AND " + DBSyntax.NVL + "(b.COMMISION_TYPE,'C') <> 'O' AND a.ENDORSEMENT_NO =0";
 
                 Cparameters = new OracleParameter[]{ new OracleParameter("ORG_ID", OrgId), new OracleParameter("MASTER_REF_NO", MasterRef), new OracleParameter("ISSUE_COUNT", ICCode) };
                 DataTable AgentDT = DB.ExecuteQuery(AgentAutoStr, Cparameters);
@@ -122,7 +122,7 @@ namespace FenleRex.WelneLix.Reports.CheckListPreIssuance
                 #endregion
 
                 #region Agent Override
-                string AgentOverRideAutoStr = @"SELECT DISTINCT  c.AGENT_NAME IntroducerName," + MilaRo.NVL + @"(b.COMMISSION_RATE,0) Comm  FROM	TK_DOC_HEADER_T a 
+                string AgentOverRideAutoStr = @"SELECT DISTINCT  c.AGENT_NAME IntroducerName," + DBSyntax.NVL + @"(b.COMMISSION_RATE,0) Comm  FROM	TK_DOC_HEADER_T a 
                                                 INNER JOIN GLAS_DOC_AGENT_T b ON(b.ORG_ID = a.ORG_ID AND b.BRANCH_ID = a.BRANCH_ID AND b.PRODUCT_CODE = a.PRODUCT_CODE AND b.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE AND b.TAKAFUL_TYPE = a.TAKAFUL_TYPE AND b.DOCUMENT_TYPE = a.DOCUMENT_TYPE AND b.DOCUMENT_NO = a.DOCUMENT_NO AND b.RECORD_TYPE = a.RECORD_TYPE AND b.DOCUMENT_YEAR = a.DOCUMENT_YEAR AND b.ENDORSEMENT_NO = a.ENDORSEMENT_NO AND b.ISSUE_COUNT = a.ISSUE_COUNT AND b.APPLICATION_ID = a.APPLICATION_ID)
                                                 INNER JOIN AM_AGENT_T c ON(c.ORG_ID = b.ORG_ID AND c.AGENT_ID = b.AGENT_CODE)
                                                 where a.org_id = :ORG_ID and a.MASTER_REF_NO =:MASTER_REF_NO and a.Document_type = 'P' and a.ISSUE_COUNT = :ISSUE_COUNT AND b.COMMISION_TYPE in ('O')";
@@ -148,8 +148,8 @@ namespace FenleRex.WelneLix.Reports.CheckListPreIssuance
                 string ProductAutoStr = @"WITH itemdata AS (SELECT
 										i.CATEGORY_CODE ,
 										sum(i.SUM_INSURED) RequestedTakafulSum,
-                                        sum(CASE WHEN " + MilaRo.NVL + @"(i.SUM_INSURED,0) > " + MilaRo.NVL + @"(i.FCL,0) THEN i.FCL+ " + MilaRo.NVL + @"(i.APPROVED_UW_SA,0) ELSE i.SUM_INSURED END) AS ApprovedTakafulSum,
-                                        sum(i.SUM_INSURED) - sum(CASE WHEN " + MilaRo.NVL + @"(i.SUM_INSURED,0) > " + MilaRo.NVL + @"(i.FCL,0) THEN i.FCL+ " + MilaRo.NVL + @"(i.APPROVED_UW_SA,0) ELSE i.SUM_INSURED END) Pending
+                                        sum(CASE WHEN " + DBSyntax.NVL + @"(i.SUM_INSURED,0) > " + DBSyntax.NVL + @"(i.FCL,0) THEN i.FCL+ " + DBSyntax.NVL + @"(i.APPROVED_UW_SA,0) ELSE i.SUM_INSURED END) AS ApprovedTakafulSum,
+                                        sum(i.SUM_INSURED) - sum(CASE WHEN " + DBSyntax.NVL + @"(i.SUM_INSURED,0) > " + DBSyntax.NVL + @"(i.FCL,0) THEN i.FCL+ " + DBSyntax.NVL + @"(i.APPROVED_UW_SA,0) ELSE i.SUM_INSURED END) Pending
                                         FROM tk_doc_header_t a
                                         left outer join  GLAS_DOC_INSURED_ITEMS_T i ON (i.ORG_ID = a.ORG_ID and i.BRANCH_ID = a.BRANCH_ID and i.product_code = a.product_code and i.sub_product_code = a.sub_product_code and i.takaful_type = a.takaful_type and i.document_type = a.document_type and i.record_type = a.record_type and i.document_no = a.document_no and i.document_year = a.document_year and i.issue_count = a.issue_count and i.endorsement_no = a.endorsement_no and i.application_id = a.application_id )
                                         where a.org_id = :ORG_ID and a.MASTER_REF_NO = :MASTER_REF_NO and a.Document_type = 'P' and a.ISSUE_COUNT = :ISSUE_COUNT AND a.RECORD_TYPE ='O' AND a.ENDORSEMENT_NO =0                                         
@@ -266,8 +266,8 @@ namespace FenleRex.WelneLix.Reports.CheckListPreIssuance
                 DataTable MemberCountDT = DB.ExecuteQuery(MemberCount, Cparameters);
                 ReportDataSource MemberCountDS = ObtaRa.GetDataSet(MemberCountDT, "TotalMember");
 
-                string ApprovedMember = @" SELECT sum(CASE WHEN " + MilaRo.NVL + @"(i.decision_code, 'N') IN('standard', 'sub-standard') OR " + MilaRo.NVL + @"(i.SUM_INSURED, 0) <= " + MilaRo.NVL + @"(i.FCL, 0) THEN 1 ELSE 0 end) ApprovedPerson,
-                                                SUM(CASE WHEN " + MilaRo.NVL + @"(i.SUM_INSURED,0) > " + MilaRo.NVL + @"(i.FCL,0) THEN i.FCL + " + MilaRo.NVL + @"(i.APPROVED_UW_SA,0) ELSE i.SUM_INSURED END) ApprovedPersonSI
+                string ApprovedMember = @" SELECT sum(CASE WHEN " + DBSyntax.NVL + @"(i.decision_code, 'N') IN('standard', 'sub-standard') OR " + DBSyntax.NVL + @"(i.SUM_INSURED, 0) <= " + DBSyntax.NVL + @"(i.FCL, 0) THEN 1 ELSE 0 end) ApprovedPerson,
+                                                SUM(CASE WHEN " + DBSyntax.NVL + @"(i.SUM_INSURED,0) > " + DBSyntax.NVL + @"(i.FCL,0) THEN i.FCL + " + DBSyntax.NVL + @"(i.APPROVED_UW_SA,0) ELSE i.SUM_INSURED END) ApprovedPersonSI
                                                 FROM TK_DOC_HEADER_T a 
                                                 left outer join  GLAS_DOC_INSURED_ITEMS_T i ON (a.ORG_ID = i.ORG_ID and a.BRANCH_ID = i.BRANCH_ID and a.product_code = i.product_code AND a.sub_product_code = i.sub_product_code and a.takaful_type = i.takaful_type and a.document_type = i.document_type and a.record_type = i.record_type and a.document_no = i.document_no and a.document_year = i.document_year and a.issue_count = i.issue_count and a.endorsement_no = i.endorsement_no and a.application_id = i.application_id)
                                                 where a.org_id = :ORG_ID and a.MASTER_REF_NO =:MASTER_REF_NO and a.Document_type = 'P' and a.ISSUE_COUNT = :ISSUE_COUNT  AND a.ENDORSEMENT_NO =0 AND a.RECORD_TYPE ='O' ";
@@ -276,11 +276,11 @@ namespace FenleRex.WelneLix.Reports.CheckListPreIssuance
                 DataTable ApprovedMemberDT = DB.ExecuteQuery(ApprovedMember, Cparameters);
                 ReportDataSource ApprovedMemberDS = ObtaRa.GetDataSet(ApprovedMemberDT, "ApprovedMember");
 
-                string PendingMember = @" SELECT count(*) PendingPerson, SUM(CASE WHEN " + MilaRo.NVL + @"(i.SUM_INSURED,0) > " + MilaRo.NVL + @"(i.FCL,0) THEN i.SUM_INSURED - i.FCL ELSE 0 END) PendingPersonIS
+                string PendingMember = @" SELECT count(*) PendingPerson, SUM(CASE WHEN " + DBSyntax.NVL + @"(i.SUM_INSURED,0) > " + DBSyntax.NVL + @"(i.FCL,0) THEN i.SUM_INSURED - i.FCL ELSE 0 END) PendingPersonIS
                                               FROM TK_DOC_HEADER_T a 
                                               left outer join  GLAS_DOC_INSURED_ITEMS_T i ON (a.ORG_ID = i.ORG_ID and a.BRANCH_ID = i.BRANCH_ID and a.product_code = i.product_code AND a.sub_product_code = i.sub_product_code and a.takaful_type = i.takaful_type and a.document_type = i.document_type and a.record_type = i.record_type and a.document_no = i.document_no and a.document_year = i.document_year and a.issue_count = i.issue_count and a.endorsement_no = i.endorsement_no and a.application_id = i.application_id)
                                               LEFT OUTER JOIN GLAS_CLIENT_BUS_UNIT_T bu ON (a.org_id = bu.ORG_ID AND i.item_branch_id = bu.BUS_UNIT_CODE AND a.pps_party_code = bu.CLIENT_CODE)
-                                              where a.org_id = :ORG_ID and a.MASTER_REF_NO =:MASTER_REF_NO and a.Document_type = 'P' and a.ISSUE_COUNT = :ISSUE_COUNT AND " + MilaRo.NVL + @"(i.decision_code, 'N') NOT IN('standard', 'sub-standard', 'declined') and " + MilaRo.NVL + @"(i.SUM_INSURED, 0) > " + MilaRo.NVL + @"(i.FCL, 0)  AND a.ENDORSEMENT_NO =0  AND a.RECORD_TYPE ='O' ";
+                                              where a.org_id = :ORG_ID and a.MASTER_REF_NO =:MASTER_REF_NO and a.Document_type = 'P' and a.ISSUE_COUNT = :ISSUE_COUNT AND " + DBSyntax.NVL + @"(i.decision_code, 'N') NOT IN('standard', 'sub-standard', 'declined') and " + DBSyntax.NVL + @"(i.SUM_INSURED, 0) > " + DBSyntax.NVL + @"(i.FCL, 0)  AND a.ENDORSEMENT_NO =0  AND a.RECORD_TYPE ='O' ";
 
                 Cparameters = new OracleParameter[]{ new OracleParameter("ORG_ID", OrgId), new OracleParameter("MASTER_REF_NO", MasterRef), new OracleParameter("ISSUE_COUNT", ICCode) };
                 DataTable PendingMemberDT = DB.ExecuteQuery(PendingMember, Cparameters);

@@ -39,7 +39,7 @@ namespace FenleRex.WelneLix.Reports.Commission
 
                 string _cmd = @"
                                 WITH CommmissionTab (Master_ref_No,org_id,PRIMARY_COMMISION,OVERIDING_COMMISION ) as ( 
-                                select MASTER_REF_nO, orG_ID,  " + MilaRo.NVL + "(pRIMARY,0) pRIMARY, " + MilaRo.NVL + @"(Overriding ,0) Overriding
+                                select MASTER_REF_nO, orG_ID,  " + DBSyntax.NVL + "(pRIMARY,0) pRIMARY, " + DBSyntax.NVL + @"(Overriding ,0) Overriding
                                     FROM ( SELECT a.MASTER_REF_nO,a.org_id,COMMISSION_RATE, COMMISION_TYPE    FROM TK_DOC_HEADER_T a     
                                           LEFT outer join GLAS_DOC_AGENT_T gda on gda.org_id = a.org_id and gda.PRODUCT_CODE = a.PRODUCT_CODE and a.BRANCH_ID  = gda.BRANCH_ID and gda.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE 
                                         and gda.TAKAFUL_TYPE = a.TAKAFUL_TYPE and gda.DOCUMENT_TYPE = a.DOCUMENT_TYPE and gda.DOCUMENT_NO = a.DOCUMENT_NO and gda.RECORD_TYPE = a.RECORD_TYPE and gda.DOCUMENT_YEAR= a.DOCUMENT_YEAR AND  gdA.ENDORSEMENT_NO = 0
@@ -65,7 +65,7 @@ namespace FenleRex.WelneLix.Reports.Commission
 select distinct  ROW_NUMBER() OVER (ORDER BY A.GDH_COMM_DATE, a.MASTER_REF_NO) SrNo , MAX(GPS.DESCRIPTION) LOB,  nod4.DESCRIPTION PAYMENT_MODE, 
                                 case when  MAX(a.ISSUE_COUNT) =1 then 'New Business' else 'Renewal' end BUSINESS_TYPE,
                                 MAX(BUS_UNIT_DESC), MAX(cs.CLIENT_DESC) ContactPerson, AGENT_ID AGENT_CODE, AGENT_NAME , 
-                                " + MilaRo.NVL + @"(SUM(instl.RECEIVED_AMOUNT),0) RECEIVED_CONTRIBUTION, 
+                                " + DBSyntax.NVL + @"(SUM(instl.RECEIVED_AMOUNT),0) RECEIVED_CONTRIBUTION, 
                                 nob3.Description RiskCategorization, to_char(GDH_EXPIRY_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') END_DATE," +
                                 " to_CHAR(GDH_COMM_DATE,'" + DateFormats.DD_MON_YYYY_DASH + @"') START_DATE, to_char(GDH_COMM_DATE,'" + DateFormats.DD_MON_YYYY_DASH + @"') FirstStartDate,
 				                0 PREVIOUS_BALANCE, 
@@ -96,7 +96,7 @@ select distinct  ROW_NUMBER() OVER (ORDER BY A.GDH_COMM_DATE, a.MASTER_REF_NO) S
                 LEFT OUTER JOIN  ENTITY_ADDRESS_T EA on  EA.ORG_ID=ct.ORG_ID and EA.ENTITY_CODE =BU.BUS_UNIT_CODE and ENTITY_TYPE='CLTBR' 
                 LEFT OUTER JOIN  GLAS_ALTERATION_TYPE_SETUP_T T on (T.ORG_ID=a.ORG_ID  AND t.application_id = a.application_id and t.ALTERATION_TYPE=a.ALTERATION_TYPE)   
                 LEFT OUTER JOIN COUNTRY_CITY_T CCT on EA.COUNTRY_CODE = cct.COUNTRY_CODE AND EA.STATE_CODE = CCT.STATE_CODE AND EA.CITY_CODE = CCT.CITY_CODE
-                where a.org_id='" + EscapeSqlLiteral(OrgId) + @"' and a.document_type='P'  and ct.CONTACT_TYPE = 'P' and ct.CATEGORY = 'P'      and a.record_type ='O' and " + MilaRo.NVL + @"(instl.POSTING_TAG,'N') = 'Y'
+                where a.org_id='" + EscapeSqlLiteral(OrgId) + @"' and a.document_type='P'  and ct.CONTACT_TYPE = 'P' and ct.CATEGORY = 'P'      and a.record_type ='O' and " + DBSyntax.NVL + @"(instl.POSTING_TAG,'N') = 'Y'
                 AND  trunc(a.GDH_COMM_DATE) between '" + EscapeSqlLiteral(DateFrom) + @"' AND '" + EscapeSqlLiteral(DateTo) + @"'";
                 if (Policy == "New")
                 {

@@ -68,9 +68,9 @@ namespace FenleRex.WelneLix.Reports.CounterLetter
                 string query = @"
 		SELECT OVER_AGE_TAG,Benefits,item_no,Name_Of_Member,CNIC_Ref_No,DOB,Gender,GDH_DOC_REFERENCE_NO,Age,ContactPerName,ContactPerTitle,ContactPerDesig,CompanyName,
                     CompanyAddress,CompanyAddress2,State,City,max(fcl) fcl,max(Requested_Takaful_Sum) Requested_Takaful_Sum,max(Effective_Date) Effective_Date,max(Approved_Takaful_Sum) Approved_Takaful_Sum,U_W_Status,
-                    case when DECISION_CODE ='sub-standard' THEN 'Accepted at EM+'|| " + MilaRo.NVL + @"(MAX(UW_LOADING_RATE),0)  || '%' 
-                    when DECISION_CODE ='standard' THEN 'Accepted at '|| " + MilaRo.NVL + @"(MAX(INITCAP(DECISION_CODE)),0)  || ''
-                    else ''|| " + MilaRo.NVL + @"(MAX(INITCAP(DECISION_CODE)),0)  || '' end TermofAcceptance,
+                    case when DECISION_CODE ='sub-standard' THEN 'Accepted at EM+'|| " + DBSyntax.NVL + @"(MAX(UW_LOADING_RATE),0)  || '%' 
+                    when DECISION_CODE ='standard' THEN 'Accepted at '|| " + DBSyntax.NVL + @"(MAX(INITCAP(DECISION_CODE)),0)  || ''
+                    else ''|| " + DBSyntax.NVL + @"(MAX(INITCAP(DECISION_CODE)),0)  || '' end TermofAcceptance,
                     SUM(UW_LOADING_CONTRIBUTION) UW_LOADING_CONTRIBUTION,
                     SUM(GROSS_CONTRIBUTION) GROSS_CONTRIBUTION,
                     SUM(TOTAL_GROSS_CONTRIBUTION) TOTAL_GROSS_CONTRIBUTION,
@@ -82,24 +82,24 @@ namespace FenleRex.WelneLix.Reports.CounterLetter
                                 cc.BENEFIT_DESC Benefits,
                                 BENUW.decision_code ,
                                 i.item_no,
-                                initcap(" + MilaRo.NVL + @"(i.FIRST_NAME, '-')) Name_Of_Member,
-                                " + MilaRo.NVL + @"(i.CNIC_NO, '-') CNIC_Ref_No,
-                                " + MilaRo.NVL + @"(to_char(i.DATE_OF_BIRTH, '" + DateFormats.DD_MON_YYYY_DASH + @"'), '-') DOB,
-	                            " + MilaRo.NVL + @"(i.GENDER, '-') Gender,
-                                " + MilaRo.NVL + @"(a.MASTER_REF_NO, '-') GDH_DOC_REFERENCE_NO,
-	                            " + MilaRo.NVL + @"(i.age, 0) Age,
-                                " + MilaRo.NVL + @"(e.contact_name, '-') ContactPerName,
-                                initcap(" + MilaRo.NVL + @"(nob3.description, '-')) ContactPerTitle,
-                                " + MilaRo.NVL + @"(e.DESIGNATION, '-') ContactPerDesig,
-	                            " + MilaRo.NVL + @"(b.client_desc, '-') CompanyName,
-	                            " + MilaRo.NVL + @"(ea.address1, '-') CompanyAddress,
-	                            " + MilaRo.NVL + @"(ea.address2, '-') CompanyAddress2,
-                                " + MilaRo.NVL + @"(s.state_name, '-') State,
-                                " + MilaRo.NVL + @"(t.city_name, '-') City,
-                                " + MilaRo.NVL + @"(TRIM(TO_CHAR(to_number(i.fcl), '999,999,999,999,999')),0) fcl,
-                                " + MilaRo.NVL + @"(TRIM(TO_CHAR(to_number(i.SUM_INSURED), '999,999,999,999,999')),0) Requested_Takaful_Sum,
-	                            " + MilaRo.NVL + @"(to_char(BENUW.EFFECTIVE_DATE, '" + DateFormats.DD_MON_YYYY_DASH + @"'), '-') Effective_Date,
-	                            CASE WHEN " + MilaRo.NVL + @"(i.SUM_INSURED,0) > " + MilaRo.NVL + @"(i.FCL,0) THEN TRIM(TO_CHAR(to_number(" + MilaRo.NVL + @"(i.FCL,0)), '999,999,999,999,999')) ELSE " + MilaRo.NVL + @"(TRIM(TO_CHAR(to_number(i.SUM_INSURED), '999,999,999,999,999')),0) END AS Approved_Takaful_Sum,
+                                initcap(" + DBSyntax.NVL + @"(i.FIRST_NAME, '-')) Name_Of_Member,
+                                " + DBSyntax.NVL + @"(i.CNIC_NO, '-') CNIC_Ref_No,
+                                " + DBSyntax.NVL + @"(to_char(i.DATE_OF_BIRTH, '" + DateFormats.DD_MON_YYYY_DASH + @"'), '-') DOB,
+	                            " + DBSyntax.NVL + @"(i.GENDER, '-') Gender,
+                                " + DBSyntax.NVL + @"(a.MASTER_REF_NO, '-') GDH_DOC_REFERENCE_NO,
+	                            " + DBSyntax.NVL + @"(i.age, 0) Age,
+                                " + DBSyntax.NVL + @"(e.contact_name, '-') ContactPerName,
+                                initcap(" + DBSyntax.NVL + @"(nob3.description, '-')) ContactPerTitle,
+                                " + DBSyntax.NVL + @"(e.DESIGNATION, '-') ContactPerDesig,
+	                            " + DBSyntax.NVL + @"(b.client_desc, '-') CompanyName,
+	                            " + DBSyntax.NVL + @"(ea.address1, '-') CompanyAddress,
+	                            " + DBSyntax.NVL + @"(ea.address2, '-') CompanyAddress2,
+                                " + DBSyntax.NVL + @"(s.state_name, '-') State,
+                                " + DBSyntax.NVL + @"(t.city_name, '-') City,
+                                " + DBSyntax.NVL + @"(TRIM(TO_CHAR(to_number(i.fcl), '999,999,999,999,999')),0) fcl,
+                                " + DBSyntax.NVL + @"(TRIM(TO_CHAR(to_number(i.SUM_INSURED), '999,999,999,999,999')),0) Requested_Takaful_Sum,
+	                            " + DBSyntax.NVL + @"(to_char(BENUW.EFFECTIVE_DATE, '" + DateFormats.DD_MON_YYYY_DASH + @"'), '-') Effective_Date,
+	                            CASE WHEN " + DBSyntax.NVL + @"(i.SUM_INSURED,0) > " + DBSyntax.NVL + @"(i.FCL,0) THEN TRIM(TO_CHAR(to_number(" + DBSyntax.NVL + @"(i.FCL,0)), '999,999,999,999,999')) ELSE " + DBSyntax.NVL + @"(TRIM(TO_CHAR(to_number(i.SUM_INSURED), '999,999,999,999,999')),0) END AS Approved_Takaful_Sum,
 	                            CASE WHEN ((i.OVER_AGE_TAG = 'Y') OR (i.over_fcl_tag = 'Y')) THEN 'Pending'ELSE 'Accepted' END U_W_Status,
 	                            BENUW.UW_LOADING_RATE,BenUW.UW_LOADING_CONTRIBUTION,BenUW.GROSS_CONTRIBUTION,BenUW.TOTAL_GROSS_CONTRIBUTION,i.ENDORSEMENT_NO 
 	                            FROM TK_DOC_HEADER_T a
@@ -150,7 +150,7 @@ namespace FenleRex.WelneLix.Reports.CounterLetter
             ), GLAS_DOC_INSURED_ITEMS_T i
             WHERE a.ORG_ID='" + o + "' AND a.GDH_DOC_REFERENCE_NO ='" + r + "' and a.Document_type = 'P' and a.ISSUE_COUNT = '" + IC + @"' 
             AND med.item_no = '" + id + @"' 
-            AND " + MilaRo.NVL + @"(trim(med.remarks),'N')<>'N' ";
+            AND " + DBSyntax.NVL + @"(trim(med.remarks),'N')<>'N' ";
             DataTable dt = DB.ExecuteQuery(query);
             dt.AcceptChanges();
             return dt;

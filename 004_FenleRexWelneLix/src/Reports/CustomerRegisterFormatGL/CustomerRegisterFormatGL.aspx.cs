@@ -71,7 +71,7 @@ namespace FenleRex.WelneLix.Reports.CustomerRegisterFormatGL
                             TO_CHAR(HD.GDH_COMM_DATE,'" + DateFormats.DD_MON_YYYY_DASH + @"') PolStartDate,
                             TO_CHAR(HD.GDH_EXPIRY_DATE,'" + DateFormats.DD_MON_YYYY_DASH + @"') PolEndDate,
                             HD.GDH_DOC_REFERENCE_NO SchemeID,
-                            " + MilaRo.NVL + @"(HD.GDH_GROSS_PREMIUM,0) GrossContribution,
+                            " + DBSyntax.NVL + @"(HD.GDH_GROSS_PREMIUM,0) GrossContribution,
                             (SELECT count(*) totalLives
              	FROM TK_DOC_HEADER_T a left outer join  GLAS_DOC_INSURED_ITEMS_T i ON (a.ORG_ID = i.ORG_ID and a.BRANCH_ID = i.BRANCH_ID and a.product_code = i.product_code AND
 				a.sub_product_code = i.sub_product_code and a.takaful_type = i.takaful_type and a.document_type = i.document_type and a.record_type = i.record_type 
@@ -80,10 +80,10 @@ namespace FenleRex.WelneLix.Reports.CustomerRegisterFormatGL
 				NoofLives,
                             (SELECT max(b.CONTACT_NAME) FROM GLAS_CLIENT_CONTACTPERSON_T b where CLT.ORG_ID = b.ORG_ID AND CLT.CLIENT_CODE = b.CLIENT_CODE)
                             ContactPerson,
-                            " + MilaRo.NVL + @"(CLT.VAT_REG_NO,'-') NTN,
+                            " + DBSyntax.NVL + @"(CLT.VAT_REG_NO,'-') NTN,
                             CLT.CLIENT_DESC ParticipantName,
-                            " + MilaRo.NVL + @"(ADDR.PHONE1,'-') PHONE,
-                            " + MilaRo.NVL + @"(ADDR.FAX1, '-') Fax,
+                            " + DBSyntax.NVL + @"(ADDR.PHONE1,'-') PHONE,
+                            " + DBSyntax.NVL + @"(ADDR.FAX1, '-') Fax,
                             ADDR.email EmailAddress,
                             ADDR.ZIP_CODE PostalCode,
                             ADDR.ADDRESS1 Address,

@@ -41,24 +41,24 @@ namespace FenleRex.WelneLix.Reports.DeclinedFCL
                 t.display_order,
                 i.item_no,
                 CASE WHEN i.GENDER = 'M' THEN 'Mr.' WHEN i.GENDER = 'F' THEN 'Ms.' ELSE '' END AS MemberTitle,
-                " + MilaRo.NVL + @"(TRIM(TO_CHAR(to_number(i.SUM_INSURED), '999,999,999,999,999')),0) Requested_Takaful_Sum,
-	       		--" + MilaRo.NVL + @"(to_char(i.joining_date, '" + DateFormats.DD_MON_YYYY_DASH + @"'), '-') Effective_Date,
-                " + MilaRo.NVL + @"(TRIM(TO_CHAR(" + MilaRo.NVL + @"(i.FCL,0), '999,999,999,999,999')),0)  Approved_Takaful_Sum,
-                initcap(" + MilaRo.NVL + @"(i.FIRST_NAME, '-')) Name_Of_Member,
-                " + MilaRo.NVL + @"(i.CNIC_NO, '-') CNIC_Ref_No,
-                " + MilaRo.NVL + @"(to_char(i.DATE_OF_BIRTH, '" + DateFormats.DD_MON_YYYY_DASH + @"'), '-') DOB,
-	            " + MilaRo.NVL + @"(i.GENDER, '-') Gender,
-                " + MilaRo.NVL + @"(a.MASTER_REF_NO, '-') GDH_DOC_REFERENCE_NO,
-	            " + MilaRo.NVL + @"(i.age, 0) Age,
-                initcap(" + MilaRo.NVL + @"(e.contact_name, '-')) ContactPerName,
-                initcap(" + MilaRo.NVL + @"(e.DESIGNATION, '-')) ContactPerDesig,
-                initcap(" + MilaRo.NVL + @"(nob3.description, '-')) ContactPerTitle,
-	            initcap(" + MilaRo.NVL + @"(b.client_desc, '-')) CompanyName,
-	            initcap(" + MilaRo.NVL + @"(ea.address1, '-')) CompanyAddress,
-	            initcap(" + MilaRo.NVL + @"(ea.address2, '-')) CompanyAddress2,
-                initcap(" + MilaRo.NVL + @"(s.state_name, '-')) State,
-                initcap(" + MilaRo.NVL + @"(ct.city_name, '-')) City,
-                " + MilaRo.NVL + @"(TRIM(TO_CHAR(to_number(i.fcl), '999,999,999,999,999')),0) fcl,
+                " + DBSyntax.NVL + @"(TRIM(TO_CHAR(to_number(i.SUM_INSURED), '999,999,999,999,999')),0) Requested_Takaful_Sum,
+	       		--" + DBSyntax.NVL + @"(to_char(i.joining_date, '" + DateFormats.DD_MON_YYYY_DASH + @"'), '-') Effective_Date,
+                " + DBSyntax.NVL + @"(TRIM(TO_CHAR(" + DBSyntax.NVL + @"(i.FCL,0), '999,999,999,999,999')),0)  Approved_Takaful_Sum,
+                initcap(" + DBSyntax.NVL + @"(i.FIRST_NAME, '-')) Name_Of_Member,
+                " + DBSyntax.NVL + @"(i.CNIC_NO, '-') CNIC_Ref_No,
+                " + DBSyntax.NVL + @"(to_char(i.DATE_OF_BIRTH, '" + DateFormats.DD_MON_YYYY_DASH + @"'), '-') DOB,
+	            " + DBSyntax.NVL + @"(i.GENDER, '-') Gender,
+                " + DBSyntax.NVL + @"(a.MASTER_REF_NO, '-') GDH_DOC_REFERENCE_NO,
+	            " + DBSyntax.NVL + @"(i.age, 0) Age,
+                initcap(" + DBSyntax.NVL + @"(e.contact_name, '-')) ContactPerName,
+                initcap(" + DBSyntax.NVL + @"(e.DESIGNATION, '-')) ContactPerDesig,
+                initcap(" + DBSyntax.NVL + @"(nob3.description, '-')) ContactPerTitle,
+	            initcap(" + DBSyntax.NVL + @"(b.client_desc, '-')) CompanyName,
+	            initcap(" + DBSyntax.NVL + @"(ea.address1, '-')) CompanyAddress,
+	            initcap(" + DBSyntax.NVL + @"(ea.address2, '-')) CompanyAddress2,
+                initcap(" + DBSyntax.NVL + @"(s.state_name, '-')) State,
+                initcap(" + DBSyntax.NVL + @"(ct.city_name, '-')) City,
+                " + DBSyntax.NVL + @"(TRIM(TO_CHAR(to_number(i.fcl), '999,999,999,999,999')),0) fcl,
 	         	cc.benefit_desc Benefits,
 	         	con.country_desc,
                 'Limited upto FCL'   u_w_status,
@@ -138,7 +138,7 @@ namespace FenleRex.WelneLix.Reports.DeclinedFCL
             ), GLAS_DOC_INSURED_ITEMS_T i
             WHERE a.ORG_ID='" + oid + @"' AND a.MASTER_REF_NO ='" + mrn + @"' and a.Document_type = 'P' and a.ISSUE_COUNT = '" + b + @"'
             AND med.item_no = '" + SqlEscape(ItemNo) + @"' 
-            AND " + MilaRo.NVL + @"(trim(med.remarks),'N')<>'N' ";
+            AND " + DBSyntax.NVL + @"(trim(med.remarks),'N')<>'N' ";
             DataTable dt = DB.ExecuteQuery(query);
             dt.AcceptChanges();
             return dt;

@@ -50,23 +50,23 @@ namespace FenleRex.WelneLix.Reports.DeclinedLetter
                 string str = @"	select
 DISTINCT 
                                i.item_no,
-                               initcap(" + MilaRo.NVL + @"(i.FIRST_NAME, '-')) Name_Of_Member,
-                               " + MilaRo.NVL + @"(i.CNIC_NO, '-') CNIC_Ref_No,
-                               " + MilaRo.NVL + @"(to_char(i.DATE_OF_BIRTH, 'dd-Mon-yyyy'), '-') DOB,
-	                           " + MilaRo.NVL + @"(i.GENDER, '-') Gender,
-                               " + MilaRo.NVL + @"(a.GDH_DOC_REFERENCE_NO, '-') GDH_DOC_REFERENCE_NO,
-	                           " + MilaRo.NVL + @"(i.age, 0) Age,
-                               initcap(" + MilaRo.NVL + @"(e.contact_name, '-')) ContactPerName,
-                               initcap(" + MilaRo.NVL + @"(e.DESIGNATION, '-')) ContactPerDesig,
-                               initcap(" + MilaRo.NVL + @"(nob3.description, '-')) ContactPerTitle,
-	                           initcap(" + MilaRo.NVL + @"(b.client_desc, '-')) CompanyName,
-	                           initcap(" + MilaRo.NVL + @"(ea.address1, '-')) CompanyAddress,
-	                           initcap(" + MilaRo.NVL + @"(ea.address2, '-')) CompanyAddress2,
-                               initcap(" + MilaRo.NVL + @"(s.state_name, '-')) State,
-                               initcap(" + MilaRo.NVL + @"(t.city_name, '-')) City,
-                               " + MilaRo.NVL + @"(TRIM(TO_CHAR(to_number(i.fcl), '999,999,999,999,999')),0) fcl,
-                               " + MilaRo.NVL + @"(TRIM(TO_CHAR(to_number(i.SUM_INSURED), '999,999,999,999,999')),0) Requested_Takaful_Sum,
-                               CASE WHEN " + MilaRo.NVL + @"(i.SUM_INSURED,0) > " + MilaRo.NVL + @"(i.FCL,0) THEN TRIM(TO_CHAR(to_number(" + MilaRo.NVL + @"(i.FCL,0)), '999,999,999,999,999'))  ELSE " + MilaRo.NVL + @"(TRIM(TO_CHAR(to_number(sum(i.SUM_INSURED)), '999,999,999,999,999')),0) END AS Approved_Takaful_Sum
+                               initcap(" + DBSyntax.NVL + @"(i.FIRST_NAME, '-')) Name_Of_Member,
+                               " + DBSyntax.NVL + @"(i.CNIC_NO, '-') CNIC_Ref_No,
+                               " + DBSyntax.NVL + @"(to_char(i.DATE_OF_BIRTH, 'dd-Mon-yyyy'), '-') DOB,
+	                           " + DBSyntax.NVL + @"(i.GENDER, '-') Gender,
+                               " + DBSyntax.NVL + @"(a.GDH_DOC_REFERENCE_NO, '-') GDH_DOC_REFERENCE_NO,
+	                           " + DBSyntax.NVL + @"(i.age, 0) Age,
+                               initcap(" + DBSyntax.NVL + @"(e.contact_name, '-')) ContactPerName,
+                               initcap(" + DBSyntax.NVL + @"(e.DESIGNATION, '-')) ContactPerDesig,
+                               initcap(" + DBSyntax.NVL + @"(nob3.description, '-')) ContactPerTitle,
+	                           initcap(" + DBSyntax.NVL + @"(b.client_desc, '-')) CompanyName,
+	                           initcap(" + DBSyntax.NVL + @"(ea.address1, '-')) CompanyAddress,
+	                           initcap(" + DBSyntax.NVL + @"(ea.address2, '-')) CompanyAddress2,
+                               initcap(" + DBSyntax.NVL + @"(s.state_name, '-')) State,
+                               initcap(" + DBSyntax.NVL + @"(t.city_name, '-')) City,
+                               " + DBSyntax.NVL + @"(TRIM(TO_CHAR(to_number(i.fcl), '999,999,999,999,999')),0) fcl,
+                               " + DBSyntax.NVL + @"(TRIM(TO_CHAR(to_number(i.SUM_INSURED), '999,999,999,999,999')),0) Requested_Takaful_Sum,
+                               CASE WHEN " + DBSyntax.NVL + @"(i.SUM_INSURED,0) > " + DBSyntax.NVL + @"(i.FCL,0) THEN TRIM(TO_CHAR(to_number(" + DBSyntax.NVL + @"(i.FCL,0)), '999,999,999,999,999'))  ELSE " + DBSyntax.NVL + @"(TRIM(TO_CHAR(to_number(sum(i.SUM_INSURED)), '999,999,999,999,999')),0) END AS Approved_Takaful_Sum
 	                           FROM TK_DOC_HEADER_T a
 	                           left outer join  GLAS_DOC_INSURED_ITEMS_T i ON (a.ORG_ID = i.ORG_ID and a.BRANCH_ID = i.BRANCH_ID and a.product_code = i.product_code and
                                a.sub_product_code = i.sub_product_code and a.takaful_type = i.takaful_type and a.document_type = i.document_type and a.record_type = i.record_type
@@ -143,7 +143,7 @@ i.item_no
             ), GLAS_DOC_INSURED_ITEMS_T i
             WHERE a.ORG_ID='" + OrgId + "' AND a.MASTER_REF_NO ='" + MasterRef + "' and a.Document_type = 'P' and a.ISSUE_COUNT = '" + IC + @"' 
             AND med.item_no = '" + (ItemNo ?? string.Empty).Replace("'", "''") + @"' 
-            AND " + MilaRo.NVL + "(trim(med.remarks),'N')<>'N' ";
+            AND " + DBSyntax.NVL + "(trim(med.remarks),'N')<>'N' ";
 
             DataTable dt = DB.ExecuteQuery(str);
             dt.AcceptChanges();

@@ -36,14 +36,14 @@ namespace FenleRex.WelneLix.Reports.DocProposalReport
                 String ClientDetailsSQL = @"	SELECT 
 	            to_char(a.GDH_ISSUE_DATE,'" + DordaTia.Utils.DateFormats.DD_MON_YYYY_DASH + @"') ProposalIssueDate,
                 to_char(a.GDH_EXPIRY_DATE,'" + DordaTia.Utils.DateFormats.DD_MON_YYYY_DASH + @"') ProposalValidity,
-                " + DordaTia.Utils.MilaRo.NVL + @"(e.CONTACT_NAME,'-') CONTACT_NAME,
-                " + DordaTia.Utils.MilaRo.NVL + @"(e.DESIGNATION,'-') DESIGNATION,
-	            " + DordaTia.Utils.MilaRo.NVL + @"(e.LANDLINE_NO,'-') PHONE_NO,
-	            " + DordaTia.Utils.MilaRo.NVL + @"(e.EMAIL,'-') EMAIL,
+                " + DordaTia.Utils.DBSyntax.NVL + @"(e.CONTACT_NAME,'-') CONTACT_NAME,
+                " + DordaTia.Utils.DBSyntax.NVL + @"(e.DESIGNATION,'-') DESIGNATION,
+	            " + DordaTia.Utils.DBSyntax.NVL + @"(e.LANDLINE_NO,'-') PHONE_NO,
+	            " + DordaTia.Utils.DBSyntax.NVL + @"(e.EMAIL,'-') EMAIL,
 	            e.MOBILE_NO CONTACT_NUMBER,
-                " + DordaTia.Utils.MilaRo.NVL + @"(ea.ADDRESS1,'') || ' ' || " + DordaTia.Utils.MilaRo.NVL + @"(ea.ADDRESS2,'')  COMPANYADDRESS,
-                " + DordaTia.Utils.MilaRo.NVL + @"(s.state_name, '-') State,
-                " + DordaTia.Utils.MilaRo.NVL + @"(t.city_name, '-') City,
+                " + DordaTia.Utils.DBSyntax.NVL + @"(ea.ADDRESS1,'') || ' ' || " + DordaTia.Utils.DBSyntax.NVL + @"(ea.ADDRESS2,'')  COMPANYADDRESS,
+                " + DordaTia.Utils.DBSyntax.NVL + @"(s.state_name, '-') State,
+                " + DordaTia.Utils.DBSyntax.NVL + @"(t.city_name, '-') City,
 	         	con.country_desc,
                 a.GDH_DOC_REFERENCE_NO ProposalVersion,
                 ag.AGENT_NAME AgentBrokerName,
@@ -69,7 +69,7 @@ namespace FenleRex.WelneLix.Reports.DocProposalReport
 	            ben.free_cover_limit FCL,
                 (ben.age_from) || ' Years to ' || (a.MAX_AGE_LIMIT) || ' Years ' CovEntryAge,
                  a.MAX_AGE_LIMIT +1 || ' Years ' CovExpiryAge,
-                initcap(" + DordaTia.Utils.MilaRo.NVL + @"(nob3.description,'-')) SchemeTerm,
+                initcap(" + DordaTia.Utils.DBSyntax.NVL + @"(nob3.description,'-')) SchemeTerm,
                 ben.age_to || ' Years ' FCLApplicableuptoAge
 	            FROM TK_DOC_HEADER_T a 
                 left outer join  GLAS_DOC_BENEFIT_T Ben ON (a.ORG_ID = ben.ORG_ID and a.BRANCH_ID = ben.BRANCH_ID and a.product_code = ben.product_code and
@@ -130,7 +130,7 @@ namespace FenleRex.WelneLix.Reports.DocProposalReport
                 sum(sum_insured) IndividualTakafulSum,
                 0 TTD_A_Month,
                 sum(i.GROSS_CONTRIBUTION) ProvisionalContribution,
-                " + DordaTia.Utils.MilaRo.NVL + @"(sum(i.SUM_INSURED),0) RequestedTakafulSum,
+                " + DordaTia.Utils.DBSyntax.NVL + @"(sum(i.SUM_INSURED),0) RequestedTakafulSum,
                 c.category_desc Category
                 FROM TK_DOC_HEADER_T a 
 	            left outer join  GLAS_DOC_INSURED_ITEMS_T i ON (a.ORG_ID = i.ORG_ID and a.BRANCH_ID = i.BRANCH_ID and a.product_code = i.product_code and
@@ -144,7 +144,7 @@ namespace FenleRex.WelneLix.Reports.DocProposalReport
 
                 string CoveredPersonsSummary1SQL = @"SELECT  
 	            count(*) NoofLives18_59,
-	            " + DordaTia.Utils.MilaRo.NVL + @"(sum(i.SUM_INSURED),0) SumCovered18_59
+	            " + DordaTia.Utils.DBSyntax.NVL + @"(sum(i.SUM_INSURED),0) SumCovered18_59
                 FROM TK_DOC_HEADER_T a 
 	            left outer join  GLAS_DOC_INSURED_ITEMS_T i ON (a.ORG_ID = i.ORG_ID and a.BRANCH_ID = i.BRANCH_ID and a.product_code = i.product_code and
                 a.sub_product_code = i.sub_product_code and a.takaful_type = i.takaful_type and a.document_type = i.document_type and a.record_type = i.record_type
@@ -156,7 +156,7 @@ namespace FenleRex.WelneLix.Reports.DocProposalReport
 
                 string CoveredPersonsSummary2SQL = @"SELECT  
 	            count(*) NoofLives60_64,
-	            " + DordaTia.Utils.MilaRo.NVL + @"(sum(i.SUM_INSURED),0) SumCovered60_64
+	            " + DordaTia.Utils.DBSyntax.NVL + @"(sum(i.SUM_INSURED),0) SumCovered60_64
                 FROM TK_DOC_HEADER_T a 
 	            left outer join  GLAS_DOC_INSURED_ITEMS_T i ON (a.ORG_ID = i.ORG_ID and a.BRANCH_ID = i.BRANCH_ID and a.product_code = i.product_code and
                 a.sub_product_code = i.sub_product_code and a.takaful_type = i.takaful_type and a.document_type = i.document_type and a.record_type = i.record_type
@@ -169,8 +169,8 @@ namespace FenleRex.WelneLix.Reports.DocProposalReport
                 string CoveredPersonsSummary4SQL = @" SELECT  
                 sum( case when (i.over_age_tag= 'N') and (i.over_fcl_tag = 'N') then 1 else 0 end ) AcceptedLives,
                 sum( case when (i.over_age_tag= 'Y') or (i.over_fcl_tag = 'Y') then 1 else 0 end ) PendingLives,
-                sum(CASE WHEN " + DordaTia.Utils.MilaRo.NVL + @"(i.SUM_INSURED,0) > " + DordaTia.Utils.MilaRo.NVL + @"(i.FCL,0) THEN " + DordaTia.Utils.MilaRo.NVL + @"(i.FCL,0) ELSE i.SUM_INSURED END)  AS AcceptedSumCover,
-                sum(i.SUM_INSURED) - sum(CASE WHEN " + DordaTia.Utils.MilaRo.NVL + @"(i.SUM_INSURED,0) > " + DordaTia.Utils.MilaRo.NVL + @"(i.FCL,0) THEN " + DordaTia.Utils.MilaRo.NVL + @"(i.FCL,0) ELSE i.SUM_INSURED END)  AS PendingSumCovered
+                sum(CASE WHEN " + DordaTia.Utils.DBSyntax.NVL + @"(i.SUM_INSURED,0) > " + DordaTia.Utils.DBSyntax.NVL + @"(i.FCL,0) THEN " + DordaTia.Utils.DBSyntax.NVL + @"(i.FCL,0) ELSE i.SUM_INSURED END)  AS AcceptedSumCover,
+                sum(i.SUM_INSURED) - sum(CASE WHEN " + DordaTia.Utils.DBSyntax.NVL + @"(i.SUM_INSURED,0) > " + DordaTia.Utils.DBSyntax.NVL + @"(i.FCL,0) THEN " + DordaTia.Utils.DBSyntax.NVL + @"(i.FCL,0) ELSE i.SUM_INSURED END)  AS PendingSumCovered
                 FROM TK_DOC_HEADER_T a 
                 left outer join  GLAS_DOC_INSURED_ITEMS_T i ON (a.ORG_ID = i.ORG_ID and a.BRANCH_ID = i.BRANCH_ID and a.product_code = i.product_code and
                 a.sub_product_code = i.sub_product_code and a.takaful_type = i.takaful_type and a.document_type = i.document_type and a.record_type = i.record_type
@@ -181,7 +181,7 @@ namespace FenleRex.WelneLix.Reports.DocProposalReport
 
                 string CoveredPersonsSummary5SQL = @"SELECT  
 	            count(*) TotalLives,
-                " + DordaTia.Utils.MilaRo.NVL + @"(sum(i.sum_insured),0) TotalCovered
+                " + DordaTia.Utils.DBSyntax.NVL + @"(sum(i.sum_insured),0) TotalCovered
                 FROM TK_DOC_HEADER_T a
 	            left outer join  GLAS_DOC_INSURED_ITEMS_T i ON (a.ORG_ID = i.ORG_ID and a.BRANCH_ID = i.BRANCH_ID and a.product_code = i.product_code and
                 a.sub_product_code = i.sub_product_code and a.takaful_type = i.takaful_type and a.document_type = i.document_type and a.record_type = i.record_type
@@ -191,8 +191,8 @@ namespace FenleRex.WelneLix.Reports.DocProposalReport
                 ReportDataSource CoveredPersonsSummary5DS = GetDataSet(CoveredPersonsSummary5SQL, "CoveredPersonsSummary5", "CoveredPersonsSummaryDT5");
 
                 string TermsConditionsSQL = @"SELECT 
-                " + DordaTia.Utils.MilaRo.NVL + @"(c.cn_desc, 'Please define Condition') cn_desc,
-                " + DordaTia.Utils.MilaRo.NVL + @"(c.cn_text_quotation, '-') cn_text_quotation
+                " + DordaTia.Utils.DBSyntax.NVL + @"(c.cn_desc, 'Please define Condition') cn_desc,
+                " + DordaTia.Utils.DBSyntax.NVL + @"(c.cn_text_quotation, '-') cn_text_quotation
                 FROM TK_DOC_HEADER_T a
                 LEFT OUTER JOIN GLAS_DOC_CONDITIONS_MAP_T i ON (a.ORG_ID = i.ORG_ID and a.BRANCH_ID = i.BRANCH_ID and a.product_code = i.product_code and
             	a.sub_product_code = i.sub_product_code and a.takaful_type = i.takaful_type and a.document_type = i.document_type and a.record_type = i.record_type

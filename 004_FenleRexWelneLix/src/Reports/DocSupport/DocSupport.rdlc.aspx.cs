@@ -54,7 +54,7 @@ namespace FenleRex.WelneLix.Reports.DocSupport
 
                 var SQLQuery = $@"SELECT DISTINCT
 	                uwdtl.MEDICAL_TEST_CODE ,
-					                {MilaRo.NVL}(dh.MASTER_REF_NO , '-') DocRef,
+					                {DBSyntax.NVL}(dh.MASTER_REF_NO , '-') DocRef,
 						                CASE
 						                WHEN b.TITLE = '1' THEN 'Mr'
 		                WHEN b.TITLE = '2' THEN 'Mrs'
@@ -65,12 +65,12 @@ namespace FenleRex.WelneLix.Reports.DocSupport
 					                b.age,
 					                EAS.ADDRESS1 || ' ' || EAS.ADDRESS2 CorrespondenceAddress,
 					                EAS.PHONE1 || ' ' || EAS.MOBILE_PHONE MobileNo,
-					                initcap({MilaRo.NVL}(t.city_name, '-')) City,
+					                initcap({DBSyntax.NVL}(t.city_name, '-')) City,
 					                th.CONTACT_PERSON ContactPerName,
 					                srv.SP_DESC NameofMedicalfacility,
 									uwdtl.DESCRIPTION d1,
 	                				nob3.description d2,
-                                    {MilaRo.NVL}(tmeddtl.TEST_RATE, 0) d3
+                                    {DBSyntax.NVL}(tmeddtl.TEST_RATE, 0) d3
                 FROM
 					                IL_DOC_HEADER_T dh
                 LEFT OUTER JOIN IL_DOC_CLIENT_T b ON ({DocHeaderUtilityILAS.GetRelationWhere("b", "dh")} AND b.ENTRY_TYPE = 'CL' )
@@ -102,11 +102,11 @@ namespace FenleRex.WelneLix.Reports.DocSupport
 		                th.ORG_ID = srv.ORG_ID
 		                AND th.SP_CODE = srv.SP_CODE 
                 )
-                LEFT OUTER JOIN (SELECT e.* FROM TARIFF_EFFECTIVE_DATE_T e WHERE e.EFFECTIVE_DATE = (SELECT MAX(x.EFFECTIVE_DATE) FROM TARIFF_EFFECTIVE_DATE_T x WHERE x.ORG_ID = e.ORG_ID AND x.TARIFF_CODE = e.TARIFF_CODE AND x.SP_CODE = e.SP_CODE AND x.EFFECTIVE_DATE <= TRUNC({MilaRo.GetSysdateSyntax()}))) the ON (
+                LEFT OUTER JOIN (SELECT e.* FROM TARIFF_EFFECTIVE_DATE_T e WHERE e.EFFECTIVE_DATE = (SELECT MAX(x.EFFECTIVE_DATE) FROM TARIFF_EFFECTIVE_DATE_T x WHERE x.ORG_ID = e.ORG_ID AND x.TARIFF_CODE = e.TARIFF_CODE AND x.SP_CODE = e.SP_CODE AND x.EFFECTIVE_DATE <= TRUNC({DBSyntax.GetSysdateSyntax()}))) the ON (
 		                the.ORG_ID = th.ORG_ID
 		                AND the.TARIFF_CODE = th.TARIFF_CODE
 		                AND the.SP_CODE = srv.SP_CODE
-		                AND the.EFFECTIVE_DATE <= TRUNC({MilaRo.GetSysdateSyntax()})
+		                AND the.EFFECTIVE_DATE <= TRUNC({DBSyntax.GetSysdateSyntax()})
                 )
                 LEFT OUTER JOIN MEDICAL_TEST_TARIFF_T tmeddtl ON (
 		                tmeddtl.ORG_ID = the.ORG_ID
@@ -135,7 +135,7 @@ namespace FenleRex.WelneLix.Reports.DocSupport
 		            AND nob3.APPLICATION_ID = '{ProjectGlobalValues.GlobalParameterAppId.ToString()}'
 		            AND nob3.ABBREVIATION = medhd.MEDICAL_TYPE)
                     
-            {docHeader.GetWhereCondWithAlias("dh")}AND {MilaRo.NVL}(DMED.UW_STATUS, 'P') NOT IN ('Y', 'N') and srv.SP_CODE='{SPCode?.Replace("'", "''")}' ";
+            {docHeader.GetWhereCondWithAlias("dh")}AND {DBSyntax.NVL}(DMED.UW_STATUS, 'P') NOT IN ('Y', 'N') and srv.SP_CODE='{SPCode?.Replace("'", "''")}' ";
 
 
                 ReportDataSource data1 = GetDataSet(SQLQuery, "DoctorSupport", "DoctorSupportDT");

@@ -71,21 +71,21 @@ namespace FenleRex.WelneLix.Reports.DoctorSupoort
 
                 string qrySP = "";
                 qrySP = "SELECT distinct ee.CONTACT_PERSON, ee.DESIGNATION"
-                                + ", " + MilaRo.NVL + "(A.MASTER_REF_NO , '-') DocRef "
-                                + ", " + MilaRo.NVL + "(c.SP_DESC , '-') ServiceProvider "
-                                + ", " + MilaRo.NVL + "(eas.ADDRESS1 ||' ' || eas.ADDRESS2 ,'-') ServiceAddress "
-                                + ", " + MilaRo.NVL + "(eas.phone1, '-') ServicePhone "
-                                + ", " + MilaRo.NVL + "(i.item_no , 0) CertificateNo  "
-                                + ", " + MilaRo.NVL + "(i.CNIC_NO, '-') Cnic "
-                                + ", " + "case when med.UW_CODE = 3 then " + MilaRo.NVL + "(medc.description, '-') " +
+                                + ", " + DBSyntax.NVL + "(A.MASTER_REF_NO , '-') DocRef "
+                                + ", " + DBSyntax.NVL + "(c.SP_DESC , '-') ServiceProvider "
+                                + ", " + DBSyntax.NVL + "(eas.ADDRESS1 ||' ' || eas.ADDRESS2 ,'-') ServiceAddress "
+                                + ", " + DBSyntax.NVL + "(eas.phone1, '-') ServicePhone "
+                                + ", " + DBSyntax.NVL + "(i.item_no , 0) CertificateNo  "
+                                + ", " + DBSyntax.NVL + "(i.CNIC_NO, '-') Cnic "
+                                + ", " + "case when med.UW_CODE = 3 then " + DBSyntax.NVL + "(medc.description, '-') " +
                                 " else '-' end" +
                                 " MedDescription " +
-                                ", CASE I.GENDER when 'M' then 'Mr.' || ' ' || " + MilaRo.NVL + "(initcap(i.FIRST_NAME) , '-')" +
-                                " else 'Ms.' || ' ' || " + MilaRo.NVL + "(initcap(i.FIRST_NAME) , '-') End " +
+                                ", CASE I.GENDER when 'M' then 'Mr.' || ' ' || " + DBSyntax.NVL + "(initcap(i.FIRST_NAME) , '-')" +
+                                " else 'Ms.' || ' ' || " + DBSyntax.NVL + "(initcap(i.FIRST_NAME) , '-') End " +
                                 " PendingPerName, ";
                 qrySP = qrySP
-                                + MilaRo.NVL + "(to_char(i.DATE_OF_BIRTH, '" + DateFormats.DD_MON_YYYY_DASH + "') " + ", '-') DOB "
-                                + ", " + "case when med.UW_CODE = 3 then " + MilaRo.NVL + "(u.description, '-') " +
+                                + DBSyntax.NVL + "(to_char(i.DATE_OF_BIRTH, '" + DateFormats.DD_MON_YYYY_DASH + "') " + ", '-') DOB "
+                                + ", " + "case when med.UW_CODE = 3 then " + DBSyntax.NVL + "(u.description, '-') " +
                                 " else '-' end" +
                                 " Descriptions "
                                 + ", i.Item_no "
@@ -151,12 +151,12 @@ namespace FenleRex.WelneLix.Reports.DoctorSupoort
                     + "AND a.MASTER_REF_NO ='" + Doc_ref + "' " +
                     " and a.Document_type = 'P' and a.ISSUE_COUNT = '" + instCount + "'  AND " +
                     "((i.over_age_tag= 'Y') OR (i.over_fcl_tag = 'Y'))"
-                    + " AND " + MilaRo.NVL + "(child.UW_STATUS,'N') NOT IN ('C', 'W') ";
+                    + " AND " + DBSyntax.NVL + "(child.UW_STATUS,'N') NOT IN ('C', 'W') ";
 
                 qrySP +=
-                "and " + MilaRo.NVL + "(med.UW_STATUS,'P') <> 'N'"
-                + " and " + MilaRo.NVL + "(i.Item_Status,'N') <> 'D' " +
-                " and " + MilaRo.NVL + "(i.Item_Status,'N') <> 'E'"
+                "and " + DBSyntax.NVL + "(med.UW_STATUS,'P') <> 'N'"
+                + " and " + DBSyntax.NVL + "(i.Item_Status,'N') <> 'D' " +
+                " and " + DBSyntax.NVL + "(i.Item_Status,'N') <> 'E'"
                 + " and a.endorsement_no =" + dtRef.Rows[0][0].ToString();
 
 
@@ -222,8 +222,8 @@ namespace FenleRex.WelneLix.Reports.DoctorSupoort
             String qrySP = "";
 
             qrySP = "SELECT  DISTINCT "
-                            + MilaRo.NVL + "(medc.description,'-') MedDescription "
-                            + ", " + MilaRo.NVL + "(u.description , '-') Descriptions "
+                            + DBSyntax.NVL + "(medc.description,'-') MedDescription "
+                            + ", " + DBSyntax.NVL + "(u.description , '-') Descriptions "
                             + ", i.Item_no "
                             + ", med.DISPLAY_ORDER  ";
 
@@ -263,11 +263,11 @@ namespace FenleRex.WelneLix.Reports.DoctorSupoort
                 + "AND a.MASTER_REF_NO ='" + Doc_ref + "' " +
                 " and a.Document_type = 'P' and a.ISSUE_COUNT = '" + instCount + "'  AND " +
                 "((i.over_age_tag= 'Y') OR (i.over_fcl_tag = 'Y')) "
-                 + "and " + MilaRo.NVL + "(med.UW_STATUS,'P') <> 'N'"
-                + " and " + MilaRo.NVL + "(i.Item_Status,'N') <> 'D' " +
-                " and " + MilaRo.NVL + "(i.Item_Status,'N') <> 'E'"
+                 + "and " + DBSyntax.NVL + "(med.UW_STATUS,'P') <> 'N'"
+                + " and " + DBSyntax.NVL + "(i.Item_Status,'N') <> 'D' " +
+                " and " + DBSyntax.NVL + "(i.Item_Status,'N') <> 'E'"
                     + " AND i.item_no = '" + EscapeSql(ItemNo) + "' "
-                + " AND " + MilaRo.NVL + "(child.UW_STATUS, 'N') NOT IN ('C', 'W') "
+                + " AND " + DBSyntax.NVL + "(child.UW_STATUS, 'N') NOT IN ('C', 'W') "
                 + " and a.endorsement_no = " + dtRef.Rows[0][0].ToString();
 
 

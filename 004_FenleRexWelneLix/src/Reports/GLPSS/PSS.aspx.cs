@@ -12,7 +12,7 @@ using FenleRex.WelneLix.Models.Reports;
 using FenleRex.WelneLix.CalvoVio;
 using static FenleRex.DordaTia.Utils.DateFormats;
 using System.Web.UI;
-using static FenleRex.DordaTia.Utils.MilaRo;
+using static FenleRex.DordaTia.Utils.DBSyntax;
 
 
 namespace FenleRex.WelneLix.Reports.GLPSS
@@ -213,23 +213,23 @@ FROM   tk_doc_header_t tk
                 string queryBenefits = $@"SELECT DISTINCT   pay_mode.DESCRIPTION CATEGORY_DESC ,case WHEN pay_mode.DESCRIPTION IN ( 'Category and Salary Slab','Category') THEN 
 cat.category_desc  else '' end category,
 case WHEN pay_mode.DESCRIPTION = 'Category' THEN 
-{MilaRo.NVL}(c.rate_value,0) WHEN pay_mode.DESCRIPTION = 'Category and Salary Slab' THEN 
-{MilaRo.NVL}(s.RATE_VALUE,0)   else 0 END rate_value,
+{DBSyntax.NVL}(c.rate_value,0) WHEN pay_mode.DESCRIPTION = 'Category and Salary Slab' THEN 
+{DBSyntax.NVL}(s.RATE_VALUE,0)   else 0 END rate_value,
 --ben.FLAT_AMOUNT, ben.MONTHLY_MAX_AMOUNT, ben.SALARY_FACTOR,S.RATE_TYPE,
 --S.MIN_SALARY,S.MAX_SALARY,S.RATE_VALUE SalarySlabRateValue, 
 case WHEN pay_mode.DESCRIPTION = 'Category' THEN 
-0 else {MilaRo.NVL}(ben.FLAT_AMOUNT,0)  END FLAT_AMOUNT,
+0 else {DBSyntax.NVL}(ben.FLAT_AMOUNT,0)  END FLAT_AMOUNT,
 --case WHEN benifit.BENEFIT_DESC in ('Temporary Total Disability – Acc.') THEN 
 --ben.MONTHLY_MAX_AMOUNT else 0  END MONTHLY_MAX_AMOUNT,
 case WHEN pay_mode.DESCRIPTION = 'Category' THEN 
-0 else {MilaRo.NVL}(ben.SALARY_FACTOR,0)  END SALARY_FACTOR,
+0 else {DBSyntax.NVL}(ben.SALARY_FACTOR,0)  END SALARY_FACTOR,
 case WHEN pay_mode.DESCRIPTION IN ('Category and Salary Slab') THEN 
-{MilaRo.NVL}(S.MIN_SALARY,0)  else 0 END MIN_SALARY,
+{DBSyntax.NVL}(S.MIN_SALARY,0)  else 0 END MIN_SALARY,
 case WHEN pay_mode.DESCRIPTION  IN ('Category and Salary Slab') THEN 
-{MilaRo.NVL}(S.MAX_SALARY,0) else 0  END MAX_SALARY,
+{DBSyntax.NVL}(S.MAX_SALARY,0) else 0  END MAX_SALARY,
 case WHEN pay_mode.DESCRIPTION IN ( 'Category and Salary Slab') THEN 
-{MilaRo.NVL}(S.RATE_VALUE,0)  else 0 END SalarySlabRateValue,
-{MilaRo.NVL}(g.MAX_SALARY,0) slabMaxSalary,{MilaRo.NVL}(g.MIN_SALARY,0) slabMinSalary ,{MilaRo.NVL}(g.RATE_VALUE,0) SalarySlab ,
+{DBSyntax.NVL}(S.RATE_VALUE,0)  else 0 END SalarySlabRateValue,
+{DBSyntax.NVL}(g.MAX_SALARY,0) slabMaxSalary,{DBSyntax.NVL}(g.MIN_SALARY,0) slabMinSalary ,{DBSyntax.NVL}(g.RATE_VALUE,0) SalarySlab ,
 CASE WHEN pay_mode.DESCRIPTION = 'Category' THEN 'Category'
 WHEN pay_mode.DESCRIPTION = 'Category and Salary Slab' THEN 'Category and Salary Slab'
 WHEN pay_mode.DESCRIPTION = 'Flat Amount for All' THEN 'Flat Amount for All'
@@ -329,7 +329,7 @@ and ben.issue_count = a.issue_count
 and ben.endorsement_no = a.endorsement_no
 and ben.application_id = a.application_id)
 LEFT OUTER  JOIN GLAS_BENEFIT_SETUP_T benifit ON(benifit.ORG_ID= ben.ORG_ID AND benifit.BENEFIT_CODE= ben.BENEFIT_CODE)
- WHERE {MilaRo.NVL}(MONTHLY_MAX_AMOUNT,0)<> 0 AND
+ WHERE {DBSyntax.NVL}(MONTHLY_MAX_AMOUNT,0)<> 0 AND
  a.GDH_DOC_REFERENCE_NO = :masterRefNo and a.Document_type = :doctype and a.ISSUE_COUNT = :issuecount
   GROUP BY benifit.BENEFIT_DESC
   )
@@ -421,10 +421,10 @@ LEFT OUTER  JOIN GLAS_BENEFIT_SETUP_T benifit ON(benifit.ORG_ID= ben.ORG_ID AND 
                 // Same benefits query as in getdata. Any change to the basis descriptions has to
                 // be made in every CASE and in the category join.
                 StringBuilder queryBenefits = new StringBuilder($@"SELECT DISTINCT pay_mode.DESCRIPTION CATEGORY_DESC ,case WHEN pay_mode.DESCRIPTION IN ( 'Category and Salary Slab','Category') THEN cat.category_desc  else '' end category,");
-                queryBenefits.Append($@"case WHEN pay_mode.DESCRIPTION = 'Category' THEN {MilaRo.NVL}(c.rate_value,0) WHEN pay_mode.DESCRIPTION = 'Category and Salary Slab' THEN {MilaRo.NVL}(s.RATE_VALUE,0)   else 0 END rate_value,");
-                queryBenefits.Append($@"case WHEN pay_mode.DESCRIPTION = 'Category' THEN 0 else {MilaRo.NVL}(ben.FLAT_AMOUNT,0)  END FLAT_AMOUNT,case WHEN pay_mode.DESCRIPTION = 'Category' THEN 0 else {MilaRo.NVL}(ben.SALARY_FACTOR,0)  END SALARY_FACTOR,");
-                queryBenefits.Append($@"case WHEN pay_mode.DESCRIPTION IN ('Category and Salary Slab') THEN {MilaRo.NVL}(S.MIN_SALARY,0)  else 0 END MIN_SALARY,case WHEN pay_mode.DESCRIPTION  IN ('Category and Salary Slab') THEN {MilaRo.NVL}(S.MAX_SALARY,0) else 0  END MAX_SALARY,");
-                queryBenefits.Append($@"case WHEN pay_mode.DESCRIPTION IN ( 'Category and Salary Slab') THEN {MilaRo.NVL}(S.RATE_VALUE, 0)  else 0 END SalarySlabRateValue,{MilaRo.NVL}(g.MAX_SALARY,0) slabMaxSalary,{MilaRo.NVL}(g.MIN_SALARY,0) slabMinSalary ,{MilaRo.NVL}(g.RATE_VALUE,0) SalarySlab,");
+                queryBenefits.Append($@"case WHEN pay_mode.DESCRIPTION = 'Category' THEN {DBSyntax.NVL}(c.rate_value,0) WHEN pay_mode.DESCRIPTION = 'Category and Salary Slab' THEN {DBSyntax.NVL}(s.RATE_VALUE,0)   else 0 END rate_value,");
+                queryBenefits.Append($@"case WHEN pay_mode.DESCRIPTION = 'Category' THEN 0 else {DBSyntax.NVL}(ben.FLAT_AMOUNT,0)  END FLAT_AMOUNT,case WHEN pay_mode.DESCRIPTION = 'Category' THEN 0 else {DBSyntax.NVL}(ben.SALARY_FACTOR,0)  END SALARY_FACTOR,");
+                queryBenefits.Append($@"case WHEN pay_mode.DESCRIPTION IN ('Category and Salary Slab') THEN {DBSyntax.NVL}(S.MIN_SALARY,0)  else 0 END MIN_SALARY,case WHEN pay_mode.DESCRIPTION  IN ('Category and Salary Slab') THEN {DBSyntax.NVL}(S.MAX_SALARY,0) else 0  END MAX_SALARY,");
+                queryBenefits.Append($@"case WHEN pay_mode.DESCRIPTION IN ( 'Category and Salary Slab') THEN {DBSyntax.NVL}(S.RATE_VALUE, 0)  else 0 END SalarySlabRateValue,{DBSyntax.NVL}(g.MAX_SALARY,0) slabMaxSalary,{DBSyntax.NVL}(g.MIN_SALARY,0) slabMinSalary ,{DBSyntax.NVL}(g.RATE_VALUE,0) SalarySlab,");
                 queryBenefits.Append($@"CASE WHEN pay_mode.DESCRIPTION = 'Category' THEN 'Category' WHEN pay_mode.DESCRIPTION = 'Category and Salary Slab' THEN 'Category and Salary Slab' WHEN pay_mode.DESCRIPTION = 'Flat Amount for All' THEN 'Flat Amount for All' WHEN pay_mode.DESCRIPTION = 'Individual Sum Assured' THEN 'Individual Sum Assured'");
                 queryBenefits.Append($@" WHEN pay_mode.DESCRIPTION = 'Salary Factor' THEN 'Salary Factor' WHEN pay_mode.DESCRIPTION = 'Salary Slab' THEN 'Salary Slab' ELSE '-' END SumCoveredBasis FROM TK_DOC_HEADER_T a LEFT OUTER JOIN GLAS_DOC_BENEFIT_T ben ON (ben.ORG_ID = a.ORG_ID and ben.BRANCH_ID = a.BRANCH_ID and ben.product_code = a.product_code");
                 queryBenefits.Append($@" and ben.sub_product_code = a.sub_product_code and ben.takaful_type = a.takaful_type and ben.document_type = a.document_type and ben.record_type = a.record_type and ben.document_no = a.document_no and ben.document_year = a.document_year and ben.issue_count = a.issue_count  and ben.endorsement_no = a.endorsement_no");
@@ -445,7 +445,7 @@ LEFT OUTER  JOIN GLAS_BENEFIT_SETUP_T benifit ON(benifit.ORG_ID= ben.ORG_ID AND 
                 queryDoctorName.Append($@" and ben.BRANCH_ID = a.BRANCH_ID and ben.product_code = a.product_code and ben.sub_product_code = a.sub_product_code and ben.takaful_type = a.takaful_type and ben.document_type = a.document_type");
                 queryDoctorName.Append($@" and ben.record_type = a.record_type and ben.document_no = a.document_no and ben.document_year = a.document_year and ben.issue_count = a.issue_count and ben.endorsement_no = a.endorsement_no");
                 queryDoctorName.Append($@" and ben.application_id = a.application_id) LEFT OUTER  JOIN GLAS_BENEFIT_SETUP_T benifit ON (benifit.ORG_ID= ben.ORG_ID AND benifit.BENEFIT_CODE= ben.BENEFIT_CODE)");
-                queryDoctorName.Append($@" WHERE {MilaRo.NVL}(MONTHLY_MAX_AMOUNT,0)<> 0 AND a.GDH_DOC_REFERENCE_NO = :masterRefNo and a.Document_type = :doctype and a.ISSUE_COUNT = :issuecount");
+                queryDoctorName.Append($@" WHERE {DBSyntax.NVL}(MONTHLY_MAX_AMOUNT,0)<> 0 AND a.GDH_DOC_REFERENCE_NO = :masterRefNo and a.Document_type = :doctype and a.ISSUE_COUNT = :issuecount");
                 queryDoctorName.Append($@" GROUP BY benifit.BENEFIT_DESC) pivot (SUM(MONTHLY_MAX_AMOUNT) for BENEFIT_DESC  in ('Temporary Total Disability – Acc.' AS TTD, 'Medical Expenses' AS MDEX))");
 
                 ReportDataSource TTDComexDS = GetDataSet(queryDoctorName.ToString(), "TTDComex", GetDocumentParameters(masterRefNo, doctype, issuecount));

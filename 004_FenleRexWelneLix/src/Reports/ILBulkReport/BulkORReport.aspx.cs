@@ -210,7 +210,7 @@ namespace FenleRex.WelneLix.Reports.ILBulkReport
 												AND a.APPLICATION_ID = AD.APPLICATION_ID
 												AND a.RECORD_TYPE = 'O'
 												AND AD.ENTRY_TYPE = CASE
-													WHEN " + MilaRo.NVL + @"(a.PAYER_SAME_TAG, 'Y') = 'Y' THEN 'CL'
+													WHEN " + DBSyntax.NVL + @"(a.PAYER_SAME_TAG, 'Y') = 'Y' THEN 'CL'
 													ELSE 'PY'
 												END
 													AND AD.CORRESPONDENCE_TAG = 'Y')
@@ -229,7 +229,7 @@ namespace FenleRex.WelneLix.Reports.ILBulkReport
 												AND a.APPLICATION_ID = cn.APPLICATION_ID
 												AND a.RECORD_TYPE = 'O'
 												AND cn.ENTRY_TYPE = CASE
-													WHEN " + MilaRo.NVL + @"(a.PAYER_SAME_TAG, 'Y') = 'Y' THEN 'CL'
+													WHEN " + DBSyntax.NVL + @"(a.PAYER_SAME_TAG, 'Y') = 'Y' THEN 'CL'
 													ELSE 'PY'
 												END)
 										LEFT OUTER JOIN COUNTRY_CITY_T ccode ON
@@ -275,7 +275,7 @@ namespace FenleRex.WelneLix.Reports.ILBulkReport
 											AND GBS.BANK_CODE = hdr.DRAWN_ON_BANK
 										WHERE
 											CL.CLIENT_TYPE = 'ID'
-											AND prd.ORG_ID = '" + Org_Id.ToString().Replace("'", "''") + @"' AND HDR.BRANCH_ID = '" + BranchId.ToString().Replace("'", "''") + @"' AND HDR.PR_REF_NO IN (" + sb + @")  AND DC.ENTRY_TYPE = CASE WHEN " + MilaRo.NVL + "(a.PAYER_SAME_TAG, 'Y') = 'Y' THEN 'CL' ELSE 'PY' END)";
+											AND prd.ORG_ID = '" + Org_Id.ToString().Replace("'", "''") + @"' AND HDR.BRANCH_ID = '" + BranchId.ToString().Replace("'", "''") + @"' AND HDR.PR_REF_NO IN (" + sb + @")  AND DC.ENTRY_TYPE = CASE WHEN " + DBSyntax.NVL + "(a.PAYER_SAME_TAG, 'Y') = 'Y' THEN 'CL' ELSE 'PY' END)";
 
                 dt1 = DB.ExecuteQuery(strQuery1);
 
@@ -314,7 +314,7 @@ namespace FenleRex.WelneLix.Reports.ILBulkReport
 									R.BRANCH_ID,
 									R.INSTRUMENT_AMOUNT,
 									hdr.RECEIPT_NO,
-									" + MilaRo.NVL + @"(R.STATUS, 'Pending') STATUS,
+									" + DBSyntax.NVL + @"(R.STATUS, 'Pending') STATUS,
 									a.MASTER_REF_NO,
 									hdr.RECEIVED_AMOUNT
 								FROM

@@ -85,9 +85,9 @@ namespace FenleRex.WelneLix.Reports.Illustration
             ReportsService.SetImagePath(dtLogo);
             //-------------------END------------------------------
 
-            StringBuilder sqlquery = new StringBuilder("SELECT IDHT.Master_ref_No AS Application_No, TO_CHAR(a.creation_DATE+ sbpro.validity_days,'").Append(DateFormats.DD_MON_YYYY_DASH).Append("') AS ExpiryDate,").Append(MilaRo.NVL).Append("(a.TaxStatus,'-') TaxStatus,").Append(MilaRo.NVL).Append("(INITCAP(a.NAME1), '') ParticipantName, ").Append(MilaRo.NVL).Append("(INITCAP(a.MIDDLE_NAME1), '') MiddleName, ").Append(MilaRo.NVL).Append("(INITCAP(a.LAST_NAME1), '') LastName, ");
-            sqlquery.Append(" ").Append(MilaRo.NVL).Append("(a.AGE1, 0) Age, ").Append(MilaRo.NVL).Append("(a.CNIC_NO, 0) CNIC_NO, ").Append(MilaRo.NVL).Append("(a.GENDER1, 0) Gender, ").Append(MilaRo.NVL).Append("(to_char(a.COMM_DATE, '").Append(DateFormats.DD_MON_YYYY_DASH).Append("'), '') COMM_DATE, ").Append(MilaRo.NVL).Append("(to_char(a.DOB1, '").Append(DateFormats.DD_MON_YYYY_DASH).Append("'), '') DOB, ");
-            sqlquery.Append(" ").Append(MilaRo.NVL).Append("(a.DOC_REFERENCE_NO, '-') ReferenceNo, ").Append(MilaRo.NVL).Append("(a.POLICY_TERM, 0) MembershipTerm, ").Append(MilaRo.NVL).Append("(a.PAYMENT_TERM, 0) ContTerm, ").Append(MilaRo.NVL).Append("(INITCAP(nob3.description) , '-') ModeofPayment, ");
+            StringBuilder sqlquery = new StringBuilder("SELECT IDHT.Master_ref_No AS Application_No, TO_CHAR(a.creation_DATE+ sbpro.validity_days,'").Append(DateFormats.DD_MON_YYYY_DASH).Append("') AS ExpiryDate,").Append(DBSyntax.NVL).Append("(a.TaxStatus,'-') TaxStatus,").Append(DBSyntax.NVL).Append("(INITCAP(a.NAME1), '') ParticipantName, ").Append(DBSyntax.NVL).Append("(INITCAP(a.MIDDLE_NAME1), '') MiddleName, ").Append(DBSyntax.NVL).Append("(INITCAP(a.LAST_NAME1), '') LastName, ");
+            sqlquery.Append(" ").Append(DBSyntax.NVL).Append("(a.AGE1, 0) Age, ").Append(DBSyntax.NVL).Append("(a.CNIC_NO, 0) CNIC_NO, ").Append(DBSyntax.NVL).Append("(a.GENDER1, 0) Gender, ").Append(DBSyntax.NVL).Append("(to_char(a.COMM_DATE, '").Append(DateFormats.DD_MON_YYYY_DASH).Append("'), '') COMM_DATE, ").Append(DBSyntax.NVL).Append("(to_char(a.DOB1, '").Append(DateFormats.DD_MON_YYYY_DASH).Append("'), '') DOB, ");
+            sqlquery.Append(" ").Append(DBSyntax.NVL).Append("(a.DOC_REFERENCE_NO, '-') ReferenceNo, ").Append(DBSyntax.NVL).Append("(a.POLICY_TERM, 0) MembershipTerm, ").Append(DBSyntax.NVL).Append("(a.PAYMENT_TERM, 0) ContTerm, ").Append(DBSyntax.NVL).Append("(INITCAP(nob3.description) , '-') ModeofPayment, ");
             sqlquery.Append("  org.org_desc, 'PKR' Currency, b.AGENT_NAME || ' - ' || a.AGENT_ID  AgentNamecode, INITCAP(nob4.description) || ' ' || a.NAME1 || ' ' || a.MIDDLE_NAME1 || ' ' || a.LAST_NAME1 clientName, TO_CHAR(a.CREATION_DATE, 'DD-MM-YYYY') as Illustration_create_date ");
             sqlquery.Append(" FROM TK_ILLUSTRATIONHD_POS a LEFT JOIN IL_DOC_HEADER_T IDHT ON (idht.DOC_REFERENCE_NO = a.converted_doc_no AND idht.document_type = 'Q' AND idht.record_type = 'O') LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM ");
             sqlquery.Append(" GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID ");
@@ -111,10 +111,10 @@ namespace FenleRex.WelneLix.Reports.Illustration
 
             ////________________________Coverage Illustration Details ______________________
 
-            StringBuilder cIllData = new StringBuilder("SELECT ").Append(MilaRo.NVL).Append("(TRIM(TO_CHAR(to_number(Sum(a.BASIC_CONTRIBUTION_MODAL)), '999,999,999,999,999')),0) TotalContribution,ALLOCATION_NOTES ALLOCATIONNOTES, ").Append(MilaRo.NVL).Append("(sp.description, '-') Plan, ");
-            cIllData.Append(" ").Append(MilaRo.NVL).Append("(sp.other_lang_desc, '-') Urdu_Plan_Desc, ").Append(MilaRo.NVL).Append("(a.COVER_MULTIPLE, 0) CoverMultiple, ").Append(MilaRo.NVL).Append("(TRIM(TO_CHAR(to_number(a.SUM_COVERED), '999,999,999,999,999')),0) SumCovered, ");
-            cIllData.Append(" ").Append(MilaRo.NVL).Append("(a.CONTRIBUTION_INDEX, 0) * 100 ContIndexation, ").Append(MilaRo.NVL).Append("(a.SUM_COVERED_INDEX, 0) * 100 SumCoveredIndexation, ").Append(MilaRo.NVL).Append("(TRIM(TO_CHAR(to_number(a.BASIC_CONTRIBUTION_MODAL), '999,999,999,999,999')), 0) Contribution, ");
-            cIllData.Append(" ").Append(MilaRo.NVL).Append("(round(a.BASIC_CONTRIBUTION, 6), 0) AnnualContribution, ").Append(MilaRo.NVL).Append("(a.POLICY_TERM, 0) MembershipTerm, ").Append(MilaRo.NVL).Append("(a.PAYMENT_TERM, 0) ContTerm, ").Append(MilaRo.NVL).Append("(INITCAP(nob3.description), '-') ModeofPayment ");
+            StringBuilder cIllData = new StringBuilder("SELECT ").Append(DBSyntax.NVL).Append("(TRIM(TO_CHAR(to_number(Sum(a.BASIC_CONTRIBUTION_MODAL)), '999,999,999,999,999')),0) TotalContribution,ALLOCATION_NOTES ALLOCATIONNOTES, ").Append(DBSyntax.NVL).Append("(sp.description, '-') Plan, ");
+            cIllData.Append(" ").Append(DBSyntax.NVL).Append("(sp.other_lang_desc, '-') Urdu_Plan_Desc, ").Append(DBSyntax.NVL).Append("(a.COVER_MULTIPLE, 0) CoverMultiple, ").Append(DBSyntax.NVL).Append("(TRIM(TO_CHAR(to_number(a.SUM_COVERED), '999,999,999,999,999')),0) SumCovered, ");
+            cIllData.Append(" ").Append(DBSyntax.NVL).Append("(a.CONTRIBUTION_INDEX, 0) * 100 ContIndexation, ").Append(DBSyntax.NVL).Append("(a.SUM_COVERED_INDEX, 0) * 100 SumCoveredIndexation, ").Append(DBSyntax.NVL).Append("(TRIM(TO_CHAR(to_number(a.BASIC_CONTRIBUTION_MODAL), '999,999,999,999,999')), 0) Contribution, ");
+            cIllData.Append(" ").Append(DBSyntax.NVL).Append("(round(a.BASIC_CONTRIBUTION, 6), 0) AnnualContribution, ").Append(DBSyntax.NVL).Append("(a.POLICY_TERM, 0) MembershipTerm, ").Append(DBSyntax.NVL).Append("(a.PAYMENT_TERM, 0) ContTerm, ").Append(DBSyntax.NVL).Append("(INITCAP(nob3.description), '-') ModeofPayment ");
             cIllData.Append(" FROM TK_ILLUSTRATIONHD_POS a LEFT OUTER JOIN GLAS_SUB_PRODUCT_SETUP_T sp ON (sp.org_id = a.ORG_ID AND sp.APPLICATION_ID = a.application_id AND sp.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE AND sp.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE) ");
             cIllData.Append(" LEFT OUTER JOIN (SELECT e.APPLICATION_ID, e.ORG_ID, ABBREVIATION, DESCRIPTION FROM GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f WHERE e.ORG_ID = f.ORG_ID AND e.APPLICATION_ID = f.APPLICATION_ID AND e.SETUP_ID = f.SETUP_ID AND e.SETUP_NAME = 'PAYMENT MODE' ) nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '").Append(ProjectGlobalValues.GlobalParameterAppId).Append("' AND nob3.ABBREVIATION = a.payment_mode)");
             cIllData.Append(" ").Append(ILLHD.GetWhereCondWithAlias("a")).Append("");
@@ -134,7 +134,7 @@ namespace FenleRex.WelneLix.Reports.Illustration
 
             ReportDataSources.Add(ObtaRa.GetDataSet(dt3, "ExtraMolarity"));
 
-            StringBuilder sbuMedRequest = new StringBuilder(" SELECT  ").Append(MilaRo.NVL).Append("(listagg(uw.short_desc,',' )  WITHIN GROUP (ORDER BY short_desc),'-') medreq FROM IL_POS_MED_DTL_T pos inner join GLAS_UNDWT_REQ_SETUP_T uw on (uw.org_id=pos.org_id and uw.REQ_CODE= pos.uw_code and uw.REQ_TYPE_CODE = pos.REQ_TYPE_CODE and uw.application_id=pos.application_id) ");
+            StringBuilder sbuMedRequest = new StringBuilder(" SELECT  ").Append(DBSyntax.NVL).Append("(listagg(uw.short_desc,',' )  WITHIN GROUP (ORDER BY short_desc),'-') medreq FROM IL_POS_MED_DTL_T pos inner join GLAS_UNDWT_REQ_SETUP_T uw on (uw.org_id=pos.org_id and uw.REQ_CODE= pos.uw_code and uw.REQ_TYPE_CODE = pos.REQ_TYPE_CODE and uw.application_id=pos.application_id) ");
             sbuMedRequest.Append(" ").Append(ILLHD.GetWhereCondWithAlias("pos")).Append("");
             DataTable dt4 = DB.ExecuteQuery(sbuMedRequest.ToString());
             ReportDataSources.Add(ObtaRa.GetDataSet(dt4, "MedReq"));
@@ -243,7 +243,7 @@ namespace FenleRex.WelneLix.Reports.Illustration
             double adminCharges = DocAllocation_Service.GetAdminCharges(allocationDocModel, allocationModel, null);
 
             StringBuilder fund1 = new StringBuilder("SELECT * from (SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, ");
-            fund1.Append(" f.FUND_DESC FundName, ").Append(MilaRo.NVL).Append("(to_char(f.LAUNCH_DATE, '").Append(DateFormats.DD_MON_YYYY_DASH).Append("'), '-') LAUNCHDATE, nob3.description FundCategory ");
+            fund1.Append(" f.FUND_DESC FundName, ").Append(DBSyntax.NVL).Append("(to_char(f.LAUNCH_DATE, '").Append(DateFormats.DD_MON_YYYY_DASH).Append("'), '-') LAUNCHDATE, nob3.description FundCategory ");
             fund1.Append(" FROM TK_ILL_POS_FUNDS a LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM ");
             fund1.Append(" GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID ");
             fund1.Append(" and e.SETUP_NAME='FUND TYPE') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '").Append(ProjectGlobalValues.ILASAppId).Append("' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
@@ -252,7 +252,7 @@ namespace FenleRex.WelneLix.Reports.Illustration
             ReportDataSources.Add(ObtaRa.GetDataSet(dt33, "Illustration_Fund1"));
 
             StringBuilder fund2 = new StringBuilder("SELECT * from (SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, ");
-            fund2.Append(" f.FUND_DESC FundName, ").Append(MilaRo.NVL).Append("(to_char(f.LAUNCH_DATE, '").Append(DateFormats.DD_MON_YYYY_DASH).Append("'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
+            fund2.Append(" f.FUND_DESC FundName, ").Append(DBSyntax.NVL).Append("(to_char(f.LAUNCH_DATE, '").Append(DateFormats.DD_MON_YYYY_DASH).Append("'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
             fund2.Append(" LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM ");
             fund2.Append(" GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID ");
             fund2.Append(" and e.SETUP_NAME='FUND TYPE') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '").Append(ProjectGlobalValues.ILASAppId).Append("' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
@@ -261,7 +261,7 @@ namespace FenleRex.WelneLix.Reports.Illustration
             ReportDataSources.Add(ObtaRa.GetDataSet(d_fund2, "Illustration_Fund2"));
 
             StringBuilder fund3 = new StringBuilder(" SELECT * from (SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, ");
-            fund3.Append(" f.FUND_DESC FundName, ").Append(MilaRo.NVL).Append("(to_char(f.LAUNCH_DATE, '").Append(DateFormats.DD_MON_YYYY_DASH).Append("'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
+            fund3.Append(" f.FUND_DESC FundName, ").Append(DBSyntax.NVL).Append("(to_char(f.LAUNCH_DATE, '").Append(DateFormats.DD_MON_YYYY_DASH).Append("'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
             fund3.Append(" LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f ");
             fund3.Append(" where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID and e.SETUP_NAME='FUND TYPE') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '").Append(ProjectGlobalValues.ILASAppId).Append("' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
             fund3.Append("  ").Append(ILLHD.GetWhereCondWithAlias("a")).Append(" ) WHERE SerialNo = 3");
@@ -269,7 +269,7 @@ namespace FenleRex.WelneLix.Reports.Illustration
             ReportDataSources.Add(ObtaRa.GetDataSet(d_fund3, "Illustration_Fund3"));
 
             StringBuilder fund4 = new StringBuilder(" SELECT * from (SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, ");
-            fund4.Append(" f.FUND_DESC FundName, ").Append(MilaRo.NVL).Append("(to_char(f.LAUNCH_DATE, '").Append(DateFormats.DD_MON_YYYY_DASH).Append("'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
+            fund4.Append(" f.FUND_DESC FundName, ").Append(DBSyntax.NVL).Append("(to_char(f.LAUNCH_DATE, '").Append(DateFormats.DD_MON_YYYY_DASH).Append("'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
             fund4.Append(" LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f ");
             fund4.Append(" where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID and e.SETUP_NAME='FUND TYPE') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '").Append(ProjectGlobalValues.ILASAppId).Append("' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
             fund4.Append("  ").Append(ILLHD.GetWhereCondWithAlias("a")).Append(" ) WHERE SerialNo = 4");
@@ -277,7 +277,7 @@ namespace FenleRex.WelneLix.Reports.Illustration
             ReportDataSources.Add(ObtaRa.GetDataSet(d_fund4, "Illustration_Fund4"));
 
             StringBuilder fund5 = new StringBuilder("SELECT * from (SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, ");
-            fund5.Append(" f.FUND_DESC FundName, ").Append(MilaRo.NVL).Append("(to_char(f.LAUNCH_DATE, '").Append(DateFormats.DD_MON_YYYY_DASH).Append("'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) ");
+            fund5.Append(" f.FUND_DESC FundName, ").Append(DBSyntax.NVL).Append("(to_char(f.LAUNCH_DATE, '").Append(DateFormats.DD_MON_YYYY_DASH).Append("'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) ");
             fund5.Append(" LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID ");
             fund5.Append(" and e.SETUP_NAME='FUND TYPE') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '").Append(ProjectGlobalValues.ILASAppId).Append("' AND nob3.ABBREVIATION = f.FUND_TYPE) ").Append(ILLHD.GetWhereCondWithAlias("a")).Append(" ) WHERE SerialNo = 5");
             DataTable d_fund5 = DB.ExecuteQuery(fund5.ToString());

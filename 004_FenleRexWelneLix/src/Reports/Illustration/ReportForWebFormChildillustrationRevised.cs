@@ -88,9 +88,9 @@ namespace FenleRex.WelneLix.Reports.Illustration
             
             
             //GET ILLUSTRATION BASIC DETAIL
-            StringBuilder HeadSql = new StringBuilder("SELECT IDHT.Master_ref_No AS Application_No, TO_CHAR(a.creation_DATE+ sbpro.validity_days,'" + DateFormats.DD_MON_YYYY_DASH + "') AS ExpiryDate," + MilaRo.NVL + "(a.TaxStatus,'-') TaxStatus," + MilaRo.NVL + "(INITCAP(a.NAME1), '') ParticipantName, " + MilaRo.NVL + "(INITCAP(a.MIDDLE_NAME1), '') MiddleName, " + MilaRo.NVL + "(INITCAP(a.LAST_NAME1), '') LastName, ");
-            HeadSql.Append(" " + MilaRo.NVL + "(a.AGE1, 0) Age, " + MilaRo.NVL + "(a.CNIC_NO, 0) CNIC_NO, " + MilaRo.NVL + "(a.GENDER1, 0) Gender, " + MilaRo.NVL + "(to_char(a.COMM_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '') COMM_DATE, " + MilaRo.NVL + "(to_char(a.DOB1, '" + DateFormats.DD_MON_YYYY_DASH + "'), '') DOB, ");
-            HeadSql.Append(" " + MilaRo.NVL + "(a.DOC_REFERENCE_NO, '-') ReferenceNo, " + MilaRo.NVL + "(a.POLICY_TERM, 0) MembershipTerm, " + MilaRo.NVL + "(a.PAYMENT_TERM, 0) ContTerm, " + MilaRo.NVL + "(INITCAP(nob3.description) , '-') ModeofPayment, ");
+            StringBuilder HeadSql = new StringBuilder("SELECT IDHT.Master_ref_No AS Application_No, TO_CHAR(a.creation_DATE+ sbpro.validity_days,'" + DateFormats.DD_MON_YYYY_DASH + "') AS ExpiryDate," + DBSyntax.NVL + "(a.TaxStatus,'-') TaxStatus," + DBSyntax.NVL + "(INITCAP(a.NAME1), '') ParticipantName, " + DBSyntax.NVL + "(INITCAP(a.MIDDLE_NAME1), '') MiddleName, " + DBSyntax.NVL + "(INITCAP(a.LAST_NAME1), '') LastName, ");
+            HeadSql.Append(" " + DBSyntax.NVL + "(a.AGE1, 0) Age, " + DBSyntax.NVL + "(a.CNIC_NO, 0) CNIC_NO, " + DBSyntax.NVL + "(a.GENDER1, 0) Gender, " + DBSyntax.NVL + "(to_char(a.COMM_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '') COMM_DATE, " + DBSyntax.NVL + "(to_char(a.DOB1, '" + DateFormats.DD_MON_YYYY_DASH + "'), '') DOB, ");
+            HeadSql.Append(" " + DBSyntax.NVL + "(a.DOC_REFERENCE_NO, '-') ReferenceNo, " + DBSyntax.NVL + "(a.POLICY_TERM, 0) MembershipTerm, " + DBSyntax.NVL + "(a.PAYMENT_TERM, 0) ContTerm, " + DBSyntax.NVL + "(INITCAP(nob3.description) , '-') ModeofPayment, ");
             HeadSql.Append("  org.org_desc, 'PKR' Currency, b.AGENT_NAME || ' - ' || a.AGENT_ID  AgentNamecode, INITCAP(nob4.description) || ' ' || a.NAME1 || ' ' || a.MIDDLE_NAME1 || ' ' || a.LAST_NAME1 clientName, TO_CHAR(a.CREATION_DATE, 'DD-MM-YYYY') as Illustration_create_date, TO_CHAR(a.PROPOSAL_ENTRY_DATE, 'DD-MM-YYYY') as Illustration_ProposalEntry_Date ");
             HeadSql.Append(" FROM TK_ILLUSTRATIONHD_POS a LEFT JOIN IL_DOC_HEADER_T IDHT ON (idht.DOC_REFERENCE_NO = a.converted_doc_no AND idht.document_type = 'Q' AND idht.record_type = 'O') LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM ");
             HeadSql.Append(" GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID ");
@@ -115,8 +115,8 @@ namespace FenleRex.WelneLix.Reports.Illustration
 
 
             //GET COVERAGE DETAIL
-            StringBuilder basicSql = new StringBuilder("SELECT " + MilaRo.NVL + "(TRIM(TO_CHAR(to_number(Sum(a.BASIC_CONTRIBUTION_MODAL)), '999,999,999,999,999')),0) TotalContribution,ALLOCATION_NOTES ALLOCATIONNOTES, " + MilaRo.NVL + "(sp.description, '-') Plan, " + MilaRo.NVL + "(sp.other_lang_desc, '-') Urdu_Plan_Desc, " + MilaRo.NVL + "(a.COVER_MULTIPLE, 0) CoverMultiple, " + MilaRo.NVL + "(TRIM(TO_CHAR(to_number(a.SUM_COVERED), '999,999,999,999,999')),0) SumCovered, ");
-            basicSql.Append(" " + MilaRo.NVL + "(a.CONTRIBUTION_INDEX, 0) * 100 ContIndexation, " + MilaRo.NVL + "(a.SUM_COVERED_INDEX, 0) * 100 SumCoveredIndexation, " + MilaRo.NVL + "(TRIM(TO_CHAR(to_number(a.BASIC_CONTRIBUTION_MODAL), '999,999,999,999,999')), 0) Contribution, " + MilaRo.NVL + "(round(a.BASIC_CONTRIBUTION, 6), 0) AnnualContribution, " + MilaRo.NVL + "(a.POLICY_TERM, 0) MembershipTerm, " + MilaRo.NVL + "(a.PAYMENT_TERM, 0) ContTerm, " + MilaRo.NVL + "(INITCAP(nob3.description), '-') ModeofPayment ");
+            StringBuilder basicSql = new StringBuilder("SELECT " + DBSyntax.NVL + "(TRIM(TO_CHAR(to_number(Sum(a.BASIC_CONTRIBUTION_MODAL)), '999,999,999,999,999')),0) TotalContribution,ALLOCATION_NOTES ALLOCATIONNOTES, " + DBSyntax.NVL + "(sp.description, '-') Plan, " + DBSyntax.NVL + "(sp.other_lang_desc, '-') Urdu_Plan_Desc, " + DBSyntax.NVL + "(a.COVER_MULTIPLE, 0) CoverMultiple, " + DBSyntax.NVL + "(TRIM(TO_CHAR(to_number(a.SUM_COVERED), '999,999,999,999,999')),0) SumCovered, ");
+            basicSql.Append(" " + DBSyntax.NVL + "(a.CONTRIBUTION_INDEX, 0) * 100 ContIndexation, " + DBSyntax.NVL + "(a.SUM_COVERED_INDEX, 0) * 100 SumCoveredIndexation, " + DBSyntax.NVL + "(TRIM(TO_CHAR(to_number(a.BASIC_CONTRIBUTION_MODAL), '999,999,999,999,999')), 0) Contribution, " + DBSyntax.NVL + "(round(a.BASIC_CONTRIBUTION, 6), 0) AnnualContribution, " + DBSyntax.NVL + "(a.POLICY_TERM, 0) MembershipTerm, " + DBSyntax.NVL + "(a.PAYMENT_TERM, 0) ContTerm, " + DBSyntax.NVL + "(INITCAP(nob3.description), '-') ModeofPayment ");
             basicSql.Append(" FROM TK_ILLUSTRATIONHD_POS a LEFT OUTER JOIN GLAS_SUB_PRODUCT_SETUP_T sp ON (sp.org_id = a.ORG_ID AND sp.APPLICATION_ID = a.application_id AND sp.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE AND sp.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE) ");
             basicSql.Append(" LEFT OUTER JOIN (SELECT e.APPLICATION_ID, e.ORG_ID, ABBREVIATION, DESCRIPTION FROM GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f WHERE e.ORG_ID = f.ORG_ID AND e.APPLICATION_ID = f.APPLICATION_ID AND e.SETUP_ID = f.SETUP_ID AND e.SETUP_NAME = 'PAYMENT MODE' ) nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.GlobalParameterAppId + "' AND nob3.ABBREVIATION = a.payment_mode)");
             basicSql.Append(" " + Doc.GetWhereCondWithAlias("a"));
@@ -142,7 +142,7 @@ namespace FenleRex.WelneLix.Reports.Illustration
 
             
             //GET UNDERWRITING REQUIREMENTS
-            StringBuilder undwtSql = new StringBuilder(" SELECT  " + MilaRo.NVL + "(listagg(uw.short_desc,',' )  WITHIN GROUP (ORDER BY short_desc),'-') medreq FROM IL_POS_MED_DTL_T pos inner join GLAS_UNDWT_REQ_SETUP_T uw on (uw.org_id=pos.org_id and uw.REQ_CODE= pos.uw_code and uw.REQ_TYPE_CODE = pos.REQ_TYPE_CODE and uw.application_id=pos.application_id) ");
+            StringBuilder undwtSql = new StringBuilder(" SELECT  " + DBSyntax.NVL + "(listagg(uw.short_desc,',' )  WITHIN GROUP (ORDER BY short_desc),'-') medreq FROM IL_POS_MED_DTL_T pos inner join GLAS_UNDWT_REQ_SETUP_T uw on (uw.org_id=pos.org_id and uw.REQ_CODE= pos.uw_code and uw.REQ_TYPE_CODE = pos.REQ_TYPE_CODE and uw.application_id=pos.application_id) ");
             undwtSql.Append(" " + Doc.GetWhereCondWithAlias("pos"));
                DataTable dt5 = DB.ExecuteQuery(undwtSql.ToString());
             ds.Add(ObtaRa.GetDataSet(dt5, "MedReq"));
@@ -272,7 +272,7 @@ namespace FenleRex.WelneLix.Reports.Illustration
 
             //GET VFUNDS
             StringBuilder fsql1 = new StringBuilder("SELECT * from (SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, ");
-            fsql1.Append(" f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory ");
+            fsql1.Append(" f.FUND_DESC FundName, " + DBSyntax.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory ");
             fsql1.Append(" FROM TK_ILL_POS_FUNDS a LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM ");
             fsql1.Append(" GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID ");
             fsql1.Append(" and e.SETUP_NAME='FUND TYPE') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
@@ -282,7 +282,7 @@ namespace FenleRex.WelneLix.Reports.Illustration
 
 
             StringBuilder fsql2 = new StringBuilder("SELECT * from (SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, ");
-            fsql2.Append(" f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
+            fsql2.Append(" f.FUND_DESC FundName, " + DBSyntax.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
             fsql2.Append(" LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM ");
             fsql2.Append(" GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID ");
             fsql2.Append(" and e.SETUP_NAME='FUND TYPE') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
@@ -292,7 +292,7 @@ namespace FenleRex.WelneLix.Reports.Illustration
 
 
             StringBuilder fsql3 = new StringBuilder(" SELECT * from (SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, ");
-            fsql3.Append(" f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
+            fsql3.Append(" f.FUND_DESC FundName, " + DBSyntax.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
             fsql3.Append(" LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f ");
             fsql3.Append(" where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID and e.SETUP_NAME='FUND TYPE') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
             fsql3.Append("  " + Doc.GetWhereCondWithAlias("a") + " ) WHERE SerialNo = 3");
@@ -301,7 +301,7 @@ namespace FenleRex.WelneLix.Reports.Illustration
 
 
             StringBuilder fsql4 = new StringBuilder(" SELECT * from (SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, ");
-            fsql4.Append(" f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
+            fsql4.Append(" f.FUND_DESC FundName, " + DBSyntax.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
             fsql4.Append(" LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f ");
             fsql4.Append(" where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID and e.SETUP_NAME='FUND TYPE') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
             fsql4.Append("  " + Doc.GetWhereCondWithAlias("a") + " ) WHERE SerialNo = 4");
@@ -309,7 +309,7 @@ namespace FenleRex.WelneLix.Reports.Illustration
             ds.Add(ObtaRa.GetDataSet(tb4, "Illustration_Fund4"));
 
             StringBuilder fsql5 = new StringBuilder("SELECT * from (SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, ");
-            fsql5.Append(" f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) ");
+            fsql5.Append(" f.FUND_DESC FundName, " + DBSyntax.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) ");
             fsql5.Append(" LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID ");
             fsql5.Append(" and e.SETUP_NAME='FUND TYPE') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) " + Doc.GetWhereCondWithAlias("a") + " ) WHERE SerialNo = 5");
             DataTable tb5 = DB.ExecuteQuery(fsql5.ToString());

@@ -106,18 +106,18 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                 Reports.Add(ObtaRa.GetDataSet(OrgDs, "ORG_DATASET"));
                 ReportsService.SetImagePath(OrgDs);
 
-                StringBuilder BasicIllustrationDetails = new StringBuilder("SELECT CASE WHEN NVL(SBPRO.ILLUSTRATION_DETAILS_BASES,'M')= 'M' THEN 'MONTHLY' ELSE 'ANNUALLY' END AS ILLUSTRATION_DETAILS_BASES ,sbpro.DESCRIPTION AS PLAN, IDHT.Master_ref_No AS Application_No, TO_CHAR(a.creation_DATE+ sbpro.validity_days,'" + DateFormats.DD_MON_YYYY_DASH + "') AS ExpiryDate," + MilaRo.NVL + "(a.TaxStatus,'-') TaxStatus," + MilaRo.NVL
+                StringBuilder BasicIllustrationDetails = new StringBuilder("SELECT CASE WHEN NVL(SBPRO.ILLUSTRATION_DETAILS_BASES,'M')= 'M' THEN 'MONTHLY' ELSE 'ANNUALLY' END AS ILLUSTRATION_DETAILS_BASES ,sbpro.DESCRIPTION AS PLAN, IDHT.Master_ref_No AS Application_No, TO_CHAR(a.creation_DATE+ sbpro.validity_days,'" + DateFormats.DD_MON_YYYY_DASH + "') AS ExpiryDate," + DBSyntax.NVL + "(a.TaxStatus,'-') TaxStatus," + DBSyntax.NVL
                     + "(INITCAP(a.NAME1), '') ParticipantName, "
-                    + MilaRo.NVL + "(INITCAP(a.MIDDLE_NAME1), '') MiddleName, "
-                    + MilaRo.NVL + "(INITCAP(a.LAST_NAME1), '') LastName, ");
-                BasicIllustrationDetails.Append(" " + MilaRo.NVL + "(a.AGE1, 0) Age, "
-                    + MilaRo.NVL + "(a.CNIC_NO, 0) CNIC_NO, "
-                    + MilaRo.NVL + "(a.GENDER1, 0) Gender, "
-                    + MilaRo.NVL + "(to_char(a.COMM_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '') COMM_DATE, " + MilaRo.NVL + "(to_char(a.DOB1, '" + DateFormats.DD_MON_YYYY_DASH + "'), '') DOB, ");
-                BasicIllustrationDetails.Append(" " + MilaRo.NVL + "(a.DOC_REFERENCE_NO, '-') ReferenceNo, "
-                    + MilaRo.NVL + "(a.POLICY_TERM, 0) MembershipTerm, "//Membership Term
-                    + MilaRo.NVL + "(a.PAYMENT_TERM, 0) ContTerm, "
-                    + MilaRo.NVL + "(INITCAP(nob3.description) , '-') ModeofPayment, ");
+                    + DBSyntax.NVL + "(INITCAP(a.MIDDLE_NAME1), '') MiddleName, "
+                    + DBSyntax.NVL + "(INITCAP(a.LAST_NAME1), '') LastName, ");
+                BasicIllustrationDetails.Append(" " + DBSyntax.NVL + "(a.AGE1, 0) Age, "
+                    + DBSyntax.NVL + "(a.CNIC_NO, 0) CNIC_NO, "
+                    + DBSyntax.NVL + "(a.GENDER1, 0) Gender, "
+                    + DBSyntax.NVL + "(to_char(a.COMM_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '') COMM_DATE, " + DBSyntax.NVL + "(to_char(a.DOB1, '" + DateFormats.DD_MON_YYYY_DASH + "'), '') DOB, ");
+                BasicIllustrationDetails.Append(" " + DBSyntax.NVL + "(a.DOC_REFERENCE_NO, '-') ReferenceNo, "
+                    + DBSyntax.NVL + "(a.POLICY_TERM, 0) MembershipTerm, "//Membership Term
+                    + DBSyntax.NVL + "(a.PAYMENT_TERM, 0) ContTerm, "
+                    + DBSyntax.NVL + "(INITCAP(nob3.description) , '-') ModeofPayment, ");
                 BasicIllustrationDetails.Append("  org.org_desc, 'PKR' Currency, "
                     + "b.AGENT_NAME || ' - ' || a.AGENT_ID  AgentNamecode, "
                     + "INITCAP(nob4.description) || ' ' || a.NAME1 || ' ' || a.MIDDLE_NAME1 || ' ' || a.LAST_NAME1 clientName, " + "TO_CHAR(a.CREATION_DATE, 'DD-MM-YYYY') as Illustration_create_date,TO_CHAR(a.PROPOSAL_ENTRY_DATE, 'DD-MM-YYYY') as PROPOSAL_ENTRY_DATE ");
@@ -151,16 +151,16 @@ namespace FenleRex.WelneLix.Reports.Illustration1
 
 
                 //For Coverage Details
-                StringBuilder CoverageDetails = new StringBuilder("SELECT " + MilaRo.NVL + "(TRIM(TO_CHAR(to_number(Sum(a.BASIC_CONTRIBUTION_MODAL)), '999,999,999,999,999')),0) TotalContribution,ALLOCATION_NOTES ALLOCATIONNOTES, "
-                   + MilaRo.NVL + "(sp.description, '-') Plan, " + MilaRo.NVL
-                   + "(sp.other_lang_desc, '-') Urdu_Plan_Desc, " + MilaRo.NVL
-                   + "(a.COVER_MULTIPLE, 0) CoverMultiple, " + MilaRo.NVL
+                StringBuilder CoverageDetails = new StringBuilder("SELECT " + DBSyntax.NVL + "(TRIM(TO_CHAR(to_number(Sum(a.BASIC_CONTRIBUTION_MODAL)), '999,999,999,999,999')),0) TotalContribution,ALLOCATION_NOTES ALLOCATIONNOTES, "
+                   + DBSyntax.NVL + "(sp.description, '-') Plan, " + DBSyntax.NVL
+                   + "(sp.other_lang_desc, '-') Urdu_Plan_Desc, " + DBSyntax.NVL
+                   + "(a.COVER_MULTIPLE, 0) CoverMultiple, " + DBSyntax.NVL
                    + "(TRIM(TO_CHAR(to_number(a.SUM_COVERED), '999,999,999,999,999')),0) SumCovered, ");
-                CoverageDetails.Append(" " + MilaRo.NVL + "(a.CONTRIBUTION_INDEX, 0) * 100 ContIndexation, " + MilaRo.NVL + "(a.SUM_COVERED_INDEX, 0) * 100 SumCoveredIndexation, "
-                   + MilaRo.NVL + "(TRIM(TO_CHAR(to_number(a.BASIC_CONTRIBUTION_MODAL), '999,999,999,999,999')), 0) Contribution, " + MilaRo.NVL
-                   + "(round(a.BASIC_CONTRIBUTION, 6), 0) AnnualContribution, " + MilaRo.NVL
+                CoverageDetails.Append(" " + DBSyntax.NVL + "(a.CONTRIBUTION_INDEX, 0) * 100 ContIndexation, " + DBSyntax.NVL + "(a.SUM_COVERED_INDEX, 0) * 100 SumCoveredIndexation, "
+                   + DBSyntax.NVL + "(TRIM(TO_CHAR(to_number(a.BASIC_CONTRIBUTION_MODAL), '999,999,999,999,999')), 0) Contribution, " + DBSyntax.NVL
+                   + "(round(a.BASIC_CONTRIBUTION, 6), 0) AnnualContribution, " + DBSyntax.NVL
                    + "(a.POLICY_TERM, 0) MembershipTerm, "
-                   + MilaRo.NVL + "(a.PAYMENT_TERM, 0) ContTerm, " + MilaRo.NVL
+                   + DBSyntax.NVL + "(a.PAYMENT_TERM, 0) ContTerm, " + DBSyntax.NVL
                    + "(INITCAP(nob3.description), '-') ModeofPayment ");
                 CoverageDetails.Append(" FROM TK_ILLUSTRATIONHD_POS a "
                         + " LEFT OUTER JOIN GLAS_SUB_PRODUCT_SETUP_T sp ON (sp.org_id = a.ORG_ID AND sp.APPLICATION_ID = a.application_id AND sp.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE AND sp.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE) "
@@ -189,7 +189,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                 Reports.Add(ObtaRa.GetDataSet(dtExtraMolarityDetails, "ExtraMolarity"));
 
                 //Social Life Questionnaries
-                StringBuilder dr_socialLife = new StringBuilder(" SELECT  " + MilaRo.NVL + "(listagg(uw.short_desc,',' )" +
+                StringBuilder dr_socialLife = new StringBuilder(" SELECT  " + DBSyntax.NVL + "(listagg(uw.short_desc,',' )" +
                     " WITHIN GROUP (ORDER BY short_desc),'-') medreq FROM IL_POS_MED_DTL_T pos inner join GLAS_UNDWT_REQ_SETUP_T uw  " +
                     "on (uw.org_id=pos.org_id and uw.REQ_CODE= pos.uw_code and uw.REQ_TYPE_CODE = pos.REQ_TYPE_CODE and uw.application_id=pos.application_id) ");
                 dr_socialLife.Append(" " + DocObj.GetWhereCondWithAlias("pos"));
@@ -320,7 +320,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                 StringBuilder fundsDetails = new StringBuilder("SELECT * from (SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, " +
                    "CASE WHEN f.RISK_PROFILE = 'M' " +
                    "THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, ");
-                fundsDetails.Append(" f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory ");
+                fundsDetails.Append(" f.FUND_DESC FundName, " + DBSyntax.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory ");
                 fundsDetails.Append(" FROM TK_ILL_POS_FUNDS a LEFT OUTER JOIN " +
                     "FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM ");
                 fundsDetails.Append(" GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID ");
@@ -332,7 +332,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                 //fund 2
                 StringBuilder fundsDetails2 = new StringBuilder("SELECT * from (SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, " +
                     "CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, ");
-                fundsDetails2.Append(" f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
+                fundsDetails2.Append(" f.FUND_DESC FundName, " + DBSyntax.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
                 fundsDetails2.Append(" LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM ");
                 fundsDetails2.Append(" GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID ");
                 fundsDetails2.Append(" and e.SETUP_NAME='" + "FUND TYPE" + "') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
@@ -343,7 +343,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                 //fund3
                 StringBuilder fundsDetails3 = new StringBuilder(" SELECT * from (SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, " +
                     "CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, ");
-                fundsDetails3.Append(" f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
+                fundsDetails3.Append(" f.FUND_DESC FundName, " + DBSyntax.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
                 fundsDetails3.Append(" LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM ");
                 fundsDetails3.Append(" GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID ");
                 fundsDetails3.Append(" and e.SETUP_NAME='" + "FUND TYPE" + "') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
@@ -354,7 +354,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                 //fund4
                 StringBuilder fundsDetails4 = new StringBuilder(" SELECT * from (SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, " +
                     "CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, ");
-                fundsDetails4.Append(" f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
+                fundsDetails4.Append(" f.FUND_DESC FundName, " + DBSyntax.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
                 fundsDetails4.Append(" LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM ");
                 fundsDetails4.Append(" GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID ");
                 fundsDetails4.Append(" and e.SETUP_NAME='" + "FUND TYPE" + "') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
@@ -366,7 +366,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                 StringBuilder fundsDetails5 = new StringBuilder("SELECT * from (SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, " +
                     "CASE WHEN f.RISK_PROFILE = 'M' " +
                     "THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, ");
-                fundsDetails5.Append(" f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a LEFT OUTER JOIN " +
+                fundsDetails5.Append(" f.FUND_DESC FundName, " + DBSyntax.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a LEFT OUTER JOIN " +
                     "FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM ");
                 fundsDetails5.Append(" GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID ");
                 fundsDetails5.Append(" and e.SETUP_NAME='" + "FUND TYPE" + "') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) " + DocObj.GetWhereCondWithAlias("a") + " ) WHERE SerialNo = 5");
@@ -441,18 +441,18 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                 string POLICY_TERM = DocObj.PolicyTerm.ToString() ?? "";
                 string AppId = DocObj.ApplicationId;
 
-                StringBuilder BasicIllustrationDetails = new StringBuilder("SELECT IDHT.Master_ref_No AS Application_No,TO_CHAR(a.creation_DATE+ sbpro.validity_days,'" + DateFormats.DD_MON_YYYY_DASH + "') AS ExpiryDate," + MilaRo.NVL + "(a.TaxStatus,'-') TaxStatus," + MilaRo.NVL
+                StringBuilder BasicIllustrationDetails = new StringBuilder("SELECT IDHT.Master_ref_No AS Application_No,TO_CHAR(a.creation_DATE+ sbpro.validity_days,'" + DateFormats.DD_MON_YYYY_DASH + "') AS ExpiryDate," + DBSyntax.NVL + "(a.TaxStatus,'-') TaxStatus," + DBSyntax.NVL
                     + "(INITCAP(a.NAME1), '') ParticipantName, "
-                    + MilaRo.NVL + "(INITCAP(a.MIDDLE_NAME1), '') MiddleName, "
-                    + MilaRo.NVL + "(INITCAP(a.LAST_NAME1), '') LastName, ");
-                BasicIllustrationDetails.Append(" " + MilaRo.NVL + "(a.AGE1, 0) Age, "
-                    + MilaRo.NVL + "(a.CNIC_NO, 0) CNIC_NO, "
-                    + MilaRo.NVL + "(a.GENDER1, 0) Gender, "
-                    + MilaRo.NVL + "(to_char(a.COMM_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '') COMM_DATE, " + MilaRo.NVL + "(to_char(a.DOB1, '" + DateFormats.DD_MON_YYYY_DASH + "'), '') DOB, ");
-                BasicIllustrationDetails.Append(" " + MilaRo.NVL + "(a.DOC_REFERENCE_NO, '-') ReferenceNo, "
-                    + MilaRo.NVL + "(a.POLICY_TERM, 0) MembershipTerm, "
-                    + MilaRo.NVL + "(a.PAYMENT_TERM, 0) ContTerm, "
-                    + MilaRo.NVL + "(INITCAP(nob3.description) , '-') ModeofPayment, ");
+                    + DBSyntax.NVL + "(INITCAP(a.MIDDLE_NAME1), '') MiddleName, "
+                    + DBSyntax.NVL + "(INITCAP(a.LAST_NAME1), '') LastName, ");
+                BasicIllustrationDetails.Append(" " + DBSyntax.NVL + "(a.AGE1, 0) Age, "
+                    + DBSyntax.NVL + "(a.CNIC_NO, 0) CNIC_NO, "
+                    + DBSyntax.NVL + "(a.GENDER1, 0) Gender, "
+                    + DBSyntax.NVL + "(to_char(a.COMM_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '') COMM_DATE, " + DBSyntax.NVL + "(to_char(a.DOB1, '" + DateFormats.DD_MON_YYYY_DASH + "'), '') DOB, ");
+                BasicIllustrationDetails.Append(" " + DBSyntax.NVL + "(a.DOC_REFERENCE_NO, '-') ReferenceNo, "
+                    + DBSyntax.NVL + "(a.POLICY_TERM, 0) MembershipTerm, "
+                    + DBSyntax.NVL + "(a.PAYMENT_TERM, 0) ContTerm, "
+                    + DBSyntax.NVL + "(INITCAP(nob3.description) , '-') ModeofPayment, ");
                 BasicIllustrationDetails.Append("  org.org_desc, 'PKR' Currency, "
                     + "b.AGENT_NAME || ' - ' || a.AGENT_ID  AgentNamecode, "
                     + "INITCAP(nob4.description) || ' ' || a.NAME1 || ' ' || a.MIDDLE_NAME1 || ' ' || a.LAST_NAME1 clientName, " + "TO_CHAR(a.CREATION_DATE, 'DD-MM-YYYY') as Illustration_create_date ");
@@ -478,16 +478,16 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                 Reports.Add(ObtaRa.GetDataSet(dtBasicIllustrationDetails, "Illustration_BasicDetails"));
 
                 //For Coverage Details
-                StringBuilder CoverageDetails = new StringBuilder("SELECT " + MilaRo.NVL + "(TRIM(TO_CHAR(to_number(Sum(a.BASIC_CONTRIBUTION_MODAL)), '999,999,999,999,999')),0) TotalContribution,ALLOCATION_NOTES ALLOCATIONNOTES, "
-                   + MilaRo.NVL + "(sp.description, '-') Plan, " + MilaRo.NVL
-                   + "(sp.other_lang_desc, '-') Urdu_Plan_Desc, " + MilaRo.NVL
-                   + "(a.COVER_MULTIPLE, 0) CoverMultiple, " + MilaRo.NVL
+                StringBuilder CoverageDetails = new StringBuilder("SELECT " + DBSyntax.NVL + "(TRIM(TO_CHAR(to_number(Sum(a.BASIC_CONTRIBUTION_MODAL)), '999,999,999,999,999')),0) TotalContribution,ALLOCATION_NOTES ALLOCATIONNOTES, "
+                   + DBSyntax.NVL + "(sp.description, '-') Plan, " + DBSyntax.NVL
+                   + "(sp.other_lang_desc, '-') Urdu_Plan_Desc, " + DBSyntax.NVL
+                   + "(a.COVER_MULTIPLE, 0) CoverMultiple, " + DBSyntax.NVL
                    + "(TRIM(TO_CHAR(to_number(a.SUM_COVERED), '999,999,999,999,999')),0) SumCovered, ");
-                CoverageDetails.Append(" " + MilaRo.NVL + "(a.CONTRIBUTION_INDEX, 0) * 100 ContIndexation, " + MilaRo.NVL + "(a.SUM_COVERED_INDEX, 0) * 100 SumCoveredIndexation, "
-                   + MilaRo.NVL + "(TRIM(TO_CHAR(to_number(a.BASIC_CONTRIBUTION_MODAL), '999,999,999,999,999')), 0) Contribution, " + MilaRo.NVL
-                   + "(round(a.BASIC_CONTRIBUTION, 6), 0) AnnualContribution, " + MilaRo.NVL
+                CoverageDetails.Append(" " + DBSyntax.NVL + "(a.CONTRIBUTION_INDEX, 0) * 100 ContIndexation, " + DBSyntax.NVL + "(a.SUM_COVERED_INDEX, 0) * 100 SumCoveredIndexation, "
+                   + DBSyntax.NVL + "(TRIM(TO_CHAR(to_number(a.BASIC_CONTRIBUTION_MODAL), '999,999,999,999,999')), 0) Contribution, " + DBSyntax.NVL
+                   + "(round(a.BASIC_CONTRIBUTION, 6), 0) AnnualContribution, " + DBSyntax.NVL
                    + "(a.POLICY_TERM, 0) MembershipTerm, "
-                   + MilaRo.NVL + "(a.PAYMENT_TERM, 0) ContTerm, " + MilaRo.NVL
+                   + DBSyntax.NVL + "(a.PAYMENT_TERM, 0) ContTerm, " + DBSyntax.NVL
                    + "(INITCAP(nob3.description), '-') ModeofPayment ");
                 CoverageDetails.Append(" FROM TK_ILLUSTRATIONHD_POS a "
                         + " LEFT OUTER JOIN GLAS_SUB_PRODUCT_SETUP_T sp ON (sp.org_id = a.ORG_ID AND sp.APPLICATION_ID = a.application_id AND sp.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE AND sp.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE) "
@@ -516,7 +516,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                 Reports.Add(ObtaRa.GetDataSet(dtExtraMolarityDetails, "ExtraMolarity"));
 
                 //Social Life Questionnaries
-                StringBuilder dr_socialLife = new StringBuilder(" SELECT  " + MilaRo.NVL + "(listagg(uw.short_desc,',' )" +
+                StringBuilder dr_socialLife = new StringBuilder(" SELECT  " + DBSyntax.NVL + "(listagg(uw.short_desc,',' )" +
                     " WITHIN GROUP (ORDER BY short_desc),'-') medreq FROM IL_POS_MED_DTL_T pos inner join GLAS_UNDWT_REQ_SETUP_T uw  " +
                     "on (uw.org_id=pos.org_id and uw.REQ_CODE= pos.uw_code and uw.REQ_TYPE_CODE = pos.REQ_TYPE_CODE and uw.application_id=pos.application_id) ");
                 dr_socialLife.Append(" " + DocObj.GetWhereCondWithAlias("pos"));
@@ -621,7 +621,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                 StringBuilder fundsDetails = new StringBuilder("SELECT * from (SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, " +
                     "CASE WHEN f.RISK_PROFILE = " +
                     "'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, ");
-                fundsDetails.Append(" f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory ");
+                fundsDetails.Append(" f.FUND_DESC FundName, " + DBSyntax.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory ");
                 fundsDetails.Append(" FROM TK_ILL_POS_FUNDS a LEFT OUTER JOIN " +
                     "FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM ");
                 fundsDetails.Append(" GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID ");
@@ -633,7 +633,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                 //fund 2
                 StringBuilder fundsDetails2 = new StringBuilder("SELECT * from (SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, " +
                     "CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, ");
-                fundsDetails2.Append(" f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
+                fundsDetails2.Append(" f.FUND_DESC FundName, " + DBSyntax.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
                 fundsDetails2.Append(" LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM ");
                 fundsDetails2.Append(" GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID ");
                 fundsDetails2.Append(" and e.SETUP_NAME='" + "FUND TYPE" + "') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
@@ -644,7 +644,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                 //fund3
                 StringBuilder fundsDetails3 = new StringBuilder(" SELECT * from (SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, " +
                     "CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, ");
-                fundsDetails3.Append(" f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
+                fundsDetails3.Append(" f.FUND_DESC FundName, " + DBSyntax.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
                 fundsDetails3.Append(" LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM ");
                 fundsDetails3.Append(" GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID ");
                 fundsDetails3.Append(" and e.SETUP_NAME='" + "FUND TYPE" + "') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
@@ -655,7 +655,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                 //fund4
                 StringBuilder fundsDetails4 = new StringBuilder(" SELECT * from (SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, " +
                     "CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, ");
-                fundsDetails4.Append(" f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
+                fundsDetails4.Append(" f.FUND_DESC FundName, " + DBSyntax.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
                 fundsDetails4.Append(" LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM ");
                 fundsDetails4.Append(" GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID ");
                 fundsDetails4.Append(" and e.SETUP_NAME='" + "FUND TYPE" + "') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
@@ -667,7 +667,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                 StringBuilder fundsDetails5 = new StringBuilder("SELECT * from (SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, " +
                     "CASE WHEN f.RISK_PROFILE = 'M' " +
                     "THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, ");
-                fundsDetails5.Append(" f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a LEFT OUTER JOIN " +
+                fundsDetails5.Append(" f.FUND_DESC FundName, " + DBSyntax.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a LEFT OUTER JOIN " +
                     "FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM ");
                 fundsDetails5.Append(" GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID ");
                 fundsDetails5.Append(" and e.SETUP_NAME='" + "FUND TYPE" + "') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) " + DocObj.GetWhereCondWithAlias("a") + " ) WHERE SerialNo = 5");

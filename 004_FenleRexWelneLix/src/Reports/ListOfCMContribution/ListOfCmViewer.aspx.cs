@@ -52,7 +52,7 @@ namespace FenleRex.WelneLix.Reports.ListOfCMContribution
                  DateFormats.DD_MON_YYYY_DASH + "') DATE_OF_BIRTH, AGE, d.CATEGORY_DESC , g.RELATION_DESC, ";
 
                 getproposaldetails = getproposaldetails +
-             "  a.BASIC_CONTRIBUTION, a.GROSS_CONTRIBUTION, " + MilaRo.NVL + "(a.SUM_INSURED,0) SUM_INSURED, " + MilaRo.NVL +
+             "  a.BASIC_CONTRIBUTION, a.GROSS_CONTRIBUTION, " + DBSyntax.NVL + "(a.SUM_INSURED,0) SUM_INSURED, " + DBSyntax.NVL +
 "(a.FCL,0) FCL,  i.GROSS_CONTRIBUTION, i.LOADING_PERCENT , j.BENEFIT_DESC  ";
                 // In these old-style joins, (+) marks the designation, plan, relation and
                 // business-unit rows as optional. Category and benefit must match, or the member

@@ -51,15 +51,15 @@ namespace FenleRex.WelneLix.Reports.ListofCMContributionWise
                 string ItemNo = EscapeSql(Request.Form["ItemNo"].ToString());
 
 
-                string sql1 = "select DISTINCT  " + MilaRo.NVL + "(bu.bus_unit_desc, '-') || CASE WHEN ii.DUE_DATE < ii.POST_DATE AND a.ENDORSEMENT_NO > 0 THEN to_char(ii.POST_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') ELSE to_char(ii.due_date, '" + DateFormats.DD_MON_YYYY_DASH + "')  END " +
+                string sql1 = "select DISTINCT  " + DBSyntax.NVL + "(bu.bus_unit_desc, '-') || CASE WHEN ii.DUE_DATE < ii.POST_DATE AND a.ENDORSEMENT_NO > 0 THEN to_char(ii.POST_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') ELSE to_char(ii.due_date, '" + DateFormats.DD_MON_YYYY_DASH + "')  END " +
                     " BranchNameNew, CASE WHEN ii.DUE_DATE < ii.POST_DATE AND a.ENDORSEMENT_NO > 0 THEN to_char(ii.POST_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') ELSE to_char(ii.due_date, '" + DateFormats.DD_MON_YYYY_DASH + "')  END " +
-                    "QuarterStartDate, a.MASTER_REF_NO BillNo, " + MilaRo.NVL + "(b.CLIENT_DESC, '-')  ParticipantName, " +
-                    MilaRo.NVL + "(to_char(a.GDH_COMM_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') || ' to ' || " +
-                    MilaRo.NVL + "(to_char(a.gdh_expiry_date, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') SchemePeriodFrom, " +
+                    "QuarterStartDate, a.MASTER_REF_NO BillNo, " + DBSyntax.NVL + "(b.CLIENT_DESC, '-')  ParticipantName, " +
+                    DBSyntax.NVL + "(to_char(a.GDH_COMM_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') || ' to ' || " +
+                    DBSyntax.NVL + "(to_char(a.gdh_expiry_date, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') SchemePeriodFrom, " +
 
                     "a.ENDORSEMENT_NO, " +
-                    MilaRo.NVL + "(bu.bus_unit_desc, '-') BranchName, " +
-                    MilaRo.NVL + "(bu.BUS_UNIT_CODE, 0) BranchID, '-' BillFrom, 'All' BenefitDesc ";
+                    DBSyntax.NVL + "(bu.bus_unit_desc, '-') BranchName, " +
+                    DBSyntax.NVL + "(bu.BUS_UNIT_CODE, 0) BranchID, '-' BillFrom, 'All' BenefitDesc ";
                 sql1 += "FROM TK_DOC_HEADER_T a LEFT OUTER JOIN  GLAS_CLIENT_SETUP_T b on (a.ORG_ID = b.ORG_ID AND a.PPS_PARTY_CODE = b.CLIENT_CODE) ";
 
                 sql1 += "left outer join  GLAS_DOC_INSURED_ITEMS_T i ON (a.ORG_ID = i.ORG_ID and a.BRANCH_ID = i.BRANCH_ID and a.product_code = i.product_code and ";
@@ -70,7 +70,7 @@ namespace FenleRex.WelneLix.Reports.ListofCMContributionWise
                 sql1 += "LEFT OUTER JOIN GLAS_CLIENT_BUS_UNIT_T bu ON (a.org_id = bu.ORG_ID AND ii.item_branch_id = bu.BUS_UNIT_CODE AND a.pps_party_code = bu.CLIENT_CODE) ";
                 sql1 += "WHERE a.ORG_ID='" + orgid + "'" +
                      " AND a.MASTER_REF_NO ='" + masterrefno + "' and a.Document_type = 'P' and a.ISSUE_COUNT = '" + issuedcount + "' " +
-                     "AND ii.POSTING_TAG ='Y' AND ii.POST_DATE BETWEEN TO_DATE('" + dateFrom + "','" + DateFormats.DD_MM_YYYY + "') AND TO_DATE('" + dateTo + "', '" + DateFormats.DD_MM_YYYY + "') AND a.record_type= 'O' AND a.APPLICATION_ID ='" + Appid + "' and " + MilaRo.NVL + "(a.posting_tag,'N') = 'Y' AND " + MilaRo.NVL + "(trim(bu.bus_unit_desc),'N')<>'N'";
+                     "AND ii.POSTING_TAG ='Y' AND ii.POST_DATE BETWEEN TO_DATE('" + dateFrom + "','" + DateFormats.DD_MM_YYYY + "') AND TO_DATE('" + dateTo + "', '" + DateFormats.DD_MM_YYYY + "') AND a.record_type= 'O' AND a.APPLICATION_ID ='" + Appid + "' and " + DBSyntax.NVL + "(a.posting_tag,'N') = 'Y' AND " + DBSyntax.NVL + "(trim(bu.bus_unit_desc),'N')<>'N'";
 
                 if (Branch != "0" && Branch != "")
                 {
@@ -91,7 +91,7 @@ namespace FenleRex.WelneLix.Reports.ListofCMContributionWise
                 DataSources.Add(ObtaRa.GetDataSet(dtHeaderList, "HeaderDetails"));
 
 
-                string grandTotal = "SELECT " + MilaRo.NVL + "(sum(t.gross_cont_after_disc), 0) Total FROM TK_DOC_HEADER_T a ";
+                string grandTotal = "SELECT " + DBSyntax.NVL + "(sum(t.gross_cont_after_disc), 0) Total FROM TK_DOC_HEADER_T a ";
                 grandTotal += "LEFT OUTER JOIN GLAS_DOC_ITEM_BRANCH_INSTMT_T t ON (t.ORG_ID = a.ORG_ID AND t.BRANCH_ID = a.BRANCH_ID AND t.product_code = a.product_code AND t.sub_product_code = a.sub_product_code ";
                 grandTotal += "AND t.takaful_type = a.takaful_type AND t.document_type = a.document_type AND t.record_type = a.record_type AND t.document_no = a.document_no AND t.document_year = a.document_year ";
                 grandTotal += "AND t.issue_count = a.issue_count AND t.endorsement_no = a.endorsement_no AND t.application_id = a.application_id) ";
@@ -102,7 +102,7 @@ namespace FenleRex.WelneLix.Reports.ListofCMContributionWise
                 grandTotal += "INNER JOIN GLAS_BENEFIT_SETUP_T c ON (c.ORG_ID = ben.ORg_id AND c.BENEFIT_CODE = ben.benefit_code AND c.APPLICATION_ID = a.APPLICATION_ID) ";
                 grandTotal += "WHERE a.ORG_ID='" + orgid + "'" +
                      " AND a.MASTER_REF_NO ='" + masterrefno + "' and a.Document_type = 'P' and a.ISSUE_COUNT = '" + issuedcount + "' " +
-                     "AND a.APPLICATION_ID ='" + Appid + "' AND a.record_type= 'O' AND " + MilaRo.NVL + "(t.posting_tag, 'N') = 'Y'";
+                     "AND a.APPLICATION_ID ='" + Appid + "' AND a.record_type= 'O' AND " + DBSyntax.NVL + "(t.posting_tag, 'N') = 'Y'";
                 if (Branch != "0" && Branch != "")
                 {
                     grandTotal = grandTotal + "and bu.BUS_UNIT_CODE='" + Branch + "'";
@@ -188,12 +188,12 @@ namespace FenleRex.WelneLix.Reports.ListofCMContributionWise
             string sql1 = "select DISTINCT c.benefit_desc BENEFITS,initcap(alt.DESCRIPTION) ALTERATION_TYPE, i.endorsement_no, initcap(i.FIRST_NAME) MemberName, i.item_no CertificateNo, ";
             sql1 = sql1 + "to_char(i.DATE_OF_BIRTH, '" + DateFormats.DD_MON_YYYY_DASH + "') DOB, i.age Age, to_char(a.GDH_EXPIRY_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') PolicyEndDate, i.RELATION_CODE Relation, a.MASTER_REF_NO BillNo, ";
             sql1 = sql1 + "to_char(ii.due_date, '" + DateFormats.DD_MON_YYYY_DASH + "') QuarterStartDate, to_char(ii.period_end_date, '" + DateFormats.DD_MON_YYYY_DASH + "') QuarterEndDate, to_char(i.EFFECTIVE_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') EffectiveDate, " +
-                "CASE WHEN a.alteration_type = 'ALT_NF' THEN 0 WHEN a.alteration_type = 'ALT_UNDWT' THEN i.approved_uw_sa WHEN " + MilaRo.NVL + "(i.SUM_INSURED,0) > " + MilaRo.NVL + "(i.FCL,0) THEN i.FCL ELSE i.SUM_INSURED END AS TakafulSumApprove, ";
-            sql1 = sql1 + "i.PERSONAL_ID EmpID, CASE WHEN a.alteration_type = 'ALT_NF' THEN 0 ELSE  ii.gross_cont_after_disc  END AS Contribution, CASE WHEN a.alteration_type = 'ALT_UNDWT' THEN i.approved_uw_sa WHEN a.alteration_type = 'ALT_NF' THEN 0  ELSE " + MilaRo.NVL + "(i.SUM_INSURED, 0) END AS  TakafulSumRequested, ";
-            sql1 = sql1 + MilaRo.NVL + "(to_char(a.GDH_COMM_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') || ' to ' || " +
-                MilaRo.NVL + "(to_char(a.gdh_expiry_date, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') SchemePeriodFrom, ";
+                "CASE WHEN a.alteration_type = 'ALT_NF' THEN 0 WHEN a.alteration_type = 'ALT_UNDWT' THEN i.approved_uw_sa WHEN " + DBSyntax.NVL + "(i.SUM_INSURED,0) > " + DBSyntax.NVL + "(i.FCL,0) THEN i.FCL ELSE i.SUM_INSURED END AS TakafulSumApprove, ";
+            sql1 = sql1 + "i.PERSONAL_ID EmpID, CASE WHEN a.alteration_type = 'ALT_NF' THEN 0 ELSE  ii.gross_cont_after_disc  END AS Contribution, CASE WHEN a.alteration_type = 'ALT_UNDWT' THEN i.approved_uw_sa WHEN a.alteration_type = 'ALT_NF' THEN 0  ELSE " + DBSyntax.NVL + "(i.SUM_INSURED, 0) END AS  TakafulSumRequested, ";
+            sql1 = sql1 + DBSyntax.NVL + "(to_char(a.GDH_COMM_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') || ' to ' || " +
+                DBSyntax.NVL + "(to_char(a.gdh_expiry_date, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') SchemePeriodFrom, ";
 
-            sql1 = sql1 + MilaRo.NVL + "(bu.bus_unit_desc, '-') BranchName, " + MilaRo.NVL + "(i.CNIC_NO , 0) CNIC_NO, '-' BillFrom, 'All' BenefitDesc ";
+            sql1 = sql1 + DBSyntax.NVL + "(bu.bus_unit_desc, '-') BranchName, " + DBSyntax.NVL + "(i.CNIC_NO , 0) CNIC_NO, '-' BillFrom, 'All' BenefitDesc ";
             sql1 += "FROM TK_DOC_HEADER_T a inner join  GLAS_DOC_INSURED_ITEMS_T i ON (a.ORG_ID = i.ORG_ID and a.BRANCH_ID = i.BRANCH_ID and a.product_code = i.product_code and ";
             sql1 += "a.sub_product_code = i.sub_product_code and a.takaful_type = i.takaful_type and a.document_type = i.document_type and a.record_type = i.record_type ";
             sql1 += "and a.document_no = i.document_no and a.document_year = i.document_year and a.issue_count = i.issue_count and a.endorsement_no = i.endorsement_no and a.application_id = i.application_id) ";
@@ -210,7 +210,7 @@ namespace FenleRex.WelneLix.Reports.ListofCMContributionWise
                  " AND a.MASTER_REF_NO ='" + masterrefno + "' and a.Document_type = 'P' and a.ISSUE_COUNT = '" + issuedcount + "' " +
                  "AND a.APPLICATION_ID ='" + Appid + "' AND CASE WHEN ii.DUE_DATE < ii.POST_DATE AND a.ENDORSEMENT_NO > 0 THEN to_char(ii.POST_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') ELSE to_char(ii.due_date, '" + DateFormats.DD_MON_YYYY_DASH + "')  END = '" + QuarterStartDate
                  + "' and bu.BUS_UNIT_DESC= '" + BranchName + "' AND a.record_type= 'O' " +
-                 "AND ii.POSTING_TAG = 'Y' AND ii.POST_DATE BETWEEN TO_DATE('" + dateFrom + "','" + DateFormats.DD_MM_YYYY + "') AND TO_DATE('" + dateTo + "', '" + DateFormats.DD_MM_YYYY + "') AND " + MilaRo.NVL + "(i.item_status,'N') = CASE WHEN a.alteration_type IN ('ALT_NF','ALT_UNDWT') THEN 'U' ELSE " + MilaRo.NVL + "(i.item_status,'N') end  and " + MilaRo.NVL + "(a.posting_tag,'N') = 'Y'";
+                 "AND ii.POSTING_TAG = 'Y' AND ii.POST_DATE BETWEEN TO_DATE('" + dateFrom + "','" + DateFormats.DD_MM_YYYY + "') AND TO_DATE('" + dateTo + "', '" + DateFormats.DD_MM_YYYY + "') AND " + DBSyntax.NVL + "(i.item_status,'N') = CASE WHEN a.alteration_type IN ('ALT_NF','ALT_UNDWT') THEN 'U' ELSE " + DBSyntax.NVL + "(i.item_status,'N') end  and " + DBSyntax.NVL + "(a.posting_tag,'N') = 'Y'";
 
             if (ItemNo != "0" && ItemNo != "")
             {
@@ -233,7 +233,7 @@ namespace FenleRex.WelneLix.Reports.ListofCMContributionWise
             DataTable dt = DB.ExecuteQuery(sql1);
             dt.TableName = "GLBEndorsementWise";
 
-            string sql3 = "SELECT MAX(a.ENDORSEMENT_NO) MaxEndNo, bu.BUS_UNIT_DESC BranchName, " + MilaRo.NVL + "(sum(" + MilaRo.NVL + "(i.gross_cont_after_disc,0)), 0) Total FROM TK_DOC_HEADER_T a ";
+            string sql3 = "SELECT MAX(a.ENDORSEMENT_NO) MaxEndNo, bu.BUS_UNIT_DESC BranchName, " + DBSyntax.NVL + "(sum(" + DBSyntax.NVL + "(i.gross_cont_after_disc,0)), 0) Total FROM TK_DOC_HEADER_T a ";
             sql3 += "LEFT OUTER JOIN GLAS_DOC_ITEM_BRANCH_INSTMT_T i ON (i.ORG_ID = a.ORG_ID AND i.BRANCH_ID = a.BRANCH_ID AND i.product_code = a.product_code AND i.sub_product_code = a.sub_product_code ";
             sql3 += "AND i.takaful_type = a.takaful_type AND i.document_type = a.document_type AND i.record_type = a.record_type AND i.document_no = a.document_no ";
             sql3 += "AND i.document_year = a.document_year AND i.issue_count = a.issue_count AND i.endorsement_no = a.endorsement_no AND i.application_id = a.application_id) ";
@@ -245,7 +245,7 @@ namespace FenleRex.WelneLix.Reports.ListofCMContributionWise
             sql3 += "WHERE a.ORG_ID='" + orgid + "'" +
                  " AND a.MASTER_REF_NO ='" + masterrefno + "' and a.Document_type = 'P' and a.ISSUE_COUNT = '" + issuedcount + "' " +
                  "AND a.APPLICATION_ID ='" + Appid + "' AND CASE WHEN i.DUE_DATE < i.POST_DATE AND a.ENDORSEMENT_NO > 0 THEN to_char(i.POST_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') ELSE to_char(i.due_date, '" + DateFormats.DD_MON_YYYY_DASH + "')  END <= '" + QuarterStartDate
-                 + "' and bu.BUS_UNIT_DESC= '" + BranchName + "' AND a.record_type= 'O' AND " + MilaRo.NVL + "(i.posting_tag, 'N') = 'Y'";
+                 + "' and bu.BUS_UNIT_DESC= '" + BranchName + "' AND a.record_type= 'O' AND " + DBSyntax.NVL + "(i.posting_tag, 'N') = 'Y'";
 
             if (ItemNo != "0" && ItemNo != "")
             {
@@ -262,11 +262,11 @@ namespace FenleRex.WelneLix.Reports.ListofCMContributionWise
 
             //Cover the current Commencement in this section
             string sql2 = "select DISTINCT c.benefit_desc BENEFITS,i.endorsement_no, initcap(i.FIRST_NAME) MemberName, i.item_no CertificateNo, to_char(i.DATE_OF_BIRTH, '" + DateFormats.DD_MON_YYYY_DASH + "') DOB, i.age Age, ";
-            sql2 = sql2 + "to_char(a.GDH_EXPIRY_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') PolicyEndDate, i.RELATION_CODE Relation, a.MASTER_REF_NO BillNo, " + MilaRo.NVL + "(i.SUM_INSURED, 0) TakafulSumRequested, ";
-            sql2 = sql2 + "to_char(ii.due_date, '" + DateFormats.DD_MON_YYYY_DASH + "') QuarterStartDate, to_char(ii.period_end_date, '" + DateFormats.DD_MON_YYYY_DASH + "') QuarterEndDate, to_char(i.EFFECTIVE_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') EffectiveDate, CASE WHEN " + MilaRo.NVL + "(i.SUM_INSURED,0) > " + MilaRo.NVL + "(i.FCL,0) THEN i.FCL ELSE i.SUM_INSURED END AS TakafulSumApprove, ";
-            sql2 = sql2 + "i.PERSONAL_ID EmpID, ii.gross_cont_after_disc Contribution, " + MilaRo.NVL + "(b.CLIENT_DESC, '-') ParticipantName, " + MilaRo.NVL + "(to_char(a.GDH_COMM_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') || ' to ' || " +
-                MilaRo.NVL + "(to_char(a.gdh_expiry_date, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') SchemePeriodFrom, ";
-            sql2 = sql2 + MilaRo.NVL + "(bu.bus_unit_desc, '-') BranchName, " + MilaRo.NVL + "(bu.BUS_UNIT_CODE, 0) BranchID, " + MilaRo.NVL + "(i.CNIC_NO , 0) CNIC_NO, '-' BillFrom, 'All' BenefitDesc ";
+            sql2 = sql2 + "to_char(a.GDH_EXPIRY_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') PolicyEndDate, i.RELATION_CODE Relation, a.MASTER_REF_NO BillNo, " + DBSyntax.NVL + "(i.SUM_INSURED, 0) TakafulSumRequested, ";
+            sql2 = sql2 + "to_char(ii.due_date, '" + DateFormats.DD_MON_YYYY_DASH + "') QuarterStartDate, to_char(ii.period_end_date, '" + DateFormats.DD_MON_YYYY_DASH + "') QuarterEndDate, to_char(i.EFFECTIVE_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') EffectiveDate, CASE WHEN " + DBSyntax.NVL + "(i.SUM_INSURED,0) > " + DBSyntax.NVL + "(i.FCL,0) THEN i.FCL ELSE i.SUM_INSURED END AS TakafulSumApprove, ";
+            sql2 = sql2 + "i.PERSONAL_ID EmpID, ii.gross_cont_after_disc Contribution, " + DBSyntax.NVL + "(b.CLIENT_DESC, '-') ParticipantName, " + DBSyntax.NVL + "(to_char(a.GDH_COMM_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') || ' to ' || " +
+                DBSyntax.NVL + "(to_char(a.gdh_expiry_date, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') SchemePeriodFrom, ";
+            sql2 = sql2 + DBSyntax.NVL + "(bu.bus_unit_desc, '-') BranchName, " + DBSyntax.NVL + "(bu.BUS_UNIT_CODE, 0) BranchID, " + DBSyntax.NVL + "(i.CNIC_NO , 0) CNIC_NO, '-' BillFrom, 'All' BenefitDesc ";
             sql2 += "FROM TK_DOC_HEADER_T a LEFT OUTER JOIN  GLAS_CLIENT_SETUP_T b on (a.ORG_ID = b.ORG_ID " +
                  "AND a.PPS_PARTY_CODE = b.CLIENT_CODE) left outer join  GLAS_DOC_INSURED_ITEMS_T i ON (a.ORG_ID = i.ORG_ID and a.BRANCH_ID = i.BRANCH_ID and a.product_code = i.product_code and ";
 
@@ -282,10 +282,10 @@ namespace FenleRex.WelneLix.Reports.ListofCMContributionWise
                 " INNER JOIN GLAS_BENEFIT_SETUP_T c ON (c.ORG_ID = ben.ORg_id AND c.BENEFIT_CODE = ben.benefit_code AND c.APPLICATION_ID = a.APPLICATION_ID), GLAS_DOC_INSURED_BENEFIT_UW_T t ";
 
             sql2 += "WHERE a.ORG_ID='" + orgid + "' and to_char(ii.due_date, '" + DateFormats.DD_MON_YYYY_DASH + "') = '" + QuarterStartDate + "' AND a.MASTER_REF_NO ='" + masterrefno + "' and a.Document_type = 'P' and a.ISSUE_COUNT = '" + issuedcount + "' AND t.decision_code != 'Postpone' " +
-                "AND ii.POSTING_TAG = 'Y' AND ii.POST_DATE BETWEEN TO_DATE('" + dateFrom + "','" + DateFormats.DD_MM_YYYY + "') AND TO_DATE('" + dateTo + "', '" + DateFormats.DD_MM_YYYY + "') AND a.record_type= 'O' AND " + MilaRo.NVL + "(i.item_status,'N') != 'D' AND a.APPLICATION_ID ='" + Appid + "' " +
+                "AND ii.POSTING_TAG = 'Y' AND ii.POST_DATE BETWEEN TO_DATE('" + dateFrom + "','" + DateFormats.DD_MM_YYYY + "') AND TO_DATE('" + dateTo + "', '" + DateFormats.DD_MM_YYYY + "') AND a.record_type= 'O' AND " + DBSyntax.NVL + "(i.item_status,'N') != 'D' AND a.APPLICATION_ID ='" + Appid + "' " +
                 "and bu.BUS_UNIT_DESC= '" + BranchName +
                 "' and " +
-                MilaRo.NVL + "(a.posting_tag,'N') = 'Y'";
+                DBSyntax.NVL + "(a.posting_tag,'N') = 'Y'";
 
             if (Branch != "0" && Branch != "")
             {

@@ -93,13 +93,13 @@ namespace FenleRex.WelneLix.Reports.ListofPendingMemberGL
 
 
                 string Agentwise = @"SELECT 
-	            initcap(" + MilaRo.NVL + @"(i.FIRST_NAME, '-')) EmployeeName,
+	            initcap(" + DBSyntax.NVL + @"(i.FIRST_NAME, '-')) EmployeeName,
 	            i.item_no CertificateNo,
                 to_char(i.DATE_OF_BIRTH, '" + DateFormats.DD_MON_YYYY_DASH + @"') DOB,
 	            i.age Age,
 	            i.SUM_INSURED RequestedTakafulSum,
-	            CASE WHEN " + MilaRo.NVL + @"(i.SUM_INSURED,0) > " + MilaRo.NVL + @"(i.FCL,0) THEN i.FCL ELSE i.SUM_INSURED END AS ApprovedTakafulSum,
-                CASE WHEN " + MilaRo.NVL + @"(i.SUM_INSURED,0) > " + MilaRo.NVL + @"(i.FCL,0) THEN (i.SUM_INSURED - i.FCL) ELSE 0 END AS PendingTakaful,
+	            CASE WHEN " + DBSyntax.NVL + @"(i.SUM_INSURED,0) > " + DBSyntax.NVL + @"(i.FCL,0) THEN i.FCL ELSE i.SUM_INSURED END AS ApprovedTakafulSum,
+                CASE WHEN " + DBSyntax.NVL + @"(i.SUM_INSURED,0) > " + DBSyntax.NVL + @"(i.FCL,0) THEN (i.SUM_INSURED - i.FCL) ELSE 0 END AS PendingTakaful,
                 ben.gross_rate GrossRate,
                 b.CLIENT_DESC ParticipantName,
                 to_char(a.GDH_COMM_DATE, '" + DateFormats.DD_MON_YYYY_DASH + @"') PolicyStartDate,

@@ -185,7 +185,7 @@ namespace FenleRex.WelneLix.Reports.NeedAnalysis
 
             // The total of liabilities (type 'L'). After TRIM, an all-blank value becomes null in
             // Oracle, and NVL counts it as 0.
-            StringBuilder FinListIViewAssetValue = new StringBuilder(" SELECT sum(" + MilaRo.NVL + "(trim(b.CURRENT_YEAR_VALUE),0)) AS SAV ");
+            StringBuilder FinListIViewAssetValue = new StringBuilder(" SELECT sum(" + DBSyntax.NVL + "(trim(b.CURRENT_YEAR_VALUE),0)) AS SAV ");
             FinListIViewAssetValue.Append(" FROM IL_DOC_HEADER_T a, IL_NA_FINANCIAL_T b, FINANCIAL_SETUP_T c ");
             // An aggregate without GROUP BY always returns exactly one row. SAV is null when no
             // liability rows exist.
@@ -207,7 +207,7 @@ namespace FenleRex.WelneLix.Reports.NeedAnalysis
             DataSources.Add(ObtaRa.GetDataSet(FinancialHistoryTable, "EXIS"));
 
             // The total of assets (type 'A'). It returns one row, as the liabilities total does.
-            StringBuilder FinListIViewIncomeValue = new StringBuilder(" SELECT sum(" + MilaRo.NVL + "(trim(b.CURRENT_YEAR_VALUE),0)) as CURRENT_YEAR_VALUE");
+            StringBuilder FinListIViewIncomeValue = new StringBuilder(" SELECT sum(" + DBSyntax.NVL + "(trim(b.CURRENT_YEAR_VALUE),0)) as CURRENT_YEAR_VALUE");
             FinListIViewIncomeValue.Append(" FROM IL_DOC_HEADER_T a, IL_NA_FINANCIAL_T b, FINANCIAL_SETUP_T c");
             FinListIViewIncomeValue.Append(" ").Append(DB.GetWhereFromParamWithAlias(DocObj.GetWhereParams, "a")).Append("  and ").Append(DocHeaderUtilityILAS.GetRelationWhere("a", "b")).Append(" ");
             FinListIViewIncomeValue.Append(" AND FINANCIAL_TYPE='A' AND B.ORG_ID = C.ORG_id AND b.FINANCIAL_ID  = c.FINANCIAL_ID ");

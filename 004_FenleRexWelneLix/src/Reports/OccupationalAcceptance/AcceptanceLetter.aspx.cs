@@ -47,7 +47,7 @@ namespace FenleRex.WelneLix.Reports.OccupationalAcceptance
                 // basic of 1200 with no loading gives a gross of 1200.
                 String q = $@" SELECT
 	                            A.MASTER_REF_NO DataColumn1,
-                                CASE WHEN SPBM.MAPPING_TYPE = 'B' THEN {MilaRo.NVL}(gspst.description, '-') ELSE c.BENEFIT_DESC END PLAN_RIDER,
+                                CASE WHEN SPBM.MAPPING_TYPE = 'B' THEN {DBSyntax.NVL}(gspst.description, '-') ELSE c.BENEFIT_DESC END PLAN_RIDER,
 	                            gspst.DESCRIPTION Plan,
                                 X.DECISION_DESC TERMS_OF_ACCEPTANCE,
 	                            a.policy_term || ' Years' Term,
@@ -85,9 +85,9 @@ namespace FenleRex.WelneLix.Reports.OccupationalAcceptance
 		                )
 	                            AS ExtraLoading,
 	                            riders.REMARKS Loading,
-                                {MilaRo.NVL}(riders.LOADING_CONTRIBUTION_MODAL, 0) EXTRA_LOADING_VALUE,
-                                {MilaRo.NVL}(riders.CONTRIBUTION_MODAL, 0)  BASIC_CONTRIBUTION,
-                                {MilaRo.NVL}(riders.CONTRIBUTION_MODAL, 0) + {MilaRo.NVL}(riders.LOADING_CONTRIBUTION_MODAL, 0) GROSS_CONTRIBUTION
+                                {DBSyntax.NVL}(riders.LOADING_CONTRIBUTION_MODAL, 0) EXTRA_LOADING_VALUE,
+                                {DBSyntax.NVL}(riders.CONTRIBUTION_MODAL, 0)  BASIC_CONTRIBUTION,
+                                {DBSyntax.NVL}(riders.CONTRIBUTION_MODAL, 0) + {DBSyntax.NVL}(riders.LOADING_CONTRIBUTION_MODAL, 0) GROSS_CONTRIBUTION
 	                --	,
 	                --	CASE
 	                --		WHEN b.LOADING_TYPE = 'RT' THEN rtc_loading.LOADING_PERCENT || '%'

@@ -91,11 +91,11 @@ namespace FenleRex.WelneLix.Reports.PSSGBA
                 
 
                 StringBuilder query1 = new StringBuilder(@"WITH Endorsement_TABLE AS (SELECT b.org_id,max(b.ENDORSEMENT_NO) AS End_No,b.record_type FROM IL_DOC_HEADER_T b");
-                query1.Append(" " + DB.GetWhereFromParamWithAlias(docObj.GetWhereParamsWihoutEndorsement, "b") + " AND " + MilaRo.NVL + "(b.POSTING_TAG, 'N') = 'Y' GROUP BY b.org_id, b.record_type)");
+                query1.Append(" " + DB.GetWhereFromParamWithAlias(docObj.GetWhereParamsWihoutEndorsement, "b") + " AND " + DBSyntax.NVL + "(b.POSTING_TAG, 'N') = 'Y' GROUP BY b.org_id, b.record_type)");
                 query1.Append(@" SELECT DISTINCT a.UNDWT_OTHER_EXCULUSIONS AS OTHER_EXCULUSIONS,x.EX_DESC,a.MASTER_REF_NO as DOC_REFERENCE_NO,a.ANF_OPTION,a.age1 age,TO_CHAR(a.issue_date, 'dd-mm-yyyy' )AS issue_date,");
-                query1.Append(@" TO_CHAR(a.COMM_DATE, 'dd-mm-yyyy' ) AS COMM_DATE,pers_info.CNIC_NO ," + MilaRo.NVL + "(clnt.first_name, '') || ' ' || " + MilaRo.NVL + "(clnt.middle_name, '') || ' ' || " + MilaRo.NVL + "(clnt.last_name,'') AS Name,");
+                query1.Append(@" TO_CHAR(a.COMM_DATE, 'dd-mm-yyyy' ) AS COMM_DATE,pers_info.CNIC_NO ," + DBSyntax.NVL + "(clnt.first_name, '') || ' ' || " + DBSyntax.NVL + "(clnt.middle_name, '') || ' ' || " + DBSyntax.NVL + "(clnt.last_name,'') AS Name,");
                 query1.Append(" TO_CHAR(pers_info.DOB, 'dd-mm-yyyy' ) AS DOB,CASE WHEN pers_info.GENDER='M' THEN 'Male' WHEN pers_info.GENDER='F' THEN 'Female' ELSE '-' END AS GENDER,");  
-                query1.Append(@" g.description AS PLAN,pers_info_payer.CNIC_NO as CNIC_NO_ ," + MilaRo.NVL + "(payr.first_name, '') || ' ' || " + MilaRo.NVL + "(payr.middle_name, '') || ' ' || " + MilaRo.NVL + "(payr.last_name,'') AS DataColumn4 ");
+                query1.Append(@" g.description AS PLAN,pers_info_payer.CNIC_NO as CNIC_NO_ ," + DBSyntax.NVL + "(payr.first_name, '') || ' ' || " + DBSyntax.NVL + "(payr.middle_name, '') || ' ' || " + DBSyntax.NVL + "(payr.last_name,'') AS DataColumn4 ");
                 query1.Append(@" FROM IL_DOC_HEADER_T a INNER JOIN Endorsement_TABLE ET ON (ET.ORG_ID = a.ORG_ID AND ET.RECORD_TYPE = a.RECORD_TYPE AND ET.End_No = a.ENDORSEMENT_NO)");
                 query1.Append(@" LEFT OUTER JOIN IL_DOC_CLIENT_T clnt ON (" + DocHeaderUtilityILAS.GetRelationWhere("clnt", "a") + " AND clnt.ENTRY_TYPE = '" + inName.ToString() + "' AND clnt.CLIENT_CODE = '" + SqlText(docObj.ClientCode) + "')");
                 query1.Append(@" LEFT OUTER JOIN IL_DOC_CLIENT_T payr ON (" + DocHeaderUtilityILAS.GetRelationWhere("payr", "a") + " AND payr.ENTRY_TYPE = '" + payerIN_ID.ToString() + "' AND payr.CLIENT_CODE = '" + SqlText(docObj.PayerCode) + "')");
@@ -103,14 +103,14 @@ namespace FenleRex.WelneLix.Reports.PSSGBA
                 query1.Append(@" LEFT OUTER JOIN TK_EXCLUSION_SETUP_T x ON (x.ORG_ID = ex.ORG_ID AND x.EX_CODE = ex.EX_CODE) LEFT OUTER JOIN IL_DOC_CLIENT_PERS_INFO_T pers_info ON (" + DocHeaderUtilityILAS.GetRelationWhere("pers_info", "a") + " AND pers_info.CLIENT_CODE = '" + SqlText(docObj.ClientCode) + "')");
                 query1.Append(@" LEFT OUTER JOIN IL_DOC_CLIENT_PERS_INFO_T pers_info_payer ON (" + DocHeaderUtilityILAS.GetRelationWhere("pers_info_payer", "a") + " AND pers_info_payer.CLIENT_CODE = '" + SqlText(docObj.PayerCode) + "')");
                 query1.Append(@" INNER JOIN GLAS_SUB_PRODUCT_SETUP_T g ON (g.ORG_ID = a.org_id AND g.MAIN_PRODUCT_CODE=a.MAIN_PRODUCT_CODE AND g.SUB_PRODUCT_CODE=a.SUB_PRODUCT_CODE)");
-                query1.Append(" " + DB.GetWhereFromParamWithAlias(docObj.GetWhereParamsWihoutEndorsement, "a") + " AND a.ENDORSEMENT_NO = ET.End_No AND a.DOCUMENT_TYPE = 'P' AND " + MilaRo.NVL + "(a.POSTING_TAG,'N') = 'Y' ");
+                query1.Append(" " + DB.GetWhereFromParamWithAlias(docObj.GetWhereParamsWihoutEndorsement, "a") + " AND a.ENDORSEMENT_NO = ET.End_No AND a.DOCUMENT_TYPE = 'P' AND " + DBSyntax.NVL + "(a.POSTING_TAG,'N') = 'Y' ");
 
                 dt = DB.ExecuteQuery(query1.ToString(), docObj.GetWhereParamsWihoutEndorsement);
                 dataSources.Add(ObtaRa.GetDataSet(dt, "PSSN"));
                 #endregion
 
                 #region "ADDress"
-                StringBuilder query2 = new StringBuilder(@"WITH Endorsement_TABLE AS (SELECT b.org_id,max(b.ENDORSEMENT_NO) AS End_No,b.record_type FROM IL_DOC_HEADER_T b " + DB.GetWhereFromParamWithAlias(docObj.GetWhereParamsWihoutEndorsement, "b") + " AND " + MilaRo.NVL + "(b.POSTING_TAG,'N') = 'Y'");
+                StringBuilder query2 = new StringBuilder(@"WITH Endorsement_TABLE AS (SELECT b.org_id,max(b.ENDORSEMENT_NO) AS End_No,b.record_type FROM IL_DOC_HEADER_T b " + DB.GetWhereFromParamWithAlias(docObj.GetWhereParamsWihoutEndorsement, "b") + " AND " + DBSyntax.NVL + "(b.POSTING_TAG,'N') = 'Y'");
                 query2.Append(" GROUP BY b.org_id, b.record_type)");
 
                 query2.Append(" SELECT CASE WHEN ad.address_description IS null THEN ad.CURRENT_ADDRESS_DESC  ELSE ad.address_description END Address, ci.city_name AS CITY, ci.CITY_CODE, con.country_desc AS COUNTRY ");
@@ -127,7 +127,7 @@ namespace FenleRex.WelneLix.Reports.PSSGBA
                 #endregion
 
                 #region "Contact"
-                StringBuilder query3 = new StringBuilder(@"WITH Endorsement_TABLE AS (SELECT b.org_id,max(b.ENDORSEMENT_NO) AS End_No,b.record_type FROM IL_DOC_HEADER_T b " + DB.GetWhereFromParamWithAlias(docObj.GetWhereParamsWihoutEndorsement, "b") + " AND " + MilaRo.NVL + "(b.POSTING_TAG,'N') = 'Y'");
+                StringBuilder query3 = new StringBuilder(@"WITH Endorsement_TABLE AS (SELECT b.org_id,max(b.ENDORSEMENT_NO) AS End_No,b.record_type FROM IL_DOC_HEADER_T b " + DB.GetWhereFromParamWithAlias(docObj.GetWhereParamsWihoutEndorsement, "b") + " AND " + DBSyntax.NVL + "(b.POSTING_TAG,'N') = 'Y'");
                 query3.Append(" GROUP BY b.org_id, b.record_type)");
                 query3.Append(" SELECT cont.mobile_phone MobileNo,a.MASTER_REF_NO as DOC_REFERENCE_NO,SUBSTR(a.BASE_DOC_NO, 1, INSTR(a.BASE_DOC_NO, '-') - 1) AS BASE_DOC_NO FROM IL_DOC_HEADER_T a");
                 query3.Append(" LEFT OUTER JOIN IL_DOC_CONTACT_T cont ON (cont.ORG_ID = a.ORG_ID AND cont.BRANCH_ID = a.BRANCH_ID AND cont.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE AND cont.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE AND cont.TAKAFUL_TYPE = a.TAKAFUL_TYPE AND cont.DOCUMENT_TYPE = a.DOCUMENT_TYPE AND cont.DOCUMENT_NO = a.DOCUMENT_NO AND cont.RECORD_TYPE = a.RECORD_TYPE AND cont.DOCUMENT_YEAR = a.DOCUMENT_YEAR AND cont.ISSUE_COUNT = a.ISSUE_COUNT AND cont.ENDORSEMENT_NO = a.ENDORSEMENT_NO AND cont.APPLICATION_ID = a.APPLICATION_ID AND cont.ENTRY_TYPE = CASE WHEN NVL(a.PAYER_SAME_TAG, 'Y') = 'Y' THEN 'CL' ELSE 'PY' END)");
@@ -144,14 +144,14 @@ namespace FenleRex.WelneLix.Reports.PSSGBA
 
                 #region"Benifits"
 
-                StringBuilder query4 = new StringBuilder(@"WITH Endorsement_TABLE AS (SELECT b.org_id,max(b.ENDORSEMENT_NO) AS End_No,b.record_type FROM IL_DOC_HEADER_T b " + DB.GetWhereFromParamWithAlias(docObj.GetWhereParamsWihoutEndorsement, "b") + " AND " + MilaRo.NVL + "(b.POSTING_TAG,'N') = 'Y'");
+                StringBuilder query4 = new StringBuilder(@"WITH Endorsement_TABLE AS (SELECT b.org_id,max(b.ENDORSEMENT_NO) AS End_No,b.record_type FROM IL_DOC_HEADER_T b " + DB.GetWhereFromParamWithAlias(docObj.GetWhereParamsWihoutEndorsement, "b") + " AND " + DBSyntax.NVL + "(b.POSTING_TAG,'N') = 'Y'");
                 query4.Append(" GROUP BY b.org_id, b.record_type) ");
-                query4.Append(" SELECT " + MilaRo.NVL + "(sp.description, '-') PLAN,CASE WHEN SPBM.MAPPING_TYPE = 'B' THEN " + MilaRo.NVL + "(sp.description, '-') ELSE c.BENEFIT_DESC END PLAN_RIDER,");
-                query4.Append(" CASE WHEN " + MilaRo.NVL + "(C.CALCULATION_TYPE_IL, 0) = 2 THEN " + MilaRo.NVL + "(r.MONTHLY_AMOUNT, 0) WHEN " + MilaRo.NVL + "(C.CALCULATION_TYPE_IL, 0) = 3 THEN 0 ");
-                query4.Append(" ELSE " + MilaRo.NVL + "(R.SUM_ASSURED,0) END FACE_VALUE," + MilaRo.NVL + "(r.CONTRIBUTION_MODAL, 0)  BASIC_CONTRIBUTION,");
-                query4.Append(" " + MilaRo.NVL + "(r.LOADING_CONTRIBUTION_MODAL, 0) ADDITIONAL_CONTRIBUTION," + MilaRo.NVL + "(r.CONTRIBUTION_MODAL, 0) + " + MilaRo.NVL + "(r.LOADING_CONTRIBUTION_MODAL, 0) GROSS_CONTRIBUTION,");
+                query4.Append(" SELECT " + DBSyntax.NVL + "(sp.description, '-') PLAN,CASE WHEN SPBM.MAPPING_TYPE = 'B' THEN " + DBSyntax.NVL + "(sp.description, '-') ELSE c.BENEFIT_DESC END PLAN_RIDER,");
+                query4.Append(" CASE WHEN " + DBSyntax.NVL + "(C.CALCULATION_TYPE_IL, 0) = 2 THEN " + DBSyntax.NVL + "(r.MONTHLY_AMOUNT, 0) WHEN " + DBSyntax.NVL + "(C.CALCULATION_TYPE_IL, 0) = 3 THEN 0 ");
+                query4.Append(" ELSE " + DBSyntax.NVL + "(R.SUM_ASSURED,0) END FACE_VALUE," + DBSyntax.NVL + "(r.CONTRIBUTION_MODAL, 0)  BASIC_CONTRIBUTION,");
+                query4.Append(" " + DBSyntax.NVL + "(r.LOADING_CONTRIBUTION_MODAL, 0) ADDITIONAL_CONTRIBUTION," + DBSyntax.NVL + "(r.CONTRIBUTION_MODAL, 0) + " + DBSyntax.NVL + "(r.LOADING_CONTRIBUTION_MODAL, 0) GROSS_CONTRIBUTION,");
                 query4.Append(" r.RIDER_TERM,ITST.TOPUP_AMOUNT AS TopUpContribution,TO_CHAR (a.COMM_DATE,'dd-mm-yyyy') AS COMM_DATE,TO_CHAR (ADD_MONTHS (a.comm_date,r.RIDER_TERM * 12),'dd-mm-yyyy') AS EXP,d.CONTRIBUTION_INDEX,d.SUM_COVERED_INDEX,a.POLICY_TERM,B.STATUS_DESC UNDWT_STATUS,");
-                query4.Append(" X.DECISION_DESC TERMS_OF_ACCEPTANCE,r.PAYMENT_TERM," + MilaRo.NVL + "(C.CALCULATION_TYPE_IL, 0) CALCULATION_TYPE," + MilaRo.NVL + "(r.MONTHLY_AMOUNT, 0) MONTHLY_AMOUNT,");
+                query4.Append(" X.DECISION_DESC TERMS_OF_ACCEPTANCE,r.PAYMENT_TERM," + DBSyntax.NVL + "(C.CALCULATION_TYPE_IL, 0) CALCULATION_TYPE," + DBSyntax.NVL + "(r.MONTHLY_AMOUNT, 0) MONTHLY_AMOUNT,");
                 query4.Append(" CASE WHEN a.PAYMENT_MODE = 'A' THEN 'Annually' WHEN a.PAYMENT_MODE = 'H' THEN 'Half Yearly' WHEN a.PAYMENT_MODE = 'M' THEN 'Monthly' WHEN a.PAYMENT_MODE = 'Q' THEN 'Quaterly' ELSE '-' END AS PAYMENT_MODE,");
                 query4.Append(" (SELECT LISTAGG (RATING_CLASS_DESC,', ') WITHIN GROUP (ORDER BY ORDER_BY_ON) RATING_CLASS_DESC FROM (SELECT DISTINCT CASE LOADING_TYPE WHEN 'RT' THEN 1 WHEN 'CTRY' THEN 2");
                 query4.Append(" WHEN 'OC' THEN 3 ELSE 4 END ORDER_BY_ON,CASE LOADING_TYPE WHEN 'RT' THEN RATING_CLASS_DESC ELSE CASE LOADING_TYPE WHEN 'CTRY' THEN 'RE' WHEN 'OC' THEN 'OE' ELSE 'FE' END || ' ' || loading.LOADING_VALUE || '%o' END RATING_CLASS_DESC");
@@ -163,15 +163,15 @@ namespace FenleRex.WelneLix.Reports.PSSGBA
                 query4.Append(" ON (b.ORG_ID = a.ORG_ID AND b.STATUS_CODE = a.undwt_status) LEFT OUTER JOIN IL_DECISION_SETUP_T X ON (X.ORG_ID = a.ORG_ID AND X.DECISION_CODE = r.DECISION_CODE  ) LEFT OUTER JOIN GLAS_SUB_PROD_BENEFIT_MAP_T SPBM ON");
                 query4.Append(" (r.ORG_ID = SPBM.ORG_ID AND r.MAIN_PRODUCT_CODE = SPBM.MAIN_PRODUCT_CODE AND r.SUB_PRODUCT_CODE = SPBM.SUB_PRODUCT_CODE AND r.BENEFIT_CODE = SPBM.BENEFIT_CODE)");
                 query4.Append(" LEFT OUTER JOIN IL_TOPUP_SUSPENSE_T ITST ON (ITST.ORG_ID = a.ORG_ID AND ITST.BRANCH_ID = a.BRANCH_ID AND ITST.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE AND ITST.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE AND ITST.TAKAFUL_TYPE = a.TAKAFUL_TYPE AND ITST.DOCUMENT_TYPE = a.DOCUMENT_TYPE AND ITST.RECORD_TYPE = a.RECORD_TYPE AND ITST.DOCUMENT_YEAR = a.DOCUMENT_YEAR AND ITST.ISSUE_COUNT = a.ISSUE_COUNT AND ITST.ENDORSEMENT_NO = a.ENDORSEMENT_NO AND ITST.APPLICATION_ID = a.APPLICATION_ID AND ITST.DOCUMENT_NO = a.DOCUMENT_NO )");
-                query4.Append(" " + DB.GetWhereFromParamWithAlias(docObj.GetWhereParamsWihoutEndorsement, "a") + " AND a.DOCUMENT_TYPE = 'P' AND " + MilaRo.NVL + " (a.POSTING_TAG,'N') = 'Y' ");
-                query4.Append(" AND a.ENDORSEMENT_NO = ET.End_No and ((r.DECISION_CODE in (" + ProjectGlobalValues.UNDWT_DECISION_STANDARD + "," + ProjectGlobalValues.UNDWT_DECISION_SUB_STANDARD + ")) or (" + MilaRo.NVL + "(r.DECISION_CODE,0)=0)) ORDER BY SPBM.DISPLAY_ORDER");
+                query4.Append(" " + DB.GetWhereFromParamWithAlias(docObj.GetWhereParamsWihoutEndorsement, "a") + " AND a.DOCUMENT_TYPE = 'P' AND " + DBSyntax.NVL + " (a.POSTING_TAG,'N') = 'Y' ");
+                query4.Append(" AND a.ENDORSEMENT_NO = ET.End_No and ((r.DECISION_CODE in (" + ProjectGlobalValues.UNDWT_DECISION_STANDARD + "," + ProjectGlobalValues.UNDWT_DECISION_SUB_STANDARD + ")) or (" + DBSyntax.NVL + "(r.DECISION_CODE,0)=0)) ORDER BY SPBM.DISPLAY_ORDER");
                 dt3 = DB.ExecuteQuery(query4.ToString(), docObj.GetWhereParamsWihoutEndorsement);
                 dataSources.Add(ObtaRa.GetDataSet(dt3, "BEN"));
                 #endregion
 
                 #region"LoadingsNew"
                 StringBuilder query5 = new StringBuilder(@"");
-                query5.Append(" WITH Endorsement_TABLE AS (SELECT b.org_id,max(b.ENDORSEMENT_NO) AS End_No,b.record_type FROM IL_DOC_HEADER_T b  " + DB.GetWhereFromParamWithAlias(docObj.GetWhereParamsWihoutEndorsement, "b ") + " AND  " + MilaRo.NVL + "(b.POSTING_TAG,'N') = 'Y' GROUP BY b.org_id, b.record_type)");
+                query5.Append(" WITH Endorsement_TABLE AS (SELECT b.org_id,max(b.ENDORSEMENT_NO) AS End_No,b.record_type FROM IL_DOC_HEADER_T b  " + DB.GetWhereFromParamWithAlias(docObj.GetWhereParamsWihoutEndorsement, "b ") + " AND  " + DBSyntax.NVL + "(b.POSTING_TAG,'N') = 'Y' GROUP BY b.org_id, b.record_type)");
                 query5.Append(" SELECT load.*, CASE " +
                            " WHEN load.LOADING_TYPE = 'RT' THEN 'Extra Mortality' " +
                            " WHEN load.LOADING_TYPE = 'CTRY' THEN 'Residential Class' " +
@@ -181,14 +181,14 @@ namespace FenleRex.WelneLix.Reports.PSSGBA
                 query5.Append(" FROM IL_DOC_HEADER_T a");
                 query5.Append(" LEFT OUTER JOIN TK_ILL_DOC_LOADING load ON (load.ORG_ID = a.ORG_ID AND load.BRANCH_ID = a.BRANCH_ID AND load.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE AND load.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE AND load.TAKAFUL_TYPE = a.TAKAFUL_TYPE AND load.DOCUMENT_TYPE = a.DOCUMENT_TYPE AND load.RECORD_TYPE = a.RECORD_TYPE AND load.DOCUMENT_YEAR = a.DOCUMENT_YEAR AND load.ISSUE_COUNT = a.ISSUE_COUNT AND load.ENDORSEMENT_NO = a.ENDORSEMENT_NO AND load.APPLICATION_ID = a.APPLICATION_ID AND load.DOCUMENT_NO = a.DOCUMENT_NO )");
                 query5.Append(" INNER JOIN Endorsement_TABLE ET ON (ET.ORG_ID = a.ORG_ID  AND ET.RECORD_TYPE = a.RECORD_TYPE  AND ET.End_No = a.ENDORSEMENT_NO)");
-                query5.Append(" " + DB.GetWhereFromParamWithAlias(docObj.GetWhereParamsWihoutEndorsement, "a") + " AND a.DOCUMENT_TYPE = 'P' AND " + MilaRo.NVL + " (a.POSTING_TAG,'N') = 'Y' ");
+                query5.Append(" " + DB.GetWhereFromParamWithAlias(docObj.GetWhereParamsWihoutEndorsement, "a") + " AND a.DOCUMENT_TYPE = 'P' AND " + DBSyntax.NVL + " (a.POSTING_TAG,'N') = 'Y' ");
 
                 dt4 = DB.ExecuteQuery(query5.ToString(), docObj.GetWhereParamsWihoutEndorsement);
                 dataSources.Add(ObtaRa.GetDataSet(dt4, "Loading"));
                 #endregion
 
                 #region"Beneficiary"
-                StringBuilder query6 = new StringBuilder(@"WITH Endorsement_TABLE AS (SELECT b.org_id,max(b.ENDORSEMENT_NO) AS End_No,b.record_type FROM IL_DOC_HEADER_T b " + DB.GetWhereFromParamWithAlias(docObj.GetWhereParamsWihoutEndorsement, "b") + " AND " + MilaRo.NVL + "(b.POSTING_TAG,'N') = 'Y'");
+                StringBuilder query6 = new StringBuilder(@"WITH Endorsement_TABLE AS (SELECT b.org_id,max(b.ENDORSEMENT_NO) AS End_No,b.record_type FROM IL_DOC_HEADER_T b " + DB.GetWhereFromParamWithAlias(docObj.GetWhereParamsWihoutEndorsement, "b") + " AND " + DBSyntax.NVL + "(b.POSTING_TAG,'N') = 'Y'");
                 query6.Append(" GROUP BY b.org_id, b.record_type) SELECT b.IS_GUARDIAN,a.CONVERTED_POLICY_NO,a.DOC_REFERENCE_NO,a.DOCUMENT_NO,nob4.DESCRIPTION GUARDIAN_RELATION_CODE,case when b.IS_GUARDIAN = 'Y' then b.GUARDIAN_CNIC_NO else null end as GUARDIAN_CNIC_NO,b.PERCENTAGE,b.AGE,b.BENEFICIARY_NAME,case when b.IS_GUARDIAN = 'Y' then nob3.DESCRIPTION else null end as GUARDIAN_RELATION,b.CNIC_NO AS CNIC_NO_,case when b.IS_GUARDIAN = 'Y' then b.GUARDIAN_NAME else null end as GUARDIAN_NAME FROM IL_DOC_HEADER_T a");
                 query6.Append(" INNER JOIN Endorsement_TABLE ET ON (ET.ORG_ID = a.ORG_ID AND ET.RECORD_TYPE = a.RECORD_TYPE AND ET.End_No = a.ENDORSEMENT_NO) LEFT OUTER JOIN IL_DOC_BENEFICIARY_T b ON");  
                 query6.Append(" a.ORG_ID =b.ORG_ID AND a.BRANCH_ID =b.BRANCH_ID AND a.MAIN_PRODUCT_CODE = b.MAIN_PRODUCT_CODE AND a.SUB_PRODUCT_CODE = b.SUB_PRODUCT_CODE AND a.TAKAFUL_TYPE =b.TAKAFUL_TYPE AND a.DOCUMENT_TYPE =b.DOCUMENT_TYPE ");
@@ -197,19 +197,19 @@ namespace FenleRex.WelneLix.Reports.PSSGBA
                 query6.Append(" and e.SETUP_NAME='RELATION'  and e.APPLICATION_ID ='" + ProjectGlobalValues.GlobalParameterAppId + "' and e.Org_id='" + SqlText(docObj.OrgId) + "')  nob3 ON (nob3.ORG_ID = b.org_id  AND nob3.ABBREVIATION = b.GUARDIAN_RELATION_CODE)");
                 query6.Append(" LEFT OUTER JOIN  (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID");
                 query6.Append(" and e.SETUP_NAME='RELATION'  and e.APPLICATION_ID ='" + ProjectGlobalValues.GlobalParameterAppId + "' and e.Org_id='" + SqlText(docObj.OrgId) + "')  nob4 ON (nob4.ORG_ID = b.org_id  AND nob4.ABBREVIATION = b.RELATION_CODE)");
-                query6.Append(" " + DB.GetWhereFromParamWithAlias(docObj.GetWhereParamsWihoutEndorsement, "a") + " AND a.ENDORSEMENT_NO = ET.End_No AND a.DOCUMENT_TYPE = 'P' AND " + MilaRo.NVL + "(a.POSTING_TAG,'N') = 'Y' ");
+                query6.Append(" " + DB.GetWhereFromParamWithAlias(docObj.GetWhereParamsWihoutEndorsement, "a") + " AND a.ENDORSEMENT_NO = ET.End_No AND a.DOCUMENT_TYPE = 'P' AND " + DBSyntax.NVL + "(a.POSTING_TAG,'N') = 'Y' ");
                 dt5 = DB.ExecuteQuery(query6.ToString(), docObj.GetWhereParamsWihoutEndorsement);
                 dataSources.Add(ObtaRa.GetDataSet(dt5, "B"));
                 #endregion
 
                 #region"Product_Plan"
-                StringBuilder query7 = new StringBuilder("WITH Endorsement_TABLE AS (SELECT b.org_id,max(b.ENDORSEMENT_NO) AS End_No,b.record_type FROM  IL_DOC_HEADER_T b " + DB.GetWhereFromParamWithAlias(docObj.GetWhereParamsWihoutEndorsement, "b") + " AND " + MilaRo.NVL + "(b.POSTING_TAG,'N') = 'Y'");
-                query7.Append(" GROUP BY b.org_id, b.record_type ) SELECT (" + MilaRo.NVL + "(sp.topup_allocation,0) - 100) as TOPUP_CHARGE," + MilaRo.NVL + "(sp.description, '-') Plan," + MilaRo.NVL + "(a.COVER_MULTIPLE, 0)  DataColumn7," + MilaRo.NVL + "(a.POLICY_TERM,0) MembershipTerm,");
-                query7.Append(" " + MilaRo.NVL + "(a.PAYMENT_TERM,0) ContTerm," + MilaRo.NVL + "(a.SUM_COVERED, 0) SumCovered," + MilaRo.NVL + "(a.BASIC_CONTRIBUTION_MODAL, 0) AnnualContribution,TO_CHAR(a.COMM_DATE, 'dd-mm-yyyy' ) AS COMM_DATE,");
+                StringBuilder query7 = new StringBuilder("WITH Endorsement_TABLE AS (SELECT b.org_id,max(b.ENDORSEMENT_NO) AS End_No,b.record_type FROM  IL_DOC_HEADER_T b " + DB.GetWhereFromParamWithAlias(docObj.GetWhereParamsWihoutEndorsement, "b") + " AND " + DBSyntax.NVL + "(b.POSTING_TAG,'N') = 'Y'");
+                query7.Append(" GROUP BY b.org_id, b.record_type ) SELECT (" + DBSyntax.NVL + "(sp.topup_allocation,0) - 100) as TOPUP_CHARGE," + DBSyntax.NVL + "(sp.description, '-') Plan," + DBSyntax.NVL + "(a.COVER_MULTIPLE, 0)  DataColumn7," + DBSyntax.NVL + "(a.POLICY_TERM,0) MembershipTerm,");
+                query7.Append(" " + DBSyntax.NVL + "(a.PAYMENT_TERM,0) ContTerm," + DBSyntax.NVL + "(a.SUM_COVERED, 0) SumCovered," + DBSyntax.NVL + "(a.BASIC_CONTRIBUTION_MODAL, 0) AnnualContribution,TO_CHAR(a.COMM_DATE, 'dd-mm-yyyy' ) AS COMM_DATE,");
                 query7.Append(" TO_CHAR(ADD_MONTHS(a.comm_date,a.POLICY_TERM *12), 'dd-mm-yyyy' ) AS exp,TO_CHAR(ADD_MONTHS(a.comm_date,12), 'dd-mm-yyyy' ) AS ANNIVERSARY,TO_CHAR(ADD_MONTHS(a.comm_date,POLICY_TERM *12) -1, 'dd-mm-yyyy' ) AS MMD");
                 query7.Append(" FROM IL_DOC_HEADER_T a INNER JOIN Endorsement_TABLE ET ON (ET.ORG_ID = a.ORG_ID AND ET.RECORD_TYPE = a.RECORD_TYPE AND ET.End_No = a.ENDORSEMENT_NO) LEFT OUTER JOIN GLAS_SUB_PRODUCT_SETUP_T sp ON");
                 query7.Append(" (sp.org_id = a.ORG_ID AND sp.APPLICATION_ID = a.application_id AND sp.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE AND sp.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE)");
-                query7.Append(" " + DB.GetWhereFromParamWithAlias(docObj.GetWhereParamsWihoutEndorsement, "a") + " AND a.ENDORSEMENT_NO = ET.End_No AND a.DOCUMENT_TYPE = 'P' AND " + MilaRo.NVL + "(a.POSTING_TAG,'N') = 'Y'");
+                query7.Append(" " + DB.GetWhereFromParamWithAlias(docObj.GetWhereParamsWihoutEndorsement, "a") + " AND a.ENDORSEMENT_NO = ET.End_No AND a.DOCUMENT_TYPE = 'P' AND " + DBSyntax.NVL + "(a.POSTING_TAG,'N') = 'Y'");
                 dt6 = DB.ExecuteQuery(query7.ToString(), docObj.GetWhereParamsWihoutEndorsement);
                 dataSources.Add(ObtaRa.GetDataSet(dt6, "BENN"));
                 #endregion
@@ -253,18 +253,18 @@ namespace FenleRex.WelneLix.Reports.PSSGBA
                 #region"Funds"
                 StringBuilder query11 = new StringBuilder("SELECT  b.FUND_SHARE TOPUP_ALLOCATION,f.FUND_DESC FundDesc,a.FUND_SHARE FundDistribution,f.OTHER_LANG_DESC  FROM GLAS_SUB_PRODUCT_FUND_T b LEFT OUTER JOIN TK_ILL_POS_FUNDS a ");
                 query11.Append(" ON (b.org_id = a.ORG_ID AND b.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE AND b.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE and a.fund_code=b.fund_code  " + illObj.GetWhereCondWithAlias("a").Replace("where", "and") + ")");
-                query11.Append(" LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = b.ORG_ID AND f.FUND_CODE = b.FUND_CODE) where " + MilaRo.NVL + "(a.FUND_SHARE,0) <> 0 and  b.ORG_ID ='" + SqlText(docObj.OrgId) + "' AND b.SUB_PRODUCT_CODE = '" + SqlText(docObj.SubProductCode) + "'");
+                query11.Append(" LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = b.ORG_ID AND f.FUND_CODE = b.FUND_CODE) where " + DBSyntax.NVL + "(a.FUND_SHARE,0) <> 0 and  b.ORG_ID ='" + SqlText(docObj.OrgId) + "' AND b.SUB_PRODUCT_CODE = '" + SqlText(docObj.SubProductCode) + "'");
                 query11.Append(" AND b.MAIN_PRODUCT_CODE = '" + SqlText(docObj.MainProductCode) + "'");
                 dt8 = DB.ExecuteQuery(query11.ToString());
                 dataSources.Add(ObtaRa.GetDataSet(dt8, "FUNDS"));
                 #endregion
 
                 #region "FundSwitch"
-                StringBuilder query12 = new StringBuilder(" WITH Endorsement_TABLE AS (SELECT  b.org_id, max(b.ENDORSEMENT_NO) AS End_No,b.record_type FROM  IL_DOC_HEADER_T b " + DB.GetWhereFromParamWithAlias(docObj.GetWhereParamsWihoutEndorsement, "b") + " AND " + MilaRo.NVL + "(b.POSTING_TAG,'N') = 'Y'");
+                StringBuilder query12 = new StringBuilder(" WITH Endorsement_TABLE AS (SELECT  b.org_id, max(b.ENDORSEMENT_NO) AS End_No,b.record_type FROM  IL_DOC_HEADER_T b " + DB.GetWhereFromParamWithAlias(docObj.GetWhereParamsWihoutEndorsement, "b") + " AND " + DBSyntax.NVL + "(b.POSTING_TAG,'N') = 'Y'");
                 query12.Append(" GROUP BY b.org_id, b.record_type ) SELECT b.Fund_Switch_Charges,a.Fund_Change_Tag FROM IL_DOC_HEADER_T a ");
                 query12.Append(" INNER JOIN Endorsement_TABLE ET ON (ET.ORG_ID = a.ORG_ID AND ET.RECORD_TYPE = a.RECORD_TYPE AND ET.End_No = a.ENDORSEMENT_NO)");
                 query12.Append(" LEFT OUTER JOIN GLAS_SUB_PRODUCT_SETUP_T b ON (a.org_id = b.org_id AND a.main_product_code = b.main_product_code AND a.SUB_PRODUCT_CODE = b.SUB_PRODUCT_CODE)");
-                query12.Append(" " + DB.GetWhereFromParamWithAlias(docObj.GetWhereParamsWihoutEndorsement, "a") + " AND a.ENDORSEMENT_NO = ET.End_No AND a.DOCUMENT_TYPE = 'P' AND " + MilaRo.NVL + "(a.POSTING_TAG,'N') = 'Y' ");
+                query12.Append(" " + DB.GetWhereFromParamWithAlias(docObj.GetWhereParamsWihoutEndorsement, "a") + " AND a.ENDORSEMENT_NO = ET.End_No AND a.DOCUMENT_TYPE = 'P' AND " + DBSyntax.NVL + "(a.POSTING_TAG,'N') = 'Y' ");
 
                 dt9 = DB.ExecuteQuery(query12.ToString(), docObj.GetWhereParamsWihoutEndorsement);
                 dataSources.Add(ObtaRa.GetDataSet(dt9, "FundSwitch"));
@@ -293,17 +293,17 @@ namespace FenleRex.WelneLix.Reports.PSSGBA
 
                 #region"Riders"
 
-                StringBuilder query14 = new StringBuilder("SELECT " + MilaRo.NVL + "(sp.description, '-') Plan," + MilaRo.NVL + "(b.BENEFIT_DESC,'-') BENEFIT_CODE," + MilaRo.NVL + "(a.RIDER_TERM,0) RIDER_TERM,");
+                StringBuilder query14 = new StringBuilder("SELECT " + DBSyntax.NVL + "(sp.description, '-') Plan," + DBSyntax.NVL + "(b.BENEFIT_DESC,'-') BENEFIT_CODE," + DBSyntax.NVL + "(a.RIDER_TERM,0) RIDER_TERM,");
                 query14.Append(" CASE WHEN c.PAYMENT_MODE = 'A' THEN 'Annually' WHEN c.PAYMENT_MODE = 'H' THEN 'Half Yearly' WHEN c.PAYMENT_MODE = 'Q' THEN 'Quarterly' WHEN c.PAYMENT_MODE = 'M' THEN 'Monthly' ELSE '-' END AS ModeOfPayment,");
-                query14.Append(" X.DECISION_DESC," + MilaRo.NVL + "(a.PAYMENT_TERM,0) PAYMENT_TERM," + MilaRo.NVL + "(c.POLICY_TERM, 0) MembershipTerm," + MilaRo.NVL + "(c.PAYMENT_TERM, 0) ContTerm,");
-                query14.Append(" " + MilaRo.NVL + "(a.SUM_ASSURED,0)  FACE_VALUE," + MilaRo.NVL + "(b.CALCULATION_TYPE_IL,0) CALCULATION_TYPE," + MilaRo.NVL + "(a.MONTHLY_AMOUNT,0) MONTHLY_AMOUNT,");
-                query14.Append(" " + MilaRo.NVL + "(TRIM (TO_CHAR (TO_NUMBER (c.SUM_COVERED), '999,999,999,999,999')),0) SUM_COVERED," + MilaRo.NVL + "(a.MODE_CONTRIBUTION,0) MODE_CONTRIBUTION," + MilaRo.NVL + "(a.MODE_LOADING_CONTRIBUTION,0) MODE_LOADING_CONTRIBUTION,");
-                query14.Append(" " + MilaRo.NVL + "(a.MODE_CONTRIBUTION,0) + " + MilaRo.NVL + "(a.MODE_LOADING_CONTRIBUTION,0) CONTRIBUTION," + MilaRo.NVL + "(TRIM(TO_CHAR(to_number(c.BASIC_CONTRIBUTION_MODAL), '999,999,999,999,999')),0) Contribution_Modal,");
-                query14.Append(" " + MilaRo.NVL + "(c.BASIC_CONTRIBUTION,0) ANNUAL_CONTRIBUTION FROM TK_ILLUSTRATIONHD_POS c LEFT JOIN TK_ILL_POS_RIDERS a ON (c.ORG_ID =  a.ORG_ID  AND c.BRANCH_ID = a.BRANCH_ID AND c.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE AND c.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE");
+                query14.Append(" X.DECISION_DESC," + DBSyntax.NVL + "(a.PAYMENT_TERM,0) PAYMENT_TERM," + DBSyntax.NVL + "(c.POLICY_TERM, 0) MembershipTerm," + DBSyntax.NVL + "(c.PAYMENT_TERM, 0) ContTerm,");
+                query14.Append(" " + DBSyntax.NVL + "(a.SUM_ASSURED,0)  FACE_VALUE," + DBSyntax.NVL + "(b.CALCULATION_TYPE_IL,0) CALCULATION_TYPE," + DBSyntax.NVL + "(a.MONTHLY_AMOUNT,0) MONTHLY_AMOUNT,");
+                query14.Append(" " + DBSyntax.NVL + "(TRIM (TO_CHAR (TO_NUMBER (c.SUM_COVERED), '999,999,999,999,999')),0) SUM_COVERED," + DBSyntax.NVL + "(a.MODE_CONTRIBUTION,0) MODE_CONTRIBUTION," + DBSyntax.NVL + "(a.MODE_LOADING_CONTRIBUTION,0) MODE_LOADING_CONTRIBUTION,");
+                query14.Append(" " + DBSyntax.NVL + "(a.MODE_CONTRIBUTION,0) + " + DBSyntax.NVL + "(a.MODE_LOADING_CONTRIBUTION,0) CONTRIBUTION," + DBSyntax.NVL + "(TRIM(TO_CHAR(to_number(c.BASIC_CONTRIBUTION_MODAL), '999,999,999,999,999')),0) Contribution_Modal,");
+                query14.Append(" " + DBSyntax.NVL + "(c.BASIC_CONTRIBUTION,0) ANNUAL_CONTRIBUTION FROM TK_ILLUSTRATIONHD_POS c LEFT JOIN TK_ILL_POS_RIDERS a ON (c.ORG_ID =  a.ORG_ID  AND c.BRANCH_ID = a.BRANCH_ID AND c.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE AND c.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE");
                 query14.Append(" AND c.DOCUMENT_NO = a.DOCUMENT_NO AND c.DOCUMENT_YEAR = a.DOCUMENT_YEAR AND c.APPLICATION_ID = a.APPLICATION_ID AND c.ISSUE_COUNT = a.ISSUE_COUNT) LEFT JOIN GLAS_BENEFIT_SETUP_T b ON"); 
                 query14.Append(" (a.ORG_ID = b.ORG_ID AND a.BENEFIT_CODE = b.BENEFIT_CODE AND a.APPLICATION_ID = b.APPLICATION_ID) LEFT JOIN GLAS_SUB_PRODUCT_SETUP_T sp ON (sp.ORG_ID = c.ORG_ID AND sp.MAIN_PRODUCT_CODE = c.MAIN_PRODUCT_CODE AND sp.SUB_PRODUCT_CODE = c.SUB_PRODUCT_CODE)");
                 query14.Append(" LEFT JOIN IL_DECISION_SETUP_T X ON (X.ORG_ID = a.ORG_ID AND X.DECISION_CODE = a.DECISION_CODE)"); 
-                query14.Append(" " + DB.GetWhereFromParamWithAlias(illObj.GetWhereParams, "c") + " and ((a.DECISION_CODE in (" + ProjectGlobalValues.UNDWT_DECISION_STANDARD + "," + ProjectGlobalValues.UNDWT_DECISION_SUB_STANDARD + ")) or (" + MilaRo.NVL + "(a.DECISION_CODE,0)=0)) ORDER BY b.BENEFIT_DESC");
+                query14.Append(" " + DB.GetWhereFromParamWithAlias(illObj.GetWhereParams, "c") + " and ((a.DECISION_CODE in (" + ProjectGlobalValues.UNDWT_DECISION_STANDARD + "," + ProjectGlobalValues.UNDWT_DECISION_SUB_STANDARD + ")) or (" + DBSyntax.NVL + "(a.DECISION_CODE,0)=0)) ORDER BY b.BENEFIT_DESC");
 
                 dt10 = DB.ExecuteQuery(query14.ToString(), illObj.GetWhereParams);
                 dataSources.Add(ObtaRa.GetDataSet(dt10, "Riders"));
@@ -322,7 +322,7 @@ namespace FenleRex.WelneLix.Reports.PSSGBA
                 #region"ExculsionPlan"
                 StringBuilder query16 = new StringBuilder("SELECT  c.UNDWT_OTHER_EXCULUSIONS Plan,b.ORG_ID,a.SUB_PRODUCT_ID,a.EX_CODE,a.DEFAULT_TAG,b.EX_DESC Face FROM il_doc_header_t c INNER JOIN TK_SUB_PRODUCT_EXCLUSION_MAP_T a  ON (c.ORG_ID=a.org_id)");
                 query16.Append(" INNER JOIN TK_EXCLUSION_SETUP_T b  ON (b.ORG_ID=a.org_id AND a.ex_code = b.ex_code) " + DB.GetWhereFromParamWithAlias(docObj.GetWhereParams, "c") + " AND a.ORG_ID = '" + SqlText(docObj.OrgId) + "' AND a.ex_code = '" + exc_Code + "' AND a.org_id = '" + SqlText(docObj.OrgId) + "'");
-                query16.Append(" AND a.SUB_PRODUCT_ID = '" + SubProductId + "' AND " + MilaRo.NVL + "(c.POSTING_TAG,'N') = 'Y'  ORDER BY a.EX_CODE");
+                query16.Append(" AND a.SUB_PRODUCT_ID = '" + SubProductId + "' AND " + DBSyntax.NVL + "(c.POSTING_TAG,'N') = 'Y'  ORDER BY a.EX_CODE");
 
                 dt12 = DB.ExecuteQuery(query16.ToString(), docObj.GetWhereParams);
                 dataSources.Add(ObtaRa.GetDataSet(dt12, "A"));

@@ -49,10 +49,10 @@ namespace FenleRex.WelneLix.Reports.Participant
                 string safeDtFrom = (dtFrom ?? string.Empty).Replace("'", "''");
                 string safeDtTo = (dtTo ?? string.Empty).Replace("'", "''");
 
-                string sql = @"select distinct 0 SrNo, a.endorsement_no,  case when " + MilaRo.GetSysdateSyntax() + @" < GDH_EXPIRY_DATE then 'Active' else 'Lapsed' end Policy_status,a.alteration_type,  nod4.description ,  MAX(EA.ADDRESS1) || ' ' || MAX(EA.ADDRESS2) Address, MAX(CCT.city_nAME) CITY, MAX(CONTACT_NAME) ContactPerson, AGENT_ID AgentCode, AGENT_NAME AgentName, 
+                string sql = @"select distinct 0 SrNo, a.endorsement_no,  case when " + DBSyntax.GetSysdateSyntax() + @" < GDH_EXPIRY_DATE then 'Active' else 'Lapsed' end Policy_status,a.alteration_type,  nod4.description ,  MAX(EA.ADDRESS1) || ' ' || MAX(EA.ADDRESS2) Address, MAX(CCT.city_nAME) CITY, MAX(CONTACT_NAME) ContactPerson, AGENT_ID AgentCode, AGENT_NAME AgentName, 
                 MAX(ct.EMAIL) EmailAddress,MAX( MOBILE_NO) CellNumber, MAX(LANDLINE_NO) TelNumber, nob3.Description RiskCategorization, MAX(EA.ZIP_CODE) PostalCode, MAX(FAX1) FaxNumber,  to_char(GDH_EXPIRY_DATE, '" + DateFormats.DD_MON_YYYY_DASH + @"') PolEndDate, to_CHAR(GDH_COMM_DATE,'" + DateFormats.DD_MON_YYYY_DASH + @"') PolStartDate, to_char(GDH_COMM_DATE,'" + DateFormats.DD_MON_YYYY_DASH + @"') FirstStartDate,
 				 
-              to_number(" + MilaRo.NVL + @"(instl.GROSS_CONTRIBUTION, 0)) GrossContribution, 
+              to_number(" + DBSyntax.NVL + @"(instl.GROSS_CONTRIBUTION, 0)) GrossContribution, 
       ct.CONTACT_NAME , a.MASTER_REF_NO SchemeId , cs.CLIENT_DESC ParticipantName 
                 FROM TK_DOC_HEADER_T a 
 	            INNER JOIN AM_AGENT_T agt ON (agt.ORG_ID = a.ORG_ID AND agt.AGENT_ID = a.PRODUCER_CODE)

@@ -70,7 +70,7 @@ namespace FenleRex.WelneLix.Reports.PendingReqLetter
                 FROM TK_DOC_HEADER_T a LEFT OUTER JOIN GLAS_DOC_INSURED_ITEMS_T i ON (a.ORG_ID = i.ORG_ID AND a.BRANCH_ID = i.BRANCH_ID AND a.product_code = i.product_code AND a.sub_product_code = i.sub_product_code AND a.takaful_type = i.takaful_type
 		        AND a.document_type = i.document_type AND a.record_type = i.record_type AND a.document_no = i.document_no AND a.document_year = i.document_year AND a.issue_count = i.issue_count AND a.endorsement_no = i.endorsement_no AND a.application_id = i.application_id)
                 LEFT OUTER JOIN GLAS_CLIENT_BUS_UNIT_T bu ON (a.org_id = bu.ORG_ID AND i.item_branch_id = bu.BUS_UNIT_CODE AND a.pps_party_code = bu.CLIENT_CODE)
-                WHERE a.ORG_ID='" + SqlText(OrgId) + "' AND a.MASTER_REF_NO ='" + SqlText(MasterRef) + @"' and a.Document_type = 'P' and a.ISSUE_COUNT = '" + SqlText(IC) + @"' AND " + MilaRo.NVL + "(a.posting_tag, 'N') = 'Y' AND " + MilaRo.NVL + "(trim(bu.bus_unit_desc), 'N')<> 'N'";
+                WHERE a.ORG_ID='" + SqlText(OrgId) + "' AND a.MASTER_REF_NO ='" + SqlText(MasterRef) + @"' and a.Document_type = 'P' and a.ISSUE_COUNT = '" + SqlText(IC) + @"' AND " + DBSyntax.NVL + "(a.posting_tag, 'N') = 'Y' AND " + DBSyntax.NVL + "(trim(bu.bus_unit_desc), 'N')<> 'N'";
                 if (Branch != "0" && Branch != "" && (ItemNo == "0" || ItemNo == ""))
                 {
                     Branchquery = Branchquery + " and bu.BUS_UNIT_CODE='" + SqlText(Branch) + "'";
@@ -126,12 +126,12 @@ namespace FenleRex.WelneLix.Reports.PendingReqLetter
                 e.contact_name ContactPerName,
                 e.DESIGNATION ContactPerDesig,
 	            b.client_desc CompanyName,
-	            initcap(" + MilaRo.NVL + @"(ea.address1, '-')) CompanyAddress,
-	            initcap(" + MilaRo.NVL + @"(ea.address2, '-')) CompanyAddress2,
-	            initcap(" + MilaRo.NVL + @"(s.state_name, '-')) State,
-	            initcap(" + MilaRo.NVL + @"(t.city_name, '-')) City,
-	            initcap(" + MilaRo.NVL + @"(i.FIRST_NAME, '-')) PendingPerName,
-                initcap(" + MilaRo.NVL + @"(nob3.description, '-')) ContactPerTitle,
+	            initcap(" + DBSyntax.NVL + @"(ea.address1, '-')) CompanyAddress,
+	            initcap(" + DBSyntax.NVL + @"(ea.address2, '-')) CompanyAddress2,
+	            initcap(" + DBSyntax.NVL + @"(s.state_name, '-')) State,
+	            initcap(" + DBSyntax.NVL + @"(t.city_name, '-')) City,
+	            initcap(" + DBSyntax.NVL + @"(i.FIRST_NAME, '-')) PendingPerName,
+                initcap(" + DBSyntax.NVL + @"(nob3.description, '-')) ContactPerTitle,
 	            i.item_no CertificateNo,
 	            --('Re : Group Family Takaful Coverage - '|| a.MASTER_REF_NO || ', Cert. ID - ' || i.item_no || ' Head Office (for Pending Membership)') Subject,
 	            i.CNIC_NO CNIC_Ref_No,
@@ -142,9 +142,9 @@ namespace FenleRex.WelneLix.Reports.PendingReqLetter
 	            i.SUM_INSURED Requested_Takaful_Sum,
 	            LISTAGG(SHORT_DESC, ', ') WITHIN GROUP (ORDER BY med.display_order ASC) AS MedReq,
 	            to_char(i.joining_date, 'dd/Mon/yyyy') Effective_Date,
-	            CASE WHEN " + MilaRo.NVL + "(i.SUM_INSURED,0) > " + MilaRo.NVL + @"(i.FCL,0) THEN i.FCL ELSE i.SUM_INSURED END AS Approved_Takaful_Sum,
+	            CASE WHEN " + DBSyntax.NVL + "(i.SUM_INSURED,0) > " + DBSyntax.NVL + @"(i.FCL,0) THEN i.FCL ELSE i.SUM_INSURED END AS Approved_Takaful_Sum,
 	            CASE WHEN ((i.OVER_AGE_TAG = 'Y') OR (i.over_fcl_tag = 'Y')) THEN 'Pending'ELSE 'Accepted' END U_W_Status,
-                CASE WHEN " + MilaRo.NVL + "(i.SUM_INSURED,0) > " + MilaRo.NVL + @"(i.FCL,0) THEN (i.SUM_INSURED - i.FCL) ELSE 0 END AS PendingTakaful,
+                CASE WHEN " + DBSyntax.NVL + "(i.SUM_INSURED,0) > " + DBSyntax.NVL + @"(i.FCL,0) THEN (i.SUM_INSURED - i.FCL) ELSE 0 END AS PendingTakaful,
 	            i.PERSONAL_ID Emp_ID
 	            FROM TK_DOC_HEADER_T a 
 	            left outer join  GLAS_DOC_INSURED_ITEMS_T i ON (a.ORG_ID = i.ORG_ID and a.BRANCH_ID = i.BRANCH_ID and a.product_code = i.product_code and

@@ -78,7 +78,7 @@ namespace FenleRex.WelneLix.Reports.PolicyActivationReports
                 // document.
                 String query = @"SELECT
 					NULL LineOfBusiness,
-					" + MilaRo.NVL + @"(hd.MASTER_REF_NO, '-') PolicyNo,
+					" + DBSyntax.NVL + @"(hd.MASTER_REF_NO, '-') PolicyNo,
 					hd.DOCUMENT_YEAR PolicyYr,
 								CASE
 									WHEN hd.PAYMENT_MODE = 'A' THEN 'Annually'
@@ -99,7 +99,7 @@ namespace FenleRex.WelneLix.Reports.PolicyActivationReports
 							ContactPerson,
 					(SELECT max(b.DESIGNATION) FROM GLAS_CLIENT_CONTACTPERSON_T b WHERE
 							CLT.ORG_ID = b.ORG_ID AND CLT.CLIENT_CODE = b.CLIENT_CODE) Design, 
-					" + MilaRo.NVL + @"(CLT.VAT_REG_NO, '-') ntnNo,
+					" + DBSyntax.NVL + @"(CLT.VAT_REG_NO, '-') ntnNo,
 					NULL accNban,
 					INDG.DESCRIPTION || ' ' || IND.DESCRIPTION || ' ' || PARADTL.DESCRIPTION RiskCateg,
 					TO_CHAR(HD.GDH_COMM_DATE, '" + DateFormats.DD_MON_YYYY_DASH + @"') PolStartDate,
@@ -143,7 +143,7 @@ namespace FenleRex.WelneLix.Reports.PolicyActivationReports
 					NULL ContPS,
 					NULL ContPE,
 					CASE
-						WHEN " + MilaRo.NVL + @"(i.SUM_INSURED, 0) > " + MilaRo.NVL + @"(i.FCL, 0) THEN i.FCL + " + MilaRo.NVL + @"(i.APPROVED_UW_SA, 0)
+						WHEN " + DBSyntax.NVL + @"(i.SUM_INSURED, 0) > " + DBSyntax.NVL + @"(i.FCL, 0) THEN i.FCL + " + DBSyntax.NVL + @"(i.APPROVED_UW_SA, 0)
 						ELSE i.SUM_INSURED
 					END AS AppTakSum,
 					i.SUM_INSURED ReqTakSum,

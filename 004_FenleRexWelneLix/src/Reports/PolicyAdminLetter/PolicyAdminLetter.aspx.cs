@@ -70,7 +70,7 @@ namespace FenleRex.WelneLix.Reports.PolicyAdminLetter
                     Request = "-";
                 
                 StringBuilder _strQry = new StringBuilder(" SELECT DISTINCT b.address_description AS address_1, " 
-                    + MilaRo.NVL + "(d.name1,'') ||' '||" + MilaRo.NVL + "(d.middle_name1,'')||' '||" + MilaRo.NVL + "(d.last_name1,'') AS Member_name,");
+                    + DBSyntax.NVL + "(d.name1,'') ||' '||" + DBSyntax.NVL + "(d.middle_name1,'')||' '||" + DBSyntax.NVL + "(d.last_name1,'') AS Member_name,");
                     _strQry.Append(" a.master_ref_no Membership_number,e.phone1 phone,e.mobile_phone mobile,CASE f.title WHEN '1' THEN 'Mr. ' WHEN '2' THEN 'Mrs. ' END DataColumn2,");
                    _strQry.Append(" CTY.CITY_NAME City,'" + SqlText(Reason) + "' as Letter_Reason,'" + SqlText(Request.Replace("ref_no", DocRefNo)) + "' as Letter_Request, '" + SqlText(Subject) + "' as IncludeSubject FROM il_doc_header_t a");
                    _strQry.Append(" LEFT JOIN il_doc_address_t b ON b.org_id =a.org_id AND b.branch_id = a.branch_id AND b.main_product_code = a.main_product_code AND b.sub_product_code =a.sub_product_code AND b.takaful_type = a.takaful_type AND b.document_type =a.document_type AND a.document_no=b.document_no");
@@ -115,7 +115,7 @@ namespace FenleRex.WelneLix.Reports.PolicyAdminLetter
                 List<ReportDataSource> dataList = new List<ReportDataSource>();
 
                 StringBuilder _strQry = new StringBuilder(" SELECT DISTINCT b.address_description AS address_1, "
-                    + MilaRo.NVL + "(d.name1,'') ||' '||" + MilaRo.NVL + "(d.middle_name1,'')||' '||" + MilaRo.NVL + "(d.last_name1,'') AS Member_name,");
+                    + DBSyntax.NVL + "(d.name1,'') ||' '||" + DBSyntax.NVL + "(d.middle_name1,'')||' '||" + DBSyntax.NVL + "(d.last_name1,'') AS Member_name,");
                 _strQry.Append(" a.master_ref_no Membership_number,e.phone1 phone,e.mobile_phone mobile,CASE f.title WHEN '1' THEN 'Mr. ' WHEN '2' THEN 'Mrs. ' END DataColumn2,");
                 _strQry.Append(" CTY.CITY_NAME City,'" + SqlText(DataModel.LetterReason) + "' as Letter_Reason,'" + SqlText(DataModel.LetterRequest.Replace("ref_no", DataModel.RefNo)) + "' as Letter_Request, '" + SqlText(DataModel.Subject) + "' as IncludeSubject FROM il_doc_header_t a");
                 _strQry.Append(" LEFT JOIN il_doc_address_t b ON b.org_id =a.org_id AND b.branch_id = a.branch_id AND b.main_product_code = a.main_product_code AND b.sub_product_code =a.sub_product_code AND b.takaful_type = a.takaful_type AND b.document_type =a.document_type AND a.document_no=b.document_no");

@@ -46,7 +46,7 @@ namespace FenleRex.WelneLix.Reports.PolicyConfirmationReportGL
 	            b.CLIENT_DESC  CLIENT_NAME,
                 e.DESIGNATION DESIGNATION,
                 e.CONTACT_NAME name,
-	            " + MilaRo.NVL + @"(d.ADDRESS1,'-') || ' ' || " + MilaRo.NVL + @"(d.ADDRESS2,'-') company_address,
+	            " + DBSyntax.NVL + @"(d.ADDRESS1,'-') || ' ' || " + DBSyntax.NVL + @"(d.ADDRESS2,'-') company_address,
 	            dpp.PERSON_NAME NAME_OF_COMPANY,
 	            dpp.DESIGNATION  COMPany_DESIGNATION,case e.TITLE_NAME when '1' then 'Mr'   when '2' then 'Mrs' when '3' then 'Ms' end Title,ct.CITY_NAME
 	            FROM TK_DOC_HEADER_T a 

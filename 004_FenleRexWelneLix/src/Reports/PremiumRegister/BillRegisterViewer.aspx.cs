@@ -64,12 +64,12 @@ namespace FenleRex.WelneLix.Reports.PremiumRegister
                 // Outer select over the pivot; NVL turns months with no posted installment into 0
                 // rather than null, so the report sums without null gaps.
                 string query = "select PAYMENT_MODE_DESC, POLICYNO, CHANNEL AGENTNAME, GDH_COMM_DATE, GDH_ISSUE_DATE, PARTICIPANTNAME ,CHANNEL,   GDH_COMM_DATE, GDH_EXPIRY_DATE,  " +
-                   MilaRo.NVL + "(January, 0) January, " + MilaRo.NVL + "(January_wf,0) January_wf,  " + MilaRo.NVL + "( FEBRUARY, 0) FEBRUARY," + MilaRo.NVL + "( FEBRUARY_wf,0) FEBRUARY_wf,  " + MilaRo.NVL + "(March,0) March, " + MilaRo.NVL + "(March_wf,0) March_WF ," +
-                    MilaRo.NVL + "(April,0) April, " + MilaRo.NVL + "(April_WF,0) April_WF, " + MilaRo.NVL + "(MAY,0) MAY, " + MilaRo.NVL + "(MAY_WF,0) MAY_WF, " + MilaRo.NVL + "(JUNE, 0) JUNE, " + MilaRo.NVL + "(JUNE_WF, 0) JUNE_WF,  " +
-                    MilaRo.NVL + "(JULY, 0) JULY, " + MilaRo.NVL + "(JULY_WF, 0) JULY_WF, " + MilaRo.NVL + "(AUGUST, 0) AUGUST, " + MilaRo.NVL + "(AUGUST_WF,0)  AUGUST_WF, " + MilaRo.NVL + "(AUGUST, 0) AUGUST, " + MilaRo.NVL + "(AUGUST_WF, 0) AUGUST_WF, " +
-                   MilaRo.NVL + "(SEPTEMBER ,0) SEPTEMBER, " + MilaRo.NVL + "(SEPTEMBER_WF,  0) SEPTEMBER_WF,";
+                   DBSyntax.NVL + "(January, 0) January, " + DBSyntax.NVL + "(January_wf,0) January_wf,  " + DBSyntax.NVL + "( FEBRUARY, 0) FEBRUARY," + DBSyntax.NVL + "( FEBRUARY_wf,0) FEBRUARY_wf,  " + DBSyntax.NVL + "(March,0) March, " + DBSyntax.NVL + "(March_wf,0) March_WF ," +
+                    DBSyntax.NVL + "(April,0) April, " + DBSyntax.NVL + "(April_WF,0) April_WF, " + DBSyntax.NVL + "(MAY,0) MAY, " + DBSyntax.NVL + "(MAY_WF,0) MAY_WF, " + DBSyntax.NVL + "(JUNE, 0) JUNE, " + DBSyntax.NVL + "(JUNE_WF, 0) JUNE_WF,  " +
+                    DBSyntax.NVL + "(JULY, 0) JULY, " + DBSyntax.NVL + "(JULY_WF, 0) JULY_WF, " + DBSyntax.NVL + "(AUGUST, 0) AUGUST, " + DBSyntax.NVL + "(AUGUST_WF,0)  AUGUST_WF, " + DBSyntax.NVL + "(AUGUST, 0) AUGUST, " + DBSyntax.NVL + "(AUGUST_WF, 0) AUGUST_WF, " +
+                   DBSyntax.NVL + "(SEPTEMBER ,0) SEPTEMBER, " + DBSyntax.NVL + "(SEPTEMBER_WF,  0) SEPTEMBER_WF,";
 
-                query += " " + MilaRo.NVL + "(OCTOBER,0) OCTOBER, " + MilaRo.NVL + "(OCTOBER_WF,0) OCTOBER_WF, " + MilaRo.NVL + "(NOVEMBER,0) NOVEMBER, " + MilaRo.NVL + "(NOVEMBER_WF,0) NOVEMBER_WF, " + MilaRo.NVL + "(DECEMBER,0) DECEMBER, " + MilaRo.NVL + "(DECEMBER_WF,0) DECEMBER_WF from (";
+                query += " " + DBSyntax.NVL + "(OCTOBER,0) OCTOBER, " + DBSyntax.NVL + "(OCTOBER_WF,0) OCTOBER_WF, " + DBSyntax.NVL + "(NOVEMBER,0) NOVEMBER, " + DBSyntax.NVL + "(NOVEMBER_WF,0) NOVEMBER_WF, " + DBSyntax.NVL + "(DECEMBER,0) DECEMBER, " + DBSyntax.NVL + "(DECEMBER_WF,0) DECEMBER_WF from (";
 
                 // ISSUE_MONTH comes from the installment post date, so amounts land in the month
                 // they were posted, whatever the due or issue date.
@@ -89,7 +89,7 @@ namespace FenleRex.WelneLix.Reports.PremiumRegister
 
                 // Only posted policy documents for the chosen organisation; a null POSTING_TAG
                 // counts as not posted.
-                query += "  where " + MilaRo.NVL + "(tk.POSTING_TAG,'N')='Y' AND tk.org_id = " + SqlText(OrgId) + " and tk.Document_Type='P'";
+                query += "  where " + DBSyntax.NVL + "(tk.POSTING_TAG,'N')='Y' AND tk.org_id = " + SqlText(OrgId) + " and tk.Document_Type='P'";
 
                 // The date range applies only when both ends are given; with either blank, every
                 // posting date is included.
@@ -119,7 +119,7 @@ namespace FenleRex.WelneLix.Reports.PremiumRegister
                 // for each month.
                 query += " )   pivot( ";
 
-                query += "   sum(" + MilaRo.NVL + "(GROSS_CONTRIBUTION,0)) , sum(WAKALA_AMOUNT)  as WF  ";
+                query += "   sum(" + DBSyntax.NVL + "(GROSS_CONTRIBUTION,0)) , sum(WAKALA_AMOUNT)  as WF  ";
 
                 // Months are fixed at 1 to 12 with no year, so a range across two years adds the
                 // same calendar month from both years into one column.
@@ -139,12 +139,12 @@ namespace FenleRex.WelneLix.Reports.PremiumRegister
 
                 if (Agent != "ALL")
                 {
-                    query = "select CHANNEL, CHANNEL, " + MilaRo.NVL + "(January, 0) January, " + MilaRo.NVL + "(January_wf,0) January_wf,  " + MilaRo.NVL + "( FEBRUARY, 0) FEBRUARY," + MilaRo.NVL + "( FEBRUARY_wf,0) FEBRUARY_wf,  " + MilaRo.NVL + "(March,0) March, " + MilaRo.NVL + "(March_wf,0) March_WF ," +
-                    MilaRo.NVL + "(April,0) April, " + MilaRo.NVL + "(April_WF,0) April_WF, " + MilaRo.NVL + "(MAY,0) MAY, " + MilaRo.NVL + "(MAY_WF,0) MAY_WF, " + MilaRo.NVL + "(JUNE, 0) JUNE, " + MilaRo.NVL + "(JUNE_WF, 0) JUNE_WF,  " +
-                     MilaRo.NVL + "(JULY, 0) JULY, " + MilaRo.NVL + "(JULY_WF, 0) JULY_WF, " + MilaRo.NVL + "(AUGUST, 0) AUGUST, " + MilaRo.NVL + "(AUGUST_WF,0)  AUGUST_WF, " + MilaRo.NVL + "(AUGUST, 0) AUGUST, " + MilaRo.NVL + "(AUGUST_WF, 0) AUGUST_WF, " +
-                    MilaRo.NVL + "(SEPTEMBER ,0) SEPTEMBER, " + MilaRo.NVL + "(SEPTEMBER_WF,  0) SEPTEMBER_WF,";
+                    query = "select CHANNEL, CHANNEL, " + DBSyntax.NVL + "(January, 0) January, " + DBSyntax.NVL + "(January_wf,0) January_wf,  " + DBSyntax.NVL + "( FEBRUARY, 0) FEBRUARY," + DBSyntax.NVL + "( FEBRUARY_wf,0) FEBRUARY_wf,  " + DBSyntax.NVL + "(March,0) March, " + DBSyntax.NVL + "(March_wf,0) March_WF ," +
+                    DBSyntax.NVL + "(April,0) April, " + DBSyntax.NVL + "(April_WF,0) April_WF, " + DBSyntax.NVL + "(MAY,0) MAY, " + DBSyntax.NVL + "(MAY_WF,0) MAY_WF, " + DBSyntax.NVL + "(JUNE, 0) JUNE, " + DBSyntax.NVL + "(JUNE_WF, 0) JUNE_WF,  " +
+                     DBSyntax.NVL + "(JULY, 0) JULY, " + DBSyntax.NVL + "(JULY_WF, 0) JULY_WF, " + DBSyntax.NVL + "(AUGUST, 0) AUGUST, " + DBSyntax.NVL + "(AUGUST_WF,0)  AUGUST_WF, " + DBSyntax.NVL + "(AUGUST, 0) AUGUST, " + DBSyntax.NVL + "(AUGUST_WF, 0) AUGUST_WF, " +
+                    DBSyntax.NVL + "(SEPTEMBER ,0) SEPTEMBER, " + DBSyntax.NVL + "(SEPTEMBER_WF,  0) SEPTEMBER_WF,";
 
-                    query += " " + MilaRo.NVL + "(OCTOBER,0) OCTOBER, " + MilaRo.NVL + "(OCTOBER_WF,0) OCTOBER_WF, " + MilaRo.NVL + "(NOVEMBER,0) NOVEMBER, " + MilaRo.NVL + "(NOVEMBER_WF,0) NOVEMBER_WF, " + MilaRo.NVL + "(DECEMBER,0) DECEMBER, " + MilaRo.NVL + "(DECEMBER_WF,0) DECEMBER_WF from (";
+                    query += " " + DBSyntax.NVL + "(OCTOBER,0) OCTOBER, " + DBSyntax.NVL + "(OCTOBER_WF,0) OCTOBER_WF, " + DBSyntax.NVL + "(NOVEMBER,0) NOVEMBER, " + DBSyntax.NVL + "(NOVEMBER_WF,0) NOVEMBER_WF, " + DBSyntax.NVL + "(DECEMBER,0) DECEMBER, " + DBSyntax.NVL + "(DECEMBER_WF,0) DECEMBER_WF from (";
 
                     query += " select GDH_DOC_REFERENCE_NO POLICYNO,AGENT_NAME CHANNEL,CLIENT_DESC PARTICIPANTNAME, instl.GROSS_CONTRIBUTION, instl.WAKALA_AMOUNT,    PPS_PARTY_CODE,to_char( DUE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') GDH_COMM_DATE,to_char(GDH_EXPIRY_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') GDH_EXPIRY_DATE,to_char( instl.POST_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') PSTDATE,to_char( GDH_ISSUE_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') GDH_ISSUE_DATE,    EXTRACT( MONTH from instl.POST_DATE) ISSUE_MONTH";
 
@@ -156,7 +156,7 @@ namespace FenleRex.WelneLix.Reports.PremiumRegister
 
                     // Same filters as the detail query, but with no payment mode join, so rows are
                     // not limited to documents with a matching payment mode setup.
-                    query += "  where " + MilaRo.NVL + "(tk.POSTING_TAG,'N') ='Y' AND tk.org_id = " + SqlText(OrgId) + " and tk.Document_Type='P' ";
+                    query += "  where " + DBSyntax.NVL + "(tk.POSTING_TAG,'N') ='Y' AND tk.org_id = " + SqlText(OrgId) + " and tk.Document_Type='P' ";
 
                     if (!string.IsNullOrEmpty(DateFrom) && !string.IsNullOrEmpty(DateTo))
                     {
@@ -179,7 +179,7 @@ namespace FenleRex.WelneLix.Reports.PremiumRegister
 
                     query += " )   pivot( ";
 
-                    query += "   sum(" + MilaRo.NVL + "(GROSS_CONTRIBUTION,0)) , sum(WAKALA_AMOUNT)  as WF  ";
+                    query += "   sum(" + DBSyntax.NVL + "(GROSS_CONTRIBUTION,0)) , sum(WAKALA_AMOUNT)  as WF  ";
 
                     query += "  FOR (ISSUE_MONTH) IN (    1 AS January,     2 AS February,     3 AS March,     4 AS April,     5 AS May,     6 AS June,     7 AS July,     8 AS August,     9 AS September,    10 AS October,    11 AS November,    12 AS December)) ";
 

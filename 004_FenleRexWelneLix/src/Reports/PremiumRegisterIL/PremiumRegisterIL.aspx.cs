@@ -71,7 +71,7 @@ namespace FenleRex.WelneLix.Reports.PremiumRegisterIL
                 + " LEFT OUTER JOIN AM_CHANNEL_MODEL_T ch ON (ch.ORG_ID = a.ORG_ID AND ch.MODEL_ID = a.MODEL_ID AND ch.CHANNEL_ID = z.CHANNEL_ID)"
                 + " WHERE a.endorsement_no =0 and a.RECORD_TYPE = 'O'"
                 +" AND  a.ORG_ID = '" + SqlText(OrgId) + "' AND xx.posting_tag ='Y' AND trunc(alloc.DUE_DATE) BETWEEN '" + SqlText(strFromDate.ToLower()) + "' AND '" + SqlText(strToDate.ToLower()) + "'"
-                +" AND xx.period_end_date BETWEEN '" + SqlText(strFromDate.ToLower()) + "' AND '" + SqlText(strToDate.ToLower()) + "' and a.ISSUE_DATE BETWEEN '" + SqlText(strFromDate.ToLower()) + "' AND '" + SqlText(strToDate.ToLower()) + "' and a.REVISED_TAG IS NULL and " + MilaRo.NVL + "(a.POLICY_POSTED, 'N') <>'Y'  and  UNDWT_STATUS IN (1,2,3,4,5,6,7,8,9,10,12,13) and a.document_type='P' ");
+                +" AND xx.period_end_date BETWEEN '" + SqlText(strFromDate.ToLower()) + "' AND '" + SqlText(strToDate.ToLower()) + "' and a.ISSUE_DATE BETWEEN '" + SqlText(strFromDate.ToLower()) + "' AND '" + SqlText(strToDate.ToLower()) + "' and a.REVISED_TAG IS NULL and " + DBSyntax.NVL + "(a.POLICY_POSTED, 'N') <>'Y'  and  UNDWT_STATUS IN (1,2,3,4,5,6,7,8,9,10,12,13) and a.document_type='P' ");
                 if (MembershipNo != "" && MembershipNo != "ALL")
                     strdays.Append("  and a.DOC_REFERENCE_NO = '" + SqlText(MembershipNo) + "'");
                 else

@@ -75,10 +75,10 @@ namespace FenleRex.WelneLix.Reports.Proposal
             int ConstChkPropData_ADTYPE1 = 2;
 
             StringBuilder CmdOwnerInfo = new StringBuilder("  SELECT DISTINCT ad.ENTRY_TYPE ");
-            CmdOwnerInfo.Append("  ," + MilaRo.NVL + "(A.PAYER_SAME_TAG,'Y') PAYER_SAME_TAG ");
-            CmdOwnerInfo.Append("  , " + MilaRo.NVL + "(ad1.address_description, ad.address_description) Address ");
-            CmdOwnerInfo.Append("  , " + MilaRo.NVL + "(con.country_desc,'') Country ");
-            CmdOwnerInfo.Append("  , " + MilaRo.NVL + "(ci.city_name,'') City ");
+            CmdOwnerInfo.Append("  ," + DBSyntax.NVL + "(A.PAYER_SAME_TAG,'Y') PAYER_SAME_TAG ");
+            CmdOwnerInfo.Append("  , " + DBSyntax.NVL + "(ad1.address_description, ad.address_description) Address ");
+            CmdOwnerInfo.Append("  , " + DBSyntax.NVL + "(con.country_desc,'') Country ");
+            CmdOwnerInfo.Append("  , " + DBSyntax.NVL + "(ci.city_name,'') City ");
             CmdOwnerInfo.Append("  , (c.FIRST_NAME ||' '|| c.MIDDLE_NAME ||' '|| c.LAST_NAME) AS NAME ");
             CmdOwnerInfo.Append("  , nob.DESCRIPTION as Title ");
             CmdOwnerInfo.Append("  , TO_CHAR(C.CNIC_ISSUE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') CNIC_ISSUE_DATE ");
@@ -98,10 +98,10 @@ namespace FenleRex.WelneLix.Reports.Proposal
             DataSources.Add(ObtaRa.GetDataSet(dtPayerClient, "OwnerInfo"));
 
             StringBuilder Cmd110 = new StringBuilder(" SELECT DISTINCT ad.ENTRY_TYPE, ad.CORRESPONDENCE_TAG ");
-            Cmd110.Append(" ," + MilaRo.NVL + "(A.PAYER_SAME_TAG,'Y') PAYER_SAME_TAG ");
+            Cmd110.Append(" ," + DBSyntax.NVL + "(A.PAYER_SAME_TAG,'Y') PAYER_SAME_TAG ");
             Cmd110.Append(" ,CASE WHEN ad.CURRENT_ADDRESS = 'Y' THEN ad.address_description ELSE ad.CURRENT_ADDRESS_DESC END Address ");
-            Cmd110.Append(" , " + MilaRo.NVL + "(con.country_desc,'') Country ");
-            Cmd110.Append(" , " + MilaRo.NVL + "(ci.city_name,'') City ");
+            Cmd110.Append(" , " + DBSyntax.NVL + "(con.country_desc,'') Country ");
+            Cmd110.Append(" , " + DBSyntax.NVL + "(ci.city_name,'') City ");
             Cmd110.Append(" , (c.FIRST_NAME ||' '|| c.MIDDLE_NAME ||' '|| c.LAST_NAME) AS NAME ");
             Cmd110.Append(" , TO_CHAR(C.CNIC_ISSUE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') CNIC_ISSUE_DATE ");
             Cmd110.Append(" ,TO_CHAR(C.CNIC_EXPIRY_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') CNIC_EXPIRY_DATE ");
@@ -119,8 +119,8 @@ namespace FenleRex.WelneLix.Reports.Proposal
             DataSources.Add(ObtaRa.GetDataSet(dtResidentialInfo, "ResidentialInfo"));
 
             StringBuilder CmdProsalAddressDesc20 = new StringBuilder(" SELECT DISTINCT CASE WHEN ad.current_address = 'N' THEN ad.current_address_desc ELSE ad.address_description END AS Address_Desc, ad.current_address Current_Address_Tag, ad.ADDRESS_TYPE addresstype ");
-            CmdProsalAddressDesc20.Append(" , " + MilaRo.NVL + "(con.country_desc, '') Country, ");
-            CmdProsalAddressDesc20.Append(" " + MilaRo.NVL + "(ci.city_name, '') City ");
+            CmdProsalAddressDesc20.Append(" , " + DBSyntax.NVL + "(con.country_desc, '') Country, ");
+            CmdProsalAddressDesc20.Append(" " + DBSyntax.NVL + "(ci.city_name, '') City ");
             CmdProsalAddressDesc20.Append(" , cont.mobile_phone MobileNo,cont.email ");
             CmdProsalAddressDesc20.Append(" FROM IL_DOC_HEADER_T A  ");
             CmdProsalAddressDesc20.Append(" INNER JOIN IL_DOC_CLIENT_PERS_INFO_T C  ON (" + DocHeaderUtilityILAS.GetRelationWhere("a", "c") + " and c.CLIENT_CODE='" + reqCode + "') ");
@@ -137,8 +137,8 @@ namespace FenleRex.WelneLix.Reports.Proposal
             DataSources.Add(ObtaRa.GetDataSet(dtProsalAddressDesc20, "Address1"));
 
             StringBuilder CmdProsalAddressDesc14 = new StringBuilder(" SELECT DISTINCT ad.address_description Address, ad.ADDRESS_TYPE addresstype ");
-            CmdProsalAddressDesc14.Append(" , " + MilaRo.NVL + "(co.country_desc,'') Country ");
-            CmdProsalAddressDesc14.Append(" , " + MilaRo.NVL + "(ci.city_name,'') City ");
+            CmdProsalAddressDesc14.Append(" , " + DBSyntax.NVL + "(co.country_desc,'') Country ");
+            CmdProsalAddressDesc14.Append(" , " + DBSyntax.NVL + "(ci.city_name,'') City ");
             CmdProsalAddressDesc14.Append(" FROM IL_DOC_HEADER_T A  ");
             CmdProsalAddressDesc14.Append(" INNER JOIN IL_DOC_CLIENT_PERS_INFO_T C  ON (" + DocHeaderUtilityILAS.GetRelationWhere("a", "c") + " and c.CLIENT_CODE = a.CLIENT_CODE) ");
             CmdProsalAddressDesc14.Append(" INNER JOIN IL_DOC_ADDRESS_T ad ON (" + DocHeaderUtilityILAS.GetRelationWhere("a", "ad") + " AND ad.CLIENT_CODE = c.CLIENT_CODE )  ");
@@ -186,16 +186,16 @@ namespace FenleRex.WelneLix.Reports.Proposal
             DataTable dtMedicalHist = DB.ExecuteQuery(CmdMedicalHist.ToString());
             DataSources.Add(ObtaRa.GetDataSet(dtMedicalHist, "MedicalHistory"));
 
-            StringBuilder CmdTakPlans = new StringBuilder("SELECT CASE WHEN GSP.MAPPING_TYPE = 'B' THEN " + MilaRo.NVL + "(sp.description, '-') ELSE C.BENEFIT_DESC END AS PLAN,");
-            CmdTakPlans.Append(" CASE WHEN " + MilaRo.NVL + "(C.CALCULATION_TYPE_IL, 0) = 2 THEN " + MilaRo.NVL + "(r.MONTHLY_AMOUNT, 0)");
-            CmdTakPlans.Append(" WHEN " + MilaRo.NVL + "(C.CALCULATION_TYPE_IL, 0) = 3 THEN 0 ELSE " + MilaRo.NVL + "(R.SUM_ASSURED,0) END FACE_VALUE,");
+            StringBuilder CmdTakPlans = new StringBuilder("SELECT CASE WHEN GSP.MAPPING_TYPE = 'B' THEN " + DBSyntax.NVL + "(sp.description, '-') ELSE C.BENEFIT_DESC END AS PLAN,");
+            CmdTakPlans.Append(" CASE WHEN " + DBSyntax.NVL + "(C.CALCULATION_TYPE_IL, 0) = 2 THEN " + DBSyntax.NVL + "(r.MONTHLY_AMOUNT, 0)");
+            CmdTakPlans.Append(" WHEN " + DBSyntax.NVL + "(C.CALCULATION_TYPE_IL, 0) = 3 THEN 0 ELSE " + DBSyntax.NVL + "(R.SUM_ASSURED,0) END FACE_VALUE,");
             CmdTakPlans.Append(" GSP.MAPPING_TYPE,ILP.SUM_COVERED,c.BENEFIT_DESC Riders,ILP.BASIC_CONTRIBUTION_MODAL as CONTRIBUTION,");
-            CmdTakPlans.Append(" " + MilaRo.NVL + "(r.RIDER_TERM, 0) PlanTerm," + MilaRo.NVL + "(r.PAYMENT_TERM, 0) ContributionTerm,");
-            CmdTakPlans.Append(" " + MilaRo.NVL + "(r.CONTRIBUTION_MODAL, 0) + " + MilaRo.NVL + "(r.LOADING_CONTRIBUTION_MODAL, 0) AnnualContribution,");
-            CmdTakPlans.Append(" " + MilaRo.NVL + "(r.CONTRIBUTION_MODAL, 0)  BASIC_CONTRIBUTION,r.contribution_modal MonthlyCont,");
-            CmdTakPlans.Append(" " + MilaRo.NVL + "(ilp.COVER_MULTIPLE, 0) CoverMultiple,");
-            CmdTakPlans.Append(" " + MilaRo.NVL + "(ilp.SUM_COVERED_INDEX * 100,0) AS IndexationSumCovered, ");
-            CmdTakPlans.Append(" " + MilaRo.NVL + "(ilp.CONTRIBUTION_INDEX * 100,0) AS IndexationAnnualCont,");
+            CmdTakPlans.Append(" " + DBSyntax.NVL + "(r.RIDER_TERM, 0) PlanTerm," + DBSyntax.NVL + "(r.PAYMENT_TERM, 0) ContributionTerm,");
+            CmdTakPlans.Append(" " + DBSyntax.NVL + "(r.CONTRIBUTION_MODAL, 0) + " + DBSyntax.NVL + "(r.LOADING_CONTRIBUTION_MODAL, 0) AnnualContribution,");
+            CmdTakPlans.Append(" " + DBSyntax.NVL + "(r.CONTRIBUTION_MODAL, 0)  BASIC_CONTRIBUTION,r.contribution_modal MonthlyCont,");
+            CmdTakPlans.Append(" " + DBSyntax.NVL + "(ilp.COVER_MULTIPLE, 0) CoverMultiple,");
+            CmdTakPlans.Append(" " + DBSyntax.NVL + "(ilp.SUM_COVERED_INDEX * 100,0) AS IndexationSumCovered, ");
+            CmdTakPlans.Append(" " + DBSyntax.NVL + "(ilp.CONTRIBUTION_INDEX * 100,0) AS IndexationAnnualCont,");
             CmdTakPlans.Append(" CASE WHEN ilp.PAYMENT_MODE = 'A' THEN 'Annually' WHEN ilp.PAYMENT_MODE = 'H' THEN 'Half Yearly'");
             CmdTakPlans.Append(" WHEN ilp.PAYMENT_MODE = 'Q' THEN 'Quarterly' WHEN ilp.PAYMENT_MODE = 'M' THEN 'Monthly' ELSE '-' END AS ModeOfPayment FROM IL_DOC_HEADER_T a");
             CmdTakPlans.Append(" LEFT OUTER JOIN TK_ILLUSTRATIONHD_POS ILP ON(a.BASE_DOC_NO_KEY = ILP.org_id || ',' || ILP.branch_id || ',' || ILP.main_product_code || ',' || ILP.sub_product_code || ',' || ILP.document_year || ',' || ILP.issue_count || ',' || ILP.application_id || ',' || ILP.document_no) ");
@@ -221,7 +221,7 @@ namespace FenleRex.WelneLix.Reports.Proposal
             cmd3.Append(" LEFT OUTER JOIN TK_ILL_POS_FUNDS a ON (    b.org_id = a.ORG_ID AND b.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE AND b.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE ");
             cmd3.Append(" and a.fund_code=b.fund_code  " + DB.GetWhereFromParamWithAlias(IllustrationObj.GetWhereParams, "a").Replace("where", "and") + ") ");
             cmd3.Append(" LEFT OUTER JOIN FUND_SETUP_T f ON(f.ORG_ID = b.ORG_ID AND f.FUND_CODE = b.FUND_CODE) ");
-            cmd3.Append(" where " + MilaRo.NVL + "(a.FUND_SHARE,0) <> 0 and b.ORG_ID = '" + DocObj.OrgId + "' AND b.SUB_PRODUCT_CODE = '" + DocObj.SubProductCode + "' AND b.MAIN_PRODUCT_CODE = '" + DocObj.MainProductCode + "' ");
+            cmd3.Append(" where " + DBSyntax.NVL + "(a.FUND_SHARE,0) <> 0 and b.ORG_ID = '" + DocObj.OrgId + "' AND b.SUB_PRODUCT_CODE = '" + DocObj.SubProductCode + "' AND b.MAIN_PRODUCT_CODE = '" + DocObj.MainProductCode + "' ");
             
             DataTable dtcmd3 = DB.ExecuteQuery(cmd3.ToString(), IllustrationObj.GetWhereParams);
             DataSources.Add(ObtaRa.GetDataSet(dtcmd3, "Funds"));

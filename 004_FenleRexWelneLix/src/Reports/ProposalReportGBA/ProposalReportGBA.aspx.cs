@@ -134,10 +134,10 @@ namespace FenleRex.WelneLix.Reports.ProposalReportGBA
                 #region Ownerinfo 
                 StringBuilder sbOwnerInfo = new StringBuilder
                     ("  SELECT DISTINCT ad.ENTRY_TYPE " +
-                    "  ," + MilaRo.NVL + "(A.PAYER_SAME_TAG,'Y') PAYER_SAME_TAG " +
-                    "  , " + MilaRo.NVL + "(ad1.address_description, ad.address_description) Address " +
-                    "  , " + MilaRo.NVL + "(con.country_desc,'') Country " +
-                    "  , " + MilaRo.NVL + "(ci.city_name,'') City " +
+                    "  ," + DBSyntax.NVL + "(A.PAYER_SAME_TAG,'Y') PAYER_SAME_TAG " +
+                    "  , " + DBSyntax.NVL + "(ad1.address_description, ad.address_description) Address " +
+                    "  , " + DBSyntax.NVL + "(con.country_desc,'') Country " +
+                    "  , " + DBSyntax.NVL + "(ci.city_name,'') City " +
                     "  , (c.FIRST_NAME ||' '|| c.MIDDLE_NAME ||' '|| c.LAST_NAME) AS NAME " +
                     "  , nob.DESCRIPTION as Title " +
                     "  , TO_CHAR(C.CNIC_ISSUE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') CNIC_ISSUE_DATE " +
@@ -181,10 +181,10 @@ namespace FenleRex.WelneLix.Reports.ProposalReportGBA
 
                 StringBuilder sbResidentialInfo = new StringBuilder
                     (" SELECT DISTINCT ad.ENTRY_TYPE, ad.CORRESPONDENCE_TAG " +
-                    " ," + MilaRo.NVL + "(A.PAYER_SAME_TAG,'Y') PAYER_SAME_TAG " +
+                    " ," + DBSyntax.NVL + "(A.PAYER_SAME_TAG,'Y') PAYER_SAME_TAG " +
                     " ,CASE WHEN ad.CURRENT_ADDRESS = 'Y' THEN ad.address_description ELSE ad.CURRENT_ADDRESS_DESC END Address " +
-                    " , " + MilaRo.NVL + "(con.country_desc,'') Country " +
-                    " , " + MilaRo.NVL + "(ci.city_name,'') City " +
+                    " , " + DBSyntax.NVL + "(con.country_desc,'') Country " +
+                    " , " + DBSyntax.NVL + "(ci.city_name,'') City " +
                     " , (c.FIRST_NAME ||' '|| c.MIDDLE_NAME ||' '|| c.LAST_NAME) AS NAME " +
                     " , TO_CHAR(C.CNIC_ISSUE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') CNIC_ISSUE_DATE " +
                     " ,TO_CHAR(C.CNIC_EXPIRY_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') CNIC_EXPIRY_DATE " +
@@ -225,8 +225,8 @@ namespace FenleRex.WelneLix.Reports.ProposalReportGBA
                         (" SELECT DISTINCT CASE WHEN ad.current_address = 'N' THEN ad.current_address_desc ELSE ad.address_description END AS Address_Desc, "
                         + "ad.current_address Current_Address_Tag, "
                         + "ad.ADDRESS_TYPE addresstype "
-                        + " , " + MilaRo.NVL + "(con.country_desc, '') Country, "
-                        + " " + MilaRo.NVL + "(ci.city_name, '') City "
+                        + " , " + DBSyntax.NVL + "(con.country_desc, '') Country, "
+                        + " " + DBSyntax.NVL + "(ci.city_name, '') City "
                         + " , cont.mobile_phone MobileNo,cont.email,p.STATE_NAME "
                         + " FROM IL_DOC_HEADER_T A  "
                         + " INNER JOIN IL_DOC_CLIENT_PERS_INFO_T C  ON (" +
@@ -253,8 +253,8 @@ namespace FenleRex.WelneLix.Reports.ProposalReportGBA
 
                 StringBuilder sbAddress2 = new StringBuilder
                     (" SELECT DISTINCT ad.address_description Address,p.STATE_NAME, ad.ADDRESS_TYPE addresstype "
-                    + " , " + MilaRo.NVL + "(co.country_desc,'') Country "
-                    + " , " + MilaRo.NVL + "(ci.city_name,'') City "
+                    + " , " + DBSyntax.NVL + "(co.country_desc,'') Country "
+                    + " , " + DBSyntax.NVL + "(ci.city_name,'') City "
                     + " FROM IL_DOC_HEADER_T A  "
                     + " INNER JOIN IL_DOC_CLIENT_PERS_INFO_T C  ON ("
                     + DocHeaderUtilityILAS.GetRelationWhere("a", "c") +
@@ -340,16 +340,16 @@ namespace FenleRex.WelneLix.Reports.ProposalReportGBA
 
                 #region Takaful Plans / Takaful Riders Information
                 StringBuilder sbTakafulPlans = new StringBuilder
-                    (" SELECT CASE WHEN GSP.MAPPING_TYPE = 'B' THEN " + MilaRo.NVL + "(sp.description, '-') ELSE C.BENEFIT_DESC END AS PLAN,");
+                    (" SELECT CASE WHEN GSP.MAPPING_TYPE = 'B' THEN " + DBSyntax.NVL + "(sp.description, '-') ELSE C.BENEFIT_DESC END AS PLAN,");
                 sbTakafulPlans.Append(" CASE WHEN NVL(C.CALCULATION_TYPE_IL, 0) = 2 THEN NVL(TO_CHAR(R.MONTHLY_AMOUNT, 'FM999,999,999,999.00'), '0') WHEN NVL(C.CALCULATION_TYPE_IL, 0) = 3 THEN '0'");
                 sbTakafulPlans.Append(" WHEN C.BENEFIT_CODE = 3 THEN TO_CHAR(NVL(R.SA_PERCENT, 0)) || '% of ' || NVL(TO_CHAR(A.SUM_COVERED_MODAL, 'FM999,999,999,999.00'), '0') ELSE TO_CHAR(NVL(R.SUM_ASSURED, 0), 'FM999,999,999,999.00') END AS FACE_VALUE,");
                 sbTakafulPlans.Append(" GSP.MAPPING_TYPE,a.SUM_COVERED,NVL(a.POLICY_FEE,0) as Policy_Fee,a.ANF_OPTION as Anf_option,TO_CHAR(a.TOTAL_CONTRIBUTION_MODAL,'FM999,999,999,999') AS TotalContribution,c.BENEFIT_DESC Riders,a.BASIC_CONTRIBUTION_MODAL as CONTRIBUTION,");
-                sbTakafulPlans.Append(" " + MilaRo.NVL + "(r.RIDER_TERM, 0) PlanTerm," + MilaRo.NVL + "(r.PAYMENT_TERM, 0) ContributionTerm,");
-                sbTakafulPlans.Append(" " + MilaRo.NVL + "(r.CONTRIBUTION_MODAL, 0) + " + MilaRo.NVL + "(r.LOADING_CONTRIBUTION_MODAL, 0) AnnualContribution,");
-                sbTakafulPlans.Append(" " + MilaRo.NVL + "(r.CONTRIBUTION_MODAL, 0)  BASIC_CONTRIBUTION,r.contribution_modal MonthlyCont,");
-                sbTakafulPlans.Append(" " + MilaRo.NVL + "(a.COVER_MULTIPLE, 0) CoverMultiple,");
-                sbTakafulPlans.Append(" " + MilaRo.NVL + "(a.SUM_COVERED_INDEX * 100,0) AS IndexationSumCovered, ");
-                sbTakafulPlans.Append(" " + MilaRo.NVL + "(a.CONTRIBUTION_INDEX * 100,0) AS IndexationAnnualCont,");
+                sbTakafulPlans.Append(" " + DBSyntax.NVL + "(r.RIDER_TERM, 0) PlanTerm," + DBSyntax.NVL + "(r.PAYMENT_TERM, 0) ContributionTerm,");
+                sbTakafulPlans.Append(" " + DBSyntax.NVL + "(r.CONTRIBUTION_MODAL, 0) + " + DBSyntax.NVL + "(r.LOADING_CONTRIBUTION_MODAL, 0) AnnualContribution,");
+                sbTakafulPlans.Append(" " + DBSyntax.NVL + "(r.CONTRIBUTION_MODAL, 0)  BASIC_CONTRIBUTION,r.contribution_modal MonthlyCont,");
+                sbTakafulPlans.Append(" " + DBSyntax.NVL + "(a.COVER_MULTIPLE, 0) CoverMultiple,");
+                sbTakafulPlans.Append(" " + DBSyntax.NVL + "(a.SUM_COVERED_INDEX * 100,0) AS IndexationSumCovered, ");
+                sbTakafulPlans.Append(" " + DBSyntax.NVL + "(a.CONTRIBUTION_INDEX * 100,0) AS IndexationAnnualCont,");
                 sbTakafulPlans.Append(" CASE WHEN a.PAYMENT_MODE = 'A' THEN 'Annually' WHEN a.PAYMENT_MODE = 'H' THEN 'Half Yearly'");
                 sbTakafulPlans.Append(" WHEN a.PAYMENT_MODE = 'Q' THEN 'Quarterly' WHEN a.PAYMENT_MODE = 'M' THEN 'Monthly' ELSE '-' END AS ModeOfPayment FROM IL_DOC_HEADER_T a");
                 sbTakafulPlans.Append(" LEFT JOIN TK_ILLUSTRATIONHD_POS ILP ON (a.BASE_DOC_NO_KEY = ILP.org_id || ',' || ILP.branch_id || ',' || ILP.main_product_code || ',' || ILP.sub_product_code || ',' || ILP.document_year || ',' || ILP.issue_count || ',' || ILP.application_id || ',' || ILP.document_no) ");
@@ -377,7 +377,7 @@ namespace FenleRex.WelneLix.Reports.ProposalReportGBA
                 DocumentQueryfund.Append(" LEFT OUTER JOIN TK_ILL_POS_FUNDS a ON (    b.org_id = a.ORG_ID AND b.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE AND b.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE ");
                 DocumentQueryfund.Append(" and a.fund_code=b.fund_code  " + DB.GetWhereFromParamWithAlias(objIllustrationHeaderDataModel.GetWhereParams, "a").Replace("where", "and") + ") ");
                 DocumentQueryfund.Append(" LEFT OUTER JOIN FUND_SETUP_T f ON(f.ORG_ID = b.ORG_ID AND f.FUND_CODE = b.FUND_CODE) ");
-                DocumentQueryfund.Append(" where " + MilaRo.NVL + "(a.FUND_SHARE,0) <> 0 and b.ORG_ID = '" + ToSqlLiteral(objDocumentHeaderModel.OrgId.ToString()) + "' AND b.SUB_PRODUCT_CODE = '" + ToSqlLiteral(objDocumentHeaderModel.SubProductCode.ToString()) + "' AND b.MAIN_PRODUCT_CODE = '" + ToSqlLiteral(objDocumentHeaderModel.MainProductCode.ToString()) + "' ");
+                DocumentQueryfund.Append(" where " + DBSyntax.NVL + "(a.FUND_SHARE,0) <> 0 and b.ORG_ID = '" + ToSqlLiteral(objDocumentHeaderModel.OrgId.ToString()) + "' AND b.SUB_PRODUCT_CODE = '" + ToSqlLiteral(objDocumentHeaderModel.SubProductCode.ToString()) + "' AND b.MAIN_PRODUCT_CODE = '" + ToSqlLiteral(objDocumentHeaderModel.MainProductCode.ToString()) + "' ");
                 dtFundQuestions = DB.ExecuteQuery(DocumentQueryfund.ToString(), objIllustrationHeaderDataModel.GetWhereParams);
                 rds.Add(ObtaRa.GetDataSet(dtFundQuestions, "Funds"));
                 #endregion
@@ -494,7 +494,7 @@ namespace FenleRex.WelneLix.Reports.ProposalReportGBA
 
                 DocumentQuerytbn = new StringBuilder
                     (" WITH Endorsement_TABLE AS (SELECT b.org_id,max(b.ENDORSEMENT_NO) AS End_No,b.record_type FROM IL_DOC_HEADER_T b " +
-                     DB.GetWhereFromParamWithAlias(objDocumentHeaderModel.GetWhereParamsWihoutEndorsement, "b") + " AND " + MilaRo.NVL + "(b.POSTING_TAG,'N') = 'Y'");
+                     DB.GetWhereFromParamWithAlias(objDocumentHeaderModel.GetWhereParamsWihoutEndorsement, "b") + " AND " + DBSyntax.NVL + "(b.POSTING_TAG,'N') = 'Y'");
 
                 DocumentQuerytbn.Append(" GROUP BY b.org_id, b.record_type) SELECT a.CONVERTED_POLICY_NO,a.DOC_REFERENCE_NO,a.DOCUMENT_NO,");
                 DocumentQuerytbn.Append(" nob4.DESCRIPTION GUARDIAN_RELATION_CODE,");
@@ -513,7 +513,7 @@ namespace FenleRex.WelneLix.Reports.ProposalReportGBA
                 DocumentQuerytbn.Append(" LEFT OUTER JOIN  (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID");
                 DocumentQuerytbn.Append(" and e.SETUP_NAME='RELATION'  and e.APPLICATION_ID ='" + ProjectGlobalValues.GlobalParameterAppId.ToString() + "' and e.Org_id='" + ToSqlLiteral(objDocumentHeaderModel.OrgId.ToString()) + "') ");
                 DocumentQuerytbn.Append(" nob4 ON (nob4.ORG_ID = b.org_id  AND nob4.ABBREVIATION = b.RELATION_CODE)");
-                DocumentQuerytbn.Append(@" " + DB.GetWhereFromParamWithAlias(objDocumentHeaderModel.GetWhereParamsWihoutEndorsement, "a") + " AND a.ENDORSEMENT_NO = ET.End_No AND " + MilaRo.NVL + "(a.POSTING_TAG,'N') = 'Y' ");
+                DocumentQuerytbn.Append(@" " + DB.GetWhereFromParamWithAlias(objDocumentHeaderModel.GetWhereParamsWihoutEndorsement, "a") + " AND a.ENDORSEMENT_NO = ET.End_No AND " + DBSyntax.NVL + "(a.POSTING_TAG,'N') = 'Y' ");
 
                 dtBeneficiaryN = DB.ExecuteQuery(DocumentQuerytbn.ToString(), objDocumentHeaderModel.GetWhereParamsWihoutEndorsement);
 
@@ -551,7 +551,7 @@ namespace FenleRex.WelneLix.Reports.ProposalReportGBA
                 #region Finamcial
 
                 StringBuilder DocumentQueryFin = new StringBuilder
-                    (" SELECT sum(" + MilaRo.NVL + "(trim(b.CURRENT_YEAR_VALUE),0)) as CURRENT_YEAR_VALUE");
+                    (" SELECT sum(" + DBSyntax.NVL + "(trim(b.CURRENT_YEAR_VALUE),0)) as CURRENT_YEAR_VALUE");
                 DocumentQueryFin.Append(@" FROM IL_DOC_HEADER_T a, IL_NA_FINANCIAL_T b, FINANCIAL_SETUP_T c");
                 DocumentQueryFin.Append(@" " + DB.GetWhereFromParamWithAlias(objDocumentHeaderModel.GetWhereParams, "a") + 
                     "  and " + DocHeaderUtilityILAS.GetRelationWhere("a", "b") + " ");
@@ -613,7 +613,7 @@ namespace FenleRex.WelneLix.Reports.ProposalReportGBA
 
                 #region Financial figures ( Libilites Total)
                 StringBuilder FINLIB = new StringBuilder(
-              " SELECT sum(" + MilaRo.NVL + "(trim(b.CURRENT_YEAR_VALUE),0)) AS SAV ");
+              " SELECT sum(" + DBSyntax.NVL + "(trim(b.CURRENT_YEAR_VALUE),0)) AS SAV ");
                 FINLIB.Append(" FROM IL_DOC_HEADER_T a, IL_NA_FINANCIAL_T b, FINANCIAL_SETUP_T c ");
                 FINLIB.Append(" " + DB.GetWhereFromParamWithAlias(objDocumentHeaderModel.GetWhereParams, "a") + 
                     "  and " + DocHeaderUtilityILAS.GetRelationWhere("a", "b") + " ");

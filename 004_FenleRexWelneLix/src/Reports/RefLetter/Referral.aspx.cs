@@ -95,21 +95,21 @@ namespace FenleRex.WelneLix.Reports.RefLetter
                 // setup. Tariff dates only count up to today.
                 string SQL = @"SELECT
 	                            DISTINCT
-                    " + MilaRo.NVL + @"(a.CNIC_NO, '-') CNIC_NO,
-	                " + MilaRo.NVL + @"(medc.description, '-') MedDescription,
-	                " + MilaRo.NVL + @"(u.description , '-') Descriptions,
+                    " + DBSyntax.NVL + @"(a.CNIC_NO, '-') CNIC_NO,
+	                " + DBSyntax.NVL + @"(medc.description, '-') MedDescription,
+	                " + DBSyntax.NVL + @"(u.description , '-') Descriptions,
 	                a.DOC_REFERENCE_NO ProposalNo,
 	                a.EXPIRY_DATE Expdate,
 	                initcap(ab.address_description) AS CompanyAddress,
-	                initcap(" + MilaRo.NVL + @"(nob3.description, '-')) ContactPerTitle,
-	                initcap(" + MilaRo.NVL + @"(s.state_name, '-')) State,
+	                initcap(" + DBSyntax.NVL + @"(nob3.description, '-')) ContactPerTitle,
+	                initcap(" + DBSyntax.NVL + @"(s.state_name, '-')) State,
 	                initcap(t.city_name) City,
 	                b.CLIENT_DESC ParticipantName,
 	                            a.GENDER1,
 	                            				c.SP_DESC,
 						TST.CONTACT_PERSON CONTACT_PERSON,
-						" + MilaRo.NVL + @"(TST.DESIGNATION, '-') DESIGNATION,
-						" + MilaRo.NVL + @"(con.MOBILE_PHONE, '-') mobile,
+						" + DBSyntax.NVL + @"(TST.DESIGNATION, '-') DESIGNATION,
+						" + DBSyntax.NVL + @"(con.MOBILE_PHONE, '-') mobile,
 						EAS.ADDRESS1 || ' ' || EAS.ADDRESS2 || ' ' || initcap(t2.city_name) ADDRESS,
 						EAS.PHONE1 || ' ' || EAS.MOBILE_PHONE MOBILE_PHONE
 				FROM
@@ -177,7 +177,7 @@ namespace FenleRex.WelneLix.Reports.RefLetter
 										( TED.ORG_ID = TST.ORG_ID
 						AND TED.TARIFF_CODE = TST.TARIFF_CODE
 						AND TED.SP_CODE = C.SP_CODE
-						AND TED.EFFECTIVE_DATE <= TRUNC(" + MilaRo.GetSysdateSyntax() + @") )" + DB.GetWhereFromParamWithAlias(docHeader.GetWhereParams, "a") + @" AND " + MilaRo.NVL + @"(med.UW_STATUS, 'P') NOT IN ('Y', 'N') AND u.REQ_TYPE_CODE IN (1)";
+						AND TED.EFFECTIVE_DATE <= TRUNC(" + DBSyntax.GetSysdateSyntax() + @") )" + DB.GetWhereFromParamWithAlias(docHeader.GetWhereParams, "a") + @" AND " + DBSyntax.NVL + @"(med.UW_STATUS, 'P') NOT IN ('Y', 'N') AND u.REQ_TYPE_CODE IN (1)";
                 // The parameters bound here must be the same ones the WHERE clause above was built
                 // from.
                 DataTable dsTable = DB.ExecuteQuery(SQL, docHeader.GetWhereParams);

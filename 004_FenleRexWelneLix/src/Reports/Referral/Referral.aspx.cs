@@ -52,12 +52,12 @@ namespace FenleRex.WelneLix.Reports.Referral
 
                 #region Report Query
                 string Qry = "SELECT DISTINCT initcap(i.FIRST_NAME) PendingPerName, i.item_no Item_No, ('Re: Group Term Family Takaful Coverage of Pending Requirement, Branch (' || bu.bus_unit_desc || ') " + Environment.NewLine +
-                    "Proposed Member: ' || initcap(i.first_name) || ', CNIC No: ' || " + MilaRo.NVL + "(i.CNIC_NO, '-') || ', Certificate ID: ' || i.item_no   ) Subject, " +
-                    MilaRo.NVL + "(bu.bus_unit_desc, '-') branch, " +
-                    MilaRo.NVL + "(i.CNIC_NO, '-') CNIC_NO, c.SP_DESC, CASE WHEN med.UW_CODE = 3 THEN NVL (medc.description, '-') ELSE '-' END MedDescription, " +
+                    "Proposed Member: ' || initcap(i.first_name) || ', CNIC No: ' || " + DBSyntax.NVL + "(i.CNIC_NO, '-') || ', Certificate ID: ' || i.item_no   ) Subject, " +
+                    DBSyntax.NVL + "(bu.bus_unit_desc, '-') branch, " +
+                    DBSyntax.NVL + "(i.CNIC_NO, '-') CNIC_NO, c.SP_DESC, CASE WHEN med.UW_CODE = 3 THEN NVL (medc.description, '-') ELSE '-' END MedDescription, " +
                     "CASE WHEN med.UW_CODE = 3 THEN NVL (u.description, '-') ELSE '-' END Descriptions, " +
-                    "initcap(" + MilaRo.NVL + "(e.contact_name, '-')) ContactPerName, initcap(" + MilaRo.NVL + "(e.DESIGNATION, '-')) ContactPerDesig, initcap(" + MilaRo.NVL + "(b.client_desc, '-')) CompanyName, initcap(" + MilaRo.NVL + "(ea.address1, '-')) CompanyAddress, initcap(" + MilaRo.NVL + "(ea.address2, '-')) CompanyAddress2, " +
-                    "initcap(" + MilaRo.NVL + "(nob3.description, '-')) ContactPerTitle, initcap(" + MilaRo.NVL + "(s.state_name, '-')) State, initcap(" + MilaRo.NVL + "(t.city_name, '-')) City, ";
+                    "initcap(" + DBSyntax.NVL + "(e.contact_name, '-')) ContactPerName, initcap(" + DBSyntax.NVL + "(e.DESIGNATION, '-')) ContactPerDesig, initcap(" + DBSyntax.NVL + "(b.client_desc, '-')) CompanyName, initcap(" + DBSyntax.NVL + "(ea.address1, '-')) CompanyAddress, initcap(" + DBSyntax.NVL + "(ea.address2, '-')) CompanyAddress2, " +
+                    "initcap(" + DBSyntax.NVL + "(nob3.description, '-')) ContactPerTitle, initcap(" + DBSyntax.NVL + "(s.state_name, '-')) State, initcap(" + DBSyntax.NVL + "(t.city_name, '-')) City, ";
                 Qry = Qry + "TST.DESIGNATION DESIGNATION, med.UW_STATUS, i.Item_Status, I.Item_Branch_Id, c.SP_DESC, TST.CONTACT_PERSON, EAS.ADDRESS1 || ' ' || EAS.ADDRESS2 ADDRESS, EAS.PHONE1 || ' ' || EAS.MOBILE_PHONE MOBILE_PHONE, CASE WHEN med.UW_CODE = 3 THEN medc.REQ_CODE ELSE NULL END REQ_CODE, CASE WHEN med.UW_CODE = 3 THEN medc.REQ_DTL_CODE ELSE NULL END REQ_DTL_CODE, e.TITLE_NAME ,i.GENDER ";
                 Qry = Qry + "FROM TK_DOC_HEADER_T a ";
                 Qry = Qry + "LEFT OUTER JOIN  GLAS_CLIENT_SETUP_T b on (a.ORG_ID = b.ORG_ID AND a.PPS_PARTY_CODE = b.CLIENT_CODE) ";
@@ -77,7 +77,7 @@ namespace FenleRex.WelneLix.Reports.Referral
                 Qry = Qry + "LEFT OUTER JOIN GLAS_UNDWT_REQ_DTL_SETUP_T medc on (u.ORG_ID = medc.ORG_ID AND u.REQ_CODE = medc.REQ_CODE) ";
                 Qry = Qry + "LEFT JOIN GLAS_DOC_MED_DTL_CHLD_T child ON (med.ORG_ID = child.ORG_ID AND med.BRANCH_ID = child.BRANCH_ID AND med.product_code = child.product_code AND med.sub_product_code = child.sub_product_code AND med.takaful_type = child.takaful_type AND med.document_type = child.document_type AND med.record_type = child.record_type AND med.document_no = child.document_no AND med.document_year = child.document_year AND med.issue_count = child.issue_count AND med.endorsement_no = child.endorsement_no AND med.application_id = child.application_id AND med.ITEM_NO = child.item_no AND med.UW_CODE = CHILD.uw_code AND CHILD.uw_code = medc.REQ_CODE AND CHILD.UW_DTL_code = medc.REQ_DTL_CODE) ";
                 Qry = Qry + "WHERE a.ORG_ID='" + SqlValue(OrgId) + "' AND a.MASTER_REF_NO ='" + SqlValue(MasterRef) + "' and c.SP_TYPE='MB'  and a.Document_type = 'P' and a.ISSUE_COUNT = '" + SqlValue(IC) + "' AND ((i.over_age_tag= 'Y') OR (i.over_fcl_tag = 'Y')) AND eas.ENTITY_TYPE  ='SRVPRV' and e.CONTACT_TYPE = 'P' AND e.CATEGORY = 'P' ";
-                Qry = Qry + "AND " + MilaRo.NVL + "(child.UW_STATUS,'N') NOT IN ('C', 'W') and " + MilaRo.NVL + "(med.UW_STATUS,'P') <> 'N' and " + MilaRo.NVL + "(i.Item_Status,'N') <> 'D'  and " + MilaRo.NVL + "(i.Item_Status,'N') <> 'E'   and a.endorsement_no =" + endorsement;
+                Qry = Qry + "AND " + DBSyntax.NVL + "(child.UW_STATUS,'N') NOT IN ('C', 'W') and " + DBSyntax.NVL + "(med.UW_STATUS,'P') <> 'N' and " + DBSyntax.NVL + "(i.Item_Status,'N') <> 'D'  and " + DBSyntax.NVL + "(i.Item_Status,'N') <> 'E'   and a.endorsement_no =" + endorsement;
                 if (Branch != "0" && Branch != "" && ItemNo == "0")
                 {
                     Qry = Qry + " and bu.BUS_UNIT_CODE='" + SqlValue(Branch) + "'";
@@ -118,8 +118,8 @@ namespace FenleRex.WelneLix.Reports.Referral
             string Endorsement = "select MAX(endorsement_no)   from TK_DOC_HEADER_T a  WHERE a.ORG_ID='" + SqlValue(OrgId) + "' AND a.MASTER_REF_NO ='" + SqlValue(MasterRef) + "' and a.ISSUE_COUNT = '" + SqlValue(IC) + "'";
             DataTable dtEndo = GetDataTable(Endorsement);
 
-            string Qry = " SELECT DISTINCT med.DISPLAY_ORDER, " + MilaRo.NVL + "(i.item_no,'') item_no, ";
-            Qry += MilaRo.NVL + "(medc.description,'-') MedDescription, " + MilaRo.NVL + "(u.description , '-') Descriptions ";
+            string Qry = " SELECT DISTINCT med.DISPLAY_ORDER, " + DBSyntax.NVL + "(i.item_no,'') item_no, ";
+            Qry += DBSyntax.NVL + "(medc.description,'-') MedDescription, " + DBSyntax.NVL + "(u.description , '-') Descriptions ";
             Qry += "FROM TK_DOC_HEADER_T a ";
             Qry += "left outer join  GLAS_DOC_INSURED_ITEMS_T i ON (a.ORG_ID = i.ORG_ID and a.BRANCH_ID = i.BRANCH_ID and a.product_code = i.product_code and a.sub_product_code = i.sub_product_code and a.takaful_type = i.takaful_type and a.document_type = i.document_type and a.record_type = i.record_type and a.document_no = i.document_no and a.document_year = i.document_year and a.issue_count = i.issue_count and a.endorsement_no = i.endorsement_no and a.application_id = i.application_id) ";
             Qry += "LEFT OUTER JOIN GLAS_DOC_MED_DTL_T med ON (a.ORG_ID = med.ORG_ID and a.BRANCH_ID = med.BRANCH_ID and a.product_code = med.product_code and a.sub_product_code = med.sub_product_code and a.takaful_type = med.takaful_type and a.document_type = med.document_type and a.record_type = med.record_type and a.document_no = med.document_no and a.document_year = med.document_year and a.issue_count = med.issue_count and a.endorsement_no = med.endorsement_no and a.application_id = med.application_id AND med.item_no = i.ITEM_NO AND med.UW_CODE <>3) ";
@@ -128,7 +128,7 @@ namespace FenleRex.WelneLix.Reports.Referral
             Qry += "LEFT JOIN GLAS_DOC_MED_DTL_CHLD_T child ON (med.ORG_ID = child.ORG_ID AND med.BRANCH_ID = child.BRANCH_ID AND med.product_code = child.product_code AND med.sub_product_code = child.sub_product_code AND med.takaful_type = child.takaful_type AND med.document_type = child.document_type AND med.record_type = child.record_type AND med.document_no = child.document_no AND med.document_year = child.document_year AND med.issue_count = child.issue_count AND med.endorsement_no = child.endorsement_no AND med.application_id = child.application_id AND med.ITEM_NO = child.item_no AND med.UW_CODE = CHILD.uw_code AND CHILD.uw_code = medc.REQ_CODE AND CHILD.UW_DTL_code = medc.REQ_DTL_CODE) ";
             Qry += "WHERE a.ORG_ID='" + SqlValue(OrgId) + "' AND a.MASTER_REF_NO ='" + SqlValue(MasterRef) + "' and a.Document_type = 'P' and a.ISSUE_COUNT = '" + SqlValue(IC) + "' ";
             Qry += "AND ((i.over_age_tag= 'Y') OR (i.over_fcl_tag = 'Y')) AND i.item_no='" + SqlValue(Item_No) + "' AND u.DESCRIPTION is not null and med.UW_CODE <>5";
-            Qry += " AND " + MilaRo.NVL + "(child.UW_STATUS, 'N') NOT IN ('C', 'W') AND NVL (med.UW_STATUS, 'P') <> 'N' and a.endorsement_no = " + dtEndo.Rows[0][0];
+            Qry += " AND " + DBSyntax.NVL + "(child.UW_STATUS, 'N') NOT IN ('C', 'W') AND NVL (med.UW_STATUS, 'P') <> 'N' and a.endorsement_no = " + dtEndo.Rows[0][0];
             if (dtEndo.Rows[0][0].ToString() == "0")
             {
                 Qry = Qry + " and a.Record_Type = 'O'";

@@ -56,7 +56,7 @@ namespace FenleRex.WelneLix.Reports.ReinstatementReq
                     a.ADVANCE_AMOUNT as ADVANCE_AMOUNT, 0 DIFF_AMOUNT, to_char(a.ALTERATION_DATE,'" + DateFormats.DD_MON_YYYY_DASH + @"') ALTERATION_DATE,a.master_ref_no membership_number,
                     '"+ newDateString + @"' CURR_STATUS_DATE,
                     (SELECT NVL(SUM(inst.BASIC_CONTRIBUTION_MODAL), 0) AS TOTAL_DUE_CONTRIBUTUION
-                    FROM IL_DOC_INSTALLMENTS_ALLOC_T inst WHERE " + DocHeaderUtilityILAS.GetRelationWhere("inst", "a").Replace("and inst.ENDORSEMENT_NO = a.ENDORSEMENT_NO", "and inst.ENDORSEMENT_NO = 0") + " AND NVL(inst.POSTING_TAG, 'N') <> 'Y' AND trunc(DUE_DATE) < trunc(" + MilaRo.GetSysdateSyntax() + @")) TOTAL_DUE_CONTRIBUTUION
+                    FROM IL_DOC_INSTALLMENTS_ALLOC_T inst WHERE " + DocHeaderUtilityILAS.GetRelationWhere("inst", "a").Replace("and inst.ENDORSEMENT_NO = a.ENDORSEMENT_NO", "and inst.ENDORSEMENT_NO = 0") + " AND NVL(inst.POSTING_TAG, 'N') <> 'Y' AND trunc(DUE_DATE) < trunc(" + DBSyntax.GetSysdateSyntax() + @")) TOTAL_DUE_CONTRIBUTUION
                         FROM il_doc_header_t a" + docObj.GetWhereCondWithAlias("a") + @" and a.DOC_REFERENCE_KEY IS NOT NULL and a.REVISED_TAG IS NULL ";
                 
                 mainTable = DB.ExecuteQuery(sql);
@@ -74,7 +74,7 @@ namespace FenleRex.WelneLix.Reports.ReinstatementReq
 					LEFT OUTER JOIN GLAS_UNDWT_REQ_DTL_SETUP_T uwdtl ON (uwdtl.ORG_ID = dmdc.ORG_ID AND uwdtl.REQ_CODE = dmdc.UW_CODE AND uwdtl.REQ_DTL_CODE = dmdc.UW_DTL_CODE )
 					LEFT OUTER JOIN GLAS_SERVICE_PROVIDER_T srv ON (srv.ORG_ID = dmed.ORG_ID AND srv.SP_CODE = dmed.SERVICE_PROVIDER)
 					LEFT OUTER JOIN TARIFF_SETUP_T th ON (th.ORG_ID = srv.ORG_ID AND th.SP_CODE = srv.SP_CODE)
-                    LEFT OUTER JOIN (SELECT e.* FROM TARIFF_EFFECTIVE_DATE_T e WHERE e.EFFECTIVE_DATE = (SELECT MAX(x.EFFECTIVE_DATE) FROM TARIFF_EFFECTIVE_DATE_T x WHERE x.ORG_ID = e.ORG_ID AND x.TARIFF_CODE = e.TARIFF_CODE AND x.SP_CODE = e.SP_CODE AND x.EFFECTIVE_DATE <= TRUNC(" + MilaRo.GetSysdateSyntax() + @"))) the ON (the.ORG_ID = th.ORG_ID AND the.TARIFF_CODE = th.TARIFF_CODE AND the.SP_CODE = srv.SP_CODE AND the.EFFECTIVE_DATE <= TRUNC(" + MilaRo.GetSysdateSyntax() + @"))
+                    LEFT OUTER JOIN (SELECT e.* FROM TARIFF_EFFECTIVE_DATE_T e WHERE e.EFFECTIVE_DATE = (SELECT MAX(x.EFFECTIVE_DATE) FROM TARIFF_EFFECTIVE_DATE_T x WHERE x.ORG_ID = e.ORG_ID AND x.TARIFF_CODE = e.TARIFF_CODE AND x.SP_CODE = e.SP_CODE AND x.EFFECTIVE_DATE <= TRUNC(" + DBSyntax.GetSysdateSyntax() + @"))) the ON (the.ORG_ID = th.ORG_ID AND the.TARIFF_CODE = th.TARIFF_CODE AND the.SP_CODE = srv.SP_CODE AND the.EFFECTIVE_DATE <= TRUNC(" + DBSyntax.GetSysdateSyntax() + @"))
                     LEFT OUTER JOIN MEDICAL_TEST_TARIFF_T tmeddtl ON (tmeddtl.ORG_ID = the.ORG_ID AND tmeddtl.EFFECTIVE_DATE_CODE = the.EFFECTIVE_DATE_CODE AND tmeddtl.MEDICAL_TEST_NAME = to_char(uwdtl.MEDICAL_TEST_CODE))
                     LEFT OUTER JOIN IL_MEDICAL_TEST_SETUP_T medhd ON (medhd.ORG_ID = a.ORG_ID AND to_char(medhd.MEDICAL_TEST_CODE) = uwdtl.MEDICAL_TEST_CODE ) 
                     LEFT OUTER JOIN ( SELECT p.APPLICATION_ID, p.ORG_ID, ABBREVIATION, DESCRIPTION
@@ -89,7 +89,7 @@ namespace FenleRex.WelneLix.Reports.ReinstatementReq
 					LEFT OUTER JOIN GLAS_UNDWT_REQ_DTL_SETUP_T uwdtl ON (uwdtl.ORG_ID = dmdc.ORG_ID AND uwdtl.REQ_CODE = dmdc.UW_CODE AND uwdtl.REQ_DTL_CODE = dmdc.UW_DTL_CODE )
 					LEFT OUTER JOIN GLAS_SERVICE_PROVIDER_T srv ON (srv.ORG_ID = dmed.ORG_ID AND srv.SP_CODE = dmed.SERVICE_PROVIDER)
 					LEFT OUTER JOIN TARIFF_SETUP_T th ON (th.ORG_ID = srv.ORG_ID AND th.SP_CODE = srv.SP_CODE)
-                    LEFT OUTER JOIN (SELECT e.* FROM TARIFF_EFFECTIVE_DATE_T e WHERE e.EFFECTIVE_DATE = (SELECT MAX(x.EFFECTIVE_DATE) FROM TARIFF_EFFECTIVE_DATE_T x WHERE x.ORG_ID = e.ORG_ID AND x.TARIFF_CODE = e.TARIFF_CODE AND x.SP_CODE = e.SP_CODE AND x.EFFECTIVE_DATE <= TRUNC(" + MilaRo.GetSysdateSyntax() + @"))) the ON (the.ORG_ID = th.ORG_ID AND the.TARIFF_CODE = th.TARIFF_CODE AND the.SP_CODE = srv.SP_CODE AND the.EFFECTIVE_DATE <= TRUNC(" + MilaRo.GetSysdateSyntax() + @"))
+                    LEFT OUTER JOIN (SELECT e.* FROM TARIFF_EFFECTIVE_DATE_T e WHERE e.EFFECTIVE_DATE = (SELECT MAX(x.EFFECTIVE_DATE) FROM TARIFF_EFFECTIVE_DATE_T x WHERE x.ORG_ID = e.ORG_ID AND x.TARIFF_CODE = e.TARIFF_CODE AND x.SP_CODE = e.SP_CODE AND x.EFFECTIVE_DATE <= TRUNC(" + DBSyntax.GetSysdateSyntax() + @"))) the ON (the.ORG_ID = th.ORG_ID AND the.TARIFF_CODE = th.TARIFF_CODE AND the.SP_CODE = srv.SP_CODE AND the.EFFECTIVE_DATE <= TRUNC(" + DBSyntax.GetSysdateSyntax() + @"))
                     LEFT OUTER JOIN MEDICAL_TEST_TARIFF_T tmeddtl ON (tmeddtl.ORG_ID = the.ORG_ID AND tmeddtl.EFFECTIVE_DATE_CODE = the.EFFECTIVE_DATE_CODE AND tmeddtl.MEDICAL_TEST_NAME = to_char(uwdtl.MEDICAL_TEST_CODE))
                     LEFT OUTER JOIN IL_MEDICAL_TEST_SETUP_T medhd ON (medhd.ORG_ID = a.ORG_ID AND to_char(medhd.MEDICAL_TEST_CODE) = uwdtl.MEDICAL_TEST_CODE ) 
                     LEFT OUTER JOIN ( SELECT p.APPLICATION_ID, p.ORG_ID, ABBREVIATION, DESCRIPTION

@@ -241,7 +241,7 @@ namespace FenleRex.WelneLix.Reports.RenewalNotice
                     contact_query.Append(" il_doc_header_t a");
                     // Only a posted alteration header joins to contact data; otherwise the row
                     // still returns with a null phone.
-                    contact_query.Append(" LEFT OUTER JOIN il_doc_contact_t b ON (" + DocHeaderUtilityILAS.GetRelationWhere("a", "b") + " AND " + MilaRo.NVL + "(a.POSTING_TAG, 'N') = 'Y' AND b.ENTRY_TYPE = '" + payer_client + "' AND b.CLIENT_CODE = '" + SqlLiteral(payer_code) + "')");
+                    contact_query.Append(" LEFT OUTER JOIN il_doc_contact_t b ON (" + DocHeaderUtilityILAS.GetRelationWhere("a", "b") + " AND " + DBSyntax.NVL + "(a.POSTING_TAG, 'N') = 'Y' AND b.ENTRY_TYPE = '" + payer_client + "' AND b.CLIENT_CODE = '" + SqlLiteral(payer_code) + "')");
                     contact_query.Append(" " + HeaderObj.GetWhereCondWihoutIssueCountAndEndorsementWithAlias("A") + " and a.ENDORSEMENT_NO='" + lastEndNo + "' ");
 
                     DataTable contactDt = DB.ExecuteQuery(contact_query.ToString());
@@ -254,7 +254,7 @@ namespace FenleRex.WelneLix.Reports.RenewalNotice
 
                     // Takes the highest posted endorsement per record type, which may differ from
                     // lastEndNo, so the payment mode reflects the newest posted change.
-                    StringBuilder paymentModeSB = new StringBuilder(" WITH Endorsement_TABLE AS (SELECT b.org_id,max(b.ENDORSEMENT_NO) AS End_No,b.record_type FROM IL_DOC_HEADER_T b " + DB.GetWhereFromParamWithAlias(HeaderObj.GetWhereParamsWihoutEndorsement, "b") + " AND " + MilaRo.NVL + "(b.POSTING_TAG,'N') = 'Y' GROUP BY b.org_id, b.record_type)");
+                    StringBuilder paymentModeSB = new StringBuilder(" WITH Endorsement_TABLE AS (SELECT b.org_id,max(b.ENDORSEMENT_NO) AS End_No,b.record_type FROM IL_DOC_HEADER_T b " + DB.GetWhereFromParamWithAlias(HeaderObj.GetWhereParamsWihoutEndorsement, "b") + " AND " + DBSyntax.NVL + "(b.POSTING_TAG,'N') = 'Y' GROUP BY b.org_id, b.record_type)");
                     paymentModeSB.Append(" SELECT CASE WHEN a.PAYMENT_MODE = 'M' THEN 'Monthly' WHEN a.PAYMENT_MODE = 'H' THEN 'Half Yearly' WHEN a.PAYMENT_MODE = 'A' THEN 'Annually' WHEN a.PAYMENT_MODE = 'Q' THEN 'Quarterly' ELSE '-' END PAYMENTMODE ");
                     paymentModeSB.Append(" FROM ");
                     paymentModeSB.Append(" il_doc_header_t a");

@@ -44,8 +44,8 @@ cit.POLICY_NO PolicyNumber,cs.CLIENT_DESC AS participate,
     CASE
     WHEN C.STATUS = 'P' OR C.STATUS IS NULL THEN D.REQUIRED_DOCUMENT
         ELSE NULL
-    END AS Requirements,initcap(" + MilaRo.NVL + @"(i.FIRST_NAME, '-'))||' '||initcap(" + MilaRo.NVL + @"(i.LAST_NAME, '')) MembersName, i.item_no CertificateID," + MilaRo.NVL + @"(i.CNIC_NO, '-') CnicNo,i.PERSONAL_ID EmployeeID,
-                " + MilaRo.NVL + @"(e.contact_name, '-') ParticipantName," + MilaRo.NVL + @"(e.designation, '-') designation," + MilaRo.NVL + @"(ea.address1, '-') || ' ' || " + MilaRo.NVL + @"(ea.address2, '-') Address," + MilaRo.NVL + @"(t.city_name, '-') City,e.MOBILE_NO ContactNumber
+    END AS Requirements,initcap(" + DBSyntax.NVL + @"(i.FIRST_NAME, '-'))||' '||initcap(" + DBSyntax.NVL + @"(i.LAST_NAME, '')) MembersName, i.item_no CertificateID," + DBSyntax.NVL + @"(i.CNIC_NO, '-') CnicNo,i.PERSONAL_ID EmployeeID,
+                " + DBSyntax.NVL + @"(e.contact_name, '-') ParticipantName," + DBSyntax.NVL + @"(e.designation, '-') designation," + DBSyntax.NVL + @"(ea.address1, '-') || ' ' || " + DBSyntax.NVL + @"(ea.address2, '-') Address," + DBSyntax.NVL + @"(t.city_name, '-') City,e.MOBILE_NO ContactNumber
                                     FROM TK_CLAIM_INTIMATION_T cit
                 
                                 LEFT OUTER JOIN TK_DOC_HEADER_T A ON

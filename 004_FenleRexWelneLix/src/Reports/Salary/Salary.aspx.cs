@@ -82,7 +82,7 @@ namespace FenleRex.WelneLix.Reports.Salary
 
                 String Query = " SELECT org.ORG_DESC, org.ORGANIZATION_ADDRESS, org.logo_image, e.employeenumber,\r\n" +
                 "                e.firstname || ' ' || middlename || ' ' || lastname employeename,\r\n" +
-                "                " + MilaRo.NVL + "(to_char(e.dateofjoining, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') doj, loc.NAME AS LOCATION, g.NAME grade, coalesce(e.OfficialEmail,'') Email,\r\n" +
+                "                " + DBSyntax.NVL + "(to_char(e.dateofjoining, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') doj, loc.NAME AS LOCATION, g.NAME grade, coalesce(e.OfficialEmail,'') Email,\r\n" +
                 "                p.positionname POSITION,  o.OrganizationName ORGANIZATION\r\n" +
                 "                FROM employee e, assignments a, locations loc, grades g, POSITION p, Organizations o,TK_ORGANIZATION_SETUP_T org\r\n" +
                 "                WHERE e.employeeid = a.employeeid and e.org_id=a.org_id \r\n" +
@@ -97,8 +97,8 @@ namespace FenleRex.WelneLix.Reports.Salary
 
 
                 //gross elements
-                string qry = " SELECT   pe.reportingname, " + MilaRo.NVL + "(TRIM(TO_CHAR(to_number(sum(eed.attribute1)), '999,999,999,999,999')),0) entitled,\r\n" +
-                "                " + MilaRo.NVL + "(eed.payvalue,0) payvalue," + MilaRo.NVL + "(TRIM(TO_CHAR(to_number(sum(eed.payvalue)), '999,999,999,999,999')),0) payvaluetotal\r\n" +
+                string qry = " SELECT   pe.reportingname, " + DBSyntax.NVL + "(TRIM(TO_CHAR(to_number(sum(eed.attribute1)), '999,999,999,999,999')),0) entitled,\r\n" +
+                "                " + DBSyntax.NVL + "(eed.payvalue,0) payvalue," + DBSyntax.NVL + "(TRIM(TO_CHAR(to_number(sum(eed.payvalue)), '999,999,999,999,999')),0) payvaluetotal\r\n" +
                 "                FROM payelements pe, elemententriesdetail eed\r\n" +
                 "                WHERE pe.elementid = eed.elementid and pe.org_id=eed.org_id \r\n" +
                 "                and pe.org_id=" + OrgId + " \r\n" +
@@ -113,7 +113,7 @@ namespace FenleRex.WelneLix.Reports.Salary
 
 
                 //deductions
-                string qry3 = "   SELECT   pe.reportingname, " + MilaRo.NVL + "(eed.payvalue,0) payvalue , " + MilaRo.NVL + "(TRIM(TO_CHAR(to_number(sum(eed.payvalue)), '999,999,999,999,999')),0) payvaluetotal, '' AS entitled\r\n" +
+                string qry3 = "   SELECT   pe.reportingname, " + DBSyntax.NVL + "(eed.payvalue,0) payvalue , " + DBSyntax.NVL + "(TRIM(TO_CHAR(to_number(sum(eed.payvalue)), '999,999,999,999,999')),0) payvaluetotal, '' AS entitled\r\n" +
                 "                FROM payelements pe, elemententriesdetail eed\r\n" +
                 "                WHERE pe.elementid = eed.elementid AND pe.org_id=eed.org_id AND pe.org_id=" + OrgId + "  \r\n" +
                 "                AND pe.classification = 2 AND NVL (pe.grosselement, 0) = 0 AND eed.payperiodsdatesid = " + Period + "\r\n" +
@@ -125,8 +125,8 @@ namespace FenleRex.WelneLix.Reports.Salary
                 listSource.Add(ObtaRa.GetDataSet(dt3, "Deductions"));
 
                 //OtherAllowances
-                string qry2 = " SELECT   pe.reportingname, " + MilaRo.NVL + "(eed.payvalue,0) payvalue," + MilaRo.NVL + "(TRIM(TO_CHAR(to_number(sum(eed.payvalue)), '999,999,999,999,999')),0) payvaluetotal, '' AS entitled,\r\n" +
-                "                " + MilaRo.NVL + "(sum(eed.payvalue),0) payvaluetotal\r\n" +
+                string qry2 = " SELECT   pe.reportingname, " + DBSyntax.NVL + "(eed.payvalue,0) payvalue," + DBSyntax.NVL + "(TRIM(TO_CHAR(to_number(sum(eed.payvalue)), '999,999,999,999,999')),0) payvaluetotal, '' AS entitled,\r\n" +
+                "                " + DBSyntax.NVL + "(sum(eed.payvalue),0) payvaluetotal\r\n" +
                 "                FROM payelements pe, elemententriesdetail eed\r\n" +
                 "                WHERE pe.elementid = eed.elementid AND pe.org_id=eed.org_id AND pe.org_id= " + OrgId + "  \r\n" +
                 "                AND pe.classification = 1 AND NVL (pe.grosselement, 0) = 0\r\n" +

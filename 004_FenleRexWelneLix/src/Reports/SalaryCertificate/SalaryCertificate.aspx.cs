@@ -48,7 +48,7 @@ namespace FenleRex.WelneLix.Reports.SalaryCertificate
                 string EmployeeReport = SqlNumber(Request.Params["EmployeeReport"]);
                 string SlipDateReport = Request.Params["SlipDateReport"];
                 string NetPayInWords = Request.Params["NetPayInWords"];
-                string SCDSql = @" select  " + MilaRo.NVL + @"(TRIM(TO_CHAR(to_number(sum(attribute13)), '999,999,999,999,999')),0) tax_deducted
+                string SCDSql = @" select  " + DBSyntax.NVL + @"(TRIM(TO_CHAR(to_number(sum(attribute13)), '999,999,999,999,999')),0) tax_deducted
                 from elemententriesdetail eeh where org_id=" + OrgID + " and payrollcalanderid=" + PayRollReport + " and PAYPERIODSDATESID=" + PeriodReport + " and employeeid=" + EmployeeReport + @"
                 AND eeh.elementid in (select elementid from payelements where (lower(elementname)='income tax' or lower(elementname)='tax on bonus'   ) and org_id=" + OrgID + ") ";
                 DataTable SCD = DB.ExecuteQuery(SCDSql);
@@ -61,7 +61,7 @@ namespace FenleRex.WelneLix.Reports.SalaryCertificate
                     }
                     Tax = service.ConvertNumbertoWords(int.TryParse(String.Join("", TaxDeduction.ToString().Split(',')), out int x) ? (int)x : 0);
                 }
-                string SCOSql = @" select " + MilaRo.NVL + @"(TRIM(TO_CHAR(to_number(sum(attribute2)), '999,999,999,999,999')),0) PAYVALUE
+                string SCOSql = @" select " + DBSyntax.NVL + @"(TRIM(TO_CHAR(to_number(sum(attribute2)), '999,999,999,999,999')),0) PAYVALUE
                 from elemententriesdetail eeh where org_id=" + OrgID + " and payrollcalanderid=" + PayRollReport + " and PAYPERIODSDATESID=" + PeriodReport + " and employeeid=" + EmployeeReport + @"
                 AND eeh.elementid in (select elementid from payelements where lower(elementname)='income tax' and org_id=" + OrgID + ") ";
                 DataTable SCO = DB.ExecuteQuery(SCOSql);

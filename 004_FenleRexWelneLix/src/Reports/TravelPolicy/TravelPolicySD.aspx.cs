@@ -102,7 +102,7 @@ namespace FenleRex.WelneLix.Reports.TravelPolicy
                 #region Customer Information
                 String q =
                              @"select 
-                 initcap(" + MilaRo.NVL + @"(tp.PLAN_NAME, '-')) PLAN_NAME,
+                 initcap(" + DBSyntax.NVL + @"(tp.PLAN_NAME, '-')) PLAN_NAME,
                  d.description TRIP_TYPE,
                  tp.GEOGRAPHICAL_MAPPING,
                  r.CONTACT AGENT_PHONE,
@@ -110,7 +110,7 @@ namespace FenleRex.WelneLix.Reports.TravelPolicy
                  to_char(p.CREATION_DATE,'" + DateFormats.DD_MON_YYYY_DASH + @"') ISSUE_DATE,
                  b.DESCRIPTION TRAVEL_PURPOSE,
                  CASE p.PLAN_TYPE WHEN '15' THEN 'Family' WHEN '16' THEN 'Individual' ELSE '' END as PLAN_TYPE," +
-                MilaRo.NVL + "(TRIM(TO_CHAR(" + MilaRo.NVL + "(p.CONTRIBUTION_AMOUNT,0), '999,999,999,999,999')),0) CONTRIBUTION_AMOUNT, "
+                DBSyntax.NVL + "(TRIM(TO_CHAR(" + DBSyntax.NVL + "(p.CONTRIBUTION_AMOUNT,0), '999,999,999,999,999')),0) CONTRIBUTION_AMOUNT, "
                 + @"to_char(p.START_DATE,'" + DateFormats.DD_MON_YYYY_DASH + @"') START_DATE, 
                  p.MOBILE_NO, 
                  p.FULL_NAME as PARTICIPANT_NAME, 

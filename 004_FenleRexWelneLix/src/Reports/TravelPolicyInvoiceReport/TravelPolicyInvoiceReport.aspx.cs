@@ -44,7 +44,7 @@ namespace FenleRex.WelneLix.Reports.TravelPolicyInvoiceReport
                                     TP.FULL_NAME AS INSURED_PERSON,
 	                                to_char(TP.START_DATE,'" + DateFormats.DD_MON_YYYY_DASH + @"') AS EFFECTIVE_DATE,
 	                                C.COUNTRY_DESC AS DESTINATION,
-                                    initcap(" + MilaRo.NVL + @"(P.PLAN_NAME, '-')) AS PLAN_NAME,
+                                    initcap(" + DBSyntax.NVL + @"(P.PLAN_NAME, '-')) AS PLAN_NAME,
                                     TP.NM_OF_DAYS AS TENURE,
 	                                TP.CREATED_BY AS AGENT,
 	                                TID.TOTAL_CONTRIBUTION AS CONTRIBUTION,

@@ -261,20 +261,20 @@ namespace FenleRex.WelneLix.Reports.UndActivity
                 //header values subStandard end
                 //table
                 string sqlUndActivity = ($@"SELECT           
-	                {MilaRo.NVL}(a.MASTER_REF_NO, '-') policyNumber,
-	                initcap({MilaRo.NVL}(b.client_desc, '-')) participantName,
+	                {DBSyntax.NVL}(a.MASTER_REF_NO, '-') policyNumber,
+	                initcap({DBSyntax.NVL}(b.client_desc, '-')) participantName,
 	                i.item_no cNo,
-	                initcap({MilaRo.NVL}(i.FIRST_NAME, '-')) memName,
-	                            {MilaRo.NVL}(to_char(i.DATE_OF_BIRTH, '{DateFormats.DD_MON_YYYY_DASH}'), '-') dob,
-	                            {MilaRo.NVL}(i.age, 0) age,
-	                            {MilaRo.NVL}(i.CNIC_NO, '-') crNo,
+	                initcap({DBSyntax.NVL}(i.FIRST_NAME, '-')) memName,
+	                            {DBSyntax.NVL}(to_char(i.DATE_OF_BIRTH, '{DateFormats.DD_MON_YYYY_DASH}'), '-') dob,
+	                            {DBSyntax.NVL}(i.age, 0) age,
+	                            {DBSyntax.NVL}(i.CNIC_NO, '-') crNo,
 	                i.SUM_INSURED AS reqTakSum,
 	                CASE
-		                WHEN {MilaRo.NVL}(i.SUM_INSURED, 0) > {MilaRo.NVL}(i.FCL, 0) THEN i.SUM_INSURED - i.FCL
+		                WHEN {DBSyntax.NVL}(i.SUM_INSURED, 0) > {DBSyntax.NVL}(i.FCL, 0) THEN i.SUM_INSURED - i.FCL
 		                ELSE 0
 	                END penTakSum,
 	                CASE
-		                WHEN {MilaRo.NVL}(i.SUM_INSURED, 0) > {MilaRo.NVL}(i.FCL, 0) THEN i.FCL
+		                WHEN {DBSyntax.NVL}(i.SUM_INSURED, 0) > {DBSyntax.NVL}(i.FCL, 0) THEN i.FCL
 		                ELSE i.SUM_INSURED
 	                END appTakSum,
 	                a.gdh_comm_date || ' TO ' || a.gdh_expiry_date schemePeriod,

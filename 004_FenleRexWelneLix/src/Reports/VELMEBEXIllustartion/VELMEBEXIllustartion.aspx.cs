@@ -117,18 +117,18 @@ namespace FenleRex.WelneLix.Reports.VELMEBEXIllustartion
                     "ELSE a.TOTAL_CONTRIBUTION_MODAL END AS TOTAL_CONTRIBUTION_ANNUAL");
                 BasicDetailsSQL.Append(" ,TO_CHAR(a.BASIC_CONTRIBUTION_MODAL,'FM999,999,999,990.00') as BASIC_CONTRIBUTION_MODAL ");
                 BasicDetailsSQL.Append(" ,TO_CHAR(a.SUM_COVERED_MODAL,'FM999,999,999,990.00') as SUM_COVERED_MODAL ");
-                BasicDetailsSQL.Append(" ,c.PASSPORT_NO, " + MilaRo.NVL + "(to_char(c.PASSPORT_EXPIRY_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '') as PASSPORT_EXPIRY_DATE, nob6.description as title, CASE WHEN NVL(SBPRO.ILLUSTRATION_DETAILS_BASES,'M')= 'M' THEN 'MONTHLY' ELSE 'ANNUALLY' END AS ILLUSTRATION_DETAILS_BASES ");
+                BasicDetailsSQL.Append(" ,c.PASSPORT_NO, " + DBSyntax.NVL + "(to_char(c.PASSPORT_EXPIRY_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '') as PASSPORT_EXPIRY_DATE, nob6.description as title, CASE WHEN NVL(SBPRO.ILLUSTRATION_DETAILS_BASES,'M')= 'M' THEN 'MONTHLY' ELSE 'ANNUALLY' END AS ILLUSTRATION_DETAILS_BASES ");
                 BasicDetailsSQL.Append(",sbpro.DESCRIPTION AS PLAN, IDHT.Master_ref_No AS Application_No, TO_CHAR(a.creation_DATE+ sbpro.validity_days,'" + DateFormats.DD_MON_YYYY_DASH + "') AS ExpiryDate,"
-                    + MilaRo.NVL + "(a.TaxStatus,'-') TaxStatus,"
-                    + MilaRo.NVL + "(INITCAP(a.NAME1), '') ParticipantName, "
-                    + MilaRo.NVL + "(INITCAP(a.MIDDLE_NAME1), '') MiddleName, "
-                    + MilaRo.NVL + "(INITCAP(a.LAST_NAME1), '') LastName, ");
-                BasicDetailsSQL.Append(" " + MilaRo.NVL + "(a.AGE1, 0) Age, "
-                    + MilaRo.NVL + "(a.CNIC_NO, 0) CNIC_NO, TO_CHAR(c.CNIC_EXPIRY_DATE, 'dd-Mon-yyyy') CNIC_EXPIRY_DATE, "
-                    + MilaRo.NVL + "(a.GENDER1, 0) Gender, "
-                    + MilaRo.NVL + "(to_char(a.COMM_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '') COMM_DATE, "
-                    + MilaRo.NVL + "(to_char(a.DOB1, '" + DateFormats.DD_MON_YYYY_DASH + "'), '') DOB,c.PLACE_OF_BIRTH,CO.COUNTRY_DESC AS NATIONALITY,ad.address_description,dc.RESIDENCEY, ");
-                BasicDetailsSQL.Append(" " + MilaRo.NVL + "(a.DOC_REFERENCE_NO, '-') ReferenceNo, " + MilaRo.NVL + "(a.POLICY_TERM, 0) MembershipTerm, " + MilaRo.NVL + "(a.PAYMENT_TERM, 0) ContTerm, " + MilaRo.NVL + "(INITCAP(nob3.description) , '-') ModeofPayment,a.MOBILE_NO MobileNo,cont.email,G.ACCOUNT_NO AS AccountNo,GB.BANK_NAME AS BankName, ");
+                    + DBSyntax.NVL + "(a.TaxStatus,'-') TaxStatus,"
+                    + DBSyntax.NVL + "(INITCAP(a.NAME1), '') ParticipantName, "
+                    + DBSyntax.NVL + "(INITCAP(a.MIDDLE_NAME1), '') MiddleName, "
+                    + DBSyntax.NVL + "(INITCAP(a.LAST_NAME1), '') LastName, ");
+                BasicDetailsSQL.Append(" " + DBSyntax.NVL + "(a.AGE1, 0) Age, "
+                    + DBSyntax.NVL + "(a.CNIC_NO, 0) CNIC_NO, TO_CHAR(c.CNIC_EXPIRY_DATE, 'dd-Mon-yyyy') CNIC_EXPIRY_DATE, "
+                    + DBSyntax.NVL + "(a.GENDER1, 0) Gender, "
+                    + DBSyntax.NVL + "(to_char(a.COMM_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '') COMM_DATE, "
+                    + DBSyntax.NVL + "(to_char(a.DOB1, '" + DateFormats.DD_MON_YYYY_DASH + "'), '') DOB,c.PLACE_OF_BIRTH,CO.COUNTRY_DESC AS NATIONALITY,ad.address_description,dc.RESIDENCEY, ");
+                BasicDetailsSQL.Append(" " + DBSyntax.NVL + "(a.DOC_REFERENCE_NO, '-') ReferenceNo, " + DBSyntax.NVL + "(a.POLICY_TERM, 0) MembershipTerm, " + DBSyntax.NVL + "(a.PAYMENT_TERM, 0) ContTerm, " + DBSyntax.NVL + "(INITCAP(nob3.description) , '-') ModeofPayment,a.MOBILE_NO MobileNo,cont.email,G.ACCOUNT_NO AS AccountNo,GB.BANK_NAME AS BankName, ");
                 BasicDetailsSQL.Append(" " +
                     " org.org_desc," +
                     " 'PKR' Currency," +
@@ -169,12 +169,12 @@ namespace FenleRex.WelneLix.Reports.VELMEBEXIllustartion
                 lstDataSources.Add(ObtaRa.GetDataSet(dr, "rate_change"));
 
 
-                StringBuilder CoverageDetailsSQL = new StringBuilder(@"SELECT " + MilaRo.NVL + "(TRIM(TO_CHAR(to_number(Sum(a.BASIC_CONTRIBUTION_MODAL)), '999,999,999,999,999')),0) TotalContribution,ALLOCATION_NOTES ALLOCATIONNOTES, " +
-                    MilaRo.NVL + "(sp.description, '-') Plan, " + MilaRo.NVL + "(sp.other_lang_desc, '-') Urdu_Plan_Desc, " +
-                    MilaRo.NVL + "(a.COVER_MULTIPLE, 0) CoverMultiple, " + MilaRo.NVL + "(TRIM(TO_CHAR(to_number(a.SUM_COVERED), '999,999,999,999,999')),0) SumCovered, ");
-                CoverageDetailsSQL.Append(" " + MilaRo.NVL + "(a.CONTRIBUTION_INDEX, 0) * 100 ContIndexation, " + MilaRo.NVL + "(a.SUM_COVERED_INDEX, 0) * 100 SumCoveredIndexation, " +
-                    MilaRo.NVL + "(TRIM(TO_CHAR(to_number(a.BASIC_CONTRIBUTION_MODAL), '999,999,999,999,999')), 0) Contribution, " + MilaRo.NVL + "(round(a.BASIC_CONTRIBUTION, 6), 0) AnnualContribution, " +
-                    MilaRo.NVL + "(a.POLICY_TERM, 0) MembershipTerm, " + MilaRo.NVL + "(a.PAYMENT_TERM, 0) ContTerm, " + MilaRo.NVL + "(INITCAP(nob3.description), '-') ModeofPayment ");
+                StringBuilder CoverageDetailsSQL = new StringBuilder(@"SELECT " + DBSyntax.NVL + "(TRIM(TO_CHAR(to_number(Sum(a.BASIC_CONTRIBUTION_MODAL)), '999,999,999,999,999')),0) TotalContribution,ALLOCATION_NOTES ALLOCATIONNOTES, " +
+                    DBSyntax.NVL + "(sp.description, '-') Plan, " + DBSyntax.NVL + "(sp.other_lang_desc, '-') Urdu_Plan_Desc, " +
+                    DBSyntax.NVL + "(a.COVER_MULTIPLE, 0) CoverMultiple, " + DBSyntax.NVL + "(TRIM(TO_CHAR(to_number(a.SUM_COVERED), '999,999,999,999,999')),0) SumCovered, ");
+                CoverageDetailsSQL.Append(" " + DBSyntax.NVL + "(a.CONTRIBUTION_INDEX, 0) * 100 ContIndexation, " + DBSyntax.NVL + "(a.SUM_COVERED_INDEX, 0) * 100 SumCoveredIndexation, " +
+                    DBSyntax.NVL + "(TRIM(TO_CHAR(to_number(a.BASIC_CONTRIBUTION_MODAL), '999,999,999,999,999')), 0) Contribution, " + DBSyntax.NVL + "(round(a.BASIC_CONTRIBUTION, 6), 0) AnnualContribution, " +
+                    DBSyntax.NVL + "(a.POLICY_TERM, 0) MembershipTerm, " + DBSyntax.NVL + "(a.PAYMENT_TERM, 0) ContTerm, " + DBSyntax.NVL + "(INITCAP(nob3.description), '-') ModeofPayment ");
 
                 CoverageDetailsSQL.Append(" FROM TK_ILLUSTRATIONHD_POS a LEFT OUTER JOIN GLAS_SUB_PRODUCT_SETUP_T sp ON (sp.org_id = a.ORG_ID AND sp.APPLICATION_ID = a.application_id AND sp.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE AND sp.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE) ");
                 CoverageDetailsSQL.Append(" LEFT OUTER JOIN (SELECT e.APPLICATION_ID, e.ORG_ID, ABBREVIATION, DESCRIPTION FROM GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f WHERE e.ORG_ID = f.ORG_ID AND e.APPLICATION_ID = f.APPLICATION_ID AND e.SETUP_ID = f.SETUP_ID AND e.SETUP_NAME = 'PAYMENT MODE' ) nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.GlobalParameterAppId + "' AND nob3.ABBREVIATION = a.payment_mode)");
@@ -194,7 +194,7 @@ namespace FenleRex.WelneLix.Reports.VELMEBEXIllustartion
                 DataTable extraMolarityResult = DB.ExecuteQuery(extraMolaritySQL.ToString());
                 lstDataSources.Add(ObtaRa.GetDataSet(extraMolarityResult, "ExtraMolarity"));
 
-                StringBuilder medReqSQL = new StringBuilder(@" SELECT  " + MilaRo.NVL + "(listagg(uw.short_desc,',' )  WITHIN GROUP (ORDER BY short_desc),'-') medreq FROM IL_POS_MED_DTL_T pos inner join GLAS_UNDWT_REQ_SETUP_T uw on (uw.org_id=pos.org_id and uw.REQ_CODE= pos.uw_code and uw.REQ_TYPE_CODE = pos.REQ_TYPE_CODE and uw.application_id=pos.application_id) ");
+                StringBuilder medReqSQL = new StringBuilder(@" SELECT  " + DBSyntax.NVL + "(listagg(uw.short_desc,',' )  WITHIN GROUP (ORDER BY short_desc),'-') medreq FROM IL_POS_MED_DTL_T pos inner join GLAS_UNDWT_REQ_SETUP_T uw on (uw.org_id=pos.org_id and uw.REQ_CODE= pos.uw_code and uw.REQ_TYPE_CODE = pos.REQ_TYPE_CODE and uw.application_id=pos.application_id) ");
                 medReqSQL.Append(" " + IlObj.GetWhereCondWithAlias("pos"));
 
                 DataTable medReq = DB.ExecuteQuery(medReqSQL.ToString());
@@ -324,7 +324,7 @@ namespace FenleRex.WelneLix.Reports.VELMEBEXIllustartion
                 double AdminCharges = DocAllocationService.GetAdminCharges(DocHeaderModelILAS, allocationObj);
                 StringBuilder fundD = new StringBuilder(@"SELECT * from ( ");
                 fundD.Append(@" SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, ");
-                fundD.Append(" f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory ");
+                fundD.Append(" f.FUND_DESC FundName, " + DBSyntax.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory ");
                 fundD.Append(@" FROM TK_ILL_POS_FUNDS a LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM ");
                 fundD.Append(" GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID ");
                 fundD.Append(" and e.SETUP_NAME='FUND TYPE') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
@@ -334,7 +334,7 @@ namespace FenleRex.WelneLix.Reports.VELMEBEXIllustartion
                 lstDataSources.Add(ObtaRa.GetDataSet(fund1, "Illustration_Fund1"));
                 StringBuilder fundD2 = new StringBuilder(@" SELECT * from ( ");
                 fundD2.Append(@" SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, " +
-                    " f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
+                    " f.FUND_DESC FundName, " + DBSyntax.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
                 fundD2.Append(" LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM ");
                 fundD2.Append(" GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID ");
                 fundD2.Append(" and e.SETUP_NAME='FUND TYPE') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
@@ -343,7 +343,7 @@ namespace FenleRex.WelneLix.Reports.VELMEBEXIllustartion
                 lstDataSources.Add(ObtaRa.GetDataSet(fund2, "Illustration_Fund2"));
                 StringBuilder fundD3 = new StringBuilder(@"SELECT * from ( ");
                 fundD3.Append(@" SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, " +
-                    " f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
+                    " f.FUND_DESC FundName, " + DBSyntax.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
                 fundD3.Append(" LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM ");
                 fundD3.Append(" GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID ");
                 fundD3.Append(" and e.SETUP_NAME='FUND TYPE') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
@@ -352,7 +352,7 @@ namespace FenleRex.WelneLix.Reports.VELMEBEXIllustartion
                 lstDataSources.Add(ObtaRa.GetDataSet(fund3, "Illustration_Fund3"));
                 StringBuilder fundD4 = new StringBuilder(@" SELECT * from ( ");
                 fundD4.Append(@" SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, " +
-                    " f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
+                    " f.FUND_DESC FundName, " + DBSyntax.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
                 fundD4.Append(" LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM ");
                 fundD4.Append(" GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID ");
                 fundD4.Append(" and e.SETUP_NAME='FUND TYPE') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
@@ -361,7 +361,7 @@ namespace FenleRex.WelneLix.Reports.VELMEBEXIllustartion
                 lstDataSources.Add(ObtaRa.GetDataSet(fund4, "Illustration_Fund4"));
                 StringBuilder fundD5 = new StringBuilder(@" SELECT * from ( ");
                 fundD5.Append(@" SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, " +
-                    " f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) ");
+                    " f.FUND_DESC FundName, " + DBSyntax.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) ");
                 fundD5.Append(" LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID ");
                 fundD5.Append(" and e.SETUP_NAME='FUND TYPE') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) " + IlObj.GetWhereCondWithAlias("a") + " ) WHERE SerialNo = 5");
                 DataTable fund5 = DB.ExecuteQuery(fundD5.ToString());
@@ -433,16 +433,16 @@ namespace FenleRex.WelneLix.Reports.VELMEBEXIllustartion
                 string applicationId = IlObj.ApplicationId;
 
                 StringBuilder BasicDetailsSQL = new StringBuilder(@"SELECT IDHT.Master_ref_No AS Application_No, TO_CHAR(a.creation_DATE+ sbpro.validity_days,'" + DateFormats.DD_MON_YYYY_DASH + "') AS ExpiryDate,"
-                    + "TO_CHAR(ADD_MONTHS(a.comm_date, a.POLICY_TERM * 12) - 1, 'DD-MON-YYYY') AS Maturity_Date," + MilaRo.NVL + "(a.TaxStatus,'-') TaxStatus,"
-                    + MilaRo.NVL + "(INITCAP(a.NAME1), '') ParticipantName, "
-                    + MilaRo.NVL + "(INITCAP(a.MIDDLE_NAME1), '') MiddleName, "
-                    + MilaRo.NVL + "(INITCAP(a.LAST_NAME1), '') LastName, ");
-                BasicDetailsSQL.Append(" " + MilaRo.NVL + "(a.AGE1, 0) Age, "
-                    + MilaRo.NVL + "(a.CNIC_NO, 0) CNIC_NO, "
-                    + MilaRo.NVL + "(a.GENDER1, 0) Gender, "
-                    + MilaRo.NVL + "(to_char(a.COMM_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '') COMM_DATE, "
-                    + MilaRo.NVL + "(to_char(a.DOB1, '" + DateFormats.DD_MON_YYYY_DASH + "'), '') DOB, ");
-                BasicDetailsSQL.Append(" " + MilaRo.NVL + "(a.DOC_REFERENCE_NO, '-') ReferenceNo, " + MilaRo.NVL + "(a.POLICY_TERM, 0) MembershipTerm, " + MilaRo.NVL + "(a.PAYMENT_TERM, 0) ContTerm, " + MilaRo.NVL + "(INITCAP(nob3.description) , '-') ModeofPayment, ");
+                    + "TO_CHAR(ADD_MONTHS(a.comm_date, a.POLICY_TERM * 12) - 1, 'DD-MON-YYYY') AS Maturity_Date," + DBSyntax.NVL + "(a.TaxStatus,'-') TaxStatus,"
+                    + DBSyntax.NVL + "(INITCAP(a.NAME1), '') ParticipantName, "
+                    + DBSyntax.NVL + "(INITCAP(a.MIDDLE_NAME1), '') MiddleName, "
+                    + DBSyntax.NVL + "(INITCAP(a.LAST_NAME1), '') LastName, ");
+                BasicDetailsSQL.Append(" " + DBSyntax.NVL + "(a.AGE1, 0) Age, "
+                    + DBSyntax.NVL + "(a.CNIC_NO, 0) CNIC_NO, "
+                    + DBSyntax.NVL + "(a.GENDER1, 0) Gender, "
+                    + DBSyntax.NVL + "(to_char(a.COMM_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '') COMM_DATE, "
+                    + DBSyntax.NVL + "(to_char(a.DOB1, '" + DateFormats.DD_MON_YYYY_DASH + "'), '') DOB, ");
+                BasicDetailsSQL.Append(" " + DBSyntax.NVL + "(a.DOC_REFERENCE_NO, '-') ReferenceNo, " + DBSyntax.NVL + "(a.POLICY_TERM, 0) MembershipTerm, " + DBSyntax.NVL + "(a.PAYMENT_TERM, 0) ContTerm, " + DBSyntax.NVL + "(INITCAP(nob3.description) , '-') ModeofPayment, ");
                 BasicDetailsSQL.Append(" " +
                     " org.org_desc," +
                     " 'PKR' Currency," +
@@ -464,12 +464,12 @@ namespace FenleRex.WelneLix.Reports.VELMEBEXIllustartion
                 }
                 lstDataSources.Add(ObtaRa.GetDataSet(dt, "Illustration_BasicDetails"));
 
-                StringBuilder CoverageDetailsSQL = new StringBuilder(@"SELECT " + MilaRo.NVL + "(TRIM(TO_CHAR(to_number(Sum(a.BASIC_CONTRIBUTION_MODAL)), '999,999,999,999,999')),0) TotalContribution,ALLOCATION_NOTES ALLOCATIONNOTES, " +
-                    MilaRo.NVL + "(sp.description, '-') Plan, " + MilaRo.NVL + "(sp.other_lang_desc, '-') Urdu_Plan_Desc, " +
-                    MilaRo.NVL + "(a.COVER_MULTIPLE, 0) CoverMultiple, " + MilaRo.NVL + "(TRIM(TO_CHAR(to_number(a.SUM_COVERED), '999,999,999,999,999')),0) SumCovered, ");
-                CoverageDetailsSQL.Append(" " + MilaRo.NVL + "(a.CONTRIBUTION_INDEX, 0) * 100 ContIndexation, " + MilaRo.NVL + "(a.SUM_COVERED_INDEX, 0) * 100 SumCoveredIndexation, " +
-                    MilaRo.NVL + "(TRIM(TO_CHAR(to_number(a.BASIC_CONTRIBUTION_MODAL), '999,999,999,999,999')), 0) Contribution, " + MilaRo.NVL + "(round(a.BASIC_CONTRIBUTION, 6), 0) AnnualContribution, " +
-                    MilaRo.NVL + "(a.POLICY_TERM, 0) MembershipTerm, " + MilaRo.NVL + "(a.PAYMENT_TERM, 0) ContTerm, " + MilaRo.NVL + "(INITCAP(nob3.description), '-') ModeofPayment ");
+                StringBuilder CoverageDetailsSQL = new StringBuilder(@"SELECT " + DBSyntax.NVL + "(TRIM(TO_CHAR(to_number(Sum(a.BASIC_CONTRIBUTION_MODAL)), '999,999,999,999,999')),0) TotalContribution,ALLOCATION_NOTES ALLOCATIONNOTES, " +
+                    DBSyntax.NVL + "(sp.description, '-') Plan, " + DBSyntax.NVL + "(sp.other_lang_desc, '-') Urdu_Plan_Desc, " +
+                    DBSyntax.NVL + "(a.COVER_MULTIPLE, 0) CoverMultiple, " + DBSyntax.NVL + "(TRIM(TO_CHAR(to_number(a.SUM_COVERED), '999,999,999,999,999')),0) SumCovered, ");
+                CoverageDetailsSQL.Append(" " + DBSyntax.NVL + "(a.CONTRIBUTION_INDEX, 0) * 100 ContIndexation, " + DBSyntax.NVL + "(a.SUM_COVERED_INDEX, 0) * 100 SumCoveredIndexation, " +
+                    DBSyntax.NVL + "(TRIM(TO_CHAR(to_number(a.BASIC_CONTRIBUTION_MODAL), '999,999,999,999,999')), 0) Contribution, " + DBSyntax.NVL + "(round(a.BASIC_CONTRIBUTION, 6), 0) AnnualContribution, " +
+                    DBSyntax.NVL + "(a.POLICY_TERM, 0) MembershipTerm, " + DBSyntax.NVL + "(a.PAYMENT_TERM, 0) ContTerm, " + DBSyntax.NVL + "(INITCAP(nob3.description), '-') ModeofPayment ");
 
                 CoverageDetailsSQL.Append(" FROM TK_ILLUSTRATIONHD_POS a LEFT OUTER JOIN GLAS_SUB_PRODUCT_SETUP_T sp ON (sp.org_id = a.ORG_ID AND sp.APPLICATION_ID = a.application_id AND sp.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE AND sp.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE) ");
                 CoverageDetailsSQL.Append(" LEFT OUTER JOIN (SELECT e.APPLICATION_ID, e.ORG_ID, ABBREVIATION, DESCRIPTION FROM GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f WHERE e.ORG_ID = f.ORG_ID AND e.APPLICATION_ID = f.APPLICATION_ID AND e.SETUP_ID = f.SETUP_ID AND e.SETUP_NAME = 'PAYMENT MODE' ) nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.GlobalParameterAppId + "' AND nob3.ABBREVIATION = a.payment_mode)");
@@ -488,7 +488,7 @@ namespace FenleRex.WelneLix.Reports.VELMEBEXIllustartion
                 DataTable extraMolarityResult = DB.ExecuteQuery(extraMolaritySQL.ToString());
                 lstDataSources.Add(ObtaRa.GetDataSet(extraMolarityResult, "ExtraMolarity"));
 
-                StringBuilder medReqSQL = new StringBuilder(@" SELECT  " + MilaRo.NVL + "(listagg(uw.short_desc,',' )  WITHIN GROUP (ORDER BY short_desc),'-') medreq FROM IL_POS_MED_DTL_T pos inner join GLAS_UNDWT_REQ_SETUP_T uw on (uw.org_id=pos.org_id and uw.REQ_CODE= pos.uw_code and uw.REQ_TYPE_CODE = pos.REQ_TYPE_CODE and uw.application_id=pos.application_id) ");
+                StringBuilder medReqSQL = new StringBuilder(@" SELECT  " + DBSyntax.NVL + "(listagg(uw.short_desc,',' )  WITHIN GROUP (ORDER BY short_desc),'-') medreq FROM IL_POS_MED_DTL_T pos inner join GLAS_UNDWT_REQ_SETUP_T uw on (uw.org_id=pos.org_id and uw.REQ_CODE= pos.uw_code and uw.REQ_TYPE_CODE = pos.REQ_TYPE_CODE and uw.application_id=pos.application_id) ");
 
                 medReqSQL.Append(" " + IlObj.GetWhereCondWithAlias("pos"));
 
@@ -590,7 +590,7 @@ namespace FenleRex.WelneLix.Reports.VELMEBEXIllustartion
                 double AdminCharges = DocAllocationService.GetAdminCharges(DocHeaderModelILAS, allocationObj);
                 StringBuilder fundD = new StringBuilder(@"SELECT * from ( ");
                 fundD.Append(@" SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, ");
-                fundD.Append(" f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory ");
+                fundD.Append(" f.FUND_DESC FundName, " + DBSyntax.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory ");
                 fundD.Append(@" FROM TK_ILL_POS_FUNDS a LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM ");
                 fundD.Append(" GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID ");
                 fundD.Append(" and e.SETUP_NAME='FUND TYPE') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
@@ -599,7 +599,7 @@ namespace FenleRex.WelneLix.Reports.VELMEBEXIllustartion
                 lstDataSources.Add(ObtaRa.GetDataSet(fund1, "Illustration_Fund1"));
                 StringBuilder fundD2 = new StringBuilder(@"SELECT * from ( ");
                 fundD2.Append(@" SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, " +
-                    " f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
+                    " f.FUND_DESC FundName, " + DBSyntax.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
                 fundD2.Append(" LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM ");
                 fundD2.Append(" GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID ");
                 fundD2.Append(" and e.SETUP_NAME='FUND TYPE') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
@@ -608,7 +608,7 @@ namespace FenleRex.WelneLix.Reports.VELMEBEXIllustartion
                 lstDataSources.Add(ObtaRa.GetDataSet(fund2, "Illustration_Fund2"));
                 StringBuilder fundD3 = new StringBuilder(@"SELECT * from ( ");
                 fundD3.Append(@" SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, " +
-                    " f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
+                    " f.FUND_DESC FundName, " + DBSyntax.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
                 fundD3.Append(" LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM ");
                 fundD3.Append(" GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID ");
                 fundD3.Append(" and e.SETUP_NAME='FUND TYPE') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
@@ -617,7 +617,7 @@ namespace FenleRex.WelneLix.Reports.VELMEBEXIllustartion
                 lstDataSources.Add(ObtaRa.GetDataSet(fund3, "Illustration_Fund3"));
                 StringBuilder fundD4 = new StringBuilder(@" SELECT * from ( ");
                 fundD4.Append(@" SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, " +
-                    " f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
+                    " f.FUND_DESC FundName, " + DBSyntax.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
                 fundD4.Append(" LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM ");
                 fundD4.Append(" GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID ");
                 fundD4.Append(" and e.SETUP_NAME='FUND TYPE') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
@@ -626,7 +626,7 @@ namespace FenleRex.WelneLix.Reports.VELMEBEXIllustartion
                 lstDataSources.Add(ObtaRa.GetDataSet(fund4, "Illustration_Fund4"));
                 StringBuilder fundD5 = new StringBuilder(@"SELECT * from ( ");
                 fundD5.Append(@" SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, " +
-                    " f.FUND_DESC FundName, " + MilaRo.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) ");
+                    " f.FUND_DESC FundName, " + DBSyntax.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) ");
                 fundD5.Append(" LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID ");
                 fundD5.Append(" and e.SETUP_NAME='FUND TYPE') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) " + IlObj.GetWhereCondWithAlias("a") + " ) WHERE SerialNo = 5");
                 DataTable fund5 = DB.ExecuteQuery(fundD5.ToString());

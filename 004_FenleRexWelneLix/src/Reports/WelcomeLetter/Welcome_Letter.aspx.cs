@@ -49,11 +49,11 @@ namespace FenleRex.WelneLix.Reports.WelcomeLetter
             DataTable dt = ReportsService.GetAddressAndName(model);
             dataSources.Add(ObtaRa.GetDataSet(dt, "WL"));
 
-            StringBuilder sbSql = new StringBuilder("SELECT " + FenleRex.DordaTia.Utils.MilaRo.NVL + "(sp.description, '-') Plan," + FenleRex.DordaTia.Utils.MilaRo.NVL + "(sp.SHORT_DESC, '-') Short, ");
-            sbSql.Append(" " + FenleRex.DordaTia.Utils.MilaRo.NVL + "(sp.OTHER_LANG_DESC, '-') OTHER_LANG_DESC, " +
-                FenleRex.DordaTia.Utils.MilaRo.NVL + $"(sp.WELCOME_TEXT, '-')WT" +
+            StringBuilder sbSql = new StringBuilder("SELECT " + FenleRex.DordaTia.Utils.DBSyntax.NVL + "(sp.description, '-') Plan," + FenleRex.DordaTia.Utils.DBSyntax.NVL + "(sp.SHORT_DESC, '-') Short, ");
+            sbSql.Append(" " + FenleRex.DordaTia.Utils.DBSyntax.NVL + "(sp.OTHER_LANG_DESC, '-') OTHER_LANG_DESC, " +
+                FenleRex.DordaTia.Utils.DBSyntax.NVL + $"(sp.WELCOME_TEXT, '-')WT" +
                 $"" +
-                ","  + FenleRex.DordaTia.Utils.MilaRo.NVL + "(sp.WELCOME_TEXT_OTHER_LANG, '-')WTO");
+                ","  + FenleRex.DordaTia.Utils.DBSyntax.NVL + "(sp.WELCOME_TEXT_OTHER_LANG, '-')WTO");
             sbSql.Append(" FROM IL_DOC_HEADER_T a LEFT OUTER JOIN GLAS_SUB_PRODUCT_SETUP_T sp ON (sp.org_id = a.ORG_ID AND sp.APPLICATION_ID = a.application_id ");
             sbSql.Append(" AND sp.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE AND sp.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE) " + DB.GetWhereFromParamWithAlias(model.GetWhereParams, "a"));
 

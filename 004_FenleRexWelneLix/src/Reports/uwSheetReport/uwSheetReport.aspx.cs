@@ -91,8 +91,8 @@ namespace FenleRex.WelneLix.Reports.uwSheetReport
 
                 string generalInfoQuery = @"SELECT  
                 DISTINCT 
-                " + MilaRo.NVL + @"(a.MASTER_REF_NO, '-') schemeNumber,
-                initcap(" + MilaRo.NVL + @"(b.client_desc, '-')) ParticipantName,
+                " + DBSyntax.NVL + @"(a.MASTER_REF_NO, '-') schemeNumber,
+                initcap(" + DBSyntax.NVL + @"(b.client_desc, '-')) ParticipantName,
                 a.gdh_comm_date ||' TO '|| a.gdh_expiry_date schemePeriod,
 	                CASE
 		                WHEN a.PAYMENT_MODE = 'A' THEN 'Annualy'
@@ -102,19 +102,19 @@ namespace FenleRex.WelneLix.Reports.uwSheetReport
 		                ELSE '-'
 	                END AS term,
                 EXTRACT (YEAR FROM a.gdh_expiry_date) - EXTRACT (YEAR FROM a.GDH_COMM_DATE) notUsing,
-                " + MilaRo.NVL + @"(TRIM(TO_CHAR(to_number(i.fcl), '999,999,999,999,999')),0) fcLimit,
+                " + DBSyntax.NVL + @"(TRIM(TO_CHAR(to_number(i.fcl), '999,999,999,999,999')),0) fcLimit,
                	expen.LOADING_PERCENT wakalah,
                 agt.AGENT_NAME agName,
-                initcap(" + MilaRo.NVL + @"(i.FIRST_NAME, '-')) memName,
+                initcap(" + DBSyntax.NVL + @"(i.FIRST_NAME, '-')) memName,
                 i.item_no cNo,
-	            " + MilaRo.NVL + @"(i.CNIC_NO, '-') crNo,
-	            " + MilaRo.NVL + @"(i.age, 0) age,
-	            " + MilaRo.NVL + @"(to_char(i.DATE_OF_BIRTH, '" + DateFormats.DD_MON_YYYY_DASH + @"'), '-') dob,
+	            " + DBSyntax.NVL + @"(i.CNIC_NO, '-') crNo,
+	            " + DBSyntax.NVL + @"(i.age, 0) age,
+	            " + DBSyntax.NVL + @"(to_char(i.DATE_OF_BIRTH, '" + DateFormats.DD_MON_YYYY_DASH + @"'), '-') dob,
 	            i.GENDER,
 	            i.SMOKER_TYPE,
                 i.OVER_AGE_TAG overage,
 	            i.personal_id empCode,
-	            initcap(" + MilaRo.NVL + @"(i.DECISION_CODE, 'pending')) uwStatus,
+	            initcap(" + DBSyntax.NVL + @"(i.DECISION_CODE, 'pending')) uwStatus,
 	            CASE 
 	            	WHEN i.POLICY_ITEM = 'Y' THEN 'Commencement'
 	            	ELSE 'Alteration'
@@ -122,7 +122,7 @@ namespace FenleRex.WelneLix.Reports.uwSheetReport
 	            nob3.short_code indClass,
 	            nob3.description indClassDesc,
 	            nob4.group_desc||' - '||nob4.description|| ' - '||nob4.class_description nOfBusiness,
-                 " + MilaRo.NVL + @"(to_char(i.Effective_Date, '" + DateFormats.DD_MON_YYYY_DASH + @"'), '-') Effective_Date
+                 " + DBSyntax.NVL + @"(to_char(i.Effective_Date, '" + DateFormats.DD_MON_YYYY_DASH + @"'), '-') Effective_Date
 	            FROM TK_DOC_HEADER_T a
                 INNER JOIN AM_AGENT_T agt ON (agt.ORG_ID = a.ORG_ID AND agt.AGENT_ID = a.PRODUCER_CODE)
 	            left outer join GLAS_DOC_INSURED_ITEMS_T i ON (a.ORG_ID = i.ORG_ID and a.BRANCH_ID = i.BRANCH_ID and a.product_code = i.product_code and
@@ -184,8 +184,8 @@ namespace FenleRex.WelneLix.Reports.uwSheetReport
                ba.gross_rate         rate,
                i.FCL,
                i.SUM_INSURED as reqTakSum,
-               CASE WHEN " + MilaRo.NVL + @"(i.SUM_INSURED,0) > " + MilaRo.NVL + @"(i.FCL,0) THEN i.SUM_INSURED - i.FCL ELSE 0 END penTakSum,
-               CASE WHEN " + MilaRo.NVL + @"(i.SUM_INSURED,0) > " + MilaRo.NVL + @"(i.FCL,0) THEN i.FCL ELSE i.SUM_INSURED END appTakSum
+               CASE WHEN " + DBSyntax.NVL + @"(i.SUM_INSURED,0) > " + DBSyntax.NVL + @"(i.FCL,0) THEN i.SUM_INSURED - i.FCL ELSE 0 END penTakSum,
+               CASE WHEN " + DBSyntax.NVL + @"(i.SUM_INSURED,0) > " + DBSyntax.NVL + @"(i.FCL,0) THEN i.FCL ELSE i.SUM_INSURED END appTakSum
                FROM       tk_doc_header_t tk
                 INNER JOIN glas_doc_benefit_t BA
                 ON         (
@@ -293,7 +293,7 @@ namespace FenleRex.WelneLix.Reports.uwSheetReport
                 }
 
                 string pendingLivesQuery = @"SELECT count(*) PendingLives, 
-                SUM(CASE WHEN " + MilaRo.NVL + @"(i.SUM_INSURED,0) > " + MilaRo.NVL + @"(i.FCL,0) THEN i.SUM_INSURED - i.FCL ELSE 0 END) PendingPersonSI
+                SUM(CASE WHEN " + DBSyntax.NVL + @"(i.SUM_INSURED,0) > " + DBSyntax.NVL + @"(i.FCL,0) THEN i.SUM_INSURED - i.FCL ELSE 0 END) PendingPersonSI
 				FROM TK_DOC_HEADER_T a left outer join  GLAS_DOC_INSURED_ITEMS_T i ON (a.ORG_ID = i.ORG_ID and a.BRANCH_ID = i.BRANCH_ID and a.product_code = i.product_code AND
 				a.sub_product_code = i.sub_product_code and a.takaful_type = i.takaful_type and a.document_type = i.document_type and a.record_type = i.record_type 
 				and a.document_no = i.document_no and a.document_year = i.document_year and a.issue_count = i.issue_count and a.endorsement_no = i.endorsement_no and a.application_id = i.application_id)
@@ -313,8 +313,8 @@ namespace FenleRex.WelneLix.Reports.uwSheetReport
 
 
                 string acceptedLivesQuery = @"SELECT 
-                sum(CASE WHEN " + MilaRo.NVL + @"(i.decision_code, 'N') IN('standard', 'sub-standard') OR " + MilaRo.NVL + @"(i.SUM_INSURED, 0) <= " + MilaRo.NVL + @"(i.FCL, 0) THEN 1 ELSE 0 end) AcceptedLives,
-				SUM(CASE WHEN " + MilaRo.NVL + @"(i.SUM_INSURED,0) > " + MilaRo.NVL + @"(i.FCL,0) THEN i.FCL + " + MilaRo.NVL + @"(i.APPROVED_UW_SA,0) ELSE i.SUM_INSURED END) ApprovedPersonSI
+                sum(CASE WHEN " + DBSyntax.NVL + @"(i.decision_code, 'N') IN('standard', 'sub-standard') OR " + DBSyntax.NVL + @"(i.SUM_INSURED, 0) <= " + DBSyntax.NVL + @"(i.FCL, 0) THEN 1 ELSE 0 end) AcceptedLives,
+				SUM(CASE WHEN " + DBSyntax.NVL + @"(i.SUM_INSURED,0) > " + DBSyntax.NVL + @"(i.FCL,0) THEN i.FCL + " + DBSyntax.NVL + @"(i.APPROVED_UW_SA,0) ELSE i.SUM_INSURED END) ApprovedPersonSI
 				FROM TK_DOC_HEADER_T a left outer join  GLAS_DOC_INSURED_ITEMS_T i ON (a.ORG_ID = i.ORG_ID and a.BRANCH_ID = i.BRANCH_ID and a.product_code = i.product_code AND
 				a.sub_product_code = i.sub_product_code and a.takaful_type = i.takaful_type and a.document_type = i.document_type and a.record_type = i.record_type 
 				and a.document_no = i.document_no and a.document_year = i.document_year and a.issue_count = i.issue_count and a.endorsement_no = i.endorsement_no and a.application_id = i.application_id)
@@ -387,7 +387,7 @@ namespace FenleRex.WelneLix.Reports.uwSheetReport
 
 
                 string pClaimStatusQuery = @"SELECT
-	                sum(" + MilaRo.NVL + @"(GROSS_CONT_AFTER_DISC , 0)) annCont,
+	                sum(" + DBSyntax.NVL + @"(GROSS_CONT_AFTER_DISC , 0)) annCont,
 	                dh.gdh_comm_date || ' TO ' || dh.gdh_expiry_date policyPeriod,
 	                (
 	                SELECT
@@ -437,9 +437,9 @@ namespace FenleRex.WelneLix.Reports.uwSheetReport
 	                dh.gdh_comm_date || ' TO ' || dh.gdh_expiry_date";
 
                 string pBillingStatusQuery = @"SELECT 
-                sum(" + MilaRo.NVL + @"(GROSS_CONT_AFTER_DISC ,0)) dueCont,
+                sum(" + DBSyntax.NVL + @"(GROSS_CONT_AFTER_DISC ,0)) dueCont,
                 dh.gdh_comm_date ||' TO '|| dh.gdh_expiry_date polPeriod,
-                sum(" + MilaRo.NVL + @"(RECEIVED_AMOUNT,0)) rCont,
+                sum(" + DBSyntax.NVL + @"(RECEIVED_AMOUNT,0)) rCont,
                 nvl((SELECT sum(nvl(ins.GROSS_CONT_AFTER_DISC ,0)- nvl(ins.RECEIVED_AMOUNT,0)) 
                 FROM GLAS_DOC_INSTALLMENTS_T ins WHERE ins.ORG_ID = dh.ORG_ID AND ins.BRANCH_ID = dh.BRANCH_ID 
                                 AND ins.product_code = dh.product_code AND ins.sub_product_code = dh.sub_product_code
@@ -467,7 +467,7 @@ namespace FenleRex.WelneLix.Reports.uwSheetReport
                                 AND i.application_id = dh.application_id
                 )
 
-                where dh.record_type='O' AND dh.MASTER_REF_NO ='" + masterRef + @"' and dh.ISSUE_COUNT <= '" + id + @"' AND " + MilaRo.NVL + @"(i.POSTING_TAG,'N')='Y' group by dh.gdh_comm_date ||' TO '|| dh.gdh_expiry_date,dh.ORG_ID,dh.BRANCH_ID,dh.product_code,dh.sub_product_code,dh.takaful_type,dh.document_type,dh.record_type,dh.document_no,dh.document_year,dh.issue_count,dh.application_id";
+                where dh.record_type='O' AND dh.MASTER_REF_NO ='" + masterRef + @"' and dh.ISSUE_COUNT <= '" + id + @"' AND " + DBSyntax.NVL + @"(i.POSTING_TAG,'N')='Y' group by dh.gdh_comm_date ||' TO '|| dh.gdh_expiry_date,dh.ORG_ID,dh.BRANCH_ID,dh.product_code,dh.sub_product_code,dh.takaful_type,dh.document_type,dh.record_type,dh.document_no,dh.document_year,dh.issue_count,dh.application_id";
                 pBillingStatusQuery += @" order by dh.issue_count desc";
                 InsuredCalculationService icService = new InsuredCalculationService();
                 double rate = 0;
@@ -477,13 +477,13 @@ namespace FenleRex.WelneLix.Reports.uwSheetReport
 
                 }
                 string catQuery = @"SELECT
-	                DISTINCT " + MilaRo.NVL + @"(a.GDH_DOC_REFERENCE_NO, '-') schemeNumber,
+	                DISTINCT " + DBSyntax.NVL + @"(a.GDH_DOC_REFERENCE_NO, '-') schemeNumber,
 	                client_cat.CATEGORY_DESC category_type,
                     ben.SALARY_FACTOR salfac,
-	                " + MilaRo.NVL + @"(desig.DESIGNATION_DESC,'-') AS description,
+	                " + DBSyntax.NVL + @"(desig.DESIGNATION_DESC,'-') AS description,
 	                det.DESCRIPTION AS benifitCriteria,
                     i.SUM_INSURED as takafulSum,
-	                " + MilaRo.NVL + @"(i.SALARY, 0) salaryMultiple, " + rate.ToString() + @" NetRateFromTreaty ";
+	                " + DBSyntax.NVL + @"(i.SALARY, 0) salaryMultiple, " + rate.ToString() + @" NetRateFromTreaty ";
                 catQuery += @" FROM
 	                TK_DOC_HEADER_T a
                 LEFT OUTER JOIN GLAS_DOC_INSURED_ITEMS_T i ON
@@ -558,8 +558,8 @@ namespace FenleRex.WelneLix.Reports.uwSheetReport
                 if (!string.IsNullOrEmpty(crNo))
                 {
                 tsarQuery = @"SELECT
-	                " + MilaRo.NVL + @"(a.MASTER_REF_NO, '-') schemeNumber,
-	                SUM(" + MilaRo.NVL + @"(i.SUM_INSURED, 0)) TSAR
+	                " + DBSyntax.NVL + @"(a.MASTER_REF_NO, '-') schemeNumber,
+	                SUM(" + DBSyntax.NVL + @"(i.SUM_INSURED, 0)) TSAR
                 FROM
 	                                TK_DOC_HEADER_T a
                 INNER JOIN GLAS_DOC_INSURED_ITEMS_T i ON
@@ -595,7 +595,7 @@ namespace FenleRex.WelneLix.Reports.uwSheetReport
 		                AND a.Document_type = a1.DOCUMENT_TYPE
 		                AND a.ISSUE_COUNT = a1.ISSUE_COUNT 
 		                )
-	                AND a.GDH_EXPIRY_DATE >= TRUNC(" + MilaRo.GetSysdateSyntax() + @")";
+	                AND a.GDH_EXPIRY_DATE >= TRUNC(" + DBSyntax.GetSysdateSyntax() + @")";
                     tsarQuery += @" AND i.CNIC_NO = '" + EscapeSql(crNo) + @"'";
                     tsarQuery += @" GROUP BY a.MASTER_REF_NO";
                 }

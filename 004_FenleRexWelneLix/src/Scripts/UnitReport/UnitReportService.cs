@@ -191,26 +191,26 @@ SELECT
                  dh.master_ref_no policy_no,
                  alloc_type.type_desc alloc_type,
                  t_type.type_desc trans_type,
-                 ROUND(" + MilaRo.NVL + @"(NO_OF_UNITS, 0), 6) UNITS,
+                 ROUND(" + DBSyntax.NVL + @"(NO_OF_UNITS, 0), 6) UNITS,
                  a.transaction_date nav_date,
                  a.UNIT_PRICE Issuance_unit_price,
                  a.TOTAL_NET_AMOUNT Issuance_amount,
                  CASE
                     WHEN f.price_type = 'O'
                     THEN
-                       " + MilaRo.NVL + @"(fc.bid_price, 0) * (1 - p.OFFER_SPREAD_RATE)
+                       " + DBSyntax.NVL + @"(fc.bid_price, 0) * (1 - p.OFFER_SPREAD_RATE)
                     ELSE
-                       " + MilaRo.NVL + @"(fc.bid_price, 0)
+                       " + DBSyntax.NVL + @"(fc.bid_price, 0)
                  END
                     closing_price,
                  ROUND(
-                      " + MilaRo.NVL + @"(NO_OF_UNITS, 0)
+                      " + DBSyntax.NVL + @"(NO_OF_UNITS, 0)
                     * CASE
                          WHEN f.price_type = 'O'
                          THEN
-                            " + MilaRo.NVL + @"(fc.bid_price, 0) * (1 - p.OFFER_SPREAD_RATE)
+                            " + DBSyntax.NVL + @"(fc.bid_price, 0) * (1 - p.OFFER_SPREAD_RATE)
                          ELSE
-                            " + MilaRo.NVL + @"(fc.bid_price, 0)
+                            " + DBSyntax.NVL + @"(fc.bid_price, 0)
                       END,
                     6)
                     closing_amount
@@ -311,26 +311,26 @@ SELECT
                  dh.master_ref_no policy_no,
                  alloc_type.type_desc alloc_type,
                  t_type.type_desc trans_type,
-                 ROUND(" + MilaRo.NVL + @"(NO_OF_UNITS, 0), 6) UNITS,
+                 ROUND(" + DBSyntax.NVL + @"(NO_OF_UNITS, 0), 6) UNITS,
                  a.transaction_date nav_date,
                  a.UNIT_PRICE Issuance_unit_price,
                  a.TOTAL_NET_AMOUNT Issuance_amount,
                  CASE
                     WHEN f.price_type = 'O'
                     THEN
-                       " + MilaRo.NVL + @"(fc.bid_price, 0) * (1 - p.OFFER_SPREAD_RATE)
+                       " + DBSyntax.NVL + @"(fc.bid_price, 0) * (1 - p.OFFER_SPREAD_RATE)
                     ELSE
-                       " + MilaRo.NVL + @"(fc.bid_price, 0)
+                       " + DBSyntax.NVL + @"(fc.bid_price, 0)
                  END
                     closing_price,
                  ROUND(
-                      " + MilaRo.NVL + @"(NO_OF_UNITS, 0)
+                      " + DBSyntax.NVL + @"(NO_OF_UNITS, 0)
                     * CASE
                          WHEN f.price_type = 'O'
                          THEN
-                            " + MilaRo.NVL + @"(fc.bid_price, 0) * (1 - p.OFFER_SPREAD_RATE)
+                            " + DBSyntax.NVL + @"(fc.bid_price, 0) * (1 - p.OFFER_SPREAD_RATE)
                          ELSE
-                            " + MilaRo.NVL + @"(fc.bid_price, 0)
+                            " + DBSyntax.NVL + @"(fc.bid_price, 0)
                       END,
                     6)
                     closing_amount
@@ -440,26 +440,26 @@ SELECT
                  dh.master_ref_no policy_no,
                  alloc_type.type_desc alloc_type,
                  t_type.type_desc trans_type,
-                 ROUND(" + MilaRo.NVL + @"(NO_OF_UNITS, 0), 6) UNITS,
+                 ROUND(" + DBSyntax.NVL + @"(NO_OF_UNITS, 0), 6) UNITS,
                  a.transaction_date nav_date,
                  a.UNIT_PRICE Issuance_unit_price,
                  a.TOTAL_NET_AMOUNT Issuance_amount,
                  CASE
                     WHEN f.price_type = 'O'
                     THEN
-                       " + MilaRo.NVL + @"(fc.bid_price, 0) * (1 - p.OFFER_SPREAD_RATE)
+                       " + DBSyntax.NVL + @"(fc.bid_price, 0) * (1 - p.OFFER_SPREAD_RATE)
                     ELSE
-                       " + MilaRo.NVL + @"(fc.bid_price, 0)
+                       " + DBSyntax.NVL + @"(fc.bid_price, 0)
                  END
                     closing_price,
                  ROUND(
-                      " + MilaRo.NVL + @"(NO_OF_UNITS, 0)
+                      " + DBSyntax.NVL + @"(NO_OF_UNITS, 0)
                     * CASE
                          WHEN f.price_type = 'O'
                          THEN
-                            " + MilaRo.NVL + @"(fc.bid_price, 0) * (1 - p.OFFER_SPREAD_RATE)
+                            " + DBSyntax.NVL + @"(fc.bid_price, 0) * (1 - p.OFFER_SPREAD_RATE)
                          ELSE
-                            " + MilaRo.NVL + @"(fc.bid_price, 0)
+                            " + DBSyntax.NVL + @"(fc.bid_price, 0)
                       END,
                     6)
                     closing_amount

@@ -951,7 +951,7 @@ namespace FenleRex.WelneLix.Services.AML
                 // gets the next number. For example, if the table's maximum is 41, MaxID becomes
                 // 42 for this row. After that insert the next pass reads 42 and uses 43. On an
                 // empty table the NVL turns the missing maximum into 0, so the first row gets 1.
-                string Command = "SELECT to_number(" + MilaRo.NVL + "(MAX(SERIAL_NO),0)) FROM AML_SEARCH_HISTORY";
+                string Command = "SELECT to_number(" + DBSyntax.NVL + "(MAX(SERIAL_NO),0)) FROM AML_SEARCH_HISTORY";
                 // This call does not return the new serial. It sets the MaxID field as a side
                 // effect, and the insert built below reads that field, so the two calls must stay
                 // in this order.
@@ -963,7 +963,7 @@ namespace FenleRex.WelneLix.Services.AML
                 {
                     // The user id and keyword are escaped with EscapeSqlValue. The timestamp comes
                     // from the database's own sysdate syntax, so it uses the server clock.
-                    q = "insert into AML_SEARCH_HISTORY (USER_ID,SERIAL_NO,SEARCH_TERM,SEARCH_RESULT,DateTimeStamp) values ('" + EscapeSqlValue(UserId) + "','" + MaxID.ToString() + "','" + EscapeSqlValue(keyword) + "','', " + MilaRo.GetSysdateSyntax() + ")";
+                    q = "insert into AML_SEARCH_HISTORY (USER_ID,SERIAL_NO,SEARCH_TERM,SEARCH_RESULT,DateTimeStamp) values ('" + EscapeSqlValue(UserId) + "','" + MaxID.ToString() + "','" + EscapeSqlValue(keyword) + "','', " + DBSyntax.GetSysdateSyntax() + ")";
                 }
                 else
                 {
@@ -971,7 +971,7 @@ namespace FenleRex.WelneLix.Services.AML
                     // so the stored SEARCH_RESULT can differ from Content. For example, "it's" is
                     // stored as "it s".
                     string Content = list[i].Content.Replace("'"," "); 
-                    q = "insert into AML_SEARCH_HISTORY (USER_ID,SERIAL_NO,SEARCH_TERM,SEARCH_RESULT,DateTimeStamp) values ('" + EscapeSqlValue(UserId) + "','" + MaxID.ToString() + "','" + EscapeSqlValue(keyword) + "','" + Content + "', " + MilaRo.GetSysdateSyntax() + ")";
+                    q = "insert into AML_SEARCH_HISTORY (USER_ID,SERIAL_NO,SEARCH_TERM,SEARCH_RESULT,DateTimeStamp) values ('" + EscapeSqlValue(UserId) + "','" + MaxID.ToString() + "','" + EscapeSqlValue(keyword) + "','" + Content + "', " + DBSyntax.GetSysdateSyntax() + ")";
                 }
                
                 // Each insert runs in its own transaction, separate from the SELECT that chose its

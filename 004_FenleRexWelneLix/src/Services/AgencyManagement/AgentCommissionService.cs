@@ -351,7 +351,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                     var postingDate = PeriodSetupService.GetFreezedPeriodDateUnderwriting(ReqModel.OrgId, ReqModel.BranchId, ProjectGlobalValues.ILASAppId, DateTime.Now.ToString("dd/MM/yyyy"), command);
                     var updBatchFlag = new StringBuilder("UPDATE AM_AGENT_COM_TRANSFER_T SET POST_FLAG='Y',POSTED_BY='" + EscapeSqlLiteral(UserGlobals.GetUserName()) + "'");
 
-                    updBatchFlag.Append(",POSTED_DATE=").Append(MilaRo.GetStringAsDate(postingDate, DateFormats.DD_MM_YYYY)).Append(" WHERE ORG_ID=").Append(ReqModel.OrgId).Append(" AND PROCESS_ID=").Append(ReqModel.ProcessId);
+                    updBatchFlag.Append(",POSTED_DATE=").Append(DBSyntax.GetStringAsDate(postingDate, DateFormats.DD_MM_YYYY)).Append(" WHERE ORG_ID=").Append(ReqModel.OrgId).Append(" AND PROCESS_ID=").Append(ReqModel.ProcessId);
                     DB.ExecuteDML(updBatchFlag.ToString(), command);
                     CreateCommissionTransferVoucher(ReqModel, dtRecords, transferFromAgent, postingDate, command);
 
@@ -364,7 +364,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
 
         public void CheckForCommissionTransferVoucher(string VoucherDescription, string RefNo, OracleCommand command)
         {
-            var strQuery = new StringBuilder("select VOUCHER_REF_NO from GL_VOUCHER_HEADER_T where VOUCHER_DESCRIPTION = '").Append(EscapeSqlLiteral(VoucherDescription)).Append("' and DOC_REF_NO='").Append(EscapeSqlLiteral(RefNo)).Append("' and ").Append(MilaRo.NVL).Append("(VOUCHER_STATUS,'N') <> 'C' ");
+            var strQuery = new StringBuilder("select VOUCHER_REF_NO from GL_VOUCHER_HEADER_T where VOUCHER_DESCRIPTION = '").Append(EscapeSqlLiteral(VoucherDescription)).Append("' and DOC_REF_NO='").Append(EscapeSqlLiteral(RefNo)).Append("' and ").Append(DBSyntax.NVL).Append("(VOUCHER_STATUS,'N') <> 'C' ");
             var dtRecords = DB.ExecuteQuery(strQuery.ToString(), command);
             if (dtRecords.Rows.Count > 0)
             {

@@ -185,7 +185,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
 
             var sql = new StringBuilder();
 
-            sql.Append("SELECT AADT.AGENT_ID,AADT.PARTNER_ID, AADT.CHANNEL_ID, AADT.MODEL_ID, AADT.DESIGNATION_ID,ADT.DESIGNATION_NAME,ADT.DESIGNATION_LEVEL," + MilaRo.NVL + "((ADT.DESIGNATION_NAME || ' (Level: '|| cast(adt.DESIGNATION_LEVEL as integer )||')' ), ' ') LEVEL_DESC,");
+            sql.Append("SELECT AADT.AGENT_ID,AADT.PARTNER_ID, AADT.CHANNEL_ID, AADT.MODEL_ID, AADT.DESIGNATION_ID,ADT.DESIGNATION_NAME,ADT.DESIGNATION_LEVEL," + DBSyntax.NVL + "((ADT.DESIGNATION_NAME || ' (Level: '|| cast(adt.DESIGNATION_LEVEL as integer )||')' ), ' ') LEVEL_DESC,");
             sql.Append(" AADT.SUPERVISOR_ID FROM AM_AGENT_DESIGNATION_T AADT");
             sql.Append(" LEFT JOIN AM_DESIGNATION_T ADT ON AADT.ORG_ID = ADT.ORG_ID AND AADT.DESIGNATION_ID = ADT.DESIGNATION_ID");
             sql.Append(" WHERE AADT.ORG_ID = :ORG_ID AND AADT.AGENT_ID= :AGENT_ID and AADT.PARTNER_ID= :PARTNER_ID  and AADT.CHANNEL_ID= :CHANNEL_ID  and AADT.MODEL_ID= :MODEL_ID");
@@ -487,7 +487,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             // Only base proposals (endorsement 0) that are not cancelled or rejected and are
             // outside the excluded underwriting statuses. An END_DATE of null limits matches to
             // hierarchy lines still in effect.
-            sql.Append(" AND  IDHT.UNDWT_STATUS NOT IN (4,5,10,7,6) AND  IDHT.ENDORSEMENT_NO=0 AND  " + MilaRo.NVL + "(CANCEL_TAG,'N')='N' and " + MilaRo.NVL + "(REJECTED_TAG,'N')='N'AND IDAT.END_DATE IS NULL");
+            sql.Append(" AND  IDHT.UNDWT_STATUS NOT IN (4,5,10,7,6) AND  IDHT.ENDORSEMENT_NO=0 AND  " + DBSyntax.NVL + "(CANCEL_TAG,'N')='N' and " + DBSyntax.NVL + "(REJECTED_TAG,'N')='N'AND IDAT.END_DATE IS NULL");
             var dt = DB.ExecuteQuery(sql.ToString(), command);
             foreach (DataRow row in dt.Rows)
             {

@@ -160,7 +160,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 strBuilder.Append(" AND REGION_ID=" + model.RegionId.ToString());
             }
             if (!string.IsNullOrEmpty(model.ActiveBranch))
-                strBuilder.Append(" and " + MilaRo.NVL + "(ACTIVE,'Y') = 'Y' ");
+                strBuilder.Append(" and " + DBSyntax.NVL + "(ACTIVE,'Y') = 'Y' ");
             return DB.ExecuteQuery(strBuilder.ToString());
         }
         /// <summary>
@@ -610,7 +610,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 // into the SQL text; the + "" turns null into an empty string before Replace, so a
                 // null value is stored as ''.
                 strBuilder.Append("," + model.PREVIOUS_SUPERVISOR_ID + "," + model.NEW_SUPERVISOR_ID + ",'" + (model.PROCESS_TYPE + "").Replace("'", "''") + "'");
-                strBuilder.Append(",'" + (UserGlobals.GetUserName() + "").Replace("'", "''") + "'," + MilaRo.GetSysdateSyntax() + ")");
+                strBuilder.Append(",'" + (UserGlobals.GetUserName() + "").Replace("'", "''") + "'," + DBSyntax.GetSysdateSyntax() + ")");
 
                 DB.ExecuteDML(strBuilder.ToString(), command);
 
@@ -634,7 +634,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                new OracleParameter("ORG_ID", OrgId)
             };
             string Query = "select PARTNER_ID,PARTNER_NAME from AM_PARTNER_T " + DB.GetWhereFromParam(parameters)
-                            + " and " + MilaRo.NVL + "(IS_PARTNER,'0')='0' ";
+                            + " and " + DBSyntax.NVL + "(IS_PARTNER,'0')='0' ";
             DataTable Dt = DB.ExecuteQuery(Query, parameters, command);
             if (Dt.Rows.Count > 0)
             {
@@ -647,7 +647,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                     new OracleParameter("PARTNER_ID", SelectedPartner)
                  };
                 
-                Query = "select " + MilaRo.NVL + "(IS_PARTNER,'0'), PARTNER_NAME from AM_PARTNER_T " + DB.GetWhereFromParam(parameters);
+                Query = "select " + DBSyntax.NVL + "(IS_PARTNER,'0'), PARTNER_NAME from AM_PARTNER_T " + DB.GetWhereFromParam(parameters);
                 DataTable selPartnerType = DB.ExecuteQuery(Query, parameters, command);
                 if (selPartnerType.Rows.Count > 0)
                 {

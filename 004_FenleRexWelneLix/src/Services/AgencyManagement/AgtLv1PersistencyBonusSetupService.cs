@@ -58,7 +58,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                           UpdateASPH.Append(", AGENT_ID = ").Append(Convert.ToInt32(model.AgentId));
                       }
                       UpdateASPH.Append(", LAST_UPDATED_BY = '").Append(UserGlobals.GetUserName()).Append(@"',
-                                              LAST_UPDATE_DATE = ").Append(MilaRo.GetSysdateSyntax()).Append(@"
+                                              LAST_UPDATE_DATE = ").Append(DBSyntax.GetSysdateSyntax()).Append(@"
                                        WHERE  PROCESS_ID = ").Append(model.ProcessId)
                                          .Append(@" AND ORG_ID = ").Append(model.OrgId);
 
@@ -114,9 +114,9 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                                        .Append(model.ModelId).Append(", ").Append(AgentId)
                                        .Append(", '" + SqlText(model.PersistencyType) + "', '")
                                        .Append(UserGlobals.GetUserName()).Append("', ")
-                                       .Append(MilaRo.GetSysdateSyntax()).Append(",'")
+                                       .Append(DBSyntax.GetSysdateSyntax()).Append(",'")
                                        .Append(UserGlobals.GetUserName()).Append("', ")
-                                       .Append(MilaRo.GetSysdateSyntax()).Append(", 'N')");
+                                       .Append(DBSyntax.GetSysdateSyntax()).Append(", 'N')");
 
                       DB.ExecuteDML(InsertPTH.ToString(), command);
 
@@ -269,7 +269,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                   StringBuilder QRYUF = new StringBuilder("UPDATE ");
                   QRYUF.Append(" AM_LV1_PERS_BONUS_HEADER_T SET ").Append(SqlIdentifier(model.RecordType)).Append("='").Append(SqlText(model.DocType)).
                       Append("',").Append(RecordBy).Append("='").Append(UserGlobals.GetUserName()).Append("',")
-                      .Append(RecordDate).Append("=").Append(MilaRo.GetSysdateSyntax()).Append(" WHERE ORG_ID=").Append(model.OrgId)
+                      .Append(RecordDate).Append("=").Append(DBSyntax.GetSysdateSyntax()).Append(" WHERE ORG_ID=").Append(model.OrgId)
                       .Append("");
                   // The row is chosen by ProcessTypeId, not ProcessId.
                   QRYUF.Append(" AND PROCESS_ID=").Append(model.ProcessTypeId);
@@ -494,7 +494,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                         .Append(ChannelId).Append(", ").Append(ModelId).Append(", ").Append(AgentId).Append(", ").Append(DesignationId).Append(", ")
                         .Append(DuePlan).Append(", ").Append(DueContribution).Append(", ").Append(RenewedContribution).Append(", ")
                         .Append(PersYear2).Append(", ").Append(PersYear3).Append(", ").Append(BonusAmount).Append(",").Append(PersistencyBonus).Append(", '")
-                        .Append(UserGlobals.GetUserName()).Append("', ").Append(MilaRo.GetSysdateSyntax()).Append(")");
+                        .Append(UserGlobals.GetUserName()).Append("', ").Append(DBSyntax.GetSysdateSyntax()).Append(")");
                     DB.ExecuteDML(QRYPBPIN.ToString(), command);
 
                 }

@@ -46,7 +46,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                         Query.Append(", AGENT_ID = :P_AGENT_ID");
                         parameters.Add(new OracleParameter("P_AGENT_ID", model.AgentId));
                     }
-                    Query.Append(", LAST_UPDATED_BY = '").Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE = ").Append(MilaRo.GetSysdateSyntax()).Append(" WHERE PROCESS_ID = ").Append(model.ProcessId).Append(" AND ORG_ID = ").Append(model.OrgId);
+                    Query.Append(", LAST_UPDATED_BY = '").Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE = ").Append(DBSyntax.GetSysdateSyntax()).Append(" WHERE PROCESS_ID = ").Append(model.ProcessId).Append(" AND ORG_ID = ").Append(model.OrgId);
                     ExecuteBoundDML(Query.ToString(), command, parameters.ToArray());
                     // Old detail rows are removed before recomputing, so the run never holds rows
                     // from both the old and new parameters. Both steps share this transaction
@@ -84,9 +84,9 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                     .Append(model.ModelId).Append(", ")
                      .Append(agentnumber).Append(", :P_PERSISTENCY_TYPE, '")
                     .Append(UserGlobals.GetUserName()).Append("', ")
-                    .Append(MilaRo.GetSysdateSyntax()).Append(", '")                  
+                    .Append(DBSyntax.GetSysdateSyntax()).Append(", '")                  
                     .Append(UserGlobals.GetUserName()).Append("', ")
-                    .Append(MilaRo.GetSysdateSyntax()).Append(", 'N')");
+                    .Append(DBSyntax.GetSysdateSyntax()).Append(", 'N')");
                     ExecuteBoundDML(Query2.ToString(), command,
                         new OracleParameter("P_FROM_DATE", BindValue(model.FromDate)),
                         new OracleParameter("P_TO_DATE", BindValue(model.ToDate)),
@@ -229,7 +229,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 if (model.DocType == "N")
                     FlagType = "Un Locked";
                 StringBuilder Query = new StringBuilder("UPDATE ");
-                Query.Append(" AM_LV1_PROD_BONUS_HEADER_T SET ").Append(model.RecordType).Append("=:P_DOC_TYPE,").Append(RecordBy).Append("='").Append(UserGlobals.GetUserName()).Append("',").Append(RecordDate).Append("=").Append(MilaRo.GetSysdateSyntax()).Append(" WHERE ORG_ID=:P_ORG_ID");
+                Query.Append(" AM_LV1_PROD_BONUS_HEADER_T SET ").Append(model.RecordType).Append("=:P_DOC_TYPE,").Append(RecordBy).Append("='").Append(UserGlobals.GetUserName()).Append("',").Append(RecordDate).Append("=").Append(DBSyntax.GetSysdateSyntax()).Append(" WHERE ORG_ID=:P_ORG_ID");
                 Query.Append(" AND PROCESS_ID=:P_PROCESS_ID");
                 ExecuteBoundDML(Query.ToString(), command,
                     new OracleParameter("P_DOC_TYPE", BindValue(model.DocType)),
@@ -348,7 +348,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                    .Append(Bonus_Percentage).Append(", ")
                    .Append(Bonus_Amount).Append(", '")
                    .Append(UserGlobals.GetUserName()).Append("', ")
-                   .Append(MilaRo.GetSysdateSyntax()).Append(")");
+                   .Append(DBSyntax.GetSysdateSyntax()).Append(")");
                     DB.ExecuteDML(Query.ToString(),command);
                     #endregion
                 }

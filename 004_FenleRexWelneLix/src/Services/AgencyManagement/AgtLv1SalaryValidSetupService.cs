@@ -96,7 +96,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                     {
                         rawUpdate.Append(", AGENT_ID = ").Append(Convert.ToInt32(model.AgentId));
                     }
-                    rawUpdate.Append(", LAST_UPDATED_BY = '").Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE = ").Append(MilaRo.GetSysdateSyntax()).Append(" WHERE PROCESS_ID = ").Append(model.ProcessId).Append(" AND ORG_ID = ").Append(model.OrgId);
+                    rawUpdate.Append(", LAST_UPDATED_BY = '").Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE = ").Append(DBSyntax.GetSysdateSyntax()).Append(" WHERE PROCESS_ID = ").Append(model.ProcessId).Append(" AND ORG_ID = ").Append(model.OrgId);
                     DB.ExecuteDML(rawUpdate.ToString(), command);
 
                     DeleteChildProcess(model, command);
@@ -117,7 +117,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                         MaxProcessId = Convert.ToInt32(dt.Rows[0][0].ToString());
                     }
                     StringBuilder rawInsert = new StringBuilder("INSERT INTO AM_LV1_SLRY_HEADER_T (ORG_ID, PROCESS_ID, FROM_DATE, TO_DATE, PARTNER_ID, PARTNER_BRANCH_ID, CHANNEL_ID, MODEL_ID");
-                    rawInsert.Append(", AGENT_ID,PERSISTENCY_TYPE, CREATED_BY, CREATION_DATE, LAST_UPDATED_BY, LAST_UPDATE_DATE, LOCK_FLAG) VALUES (").Append(model.OrgId).Append(", ").Append(MaxProcessId).Append(", ").Append("TO_DATE('").Append(EscapeSql(model.FromDate)).Append("', 'dd-MM-yyyy'), ").Append("TO_DATE('").Append(EscapeSql(model.ToDate)).Append("', 'dd-MM-yyyy'), ").Append(model.PartnerId).Append(", ").Append(model.PartnerBranchId).Append(", ").Append(model.ChannelId).Append(", ").Append(model.ModelId).Append(", ").Append(agentId).Append(", '").Append(EscapeSql(model.PersistencyType)).Append("', '").Append(UserGlobals.GetUserName()).Append("', ").Append(MilaRo.GetSysdateSyntax()).Append(", '").Append(UserGlobals.GetUserName()).Append("', ").Append(MilaRo.GetSysdateSyntax()).Append(", 'N')");
+                    rawInsert.Append(", AGENT_ID,PERSISTENCY_TYPE, CREATED_BY, CREATION_DATE, LAST_UPDATED_BY, LAST_UPDATE_DATE, LOCK_FLAG) VALUES (").Append(model.OrgId).Append(", ").Append(MaxProcessId).Append(", ").Append("TO_DATE('").Append(EscapeSql(model.FromDate)).Append("', 'dd-MM-yyyy'), ").Append("TO_DATE('").Append(EscapeSql(model.ToDate)).Append("', 'dd-MM-yyyy'), ").Append(model.PartnerId).Append(", ").Append(model.PartnerBranchId).Append(", ").Append(model.ChannelId).Append(", ").Append(model.ModelId).Append(", ").Append(agentId).Append(", '").Append(EscapeSql(model.PersistencyType)).Append("', '").Append(UserGlobals.GetUserName()).Append("', ").Append(DBSyntax.GetSysdateSyntax()).Append(", '").Append(UserGlobals.GetUserName()).Append("', ").Append(DBSyntax.GetSysdateSyntax()).Append(", 'N')");
                     DB.ExecuteDML(rawInsert.ToString(), command);
                     model.ProcessId = MaxProcessId;
 
@@ -156,7 +156,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                     int paidContribution = dr["PAID_CONTRIBUTION"] == DBNull.Value ? 0 : Convert.ToInt32(dr["PAID_CONTRIBUTION"]);
                     int planCount = dr["PLAN_COUNT"] == DBNull.Value ? 0 : Convert.ToInt32(dr["PLAN_COUNT"]);
 
-                    StringBuilder sqlInsert = new StringBuilder("INSERT INTO AM_LV1_SLRY_DETAIL_T (ORG_ID, PROCESS_ID, POLICY_ID, PARTNER_ID, CHANNEL_ID, MODEL_ID, AGENT_ID, DESIGNATION_LEVEL, PLAN_COUNT, PAID_CONTRIBUTION, CONTRIBUTION_PERCENTAGE, COMPENSATION_TYPE_ID, COMPENSATION_AMOUNT, CREATED_BY, CREATION_DATE) ").Append("VALUES (").Append(model.OrgId).Append(", ").Append(model.ProcessId).Append(", ").Append(policyId).Append(", ").Append(partnerId).Append(", ").Append(channelId).Append(", ").Append(modelId).Append(", ").Append(agentId).Append(", ").Append(designationId).Append(", ").Append(planCount).Append(", ").Append(paidContribution).Append(", ").Append(persisConPercent).Append(", ").Append(compensationTypeId).Append(", ").Append(amount).Append(", '").Append(UserGlobals.GetUserName()).Append("', ").Append(MilaRo.GetSysdateSyntax()).Append(")");
+                    StringBuilder sqlInsert = new StringBuilder("INSERT INTO AM_LV1_SLRY_DETAIL_T (ORG_ID, PROCESS_ID, POLICY_ID, PARTNER_ID, CHANNEL_ID, MODEL_ID, AGENT_ID, DESIGNATION_LEVEL, PLAN_COUNT, PAID_CONTRIBUTION, CONTRIBUTION_PERCENTAGE, COMPENSATION_TYPE_ID, COMPENSATION_AMOUNT, CREATED_BY, CREATION_DATE) ").Append("VALUES (").Append(model.OrgId).Append(", ").Append(model.ProcessId).Append(", ").Append(policyId).Append(", ").Append(partnerId).Append(", ").Append(channelId).Append(", ").Append(modelId).Append(", ").Append(agentId).Append(", ").Append(designationId).Append(", ").Append(planCount).Append(", ").Append(paidContribution).Append(", ").Append(persisConPercent).Append(", ").Append(compensationTypeId).Append(", ").Append(amount).Append(", '").Append(UserGlobals.GetUserName()).Append("', ").Append(DBSyntax.GetSysdateSyntax()).Append(")");
                     DB.ExecuteDML(sqlInsert.ToString(), command);
                 }                
             }
@@ -257,7 +257,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                     FlagType = "Un Locked";
 
                 StringBuilder sqlQuery = new StringBuilder("UPDATE ");
-                sqlQuery.Append(" AM_LV1_SLRY_HEADER_T SET ").Append(FlagColumn).Append("='").Append(EscapeSql(model.DocType)).Append("',").Append(RecordBy).Append("='").Append(UserGlobals.GetUserName()).Append("',").Append(RecordDate).Append("=").Append(MilaRo.GetSysdateSyntax()).Append(" WHERE ORG_ID=").Append(model.OrgId).Append("");
+                sqlQuery.Append(" AM_LV1_SLRY_HEADER_T SET ").Append(FlagColumn).Append("='").Append(EscapeSql(model.DocType)).Append("',").Append(RecordBy).Append("='").Append(UserGlobals.GetUserName()).Append("',").Append(RecordDate).Append("=").Append(DBSyntax.GetSysdateSyntax()).Append(" WHERE ORG_ID=").Append(model.OrgId).Append("");
                 sqlQuery.Append(" AND PROCESS_ID=").Append(model.ProcessTypeId);
                 DB.ExecuteDML(sqlQuery.ToString(),command);
             };

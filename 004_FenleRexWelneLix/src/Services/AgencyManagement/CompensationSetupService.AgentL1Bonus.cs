@@ -182,7 +182,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 {
                     sbQuery.Append("UPDATE AM_AGT_L1_PROD_BONUS_T SET BONUS_PERCENTAGE=").Append(model.BONUS_PERCENTAGE).Append(",FREQUENCY='").Append(Convert.ToString(model.FREQUENCY)?.Replace("'", "''")).Append("',NO_OF_CASES=");
                     sbQuery.Append(model.NO_OF_CASES).Append(",CONTRIBUTION=").Append(model.CONTRIBUTION).Append(",LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("',LAST_UPDATE_DATE=");
-                    sbQuery.Append(MilaRo.GetSysdateSyntax()).Append(" ").Append(model.GetWhereAgentL1TargetsModel()).Append("AND DESIGNATION_ID=").Append(model.DESIGNATION_ID);
+                    sbQuery.Append(DBSyntax.GetSysdateSyntax()).Append(" ").Append(model.GetWhereAgentL1TargetsModel()).Append("AND DESIGNATION_ID=").Append(model.DESIGNATION_ID);
                     DB.ExecuteDML(sbQuery.ToString(), command);
                     Message = "Record Has Been Updated";
                 }
@@ -197,7 +197,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                     {
                         sbQuery.Append("INSERT INTO AM_AGT_L1_PROD_BONUS_T (ORG_ID,CHANNEL_ID,MODEL_ID,POLICY_ID,DESIGNATION_ID,BONUS_PERCENTAGE,FREQUENCY,NO_OF_CASES,CONTRIBUTION,CREATED_BY,CREATION_DATE)");
                         sbQuery.Append(" VALUES (").Append(model.ORG_ID).Append(",").Append(model.CHANNEL_ID).Append(",").Append(model.MODEL_ID).Append(",").Append(model.POLICY_ID).Append(",").Append(model.DESIGNATION_ID).Append(",").Append(model.BONUS_PERCENTAGE).Append(",'").Append(Convert.ToString(model.FREQUENCY)?.Replace("'", "''")).Append("',");
-                        sbQuery.Append(model.NO_OF_CASES).Append(",").Append(model.CONTRIBUTION).Append(",'").Append(UserGlobals.GetUserName()).Append("',").Append(MilaRo.GetSysdateSyntax()).Append(")");
+                        sbQuery.Append(model.NO_OF_CASES).Append(",").Append(model.CONTRIBUTION).Append(",'").Append(UserGlobals.GetUserName()).Append("',").Append(DBSyntax.GetSysdateSyntax()).Append(")");
                         DB.ExecuteDML(sbQuery.ToString(), command);
                         Message = "Record Has Been Saved";
                     }
@@ -254,7 +254,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 {
                     sbQuery.Append("UPDATE AGT_L1_PRD_BNS_CRITEREA_T SET MIN_PERSISTENCY_2=").Append(model.MIN_PERSISTENCY_2).Append(",MIN_PERSISTENCY_3=");
                     sbQuery.Append(model.MIN_PERSISTENCY_3).Append(",LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("',LAST_UPDATE_DATE=");
-                    sbQuery.Append(MilaRo.GetSysdateSyntax()).Append(" ").Append(model.GetWhereAgentL1TargetsModel());
+                    sbQuery.Append(DBSyntax.GetSysdateSyntax()).Append(" ").Append(model.GetWhereAgentL1TargetsModel());
                     DB.ExecuteDML(sbQuery.ToString(), command);
                     Message = "Record Has Been Updated";
                 }
@@ -262,7 +262,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 {
                     sbQuery.Append("INSERT INTO AGT_L1_PRD_BNS_CRITEREA_T (ORG_ID,CHANNEL_ID,MODEL_ID,POLICY_ID,MIN_PERSISTENCY_2,MIN_PERSISTENCY_3,CREATED_BY,CREATION_DATE)");
                     sbQuery.Append(" VALUES (").Append(model.ORG_ID).Append(",").Append(model.CHANNEL_ID).Append(",").Append(model.MODEL_ID).Append(",").Append(model.POLICY_ID).Append(",").Append(model.MIN_PERSISTENCY_2).Append(",");
-                    sbQuery.Append(model.MIN_PERSISTENCY_3).Append(",'").Append(UserGlobals.GetUserName()).Append("',").Append(MilaRo.GetSysdateSyntax()).Append(")");
+                    sbQuery.Append(model.MIN_PERSISTENCY_3).Append(",'").Append(UserGlobals.GetUserName()).Append("',").Append(DBSyntax.GetSysdateSyntax()).Append(")");
                     DB.ExecuteDML(sbQuery.ToString(), command);
                     Message = "Record Has Been Saved";
                 }

@@ -35,7 +35,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                     strBuilder.Append($",PERSISTENCY=:PERSISTENCY");
                     strBuilder.Append($",DURATIONS=:DURATIONS");
                     strBuilder.Append($",LAST_UPDATED_BY=:LAST_UPDATED_BY,LAST_UPDATE_DATE=");
-                    strBuilder.Append($"{MilaRo.GetSysdateSyntax()} ");
+                    strBuilder.Append($"{DBSyntax.GetSysdateSyntax()} ");
                     strBuilder.Append($"{model.GetWhereAgentL1TargetsModel()}AND RECORD_ID={model.RECORD_ID}");
                     OracleParameter[] updateParameters =
                     {
@@ -50,11 +50,11 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 else
                 {
 
-                    string maxQuery = $"SELECT {MilaRo.NVL}(max(RECORD_ID),0)+1 FROM AM_L1_AGT_PERS_PROMOTION_T WHERE ORG_ID ={model.ORG_ID}";
+                    string maxQuery = $"SELECT {DBSyntax.NVL}(max(RECORD_ID),0)+1 FROM AM_L1_AGT_PERS_PROMOTION_T WHERE ORG_ID ={model.ORG_ID}";
                     MaxResScale = Convert.ToInt32(DB.ExecuteQuery(maxQuery, command).Rows[0][0].ToString());
                     strBuilder.Append($@"INSERT INTO AM_L1_AGT_PERS_PROMOTION_T (ORG_ID,CHANNEL_ID,MODEL_ID,POLICY_ID,RECORD_ID,DESIGNATION_FROM,DESIGNATION_TO,DURATIONS,YEAR_NUMBER,PERSISTENCY ,CREATED_BY,CREATION_DATE)" +
                       $" VALUES (:ORG_ID,:CHANNEL_ID,:MODEL_ID,:POLICY_ID,:RECORD_ID,:DESIGNATION_FROM,:DESIGNATION_TO,:DURATIONS,");
-                    strBuilder.Append($":YEAR_NUMBER,:PERSISTENCY,:CREATED_BY,{MilaRo.GetSysdateSyntax()})");
+                    strBuilder.Append($":YEAR_NUMBER,:PERSISTENCY,:CREATED_BY,{DBSyntax.GetSysdateSyntax()})");
                     OracleParameter[] insertParameters =
                     {
                         new OracleParameter("ORG_ID", model.ORG_ID),
@@ -142,7 +142,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                     strBuilder.Append($",CONTRIBUTION_FROM={model.CONTRIBUTION_FROM}");
                     strBuilder.Append($",CONTRIBUTION_TO={model.CONTRIBUTION_TO}");
                     strBuilder.Append($",LAST_UPDATED_BY='{UserGlobals.GetUserName()}',LAST_UPDATE_DATE=");
-                    strBuilder.Append($"{MilaRo.GetSysdateSyntax()} ");
+                    strBuilder.Append($"{DBSyntax.GetSysdateSyntax()} ");
                     strBuilder.Append($"{model.GetWhereAgentL1TargetsModel()}AND RECORD_ID={model.RECORD_ID}");
                     DB.ExecuteDML(strBuilder.ToString(), command);
                     Message = "Record Has Been Updated";
@@ -204,7 +204,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                     strBuilder.Append($",PERSISTENCY_TO={model.PERSISTENCY_TO}");
                     strBuilder.Append($",AMOUNT={model.AMOUNT}");
                     strBuilder.Append($",LAST_UPDATED_BY='{UserGlobals.GetUserName()}',LAST_UPDATE_DATE=");
-                    strBuilder.Append($"{MilaRo.GetSysdateSyntax()} ");
+                    strBuilder.Append($"{DBSyntax.GetSysdateSyntax()} ");
                     strBuilder.Append($"{model.GetWhereAgentL1TargetsModel()}AND RECORD_ID={model.RECORD_ID}AND MASTER_RECORD_ID={model.MASTER_RECORD_ID}");
                     DB.ExecuteDML(strBuilder.ToString(), command);
                     Message = "Record Has Been Updated";

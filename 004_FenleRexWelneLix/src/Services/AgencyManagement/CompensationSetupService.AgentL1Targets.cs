@@ -46,18 +46,18 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                     builder.Append(model.YEAR_NUMBER).Append(",PERSISTANCY_PERCENTAGE=");
                     builder.Append(model.PERSISTANCY_PERCENTAGE).Append(",LAST_UPDATED_BY='");
                     builder.Append(UserGlobals.GetUserName()).Append("',LAST_UPDATE_DATE=");
-                    builder.Append(MilaRo.GetSysdateSyntax()).Append(" ");
+                    builder.Append(DBSyntax.GetSysdateSyntax()).Append(" ");
                     builder.Append(model.GetWhereAgentL1TargetsModel()).Append("AND RECORD_ID=").Append(model.RECORD_ID);
                     DB.ExecuteDML(builder.ToString(), command);
                     Message = "Record Has Been Updated";
                 }
                 else
                 {
-                    string maxSrNoQry = "SELECT " + MilaRo.NVL + "(max(RECORD_ID),0)+1 FROM AM_L1_AGT_PERS_TARGETS_T WHERE ORG_ID =" + model.ORG_ID.ToString();
+                    string maxSrNoQry = "SELECT " + DBSyntax.NVL + "(max(RECORD_ID),0)+1 FROM AM_L1_AGT_PERS_TARGETS_T WHERE ORG_ID =" + model.ORG_ID.ToString();
                     MaxSrNo = Convert.ToInt32(DB.ExecuteQuery(maxSrNoQry, command).Rows[0][0].ToString());
                     builder.Append("INSERT INTO AM_L1_AGT_PERS_TARGETS_T (ORG_ID,CHANNEL_ID,MODEL_ID,POLICY_ID,RECORD_ID,DESIGNATION_LEVEL,YEAR_NUMBER,PERSISTANCY_PERCENTAGE,CREATED_BY,CREATION_DATE)");
                     builder.Append(" VALUES (").Append(model.ORG_ID).Append(",").Append(model.CHANNEL_ID).Append(",").Append(model.MODEL_ID).Append(",").Append(model.POLICY_ID).Append(",").Append(MaxSrNo).Append(",").Append(model.DESIGNATION_LEVEL).Append(",");
-                    builder.Append(model.YEAR_NUMBER).Append(",").Append(model.PERSISTANCY_PERCENTAGE).Append(",'").Append(UserGlobals.GetUserName()).Append("',").Append(MilaRo.GetSysdateSyntax()).Append(")");
+                    builder.Append(model.YEAR_NUMBER).Append(",").Append(model.PERSISTANCY_PERCENTAGE).Append(",'").Append(UserGlobals.GetUserName()).Append("',").Append(DBSyntax.GetSysdateSyntax()).Append(")");
                     DB.ExecuteDML(builder.ToString(), command);
                     Message = "Record Has Been Saved";
                 }
@@ -115,7 +115,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 builder.Append(",NO_OF_CASES=");
                 builder.Append(model.NO_OF_CASES).Append(",CONTRIBUTION=").Append(model.CONTRIBUTION).Append(",LAST_UPDATED_BY=:LAST_UPDATED_BY");
                 builder.Append(",LAST_UPDATE_DATE=");
-                builder.Append(MilaRo.GetSysdateSyntax()).Append(" ");
+                builder.Append(DBSyntax.GetSysdateSyntax()).Append(" ");
                 builder.Append(model.GetWhereAgentL1TargetsModel()).Append("AND RECORD_ID=").Append(model.RECORD_ID);
                 OracleParameter[] parameters = new OracleParameter[]
                 {
@@ -137,7 +137,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 builder.Append(model.YEAR_NUMBER).Append(",PERSISTANCY_PERCENTAGE=");
                 builder.Append(model.PERSISTANCY_PERCENTAGE).Append(",LAST_UPDATED_BY='");
                 builder.Append(UserGlobals.GetUserName()).Append("',LAST_UPDATE_DATE=");
-                builder.Append(MilaRo.GetSysdateSyntax()).Append(" ");
+                builder.Append(DBSyntax.GetSysdateSyntax()).Append(" ");
                 builder.Append(model.GetWhereAgentL1TargetsModel()).Append("AND RECORD_ID=").Append(model.RECORD_ID);
                 DB.ExecuteDML(builder.ToString(), command);
             };
@@ -207,7 +207,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
 
                     builder.Append("INSERT INTO AM_L1_AGT_PROMOTION_MST_T (ORG_ID,CHANNEL_ID,MODEL_ID,POLICY_ID,DESIGNATION_FROM,CREATED_BY,CREATION_DATE)");
                     builder.Append(" VALUES (").Append(model.ORG_ID).Append(",").Append(model.CHANNEL_ID).Append(",").Append(model.MODEL_ID).Append(",").Append(model.POLICY_ID).Append(",:DESIGNATION_FROM,");
-                    builder.Append(":CREATED_BY,").Append(MilaRo.GetSysdateSyntax()).Append(")");
+                    builder.Append(":CREATED_BY,").Append(DBSyntax.GetSysdateSyntax()).Append(")");
                     OracleParameter[] parameters = new OracleParameter[]
                     {
                         new OracleParameter("DESIGNATION_FROM", model.DESIGNATION_FROM),
@@ -243,7 +243,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                     builder.Append("UPDATE AM_L1_AGT_CONTR_PROMOTION_T SET NO_OF_CASES=");
                     builder.Append(model.NO_OF_CASES).Append(",CONTRIBUTION=").Append(model.CONTRIBUTION).Append(",LAST_UPDATED_BY=:LAST_UPDATED_BY");
                     builder.Append(",LAST_UPDATE_DATE=");
-                    builder.Append(MilaRo.GetSysdateSyntax()).Append(" ");
+                    builder.Append(DBSyntax.GetSysdateSyntax()).Append(" ");
                     builder.Append(model.GetWhereAgentL1TargetsModel()).Append("AND DESIGNATION_FROM=:DESIGNATION_FROM AND DESIGNATION_TO=:DESIGNATION_TO");
                     OracleParameter[] parameters = new OracleParameter[]
                     {
@@ -267,7 +267,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                     {
                         builder.Append("INSERT INTO AM_L1_AGT_CONTR_PROMOTION_T (ORG_ID,CHANNEL_ID,MODEL_ID,POLICY_ID,DESIGNATION_FROM,DESIGNATION_TO,DURATIONS,NO_OF_CASES,CONTRIBUTION,CREATED_BY,CREATION_DATE)");
                         builder.Append(" VALUES (").Append(model.ORG_ID).Append(",").Append(model.CHANNEL_ID).Append(",").Append(model.MODEL_ID).Append(",").Append(model.POLICY_ID).Append(",:DESIGNATION_FROM,:DESIGNATION_TO,:DURATIONS,");
-                        builder.Append(model.NO_OF_CASES).Append(",").Append(model.CONTRIBUTION).Append(",:CREATED_BY,").Append(MilaRo.GetSysdateSyntax()).Append(")");
+                        builder.Append(model.NO_OF_CASES).Append(",").Append(model.CONTRIBUTION).Append(",:CREATED_BY,").Append(DBSyntax.GetSysdateSyntax()).Append(")");
                         OracleParameter[] parameters = new OracleParameter[]
                         {
                             new OracleParameter("DESIGNATION_FROM", model.DESIGNATION_FROM),

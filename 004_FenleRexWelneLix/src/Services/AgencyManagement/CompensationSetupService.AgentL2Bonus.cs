@@ -25,7 +25,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 {
                     sb.Append("UPDATE AM_AGT_L2_PRD_BONUS_T SET BONUS_PERCENTAGE=").Append(model.BONUS_PERCENTAGE).Append(",MIN_MONTH_ASST=").Append(model.MIN_MONTH_ASST).Append(",AVG_MONTH_BUSINESS=");
                     sb.Append(model.AVG_MONTH_BUSINESS).Append(",MIN_ADDITIONAL_CONTR=").Append(model.MIN_ADDITIONAL_CONTR).Append(",LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("',LAST_UPDATE_DATE=");
-                    sb.Append(MilaRo.GetSysdateSyntax()).Append(" ").Append(model.GetWhereAgentL1TargetsModel()).Append("AND DESIGNATION_ID=").Append(model.DESIGNATION_ID);
+                    sb.Append(DBSyntax.GetSysdateSyntax()).Append(" ").Append(model.GetWhereAgentL1TargetsModel()).Append("AND DESIGNATION_ID=").Append(model.DESIGNATION_ID);
                     DB.ExecuteDML(sb.ToString(), command);
                     Message = "Record Has Been Updated";
                 }
@@ -40,7 +40,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                     {
                         sb.Append("INSERT INTO AM_AGT_L2_PRD_BONUS_T (ORG_ID,CHANNEL_ID,MODEL_ID,POLICY_ID,DESIGNATION_ID,BONUS_PERCENTAGE,MIN_MONTH_ASST,AVG_MONTH_BUSINESS,MIN_ADDITIONAL_CONTR,CREATED_BY,CREATION_DATE)");
                         sb.Append(" VALUES (").Append(model.ORG_ID).Append(",").Append(model.CHANNEL_ID).Append(",").Append(model.MODEL_ID).Append(",").Append(model.POLICY_ID).Append(",").Append(model.DESIGNATION_ID).Append(",").Append(model.BONUS_PERCENTAGE).Append(",").Append(model.MIN_MONTH_ASST).Append(",");
-                        sb.Append(model.AVG_MONTH_BUSINESS).Append(",").Append(model.MIN_ADDITIONAL_CONTR).Append(",'").Append(UserGlobals.GetUserName()).Append("',").Append(MilaRo.GetSysdateSyntax()).Append(")");
+                        sb.Append(model.AVG_MONTH_BUSINESS).Append(",").Append(model.MIN_ADDITIONAL_CONTR).Append(",'").Append(UserGlobals.GetUserName()).Append("',").Append(DBSyntax.GetSysdateSyntax()).Append(")");
                         DB.ExecuteDML(sb.ToString(), command);
                         Message = "Record Has Been Saved";
                     }
@@ -94,7 +94,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 {
                     sb.Append("UPDATE AGT_L2_PRD_BNS_CRITEREA_T SET MIN_PERSISTENCY_2=").Append(model.MIN_PERSISTENCY_2).Append(",MIN_PERSISTENCY_3=");
                     sb.Append(model.MIN_PERSISTENCY_3).Append(",LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("',LAST_UPDATE_DATE=");
-                    sb.Append(MilaRo.GetSysdateSyntax()).Append(" ").Append(model.GetWhereAgentL1TargetsModel());
+                    sb.Append(DBSyntax.GetSysdateSyntax()).Append(" ").Append(model.GetWhereAgentL1TargetsModel());
                     DB.ExecuteDML(sb.ToString(), command);
                     Message = "Record Has Been Updated";
                 }
@@ -102,7 +102,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 {
                     sb.Append("INSERT INTO AGT_L2_PRD_BNS_CRITEREA_T (ORG_ID,CHANNEL_ID,MODEL_ID,POLICY_ID,MIN_PERSISTENCY_2,MIN_PERSISTENCY_3,CREATED_BY,CREATION_DATE)");
                     sb.Append(" VALUES (").Append(model.ORG_ID).Append(",").Append(model.CHANNEL_ID).Append(",").Append(model.MODEL_ID).Append(",").Append(model.POLICY_ID).Append(",").Append(model.MIN_PERSISTENCY_2).Append(",");
-                    sb.Append(model.MIN_PERSISTENCY_3).Append(",'").Append(UserGlobals.GetUserName()).Append("',").Append(MilaRo.GetSysdateSyntax()).Append(")");
+                    sb.Append(model.MIN_PERSISTENCY_3).Append(",'").Append(UserGlobals.GetUserName()).Append("',").Append(DBSyntax.GetSysdateSyntax()).Append(")");
                     DB.ExecuteDML(sb.ToString(), command);
                     Message = "Record Has Been Saved";
                 }
@@ -151,7 +151,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 {
                     sb.Append("UPDATE AGT_L2_PMT_TRGT_CRITEREA_T SET FIRST_QTR_TARGET_PCT=").Append(model.FIRST_QTR_TARGET_PCT).Append(",SECOND_QTR_TARGET_PCT=");
                     sb.Append(model.SECOND_QTR_TARGET_PCT).Append(",LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("',LAST_UPDATE_DATE=");
-                    sb.Append(MilaRo.GetSysdateSyntax()).Append(" ").Append(model.GetWhereAgentL1TargetsModel());
+                    sb.Append(DBSyntax.GetSysdateSyntax()).Append(" ").Append(model.GetWhereAgentL1TargetsModel());
                     DB.ExecuteDML(sb.ToString(), command);
                     Message = "Record Has Been Updated";
                 }
@@ -159,7 +159,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 {
                     sb.Append("INSERT INTO AGT_L2_PMT_TRGT_CRITEREA_T (ORG_ID,CHANNEL_ID,MODEL_ID,POLICY_ID,FIRST_QTR_TARGET_PCT,SECOND_QTR_TARGET_PCT,CREATED_BY,CREATION_DATE)");
                     sb.Append(" VALUES (").Append(model.ORG_ID).Append(",").Append(model.CHANNEL_ID).Append(",").Append(model.MODEL_ID).Append(",").Append(model.POLICY_ID).Append(",").Append(model.FIRST_QTR_TARGET_PCT).Append(",");
-                    sb.Append(model.SECOND_QTR_TARGET_PCT).Append(",'").Append(UserGlobals.GetUserName()).Append("',").Append(MilaRo.GetSysdateSyntax()).Append(")");
+                    sb.Append(model.SECOND_QTR_TARGET_PCT).Append(",'").Append(UserGlobals.GetUserName()).Append("',").Append(DBSyntax.GetSysdateSyntax()).Append(")");
                     DB.ExecuteDML(sb.ToString(), command);
                     Message = "Record Has Been Saved";
                 }
@@ -184,7 +184,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 {
                     sb.Append("UPDATE AM_AGT_L2_PMT_TARGET_T SET BONUS_PERCENTAGE=").Append(model.BONUS_PERCENTAGE).Append(",FREQUENCY=:FREQUENCY,NO_OF_CONSULTANTS=");
                     sb.Append(model.NO_OF_CONSULTANTS).Append(",NO_OF_MANAGERS=").Append(model.NO_OF_MANAGERS).Append(",CONTRIBUTION=").Append(model.CONTRIBUTION).Append(",LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("',LAST_UPDATE_DATE=");
-                    sb.Append(MilaRo.GetSysdateSyntax()).Append(" ").Append(model.GetWhereAgentL1TargetsModel()).Append("AND DESIGNATION_ID=").Append(model.DESIGNATION_ID);
+                    sb.Append(DBSyntax.GetSysdateSyntax()).Append(" ").Append(model.GetWhereAgentL1TargetsModel()).Append("AND DESIGNATION_ID=").Append(model.DESIGNATION_ID);
                     ExecuteDMLWithParameters(sb.ToString(), command, new OracleParameter("FREQUENCY", model.FREQUENCY));
                     Message = "Record Has Been Updated";
                 }
@@ -199,7 +199,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                     {
                         sb.Append("INSERT INTO AM_AGT_L2_PMT_TARGET_T (ORG_ID,CHANNEL_ID,MODEL_ID,POLICY_ID,DESIGNATION_ID,BONUS_PERCENTAGE,FREQUENCY,NO_OF_CONSULTANTS,CONTRIBUTION,NO_OF_MANAGERS,CREATED_BY,CREATION_DATE)");
                         sb.Append(" VALUES (").Append(model.ORG_ID).Append(",").Append(model.CHANNEL_ID).Append(",").Append(model.MODEL_ID).Append(",").Append(model.POLICY_ID).Append(",").Append(model.DESIGNATION_ID).Append(",").Append(model.BONUS_PERCENTAGE).Append(",:FREQUENCY,")
-                            .Append(model.NO_OF_CONSULTANTS).Append(",").Append(model.CONTRIBUTION).Append(",").Append(model.NO_OF_MANAGERS).Append(",'").Append(UserGlobals.GetUserName()).Append("',").Append(MilaRo.GetSysdateSyntax()).Append(")");
+                            .Append(model.NO_OF_CONSULTANTS).Append(",").Append(model.CONTRIBUTION).Append(",").Append(model.NO_OF_MANAGERS).Append(",'").Append(UserGlobals.GetUserName()).Append("',").Append(DBSyntax.GetSysdateSyntax()).Append(")");
                         ExecuteDMLWithParameters(sb.ToString(), command, new OracleParameter("FREQUENCY", model.FREQUENCY));
                         Message = "Record Has Been Saved";
                     }
@@ -284,7 +284,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 if (model.MODE == "U")
                 {
                     sb.Append("UPDATE AM_GL_AGENT_VALID_T SET TARGET_TYPE=:TARGET_TYPE,FREQEUNCY=:FREQUENCY,LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("',LAST_UPDATE_DATE=");
-                    sb.Append(MilaRo.GetSysdateSyntax()).Append(" ").Append(model.GetWhereAgentL1TargetsModel()).Append("AND DESIGNATION_ID=").Append(model.DESIGNATION_ID);
+                    sb.Append(DBSyntax.GetSysdateSyntax()).Append(" ").Append(model.GetWhereAgentL1TargetsModel()).Append("AND DESIGNATION_ID=").Append(model.DESIGNATION_ID);
                     ExecuteDMLWithParameters(sb.ToString(), command, new OracleParameter("TARGET_TYPE", model.TARGET_TYPE), new OracleParameter("FREQUENCY", model.FREQUENCY));
                     Message = "Record Has Been Updated";
                 }
@@ -299,7 +299,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                     {
                         sb.Append("INSERT INTO AM_GL_AGENT_VALID_T (ORG_ID,CHANNEL_ID,MODEL_ID,POLICY_ID,DESIGNATION_ID,TARGET_TYPE,FREQEUNCY,CREATED_BY,CREATION_DATE)");
                         sb.Append(" VALUES (").Append(model.ORG_ID).Append(",").Append(model.CHANNEL_ID).Append(",").Append(model.MODEL_ID).Append(",").Append(model.POLICY_ID).Append(",").Append(model.DESIGNATION_ID).Append(",:TARGET_TYPE,:FREQUENCY");
-                        sb.Append(",'").Append(UserGlobals.GetUserName()).Append("',").Append(MilaRo.GetSysdateSyntax()).Append(")");
+                        sb.Append(",'").Append(UserGlobals.GetUserName()).Append("',").Append(DBSyntax.GetSysdateSyntax()).Append(")");
                         ExecuteDMLWithParameters(sb.ToString(), command, new OracleParameter("TARGET_TYPE", model.TARGET_TYPE), new OracleParameter("FREQUENCY", model.FREQUENCY));
                         Message = "Record Has Been Saved";
                     }

@@ -33,7 +33,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
 
                     sb.Append("UPDATE AM_L1_AGT_NEW_JOIN_PERS_T SET COMPENSATION_TYPE='");
                     sb.Append(EscapeSqlText(model.COMPENSATION_TYPE)).Append("',AMOUNT=").Append(model.AMOUNT).Append(",LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("',LAST_UPDATE_DATE="); ;
-                    sb.Append(MilaRo.GetSysdateSyntax()).Append(" ").Append(model.GetWhereAgentL1TargetsModel()).Append("AND RECORD_ID=");
+                    sb.Append(DBSyntax.GetSysdateSyntax()).Append(" ").Append(model.GetWhereAgentL1TargetsModel()).Append("AND RECORD_ID=");
                     sb.Append(model.RECORD_ID).Append("AND MASTER_RECORD_ID=").Append(model.MASTER_RECORD_ID);
                     DB.ExecuteDML(sb.ToString(), command);
                     Message = "Record Has Been Updated";
@@ -154,7 +154,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                         sb.Append("INSERT INTO AM_MGR_PROMOTION_HD_T (ORG_ID,CHANNEL_ID,MODEL_ID,POLICY_ID,DESIGNATION_ID,TARGET_TYPE,TARGET_FREQUENCY,RECORD_TYPE,CREATED_BY,CREATION_DATE)");
                         sb.Append(" VALUES (").Append(model.ORG_ID).Append(",").Append(model.CHANNEL_ID).Append(",").Append(model.MODEL_ID).Append(",").Append(model.POLICY_ID);
                         sb.Append(",'").Append(EscapeSqlText(model.DESIGNATION_ID)).Append("','").Append(EscapeSqlText(model.TARGET_TYPE)).Append("','").Append(EscapeSqlText(model.TARGET_FREQUENCY)).Append("','").Append(EscapeSqlText(model.RECORD_TYPE));
-                        sb.Append("','").Append(UserGlobals.GetUserName()).Append("',").Append(MilaRo.GetSysdateSyntax()).Append(")");
+                        sb.Append("','").Append(UserGlobals.GetUserName()).Append("',").Append(DBSyntax.GetSysdateSyntax()).Append(")");
 
                         DB.ExecuteDML(sb.ToString(), command);
                         Message = "Record Has Been Saved";
@@ -263,7 +263,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             if (GetAgentL2Promtion(model, command).Rows.Count > 0)
             {
                 sb.Append("UPDATE AM_MGR_PROMOTION_DTL_T SET LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("',LAST_UPDATE_DATE=");
-                sb.Append(MilaRo.GetSysdateSyntax()).Append(" ");
+                sb.Append(DBSyntax.GetSysdateSyntax()).Append(" ");
                 for (int i = 1; i <= NoOfRecordOnFrequencyMode; i++)
                 {
                     sb.Append(",VALUE_").Append(i).Append("=").Append(model.VALUE_1);
@@ -278,7 +278,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             {
                 sb1.Append("INSERT INTO AM_MGR_PROMOTION_DTL_T (ORG_ID,CHANNEL_ID,MODEL_ID,POLICY_ID,DESIGNATION_ID,CREATED_BY,CREATION_DATE");
                 sb2.Append(" VALUES (").Append(model.ORG_ID).Append(",").Append(model.CHANNEL_ID).Append(",").Append(model.MODEL_ID).Append(",");
-                sb2.Append(model.POLICY_ID).Append(",").Append(model.DESIGNATION_ID).Append(",'").Append(UserGlobals.GetUserName()).Append("',").Append(MilaRo.GetSysdateSyntax());
+                sb2.Append(model.POLICY_ID).Append(",").Append(model.DESIGNATION_ID).Append(",'").Append(UserGlobals.GetUserName()).Append("',").Append(DBSyntax.GetSysdateSyntax());
                 for (int ii = 1; ii <= NoOfRecordOnFrequencyMode; ii++)
                 {
                     sb1.Append(",VALUE_").Append(ii);
@@ -376,7 +376,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                         } else
                         {
                                 sb.Append("UPDATE AM_MGR_PROMOTION_DTL_T SET KPI_WEIGHT = ").Append(model.KPI_WEIGHT).Append(", LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE=");
-                                sb.Append(MilaRo.GetSysdateSyntax()).Append(" ");
+                                sb.Append(DBSyntax.GetSysdateSyntax()).Append(" ");
                                 for (int i = 0; i < NoOfRecordOnFrequencyMode; i++)
                                 {
                                     sb.Append(",VALUE_" + (i + 1).ToString()).Append("=").Append(dictionary["VALUE_" + (i + 1).ToString()]);
@@ -401,7 +401,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                         sb2.Append(model.POLICY_ID).Append(",").Append(model.DESIGNATION_ID).Append(",'").Append(EscapeSqlText(model.KPI_TYPE)).Append("'");
                         sb2.Append(",").Append(model.KPI_WEIGHT);
                         sb2.Append(",'").Append(EscapeSqlText(model.RECORD_TYPE));
-                        sb2.Append("','").Append(UserGlobals.GetUserName()).Append("',").Append(MilaRo.GetSysdateSyntax());
+                        sb2.Append("','").Append(UserGlobals.GetUserName()).Append("',").Append(DBSyntax.GetSysdateSyntax());
                         for (int i = 0; i < NoOfRecordOnFrequencyMode; i++)
                         {
                             sb1.Append(",VALUE_" + (i + 1).ToString());
@@ -476,13 +476,13 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                     }
                     else
                     {
-                        string maxrecord= "SELECT "+ MilaRo.NVL + "(max(RECORD_ID),0)+1 FROM AM_MGR_SALARY_HD_T WHERE ORG_ID =" + model.ORG_ID.ToString();
+                        string maxrecord= "SELECT "+ DBSyntax.NVL + "(max(RECORD_ID),0)+1 FROM AM_MGR_SALARY_HD_T WHERE ORG_ID =" + model.ORG_ID.ToString();
                         Record_ID = Convert.ToInt32(DB.ExecuteQuery(maxrecord, command).Rows[0][0].ToString());
                         sb.Append("INSERT INTO AM_MGR_SALARY_HD_T (ORG_ID,CHANNEL_ID,MODEL_ID,POLICY_ID,RECORD_ID,DESIGNATION_ID,TARGET_TYPE,TARGET_FREQUENCY,CONTRIBUTION_FROM,CONTRIBUTION_TO,CREATED_BY,CREATION_DATE)");
                         sb.Append(" VALUES (").Append(model.ORG_ID).Append(",").Append(model.CHANNEL_ID).Append(",").Append(model.MODEL_ID).Append(",").Append(model.POLICY_ID).Append(",").Append(Record_ID);
                         sb.Append(",'").Append(EscapeSqlText(model.DESIGNATION_ID)).Append("','").Append(EscapeSqlText(model.TARGET_TYPE));
                         sb.Append("','").Append(EscapeSqlText(model.TARGET_FREQUENCY)).Append("',").Append(model.CONTRIBUTION_FROM).Append(",").Append(model.CONTRIBUTION_TO);
-                        sb.Append(",'").Append(UserGlobals.GetUserName()).Append("',").Append(MilaRo.GetSysdateSyntax()).Append(")");
+                        sb.Append(",'").Append(UserGlobals.GetUserName()).Append("',").Append(DBSyntax.GetSysdateSyntax()).Append(")");
 
                         DB.ExecuteDML(sb.ToString(), command);
                         Message = "Record Has Been Saved";

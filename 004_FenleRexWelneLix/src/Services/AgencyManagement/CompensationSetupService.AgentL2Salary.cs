@@ -241,7 +241,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                     else
                     {
                         oraInsertSql.Append("UPDATE AM_MGR_SALARY_DTL_T SET KPI_WEIGHT = :KPI_WEIGHT, COMPENSATION_TYPE = :COMPENSATION_TYPE, LAST_UPDATED_BY = :LAST_UPDATED_BY");
-                        oraInsertSql.Append(", LAST_UPDATE_DATE=").Append(MilaRo.GetSysdateSyntax()).Append(" ");
+                        oraInsertSql.Append(", LAST_UPDATE_DATE=").Append(DBSyntax.GetSysdateSyntax()).Append(" ");
 
                         for (int i = 0; i < ValueCount; i++)
                         {
@@ -276,7 +276,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                     oraInsertSql2.Append(" VALUES (:ORG_ID,:CHANNEL_ID,");
                     oraInsertSql2.Append(":MODEL_ID,:POLICY_ID,:HD_RECORD_ID,:DESIGNATION_ID");
                     oraInsertSql2.Append(",:COMPENSATION_TYPE,:KPI_WEIGHT");
-                    oraInsertSql2.Append(",:CREATED_BY,").Append(MilaRo.GetSysdateSyntax());
+                    oraInsertSql2.Append(",:CREATED_BY,").Append(DBSyntax.GetSysdateSyntax());
 
                     // The insert fills only the first ValueCount VALUE_n columns. The rest are
                     // left out of the column list, so they take the table's defaults.

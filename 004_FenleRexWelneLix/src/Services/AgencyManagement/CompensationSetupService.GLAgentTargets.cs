@@ -25,7 +25,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             if (CheckGLAgentTargetAmount(model, command).Rows.Count > 0)
             {
                 strQry.Append("UPDATE AM_GL_AGENT_TRGT_AMT_T SET LAST_UPDATED_BY='").Append(EscapeSqlText(UserGlobals.GetUserName())).Append("',LAST_UPDATE_DATE=");
-                strQry.Append(MilaRo.GetSysdateSyntax()).Append(" ");
+                strQry.Append(DBSyntax.GetSysdateSyntax()).Append(" ");
                 for (int c = 1; c <= noOfRecords; c++)
                 {
                     strQry.Append(",TARGET_AMOUNT_").Append(c).Append("=").Append(model.TARGET_AMOUNT);
@@ -40,7 +40,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             {
                 strQryInsert.Append("INSERT INTO AM_GL_AGENT_TRGT_AMT_T (ORG_ID,CHANNEL_ID,MODEL_ID,POLICY_ID,DESIGNATION_ID,CREATED_BY,CREATION_DATE");
                 strValues.Append(" VALUES (").Append(model.ORG_ID).Append(",").Append(model.CHANNEL_ID).Append(",").Append(model.MODEL_ID).Append(",").Append(model.POLICY_ID).Append(",").Append(model.DESIGNATION_ID);
-                strValues.Append(",'").Append(EscapeSqlText(UserGlobals.GetUserName())).Append("',").Append(MilaRo.GetSysdateSyntax());
+                strValues.Append(",'").Append(EscapeSqlText(UserGlobals.GetUserName())).Append("',").Append(DBSyntax.GetSysdateSyntax());
                 for (int c = 1; c <= noOfRecords; c++)
                 {
                     strQryInsert.Append(",TARGET_AMOUNT_").Append(c);
@@ -83,7 +83,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 if (CheckGLAgentTargetAmount(model, command).Rows.Count > 0)
                 {
                     strQry.Append("UPDATE AM_GL_AGENT_TRGT_AMT_T SET LAST_UPDATED_BY='").Append(EscapeSqlText(UserGlobals.GetUserName())).Append("',LAST_UPDATE_DATE=");
-                    strQry.Append(MilaRo.GetSysdateSyntax()).Append(" ");
+                    strQry.Append(DBSyntax.GetSysdateSyntax()).Append(" ");
 
                     for (int c = 0; c < noOfRecords; c++)
                     {
@@ -101,7 +101,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 {
                     strQryInsert.Append("INSERT INTO AM_GL_AGENT_TRGT_AMT_T (ORG_ID,CHANNEL_ID,MODEL_ID,POLICY_ID,DESIGNATION_ID,CREATED_BY,CREATION_DATE");
                     strValues.Append(" VALUES (").Append(model.ORG_ID).Append(",").Append(model.CHANNEL_ID).Append(",").Append(model.MODEL_ID).Append(",").Append(model.POLICY_ID).Append(",").Append(model.DESIGNATION_ID);
-                    strValues.Append(",'").Append(EscapeSqlText(UserGlobals.GetUserName())).Append("',").Append(MilaRo.GetSysdateSyntax());
+                    strValues.Append(",'").Append(EscapeSqlText(UserGlobals.GetUserName())).Append("',").Append(DBSyntax.GetSysdateSyntax());
                     for (int c = 0; c < noOfRecords; c++)
                     {
                         strQryInsert.Append(",TARGET_AMOUNT_" + (c + 1));

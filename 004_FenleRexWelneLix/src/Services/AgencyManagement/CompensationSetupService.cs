@@ -114,7 +114,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                         // one, and it is 1 when the organisation has none yet. The scope is ORG_ID
                         // only, so IDs stay unique across channels and models within an
                         // organisation.
-                        sbQuery.Append("SELECT " + MilaRo.NVL + "(max(POLICY_ID), 0) + 1 " +
+                        sbQuery.Append("SELECT " + DBSyntax.NVL + "(max(POLICY_ID), 0) + 1 " +
                                        "FROM AM_AGT_VALIDATION_POLICY_T " +
                                        "WHERE ORG_ID = ").Append(model.ORG_ID);
                         // The ID is read through the transaction's command, so it is computed
@@ -253,7 +253,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                     sbSQLQuery.Append(model.NO_OF_CASES).Append(",CONTRIBUTION=").Append(model.CONTRIBUTION).Append(",LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("',LAST_UPDATE_DATE=");
                     // GetWhereAgentL1TargetsModel supplies the WHERE clause. A space is placed
                     // before it and "AND" is appended directly after it.
-                    sbSQLQuery.Append(MilaRo.GetSysdateSyntax()).Append(" ").Append(model.GetWhereAgentL1TargetsModel()).Append("AND RECORD_ID=").Append(model.RECORD_ID);
+                    sbSQLQuery.Append(DBSyntax.GetSysdateSyntax()).Append(" ").Append(model.GetWhereAgentL1TargetsModel()).Append("AND RECORD_ID=").Append(model.RECORD_ID);
 
                     DB.ExecuteDML(sbSQLQuery.ToString(), command);
                     Message = "Record Has Been Updated";
@@ -272,7 +272,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                         StringBuilder sbQuery = new StringBuilder();
                         // The next RECORD_ID is the maximum plus one per organisation, or 1 when
                         // there are none, and is read within the transaction.
-                        sbQuery.Append("SELECT " + MilaRo.NVL + "(max(RECORD_ID),0)+1 FROM AM_L1_AGT_CONT_TARGETS_T WHERE ORG_ID =").Append(model.ORG_ID);
+                        sbQuery.Append("SELECT " + DBSyntax.NVL + "(max(RECORD_ID),0)+1 FROM AM_L1_AGT_CONT_TARGETS_T WHERE ORG_ID =").Append(model.ORG_ID);
                         MaxSrNo = Convert.ToInt32(DB.ExecuteQuery(sbQuery.ToString(), command).Rows[0][0].ToString());
                         // The new ID is stored back on the model so that
                         // InsertInAgentAverageContribution keys its row to the same RECORD_ID.
@@ -281,7 +281,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                         sbSQLQuery.Append("INSERT INTO AM_L1_AGT_CONT_TARGETS_T (ORG_ID,CHANNEL_ID,MODEL_ID,POLICY_ID,RECORD_ID,DESIGNATION_LEVEL,CONTRIBUTION_TARGET_TYPE,FREQEUNCY_MODE,NO_OF_CASES,CONTRIBUTION,CREATED_BY,CREATION_DATE)");
                         sbSQLQuery.Append(" VALUES (").Append(model.ORG_ID).Append(",").Append(model.CHANNEL_ID).Append(",").Append(model.MODEL_ID).Append(",").Append(model.POLICY_ID).Append(",").Append(MaxSrNo).Append(",'").Append((Convert.ToString(model.DESIGNATION_LEVEL) ?? "").Replace("'", "''"));
                         sbSQLQuery.Append("','").Append((model.CONTRIBUTION_TARGET_TYPE ?? "").Replace("'", "''")).Append("','").Append((model.FREQEUNCY_MODE ?? "").Replace("'", "''")).Append("',");
-                        sbSQLQuery.Append(model.NO_OF_CASES).Append(",").Append(model.CONTRIBUTION).Append(",'").Append(UserGlobals.GetUserName()).Append("',").Append(MilaRo.GetSysdateSyntax()).Append(")");
+                        sbSQLQuery.Append(model.NO_OF_CASES).Append(",").Append(model.CONTRIBUTION).Append(",'").Append(UserGlobals.GetUserName()).Append("',").Append(DBSyntax.GetSysdateSyntax()).Append(")");
 
                         DB.ExecuteDML(sbSQLQuery.ToString(), command);
                         Message = "Record Has Been Saved";
@@ -371,7 +371,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 // The SET list opens with LAST_UPDATED_BY and LAST_UPDATE_DATE, so each slot
                 // assignment below can begin with a comma.
                 sbSQLQuery.Append("UPDATE AM_AGENT_CONTR_PROMOTION_T SET LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("',LAST_UPDATE_DATE=");
-                sbSQLQuery.Append(MilaRo.GetSysdateSyntax()).Append(" ");
+                sbSQLQuery.Append(DBSyntax.GetSysdateSyntax()).Append(" ");
                 // Every active slot gets the same CONTRIBUTION and NO_OF_CASES, so the average
                 // target is repeated across all the periods of the chosen frequency.
                 for (int i = 1; i <= NoOfInserts; i++)
@@ -396,7 +396,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 // The insert lists only the active slots, so the columns for unused slots are left
                 // out of the statement.
                 strInsertSql.Append("INSERT INTO AM_AGENT_CONTR_PROMOTION_T (ORG_ID,CHANNEL_ID,MODEL_ID,POLICY_ID,RECORD_ID,CREATED_BY,CREATION_DATE");
-                strInsertValues.Append(" VALUES (").Append(model.ORG_ID).Append(",").Append(model.CHANNEL_ID).Append(",").Append(model.MODEL_ID).Append(",").Append(model.POLICY_ID).Append(",").Append(model.RECORD_ID).Append(",'").Append(UserGlobals.GetUserName()).Append("',").Append(MilaRo.GetSysdateSyntax());
+                strInsertValues.Append(" VALUES (").Append(model.ORG_ID).Append(",").Append(model.CHANNEL_ID).Append(",").Append(model.MODEL_ID).Append(",").Append(model.POLICY_ID).Append(",").Append(model.RECORD_ID).Append(",'").Append(UserGlobals.GetUserName()).Append("',").Append(DBSyntax.GetSysdateSyntax());
                 for (int i = 1; i <= NoOfInserts; i++)
                 {
                     strInsertSql.Append(",CONTRIBUTION_").Append(i).Append(",NO_OF_CASES_").Append(i);
@@ -467,7 +467,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 if (GetAgentIndividualContribution(model, command).Rows.Count > 0)
                 {
                     sbSQLQuery.Append("UPDATE AM_AGENT_CONTR_PROMOTION_T SET LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("',LAST_UPDATE_DATE=");
-                    sbSQLQuery.Append(MilaRo.GetSysdateSyntax()).Append(" ");
+                    sbSQLQuery.Append(DBSyntax.GetSysdateSyntax()).Append(" ");
                     // Each slot takes its own value from the per-slot dictionaries, unlike the
                     // average path, which copies one value into every slot.
                     for (int i = 0; i < no_of_records; i++)
@@ -488,7 +488,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 else
                 {
                     strInsertSql.Append("INSERT INTO AM_AGENT_CONTR_PROMOTION_T (ORG_ID,CHANNEL_ID,MODEL_ID,POLICY_ID,RECORD_ID,CREATED_BY,CREATION_DATE");
-                    strInsertValues.Append(" VALUES (").Append(model.ORG_ID).Append(",").Append(model.CHANNEL_ID).Append(",").Append(model.MODEL_ID).Append(",").Append(model.POLICY_ID).Append(",").Append(model.RECORD_ID).Append(",'").Append(UserGlobals.GetUserName()).Append("',").Append(MilaRo.GetSysdateSyntax());
+                    strInsertValues.Append(" VALUES (").Append(model.ORG_ID).Append(",").Append(model.CHANNEL_ID).Append(",").Append(model.MODEL_ID).Append(",").Append(model.POLICY_ID).Append(",").Append(model.RECORD_ID).Append(",'").Append(UserGlobals.GetUserName()).Append("',").Append(DBSyntax.GetSysdateSyntax());
                     for (int i = 0; i < no_of_records; i++)
                     {
                         strInsertSql.Append(",CONTRIBUTION_" + (i + 1).ToString()).Append(",NO_OF_CASES_" + (i + 1).ToString());

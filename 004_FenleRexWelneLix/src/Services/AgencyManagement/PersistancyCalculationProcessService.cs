@@ -227,16 +227,16 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 SqlQ.Append(" AGENT_ID, CREATED_BY, CREATION_DATE, LAST_UPDATED_BY, LAST_UPDATE_DATE, LOCK_FLAG, POST_FLAG) VALUES (");
                 SqlQ.Append(model.OrgId).Append(", ");
                 SqlQ.Append(MaxProcessId).Append(", ");
-                SqlQ.Append(MilaRo.GetSysdateSyntax()).Append(", ");
+                SqlQ.Append(DBSyntax.GetSysdateSyntax()).Append(", ");
                 SqlQ.Append("TO_DATE('").Append(SqlText(model.AsAtDate)).Append("', 'dd-MM-yyyy'), ");
                 SqlQ.Append(model.PartnerId).Append(", ");
                 SqlQ.Append(model.ChannelId).Append(", ");
                 SqlQ.Append(model.ModelId).Append(", ");
                 SqlQ.Append(AgentId).Append(", '");
                 SqlQ.Append(UserGlobals.GetUserName()).Append("', ");
-                SqlQ.Append(MilaRo.GetSysdateSyntax()).Append(", '");
+                SqlQ.Append(DBSyntax.GetSysdateSyntax()).Append(", '");
                 SqlQ.Append(UserGlobals.GetUserName()).Append("', ");
-                SqlQ.Append(MilaRo.GetSysdateSyntax()).Append(", 'N', 'N')");
+                SqlQ.Append(DBSyntax.GetSysdateSyntax()).Append(", 'N', 'N')");
                 DB.ExecuteDML(SqlQ.ToString(), command);
                 // IsEditMode false tells SaveProcessChild there are no earlier detail rows of this
                 // process to remove first.
@@ -334,7 +334,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 StringBuilder SqlQ = new StringBuilder(@"UPDATE AM_PERSISTANCY_PROCESS_T SET AS_AT_DATE=TO_DATE('")
                 .Append(SqlText(model.AsAtDate)).Append("', 'dd-MM-yyyy'),PARTNER_ID=").Append(model.PartnerId).Append(",CHANNEL_ID=").Append(model.ChannelId).Append(",MODEL_ID=")
                 .Append(model.ModelId).Append(",AGENT_ID='").Append(SqlText(model.AgentId)).Append("' ,LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("',LAST_UPDATE_DATE=")
-                .Append(MilaRo.GetSysdateSyntax()).Append(" WHERE PROCESS_ID=").Append(model.ProcessId).Append(" AND ORG_ID=").Append(model.OrgId);
+                .Append(DBSyntax.GetSysdateSyntax()).Append(" WHERE PROCESS_ID=").Append(model.ProcessId).Append(" AND ORG_ID=").Append(model.OrgId);
                 DB.ExecuteDML(SqlQ.ToString(), command);
 
                 // Edit mode makes SaveProcessChild delete this process's existing detail rows
@@ -411,7 +411,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 // above, so only those column names reach the SQL.
                 SqlQ.Append(" AM_PERSISTANCY_PROCESS_T SET ").Append(model.RecordType).Append("='").Append(SqlText(model.DocType))
                 .Append("',").Append(RecordBy).Append("='").Append(UserGlobals.GetUserName()).Append("',").Append(RecordDate)
-                .Append("=").Append(MilaRo.GetSysdateSyntax()).Append(" WHERE ORG_ID=").Append(model.OrgId).Append("");
+                .Append("=").Append(DBSyntax.GetSysdateSyntax()).Append(" WHERE ORG_ID=").Append(model.OrgId).Append("");
                 SqlQ.Append(" AND PROCESS_ID=").Append(model.ProcessTypeId);
                 DB.ExecuteDML(SqlQ.ToString(), command);
             };
@@ -594,7 +594,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                             .Append(",").Append(PartnerId).Append(",").Append(ChannelId).Append(",").Append(ModelId).Append(",").Append(DUE_CONTRIBUTION)
                             .Append(",").Append(RENEWED_CONTRIBUTION).Append(",").Append(CONTRIBUTION_PERSISTENCY_PERCENTAGE).Append(",")
                             .Append("'").Append(UserGlobals.GetUserName()).Append("', ")
-                            .Append(MilaRo.GetSysdateSyntax()).Append(")");
+                            .Append(DBSyntax.GetSysdateSyntax()).Append(")");
                         DB.ExecuteDML(ssql.ToString(), command);
                     }
                 }
@@ -721,7 +721,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
 
             StringBuilder SqlString = new StringBuilder("INSERT INTO AM_AGENT_PERSISTENCY_T (ORG_ID,PROCESS_YEAR,PARTNER_ID,CHANNEL_ID,MODEL_ID,AGENT_ID,PERSISTENCY_YEAR,TOTAL_COUNT,PAID_COUNT,PERSISTENCY_PERCENTAGE,RENEWED_CONTRIBUTION,DUE_CONTRIBUTION,CONTRIBUTION_PERS_PERCENTAGE,CREATED_BY,CREATION_DATE)");
             SqlString.Append(" (SELECT ORG_ID,PROCESS_YEAR,PARTNER_ID,CHANNEL_ID,MODEL_ID,AGENT_ID,PERSISTENCY_YEAR,TOTAL_COUNT,PAID_COUNT,PERSISTENCY_PERCENTAGE,RENEWED_CONTRIBUTION,DUE_CONTRIBUTION,CONTRIBUTION_PERS_PERCENTAGE,")
-                .Append("'").Append(UserGlobals.GetUserName()).Append("' CREATED_BY,").Append(MilaRo.GetSysdateSyntax()).Append(" CREATION_DATE ")
+                .Append("'").Append(UserGlobals.GetUserName()).Append("' CREATED_BY,").Append(DBSyntax.GetSysdateSyntax()).Append(" CREATION_DATE ")
                 .Append("FROM AM_PERSIST_PROCESS_DETAIL_T ")
                 .Append("WHERE ORG_ID=").Append(model.OrgId).Append(" AND PROCESS_ID=").Append(model.ProcessTypeId).Append(")");
             DB.ExecuteDML(SqlString.ToString(), command);
@@ -733,7 +733,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 .Append("CASE WHEN SUM(TOTAL_COUNT)=0 THEN 0 ELSE SUM(PAID_COUNT)/SUM(TOTAL_COUNT)*100 END AS COUNT_PERSISTENCY_PERCENTAGE,")
                 .Append("SUM(RENEWED_CONTRIBUTION),SUM(DUE_CONTRIBUTION),")
                 .Append("CASE WHEN SUM(DUE_CONTRIBUTION)=0 THEN 0 ELSE SUM(RENEWED_CONTRIBUTION)/SUM(DUE_CONTRIBUTION)*100 END AS CONTRIBUTION_PERSISTENCY_PERCENTAGE,")
-                .Append("'").Append(UserGlobals.GetUserName()).Append("' CREATED_BY,").Append(MilaRo.GetSysdateSyntax()).Append(" CREATION_DATE ")
+                .Append("'").Append(UserGlobals.GetUserName()).Append("' CREATED_BY,").Append(DBSyntax.GetSysdateSyntax()).Append(" CREATION_DATE ")
                 .Append("FROM AM_PERSIST_PROCESS_DETAIL_T ")
                 .Append("WHERE ORG_ID=").Append(model.OrgId).Append(" AND PROCESS_ID=").Append(model.ProcessTypeId)
                 .Append(" GROUP BY ORG_ID,PROCESS_YEAR,AGENT_ID,PERSISTENCY_YEAR").Append(")");
@@ -745,7 +745,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 .Append("CASE WHEN SUM(TOTAL_COUNT)=0 THEN 0 ELSE SUM(PAID_COUNT)/SUM(TOTAL_COUNT)*100 END AS COUNT_PERSISTENCY_PERCENTAGE,")
                 .Append("SUM(RENEWED_CONTRIBUTION),SUM(DUE_CONTRIBUTION),")
                 .Append("CASE WHEN SUM(DUE_CONTRIBUTION)=0 THEN 0 ELSE SUM(RENEWED_CONTRIBUTION)/SUM(DUE_CONTRIBUTION)*100 END AS CONTRIBUTION_PERSISTENCY_PERCENTAGE,")
-                .Append("'").Append(UserGlobals.GetUserName()).Append("' CREATED_BY,").Append(MilaRo.GetSysdateSyntax()).Append(" CREATION_DATE ")
+                .Append("'").Append(UserGlobals.GetUserName()).Append("' CREATED_BY,").Append(DBSyntax.GetSysdateSyntax()).Append(" CREATION_DATE ")
                 .Append("FROM AM_PERSIST_PROCESS_DETAIL_T ")
                 .Append("WHERE ORG_ID=").Append(model.OrgId).Append(" AND PROCESS_ID=").Append(model.ProcessTypeId)
                 .Append(" GROUP BY ORG_ID,PROCESS_YEAR,PARTNER_ID,AGENT_ID,PERSISTENCY_YEAR").Append(")");
@@ -757,7 +757,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 .Append("CASE WHEN SUM(TOTAL_COUNT)=0 THEN 0 ELSE SUM(PAID_COUNT)/SUM(TOTAL_COUNT)*100 END AS COUNT_PERSISTENCY_PERCENTAGE,")
                 .Append("SUM(RENEWED_CONTRIBUTION),SUM(DUE_CONTRIBUTION),")
                 .Append("CASE WHEN SUM(DUE_CONTRIBUTION)=0 THEN 0 ELSE SUM(RENEWED_CONTRIBUTION)/SUM(DUE_CONTRIBUTION)*100 END AS CONTRIBUTION_PERSISTENCY_PERCENTAGE,")
-                .Append("'").Append(UserGlobals.GetUserName()).Append("' CREATED_BY,").Append(MilaRo.GetSysdateSyntax()).Append(" CREATION_DATE ")
+                .Append("'").Append(UserGlobals.GetUserName()).Append("' CREATED_BY,").Append(DBSyntax.GetSysdateSyntax()).Append(" CREATION_DATE ")
                 .Append("FROM AM_PERSIST_PROCESS_DETAIL_T ")
                 .Append("WHERE ORG_ID=").Append(model.OrgId).Append(" AND PROCESS_ID=").Append(model.ProcessTypeId)
                 .Append(" GROUP BY ORG_ID,PROCESS_YEAR,PARTNER_ID,CHANNEL_ID,AGENT_ID,PERSISTENCY_YEAR").Append(")");
@@ -799,7 +799,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         /// </summary>
         internal int GetMaxIlDocNo(int OrgId, OracleCommand command)
         {
-            StringBuilder Query = new StringBuilder("SELECT to_number(").Append(MilaRo.NVL).Append("(MAX(COMMISSION_CYCLE_ID),0)) FROM IL_DOC_COMMISSION_CYCLE_T").Append(" WHERE ORG_ID=").Append(OrgId);
+            StringBuilder Query = new StringBuilder("SELECT to_number(").Append(DBSyntax.NVL).Append("(MAX(COMMISSION_CYCLE_ID),0)) FROM IL_DOC_COMMISSION_CYCLE_T").Append(" WHERE ORG_ID=").Append(OrgId);
             DataTable Result = DB.ExecuteQuery(Query.ToString(), command);
             int ICycleId = int.Parse(Result.Rows[0][0].ToString());
 

@@ -105,9 +105,9 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 sbQuery.Append(model.ProductionType).Append("', '");
                 sbQuery.Append(SqlText.Literal(model.ProductionPartner.Length == 1 ? model.ProductionPartner[0] : string.Join(",", model.ProductionPartner))).Append("', '");
                 sbQuery.Append(UserGlobals.GetUserName()).Append("', ");
-                sbQuery.Append(MilaRo.GetSysdateSyntax()).Append(", '");
+                sbQuery.Append(DBSyntax.GetSysdateSyntax()).Append(", '");
                 sbQuery.Append(UserGlobals.GetUserName()).Append("', ");
-                sbQuery.Append(MilaRo.GetSysdateSyntax()).Append(", ");
+                sbQuery.Append(DBSyntax.GetSysdateSyntax()).Append(", ");
                 sbQuery.Append(0).Append(", '");
                 sbQuery.Append(SqlText.Literal(model.SelectedChannels.Length == 1 ? model.SelectedChannels[0] : string.Join(",", model.SelectedChannels))).Append("', '");
                 sbQuery.Append(SqlText.Literal(model.SelectedModels.Length == 1 ? model.SelectedModels[0] : string.Join(",", model.SelectedModels))).Append("', '");
@@ -191,7 +191,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                         sbQuery.Append(" ,TRANSACTION_DATE,CREATED_BY,CREATION_DATE,MONTH_NO,ALLOCATION_TYPE,TRANSACTION_TYPE,COMMISSION_AMOUNT,AGENT_ID,COMMISSION_RATE_TOPUP");
                         sbQuery.Append(" ,AGENCY_TYPE,REVERSAL_TAG,SUB_SERIAL_NO_REV,POLICY_TERM,PK_SERIAL_NO,CHARGE_SERIAL_NO,RIDER_CODE,COMMISSION_NATURE,JUMP_TAG,DEFERRED_TAG,MASTER_REF_NO,CONTRIBUTION_PAID_AMT,PROCESS_ID,INSTALLMENT_NO,DOC_REFERENCE_NO,BUS_CREDIT) VALUES");
                         sbQuery.Append(" (" + model.OrgId.ToString() + "," + BRANCH_ID + "," + MAIN_PRODUCT_CODE + "," + SUB_PRODUCT_CODE + ",'" + TAKAFUL_TYPE + "','" + DOCUMENT_TYPE + "','" + DOCUMENT_NO + "','" + RECORD_TYPE + "','" + DOCUMENT_YEAR + "'," + ISSUE_COUNT + "," + ENDORSEMENT_NO + "," + APPLICATION_ID + ",");
-                        sbQuery.Append(" " + ALLOCATION_ID + "," + SUB_SERIAL_NO + "," + SERIAL_NO + "," + CHANNEL_ID + "," + MODEL_ID + "," + PARTNER_ID + "," + DESIGNATION_ID + "," + DESIGNATION_LEVEL + "," + COMMISSION_RATE + ",to_date('" + TRANSACTION_DATE + "', '" + DateFormats.DD_MM_YYYY + "'),'" + UserGlobals.GetUserName() + "'," + MilaRo.GetSysdateSyntax() + "," + MONTH_NO + "," + ALLOCATION_TYPE + ",");
+                        sbQuery.Append(" " + ALLOCATION_ID + "," + SUB_SERIAL_NO + "," + SERIAL_NO + "," + CHANNEL_ID + "," + MODEL_ID + "," + PARTNER_ID + "," + DESIGNATION_ID + "," + DESIGNATION_LEVEL + "," + COMMISSION_RATE + ",to_date('" + TRANSACTION_DATE + "', '" + DateFormats.DD_MM_YYYY + "'),'" + UserGlobals.GetUserName() + "'," + DBSyntax.GetSysdateSyntax() + "," + MONTH_NO + "," + ALLOCATION_TYPE + ",");
                         sbQuery.Append(" " + TRANSACTION_TYPE + "," + COMMISSION_AMOUNT + "," + AGENT_ID + "," + COMMISSION_RATE_TOPUP + ",'" + AGENCY_TYPE + "','" + REVERSAL_TAG + "'," + SUB_SERIAL_NO_REV + "," + POLICY_TERM + "," + PK_SERIAL_NO + "," + CHARGE_SERIAL_NO + "," + RIDER_CODE + ",'" + COMMISSION_NATURE + "','" + JUMP_TAG + "','" + DEFERRED_TAG + "','" + MASTER_REF_NO + "'," + CONTRIBUTION_PAID_AMT + "," + model.ProcessTypeId.ToString() + "," + INSTALLMENT_NO + ",'" + DOC_REFERENCE_NO + "'," + BUS_CREDIT + ")");
                         DB.ExecuteDML(sbQuery.ToString(), command);
                     };
@@ -279,7 +279,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                 sbQuery.Append("PRODUCTION_TYPE = '").Append(model.ProductionType).Append("', ");
                 sbQuery.Append("PRODUCTION_PARTNER = '").Append(SqlText.Literal(model.ProductionPartner.Length == 1 ? model.ProductionPartner[0] : string.Join(",", model.ProductionPartner))).Append("', ");
                 sbQuery.Append("LAST_UPDATED_BY = '").Append(UserGlobals.GetUserName()).Append("', ");
-                sbQuery.Append("LAST_UPDATE_DATE = ").Append(MilaRo.GetSysdateSyntax()).Append(", ");
+                sbQuery.Append("LAST_UPDATE_DATE = ").Append(DBSyntax.GetSysdateSyntax()).Append(", ");
                 sbQuery.Append("MULTI_SUB_PRODUCT= '").Append(SqlText.Literal(model.SelectedProducts.Length == 1 ? model.SelectedProducts[0] : string.Join(",", model.SelectedProducts))).Append("'");
                 if(!string.IsNullOrEmpty(model.AgentId))
                 {

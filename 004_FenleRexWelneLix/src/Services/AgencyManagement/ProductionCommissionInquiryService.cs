@@ -70,7 +70,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             var transactionBody = new TransactionHandler.TransactionBody(delegate (OracleCommand command)
             {
                 var updateQuery = new StringBuilder("UPDATE ");
-                updateQuery.Append(" IL_PRODUCTION_COMM_PROCESS_T SET ").Append(model.RecordType).Append("='").Append((model.DocType ?? "").Replace("'", "''")).Append("',").Append(RecordBy).Append("='" + UserGlobals.GetUserName()).Append("',").Append(RecordDate).Append("=" + MilaRo.GetSysdateSyntax()).Append(" WHERE ORG_ID=" + model.OrgId + "");
+                updateQuery.Append(" IL_PRODUCTION_COMM_PROCESS_T SET ").Append(model.RecordType).Append("='").Append((model.DocType ?? "").Replace("'", "''")).Append("',").Append(RecordBy).Append("='" + UserGlobals.GetUserName()).Append("',").Append(RecordDate).Append("=" + DBSyntax.GetSysdateSyntax()).Append(" WHERE ORG_ID=" + model.OrgId + "");
                 updateQuery.Append(" AND PROCESS_ID=" + model.ProcessTypeId);
                 DB.ExecuteDML(updateQuery.ToString(), command);
             });
@@ -154,7 +154,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                         updateQuery.Append(" SET COMMISSION_RATE=").Append(CommissionRatePercent).Append(" ");
                         updateQuery.Append(" ,COMMISSION_AMOUNT=").Append(CommissionAmount).Append(" ");
                         updateQuery.Append(" ,DEFERRED_TAG='N' ");
-                        updateQuery.Append(" ,LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("',LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax());
+                        updateQuery.Append(" ,LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("',LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax());
                         updateQuery.Append(DB.GetWhereFromParam(PKModel.GetWhereParams));
                         updateQuery.Append(" AND ALLOCATION_TYPE=").Append(AllocationType);
                         updateQuery.Append(" AND ALLOCATION_ID=").Append(Installment);
@@ -215,9 +215,9 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
                             insQuery.Append(" ,").Append(CreationDate).Append(" ");
                             insQuery.Append(" ,").Append(MasterRefNo).Append(" ");
                             insQuery.Append(" ,'Y' ");
-                            insQuery.Append(" ,"+ MilaRo.GetSysdateSyntax() + " ");
+                            insQuery.Append(" ,"+ DBSyntax.GetSysdateSyntax() + " ");
                             insQuery.Append(" ,'"+UserGlobals.GetUserName()+"' ");
-                            insQuery.Append(" ,"+ MilaRo.GetSysdateSyntax() + " ");
+                            insQuery.Append(" ,"+ DBSyntax.GetSysdateSyntax() + " ");
                             insQuery.Append(" ,'"+UserGlobals.GetUserName()+"' ");
                             insQuery.Append(" ,'"+AllocationType+"' ");
                             insQuery.Append(" ,'"+CommAmount+"')");
@@ -235,7 +235,7 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
         }
         internal int GetMaxIlDocNo(int OrgId,OracleCommand command)
         {
-            string query = "SELECT to_number(" + MilaRo.NVL +"(MAX(COMMISSION_CYCLE_ID),0)) FROM IL_DOC_COMMISSION_CYCLE_T";
+            string query = "SELECT to_number(" + DBSyntax.NVL +"(MAX(COMMISSION_CYCLE_ID),0)) FROM IL_DOC_COMMISSION_CYCLE_T";
             query = query + " WHERE ORG_ID=" + OrgId.ToString();
             DataTable dt = DB.ExecuteQuery(query, command);
             int MaxIssueCount = int.Parse(dt.Rows[0][0].ToString());

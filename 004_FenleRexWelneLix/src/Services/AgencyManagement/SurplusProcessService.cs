@@ -31,9 +31,9 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             StrQry.Append(" ,TO_CHAR(APPT.AS_AT_DATE,'dd-MM-yyyy') AS_A_DATE");
             StrQry.Append(" ,TO_CHAR(APPT.PROCESS_DATE,'dd-MM-yyyy') PROCESS_DATE_NEW");
             StrQry.Append(" , gp.DESCRIPTION PAYMENT_FREQUENCY, APPT.PAYMENT_MODE, APPT.TOTAL_AMOUNT ");
-            StrQry.Append(" , " + MilaRo.NVL + "(APPT.LOCK_FLAG,'N') LOCK_FLAG ");
-            StrQry.Append(" , " + MilaRo.NVL + "(APPT.POST_FLAG,'N') POST_FLAG ");
-            StrQry.Append(" , " + MilaRo.NVL + "(APPT.PROCESS_TAG,'N') PROCESS_TAG ");
+            StrQry.Append(" , " + DBSyntax.NVL + "(APPT.LOCK_FLAG,'N') LOCK_FLAG ");
+            StrQry.Append(" , " + DBSyntax.NVL + "(APPT.POST_FLAG,'N') POST_FLAG ");
+            StrQry.Append(" , " + DBSyntax.NVL + "(APPT.PROCESS_TAG,'N') PROCESS_TAG ");
             StrQry.Append("  FROM IL_DOC_SURPLUS_PROCESS_HD_T APPT  ");
             StrQry.Append(" ,GEN_PARAM_SETUPHD_T g ,GEN_PARAM_SETUP_DTL_T gp ");
             StrQry.Append("  WHERE APPT.ORG_ID = :ORG_ID");
@@ -149,8 +149,8 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             // Only first-issue documents with no endorsement count, and reversed allocations and
             // reversal sub-rows are left out.
             StrQry.Append(" and doc_header.ENDORSEMENT_NO=0 and doc_header.ISSUE_COUNT = 1 ");
-            StrQry.Append(" and " + MilaRo.NVL + "(a.REVERSAL_TAG,'N')='N' ");
-            StrQry.Append(" and " + MilaRo.NVL + "(a.SUB_SERIAL_NO_REV,0)=0 ");
+            StrQry.Append(" and " + DBSyntax.NVL + "(a.REVERSAL_TAG,'N')='N' ");
+            StrQry.Append(" and " + DBSyntax.NVL + "(a.SUB_SERIAL_NO_REV,0)=0 ");
             // This condition on doc_status drops every row whose status has no match in the left
             // join. In effect the join works as an inner join.
             StrQry.Append(" and b.SURPLUS_TAG='Y' and doc_status.SURPLUS_TAG='Y' ");
@@ -178,9 +178,9 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             StrQry.Append(" ,TO_CHAR(APPT.AS_AT_DATE,'dd/mm/yyyy') AS_A_DATE");
             StrQry.Append(" ,TO_CHAR(APPT.PROCESS_DATE,'dd-MM-yyyy') PROCESS_DATE_NEW");
             StrQry.Append(" , gp.DESCRIPTION PAYMENT_FREQUENCY, APPT.PAYMENT_MODE, APPT.TOTAL_AMOUNT ");
-            StrQry.Append(" , " + MilaRo.NVL + "(APPT.LOCK_FLAG,'N') LOCK_FLAG ");
-            StrQry.Append(" , " + MilaRo.NVL + "(APPT.POST_FLAG,'N') POST_FLAG ");
-            StrQry.Append(" , " + MilaRo.NVL + "(APPT.PROCESS_TAG,'N') PROCESS_TAG ");
+            StrQry.Append(" , " + DBSyntax.NVL + "(APPT.LOCK_FLAG,'N') LOCK_FLAG ");
+            StrQry.Append(" , " + DBSyntax.NVL + "(APPT.POST_FLAG,'N') POST_FLAG ");
+            StrQry.Append(" , " + DBSyntax.NVL + "(APPT.PROCESS_TAG,'N') PROCESS_TAG ");
             StrQry.Append("  FROM IL_DOC_SURPLUS_PROCESS_HD_T APPT  ");
             StrQry.Append(" ,GEN_PARAM_SETUPHD_T g ,GEN_PARAM_SETUP_DTL_T gp ");
             StrQry.Append(DB.GetWhereFromParamWithAlias(parameters, "APPT"));
@@ -466,9 +466,9 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             StrQry.Append(" ,TO_CHAR(APPT.AS_AT_DATE,'dd/mm/yyyy') AS_A_DATE");
             StrQry.Append(" ,TO_CHAR(APPT.PROCESS_DATE,'dd/MM/yyyy') PROCESS_DATE_NEW");
             StrQry.Append(" , gp.DESCRIPTION PAYMENT_FREQUENCY, APPT.PAYMENT_MODE, APPT.TOTAL_AMOUNT ");
-            StrQry.Append(" , " + MilaRo.NVL + "(APPT.LOCK_FLAG,'N') LOCK_FLAG ");
-            StrQry.Append(" , " + MilaRo.NVL + "(APPT.POST_FLAG,'N') POST_FLAG ");
-            StrQry.Append(" , " + MilaRo.NVL + "(APPT.PROCESS_TAG,'N') PROCESS_TAG ");
+            StrQry.Append(" , " + DBSyntax.NVL + "(APPT.LOCK_FLAG,'N') LOCK_FLAG ");
+            StrQry.Append(" , " + DBSyntax.NVL + "(APPT.POST_FLAG,'N') POST_FLAG ");
+            StrQry.Append(" , " + DBSyntax.NVL + "(APPT.PROCESS_TAG,'N') PROCESS_TAG ");
             StrQry.Append("  FROM IL_DOC_SURPLUS_PROCESS_HD_T APPT  ");
             StrQry.Append(" ,GEN_PARAM_SETUPHD_T g ,GEN_PARAM_SETUP_DTL_T gp ");
             StrQry.Append(DB.GetWhereFromParamWithAlias(parameters, "APPT"));
@@ -497,9 +497,9 @@ namespace FenleRex.WelneLix.Services.AgencyManagement
             StrQry.Append(" ,TO_CHAR(APPT.AS_AT_DATE,'dd/mm/yyyy') AS_A_DATE");
             StrQry.Append(" ,TO_CHAR(APPT.PROCESS_DATE,'dd-MM-yyyy') PROCESS_DATE_NEW");
             StrQry.Append(" , gp.DESCRIPTION PAYMENT_FREQUENCY, APPT.PAYMENT_MODE, APPT.TOTAL_AMOUNT ");
-            StrQry.Append(" , " + MilaRo.NVL + "(APPT.LOCK_FLAG,'N') LOCK_FLAG ");
-            StrQry.Append(" , " + MilaRo.NVL + "(APPT.POST_FLAG,'N') POST_FLAG ");
-            StrQry.Append(" , " + MilaRo.NVL + "(APPT.PROCESS_TAG,'N') PROCESS_TAG ");
+            StrQry.Append(" , " + DBSyntax.NVL + "(APPT.LOCK_FLAG,'N') LOCK_FLAG ");
+            StrQry.Append(" , " + DBSyntax.NVL + "(APPT.POST_FLAG,'N') POST_FLAG ");
+            StrQry.Append(" , " + DBSyntax.NVL + "(APPT.PROCESS_TAG,'N') PROCESS_TAG ");
             StrQry.Append("  FROM IL_DOC_SURPLUS_PROCESS_HD_T APPT  ");
             StrQry.Append(" ,GEN_PARAM_SETUPHD_T g ,GEN_PARAM_SETUP_DTL_T gp ");
             StrQry.Append(DB.GetWhereFromParamWithAlias(parameters, "APPT"));

@@ -152,7 +152,7 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
             TransactionHandler transactionRecord = new TransactionHandler();
             TransactionHandler.TransactionBody trBody = (command) =>
             {
-                string sql = "UPDATE AM_AGENT_HIERARCHY_CHANGE_T SET " + model.RecordType + "='" + (model.DocType ?? "").Replace("'", "''") + "'," + RecordBy + "='" + UserGlobals.GetUserName() + "'," + RecordDate + "=" + MilaRo.GetSysdateSyntax() + " WHERE ORG_ID=" + model.OrgId;
+                string sql = "UPDATE AM_AGENT_HIERARCHY_CHANGE_T SET " + model.RecordType + "='" + (model.DocType ?? "").Replace("'", "''") + "'," + RecordBy + "='" + UserGlobals.GetUserName() + "'," + RecordDate + "=" + DBSyntax.GetSysdateSyntax() + " WHERE ORG_ID=" + model.OrgId;
                 sql += " AND CHANGE_ID=" + model.TerminationId;
                 DB.ExecuteDML(sql, command);
             };
@@ -364,7 +364,7 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
             sbSql.Append(model.ModelId);
             sbSql.Append(" AND RECORD_TYPE = 'O'");
             sbSql.Append(" AND DOCUMENT_TYPE='P' AND UNDWT_STATUS NOT IN (4,5,10,7,6)");
-            sbSql.Append(" AND ENDORSEMENT_NO=0 and " + MilaRo.NVL + "(CANCEL_TAG,'N')='N' and " + MilaRo.NVL + "(REJECTED_TAG,'N')='N'");
+            sbSql.Append(" AND ENDORSEMENT_NO=0 and " + DBSyntax.NVL + "(CANCEL_TAG,'N')='N' and " + DBSyntax.NVL + "(REJECTED_TAG,'N')='N'");
             DataTable dtDoc = DB.ExecuteQuery(sbSql.ToString(), command);
 
             foreach (DataRow drDoc in dtDoc.Rows)

@@ -223,7 +223,7 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
             str.Append(@" LEFT OUTER JOIN AM_AGENT_T agent ON (agent.ORG_ID = a.ORG_ID AND agent.AGENT_ID = a.PRODUCER_CODE),GLAS_SUB_PRODUCT_SETUP_T b");
             str.Append(" WHERE a.ORG_ID = b.ORG_ID AND a.APPLICATION_ID = b.APPLICATION_ID AND a.SUB_PRODUCT_CODE = b.SUB_PRODUCT_CODE AND ");
             str.Append(" a.ORG_ID = " + model.OrgId + " AND PRODUCER_CODE = :PRODUCER_CODE AND RECORD_TYPE='O'");
-            str.Append(@" AND DOCUMENT_TYPE IN ('P','Q') AND " + MilaRo.NVL + "(REVISED_TAG,'N') <>'Y' and ENDORSEMENT_NO=0  AND (a.ORG_ID, a.MASTER_REF_NO,a.DOCUMENT_TYPE) NOT IN (SELECT ORG_ID, MASTER_REF_NO,DOCUMENT_TYPE");
+            str.Append(@" AND DOCUMENT_TYPE IN ('P','Q') AND " + DBSyntax.NVL + "(REVISED_TAG,'N') <>'Y' and ENDORSEMENT_NO=0  AND (a.ORG_ID, a.MASTER_REF_NO,a.DOCUMENT_TYPE) NOT IN (SELECT ORG_ID, MASTER_REF_NO,DOCUMENT_TYPE");
             str.Append(@" FROM AM_TERMINATION_DOC_DETAIL_GL_T WHERE TERMINATION_ID = " + model.TerminationId + " AND ORG_ID = " + model.OrgId + ")");
             OracleParameter[] _params = new OracleParameter[]
             {
@@ -619,7 +619,7 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
                 new OracleParameter("CREATED_BY", UserGlobals.GetUserName())
             };
             StringBuilder sbSql = new StringBuilder(@"INSERT INTO AM_TERMINATION_DOC_DETAIL_GL_T (ORG_ID,BRANCH_ID,PRODUCT_CODE,SUB_PRODUCT_CODE,TAKAFUL_TYPE,DOCUMENT_TYPE,DOCUMENT_NO,RECORD_TYPE,DOCUMENT_YEAR,ISSUE_COUNT,ENDORSEMENT_NO,APPLICATION_ID,GDH_DOC_REFERENCE_NO,MASTER_REF_NO,TERMINATION_ID,TRANSFER_TO_AGENT,PARTNER_BRANCH_ID,CREATED_BY,CREATION_DATE) VALUES");
-            sbSql.Append(@" (:ORG_ID,:BRANCH_ID,:PRODUCT_CODE,:SUB_PRODUCT_CODE,:TAKAFUL_TYPE,:DOCUMENT_TYPE,:DOCUMENT_NO,:RECORD_TYPE,:DOCUMENT_YEAR,:ISSUE_COUNT,:ENDORSEMENT_NO,:APPLICATION_ID,:GDH_DOC_REFERENCE_NO,:MASTER_REF_NO,:TERMINATION_ID,:TRANSFER_TO_AGENT,:PARTNER_BRANCH_ID,:CREATED_BY," + MilaRo.GetSysdateSyntax() + ")");
+            sbSql.Append(@" (:ORG_ID,:BRANCH_ID,:PRODUCT_CODE,:SUB_PRODUCT_CODE,:TAKAFUL_TYPE,:DOCUMENT_TYPE,:DOCUMENT_NO,:RECORD_TYPE,:DOCUMENT_YEAR,:ISSUE_COUNT,:ENDORSEMENT_NO,:APPLICATION_ID,:GDH_DOC_REFERENCE_NO,:MASTER_REF_NO,:TERMINATION_ID,:TRANSFER_TO_AGENT,:PARTNER_BRANCH_ID,:CREATED_BY," + DBSyntax.GetSysdateSyntax() + ")");
             DB.ExecuteDML(sbSql.ToString(), _params, command);
         }
 
@@ -724,7 +724,7 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
             };
             StringBuilder query = new StringBuilder(@"select ORG_ID,BRANCH_ID,MAIN_PRODUCT_CODE,SUB_PRODUCT_CODE,TAKAFUL_TYPE,DOCUMENT_TYPE,DOCUMENT_NO,RECORD_TYPE ");
             query.Append(" ,DOCUMENT_YEAR,ISSUE_COUNT,APPLICATION_ID,ENDORSEMENT_NO,DOC_REFERENCE_NO ");
-            query.Append(" from IL_DOC_HEADER_T where ORG_ID=:ORG_ID and MASTER_REF_NO = :MASTER_REF_NO and DOCUMENT_TYPE= :DOCUMENT_TYPE AND " + MilaRo.NVL + "(POSTING_TAG,'N') ='Y' and " + MilaRo.NVL + "(CANCEL_TAG,'N')='N' and " + MilaRo.NVL + "(REJECTED_TAG,'N')='N' ");
+            query.Append(" from IL_DOC_HEADER_T where ORG_ID=:ORG_ID and MASTER_REF_NO = :MASTER_REF_NO and DOCUMENT_TYPE= :DOCUMENT_TYPE AND " + DBSyntax.NVL + "(POSTING_TAG,'N') ='Y' and " + DBSyntax.NVL + "(CANCEL_TAG,'N')='N' and " + DBSyntax.NVL + "(REJECTED_TAG,'N')='N' ");
             DataTable dt = DB.ExecuteQuery(query.ToString(), _params, command);
             foreach (DataRow dr in dt.Rows)
             {
@@ -789,7 +789,7 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
                             var RecordDataSet = DB.ExecuteQuery("SELECT NVL(MAX(RECORD_ID),0)+1 FROM AM_HIERARCHY_TERMINATION_T", command);
                             var strQPlan = new StringBuilder(@"INSERT INTO AM_HIERARCHY_TERMINATION_T  (ORG_ID,AGENT_ID,PARTNER_ID,CHANNEL_ID,MODEL_ID,PREVIOUS_SUPERVISOR_ID,NEW_SUPERVISOR_ID,CREATED_BY");
                             strQPlan.Append(",CREATION_DATE,RECORD_ID) VALUES (" + model.OrgId + ",:AGENT_ID," + model.PartnerId + "," + model.ChannelId + "," + model.ModelId + ",:PREVIOUS_SUPERVISOR_ID,:NEW_SUPERVISOR_ID,");
-                            strQPlan.Append(":CREATED_BY, " + MilaRo.GetSysdateSyntax() + "," + RecordDataSet.Rows[0][0].ToString() + ")");
+                            strQPlan.Append(":CREATED_BY, " + DBSyntax.GetSysdateSyntax() + "," + RecordDataSet.Rows[0][0].ToString() + ")");
                             DB.ExecuteDML(strQPlan.ToString(), new OracleParameter[]
                             {
                                 new OracleParameter("AGENT_ID", selAgent),
@@ -847,7 +847,7 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
                             var strQPlan = new StringBuilder(@"INSERT INTO AM_OVERRDING_DOC_DETAIL_T (ORG_ID,BRANCH_ID,MAIN_PRODUCT_CODE,SUB_PRODUCT_CODE,TAKAFUL_TYPE,DOCUMENT_TYPE,");
                             strQPlan.Append("DOCUMENT_NO,RECORD_TYPE,DOCUMENT_YEAR,ISSUE_COUNT,APPLICATION_ID,ENDORSEMENT_NO,CREATED_DATE,CREATED_BY,RECORD_ID) VALUES (:ORG_ID,:BRANCH_ID,");
                             strQPlan.Append(":MAIN_PRODUCT_CODE,:SUB_PRODUCT_CODE,:TAKAFUL_TYPE,:DOCUMENT_TYPE,:DOCUMENT_NO,:RECORD_TYPE,:DOCUMENT_YEAR,");
-                            strQPlan.Append(":ISSUE_COUNT,:APPLICATION_ID,:ENDORSEMENT_NO," + MilaRo.GetSysdateSyntax() + ",:CREATED_BY," + RecordDataSet.Rows[0][0].ToString() + ")");
+                            strQPlan.Append(":ISSUE_COUNT,:APPLICATION_ID,:ENDORSEMENT_NO," + DBSyntax.GetSysdateSyntax() + ",:CREATED_BY," + RecordDataSet.Rows[0][0].ToString() + ")");
 
                             DB.ExecuteDML(strQPlan.ToString(), new OracleParameter[]
                             {

@@ -338,7 +338,7 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
             };
             StringBuilder BuilderDataSource = new StringBuilder("select ORG_ID,BRANCH_ID,MAIN_PRODUCT_CODE,SUB_PRODUCT_CODE,TAKAFUL_TYPE,DOCUMENT_TYPE,DOCUMENT_NO,RECORD_TYPE ");
             BuilderDataSource.Append(" ,DOCUMENT_YEAR,ISSUE_COUNT,APPLICATION_ID,ENDORSEMENT_NO,DOC_REFERENCE_NO ");
-            BuilderDataSource.Append(" from IL_DOC_HEADER_T where ORG_ID=:ORG_ID and MASTER_REF_NO = :MASTER_REF_NO and DOCUMENT_TYPE= :DOCUMENT_TYPE and " + MilaRo.NVL + "(CANCEL_TAG,'N')='N' and " + MilaRo.NVL + "(REJECTED_TAG,'N')='N' ");
+            BuilderDataSource.Append(" from IL_DOC_HEADER_T where ORG_ID=:ORG_ID and MASTER_REF_NO = :MASTER_REF_NO and DOCUMENT_TYPE= :DOCUMENT_TYPE and " + DBSyntax.NVL + "(CANCEL_TAG,'N')='N' and " + DBSyntax.NVL + "(REJECTED_TAG,'N')='N' ");
             DataTable dtDataSource = DB.ExecuteQuery(BuilderDataSource.ToString(), parameter, command);
             foreach (DataRow item in dtDataSource.Rows)
             {

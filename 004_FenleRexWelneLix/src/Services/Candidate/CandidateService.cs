@@ -143,12 +143,12 @@ namespace FenleRex.WelneLix.Services.Candidate
                             ,to_char(a.LICENSE_EXPIRY_DATE,'" + DateFormats.DD_MM_YYYY + @"')LICENSE_EXPIRY_DATE,a.EC_NAME_1,a.EC_PHONE_1,a.EC_RELATION_1,a.EC_ADDRESS_1,a.EC_NAME_2,a.EC_PHONE_2,a.EC_RELATION_2,a.EC_ADDRESS_2,
                             c.OrganizationName,e.PositionName
                             ,b.SupervisorNo,f.Name GradeName, d.Name LocationName, g.Name PayrollName, a.ORG_ID ";
-                QueryString += " ," + MilaRo.GetDateAsString("a.CNICExpiry", "dd/mm/yyyy") + " CNICExpiry";
-                QueryString += " ," + MilaRo.GetDateAsString("a.ProbationEndDate", "dd/mm/yyyy") + " ProbationEndDate";
-                QueryString += " ," + MilaRo.GetDateAsString("a.ConfirmationDate", "dd/mm/yyyy") + " ConfirmationDate ";
-                QueryString += " ," + MilaRo.GetDateAsString("a.BirthDate", "dd/mm/yyyy") + " BirthDate";
-                QueryString += " ," + MilaRo.GetDateAsString("a.DateOfJoining", "dd/mm/yyyy") + " DateOfJoining";
-                QueryString += " ," + MilaRo.GetDateAsString("a.EndDate", "dd/mm/yyyy") + " EndDate";
+                QueryString += " ," + DBSyntax.GetDateAsString("a.CNICExpiry", "dd/mm/yyyy") + " CNICExpiry";
+                QueryString += " ," + DBSyntax.GetDateAsString("a.ProbationEndDate", "dd/mm/yyyy") + " ProbationEndDate";
+                QueryString += " ," + DBSyntax.GetDateAsString("a.ConfirmationDate", "dd/mm/yyyy") + " ConfirmationDate ";
+                QueryString += " ," + DBSyntax.GetDateAsString("a.BirthDate", "dd/mm/yyyy") + " BirthDate";
+                QueryString += " ," + DBSyntax.GetDateAsString("a.DateOfJoining", "dd/mm/yyyy") + " DateOfJoining";
+                QueryString += " ," + DBSyntax.GetDateAsString("a.EndDate", "dd/mm/yyyy") + " EndDate";
                 QueryString += " , a.FirstName||' '||a.MiddleName||' '||a.LastName EmployeeName";
                 QueryString += " , s.FirstName||' '||s.MiddleName||' '||s.LastName SupervisorName";
                 QueryString += @"  from Employee a
@@ -209,8 +209,8 @@ namespace FenleRex.WelneLix.Services.Candidate
                             ,b.EmployeeFunction, b.PayRollCalanderID
                             ,c.OrganizationName, d.Name LocationName, e.PositionName, f.Name GradeName, g.Name PayrollName, b.ORG_ID
                             ";
-                QueryString += " ," + MilaRo.GetDateAsString("b.DateFrom", "dd/mm/yyyy") + " DateFrom";
-                QueryString += " ," + MilaRo.GetDateAsString("b.DateTo", "dd/mm/yyyy") + " DateTo";
+                QueryString += " ," + DBSyntax.GetDateAsString("b.DateFrom", "dd/mm/yyyy") + " DateFrom";
+                QueryString += " ," + DBSyntax.GetDateAsString("b.DateTo", "dd/mm/yyyy") + " DateTo";
                 QueryString += " , s.FirstName||' '||s.MiddleName||' '||s.LastName SupervisorName";
                 QueryString += @" from Employee a
                             left outer join Assignments b on (a.EmployeeID = b.EmployeeID AND a.ORG_ID=b.ORG_ID)
@@ -302,8 +302,8 @@ namespace FenleRex.WelneLix.Services.Candidate
             if (EmployeeId != "")
             {
                 string QueryString = @" select s.SalaryID,A.SETUP_ID,c.COMPONENTTYPEID,b.DESCRIPTION ,s.EmployeeID, s.Salary, s.ChangeAmount, s.ChangePercentage, s.SalaryStatus, s.Active    ";
-                QueryString += " ," + MilaRo.GetDateAsString("s.FromDate", "dd/mm/yyyy") + " FromDate";
-                QueryString += " ," + MilaRo.GetDateAsString("s.ToDate", "dd/mm/yyyy") + " ToDate";
+                QueryString += " ," + DBSyntax.GetDateAsString("s.FromDate", "dd/mm/yyyy") + " FromDate";
+                QueryString += " ," + DBSyntax.GetDateAsString("s.ToDate", "dd/mm/yyyy") + " ToDate";
                 QueryString += " from per_pay_salary s left join per_pay_salary_components c on s.SALARYID=c.SALARYID";
                 QueryString += @" left join GEN_PARAM_SETUPHD_T a on a.ORG_ID = s.ORG_ID AND a.SETUP_NAME = 'Component Type'";
                 QueryString += @" left join GEN_PARAM_SETUP_DTL_T b on a.ORG_ID = b.ORG_ID AND a.APPLICATION_ID = b.APPLICATION_ID";

@@ -30,7 +30,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
 
         ClaimUtilityService claimUtilityService = new ClaimUtilityService();
 
-        string DateNow = MilaRo.GetSysdateSyntax();
+        string DateNow = DBSyntax.GetSysdateSyntax();
          
         /// <summary>
         /// Retrieves the Claim History Data for Claim Services Interface using ClaimModel.

@@ -189,7 +189,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
                     {
                         query += ", FILE_NAME='" + ToSqlText(model.FILE_NAME) + "'";
                         query += ", SUBMISSION_STATUS='S'";
-                        query += ", SUBMISSION_DATE=" + MilaRo.GetSysdateSyntax();
+                        query += ", SUBMISSION_DATE=" + DBSyntax.GetSysdateSyntax();
                     }
                     query += ", LAST_UPDATED_BY='" + ToSqlText(UserGlobals.GetUserName()) + "'";
                     query += ", LAST_UPDATE_DATE=" + DateNow;
@@ -256,7 +256,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
             TransactionHandler transactionHandler = new TransactionHandler();
             TransactionHandler.TransactionBody transactionBody = new TransactionHandler.TransactionBody(command =>
             {
-                string query = " update TK_CLAIM_REQ_DOCUMENTS_T set STATUS='C',RECEIVE_DATE=SYSDATE,LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + ",LAST_UPDATED_BY='" + ToSqlText(System.Web.HttpContext.Current.User.Identity?.Name) + "'  WHERE ORG_ID='" + ToSqlText(model.OrgId) + "' and BRANCH_ID='" + ToSqlText(model.BranchId) + "' AND SUB_PRODUCT_CODE='" + ToSqlText(model.SubProductCode) + "' AND CLAIM_NO='" + ToSqlText(model.ClaimNo) + "' AND APPLICATION_ID='" + ToSqlText(model.AppId) + "' and CLAIM_YEAR='" + ToSqlText(model.CLAIM_YEAR) + "' and status not in ('C','W')";
+                string query = " update TK_CLAIM_REQ_DOCUMENTS_T set STATUS='C',RECEIVE_DATE=SYSDATE,LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + ",LAST_UPDATED_BY='" + ToSqlText(System.Web.HttpContext.Current.User.Identity?.Name) + "'  WHERE ORG_ID='" + ToSqlText(model.OrgId) + "' and BRANCH_ID='" + ToSqlText(model.BranchId) + "' AND SUB_PRODUCT_CODE='" + ToSqlText(model.SubProductCode) + "' AND CLAIM_NO='" + ToSqlText(model.ClaimNo) + "' AND APPLICATION_ID='" + ToSqlText(model.AppId) + "' and CLAIM_YEAR='" + ToSqlText(model.CLAIM_YEAR) + "' and status not in ('C','W')";
                 DB.ExecuteDML(query, command);
                 ChangeClaimStatus(model, command, "I");
             });

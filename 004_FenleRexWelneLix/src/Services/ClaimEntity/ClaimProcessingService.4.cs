@@ -315,7 +315,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
             // Rows[0].
             double claimAmnt = Convert.ToDouble(DB.ExecuteQuery(sql, command).Rows[0][0].ToString());
             // Only approved (A) assessments are summed, and NVL turns a claim with none into 0.
-            sql = "select " + MilaRo.NVL + "(sum(ASSESSMENT_AMOUNT),0) AS APPROVED_AMOUNT  FROM TK_CLAIM_ASSESSMENT_T WHERE claim_year=" + SqlLiteral(model.CLAIM_YEAR) +" and  ORG_ID=" + model.OrgId.ToString() + " AND BRANCH_ID="
+            sql = "select " + DBSyntax.NVL + "(sum(ASSESSMENT_AMOUNT),0) AS APPROVED_AMOUNT  FROM TK_CLAIM_ASSESSMENT_T WHERE claim_year=" + SqlLiteral(model.CLAIM_YEAR) +" and  ORG_ID=" + model.OrgId.ToString() + " AND BRANCH_ID="
                 + SqlLiteral(model.BranchId) + " AND SUB_PRODUCT_CODE=" + SqlLiteral(model.SubProductCode) + " AND CLAIM_NO=" + SqlLiteral(model.ClaimNo) + " and BENEFIT_CODE="
                 + SqlLiteral(model.BENEFIT_CODE) + " and assessment_status='A'";
             double approvedAmt = Convert.ToDouble(DB.ExecuteQuery(sql, command).Rows[0][0].ToString());
@@ -323,7 +323,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
             // claim of 5000 with 5000 approved passes, and 5001 approved throws.
             if (approvedAmt <= claimAmnt)
             {
-                sql = "select " + MilaRo.NVL + "(sum(ASSESSMENT_AMOUNT),0) AS APPROVED_AMOUNT  FROM TK_CLAIM_ASSESSMENT_T WHERE ORG_ID=" + model.OrgId.ToString() + " and claim_year=" + SqlLiteral(model.CLAIM_YEAR) + " AND BRANCH_ID="
+                sql = "select " + DBSyntax.NVL + "(sum(ASSESSMENT_AMOUNT),0) AS APPROVED_AMOUNT  FROM TK_CLAIM_ASSESSMENT_T WHERE ORG_ID=" + model.OrgId.ToString() + " and claim_year=" + SqlLiteral(model.CLAIM_YEAR) + " AND BRANCH_ID="
                     + SqlLiteral(model.BranchId) + " AND SUB_PRODUCT_CODE=" + SqlLiteral(model.SubProductCode) + " AND CLAIM_NO=" + SqlLiteral(model.ClaimNo) + " and BENEFIT_CODE="
                     + SqlLiteral(model.BENEFIT_CODE) + " and assessment_status='A'";
                 double grandTotalAmt = Convert.ToDouble(DB.ExecuteQuery(sql, command).Rows[0][0].ToString());

@@ -36,7 +36,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
                 new OracleParameter("BENEFIT_CODE", model.BENEFIT_CODE)
             };
             StringBuilder sbSql = new StringBuilder("select ")
-                .Append(MilaRo.NVL)
+                .Append(DBSyntax.NVL)
                 .Append("(max(SETTLEMENT_ID),0) ");
             sbSql.Append(" FROM TK_CLAIM_SETTLEMENT_T ").Append(DB.GetWhereFromParam(settlementParams));
             // Settlement ids continue from the highest existing id for this claim and benefit, or
@@ -216,7 +216,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
             input_parameters.Add(new OracleParameter("POLICY_HOLDER_PAYEE", PolicyHolderId));
             input_parameters.Add(new OracleParameter("BRANCH_TYPE", "H"));
             input_parameters.Add(new OracleParameter("CREATED_BY", UserGlobals.GetUserName()));
-            input_parameters.Add(new OracleParameter("CREATION_DATE", MilaRo.GetSysdateObject(command)));
+            input_parameters.Add(new OracleParameter("CREATION_DATE", DBSyntax.GetSysdateObject(command)));
             DB.InsertRecord("TK_CLAIM_SETTLEMENT_T", input_parameters.ToArray(), command);
             return settlementId;
         }
@@ -238,7 +238,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
             input_parameters.Add(new OracleParameter("APPLICATION_ID", model.AppId));
             input_parameters.Add(new OracleParameter("DESCRIPTION", model.AssessmentDescription));
             input_parameters.Add(new OracleParameter("CREATED_BY", UserGlobals.GetUserName()));
-            input_parameters.Add(new OracleParameter("CREATION_DATE", MilaRo.GetSysdateObject(command)));
+            input_parameters.Add(new OracleParameter("CREATION_DATE", DBSyntax.GetSysdateObject(command)));
             DB.InsertRecord("TK_CLAIM_ASSESSMENT_HISTORY_T", input_parameters.ToArray(), command);
         }
     }

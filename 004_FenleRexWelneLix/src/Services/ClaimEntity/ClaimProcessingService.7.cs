@@ -59,7 +59,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
             // Only the date part of the database sysdate string (text before the first space) is
             // passed. The frozen-period date that comes back bounds which settlement dates are
             // picked up.
-            string PostDate = PeriodSetupService.GetFreezedPeriodDateClaim(OrgId, BranchId, AppId, MilaRo.GetSysdate().Split(' ')[0], null);
+            string PostDate = PeriodSetupService.GetFreezedPeriodDateClaim(OrgId, BranchId, AppId, DBSyntax.GetSysdate().Split(' ')[0], null);
 
 
             // Only settlements are selected whose benefit is set up with ANNUITY_TAG 'Y', whose
@@ -110,7 +110,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
         {
             // The post date comes from the frozen-period rule, not the raw system date. It is read
             // through the same command, so it sees the transaction's view.
-            string PostDate = PeriodSetupService.GetFreezedPeriodDateClaim(model.OrgId, model.BranchId, model.AppId, MilaRo.GetSysdate(command).Split(' ')[0],command);
+            string PostDate = PeriodSetupService.GetFreezedPeriodDateClaim(model.OrgId, model.BranchId, model.AppId, DBSyntax.GetSysdate(command).Split(' ')[0],command);
             // GetDateWithTime returns the text parsed below with "dd/MM/yyyy HH:mm:ss". A
             // different format from it would make ToDateTime fail.
             PostDate = PeriodSetupService.GetDateWithTime(PostDate);
@@ -145,7 +145,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
         {
             // Reversal dates follow the same frozen-period rule as posting, so a reversal lands in
             // an open period.
-            string PostDate = PeriodSetupService.GetFreezedPeriodDateClaim(model.OrgId, model.BranchId, model.AppId, MilaRo.GetSysdate(command).Split(' ')[0], command);
+            string PostDate = PeriodSetupService.GetFreezedPeriodDateClaim(model.OrgId, model.BranchId, model.AppId, DBSyntax.GetSysdate(command).Split(' ')[0], command);
             PostDate = PeriodSetupService.GetDateWithTime(PostDate);
 
             List<OracleParameter> Param = new List<OracleParameter>();
@@ -411,7 +411,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
             // When there are no rows, max() is null, so IsNull turns it into 0. The result is
             // always a number, for example 0 for a claim with no investigators, or 3 when serials
             // 1 to 3 exist.
-            sqlQuery.Append(" ").Append(MilaRo.IsNull("max(SERIAL_CODE)", "0")).Append("");
+            sqlQuery.Append(" ").Append(DBSyntax.IsNull("max(SERIAL_CODE)", "0")).Append("");
             sqlQuery.Append(" from TK_CLAIM_INVESTIGATOR_T");
             sqlQuery.Append(" where ORG_ID=:ORG_ID");
             sqlQuery.Append(" and BRANCH_ID=:BRANCH_ID");
@@ -439,7 +439,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
         public int GetMaxAssessmentId(ClaimModel model, OracleCommand command = null)
         {
             StringBuilder sqlQuery = new StringBuilder("select ");
-            sqlQuery.Append(" ").Append(MilaRo.IsNull("max(ASSESSMENT_ID)", "0")).Append("");
+            sqlQuery.Append(" ").Append(DBSyntax.IsNull("max(ASSESSMENT_ID)", "0")).Append("");
             sqlQuery.Append(" from TK_CLAIM_ASSESSMENT_T");
             sqlQuery.Append(" where ORG_ID=:ORG_ID");
             sqlQuery.Append(" and BRANCH_ID=:BRANCH_ID");
@@ -467,7 +467,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
         public int GetMaxSettlementId(ClaimModel model, OracleCommand command = null)
         {
             StringBuilder sqlQuery = new StringBuilder("select ");
-            sqlQuery.Append(" ").Append(MilaRo.IsNull("max(SETTLEMENT_ID)", "0")).Append("");
+            sqlQuery.Append(" ").Append(DBSyntax.IsNull("max(SETTLEMENT_ID)", "0")).Append("");
             sqlQuery.Append(" from TK_CLAIM_SETTLEMENT_T");
             sqlQuery.Append(" where ORG_ID=:ORG_ID");
             sqlQuery.Append(" and BRANCH_ID=:BRANCH_ID");
@@ -494,7 +494,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
         public int GetMaxAssessmentHistoryId(ClaimModel model, OracleCommand command = null)
         {
             StringBuilder sqlQuery = new StringBuilder("select ");
-            sqlQuery.Append(" ").Append(MilaRo.IsNull("max(CODE)", "0")).Append("");
+            sqlQuery.Append(" ").Append(DBSyntax.IsNull("max(CODE)", "0")).Append("");
             sqlQuery.Append(" from TK_CLAIM_ASSESSMENT_HISTORY_T");
             sqlQuery.Append(" where ORG_ID=:ORG_ID");
             sqlQuery.Append(" and BRANCH_ID=:BRANCH_ID");

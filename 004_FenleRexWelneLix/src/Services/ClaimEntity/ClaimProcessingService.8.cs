@@ -138,7 +138,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
                 //update Intimation status
                 sb = new StringBuilder("update TK_CLAIM_INTIMATION_T  ");
                 sb.Append(" set CLAIM_STATUS='I' ");
-                sb.Append(" ,RE_OPEN_DATE=" + MilaRo.GetSysdateSyntax() + " ");
+                sb.Append(" ,RE_OPEN_DATE=" + DBSyntax.GetSysdateSyntax() + " ");
                 sb.Append(" ,REOPEN_REASON=:REOPEN_REASON ");
                 sb.Append(" ,REOPENED_BENEFIT='" + reopenedBenefit + "'  ");
                 sb.Append(" WHERE ORG_ID=" + model.OrgId + "  ");
@@ -163,7 +163,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
         public void ValidateAssessmentAmountWithSA(ClaimModel model, double SA, string BenefitDesc, Oracle.ManagedDataAccess.Client.OracleCommand command)
         {
             StringBuilder sb = new StringBuilder(" select  ");
-            sb.Append(" " + MilaRo.NVL + " (SUM(ASSESSMENT_AMOUNT),0) AS APPROVED_ASSESSMENT_AMOUNT  ");
+            sb.Append(" " + DBSyntax.NVL + " (SUM(ASSESSMENT_AMOUNT),0) AS APPROVED_ASSESSMENT_AMOUNT  ");
             sb.Append(" from TK_CLAIM_ASSESSMENT_T  ");
             sb.Append(" WHERE CLAIM_YEAR='" + SqlText.Literal(model.CLAIM_YEAR) + "'  ");
             sb.Append(" AND ORG_ID=" + model.OrgId + "  ");
@@ -265,7 +265,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
             double ApprovedClaimabelAmount = 0;
             double quotaShareTotal = 0.0;
             StringBuilder sb = new StringBuilder("select  ");
-            sb.Append(" " + MilaRo.NVL + "(sum(ASSESSMENT_AMOUNT),0) AS APPROVED_AMOUNT ");
+            sb.Append(" " + DBSyntax.NVL + "(sum(ASSESSMENT_AMOUNT),0) AS APPROVED_AMOUNT ");
             sb.Append(" ,nvl(sum(RETENTION_CLAIM_AMOUNT),0) RETENTION_CLAIM_AMOUNT ");
             sb.Append(" ,nvl(sum(QUOTA_SHARE_AMOUNT),0) QUOTA_SHARE_AMOUNT  ");
             sb.Append(" FROM TK_CLAIM_ASSESSMENT_T  ");
@@ -341,7 +341,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
                     {
 
                         strsql = "INSERT INTO TK_CLAIM_VALID_CHECKLIST_T(ORG_ID,BRANCH_ID,CLAIM_YEAR,SUB_PRODUCT_CODE,CLAIM_NO,APPLICATION_ID,CHECKLIST_CODE,CREATED_BY,CREATION_DATE) VALUES(";
-                        strsql = strsql + "'" + model.OrgId.ToString() + "','" + model.BranchId.ToString() + "','" + model.CLAIM_YEAR + "','" + model.SubProductCode + "','" + model.ClaimNo + "','" + model.APPLICATION_ID + "','" + checkId.ToString() + "','" + UserGlobals.GetUserName() + "'," + MilaRo.GetSysdateSyntax() + ")";
+                        strsql = strsql + "'" + model.OrgId.ToString() + "','" + model.BranchId.ToString() + "','" + model.CLAIM_YEAR + "','" + model.SubProductCode + "','" + model.ClaimNo + "','" + model.APPLICATION_ID + "','" + checkId.ToString() + "','" + UserGlobals.GetUserName() + "'," + DBSyntax.GetSysdateSyntax() + ")";
                         DB.ExecuteDML(strsql, command);
                     }
 

@@ -233,7 +233,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
                         sb.Append(claimModel.OrgId).Append(",").Append(claimModel.CLAIM_YEAR).Append(",").Append(claimModel.BranchId).Append(",").Append(claimModel.SubProductCode).Append(",'").Append(claimModel.ClaimNo).Append("',").Append(claimModel.BENEFIT_CODE).Append(",").Append(claimModel.ASSESSMENT_ID).Append(",").Append(claimModel.AppId).Append(",");
 
                         sb.Append(item.BENEFIT_CODE).Append(",").Append(item.TotalDays).Append(",").Append(item.ClaimAmount).Append(",").Append(item.ApprovedAmount);
-                        sb.Append(",").Append(MilaRo.GetSysdateSyntax());
+                        sb.Append(",").Append(DBSyntax.GetSysdateSyntax());
                         sb.Append(",'").Append(UserGlobals.GetUserName()).Append("')");
                         DB.ExecuteDML(sb.ToString(), command);
 

@@ -960,7 +960,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
                 sbQuery.Append(" AND CLAIM_NO=:CLAIM_NO AND CLAIM_YEAR=:CLAIM_YEAR");
                 string status = System.Web.HttpContext.Current.User.Identity.Name;
                 OracleParameter[] parameters = new OracleParameter[] {new OracleParameter("CANCEL_TAG","Y"),
-                new OracleParameter("CANCEL_BY",status),new OracleParameter("CANCEL_DATE",MilaRo.GetSysdateObject()),
+                new OracleParameter("CANCEL_BY",status),new OracleParameter("CANCEL_DATE",DBSyntax.GetSysdateObject()),
                 new OracleParameter("ORG_ID",model.OrgId),new OracleParameter("BRANCH_ID",model.BranchId),new OracleParameter("APPLICATION_ID",model.AppId),
                 new OracleParameter("SUB_PRODUCT_CODE",model.SubProductCode),new OracleParameter("CLAIM_NO",model.ClaimNo),
                 new OracleParameter("CLAIM_YEAR",model.CLAIM_YEAR)};
@@ -1032,7 +1032,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
 
             oracleColumns.Add(new OracleParameter("CLAIM_STATUS", "P"));
             oracleColumns.Add(new OracleParameter("CREATED_BY", FenleRex.BelvaVia.Utils.UserGlobals.GetUserName()));
-            oracleColumns.Add(new OracleParameter("CREATION_DATE", MilaRo.GetSysdateObject(command)));
+            oracleColumns.Add(new OracleParameter("CREATION_DATE", DBSyntax.GetSysdateObject(command)));
 
             DB.InsertRecord("TK_CLAIM_INTIMATION_T", oracleColumns.ToArray(), command);
         }
@@ -1089,7 +1089,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
                         //-------Getting Period Info as per the Current Date and Checking the Period is Open------------
 
                         string issueDate = PeriodSetupService.GetFreezedPeriodDateClaim(model.OrgId, model.BranchId, model.AppId,
-                            MilaRo.GetSysdate(command).Split(' ')[0], command);
+                            DBSyntax.GetSysdate(command).Split(' ')[0], command);
 
                         PeriodSetupDataModel objPeriodInfo = DocHeaderUtility.GetPeriodInfo(model.OrgId, model.BranchId, model.AppId, issueDate, command);
                         ClaimRegistrationUtility.CheckForPeriodOpen(objPeriodInfo);
@@ -1312,7 +1312,7 @@ iNNER JOIN BENEFIT_TYPE_T B ON B.ORG_ID = LB.ORG_ID AND B.BENEFIT_TYPE_CODE = LB
             query.Append(" ,TO_CHAR(EVENT_DATE, '").Append(DateFormats.DD_MON_YYYY_DASH).Append("') AS EVENT_DATE ");
             query.Append(" , INSURED_NAME_REPORTED, POLICY_NO, LOSS_TYPE, INSURED_ID, LOSS_NATURE ");
             query.Append(" , CAUSE_OF_LOSS, REMARKS ");
-            query.Append(" ,").Append(MilaRo.NVL).Append("(INITIAL_CLAIM_AMOUNT,0) INITIAL_CLAIM_AMOUNT ");
+            query.Append(" ,").Append(DBSyntax.NVL).Append("(INITIAL_CLAIM_AMOUNT,0) INITIAL_CLAIM_AMOUNT ");
             query.Append(" , IS_TRANSFERRED, ");
             query.Append(" TO_CHAR (ADMISSION_DATE, '").Append(DateFormats.DD_MON_YYYY_DASH).Append("') ADMISSION_DATE ");
             query.Append(" ,TO_CHAR (DISCHARGE_DATE, '").Append(DateFormats.DD_MON_YYYY_DASH).Append("') DISCHARGE_DATE ");
@@ -1451,7 +1451,7 @@ iNNER JOIN BENEFIT_TYPE_T B ON B.ORG_ID = LB.ORG_ID AND B.BENEFIT_TYPE_CODE = LB
                 query.Append("," + quotaShareAmount + "," + excessAmount + "," + retentionAmount + "," + quotaShareAmount);
                 query.Append("," + model.AppId);
                 query.Append("," + model.SumInsuredAmount);
-                query.Append(",'P'," + MilaRo.GetSysdateSyntax());
+                query.Append(",'P'," + DBSyntax.GetSysdateSyntax());
                 query.Append(",:CREATED_BY");
                 query.Append(",:TREATY_CODE");
                 query.Append(",:MANUAL_TAG)");
@@ -1529,7 +1529,7 @@ iNNER JOIN BENEFIT_TYPE_T B ON B.ORG_ID = LB.ORG_ID AND B.BENEFIT_TYPE_CODE = LB
                     query.Append("," + actualClaim + "," + actualClaim);
                     query.Append("," + model.AppId);
                     query.Append("," + model.SumInsuredAmount);
-                    query.Append(",'P'," + MilaRo.GetSysdateSyntax());
+                    query.Append(",'P'," + DBSyntax.GetSysdateSyntax());
                     query.Append(",:CREATED_BY)");
                     OracleParameter[] insertParams = { new OracleParameter("SUB_PRODUCT_CODE", model.SubProductCode),
                         new OracleParameter("CLAIM_NO", claimIntimationNumber),
@@ -1552,7 +1552,7 @@ iNNER JOIN BENEFIT_TYPE_T B ON B.ORG_ID = LB.ORG_ID AND B.BENEFIT_TYPE_CODE = LB
                  sbQuery = new StringBuilder("INSERT INTO claim_retakaful_t (ORG_ID,BRANCH_ID,SUB_PRODUCT_CODE,CLAIM_NO,BENEFIT_CODE,APPLICATION_ID,TREATY_CODE,RETAKAFUL_CODE,CREATED_BY,CREATION_DATE,CLAIM_YEAR,RI_SHARE,RI_CLAIM_AMOUNT) VALUES(");
                  sbQuery.Append(model.OrgId).Append(",").Append(model.BranchId).Append(",:SUB_PRODUCT_CODE,:CLAIM_NO,");
                  sbQuery.Append(BenefitCode).Append(",").Append(model.AppId).Append(",:TREATY_CODE,:RETAKAFUL_CODE,:CREATED_BY,");
-                 sbQuery.Append(MilaRo.GetSysdateSyntax()).Append(",:CLAIM_YEAR,:RI_SHARE,").Append(QuotaShareAmount).Append(")");
+                 sbQuery.Append(DBSyntax.GetSysdateSyntax()).Append(",:CLAIM_YEAR,:RI_SHARE,").Append(QuotaShareAmount).Append(")");
                  OracleParameter[] insertParams = { new OracleParameter("SUB_PRODUCT_CODE", model.SubProductCode),
                      new OracleParameter("CLAIM_NO", model.ClaimNo),
                      new OracleParameter("TREATY_CODE", Treaty_code),
@@ -1593,7 +1593,7 @@ iNNER JOIN BENEFIT_TYPE_T B ON B.ORG_ID = LB.ORG_ID AND B.BENEFIT_TYPE_CODE = LB
             updateColumns.Add(new OracleParameter("IS_TRANSFERRED", "Y"));
             updateColumns.Add(new OracleParameter("CLAIM_INTIMATION_NM", claimReferenceNm));
             updateColumns.Add(new OracleParameter("LAST_UPDATED_BY", FenleRex.BelvaVia.Utils.UserGlobals.GetUserName()));
-            updateColumns.Add(new OracleParameter("LAST_UPDATE_DATE", MilaRo.GetSysdateObject(command)));
+            updateColumns.Add(new OracleParameter("LAST_UPDATE_DATE", DBSyntax.GetSysdateObject(command)));
 
             DB.UpdateRecord("CLAIM_REGISTRATION_T", updateColumns.ToArray(), columns.ToArray(), command);
         }
@@ -1698,7 +1698,7 @@ iNNER JOIN BENEFIT_TYPE_T B ON B.ORG_ID = LB.ORG_ID AND B.BENEFIT_TYPE_CODE = LB
                             if (claimModelRow.ClaimAmount.HasValue)
                                 query_ += "," + claimModelRow.ClaimAmount.ToString();
                             query_ += "," + model.AppId.ToString();
-                            query_ += "," + MilaRo.GetSysdateSyntax();
+                            query_ += "," + DBSyntax.GetSysdateSyntax();
                             query_ += ",:CREATED_BY,:MANUAL_TAG)";
                             OracleParameter[] insertParams = { new OracleParameter("SUB_PRODUCT_CODE", claimModel.SubProductCode),
                                 new OracleParameter("CLAIM_NO", claimModel.ClaimNo),
@@ -1735,7 +1735,7 @@ iNNER JOIN BENEFIT_TYPE_T B ON B.ORG_ID = LB.ORG_ID AND B.BENEFIT_TYPE_CODE = LB
         public int GetBenefitFCLForClaim(ClaimModel model)
         {
             DataTable dt = new DataTable();
-            StringBuilder query = new StringBuilder("select DISTINCT " + MilaRo.NVL + "(B.FREE_COVER_LIMIT,0) FCL from GLAS_DOC_BENEFIT_T B LEFT JOIN TK_DOC_HEADER_T A ON a.ORG_ID = b.ORG_ID and a.BRANCH_ID = b.BRANCH_ID and a.PRODUCT_CODE = b.PRODUCT_CODE and a.SUB_PRODUCT_CODE = b.SUB_PRODUCT_CODE and a.TAKAFUL_TYPE = b.TAKAFUL_TYPE and a.DOCUMENT_TYPE = b.DOCUMENT_TYPE and a.DOCUMENT_NO = b.DOCUMENT_NO and a.RECORD_TYPE = b.RECORD_TYPE and a.DOCUMENT_YEAR = b.DOCUMENT_YEAR and a.ISSUE_COUNT = b.ISSUE_COUNT and a.ENDORSEMENT_NO = b.ENDORSEMENT_NO and a.APPLICATION_ID = b.APPLICATION_ID  ");
+            StringBuilder query = new StringBuilder("select DISTINCT " + DBSyntax.NVL + "(B.FREE_COVER_LIMIT,0) FCL from GLAS_DOC_BENEFIT_T B LEFT JOIN TK_DOC_HEADER_T A ON a.ORG_ID = b.ORG_ID and a.BRANCH_ID = b.BRANCH_ID and a.PRODUCT_CODE = b.PRODUCT_CODE and a.SUB_PRODUCT_CODE = b.SUB_PRODUCT_CODE and a.TAKAFUL_TYPE = b.TAKAFUL_TYPE and a.DOCUMENT_TYPE = b.DOCUMENT_TYPE and a.DOCUMENT_NO = b.DOCUMENT_NO and a.RECORD_TYPE = b.RECORD_TYPE and a.DOCUMENT_YEAR = b.DOCUMENT_YEAR and a.ISSUE_COUNT = b.ISSUE_COUNT and a.ENDORSEMENT_NO = b.ENDORSEMENT_NO and a.APPLICATION_ID = b.APPLICATION_ID  ");
             query.Append("WHERE B.BENEFIT_TYPE='B' AND A.ORG_ID=:ORG_ID AND A.MASTER_REF_NO=:POLICY_NO AND A.ENDORSEMENT_NO=:ENDORSEMENT_NO ");
             query.Append("and b.record_type= case A.endorsement_no when  0 then 'O' else 'P' end  ");
             query.Append("and trunc(to_date(:EVENT_DATE,'"+DateFormats.DD_MM_YYYY+"')) between trunc(a.GDH_COMM_DATE) AND TRUNC(a.GDH_EXPIRY_DATE) ");

@@ -12,7 +12,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
         {
             // cond is appended as raw SQL, so it must begin with WHERE or be empty. An empty table
             // yields 0+1, so numbering starts at 1.
-            string sqlQuery = "select " + MilaRo.IsNull("max(CLAIM_NO)", "0") + "+1 from CLAIM_REGISTRATION_T " + cond;
+            string sqlQuery = "select " + DBSyntax.IsNull("max(CLAIM_NO)", "0") + "+1 from CLAIM_REGISTRATION_T " + cond;
             string findMaxQuery = DB.ExecuteQuery(sqlQuery, comand).Rows[0][0].ToString();
             string zeroStr = "0000000000" + findMaxQuery;
             // Keeps the last numberLength characters of ten zeros plus the number, e.g. max 41
@@ -35,7 +35,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
         public string GetMaxClaimProcNo(string cond, OracleCommand comand, int numberLength = 0)
         {
             // Same scheme as GetMaxClaimRegNo, but counted over intimations.
-            string sqlQuery = "select " + MilaRo.IsNull("max(CLAIM_NO)", "0") + "+1 from TK_CLAIM_INTIMATION_T " + cond;
+            string sqlQuery = "select " + DBSyntax.IsNull("max(CLAIM_NO)", "0") + "+1 from TK_CLAIM_INTIMATION_T " + cond;
             string findMaxQuery = DB.ExecuteQuery(sqlQuery, comand).Rows[0][0].ToString();
             string zeroStr = "0000000000" + findMaxQuery;
             return zeroStr.Substring(zeroStr.Length - numberLength);

@@ -60,7 +60,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
         public int GetLastInsertedOSReserveId(string orgId, string branchId, string subProductCode, string claimIntimationNumber, OracleCommand command)
         {
             // NVL turns "no reserve yet" into 0, so callers can add 1 to get the next id.
-            string query = "select " + MilaRo.NVL + "(MAX(RESERVE_ID), 0) from TK_CLAIM_RESERVE_T where ORG_ID=:ORG_ID "
+            string query = "select " + DBSyntax.NVL + "(MAX(RESERVE_ID), 0) from TK_CLAIM_RESERVE_T where ORG_ID=:ORG_ID "
                          + "and BRANCH_ID=:BRANCH_ID "
                          + "and SUB_PRODUCT_CODE=:SUB_PRODUCT_CODE "
                          + "and CLAIM_NO=:CLAIM_NO ";
@@ -127,7 +127,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
             {
                 query = "insert into " + TableName + " (ORG_ID,BRANCH_ID,SUB_PRODUCT_CODE,CLAIM_NO,APPLICATION_ID,ATTACHMENT_CODE,STATUS,CREATED_BY,CREATION_DATE,CLAIM_YEAR) VALUES(";
                 query += ":ORG_ID,:BRANCH_ID,:SUB_PRODUCT_CODE,:CLAIM_NO,:APPLICATION_ID,:ATTACHMENT_CODE";
-                query += ",'P' ,:CREATED_BY," + MilaRo.GetSysdateSyntax() + ",:CLAIM_YEAR)";
+                query += ",'P' ,:CREATED_BY," + DBSyntax.GetSysdateSyntax() + ",:CLAIM_YEAR)";
 
                 OracleParameter[] paramList = new OracleParameter[] { new OracleParameter("ORG_ID", model.OrgId), new OracleParameter("BRANCH_ID", model.BranchId),
                     new OracleParameter("SUB_PRODUCT_CODE", model.SubProductCode), new OracleParameter("CLAIM_NO", model.ClaimNo), new OracleParameter("APPLICATION_ID", model.AppId),
@@ -140,7 +140,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
         {
             // Benefits with status 'C' or 'D' are left out of the total. When no row qualifies,
             // SUM gives a null.
-            string query = "select sum(" + MilaRo.NVL + "(CLAIM_AMOUNT,0)) CLAIM_AMOUNT from TK_CLAIM_BENEFITS_T WHERE ORG_ID=:ORG_ID AND BRANCH_ID=:BRANCH_ID AND SUB_PRODUCT_CODE=:SUB_PRODUCT_CODE AND CLAIM_NO=:CLAIM_NO and CLAIM_BENEFIT_STATUS<>'C' AND CLAIM_BENEFIT_STATUS<>'D'  ";
+            string query = "select sum(" + DBSyntax.NVL + "(CLAIM_AMOUNT,0)) CLAIM_AMOUNT from TK_CLAIM_BENEFITS_T WHERE ORG_ID=:ORG_ID AND BRANCH_ID=:BRANCH_ID AND SUB_PRODUCT_CODE=:SUB_PRODUCT_CODE AND CLAIM_NO=:CLAIM_NO and CLAIM_BENEFIT_STATUS<>'C' AND CLAIM_BENEFIT_STATUS<>'D'  ";
             OracleParameter[] paramList = new OracleParameter[] { new OracleParameter("ORG_ID", model.OrgId), new OracleParameter("BRANCH_ID", model.BranchId.ToString()),
                 new OracleParameter("SUB_PRODUCT_CODE", model.SubProductCode), new OracleParameter("CLAIM_NO", model.ClaimNo) };
             DataTable dt = DB.ExecuteQuery(query, paramList);
@@ -213,12 +213,12 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
 
             // New reserves are inserted with RESERVE_TYPE 1 and POST_TAG 'P'. REPORTING_DATE must
             // be in DateFormats.DD_MM_YYYY form for to_date to accept it.
-            query += ",1,'P',:POST_BY," + MilaRo.GetSysdateSyntax()
+            query += ",1,'P',:POST_BY," + DBSyntax.GetSysdateSyntax()
 
                     + ",to_date(:RESERVE_DATE,'" + DateFormats.DD_MM_YYYY + "')";
 
             query += ",:APPLICATION_ID";
-            query += "," + MilaRo.GetSysdateSyntax();
+            query += "," + DBSyntax.GetSysdateSyntax();
             query += ",:CREATED_BY)";
 
             OracleParameter[] paramList = new OracleParameter[] { new OracleParameter("ORG_ID", model.OrgId), new OracleParameter("BRANCH_ID", model.BranchId.ToString()),
@@ -676,7 +676,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
 
                     // Distribution ids count from 1 within each reserve: the highest existing id
                     // plus 1, or 0 + 1 when there is none.
-                    query = "select " + MilaRo.IsNull("max(RESERVE_DIST_ID)", "0") + "+1 from TK_CLAIM_RESERVE_BEN_DIST_T where ORG_ID=:ORG_ID and BRANCH_ID=:BRANCH_ID"
+                    query = "select " + DBSyntax.IsNull("max(RESERVE_DIST_ID)", "0") + "+1 from TK_CLAIM_RESERVE_BEN_DIST_T where ORG_ID=:ORG_ID and BRANCH_ID=:BRANCH_ID"
                             + " and SUB_PRODUCT_CODE=:SUB_PRODUCT_CODE and CLAIM_NO=:CLAIM_NO and RESERVE_ID=:RESERVE_ID";
                     OracleParameter[] distParams = new OracleParameter[] { new OracleParameter("ORG_ID", claimModel.OrgId), new OracleParameter("BRANCH_ID", claimModel.BranchId.ToString()),
                         new OracleParameter("SUB_PRODUCT_CODE", claimModel.SubProductCode), new OracleParameter("CLAIM_NO", claimModel.ClaimNo), new OracleParameter("RESERVE_ID", osReserveId) };
@@ -696,7 +696,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
 
                     query += ",:APPLICATION_ID";
                     query += ",:CREATED_BY";
-                    query += "," + MilaRo.GetSysdateSyntax() + ")";
+                    query += "," + DBSyntax.GetSysdateSyntax() + ")";
 
                     OracleParameter[] insertParams = new OracleParameter[] { new OracleParameter("ORG_ID", claimModel.OrgId), new OracleParameter("BRANCH_ID", claimModel.BranchId.ToString()),
                         new OracleParameter("SUB_PRODUCT_CODE", claimModel.SubProductCode), new OracleParameter("CLAIM_NO", claimModel.ClaimNo), new OracleParameter("RESERVE_ID", osReserveId),

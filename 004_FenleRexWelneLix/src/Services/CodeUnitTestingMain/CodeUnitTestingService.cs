@@ -21,7 +21,7 @@ namespace FenleRex.WelneLix.Services.CodeUnitTestingMain
         public string GetSysdate(OracleCommand command)
         {
             if (_Sysdate == null)
-                _Sysdate = MilaRo.GetSysdate(command).Split(' ')[0];
+                _Sysdate = DBSyntax.GetSysdate(command).Split(' ')[0];
 
             return _Sysdate;
         }
@@ -30,7 +30,7 @@ namespace FenleRex.WelneLix.Services.CodeUnitTestingMain
         public DateTime GetSysdateObject(OracleCommand command)
         {
             if (!_SysdateObject.HasValue)
-                _SysdateObject = MilaRo.GetSysdateObject(command);
+                _SysdateObject = DBSyntax.GetSysdateObject(command);
 
             return _SysdateObject.Value;
         }
@@ -109,7 +109,7 @@ namespace FenleRex.WelneLix.Services.CodeUnitTestingMain
         public void InsertHistory(int TestId, CodeUnitTestingInputModel test_input, OracleCommand command = null, string test_status = "success",string error_message =null)
         {
             // Insert Test History
-            var get_last_serial_no = new StringBuilder("select ").Append(MilaRo.NVL).Append("(max(SERIAL_NO),0)+1 from UNIT_TESTING_HISTORY_T ");
+            var get_last_serial_no = new StringBuilder("select ").Append(DBSyntax.NVL).Append("(max(SERIAL_NO),0)+1 from UNIT_TESTING_HISTORY_T ");
             int last_serial_no = Convert.ToInt32(DB.ExecuteQuery(get_last_serial_no.ToString(), command).Rows[0][0].ToString());
 
             var inertCols = new List<OracleParameter>();

@@ -48,12 +48,12 @@ namespace FenleRex.WelneLix.Services.CyveNo
             TransactionHandler trns = new TransactionHandler();
             TransactionHandler.TransactionBody trnsDef = delegate (OracleCommand command)
             {
-                string SysDate = MilaRo.GetSysdateSyntax();
+                string SysDate = DBSyntax.GetSysdateSyntax();
                 // The next batch id is the current maximum plus one, read inside the same
                 // transaction as the insert. For example, if the maximum is 41 the new id is 42.
                 // On an empty table the NVL turns the NULL maximum into 0, so the first id is 1.
                 DB.ExecuteDML("LOCK TABLE BULK_POSHD_T IN EXCLUSIVE MODE", command);
-                DataTable dt = DB.ExecuteQuery("SELECT " + MilaRo.NVL + "(max(BULK_POS_ID),0)+1 FROM BULK_POSHD_T", command);
+                DataTable dt = DB.ExecuteQuery("SELECT " + DBSyntax.NVL + "(max(BULK_POS_ID),0)+1 FROM BULK_POSHD_T", command);
 
                 MaxRecordNumber = Convert.ToInt32(dt.Rows[0][0].ToString());
                 // A null remark is stored as an empty literal. Single quotes are doubled because

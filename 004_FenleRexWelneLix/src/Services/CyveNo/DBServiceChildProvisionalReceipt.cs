@@ -131,7 +131,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
 
                 }
                 string Query_UPDATE = "update PROVISIONAL_RECEIPT_HEADER_T SET ";
-                Query_UPDATE = Query_UPDATE + "CLEARENCE_DATE=" + MilaRo.GetStringAsDate(record.CLEARENCE_DATE, DateFormats.DD_MM_YYYY) + ",  ";
+                Query_UPDATE = Query_UPDATE + "CLEARENCE_DATE=" + DBSyntax.GetStringAsDate(record.CLEARENCE_DATE, DateFormats.DD_MM_YYYY) + ",  ";
                 Query_UPDATE = Query_UPDATE + "VOUCHER_TYPE='" + record.VOUCHER_TYPE + "',  ";
                 Query_UPDATE = Query_UPDATE + "STATUS='" + record.STATUS + " ' ,";
                 Query_UPDATE = Query_UPDATE + "REASON='" + record.REASON + " ' ,";
@@ -145,7 +145,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
             else
             {
                 string Query_UPDATE = "update PROVISIONAL_RECEIPT_HEADER_T SET ";
-                Query_UPDATE = Query_UPDATE + "CLEARENCE_DATE=" + MilaRo.GetStringAsDate(record.CLEARENCE_DATE, DateFormats.DD_MM_YYYY) + ",  ";
+                Query_UPDATE = Query_UPDATE + "CLEARENCE_DATE=" + DBSyntax.GetStringAsDate(record.CLEARENCE_DATE, DateFormats.DD_MM_YYYY) + ",  ";
                 Query_UPDATE = Query_UPDATE + "VOUCHER_TYPE='" + record.VOUCHER_TYPE + "',  ";
                 Query_UPDATE = Query_UPDATE + "STATUS='" + record.STATUS + " ' ,";
                 Query_UPDATE = Query_UPDATE + "REASON='" + record.REASON + " ' ,";

@@ -124,7 +124,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
                 bool ProceedToCheckLogs = Table.Rows[0][0].ToString() == "S";
                 if (!ProceedToCheckLogs)
                 {
-                    var cmdText = new StringBuilder("select ").Append(MilaRo.NVL).Append
+                    var cmdText = new StringBuilder("select ").Append(DBSyntax.NVL).Append
                        ("(max(SERIAL_NO),0)+1 from RIDER_VALIDATION_LOGS_T ");
                     DataTable tblData = DB.ExecuteQuery(cmdText.ToString(), command);
                     int Max = 0;

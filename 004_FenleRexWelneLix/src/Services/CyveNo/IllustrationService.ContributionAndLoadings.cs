@@ -29,7 +29,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
                 #endregion
                 #region Insert FAP
 
-                string syssqlTime = MilaRo.GetSysdateSyntax();
+                string syssqlTime = DBSyntax.GetSysdateSyntax();
 
                 double Max = 0;
                 double Min = 0;
@@ -333,7 +333,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
 
                 OracleParameter[] wherePMappingArr = wherePMapping.ToArray();
 
-                StringBuilder sbGetMappinOcc = new StringBuilder("select ").Append(MilaRo.NVL).Append("(LOADING_RATE,0) from IL_OC_BENEFIT_MAPPING_T  ");
+                StringBuilder sbGetMappinOcc = new StringBuilder("select ").Append(DBSyntax.NVL).Append("(LOADING_RATE,0) from IL_OC_BENEFIT_MAPPING_T  ");
                 sbGetMappinOcc.Append(DB.GetWhereFromParam(wherePMappingArr));
                 sbGetMappinOcc.Append(" and LOADING_RATE is not null ");
                 DataTable dtblOccMapping = DB.ExecuteQuery(sbGetMappinOcc.ToString(), wherePMappingArr);

@@ -377,7 +377,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
             TransactionHandler.TransactionBody TransactionBody = (command) =>
             {
                 IllustrationHeaderUtility.DeleteFunds(model, command);
-                var Sysdate = MilaRo.GetSysdateSyntax();
+                var Sysdate = DBSyntax.GetSysdateSyntax();
                 Int32 SrNo = 0;
                 StringBuilder strBuilder = new StringBuilder();
                 var PKCols = IllustrationHeaderUtility.GetPKCols();
@@ -412,7 +412,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
         {
             
             IllustrationHeaderUtility.DeleteFunds(model, command);
-            var Sysdate = MilaRo.GetSysdateSyntax();
+            var Sysdate = DBSyntax.GetSysdateSyntax();
             Int32 SrNo = 0;
             StringBuilder strBuilder = new StringBuilder();
             var PKCols = IllustrationHeaderUtility.GetPKCols();
@@ -448,7 +448,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
             
             TransactionHandler.TransactionBody TransactionBody = (command) =>
             {
-                var Sysdate = MilaRo.GetSysdateSyntax();
+                var Sysdate = DBSyntax.GetSysdateSyntax();
                 var PKCols = IllustrationHeaderUtility.GetPKCols();
                 var pkColNames = string.Join(",", PKCols);
                 var pkColValues = IllustrationHeaderUtility.GetPKValsForInsert(model);

@@ -27,8 +27,8 @@ namespace FenleRex.WelneLix.Services.CyveNo
 
             // NVL inside SUM counts null loadings as 0. If no loading rows match, SUM still
             // returns one row holding null, so Rows[0] exists.
-            sbSQL.Append(" sum(").Append(MilaRo.NVL).Append("(LOADING_CONTRIBUTION,0)) TOTAL_LOADING_CONTRIBUTION");
-            sbSQL.Append(",sum(").Append(MilaRo.NVL).Append("(LOADING_CONTRIBUTION_MODAL,0)) TOTAL_LOADING_CONT_MODE ");
+            sbSQL.Append(" sum(").Append(DBSyntax.NVL).Append("(LOADING_CONTRIBUTION,0)) TOTAL_LOADING_CONTRIBUTION");
+            sbSQL.Append(",sum(").Append(DBSyntax.NVL).Append("(LOADING_CONTRIBUTION_MODAL,0)) TOTAL_LOADING_CONT_MODE ");
             sbSQL.Append(" from TK_ILL_DOC_LOADING ");
             sbSQL.Append(doc.GetWhereCond);
             // The rider code is the only value spliced in as text. It is quoted with single quotes

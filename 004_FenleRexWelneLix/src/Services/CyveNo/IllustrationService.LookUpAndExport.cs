@@ -28,7 +28,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
             // from the current date. For policy year 3 the date is moved forward 24 months, then
             // months since Dob1 are divided by 12 and rounded, so 30.6 years becomes 31.
             query.Append("Round(months_between(TRUNC(add_months(")
-                .Append(MilaRo.GetSysdateSyntax()).Append(" ");
+                .Append(DBSyntax.GetSysdateSyntax()).Append(" ");
             query.Append(", (a.POLICY_YEAR-1)*12)), i.Dob1)/12) as AGE1 ");
             query.Append(", a.POLICY_YEAR ");
             query.Append(", round(b.CONTRIBUTION,6) CONTRIBUTION ");
@@ -139,54 +139,54 @@ namespace FenleRex.WelneLix.Services.CyveNo
             string whereString = DB.GetWhereFromParam(model.GetWhereParams) + " order by policy_year,POLICY_MONTH";
 
             var query = new StringBuilder(
-                "document_no as ILLUSTRATION_ID ,EFFECTIVE_AGE,POLICY_YEAR ,round(").Append(MilaRo.NVL)
+                "document_no as ILLUSTRATION_ID ,EFFECTIVE_AGE,POLICY_YEAR ,round(").Append(DBSyntax.NVL)
                 .Append("(SUM_ASSURED,0),6) SUM_ASSURED, ");
-            query.Append("round(").Append(MilaRo.NVL).Append("(BASIC_CONTRIBUTION,0),6) BASIC_CONTRIBUTION,round(")
-                .Append(MilaRo.NVL)
+            query.Append("round(").Append(DBSyntax.NVL).Append("(BASIC_CONTRIBUTION,0),6) BASIC_CONTRIBUTION,round(")
+                .Append(DBSyntax.NVL)
                 .Append("(INVESTED_CONTRIBUTION,0),6) INVESTED_CONTRIBUTION ")
-                .Append(",round(").Append(MilaRo.NVL)
-                .Append("(ALLOCATION_PERCENTAGE,0),6) ALLOCATION_PERCENTAGE ,round(").Append(MilaRo.NVL)
+                .Append(",round(").Append(DBSyntax.NVL)
+                .Append("(ALLOCATION_PERCENTAGE,0),6) ALLOCATION_PERCENTAGE ,round(").Append(DBSyntax.NVL)
                 .Append("(ALLOCATION_CONTRIBUTION,0),6) ALLOCATION_CONTRIBUTION, POLICY_MONTH");
-            query.Append(", round(").Append(MilaRo.NVL).Append("(MORTALITY_RATE1,0),6) MORTALITY_RATE1");
-            query.Append(", round(").Append(MilaRo.NVL).Append("(MORTALITY_RATE2,0),6) MORTALITY_RATE2");
-            query.Append(", round(").Append(MilaRo.NVL).Append("(ADMIN_CHARGES,0),6) ADMIN_CHARGES");
-            query.Append(", round(").Append(MilaRo.NVL).Append("(bid_offer,0),6) bid_offer");
+            query.Append(", round(").Append(DBSyntax.NVL).Append("(MORTALITY_RATE1,0),6) MORTALITY_RATE1");
+            query.Append(", round(").Append(DBSyntax.NVL).Append("(MORTALITY_RATE2,0),6) MORTALITY_RATE2");
+            query.Append(", round(").Append(DBSyntax.NVL).Append("(ADMIN_CHARGES,0),6) ADMIN_CHARGES");
+            query.Append(", round(").Append(DBSyntax.NVL).Append("(bid_offer,0),6) bid_offer");
 
-            query.Append(", round(").Append(MilaRo.NVL).Append("(sum_assured_at_risk1,0),6) sum_assured_at_risk1");
-            query.Append(", round(").Append(MilaRo.NVL).Append("(sum_assured_at_risk2,0),6) sum_assured_at_risk2");
-            query.Append(", round(").Append(MilaRo.NVL).Append("(sum_assured_at_risk3,0),6) sum_assured_at_risk3");
-            query.Append(", round(").Append(MilaRo.NVL).Append("(mortality_charges1,0),6) mortality_charges1");
-            query.Append(", round(").Append(MilaRo.NVL).Append("(mortality_charges2,0),6) mortality_charges2");
-            query.Append(", round(").Append(MilaRo.NVL).Append("(mortality_charges3,0),6) mortality_charges3");
-            query.Append(", round(").Append(MilaRo.NVL).Append("(investment_income1,0),6) investment_income1");
-            query.Append(", round(").Append(MilaRo.NVL).Append("(investment_income2,0),6) investment_income2");
-            query.Append(", round(").Append(MilaRo.NVL).Append("(investment_income3,0),6) investment_income3");
-            query.Append(", round(").Append(MilaRo.NVL).Append("(im_charges1,0),6) im_charges1");
-            query.Append(", round(").Append(MilaRo.NVL).Append("(im_charges2,0),6) im_charges2");
-            query.Append(", round(").Append(MilaRo.NVL).Append("(im_charges3,0),6) im_charges3");
+            query.Append(", round(").Append(DBSyntax.NVL).Append("(sum_assured_at_risk1,0),6) sum_assured_at_risk1");
+            query.Append(", round(").Append(DBSyntax.NVL).Append("(sum_assured_at_risk2,0),6) sum_assured_at_risk2");
+            query.Append(", round(").Append(DBSyntax.NVL).Append("(sum_assured_at_risk3,0),6) sum_assured_at_risk3");
+            query.Append(", round(").Append(DBSyntax.NVL).Append("(mortality_charges1,0),6) mortality_charges1");
+            query.Append(", round(").Append(DBSyntax.NVL).Append("(mortality_charges2,0),6) mortality_charges2");
+            query.Append(", round(").Append(DBSyntax.NVL).Append("(mortality_charges3,0),6) mortality_charges3");
+            query.Append(", round(").Append(DBSyntax.NVL).Append("(investment_income1,0),6) investment_income1");
+            query.Append(", round(").Append(DBSyntax.NVL).Append("(investment_income2,0),6) investment_income2");
+            query.Append(", round(").Append(DBSyntax.NVL).Append("(investment_income3,0),6) investment_income3");
+            query.Append(", round(").Append(DBSyntax.NVL).Append("(im_charges1,0),6) im_charges1");
+            query.Append(", round(").Append(DBSyntax.NVL).Append("(im_charges2,0),6) im_charges2");
+            query.Append(", round(").Append(DBSyntax.NVL).Append("(im_charges3,0),6) im_charges3");
             // NVL is applied to the cash value before the surrender factor. A null cash value
             // therefore exports as 0, not as null.
-            query.Append(", round(").Append(MilaRo.NVL).Append("(cash_value1,0)* (1-NVL(SURRENDER_CHARGE_RATE,0)),6) cash_value1");
-            query.Append(", round(").Append(MilaRo.NVL).Append("(cash_value2,0)* (1-NVL(SURRENDER_CHARGE_RATE,0)),6) cash_value2");
-            query.Append(", round(").Append(MilaRo.NVL).Append("(cash_value3,0)* (1-NVL(SURRENDER_CHARGE_RATE,0)),6) cash_value3");
-            query.Append(", round(").Append(MilaRo.NVL).Append("(TOPUP_CONTRIBUTON,0),6) TOPUP_CONTRIBUTON");
-            query.Append(", round(").Append(MilaRo.NVL).Append("(TOPUP_CUMULATIVE,0),6) TOPUP_CUMULATIVE");
-            query.Append(", round(").Append(MilaRo.NVL).Append("(TOPUP_BID_OFFER,0),6) TOPUP_BID_OFFER");
-            query.Append(", round(").Append(MilaRo.NVL).Append("(TOPUP_NET_INVESTMENT1,0),6) TOPUP_NET_INVESTMENT1");
-            query.Append(", round(").Append(MilaRo.NVL).Append("(TOPUP_INVESTMENT_INCOME1,0),6) TOPUP_INVESTMENT_INCOME1");
-            query.Append(", round(").Append(MilaRo.NVL).Append("(TOPUP_IM_CHARGES1,0),6) TOPUP_IM_CHARGES1");
-            query.Append(", round(").Append(MilaRo.NVL).Append("(TOPUP_CASH_VALUE1,0),6) TOPUP_CASH_VALUE1");
-            query.Append(", round(").Append(MilaRo.NVL).Append("(TOPUP_NET_INVESTMENT2,0),6) TOPUP_NET_INVESTMENT2");
-            query.Append(", round(").Append(MilaRo.NVL).Append("(TOPUP_INVESTMENT_INCOME2,0),6) TOPUP_INVESTMENT_INCOME2");
-            query.Append(", round(").Append(MilaRo.NVL).Append("(TOPUP_IM_CHARGES2,0),6) TOPUP_IM_CHARGES2");
-            query.Append(", round(").Append(MilaRo.NVL).Append("(TOPUP_CASH_VALUE2,0),6) TOPUP_CASH_VALUE2");
-            query.Append(", round(").Append(MilaRo.NVL).Append("(TOPUP_NET_INVESTMENT3,0),6) TOPUP_NET_INVESTMENT3");
-            query.Append(", round(").Append(MilaRo.NVL).Append("(TOPUP_INVESTMENT_INCOME3,0),6) TOPUP_INVESTMENT_INCOME3");
-            query.Append(", round(").Append(MilaRo.NVL).Append("(TOPUP_IM_CHARGES3,0),6) TOPUP_IM_CHARGES3");
-            query.Append(", round(").Append(MilaRo.NVL).Append("(TOPUP_CASH_VALUE3,0),6) TOPUP_CASH_VALUE3");
-            query.Append(", round(").Append(MilaRo.NVL).Append("(TOPUP_ALLOCATION_CONTRIBUTION,0),6) TOPUP_ALLOCATION_CONTRIBUTION");
-            query.Append(", round(").Append(MilaRo.NVL).Append("(TOPUP_INFLATION_ADJ_CONTRI,0),6) TOPUP_INFLATION_ADJ_CONTRI");
-            query.Append(", round(").Append(MilaRo.NVL).Append("(TOPUP_INFLATION_ACCUMU_CONTRI,0),6) TOPUP_INFLATION_ACCUMU_CONTRI");
+            query.Append(", round(").Append(DBSyntax.NVL).Append("(cash_value1,0)* (1-NVL(SURRENDER_CHARGE_RATE,0)),6) cash_value1");
+            query.Append(", round(").Append(DBSyntax.NVL).Append("(cash_value2,0)* (1-NVL(SURRENDER_CHARGE_RATE,0)),6) cash_value2");
+            query.Append(", round(").Append(DBSyntax.NVL).Append("(cash_value3,0)* (1-NVL(SURRENDER_CHARGE_RATE,0)),6) cash_value3");
+            query.Append(", round(").Append(DBSyntax.NVL).Append("(TOPUP_CONTRIBUTON,0),6) TOPUP_CONTRIBUTON");
+            query.Append(", round(").Append(DBSyntax.NVL).Append("(TOPUP_CUMULATIVE,0),6) TOPUP_CUMULATIVE");
+            query.Append(", round(").Append(DBSyntax.NVL).Append("(TOPUP_BID_OFFER,0),6) TOPUP_BID_OFFER");
+            query.Append(", round(").Append(DBSyntax.NVL).Append("(TOPUP_NET_INVESTMENT1,0),6) TOPUP_NET_INVESTMENT1");
+            query.Append(", round(").Append(DBSyntax.NVL).Append("(TOPUP_INVESTMENT_INCOME1,0),6) TOPUP_INVESTMENT_INCOME1");
+            query.Append(", round(").Append(DBSyntax.NVL).Append("(TOPUP_IM_CHARGES1,0),6) TOPUP_IM_CHARGES1");
+            query.Append(", round(").Append(DBSyntax.NVL).Append("(TOPUP_CASH_VALUE1,0),6) TOPUP_CASH_VALUE1");
+            query.Append(", round(").Append(DBSyntax.NVL).Append("(TOPUP_NET_INVESTMENT2,0),6) TOPUP_NET_INVESTMENT2");
+            query.Append(", round(").Append(DBSyntax.NVL).Append("(TOPUP_INVESTMENT_INCOME2,0),6) TOPUP_INVESTMENT_INCOME2");
+            query.Append(", round(").Append(DBSyntax.NVL).Append("(TOPUP_IM_CHARGES2,0),6) TOPUP_IM_CHARGES2");
+            query.Append(", round(").Append(DBSyntax.NVL).Append("(TOPUP_CASH_VALUE2,0),6) TOPUP_CASH_VALUE2");
+            query.Append(", round(").Append(DBSyntax.NVL).Append("(TOPUP_NET_INVESTMENT3,0),6) TOPUP_NET_INVESTMENT3");
+            query.Append(", round(").Append(DBSyntax.NVL).Append("(TOPUP_INVESTMENT_INCOME3,0),6) TOPUP_INVESTMENT_INCOME3");
+            query.Append(", round(").Append(DBSyntax.NVL).Append("(TOPUP_IM_CHARGES3,0),6) TOPUP_IM_CHARGES3");
+            query.Append(", round(").Append(DBSyntax.NVL).Append("(TOPUP_CASH_VALUE3,0),6) TOPUP_CASH_VALUE3");
+            query.Append(", round(").Append(DBSyntax.NVL).Append("(TOPUP_ALLOCATION_CONTRIBUTION,0),6) TOPUP_ALLOCATION_CONTRIBUTION");
+            query.Append(", round(").Append(DBSyntax.NVL).Append("(TOPUP_INFLATION_ADJ_CONTRI,0),6) TOPUP_INFLATION_ADJ_CONTRI");
+            query.Append(", round(").Append(DBSyntax.NVL).Append("(TOPUP_INFLATION_ACCUMU_CONTRI,0),6) TOPUP_INFLATION_ACCUMU_CONTRI");
 
             string selectQuery = query.ToString();
 
@@ -252,7 +252,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
             // on this.
             whereString.Append(" order by DOCUMENT_NO desc, ISSUE_COUNT desc");
             StringBuilder selectString = new StringBuilder("a.ORG_ID,nvl(a.CANCEL_TAG,'N') CANCEL_TAG, a.MAIN_PRODUCT_CODE, a.SUB_PRODUCT_CODE, a.ISSUE_COUNT, a.BRANCH_ID, a.APPLICATION_ID, a.DOCUMENT_YEAR, a.DOCUMENT_NO, a.DOC_REFERENCE_NO, a.CREATED_BY,a.OCCUPATIONAL_INDUSTRY,a.OCCUPATION ");
-            selectString.Append(",a.POSTING_TAG, a.SEND_TO_QUOTATION, gen_paramdtl.DESCRIPTION||' - '||b.DESCRIPTION as DESCRIPTION,a.MIDDLE_NAME1,a.LAST_NAME1, a.CONVERTED_DOC_NO, " + MilaRo.NVL + "(a.REVISED_TAG,'N')REVISED_TAG, " + MilaRo.NVL + "(a.CONVERT_TAG,'N')CONVERT_TAG, a.PAYMENT_TERM, a.PAYMENT_MODE, a.CNIC_NO,b.VALIDITY_DAYS,a.TAXSTATUS,a.TITLE");
+            selectString.Append(",a.POSTING_TAG, a.SEND_TO_QUOTATION, gen_paramdtl.DESCRIPTION||' - '||b.DESCRIPTION as DESCRIPTION,a.MIDDLE_NAME1,a.LAST_NAME1, a.CONVERTED_DOC_NO, " + DBSyntax.NVL + "(a.REVISED_TAG,'N')REVISED_TAG, " + DBSyntax.NVL + "(a.CONVERT_TAG,'N')CONVERT_TAG, a.PAYMENT_TERM, a.PAYMENT_MODE, a.CNIC_NO,b.VALIDITY_DAYS,a.TAXSTATUS,a.TITLE");
             selectString.Append(",to_char(ISSUE_DATE,'").Append(DateFormats.DD_MON_YYYY_DASH).Append("') ISSUE_DATE_DISPLAY");
             selectString.Append(",to_char(ISSUE_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') ISSUE_DATE");
             selectString.Append(",to_char(COMM_DATE,'").Append(DateFormats.DD_MON_YYYY_DASH).Append("') COMM_DATE_DISPLAY");
@@ -278,10 +278,10 @@ namespace FenleRex.WelneLix.Services.CyveNo
             selectString.Append(",a.CHANNEL_ID, a.MODEL_ID, a.AGENT_ID, a.PARTNER_ID, a.TARGET_VALUE, a.CALCULATION_TYPE");
             selectString.Append(",a.NAME1 ||' '|| a.MIDDLE_NAME1 ||' '|| a.LAST_NAME1 fullName");
             selectString.Append(",agt.AGENT_NAME,a.CURRENCY_CODE, a.PARTNER_BRANCH_ID,a.AGENT_BRANCH_ID");
-            selectString.Append("," + MilaRo.NVL + "(a.PROJECTION_TAG,'N') PROJECTION_TAG ");
+            selectString.Append("," + DBSyntax.NVL + "(a.PROJECTION_TAG,'N') PROJECTION_TAG ");
             // POLICY_POSTED defaults to 'N' when no converted quotation header exists. DISTINCT
             // must reduce the subquery to one value, or Oracle raises a single-row subquery error.
-            selectString.Append("," + MilaRo.NVL + "((select distinct POLICY_POSTED ");
+            selectString.Append("," + DBSyntax.NVL + "((select distinct POLICY_POSTED ");
             selectString.Append("from  IL_DOC_HEADER_T dh");
             selectString.Append(" inner join TK_ILLUSTRATIONHD_POS pos on pos.ORG_ID = dh.ORG_ID AND pos.CONVERTED_DOC_NO = dh.DOC_REFERENCE_NO where dh.DOCUMENT_TYPE = 'Q' ");
             selectString.Append("AND dh.ENDORSEMENT_NO =0 and a.ORG_ID = POS.ORG_ID and a.BRANCH_ID = POS.BRANCH_ID and a.MAIN_PRODUCT_CODE = POS.MAIN_PRODUCT_CODE ");

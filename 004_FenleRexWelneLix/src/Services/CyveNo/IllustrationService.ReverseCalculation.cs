@@ -119,7 +119,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
             OracleParameter[] parameters = { new OracleParameter("POLICY_TERM", record.PolicyTerm) };
 
 #pragma warning disable CS0618 // Type or member is obsolete
-            String sqlqry = "select to_char(" + MilaRo.GetSysdateSyntax() + ",'YYYY') + :POLICY_TERM from dual";
+            String sqlqry = "select to_char(" + DBSyntax.GetSysdateSyntax() + ",'YYYY') + :POLICY_TERM from dual";
 #pragma warning restore CS0618 // Type or member is obsolete
 
 
@@ -179,7 +179,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
         private static double GetLastCashValue(IllustrationHeaderDataModel model, OracleCommand command)
         {
             double lastCashValue = 0;
-            StringBuilder stb = new StringBuilder(" select " + MilaRo.NVL + "(CASH_VALUE2,0) from TK_ILLUSTRATIONDTL_MONTHLY_T ");
+            StringBuilder stb = new StringBuilder(" select " + DBSyntax.NVL + "(CASH_VALUE2,0) from TK_ILLUSTRATIONDTL_MONTHLY_T ");
             stb.Append(model.GetWhereCond);
             stb.Append(" order by POLICY_YEAR desc,POLICY_MONTH desc fetch next 1 rows only");
             var dsLastCashValue = DB.ExecuteQuery(stb.ToString(), command);
@@ -235,7 +235,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
                 item.Status = "Y";
                 item.HeaderILAS = docModel;
 
-                stb = new StringBuilder("select " + MilaRo.NVL + "(max(SERIAL_NO),0)+1 from IL_POS_MED_DTL_T ").Append(model.GetWhereCond);
+                stb = new StringBuilder("select " + DBSyntax.NVL + "(max(SERIAL_NO),0)+1 from IL_POS_MED_DTL_T ").Append(model.GetWhereCond);
                 stb.Append(" and ITEM_NO=:ITEM_NO ");
                 stb.Append(" and UW_CODE=:UW_CODE ");
                 OracleParameter[] serialParams = { new OracleParameter("ITEM_NO", item.ItemNo + ""), new OracleParameter("UW_CODE", item.Code + "") };
@@ -255,7 +255,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
                 stb = new StringBuilder("insert into IL_POS_MED_DTL_T (");
                 stb.Append(pkCols).Append(",ITEM_NO,UW_CODE,SERIAL_NO,UW_STATUS,REQ_TYPE_CODE,CREATED_BY,CREATION_DATE,REQUIREMENT_NOTES");
                 stb.Append(") values (").Append(pkVals).Append(",'").Append(item.ItemNo).Append("','").Append(item.Code).Append("','").Append(serialNo).Append("','P','")
-                    .Append(item.RequirementType).Append("','").Append(UserGlobals.GetUserName()).Append("'," + MilaRo.GetSysdateSyntax() + ",'")
+                    .Append(item.RequirementType).Append("','").Append(UserGlobals.GetUserName()).Append("'," + DBSyntax.GetSysdateSyntax() + ",'")
                     .Append(detailText).Append("')");
                 DB.ExecuteDML(stb.ToString(), command);
             }

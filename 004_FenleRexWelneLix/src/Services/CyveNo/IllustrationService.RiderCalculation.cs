@@ -562,7 +562,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
 
         public double GetBasicModalLoadingContributionOfIllustration(IllustrationHeaderDataModel illustrationHeaderDataModel, OracleCommand command)
         {
-            StringBuilder getBasicModalLoadingContributionStr = new StringBuilder("select " + MilaRo.NVL + "(MODE_LOADING_CONTRIBUTION,0) MODE_LOADING_CONTRIBUTION from TK_ILLUSTRATIONHD_POS ");
+            StringBuilder getBasicModalLoadingContributionStr = new StringBuilder("select " + DBSyntax.NVL + "(MODE_LOADING_CONTRIBUTION,0) MODE_LOADING_CONTRIBUTION from TK_ILLUSTRATIONHD_POS ");
             getBasicModalLoadingContributionStr.Append(illustrationHeaderDataModel.GetWhereCond);
             double basicModalLoadingContribution = 0;
             DataTable dataTable = DB.ExecuteQuery(getBasicModalLoadingContributionStr.ToString(), command);

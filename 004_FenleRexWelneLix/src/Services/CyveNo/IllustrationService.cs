@@ -246,17 +246,17 @@ namespace FenleRex.WelneLix.Services.CyveNo
             StringBuilder COLS = new StringBuilder
                 ("a.BENEFIT_CODE,a.SUM_ASSURED, a.CONTRIBUTION, a.RIDER_TERM, a.PAYMENT_TERM, a.SA_PERCENT, a.MONTHLY_AMOUNT ");
             COLS.Append(", a.RIDER_RATE, a.MODE_CONTRIBUTION,a.RIDER_NET_RATE, a.MODE_NET_CONTRIBUTION,a.NET_CONTRIBUTION  ");
-            COLS.Append(",").Append(MilaRo.NVL).Append("(a.MODE_LOADING_CONTRIBUTION,0) MODE_LOADING_CONTRIBUTION ");
-            COLS.Append(", ").Append(MilaRo.NVL).Append("(a.ANNUAL_LOADING_CONTRIBUTION,0) ANNUAL_LOADING_CONTRIBUTION ");
+            COLS.Append(",").Append(DBSyntax.NVL).Append("(a.MODE_LOADING_CONTRIBUTION,0) MODE_LOADING_CONTRIBUTION ");
+            COLS.Append(", ").Append(DBSyntax.NVL).Append("(a.ANNUAL_LOADING_CONTRIBUTION,0) ANNUAL_LOADING_CONTRIBUTION ");
             COLS.Append(",a.DECISION_CODE, 'f' as INDEXATION_ON ");
-            COLS.Append(",").Append(MilaRo.NVL).Append("(b.SA_TYPE,'A') SA_TYPE ");
-            COLS.Append(", ").Append(MilaRo.NVL).Append("(b.MIN_SA_CAP,0) MIN_SA_CAP ");
-            COLS.Append(",").Append(MilaRo.NVL).Append("(b.MAX_SA_CAP,0) MAX_SA_CAP ");
-            COLS.Append(",").Append(MilaRo.NVL).Append("(b.CHARGABLE,'Y') CHARGABLE ");
-            COLS.Append(",").Append(MilaRo.NVL).Append("(a.CONTRIBUTION,0)+")
-                .Append(MilaRo.NVL).Append("(a.ANNUAL_LOADING_CONTRIBUTION,0) AS TOTAL_LOAD_CONT_ANN ");
-            COLS.Append(",").Append(MilaRo.NVL).Append("(a.MODE_CONTRIBUTION,0)+")
-                .Append(MilaRo.NVL).Append("(a.MODE_LOADING_CONTRIBUTION,0) AS TOTAL_LOAD_CONT_MODAL ");
+            COLS.Append(",").Append(DBSyntax.NVL).Append("(b.SA_TYPE,'A') SA_TYPE ");
+            COLS.Append(", ").Append(DBSyntax.NVL).Append("(b.MIN_SA_CAP,0) MIN_SA_CAP ");
+            COLS.Append(",").Append(DBSyntax.NVL).Append("(b.MAX_SA_CAP,0) MAX_SA_CAP ");
+            COLS.Append(",").Append(DBSyntax.NVL).Append("(b.CHARGABLE,'Y') CHARGABLE ");
+            COLS.Append(",").Append(DBSyntax.NVL).Append("(a.CONTRIBUTION,0)+")
+                .Append(DBSyntax.NVL).Append("(a.ANNUAL_LOADING_CONTRIBUTION,0) AS TOTAL_LOAD_CONT_ANN ");
+            COLS.Append(",").Append(DBSyntax.NVL).Append("(a.MODE_CONTRIBUTION,0)+")
+                .Append(DBSyntax.NVL).Append("(a.MODE_LOADING_CONTRIBUTION,0) AS TOTAL_LOAD_CONT_MODAL ");
 
             string TAB = " TK_ILL_POS_RIDERS a ";
             TAB += "left join GLAS_SUB_PROD_BENEFIT_MAP_T b on a.ORG_ID=b.ORG_ID AND a.BENEFIT_CODE=b.BENEFIT_CODE and a.MAIN_PRODUCT_CODE=b.MAIN_PRODUCT_CODE AND a.SUB_PRODUCT_CODE=b.SUB_PRODUCT_CODE ";
@@ -273,12 +273,12 @@ namespace FenleRex.WelneLix.Services.CyveNo
             StringBuilder COLS = new StringBuilder
                 (" select ");
             COLS.Append(" GSP.BUILT_IN,c.BENEFIT_DESC BENEFIT_CODE");
-            COLS.Append(" , ").Append(MilaRo.NVL).Append("(c.CALCULATION_TYPE_IL,0) CALCULATION_TYPE, r.SUM_ASSURED");
-            COLS.Append(" , (").Append(MilaRo.NVL).Append("(r.CONTRIBUTION,0)+").Append(MilaRo.NVL).Append("(r.ANNUAL_LOADING_CONTRIBUTION,0)) AS contribution");
+            COLS.Append(" , ").Append(DBSyntax.NVL).Append("(c.CALCULATION_TYPE_IL,0) CALCULATION_TYPE, r.SUM_ASSURED");
+            COLS.Append(" , (").Append(DBSyntax.NVL).Append("(r.CONTRIBUTION,0)+").Append(DBSyntax.NVL).Append("(r.ANNUAL_LOADING_CONTRIBUTION,0)) AS contribution");
             COLS.Append(" , r.RIDER_TERM, r.PAYMENT_TERM, r.SA_PERCENT");
-            COLS.Append(" , ").Append(MilaRo.NVL).Append("(r.MONTHLY_AMOUNT,0) MONTHLY_AMOUNT, r.RIDER_RATE, r.RIDER_NET_RATE, r.MODE_NET_CONTRIBUTION");
+            COLS.Append(" , ").Append(DBSyntax.NVL).Append("(r.MONTHLY_AMOUNT,0) MONTHLY_AMOUNT, r.RIDER_RATE, r.RIDER_NET_RATE, r.MODE_NET_CONTRIBUTION");
             COLS.Append(" ,r.NET_CONTRIBUTION");
-            COLS.Append(" , (").Append(MilaRo.NVL).Append("(r.MODE_CONTRIBUTION,0)+").Append(MilaRo.NVL).Append("(r.MODE_LOADING_CONTRIBUTION,0)) MODE_CONTRIBUTION");
+            COLS.Append(" , (").Append(DBSyntax.NVL).Append("(r.MODE_CONTRIBUTION,0)+").Append(DBSyntax.NVL).Append("(r.MODE_LOADING_CONTRIBUTION,0)) MODE_CONTRIBUTION");
             COLS.Append(" from ");
 
             COLS.Append(" TK_ILL_POS_RIDERS r ");
@@ -290,7 +290,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
             COLS.Append(" and ((r.DECISION_CODE in ( ");
             COLS.Append(" ").Append(ProjectGlobalValues.UNDWT_DECISION_STANDARD).Append(" ");
             COLS.Append(" ,").Append(ProjectGlobalValues.UNDWT_DECISION_SUB_STANDARD).Append("))  ");
-            COLS.Append(" or (").Append(MilaRo.NVL).Append("(r.DECISION_CODE,0)=0))  ");
+            COLS.Append(" or (").Append(DBSyntax.NVL).Append("(r.DECISION_CODE,0)=0))  ");
 
             COLS.Append(" ORDER BY GSP.DISPLAY_ORDER");
 
@@ -322,7 +322,7 @@ namespace FenleRex.WelneLix.Services.CyveNo
             }
 
             StringBuilder COLS = new StringBuilder("select ");
-            COLS.Append("Round(months_between(TRUNC(add_months(").Append(MilaRo.GetSysdateSyntax()).Append("");
+            COLS.Append("Round(months_between(TRUNC(add_months(").Append(DBSyntax.GetSysdateSyntax()).Append("");
             COLS.Append(", (a.POLICY_YEAR-1)*12)), i.Dob1)/12) as AGE1");
             COLS.Append(", a.POLICY_YEAR");
             COLS.Append(", round(b.CONTRIBUTION,6) CONTRIBUTION");

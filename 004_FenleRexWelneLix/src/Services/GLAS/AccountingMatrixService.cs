@@ -39,18 +39,18 @@ namespace FenleRex.WelneLix.Services.GLAS
             StringBuilder strQry = new StringBuilder("");
             if (record.IsUnitAllocation)
             {
-                strQry = new StringBuilder("select a.MATRIX_ID, a.ADVICE_CODE,b.EXECUTION_ORDER," + MilaRo.NVL + "(a.REVERSAL_TAG,'N') REVERSAL_TAG, " + MilaRo.NVL + "(b.FUND_WISE_TAG,'N') FUND_WISE_TAG from GL_ACCOUNT_MATRIX_HD_T a, IL_TRANS_TYPE_MATRIX_MAP_T b");
+                strQry = new StringBuilder("select a.MATRIX_ID, a.ADVICE_CODE,b.EXECUTION_ORDER," + DBSyntax.NVL + "(a.REVERSAL_TAG,'N') REVERSAL_TAG, " + DBSyntax.NVL + "(b.FUND_WISE_TAG,'N') FUND_WISE_TAG from GL_ACCOUNT_MATRIX_HD_T a, IL_TRANS_TYPE_MATRIX_MAP_T b");
                 strQry.Append(" where a.ORG_ID='" + record.ORG_ID + "' ");
                 strQry.Append(" and b.TAKAFUL_TYPE='" + ToSqlText(record.TAKAFUL_TYPE) + "' ");
                 strQry.Append(" and b.TRANSACTION_TYPE='" + ToSqlText(record.TransactionType.ToString()) + "' ");
                 strQry.Append(" and b.APPLICATION_ID='" + ApplicationId + "' ");
-                strQry.Append(" and " + MilaRo.NVL + "(b.FUND_WISE_TAG,'N')='" + ToSqlText(FundWiseTag) + "' ");
+                strQry.Append(" and " + DBSyntax.NVL + "(b.FUND_WISE_TAG,'N')='" + ToSqlText(FundWiseTag) + "' ");
                 strQry.Append(" and a.ORG_ID = b.ORG_ID and a.MATRIX_ID = b.MATRIX_ID ");
                 strQry.Append(" order by b.EXECUTION_ORDER ");
             }
             else if (record.IsAlteration)
             {
-                strQry = new StringBuilder("select a.MATRIX_ID, a.ADVICE_CODE,b.EXECUTION_ORDER," + MilaRo.NVL + "(a.REVERSAL_TAG,'N') REVERSAL_TAG, 'N' FUND_WISE_TAG  from GL_ACCOUNT_MATRIX_HD_T a, GL_ALT_TYPE_MATRIX_MAP_T b");
+                strQry = new StringBuilder("select a.MATRIX_ID, a.ADVICE_CODE,b.EXECUTION_ORDER," + DBSyntax.NVL + "(a.REVERSAL_TAG,'N') REVERSAL_TAG, 'N' FUND_WISE_TAG  from GL_ACCOUNT_MATRIX_HD_T a, GL_ALT_TYPE_MATRIX_MAP_T b");
                 strQry.Append(" where a.ORG_ID='" + record.ORG_ID + "' ");
                 strQry.Append(" and b.TAKAFUL_TYPE='" + ToSqlText(record.TAKAFUL_TYPE) + "' ");
                 strQry.Append(" and b.ALTERATION_TYPE='" + ToSqlText(record.ALTERATION_TYPE) + "' ");
@@ -60,7 +60,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             }
             else
             { 
-                strQry = new StringBuilder("select a.MATRIX_ID, a.ADVICE_CODE,b.EXECUTION_ORDER," + MilaRo.NVL + "(a.REVERSAL_TAG,'N') REVERSAL_TAG, 'N' FUND_WISE_TAG from GL_ACCOUNT_MATRIX_HD_T a, GL_DOC_TYPE_MATRIX_MAP_T b");
+                strQry = new StringBuilder("select a.MATRIX_ID, a.ADVICE_CODE,b.EXECUTION_ORDER," + DBSyntax.NVL + "(a.REVERSAL_TAG,'N') REVERSAL_TAG, 'N' FUND_WISE_TAG from GL_ACCOUNT_MATRIX_HD_T a, GL_DOC_TYPE_MATRIX_MAP_T b");
                 strQry.Append(" where a.ORG_ID='" + record.ORG_ID + "' ");
                 strQry.Append(" and b.TAKAFUL_TYPE='" + ToSqlText(record.TAKAFUL_TYPE) + "' ");
                 strQry.Append(" and b.DOC_TYPE='" + ToSqlText(record.DOC_TYPE) + "' ");

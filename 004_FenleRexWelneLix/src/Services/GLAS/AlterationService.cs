@@ -30,7 +30,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         public static string GetLastAlterationRefNo(DocumentHeaderModel model, int MaxEndorsementNo)
         {
             string MaxDocId = null;
-            string strQry = " select GDH_DOC_REFERENCE_NO, " + MilaRo.NVL + "(POSTING_TAG,'N') POSTING_TAG from TK_DOC_HEADER_T " + model.GetWhereCondWihoutEndorsement + " and ENDORSEMENT_NO='" + MaxEndorsementNo.ToString() + "' ";
+            string strQry = " select GDH_DOC_REFERENCE_NO, " + DBSyntax.NVL + "(POSTING_TAG,'N') POSTING_TAG from TK_DOC_HEADER_T " + model.GetWhereCondWihoutEndorsement + " and ENDORSEMENT_NO='" + MaxEndorsementNo.ToString() + "' ";
             DataTable dt = DB.ExecuteQuery(strQry);
             if (dt.Rows.Count > 0)
             {

@@ -821,7 +821,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             where_params.Add(new OracleParameter("CLIENT_CODE", ClientCode));
 
             StringBuilder SBQuery = new StringBuilder("select ");
-            SBQuery.Append(MilaRo.NVL).Append("(max(HEADER_ID),0)+1 ");
+            SBQuery.Append(DBSyntax.NVL).Append("(max(HEADER_ID),0)+1 ");
             SBQuery.Append(" from GLAS_CLIENT_RECORDS_HEADER_T ");
             SBQuery.Append(DB.GetWhereFromParam(where_params.ToArray()));
 
@@ -839,7 +839,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             where_params.Add(new OracleParameter("CLIENT_CODE", ClientCode));
 
             StringBuilder SBQuery = new StringBuilder("select ");
-            SBQuery.Append(MilaRo.NVL).Append("(max(INFO_ID),0)+1 ");
+            SBQuery.Append(DBSyntax.NVL).Append("(max(INFO_ID),0)+1 ");
             SBQuery.Append(" from GLAS_CLIENT_PERS_INFO_T ");
             SBQuery.Append(DB.GetWhereFromParam(where_params.ToArray()));
 

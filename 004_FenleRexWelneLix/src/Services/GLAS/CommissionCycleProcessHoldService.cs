@@ -34,7 +34,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                         }
                         else { sb.Append("RELEASE_COMMENT='").Append(SqlText(record.RELEASE_COMMENT)).Append("' , "); }
                         sb.Append("HOLD_BY='").Append(SqlText(UserGlobals.GetUserName())).Append("' ,");
-                        sb.Append("HOLD_DATE=" + MilaRo.GetSysdateSyntax() + " ");
+                        sb.Append("HOLD_DATE=" + DBSyntax.GetSysdateSyntax() + " ");
                         sb.Append("where ORG_ID='" + SqlText(record.ORG_ID) + "'  ");
                         sb.Append("and SERIAL_NO='" + SqlText(Detail.SERIAL_NO) + "'  ");
                         sb.Append("and BRANCH_ID='" + SqlText(record.BRANCH_ID) + "'  ");
@@ -43,7 +43,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                         sb.Append("AND RECORD_TYPE='" + SqlText(Detail.RECORD_TYPE) + "'  ");
                         DB.ExecuteDML(sb.ToString(), command);
 
-                        StringBuilder sb1 = new StringBuilder("select to_number(" + MilaRo.NVL + "(max(S_NO),0)) from COMM_CYCLE_PROC_HOLD_HISTORY_T ");
+                        StringBuilder sb1 = new StringBuilder("select to_number(" + DBSyntax.NVL + "(max(S_NO),0)) from COMM_CYCLE_PROC_HOLD_HISTORY_T ");
                         sb1.Append(" where org_id= '" + SqlText(record.ORG_ID) + "' and branch_id='" + SqlText(record.BRANCH_ID) + "' AND SERIAL_NO='" + SqlText(Detail.SERIAL_NO) + "' AND COMMISSION_CYCLE_ID='" + SqlText(Detail.COMMISSION_CYCLE_ID) + "' ");
                         sb1.Append("AND INSTALLMENT_NO='" + SqlText(Detail.INSTALLMENT_NO) + "' AND TAKAFUL_TYPE='" + SqlText(Detail.TAKAFUL_TYPE) + "' AND ISSUE_COUNT='" + SqlText(Detail.ISSUE_COUNT) + "' AND ENDORSEMENT_NO='" + SqlText(Detail.ENDORSEMENT_NO) + "'"
                             );
@@ -96,7 +96,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                         sb2.Append(",'" + SqlText(record.HOLD_STATUS) + "'");
                         
                         sb2.Append(",'" + SqlText(UserGlobals.GetUserName()) + "'  ");
-                        sb2.Append("," + MilaRo.GetSysdateSyntax() + "");
+                        sb2.Append("," + DBSyntax.GetSysdateSyntax() + "");
                         sb2.Append(")");
 
                         DB.ExecuteDML(sb2.ToString(), command);
@@ -115,7 +115,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             _table += " inner join GEN_PARAM_SETUPHD_T c on (c.ORG_ID=R.ORG_ID AND c.APPLICATION_ID = R.APPLICATION_ID AND C.SETUP_NAME='AGENCY TYPE') ";
             _table += " INNER JOIN GEN_PARAM_SETUP_DTL_T f ON (    f.Org_id = c.Org_id AND f.APPLICATION_ID = c.APPLICATION_ID and f.SETUP_ID=c.SETUP_ID AND f.ABBREVIATION = R.AGENCY_TYPE ) ";
 
-            string _columns = "rownum as sr_no,f.DESCRIPTION AGENT_TYPE,b.AGENT_ID,b.AGENT_NAME,R.SERIAL_NO," + MilaRo.NVL + "(R.HOLD_FLAG,'N') HOLD_FLAG,R.HOLD_BY,to_char(R.HOLD_DATE,'yyyy-MM-DD') HOLD_DATE,R.PRODUCT_CODE,R.TAKAFUL_TYPE,R.DOCUMENT_TYPE,to_char(R.CREATION_DATE,'yyyy-MM-DD') CREATION_DATE,R.DOCUMENT_NO,R.RECORD_TYPE,R.DOCUMENT_YEAR,R.COMMISSION_RATE,R.COMMISSION_AMOUNT,R.GDH_DOC_REFERENCE_NO,R.CREATED_BY,R.GROSS_CONTRIBUTION,R.POSTING_TAG,R.POSTED_BY,R.COMMISSION_CYCLE_ID,R.HOLD_COMMENT,R.RELEASE_COMMENT ";
+            string _columns = "rownum as sr_no,f.DESCRIPTION AGENT_TYPE,b.AGENT_ID,b.AGENT_NAME,R.SERIAL_NO," + DBSyntax.NVL + "(R.HOLD_FLAG,'N') HOLD_FLAG,R.HOLD_BY,to_char(R.HOLD_DATE,'yyyy-MM-DD') HOLD_DATE,R.PRODUCT_CODE,R.TAKAFUL_TYPE,R.DOCUMENT_TYPE,to_char(R.CREATION_DATE,'yyyy-MM-DD') CREATION_DATE,R.DOCUMENT_NO,R.RECORD_TYPE,R.DOCUMENT_YEAR,R.COMMISSION_RATE,R.COMMISSION_AMOUNT,R.GDH_DOC_REFERENCE_NO,R.CREATED_BY,R.GROSS_CONTRIBUTION,R.POSTING_TAG,R.POSTED_BY,R.COMMISSION_CYCLE_ID,R.HOLD_COMMENT,R.RELEASE_COMMENT ";
             _columns += ", R.PRODUCT_CODE "
             +		",	R.SUB_PRODUCT_CODE "
             +		",	R.TAKAFUL_TYPE "
@@ -126,7 +126,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             +		",   R.ISSUE_COUNT "
             +		",	 R.ENDORSEMENT_NO "
             + ",R.APPLICATION_ID";
-            string _filter = " where R.ORG_ID=:ORG_ID and R.BRANCH_ID=:BRANCH_ID AND ENDORSEMENT_NO=0 AND " + MilaRo.NVL + "(r.CONTRIBUTION_RECEIVED,0)-" + MilaRo.NVL + "(r.COMM_SETTLED,0) <> 0 ORDER BY R.SERIAL_NO DESC ";
+            string _filter = " where R.ORG_ID=:ORG_ID and R.BRANCH_ID=:BRANCH_ID AND ENDORSEMENT_NO=0 AND " + DBSyntax.NVL + "(r.CONTRIBUTION_RECEIVED,0)-" + DBSyntax.NVL + "(r.COMM_SETTLED,0) <> 0 ORDER BY R.SERIAL_NO DESC ";
 
             string _query = new StringBuilder("select ").Append(_columns).Append(" from ").Append(_table).Append(" ").Append(_filter).ToString();
             DataTable tbl = DB.ExecuteQuery(_query, _p);

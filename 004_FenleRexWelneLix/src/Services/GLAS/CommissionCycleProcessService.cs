@@ -74,10 +74,10 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             string whereClause = "GLAS_DOC_COMMISSION_CYCLE_T a inner join AM_AGENT_T b on (b.AGENT_ID=a.AGENT_CODE and a.ORG_ID=b.ORG_ID) INNER JOIN DOCUMENT_TYPE_SETUP_T d on (a.DOCUMENT_TYPE=d.DOCUMENT_TYPE and a.ORG_ID=d.ORG_ID) ";
             string selectClause = "rownum as sr_no,a.SERIAL_NO, a.COMMISSION_CYCLE_ID,a.PRODUCT_CODE,a.SUB_PRODUCT_CODE,a.TAKAFUL_TYPE,a.DOCUMENT_TYPE,a.DOCUMENT_NO,a.RECORD_TYPE,a.DOCUMENT_YEAR,a.ISSUE_COUNT";
-            selectClause += "  ,a.ENDORSEMENT_NO,a.APPLICATION_ID,a.INSTALLMENT_NO,a.AGENT_CODE,a.COMMISSION_RATE,a.COMMISSION_FLAT_AMT,a.COMMISSION_AMOUNT," + MilaRo.NVL + "(a.HOLD_FLAG,'N') HOLD_FLAG,a.HOLD_COMMENT,a.RELEASE_COMMENT";
-            selectClause += ",a.AGENCY_TYPE,a.SHARES,a.GROSS_CONTRIBUTION,a.ACTIVITY_TYPE,a.COMM_PERCENT_SHARE,b.AGENT_NAME,a.GDH_DOC_REFERENCE_NO,a.COMM_SETTLED,a.CONTRIBUTION_RECEIVED,round((" + MilaRo.NVL + "(a.COMMISSION_AMOUNT ,0)* " + MilaRo.NVL + "(a.CONTRIBUTION_RECEIVED,0))/" + MilaRo.NVL + "(a.GROSS_CONTRIBUTION,0),0) COMM_PAYBLE,round((" + MilaRo.NVL + "(a.COMMISSION_AMOUNT ,0)* " + MilaRo.NVL + "(a.CONTRIBUTION_RECEIVED,0))/" + MilaRo.NVL + "(a.GROSS_CONTRIBUTION,0),0)- " + MilaRo.NVL + "(a.COMM_SETTLED,0) Comm_OS";
+            selectClause += "  ,a.ENDORSEMENT_NO,a.APPLICATION_ID,a.INSTALLMENT_NO,a.AGENT_CODE,a.COMMISSION_RATE,a.COMMISSION_FLAT_AMT,a.COMMISSION_AMOUNT," + DBSyntax.NVL + "(a.HOLD_FLAG,'N') HOLD_FLAG,a.HOLD_COMMENT,a.RELEASE_COMMENT";
+            selectClause += ",a.AGENCY_TYPE,a.SHARES,a.GROSS_CONTRIBUTION,a.ACTIVITY_TYPE,a.COMM_PERCENT_SHARE,b.AGENT_NAME,a.GDH_DOC_REFERENCE_NO,a.COMM_SETTLED,a.CONTRIBUTION_RECEIVED,round((" + DBSyntax.NVL + "(a.COMMISSION_AMOUNT ,0)* " + DBSyntax.NVL + "(a.CONTRIBUTION_RECEIVED,0))/" + DBSyntax.NVL + "(a.GROSS_CONTRIBUTION,0),0) COMM_PAYBLE,round((" + DBSyntax.NVL + "(a.COMMISSION_AMOUNT ,0)* " + DBSyntax.NVL + "(a.CONTRIBUTION_RECEIVED,0))/" + DBSyntax.NVL + "(a.GROSS_CONTRIBUTION,0),0)- " + DBSyntax.NVL + "(a.COMM_SETTLED,0) Comm_OS";
 
-            string joinClause1 = "where a.ORG_ID=:ORG_ID and BRANCH_ID=:BRANCH_ID and a.record_type='O' and " + MilaRo.NVL + "(a.GROSS_CONTRIBUTION,0)<>0 and round((" + MilaRo.NVL + "(a.COMMISSION_AMOUNT ,0)* " + MilaRo.NVL + "(a.CONTRIBUTION_RECEIVED,0))/" + MilaRo.NVL + "(a.GROSS_CONTRIBUTION,0),0)- " + MilaRo.NVL + "(a.COMM_SETTLED,0) <>0";
+            string joinClause1 = "where a.ORG_ID=:ORG_ID and BRANCH_ID=:BRANCH_ID and a.record_type='O' and " + DBSyntax.NVL + "(a.GROSS_CONTRIBUTION,0)<>0 and round((" + DBSyntax.NVL + "(a.COMMISSION_AMOUNT ,0)* " + DBSyntax.NVL + "(a.CONTRIBUTION_RECEIVED,0))/" + DBSyntax.NVL + "(a.GROSS_CONTRIBUTION,0),0)- " + DBSyntax.NVL + "(a.COMM_SETTLED,0) <>0";
 
 
 
@@ -85,13 +85,13 @@ namespace FenleRex.WelneLix.Services.GLAS
             {
                 whereClause = "GLAS_DOC_COMMISSION_CYCLE_T a inner join AM_AGENT_T b on (b.AGENT_ID=a.AGENT_CODE and a.ORG_ID=b.ORG_ID) INNER JOIN DOCUMENT_TYPE_SETUP_T d on (a.DOCUMENT_TYPE=d.DOCUMENT_TYPE and a.ORG_ID=d.ORG_ID) ";
                 selectClause = "rownum as sr_no,a.SERIAL_NO, a.COMMISSION_CYCLE_ID,a.PRODUCT_CODE,a.SUB_PRODUCT_CODE,a.TAKAFUL_TYPE,a.DOCUMENT_TYPE,a.DOCUMENT_NO,a.RECORD_TYPE,a.DOCUMENT_YEAR,a.ISSUE_COUNT";
-                selectClause += "  ,a.ENDORSEMENT_NO,a.APPLICATION_ID,a.INSTALLMENT_NO,a.AGENT_CODE,a.COMMISSION_RATE,a.COMMISSION_FLAT_AMT,a.COMMISSION_AMOUNT," + MilaRo.NVL + "(a.HOLD_FLAG,'N') HOLD_FLAG,a.HOLD_COMMENT,a.RELEASE_COMMENT";
+                selectClause += "  ,a.ENDORSEMENT_NO,a.APPLICATION_ID,a.INSTALLMENT_NO,a.AGENT_CODE,a.COMMISSION_RATE,a.COMMISSION_FLAT_AMT,a.COMMISSION_AMOUNT," + DBSyntax.NVL + "(a.HOLD_FLAG,'N') HOLD_FLAG,a.HOLD_COMMENT,a.RELEASE_COMMENT";
                 selectClause += ",a.AGENCY_TYPE,a.SHARES,a.GROSS_CONTRIBUTION,a.ACTIVITY_TYPE,a.COMM_PERCENT_SHARE,b.AGENT_NAME,a.GDH_DOC_REFERENCE_NO,a.COMM_SETTLED," +
                     "a.CONTRIBUTION_RECEIVED, round((a.COMMISSION_AMOUNT * a.CONTRIBUTION_RECEIVED)/a.GROSS_CONTRIBUTION,0) COMM_PAYBLE" +
-                    ",round((" + MilaRo.NVL + "(a.COMMISSION_AMOUNT ,0)* " + MilaRo.NVL + "(a.CONTRIBUTION_RECEIVED,0))/" + MilaRo.NVL + "(a.GROSS_CONTRIBUTION,0),0)- " + MilaRo.NVL + "(a.COMM_SETTLED,0) Comm_OS";
+                    ",round((" + DBSyntax.NVL + "(a.COMMISSION_AMOUNT ,0)* " + DBSyntax.NVL + "(a.CONTRIBUTION_RECEIVED,0))/" + DBSyntax.NVL + "(a.GROSS_CONTRIBUTION,0),0)- " + DBSyntax.NVL + "(a.COMM_SETTLED,0) Comm_OS";
 
 
-                joinClause1 = "where a.ORG_ID=:ORG_ID and BRANCH_ID=:BRANCH_ID and a.record_type='O' and " + MilaRo.NVL + "(a.GROSS_CONTRIBUTION,0)<>0 and round((" + MilaRo.NVL + "(a.COMMISSION_AMOUNT ,0)* " + MilaRo.NVL + "(a.CONTRIBUTION_RECEIVED,0))/" + MilaRo.NVL + "(a.GROSS_CONTRIBUTION,0),0)- " + MilaRo.NVL + "(a.COMM_SETTLED,0) <>0 AND NOT EXISTS (SELECT 'X' FROM COMM_CYCLE_DETAIL_T RD WHERE RD.ORG_ID=a.ORG_ID AND RD.BRANCH_ID=a.BRANCH_ID AND a.SERIAL_NO=RD.SERIAL_NO AND  "+ 
+                joinClause1 = "where a.ORG_ID=:ORG_ID and BRANCH_ID=:BRANCH_ID and a.record_type='O' and " + DBSyntax.NVL + "(a.GROSS_CONTRIBUTION,0)<>0 and round((" + DBSyntax.NVL + "(a.COMMISSION_AMOUNT ,0)* " + DBSyntax.NVL + "(a.CONTRIBUTION_RECEIVED,0))/" + DBSyntax.NVL + "(a.GROSS_CONTRIBUTION,0),0)- " + DBSyntax.NVL + "(a.COMM_SETTLED,0) <>0 AND NOT EXISTS (SELECT 'X' FROM COMM_CYCLE_DETAIL_T RD WHERE RD.ORG_ID=a.ORG_ID AND RD.BRANCH_ID=a.BRANCH_ID AND a.SERIAL_NO=RD.SERIAL_NO AND  "+ 
 					"RD.BATCH_NO=" +record.BATCH_NO.ToString() + ")";
             }
 
@@ -116,7 +116,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             builder.Append(",to_char(FROM_DATE,'"+ DateFormats.DD_MM_YYYY + "') FROM_DATE");
             builder.Append(",to_char(TO_DATE,'" + DateFormats.DD_MM_YYYY + "') TO_DATE");
             builder.Append(",to_char(BATCH_DATE,'" + DateFormats.DD_MM_YYYY + "') BATCH_DATE");
-            builder.Append(",DESCRIPTION,"+ MilaRo.NVL + "(LOCK_FLAG,'N') LOCK_FLAG,BATCH_NAME from COMM_CYCLE_HEADER_T");
+            builder.Append(",DESCRIPTION,"+ DBSyntax.NVL + "(LOCK_FLAG,'N') LOCK_FLAG,BATCH_NAME from COMM_CYCLE_HEADER_T");
             builder.Append(DB.GetWhereFromParam(parameters));
             return DB.ExecuteQuery(builder.ToString(), parameters);
         }
@@ -147,7 +147,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             TransactionHandler handler = new TransactionHandler();
             TransactionHandler.TransactionBody body = command =>
             {
-                string maxSrNoSql = "select to_number(" + MilaRo.NVL + "(max(S_NO),0)) from COMM_CYCLE_DETAIL_T  where org_id= '" + record.ORG_ID.ToString() + "' and branch_id='" + record.BRANCH_ID.ToString() + "' AND BATCH_NO=" + record.BATCH_NO.ToString();
+                string maxSrNoSql = "select to_number(" + DBSyntax.NVL + "(max(S_NO),0)) from COMM_CYCLE_DETAIL_T  where org_id= '" + record.ORG_ID.ToString() + "' and branch_id='" + record.BRANCH_ID.ToString() + "' AND BATCH_NO=" + record.BATCH_NO.ToString();
 
                 DataTable maxSrNoDt = DB.ExecuteQuery(maxSrNoSql, command);
                 int maxSrNo = int.Parse(maxSrNoDt.Rows[0][0].ToString());
@@ -220,7 +220,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                     _insertDetailBuilder.Append(",'").Append(EscapeSqlText(r.DOCUMENT_YEAR)).Append("'  ");
                     _insertDetailBuilder.Append(",'").Append(EscapeSqlText(r.CREATED_BY)).Append("'  ");
                   
-                    _insertDetailBuilder.Append(",").Append(MilaRo.GetSysdateSyntax()).Append("");
+                    _insertDetailBuilder.Append(",").Append(DBSyntax.GetSysdateSyntax()).Append("");
                     _insertDetailBuilder.Append(",'").Append(record.BATCH_NO).Append("'  ");
 
                     _insertDetailBuilder.Append(")");
@@ -293,7 +293,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                     StringBuilder _updDetailBuilder = new StringBuilder("UPDATE COMM_CYCLE_DETAIL_T SET  ");
                     _updDetailBuilder.Append("PAYMENT_AMOUNT=").Append(r.PAYMENT_AMOUNT).Append(" , ");
                     _updDetailBuilder.Append("LAST_UPDATED_BY='").Append(EscapeSqlText(r.LAST_UPDATED_BY)).Append("' , ");
-                    _updDetailBuilder.Append("LAST_UPDATE_DATE=").Append(MilaRo.GetSysdateSyntax()).Append(" ");
+                    _updDetailBuilder.Append("LAST_UPDATE_DATE=").Append(DBSyntax.GetSysdateSyntax()).Append(" ");
                     _updDetailBuilder.Append("where ORG_ID=").Append(record.ORG_ID).Append("  ");
                     _updDetailBuilder.Append("and BATCH_NO=").Append(record.BATCH_NO).Append("  ");
                     _updDetailBuilder.Append("and BRANCH_ID=").Append(record.BRANCH_ID).Append("  ");
@@ -333,7 +333,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             {
                 List<CommmisionCycleProcessDetailModel> cycleRecords = CommCycleRecords[agent_code];
 
-                    string adviceDate = MilaRo.GetSysdate(transaction).Split(' ')[0];
+                    string adviceDate = DBSyntax.GetSysdate(transaction).Split(' ')[0];
                     string fiscal = DateTime.Now.Year.ToString() ?? "";
                     string batchname = CommCycleHeader.BATCH_NAME;
                     string remarks = "Commission Cycle Batch No: " + CommCycleHeader.BATCH_NO.ToString() + ", Batch Name :" + batchname+", Agent id :"+ agent_code;
@@ -589,7 +589,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 foreach (CommmisionCycleProcessDetailModel r in record.Details)
                 {
                     String holdFlag = "";
-                    StringBuilder queryBuilder = new StringBuilder("Select ").Append(MilaRo.NVL).Append("(HOLD_FLAG,'N') AS HOLD_FLAG FROM GLAS_DOC_COMMISSION_CYCLE_T  ");
+                    StringBuilder queryBuilder = new StringBuilder("Select ").Append(DBSyntax.NVL).Append("(HOLD_FLAG,'N') AS HOLD_FLAG FROM GLAS_DOC_COMMISSION_CYCLE_T  ");
 
                     queryBuilder.Append("where ORG_ID=").Append(record.ORG_ID).Append("  ");
 
@@ -613,7 +613,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
 
                     StringBuilder _insertBuilder = new StringBuilder("update GLAS_DOC_COMMISSION_CYCLE_T SET ");
-                    _insertBuilder.Append("COMM_SETTLED=").Append(MilaRo.NVL).Append("(COMM_SETTLED,0)+").Append(r.PAYMENT_AMOUNT).Append("  ");
+                    _insertBuilder.Append("COMM_SETTLED=").Append(DBSyntax.NVL).Append("(COMM_SETTLED,0)+").Append(r.PAYMENT_AMOUNT).Append("  ");
                     _insertBuilder.Append("where ORG_ID=").Append(record.ORG_ID).Append("  ");
                     _insertBuilder.Append("and BRANCH_ID=").Append(record.BRANCH_ID).Append("  ");
                     _insertBuilder.Append("AND GDH_DOC_REFERENCE_NO='").Append(EscapeSqlText(r.GDH_DOC_REFERENCE_NO)).Append("'  ");
@@ -659,7 +659,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
                 StringBuilder builder = new StringBuilder("UPDATE COMM_CYCLE_HEADER_T  SET  ");
                 builder.Append("POSTED_USER_NAME='").Append(EscapeSqlText(record.POSTED_USER_NAME)).Append("', ");
-                builder.Append("POST_DATE=").Append(MilaRo.GetStringAsDate(record.POST_DATE, DateFormats.DD_MM_YYYY)).Append(",  ");
+                builder.Append("POST_DATE=").Append(DBSyntax.GetStringAsDate(record.POST_DATE, DateFormats.DD_MM_YYYY)).Append(",  ");
                 builder.Append("LOCK_FLAG='").Append(EscapeSqlText(record.LOCK_FLAG)).Append("',  ");
                 builder.Append("POST_FLAG='").Append(EscapeSqlText(record.POST_FLAG)).Append("'  ");
                 builder.Append("where ORG_ID=").Append(record.ORG_ID).Append("  ");
@@ -686,7 +686,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 foreach (CommmisionCycleProcessDetailModel r in record.Details)
                 {
                     string holdFlag = "";
-                    string SQRY = "Select " + MilaRo.NVL + "(HOLD_FLAG,'N') AS HOLD_FLAG FROM GLAS_DOC_COMMISSION_CYCLE_T  ";
+                    string SQRY = "Select " + DBSyntax.NVL + "(HOLD_FLAG,'N') AS HOLD_FLAG FROM GLAS_DOC_COMMISSION_CYCLE_T  ";
 
                     SQRY = SQRY + "where ORG_ID=" + record.ORG_ID.ToString() + "  ";
 

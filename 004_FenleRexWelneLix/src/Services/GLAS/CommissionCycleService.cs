@@ -44,7 +44,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
                 StringBuilder query = new StringBuilder("UPDATE GLAS_DOC_COMMISSION_CYCLE_T  SET  ");
                 query.Append("POSTING_TAG='Y', ");
-                query.Append("POSTED_DATE=").Append(MilaRo.GetStringAsDate(posting.POSTED_DATE, DateFormats.DD_MM_YYYY)).Append(",  ");
+                query.Append("POSTED_DATE=").Append(DBSyntax.GetStringAsDate(posting.POSTED_DATE, DateFormats.DD_MM_YYYY)).Append(",  ");
                 query.Append("POSTED_BY=:POSTED_BY  ");
                 query.Append(PostingWhereClause);
                 query.Append("AND POSTING_TAG IS NULL ");
@@ -122,7 +122,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
                 StringBuilder query = new StringBuilder("UPDATE GLAS_DOC_COMMISSION_CYCLE_T  SET  ");
                 query.Append("POSTING_TAG='Y', ");
-                query.Append("POSTED_DATE=").Append(MilaRo.GetStringAsDate(posting.POSTED_DATE, DateFormats.DD_MM_YYYY)).Append(",  ");
+                query.Append("POSTED_DATE=").Append(DBSyntax.GetStringAsDate(posting.POSTED_DATE, DateFormats.DD_MM_YYYY)).Append(",  ");
                 query.Append("POSTED_BY='").Append((UserGlobals.GetUserName() ?? "").Replace("'", "''")).Append("' ");
                 query.Append(DB.GetWhereFromParam(posting.GetWhereParams));
                 query.Append(" AND POSTING_TAG IS NULL ");

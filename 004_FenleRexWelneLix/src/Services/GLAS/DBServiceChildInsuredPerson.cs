@@ -116,7 +116,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             // A missing MAX_AGE_LIMIT becomes 0, so any age above 0 is rejected;
             // CALCULATION_AGE_TYPE defaults to 'A'.
-            string query = "select " + MilaRo.NVL + "(MAX_AGE_LIMIT, 0) MAX_AGE_LIMIT,to_char(GDH_COMM_DATE,'" + DateFormats.DD_MM_YYYY + "') GDH_COMM_DATE,AGE_BASIS," + MilaRo.NVL + "(CALCULATION_AGE_TYPE ,'A') CALCULATION_AGE_TYPE ";
+            string query = "select " + DBSyntax.NVL + "(MAX_AGE_LIMIT, 0) MAX_AGE_LIMIT,to_char(GDH_COMM_DATE,'" + DateFormats.DD_MM_YYYY + "') GDH_COMM_DATE,AGE_BASIS," + DBSyntax.NVL + "(CALCULATION_AGE_TYPE ,'A') CALCULATION_AGE_TYPE ";
             query += " from TK_DOC_HEADER_T DH,GLAS_SUB_PRODUCT_SETUP_T P " + where;
             query += " AND P.ORG_ID = DH.ORG_ID AND P.MAIN_PRODUCT_CODE = DH.PRODUCT_CODE AND P.SUB_PRODUCT_CODE = DH.SUB_PRODUCT_CODE";
 

@@ -103,7 +103,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             // Only the fiscal year, voucher number, creator and creation date change; the line
             // numbers and amounts are copied unchanged.
             query += "LOB, LOCATION, EMPLOYEE, AGENT, OFFSET_COA_CODE, CHANNEL) SELECT ORG_ID, BRANCH_ID, VOUCHER_TYPE, '"+ fiscalYear + "' FISCAL_YEAR, '" + voucherNo + "' VOUCHER_NO, DETAIL_SR_NO,";
-            query += "COST_CENTER_CODE, ROW_DESCRIPTION, COA_CODE, DEBIT_BASE_CURR, CREDIT_BASE_CURR, CURRENCY_CODE, EXCHANGE_RATE, DEBIT_FOREIGN_CURR, CREDIT_FOREIGN_CURR, DOCUMENT_REFERENCE, '" + UserGlobals.GetUserName() + "' CREATED_BY, " + MilaRo.GetSysdateSyntax() + " CREATION_DATE,";
+            query += "COST_CENTER_CODE, ROW_DESCRIPTION, COA_CODE, DEBIT_BASE_CURR, CREDIT_BASE_CURR, CURRENCY_CODE, EXCHANGE_RATE, DEBIT_FOREIGN_CURR, CREDIT_FOREIGN_CURR, DOCUMENT_REFERENCE, '" + UserGlobals.GetUserName() + "' CREATED_BY, " + DBSyntax.GetSysdateSyntax() + " CREATION_DATE,";
             query += "MANUAL_TAG, TAX_DETAIL_CODE, REF_DTL_NO, POLICY_YEAR, POLICY_NO, ENDORSEMENT_NO, CLAIM_NO, BU,LOB, LOCATION, EMPLOYEE, AGENT, OFFSET_COA_CODE, CHANNEL";
             query += " FROM GL_VOUCHER_DETAIL_T Where ORG_ID = " + arrVoucher[0].ToInt32() + " and BRANCH_ID = " + arrVoucher[1].ToInt32() + " and VOUCHER_TYPE = '" + voucherType + "' and FISCAL_YEAR = " + arrVoucher[3].ToInt32() + " and VOUCHER_NO = " + arrVoucher[4].ToInt32();
 
@@ -113,7 +113,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             string query2 = "insert into GL_SUB_LEDGER_DETAIL_T (ORG_ID, BRANCH_ID, VOUCHER_TYPE, FISCAL_YEAR, VOUCHER_NO, DETAIL_SR_NO, SL_SR_NO, COST_CENTER_CODE, COA_CODE, SL_TYPE, SL_CODE, SL_DESCRIPTION,";
             query2 += "DEBIT_BASE_CURR, CREDIT_BASE_CURR, CURRENCY_CODE, EXCHANGE_RATE, DEBIT_FOREIGN_CURR, CREDIT_FOREIGN_CURR, DOCUMENT_REFERENCE, CREATION_DATE)";
             query2 += "SELECT ORG_ID, BRANCH_ID, VOUCHER_TYPE,  '"+ fiscalYear + "' FISCAL_YEAR,  '" + voucherNo + "' VOUCHER_NO, DETAIL_SR_NO,SL_SR_NO, COST_CENTER_CODE, COA_CODE, SL_TYPE, SL_CODE, SL_DESCRIPTION,DEBIT_BASE_CURR, CREDIT_BASE_CURR, CURRENCY_CODE, EXCHANGE_RATE, DEBIT_FOREIGN_CURR, CREDIT_FOREIGN_CURR,";
-            query2 += " DOCUMENT_REFERENCE, " + MilaRo.GetSysdateSyntax() + " CREATION_DATE FROM GL_SUB_LEDGER_DETAIL_T";
+            query2 += " DOCUMENT_REFERENCE, " + DBSyntax.GetSysdateSyntax() + " CREATION_DATE FROM GL_SUB_LEDGER_DETAIL_T";
             query2 += " Where ORG_ID = " + arrVoucher[0].ToInt32() + " and BRANCH_ID = " + arrVoucher[1].ToInt32() + " and VOUCHER_TYPE = '" + voucherType + "' and FISCAL_YEAR = " + arrVoucher[3].ToInt32() + " and VOUCHER_NO = " + arrVoucher[4].ToInt32();
 
             FenleRex.DordaTia.Utils.DB.ExecuteDML(query2, command);

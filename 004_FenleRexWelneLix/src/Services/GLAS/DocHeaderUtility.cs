@@ -30,14 +30,14 @@ namespace FenleRex.WelneLix.Services.GLAS
         public static void CopyRecord(string FromTableName, string ToTableName, string MainCols, string PKCols, string PKVals, string WhereCond, OracleCommand command, bool ConvertToPolicy = false, PostingDataModel model = null)
         {
             var MainColsChanged = MainCols;
-            StringBuilder Sql = new StringBuilder(" Insert into ").Append(ToTableName).Append(" (").Append(PKCols).Append(",").Append(MainCols).Append(",CREATED_BY,CREATION_DATE) select ").Append(PKVals).Append(",").Append(MainCols).Append(",'").Append(UserGlobals.GetUserName()).Append("',").Append(MilaRo.GetSysdateSyntax() + " from ").Append(FromTableName).Append(" ").Append(WhereCond);
+            StringBuilder Sql = new StringBuilder(" Insert into ").Append(ToTableName).Append(" (").Append(PKCols).Append(",").Append(MainCols).Append(",CREATED_BY,CREATION_DATE) select ").Append(PKVals).Append(",").Append(MainCols).Append(",'").Append(UserGlobals.GetUserName()).Append("',").Append(DBSyntax.GetSysdateSyntax() + " from ").Append(FromTableName).Append(" ").Append(WhereCond);
             if (ConvertToPolicy || (model != null && model.WithSwappingCols != null && model.WithSwappingCols.Length > 0))
             {
                 for (int i = 0; i < model.WithSwappingCols.Length; i++)
                 {
                     MainColsChanged = MainColsChanged.Replace(model.SwappingCols[i], model.WithSwappingCols[i]);
                 }
-                Sql = new StringBuilder(" Insert into ").Append(ToTableName).Append(" (").Append(PKCols).Append(",").Append(MainCols).Append(",CREATED_BY,CREATION_DATE) select ").Append(PKVals).Append(",").Append(MainColsChanged).Append(",'").Append(UserGlobals.GetUserName()).Append("',").Append(MilaRo.GetSysdateSyntax() + " from ").Append(FromTableName).Append(" ").Append(WhereCond);
+                Sql = new StringBuilder(" Insert into ").Append(ToTableName).Append(" (").Append(PKCols).Append(",").Append(MainCols).Append(",CREATED_BY,CREATION_DATE) select ").Append(PKVals).Append(",").Append(MainColsChanged).Append(",'").Append(UserGlobals.GetUserName()).Append("',").Append(DBSyntax.GetSysdateSyntax() + " from ").Append(FromTableName).Append(" ").Append(WhereCond);
             }
 
             DB.ExecuteDML(Sql.ToString(), command);
@@ -236,7 +236,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             if (!PelnoLor.GetTestingMode())
             {
                 CheckForMandatoryValues(model);
-                String cond = "select " + MilaRo.IsNull("POSTING_TAG", "'N'") + " POSTING_TAG, " + MilaRo.IsNull("CONVERT_TAG", "'N'") + " CONVERT_TAG from TK_DOC_HEADER_T " + model.GetWhereCond;
+                String cond = "select " + DBSyntax.IsNull("POSTING_TAG", "'N'") + " POSTING_TAG, " + DBSyntax.IsNull("CONVERT_TAG", "'N'") + " CONVERT_TAG from TK_DOC_HEADER_T " + model.GetWhereCond;
                 DataTable dt = DB.ExecuteQuery(cond, command);
                 if (dt.Rows.Count > 0)
                 {
@@ -327,13 +327,13 @@ namespace FenleRex.WelneLix.Services.GLAS
 
         public static bool IsDocMemberContributionZero(DocumentHeaderModel docHeader, OracleCommand command)
         {
-            StringBuilder Sql = new StringBuilder("select 'y' from GLAS_DOC_INSURED_ITEMS_T  ").Append(docHeader.GetWhereCond).Append(" AND ").Append(MilaRo.NVL).Append("(GROSS_CONTRIBUTION,0)=0");
+            StringBuilder Sql = new StringBuilder("select 'y' from GLAS_DOC_INSURED_ITEMS_T  ").Append(docHeader.GetWhereCond).Append(" AND ").Append(DBSyntax.NVL).Append("(GROSS_CONTRIBUTION,0)=0");
             return (DB.ExecuteQuery(Sql.ToString(), command).Rows.Count > 0);
         }
 
         public static bool IsChargesFound(DocumentHeaderModel docHeader, OracleCommand command)
         {
-            String SqlCommand = "select " + MilaRo.NVL + "(sum(" + MilaRo.NVL + "(CHARGES_AMOUNT,0)),0) from GLAS_DOC_CHARGES_T " + docHeader.GetWhereCond;
+            String SqlCommand = "select " + DBSyntax.NVL + "(sum(" + DBSyntax.NVL + "(CHARGES_AMOUNT,0)),0) from GLAS_DOC_CHARGES_T " + docHeader.GetWhereCond;
             DataTable dt = DB.ExecuteQuery(SqlCommand, command);
             return (dt.Rows.Count > 0 && dt.Rows[0][0] != DBNull.Value && Convert.ToDouble(dt.Rows[0][0].ToString()) != 0);
         }
@@ -614,7 +614,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             bool IsEndorsement = docObj.EndorsementNo.ToInt32() > 0;
             if (currentRelationCode == selfRelCode.ToString()) //adding self record, generate next folio no
             {
-                Sql = new StringBuilder("select " + MilaRo.IsNull("max(" + MilaRo.GetStringAsNumber("FOLIO_NO") + ")", "0") + "+1  from GLAS_DOC_INSURED_ITEMS_T ");
+                Sql = new StringBuilder("select " + DBSyntax.IsNull("max(" + DBSyntax.GetStringAsNumber("FOLIO_NO") + ")", "0") + "+1  from GLAS_DOC_INSURED_ITEMS_T ");
                 Sql.Append(docObj.GetWhereCondWihoutRecordType);
                 Sql.Append((string.Format("AND RELATION_CODE={0}", selfRelCode)));
             }
@@ -725,15 +725,15 @@ namespace FenleRex.WelneLix.Services.GLAS
             Sql.Append(" ,'").Append(SqlText.Literal(item.NationalityCode)).Append("'");
 
             if (!string.IsNullOrEmpty(item.DateOfBirth))
-            Sql.Append(" ,").Append(MilaRo.GetStringAsDate(item.DateOfBirth, "dd/mm/yyyy"));
+            Sql.Append(" ,").Append(DBSyntax.GetStringAsDate(item.DateOfBirth, "dd/mm/yyyy"));
             else
                 Sql.Append(" ,null");
             if (!string.IsNullOrEmpty(item.JoiningDate))
-            Sql.Append(" ,").Append(MilaRo.GetStringAsDate(item.JoiningDate, "dd/mm/yyyy"));
+            Sql.Append(" ,").Append(DBSyntax.GetStringAsDate(item.JoiningDate, "dd/mm/yyyy"));
             else
                 Sql.Append(" ,null");
             if (!string.IsNullOrEmpty(item.EffectiveDate))
-            Sql.Append(" ,").Append(MilaRo.GetStringAsDate(item.EffectiveDate, "dd/mm/yyyy"));
+            Sql.Append(" ,").Append(DBSyntax.GetStringAsDate(item.EffectiveDate, "dd/mm/yyyy"));
             else
                 Sql.Append(" ,null");
             Sql.Append(" ,'").Append(SqlText.Literal(item.DesignationCode)).Append("'");
@@ -778,17 +778,17 @@ namespace FenleRex.WelneLix.Services.GLAS
                  Sql.Append(" ,null");
 
              if (!string.IsNullOrEmpty(item.RetirementDate))
-            Sql.Append(" ,").Append(MilaRo.GetStringAsDate(item.RetirementDate, "dd/mm/yyyy"));
+            Sql.Append(" ,").Append(DBSyntax.GetStringAsDate(item.RetirementDate, "dd/mm/yyyy"));
              else
                  Sql.Append(" ,null");
 
              if (!string.IsNullOrEmpty(item.CNICIssueDate))
-            Sql.Append(" ,").Append(MilaRo.GetStringAsDate(item.CNICIssueDate, "dd/mm/yyyy"));
+            Sql.Append(" ,").Append(DBSyntax.GetStringAsDate(item.CNICIssueDate, "dd/mm/yyyy"));
              else
                  Sql.Append(" ,null");
 
              if (!string.IsNullOrEmpty(item.CNICExpiryDate))
-            Sql.Append(" ,").Append(MilaRo.GetStringAsDate(item.CNICExpiryDate, "dd/mm/yyyy"));
+            Sql.Append(" ,").Append(DBSyntax.GetStringAsDate(item.CNICExpiryDate, "dd/mm/yyyy"));
              else
                  Sql.Append(" ,null");
 
@@ -817,7 +817,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             Sql.Append(" ,'").Append(SqlText.Literal(item.ITEM_AGE)).Append("'");
             Sql.Append(" ,'").Append(SqlText.Literal(item.POLICY_ITEM)).Append("'");
             Sql.Append(", '" + FenleRex.BelvaVia.Utils.UserGlobals.GetUserName()).Append("'");
-            Sql.Append(", " + FenleRex.DordaTia.Utils.MilaRo.GetSysdateSyntax());
+            Sql.Append(", " + FenleRex.DordaTia.Utils.DBSyntax.GetSysdateSyntax());
             Sql.Append(", '" + SqlText.Literal(item.PlanCode) + "','" + SqlText.Literal(item.BankName) + "','" + SqlText.Literal(item.Relation) + "','" + SqlText.Literal(item.AccountNumber) + "','"+SqlText.Literal(item.MaritalStatus)+"'");
 
             
@@ -892,15 +892,15 @@ namespace FenleRex.WelneLix.Services.GLAS
             Sql.Append(" ,").Append(openMonth).Append("");
             Sql.Append(" ,'").Append(SqlText.Literal(item.NationalityCode)).Append("'");
             if (!string.IsNullOrEmpty(item.DateOfBirth))
-            Sql.Append(" ,").Append(MilaRo.GetStringAsDate(item.DateOfBirth, "dd/mm/yyyy"));
+            Sql.Append(" ,").Append(DBSyntax.GetStringAsDate(item.DateOfBirth, "dd/mm/yyyy"));
              else
                  Sql.Append(" ,null");
               if (!string.IsNullOrEmpty(item.JoiningDate))
-            Sql.Append(" ,").Append(MilaRo.GetStringAsDate(item.JoiningDate, "dd/mm/yyyy"));
+            Sql.Append(" ,").Append(DBSyntax.GetStringAsDate(item.JoiningDate, "dd/mm/yyyy"));
               else
                   Sql.Append(" ,null");
                if (!string.IsNullOrEmpty(item.EffectiveDate))
-            Sql.Append(" ,").Append(MilaRo.GetStringAsDate(item.EffectiveDate, "dd/mm/yyyy"));
+            Sql.Append(" ,").Append(DBSyntax.GetStringAsDate(item.EffectiveDate, "dd/mm/yyyy"));
                else
                    Sql.Append(" ,null");
             Sql.Append(" ,'").Append(SqlText.Literal(item.DesignationCode)).Append("'");
@@ -946,17 +946,17 @@ namespace FenleRex.WelneLix.Services.GLAS
                 Sql.Append(" ,null");
 
             if (!string.IsNullOrEmpty(item.RetirementDate))
-                Sql.Append(" ,").Append(MilaRo.GetStringAsDate(item.RetirementDate, "dd/mm/yyyy"));
+                Sql.Append(" ,").Append(DBSyntax.GetStringAsDate(item.RetirementDate, "dd/mm/yyyy"));
             else
                 Sql.Append(" ,null");
 
             if (!string.IsNullOrEmpty(item.CNICIssueDate))
-                Sql.Append(" ,").Append(MilaRo.GetStringAsDate(item.CNICIssueDate, "dd/mm/yyyy"));
+                Sql.Append(" ,").Append(DBSyntax.GetStringAsDate(item.CNICIssueDate, "dd/mm/yyyy"));
             else
                 Sql.Append(" ,null");
 
             if (!string.IsNullOrEmpty(item.CNICExpiryDate))
-                Sql.Append(" ,").Append(MilaRo.GetStringAsDate(item.CNICExpiryDate, "dd/mm/yyyy"));
+                Sql.Append(" ,").Append(DBSyntax.GetStringAsDate(item.CNICExpiryDate, "dd/mm/yyyy"));
             else
                 Sql.Append(" ,null");
 
@@ -981,7 +981,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             Sql.Append(" ,'").Append(SqlText.Literal(item.ITEM_AGE)).Append("'");
             Sql.Append(" ,'").Append(SqlText.Literal(item.POLICY_ITEM)).Append("'");
             Sql.Append(", '" + FenleRex.BelvaVia.Utils.UserGlobals.GetUserName()).Append("'");
-            Sql.Append(", " + FenleRex.DordaTia.Utils.MilaRo.GetSysdateSyntax());
+            Sql.Append(", " + FenleRex.DordaTia.Utils.DBSyntax.GetSysdateSyntax());
             Sql.Append(") ");
 
             DB.ExecuteDML(Sql.ToString(), command);
@@ -1362,7 +1362,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             FillPostingModel(model, OldDocObj);
             DocumentHeaderModel NewDocObj = new InsuredItemsUploadService().GetDocObj(model.ORG_ID, model.BRANCH_ID, model.REF_NO, "O", command, false, model.APPLICATION_ID);
             NewDocObj.DocType = GetColumnValue(model, "DOCUMENT_TYPE");
-            NewDocObj.IssueDate = PeriodSetupService.GetFreezedPeriodDateUnderwriting(model.ORG_ID, model.BRANCH_ID, Convert.ToInt32(NewDocObj.ApplicationId), MilaRo.GetSysdate(command).Split(' ')[0], command);
+            NewDocObj.IssueDate = PeriodSetupService.GetFreezedPeriodDateUnderwriting(model.ORG_ID, model.BRANCH_ID, Convert.ToInt32(NewDocObj.ApplicationId), DBSyntax.GetSysdate(command).Split(' ')[0], command);
             NewDocObj.IssueCount = GetColumnValue(model, "ISSUE_COUNT");
             if (model.ReviseQuotation)
                 NewDocObj.IssueCount = (Convert.ToInt32(GetColumnValue(model, "ISSUE_COUNT")) + 1) + "";
@@ -1504,7 +1504,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             String SQLUpdate = "update TK_DOC_HEADER_T set ";
             SQLUpdate += " GDH_DOC_REFERENCE_NO='" + NewDocObj.RefNo + "' ";
             SQLUpdate += ", MASTER_REF_NO='" + NewDocObj.MasterRefNo + "' ";
-            SQLUpdate += ", BASE_DOC_NO='" + model.REF_NO + "',LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " ";
+            SQLUpdate += ", BASE_DOC_NO='" + model.REF_NO + "',LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + " ";
             if (model.IsRenewalQuotation)
             {
                 SQLUpdate += " ,GDH_EXPIRY_DATE='"+model.NewExpiryDate+"', GDH_COMM_DATE='"+model.NewCommencementDate+"' , GDH_ISSUE_DATE=to_date('"+NewDocObj.IssueDate+"','dd/mm/yyyy hh:mi:ss am') ";
@@ -1514,15 +1514,15 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             if (model.ConvertToPolicy)
             {
-                SQLUpdate = "update TK_DOC_HEADER_T set CONVERT_TAG='Y',LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " " + OldDocObj.GetWhereCondWihoutIssueCountAndEndorsement;
+                SQLUpdate = "update TK_DOC_HEADER_T set CONVERT_TAG='Y',LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + " " + OldDocObj.GetWhereCondWihoutIssueCountAndEndorsement;
                 DB.ExecuteDML(SQLUpdate, command);
-                SQLUpdate = "update TK_DOC_HEADER_T set CONERT_PROPOSAL ='Y', CONVERTED_POLICY_NO='" + NewDocObj.RefNo + "',LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " " + OldDocObj.GetWhereCond;
+                SQLUpdate = "update TK_DOC_HEADER_T set CONERT_PROPOSAL ='Y', CONVERTED_POLICY_NO='" + NewDocObj.RefNo + "',LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + " " + OldDocObj.GetWhereCond;
                 DB.ExecuteDML(SQLUpdate, command);
             }
 
             if (model.ReviseQuotation)
             {
-                SQLUpdate = "update TK_DOC_HEADER_T set REVISED_TAG='Y',LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " " + OldDocObj.GetWhereCond;
+                SQLUpdate = "update TK_DOC_HEADER_T set REVISED_TAG='Y',LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + " " + OldDocObj.GetWhereCond;
                 DB.ExecuteDML(SQLUpdate, command);
             }
             LogHelper.WriteToLog("** New Document Created with Ref. No " + NewDocObj.RefNo, false);
@@ -1558,7 +1558,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
 
             StringBuilder Sql = new StringBuilder("Insert into CHECKLIST_ANSWERS_T (ORG_ID,CHECKLIST_KEY,QUESTION_ID,ANSWER,LAST_UPDATED_BY,LAST_UPDATE_DATE,REMARKS,CREATED_BY,CREATION_DATE)");
-            Sql.Append(" select '").Append(NewDocObj.OrgId).Append("', '").Append(NewKey).Append("',  QUESTION_ID,ANSWER, '").Append(UserGlobals.GetUserName()).Append("',"+MilaRo.GetSysdateSyntax()+",REMARKS,'"+UserGlobals.GetUserName()+"',"+MilaRo.GetSysdateSyntax()+" from CHECKLIST_ANSWERS_T where CHECKLIST_KEY='").Append(OldKey).Append("' ");
+            Sql.Append(" select '").Append(NewDocObj.OrgId).Append("', '").Append(NewKey).Append("',  QUESTION_ID,ANSWER, '").Append(UserGlobals.GetUserName()).Append("',"+DBSyntax.GetSysdateSyntax()+",REMARKS,'"+UserGlobals.GetUserName()+"',"+DBSyntax.GetSysdateSyntax()+" from CHECKLIST_ANSWERS_T where CHECKLIST_KEY='").Append(OldKey).Append("' ");
             DB.ExecuteDML(Sql.ToString(), command);
         }
 
@@ -1566,7 +1566,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         {
             bool IsRenewal = false;
             string Flag=string.Empty;
-            StringBuilder Sql = new StringBuilder("select "+MilaRo.NVL+"(IS_RENEWAL_DOCUMENT,'N') from tk_doc_header_t ");
+            StringBuilder Sql = new StringBuilder("select "+DBSyntax.NVL+"(IS_RENEWAL_DOCUMENT,'N') from tk_doc_header_t ");
             Sql.Append(whereCondition);
             DataTable dt = DB.ExecuteQuery(Sql.ToString(), command);
             if (dt.Rows.Count > 0)
@@ -1612,7 +1612,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
         public static void UpdateCostCenterOnDoc(DocumentHeaderModel docHeader, OracleCommand transaction)
         {
-            string Sql = "update TK_DOC_HEADER_T set COST_CENTER_CODE='" + docHeader.CostCenterCode + "',LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " " + docHeader.GetWhereCond;
+            string Sql = "update TK_DOC_HEADER_T set COST_CENTER_CODE='" + docHeader.CostCenterCode + "',LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + " " + docHeader.GetWhereCond;
             DB.ExecuteDML(Sql, transaction);
         }
 

@@ -128,7 +128,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             Columns.Append(" ,a.ORG_ID, a.BRANCH_ID, a.PRODUCT_CODE,a.RECEIVABLE_FROM, a.SUB_PRODUCT_CODE, a.TAKAFUL_TYPE, a.DOCUMENT_TYPE, a.DOCUMENT_NO");
             Columns.Append(" ,a.RECORD_TYPE, a.DOCUMENT_YEAR, a.ISSUE_COUNT, a.ENDORSEMENT_NO, a.APPLICATION_ID,a.PROCESS_PENDING_TAG, p.CLIENT_DESC as PolicyHolder");
             Columns.Append(" ,a.POSTING_TAG,a.ORG_BRANCH_ID");
-            Columns.Append(" ,a.GDH_DOC_REFERENCE_NO, a.PPS_PARTY_CODE,GDH_SUM_INSURED," + MilaRo.NVL + "(GDH_GROSS_PREMIUM,0) GDH_GROSS_PREMIUM,GDH_NET_PREMIUM, b.DESCRIPTION");
+            Columns.Append(" ,a.GDH_DOC_REFERENCE_NO, a.PPS_PARTY_CODE,GDH_SUM_INSURED," + DBSyntax.NVL + "(GDH_GROSS_PREMIUM,0) GDH_GROSS_PREMIUM,GDH_NET_PREMIUM, b.DESCRIPTION");
             Columns.Append(" ,to_char(GDH_ISSUE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') GDH_ISSUE_DATE_DISPLAY");
             Columns.Append(" ,to_char(GDH_ISSUE_DATE,'" + DateFormats.DD_MM_YYYY + "') GDH_ISSUE_DATE");
             Columns.Append(" ,to_char(GDH_COMM_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') GDH_COMM_DATE_DISPLAY");
@@ -181,16 +181,16 @@ namespace FenleRex.WelneLix.Services.GLAS
             StringBuilder str = new StringBuilder();
             str.Append(@"select ");
             str.Append(" vh.VOUCHER_REF_NO,")
-            .Append(MilaRo.NVL).Append("(WHT.POLICY_YEAR,' ') POLICY_YEAR,")
-            .Append(MilaRo.NVL).Append("(WHT.POLICY_NO, ' ') POLICY_NO,")
-            .Append(MilaRo.NVL).Append("(WHT.ENDORSEMENT_NO,' ') ENDORSEMENT_NO,")
-            .Append(MilaRo.NVL).Append("(WHT.CLAIM_NO,' ') CLAIM_NO,SA.SL_DESC,WHT.BU,BU.BU_NAME,WHT.LOB,LOB.LOB_NAME,WHT.LOCATION,WHT.EMPLOYEE,WHT.CHANNEL,WHT.AGENT,BS.BRANCH_DESC,DC.CHANNEL_NAME,A.AGENT_NAME, WHT.ORG_ID, WHT.BRANCH_ID, WHT.VOUCHER_TYPE, WHT.FISCAL_YEAR, WHT.VOUCHER_NO,WHT.DETAIL_SR_NO, ")
-            .Append(MilaRo.NVL).Append("(WHT.MANUAL_TAG,'Y') MANUAL_TAG,  ");
+            .Append(DBSyntax.NVL).Append("(WHT.POLICY_YEAR,' ') POLICY_YEAR,")
+            .Append(DBSyntax.NVL).Append("(WHT.POLICY_NO, ' ') POLICY_NO,")
+            .Append(DBSyntax.NVL).Append("(WHT.ENDORSEMENT_NO,' ') ENDORSEMENT_NO,")
+            .Append(DBSyntax.NVL).Append("(WHT.CLAIM_NO,' ') CLAIM_NO,SA.SL_DESC,WHT.BU,BU.BU_NAME,WHT.LOB,LOB.LOB_NAME,WHT.LOCATION,WHT.EMPLOYEE,WHT.CHANNEL,WHT.AGENT,BS.BRANCH_DESC,DC.CHANNEL_NAME,A.AGENT_NAME, WHT.ORG_ID, WHT.BRANCH_ID, WHT.VOUCHER_TYPE, WHT.FISCAL_YEAR, WHT.VOUCHER_NO,WHT.DETAIL_SR_NO, ")
+            .Append(DBSyntax.NVL).Append("(WHT.MANUAL_TAG,'Y') MANUAL_TAG,  ");
             str.Append(" WHT.ROW_DESCRIPTION,STH.COST_CENTER_DESCRIPTION COSTCENTERDESCRIPTION, coa.COA_DESC,  wht.COST_CENTER_CODe,    wht.COA_CODE, wht.DEBIT_BASE_CURR,   wht.CREDIT_BASE_CURR, wht.CURRENCY_CODE, EXCHANGE_RATE, DEBIT_FOREIGN_CURR, WHT.INSTRUMENT_TYPE,  CREDIT_FOREIGN_CURR,  ")
-            .Append(MilaRo.NVL).Append("(TO_CHAR(wht.INSTRUMENT_DATE,'").Append(DateFormats.DD_MM_YYYY)
+            .Append(DBSyntax.NVL).Append("(TO_CHAR(wht.INSTRUMENT_DATE,'").Append(DateFormats.DD_MM_YYYY)
             .Append("'), ' ')  INSTRUMENT_DATE , ")
-            .Append(MilaRo.NVL).Append("(INSTRUMENT_NUMBER, ' ') INSTRUMENT_NUMBER,")
-            .Append(MilaRo.NVL).Append("( INSTRUMENT_NARRATION, ' ') INSTRUMENT_NARRATION, det2.DESCRIPTION INSTRUMENTTYPEDESC ,CURRENCY_NAME  ");
+            .Append(DBSyntax.NVL).Append("(INSTRUMENT_NUMBER, ' ') INSTRUMENT_NUMBER,")
+            .Append(DBSyntax.NVL).Append("( INSTRUMENT_NARRATION, ' ') INSTRUMENT_NARRATION, det2.DESCRIPTION INSTRUMENTTYPEDESC ,CURRENCY_NAME  ");
 
             str.Append(" from  GL_VOUCHER_HEADER_T vh, GL_VOUCHER_DETAIL_T   WHT ");
             str.Append(" left outer  join TK_COST_CENTER_SETUP_T STH on STH.ORG_ID = WHT.ORG_ID and STH.COST_CENTER_CODE = wht.COST_CENTER_CODE ");
@@ -218,10 +218,10 @@ namespace FenleRex.WelneLix.Services.GLAS
             StringBuilder str = new StringBuilder();
             str.Append(@"select ");
             str.Append(" DISTINCT  ")
-            .Append(MilaRo.NVL).Append("(ORIGINAL_TAG, 'N') ORIGINAL_TAG,")
-            .Append(MilaRo.NVL).Append("(R.PR_ORIGINAL_TAG, 'N') PR_ORIGINAL_TAG, CL.CLIENT_DESC, R.SL_TYPE,R.SL_CODE,bs.BANK_CODE, br.BRANCH_CODE,R.VOUCHER_TYPE,CL.CLIENT_DESC SL_DESC,R.KNOCKOFF_DATE KODATE_AS_DATE,to_char(R.KNOCKOFF_DATE,'DD-MM-yyyy') KNOCKOFF_DATE,to_char(R.KNOCKOFF_DATE,'yyyy/mm/dd') KNOCKOFF_DATE_DISPLAY,bs.BANK_NAME,br.BRANCH_NAME,ba.ACCOUNT_TITLE,R.INSTRUMENT_TYPE,R.INSTRUMENT_NUMBER,R.COMMENTS,to_char(R.INSTRUMENT_DATE,'DD-MM-yyyy') INSTRUMENT_DATE,DRAWN_ON,R.INSTRUMENT_AMOUNT, ")
-            .Append(MilaRo.NVL).Append("(R.LOCK_CHECK,'N') LOCK_CHECK,R.ORG_ID,R.BRANCH_ID,R.RECEIPT_NO,")
-            .Append(MilaRo.NVL).Append("(R.STATUS,'Pending') STATUS,PRD.RECEIVED_AMOUNT ");
+            .Append(DBSyntax.NVL).Append("(ORIGINAL_TAG, 'N') ORIGINAL_TAG,")
+            .Append(DBSyntax.NVL).Append("(R.PR_ORIGINAL_TAG, 'N') PR_ORIGINAL_TAG, CL.CLIENT_DESC, R.SL_TYPE,R.SL_CODE,bs.BANK_CODE, br.BRANCH_CODE,R.VOUCHER_TYPE,CL.CLIENT_DESC SL_DESC,R.KNOCKOFF_DATE KODATE_AS_DATE,to_char(R.KNOCKOFF_DATE,'DD-MM-yyyy') KNOCKOFF_DATE,to_char(R.KNOCKOFF_DATE,'yyyy/mm/dd') KNOCKOFF_DATE_DISPLAY,bs.BANK_NAME,br.BRANCH_NAME,ba.ACCOUNT_TITLE,R.INSTRUMENT_TYPE,R.INSTRUMENT_NUMBER,R.COMMENTS,to_char(R.INSTRUMENT_DATE,'DD-MM-yyyy') INSTRUMENT_DATE,DRAWN_ON,R.INSTRUMENT_AMOUNT, ")
+            .Append(DBSyntax.NVL).Append("(R.LOCK_CHECK,'N') LOCK_CHECK,R.ORG_ID,R.BRANCH_ID,R.RECEIPT_NO,")
+            .Append(DBSyntax.NVL).Append("(R.STATUS,'Pending') STATUS,PRD.RECEIVED_AMOUNT ");
             str.Append(" from  PROVISIONAL_RECEIPT_HEADER_T R ");
             str.Append(" Inner join GL_BANK_SETUP_T bs on  bs.ORG_ID=R.ORG_ID  and bs.BANK_CODE=R.BANK_CODE ");
             str.Append(" Inner join GL_BANK_BRANCH_SETUP_T br on  br.ORG_ID=R.ORG_ID and br.BANK_CODE=R.BANK_CODE and br.BRANCH_CODE=R.BRANCH_CODE  ");
@@ -261,7 +261,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         {
             StringBuilder columns = new StringBuilder("SERIAL_NO,to_char(DUE_DATE,'"+DateFormats.DD_MM_YYYY+ "') DUE_DATE,to_char(PERIOD_END_DATE,'" + DateFormats.DD_MM_YYYY + "') END_DATE,INSTALLMENT_DAYS,GROSS_CONTRIBUTION,WAKALA_AMOUNT,QUOTA_SHARE_CONTRIBUTION,OSF,PTF ,SPECIAL_DISCOUNT");
             columns.Append(" ,GROSS_CONT_AFTER_DISC,POST_USER,to_char(POST_DATE,'" + DateFormats.DD_MM_YYYY + "') POST_DATE,case INSTALLMENT_TYPE when 'P' THEN 'Policy items' when 'A' then 'Alteraion items' else '' end INSTALLMENT_TYPE  ,DISCOUNT_WITH_NO_WAKALA ");
-            columns.Append(",").Append(MilaRo.NVL).Append("(a.COMMISSION_AMOUNT,0)COMMISSION_AMOUNT");
+            columns.Append(",").Append(DBSyntax.NVL).Append("(a.COMMISSION_AMOUNT,0)COMMISSION_AMOUNT");
             StringBuilder frm = new StringBuilder(" GLAS_DOC_INSTALLMENTS_T a");
             StringBuilder whe = new StringBuilder(" " + DB.GetWhereFromParam(model.GetWhereParams) + "");
             string stSQl = "select " + columns + " from " + frm + whe;
@@ -272,24 +272,24 @@ namespace FenleRex.WelneLix.Services.GLAS
         {
             StringBuilder columns = new StringBuilder("a.SERIAL_NO,to_char(a.DUE_DATE,'" + DateFormats.DD_MM_YYYY 
                 + "') DUE_DATE,to_char(a.PERIOD_END_DATE,'" + DateFormats.DD_MM_YYYY 
-                + "') END_DATE,a.INSTALLMENT_DAYS,"+ MilaRo.NVL + "(a.COMMISSION_AMOUNT,0) COMMISSION_AMOUNT, "
+                + "') END_DATE,a.INSTALLMENT_DAYS,"+ DBSyntax.NVL + "(a.COMMISSION_AMOUNT,0) COMMISSION_AMOUNT, "
 
-                + MilaRo.NVL + "(a.GROSS_CONTRIBUTION,0) GROSS_CONTRIBUTION ,"
+                + DBSyntax.NVL + "(a.GROSS_CONTRIBUTION,0) GROSS_CONTRIBUTION ,"
 
-                + MilaRo.NVL + "(a.WAKALA_AMOUNT,0) WAKALA_AMOUNT,"
+                + DBSyntax.NVL + "(a.WAKALA_AMOUNT,0) WAKALA_AMOUNT,"
 
-                + MilaRo.NVL + "(a.QUOTA_SHARE_CONTRIBUTION,0) QUOTA_SHARE_CONTRIBUTION ,"
+                + DBSyntax.NVL + "(a.QUOTA_SHARE_CONTRIBUTION,0) QUOTA_SHARE_CONTRIBUTION ,"
 
-                + MilaRo.NVL + "(a.OSF,0) OSF ,"
+                + DBSyntax.NVL + "(a.OSF,0) OSF ,"
 
-                + MilaRo.NVL + "(PTF,0)PTF ,"
+                + DBSyntax.NVL + "(PTF,0)PTF ,"
 
-                + MilaRo.NVL + "(a.SPECIAL_DISCOUNT,0) SPECIAL_DISCOUNT");
+                + DBSyntax.NVL + "(a.SPECIAL_DISCOUNT,0) SPECIAL_DISCOUNT");
 
 
-            columns.Append(" ,"+MilaRo.NVL + "(a.GROSS_CONT_AFTER_DISC,0) GROSS_CONT_AFTER_DISC ,a.POST_USER,to_char(a.POST_DATE,'"
+            columns.Append(" ,"+DBSyntax.NVL + "(a.GROSS_CONT_AFTER_DISC,0) GROSS_CONT_AFTER_DISC ,a.POST_USER,to_char(a.POST_DATE,'"
                 + DateFormats.DD_MM_YYYY + "') POST_DATE,case a.INSTALLMENT_TYPE when 'P' THEN 'Policy items' when 'A' then 'Alteraion items' else '' end " +
-                "INSTALLMENT_TYPE,c.BUS_UNIT_DESC ,"+ MilaRo.NVL + "(DISCOUNT_WITH_NO_WAKALA,0) DISCOUNT_WITH_NO_WAKALA ");
+                "INSTALLMENT_TYPE,c.BUS_UNIT_DESC ,"+ DBSyntax.NVL + "(DISCOUNT_WITH_NO_WAKALA,0) DISCOUNT_WITH_NO_WAKALA ");
             StringBuilder frm = new StringBuilder(" GLAS_DOC_ITEM_BRANCH_INSTMT_T a INNER JOIN TK_DOC_HEADER_T b on(a.ORG_ID=b.ORG_ID  AND a.BRANCH_ID=b.BRANCH_ID AND a.PRODUCT_CODE=b.PRODUCT_CODE " +
                                  "AND a.SUB_PRODUCT_CODE =b.SUB_PRODUCT_CODE  AND a.TAKAFUL_TYPE =b.TAKAFUL_TYPE AND a.DOCUMENT_TYPE =b.DOCUMENT_TYPE AND a.DOCUMENT_NO =b.DOCUMENT_NO AND a.RECORD_TYPE =b.RECORD_TYPE " +
                                  "AND a.DOCUMENT_YEAR =b.DOCUMENT_YEAR AND a.ISSUE_COUNT =b.ISSUE_COUNT AND a.ENDORSEMENT_NO =b.ENDORSEMENT_NO AND a.APPLICATION_ID =b.APPLICATION_ID)   ");
@@ -307,7 +307,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 + "') DUE_DATE,to_char(a.PERIOD_END_DATE,'" + DateFormats.DD_MM_YYYY
                 + "') END_DATE,a.INSTALLMENT_DAYS,a.GROSS_CONTRIBUTION,a.WAKALA_AMOUNT,a.QUOTA_SHARE_CONTRIBUTION,a.OSF,PTF ,a.SPECIAL_DISCOUNT");
 
-            columns.Append(" ,a.GROSS_CONT_AFTER_DISC,"+MilaRo.NVL + "(a.COMMISSION_AMOUNT,0)COMMISSION_AMOUNT,a.POST_USER,to_char(a.POST_DATE,'" + DateFormats.DD_MM_YYYY + "') POST_DATE,case a.INSTALLMENT_TYPE when 'P' THEN 'Policy items' when 'A' then 'Alteraion items' else '' end INSTALLMENT_TYPE,b.FIRST_NAME,b.ITEM_NO  ");
+            columns.Append(" ,a.GROSS_CONT_AFTER_DISC,"+DBSyntax.NVL + "(a.COMMISSION_AMOUNT,0)COMMISSION_AMOUNT,a.POST_USER,to_char(a.POST_DATE,'" + DateFormats.DD_MM_YYYY + "') POST_DATE,case a.INSTALLMENT_TYPE when 'P' THEN 'Policy items' when 'A' then 'Alteraion items' else '' end INSTALLMENT_TYPE,b.FIRST_NAME,b.ITEM_NO  ");
             if (!(model.AppId == ProjectGlobalValues.IHASAppId)) columns.Append(",c.BUS_UNIT_DESC ,c.BUS_UNIT_CODE ");
 
             StringBuilder frm = new StringBuilder(" GLAS_DOC_ITEM_INSTALLMENTS_T a INNER JOIN GLAS_DOC_INSURED_ITEMS_T b " +
@@ -540,7 +540,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         {
             string frm = "TK_DOC_HEADER_T";
             string whe = "where  ORG_ID =" + model.OrgId.ToString() + "  and BRANCH_ID=" + model.BranchId.ToString() + " AND DOCUMENT_TYPE='P'  AND ISSUE_COUNT=1 and ENDORSEMENT_NO =0 AND POSTING_TAG='Y'";
-            string columns = "MASTER_REF_NO,PPS_PARTY_CODE, " + MilaRo.NVL + "(ADVANCE_AMOUNT,0) ADVANCE_AMOUNT,to_char(GDH_COMM_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') GDH_COMM_DATE,to_char(GDH_EXPIRY_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') GDH_EXPIRY_DATE,DOCUMENT_TYPE,";
+            string columns = "MASTER_REF_NO,PPS_PARTY_CODE, " + DBSyntax.NVL + "(ADVANCE_AMOUNT,0) ADVANCE_AMOUNT,to_char(GDH_COMM_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') GDH_COMM_DATE,to_char(GDH_EXPIRY_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') GDH_EXPIRY_DATE,DOCUMENT_TYPE,";
             columns += "ORG_ID,BRANCH_ID,PRODUCT_CODE AS MAIN_PRODUCT_CODE,SUB_PRODUCT_CODE,TAKAFUL_TYPE,DOCUMENT_TYPE,RECORD_TYPE,DOCUMENT_YEAR,ISSUE_COUNT,ENDORSEMENT_NO,APPLICATION_ID,DOCUMENT_NO\r\n\r\n";
             string stSQl = "select " + columns + " from " + frm + " " + whe;
             return DB.ExecuteQuery(stSQl);
@@ -572,9 +572,9 @@ namespace FenleRex.WelneLix.Services.GLAS
             StringBuilder frm = new StringBuilder("TK_DOC_HEADER_T TK");
             StringBuilder whe = new StringBuilder(" where ORG_ID=:ORG_ID ");
             whe.Append(" and BRANCH_ID=:BRANCH_ID ");
-            whe.Append(" 	AND " + MilaRo.NVL + "(POSTING_TAG, 'N') = 'Y'  ");
-            whe.Append(" AND " + MilaRo.NVL + "(convert_tag,'N')<>'Y' and ISSUE_COUNT = 1 AND ENDORSEMENT_NO=0 ");
-            StringBuilder columns = new StringBuilder(" MASTER_REF_NO,PPS_PARTY_CODE, " + MilaRo.NVL + "(ADVANCE_AMOUNT,0) ADVANCE_AMOUNT " +
+            whe.Append(" 	AND " + DBSyntax.NVL + "(POSTING_TAG, 'N') = 'Y'  ");
+            whe.Append(" AND " + DBSyntax.NVL + "(convert_tag,'N')<>'Y' and ISSUE_COUNT = 1 AND ENDORSEMENT_NO=0 ");
+            StringBuilder columns = new StringBuilder(" MASTER_REF_NO,PPS_PARTY_CODE, " + DBSyntax.NVL + "(ADVANCE_AMOUNT,0) ADVANCE_AMOUNT " +
                                         ",to_char(GDH_COMM_DATE, '"+ DateFormats.DD_MON_YYYY_DASH + "') GDH_COMM_DATE,to_char(GDH_EXPIRY_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') GDH_EXPIRY_DATE,DOCUMENT_TYPE,");
             columns.Append("ORG_ID,BRANCH_ID,PRODUCT_CODE AS MAIN_PRODUCT_CODE,SUB_PRODUCT_CODE,TAKAFUL_TYPE,DOCUMENT_TYPE,RECORD_TYPE,DOCUMENT_YEAR,ISSUE_COUNT,ENDORSEMENT_NO,APPLICATION_ID,DOCUMENT_NO" +
                                                       "\r\n\r\n");               
@@ -593,7 +593,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             StringBuilder whe = new StringBuilder(" where  a.Org_id = :ORG_ID and a.ISSUE_COUNT = :ISSUE_COUNT");
             whe.Append(" and a.master_ref_no = :MASTER_REF_NO and a.Document_type = 'P' and a.endorsement_no = :ENDORSEMENT_NO  ");
             StringBuilder columns = new StringBuilder(
-                "i.item_no, " + MilaRo.NVL + "(i.first_name,'')||' '||" + MilaRo.NVL + "(i.LAST_NAME,'')||' - ('|| i.CNIC_NO ||') - '|| i.item_no AS item_name"
+                "i.item_no, " + DBSyntax.NVL + "(i.first_name,'')||' '||" + DBSyntax.NVL + "(i.LAST_NAME,'')||' - ('|| i.CNIC_NO ||') - '|| i.item_no AS item_name"
                 );
             string stSQl = "select " + columns + " from " + frm + " " + whe;
             return DB.ExecuteQuery(stSQl, new OracleParameter("ORG_ID", model.OrgId), BindValue("ISSUE_COUNT", model.IssueCount), BindValue("MASTER_REF_NO", model.MasterRefNo), BindValue("ENDORSEMENT_NO", model.EndorsementNo));
@@ -615,7 +615,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             StringBuilder whe = new StringBuilder(" where  a.Org_id = :ORG_ID and a.ISSUE_COUNT = :ISSUE_COUNT");
             whe.Append(" and a.master_ref_no = :MASTER_REF_NO and a.Document_type = 'P' and a.endorsement_no = :ENDORSEMENT_NO AND ib.decision_code = 'declined' ");
             StringBuilder columns = new StringBuilder(
-                "Distinct i.item_no, " + MilaRo.NVL + "(i.first_name,'')||' '||" + MilaRo.NVL + "(i.father_name,'') item_name, i.first_name"
+                "Distinct i.item_no, " + DBSyntax.NVL + "(i.first_name,'')||' '||" + DBSyntax.NVL + "(i.father_name,'') item_name, i.first_name"
                 );
             string stSQl = "select " + columns + " from " + frm + " " + whe;
             return DB.ExecuteQuery(stSQl, new OracleParameter("ORG_ID", model.OrgId), BindValue("ISSUE_COUNT", model.IssueCount), BindValue("MASTER_REF_NO", model.MasterRefNo), BindValue("ENDORSEMENT_NO", model.EndorsementNo));
@@ -637,7 +637,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             StringBuilder whe = new StringBuilder(" where  a.Org_id = :ORG_ID and a.ISSUE_COUNT = :ISSUE_COUNT");
             whe.Append(" and a.master_ref_no = :MASTER_REF_NO and a.Document_type = 'P' and a.endorsement_no = :ENDORSEMENT_NO and (ib.decision_code = 'standard' or ib.decision_code = 'sub-standard') ");
             StringBuilder columns = new StringBuilder(
-                "Distinct i.item_no, " + MilaRo.NVL + "(i.first_name,'')||' '||" + MilaRo.NVL + "(i.LAST_NAME,'')||' - ('|| i.CNIC_NO ||') - '|| i.item_no AS item_name"
+                "Distinct i.item_no, " + DBSyntax.NVL + "(i.first_name,'')||' '||" + DBSyntax.NVL + "(i.LAST_NAME,'')||' - ('|| i.CNIC_NO ||') - '|| i.item_no AS item_name"
                 );
             string stSQl = "select " + columns + " from " + frm + " " + whe;
             return DB.ExecuteQuery(stSQl, new OracleParameter("ORG_ID", model.OrgId), BindValue("ISSUE_COUNT", model.IssueCount), BindValue("MASTER_REF_NO", model.MasterRefNo), BindValue("ENDORSEMENT_NO", model.EndorsementNo));
@@ -654,7 +654,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             StringBuilder whe = new StringBuilder(" where  a.Org_id = :ORG_ID and a.ISSUE_COUNT = :ISSUE_COUNT");
             whe.Append(" and a.master_ref_no = :MASTER_REF_NO and a.Document_type = 'P' and a.endorsement_no = :ENDORSEMENT_NO AND ((i.over_age_tag= 'Y') OR (i.over_fcl_tag = 'Y')) ");
             StringBuilder columns = new StringBuilder(
-                "Distinct i.item_no, " + MilaRo.NVL + "(i.first_name,'')||' '||" + MilaRo.NVL + "(i.father_name,'') item_name, i.first_name"
+                "Distinct i.item_no, " + DBSyntax.NVL + "(i.first_name,'')||' '||" + DBSyntax.NVL + "(i.father_name,'') item_name, i.first_name"
                 );
             string stSQl = "select " + columns + " from " + frm + " " + whe;
             return DB.ExecuteQuery(stSQl, new OracleParameter("ORG_ID", model.OrgId), BindValue("ISSUE_COUNT", model.IssueCount), BindValue("MASTER_REF_NO", model.MasterRefNo), BindValue("ENDORSEMENT_NO", model.EndorsementNo));
@@ -671,7 +671,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             StringBuilder whe = new StringBuilder(" where  a.Org_id = :ORG_ID and a.ISSUE_COUNT = :ISSUE_COUNT");
             whe.Append(" and a.master_ref_no = :MASTER_REF_NO and a.Document_type = 'P' AND ((i.over_age_tag= 'Y') OR (i.over_fcl_tag = 'Y')) ");
             StringBuilder columns = new StringBuilder(
-                "distinct i.item_no, " + MilaRo.NVL + "(i.first_name,'')||' '||" + MilaRo.NVL + "(i.father_name,'') item_name, i.first_name"
+                "distinct i.item_no, " + DBSyntax.NVL + "(i.first_name,'')||' '||" + DBSyntax.NVL + "(i.father_name,'') item_name, i.first_name"
                 );
             string stSQl = "select " + columns + " from " + frm + " " + whe;
             return DB.ExecuteQuery(stSQl, new OracleParameter("ORG_ID", model.OrgId), BindValue("ISSUE_COUNT", model.IssueCount), BindValue("MASTER_REF_NO", model.MasterRefNo));
@@ -688,7 +688,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             StringBuilder whe = new StringBuilder(" where  a.Org_id = :ORG_ID and a.ISSUE_COUNT = :ISSUE_COUNT");
             whe.Append(" and a.master_ref_no = :MASTER_REF_NO and a.Document_type = 'P' ");
             StringBuilder columns = new StringBuilder(
-                "distinct i.item_no, " + MilaRo.NVL + "(i.first_name,'')||' '||" + MilaRo.NVL + "(i.LAST_NAME,'')||' - ('|| i.CNIC_NO ||') - '|| i.item_no AS item_name"
+                "distinct i.item_no, " + DBSyntax.NVL + "(i.first_name,'')||' '||" + DBSyntax.NVL + "(i.LAST_NAME,'')||' - ('|| i.CNIC_NO ||') - '|| i.item_no AS item_name"
                 );
             string stSQl = "select " + columns + " from " + frm + " " + whe;
             return DB.ExecuteQuery(stSQl, new OracleParameter("ORG_ID", model.OrgId), BindValue("ISSUE_COUNT", model.IssueCount), BindValue("MASTER_REF_NO", model.MasterRefNo));
@@ -710,7 +710,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             StringBuilder whe = new StringBuilder(" where  a.Org_id = :ORG_ID and a.ISSUE_COUNT = :ISSUE_COUNT");
             whe.Append(" and a.master_ref_no = :MASTER_REF_NO and a.Document_type = 'P' AND ib.decision_code = 'declined' ");
             StringBuilder columns = new StringBuilder(
-                "distinct i.item_no, " + MilaRo.NVL + "(i.first_name,'')||' '||" + MilaRo.NVL + "(i.father_name,'') item_name, i.first_name"
+                "distinct i.item_no, " + DBSyntax.NVL + "(i.first_name,'')||' '||" + DBSyntax.NVL + "(i.father_name,'') item_name, i.first_name"
                 );
             string stSQl = "select " + columns + " from " + frm + " " + whe;
             return DB.ExecuteQuery(stSQl, new OracleParameter("ORG_ID", model.OrgId), BindValue("ISSUE_COUNT", model.IssueCount), BindValue("MASTER_REF_NO", model.MasterRefNo));
@@ -727,7 +727,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             StringBuilder whe = new StringBuilder(" where  a.Org_id = :ORG_ID and a.ISSUE_COUNT = :ISSUE_COUNT");
             whe.Append(" and a.master_ref_no = :MASTER_REF_NO and a.Document_type = 'P' ");
             StringBuilder columns = new StringBuilder(
-                "distinct i.item_no, " + MilaRo.NVL + "(i.first_name,'')||' '||" + MilaRo.NVL + "(i.LAST_NAME,'')||' - ('|| i.CNIC_NO ||') - '|| i.item_no AS item_name"
+                "distinct i.item_no, " + DBSyntax.NVL + "(i.first_name,'')||' '||" + DBSyntax.NVL + "(i.LAST_NAME,'')||' - ('|| i.CNIC_NO ||') - '|| i.item_no AS item_name"
                 );
             string stSQl = "select " + columns + " from " + frm + " " + whe;
             return DB.ExecuteQuery(stSQl, new OracleParameter("ORG_ID", model.OrgId), BindValue("ISSUE_COUNT", model.IssueCount), BindValue("MASTER_REF_NO", model.MasterRefNo));
@@ -816,7 +816,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         public DataTable GetDocInsuredPersons(DocumentHeaderModel model)
         {
             StringBuilder columns = new StringBuilder("select ");
-            columns.Append(" a.ORG_ID, a.BRANCH_ID,a.CNIC_NO,").Append(MilaRo.NVL).Append("(A.COMMISSION_AMOUNT,0)AS COMMISSION_AMOUNT")
+            columns.Append(" a.ORG_ID, a.BRANCH_ID,a.CNIC_NO,").Append(DBSyntax.NVL).Append("(A.COMMISSION_AMOUNT,0)AS COMMISSION_AMOUNT")
                 .Append(", NVL(a.BASIC_CONTRIBUTION,0) AS BASIC_CONTRIBUTION,NVL(a.NET_CONTRIBUTION,0) NET_CONTRIBUTION,NVL(a.WAKALA_FEE,0) AS WAKALA_FEE,a.BANK_NAME,NVL(a.GROSS_CONTRIBUTION,0) GROSS_CONTRIBUTION, a.ITEM_NO, a.AGE, a.FCL, a.MARITAL_STATUS,a.FIRST_NAME ");
             columns.Append(" ,a.PRODUCT_CODE, a.OVER_AGE_TAG, a.OVER_FCL_TAG,    a.SUB_PRODUCT_CODE, a.SMOKER_TYPE, a.TAKAFUL_TYPE, a.DOCUMENT_TYPE ");
             columns.Append(" ,a.SUM_INSURED, a.DOCUMENT_NO, a.RECORD_TYPE, a.DOCUMENT_YEAR, a.ISSUE_COUNT, a.ENDORSEMENT_NO, a.APPLICATION_ID, a.ITEM_NO,a.FOLIO_NO ");
@@ -844,7 +844,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             columns.Append(" AND a.TAKAFUL_TYPE = m.TAKAFUL_TYPE AND a.DOCUMENT_TYPE = m.DOCUMENT_TYPE  AND a.DOCUMENT_NO = m.DOCUMENT_NO AND a.RECORD_TYPE = m.RECORD_TYPE AND a.DOCUMENT_YEAR = m.DOCUMENT_YEAR  AND a.ENDORSEMENT_NO = m.ENDORSEMENT_NO AND a.ISSUE_COUNT = m.ISSUE_COUNT AND a.APPLICATION_ID = m.APPLICATION_ID ");
             columns.Append(" AND a.ITEM_NO = m.ITEM_NO) UW_STATUS");
             columns.Append(" ,a.ITEM_NO,a.Counter_offer_tag, ");
-            columns.Append(" CASE WHEN a.COUNTER_OFFER_TAG='Y' THEN 'Counter Offer' ELSE a.COUNTER_OFFER_TAG END COUNTER_OFFER , "+ MilaRo.NVL + "(UW_MANDATORY,'N') UW_MANDATORY ");
+            columns.Append(" CASE WHEN a.COUNTER_OFFER_TAG='Y' THEN 'Counter Offer' ELSE a.COUNTER_OFFER_TAG END COUNTER_OFFER , "+ DBSyntax.NVL + "(UW_MANDATORY,'N') UW_MANDATORY ");
             columns.Append(" from GLAS_DOC_INSURED_ITEMS_T a, GLAS_CLIENT_DESIGNATION_T b, GLAS_CLIENT_BUS_UNIT_T c ");
             columns.Append(" ,TK_DOC_HEADER_T e, GHAS_DOC_PLANS_T f, GLAS_RELATION_SETUP_T g  ");
             columns.Append(DB.GetWhereFromParamWithAlias(model.GetWhereParams, "a"));
@@ -875,7 +875,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         public DataTable GetDocInsuredPersonsMonthly(DocumentHeaderModel model)
         {
             StringBuilder columns = new StringBuilder("select ");
-            columns.Append(" a.MONTH_ID,a.ORG_ID, a.BRANCH_ID,a.CNIC_NO, a.BASIC_CONTRIBUTION,").Append(MilaRo.NVL).Append("(A.COMMISSION_AMOUNT,0)as COMMISSION_AMOUNT, a.GROSS_CONTRIBUTION, a.ITEM_NO, a.AGE, a.FCL, a.FIRST_NAME ");
+            columns.Append(" a.MONTH_ID,a.ORG_ID, a.BRANCH_ID,a.CNIC_NO, a.BASIC_CONTRIBUTION,").Append(DBSyntax.NVL).Append("(A.COMMISSION_AMOUNT,0)as COMMISSION_AMOUNT, a.GROSS_CONTRIBUTION, a.ITEM_NO, a.AGE, a.FCL, a.FIRST_NAME ");
             columns.Append(" ,a.PRODUCT_CODE, a.OVER_AGE_TAG, a.OVER_FCL_TAG,    a.SUB_PRODUCT_CODE, a.SMOKER_TYPE, a.TAKAFUL_TYPE, a.DOCUMENT_TYPE ");
             columns.Append(" ,a.SUM_INSURED, a.DOCUMENT_NO, a.RECORD_TYPE, a.DOCUMENT_YEAR, a.ISSUE_COUNT, a.ENDORSEMENT_NO, a.APPLICATION_ID, a.ITEM_NO ");
             columns.Append(" ,ITEM_TYPE, PERSONAL_ID, a.INSURED_ID , FATHER_NAME, a.GENDER, NATIONALITY_CODE ");
@@ -902,7 +902,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             columns.Append(" AND a.TAKAFUL_TYPE = m.TAKAFUL_TYPE AND a.DOCUMENT_TYPE = m.DOCUMENT_TYPE  AND a.DOCUMENT_NO = m.DOCUMENT_NO AND a.RECORD_TYPE = m.RECORD_TYPE AND a.DOCUMENT_YEAR = m.DOCUMENT_YEAR  AND a.ENDORSEMENT_NO = m.ENDORSEMENT_NO AND a.ISSUE_COUNT = m.ISSUE_COUNT AND a.APPLICATION_ID = m.APPLICATION_ID ");
             columns.Append(" AND a.ITEM_NO = m.ITEM_NO) UW_STATUS");
             columns.Append(" ,a.ITEM_NO,a.Counter_offer_tag, ");
-            columns.Append(" CASE WHEN a.COUNTER_OFFER_TAG='Y' THEN 'Counter Offer' ELSE a.COUNTER_OFFER_TAG END COUNTER_OFFER , " + MilaRo.NVL + "(UW_MANDATORY,'N') UW_MANDATORY ");
+            columns.Append(" CASE WHEN a.COUNTER_OFFER_TAG='Y' THEN 'Counter Offer' ELSE a.COUNTER_OFFER_TAG END COUNTER_OFFER , " + DBSyntax.NVL + "(UW_MANDATORY,'N') UW_MANDATORY ");
             columns.Append(" from GLAS_DOC_INS_ITEMS_MONTHLY_T a, GLAS_CLIENT_DESIGNATION_T b, GLAS_CLIENT_BUS_UNIT_T c ");
             columns.Append(" ,TK_DOC_HEADER_T e, GHAS_DOC_PLANS_T f, GLAS_RELATION_SETUP_T g  ");
             columns.Append(DB.GetWhereFromParamWithAlias(model.GetWhereParams, "a"));
@@ -1112,7 +1112,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         public DataTable GetDocInsuredBenefitsUW(DocumentHeaderModel model)
         {
             StringBuilder columns = new StringBuilder("select  ");
-            columns.Append(" a.BENEFIT_TYPE,b.QUOTA_SHARE_SA, b.RETENTION_CONTRIBUTION, b.RETENTION_SA, b.QUOTA_SHARE_CONTRIBUTION, " + MilaRo.NVL + "(b.OBSERVATION,'') as OBSERVATION ");
+            columns.Append(" a.BENEFIT_TYPE,b.QUOTA_SHARE_SA, b.RETENTION_CONTRIBUTION, b.RETENTION_SA, b.QUOTA_SHARE_CONTRIBUTION, " + DBSyntax.NVL + "(b.OBSERVATION,'') as OBSERVATION ");
             columns.Append(" ,(b.SUM_ASSURED - b.RETENTION_SA -QUOTA_SHARE_SA) EXCESS_SA ");
             columns.Append(" ,(b.TOTAL_NET_CONTRIBUTION - b.RETENTION_CONTRIBUTION - b.QUOTA_SHARE_CONTRIBUTION) EXCESS_CONTRIBUTION  ");
             columns.Append(" ,CASE a.BENEFIT_TYPE when 'B' then 'Basic' else 'Rider'  end BENEFIT_TYPE_DESC ");
@@ -1169,7 +1169,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             columns.Append(" when 'W' then 'Waive'  ");
             columns.Append(" when 'P' then 'Pending'  ");
             columns.Append(" when 'C' then 'Complete' else '' end SATUSDESC  ");
-            columns.Append(" ," + MilaRo.NVL + "(a.FILE_ATTACHED,'') FILE_ATTACHED, " + MilaRo.NVL + "(a.REMARKS,'') REMARKS, b.DESCRIPTION, UW_DTL_CODE,b.SHORT_DESC ");
+            columns.Append(" ," + DBSyntax.NVL + "(a.FILE_ATTACHED,'') FILE_ATTACHED, " + DBSyntax.NVL + "(a.REMARKS,'') REMARKS, b.DESCRIPTION, UW_DTL_CODE,b.SHORT_DESC ");
             columns.Append(" from GLAS_DOC_MED_DTL_CHLD_T a, GLAS_UNDWT_REQ_DTL_SETUP_T b ");
             columns.Append(DB.GetWhereFromParamWithAlias(model.GetWhereParams, "a"));
             columns.Append(" and   a.ORG_ID = b.ORG_ID ");
@@ -1265,7 +1265,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         {
             StringBuilder columns = new StringBuilder("select a.ORG_ID, a.BRANCH_ID, a.PRODUCT_CODE, a.SUB_PRODUCT_CODE, a.TAKAFUL_TYPE, a.DOCUMENT_TYPE ");
             columns.Append(" ,a.DOCUMENT_NO, a.RECORD_TYPE, a.DOCUMENT_YEAR, a.ISSUE_COUNT, a.ENDORSEMENT_NO, a.APPLICATION_ID ");
-            columns.Append(" ,b.CHARGE_CODE, c.CHARGE_DESC," + MilaRo.NVL + "(b.CHARGE_RATE, 0) CHARGE_RATE,to_char(" + MilaRo.NVL + "( b.CHARGES_AMOUNT, 0 ),'999,999,999.999') CHARGES_AMOUNT ");
+            columns.Append(" ,b.CHARGE_CODE, c.CHARGE_DESC," + DBSyntax.NVL + "(b.CHARGE_RATE, 0) CHARGE_RATE,to_char(" + DBSyntax.NVL + "( b.CHARGES_AMOUNT, 0 ),'999,999,999.999') CHARGES_AMOUNT ");
             columns.Append(" from TK_DOC_HEADER_T a, GLAS_DOC_CHARGES_T b, TK_CHARGES_SETUP_T c ");
             columns.Append(DB.GetWhereFromParamWithAlias(model.GetWhereParams, "a"));
             columns.Append(" and a.ORG_ID = b.ORG_ID ");
@@ -1398,7 +1398,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
         public DataTable GetDocCommissionsOverRides(DocumentHeaderModel model)
         {
-            StringBuilder columns = new StringBuilder("select b.AGENT_NAME, " + MilaRo.NVL + "(a.COMMISSION_RATE,0) COMMISSION_RATE , a.AGENT_CODE , a.AGENCY_TYPE from GLAS_DOC_AGENT_T a, AM_AGENT_T b ");
+            StringBuilder columns = new StringBuilder("select b.AGENT_NAME, " + DBSyntax.NVL + "(a.COMMISSION_RATE,0) COMMISSION_RATE , a.AGENT_CODE , a.AGENCY_TYPE from GLAS_DOC_AGENT_T a, AM_AGENT_T b ");
 
             columns.Append(DB.GetWhereFromParamWithAlias(model.GetWhereParams, "a"));
             columns.Append(" and a.ORG_ID = b.ORG_ID and a.AGENT_CODE = b.AGENT_ID ");
@@ -1408,16 +1408,16 @@ namespace FenleRex.WelneLix.Services.GLAS
         }
         public DataTable GetDocCommissions(DocumentHeaderModel model)
         {
-            StringBuilder columns = new StringBuilder("select b.AGENT_NAME, " + MilaRo.NVL + "(a.COMMISSION_RATE,0) COMMISSION_RATE , COMMISSION_AMOUNT, a.AGENT_CODE  , a.AGENCY_TYPE   from GLAS_DOC_AGENT_T a, AM_AGENT_T b ");
+            StringBuilder columns = new StringBuilder("select b.AGENT_NAME, " + DBSyntax.NVL + "(a.COMMISSION_RATE,0) COMMISSION_RATE , COMMISSION_AMOUNT, a.AGENT_CODE  , a.AGENCY_TYPE   from GLAS_DOC_AGENT_T a, AM_AGENT_T b ");
             columns.Append(DB.GetWhereFromParamWithAlias(model.GetWhereParams, "a"));
             columns.Append(" and a.ORG_ID = b.ORG_ID and a.AGENT_CODE = b.AGENT_ID ");
-            columns.Append(" and " + MilaRo.NVL + "(COMMISION_TYPE,'C') <> 'O' ");
+            columns.Append(" and " + DBSyntax.NVL + "(COMMISION_TYPE,'C') <> 'O' ");
             columns.Append(" order by  a.Agent_Code");
             return DB.ExecuteQuery(columns.ToString(), model.GetWhereParams);
         }
         public DataTable GetDocExpenseMargin(DocumentHeaderModel model)
         {
-            StringBuilder columns = new StringBuilder("select " + MilaRo.NVL + "(a.LOADING_PERCENT,0) LOADING_PERCENT , to_char(" + MilaRo.NVL + "(a.LOADING_AMOUNT, 0),'999,999,999.999') LOADING_AMOUNT, MARGIN_DESC, b.MARGIN_CODE ");
+            StringBuilder columns = new StringBuilder("select " + DBSyntax.NVL + "(a.LOADING_PERCENT,0) LOADING_PERCENT , to_char(" + DBSyntax.NVL + "(a.LOADING_AMOUNT, 0),'999,999,999.999') LOADING_AMOUNT, MARGIN_DESC, b.MARGIN_CODE ");
             columns.Append(" from GLAS_DOC_EXPENSE_MARGIN_T a, GLAS_EXPENSE_MARGIN_SETUP_T b");
             columns.Append(DB.GetWhereFromParamWithAlias(model.GetWhereParams, "a"));
             columns.Append(" and a.ORG_ID = b.ORG_ID ");
@@ -1430,8 +1430,8 @@ namespace FenleRex.WelneLix.Services.GLAS
             string subInner= "ib.ORG_ID = ii.ORG_ID and ib.BRANCH_ID = ii.BRANCH_ID and ib.PRODUCT_CODE = ii.PRODUCT_CODE and ib.SUB_PRODUCT_CODE = ii.SUB_PRODUCT_CODE and ib.TAKAFUL_TYPE = ii.TAKAFUL_TYPE and ib.DOCUMENT_TYPE = ii.DOCUMENT_TYPE and ib.DOCUMENT_NO = ii.DOCUMENT_NO and ib.RECORD_TYPE = ii.RECORD_TYPE " +
                 " and ib.DOCUMENT_YEAR = ii.DOCUMENT_YEAR and ib.ENDORSEMENT_NO = ii.ENDORSEMENT_NO and ib.APPLICATION_ID = ii.APPLICATION_ID and ib.ISSUE_COUNT = ii.ISSUE_COUNT  ";
             StringBuilder frm = new StringBuilder("TK_DOC_HEADER_T ii");
-            StringBuilder columns = new StringBuilder(" NET_CONTRIBUTION,  " + MilaRo.NVL + "(GROSS_CONTRIBUTION,0) GROSS_CONTRIBUTION, GDH_SUM_INSURED SUM_INSURED, RETAKAFUL_CONTRIBUTION QUOTA_SHARE_CONTRIBUTION,RETAKAFUL_SA QUOTA_SHARE_SA ");
-            columns.Append(", (SELECT  sum("+ MilaRo.NVL + "(approved_sa,0)) from GLAS_DOC_INSURED_ITEMS_T ib where ").Append(subInner).Append(") APPROVED_SA");
+            StringBuilder columns = new StringBuilder(" NET_CONTRIBUTION,  " + DBSyntax.NVL + "(GROSS_CONTRIBUTION,0) GROSS_CONTRIBUTION, GDH_SUM_INSURED SUM_INSURED, RETAKAFUL_CONTRIBUTION QUOTA_SHARE_CONTRIBUTION,RETAKAFUL_SA QUOTA_SHARE_SA ");
+            columns.Append(", (SELECT  sum("+ DBSyntax.NVL + "(approved_sa,0)) from GLAS_DOC_INSURED_ITEMS_T ib where ").Append(subInner).Append(") APPROVED_SA");
             string whe = DB.GetWhereFromParamWithAlias(model.GetWhereParams, "ii");
             string stSQl = "select " + columns + " from " + frm + " " + whe;
             return DB.ExecuteQuery(stSQl, model.GetWhereParams);
@@ -1490,7 +1490,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                     whe.Append(" and b.ABBREVIATION = to_char(c.TREATY_CODE) ");
                     whe.Append(" and a.ORG_ID=:ORG_ID and a.ORG_ID = c.ORG_ID AND a.APPLICATION_ID = c.APPLICATION_ID and c.TREATY_TYPE=:TREATY_TYPE ");
                     whe.Append(" and a.SETUP_NAME='TREATY SETUP'");
-                    whe.Append(" and ( EFFECTIVE_END_DATE is null OR (EFFECTIVE_END_DATE > " + MilaRo.GetSysdateSyntax() + " and Effective_Start_Date <= " + MilaRo.GetSysdateSyntax() + ")");
+                    whe.Append(" and ( EFFECTIVE_END_DATE is null OR (EFFECTIVE_END_DATE > " + DBSyntax.GetSysdateSyntax() + " and Effective_Start_Date <= " + DBSyntax.GetSysdateSyntax() + ")");
                 whe.Append(" ) and c.APPLICATION_ID = " + model.AppId);
                 StringBuilder columns = new StringBuilder(
                         " c.ORG_ID, c.TREATY_CODE,c.DESCRIPTION TREATYDETAILDESCRIPTION, c.TREATY_DETAIL_CODE, c.AGE_BASIS,  ");
@@ -1560,7 +1560,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                         parameters.Add(new OracleParameter("MAX_AGE", dr["MAX_AGE"].ToString()));
                         parameters.Add(new OracleParameter("MIN_AGE", dr["MIN_AGE"].ToString()));
                         parameters.Add(new OracleParameter("CREATED_BY", HttpContext.Current.User.Identity.Name));
-                        parameters.Add(new OracleParameter("CREATION_DATE", MilaRo.GetSysdateObject()));
+                        parameters.Add(new OracleParameter("CREATION_DATE", DBSyntax.GetSysdateObject()));
                         selectStr = new StringBuilder("INSERT INTO GHAS_DOC_BEN_AGE_LIMIT_T(ORG_ID,BRANCH_ID,PRODUCT_CODE,SUB_PRODUCT_CODE,TAKAFUL_TYPE,DOCUMENT_TYPE,DOCUMENT_NO,RECORD_TYPE,DOCUMENT_YEAR,");
                         selectStr.Append(" ISSUE_COUNT,ENDORSEMENT_NO,APPLICATION_ID,PLAN_CODE,GH_BENEFIT_CODE,DETAIL_CODE,RELATION,MAX_AGE,MIN_AGE,CREATED_BY,CREATION_DATE) ");
                         selectStr.Append(" VALUES( :ORG_ID,:BRANCH_ID,:PRODUCT_CODE,:SUB_PRODUCT_CODE,:TAKAFUL_TYPE,:DOCUMENT_TYPE,:DOCUMENT_NO,:RECORD_TYPE,:DOCUMENT_YEAR,");

@@ -172,7 +172,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 sb = new StringBuilder(" UPDATE TK_MONEY_TRANSFER_HEADER_T  SET  ");
                 sb.Append("POSTED_USER_NAME='").Append(EscapeSql(model.POSTED_USER_NAME)).Append("', ");
                 sb.Append("POST_FLAG='").Append(EscapeSql(model.POST_FLAG)).Append("'  ");
-                sb.Append(",POST_DATE=").Append(MilaRo.GetStringAsDate(postingDate, DateFormats.DD_MM_YYYY)).Append("  ");
+                sb.Append(",POST_DATE=").Append(DBSyntax.GetStringAsDate(postingDate, DateFormats.DD_MM_YYYY)).Append("  ");
                 sb.Append(" where ORG_ID='").Append(EscapeSql(Convert.ToString(model.ORG_ID))).Append("'  ");
                 sb.Append("and BRANCH_ID='").Append(EscapeSql(Convert.ToString(model.BRANCH_ID))).Append("'  ");
                 sb.Append("AND MONEY_TRANSFER_ID='").Append(EscapeSql(Convert.ToString(model.MONEY_TRANSFER_ID))).Append("'  ");
@@ -185,7 +185,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
         public void CheckForMoneyTransferVoucher(string VoucherDescription, string RefNo, OracleCommand command)
         {
-            string sql = "select VOUCHER_REF_NO from GL_VOUCHER_HEADER_T where VOUCHER_DESCRIPTION = '" + EscapeSql(VoucherDescription) + "' and DOC_REF_NO='" + EscapeSql(RefNo) + "' and " + MilaRo.NVL + "(VOUCHER_STATUS,'N') <> 'C' ";
+            string sql = "select VOUCHER_REF_NO from GL_VOUCHER_HEADER_T where VOUCHER_DESCRIPTION = '" + EscapeSql(VoucherDescription) + "' and DOC_REF_NO='" + EscapeSql(RefNo) + "' and " + DBSyntax.NVL + "(VOUCHER_STATUS,'N') <> 'C' ";
             DataTable dt = DB.ExecuteQuery(sql, command);
             if (dt.Rows.Count > 0)
             {

@@ -21,10 +21,10 @@ namespace FenleRex.WelneLix.Services.GLAS
         public void UpdateItemsContributionUW(String cond, OracleCommand command)
         {
             String matchCond = "ib.ORG_ID = ii.ORG_ID and ib.BRANCH_ID = ii.BRANCH_ID and ib.PRODUCT_CODE = ii.PRODUCT_CODE and ib.SUB_PRODUCT_CODE = ii.SUB_PRODUCT_CODE and ib.TAKAFUL_TYPE = ii.TAKAFUL_TYPE and ib.DOCUMENT_TYPE = ii.DOCUMENT_TYPE and ib.DOCUMENT_NO = ii.DOCUMENT_NO and ib.RECORD_TYPE = ii.RECORD_TYPE  and ib.DOCUMENT_YEAR = ii.DOCUMENT_YEAR and ib.ENDORSEMENT_NO = ii.ENDORSEMENT_NO and ib.APPLICATION_ID = ii.APPLICATION_ID and ib.ISSUE_COUNT = ii.ISSUE_COUNT  ";
-            string whereClause = matchCond + " and ib.ITEM_NO = ii.ITEM_NO  and " + MilaRo.NVL + "(DECISION_CODE,'N') in('standard', 'sub-standard','declined' ) ";
-            string whereClause2 = matchCond + " and ib.ITEM_NO = ii.ITEM_NO  and " + MilaRo.NVL + "(DECISION_CODE,'N') in('standard', 'sub-standard' ) ";
+            string whereClause = matchCond + " and ib.ITEM_NO = ii.ITEM_NO  and " + DBSyntax.NVL + "(DECISION_CODE,'N') in('standard', 'sub-standard','declined' ) ";
+            string whereClause2 = matchCond + " and ib.ITEM_NO = ii.ITEM_NO  and " + DBSyntax.NVL + "(DECISION_CODE,'N') in('standard', 'sub-standard' ) ";
 
-            string whereClause4 = matchCond + " and ib.ITEM_NO = ii.ITEM_NO  and " + MilaRo.NVL + "(DECISION_CODE,'N') in('standard', 'sub-standard' ,'postpone','declined') ";
+            string whereClause4 = matchCond + " and ib.ITEM_NO = ii.ITEM_NO  and " + DBSyntax.NVL + "(DECISION_CODE,'N') in('standard', 'sub-standard' ,'postpone','declined') ";
 
             string sqlQuery = "update GLAS_DOC_INSURED_ITEMS_T  ii set  ";
 
@@ -32,11 +32,11 @@ namespace FenleRex.WelneLix.Services.GLAS
             sqlQuery += ",BASIC_CONTRIBUTION = (select TOTAL_GROSS_CONTRIBUTION from GLAS_DOC_INSURED_BENEFIT_UW_T ib where " + whereClause2 + " and benefit_code in (select benefit_code from glas_doc_benefit_t  " + cond + " and BENEFIT_TYPE = 'B')) ";
             sqlQuery += ",APPROVED_UW_SA = (select SUM_ASSURED from GLAS_DOC_INSURED_BENEFIT_UW_T ib where " + whereClause2 + " and benefit_code in (select benefit_code from glas_doc_benefit_t  " + cond + " and BENEFIT_TYPE = 'B')) ";
             sqlQuery += ",RETAKAFUL_SA = (select QUOTA_SHARE_SA from GLAS_DOC_INSURED_BENEFIT_UW_T ib where " + whereClause2 + " and benefit_code in (select benefit_code from glas_doc_benefit_t  " + cond + " and BENEFIT_TYPE = 'B')) ";
-            sqlQuery += ",GROSS_CONTRIBUTION = (select sum(" + MilaRo.NVL + "(TOTAL_GROSS_CONTRIBUTION,0)) from GLAS_DOC_INSURED_BENEFIT_UW_T ib where " + whereClause2 + "   )";
-            sqlQuery += ",net_contribution  = (select sum(" + MilaRo.NVL + "(TOTAL_NET_CONTRIBUTION,0)) from GLAS_DOC_INSURED_BENEFIT_UW_T ib where " + whereClause2 + "  )";
-            sqlQuery += ",WAKALA_FEE  = (select sum(" + MilaRo.NVL + "(TOTAL_GROSS_CONTRIBUTION,0))-sum(" + MilaRo.NVL + "(TOTAL_NET_CONTRIBUTION,0)) from GLAS_DOC_INSURED_BENEFIT_UW_T ib where " + whereClause2 + "  )";
-            sqlQuery += ",Retakaful_contribution = (select sum(" + MilaRo.NVL + "(QUOTA_SHARE_CONTRIBUTION,0)) from GLAS_DOC_INSURED_BENEFIT_UW_T ib where " + whereClause2 + " )";
-            sqlQuery += ",ITEM_STATUS  =" + MilaRo.NVL + "( (select distinct 'U' from GLAS_DOC_INSURED_BENEFIT_UW_T ib where " + whereClause4 + " ),ITEM_STATUS),LAST_UPDATED_BY='" + EscapeSqlLiteral(FenleRex.BelvaVia.Utils.UserGlobals.GetUserName()) + "', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax();
+            sqlQuery += ",GROSS_CONTRIBUTION = (select sum(" + DBSyntax.NVL + "(TOTAL_GROSS_CONTRIBUTION,0)) from GLAS_DOC_INSURED_BENEFIT_UW_T ib where " + whereClause2 + "   )";
+            sqlQuery += ",net_contribution  = (select sum(" + DBSyntax.NVL + "(TOTAL_NET_CONTRIBUTION,0)) from GLAS_DOC_INSURED_BENEFIT_UW_T ib where " + whereClause2 + "  )";
+            sqlQuery += ",WAKALA_FEE  = (select sum(" + DBSyntax.NVL + "(TOTAL_GROSS_CONTRIBUTION,0))-sum(" + DBSyntax.NVL + "(TOTAL_NET_CONTRIBUTION,0)) from GLAS_DOC_INSURED_BENEFIT_UW_T ib where " + whereClause2 + "  )";
+            sqlQuery += ",Retakaful_contribution = (select sum(" + DBSyntax.NVL + "(QUOTA_SHARE_CONTRIBUTION,0)) from GLAS_DOC_INSURED_BENEFIT_UW_T ib where " + whereClause2 + " )";
+            sqlQuery += ",ITEM_STATUS  =" + DBSyntax.NVL + "( (select distinct 'U' from GLAS_DOC_INSURED_BENEFIT_UW_T ib where " + whereClause4 + " ),ITEM_STATUS),LAST_UPDATED_BY='" + EscapeSqlLiteral(FenleRex.BelvaVia.Utils.UserGlobals.GetUserName()) + "', LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax();
 
             sqlQuery += cond;
 
@@ -44,17 +44,17 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             FenleRex.DordaTia.Utils.DB.ExecuteDML(sqlQuery, command);
 
-            whereClause2 = matchCond + " and " + MilaRo.NVL + "(DECISION_CODE,'N') in('standard', 'sub-standard') ";
+            whereClause2 = matchCond + " and " + DBSyntax.NVL + "(DECISION_CODE,'N') in('standard', 'sub-standard') ";
 
             sqlQuery = "update TK_DOC_HEADER_T  ii set  ";
-            sqlQuery += "GDH_GROSS_PREMIUM  = (select ROUND(sum(" + MilaRo.NVL + "(GROSS_CONTRIBUTION,0)),0) from GLAS_DOC_INSURED_ITEMS_T ib where " + whereClause2 + "  )";
-            sqlQuery += ",GDH_SUM_INSURED = (select sum(" + MilaRo.NVL + "(APPROVED_UW_SA,0)) from GLAS_DOC_INSURED_ITEMS_T ib where " + whereClause2 + "  )";
-            sqlQuery += ",BASIC_CONTRIBUTION =(select ROUND(sum(" + MilaRo.NVL + "(BASIC_CONTRIBUTION,0)),0) from GLAS_DOC_INSURED_ITEMS_T ib where " + whereClause2 + "  )";
-            sqlQuery += ",GROSS_CONTRIBUTION = (select ROUND(sum(" + MilaRo.NVL + "(GROSS_CONTRIBUTION,0)),0) from GLAS_DOC_INSURED_ITEMS_T ib where " + whereClause2 + "  )";
-            sqlQuery += ",NET_CONTRIBUTION = (select ROUND(sum(" + MilaRo.NVL + "(NET_CONTRIBUTION,0)),0) from GLAS_DOC_INSURED_ITEMS_T ib where " + whereClause2 + "  )";
-            sqlQuery += ",WAKALA_FEE = (select ROUND(sum(" + MilaRo.NVL + "(GROSS_CONTRIBUTION,0))- sum(" + MilaRo.NVL + "(NET_CONTRIBUTION,0)),0) from GLAS_DOC_INSURED_ITEMS_T ib where " + whereClause2 + "  )";
-            sqlQuery += ",RETAKAFUL_SA = (select sum(" + MilaRo.NVL + "(RETAKAFUL_SA,0)) from GLAS_DOC_INSURED_ITEMS_T ib where " + whereClause2 + "  )";
-            sqlQuery += ",Retakaful_contribution = (select ROUND(sum(" + MilaRo.NVL + "(Retakaful_contribution,0)),0) from GLAS_DOC_INSURED_ITEMS_T ib where " + whereClause2 + "  )";
+            sqlQuery += "GDH_GROSS_PREMIUM  = (select ROUND(sum(" + DBSyntax.NVL + "(GROSS_CONTRIBUTION,0)),0) from GLAS_DOC_INSURED_ITEMS_T ib where " + whereClause2 + "  )";
+            sqlQuery += ",GDH_SUM_INSURED = (select sum(" + DBSyntax.NVL + "(APPROVED_UW_SA,0)) from GLAS_DOC_INSURED_ITEMS_T ib where " + whereClause2 + "  )";
+            sqlQuery += ",BASIC_CONTRIBUTION =(select ROUND(sum(" + DBSyntax.NVL + "(BASIC_CONTRIBUTION,0)),0) from GLAS_DOC_INSURED_ITEMS_T ib where " + whereClause2 + "  )";
+            sqlQuery += ",GROSS_CONTRIBUTION = (select ROUND(sum(" + DBSyntax.NVL + "(GROSS_CONTRIBUTION,0)),0) from GLAS_DOC_INSURED_ITEMS_T ib where " + whereClause2 + "  )";
+            sqlQuery += ",NET_CONTRIBUTION = (select ROUND(sum(" + DBSyntax.NVL + "(NET_CONTRIBUTION,0)),0) from GLAS_DOC_INSURED_ITEMS_T ib where " + whereClause2 + "  )";
+            sqlQuery += ",WAKALA_FEE = (select ROUND(sum(" + DBSyntax.NVL + "(GROSS_CONTRIBUTION,0))- sum(" + DBSyntax.NVL + "(NET_CONTRIBUTION,0)),0) from GLAS_DOC_INSURED_ITEMS_T ib where " + whereClause2 + "  )";
+            sqlQuery += ",RETAKAFUL_SA = (select sum(" + DBSyntax.NVL + "(RETAKAFUL_SA,0)) from GLAS_DOC_INSURED_ITEMS_T ib where " + whereClause2 + "  )";
+            sqlQuery += ",Retakaful_contribution = (select ROUND(sum(" + DBSyntax.NVL + "(Retakaful_contribution,0)),0) from GLAS_DOC_INSURED_ITEMS_T ib where " + whereClause2 + "  )";
 
             sqlQuery += cond;
 

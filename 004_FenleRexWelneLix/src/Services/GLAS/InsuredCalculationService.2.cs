@@ -218,7 +218,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 GrossRateXXX = 0;
                 NetRateXXX = 0;
 
-                StringBuilder strQuery = new StringBuilder("select ").Append(MilaRo.NVL).Append("(SUM(NET_CONTRIBUTION),0), ").Append(MilaRo.NVL).Append("(SUM(SUM_ASSURED),0) from GLAS_DOC_INSURED_BENEFIT_T InsuredBenefit").Append(whereClause);
+                StringBuilder strQuery = new StringBuilder("select ").Append(DBSyntax.NVL).Append("(SUM(NET_CONTRIBUTION),0), ").Append(DBSyntax.NVL).Append("(SUM(SUM_ASSURED),0) from GLAS_DOC_INSURED_BENEFIT_T InsuredBenefit").Append(whereClause);
                 strQuery.Append(" AND  InsuredBenefit.benefit_code =").Append(benefitModel[j].BENEFIT_CODE).Append(" AND NET_CONTRIBUTION <> 0");
 
                 DataTable dt = DB.ExecuteQuery(strQuery.ToString(), command);

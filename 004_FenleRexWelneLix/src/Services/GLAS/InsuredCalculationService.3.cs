@@ -32,7 +32,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 DateTime ExpiryDate = model.ExpiryDate.ToDateTime("dd/MM/yyyy").Value;
                 // NVL turns null columns into zero, so WAKALA_FEE here means gross minus net
                 // contribution. COMMISSION_AMOUNT is read from column index 3.
-                string sql = "SELECT " + MilaRo.NVL + "(GROSS_CONTRIBUTION,0) GROSS_CONTRIBUTION, " + MilaRo.NVL + "(GROSS_CONTRIBUTION,0) - " + MilaRo.NVL + "(NET_CONTRIBUTION ,0) WAKALA_FEE, " + MilaRo.NVL + "(QUOTA_SHARE_CONTRIBUTION,0) QUOTA_SHARE_CONTRIBUTION, " + MilaRo.NVL + "(COMMISSION_AMOUNT,0) COMMISSION_AMOUNT FROM GLAS_DOC_INSURED_BENEFIT_T " + model.GetWhereCond;
+                string sql = "SELECT " + DBSyntax.NVL + "(GROSS_CONTRIBUTION,0) GROSS_CONTRIBUTION, " + DBSyntax.NVL + "(GROSS_CONTRIBUTION,0) - " + DBSyntax.NVL + "(NET_CONTRIBUTION ,0) WAKALA_FEE, " + DBSyntax.NVL + "(QUOTA_SHARE_CONTRIBUTION,0) QUOTA_SHARE_CONTRIBUTION, " + DBSyntax.NVL + "(COMMISSION_AMOUNT,0) COMMISSION_AMOUNT FROM GLAS_DOC_INSURED_BENEFIT_T " + model.GetWhereCond;
                 sql = sql + " and ITEM_NO=" + item_no.ToString() + " and BENEFIT_CODE= " + benefit_code.ToString();
                 DataTable dsinsure = DB.ExecuteQuery(sql, command);
                 // If no benefit row is found, every amount stays zero. The GROSS_CONTRIBUTION
@@ -68,7 +68,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                                 // Only the first row's branch is used. The branch code is passed
                                 // as a bind variable because it is a string value.
                                 string BRANCH_CODE = dt1.Rows[0][0].ToString();
-                                string sql3 = "SELECT " + MilaRo.NVL + "(SPECIAL_DISCOUNT,0) SPECIAL_DISCOUNT ," + MilaRo.NVL + "(SPECIAL_DISCOUNT_AMOUNT,0) SPECIAL_DISCOUNT_AMOUNT FROM BRANCH_WISE_DISCOUNT_T " + model.GetWhereCond + " and BRANCH_CODE= :branch_code";
+                                string sql3 = "SELECT " + DBSyntax.NVL + "(SPECIAL_DISCOUNT,0) SPECIAL_DISCOUNT ," + DBSyntax.NVL + "(SPECIAL_DISCOUNT_AMOUNT,0) SPECIAL_DISCOUNT_AMOUNT FROM BRANCH_WISE_DISCOUNT_T " + model.GetWhereCond + " and BRANCH_CODE= :branch_code";
                                 DataTable dtdis = QueryWithBindParameters(sql3, command, new OracleParameter("branch_code", BRANCH_CODE));
                                 if (dtdis.Rows.Count > 0)
                                 {
@@ -83,7 +83,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                                 // in the same branch. The result replaces the caller's
                                 // GrossPremiumTotal, so the branch discount is spread only over
                                 // that branch.
-                                string sql2 = "SELECT sum(" + MilaRo.NVL + "(GROSS_CONTRIBUTION,0)) GROSS_CONTRIBUTION ";
+                                string sql2 = "SELECT sum(" + DBSyntax.NVL + "(GROSS_CONTRIBUTION,0)) GROSS_CONTRIBUTION ";
                                 sql2 +=  " FROM GLAS_DOC_INSURED_BENEFIT_T ib " + model.GetWhereCond;
                                 sql2 += " and exists ( select 'a' from GLAS_DOC_INSURED_ITEMS_T i " + model.GetWhereCondWithAlias("i") ;
                                 sql2 += " AND i.ITEM_BRANCH_ID=:branch_code and i.ITEM_NO=IB.ITEM_NO)";
@@ -304,7 +304,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                         // would change what Oracle receives.
                         insertSql.Append("Values (").Append(strSQlPKVals).Append(",").Append(item_no).Append(",").Append(benefit_code).Append(",'").Append(oinst.SERIAL_NO).Append("',to_date('");
                         insertSql.Append(oinst.DUE_DATE).Append("','" + DateFormats.DD_MM_YYYY + "'),to_date('").Append(oinst.PERIOD_END_DATE).Append("','" + DateFormats.DD_MM_YYYY + "'),'");
-                        insertSql.Append(oinst.INSTALLMENT_DAYS).Append("','").Append(oinst.GROSS_CONTRIBUTION).Append("','").Append(oinst.WAKALA_AMOUNT).Append("','").Append(oinst.QUOTA_SHARE_CONTRIBUTION).Append("','").Append(oinst.OSF).Append("','").Append(oinst.PTF).Append("','").Append(oinst.DISCOUNT).Append("','").Append(oinst.GROSS_AFTER_DISCOUNT).Append("','").Append(oinst.COMMISSION_AMOUNT).Append("',:created_by," + MilaRo.GetSysdateSyntax() + ",'P')");
+                        insertSql.Append(oinst.INSTALLMENT_DAYS).Append("','").Append(oinst.GROSS_CONTRIBUTION).Append("','").Append(oinst.WAKALA_AMOUNT).Append("','").Append(oinst.QUOTA_SHARE_CONTRIBUTION).Append("','").Append(oinst.OSF).Append("','").Append(oinst.PTF).Append("','").Append(oinst.DISCOUNT).Append("','").Append(oinst.GROSS_AFTER_DISCOUNT).Append("','").Append(oinst.COMMISSION_AMOUNT).Append("',:created_by," + DBSyntax.GetSysdateSyntax() + ",'P')");
                         ExecuteDMLWithBindParameters(insertSql.ToString(), command, new OracleParameter("created_by", UserGlobals.GetUserName()));
                     }
                 }
@@ -325,8 +325,8 @@ namespace FenleRex.WelneLix.Services.GLAS
             // stays zero, so nothing is inserted.
             DateTime EffectiveDate = CommDate;
 
-            string sql = "SELECT TOTAL_GROSS_CONTRIBUTION GROSS_CONTRIBUTION, " + MilaRo.NVL + "(TOTAL_GROSS_CONTRIBUTION,0) - " + MilaRo.NVL + "(TOTAL_NET_CONTRIBUTION ,0) WAKALA_FEE,";
-            sql = sql + MilaRo.NVL + "(QUOTA_SHARE_CONTRIBUTION,0) QUOTA_SHARE_CONTRIBUTION, to_char(EFFECTIVE_DATE, '"+DateFormats.DD_MM_YYYY+"') EFFECTIVE_DATE FROM GLAS_DOC_INSURED_BENEFIT_UW_T " + model.GetWhereCond;
+            string sql = "SELECT TOTAL_GROSS_CONTRIBUTION GROSS_CONTRIBUTION, " + DBSyntax.NVL + "(TOTAL_GROSS_CONTRIBUTION,0) - " + DBSyntax.NVL + "(TOTAL_NET_CONTRIBUTION ,0) WAKALA_FEE,";
+            sql = sql + DBSyntax.NVL + "(QUOTA_SHARE_CONTRIBUTION,0) QUOTA_SHARE_CONTRIBUTION, to_char(EFFECTIVE_DATE, '"+DateFormats.DD_MM_YYYY+"') EFFECTIVE_DATE FROM GLAS_DOC_INSURED_BENEFIT_UW_T " + model.GetWhereCond;
             sql = sql + " and ITEM_NO=" + item_no.ToString() + " and BENEFIT_CODE= " + benefit_code.ToString();
             DataTable dsinsure = DB.ExecuteQuery(sql, command);
             if (dsinsure.Rows.Count > 0)
@@ -516,7 +516,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                     insertSql.Append(strSQlPKCols).Append(",ITEM_NO,BENEFIT_CODE, SERIAL_NO, DUE_DATE,PERIOD_END_DATE, INSTALLMENT_DAYS,GROSS_CONTRIBUTION, WAKALA_AMOUNT,QUOTA_SHARE_CONTRIBUTION,OSF,PTF, SPECIAL_DISCOUNT,GROSS_CONT_AFTER_DISC\t,CREATED_BY, CREATION_DATE,installment_type)");
                     insertSql.Append("Values (").Append(strSQlPKVals).Append(",").Append(item_no).Append(",").Append(benefit_code).Append(",'").Append(oinst.SERIAL_NO).Append("',to_date('");
                     insertSql.Append(oinst.DUE_DATE).Append("','" + DateFormats.DD_MM_YYYY + "'),to_date('").Append(oinst.PERIOD_END_DATE).Append("','" + DateFormats.DD_MM_YYYY + "'),'");
-                    insertSql.Append(oinst.INSTALLMENT_DAYS).Append("','").Append(oinst.GROSS_CONTRIBUTION).Append("','").Append(oinst.WAKALA_AMOUNT).Append("','").Append(oinst.QUOTA_SHARE_CONTRIBUTION).Append("','").Append(oinst.OSF).Append("','").Append(oinst.PTF).Append("','").Append(oinst.DISCOUNT).Append("','").Append(oinst.GROSS_AFTER_DISCOUNT).Append("',:created_by," + MilaRo.GetSysdateSyntax() + ",'P')");
+                    insertSql.Append(oinst.INSTALLMENT_DAYS).Append("','").Append(oinst.GROSS_CONTRIBUTION).Append("','").Append(oinst.WAKALA_AMOUNT).Append("','").Append(oinst.QUOTA_SHARE_CONTRIBUTION).Append("','").Append(oinst.OSF).Append("','").Append(oinst.PTF).Append("','").Append(oinst.DISCOUNT).Append("','").Append(oinst.GROSS_AFTER_DISCOUNT).Append("',:created_by," + DBSyntax.GetSysdateSyntax() + ",'P')");
                     ExecuteDMLWithBindParameters(insertSql.ToString(), command, new OracleParameter("created_by", UserGlobals.GetUserName()));
                 }
             }
@@ -529,7 +529,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         {
             double GROSS_CONTRIBUTION = 0, WAKALA_AMOUNT = 0, QUOTA_SHARE_CONTRIBUTION = 0, OSF = 0, PTF = 0;
 
-            string strsql = "SELECT GROSS_CONTRIBUTION GROSS_CONTRIBUTION, " + MilaRo.NVL + "(GROSS_CONTRIBUTION,0) - " + MilaRo.NVL + "(NET_CONTRIBUTION ,0) WAKALA_FEE, " + MilaRo.NVL + "(QUOTA_SHARE_CONTRIBUTION,0) QUOTA_SHARE_CONTRIBUTION FROM GLAS_DOC_INSURED_BENEFIT_T " + model.GetWhereCond;
+            string strsql = "SELECT GROSS_CONTRIBUTION GROSS_CONTRIBUTION, " + DBSyntax.NVL + "(GROSS_CONTRIBUTION,0) - " + DBSyntax.NVL + "(NET_CONTRIBUTION ,0) WAKALA_FEE, " + DBSyntax.NVL + "(QUOTA_SHARE_CONTRIBUTION,0) QUOTA_SHARE_CONTRIBUTION FROM GLAS_DOC_INSURED_BENEFIT_T " + model.GetWhereCond;
             strsql = strsql + " and ITEM_NO=" + item_no.ToString() + " and BENEFIT_CODE= " + benefit_code.ToString();
             System.Data.DataTable dt = DB.ExecuteQuery(strsql, command);
             if (dt.Rows.Count > 0)
@@ -590,7 +590,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 insertSql.Append(strSQlPKCols).Append(",ITEM_NO,BENEFIT_CODE, SERIAL_NO, DUE_DATE,PERIOD_END_DATE, INSTALLMENT_DAYS,GROSS_CONTRIBUTION, WAKALA_AMOUNT,QUOTA_SHARE_CONTRIBUTION,OSF,PTF, SPECIAL_DISCOUNT,GROSS_CONT_AFTER_DISC\t,CREATED_BY, CREATION_DATE,installment_type)");
                 insertSql.Append("Values (").Append(strSQlPKVals).Append(",").Append(item_no).Append(",").Append(benefit_code).Append(",'").Append(oDocInst.SERIAL_NO).Append("',to_date('");
                 insertSql.Append(oDocInst.DUE_DATE).Append("','" + DateFormats.DD_MM_YYYY + "'),to_date('").Append(oDocInst.PERIOD_END_DATE).Append("','" + DateFormats.DD_MM_YYYY + "'),'");
-                insertSql.Append(oDocInst.INSTALLMENT_DAYS).Append("','").Append(oDocInst.GROSS_CONTRIBUTION).Append("','").Append(oDocInst.WAKALA_AMOUNT).Append("','").Append(oDocInst.QUOTA_SHARE_CONTRIBUTION).Append("','").Append(oDocInst.OSF).Append("','").Append(oDocInst.PTF).Append("','").Append(oDocInst.DISCOUNT).Append("','").Append(oDocInst.GROSS_AFTER_DISCOUNT).Append("',:created_by,").Append(MilaRo.GetSysdateSyntax()).Append(",'A')");
+                insertSql.Append(oDocInst.INSTALLMENT_DAYS).Append("','").Append(oDocInst.GROSS_CONTRIBUTION).Append("','").Append(oDocInst.WAKALA_AMOUNT).Append("','").Append(oDocInst.QUOTA_SHARE_CONTRIBUTION).Append("','").Append(oDocInst.OSF).Append("','").Append(oDocInst.PTF).Append("','").Append(oDocInst.DISCOUNT).Append("','").Append(oDocInst.GROSS_AFTER_DISCOUNT).Append("',:created_by,").Append(DBSyntax.GetSysdateSyntax()).Append(",'A')");
                 ExecuteDMLWithBindParameters(insertSql.ToString(), command, new OracleParameter("created_by", UserGlobals.GetUserName()));
             }
         }

@@ -37,8 +37,8 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             // The wakala fee is not stored here. It is derived as gross minus net contribution,
             // with NVL turning missing values into 0.
-            string Query = "SELECT TOTAL_GROSS_CONTRIBUTION GROSS_CONTRIBUTION, " + MilaRo.NVL + "(TOTAL_GROSS_CONTRIBUTION,0) - " + MilaRo.NVL + "(TOTAL_NET_CONTRIBUTION ,0) WAKALA_FEE, " +
-                MilaRo.NVL + "(QUOTA_SHARE_CONTRIBUTION,0) QUOTA_SHARE_CONTRIBUTION , to_char(EFFECTIVE_DATE, '"+ DateFormats.DD_MM_YYYY +"') EFFECTIVE_DATE FROM GLAS_DOC_INSURED_BENEFIT_UW_T  " + model.GetWhereCond;
+            string Query = "SELECT TOTAL_GROSS_CONTRIBUTION GROSS_CONTRIBUTION, " + DBSyntax.NVL + "(TOTAL_GROSS_CONTRIBUTION,0) - " + DBSyntax.NVL + "(TOTAL_NET_CONTRIBUTION ,0) WAKALA_FEE, " +
+                DBSyntax.NVL + "(QUOTA_SHARE_CONTRIBUTION,0) QUOTA_SHARE_CONTRIBUTION , to_char(EFFECTIVE_DATE, '"+ DateFormats.DD_MM_YYYY +"') EFFECTIVE_DATE FROM GLAS_DOC_INSURED_BENEFIT_UW_T  " + model.GetWhereCond;
                 Query += " and ITEM_NO=" + item_no.ToString() + " and BENEFIT_CODE= " + benefit_code.ToString();
 
 
@@ -94,7 +94,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                         Append(doc_ins.INSTALLMENT_DAYS).Append("','").
                         Append(doc_ins.GROSS_CONTRIBUTION).Append("','").Append(doc_ins.WAKALA_AMOUNT).Append("','").Append(doc_ins.QUOTA_SHARE_CONTRIBUTION).Append("','").
                         Append(doc_ins.OSF).Append("','").Append(doc_ins.PTF).Append("','").Append(doc_ins.DISCOUNT).Append("','").
-                        Append(doc_ins.GROSS_AFTER_DISCOUNT).Append("','").Append(UserGlobals.GetUserName()).Append("',"+ MilaRo.GetSysdateSyntax() + ",'A')");
+                        Append(doc_ins.GROSS_AFTER_DISCOUNT).Append("','").Append(UserGlobals.GetUserName()).Append("',"+ DBSyntax.GetSysdateSyntax() + ",'A')");
                     DB.ExecuteDML(str.ToString(), command);
                 }
                 
@@ -117,8 +117,8 @@ namespace FenleRex.WelneLix.Services.GLAS
             double Net_Contribution = 0;
             double calculated_wakala_amount = 0;
 
-            string Query = "select " + MilaRo.NVL + "(GROSS_CONTRIBUTION,0)," + MilaRo.NVL + "(WAKALA_FEE,0) WAKALA_FEE," +
-            MilaRo.NVL + "(Retakaful_contribution,0) Retakaful_contribution," +
+            string Query = "select " + DBSyntax.NVL + "(GROSS_CONTRIBUTION,0)," + DBSyntax.NVL + "(WAKALA_FEE,0) WAKALA_FEE," +
+            DBSyntax.NVL + "(Retakaful_contribution,0) Retakaful_contribution," +
             " 0 special_discount from TK_DOC_HEADER_T " + model.GetWhereCond;
             DataTable doc_dt = DB.ExecuteQuery(Query,command);
 
@@ -179,7 +179,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                     Append(doc_ins.INSTALLMENT_DAYS).Append("','").
                     Append(doc_ins.GROSS_CONTRIBUTION).Append("','").Append(doc_ins.WAKALA_AMOUNT).Append("','").Append(doc_ins.QUOTA_SHARE_CONTRIBUTION).Append("','").
                     Append(doc_ins.OSF).Append("','").Append(doc_ins.PTF).Append("','").Append(doc_ins.DISCOUNT).Append("','").
-                    Append(doc_ins.GROSS_AFTER_DISCOUNT).Append("','").Append(UserGlobals.GetUserName()).Append("'," + MilaRo.GetSysdateSyntax() + ",'A')");
+                    Append(doc_ins.GROSS_AFTER_DISCOUNT).Append("','").Append(UserGlobals.GetUserName()).Append("'," + DBSyntax.GetSysdateSyntax() + ",'A')");
                 DB.ExecuteDML(str.ToString(), command);
 
             }
@@ -651,7 +651,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         public void InsertCalculationProcess(DocumentHeaderModel model,  OracleCommand command)
         {
             int processId = 0;
-            var str = new StringBuilder("SELECT ").Append(MilaRo.NVL);
+            var str = new StringBuilder("SELECT ").Append(DBSyntax.NVL);
             str.Append("(MAX(PROCESS_ID),0)+1 FROM TK_RUN_CALCULATION_LOGS_T");
             processId = Convert.ToInt32(DB.ExecuteQuery(str.ToString(), command).Rows[0][0].ToString());
 

@@ -207,11 +207,11 @@ namespace FenleRex.WelneLix.Services.GLAS
             + " and (ip.AGE between BC.AGE_FROM AND BC.AGE_TO) AND nvl(B.BEN_PAYMENT_BASIS,'C')<>'A' ";
 
             if (model.IsAlterationTypeAdditionOfInsuredPerson)
-                colSql += " and " + MilaRo.NVL + "(ip.ITEM_STATUS,'N') ='N' ";
+                colSql += " and " + DBSyntax.NVL + "(ip.ITEM_STATUS,'N') ='N' ";
             else if (model.IsAlterationTypeDeleteOfFamily || model.IsAlterationTypeUpdateOfInsuredPerson)
-                colSql += " and " + MilaRo.NVL + "(ip.ITEM_STATUS,'N') ='D' ";
+                colSql += " and " + DBSyntax.NVL + "(ip.ITEM_STATUS,'N') ='D' ";
             else if (model.IsAlterationTypeFinancial)
-                colSql += " and " + MilaRo.NVL + "(ip.ITEM_STATUS,'N') ='U' ";
+                colSql += " and " + DBSyntax.NVL + "(ip.ITEM_STATUS,'N') ='U' ";
             colSql += " order by ip.item_no asc ";
 
             DeleteAllItemData(model, command);
@@ -439,7 +439,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                                     sql += GrossContribution + ",";
                                     sql += CommissionAmount + ",";
                                     sql += "'" + UserGlobals.GetUserName() + "',";
-                                    sql += MilaRo.GetSysdateSyntax() + ")";
+                                    sql += DBSyntax.GetSysdateSyntax() + ")";
 
                                     var count = DB.ExecuteDML(sql, command);
                                 };

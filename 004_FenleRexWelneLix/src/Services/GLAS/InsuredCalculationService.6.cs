@@ -117,7 +117,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                     string insertSql = "insert into GLAS_DOC_INSURED_BENEFIT_T (";
                     insertSql += docColumnList + ",ITEM_NO,SUM_ASSURED,BENEFIT_CODE,NET_CONTRIBUTION,GROSS_CONTRIBUTION,COMMISSION_AMOUNT,CREATED_BY,CREATION_DATE)";
                     insertSql += " values(" + docColValue + ",";
-                    insertSql += Convert.ToInt32(row["ITEM_NO"].ToString()) + "," + benefitLimit + "," + Convert.ToInt32(row["BENEFIT_CODE"].ToString()) + ",ROUND(" + netContribution + ",8),ROUND(" + grossContribution + ",8),ROUND(" + commAmount + ",8),'" + UserGlobals.GetUserName() + "'," + MilaRo.GetSysdateSyntax() + ")";
+                    insertSql += Convert.ToInt32(row["ITEM_NO"].ToString()) + "," + benefitLimit + "," + Convert.ToInt32(row["BENEFIT_CODE"].ToString()) + ",ROUND(" + netContribution + ",8),ROUND(" + grossContribution + ",8),ROUND(" + commAmount + ",8),'" + UserGlobals.GetUserName() + "'," + DBSyntax.GetSysdateSyntax() + ")";
 
                     int affectedRows = DB.ExecuteDML(insertSql, command);
                 }
@@ -211,7 +211,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                     string insertSql = "insert into GLAS_DOC_INSURED_BENEFIT_T (";
                     insertSql += docColumnList + ",ITEM_NO,SUM_ASSURED,BENEFIT_CODE,NET_CONTRIBUTION,GROSS_CONTRIBUTION,COMMISSION_AMOUNT,CREATED_BY,CREATION_DATE)";
                     insertSql += " values(" + docColValue + ",";
-                    insertSql += Convert.ToInt32(row["ITEM_NO"].ToString()) + "," + benefitLimit + "," + Convert.ToInt32(row["BENEFIT_CODE"].ToString()) + ",ROUND(" + netContribution + ",8),ROUND(" + grossContribution + ",8),ROUND(" + commAmount + ",8),'" + UserGlobals.GetUserName() + "'," + MilaRo.GetSysdateSyntax() + ")";
+                    insertSql += Convert.ToInt32(row["ITEM_NO"].ToString()) + "," + benefitLimit + "," + Convert.ToInt32(row["BENEFIT_CODE"].ToString()) + ",ROUND(" + netContribution + ",8),ROUND(" + grossContribution + ",8),ROUND(" + commAmount + ",8),'" + UserGlobals.GetUserName() + "'," + DBSyntax.GetSysdateSyntax() + ")";
                     int affectedRows = DB.ExecuteDML(insertSql, command);
                 }
             }
@@ -247,10 +247,10 @@ namespace FenleRex.WelneLix.Services.GLAS
             {
                 sql.Append("EFFECTIVE_DATE=case when EFFECTIVE_DATE is not null then EFFECTIVE_DATE else TO_DATE('" +(model.EffectiveDate ?? "").Replace("'", "''") + "','dd/mm/yyyy hh:mi:ss am') end, ");
             }
-            sql.Append("GROSS_CONTRIBUTION = (select ROUND(sum(" + MilaRo.NVL + "(GROSS_CONTRIBUTION,0)),2) from glas_doc_insured_benefit_t ib where " + item_cond + " )");
-            sql.Append(",net_contribution  = (select ROUND(sum(" + MilaRo.NVL + "(NET_CONTRIBUTION,0)),2) from glas_doc_insured_benefit_t ib where " + item_cond + " )");
-            sql.Append(",COMMISSION_AMOUNT  = (select ROUND(sum(" + MilaRo.NVL + "(COMMISSION_AMOUNT,0)),2) from glas_doc_insured_benefit_t ib where " + item_cond + " )");
-            sql.Append(",WAKALA_FEE  = (select ROUND(sum(" + MilaRo.NVL + "(GROSS_CONTRIBUTION,0))-sum(" + MilaRo.NVL + "(NET_CONTRIBUTION,0)),2) from glas_doc_insured_benefit_t ib where " + item_cond + " )");
+            sql.Append("GROSS_CONTRIBUTION = (select ROUND(sum(" + DBSyntax.NVL + "(GROSS_CONTRIBUTION,0)),2) from glas_doc_insured_benefit_t ib where " + item_cond + " )");
+            sql.Append(",net_contribution  = (select ROUND(sum(" + DBSyntax.NVL + "(NET_CONTRIBUTION,0)),2) from glas_doc_insured_benefit_t ib where " + item_cond + " )");
+            sql.Append(",COMMISSION_AMOUNT  = (select ROUND(sum(" + DBSyntax.NVL + "(COMMISSION_AMOUNT,0)),2) from glas_doc_insured_benefit_t ib where " + item_cond + " )");
+            sql.Append(",WAKALA_FEE  = (select ROUND(sum(" + DBSyntax.NVL + "(GROSS_CONTRIBUTION,0))-sum(" + DBSyntax.NVL + "(NET_CONTRIBUTION,0)),2) from glas_doc_insured_benefit_t ib where " + item_cond + " )");
 
             sql.Append(docCond);
 
@@ -272,10 +272,10 @@ namespace FenleRex.WelneLix.Services.GLAS
             {
                 sql.Append("EFFECTIVE_DATE=case when EFFECTIVE_DATE is not null and record_type='O' then EFFECTIVE_DATE else TO_DATE('" + (model.EffectiveDate ?? "").Replace("'", "''") + "','dd/mm/yyyy hh:mi:ss am') end, ");
             }
-            sql.Append("GROSS_CONTRIBUTION = (select ROUND(sum(" + MilaRo.NVL + "(GROSS_CONTRIBUTION,0)),2) from glas_doc_insured_benefit_t ib where " + item_cond + " )");
-            sql.Append(",net_contribution  = (select ROUND(sum(" + MilaRo.NVL + "(NET_CONTRIBUTION,0)),2) from glas_doc_insured_benefit_t ib where " + item_cond + " )");
-            sql.Append(",COMMISSION_AMOUNT  = (select ROUND(sum(" + MilaRo.NVL + "(COMMISSION_AMOUNT,0)),2) from glas_doc_insured_benefit_t ib where " + item_cond + " )");
-            sql.Append(",WAKALA_FEE  = (select ROUND(sum(" + MilaRo.NVL + "(GROSS_CONTRIBUTION,0))-sum(" + MilaRo.NVL + "(NET_CONTRIBUTION,0)),2) from glas_doc_insured_benefit_t ib where " + item_cond + " )");
+            sql.Append("GROSS_CONTRIBUTION = (select ROUND(sum(" + DBSyntax.NVL + "(GROSS_CONTRIBUTION,0)),2) from glas_doc_insured_benefit_t ib where " + item_cond + " )");
+            sql.Append(",net_contribution  = (select ROUND(sum(" + DBSyntax.NVL + "(NET_CONTRIBUTION,0)),2) from glas_doc_insured_benefit_t ib where " + item_cond + " )");
+            sql.Append(",COMMISSION_AMOUNT  = (select ROUND(sum(" + DBSyntax.NVL + "(COMMISSION_AMOUNT,0)),2) from glas_doc_insured_benefit_t ib where " + item_cond + " )");
+            sql.Append(",WAKALA_FEE  = (select ROUND(sum(" + DBSyntax.NVL + "(GROSS_CONTRIBUTION,0))-sum(" + DBSyntax.NVL + "(NET_CONTRIBUTION,0)),2) from glas_doc_insured_benefit_t ib where " + item_cond + " )");
 
             sql.Append(docCond).Append(itemcond);
 
@@ -289,11 +289,11 @@ namespace FenleRex.WelneLix.Services.GLAS
             StringBuilder sql = new StringBuilder("");
             string docCond = model.GetWhereCond;
             sql = new StringBuilder("update TK_DOC_HEADER_T  ii set  ");
-            sql.Append("GROSS_CONTRIBUTION = (select ROUND(sum(" + MilaRo.NVL + "(GROSS_CONTRIBUTION,0)),0) from glas_doc_insured_benefit_t ib where " + itemJoinWhere + " )");
-            sql.Append(",GDH_GROSS_PREMIUM  = (select ROUND(sum(" + MilaRo.NVL + "(GROSS_CONTRIBUTION,0)),0) from glas_doc_insured_benefit_t ib where " + itemJoinWhere + " )");
-            sql.Append(",COMMISSION_AMOUNT  = (select ROUND(sum(" + MilaRo.NVL + "(COMMISSION_AMOUNT,0)),0) from glas_doc_insured_benefit_t ib where " + itemJoinWhere + " )");
-            sql.Append(",NET_CONTRIBUTION = (select ROUND(sum(" + MilaRo.NVL + "(NET_CONTRIBUTION,0)),0) from glas_doc_insured_benefit_t ib where " + itemJoinWhere + " )");
-            sql.Append(",WAKALA_FEE = (select ROUND(sum(" + MilaRo.NVL + "(GROSS_CONTRIBUTION,0))- sum(" + MilaRo.NVL + "(NET_CONTRIBUTION,0)),0) from GLAS_DOC_INSURED_ITEMS_T ib where " + itemJoinWhere + " )");
+            sql.Append("GROSS_CONTRIBUTION = (select ROUND(sum(" + DBSyntax.NVL + "(GROSS_CONTRIBUTION,0)),0) from glas_doc_insured_benefit_t ib where " + itemJoinWhere + " )");
+            sql.Append(",GDH_GROSS_PREMIUM  = (select ROUND(sum(" + DBSyntax.NVL + "(GROSS_CONTRIBUTION,0)),0) from glas_doc_insured_benefit_t ib where " + itemJoinWhere + " )");
+            sql.Append(",COMMISSION_AMOUNT  = (select ROUND(sum(" + DBSyntax.NVL + "(COMMISSION_AMOUNT,0)),0) from glas_doc_insured_benefit_t ib where " + itemJoinWhere + " )");
+            sql.Append(",NET_CONTRIBUTION = (select ROUND(sum(" + DBSyntax.NVL + "(NET_CONTRIBUTION,0)),0) from glas_doc_insured_benefit_t ib where " + itemJoinWhere + " )");
+            sql.Append(",WAKALA_FEE = (select ROUND(sum(" + DBSyntax.NVL + "(GROSS_CONTRIBUTION,0))- sum(" + DBSyntax.NVL + "(NET_CONTRIBUTION,0)),0) from GLAS_DOC_INSURED_ITEMS_T ib where " + itemJoinWhere + " )");
 
 
             sql.Append(docCond);
@@ -305,7 +305,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         {
 
             string where = model.GetWhereCond;
-            string sql = "Select " + MilaRo.NVL + "(SUM(COMMISSION_RATE),0) from GLAS_DOC_AGENT_T a" + where;
+            string sql = "Select " + DBSyntax.NVL + "(SUM(COMMISSION_RATE),0) from GLAS_DOC_AGENT_T a" + where;
             DataTable dt = DB.ExecuteQuery(sql);
             double oWakala = 0.0;
             if (dt.Rows.Count > 0)
@@ -320,7 +320,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         {
 
             string where = model.GetWhereCond;
-            string sql = "Select " + MilaRo.NVL + "(SUM(LOADING_PERCENT),0) from GLAS_DOC_EXPENSE_MARGIN_T a" + where;
+            string sql = "Select " + DBSyntax.NVL + "(SUM(LOADING_PERCENT),0) from GLAS_DOC_EXPENSE_MARGIN_T a" + where;
             DataTable dt = DB.ExecuteQuery(sql, command);
             double oWakala = 0.0;
             if (dt.Rows.Count > 0)
@@ -348,7 +348,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             string where = model.GetWhereCond;
 
 
-            string sql2 = " select " + MilaRo.NVL + "(GROSS_CONTRIBUTION,0) GROSS_CONTRIBUTION from TK_DOC_HEADER_T " + where;
+            string sql2 = " select " + DBSyntax.NVL + "(GROSS_CONTRIBUTION,0) GROSS_CONTRIBUTION from TK_DOC_HEADER_T " + where;
             double TotalGrossContribution = 0;
             DataTable dtGHSummary = DB.ExecuteQuery(sql2, command);
             if (dtGHSummary.Rows.Count > 0 && dtGHSummary.Rows[0][0] != DBNull.Value)
@@ -367,7 +367,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         {
             string where = model.GetWhereCond;
 
-            string sql2 = " select " + MilaRo.NVL + "(SPECIALDISCOUNTAMOUNT,0) SPECIALDISCOUNTAMOUNT from TK_DOC_HEADER_T " + where;
+            string sql2 = " select " + DBSyntax.NVL + "(SPECIALDISCOUNTAMOUNT,0) SPECIALDISCOUNTAMOUNT from TK_DOC_HEADER_T " + where;
             double SPECIALDISCOUNTAMOUNT = 0;
             DataTable dtGHSummary = DB.ExecuteQuery(sql2, command);
             if (dtGHSummary.Rows.Count > 0 && dtGHSummary.Rows[0][0] != DBNull.Value)
@@ -379,7 +379,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         {
             string where = model.GetWhereCond;
 
-            string sql2 = " select " + MilaRo.NVL + "(DISCOUNT_AMOUNT_NO_WAKALA,0) DISCOUNT_AMOUNT_NO_WAKALA from TK_DOC_HEADER_T " + where;
+            string sql2 = " select " + DBSyntax.NVL + "(DISCOUNT_AMOUNT_NO_WAKALA,0) DISCOUNT_AMOUNT_NO_WAKALA from TK_DOC_HEADER_T " + where;
             double SPECIALDISCOUNTAMOUNT = 0;
             DataTable dtGHSummary = DB.ExecuteQuery(sql2, command);
             if (dtGHSummary.Rows.Count > 0 && dtGHSummary.Rows[0][0] != DBNull.Value)

@@ -22,7 +22,7 @@ namespace FenleRex.WelneLix.Services.GLAS
            stb.Append(" ISSUE_COUNT, ENDORSEMENT_NO, APPLICATION_ID, ITEM_NO, SERIAL_NO, DUE_DATE, PERIOD_END_DATE,INSTALLMENT_DAYS,INSTALLMENT_TYPE,  CREATED_BY, CREATION_DATE,   ");
            stb.Append(" GROSS_CONTRIBUTION, SPECIAL_DISCOUNT, GROSS_CONT_AFTER_DISC, WAKALA_AMOUNT, QUOTA_SHARE_CONTRIBUTION, OSF, PTF, COMMISSION_AMOUNT) ");
            stb.Append(" SELECT ORG_ID, BRANCH_ID, PRODUCT_CODE, SUB_PRODUCT_CODE, TAKAFUL_TYPE, DOCUMENT_TYPE, DOCUMENT_NO, RECORD_TYPE, DOCUMENT_YEAR, ISSUE_COUNT, ENDORSEMENT_NO, APPLICATION_ID, "  );
-           stb.Append(" ITEM_NO, SERIAL_NO, DUE_DATE, PERIOD_END_DATE, INSTALLMENT_DAYS, INSTALLMENT_TYPE, CREATED_BY, ").Append(MilaRo.GetSysdateSyntax()).Append (" CREATION_DATE,  ");
+           stb.Append(" ITEM_NO, SERIAL_NO, DUE_DATE, PERIOD_END_DATE, INSTALLMENT_DAYS, INSTALLMENT_TYPE, CREATED_BY, ").Append(DBSyntax.GetSysdateSyntax()).Append (" CREATION_DATE,  ");
            stb.Append(" ROUND(sum(GROSS_CONTRIBUTION), 8) GC,ROUND(sum(SPECIAL_DISCOUNT), 8) sd ,ROUND(sum(GROSS_CONT_AFTER_DISC), 8) GCAFTERDS, ROUND(sum(WAKALA_AMOUNT), 8) WAKALA, ");
            stb.Append(" ROUND(sum(QUOTA_SHARE_CONTRIBUTION), 8) QS, ROUND(sum(OSF), 8) OSF, ROUND(sum(PTF), 8) PTF, ROUND(sum(COMMISSION_AMOUNT), 8) COMMISSION_AMOUNT "); 
            stb.Append(" FROM GLAS_DOC_ITEM_BENEFIT_INSTMT_T ").Append ( whereCond );
@@ -48,7 +48,7 @@ namespace FenleRex.WelneLix.Services.GLAS
            string alterationDate = ToSqlStringLiteralContent(model.AlterationDate);
            stb.Append("  case when ii.INSTALLMENT_TYPE = 'A' then to_date('").Append ( alterationDate).Append("','" + DateFormats.DD_MM_YYYY + "') else min(II.DUE_DATE) end ,  ");
            stb.Append("  case when ii.INSTALLMENT_TYPE = 'A' then ( II.PERIOD_END_DATE - to_date('").Append( alterationDate).Append("','" + DateFormats.DD_MM_YYYY + "') +1 ) else max(II.INSTALLMENT_DAYS) end ,  ");
-           stb.Append("  II.PERIOD_END_DATE,  II.INSTALLMENT_TYPE,II.CREATED_BY, ").Append(MilaRo.GetSysdateSyntax() ).Append( " CREATION_DATE,  ");
+           stb.Append("  II.PERIOD_END_DATE,  II.INSTALLMENT_TYPE,II.CREATED_BY, ").Append(DBSyntax.GetSysdateSyntax() ).Append( " CREATION_DATE,  ");
            stb.Append("      ROUND(sum(ii.GROSS_CONTRIBUTION),0) GC,ROUND(sum(ii.SPECIAL_DISCOUNT),0) sd ,ROUND(sum(ii.GROSS_CONT_AFTER_DISC),0) GCAFTERDS, ROUND(sum(ii.WAKALA_AMOUNT),0) WAKALA, ");
            stb.Append("      ROUND(sum(ii.QUOTA_SHARE_CONTRIBUTION),0) QS, ROUND(sum(ii.OSF),0) OSF, ROUND(sum(ii.PTF),0) PTF, ROUND(sum(ii.COMMISSION_AMOUNT), 8) COMMISSION_AMOUNT  ");
            stb.Append(" FROM GLAS_DOC_ITEM_INSTALLMENTS_T ii, GLAS_DOC_INSURED_ITEMS_T i  ").Append( whereCond );
@@ -78,7 +78,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             string whereCond = model.GetWhereCond;
             double itemNetOwnRetention = 0;
             double wakalaAmount = 0;
-            string strQuery = "SELECT sum(" + MilaRo.NVL  +  "(GROSS_CONT_AFTER_DISC,0)) GROSS_CONTRIBUTION,sum(WAKALA_AMOUNT) WAKALA_AMOUNT FROM GLAS_DOC_ITEM_BRANCH_INSTMT_T " + model.GetWhereCond;
+            string strQuery = "SELECT sum(" + DBSyntax.NVL  +  "(GROSS_CONT_AFTER_DISC,0)) GROSS_CONTRIBUTION,sum(WAKALA_AMOUNT) WAKALA_AMOUNT FROM GLAS_DOC_ITEM_BRANCH_INSTMT_T " + model.GetWhereCond;
             DataTable dt = DB.ExecuteQuery(strQuery, command);
             if (dt.Rows.Count > 0)
             {
@@ -112,7 +112,7 @@ namespace FenleRex.WelneLix.Services.GLAS
            stb.Append(" ISSUE_COUNT, ENDORSEMENT_NO, APPLICATION_ID, SERIAL_NO, DUE_DATE, PERIOD_END_DATE,INSTALLMENT_DAYS,INSTALLMENT_TYPE,  CREATED_BY, CREATION_DATE,   ");
            stb.Append(" GROSS_CONTRIBUTION, SPECIAL_DISCOUNT, GROSS_CONT_AFTER_DISC, WAKALA_AMOUNT, QUOTA_SHARE_CONTRIBUTION, OSF, PTF,DISCOUNT_WITH_NO_WAKALA,COMMISSION_AMOUNT) ");
            stb.Append(" SELECT ORG_ID, BRANCH_ID, PRODUCT_CODE, SUB_PRODUCT_CODE, TAKAFUL_TYPE, DOCUMENT_TYPE, DOCUMENT_NO, RECORD_TYPE, DOCUMENT_YEAR, ISSUE_COUNT, ENDORSEMENT_NO, APPLICATION_ID, ");
-           stb.Append("  SERIAL_NO, min(DUE_DATE), PERIOD_END_DATE, max(INSTALLMENT_DAYS), INSTALLMENT_TYPE, CREATED_BY, ").Append ( MilaRo.GetSysdateSyntax() ).Append ( " CREATION_DATE,  ");
+           stb.Append("  SERIAL_NO, min(DUE_DATE), PERIOD_END_DATE, max(INSTALLMENT_DAYS), INSTALLMENT_TYPE, CREATED_BY, ").Append ( DBSyntax.GetSysdateSyntax() ).Append ( " CREATION_DATE,  ");
            stb.Append(" ROUND(sum(GROSS_CONTRIBUTION), 1) GC,ROUND(sum(SPECIAL_DISCOUNT), 1) sd ,ROUND(sum(GROSS_CONT_AFTER_DISC), 1) GCAFTERDS, ROUND(sum(WAKALA_AMOUNT), 1) WAKALA, ");
            stb.Append(" ROUND(sum(QUOTA_SHARE_CONTRIBUTION), 1) QS, ROUND(sum(OSF), 1) OSF, ROUND(sum(PTF), 1) PFT, ROUND(sum(DISCOUNT_WITH_NO_WAKALA), 1) DISCOUNT_WITH_NO_WAKALA ");
            stb.Append(" ,ROUND(sum(COMMISSION_AMOUNT), 1) COMMISSION_AMOUNT ");

@@ -125,14 +125,14 @@ namespace FenleRex.WelneLix.Services.GLAS
             // Refreshes existing 'O' item rows from their 'A' rows and inserts no item rows. If an
             // item has no 'A' row, the NVL-wrapped fields become 0.
             sbSQL = new StringBuilder("update GLAS_DOC_INSURED_ITEMS_T  ii set  ");
-            sbSQL.Append("SUM_INSURED = ").Append(MilaRo.NVL).Append("( (select SUM_INSURED from GLAS_DOC_INSURED_ITEMS_T ib where " + strToUse2 + " ) ,0)");
+            sbSQL.Append("SUM_INSURED = ").Append(DBSyntax.NVL).Append("( (select SUM_INSURED from GLAS_DOC_INSURED_ITEMS_T ib where " + strToUse2 + " ) ,0)");
             // AGE has no NVL, so it becomes NULL when the item has no 'A' row.
             sbSQL.Append(",AGE =  (select AGE from GLAS_DOC_INSURED_ITEMS_T ib where " + strToUse2 + " ) ");
-            sbSQL.Append(",OVER_AGE_TAG = ").Append(MilaRo.NVL).Append("( (select OVER_AGE_TAG from GLAS_DOC_INSURED_ITEMS_T ib where " + strToUse2 + " ) ,0)");
-            sbSQL.Append(",BELOW_AGE_TAG = ").Append(MilaRo.NVL).Append("( (select BELOW_AGE_TAG from GLAS_DOC_INSURED_ITEMS_T ib where " + strToUse2 + " ) ,0)");
-            sbSQL.Append(",OVER_FCL_TAG = ").Append(MilaRo.NVL).Append("( (select OVER_FCL_TAG from GLAS_DOC_INSURED_ITEMS_T ib where " + strToUse2 + " ) ,0)");
-            sbSQL.Append(",FCL = ").Append(MilaRo.NVL).Append("( (select FCL from GLAS_DOC_INSURED_ITEMS_T ib where " + strToUse2 + " ) ,0)");
-            sbSQL.Append(",APPROVED_SA = ").Append(MilaRo.NVL).Append("( (select APPROVED_SA from GLAS_DOC_INSURED_ITEMS_T ib where " + strToUse2 + " ) ,0)");
+            sbSQL.Append(",OVER_AGE_TAG = ").Append(DBSyntax.NVL).Append("( (select OVER_AGE_TAG from GLAS_DOC_INSURED_ITEMS_T ib where " + strToUse2 + " ) ,0)");
+            sbSQL.Append(",BELOW_AGE_TAG = ").Append(DBSyntax.NVL).Append("( (select BELOW_AGE_TAG from GLAS_DOC_INSURED_ITEMS_T ib where " + strToUse2 + " ) ,0)");
+            sbSQL.Append(",OVER_FCL_TAG = ").Append(DBSyntax.NVL).Append("( (select OVER_FCL_TAG from GLAS_DOC_INSURED_ITEMS_T ib where " + strToUse2 + " ) ,0)");
+            sbSQL.Append(",FCL = ").Append(DBSyntax.NVL).Append("( (select FCL from GLAS_DOC_INSURED_ITEMS_T ib where " + strToUse2 + " ) ,0)");
+            sbSQL.Append(",APPROVED_SA = ").Append(DBSyntax.NVL).Append("( (select APPROVED_SA from GLAS_DOC_INSURED_ITEMS_T ib where " + strToUse2 + " ) ,0)");
             sbSQL.Append(model.GetWhereCondWihoutRecordType + " AND RECORD_TYPE = 'O' ");
             DB.ExecuteDML(sbSQL.ToString(), command);
 
@@ -221,11 +221,11 @@ namespace FenleRex.WelneLix.Services.GLAS
         public void UpdateSpecialDiscount(DocumentHeaderModel model, OracleCommand command)
         {
             string strToUse = model.GetWhereCond;
-            string strSQL = " update TK_DOC_HEADER_T  set SPECIALDISCOUNTAMOUNT = case when " + MilaRo.NVL + "(SPECIALDISCOUNT,0) <>0 then  round(SPECIALDISCOUNT*GROSS_CONTRIBUTION/100,0) else SPECIALDISCOUNTAMOUNT end,LAST_UPDATED_BY='" + EscapeSql(UserGlobals.GetUserName()) + "', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " " + strToUse;
+            string strSQL = " update TK_DOC_HEADER_T  set SPECIALDISCOUNTAMOUNT = case when " + DBSyntax.NVL + "(SPECIALDISCOUNT,0) <>0 then  round(SPECIALDISCOUNT*GROSS_CONTRIBUTION/100,0) else SPECIALDISCOUNTAMOUNT end,LAST_UPDATED_BY='" + EscapeSql(UserGlobals.GetUserName()) + "', LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + " " + strToUse;
             // For an alteration, the amount is always reset to 0, whatever the percentage is.
             if (model.IsAlteration)
             {
-                strSQL = " update TK_DOC_HEADER_T  set SPECIALDISCOUNTAMOUNT = 0,LAST_UPDATED_BY='" + EscapeSql(UserGlobals.GetUserName()) + "', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " " + strToUse;
+                strSQL = " update TK_DOC_HEADER_T  set SPECIALDISCOUNTAMOUNT = 0,LAST_UPDATED_BY='" + EscapeSql(UserGlobals.GetUserName()) + "', LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + " " + strToUse;
             }
             DB.ExecuteDML(strSQL, command);
         }

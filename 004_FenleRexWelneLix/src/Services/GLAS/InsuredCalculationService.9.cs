@@ -333,16 +333,16 @@ namespace FenleRex.WelneLix.Services.GLAS
             query.Append(", SUM_INSURED=").Append(SA);
             if ((model.EndorsementNo == "0"))
             {
-                query.Append(", EFFECTIVE_DATE=").Append(MilaRo.GetStringAsDate(model.CommDate, "dd/mm/yyyy"));
+                query.Append(", EFFECTIVE_DATE=").Append(DBSyntax.GetStringAsDate(model.CommDate, "dd/mm/yyyy"));
             }
             query.Append(", OVER_AGE_TAG = CASE WHEN  ").Append(Item_Age).Append("> ").Append(Age_to).Append(" THEN 'Y' else 'N' end ");
             query.Append(", BELOW_AGE_TAG = CASE WHEN  ").Append(Item_Age).Append("<").Append(Age_from).Append(" THEN 'Y' else 'N' end ");
             if (model.IsAlteration)
             {
                 query.Append(", ITEM_STATUS = CASE ITEM_STATUS when 'E' THEN 'U' when 'U' then 'U' else 'N' end ");
-                query.Append(", FCL= CASE WHEN ").Append(Item_Age).Append("> ").Append(Age_to).Append(" or ").Append(Item_Age).Append("<").Append(Age_from).Append("  OR ").Append(MilaRo.NVL).Append("(UW_MANDATORY,'N') ='Y' THEN 0 ELSE ").Append(FCL).Append(" end ");
-                query.Append(", APPROVED_SA = CASE WHEN ").Append(Item_Age).Append("> ").Append(Age_to).Append(" or ").Append(Item_Age).Append("<").Append(Age_from).Append(" THEN 0 WHEN ").Append(MilaRo.NVL).Append("(UW_MANDATORY,'N') ='Y' THEN 0 when ").Append(SA).Append(" > ").Append(FCL).Append(" then ").Append(FCL).Append(" else ").Append(SA).Append(" end ");
-                query.Append(", OVER_FCL_TAG = CASE WHEN ").Append(SA).Append(" >  ").Append(FCL).Append(" or ").Append(MilaRo.NVL).Append("(UW_MANDATORY,'N') ='Y'  THEN 'Y' else 'N' end ");
+                query.Append(", FCL= CASE WHEN ").Append(Item_Age).Append("> ").Append(Age_to).Append(" or ").Append(Item_Age).Append("<").Append(Age_from).Append("  OR ").Append(DBSyntax.NVL).Append("(UW_MANDATORY,'N') ='Y' THEN 0 ELSE ").Append(FCL).Append(" end ");
+                query.Append(", APPROVED_SA = CASE WHEN ").Append(Item_Age).Append("> ").Append(Age_to).Append(" or ").Append(Item_Age).Append("<").Append(Age_from).Append(" THEN 0 WHEN ").Append(DBSyntax.NVL).Append("(UW_MANDATORY,'N') ='Y' THEN 0 when ").Append(SA).Append(" > ").Append(FCL).Append(" then ").Append(FCL).Append(" else ").Append(SA).Append(" end ");
+                query.Append(", OVER_FCL_TAG = CASE WHEN ").Append(SA).Append(" >  ").Append(FCL).Append(" or ").Append(DBSyntax.NVL).Append("(UW_MANDATORY,'N') ='Y'  THEN 'Y' else 'N' end ");
             }
             else
             {
@@ -350,7 +350,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             }
             query.Append(" ").Append(cond).Append(" and ITEM_NO='").Append(ItemNo).Append("' ");
             if (model.IsAlteration)
-                query.Append(" and ").Append(MilaRo.NVL).Append("(ITEM_STATUS,'N') in ('N','U','E') ");
+                query.Append(" and ").Append(DBSyntax.NVL).Append("(ITEM_STATUS,'N') in ('N','U','E') ");
             DB.ExecuteDML(query.ToString(), command);
         }
 
@@ -360,24 +360,24 @@ namespace FenleRex.WelneLix.Services.GLAS
             query.Append(" SUM_INSURED=").Append(SA);
             if ((model.EndorsementNo == "0"))
             {
-                query.Append(", EFFECTIVE_DATE=").Append(MilaRo.GetStringAsDate(model.CommDate, "dd/mm/yyyy"));
+                query.Append(", EFFECTIVE_DATE=").Append(DBSyntax.GetStringAsDate(model.CommDate, "dd/mm/yyyy"));
             }
             query.Append(" , POLICY_ITEM ='Y'");
             query.Append(" ").Append(cond).Append(" and ITEM_NO='").Append(ItemNo).Append("' ");
             if (model.IsAlteration)
-                query.Append(" and ").Append(MilaRo.NVL).Append("(ITEM_STATUS,'N') in ('N','U','E') ");
+                query.Append(" and ").Append(DBSyntax.NVL).Append("(ITEM_STATUS,'N') in ('N','U','E') ");
             DB.ExecuteDML(query.ToString(), command);
         }
 
         public void UpdateItems(DocumentHeaderModel model, string cond, double FCL, OracleCommand command)
         {
             StringBuilder query = new StringBuilder("update GLAS_DOC_INSURED_ITEMS_T set ");
-            query.Append(" FCL= CASE WHEN OVER_AGE_TAG='Y' or BELOW_AGE_TAG='Y' or ").Append(MilaRo.NVL).Append("(UW_MANDATORY,'N') ='Y' THEN 0 ELSE ").Append(FCL).Append(" end ");
-            query.Append(" ,APPROVED_SA = CASE WHEN OVER_AGE_TAG='Y' or BELOW_AGE_TAG='Y' or ").Append(MilaRo.NVL).Append("(UW_MANDATORY,'N') ='Y' THEN 0 when SUM_INSURED > ").Append(FCL).Append(" then ").Append(FCL).Append(" else SUM_INSURED end ");
-            query.Append(", OVER_FCL_TAG = CASE WHEN SUM_INSURED >  ").Append(FCL).Append("  OR ").Append(MilaRo.NVL).Append("(UW_MANDATORY,'N') ='Y' THEN 'Y' else 'N' end ");
+            query.Append(" FCL= CASE WHEN OVER_AGE_TAG='Y' or BELOW_AGE_TAG='Y' or ").Append(DBSyntax.NVL).Append("(UW_MANDATORY,'N') ='Y' THEN 0 ELSE ").Append(FCL).Append(" end ");
+            query.Append(" ,APPROVED_SA = CASE WHEN OVER_AGE_TAG='Y' or BELOW_AGE_TAG='Y' or ").Append(DBSyntax.NVL).Append("(UW_MANDATORY,'N') ='Y' THEN 0 when SUM_INSURED > ").Append(FCL).Append(" then ").Append(FCL).Append(" else SUM_INSURED end ");
+            query.Append(", OVER_FCL_TAG = CASE WHEN SUM_INSURED >  ").Append(FCL).Append("  OR ").Append(DBSyntax.NVL).Append("(UW_MANDATORY,'N') ='Y' THEN 'Y' else 'N' end ");
             query.Append(" ").Append(cond);
             if (model.IsAlteration)
-                query.Append(" and ").Append(MilaRo.NVL).Append("(ITEM_STATUS,'N') in ('N','U','E') ");
+                query.Append(" and ").Append(DBSyntax.NVL).Append("(ITEM_STATUS,'N') in ('N','U','E') ");
 
             DB.ExecuteDML(query.ToString(), command);
         }
@@ -391,39 +391,39 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             if (model.AlterationType == "ALT_MODIFY")
             {
-                string subJoin = joinStr + " and ib.BENEFIT_CODE = ii.BENEFIT_CODE  and " + MilaRo.NVL + "(DECISION_CODE,'N') in('standard', 'sub-standard' ) ";
+                string subJoin = joinStr + " and ib.BENEFIT_CODE = ii.BENEFIT_CODE  and " + DBSyntax.NVL + "(DECISION_CODE,'N') in('standard', 'sub-standard' ) ";
 
                 query = new StringBuilder("update glas_doc_insured_benefit_t  ii set  ");
-                query.Append("SUM_ASSURED = ").Append(MilaRo.NVL).Append("(SUM_ASSURED,0) + ").Append(MilaRo.NVL).Append("((select SUM_ASSURED from GLAS_DOC_INSURED_BENEFIT_UW_T ib where ").Append(subJoin).Append(" ),0) ");
-                query.Append(",BASIC_CONTRIBUTION = ").Append(MilaRo.NVL).Append("( BASIC_CONTRIBUTION,0) + ").Append(MilaRo.NVL).Append("((select TOTAL_GROSS_CONTRIBUTION from GLAS_DOC_INSURED_BENEFIT_UW_T ib where ").Append(subJoin).Append("and benefit_code in (select benefit_code from glas_doc_benefit_t  ").Append(cond).Append(" and BENEFIT_TYPE = 'B')),0) ");
-                query.Append(",QUOTA_SHARE_SA = ").Append(MilaRo.NVL).Append("( QUOTA_SHARE_SA,0) + ").Append(MilaRo.NVL).Append("((select QUOTA_SHARE_SA from GLAS_DOC_INSURED_BENEFIT_UW_T ib where ").Append(subJoin).Append("and benefit_code in (select benefit_code from glas_doc_benefit_t  ").Append(cond).Append(" and BENEFIT_TYPE = 'B')) ,0)");
-                query.Append(",GROSS_CONTRIBUTION = ").Append(MilaRo.NVL).Append("( GROSS_CONTRIBUTION,0) + ").Append(MilaRo.NVL).Append("((select sum(").Append(MilaRo.NVL).Append("(TOTAL_GROSS_CONTRIBUTION,0)) from GLAS_DOC_INSURED_BENEFIT_UW_T ib where ").Append(subJoin).Append(" ) ,0)");
-                query.Append(",net_contribution  = ").Append(MilaRo.NVL).Append("( net_contribution,0) + ").Append(MilaRo.NVL).Append("((select sum(").Append(MilaRo.NVL).Append("(TOTAL_NET_CONTRIBUTION,0)) from GLAS_DOC_INSURED_BENEFIT_UW_T ib where ").Append(subJoin).Append(" ) ,0)");
-                query.Append(",QUOTA_SHARE_CONTRIBUTION = ").Append(MilaRo.NVL).Append("( QUOTA_SHARE_CONTRIBUTION,0) + ").Append(MilaRo.NVL).Append("((select sum(").Append(MilaRo.NVL).Append("(QUOTA_SHARE_CONTRIBUTION,0)) from GLAS_DOC_INSURED_BENEFIT_UW_T ib where ").Append(subJoin).Append(" ) ,0)");
+                query.Append("SUM_ASSURED = ").Append(DBSyntax.NVL).Append("(SUM_ASSURED,0) + ").Append(DBSyntax.NVL).Append("((select SUM_ASSURED from GLAS_DOC_INSURED_BENEFIT_UW_T ib where ").Append(subJoin).Append(" ),0) ");
+                query.Append(",BASIC_CONTRIBUTION = ").Append(DBSyntax.NVL).Append("( BASIC_CONTRIBUTION,0) + ").Append(DBSyntax.NVL).Append("((select TOTAL_GROSS_CONTRIBUTION from GLAS_DOC_INSURED_BENEFIT_UW_T ib where ").Append(subJoin).Append("and benefit_code in (select benefit_code from glas_doc_benefit_t  ").Append(cond).Append(" and BENEFIT_TYPE = 'B')),0) ");
+                query.Append(",QUOTA_SHARE_SA = ").Append(DBSyntax.NVL).Append("( QUOTA_SHARE_SA,0) + ").Append(DBSyntax.NVL).Append("((select QUOTA_SHARE_SA from GLAS_DOC_INSURED_BENEFIT_UW_T ib where ").Append(subJoin).Append("and benefit_code in (select benefit_code from glas_doc_benefit_t  ").Append(cond).Append(" and BENEFIT_TYPE = 'B')) ,0)");
+                query.Append(",GROSS_CONTRIBUTION = ").Append(DBSyntax.NVL).Append("( GROSS_CONTRIBUTION,0) + ").Append(DBSyntax.NVL).Append("((select sum(").Append(DBSyntax.NVL).Append("(TOTAL_GROSS_CONTRIBUTION,0)) from GLAS_DOC_INSURED_BENEFIT_UW_T ib where ").Append(subJoin).Append(" ) ,0)");
+                query.Append(",net_contribution  = ").Append(DBSyntax.NVL).Append("( net_contribution,0) + ").Append(DBSyntax.NVL).Append("((select sum(").Append(DBSyntax.NVL).Append("(TOTAL_NET_CONTRIBUTION,0)) from GLAS_DOC_INSURED_BENEFIT_UW_T ib where ").Append(subJoin).Append(" ) ,0)");
+                query.Append(",QUOTA_SHARE_CONTRIBUTION = ").Append(DBSyntax.NVL).Append("( QUOTA_SHARE_CONTRIBUTION,0) + ").Append(DBSyntax.NVL).Append("((select sum(").Append(DBSyntax.NVL).Append("(QUOTA_SHARE_CONTRIBUTION,0)) from GLAS_DOC_INSURED_BENEFIT_UW_T ib where ").Append(subJoin).Append(" ) ,0)");
                 query.Append(cond).Append(itemcond);
                 DB.ExecuteDML(query.ToString(), command);
             }
 
             query = new StringBuilder("update GLAS_DOC_INSURED_ITEMS_T  ii set  ");
-            query.Append("APPROVED_SA = ").Append(MilaRo.NVL).Append("(APPROVED_SA,0) + ").Append(MilaRo.NVL).Append("( (select SUM_ASSURED from GLAS_DOC_INSURED_BENEFIT_UW_T ib where ").Append(joinStr).Append("  and ").Append(MilaRo.NVL).Append("(DECISION_CODE,'N') in('standard', 'sub-standard' ) and  benefit_code in (select benefit_code from glas_doc_benefit_t  ").Append(cond).Append(" and BENEFIT_TYPE = 'B')) ,0)");
+            query.Append("APPROVED_SA = ").Append(DBSyntax.NVL).Append("(APPROVED_SA,0) + ").Append(DBSyntax.NVL).Append("( (select SUM_ASSURED from GLAS_DOC_INSURED_BENEFIT_UW_T ib where ").Append(joinStr).Append("  and ").Append(DBSyntax.NVL).Append("(DECISION_CODE,'N') in('standard', 'sub-standard' ) and  benefit_code in (select benefit_code from glas_doc_benefit_t  ").Append(cond).Append(" and BENEFIT_TYPE = 'B')) ,0)");
             query.Append(",BASIC_CONTRIBUTION = (select GROSS_CONTRIBUTION from glas_doc_insured_benefit_t ib where ").Append(joinStr).Append("and benefit_code in (select benefit_code from glas_doc_benefit_t  ").Append(cond).Append(" and BENEFIT_TYPE = 'B')) ");
             query.Append(",RETAKAFUL_SA = (select QUOTA_SHARE_SA from glas_doc_insured_benefit_t ib where ").Append(joinStr).Append("and benefit_code in (select benefit_code from glas_doc_benefit_t  ").Append(cond).Append(" and BENEFIT_TYPE = 'B')) ");
-            query.Append(",GROSS_CONTRIBUTION = (select sum(").Append(MilaRo.NVL).Append("(GROSS_CONTRIBUTION,0)) from glas_doc_insured_benefit_t ib where ").Append(joinStr).Append(" )");
-            query.Append(",net_contribution  = (select sum(").Append(MilaRo.NVL).Append("(NET_CONTRIBUTION,0)) from glas_doc_insured_benefit_t ib where ").Append(joinStr).Append(" )");
-            query.Append(",WAKALA_FEE  = (select sum(").Append(MilaRo.NVL).Append("(GROSS_CONTRIBUTION,0))-sum(").Append(MilaRo.NVL).Append("(NET_CONTRIBUTION,0)) from glas_doc_insured_benefit_t ib where ").Append(joinStr).Append(" )");
-            query.Append(",Retakaful_contribution = (select sum(").Append(MilaRo.NVL).Append("(QUOTA_SHARE_CONTRIBUTION,0)) from glas_doc_insured_benefit_t ib where ").Append(joinStr).Append(" ),LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE=").Append(MilaRo.GetSysdateSyntax()).Append("");
+            query.Append(",GROSS_CONTRIBUTION = (select sum(").Append(DBSyntax.NVL).Append("(GROSS_CONTRIBUTION,0)) from glas_doc_insured_benefit_t ib where ").Append(joinStr).Append(" )");
+            query.Append(",net_contribution  = (select sum(").Append(DBSyntax.NVL).Append("(NET_CONTRIBUTION,0)) from glas_doc_insured_benefit_t ib where ").Append(joinStr).Append(" )");
+            query.Append(",WAKALA_FEE  = (select sum(").Append(DBSyntax.NVL).Append("(GROSS_CONTRIBUTION,0))-sum(").Append(DBSyntax.NVL).Append("(NET_CONTRIBUTION,0)) from glas_doc_insured_benefit_t ib where ").Append(joinStr).Append(" )");
+            query.Append(",Retakaful_contribution = (select sum(").Append(DBSyntax.NVL).Append("(QUOTA_SHARE_CONTRIBUTION,0)) from glas_doc_insured_benefit_t ib where ").Append(joinStr).Append(" ),LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE=").Append(DBSyntax.GetSysdateSyntax()).Append("");
             query.Append(cond).Append(itemcond);
             DB.ExecuteDML(query.ToString(), command);
 
             query = new StringBuilder("update TK_DOC_HEADER_T  ii set  ");
-            query.Append("GDH_GROSS_PREMIUM  = (select ROUND(sum(").Append(MilaRo.NVL).Append("(GROSS_CONTRIBUTION,0)),0) from GLAS_DOC_INSURED_ITEMS_T ib where ").Append(approvedJoin).Append(" )");
-            query.Append(",GDH_SUM_INSURED = (select sum(").Append(MilaRo.NVL).Append("(SUM_INSURED,0)) from GLAS_DOC_INSURED_ITEMS_T ib where ").Append(approvedJoin).Append(") ");
-            query.Append(",RETAKAFUL_SA = (select sum(").Append(MilaRo.NVL).Append("(RETAKAFUL_SA,0)) from GLAS_DOC_INSURED_ITEMS_T ib where ").Append(approvedJoin).Append(") ");
-            query.Append(",BASIC_CONTRIBUTION =(select ROUND(sum(").Append(MilaRo.NVL).Append("(BASIC_CONTRIBUTION,0)),0) from GLAS_DOC_INSURED_ITEMS_T ib where ").Append(approvedJoin).Append(" )");
-            query.Append(",GROSS_CONTRIBUTION = (select ROUND(sum(").Append(MilaRo.NVL).Append("(GROSS_CONTRIBUTION,0)),0) from glas_doc_insured_benefit_t ib where ").Append(approvedJoin).Append(" )");
-            query.Append(",NET_CONTRIBUTION = (select ROUND(sum(").Append(MilaRo.NVL).Append("(NET_CONTRIBUTION,0)),0) from glas_doc_insured_benefit_t ib where ").Append(approvedJoin).Append(" )");
-            query.Append(",WAKALA_FEE = (select ROUND(sum(").Append(MilaRo.NVL).Append("(GROSS_CONTRIBUTION,0))- sum(").Append(MilaRo.NVL).Append("(NET_CONTRIBUTION,0)),0) from GLAS_DOC_INSURED_ITEMS_T ib where ").Append(approvedJoin).Append(" )");
-            query.Append(",Retakaful_contribution = (select ROUND(sum(").Append(MilaRo.NVL).Append("(Retakaful_contribution,0)),0) from GLAS_DOC_INSURED_ITEMS_T ib where ").Append(approvedJoin).Append(" )");
+            query.Append("GDH_GROSS_PREMIUM  = (select ROUND(sum(").Append(DBSyntax.NVL).Append("(GROSS_CONTRIBUTION,0)),0) from GLAS_DOC_INSURED_ITEMS_T ib where ").Append(approvedJoin).Append(" )");
+            query.Append(",GDH_SUM_INSURED = (select sum(").Append(DBSyntax.NVL).Append("(SUM_INSURED,0)) from GLAS_DOC_INSURED_ITEMS_T ib where ").Append(approvedJoin).Append(") ");
+            query.Append(",RETAKAFUL_SA = (select sum(").Append(DBSyntax.NVL).Append("(RETAKAFUL_SA,0)) from GLAS_DOC_INSURED_ITEMS_T ib where ").Append(approvedJoin).Append(") ");
+            query.Append(",BASIC_CONTRIBUTION =(select ROUND(sum(").Append(DBSyntax.NVL).Append("(BASIC_CONTRIBUTION,0)),0) from GLAS_DOC_INSURED_ITEMS_T ib where ").Append(approvedJoin).Append(" )");
+            query.Append(",GROSS_CONTRIBUTION = (select ROUND(sum(").Append(DBSyntax.NVL).Append("(GROSS_CONTRIBUTION,0)),0) from glas_doc_insured_benefit_t ib where ").Append(approvedJoin).Append(" )");
+            query.Append(",NET_CONTRIBUTION = (select ROUND(sum(").Append(DBSyntax.NVL).Append("(NET_CONTRIBUTION,0)),0) from glas_doc_insured_benefit_t ib where ").Append(approvedJoin).Append(" )");
+            query.Append(",WAKALA_FEE = (select ROUND(sum(").Append(DBSyntax.NVL).Append("(GROSS_CONTRIBUTION,0))- sum(").Append(DBSyntax.NVL).Append("(NET_CONTRIBUTION,0)),0) from GLAS_DOC_INSURED_ITEMS_T ib where ").Append(approvedJoin).Append(" )");
+            query.Append(",Retakaful_contribution = (select ROUND(sum(").Append(DBSyntax.NVL).Append("(Retakaful_contribution,0)),0) from GLAS_DOC_INSURED_ITEMS_T ib where ").Append(approvedJoin).Append(" )");
             query.Append(cond);
             DB.ExecuteDML(query.ToString(), command);
         }
@@ -476,7 +476,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             updateSql = updateSql + " ,UW_LOADING_NET_RATE='" + ExtraLoadingNetRate.ToString() + "' ";
             updateSql = updateSql + " ,OBSERVATION='" + benefit.Observation?.Replace("'", "''") + "' ";
             updateSql = updateSql + " ,SUM_ASSURED=" + SA_UW.ToString() + " ";
-            updateSql = updateSql + " ,EFFECTIVE_DATE= " + MilaRo.GetStringAsDate(benefit.EffectiveDate, "dd/mm/yyyy");
+            updateSql = updateSql + " ,EFFECTIVE_DATE= " + DBSyntax.GetStringAsDate(benefit.EffectiveDate, "dd/mm/yyyy");
             updateSql = updateSql + " ,UW_LOADING_NET_CONTRIBUTION='" + ExtraLoadingNetContribution.ToString() + "' ";
             updateSql = updateSql + " ,UW_LOADING_CONTRIBUTION='" + ExtraLoadingGrossContribution.ToString() + "' ";
             updateSql = updateSql + " ,DECISION_CODE='" + benefit.DECISION_CODE?.Replace("'", "''") + "' ";

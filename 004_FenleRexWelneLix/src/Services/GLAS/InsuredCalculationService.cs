@@ -256,9 +256,9 @@ namespace FenleRex.WelneLix.Services.GLAS
             StringBuilder query = new StringBuilder("select ");
             // NVL defaults keep later arithmetic from meeting nulls. Smoker and policy flags
             // default to 'N', and the amounts and the category default to 0.
-            query.Append(" ITEM_NO, ").Append(MilaRo.NVL).Append("(ib.SALARY,0) SALARY ,").Append(MilaRo.NVL).Append("(ib.SUM_INSURED,0) SUM_INSURED ,").Append(MilaRo.NVL).Append("(ib.CATEGORY_CODE,0) CATEGORY_CODE, ").Append(MilaRo.NVL).Append(@"(ib.SMOKER_TYPE, 'N') SMOKER_TYPE, ib.GENDER, ib.age, ")
-            .Append(MilaRo.NVL).Append("(ib.net_contribution,0) net_contribution,").Append(MilaRo.NVL).Append("(ib.GROSS_CONTRIBUTION,0) GROSS_CONTRIBUTION, ");
-            query.Append("  ").Append(MilaRo.NVL).Append("(ib.BASIC_CONTRIBUTION,0) BASIC_CONTRIBUTION, ").Append(MilaRo.NVL).Append("(ib.POLICY_ITEM,'N') POLICY_ITEM , ");
+            query.Append(" ITEM_NO, ").Append(DBSyntax.NVL).Append("(ib.SALARY,0) SALARY ,").Append(DBSyntax.NVL).Append("(ib.SUM_INSURED,0) SUM_INSURED ,").Append(DBSyntax.NVL).Append("(ib.CATEGORY_CODE,0) CATEGORY_CODE, ").Append(DBSyntax.NVL).Append(@"(ib.SMOKER_TYPE, 'N') SMOKER_TYPE, ib.GENDER, ib.age, ")
+            .Append(DBSyntax.NVL).Append("(ib.net_contribution,0) net_contribution,").Append(DBSyntax.NVL).Append("(ib.GROSS_CONTRIBUTION,0) GROSS_CONTRIBUTION, ");
+            query.Append("  ").Append(DBSyntax.NVL).Append("(ib.BASIC_CONTRIBUTION,0) BASIC_CONTRIBUTION, ").Append(DBSyntax.NVL).Append("(ib.POLICY_ITEM,'N') POLICY_ITEM , ");
             // For a new document (endorsement "0"), every member is priced from the header
             // commencement date. For endorsements, each member's own effective date is used
             // instead.
@@ -271,14 +271,14 @@ namespace FenleRex.WelneLix.Services.GLAS
             }
             else
             {
-                query.Append(MilaRo.GetDateAsString("ib.EFFECTIVE_DATE", "dd/mm/yyyy")).Append(" EFFECTIVE_DATE,");
+                query.Append(DBSyntax.GetDateAsString("ib.EFFECTIVE_DATE", "dd/mm/yyyy")).Append(" EFFECTIVE_DATE,");
             }
-            query.Append(MilaRo.GetDateAsString("ib.DATE_OF_BIRTH", "dd/mm/yyyy")).Append(" DATE_OF_BIRTH, ib.OCCUPATIONAL_CLASS, ib.ITEM_BRANCH_ID , ").Append(MilaRo.NVL).Append("(FCL,0) FCL , ").Append(MilaRo.NVL).Append("(UW_MANDATORY,'N') UW_MANDATORY ");
+            query.Append(DBSyntax.GetDateAsString("ib.DATE_OF_BIRTH", "dd/mm/yyyy")).Append(" DATE_OF_BIRTH, ib.OCCUPATIONAL_CLASS, ib.ITEM_BRANCH_ID , ").Append(DBSyntax.NVL).Append("(FCL,0) FCL , ").Append(DBSyntax.NVL).Append("(UW_MANDATORY,'N') UW_MANDATORY ");
             query.Append(" from GLAS_DOC_INSURED_ITEMS_T ib, TK_DOC_HEADER_T ii ").Append(cond).Append(" AND ").Append(relativeCond);
             // In an alteration only new, updated and 'E' rows are returned, and deleted rows are
             // left to GetDeletedItems. A null status counts as 'N'.
             if(model.IsAlteration)
-                query.Append(" and ").Append(MilaRo.NVL).Append("(ib.ITEM_STATUS,'N') in ('N','U','E') ");
+                query.Append(" and ").Append(DBSyntax.NVL).Append("(ib.ITEM_STATUS,'N') in ('N','U','E') ");
             return DB.ExecuteQuery(query.ToString(),command);
         }
         public DataTable GetDeletedItems(DocumentHeaderModel model, string cond, OracleCommand command)
@@ -286,13 +286,13 @@ namespace FenleRex.WelneLix.Services.GLAS
             string relativeCond = PMDService.GetRelativeCond("ib", "ii");
 
             StringBuilder query = new StringBuilder(" select ");
-            query.Append(" ITEM_NO, ").Append(MilaRo.NVL).Append("(ib.SALARY,0) SALARY ,").Append(MilaRo.NVL).Append("(ib.SUM_INSURED,0) SUM_INSURED ,").Append(MilaRo.NVL).Append("(ib.CATEGORY_CODE,0) CATEGORY_CODE, ").Append(MilaRo.NVL).Append(@"(ib.SMOKER_TYPE, 'N') SMOKER_TYPE, ib.GENDER, ib.age , ")
-            .Append(MilaRo.NVL).Append("(ib.POLICY_ITEM,'N') POLICY_ITEM , ").Append(MilaRo.GetDateAsString("ib.EFFECTIVE_DATE", "dd/mm/yyyy")).Append(" EFFECTIVE_DATE, ").Append(MilaRo.GetDateAsString("ib.DATE_OF_BIRTH", "dd/mm/yyyy")).Append(" DATE_OF_BIRTH, ib.OCCUPATIONAL_CLASS, ib.ITEM_BRANCH_ID ")
+            query.Append(" ITEM_NO, ").Append(DBSyntax.NVL).Append("(ib.SALARY,0) SALARY ,").Append(DBSyntax.NVL).Append("(ib.SUM_INSURED,0) SUM_INSURED ,").Append(DBSyntax.NVL).Append("(ib.CATEGORY_CODE,0) CATEGORY_CODE, ").Append(DBSyntax.NVL).Append(@"(ib.SMOKER_TYPE, 'N') SMOKER_TYPE, ib.GENDER, ib.age , ")
+            .Append(DBSyntax.NVL).Append("(ib.POLICY_ITEM,'N') POLICY_ITEM , ").Append(DBSyntax.GetDateAsString("ib.EFFECTIVE_DATE", "dd/mm/yyyy")).Append(" EFFECTIVE_DATE, ").Append(DBSyntax.GetDateAsString("ib.DATE_OF_BIRTH", "dd/mm/yyyy")).Append(" DATE_OF_BIRTH, ib.OCCUPATIONAL_CLASS, ib.ITEM_BRANCH_ID ")
             .Append(" from GLAS_DOC_INSURED_ITEMS_T ib, TK_DOC_HEADER_T ii ").Append(cond).Append(" AND ").Append(relativeCond);
             // Outside an alteration no status filter is applied, so every member matched by cond
             // is returned.
             if (model.IsAlteration)
-                query.Append(" and ").Append(MilaRo.NVL).Append("(ib.ITEM_STATUS,'N') ='D' ");
+                query.Append(" and ").Append(DBSyntax.NVL).Append("(ib.ITEM_STATUS,'N') ='D' ");
             return DB.ExecuteQuery(query.ToString(),command);
         }
         public DataTable GetUpdatedItemsUW(DocumentHeaderModel model, OracleCommand command)
@@ -302,26 +302,26 @@ namespace FenleRex.WelneLix.Services.GLAS
             // rather than taking cond from the caller.
             string cond = model.GetWhereCondWithAlias("ii",false);
             StringBuilder query = new StringBuilder(" select ");
-            query.Append(" ITEM_NO, ").Append(MilaRo.NVL).Append("(ib.SALARY,0) SALARY ,").Append(MilaRo.NVL).Append("(ib.SUM_INSURED,0) SUM_INSURED ,").Append(MilaRo.NVL).Append("(ib.CATEGORY_CODE,0) CATEGORY_CODE, ").Append(MilaRo.NVL).Append(@"(ib.SMOKER_TYPE, 'N') SMOKER_TYPE, ib.GENDER, ib.age , ")
-            .Append(MilaRo.NVL).Append("(ib.POLICY_ITEM,'N') POLICY_ITEM , ");
-            query.Append(MilaRo.GetDateAsString("ib.EFFECTIVE_DATE", "dd/mm/yyyy")).Append(" EFFECTIVE_DATE,");
-            query.Append(MilaRo.GetDateAsString("ib.DATE_OF_BIRTH", "dd/mm/yyyy")).Append(" DATE_OF_BIRTH, ib.OCCUPATIONAL_CLASS, ib.ITEM_BRANCH_ID ");
+            query.Append(" ITEM_NO, ").Append(DBSyntax.NVL).Append("(ib.SALARY,0) SALARY ,").Append(DBSyntax.NVL).Append("(ib.SUM_INSURED,0) SUM_INSURED ,").Append(DBSyntax.NVL).Append("(ib.CATEGORY_CODE,0) CATEGORY_CODE, ").Append(DBSyntax.NVL).Append(@"(ib.SMOKER_TYPE, 'N') SMOKER_TYPE, ib.GENDER, ib.age , ")
+            .Append(DBSyntax.NVL).Append("(ib.POLICY_ITEM,'N') POLICY_ITEM , ");
+            query.Append(DBSyntax.GetDateAsString("ib.EFFECTIVE_DATE", "dd/mm/yyyy")).Append(" EFFECTIVE_DATE,");
+            query.Append(DBSyntax.GetDateAsString("ib.DATE_OF_BIRTH", "dd/mm/yyyy")).Append(" DATE_OF_BIRTH, ib.OCCUPATIONAL_CLASS, ib.ITEM_BRANCH_ID ");
             query.Append(" from GLAS_DOC_INSURED_ITEMS_T ib, TK_DOC_HEADER_T ii ").Append(cond).Append(" AND ").Append(relativeCond);
             // Only updated members that already carry a gross contribution are returned, so
             // updated rows never priced before are left out.
-            query.Append(" and ").Append(MilaRo.NVL).Append("(ib.ITEM_STATUS,'N') ='U' AND NVL(ib.GROSS_CONTRIBUTION,0)<>0");
+            query.Append(" and ").Append(DBSyntax.NVL).Append("(ib.ITEM_STATUS,'N') ='U' AND NVL(ib.GROSS_CONTRIBUTION,0)<>0");
             return DB.ExecuteQuery(query.ToString(),command);
         }
         public DataTable GetUpdatedItems(DocumentHeaderModel model, string cond, OracleCommand command)
         {
             string relativeCond = PMDService.GetRelativeCond("ib", "ii");
             StringBuilder query = new StringBuilder(" select ");
-            query.Append(" ITEM_NO, ").Append(MilaRo.NVL).Append("(ib.SALARY,0) SALARY ,").Append(MilaRo.NVL).Append("(ib.SUM_INSURED,0) SUM_INSURED ,").Append(MilaRo.NVL).Append("(ib.CATEGORY_CODE,0) CATEGORY_CODE, ").Append(MilaRo.NVL).Append(@"(ib.SMOKER_TYPE, 'N') SMOKER_TYPE, ib.GENDER, ib.age , ")
-            .Append(MilaRo.NVL).Append("(ib.POLICY_ITEM,'N') POLICY_ITEM , ");
-            query.Append(MilaRo.GetDateAsString("ib.EFFECTIVE_DATE", "dd/mm/yyyy")).Append(" EFFECTIVE_DATE,");
-            query.Append(MilaRo.GetDateAsString("ib.DATE_OF_BIRTH", "dd/mm/yyyy")).Append(" DATE_OF_BIRTH, ib.OCCUPATIONAL_CLASS, ib.ITEM_BRANCH_ID ,  ").Append(MilaRo.NVL).Append("(UW_MANDATORY,'N') UW_MANDATORY ");
+            query.Append(" ITEM_NO, ").Append(DBSyntax.NVL).Append("(ib.SALARY,0) SALARY ,").Append(DBSyntax.NVL).Append("(ib.SUM_INSURED,0) SUM_INSURED ,").Append(DBSyntax.NVL).Append("(ib.CATEGORY_CODE,0) CATEGORY_CODE, ").Append(DBSyntax.NVL).Append(@"(ib.SMOKER_TYPE, 'N') SMOKER_TYPE, ib.GENDER, ib.age , ")
+            .Append(DBSyntax.NVL).Append("(ib.POLICY_ITEM,'N') POLICY_ITEM , ");
+            query.Append(DBSyntax.GetDateAsString("ib.EFFECTIVE_DATE", "dd/mm/yyyy")).Append(" EFFECTIVE_DATE,");
+            query.Append(DBSyntax.GetDateAsString("ib.DATE_OF_BIRTH", "dd/mm/yyyy")).Append(" DATE_OF_BIRTH, ib.OCCUPATIONAL_CLASS, ib.ITEM_BRANCH_ID ,  ").Append(DBSyntax.NVL).Append("(UW_MANDATORY,'N') UW_MANDATORY ");
             query.Append(" from GLAS_DOC_INSURED_ITEMS_T ib, TK_DOC_HEADER_T ii ").Append(cond).Append(" AND ").Append(relativeCond);
-            query.Append(" and ").Append(MilaRo.NVL).Append("(ib.ITEM_STATUS,'N') ='U' ");
+            query.Append(" and ").Append(DBSyntax.NVL).Append("(ib.ITEM_STATUS,'N') ='U' ");
             return DB.ExecuteQuery(query.ToString(),command);
         }
 
@@ -343,7 +343,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             
 
             StringBuilder query = new StringBuilder(" select  ");
-            query.Append(" REQ_BASED_ON,UNDWT_BASIS,AGE_BASIS,CALCULATION_BASIS, ").Append(MilaRo.NVL).Append("(CALCULATION_AGE_TYPE,'A') CALCULATION_AGE_TYPE ");
+            query.Append(" REQ_BASED_ON,UNDWT_BASIS,AGE_BASIS,CALCULATION_BASIS, ").Append(DBSyntax.NVL).Append("(CALCULATION_AGE_TYPE,'A') CALCULATION_AGE_TYPE ");
             query.Append(" from GLAS_TREATY_DTL_SETUP_T  ");
             query.Append(" where ORG_ID='").Append(EscapeSqlLiteral(OrgId)).Append("'  ");
             query.Append(" and  TREATY_TYPE='").Append(EscapeSqlLiteral(Benefit.TREATY_TYPE)).Append("'  ");
@@ -367,8 +367,8 @@ namespace FenleRex.WelneLix.Services.GLAS
         {
             string COND = docmodel.GetWhereCondWithAlias("a", false);
             StringBuilder query = new StringBuilder("select c.RATE_ROUNDING ");
-            query.Append(", ").Append(MilaRo.NVL).Append("(a.AGE_FROM,0) AGE_FROM ");
-            query.Append(" , ").Append(MilaRo.NVL).Append("(a.AGE_TO,0) AGE_TO ");
+            query.Append(", ").Append(DBSyntax.NVL).Append("(a.AGE_FROM,0) AGE_FROM ");
+            query.Append(" , ").Append(DBSyntax.NVL).Append("(a.AGE_TO,0) AGE_TO ");
             query.Append(" , a.BENEFIT_CODE ");
             query.Append(" , a.CLASS_WISE_LOADING ");
             query.Append(" , a.VOLUME_DISCOUNT ");

@@ -290,7 +290,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 tab = "GLAS_DOC_INS_ITEMS_MONTHLY_T ";
 
 
-			string cond = " select " + MilaRo.NVL + "(max(ITEM_NO),0)+1 from "+ tab + DocObj.GetWhereCondWihoutEndorsement;
+			string cond = " select " + DBSyntax.NVL + "(max(ITEM_NO),0)+1 from "+ tab + DocObj.GetWhereCondWihoutEndorsement;
 			DataTable res = DB.ExecuteQuery(cond, command);
 		 
 			count = Convert.ToInt32(res.Rows[0][0].ToString());
@@ -315,12 +315,12 @@ namespace FenleRex.WelneLix.Services.GLAS
             RefNo = RefNo.Replace("slash", "/").Replace("plus", "+").Replace("'", "''");
 			StringBuilder bldr = new StringBuilder("select  ");
             bldr.Append(" ORG_ID,BRANCH_ID,PRODUCT_CODE,SUB_PRODUCT_CODE,TAKAFUL_TYPE,DOCUMENT_TYPE,DOCUMENT_NO,RECORD_TYPE ");
-            bldr.Append(" ,DOCUMENT_YEAR,ISSUE_COUNT,APPLICATION_ID,ENDORSEMENT_NO,PPS_PARTY_CODE,GDH_DOC_REFERENCE_NO,ADVANCE_AMOUNT,PERIOD_TYPE,DOCUMENT_DAYS," + MilaRo.NVL + "(GDH_GROSS_PREMIUM,0) GDH_GROSS_PREMIUM  ");
+            bldr.Append(" ,DOCUMENT_YEAR,ISSUE_COUNT,APPLICATION_ID,ENDORSEMENT_NO,PPS_PARTY_CODE,GDH_DOC_REFERENCE_NO,ADVANCE_AMOUNT,PERIOD_TYPE,DOCUMENT_DAYS," + DBSyntax.NVL + "(GDH_GROSS_PREMIUM,0) GDH_GROSS_PREMIUM  ");
 			bldr.Append(" ,to_char(GDH_ISSUE_DATE,'" + DateFormats.DD_MM_YYYY + "') GDH_ISSUE_DATE ");
 			bldr.Append(" ,to_char(GDH_COMM_DATE,'" + DateFormats.DD_MM_YYYY + "') GDH_COMM_DATE ");
 			bldr.Append(" ,to_char(ALTERATION_DATE,'" + DateFormats.DD_MM_YYYY + "') ALTERATION_DATE ");
 			bldr.Append(" ,to_char(GDH_EXPIRY_DATE,'" + DateFormats.DD_MM_YYYY + "') GDH_EXPIRY_DATE,CLASS_LOAD_BASIS,COST_CENTER_CODE,CONVERT_TAG,PAYMENT_MODE ");
-			bldr.Append(" ,OCCUPATIONAL_CLASS,MASTER_REF_NO,BASE_DOC_NO,ALTERATION_TYPE,CURRENCY_CODE," + MilaRo.NVL + "(POSTING_TAG,'N') POSTING_TAG,DISCOUNT_AMOUNT_NO_WAKALA ");
+			bldr.Append(" ,OCCUPATIONAL_CLASS,MASTER_REF_NO,BASE_DOC_NO,ALTERATION_TYPE,CURRENCY_CODE," + DBSyntax.NVL + "(POSTING_TAG,'N') POSTING_TAG,DISCOUNT_AMOUNT_NO_WAKALA ");
 			bldr.Append(" , NVL(ORG_BRANCH_ID,'KHO') ORG_BRANCH_ID, nvl(IS_BRANCH_WISE_DISCOUNT,'N') IS_BRANCH_WISE_DISCOUNT ");
 			bldr.Append(" from TK_DOC_HEADER_T  ");
 			bldr.Append(" where ORG_ID='").Append(Org).Append("'  ");
@@ -678,7 +678,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 query.Append(" ,'").Append(personalId).Append("'");
                 query.Append(" ,'").Append(remarks).Append("'");
                 query.Append(", '").Append(UserGlobals.GetUserName()).Append("'");
-                query.Append(", ").Append(MilaRo.GetSysdateSyntax());
+                query.Append(", ").Append(DBSyntax.GetSysdateSyntax());
                 query.Append(",'").Append(smkType);
                 query.Append("') ");
                 DB.ExecuteDML(query.ToString(), command);
@@ -841,7 +841,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                     query.Append(" ,'").Append(contact).Append("'");
                 }
                 query.Append(", '").Append(UserGlobals.GetUserName()).Append("'");
-                query.Append(", ").Append(MilaRo.GetSysdateSyntax());
+                query.Append(", ").Append(DBSyntax.GetSysdateSyntax());
                 query.Append(") ");
                 DB.ExecuteDML(query.ToString(), command);
             }

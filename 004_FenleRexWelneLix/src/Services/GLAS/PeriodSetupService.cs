@@ -288,7 +288,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             builder.Append(" and record_type='O'  ");
             // A null POSTING_TAG counts as unposted. Only record_type 'O' documents with an issue
             // date inside the range, both ends included, are listed.
-            builder.Append(" and  ").Append(MilaRo.NVL).Append("(POSTING_TAG,'N') <> 'Y'");
+            builder.Append(" and  ").Append(DBSyntax.NVL).Append("(POSTING_TAG,'N') <> 'Y'");
             OracleParameter[] parameter = GetColumnParameters(record, "FROM_DATE", "TO_DATE", "ORG_ID", "APPLICATION_ID", "BRANCH_ID");
             DataTable data = DB.ExecuteQuery(builder.ToString(), parameter, command);
             if (data.Rows.Count > 0)
@@ -322,7 +322,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             builder.Append(" AND APPLICATION_ID = :P_APPLICATION_ID ");
             builder.Append(" AND BRANCH_ID = :P_BRANCH_ID ");
             // For claims the posted value is 'P', not 'Y'. A null POST_TAG counts as unposted.
-            builder.Append(" and ").Append(MilaRo.NVL).Append("(POST_TAG,'N') <> 'P'");
+            builder.Append(" and ").Append(DBSyntax.NVL).Append("(POST_TAG,'N') <> 'P'");
             OracleParameter[] parameter = GetColumnParameters(record, "FROM_DATE", "TO_DATE", "ORG_ID", "APPLICATION_ID", "BRANCH_ID");
             DataTable data = DB.ExecuteQuery(builder.ToString(), parameter, command);
             if (data.Rows.Count > 0)

@@ -40,12 +40,12 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             // A null posting tag counts as not posted, so only rows explicitly tagged 'Y' are
             // listed.
-            criteria += " AND " + MilaRo.NVL + "(a.POSTING_TAG,'N')='Y' ";
+            criteria += " AND " + DBSyntax.NVL + "(a.POSTING_TAG,'N')='Y' ";
 
             // A zero leaves expiry unfiltered. With 30 days, a policy expiring today is excluded
             // and one expiring on day 30 is included, counted from midnight of the database date.
             if (model.DaysToExpire != 0)
-                criteria += " AND a.GDH_EXPIRY_DATE>trunc(" + MilaRo.GetSysdateSyntax() + ")  AND a.GDH_EXPIRY_DATE<=(trunc(" + MilaRo.GetSysdateSyntax() + ")+" + model.DaysToExpire + ") ";
+                criteria += " AND a.GDH_EXPIRY_DATE>trunc(" + DBSyntax.GetSysdateSyntax() + ")  AND a.GDH_EXPIRY_DATE<=(trunc(" + DBSyntax.GetSysdateSyntax() + ")+" + model.DaysToExpire + ") ";
 
 
             // Only the newest endorsement of each master reference and issue count is listed, so a
@@ -60,7 +60,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             column += ",  a.ORG_ID, a.BRANCH_ID, a.PRODUCT_CODE, a.SUB_PRODUCT_CODE, a.TAKAFUL_TYPE, a.DOCUMENT_TYPE, a.DOCUMENT_NO";
             column += ", a.RECORD_TYPE, a.DOCUMENT_YEAR, a.ISSUE_COUNT, a.ENDORSEMENT_NO, a.APPLICATION_ID, p.CLIENT_DESC as PolicyHolder";
             column += ",a.POSTING_TAG";
-            column += ",a.GDH_DOC_REFERENCE_NO, a.PPS_PARTY_CODE,GDH_SUM_INSURED," + MilaRo.NVL + "(GDH_GROSS_PREMIUM,0) GDH_GROSS_PREMIUM,GDH_NET_PREMIUM, b.DESCRIPTION";
+            column += ",a.GDH_DOC_REFERENCE_NO, a.PPS_PARTY_CODE,GDH_SUM_INSURED," + DBSyntax.NVL + "(GDH_GROSS_PREMIUM,0) GDH_GROSS_PREMIUM,GDH_NET_PREMIUM, b.DESCRIPTION";
             column += ",to_char(GDH_ISSUE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') GDH_ISSUE_DATE_DISPLAY";
             column += ",to_char(GDH_ISSUE_DATE,'" + DateFormats.DD_MM_YYYY + "') GDH_ISSUE_DATE";
             column += ",to_char(GDH_COMM_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') GDH_COMM_DATE_DISPLAY";
@@ -144,7 +144,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             // ADD_MONTHS keeps month-end alignment: 28-FEB-23 becomes 29-FEB-24. A null date falls
             // back to the current database date plus twelve months. The two-digit year format is
             // what is stored on the model as the new dates.
-            StringBuilder sql = new StringBuilder("select TO_CHAR(ADD_MONTHS(" + MilaRo.NVL + "(a.GDH_EXPIRY_DATE," + MilaRo.GetSysdateSyntax() + "), 12), 'DD-MON-YY') as NEW_GDH_EXPIRY_DATE,  TO_CHAR(ADD_MONTHS(" + MilaRo.NVL + "(a.GDH_COMM_DATE," + MilaRo.GetSysdateSyntax() + "), 12), 'DD-MON-YY') as NEW_GDH_COMM_DATE from tk_doc_header_T a ");
+            StringBuilder sql = new StringBuilder("select TO_CHAR(ADD_MONTHS(" + DBSyntax.NVL + "(a.GDH_EXPIRY_DATE," + DBSyntax.GetSysdateSyntax() + "), 12), 'DD-MON-YY') as NEW_GDH_EXPIRY_DATE,  TO_CHAR(ADD_MONTHS(" + DBSyntax.NVL + "(a.GDH_COMM_DATE," + DBSyntax.GetSysdateSyntax() + "), 12), 'DD-MON-YY') as NEW_GDH_COMM_DATE from tk_doc_header_T a ");
             // Only the original record type 'O' is read, so the shift is one year from the
             // original document's dates.
             sql.Append(" where ORG_ID=:ORG_ID AND GDH_DOC_REFERENCE_NO=:GDH_DOC_REFERENCE_NO and record_type='O' ");

@@ -39,7 +39,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         public string GetSysdate(OracleCommand command)
         {
             if (_Sysdate == null)
-                _Sysdate = FenleRex.DordaTia.Utils.MilaRo.GetSysdate(command).Split(' ')[0];
+                _Sysdate = FenleRex.DordaTia.Utils.DBSyntax.GetSysdate(command).Split(' ')[0];
             return _Sysdate;
         }
 
@@ -52,7 +52,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         public DateTime GetSysdateObject(OracleCommand command)
         {
             if(_SysdateObject == null)
-                _SysdateObject = FenleRex.DordaTia.Utils.MilaRo.GetSysdateObject(command);
+                _SysdateObject = FenleRex.DordaTia.Utils.DBSyntax.GetSysdateObject(command);
             return (DateTime)_SysdateObject;
         }
 
@@ -71,18 +71,18 @@ namespace FenleRex.WelneLix.Services.GLAS
                 string sql = "select ";
                 sql += "  ORG_ID,BRANCH_ID,PRODUCT_CODE,SUB_PRODUCT_CODE,TAKAFUL_TYPE,DOCUMENT_TYPE,DOCUMENT_NO,RECORD_TYPE,DOCUMENT_YEAR,ISSUE_COUNT,ENDORSEMENT_NO,GDH_DOC_REFERENCE_NO,PPS_PARTY_CODE, ";
                 sql += " PPS_FOLIO_CODE,";
-                sql += MilaRo.GetDateAsString("GDH_ISSUE_DATE", PelnoLor.GetGlobalInputDateFormat()) + " GDH_ISSUE_DATE"; sql += " ,";
-                sql += MilaRo.GetDateAsString("GDH_ISSUE_DATE", DateFormats.YYYY) + " ISSUE_DATE_YEAR"; sql += " ,";
-                sql += MilaRo.GetDateAsString("GDH_COMM_DATE", PelnoLor.GetGlobalInputDateFormat()) + " GDH_COMM_DATE"; sql += " ,";
-                sql += MilaRo.GetDateAsString("GDH_EXPIRY_DATE", PelnoLor.GetGlobalInputDateFormat()) + " GDH_EXPIRY_DATE"; sql += " ,GDH_SUM_INSURED,GDH_GROSS_PREMIUM,GDH_NET_PREMIUM,GDH_POLICYCHARGES,";
-                sql += MilaRo.GetDateAsString("CREATION_DATE", PelnoLor.GetGlobalInputDateFormat()) + " CREATION_DATE"; sql += " , ";
+                sql += DBSyntax.GetDateAsString("GDH_ISSUE_DATE", PelnoLor.GetGlobalInputDateFormat()) + " GDH_ISSUE_DATE"; sql += " ,";
+                sql += DBSyntax.GetDateAsString("GDH_ISSUE_DATE", DateFormats.YYYY) + " ISSUE_DATE_YEAR"; sql += " ,";
+                sql += DBSyntax.GetDateAsString("GDH_COMM_DATE", PelnoLor.GetGlobalInputDateFormat()) + " GDH_COMM_DATE"; sql += " ,";
+                sql += DBSyntax.GetDateAsString("GDH_EXPIRY_DATE", PelnoLor.GetGlobalInputDateFormat()) + " GDH_EXPIRY_DATE"; sql += " ,GDH_SUM_INSURED,GDH_GROSS_PREMIUM,GDH_NET_PREMIUM,GDH_POLICYCHARGES,";
+                sql += DBSyntax.GetDateAsString("CREATION_DATE", PelnoLor.GetGlobalInputDateFormat()) + " CREATION_DATE"; sql += " , ";
                 sql += " CREATED_BY,";
-                sql += MilaRo.GetDateAsString("LAST_UPDATE_DATE", PelnoLor.GetGlobalInputDateFormat()) + " LAST_UPDATE_DATE"; sql += " ,LAST_UPDATED_BY,REMARKS,MEMBER_ID_TYPE,PREMIUM_BASIS,PRODUCER_CODE,CURRENCY_CODE,PAYMENT_MODE,PAYER_TYPE, ";
+                sql += DBSyntax.GetDateAsString("LAST_UPDATE_DATE", PelnoLor.GetGlobalInputDateFormat()) + " LAST_UPDATE_DATE"; sql += " ,LAST_UPDATED_BY,REMARKS,MEMBER_ID_TYPE,PREMIUM_BASIS,PRODUCER_CODE,CURRENCY_CODE,PAYMENT_MODE,PAYER_TYPE, ";
                 sql += " RATE_BASED_ON,DATA_TYPE,MEMBER_ID_LABEL,WAKALA_FEE,LOADING_OVRD_RATE,LOADING_RATE,POLICY_FEE,OVERRIDING_RATE,EXCHANGE_RATE,";
-                sql += MilaRo.GetDateAsString("NEXT_DUE_DATE", PelnoLor.GetGlobalInputDateFormat()) + " NEXT_DUE_DATE";
+                sql += DBSyntax.GetDateAsString("NEXT_DUE_DATE", PelnoLor.GetGlobalInputDateFormat()) + " NEXT_DUE_DATE";
                 sql += " , ";
-                sql += MilaRo.GetDateAsString("QUOTATION_DATE", PelnoLor.GetGlobalInputDateFormat()) + " QUOTATION_DATE";
-                sql += " ,SUB_DOCUMENT_NO,ISSUE_COUNT,STANDARD_TREATY,"; sql += MilaRo.GetDateAsString("POST_DATE", PelnoLor.GetGlobalInputDateFormat()) + " POST_DATE"; sql += " ,POSTING_TAG,POST_USER, 'PKR' BASE_CURRENCY_CODE ";
+                sql += DBSyntax.GetDateAsString("QUOTATION_DATE", PelnoLor.GetGlobalInputDateFormat()) + " QUOTATION_DATE";
+                sql += " ,SUB_DOCUMENT_NO,ISSUE_COUNT,STANDARD_TREATY,"; sql += DBSyntax.GetDateAsString("POST_DATE", PelnoLor.GetGlobalInputDateFormat()) + " POST_DATE"; sql += " ,POSTING_TAG,POST_USER, 'PKR' BASE_CURRENCY_CODE ";
                 sql += " from TK_DOC_HEADER_T where 1=1 ";
 
                 model.APPLICATION_ID = model.keys["APPLICATION_ID"].ToInt32();
@@ -101,7 +101,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             else if (model.MODULE_CODE == ProjectGlobalValues.MODULE_GL_CLAIM)
             {
                 //fetching additional columns for claims
-                var sql = new StringBuilder("select ").Append(MilaRo.GetDateAsString("a.REPORTING_DATE", DateFormats.YYYY) + " AS ISSUE_DATE_YEAR,");
+                var sql = new StringBuilder("select ").Append(DBSyntax.GetDateAsString("a.REPORTING_DATE", DateFormats.YYYY) + " AS ISSUE_DATE_YEAR,");
                 sql.Append("b.CURRENCY_CODE,b.EXCHANGE_RATE, 'PKR' BASE_CURRENCY_CODE ");
                 sql.Append(" from TK_CLAIM_INTIMATION_T a left join tk_doc_header_t b on a.org_id=b.org_id and a.branch_id=b.branch_id and a.application_id=b.application_id and a.policy_no=b.master_ref_no and a.endorsement_no=b.endorsement_no ");
                 sql.Append(" where 1=1 ");
@@ -145,7 +145,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
         public void UpdateCostCenterCodeOnDoc(DocumentHeaderModel docHeader, string CostCenterCode, OracleCommand transaction)
         {
-            string sql = "update TK_DOC_HEADER_T set COST_CENTER_CODE='" + CostCenterCode + "',LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " " + docHeader.GetWhereCond;
+            string sql = "update TK_DOC_HEADER_T set COST_CENTER_CODE='" + CostCenterCode + "',LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + " " + docHeader.GetWhereCond;
             DB.ExecuteDML(sql, transaction);
         }
 
@@ -188,9 +188,9 @@ namespace FenleRex.WelneLix.Services.GLAS
         public string GetPostingDate(PostingDataModel model, OracleCommand command)
         {
             if (model.MODULE_CODE == ProjectGlobalValues.MODULE_GL_CLAIM)
-                return PeriodSetupService.GetFreezedPeriodDateClaim(model.ORG_ID, model.BRANCH_ID, model.APPLICATION_ID, MilaRo.GetSysdate(command).Split(' ')[0], command);
+                return PeriodSetupService.GetFreezedPeriodDateClaim(model.ORG_ID, model.BRANCH_ID, model.APPLICATION_ID, DBSyntax.GetSysdate(command).Split(' ')[0], command);
             else
-                return PeriodSetupService.GetFreezedPeriodDateUnderwriting(model.ORG_ID, model.BRANCH_ID, model.APPLICATION_ID, MilaRo.GetSysdate(command).Split(' ')[0], command);
+                return PeriodSetupService.GetFreezedPeriodDateUnderwriting(model.ORG_ID, model.BRANCH_ID, model.APPLICATION_ID, DBSyntax.GetSysdate(command).Split(' ')[0], command);
         }
 
         public bool GetFinancial(DocumentHeaderModel model, OracleCommand command)
@@ -231,7 +231,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             InsuredCalculationService service = new InsuredCalculationService();
 
             string sql = " select ITEM_NO from GLAS_DOC_INSURED_ITEMS_T " + AlterationDocObj.GetWhereCond
-                + " and " + MilaRo.NVL + "(ITEM_STATUS,'N')='D' ";
+                + " and " + DBSyntax.NVL + "(ITEM_STATUS,'N')='D' ";
             DataTable dt = DB.ExecuteQuery(sql, command);
             foreach (DataRow dr in dt.Rows)
             {
@@ -257,8 +257,8 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             InsuredCalculationService service = new InsuredCalculationService();
 
-            string sql = " select ITEM_NO," + MilaRo.NVL + "(COUNTER_OFFER_TAG,'N') COUNTER_OFFER_TAG from GLAS_DOC_INSURED_ITEMS_T " + AlterationDocObj.GetWhereCond
-                + " and " + MilaRo.NVL + "(ITEM_STATUS,'N') = 'U' ";
+            string sql = " select ITEM_NO," + DBSyntax.NVL + "(COUNTER_OFFER_TAG,'N') COUNTER_OFFER_TAG from GLAS_DOC_INSURED_ITEMS_T " + AlterationDocObj.GetWhereCond
+                + " and " + DBSyntax.NVL + "(ITEM_STATUS,'N') = 'U' ";
             DataTable dt = DB.ExecuteQuery(sql, command);
 
             var keys_to_not_copy = DocHeaderUtility.GetPKCols();
@@ -335,10 +335,10 @@ namespace FenleRex.WelneLix.Services.GLAS
                     sqlBen.Append(" WHEN MATCHED THEN ");
                     sqlBen.Append(" UPDATE SET ");
                     sqlBen.Append(" SUM_ASSURED =  S_DATA.SUM_ASSURED, ");
-                    sqlBen.Append(" GROSS_CONTRIBUTION = " + MilaRo.NVL + "(insBen.GROSS_CONTRIBUTION,0) + S_DATA.GROSS_CONTRIBUTION, ");
-                    sqlBen.Append(" NET_CONTRIBUTION = " + MilaRo.NVL + "(insBen.NET_CONTRIBUTION,0) + S_DATA.NET_CONTRIBUTION, ");
-                    sqlBen.Append(" RETENTION_CONTRIBUTION = " + MilaRo.NVL + "(insBen.RETENTION_CONTRIBUTION,0) + S_DATA.RETENTION_CONTRIBUTION, ");
-                    sqlBen.Append(" QUOTA_SHARE_CONTRIBUTION = " + MilaRo.NVL + "(insBen.QUOTA_SHARE_CONTRIBUTION,0) + S_DATA.QUOTA_SHARE_CONTRIBUTION ");
+                    sqlBen.Append(" GROSS_CONTRIBUTION = " + DBSyntax.NVL + "(insBen.GROSS_CONTRIBUTION,0) + S_DATA.GROSS_CONTRIBUTION, ");
+                    sqlBen.Append(" NET_CONTRIBUTION = " + DBSyntax.NVL + "(insBen.NET_CONTRIBUTION,0) + S_DATA.NET_CONTRIBUTION, ");
+                    sqlBen.Append(" RETENTION_CONTRIBUTION = " + DBSyntax.NVL + "(insBen.RETENTION_CONTRIBUTION,0) + S_DATA.RETENTION_CONTRIBUTION, ");
+                    sqlBen.Append(" QUOTA_SHARE_CONTRIBUTION = " + DBSyntax.NVL + "(insBen.QUOTA_SHARE_CONTRIBUTION,0) + S_DATA.QUOTA_SHARE_CONTRIBUTION ");
                     DB.ExecuteDML(sqlBen.ToString(), command);
 
                     //Items
@@ -359,11 +359,11 @@ namespace FenleRex.WelneLix.Services.GLAS
                     sqlBen.Append(" )  ");
                     sqlBen.Append(" WHEN MATCHED THEN ");
                     sqlBen.Append(" UPDATE SET ");
-                    sqlBen.Append(" BASIC_CONTRIBUTION = " + MilaRo.NVL + "(insBen.BASIC_CONTRIBUTION,0) + S_DATA.BASIC_CONTRIBUTION, ");
-                    sqlBen.Append(" GROSS_CONTRIBUTION = " + MilaRo.NVL + "(insBen.GROSS_CONTRIBUTION,0) + S_DATA.GROSS_CONTRIBUTION, ");
-                    sqlBen.Append(" NET_CONTRIBUTION = " + MilaRo.NVL + "(insBen.NET_CONTRIBUTION,0) + S_DATA.NET_CONTRIBUTION, ");
-                    sqlBen.Append(" WAKALA_FEE = " + MilaRo.NVL + "(insBen.WAKALA_FEE,0) + S_DATA.WAKALA_FEE, ");
-                    sqlBen.Append(" RETAKAFUL_CONTRIBUTION = " + MilaRo.NVL + "(insBen.RETAKAFUL_CONTRIBUTION,0) + S_DATA.RETAKAFUL_CONTRIBUTION ,");
+                    sqlBen.Append(" BASIC_CONTRIBUTION = " + DBSyntax.NVL + "(insBen.BASIC_CONTRIBUTION,0) + S_DATA.BASIC_CONTRIBUTION, ");
+                    sqlBen.Append(" GROSS_CONTRIBUTION = " + DBSyntax.NVL + "(insBen.GROSS_CONTRIBUTION,0) + S_DATA.GROSS_CONTRIBUTION, ");
+                    sqlBen.Append(" NET_CONTRIBUTION = " + DBSyntax.NVL + "(insBen.NET_CONTRIBUTION,0) + S_DATA.NET_CONTRIBUTION, ");
+                    sqlBen.Append(" WAKALA_FEE = " + DBSyntax.NVL + "(insBen.WAKALA_FEE,0) + S_DATA.WAKALA_FEE, ");
+                    sqlBen.Append(" RETAKAFUL_CONTRIBUTION = " + DBSyntax.NVL + "(insBen.RETAKAFUL_CONTRIBUTION,0) + S_DATA.RETAKAFUL_CONTRIBUTION ,");
                     sqlBen.Append(" GENDER = S_DATA.GENDER ,");
                     sqlBen.Append(" DATE_OF_BIRTH = S_DATA.DATE_OF_BIRTH ,");
                     sqlBen.Append(" AGE = S_DATA.AGE ,");
@@ -393,7 +393,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             InsuredCalculationService service = new InsuredCalculationService();
 
             string sql = " select ITEM_NO from GLAS_DOC_INSURED_ITEMS_T " + AlterationDocObj.GetWhereCond
-                        + " and " + MilaRo.NVL + "(ITEM_STATUS,'N') <> 'U' ";
+                        + " and " + DBSyntax.NVL + "(ITEM_STATUS,'N') <> 'U' ";
             DataTable dt = DB.ExecuteQuery(sql, command);
 
             foreach (DataRow dr in dt.Rows)
@@ -445,7 +445,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             }
 
             string sql = " select ITEM_NO from GLAS_DOC_INSURED_ITEMS_T " + AlterationDocObj.GetWhereCond
-                        + " and " + MilaRo.NVL + "(ITEM_STATUS,'N') = 'N' and ITEM_NO not in (select ITEM_NO from GLAS_DOC_INSURED_ITEMS_T " + DocObj.GetWhereCond + ") ";
+                        + " and " + DBSyntax.NVL + "(ITEM_STATUS,'N') = 'N' and ITEM_NO not in (select ITEM_NO from GLAS_DOC_INSURED_ITEMS_T " + DocObj.GetWhereCond + ") ";
             DataTable dt = DB.ExecuteQuery(sql, command);
 
             foreach (DataRow dr in dt.Rows)
@@ -506,7 +506,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                     sql = "update TK_DOC_HEADER_T set ";
                     sql += "  DATA_TYPE ='" + dr["DATA_TYPE"] + "' ";
                     sql += ", MAX_AGE_LIMIT ='" + dr["MAX_AGE_LIMIT"] + "' ";
-                    sql += ", REMARKS ='" + dr["REMARKS"].ToString().Replace("'", "''") + "',LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " ";
+                    sql += ", REMARKS ='" + dr["REMARKS"].ToString().Replace("'", "''") + "',LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + " ";
                     sql += ItemCond;
                     DB.ExecuteDML(sql, command);
                 }
@@ -538,7 +538,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             sql += " ,EMPLOYEE_EMAIL_ADDRESS ";
             sql += " ,EMPLOYEE_CONTACT ";
             sql += "  from GLAS_DOC_INSURED_ITEMS_T  ";
-            sql += " " + ItemCondOriginal + " AND " + MilaRo.NVL + "(ITEM_STATUS,'N')='U'";
+            sql += " " + ItemCondOriginal + " AND " + DBSyntax.NVL + "(ITEM_STATUS,'N')='U'";
             dt = DB.ExecuteQuery(sql, command);
             if (dt.Rows.Count > 0)
             {
@@ -687,7 +687,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             string ItemCond = DocObj.GetWhereCond;
 
             string sql = " select ITEM_NO from GLAS_DOC_INSURED_ITEMS_T " + AlterationDocObj.GetWhereCond
-                        + " and " + MilaRo.NVL + "(ITEM_STATUS,'N') = 'U' ";
+                        + " and " + DBSyntax.NVL + "(ITEM_STATUS,'N') = 'U' ";
             DataTable dt = DB.ExecuteQuery(sql, command);
 
             var keys_to_not_copy = DocHeaderUtility.GetPKCols();
@@ -938,7 +938,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                         prms.Add(new OracleParameter("OLD_MARITAL_STATUS", dt2.Rows[0]["MARITAL_STATUS"].ToString()));
 
                         prms.Add(new OracleParameter("CREATED_BY", UserGlobals.GetUserName()));
-                        prms.Add(new OracleParameter("CREATION_DATE", MilaRo.GetSysdateObject()));
+                        prms.Add(new OracleParameter("CREATION_DATE", DBSyntax.GetSysdateObject()));
 
                         DB.InsertRecord("GLAS_DOC_INSURED_ITEMS_LOG_T", prms.ToArray(), command);
                     }
@@ -1208,9 +1208,9 @@ namespace FenleRex.WelneLix.Services.GLAS
                     sql.Append("	AND b.APPLICATION_ID = a.APPLICATION_ID ");
                     sql.Append("	AND a.ORG_ID = ").Append(OrgId).Append(" ");
                     sql.Append("	AND a.APPLICATION_ID = ").Append(appId).Append(" ");
-                    sql.Append("	AND b.DUE_DATE <= trunc(" + MilaRo.GetSysdateSyntax() + ") and a.POSTING_TAG='Y' and "
-                        + MilaRo.NVL + "(b.POSTING_TAG,'N')='N' and a.DOCUMENT_TYPE='P' AND ("
-                        + MilaRo.NVL + "(A.ALTERATION_TYPE,'ALT_NF' ) <>'ALT_NF' or "
+                    sql.Append("	AND b.DUE_DATE <= trunc(" + DBSyntax.GetSysdateSyntax() + ") and a.POSTING_TAG='Y' and "
+                        + DBSyntax.NVL + "(b.POSTING_TAG,'N')='N' and a.DOCUMENT_TYPE='P' AND ("
+                        + DBSyntax.NVL + "(A.ALTERATION_TYPE,'ALT_NF' ) <>'ALT_NF' or "
                         + " a.ENDORSEMENT_NO=0)");
 
                     dt = DB.ExecuteQuery(sql.ToString(), command);
@@ -1255,7 +1255,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                     //get Reference No, can come from multiple columns, there is no link column
                     string RefNo = null;
 
-                    string _SYSDATE = MilaRo.GetSysdate(command);
+                    string _SYSDATE = DBSyntax.GetSysdate(command);
 
                     if (model.MODULE_CODE == MODULE_UNDERWRITING)
                     {
@@ -1311,7 +1311,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             foreach (DataRow dr in dtApproval.Rows)
             {
                 StringBuilder sql = new StringBuilder("insert into GLAS_DOC_APPROVAL_T(" + Cols + ",APPROVAL_ORDER,APPROVER,APPROVAL_STATUS,CREATED_BY,CREATION_DATE)");
-                sql.Append(string.Format(" values({0},'{1}','{2}','{3}','{4}',{5})", Vals, dr["APPROVAL_ORDER"], dr["APPROVER"], "N", UserGlobals.GetUserName(), MilaRo.GetSysdateSyntax()));
+                sql.Append(string.Format(" values({0},'{1}','{2}','{3}','{4}',{5})", Vals, dr["APPROVAL_ORDER"], dr["APPROVER"], "N", UserGlobals.GetUserName(), DBSyntax.GetSysdateSyntax()));
                 DB.ExecuteDML(sql.ToString(), command);
             }
         }
@@ -1319,7 +1319,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         public void UpdateLockTag(PostingDataModel model, string PostingDate, DataTable dt_DocInfo, OracleCommand transaction)
         {
 
-            string _SYSDATE = MilaRo.GetSysdateSyntax();
+            string _SYSDATE = DBSyntax.GetSysdateSyntax();
             string UserName = UserGlobals.GetUserName();
 
             //Document Update Code
@@ -1349,7 +1349,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 sql += " LOCK_TAG='Y' ";
                 sql += " , LOCK_USER='" + UserName + "' ";
                 sql += " , LOCK_DATE= to_date('" + PostingDate + "','" + DateFormats.DD_MM_YYYY + "') ";
-                sql += " ,LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " ";
+                sql += " ,LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + " ";
                 sql += " ";
                 sql += docObj.GetWhereCond;
                 DB.ExecuteDML(sql, transaction);
@@ -1415,7 +1415,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         public void UpdateDocumentApproval(PostingDataModel model, string PostingDate, DataTable dt_DocInfo, OracleCommand transaction)
         {
 
-            string _SYSDATE = MilaRo.GetSysdateSyntax();
+            string _SYSDATE = DBSyntax.GetSysdateSyntax();
             string UserName = UserGlobals.GetUserName();
 
             //Document Update Code
@@ -1431,7 +1431,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
                 string sql = "update TK_DOC_HEADER_T set  ";
                 sql += " APPROVE_TAG='" + approvalStatus + "', APPROVAL_COMMENTS='" + approvalComments + "' ";
-                sql += " ,LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " ";
+                sql += " ,LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + " ";
                 sql += " ";
                 sql += docObj.GetWhereCond;
                 DB.ExecuteDML(sql, transaction);
@@ -1447,7 +1447,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 int maxId = GetMaxHistorySerialNo(docObj, transaction);
 
                 sql = "insert into GLAS_DOC_APPROVAL_HISTORY_T(" + Cols + ",SERIAL_NO,ACTION_TYPE,ACTION,COMMENTS,APPROVER,CREATED_BY,CREATION_DATE,ACTION_DATE)";
-                sql += string.Format("values({0},{1},'A','{2}','{3}','{4}','{5}',{6},{7})", Vals, maxId, approvalStatus, approvalComments, UserGlobals.GetUserName(), UserGlobals.GetUserName(), MilaRo.GetSysdateSyntax(), MilaRo.GetSysdateSyntax());
+                sql += string.Format("values({0},{1},'A','{2}','{3}','{4}','{5}',{6},{7})", Vals, maxId, approvalStatus, approvalComments, UserGlobals.GetUserName(), UserGlobals.GetUserName(), DBSyntax.GetSysdateSyntax(), DBSyntax.GetSysdateSyntax());
                 DB.ExecuteDML(sql, transaction);
 
                 if (model.IsAlteration)
@@ -1468,7 +1468,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
         public int GetMaxHistorySerialNo(DocumentHeaderModel docHeader, OracleCommand command)
         {
-            string sql = "select " + MilaRo.IsNull("max(SERIAL_NO)", "0") + "+1 FROM GLAS_DOC_APPROVAL_HISTORY_T " + docHeader.GetWhereCond;
+            string sql = "select " + DBSyntax.IsNull("max(SERIAL_NO)", "0") + "+1 FROM GLAS_DOC_APPROVAL_HISTORY_T " + docHeader.GetWhereCond;
 
             return Convert.ToInt32(DB.ExecuteQuery(sql, command).Rows[0][0].ToString());
         }
@@ -1485,7 +1485,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             sql.Append(" POSTING_TAG='Y' ");
             sql.Append(" , POST_USER='").Append(UserName).Append("' ");
             sql.Append(" , DUE_DATE= case when INSTALLMENT_TYPE='A'  then to_date('").Append(PostingDate).Append("','" + DateFormats.DD_MM_YYYY + "') else DUE_DATE end ");
-            sql.Append(" , POST_DATE= to_date('").Append(PostingDate).Append("','" + DateFormats.DD_MM_YYYY + "'), LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " ");
+            sql.Append(" , POST_DATE= to_date('").Append(PostingDate).Append("','" + DateFormats.DD_MM_YYYY + "'), LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + " ");
             sql.Append(docHeader.GetWhereCond).Append(" and SERIAL_NO = '").Append(InstallmentNo).Append("' ");
             DB.ExecuteDML(sql.ToString(), command);
 
@@ -1493,7 +1493,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             sql.Append(" POSTING_TAG='Y' ");
             sql.Append(" , POST_USER='").Append(UserName).Append("' ");
             sql.Append(" , DUE_DATE= case when INSTALLMENT_TYPE='A'  then to_date('").Append(PostingDate).Append("','" + DateFormats.DD_MM_YYYY + "') else DUE_DATE end ");
-            sql.Append(" , POST_DATE= to_date('").Append(PostingDate).Append("','" + DateFormats.DD_MM_YYYY + "'), LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " ");
+            sql.Append(" , POST_DATE= to_date('").Append(PostingDate).Append("','" + DateFormats.DD_MM_YYYY + "'), LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + " ");
             sql.Append(docHeader.GetWhereCond).Append(" and SERIAL_NO = '").Append(InstallmentNo).Append("' ");
             DB.ExecuteDML(sql.ToString(), command);
 
@@ -1501,7 +1501,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             sql.Append(" POSTING_TAG='Y' ");
             sql.Append(" , POST_USER='").Append(UserName).Append("' ");
             sql.Append(" , DUE_DATE= case when INSTALLMENT_TYPE='A'  then to_date('").Append(PostingDate).Append("','" + DateFormats.DD_MM_YYYY + "') else DUE_DATE end ");
-            sql.Append(" , POST_DATE= to_date('").Append(PostingDate).Append("','" + DateFormats.DD_MM_YYYY + "'), LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " ");
+            sql.Append(" , POST_DATE= to_date('").Append(PostingDate).Append("','" + DateFormats.DD_MM_YYYY + "'), LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + " ");
             sql.Append(docHeader.GetWhereCond).Append(" and SERIAL_NO = '").Append(InstallmentNo).Append("' ");
             DB.ExecuteDML(sql.ToString(), command);
 
@@ -1509,7 +1509,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             sql.Append(" POSTING_TAG='Y' ");
             sql.Append(" , POST_USER='").Append(UserName).Append("' ");
             sql.Append(" , DUE_DATE= case when INSTALLMENT_TYPE='A'  then to_date('").Append(PostingDate).Append("','" + DateFormats.DD_MM_YYYY + "') else DUE_DATE end ");
-            sql.Append(" , POST_DATE= to_date('").Append(PostingDate).Append("','" + DateFormats.DD_MM_YYYY + "'), LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " ");
+            sql.Append(" , POST_DATE= to_date('").Append(PostingDate).Append("','" + DateFormats.DD_MM_YYYY + "'), LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + " ");
             sql.Append(docHeader.GetWhereCond).Append(" and SERIAL_NO = '").Append(InstallmentNo).Append("' ");
             DB.ExecuteDML(sql.ToString(), command);
 
@@ -1530,7 +1530,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             List<DocInstallmentDataModel> Installments = new List<DocInstallmentDataModel>();
 
             StringBuilder sql = new StringBuilder("select SERIAL_NO INSTALLMENT_NO,to_char(DUE_DATE,'" + DateFormats.DD_MM_YYYY + "') DUE_DATE, "
-                + MilaRo.NVL + "(POSTING_TAG,'N') POSTING_TAG , " + MilaRo.NVL + "(GROSS_CONT_AFTER_DISC,0) GROSS_AFTER_DISCOUNT from GLAS_DOC_INSTALLMENTS_T ").Append(docHeader.GetWhereCond).Append(" and DUE_DATE <= trunc(" + MilaRo.GetSysdateSyntax() + ") ");
+                + DBSyntax.NVL + "(POSTING_TAG,'N') POSTING_TAG , " + DBSyntax.NVL + "(GROSS_CONT_AFTER_DISC,0) GROSS_AFTER_DISCOUNT from GLAS_DOC_INSTALLMENTS_T ").Append(docHeader.GetWhereCond).Append(" and DUE_DATE <= trunc(" + DBSyntax.GetSysdateSyntax() + ") ");
 
             DataTable dt = DB.ExecuteQuery(sql.ToString(), command);
 
@@ -1596,7 +1596,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 DB.ExecuteDML(sql, command);
 
                 //ADD CHARGES
-                sql = "Select a.CHARGE_CODE, a.CHARGE_RATE, a.CHARGE_FLAT_AMT, " + MilaRo.NVL + "(b.POLICY_TAG, 'N') POLICY_TAG from GLAS_SUB_PRODUCT_CHARGES_T a "
+                sql = "Select a.CHARGE_CODE, a.CHARGE_RATE, a.CHARGE_FLAT_AMT, " + DBSyntax.NVL + "(b.POLICY_TAG, 'N') POLICY_TAG from GLAS_SUB_PRODUCT_CHARGES_T a "
                     + " INNER JOIN TK_CHARGES_SETUP_T b on a.ORG_ID = b.ORG_ID "
                     + " AND A.CHARGE_CODE = b.CHARGE_CODE "
                     + " where a.ORG_ID =" + ORG_ID
@@ -1610,7 +1610,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                         sql = @" Insert into GLAS_DOC_CHARGES_T (ORG_ID, BRANCH_ID, PRODUCT_CODE, SUB_PRODUCT_CODE, TAKAFUL_TYPE, DOCUMENT_TYPE,DOCUMENT_NO, RECORD_TYPE, DOCUMENT_YEAR, CHARGE_CODE, CHARGE_RATE, CHARGE_FLAT_AMT, CREATED_BY, CREATION_DATE)";
                         sql += "Values ('" + ORG_ID + "','" + BRANCH_ID + "','" + oldPRODUCT_CODE + "','" + newPRODUCT_CODE + "','" + TAKAFUL_TYPE + "','" + DOCUMENT_TYPE + "','"
                                 + DOCUMENT_NO + "','" + RECORD_TYPE + "','" + DOCUMENT_YEAR + "'," + dr["CHARGE_CODE"].ToString() + "," + dr["CHARGE_RATE"].ToString() + "," + (dr["CHARGE_FLAT_AMT"] == DBNull.Value ? "null" : dr["CHARGE_FLAT_AMT"].ToString()) + ",'"
-                                + UserGlobals.GetUserName() + "'," + MilaRo.GetSysdateSyntax() + ")";
+                                + UserGlobals.GetUserName() + "'," + DBSyntax.GetSysdateSyntax() + ")";
                         DB.ExecuteDML(sql, command);
                     }
                 }
@@ -1627,7 +1627,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                     sql = @" Insert into GLAS_DOC_BENEFIT_T (ORG_ID, BRANCH_ID, PRODUCT_CODE, SUB_PRODUCT_CODE, TAKAFUL_TYPE, DOCUMENT_TYPE,DOCUMENT_NO, RECORD_TYPE, DOCUMENT_YEAR, BENEFIT_CODE, BENEFIT_TYPE,  SUM_INSURED_BASIS,  CREATED_BY, CREATION_DATE)";
                     sql += "Values ('" + ORG_ID + "','" + BRANCH_ID + "','" + oldPRODUCT_CODE + "','" + newPRODUCT_CODE + "','" + TAKAFUL_TYPE + "','" + DOCUMENT_TYPE + "','"
                             + DOCUMENT_NO + "','" + RECORD_TYPE + "','" + DOCUMENT_YEAR + "'," + dr["BENEFIT_CODE"].ToString() + ",'" + dr["MAPPING_TYPE"].ToString() + "','2','"
-                            + UserGlobals.GetUserName() + "'," + MilaRo.GetSysdateSyntax() + ")";
+                            + UserGlobals.GetUserName() + "'," + DBSyntax.GetSysdateSyntax() + ")";
                     DB.ExecuteDML(sql, command);
                 }
 
@@ -1643,7 +1643,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                     sql = @" Insert into GLAS_DOC_EXCULUSION_MAP_T (ORG_ID, BRANCH_ID, PRODUCT_CODE, SUB_PRODUCT_CODE, TAKAFUL_TYPE, DOCUMENT_TYPE,DOCUMENT_NO, RECORD_TYPE, DOCUMENT_YEAR, EX_CODE, CREATED_BY, CREATION_DATE)";
                     sql += "Values ('" + ORG_ID + "','" + BRANCH_ID + "','" + oldPRODUCT_CODE + "','" + newPRODUCT_CODE + "','" + TAKAFUL_TYPE + "','" + DOCUMENT_TYPE + "','"
                             + DOCUMENT_NO + "','" + RECORD_TYPE + "','" + DOCUMENT_YEAR + "'," + dr["EX_CODE"].ToString() + ",'"
-                            + UserGlobals.GetUserName() + "'," + MilaRo.GetSysdateSyntax() + ")";
+                            + UserGlobals.GetUserName() + "'," + DBSyntax.GetSysdateSyntax() + ")";
                     DB.ExecuteDML(sql, command);
                 }
 
@@ -1659,7 +1659,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                     sql = @" Insert into GLAS_DOC_CONDITIONS_MAP_T (ORG_ID, BRANCH_ID, PRODUCT_CODE, SUB_PRODUCT_CODE, TAKAFUL_TYPE, DOCUMENT_TYPE,DOCUMENT_NO, RECORD_TYPE, DOCUMENT_YEAR, CN_CODE, CREATED_BY, CREATION_DATE)";
                     sql += "Values ('" + ORG_ID + "','" + BRANCH_ID + "','" + oldPRODUCT_CODE + "','" + newPRODUCT_CODE + "','" + TAKAFUL_TYPE + "','" + DOCUMENT_TYPE + "','"
                             + DOCUMENT_NO + "','" + RECORD_TYPE + "','" + DOCUMENT_YEAR + "'," + dr["CN_CODE"].ToString() + ",'"
-                            + UserGlobals.GetUserName() + "'," + MilaRo.GetSysdateSyntax() + ")";
+                            + UserGlobals.GetUserName() + "'," + DBSyntax.GetSysdateSyntax() + ")";
                     DB.ExecuteDML(sql, command);
                 }
             };
@@ -1753,7 +1753,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             StringBuilder sql = new StringBuilder("delete from GLAS_DOC_VARIABLE_VALUES_T ").Append(docObj.GetWhereCond);
             DB.ExecuteDML(sql.ToString(), transaction);
 
-            string _SYSDATE = MilaRo.GetSysdateSyntax();
+            string _SYSDATE = DBSyntax.GetSysdateSyntax();
 
             List<string> keys = new List<string>();
             //Recreate Values for Matrix
@@ -1817,7 +1817,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             DB.ExecuteDML(sql.ToString(), transaction);
 
             //Recreate Values for Matrix
-            string _SYSDATE = MilaRo.GetSysdateSyntax();
+            string _SYSDATE = DBSyntax.GetSysdateSyntax();
             foreach (AccountingMatrixDetailDataModel dr in MatrixDetails)
             {
                 List<string> Done = new List<string>();
@@ -2309,7 +2309,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         public void UpdatePostingTag(PostingDataModel model, string PostingDate, DataTable dt_DocInfo, OracleCommand transaction)
         {
 
-            string _SYSDATE = MilaRo.GetSysdateSyntax();
+            string _SYSDATE = DBSyntax.GetSysdateSyntax();
             string UserName = UserGlobals.GetUserName();
 
             //Document Update Code
@@ -2326,7 +2326,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 sql += " , POST_DATE= to_date('" + PostingDate + "','" + DateFormats.DD_MM_YYYY + "') ";
                 sql += " , GDH_ISSUE_DATE= to_date('" + PostingDate + "','" + DateFormats.DD_MM_YYYY + "') ";
                 docObj.RefNo = DocHeaderUtility.GetRefNo(docObj, DocHeaderUtility.RefNoKey, transaction);
-                sql += " , GDH_DOC_REFERENCE_NO= '" + docObj.RefNo + "',LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " ";
+                sql += " , GDH_DOC_REFERENCE_NO= '" + docObj.RefNo + "',LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + " ";
                 sql += " ";
                 sql += docObj.GetWhereCond;
                 DB.ExecuteDML(sql, transaction);
@@ -2365,7 +2365,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             double GROSS_CONTRIBUTION = 0;
 
-            sql = "select " + MilaRo.NVL + "(GDH_GROSS_PREMIUM,0) - " + MilaRo.NVL + "(SPECIALDISCOUNTAMOUNT,0) GDH_GROSS_PREMIUM from TK_DOC_HEADER_T " + docHeader.GetWhereCond;
+            sql = "select " + DBSyntax.NVL + "(GDH_GROSS_PREMIUM,0) - " + DBSyntax.NVL + "(SPECIALDISCOUNTAMOUNT,0) GDH_GROSS_PREMIUM from TK_DOC_HEADER_T " + docHeader.GetWhereCond;
             DataTable dt1 = DB.ExecuteQuery(sql, command);
             if (dt1.Rows.Count > 0)
             {
@@ -2403,12 +2403,12 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             if (dt.Rows.Count > 0 && GROSS_CONTRIBUTION != 0 && CommissionableAmount != 0)
             {
-                sql = "SELECT to_number(" + MilaRo.NVL + "(MAX(SERIAL_NO),0)) FROM GLAS_DOC_COMMISSION_CYCLE_T ";
+                sql = "SELECT to_number(" + DBSyntax.NVL + "(MAX(SERIAL_NO),0)) FROM GLAS_DOC_COMMISSION_CYCLE_T ";
                 sql += " WHERE ORG_ID=" + docHeader.OrgId.ToString();
                 DataTable dtMaxSrNo = DB.ExecuteQuery(sql, command);
                 int SerialNo = int.Parse(dtMaxSrNo.Rows[0][0].ToString());
 
-                sql = "SELECT to_number(" + MilaRo.NVL + "(MAX(COMMISSION_CYCLE_ID),0)) FROM GLAS_DOC_COMMISSION_CYCLE_T ";
+                sql = "SELECT to_number(" + DBSyntax.NVL + "(MAX(COMMISSION_CYCLE_ID),0)) FROM GLAS_DOC_COMMISSION_CYCLE_T ";
                 sql += " WHERE ORG_ID=" + docHeader.OrgId.ToString();
                 DataTable dtMaxCommissionId = DB.ExecuteQuery(sql, command);
                 int CommissionId = int.Parse(dtMaxCommissionId.Rows[0][0].ToString());
@@ -2435,7 +2435,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
                         + "values(" + PKVals + " ,'" + InstallmentNo.ToString() + "','" + dr["AGENT_CODE"].ToString() + "' ,'"
                         + dr["COMMISSION_RATE"].ToString() + "' , '" + Commission_Amount.ToString() + "' ,'" + dr["AGENCY_TYPE"].ToString() + "', '" + SerialNo.ToString() + "','" + CommissionId.ToString()
-                        + "','" + SHARES + "','" + CONTRIBUTION.ToString() + "','" + CommissionableAmount.ToString() + "','" + docHeader.RefNo + "',100,'Y'," + MilaRo.GetSysdateSyntax() + ",'" + UserGlobals.GetUserName() + "'," + MilaRo.GetSysdateSyntax() + ",'" + UserGlobals.GetUserName() + "')";
+                        + "','" + SHARES + "','" + CONTRIBUTION.ToString() + "','" + CommissionableAmount.ToString() + "','" + docHeader.RefNo + "',100,'Y'," + DBSyntax.GetSysdateSyntax() + ",'" + UserGlobals.GetUserName() + "'," + DBSyntax.GetSysdateSyntax() + ",'" + UserGlobals.GetUserName() + "')";
                     DB.ExecuteDML(sql, command);
                 }
             }
@@ -2446,7 +2446,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             string sql = " delete from GLAS_DOC_COMMISSION_CYCLE_T " + docHeader.GetWhereCond + " and INSTALLMENT_NO='" + InstallmentNo.ToString() + "' ";
             DB.ExecuteDML(sql, command);
 
-            sql = " select AGENT_CODE, AGENCY_TYPE, sum(" + MilaRo.NVL + "(COMMISSION_RATE,0)) COMMISSION_RATE, sum(" + MilaRo.NVL + "(SHARES,0)) SHARES, sum(" + MilaRo.NVL + "(COMM_PERCENT_SHARE,0)) COMM_PERCENT_SHARE ";
+            sql = " select AGENT_CODE, AGENCY_TYPE, sum(" + DBSyntax.NVL + "(COMMISSION_RATE,0)) COMMISSION_RATE, sum(" + DBSyntax.NVL + "(SHARES,0)) SHARES, sum(" + DBSyntax.NVL + "(COMM_PERCENT_SHARE,0)) COMM_PERCENT_SHARE ";
             sql += " from ";
             sql += " ( ";
             sql += " SELECT ";
@@ -2472,7 +2472,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             {
                 double GROSS_CONTRIBUTION = 0;
 
-                sql = "select " + MilaRo.NVL + "(GDH_GROSS_PREMIUM,0) - " + MilaRo.NVL + "(SPECIALDISCOUNTAMOUNT,0) GDH_GROSS_PREMIUM from TK_DOC_HEADER_T " + docHeader.GetWhereCond;
+                sql = "select " + DBSyntax.NVL + "(GDH_GROSS_PREMIUM,0) - " + DBSyntax.NVL + "(SPECIALDISCOUNTAMOUNT,0) GDH_GROSS_PREMIUM from TK_DOC_HEADER_T " + docHeader.GetWhereCond;
                 DataTable dt1 = DB.ExecuteQuery(sql, command);
                 if (dt1.Rows.Count > 0)
                 {
@@ -2499,12 +2499,12 @@ namespace FenleRex.WelneLix.Services.GLAS
 
                 if (dt.Rows.Count > 0 && GROSS_CONTRIBUTION != 0 && CONTRIBUTION != 0)
                 {
-                    sql = "SELECT to_number(" + MilaRo.NVL + "(MAX(SERIAL_NO),0)) FROM GLAS_DOC_COMMISSION_CYCLE_T ";
+                    sql = "SELECT to_number(" + DBSyntax.NVL + "(MAX(SERIAL_NO),0)) FROM GLAS_DOC_COMMISSION_CYCLE_T ";
                     sql += " WHERE ORG_ID=" + docHeader.OrgId.ToString();
                     DataTable dtMaxSrNo = DB.ExecuteQuery(sql, command);
                     int SerialNo = int.Parse(dtMaxSrNo.Rows[0][0].ToString());
 
-                    sql = "SELECT to_number(" + MilaRo.NVL + "(MAX(COMMISSION_CYCLE_ID),0)) FROM GLAS_DOC_COMMISSION_CYCLE_T ";
+                    sql = "SELECT to_number(" + DBSyntax.NVL + "(MAX(COMMISSION_CYCLE_ID),0)) FROM GLAS_DOC_COMMISSION_CYCLE_T ";
                     sql += " WHERE ORG_ID=" + docHeader.OrgId.ToString();
                     DataTable dtMaxCommissionId = DB.ExecuteQuery(sql, command);
                     int CommissionId = int.Parse(dtMaxCommissionId.Rows[0][0].ToString());
@@ -2528,7 +2528,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                            + dr["COMMISSION_RATE"].ToString() + "' , '" + Commission_Amount.ToString() + "' ,'" + dr["AGENCY_TYPE"].ToString() + "', '" + SerialNo.ToString() + "','" + CommissionId.ToString()
                            + "','" + dr["SHARES"].ToString();
                         sql += "','" + CONTRIBUTION.ToString() + "','" + docHeader.RefNo + "','" + dr["COMM_PERCENT_SHARE"].ToString()
-                         + "','Y'," + MilaRo.GetSysdateSyntax() + ",'" + UserGlobals.GetUserName() + "'," + MilaRo.GetSysdateSyntax() + ",'" + UserGlobals.GetUserName() + "')";
+                         + "','Y'," + DBSyntax.GetSysdateSyntax() + ",'" + UserGlobals.GetUserName() + "'," + DBSyntax.GetSysdateSyntax() + ",'" + UserGlobals.GetUserName() + "')";
                         DB.ExecuteDML(sql, command);
                     }
                 }
@@ -2547,9 +2547,9 @@ namespace FenleRex.WelneLix.Services.GLAS
             string VOUCHER_NO = VoucherInfo.ORG_ID.ToString() + "-" + VoucherInfo.BRANCH_ID.ToString() + "-" + VoucherInfo.VOUCHER_TYPE + "-" + VoucherInfo.FISCAL_YEAR + "-" + VoucherInfo.VOUCHER_NO;
             string ADVICE_NO = AdviceInfo.ORG_ID.ToString() + "-" + AdviceInfo.BRANCH_ID.ToString() + "-" + AdviceInfo.ADVICE_TYPE + "-" + AdviceInfo.FISCAL_YEAR + "-" + AdviceInfo.ADVICE_NO;
 
-            string _SYSDATE = MilaRo.GetSysdateSyntax();
+            string _SYSDATE = DBSyntax.GetSysdateSyntax();
 
-            string sql = "SELECT " + MilaRo.NVL + "(MAX(SERIAL_NO),0)+1 FROM GLAS_DOC_POSTING_HISTORY_T ";
+            string sql = "SELECT " + DBSyntax.NVL + "(MAX(SERIAL_NO),0)+1 FROM GLAS_DOC_POSTING_HISTORY_T ";
             sql += docHeader.GetWhereCond;
 
             DataTable dt = DB.ExecuteQuery(sql, command);

@@ -81,50 +81,50 @@ namespace FenleRex.WelneLix.Services.GLAS
             StringBuilder strQry = new StringBuilder("select ");
             strQry
                .Append(" gen_paramdtl.DESCRIPTION ||' - '||b.DESCRIPTION as DESCRIPTION,COST_CENTER_CODE, ")
-               .Append(MilaRo.NVL).Append("(MAX_PARTIAL_SURRENDER,0) MAX_PARTIAL_SURRENDER, ")
-               .Append(MilaRo.NVL).Append("(MIN_RESIDUAL_VALUE,0) MIN_RESIDUAL_VALUE ");
-            strQry.Append(" ,").Append(MilaRo.NVL).Append("(TOPUP_ALLOCATION,0) TOPUP_ALLOCATION ");
+               .Append(DBSyntax.NVL).Append("(MAX_PARTIAL_SURRENDER,0) MAX_PARTIAL_SURRENDER, ")
+               .Append(DBSyntax.NVL).Append("(MIN_RESIDUAL_VALUE,0) MIN_RESIDUAL_VALUE ");
+            strQry.Append(" ,").Append(DBSyntax.NVL).Append("(TOPUP_ALLOCATION,0) TOPUP_ALLOCATION ");
             // CALCULATION_AGE_TYPE falls back to 'A'. AGE_BASIS has no fallback and stays unset on
             // the model when it is null.
-            strQry.Append(" ,AGE_BASIS,").Append(MilaRo.NVL).Append("(CALCULATION_AGE_TYPE ,'A') CALCULATION_AGE_TYPE ");
-            strQry.Append(" ,").Append(MilaRo.NVL).Append("(OFFER_SPREAD_RATE,0) OFFER_SPREAD_RATE, TREATY_DETAIL_CODE, ").Append(MilaRo.NVL).Append("(ANF_MONTHS_AFTER_COMM,0) ANF_MONTHS_AFTER_COMM ");
-            strQry.Append(" ,").Append(MilaRo.NVL).Append("(NON_PAYMENT_STATUS,0) NON_PAYMENT_STATUS ");
-            strQry.Append(" ,").Append(MilaRo.NVL).Append("(ANF_VALID_MONTHS,0) ANF_VALID_MONTHS ");
-            strQry.Append(" ,").Append(MilaRo.NVL).Append("(LAPSE_REINSTATE_YEARS,0) LAPSE_REINSTATE_YEARS ");
-            strQry.Append(" ,").Append(MilaRo.NVL).Append("(LAPSE_CHARGES_MONTHS,0) LAPSE_CHARGES_MONTHS ");
-            strQry.Append(" ,").Append(MilaRo.NVL).Append("(MAX_MATURITY_AGE,0) MAX_MATURITY_AGE ");
-            strQry.Append(" ,").Append(MilaRo.NVL).Append("(MIN_CONTRIBUTION,0) MIN_CONTRIBUTION ");
-            strQry.Append(" ,").Append(MilaRo.NVL).Append("(MAX_CONTRIBUTION_ADHOC,0) MAX_CONTRIBUTION_ADHOC ");
-            strQry.Append(" ,").Append(MilaRo.NVL).Append("(MIN_CONTRIBUTION_ADHOC,0) MIN_CONTRIBUTION_ADHOC ");
-            strQry.Append(" ,").Append(MilaRo.NVL).Append("(SURRENDER_PROCESSING_FEE,0) SURRENDER_PROCESSING_FEE ");
-            strQry.Append(" ,").Append(MilaRo.NVL).Append("(DUPLICATE_PMD_CHARGES,0) DUPLICATE_PMD_CHARGES ");
-            strQry.Append(" ,").Append(MilaRo.NVL).Append("(BUNDLE_AT_ISSUE,0) BUNDLE_AT_ISSUE ");
-            strQry.Append(" ,").Append(MilaRo.NVL).Append("(DUPLICATE_BUNDLE,0) DUPLICATE_BUNDLE ");
-            strQry.Append(" ,").Append(MilaRo.NVL).Append("(DISCOUNTING_FACTOR,0) DISCOUNTING_FACTOR ");
-            strQry.Append(" ,").Append(MilaRo.NVL).Append("(PAY_TERM,'N') PAY_TERM ");
-            strQry.Append(" ,").Append(MilaRo.NVL).Append("(ALLOW_REVERSE_CALC,'N') ALLOW_REVERSE_CALC ");
-            strQry.Append(" ,").Append(MilaRo.NVL).Append("(AUTO_CALCULATION_TAG,'N') AUTO_CALCULATION_TAG ");
-            strQry.Append(" ,").Append(MilaRo.NVL).Append("(AUTO_UNDERWRITING_TAG,'N') AUTO_UNDERWRITING_TAG ");
+            strQry.Append(" ,AGE_BASIS,").Append(DBSyntax.NVL).Append("(CALCULATION_AGE_TYPE ,'A') CALCULATION_AGE_TYPE ");
+            strQry.Append(" ,").Append(DBSyntax.NVL).Append("(OFFER_SPREAD_RATE,0) OFFER_SPREAD_RATE, TREATY_DETAIL_CODE, ").Append(DBSyntax.NVL).Append("(ANF_MONTHS_AFTER_COMM,0) ANF_MONTHS_AFTER_COMM ");
+            strQry.Append(" ,").Append(DBSyntax.NVL).Append("(NON_PAYMENT_STATUS,0) NON_PAYMENT_STATUS ");
+            strQry.Append(" ,").Append(DBSyntax.NVL).Append("(ANF_VALID_MONTHS,0) ANF_VALID_MONTHS ");
+            strQry.Append(" ,").Append(DBSyntax.NVL).Append("(LAPSE_REINSTATE_YEARS,0) LAPSE_REINSTATE_YEARS ");
+            strQry.Append(" ,").Append(DBSyntax.NVL).Append("(LAPSE_CHARGES_MONTHS,0) LAPSE_CHARGES_MONTHS ");
+            strQry.Append(" ,").Append(DBSyntax.NVL).Append("(MAX_MATURITY_AGE,0) MAX_MATURITY_AGE ");
+            strQry.Append(" ,").Append(DBSyntax.NVL).Append("(MIN_CONTRIBUTION,0) MIN_CONTRIBUTION ");
+            strQry.Append(" ,").Append(DBSyntax.NVL).Append("(MAX_CONTRIBUTION_ADHOC,0) MAX_CONTRIBUTION_ADHOC ");
+            strQry.Append(" ,").Append(DBSyntax.NVL).Append("(MIN_CONTRIBUTION_ADHOC,0) MIN_CONTRIBUTION_ADHOC ");
+            strQry.Append(" ,").Append(DBSyntax.NVL).Append("(SURRENDER_PROCESSING_FEE,0) SURRENDER_PROCESSING_FEE ");
+            strQry.Append(" ,").Append(DBSyntax.NVL).Append("(DUPLICATE_PMD_CHARGES,0) DUPLICATE_PMD_CHARGES ");
+            strQry.Append(" ,").Append(DBSyntax.NVL).Append("(BUNDLE_AT_ISSUE,0) BUNDLE_AT_ISSUE ");
+            strQry.Append(" ,").Append(DBSyntax.NVL).Append("(DUPLICATE_BUNDLE,0) DUPLICATE_BUNDLE ");
+            strQry.Append(" ,").Append(DBSyntax.NVL).Append("(DISCOUNTING_FACTOR,0) DISCOUNTING_FACTOR ");
+            strQry.Append(" ,").Append(DBSyntax.NVL).Append("(PAY_TERM,'N') PAY_TERM ");
+            strQry.Append(" ,").Append(DBSyntax.NVL).Append("(ALLOW_REVERSE_CALC,'N') ALLOW_REVERSE_CALC ");
+            strQry.Append(" ,").Append(DBSyntax.NVL).Append("(AUTO_CALCULATION_TAG,'N') AUTO_CALCULATION_TAG ");
+            strQry.Append(" ,").Append(DBSyntax.NVL).Append("(AUTO_UNDERWRITING_TAG,'N') AUTO_UNDERWRITING_TAG ");
 
-            strQry.Append(" ,").Append(MilaRo.NVL).Append("(b.ACTIVE,'N') ACTIVE ");
-            strQry.Append(" ,").Append(MilaRo.NVL).Append("(b.ILLUSTRATION_DETAILS_BASES,'N') ILLUSTRATION_DETAILS_BASES ");
+            strQry.Append(" ,").Append(DBSyntax.NVL).Append("(b.ACTIVE,'N') ACTIVE ");
+            strQry.Append(" ,").Append(DBSyntax.NVL).Append("(b.ILLUSTRATION_DETAILS_BASES,'N') ILLUSTRATION_DETAILS_BASES ");
 
-            strQry.Append(" ,").Append(MilaRo.NVL).Append("(b.INPUT_BASIS,'N') INPUT_BASIS ");
-            strQry.Append(" ,").Append(MilaRo.NVL).Append("(b.CONTRIBUTION_TYPE_IL,0) CONTRIBUTION_TYPE_IL ");
+            strQry.Append(" ,").Append(DBSyntax.NVL).Append("(b.INPUT_BASIS,'N') INPUT_BASIS ");
+            strQry.Append(" ,").Append(DBSyntax.NVL).Append("(b.CONTRIBUTION_TYPE_IL,0) CONTRIBUTION_TYPE_IL ");
 
             // TABARRU_CALC_TYPE falls back to 'SAR', not 'N' like the other text flags.
-            strQry.Append(" ,").Append(MilaRo.NVL).Append("(b.TABARRU_CALC_TYPE,'SAR') TABARRU_CALC_TYPE ");
+            strQry.Append(" ,").Append(DBSyntax.NVL).Append("(b.TABARRU_CALC_TYPE,'SAR') TABARRU_CALC_TYPE ");
 
-            strQry.Append(" ,").Append(MilaRo.NVL).Append("(b.BID_OFFER_PRICE_SAME,'N') BID_OFFER_PRICE_SAME ");
+            strQry.Append(" ,").Append(DBSyntax.NVL).Append("(b.BID_OFFER_PRICE_SAME,'N') BID_OFFER_PRICE_SAME ");
 
-            strQry.Append(" ,").Append(MilaRo.NVL).Append("(b.NEED_ANALYSIS_REQD,'N') NEED_ANALYSIS_REQD ");
+            strQry.Append(" ,").Append(DBSyntax.NVL).Append("(b.NEED_ANALYSIS_REQD,'N') NEED_ANALYSIS_REQD ");
 
 
-            strQry.Append(" ,").Append(MilaRo.NVL).Append("(b.LAST_AGE_INDEX, 0) LAST_AGE_INDEX ");
-            strQry.Append(" ,").Append(MilaRo.NVL).Append("(b.CONT_MARGIN, 0) CONT_MARGIN ");
-            strQry.Append(" ,").Append(MilaRo.NVL).Append("(b.EXPECTED_CLAIM, 0) EXPECTED_CLAIM ");
-            strQry.Append(" ,").Append(MilaRo.NVL).Append("(b.INVESTMENT_INCOME, 0) INVESTMENT_INCOME ");
-            strQry.Append(" ,").Append(MilaRo.NVL).Append("(b.WAQALA_FEE, 0) WAQALA_FEE ");
+            strQry.Append(" ,").Append(DBSyntax.NVL).Append("(b.LAST_AGE_INDEX, 0) LAST_AGE_INDEX ");
+            strQry.Append(" ,").Append(DBSyntax.NVL).Append("(b.CONT_MARGIN, 0) CONT_MARGIN ");
+            strQry.Append(" ,").Append(DBSyntax.NVL).Append("(b.EXPECTED_CLAIM, 0) EXPECTED_CLAIM ");
+            strQry.Append(" ,").Append(DBSyntax.NVL).Append("(b.INVESTMENT_INCOME, 0) INVESTMENT_INCOME ");
+            strQry.Append(" ,").Append(DBSyntax.NVL).Append("(b.WAQALA_FEE, 0) WAQALA_FEE ");
 
 
             strQry.Append(" ,b.MAIN_PRODUCT_CODE,b.PRODUCT_TYPE_IL ");
@@ -207,7 +207,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 productParams = GetProductParams(OrgId, MainProductCode, SubProductCode);
                 strQry = new StringBuilder("select ");
                 strQry
-                   .Append(" ").Append(MilaRo.NVL).Append("(b.TERM_CONT_ROUNDING_TYPE,'R') TERM_CONT_ROUNDING_TYPE ")                   
+                   .Append(" ").Append(DBSyntax.NVL).Append("(b.TERM_CONT_ROUNDING_TYPE,'R') TERM_CONT_ROUNDING_TYPE ")                   
                    ;              
                 strQry.Append(" from GLAS_SUB_PROD_OTHER_CONF_T b ");
                 strQry.Append(DB.GetWhereFromParamWithAlias(productParams, "b"));

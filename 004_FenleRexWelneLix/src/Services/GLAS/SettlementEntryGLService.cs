@@ -181,7 +181,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 string sql = "update TK_DOC_SETTLEMENT_HD_T SET ";
                 sql += "CANCEL_FLAG= 'Y', ";
                 // Cancel time comes from the database clock, not the application server.
-                sql += "CANCEL_DATE=" + MilaRo.GetSysdateSyntax() + ",  ";
+                sql += "CANCEL_DATE=" + DBSyntax.GetSysdateSyntax() + ",  ";
                 sql += "CANCEL_BY='" + SqlText(UserGlobals.GetUserName()) + "'  ";
                 sql += "where ORG_ID=" + record.ORG_ID.ToString() + "  ";
                 sql += "and BRANCH_ID=" + record.BRANCH_ID.ToString() + "  ";

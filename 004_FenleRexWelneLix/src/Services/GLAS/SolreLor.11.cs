@@ -131,7 +131,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             // NVL turns an empty match into 0, so Int32.Parse always gets a number and the first
             // new row counts from 1.
             StringBuilder QuerySql = new StringBuilder(
-              @"SELECT to_number(" + MilaRo.NVL + "(MAX(RATE_TYPE_ID),0)) FROM ILAS_SUB_PROD_RATES_SETUP_T where ORG_ID= :ORG_ID and SUB_PRODUCT_CODE= :SUB_PRODUCT_CODE  and BENEFIT_CODE= :BENEFIT_CODE and RATE_TYPE_ID= :RATE_TYPE_ID and MAIN_PRODUCT_CODE= :MAIN_PRODUCT_CODE ");
+              @"SELECT to_number(" + DBSyntax.NVL + "(MAX(RATE_TYPE_ID),0)) FROM ILAS_SUB_PROD_RATES_SETUP_T where ORG_ID= :ORG_ID and SUB_PRODUCT_CODE= :SUB_PRODUCT_CODE  and BENEFIT_CODE= :BENEFIT_CODE and RATE_TYPE_ID= :RATE_TYPE_ID and MAIN_PRODUCT_CODE= :MAIN_PRODUCT_CODE ");
             OracleParameter[] oraParamsMax =
             {
                 new OracleParameter("ORG_ID", OrgId),
@@ -208,7 +208,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             // give 0, so the first inserted row gets id 1. Example: an existing max of 7 with
             // three uploaded rows gives ids 8, 9 and 10.
             StringBuilder QuerySql = new StringBuilder(
-                @"SELECT to_number(" + MilaRo.NVL + "(MAX(CONTRIBUTION_RATE_ID),0)) FROM IL_SUB_PRODUCT_CONTR_INDEX_T where ORG_ID= :ORG_ID and SUB_PRODUCT_CODE= :SUB_PRODUCT_CODE ");
+                @"SELECT to_number(" + DBSyntax.NVL + "(MAX(CONTRIBUTION_RATE_ID),0)) FROM IL_SUB_PRODUCT_CONTR_INDEX_T where ORG_ID= :ORG_ID and SUB_PRODUCT_CODE= :SUB_PRODUCT_CODE ");
             OracleParameter[] oraParamsMax =
             {
                 new OracleParameter("ORG_ID", OrgId),
@@ -273,7 +273,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             // This uses the same numbering rule as the contribution index: per org and sub
             // product, starting at 1 when no rows remain.
             StringBuilder QuerySql = new StringBuilder(
-                @"SELECT to_number(" + MilaRo.NVL + "(MAX(SUMASSURED_RATE_ID),0)) FROM IL_SUB_PRODUCT_SAT_INDEX_T where ORG_ID= :ORG_ID and SUB_PRODUCT_CODE= :SUB_PRODUCT_CODE ");
+                @"SELECT to_number(" + DBSyntax.NVL + "(MAX(SUMASSURED_RATE_ID),0)) FROM IL_SUB_PRODUCT_SAT_INDEX_T where ORG_ID= :ORG_ID and SUB_PRODUCT_CODE= :SUB_PRODUCT_CODE ");
             OracleParameter[] oraParamsMax =
             {
                 new OracleParameter("ORG_ID", OrgId),
@@ -345,7 +345,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             // above is narrowed by channel, model and header. Ids therefore keep rising past rows
             // of other channels that are kept.
             StringBuilder QuerySql = new StringBuilder(
-                        @"SELECT to_number(" + MilaRo.NVL + "(MAX(COMM_RATE_ID),0)) FROM ILAS_SUB_PROD_COMM_SETUP_T where ORG_ID= :ORG_ID and SUB_PRODUCT_CODE= :SUB_PRODUCT_CODE ");
+                        @"SELECT to_number(" + DBSyntax.NVL + "(MAX(COMM_RATE_ID),0)) FROM ILAS_SUB_PROD_COMM_SETUP_T where ORG_ID= :ORG_ID and SUB_PRODUCT_CODE= :SUB_PRODUCT_CODE ");
             OracleParameter[] oraParamsMax =
             {
                 new OracleParameter("ORG_ID", OrgId),
@@ -452,7 +452,7 @@ namespace FenleRex.WelneLix.Services.GLAS
              
             // HD_CODE is numbered across the whole org, so codes stay unique within the org.
             StringBuilder QuerySql = new StringBuilder(
-                          @"SELECT to_number(" + MilaRo.NVL + "(MAX(HD_CODE),0)) FROM GLAS_TREATY_REQ_MAP_T where ORG_ID= :ORG_ID");
+                          @"SELECT to_number(" + DBSyntax.NVL + "(MAX(HD_CODE),0)) FROM GLAS_TREATY_REQ_MAP_T where ORG_ID= :ORG_ID");
             OracleParameter[] oraParamsMax =
             {
                 new OracleParameter("ORG_ID", OrgId)
@@ -501,7 +501,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         {
             // Only bands strictly below the given AGE_TO are considered. An existing band with the
             // same AGE_TO is ignored when working out the lower bound.
-            string sql = "select " + MilaRo.NVL + "(MAX(AGE_TO), 0)   AGE_TO from GLAS_TREATY_BENEFIT_RATES_T  ";
+            string sql = "select " + DBSyntax.NVL + "(MAX(AGE_TO), 0)   AGE_TO from GLAS_TREATY_BENEFIT_RATES_T  ";
 
             sql = sql + " Where  ";
             sql = sql + " Org_ID= :ORG_ID  ";
@@ -577,7 +577,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             // RATE_CODE is numbered within the same treaty, detail and benefit key that the delete
             // uses.
             StringBuilder QuerySql = new StringBuilder(
-                @"SELECT to_number(" + MilaRo.NVL + "(MAX(RATE_CODE),0)) FROM GLAS_TREATY_BENEFIT_RATES_T where ORG_ID= :ORG_ID and TREATY_CODE= :TREATY_CODE AND TREATY_DETAIL_CODE= :TREATY_DETAIL_CODE AND BENEFIT_CODE= :BENEFIT_CODE");
+                @"SELECT to_number(" + DBSyntax.NVL + "(MAX(RATE_CODE),0)) FROM GLAS_TREATY_BENEFIT_RATES_T where ORG_ID= :ORG_ID and TREATY_CODE= :TREATY_CODE AND TREATY_DETAIL_CODE= :TREATY_DETAIL_CODE AND BENEFIT_CODE= :BENEFIT_CODE");
             OracleParameter[] oraParamsMax =
             {
                 new OracleParameter("ORG_ID", OrgId),

@@ -40,7 +40,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             // deleted just above are not counted. Example: if the max is 17 and three rows are
             // uploaded, they get 18, 19 and 20; an empty table gives 0 through NVL, so the first
             // row gets 1.
-            StringBuilder strSQL = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(HD_CODE),0)) FROM IL_SUB_PROD_REQ_MAP_T where ORG_ID= '").Append(EscapeSqlLiteral(OrgId)).Append("'");
+            StringBuilder strSQL = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(HD_CODE),0)) FROM IL_SUB_PROD_REQ_MAP_T where ORG_ID= '").Append(EscapeSqlLiteral(OrgId)).Append("'");
             DataTable dtTemp = DB.ExecuteQuery(strSQL.ToString(), command);
             // The query always returns one row because of the aggregate, so Rows[0] exists; a
             // maximum beyond Int32 range makes Parse throw.
@@ -93,7 +93,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                                                                               new OracleParameter("SUB_PRODUCT_CODE", SubProductCode)};
                 DB.DeleteRecord("IL_RATING_TABLE_HD_T", PKParam, command);
             }
-            StringBuilder strSQL = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(HD_RATE_ID),0)) FROM IL_RATING_TABLE_HD_T where ORG_ID= '").Append(EscapeSqlLiteral(OrgId)).Append("'");
+            StringBuilder strSQL = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(HD_RATE_ID),0)) FROM IL_RATING_TABLE_HD_T where ORG_ID= '").Append(EscapeSqlLiteral(OrgId)).Append("'");
             DataTable dtTemp = DB.ExecuteQuery(strSQL.ToString(), command);
             // Rate header ids continue from the org-wide maximum HD_RATE_ID; see the worked
             // example in the medical requirement upload.
@@ -151,7 +151,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                                                                               new OracleParameter("BENEFIT_CODE", BenefitCode)};
                 DB.DeleteRecord("IL_RATING_TABLE_BANDS_T", PKParam, command);
             }
-            StringBuilder strSQL = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(HD_RATE_BAND_ID),0)) FROM IL_RATING_TABLE_BANDS_T where ORG_ID= '").Append(EscapeSqlLiteral(OrgId)).Append("'");
+            StringBuilder strSQL = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(HD_RATE_BAND_ID),0)) FROM IL_RATING_TABLE_BANDS_T where ORG_ID= '").Append(EscapeSqlLiteral(OrgId)).Append("'");
             DataTable dtTemp = DB.ExecuteQuery(strSQL.ToString(), command);
             int HdRateBandId = Int32.Parse(dtTemp.Rows[0][0].ToString());
             for (int i = 0; i < dt.Rows.Count; i++)
@@ -216,7 +216,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                                                                             };
                 DB.DeleteRecord("IL_RATING_TABLE_DETAIL_T", PKParam, command);
             }
-            StringBuilder strSQL = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(DTL_RATE_ID),0)) FROM IL_RATING_TABLE_DETAIL_T where ORG_ID= '").Append(EscapeSqlLiteral(OrgId)).Append("'");
+            StringBuilder strSQL = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(DTL_RATE_ID),0)) FROM IL_RATING_TABLE_DETAIL_T where ORG_ID= '").Append(EscapeSqlLiteral(OrgId)).Append("'");
             DataTable dtTemp = DB.ExecuteQuery(strSQL.ToString(), command);
             int DtlRateId = Int32.Parse(dtTemp.Rows[0][0].ToString());
             for (int i = 0; i < dt.Rows.Count; i++)
@@ -301,7 +301,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                                                                               new OracleParameter("EMPLOYMENT_CLASS_ID", EmploymentClassId)};
                 DB.DeleteRecord("EMPLOYMENT_TYPE_T", PKParam, command);
             }
-            StringBuilder strSQL = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(EMPLOYMENT_TYPE_ID),0)) FROM EMPLOYMENT_TYPE_T where ORG_ID= '").Append(EscapeSqlLiteral(OrgId)).Append("'");
+            StringBuilder strSQL = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(EMPLOYMENT_TYPE_ID),0)) FROM EMPLOYMENT_TYPE_T where ORG_ID= '").Append(EscapeSqlLiteral(OrgId)).Append("'");
             DataTable dtTemp = DB.ExecuteQuery(strSQL.ToString(), command);
             // Employment type ids continue from the org-wide maximum, so ids stay unique across
             // classes of the same org.
@@ -429,7 +429,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             // The next code is the highest CN_CODE for this org and sub product, not for the whole
             // org, so numbering restarts per sub product; the counter below is advanced per row
             // but is never written to the insert.
-            StringBuilder strSQL = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(CN_CODE),0)) FROM TK_SUB_PRODUCT_CONDITION_MAP_T where ORG_ID= '").Append(EscapeSqlLiteral(OrgId)).Append("' and SUB_PRODUCT_CODE= '").Append(EscapeSqlLiteral(SubProductCode)).Append("' ");
+            StringBuilder strSQL = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(CN_CODE),0)) FROM TK_SUB_PRODUCT_CONDITION_MAP_T where ORG_ID= '").Append(EscapeSqlLiteral(OrgId)).Append("' and SUB_PRODUCT_CODE= '").Append(EscapeSqlLiteral(SubProductCode)).Append("' ");
             DataTable dtTemp = DB.ExecuteQuery(strSQL.ToString(), command);
             int Code = Int32.Parse(dtTemp.Rows[0][0].ToString());
             for (int i = 0; i < dt.Rows.Count; i++)

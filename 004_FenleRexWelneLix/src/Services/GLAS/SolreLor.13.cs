@@ -38,7 +38,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             // CHARGE_CODE is read as a number. MAX on an empty table gives 0 through NVL. If the
             // query returns null or non-numeric text, int.Parse throws.
-            StringBuilder sb = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(CHARGE_CODE),0)) FROM GLAS_SUB_PRODUCT_CHARGES_T where ORG_ID= :ORG_ID and SUB_PRODUCT_CODE= :SUB_PRODUCT_CODE ");
+            StringBuilder sb = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(CHARGE_CODE),0)) FROM GLAS_SUB_PRODUCT_CHARGES_T where ORG_ID= :ORG_ID and SUB_PRODUCT_CODE= :SUB_PRODUCT_CODE ");
             OracleParameter[] ChargeParams = { new OracleParameter("ORG_ID", OrgId),
                                                new OracleParameter("SUB_PRODUCT_CODE", SubProductCode) };
             DataTable dtm = DB.ExecuteQuery(sb.ToString(), ChargeParams, command);
@@ -423,7 +423,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 int PlanMaxValue = 0;
                 // The header limit is read again for every row inside the loop. The query result
                 // does not depend on the row.
-                StringBuilder PlanMaxValuesql = new StringBuilder("select " + MilaRo.NVL + "(MAX_AGE_LIMIT, 0) MAX_AGE_LIMIT from TK_DOC_HEADER_T  ").Append(record.GetWhereCond);
+                StringBuilder PlanMaxValuesql = new StringBuilder("select " + DBSyntax.NVL + "(MAX_AGE_LIMIT, 0) MAX_AGE_LIMIT from TK_DOC_HEADER_T  ").Append(record.GetWhereCond);
                 DataTable PlanDt = DB.ExecuteQuery(PlanMaxValuesql.ToString(), command);
                 if (PlanDt.Rows.Count > 0)
                 {
@@ -486,7 +486,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         public int PreviousAgeTo(DocumentHeaderModel record, string Gender, string Relation, string AgeTo, OracleCommand command)
         {
 
-            string sql = "select " + MilaRo.NVL + "(MAX(AGE_TO), 0)   AGE_TO from GHAS_BENEFIT_CONTRIBUTION_T   ";
+            string sql = "select " + DBSyntax.NVL + "(MAX(AGE_TO), 0)   AGE_TO from GHAS_BENEFIT_CONTRIBUTION_T   ";
 
             sql = sql + record.GetWhereCond;
             sql = sql + " AND PLAN_CODE= :PLAN_CODE  ";

@@ -210,7 +210,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 int MaxAgeLimit = 0;
                 // NVL turns a missing limit into 0. A header without MAX_AGE_LIMIT then rejects
                 // every member older than 0.
-                StringBuilder strMax = new StringBuilder("select " + MilaRo.NVL + "(MAX_AGE_LIMIT, 0) MAX_AGE_LIMIT from TK_DOC_HEADER_T  ").Append(documentHeaderModel.GetWhereCond);
+                StringBuilder strMax = new StringBuilder("select " + DBSyntax.NVL + "(MAX_AGE_LIMIT, 0) MAX_AGE_LIMIT from TK_DOC_HEADER_T  ").Append(documentHeaderModel.GetWhereCond);
                 DataTable dtt = DB.ExecuteQuery(strMax.ToString(), command);
                 if (dtt.Rows.Count > 0)
                 {
@@ -279,7 +279,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                     DB.DeleteRecord("GEN_PARAM_SETUP_DTL_T", whereParam, command);
                 }
 
-                StringBuilder sb = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(CODE),0)) FROM GEN_PARAM_SETUP_DTL_T WHERE ORG_ID= :ORG_ID and APPLICATION_ID = :APPLICATION_ID and SETUP_ID = :SETUP_ID");
+                StringBuilder sb = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(CODE),0)) FROM GEN_PARAM_SETUP_DTL_T WHERE ORG_ID= :ORG_ID and APPLICATION_ID = :APPLICATION_ID and SETUP_ID = :SETUP_ID");
                 // Each row takes the next code after the current maximum. With a current maximum
                 // of 5, the first row is inserted with code 6. After a delete the maximum is 0, so
                 // codes start at 1.
@@ -341,7 +341,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 DB.DeleteRecord("GEN_PARAM_SETUP_DTL_T", whereParam, command);
             }
             // The maximum code is read after any delete. When replacing, codes restart from 1.
-            StringBuilder sb =new StringBuilder("SELECT to_number("+MilaRo.NVL+"(MAX(CODE),0)) FROM GEN_PARAM_SETUP_DTL_T ").Append(where); 
+            StringBuilder sb =new StringBuilder("SELECT to_number("+DBSyntax.NVL+"(MAX(CODE),0)) FROM GEN_PARAM_SETUP_DTL_T ").Append(where); 
             int code = GetMaxSetupCode(sb.ToString(), OrgId, applicationId, setupId, command);
             string description =""; string code_short = ""; string Abbreviation = ""; string defaultTag = ""; string remarks = ""; string displayorder = ""; string activeflag = "";
            List<string> nonDupList = new List<string>();

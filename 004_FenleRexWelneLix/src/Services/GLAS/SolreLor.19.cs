@@ -55,7 +55,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             }
             int SrNo = 0;
             if (AppendRecords)
-                SrNo = int.Parse(QueryWithParameters("SELECT to_number(" + MilaRo.NVL + "(MAX(DETAIL_SR_NO),0)) FROM GL_ADVICE_DETAIL_T WHERE ORG_ID = :ORG_ID AND BRANCH_ID = :BRANCH_ID AND ADVICE_TYPE = :ADVICE_TYPE AND ADVICE_NO = :ADVICE_NO AND FISCAL_YEAR = :FISCAL_YEAR", command,
+                SrNo = int.Parse(QueryWithParameters("SELECT to_number(" + DBSyntax.NVL + "(MAX(DETAIL_SR_NO),0)) FROM GL_ADVICE_DETAIL_T WHERE ORG_ID = :ORG_ID AND BRANCH_ID = :BRANCH_ID AND ADVICE_TYPE = :ADVICE_TYPE AND ADVICE_NO = :ADVICE_NO AND FISCAL_YEAR = :FISCAL_YEAR", command,
                                               new OracleParameter("ORG_ID", OrgId),
                                               new OracleParameter("BRANCH_ID", BranchId),
                                               new OracleParameter("ADVICE_TYPE", AdviceType),
@@ -195,7 +195,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 // The next sub-ledger number is read again for every row as MAX+1 within this
                 // advice. NVL makes an empty advice start at 1. Rows inserted earlier through the
                 // same command are counted. For example, if the max is 4, the next line is 5.
-                StringBuilder query1 = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(SL_SR_NO),0)+1) FROM GL_ADVICE_SUB_LEDGER_T ").Append(condition);
+                StringBuilder query1 = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(SL_SR_NO),0)+1) FROM GL_ADVICE_SUB_LEDGER_T ").Append(condition);
                 var Dt_SlNo = QueryWithParameters(query1.ToString(), command,
                                               new OracleParameter("ORG_ID", OrgId),
                                               new OracleParameter("BRANCH_ID", BranchId),
@@ -351,7 +351,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                                                   .Append(" and FISCAL_YEAR = :FISCAL_YEAR");
                 // Numbering works the same way as in the detail import, as MAX+1 per row within
                 // this advice. Lines written there and here share one sequence.
-                StringBuilder query1 = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(SL_SR_NO),0)+1) FROM GL_ADVICE_SUB_LEDGER_T ").Append(condition);
+                StringBuilder query1 = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(SL_SR_NO),0)+1) FROM GL_ADVICE_SUB_LEDGER_T ").Append(condition);
                 var Dt_SlNo = QueryWithParameters(query1.ToString(), command,
                                                   new OracleParameter("ORG_ID", OrgId),
                                                   new OracleParameter("BRANCH_ID", BranchId),

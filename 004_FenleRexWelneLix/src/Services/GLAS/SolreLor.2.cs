@@ -183,7 +183,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             // The highest regime id is read across the whole table, not per organisation, so new
             // regimes continue after the highest id of any organisation. On an empty table NVL
             // turns the missing maximum into 0, and the first row gets 1.
-            StringBuilder sqlcount = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(REGIME_ID),0)) FROM GL_TAX_REGIME_SETUP_T");
+            StringBuilder sqlcount = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(REGIME_ID),0)) FROM GL_TAX_REGIME_SETUP_T");
             DataTable results = DB.ExecuteQuery(sqlcount.ToString(), command);
             // The count is read once, after the delete, and then incremented locally for each row.
             // Two uploads running at the same time could therefore read the same maximum and hand
@@ -242,7 +242,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             OracleParameter[] CountParams = new OracleParameter[] { new OracleParameter("ORG_ID", OrgId), new OracleParameter("REGIME_ID", RegimeId) };
              // Tax codes are numbered per organisation and regime. For example, if the regime's
              // highest code is 4, a three-row sheet gets codes 5, 6 and 7.
-             sqlcount = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(TAX_CODE),0)) FROM GL_TAX_SETUP_T  where ORG_ID= :ORG_ID  and REGIME_ID= :REGIME_ID");
+             sqlcount = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(TAX_CODE),0)) FROM GL_TAX_SETUP_T  where ORG_ID= :ORG_ID  and REGIME_ID= :REGIME_ID");
             DataTable results = DB.ExecuteQuery(sqlcount.ToString(), CountParams, command);
             int TaxSetupCount = int.Parse(results.Rows[0][0].ToString());
 
@@ -303,7 +303,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             OracleParameter[] CountParams = new OracleParameter[] { new OracleParameter("ORG_ID", OrgId), new OracleParameter("REGIME_ID", RegimeId), new OracleParameter("TAX_CODE", TaxCode) };
             // Jurisdiction ids are numbered separately for each organisation, regime and tax code.
             // The query reads the highest existing id and NVL makes an empty set count as 0.
-            sqlcount = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(JURISDICTION_ID),0)) FROM GL_TAX_JURISDICTION_SETUP_T  where ORG_ID= :ORG_ID and REGIME_ID= :REGIME_ID and TAX_CODE= :TAX_CODE ");
+            sqlcount = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(JURISDICTION_ID),0)) FROM GL_TAX_JURISDICTION_SETUP_T  where ORG_ID= :ORG_ID and REGIME_ID= :REGIME_ID and TAX_CODE= :TAX_CODE ");
             DataTable results = DB.ExecuteQuery(sqlcount.ToString(), CountParams, command);
             int JusrisdictionCount = int.Parse(results.Rows[0][0].ToString());
 
@@ -362,7 +362,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             // The highest tax detail code is taken across the whole table, whatever the
             // organisation, tax code or jurisdiction. If the delete above removed the rows holding
             // the current maximum, numbering restarts just after the highest code that is left.
-            sqlcount = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(TAX_DETAIL_CODE),0)) FROM GL_TAX_SETUP_DETAIL_T");
+            sqlcount = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(TAX_DETAIL_CODE),0)) FROM GL_TAX_SETUP_DETAIL_T");
             DataTable results = DB.ExecuteQuery(sqlcount.ToString(), command);
             int TaxDetailCount = int.Parse(results.Rows[0][0].ToString());
 
@@ -466,7 +466,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             // Bank codes are numbered per organisation and continue after the highest code that
             // survives the optional clear. If the table was cleared, numbering starts again at 1.
-            StringBuilder sqlcount = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(BANK_CODE),0)) FROM GL_BANK_SETUP_T  where ORG_ID= :ORG_ID");
+            StringBuilder sqlcount = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(BANK_CODE),0)) FROM GL_BANK_SETUP_T  where ORG_ID= :ORG_ID");
             DataTable results = DB.ExecuteQuery(sqlcount.ToString(), Params, command);
             int BankCount = int.Parse(results.Rows[0][0].ToString());
             for (int i = 0; i < dt.Rows.Count; i++)
@@ -526,7 +526,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             OracleParameter[] CountParams = new OracleParameter[] { new OracleParameter("ORG_ID", OrgId), new OracleParameter("BANK_CODE", BankCode) };
              // Branch codes restart for each bank within the organisation. For example, if a bank
              // already has branches 1 to 3 and the table was not cleared, new rows start at 4.
-             sqlcount = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(BRANCH_CODE),0)) FROM GL_BANK_BRANCH_SETUP_T  where ORG_ID= :ORG_ID and BANK_CODE= :BANK_CODE");
+             sqlcount = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(BRANCH_CODE),0)) FROM GL_BANK_BRANCH_SETUP_T  where ORG_ID= :ORG_ID and BANK_CODE= :BANK_CODE");
             DataTable results = DB.ExecuteQuery(sqlcount.ToString(), CountParams, command);
             int BranchCount = int.Parse(results.Rows[0][0].ToString());
 

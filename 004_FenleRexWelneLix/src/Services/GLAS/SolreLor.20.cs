@@ -104,7 +104,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                         InstrumentDate = Convert.ToDateTime(Instrument_Date, CURRENT_CULTURE_INFO);
                     }
 
-                    DataTable nextIdDT = DB.ExecuteQuery("SELECT " + MilaRo.NVL + "(max(RECORD_ID),0)+1 FROM IL_PR_UPLOAD_LOG_T", command);
+                    DataTable nextIdDT = DB.ExecuteQuery("SELECT " + DBSyntax.NVL + "(max(RECORD_ID),0)+1 FROM IL_PR_UPLOAD_LOG_T", command);
                     int RECORD_ID = Convert.ToInt32(nextIdDT.Rows[0][0].ToString());
 
                     List<OracleParameter> detays = new List<OracleParameter>();
@@ -164,7 +164,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                     instrumentSql.Append(" and MASTER_REF_NO= '").Append(EscapeSqlText(Policy_No)).Append("'  ");
                     instrumentSql.Append(" and DOCUMENT_TYPE ='").Append(ProjectGlobalValues.DOC_TYPE_PROPOSAL).Append("'");
                     instrumentSql.Append(" and CONVERTED_POLICY_NO IS NOT NULL");
-                    instrumentSql.Append(" and " + MilaRo.NVL + "(POLICY_POSTED,'N') = 'Y'");
+                    instrumentSql.Append(" and " + DBSyntax.NVL + "(POLICY_POSTED,'N') = 'Y'");
                     DataTable instrumentSqlDT = DB.ExecuteQuery(instrumentSql.ToString(), command);
                     doc_type = "Q";
                     if (instrumentSqlDT.Rows.Count > 0)
@@ -281,7 +281,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                                     .Append("and SUB_PRODUCT_CODE = '" + arrRefKey[3] + "' ")
                                     .Append("and TAKAFUL_TYPE = '" + arrRefKey[4] + "' and DOCUMENT_TYPE = '" + arrRefKey[5] + "' and RECORD_TYPE = '" + arrRefKey[6] + "' and DOCUMENT_YEAR = '" + arrRefKey[7] + "' ")
                                     .Append("and ISSUE_COUNT = '" + arrRefKey[8] + "' and ENDORSEMENT_NO = '" + arrRefKey[9] + "' and APPLICATION_ID = '" + arrRefKey[10] + "' and DOCUMENT_NO = '" + arrRefKey[11] + "' ")
-                                    .Append(" and " + MilaRo.NVL + "(POSTING_TAG, 'N') <> 'Y' ");
+                                    .Append(" and " + DBSyntax.NVL + "(POSTING_TAG, 'N') <> 'Y' ");
                             DataTable docCommDT = DB.ExecuteQuery(docCommSql.ToString(), command);
                             if (docCommDT.Rows.Count > 0)
                             {
@@ -297,7 +297,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                                     .Append("and SUB_PRODUCT_CODE = '" + arrRefKey[3] + "' ")
                                     .Append("and TAKAFUL_TYPE = '" + arrRefKey[4] + "' and DOCUMENT_TYPE = '" + arrRefKey[5] + "' and RECORD_TYPE = '" + arrRefKey[6] + "' and DOCUMENT_YEAR = '" + arrRefKey[7] + "' ")
                                     .Append("and ISSUE_COUNT = '" + arrRefKey[8] + "' and ENDORSEMENT_NO = '" + arrRefKey[9] + "' and APPLICATION_ID = '" + arrRefKey[10] + "' and DOCUMENT_NO = '" + arrRefKey[11] + "'")
-                                    .Append(" and " + MilaRo.NVL + "(POSTING_TAG, 'N') <> 'Y' ");
+                                    .Append(" and " + DBSyntax.NVL + "(POSTING_TAG, 'N') <> 'Y' ");
                             DataTable docInstDT = DB.ExecuteQuery(docInstSql.ToString(), command);
                             if (docInstDT.Rows.Count > 0)
                             {
@@ -305,7 +305,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                             }
                         }
 
-                        StringBuilder detailMaxSql = new StringBuilder("select " + MilaRo.NVL + "(max(S_NO),0)+1 from IL_PR_DETAIL_T where ORG_ID='").Append(OrgId).Append("' and BRANCH_ID='")
+                        StringBuilder detailMaxSql = new StringBuilder("select " + DBSyntax.NVL + "(max(S_NO),0)+1 from IL_PR_DETAIL_T where ORG_ID='").Append(OrgId).Append("' and BRANCH_ID='")
                        .Append(BranchId).Append("' and RECEIPT_NO='").Append(VoucherModel.RECEIPT_NO).Append("' and PR_MONTH='").Append(VoucherModel.PR_MONTH)
                        .Append("' and PR_YEAR='").Append(VoucherModel.PR_YEAR).Append("' ")
                                ;
@@ -313,7 +313,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
                         string docRefUpdtDetailQ = " insert into IL_PR_DETAIL_T (S_NO,ORG_ID, BRANCH_ID,APPLICATION_ID, RECEIPT_NO, PR_YEAR,PR_MONTH, DOCUMENT_NO, DOCUMENT_TYPE, ENDORSEMENT_NO,GDH_DOC_REFERENCE_NO, ADVANCE_AMOUNT, ADVANCE_AMOUNT_ADHOC, ISSUE_COUNT, MASTER_REF_NO,RECEIVED_AMOUNT,RECEIVED_AMOUNT_ADHOC,GDH_DOC_REF_NO_KEY,DUE_DATE)";
                         docRefUpdtDetailQ = docRefUpdtDetailQ + "SELECT " + detailMaxSno.ToString() + ",'" + OrgId + "', '" + BranchId + "','" + Application_Id + "', '" + VoucherModel.RECEIPT_NO.ToString() + "', '" + VoucherModel.PR_YEAR + "', '" + VoucherModel.PR_MONTH + "',DOCUMENT_NO,DOCUMENT_TYPE, ENDORSEMENT_NO,";
-                        docRefUpdtDetailQ = docRefUpdtDetailQ + "DOC_REFERENCE_NO, ADVANCE_AMOUNT, TOPUP_AMOUNT, ISSUE_COUNT, MASTER_REF_NO,'" + Regular_Amount.ToString() + "','" + Topup_Amount.ToString() + "','" + GDH_DOC_REF_NO + "', " + MilaRo.GetStringAsDate(DUE_DATE, DateFormats.DD_MM_YYYY);
+                        docRefUpdtDetailQ = docRefUpdtDetailQ + "DOC_REFERENCE_NO, ADVANCE_AMOUNT, TOPUP_AMOUNT, ISSUE_COUNT, MASTER_REF_NO,'" + Regular_Amount.ToString() + "','" + Topup_Amount.ToString() + "','" + GDH_DOC_REF_NO + "', " + DBSyntax.GetStringAsDate(DUE_DATE, DateFormats.DD_MM_YYYY);
                         docRefUpdtDetailQ = docRefUpdtDetailQ + " FROM IL_DOC_HEADER_T Where MASTER_REF_NO  = '" + EscapeSqlText(Policy_No) + "' and BRANCH_ID = " + BranchId + " and ORG_ID = '" + OrgId + "'  ";
                         docRefUpdtDetailQ = docRefUpdtDetailQ + "AND MAIN_PRODUCT_CODE='" + arrRefKey[2] + "' and SUB_PRODUCT_CODE='" + arrRefKey[3] + "' and TAKAFUL_TYPE='" + arrRefKey[4] + "' and DOCUMENT_TYPE='" + arrRefKey[5] + "' and RECORD_TYPE='" + arrRefKey[6] + "' and DOCUMENT_YEAR='" + arrRefKey[7] + "' and ISSUE_COUNT='" + arrRefKey[8] + "' and ENDORSEMENT_NO='" + arrRefKey[9] + "' and APPLICATION_ID='" + arrRefKey[10] + "' and DOCUMENT_NO='" + arrRefKey[11] + "' ";
 
@@ -323,7 +323,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                         {
                             //receiptClearTableUpdate
 
-                            String sysDateSql = MilaRo.GetSysdateSyntax();
+                            String sysDateSql = DBSyntax.GetSysdateSyntax();
 
                             ProvisionalReceiptILHeaderModel clearanceModel = new ProvisionalReceiptILHeaderModel();
                             clearanceModel.ORG_ID = Convert.ToInt32(OrgId);
@@ -348,8 +348,8 @@ namespace FenleRex.WelneLix.Services.GLAS
                             DocumentHeaderModelILAS ilasDocHeaderRow = DocHeaderUtilityILAS.GetDocObjFromReferenceKey(GDH_DOC_REF_NO);
 
                             StringBuilder recUpdtSql = new StringBuilder(" UPDATE IL_DOC_HEADER_T SET  ");
-                            recUpdtSql.Append(" ADVANCE_AMOUNT=" + MilaRo.NVL + "(ADVANCE_AMOUNT,0)+").Append(Regular_Amount).Append("  ");
-                            recUpdtSql.Append(" ,TOPUP_AMOUNT   = " + MilaRo.NVL + "(TOPUP_AMOUNT,0)+").Append(Topup_Amount).Append("  ");
+                            recUpdtSql.Append(" ADVANCE_AMOUNT=" + DBSyntax.NVL + "(ADVANCE_AMOUNT,0)+").Append(Regular_Amount).Append("  ");
+                            recUpdtSql.Append(" ,TOPUP_AMOUNT   = " + DBSyntax.NVL + "(TOPUP_AMOUNT,0)+").Append(Topup_Amount).Append("  ");
                             recUpdtSql.Append(" ,LAST_UPDATED_BY='").Append(BelvaVia.Utils.UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE=").Append(sysDateSql);
                             recUpdtSql.Append(" where ORG_ID=").Append(OrgId).Append("  ");
                             recUpdtSql.Append(" and BRANCH_ID=").Append(BranchId).Append("  ");

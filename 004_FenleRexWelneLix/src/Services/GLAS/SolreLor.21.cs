@@ -213,7 +213,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                     {
                         StringBuilder sqlQryDue = new StringBuilder("select  to_char(COMM_DATE, 'DD-MM-yyyy')  AS DUE_DATE from TK_DOC_HEADER_T ");
                         sqlQryDue.Append(doc.GetWhereCond);
-                        sqlQryDue.Append("  and " + MilaRo.NVL + "(CONVERT_TAG, 'N') <> 'Y' ");
+                        sqlQryDue.Append("  and " + DBSyntax.NVL + "(CONVERT_TAG, 'N') <> 'Y' ");
 
                         DataTable dtDueDate = DB.ExecuteQuery(sqlQryDue.ToString(), command);
                         if (dtDueDate.Rows.Count > 0) { dueDate = dtDueDate.Rows[0][0].ToString(); }
@@ -222,14 +222,14 @@ namespace FenleRex.WelneLix.Services.GLAS
                     {
                         StringBuilder sqlQryDue = new StringBuilder("select  to_char(min(DUE_DATE), 'DD-MM-yyyy') AS DUE_DATE from GLAS_DOC_INSTALLMENTS_T ");
                         sqlQryDue.Append(doc.GetWhereCond);
-                        sqlQryDue.Append(" and " + MilaRo.NVL + "(POSTING_TAG, 'N') <> 'Y' ");
+                        sqlQryDue.Append(" and " + DBSyntax.NVL + "(POSTING_TAG, 'N') <> 'Y' ");
 
                         DataTable dtDueDate = DB.ExecuteQuery(sqlQryDue.ToString(), command);
                         if (dtDueDate.Rows.Count > 0) { dueDate = dtDueDate.Rows[0][0].ToString(); }
                     }
 
 
-                    StringBuilder sbDpSLNo = new StringBuilder("select " + MilaRo.NVL + "(max(S_NO),0)+1 from PROVISIONAL_RECEIPT_DETAIL_T where ORG_ID='").Append(OrgId).
+                    StringBuilder sbDpSLNo = new StringBuilder("select " + DBSyntax.NVL + "(max(S_NO),0)+1 from PROVISIONAL_RECEIPT_DETAIL_T where ORG_ID='").Append(OrgId).
                         Append("' and BRANCH_ID='").Append(branchId).
                         Append("' and RECEIPT_NO='").Append(prHeader.RECEIPT_NO).
                         Append("' and PR_MONTH='").Append(prHeader.PR_MONTH).
@@ -245,7 +245,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
                     if (ClearanceChk == "Y")
                     {
-                        string nowSyntax = MilaRo.GetSysdateSyntax();
+                        string nowSyntax = DBSyntax.GetSysdateSyntax();
                         ProvisionalReceiptHeaderModel header = new ProvisionalReceiptHeaderModel();
                         header.ORG_ID = Convert.ToInt32(OrgId);
                         header.BRANCH_ID = Convert.ToInt32(branchId);
@@ -268,7 +268,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                         ProvisionalReceiptService vs = new ProvisionalReceiptService();
 
                         StringBuilder sb = new StringBuilder("UPDATE TK_DOC_HEADER_T SET  ");
-                        sb.Append(" ADVANCE_AMOUNT=" + MilaRo.NVL + "(ADVANCE_AMOUNT,0)+").Append(amountDouble).Append("  ");
+                        sb.Append(" ADVANCE_AMOUNT=" + DBSyntax.NVL + "(ADVANCE_AMOUNT,0)+").Append(amountDouble).Append("  ");
                         sb.Append(" ,LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE=").Append(nowSyntax);
                         sb.Append(" where ORG_ID=").Append(OrgId).Append("  ");
                         sb.Append(" and BRANCH_ID=").Append(branchId).Append("  ");

@@ -352,7 +352,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             // NVL turns an empty table into 0, so the first code is 1. int.Parse requires the
             // maximum to be a whole number.
-            string sqlpms = "SELECT to_number(" + MilaRo.NVL + "(MAX(RATING_CLASS_CODE),0)) FROM IL_RATING_CLASS_SETUP_T where ORG_ID= :ORG_ID";
+            string sqlpms = "SELECT to_number(" + DBSyntax.NVL + "(MAX(RATING_CLASS_CODE),0)) FROM IL_RATING_CLASS_SETUP_T where ORG_ID= :ORG_ID";
             OracleParameter[] paramOrg = { new OracleParameter("ORG_ID", OrgId) };
             DataTable dtt = QueryWithParams(sqlpms, paramOrg, command);
             // A maximum above the Int32 range makes int.Parse throw.
@@ -405,7 +405,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 DB.DeleteRecord("HR_COMPETENCY_LIST_T", Param, command);
             }
             // The query takes MAX(COMPETENCY_LIST_ID), the column the insert writes to.
-            StringBuilder sqlpms = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(to_number(COMPETENCY_LIST_ID)),0)) FROM HR_COMPETENCY_LIST_T ").Append(extCondition);
+            StringBuilder sqlpms = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(to_number(COMPETENCY_LIST_ID)),0)) FROM HR_COMPETENCY_LIST_T ").Append(extCondition);
             OracleParameter[] paramCondition =
             {
                 new OracleParameter("ORG_ID", OrgId),
@@ -455,7 +455,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 // employees in the sheet.
                 DeleteWithOrgOnly("LM_LeaveCount_T", OrgId, command);
             }
-            StringBuilder sqlpms = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(LEAVECOUNT_ID),0)) FROM LM_LeaveCount_T ").Append(" where ORG_ID= :ORG_ID");
+            StringBuilder sqlpms = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(LEAVECOUNT_ID),0)) FROM LM_LeaveCount_T ").Append(" where ORG_ID= :ORG_ID");
             OracleParameter[] paramOrg = { new OracleParameter("ORG_ID", OrgId) };
             DataTable dtt = QueryWithParams(sqlpms.ToString(), paramOrg, command);
             int Record_Counter = int.Parse(dtt.Rows[0][0].ToString());
@@ -500,7 +500,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 // Replace mode deletes only that partner's branches within the org.
                 DB.DeleteRecord("AM_PARTNER_BRANCHES_T", Param, command);
             }
-            StringBuilder sqlpms = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(PARTNER_BRANCH_ID),0)) FROM AM_PARTNER_BRANCHES_T ").Append("where ORG_ID=:ORG_ID AND PARTNER_ID=:PARTNER_ID");
+            StringBuilder sqlpms = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(PARTNER_BRANCH_ID),0)) FROM AM_PARTNER_BRANCHES_T ").Append("where ORG_ID=:ORG_ID AND PARTNER_ID=:PARTNER_ID");
             OracleParameter[] paramPartner =
             {
                 new OracleParameter("ORG_ID", OrgId),

@@ -30,7 +30,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             }
             // Numbering continues from the highest existing id under this org and partner, or from
             // 1 when none exist (NVL to 0). With existing ids 1..4, rows get 5, 6, 7.
-            var nlQuery = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(PARTNER_GROUP_ID),0)) FROM AM_PARTNER_GROUP_T where ORG_ID=:ORG_ID AND PARTNER_ID=:PARTNER_ID");
+            var nlQuery = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(PARTNER_GROUP_ID),0)) FROM AM_PARTNER_GROUP_T where ORG_ID=:ORG_ID AND PARTNER_ID=:PARTNER_ID");
             OracleParameter[] maxParam = {
                                            new OracleParameter("ORG_ID",OrgId),
                                            new OracleParameter("PARTNER_ID",PARTNER_ID)
@@ -88,7 +88,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 DB.DeleteRecord("AM_PARTNER_REGION_T", deleteParam, command);
 
             }
-            var nlQuery = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(PARTNER_REGION_ID),0)) FROM AM_PARTNER_REGION_T where ORG_ID=:ORG_ID AND PARTNER_ID=:PARTNER_ID AND PARTNER_GROUP_ID=:PARTNER_GROUP_ID");
+            var nlQuery = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(PARTNER_REGION_ID),0)) FROM AM_PARTNER_REGION_T where ORG_ID=:ORG_ID AND PARTNER_ID=:PARTNER_ID AND PARTNER_GROUP_ID=:PARTNER_GROUP_ID");
             OracleParameter[] maxParam = {
                                            new OracleParameter("ORG_ID",OrgId),
                                            new OracleParameter("PARTNER_ID",PARTNER_ID),
@@ -157,7 +157,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 // MAX after its own inserts and still numbers correctly, just with more queries.
                 if (REGION != PARTNER_REGION_ID || GROUP != PARTNER_GROUP_ID)
                 {
-                    var nlQuery = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(PARTNER_AREA_ID),0)) FROM AM_PARTNER_AREA_T where ORG_ID=:ORG_ID AND PARTNER_ID=:PARTNER_ID AND PARTNER_GROUP_ID=:PARTNER_GROUP_ID AND PARTNER_REGION_ID=:PARTNER_REGION_ID");
+                    var nlQuery = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(PARTNER_AREA_ID),0)) FROM AM_PARTNER_AREA_T where ORG_ID=:ORG_ID AND PARTNER_ID=:PARTNER_ID AND PARTNER_GROUP_ID=:PARTNER_GROUP_ID AND PARTNER_REGION_ID=:PARTNER_REGION_ID");
                     OracleParameter[] maxParam = {
                                            new OracleParameter("ORG_ID",OrgId),
                                            new OracleParameter("PARTNER_ID",PARTNER_ID),

@@ -332,7 +332,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
 
 
-                                sbUpdate.Append(",LAST_UPDATED_BY='").Append((UserGlobals.GetUserName() ?? string.Empty).Replace("'", "''")).Append("',LAST_UPDATE_DATE=").Append(MilaRo.GetSysdateSyntax());
+                                sbUpdate.Append(",LAST_UPDATED_BY='").Append((UserGlobals.GetUserName() ?? string.Empty).Replace("'", "''")).Append("',LAST_UPDATE_DATE=").Append(DBSyntax.GetSysdateSyntax());
                                 // Rows are keyed by org, knock-off and serial number, so each
                                 // sheet line updates at most one stored line.
                                 sbUpdate.Append(" WHERE ORG_ID=").Append(OrgIdSql).Append(" AND KNOCKOFF_ID=").Append(KnockOffIdSql).Append(" AND KO_SR_NO=").Append(KNOCKOFF_SR_NO);

@@ -60,7 +60,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                         // row's insert on the same command, so each row gets max+1 in turn. Moving
                         // the insert out of the loop would give every row the same number. An
                         // empty table gives 1.
-                        DataTable DTID = DB.ExecuteQuery("SELECT " + MilaRo.NVL + "(max(DTL_SR_NO),0)+1 FROM BULK_POSDTL_T", command);
+                        DataTable DTID = DB.ExecuteQuery("SELECT " + DBSyntax.NVL + "(max(DTL_SR_NO),0)+1 FROM BULK_POSDTL_T", command);
                         int nextid = Convert.ToInt32(DTID.Rows[0][0].ToString());
 
                         #region BULK_POSDTL_T
@@ -465,7 +465,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                     {
                         // The same max+1 numbering as the first load applies, and it relies on the
                         // previous row's insert on this command.
-                        DataTable DTID = DB.ExecuteQuery("SELECT " + MilaRo.NVL + "(max(DTL_SR_NO),0)+1 FROM BULK_POSDTL_T", command);
+                        DataTable DTID = DB.ExecuteQuery("SELECT " + DBSyntax.NVL + "(max(DTL_SR_NO),0)+1 FROM BULK_POSDTL_T", command);
                         int nextid = Convert.ToInt32(DTID.Rows[0][0].ToString());
 
                         #region BULK_POSDTL_T

@@ -111,7 +111,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                     // The next RECORD_ID is read again for every row on the same command, so each
                     // insert is seen by the next lookup. If the table's max is 41, rows get 42, 43
                     // and so on.
-                    var row_no = DB.ExecuteQuery("SELECT " + MilaRo.NVL + "(max(RECORD_ID),0)+1 FROM IL_PR_UPLOAD_T", command);
+                    var row_no = DB.ExecuteQuery("SELECT " + DBSyntax.NVL + "(max(RECORD_ID),0)+1 FROM IL_PR_UPLOAD_T", command);
                     int RECORD_ID = Convert.ToInt32(row_no.Rows[0][0].ToString());
                     string POLICY_DATE = dt.Rows[i][0].ToString();
                     string POLICY_NO = dt.Rows[i][1].ToString();
@@ -251,7 +251,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                     DataTable checkCNIC = DB.ExecuteQuery("SELECT CNIC FROM Upload_filer_l_Payload_T WHERE CNIC='" + CNIC.Replace("'", "''") + "'", command);
                     if (checkCNIC.Rows.Count == 0)
                     {
-                        var row_no = DB.ExecuteQuery("SELECT " + MilaRo.NVL + "(max(Upload_filer_ID),0)+1 FROM Upload_filer_l_Payload_T", command);
+                        var row_no = DB.ExecuteQuery("SELECT " + DBSyntax.NVL + "(max(Upload_filer_ID),0)+1 FROM Upload_filer_l_Payload_T", command);
                         int Upload_filer_ID = Convert.ToInt32(row_no.Rows[0][0].ToString());
                         List<OracleParameter> param = new List<OracleParameter>();
                         param.Add(new OracleParameter("ORG_ID", OrgId));

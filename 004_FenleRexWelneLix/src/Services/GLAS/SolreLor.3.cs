@@ -114,7 +114,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             // The maximum is taken over the whole table with no organisation filter, so series
             // numbers are unique across all organisations. NVL turns an empty table into 0, so the
             // first series gets 1.
-            StringBuilder qry = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(CHEQUE_SERIES_NO),0)) FROM GL_CHEQUE_SERIES_T");
+            StringBuilder qry = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(CHEQUE_SERIES_NO),0)) FROM GL_CHEQUE_SERIES_T");
             System.Data.DataTable dte = DB.ExecuteQuery(qry.ToString(), command);
             // int.Parse throws OverflowException if the stored maximum is beyond the Int32 range.
             int j = int.Parse(dte.Rows[0][0].ToString());
@@ -209,7 +209,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 DeleteWithOrgOnly("GLAS_CLIENT_EMP_DTL_T", OrgId, command);
             }
             // Single quotes in OrgId are doubled so the value stays one SQL string literal.
-            StringBuilder qry = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(EMP_DET_CODE),0)) FROM GLAS_CLIENT_EMP_DTL_T  where ORG_ID= '").Append(OrgId?.Replace("'", "''")).Append("'");
+            StringBuilder qry = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(EMP_DET_CODE),0)) FROM GLAS_CLIENT_EMP_DTL_T  where ORG_ID= '").Append(OrgId?.Replace("'", "''")).Append("'");
             System.Data.DataTable dte = DB.ExecuteQuery(qry.ToString(), command);
             // NVL turns an organisation with no rows into 0, so its first employee detail gets
             // code 1.
@@ -267,7 +267,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             }
             // The maximum is read after the replace-mode delete, so clearing the organisation
             // restarts client codes at 1. Quote doubling keeps OrgId inside the literal.
-            StringBuilder qry = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(CLIENT_CODE),0)) FROM GLAS_CLIENT_SETUP_T  where ORG_ID= '").Append(OrgId?.Replace("'", "''")).Append("'");
+            StringBuilder qry = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(CLIENT_CODE),0)) FROM GLAS_CLIENT_SETUP_T  where ORG_ID= '").Append(OrgId?.Replace("'", "''")).Append("'");
             System.Data.DataTable dte = DB.ExecuteQuery(qry.ToString(), command);
             int j = int.Parse(dte.Rows[0][0].ToString());
             for (int i = 0; i < dt.Rows.Count; i++)
@@ -327,7 +327,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             // Occupation codes continue from the organisation's maximum across all CODE values.
             // They therefore stay unique per organisation even when only one code's rows were
             // deleted.
-            StringBuilder qry = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(OCCUPATION_CODE),0)) FROM GLAS_OCCUPATION_SETUP_T  where ORG_ID= '").Append(OrgId?.Replace("'", "''")).Append("' ");
+            StringBuilder qry = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(OCCUPATION_CODE),0)) FROM GLAS_OCCUPATION_SETUP_T  where ORG_ID= '").Append(OrgId?.Replace("'", "''")).Append("' ");
             System.Data.DataTable dte = DB.ExecuteQuery(qry.ToString(), command);
             int j = int.Parse(dte.Rows[0][0].ToString());
             for (int i = 0; i < dt.Rows.Count; i++)
@@ -402,7 +402,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             }
                 // DOC_REF_ID is taken from the maximum over the whole table, not per organisation,
                 // so ids stay unique across organisations.
-                StringBuilder qry = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(DOC_REF_ID),0)) FROM DOC_REF_FORMAT_DTL_T ");
+                StringBuilder qry = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(DOC_REF_ID),0)) FROM DOC_REF_FORMAT_DTL_T ");
             System.Data.DataTable dte = DB.ExecuteQuery(qry.ToString(), command);
             int j = int.Parse(dte.Rows[0][0].ToString());
             for (int i = 0; i < dt.Rows.Count; i++)
@@ -445,7 +445,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             }
             // Model ids continue from the maximum over the whole table, across all organisations
             // and makes.
-            StringBuilder qry = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(MODEL_ID),0)) FROM AM_VEHICLE_MODEL_T ");
+            StringBuilder qry = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(MODEL_ID),0)) FROM AM_VEHICLE_MODEL_T ");
             System.Data.DataTable dte = DB.ExecuteQuery(qry.ToString(), command);
             int j = int.Parse(dte.Rows[0][0].ToString());
             for (int i = 0; i < dt.Rows.Count; i++)
@@ -478,7 +478,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             {
                 DeleteWithOrgOnly("OCCUPTION_GROUP_T", OrgId, command);
             }
-            StringBuilder qry1 = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(ORG_ID),0)) FROM OCCUPTION_GROUP_T ");
+            StringBuilder qry1 = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(ORG_ID),0)) FROM OCCUPTION_GROUP_T ");
             System.Data.DataTable dte1 = DB.ExecuteQuery(qry1.ToString(), command);
             int j = int.Parse(dte1.Rows[0][0].ToString());
             // Each row is inserted with the group code from the sheet, and no generated number

@@ -40,7 +40,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             // MAX is taken over the whole table, not just this organisation. Codes therefore keep
             // rising across organisations, and rows of other organisations still count after a
             // replace. NVL maps an empty table to 0.
-            StringBuilder sqlbuilder = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(MEDICAL_TEST_CODE),0)) FROM IL_MEDICAL_TEST_SETUP_T ");
+            StringBuilder sqlbuilder = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(MEDICAL_TEST_CODE),0)) FROM IL_MEDICAL_TEST_SETUP_T ");
             DataTable BenefitAmounts = DB.ExecuteQuery(sqlbuilder.ToString(), command);
 
 
@@ -110,7 +110,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
 
             // The maximum is across all organisations, like the medical test codes.
-            StringBuilder sqlbuilder = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(GROUP_CODE),0)) FROM INDUSTRY_GROUP_T ");
+            StringBuilder sqlbuilder = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(GROUP_CODE),0)) FROM INDUSTRY_GROUP_T ");
             DataTable BenefitAmounts = DB.ExecuteQuery(sqlbuilder.ToString(), command);
 
 
@@ -162,7 +162,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             }
 
 
-            StringBuilder sqlbuilder = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(FINANCIAL_ID),0)) FROM FINANCIAL_SETUP_T ");
+            StringBuilder sqlbuilder = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(FINANCIAL_ID),0)) FROM FINANCIAL_SETUP_T ");
             DataTable BenefitAmounts = DB.ExecuteQuery(sqlbuilder.ToString(), command);
 
 
@@ -215,7 +215,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
 
             // PRIORITY_ID continues from the highest value over the whole table.
-            StringBuilder sqlbuilder = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(PRIORITY_ID),0)) FROM FINANCIAL_PRIORITY_T ");
+            StringBuilder sqlbuilder = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(PRIORITY_ID),0)) FROM FINANCIAL_PRIORITY_T ");
             DataTable BenefitAmounts = DB.ExecuteQuery(sqlbuilder.ToString(), command);
 
 
@@ -259,7 +259,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             }
 
 
-            StringBuilder sqlbuilder = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(TYPE_CODE),0)) FROM IL_SETTLEMENT_TYPE_SETUP_T ");
+            StringBuilder sqlbuilder = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(TYPE_CODE),0)) FROM IL_SETTLEMENT_TYPE_SETUP_T ");
             DataTable settlementTypeCode = DB.ExecuteQuery(sqlbuilder.ToString(), command);
 
 
@@ -330,7 +330,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
 
             // REASON_CODE is taken table-wide, not per organisation.
-            StringBuilder sqlbuilder = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(REASON_CODE),0)) FROM IL_PROCESS_REASON_SETUP_T ");
+            StringBuilder sqlbuilder = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(REASON_CODE),0)) FROM IL_PROCESS_REASON_SETUP_T ");
             DataTable settlementTypeCode = DB.ExecuteQuery(sqlbuilder.ToString(), command);
 
 
@@ -388,7 +388,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             }
 
 
-            StringBuilder sqlbuilder = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(DEDUCTION_TYPE_CODE),0)) FROM IL_DEDUCTION_TYPE_SETUP_T ");
+            StringBuilder sqlbuilder = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(DEDUCTION_TYPE_CODE),0)) FROM IL_DEDUCTION_TYPE_SETUP_T ");
             DataTable settlementTypeCode = DB.ExecuteQuery(sqlbuilder.ToString(), command);
 
 
@@ -446,7 +446,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
 
             // ACTIVITY_CODE is taken table-wide, like the other reference setups in this file.
-            StringBuilder sqlbuilder = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(ACTIVITY_CODE),0)) FROM NON_FINANCIAL_ACTIVITY_T ");
+            StringBuilder sqlbuilder = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(ACTIVITY_CODE),0)) FROM NON_FINANCIAL_ACTIVITY_T ");
             DataTable settlementTypeCode = DB.ExecuteQuery(sqlbuilder.ToString(), command);
 
 
@@ -503,7 +503,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             // Unlike the reference uploads above, the next code here is taken per organisation, so
             // two organisations can hold the same SP_CODE.
-            StringBuilder sqlbuilder = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(SP_CODE),0)) FROM GLAS_SERVICE_PROVIDER_T  where ORG_ID= :ORG_ID");
+            StringBuilder sqlbuilder = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(SP_CODE),0)) FROM GLAS_SERVICE_PROVIDER_T  where ORG_ID= :ORG_ID");
             DataTable BenefitAmounts = QueryByOrgId(sqlbuilder.ToString(), OrgId, command);
 
 
@@ -558,7 +558,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             // Codes are counted per organisation. With no rows for this ORG_ID, NVL turns the null
             // MAX into 0, so the first uploaded row gets code 1.
-            StringBuilder sqlbuilder = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(MEDICAL_TEST_CODE),0)) FROM MEDICAL_TEST_TARIFF_T  where ORG_ID= :ORG_ID");
+            StringBuilder sqlbuilder = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(MEDICAL_TEST_CODE),0)) FROM MEDICAL_TEST_TARIFF_T  where ORG_ID= :ORG_ID");
             DataTable BenefitAmounts = QueryByOrgId(sqlbuilder.ToString(), OrgId, command);
 
 
@@ -605,7 +605,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             if (AppendRecords == false) DeleteWithOrgOnly("GLAS_RELATION_SETUP_T", OrgId, command);
 
 
-            StringBuilder sqlbuilder = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(RELATION_CODE),0)) FROM GLAS_RELATION_SETUP_T  where ORG_ID= :ORG_ID");
+            StringBuilder sqlbuilder = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(RELATION_CODE),0)) FROM GLAS_RELATION_SETUP_T  where ORG_ID= :ORG_ID");
             DataTable BenefitAmounts = QueryByOrgId(sqlbuilder.ToString(), OrgId, command);
 
 
@@ -660,7 +660,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             string ACTIVE = "";
             // Read after the delete. On a replace upload, codes restart at 1 for this
             // organisation; on an append they continue from its highest code.
-            StringBuilder sqlbuilder = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(DISEASE_CODE),0)) FROM GLAS_DISEASE_SETUP_T  where ORG_ID= :ORG_ID");
+            StringBuilder sqlbuilder = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(DISEASE_CODE),0)) FROM GLAS_DISEASE_SETUP_T  where ORG_ID= :ORG_ID");
             DataTable BenefitAmounts = QueryByOrgId(sqlbuilder.ToString(), OrgId, command);
 
 

@@ -37,7 +37,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             // empty table's NULL maximum into 0, so numbering starts at 1. The value is read
             // through int.Parse, so a maximum that is not a whole number, or one beyond int range,
             // throws.
-            StringBuilder sb = new StringBuilder("SELECT to_number("+MilaRo.NVL+"(MAX(BENEFIT_TYPE_CODE),0)) FROM BENEFIT_TYPE_T  where ORG_ID= :ORG_ID");
+            StringBuilder sb = new StringBuilder("SELECT to_number("+DBSyntax.NVL+"(MAX(BENEFIT_TYPE_CODE),0)) FROM BENEFIT_TYPE_T  where ORG_ID= :ORG_ID");
             OracleParameter[] MaxParams = new OracleParameter[1];
             MaxParams[0] = new OracleParameter("ORG_ID", OrgId);
             DataTable dt1 = DB.ExecuteQuery(sb.ToString(), MaxParams, command);
@@ -84,7 +84,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 DeleteWithOrgOnly("GLAS_SUB_SCHEME_SETUP_T", OrgId, command);
 
 
-            StringBuilder sb = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(SUB_SCHEME_CODE),0)) FROM GLAS_SUB_SCHEME_SETUP_T  where ORG_ID= :ORG_ID");
+            StringBuilder sb = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(SUB_SCHEME_CODE),0)) FROM GLAS_SUB_SCHEME_SETUP_T  where ORG_ID= :ORG_ID");
             OracleParameter[] MaxParams = new OracleParameter[1];
             MaxParams[0] = new OracleParameter("ORG_ID", OrgId);
             DataTable dt1 = DB.ExecuteQuery(sb.ToString(), MaxParams, command);
@@ -137,7 +137,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 DeleteWithOrgOnly("TK_CHARGES_SETUP_T", OrgId, command);
             }
 
-            StringBuilder sb = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(CHARGE_CODE),0)) FROM TK_CHARGES_SETUP_T  where ORG_ID= :ORG_ID");
+            StringBuilder sb = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(CHARGE_CODE),0)) FROM TK_CHARGES_SETUP_T  where ORG_ID= :ORG_ID");
             OracleParameter[] MaxParams = new OracleParameter[1];
             MaxParams[0] = new OracleParameter("ORG_ID", OrgId);
             DataTable dt1 = DB.ExecuteQuery(sb.ToString(), MaxParams, command);
@@ -200,7 +200,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 DeleteWithOrgOnly("GLAS_INCOME_BAND_T", OrgId, command);
 
 
-            StringBuilder sb = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(BAND_CODE),0)) FROM GLAS_INCOME_BAND_T  where ORG_ID= :ORG_ID");
+            StringBuilder sb = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(BAND_CODE),0)) FROM GLAS_INCOME_BAND_T  where ORG_ID= :ORG_ID");
             OracleParameter[] MaxParams = new OracleParameter[1];
             MaxParams[0] = new OracleParameter("ORG_ID", OrgId);
             DataTable dt1 = DB.ExecuteQuery(sb.ToString(), MaxParams, command);
@@ -249,7 +249,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 DeleteWithOrgOnly("FUND_SETUP_T", OrgId, command);
             }
 
-            StringBuilder sb = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(FUND_CODE),0)) FROM FUND_SETUP_T  where ORG_ID= :ORG_ID");
+            StringBuilder sb = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(FUND_CODE),0)) FROM FUND_SETUP_T  where ORG_ID= :ORG_ID");
             OracleParameter[] MaxParams = new OracleParameter[1];
             MaxParams[0] = new OracleParameter("ORG_ID", OrgId);
             DataTable dt1 = DB.ExecuteQuery(sb.ToString(), MaxParams, command);
@@ -314,7 +314,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             }
 
 
-            StringBuilder sb = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(SERIAL_NO),0)) FROM IL_FUND_PRICE_HISTORY_T  where ORG_ID= :ORG_ID");
+            StringBuilder sb = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(SERIAL_NO),0)) FROM IL_FUND_PRICE_HISTORY_T  where ORG_ID= :ORG_ID");
             OracleParameter[] MaxParams = new OracleParameter[1];
             MaxParams[0] = new OracleParameter("ORG_ID", OrgId);
             DataTable dt1 = DB.ExecuteQuery(sb.ToString(), MaxParams, command);
@@ -592,7 +592,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             // The maximum is taken over the whole COUNTRY table because country codes carry no
             // organisation.
-            sb = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(COUNTRY_CODE),0)) FROM COUNTRY ");
+            sb = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(COUNTRY_CODE),0)) FROM COUNTRY ");
             DataTable dt1 = DB.ExecuteQuery(sb.ToString(), command);
 
             int PkCode = int.Parse(dt1.Rows[0][0].ToString());
@@ -686,7 +686,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             // City codes are numbered across the whole table, not per country or state, so they
             // stay unique table-wide.
-            sb = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(CITY_CODE),0)) FROM COUNTRY_CITY_T ");
+            sb = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(CITY_CODE),0)) FROM COUNTRY_CITY_T ");
             DataTable dt1 = DB.ExecuteQuery(sb.ToString(), command);
 
             int PkCode = int.Parse(dt1.Rows[0][0].ToString());

@@ -31,7 +31,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             }
 
-            StringBuilder sbLobIdQuery = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(ORG_ID),0)) FROM LINE_OF_BUSINESS_T ");
+            StringBuilder sbLobIdQuery = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(ORG_ID),0)) FROM LINE_OF_BUSINESS_T ");
             DataTable dtLobId = DB.ExecuteQuery(sbLobIdQuery.ToString(), command);
             int LobId = int.Parse(dtLobId.Rows[0][0].ToString());
 
@@ -91,7 +91,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             // The MAX has no org filter, so ids continue after the highest id across all orgs. NVL
             // turns an empty table into 0, so the first row gets id 1.
-            StringBuilder sbINNIdQuery = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(INSURANCE_NEED_ID),0)) FROM INSURANCE_NEEDS_T ");
+            StringBuilder sbINNIdQuery = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(INSURANCE_NEED_ID),0)) FROM INSURANCE_NEEDS_T ");
             DataTable dtINNId = DB.ExecuteQuery(sbINNIdQuery.ToString(), command);
             // The new id is held as int, so int.Parse throws if the stored maximum is not a whole
             // number within int range.
@@ -236,7 +236,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             }
 
-            StringBuilder sbFacIdQuery = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(FACTOR_ID),0)) FROM PF_RISK_PROFILE_FACTOR_T ");
+            StringBuilder sbFacIdQuery = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(FACTOR_ID),0)) FROM PF_RISK_PROFILE_FACTOR_T ");
             DataTable dtFacId = DB.ExecuteQuery(sbFacIdQuery.ToString(), command);
             int FacId = int.Parse(dtFacId.Rows[0][0].ToString());
 
@@ -302,7 +302,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             }
 
             // If the max is 0 or the table is empty, the first decision gets code 1.
-            StringBuilder sbFacIdQuery = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(DECISION_CODE),0)) FROM IL_DECISION_SETUP_T ");
+            StringBuilder sbFacIdQuery = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(DECISION_CODE),0)) FROM IL_DECISION_SETUP_T ");
             DataTable dtFacId = DB.ExecuteQuery(sbFacIdQuery.ToString(), command);
             int DecCode = int.Parse(dtFacId.Rows[0][0].ToString());
 
@@ -372,7 +372,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 DeleteWithOrgOnly("IL_DOC_STATUS_SETUP_T", OrgId, command);
             }
 
-            StringBuilder sbFacIdQuery = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(STATUS_CODE),0)) FROM IL_DOC_STATUS_SETUP_T ");
+            StringBuilder sbFacIdQuery = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(STATUS_CODE),0)) FROM IL_DOC_STATUS_SETUP_T ");
             DataTable dtFacId = DB.ExecuteQuery(sbFacIdQuery.ToString(), command);
             // The starting code is read once, before the loop, so codes within one upload are
             // consecutive.
@@ -452,7 +452,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             StringBuilder sbQuery = new StringBuilder("");
 
-            StringBuilder sbFacIdQuery = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(STATUS_CODE),0)) FROM IL_DOC_STATUS_TRANS_TYPE_MAP_T");
+            StringBuilder sbFacIdQuery = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(STATUS_CODE),0)) FROM IL_DOC_STATUS_TRANS_TYPE_MAP_T");
             DataTable dtFacId = DB.ExecuteQuery(sbFacIdQuery.ToString(), command);
             int SchCode = int.Parse(dtFacId.Rows[0][0].ToString());
 
@@ -513,7 +513,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                DeleteWithOrgOnly("IL_ALLOC_TRANS_TYPE_T", OrgId, command);
             }
 
-            StringBuilder sbFacIdQuery = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(TYPE_CODE),0)) FROM IL_ALLOC_TRANS_TYPE_T ");
+            StringBuilder sbFacIdQuery = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(TYPE_CODE),0)) FROM IL_ALLOC_TRANS_TYPE_T ");
             DataTable dtFacId = DB.ExecuteQuery(sbFacIdQuery.ToString(), command);
             // As elsewhere, the code is int. It continues after the highest TYPE_CODE in the table
             // across all orgs.
@@ -675,7 +675,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 DB.DeleteRecord("DOC_REF_FORMAT_HD_T", oParams, command);
             }
 
-            StringBuilder sbProductCodeIdQuery = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(ORG_ID),0)) FROM DOC_REF_FORMAT_HD_T ");
+            StringBuilder sbProductCodeIdQuery = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(ORG_ID),0)) FROM DOC_REF_FORMAT_HD_T ");
             DataTable dtProductCodeId = DB.ExecuteQuery(sbProductCodeIdQuery.ToString(), command);
             int ProductCodeId = int.Parse(dtProductCodeId.Rows[0][0].ToString());
 
@@ -724,7 +724,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 DeleteWithOrgOnly("GLAS_ALTERATION_TYPE_SETUP_T", OrgId, command);
             }
 
-            StringBuilder sbFacIdQuery = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(ORG_ID),0)) FROM GLAS_ALTERATION_TYPE_SETUP_T ");
+            StringBuilder sbFacIdQuery = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(ORG_ID),0)) FROM GLAS_ALTERATION_TYPE_SETUP_T ");
             DataTable dtFacId = DB.ExecuteQuery(sbFacIdQuery.ToString(), command);
             int ORG_ID = int.Parse(dtFacId.Rows[0][0].ToString());
 

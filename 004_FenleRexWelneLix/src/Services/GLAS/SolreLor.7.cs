@@ -45,7 +45,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             // This runs after the delete, so in replace mode numbering restarts from zero. NVL
             // turns the MAX of an empty set into 0.
-            strQuery = new StringBuilder("SELECT to_number(" + FenleRex.DordaTia.Utils.MilaRo.NVL + "(MAX(LOSS_TYPE_CODE),0)) FROM GP_LOSS_TYPE_SETUP_T  where ORG_ID=:ORG_ID AND APPLICATION_ID=:APPLICATION_ID");
+            strQuery = new StringBuilder("SELECT to_number(" + FenleRex.DordaTia.Utils.DBSyntax.NVL + "(MAX(LOSS_TYPE_CODE),0)) FROM GP_LOSS_TYPE_SETUP_T  where ORG_ID=:ORG_ID AND APPLICATION_ID=:APPLICATION_ID");
             OracleParameter[] codeParams = { new OracleParameter("ORG_ID", OrgId), new OracleParameter("APPLICATION_ID", ApplicationId) };
             DataTable dtLastCode = DB.ExecuteQuery(strQuery.ToString(), codeParams, command);
             int MaxCode = int.Parse(dtLastCode.Rows[0][0].ToString());
@@ -115,7 +115,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 DB.DeleteRecord("LMS_QUIZZ_QUESTION_T", deleteParams, command);
             }
 
-            strQuery = new StringBuilder("select ").Append(MilaRo.NVL).Append("(max(question_id),0) from LMS_QUIZZ_QUESTION_T where ORG_ID=:ORG_ID AND COURSE_ID=:COURSE_ID AND QUIZZ_ID=:QUIZZ_ID");
+            strQuery = new StringBuilder("select ").Append(DBSyntax.NVL).Append("(max(question_id),0) from LMS_QUIZZ_QUESTION_T where ORG_ID=:ORG_ID AND COURSE_ID=:COURSE_ID AND QUIZZ_ID=:QUIZZ_ID");
             // Question ids are numbered per org, course and quiz, starting after the current
             // maximum.
             int MaxCode = Convert.ToInt32(DB.ExecuteQuery(strQuery.ToString(), deleteParams, command).Rows[0][0].ToString());
@@ -178,7 +178,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             }
 
             // Bank question ids are unique per org, not per course.
-            strQuery = new StringBuilder("select ").Append(MilaRo.NVL).Append("(max(question_id),0) from LMS_QUESTION_BANK_T where ORG_ID=:ORG_ID");
+            strQuery = new StringBuilder("select ").Append(DBSyntax.NVL).Append("(max(question_id),0) from LMS_QUESTION_BANK_T where ORG_ID=:ORG_ID");
             int MaxCode = Convert.ToInt32(DB.ExecuteQuery(strQuery.ToString(), deleteParams, command).Rows[0][0].ToString());
 
 
@@ -295,7 +295,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                         new OracleParameter("QUIZZ_ID", QuizzId),
                         new OracleParameter("QUESTION_ID", QuestionId)};
 
-                    strQuery = new StringBuilder("select ").Append(MilaRo.NVL).Append("(max(ANSWER_ID),0) from LMS_QUESTION_ANSWER_T where ORG_ID=:ORG_ID AND COURSE_ID=:COURSE_ID AND QUIZZ_ID=:QUIZZ_ID and QUESTION_ID=:QUESTION_ID");
+                    strQuery = new StringBuilder("select ").Append(DBSyntax.NVL).Append("(max(ANSWER_ID),0) from LMS_QUESTION_ANSWER_T where ORG_ID=:ORG_ID AND COURSE_ID=:COURSE_ID AND QUIZZ_ID=:QUIZZ_ID and QUESTION_ID=:QUESTION_ID");
                     // Because earlier inserts share this command, several answers to the same
                     // question in one sheet get consecutive ids. For example, an empty question
                     // followed by three rows gives 1, 2 and 3.
@@ -351,7 +351,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                         new OracleParameter("ORG_ID", OrgId),
                         new OracleParameter("QUESTION_ID", QuestionId)};
 
-                    strQuery = new StringBuilder("select ").Append(MilaRo.NVL).Append("(max(ANSWER_ID),0) from LMS_QUESTION_BANK_ANSWER_T where ORG_ID=:ORG_ID and QUESTION_ID=:QUESTION_ID");
+                    strQuery = new StringBuilder("select ").Append(DBSyntax.NVL).Append("(max(ANSWER_ID),0) from LMS_QUESTION_BANK_ANSWER_T where ORG_ID=:ORG_ID and QUESTION_ID=:QUESTION_ID");
                     // The maximum is re-read for each row, which numbers answers 1, 2, 3 and so on
                     // per question across the sheet.
                     MaxCode = Convert.ToInt32(DB.ExecuteQuery(strQuery.ToString(), deleteParams, command).Rows[0][0].ToString());
@@ -461,7 +461,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 DeleteWithOrgOnly("TARIFF_EFFECTIVE_DATE_T", OrgId, command);
                 DeleteWithOrgOnly("TARIFF_SETUP_T", OrgId, command);
             }
-            StringBuilder strQuery = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(TARIFF_CODE),0)) FROM TARIFF_SETUP_T  where ORG_ID=:ORG_ID");
+            StringBuilder strQuery = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(TARIFF_CODE),0)) FROM TARIFF_SETUP_T  where ORG_ID=:ORG_ID");
             OracleParameter[] codeParams = { new OracleParameter("ORG_ID", OrgId) };
             DataTable dtLastCode = DB.ExecuteQuery(strQuery.ToString(), codeParams, command);
             // For example, with a stored maximum of 4, the first uploaded tariff gets code 5.
@@ -508,7 +508,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         public void UploadClaimReopenSetup(string OrgId, DataTable dt, bool AppendRecords, OracleCommand command)
         {
             if (!AppendRecords) DeleteWithOrgOnly("CLAIM_REOPEN_REASON_SETUP_T", OrgId, command);
-            StringBuilder strQuery = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(CLAIM_REOPEN_CODE),0)) FROM CLAIM_REOPEN_REASON_SETUP_T  where ORG_ID=:ORG_ID");
+            StringBuilder strQuery = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(CLAIM_REOPEN_CODE),0)) FROM CLAIM_REOPEN_REASON_SETUP_T  where ORG_ID=:ORG_ID");
             OracleParameter[] codeParams = { new OracleParameter("ORG_ID", OrgId) };
             DataTable dtLastCode = DB.ExecuteQuery(strQuery.ToString(), codeParams, command);
             int MaxCode = int.Parse(dtLastCode.Rows[0][0].ToString());

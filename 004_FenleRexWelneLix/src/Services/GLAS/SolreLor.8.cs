@@ -17,7 +17,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             if (!AppendRecords)
                 DeleteWithOrgOnly("CLAIM_CANCE_REASONS_SETUP_T", OrgId, command);
 
-            StringBuilder Query = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(CLAIM_CANCELLATION_CODE),0)) FROM CLAIM_CANCE_REASONS_SETUP_T  where ORG_ID= '")
+            StringBuilder Query = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(CLAIM_CANCELLATION_CODE),0)) FROM CLAIM_CANCE_REASONS_SETUP_T  where ORG_ID= '")
                 .Append(OrgId).Append("'");
             DataTable DT = DB.ExecuteQuery(Query.ToString(), command);
             int ClaimCancelCode = int.Parse(DT.Rows[0][0].ToString());
@@ -55,7 +55,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             if (!AppendRecords)
                 DeleteWithOrgOnly("CLAIM_REPORTING_CHANNEL_T", OrgId, command);
 
-            StringBuilder Query = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(CLAIM_RC_CODE),0)) FROM CLAIM_REPORTING_CHANNEL_T  where ORG_ID= '")
+            StringBuilder Query = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(CLAIM_RC_CODE),0)) FROM CLAIM_REPORTING_CHANNEL_T  where ORG_ID= '")
                 .Append(OrgId).Append("'");
             DataTable DT = DB.ExecuteQuery(Query.ToString(), command);
             int ClaimReportingCode = int.Parse(DT.Rows[0][0].ToString());
@@ -88,7 +88,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             if (!AppendRecords)
                 DeleteWithOrgOnly("MED_EXPENSE_CODE_SETUP_T", OrgId, command);
 
-            StringBuilder Query = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(MED_EXPENSE_CODE),0)) FROM MED_EXPENSE_CODE_SETUP_T  where ORG_ID= '")
+            StringBuilder Query = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(MED_EXPENSE_CODE),0)) FROM MED_EXPENSE_CODE_SETUP_T  where ORG_ID= '")
                 .Append(OrgId).Append("'");
             DataTable DT = DB.ExecuteQuery(Query.ToString(), command);
             int MedicalExpenseCode = int.Parse(DT.Rows[0][0].ToString());
@@ -129,7 +129,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 DeleteWithOrgOnly("GLAS_EXPENSE_MARGIN_SETUP_T", OrgId, command);
             }
 
-            StringBuilder Query = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(MARGIN_CODE),0)) FROM GLAS_EXPENSE_MARGIN_SETUP_T  where ORG_ID= '")
+            StringBuilder Query = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(MARGIN_CODE),0)) FROM GLAS_EXPENSE_MARGIN_SETUP_T  where ORG_ID= '")
                 .Append(OrgId).Append("'");
             DataTable DT = DB.ExecuteQuery(Query.ToString(), command);
             int MarginCode = int.Parse(DT.Rows[0][0].ToString());
@@ -190,7 +190,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             if (!AppendRecords)
                 DeleteWithOrgOnly("TK_EXCLUSION_SETUP_T", OrgId, command);
 
-            StringBuilder Query = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(EX_CODE),0)) FROM TK_EXCLUSION_SETUP_T  where ORG_ID= '")
+            StringBuilder Query = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(EX_CODE),0)) FROM TK_EXCLUSION_SETUP_T  where ORG_ID= '")
                 .Append(OrgId).Append("'");
             DataTable DT = DB.ExecuteQuery(Query.ToString(), command);
             int ExclCode = int.Parse(DT.Rows[0][0].ToString());
@@ -228,7 +228,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             if (!AppendRecords)
                 DeleteWithOrgOnly("TK_CONDITION_SETUP_T", OrgId, command);
 
-            StringBuilder Query = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(CN_CODE),0)) FROM TK_CONDITION_SETUP_T  where ORG_ID= '")
+            StringBuilder Query = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(CN_CODE),0)) FROM TK_CONDITION_SETUP_T  where ORG_ID= '")
                 .Append(OrgId).Append("'");
             DataTable DT = DB.ExecuteQuery(Query.ToString(), command);
             int CondCode = int.Parse(DT.Rows[0][0].ToString());
@@ -266,7 +266,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             if (!AppendRecords)
                 DeleteWithOrgOnly("TK_RATE_TYPE_SETUP_T", OrgId, command);
 
-            StringBuilder Query = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(TYPE_ID),0)) FROM TK_RATE_TYPE_SETUP_T  where ORG_ID= '")
+            StringBuilder Query = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(TYPE_ID),0)) FROM TK_RATE_TYPE_SETUP_T  where ORG_ID= '")
                 .Append(OrgId).Append("'");
             DataTable DT = DB.ExecuteQuery(Query.ToString(), command);
             int TypeId = int.Parse(DT.Rows[0][0].ToString());
@@ -302,7 +302,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 DeleteWithOrgOnly("TK_MORTALITY_RATE_HD_T", OrgId, command);
             }
 
-            StringBuilder Query = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(RATE_CODE),0)) FROM TK_MORTALITY_RATE_HD_T  where ORG_ID= '")
+            StringBuilder Query = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(RATE_CODE),0)) FROM TK_MORTALITY_RATE_HD_T  where ORG_ID= '")
                 .Append(OrgId).Append("'");
             DataTable DT = DB.ExecuteQuery(Query.ToString(), command);
             int RateCode = int.Parse(DT.Rows[0][0].ToString());
@@ -336,7 +336,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             if (!AppendRecords)
                 DeleteWithOrgOnly("TK_RIDER_SETUP_T", OrgId, command);
 
-            StringBuilder Query = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(CODE),0)) FROM TK_RIDER_SETUP_T  where ORG_ID= '")
+            StringBuilder Query = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(CODE),0)) FROM TK_RIDER_SETUP_T  where ORG_ID= '")
                 .Append(OrgId).Append("'");
             DataTable DT = DB.ExecuteQuery(Query.ToString(), command);
             int Code = int.Parse(DT.Rows[0][0].ToString());
@@ -373,7 +373,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             if (!AppendRecords)
                 DeleteWithOrgOnly("GLAS_REINSURER_SETUP_T", OrgId, command);
 
-            StringBuilder Query = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(REINSURER_CODE),0)) FROM GLAS_REINSURER_SETUP_T  where ORG_ID= '")
+            StringBuilder Query = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(REINSURER_CODE),0)) FROM GLAS_REINSURER_SETUP_T  where ORG_ID= '")
                 .Append(OrgId).Append("'");
             DataTable DT = DB.ExecuteQuery(Query.ToString(), command);
             int ReinsurerCode = int.Parse(DT.Rows[0][0].ToString());
@@ -410,7 +410,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 DeleteWithOrgOnly("GL_ACCOUNT_MATRIX_HD_T", OrgId, command);
             }
 
-            StringBuilder Query = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(MATRIX_ID),0)) FROM GL_ACCOUNT_MATRIX_HD_T  where ORG_ID= '")
+            StringBuilder Query = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(MATRIX_ID),0)) FROM GL_ACCOUNT_MATRIX_HD_T  where ORG_ID= '")
                 .Append(OrgId).Append("'");
             DataTable DT = DB.ExecuteQuery(Query.ToString(), command);
             int MatrixID = int.Parse(DT.Rows[0][0].ToString());

@@ -27,7 +27,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             // NVL turns the MAX of no rows into 0, so the first code for a new org is 1. Example:
             // if the highest existing id is 17 and the sheet has three rows, they get 18, 19 and
             // 20.
-            StringBuilder sbMax = new StringBuilder("SELECT " + "to_number(" + MilaRo.NVL + "(MAX(MATRIX_DETAIL_ID),0)) FROM GL_ACCOUNT_MATRIX_DTL_T  where ORG_ID= '" + EscapeSqlLiteral(OrgId) + "'");
+            StringBuilder sbMax = new StringBuilder("SELECT " + "to_number(" + DBSyntax.NVL + "(MAX(MATRIX_DETAIL_ID),0)) FROM GL_ACCOUNT_MATRIX_DTL_T  where ORG_ID= '" + EscapeSqlLiteral(OrgId) + "'");
             DataTable dtMax = DB.ExecuteQuery(sbMax.ToString(), command);
             // int.Parse throws if the maximum is not a whole number or exceeds Int32.MaxValue.
             var UniqueDocId = int.Parse(dtMax.Rows[0][0].ToString());
@@ -101,7 +101,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             #region -- Maximum Finding --
             // This maximum is not filtered by org, so VALUESET_ID numbering is shared across all
             // orgs.
-            StringBuilder sbMax = new StringBuilder("SELECT " + "to_number(" + MilaRo.NVL + "(MAX(VALUESET_ID),0)) FROM PF_VALUESETS_T");
+            StringBuilder sbMax = new StringBuilder("SELECT " + "to_number(" + DBSyntax.NVL + "(MAX(VALUESET_ID),0)) FROM PF_VALUESETS_T");
             DataTable dtMax = DB.ExecuteQuery(sbMax.ToString(), command);
             var UniqueDocId = int.Parse(dtMax.Rows[0][0].ToString());
 
@@ -170,7 +170,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             #region -- Maximum Finding --
             // The maximum is per org, ignoring type and application, so REQ_CODE stays unique
             // within the org across all types.
-            StringBuilder sbMax = new StringBuilder("SELECT " + "to_number(" + MilaRo.NVL + "(MAX(REQ_CODE),0)) FROM GLAS_UNDWT_REQ_SETUP_T where ORG_ID= '" + EscapeSqlLiteral(OrgId) + "'");
+            StringBuilder sbMax = new StringBuilder("SELECT " + "to_number(" + DBSyntax.NVL + "(MAX(REQ_CODE),0)) FROM GLAS_UNDWT_REQ_SETUP_T where ORG_ID= '" + EscapeSqlLiteral(OrgId) + "'");
             DataTable dtMax = DB.ExecuteQuery(sbMax.ToString(), command);
             var UniqueDocId = int.Parse(dtMax.Rows[0][0].ToString());
 
@@ -307,7 +307,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             #region -- Maximum Finding --
             // Detail codes are numbered per org across all requirements, not per requirement.
-            StringBuilder sbMax = new StringBuilder("SELECT " + "to_number(" + MilaRo.NVL + "(MAX(REQ_DTL_CODE),0)) FROM GLAS_UNDWT_REQ_DTL_SETUP_T where ORG_ID= '" + EscapeSqlLiteral(OrgId) + "'");
+            StringBuilder sbMax = new StringBuilder("SELECT " + "to_number(" + DBSyntax.NVL + "(MAX(REQ_DTL_CODE),0)) FROM GLAS_UNDWT_REQ_DTL_SETUP_T where ORG_ID= '" + EscapeSqlLiteral(OrgId) + "'");
             DataTable dtMax = DB.ExecuteQuery(sbMax.ToString(), command);
             var UniqueDocId = int.Parse(dtMax.Rows[0][0].ToString());
 
@@ -348,7 +348,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             #region -- Maximum Finding --
 
-            StringBuilder sbMax = new StringBuilder("SELECT " + "to_number(" + MilaRo.NVL + "(MAX(AGENCY_CODE),0)) FROM TK_AGENCY_SETUP_T where ORG_ID= '" + EscapeSqlLiteral(OrgId) + "'");
+            StringBuilder sbMax = new StringBuilder("SELECT " + "to_number(" + DBSyntax.NVL + "(MAX(AGENCY_CODE),0)) FROM TK_AGENCY_SETUP_T where ORG_ID= '" + EscapeSqlLiteral(OrgId) + "'");
             DataTable dtMax = DB.ExecuteQuery(sbMax.ToString(), command);
             var UniqueDocId = int.Parse(dtMax.Rows[0][0].ToString());
             #endregion
@@ -407,7 +407,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             // LEVEL_ID is numbered across the whole org, not per agency, so ids do not repeat
             // between agencies.
-            StringBuilder sbMax = new StringBuilder("SELECT " + "to_number(" + MilaRo.NVL + "(MAX(LEVEL_ID),0)) FROM AGENT_LEVEL_DEFINITION_T where ORG_ID= '" + EscapeSqlLiteral(OrgId) + "'");
+            StringBuilder sbMax = new StringBuilder("SELECT " + "to_number(" + DBSyntax.NVL + "(MAX(LEVEL_ID),0)) FROM AGENT_LEVEL_DEFINITION_T where ORG_ID= '" + EscapeSqlLiteral(OrgId) + "'");
             DataTable dtMax = DB.ExecuteQuery(sbMax.ToString(), command);
             var UniqueDocId = int.Parse(dtMax.Rows[0][0].ToString());
             #endregion
@@ -466,7 +466,7 @@ namespace FenleRex.WelneLix.Services.GLAS
 
             #region -- Maximum Finding --
 
-            StringBuilder sbMax = new StringBuilder("SELECT " + "to_number(" + MilaRo.NVL + "(MAX(AGENT_CODE),0)) FROM TK_AGENT_SETUP_T where ORG_ID= '" + EscapeSqlLiteral(OrgId) + "'");
+            StringBuilder sbMax = new StringBuilder("SELECT " + "to_number(" + DBSyntax.NVL + "(MAX(AGENT_CODE),0)) FROM TK_AGENT_SETUP_T where ORG_ID= '" + EscapeSqlLiteral(OrgId) + "'");
             DataTable dtMax = DB.ExecuteQuery(sbMax.ToString(), command);
             var UniqueDocId = int.Parse(dtMax.Rows[0][0].ToString());
             #endregion

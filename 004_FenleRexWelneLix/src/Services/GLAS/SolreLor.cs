@@ -79,7 +79,7 @@ namespace FenleRex.WelneLix.Services.GLAS
         public string GetMaxCode(string TableName, string FieldName, string cond, OracleCommand command)
         {
             var maxorgidQry = new StringBuilder("select ")
-                .Append(MilaRo.IsNull("max(to_number(" + FieldName + "))", "0"))
+                .Append(DBSyntax.IsNull("max(to_number(" + FieldName + "))", "0"))
                 .Append("+1 from " + TableName + " " + cond);
             return DB.ExecuteQuery(maxorgidQry.ToString(), command).Rows[0][0].ToString();
         }

@@ -33,9 +33,9 @@ namespace FenleRex.WelneLix.Services.GLAS
                    {
                        strSql = "Update  GLAS_DOC_MED_DTL_T ";
                        strSql = strSql + " set UW_STATUS ='" + SqlText(model.Status) + "'";
-                       strSql = strSql + ", COMPLETION_DATE =" + MilaRo.GetSysdateSyntax();
+                       strSql = strSql + ", COMPLETION_DATE =" + DBSyntax.GetSysdateSyntax();
                        strSql = strSql + ", LAST_UPDATED_BY ='" + UserGlobals.GetUserName() + "'";
-                       strSql = strSql + ", LAST_UPDATE_DATE =" + MilaRo.GetSysdateSyntax();
+                       strSql = strSql + ", LAST_UPDATE_DATE =" + DBSyntax.GetSysdateSyntax();
                        strSql = strSql + model.Header.GetWhereCond;
                        strSql = strSql + " ANd ITEM_NO= '" + SqlText(model.ItemNo) + "'";
                        strSql = strSql + " ANd UW_CODE= '" + SqlText(model.Code) + "'";
@@ -46,7 +46,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                        strSql = strSql + " set UW_STATUS ='" + SqlText(model.Status) + "'";
                        strSql = strSql + ", COMPLETION_DATE =''";
                        strSql = strSql + ", LAST_UPDATED_BY ='" + UserGlobals.GetUserName() + "'";
-                       strSql = strSql + ", LAST_UPDATE_DATE =" + MilaRo.GetSysdateSyntax();
+                       strSql = strSql + ", LAST_UPDATE_DATE =" + DBSyntax.GetSysdateSyntax();
                        strSql = strSql + model.Header.GetWhereCond;
                        strSql = strSql + " ANd ITEM_NO= '" + SqlText(model.ItemNo) + "'";
                        strSql = strSql + " ANd UW_CODE= '" + SqlText(model.Code) + "'";
@@ -79,7 +79,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                        strSql = strSql + ", FILE_ATTACHED ='" + SqlText(model.FilePath) + "'";
                        strSql = strSql + ", UW_STATUS ='" + SqlText(model.Status) + "'";
                        strSql = strSql + ", LAST_UPDATED_BY ='" + UserGlobals.GetUserName() + "'";
-                       strSql = strSql + ", LAST_UPDATE_DATE =" + MilaRo.GetSysdateSyntax();
+                       strSql = strSql + ", LAST_UPDATE_DATE =" + DBSyntax.GetSysdateSyntax();
                        strSql = strSql + model.Header.GetWhereCond;
                        strSql = strSql + " ANd ITEM_NO= '" + SqlText(model.ItemNo) + "'";
                        strSql = strSql + " ANd UW_CODE= '" + SqlText(model.Code) + "'";
@@ -91,7 +91,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                        strSql = strSql + "Set REMARKS ='" + SqlText(model.Remarks) + "'";                       
                        strSql = strSql + ", UW_STATUS ='" + SqlText(model.Status) + "'";
                        strSql = strSql + ", LAST_UPDATED_BY ='" + UserGlobals.GetUserName() + "'";
-                       strSql = strSql + ", LAST_UPDATE_DATE =" + MilaRo.GetSysdateSyntax();
+                       strSql = strSql + ", LAST_UPDATE_DATE =" + DBSyntax.GetSysdateSyntax();
                        strSql = strSql + model.Header.GetWhereCond;
                        strSql = strSql + " ANd ITEM_NO= '" + SqlText(model.ItemNo) + "'";
                        strSql = strSql + " ANd UW_CODE= '" + SqlText(model.Code) + "'";
@@ -146,7 +146,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                        string pkValuesForInsert = DocHeaderUtility.GetPKValsForInsert(model_header);
                        if (!model.is_update)
                        {
-                           string strvalue = "select " + MilaRo.NVL + "(max(DISPLAY_ORDER),0)+1 from GLAS_DOC_MED_DTL_T ";
+                           string strvalue = "select " + DBSyntax.NVL + "(max(DISPLAY_ORDER),0)+1 from GLAS_DOC_MED_DTL_T ";
                            strvalue = strvalue + model.Header.GetWhereCond;
                            strvalue = strvalue + " and ITEM_NO='" + SqlText(model.ItemNo) + "'";
                            int interNo = Convert.ToInt32(DB.ExecuteQuery(strvalue, command).Rows[0][0].ToString());
@@ -154,7 +154,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                            strSql = "Insert into   GLAS_DOC_MED_DTL_T  (" + pkColumnsForInsert + ",ITEM_NO,UW_CODE,DISPLAY_ORDER, UW_STATUS, CREATED_BY,CREATION_DATE,SERVICE_PROVIDER) ";
                            strSql = strSql + " values( " + pkValuesForInsert + ",'";
                            strSql = strSql + SqlText(model.ItemNo) + "','" + SqlText(model.Code) + "','" + interNo.ToString() + "','P','";
-                           strSql = strSql + UserGlobals.GetUserName() + "'," + MilaRo.GetSysdateSyntax() + ",'" + SqlText(model.ServiceProvider) + "')";
+                           strSql = strSql + UserGlobals.GetUserName() + "'," + DBSyntax.GetSysdateSyntax() + ",'" + SqlText(model.ServiceProvider) + "')";
                        }
                        else
                        {
@@ -198,7 +198,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                         DataRow row = dataTable.Rows[i];
                         str = " Insert into GLAS_DOC_MED_DTL_CHLD_T(";
                         str = str + "" + pkColumnsForInsert + ", ITEM_NO, UW_CODE, UW_DTL_CODE, UW_STATUS, CREATED_BY, CREATION_DATE)";
-                        str = str + "Values (" + pkValuesForInsert + ",'" + SqlText(model.ItemNo) + "','" + SqlText(row["REQ_CODE"]) + "','" + SqlText(row["REQ_DTL_CODE"]) + "','P','" + UserGlobals.GetUserName() + "'," + MilaRo.GetSysdateSyntax() + ")";
+                        str = str + "Values (" + pkValuesForInsert + ",'" + SqlText(model.ItemNo) + "','" + SqlText(row["REQ_CODE"]) + "','" + SqlText(row["REQ_DTL_CODE"]) + "','P','" + UserGlobals.GetUserName() + "'," + DBSyntax.GetSysdateSyntax() + ")";
 
                         DB.ExecuteDML(str, command);
 

@@ -31,7 +31,7 @@ namespace FenleRex.WelneLix.Services.GLApp {
         public static string GetSysdate(OracleCommand command)
         {
             if (_Sysdate == null)
-                _Sysdate = MilaRo.GetSysdate(command).Split(' ')[0];
+                _Sysdate = DBSyntax.GetSysdate(command).Split(' ')[0];
             return _Sysdate;
         }
         /// <summary>
@@ -40,7 +40,7 @@ namespace FenleRex.WelneLix.Services.GLApp {
         private static DateTime? _SysdateObject = null;
         public static DateTime GetSysdateObject(OracleCommand command)
         {
-            _SysdateObject = MilaRo.GetSysdateObject(command);
+            _SysdateObject = DBSyntax.GetSysdateObject(command);
             return ((DateTime)_SysdateObject);
         }
         
@@ -131,14 +131,14 @@ namespace FenleRex.WelneLix.Services.GLApp {
          /// </summary>
          public static int GetMaxDetailSerialNo(AdviceHeaderModel record, OracleCommand command) {
 
-             string Query = "select " + MilaRo.NVL + "(max(DETAIL_SR_NO),0)+1 from GL_ADVICE_DETAIL_T " + record.GetWhereCond;
+             string Query = "select " + DBSyntax.NVL + "(max(DETAIL_SR_NO),0)+1 from GL_ADVICE_DETAIL_T " + record.GetWhereCond;
 
              return Convert.ToInt32(DB.ExecuteQuery(Query, command).Rows[0][0].ToString());
 
          }
          public static int GetMaxSubledgerSerialNo(AdviceHeaderModel record, OracleCommand command) {
 
-             string Query = "select " + MilaRo.NVL + "(max(SL_SR_NO),0)+1 from GL_ADVICE_SUB_LEDGER_T " + record.GetWhereCond;
+             string Query = "select " + DBSyntax.NVL + "(max(SL_SR_NO),0)+1 from GL_ADVICE_SUB_LEDGER_T " + record.GetWhereCond;
 
              return Convert.ToInt32(DB.ExecuteQuery(Query, command).Rows[0][0].ToString());
 
@@ -715,7 +715,7 @@ namespace FenleRex.WelneLix.Services.GLApp {
 
             AdviceHeaderModel returnObj = new AdviceHeaderModel();
 
-            string TotalAmtQuery = "select " + MilaRo.NVL + "(sum(DEBIT_BASE_CURR),0) DEBIT_AMT, " + MilaRo.NVL + "(sum(CREDIT_BASE_CURR),0) CREDIT_AMT from GL_ADVICE_DETAIL_T " + record.GetWhereCond;
+            string TotalAmtQuery = "select " + DBSyntax.NVL + "(sum(DEBIT_BASE_CURR),0) DEBIT_AMT, " + DBSyntax.NVL + "(sum(CREDIT_BASE_CURR),0) CREDIT_AMT from GL_ADVICE_DETAIL_T " + record.GetWhereCond;
 
             DataTable dt = DB.ExecuteQuery(TotalAmtQuery, command);
 
@@ -725,7 +725,7 @@ namespace FenleRex.WelneLix.Services.GLApp {
                 returnObj.TotalCreditAmount += Convert.ToDouble(dr["CREDIT_AMT"].ToString());
             }
 
-            TotalAmtQuery = "select " + MilaRo.NVL + "(sum(DEBIT_BASE_CURR),0) DEBIT_AMT, " + MilaRo.NVL + "(sum(CREDIT_BASE_CURR),0) CREDIT_AMT from GL_ADVICE_SUB_LEDGER_T " + record.GetWhereCond;
+            TotalAmtQuery = "select " + DBSyntax.NVL + "(sum(DEBIT_BASE_CURR),0) DEBIT_AMT, " + DBSyntax.NVL + "(sum(CREDIT_BASE_CURR),0) CREDIT_AMT from GL_ADVICE_SUB_LEDGER_T " + record.GetWhereCond;
 
             dt = DB.ExecuteQuery(TotalAmtQuery, command);
 
@@ -1237,7 +1237,7 @@ namespace FenleRex.WelneLix.Services.GLApp {
         public static void CheckKnockOffLockFlag(string ORG_ID, string BRANCH_ID, string KNOCKOFF_ID, OracleCommand command)
         {
             DBService service = new DBService();
-            string Query = "select " + MilaRo.NVL + "(LOCK_FLAG,'N') LOCK_FLAG from KNOCKOFF_PAYMENTS_HEADER_T  ";
+            string Query = "select " + DBSyntax.NVL + "(LOCK_FLAG,'N') LOCK_FLAG from KNOCKOFF_PAYMENTS_HEADER_T  ";
             Query += "WHERE ORG_ID= :ORG_ID AND BRANCH_ID= :BRANCH_ID AND KNOCKOFF_ID= :KNOCKOFF_ID";
             OracleParameter[] parameters = new OracleParameter[] {
                 new OracleParameter("ORG_ID", ORG_ID),

@@ -25,7 +25,7 @@ namespace FenleRex.WelneLix.Services.GLApp
             //Related Table Joins       
             StringBuilder tableJoins = new StringBuilder("KNOCKOFF_PAYMENTS_HEADER_T R " +
                                     " Inner join gl_subledger_accounts SUB on (SUB.SL_TYPE = R.SL_TYPE and SUB.SL_CODE = R.SL_CODE and R.org_id=sub.org_id) " +
-                                    " LEFT JOIN GL_VOUCHER_HEADER_T VH ON " + MilaRo.NVL + "(VH.DOC_REF_NO, 'N' ) = TO_CHAR(R.KNOCKOFF_ID)  and r.voucher_type=vh.voucher_type ");
+                                    " LEFT JOIN GL_VOUCHER_HEADER_T VH ON " + DBSyntax.NVL + "(VH.DOC_REF_NO, 'N' ) = TO_CHAR(R.KNOCKOFF_ID)  and r.voucher_type=vh.voucher_type ");
 
             tableJoins.Append(" left join KNOCKOFF_BANK_DETAILS bk on bk.KNOCKOFF_ID=R.KNOCKOFF_ID AND bk.ORG_ID=R.ORG_ID AND bk.BRANCH_ID=R.BRANCH_ID " +
                               " left outer join GEN_PARAM_SETUPHD_T STH on STH.ORG_ID = R.ORG_ID and STH.Application_id = " + model.AppId + " and STH.SETUP_NAME = 'SUBLEDGER TYPE' " +
@@ -40,7 +40,7 @@ namespace FenleRex.WelneLix.Services.GLApp
             }
 
             //selected column
-            StringBuilder columns = new StringBuilder("" + MilaRo.NVL + "(R.INSTRUMENT_AMOUNT,0)+ SUM(" + MilaRo.NVL + "(bk.INSTRUMENT_AMOUNT,0)) as InstrumentAmount,R.ORG_ID,R.BRANCH_ID,R.KNOCKOFF_ID,R.VOUCHER_TYPE,to_char(R.KNOCKOFF_DATE,'" + DateFormats.DD_MM_YYYY + "') KNOCKOFF_DATE,to_char(R.KNOCKOFF_DATE,'yyyy/mm/dd') KNOCKOFF_DATE_DISPLAY,R.POST_FLAG,R.LOCK_FLAG, R.BANK_CODE, R.MULTI_BANK, R.SL_TYPE, R.SL_CODE, R.VOUCHER_TYPE,SUB.SL_DESC," + MilaRo.NVL + "(VH.REVERSED_TAG,'N') REVERSED_TAG," + MilaRo.NVL + "(R.VERIFIED_FLAG,'N') VERIFIED_FLAG," + MilaRo.NVL + "(R.CANCEL_FLAG,'N') CANCEL_FLAG,R.CREATED_BY,R.VERIFIED_BY,det1.DESCRIPTION SUBLEDGER_TYPE_DESC");
+            StringBuilder columns = new StringBuilder("" + DBSyntax.NVL + "(R.INSTRUMENT_AMOUNT,0)+ SUM(" + DBSyntax.NVL + "(bk.INSTRUMENT_AMOUNT,0)) as InstrumentAmount,R.ORG_ID,R.BRANCH_ID,R.KNOCKOFF_ID,R.VOUCHER_TYPE,to_char(R.KNOCKOFF_DATE,'" + DateFormats.DD_MM_YYYY + "') KNOCKOFF_DATE,to_char(R.KNOCKOFF_DATE,'yyyy/mm/dd') KNOCKOFF_DATE_DISPLAY,R.POST_FLAG,R.LOCK_FLAG, R.BANK_CODE, R.MULTI_BANK, R.SL_TYPE, R.SL_CODE, R.VOUCHER_TYPE,SUB.SL_DESC," + DBSyntax.NVL + "(VH.REVERSED_TAG,'N') REVERSED_TAG," + DBSyntax.NVL + "(R.VERIFIED_FLAG,'N') VERIFIED_FLAG," + DBSyntax.NVL + "(R.CANCEL_FLAG,'N') CANCEL_FLAG,R.CREATED_BY,R.VERIFIED_BY,det1.DESCRIPTION SUBLEDGER_TYPE_DESC");
 
             //Where Conditions
             StringBuilder whereConditions = new StringBuilder(" where R.ORG_ID='" + model.OrgId + "' and R.BRANCH_ID='" + model.BranchId + "' ");
@@ -105,12 +105,12 @@ namespace FenleRex.WelneLix.Services.GLApp
             //selected column
             StringBuilder columns = new StringBuilder("DISTINCT rownum as sr_no, ");
             columns.Append(" WHT.ORG_ID,WHT.BRANCH_ID,WHT.ADVICE_NO, WHT.ADVICE_TYPE,WHT.FISCAL_YEAR ");
-            columns.Append(" ,STH.COST_CENTER_DESCRIPTION COSTCENTERDESCRIPTION," + MilaRo.NVL + "(SB.ADJUSTED_AMOUNT,0) ADJUSTED_AMOUNT ");
-            columns.Append(" , 1 DETAIL_SR_NO,SB.SL_SR_NO,WHT.ADVICE_DESCRIPTION, ABS(" + MilaRo.NVL + "(SB.DEBIT_BASE_CURR,0)-" + MilaRo.NVL + "(SB.CREDIT_BASE_CURR,0)) ADVICE_AMOUNT ");
+            columns.Append(" ,STH.COST_CENTER_DESCRIPTION COSTCENTERDESCRIPTION," + DBSyntax.NVL + "(SB.ADJUSTED_AMOUNT,0) ADJUSTED_AMOUNT ");
+            columns.Append(" , 1 DETAIL_SR_NO,SB.SL_SR_NO,WHT.ADVICE_DESCRIPTION, ABS(" + DBSyntax.NVL + "(SB.DEBIT_BASE_CURR,0)-" + DBSyntax.NVL + "(SB.CREDIT_BASE_CURR,0)) ADVICE_AMOUNT ");
             columns.Append(" ,TO_CHAR(WHT.ADVICE_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') ADVICE_DATE,TO_CHAR(WHT.ADVICE_DATE, 'YYYY/MM/DD') ADVICE_DATE_DISPLAY ");
             columns.Append(" ,SB.SL_CODE");
             columns.Append(" ,CASE WHEN SB.SL_TYPE='AGT' THEN (SELECT AGT.AGENT_CODE FROM AM_AGENT_T AGT WHERE SB.ORG_ID=AGT.ORG_ID AND SB.SL_CODE=AGT.AGENT_ID ) ELSE SB.SL_CODE END SL_CODE_NEW");
-            columns.Append(" ,SB.SL_TYPE,SB.COA_CODE,SUB.SL_DESC AS LEDGER_DESCRIPTION,AC.COA_DESC," + MilaRo.NVL + "(SB.DOCUMENT_REFERENCE,'') DOCUMENT_REFERENCE, SB.CURRENCY_CODE ");
+            columns.Append(" ,SB.SL_TYPE,SB.COA_CODE,SUB.SL_DESC AS LEDGER_DESCRIPTION,AC.COA_DESC," + DBSyntax.NVL + "(SB.DOCUMENT_REFERENCE,'') DOCUMENT_REFERENCE, SB.CURRENCY_CODE ");
             columns.Append(" ,STH.COST_CENTER_CODE, SB.POLICY_YEAR, SB.POLICY_NO, SB.ENDORSEMENT_NO, SB.BU, SB.LOB, SB.LOCATION, SB.AGENT,SB.CHANNEL ");
             columns.Append(" ,BU.BU_NAME,LOB.LOB_NAME,BS.SL_DESC BRANCH_DESC,DC.CHANNEL_NAME,SA.SL_DESC,SB.EMPLOYEE,DC.CHANNEL_SHORT_CODE CHANNEL_CODE");
             columns.Append(" ,CASE GSA.ENTITY_TYPE WHEN 'C'THEN 'COMPANY' WHEN 'I'THEN 'INDIVIDUAL' END TAX_PAYER_STATUS");
@@ -149,7 +149,7 @@ namespace FenleRex.WelneLix.Services.GLApp
             }
 
             whereConditions.Append(" AND AT.KNOCKOFF_TAG='Y' AND WHT.ADVICE_STATUS='A'");
-            whereConditions.Append(" and " + MilaRo.NVL + "(sb.DEBIT_BASE_CURR,0) + " + MilaRo.NVL + "(sb.CREDIT_BASE_CURR,0) <> " + MilaRo.NVL + "(sb.ADJUSTED_AMOUNT,0) ");
+            whereConditions.Append(" and " + DBSyntax.NVL + "(sb.DEBIT_BASE_CURR,0) + " + DBSyntax.NVL + "(sb.CREDIT_BASE_CURR,0) <> " + DBSyntax.NVL + "(sb.ADJUSTED_AMOUNT,0) ");
 
             if (!string.IsNullOrEmpty(model.FromDate) && !string.IsNullOrEmpty(model.ToDate))
             {
@@ -184,7 +184,7 @@ namespace FenleRex.WelneLix.Services.GLApp
             whereConditions.Append(" and SB.ADVICE_TYPE = b.ADVICE_TYPE  ");
             whereConditions.Append(" and SB.FISCAL_YEAR =b.FISCAL_YEAR  ");
             whereConditions.Append(" and NVL(b.ADVICE_AMOUNT,0)-NVL(GAST.ADJUSTED_AMOUNT,0) > 0 ");
-            whereConditions.Append(" and SB.SL_SR_NO = b.SL_SR_NO AND " + MilaRo.NVL + "(PH.POST_FLAG,'N')='N' )  ");
+            whereConditions.Append(" and SB.SL_SR_NO = b.SL_SR_NO AND " + DBSyntax.NVL + "(PH.POST_FLAG,'N')='N' )  ");
             whereConditions.Append(" and GSA.EFFECTIVE_END_DATE IS NULL AND AC.KNOCKOFF_TAG='Y'");
             whereConditions.Append(" order by SB.SL_TYPE, SL_CODE, WHT.ADVICE_TYPE, WHT.ADVICE_NO,SB.SL_SR_NO");
 
@@ -222,9 +222,9 @@ namespace FenleRex.WelneLix.Services.GLApp
         public int SaveBulkKnockOffHeader(BulkKnockOffModel model, OracleCommand command)
         {
             int MaxKnockOffNumber = 0;
-            string Datenow = MilaRo.GetSysdateSyntax();
+            string Datenow = DBSyntax.GetSysdateSyntax();
             //Get Max Number of KnockOff Header to be inserted
-            DataTable GetMaxNumberOfKnockOffHeader = DB.ExecuteQuery("SELECT " + MilaRo.NVL + "(max(KNOCKOFF_ID),0)+1 FROM BULK_KO_HEADER_T", command);
+            DataTable GetMaxNumberOfKnockOffHeader = DB.ExecuteQuery("SELECT " + DBSyntax.NVL + "(max(KNOCKOFF_ID),0)+1 FROM BULK_KO_HEADER_T", command);
             MaxKnockOffNumber = Convert.ToInt32(GetMaxNumberOfKnockOffHeader.Rows[0][0].ToString());
 
             List<OracleParameter> _objQueryParams = new List<OracleParameter>
@@ -275,10 +275,10 @@ namespace FenleRex.WelneLix.Services.GLApp
         public void SaveBulkKnockOffDetail(int MaxKnockOffNumber, BulkKnockOffModel model, OracleCommand command)
         {
 
-            String Datenow = MilaRo.GetSysdateSyntax();
+            String Datenow = DBSyntax.GetSysdateSyntax();
             foreach (AdviceDetailModel DetailRows in model.Details)
             {
-                StringBuilder SlSrNoStr = new StringBuilder(@"select " + MilaRo.NVL + "(max(KO_SR_NO),0)+1 from BULK_KO_DETAIL_T where ORG_ID='" + DetailRows.ORG_ID + "'"
+                StringBuilder SlSrNoStr = new StringBuilder(@"select " + DBSyntax.NVL + "(max(KO_SR_NO),0)+1 from BULK_KO_DETAIL_T where ORG_ID='" + DetailRows.ORG_ID + "'"
                                         + @" and BRANCH_ID='" + DetailRows.BRANCH_ID + "' and KNOCKOFF_ID='" + MaxKnockOffNumber + "' ");
                 int KOSlSrNo = Convert.ToInt32(DB.ExecuteQuery(SlSrNoStr.ToString(), command).Rows[0][0].ToString());
 
@@ -358,7 +358,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 
 
             //Selected Column
-            StringBuilder columns = new StringBuilder("R.ORG_ID,R.BRANCH_ID,R.KNOCKOFF_ID,R.VOUCHER_TYPE,to_char(R.KNOCKOFF_DATE,'" + DateFormats.DD_MM_YYYY + "') KNOCKOFF_DATE,to_char(R.KNOCKOFF_DATE,'yyyy/mm/dd') KNOCKOFF_DATE_DISPLAY,R.POST_FLAG,R.LOCK_FLAG, R.SL_TYPE, R.SL_CODE, R.VOUCHER_TYPE," + MilaRo.NVL + "(R.REVERSE_FLAG,'N') REVERSE_TAG," + MilaRo.NVL + "(R.VERIFIED_FLAG,'N') VERIFIED_FLAG," + MilaRo.NVL + "(R.CANCEL_FLAG,'N') CANCEL_FLAG,R.CREATED_BY,R.VERIFIED_BY");
+            StringBuilder columns = new StringBuilder("R.ORG_ID,R.BRANCH_ID,R.KNOCKOFF_ID,R.VOUCHER_TYPE,to_char(R.KNOCKOFF_DATE,'" + DateFormats.DD_MM_YYYY + "') KNOCKOFF_DATE,to_char(R.KNOCKOFF_DATE,'yyyy/mm/dd') KNOCKOFF_DATE_DISPLAY,R.POST_FLAG,R.LOCK_FLAG, R.SL_TYPE, R.SL_CODE, R.VOUCHER_TYPE," + DBSyntax.NVL + "(R.REVERSE_FLAG,'N') REVERSE_TAG," + DBSyntax.NVL + "(R.VERIFIED_FLAG,'N') VERIFIED_FLAG," + DBSyntax.NVL + "(R.CANCEL_FLAG,'N') CANCEL_FLAG,R.CREATED_BY,R.VERIFIED_BY");
             columns.Append(@",R.HEADER_DESCRIPTION, NVL(SUM(DTLQRY.PAYABLE_AMOUNT),0) DEBIT_AMOUNT,NVL(SUM(DTLQRY.RECOVERABLE_AMOUNT),0)+NVL(SUM(DTLQRY.TOTAL_TAXES),0) AS CREDIT_AMOUNT,R.REVERSE_FLAG");
 
             //Where Conditions
@@ -429,7 +429,7 @@ namespace FenleRex.WelneLix.Services.GLApp
         }
         public void UpdateRecord(BulkKnockOffModel model)
         {
-            string DateNow = MilaRo.GetSysdateSyntax();
+            string DateNow = DBSyntax.GetSysdateSyntax();
             TransactionHandler _objTransactionHandler = new TransactionHandler();
             TransactionHandler.TransactionBody _objTransactionBody = (OracleCommand command) =>
             {
@@ -534,7 +534,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 
                 StringBuilder Query = new StringBuilder("UPDATE BULK_KO_HEADER_T SET ").Append(model.RecordType).Append("='").Append(model.DocType)
                     .Append("',").Append(RecordBy).Append("='").Append(UserGlobals.GetUserName()).Append("',").Append(RecordDate).Append("=")
-                    .Append(MilaRo.GetSysdateSyntax()).Append(" WHERE ORG_ID=").Append(model.OrgId).Append("");
+                    .Append(DBSyntax.GetSysdateSyntax()).Append(" WHERE ORG_ID=").Append(model.OrgId).Append("");
                 Query.Append(" AND KNOCKOFF_ID=").Append(model.TerminationId);
 
                 DB.ExecuteDML(Query.ToString(), command);
@@ -566,7 +566,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                 string Query = "update BULK_KO_HEADER_T SET ";
                 Query += "VERIFIED_FLAG= 'Y', ";
 
-                Query += "VERIFIED_DATE=" + MilaRo.GetSysdateSyntax() + ",  ";
+                Query += "VERIFIED_DATE=" + DBSyntax.GetSysdateSyntax() + ",  ";
                 Query += "VERIFIED_BY='" + UserGlobals.GetUserName() + "'  ";
                 Query += "where ORG_ID=" + record.OrgId + "  ";
                 Query += "and BRANCH_ID=" + record.BranchId + "  ";
@@ -591,7 +591,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 
                 string Query = "update BULK_KO_HEADER_T SET ";
                 Query += "LOCK_FLAG= 'N', ";
-                Query += "LOCKED_DATE=" + MilaRo.GetSysdateSyntax() + ",  ";
+                Query += "LOCKED_DATE=" + DBSyntax.GetSysdateSyntax() + ",  ";
                 Query += "LOCKED_BY='" + UserGlobals.GetUserName() + "'  ";
                 Query += "where ORG_ID=" + record.OrgId + "  ";
                 Query += "and BRANCH_ID=" + record.BranchId + "  ";
@@ -615,7 +615,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                 string Query = "update BULK_KO_HEADER_T SET ";
                 Query += "VERIFIED_FLAG= 'N', ";
 
-                Query += "VERIFIED_DATE=" + MilaRo.GetSysdateSyntax() + ",  ";
+                Query += "VERIFIED_DATE=" + DBSyntax.GetSysdateSyntax() + ",  ";
                 Query += "VERIFIED_BY='" + UserGlobals.GetUserName() + "'  ";
                 Query += "where ORG_ID=" + record.OrgId + "  ";
                 Query += "and BRANCH_ID=" + record.BranchId + "  ";
@@ -631,7 +631,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 
         public VoucherHeaderModel CreateKnockOffVoucher(DataTable record, OracleCommand command)
         {
-            string BackDateUpto = AdviceHeaderUtility.GetFreezedPeriodDate(Convert.ToInt32(record.Rows[0][21].ToString()), Convert.ToInt32(record.Rows[0][20].ToString()), MilaRo.GetSysdate(command).Split(' ')[0], command);
+            string BackDateUpto = AdviceHeaderUtility.GetFreezedPeriodDate(Convert.ToInt32(record.Rows[0][21].ToString()), Convert.ToInt32(record.Rows[0][20].ToString()), DBSyntax.GetSysdate(command).Split(' ')[0], command);
             string isCurrentDateAllowed = CacheManager.GetReserveWord("KNOCKOFF_VOUCHER_ON_CURRENT_DATE");
             string knockoffDate;
             string vouchertype = record.Rows[0]["VOUCHER_TYPE"].ToString();
@@ -978,7 +978,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                             string channel = dr[36].ToString().Trim();
                             string POLICY_NO = dr[30].ToString().Trim();
 
-                            StringBuilder query6 = new StringBuilder(@"UPDATE GL_ADVICE_SUB_LEDGER_T SET ADJUSTED_AMOUNT =" + MilaRo.NVL + "(ADJUSTED_AMOUNT,0)+" + KnockOffAmount + "");
+                            StringBuilder query6 = new StringBuilder(@"UPDATE GL_ADVICE_SUB_LEDGER_T SET ADJUSTED_AMOUNT =" + DBSyntax.NVL + "(ADJUSTED_AMOUNT,0)+" + KnockOffAmount + "");
                             query6.Append(" WHERE ORG_ID=" + ORG_ID + " AND BRANCH_ID=" + BRANCH_ID + " AND ADVICE_TYPE='" + ADVICE_TYPE + "' AND FISCAL_YEAR='" + FISCAL_YEAR + "' AND ADVICE_NO='" + ADVICE_NO + "'");
 
                             StringBuilder query4 = new StringBuilder(@"SELECT DEBIT_BASE_CURR,CREDIT_BASE_CURR,ADJUSTED_AMOUNT FROM GL_ADVICE_SUB_LEDGER_T WHERE SL_SR_NO=" + SL_SR_NO + " AND");
@@ -1062,7 +1062,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 
                     string Query = "update BULK_KO_HEADER_T SET ";
                     Query += "POST_FLAG='Y', ";
-                    Query += "POSTED_DATE=" + MilaRo.GetSysdateSyntax() + ",  ";
+                    Query += "POSTED_DATE=" + DBSyntax.GetSysdateSyntax() + ",  ";
                     Query += "POSTED_BY='" + UserGlobals.GetUserName() + "'  ";
                     Query += "where ORG_ID=" + record.OrgId + "  ";
                     Query += "and BRANCH_ID=" + record.BranchId + "  ";
@@ -1169,7 +1169,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 
         public void UpdateHeader(BulkKnockOffModel model)
         {
-            string DateNow = MilaRo.GetSysdateSyntax();
+            string DateNow = DBSyntax.GetSysdateSyntax();
             TransactionHandler _objTransactionHandler = new TransactionHandler();
             TransactionHandler.TransactionBody _objTransactionBody = (OracleCommand command) =>
             {

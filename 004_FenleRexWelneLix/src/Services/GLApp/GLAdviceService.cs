@@ -20,7 +20,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 	public class GLAdviceService
 	{
 		
-		string DateNow = MilaRo.GetSysdateSyntax();
+		string DateNow = DBSyntax.GetSysdateSyntax();
 		
 		public void UpdateAdviceVerifyStatus(AdviceHeaderModel recoord)
 		{
@@ -38,7 +38,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 				strBuilder.Append(recoord.GetWhereCond);				
 				DB.ExecuteDML(strBuilder.ToString(), command);
 				
-				string sql="select "+MilaRo.NVL+ "(max(S_NO),0) S_NO from GL_ADVICE_APPROVAL_HISTORY_T";
+				string sql="select "+DBSyntax.NVL+ "(max(S_NO),0) S_NO from GL_ADVICE_APPROVAL_HISTORY_T";
 				sql+=recoord.GetWhereCond;
 				DataTable dt= DB.ExecuteQuery( sql,command);
 				
@@ -70,12 +70,12 @@ namespace FenleRex.WelneLix.Services.GLApp
 				double debitAmount = 0;
 				double creditAmount = 0;
 				string[] errorMsg= new string[record.Details.Length];
-				string DateNow= MilaRo.GetSysdateSyntax();
+				string DateNow= DBSyntax.GetSysdateSyntax();
 				for (int i = 0; i < record.Details.Length; i++) {
 					string strSql="";
 						 
 						 
-						 strSql="select  sum("+MilaRo.NVL+"(debit_base_curr,0)) debit_sum , sum("+MilaRo.NVL+"(credit_base_curr,0)) credit_sum from ";
+						 strSql="select  sum("+DBSyntax.NVL+"(debit_base_curr,0)) debit_sum , sum("+DBSyntax.NVL+"(credit_base_curr,0)) credit_sum from ";
 						 strSql += " ( select debit_base_curr ,credit_base_curr from GL_ADVICE_DETAIL_T ";
 						 strSql += "where ORG_ID='"+record.Details[i].ORG_ID+"'"; 
 						 strSql += " and BRANCH_ID='"+record.Details[i].BRANCH_ID+"'"; 
@@ -129,7 +129,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 						strBuilder.Append("  and ADVICE_NO='").Append(record.Details[i].ADVICE_NO).Append("'");
 						DB.ExecuteDML(strBuilder.ToString(), command);
 						
-						string sql="select "+MilaRo.NVL+
+						string sql="select "+DBSyntax.NVL+
 							"(max(S_NO),0) S_NO from GL_ADVICE_APPROVAL_HISTORY_T " +
 							"where ORG_ID='"+record.Details[i].ORG_ID+"' and BRANCH_ID='"+record.Details[i].BRANCH_ID+
 							"' and ADVICE_TYPE='"+record.Details[i].ADVICE_TYPE+"' and FISCAL_YEAR='"+record.Details[i].FISCAL_YEAR+
@@ -227,7 +227,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 				DB.ExecuteDML(strBuilder.ToString(), command);
 				
 
-				string sql="select "+MilaRo.NVL+ "(max(S_NO),0) S_NO from GL_ADVICE_APPROVAL_HISTORY_T";
+				string sql="select "+DBSyntax.NVL+ "(max(S_NO),0) S_NO from GL_ADVICE_APPROVAL_HISTORY_T";
 				sql+=recoord.GetWhereCond;
 				DataTable dt= DB.ExecuteQuery( sql,command);
 				
@@ -287,7 +287,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 					strBuilder.Append("  and ADVICE_NO='").Append(recoord.Details[i].ADVICE_NO).Append("'");
 					DB.ExecuteDML(strBuilder.ToString(), command);
 					
-					StringBuilder sql= new StringBuilder ("select "+MilaRo.NVL+"(max(S_NO),0) S_NO from GL_ADVICE_APPROVAL_HISTORY_T where ORG_ID='")
+					StringBuilder sql= new StringBuilder ("select "+DBSyntax.NVL+"(max(S_NO),0) S_NO from GL_ADVICE_APPROVAL_HISTORY_T where ORG_ID='")
 						.Append(recoord.Details[i].ORG_ID)
 						.Append("' and BRANCH_ID='").Append(recoord.Details[i].BRANCH_ID).Append("' and ADVICE_TYPE='")
 						.Append(recoord.Details[i].ADVICE_TYPE).Append("' and FISCAL_YEAR='").Append(recoord.Details[i].FISCAL_YEAR)
@@ -331,12 +331,12 @@ namespace FenleRex.WelneLix.Services.GLApp
 					strBuilder.Append("  set DESCRIPTION='").Append(SqlText.Literal(model.ADVICE_DESCRIPTION)).Append("',");
 					strBuilder.Append("  ATTACHMENT='").Append(SqlText.Literal(file_path)).Append("',");					
 					strBuilder.Append("  LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("',");
-					strBuilder.Append("  LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax());
+					strBuilder.Append("  LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax());
 					strBuilder.Append(model.GetWhereCond).Append(" and ATTACHMENT_NO='").Append(attachment_no).Append("'");
 					 DB.ExecuteDML(strBuilder.ToString(), command);
 				}else{
 					
-					string sql="select "+MilaRo.NVL+ "(max(ATTACHMENT_NO),0) ATTACHMENT_NO from GL_ADVICE_ATTACHMENT_T";
+					string sql="select "+DBSyntax.NVL+ "(max(ATTACHMENT_NO),0) ATTACHMENT_NO from GL_ADVICE_ATTACHMENT_T";
 					sql+=model.GetWhereCond;
 					DataTable dt= DB.ExecuteQuery( sql,command);
 					
@@ -530,7 +530,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 				
 				DB.ExecuteDML(strBuilder.ToString(), command);
 				
-				string sql="select "+MilaRo.NVL+ "(max(S_NO),0) S_NO from GL_ADVICE_APPROVAL_HISTORY_T";
+				string sql="select "+DBSyntax.NVL+ "(max(S_NO),0) S_NO from GL_ADVICE_APPROVAL_HISTORY_T";
 				sql+=recoord.GetWhereCond;
 				DataTable dt= DB.ExecuteQuery( sql,command);
 				
@@ -854,12 +854,12 @@ namespace FenleRex.WelneLix.Services.GLApp
 			
 			
 			StringBuilder selectString = new StringBuilder("br.branch_desc,org.ORG_DESC,WHT.ORG_ID,VH.VOUCHER_REF_NO, VH.VOUCHER_DESCRIPTION, COA_DESC, to_char(VH.VOUCHER_DATE,'"+DateFormats.DD_MON_YYYY_DASH+"') VOUCHER_DATE, WHT.BRANCH_ID, WHT.VOUCHER_TYPE, WHT.FISCAL_YEAR,WHT.DETAIL_SR_NO, "
-			                               + MilaRo.NVL+"(WHT.MANUAL_TAG,'Y') MANUAL_TAG," +MilaRo.NVL+"(sth1.PRINT_AUDIT_TRAIL, 'N') PRINT_AUDIT_TRAIL, VH.CREATED_BY,  VH.VERIFIED_BY, VH.APPROVED_BY, VH.VERIFIED_BY,  det2.DESCRIPTION VOUCHER_STATUS_DESC,sd.SL_CODE,det4.SL_DESC, ");
+			                               + DBSyntax.NVL+"(WHT.MANUAL_TAG,'Y') MANUAL_TAG," +DBSyntax.NVL+"(sth1.PRINT_AUDIT_TRAIL, 'N') PRINT_AUDIT_TRAIL, VH.CREATED_BY,  VH.VERIFIED_BY, VH.APPROVED_BY, VH.VERIFIED_BY,  det2.DESCRIPTION VOUCHER_STATUS_DESC,sd.SL_CODE,det4.SL_DESC, ");
 			selectString.Append(" det1.DESCRIPTION SUBLEDGER_TYPE_DESC,det3.SL_DESC SL_DESCRIPTION , WHT.ROW_DESCRIPTION,STH.COST_CENTER_DESCRIPTION COSTCENTERDESCRIPTION ,STH1.VOUCHER_DESCRIPTION VOUCHER_TYPE_DESCRIPTION,   wht.COST_CENTER_CODe,    wht.COA_CODE, "
-			                               + MilaRo.NVL+"(sd.DEBIT_BASE_CURR, wht.DEBIT_BASE_CURR) DEBIT_BASE_CURR,   "
-			                               + MilaRo.NVL+"(sd.CREDIT_BASE_CURR,wht.CREDIT_BASE_CURR) CREDIT_BASE_CURR, "
-			                               + MilaRo.NVL+"(sd.DEBIT_FOREIGN_CURR,wht.DEBIT_FOREIGN_CURR) DEBIT_FOREIGN_CURR," 
-			                               +MilaRo.NVL+"(sd.CREDIT_FOREIGN_CURR,wht.CREDIT_FOREIGN_CURR) CREDIT_FOREIGN_CURR , wht.CURRENCY_CODE, wht.EXCHANGE_RATE, WHT.INSTRUMENT_TYPE,   WHT.DETAIL_SR_NO  ");
+			                               + DBSyntax.NVL+"(sd.DEBIT_BASE_CURR, wht.DEBIT_BASE_CURR) DEBIT_BASE_CURR,   "
+			                               + DBSyntax.NVL+"(sd.CREDIT_BASE_CURR,wht.CREDIT_BASE_CURR) CREDIT_BASE_CURR, "
+			                               + DBSyntax.NVL+"(sd.DEBIT_FOREIGN_CURR,wht.DEBIT_FOREIGN_CURR) DEBIT_FOREIGN_CURR," 
+			                               +DBSyntax.NVL+"(sd.CREDIT_FOREIGN_CURR,wht.CREDIT_FOREIGN_CURR) CREDIT_FOREIGN_CURR , wht.CURRENCY_CODE, wht.EXCHANGE_RATE, WHT.INSTRUMENT_TYPE,   WHT.DETAIL_SR_NO  ");
 			selectString.Append(",WHT.BU,WHT.LOB,WHT.LOCATION,WHT.EMPLOYEE,WHT.POLICY_NO,WHT.POLICY_YEAR,WHT.ENDORSEMENT_NO,WHT.CHANNEL,WHT.AGENT,WHT.CLAIM_NO")
 				.Append(" ,BU.BU_NAME,LOB.LOB_NAME,BS.SL_DESC LOCATION_NAME,DC.CHANNEL_NAME,A.AGENT_NAME");
 			
@@ -880,7 +880,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 			StringBuilder strSql = new StringBuilder();
 			List<OracleParameter> queryParams = new List<OracleParameter>();
 			
-			strSql = new StringBuilder("select  WHT.ORG_ID,to_char(WHT.APPROVAL_DATE, '"+DateFormats.DD_MM_YYYY+"') APPROVAL_DATE, WHT.BRANCH_ID,WHT.ADVICE_TYPE, WHT.FISCAL_YEAR,   WHT.ADVICE_NO, WHT.ADVICE_AMOUNT,to_char(WHT.ADVICE_DATE, '"+DateFormats.DD_MM_YYYY+"') ADVICE_DATE, to_char(WHT.ADVICE_DATE, 'yyyy/mm/dd') ADVICE_DATE_Display, det1.DESCRIPTION  TYPEDESCRIPTION,  WHT.ADVICE_DESCRIPTION ADVICE_DESCRIPTION, STH1.ADVICE_DESCRIPTION ADVICE_STATUS_DESC, WHT.ADVICE_STATUS, "+MilaRo.NVL+"(vh.VOUCHER_REF_NO,'-') VOUCHER_REF_NO, WHT.CREATED_BY,to_char( WHT.CREATION_DATE, 'DD-Mon-YYYY HH24:MI:SS')  CREATION_DATE,"+MilaRo.NVL+"(STH1.AUTO_TAG,'N') AUTO_TAG, "+MilaRo.NVL+"( WHT.REVERSED_TAG, 'N') REVERSED_TAG,"+MilaRo.NVL+"(WHT.VOUCHER_REF_NO,'-') VOUCHER_REF_NO_ADVICE");
+			strSql = new StringBuilder("select  WHT.ORG_ID,to_char(WHT.APPROVAL_DATE, '"+DateFormats.DD_MM_YYYY+"') APPROVAL_DATE, WHT.BRANCH_ID,WHT.ADVICE_TYPE, WHT.FISCAL_YEAR,   WHT.ADVICE_NO, WHT.ADVICE_AMOUNT,to_char(WHT.ADVICE_DATE, '"+DateFormats.DD_MM_YYYY+"') ADVICE_DATE, to_char(WHT.ADVICE_DATE, 'yyyy/mm/dd') ADVICE_DATE_Display, det1.DESCRIPTION  TYPEDESCRIPTION,  WHT.ADVICE_DESCRIPTION ADVICE_DESCRIPTION, STH1.ADVICE_DESCRIPTION ADVICE_STATUS_DESC, WHT.ADVICE_STATUS, "+DBSyntax.NVL+"(vh.VOUCHER_REF_NO,'-') VOUCHER_REF_NO, WHT.CREATED_BY,to_char( WHT.CREATION_DATE, 'DD-Mon-YYYY HH24:MI:SS')  CREATION_DATE,"+DBSyntax.NVL+"(STH1.AUTO_TAG,'N') AUTO_TAG, "+DBSyntax.NVL+"( WHT.REVERSED_TAG, 'N') REVERSED_TAG,"+DBSyntax.NVL+"(WHT.VOUCHER_REF_NO,'-') VOUCHER_REF_NO_ADVICE");
 			                        strSql.Append(" from GL_ADVICE_HEADER_T WHT ");
 			                        strSql.Append(" Inner join GEN_PARAM_SETUPHD_T STH1 on STH1.ORG_ID = WHT.ORG_ID and STH1.Application_id = :app_id and STH1.SETUP_NAME = 'ADVICE STATUS'");
 			                        queryParams.Add(new OracleParameter("app_id", Convert.ToString(model.AppId)));
@@ -958,9 +958,9 @@ namespace FenleRex.WelneLix.Services.GLApp
 			
 			
 			if(model.VoucherNature =="N")
-				strSql.Append(" AND "+MilaRo.NVL+"(STH1.AUTO_TAG,'N') = 'N' ");
+				strSql.Append(" AND "+DBSyntax.NVL+"(STH1.AUTO_TAG,'N') = 'N' ");
 			if(model.VoucherNature =="Y")
-				strSql.Append(" AND "+MilaRo.NVL+"(STH1.AUTO_TAG,'N') = 'Y' ");
+				strSql.Append(" AND "+DBSyntax.NVL+"(STH1.AUTO_TAG,'N') = 'Y' ");
 
 			if(!string.IsNullOrEmpty(model.VoucherRefNo))
 			{
@@ -1116,7 +1116,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 			{
 				
 				
-				strSql = "select "+MilaRo.NVL+"(sum(DEBIT_BASE_CURR+CREDIT_BASE_CURR),0) AS Total from GL_ADVICE_DETAIL_T ";
+				strSql = "select "+DBSyntax.NVL+"(sum(DEBIT_BASE_CURR+CREDIT_BASE_CURR),0) AS Total from GL_ADVICE_DETAIL_T ";
 				strSql += "WHERE ORG_ID='" + record.ORG_ID + "' AND BRANCH_ID='" + record.BRANCH_ID
 					+ "' AND ADVICE_TYPE = '" + record.ADVICE_TYPE + "' AND ADVICE_NO = '" + record.ADVICE_NO
 					+ "' AND FISCAL_YEAR = '" + record.FISCAL_YEAR + "'";
@@ -1146,9 +1146,9 @@ namespace FenleRex.WelneLix.Services.GLApp
 		public static int InsertInAdviceDetail(AdviceDetailModel record, OracleCommand command)
 		{
 			
-			string DateNow = MilaRo.GetSysdateSyntax();
+			string DateNow = DBSyntax.GetSysdateSyntax();
 			
-			String strSql= "select "+MilaRo.NVL+"(max(DETAIL_SR_NO),0)+1 from GL_ADVICE_DETAIL_T where ORG_ID='" + record.ORG_ID + "' and BRANCH_ID='" + record.BRANCH_ID + "' and ADVICE_NO='" + record.ADVICE_NO + "' and  ADVICE_TYPE='" + record.ADVICE_TYPE + "' ";
+			String strSql= "select "+DBSyntax.NVL+"(max(DETAIL_SR_NO),0)+1 from GL_ADVICE_DETAIL_T where ORG_ID='" + record.ORG_ID + "' and BRANCH_ID='" + record.BRANCH_ID + "' and ADVICE_NO='" + record.ADVICE_NO + "' and  ADVICE_TYPE='" + record.ADVICE_TYPE + "' ";
 			int maxSerialNo = Convert.ToInt32(DB.ExecuteQuery(strSql,command).Rows[0][0].ToString());
 			
 			
@@ -1246,9 +1246,9 @@ namespace FenleRex.WelneLix.Services.GLApp
 		public static void InsertInOtherAdviceDetail(AdviceDetailModel record, OracleCommand command)
 		{
 			
-			string DateNow = MilaRo.GetSysdateSyntax();
+			string DateNow = DBSyntax.GetSysdateSyntax();
 			
-			String strSql= "select "+MilaRo.NVL+"(max(DETAIL_SR_NO),0)+1 from GL_ADVICE_DETAIL_T where ORG_ID='" + record.ORG_ID + "' and BRANCH_ID='" + record.BRANCH_ID + "' and ADVICE_NO='" + record.ADVICE_NO + "' and  ADVICE_TYPE='" + record.ADVICE_TYPE + "' ";
+			String strSql= "select "+DBSyntax.NVL+"(max(DETAIL_SR_NO),0)+1 from GL_ADVICE_DETAIL_T where ORG_ID='" + record.ORG_ID + "' and BRANCH_ID='" + record.BRANCH_ID + "' and ADVICE_NO='" + record.ADVICE_NO + "' and  ADVICE_TYPE='" + record.ADVICE_TYPE + "' ";
 			int maxSerialNo = Convert.ToInt32(DB.ExecuteQuery(strSql,command).Rows[0][0].ToString());
 			
 			
@@ -1337,7 +1337,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 		public static int InsertInSubLedger(AdviceDetailModel record, OracleCommand command)
 		{
 			
-			string strSql=" select "+MilaRo.NVL+"(max(SL_SR_NO),0)+1 from GL_ADVICE_SUB_LEDGER_T ";
+			string strSql=" select "+DBSyntax.NVL+"(max(SL_SR_NO),0)+1 from GL_ADVICE_SUB_LEDGER_T ";
 			strSql = strSql + "where ORG_ID = '" + record.ORG_ID + "' and BRANCH_ID = '" + record.BRANCH_ID + "' and ADVICE_NO = '" + record.ADVICE_NO + "' and ADVICE_TYPE = '" + record.ADVICE_TYPE + "' ";
 			int maxSerialNo = Convert.ToInt32(DB.ExecuteQuery(strSql,command).Rows[0][0].ToString());
 			
@@ -1458,7 +1458,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 		public static void InsertInOtherSubLedger(AdviceDetailModel record, int RefSerialNo,OracleCommand command)
 		{
 			
-			string strSql=" select "+MilaRo.NVL+"(max(SL_SR_NO),0)+1 from GL_ADVICE_SUB_LEDGER_T ";
+			string strSql=" select "+DBSyntax.NVL+"(max(SL_SR_NO),0)+1 from GL_ADVICE_SUB_LEDGER_T ";
 			strSql = strSql + "where ORG_ID = '" + record.ORG_ID + "' and BRANCH_ID = '" + record.BRANCH_ID + "' and ADVICE_NO = '" + record.ADVICE_NO + "' and ADVICE_TYPE = '" + record.ADVICE_TYPE + "' ";
 			int maxSerialNo = Convert.ToInt32(DB.ExecuteQuery(strSql,command).Rows[0][0].ToString());
 			

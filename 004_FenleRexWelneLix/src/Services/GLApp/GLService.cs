@@ -17,7 +17,7 @@ namespace FenleRex.WelneLix.Services.GLApp
     public class GLService
     {
         #region Variables
-        private string DateNow = MilaRo.GetSysdateSyntax();
+        private string DateNow = DBSyntax.GetSysdateSyntax();
         #endregion
 
         private static void ExecuteBoundDML(string sql, IEnumerable<OracleParameter> parameters, OracleCommand command)
@@ -123,7 +123,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 
                 sql = "select  ";
                 sql += " DETAIL_SR_NO, COST_CENTER_CODE, ROW_DESCRIPTION, COA_CODE , DEBIT_BASE_CURR, CREDIT_BASE_CURR, CURRENCY_CODE ";
-                sql += " ,EXCHANGE_RATE, DEBIT_FOREIGN_CURR, CREDIT_FOREIGN_CURR, " + MilaRo.NVL + "(KNOCKOFF_AMOUNT,0) KNOCKOFF_AMOUNT,DOCUMENT_REFERENCE   ";
+                sql += " ,EXCHANGE_RATE, DEBIT_FOREIGN_CURR, CREDIT_FOREIGN_CURR, " + DBSyntax.NVL + "(KNOCKOFF_AMOUNT,0) KNOCKOFF_AMOUNT,DOCUMENT_REFERENCE   ";
                 sql += " ,POLICY_YEAR,POLICY_NO,ENDORSEMENT_NO,CLAIM_NO,BU,LOB,LOCATION,EMPLOYEE,CHANNEL,AGENT   ";
                 sql += " from GL_VOUCHER_DETAIL_T ";
                 sql += record.GetWhereCond;
@@ -158,7 +158,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                     sql = "select  ";
                     sql += " ORG_ID,  BRANCH_ID , VOUCHER_TYPE, FISCAL_YEAR, COST_CENTER_CODE, COA_CODE, SL_TYPE, SL_CODE, SL_DESCRIPTION, DEBIT_BASE_CURR,";
                     sql += " CREDIT_BASE_CURR, CURRENCY_CODE, EXCHANGE_RATE, DEBIT_FOREIGN_CURR, CREDIT_FOREIGN_CURR, DOCUMENT_REFERENCE ";
-                    sql += " , " + MilaRo.NVL + "(KNOCKOFF_AMOUNT,0) KNOCKOFF_AMOUNT, CREATED_BY, CREATION_DATE  ";
+                    sql += " , " + DBSyntax.NVL + "(KNOCKOFF_AMOUNT,0) KNOCKOFF_AMOUNT, CREATED_BY, CREATION_DATE  ";
                     sql += "  from GL_SUB_LEDGER_DETAIL_T";
                     sql += record.GetWhereCond + " AND DETAIL_SR_NO=" + dr["DETAIL_SR_NO"].ToString();
                     var subdtl = DB.ExecuteQuery(sql, command);
@@ -280,7 +280,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 
                     sql = "select  ";
                     sql += " DETAIL_SR_NO, COST_CENTER_CODE, ROW_DESCRIPTION, COA_CODE , DEBIT_BASE_CURR, CREDIT_BASE_CURR, CURRENCY_CODE ";
-                    sql += " ,EXCHANGE_RATE, DEBIT_FOREIGN_CURR, CREDIT_FOREIGN_CURR, " + MilaRo.NVL + "(KNOCKOFF_AMOUNT,0) KNOCKOFF_AMOUNT,DOCUMENT_REFERENCE   ";
+                    sql += " ,EXCHANGE_RATE, DEBIT_FOREIGN_CURR, CREDIT_FOREIGN_CURR, " + DBSyntax.NVL + "(KNOCKOFF_AMOUNT,0) KNOCKOFF_AMOUNT,DOCUMENT_REFERENCE   ";
                     sql += " ,POLICY_YEAR,POLICY_NO,ENDORSEMENT_NO,CLAIM_NO,BU,LOB,LOCATION,EMPLOYEE,CHANNEL,AGENT   ";
                     sql += " from GL_VOUCHER_DETAIL_T ";
                     sql += model.GetWhereCond;
@@ -315,7 +315,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                         sql = "select  ";
                         sql += " ORG_ID,  BRANCH_ID , VOUCHER_TYPE, FISCAL_YEAR, COST_CENTER_CODE, COA_CODE, SL_TYPE, SL_CODE, SL_DESCRIPTION, DEBIT_BASE_CURR,";
                         sql += " CREDIT_BASE_CURR, CURRENCY_CODE, EXCHANGE_RATE, DEBIT_FOREIGN_CURR, CREDIT_FOREIGN_CURR, DOCUMENT_REFERENCE ";
-                        sql += " , " + MilaRo.NVL + "(KNOCKOFF_AMOUNT,0) KNOCKOFF_AMOUNT, CREATED_BY, CREATION_DATE  ";
+                        sql += " , " + DBSyntax.NVL + "(KNOCKOFF_AMOUNT,0) KNOCKOFF_AMOUNT, CREATED_BY, CREATION_DATE  ";
                         sql += "  from GL_SUB_LEDGER_DETAIL_T";
                         sql += model.GetWhereCond + " AND DETAIL_SR_NO=" + dr["DETAIL_SR_NO"].ToString();
                         var subdtl = DB.ExecuteQuery(sql, command);
@@ -700,7 +700,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                        .Append(PeriodInfo.ORG_ID).Append(" AND APPLICATION_ID =")
                        .Append(PeriodInfo.APPLICATION_ID).Append(" AND BRANCH_ID =")
                         .Append(PeriodInfo.BRANCH_ID)
-                        .Append(" and record_type='O' and  " + MilaRo.NVL + "(POSTING_TAG,'N') <> 'Y'");
+                        .Append(" and record_type='O' and  " + DBSyntax.NVL + "(POSTING_TAG,'N') <> 'Y'");
                     var dtResult = DB.ExecuteQuery(query1.ToString(), command);
                     if (dtResult.Rows.Count > 0)
                         throw new CustomException("Unposted Documents Exists in period no. " + PeriodInfo.PERIOND_NUMBER);
@@ -840,7 +840,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                 };
                 ExecuteBoundDML(query, updateParameters, command);
 
-                string sql = "select " + MilaRo.NVL + "(max(S_NO),0) S_NO from GL_VOUCHER_APPROVAL_HISTORY_T";
+                string sql = "select " + DBSyntax.NVL + "(max(S_NO),0) S_NO from GL_VOUCHER_APPROVAL_HISTORY_T";
                 sql += recoord.GetWhereCond;
                 var dt = DB.ExecuteQuery(sql, command);
                 int SNO = int.Parse(dt.Rows[0]["S_NO"].ToString()) + 1;
@@ -871,7 +871,7 @@ namespace FenleRex.WelneLix.Services.GLApp
             TransactionHandler transaction = new TransactionHandler();
             TransactionHandler.TransactionBody transBody = delegate (OracleCommand command)
             {
-                string SQL = "select " + MilaRo.NVL + "(max(DETAIL_SR_NO),0)+1 from GL_ADVICE_DETAIL_T where ORG_ID=:ORG_ID and BRANCH_ID=:BRANCH_ID and ADVICE_NO=:ADVICE_NO and  ADVICE_TYPE=:ADVICE_TYPE ";
+                string SQL = "select " + DBSyntax.NVL + "(max(DETAIL_SR_NO),0)+1 from GL_ADVICE_DETAIL_T where ORG_ID=:ORG_ID and BRANCH_ID=:BRANCH_ID and ADVICE_NO=:ADVICE_NO and  ADVICE_TYPE=:ADVICE_TYPE ";
                 OracleParameter[] keyParameters =
                 {
                     new OracleParameter("ORG_ID", record.ORG_ID),
@@ -880,7 +880,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                     new OracleParameter("ADVICE_TYPE", record.ADVICE_TYPE),
                 };
                 Int32 det_Sr_No = Convert.ToInt32(DB.ExecuteQuery(SQL, keyParameters, command).Rows[0][0].ToString());
-                string date = MilaRo.GetSysdateSyntax();
+                string date = DBSyntax.GetSysdateSyntax();
                 List<OracleParameter> parameters = new List<OracleParameter>
                 {
                     new OracleParameter("DETAIL_SR_NO", det_Sr_No),
@@ -1068,7 +1068,7 @@ namespace FenleRex.WelneLix.Services.GLApp
             TransactionHandler.TransactionBody transBody = delegate (OracleCommand command)
             {
 
-                string SQL = "select " + MilaRo.NVL + "(max(SL_SR_NO),0)+1 from GL_ADVICE_SUB_LEDGER_T where ORG_ID=:ORG_ID and BRANCH_ID=:BRANCH_ID and ADVICE_NO=:ADVICE_NO and  ADVICE_TYPE=:ADVICE_TYPE  ";
+                string SQL = "select " + DBSyntax.NVL + "(max(SL_SR_NO),0)+1 from GL_ADVICE_SUB_LEDGER_T where ORG_ID=:ORG_ID and BRANCH_ID=:BRANCH_ID and ADVICE_NO=:ADVICE_NO and  ADVICE_TYPE=:ADVICE_TYPE  ";
                 OracleParameter[] keyParameters =
                 {
                     new OracleParameter("ORG_ID", record.ORG_ID),
@@ -1077,7 +1077,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                     new OracleParameter("ADVICE_TYPE", record.ADVICE_TYPE),
                 };
                 Int32 det_Sr_No = Convert.ToInt32(DB.ExecuteQuery(SQL, keyParameters, command).Rows[0][0].ToString());
-                string date = MilaRo.GetSysdateSyntax();
+                string date = DBSyntax.GetSysdateSyntax();
                 List<OracleParameter> parameters = new List<OracleParameter>
                 {
                     new OracleParameter("SL_SR_NO", det_Sr_No),
@@ -1351,7 +1351,7 @@ namespace FenleRex.WelneLix.Services.GLApp
             {
                 string[] Dimentions = { "BU", "POLICY_YEAR", "POLICY_NO", "ENDORSEMENT_NO", "CLAIM_NO", "LOB", "LOCATION", "EMPLOYEE", "CHANNEL", "AGENT" };
 
-                string sql = "select  sum(" + MilaRo.NVL + "(debit_base_curr,0)) debit_sum , sum(" + MilaRo.NVL + "(credit_base_curr,0)) credit_sum from  ( select debit_base_curr , credit_base_curr from GL_ADVICE_DETAIL_T " + model.GetWhereCond;
+                string sql = "select  sum(" + DBSyntax.NVL + "(debit_base_curr,0)) debit_sum , sum(" + DBSyntax.NVL + "(credit_base_curr,0)) credit_sum from  ( select debit_base_curr , credit_base_curr from GL_ADVICE_DETAIL_T " + model.GetWhereCond;
                 sql += "union all select  debit_base_curr , credit_base_curr from GL_ADVICE_SUB_LEDGER_T  " + model.GetWhereCond + ") ";
                 var dt = DB.ExecuteQuery(sql, command);
                 decimal debit = dt.Rows[0]["debit_sum"] == DBNull.Value ? 0 : Convert.ToDecimal(dt.Rows[0]["debit_sum"]);
@@ -1381,7 +1381,7 @@ namespace FenleRex.WelneLix.Services.GLApp
         {
             ZealRestApiResponseDataModel response = new ZealRestApiResponseDataModel();
 
-            string sql = "select DimensionValue, sum(" + MilaRo.NVL + "(debit_base_curr,0)) debit_sum , sum(" + MilaRo.NVL + "(credit_base_curr,0)) credit_sum from ";
+            string sql = "select DimensionValue, sum(" + DBSyntax.NVL + "(debit_base_curr,0)) debit_sum , sum(" + DBSyntax.NVL + "(credit_base_curr,0)) credit_sum from ";
             sql += " ( select " + DimensionName + " as DimensionValue, debit_base_curr , credit_base_curr from GL_ADVICE_DETAIL_T " + model.GetWhereCond + " and " + DimensionName + " is not null ";
             sql += "union all select " + DimensionName + " as DimensionValue,  debit_base_curr , credit_base_curr from GL_ADVICE_SUB_LEDGER_T  " + model.GetWhereCond + " and " + DimensionName + " is not null )  group by DimensionValue ";
             var dt = DB.ExecuteQuery(sql, command);
@@ -1426,7 +1426,7 @@ namespace FenleRex.WelneLix.Services.GLApp
             TransactionHandler transaction = new TransactionHandler();
             TransactionHandler.TransactionBody transBody = delegate (OracleCommand command)
             {
-                string query = "SELECT * FROM GL_PERIOD_SETUP_T WHERE ORG_ID =  :ORG_ID AND " + MilaRo.NVL + "(STATUS,'N') <> 'C' and FISCAL_YEAR = :FISCAL_YEAR";
+                string query = "SELECT * FROM GL_PERIOD_SETUP_T WHERE ORG_ID =  :ORG_ID AND " + DBSyntax.NVL + "(STATUS,'N') <> 'C' and FISCAL_YEAR = :FISCAL_YEAR";
                 OracleParameter[] queryParameters =
                 {
                     new OracleParameter("ORG_ID", OrgId),
@@ -1550,7 +1550,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 
         public bool AdjustedAmountNotZero(AdviceHeaderModel model, OracleCommand command = null)
         {
-            string query = "SELECT " + MilaRo.NVL + "(sum(ADJUSTED_AMOUNT),0) ADJUSTED_AMOUNT from GL_ADVICE_SUB_LEDGER_T WHERE ORG_ID =  :ORG_ID" +
+            string query = "SELECT " + DBSyntax.NVL + "(sum(ADJUSTED_AMOUNT),0) ADJUSTED_AMOUNT from GL_ADVICE_SUB_LEDGER_T WHERE ORG_ID =  :ORG_ID" +
                 " and BRANCH_ID = :BRANCH_ID" +
                 " and ADVICE_NO = :ADVICE_NO" +
                 " and ADVICE_TYPE=:ADVICE_TYPE" +

@@ -39,10 +39,10 @@ namespace FenleRex.WelneLix.Services.GLApp
 
             StringBuilder whereField = new StringBuilder("DISTINCT rownum as sr_no, ");
             whereField.Append(" WHT.ORG_ID,WHT.BRANCH_ID,WHT.ADVICE_NO, WHT.ADVICE_TYPE,WHT.FISCAL_YEAR ");
-            whereField.Append(" ,STH.COST_CENTER_DESCRIPTION COSTCENTERDESCRIPTION," + MilaRo.NVL + "(SB.ADJUSTED_AMOUNT,0) ADJUSTED_AMOUNT ");
-            whereField.Append(" , 1 DETAIL_SR_NO,SB.SL_SR_NO,WHT.ADVICE_DESCRIPTION, ABS(" + MilaRo.NVL + "(SB.DEBIT_BASE_CURR,0)-" + MilaRo.NVL + "(SB.CREDIT_BASE_CURR,0)) ADVICE_AMOUNT ");
+            whereField.Append(" ,STH.COST_CENTER_DESCRIPTION COSTCENTERDESCRIPTION," + DBSyntax.NVL + "(SB.ADJUSTED_AMOUNT,0) ADJUSTED_AMOUNT ");
+            whereField.Append(" , 1 DETAIL_SR_NO,SB.SL_SR_NO,WHT.ADVICE_DESCRIPTION, ABS(" + DBSyntax.NVL + "(SB.DEBIT_BASE_CURR,0)-" + DBSyntax.NVL + "(SB.CREDIT_BASE_CURR,0)) ADVICE_AMOUNT ");
             whereField.Append(" ,TO_CHAR(WHT.ADVICE_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') ADVICE_DATE,TO_CHAR(WHT.ADVICE_DATE, 'YYYY/MM/DD') ADVICE_DATE_DISPLAY ");
-            whereField.Append(" ,SB.SL_CODE,SB.SL_TYPE,SB.COA_CODE,SUB.SL_DESC,AC.COA_DESC," + MilaRo.NVL + "(SB.DOCUMENT_REFERENCE,'') DOCUMENT_REFERENCE, SB.CURRENCY_CODE ");
+            whereField.Append(" ,SB.SL_CODE,SB.SL_TYPE,SB.COA_CODE,SUB.SL_DESC,AC.COA_DESC," + DBSyntax.NVL + "(SB.DOCUMENT_REFERENCE,'') DOCUMENT_REFERENCE, SB.CURRENCY_CODE ");
             whereField.Append(" ,STH.COST_CENTER_CODE, SB.POLICY_YEAR, SB.POLICY_NO, SB.ENDORSEMENT_NO, SB.BU, SB.LOB, SB.LOCATION, SB.AGENT,SB.CHANNEL ");
             whereField.Append(" ,BU.BU_NAME,LOB.LOB_NAME,BS.SL_DESC BRANCH_DESC,DC.CHANNEL_NAME,AG.AGENT_NAME,SA.SL_DESC EMPLOYEE_NAME,SB.EMPLOYEE,SB.CLAIM_NO ");
 
@@ -66,7 +66,7 @@ namespace FenleRex.WelneLix.Services.GLApp
             whereStr.Append(" AND SB.SL_CODE =:SL_CODE ");
             queryParams.Add(new OracleParameter("SL_CODE", model.SubledgerAccountCode));
             whereStr.Append(" AND AT.KNOCKOFF_TAG='Y' AND WHT.ADVICE_STATUS='A'");
-            whereStr.Append(" and " + MilaRo.NVL + "(sb.DEBIT_BASE_CURR,0) + " + MilaRo.NVL + "(sb.CREDIT_BASE_CURR,0) <> " + MilaRo.NVL + "(sb.ADJUSTED_AMOUNT,0) ");
+            whereStr.Append(" and " + DBSyntax.NVL + "(sb.DEBIT_BASE_CURR,0) + " + DBSyntax.NVL + "(sb.CREDIT_BASE_CURR,0) <> " + DBSyntax.NVL + "(sb.ADJUSTED_AMOUNT,0) ");
 
             if (!string.IsNullOrEmpty(model.FromDate) && !string.IsNullOrEmpty(model.ToDate))
             {
@@ -102,7 +102,7 @@ namespace FenleRex.WelneLix.Services.GLApp
             whereStrRev.Append(" and SB.ADVICE_NO = b.ADVICE_NO  ");
             whereStrRev.Append(" and SB.ADVICE_TYPE = b.ADVICE_TYPE  ");
             whereStrRev.Append(" and SB.FISCAL_YEAR =b.FISCAL_YEAR  ");
-            whereStrRev.Append(" and SB.SL_SR_NO = b.SL_SR_NO AND " + MilaRo.NVL + "(PH.POST_FLAG,'N')='N' )  ");
+            whereStrRev.Append(" and SB.SL_SR_NO = b.SL_SR_NO AND " + DBSyntax.NVL + "(PH.POST_FLAG,'N')='N' )  ");
 
             StringBuilder theQueryRev = new StringBuilder(" select * from (" + theQuery.ToString() + " ) SB " + whereStrRev);
 
@@ -122,7 +122,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                 throw new CustomException("Tax Already appplied on this record");
             }
 
-            Query = new StringBuilder(" select " + MilaRo.NVL + "(max(KO_SR_NO),0)+1 from KNOCKOFF_BANK_DETAILS ");
+            Query = new StringBuilder(" select " + DBSyntax.NVL + "(max(KO_SR_NO),0)+1 from KNOCKOFF_BANK_DETAILS ");
             Query.Append(" where  ORG_ID=:ORG_ID and BRANCH_ID=:BRANCH_ID and KNOCKOFF_ID=:KNOCKOFF_ID ");
             model.TAX_SERIAL_NO = Convert.ToInt32(QueryWithParams(Query.ToString(), command,
                 BindValue("ORG_ID", model.ORG_ID),
@@ -248,7 +248,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                 throw new CustomException("Tax Already appplied on this record");
             }            
             
-            Query = new StringBuilder(" select " + MilaRo.NVL + "(max(SR_NO),0)+1 from KNOCKOFF_ADJUSTMENT ");
+            Query = new StringBuilder(" select " + DBSyntax.NVL + "(max(SR_NO),0)+1 from KNOCKOFF_ADJUSTMENT ");
             Query.Append(" where  ORG_ID=:ORG_ID and BRANCH_ID=:BRANCH_ID and KNOCKOFF_ID=:KNOCKOFF_ID ");
             model.TAX_SERIAL_NO = Convert.ToInt32(QueryWithParams(Query.ToString(), command,
                 BindValue("ORG_ID", model.ORG_ID),
@@ -307,11 +307,11 @@ namespace FenleRex.WelneLix.Services.GLApp
             TransactionHandler zealTran = new TransactionHandler();
             TransactionHandler.TransactionBody theTransactionBody = delegate (OracleCommand command)
             {
-                StringBuilder Query = new StringBuilder("select " + MilaRo.NVL + "(max(KO_SR_NO),0)+1 from KNOCKOFF_BANK_DETAILS where ORG_ID=:ORG_ID and BRANCH_ID=:BRANCH_ID");
+                StringBuilder Query = new StringBuilder("select " + DBSyntax.NVL + "(max(KO_SR_NO),0)+1 from KNOCKOFF_BANK_DETAILS where ORG_ID=:ORG_ID and BRANCH_ID=:BRANCH_ID");
                 int recNo = Convert.ToInt32(QueryWithParams(Query.ToString(), command,
                     BindValue("ORG_ID", record.ORG_ID),
                     BindValue("BRANCH_ID", record.BRANCH_ID)).Rows[0][0].ToString());
-                string SysDate = MilaRo.GetSysdateSyntax();
+                string SysDate = DBSyntax.GetSysdateSyntax();
 
                 Query = new StringBuilder("insert into KNOCKOFF_BANK_DETAILS (");
                 Query.Append("KO_SR_NO");
@@ -527,11 +527,11 @@ namespace FenleRex.WelneLix.Services.GLApp
             TransactionHandler zealTran = new TransactionHandler();
             TransactionHandler.TransactionBody theTransactionBody = delegate (OracleCommand command)
             {
-                StringBuilder Query = new StringBuilder("select " + MilaRo.NVL + "(max(SR_NO),0)+1 from KNOCKOFF_ADJUSTMENT where ORG_ID=:ORG_ID and BRANCH_ID=:BRANCH_ID");
+                StringBuilder Query = new StringBuilder("select " + DBSyntax.NVL + "(max(SR_NO),0)+1 from KNOCKOFF_ADJUSTMENT where ORG_ID=:ORG_ID and BRANCH_ID=:BRANCH_ID");
                 int recNo = Convert.ToInt32(QueryWithParams(Query.ToString(), command,
                     BindValue("ORG_ID", record.ORG_ID),
                     BindValue("BRANCH_ID", record.BRANCH_ID)).Rows[0][0].ToString());
-                string SysDate = MilaRo.GetSysdateSyntax();
+                string SysDate = DBSyntax.GetSysdateSyntax();
 
                 Query = new StringBuilder("insert into KNOCKOFF_ADJUSTMENT (");
                 Query.Append("SR_NO");
@@ -719,7 +719,7 @@ namespace FenleRex.WelneLix.Services.GLApp
         public VoucherHeaderModel CreateKnockOffVoucher(KnockOffHeaderDataModel record, OracleCommand command)
         {
 
-            string freezedPeriodDate = AdviceHeaderUtility.GetFreezedPeriodDate(record.ORG_ID, record.BRANCH_ID, MilaRo.GetSysdate(command).Split(new char[] { ' ' })[0], command);
+            string freezedPeriodDate = AdviceHeaderUtility.GetFreezedPeriodDate(record.ORG_ID, record.BRANCH_ID, DBSyntax.GetSysdate(command).Split(new char[] { ' ' })[0], command);
             string adviceDateToBeMatchedString = CacheManager.GetReserveWord("KNOCKOFF_VOUCHER_ON_CURRENT_DATE");
 
             string theVoucherDate;
@@ -866,7 +866,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                     SL_SR_NO = Convert.ToInt32(ary[5])
                 };
 
-                string Query = " update GL_ADVICE_SUB_LEDGER_T set ADJUSTED_AMOUNT = " + MilaRo.NVL + "(ADJUSTED_AMOUNT,0)-" + KnockOffAmount.ToString() + " " + record.GetWhereCond;
+                string Query = " update GL_ADVICE_SUB_LEDGER_T set ADJUSTED_AMOUNT = " + DBSyntax.NVL + "(ADJUSTED_AMOUNT,0)-" + KnockOffAmount.ToString() + " " + record.GetWhereCond;
                 DB.ExecuteDML(Query.ToString(), command);                
             }
         }
@@ -1011,7 +1011,7 @@ namespace FenleRex.WelneLix.Services.GLApp
         }
         public void InsertInKnockOffPaymentPreviewVoucher(VoucherHeaderModel Record, OracleCommand command, string KNOCKOFF_ID)
         {
-            string SysDate = MilaRo.GetSysdateSyntax();
+            string SysDate = DBSyntax.GetSysdateSyntax();
             string SqlStr="delete from KO_PAYMENTS_PREVIEW_VOUCHER_T where KNOCKOFF_ID=:KNOCKOFF_ID";
             ExecuteWithParams(SqlStr, command, BindValue("KNOCKOFF_ID", KNOCKOFF_ID));
 
@@ -1145,7 +1145,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                         {
                             double KnockOffAmount = GridDetailMdl.KNOCKOFF_AMOUNT;
 
-                            string Query = " update GL_ADVICE_SUB_LEDGER_T set ADJUSTED_AMOUNT = " + MilaRo.NVL + "(ADJUSTED_AMOUNT,0)+" + KnockOffAmount.ToString() + " " + GridDetailMdl.AdviceInfo.GetWhereCond;
+                            string Query = " update GL_ADVICE_SUB_LEDGER_T set ADJUSTED_AMOUNT = " + DBSyntax.NVL + "(ADJUSTED_AMOUNT,0)+" + KnockOffAmount.ToString() + " " + GridDetailMdl.AdviceInfo.GetWhereCond;
                             DB.ExecuteDML(Query.ToString(), command);
                         }
                     }
@@ -1157,7 +1157,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                 string Sql = "update KNOCKOFF_PAYMENTS_HEADER_T SET ";
                 Sql += "POST_FLAG='Y', ";
                 Sql = Sql + "VOUCHER_REF_NO=:VOUCHER_REF_NO, ";
-                Sql = Sql + "POSTED_DATE=" + MilaRo.GetSysdateSyntax() + ",  ";
+                Sql = Sql + "POSTED_DATE=" + DBSyntax.GetSysdateSyntax() + ",  ";
                 Sql = Sql + "POSTED_BY=:POSTED_BY  ";
                 Sql = Sql + "where ORG_ID=:ORG_ID  ";
                 Sql = Sql + "and BRANCH_ID=:BRANCH_ID  ";
@@ -1188,7 +1188,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 
                 Sql = "update KNOCKOFF_PAYMENTS_HEADER_T SET ";
                 Sql += "CANCEL_FLAG= 'Y', ";
-                Sql = Sql + "CANCEL_DATE=" + MilaRo.GetSysdateSyntax() + ",  ";
+                Sql = Sql + "CANCEL_DATE=" + DBSyntax.GetSysdateSyntax() + ",  ";
                 Sql = Sql + "CANCEL_BY=:CANCEL_BY  ";
                 Sql = Sql + "where ORG_ID=:ORG_ID  ";
                 Sql = Sql + "and BRANCH_ID=:BRANCH_ID  ";
@@ -1230,7 +1230,7 @@ namespace FenleRex.WelneLix.Services.GLApp
             {
                 string Sql = "update KNOCKOFF_PAYMENTS_HEADER_T SET ";
                 Sql += "VERIFIED_FLAG= 'Y', ";
-                Sql = Sql + "VERIFIED_DATE=" + MilaRo.GetSysdateSyntax() + ",  ";
+                Sql = Sql + "VERIFIED_DATE=" + DBSyntax.GetSysdateSyntax() + ",  ";
                 Sql = Sql + "VERIFIED_BY=:VERIFIED_BY  ";
                 Sql = Sql + "where ORG_ID=:ORG_ID  ";
                 Sql = Sql + "and BRANCH_ID=:BRANCH_ID  ";
@@ -1248,13 +1248,13 @@ namespace FenleRex.WelneLix.Services.GLApp
 
         public void InsertInKnockPaymentDetail(KnockOffHeaderDataModel record, OracleCommand command)
         {
-            StringBuilder Query = new StringBuilder("select " + MilaRo.NVL + "(max(KO_SR_NO),0)+1 from KNOCKOFF_PAYMENTS_DETAIL_T where ORG_ID=:ORG_ID and BRANCH_ID=:BRANCH_ID and KNOCKOFF_ID=:KNOCKOFF_ID ");
+            StringBuilder Query = new StringBuilder("select " + DBSyntax.NVL + "(max(KO_SR_NO),0)+1 from KNOCKOFF_PAYMENTS_DETAIL_T where ORG_ID=:ORG_ID and BRANCH_ID=:BRANCH_ID and KNOCKOFF_ID=:KNOCKOFF_ID ");
             int recNo = Convert.ToInt32(QueryWithParams(Query.ToString(), command,
                 BindValue("ORG_ID", record.ORG_ID),
                 BindValue("BRANCH_ID", record.BRANCH_ID),
                 BindValue("KNOCKOFF_ID", record.KNOCKOFF_ID)).Rows[0][0].ToString());
 
-            string SysDate = MilaRo.GetSysdateSyntax();
+            string SysDate = DBSyntax.GetSysdateSyntax();
             foreach (VoucherDetailModel GridDetailMdl in record.Details)
             {
                 if (GridDetailMdl.AdviceInfo != null)
@@ -1441,7 +1441,7 @@ namespace FenleRex.WelneLix.Services.GLApp
         {
             List<OracleParameter> queryParams = new List<OracleParameter>();
 
-            StringBuilder joinStr = new StringBuilder("KNOCKOFF_PAYMENTS_HEADER_T R  Inner join gl_subledger_accounts SUB on (SUB.SL_TYPE = R.SL_TYPE and SUB.SL_CODE =R.SL_CODE and R.org_id=sub.org_id) LEFT JOIN GL_VOUCHER_HEADER_T VH ON " + MilaRo.NVL + "(VH.DOC_REF_NO, 'N' ) = TO_CHAR(R.KNOCKOFF_ID)  and r.voucher_type=vh.voucher_type ");
+            StringBuilder joinStr = new StringBuilder("KNOCKOFF_PAYMENTS_HEADER_T R  Inner join gl_subledger_accounts SUB on (SUB.SL_TYPE = R.SL_TYPE and SUB.SL_CODE =R.SL_CODE and R.org_id=sub.org_id) LEFT JOIN GL_VOUCHER_HEADER_T VH ON " + DBSyntax.NVL + "(VH.DOC_REF_NO, 'N' ) = TO_CHAR(R.KNOCKOFF_ID)  and r.voucher_type=vh.voucher_type ");
             joinStr.Append(" left join KNOCKOFF_BANK_DETAILS bk on bk.KNOCKOFF_ID=R.KNOCKOFF_ID AND bk.ORG_ID=R.ORG_ID AND bk.BRANCH_ID=R.BRANCH_ID ");
             joinStr.Append(" left outer join GEN_PARAM_SETUPHD_T STH on STH.ORG_ID = R.ORG_ID and STH.Application_id = :APP_ID and STH.SETUP_NAME = 'SUBLEDGER TYPE' ");
             queryParams.Add(new OracleParameter("APP_ID", model.AppId));
@@ -1452,8 +1452,8 @@ namespace FenleRex.WelneLix.Services.GLApp
                 joinStr.Append("LEFT join KNOCKOFF_PAYMENTS_DETAIL_T D on D.KNOCKOFF_ID=R.KNOCKOFF_ID AND D.ORG_ID=R.ORG_ID AND D.BRANCH_ID=R.BRANCH_ID AND D.SL_TYPE =R.SL_TYPE AND D.SL_CODE = R.SL_CODE ");
             }
 
-            StringBuilder whereField = new StringBuilder(MilaRo.NVL + "(R.INSTRUMENT_AMOUNT,0)" + "+ SUM(" + MilaRo.NVL + "(bk.INSTRUMENT_AMOUNT,0)) as InstrumentAmount,");
-            whereField.Append("R.ORG_ID,R.BRANCH_ID,R.KNOCKOFF_ID,R.VOUCHER_TYPE,to_char(R.KNOCKOFF_DATE,'" + DateFormats.DD_MM_YYYY + "') KNOCKOFF_DATE,to_char(R.KNOCKOFF_DATE,'yyyy/mm/dd') KNOCKOFF_DATE_DISPLAY,R.POST_FLAG,R.LOCK_FLAG, R.BANK_CODE, R.MULTI_BANK,R.INSTRUMENT_TYPE,R.INSTRUMENT_NUMBER,to_char(R.INSTRUMENT_DATE,'" + DateFormats.DD_MM_YYYY + "') INSTRUMENT_DATE, R.SL_TYPE, R.SL_CODE, R.VOUCHER_TYPE,SUB.SL_DESC," + MilaRo.NVL + "(VH.REVERSED_TAG,'N') REVERSED_TAG," + MilaRo.NVL + "(R.VERIFIED_FLAG,'N') VERIFIED_FLAG," + MilaRo.NVL + "(R.CANCEL_FLAG,'N') CANCEL_FLAG,R.CREATED_BY,R.VERIFIED_BY,det1.DESCRIPTION SUBLEDGER_TYPE_DESC");
+            StringBuilder whereField = new StringBuilder(DBSyntax.NVL + "(R.INSTRUMENT_AMOUNT,0)" + "+ SUM(" + DBSyntax.NVL + "(bk.INSTRUMENT_AMOUNT,0)) as InstrumentAmount,");
+            whereField.Append("R.ORG_ID,R.BRANCH_ID,R.KNOCKOFF_ID,R.VOUCHER_TYPE,to_char(R.KNOCKOFF_DATE,'" + DateFormats.DD_MM_YYYY + "') KNOCKOFF_DATE,to_char(R.KNOCKOFF_DATE,'yyyy/mm/dd') KNOCKOFF_DATE_DISPLAY,R.POST_FLAG,R.LOCK_FLAG, R.BANK_CODE, R.MULTI_BANK,R.INSTRUMENT_TYPE,R.INSTRUMENT_NUMBER,to_char(R.INSTRUMENT_DATE,'" + DateFormats.DD_MM_YYYY + "') INSTRUMENT_DATE, R.SL_TYPE, R.SL_CODE, R.VOUCHER_TYPE,SUB.SL_DESC," + DBSyntax.NVL + "(VH.REVERSED_TAG,'N') REVERSED_TAG," + DBSyntax.NVL + "(R.VERIFIED_FLAG,'N') VERIFIED_FLAG," + DBSyntax.NVL + "(R.CANCEL_FLAG,'N') CANCEL_FLAG,R.CREATED_BY,R.VERIFIED_BY,det1.DESCRIPTION SUBLEDGER_TYPE_DESC");
 
             StringBuilder whereStr = new StringBuilder(" where R.ORG_ID=:ORG_ID and R.BRANCH_ID=:BRANCH_ID ");
             queryParams.Add(new OracleParameter("ORG_ID", model.OrgId));
@@ -1497,8 +1497,8 @@ namespace FenleRex.WelneLix.Services.GLApp
 
             StringBuilder sqlQuery = new StringBuilder();
             sqlQuery.Append("select a.ORG_ID, a.SR_NO, a.BRANCH_ID, a.COST_CENTER_CODE, a.COA_CODE,a.EMPLOYEE ");
-            sqlQuery.Append(" , " + MilaRo.NVL + "(a.DEBIT_BASE_CURR,0) DEBIT_BASE_CURR, " + MilaRo.NVL + "(a.CREDIT_BASE_CURR,0) CREDIT_BASE_CURR ");
-            sqlQuery.Append(" , " + MilaRo.NVL + "(a.DEBIT_FOREIGN_CURR,0) DEBIT_FOREIGN_CURR, " + MilaRo.NVL + "(a.CREDIT_FOREIGN_CURR,0) CREDIT_FOREIGN_CURR ");
+            sqlQuery.Append(" , " + DBSyntax.NVL + "(a.DEBIT_BASE_CURR,0) DEBIT_BASE_CURR, " + DBSyntax.NVL + "(a.CREDIT_BASE_CURR,0) CREDIT_BASE_CURR ");
+            sqlQuery.Append(" , " + DBSyntax.NVL + "(a.DEBIT_FOREIGN_CURR,0) DEBIT_FOREIGN_CURR, " + DBSyntax.NVL + "(a.CREDIT_FOREIGN_CURR,0) CREDIT_FOREIGN_CURR ");
             sqlQuery.Append(" , a.CURRENCY_CODE, a.EXCHANGE_RATE,a.INSTRUMENT_NARRATION, a.KNOCKOFF_ID, b.COA_DESC, STH.COST_CENTER_DESCRIPTION ");
             sqlQuery.Append(" , a.POLICY_YEAR, a.POLICY_NO, a.ENDORSEMENT_NO, a.BU, a.LOB, a.LOCATION, a.AGENT,a.CHANNEL,SA.SL_DESC ");
             sqlQuery.Append(" ,BU.BU_NAME,LOB.LOB_NAME,BS.SL_DESC BRANCH_DESC,DC.CHANNEL_NAME,AG.AGENT_NAME,CLAIM_NO ");
@@ -1531,10 +1531,10 @@ namespace FenleRex.WelneLix.Services.GLApp
             StringBuilder sqlQuery = new StringBuilder();
             sqlQuery.Append(" select a.ORG_ID,a.BRANCH_ID,a.KNOCKOFF_ID, a.KO_SR_NO, a.BANK_CODE, a.BRANCH_CODE, a.BANK_ACCOUNT, a.INSTRUMENT_TYPE, a.INSTRUMENT_NUMBER");
             sqlQuery.Append(" ,to_char(a.INSTRUMENT_DATE,'" + DateFormats.DD_MM_YYYY + "') INSTRUMENT_DATE,INSTRUMENT_AMOUNT, b.COA_DESC, STH.COST_CENTER_DESCRIPTION ");
-            sqlQuery.Append(" , " + MilaRo.NVL + "(a.CREDIT_BASE_CURR,0) CREDIT_BASE_CURR ");
-            sqlQuery.Append(" , " + MilaRo.NVL + "(a.DEBIT_BASE_CURR,0) DEBIT_BASE_CURR ");
-            sqlQuery.Append(" , " + MilaRo.NVL + "(a.DEBIT_FOREIGN_CURR,0) DEBIT_FOREIGN_CURR ");
-            sqlQuery.Append(" , " + MilaRo.NVL + "(a.CREDIT_FOREIGN_CURR,0) CREDIT_FOREIGN_CURR ");
+            sqlQuery.Append(" , " + DBSyntax.NVL + "(a.CREDIT_BASE_CURR,0) CREDIT_BASE_CURR ");
+            sqlQuery.Append(" , " + DBSyntax.NVL + "(a.DEBIT_BASE_CURR,0) DEBIT_BASE_CURR ");
+            sqlQuery.Append(" , " + DBSyntax.NVL + "(a.DEBIT_FOREIGN_CURR,0) DEBIT_FOREIGN_CURR ");
+            sqlQuery.Append(" , " + DBSyntax.NVL + "(a.CREDIT_FOREIGN_CURR,0) CREDIT_FOREIGN_CURR ");
             sqlQuery.Append(" , a.INSTRUMENT_NARRATION, a.CURRENCY_CODE, a.EXCHANGE_RATE, a.COST_CENTER_CODE, a.DRAWN_ON, a.COA_CODE  ");
             sqlQuery.Append(" , a.POLICY_YEAR, a.POLICY_NO, a.ENDORSEMENT_NO, a.BU, a.LOB, a.LOCATION, a.AGENT,a.CHANNEL,a.EMPLOYEE ");
             sqlQuery.Append(" ,BU.BU_NAME,LOB.LOB_NAME,BS.SL_DESC BRANCH_DESC,DC.CHANNEL_NAME,AG.AGENT_NAME,SA.SL_DESC ,a.DRAWN_ON_BANK,a.CLAIM_NO,a.BANK_ACCOUNT_CODE ");
@@ -1564,10 +1564,10 @@ namespace FenleRex.WelneLix.Services.GLApp
             StringBuilder sqlQuery = new StringBuilder();
             sqlQuery.Append("select a.ORG_ID,a.BRANCH_ID,a.KNOCKOFF_ID, a.KO_SR_NO, a.BANK_CODE, a.BRANCH_CODE, a.BANK_ACCOUNT, a.INSTRUMENT_TYPE, a.INSTRUMENT_NUMBER ");
             sqlQuery.Append(" ,to_char(a.INSTRUMENT_DATE,'" + DateFormats.DD_MM_YYYY + "') INSTRUMENT_DATE,INSTRUMENT_AMOUNT, b.COA_DESC, STH.COST_CENTER_DESCRIPTION ");
-            sqlQuery.Append(" , " + MilaRo.NVL + "(a.CREDIT_BASE_CURR,0) CREDIT_BASE_CURR ");
-            sqlQuery.Append(" , " + MilaRo.NVL + "(a.DEBIT_BASE_CURR,0) DEBIT_BASE_CURR ");
-            sqlQuery.Append(" , " + MilaRo.NVL + "(a.DEBIT_FOREIGN_CURR,0) DEBIT_FOREIGN_CURR ");
-            sqlQuery.Append(" , " + MilaRo.NVL + "(a.CREDIT_FOREIGN_CURR,0) CREDIT_FOREIGN_CURR ");
+            sqlQuery.Append(" , " + DBSyntax.NVL + "(a.CREDIT_BASE_CURR,0) CREDIT_BASE_CURR ");
+            sqlQuery.Append(" , " + DBSyntax.NVL + "(a.DEBIT_BASE_CURR,0) DEBIT_BASE_CURR ");
+            sqlQuery.Append(" , " + DBSyntax.NVL + "(a.DEBIT_FOREIGN_CURR,0) DEBIT_FOREIGN_CURR ");
+            sqlQuery.Append(" , " + DBSyntax.NVL + "(a.CREDIT_FOREIGN_CURR,0) CREDIT_FOREIGN_CURR ");
             sqlQuery.Append(" , a.INSTRUMENT_NARRATION, a.CURRENCY_CODE, a.EXCHANGE_RATE, a.COST_CENTER_CODE, a.DRAWN_ON, a.COA_CODE  ");
             sqlQuery.Append(" , a.POLICY_YEAR, a.POLICY_NO, a.ENDORSEMENT_NO, a.BU, a.LOB, a.LOCATION, case when a.AGENT is not null then 'AGT-'||LPAD(a.AGENT,7,'0') else NULL END AGENT_CODE, A.AGENT,DC.CHANNEL_SHORT_CODE, A.CHANNEL ");
             sqlQuery.Append(" ,BU.BU_NAME,LOB.LOB_NAME,BS.SL_DESC BRANCH_DESC,DC.CHANNEL_NAME,AG.AGENT_NAME,SA.SL_DESC,a.EMPLOYEE,a.CLAIM_NO,a.BANK_ACCOUNT_CODE   ");
@@ -1596,8 +1596,8 @@ namespace FenleRex.WelneLix.Services.GLApp
 
             StringBuilder sqlQuery = new StringBuilder();
             sqlQuery.Append("select a.ORG_ID, a.SR_NO, a.BRANCH_ID, a.COST_CENTER_CODE, a.COA_CODE ");
-            sqlQuery.Append(" , " + MilaRo.NVL + "(a.DEBIT_BASE_CURR,0) DEBIT_BASE_CURR, " + MilaRo.NVL + "(a.CREDIT_BASE_CURR,0) CREDIT_BASE_CURR ");
-            sqlQuery.Append(" , " + MilaRo.NVL + "(a.DEBIT_FOREIGN_CURR,0) DEBIT_FOREIGN_CURR, " + MilaRo.NVL + "(a.CREDIT_FOREIGN_CURR,0) CREDIT_FOREIGN_CURR ");
+            sqlQuery.Append(" , " + DBSyntax.NVL + "(a.DEBIT_BASE_CURR,0) DEBIT_BASE_CURR, " + DBSyntax.NVL + "(a.CREDIT_BASE_CURR,0) CREDIT_BASE_CURR ");
+            sqlQuery.Append(" , " + DBSyntax.NVL + "(a.DEBIT_FOREIGN_CURR,0) DEBIT_FOREIGN_CURR, " + DBSyntax.NVL + "(a.CREDIT_FOREIGN_CURR,0) CREDIT_FOREIGN_CURR ");
             sqlQuery.Append(" , a.CURRENCY_CODE, a.EXCHANGE_RATE,a.INSTRUMENT_NARRATION, a.KNOCKOFF_ID, b.COA_DESC, STH.COST_CENTER_DESCRIPTION ");
             sqlQuery.Append(" , a.POLICY_YEAR, a.POLICY_NO, a.ENDORSEMENT_NO, a.BU, a.LOB, a.LOCATION, case when a.AGENT is not null then 'AGT-'||LPAD(a.AGENT,7,'0') else NULL END AGENT,  A.AGENT,DC.CHANNEL_SHORT_CODE, A.CHANNEL ");
             sqlQuery.Append(" ,BU.BU_NAME,LOB.LOB_NAME,BS.SL_DESC BRANCH_DESC,DC.CHANNEL_NAME,AG.AGENT_NAME,SA.SL_DESC,a.EMPLOYEE,a.CLAIM_NO  ");

@@ -26,7 +26,7 @@ namespace FenleRex.WelneLix.Services.GLApp
             TransactionHandler handler = new TransactionHandler();
             TransactionHandler.TransactionBody body = new TransactionHandler.TransactionBody((command) =>
             {
-                string SQL = "select to_number(" + MilaRo.NVL + "(max(S_NO),0)) from provisional_receipt_detail_t  ";
+                string SQL = "select to_number(" + DBSyntax.NVL + "(max(S_NO),0)) from provisional_receipt_detail_t  ";
                 SQL += " where org_id= '" + record.ORG_ID.ToString() + "'  ";
                 SQL += " and branch_id='" + record.BRANCH_ID.ToString() + "'  ";
                 SQL += " AND RECEIPT_NO='" + record.RECEIPT_NO.ToString() + "'  ";
@@ -83,9 +83,9 @@ namespace FenleRex.WelneLix.Services.GLApp
         public DataTable GetProvisionalDetailData(ProvisionalReceiptHeaderModel model, OracleCommand command)
         {
             string tblName = "PROVISIONAL_RECEIPT_DETAIL_T PRD";
-            string fieldNames = "PRD.ORG_ID,PRD.BRANCH_ID,PRD.DOCUMENT_NO,PRD.DOCUMENT_TYPE, PRD.ENDORSEMENT_NO,PRD.GDH_DOC_REFERENCE_NO," + MilaRo.NVL + "(PRD.GDH_GROSS_PREMIUM,0) GDH_GROSS_PREMIUM";
-            fieldNames += " ," + MilaRo.NVL + "(PRD.ADVANCE_AMOUNT,0) ADVANCE_AMOUNT";
-            fieldNames += "," + MilaRo.NVL + "(PRD.RECEIVED_AMOUNT,0) RECEIVED_AMOUNT,PRD.ISSUE_COUNT,PRD.MASTER_REF_NO";
+            string fieldNames = "PRD.ORG_ID,PRD.BRANCH_ID,PRD.DOCUMENT_NO,PRD.DOCUMENT_TYPE, PRD.ENDORSEMENT_NO,PRD.GDH_DOC_REFERENCE_NO," + DBSyntax.NVL + "(PRD.GDH_GROSS_PREMIUM,0) GDH_GROSS_PREMIUM";
+            fieldNames += " ," + DBSyntax.NVL + "(PRD.ADVANCE_AMOUNT,0) ADVANCE_AMOUNT";
+            fieldNames += "," + DBSyntax.NVL + "(PRD.RECEIVED_AMOUNT,0) RECEIVED_AMOUNT,PRD.ISSUE_COUNT,PRD.MASTER_REF_NO";
             string whereCond = " WHERE ORG_ID=" + model.ORG_ID.ToString() + " AND BRANCH_ID=" + model.BRANCH_ID.ToString() + " AND RECEIPT_NO=" + model.RECEIPT_NO.ToString() + " AND PR_MONTH=" + model.PR_MONTH + " AND PR_YEAR=" + model.PR_YEAR;
 
             string queryString = new StringBuilder("select ").Append(fieldNames).Append(" from ").Append(tblName).Append(whereCond).ToString();
@@ -96,7 +96,7 @@ namespace FenleRex.WelneLix.Services.GLApp
         public void ClearReceipt(ProvisionalReceiptHeaderModel record, OracleCommand command)
         {
 
-            string DateNow = MilaRo.GetSysdateSyntax();
+            string DateNow = DBSyntax.GetSysdateSyntax();
             string SQL = "";
             string QuotationConvertStatus = "No";
 
@@ -111,7 +111,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                         QuotationConvertStatus = GetQuotationStatus(record.ORG_ID.ToString() ?? "", model.MASTER_REF_NO, command);
 
                         SQL = "UPDATE TK_DOC_HEADER_T SET  ";
-                        SQL += " ADVANCE_AMOUNT=" + MilaRo.NVL + "(ADVANCE_AMOUNT,0)+" + model.RECEIVED_AMOUNT.ToString() + "  ";
+                        SQL += " ADVANCE_AMOUNT=" + DBSyntax.NVL + "(ADVANCE_AMOUNT,0)+" + model.RECEIVED_AMOUNT.ToString() + "  ";
                         SQL += " ,LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + DateNow;
                         SQL += " where ORG_ID=" + record.ORG_ID.ToString() + "  ";
                         SQL += " and BRANCH_ID=" + record.BRANCH_ID.ToString() + "  ";
@@ -134,7 +134,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                     else
                     {
                         SQL = "UPDATE TK_DOC_HEADER_T SET  ";
-                        SQL += " ADVANCE_AMOUNT=" + MilaRo.NVL + "(ADVANCE_AMOUNT,0)+" + model.RECEIVED_AMOUNT.ToString() + "  ";
+                        SQL += " ADVANCE_AMOUNT=" + DBSyntax.NVL + "(ADVANCE_AMOUNT,0)+" + model.RECEIVED_AMOUNT.ToString() + "  ";
                         SQL += " ,LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + DateNow;
                         SQL += " where ORG_ID=" + record.ORG_ID.ToString() + "  ";
                         SQL += " and BRANCH_ID=" + record.BRANCH_ID.ToString() + "  ";
@@ -149,7 +149,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                 LogHelper.WriteToLog("New Voucher Created " + VoucherNumber.VOUCHER_TYPE + "-" + VoucherNumber.FISCAL_YEAR.Trim() + "-" + VoucherNumber.VOUCHER_NO, false);
             }
             SQL = "update PROVISIONAL_RECEIPT_HEADER_T SET ";
-            SQL += " CLEARENCE_DATE=" + MilaRo.GetStringAsDate(record.CLEARENCE_DATE, DateFormats.DD_MM_YYYY) + ",  ";
+            SQL += " CLEARENCE_DATE=" + DBSyntax.GetStringAsDate(record.CLEARENCE_DATE, DateFormats.DD_MM_YYYY) + ",  ";
             SQL += " VOUCHER_TYPE='" + SqlText.Literal(record.VOUCHER_TYPE) + "',  ";
             SQL += " STATUS='" + SqlText.Literal(record.STATUS) + " ' ,";
             SQL += " REASON='" + SqlText.Literal(record.REASON) + " ' ,";
@@ -253,7 +253,7 @@ namespace FenleRex.WelneLix.Services.GLApp
             if (!string.IsNullOrEmpty(PRStatus) && PRStatus.ToLower().Trim() == "clear")
                 throw new CustomException("Receipt Already Cleared");
 
-            StringBuilder builder = new StringBuilder("select VOUCHER_REF_NO from GL_VOUCHER_HEADER_T where DOC_REF_NO = '").Append(PRRefNo).Append("' and ").Append(MilaRo.NVL).Append("(VOUCHER_STATUS,'N')<> 'C' ");
+            StringBuilder builder = new StringBuilder("select VOUCHER_REF_NO from GL_VOUCHER_HEADER_T where DOC_REF_NO = '").Append(PRRefNo).Append("' and ").Append(DBSyntax.NVL).Append("(VOUCHER_STATUS,'N')<> 'C' ");
             DataTable dataTable = DB.ExecuteQuery(builder.ToString(), command);
             if (dataTable.Rows.Count > 0)
             {
@@ -499,7 +499,7 @@ namespace FenleRex.WelneLix.Services.GLApp
             TransactionHandler handler = new TransactionHandler();
             TransactionHandler.TransactionBody body = new TransactionHandler.TransactionBody((command) =>
             {
-                string DateNow = MilaRo.GetSysdateSyntax();
+                string DateNow = DBSyntax.GetSysdateSyntax();
                 string SQL = "update PROVISIONAL_RECEIPT_HEADER_T SET ";
                 SQL += "STATUS='Cancel' ";
                 SQL += " ,COMMENTS='" + SqlText.Literal(record.COMMENTS) + "'  ";
@@ -516,7 +516,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 
         public DataTable GetLookUp(CommonParamsDataModel model)
         {
-            StringBuilder strSQL = new StringBuilder("SELECT " + MilaRo.NVL + "(ORIGINAL_TAG, 'N') ORIGINAL_TAG, " + MilaRo.NVL + "(PR_ORIGINAL_TAG, 'N') PR_ORIGINAL_TAG, CL.CLIENT_DESC, R.SL_TYPE, R.SL_CODE, bs.BANK_CODE, br.BRANCH_CODE, R.VOUCHER_TYPE, CL.CLIENT_DESC SL_DESC, R.KNOCKOFF_DATE KODATE_AS_DATE, to_char(R.KNOCKOFF_DATE, 'DD-MM-yyyy') KNOCKOFF_DATE, to_char(R.KNOCKOFF_DATE, 'yyyy/mm/dd') KNOCKOFF_DATE_DISPLAY, bs.BANK_NAME, br.BRANCH_NAME, ba.ACCOUNT_TITLE, R.INSTRUMENT_TYPE, R.INSTRUMENT_NUMBER, to_char(R.INSTRUMENT_DATE, 'DD-MM-yyyy') INSTRUMENT_DATE, DRAWN_ON, R.INSTRUMENT_AMOUNT, " + MilaRo.NVL + "(R.LOCK_CHECK, 'N') LOCK_CHECK, R.ORG_ID, R.BRANCH_ID, R.RECEIPT_NO, " + MilaRo.NVL + "(TRIM(R.STATUS), 'Pending') STATUS, PR_REF_NO, R.PR_TYPE, R.PR_MONTH, R.PR_YEAR, ba.ACCOUNT_CODE,ba.BANK_ACCOUNT_CODE");
+            StringBuilder strSQL = new StringBuilder("SELECT " + DBSyntax.NVL + "(ORIGINAL_TAG, 'N') ORIGINAL_TAG, " + DBSyntax.NVL + "(PR_ORIGINAL_TAG, 'N') PR_ORIGINAL_TAG, CL.CLIENT_DESC, R.SL_TYPE, R.SL_CODE, bs.BANK_CODE, br.BRANCH_CODE, R.VOUCHER_TYPE, CL.CLIENT_DESC SL_DESC, R.KNOCKOFF_DATE KODATE_AS_DATE, to_char(R.KNOCKOFF_DATE, 'DD-MM-yyyy') KNOCKOFF_DATE, to_char(R.KNOCKOFF_DATE, 'yyyy/mm/dd') KNOCKOFF_DATE_DISPLAY, bs.BANK_NAME, br.BRANCH_NAME, ba.ACCOUNT_TITLE, R.INSTRUMENT_TYPE, R.INSTRUMENT_NUMBER, to_char(R.INSTRUMENT_DATE, 'DD-MM-yyyy') INSTRUMENT_DATE, DRAWN_ON, R.INSTRUMENT_AMOUNT, " + DBSyntax.NVL + "(R.LOCK_CHECK, 'N') LOCK_CHECK, R.ORG_ID, R.BRANCH_ID, R.RECEIPT_NO, " + DBSyntax.NVL + "(TRIM(R.STATUS), 'Pending') STATUS, PR_REF_NO, R.PR_TYPE, R.PR_MONTH, R.PR_YEAR, ba.ACCOUNT_CODE,ba.BANK_ACCOUNT_CODE");
             strSQL.Append(" FROM PROVISIONAL_RECEIPT_HEADER_T R");
             strSQL.Append(" LEFT JOIN PROVISIONAL_RECEIPT_DETAIL_T PRDT ON R.ORG_ID = PRDT.ORG_ID  AND R.BRANCH_ID = PRDT.BRANCH_ID  AND R.RECEIPT_NO = PRDT.RECEIPT_NO  AND R.PR_MONTH = PRDT.PR_MONTH  AND R.PR_YEAR = PRDT.PR_YEAR");
             strSQL.Append(" LEFT JOIN TK_DOC_HEADER_T IDHT ON  R.ORG_ID = IDHT.ORG_ID  AND R.BRANCH_ID = IDHT.BRANCH_ID  AND PRDT.DOCUMENT_NO = IDHT.DOCUMENT_NO  AND PRDT.DOCUMENT_TYPE = IDHT.DOCUMENT_TYPE  AND PRDT.ISSUE_COUNT = IDHT.ISSUE_COUNT  AND PRDT.ENDORSEMENT_NO = IDHT.ENDORSEMENT_NO  AND PRDT.MASTER_REF_NO = IDHT.MASTER_REF_NO");
@@ -550,7 +550,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 
                 if (model.ClearTag == "N")
                 {
-                    strSQL.Append(" AND " + MilaRo.NVL + "(TRIM(R.STATUS), 'Pending') NOT IN ('Disowner','Clear','Cancel','OR-REVERSED') AND R.LOCK_CHECK = 'Y' ");
+                    strSQL.Append(" AND " + DBSyntax.NVL + "(TRIM(R.STATUS), 'Pending') NOT IN ('Disowner','Clear','Cancel','OR-REVERSED') AND R.LOCK_CHECK = 'Y' ");
                 }
             }
             if (model.FiscalYear > 0)
@@ -565,7 +565,7 @@ namespace FenleRex.WelneLix.Services.GLApp
         {
             string tblName = "PROVISIONAL_RECEIPT_HEADER_T ";
             string whereCond = DB.GetWhereFromParam(record.GetWhereParams);
-            string fieldNames = MilaRo.NVL + "(LOCK_CHECK,'N') LOCK_CHECK, SL_TYPE,SL_CODE,POLICY,BANK_CODE,BRANCH_CODE,BANK_ACCOUNT,INSTRUMENT_TYPE,INSTRUMENT_AMOUNT,INSTRUMENT_NUMBER,DRAWN_ON,to_char(KNOCKOFF_DATE,'" + DateFormats.DD_MM_YYYY + "') KNOCKOFF_DATE,to_char(FROM_DATE,'DD-MM-yyyy') FROM_DATE,to_char(TO_DATE,'DD-MM-yyyy') TO_DATE,to_char(INSTRUMENT_DATE,'" + DateFormats.DD_MM_YYYY + "') INSTRUMENT_DATE,DRAWN_ON_BANK,PR_YEAR,PR_MONTH,PR_REF_NO,BANK_ACCOUNT_CODE,CLIENT_BRANCH_CODE";
+            string fieldNames = DBSyntax.NVL + "(LOCK_CHECK,'N') LOCK_CHECK, SL_TYPE,SL_CODE,POLICY,BANK_CODE,BRANCH_CODE,BANK_ACCOUNT,INSTRUMENT_TYPE,INSTRUMENT_AMOUNT,INSTRUMENT_NUMBER,DRAWN_ON,to_char(KNOCKOFF_DATE,'" + DateFormats.DD_MM_YYYY + "') KNOCKOFF_DATE,to_char(FROM_DATE,'DD-MM-yyyy') FROM_DATE,to_char(TO_DATE,'DD-MM-yyyy') TO_DATE,to_char(INSTRUMENT_DATE,'" + DateFormats.DD_MM_YYYY + "') INSTRUMENT_DATE,DRAWN_ON_BANK,PR_YEAR,PR_MONTH,PR_REF_NO,BANK_ACCOUNT_CODE,CLIENT_BRANCH_CODE";
 
             string queryString = new StringBuilder("select ").Append(fieldNames).Append(" from ").Append(tblName).Append(" ").Append(whereCond).ToString();
 
@@ -598,8 +598,8 @@ namespace FenleRex.WelneLix.Services.GLApp
             {
                 builder.Append(" AND GDH_ISSUE_DATE between to_date('").Append(record.DateFrom).Append("','" + DateFormats.DD_MM_YYYY + "') and to_date('").Append(record.DateTo).Append("','" + DateFormats.DD_MM_YYYY + "') ");
             }
-            builder.Append(" AND " + MilaRo.NVL + "(POSTING_TAG, 'N') = 'Y'");
-            builder.Append(" AND " + MilaRo.NVL + "(convert_tag,'N')<>'Y' AND ISSUE_COUNT = 1 AND ENDORSEMENT_NO=0");
+            builder.Append(" AND " + DBSyntax.NVL + "(POSTING_TAG, 'N') = 'Y'");
+            builder.Append(" AND " + DBSyntax.NVL + "(convert_tag,'N')<>'Y' AND ISSUE_COUNT = 1 AND ENDORSEMENT_NO=0");
             builder.Append(" AND NOT EXISTS (SELECT 'X' FROM PROVISIONAL_RECEIPT_DETAIL_T RD WHERE RD.ORG_ID=TK.ORG_ID AND RD.BRANCH_ID=TK.BRANCH_ID and rd.GDH_DOC_REFERENCE_NO=tk.GDH_DOC_REFERENCE_NO AND RD.RECEIPT_NO = '").Append(record.RECEIPT_NO).Append("' AND RD.PR_MONTH = '").Append(record.PR_MONTH).Append("' AND RD.PR_YEAR = '").Append(record.PR_YEAR).Append("')");
 
             return DB.ExecuteQuery(builder.ToString());
@@ -643,7 +643,7 @@ namespace FenleRex.WelneLix.Services.GLApp
             StringBuilder builder = new StringBuilder("");
             string UpdateQuery = "";
             string QuotationConvertStatus = "No";
-            string DateNow = MilaRo.GetSysdateSyntax();
+            string DateNow = DBSyntax.GetSysdateSyntax();
 
             TransactionHandler handler = new TransactionHandler();
             TransactionHandler.TransactionBody body = new TransactionHandler.TransactionBody((command) =>
@@ -701,7 +701,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                             QuotationConvertStatus = GetQuotationStatus(model1.ORG_ID.ToString() ?? "", model1.MASTER_REF_NO, command);
 
                             UpdateQuery = "UPDATE TK_DOC_HEADER_T SET  ";
-                            UpdateQuery += " ADVANCE_AMOUNT=" + MilaRo.NVL + "(ADVANCE_AMOUNT,0)-" + model1.RECEIVED_AMOUNT.ToString() + "  ";
+                            UpdateQuery += " ADVANCE_AMOUNT=" + DBSyntax.NVL + "(ADVANCE_AMOUNT,0)-" + model1.RECEIVED_AMOUNT.ToString() + "  ";
                             UpdateQuery += " ,LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + DateNow;
                             UpdateQuery += " where ORG_ID=" + model1.ORG_ID.ToString() + "  ";
                             UpdateQuery += " and BRANCH_ID=" + model1.BRANCH_ID.ToString() + "  ";
@@ -724,7 +724,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                         else
                         {
                             UpdateQuery = "UPDATE TK_DOC_HEADER_T SET  ";
-                            UpdateQuery += " ADVANCE_AMOUNT=" + MilaRo.NVL + "(ADVANCE_AMOUNT,0)-" + model1.RECEIVED_AMOUNT.ToString() + "  ";
+                            UpdateQuery += " ADVANCE_AMOUNT=" + DBSyntax.NVL + "(ADVANCE_AMOUNT,0)-" + model1.RECEIVED_AMOUNT.ToString() + "  ";
                             UpdateQuery += " ,LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + DateNow;
                             UpdateQuery += " where ORG_ID=" + model1.ORG_ID.ToString() + "  ";
                             UpdateQuery += " and BRANCH_ID=" + model1.BRANCH_ID.ToString() + "  ";

@@ -20,7 +20,7 @@ namespace FenleRex.WelneLix.Services.GLApp
 {
     public class VoucherEntryService {
         public VoucherEntryService() { }
-        private string DateNow = MilaRo.GetSysdateSyntax();
+        private string DateNow = DBSyntax.GetSysdateSyntax();
 
         private static string SqlText(object value)
         {
@@ -33,13 +33,13 @@ namespace FenleRex.WelneLix.Services.GLApp
             sb.Append(" , WHT.VOUCHER_AMOUNT,to_char(WHT.VOUCHER_DATE, '" + DateFormats.DD_MM_YYYY + "') VOUCHER_DATE,to_char(WHT.VOUCHER_DATE, 'yyyy/mm/dd') VOUCHER_DATE_Display ");
             sb.Append(" , STH.VOUCHER_DESCRIPTION  TYPEDESCRIPTION,  WHT.VOUCHER_DESCRIPTION VOUCHER_DESCRIPTION,CASE WHEN NVL(WHT.REVERSED_TAG,'N')='R' THEN 'Reversed' ELSE det1.DESCRIPTION END AS VOUCHER_STATUS_DESC ");
  
-            sb.Append(" , " + MilaRo.NVL + "(REVERSAL_REF_VCH_NO,'-') REFVOUCHERNO, MANUAL_TAG, " + MilaRo.NVL + "(VOUCHER_REF_NO ,wht.VOUCHER_NO) VOUCHER_REF_NO  ");
+            sb.Append(" , " + DBSyntax.NVL + "(REVERSAL_REF_VCH_NO,'-') REFVOUCHERNO, MANUAL_TAG, " + DBSyntax.NVL + "(VOUCHER_REF_NO ,wht.VOUCHER_NO) VOUCHER_REF_NO  ");
 
             sb.Append(" from GL_VOUCHER_HEADER_T WHT ");
             sb.Append(" Inner join GL_VOUCHER_TYPE_T STH on STH.ORG_ID = WHT.ORG_ID AND WHT.VOUCHER_TYPE = STH.VOUCHER_TYPE");
             sb.Append(" Inner join GEN_PARAM_SETUPHD_T STH1 on STH1.ORG_ID = WHT.ORG_ID and STH1.Application_id = " + model.AppId + "and STH1.SETUP_NAME = 'VOUCHER STATUS'");
             sb.Append(" Inner join  GEN_PARAM_SETUP_DTL_T  det1 on DET1.ORG_ID = STH1.ORG_ID and det1.APPLICATION_ID = STH1.APPLICATION_ID  and det1.SETUP_ID = STH1.SETUP_ID and det1.ABBREVIATION = WHT.VOUCHER_STATUS   ");
-            sb.Append(" where " + MilaRo.NVL + "(WHT.MANUAL_TAG,'Y')='Y' AND WHT.ORG_ID = " + model.OrgId + " AND  WHT.BRANCH_ID=" + model.BranchId + " order by WHT.CREATION_DATE desc ");
+            sb.Append(" where " + DBSyntax.NVL + "(WHT.MANUAL_TAG,'Y')='Y' AND WHT.ORG_ID = " + model.OrgId + " AND  WHT.BRANCH_ID=" + model.BranchId + " order by WHT.CREATION_DATE desc ");
             return DB.ExecuteQuery(sb.ToString());
         }
 
@@ -53,9 +53,9 @@ namespace FenleRex.WelneLix.Services.GLApp
         public DataTable GetVoucherDetail(CommonParamsDataModel model)
         {
             StringBuilder sb = new StringBuilder("select ");
-            sb.Append(" WHT.POLICY_YEAR,WHT.POLICY_NO,WHT.ENDORSEMENT_NO,WHT.CLAIM_NO,SA.SL_DESC,WHT.BU,BU.BU_NAME,WHT.LOB,LOB.LOB_NAME,WHT.LOCATION,WHT.EMPLOYEE,WHT.CHANNEL,WHT.AGENT,BS.SL_DESC BRANCH_DESC,DC.CHANNEL_NAME,A.AGENT_NAME, WHT.ORG_ID, WHT.BRANCH_ID, WHT.VOUCHER_TYPE, WHT.FISCAL_YEAR, WHT.VOUCHER_NO,WHT.DETAIL_SR_NO, " + MilaRo.NVL + "(WHT.MANUAL_TAG,'Y') MANUAL_TAG,  ");
+            sb.Append(" WHT.POLICY_YEAR,WHT.POLICY_NO,WHT.ENDORSEMENT_NO,WHT.CLAIM_NO,SA.SL_DESC,WHT.BU,BU.BU_NAME,WHT.LOB,LOB.LOB_NAME,WHT.LOCATION,WHT.EMPLOYEE,WHT.CHANNEL,WHT.AGENT,BS.SL_DESC BRANCH_DESC,DC.CHANNEL_NAME,A.AGENT_NAME, WHT.ORG_ID, WHT.BRANCH_ID, WHT.VOUCHER_TYPE, WHT.FISCAL_YEAR, WHT.VOUCHER_NO,WHT.DETAIL_SR_NO, " + DBSyntax.NVL + "(WHT.MANUAL_TAG,'Y') MANUAL_TAG,  ");
 
-            sb.Append(" WHT.ROW_DESCRIPTION,STH.COST_CENTER_DESCRIPTION COSTCENTERDESCRIPTION, coa.COA_DESC,  wht.COST_CENTER_CODe,    wht.COA_CODE, wht.DEBIT_BASE_CURR,   wht.CREDIT_BASE_CURR, wht.CURRENCY_CODE, EXCHANGE_RATE, DEBIT_FOREIGN_CURR, WHT.INSTRUMENT_TYPE,  CREDIT_FOREIGN_CURR,  " + MilaRo.NVL + "(TO_CHAR(wht.INSTRUMENT_DATE,'" + DateFormats.DD_MM_YYYY + "'), ' ')  INSTRUMENT_DATE , " + MilaRo.NVL + "(INSTRUMENT_NUMBER, ' ') INSTRUMENT_NUMBER," + MilaRo.NVL + "( INSTRUMENT_NARRATION, ' ') INSTRUMENT_NARRATION, det2.DESCRIPTION INSTRUMENTTYPEDESC ,CURRENCY_NAME  ");
+            sb.Append(" WHT.ROW_DESCRIPTION,STH.COST_CENTER_DESCRIPTION COSTCENTERDESCRIPTION, coa.COA_DESC,  wht.COST_CENTER_CODe,    wht.COA_CODE, wht.DEBIT_BASE_CURR,   wht.CREDIT_BASE_CURR, wht.CURRENCY_CODE, EXCHANGE_RATE, DEBIT_FOREIGN_CURR, WHT.INSTRUMENT_TYPE,  CREDIT_FOREIGN_CURR,  " + DBSyntax.NVL + "(TO_CHAR(wht.INSTRUMENT_DATE,'" + DateFormats.DD_MM_YYYY + "'), ' ')  INSTRUMENT_DATE , " + DBSyntax.NVL + "(INSTRUMENT_NUMBER, ' ') INSTRUMENT_NUMBER," + DBSyntax.NVL + "( INSTRUMENT_NARRATION, ' ') INSTRUMENT_NARRATION, det2.DESCRIPTION INSTRUMENTTYPEDESC ,CURRENCY_NAME  ");
             sb.Append(" from  GL_VOUCHER_DETAIL_T   WHT ");
             sb.Append(" left outer  join TK_COST_CENTER_SETUP_T STH on STH.ORG_ID = WHT.ORG_ID and STH.COST_CENTER_CODE = wht.COST_CENTER_CODE ");
             sb.Append(" left outer join GEN_PARAM_SETUPHD_T STH1 on STH1.ORG_ID = WHT.ORG_ID and STH1.Application_id = " + model.AppId + "and STH1.SETUP_NAME = 'INSTRUMENT TYPE' ");
@@ -98,14 +98,14 @@ namespace FenleRex.WelneLix.Services.GLApp
                     sb1.Append("  set DESCRIPTION='").Append(SqlText(model.VOUCHER_DESCRIPTION)).Append("',");
                     sb1.Append("  ATTACHMENT='").Append(SqlText(file_path)).Append("',");
                     sb1.Append("  LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("',");
-                    sb1.Append("  LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax()); 
+                    sb1.Append("  LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax()); 
                     sb1.Append(model.GetWhereCond).Append(" and ATTACHMENT_NO='").Append(SqlText(attachment_no)).Append("'");
                     DB.ExecuteDML(sb1.ToString(), command);
                 }
                 else
                 {
 
-                    StringBuilder sb1 = new StringBuilder("select "+MilaRo.NVL+"(max(ATTACHMENT_NO),0) ATTACHMENT_NO from GL_VOUCHER_ATTACHMENT_T");
+                    StringBuilder sb1 = new StringBuilder("select "+DBSyntax.NVL+"(max(ATTACHMENT_NO),0) ATTACHMENT_NO from GL_VOUCHER_ATTACHMENT_T");
                     sb1.Append(model.GetWhereCond);
                     DataTable dt_list1 = DB.ExecuteQuery(sb1.ToString(), command);
 
@@ -168,7 +168,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                     throw new CustomException("Tax Already appplied on this record");
                 }
 
-                sqlstr1 = new StringBuilder("select "+MilaRo.NVL+"( MAX (DETAIL_SR_NO),0) DETAIL_SR_NO from GL_VOUCHER_DETAIL_T WHT");
+                sqlstr1 = new StringBuilder("select "+DBSyntax.NVL+"( MAX (DETAIL_SR_NO),0) DETAIL_SR_NO from GL_VOUCHER_DETAIL_T WHT");
                 sqlstr1.Append("  where    WHT.ORG_ID ='").Append(SqlText(record.ORG_ID)).Append("' AND WHT.BRANCH_ID='").Append(SqlText(record.BRANCH_ID)).Append("' and  WHT.VOUCHER_TYPE='").Append(SqlText(record.VOUCHER_TYPE));
                 sqlstr1.Append("' and  FISCAL_YEAR='").Append(SqlText(record.FISCAL_YEAR)).Append("' and WHT.Voucher_No ='").Append(SqlText(record.VOUCHER_NO)).Append("'");
 
@@ -323,7 +323,7 @@ namespace FenleRex.WelneLix.Services.GLApp
         {
             ZealRestApiResponseDataModel response = new ZealRestApiResponseDataModel();
 
-            StringBuilder sb1 = new StringBuilder(" SELECT " + DimensionName + " as DimensionValue, "+MilaRo.NVL+"(SUM(DEBIT_BASE_CURR),0) SUM_DEBIT, "+MilaRo.NVL+"(SUM(CREDIT_BASE_CURR),0) SUM_CRED "
+            StringBuilder sb1 = new StringBuilder(" SELECT " + DimensionName + " as DimensionValue, "+DBSyntax.NVL+"(SUM(DEBIT_BASE_CURR),0) SUM_DEBIT, "+DBSyntax.NVL+"(SUM(CREDIT_BASE_CURR),0) SUM_CRED "
                     + "FROM   GL_VOUCHER_DETAIL_T ").Append(model.GetWhereCond).Append(" and " + DimensionName +" is not null group by " + DimensionName + " ");
             DataTable dtDimensions = DB.ExecuteQuery(sb1.ToString(), command);
             if (dtDimensions.Rows.Count > 0)
@@ -367,9 +367,9 @@ namespace FenleRex.WelneLix.Services.GLApp
         {
             var transaction = new TransactionHandler();
             var body = new TransactionHandler.TransactionBody((OracleCommand command) => { 
-                StringBuilder sb1 = new StringBuilder("select "+MilaRo.NVL+"(max(DETAIL_SR_NO),0)+1 from GL_VOUCHER_DETAIL_T where ORG_ID='").Append(SqlText(record.ORG_ID)).Append("' and BRANCH_ID='").Append(SqlText(record.BRANCH_ID)).Append("' and VOUCHER_NO='").Append(SqlText(record.VOUCHER_NO)).Append("' and  VOUCHER_TYPE='").Append(SqlText(record.VOUCHER_TYPE)).Append("' ");
+                StringBuilder sb1 = new StringBuilder("select "+DBSyntax.NVL+"(max(DETAIL_SR_NO),0)+1 from GL_VOUCHER_DETAIL_T where ORG_ID='").Append(SqlText(record.ORG_ID)).Append("' and BRANCH_ID='").Append(SqlText(record.BRANCH_ID)).Append("' and VOUCHER_NO='").Append(SqlText(record.VOUCHER_NO)).Append("' and  VOUCHER_TYPE='").Append(SqlText(record.VOUCHER_TYPE)).Append("' ");
                 int id = Convert.ToInt32(DB.ExecuteQuery(sb1.ToString(), command).Rows[0][0].ToString());
-                string seqsql = MilaRo.GetSysdateSyntax();
+                string seqsql = DBSyntax.GetSysdateSyntax();
                 sb1 = new StringBuilder("insert into GL_VOUCHER_DETAIL_T (");
                 sb1.Append("DETAIL_SR_NO");
                 sb1.Append(",ORG_ID");
@@ -538,9 +538,9 @@ namespace FenleRex.WelneLix.Services.GLApp
         {
             var transaction = new TransactionHandler();
             var body = new TransactionHandler.TransactionBody((OracleCommand command) => {
-                StringBuilder sb1 = new StringBuilder("select "+MilaRo.NVL+"(max(SL_SR_NO),0)+1 from GL_SUB_LEDGER_DETAIL_T where ORG_ID='").Append(SqlText(record.ORG_ID)).Append("' and BRANCH_ID='").Append(SqlText(record.BRANCH_ID)).Append("' and VOUCHER_NO='").Append(SqlText(record.VOUCHER_NO)).Append("' and  VOUCHER_TYPE='").Append(SqlText(record.VOUCHER_TYPE)).Append("'  ");
+                StringBuilder sb1 = new StringBuilder("select "+DBSyntax.NVL+"(max(SL_SR_NO),0)+1 from GL_SUB_LEDGER_DETAIL_T where ORG_ID='").Append(SqlText(record.ORG_ID)).Append("' and BRANCH_ID='").Append(SqlText(record.BRANCH_ID)).Append("' and VOUCHER_NO='").Append(SqlText(record.VOUCHER_NO)).Append("' and  VOUCHER_TYPE='").Append(SqlText(record.VOUCHER_TYPE)).Append("'  ");
                 int id = Convert.ToInt32(DB.ExecuteQuery(sb1.ToString(), command).Rows[0][0].ToString());
-                string seqsql = MilaRo.GetSysdateSyntax();
+                string seqsql = DBSyntax.GetSysdateSyntax();
                 sb1 = new StringBuilder("insert into GL_SUB_LEDGER_DETAIL_T (");
                 sb1.Append("SL_SR_NO");
                 sb1.Append(",DETAIL_SR_NO");
@@ -625,13 +625,13 @@ namespace FenleRex.WelneLix.Services.GLApp
         public DataTable GetLookUp( CommonParamsDataModel model)
         {
             StringBuilder sb = new StringBuilder("select ");
-            sb.Append(" WHT.ORG_ID, " + MilaRo.NVL + "(VOUCHER_REF_NO,WHT.VOUCHER_NO) VOUCHER_REF_NO,WHT.VOUCHER_NO, to_char (wht.VOUCHER_DATE, '" + DateFormats.DD_MM_YYYY + "')  VOUCHER_DATE");
-            sb.Append(",to_char(WHT.VOUCHER_DATE, 'yyyy/mm/dd') VOUCHER_DATE_Display,WHT.BRANCH_ID,WHT.VOUCHER_TYPE,WHT.MATRIX_ID, WHT.FISCAL_YEAR, " + MilaRo.NVL + "( WHT.REVERSED_TAG, 'N') REVERSED_TAG");
+            sb.Append(" WHT.ORG_ID, " + DBSyntax.NVL + "(VOUCHER_REF_NO,WHT.VOUCHER_NO) VOUCHER_REF_NO,WHT.VOUCHER_NO, to_char (wht.VOUCHER_DATE, '" + DateFormats.DD_MM_YYYY + "')  VOUCHER_DATE");
+            sb.Append(",to_char(WHT.VOUCHER_DATE, 'yyyy/mm/dd') VOUCHER_DATE_Display,WHT.BRANCH_ID,WHT.VOUCHER_TYPE,WHT.MATRIX_ID, WHT.FISCAL_YEAR, " + DBSyntax.NVL + "( WHT.REVERSED_TAG, 'N') REVERSED_TAG");
             sb.Append(",  WHT.VOUCHER_NO, WHT.VOUCHER_AMOUNT,to_char(WHT.VOUCHER_DATE, 'DD-Mon-YY') VOUCHER_DATE, STH.VOUCHER_DESCRIPTION  TYPEDESCRIPTION");
             sb.Append(",  WHT.VOUCHER_DESCRIPTION VOUCHER_DESCRIPTION");
 
-            sb.Append(", CASE WHEN NVL(WHT.REVERSED_TAG,'N')='R' THEN 'Reversed' ELSE det1.DESCRIPTION END AS VOUCHER_STATUS_DESC, WHT.VOUCHER_STATUS, " + MilaRo.NVL + "(REVERSAL_REF_VCH_NO,'-') REFVOUCHERNO, WHT.CREATED_BY");
-            sb.Append(", to_char(WHT.CREATION_DATE, 'YYYY-MM-DD  HH24:MI:SS') CREATION_DATE,STH.AUTO_TAG,WHT .DOC_REF_NO," + MilaRo.NVL + "(WHT.MANUAL_TAG,'Y') MANUAL_TAG");
+            sb.Append(", CASE WHEN NVL(WHT.REVERSED_TAG,'N')='R' THEN 'Reversed' ELSE det1.DESCRIPTION END AS VOUCHER_STATUS_DESC, WHT.VOUCHER_STATUS, " + DBSyntax.NVL + "(REVERSAL_REF_VCH_NO,'-') REFVOUCHERNO, WHT.CREATED_BY");
+            sb.Append(", to_char(WHT.CREATION_DATE, 'YYYY-MM-DD  HH24:MI:SS') CREATION_DATE,STH.AUTO_TAG,WHT .DOC_REF_NO," + DBSyntax.NVL + "(WHT.MANUAL_TAG,'Y') MANUAL_TAG");
             sb.Append(", to_char(WHT.APPROVAL_DATE,'yyyy-mm-dd') APPROVAL_DATE");
 
             sb.Append(" from GL_VOUCHER_HEADER_T WHT ");
@@ -685,7 +685,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                 sb.Append(" AND WHT.VOUCHER_REF_NO between '" + SqlText(model.VoucherNoFrom) + "' and '" + SqlText(model.VoucherNoTo) + "' ");
                 
                 if (model.VoucherNature == "N")
-                sb.Append(" AND "+MilaRo.NVL+"(WHT.MANUAL_TAG,'Y')='Y' ");
+                sb.Append(" AND "+DBSyntax.NVL+"(WHT.MANUAL_TAG,'Y')='Y' ");
             if (model.VoucherNature == "Y")
                 sb.Append(" AND WHT.MANUAL_TAG='N' ");
 
@@ -786,8 +786,8 @@ namespace FenleRex.WelneLix.Services.GLApp
         
         public static int InsertInVoucherDetail(VoucherDetailModel record, OracleCommand command)
         {
-            string seqsql = MilaRo.GetSysdateSyntax();
-            StringBuilder sb1 = new StringBuilder("select "+MilaRo.NVL+"(max(DETAIL_SR_NO),0)+1 from GL_VOUCHER_DETAIL_T where ORG_ID='").Append(SqlText(record.ORG_ID)).Append("' and BRANCH_ID='").Append(SqlText(record.BRANCH_ID)).Append("' and VOUCHER_NO='").Append(SqlText(record.VOUCHER_NO)).Append("' and  VOUCHER_TYPE='").Append(SqlText(record.VOUCHER_TYPE)).Append("' ");
+            string seqsql = DBSyntax.GetSysdateSyntax();
+            StringBuilder sb1 = new StringBuilder("select "+DBSyntax.NVL+"(max(DETAIL_SR_NO),0)+1 from GL_VOUCHER_DETAIL_T where ORG_ID='").Append(SqlText(record.ORG_ID)).Append("' and BRANCH_ID='").Append(SqlText(record.BRANCH_ID)).Append("' and VOUCHER_NO='").Append(SqlText(record.VOUCHER_NO)).Append("' and  VOUCHER_TYPE='").Append(SqlText(record.VOUCHER_TYPE)).Append("' ");
             int id = Convert.ToInt32(DB.ExecuteQuery(sb1.ToString(), command).Rows[0][0].ToString());
             sb1 = new StringBuilder("insert into GL_VOUCHER_DETAIL_T (");
             sb1.Append("DETAIL_SR_NO");
@@ -879,8 +879,8 @@ namespace FenleRex.WelneLix.Services.GLApp
         }
         public static int InsertInReverseVoucherDetail(VoucherDetailModel record, int Detail_SR_NO, OracleCommand command)
         {
-            string seqsql = MilaRo.GetSysdateSyntax();
-            StringBuilder sb1 = new StringBuilder("select "+MilaRo.NVL+"(max(DETAIL_SR_NO),0)+1 from GL_VOUCHER_DETAIL_T where ORG_ID='").Append(SqlText(record.ORG_ID)).Append("' and BRANCH_ID='").Append(SqlText(record.BRANCH_ID)).Append("' and VOUCHER_NO='").Append(SqlText(record.VOUCHER_NO)).Append("' and  VOUCHER_TYPE='").Append(SqlText(record.VOUCHER_TYPE)).Append("' ");
+            string seqsql = DBSyntax.GetSysdateSyntax();
+            StringBuilder sb1 = new StringBuilder("select "+DBSyntax.NVL+"(max(DETAIL_SR_NO),0)+1 from GL_VOUCHER_DETAIL_T where ORG_ID='").Append(SqlText(record.ORG_ID)).Append("' and BRANCH_ID='").Append(SqlText(record.BRANCH_ID)).Append("' and VOUCHER_NO='").Append(SqlText(record.VOUCHER_NO)).Append("' and  VOUCHER_TYPE='").Append(SqlText(record.VOUCHER_TYPE)).Append("' ");
             int id = Convert.ToInt32(DB.ExecuteQuery(sb1.ToString(), command).Rows[0][0].ToString());
             sb1 = new StringBuilder("insert into GL_VOUCHER_DETAIL_T (");
             sb1.Append("DETAIL_SR_NO");
@@ -969,9 +969,9 @@ namespace FenleRex.WelneLix.Services.GLApp
         }
         public static int InsertInSubLedger(VoucherDetailModel record, int Detail_SR_NO, OracleCommand command)
         {
-            StringBuilder sb1 = new StringBuilder("select "+MilaRo.NVL+"(max(SL_SR_NO),0)+1 from GL_SUB_LEDGER_DETAIL_T where ORG_ID='").Append(SqlText(record.ORG_ID)).Append("' and BRANCH_ID='").Append(SqlText(record.BRANCH_ID)).Append("' and VOUCHER_NO='").Append(SqlText(record.VOUCHER_NO)).Append("' and  VOUCHER_TYPE='").Append(SqlText(record.VOUCHER_TYPE)).Append("'  ");
+            StringBuilder sb1 = new StringBuilder("select "+DBSyntax.NVL+"(max(SL_SR_NO),0)+1 from GL_SUB_LEDGER_DETAIL_T where ORG_ID='").Append(SqlText(record.ORG_ID)).Append("' and BRANCH_ID='").Append(SqlText(record.BRANCH_ID)).Append("' and VOUCHER_NO='").Append(SqlText(record.VOUCHER_NO)).Append("' and  VOUCHER_TYPE='").Append(SqlText(record.VOUCHER_TYPE)).Append("'  ");
             int id = Convert.ToInt32(DB.ExecuteQuery(sb1.ToString(), command).Rows[0][0].ToString());
-            string seqsql = MilaRo.GetSysdateSyntax();
+            string seqsql = DBSyntax.GetSysdateSyntax();
             sb1 = new StringBuilder("insert into GL_SUB_LEDGER_DETAIL_T (");
             sb1.Append("SL_SR_NO");
             sb1.Append(",DETAIL_SR_NO");
@@ -1022,9 +1022,9 @@ namespace FenleRex.WelneLix.Services.GLApp
         }
         public static int InsertInReverseSubLedger(VoucherDetailModel record, int Detail_SR_NO2, int Detail_SR_NO, OracleCommand command)
         {
-            StringBuilder sb1 = new StringBuilder("select " + MilaRo.NVL + "(max(SL_SR_NO),0)+1 from GL_SUB_LEDGER_DETAIL_T where ORG_ID='").Append(SqlText(record.ORG_ID)).Append("' and BRANCH_ID='").Append(SqlText(record.BRANCH_ID)).Append("' and VOUCHER_NO='").Append(SqlText(record.VOUCHER_NO)).Append("' and  VOUCHER_TYPE='").Append(SqlText(record.VOUCHER_TYPE)).Append("'  ");
+            StringBuilder sb1 = new StringBuilder("select " + DBSyntax.NVL + "(max(SL_SR_NO),0)+1 from GL_SUB_LEDGER_DETAIL_T where ORG_ID='").Append(SqlText(record.ORG_ID)).Append("' and BRANCH_ID='").Append(SqlText(record.BRANCH_ID)).Append("' and VOUCHER_NO='").Append(SqlText(record.VOUCHER_NO)).Append("' and  VOUCHER_TYPE='").Append(SqlText(record.VOUCHER_TYPE)).Append("'  ");
             int id = Convert.ToInt32(DB.ExecuteQuery(sb1.ToString(), command).Rows[0][0].ToString());
-            string seqsql = MilaRo.GetSysdateSyntax();
+            string seqsql = DBSyntax.GetSysdateSyntax();
             sb1 = new StringBuilder("insert into GL_SUB_LEDGER_DETAIL_T (");
             sb1.Append("SL_SR_NO");
             sb1.Append(",DETAIL_SR_NO");

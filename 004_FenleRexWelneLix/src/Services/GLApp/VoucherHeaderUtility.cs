@@ -170,7 +170,7 @@ namespace FenleRex.WelneLix.Services.GLApp
        
         public static void VerifyVoucher(VoucherHeaderModel record, OracleCommand command)
         {
-            string sysdate = MilaRo.GetSysdateSyntax();
+            string sysdate = DBSyntax.GetSysdateSyntax();
 
             // The detail-total check applies only when the stored MANUAL_TAG is not "N". A voucher
             // whose header row is missing skips the check, because CheckManualTag returns false
@@ -202,7 +202,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                 Bind("P_VOUCHER_STATUS", record.VOUCHER_STATUS),
                 Bind("P_VERIFIED_BY", verifiedBy));
 
-            StringBuilder sb = new StringBuilder("select " + MilaRo.NVL + "(max(S_NO),0) S_NO from GL_VOUCHER_APPROVAL_HISTORY_T");
+            StringBuilder sb = new StringBuilder("select " + DBSyntax.NVL + "(max(S_NO),0) S_NO from GL_VOUCHER_APPROVAL_HISTORY_T");
             sb.Append(record.GetWhereCond);
             DataTable rec = DB.ExecuteQuery(sb.ToString(), command);
 
@@ -275,15 +275,15 @@ namespace FenleRex.WelneLix.Services.GLApp
 
             string[] Message = new string[record.Details.Length];
 
-            string sysdate = MilaRo.GetSysdateSyntax();
+            string sysdate = DBSyntax.GetSysdateSyntax();
 
             // This first pass only reads. It checks every voucher in Details before any row is
             // changed, so one unbalanced voucher stops the whole batch and nothing is verified.
             for (int i = 0; i < record.Details.Length; i++)
             {
                 string QueryTotal = "select \t" +
-                                MilaRo.NVL + "(sum(CREDIT_BASE_CURR),0) CREDIT_BASE_CURR,\t" +
-                                MilaRo.NVL + "(sum(DEBIT_BASE_CURR),0) DEBIT_BASE_CURR from GL_VOUCHER_DETAIL_T where ORG_ID=:P_ORG_ID and BRANCH_ID=:P_BRANCH_ID and VOUCHER_TYPE=:P_VOUCHER_TYPE and FISCAL_YEAR=:P_FISCAL_YEAR and VOUCHER_NO=:P_VOUCHER_NO";
+                                DBSyntax.NVL + "(sum(CREDIT_BASE_CURR),0) CREDIT_BASE_CURR,\t" +
+                                DBSyntax.NVL + "(sum(DEBIT_BASE_CURR),0) DEBIT_BASE_CURR from GL_VOUCHER_DETAIL_T where ORG_ID=:P_ORG_ID and BRANCH_ID=:P_BRANCH_ID and VOUCHER_TYPE=:P_VOUCHER_TYPE and FISCAL_YEAR=:P_FISCAL_YEAR and VOUCHER_NO=:P_VOUCHER_NO";
 
                 DataTable dt = ExecuteBoundQuery(QueryTotal, command,
                     Bind("P_ORG_ID", record.Details[i].ORG_ID),
@@ -338,7 +338,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                         Bind("P_FISCAL_YEAR", record.Details[i].FISCAL_YEAR),
                         Bind("P_VOUCHER_NO", record.Details[i].VOUCHER_NO));
 
-                    string query = "select " + MilaRo.NVL + "(max(S_NO),0) S_NO from GL_VOUCHER_APPROVAL_HISTORY_T where ORG_ID=:P_ORG_ID and BRANCH_ID=:P_BRANCH_ID and VOUCHER_TYPE=:P_VOUCHER_TYPE and FISCAL_YEAR=:P_FISCAL_YEAR and VOUCHER_NO=:P_VOUCHER_NO";
+                    string query = "select " + DBSyntax.NVL + "(max(S_NO),0) S_NO from GL_VOUCHER_APPROVAL_HISTORY_T where ORG_ID=:P_ORG_ID and BRANCH_ID=:P_BRANCH_ID and VOUCHER_TYPE=:P_VOUCHER_TYPE and FISCAL_YEAR=:P_FISCAL_YEAR and VOUCHER_NO=:P_VOUCHER_NO";
                     DataTable rec = ExecuteBoundQuery(query, command,
                         Bind("P_ORG_ID", record.Details[i].ORG_ID),
                         Bind("P_BRANCH_ID", record.Details[i].BRANCH_ID),
@@ -376,11 +376,11 @@ namespace FenleRex.WelneLix.Services.GLApp
         }
         public static void ApproveVoucher(VoucherHeaderModel record, OracleCommand command, bool CalledFromNonGLModule = false)
         {
-            String sysdate = MilaRo.GetSysdateSyntax();
+            String sysdate = DBSyntax.GetSysdateSyntax();
             // The approval date is the frozen-period date for the database's current day. Split('
             // ')[0] keeps only the date part of the sysdate text, for example "15/06/2024
             // 10:30:00" becomes "15/06/2024".
-            String freezedAppDate = AdviceHeaderUtility.GetFreezedPeriodDate(record.ORG_ID, record.BRANCH_ID, MilaRo.GetSysdate(command).Split(' ')[0], command);
+            String freezedAppDate = AdviceHeaderUtility.GetFreezedPeriodDate(record.ORG_ID, record.BRANCH_ID, DBSyntax.GetSysdate(command).Split(' ')[0], command);
             // When called from another module, the voucher's own date replaces the frozen-period
             // date. It is bound as text and converted with the dd/MM/yyyy mask, so VOUCHER_DATE
             // must be in that form.
@@ -406,7 +406,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                 UpdateRefNo(record, command);
             }
 
-            String query = "select " + MilaRo.NVL + "(max(S_NO),0) S_NO from GL_VOUCHER_APPROVAL_HISTORY_T";
+            String query = "select " + DBSyntax.NVL + "(max(S_NO),0) S_NO from GL_VOUCHER_APPROVAL_HISTORY_T";
             query += record.GetWhereCond;
             DataTable rec = DB.ExecuteQuery(query, command);
 
@@ -419,8 +419,8 @@ namespace FenleRex.WelneLix.Services.GLApp
         /// </summary>
         public static void BulkApproveVoucher(VoucherHeaderModel record, OracleCommand command, bool CalledFromNonGLModule = false)
         {
-            String sysdate = MilaRo.GetSysdateSyntax();
-            String freezedAppDate = AdviceHeaderUtility.GetFreezedPeriodDate(record.ORG_ID, record.BRANCH_ID, MilaRo.GetSysdate(command).Split(' ')[0], command);
+            String sysdate = DBSyntax.GetSysdateSyntax();
+            String freezedAppDate = AdviceHeaderUtility.GetFreezedPeriodDate(record.ORG_ID, record.BRANCH_ID, DBSyntax.GetSysdate(command).Split(' ')[0], command);
             if(CalledFromNonGLModule)
                 freezedAppDate = record.VOUCHER_DATE;
             for (int i = 0; i < record.Details.Length; i++)
@@ -463,7 +463,7 @@ namespace FenleRex.WelneLix.Services.GLApp
                 // aligned.
                 ExecuteBoundDML(sbUpdate.ToString(), command, binds.ToArray());
 
-                string query = "select " + MilaRo.NVL + "(max(S_NO),0) S_NO from GL_VOUCHER_APPROVAL_HISTORY_T where ORG_ID=:P_ORG_ID and BRANCH_ID=:P_BRANCH_ID and VOUCHER_TYPE=:P_VOUCHER_TYPE and FISCAL_YEAR=:P_FISCAL_YEAR and VOUCHER_NO=:P_VOUCHER_NO";
+                string query = "select " + DBSyntax.NVL + "(max(S_NO),0) S_NO from GL_VOUCHER_APPROVAL_HISTORY_T where ORG_ID=:P_ORG_ID and BRANCH_ID=:P_BRANCH_ID and VOUCHER_TYPE=:P_VOUCHER_TYPE and FISCAL_YEAR=:P_FISCAL_YEAR and VOUCHER_NO=:P_VOUCHER_NO";
                 DataTable rec = ExecuteBoundQuery(query, command,
                     Bind("P_ORG_ID", record.Details[i].ORG_ID),
                     Bind("P_BRANCH_ID", record.Details[i].BRANCH_ID),

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Text;
 using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Utils;
-using static FenleRex.DordaTia.Utils.MilaRo;
+using static FenleRex.DordaTia.Utils.DBSyntax;
 
 namespace FenleRex.WelneLix.Services.HCM
 {

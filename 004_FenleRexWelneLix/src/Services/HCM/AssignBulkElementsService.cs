@@ -8,7 +8,7 @@ using FenleRex.DordaTia.Utils;
 using FenleRex.BelvaVia.Utils;
 using HtmlAgilityPack;
 using FenleRex.WelneLix.Models.HCM;
-using static FenleRex.DordaTia.Utils.MilaRo;
+using static FenleRex.DordaTia.Utils.DBSyntax;
 using System.Data;
 
 namespace FenleRex.WelneLix.Services.HCM
@@ -121,7 +121,7 @@ namespace FenleRex.WelneLix.Services.HCM
             TransactionHandler handler = new TransactionHandler();
             TransactionHandler.TransactionBody body = delegate (OracleCommand command) {
 
-                string curDate = MilaRo.GetSysdateSyntax();
+                string curDate = DBSyntax.GetSysdateSyntax();
 
                 // Column index 10 must exist in dt, or this throws.
                 dt.Columns[10].Caption = "Attribute12";

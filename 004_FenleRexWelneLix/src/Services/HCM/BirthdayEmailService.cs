@@ -144,7 +144,7 @@ namespace FenleRex.WelneLix.Services.HCM
                 List<OracleParameter> pms = new List<OracleParameter>();
                 pms.Add(new OracleParameter("ORG_ID", OrgId));
                 pms.Add(new OracleParameter("REC_ID", Id));
-                pms.Add(new OracleParameter("EMAIL_DATE", MilaRo.GetSysdateObject(command)));
+                pms.Add(new OracleParameter("EMAIL_DATE", DBSyntax.GetSysdateObject(command)));
                 pms.Add(new OracleParameter("STATUS", status));
                 pms.Add(new OracleParameter("EMAIL_SUBJECT", model.EMAIL_SUBJECT));
                 pms.Add(new OracleParameter("EMAIL_BODY", model.EMAIL_BODY));
@@ -155,7 +155,7 @@ namespace FenleRex.WelneLix.Services.HCM
                 pms.Add(new OracleParameter("SIGNATURE2", model.SIGNATURE_LINE2));
                 pms.Add(new OracleParameter("IMAGE_NAME", image));
                 pms.Add(new OracleParameter("CREATED_BY", UserGlobals.GetUserName()));
-                pms.Add(new OracleParameter("CREATION_DATE", MilaRo.GetSysdateObject(command)));
+                pms.Add(new OracleParameter("CREATION_DATE", DBSyntax.GetSysdateObject(command)));
 
                 DB.InsertRecord("BIRTHDAY_EMAIL_LOG_T", pms.ToArray(), command);
                 // Narrows the query to the inserted REC_ID so the caller gets back exactly the row

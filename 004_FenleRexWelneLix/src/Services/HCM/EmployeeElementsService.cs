@@ -88,9 +88,9 @@ namespace FenleRex.WelneLix.Services.HCM
         public string Save(ElementEntriesDetailModel record)
         {
             // Get the Sysdate SQL Syntax
-            string sysDateSyntax = MilaRo.GetSysdateSyntax();
+            string sysDateSyntax = DBSyntax.GetSysdateSyntax();
 
-            string maxSql = new StringBuilder("select ").Append(MilaRo.NVL)
+            string maxSql = new StringBuilder("select ").Append(DBSyntax.NVL)
                             .Append("(max(ElementEntriesDetailID),0)+1 from ElementEntriesDetail")
                             .ToString();
             string newId = DB.ExecuteQuery(maxSql).Rows[0][0].ToString();
@@ -132,7 +132,7 @@ namespace FenleRex.WelneLix.Services.HCM
             FenleRex.DordaTia.Utils.TransactionHandler.TransactionBody ObjTransCreateEvent = (OracleCommand command) =>
             {
                 // Get the Sysdate SQL Syntax
-                string sysDateSyntax = MilaRo.GetSysdateSyntax();
+                string sysDateSyntax = DBSyntax.GetSysdateSyntax();
 
                 string strQry = " update ElementEntriesDetail ";
                 strQry += " set OverwriteValue='" + EscapeSql(record.OverwriteValue) + "'";
@@ -141,7 +141,7 @@ namespace FenleRex.WelneLix.Services.HCM
                 strQry += " , LAST_UPDATED_BY='" + EscapeSql(UserGlobals.GetUserName()) + "'";
                 // LAST_UPDATE_DATE is set from the database clock through the helper's sysdate
                 // syntax, not from the application server.
-                strQry += " , LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + "";
+                strQry += " , LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + "";
                 strQry += " where PayRollCalanderID='" + EscapeSql(record.PayRollCalanderID) + "'";
                 strQry += " and PayPeriodsDatesID='" + EscapeSql(record.PayPeriodsDatesID) + "'";
                 strQry += " and ElementEntriesDetailID='" + EscapeSql(record.DetailId) + "'";

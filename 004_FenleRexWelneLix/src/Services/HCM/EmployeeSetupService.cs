@@ -54,12 +54,12 @@ namespace FenleRex.WelneLix.Services.HCM
             sb.Append(" b.AssignmentID, b.OrganizationID, b.LocationID, b.PositionID, b.GradeID, b.SupervisorNo, b.PayRollCalanderID,");
             sb.Append(" c.OrganizationName, d.Name LocationName, p.PositionName, f.Name GradeName, g.Name PayrollName,");
             sb.Append(" s.FirstName||' '||s.MiddleName||' '||s.LastName SupervisorName");
-            sb.Append(" ," + MilaRo.GetDateAsString("e.CNICExpiry", "dd/mm/yyyy") + " CNICExpiry_DISP");
-            sb.Append(" ," + MilaRo.GetDateAsString("e.BirthDate", "dd/mm/yyyy") + " BirthDate_DISP");
-            sb.Append(" ," + MilaRo.GetDateAsString("e.DateOfJoining", "dd/mm/yyyy") + " DateOfJoining_DISP");
-            sb.Append(" ," + MilaRo.GetDateAsString("e.ProbationEndDate", "dd/mm/yyyy") + " ProbationEndDate_DISP");
-            sb.Append(" ," + MilaRo.GetDateAsString("e.ConfirmationDate", "dd/mm/yyyy") + " ConfirmationDate_DISP");
-            sb.Append(" ," + MilaRo.GetDateAsString("e.EndDate", "dd/mm/yyyy") + " EndDate_DISP");
+            sb.Append(" ," + DBSyntax.GetDateAsString("e.CNICExpiry", "dd/mm/yyyy") + " CNICExpiry_DISP");
+            sb.Append(" ," + DBSyntax.GetDateAsString("e.BirthDate", "dd/mm/yyyy") + " BirthDate_DISP");
+            sb.Append(" ," + DBSyntax.GetDateAsString("e.DateOfJoining", "dd/mm/yyyy") + " DateOfJoining_DISP");
+            sb.Append(" ," + DBSyntax.GetDateAsString("e.ProbationEndDate", "dd/mm/yyyy") + " ProbationEndDate_DISP");
+            sb.Append(" ," + DBSyntax.GetDateAsString("e.ConfirmationDate", "dd/mm/yyyy") + " ConfirmationDate_DISP");
+            sb.Append(" ," + DBSyntax.GetDateAsString("e.EndDate", "dd/mm/yyyy") + " EndDate_DISP");
             sb.Append(" from Employee e");
             sb.Append(" left outer join Assignments b on (b.EmployeeID = e.EmployeeID and b.ORG_ID = e.ORG_ID)");
             sb.Append(" left outer join Organizations c on (c.OrganizationID = b.OrganizationID and c.ORG_ID = e.ORG_ID)");
@@ -93,7 +93,7 @@ namespace FenleRex.WelneLix.Services.HCM
         public bool CheckBirthDay(string OrgId, string EmployeeId)
         {
             string sql = "select count(*) from Employee where ORG_ID = :ORG_ID and EmployeeID = :EMPLOYEEID"
-                + " and to_char(BirthDate, 'DDMM') = to_char(" + MilaRo.GetSysdateSyntax() + ", 'DDMM')";
+                + " and to_char(BirthDate, 'DDMM') = to_char(" + DBSyntax.GetSysdateSyntax() + ", 'DDMM')";
             DataTable dt = Query(sql, new OracleParameter("ORG_ID", OrgId), new OracleParameter("EMPLOYEEID", EmployeeId));
             return Convert.ToInt32(dt.Rows[0][0]) > 0;
         }
@@ -169,8 +169,8 @@ namespace FenleRex.WelneLix.Services.HCM
             StringBuilder sb = new StringBuilder("select b.*, " + EmployeeName + " EmployeeName,");
             sb.Append(" c.OrganizationName, d.Name LocationName, p.PositionName, f.Name GradeName, g.Name PayrollName,");
             sb.Append(" s.FirstName||' '||s.MiddleName||' '||s.LastName SupervisorName");
-            sb.Append(" ," + MilaRo.GetDateAsString("b.DateFrom", "dd/mm/yyyy") + " DateFrom_DISP");
-            sb.Append(" ," + MilaRo.GetDateAsString("b.DateTo", "dd/mm/yyyy") + " DateTo_DISP");
+            sb.Append(" ," + DBSyntax.GetDateAsString("b.DateFrom", "dd/mm/yyyy") + " DateFrom_DISP");
+            sb.Append(" ," + DBSyntax.GetDateAsString("b.DateTo", "dd/mm/yyyy") + " DateTo_DISP");
             sb.Append(" from " + table + " b");
             sb.Append(" inner join Employee e on (e.EmployeeID = b.EmployeeID and e.ORG_ID = b.ORG_ID)");
             sb.Append(" left outer join Organizations c on (c.OrganizationID = b.OrganizationID and c.ORG_ID = b.ORG_ID)");
@@ -273,8 +273,8 @@ namespace FenleRex.WelneLix.Services.HCM
         public DataTable GetSalaryData(int EmployeeID, string OrgId)
         {
             StringBuilder sb = new StringBuilder("select s.SalaryID, s.EmployeeID, s.Salary, s.ChangeAmount, s.ChangePercentage, s.SalaryStatus, s.Active, c.ComponentTypeID");
-            sb.Append(" ," + MilaRo.GetDateAsString("s.FromDate", "dd/mm/yyyy") + " FromDate");
-            sb.Append(" ," + MilaRo.GetDateAsString("s.ToDate", "dd/mm/yyyy") + " ToDate");
+            sb.Append(" ," + DBSyntax.GetDateAsString("s.FromDate", "dd/mm/yyyy") + " FromDate");
+            sb.Append(" ," + DBSyntax.GetDateAsString("s.ToDate", "dd/mm/yyyy") + " ToDate");
             sb.Append(" from per_pay_salary s left outer join per_pay_salary_components c on (c.SalaryID = s.SalaryID)");
             sb.Append(" where s.ORG_ID = :ORG_ID and s.EmployeeID = :EMPLOYEEID order by s.SalaryID desc");
             return Query(sb.ToString(), new OracleParameter("ORG_ID", OrgId), new OracleParameter("EMPLOYEEID", EmployeeID));
@@ -294,9 +294,9 @@ namespace FenleRex.WelneLix.Services.HCM
                 DB.ExecuteDML("update per_pay_salary set ToDate = :TODATE where ORG_ID = :ORG_ID and EmployeeID = :EMPLOYEEID and ToDate is null",
                     new OracleParameter[] { new OracleParameter("TODATE", FromDate.AddDays(-1)), new OracleParameter("ORG_ID", model.ORG_ID), new OracleParameter("EMPLOYEEID", model.EmployeeID) }, command);
 
-                int SalaryID = Convert.ToInt32(DB.ExecuteQuery("select " + MilaRo.NVL + "(max(SalaryID),0)+1 from per_pay_salary", command).Rows[0][0]);
+                int SalaryID = Convert.ToInt32(DB.ExecuteQuery("select " + DBSyntax.NVL + "(max(SalaryID),0)+1 from per_pay_salary", command).Rows[0][0]);
                 DB.ExecuteDML("insert into per_pay_salary (ORG_ID, SalaryID, EmployeeID, FromDate, Salary, ChangeAmount, ChangePercentage, SalaryStatus, CREATED_BY, CREATION_DATE)"
-                    + " values (:ORG_ID, :SALARYID, :EMPLOYEEID, :FROMDATE, :SALARY, :CHANGEAMOUNT, :CHANGEPERCENTAGE, :SALARYSTATUS, :CREATED_BY, " + MilaRo.GetSysdateSyntax() + ")",
+                    + " values (:ORG_ID, :SALARYID, :EMPLOYEEID, :FROMDATE, :SALARY, :CHANGEAMOUNT, :CHANGEPERCENTAGE, :SALARYSTATUS, :CREATED_BY, " + DBSyntax.GetSysdateSyntax() + ")",
                     new OracleParameter[]
                     {
                         new OracleParameter("ORG_ID", model.ORG_ID),
@@ -310,7 +310,7 @@ namespace FenleRex.WelneLix.Services.HCM
                         new OracleParameter("CREATED_BY", user)
                     }, command);
                 DB.ExecuteDML("insert into per_pay_salary_components (ComponentTypeID, ComponentChangeAmount, ComponentChangePercentage, SalaryID, CREATED_BY, CREATION_DATE)"
-                    + " values (:COMPONENTTYPEID, :CHANGEAMOUNT, :CHANGEPERCENTAGE, :SALARYID, :CREATED_BY, " + MilaRo.GetSysdateSyntax() + ")",
+                    + " values (:COMPONENTTYPEID, :CHANGEAMOUNT, :CHANGEPERCENTAGE, :SALARYID, :CREATED_BY, " + DBSyntax.GetSysdateSyntax() + ")",
                     new OracleParameter[]
                     {
                         new OracleParameter("COMPONENTTYPEID", model.ComponentTypeId),
@@ -465,7 +465,7 @@ namespace FenleRex.WelneLix.Services.HCM
         /// </summary>
         public void RunFinalSettlementProcess(CommonParamsDataModel model)
         {
-            string sql = "update FINAL_SETTLEMENT_PROCESS_T set FINAL_SETTLEMENT_TAG = 'Y', FINAL_PROCESS_DATE = " + MilaRo.GetSysdateSyntax()
+            string sql = "update FINAL_SETTLEMENT_PROCESS_T set FINAL_SETTLEMENT_TAG = 'Y', FINAL_PROCESS_DATE = " + DBSyntax.GetSysdateSyntax()
                 + " where ORG_ID = :ORG_ID and EMPLOYEE_ID = :EMPLOYEE_ID and FINAL_SETTLMENT_ID = :FINAL_SETTLMENT_ID";
             DB.ExecuteDML(sql, new OracleParameter[]
             {

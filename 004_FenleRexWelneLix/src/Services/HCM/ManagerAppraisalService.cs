@@ -34,7 +34,7 @@ namespace FenleRex.WelneLix.Services.HCM
                 "where a.USER_ID IN(" + employees + ") AND a.ORG_ID=" + SqlNumber(org_id);
             return DB.ExecuteQuery(query);
         }
-        string DateNow = MilaRo.GetSysdateSyntax();
+        string DateNow = DBSyntax.GetSysdateSyntax();
 
         private static string EscapeSql(object value)
         {
@@ -102,7 +102,7 @@ namespace FenleRex.WelneLix.Services.HCM
                 string category = model.CATEGORY;
                 if (!string.IsNullOrEmpty(category))
                 {
-                    query = " select " + MilaRo.NVL + "(sum(WEIGHTAGE),0)" +
+                    query = " select " + DBSyntax.NVL + "(sum(WEIGHTAGE),0)" +
                                             " FROM HR_EMPLOYEE_PLAN_OBJECTIVES_T WHERE ORG_ID=" + SqlNumber(model.ORG_ID.ToString()) +
                                             " AND EMPLOYEE_PLAN_ID=" + SqlNumber(model.EMPLOYEE_PLAN_ID.ToString()) + " AND USER_ID=" + SqlNumber(model.USER_ID.ToString()) +
                                             " AND OBJECTIVE_ID!=" + SqlNumber(model.OBJECTIVE_ID.ToString()) + " and category='" + EscapeSql(category) + "'";
@@ -121,7 +121,7 @@ namespace FenleRex.WelneLix.Services.HCM
             }
             else
             {
-                query = " select " + MilaRo.NVL + "(sum(WEIGHTAGE),0)" +
+                query = " select " + DBSyntax.NVL + "(sum(WEIGHTAGE),0)" +
                                             " FROM HR_EMPLOYEE_PLAN_OBJECTIVES_T WHERE ORG_ID=" + SqlNumber(model.ORG_ID.ToString()) +
                                             " AND EMPLOYEE_PLAN_ID=" + SqlNumber(model.EMPLOYEE_PLAN_ID.ToString()) + " AND USER_ID=" + SqlNumber(model.USER_ID.ToString()) +
                                             " AND OBJECTIVE_ID!=" + SqlNumber(model.OBJECTIVE_ID.ToString());
@@ -137,7 +137,7 @@ namespace FenleRex.WelneLix.Services.HCM
 
         public void SubmitAppraisal(string ORG_ID, string EMPLOYEE_PLAN_ID ,string USER_ID )
         {
-            string query = "SELECT " + MilaRo.NVL + "(MAX(CODE),0) FROM HR_APPRAISAL_STATUS_T where org_id=" + SqlNumber(ORG_ID) + 
+            string query = "SELECT " + DBSyntax.NVL + "(MAX(CODE),0) FROM HR_APPRAISAL_STATUS_T where org_id=" + SqlNumber(ORG_ID) + 
                 " AND USER_ID=" + SqlNumber(USER_ID) + " AND EMPLOYEE_PLAN_ID=" + SqlNumber(EMPLOYEE_PLAN_ID);
             int max = Convert.ToInt32(DB.ExecuteQuery(query).Rows[0][0].ToString());
             if (max==0)
@@ -149,7 +149,7 @@ namespace FenleRex.WelneLix.Services.HCM
                 query += ",'" + (++max).ToString() + "'";
                 query += ",'S'";
                 query += ",'" + EscapeSql(UserGlobals.GetUserName()) + "'";
-                query += "," + MilaRo.GetSysdateSyntax() + ")";
+                query += "," + DBSyntax.GetSysdateSyntax() + ")";
             }
             else
             {
@@ -236,7 +236,7 @@ namespace FenleRex.WelneLix.Services.HCM
         }
         public string GetMaxNumber(string tableName, string maxColumn, string whereCondition)
         {
-            string query = "select " + MilaRo.IsNull("max(" + maxColumn + ")", "0") + "+1 from " + tableName + " " + whereCondition;
+            string query = "select " + DBSyntax.IsNull("max(" + maxColumn + ")", "0") + "+1 from " + tableName + " " + whereCondition;
             DataTable dt = DB.ExecuteQuery(query);
             string maxNumber = dt.Rows[0][0].ToString();
             return maxNumber;
@@ -266,7 +266,7 @@ namespace FenleRex.WelneLix.Services.HCM
                         if (rowcount == "0")
                         {
                             string UserName = UserGlobals.GetUserName();
-                            string DateNow = MilaRo.GetSysdateSyntax();
+                            string DateNow = DBSyntax.GetSysdateSyntax();
                             string maxNumberId = GetMaxNumber("HR_SELF_APPRAISAL_OBJECTIVES_T", "APPRAISAL_ID", "");
                             string querys = "INSERT INTO HR_SELF_APPRAISAL_OBJECTIVES_T(APPRAISAL_ID,APPRAISAL_OBJECTIVES_ID,PLAN_ID,ORG_ID,CREATED_BY,CREATION_DATE,LAST_UPDATED_BY,LAST_UPDATE_DATE)";
                             querys = querys + " VALUES(" + maxNumberId + ", " + obj + ", " + id.ToString() + ", " + objOrgId + ", '" + EscapeSql(UserName) + "', " + DateNow + ", '" + EscapeSql(UserName) + "', " + DateNow + ")";
@@ -301,7 +301,7 @@ namespace FenleRex.WelneLix.Services.HCM
                         if (rowcount == "0")
                         {
                             string UserName = UserGlobals.GetUserName();
-                            string DateNow = MilaRo.GetSysdateSyntax();
+                            string DateNow = DBSyntax.GetSysdateSyntax();
                             string maxNumberId = GetMaxNumber("HR_SELF_APPRAISAL_COMPETENCY_T", "APPRAISAL_ID", "");
                             string querys = "INSERT INTO HR_SELF_APPRAISAL_COMPETENCY_T(APPRAISAL_ID,APPRAISAL_COMPETENCIES_ID,PLAN_ID,ORG_ID,CREATED_BY,CREATION_DATE,LAST_UPDATED_BY,LAST_UPDATE_DATE)";
                             querys = querys + " VALUES(" + maxNumberId + ", " + competency + ", " + id.ToString() + ", " + objcompOrgId + ", '" + EscapeSql(UserName) + "', " + DateNow + ", '" + EscapeSql(UserName) + "', " + DateNow + ")";

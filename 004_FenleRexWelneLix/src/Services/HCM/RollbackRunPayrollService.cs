@@ -29,10 +29,10 @@ namespace FenleRex.WelneLix.Services.HCM
         /// </summary>
         public bool RollbackRunPayroll(int OrgId, int PayrollCalanderID, int PayTimePeriodID, int elementID)
         {
-            string sysdateSyntax = MilaRo.GetSysdateSyntax();
+            string sysdateSyntax = DBSyntax.GetSysdateSyntax();
             // The next history id is the maximum id for this org plus 1, or 1 when the org has
             // none. Two rollbacks running at the same time could read the same value.
-            string query = "select " + MilaRo.NVL + "(max(RUNPAYROLLHISTORYID),0)+1 from RunPayrollHistory where ORG_ID= " + OrgId.ToString();
+            string query = "select " + DBSyntax.NVL + "(max(RUNPAYROLLHISTORYID),0)+1 from RunPayrollHistory where ORG_ID= " + OrgId.ToString();
             string str1 = DB.ExecuteQuery(query).Rows[0][0].ToString();
             query = " insert into RunPayrollHistory (ORG_ID,RUNPAYROLLHISTORYID,PayrollCalanderID, PayTimePeriodID, RunActivity, start_date, end_date, Created_by, creation_date)";
             query = query + "values (" + OrgId.ToString() + ",";

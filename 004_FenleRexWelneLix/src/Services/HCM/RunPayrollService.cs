@@ -40,8 +40,8 @@ namespace FenleRex.WelneLix.Services.HCM
             if (open.Rows.Count == 0 || Convert.ToInt32(open.Rows[0]["PayPeriodsDatesID"]) != record.PaytimePeriodID)
                 throw new CustomException("Payroll can only be run for the open period of the payroll");
 
-            string sysdate = MilaRo.GetSysdateSyntax();
-            string historyId = DB.ExecuteQuery("select " + MilaRo.NVL + "(max(RUNPAYROLLHISTORYID),0)+1 from RunPayrollHistory where ORG_ID = :ORG_ID",
+            string sysdate = DBSyntax.GetSysdateSyntax();
+            string historyId = DB.ExecuteQuery("select " + DBSyntax.NVL + "(max(RUNPAYROLLHISTORYID),0)+1 from RunPayrollHistory where ORG_ID = :ORG_ID",
                 new OracleParameter[] { new OracleParameter("ORG_ID", record.OrgId) }).Rows[0][0].ToString();
             DB.ExecuteDML("insert into RunPayrollHistory (ORG_ID, RUNPAYROLLHISTORYID, PayrollCalanderID, PayTimePeriodID, RunActivity, start_date, end_date, Created_by, creation_date)"
                 + " values (:ORG_ID, :RUNPAYROLLHISTORYID, :PAYROLLCALANDERID, :PAYTIMEPERIODID, 'Payroll Run', " + sysdate + ", " + sysdate + ", :CREATED_BY, " + sysdate + ")",

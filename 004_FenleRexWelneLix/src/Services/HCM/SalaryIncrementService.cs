@@ -132,7 +132,7 @@ namespace FenleRex.WelneLix.Services.HCM
             var transactionHandler = new TransactionHandler();
             TransactionHandler.TransactionBody transactionBody = delegate (OracleCommand command)
             {
-                string dateTimeNowSyntax = MilaRo.GetSysdateSyntax();
+                string dateTimeNowSyntax = DBSyntax.GetSysdateSyntax();
 
                 var sheetName = "Sheet1";
 
@@ -195,17 +195,17 @@ namespace FenleRex.WelneLix.Services.HCM
                     model.Department = department.ToString();
 
                     /*Per_Pay_Salary*/
-                    var sql = string.Format(@"select " + MilaRo.NVL + "(max(SALARYID),0) FROM PER_PAY_SALARy where org_id={0} and employeeid={1}", model.Department, model.EmployeeID);
+                    var sql = string.Format(@"select " + DBSyntax.NVL + "(max(SALARYID),0) FROM PER_PAY_SALARy where org_id={0} and employeeid={1}", model.Department, model.EmployeeID);
                     var maxsal = Convert.ToInt32(DB.ExecuteQuery(sql).Rows[0][0].ToString());
                     var effdate = effectiveDate.AddDays(-1);
-                    sql = @" update per_pay_salary set ToDate=" + MilaRo.GetStringAsDate(effdate.ToString("dd/MM/yyyy").ToLower(), "dd/mm/yyyy") + @" where EmployeeID='" + model.EmployeeID.ToString() + @"' AND org_id= " + model.Department + @" and SALARYID=" + maxsal++;
+                    sql = @" update per_pay_salary set ToDate=" + DBSyntax.GetStringAsDate(effdate.ToString("dd/MM/yyyy").ToLower(), "dd/mm/yyyy") + @" where EmployeeID='" + model.EmployeeID.ToString() + @"' AND org_id= " + model.Department + @" and SALARYID=" + maxsal++;
                     DB.ExecuteDML(sql, command);
 
                     sql = @"INSERT INTO PER_PAY_SALARY(ORG_ID,EMPLOYEEID,SALARYID,FROMDATE,SALARY,CHANGEPERCENTAGE,CHANGEAMOUNT,CREATED_BY,CREATION_DATE)VALUES( ";
                     sql += OrgId;
                     sql += @" ,'" + model.EmployeeID + "'";
                     sql += @" ,'" + maxsal + "'";
-                    sql += @" ," + MilaRo.GetStringAsDate(effectiveDate.ToString("dd/MM/yyyy").ToLower(), "dd/mm/yyyy") + " ";
+                    sql += @" ," + DBSyntax.GetStringAsDate(effectiveDate.ToString("dd/MM/yyyy").ToLower(), "dd/mm/yyyy") + " ";
                     sql += @" ,'"+ newSalary + "'";
                     sql += @",'" + model.ChangePercentage +"'";
                     sql += @" ,'" + model.ChangeAmount + "'";
@@ -215,7 +215,7 @@ namespace FenleRex.WelneLix.Services.HCM
                     /*Per_Pay_Salary*/
 
                     /*Per_Pay_Salary_Components*/
-                    sql = @" select " + MilaRo.NVL + "(max(ComponentID),0)+1 from per_pay_salary_components";
+                    sql = @" select " + DBSyntax.NVL + "(max(ComponentID),0)+1 from per_pay_salary_components";
                     string componentID = DB.ExecuteQuery(sql).Rows[0][0].ToString();
 
                     sql = @" insert into per_pay_salary_components ";

@@ -47,7 +47,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         public static int GetLastAlterationDocNo(DocumentHeaderModelILAS model, OracleCommand command = null, string AlterationType = null, bool IsPosted = false)
         {
             StringBuilder strSql = new StringBuilder(@" select ");
-            strSql.Append(MilaRo.NVL);
+            strSql.Append(DBSyntax.NVL);
             strSql.Append(@"(MAX(ENDORSEMENT_NO),0) from IL_DOC_HEADER_T ");
             strSql.Append(DB.GetWhereFromParam(model.GetWhereParamsWihoutEndorsement));
             List<OracleParameter> bindParams = new List<OracleParameter>(model.GetWhereParamsWihoutEndorsement);
@@ -80,7 +80,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 EffectiveDate = DateTime.Now.ToString("dd/MM/yyyy");
 
             StringBuilder strSql = new StringBuilder(@" select ");
-            strSql.Append(MilaRo.NVL);
+            strSql.Append(DBSyntax.NVL);
             strSql.Append(@"(MAX(ENDORSEMENT_NO),0) from IL_DOC_HEADER_T ");
             strSql.Append(DB.GetWhereFromParam(model.GetWhereParamsWihoutEndorsement));
             List<OracleParameter> bindParams = new List<OracleParameter>(model.GetWhereParamsWihoutEndorsement);
@@ -111,9 +111,9 @@ namespace FenleRex.WelneLix.Services.ILAS
         public static string GetLastAlterationRefNo(DocumentHeaderModelILAS model, int MaxEndorsementNo, string CurrentRefNo = null)
         {
             string MaxRefNo = null;
-            string sql = " select DOC_REFERENCE_NO, " + MilaRo.NVL + "(POSTING_TAG,'N') POSTING_TAG, " 
-                + MilaRo.NVL + "(REJECTED_TAG,'N') REJECTED_TAG, "
-                + MilaRo.NVL + "(RETURN_TAG,'N') RETURN_TAG "
+            string sql = " select DOC_REFERENCE_NO, " + DBSyntax.NVL + "(POSTING_TAG,'N') POSTING_TAG, " 
+                + DBSyntax.NVL + "(REJECTED_TAG,'N') REJECTED_TAG, "
+                + DBSyntax.NVL + "(RETURN_TAG,'N') RETURN_TAG "
                 + " from IL_DOC_HEADER_T " + DB.GetWhereFromParam(model.GetWhereParamsWihoutEndorsement)
                 + " and ENDORSEMENT_NO=:P_ENDORSEMENT_NO ";
             List<OracleParameter> bindParams = new List<OracleParameter>(model.GetWhereParamsWihoutEndorsement);
@@ -371,7 +371,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             // Fund shares must balance before posting: the summed FUND_SHARE_DIFF of the
             // alteration must be exactly 0, otherwise posting stops.
-            StringBuilder strSql = new StringBuilder("select " + MilaRo.NVL + "(sum(FUND_SHARE_DIFF),0) " +
+            StringBuilder strSql = new StringBuilder("select " + DBSyntax.NVL + "(sum(FUND_SHARE_DIFF),0) " +
                  "from TK_ILL_DOC_FUNDS ").Append(DB.GetWhereFromParam(docHeader.GetWhereParams));
             DataTable dtFundShareDiff = DB.ExecuteQuery(strSql.ToString(), docHeader.GetWhereParams, command);
             if (dtFundShareDiff.Rows.Count > 0)
@@ -384,7 +384,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             //delete old record from 'I'ssue recordtype
             DB.DeleteRecord("TK_ILL_DOC_FUNDS", doc1.GetWhereParams, command);
 
-            string sysDateStr = MilaRo.GetSysdateSyntax();
+            string sysDateStr = DBSyntax.GetSysdateSyntax();
 
             // insert into issue doc after getting new share from original doc
             strSql = new StringBuilder(@"insert into TK_ILL_DOC_FUNDS (");
@@ -412,7 +412,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 .Append(DB.GetWhereFromParam(doc.GetWhereParams));
 
             // Funds whose new share is null or 0 are not carried over.
-            strSql.Append(" and " + MilaRo.NVL + "(FUND_SHARE_NEW,0) <> 0 ");
+            strSql.Append(" and " + DBSyntax.NVL + "(FUND_SHARE_NEW,0) <> 0 ");
             List<OracleParameter> insertParams = new List<OracleParameter> { new OracleParameter("P_CREATED_BY", UserGlobals.GetUserName()) };
             insertParams.AddRange(doc.GetWhereParams);
             DB.ExecuteDML(strSql.ToString(), insertParams.ToArray(), command);
@@ -749,12 +749,12 @@ namespace FenleRex.WelneLix.Services.ILAS
             strsql.Append(@" set UNDWT_STATUS='" + ProjectGlobalValues.DOC_STATUS_CANCELLED + @"' ");
             // The chargeable amount is subtracted from ADVANCE_AMOUNT; a null advance counts as 0,
             // so e.g. null minus 150 leaves -150.
-            strsql.Append(@" , ADVANCE_AMOUNT = " + MilaRo.NVL + "(ADVANCE_AMOUNT,0) - " + AdvanceAmount.ToString());
+            strsql.Append(@" , ADVANCE_AMOUNT = " + DBSyntax.NVL + "(ADVANCE_AMOUNT,0) - " + AdvanceAmount.ToString());
             strsql.Append(@" , CANCEL_TAG='Y' ");
             strsql.Append(@" , CANCEL_BY=:P_CANCEL_BY ");
             strsql.Append(@" , CANCEL_DATE=to_date(:P_CANCEL_DATE,'" + DateFormats.DD_MM_YYYY + @"') ");
             strsql.Append(@" , LAST_UPDATED_BY=:P_LAST_UPDATED_BY ");
-            strsql.Append(@" , LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + @"  ");
+            strsql.Append(@" , LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + @"  ");
             // The filter leaves out the endorsement number, so every endorsement row of this
             // document matching the other keys is marked cancelled.
             strsql.Append(@"  " + DB.GetWhereFromParam(docHeader.GetWhereParamsWihoutEndorsement) + "");

@@ -33,9 +33,9 @@ namespace FenleRex.WelneLix.Services.ILAS
                 new OracleParameter("SUB_ACTIVITY_CODE", NonFinancialSubActivityCode)
             };
             StringBuilder dQuery = new StringBuilder("select ");
-            dQuery.Append(MilaRo.NVL + "(FINANCIAL_TAG,'N') FINANCIAL_TAG ");
-            dQuery.Append("," + MilaRo.NVL + "(UNDWT_REQUIRED_TAG,'N') UNDWT_REQUIRED_TAG ");
-            dQuery.Append("," + MilaRo.NVL + "(REVISE_IL_TAG,'N') REVISE_IL_TAG ");
+            dQuery.Append(DBSyntax.NVL + "(FINANCIAL_TAG,'N') FINANCIAL_TAG ");
+            dQuery.Append("," + DBSyntax.NVL + "(UNDWT_REQUIRED_TAG,'N') UNDWT_REQUIRED_TAG ");
+            dQuery.Append("," + DBSyntax.NVL + "(REVISE_IL_TAG,'N') REVISE_IL_TAG ");
             dQuery.Append(" from NON_FINANCIAL_SUB_ACTIVITY_T " + DB.GetWhereFromParam(oparams));
             DataTable dt = DB.ExecuteQuery(dQuery.ToString(), oparams, command);
             if (dt.Rows.Count > 0)

@@ -27,10 +27,10 @@ namespace FenleRex.WelneLix.Services.ILAS
             TransactionHandler TransHandler = new TransactionHandler();
             TransactionHandler.TransactionBody TransBody = (OracleCommand command) =>
             {
-                string SysDateSyntax = MilaRo.GetSysdateSyntax();
+                string SysDateSyntax = DBSyntax.GetSysdateSyntax();
 
                 DB.ExecuteDML("LOCK TABLE BULK_PR_HD_T IN EXCLUSIVE MODE", command);
-                DataTable dt = DB.ExecuteQuery("SELECT " + MilaRo.NVL + "(max(BULK_PR_ID),0)+1 FROM BULK_PR_HD_T", command);
+                DataTable dt = DB.ExecuteQuery("SELECT " + DBSyntax.NVL + "(max(BULK_PR_ID),0)+1 FROM BULK_PR_HD_T", command);
                 MaxRecordNumber = Convert.ToInt32(dt.Rows[0][0].ToString());
 
                 StringBuilder sql = new StringBuilder("INSERT INTO BULK_PR_HD_T (ORG_ID,BULK_PR_ID,PROCESS_DATE,REMARKS,CREATED_BY,CREATED_AT) VALUES");

@@ -143,7 +143,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             {
                 IsDocNoGiven = true;
                 whereQuery.Append(" and a.UNDWT_STATUS='").Append(ProjectGlobalValues.DOC_STATUS_REQUIREMENT);
-                whereQuery.Append("' and ").Append(MilaRo.NVL).Append("(REVISED_TAG,'N')='N' ");
+                whereQuery.Append("' and ").Append(DBSyntax.NVL).Append("(REVISED_TAG,'N')='N' ");
             }
 
             if (!string.IsNullOrEmpty(model.FromDate) && !string.IsNullOrEmpty(model.ToDate))
@@ -162,7 +162,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     throw new CustomException("Please Enter From and To Date");
             }
 
-           whereQuery.Append(" and ").Append(MilaRo.NVL).Append("(a.VALID_TAG,'Y') = 'Y' ");
+           whereQuery.Append(" and ").Append(DBSyntax.NVL).Append("(a.VALID_TAG,'Y') = 'Y' ");
 
             var columns = DocHeaderUtilityILAS.GetProposalLookUpColumns(false);
             StringBuilder cols = new StringBuilder(string.Join(",", columns));

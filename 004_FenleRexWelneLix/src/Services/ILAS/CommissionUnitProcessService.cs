@@ -33,7 +33,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                                                };
 
             StringBuilder qryStr = new StringBuilder("select ");
-            qryStr.Append(" ORG_ID, BRANCH_ID, PROCESS_ID, DOC_REFERENCE_NO, " + MilaRo.NVL + "(LOCK_TAG,'N') LOCK_TAG, " + MilaRo.NVL + "(POSTING_TAG,'N') POSTING_TAG, DOC_REFERENCE_NO_KEY ");
+            qryStr.Append(" ORG_ID, BRANCH_ID, PROCESS_ID, DOC_REFERENCE_NO, " + DBSyntax.NVL + "(LOCK_TAG,'N') LOCK_TAG, " + DBSyntax.NVL + "(POSTING_TAG,'N') POSTING_TAG, DOC_REFERENCE_NO_KEY ");
             qryStr.Append(" ,to_char(PROCESS_DATE, '" + DateFormats.DD_MM_YYYY + "') PROCESS_DATE ");
             qryStr.Append(" ,to_char(LOCK_DATE, '" + DateFormats.DD_MM_YYYY + "') LOCK_DATE ");
             qryStr.Append(" ,to_char(POST_DATE, '" + DateFormats.DD_MM_YYYY + "') POST_DATE ");
@@ -76,7 +76,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 TransactionHandler solletixTransaction = new TransactionHandler();
                 TransactionHandler.TransactionBody trxBody = delegate (OracleCommand command)
                 {
-                    StringBuilder maxSrNoQry = new StringBuilder("select  " + MilaRo.NVL + "(max(PROCESS_ID),0)+1 from il_comm_unit_process_hd_t where ORG_ID=" + model.ORG_ID + " and BRANCH_ID=" + model.BRANCH_ID);
+                    StringBuilder maxSrNoQry = new StringBuilder("select  " + DBSyntax.NVL + "(max(PROCESS_ID),0)+1 from il_comm_unit_process_hd_t where ORG_ID=" + model.ORG_ID + " and BRANCH_ID=" + model.BRANCH_ID);
                     MaxSrNo = Convert.ToInt32(DB.ExecuteQuery(maxSrNoQry.ToString(), command).Rows[0][0].ToString());
                     //SaveHeader
                     string insertTrType = "insert into il_comm_unit_process_hd_t (ORG_ID,BRANCH_ID,PROCESS_ID,PROCESS_DATE,DOC_REFERENCE_NO,DOC_REFERENCE_NO_KEY)";
@@ -136,7 +136,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 TransactionHandler solletixTransaction = new TransactionHandler();
                 TransactionHandler.TransactionBody trxBody = delegate (OracleCommand command)
                 {
-                    string maxSrNo = "select to_number(" + MilaRo.NVL + "(max(SERIAL_NO),0)) from IL_COMM_UNIT_PROCESS_DTL_T where ORG_ID=" + model.ORG_ID + " and BRANCH_ID=" + model.BRANCH_ID + "and PROCESS_ID=" + model.PROCESS_ID + "";
+                    string maxSrNo = "select to_number(" + DBSyntax.NVL + "(max(SERIAL_NO),0)) from IL_COMM_UNIT_PROCESS_DTL_T where ORG_ID=" + model.ORG_ID + " and BRANCH_ID=" + model.BRANCH_ID + "and PROCESS_ID=" + model.PROCESS_ID + "";
                     DataTable maxDT = DB.ExecuteQuery(maxSrNo, command);
                     int maxSerialNo = int.Parse(maxDT.Rows[0][0].ToString());
                     maxSerialNo = maxSerialNo + 1;
@@ -167,7 +167,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                         adviceDetailssQry.Append(",'" + details.SL_SR_NO + "'  ");
                         adviceDetailssQry.Append(",'" + details.COMMISSION_AMOUNT + "'  ");
                         adviceDetailssQry.Append(",'" + Quote(details.CREATED_BY) + "'  ");
-                        adviceDetailssQry.Append("," + MilaRo.GetSysdateSyntax() + "");
+                        adviceDetailssQry.Append("," + DBSyntax.GetSysdateSyntax() + "");
                         adviceDetailssQry.Append(")");
                         DB.ExecuteDML(adviceDetailssQry.ToString(), command);
                         maxSerialNo = maxSerialNo + 1;
@@ -211,7 +211,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     StringBuilder updateQry = new StringBuilder("UPDATE IL_COMM_UNIT_PROCESS_DTL_T SET  ");
                     updateQry.Append("COMMISSION_AMOUNT=" + details.COMMISSION_AMOUNT + " , ");
                     updateQry.Append("MODIFIED_BY='" + Quote(details.MODIFIED_BY) + "' , ");
-                    updateQry.Append("MODIFIED_DATE=" + MilaRo.GetSysdateSyntax() + " ");
+                    updateQry.Append("MODIFIED_DATE=" + DBSyntax.GetSysdateSyntax() + " ");
                     updateQry.Append(details.GetWhereCond);
                     updateQry.Append(" and PROCESS_ID=" + record.PROCESS_ID + "  ");
                     updateQry.Append(" AND SERIAL_NO='" + details.SERIAL_NO + "'  ");
@@ -245,7 +245,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 StringBuilder updateQry = new StringBuilder("UPDATE IL_COMM_UNIT_PROCESS_HD_T SET  ");
                 updateQry.Append("LOCK_TAG='" + Quote(record.LOCK_TAG) + "' , ");
                 updateQry.Append("LOCK_BY='" + Quote(record.LOCK_BY) + "' , ");
-                updateQry.Append("LOCK_DATE=" + MilaRo.GetSysdateSyntax() + " ");
+                updateQry.Append("LOCK_DATE=" + DBSyntax.GetSysdateSyntax() + " ");
                 updateQry.Append("where ORG_ID=" + record.ORG_ID + "  ");
                 updateQry.Append("and BRANCH_ID=" + record.BRANCH_ID + "  ");
                 updateQry.Append("and PROCESS_ID=" + record.PROCESS_ID + "  ");
@@ -264,7 +264,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 foreach (var details in record.Details)
                 {
                     double commissionAmount = details.COMMISSION_AMOUNT;
-                    updateAdviceQry = new StringBuilder(" update GL_ADVICE_SUB_LEDGER_T set ADJUSTED_AMOUNT = " + MilaRo.NVL + "(ADJUSTED_AMOUNT,0)+" + commissionAmount + " "+ details.GetWhereCond);
+                    updateAdviceQry = new StringBuilder(" update GL_ADVICE_SUB_LEDGER_T set ADJUSTED_AMOUNT = " + DBSyntax.NVL + "(ADJUSTED_AMOUNT,0)+" + commissionAmount + " "+ details.GetWhereCond);
                        
                     DB.ExecuteDML(updateAdviceQry.ToString(), command);
                     TotalCommissionAmount = (TotalCommissionAmount + commissionAmount);
@@ -277,7 +277,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 updateAdviceQry = new StringBuilder("UPDATE IL_COMM_UNIT_PROCESS_HD_T SET  ");
                 updateAdviceQry.Append("POSTING_TAG='" + Quote(record.POSTING_TAG) + "' , ");
                 updateAdviceQry.Append("POSTED_USER_NAME='" + Quote(record.POSTED_USER_NAME) + "' , ");
-                updateAdviceQry.Append("POST_DATE=" + MilaRo.GetSysdateSyntax() + " ");
+                updateAdviceQry.Append("POST_DATE=" + DBSyntax.GetSysdateSyntax() + " ");
                 updateAdviceQry.Append("where ORG_ID=" + record.ORG_ID + "  ");
                 updateAdviceQry.Append("and BRANCH_ID=" + record.BRANCH_ID + "  ");
                 updateAdviceQry.Append("and PROCESS_ID=" + record.PROCESS_ID + "  ");
@@ -294,7 +294,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 string updateQry = "UPDATE IL_COMM_UNIT_PROCESS_HD_T SET  ";
                 updateQry += "LOCK_TAG='" + Quote(record.LOCK_TAG) + "' , ";
                 updateQry += "LOCK_BY='" + Quote(record.LOCK_BY) + "' , ";
-                updateQry += "LOCK_DATE=" + MilaRo.GetSysdateSyntax() + " ";
+                updateQry += "LOCK_DATE=" + DBSyntax.GetSysdateSyntax() + " ";
                 updateQry += "where ORG_ID=" + record.ORG_ID + "  ";
                 updateQry += "and BRANCH_ID=" + record.BRANCH_ID + "  ";
                 updateQry += "and PROCESS_ID=" + record.PROCESS_ID + "  ";

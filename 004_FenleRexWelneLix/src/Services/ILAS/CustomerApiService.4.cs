@@ -53,7 +53,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             sqlSelect.Append(" ,a.ORG_ID, a.BRANCH_ID, a.PRODUCT_CODE,a.RECEIVABLE_FROM, a.SUB_PRODUCT_CODE, a.TAKAFUL_TYPE, a.DOCUMENT_TYPE, a.DOCUMENT_NO");
             sqlSelect.Append(" ,a.RECORD_TYPE, a.DOCUMENT_YEAR, a.ISSUE_COUNT, a.ENDORSEMENT_NO, a.APPLICATION_ID, p.CLIENT_DESC as PolicyHolder");
             sqlSelect.Append(" ,a.POSTING_TAG,a.ORG_BRANCH_ID");
-            sqlSelect.Append(" ,a.GDH_DOC_REFERENCE_NO, a.PPS_PARTY_CODE,GDH_SUM_INSURED,").Append(MilaRo.NVL).Append("(GDH_GROSS_PREMIUM,0) GDH_GROSS_PREMIUM,GDH_NET_PREMIUM, b.DESCRIPTION");
+            sqlSelect.Append(" ,a.GDH_DOC_REFERENCE_NO, a.PPS_PARTY_CODE,GDH_SUM_INSURED,").Append(DBSyntax.NVL).Append("(GDH_GROSS_PREMIUM,0) GDH_GROSS_PREMIUM,GDH_NET_PREMIUM, b.DESCRIPTION");
             sqlSelect.Append(" ,to_char(GDH_ISSUE_DATE,'").Append(DateFormats.DD_MON_YYYY_DASH).Append("') GDH_ISSUE_DATE_DISPLAY");
             sqlSelect.Append(" ,to_char(GDH_ISSUE_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') GDH_ISSUE_DATE");
             sqlSelect.Append(" ,to_char(GDH_COMM_DATE,'").Append(DateFormats.DD_MON_YYYY_DASH).Append("') GDH_COMM_DATE_DISPLAY");
@@ -167,7 +167,7 @@ and h2.endorsement_no=h.endorsement_no and h2.application_id=h.application_id an
             // Joins only the newest update of each ticket. When a ticket has no updates, the
             // subquery yields 0, so no update row joins unless one has id 0, and the LAST_ATTENDED
             // columns stay NULL.
-            sqlFrom.Append(" AND TH.DOCUMENT_NO = a.DOCUMENT_NO  and th.TICKET_UPDATE_ID = (select " + MilaRo.NVL + "(max(TICKET_UPDATE_ID), 0) from HCM_TICKET_UPDATE_T where ORG_ID = a.ORG_ID AND TICKET_ID = a.TICKET_ID");
+            sqlFrom.Append(" AND TH.DOCUMENT_NO = a.DOCUMENT_NO  and th.TICKET_UPDATE_ID = (select " + DBSyntax.NVL + "(max(TICKET_UPDATE_ID), 0) from HCM_TICKET_UPDATE_T where ORG_ID = a.ORG_ID AND TICKET_ID = a.TICKET_ID");
             sqlFrom.Append(" AND DOCUMENT_NO = a.DOCUMENT_NO)");
             
             var ticketParameters = new List<OracleParameter>();
@@ -200,7 +200,7 @@ and h2.endorsement_no=h.endorsement_no and h2.application_id=h.application_id an
             // EXCEED_DAYS and TICKET_END_DATE are selected as empty text columns so the loop below
             // can fill them per row. Because TURN_AROUND_TIME is wrapped in NVL(...,0), it is
             // never NULL.
-            sqlSelect = new StringBuilder("'' as EXCEED_DAYS,h.SERIAL_NO,h.STATUS_CODE,case a.operation_mode when 'S' then 'Single' when 'T' then 'Team' else '' end as OP_MODE,f.client_desc,BR.BRANCH_DESC,IL.BRANCH_ID,to_char(a.CLOSED_AT,'DD/MM/YYYY HH24:MI:SS')CLOSED_AT,a.COMPLETION_ATTACHMENT,'' TICKET_END_DATE,(" + MilaRo.NVL + $@"(c.TURN_AROUND_TIME,0))TURN_AROUND_TIME,th.CREATED_BY AS LAST_ATTENDED_BY,to_char(th.CREATION_DATE,'DD/MM/YYYY HH24:MI:SS')LAST_ATTENDED_AT,to_char(th.NEXT_FOLLOW_UP,'DD/MM/YYYY HH24:MI:SS')NEXT_FOLLOW_UP ,a.*,B.TICKET_TYPE_TITLE,C.TICKET_SUB_TITLE,to_char(a.CREATION_DATE,'DD-MM-YYYY HH24:MI:SS')CREATED_AT,D.DEPT_NAME,a.TICKET_REF_NO");
+            sqlSelect = new StringBuilder("'' as EXCEED_DAYS,h.SERIAL_NO,h.STATUS_CODE,case a.operation_mode when 'S' then 'Single' when 'T' then 'Team' else '' end as OP_MODE,f.client_desc,BR.BRANCH_DESC,IL.BRANCH_ID,to_char(a.CLOSED_AT,'DD/MM/YYYY HH24:MI:SS')CLOSED_AT,a.COMPLETION_ATTACHMENT,'' TICKET_END_DATE,(" + DBSyntax.NVL + $@"(c.TURN_AROUND_TIME,0))TURN_AROUND_TIME,th.CREATED_BY AS LAST_ATTENDED_BY,to_char(th.CREATION_DATE,'DD/MM/YYYY HH24:MI:SS')LAST_ATTENDED_AT,to_char(th.NEXT_FOLLOW_UP,'DD/MM/YYYY HH24:MI:SS')NEXT_FOLLOW_UP ,a.*,B.TICKET_TYPE_TITLE,C.TICKET_SUB_TITLE,to_char(a.CREATION_DATE,'DD-MM-YYYY HH24:MI:SS')CREATED_AT,D.DEPT_NAME,a.TICKET_REF_NO");
             sqlSelect.Append(",IL.SUBMIT_TAG,IL.REJECTED_TAG,A.TICKET_DETAIL,IL.CANCEL_TAG,IL.REVISED_TAG,IL.CONVERT_TAG,IL.CONVERTED_POLICY_NO,IL.DOCUMENT_TYPE,IL.LOCK_TAG,IL.POSTING_TAG,st.STATUS_DESC ");
 
             sql = new StringBuilder("select ").Append(sqlSelect).Append(" from ").Append(sqlFrom).Append(" ").Append(sqlWhere).ToString();

@@ -45,7 +45,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     int AGENT_ID = 0;
 
                     //Agent ID
-                    string Nextserialcode = "SELECT " + MilaRo.NVL + "(MAX(AGENT_ID),0)+1 FROM AM_AGENT_T ";
+                    string Nextserialcode = "SELECT " + DBSyntax.NVL + "(MAX(AGENT_ID),0)+1 FROM AM_AGENT_T ";
                     AGENT_ID = Convert.ToInt32(DB.ExecuteQuery(Nextserialcode, command).Rows[0][0].ToString());
                     query_params = new List<OracleParameter>();
                     query_params.Add(new OracleParameter("ORG_ID", Org_id));
@@ -69,7 +69,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     #endregion
 
                     //Education Details
-                    string NextSerialNumber = "SELECT " + MilaRo.NVL + "(MAX(EDUCATION_ID),0)+1 FROM AM_AGENT_EDU_HISTORY_T ";
+                    string NextSerialNumber = "SELECT " + DBSyntax.NVL + "(MAX(EDUCATION_ID),0)+1 FROM AM_AGENT_EDU_HISTORY_T ";
                     int EDUCATION_ID = Convert.ToInt32(DB.ExecuteQuery(NextSerialNumber, command).Rows[0][0].ToString());
                     foreach (CustomerApiAgentEducationDetailDataModel dr in input.EducationDetails)
                     {
@@ -96,7 +96,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     }
 
                     //Bank Details
-                    string NextSerialNumber2 = "SELECT " + MilaRo.NVL + "(MAX(SERIAL_NO),0)+1 FROM AM_AGENT_BANK_T ";
+                    string NextSerialNumber2 = "SELECT " + DBSyntax.NVL + "(MAX(SERIAL_NO),0)+1 FROM AM_AGENT_BANK_T ";
                     int SERIAL_NO = Convert.ToInt32(DB.ExecuteQuery(NextSerialNumber2, command).Rows[0][0].ToString());
                     foreach (CustomerApiAgentBankDetailDataModel dr in input.BankDetails)
                     {
@@ -120,7 +120,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     }
 
                     //Employee Detail
-                    string NextSerialNumber3 = "SELECT " + MilaRo.NVL + "(MAX(EMPLOYMENT_ID),0)+1 FROM AM_AGENT_EMP_HISTORY_T ";
+                    string NextSerialNumber3 = "SELECT " + DBSyntax.NVL + "(MAX(EMPLOYMENT_ID),0)+1 FROM AM_AGENT_EMP_HISTORY_T ";
                     int EMPLOYMENT_ID = Convert.ToInt32(DB.ExecuteQuery(NextSerialNumber3, command).Rows[0][0].ToString());
                     foreach (CustomerApiAgentEmploymentDetailDataModel dr in input.EmploymentDetails)
                     {
@@ -148,7 +148,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     }
 
                     //Address Detail
-                    string NextSerialNumber4 = "SELECT " + MilaRo.NVL + "(MAX(SERIAL_NO),0)+1 FROM ENTITY_ADDRESS_T ";
+                    string NextSerialNumber4 = "SELECT " + DBSyntax.NVL + "(MAX(SERIAL_NO),0)+1 FROM ENTITY_ADDRESS_T ";
                     int srno = Convert.ToInt32(DB.ExecuteQuery(NextSerialNumber4, command).Rows[0][0].ToString());
                     foreach (CustomerApiAgentAddressDetailDataModel dr in input.AddressDetails)
                     {
@@ -227,8 +227,8 @@ namespace FenleRex.WelneLix.Services.ILAS
                 string pmdNo = input.PMDNo.Replace("'", "''");
                 StringBuilder query = new StringBuilder("select * from IL_DOC_HEADER_T ");
                 query.Append(" where ((DOC_REFERENCE_NO='").Append(pmdNo).Append("') or (MASTER_REF_NO='").Append(pmdNo).Append("')) ");
-                query.Append(" and ").Append(MilaRo.NVL).Append("(REVISED_TAG,'N') ='N' ");
-                query.Append(" and ((DOCUMENT_TYPE='P') or (DOCUMENT_TYPE='Q' and ").Append(MilaRo.NVL).Append("(CONVERT_TAG,'N')='N' and ").Append(MilaRo.NVL).Append("(SUBMIT_TAG,'N')='Y')) and ENDORSEMENT_NO=0 ");
+                query.Append(" and ").Append(DBSyntax.NVL).Append("(REVISED_TAG,'N') ='N' ");
+                query.Append(" and ((DOCUMENT_TYPE='P') or (DOCUMENT_TYPE='Q' and ").Append(DBSyntax.NVL).Append("(CONVERT_TAG,'N')='N' and ").Append(DBSyntax.NVL).Append("(SUBMIT_TAG,'N')='Y')) and ENDORSEMENT_NO=0 ");
                 DataTable dt = DB.ExecuteQuery(query.ToString());
                 if (dt.Rows.Count > 0)
                 {
@@ -299,8 +299,8 @@ namespace FenleRex.WelneLix.Services.ILAS
                 string pmdNo = input.PMDNo.Replace("'", "''");
                 StringBuilder query = new StringBuilder("select * from IL_DOC_HEADER_T ");
                 query.Append(" where ((DOC_REFERENCE_NO='").Append(pmdNo).Append("') or (MASTER_REF_NO='").Append(pmdNo).Append("')) ");
-                query.Append(" and ").Append(MilaRo.NVL).Append("(REVISED_TAG,'N') ='N' ");
-                query.Append(" and ((DOCUMENT_TYPE='P') or (DOCUMENT_TYPE='Q' and ").Append(MilaRo.NVL).Append("(CONVERT_TAG,'N')='N' and ").Append(MilaRo.NVL).Append("(SUBMIT_TAG,'N')='Y')) and ENDORSEMENT_NO=0 ");
+                query.Append(" and ").Append(DBSyntax.NVL).Append("(REVISED_TAG,'N') ='N' ");
+                query.Append(" and ((DOCUMENT_TYPE='P') or (DOCUMENT_TYPE='Q' and ").Append(DBSyntax.NVL).Append("(CONVERT_TAG,'N')='N' and ").Append(DBSyntax.NVL).Append("(SUBMIT_TAG,'N')='Y')) and ENDORSEMENT_NO=0 ");
                 DataTable dt = DB.ExecuteQuery(query.ToString());
                 if (dt.Rows.Count > 0)
                 {
@@ -370,8 +370,8 @@ namespace FenleRex.WelneLix.Services.ILAS
                 string pmdNo = input.PMDNo.Replace("'", "''");
                 StringBuilder query = new StringBuilder("select * from IL_DOC_HEADER_T ");
                 query.Append(" where ((DOC_REFERENCE_NO='").Append(pmdNo).Append("') or (MASTER_REF_NO='").Append(pmdNo).Append("')) ");
-                query.Append(" and ").Append(MilaRo.NVL).Append("(REVISED_TAG,'N') ='N' ");
-                query.Append(" and ((DOCUMENT_TYPE='P') or (DOCUMENT_TYPE='Q' and ").Append(MilaRo.NVL).Append("(CONVERT_TAG,'N')='N' and ").Append(MilaRo.NVL).Append("(SUBMIT_TAG,'N')='Y')) and ENDORSEMENT_NO=0 ");
+                query.Append(" and ").Append(DBSyntax.NVL).Append("(REVISED_TAG,'N') ='N' ");
+                query.Append(" and ((DOCUMENT_TYPE='P') or (DOCUMENT_TYPE='Q' and ").Append(DBSyntax.NVL).Append("(CONVERT_TAG,'N')='N' and ").Append(DBSyntax.NVL).Append("(SUBMIT_TAG,'N')='Y')) and ENDORSEMENT_NO=0 ");
                 DataTable dt = DB.ExecuteQuery(query.ToString());
                 if (dt.Rows.Count > 0)
                 {

@@ -89,8 +89,8 @@ namespace FenleRex.WelneLix.Services.ILAS
                 string pmdNo = input.PMDNo.Replace("'", "''");
                 StringBuilder sv = new StringBuilder("select * from IL_DOC_HEADER_T ");
                 sv.Append(" where ((DOC_REFERENCE_NO='" + pmdNo + "') or (MASTER_REF_NO='" + pmdNo + "')) ");
-                sv.Append(" and " + MilaRo.NVL + "(REVISED_TAG,'N') ='N' ");
-                sv.Append(" and ((DOCUMENT_TYPE='P') or " + "(DOCUMENT_TYPE='Q' and " + MilaRo.NVL + "(CONVERT_TAG,'N')='N' and " + MilaRo.NVL + "(SUBMIT_TAG,'N')='Y')) and ENDORSEMENT_NO=0 ");
+                sv.Append(" and " + DBSyntax.NVL + "(REVISED_TAG,'N') ='N' ");
+                sv.Append(" and ((DOCUMENT_TYPE='P') or " + "(DOCUMENT_TYPE='Q' and " + DBSyntax.NVL + "(CONVERT_TAG,'N')='N' and " + DBSyntax.NVL + "(SUBMIT_TAG,'N')='Y')) and ENDORSEMENT_NO=0 ");
                 DataTable dtv = DB.ExecuteQuery(sv.ToString());
                 if (dtv.Rows.Count > 0)
                 {

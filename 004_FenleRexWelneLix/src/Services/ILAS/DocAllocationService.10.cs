@@ -29,10 +29,10 @@ namespace FenleRex.WelneLix.Services.ILAS
                 StringBuilder _SQLQRY = new StringBuilder("SELECT ");
                 _SQLQRY.Append(" TYPE_CODE,TYPE_DESC,DEDUCTION_TYPE,CALCULATION_TYPE,DISPLAY_ORDER,TYPE_CODE_REVERSAL ");
                 // Null tag columns are read as 'N', so callers always see a value.
-                _SQLQRY.Append(" ,").Append(MilaRo.NVL).Append("(RETAKAFUL_TAG,'N') RETAKAFUL_TAG ");
-                _SQLQRY.Append(" ,").Append(MilaRo.NVL).Append("(COMMISSION_TAG,'N') COMMISSION_TAG  ");            
-                _SQLQRY.Append(" ,").Append(MilaRo.NVL).Append("(TERM_WISE_TAG,'N') TERM_WISE_TAG  ");
-                _SQLQRY.Append(" ,").Append(MilaRo.NVL).Append("(ACTIVE,'N') ACTIVE  ");
+                _SQLQRY.Append(" ,").Append(DBSyntax.NVL).Append("(RETAKAFUL_TAG,'N') RETAKAFUL_TAG ");
+                _SQLQRY.Append(" ,").Append(DBSyntax.NVL).Append("(COMMISSION_TAG,'N') COMMISSION_TAG  ");            
+                _SQLQRY.Append(" ,").Append(DBSyntax.NVL).Append("(TERM_WISE_TAG,'N') TERM_WISE_TAG  ");
+                _SQLQRY.Append(" ,").Append(DBSyntax.NVL).Append("(ACTIVE,'N') ACTIVE  ");
                 _SQLQRY.Append(" FROM IL_ALLOC_TRANS_TYPE_T WHERE ORG_ID = :ORG_ID ");
                 var _ResultDataTable = DordaTia.Utils.DB.ExecuteQuery(_SQLQRY.ToString(), new[] { new OracleParameter("ORG_ID", OrgId) }, command);
                 var data = new List<AllocationTransactionTypeDataModel>();
@@ -421,7 +421,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 _SQLQRY.Append(" and IL_DOC_INSTALLMENTS_T.").Append(p.ParameterName).Append(" = r.").Append(p.ParameterName);
             // Only unposted or waived installments are replaced. Posted installments that are not
             // waived always stay as they are.
-            _SQLQRY.Append(" and (").Append(MilaRo.NVL).Append("(POSTING_TAG,'N')='N' or ").Append(MilaRo.NVL).Append("(WAIVED_TAG,'N')='Y')");
+            _SQLQRY.Append(" and (").Append(DBSyntax.NVL).Append("(POSTING_TAG,'N')='N' or ").Append(DBSyntax.NVL).Append("(WAIVED_TAG,'N')='Y')");
             if(model.IsAlteration)
             {
                 // For an alteration only installments due on or after the effective date are
@@ -435,7 +435,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             _DelParams = model.GetWhereParams.ToList();
             _SQLQRY = new StringBuilder("delete from IL_DOC_INSTALLMENTS_T ");
             _SQLQRY.Append(DordaTia.Utils.DB.GetWhereFromParam(model.GetWhereParams));
-            _SQLQRY.Append(" and (").Append(MilaRo.NVL).Append("(POSTING_TAG,'N')='N' or ").Append(MilaRo.NVL).Append("(WAIVED_TAG,'N')='Y') ");
+            _SQLQRY.Append(" and (").Append(DBSyntax.NVL).Append("(POSTING_TAG,'N')='N' or ").Append(DBSyntax.NVL).Append("(WAIVED_TAG,'N')='Y') ");
             if (model.IsAlteration)
             {
                 _SQLQRY.Append(" and trunc(DUE_DATE) >=  to_date(:ALTERATION_EFF_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("')");

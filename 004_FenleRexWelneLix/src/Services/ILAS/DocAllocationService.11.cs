@@ -81,7 +81,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             // The total is rebuilt in SQL with null treated as 0. For example, a basic of 500 and
             // a null rider gives a total of 500.
-            sql = new StringBuilder(" update IL_DOC_INSTALLMENTS_T set TOTAL_CONTRIBUTION_MODAL = " + MilaRo.NVL + "(BASIC_CONTRIBUTION_MODAL,0)+" + MilaRo.NVL + "(RIDER_CONTRIBUTION_MODAL,0) ");
+            sql = new StringBuilder(" update IL_DOC_INSTALLMENTS_T set TOTAL_CONTRIBUTION_MODAL = " + DBSyntax.NVL + "(BASIC_CONTRIBUTION_MODAL,0)+" + DBSyntax.NVL + "(RIDER_CONTRIBUTION_MODAL,0) ");
             sql.Append(DB.GetWhereFromParam(model.GetWhereParams));
             sql.Append(" and INSTALLMENT_NO=" + installment.SERIAL_NO + " ");
             DB.ExecuteDML(sql.ToString(), model.GetWhereParams, command);
@@ -182,15 +182,15 @@ namespace FenleRex.WelneLix.Services.ILAS
             sql.Append(" nvl(TOTAL_CONTRIBUTION_MODAL,0) TOTAL_CONTRIBUTION_MODAL");
             sql.Append(" ,INSTALLMENT_NO,WAIVED_TAG ");
             sql.Append(" ,to_char(DUE_DATE,'" + DateFormats.DD_MM_YYYY + "') DUE_DATE_FORMATTED");
-            sql.Append(" , " + MilaRo.NVL + "(BASIC_CONTRIBUTION_MODAL,0) BASIC_CONTRIBUTION_MODAL");
-            sql.Append(" , " + MilaRo.NVL + "(RIDER_CONTRIBUTION_MODAL,0) RIDER_CONTRIBUTION_MODAL");
-            sql.Append(" ," + MilaRo.NVL + "(SUM_COVERED,0) SUM_COVERED");
-            sql.Append(" ," + MilaRo.NVL + "(POSTING_TAG,'N') POSTING_TAG ");
+            sql.Append(" , " + DBSyntax.NVL + "(BASIC_CONTRIBUTION_MODAL,0) BASIC_CONTRIBUTION_MODAL");
+            sql.Append(" , " + DBSyntax.NVL + "(RIDER_CONTRIBUTION_MODAL,0) RIDER_CONTRIBUTION_MODAL");
+            sql.Append(" ," + DBSyntax.NVL + "(SUM_COVERED,0) SUM_COVERED");
+            sql.Append(" ," + DBSyntax.NVL + "(POSTING_TAG,'N') POSTING_TAG ");
             sql.Append(" from IL_DOC_INSTALLMENTS_ALLOC_T ");
             sql.Append(DB.GetWhereFromParam(model.GetWhereParams));
             // Unless all installments are asked for, only rows due up to today's date are read.
             if (!AllInstallments)
-                sql.Append(" and trunc(DUE_DATE) <= trunc(" + MilaRo.GetSysdateSyntax() + ") ");
+                sql.Append(" and trunc(DUE_DATE) <= trunc(" + DBSyntax.GetSysdateSyntax() + ") ");
 
             // When there is an upper date or a reinstatement, the query is rebuilt with that date
             // as the bound instead of today. A reinstatement with no date binds null, so no rows
@@ -201,17 +201,17 @@ namespace FenleRex.WelneLix.Services.ILAS
                 sql.Append(" nvl(TOTAL_CONTRIBUTION_MODAL,0) TOTAL_CONTRIBUTION_MODAL");
                 sql.Append(" ,INSTALLMENT_NO,WAIVED_TAG ");
                 sql.Append(" ,to_char(DUE_DATE,'" + DateFormats.DD_MM_YYYY + "') DUE_DATE_FORMATTED");
-                sql.Append(" , " + MilaRo.NVL + "(BASIC_CONTRIBUTION_MODAL,0) BASIC_CONTRIBUTION_MODAL");
-                sql.Append(" , " + MilaRo.NVL + "(RIDER_CONTRIBUTION_MODAL,0) RIDER_CONTRIBUTION_MODAL");
-                sql.Append(" ," + MilaRo.NVL + "(SUM_COVERED,0) SUM_COVERED");
-                sql.Append(" ," + MilaRo.NVL + "(POSTING_TAG,'N') POSTING_TAG ");
+                sql.Append(" , " + DBSyntax.NVL + "(BASIC_CONTRIBUTION_MODAL,0) BASIC_CONTRIBUTION_MODAL");
+                sql.Append(" , " + DBSyntax.NVL + "(RIDER_CONTRIBUTION_MODAL,0) RIDER_CONTRIBUTION_MODAL");
+                sql.Append(" ," + DBSyntax.NVL + "(SUM_COVERED,0) SUM_COVERED");
+                sql.Append(" ," + DBSyntax.NVL + "(POSTING_TAG,'N') POSTING_TAG ");
                 sql.Append(" from IL_DOC_INSTALLMENTS_ALLOC_T ");
                 sql.Append(DB.GetWhereFromParam(model.GetWhereParams));
                 sql.Append("  and trunc(DUE_DATE) <= to_date(:UP_TO_DATE,'" + DateFormats.DD_MM_YYYY + "') ");
                 queryParams.Add(new OracleParameter("UP_TO_DATE", string.IsNullOrEmpty(UpToDate) ? (object)DBNull.Value : UpToDate));
             }
             // Waived installments are always excluded from every variant of the query.
-            sql.Append(" and " + MilaRo.NVL + "(WAIVED_TAG,'N')='N' ");
+            sql.Append(" and " + DBSyntax.NVL + "(WAIVED_TAG,'N')='N' ");
             DataTable dt = DB.ExecuteQuery(sql.ToString(), queryParams.ToArray(), command);
 
             foreach (DataRow row in dt.Rows)
@@ -275,8 +275,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             StringBuilder sql = new StringBuilder(" select  ");
             sql.Append(" to_char(max(DUE_DATE),'" + DateFormats.DD_MM_YYYY + "')  ");
             sql.Append(" from IL_DOC_INSTALLMENTS_ALLOC_T ").Append(DB.GetWhereFromParam(model.GetWhereParams)).Append("  ");
-            sql.Append(" and " + MilaRo.NVL + "(POSTING_TAG,'N')='Y' ");
-            sql.Append(" and " + MilaRo.NVL + "(WAIVED_TAG,'N')='N' ");
+            sql.Append(" and " + DBSyntax.NVL + "(POSTING_TAG,'N')='Y' ");
+            sql.Append(" and " + DBSyntax.NVL + "(WAIVED_TAG,'N')='N' ");
             if (IsAlteration)
             {
                 // Strictly before the alteration date, so an installment on that date is left out.
@@ -305,8 +305,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             StringBuilder sql = new StringBuilder(" select  ");
             sql.Append(" to_char(min(DUE_DATE),'" + DateFormats.DD_MM_YYYY + "')  ");
             sql.Append(" from IL_DOC_INSTALLMENTS_ALLOC_T ").Append(DB.GetWhereFromParam(model.GetWhereParams)).Append("  ");
-            sql.Append(" and " + MilaRo.NVL + "(POSTING_TAG,'N')='N' ");
-            sql.Append(" and " + MilaRo.NVL + "(WAIVED_TAG,'N')='N' ");
+            sql.Append(" and " + DBSyntax.NVL + "(POSTING_TAG,'N')='N' ");
+            sql.Append(" and " + DBSyntax.NVL + "(WAIVED_TAG,'N')='N' ");
             if (IsAlteration)
             {
                 sql.Append(" and trunc(DUE_DATE) < to_date(:ALTERATION_DATE,'" + DateFormats.DD_MM_YYYY + "')");
@@ -332,10 +332,10 @@ namespace FenleRex.WelneLix.Services.ILAS
             StringBuilder sql = new StringBuilder("select  ");
             sql.Append(" INSTALLMENT_NO ");
             sql.Append(" ,to_char(DUE_DATE,'" + DateFormats.DD_MM_YYYY + "') DUE_DATE_FORMATTED ");
-            sql.Append(" , " + MilaRo.NVL + "(BASIC_CONTRIBUTION_MODAL,0) BASIC_CONTRIBUTION_MODAL ");
-            sql.Append(" ," + MilaRo.NVL + "(SUM_COVERED,0) SUM_COVERED  ");
+            sql.Append(" , " + DBSyntax.NVL + "(BASIC_CONTRIBUTION_MODAL,0) BASIC_CONTRIBUTION_MODAL ");
+            sql.Append(" ," + DBSyntax.NVL + "(SUM_COVERED,0) SUM_COVERED  ");
             sql.Append(" from IL_DOC_INSTALLMENTS_ALLOC_T ").Append(DB.GetWhereFromParam(model.GetWhereParams)).Append("  ");
-            sql.Append(" and " + MilaRo.NVL + "(POSTING_TAG,'N')='Y'  ");
+            sql.Append(" and " + DBSyntax.NVL + "(POSTING_TAG,'N')='Y'  ");
             sql.Append(" order by INSTALLMENT_NO desc ");
             DataTable dt = DB.ExecuteQuery(sql.ToString(), model.GetWhereParams, command);
             if (dt.Rows.Count > 0)

@@ -27,7 +27,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             /**************************************Get From Allocations******************************************/
             StringBuilder _SQL = new StringBuilder(@"SELECT  ");
             // Null unit counts add as 0. The total per fund is rounded to DECIMALS_UNIT places.
-            _SQL.Append(" round(sum(").Append(MilaRo.NVL).Append("(NO_OF_UNITS,0)) ");
+            _SQL.Append(" round(sum(").Append(DBSyntax.NVL).Append("(NO_OF_UNITS,0)) ");
             _SQL.Append(" ,").Append(ProjectGlobalValues.DECIMALS_UNIT).Append(") NO_OF_UNITS,FUND_CODE ");
             _SQL.Append(" FROM IL_DOC_ALLOC_DTL_BREAKUP_T ");
             _SQL.Append(DB.GetWhereFromParam(model.GetWhereParams)).Append("  ");
@@ -129,9 +129,9 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             /**************************************Adjust Un Allocated Allocation Admin Fees*****************************/
             _SQL = new StringBuilder(@"SELECT ");
-            _SQL.Append(" round(sum(").Append(MilaRo.NVL).Append("(NO_OF_UNITS,0)) ");
+            _SQL.Append(" round(sum(").Append(DBSyntax.NVL).Append("(NO_OF_UNITS,0)) ");
             _SQL.Append(" ,").Append(ProjectGlobalValues.DECIMALS_UNIT).Append(") NO_OF_UNITS ");
-            _SQL.Append(" , round(").Append(MilaRo.NVL).Append("(sum(TOTAL_NET_AMOUNT),0) ");
+            _SQL.Append(" , round(").Append(DBSyntax.NVL).Append("(sum(TOTAL_NET_AMOUNT),0) ");
             _SQL.Append(" ,").Append(ProjectGlobalValues.DECIMALS_NIV).Append(") TOTAL_NET_AMOUNT ");
             _SQL.Append(" ,FUND_CODE,TRANSACTION_TYPE  ");
             _SQL.Append(" FROM IL_DOC_ALLOC_DTL_BREAKUP_T ");
@@ -189,7 +189,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             /**************************************Adjust Un Allocated Deduction Fees*****************************/
             _SQL = new StringBuilder(@"SELECT ");
-            _SQL.Append(" round(sum(").Append(MilaRo.NVL).Append("(NO_OF_UNITS,0)),").Append(ProjectGlobalValues.DECIMALS_UNIT).Append(") NO_OF_UNITS, round(").Append(MilaRo.NVL).Append("(sum(TOTAL_NET_AMOUNT),0),").Append(ProjectGlobalValues.DECIMALS_NIV).Append(") TOTAL_NET_AMOUNT,FUND_CODE,TRANSACTION_TYPE  ");
+            _SQL.Append(" round(sum(").Append(DBSyntax.NVL).Append("(NO_OF_UNITS,0)),").Append(ProjectGlobalValues.DECIMALS_UNIT).Append(") NO_OF_UNITS, round(").Append(DBSyntax.NVL).Append("(sum(TOTAL_NET_AMOUNT),0),").Append(ProjectGlobalValues.DECIMALS_NIV).Append(") TOTAL_NET_AMOUNT,FUND_CODE,TRANSACTION_TYPE  ");
             _SQL.Append(" FROM IL_DOC_ALLOC_DTL_BREAKUP_T ");
             _SQL.Append(DB.GetWhereFromParam(model.GetWhereParams)).Append("  ");
             if (InstallmentNo != 0)

@@ -190,7 +190,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     // Sums every unit already held for this allocation type and fund under the
                     // document keys. NVL turns "no rows" into 0, so the query always returns one
                     // row.
-                    StringBuilder sb = new StringBuilder("select ").Append(MilaRo.NVL).Append("(sum(NO_OF_UNITS),0) NO_OF_UNITS from IL_DOC_ALLOC_DTL_BREAKUP_T ").Append(DB.GetWhereFromParam(model.GetWhereParams));
+                    StringBuilder sb = new StringBuilder("select ").Append(DBSyntax.NVL).Append("(sum(NO_OF_UNITS),0) NO_OF_UNITS from IL_DOC_ALLOC_DTL_BREAKUP_T ").Append(DB.GetWhereFromParam(model.GetWhereParams));
                     sb.Append(" and ALLOCATION_TYPE ='").Append(Details.AllocationType).Append("' ");
                     sb.Append(" and FUND_CODE ='").Append(fundData.FundCode).Append("' ");
                     double NoOfUnits = Convert.ToDouble(DB.ExecuteQuery(sb.ToString(), model.GetWhereParams, command).Rows[0][0].ToString());
@@ -244,7 +244,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 {
                     // Lapse, surrender and cancellation redeem every held unit of this fund, so
                     // the unit count is negated into an outflow.
-                    StringBuilder sb = new StringBuilder("select ").Append(MilaRo.NVL).Append("(sum(NO_OF_UNITS),0) NO_OF_UNITS from IL_DOC_ALLOC_DTL_BREAKUP_T ").Append(DB.GetWhereFromParam(model.GetWhereParams));
+                    StringBuilder sb = new StringBuilder("select ").Append(DBSyntax.NVL).Append("(sum(NO_OF_UNITS),0) NO_OF_UNITS from IL_DOC_ALLOC_DTL_BREAKUP_T ").Append(DB.GetWhereFromParam(model.GetWhereParams));
                     sb.Append(" and ALLOCATION_TYPE ='").Append(Details.AllocationType).Append("' ");
                     sb.Append(" and FUND_CODE ='").Append(fundData.FundCode).Append("' ");
                     breakup.NoOfUnits = (Convert.ToDouble(DB.ExecuteQuery(sb.ToString(), model.GetWhereParams, command).Rows[0][0].ToString()) * -1);
@@ -428,14 +428,14 @@ namespace FenleRex.WelneLix.Services.ILAS
             double Amount = 0;
 
             //Paid Amount
-            StringBuilder sb = new StringBuilder("select ").Append(MilaRo.NVL).Append("(sum(CONTRIBUTION_PAID_AMT),0) from IL_DOC_ALLOCATIONDTL_T ").Append(DB.GetWhereFromParam(model.GetWhereParams)).Append(" and ALLOCATION_TYPE='").Append(header.AllocationType).Append("' ");
+            StringBuilder sb = new StringBuilder("select ").Append(DBSyntax.NVL).Append("(sum(CONTRIBUTION_PAID_AMT),0) from IL_DOC_ALLOCATIONDTL_T ").Append(DB.GetWhereFromParam(model.GetWhereParams)).Append(" and ALLOCATION_TYPE='").Append(header.AllocationType).Append("' ");
             sb.Append(" and ALLOCATION_ID='").Append(header.AllocationId).Append("' ");
             DataTable dt = DB.ExecuteQuery(sb.ToString(), model.GetWhereParams, command);
             if (dt.Rows.Count > 0)
                 Amount += Convert.ToDouble(dt.Rows[0][0].ToString());
 
             //Paid Renewal Charges
-            sb = new StringBuilder("select ").Append(MilaRo.NVL).Append("(sum(CHARGE_AMOUNT),0) from IL_DOC_ALLOC_DTL_CHARGES_NEW_T ").Append(DB.GetWhereFromParam(model.GetWhereParams)).Append(" and ALLOCATION_TYPE='").Append(header.AllocationType).Append("' ");
+            sb = new StringBuilder("select ").Append(DBSyntax.NVL).Append("(sum(CHARGE_AMOUNT),0) from IL_DOC_ALLOC_DTL_CHARGES_NEW_T ").Append(DB.GetWhereFromParam(model.GetWhereParams)).Append(" and ALLOCATION_TYPE='").Append(header.AllocationType).Append("' ");
             sb.Append(" and ALLOCATION_ID='").Append(header.AllocationId).Append("' ");
             sb.Append(" and CHARGE_NATURE in ('R','L') ");
             dt = DB.ExecuteQuery(sb.ToString(), model.GetWhereParams, command);

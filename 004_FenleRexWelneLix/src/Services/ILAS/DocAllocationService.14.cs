@@ -489,13 +489,13 @@ namespace FenleRex.WelneLix.Services.ILAS
             var funds = DocHeaderUtilityILAS.GetFunds(model, command, false, true);
             foreach (var fund in funds)
             {
-                StringBuilder sb = new StringBuilder("SELECT round(sum(").Append(MilaRo.NVL).Append
+                StringBuilder sb = new StringBuilder("SELECT round(sum(").Append(DBSyntax.NVL).Append
                     ("(NO_OF_UNITS,0)),").Append(ProjectGlobalValues.DECIMALS_UNIT.ToString()).Append(") NO_OF_UNITS,FUND_CODE ");
                 sb.Append(" FROM IL_DOC_ALLOC_DTL_BREAKUP_T ").Append(DB.GetWhereFromParam
                     (model.GetWhereParams)).Append(" and ALLOCATION_TYPE='").Append(AllocationType.ToString()).Append("'  ");
                 // Reversed rows and rows that have a reversal sub-serial are left out, so only
                 // live unit movements are counted.
-                sb.Append(" and ").Append(MilaRo.NVL).Append("(REVERSAL_TAG, 'N')='N'  and SUB_SERIAL_NO_REV is null and FUND_CODE='").Append(fund.FundCode.ToString()).Append
+                sb.Append(" and ").Append(DBSyntax.NVL).Append("(REVERSAL_TAG, 'N')='N'  and SUB_SERIAL_NO_REV is null and FUND_CODE='").Append(fund.FundCode.ToString()).Append
         ("'  group by FUND_CODE ");
 
                 var data = DB.ExecuteQuery(sb.ToString(), model.GetWhereParams, command);

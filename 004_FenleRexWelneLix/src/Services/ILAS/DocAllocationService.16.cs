@@ -553,7 +553,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 ProcessCommissionsAdhoc(model, model_allocAdhoc, ProcessModel, ProcessModel.TopUpSuspenseAmount, command);
                 ProcessModel.TopUpSuspenseAmount = 0;
                 ProcessModel.CurrentCashValueAdhoc = GetCashValue(model, ProcessModel, model_allocAdhoc.AllocationId, ALLOCATION_TYPE_ADHOC_CONTRIBUTION, ProcessModel.MonthNo, command);
-                var topupquery = new StringBuilder("update IL_DOC_HEADER_T set TOPUP_AMOUNT = 0, LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " " + DB.GetWhereFromParam(model.GetWhereParams));
+                var topupquery = new StringBuilder("update IL_DOC_HEADER_T set TOPUP_AMOUNT = 0, LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + " " + DB.GetWhereFromParam(model.GetWhereParams));
                 DB.ExecuteDML(topupquery.ToString(), model.GetWhereParams, command);
                 UpdateAllocationHeader(model, model_allocAdhoc, command);
             }

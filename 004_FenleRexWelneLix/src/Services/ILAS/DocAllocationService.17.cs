@@ -85,7 +85,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             if (tblCommBreakUp.Rows.Count > 0)
             {
                 //For generation ID                
-                string q = new StringBuilder("SELECT to_number(").Append(MilaRo.NVL).Append("(MAX(COMMISSION_CYCLE_ID),0)) FROM IL_DOC_COMMISSION_CYCLE_T ").ToString();
+                string q = new StringBuilder("SELECT to_number(").Append(DBSyntax.NVL).Append("(MAX(COMMISSION_CYCLE_ID),0)) FROM IL_DOC_COMMISSION_CYCLE_T ").ToString();
                 // The next cycle id is taken across the whole org, not only this document. NVL
                 // makes an empty table give 0, so the first id is 1. For example, a max of 41 and
                 // three break-up rows give ids 42, 43 and 44.
@@ -238,14 +238,14 @@ namespace FenleRex.WelneLix.Services.ILAS
                         StringBuilder sqlCopy = new StringBuilder("update IL_DOC_ALLOCATIONDTL_T set ");
                         sqlCopy.Append(" COMM_PROCESSED_TAG='Y' ");
                         sqlCopy.Append(" ,LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("' ");
-                        sqlCopy.Append(" ,LAST_UPDATE_DATE=").Append(MilaRo.GetSysdateSyntax()).Append("  ");
+                        sqlCopy.Append(" ,LAST_UPDATE_DATE=").Append(DBSyntax.GetSysdateSyntax()).Append("  ");
                         sqlCopy.Append(" ").Append(DB.GetWhereFromParam(model.GetWhereParams)).Append("  ");
                         sqlCopy.Append(" and ALLOCATION_ID='").Append(dtls.AllocationId).Append("'");
                         sqlCopy.Append(" and SUB_SERIAL_NO='").Append(dtls.SubSerialNo).Append("'");
                         sqlCopy.Append(" and TRANSACTION_TYPE='").Append(dtls.TransactionType).Append("'");
                         // A null tag counts as unprocessed. Only rows still 'N' are flipped, so
                         // running the update again changes nothing.
-                        sqlCopy.Append(" and ").Append(MilaRo.NVL).Append("(COMM_PROCESSED_TAG,'N') = 'N' ");
+                        sqlCopy.Append(" and ").Append(DBSyntax.NVL).Append("(COMM_PROCESSED_TAG,'N') = 'N' ");
 
                         DB.ExecuteDML(sqlCopy.ToString(), model.GetWhereParams, command);
 
@@ -309,12 +309,12 @@ namespace FenleRex.WelneLix.Services.ILAS
                         StringBuilder sqlCopy = new StringBuilder("update IL_DOC_ALLOCATIONDTL_T set ");
                         sqlCopy.Append(" COMM_PROCESSED_TAG='Y' ");
                         sqlCopy.Append(" ,LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("' ");
-                        sqlCopy.Append(" ,LAST_UPDATE_DATE=").Append(MilaRo.GetSysdateSyntax()).Append("  ");
+                        sqlCopy.Append(" ,LAST_UPDATE_DATE=").Append(DBSyntax.GetSysdateSyntax()).Append("  ");
                         sqlCopy.Append(" ").Append(DB.GetWhereFromParam(model.GetWhereParams)).Append("  ");
                         sqlCopy.Append(" and ALLOCATION_ID='").Append(dtls.AllocationId).Append("'");
                         sqlCopy.Append(" and SUB_SERIAL_NO='").Append(dtls.SubSerialNo).Append("'");
                         sqlCopy.Append(" and TRANSACTION_TYPE='").Append(dtls.TransactionType).Append("'");
-                        sqlCopy.Append(" and ").Append(MilaRo.NVL).Append("(COMM_PROCESSED_TAG,'N') = 'N' ");
+                        sqlCopy.Append(" and ").Append(DBSyntax.NVL).Append("(COMM_PROCESSED_TAG,'N') = 'N' ");
                         DB.ExecuteDML(sqlCopy.ToString(), model.GetWhereParams, command);
                     }
                 }
@@ -366,7 +366,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             StringBuilder sbSQl = new StringBuilder("select FUND_DESC, a.FUND_CODE ");
             sbSQl.Append(" , a.ALLOCATION_TYPE, d.TYPE_DESC ALLOCATION_TYPE_DESC ");
-            sbSQl.Append(" , round(").Append(MilaRo.NVL).Append("(sum(NO_OF_UNITS),0) ");
+            sbSQl.Append(" , round(").Append(DBSyntax.NVL).Append("(sum(NO_OF_UNITS),0) ");
             sbSQl.Append(" ,").Append(ProjectGlobalValues.DECIMALS_UNIT).Append(") NO_OF_UNITS,a.REVERSAL_TAG ");
             sbSQl.Append(" from IL_DOC_ALLOC_DTL_BREAKUP_T a, FUND_SETUP_T b, IL_ALLOC_TRANS_TYPE_T c, IL_ALLOC_TYPE_SETUP_T d  ");
             sbSQl.Append(" ").Append(DB.GetWhereFromParamWithAlias(model.GetWhereParams, "a")).Append(" ");
@@ -424,7 +424,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             double totalCashValue = 0;
             StringBuilder sbSQl = new StringBuilder("select  ");
             sbSQl.Append(" FUND_DESC, a.FUND_CODE, a.ALLOCATION_TYPE, d.TYPE_DESC ALLOCATION_TYPE_DESC ");
-            sbSQl.Append(" , round(").Append(MilaRo.NVL).Append("(sum(NO_OF_UNITS),0),").Append(ProjectGlobalValues.DECIMALS_UNIT).Append(") NO_OF_UNITS ");
+            sbSQl.Append(" , round(").Append(DBSyntax.NVL).Append("(sum(NO_OF_UNITS),0),").Append(ProjectGlobalValues.DECIMALS_UNIT).Append(") NO_OF_UNITS ");
             sbSQl.Append(" ,a.REVERSAL_TAG ");
             sbSQl.Append(" from IL_DOC_ALLOC_DTL_BREAKUP_T a, FUND_SETUP_T b, IL_ALLOC_TRANS_TYPE_T c, IL_ALLOC_TYPE_SETUP_T d  ");
             sbSQl.Append(" ").Append(DB.GetWhereFromParamWithAlias(model.GetWhereParams, "a")).Append(" ");

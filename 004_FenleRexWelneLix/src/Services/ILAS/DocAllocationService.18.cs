@@ -477,7 +477,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         /// </summary>
         public int GetMaxSerialNo(Models.ILAS.DocumentHeaderModelILAS model, int AllocationType, Oracle.ManagedDataAccess.Client.OracleCommand command)
         {
-            StringBuilder qry = new StringBuilder("select " + MilaRo.NVL + "(max(ALLOCATION_ID),0)+1  ");
+            StringBuilder qry = new StringBuilder("select " + DBSyntax.NVL + "(max(ALLOCATION_ID),0)+1  ");
 
             qry.Append(" from IL_DOC_ALLOCATIONHD_T ").Append(DB.GetWhereFromParam(model.GetWhereParams)).Append(" ");
 
@@ -488,7 +488,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         public int GetMaxSubSerialNo(Models.ILAS.DocumentHeaderModelILAS model, int AllocationId, Oracle.ManagedDataAccess.Client.OracleCommand command, int TransactionType = 0, int AllocationType = 0)
         {
             // Sub serials are numbered per allocation id and start at 1.
-            StringBuilder qry = new StringBuilder("select " + MilaRo.NVL + "(max(SUB_SERIAL_NO),0)+1  ");
+            StringBuilder qry = new StringBuilder("select " + DBSyntax.NVL + "(max(SUB_SERIAL_NO),0)+1  ");
 
             qry.Append(" from IL_DOC_ALLOCATIONDTL_T ").Append(DB.GetWhereFromParam(model.GetWhereParams)).Append("  ");
             qry.Append(" and ALLOCATION_ID='").Append(AllocationId).Append("' ");
@@ -507,7 +507,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         public int GetMaxSerialNoOtherCharges(Models.ILAS.DocumentHeaderModelILAS model, int AllocationId, Oracle.ManagedDataAccess.Client.OracleCommand command)
         {
             // Charge rows are numbered per allocation id, starting at 1.
-            StringBuilder qry = new StringBuilder("select " + MilaRo.NVL + "(max(SERIAL_NO),0)+1  ");
+            StringBuilder qry = new StringBuilder("select " + DBSyntax.NVL + "(max(SERIAL_NO),0)+1  ");
 
             qry.Append(" from IL_DOC_ALLOC_DTL_CHARGES_NEW_T ").Append(DB.GetWhereFromParam(model.GetWhereParams)).Append("  ");
             qry.Append(" and ALLOCATION_ID='").Append(AllocationId).Append("' ");
@@ -519,7 +519,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         public int GetMaxSerialNoCommission(Models.ILAS.DocumentHeaderModelILAS model, int AllocationId, Oracle.ManagedDataAccess.Client.OracleCommand command)
         {
             // Commission rows are numbered per allocation id, starting at 1.
-            StringBuilder qry = new StringBuilder("select " + MilaRo.NVL + "(max(PK_SERIAL_NO),0)+1  ");
+            StringBuilder qry = new StringBuilder("select " + DBSyntax.NVL + "(max(PK_SERIAL_NO),0)+1  ");
 
             qry.Append(" from IL_DOC_ALLOC_DTL_COMM_T ").Append(DB.GetWhereFromParam(model.GetWhereParams)).Append("  ");
             qry.Append(" and ALLOCATION_ID='").Append(AllocationId).Append("' ");
@@ -532,7 +532,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             // Reinsurance rows are numbered per allocation id from IL_DOC_ALLOC_DTL_REINS_T,
             // starting at 1.
-            StringBuilder qry = new StringBuilder("select " + MilaRo.NVL + "(max(RI_SR_NO),0)+1  ");
+            StringBuilder qry = new StringBuilder("select " + DBSyntax.NVL + "(max(RI_SR_NO),0)+1  ");
 
             qry.Append("  from IL_DOC_ALLOC_DTL_REINS_T ").Append(DB.GetWhereFromParam(model.GetWhereParams)).Append("  ");
             qry.Append("  and ALLOCATION_ID='").Append(AllocationId).Append("' ");
@@ -545,7 +545,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             // Rider reinsurance rows draw from the same table and sequence as the main reinsurance
             // rows.
-            StringBuilder qry = new StringBuilder("select " + MilaRo.NVL + "(max(RI_SR_NO),0)+1  ");
+            StringBuilder qry = new StringBuilder("select " + DBSyntax.NVL + "(max(RI_SR_NO),0)+1  ");
 
             qry.Append("  from IL_DOC_ALLOC_DTL_REINS_T ").Append(DB.GetWhereFromParam(model.GetWhereParams)).Append("  ");
             qry.Append("  and ALLOCATION_ID='").Append(AllocationId).Append("' ");

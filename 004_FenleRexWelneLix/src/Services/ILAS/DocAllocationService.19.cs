@@ -140,7 +140,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 DB.ExecuteDML(str, new OracleParameter[] { new OracleParameter("REF_KEY", model.ReferenceKey + "%") }, command);
 
                 str = "update IL_DOC_HEADER_T set ADVANCE_AMOUNT=0,TOPUP_AMOUNT=0,POST_DATE=NULL, POSTING_TAG=NULL, POST_USER=NULL ," +
-                "LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " " + DB.GetWhereFromParam(model.GetWhereParams) + "";
+                "LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + " " + DB.GetWhereFromParam(model.GetWhereParams) + "";
 
                 DB.ExecuteDML(str, model.GetWhereParams, command);
 
@@ -152,14 +152,14 @@ namespace FenleRex.WelneLix.Services.ILAS
                     DocumentHeaderModelILAS proposal = model.GetProposal(command).GetDocOnIssueCountOne(command);
 
                     str = "update IL_DOC_HEADER_T set POLICY_POSTED=null,ADVANCE_AMOUNT=0,TOPUP_AMOUNT=0,POST_DATE=NULL, POSTING_TAG=NULL, POST_USER=NULL ," +
-                    "LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " " + proposal.GetWhereCondWihoutIssueCountAndEndorsement + "";
+                    "LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + " " + proposal.GetWhereCondWihoutIssueCountAndEndorsement + "";
                     DB.ExecuteDML(str, command);
                 }
 
                 // This runs the same update as the one before the policy branch, on the same rows,
                 // so the header ends with the same values either way.
                 str = "update IL_DOC_HEADER_T set ADVANCE_AMOUNT=0,TOPUP_AMOUNT=0,POST_DATE=NULL, POSTING_TAG=NULL, POST_USER=NULL ," +
-                "LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " " + DB.GetWhereFromParam(model.GetWhereParams) + "";
+                "LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + " " + DB.GetWhereFromParam(model.GetWhereParams) + "";
                 DB.ExecuteDML(str, model.GetWhereParams, command);
             }
         }
@@ -253,7 +253,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         public int GetLastSavedAllocationId(DocumentHeaderModelILAS model, AllocationHeaderDataModel model_alloc, OracleCommand command)
         {
             StringBuilder str = new StringBuilder("select  ");
-            str.Append(" ").Append(MilaRo.NVL).Append("(max(ALLOCATION_ID),0)  ");
+            str.Append(" ").Append(DBSyntax.NVL).Append("(max(ALLOCATION_ID),0)  ");
             str.Append(" from IL_DOC_ALLOCATIONHD_T ").Append(DB.GetWhereFromParam(model.GetWhereParams)).Append("  ");
             str.Append(" and ALLOCATION_TYPE='").Append(model_alloc.AllocationType).Append("' ");
 
@@ -290,7 +290,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             int Year = 0;
             StringBuilder str = new StringBuilder("select  ");
-            str.Append(" ").Append(MilaRo.NVL).Append("(max(POLICY_YEAR),0)  ");
+            str.Append(" ").Append(DBSyntax.NVL).Append("(max(POLICY_YEAR),0)  ");
             str.Append(" from IL_DOC_ALLOCATIONHD_T ").Append(DB.GetWhereFromParam(model.GetWhereParams)).Append("  ");
             str.Append(" and ALLOCATION_TYPE='").Append(AllocationType).Append("' ");
 
@@ -315,7 +315,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             int Year = 0;
             int Age = model_inst.Age1;
             StringBuilder str = new StringBuilder("select  ");
-            str.Append(" ").Append(MilaRo.NVL).Append("(max(POLICY_YEAR),0)  ");
+            str.Append(" ").Append(DBSyntax.NVL).Append("(max(POLICY_YEAR),0)  ");
             str.Append(" from IL_DOC_ALLOCATIONHD_T ").Append(DB.GetWhereFromParam(model_inst.GetWhereParams)).Append("  ");
             str.Append(" and ALLOCATION_TYPE='").Append(AllocationType).Append("' ");
 
@@ -333,9 +333,9 @@ namespace FenleRex.WelneLix.Services.ILAS
             double Amt = 0;
             // Only live rows are summed: reversed rows (REVERSAL_TAG 'Y') and reversal entries (a
             // non-zero SUB_SERIAL_NO_REV) are left out, so a reversed payment adds nothing.
-            StringBuilder str = new StringBuilder("select ").Append(MilaRo.NVL).Append("(sum(CONTRIBUTION_PAID_AMT),0) from IL_DOC_ALLOCATIONDTL_T ");
+            StringBuilder str = new StringBuilder("select ").Append(DBSyntax.NVL).Append("(sum(CONTRIBUTION_PAID_AMT),0) from IL_DOC_ALLOCATIONDTL_T ");
             str.Append(DB.GetWhereFromParam(model.GetWhereParams)).Append(" ");
-            str.Append(" and ").Append(MilaRo.NVL).Append("(REVERSAL_TAG,'N')='N' and ").Append(MilaRo.NVL).Append("(SUB_SERIAL_NO_REV,0)=0 and TRANSACTION_TYPE='")
+            str.Append(" and ").Append(DBSyntax.NVL).Append("(REVERSAL_TAG,'N')='N' and ").Append(DBSyntax.NVL).Append("(SUB_SERIAL_NO_REV,0)=0 and TRANSACTION_TYPE='")
                 .Append(TRANSACTION_TYPE_PREMIUM).Append("' and ALLOCATION_TYPE='").Append(ALLOCATION_TYPE_REGULAR_CONTRIBUTION).Append("' ");
 
             DataTable Dt = DB.ExecuteQuery(str.ToString(), model.GetWhereParams, command);
@@ -346,9 +346,9 @@ namespace FenleRex.WelneLix.Services.ILAS
         public double GetTotalAllocatedPremiumAmountAdhoc(DocumentHeaderModelILAS model, OracleCommand command)
         {
             double Amt = 0;
-            StringBuilder str = new StringBuilder("select ").Append(MilaRo.NVL).Append("(sum(CONTRIBUTION_PAID_AMT),0) from IL_DOC_ALLOCATIONDTL_T ");
+            StringBuilder str = new StringBuilder("select ").Append(DBSyntax.NVL).Append("(sum(CONTRIBUTION_PAID_AMT),0) from IL_DOC_ALLOCATIONDTL_T ");
             str.Append(DB.GetWhereFromParam(model.GetWhereParams)).Append(" ");
-            str.Append(" and ").Append(MilaRo.NVL).Append("(REVERSAL_TAG,'N')='N' and ").Append(MilaRo.NVL).Append("(SUB_SERIAL_NO_REV,0)=0 and TRANSACTION_TYPE='")
+            str.Append(" and ").Append(DBSyntax.NVL).Append("(REVERSAL_TAG,'N')='N' and ").Append(DBSyntax.NVL).Append("(SUB_SERIAL_NO_REV,0)=0 and TRANSACTION_TYPE='")
                 .Append(TRANSACTION_TYPE_PREMIUM).Append("' and ALLOCATION_TYPE='").Append(ALLOCATION_TYPE_ADHOC_CONTRIBUTION).Append("' ");
 
             DataTable Dt = DB.ExecuteQuery(str.ToString(), model.GetWhereParams, command);
@@ -368,7 +368,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             str.Append(" and TRANSACTION_TYPE='").Append(detail.TransactionType).Append("' ");
             str.Append(" and MONTH_NO='").Append(detail.MonthNo).Append("' ");
             str.Append(" and ALLOCATION_TYPE='").Append(detail.AllocationType).Append("' ");
-            str.Append(" and ").Append(MilaRo.NVL).Append("(REVERSAL_TAG,'N')='N' and ").Append(MilaRo.NVL).Append("(SUB_SERIAL_NO_REV,0)=0 ");
+            str.Append(" and ").Append(DBSyntax.NVL).Append("(REVERSAL_TAG,'N')='N' and ").Append(DBSyntax.NVL).Append("(SUB_SERIAL_NO_REV,0)=0 ");
 
             DataTable Dt = DB.ExecuteQuery(str.ToString(), model.GetWhereParams, command);
             if (Dt.Rows.Count > 0) return Convert.ToInt32(Dt.Rows[0][0].ToString());
@@ -388,7 +388,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             str.Append(" and MONTH_NO='").Append(detail.MonthNo).Append("' ");
             str.Append(" and ALLOCATION_TYPE='").Append(detail.AllocationType).Append("' ");
             str.Append(" and BENEFIT_CODE='").Append(detail.RiderCode).Append("' ");
-            str.Append(" and ").Append(MilaRo.NVL).Append("(REVERSAL_TAG,'N')='N' and ").Append(MilaRo.NVL).Append("(SUB_SERIAL_NO_REV,0)=0 ");
+            str.Append(" and ").Append(DBSyntax.NVL).Append("(REVERSAL_TAG,'N')='N' and ").Append(DBSyntax.NVL).Append("(SUB_SERIAL_NO_REV,0)=0 ");
 
             DataTable Dt = DB.ExecuteQuery(str.ToString(), model.GetWhereParams, command);
             if (Dt.Rows.Count > 0) return Convert.ToInt32(Dt.Rows[0][0].ToString());
@@ -409,7 +409,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 .Append(TRANSACTION_TYPE_TABARRU).Append("','").Append(TRANSACTION_TYPE_PREMIUM).Append("') ");
             str.Append(" and MONTH_NO='").Append(MonthNo).Append("' ");
             str.Append(" and ALLOCATION_TYPE='").Append(ALLOCATION_TYPE_REGULAR_CONTRIBUTION).Append("' ");
-            str.Append(" and ").Append(MilaRo.NVL).Append("(REVERSAL_TAG,'N')='N' and ").Append(MilaRo.NVL).Append("(SUB_SERIAL_NO_REV,0)=0 ");
+            str.Append(" and ").Append(DBSyntax.NVL).Append("(REVERSAL_TAG,'N')='N' and ").Append(DBSyntax.NVL).Append("(SUB_SERIAL_NO_REV,0)=0 ");
 
             DataTable Dt = DB.ExecuteQuery(str.ToString(), model.GetWhereParams, command);
             if (Dt.Rows.Count > 0)
@@ -440,7 +440,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             str.Append(" and ALLOCATION_ID='").Append(detail.AllocationId).Append("'  ");
             str.Append(" and TRANSACTION_TYPE='").Append(detail.TransactionType).Append("' ");
             str.Append(" and ALLOCATION_TYPE='").Append(detail.AllocationType).Append("' ");
-            str.Append(" and ").Append(MilaRo.NVL).Append("(REVERSAL_TAG,'N')='N' and ").Append(MilaRo.NVL).Append("(SUB_SERIAL_NO_REV,0)=0 ");
+            str.Append(" and ").Append(DBSyntax.NVL).Append("(REVERSAL_TAG,'N')='N' and ").Append(DBSyntax.NVL).Append("(SUB_SERIAL_NO_REV,0)=0 ");
 
             DataTable Dt = DB.ExecuteQuery(str.ToString(), model.GetWhereParams, command);
             if (Dt.Rows.Count > 0) return Convert.ToInt32(Dt.Rows[0][0].ToString());
@@ -458,7 +458,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             str.Append(" and ALLOCATION_ID='").Append(breakup.AllocationId).Append("'  ");
             str.Append(" and SUB_SERIAL_NO='").Append(breakup.SubSerialNo).Append("'  ");
             str.Append(" and FUND_CODE='").Append(breakup.FundCode).Append("'  ");
-            str.Append(" and ").Append(MilaRo.NVL).Append("(REVERSAL_TAG,'N')='N' and ").Append(MilaRo.NVL).Append("(SUB_SERIAL_NO_REV,0)=0 ");
+            str.Append(" and ").Append(DBSyntax.NVL).Append("(REVERSAL_TAG,'N')='N' and ").Append(DBSyntax.NVL).Append("(SUB_SERIAL_NO_REV,0)=0 ");
 
             DataTable Dt = DB.ExecuteQuery(str.ToString(), model.GetWhereParams, command);
             if (Dt.Rows.Count > 0) return Convert.ToInt32(Dt.Rows[0][0].ToString());
@@ -479,7 +479,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             if (breakup.ChargeSerialNo != 0) str.Append(" and CHARGE_SERIAL_NO='").Append(breakup.ChargeSerialNo).Append("' ");
             if (breakup.RiderCode != 0) str.Append(" and RIDER_CODE='").Append(breakup.RiderCode).Append("' ");
 
-            str.Append(" and ").Append(MilaRo.NVL).Append("(REVERSAL_TAG,'N')='N' and ").Append(MilaRo.NVL).Append("(SUB_SERIAL_NO_REV,0)=0 ");
+            str.Append(" and ").Append(DBSyntax.NVL).Append("(REVERSAL_TAG,'N')='N' and ").Append(DBSyntax.NVL).Append("(SUB_SERIAL_NO_REV,0)=0 ");
 
             DataTable Dt = DB.ExecuteQuery(str.ToString(), model.GetWhereParams, command);
             if (Dt.Rows.Count > 0) return Convert.ToInt32(Dt.Rows[0][0].ToString());

@@ -39,7 +39,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             sb.Append("select ORG_ID, BRANCH_ID, SETT_NO,SETTLEMENT_CATEGORY_CODE, REGULAR_AMOUNT,TOPUP_AMOUNT, SETT_AMOUNT, PMD_REF_NO, SETT_TYPE , to_char(SETT_DATE,'" + DateFormats.DD_MM_YYYY + "') SETT_DATE,PMD_REF_NO_KEY from IL_DOC_SETTLEMENT_HD_T ");
             // Picks up only settlements that are posted (POST_FLAG 'Y') and not yet processed
             // (PROCESS_TAG null or 'N'). Only the surrender types listed below are taken.
-            sb.Append("where\tORG_ID='" + OrgId + "' and " + MilaRo.NVL + "(PROCESS_TAG,'N') = 'N' and " + MilaRo.NVL + "(POST_FLAG,'N') = 'Y' and SETT_TYPE in (");
+            sb.Append("where\tORG_ID='" + OrgId + "' and " + DBSyntax.NVL + "(PROCESS_TAG,'N') = 'N' and " + DBSyntax.NVL + "(POST_FLAG,'N') = 'Y' and SETT_TYPE in (");
             sb.Append(ProjectGlobalValues.SETTLEMENT_TYPE_REGULAR_PARTIAL_SURRENDER);
             sb.Append("," + ProjectGlobalValues.SETTLEMENT_TYPE_REGULAR_FULL_SURRENDER);
             sb.Append("," + ProjectGlobalValues.SETTLEMENT_TYPE_ADHOC_PARTIAL_SURRENDER);
@@ -198,11 +198,11 @@ namespace FenleRex.WelneLix.Services.ILAS
             // are posted, not revised and not yet day-end processed are taken.
             sb.Append(" and a.DOCUMENT_TYPE='P' and a.ALTERATION_TYPE in ('" +
                 ProjectGlobalValues.ALTERATION_TYPE_FUND_CHANGE + "','" + ProjectGlobalValues.ALTERATION_TYPE_CANCELLATION +
-                "','" + ProjectGlobalValues.ALTERATION_TYPE_REINSTATEMENT + "','" + ProjectGlobalValues.ALTERATION_TYPE_PMD_RELEASE + "') and " + MilaRo.NVL + "(b.ALLOCATION_TAG,'N')='N' ");
-            sb.Append(" and " + MilaRo.NVL + "(a.POSTING_TAG,'N')='Y' ");
+                "','" + ProjectGlobalValues.ALTERATION_TYPE_REINSTATEMENT + "','" + ProjectGlobalValues.ALTERATION_TYPE_PMD_RELEASE + "') and " + DBSyntax.NVL + "(b.ALLOCATION_TAG,'N')='N' ");
+            sb.Append(" and " + DBSyntax.NVL + "(a.POSTING_TAG,'N')='Y' ");
             sb.Append(" and a.DOC_REFERENCE_KEY IS NOT NULL ");
             sb.Append(" AND a.REVISED_TAG IS NULL  ");
-            sb.Append(" and " + MilaRo.NVL + "(a.DAY_END_PROCESS_TAG,'N')='N'  ");
+            sb.Append(" and " + DBSyntax.NVL + "(a.DAY_END_PROCESS_TAG,'N')='N'  ");
             sb.Append(" and trunc(POST_DATE) <= to_date('" + EscapeSqlLiteral(PostingDate) + "','" + DateFormats.DD_MM_YYYY + "') ");
             if (SingleDoc != null) sb.Append(SingleDoc.GetWhereCondWihoutIssueCountAndEndorsementWithAlias("a").Replace("where", " and "));
             // TO_NUMBER sorts document numbers numerically within a year, so 10 comes after 9.
@@ -387,7 +387,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
                     // Marking the header processed with the database date keeps it out of later
                     // day-end runs. This happens in the same command as the work above.
-                    sb = new StringBuilder("update IL_DOC_HEADER_T set DAY_END_PROCESS_TAG='Y', DAY_END_PROCESS_DATE=").Append(MilaRo.GetSysdateSyntax()).Append(" ").Append(DB.GetWhereFromParam(model.GetWhereParams));
+                    sb = new StringBuilder("update IL_DOC_HEADER_T set DAY_END_PROCESS_TAG='Y', DAY_END_PROCESS_DATE=").Append(DBSyntax.GetSysdateSyntax()).Append(" ").Append(DB.GetWhereFromParam(model.GetWhereParams));
                     DB.ExecuteDML(sb.ToString(), model.GetWhereParams, command);
                     InsertDayEndLog(model.OrgId, model.ReferenceKey, "success", ReasonForDayEndProcessLog, PostingDate, command);
 

@@ -45,8 +45,8 @@ namespace FenleRex.WelneLix.Services.ILAS
       }
       // Active rows only: not tagged reversed and not themselves a reversal of another sub serial.
       // NULL in either column counts as active.
-      sql.Append(" and ").Append(MilaRo.NVL).Append("(REVERSAL_TAG,'N')='N' and ")
-        .Append(MilaRo.NVL)
+      sql.Append(" and ").Append(DBSyntax.NVL).Append("(REVERSAL_TAG,'N')='N' and ")
+        .Append(DBSyntax.NVL)
         .Append("(SUB_SERIAL_NO_REV,0)=0 ");
       DataTable dataTable = DB.ExecuteQuery(sql.ToString(), list.ToArray(), command);
       // Only the first row is used when several match, and no ORDER BY is given, so which one is
@@ -78,8 +78,8 @@ namespace FenleRex.WelneLix.Services.ILAS
       list.Add(new OracleParameter("SUB_SERIAL_NO", (object) breakup.SubSerialNo));
       sql.Append(" and RIDER_CODE=:RIDER_CODE ");
       list.Add(new OracleParameter("RIDER_CODE", (object) breakup.RiderCode));
-      sql.Append(" and ").Append(MilaRo.NVL).Append("(REVERSAL_TAG,'N')='N' and ")
-        .Append(MilaRo.NVL)
+      sql.Append(" and ").Append(DBSyntax.NVL).Append("(REVERSAL_TAG,'N')='N' and ")
+        .Append(DBSyntax.NVL)
         .Append("(SUB_SERIAL_NO_REV,0)=0 ");
       DataTable dataTable = DB.ExecuteQuery(sql.ToString(), list.ToArray(), command);
       return dataTable.Rows.Count > 0 ? Convert.ToInt32(dataTable.Rows[0][0].ToString()) : 0;

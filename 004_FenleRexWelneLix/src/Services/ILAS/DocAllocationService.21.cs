@@ -153,7 +153,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             str.Append(", LAST_UPDATED_BY=:LAST_UPDATED_BY ");
             // LAST_UPDATE_DATE uses the database's own sysdate syntax, so it takes no bound
             // parameter.
-            str.Append(", LAST_UPDATE_DATE=").Append(MilaRo.GetSysdateSyntax()).Append(" ");
+            str.Append(", LAST_UPDATE_DATE=").Append(DBSyntax.GetSysdateSyntax()).Append(" ");
             str.Append(model.GetWhereCond);
             str.Append(" and ALLOCATION_ID=:ALLOCATION_ID");
             str.Append(" and SUB_SERIAL_NO=:SUB_SERIAL_NO");
@@ -192,7 +192,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             str.Append(" UNIT_PRICE=:UNIT_PRICE ");
             str.Append(", NO_OF_UNITS=:NO_OF_UNITS ");
             str.Append(", LAST_UPDATED_BY=:LAST_UPDATED_BY ");
-            str.Append(", LAST_UPDATE_DATE=").Append(MilaRo.GetSysdateSyntax()).Append(" ");
+            str.Append(", LAST_UPDATE_DATE=").Append(DBSyntax.GetSysdateSyntax()).Append(" ");
             // The same condition adds this placeholder here and its parameter further down. The
             // two must stay paired, or the statement and its parameter list will disagree.
             if (!String.IsNullOrEmpty(breakup.UnitProcessDate))
@@ -256,7 +256,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             StringBuilder str = new StringBuilder("update IL_DOC_ALLOC_DTL_COMM_T set ");
             str.Append("COMMISSION_AMOUNT=:COMMISSION_AMOUNT ");
             str.Append(", LAST_UPDATED_BY=:LAST_UPDATED_BY ");
-            str.Append(", LAST_UPDATE_DATE=").Append(MilaRo.GetSysdateSyntax()).Append(" ");
+            str.Append(", LAST_UPDATE_DATE=").Append(DBSyntax.GetSysdateSyntax()).Append(" ");
             str.Append(model.GetWhereCond);
             str.Append(" and ALLOCATION_ID=:ALLOCATION_ID");
             str.Append(" and SUB_SERIAL_NO=:SUB_SERIAL_NO");
@@ -298,7 +298,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             str.Append(", SUM_COVERED=:SUM_COVERED ");
             str.Append(", NET_CONTRIBUTION=:NET_CONTRIBUTION ");
             str.Append(", LAST_UPDATED_BY=:LAST_UPDATED_BY ");
-            str.Append(", LAST_UPDATE_DATE=").Append(MilaRo.GetSysdateSyntax()).Append(" ");
+            str.Append(", LAST_UPDATE_DATE=").Append(DBSyntax.GetSysdateSyntax()).Append(" ");
             str.Append(model.GetWhereCond);
             str.Append(" and ALLOCATION_ID=:ALLOCATION_ID");
             str.Append(" and SUB_SERIAL_NO=:SUB_SERIAL_NO");

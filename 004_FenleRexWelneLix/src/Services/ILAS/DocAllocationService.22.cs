@@ -413,7 +413,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             int sustaintgn_term = 0;
             OracleParameter[] param = new OracleParameter[] { new OracleParameter("ORG_ID", model.OrgId), new OracleParameter("SUB_PRODUCT_CODE", model.SubProductCode), new OracleParameter("PAYMENT_MODE", model.PaymentMode) };
 
-            var str = new StringBuilder(" select " + MilaRo.NVL + "(GRACE_PERIOD_DAYS,0) from GLAS_SUB_PROD_P_MODE_LOAD_T  ");
+            var str = new StringBuilder(" select " + DBSyntax.NVL + "(GRACE_PERIOD_DAYS,0) from GLAS_SUB_PROD_P_MODE_LOAD_T  ");
             str.Append(DB.GetWhereFromParam(param));
 
             DataTable dm = DB.ExecuteQuery(str.ToString(), param, command);
@@ -494,7 +494,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 // column name, so it must be a real column of IL_DOC_ALLOCATIONHD_T.
                 if (PolicyYear > 1)
                 {
-                    var s = new StringBuilder("select " + MilaRo.NVL + "(").Append(RateFieldInHeader).Append(",0) from IL_DOC_ALLOCATIONHD_T ").Append(DB.GetWhereFromParam(model.GetWhereParams)).Append(" and POLICY_YEAR='1' ");
+                    var s = new StringBuilder("select " + DBSyntax.NVL + "(").Append(RateFieldInHeader).Append(",0) from IL_DOC_ALLOCATIONHD_T ").Append(DB.GetWhereFromParam(model.GetWhereParams)).Append(" and POLICY_YEAR='1' ");
                     DataTable dm = DB.ExecuteQuery(s.ToString(), model.GetWhereParams, command);
                     // With no year-1 header row, the rate is 0, and that 0 is cached for all later
                     // years.

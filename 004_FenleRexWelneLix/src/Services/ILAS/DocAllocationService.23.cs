@@ -95,11 +95,11 @@ namespace FenleRex.WelneLix.Services.ILAS
         public int GetMaxMonthNoFromRiderRetakaful(DocumentHeaderModelILAS model, int RiderCode, OracleCommand command)
         {
             var query = new StringBuilder("select ");
-            query.Append(MilaRo.NVL + "(max(MONTH_NO),0) ");
+            query.Append(DBSyntax.NVL + "(max(MONTH_NO),0) ");
             query.Append(" from IL_DOC_ALLOC_DTL_REINS_T " + DB.GetWhereFromParam(model.GetWhereParams) + " ");
-            query.Append(" and " + MilaRo.NVL + "(REVERSAL_TAG,'N')='N' ");
-            query.Append(" and " + MilaRo.NVL + "(SUB_SERIAL_NO_REV,0)=0 ");
-            query.Append(" AND " + MilaRo.NVL + "(RIDER_CODE,0) <> 0  ");
+            query.Append(" and " + DBSyntax.NVL + "(REVERSAL_TAG,'N')='N' ");
+            query.Append(" and " + DBSyntax.NVL + "(SUB_SERIAL_NO_REV,0)=0 ");
+            query.Append(" AND " + DBSyntax.NVL + "(RIDER_CODE,0) <> 0  ");
             if (RiderCode != 0)
                 query.Append(" and RIDER_CODE='" + RiderCode + "' ");
             var dt = DB.ExecuteQuery(query.ToString(), model.GetWhereParams, command);
@@ -114,10 +114,10 @@ namespace FenleRex.WelneLix.Services.ILAS
         public int GetMaxMonthNoFromAllocations(DocumentHeaderModelILAS model, OracleCommand command)
         {
             var query = new StringBuilder("select ");
-            query.Append(MilaRo.NVL + "(max(MONTH_NO),0) ");
+            query.Append(DBSyntax.NVL + "(max(MONTH_NO),0) ");
             query.Append(" from IL_DOC_ALLOCATIONDTL_T " + DB.GetWhereFromParam(model.GetWhereParams) + " ");
-            query.Append(" and " + MilaRo.NVL + "(REVERSAL_TAG,'N')='N' ");
-            query.Append(" and " + MilaRo.NVL + "(SUB_SERIAL_NO_REV,0)=0 ");
+            query.Append(" and " + DBSyntax.NVL + "(REVERSAL_TAG,'N')='N' ");
+            query.Append(" and " + DBSyntax.NVL + "(SUB_SERIAL_NO_REV,0)=0 ");
             var dt = DB.ExecuteQuery(query.ToString(), model.GetWhereParams, command);
             if (dt.Rows.Count > 0)
                 return Convert.ToInt32(dt.Rows[0][0].ToString());
@@ -131,12 +131,12 @@ namespace FenleRex.WelneLix.Services.ILAS
         public double GetPTFAmountForRider(DocumentHeaderModelILAS model, AllocationDetailReTakafulBreakupDataModel breakup, OracleCommand command)
         {
             var query = new StringBuilder("select ");
-            query.Append(" " + MilaRo.NVL + "(sum(CHARGE_NET_AMOUNT), '0') CHARGE_AMOUNT ");
+            query.Append(" " + DBSyntax.NVL + "(sum(CHARGE_NET_AMOUNT), '0') CHARGE_AMOUNT ");
             query.Append(" from IL_DOC_ALLOC_DTL_CHARGES_NEW_T " + DB.GetWhereFromParam(model.GetWhereParams) + " ");
             query.Append(" and ALLOCATION_ID='" + breakup.AllocationId + "'  ");
             query.Append(" and SUB_SERIAL_NO='" + breakup.SubSerialNo + "'  ");
             query.Append(" and RIDER_CODE='" + breakup.RiderCode + "'  ");
-            query.Append(" and " + MilaRo.NVL + "(REVERSAL_TAG,'N')='N' and " + MilaRo.NVL + "(SUB_SERIAL_NO_REV,0)=0 ");
+            query.Append(" and " + DBSyntax.NVL + "(REVERSAL_TAG,'N')='N' and " + DBSyntax.NVL + "(SUB_SERIAL_NO_REV,0)=0 ");
             var dt = DB.ExecuteQuery(query.ToString(), model.GetWhereParams, command);
             if (dt.Rows.Count > 0)
                 return Convert.ToDouble(dt.Rows[0][0].ToString());
@@ -175,15 +175,15 @@ namespace FenleRex.WelneLix.Services.ILAS
             var Riders = model.Riders;
             var query = new StringBuilder("select ");
             query.Append(" ALLOCATION_ID,ALLOCATION_TYPE,SUB_SERIAL_NO, MONTH_NO,");
-            query.Append(MilaRo.NVL + "((PIA_AMOUNT),0), ");
+            query.Append(DBSyntax.NVL + "((PIA_AMOUNT),0), ");
             query.Append("to_char(TRANSACTION_DATE,'" + DateFormats.DD_MM_YYYY + "') TRANSACTION_DATE ");
             query.Append(" from IL_DOC_ALLOCATIONDTL_T " + DB.GetWhereFromParam(model.GetWhereParams) + " ");
-            query.Append(" and " + MilaRo.NVL + "(REVERSAL_TAG,'N')='N' ");
-            query.Append(" and " + MilaRo.NVL + "(SUB_SERIAL_NO_REV,0)=0 ");
+            query.Append(" and " + DBSyntax.NVL + "(REVERSAL_TAG,'N')='N' ");
+            query.Append(" and " + DBSyntax.NVL + "(SUB_SERIAL_NO_REV,0)=0 ");
             query.Append(" and TRANSACTION_TYPE='" + TRANSACTION_TYPE_PREMIUM + "'");
             // Only regular contribution rows with a non-zero PIA amount after the last reinsured
             // month are read, so each month is picked up once across runs.
-            query.Append(" and " + MilaRo.NVL + "(PIA_AMOUNT,0) <> 0 and MONTH_NO > " + PreviousMaxMonthNumber);
+            query.Append(" and " + DBSyntax.NVL + "(PIA_AMOUNT,0) <> 0 and MONTH_NO > " + PreviousMaxMonthNumber);
             var dt = DB.ExecuteQuery(query.ToString(), model.GetWhereParams, command);
             foreach (DataRow row in dt.Rows)
             {
@@ -340,7 +340,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             {
                 var SettlementSevice = new SettlementEntryILService();
                 //Skip Select Validation and Select Because In the Same Commit Lock and Clear Validation Would Be Called
-                var query1 = new StringBuilder("select ").Append(MilaRo.NVL).Append("(max(SETT_NO),0)+1 from IL_DOC_SETTLEMENT_HD_T ");
+                var query1 = new StringBuilder("select ").Append(DBSyntax.NVL).Append("(max(SETT_NO),0)+1 from IL_DOC_SETTLEMENT_HD_T ");
                 var SETT_NO = Convert.ToInt32(DB.ExecuteQuery(query1.ToString(), command).Rows[0][0].ToString());
                 var setmodel = new SettlementEntryILDataModel();
                 setmodel.ORG_ID = doc.OrgId;

@@ -38,8 +38,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             strSql.Append(" and a.DOCUMENT_TYPE='P'  ");
             // Only base policies qualify, with endorsement 0, or alterations of type ALT_RNW_ADD.
             strSql.Append(" AND (a.ENDORSEMENT_NO=0 or a.ALTERATION_TYPE='ALT_RNW_ADD') and a.DOC_REFERENCE_KEY IS NOT NULL AND a.REVISED_TAG IS NULL  ");
-            strSql.Append(" and ").Append(MilaRo.NVL).Append("(a.POSTING_TAG,'N')='Y'  ");
-            strSql.Append(" and ").Append(MilaRo.NVL).Append("(a.CANCEL_TAG,'N')='N' ");
+            strSql.Append(" and ").Append(DBSyntax.NVL).Append("(a.POSTING_TAG,'N')='Y'  ");
+            strSql.Append(" and ").Append(DBSyntax.NVL).Append("(a.CANCEL_TAG,'N')='N' ");
             // A policy qualifies if either its post date or its alteration date is on or before
             // the day-end date.
             strSql.Append(" and ((trunc(a.POST_DATE) <= to_date('").Append(PostingDate).Append("','").Append(DateFormats.DD_MM_YYYY).Append("')) ");
@@ -203,8 +203,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             strSql.Append(" AND c.MONTHLY_PROCESS_TAG='Y' ");
             strSql.Append(" and a.DOCUMENT_TYPE='P'  ");
             strSql.Append(" AND a.ENDORSEMENT_NO=0 and a.DOC_REFERENCE_KEY IS NOT NULL AND a.REVISED_TAG IS NULL  ");
-            strSql.Append(" and ").Append(MilaRo.NVL).Append("(a.POSTING_TAG,'N')='Y'  ");
-            strSql.Append(" and ").Append(MilaRo.NVL).Append("(a.CANCEL_TAG,'N')='N' ");
+            strSql.Append(" and ").Append(DBSyntax.NVL).Append("(a.POSTING_TAG,'N')='Y'  ");
+            strSql.Append(" and ").Append(DBSyntax.NVL).Append("(a.CANCEL_TAG,'N')='N' ");
             strSql.Append(" and trunc(a.POST_DATE) <= to_date('").Append(PostingDate).Append("','").Append(DateFormats.DD_MM_YYYY).Append("') ");
 
             if (SingleDoc != null)
@@ -466,7 +466,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 return;
             // The next serial is the current maximum plus one within this document's key. When
             // there are no rows yet, NVL turns the empty maximum into 0, so the first serial is 1.
-            string GetSerialQry = new StringBuilder("select ").Append(MilaRo.NVL).Append("(max(SERIAL_NO),0)+1 from IL_TOPUP_SUSPENSE_T " + DB.GetWhereFromParam(model.GetWhereParams)).ToString();
+            string GetSerialQry = new StringBuilder("select ").Append(DBSyntax.NVL).Append("(max(SERIAL_NO),0)+1 from IL_TOPUP_SUSPENSE_T " + DB.GetWhereFromParam(model.GetWhereParams)).ToString();
             int SerialNo = Convert.ToInt32(DB.ExecuteQuery(GetSerialQry, model.GetWhereParams, command).Rows[0][0].ToString());
             List<OracleParameter> list = model.GetWhereParams.ToList();
             list.Add(new OracleParameter("SERIAL_NO", SerialNo));

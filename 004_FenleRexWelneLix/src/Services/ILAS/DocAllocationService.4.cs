@@ -40,9 +40,9 @@ namespace FenleRex.WelneLix.Services.ILAS
             // posting tag and zero units. Rerunning the allocation therefore skips rows already
             // converted.
             query.Append(" and UNIT_PROCESS_DATE is null  ");
-            query.Append(" and ").Append(MilaRo.NVL).Append("(TOTAL_NET_AMOUNT, 0) <> 0  ");
+            query.Append(" and ").Append(DBSyntax.NVL).Append("(TOTAL_NET_AMOUNT, 0) <> 0  ");
             query.Append(" AND UNIT_POSTING_TAG IS NULL  ");
-            query.Append(" and ").Append(MilaRo.NVL).Append("(NO_OF_UNITS,0)=0 ");
+            query.Append(" and ").Append(DBSyntax.NVL).Append("(NO_OF_UNITS,0)=0 ");
             DataTable dt = DB.ExecuteQuery(query.ToString(), model.GetWhereParams, command);
 
             foreach (DataRow row in dt.Rows)
@@ -151,8 +151,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             double amount = 0.0;
             // Only suspense rows whose allocation tag is null or 'N' are summed; NVL gives 0 when
             // none exist.
-            string query = new StringBuilder("select ").Append(MilaRo.NVL).Append("(sum(TOPUP_AMOUNT),0) from IL_TOPUP_SUSPENSE_T ")
-                .Append(DB.GetWhereFromParam(model.GetWhereParams)).Append(" and ").Append(MilaRo.NVL).Append("(ALLOCATION_TAG,'N') = 'N' ").ToString();
+            string query = new StringBuilder("select ").Append(DBSyntax.NVL).Append("(sum(TOPUP_AMOUNT),0) from IL_TOPUP_SUSPENSE_T ")
+                .Append(DB.GetWhereFromParam(model.GetWhereParams)).Append(" and ").Append(DBSyntax.NVL).Append("(ALLOCATION_TAG,'N') = 'N' ").ToString();
             DataTable dt = DB.ExecuteQuery(query, model.GetWhereParams, command);
             if (dt.Rows.Count > 0)
                 amount = Convert.ToDouble(dt.Rows[0][0].ToString());
@@ -191,8 +191,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             query.Append(" from IL_DOC_ALLOCATIONDTL_T ").Append(DB.GetWhereFromParam(model.GetWhereParams)).Append(" ");
             // Reversed rows and rows carrying a reversal sub-serial are excluded in these counts
             // and amounts, along with zero PIA amounts.
-            query.Append(" and ").Append(MilaRo.NVL).Append("(REVERSAL_TAG,'N')='N' and ").Append(MilaRo.NVL).Append("(SUB_SERIAL_NO_REV,0)=0 ");
-            query.Append(" and (TRANSACTION_TYPE='").Append(TRANSACTION_TYPE_REGULAR_PARTIAL_SURRENDER).Append("')  and ").Append(MilaRo.NVL).Append("(PIA_AMOUNT,0) <> 0  ");
+            query.Append(" and ").Append(DBSyntax.NVL).Append("(REVERSAL_TAG,'N')='N' and ").Append(DBSyntax.NVL).Append("(SUB_SERIAL_NO_REV,0)=0 ");
+            query.Append(" and (TRANSACTION_TYPE='").Append(TRANSACTION_TYPE_REGULAR_PARTIAL_SURRENDER).Append("')  and ").Append(DBSyntax.NVL).Append("(PIA_AMOUNT,0) <> 0  ");
             DataTable dt = DB.ExecuteQuery(query.ToString(), model.GetWhereParams, command);
             if (dt.Rows.Count > 0 && Convert.ToInt32(dt.Rows[0][0].ToString()) > 0)
             {
@@ -209,7 +209,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             int count = 0;
             StringBuilder query = new StringBuilder("select count(*) ");
             query.Append(" from IL_DOC_ALLOCATIONDTL_T ").Append(DB.GetWhereFromParam(model.GetWhereParams)).Append(" ");
-            query.Append(" and ").Append(MilaRo.NVL).Append("(REVERSAL_TAG,'N')='N' and ").Append(MilaRo.NVL).Append("(SUB_SERIAL_NO_REV,0)=0 and TRANSACTION_TYPE='").Append(TRANSACTION_TYPE_PREMIUM).Append("' and ").Append(MilaRo.NVL).Append("(PIA_AMOUNT,0) <> 0  ");
+            query.Append(" and ").Append(DBSyntax.NVL).Append("(REVERSAL_TAG,'N')='N' and ").Append(DBSyntax.NVL).Append("(SUB_SERIAL_NO_REV,0)=0 and TRANSACTION_TYPE='").Append(TRANSACTION_TYPE_PREMIUM).Append("' and ").Append(DBSyntax.NVL).Append("(PIA_AMOUNT,0) <> 0  ");
             query.Append(" and ALLOCATION_TYPE='").Append(ALLOCATION_TYPE_REGULAR_CONTRIBUTION).Append("' ");
             DataTable dt = DB.ExecuteQuery(query.ToString(), model.GetWhereParams, command);
             if (dt.Rows.Count > 0)
@@ -222,13 +222,13 @@ namespace FenleRex.WelneLix.Services.ILAS
         public double GetReinstatementAmount(DocumentHeaderModelILAS model, int AllocationType, OracleCommand command)
         {
             double amount = 0.0;
-            StringBuilder query = new StringBuilder("select ").Append(MilaRo.NVL).Append("((PIA_AMOUNT),0) ");
+            StringBuilder query = new StringBuilder("select ").Append(DBSyntax.NVL).Append("((PIA_AMOUNT),0) ");
             query.Append(" from IL_DOC_ALLOCATIONDTL_T ").Append(DB.GetWhereFromParam(model.GetWhereParams)).Append(" ");
-            query.Append(" and ").Append(MilaRo.NVL).Append("(REVERSAL_TAG,'N')='N' ");
-            query.Append(" and ").Append(MilaRo.NVL).Append("(SUB_SERIAL_NO_REV,0)=0 ");
+            query.Append(" and ").Append(DBSyntax.NVL).Append("(REVERSAL_TAG,'N')='N' ");
+            query.Append(" and ").Append(DBSyntax.NVL).Append("(SUB_SERIAL_NO_REV,0)=0 ");
             query.Append(" and TRANSACTION_TYPE='").Append(TRANSACTION_TYPE_LAPSE).Append("'");
             query.Append(" and ALLOCATION_TYPE='").Append(AllocationType).Append("'");
-            query.Append(" and ").Append(MilaRo.NVL).Append("(PIA_AMOUNT,0) <> 0 ");
+            query.Append(" and ").Append(DBSyntax.NVL).Append("(PIA_AMOUNT,0) <> 0 ");
             // Only the latest lapse row by creation date is used when several exist.
             query.Append(" order by CREATION_DATE desc fetch next 1 rows only  ");
             DataTable dt = DB.ExecuteQuery(query.ToString(), model.GetWhereParams, command);
@@ -253,13 +253,13 @@ namespace FenleRex.WelneLix.Services.ILAS
         public double GetHoldWithDeunitizationAmount(DocumentHeaderModelILAS model, int AllocationType, OracleCommand command)
         {
             double amount = 0.0;
-            StringBuilder query = new StringBuilder("select ").Append(MilaRo.NVL).Append("((PIA_AMOUNT),0) ");
+            StringBuilder query = new StringBuilder("select ").Append(DBSyntax.NVL).Append("((PIA_AMOUNT),0) ");
             query.Append(" from IL_DOC_ALLOCATIONDTL_T ").Append(DB.GetWhereFromParam(model.GetWhereParams)).Append(" ");
-            query.Append(" and ").Append(MilaRo.NVL).Append("(REVERSAL_TAG,'N')='N' ");
-            query.Append(" and ").Append(MilaRo.NVL).Append("(SUB_SERIAL_NO_REV,0)=0 ");
+            query.Append(" and ").Append(DBSyntax.NVL).Append("(REVERSAL_TAG,'N')='N' ");
+            query.Append(" and ").Append(DBSyntax.NVL).Append("(SUB_SERIAL_NO_REV,0)=0 ");
             query.Append(" and TRANSACTION_TYPE='").Append(TRANSACTION_TYPE_HOLD_WITH_DEUNITIZATION).Append("'");
             query.Append(" and ALLOCATION_TYPE='").Append(AllocationType).Append("'");
-            query.Append(" and ").Append(MilaRo.NVL).Append("(PIA_AMOUNT,0) <> 0 ");
+            query.Append(" and ").Append(DBSyntax.NVL).Append("(PIA_AMOUNT,0) <> 0 ");
             query.Append(" order by CREATION_DATE desc fetch next 1 rows only  ");
             DataTable dt = DB.ExecuteQuery(query.ToString(), model.GetWhereParams, command);
             if (dt.Rows.Count > 0)
@@ -283,14 +283,14 @@ namespace FenleRex.WelneLix.Services.ILAS
             // premium was paid on or after the reinstatement date.
             StringBuilder query = new StringBuilder("select to_char(max(REQUESTED_DATE),'").Append(DateFormats.DD_MM_YYYY).Append("') REQUEST_DATE ");
             query.Append(" from IL_DOC_ALLOCATIONDTL_T ").Append(DB.GetWhereFromParam(model.GetWhereParams)).Append(" ");
-            query.Append(" and ").Append(MilaRo.NVL).Append("(REVERSAL_TAG,'N')='N' ");
-            query.Append(" and ").Append(MilaRo.NVL).Append("(SUB_SERIAL_NO_REV,0)=0 ");
+            query.Append(" and ").Append(DBSyntax.NVL).Append("(REVERSAL_TAG,'N')='N' ");
+            query.Append(" and ").Append(DBSyntax.NVL).Append("(SUB_SERIAL_NO_REV,0)=0 ");
             query.Append(" and TRANSACTION_TYPE='").Append(TRANSACTION_TYPE_PREMIUM).Append("'");
             // Single quotes in the date are doubled before it is built into the SQL literal; the
             // date must be in DD_MM_YYYY form for to_date.
             query.Append(" and trunc(TRANSACTION_DATE) >= to_date('").Append(ReinstatementDate?.Replace("'", "''")).Append("','").Append(DateFormats.DD_MM_YYYY).Append("') ");
             query.Append(" and ALLOCATION_TYPE='").Append(AllocationType).Append("'");
-            query.Append(" and ").Append(MilaRo.NVL).Append("(PIA_AMOUNT,0) <> 0 ");
+            query.Append(" and ").Append(DBSyntax.NVL).Append("(PIA_AMOUNT,0) <> 0 ");
             DataTable dt = DB.ExecuteQuery(query.ToString(), model.GetWhereParams, command);
             if (dt.Rows.Count > 0)
             {
@@ -306,12 +306,12 @@ namespace FenleRex.WelneLix.Services.ILAS
         public double GetLapsedAmount(DocumentHeaderModelILAS model, int AllocationType, OracleCommand command)
         {
             double amount = 0.0;
-            StringBuilder query = new StringBuilder("select ").Append(MilaRo.NVL).Append("((PIA_AMOUNT),0) ");
+            StringBuilder query = new StringBuilder("select ").Append(DBSyntax.NVL).Append("((PIA_AMOUNT),0) ");
             query.Append(" from IL_DOC_ALLOCATIONDTL_T ").Append(DB.GetWhereFromParam(model.GetWhereParams)).Append(" ");
-            query.Append(" and ").Append(MilaRo.NVL).Append("(REVERSAL_TAG,'N')='N' and ").Append(MilaRo.NVL).Append("(SUB_SERIAL_NO_REV,0)=0  ");
+            query.Append(" and ").Append(DBSyntax.NVL).Append("(REVERSAL_TAG,'N')='N' and ").Append(DBSyntax.NVL).Append("(SUB_SERIAL_NO_REV,0)=0  ");
             query.Append(" and ALLOCATION_TYPE='").Append(AllocationType).Append("'");
             query.Append(" and TRANSACTION_TYPE='").Append(TRANSACTION_TYPE_LAPSE).Append("'");
-            query.Append(" and ").Append(MilaRo.NVL).Append("(PIA_AMOUNT,0) <> 0 order by CREATION_DATE desc fetch next 1 rows only  ");
+            query.Append(" and ").Append(DBSyntax.NVL).Append("(PIA_AMOUNT,0) <> 0 order by CREATION_DATE desc fetch next 1 rows only  ");
             DataTable dt = DB.ExecuteQuery(query.ToString(), model.GetWhereParams, command);
             if (dt.Rows.Count > 0)
             {
@@ -325,7 +325,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             double amount = 0.0;
             // Only the first returned charge row is read; if there are several lapse charge rows,
             // the one used depends on the database row order.
-            StringBuilder query = new StringBuilder("select ").Append(MilaRo.NVL).Append("(CHARGE_AMOUNT, 0) ");
+            StringBuilder query = new StringBuilder("select ").Append(DBSyntax.NVL).Append("(CHARGE_AMOUNT, 0) ");
             query.Append(" from IL_DOC_ALLOC_DTL_CHARGES_NEW_T ").Append(DB.GetWhereFromParam(model.GetWhereParams)).Append(" ");
             query.Append(" and TRANSACTION_TYPE='").Append(TRANSACTION_TYPE_OTHER_CHARGES_LAPSE).Append("'   ");
             DataTable dt = DB.ExecuteQuery(query.ToString(), model.GetWhereParams, command);

@@ -30,10 +30,10 @@ namespace FenleRex.WelneLix.Services.ILAS
             List<AllocationHeaderDataModel> allocationHdInfo = new List<AllocationHeaderDataModel>();
 
             StringBuilder sql = new StringBuilder("select ALLOCATION_ID,ALLOCATION_TYPE,AMOUNT,DUE_DATE,POLICY_YEAR,MONTH_NO,MEMBER_AGE");
-            sql.Append(", ").Append(MilaRo.NVL).Append("(IMC_RATE,0) IMC_RATE ");
-            sql.Append(", ").Append(MilaRo.NVL).Append("(IMC_RATE_TOPUP,0) IMC_RATE_TOPUP ");
-            sql.Append(", ").Append(MilaRo.NVL).Append("(ADMIN_CHARGES,0) ADMIN_CHARGES ");
-            sql.Append(", ").Append(MilaRo.NVL).Append("(ADMIN_INDEXATION,0) ADMIN_INDEXATION,INSTALLMENT_NO ");
+            sql.Append(", ").Append(DBSyntax.NVL).Append("(IMC_RATE,0) IMC_RATE ");
+            sql.Append(", ").Append(DBSyntax.NVL).Append("(IMC_RATE_TOPUP,0) IMC_RATE_TOPUP ");
+            sql.Append(", ").Append(DBSyntax.NVL).Append("(ADMIN_CHARGES,0) ADMIN_CHARGES ");
+            sql.Append(", ").Append(DBSyntax.NVL).Append("(ADMIN_INDEXATION,0) ADMIN_INDEXATION,INSTALLMENT_NO ");
             //Transaction Date & Due Date formatted
             sql.Append(" , to_char(TRANSACTION_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') TRANSACTION_DATE ");
             sql.Append(" , to_char(DUE_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') DUE_DATE_FORMATTED ");
@@ -81,14 +81,14 @@ namespace FenleRex.WelneLix.Services.ILAS
                     // StringBuilder here, so nothing from the header query carries over into it.
                     sql = new StringBuilder("select ALLOCATION_ID, SUB_SERIAL_NO, MONTH_NO, TRANSACTION_TYPE, ALLOCATION_TYPE");
 
-                    sql.Append(", ").Append(MilaRo.NVL).Append("(SUM_COVERED,0) SUM_COVERED ");
-                    sql.Append(", ").Append(MilaRo.NVL).Append("(CONTRIBUTION_PAID_AMT,0) CONTRIBUTION_PAID_AMT ");
-                    sql.Append(", ").Append(MilaRo.NVL).Append("(PIA_RATE,0) PIA_RATE, PIA_RATE ");
-                    sql.Append(", ").Append(MilaRo.NVL).Append("(PIA_AMOUNT,0) PIA_AMOUNT ");
-                    sql.Append(", ").Append(MilaRo.NVL).Append("(PIA_NET_RATE,0) PIA_NET_RATE ");
-                    sql.Append(", ").Append(MilaRo.NVL).Append("(PIA_NET_AMOUNT,0) PIA_NET_AMOUNT ");
+                    sql.Append(", ").Append(DBSyntax.NVL).Append("(SUM_COVERED,0) SUM_COVERED ");
+                    sql.Append(", ").Append(DBSyntax.NVL).Append("(CONTRIBUTION_PAID_AMT,0) CONTRIBUTION_PAID_AMT ");
+                    sql.Append(", ").Append(DBSyntax.NVL).Append("(PIA_RATE,0) PIA_RATE, PIA_RATE ");
+                    sql.Append(", ").Append(DBSyntax.NVL).Append("(PIA_AMOUNT,0) PIA_AMOUNT ");
+                    sql.Append(", ").Append(DBSyntax.NVL).Append("(PIA_NET_RATE,0) PIA_NET_RATE ");
+                    sql.Append(", ").Append(DBSyntax.NVL).Append("(PIA_NET_AMOUNT,0) PIA_NET_AMOUNT ");
                     // A null commission processed tag is reported as 'N'.
-                    sql.Append(", ").Append(MilaRo.NVL).Append("(COMM_PROCESSED_TAG,'N') COMM_PROCESSED_TAG ");
+                    sql.Append(", ").Append(DBSyntax.NVL).Append("(COMM_PROCESSED_TAG,'N') COMM_PROCESSED_TAG ");
                     sql.Append(", NARRATION ");
                     sql.Append(", to_char(TRANSACTION_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') TRANSACTION_DATE ");
 
@@ -98,7 +98,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     // reversing sub serial. NVL makes a null tag count as 'N' and a null
                     // SUB_SERIAL_NO_REV count as 0, so such rows are kept. The charges, fund,
                     // commission and retakaful queries repeat this same pair of conditions.
-                    sql.Append(" and ").Append(MilaRo.NVL).Append("(REVERSAL_TAG,'N')='N' and ").Append(MilaRo.NVL).Append("(SUB_SERIAL_NO_REV,0)=0 ");
+                    sql.Append(" and ").Append(DBSyntax.NVL).Append("(REVERSAL_TAG,'N')='N' and ").Append(DBSyntax.NVL).Append("(SUB_SERIAL_NO_REV,0)=0 ");
 
                     // The sub serial filter only applies to regular and ad hoc contribution
                     // headers. Any other allocation type returns all its non-reversed detail rows
@@ -142,11 +142,11 @@ namespace FenleRex.WelneLix.Services.ILAS
                             List<AllocationDetailChargesDataModel> allocationCharges = new List<AllocationDetailChargesDataModel>();
 
                             sql = new StringBuilder("select ALLOCATION_ID, SUB_SERIAL_NO, MONTH_NO, TRANSACTION_TYPE, ALLOCATION_TYPE,SERIAL_NO");
-                            sql.Append(", ").Append(MilaRo.NVL).Append("(CHARGE_NATURE, '') CHARGE_NATURE ");
-                            sql.Append(", ").Append(MilaRo.NVL).Append("(CHARGE_RATE, '0') CHARGE_RATE ");
-                            sql.Append(", ").Append(MilaRo.NVL).Append("(CHARGE_AMOUNT, '0') CHARGE_AMOUNT ");
-                            sql.Append(", ").Append(MilaRo.NVL).Append("(RIDER_CODE, '0') RIDER_CODE ");
-                            sql.Append(", ").Append(MilaRo.NVL).Append("(CHARGE_CODE, '0') CHARGE_CODE ");
+                            sql.Append(", ").Append(DBSyntax.NVL).Append("(CHARGE_NATURE, '') CHARGE_NATURE ");
+                            sql.Append(", ").Append(DBSyntax.NVL).Append("(CHARGE_RATE, '0') CHARGE_RATE ");
+                            sql.Append(", ").Append(DBSyntax.NVL).Append("(CHARGE_AMOUNT, '0') CHARGE_AMOUNT ");
+                            sql.Append(", ").Append(DBSyntax.NVL).Append("(RIDER_CODE, '0') RIDER_CODE ");
+                            sql.Append(", ").Append(DBSyntax.NVL).Append("(CHARGE_CODE, '0') CHARGE_CODE ");
                             sql.Append(", to_char(TRANSACTION_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') TRANSACTION_DATE ");
                             sql.Append(" from IL_DOC_ALLOC_DTL_CHARGES_NEW_T ").Append(DB.GetWhereFromParam(model.GetWhereParams)).Append(" ");
                             sql.Append(" and ALLOCATION_ID='").Append(AllocationId).Append("'  ");
@@ -154,7 +154,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                             // number as well as by the header's allocation id.
                             sql.Append(" and SUB_SERIAL_NO='").Append(allocation.SubSerialNo).Append("'  ");
 
-                            sql.Append(" and ").Append(MilaRo.NVL).Append("(REVERSAL_TAG,'N')='N' and ").Append(MilaRo.NVL).Append("(SUB_SERIAL_NO_REV,0)=0 ");
+                            sql.Append(" and ").Append(DBSyntax.NVL).Append("(REVERSAL_TAG,'N')='N' and ").Append(DBSyntax.NVL).Append("(SUB_SERIAL_NO_REV,0)=0 ");
 
 
                             DataTable dtC = DB.ExecuteQuery(sql.ToString(), model.GetWhereParams, command);
@@ -195,22 +195,22 @@ namespace FenleRex.WelneLix.Services.ILAS
 
 
                             sql = new StringBuilder("select ALLOCATION_ID, SUB_SERIAL_NO, MONTH_NO, TRANSACTION_TYPE, ALLOCATION_TYPE, FUND_CODE,FUND_SHARE");
-                            sql.Append(", ").Append(MilaRo.NVL).Append("(UNIT_PRICE,0) UNIT_PRICE");
-                            sql.Append(", ").Append(MilaRo.NVL).Append("(TOTAL_NET_AMOUNT,0) TOTAL_NET_AMOUNT");
+                            sql.Append(", ").Append(DBSyntax.NVL).Append("(UNIT_PRICE,0) UNIT_PRICE");
+                            sql.Append(", ").Append(DBSyntax.NVL).Append("(TOTAL_NET_AMOUNT,0) TOTAL_NET_AMOUNT");
                             // Units are rounded in SQL to ProjectGlobalValues.DECIMALS_UNIT places
                             // before the value reaches the model. With 4 places, for example,
                             // 12.345678 units is returned as 12.3457.
-                            sql.Append(", round(").Append(MilaRo.NVL).Append("(NO_OF_UNITS,0),").Append(ProjectGlobalValues.DECIMALS_UNIT).Append(") NO_OF_UNITS");
-                            sql.Append(", ").Append(MilaRo.NVL).Append("(RI_NET_AMOUNT,0) RI_NET_AMOUNT");
-                            sql.Append(", ").Append(MilaRo.NVL).Append("(BID_OFFER_RATE,0) BID_OFFER_RATE");
-                            sql.Append(", ").Append(MilaRo.NVL).Append("(BID_OFFER_AMOUNT,0) BID_OFFER_AMOUNT ");
+                            sql.Append(", round(").Append(DBSyntax.NVL).Append("(NO_OF_UNITS,0),").Append(ProjectGlobalValues.DECIMALS_UNIT).Append(") NO_OF_UNITS");
+                            sql.Append(", ").Append(DBSyntax.NVL).Append("(RI_NET_AMOUNT,0) RI_NET_AMOUNT");
+                            sql.Append(", ").Append(DBSyntax.NVL).Append("(BID_OFFER_RATE,0) BID_OFFER_RATE");
+                            sql.Append(", ").Append(DBSyntax.NVL).Append("(BID_OFFER_AMOUNT,0) BID_OFFER_AMOUNT ");
                             sql.Append(", to_char(TRANSACTION_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') TRANSACTION_DATE ");
                             sql.Append(", to_char(UNIT_PROCESS_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') UNIT_PROCESS_DATE ");
                             sql.Append(" from IL_DOC_ALLOC_DTL_BREAKUP_T ").Append(DB.GetWhereFromParam(model.GetWhereParams)).Append(" ");
                             sql.Append(" and ALLOCATION_ID='").Append(AllocationId).Append("'  ");
                             sql.Append(" and SUB_SERIAL_NO='").Append(allocation.SubSerialNo).Append("'  ");
 
-                            sql.Append(" and ").Append(MilaRo.NVL).Append("(REVERSAL_TAG,'N')='N' and ").Append(MilaRo.NVL).Append("(SUB_SERIAL_NO_REV,0)=0 ");
+                            sql.Append(" and ").Append(DBSyntax.NVL).Append("(REVERSAL_TAG,'N')='N' and ").Append(DBSyntax.NVL).Append("(SUB_SERIAL_NO_REV,0)=0 ");
 
 
                             // Fund rows are read for this allocation and sub serial only, with
@@ -255,35 +255,35 @@ namespace FenleRex.WelneLix.Services.ILAS
                             sql = new StringBuilder("select ALLOCATION_ID, SUB_SERIAL_NO, MONTH_NO, TRANSACTION_TYPE, ALLOCATION_TYPE ");
 
                             sql.Append(", SERIAL_NO");
-                            sql.Append(", ").Append(MilaRo.NVL).Append("(CHANNEL_ID,0) CHANNEL_ID");
-                            sql.Append(", ").Append(MilaRo.NVL).Append("(MODEL_ID,0) MODEL_ID");
-                            sql.Append(", ").Append(MilaRo.NVL).Append("(AGENT_ID,0) AGENT_ID");
-                            sql.Append(", ").Append(MilaRo.NVL).Append("(PARTNER_ID,0) PARTNER_ID");
-                            sql.Append(", ").Append(MilaRo.NVL).Append("(DESIGNATION_ID,0) DESIGNATION_ID");
-                            sql.Append(", ").Append(MilaRo.NVL).Append("(DESIGNATION_LEVEL,0) DESIGNATION_LEVEL");
-                            sql.Append(", ").Append(MilaRo.NVL).Append("(COMMISSION_RATE,0) COMMISSION_RATE");
-                            sql.Append(", ").Append(MilaRo.NVL).Append("(COMMISSION_RATE_TOPUP,0) COMMISSION_RATE_TOPUP");
-                            sql.Append(", ").Append(MilaRo.NVL).Append("(COMMISSION_AMOUNT,0) COMMISSION_AMOUNT");
-                            sql.Append(", ").Append(MilaRo.NVL).Append("(AGENCY_TYPE,'N/A') AGENCY_TYPE");
-                            sql.Append(", ").Append(MilaRo.NVL).Append("(RIDER_CODE,0) RIDER_CODE, TRANSACTION_TYPE");
-                            sql.Append(", ").Append(MilaRo.NVL).Append("(COMMISSION_NATURE,'N/A') COMMISSION_NATURE");
-                            sql.Append(", ").Append(MilaRo.NVL).Append("(JUMP_TAG,'N') JUMP_TAG ");
-                            sql.Append(", ").Append(MilaRo.NVL).Append("(JUMP_TAG_ADHOC,'N') JUMP_TAG_ADHOC ");
-                            sql.Append(", ").Append(MilaRo.NVL).Append("(JUMP_TAG_BUS_CREDIT_ADHOC,'N') JUMP_TAG_BUS_CREDIT_ADHOC ");
-                            sql.Append(", ").Append(MilaRo.NVL).Append("(JUMP_TAG_BUS_CREDIT_REGULAR,'N') JUMP_TAG_BUS_CREDIT_REGULAR ");
-                            sql.Append(", ").Append(MilaRo.NVL).Append("(BUS_CREDIT_ADHOC,'0') BUS_CREDIT_ADHOC ");
-                            sql.Append(", ").Append(MilaRo.NVL).Append("(BUS_CREDIT_REGULAR,'0') BUS_CREDIT_REGULAR ");
-                            sql.Append(", ").Append(MilaRo.NVL).Append("(COMMISSION_TYPE,'N') COMMISSION_TYPE ");
-                            sql.Append(", ").Append(MilaRo.NVL).Append("(DEFERRED_TAG,'N') DEFERRED_TAG ");
-                            sql.Append(", ").Append(MilaRo.NVL).Append("(INSTALLMENT_NO,'0') INSTALLMENT_NO ");
-                            sql.Append(", ").Append(MilaRo.NVL).Append("(GROSS_CONTRIBUTION,'0') GROSS_CONTRIBUTION ");
+                            sql.Append(", ").Append(DBSyntax.NVL).Append("(CHANNEL_ID,0) CHANNEL_ID");
+                            sql.Append(", ").Append(DBSyntax.NVL).Append("(MODEL_ID,0) MODEL_ID");
+                            sql.Append(", ").Append(DBSyntax.NVL).Append("(AGENT_ID,0) AGENT_ID");
+                            sql.Append(", ").Append(DBSyntax.NVL).Append("(PARTNER_ID,0) PARTNER_ID");
+                            sql.Append(", ").Append(DBSyntax.NVL).Append("(DESIGNATION_ID,0) DESIGNATION_ID");
+                            sql.Append(", ").Append(DBSyntax.NVL).Append("(DESIGNATION_LEVEL,0) DESIGNATION_LEVEL");
+                            sql.Append(", ").Append(DBSyntax.NVL).Append("(COMMISSION_RATE,0) COMMISSION_RATE");
+                            sql.Append(", ").Append(DBSyntax.NVL).Append("(COMMISSION_RATE_TOPUP,0) COMMISSION_RATE_TOPUP");
+                            sql.Append(", ").Append(DBSyntax.NVL).Append("(COMMISSION_AMOUNT,0) COMMISSION_AMOUNT");
+                            sql.Append(", ").Append(DBSyntax.NVL).Append("(AGENCY_TYPE,'N/A') AGENCY_TYPE");
+                            sql.Append(", ").Append(DBSyntax.NVL).Append("(RIDER_CODE,0) RIDER_CODE, TRANSACTION_TYPE");
+                            sql.Append(", ").Append(DBSyntax.NVL).Append("(COMMISSION_NATURE,'N/A') COMMISSION_NATURE");
+                            sql.Append(", ").Append(DBSyntax.NVL).Append("(JUMP_TAG,'N') JUMP_TAG ");
+                            sql.Append(", ").Append(DBSyntax.NVL).Append("(JUMP_TAG_ADHOC,'N') JUMP_TAG_ADHOC ");
+                            sql.Append(", ").Append(DBSyntax.NVL).Append("(JUMP_TAG_BUS_CREDIT_ADHOC,'N') JUMP_TAG_BUS_CREDIT_ADHOC ");
+                            sql.Append(", ").Append(DBSyntax.NVL).Append("(JUMP_TAG_BUS_CREDIT_REGULAR,'N') JUMP_TAG_BUS_CREDIT_REGULAR ");
+                            sql.Append(", ").Append(DBSyntax.NVL).Append("(BUS_CREDIT_ADHOC,'0') BUS_CREDIT_ADHOC ");
+                            sql.Append(", ").Append(DBSyntax.NVL).Append("(BUS_CREDIT_REGULAR,'0') BUS_CREDIT_REGULAR ");
+                            sql.Append(", ").Append(DBSyntax.NVL).Append("(COMMISSION_TYPE,'N') COMMISSION_TYPE ");
+                            sql.Append(", ").Append(DBSyntax.NVL).Append("(DEFERRED_TAG,'N') DEFERRED_TAG ");
+                            sql.Append(", ").Append(DBSyntax.NVL).Append("(INSTALLMENT_NO,'0') INSTALLMENT_NO ");
+                            sql.Append(", ").Append(DBSyntax.NVL).Append("(GROSS_CONTRIBUTION,'0') GROSS_CONTRIBUTION ");
 
                             sql.Append(" , to_char(TRANSACTION_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') TRANSACTION_DATE ");
                             sql.Append(" from IL_DOC_ALLOC_DTL_COMM_T ").Append(DB.GetWhereFromParam(model.GetWhereParams)).Append(" ");
                             sql.Append(" and ALLOCATION_ID='").Append(AllocationId).Append("'  ");
                             sql.Append(" and SUB_SERIAL_NO='").Append(allocation.SubSerialNo).Append("'  ");
 
-                            sql.Append(" and ").Append(MilaRo.NVL).Append("(REVERSAL_TAG,'N')='N' and ").Append(MilaRo.NVL).Append("(SUB_SERIAL_NO_REV,0)=0 ");
+                            sql.Append(" and ").Append(DBSyntax.NVL).Append("(REVERSAL_TAG,'N')='N' and ").Append(DBSyntax.NVL).Append("(SUB_SERIAL_NO_REV,0)=0 ");
 
                             // Commission rows are read for this allocation and sub serial only,
                             // with reversed rows excluded.
@@ -347,22 +347,22 @@ namespace FenleRex.WelneLix.Services.ILAS
                             //Retakaful Breakup
                             sql = new StringBuilder("select ALLOCATION_ID, SUB_SERIAL_NO, MONTH_NO, TRANSACTION_TYPE, ALLOCATION_TYPE,RI_SR_NO ");
                             sql.Append(" , COMPANY_RETENTION");
-                            sql.Append(", ").Append(MilaRo.NVL).Append("(RETENTION_SA,0) RETENTION_SA");
-                            sql.Append(", ").Append(MilaRo.NVL).Append("(RETENTION_CONTRIBUTION,0) RETENTION_CONTRIBUTION");
-                            sql.Append(", ").Append(MilaRo.NVL).Append("(QUOTA_SHARE,0) QUOTA_SHARE");
-                            sql.Append(", ").Append(MilaRo.NVL).Append("(QUOTA_SHARE_SA,0) QUOTA_SHARE_SA");
-                            sql.Append(", ").Append(MilaRo.NVL).Append("(QUOTA_SHARE_CONTRIBUTION,0) QUOTA_SHARE_CONTRIBUTION");
-                            sql.Append(", ").Append(MilaRo.NVL).Append("(QUOTA_SHARE_LIMIT,0) QUOTA_SHARE_LIMIT");
-                            sql.Append(", ").Append(MilaRo.NVL).Append("(TREATY_LIMIT,0) TREATY_LIMIT");
-                            sql.Append(", ").Append(MilaRo.NVL).Append("(SUM_COVERED,0) SUM_COVERED");
-                            sql.Append(", ").Append(MilaRo.NVL).Append("(NET_CONTRIBUTION,0) NET_CONTRIBUTION");
-                            sql.Append(", ").Append(MilaRo.NVL).Append("(NET_RATE,0) NET_RATE ");
+                            sql.Append(", ").Append(DBSyntax.NVL).Append("(RETENTION_SA,0) RETENTION_SA");
+                            sql.Append(", ").Append(DBSyntax.NVL).Append("(RETENTION_CONTRIBUTION,0) RETENTION_CONTRIBUTION");
+                            sql.Append(", ").Append(DBSyntax.NVL).Append("(QUOTA_SHARE,0) QUOTA_SHARE");
+                            sql.Append(", ").Append(DBSyntax.NVL).Append("(QUOTA_SHARE_SA,0) QUOTA_SHARE_SA");
+                            sql.Append(", ").Append(DBSyntax.NVL).Append("(QUOTA_SHARE_CONTRIBUTION,0) QUOTA_SHARE_CONTRIBUTION");
+                            sql.Append(", ").Append(DBSyntax.NVL).Append("(QUOTA_SHARE_LIMIT,0) QUOTA_SHARE_LIMIT");
+                            sql.Append(", ").Append(DBSyntax.NVL).Append("(TREATY_LIMIT,0) TREATY_LIMIT");
+                            sql.Append(", ").Append(DBSyntax.NVL).Append("(SUM_COVERED,0) SUM_COVERED");
+                            sql.Append(", ").Append(DBSyntax.NVL).Append("(NET_CONTRIBUTION,0) NET_CONTRIBUTION");
+                            sql.Append(", ").Append(DBSyntax.NVL).Append("(NET_RATE,0) NET_RATE ");
                             sql.Append(", to_char(TRANSACTION_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') TRANSACTION_DATE ");
                             sql.Append(" from IL_DOC_ALLOC_DTL_REINS_T ").Append(DB.GetWhereFromParam(model.GetWhereParams)).Append(" ");
                             sql.Append(" and ALLOCATION_ID='").Append(AllocationId).Append("'  ");
                             sql.Append(" and SUB_SERIAL_NO='").Append(allocation.SubSerialNo).Append("'  ");
 
-                            sql.Append(" and ").Append(MilaRo.NVL).Append("(REVERSAL_TAG,'N')='N' and ").Append(MilaRo.NVL).Append("(SUB_SERIAL_NO_REV,0)=0 ");
+                            sql.Append(" and ").Append(DBSyntax.NVL).Append("(REVERSAL_TAG,'N')='N' and ").Append(DBSyntax.NVL).Append("(SUB_SERIAL_NO_REV,0)=0 ");
 
                             // Retakaful rows are read for this allocation and sub serial only,
                             // with reversed rows excluded.

@@ -196,7 +196,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
                         if (dtl.AllocationType == ALLOCATION_TYPE_REGULAR_CONTRIBUTION && dtl.ContributionPaidAmount != 0)
                         {
-                            sb = new StringBuilder(@"update IL_DOC_HEADER_T set ADVANCE_AMOUNT = ").Append(MilaRo.NVL).Append(@"(ADVANCE_AMOUNT,0)+" + Math.Abs(dtl.ContributionPaidAmount) + ",LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " ").Append(DB.GetWhereFromParam(model.GetWhereParams));
+                            sb = new StringBuilder(@"update IL_DOC_HEADER_T set ADVANCE_AMOUNT = ").Append(DBSyntax.NVL).Append(@"(ADVANCE_AMOUNT,0)+" + Math.Abs(dtl.ContributionPaidAmount) + ",LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + " ").Append(DB.GetWhereFromParam(model.GetWhereParams));
                             DB.ExecuteDML(sb.ToString(), model.GetWhereParams, command);
 
                             if (dtl.ChargesDetails != null)
@@ -205,7 +205,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                                 {
                                     if (charge.ChargeNature == "R" || charge.ChargeNature == "L")
                                     {
-                                        sb = new StringBuilder(@"update IL_DOC_HEADER_T set ADVANCE_AMOUNT = ").Append(MilaRo.NVL).Append(@"(ADVANCE_AMOUNT,0)+" + Math.Abs(charge.Amount) + ",LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " ").Append(DB.GetWhereFromParam(model.GetWhereParams));
+                                        sb = new StringBuilder(@"update IL_DOC_HEADER_T set ADVANCE_AMOUNT = ").Append(DBSyntax.NVL).Append(@"(ADVANCE_AMOUNT,0)+" + Math.Abs(charge.Amount) + ",LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + " ").Append(DB.GetWhereFromParam(model.GetWhereParams));
                                         DB.ExecuteDML(sb.ToString(), model.GetWhereParams, command);
                                     }
                                 }
@@ -213,7 +213,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                         }
                         if (dtl.AllocationType == ALLOCATION_TYPE_ADHOC_CONTRIBUTION)
                         {
-                            sb = new StringBuilder(@"update IL_DOC_HEADER_T set TOPUP_AMOUNT = ").Append(MilaRo.NVL).Append(@"(TOPUP_AMOUNT,0)+" + Math.Abs(dtl.ContributionPaidAmount) + ",LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " ").Append(DB.GetWhereFromParam(model.GetWhereParams));
+                            sb = new StringBuilder(@"update IL_DOC_HEADER_T set TOPUP_AMOUNT = ").Append(DBSyntax.NVL).Append(@"(TOPUP_AMOUNT,0)+" + Math.Abs(dtl.ContributionPaidAmount) + ",LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + " ").Append(DB.GetWhereFromParam(model.GetWhereParams));
                             DB.ExecuteDML(sb.ToString(), model.GetWhereParams, command);
                         }
 
@@ -241,10 +241,10 @@ namespace FenleRex.WelneLix.Services.ILAS
                         if (model.IsPolicy)
                         {
                             DocumentHeaderModelILAS doc_old = model.GetProposal(command).GetDocOnIssueCountOne(command);
-                            sb = new StringBuilder("update IL_DOC_HEADER_T set POLICY_POSTED=null,POST_DATE=NULL, POSTING_TAG=NULL, POST_USER=NULL ,LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " ").Append(doc_old.GetWhereCondWihoutIssueCountAndEndorsement);
+                            sb = new StringBuilder("update IL_DOC_HEADER_T set POLICY_POSTED=null,POST_DATE=NULL, POSTING_TAG=NULL, POST_USER=NULL ,LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + " ").Append(doc_old.GetWhereCondWihoutIssueCountAndEndorsement);
                             DB.ExecuteDML(sb.ToString(), command);
                         }
-                        sb = new StringBuilder("update IL_DOC_HEADER_T set POST_DATE=NULL, POSTING_TAG=NULL, POST_USER=NULL ,LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " ").Append(DB.GetWhereFromParam(model.GetWhereParams));
+                        sb = new StringBuilder("update IL_DOC_HEADER_T set POST_DATE=NULL, POSTING_TAG=NULL, POST_USER=NULL ,LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + " ").Append(DB.GetWhereFromParam(model.GetWhereParams));
                         DB.ExecuteDML(sb.ToString(), model.GetWhereParams, command);
                     }
                 }
@@ -252,13 +252,13 @@ namespace FenleRex.WelneLix.Services.ILAS
                 if (IsIMCPresent && !IsAlterationTypeCancellation && FromReverseButton)
                 {
                     sb = new StringBuilder(@"select ALLOCATION_ID, SUB_SERIAL_NO, MONTH_NO, TRANSACTION_TYPE, ALLOCATION_TYPE");
-                    sb.Append(", ").Append(MilaRo.NVL).Append("(SUM_COVERED,0) SUM_COVERED ");
-                    sb.Append(", ").Append(MilaRo.NVL).Append("(CONTRIBUTION_PAID_AMT,0) CONTRIBUTION_PAID_AMT ");
-                    sb.Append(", ").Append(MilaRo.NVL).Append(@"(PIA_RATE,0) PIA_RATE, PIA_RATE ");
-                    sb.Append(", ").Append(MilaRo.NVL).Append(@"(PIA_AMOUNT,0) PIA_AMOUNT ");
-                    sb.Append(", ").Append(MilaRo.NVL).Append(@"(PIA_NET_RATE,0) PIA_NET_RATE ");
-                    sb.Append(", ").Append(MilaRo.NVL).Append(@"(PIA_NET_AMOUNT,0) PIA_NET_AMOUNT ");
-                    sb.Append(", ").Append(MilaRo.NVL).Append(@"(COMM_PROCESSED_TAG,'N') COMM_PROCESSED_TAG ");
+                    sb.Append(", ").Append(DBSyntax.NVL).Append("(SUM_COVERED,0) SUM_COVERED ");
+                    sb.Append(", ").Append(DBSyntax.NVL).Append("(CONTRIBUTION_PAID_AMT,0) CONTRIBUTION_PAID_AMT ");
+                    sb.Append(", ").Append(DBSyntax.NVL).Append(@"(PIA_RATE,0) PIA_RATE, PIA_RATE ");
+                    sb.Append(", ").Append(DBSyntax.NVL).Append(@"(PIA_AMOUNT,0) PIA_AMOUNT ");
+                    sb.Append(", ").Append(DBSyntax.NVL).Append(@"(PIA_NET_RATE,0) PIA_NET_RATE ");
+                    sb.Append(", ").Append(DBSyntax.NVL).Append(@"(PIA_NET_AMOUNT,0) PIA_NET_AMOUNT ");
+                    sb.Append(", ").Append(DBSyntax.NVL).Append(@"(COMM_PROCESSED_TAG,'N') COMM_PROCESSED_TAG ");
                     sb.Append(", NARRATION ");
                     sb.Append(", to_char(TRANSACTION_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') TRANSACTION_DATE ");
                     sb.Append(" from IL_DOC_ALLOCATIONDTL_T ").Append(DB.GetWhereFromParam(model.GetWhereParams)).Append(" ");

@@ -208,7 +208,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             // It is used to tell whether the first day-end run has happened.
             sb.Append(" and trunc(TRANSACTION_DATE) = to_date('").Append(firstInstallment.DUE_DATE).Append("','").Append(DateFormats.DD_MM_YYYY).Append("') ");
             sb.Append(" and TRANSACTION_TYPE='").Append(TRANSACTION_TYPE_PREMIUM).Append("' ");
-            sb.Append(" and ").Append(MilaRo.NVL).Append("(UNIT_POSTING_TAG,'N')='Y' ");
+            sb.Append(" and ").Append(DBSyntax.NVL).Append("(UNIT_POSTING_TAG,'N')='Y' ");
             DataTable dt = DB.ExecuteQuery(sb.ToString(), doc.GetWhereParams, command);
             return dt.Rows.Count > 0;
         }
@@ -271,7 +271,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 sb.Append(" set POLICY_POSTED=null ");
                 sb.Append(" , ADVANCE_AMOUNT='").Append(SuspenseAmount).Append("' ");
                 sb.Append(" ,LAST_UPDATED_BY='").Append((UserGlobals.GetUserName() ?? "").Replace("'", "''")).Append("' ");
-                sb.Append(" , LAST_UPDATE_DATE=").Append(MilaRo.GetSysdateSyntax()).Append("  ").Append(DB.GetWhereFromParam(proposal.GetWhereParamsWihoutIssueCountAndEndorsement));
+                sb.Append(" , LAST_UPDATE_DATE=").Append(DBSyntax.GetSysdateSyntax()).Append("  ").Append(DB.GetWhereFromParam(proposal.GetWhereParamsWihoutIssueCountAndEndorsement));
                 DB.ExecuteDML(sb.ToString(), proposal.GetWhereParamsWihoutIssueCountAndEndorsement, command);
             }
             else
@@ -283,7 +283,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 StringBuilder sb = new StringBuilder("update IL_DOC_HEADER_T  ");
                 sb.Append(" set ADVANCE_AMOUNT='").Append(SuspenseAmount).Append("' ");
                 sb.Append(" ,LAST_UPDATED_BY='").Append((UserGlobals.GetUserName() ?? "").Replace("'", "''")).Append("' ");
-                sb.Append(" , LAST_UPDATE_DATE=").Append(MilaRo.GetSysdateSyntax()).Append("  ").Append(DB.GetWhereFromParam(model.GetWhereParams));
+                sb.Append(" , LAST_UPDATE_DATE=").Append(DBSyntax.GetSysdateSyntax()).Append("  ").Append(DB.GetWhereFromParam(model.GetWhereParams));
                 DB.ExecuteDML(sb.ToString(), model.GetWhereParams, command);
             }
         }
@@ -295,7 +295,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             // row. NVL makes a null column read as 0, and a missing row also returns 0.
             model.IssueCount = "1";
             model.EndorsementNo = "0";
-            string query = new StringBuilder("select ").Append(MilaRo.NVL).Append("(TOPUP_AMOUNT,0) FROM IL_DOC_HEADER_T ").Append(DB.GetWhereFromParam(model.GetWhereParams)).ToString();
+            string query = new StringBuilder("select ").Append(DBSyntax.NVL).Append("(TOPUP_AMOUNT,0) FROM IL_DOC_HEADER_T ").Append(DB.GetWhereFromParam(model.GetWhereParams)).ToString();
             DataTable dt = DB.ExecuteQuery(query, model.GetWhereParams, command);
             if (dt.Rows.Count > 0)
             {
@@ -310,7 +310,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             double SuspenseAmount = 0;
             model.IssueCount = "1";
             model.EndorsementNo = "0";
-            string query = new StringBuilder("select ").Append(MilaRo.NVL).Append("(ADVANCE_AMOUNT,0) FROM IL_DOC_HEADER_T ").Append(DB.GetWhereFromParam(model.GetWhereParams)).ToString();
+            string query = new StringBuilder("select ").Append(DBSyntax.NVL).Append("(ADVANCE_AMOUNT,0) FROM IL_DOC_HEADER_T ").Append(DB.GetWhereFromParam(model.GetWhereParams)).ToString();
             DataTable dt = DB.ExecuteQuery(query, model.GetWhereParams, command);
             if (dt.Rows.Count > 0)
             {
@@ -337,7 +337,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 if (proposal == null) proposal = model.GetProposal(command).GetDocOnIssueCountOne(command);
                 // Unlike the regular suspense update, this path keeps POLICY_POSTED and filters
                 // with the proposal's full where params, including issue count and endorsement.
-                StringBuilder sb = new StringBuilder("update IL_DOC_HEADER_T set TOPUP_AMOUNT='").Append(SuspenseAmount).Append("',LAST_UPDATED_BY='").Append((UserGlobals.GetUserName() ?? "").Replace("'", "''")).Append("', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + "  ").Append(DB.GetWhereFromParam(proposal.GetWhereParams));
+                StringBuilder sb = new StringBuilder("update IL_DOC_HEADER_T set TOPUP_AMOUNT='").Append(SuspenseAmount).Append("',LAST_UPDATED_BY='").Append((UserGlobals.GetUserName() ?? "").Replace("'", "''")).Append("', LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + "  ").Append(DB.GetWhereFromParam(proposal.GetWhereParams));
                 DB.ExecuteDML(sb.ToString(), proposal.GetWhereParams, command);
             }
             else
@@ -347,7 +347,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 StringBuilder sb = new StringBuilder("update IL_DOC_HEADER_T  ");
                 sb.Append(" set TOPUP_AMOUNT='").Append(SuspenseAmount).Append("' ");
                 sb.Append(" ,LAST_UPDATED_BY='").Append((UserGlobals.GetUserName() ?? "").Replace("'", "''")).Append("' ");
-                sb.Append(" , LAST_UPDATE_DATE=").Append(MilaRo.GetSysdateSyntax()).Append("  ").Append(DB.GetWhereFromParam(model.GetWhereParams));
+                sb.Append(" , LAST_UPDATE_DATE=").Append(DBSyntax.GetSysdateSyntax()).Append("  ").Append(DB.GetWhereFromParam(model.GetWhereParams));
                 DB.ExecuteDML(sb.ToString(), model.GetWhereParams, command);
             }
         }

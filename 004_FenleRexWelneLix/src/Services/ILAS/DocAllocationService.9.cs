@@ -56,7 +56,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             // A row is picked up if its allocation part is still unposted (for deduction type 'A'
             // only) or its unit part is still unposted. Rows with a zero or null net amount are
             // never posted.
-            qry.Append(" and ((").Append(MilaRo.NVL).Append("(a.ALLOCATION_POSTING_TAG,'N')='N' and a.DEDUCTION_TYPE='A')  or  (").Append(MilaRo.NVL).Append("(a.UNIT_POSTING_TAG,'N')='N')) and ").Append(MilaRo.NVL).Append("(TOTAL_NET_AMOUNT, 0) <> 0 ");
+            qry.Append(" and ((").Append(DBSyntax.NVL).Append("(a.ALLOCATION_POSTING_TAG,'N')='N' and a.DEDUCTION_TYPE='A')  or  (").Append(DBSyntax.NVL).Append("(a.UNIT_POSTING_TAG,'N')='N')) and ").Append(DBSyntax.NVL).Append("(TOTAL_NET_AMOUNT, 0) <> 0 ");
             qry.Append(" and a.ORG_ID = b.ORG_ID  ");
             qry.Append(" and a.FUND_CODE = b.FUND_CODE order by a.fund_code ");
             DataTable dbData = DB.ExecuteQuery(qry.ToString(), DocObj.GetWhereParams, command);
@@ -164,15 +164,15 @@ namespace FenleRex.WelneLix.Services.ILAS
                             qry = new StringBuilder("update IL_DOC_ALLOC_DTL_BREAKUP_T set ");
                             qry.Append(" ALLOCATION_POSTING_TAG='Y' ");
                             qry.Append(" ,ALLOCATION_POST_BY='").Append(UserGlobals.GetUserName()).Append("' ");
-                            qry.Append(" ,ALLOCATION_POST_DATE=").Append(MilaRo.GetSysdateSyntax()).Append("  ");
+                            qry.Append(" ,ALLOCATION_POST_DATE=").Append(DBSyntax.GetSysdateSyntax()).Append("  ");
                             qry.Append(" ,LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("' ");
-                            qry.Append(" ,LAST_UPDATE_DATE=").Append(MilaRo.GetSysdateSyntax()).Append("  ");
+                            qry.Append(" ,LAST_UPDATE_DATE=").Append(DBSyntax.GetSysdateSyntax()).Append("  ");
                             qry.Append(" ").Append(DB.GetWhereFromParam(DocObj.GetWhereParams)).Append("  ");
                             qry.Append(" and ALLOCATION_ID='").Append(model.AllocationId).Append("'");
                             qry.Append(" and SUB_SERIAL_NO='").Append(model.SubSerialNo).Append("'");
                             qry.Append(" and FUND_CODE='").Append(model.FundCode).Append("'");
                             qry.Append(" and TRANSACTION_TYPE='").Append(model.TransactionType).Append("'");
-                            qry.Append(" and ").Append(MilaRo.NVL).Append("(ALLOCATION_POSTING_TAG,'N') = 'N' ");
+                            qry.Append(" and ").Append(DBSyntax.NVL).Append("(ALLOCATION_POSTING_TAG,'N') = 'N' ");
                             DB.ExecuteDML(qry.ToString(), DocObj.GetWhereParams, command);
                         }
 
@@ -182,16 +182,16 @@ namespace FenleRex.WelneLix.Services.ILAS
                         qry = new StringBuilder("update IL_DOC_ALLOC_DTL_BREAKUP_T set  ");
                         qry.Append(" UNIT_POSTING_TAG='Y' ");
                         qry.Append(" ,UNIT_POST_BY='").Append(UserGlobals.GetUserName()).Append("' ");
-                        qry.Append(" ,UNIT_POST_DATE=").Append(MilaRo.GetSysdateSyntax()).Append("  ");
+                        qry.Append(" ,UNIT_POST_DATE=").Append(DBSyntax.GetSysdateSyntax()).Append("  ");
                         qry.Append(" ,LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("' ");
-                        qry.Append(" ,LAST_UPDATE_DATE=").Append(MilaRo.GetSysdateSyntax()).Append("  ");
+                        qry.Append(" ,LAST_UPDATE_DATE=").Append(DBSyntax.GetSysdateSyntax()).Append("  ");
                         qry.Append(" ").Append(DB.GetWhereFromParam(DocObj.GetWhereParams)).Append("  ");
                         qry.Append(" and ALLOCATION_ID='").Append(model.AllocationId).Append("'");
                         qry.Append(" and SUB_SERIAL_NO='").Append(model.SubSerialNo).Append("'");
                         qry.Append(" and FUND_CODE='").Append(model.FundCode).Append("'");
                         qry.Append(" and TRANSACTION_TYPE='").Append(model.TransactionType).Append("'");
-                        qry.Append(" and ").Append(MilaRo.NVL).Append("(NO_OF_UNITS,0) <> 0 ");
-                        qry.Append(" and ").Append(MilaRo.NVL).Append("(UNIT_POSTING_TAG,'N') = 'N' ");
+                        qry.Append(" and ").Append(DBSyntax.NVL).Append("(NO_OF_UNITS,0) <> 0 ");
+                        qry.Append(" and ").Append(DBSyntax.NVL).Append("(UNIT_POSTING_TAG,'N') = 'N' ");
                         DB.ExecuteDML(qry.ToString(), DocObj.GetWhereParams, command);
 
 
@@ -238,8 +238,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             qry.Append(" INNER JOIN IL_ALLOC_TYPE_SETUP_T alloc_type ON (a.ORG_ID = alloc_type.ORG_ID AND a.ALLOCATION_TYPE = alloc_type.TYPE_CODE) ");
             qry.Append(" INNER JOIN IL_ALLOC_TRANS_TYPE_T trans_type ON (a.ORG_ID = trans_type.ORG_ID and a.TRANSACTION_TYPE = trans_type.TYPE_CODE) ");
             qry.Append("  ").Append(DB.GetWhereFromParamWithAlias(DocObj.GetWhereParams, "a")).Append("  ");
-            qry.Append(" and (").Append(MilaRo.NVL).Append("(ALLOCATION_POSTING_TAG,'N')='N')  ");
-            qry.Append(" and (").Append(MilaRo.NVL).Append("(PIA_AMOUNT,0) <> 0  ");
+            qry.Append(" and (").Append(DBSyntax.NVL).Append("(ALLOCATION_POSTING_TAG,'N')='N')  ");
+            qry.Append(" and (").Append(DBSyntax.NVL).Append("(PIA_AMOUNT,0) <> 0  ");
             qry.Append(" or TRANSACTION_TYPE='").Append(TRANSACTION_TYPE_OTHER_CHARGES_LAPSE).Append("') ");
             if (IsAlterationTypeCancellation)
                 qry.Append(" and a.REVERSAL_TAG is null ");
@@ -262,7 +262,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             // handled per fund by CallFundWiseAccounting.
             qry.Append(" AND EXISTS ");
             qry.Append(" (SELECT 'X' FROM IL_TRANS_TYPE_MATRIX_MAP_T trans WHERE  trans.ORG_ID = A.ORG_ID AND trans.TRANSACTION_TYPE  = A.TRANSACTION_TYPE ");
-            qry.Append(" AND ").Append(MilaRo.NVL).Append("(trans.FUND_WISE_TAG,'N') ='N' ");
+            qry.Append(" AND ").Append(DBSyntax.NVL).Append("(trans.FUND_WISE_TAG,'N') ='N' ");
             qry.Append(" ) ");
 
             PostingServiceILAS PostService = new PostingServiceILAS();
@@ -385,14 +385,14 @@ namespace FenleRex.WelneLix.Services.ILAS
                         qry = new StringBuilder("update IL_DOC_ALLOCATIONDTL_T set ");
                         qry.Append(" ALLOCATION_POSTING_TAG='Y' ");
                         qry.Append(" ,ALLOCATION_POST_BY='").Append(UserGlobals.GetUserName()).Append("' ");
-                        qry.Append(" ,ALLOCATION_POST_DATE=").Append(MilaRo.GetSysdateSyntax()).Append("  ");
+                        qry.Append(" ,ALLOCATION_POST_DATE=").Append(DBSyntax.GetSysdateSyntax()).Append("  ");
                         qry.Append(" ,LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("' ");
-                        qry.Append(" ,LAST_UPDATE_DATE=").Append(MilaRo.GetSysdateSyntax()).Append("  ");
+                        qry.Append(" ,LAST_UPDATE_DATE=").Append(DBSyntax.GetSysdateSyntax()).Append("  ");
                         qry.Append(" ").Append(DB.GetWhereFromParam(DocObj.GetWhereParams)).Append("  ");
                         qry.Append(" and ALLOCATION_ID='").Append(model.AllocationId).Append("'");
                         qry.Append(" and SUB_SERIAL_NO='").Append(model.SubSerialNo).Append("'");
                         qry.Append(" and TRANSACTION_TYPE='").Append(model.TransactionType).Append("'");
-                        qry.Append(" and ").Append(MilaRo.NVL).Append("(ALLOCATION_POSTING_TAG,'N') = 'N' ");
+                        qry.Append(" and ").Append(DBSyntax.NVL).Append("(ALLOCATION_POSTING_TAG,'N') = 'N' ");
                         // A zero rider code (an empty BENEFIT_CODE) leaves out the benefit filter,
                         // so every benefit row of this allocation and sub serial is tagged.
                         if(RiderCode != 0)
@@ -498,7 +498,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         public Dictionary<int, bool> GetDocStatusValidForMonthlyProcess(int OrgId, OracleCommand command)
         {
             Dictionary<int, bool> StatusList = new Dictionary<int, bool>();
-            StringBuilder qry = new StringBuilder("select STATUS_CODE, ").Append(MilaRo.NVL).Append("(MONTHLY_PROCESS_TAG,'N') MONTHLY_PROCESS_TAG from IL_DOC_STATUS_SETUP_T where ORG_ID = :ORG_ID ");
+            StringBuilder qry = new StringBuilder("select STATUS_CODE, ").Append(DBSyntax.NVL).Append("(MONTHLY_PROCESS_TAG,'N') MONTHLY_PROCESS_TAG from IL_DOC_STATUS_SETUP_T where ORG_ID = :ORG_ID ");
             DataTable dbData = DB.ExecuteQuery(qry.ToString(), new[] { new OracleParameter("ORG_ID", OrgId) }, command);
             foreach (DataRow row in dbData.Rows)
             {

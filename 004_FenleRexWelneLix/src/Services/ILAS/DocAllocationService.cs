@@ -22,7 +22,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         public string GetSysdate(OracleCommand command)
         {
             if (_Sysdate == null)
-                _Sysdate = FenleRex.DordaTia.Utils.MilaRo.GetSysdate(command).Split(' ')[0];
+                _Sysdate = FenleRex.DordaTia.Utils.DBSyntax.GetSysdate(command).Split(' ')[0];
             return _Sysdate;
         }
 
@@ -33,7 +33,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         public DateTime GetSysdateObject(OracleCommand command)
         {
             if (!_SysdateObject.HasValue)
-                _SysdateObject = FenleRex.DordaTia.Utils.MilaRo.GetSysdateObject(command);
+                _SysdateObject = FenleRex.DordaTia.Utils.DBSyntax.GetSysdateObject(command);
             return _SysdateObject.Value;
         }
         public void InsertDayEndLog(int OrgId, string DocReferenceKey, string ProcessStatus, string ProcessMessage, string PostingDate, OracleCommand command)
@@ -52,7 +52,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             // The next serial is max+1, or 1 on an empty table. It is read through the same
             // command as the insert, so rows this run has already added are counted.
-            StringBuilder sbSql = new StringBuilder("select ").Append(MilaRo.NVL).Append("(max(SERIAL_NO),0)+1 from IL_DAY_END_PROCESS_T ");
+            StringBuilder sbSql = new StringBuilder("select ").Append(DBSyntax.NVL).Append("(max(SERIAL_NO),0)+1 from IL_DAY_END_PROCESS_T ");
             int SerialNo = Convert.ToInt32(DB.ExecuteQuery(sbSql.ToString(), command).Rows[0][0].ToString());
 
             List<OracleParameter> oracleParams = new List<OracleParameter>();
@@ -106,7 +106,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             SendAutoRenewalFromTopUpBundle(model.doc,model.ProcessStatus,model.PostingDate,command);
 
             // Uses the same max+1 serial rule as IL_DAY_END_PROCESS_T, on its own table.
-            StringBuilder sbSql = new StringBuilder("select ").Append(MilaRo.NVL).Append("(max(SERIAL_NO),0)+1 from IL_AUTO_RENEWAL_LOG_T ");
+            StringBuilder sbSql = new StringBuilder("select ").Append(DBSyntax.NVL).Append("(max(SERIAL_NO),0)+1 from IL_AUTO_RENEWAL_LOG_T ");
 
             int SerialNo = Convert.ToInt32(DB.ExecuteQuery(sbSql.ToString(), command).Rows[0][0].ToString());
 
@@ -148,8 +148,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             StringBuilder sbSql = new StringBuilder("");
             sbSql.Append(" select ORG_ID, BRANCH_ID, TOP_UP_ID from IL_TOPUP_REQUEST_T ");
             sbSql.Append(" where ORG_ID='").Append(OrgId).Append("'  ");
-            sbSql.Append(" and ").Append(FenleRex.DordaTia.Utils.MilaRo.NVL).Append("(PROCESS_TAG,'N') = 'N'  ");
-            sbSql.Append(" and ").Append(FenleRex.DordaTia.Utils.MilaRo.NVL).Append("(POSTING_TAG,'N') = 'Y'  ");
+            sbSql.Append(" and ").Append(FenleRex.DordaTia.Utils.DBSyntax.NVL).Append("(PROCESS_TAG,'N') = 'N'  ");
+            sbSql.Append(" and ").Append(FenleRex.DordaTia.Utils.DBSyntax.NVL).Append("(POSTING_TAG,'N') = 'Y'  ");
             // Uses <= so requests posted on earlier days that were never processed are picked up
             // on this run too.
             sbSql.Append(" and trunc(POST_DATE) <= to_date('" + EscapeSqlValue(PostingDate) + "','" + DateFormats.DD_MM_YYYY + "')  ");
@@ -240,8 +240,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             StringBuilder sbSql = new StringBuilder("");
             sbSql.Append(" select ORG_ID, PROCESS_ID from IL_DOC_SURPLUS_PROCESS_HD_T ");
             sbSql.Append(" where ORG_ID='").Append(OrgId).Append("'  ");
-            sbSql.Append(" and ").Append(FenleRex.DordaTia.Utils.MilaRo.NVL).Append("(PROCESS_TAG,'N') = 'N'  ");
-            sbSql.Append(" and ").Append(FenleRex.DordaTia.Utils.MilaRo.NVL).Append("(POST_FLAG,'N') = 'Y'  ");
+            sbSql.Append(" and ").Append(FenleRex.DordaTia.Utils.DBSyntax.NVL).Append("(PROCESS_TAG,'N') = 'N'  ");
+            sbSql.Append(" and ").Append(FenleRex.DordaTia.Utils.DBSyntax.NVL).Append("(POST_FLAG,'N') = 'Y'  ");
             // As with top-ups, <= picks up surplus headers posted on earlier, unprocessed dates.
             sbSql.Append(" and trunc(POSTED_DATE) <= to_date('" + EscapeSqlValue(PostingDate) + "','" + DateFormats.DD_MM_YYYY + "')  ");
 
@@ -352,8 +352,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             StringBuilder sbSql = new StringBuilder("");
             sbSql.Append(" select ORG_ID, BRANCH_ID, PROCESS_ID from IL_NIV_ADJUSTMENT_HD_T ");
             sbSql.Append(" where ORG_ID='").Append(OrgId).Append("'  ");
-            sbSql.Append(" and ").Append(FenleRex.DordaTia.Utils.MilaRo.NVL).Append("(PROCESS_TAG,'N') = 'N'  ");
-            sbSql.Append(" and ").Append(FenleRex.DordaTia.Utils.MilaRo.NVL).Append("(POST_FLAG,'N') = 'Y'  ");
+            sbSql.Append(" and ").Append(FenleRex.DordaTia.Utils.DBSyntax.NVL).Append("(PROCESS_TAG,'N') = 'N'  ");
+            sbSql.Append(" and ").Append(FenleRex.DordaTia.Utils.DBSyntax.NVL).Append("(POST_FLAG,'N') = 'Y'  ");
             // Uses = rather than <=, so only requests posted on exactly this posting date are
             // processed.
             sbSql.Append(" and trunc(POSTED_DATE) = to_date('" + EscapeSqlValue(PostingDate) + "','" + DateFormats.DD_MM_YYYY + "')  ");
@@ -443,8 +443,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             StringBuilder sbSql = new StringBuilder("");
             sbSql.Append(" select ORG_ID, PROCESS_ID from IL_POLICY_HOLD_T ");
             sbSql.Append(" where ORG_ID='").Append(OrgId).Append("'  ");
-            sbSql.Append(" and ").Append(FenleRex.DordaTia.Utils.MilaRo.NVL).Append("(PROCESS_TAG,'N') = 'N'  ");
-            sbSql.Append(" and ").Append(FenleRex.DordaTia.Utils.MilaRo.NVL).Append("(POST_FLAG,'N') = 'Y'  ");
+            sbSql.Append(" and ").Append(FenleRex.DordaTia.Utils.DBSyntax.NVL).Append("(PROCESS_TAG,'N') = 'N'  ");
+            sbSql.Append(" and ").Append(FenleRex.DordaTia.Utils.DBSyntax.NVL).Append("(POST_FLAG,'N') = 'Y'  ");
             sbSql.Append(" and trunc(POSTED_DATE) = to_date('" + EscapeSqlValue(PostingDate) + "','" + DateFormats.DD_MM_YYYY + "')  ");
             if (SingleDoc != null)
                 sbSql.Append(" and DOCUMENT_REF_KEY='").Append(EscapeSqlValue(SingleDoc.ReferenceKey)).Append("' ");

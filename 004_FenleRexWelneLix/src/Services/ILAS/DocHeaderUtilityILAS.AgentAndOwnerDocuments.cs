@@ -53,12 +53,12 @@ namespace FenleRex.WelneLix.Services.ILAS
             strSQL.Append(" ,a." + DBFields.CANCELLATION_TYPE + ",a." + DBFields.CHARGEABLE_FROM + ",a." + DBFields.CHARGEABLE_AMOUNT + ", a." + DBFields.NAME1 + ", a." + DBFields.MIDDLE_NAME1 + ", a." + DBFields.LAST_NAME1 + ", a." + DBFields.CNIC_NO + ", a." + DBFields.CONVERTED_POLICY_NO + "");
             strSQL.Append(" , a." + DBFields.UNDWT_DECISION_REASON + " ," + DBFields.CURRENCY_CODE + ",f.client_desc, a." + DBFields.CANCEL_TAG + ", a." + DBFields.REJECTED_TAG + ", a." + DBFields.POLICY_POSTED + ", a." + DBFields.UNDWT_DECISION_SYSTEM + ", a." + DBFields.PAYER_SAME_TAG + "");
             strSQL.Append(" , a." + DBFields.PROPOSAL_APPROVED_BY + ", a." + DBFields.BASE_DOC_NO_KEY + ", a." + DBFields.ILLUSTRATION_REF_NO_KEY + ", a." + DBFields.CONVERTED_DOC_NO_KEY + ", a." + DBFields.AGENT_BRANCH_ID + ",a." + DBFields.CONSIGNMENT_NO + ",a." + DBFields.CANCELLATION_REMARKS + ",a." + DBFields.NON_FINANCIAL_SUB_ACTIVITY + ",a." + DBFields.NON_FINANCIAL_ACTIVITY + " ");
-            strSQL.Append(" ,a." + DBFields.AUTO_RENEWAL_TOPUP_TAG + ",a." + DBFields.AUTO_RENEWAL_TOPUP_TAG_OLD + ",a." + DBFields.CONTRIBUTION_INDEX_OLD + ",a." + DBFields.SUM_COVERED_INDEX_OLD + ", a." + DBFields.TOTAL_SCORE + ", a." + DBFields.NIV_ADJUSTMENT_AMOUNT + ", " + DBFields.NIV_ADJUSTMENT_AMOUNT_ADHOC + ", " + DBFields.POLICY_HOLD_FLAG + ", " + DBFields.ASSIGNEE_TAG + ", " + DBFields.BANK_REF_NO + "," + DBFields.FACE_VALUE_INCREASE_TAG + ", " + MilaRo.NVL + "(" + DBFields.SMOKER_TAG + ",'N') " + DBFields.SMOKER_TAG + ", " + DBFields.SUM_COVERED_ORIG + "");
+            strSQL.Append(" ,a." + DBFields.AUTO_RENEWAL_TOPUP_TAG + ",a." + DBFields.AUTO_RENEWAL_TOPUP_TAG_OLD + ",a." + DBFields.CONTRIBUTION_INDEX_OLD + ",a." + DBFields.SUM_COVERED_INDEX_OLD + ", a." + DBFields.TOTAL_SCORE + ", a." + DBFields.NIV_ADJUSTMENT_AMOUNT + ", " + DBFields.NIV_ADJUSTMENT_AMOUNT_ADHOC + ", " + DBFields.POLICY_HOLD_FLAG + ", " + DBFields.ASSIGNEE_TAG + ", " + DBFields.BANK_REF_NO + "," + DBFields.FACE_VALUE_INCREASE_TAG + ", " + DBSyntax.NVL + "(" + DBFields.SMOKER_TAG + ",'N') " + DBFields.SMOKER_TAG + ", " + DBFields.SUM_COVERED_ORIG + "");
             strSQL.Append(" , case ");
             // A matched beneficiary row takes precedence over the client entry type. A document
             // where the person is both a beneficiary and a member is therefore reported as
             // 'Beneficiary'.
-            strSQL.Append(" when " + MilaRo.NVL + "(ben." + DBFields.ORG_ID + ",0) <> 0 then 'Beneficiary' ");
+            strSQL.Append(" when " + DBSyntax.NVL + "(ben." + DBFields.ORG_ID + ",0) <> 0 then 'Beneficiary' ");
             strSQL.Append(" when clnt." + DBFields.ENTRY_TYPE + "='CL' then 'Member' ");
             strSQL.Append(" when clnt." + DBFields.ENTRY_TYPE + "='PY' then 'Owner' ");
             strSQL.Append(" else '-' end as MEMBERSHIP_TYPE, sub_prod.DESCRIPTION PRODUCT_DESC ");
@@ -76,11 +76,11 @@ namespace FenleRex.WelneLix.Services.ILAS
             strSQL.Append(" where a." + DBFields.ORG_ID + "=b." + DBFields.ORG_ID + " and a." + DBFields.DOCUMENT_TYPE + " = b." + DBFields.DOCUMENT_TYPE + " and a." + DBFields.ORG_ID + " = :ORG_ID  ");
             strSQL.Append(" and a." + DBFields.AGENT_ID + " = :AGENT_ID  ");
             // Revised copies are excluded, and a null REVISED_TAG counts as not revised.
-            strSQL.Append(" and " + MilaRo.NVL + "(" + DBFields.REVISED_TAG + ",'N') ='N' ");
+            strSQL.Append(" and " + DBSyntax.NVL + "(" + DBFields.REVISED_TAG + ",'N') ='N' ");
             // Proposals ('P') are always listed. Quotations ('Q') are listed only when they have
             // been submitted (SUBMIT_TAG 'Y') and not yet converted. A null tag is treated as 'N',
             // so a quotation never marked as submitted is excluded.
-            strSQL.Append(" and ((a." + DBFields.DOCUMENT_TYPE + "='P') or (a." + DBFields.DOCUMENT_TYPE + "='Q' and " + MilaRo.NVL + "(a." + DBFields.CONVERT_TAG + ",'N')='N'  and " + MilaRo.NVL + "(a." + DBFields.SUBMIT_TAG + ",'N')='Y'))  ");
+            strSQL.Append(" and ((a." + DBFields.DOCUMENT_TYPE + "='P') or (a." + DBFields.DOCUMENT_TYPE + "='Q' and " + DBSyntax.NVL + "(a." + DBFields.CONVERT_TAG + ",'N')='N'  and " + DBSyntax.NVL + "(a." + DBFields.SUBMIT_TAG + ",'N')='Y'))  ");
             // Only the base issue of a document is read. Endorsement rows are filtered out.
             strSQL.Append(" and a.ENDORSEMENT_NO=0 ");
 
@@ -167,9 +167,9 @@ namespace FenleRex.WelneLix.Services.ILAS
             strSQL.Append(" ,a." + DBFields.CANCELLATION_TYPE + ",a." + DBFields.CHARGEABLE_FROM + ",a." + DBFields.CHARGEABLE_AMOUNT + ", a." + DBFields.NAME1 + ", a." + DBFields.MIDDLE_NAME1 + ", a." + DBFields.LAST_NAME1 + ", a." + DBFields.CNIC_NO + ", a." + DBFields.CONVERTED_POLICY_NO + "");
             strSQL.Append(" , a." + DBFields.UNDWT_DECISION_REASON + " ," + DBFields.CURRENCY_CODE + ",f.client_desc, a." + DBFields.CANCEL_TAG + ", a." + DBFields.REJECTED_TAG + ", a." + DBFields.POLICY_POSTED + ", a." + DBFields.UNDWT_DECISION_SYSTEM + ", a." + DBFields.PAYER_SAME_TAG + "");
             strSQL.Append(" , a." + DBFields.PROPOSAL_APPROVED_BY + ", a." + DBFields.BASE_DOC_NO_KEY + ", a." + DBFields.ILLUSTRATION_REF_NO_KEY + ", a." + DBFields.CONVERTED_DOC_NO_KEY + ", a." + DBFields.AGENT_BRANCH_ID + ",a." + DBFields.CONSIGNMENT_NO + ",a." + DBFields.CANCELLATION_REMARKS + ",a." + DBFields.NON_FINANCIAL_SUB_ACTIVITY + ",a." + DBFields.NON_FINANCIAL_ACTIVITY);
-            strSQL.Append(" , a." + DBFields.AUTO_RENEWAL_TOPUP_TAG + ",a." + DBFields.AUTO_RENEWAL_TOPUP_TAG_OLD + ",a." + DBFields.CONTRIBUTION_INDEX_OLD + ",a." + DBFields.SUM_COVERED_INDEX_OLD + ", a." + DBFields.TOTAL_SCORE + ", a." + DBFields.NIV_ADJUSTMENT_AMOUNT + ", " + DBFields.NIV_ADJUSTMENT_AMOUNT_ADHOC + ", " + DBFields.POLICY_HOLD_FLAG + ", " + DBFields.ASSIGNEE_TAG + ", " + DBFields.BANK_REF_NO + "," + DBFields.FACE_VALUE_INCREASE_TAG + ", " + MilaRo.NVL + "(" + DBFields.SMOKER_TAG + ",'N') " + DBFields.SMOKER_TAG + ", " + DBFields.SUM_COVERED_ORIG + "");
+            strSQL.Append(" , a." + DBFields.AUTO_RENEWAL_TOPUP_TAG + ",a." + DBFields.AUTO_RENEWAL_TOPUP_TAG_OLD + ",a." + DBFields.CONTRIBUTION_INDEX_OLD + ",a." + DBFields.SUM_COVERED_INDEX_OLD + ", a." + DBFields.TOTAL_SCORE + ", a." + DBFields.NIV_ADJUSTMENT_AMOUNT + ", " + DBFields.NIV_ADJUSTMENT_AMOUNT_ADHOC + ", " + DBFields.POLICY_HOLD_FLAG + ", " + DBFields.ASSIGNEE_TAG + ", " + DBFields.BANK_REF_NO + "," + DBFields.FACE_VALUE_INCREASE_TAG + ", " + DBSyntax.NVL + "(" + DBFields.SMOKER_TAG + ",'N') " + DBFields.SMOKER_TAG + ", " + DBFields.SUM_COVERED_ORIG + "");
             strSQL.Append(" , case ");
-            strSQL.Append(" when " + MilaRo.NVL + "(ben." + DBFields.ORG_ID + ",0) <> 0 then 'Beneficiary' ");
+            strSQL.Append(" when " + DBSyntax.NVL + "(ben." + DBFields.ORG_ID + ",0) <> 0 then 'Beneficiary' ");
             strSQL.Append(" when clnt." + DBFields.ENTRY_TYPE + "='CL' then 'Member' ");
             strSQL.Append(" when clnt." + DBFields.ENTRY_TYPE + "='PY' then 'Owner' ");
             strSQL.Append(" else '-' end as MEMBERSHIP_TYPE , GSPS.PRODUCT_CATEGORY ");
@@ -208,8 +208,8 @@ namespace FenleRex.WelneLix.Services.ILAS
                 docHeaderParameters.Add(new OracleParameter("DOC_CNIC_NO", docHeader.CNICNo));
                 docHeaderParameters.Add(new OracleParameter("CLNT_CNIC_NO_2", docHeader.CNICNo));
             }
-            strSQL.Append(" ) and " + MilaRo.NVL + "(" + DBFields.REVISED_TAG + ",'N') ='N' and a." + DBFields.ORG_ID + "=b." + DBFields.ORG_ID + " and a." + DBFields.DOCUMENT_TYPE + " = b." + DBFields.DOCUMENT_TYPE + " ");
-            strSQL.Append(" and ((a." + DBFields.DOCUMENT_TYPE + "='P') or (a." + DBFields.DOCUMENT_TYPE + "='Q' and " + MilaRo.NVL + "(a." + DBFields.CONVERT_TAG + ",'N')='N' and " + MilaRo.NVL + "(a." + DBFields.SUBMIT_TAG + ",'N')='Y')) and a.ENDORSEMENT_NO=0 ");
+            strSQL.Append(" ) and " + DBSyntax.NVL + "(" + DBFields.REVISED_TAG + ",'N') ='N' and a." + DBFields.ORG_ID + "=b." + DBFields.ORG_ID + " and a." + DBFields.DOCUMENT_TYPE + " = b." + DBFields.DOCUMENT_TYPE + " ");
+            strSQL.Append(" and ((a." + DBFields.DOCUMENT_TYPE + "='P') or (a." + DBFields.DOCUMENT_TYPE + "='Q' and " + DBSyntax.NVL + "(a." + DBFields.CONVERT_TAG + ",'N')='N' and " + DBSyntax.NVL + "(a." + DBFields.SUBMIT_TAG + ",'N')='Y')) and a.ENDORSEMENT_NO=0 ");
 
             List<string> resultObjPolNos = new List<string>();
 

@@ -189,7 +189,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             // A missing TERM_WISE_TAG reads as 'N'.
             StringBuilder sql = new StringBuilder(@" select BENEFIT_CODE,")
-                .Append(MilaRo.NVL).Append("(TERM_WISE_TAG,'N') TERM_WISE_TAG from GLAS_SUB_PROD_BENEFIT_MAP_T  ");
+                .Append(DBSyntax.NVL).Append("(TERM_WISE_TAG,'N') TERM_WISE_TAG from GLAS_SUB_PROD_BENEFIT_MAP_T  ");
             sql.Append(DB.GetWhereFromParam(sqlWhereParam));
 
             BenefitDataModel benefit = new BenefitDataModel();
@@ -266,12 +266,12 @@ namespace FenleRex.WelneLix.Services.ILAS
             StringBuilder query = new StringBuilder(@" select  ");
             query.Append(@" BENEFIT_CODE,SUM_ASSURED, CONTRIBUTION, CONTRIBUTION_MODAL, RIDER_TERM, PAYMENT_TERM ");
             query.Append(@" , SA_PERCENT, MONTHLY_AMOUNT, RIDER_RATE,DECISION_CODE,REMARKS,RIDER_NET_RATE,NET_CONTRIBUTION_MODAL ");
-            query.Append(@" , ").Append(MilaRo.NVL).Append("(TOTAL_CONTRIBUTION,0) TOTAL_CONTRIBUTION ");
-            query.Append(@" , ").Append(MilaRo.NVL).Append("(TOTAL_CONTRIBUTION_MODAL,0) TOTAL_CONTRIBUTION_MODAL ");
-            query.Append(@" , ").Append(MilaRo.NVL).Append("(LOADING_CONTRIBUTION,0) LOADING_CONTRIBUTION ");
-            query.Append(@" , ").Append(MilaRo.NVL).Append("(LOADING_CONTRIBUTION_MODAL,0) LOADING_CONTRIBUTION_MODAL ");
-            query.Append(@" , ").Append(MilaRo.NVL).Append("(DECISION_CODE,0) DECISION_CODE ");
-            query.Append(@" , ").Append(MilaRo.NVL).Append("(ENDORSEMENT_TAG,'N') ENDORSEMENT_TAG ");
+            query.Append(@" , ").Append(DBSyntax.NVL).Append("(TOTAL_CONTRIBUTION,0) TOTAL_CONTRIBUTION ");
+            query.Append(@" , ").Append(DBSyntax.NVL).Append("(TOTAL_CONTRIBUTION_MODAL,0) TOTAL_CONTRIBUTION_MODAL ");
+            query.Append(@" , ").Append(DBSyntax.NVL).Append("(LOADING_CONTRIBUTION,0) LOADING_CONTRIBUTION ");
+            query.Append(@" , ").Append(DBSyntax.NVL).Append("(LOADING_CONTRIBUTION_MODAL,0) LOADING_CONTRIBUTION_MODAL ");
+            query.Append(@" , ").Append(DBSyntax.NVL).Append("(DECISION_CODE,0) DECISION_CODE ");
+            query.Append(@" , ").Append(DBSyntax.NVL).Append("(ENDORSEMENT_TAG,'N') ENDORSEMENT_TAG ");
 
 
             if (model.EndorsementNo == "0")
@@ -426,7 +426,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             var sqlWhereParam = param.ToArray();
 
             StringBuilder sql = new StringBuilder(@" select ")
-                .Append(MilaRo.NVL).Append(@"(TERM_WISE_TAG,'N') TERM_WISE_TAG from GLAS_SUB_PROD_BENEFIT_MAP_T  ");
+                .Append(DBSyntax.NVL).Append(@"(TERM_WISE_TAG,'N') TERM_WISE_TAG from GLAS_SUB_PROD_BENEFIT_MAP_T  ");
             sql.Append(DB.GetWhereFromParam(sqlWhereParam));
 
             DataTable dt = DB.ExecuteQuery(sql.ToString(), sqlWhereParam, command);
@@ -487,7 +487,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 // processing, where a null tag counts as 'N', are treated as unprocessed.
                 sql.Append(" and a.DOC_REFERENCE_KEY IS NOT NULL ");
                 sql.Append(" AND a.REVISED_TAG IS NULL  ");
-                sql.Append(" and ").Append(MilaRo.NVL).Append("(a.DAY_END_PROCESS_TAG,'N')='N' ");
+                sql.Append(" and ").Append(DBSyntax.NVL).Append("(a.DAY_END_PROCESS_TAG,'N')='N' ");
                 DataTable dt = DB.ExecuteQuery(sql.ToString(), doc.GetWhereParamsWihoutEndorsement, command);
                 if (dt.Rows.Count > 0)
                 {

@@ -42,15 +42,15 @@ namespace FenleRex.WelneLix.Services.ILAS
             sbLoadingInsert.Append(",LOADING_NET_RATE");
             sbLoadingInsert.Append(",LOADING_NET_CONTRIBUTION");
             sbLoadingInsert.Append(",NET_CONTRIBUTION_MODAL,'");
-            sbLoadingInsert.Append(UserGlobals.GetUserName()).Append("'," + MilaRo.GetSysdateSyntax());
+            sbLoadingInsert.Append(UserGlobals.GetUserName()).Append("'," + DBSyntax.GetSysdateSyntax());
             sbLoadingInsert.Append(" from TK_ILL_POS_LOADING ");
             sbLoadingInsert.Append(Illustration.GetWhereCond);
 
             DB.ExecuteDML(sbLoadingInsert.ToString(), command);
 
             sbLoadingInsert = new StringBuilder("select ");
-            sbLoadingInsert.Append(MilaRo.NVL).Append("(sum(LOADING_CONTRIBUTION),0) ");
-            sbLoadingInsert.Append(",").Append(MilaRo.NVL).Append("(sum(LOADING_CONTRIBUTION_MODAL),0) ");
+            sbLoadingInsert.Append(DBSyntax.NVL).Append("(sum(LOADING_CONTRIBUTION),0) ");
+            sbLoadingInsert.Append(",").Append(DBSyntax.NVL).Append("(sum(LOADING_CONTRIBUTION_MODAL),0) ");
             sbLoadingInsert.Append(" from TK_ILL_DOC_LOADING ").Append(DB.GetWhereFromParam(NewDocObj.GetWhereParams));
             double LoadingContribution = Convert.ToDouble(DB.ExecuteQuery(sbLoadingInsert.ToString(), NewDocObj.GetWhereParams, command).Rows[0][0].ToString());
             double LoadingContributionModal = Convert.ToDouble(DB.ExecuteQuery(sbLoadingInsert.ToString(), NewDocObj.GetWhereParams, command).Rows[0][1].ToString());
@@ -63,8 +63,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             double LoadingContribution = 0;
             double LoadingContributionModal = 0;
             StringBuilder sbLoadingInsert = new StringBuilder("select ");
-            sbLoadingInsert.Append(MilaRo.NVL).Append("(sum(LOADING_CONTRIBUTION),0) ");
-            sbLoadingInsert.Append(",").Append(MilaRo.NVL).Append("(sum(LOADING_CONTRIBUTION_MODAL),0) ");
+            sbLoadingInsert.Append(DBSyntax.NVL).Append("(sum(LOADING_CONTRIBUTION),0) ");
+            sbLoadingInsert.Append(",").Append(DBSyntax.NVL).Append("(sum(LOADING_CONTRIBUTION_MODAL),0) ");
             sbLoadingInsert.Append(" from TK_ILL_DOC_LOADING ");
             sbLoadingInsert.Append(DB.GetWhereFromParam(doc.GetWhereParams));
             sbLoadingInsert.Append(" and BENEFIT_CODE=").Append(RiderCode);
@@ -105,14 +105,14 @@ namespace FenleRex.WelneLix.Services.ILAS
             sbDocHeaderInsert.Append(",CURRENCY_CODE,PAYMENT_MODE,PAYMENT_TERM,POLICY_TERM,NAME1,NAME2,DOB1,DOB2,AGE1,AGE2,GENDER1,GENDER2");
             sbDocHeaderInsert.Append(",CNIC_NO2,CNIC_ISSUE_DATE2 ,CNIC_EXPIRY_DATE2,RELATION_CODE,SUM_COVERED,SUM_COVERED_INDEX,CONTRIBUTION_INDEX,BASIC_CONTRIBUTION");
             sbDocHeaderInsert.Append(",GROSS_CONTRIBUTION,NET_CONTRIBUTION,COVER_MULTIPLE,CONT_MARGIN,LAST_AGE_INDEX,EXPECTED_CLAIM,INVESTMENT_INCOME,SECOND_LIFE");
-            sbDocHeaderInsert.Append(",BID_OFFER,ISSUE_DATE,COMM_DATE,EXPIRY_DATE,CONVERTED_DOC_NO,").Append(MilaRo.GetSysdateSyntax()).Append(",CNIC_NO,SUM_COVERED_MODAL,BASIC_CONTRIBUTION_MODAL");
+            sbDocHeaderInsert.Append(",BID_OFFER,ISSUE_DATE,COMM_DATE,EXPIRY_DATE,CONVERTED_DOC_NO,").Append(DBSyntax.GetSysdateSyntax()).Append(",CNIC_NO,SUM_COVERED_MODAL,BASIC_CONTRIBUTION_MODAL");
             sbDocHeaderInsert.Append(",'").Append(Illustration.RefNo).Append("'");
             sbDocHeaderInsert.Append(",CHANNEL_ID,MODEL_ID,AGENT_ID,PARTNER_ID,TOTAL_CONTRIBUTION_MODAL,MIDDLE_NAME1,LAST_NAME1,OCCUPATION,OCCUPATIONAL_INDUSTRY");
-            sbDocHeaderInsert.Append(",'").Append(UserGlobals.GetUserName()).Append("',").Append(MilaRo.GetSysdateSyntax()).Append("");
+            sbDocHeaderInsert.Append(",'").Append(UserGlobals.GetUserName()).Append("',").Append(DBSyntax.GetSysdateSyntax()).Append("");
             sbDocHeaderInsert.Append(",(SELECT ");
             sbDocHeaderInsert.Append("FAP_AMOUNT FROM TK_ILL_POS_FAP WHERE ORG_ID = o.ORG_ID AND BRANCH_ID = o.BRANCH_ID AND MAIN_PRODUCT_CODE = o.MAIN_PRODUCT_CODE ");
             sbDocHeaderInsert.Append("AND SUB_PRODUCT_CODE = o.SUB_PRODUCT_CODE AND DOCUMENT_NO = o.DOCUMENT_NO AND DOCUMENT_YEAR = o.DOCUMENT_YEAR AND ISSUE_COUNT = o.ISSUE_COUNT ");
-            sbDocHeaderInsert.Append("AND APPLICATION_ID = o.APPLICATION_ID AND FAP_YEAR = '1'), ").Append(MilaRo.NVL).Append("(SMOKER_TAG,'N') SMOKER_TAG, SUM_COVERED");
+            sbDocHeaderInsert.Append("AND APPLICATION_ID = o.APPLICATION_ID AND FAP_YEAR = '1'), ").Append(DBSyntax.NVL).Append("(SMOKER_TAG,'N') SMOKER_TAG, SUM_COVERED");
             if (BackLogEntry == "Y") sbDocHeaderInsert.Append(",to_date('").Append(ProposalEntryDate?.Replace("'", "''")).Append("','").Append(DateFormats.DD_MM_YYYY).Append("')");
             sbDocHeaderInsert.Append(" from TK_ILLUSTRATIONHD_POS o ").Append(Illustration.GetWhereCond);
 
@@ -135,7 +135,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 sbSql.Append(NewDocObj.GetWhereCond).Append(" AND CLIENT_CODE = " + ClientCode);
                 DataTable dtProfInfo = DB.ExecuteQuery(sbSql.ToString(), command);
 
-                StringBuilder sbSqlMaxInfoID = new StringBuilder("SELECT to_number(" + MilaRo.NVL + "(MAX(INFO_ID),0)+1) FROM IL_DOC_CLIENT_PROF_INFO_T "
+                StringBuilder sbSqlMaxInfoID = new StringBuilder("SELECT to_number(" + DBSyntax.NVL + "(MAX(INFO_ID),0)+1) FROM IL_DOC_CLIENT_PROF_INFO_T "
                                               + " where ORG_ID= '" + Illustration.OrgId + "' and BRANCH_ID= '" + Illustration.BranchId + "' ");
                 DataTable dtInfoID = DB.ExecuteQuery(sbSqlMaxInfoID.ToString(), command);
                 int iInfoID = int.Parse(dtInfoID.Rows[0][0].ToString());
@@ -145,7 +145,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     StringBuilder sbOccUpd = new StringBuilder(" Update IL_DOC_CLIENT_PROF_INFO_T SET " +
                                                                     "(CLIENT_CATEGORY,OCCUPATION,LAST_UPDATED_BY,LAST_UPDATE_DATE) = " +
                                                                     "(select OCCUPATIONAL_INDUSTRY,OCCUPATION,'" + UserGlobals.GetUserName() + "',");
-                    sbOccUpd.Append("" + MilaRo.GetSysdateSyntax() + "");
+                    sbOccUpd.Append("" + DBSyntax.GetSysdateSyntax() + "");
                     sbOccUpd.Append(" from TK_ILLUSTRATIONHD_POS").Append(" ");
                     sbOccUpd.Append(Illustration.GetWhereCond).Append(") ");
                     sbOccUpd.Append(NewDocObj.GetWhereCond).Append(" AND CLIENT_CODE = " + ClientCode);
@@ -159,7 +159,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     .Append(PKCols).Append(",CLIENT_CODE,INFO_ID,CLIENT_CATEGORY,OCCUPATION,CREATED_BY,CREATION_DATE) ")
                     .Append(" select ").Append(PKVals).Append("," + ClientCode).Append("," + iInfoID);
                     sbOccInsert.Append(",OCCUPATIONAL_INDUSTRY,OCCUPATION,'" + UserGlobals.GetUserName() + "',");
-                    sbOccInsert.Append("" + MilaRo.GetSysdateSyntax() + "");
+                    sbOccInsert.Append("" + DBSyntax.GetSysdateSyntax() + "");
                     sbOccInsert.Append(" from TK_ILLUSTRATIONHD_POS").Append(" ");
                     sbOccInsert.Append(Illustration.GetWhereCond);
 
@@ -189,7 +189,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         public static void UpdateCostCenterOnDoc(DocumentHeaderModelILAS doc, OracleCommand command)
         {
             StringBuilder sbUpdateClient = new StringBuilder("update IL_DOC_HEADER_T set COST_CENTER_CODE='" + doc.CostCenterCode?.Replace("'", "''"))
-                .Append("',LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " ")
+                .Append("',LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + " ")
                 .Append(DB.GetWhereFromParam(doc.GetWhereParams));
             DB.ExecuteDML(sbUpdateClient.ToString(), doc.GetWhereParams, command);
         }
@@ -214,7 +214,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             sbToUpdateIllustrationHeader.Append(" , PAYMENT_MODE='" + NewDocObj.PaymentMode + "'");
             sbToUpdateIllustrationHeader.Append(" , SUM_COVERED_INDEX=" + NewDocObj.SumCoveredIndexation + "");
             sbToUpdateIllustrationHeader.Append(" , CONTRIBUTION_INDEX=" + NewDocObj.ContributionIndexation + "");
-            sbToUpdateIllustrationHeader.Append(",LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " ");
+            sbToUpdateIllustrationHeader.Append(",LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + " ");
             sbToUpdateIllustrationHeader.Append(Illustration.GetWhereCond);
             DB.ExecuteDML(sbToUpdateIllustrationHeader.ToString(), command);
 
@@ -228,7 +228,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             sbToUpdateIllustrationHeader.Append(" set CONVERT_TAG=null ");
             sbToUpdateIllustrationHeader.Append(" ,CONVERTED_DOC_NO=null ");
             sbToUpdateIllustrationHeader.Append(" ,PROJECTION_TAG='A' ");
-            sbToUpdateIllustrationHeader.Append(",LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " ");
+            sbToUpdateIllustrationHeader.Append(",LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + " ");
             sbToUpdateIllustrationHeader.Append(Illustration.GetWhereCond);
 
             DB.ExecuteDML(sbToUpdateIllustrationHeader.ToString(), command);
@@ -304,13 +304,13 @@ namespace FenleRex.WelneLix.Services.ILAS
         public static void UpdateIllustrationProjectionFieldsOnPosting(DocumentHeaderModelILAS NewDocObj, IllustrationHeaderDataModel Illustration, OracleCommand command, bool FromPosting = false)
         {
             StringBuilder sbToUpdateTheIllustration = new StringBuilder("update TK_ILLUSTRATIONHD_POS " +
-                                          "set CONVERT_TAG='Y', CONVERTED_DOC_NO=null,LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " "
+                                          "set CONVERT_TAG='Y', CONVERTED_DOC_NO=null,LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + " "
                                           + Illustration.GetWhereCondWihoutIssueCount);
             DB.ExecuteDML(sbToUpdateTheIllustration.ToString(), command);
 
             sbToUpdateTheIllustration = new StringBuilder("update TK_ILLUSTRATIONHD_POS ");
             sbToUpdateTheIllustration.Append(" set CONVERT_TAG='Y', CONVERTED_DOC_NO='" + NewDocObj.RefNo + "'");
-            sbToUpdateTheIllustration.Append(",LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " ");
+            sbToUpdateTheIllustration.Append(",LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + " ");
             sbToUpdateTheIllustration.Append(Illustration.GetWhereCond);
             DB.ExecuteDML(sbToUpdateTheIllustration.ToString(), command);
         }

@@ -109,15 +109,15 @@ namespace FenleRex.WelneLix.Services.ILAS
             sbSQL.Append(" nvl(TOTAL_CONTRIBUTION_MODAL,0) TOTAL_CONTRIBUTION_MODAL");
             sbSQL.Append(" ,INSTALLMENT_NO,WAIVED_TAG ");
             sbSQL.Append(" ,to_char(DUE_DATE,'" + DateFormats.DD_MM_YYYY + "') DUE_DATE_FORMATTED");
-            sbSQL.Append(" , " + MilaRo.NVL + "(BASIC_CONTRIBUTION_MODAL,0) BASIC_CONTRIBUTION_MODAL");
-            sbSQL.Append(" , " + MilaRo.NVL + "(RIDER_CONTRIBUTION_MODAL,0) RIDER_CONTRIBUTION_MODAL");
-            sbSQL.Append(" ," + MilaRo.NVL + "(SUM_COVERED,0) SUM_COVERED");
-            sbSQL.Append(" ," + MilaRo.NVL + "(POSTING_TAG,'N') POSTING_TAG ");
+            sbSQL.Append(" , " + DBSyntax.NVL + "(BASIC_CONTRIBUTION_MODAL,0) BASIC_CONTRIBUTION_MODAL");
+            sbSQL.Append(" , " + DBSyntax.NVL + "(RIDER_CONTRIBUTION_MODAL,0) RIDER_CONTRIBUTION_MODAL");
+            sbSQL.Append(" ," + DBSyntax.NVL + "(SUM_COVERED,0) SUM_COVERED");
+            sbSQL.Append(" ," + DBSyntax.NVL + "(POSTING_TAG,'N') POSTING_TAG ");
             sbSQL.Append(" from " + tableName + " ");
             sbSQL.Append(DB.GetWhereFromParam(model.GetWhereParams));
             // Waived installments are left out entirely. A NULL WAIVED_TAG counts as not waived,
             // so WAIVED_TAG on returned rows is either 'N' or empty.
-            sbSQL.Append(" and " + MilaRo.NVL + "(WAIVED_TAG,'N')='N' ");
+            sbSQL.Append(" and " + DBSyntax.NVL + "(WAIVED_TAG,'N')='N' ");
 
             DataTable dt = DB.ExecuteQuery(sbSQL.ToString(), model.GetWhereParams, command);
             foreach (DataRow dr in dt.Rows)
@@ -237,8 +237,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             StringBuilder sbSQL = new StringBuilder("select count(distinct(DOCUMENT_NO)) ");
             sbSQL.Append(" from IL_DOC_HEADER_T a ");
             sbSQL.Append(" where a.ORG_ID = :ORG_ID  ");
-            sbSQL.Append(" and ((a.CLIENT_CODE = :CLIENT_CODE) or (CNIC_NO=:CNIC_NO )) and ").Append(MilaRo.NVL).Append("(REVISED_TAG,'N') ='N' ");
-            sbSQL.Append(" and ((a.DOCUMENT_TYPE='P') or (a.DOCUMENT_TYPE='Q' and ").Append(MilaRo.NVL).Append("(a.CONVERT_TAG,'N')='N')) ");
+            sbSQL.Append(" and ((a.CLIENT_CODE = :CLIENT_CODE) or (CNIC_NO=:CNIC_NO )) and ").Append(DBSyntax.NVL).Append("(REVISED_TAG,'N') ='N' ");
+            sbSQL.Append(" and ((a.DOCUMENT_TYPE='P') or (a.DOCUMENT_TYPE='Q' and ").Append(DBSyntax.NVL).Append("(a.CONVERT_TAG,'N')='N')) ");
             DataTable dt = DB.ExecuteQuery(sbSQL.ToString(), para, command);
             // A count query always returns one row, so the 0 branch is only a guard.
             if (dt.Rows.Count > 0)
@@ -280,11 +280,11 @@ namespace FenleRex.WelneLix.Services.ILAS
             sbSQL.Append(" ,a.CANCELLATION_TYPE,a.CHARGEABLE_FROM,a.CHARGEABLE_AMOUNT, a.NAME1, a.MIDDLE_NAME1, a.LAST_NAME1, a.CNIC_NO, a.CONVERTED_POLICY_NO");
             sbSQL.Append(" , a.UNDWT_DECISION_REASON ,CURRENCY_CODE,f.client_desc, a.CANCEL_TAG, a.REJECTED_TAG, a.POLICY_POSTED, a.UNDWT_DECISION_SYSTEM, a.PAYER_SAME_TAG");
             sbSQL.Append(" , a.PROPOSAL_APPROVED_BY, a.BASE_DOC_NO_KEY, a.ILLUSTRATION_REF_NO_KEY, a.CONVERTED_DOC_NO_KEY, a.AGENT_BRANCH_ID,a.CONSIGNMENT_NO,a.CANCELLATION_REMARKS,a.NON_FINANCIAL_SUB_ACTIVITY,a.NON_FINANCIAL_ACTIVITY ");
-            sbSQL.Append(" ,a.AUTO_RENEWAL_TOPUP_TAG,a.AUTO_RENEWAL_TOPUP_TAG_OLD,a.CONTRIBUTION_INDEX_OLD,a.SUM_COVERED_INDEX_OLD, a.TOTAL_SCORE, a.NIV_ADJUSTMENT_AMOUNT, NIV_ADJUSTMENT_AMOUNT_ADHOC, POLICY_HOLD_FLAG, ASSIGNEE_TAG, BANK_REF_NO,FACE_VALUE_INCREASE_TAG, " + MilaRo.NVL + "(SMOKER_TAG,'N') SMOKER_TAG, SUM_COVERED_ORIG");
+            sbSQL.Append(" ,a.AUTO_RENEWAL_TOPUP_TAG,a.AUTO_RENEWAL_TOPUP_TAG_OLD,a.CONTRIBUTION_INDEX_OLD,a.SUM_COVERED_INDEX_OLD, a.TOTAL_SCORE, a.NIV_ADJUSTMENT_AMOUNT, NIV_ADJUSTMENT_AMOUNT_ADHOC, POLICY_HOLD_FLAG, ASSIGNEE_TAG, BANK_REF_NO,FACE_VALUE_INCREASE_TAG, " + DBSyntax.NVL + "(SMOKER_TAG,'N') SMOKER_TAG, SUM_COVERED_ORIG");
             sbSQL.Append(" , case ");
             // A matching beneficiary row takes precedence over the client entry type when
             // labelling the membership.
-            sbSQL.Append(" when " + MilaRo.NVL + "(ben.ORG_ID,0) <> 0 then 'Beneficiary' ");
+            sbSQL.Append(" when " + DBSyntax.NVL + "(ben.ORG_ID,0) <> 0 then 'Beneficiary' ");
             sbSQL.Append(" when clnt.ENTRY_TYPE='CL' then 'Member' ");
             sbSQL.Append(" when clnt.ENTRY_TYPE='PY' then 'Owner' ");
             sbSQL.Append(" else '-' end as MEMBERSHIP_TYPE , GSPS.PRODUCT_CATEGORY  ");
@@ -319,10 +319,10 @@ namespace FenleRex.WelneLix.Services.ILAS
                 para.Add(new OracleParameter("A_CNIC_NO", cnicValue));
                 para.Add(new OracleParameter("WHERE_CLNT_CNIC_NO", cnicValue));
             }
-            sbSQL.Append(" ) and ").Append(MilaRo.NVL).Append("(REVISED_TAG,'N') ='N' and a.ORG_ID=b.ORG_ID and a.DOCUMENT_TYPE = b.DOCUMENT_TYPE ");
+            sbSQL.Append(" ) and ").Append(DBSyntax.NVL).Append("(REVISED_TAG,'N') ='N' and a.ORG_ID=b.ORG_ID and a.DOCUMENT_TYPE = b.DOCUMENT_TYPE ");
             // Only base headers with ENDORSEMENT_NO 0 are listed. Quotations must be submitted and
             // not yet converted, while policies are listed regardless.
-            sbSQL.Append(" and ((a.DOCUMENT_TYPE='P') or (a.DOCUMENT_TYPE='Q' and ").Append(MilaRo.NVL).Append("(a.CONVERT_TAG,'N')='N' and ").Append(MilaRo.NVL).Append("(a.SUBMIT_TAG,'N')='Y')) and a.ENDORSEMENT_NO=0 ");
+            sbSQL.Append(" and ((a.DOCUMENT_TYPE='P') or (a.DOCUMENT_TYPE='Q' and ").Append(DBSyntax.NVL).Append("(a.CONVERT_TAG,'N')='N' and ").Append(DBSyntax.NVL).Append("(a.SUBMIT_TAG,'N')='Y')) and a.ENDORSEMENT_NO=0 ");
 
             List<String> docNoList = new List<String>();
 

@@ -94,7 +94,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     .Append("PROPOSAL_APPROVED_BY=null,")
                     .Append("LAST_UPDATED_BY='")
                     .Append(UserGlobals.GetUserName())
-                    .Append("', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " ")
+                    .Append("', LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + " ")
                     .Append(DocObjProposal.GetWhereCondWihoutIssueCountAndEndorsement);
                 // This runs on the caller's command, so it commits or rolls back together with the
                 // deletes above.

@@ -36,7 +36,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             model.MODULE_CODE = ProjectGlobalValues.MODULE_UNDERWRITING;
             FillPostingModel(model, baseObj, (SettlementEntryILDataModel)null, (ProvisionalReceiptILHeaderModel)null);
 
-            string issueDate = MilaRo.GetSysdate(command).Split(' ')[0];
+            string issueDate = DBSyntax.GetSysdate(command).Split(' ')[0];
             if (new SiteMasterDataModel().BackLogEntry == "Y" && !model.FromDocEntry)
             {
                 if (string.IsNullOrEmpty(model.ManualIssueDate))
@@ -233,7 +233,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             if (model.ConvertToPolicy)
             {
                 sb = new StringBuilder("update IL_DOC_HEADER_T set CONVERT_TAG='Y',LAST_UPDATED_BY='")
-                    .Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " ").Append(baseObj.GetWhereCondWihoutIssueCountAndEndorsement);
+                    .Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + " ").Append(baseObj.GetWhereCondWihoutIssueCountAndEndorsement);
                 DB.ExecuteDML(sb.ToString(), command);
 
                 sb = new StringBuilder("update IL_DOC_HEADER_T set CONVERT_PROPOSAL ='Y', CONVERTED_POLICY_NO='").Append(doc.RefNo)
@@ -244,7 +244,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 if (doc.IsPolicy) // only purging the riders for LV Policy
                 {
                     sb = new StringBuilder(" delete from TK_ILL_DOC_RIDERS ").Append(DB.GetWhereFromParam(doc.GetWhereParams));
-                         sb.Append(" and ").Append(MilaRo.NVL).Append("(DECISION_CODE,0) in (3,9) "); //First Time Purging Rejected / Cancelled
+                         sb.Append(" and ").Append(DBSyntax.NVL).Append("(DECISION_CODE,0) in (3,9) "); //First Time Purging Rejected / Cancelled
                     DB.ExecuteDML(sb.ToString(), doc.GetWhereParams, command);
                 }
             }
@@ -253,11 +253,11 @@ namespace FenleRex.WelneLix.Services.ILAS
             if (model.ReviseQuotation && !model.CreateZeroRecord)
             {
                 sb = new StringBuilder("update IL_DOC_HEADER_T set REVISED_TAG='Y',LAST_UPDATED_BY='")
-                .Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " ").Append(DB.GetWhereFromParam(baseObj.GetWhereParams));
+                .Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + " ").Append(DB.GetWhereFromParam(baseObj.GetWhereParams));
                 DB.ExecuteDML(sb.ToString(), baseObj.GetWhereParams, command);
 
                 sb = new StringBuilder("update IL_DOC_HEADER_T set SUBMIT_TAG='N',LAST_UPDATED_BY='")
-                    .Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " ").Append(DB.GetWhereFromParam(doc.GetWhereParams));
+                    .Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + " ").Append(DB.GetWhereFromParam(doc.GetWhereParams));
                 DB.ExecuteDML(sb.ToString(), doc.GetWhereParams, command);
             }
 
@@ -317,7 +317,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             {
                 StringBuilder sb = new StringBuilder("update IL_DOC_HEADER_T set REJECTED_TAG='Y', UNDWT_DECISION=:UNDWT_DECISION ")
                     .Append(",LAST_UPDATED_BY=:LAST_UPDATED_BY")
-                    .Append(", LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " where DOC_REFERENCE_NO=:DOC_REFERENCE_NO ");
+                    .Append(", LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + " where DOC_REFERENCE_NO=:DOC_REFERENCE_NO ");
                 command.CommandText = sb.ToString();
                 command.Parameters.Clear();
                 command.Parameters.Add(new Oracle.ManagedDataAccess.Client.OracleParameter("UNDWT_DECISION", (object)model.UnderwritingStatus ?? DBNull.Value));
@@ -475,7 +475,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             double SumCovered = model.SumCoveredModal;
 
-            StringBuilder sb = new StringBuilder("select ").Append(MilaRo.NVL).Append("(SUM_COVERED,0) from IL_DOC_SUM_COVERED_HISTORY_T ");
+            StringBuilder sb = new StringBuilder("select ").Append(DBSyntax.NVL).Append("(SUM_COVERED,0) from IL_DOC_SUM_COVERED_HISTORY_T ");
             sb.Append(DB.GetWhereFromParam(model.GetWhereParams));
 
             sb.Append(" order by SERIAL_NO desc ");
@@ -513,7 +513,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         }
         public static double GetTotalTermContributionFromInstallments(DocumentHeaderModelILAS model, Oracle.ManagedDataAccess.Client.OracleCommand command)
         {
-            StringBuilder sb = new StringBuilder("Select ").Append(MilaRo.NVL).Append("(sum(BASIC_CONTRIBUTION_MODAL),0) from IL_DOC_INSTALLMENTS_ALLOC_T "); 
+            StringBuilder sb = new StringBuilder("Select ").Append(DBSyntax.NVL).Append("(sum(BASIC_CONTRIBUTION_MODAL),0) from IL_DOC_INSTALLMENTS_ALLOC_T "); 
             sb.Append(DB.GetWhereFromParam(model.GetWhereParams));
            DataTable dt =  DB.ExecuteQuery(sb.ToString(), model.GetWhereParams, command);
             if (dt.Rows.Count > 0) return Convert.ToDouble(dt.Rows[0][0].ToString());

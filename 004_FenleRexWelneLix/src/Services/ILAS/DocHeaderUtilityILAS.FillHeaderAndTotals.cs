@@ -369,8 +369,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             // The NVL wrapper makes the sum 0 when no rows match, so a policy with no posted
             // installments reads 0. Only allocations whose POSTING_TAG is 'Y' are counted, and a
             // null tag counts as 'N'.
-            string sql = "select " + MilaRo.NVL + "(sum(TOTAL_CONTRIBUTION_MODAL),0) from IL_DOC_INSTALLMENTS_ALLOC_T " + DB.GetWhereFromParam(doc.GetWhereParams) +
-                " and " + MilaRo.NVL + "(POSTING_TAG,'N')='Y' ";            
+            string sql = "select " + DBSyntax.NVL + "(sum(TOTAL_CONTRIBUTION_MODAL),0) from IL_DOC_INSTALLMENTS_ALLOC_T " + DB.GetWhereFromParam(doc.GetWhereParams) +
+                " and " + DBSyntax.NVL + "(POSTING_TAG,'N')='Y' ";            
             DataTable dt = DB.ExecuteQuery(sql, doc.GetWhereParams, command);
             if (dt.Rows.Count > 0)
             {
@@ -385,8 +385,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             double amt = 0;
             // An allocation is counted once if it is posted, waived or both. The parentheses keep
             // the OR inside the key filter.
-            string sql = "select " + MilaRo.NVL + "(sum(TOTAL_CONTRIBUTION_MODAL),0) from IL_DOC_INSTALLMENTS_ALLOC_T " + DB.GetWhereFromParam(doc.GetWhereParams) +
-                " and (" + MilaRo.NVL + "(POSTING_TAG,'N')='Y' OR " + MilaRo.NVL +"(WAIVED_TAG, 'N') = 'Y' )";           
+            string sql = "select " + DBSyntax.NVL + "(sum(TOTAL_CONTRIBUTION_MODAL),0) from IL_DOC_INSTALLMENTS_ALLOC_T " + DB.GetWhereFromParam(doc.GetWhereParams) +
+                " and (" + DBSyntax.NVL + "(POSTING_TAG,'N')='Y' OR " + DBSyntax.NVL +"(WAIVED_TAG, 'N') = 'Y' )";           
             DataTable dt = DB.ExecuteQuery(sql, doc.GetWhereParams, command);
             if (dt.Rows.Count > 0)
             {
@@ -399,8 +399,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             double amt = 0;
             // Waived amounts come from IL_DOC_INSTALLMENTS_T, not from the allocation table used
             // by the paid totals.
-            string sql = "select " + MilaRo.NVL + "(sum(TOTAL_CONTRIBUTION_MODAL),0) from IL_DOC_INSTALLMENTS_T " + DB.GetWhereFromParam(doc.GetWhereParams) +
-                " and " + MilaRo.NVL + "(WAIVED_TAG,'N')='Y' "; 
+            string sql = "select " + DBSyntax.NVL + "(sum(TOTAL_CONTRIBUTION_MODAL),0) from IL_DOC_INSTALLMENTS_T " + DB.GetWhereFromParam(doc.GetWhereParams) +
+                " and " + DBSyntax.NVL + "(WAIVED_TAG,'N')='Y' "; 
             DataTable dt = DB.ExecuteQuery(sql, doc.GetWhereParams, command);
             if (dt.Rows.Count > 0)
             {
@@ -413,7 +413,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             double amt = 0;
             // Sums every top-up suspense row for the document, with no tag filter. Returns 0 when
             // there are none.
-            string sql = "select " + MilaRo.NVL + "(sum(TOPUP_AMOUNT),0) from IL_TOPUP_SUSPENSE_T " + DB.GetWhereFromParam(doc.GetWhereParams) +" ";            
+            string sql = "select " + DBSyntax.NVL + "(sum(TOPUP_AMOUNT),0) from IL_TOPUP_SUSPENSE_T " + DB.GetWhereFromParam(doc.GetWhereParams) +" ";            
             DataTable dt = DB.ExecuteQuery(sql, doc.GetWhereParams, command);
             if (dt.Rows.Count > 0)
             {
@@ -424,7 +424,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         public static double GetTotalChargableToCustomer(DocumentHeaderModelILAS doc, OracleCommand command)
         {
             double amt = 0;
-            string sql = new StringBuilder("select " +MilaRo.NVL + "(SUM(DEDUCTION_AMOUNT),0)  DEDUCTION_AMOUNT from IL_DOC_DEDUCTION_T ")
+            string sql = new StringBuilder("select " +DBSyntax.NVL + "(SUM(DEDUCTION_AMOUNT),0)  DEDUCTION_AMOUNT from IL_DOC_DEDUCTION_T ")
                             .Append(DB.GetWhereFromParam(doc.GetWhereParams)).ToString() +
                                 " and CHARGES_TO=1 ";
             DataTable dt = DB.ExecuteQuery(sql.ToString(), doc.GetWhereParams, command);
@@ -439,7 +439,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         public static double GetTotalChargableToAgent(DocumentHeaderModelILAS doc, OracleCommand command)
         {
             double amt = 0;
-            string sql = new StringBuilder("select " +MilaRo.NVL + "(SUM(DEDUCTION_AMOUNT),0)  DEDUCTION_AMOUNT from IL_DOC_DEDUCTION_T ")
+            string sql = new StringBuilder("select " +DBSyntax.NVL + "(SUM(DEDUCTION_AMOUNT),0)  DEDUCTION_AMOUNT from IL_DOC_DEDUCTION_T ")
                             .Append(DB.GetWhereFromParam(doc.GetWhereParams)).ToString() +
                                 " and CHARGES_TO=2 ";
             DataTable dt = DB.ExecuteQuery(sql.ToString(), doc.GetWhereParams, command);
@@ -454,7 +454,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             double amt = 0;
             // Sums every deduction whatever CHARGES_TO holds, so it covers the customer and agent
             // totals plus any other CHARGES_TO value.
-            string sql = new StringBuilder("select " + MilaRo.NVL + "(SUM(DEDUCTION_AMOUNT),0)  DEDUCTION_AMOUNT from IL_DOC_DEDUCTION_T ")
+            string sql = new StringBuilder("select " + DBSyntax.NVL + "(SUM(DEDUCTION_AMOUNT),0)  DEDUCTION_AMOUNT from IL_DOC_DEDUCTION_T ")
                             .Append(DB.GetWhereFromParam(doc.GetWhereParams)).ToString() + " ";
             DataTable dt = DB.ExecuteQuery(sql.ToString(), doc.GetWhereParams, command);
             if (dt.Rows.Count > 0)

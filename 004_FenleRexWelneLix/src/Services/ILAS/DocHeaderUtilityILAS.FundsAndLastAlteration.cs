@@ -22,7 +22,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             StringBuilder query = new StringBuilder(" select ");
             query.Append(" a.FUND_CODE, FUND_SHARE, FUND_DESC")
-                .Append(", " + MilaRo.NVL + "(FUND_SHARE_OLD,0) FUND_SHARE_OLD")
+                .Append(", " + DBSyntax.NVL + "(FUND_SHARE_OLD,0) FUND_SHARE_OLD")
                 .Append(",CASE ")
                 .Append("WHEN b.RISK_PROFILE  = 'H' THEN 'High' ")
                 .Append("WHEN b.RISK_PROFILE  = 'L' THEN 'Low' ")
@@ -36,7 +36,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             {
                 query = new StringBuilder(" select ")
                 .Append("a.FUND_CODE, nvl(a.FUND_SHARE_NEW,0) FUND_SHARE, FUND_DESC")
-                .Append(", " + MilaRo.NVL + "(FUND_SHARE_OLD,0) FUND_SHARE_OLD")
+                .Append(", " + DBSyntax.NVL + "(FUND_SHARE_OLD,0) FUND_SHARE_OLD")
                 .Append(",CASE ")
                 .Append("WHEN b.RISK_PROFILE  = 'H' THEN 'High' ")
                 .Append("WHEN b.RISK_PROFILE  = 'L' THEN 'Low' ")
@@ -61,10 +61,10 @@ namespace FenleRex.WelneLix.Services.ILAS
                 // then reads as an empty string, and RiskProfile falls to 'Medium' because a null
                 // RISK_PROFILE matches neither branch of the CASE.
                 query = new StringBuilder(" SELECT ")
-                    .Append(" " + MilaRo.NVL + "(FD.FUND_SHARE_NEW,0) FUND_SHARE")
+                    .Append(" " + DBSyntax.NVL + "(FD.FUND_SHARE_NEW,0) FUND_SHARE")
                     .Append(", FD.FUND_CODE")
                     .Append(", fst.FUND_DESC")
-                    .Append(", " + MilaRo.NVL + "(FD.FUND_SHARE_OLD,0) FUND_SHARE_OLD  ")
+                    .Append(", " + DBSyntax.NVL + "(FD.FUND_SHARE_OLD,0) FUND_SHARE_OLD  ")
                     .Append(",CASE ")
                     .Append("WHEN fst.RISK_PROFILE  = 'H' THEN 'High' ")
                     .Append("WHEN fst.RISK_PROFILE  = 'L' THEN 'Low' ")

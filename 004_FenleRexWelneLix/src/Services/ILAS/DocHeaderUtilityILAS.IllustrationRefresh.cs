@@ -195,7 +195,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         }
         public static bool IsChargesFound(DocumentHeaderModelILAS docHeader, OracleCommand command)
         {
-            string Query = "select " + MilaRo.NVL + "(sum(" + MilaRo.NVL + "(CHARGES_AMOUNT,0)),0) from GLAS_DOC_CHARGES_T " + DB.GetWhereFromParam(docHeader.GetWhereParams);
+            string Query = "select " + DBSyntax.NVL + "(sum(" + DBSyntax.NVL + "(CHARGES_AMOUNT,0)),0) from GLAS_DOC_CHARGES_T " + DB.GetWhereFromParam(docHeader.GetWhereParams);
 
             DataTable dt = DB.ExecuteQuery(Query, docHeader.GetWhereParams, command);
             // A total of zero counts as no charges, even when rows exist. For example, rows of 50

@@ -152,10 +152,10 @@ namespace FenleRex.WelneLix.Services.ILAS
             // Documents without a master reference report their own DOC_REFERENCE_NO as
             // MASTER_REF_NO, so this column is never null when the document has a reference
             // number.
-            ColNames.Add(MilaRo.NVL + "(a.MASTER_REF_NO,a.DOC_REFERENCE_NO) MASTER_REF_NO ");
+            ColNames.Add(DBSyntax.NVL + "(a.MASTER_REF_NO,a.DOC_REFERENCE_NO) MASTER_REF_NO ");
             // If the payer tag was never set, the payer is treated as the same person as the
             // client.
-            ColNames.Add(MilaRo.NVL + "(a.PAYER_SAME_TAG,'Y') PAYER_SAME_TAG");
+            ColNames.Add(DBSyntax.NVL + "(a.PAYER_SAME_TAG,'Y') PAYER_SAME_TAG");
             ColNames.Add("sub.SUB_ACTIVITY_DESCRIPTION AS NON_FIN_SUB_ACTIVITY_DESC ");
             ColNames.Add("sub.REPORT_PATH ");
             ColNames.Add("t.DESCRIPTION alteration");
@@ -163,12 +163,12 @@ namespace FenleRex.WelneLix.Services.ILAS
             // A missing flag on the alteration type (t) reads as 'N'. The lines ending in _NF
             // below give the same flags from the non-financial sub-activity (sub), under separate
             // aliases so the two sources do not clash.
-            ColNames.Add(MilaRo.NVL + "(t.FINANCIAL_TAG,'N') FINANCIAL_TAG ");
-            ColNames.Add(MilaRo.NVL + "(t.UNDWT_REQUIRED_TAG,'N') UNDWT_REQUIRED_TAG ");
-            ColNames.Add(MilaRo.NVL + "(t.REVISE_IL_TAG,'N') REVISE_IL_TAG ");
-            ColNames.Add(MilaRo.NVL + "(sub.FINANCIAL_TAG,'N') FINANCIAL_TAG_NF ");
-            ColNames.Add(MilaRo.NVL + "(sub.UNDWT_REQUIRED_TAG,'N') UNDWT_REQUIRED_TAG_NF ");
-            ColNames.Add(MilaRo.NVL + "(sub.REVISE_IL_TAG,'N') REVISE_IL_TAG_NF ");
+            ColNames.Add(DBSyntax.NVL + "(t.FINANCIAL_TAG,'N') FINANCIAL_TAG ");
+            ColNames.Add(DBSyntax.NVL + "(t.UNDWT_REQUIRED_TAG,'N') UNDWT_REQUIRED_TAG ");
+            ColNames.Add(DBSyntax.NVL + "(t.REVISE_IL_TAG,'N') REVISE_IL_TAG ");
+            ColNames.Add(DBSyntax.NVL + "(sub.FINANCIAL_TAG,'N') FINANCIAL_TAG_NF ");
+            ColNames.Add(DBSyntax.NVL + "(sub.UNDWT_REQUIRED_TAG,'N') UNDWT_REQUIRED_TAG_NF ");
+            ColNames.Add(DBSyntax.NVL + "(sub.REVISE_IL_TAG,'N') REVISE_IL_TAG_NF ");
 
             ColNames.Add("to_char(a.ALTERATION_DATE,'" + DateFormats.DD_MM_YYYY + "') ALTERATION_DATE");
             ColNames.Add("to_char(a.ALTERATION_ISSUE_DATE,'" + DateFormats.DD_MM_YYYY + "') ALTERATION_ISSUE_DATE");
@@ -276,7 +276,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             // this document's key, plus one. NVL turns the empty case into 0, so the first history
             // row gets 1. For example, if rows with serials 1 and 2 already exist, the next one is
             // 3.
-            String q1 = "select " + MilaRo.NVL + "(max(SERIAL_NO),0)+1 from IL_DOC_SUM_COVERED_HISTORY_T " + DB.GetWhereFromParam(model.GetWhereParams);
+            String q1 = "select " + DBSyntax.NVL + "(max(SERIAL_NO),0)+1 from IL_DOC_SUM_COVERED_HISTORY_T " + DB.GetWhereFromParam(model.GetWhereParams);
             Int32 SerialNo = Convert.ToInt32( DB.ExecuteQuery(q1.ToString(), model.GetWhereParams, command).Rows[0][0].ToString());
             // Remarks act as the de-duplication key. If a history row with the same remarks
             // already exists for this document, nothing at all is written. In SQL,

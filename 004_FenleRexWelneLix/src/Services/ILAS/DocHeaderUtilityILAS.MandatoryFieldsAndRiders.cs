@@ -201,8 +201,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             };
             StringBuilder sqlString = new StringBuilder(
                     " SELECT sum(MODE_RIDER_CONTRIBUTION)  FROM ( SELECT a.RIDER_MAPPING_CODE ")
-                .Append(", (").Append(MilaRo.NVL).Append("(POS.LOADING_CONTRIBUTION_MODAL, 0) ")
-                .Append(" + ").Append(MilaRo.NVL).Append("(POS.CONTRIBUTION_MODAL, 0)) MODE_RIDER_CONTRIBUTION ")
+                .Append(", (").Append(DBSyntax.NVL).Append("(POS.LOADING_CONTRIBUTION_MODAL, 0) ")
+                .Append(" + ").Append(DBSyntax.NVL).Append("(POS.CONTRIBUTION_MODAL, 0)) MODE_RIDER_CONTRIBUTION ")
                 .Append(" FROM TK_ILL_DOC_RIDERS pos ")
                 .Append(
                     " INNER JOIN GLAS_SUB_PROD_BEN_RIDER_MAP_T a ON a.ORG_ID = POS.ORG_ID AND a.MAIN_PRODUCT_CODE = POS.MAIN_PRODUCT_CODE AND a.SUB_PRODUCT_CODE = POS.SUB_PRODUCT_CODE AND a.RIDER_MAPPING_CODE = pos.BENEFIT_CODE AND a.BENEFIT_CODE =  ")

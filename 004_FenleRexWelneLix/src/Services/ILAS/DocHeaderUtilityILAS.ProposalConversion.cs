@@ -282,7 +282,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             proposalItem.CommDate = Illustration.CommDate;
             proposalItem.ExpiryDate = Illustration.ExpiryDate;
             proposalItem.BaseDocNo = Illustration.RefNo;
-            string sysdate = FenleRex.DordaTia.Utils.MilaRo.GetSysdate(command).Split(' ')[0];
+            string sysdate = FenleRex.DordaTia.Utils.DBSyntax.GetSysdate(command).Split(' ')[0];
             string backLogEntry = new SiteMasterDataModel().BackLogEntry;
             
             if (backLogEntry == "Y")
@@ -357,7 +357,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                                                 ALLOCATION_PERCENTAGE,ALLOCATION_CONTRIBUTION,MORTALITY_RATE1,MORTALITY_RATE2,
                                                 SUM_ASSURED,SUM_ASSURED_AT_RISK,MORTALITY_CHARGES,PTF_SURPLUS,WAQALA_CHARGES,
                                                 CONTINGENCY_MARGIN,REINS_AMOUNT,ADMIN_CHARGES,CASH_VALUE1,CASH_VALUE2,CASH_VALUE3,");
-            insertIllustrationSb.Append("'").Append(FenleRex.BelvaVia.Utils.UserGlobals.GetUserName()).Append("',").Append(MilaRo.GetSysdateSyntax());
+            insertIllustrationSb.Append("'").Append(FenleRex.BelvaVia.Utils.UserGlobals.GetUserName()).Append("',").Append(DBSyntax.GetSysdateSyntax());
             insertIllustrationSb.Append(" from TK_ILLUSTRATIONDTL_POS ");
             insertIllustrationSb.Append(Illustration.GetWhereCond);
 
@@ -365,7 +365,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         }
         private static void CreateContactFromIllustration(DocumentHeaderModelILAS NewDocObj, IllustrationHeaderDataModel Illustration, string ClientCode, string PKCols, string PKVals, OracleCommand command)
         {
-            StringBuilder getCodeSb = new StringBuilder("SELECT to_number(").Append(MilaRo.NVL).Append("(MAX(CODE),0)+1) FROM IL_DOC_CONTACT_T  where ORG_ID= '")
+            StringBuilder getCodeSb = new StringBuilder("SELECT to_number(").Append(DBSyntax.NVL).Append("(MAX(CODE),0)+1) FROM IL_DOC_CONTACT_T  where ORG_ID= '")
                 .Append(Illustration.OrgId).Append("' and BRANCH_ID= '").Append(Illustration.BranchId).Append("' ");
             DataTable dt = DB.ExecuteQuery(getCodeSb.ToString(), command);
             int blNextCode = int.Parse(dt.Rows[0][0].ToString());
@@ -375,7 +375,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                                 CREATED_BY,CREATION_DATE) ");
             insertSb.Append(" select ").Append(PKVals).Append(", ").Append("'").Append(ClientCode).Append("', ");                
             insertSb.Append("'").Append(blNextCode).Append("', MOBILE_NO,'CL',");
-            insertSb.Append("'").Append(FenleRex.BelvaVia.Utils.UserGlobals.GetUserName()).Append("',").Append(MilaRo.GetSysdateSyntax());
+            insertSb.Append("'").Append(FenleRex.BelvaVia.Utils.UserGlobals.GetUserName()).Append("',").Append(DBSyntax.GetSysdateSyntax());
             insertSb.Append(" from TK_ILLUSTRATIONHD_POS ");
             insertSb.Append(Illustration.GetWhereCond);
 
@@ -388,7 +388,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 + PKCols + @", FUND_CODE,FUND_SHARE,SERIAL_NO,
                                 CREATED_BY,CREATION_DATE) ");
             insertFundSb.Append(" select ").Append(PKVals).Append(", FUND_CODE,FUND_SHARE,SERIAL_NO,");
-            insertFundSb.Append("'").Append(FenleRex.BelvaVia.Utils.UserGlobals.GetUserName()).Append("',").Append(MilaRo.GetSysdateSyntax());
+            insertFundSb.Append("'").Append(FenleRex.BelvaVia.Utils.UserGlobals.GetUserName()).Append("',").Append(DBSyntax.GetSysdateSyntax());
             insertFundSb.Append(" from TK_ILL_POS_FUNDS ");
             insertFundSb.Append(Illustration.GetWhereCond);
             DB.ExecuteDML(insertFundSb.ToString(), command);
@@ -402,7 +402,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                                 RIDER_TERM,PAYMENT_TERM,SA_PERCENT,MONTHLY_AMOUNT,RIDER_RATE,RIDER_NET_RATE,NET_CONTRIBUTION_MODAL,CREATED_BY,CREATION_DATE) ");
             insertRidersSb.Append(" select ").Append(PKVals).Append(@", BENEFIT_CODE,SUM_ASSURED,CONTRIBUTION,MODE_CONTRIBUTION,
                                 RIDER_TERM,PAYMENT_TERM,SA_PERCENT,MONTHLY_AMOUNT,RIDER_RATE,RIDER_NET_RATE,MODE_NET_CONTRIBUTION,");
-            insertRidersSb.Append("'").Append(FenleRex.BelvaVia.Utils.UserGlobals.GetUserName()).Append("',").Append(MilaRo.GetSysdateSyntax());
+            insertRidersSb.Append("'").Append(FenleRex.BelvaVia.Utils.UserGlobals.GetUserName()).Append("',").Append(DBSyntax.GetSysdateSyntax());
             insertRidersSb.Append(" from TK_ILL_POS_RIDERS ");
             insertRidersSb.Append(Illustration.GetWhereCond);
             insertRidersSb.Append(" union ");
@@ -417,7 +417,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                                 {basicBenefit.RiderRate} RIDER_RATE,
                                 {basicBenefit.RiderNetRate} RIDER_NET_RATE,
                                 {basicBenefit.RiderNetContributionModal} MODE_NET_CONTRIBUTION,
-                                '{FenleRex.BelvaVia.Utils.UserGlobals.GetUserName()}',{MilaRo.GetSysdateSyntax()} from dual ");
+                                '{FenleRex.BelvaVia.Utils.UserGlobals.GetUserName()}',{DBSyntax.GetSysdateSyntax()} from dual ");
             DB.ExecuteDML(insertRidersSb.ToString(), command);
         }
     }

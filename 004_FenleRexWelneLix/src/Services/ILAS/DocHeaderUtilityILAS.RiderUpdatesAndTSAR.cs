@@ -181,25 +181,25 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             // Riders with a declined or cancelled-on-request decision, or with endorsement tag
             // 'D', are left out. A null decision is compared as 0.
-            StringBuilder query = new StringBuilder(@"select " + MilaRo.NVL + @"
+            StringBuilder query = new StringBuilder(@"select " + DBSyntax.NVL + @"
                     (sum(CONTRIBUTION_MODAL),0) 
                 from TK_ILL_DOC_RIDERS ")
                 .Append(DB.GetWhereFromParam(model.GetWhereParams))
                 .Append(@" and nvl(DECISION_CODE,0) not in ('").Append(ProjectGlobalValues.UNDWT_DECISION_DECLINED).Append(@"','").Append(ProjectGlobalValues.UNDWT_DECISION_CANCEL_ON_REQUEST).Append(@"')
-                and " + MilaRo.NVL + @"
+                and " + DBSyntax.NVL + @"
                 (ENDORSEMENT_TAG,'N') <> 'D' ");
 
             double total = Convert.ToDouble(DB.ExecuteQuery(query.ToString(),
                 model.GetWhereParams, command).Rows[0][0].ToString());
 
             // Loadings are summed without a decision filter.
-            query = new StringBuilder(@"select " + MilaRo.NVL + @" (sum(LOADING_CONTRIBUTION_MODAL),0) from TK_ILL_DOC_LOADING ").Append(DB.GetWhereFromParam(model.GetWhereParams));
+            query = new StringBuilder(@"select " + DBSyntax.NVL + @" (sum(LOADING_CONTRIBUTION_MODAL),0) from TK_ILL_DOC_LOADING ").Append(DB.GetWhereFromParam(model.GetWhereParams));
             double totalLoading = Convert.ToDouble(DB.ExecuteQuery(query.ToString(),
                 model.GetWhereParams, command).Rows[0][0].ToString());
 
             query = new StringBuilder(@"update ").Append(tbl).Append(@" set TOTAL_CONTRIBUTION_MODAL=")
                 .Append(total + totalLoading).Append(@",LAST_UPDATED_BY='")
-                .Append(UserGlobals.GetUserName()).Append(@"', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + @" ")
+                .Append(UserGlobals.GetUserName()).Append(@"', LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + @" ")
                 .Append(DB.GetWhereFromParam(model.GetWhereParams));
             DB.ExecuteDML(query.ToString(), model.GetWhereParams, command);
         }
@@ -218,14 +218,14 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             StringBuilder query = new StringBuilder(@"update TK_ILL_DOC_RIDERS  ");
             query.Append(@" set  ");
-            query.Append(@" TOTAL_CONTRIBUTION = " + MilaRo.NVL + @"(CONTRIBUTION,0)+" + MilaRo.NVL + @"(LOADING_CONTRIBUTION,0)");
-            query.Append(@" ,TOTAL_CONTRIBUTION_MODAL = " + MilaRo.NVL + @"(CONTRIBUTION_MODAL,0)+" + MilaRo.NVL + @"(LOADING_CONTRIBUTION_MODAL,0)");
+            query.Append(@" TOTAL_CONTRIBUTION = " + DBSyntax.NVL + @"(CONTRIBUTION,0)+" + DBSyntax.NVL + @"(LOADING_CONTRIBUTION,0)");
+            query.Append(@" ,TOTAL_CONTRIBUTION_MODAL = " + DBSyntax.NVL + @"(CONTRIBUTION_MODAL,0)+" + DBSyntax.NVL + @"(LOADING_CONTRIBUTION_MODAL,0)");
             // Net contribution is the contribution times RIDER_NET_RATE percent, rounded to
             // DECIMALS_NIV places.
             query.Append(@" ,NET_CONTRIBUTION = round(CONTRIBUTION * RIDER_NET_RATE/100, ").Append(ProjectGlobalValues.DECIMALS_NIV).Append(@")");
             query.Append(@" ,NET_CONTRIBUTION_MODAL = round(CONTRIBUTION_MODAL * RIDER_NET_RATE/100, ").Append(ProjectGlobalValues.DECIMALS_NIV).Append(@") ");
             query.Append(@" ,LAST_UPDATED_BY='")
-                .Append(UserGlobals.GetUserName()).Append(@"', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + @"  ");
+                .Append(UserGlobals.GetUserName()).Append(@"', LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + @"  ");
 
             query.Append(@" ").Append(DB.GetWhereFromParam(doc.GetWhereParams));
             if (rider != null) query.Append(@" and BENEFIT_CODE='").Append(EscapeSqlLiteral(rider.RiderCode)).Append(@"' ");
@@ -247,7 +247,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             query.Append(@" set REMARKS='").Append(rider.Remarks?.Replace("'", "''")).Append(@"'  ");
             query.Append(@" , DECISION_CODE='").Append(EscapeSqlLiteral(rider.DecisionCode)).Append(@"'  ");
             query.Append(@" ,LAST_UPDATED_BY='")
-                .Append(UserGlobals.GetUserName()).Append(@"', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + @"    ");
+                .Append(UserGlobals.GetUserName()).Append(@"', LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + @"    ");
 
             query.Append(DB.GetWhereFromParam(doc.GetWhereParamsWihoutRecordType));
             query.Append(@" ").Append(@" and BENEFIT_CODE='").Append(EscapeSqlLiteral(rider.RiderCode)).Append(@"' ");
@@ -274,7 +274,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             query = new StringBuilder(@"update TK_ILL_DOC_RIDERS  ");
             query.Append(@" set LOADING_CONTRIBUTION=0,LOADING_CONTRIBUTION_MODAL=0");
             query.Append(@",LAST_UPDATED_BY='")
-                .Append(UserGlobals.GetUserName()).Append(@"', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + @"    ");
+                .Append(UserGlobals.GetUserName()).Append(@"', LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + @"    ");
 
             query.Append(DB.GetWhereFromParam(doc.GetWhereParams));
             if (rider != null) query.Append(@" and BENEFIT_CODE='").Append(EscapeSqlLiteral(rider.RiderCode)).Append(@"' ");
@@ -490,8 +490,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             StringBuilder q = new StringBuilder(@" select 'y' from IL_DOC_HEADER_T ")
                     .Append(DB.GetWhereFromParam(doc.GetWhereParamsWihoutEndorsement));
-            q.Append(@" and " + MilaRo.NVL + @"(POSTING_TAG,'N') = 'N' ");
-            q.Append(@" and " + MilaRo.NVL + @"(REJECTED_TAG,'N') = 'N' ");
+            q.Append(@" and " + DBSyntax.NVL + @"(POSTING_TAG,'N') = 'N' ");
+            q.Append(@" and " + DBSyntax.NVL + @"(REJECTED_TAG,'N') = 'N' ");
             q.Append(@" and ENDORSEMENT_NO > 0 ");
 
             DataTable dt = DB.ExecuteQuery(q.ToString(), doc.GetWhereParamsWihoutEndorsement, command);

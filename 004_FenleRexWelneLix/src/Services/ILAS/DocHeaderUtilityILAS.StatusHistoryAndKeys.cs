@@ -34,7 +34,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 setParams.Add(new OracleParameter("PROPOSAL_APPROVED_BY", UserGlobals.GetUserName()));
             }
             query_sql.Append(",LAST_UPDATED_BY=:LAST_UPDATED_BY")
-                .Append(", LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " ").Append(DB.GetWhereFromParam(queryArr));
+                .Append(", LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + " ").Append(DB.GetWhereFromParam(queryArr));
             setParams.Add(new OracleParameter("LAST_UPDATED_BY", UserGlobals.GetUserName()));
             setParams.AddRange(queryArr);
             DB.ExecuteDML(query_sql.ToString(), setParams.ToArray(), command);
@@ -298,7 +298,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 // Next serial is max+1 per document key, starting at 1 when there is no history;
                 // two concurrent inserts on the same key can read the same max.
                 StringBuilder qry1 = new StringBuilder("select ")
-                    .Append(MilaRo.NVL).Append("(max(SERIAL_NO),0)+1 from IL_DOC_HISTORY_T " + DB.GetWhereFromParam(model.doc.GetWhereParams));
+                    .Append(DBSyntax.NVL).Append("(max(SERIAL_NO),0)+1 from IL_DOC_HISTORY_T " + DB.GetWhereFromParam(model.doc.GetWhereParams));
                 int serialNo = Convert.ToInt32(DB.ExecuteQuery(qry1.ToString(), model.doc.GetWhereParams, command).Rows[0][0].ToString());
                 List<OracleParameter> PkColsToInsert = model.doc.GetWhereParams.ToList();
                 PkColsToInsert.Add(new OracleParameter("SERIAL_NO", serialNo));
@@ -422,7 +422,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         /// </summary>
         public static int GetMaxCode(String ColumnName, String TableName, OracleParameter[] params_arr, OracleCommand command)
         {
-            StringBuilder query_sql = new StringBuilder("SELECT to_number(").Append(MilaRo.NVL)
+            StringBuilder query_sql = new StringBuilder("SELECT to_number(").Append(DBSyntax.NVL)
                     .Append("(MAX(").Append(ColumnName).Append("),0)) FROM ")
                     .Append(TableName).Append(DB.GetWhereFromParam(params_arr));
             DataTable dtGeneral = DB.ExecuteQuery(query_sql.ToString(), params_arr, command);

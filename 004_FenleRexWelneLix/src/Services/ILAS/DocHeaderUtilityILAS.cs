@@ -336,8 +336,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             StringBuilder strQry = new StringBuilder("select ");
             strQry.Append(" a.CHARGE_CODE ");
-            strQry.Append(" ,").Append(MilaRo.NVL).Append("(b.CHARGE_RATE,0) CHARGE_RATE");
-            strQry.Append(" , ").Append(MilaRo.NVL).Append("(b.CHARGE_FLAT_AMT, 0) CHARGE_FLAT_AMT");
+            strQry.Append(" ,").Append(DBSyntax.NVL).Append("(b.CHARGE_RATE,0) CHARGE_RATE");
+            strQry.Append(" , ").Append(DBSyntax.NVL).Append("(b.CHARGE_FLAT_AMT, 0) CHARGE_FLAT_AMT");
             strQry.Append(" , a.CHARGE_RATE_TYPE, APPLY_ON, b.DEFAULT_TAG, a.CHARGE_RATE_TYPE, b.MIN_AMOUNT, b.MAX_AMOUNT ");
             strQry.Append(" from TK_CHARGES_SETUP_T a, GLAS_SUB_PRODUCT_CHARGES_T b ");
             strQry.Append(" WHERE a.ORG_ID = b.ORG_ID and a.CHARGE_CODE = b.CHARGE_CODE ");
@@ -398,7 +398,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     // AUTO_INSERT is set to '1', which marks these rows as inserted by this
                     // routine.
                     StringBuilder strQry1 = new StringBuilder("insert into IL_DOC_CHARGES_T (").Append(strPKCols).Append(", CHARGE_CODE,CHARGE_RATE,CREATED_BY,CREATION_DATE,AUTO_INSERT,CHARGES_AMOUNT) ");
-                    strQry1.Append(" values (").Append(strPKVals).Append(",'").Append(EscapeSqlValue(strCharge_Code)).Append("',").Append(dblCharge_Rate).Append(",'").Append(EscapeSqlValue(UserGlobals.GetUserName())).Append("'," + MilaRo.GetSysdateSyntax() + ",'1',").Append(dblCharges_Amount);
+                    strQry1.Append(" values (").Append(strPKVals).Append(",'").Append(EscapeSqlValue(strCharge_Code)).Append("',").Append(dblCharge_Rate).Append(",'").Append(EscapeSqlValue(UserGlobals.GetUserName())).Append("'," + DBSyntax.GetSysdateSyntax() + ",'1',").Append(dblCharges_Amount);
                     strQry1.Append(" ) ");
                     DB.ExecuteDML(strQry1.ToString(), command);
                 }
@@ -423,8 +423,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             query.Append(" select '")
                     .Append(NewDocObj.OrgId).Append("', '")
                     .Append(new_key).Append("',  QUESTION_ID,ANSWER, '")
-                    .Append(EscapeSqlValue(UserGlobals.GetUserName())).Append("'," + MilaRo.GetSysdateSyntax() + ",REMARKS,'")
-                    .Append(EscapeSqlValue(UserGlobals.GetUserName())).Append("'," + MilaRo.GetSysdateSyntax() + " from CHECKLIST_ANSWERS_T where CHECKLIST_KEY='")
+                    .Append(EscapeSqlValue(UserGlobals.GetUserName())).Append("'," + DBSyntax.GetSysdateSyntax() + ",REMARKS,'")
+                    .Append(EscapeSqlValue(UserGlobals.GetUserName())).Append("'," + DBSyntax.GetSysdateSyntax() + " from CHECKLIST_ANSWERS_T where CHECKLIST_KEY='")
                     .Append(old_key).Append("' ");
             DB.ExecuteDML(query.ToString(), command);
 
@@ -438,8 +438,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             query.Append(" select '")
                     .Append(NewDocObj.OrgId).Append("', '")
                     .Append(new_key).Append("',  QUESTION_ID,ANSWER, '")
-                    .Append(EscapeSqlValue(UserGlobals.GetUserName())).Append("'," + MilaRo.GetSysdateSyntax() + ",REMARKS,'")
-                    .Append(EscapeSqlValue(UserGlobals.GetUserName())).Append("'," + MilaRo.GetSysdateSyntax() + " from CHECKLIST_ANSWERS_T where CHECKLIST_KEY='")
+                    .Append(EscapeSqlValue(UserGlobals.GetUserName())).Append("'," + DBSyntax.GetSysdateSyntax() + ",REMARKS,'")
+                    .Append(EscapeSqlValue(UserGlobals.GetUserName())).Append("'," + DBSyntax.GetSysdateSyntax() + " from CHECKLIST_ANSWERS_T where CHECKLIST_KEY='")
                     .Append(old_key).Append("' ");
             DB.ExecuteDML(query.ToString(), command);
 
@@ -453,8 +453,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             query.Append(" select '")
                     .Append(NewDocObj.OrgId).Append("', '")
                     .Append(new_key).Append("',  QUESTION_ID,ANSWER, '")
-                    .Append(EscapeSqlValue(UserGlobals.GetUserName())).Append("'," + MilaRo.GetSysdateSyntax() + ",REMARKS,'")
-                    .Append(EscapeSqlValue(UserGlobals.GetUserName())).Append("'," + MilaRo.GetSysdateSyntax() + " from CHECKLIST_ANSWERS_T where CHECKLIST_KEY='")
+                    .Append(EscapeSqlValue(UserGlobals.GetUserName())).Append("'," + DBSyntax.GetSysdateSyntax() + ",REMARKS,'")
+                    .Append(EscapeSqlValue(UserGlobals.GetUserName())).Append("'," + DBSyntax.GetSysdateSyntax() + " from CHECKLIST_ANSWERS_T where CHECKLIST_KEY='")
                     .Append(old_key).Append("' ");
             DB.ExecuteDML(query.ToString(), command);
 
@@ -467,8 +467,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             query.Append(" select '")
                     .Append(NewDocObj.OrgId).Append("', '")
                     .Append(new_key).Append("',  QUESTION_ID,ANSWER, '")
-                    .Append(EscapeSqlValue(UserGlobals.GetUserName())).Append("'," + MilaRo.GetSysdateSyntax() + ",REMARKS,'")
-                    .Append(EscapeSqlValue(UserGlobals.GetUserName())).Append("'," + MilaRo.GetSysdateSyntax() + " from CHECKLIST_ANSWERS_T where CHECKLIST_KEY='")
+                    .Append(EscapeSqlValue(UserGlobals.GetUserName())).Append("'," + DBSyntax.GetSysdateSyntax() + ",REMARKS,'")
+                    .Append(EscapeSqlValue(UserGlobals.GetUserName())).Append("'," + DBSyntax.GetSysdateSyntax() + " from CHECKLIST_ANSWERS_T where CHECKLIST_KEY='")
                     .Append(old_key).Append("' ");
             DB.ExecuteDML(query.ToString(), command);
         }
@@ -506,7 +506,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         /// </summary>
         public static void CopyRecord(string FromTableName, string ToTableName, string MainCols, string PKCols, string PKVals, string WhereCond, OracleCommand command, bool ConvertToPolicy = false, PostingDataModel model = null)
         {
-            string strInsertedFinalString = ",'" + EscapeSqlValue(UserGlobals.GetUserName()) + "'," + MilaRo.GetSysdateSyntax();
+            string strInsertedFinalString = ",'" + EscapeSqlValue(UserGlobals.GetUserName()) + "'," + DBSyntax.GetSysdateSyntax();
 
             // For these two tables the select list reads CREATED_BY and CREATION_DATE from the
             // source row. The copy therefore keeps the original creator and date instead of the
@@ -559,11 +559,11 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             CheckForMandatoryValues(model);
             StringBuilder strQry = new StringBuilder("select ")
-                                        .Append(MilaRo.IsNull("POSTING_TAG", "'N'")).Append(" POSTING_TAG, ")
-                                        .Append(MilaRo.IsNull("PROPOSAL_APPROVED_BY", "'N'")).Append(" PROPOSAL_APPROVED_BY, ")
-                                        .Append(MilaRo.IsNull("SUBMIT_TAG", "'N'")).Append(" SUBMIT_TAG, ")
+                                        .Append(DBSyntax.IsNull("POSTING_TAG", "'N'")).Append(" POSTING_TAG, ")
+                                        .Append(DBSyntax.IsNull("PROPOSAL_APPROVED_BY", "'N'")).Append(" PROPOSAL_APPROVED_BY, ")
+                                        .Append(DBSyntax.IsNull("SUBMIT_TAG", "'N'")).Append(" SUBMIT_TAG, ")
                                         .Append("DOCUMENT_TYPE, ")
-                                        .Append(MilaRo.IsNull("CONVERT_TAG", "'N'")).Append(" CONVERT_TAG from IL_DOC_HEADER_T ")
+                                        .Append(DBSyntax.IsNull("CONVERT_TAG", "'N'")).Append(" CONVERT_TAG from IL_DOC_HEADER_T ")
                                         .Append(DB.GetWhereFromParam(model.GetWhereParams));
             DataTable dt = DB.ExecuteQuery(strQry.ToString(), model.GetWhereParams, command);
             if (dt.Rows.Count > 0)
@@ -599,8 +599,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             CheckForMandatoryValues(model);
             StringBuilder strQry = new StringBuilder("select ")
-                                        .Append(MilaRo.IsNull("POSTING_TAG", "'N'")).Append(" POSTING_TAG, ")
-                                        .Append(MilaRo.IsNull("CONVERT_TAG", "'N'")).Append(" CONVERT_TAG from IL_DOC_HEADER_T ")
+                                        .Append(DBSyntax.IsNull("POSTING_TAG", "'N'")).Append(" POSTING_TAG, ")
+                                        .Append(DBSyntax.IsNull("CONVERT_TAG", "'N'")).Append(" CONVERT_TAG from IL_DOC_HEADER_T ")
                                         .Append(DB.GetWhereFromParam(model.GetWhereParams));
             DataTable dt = DB.ExecuteQuery(strQry.ToString(), model.GetWhereParams, command);
             if (dt.Rows.Count > 0)

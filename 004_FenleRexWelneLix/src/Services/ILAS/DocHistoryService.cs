@@ -90,7 +90,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             model.EndorsementNo = "0";
             model.IssueCount = "1";
 
-            StringBuilder _sql = new StringBuilder(" SELECT a.ENDORSEMENT_NO, a.DOC_REFERENCE_NO,a.ALTERATION_DATE,a.CREATED_BY, case when a.ENDORSEMENT_NO=0  then ").Append(DordaTia.Utils.MilaRo.NVL).Append("(FUND_SHARE,0) else ").Append(DordaTia.Utils.MilaRo.NVL).Append("(FD.FUND_SHARE_NEW,0) end FUND_SHARE, FD.FUND_CODE, fst.FUND_DESC  ");
+            StringBuilder _sql = new StringBuilder(" SELECT a.ENDORSEMENT_NO, a.DOC_REFERENCE_NO,a.ALTERATION_DATE,a.CREATED_BY, case when a.ENDORSEMENT_NO=0  then ").Append(DordaTia.Utils.DBSyntax.NVL).Append("(FUND_SHARE,0) else ").Append(DordaTia.Utils.DBSyntax.NVL).Append("(FD.FUND_SHARE_NEW,0) end FUND_SHARE, FD.FUND_CODE, fst.FUND_DESC  ");
             _sql.Append(" FROM IL_DOC_HEADER_T a ");
 
             _sql.Append(" inner join TK_ILL_DOC_FUNDS FD ON (");

@@ -36,13 +36,13 @@ namespace FenleRex.WelneLix.Services.ILAS
         public static void UpdateConvertedDocNoOnIllustration(IllustrationHeaderDataModel Illustration, DocumentHeaderModelILAS doc, OracleCommand command) {
             StringBuilder query = new StringBuilder("update TK_ILLUSTRATIONHD_POS set CONVERT_TAG='Y', CONVERTED_DOC_NO=null, REVISED_FROM_PROPOSAL=null,");
             query.Append("LAST_UPDATED_BY='").Append(UserGlobals.GetUserName())
-                .Append("', LAST_UPDATE_DATE=").Append(MilaRo.GetSysdateSyntax())
+                .Append("', LAST_UPDATE_DATE=").Append(DBSyntax.GetSysdateSyntax())
             .Append(" ").Append(Illustration.GetWhereCondWihoutIssueCount);
             DB.ExecuteDML(query.ToString(), command);
 
             query = new StringBuilder("update TK_ILLUSTRATIONHD_POS set CONVERT_TAG='Y', CONVERTED_DOC_NO='").Append(EscapeSqlLiteral(doc.RefNo)).Append("'");
             query.Append(",LAST_UPDATED_BY='").Append(UserGlobals.GetUserName())
-                .Append("', LAST_UPDATE_DATE=").Append(MilaRo.GetSysdateSyntax())
+                .Append("', LAST_UPDATE_DATE=").Append(DBSyntax.GetSysdateSyntax())
             .Append(" ").Append(Illustration.GetWhereCond);
             DB.ExecuteDML(query.ToString(), command);
         }
@@ -61,7 +61,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                         .Append("', ILLUSTRATION_REF_NO_KEY='").Append(EscapeSqlLiteral(Illustration.ReferenceKey)).Append("' ");
             query.Append(", COST_CENTER_CODE='").Append(EscapeSqlLiteral(GetCostCenterFromProduct(NewDocObj,command)))
                 .Append("',LAST_UPDATED_BY='").Append(UserGlobals.GetUserName())
-                .Append("', LAST_UPDATE_DATE=").Append(MilaRo.GetSysdateSyntax()).Append(" ");
+                .Append("', LAST_UPDATE_DATE=").Append(DBSyntax.GetSysdateSyntax()).Append(" ");
             if (FromUnderwritingEntryIllustrationRevision) query.Append(",UNDERWRITING_IL_CREATE='Y' ");
             query.Append(NewDocObj.GetWhereCond);
             DB.ExecuteDML(query.ToString(), command);
@@ -93,7 +93,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     query.Append(" DOB1=to_date('").Append(EscapeSqlLiteral(dt.Rows[0][0])).Append("','dd/mm/yyyy hh:mi:ss AM')");
                     query.Append(", AGE1='").Append(EscapeSqlLiteral(dt.Rows[0][1])).Append("' ");
                     query.Append(",LAST_UPDATED_BY='").Append(UserGlobals.GetUserName())
-                        .Append("', LAST_UPDATE_DATE=").Append(MilaRo.GetSysdateSyntax()).Append(" ").Append(illustrationObject.GetWhereCond);
+                        .Append("', LAST_UPDATE_DATE=").Append(DBSyntax.GetSysdateSyntax()).Append(" ").Append(illustrationObject.GetWhereCond);
                     DB.ExecuteDML(query.ToString(), command);
                 }
             }

@@ -186,7 +186,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             {
                 // A null advance counts as 0. For example, an advance of 500 with a charge of 100
                 // leaves 400, and a null advance becomes -100.
-                StringBuilder strUpDoc = new StringBuilder("update IL_DOC_HEADER_T set ADVANCE_AMOUNT = " + MilaRo.NVL + "(ADVANCE_AMOUNT,0)-").Append(record.SETT_AMOUNT).Append(" ").Append(record.doc.GetWhereCond);
+                StringBuilder strUpDoc = new StringBuilder("update IL_DOC_HEADER_T set ADVANCE_AMOUNT = " + DBSyntax.NVL + "(ADVANCE_AMOUNT,0)-").Append(record.SETT_AMOUNT).Append(" ").Append(record.doc.GetWhereCond);
                 DB.ExecuteDML(strUpDoc.ToString(), command);
                 //Generate Advice HeaderBody
                 CreateAdvice(record, record.doc, command);
@@ -227,7 +227,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
                 // Keeps the text before the first space of the database sysdate string, which is
                 // the date part. It is parsed later as dd/MM/yyyy.
-                string ADV_DATE = MilaRo.GetSysdate(transaction).Split(' ')[0];
+                string ADV_DATE = DBSyntax.GetSysdate(transaction).Split(' ')[0];
                 // The fiscal year is the application server's calendar year, not the year of
                 // ADV_DATE. The ?? never applies, because ToString does not return null.
                 string FISCALYEAR = DateTime.Now.Year.ToString() ?? "";
@@ -410,7 +410,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         /// </summary>
         public void CheckForExistingAdvice(string AdviceDescription, string DocRefNo, OracleCommand command)
         {
-            StringBuilder sbAdviceCheck = new StringBuilder("select ADVICE_TYPE,ADVICE_NO from GL_ADVICE_HEADER_T where ADVICE_DESCRIPTION='").Append(SqlLiteral(AdviceDescription)).Append("' and DOC_REF_NO = '").Append(SqlLiteral(DocRefNo)).Append("' and ").Append(MilaRo.NVL).Append("(ADVICE_STATUS,'N') <> 'C' ");
+            StringBuilder sbAdviceCheck = new StringBuilder("select ADVICE_TYPE,ADVICE_NO from GL_ADVICE_HEADER_T where ADVICE_DESCRIPTION='").Append(SqlLiteral(AdviceDescription)).Append("' and DOC_REF_NO = '").Append(SqlLiteral(DocRefNo)).Append("' and ").Append(DBSyntax.NVL).Append("(ADVICE_STATUS,'N') <> 'C' ");
             DataTable dtAdviceCheck = DB.ExecuteQuery(sbAdviceCheck.ToString(), command);
             if (dtAdviceCheck.Rows.Count > 0)
             {
@@ -450,7 +450,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             string sb = "update IL_DUPLICATE_POLICY_HD_T SET ";
             sb += "CANCEL_FLAG= 'Y', ";
-            sb += "CANCEL_DATE=" + MilaRo.GetSysdateSyntax() + ",  ";
+            sb += "CANCEL_DATE=" + DBSyntax.GetSysdateSyntax() + ",  ";
             sb += "CANCEL_BY='" + UserGlobals.GetUserName() + "'  ";
             sb += record.GetWhereCond;
             DB.ExecuteDML(sb, command);

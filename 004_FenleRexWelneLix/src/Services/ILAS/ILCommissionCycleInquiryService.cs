@@ -19,7 +19,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             StringBuilder sql = new StringBuilder("select ");
             sql.Append("DOCUMENT_NO,a.DOCUMENT_TYPE,d.DESCRIPTION,a.AGENT_CODE,AGENCY_TYPE,f.DESCRIPTION,b.AGENT_NAME");
-            sql.Append(",a.SHARES,a.ENDORSEMENT_NO,a.SERIAL_NO,a.COMMISSION_CYCLE_ID,a.COMMISSION_RATE," + MilaRo.NVL + "(a.COMMISSION_AMOUNT,0) COMMISSION_AMOUNT, ");
+            sql.Append(",a.SHARES,a.ENDORSEMENT_NO,a.SERIAL_NO,a.COMMISSION_CYCLE_ID,a.COMMISSION_RATE," + DBSyntax.NVL + "(a.COMMISSION_AMOUNT,0) COMMISSION_AMOUNT, ");
             sql.Append(" GROSS_CONTRIBUTION,case  a.ACTIVITY_TYPE WHEN 'S' THEN 'Business Share Change' when 'A' then 'Agency / Share change' END ACTIVITY_TYPE ");
             sql.Append(",a.DOC_REFERENCE_NO,a.COMM_PERCENT_SHARE,TO_CHAR(ACTIVITY_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') ACTIVITY_DATE,COMM_PERCENT_SHARE");
             sql.Append(", TO_CHAR(POSTED_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') POSTED_DATE,POSTED_BY,INSTALLMENT_NO, a.CYCLE_LEVEL,a.CYCLE_NATURE ");

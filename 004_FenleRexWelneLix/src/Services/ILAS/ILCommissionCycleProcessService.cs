@@ -58,7 +58,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                         new OracleParameter("DOCUMENT_TYPE", obj.DOCUMENT_TYPE),
                         new OracleParameter("ENDORSEMENT_NO", obj.ENDORSEMENT_NO),
                         new OracleParameter("AGENT_CODE", obj.AGENT_CODE) };
-                    StringBuilder holdCheckQuery = new StringBuilder("Select " + MilaRo.NVL + "(HOLD_FLAG,'N') AS HOLD_FLAG FROM IL_DOC_COMMISSION_CYCLE_T  ");
+                    StringBuilder holdCheckQuery = new StringBuilder("Select " + DBSyntax.NVL + "(HOLD_FLAG,'N') AS HOLD_FLAG FROM IL_DOC_COMMISSION_CYCLE_T  ");
                     holdCheckQuery.Append("where ORG_ID=:ORG_ID  ");
                     holdCheckQuery.Append("and BRANCH_ID=:BRANCH_ID  ");
                     holdCheckQuery.Append("AND DOC_REFERENCE_NO=:DOC_REFERENCE_NO  ");
@@ -106,10 +106,10 @@ namespace FenleRex.WelneLix.Services.ILAS
             query.Append(",a.TAKAFUL_TYPE,a.DOCUMENT_TYPE,a.DOCUMENT_NO,a.RECORD_TYPE,a.DOCUMENT_YEAR");
             query.Append(", a.ISSUE_COUNT  ,a.ENDORSEMENT_NO,a.APPLICATION_ID,a.INSTALLMENT_NO,a.AGENT_CODE,a.COMMISSION_RATE");
             query.Append(",a.COMMISSION_FLAT_AMT,a.COMMISSION_AMOUNT,a.AGENCY_TYPE,a.SHARES,a.GROSS_CONTRIBUTION,a.ACTIVITY_TYPE");
-            query.Append(",a.COMM_PERCENT_SHARE,b.AGENT_NAME,a.DOC_REFERENCE_NO,a.COMM_SETTLED,a.HOLD_COMMENT,a.RELEASE_COMMENT," + MilaRo.NVL + "(a.HOLD_FLAG,'N') HOLD_FLAG");
-            query.Append(", a.CONTRIBUTION_RECEIVED,round((" + MilaRo.NVL + "(a.COMMISSION_AMOUNT ,0)* " + MilaRo.NVL + "(a.CONTRIBUTION_RECEIVED,0))/" + MilaRo.NVL + "(a.GROSS_CONTRIBUTION,0),0) COMM_PAYBLE");
+            query.Append(",a.COMM_PERCENT_SHARE,b.AGENT_NAME,a.DOC_REFERENCE_NO,a.COMM_SETTLED,a.HOLD_COMMENT,a.RELEASE_COMMENT," + DBSyntax.NVL + "(a.HOLD_FLAG,'N') HOLD_FLAG");
+            query.Append(", a.CONTRIBUTION_RECEIVED,round((" + DBSyntax.NVL + "(a.COMMISSION_AMOUNT ,0)* " + DBSyntax.NVL + "(a.CONTRIBUTION_RECEIVED,0))/" + DBSyntax.NVL + "(a.GROSS_CONTRIBUTION,0),0) COMM_PAYBLE");
             query.Append(",a.CHANNEL_ID,CHANNEL_MODEL_ID");
-            query.Append(", round((" + MilaRo.NVL + "(a.COMMISSION_AMOUNT ,0)* " + MilaRo.NVL + "(a.CONTRIBUTION_RECEIVED,0))/" + MilaRo.NVL + "(a.GROSS_CONTRIBUTION,0),0)- " + MilaRo.NVL + "(a.COMM_SETTLED,0)-" + MilaRo.NVL + "(a.TRANSFERRED_COMM_AMOUNT,0) Comm_OS");
+            query.Append(", round((" + DBSyntax.NVL + "(a.COMMISSION_AMOUNT ,0)* " + DBSyntax.NVL + "(a.CONTRIBUTION_RECEIVED,0))/" + DBSyntax.NVL + "(a.GROSS_CONTRIBUTION,0),0)- " + DBSyntax.NVL + "(a.COMM_SETTLED,0)-" + DBSyntax.NVL + "(a.TRANSFERRED_COMM_AMOUNT,0) Comm_OS");
             query.Append(",case when nvl(dc.COMMISSION_NATURE,a.CYCLE_NATURE) = 'B' then 'Basic' when nvl(dc.COMMISSION_NATURE,a.CYCLE_NATURE) ='O' then 'Overriding' else 'N/A' end as COMMISSION_NATURE_NAME ");
             query.Append(",case when a.AGENCY_TYPE = 'P' then 'Primary' when a.AGENCY_TYPE ='O' then 'Overriding' else 'N/A' end as AGENCY_TYPE_DESC");
             query.Append(",agds.DESIGNATION_NAME,b.AGENT_CODE,alloc_type.TYPE_DESC ALLOCATION_TYPE_DESC,alloc_type.TYPE_CODE ALLOCATION_TYPE,docalo.POLICY_YEAR,a.ALLOCATION_ID, NVL(DC.GROSS_CONTRIBUTION,a.GROSS_CONTRIBUTION) ADHOC_CONTRIBUTION,nvl(dc.DESIGNATION_LEVEL,CYCLE_LEVEL) DESIGNATION_LEVEL,nvl(dc.COMMISSION_NATURE,CYCLE_NATURE) COMMISSION_NATURE ");
@@ -127,8 +127,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             query.Append(" and docalo.SUB_PRODUCT_CODE=a.SUB_PRODUCT_CODE and docalo.TAKAFUL_TYPE=a.TAKAFUL_TYPE and docalo.DOCUMENT_TYPE=a.DOCUMENT_TYPE and docalo.DOCUMENT_NO=a.DOCUMENT_NO ");
             query.Append(" and docalo.RECORD_TYPE=a.RECORD_TYPE and docalo.DOCUMENT_YEAR=a.DOCUMENT_YEAR and docalo.ISSUE_COUNT=a.ISSUE_COUNT and docalo.ENDORSEMENT_NO=a.ENDORSEMENT_NO ");
             query.Append(" and docalo.APPLICATION_ID=a.APPLICATION_ID and docalo.ALLOCATION_ID=a.ALLOCATION_ID )");
-            query.Append("where a.ORG_ID='" + model.ORG_ID.ToString() + "' and a.BRANCH_ID=" + model.BRANCH_ID.ToString() + " and a.record_type='O' and " + MilaRo.NVL + "(a.GROSS_CONTRIBUTION,0)<>0 ");
-            query.Append("and round((" + MilaRo.NVL + "(a.COMMISSION_AMOUNT ,0)* " + MilaRo.NVL + "(a.CONTRIBUTION_RECEIVED,0))/" + MilaRo.NVL + "(a.GROSS_CONTRIBUTION,0),0)- " + MilaRo.NVL + "(a.COMM_SETTLED,0)-" + MilaRo.NVL + "(a.TRANSFERRED_COMM_AMOUNT,0) <>0 ");
+            query.Append("where a.ORG_ID='" + model.ORG_ID.ToString() + "' and a.BRANCH_ID=" + model.BRANCH_ID.ToString() + " and a.record_type='O' and " + DBSyntax.NVL + "(a.GROSS_CONTRIBUTION,0)<>0 ");
+            query.Append("and round((" + DBSyntax.NVL + "(a.COMMISSION_AMOUNT ,0)* " + DBSyntax.NVL + "(a.CONTRIBUTION_RECEIVED,0))/" + DBSyntax.NVL + "(a.GROSS_CONTRIBUTION,0),0)- " + DBSyntax.NVL + "(a.COMM_SETTLED,0)-" + DBSyntax.NVL + "(a.TRANSFERRED_COMM_AMOUNT,0) <>0 ");
 
             if (model.BATCH_NO != 0)
             {
@@ -203,7 +203,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
 
             StringBuilder query = new StringBuilder("select ");
-            query.Append(MilaRo.NVL + "(sum(D.PAYMENT_AMOUNT),0) PAYMENT_AMOUNT,R.BATCH_NO,R.BATCH_NAME,R.DESCRIPTION,to_char(R.BATCH_DATE,'DD-MM-yyyy') BATCH_DATE");
+            query.Append(DBSyntax.NVL + "(sum(D.PAYMENT_AMOUNT),0) PAYMENT_AMOUNT,R.BATCH_NO,R.BATCH_NAME,R.DESCRIPTION,to_char(R.BATCH_DATE,'DD-MM-yyyy') BATCH_DATE");
             query.Append(",to_char(R.BATCH_DATE,'yyyy-MM-DD') BATCH_DATE_DISPLAY,NVL(R.LOCK_FLAG,'N') LOCK_FLAG,NVL(R.POST_FLAG,'N') POST_FLAG,to_char(R.CREATION_DATE,'yyyy-MM-DD') CREATION_DATE ");
             query.Append(",R.POSTED_USER_NAME,to_char(R.POST_DATE,'yyyy-MM-DD') POST_DATE,R.CREATED_BY,to_char(R.FROM_DATE,'yyyy-MM-DD') FROM_DATE,to_char(R.TO_DATE,'yyyy-MM-DD') TO_DATE, R.ALLOCATION_TYPE, alloc_type.TYPE_DESC ALLOCATION_TYPE_DESC ");
             query.Append(" from IL_COMM_CYCLE_HEADER_T R ");
@@ -284,7 +284,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                                                                                  new Oracle.ManagedDataAccess.Client.OracleParameter("BRANCH_ID", record.BRANCH_ID),
                                                                                  new Oracle.ManagedDataAccess.Client.OracleParameter("BATCH_NO", record.BATCH_NO) };
 
-                string query2 = "select to_number(" + MilaRo.NVL + "(max(SERIAL_NO),0)) from IL_COMM_CYCLE_DETAIL  " + DB.GetWhereFromParam(whereParams1);
+                string query2 = "select to_number(" + DBSyntax.NVL + "(max(SERIAL_NO),0)) from IL_COMM_CYCLE_DETAIL  " + DB.GetWhereFromParam(whereParams1);
                 DataTable dt1 = DB.ExecuteQuery(query2, whereParams1, command);
                 int serial = int.Parse(dt1.Rows[0][0].ToString());
                 serial++;
@@ -401,7 +401,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                         insertParams.Add(new OracleParameter("CREATED_BY", obj.CREATED_BY));
                     }
 
-                    insertCycleQuery.Append(",").Append(MilaRo.GetSysdateSyntax()).Append("");
+                    insertCycleQuery.Append(",").Append(DBSyntax.GetSysdateSyntax()).Append("");
                     insertCycleQuery.Append(",:CHANNEL_ID  ");
                     insertParams.Add(new OracleParameter("CHANNEL_ID", obj.CHANNEL_ID));
                     insertCycleQuery.Append(",:CHANNEL_MODEL_ID  ");
@@ -500,7 +500,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     StringBuilder updateCycleQuery = new StringBuilder("UPDATE IL_COMM_CYCLE_DETAIL SET  ");
                     updateCycleQuery.Append("PAYMENT_AMOUNT=:PAYMENT_AMOUNT , ");
                     updateCycleQuery.Append("LAST_UPDATED_BY=:LAST_UPDATED_BY , ");
-                    updateCycleQuery.Append("LAST_UPDATE_DATE=").Append(MilaRo.GetSysdateSyntax()).Append(" ");
+                    updateCycleQuery.Append("LAST_UPDATE_DATE=").Append(DBSyntax.GetSysdateSyntax()).Append(" ");
                     updateCycleQuery.Append("where ORG_ID=:ORG_ID  ");
                     updateCycleQuery.Append("and BATCH_NO=:BATCH_NO  ");
                     updateCycleQuery.Append("and BRANCH_ID=:BRANCH_ID  ");
@@ -539,7 +539,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
                 List<CommmisionCycleProcessDetailModel> records = CommCycleRecords[AgentCode];
 
-                string Advice_Date = MilaRo.GetSysdate(transaction).Split(' ')[0];
+                string Advice_Date = DBSyntax.GetSysdate(transaction).Split(' ')[0];
                 string fiscalYear = DateTime.Now.Year.ToString() ?? "";
 
                 string BatchName = CommCycleHeader.BATCH_NAME;
@@ -858,7 +858,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
                     StringBuilder updateDoc = new StringBuilder("update IL_DOC_COMMISSION_CYCLE_T SET ");
 
-                    updateDoc.Append("COMM_SETTLED=" + MilaRo.NVL + "(COMM_SETTLED,0)+").Append(obj.PAYMENT_AMOUNT).Append("  ");
+                    updateDoc.Append("COMM_SETTLED=" + DBSyntax.NVL + "(COMM_SETTLED,0)+").Append(obj.PAYMENT_AMOUNT).Append("  ");
 
                     List<OracleParameter> updateDocParams = new List<OracleParameter>(obj.GetWherewithoutSerialnoParams);
                     updateDocParams.Add(new OracleParameter("P_DOC_REFERENCE_NO", obj.DOC_REFERENCE_NO));
@@ -918,13 +918,13 @@ namespace FenleRex.WelneLix.Services.ILAS
                 {
                     if (freezedPeriod.Rows[0][0] != DBNull.Value)
                     {
-                        updateCommCycleheader.Append(",POST_DATE=").Append(MilaRo.GetStringAsDate(freezedPeriod.Rows[0][0].ToString(), DateFormats.DD_MM_YYYY)).Append(" ");
-                        updateCommCycleheader.Append(",BATCH_DATE=").Append(MilaRo.GetStringAsDate(freezedPeriod.Rows[0][0].ToString(), DateFormats.DD_MM_YYYY)).Append(" ");
+                        updateCommCycleheader.Append(",POST_DATE=").Append(DBSyntax.GetStringAsDate(freezedPeriod.Rows[0][0].ToString(), DateFormats.DD_MM_YYYY)).Append(" ");
+                        updateCommCycleheader.Append(",BATCH_DATE=").Append(DBSyntax.GetStringAsDate(freezedPeriod.Rows[0][0].ToString(), DateFormats.DD_MM_YYYY)).Append(" ");
                     }
                 }
                 else
                 {
-                    updateCommCycleheader.Append(",POST_DATE=").Append(MilaRo.GetStringAsDate(record.POST_DATE, DateFormats.DD_MM_YYYY)).Append("  ");
+                    updateCommCycleheader.Append(",POST_DATE=").Append(DBSyntax.GetStringAsDate(record.POST_DATE, DateFormats.DD_MM_YYYY)).Append("  ");
 
                 }
 
@@ -958,10 +958,10 @@ namespace FenleRex.WelneLix.Services.ILAS
             tables += " INNER JOIN GEN_PARAM_SETUP_DTL_T f ON (    f.Org_id = c.Org_id AND f.APPLICATION_ID = c.APPLICATION_ID and f.SETUP_ID=c.SETUP_ID AND f.ABBREVIATION = R.AGENCY_TYPE ) ";
 
             //fields
-            string fields = "rownum as sr_no,f.DESCRIPTION AGENT_TYPE,b.AGENT_ID,b.AGENT_NAME,R.SERIAL_NO," + MilaRo.NVL + "(R.HOLD_FLAG,'N') HOLD_FLAG,R.HOLD_BY,to_char(R.HOLD_DATE,'yyyy-MM-DD') HOLD_DATE,R.TAKAFUL_TYPE,R.DOCUMENT_TYPE,to_char(R.CREATION_DATE,'yyyy-MM-DD') CREATION_DATE,R.DOCUMENT_NO,R.RECORD_TYPE,R.DOCUMENT_YEAR,R.COMMISSION_RATE,R.COMMISSION_AMOUNT,R.DOC_REFERENCE_NO,R.CREATED_BY,R.GROSS_CONTRIBUTION,R.POSTING_TAG,R.POSTED_BY,R.HOLD_COMMENT,R.RELEASE_COMMENT,R.COMMISSION_CYCLE_ID,R.CHANNEL_ID,R.CHANNEL_MODEL_ID,R.AGENT_CODE ";
+            string fields = "rownum as sr_no,f.DESCRIPTION AGENT_TYPE,b.AGENT_ID,b.AGENT_NAME,R.SERIAL_NO," + DBSyntax.NVL + "(R.HOLD_FLAG,'N') HOLD_FLAG,R.HOLD_BY,to_char(R.HOLD_DATE,'yyyy-MM-DD') HOLD_DATE,R.TAKAFUL_TYPE,R.DOCUMENT_TYPE,to_char(R.CREATION_DATE,'yyyy-MM-DD') CREATION_DATE,R.DOCUMENT_NO,R.RECORD_TYPE,R.DOCUMENT_YEAR,R.COMMISSION_RATE,R.COMMISSION_AMOUNT,R.DOC_REFERENCE_NO,R.CREATED_BY,R.GROSS_CONTRIBUTION,R.POSTING_TAG,R.POSTED_BY,R.HOLD_COMMENT,R.RELEASE_COMMENT,R.COMMISSION_CYCLE_ID,R.CHANNEL_ID,R.CHANNEL_MODEL_ID,R.AGENT_CODE ";
             fields += ",R.SUB_PRODUCT_CODE,R.TAKAFUL_TYPE ,R.DOCUMENT_TYPE,R.DOCUMENT_NO,R.RECORD_TYPE,R.DOCUMENT_YEAR , R.ISSUE_COUNT,R.ENDORSEMENT_NO,R.APPLICATION_ID,R.ALLOCATION_ID,R.MAIN_PRODUCT_CODE";
             //where
-            string where = " where R.ORG_ID=:ORG_ID and R.BRANCH_ID=:BRANCH_ID AND ENDORSEMENT_NO=0 AND " + MilaRo.NVL + "(r.COMMISSION_AMOUNT,0)-" + MilaRo.NVL + "(r.COMM_SETTLED,0) <> 0 ORDER BY R.SERIAL_NO DESC ";
+            string where = " where R.ORG_ID=:ORG_ID and R.BRANCH_ID=:BRANCH_ID AND ENDORSEMENT_NO=0 AND " + DBSyntax.NVL + "(r.COMMISSION_AMOUNT,0)-" + DBSyntax.NVL + "(r.COMM_SETTLED,0) <> 0 ORDER BY R.SERIAL_NO DESC ";
 
             string sql = new StringBuilder("select ").Append(fields).Append(" from ").Append(tables).Append(" ").Append(where).ToString();
 
@@ -996,7 +996,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
                     updateDocCommisionCycleUlip.Append("HOLD_BY=:HOLD_BY ,");
                     ulipParams.Add(new OracleParameter("HOLD_BY", UserGlobals.GetUserName()));
-                    updateDocCommisionCycleUlip.Append("HOLD_DATE=").Append(MilaRo.GetSysdateSyntax()).Append(" ");
+                    updateDocCommisionCycleUlip.Append("HOLD_DATE=").Append(DBSyntax.GetSysdateSyntax()).Append(" ");
                     updateDocCommisionCycleUlip.Append("where ORG_ID=:ORG_ID  ");
                     updateDocCommisionCycleUlip.Append("and SERIAL_NO=:SERIAL_NO  ");
                     updateDocCommisionCycleUlip.Append("and BRANCH_ID=:BRANCH_ID  ");
@@ -1051,7 +1051,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                         new OracleParameter("DOCUMENT_YEAR", obj.DOCUMENT_YEAR),
                         new OracleParameter("DOCUMENT_NO", obj.DOCUMENT_NO),
                         new OracleParameter("DOCUMENT_TYPE", obj.DOCUMENT_TYPE) };
-                    StringBuilder query2 = new StringBuilder("select to_number(" + MilaRo.NVL + "(max(S_NO),0)) from IL_COMM_CYC_PR_HOLD_HISTORY_T  where org_id= :ORG_ID and branch_id=:BRANCH_ID  AND SERIAL_NO=:SERIAL_NO AND COMMISSION_CYCLE_ID=:COMMISSION_CYCLE_ID ");
+                    StringBuilder query2 = new StringBuilder("select to_number(" + DBSyntax.NVL + "(max(S_NO),0)) from IL_COMM_CYC_PR_HOLD_HISTORY_T  where org_id= :ORG_ID and branch_id=:BRANCH_ID  AND SERIAL_NO=:SERIAL_NO AND COMMISSION_CYCLE_ID=:COMMISSION_CYCLE_ID ");
                     query2.Append("AND TAKAFUL_TYPE=:TAKAFUL_TYPE AND ISSUE_COUNT=:ISSUE_COUNT AND ENDORSEMENT_NO=:ENDORSEMENT_NO AND APPLICATION_ID=:APPLICATION_ID AND SUB_PRODUCT_CODE=:SUB_PRODUCT_CODE ");
                     query2.Append("AND RECORD_TYPE=:RECORD_TYPE AND DOCUMENT_YEAR=:DOCUMENT_YEAR AND DOCUMENT_NO=:DOCUMENT_NO AND DOCUMENT_TYPE=:DOCUMENT_TYPE ");
 
@@ -1125,7 +1125,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     holdDocParams.Add(new OracleParameter("HOLD_ACTION", record.HOLD_STATUS));
                     holdDoc.Append(",:ACTION_BY  ");
                     holdDocParams.Add(new OracleParameter("ACTION_BY", UserGlobals.GetUserName()));
-                    holdDoc.Append(",").Append(MilaRo.GetSysdateSyntax()).Append("");
+                    holdDoc.Append(",").Append(DBSyntax.GetSysdateSyntax()).Append("");
                     holdDoc.Append(")");
 
                     DB.ExecuteDML(holdDoc.ToString(), holdDocParams.ToArray(), command);

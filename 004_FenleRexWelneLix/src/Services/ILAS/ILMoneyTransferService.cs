@@ -27,7 +27,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             StringBuilder sql = new StringBuilder();
             // TOTAL_AMOUNT treats a missing regular or ad hoc amount as 0. For example, 300 and
             // null give 300.
-            sql.Append(" select " + MilaRo.NVL + "(a.TRANSFER_FROM_REG_AMOUNT,0)+" + MilaRo.NVL + "(a.TRANSFER_FROM_ADHOC_AMOUNT,0) AS TOTAL_AMOUNT,a.* ");
+            sql.Append(" select " + DBSyntax.NVL + "(a.TRANSFER_FROM_REG_AMOUNT,0)+" + DBSyntax.NVL + "(a.TRANSFER_FROM_ADHOC_AMOUNT,0) AS TOTAL_AMOUNT,a.* ");
             sql.Append(" from IL_MONEY_TRANSFER_DETAIL_T A ");
             // The filter comes from the model's own where-parameters, applied to alias a.
             sql.Append(DB.GetWhereFromParamWithAlias(model.GetWhereParams, "a"));
@@ -75,7 +75,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                                         };
             StringBuilder SQL = new StringBuilder("");
             SQL.Append("select ");
-            SQL.Append(MilaRo.NVL + "(a.TRANSFER_FROM_REG_AMOUNT,0)+" + MilaRo.NVL + "(a.TRANSFER_FROM_ADHOC_AMOUNT,0) AS TOTAL_AMOUNT");
+            SQL.Append(DBSyntax.NVL + "(a.TRANSFER_FROM_REG_AMOUNT,0)+" + DBSyntax.NVL + "(a.TRANSFER_FROM_ADHOC_AMOUNT,0) AS TOTAL_AMOUNT");
             SQL.Append(",a.*, b.POST_FLAG ");
             SQL.Append("from IL_MONEY_TRANSFER_DETAIL_T A,IL_MONEY_TRANSFER_HEADER_T b ");
             // The helper must produce a WHERE clause here, because the join conditions that follow
@@ -111,8 +111,8 @@ namespace FenleRex.WelneLix.Services.ILAS
                             // empty balance as 0, so a null balance becomes negative instead of
                             // staying null.
                             SQL = new StringBuilder("update IL_DOC_HEADER_T SET ");
-                            SQL.Append("ADVANCE_AMOUNT=" + MilaRo.NVL + "(ADVANCE_AMOUNT,0)-:REG_AMOUNT");
-                            SQL.Append(",TOPUP_AMOUNT=" + MilaRo.NVL + "(TOPUP_AMOUNT,0)-:ADHOC_AMOUNT ");
+                            SQL.Append("ADVANCE_AMOUNT=" + DBSyntax.NVL + "(ADVANCE_AMOUNT,0)-:REG_AMOUNT");
+                            SQL.Append(",TOPUP_AMOUNT=" + DBSyntax.NVL + "(TOPUP_AMOUNT,0)-:ADHOC_AMOUNT ");
                             SQL.Append("where ORG_ID=:ORG_ID  ");
                             SQL.Append("and BRANCH_ID=:BRANCH_ID  ");
                             SQL.Append("and DOCUMENT_TYPE=:DOCUMENT_TYPE  ");
@@ -141,7 +141,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                         double SettAmount = dt.TRANSFER_FROM_REG_AMOUNT != 0 ? dt.TRANSFER_FROM_REG_AMOUNT : dt.TRANSFER_FROM_ADHOC_AMOUNT;
                         try
                         {
-                            SQL = new StringBuilder(" update gl_advice_sub_ledger_t set ADJUSTED_AMOUNT=" + MilaRo.NVL + "(ADJUSTED_AMOUNT,0)+");
+                            SQL = new StringBuilder(" update gl_advice_sub_ledger_t set ADJUSTED_AMOUNT=" + DBSyntax.NVL + "(ADJUSTED_AMOUNT,0)+");
                             if (dt.TRANSFER_FROM_REG_AMOUNT != 0) SQL.Append(":AMOUNT");
                             else if (dt.TRANSFER_FROM_ADHOC_AMOUNT != 0) SQL.Append(":AMOUNT");
                             SQL.Append(" where ORG_ID=:ORG_ID  ");
@@ -165,7 +165,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                         // just added counts against it. For example, debit 0 plus credit 1000,
                         // minus abs(adjusted 1200), gives -200, and that throws. A balance of
                         // exactly 0 passes.
-                        SQL = new StringBuilder(" select (debit_base_curr + credit_base_curr) - abs(" + MilaRo.NVL + "(adjusted_amount, 0)) balance_amount from gl_advice_sub_ledger_t ");
+                        SQL = new StringBuilder(" select (debit_base_curr + credit_base_curr) - abs(" + DBSyntax.NVL + "(adjusted_amount, 0)) balance_amount from gl_advice_sub_ledger_t ");
                         SQL.Append("where ORG_ID=:ORG_ID  ");
                         SQL.Append("and branch_id|| '-' || advice_type || '-' || fiscal_year || '-' || advice_no= ( ");
                         SQL.Append(" select ADVICE_KEY from IL_DOC_SETTLEMENT_HD_T where ORG_ID=:ORG_ID and SETT_NO=:SETT_NO and ADVICE_KEY is not null ) ");
@@ -186,7 +186,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
                         // The settlement header takes the same amount that was added to the advice
                         // sub-ledger, so the two adjusted figures move together.
-                        SQL = new StringBuilder(" update IL_DOC_SETTLEMENT_HD_T set ADJUSTED_AMOUNT=" + MilaRo.NVL + "(ADJUSTED_AMOUNT,0)+");
+                        SQL = new StringBuilder(" update IL_DOC_SETTLEMENT_HD_T set ADJUSTED_AMOUNT=" + DBSyntax.NVL + "(ADJUSTED_AMOUNT,0)+");
                         if (dt.TRANSFER_FROM_REG_AMOUNT != 0) SQL.Append(":AMOUNT ");
                         else if (dt.TRANSFER_FROM_ADHOC_AMOUNT != 0) SQL.Append(":AMOUNT ");
                         SQL.Append("where ORG_ID=:ORG_ID  ");
@@ -209,8 +209,8 @@ namespace FenleRex.WelneLix.Services.ILAS
                 // been reduced. The per-line source amounts are not summed here.
                 DocumentHeaderModelILAS DocDestinationId = DocHeaderUtilityILAS.GetDocObjFromReferenceKey(model.TRANSFER_TO_DOC_NO_KEY);
                 SQL = new StringBuilder("update il_doc_header_t set ");
-                SQL.Append("ADVANCE_AMOUNT=" + MilaRo.NVL + "(ADVANCE_AMOUNT,0)+:REG_AMOUNT");
-                SQL.Append(",TOPUP_AMOUNT=" + MilaRo.NVL + "(TOPUP_AMOUNT,0)+:ADHOC_AMOUNT");
+                SQL.Append("ADVANCE_AMOUNT=" + DBSyntax.NVL + "(ADVANCE_AMOUNT,0)+:REG_AMOUNT");
+                SQL.Append(",TOPUP_AMOUNT=" + DBSyntax.NVL + "(TOPUP_AMOUNT,0)+:ADHOC_AMOUNT");
                 SQL.Append(" where ORG_ID=:ORG_ID  ");
                 SQL.Append("and BRANCH_ID=:BRANCH_ID  ");
                 SQL.Append("and DOCUMENT_TYPE=:DOCUMENT_TYPE  ");
@@ -238,7 +238,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 SQL.Append("POST_FLAG=:POST_FLAG  ");
                 // The date is written into the SQL text as a literal rather than bound. It is
                 // built from PostingDate in DD_MM_YYYY form.
-                SQL.Append(",POST_DATE=").Append(MilaRo.GetStringAsDate(PostingDate, DateFormats.DD_MM_YYYY)).Append("  ");
+                SQL.Append(",POST_DATE=").Append(DBSyntax.GetStringAsDate(PostingDate, DateFormats.DD_MM_YYYY)).Append("  ");
                 SQL.Append("where ORG_ID=:ORG_ID  ");
                 SQL.Append("and BRANCH_ID=:BRANCH_ID  ");
                 SQL.Append("AND MONEY_TRANSFER_ID=:MONEY_TRANSFER_ID  ");
@@ -268,7 +268,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             StringBuilder Sql = new StringBuilder("select VOUCHER_REF_NO from GL_VOUCHER_HEADER_T where VOUCHER_DESCRIPTION = :VOUCHER_DESCRIPTION")
                                                               .Append(" and DOC_REF_NO=:DOC_REF_NO")
-                                                              .Append(" and ").Append(MilaRo.NVL).Append("(VOUCHER_STATUS,'N') <> 'C' ");
+                                                              .Append(" and ").Append(DBSyntax.NVL).Append("(VOUCHER_STATUS,'N') <> 'C' ");
             DataTable ret = ExecuteBound(command, Sql.ToString(), true,
                 new OracleParameter("VOUCHER_DESCRIPTION", VoucherDescription),
                 new OracleParameter("DOC_REF_NO", RefNo));

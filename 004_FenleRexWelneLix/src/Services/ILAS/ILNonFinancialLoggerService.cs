@@ -91,7 +91,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 sb.Append("insert into IL_NON_FINANCIAL_CHANGES_LOGS(ORG_ID,LOG_ID,CHANGE_DESCRIPTION,NEW_VALUE,OLD_VALUE,TARGET_TABLE,TARGET_DOCUMENT_NO,CREATED_BY,CREATION_DATE,LAST_UPDATED_BY,LAST_UPDATE_DATE,DOC_REFERENCE_KEY,SUB_ACTIVITY)");
                 sb.Append("Values(");
 
-                sb.Append("'").Append(EscapeSql(orgId)).Append("',").Append(id).Append(",'column ").Append(EscapeSql(changedColumns.ElementAt(i))).Append(" changed','").Append(EscapeSql(changedValues.ElementAt(i))).Append("', '" + EscapeSql(oldValues.ElementAt(i))).Append("','").Append(EscapeSql(targetTable)).Append("','").Append(EscapeSql(documentNo)).Append("','").Append(EscapeSql(GetUserName())).Append("'," + MilaRo.GetSysdateSyntax() + ",'").Append(EscapeSql(GetUserName())).Append("'," + MilaRo.GetSysdateSyntax() + ",'").Append(EscapeSql(docReferenceNoKey)).Append("','" + EscapeSql(subActivity) + "') ");
+                sb.Append("'").Append(EscapeSql(orgId)).Append("',").Append(id).Append(",'column ").Append(EscapeSql(changedColumns.ElementAt(i))).Append(" changed','").Append(EscapeSql(changedValues.ElementAt(i))).Append("', '" + EscapeSql(oldValues.ElementAt(i))).Append("','").Append(EscapeSql(targetTable)).Append("','").Append(EscapeSql(documentNo)).Append("','").Append(EscapeSql(GetUserName())).Append("'," + DBSyntax.GetSysdateSyntax() + ",'").Append(EscapeSql(GetUserName())).Append("'," + DBSyntax.GetSysdateSyntax() + ",'").Append(EscapeSql(docReferenceNoKey)).Append("','" + EscapeSql(subActivity) + "') ");
                 string query = sb.ToString();
                 DB.ExecuteDML(query, command);
                 sb.Clear();
@@ -105,7 +105,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             sb.Append("insert into IL_NON_FINANCIAL_CHANGES_LOGS(ORG_ID,LOG_ID,CHANGE_DESCRIPTION,TARGET_TABLE,TARGET_DOCUMENT_NO,CREATED_BY,CREATION_DATE,LAST_UPDATED_BY,LAST_UPDATE_DATE,DOC_REFERENCE_KEY,SUB_ACTIVITY)");
             sb.Append("Values(");
 
-            sb.Append("'").Append(EscapeSql(orgId)).Append("',").Append(id).Append(",'New Record Added','").Append(EscapeSql(targetTable)).Append("','").Append(EscapeSql(documentNo)).Append("','").Append(EscapeSql(GetUserName())).Append("'," + MilaRo.GetSysdateSyntax() + ",'").Append(EscapeSql(GetUserName())).Append("'," + MilaRo.GetSysdateSyntax() + ",'").Append(EscapeSql(docReferenceNoKey)).Append("','").Append(EscapeSql(subActivity)).Append("') ");
+            sb.Append("'").Append(EscapeSql(orgId)).Append("',").Append(id).Append(",'New Record Added','").Append(EscapeSql(targetTable)).Append("','").Append(EscapeSql(documentNo)).Append("','").Append(EscapeSql(GetUserName())).Append("'," + DBSyntax.GetSysdateSyntax() + ",'").Append(EscapeSql(GetUserName())).Append("'," + DBSyntax.GetSysdateSyntax() + ",'").Append(EscapeSql(docReferenceNoKey)).Append("','").Append(EscapeSql(subActivity)).Append("') ");
             string query = sb.ToString();
             DB.ExecuteDML(query, command);
             sb.Clear();
@@ -113,7 +113,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public int GetMaxLogId(string orgId, OracleCommand command)
         {
-            string query = "select " + MilaRo.IsNull("max(" + MilaRo.GetStringAsNumber("LOG_ID") + ")", "0") + "+1 FROM IL_NON_FINANCIAL_CHANGES_LOGS WHERE ORG_ID='" + EscapeSql(orgId) + "'";
+            string query = "select " + DBSyntax.IsNull("max(" + DBSyntax.GetStringAsNumber("LOG_ID") + ")", "0") + "+1 FROM IL_NON_FINANCIAL_CHANGES_LOGS WHERE ORG_ID='" + EscapeSql(orgId) + "'";
             return Convert.ToInt32(DB.ExecuteQuery(query, command).Rows[0][0].ToString());
         }
 

@@ -129,7 +129,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         }
         public static void SaveFAP(IllustrationHeaderDataModel model, OracleCommand command)
         {
-            string Sysdate = MilaRo.GetSysdateSyntax();
+            string Sysdate = DBSyntax.GetSysdateSyntax();
 
             double maxAmount = 0;
             double minAmount = 0;
@@ -236,7 +236,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         public static void SaveFunds(IllustrationHeaderDataModel model, OracleCommand command)
         {
 
-            string Sysdate = MilaRo.GetSysdateSyntax();
+            string Sysdate = DBSyntax.GetSysdateSyntax();
            
                 var builder = new StringBuilder(" ");
 
@@ -414,7 +414,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         private static double GetLoadingContributionTotal(IllustrationHeaderDataModel model, OracleCommand command)
         {
             var builder = new StringBuilder("select ");
-            builder.Append(MilaRo.NVL).Append("(sum(LOADING_CONTRIBUTION_MODAL),0) ");
+            builder.Append(DBSyntax.NVL).Append("(sum(LOADING_CONTRIBUTION_MODAL),0) ");
 
             builder.Append("from TK_ILL_POS_LOADING ");
             builder.Append(DB.GetWhereFromParam(model.GetWhereParams));
@@ -427,7 +427,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         private static double GetRiderContributionTotal(IllustrationHeaderDataModel model, OracleCommand command)
         {
             var builder = new StringBuilder("select ");
-            builder.Append(MilaRo.NVL).Append("(sum(MODE_CONTRIBUTION),0) ");
+            builder.Append(DBSyntax.NVL).Append("(sum(MODE_CONTRIBUTION),0) ");
 
             builder.Append("from TK_ILL_POS_RIDERS ");
             builder.Append(DB.GetWhereFromParam(model.GetWhereParams));
@@ -447,11 +447,11 @@ namespace FenleRex.WelneLix.Services.ILAS
             double RiderContributionTotal = GetRiderContributionTotal(model, command);
             double LoadingContributionTotal = GetLoadingContributionTotal(model, command);
              var builder = new StringBuilder("update TK_ILLUSTRATIONHD_POS  ");
-            builder.Append("set TOTAL_CONTRIBUTION_MODAL=").Append(MilaRo.NVL).Append("(BASIC_CONTRIBUTION_MODAL,0)");
+            builder.Append("set TOTAL_CONTRIBUTION_MODAL=").Append(DBSyntax.NVL).Append("(BASIC_CONTRIBUTION_MODAL,0)");
             builder.Append("+").Append(RiderContributionTotal).Append("");
             builder.Append("+").Append(LoadingContributionTotal);
             builder.Append(",LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("'");
-            builder.Append(", LAST_UPDATE_DATE=").Append(MilaRo.GetSysdateSyntax()).Append(" ");
+            builder.Append(", LAST_UPDATE_DATE=").Append(DBSyntax.GetSysdateSyntax()).Append(" ");
             builder.Append( DB.GetWhereFromParam(model.GetWhereParams));
 
             DB.ExecuteDML(builder.ToString(), model.GetWhereParams, command);
@@ -621,7 +621,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             var builder = new StringBuilder("select  ");
             builder.Append(" ORG_ID,BRANCH_ID,MAIN_PRODUCT_CODE,SUB_PRODUCT_CODE,DOCUMENT_NO ");
-            builder.Append(" ,DOCUMENT_YEAR,ISSUE_COUNT,APPLICATION_ID,DOC_REFERENCE_NO,CONTRIBUTION_INDEX,CNIC_NO, NAME1,MIDDLE_NAME1,LAST_NAME1, GENDER1,AGE1, POLICY_TERM, SUM_COVERED_MODAL,BASIC_CONTRIBUTION_MODAL, BASIC_CONTRIBUTION, PAYMENT_TERM, " + MilaRo.NVL + "(NO_OF_PERSONS,0) NO_OF_PERSONS  ");
+            builder.Append(" ,DOCUMENT_YEAR,ISSUE_COUNT,APPLICATION_ID,DOC_REFERENCE_NO,CONTRIBUTION_INDEX,CNIC_NO, NAME1,MIDDLE_NAME1,LAST_NAME1, GENDER1,AGE1, POLICY_TERM, SUM_COVERED_MODAL,BASIC_CONTRIBUTION_MODAL, BASIC_CONTRIBUTION, PAYMENT_TERM, " + DBSyntax.NVL + "(NO_OF_PERSONS,0) NO_OF_PERSONS  ");
             builder.Append(" ,to_char(ISSUE_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') ISSUE_DATE ");
             builder.Append(" ,to_char(DOB1,'").Append(DateFormats.DD_MM_YYYY).Append("') DOB1, TITLE, CALCULATION_TYPE, MOBILE_NO, TAXSTATUS, TOTAL_CONTRIBUTION_MODAL, ");
             builder.Append(" CHANNEL_ID, MODEL_ID, AGENT_ID, PARTNER_ID, PARTNER_BRANCH_ID, REVISED_FROM_PROPOSAL, SUM_COVERED_INDEX, CONVERTED_DOC_NO, ROUND(COVER_MULTIPLE) AS COVER_MULTIPLE ");
@@ -631,9 +631,9 @@ namespace FenleRex.WelneLix.Services.ILAS
             builder.Append(" ,to_char(CNIC_EXPIRY_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') CNIC_EXPIRY_DATE ");
             builder.Append(" ,to_char(PROPOSAL_ENTRY_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') PROPOSAL_ENTRY_DATE ");
             builder.Append(" ,to_char(CREATION_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') CREATION_DATE ");
-            builder.Append(" , ").Append(MilaRo.NVL).Append("(MODE_LOADING_CONTRIBUTION,0) MODE_LOADING_CONTRIBUTION ");
-            builder.Append(" , ").Append(MilaRo.NVL).Append("(ANNUAL_LOADING_CONTRIBUTION,0) ANNUAL_LOADING_CONTRIBUTION ");
-            builder.Append(" , PAYMENT_MODE, " + MilaRo.NVL + "(SMOKER_TAG,'N') SMOKER_TAG, OCCUPATION, REVISED_TAG ");
+            builder.Append(" , ").Append(DBSyntax.NVL).Append("(MODE_LOADING_CONTRIBUTION,0) MODE_LOADING_CONTRIBUTION ");
+            builder.Append(" , ").Append(DBSyntax.NVL).Append("(ANNUAL_LOADING_CONTRIBUTION,0) ANNUAL_LOADING_CONTRIBUTION ");
+            builder.Append(" , PAYMENT_MODE, " + DBSyntax.NVL + "(SMOKER_TAG,'N') SMOKER_TAG, OCCUPATION, REVISED_TAG ");
             builder.Append(" from TK_ILLUSTRATIONHD_POS  ");
             builder.Append(DocObj.GetWhereCond);
             DataTable results = DB.ExecuteQuery(builder.ToString(), transaction);
@@ -740,7 +740,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             double FistYearTOPUP = 0;
 
-            var builder = new StringBuilder("select ").Append(MilaRo.NVL).Append(@"(b.FAP_AMOUNT,0),a.DOC_REFERENCE_NO  from TK_ILLUSTRATIONHD_POS a left outer join TK_ILL_POS_FAP b on
+            var builder = new StringBuilder("select ").Append(DBSyntax.NVL).Append(@"(b.FAP_AMOUNT,0),a.DOC_REFERENCE_NO  from TK_ILLUSTRATIONHD_POS a left outer join TK_ILL_POS_FAP b on
                                             a.ORG_ID = b.ORG_ID AND a.BRANCH_ID = b.BRANCH_ID
                                             AND a.MAIN_PRODUCT_CODE = b.MAIN_PRODUCT_CODE AND a.SUB_PRODUCT_CODE = b.SUB_PRODUCT_CODE
                                             AND a.DOCUMENT_NO = b.DOCUMENT_NO AND a.DOCUMENT_YEAR = b.DOCUMENT_YEAR
@@ -877,7 +877,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             String ValMainCols = MainCols;
 
             StringBuilder builder = new StringBuilder(" Insert into ").Append(ToTableName).Append(" (").Append(PKCols).Append(",").Append(MainCols).
-                                        Append(",CREATED_BY,CREATION_DATE) select ").Append(PKVals).Append(",").Append(MainCols).Append(",'").Append(UserGlobals.GetUserName()).Append("',").Append((MilaRo.GetSysdateSyntax()) + " from ").Append(FromTableName).Append(" ").Append(WhereCond);
+                                        Append(",CREATED_BY,CREATION_DATE) select ").Append(PKVals).Append(",").Append(MainCols).Append(",'").Append(UserGlobals.GetUserName()).Append("',").Append((DBSyntax.GetSysdateSyntax()) + " from ").Append(FromTableName).Append(" ").Append(WhereCond);
 
             if (ConvertToPolicy || (model!=null && model.WithSwappingCols!=null && model.WithSwappingCols.Length != 0))
             {
@@ -886,7 +886,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     ValMainCols = ValMainCols.Replace(model.SwappingCols[i], model.WithSwappingCols[i]);
                 }
                 builder = new StringBuilder(" Insert into ").Append(ToTableName).Append(" (").Append(PKCols).Append(",").Append(MainCols).
-                                       Append(",CREATED_BY,CREATION_DATE) select ").Append(PKVals).Append(",").Append(ValMainCols).Append( ",'").Append(UserGlobals.GetUserName()).Append("',").Append((MilaRo.GetSysdateSyntax()) + " from ").Append(FromTableName).Append(" ").Append(WhereCond);
+                                       Append(",CREATED_BY,CREATION_DATE) select ").Append(PKVals).Append(",").Append(ValMainCols).Append( ",'").Append(UserGlobals.GetUserName()).Append("',").Append((DBSyntax.GetSysdateSyntax()) + " from ").Append(FromTableName).Append(" ").Append(WhereCond);
 
 
 
@@ -923,7 +923,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public static int GetMaxIssueCount(IllustrationHeaderDataModel OldDocObj, OracleCommand command)
         {
-            string Sql = "select " + MilaRo.NVL + "(max(ISSUE_COUNT),0)+1 from TK_ILLUSTRATIONHD_POS " + DB.GetWhereFromParam(OldDocObj.GetWhereParamsWihoutIssueCount);
+            string Sql = "select " + DBSyntax.NVL + "(max(ISSUE_COUNT),0)+1 from TK_ILLUSTRATIONHD_POS " + DB.GetWhereFromParam(OldDocObj.GetWhereParamsWihoutIssueCount);
 
             return System.Convert.ToInt32(DB.ExecuteQuery(Sql.ToString(), OldDocObj.GetWhereParamsWihoutIssueCount, command).Rows[0][0].ToString());
         }
@@ -936,7 +936,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             FillPostingModel(model, _DocObj);
             IllustrationHeaderDataModel NewDocObj = GetDocObj(model.PostingDocIllustration.ReferenceKey, command);
 
-            NewDocObj.IssueDate = MilaRo.GetSysdate(command).Split(' ')[0].ToLower();
+            NewDocObj.IssueDate = DBSyntax.GetSysdate(command).Split(' ')[0].ToLower();
 
             NewDocObj.IssueCount = GetColumnValue(model, "ISSUE_COUNT"); 
             if (model.ReviseQuotation)
@@ -997,13 +997,13 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             String sql = "update TK_ILLUSTRATIONHD_POS set ";
             sql += " DOC_REFERENCE_NO='" + NewDocObj.RefNo + "' ";
-            sql += ", BASE_DOC_NO='" + model.REF_NO + "',LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " ";
+            sql += ", BASE_DOC_NO='" + model.REF_NO + "',LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + " ";
             sql += "  "+NewDocObj.GetWhereCond;
             DB.ExecuteDML(sql, command);
 
             if (model.ReviseQuotation)
             {
-                sql = "update TK_ILLUSTRATIONHD_POS set REVISED_TAG='Y',LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " " + _DocObj.GetWhereCond;
+                sql = "update TK_ILLUSTRATIONHD_POS set REVISED_TAG='Y',LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + " " + _DocObj.GetWhereCond;
                 DB.ExecuteDML(sql, command);
             }
 
@@ -1035,7 +1035,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         public static void InsertRider(IllustrationHeaderDataModel Illustration, IllustrationRiderDataModel rider, OracleCommand command)
         {
 
-            string Sysdate = MilaRo.GetSysdateSyntax();
+            string Sysdate = DBSyntax.GetSysdateSyntax();
 
             string cols = string.Join(",", IllustrationHeaderUtility.GetPKCols());
             string pkVals = GetPKValsForInsert(Illustration);
@@ -1141,7 +1141,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             var builder = new StringBuilder("update TK_ILLUSTRATIONHD_POS set ");
             builder.Append(" REVISED_TAG=null ");
             builder.Append(" ,CONVERTED_DOC_NO='" + ConvertedDocNo + "' ");
-            builder.Append(",LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + "  ").Append(OldIllustration.GetWhereCond);
+            builder.Append(",LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + "  ").Append(OldIllustration.GetWhereCond);
 
             DB.ExecuteDML(builder.ToString(), command);
 
@@ -1158,7 +1158,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             DocumentHeaderModelILAS ProposalModel = OldIllustration.GetProposal(command);
 
-            builder = new StringBuilder("update IL_DOC_HEADER_T set IL_REVISE_TAG=null, BASE_DOC_NO='").Append(BaseDocNo).Append("',BASE_DOC_NO_KEY='").Append(OldIllustration.ReferenceKey).Append("',LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax()).Append(" ").Append(DB.GetWhereFromParam(ProposalModel.GetWhereParams));
+            builder = new StringBuilder("update IL_DOC_HEADER_T set IL_REVISE_TAG=null, BASE_DOC_NO='").Append(BaseDocNo).Append("',BASE_DOC_NO_KEY='").Append(OldIllustration.ReferenceKey).Append("',LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax()).Append(" ").Append(DB.GetWhereFromParam(ProposalModel.GetWhereParams));
 
             DB.ExecuteDML(builder.ToString(), ProposalModel.GetWhereParams, command);
 

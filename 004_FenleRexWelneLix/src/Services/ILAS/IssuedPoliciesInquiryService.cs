@@ -87,7 +87,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             strQuery.Append("LEFT OUTER JOIN IL_DECISION_SETUP_T d ON (HEAD.ORG_ID = d.ORG_ID AND HEAD.UNDWT_DECISION = d.DECISION_CODE) ");
             // The contact row is the client's when the payer is the same person (a null tag counts
             // as 'Y'), otherwise it is the payer's.
-            strQuery.Append("LEFT OUTER JOIN IL_DOC_CONTACT_T CNTCT ON  (" + DocHeaderUtilityILAS.GetRelationWhere("HEAD", "CNTCT") + " AND CNTCT.ENTRY_TYPE = CASE WHEN " + MilaRo.NVL + "(HEAD.PAYER_SAME_TAG, 'Y') = 'Y' THEN 'CL' ELSE 'PY' END) ");
+            strQuery.Append("LEFT OUTER JOIN IL_DOC_CONTACT_T CNTCT ON  (" + DocHeaderUtilityILAS.GetRelationWhere("HEAD", "CNTCT") + " AND CNTCT.ENTRY_TYPE = CASE WHEN " + DBSyntax.NVL + "(HEAD.PAYER_SAME_TAG, 'Y') = 'Y' THEN 'CL' ELSE 'PY' END) ");
 
 
             strQuery.Append(" WHERE ");
@@ -95,8 +95,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             strQuery.Append(" and HEAD.POSTING_TAG = 'Y' ");
             strQuery.Append("AND HEAD.DOCUMENT_TYPE = 'P' ");
             strQuery.Append("AND HEAD.ENDORSEMENT_NO = 0 ");
-            strQuery.Append("AND " + MilaRo.NVL + "(HEAD.POLICY_POSTED , 'N') <> 'Y' ");
-            strQuery.Append("AND " + MilaRo.NVL + "(HEAD.REVISED_TAG , 'N') <> 'Y' ");
+            strQuery.Append("AND " + DBSyntax.NVL + "(HEAD.POLICY_POSTED , 'N') <> 'Y' ");
+            strQuery.Append("AND " + DBSyntax.NVL + "(HEAD.REVISED_TAG , 'N') <> 'Y' ");
             // The months since commencement must be a whole multiple of the interval.
             // MONTHS_BETWEEN is fractional unless the day of month matches, so an off-day date
             // fails here. For example, 36 months with an interval of 3 passes.
@@ -117,9 +117,9 @@ namespace FenleRex.WelneLix.Services.ILAS
                 // A missing channel counts as Postal. "E" matches e-mail only, and any other value
                 // matches every non-e-mail contact.
                 if (model.CommunicationChannel == "E")
-                    strQuery.Append(" AND " + MilaRo.NVL + "(CNTCT.COMMUNICATION_CHANNEL,'P') = '" + model.CommunicationChannel + "' ");
+                    strQuery.Append(" AND " + DBSyntax.NVL + "(CNTCT.COMMUNICATION_CHANNEL,'P') = '" + model.CommunicationChannel + "' ");
                 else
-                    strQuery.Append(" AND " + MilaRo.NVL + "(CNTCT.COMMUNICATION_CHANNEL,'P') <> 'E' ");
+                    strQuery.Append(" AND " + DBSyntax.NVL + "(CNTCT.COMMUNICATION_CHANNEL,'P') <> 'E' ");
             }
 
             if (!string.IsNullOrEmpty(model.Status) && model.Status != "0") strQuery.Append(" AND HEAD.UNDWT_STATUS = '" + EscapeSqlLiteral(model.Status) + "' ");

@@ -58,7 +58,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
                 // This marks the original hold request (ReferenceProcessId) as locked, not the new
                 // underwriting row, whose id is only returned.
-                StringBuilder hqlUpdate = new StringBuilder("UPDATE IL_POLICY_HOLD_T SET LOCK_FLAG='Y',LOCKED_DATE=" + MilaRo.GetSysdateSyntax() + ",");
+                StringBuilder hqlUpdate = new StringBuilder("UPDATE IL_POLICY_HOLD_T SET LOCK_FLAG='Y',LOCKED_DATE=" + DBSyntax.GetSysdateSyntax() + ",");
                 hqlUpdate.Append(" LOCKED_BY='" + UserGlobals.GetUserName() + "' WHERE ORG_ID=" + model.OrgId.ToString() +
                                   " AND PROCESS_ID=" + model.ReferenceProcessId.ToString());
                 DB.ExecuteDML(hqlUpdate.ToString(), command);
@@ -147,7 +147,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 // underwriter returns it, the same policy and reference process can be submitted
                 // again.
                 StringBuilder query = new StringBuilder("select 'y' from IL_DOC_HEADER_UNDWT_T " + DB.GetWhereFromParam(_params) 
-                    + " and "+MilaRo.NVL+"(RETURN_TAG,'N') = 'N' ");
+                    + " and "+DBSyntax.NVL+"(RETURN_TAG,'N') = 'N' ");
                 DataTable processIdNoTable = DB.ExecuteQuery(query.ToString(), _params, command);
                 if (processIdNoTable.Rows.Count > 0)
                 {
@@ -163,7 +163,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     model = DocHeaderUtilityILAS.GetDocObj(model.ReferenceKey, model.RecordType, model.DocType, command, false,true, false, false, null);
                     // Ids are numbered per ORG_ID and BRANCH_ID. An empty branch gives 0+1 = 1,
                     // and a branch whose highest id is 41 gives 42.
-                    query = new StringBuilder("select " + MilaRo.NVL + "(max(PROCESS_ID),0)+1 from IL_DOC_HEADER_UNDWT_T ").Append(DB.GetWhereFromParam(_params));
+                    query = new StringBuilder("select " + DBSyntax.NVL + "(max(PROCESS_ID),0)+1 from IL_DOC_HEADER_UNDWT_T ").Append(DB.GetWhereFromParam(_params));
                     processId = Convert.ToInt32(DB.ExecuteQuery(query.ToString(), _params, command).Rows[0][0].ToString());
                     var parameters = model.GetWhereParams.ToList<OracleParameter>();
                     parameters.Add(new OracleParameter("PROCESS_ID", (object)processId));
@@ -195,7 +195,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             query.Append("ELSE 'RELEASE' END AS PROCESS_TYPE_DESC");
             query.Append(", IPHT.DOCUMENT_REF_NO, IPHT.DOCUMENT_REF_KEY, IPHT.PROCESS_COMMENTS, IPHT.LOCK_FLAG, IPHT.LOCKED_DATE, IPHT.POST_FLAG,IPHT.CREATED_BY");
             query.Append(", IPHT.POSTED_DATE, IPHT.PROCESS_DATE");
-            query.Append(", ").Append(MilaRo.NVL).Append("(IPHT.PROCESS_TAG,'N') PROCESS_TAG").Append(" ");
+            query.Append(", ").Append(DBSyntax.NVL).Append("(IPHT.PROCESS_TAG,'N') PROCESS_TAG").Append(" ");
             query.Append(",to_char(IPHT.PROCESS_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') PROCESS_DATE_DISP");
             query.Append(", IPHT.REQUEST_DATE, IPHT.RETURN_DATE");
             query.Append(",to_char(IPHT.REQUEST_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') REQUEST_DATE_DISP");
@@ -300,7 +300,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 query.Append("',");
                 query.Append(RecordDate);
                 query.Append("=");
-                query.Append(MilaRo.GetSysdateSyntax());
+                query.Append(DBSyntax.GetSysdateSyntax());
                 query.Append(" WHERE ORG_ID=").Append(model.OrgId).Append("");
                 query.Append(" AND PROCESS_ID=").Append(model.PROCESS_ID);
 
@@ -351,7 +351,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             StringBuilder query = new StringBuilder("SELECT a.ORG_ID, a.BRANCH_ID, a.MAIN_PRODUCT_CODE, a.SUB_PRODUCT_CODE, a.TAKAFUL_TYPE, a.DOCUMENT_TYPE, a.DOCUMENT_NO,a.DOCUMENT_YEAR,a.ISSUE_COUNT,a.ENDORSEMENT_NO,a.APPLICATION_ID,a.RECORD_TYPE,a.MASTER_REF_NO FROM IL_DOC_HEADER_T a");
             query.Append(" where a.ORG_ID =").Append(model.OrgId);
             query.Append(" and a.BRANCH_ID=").Append(model.BranchId).Append(" AND a.ISSUE_COUNT=1 and a.ENDORSEMENT_NO =0 and a.MASTER_REF_NO is not null and a.DOC_REFERENCE_KEY is not null");
-            query.Append(" AND a.POSTING_TAG ='Y' AND a.DOCUMENT_TYPE = 'P' and " + MilaRo.NVL + "(a.CANCEL_TAG,'N')='N' and a.APPLICATION_ID=:APPLICATION_ID").Append(" and a.RECORD_TYPE= 'O' AND (" + MilaRo.NVL + "(POLICY_POSTED,'N')='N') ");
+            query.Append(" AND a.POSTING_TAG ='Y' AND a.DOCUMENT_TYPE = 'P' and " + DBSyntax.NVL + "(a.CANCEL_TAG,'N')='N' and a.APPLICATION_ID=:APPLICATION_ID").Append(" and a.RECORD_TYPE= 'O' AND (" + DBSyntax.NVL + "(POLICY_POSTED,'N')='N') ");
             // A null AppId is bound as an empty string.
             OracleParameter[] _params = { new OracleParameter("APPLICATION_ID", (object)(model.AppId.ToString() ?? string.Empty)) };
 

@@ -36,7 +36,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
 
             if (_Sysdate == null)
-                _Sysdate = MilaRo.GetSysdate(command).Split(' ')[0];
+                _Sysdate = DBSyntax.GetSysdate(command).Split(' ')[0];
 
             return _Sysdate;
         }
@@ -44,7 +44,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         public DateTime GetSysdateObject(OracleCommand command)
         {
             if (_SysdateObject == null)
-                _SysdateObject = MilaRo.GetSysdateObject(command);
+                _SysdateObject = DBSyntax.GetSysdateObject(command);
 
             return _SysdateObject.Value;
         }
@@ -137,7 +137,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             }
             if (model.MODULE_CODE == MODULE_PR_IL)
             {
-                StringBuilder sqlSelect = new StringBuilder("select " + MilaRo.NVL + "(LOCK_CHECK, 'N') LOCK_CHECK, SL_TYPE,SL_CODE,POLICY,BANK_CODE,BRANCH_CODE,BANK_ACCOUNT,INSTRUMENT_TYPE,INSTRUMENT_AMOUNT,INSTRUMENT_NUMBER,DRAWN_ON,to_char(KNOCKOFF_DATE, '" + DateFormats.DD_MM_YYYY + @"') KNOCKOFF_DATE,to_char(FROM_DATE, 'DD-MM-yyyy') FROM_DATE,to_char(TO_DATE, 'DD-MM-yyyy') TO_DATE,to_char(INSTRUMENT_DATE, '" + DateFormats.DD_MM_YYYY + @"') INSTRUMENT_DATE,DRAWN_ON_BANK,REMARKS,PR_YEAR,PR_MONTH,PR_REF_NO,BANK_ACCOUNT_CODE, 'PKR' CURRENCY_CODE, 'PKR' BASE_CURRENCY_CODE from IL_PR_HEADER_T where 1=1 ");
+                StringBuilder sqlSelect = new StringBuilder("select " + DBSyntax.NVL + "(LOCK_CHECK, 'N') LOCK_CHECK, SL_TYPE,SL_CODE,POLICY,BANK_CODE,BRANCH_CODE,BANK_ACCOUNT,INSTRUMENT_TYPE,INSTRUMENT_AMOUNT,INSTRUMENT_NUMBER,DRAWN_ON,to_char(KNOCKOFF_DATE, '" + DateFormats.DD_MM_YYYY + @"') KNOCKOFF_DATE,to_char(FROM_DATE, 'DD-MM-yyyy') FROM_DATE,to_char(TO_DATE, 'DD-MM-yyyy') TO_DATE,to_char(INSTRUMENT_DATE, '" + DateFormats.DD_MM_YYYY + @"') INSTRUMENT_DATE,DRAWN_ON_BANK,REMARKS,PR_YEAR,PR_MONTH,PR_REF_NO,BANK_ACCOUNT_CODE, 'PKR' CURRENCY_CODE, 'PKR' BASE_CURRENCY_CODE from IL_PR_HEADER_T where 1=1 ");
 
                 List<OracleParameter> whereParams = new List<OracleParameter>();
                 foreach (var item in model.keys)
@@ -238,7 +238,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             }
             if ((IsFinancialAlteration && docHeader.IsAlteration) || !docHeader.IsAlteration)
             {
-                StringBuilder sql = new StringBuilder("select " + MilaRo.NVL + "(SUM(PERCENTAGE),0) from IL_DOC_BENEFICIARY_T ");
+                StringBuilder sql = new StringBuilder("select " + DBSyntax.NVL + "(SUM(PERCENTAGE),0) from IL_DOC_BENEFICIARY_T ");
                 sql.Append(docHeader.GetWhereCondWihoutRecordType);
                 sql.Append(" and RECORD_TYPE='O' ");
                 double PercTotal = 0;
@@ -354,15 +354,15 @@ namespace FenleRex.WelneLix.Services.ILAS
                 {
                     StringBuilder query = new StringBuilder("select 'y' from IL_DOC_MED_DTL_T ")
                         .Append(DB.GetWhereFromParam(docHeader.GetWhereParams))
-                        .Append(" and ").Append(MilaRo.NVL).Append(@"(UW_STATUS,'Y') not in ('C','N','W') ");
+                        .Append(" and ").Append(DBSyntax.NVL).Append(@"(UW_STATUS,'Y') not in ('C','N','W') ");
                     DataTable medical = DB.ExecuteQuery(query.ToString(), docHeader.GetWhereParams, command);
 
                     if (medical.Rows.Count > 0)
                         DocHeaderUtilityILAS.ChangeDocStatus(docHeader, "Changed Due to Pending Requirements on Submit", DOC_STATUS_REQUIREMENT, null, command);
 
                     query = new StringBuilder("select ");
-                    query.Append(MilaRo.NVL).Append(@"(sum(LOADING_CONTRIBUTION),0) ");
-                    query.Append(@",").Append(MilaRo.NVL).Append(@"(sum(LOADING_CONTRIBUTION_MODAL),0) ");
+                    query.Append(DBSyntax.NVL).Append(@"(sum(LOADING_CONTRIBUTION),0) ");
+                    query.Append(@",").Append(DBSyntax.NVL).Append(@"(sum(LOADING_CONTRIBUTION_MODAL),0) ");
                     query.Append(" from TK_ILL_DOC_LOADING ").Append(DB.GetWhereFromParam(docHeader.GetWhereParams));
                     double Batotal = Convert.ToDouble(DB.ExecuteQuery(query.ToString(), docHeader.GetWhereParams, command).Rows[0][0].ToString());
                     double modalBatotal = Convert.ToDouble(DB.ExecuteQuery(query.ToString(), docHeader.GetWhereParams, command).Rows[0][1].ToString());
@@ -581,7 +581,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         }
         public int GetEntityAddressMaxSerialNo(int orgId, string entityType, string entityCode, string addressType, OracleCommand command)
         {
-            StringBuilder sql = new StringBuilder("select " + MilaRo.IsNull("max(" + MilaRo.GetStringAsNumber("SERIAL_NO") + ")", "0") + "+1 from ENTITY_ADDRESS_T ");
+            StringBuilder sql = new StringBuilder("select " + DBSyntax.IsNull("max(" + DBSyntax.GetStringAsNumber("SERIAL_NO") + ")", "0") + "+1 from ENTITY_ADDRESS_T ");
             sql.Append("where ORG_ID=:ORG_ID AND ENTITY_TYPE=:ENTITY_TYPE AND ENTITY_CODE=:ENTITY_CODE AND ADDRESS_TYPE=:ADDRESS_TYPE");
 
             OracleParameter[] param = new OracleParameter[4];
@@ -625,7 +625,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                         DB.ExecuteDML(sql.ToString(), deleteParams, command);
                         int SerialNo = GetEntityAddressMaxSerialNo(docObj.OrgId, EntityType, EntityCode, AddressType, command);
                         sql = new StringBuilder("insert into ENTITY_ADDRESS_T(SERIAL_NO,ORG_ID,ENTITY_TYPE,ENTITY_CODE,ADDRESS_TYPE,ADDRESS1,COUNTRY_CODE,STATE_CODE,CITY_CODE,ZIP_CODE,CREATED_BY,CREATION_DATE) VALUES(");
-                        sql.Append(":SERIAL_NO ,:ORG_ID ,:ENTITY_TYPE ,:ENTITY_CODE ,:ADDRESS_TYPE, :ADDRESS1 ,:COUNTRY_CODE,:STATE_CODE,:CITY_CODE,:ZIP_CODE,:CREATED_BY," + MilaRo.GetSysdateSyntax() + ")");
+                        sql.Append(":SERIAL_NO ,:ORG_ID ,:ENTITY_TYPE ,:ENTITY_CODE ,:ADDRESS_TYPE, :ADDRESS1 ,:COUNTRY_CODE,:STATE_CODE,:CITY_CODE,:ZIP_CODE,:CREATED_BY," + DBSyntax.GetSysdateSyntax() + ")");
                         OracleParameter[] insertParams = new OracleParameter[11];
                         insertParams[0] = new OracleParameter("SERIAL_NO", SerialNo.ToString());
                         insertParams[1] = new OracleParameter("ORG_ID", docObj.OrgId.ToString());
@@ -1219,7 +1219,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             }
             //Beneficiary Percentage
-            StringBuilder sql = new StringBuilder("select " + MilaRo.NVL + "(SUM(PERCENTAGE),0) from IL_DOC_BENEFICIARY_T ");
+            StringBuilder sql = new StringBuilder("select " + DBSyntax.NVL + "(SUM(PERCENTAGE),0) from IL_DOC_BENEFICIARY_T ");
             sql.Append(doc.GetWhereCondWihoutRecordType);
             sql.Append(" and RECORD_TYPE='O' ");
             double PercTotal = 0;
@@ -1343,7 +1343,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         public void InsertSupervisorApprovalHistory(DocumentHeaderModelILAS model, string Remarks, string ActionTaken, OracleCommand command)
         {
             int SupervisorId = AgentSetupService.GetLoggedUserAgentId();
-            StringBuilder sql = new StringBuilder("SELECT " + MilaRo.NVL + "(MAX(SERIAL_NO),0)+1 FROM IL_DOC_SUPR_APPROVAL_HIST_T ");
+            StringBuilder sql = new StringBuilder("SELECT " + DBSyntax.NVL + "(MAX(SERIAL_NO),0)+1 FROM IL_DOC_SUPR_APPROVAL_HIST_T ");
             sql.Append(DB.GetWhereFromParam(model.GetWhereParams));
             DataTable dt = DB.ExecuteQuery(sql.ToString(), model.GetWhereParams, command);
             int SerialNo = Convert.ToInt32(dt.Rows[0][0].ToString());
@@ -1384,7 +1384,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         public void CheckSuiteAnalysisMandatory(DocumentHeaderModelILAS doc, OracleCommand command)
         {
             string sCheckSuiteAnalysis = "N";
-            StringBuilder query = new StringBuilder("SELECT ").Append(MilaRo.NVL).Append("(SUITE_ANALYSIS_ALLOW,'N') FROM AM_PARTNER_T WHERE ORG_ID = ").Append(doc.OrgId).Append(" AND PARTNER_ID = ").Append(doc.PartnerId);
+            StringBuilder query = new StringBuilder("SELECT ").Append(DBSyntax.NVL).Append("(SUITE_ANALYSIS_ALLOW,'N') FROM AM_PARTNER_T WHERE ORG_ID = ").Append(doc.OrgId).Append(" AND PARTNER_ID = ").Append(doc.PartnerId);
 
             DataTable dt = DB.ExecuteQuery(query.ToString(), command);
             if (dt.Rows.Count > 0)
@@ -1569,7 +1569,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 }
                 else strQry = strQry + " CONSIGNMENT_NO = null, ";
 
-                strQry = strQry + " LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " ";
+                strQry = strQry + " LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + " ";
                 strQry = strQry + " ";
                 strQry = strQry + DB.GetWhereFromParam(doc.GetWhereParamsWihoutIssueCountAndEndorsement);
                 queryParams.AddRange(doc.GetWhereParamsWihoutIssueCountAndEndorsement);
@@ -1621,7 +1621,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 updateParams[3] = new OracleParameter("LAST_UPDATE_DATE", GetSysdateObject(command));
                 DB.UpdateRecord("IL_DOC_HEADER_T", updateParams, doc.GetWhereParamsWihoutIssueCountAndEndorsement, command);
 
-                string strSQL = "SELECT " + MilaRo.NVL + "(MAX(SERIAL_NO),0)+1 FROM IL_BANK_REP_LOGS_T";
+                string strSQL = "SELECT " + DBSyntax.NVL + "(MAX(SERIAL_NO),0)+1 FROM IL_BANK_REP_LOGS_T";
                 int serialno = Convert.ToInt32(DB.ExecuteQuery(strSQL, command).Rows[0][0].ToString());
 
                 List<OracleParameter> param1 = new List<OracleParameter>(doc.GetWhereParams);
@@ -1886,11 +1886,11 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public List<int> GetValidInstallments(DocumentHeaderModelILAS docHeader, OracleCommand command)
         {
-            string Sysdate = MilaRo.GetSysdateSyntax();
+            string Sysdate = DBSyntax.GetSysdateSyntax();
             string UserName = UserGlobals.GetUserName();
             List<int> InstallmentNos = new List<int>();
             //Get 1st participant
-            string sql = "select INSTALLMENT_NO from IL_DOC_INSTALLMENTS_T " + DB.GetWhereFromParam(docHeader.GetWhereParams) + " and DUE_DATE <= trunc(" + MilaRo.GetSysdateSyntax() + ") ";
+            string sql = "select INSTALLMENT_NO from IL_DOC_INSTALLMENTS_T " + DB.GetWhereFromParam(docHeader.GetWhereParams) + " and DUE_DATE <= trunc(" + DBSyntax.GetSysdateSyntax() + ") ";
             DataTable dtParticipant = DB.ExecuteQuery(sql, docHeader.GetWhereParams, command);
             foreach (DataRow item in dtParticipant.Rows)
             {
@@ -1963,7 +1963,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             int RowsDeleted0 = DB.DeleteRecord("GL_ACCOUNT_MATRIX_SL_VALUES_T", whereParams, transaction);
             LogHelper.WriteToLog(RowsDeleted.ToString() + " deleted from GL_ACCOUNT_MATRIX_VALUES_T ");
             LogHelper.WriteToLog(RowsDeleted0.ToString() + " deleted from GL_ACCOUNT_MATRIX_SL_VALUES_T ");
-            string Sysdate = MilaRo.GetSysdateSyntax();
+            string Sysdate = DBSyntax.GetSysdateSyntax();
 
             foreach (var item in MatrixDetails)
             {
@@ -2275,7 +2275,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         /// <param name="transaction"></param>
         public string UpdatePostingTag(PostingDataModel model, int DecisionCode, int DocStatus, string PostingDate, OracleCommand transaction)
         {
-            string Sysdate = MilaRo.GetSysdateSyntax();
+            string Sysdate = DBSyntax.GetSysdateSyntax();
             string UserName = UserGlobals.GetUserName();
             if (model.MODULE_CODE == MODULE_UNDERWRITING)
             {
@@ -2286,7 +2286,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
                 StringBuilder updateToPosted = new StringBuilder("update IL_DOC_HEADER_T set  ");
                 updateToPosted.Append(" POSTING_TAG='Y' ");
-                updateToPosted.Append(" , POST_USER='").Append(UserName).Append("',LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " ");
+                updateToPosted.Append(" , POST_USER='").Append(UserName).Append("',LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + " ");
                 List<OracleParameter> postParams = new List<OracleParameter>();
                 updateToPosted.Append(" , POST_DATE= to_date(:POST_DATE,'" + DateFormats.DD_MM_YYYY + "') ");
                 postParams.Add(new OracleParameter("POST_DATE", PostingDate));
@@ -2360,12 +2360,12 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public bool UpdatePolicyPostingTag(DocumentHeaderModelILAS docHeader, OracleCommand transaction)
         {
-            string Sysdate = MilaRo.GetSysdate(transaction).Split(' ')[0];
+            string Sysdate = DBSyntax.GetSysdate(transaction).Split(' ')[0];
             string UserName = UserGlobals.GetUserName();
 
             StringBuilder updateToPosted = new StringBuilder("update IL_DOC_HEADER_T set  ");
             updateToPosted.Append(" POSTING_TAG='Y' ");
-            updateToPosted.Append(" , POST_USER='").Append(UserName).Append("',LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE=").Append(MilaRo.GetSysdateSyntax()).Append(" ");
+            updateToPosted.Append(" , POST_USER='").Append(UserName).Append("',LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE=").Append(DBSyntax.GetSysdateSyntax()).Append(" ");
             updateToPosted.Append(" , POST_DATE= to_date('").Append(Sysdate).Append("','" + DateFormats.DD_MM_YYYY + "') ");
             updateToPosted.Append(" ");
             updateToPosted.Append(docHeader.GetWhereCond);
@@ -2384,9 +2384,9 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             string VoucherKey = new StringBuilder("").Append(VoucherInfo.ORG_ID).Append("-").Append(VoucherInfo.BRANCH_ID).Append("-").Append(VoucherInfo.VOUCHER_TYPE).Append("-").Append(VoucherInfo.FISCAL_YEAR).Append("-").Append(VoucherInfo.VOUCHER_NO).ToString();
             string AdviceKey = new StringBuilder("").Append(AdviceInfo.ORG_ID).Append("-").Append(AdviceInfo.BRANCH_ID).Append("-").Append(AdviceInfo.ADVICE_TYPE).Append("-").Append(AdviceInfo.FISCAL_YEAR).Append("-").Append(AdviceInfo.ADVICE_NO).ToString();
-            string Sysdate = MilaRo.GetSysdateSyntax();
+            string Sysdate = DBSyntax.GetSysdateSyntax();
 
-            string sql = "SELECT " + MilaRo.NVL + "(MAX(SERIAL_NO),0)+1 FROM IL_DOC_POSTING_HISTORY_T ";
+            string sql = "SELECT " + DBSyntax.NVL + "(MAX(SERIAL_NO),0)+1 FROM IL_DOC_POSTING_HISTORY_T ";
             sql += docHeader.GetWhereCond;
             DataTable dt0 = DB.ExecuteQuery(sql, command);
             int SerialNo = Convert.ToInt32(dt0.Rows[0][0].ToString());
@@ -2480,7 +2480,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     docTypeQuery.Append(" and MASTER_REF_NO= '").Append(MASTER_REF_NO).Append("'  ");
                     docTypeQuery.Append(" and DOCUMENT_TYPE ='").Append(DOC_TYPE_PROPOSAL).Append("'");
                     docTypeQuery.Append(" and CONVERTED_POLICY_NO IS NOT NULL");
-                    docTypeQuery.Append(" and " + MilaRo.NVL + "(POLICY_POSTED,'N') = 'Y'");
+                    docTypeQuery.Append(" and " + DBSyntax.NVL + "(POLICY_POSTED,'N') = 'Y'");
                     DataTable dtDocType = DB.ExecuteQuery(docTypeQuery.ToString(), command);
                     if (dtDocType.Rows.Count == 0)
                     {
@@ -2597,16 +2597,16 @@ namespace FenleRex.WelneLix.Services.ILAS
                         }
 
 
-                        sqlqry = new StringBuilder("select " + MilaRo.NVL + "(max(S_NO),0)+1 from IL_PR_DETAIL_T where ORG_ID='" + DocHeaderModel.OrgId + "' and BRANCH_ID='" + BranchId + "' and RECEIPT_NO='" + PR.RECEIPT_NO + "' and PR_MONTH='" + PR.PR_MONTH + "' and PR_YEAR='" + PR.PR_YEAR + "' ");
+                        sqlqry = new StringBuilder("select " + DBSyntax.NVL + "(max(S_NO),0)+1 from IL_PR_DETAIL_T where ORG_ID='" + DocHeaderModel.OrgId + "' and BRANCH_ID='" + BranchId + "' and RECEIPT_NO='" + PR.RECEIPT_NO + "' and PR_MONTH='" + PR.PR_MONTH + "' and PR_YEAR='" + PR.PR_YEAR + "' ");
                         int SNOPRHE1 = Convert.ToInt32(DB.ExecuteQuery(sqlqry.ToString(), command).Rows[0][0].ToString());
                         string queryinst1 = "insert into IL_PR_DETAIL_T (S_NO,ORG_ID, BRANCH_ID, RECEIPT_NO, PR_YEAR,PR_MONTH, DOCUMENT_NO, DOCUMENT_TYPE, ENDORSEMENT_NO,GDH_DOC_REFERENCE_NO, ADVANCE_AMOUNT, ADVANCE_AMOUNT_ADHOC, ISSUE_COUNT, MASTER_REF_NO,RECEIVED_AMOUNT,RECEIVED_AMOUNT_ADHOC,GDH_DOC_REF_NO_KEY,DUE_DATE,APPLICATION_ID)";
                         queryinst1 += "SELECT " + SNOPRHE1 + ",'" + DocHeaderModel.OrgId + "', '" + BranchId + "', '" + PR.RECEIPT_NO + "', '" + PR.PR_YEAR + "', '" + PR.PR_MONTH + "',DOCUMENT_NO,DOCUMENT_TYPE, ENDORSEMENT_NO,";
-                        queryinst1 += "DOC_REFERENCE_NO, ADVANCE_AMOUNT, TOPUP_AMOUNT, ISSUE_COUNT, MASTER_REF_NO,'" + INSTRUMENT_AMOUNT + "','" + PRIORITY_FLAG + "','" + Ref_No + "', " + MilaRo.GetStringAsDate(Date, DateFormats.DD_MM_YYYY) + "," + WelneLix.CalvoVio.ProjectGlobalValues.ILASAppId;
+                        queryinst1 += "DOC_REFERENCE_NO, ADVANCE_AMOUNT, TOPUP_AMOUNT, ISSUE_COUNT, MASTER_REF_NO,'" + INSTRUMENT_AMOUNT + "','" + PRIORITY_FLAG + "','" + Ref_No + "', " + DBSyntax.GetStringAsDate(Date, DateFormats.DD_MM_YYYY) + "," + WelneLix.CalvoVio.ProjectGlobalValues.ILASAppId;
                         queryinst1 += " FROM IL_DOC_HEADER_T " + DB.GetWhereFromParam(docObj.GetWhereParams) + " and MASTER_REF_NO  = '" + MASTER_REF_NO + "' ";
                         DB.ExecuteDML(queryinst1, docObj.GetWhereParams, command);
                         if (SL0 == "Y")
                         {
-                            var sysdate = MilaRo.GetSysdateSyntax();
+                            var sysdate = DBSyntax.GetSysdateSyntax();
 
                             ProvisionalReceiptILHeaderModel pr = new ProvisionalReceiptILHeaderModel();
                             pr.ORG_ID = Convert.ToInt32(DocHeaderModel.OrgId);
@@ -2637,7 +2637,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                                 quotationStatus = PRilService.GetQuotationStatus(DocHeaderModel.OrgId.ToString() ?? "", MASTER_REF_NO, command);
 
                             StringBuilder updateQry = new StringBuilder("UPDATE IL_DOC_HEADER_T SET  ");
-                            updateQry.Append(" ADVANCE_AMOUNT=" + MilaRo.NVL + "(ADVANCE_AMOUNT,0)+").Append(INSTRUMENT_AMOUNT).Append("  ");
+                            updateQry.Append(" ADVANCE_AMOUNT=" + DBSyntax.NVL + "(ADVANCE_AMOUNT,0)+").Append(INSTRUMENT_AMOUNT).Append("  ");
                             updateQry.Append(" ,LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE=").Append(sysdate);
                             updateQry.Append(" where ORG_ID=").Append(DocHeaderModel.OrgId).Append("  ");
                             updateQry.Append(" and BRANCH_ID=").Append(BranchId).Append("  ");

@@ -65,7 +65,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             strSQL.Append(" ,a.DOCUMENT_NO, a.RECORD_TYPE, a.DOCUMENT_YEAR, a.ISSUE_COUNT, a.ENDORSEMENT_NO, a.APPLICATION_ID  ");
             // A null rate or amount is returned as 0, so callers can sum or show these columns
             // without null checks.
-            strSQL.Append(" ,b.CHARGE_CODE, c.CHARGE_DESC," + MilaRo.NVL + "(b.CHARGE_RATE, 0) CHARGE_RATE," + MilaRo.NVL + "( b.CHARGES_AMOUNT, 0 ) CHARGES_AMOUNT,b.AUTO_INSERT  ");
+            strSQL.Append(" ,b.CHARGE_CODE, c.CHARGE_DESC," + DBSyntax.NVL + "(b.CHARGE_RATE, 0) CHARGE_RATE," + DBSyntax.NVL + "( b.CHARGES_AMOUNT, 0 ) CHARGES_AMOUNT,b.AUTO_INSERT  ");
             strSQL.Append(" from IL_DOC_HEADER_T a, IL_DOC_CHARGES_T b, TK_CHARGES_SETUP_T c  ");
             strSQL.Append(DB.GetWhereFromParamWithAlias(model.GetWhereParams, "a"));
 
@@ -242,7 +242,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 strUpdateService.Append(" ,UNDWT_DECISION='" + ProjectGlobalValues.UNDWT_DECISION_STANDARD.ToString() + "' ");
                 strUpdateService.Append(" ,RISK_PROFILE=:RISK_PROFILE ");
                 strUpdateService.Append(" ,PROPOSAL_APPROVED_BY=:PROPOSAL_APPROVED_BY ");
-                strUpdateService.Append(",LAST_UPDATED_BY=:LAST_UPDATED_BY, LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " ").Append(DB.GetWhereFromParam(NewProposal.GetWhereParams));
+                strUpdateService.Append(",LAST_UPDATED_BY=:LAST_UPDATED_BY, LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + " ").Append(DB.GetWhereFromParam(NewProposal.GetWhereParams));
                 var aParaService = new[] {
                     new OracleParameter("SUBMIT_BY", (object)UserGlobals.GetUserName() ?? DBNull.Value),
                     new OracleParameter("RISK_PROFILE", (object)OldPolicy.RiskProfile ?? DBNull.Value),

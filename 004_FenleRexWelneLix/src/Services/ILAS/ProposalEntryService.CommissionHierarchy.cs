@@ -282,7 +282,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             // COMM_DATE is passed as text and parsed with the same day-month-year format used to
             // build it. An open-ended setup, with no end date, counts as effective up to today.
             sb.Append(" and to_date(:COMM_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("')  ");
-            sb.Append(" between trunc(header.EFFECTIVE_START_DATE) and trunc(").Append(MilaRo.NVL).Append("(header.EFFECTIVE_END_DATE,sysdate)) ");
+            sb.Append(" between trunc(header.EFFECTIVE_START_DATE) and trunc(").Append(DBSyntax.NVL).Append("(header.EFFECTIVE_END_DATE,sysdate)) ");
             sb.Append(" and header.ORG_ID = detail.ORG_ID ");
             sb.Append(" and header.MAIN_PRODUCT_CODE = detail.MAIN_PRODUCT_CODE ");
             sb.Append(" and header.SUB_PRODUCT_CODE = detail.SUB_PRODUCT_CODE ");
@@ -297,7 +297,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             int Serial = 1;
             // Serial numbers continue after the highest one already stored for this document,
             // starting at 1 when none exist, so new rows do not collide with earlier ones.
-            sb = new StringBuilder("select ").Append(MilaRo.NVL).Append("(max(SERIAL_NO),0)+1 from IL_DOC_AGENT_T ").Append(DB.GetWhereFromParam(model.GetWhereParams));
+            sb = new StringBuilder("select ").Append(DBSyntax.NVL).Append("(max(SERIAL_NO),0)+1 from IL_DOC_AGENT_T ").Append(DB.GetWhereFromParam(model.GetWhereParams));
             Serial = Convert.ToInt32(DB.ExecuteQuery(sb.ToString(), model.GetWhereParams, command).Rows[0][0].ToString());
             // Restarts the chain walk from the agent on the header. FillAgentHierchy overwrites
             // model.AgentId with each supervisor in turn, so without this reset a second call

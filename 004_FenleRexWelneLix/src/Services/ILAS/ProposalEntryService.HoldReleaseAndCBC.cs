@@ -79,11 +79,11 @@ namespace FenleRex.WelneLix.Services.ILAS
             _SbWhere.Append("  and a.BRANCH_ID=").Append(model.BranchId).Append(" AND a.ISSUE_COUNT=1 and a.ENDORSEMENT_NO =0 and a.MASTER_REF_NO is not null and a.DOC_REFERENCE_KEY is not null AND NVL(a.POLICY_HOLD_FLAG,'N') <> '" + EscapeSqlLiteral(model.POLICY_HOLD_FLAG) + "' ");
             // Documents of type 'P' must be posted, while other types pass regardless. Cancelled
             // rows and rows with POLICY_POSTED = 'Y' are dropped.
-            _SbWhere.Append("  AND (a.POSTING_TAG='Y' or a.DOCUMENT_TYPE <> 'P') and " + MilaRo.NVL + "(a.CANCEL_TAG,'N')='N' and a.APPLICATION_ID='").Append(_appId).Append("' and a.RECORD_TYPE= 'O' AND (" + MilaRo.NVL + "(POLICY_POSTED,'N')='N') ");
+            _SbWhere.Append("  AND (a.POSTING_TAG='Y' or a.DOCUMENT_TYPE <> 'P') and " + DBSyntax.NVL + "(a.CANCEL_TAG,'N')='N' and a.APPLICATION_ID='").Append(_appId).Append("' and a.RECORD_TYPE= 'O' AND (" + DBSyntax.NVL + "(POLICY_POSTED,'N')='N') ");
             _SbWhere.Append(" order by a.DOCUMENT_YEAR,a.DOCUMENT_NO");
             StringBuilder _SbColumns = new StringBuilder("a.ORG_ID, a.BRANCH_ID, a.MAIN_PRODUCT_CODE, a.SUB_PRODUCT_CODE, a.TAKAFUL_TYPE, a.DOCUMENT_TYPE, a.DOCUMENT_NO, a.REVISED_TAG,a.REJECTED_TAG");
             _SbColumns.Append(", a.RECORD_TYPE, a.DOCUMENT_YEAR, a.ISSUE_COUNT, a.ENDORSEMENT_NO, a.BASE_DOC_NO,a.BASE_DOC_NO_KEY");
-            _SbColumns.Append(",a.POSTING_TAG, a.CLIENT_CODE, a.CNIC_NO, a.APPLICATION_ID, " + MilaRo.NVL + "(a.PAYER_SAME_TAG,'Y') PAYER_SAME_TAG");
+            _SbColumns.Append(",a.POSTING_TAG, a.CLIENT_CODE, a.CNIC_NO, a.APPLICATION_ID, " + DBSyntax.NVL + "(a.PAYER_SAME_TAG,'Y') PAYER_SAME_TAG");
             _SbColumns.Append(",a.DOC_REFERENCE_NO, b.DESCRIPTION");
             _SbColumns.Append(",a.REMARKS, a.PREMIUM_BASIS, a.PRODUCER_CODE, a.CURRENCY_CODE, a.PAYMENT_MODE");
             _SbColumns.Append(", a.WAKALA_FEE, a.LOADING_OVRD_RATE, a.LOADING_RATE, a.POLICY_FEE, a.OVERRIDING_RATE, a.EXCHANGE_RATE");
@@ -161,7 +161,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             sbQuery.Append(" SELECT installment_year,min (due_date) due_date FROM IL_DOC_INSTALLMENTS_ALLOC_T ").Append(DB.GetWhereFromParam(header.GetWhereParamsWihoutEndorsement)).Append(" group by installment_year) a where a.due_date > (SELECT MAX(due_date) due_date FROM IL_DOC_INSTALLMENTS_ALLOC_T ");
             // A waived installment counts as settled just like a posted one. If none is settled,
             // MAX returns null and no row passes the comparison.
-            sbQuery.Append(DB.GetWhereFromParam(header.GetWhereParamsWihoutEndorsement)).Append(" AND ((").Append(MilaRo.NVL).Append("(posting_tag,'N')='Y') or (").Append(MilaRo.NVL).Append("(WAIVED_TAG,'N')='Y')))");
+            sbQuery.Append(DB.GetWhereFromParam(header.GetWhereParamsWihoutEndorsement)).Append(" AND ((").Append(DBSyntax.NVL).Append("(posting_tag,'N')='Y') or (").Append(DBSyntax.NVL).Append("(WAIVED_TAG,'N')='Y')))");
             DataTable dt = DB.ExecuteQuery(sbQuery.ToString(), header.GetWhereParamsWihoutEndorsement);
 
             return dt;

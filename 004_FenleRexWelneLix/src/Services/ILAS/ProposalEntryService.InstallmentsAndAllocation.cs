@@ -43,12 +43,12 @@ namespace FenleRex.WelneLix.Services.ILAS
             // changed by this reassignment, but the assignments above already changed it in place.
             model = DocHeaderUtilityILAS.GetDocObjHeaderOnly(model.ReferenceKey, model.RecordType, model.DocType);
 
-            StringBuilder fields = new StringBuilder("INSTALLMENT_NO,to_char(DUE_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') DUE_DATE,").Append(MilaRo.NVL).Append("(BASIC_CONTRIBUTION_MODAL,0) BASIC_CONTRIBUTION_MODAL ");
+            StringBuilder fields = new StringBuilder("INSTALLMENT_NO,to_char(DUE_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') DUE_DATE,").Append(DBSyntax.NVL).Append("(BASIC_CONTRIBUTION_MODAL,0) BASIC_CONTRIBUTION_MODAL ");
             fields.Append(" ,to_char(PERIOD_END_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') END_DATE,INSTALLMENT_DAYS,INSTALLMENT_YEAR,WAKALA_AMOUNT");
-            fields.Append(" ,").Append(MilaRo.NVL).Append("(RIDER_CONTRIBUTION_MODAL, 0) RIDER_CONTRIBUTION_MODAL ");
-            fields.Append(" ,").Append(MilaRo.NVL).Append("(TOTAL_CONTRIBUTION_MODAL, 0) TOTAL_CONTRIBUTION_MODAL ");
+            fields.Append(" ,").Append(DBSyntax.NVL).Append("(RIDER_CONTRIBUTION_MODAL, 0) RIDER_CONTRIBUTION_MODAL ");
+            fields.Append(" ,").Append(DBSyntax.NVL).Append("(TOTAL_CONTRIBUTION_MODAL, 0) TOTAL_CONTRIBUTION_MODAL ");
             fields.Append(" ,case INSTALLMENT_TYPE when 'P' THEN 'Policy items' when 'A' then 'Alteraion items' else '' end INSTALLMENT_TYPE ");
-            fields.Append(" ,to_char(POST_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') POST_DATE").Append(", ").Append(MilaRo.NVL + "(WAIVED_TAG,'N') WAIVED_TAG, ").Append(MilaRo.NVL + "(POSTING_TAG,'N') POSTING_TAG ");
+            fields.Append(" ,to_char(POST_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') POST_DATE").Append(", ").Append(DBSyntax.NVL + "(WAIVED_TAG,'N') WAIVED_TAG, ").Append(DBSyntax.NVL + "(POSTING_TAG,'N') POSTING_TAG ");
 
             // IS_DUE is 'Y' for instalments due on or before today. For reinstatement, when a
             // posted instalment exists, the flag also requires the due date to fall after the last
@@ -57,7 +57,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             // condition.
             if (FromReinstatement)
             {
-                fields.Append(" , case when trunc(DUE_DATE) <= TRUNC(").Append(MilaRo.GetSysdateSyntax()).Append(") ");
+                fields.Append(" , case when trunc(DUE_DATE) <= TRUNC(").Append(DBSyntax.GetSysdateSyntax()).Append(") ");
                 string LastPostedInstallmentDate = GetLastInstallmentPostingDate(model);
                 // The date string is placed straight into the SQL text, not bound as a parameter.
                 // It must already be in DD_MM_YYYY form for to_date to parse it.
@@ -65,7 +65,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     fields.Append(" and trunc(DUE_DATE) > to_date('").Append(LastPostedInstallmentDate).Append("','").Append(DateFormats.DD_MM_YYYY).Append("') ");
             }
             else
-                fields.Append(" , case when trunc(DUE_DATE) <= trunc(").Append(MilaRo.GetSysdateSyntax()).Append(") ");
+                fields.Append(" , case when trunc(DUE_DATE) <= trunc(").Append(DBSyntax.GetSysdateSyntax()).Append(") ");
             // This closes the CASE started in either branch above. Both branches must leave the
             // condition open so this suffix joins onto it.
             fields.Append(" then 'Y' else 'N' end as IS_DUE ");
@@ -198,7 +198,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             DataTable chargesdetailsTable = DB.ExecuteQuery(query.ToString(), GetBenefitJoinAndWhereParams(model));
             chargesdetailsTable.TableName = "AllocationChargesDetails";
 
-            query = new StringBuilder("select ALLOCATION_ID, SUB_SERIAL_NO, FUND_DESC, FUND_SHARE, TOTAL_NET_AMOUNT, UNIT_PRICE, round(").Append(MilaRo.NVL).Append("(NO_OF_UNITS,0),").Append(ProjectGlobalValues.DECIMALS_UNIT).Append(") NO_OF_UNITS,a.REVERSAL_TAG, a.RI_NET_AMOUNT,a.BID_OFFER_RATE,a.BID_OFFER_AMOUNT ");
+            query = new StringBuilder("select ALLOCATION_ID, SUB_SERIAL_NO, FUND_DESC, FUND_SHARE, TOTAL_NET_AMOUNT, UNIT_PRICE, round(").Append(DBSyntax.NVL).Append("(NO_OF_UNITS,0),").Append(ProjectGlobalValues.DECIMALS_UNIT).Append(") NO_OF_UNITS,a.REVERSAL_TAG, a.RI_NET_AMOUNT,a.BID_OFFER_RATE,a.BID_OFFER_AMOUNT ");
             query.Append(" , to_char(a.CREATION_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') CREATION_DATE ");
             query.Append(" ,INITCAP(to_char(UNIT_PROCESS_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("')) UNIT_PROCESS_DATE ");
             query.Append(" ,to_char(TRANSACTION_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') TRANSACTION_DATE ");
@@ -215,7 +215,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             query.Append(" and a.ALLOCATION_TYPE = alloc_type.TYPE_CODE ");
             // Fund breakup rows where both the share and the net amount are zero or null are left
             // out.
-            query.Append(" and ((").Append(MilaRo.NVL).Append("(a.FUND_SHARE,0) <> 0) or (").Append(MilaRo.NVL).Append("(a.TOTAL_NET_AMOUNT,0) <> 0)) ");
+            query.Append(" and ((").Append(DBSyntax.NVL).Append("(a.FUND_SHARE,0) <> 0) or (").Append(DBSyntax.NVL).Append("(a.TOTAL_NET_AMOUNT,0) <> 0)) ");
 
             DataTable fundBreakupTable = DB.ExecuteQuery(query.ToString(), model.GetWhereParams);
             fundBreakupTable.TableName = "AllocationFundBreakUp";
@@ -249,7 +249,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             // Units are summed per fund, allocation type and reversal tag, and rounded to
             // DECIMALS_UNIT places. A fund can therefore appear twice, once per REVERSAL_TAG
             // value. The loop below collapses these by fund and type.
-            query = new StringBuilder("select FUND_DESC, a.FUND_CODE, a.ALLOCATION_TYPE, d.TYPE_DESC ALLOCATION_TYPE_DESC, round(").Append(MilaRo.NVL).Append("(sum(NO_OF_UNITS),0),").Append(ProjectGlobalValues.DECIMALS_UNIT).Append(") NO_OF_UNITS,a.REVERSAL_TAG ");
+            query = new StringBuilder("select FUND_DESC, a.FUND_CODE, a.ALLOCATION_TYPE, d.TYPE_DESC ALLOCATION_TYPE_DESC, round(").Append(DBSyntax.NVL).Append("(sum(NO_OF_UNITS),0),").Append(ProjectGlobalValues.DECIMALS_UNIT).Append(") NO_OF_UNITS,a.REVERSAL_TAG ");
             query.Append(" from IL_DOC_ALLOC_DTL_BREAKUP_T a, FUND_SETUP_T b, IL_ALLOC_TRANS_TYPE_T c, IL_ALLOC_TYPE_SETUP_T d  ");
             query.Append(" ").Append(DB.GetWhereFromParamWithAlias(model.GetWhereParams, "a")).Append(" ");
             query.Append(" and a.ORG_ID = b.ORG_ID  ");
@@ -360,8 +360,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             // The excess is what remains after retention and quota share, with nulls read as 0.
             // Example: sum covered 1,000,000 minus retention 300,000 minus quota share 200,000
             // gives 500,000. The contribution uses the same formula.
-            query.Append(" ,(").Append(MilaRo.NVL).Append("(a.SUM_COVERED,0) - ").Append(MilaRo.NVL).Append("(a.RETENTION_SA,0) - ").Append(MilaRo.NVL).Append("(a.QUOTA_SHARE_SA,0)) EXCESS_SA ");
-            query.Append(" ,(").Append(MilaRo.NVL).Append("(a.NET_CONTRIBUTION,0) - ").Append(MilaRo.NVL).Append("(a.RETENTION_CONTRIBUTION,0) - ").Append(MilaRo.NVL).Append("(a.QUOTA_SHARE_CONTRIBUTION,0)) EXCESS_CONTRIBUTION  ");
+            query.Append(" ,(").Append(DBSyntax.NVL).Append("(a.SUM_COVERED,0) - ").Append(DBSyntax.NVL).Append("(a.RETENTION_SA,0) - ").Append(DBSyntax.NVL).Append("(a.QUOTA_SHARE_SA,0)) EXCESS_SA ");
+            query.Append(" ,(").Append(DBSyntax.NVL).Append("(a.NET_CONTRIBUTION,0) - ").Append(DBSyntax.NVL).Append("(a.RETENTION_CONTRIBUTION,0) - ").Append(DBSyntax.NVL).Append("(a.QUOTA_SHARE_CONTRIBUTION,0)) EXCESS_CONTRIBUTION  ");
             query.Append(" , QUOTA_SHARE_SA,QUOTA_SHARE_CONTRIBUTION,QUOTA_SHARE_LIMIT,TREATY_LIMIT, a.TRANSACTION_TYPE, b.TYPE_DESC TRANSACTION_TYPE_DESC,a.REVERSAL_TAG,a.NET_RATE ");
             query.Append(" , a.MONTH_NO,a.ALLOCATION_TYPE,alloc_type.TYPE_DESC ALLOCATION_TYPE_DESC ");
             query.Append(" , case when b.DEDUCTION_TYPE = 'A' then 'Allocation' else 'Deduction' end as DEDUCTION_DESC ");

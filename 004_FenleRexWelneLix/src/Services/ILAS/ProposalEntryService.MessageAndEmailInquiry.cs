@@ -168,7 +168,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             Sql.Append(" inner join  MESSAGE_STATUS_SETUP_T b  ON (a.STATUS_ID = b.STATUS_ID) ");
             Sql.Append("WHERE ((a.REF_NO in ('");
             Sql.Append(string.Join("','", RefNos.Select(r => r?.Replace("'", "''"))));
-            Sql.Append("')) or (a.REF_NO like '%").Append(model.RefNo?.Replace("'", "''")).Append("%')) and ").Append(MilaRo.NVL).Append("(a.RPT_GENERATED_TAG,'Y')='Y' ORDER BY a.MESSAGE_ID DESC");
+            Sql.Append("')) or (a.REF_NO like '%").Append(model.RefNo?.Replace("'", "''")).Append("%')) and ").Append(DBSyntax.NVL).Append("(a.RPT_GENERATED_TAG,'Y')='Y' ORDER BY a.MESSAGE_ID DESC");
             dt = DB.ExecuteQuery(Sql.ToString());
 
             var MessageTemplates = ZealMessageUtility.GetUrduMessages(model.OrgId.ToString() ?? "");
@@ -213,11 +213,11 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             StringBuilder wc = new System.Text.StringBuilder("where  a.ORG_ID=b.ORG_ID and a.APPLICATION_ID = b.APPLICATION_ID and  a.SUB_PRODUCT_CODE = b.SUB_PRODUCT_CODE AND a.ORG_ID =").Append(model.OrgId);
             wc.Append("  and a.BRANCH_ID=").Append(model.BranchId).Append(" AND a.ISSUE_COUNT=1 and a.ENDORSEMENT_NO =0 and a.MASTER_REF_NO is not null and a.DOC_REFERENCE_KEY is not null  ");
-            wc.Append("  AND a.DOCUMENT_TYPE = 'P' AND a.POSTING_TAG = 'Y'  and ").Append(MilaRo.NVL).Append("(a.CANCEL_TAG,'N')='N' and a.APPLICATION_ID='").Append(ILAppId).Append("' and a.RECORD_TYPE= 'O' AND (").Append(MilaRo.NVL).Append("(REVISED_TAG, 'N') <> 'Y') ");
+            wc.Append("  AND a.DOCUMENT_TYPE = 'P' AND a.POSTING_TAG = 'Y'  and ").Append(DBSyntax.NVL).Append("(a.CANCEL_TAG,'N')='N' and a.APPLICATION_ID='").Append(ILAppId).Append("' and a.RECORD_TYPE= 'O' AND (").Append(DBSyntax.NVL).Append("(REVISED_TAG, 'N') <> 'Y') ");
             wc.Append(" order by a.DOCUMENT_YEAR,a.DOCUMENT_NO");
             StringBuilder colName = new StringBuilder("a.ORG_ID, a.BRANCH_ID, a.MAIN_PRODUCT_CODE, a.SUB_PRODUCT_CODE, a.TAKAFUL_TYPE, a.DOCUMENT_TYPE, a.DOCUMENT_NO, a.REVISED_TAG,a.REJECTED_TAG");
             colName.Append(", a.RECORD_TYPE, a.DOCUMENT_YEAR, a.ISSUE_COUNT, a.ENDORSEMENT_NO, a.BASE_DOC_NO,a.BASE_DOC_NO_KEY");
-            colName.Append(",a.POSTING_TAG, a.CLIENT_CODE, a.CNIC_NO, a.APPLICATION_ID, ").Append(MilaRo.NVL).Append("(a.PAYER_SAME_TAG,'Y') PAYER_SAME_TAG");
+            colName.Append(",a.POSTING_TAG, a.CLIENT_CODE, a.CNIC_NO, a.APPLICATION_ID, ").Append(DBSyntax.NVL).Append("(a.PAYER_SAME_TAG,'Y') PAYER_SAME_TAG");
             colName.Append(",a.DOC_REFERENCE_NO, b.DESCRIPTION");
             colName.Append(",a.REMARKS, a.PREMIUM_BASIS, a.PRODUCER_CODE, a.CURRENCY_CODE, a.PAYMENT_MODE");
             colName.Append(", a.WAKALA_FEE, a.LOADING_OVRD_RATE, a.LOADING_RATE, a.POLICY_FEE, a.OVERRIDING_RATE, a.EXCHANGE_RATE");
@@ -279,7 +279,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             {
                 string SettNo = $"{model.SETT_NO}".Replace("'", "''");
                 StringBuilder AdviceAmountQuery = new StringBuilder("");
-                AdviceAmountQuery = new StringBuilder(" select abs(").Append(MilaRo.NVL).Append("(adjusted_amount, 0)) balance_amount from gl_advice_sub_ledger_t ");
+                AdviceAmountQuery = new StringBuilder(" select abs(").Append(DBSyntax.NVL).Append("(adjusted_amount, 0)) balance_amount from gl_advice_sub_ledger_t ");
                 AdviceAmountQuery.Append("where ORG_ID=").Append(model.OrgId).Append("  ");
                 AdviceAmountQuery.Append("and branch_id|| '-' || advice_type || '-' || fiscal_year || '-' || advice_no= ( ");
                 AdviceAmountQuery.Append(" select ADVICE_KEY from IL_DOC_SETTLEMENT_HD_T where ORG_ID=").Append(model.OrgId).Append(" and SETT_NO='").Append(SettNo).Append("' and ADVICE_KEY is not null ) ");
@@ -294,7 +294,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 FromClause = "IL_DOC_SETTLEMENT_HD_T ";
 
                 WhereClause = $" where ORG_ID='{model.OrgId.ToString()}' AND PMD_REF_NO_KEY ='{model.RefNo?.Replace("'", "''")}' and SETT_NO='{SettNo}'  ";
-                SelectedFields = $"  " + MilaRo.NVL + "(NET_SETTLEMENT_AMOUNT,0)-" + AdviceAmount.ToString() + $" topup_amount, " + MilaRo.NVL + "(NET_SETTLEMENT_AMOUNT,0)-" + AdviceAmount.ToString() + $" advance_amount ";
+                SelectedFields = $"  " + DBSyntax.NVL + "(NET_SETTLEMENT_AMOUNT,0)-" + AdviceAmount.ToString() + $" topup_amount, " + DBSyntax.NVL + "(NET_SETTLEMENT_AMOUNT,0)-" + AdviceAmount.ToString() + $" advance_amount ";
             }
 
             StringBuilder Sql = new StringBuilder($"select ").Append(SelectedFields).Append(" from ").Append(FromClause).Append(" ").Append(WhereClause);

@@ -606,8 +606,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             };
 
             StringBuilder query = new StringBuilder("select  ");
-            query.Append(" ").Append(MilaRo.NVL).Append("(RATE,0) ");
-            query.Append(" ,").Append(MilaRo.NVL).Append("(RATE_TOPUP,0) ");
+            query.Append(" ").Append(DBSyntax.NVL).Append("(RATE,0) ");
+            query.Append(" ,").Append(DBSyntax.NVL).Append("(RATE_TOPUP,0) ");
             query.Append(" ,POLICY_TERM,JUMP_TAG,COMMISSION_NATURE,COMMISSION_TYPE,BUS_CREDIT_ADHOC ");
             query.Append(" ,BUS_CREDIT_REGULAR,JUMP_TAG_ADHOC,JUMP_TAG_BUS_CREDIT_ADHOC,JUMP_TAG_BUS_CREDIT_REGULAR  ");
             query.Append(" from IL_SUB_PROD_COMM_SETUPHD_T header, ILAS_SUB_PROD_COMM_SETUP_T detail ");
@@ -618,7 +618,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             query.Append(" and to_date(:COMM_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') ");
             // A header with no end date counts as open up to today, so a commencement date in the
             // future does not match an open header.
-            query.Append(" between trunc(header.EFFECTIVE_START_DATE) and trunc(").Append(MilaRo.NVL).Append("(header.EFFECTIVE_END_DATE,sysdate)) ");
+            query.Append(" between trunc(header.EFFECTIVE_START_DATE) and trunc(").Append(DBSyntax.NVL).Append("(header.EFFECTIVE_END_DATE,sysdate)) ");
             query.Append(" and header.ORG_ID = detail.ORG_ID ");
             query.Append(" and header.MAIN_PRODUCT_CODE = detail.MAIN_PRODUCT_CODE ");
             query.Append(" and header.SUB_PRODUCT_CODE = detail.SUB_PRODUCT_CODE ");

@@ -42,7 +42,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             // detail amounts still shows once per distinct amount pair. KNOCKOFF_DATE is selected
             // three times: once as a real date for sorting and twice as text in the two formats
             // the screens use.
-            sbSql.Append(" DISTINCT  " + MilaRo.NVL + "(ORIGINAL_TAG, 'N') ORIGINAL_TAG," + MilaRo.NVL + "(R.PR_ORIGINAL_TAG, 'N') PR_ORIGINAL_TAG, CL.CLIENT_DESC, R.SL_TYPE,R.SL_CODE,bs.BANK_CODE, br.BRANCH_CODE,R.VOUCHER_TYPE,CL.CLIENT_DESC SL_DESC,R.KNOCKOFF_DATE KODATE_AS_DATE,to_char(R.KNOCKOFF_DATE,'DD-MM-yyyy') KNOCKOFF_DATE,to_char(R.KNOCKOFF_DATE,'yyyy/mm/dd') KNOCKOFF_DATE_DISPLAY,bs.BANK_NAME,br.BRANCH_NAME,ba.ACCOUNT_TITLE,R.INSTRUMENT_TYPE,R.INSTRUMENT_NUMBER,to_char(R.INSTRUMENT_DATE,'DD-MM-yyyy') INSTRUMENT_DATE,DRAWN_ON,R.INSTRUMENT_AMOUNT, " + MilaRo.NVL + "(R.LOCK_CHECK,'N') LOCK_CHECK,R.ORG_ID,R.BRANCH_ID,R.RECEIPT_NO," + MilaRo.NVL + "(R.STATUS,'Pending') STATUS,PRD.RECEIVED_AMOUNT,PRD.RECEIVED_AMOUNT_ADHOC ,R.REMARKS");
+            sbSql.Append(" DISTINCT  " + DBSyntax.NVL + "(ORIGINAL_TAG, 'N') ORIGINAL_TAG," + DBSyntax.NVL + "(R.PR_ORIGINAL_TAG, 'N') PR_ORIGINAL_TAG, CL.CLIENT_DESC, R.SL_TYPE,R.SL_CODE,bs.BANK_CODE, br.BRANCH_CODE,R.VOUCHER_TYPE,CL.CLIENT_DESC SL_DESC,R.KNOCKOFF_DATE KODATE_AS_DATE,to_char(R.KNOCKOFF_DATE,'DD-MM-yyyy') KNOCKOFF_DATE,to_char(R.KNOCKOFF_DATE,'yyyy/mm/dd') KNOCKOFF_DATE_DISPLAY,bs.BANK_NAME,br.BRANCH_NAME,ba.ACCOUNT_TITLE,R.INSTRUMENT_TYPE,R.INSTRUMENT_NUMBER,to_char(R.INSTRUMENT_DATE,'DD-MM-yyyy') INSTRUMENT_DATE,DRAWN_ON,R.INSTRUMENT_AMOUNT, " + DBSyntax.NVL + "(R.LOCK_CHECK,'N') LOCK_CHECK,R.ORG_ID,R.BRANCH_ID,R.RECEIPT_NO," + DBSyntax.NVL + "(R.STATUS,'Pending') STATUS,PRD.RECEIVED_AMOUNT,PRD.RECEIVED_AMOUNT_ADHOC ,R.REMARKS");
 
             // All joins are inner joins, so a receipt whose bank, branch, account, client or
             // detail row is missing is dropped from the result, not returned with blanks.
@@ -84,7 +84,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         public DataTable GetTotalMedicalCharges(DocumentHeaderModelILAS model, OracleCommand command=null)
         {           
             StringBuilder sbsql = new StringBuilder("select ");
-            sbsql.Append(MilaRo.NVL + "(SUM(tmeddtl.TEST_RATE), 0) TEST_RATE");
+            sbsql.Append(DBSyntax.NVL + "(SUM(tmeddtl.TEST_RATE), 0) TEST_RATE");
             sbsql.Append(" FROM IL_DOC_HEADER_T dh ");
             // This join to client personal info feeds no selected column or filter. Because it is
             // an outer join, a duplicate match would still repeat dmed rows and inflate the SUM.
@@ -98,7 +98,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             sbsql.Append(" LEFT OUTER JOIN TARIFF_SETUP_T th ON (th.ORG_ID = srv.ORG_ID AND th.SP_CODE = srv.SP_CODE) ");
             // Only the latest tariff effective date up to today is joined, so each test rate is
             // counted once per provider in the SUM.
-            sbsql.Append(" LEFT OUTER JOIN (SELECT e.* FROM TARIFF_EFFECTIVE_DATE_T e WHERE e.EFFECTIVE_DATE = (SELECT MAX(x.EFFECTIVE_DATE) FROM TARIFF_EFFECTIVE_DATE_T x WHERE x.ORG_ID = e.ORG_ID AND x.TARIFF_CODE = e.TARIFF_CODE AND x.SP_CODE = e.SP_CODE AND x.EFFECTIVE_DATE <= TRUNC(" + MilaRo.GetSysdateSyntax() + "))) the ON (the.ORG_ID = th.ORG_ID AND the.TARIFF_CODE = th.TARIFF_CODE AND the.SP_CODE = srv.SP_CODE AND the.EFFECTIVE_DATE <= TRUNC(" + MilaRo.GetSysdateSyntax() + ")) ");
+            sbsql.Append(" LEFT OUTER JOIN (SELECT e.* FROM TARIFF_EFFECTIVE_DATE_T e WHERE e.EFFECTIVE_DATE = (SELECT MAX(x.EFFECTIVE_DATE) FROM TARIFF_EFFECTIVE_DATE_T x WHERE x.ORG_ID = e.ORG_ID AND x.TARIFF_CODE = e.TARIFF_CODE AND x.SP_CODE = e.SP_CODE AND x.EFFECTIVE_DATE <= TRUNC(" + DBSyntax.GetSysdateSyntax() + "))) the ON (the.ORG_ID = th.ORG_ID AND the.TARIFF_CODE = th.TARIFF_CODE AND the.SP_CODE = srv.SP_CODE AND the.EFFECTIVE_DATE <= TRUNC(" + DBSyntax.GetSysdateSyntax() + ")) ");
             // The to_char calls let a numeric test code match a text column. Dropping them would
             // make Oracle convert implicitly, which can fail on non-numeric values.
             sbsql.Append(" LEFT OUTER JOIN MEDICAL_TEST_TARIFF_T tmeddtl ON (tmeddtl.ORG_ID = the.ORG_ID AND tmeddtl.EFFECTIVE_DATE_CODE = the.EFFECTIVE_DATE_CODE AND tmeddtl.MEDICAL_TEST_NAME = to_char(uwdtl.MEDICAL_TEST_CODE)) ");
@@ -107,7 +107,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             // The status filter is in WHERE, so documents with no medical rows (UW_STATUS null
             // becomes 'P') are excluded and the SUM falls back to 0. Pending tests are therefore
             // never charged.
-            sbsql.Append(model.GetWhereCondWithAlias("dh") + "AND " + MilaRo.NVL + "(DMED.UW_STATUS, 'P') IN ('Y', 'N')");
+            sbsql.Append(model.GetWhereCondWithAlias("dh") + "AND " + DBSyntax.NVL + "(DMED.UW_STATUS, 'P') IN ('Y', 'N')");
             return DB.ExecuteQuery(sbsql.ToString());
         }
             /// <summary>
@@ -487,7 +487,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             sbSql.Append(" and d.SETUP_NAME='DOCUMENT FOR' and d.ORG_ID = a.ORG_ID ");
             sbSql.Append(" and d.ORG_ID = e.ORG_ID and d.SETUP_ID = e.SETUP_ID ");
             sbSql.Append(" and d.APPLICATION_ID = e.APPLICATION_ID and e.ABBREVIATION = a.DOCUMENT_FOR ");
-            sbSql.Append(" and " + MilaRo.NVL + "(a.SETTLEMENT_TAG,'N') = 'N' and " + MilaRo.NVL + "(UW_TAG,'N')='N'  ");
+            sbSql.Append(" and " + DBSyntax.NVL + "(a.SETTLEMENT_TAG,'N') = 'N' and " + DBSyntax.NVL + "(UW_TAG,'N')='N'  ");
 
             // A SerialNo of 0 means no filter on attachment code. Any other value narrows the list
             // to that one attachment.

@@ -16,7 +16,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             List<DocCommissionDataModel> answer = new List<DocCommissionDataModel>();
             StringBuilder SqlComm = new StringBuilder("select a.CHANNEL_ID, a.MODEL_ID, a.AGENT_ID, a.PARTNER_ID, COMMISSION_RATE, a.DESIGNATION_ID,a.SERIAL_NO ");
-            SqlComm.Append(" ,a.POLICY_TERM, ").Append(MilaRo.NVL).Append("(a.COMMISSION_RATE_TOPUP,0) COMMISSION_RATE_TOPUP ");
+            SqlComm.Append(" ,a.POLICY_TERM, ").Append(DBSyntax.NVL).Append("(a.COMMISSION_RATE_TOPUP,0) COMMISSION_RATE_TOPUP ");
             SqlComm.Append(" , a.AGENCY_TYPE, b.AGENT_NAME, agc.CHANNEL_NAME, agd.MODEL_NAME, agds.DESIGNATION_NAME, agds.DESIGNATION_LEVEL, a.COMMISSION_AMOUNT, a.COMMISSION_NATURE, a.JUMP_TAG, a.COMMISSION_TYPE, a.DEFERRED_TAG  ");
             SqlComm.Append(" , a.JUMP_TAG_ADHOC, a.JUMP_TAG_BUS_CREDIT_ADHOC, a.JUMP_TAG_BUS_CREDIT_REGULAR, a.BUS_CREDIT_ADHOC, a.BUS_CREDIT_REGULAR, b.AGENT_CODE, b.EMAIL_ID,ADDRESS.MOBILE_PHONE  ");
             SqlComm.Append(" from IL_DOC_AGENT_T a ");
@@ -73,7 +73,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             List<DocCommissionDataModel> answer = new List<DocCommissionDataModel>();
             StringBuilder SqlComm = new StringBuilder("select a.CHANNEL_ID, a.MODEL_ID, a.AGENT_ID, a.PARTNER_ID, COMMISSION_RATE, a.DESIGNATION_ID,a.SERIAL_NO ");
-            SqlComm.Append(" ,a.POLICY_TERM, ").Append(MilaRo.NVL).Append("(a.COMMISSION_RATE_TOPUP,0) COMMISSION_RATE_TOPUP ");
+            SqlComm.Append(" ,a.POLICY_TERM, ").Append(DBSyntax.NVL).Append("(a.COMMISSION_RATE_TOPUP,0) COMMISSION_RATE_TOPUP ");
             SqlComm.Append(" , a.AGENCY_TYPE, b.AGENT_NAME, agc.CHANNEL_NAME, agd.MODEL_NAME, agds.DESIGNATION_NAME, agds.DESIGNATION_LEVEL ");
             SqlComm.Append(" , a.COMMISSION_AMOUNT, a.COMMISSION_NATURE, a.COMMISSION_TYPE, a.DEFERRED_TAG,alloc_type.TYPE_DESC ALLOCATION_TYPE_DESC  ");
             SqlComm.Append(" , a.JUMP_TAG, a.JUMP_TAG_ADHOC, a.JUMP_TAG_BUS_CREDIT_REGULAR, a.JUMP_TAG_BUS_CREDIT_ADHOC, a.BUS_CREDIT_ADHOC, a.BUS_CREDIT_REGULAR  ");
@@ -185,12 +185,12 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public void UpdateHierarchy(DocumentHeaderModelILAS model, OracleCommand command)
         {
-            StringBuilder UpdateSQL = new StringBuilder("update IL_DOC_AGENT_T set END_DATE=").Append(MilaRo.GetSysdateSyntax());
+            StringBuilder UpdateSQL = new StringBuilder("update IL_DOC_AGENT_T set END_DATE=").Append(DBSyntax.GetSysdateSyntax());
             UpdateSQL.Append(DB.GetWhereFromParam(model.GetWhereParams));
             UpdateSQL.Append(" and END_DATE is null ");
             DB.ExecuteDML(UpdateSQL.ToString(), model.GetWhereParams, command);
 
-            UpdateSQL = new StringBuilder("update IL_DOC_COMM_HIERARCHY_T set END_DATE=").Append(MilaRo.GetSysdateSyntax());
+            UpdateSQL = new StringBuilder("update IL_DOC_COMM_HIERARCHY_T set END_DATE=").Append(DBSyntax.GetSysdateSyntax());
             UpdateSQL.Append(DB.GetWhereFromParam(model.GetWhereParams));
             UpdateSQL.Append(" and END_DATE is null ");
             DB.ExecuteDML(UpdateSQL.ToString(), model.GetWhereParams, command);
@@ -224,8 +224,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             model = DocHeaderUtilityILAS.GetDocObj(model.ReferenceKey, "O", model.DocType);
 
             StringBuilder SqlComm = new StringBuilder("select ");
-            SqlComm.Append(" vh.VOUCHER_REF_NO,").Append(MilaRo.NVL).Append("(WHT.POLICY_YEAR,' ') POLICY_YEAR,").Append(MilaRo.NVL).Append("(WHT.POLICY_NO, ' ') POLICY_NO,").Append(MilaRo.NVL).Append("(WHT.ENDORSEMENT_NO,' ') ENDORSEMENT_NO,").Append(MilaRo.NVL).Append("(WHT.CLAIM_NO,' ') CLAIM_NO,SA.SL_DESC,WHT.BU,BU.BU_NAME,WHT.LOB,LOB.LOB_NAME,WHT.LOCATION,WHT.EMPLOYEE,WHT.CHANNEL,WHT.AGENT,BS.BRANCH_DESC,DC.CHANNEL_NAME,A.AGENT_NAME, WHT.ORG_ID, WHT.BRANCH_ID, WHT.VOUCHER_TYPE, WHT.FISCAL_YEAR, WHT.VOUCHER_NO,WHT.DETAIL_SR_NO, ").Append(MilaRo.NVL).Append("(WHT.MANUAL_TAG,'Y') MANUAL_TAG,  ");
-            SqlComm.Append(" WHT.ROW_DESCRIPTION,STH.COST_CENTER_DESCRIPTION COSTCENTERDESCRIPTION, coa.COA_DESC,  wht.COST_CENTER_CODe,    wht.COA_CODE, wht.DEBIT_BASE_CURR,   wht.CREDIT_BASE_CURR, wht.CURRENCY_CODE, EXCHANGE_RATE, DEBIT_FOREIGN_CURR, WHT.INSTRUMENT_TYPE,  CREDIT_FOREIGN_CURR,  ").Append(MilaRo.NVL).Append("(TO_CHAR(wht.INSTRUMENT_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("'), ' ')  INSTRUMENT_DATE , ").Append(MilaRo.NVL).Append("(INSTRUMENT_NUMBER, ' ') INSTRUMENT_NUMBER,").Append(MilaRo.NVL).Append("( INSTRUMENT_NARRATION, ' ') INSTRUMENT_NARRATION, det2.DESCRIPTION INSTRUMENTTYPEDESC ,CURRENCY_NAME  ");
+            SqlComm.Append(" vh.VOUCHER_REF_NO,").Append(DBSyntax.NVL).Append("(WHT.POLICY_YEAR,' ') POLICY_YEAR,").Append(DBSyntax.NVL).Append("(WHT.POLICY_NO, ' ') POLICY_NO,").Append(DBSyntax.NVL).Append("(WHT.ENDORSEMENT_NO,' ') ENDORSEMENT_NO,").Append(DBSyntax.NVL).Append("(WHT.CLAIM_NO,' ') CLAIM_NO,SA.SL_DESC,WHT.BU,BU.BU_NAME,WHT.LOB,LOB.LOB_NAME,WHT.LOCATION,WHT.EMPLOYEE,WHT.CHANNEL,WHT.AGENT,BS.BRANCH_DESC,DC.CHANNEL_NAME,A.AGENT_NAME, WHT.ORG_ID, WHT.BRANCH_ID, WHT.VOUCHER_TYPE, WHT.FISCAL_YEAR, WHT.VOUCHER_NO,WHT.DETAIL_SR_NO, ").Append(DBSyntax.NVL).Append("(WHT.MANUAL_TAG,'Y') MANUAL_TAG,  ");
+            SqlComm.Append(" WHT.ROW_DESCRIPTION,STH.COST_CENTER_DESCRIPTION COSTCENTERDESCRIPTION, coa.COA_DESC,  wht.COST_CENTER_CODe,    wht.COA_CODE, wht.DEBIT_BASE_CURR,   wht.CREDIT_BASE_CURR, wht.CURRENCY_CODE, EXCHANGE_RATE, DEBIT_FOREIGN_CURR, WHT.INSTRUMENT_TYPE,  CREDIT_FOREIGN_CURR,  ").Append(DBSyntax.NVL).Append("(TO_CHAR(wht.INSTRUMENT_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("'), ' ')  INSTRUMENT_DATE , ").Append(DBSyntax.NVL).Append("(INSTRUMENT_NUMBER, ' ') INSTRUMENT_NUMBER,").Append(DBSyntax.NVL).Append("( INSTRUMENT_NARRATION, ' ') INSTRUMENT_NARRATION, det2.DESCRIPTION INSTRUMENTTYPEDESC ,CURRENCY_NAME  ");
             SqlComm.Append(" from  GL_VOUCHER_HEADER_T vh, GL_VOUCHER_DETAIL_T   WHT ");
             SqlComm.Append(" left outer  join TK_COST_CENTER_SETUP_T STH on STH.ORG_ID = WHT.ORG_ID and STH.COST_CENTER_CODE = wht.COST_CENTER_CODE ");
             SqlComm.Append(" left outer join GEN_PARAM_SETUPHD_T STH1 on STH1.ORG_ID = WHT.ORG_ID and STH1.Application_id = ").Append(model.AppId).Append("and STH1.SETUP_NAME = 'INSTRUMENT TYPE' ");

@@ -157,7 +157,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             {
                 bReverseSearch = true;
                 lsWhere.Append(" and a.UNDWT_STATUS='").Append(ProjectGlobalValues.DOC_STATUS_REQUIREMENT);
-                lsWhere.Append("' and ").Append(MilaRo.NVL).Append("(REVISED_TAG,'N')='N' ");
+                lsWhere.Append("' and ").Append(DBSyntax.NVL).Append("(REVISED_TAG,'N')='N' ");
             }
             if (!string.IsNullOrEmpty(model.FromDate) && !string.IsNullOrEmpty(model.ToDate))
             {
@@ -174,7 +174,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 if (!bReverseSearch && !model.FromUnitSimulator)
                     throw new CustomException("Please Enter From and To Date");
             }
-            lsWhere.Append(" and ").Append(MilaRo.NVL).Append("(a.VALID_TAG,'Y') = 'Y' ");
+            lsWhere.Append(" and ").Append(DBSyntax.NVL).Append("(a.VALID_TAG,'Y') = 'Y' ");
             var selectCols = new System.Text.StringBuilder(string.Join(",", DocHeaderUtilityILAS.GetProposalLookUpColumns(false)));
             System.Text.StringBuilder lsSQLBuilder = new System.Text.StringBuilder("select ").Append(selectCols.ToString()).Append(" from ").Append(lsTables.ToString()).Append(" ").Append(lsWhere.ToString());
 
@@ -329,11 +329,11 @@ namespace FenleRex.WelneLix.Services.ILAS
             lsSQLBuilder.Append(ProjectGlobalValues.ALTERATION_TYPE_FUND_CHANGE);
             lsSQLBuilder.Append("','");
             lsSQLBuilder.Append(ProjectGlobalValues.ALTERATION_TYPE_CANCELLATION);
-            lsSQLBuilder.Append("') and ").Append(MilaRo.NVL).Append("(b.ALLOCATION_TAG,'N')='N' ");
-            lsSQLBuilder.Append(" and ").Append(MilaRo.NVL).Append("(a.POSTING_TAG,'N')='Y' ");
+            lsSQLBuilder.Append("') and ").Append(DBSyntax.NVL).Append("(b.ALLOCATION_TAG,'N')='N' ");
+            lsSQLBuilder.Append(" and ").Append(DBSyntax.NVL).Append("(a.POSTING_TAG,'N')='Y' ");
             lsSQLBuilder.Append(" and a.DOC_REFERENCE_KEY IS NOT NULL ");
             lsSQLBuilder.Append(" AND a.REVISED_TAG IS NULL  ");
-            lsSQLBuilder.Append(" and ").Append(MilaRo.NVL).Append("(a.DAY_END_PROCESS_TAG,'N')='N'  ");
+            lsSQLBuilder.Append(" and ").Append(DBSyntax.NVL).Append("(a.DAY_END_PROCESS_TAG,'N')='N'  ");
             lsSQLBuilder.Append(doc.GetWhereCondWihoutIssueCountAndEndorsementWithAlias("a").Replace("where", " and "));
             lsSQLBuilder.Append("  order by a.DOCUMENT_YEAR,to_number(a.DOCUMENT_NO) ");
             DataTable ldtbDetail = DB.ExecuteQuery(lsSQLBuilder.ToString(), command);
@@ -380,14 +380,14 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             String[] columnNames = { "FUND_SHARE_OLD", "NO_OF_UNITS", "NO_OF_UNITS_OLD", "NO_OF_UNITS_NEW","NO_OF_UNITS_DIFF", "CASH_VALUE", "CASH_VALUE_OLD", "CASH_VALUE_NEW", "CASH_VALUE_DIFF", "FUND_SHARE_DIFF","FUND_SHARE_NEW", "BID_PRICE" };
             System.Text.StringBuilder lsSQL = new System.Text.StringBuilder(" select  ");
-            lsSQL.Append(" a.FUND_CODE,a.FUND_DESC, c.FUND_SHARE, c.FUND_SHARE_MAX,").Append(MilaRo.NVL).Append("(c.DEFAULT_TAG,'N') DEFAULT_TAG, b.SERIAL_NO  ");
+            lsSQL.Append(" a.FUND_CODE,a.FUND_DESC, c.FUND_SHARE, c.FUND_SHARE_MAX,").Append(DBSyntax.NVL).Append("(c.DEFAULT_TAG,'N') DEFAULT_TAG, b.SERIAL_NO  ");
             //Loop on all Column Requred for display
             foreach (string column in columnNames)
             {
                 if (column == "FUND_SHARE_OLD")
-                    lsSQL.Append(" ,").Append(MilaRo.NVL).Append("(b.").Append(column).Append(", b.FUND_SHARE) ").Append(column).Append("  ");
+                    lsSQL.Append(" ,").Append(DBSyntax.NVL).Append("(b.").Append(column).Append(", b.FUND_SHARE) ").Append(column).Append("  ");
                 else     
-                    lsSQL.Append(" ,").Append(MilaRo.NVL).Append("(b.").Append(column).Append(", 0) ").Append(column).Append("  ");
+                    lsSQL.Append(" ,").Append(DBSyntax.NVL).Append("(b.").Append(column).Append(", 0) ").Append(column).Append("  ");
             }
             lsSQL.Append(" from FUND_SETUP_T a  ");
             lsSQL.Append(" left outer join TK_ILL_DOC_FUNDS b on (a.ORG_ID = b.ORG_ID and a.FUND_CODE=b.FUND_CODE ").Append(DB.GetWhereFromParamWithAlias(model.GetWhereParams, "b").Replace("where"," and ")).Append(")  ");
@@ -467,7 +467,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         public string GetLastInstallmentPostingDate(DocumentHeaderModelILAS model)
         {
             string result = null;
-            string lsSQL = new System.Text.StringBuilder("select to_char(POST_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') from IL_DOC_INSTALLMENTS_T ").Append(DB.GetWhereFromParam(model.GetWhereParams)).Append(" and ").Append(MilaRo.NVL).Append("(POSTING_TAG,'N')='Y' and POST_DATE is not null order by INSTALLMENT_NO desc ").ToString();
+            string lsSQL = new System.Text.StringBuilder("select to_char(POST_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') from IL_DOC_INSTALLMENTS_T ").Append(DB.GetWhereFromParam(model.GetWhereParams)).Append(" and ").Append(DBSyntax.NVL).Append("(POSTING_TAG,'N')='Y' and POST_DATE is not null order by INSTALLMENT_NO desc ").ToString();
             DataTable ldtbData = DB.ExecuteQuery(lsSQL, model.GetWhereParams);
             if (ldtbData.Rows.Count > 0)
             {

@@ -48,9 +48,9 @@ namespace FenleRex.WelneLix.Services.ILAS
             strQuery.Append("a.RETURN_TAG, b.CBC_TAG, NULL PROCESS_TYPE_DESC, NULL REQUESTED_AMOUNT, TO_CHAR(a.CREATION_DATE, 'yyyy-mm-dd hh24:mi:ss') CREATION_DATE, TO_CHAR(a.CREATION_DATE, '" + (DateFormats.DD_MM_YYYY) + "') CREATION_DATE_DISPLAY, TO_CHAR(a.CREATION_DATE, 'dd') || TO_CHAR(a.CREATION_DATE, 'mm') || TO_CHAR(a.CREATION_DATE, 'yyyy') SORT_ID,TO_CHAR(a.PR_DATE, '" + (DateFormats.DD_MM_YYYY) + "') PR_DATE,a.PR_AMOUNT,icsst.STATUS_DESC CBC_STATUS ");
 
             // Missing supervisor flags come back as 'N' so callers never see NULL.
-            strQuery.Append("," + MilaRo.NVL + "(a.SUPR_APPROVAL_REQD,'N') SUPR_APPROVAL_REQD");
-            strQuery.Append("," + MilaRo.NVL + "(a.SUPR_FORWARD_TAG,'N') SUPR_FORWARD_TAG");
-            strQuery.Append("," + MilaRo.NVL + "(a.SUPR_ACTION_TAKEN,'N') SUPR_ACTION_TAKEN");
+            strQuery.Append("," + DBSyntax.NVL + "(a.SUPR_APPROVAL_REQD,'N') SUPR_APPROVAL_REQD");
+            strQuery.Append("," + DBSyntax.NVL + "(a.SUPR_FORWARD_TAG,'N') SUPR_FORWARD_TAG");
+            strQuery.Append("," + DBSyntax.NVL + "(a.SUPR_ACTION_TAKEN,'N') SUPR_ACTION_TAKEN");
             strQuery.Append(" FROM IL_DOC_HEADER_T a ");
             strQuery.Append("LEFT OUTER JOIN TK_ILL_DOC_CBC_T cbc ON(cbc.ORG_ID = a.ORG_ID AND cbc.BRANCH_ID = a.BRANCH_ID AND cbc.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE AND cbc.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE AND cbc.TAKAFUL_TYPE = a.TAKAFUL_TYPE AND cbc.DOCUMENT_TYPE = a.DOCUMENT_TYPE AND cbc.DOCUMENT_NO = a.DOCUMENT_NO AND cbc.RECORD_TYPE = a.RECORD_TYPE AND cbc.DOCUMENT_YEAR = a.DOCUMENT_YEAR AND cbc.ISSUE_COUNT = a.ISSUE_COUNT AND cbc.ENDORSEMENT_NO = a.ENDORSEMENT_NO AND cbc.APPLICATION_ID = a.APPLICATION_ID) ");
             strQuery.Append("LEFT OUTER JOIN IL_CBC_STATUS_SETUP_T icsst ON cbc.ORG_ID = icsst.ORG_ID  AND cbc.CBC_STATUS_CODE = icsst.STATUS_ID ");
@@ -335,7 +335,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     // model.PrDate must be in dd/mm/yyyy to match this format mask.
                     strQuerry.Append("  PR_DATE = to_date('" + EscapeLiteral(dtprdate) + " " + time + "','dd/mm/yyyy hh24:mi:ss')");
                     strQuerry.Append(", PR_AMOUNT = " + drprdamount + "");
-                    strQuerry.Append(", LAST_UPDATED_BY='" + EscapeLiteral(UserGlobals.GetUserName()) + "', LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + "");
+                    strQuerry.Append(", LAST_UPDATED_BY='" + EscapeLiteral(UserGlobals.GetUserName()) + "', LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + "");
 
                     strQuerry.Append("");
                     // The WHERE clause for the update comes entirely from model.GetWhereCond.

@@ -32,11 +32,11 @@ namespace FenleRex.WelneLix.Services.ILAS
             colNames.Append(" CASE WHEN DOCUMENT_TYPE<>'P' THEN to_char(COMM_DATE, 'DD-MM-yyyy') ELSE (select to_char(min(DUE_DATE), 'DD-MM-yyyy') AS DUE_DATE from IL_DOC_INSTALLMENTS_T inst where inst.ORG_ID = tk.ORG_ID   and inst.BRANCH_ID = tk.BRANCH_ID and inst.MAIN_PRODUCT_CODE = tk.MAIN_PRODUCT_CODE ");
             colNames.Append(" and inst.SUB_PRODUCT_CODE = tk.SUB_PRODUCT_CODE and inst.TAKAFUL_TYPE = tk.TAKAFUL_TYPE and inst.DOCUMENT_TYPE = tk.DOCUMENT_TYPE and inst.DOCUMENT_NO = tk.DOCUMENT_NO");
             colNames.Append(" and inst.RECORD_TYPE = tk.RECORD_TYPE  and inst.DOCUMENT_YEAR = tk.DOCUMENT_YEAR  and inst.ISSUE_COUNT = tk.ISSUE_COUNT and inst.ENDORSEMENT_NO = tk.ENDORSEMENT_NO");
-            colNames.Append(" and inst.APPLICATION_ID = tk.APPLICATION_ID and " + MilaRo.NVL + "(inst.POSTING_TAG, 'N') <> 'Y') END due_date, ");
+            colNames.Append(" and inst.APPLICATION_ID = tk.APPLICATION_ID and " + DBSyntax.NVL + "(inst.POSTING_TAG, 'N') <> 'Y') END due_date, ");
             colNames.Append(" CASE WHEN DOCUMENT_TYPE<>'P' THEN TOTAL_CONTRIBUTION_MODAL ELSE (select min(to_number(BASIC_CONTRIBUTION_MODAL)) from IL_DOC_INSTALLMENTS_T inst where inst.ORG_ID = tk.ORG_ID   and inst.BRANCH_ID = tk.BRANCH_ID and inst.MAIN_PRODUCT_CODE = tk.MAIN_PRODUCT_CODE ");
             colNames.Append(" and inst.SUB_PRODUCT_CODE = tk.SUB_PRODUCT_CODE and inst.TAKAFUL_TYPE = tk.TAKAFUL_TYPE and inst.DOCUMENT_TYPE = tk.DOCUMENT_TYPE and inst.DOCUMENT_NO = tk.DOCUMENT_NO");
             colNames.Append(" and inst.RECORD_TYPE = tk.RECORD_TYPE  and inst.DOCUMENT_YEAR = tk.DOCUMENT_YEAR  and inst.ISSUE_COUNT = tk.ISSUE_COUNT and inst.ENDORSEMENT_NO = tk.ENDORSEMENT_NO");
-            colNames.Append(" and inst.APPLICATION_ID = tk.APPLICATION_ID and " + MilaRo.NVL + "(inst.POSTING_TAG, 'N') <> 'Y') END GROSS_PREMIUM ");
+            colNames.Append(" and inst.APPLICATION_ID = tk.APPLICATION_ID and " + DBSyntax.NVL + "(inst.POSTING_TAG, 'N') <> 'Y') END GROSS_PREMIUM ");
 
             List<OracleParameter> paramList = new List<OracleParameter>();
             StringBuilder whereClause = new StringBuilder(" where ORG_ID='" + model.OrgId + "' ");
@@ -55,9 +55,9 @@ namespace FenleRex.WelneLix.Services.ILAS
                 paramList.Add(new OracleParameter("TO_DATE", model.ToDate.ToLower()));
             }
             whereClause.Append(" AND MASTER_REF_NO is not null  ");
-            whereClause.Append(" and " + MilaRo.NVL + "(BASIC_CONTRIBUTION,0) <> 0  ");
-            whereClause.Append(" AND " + MilaRo.NVL + "(POLICY_POSTED,'N')='N'  ");
-            whereClause.Append(" AND ( " + MilaRo.NVL + "(posting_tag,'N')='Y' OR DOCUMENT_TYPE <>'P')  ");
+            whereClause.Append(" and " + DBSyntax.NVL + "(BASIC_CONTRIBUTION,0) <> 0  ");
+            whereClause.Append(" AND " + DBSyntax.NVL + "(POLICY_POSTED,'N')='N'  ");
+            whereClause.Append(" AND ( " + DBSyntax.NVL + "(posting_tag,'N')='Y' OR DOCUMENT_TYPE <>'P')  ");
             whereClause.Append(" AND ENDORSEMENT_NO=0 ");
             whereClause.Append(" and ISSUE_COUNT = ( SELECT MAX(ISSUE_COUNT) FROM IL_DOC_HEADER_T DH  ");
             whereClause.Append(" WHERE DH.ORG_ID = tk.ORG_ID AND DH.BRANCH_ID = tk.BRANCH_ID AND DH.MAIN_PRODUCT_CODE = tk.MAIN_PRODUCT_CODE AND DH.SUB_PRODUCT_CODE = tk.SUB_PRODUCT_CODE AND DH.TAKAFUL_TYPE = tk.TAKAFUL_TYPE AND DH.DOCUMENT_TYPE = tk.DOCUMENT_TYPE AND DH.DOCUMENT_NO = tk.DOCUMENT_NO ");
@@ -73,7 +73,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         public DataTable GetSavedHeaderData(ProvisionalReceiptILHeaderModel record)
         {
             StringBuilder Query = new StringBuilder("select ");
-            Query.Append(MilaRo.NVL).Append("(LOCK_CHECK,'N') LOCK_CHECK");
+            Query.Append(DBSyntax.NVL).Append("(LOCK_CHECK,'N') LOCK_CHECK");
             Query.Append(", SL_TYPE,SL_CODE,POLICY,BANK_CODE,BRANCH_CODE,BANK_ACCOUNT,INSTRUMENT_TYPE,INSTRUMENT_AMOUNT");
             Query.Append(",INSTRUMENT_NUMBER,DRAWN_ON,to_char(KNOCKOFF_DATE");
             Query.Append(",'" + DateFormats.DD_MM_YYYY + "') KNOCKOFF_DATE");
@@ -90,7 +90,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             string tableName = "IL_PR_DETAIL_T ";
             string whereClause = DB.GetWhereFromParam(record.GetWhereILParams);
-            string SelectionColumns = MilaRo.NVL + "(RECEIVED_AMOUNT,0) RECEIVED_AMOUNT," + MilaRo.NVL + "(RECEIVED_AMOUNT_ADHOC,0) RECEIVED_AMOUNT_ADHOC";
+            string SelectionColumns = DBSyntax.NVL + "(RECEIVED_AMOUNT,0) RECEIVED_AMOUNT," + DBSyntax.NVL + "(RECEIVED_AMOUNT_ADHOC,0) RECEIVED_AMOUNT_ADHOC";
             string Query = new StringBuilder("select ").Append(SelectionColumns).Append(" from ").Append(tableName).Append(" ").Append(whereClause).ToString();
             return DB.ExecuteQuery(Query, record.GetWhereILParams);
         }
@@ -164,7 +164,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             TransactionHandler transHandler = new TransactionHandler();
             TransactionHandler.TransactionBody myBody = new TransactionHandler.TransactionBody((command) =>
             {
-                StringBuilder tempQry = new StringBuilder("select to_number(").Append(MilaRo.NVL).Append("(max(S_NO),0)) from IL_PR_DETAIL_T  ");
+                StringBuilder tempQry = new StringBuilder("select to_number(").Append(DBSyntax.NVL).Append("(max(S_NO),0)) from IL_PR_DETAIL_T  ");
                 tempQry.Append(record.GetWhereCond);
                 DataTable dtMax = DB.ExecuteQuery(tempQry.ToString(), command);
                 int sNo = int.Parse(dtMax.Rows[0][0].ToString());
@@ -254,7 +254,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 throw new CustomException("Receipt Already Cleared");
 
             StringBuilder strQuery = new StringBuilder("select VOUCHER_REF_NO from GL_VOUCHER_HEADER_T where DOC_REF_NO = :DOC_REF_NO and ")
-              .Append(MilaRo.NVL).Append("(VOUCHER_STATUS,'N')<> 'C' ");
+              .Append(DBSyntax.NVL).Append("(VOUCHER_STATUS,'N')<> 'C' ");
             OracleParameter[] paramList = new OracleParameter[] { new OracleParameter("DOC_REF_NO", (object)PRRefNo ?? DBNull.Value) };
             DataTable dtCount = DB.ExecuteQuery(strQuery.ToString(), paramList, command);
             if (dtCount.Rows.Count > 0)
@@ -264,7 +264,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         }
         public void ClearReceipt(ProvisionalReceiptILHeaderModel record, OracleCommand command)
         {
-            String Now = FenleRex.DordaTia.Utils.MilaRo.GetSysdateSyntax();
+            String Now = FenleRex.DordaTia.Utils.DBSyntax.GetSysdateSyntax();
             StringBuilder strquery = new StringBuilder("");
             string IsQuoation = "No";
             if (record.STATUS == "Clear")
@@ -276,8 +276,8 @@ namespace FenleRex.WelneLix.Services.ILAS
                         IsQuoation = GetQuotationStatus(record.ORG_ID.ToString() ?? "", model.MASTER_REF_NO, command);
 
                     strquery = new StringBuilder("UPDATE IL_DOC_HEADER_T SET  ");
-                    strquery.Append(" ADVANCE_AMOUNT=" + MilaRo.NVL + "(ADVANCE_AMOUNT,0)+:RECEIVED_AMOUNT  ");
-                    strquery.Append(" ,TOPUP_AMOUNT   = " + MilaRo.NVL + "(TOPUP_AMOUNT,0)+:RECEIVED_AMOUNT_ADHOC  ");
+                    strquery.Append(" ADVANCE_AMOUNT=" + DBSyntax.NVL + "(ADVANCE_AMOUNT,0)+:RECEIVED_AMOUNT  ");
+                    strquery.Append(" ,TOPUP_AMOUNT   = " + DBSyntax.NVL + "(TOPUP_AMOUNT,0)+:RECEIVED_AMOUNT_ADHOC  ");
                     strquery.Append(" ,LAST_UPDATED_BY=:LAST_UPDATED_BY, LAST_UPDATE_DATE=" + Now);
                     strquery.Append(" where ORG_ID=" + record.ORG_ID + "  ");
                     strquery.Append(" and BRANCH_ID=" + record.BRANCH_ID + "  ");
@@ -695,7 +695,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             Query.Append(" and MASTER_REF_NO= :MASTER_REF_NO  ");
             Query.Append(" and DOCUMENT_TYPE ='" + ProjectGlobalValues.DOC_TYPE_PROPOSAL + "'");
             Query.Append(" and CONVERTED_POLICY_NO IS NOT NULL");
-            Query.Append(" and " + MilaRo.NVL + "(POLICY_POSTED,'N') = 'Y'");
+            Query.Append(" and " + DBSyntax.NVL + "(POLICY_POSTED,'N') = 'Y'");
             OracleParameter[] paramList = new OracleParameter[]
             {
                 new OracleParameter("ORG_ID", (object)OrgId ?? DBNull.Value), new OracleParameter("MASTER_REF_NO", (object)QuotationNo ?? DBNull.Value)
@@ -741,7 +741,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 " =GLS.SUB_PRODUCT_CODE where TK.ORG_ID=:ORG_ID ";
 
             WhereClause += " and TK.BRANCH_ID=:BRANCH_ID and TK.APPLICATION_ID=:APPLICATION_ID and TK.MASTER_REF_NO IS NOT null " +
-                "AND " + MilaRo.NVL + "(POLICY_POSTED,'N')='N' AND ( " + MilaRo.NVL + "(posting_tag,'N')='Y' OR DOCUMENT_TYPE <>'P') and TK.ISSUE_COUNT=1 and TK.ENDORSEMENT_NO=0" +
+                "AND " + DBSyntax.NVL + "(POLICY_POSTED,'N')='N' AND ( " + DBSyntax.NVL + "(posting_tag,'N')='Y' OR DOCUMENT_TYPE <>'P') and TK.ISSUE_COUNT=1 and TK.ENDORSEMENT_NO=0" +
                 " and ( NVL(GLS.ACTIVE,'N')='Y' OR DOCUMENT_TYPE ='P' ) order by TK.MASTER_REF_NO desc ";
 
             string SelctionCols = " * ";
@@ -793,8 +793,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             }
             else
             {
-                Query.Append(" AND " + MilaRo.NVL + "(POLICY_POSTED,'N')='N' ");
-                Query.Append(" AND ( " + MilaRo.NVL + "(posting_tag,'N')='Y' OR DOCUMENT_TYPE <>'P') ");
+                Query.Append(" AND " + DBSyntax.NVL + "(POLICY_POSTED,'N')='N' ");
+                Query.Append(" AND ( " + DBSyntax.NVL + "(posting_tag,'N')='Y' OR DOCUMENT_TYPE <>'P') ");
                 Query.Append(" and ( NVL(GLS.ACTIVE,'N')='Y' OR DOCUMENT_TYPE ='P' )  ");
             }
             Query.Append(" order by TK.MASTER_REF_NO desc  ");
@@ -809,8 +809,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             Query.Append(" ,SL_DESC,KODATE_AS_DATE,KNOCKOFF_DATE,KNOCKOFF_DATE_DISPLAY,BANK_NAME,BRANCH_NAME,ACCOUNT_TITLE,INSTRUMENT_NUMBER");
             Query.Append(" ,INSTRUMENT_TYPE,INSTRUMENT_DATE,DRAWN_ON,INSTRUMENT_AMOUNT,LOCK_CHECK,ORG_ID,BRANCH_ID,RECEIPT_NO,STATUS");
             Query.Append(" ,PR_REF_NO,PR_MONTH,PR_YEAR,PARTNER_ID,PARTNER_BRANCH_ID,PR_TYPE,POLICY,CHANNEL_ID,PARTNER_ID,BANK_ACCOUNT_CODE,ENTRY_TYPE FROM");
-            Query.Append(" (SELECT " + MilaRo.NVL + "(R.ORIGINAL_TAG, 'N') ORIGINAL_TAG");
-            Query.Append(" ," + MilaRo.NVL + "(R.PR_ORIGINAL_TAG, 'N') PR_ORIGINAL_TAG");
+            Query.Append(" (SELECT " + DBSyntax.NVL + "(R.ORIGINAL_TAG, 'N') ORIGINAL_TAG");
+            Query.Append(" ," + DBSyntax.NVL + "(R.PR_ORIGINAL_TAG, 'N') PR_ORIGINAL_TAG");
             Query.Append(" ,R.APPLICATION_ID, CL.CLIENT_DESC, R.SL_TYPE,R.SL_CODE,bs.BANK_CODE, br.BRANCH_CODE");
             Query.Append(" ,R.VOUCHER_TYPE,CL.CLIENT_DESC SL_DESC,R.KNOCKOFF_DATE KODATE_AS_DATE");
             Query.Append(" ,to_char(R.KNOCKOFF_DATE,'DD-MM-yyyy') KNOCKOFF_DATE");
@@ -818,9 +818,9 @@ namespace FenleRex.WelneLix.Services.ILAS
             Query.Append(" ,bs.BANK_NAME,br.BRANCH_NAME,ba.ACCOUNT_TITLE,R.INSTRUMENT_TYPE,R.INSTRUMENT_NUMBER");
             Query.Append(" ,to_char(R.INSTRUMENT_DATE,'DD-MM-yyyy') INSTRUMENT_DATE,DRAWN_ON");
             Query.Append(" ,R.INSTRUMENT_AMOUNT");
-            Query.Append(" , " + MilaRo.NVL + "(R.LOCK_CHECK,'N') LOCK_CHECK");
+            Query.Append(" , " + DBSyntax.NVL + "(R.LOCK_CHECK,'N') LOCK_CHECK");
             Query.Append(" ,R.ORG_ID,R.BRANCH_ID,R.RECEIPT_NO");
-            Query.Append(" ," + MilaRo.NVL + "(TRIM(R.STATUS),'Pending') STATUS");
+            Query.Append(" ," + DBSyntax.NVL + "(TRIM(R.STATUS),'Pending') STATUS");
             Query.Append(" ,PR_REF_NO,R.PR_MONTH,R.PR_YEAR, R.PARTNER_ID, R.PARTNER_BRANCH_ID,R.PR_TYPE");
             Query.Append(" ,IPDT.MASTER_REF_NO AS POLICY");
             Query.Append(" ,IDHT.CHANNEL_ID,ba.ACCOUNT_CODE,IDHT.CNIC_NO,IDHT.PAYER_SAME_TAG,IDCT.MOBILE_PHONE,R.BANK_ACCOUNT_CODE");
@@ -869,7 +869,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 }
                 if (model.ClearTag == "N")
                 {
-                    Query.Append(" AND " + MilaRo.NVL + "(TRIM(R.STATUS), 'Pending') NOT IN ('Disowner','Clear','Cancel','OR-REVERSED') AND R.LOCK_CHECK = 'Y' ");
+                    Query.Append(" AND " + DBSyntax.NVL + "(TRIM(R.STATUS), 'Pending') NOT IN ('Disowner','Clear','Cancel','OR-REVERSED') AND R.LOCK_CHECK = 'Y' ");
                 }
             }
 
@@ -929,10 +929,10 @@ namespace FenleRex.WelneLix.Services.ILAS
             StringBuilder Query = new StringBuilder("select ");
             Query.Append(" PRD.ORG_ID,PRD.APPLICATION_ID,PRD.DOCUMENT_NO,PRD.DOCUMENT_TYPE ");
             Query.Append(" , PRD.ENDORSEMENT_NO,PRD.GDH_DOC_REFERENCE_NO ");
-            Query.Append(" ," + MilaRo.NVL + "(PRD.GDH_GROSS_PREMIUM,0) GDH_GROSS_PREMIUM ");
-            Query.Append(" ," + MilaRo.NVL + "(PRD.ADVANCE_AMOUNT,0) ADVANCE_AMOUNT ");
-            Query.Append(" ," + MilaRo.NVL + "(PRD.RECEIVED_AMOUNT,0) RECEIVED_AMOUNT ");
-            Query.Append(" ," + MilaRo.NVL + "(PRD.RECEIVED_AMOUNT_ADHOC,0) RECEIVED_AMOUNT_ADHOC ");
+            Query.Append(" ," + DBSyntax.NVL + "(PRD.GDH_GROSS_PREMIUM,0) GDH_GROSS_PREMIUM ");
+            Query.Append(" ," + DBSyntax.NVL + "(PRD.ADVANCE_AMOUNT,0) ADVANCE_AMOUNT ");
+            Query.Append(" ," + DBSyntax.NVL + "(PRD.RECEIVED_AMOUNT,0) RECEIVED_AMOUNT ");
+            Query.Append(" ," + DBSyntax.NVL + "(PRD.RECEIVED_AMOUNT_ADHOC,0) RECEIVED_AMOUNT_ADHOC ");
             Query.Append(" ,PRD.ISSUE_COUNT,PRD.MASTER_REF_NO, PRD.GDH_DOC_REF_NO_KEY,PRD.BRANCH_ID ");
             Query.Append(" ").Append(" from ");
             Query.Append(" ").Append("IL_PR_DETAIL_T PRD ");
@@ -1008,7 +1008,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             StringBuilder query = new StringBuilder("");
             string Status = "No";
-            string DateNow = MilaRo.GetSysdateSyntax();
+            string DateNow = DBSyntax.GetSysdateSyntax();
             TransactionHandler transHandler = new TransactionHandler();
             TransactionHandler.TransactionBody myBody = new TransactionHandler.TransactionBody((command) =>
             {
@@ -1062,8 +1062,8 @@ namespace FenleRex.WelneLix.Services.ILAS
                         if (DocHeaderObj.SuspenseAmountRegular >= model.RECEIVED_AMOUNT && DocHeaderObj.SuspenseAmountTopUp >= model.RECEIVED_AMOUNT_ADHOC)
                         {
                             query = new StringBuilder("UPDATE IL_DOC_HEADER_T SET  ");
-                            query.Append(" ADVANCE_AMOUNT=" + MilaRo.NVL + "(ADVANCE_AMOUNT,0)-:RECEIVED_AMOUNT  ");
-                            query.Append(" ,TOPUP_AMOUNT   = " + MilaRo.NVL + "(TOPUP_AMOUNT,0)-:RECEIVED_AMOUNT_ADHOC  ");
+                            query.Append(" ADVANCE_AMOUNT=" + DBSyntax.NVL + "(ADVANCE_AMOUNT,0)-:RECEIVED_AMOUNT  ");
+                            query.Append(" ,TOPUP_AMOUNT   = " + DBSyntax.NVL + "(TOPUP_AMOUNT,0)-:RECEIVED_AMOUNT_ADHOC  ");
                             query.Append(" ,LAST_UPDATED_BY=:LAST_UPDATED_BY,LAST_UPDATE_DATE=" + DateNow);
                             query.Append(" where ORG_ID=" + model.ORG_ID + " ");
                             query.Append(" and BRANCH_ID=" + model.BRANCH_ID + "");

@@ -73,7 +73,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     parameters.Add(new OracleParameter("INDEXATION_RATE_ID", model.SumCoveredIndexation));
                 }
                 var param = parameters.ToArray();
-                var sb = new StringBuilder("select ").Append(MilaRo.NVL).Append("(M_RATE,0) from GLAS_SUB_PROD_MORT_RT_T ")
+                var sb = new StringBuilder("select ").Append(DBSyntax.NVL).Append("(M_RATE,0) from GLAS_SUB_PROD_MORT_RT_T ")
                     .Append(DB.GetWhereFromParam(param));
                 sb.Append(" and M_RATE is not null ");
                 var result = DB.ExecuteQuery(sb.ToString(), param, command);
@@ -107,8 +107,8 @@ namespace FenleRex.WelneLix.Services.ILAS
                             };
                 var param1 = parameters1.ToArray();
                 var sb1 = new StringBuilder("select ")
-                    .Append(MilaRo.NVL).Append("(LOADING_RATE,0)")
-                    .Append(" ,").Append(MilaRo.NVL).Append("(CALCULATION_BASIS,1) ")
+                    .Append(DBSyntax.NVL).Append("(LOADING_RATE,0)")
+                    .Append(" ,").Append(DBSyntax.NVL).Append("(CALCULATION_BASIS,1) ")
                     .Append(" from IL_OC_BENEFIT_MAPPING_T  ")
                     .Append(DB.GetWhereFromParam(param1));
                 sb1.Append(" and LOADING_RATE is not null ");
@@ -166,7 +166,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                                 new OracleParameter("BENEFIT_CODE", rider.RiderCode)
                             };
             var param = parameters.ToArray();
-            var sb = new StringBuilder("select ").Append(MilaRo.NVL).Append("(WAKALA_PERCENT,0) from GLAS_SUB_PROD_BENEFIT_MAP_T  ")
+            var sb = new StringBuilder("select ").Append(DBSyntax.NVL).Append("(WAKALA_PERCENT,0) from GLAS_SUB_PROD_BENEFIT_MAP_T  ")
                 .Append(DB.GetWhereFromParam(param));
 
             sb.Append(" and WAKALA_PERCENT is not null ");
@@ -290,7 +290,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     parameters.Add(new OracleParameter("INDEXATION_RATE_ID", model.SumCoveredIndexation));
                 }
                 var param = parameters.ToArray();
-                var sb = new StringBuilder("select ").Append(MilaRo.NVL).Append("(RI_RATE,0) from GLAS_SUB_PROD_MORT_RT_T  ")
+                var sb = new StringBuilder("select ").Append(DBSyntax.NVL).Append("(RI_RATE,0) from GLAS_SUB_PROD_MORT_RT_T  ")
                     .Append(DB.GetWhereFromParam(param));
                 sb.Append(" and RI_RATE is not null ");
                 var result = DB.ExecuteQuery(sb.ToString(), param, command);
@@ -333,7 +333,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                         new OracleParameter("M_YEAR", model.RiderTerm)
                     };
                 var param = parameters.ToArray();
-                var sb = new StringBuilder("select ").Append(MilaRo.NVL).Append("(RI_EM_RATE,0) from GLAS_SUB_PROD_MORT_RT_T  ")
+                var sb = new StringBuilder("select ").Append(DBSyntax.NVL).Append("(RI_EM_RATE,0) from GLAS_SUB_PROD_MORT_RT_T  ")
                     .Append(DB.GetWhereFromParam(param));
                 sb.Append(" and RI_EM_RATE is not null ");
                 var result = DB.ExecuteQuery(sb.ToString(), param,command);
@@ -693,7 +693,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             //Note : Here the join from ILAS_SUB_PROD_RATES_SETUP_T  with ILAS_SUB_PROD_RATES_SETUP_HD_T  is not done, because
             // ILAS_SUB_PROD_RATES_SETUP_HD_T has additional field like: DPLAN_ID, EMP_CAT_ID, which was to used in other rates
             // like allocation and Expense Management. Since this function is only used for bonus and allocation, it is skiped.
-            var sb = new StringBuilder(" select ").Append(MilaRo.NVL).Append("(RATE,0) from ILAS_SUB_PROD_RATES_SETUP_T  ")
+            var sb = new StringBuilder(" select ").Append(DBSyntax.NVL).Append("(RATE,0) from ILAS_SUB_PROD_RATES_SETUP_T  ")
                 .Append(DB.GetWhereFromParam(param));
             sb.Append(" and to_date(:ISSUE_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') ");
             // An open-ended setup falls back to the issue date itself, so it always covers that

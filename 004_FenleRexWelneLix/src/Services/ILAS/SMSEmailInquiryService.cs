@@ -21,7 +21,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             query.Append(" a.MESSAGE_ID, a.MESSAGE_TEXT,a.MOBILE_NO,b.STATUS_DESCRIPTION,a.RETRY_COUNT,a.REASON,a.REJECT_TAG,");
             query.Append("a.CREATED_BY,a.CREATION_DATE,a.LAST_UPDATED_BY,a.LAST_UPDATE_DATE,a.REF_NO,a.HOLD_TAG");
             query.Append(",idht.DOC_REFERENCE_NO,a.OTHER_LANG_TAG,a.TEMPLATE_ID ");
-            query.Append(" ,to_char(").Append(MilaRo.NVL).Append("(a.EFFECTIVE_DATE,a.CREATION_DATE) ");
+            query.Append(" ,to_char(").Append(DBSyntax.NVL).Append("(a.EFFECTIVE_DATE,a.CREATION_DATE) ");
             query.Append(" ,'").Append(DateFormats.DD_MM_YYYY).Append("') EFFECTIVE_DATE ");
             query.Append(" ,EVENT.DESCRIPTION EVENT_DESCRIPTION, '' REF_NO_DISPLAY ");
             query.Append(" FROM SMS_MESSAGES_T a ");
@@ -164,7 +164,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             StringBuilder query = new StringBuilder(@"SELECT ");
             query.Append("MESSAGE_ID,MESSAGE_TEXT,a.STATUS_ID,RETRY_COUNT,REASON,SUBJECT,FROMEMAIL,TOEMAIL,BCCEMAIL,a.REJECT_TAG,a.HOLD_TAG");
             query.Append(",EMAIL_TYPE_ID,EMAIL_CC,EMAIL_BCC,a.CREATED_BY,a.CREATION_DATE,a.LAST_UPDATED_BY,a.LAST_UPDATE_DATE,a.REF_NO ");
-            query.Append(" ,to_char(").Append(MilaRo.NVL).Append("(a.EFFECTIVE_DATE,a.CREATION_DATE)");
+            query.Append(" ,to_char(").Append(DBSyntax.NVL).Append("(a.EFFECTIVE_DATE,a.CREATION_DATE)");
             query.Append(",'").Append(DateFormats.DD_MM_YYYY).Append("') EFFECTIVE_DATE, a.ATTACHMENT_PATH ");
             query.Append(" ,b.DOC_REFERENCE_NO,EVENT.DESCRIPTION EVENT_DESCRIPTION, '' REF_NO_DISPLAY,a.OTHER_LANG_TAG,a.TEMPLATE_ID ");
             query.Append(" ,st.STATUS_DESCRIPTION ");
@@ -174,7 +174,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             query.Append(" LEFT JOIN IL_EVENT_SETUP_T EVENT ON a.EVENT_CODE = EVENT.EVENT_CODE AND a.GROUP_CODE = EVENT.GROUP_CODE AND a.CATEGORY_CODE = EVENT.CATEGORY_CODE ");
             // The report tag condition always comes first, so status filters here begin with
             // "and", unlike the SMS query.
-            query.Append(" WHERE ").Append(MilaRo.NVL).Append("(RPT_GENERATED_TAG,'Y')='Y' ");
+            query.Append(" WHERE ").Append(DBSyntax.NVL).Append("(RPT_GENERATED_TAG,'Y')='Y' ");
             
             if (model.Status == "R")
                 query.Append(" and a.HOLD_TAG = 'N' ");
@@ -240,7 +240,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             var tedBody = new TransactionHandler.TransactionBody(delegate (Oracle.ManagedDataAccess.Client.OracleCommand command)
             {
                 StringBuilder query = new StringBuilder("update SMS_MESSAGES_T SET ");
-                query.Append(" HOLD_TAG='N' ,LAST_UPDATED_BY='").Append(EscapeSqlValue(BelvaVia.Utils.UserGlobals.GetUserName())).Append("', LAST_UPDATE_DATE=").Append(MilaRo.GetSysdateSyntax()).Append(" ");
+                query.Append(" HOLD_TAG='N' ,LAST_UPDATED_BY='").Append(EscapeSqlValue(BelvaVia.Utils.UserGlobals.GetUserName())).Append("', LAST_UPDATE_DATE=").Append(DBSyntax.GetSysdateSyntax()).Append(" ");
                 // Any number of ids is released in one statement; the ids are numbers only, so
                 // none are quoted.
                 query.Append(" where MESSAGE_ID IN (").Append(ToNumericIdList(record.MESSAGE_ID)).Append(")");
@@ -256,7 +256,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             var tedBody = new TransactionHandler.TransactionBody(delegate (Oracle.ManagedDataAccess.Client.OracleCommand command)
             {
                 StringBuilder query = new StringBuilder("update EMAIL_MESSAGES_T SET ");
-                query.Append(" HOLD_TAG='N' ,LAST_UPDATED_BY='").Append(EscapeSqlValue(BelvaVia.Utils.UserGlobals.GetUserName())).Append("', LAST_UPDATE_DATE=").Append(MilaRo.GetSysdateSyntax()).Append(" ");
+                query.Append(" HOLD_TAG='N' ,LAST_UPDATED_BY='").Append(EscapeSqlValue(BelvaVia.Utils.UserGlobals.GetUserName())).Append("', LAST_UPDATE_DATE=").Append(DBSyntax.GetSysdateSyntax()).Append(" ");
                 query.Append(" where MESSAGE_ID IN (").Append(ToNumericIdList(record.MESSAGE_ID)).Append(")");
                 DB.ExecuteDML(query.ToString(), command);
             });
@@ -272,7 +272,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 StringBuilder query = new StringBuilder("update SMS_MESSAGES_T SET ");
                 // The current user is stored both as last updater and as rejecter, with the same
                 // sysdate for both dates.
-                query.Append(" REJECT_TAG='Y' ,LAST_UPDATED_BY='").Append(EscapeSqlValue(BelvaVia.Utils.UserGlobals.GetUserName())).Append("',Rejected_by='").Append(EscapeSqlValue(BelvaVia.Utils.UserGlobals.GetUserName())).Append("', LAST_UPDATE_DATE=").Append(MilaRo.GetSysdateSyntax()).Append(", Reject_Date=").Append(MilaRo.GetSysdateSyntax()).Append(" ");
+                query.Append(" REJECT_TAG='Y' ,LAST_UPDATED_BY='").Append(EscapeSqlValue(BelvaVia.Utils.UserGlobals.GetUserName())).Append("',Rejected_by='").Append(EscapeSqlValue(BelvaVia.Utils.UserGlobals.GetUserName())).Append("', LAST_UPDATE_DATE=").Append(DBSyntax.GetSysdateSyntax()).Append(", Reject_Date=").Append(DBSyntax.GetSysdateSyntax()).Append(" ");
                 query.Append(" where MESSAGE_ID IN (").Append(ToNumericIdList(record.MESSAGE_ID)).Append(")");
                 DB.ExecuteDML(query.ToString(), command);
             });
@@ -286,7 +286,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             var tedBody = new TransactionHandler.TransactionBody(delegate (Oracle.ManagedDataAccess.Client.OracleCommand command)
             {
                 StringBuilder query = new StringBuilder("update EMAIL_MESSAGES_T SET ");
-                query.Append(" REJECT_TAG='Y' ,LAST_UPDATED_BY='").Append(EscapeSqlValue(BelvaVia.Utils.UserGlobals.GetUserName())).Append("',Rejected_by='").Append(EscapeSqlValue(BelvaVia.Utils.UserGlobals.GetUserName())).Append("', LAST_UPDATE_DATE=").Append(MilaRo.GetSysdateSyntax()).Append(", Reject_Date=").Append(MilaRo.GetSysdateSyntax()).Append(" ");
+                query.Append(" REJECT_TAG='Y' ,LAST_UPDATED_BY='").Append(EscapeSqlValue(BelvaVia.Utils.UserGlobals.GetUserName())).Append("',Rejected_by='").Append(EscapeSqlValue(BelvaVia.Utils.UserGlobals.GetUserName())).Append("', LAST_UPDATE_DATE=").Append(DBSyntax.GetSysdateSyntax()).Append(", Reject_Date=").Append(DBSyntax.GetSysdateSyntax()).Append(" ");
                 query.Append(" where MESSAGE_ID IN (").Append(ToNumericIdList(record.MESSAGE_ID)).Append(")");
                 DB.ExecuteDML(query.ToString(), command);
             });

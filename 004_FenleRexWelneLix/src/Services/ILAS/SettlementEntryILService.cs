@@ -118,7 +118,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             }
             sqlquery = @"SELECT DISTINCT 
                                     clnt.CLIENT_CODE,
-									"+MilaRo.NVL+"(clnt.FIRST_NAME,'')  ||' '|| "+MilaRo.NVL+"(clnt.MIDDLE_NAME,'')||' '||"+MilaRo.NVL+"(clnt.LAST_NAME,'') AS CLIENT_NAME,\r\n" +
+									"+DBSyntax.NVL+"(clnt.FIRST_NAME,'')  ||' '|| "+DBSyntax.NVL+"(clnt.MIDDLE_NAME,'')||' '||"+DBSyntax.NVL+"(clnt.LAST_NAME,'') AS CLIENT_NAME,\r\n" +
                                     @"'Y' IS_CLIENT
 									FROM IL_DOC_HEADER_T a
 									LEFT OUTER JOIN IL_DOC_CLIENT_T clnt ON (" + DocHeaderUtilityILAS.GetRelationWhere("clnt", "a") + @" AND clnt.ENTRY_TYPE = '" + CLIENT + @"' AND clnt.CLIENT_CODE = :CLIENT_CODE)
@@ -128,7 +128,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             {
                 sqlquery += @" union SELECT DISTINCT 
                                     payr.CLIENT_CODE,
-									" + MilaRo.NVL + "(payr.FIRST_NAME,'')  ||' '|| " + MilaRo.NVL + "(payr.MIDDLE_NAME,'')||' '||" + MilaRo.NVL + "(payr.LAST_NAME,'') AS CLIENT_NAME,\r\n" +
+									" + DBSyntax.NVL + "(payr.FIRST_NAME,'')  ||' '|| " + DBSyntax.NVL + "(payr.MIDDLE_NAME,'')||' '||" + DBSyntax.NVL + "(payr.LAST_NAME,'') AS CLIENT_NAME,\r\n" +
                                     @"'P' IS_CLIENT
 									FROM IL_DOC_HEADER_T a
 									LEFT OUTER JOIN IL_DOC_CLIENT_T payr ON (" + DocHeaderUtilityILAS.GetRelationWhere("payr", "a") + @" AND payr.ENTRY_TYPE = '" + PAYER + @"' AND payr.CLIENT_CODE = :PAYER_CODE)
@@ -162,17 +162,17 @@ namespace FenleRex.WelneLix.Services.ILAS
             if (record.IsRegularPMDSuspense || record.IsRegularProposalSuspense)
             {
                 if (docRecord.IsQuotation)
-                    query = new StringBuilder("update IL_DOC_HEADER_T set ADVANCE_AMOUNT = " + MilaRo.NVL + "(ADVANCE_AMOUNT,0)-" + SETTAMOUNT + " " + docRecord.GetWhereCondWihoutIssueCountAndEndorsement);
+                    query = new StringBuilder("update IL_DOC_HEADER_T set ADVANCE_AMOUNT = " + DBSyntax.NVL + "(ADVANCE_AMOUNT,0)-" + SETTAMOUNT + " " + docRecord.GetWhereCondWihoutIssueCountAndEndorsement);
                 else
-                    query = new StringBuilder("update IL_DOC_HEADER_T set ADVANCE_AMOUNT = " + MilaRo.NVL + "(ADVANCE_AMOUNT,0)-" + SETTAMOUNT + " " + docRecord.GetWhereCond);
+                    query = new StringBuilder("update IL_DOC_HEADER_T set ADVANCE_AMOUNT = " + DBSyntax.NVL + "(ADVANCE_AMOUNT,0)-" + SETTAMOUNT + " " + docRecord.GetWhereCond);
                 DB.ExecuteDML(query.ToString(), command);
             }
             if (record.IsAdhocProposalSuspense || record.IsAdhocPMDSuspense)
             {
                 if (docRecord.IsQuotation)
-                    query = new StringBuilder("update IL_DOC_HEADER_T set TOPUP_AMOUNT = " + MilaRo.NVL + "(TOPUP_AMOUNT,0)-" + SETTAMOUNT + " " + docRecord.GetWhereCondWihoutIssueCountAndEndorsement);
+                    query = new StringBuilder("update IL_DOC_HEADER_T set TOPUP_AMOUNT = " + DBSyntax.NVL + "(TOPUP_AMOUNT,0)-" + SETTAMOUNT + " " + docRecord.GetWhereCondWihoutIssueCountAndEndorsement);
                 else
-                    query = new StringBuilder("update IL_DOC_HEADER_T set TOPUP_AMOUNT = " + MilaRo.NVL + "(TOPUP_AMOUNT,0)-" + SETTAMOUNT + " " + docRecord.GetWhereCond);
+                    query = new StringBuilder("update IL_DOC_HEADER_T set TOPUP_AMOUNT = " + DBSyntax.NVL + "(TOPUP_AMOUNT,0)-" + SETTAMOUNT + " " + docRecord.GetWhereCond);
                 DB.ExecuteDML(query.ToString(), command);
             }
             return docRecord;
@@ -194,17 +194,17 @@ namespace FenleRex.WelneLix.Services.ILAS
                 if (record.IsRegularPMDSuspense || record.IsRegularProposalSuspense)
                 {
                     if (docRecord.IsQuotation)
-                        query = new StringBuilder("update IL_DOC_HEADER_T set ADVANCE_AMOUNT = " + MilaRo.NVL + "(ADVANCE_AMOUNT,0)+" + SETTAMOUNT + " " + docRecord.GetWhereCondWihoutIssueCountAndEndorsement);
+                        query = new StringBuilder("update IL_DOC_HEADER_T set ADVANCE_AMOUNT = " + DBSyntax.NVL + "(ADVANCE_AMOUNT,0)+" + SETTAMOUNT + " " + docRecord.GetWhereCondWihoutIssueCountAndEndorsement);
                     else
-                        query = new StringBuilder("update IL_DOC_HEADER_T set ADVANCE_AMOUNT = " + MilaRo.NVL + "(ADVANCE_AMOUNT,0)+" + SETTAMOUNT + " " + docRecord.GetWhereCond);
+                        query = new StringBuilder("update IL_DOC_HEADER_T set ADVANCE_AMOUNT = " + DBSyntax.NVL + "(ADVANCE_AMOUNT,0)+" + SETTAMOUNT + " " + docRecord.GetWhereCond);
                     DB.ExecuteDML(query.ToString(), command);
                 }
                 if (record.IsAdhocPMDSuspense || record.IsAdhocProposalSuspense)
                 {
                     if (docRecord.IsQuotation)
-                        query = new StringBuilder("update IL_DOC_HEADER_T set TOPUP_AMOUNT = " + MilaRo.NVL + "(TOPUP_AMOUNT,0)+" + SETTAMOUNT + " " + docRecord.GetWhereCondWihoutIssueCountAndEndorsement);
+                        query = new StringBuilder("update IL_DOC_HEADER_T set TOPUP_AMOUNT = " + DBSyntax.NVL + "(TOPUP_AMOUNT,0)+" + SETTAMOUNT + " " + docRecord.GetWhereCondWihoutIssueCountAndEndorsement);
                     else
-                        query = new StringBuilder("update IL_DOC_HEADER_T set TOPUP_AMOUNT = " + MilaRo.NVL + "(TOPUP_AMOUNT,0)+" + SETTAMOUNT + " " + docRecord.GetWhereCond);
+                        query = new StringBuilder("update IL_DOC_HEADER_T set TOPUP_AMOUNT = " + DBSyntax.NVL + "(TOPUP_AMOUNT,0)+" + SETTAMOUNT + " " + docRecord.GetWhereCond);
                     DB.ExecuteDML(query.ToString(), command);
                 }
             }
@@ -247,8 +247,8 @@ namespace FenleRex.WelneLix.Services.ILAS
         public void UpdateRegularAndAdhocSuspenseAmount(FenleRex.WelneLix.Models.ILAS.SettlementEntryILDataModel record, OracleCommand command)
         {
             StringBuilder query = new StringBuilder("update il_doc_header_t set ");
-            query.Append("ADVANCE_AMOUNT=" + MilaRo.NVL + "(ADVANCE_AMOUNT,0)+" + record.REGULAR_AMOUNT);
-            query.Append(",TOPUP_AMOUNT=" + MilaRo.NVL + "(TOPUP_AMOUNT,0)+" + record.TOPUP_AMOUNT);
+            query.Append("ADVANCE_AMOUNT=" + DBSyntax.NVL + "(ADVANCE_AMOUNT,0)+" + record.REGULAR_AMOUNT);
+            query.Append(",TOPUP_AMOUNT=" + DBSyntax.NVL + "(TOPUP_AMOUNT,0)+" + record.TOPUP_AMOUNT);
             query.Append(" where ORG_ID=" + record.doc.OrgId + "  ");
             query.Append("and BRANCH_ID=" + record.doc.BranchId + "  ");
             query.Append("and DOCUMENT_TYPE='" + record.doc.DocType + "'  ");
@@ -268,9 +268,9 @@ namespace FenleRex.WelneLix.Services.ILAS
             query.Append("SETT_AMOUNT_ADHOC = round(" + record.SETT_AMOUNT_ADHOC + ",0), ");
             query.Append("ZAKAT_CHARGES = case when nvl(ZAKAT_EXCEMPTION,'N') = 'Y' then 0 else round(" + record.SETT_AMOUNT + " * 2.5 / 100,0) end, ");
             if (record.SETT_TYPE == ProjectGlobalValues.SETTLEMENT_TYPE_REGULAR_FULL_SURRENDER)
-                query.Append("SURRENDER_CHARGES =  round(" + record.SETT_AMOUNT_REGULAR + " * " + MilaRo.NVL + "(SURRENDER_CHARGES_RATE,0),0) , ");
+                query.Append("SURRENDER_CHARGES =  round(" + record.SETT_AMOUNT_REGULAR + " * " + DBSyntax.NVL + "(SURRENDER_CHARGES_RATE,0),0) , ");
             else if (record.SETT_TYPE == ProjectGlobalValues.SETTLEMENT_TYPE_ADHOC_FULL_SURRENDER)
-                query.Append("SURRENDER_CHARGES =  round(" + record.SETT_AMOUNT_ADHOC + " * " + MilaRo.NVL + "(SURRENDER_CHARGES_RATE,0),0) , ");
+                query.Append("SURRENDER_CHARGES =  round(" + record.SETT_AMOUNT_ADHOC + " * " + DBSyntax.NVL + "(SURRENDER_CHARGES_RATE,0),0) , ");
             query.Append("PROCESS_DATE=to_date('" + PostingDate + "','" + DateFormats.DD_MM_YYYY + "')  ");
             query.Append(record.GetWhereCond);
             DB.ExecuteDML(query.ToString(), command);
@@ -280,7 +280,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         public void UpdateNetSettlementAmount(FenleRex.WelneLix.Models.ILAS.SettlementEntryILDataModel record, OracleCommand command)
         {
             StringBuilder query = new StringBuilder("update IL_DOC_SETTLEMENT_HD_T SET ");
-            query.Append("NET_SETTLEMENT_AMOUNT = SETT_AMOUNT - " + MilaRo.NVL + "(SURRENDER_PROCESSING_FEE,0) - " + MilaRo.NVL + "(SURRENDER_CHARGES,0) - " + MilaRo.NVL + "(ZAKAT_CHARGES ,0) ");
+            query.Append("NET_SETTLEMENT_AMOUNT = SETT_AMOUNT - " + DBSyntax.NVL + "(SURRENDER_PROCESSING_FEE,0) - " + DBSyntax.NVL + "(SURRENDER_CHARGES,0) - " + DBSyntax.NVL + "(ZAKAT_CHARGES ,0) ");
             query.Append(record.GetWhereCond);
             DB.ExecuteDML(query.ToString(), command);
         }
@@ -590,8 +590,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             query.Append(" ,SETTIN.REGULAR_AMOUNT_ZAKAT,SETTIN.TOPUP_AMOUNT_ZAKAT,SETTIN.ZAKAT_EXCEMPTION_ZAKAT,SETTIN.ATTACHMENT_ZAKAT_EXEMPT_ZAKAT");
             query.Append(" ,SETTIN.PROCESS_TAG_ZAKAT,SETTIN.PROCESS_TAG, SETTIN.LAPSE_CHARGES_RATE, AUTO_TAG ");
             query.Append(" , ");
-            query.Append(MilaRo.NVL).Append("(SETTIN.REGULAR_AMOUNT,0) REGULAR_AMOUNT, ");
-            query.Append(MilaRo.NVL).Append("(SETTIN.TOPUP_AMOUNT,0) TOPUP_AMOUNT");
+            query.Append(DBSyntax.NVL).Append("(SETTIN.REGULAR_AMOUNT,0) REGULAR_AMOUNT, ");
+            query.Append(DBSyntax.NVL).Append("(SETTIN.TOPUP_AMOUNT,0) TOPUP_AMOUNT");
             query.Append(",SETTSETUP.TYPE_CODE, SETTSETUP.TYPE_DESCRIPTION SETTLEMENT_TYPE_DESCRIPTION ");
             query.Append(" FROM IL_DOC_SETTLEMENT_HD_T SETTIN ");
             query.Append(" LEFT JOIN IL_SETTLEMENT_TYPE_SETUP_T SETTSETUP ON SETTIN.SETT_TYPE = SETTSETUP.TYPE_CODE ");
@@ -637,8 +637,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             query.Append(" and BRANCH_ID='").Append(model.BranchId).Append("' ");
             query.Append(" and SETTLEMENT_CATEGORY_CODE = '").Append(ProjectGlobalValues.SETTLEMENT_CATEGORY_PAYABLE).Append("' ");
             query.Append(" and (( SETT_TYPE in (").Append(String.Join(",", GetSurrenderSettlementTypes())).Append(") ");
-            query.Append(" and "+MilaRo.NVL+"(PROCESS_TAG,'N') = 'Y') or (SETT_TYPE not in (").Append(String.Join(",", GetSurrenderSettlementTypes())).Append(") AND NVL (POST_FLAG, 'N') = 'Y')) ");
-            query.Append(" and "+MilaRo.NVL+"(NET_SETTLEMENT_AMOUNT,0)-"+MilaRo.NVL+"(ADJUSTED_AMOUNT,0) <> 0 ");
+            query.Append(" and "+DBSyntax.NVL+"(PROCESS_TAG,'N') = 'Y') or (SETT_TYPE not in (").Append(String.Join(",", GetSurrenderSettlementTypes())).Append(") AND NVL (POST_FLAG, 'N') = 'Y')) ");
+            query.Append(" and "+DBSyntax.NVL+"(NET_SETTLEMENT_AMOUNT,0)-"+DBSyntax.NVL+"(ADJUSTED_AMOUNT,0) <> 0 ");
             query.Append("order by SETT_NO desc ");
             return DB.ExecuteQuery(query.ToString());
         }
@@ -778,8 +778,8 @@ namespace FenleRex.WelneLix.Services.ILAS
                         StringBuilder query = new StringBuilder("");
 
                         query = new StringBuilder("update il_doc_header_t set ");
-                        query.Append("ADVANCE_AMOUNT=" + MilaRo.NVL + "(ADVANCE_AMOUNT,0)+" + record.REGULAR_AMOUNT);
-                        query.Append(",TOPUP_AMOUNT=" + MilaRo.NVL + "(TOPUP_AMOUNT,0)+" + record.TOPUP_AMOUNT);
+                        query.Append("ADVANCE_AMOUNT=" + DBSyntax.NVL + "(ADVANCE_AMOUNT,0)+" + record.REGULAR_AMOUNT);
+                        query.Append(",TOPUP_AMOUNT=" + DBSyntax.NVL + "(TOPUP_AMOUNT,0)+" + record.TOPUP_AMOUNT);
                         query.Append(" where ORG_ID=" + commonParams.ORG_ID + "  ");
                         query.Append("and BRANCH_ID=" + commonParams.BRANCH_ID + "  ");
                         query.Append("and DOCUMENT_TYPE='" + doc.DocType + "'  ");
@@ -887,7 +887,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             query.Append(" AND VH.VOUCHER_STATUS = 'A' ");
             query.Append(" where AH.ORG_ID=").Append(model.ORG_ID).Append(" ");
             query.Append(" AND AH.BRANCH_ID || '-' || AH.ADVICE_TYPE || '-' || AH.FISCAL_YEAR || '-' || AH.ADVICE_NO = :ADVICE_KEY ");
-            query.Append(" AND "+MilaRo.NVL+"(AH.ADVICE_STATUS,'N') = 'A' ");
+            query.Append(" AND "+DBSyntax.NVL+"(AH.ADVICE_STATUS,'N') = 'A' ");
             query.Append(" AND (VH.REVERSED_TAG IS NULL OR vd.org_id IS NULL) ");
             return DB.ExecuteQuery(query.ToString(), paymentParams);
         }
@@ -896,7 +896,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
 
             StringBuilder query = new StringBuilder();
-            string sqlquery = "select  "+MilaRo.NVL+"(max(PROCESS_ID),0)+1 from IL_DOC_ZAKAT_REFUND_PROCESS_HD_T " + record.GetWhereCond;
+            string sqlquery = "select  "+DBSyntax.NVL+"(max(PROCESS_ID),0)+1 from IL_DOC_ZAKAT_REFUND_PROCESS_HD_T " + record.GetWhereCond;
             int newProcessId = Convert.ToInt32(DB.ExecuteQuery(sqlquery.ToString(), command).Rows[0][0].ToString());
             query.Append("INSERT INTO IL_DOC_ZAKAT_REFUND_PROCESS_HD_T (ORG_ID,BRANCH_ID,PROCESS_ID,SETT_DATE,SETT_TYPE,SETT_AMOUNT,SETT_REMARKS,SETT_PAYABLE_TO,PMD_REF_NO,PAYER_CODE,CREATED_BY,CREATION_DATE,LAST_UPDATED_BY,LAST_UPDATE_DATE,LOCK_FLAG,POST_FLAG,POSTED_DATE,POSTED_BY,CANCEL_FLAG,CANCEL_DATE,");
             query.Append("CANCEL_BY,REQUEST_DATE,SETT_REASON,PERCENTAGE,AMOUNT_TYPE,PMD_REF_NO_KEY,SURRENDER_PROCESSING_FEE,BANK_NAME,BANK_BRANCH,BANK_ACCOUNT,ZAKAT_EXCEMPTION,SETTLEMENT_CATEGORY_CODE,ATTACHMENT_ZAKAT_EXCEMPTION,SETTLEMENT_ATTACHMENT,PAYMENT_TYPE,ZAKAT_CHARGES,NET_SETTLEMENT_AMOUNT,SURRENDER_CHARGES,SETTLED_AMOUNT,");
@@ -1006,8 +1006,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             {
                 StringBuilder query = new StringBuilder("");
                 query = new StringBuilder("update il_doc_header_t set ");
-                query.Append("ADVANCE_AMOUNT=" + MilaRo.NVL + "(ADVANCE_AMOUNT,0)+" + record.REGULAR_AMOUNT_ZAKAT);
-                query.Append(",TOPUP_AMOUNT=" + MilaRo.NVL + "(TOPUP_AMOUNT,0)+" + record.TOPUP_AMOUNT_ZAKAT);
+                query.Append("ADVANCE_AMOUNT=" + DBSyntax.NVL + "(ADVANCE_AMOUNT,0)+" + record.REGULAR_AMOUNT_ZAKAT);
+                query.Append(",TOPUP_AMOUNT=" + DBSyntax.NVL + "(TOPUP_AMOUNT,0)+" + record.TOPUP_AMOUNT_ZAKAT);
                 query.Append(" where ORG_ID=" + record.ORG_ID + "  ");
                 query.Append("and BRANCH_ID=" + record.BRANCH_ID + "  ");
                 query.Append("and DOCUMENT_TYPE='" + record.doc.DocType + "'  ");
@@ -1232,7 +1232,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             string ADVICE_TYPE = CacheManager.GetReserveWord("ADV_TYPE_SETT_PAYABLE");
             string SUBLEDGER_TYPE = CacheManager.GetReserveWord("SL_TYPE_POLICY");
             string EXCHANGE_RATE = "1";
-            string ADVICE_DATE = MilaRo.GetSysdate(transaction).Split(new char[] { ' ' })[0];
+            string ADVICE_DATE = DBSyntax.GetSysdate(transaction).Split(new char[] { ' ' })[0];
             string FISCAL_YEAR = DateTime.Now.Year.ToString() ?? "";
             string SETT_NO = settRecord.SETT_NO.ToString() ?? "";
             string ADVICE_DESCRIPTION = "Zakat Refund against ULIP Settlement No. " + SETT_NO + " for document no. " + settRecord.doc.MasterRefNo;
@@ -1377,7 +1377,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             StringBuilder query = new StringBuilder("select VOUCHER_REF_NO from GL_VOUCHER_HEADER_T where VOUCHER_DESCRIPTION='");
             query.Append(VoucherDescription);
             query.Append("' and DOC_REF_NO = '").Append(RefNo);
-            query.Append("' and " + MilaRo.NVL + "(VOUCHER_STATUS,'N') <> 'C' ");
+            query.Append("' and " + DBSyntax.NVL + "(VOUCHER_STATUS,'N') <> 'C' ");
             DataTable result = DB.ExecuteQuery(query.ToString(), command);
             if (result.Rows.Count > 0)
             {
@@ -1390,7 +1390,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             StringBuilder query = new StringBuilder("select ADVICE_TYPE,ADVICE_NO from GL_ADVICE_HEADER_T where ADVICE_DESCRIPTION='");
             query.Append(AdviceDescription);
             query.Append("' and DOC_REF_NO = '").Append(DocRefNo);
-            query.Append("' and " + MilaRo.NVL + "(ADVICE_STATUS,'N') <> 'C' ");
+            query.Append("' and " + DBSyntax.NVL + "(ADVICE_STATUS,'N') <> 'C' ");
             DataTable result = DB.ExecuteQuery(query.ToString(), command);
             if (result.Rows.Count > 0)
             {
@@ -1940,7 +1940,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             StringBuilder whereCondition = new StringBuilder("where  a.ORG_ID=b.ORG_ID and a.APPLICATION_ID = b.APPLICATION_ID and  a.SUB_PRODUCT_CODE = b.SUB_PRODUCT_CODE AND a.ORG_ID =").Append(model.OrgId);
             whereCondition.Append("  and a.BRANCH_ID=").Append(model.BranchId).Append(" AND a.ISSUE_COUNT=1 and a.ENDORSEMENT_NO =0 and a.MASTER_REF_NO is not null and a.DOC_REFERENCE_KEY is not null  ");
-            whereCondition.Append("  AND (a.POSTING_TAG='Y' or a.DOCUMENT_TYPE <> 'P') and a.APPLICATION_ID='").Append(ILAS_APP_ID).Append("' and a.RECORD_TYPE= 'O' AND (").Append(MilaRo.NVL).Append("(POLICY_POSTED,'N')='N') ");
+            whereCondition.Append("  AND (a.POSTING_TAG='Y' or a.DOCUMENT_TYPE <> 'P') and a.APPLICATION_ID='").Append(ILAS_APP_ID).Append("' and a.RECORD_TYPE= 'O' AND (").Append(DBSyntax.NVL).Append("(POLICY_POSTED,'N')='N') ");
             if(model.SETT_NO != 0){
                 whereCondition.Append(" and exists (select 'y' from IL_DOC_SETTLEMENT_HD_T R");
                 whereCondition.Append(" where ");
@@ -1953,7 +1953,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             StringBuilder selectCol = new StringBuilder("a.ORG_ID, a.BRANCH_ID, a.MAIN_PRODUCT_CODE, a.SUB_PRODUCT_CODE, a.TAKAFUL_TYPE, a.DOCUMENT_TYPE, a.DOCUMENT_NO, a.REVISED_TAG,a.REJECTED_TAG");
             selectCol.Append(", a.RECORD_TYPE, a.DOCUMENT_YEAR, a.ISSUE_COUNT, a.ENDORSEMENT_NO, a.BASE_DOC_NO,a.BASE_DOC_NO_KEY");
-            selectCol.Append(",a.POSTING_TAG, a.CLIENT_CODE, a.CNIC_NO, a.APPLICATION_ID, ").Append(MilaRo.NVL).Append("(a.PAYER_SAME_TAG,'Y') PAYER_SAME_TAG");
+            selectCol.Append(",a.POSTING_TAG, a.CLIENT_CODE, a.CNIC_NO, a.APPLICATION_ID, ").Append(DBSyntax.NVL).Append("(a.PAYER_SAME_TAG,'Y') PAYER_SAME_TAG");
             selectCol.Append(",a.DOC_REFERENCE_NO, b.DESCRIPTION");
             selectCol.Append(",a.REMARKS, a.PREMIUM_BASIS, a.PRODUCER_CODE, a.CURRENCY_CODE, a.PAYMENT_MODE");
             selectCol.Append(", a.WAKALA_FEE, a.LOADING_OVRD_RATE, a.LOADING_RATE, a.POLICY_FEE, a.OVERRIDING_RATE, a.EXCHANGE_RATE");

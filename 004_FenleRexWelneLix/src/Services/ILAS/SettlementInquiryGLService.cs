@@ -100,7 +100,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 if (sett_type== ProjectGlobalValues.SETTLEMENT_TYPE_REGULAR_PMD_SUSPENSE || sett_type == ProjectGlobalValues.SETTLEMENT_TYPE_REGULAR_PROPOSAL_SUSPENSE)
                 {
                     //Regular
-                    sqlHead = "update TK_DOC_HEADER_T set ADVANCE_AMOUNT = " + MilaRo.NVL + "(ADVANCE_AMOUNT,0)-" + sett_amount.ToString(System.Globalization.CultureInfo.InvariantCulture) + " where MASTER_REF_NO= '" + EscapeSql(masterRefNo) + "' and issue_count=1 and endorsement_no=0  ";
+                    sqlHead = "update TK_DOC_HEADER_T set ADVANCE_AMOUNT = " + DBSyntax.NVL + "(ADVANCE_AMOUNT,0)-" + sett_amount.ToString(System.Globalization.CultureInfo.InvariantCulture) + " where MASTER_REF_NO= '" + EscapeSql(masterRefNo) + "' and issue_count=1 and endorsement_no=0  ";
 
                     DB.ExecuteDML(sqlHead, command);
                 }
@@ -263,7 +263,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 string sqlHead = "";
                 sqlHead = "update TK_DOC_SETTLEMENT_HD_T SET ";
                 sqlHead += "CANCEL_FLAG= 'Y', ";
-                sqlHead += "CANCEL_DATE=" + MilaRo.GetSysdateSyntax() + ",  ";
+                sqlHead += "CANCEL_DATE=" + DBSyntax.GetSysdateSyntax() + ",  ";
                 sqlHead += "CANCEL_BY='" + EscapeSql(UserGlobals.GetUserName()) + "'  ";
                 sqlHead += "where ORG_ID=" + record.ORG_ID.ToString() + "  ";
                 sqlHead += "and BRANCH_ID=" + record.BRANCH_ID.ToString() + "  ";

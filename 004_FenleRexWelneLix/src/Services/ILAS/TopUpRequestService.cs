@@ -31,7 +31,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             StringBuilder sb = new StringBuilder("select  ");
             // NVL turns a null amount into 0, so the conversion below cannot fail on an empty
             // value. It also makes a missing amount trip the zero-amount check.
-            sb.Append(MilaRo.NVL + "(TOPUP_AMOUNT,0) TOPUP_AMOUNT ");
+            sb.Append(DBSyntax.NVL + "(TOPUP_AMOUNT,0) TOPUP_AMOUNT ");
             // Dates come back as text in the form the ToDateTime("dd/MM/yyyy") calls elsewhere in
             // this class parse.
             sb.Append(" , to_char(TRANSFER_DATE,'" + DateFormats.DD_MM_YYYY + "') TRANSFER_DATE ");

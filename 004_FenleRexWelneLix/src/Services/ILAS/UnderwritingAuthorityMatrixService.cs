@@ -164,7 +164,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             {
                 // This is the database's current-date syntax. It is appended as SQL text rather
                 // than bound, so closing, updating and inserting all use the server clock.
-                string sysdate = MilaRo.GetSysdateSyntax();
+                string sysdate = DBSyntax.GetSysdateSyntax();
 
                 StringBuilder sbQuery = new StringBuilder("");
                 // Mandatory Validations
@@ -200,7 +200,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 // The next serial is one past the highest serial held by this user in this org and
                 // application, across every authority type; a user with no rows starts at 1. For
                 // example, existing serials 1, 2 and 3 give 4.
-                sbQuery = new StringBuilder("select " + MilaRo.NVL + "(max(SERIAL_NO),0)+1 from IL_UNDWT_AUTH_MATRIXDTL_T ");
+                sbQuery = new StringBuilder("select " + DBSyntax.NVL + "(max(SERIAL_NO),0)+1 from IL_UNDWT_AUTH_MATRIXDTL_T ");
                 sbQuery.Append(DB.GetWhereFromParam(paramTemp));
                 sbQuery.Append(" ");
                 // The read runs on the transaction's command, so it sees this transaction's own

@@ -28,7 +28,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         public string GetSysdate(OracleCommand command)
         {
             if (_Sysdate == null)
-                _Sysdate = MilaRo.GetSysdate(command).Split(' ')[0];
+                _Sysdate = DBSyntax.GetSysdate(command).Split(' ')[0];
             return _Sysdate;
         }
         DateTime? _SysdateObject = null;
@@ -36,7 +36,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         public DateTime GetSysdateObject(OracleCommand command)
         {
             if (!_SysdateObject.HasValue)
-                _SysdateObject = MilaRo.GetSysdateObject(command);
+                _SysdateObject = DBSyntax.GetSysdateObject(command);
             return _SysdateObject.Value;
         }
 
@@ -226,8 +226,8 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public double GetWaivedAmount(DocumentHeaderModelILAS doc,OracleCommand command)
         {
-            String query = new StringBuilder("select ").Append(MilaRo.NVL).Append("(sum(BASIC_CONTRIBUTION_MODAL),0) from IL_DOC_INSTALLMENTS_T ")
-                .Append(DB.GetWhereFromParam(doc.GetWhereParams)).Append(" and ").Append(MilaRo.NVL).Append("(WAIVED_TAG,'N')='Y' ").ToString();
+            String query = new StringBuilder("select ").Append(DBSyntax.NVL).Append("(sum(BASIC_CONTRIBUTION_MODAL),0) from IL_DOC_INSTALLMENTS_T ")
+                .Append(DB.GetWhereFromParam(doc.GetWhereParams)).Append(" and ").Append(DBSyntax.NVL).Append("(WAIVED_TAG,'N')='Y' ").ToString();
             return Convert.ToDouble( DB.ExecuteQuery(query.ToString(), doc.GetWhereParams,command).Rows[0][0].ToString());
         }
 
@@ -239,14 +239,14 @@ namespace FenleRex.WelneLix.Services.ILAS
                 // Check Already Submitted
                 OracleParameter[] pValues = { new OracleParameter("ORG_ID", model.OrgId), new OracleParameter("BRANCH_ID", model.BranchId), new OracleParameter("PROCESS_ID_REF", ReferenceProcessId), new OracleParameter("DOC_REFERENCE_KEY", model.ReferenceKey) };
                 StringBuilder query = new StringBuilder("select 'y' from IL_DOC_HEADER_UNDWT_T ")
-                    .Append(DB.GetWhereFromParam(pValues)).Append(" and ").Append( MilaRo.NVL).Append("(RETURN_TAG,'N') = 'N' ");
+                    .Append(DB.GetWhereFromParam(pValues)).Append(" and ").Append( DBSyntax.NVL).Append("(RETURN_TAG,'N') = 'N' ");
                 DataTable dt = DB.ExecuteQuery(query.ToString(), pValues, command);
                 if(dt.Rows.Count>0)
                     throw new CustomException("Already Submitted to Underwriter");
 
                 pValues = new OracleParameter[] { new OracleParameter("ORG_ID", model.OrgId), new OracleParameter("BRANCH_ID", model.BranchId) };
                 model = DocHeaderUtilityILAS.GetDocObj(model.ReferenceKey, model.RecordType, model.DocType, command);
-                 query = new StringBuilder("select ").Append( MilaRo.NVL).Append("(max(PROCESS_ID),0)+1 from IL_DOC_HEADER_UNDWT_T ").Append(DB.GetWhereFromParam(pValues));
+                 query = new StringBuilder("select ").Append( DBSyntax.NVL).Append("(max(PROCESS_ID),0)+1 from IL_DOC_HEADER_UNDWT_T ").Append(DB.GetWhereFromParam(pValues));
                 seriRecordType = Convert.ToInt32(DB.ExecuteQuery(query.ToString(), pValues, command).Rows[0][0].ToString());
 
                 List<OracleParameter> whereParams = model.GetWhereParams.ToList();
@@ -266,7 +266,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 query = new StringBuilder("Insert into IL_DOC_EXCL_MAP_NEW_T (ORG_ID,BRANCH_ID,MAIN_PRODUCT_CODE,SUB_PRODUCT_CODE,TAKAFUL_TYPE,DOCUMENT_TYPE,DOCUMENT_NO,RECORD_TYPE,DOCUMENT_YEAR,ISSUE_COUNT,ENDORSEMENT_NO,APPLICATION_ID,EX_CODE,CREATED_BY,CREATION_DATE,LAST_UPDATED_BY,LAST_UPDATE_DATE,DEFAULT_TAG,NOTES,PROCESS_ID,ENDORSEMENT_TAG)");
                 query.Append(" select ")
                     .Append("ORG_ID, BRANCH_ID, MAIN_PRODUCT_CODE, SUB_PRODUCT_CODE, TAKAFUL_TYPE, DOCUMENT_TYPE, DOCUMENT_NO, RECORD_TYPE, DOCUMENT_YEAR, ISSUE_COUNT, ENDORSEMENT_NO, APPLICATION_ID, EX_CODE,'")
-                    .Append(UserGlobals.GetUserName()).Append("'," + MilaRo.GetSysdateSyntax() + ",'").Append(UserGlobals.GetUserName()).Append("'," + MilaRo.GetSysdateSyntax() + ",DEFAULT_TAG,NOTES,'")
+                    .Append(UserGlobals.GetUserName()).Append("'," + DBSyntax.GetSysdateSyntax() + ",'").Append(UserGlobals.GetUserName()).Append("'," + DBSyntax.GetSysdateSyntax() + ",DEFAULT_TAG,NOTES,'")
                     .Append(seriRecordType).Append("',ENDORSEMENT_TAG from IL_DOC_EXCULUSION_MAP_T ")
                     .Append(model.GetWhereCond);
                 DB.ExecuteDML(query.ToString(), command);
@@ -275,7 +275,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 query = new StringBuilder("Insert into IL_DOC_COND_MAP_NEW_T (ORG_ID,BRANCH_ID,MAIN_PRODUCT_CODE,SUB_PRODUCT_CODE,TAKAFUL_TYPE,DOCUMENT_TYPE,DOCUMENT_NO,RECORD_TYPE,DOCUMENT_YEAR,ISSUE_COUNT,ENDORSEMENT_NO,APPLICATION_ID,CN_CODE,CREATED_BY,CREATION_DATE,LAST_UPDATED_BY,LAST_UPDATE_DATE,DEFAULT_TAG,PROCESS_ID,ENDORSEMENT_TAG)");
                 query.Append(" select ")
                     .Append("ORG_ID, BRANCH_ID, MAIN_PRODUCT_CODE, SUB_PRODUCT_CODE, TAKAFUL_TYPE, DOCUMENT_TYPE, DOCUMENT_NO, RECORD_TYPE, DOCUMENT_YEAR, ISSUE_COUNT, ENDORSEMENT_NO, APPLICATION_ID, CN_CODE,'")
-                    .Append(UserGlobals.GetUserName()).Append("'," + MilaRo.GetSysdateSyntax() + ",'").Append(UserGlobals.GetUserName()).Append("'," + MilaRo.GetSysdateSyntax()  + ",DEFAULT_TAG,'")
+                    .Append(UserGlobals.GetUserName()).Append("'," + DBSyntax.GetSysdateSyntax() + ",'").Append(UserGlobals.GetUserName()).Append("'," + DBSyntax.GetSysdateSyntax()  + ",DEFAULT_TAG,'")
                     .Append(seriRecordType).Append("',ENDORSEMENT_TAG from IL_DOC_CONDITIONS_MAP_T ")
                     .Append(model.GetWhereCond);
                 DB.ExecuteDML(query.ToString(), command);
@@ -318,7 +318,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 item.ProcessId = ProcessId;
                 item.ProcessTypeId = ProcessTypeId;
                 OracleParameter[] param = { new OracleParameter("ORG_ID", docHeader.OrgId), new OracleParameter("BRANCH_ID", docHeader.BranchId), new OracleParameter("PROCESS_ID", ProcessId), new OracleParameter("ITEM_NO", item.ItemNo), new OracleParameter("UW_CODE", item.Code) };
-                StringBuilder query = new StringBuilder("select ").Append( MilaRo.NVL).Append("(max(SERIAL_NO),0)+1 from IL_DOC_MED_DTL_UNDWT_T ")
+                StringBuilder query = new StringBuilder("select ").Append( DBSyntax.NVL).Append("(max(SERIAL_NO),0)+1 from IL_DOC_MED_DTL_UNDWT_T ")
                     .Append(DB.GetWhereFromParam(param));
                 int serialno = Convert.ToInt32(DB.ExecuteQuery(query.ToString(),param, command).Rows[0][0].ToString());
 
@@ -390,7 +390,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
                 // cancel  PROPOSAL_APPROVED_BY flag and update modedby
                 string query = new StringBuilder("update IL_DOC_HEADER_UNDWT_T set PROPOSAL_APPROVED_BY=null,LAST_UPDATED_BY='")
-                    .Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE=").Append(MilaRo.GetSysdateSyntax())
+                    .Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE=").Append(DBSyntax.GetSysdateSyntax())
                     .Append(" ").Append(doc2.GetWhereCond).ToString();
 
                 DB.ExecuteDML(query, command);
@@ -466,7 +466,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 if (ProcessTypeId == ProjectGlobalValues.PROCESS_HOLD_RELEASE)
                 {
                     StringBuilder sb1 = new StringBuilder("UPDATE IL_DOC_HEADER_T SET POLICY_HOLD_FLAG='R' ").Append(DB.GetWhereFromParam(doc.GetWhereParams));
-                    StringBuilder sb2 = new StringBuilder("UPDATE IL_POLICY_HOLD_T SET  POST_FLAG='Y',POSTED_DATE=").Append(MilaRo.GetSysdateSyntax()).Append(",");
+                    StringBuilder sb2 = new StringBuilder("UPDATE IL_POLICY_HOLD_T SET  POST_FLAG='Y',POSTED_DATE=").Append(DBSyntax.GetSysdateSyntax()).Append(",");
                     sb2.Append("POSTED_BY='").Append(UserGlobals.GetUserName()).Append("' WHERE  ORG_ID=").Append(record.o).Append(" AND PROCESS_ID=").Append(record.p16).Append("");
                     DB.ExecuteDML(sb2.ToString(), command);
                     DB.ExecuteDML(sb1.ToString(), command);
@@ -478,7 +478,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     StringBuilder sb3 = new StringBuilder("Insert into IL_DOC_EXCULUSION_MAP_T (ORG_ID,BRANCH_ID,MAIN_PRODUCT_CODE,SUB_PRODUCT_CODE,TAKAFUL_TYPE,DOCUMENT_TYPE,DOCUMENT_NO,RECORD_TYPE,DOCUMENT_YEAR,ISSUE_COUNT,ENDORSEMENT_NO,APPLICATION_ID,EX_CODE,CREATED_BY,CREATION_DATE,LAST_UPDATED_BY,LAST_UPDATE_DATE,DEFAULT_TAG,NOTES,ENDORSEMENT_TAG)");
                     sb3.Append(" select ")
                         .Append("ORG_ID, BRANCH_ID, MAIN_PRODUCT_CODE, SUB_PRODUCT_CODE, TAKAFUL_TYPE, DOCUMENT_TYPE, DOCUMENT_NO, RECORD_TYPE, DOCUMENT_YEAR, ISSUE_COUNT, ENDORSEMENT_NO, APPLICATION_ID, EX_CODE,'")
-                        .Append(UserGlobals.GetUserName()).Append("'," + MilaRo.GetSysdateSyntax() +",'").Append(UserGlobals.GetUserName()).Append("'," + MilaRo.GetSysdateSyntax() +",DEFAULT_TAG,NOTES,ENDORSEMENT_TAG")
+                        .Append(UserGlobals.GetUserName()).Append("'," + DBSyntax.GetSysdateSyntax() +",'").Append(UserGlobals.GetUserName()).Append("'," + DBSyntax.GetSysdateSyntax() +",DEFAULT_TAG,NOTES,ENDORSEMENT_TAG")
                         .Append(" from IL_DOC_EXCL_MAP_NEW_T ").Append(header.GetWhereCond)
                         .Append(" and PROCESS_ID = ").Append(model.UnderwritingProcessId);
                     DB.ExecuteDML(sb3.ToString(), command);
@@ -487,7 +487,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     StringBuilder sb4 = new StringBuilder("Insert into IL_DOC_CONDITIONS_MAP_T (ORG_ID,BRANCH_ID,MAIN_PRODUCT_CODE,SUB_PRODUCT_CODE,TAKAFUL_TYPE,DOCUMENT_TYPE,DOCUMENT_NO,RECORD_TYPE,DOCUMENT_YEAR,ISSUE_COUNT,ENDORSEMENT_NO,APPLICATION_ID,CN_CODE,CREATED_BY,CREATION_DATE,LAST_UPDATED_BY,LAST_UPDATE_DATE,DEFAULT_TAG,ENDORSEMENT_TAG)");
                     sb4.Append(" select ")
                         .Append("ORG_ID, BRANCH_ID, MAIN_PRODUCT_CODE, SUB_PRODUCT_CODE, TAKAFUL_TYPE, DOCUMENT_TYPE, DOCUMENT_NO, RECORD_TYPE, DOCUMENT_YEAR, ISSUE_COUNT, ENDORSEMENT_NO, APPLICATION_ID, CN_CODE,'")
-                        .Append(UserGlobals.GetUserName()).Append("'," + MilaRo.GetSysdateSyntax() + ",'").Append(UserGlobals.GetUserName()).Append("'," + MilaRo.GetSysdateSyntax() + ",DEFAULT_TAG,ENDORSEMENT_TAG")
+                        .Append(UserGlobals.GetUserName()).Append("'," + DBSyntax.GetSysdateSyntax() + ",'").Append(UserGlobals.GetUserName()).Append("'," + DBSyntax.GetSysdateSyntax() + ",DEFAULT_TAG,ENDORSEMENT_TAG")
                         .Append(" from IL_DOC_COND_MAP_NEW_T ").Append(header.GetWhereCond)
                         .Append(" and PROCESS_ID = ").Append(model.UnderwritingProcessId);
                     DB.ExecuteDML(sb4.ToString(), command);
@@ -536,7 +536,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 StringBuilder query = new StringBuilder("update IL_DOC_HEADER_UNDWT_T set ");
                 query.Append(" REJECTED_TAG='Y'");
                 query.Append(" ,LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("' ");
-                query.Append(" , LAST_UPDATE_DATE=").Append(MilaRo.GetSysdateSyntax()).Append("  ");
+                query.Append(" , LAST_UPDATE_DATE=").Append(DBSyntax.GetSysdateSyntax()).Append("  ");
                 query.Append(" ").Append(DB.GetWhereFromParam(doc.GetWhereParams));
                 query.Append(" and PROCESS_ID='").Append(model.UnderwritingProcessId).Append("' ");
                 DB.ExecuteDML(query.ToString(), doc.GetWhereParams, command);
@@ -548,7 +548,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     query.Append(" REJECTED_TAG='Y'");
                     query.Append(" ,UNDWT_DECISION='").Append(ProjectGlobalValues.UNDWT_DECISION_REJECTED).Append("'");
                     query.Append(" ,LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("' ");
-                    query.Append(" , LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax()  + "  ");
+                    query.Append(" , LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax()  + "  ");
                     query.Append(" ").Append(DB.GetWhereFromParam(doc.GetWhereParams));
                     DB.ExecuteDML(query.ToString(), doc.GetWhereParams, command);
                 }
@@ -556,7 +556,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 // GroupPolicyHold
                 if (ProcessTypeId == ProjectGlobalValues.PROCESS_HOLD_RELEASE)
                 {
-                    StringBuilder sb2 = new StringBuilder("UPDATE IL_POLICY_HOLD_T SET  REJECT_TAG='Y',REJECT_DATE=").Append(MilaRo.GetSysdateSyntax()).Append("");
+                    StringBuilder sb2 = new StringBuilder("UPDATE IL_POLICY_HOLD_T SET  REJECT_TAG='Y',REJECT_DATE=").Append(DBSyntax.GetSysdateSyntax()).Append("");
                     sb2.Append(" WHERE  ORG_ID=").Append(record.o).Append(" AND PROCESS_ID=").Append(record.p16).Append("");
                     DB.ExecuteDML(sb2.ToString(), command);
                 }
@@ -604,7 +604,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 StringBuilder query = new StringBuilder("update IL_DOC_HEADER_UNDWT_T set ");
                 query.Append(" RETURN_TAG='Y'");
                 query.Append(" ,LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("' ");
-                query.Append(" , LAST_UPDATE_DATE=").Append(MilaRo.GetSysdateSyntax()).Append("  ");
+                query.Append(" , LAST_UPDATE_DATE=").Append(DBSyntax.GetSysdateSyntax()).Append("  ");
                 query.Append(" ").Append(DB.GetWhereFromParam(doc.GetWhereParams));
                 query.Append(" and PROCESS_ID='").Append(model.UnderwritingProcessId).Append("' ");
                 DB.ExecuteDML(query.ToString(), doc.GetWhereParams, command);
@@ -615,7 +615,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     query.Append(" SUBMIT_TAG=null");
                     query.Append(" ,RETURN_TAG='Y' ");
                     query.Append(" ,LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("' ");
-                    query.Append(" , LAST_UPDATE_DATE=").Append(MilaRo.GetSysdateSyntax()).Append("  ");
+                    query.Append(" , LAST_UPDATE_DATE=").Append(DBSyntax.GetSysdateSyntax()).Append("  ");
                     query.Append(" ").Append(DB.GetWhereFromParam(doc.GetWhereParams));
                     DB.ExecuteDML(query.ToString(), doc.GetWhereParams, command);
                 }
@@ -623,7 +623,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 // GroupPolicyHold
                 if (ProcessTypeId == ProjectGlobalValues.PROCESS_HOLD_RELEASE)
                 {
-                    StringBuilder sb2 = new StringBuilder("UPDATE IL_POLICY_HOLD_T SET  RETURN_TAG='Y',RETURN_DATE=").Append(MilaRo.GetSysdateSyntax()).Append("");
+                    StringBuilder sb2 = new StringBuilder("UPDATE IL_POLICY_HOLD_T SET  RETURN_TAG='Y',RETURN_DATE=").Append(DBSyntax.GetSysdateSyntax()).Append("");
                     sb2.Append(" WHERE  ORG_ID=").Append(record.o).Append(" AND PROCESS_ID=").Append(record.p16).Append("");
                     DB.ExecuteDML(sb2.ToString(), command);
                 }
@@ -667,7 +667,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 StringBuilder query = new StringBuilder("update IL_DOC_HEADER_UNDWT_T set RISK_PROFILE='")
                     .Append(model.RiskProfile).Append("', CONTRIBUTION_TYPE='").Append(model.ContributionType)
                     .Append("', RISK_PROFILE_COMMENTS='").Append(model.RiskProfileComments?.Replace("'", "''")).Append("',LAST_UPDATED_BY='")
-                    .Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE=").Append(MilaRo.GetSysdateSyntax())
+                    .Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE=").Append(DBSyntax.GetSysdateSyntax())
                     .Append("  ").Append(DB.GetWhereFromParam(parameters4));
 
                 DB.ExecuteDML(query.ToString(), parameters4, command);
@@ -730,7 +730,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     
                 query.Append(" PROPOSAL_APPROVED_BY='").Append(UserGlobals.GetUserName()).Append("' ");
                 query.Append(" ,LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("' ");
-                query.Append(" , LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + "  ");
+                query.Append(" , LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + "  ");
                 query.Append(" ").Append(DB.GetWhereFromParam(parameters4));
                 DB.ExecuteDML(query.ToString(), parameters4, command);
            
@@ -742,7 +742,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     DocHeaderUtilityILAS.IsUnderwritingDocument(model, command))
                     query.Append(", UNDWT_DECISION='").Append(DecisionCode).Append("' ");
                 query.Append(" ,LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("' ");
-                query.Append(" ,LAST_UPDATE_DATE=").Append(MilaRo.GetSysdateSyntax()).Append("  ");
+                query.Append(" ,LAST_UPDATE_DATE=").Append(DBSyntax.GetSysdateSyntax()).Append("  ");
                 query.Append(" ,APPROVED_DATE= to_date('").Append(PostingDate).Append("','").Append(DateFormats.DD_MM_YYYY).Append("')  ");
                 query.Append(" ").Append(DB.GetWhereFromParam(model.GetWhereParams));
                 DB.ExecuteDML(query.ToString(), model.GetWhereParams, command);
@@ -782,7 +782,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 OracleParameter[] parameters4 = { new OracleParameter("ORG_ID", doc3.OrgId), new OracleParameter("BRANCH_ID", doc3.BranchId), new OracleParameter("PROCESS_ID", model.UnderwritingProcessId) };
                 StringBuilder query = new StringBuilder("update IL_DOC_HEADER_UNDWT_T set CUSTOMER_PROFILE_COMMENTS='")
                     .Append(model.CustomerProfileComments?.Replace("'", "''")).Append("',LAST_UPDATED_BY='")
-                    .Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE=").Append(MilaRo.GetSysdateSyntax())
+                    .Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE=").Append(DBSyntax.GetSysdateSyntax())
                     .Append("  ")
                     .Append(DB.GetWhereFromParam(parameters4));
                 
@@ -808,7 +808,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 StatusId = Convert.ToInt32(dr[0].ToString());
             }
             StringBuilder query = new StringBuilder("select 'y' from IL_DOC_MED_DTL_UNDWT_T ")
-                .Append(DB.GetWhereFromParam(parameters1)).Append(" and ").Append(MilaRo.NVL).Append("(UW_STATUS,'Y') not in ('C','N','W') ")
+                .Append(DB.GetWhereFromParam(parameters1)).Append(" and ").Append(DBSyntax.NVL).Append("(UW_STATUS,'Y') not in ('C','N','W') ")
                 ;
             var query1 = query.ToString();
             DataTable dt = DB.ExecuteQuery(query1, parameters1, command);
@@ -841,9 +841,9 @@ namespace FenleRex.WelneLix.Services.ILAS
             {
                 query = new StringBuilder("Update  IL_DOC_MED_DTL_UNDWT_T ");
                 query.Append(" set UW_STATUS ='").Append(model.Status).Append("'");
-                query.Append(", COMPLETION_DATE = ").Append(MilaRo.GetSysdateSyntax()).Append("");
+                query.Append(", COMPLETION_DATE = ").Append(DBSyntax.GetSysdateSyntax()).Append("");
                 query.Append(", LAST_UPDATED_BY ='").Append(UserGlobals.GetUserName()).Append("'");
-                query.Append(", LAST_UPDATE_DATE =").Append(MilaRo.GetSysdateSyntax()).Append(" ");
+                query.Append(", LAST_UPDATE_DATE =").Append(DBSyntax.GetSysdateSyntax()).Append(" ");
                 query.Append(DB.GetWhereFromParam(parameters));
                 query.Append(" ANd ITEM_NO= '").Append(model.ItemNo).Append("'");
                 query.Append(" ANd UW_CODE= '").Append(model.Code).Append("'");
@@ -855,7 +855,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 query.Append(" set UW_STATUS ='").Append(model.Status).Append("'");
                 query.Append(", COMPLETION_DATE = null");
                 query.Append(", LAST_UPDATED_BY ='").Append(UserGlobals.GetUserName()).Append("'");
-                query.Append(", LAST_UPDATE_DATE =").Append(MilaRo.GetSysdateSyntax()).Append(" ");
+                query.Append(", LAST_UPDATE_DATE =").Append(DBSyntax.GetSysdateSyntax()).Append(" ");
                 query.Append(DB.GetWhereFromParam(parameters));
                 query.Append(" ANd ITEM_NO= '").Append(model.ItemNo).Append("'");
                 query.Append(" ANd UW_CODE= '").Append(model.Code).Append("'");
@@ -969,7 +969,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             if (!string.IsNullOrEmpty(model.COMPLETE_DATE))
                 query.Append(", COMPLETE_DATE = to_date('").Append(EscapeLiteral(model.COMPLETE_DATE)).Append("','").Append(DateFormats.DD_MM_YYYY).Append("')");
             query.Append(", LAST_UPDATED_BY ='").Append(UserGlobals.GetUserName()).Append("'");
-            query.Append(", LAST_UPDATE_DATE =").Append(MilaRo.GetSysdateSyntax()).Append(" ");
+            query.Append(", LAST_UPDATE_DATE =").Append(DBSyntax.GetSysdateSyntax()).Append(" ");
             query.Append(DB.GetWhereFromParam(parameters));
             query.Append(" ANd ITEM_NO= '").Append(EscapeLiteral(model.ItemNo)).Append("'");
             query.Append(" ANd UW_CODE= '").Append(EscapeLiteral(model.Code)).Append("'");
@@ -1009,7 +1009,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 if (!model.is_update)
                 {
                     OracleParameter[] param = { new OracleParameter("ORG_ID", model.HeaderILAS.OrgId), new OracleParameter("BRANCH_ID", model.HeaderILAS.BranchId), new OracleParameter("PROCESS_ID", model.ProcessId) };
-                    query = new StringBuilder("select ").Append( MilaRo.NVL).Append("(max(SERIAL_NO),0)+1 from IL_DOC_MED_DTL_UNDWT_T ")
+                    query = new StringBuilder("select ").Append( DBSyntax.NVL).Append("(max(SERIAL_NO),0)+1 from IL_DOC_MED_DTL_UNDWT_T ")
                         .Append(DB.GetWhereFromParam(param));
                     int serialno = Convert.ToInt32(DB.ExecuteQuery(query.ToString(), param, command).Rows[0][0].ToString());
                     model.REQUIREMENT_NUMBER = serialno.ToString() ?? "";
@@ -1065,9 +1065,9 @@ namespace FenleRex.WelneLix.Services.ILAS
                 query = new StringBuilder("Update IL_DOC_MED_DTL_UNDWT_T set  ");
                 query.Append(" POSTING_FLAG='").Append("Y").Append("' ");
                 query.Append(" ,POST_BY='").Append(UserGlobals.GetUserName()).Append("' ");
-                query.Append(" ,POST_DATE=").Append(MilaRo.GetSysdateSyntax()).Append("  ");
+                query.Append(" ,POST_DATE=").Append(DBSyntax.GetSysdateSyntax()).Append("  ");
                 query.Append(DB.GetWhereFromParam(param))
-                    .Append(" AND ").Append(MilaRo.NVL).Append("(POSTING_FLAG,'N') ='N' ");
+                    .Append(" AND ").Append(DBSyntax.NVL).Append("(POSTING_FLAG,'N') ='N' ");
                 DB.ExecuteDML(query.ToString(), param, command);
                 UnderwritingMedicalRequirementsDataModel model2 = new UnderwritingMedicalRequirementsDataModel();
                 model2.ProcessId = ProcessId;
@@ -1104,7 +1104,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             OracleParameter[] param1 = new OracleParameter[] { new OracleParameter("ORG_ID", model.HeaderILAS.OrgId)
             , new OracleParameter("BRANCH_ID", model.HeaderILAS.BranchId), new OracleParameter("PROCESS_ID",  model.ProcessId) };
 
-            StringBuilder query = new StringBuilder("select ").Append( MilaRo.NVL).Append("(max(SERIAL_NO),0)+1 from IL_DOC_MED_DTL_HIST_UND_T ")
+            StringBuilder query = new StringBuilder("select ").Append( DBSyntax.NVL).Append("(max(SERIAL_NO),0)+1 from IL_DOC_MED_DTL_HIST_UND_T ")
                 .Append(DB.GetWhereFromParam(param1));
             var query1 = query.ToString();
             int serialno = Convert.ToInt32(DB.ExecuteQuery(query1, param1, command).Rows[0][0].ToString());
@@ -1113,7 +1113,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             string ValsInsert = DocHeaderUtilityILAS.GetPKValsForInsert(model.HeaderILAS);
 
             // inserts records from proposal into History
-            query = new StringBuilder("select SERIAL_NO,REQUIREMENT_NUMBER,ITEM_NO, UW_CODE, UW_DTL_CODE, UW_STATUS,REMARKS,").Append( MilaRo.NVL).Append("(FILE_ATTACHED,'') FILE_ATTACHED");
+            query = new StringBuilder("select SERIAL_NO,REQUIREMENT_NUMBER,ITEM_NO, UW_CODE, UW_DTL_CODE, UW_STATUS,REMARKS,").Append( DBSyntax.NVL).Append("(FILE_ATTACHED,'') FILE_ATTACHED");
             query.Append(", to_char(TEST_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') TEST_DATE");
             query.Append(", to_char(RECIEVED_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') RECIEVED_DATE");
             query.Append(", to_char(COMPLETE_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') COMPLETE_DATE");
@@ -1191,7 +1191,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 DataRow row = tbl.Rows[i];
                 OracleParameter[] param = { new OracleParameter("ORG_ID", model.HeaderILAS.OrgId), new OracleParameter("BRANCH_ID", model.HeaderILAS.BranchId), new OracleParameter("PROCESS_ID", model.ProcessId)
                                                 , new OracleParameter("ITEM_NO", model.ItemNo), new OracleParameter("UW_CODE", row["REQ_CODE"].ToString()), new OracleParameter("REQUIREMENT_NUMBER", model.REQUIREMENT_NUMBER)};
-                StringBuilder query = new StringBuilder("select ").Append( MilaRo.NVL).Append("(max(SERIAL_NO),0)+1 from IL_DOC_MED_DTL_CHLD_UND_T ")
+                StringBuilder query = new StringBuilder("select ").Append( DBSyntax.NVL).Append("(max(SERIAL_NO),0)+1 from IL_DOC_MED_DTL_CHLD_UND_T ")
                     .Append(DB.GetWhereFromParam(param));
                 int serialno = Convert.ToInt32(DB.ExecuteQuery(query.ToString(), param, command).Rows[0][0].ToString());
 
@@ -1275,7 +1275,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     model.BMI = Convert.ToDouble(dr["BMI"].ToString());
             }
 
-            query = new StringBuilder("select OCCUPATION,SOURCE_OF_INCOME,DAILY_DUTIES,").Append(MilaRo.NVL).Append("(ANNUAL_SALARY,0) ANNUAL_SALARY,").Append(MilaRo.NVL).Append("(COMMENTS,'-') COMMENTS ");
+            query = new StringBuilder("select OCCUPATION,SOURCE_OF_INCOME,DAILY_DUTIES,").Append(DBSyntax.NVL).Append("(ANNUAL_SALARY,0) ANNUAL_SALARY,").Append(DBSyntax.NVL).Append("(COMMENTS,'-') COMMENTS ");
             query.Append(" from IL_DOC_CLIENT_PROF_INFO_T ");
             query.Append(" ").Append(doc2.GetWhereCond);
             query.Append(" and CLIENT_CODE='").Append(doc2.ClientCode).Append("' ");
@@ -1293,7 +1293,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             }
             if (!doc2.IsPayerSame)
             {
-                query = new StringBuilder("select OCCUPATION,SOURCE_OF_INCOME,DAILY_DUTIES,").Append(MilaRo.NVL).Append("(ANNUAL_SALARY,0) ANNUAL_SALARY,").Append(MilaRo.NVL).Append("(COMMENTS,'-') COMMENTS ");
+                query = new StringBuilder("select OCCUPATION,SOURCE_OF_INCOME,DAILY_DUTIES,").Append(DBSyntax.NVL).Append("(ANNUAL_SALARY,0) ANNUAL_SALARY,").Append(DBSyntax.NVL).Append("(COMMENTS,'-') COMMENTS ");
                 query.Append(" from IL_DOC_CLIENT_PROF_INFO_T ");
                 query.Append(" ").Append(doc2.GetWhereCond);
                 query.Append(" and CLIENT_CODE='").Append(doc2.PayerCode).Append("' ");
@@ -1441,7 +1441,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             TransactionHandler.TransactionBody body = command =>
             {
                 DocHeaderUtilityILAS.CheckForConverted(model, command);
-                string SysDate = MilaRo.GetSysdateSyntax();
+                string SysDate = DBSyntax.GetSysdateSyntax();
                 StringBuilder query = new StringBuilder("");
                 //validate loading
 
@@ -1513,7 +1513,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         {
             DocHeaderUtilityILAS.ValidateDocInputValues(model);
 
-            string SysDate = MilaRo.GetSysdateSyntax();
+            string SysDate = DBSyntax.GetSysdateSyntax();
             StringBuilder query = new StringBuilder("");
             DocumentHeaderModelILAS header1 = DocHeaderUtilityILAS.GetDocObj(model.ReferenceKey, "O", model.DocType, command);
             DocHeaderUtilityILAS.CheckForConverted(model, command);
@@ -1573,7 +1573,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                         query.Append(" ,'").Append(rider.DecisionCode).Append("' ");
                         query.Append(" ,'").Append(EscapeLiteral(rider.Remarks)).Append("' ");
                         query.Append(" ,'").Append(UserGlobals.GetUserName()).Append("' ");
-                        query.Append(" ,").Append(MilaRo.GetSysdateSyntax()).Append(") ");
+                        query.Append(" ,").Append(DBSyntax.GetSysdateSyntax()).Append(") ");
                         rider.RiderTerm = header1.RiderTerm;
                         rider.PaymentTerm = header1.PaymentTerm;
                         rider.RiderContribution = header1.BasicContributionAnnual;
@@ -1628,7 +1628,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             {
                 StringBuilder query = new StringBuilder("Update TK_ILL_DOC_CBC_T  ");
                 query.Append(" set FILE_PATH='").Append(EscapeLiteral(file_path)).Append("',LAST_UPDATED_BY='")
-                    .Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE=").Append(MilaRo.GetSysdateSyntax()).Append(" ");
+                    .Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE=").Append(DBSyntax.GetSysdateSyntax()).Append(" ");
                 query.Append(" where org_id=").Append(model.OrgId).Append("");
                 query.Append(" and BRANCH_ID=").Append(model.BranchId).Append("");
                 query.Append(" and MAIN_PRODUCT_CODE=").Append(model.MainProductCode).Append("");

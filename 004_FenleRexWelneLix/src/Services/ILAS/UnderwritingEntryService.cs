@@ -34,7 +34,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         public string GetSysdate(OracleCommand command)
         {
             if (_Sysdate == null)
-                _Sysdate= MilaRo.GetSysdate(command).Split(' ')[0];
+                _Sysdate= DBSyntax.GetSysdate(command).Split(' ')[0];
             return _Sysdate;
         }
         /// <summary>
@@ -44,7 +44,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         public DateTime GetSysdateObject(OracleCommand command)
         {
             if (!_SysdateObject.HasValue)
-                _SysdateObject = MilaRo.GetSysdateObject(command);
+                _SysdateObject = DBSyntax.GetSysdateObject(command);
             return _SysdateObject.Value;
         }
         /// <summary>
@@ -110,7 +110,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 // 0+1 gives 1 when no row exists yet. Example: stored serials 1, 2 and 5 give 6.
                 // The number is read before the duplicate check, so a requirement that gets
                 // skipped still cost a query but consumes no number.
-                StringBuilder q = new StringBuilder("select " + MilaRo.NVL + "(max(SERIAL_NO),0)+1 from IL_DOC_MED_DTL_T ");
+                StringBuilder q = new StringBuilder("select " + DBSyntax.NVL + "(max(SERIAL_NO),0)+1 from IL_DOC_MED_DTL_T ");
                 q.Append(DB.GetWhereFromParam(t.HeaderILAS.GetWhereParams));
                 int requirementNo = Convert.ToInt32(DB.ExecuteQuery(q.ToString(), t.HeaderILAS.GetWhereParams, command).Rows[0][0].ToString());
 
@@ -167,7 +167,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
             StringBuilder q = new StringBuilder("update " + docHeaderTable +" set UNDWT_NOTES=:UNDWT_NOTES")
                 .Append(",UNDWT_OTHER_EXCULUSIONS=:UNDWT_OTHER_EXCULUSIONS,")
-                .Append("LAST_UPDATED_BY=:LAST_UPDATED_BY, LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " ")
+                .Append("LAST_UPDATED_BY=:LAST_UPDATED_BY, LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + " ")
                 .Append(DB.GetWhereFromParam(docHeader.GetWhereParams));
 
             List<OracleParameter> parameters = new List<OracleParameter>();
@@ -638,7 +638,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         public double GetMainPlanSAFromIllustration(IllustrationHeaderDataModel illustrationHeader, OracleCommand command)
         {
             double mainPlanSA = 0;
-            StringBuilder query = new StringBuilder("select " + MilaRo.NVL + "(SUM_COVERED_MODAL,0) from TK_ILLUSTRATIONHD_POS ").Append(DB.GetWhereFromParam(illustrationHeader.GetWhereParams));
+            StringBuilder query = new StringBuilder("select " + DBSyntax.NVL + "(SUM_COVERED_MODAL,0) from TK_ILLUSTRATIONHD_POS ").Append(DB.GetWhereFromParam(illustrationHeader.GetWhereParams));
             DataTable data = DB.ExecuteQuery(query.ToString(), illustrationHeader.GetWhereParams, command);
 
             if (data.Rows.Count > 0)
@@ -799,7 +799,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         public bool IsMainPlan(int orgId, int mainProductCode, int subProductCode, string benefitCode, OracleCommand command)
         {
             bool isMainPlan = false;
-            string q = "select " + MilaRo.NVL + "(MAPPING_TYPE,'') as MAPPING_TYPE FROM GLAS_SUB_PROD_BENEFIT_MAP_T where ORG_ID=:ORG_ID AND MAIN_PRODUCT_CODE=:MAIN_PRODUCT_CODE AND SUB_PRODUCT_CODE=:SUB_PRODUCT_CODE AND BENEFIT_CODE=:BENEFIT_CODE ";
+            string q = "select " + DBSyntax.NVL + "(MAPPING_TYPE,'') as MAPPING_TYPE FROM GLAS_SUB_PROD_BENEFIT_MAP_T where ORG_ID=:ORG_ID AND MAIN_PRODUCT_CODE=:MAIN_PRODUCT_CODE AND SUB_PRODUCT_CODE=:SUB_PRODUCT_CODE AND BENEFIT_CODE=:BENEFIT_CODE ";
 
             OracleParameter[] Parameters = new OracleParameter[]
             {
@@ -884,7 +884,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                  DocHeaderUtilityILAS.CheckForConverted(docHeader, command);
 
                  StringBuilder q = new StringBuilder("update IL_DOC_HEADER_T set PROPOSAL_APPROVED_BY=null,")
-                    .Append("LAST_UPDATED_BY=:LAST_UPDATED_BY, LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " ")
+                    .Append("LAST_UPDATED_BY=:LAST_UPDATED_BY, LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + " ")
                     .Append(DB.GetWhereFromParam(docHeader.GetWhereParams));
 
                  List<OracleParameter> parameters = new List<OracleParameter>();
@@ -974,7 +974,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                 StringBuilder q = new StringBuilder("update IL_DOC_HEADER_T set RISK_PROFILE=:RISK_PROFILE, ")
                     .Append("CONTRIBUTION_TYPE=:CONTRIBUTION_TYPE, ")
                     .Append("RISK_PROFILE_COMMENTS=:RISK_PROFILE_COMMENTS,")
-                    .Append("LAST_UPDATED_BY=:LAST_UPDATED_BY, LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + "  ")
+                    .Append("LAST_UPDATED_BY=:LAST_UPDATED_BY, LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + "  ")
                     .Append(DB.GetWhereFromParam(docHeader.GetWhereParams));
 
                 List<OracleParameter> parameters = new List<OracleParameter>();
@@ -1014,7 +1014,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                  DocHeaderUtilityILAS.CheckForConverted(docHeader, command);
 
                  StringBuilder q = new StringBuilder("update IL_DOC_HEADER_T set CUSTOMER_PROFILE_COMMENTS=:CUSTOMER_PROFILE_COMMENTS,")
-                    .Append("LAST_UPDATED_BY=:LAST_UPDATED_BY, LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + "  ")
+                    .Append("LAST_UPDATED_BY=:LAST_UPDATED_BY, LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + "  ")
                     .Append(DB.GetWhereFromParam(docHeader.GetWhereParams));
 
                  List<OracleParameter> parameters = new List<OracleParameter>();
@@ -1038,7 +1038,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             DocHeaderUtilityILAS.CheckForConverted(doc, command);
             int DocStatus = ProjectGlobalValues.DOC_STATUS_PENDING;
 
-            string q = new StringBuilder("select 'y' from IL_DOC_MED_DTL_T ").Append(DB.GetWhereFromParam(doc.GetWhereParams)).Append(" and " + MilaRo.NVL + "(UW_STATUS,'Y') not in ('C','N','W') ").ToString();
+            string q = new StringBuilder("select 'y' from IL_DOC_MED_DTL_T ").Append(DB.GetWhereFromParam(doc.GetWhereParams)).Append(" and " + DBSyntax.NVL + "(UW_STATUS,'Y') not in ('C','N','W') ").ToString();
             DataTable data = DB.ExecuteQuery(q, doc.GetWhereParams, command);
             if (data.Rows.Count > 0)
                 DocStatus = ProjectGlobalValues.DOC_STATUS_REQUIREMENT;
@@ -1206,7 +1206,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
                  if (model.is_update == false)
                  {
-                     q = new StringBuilder("select " + MilaRo.NVL + "(max(SERIAL_NO),0)+1 from IL_DOC_MED_DTL_T ").Append(DB.GetWhereFromParam(model.HeaderILAS.GetWhereParams));
+                     q = new StringBuilder("select " + DBSyntax.NVL + "(max(SERIAL_NO),0)+1 from IL_DOC_MED_DTL_T ").Append(DB.GetWhereFromParam(model.HeaderILAS.GetWhereParams));
                      int REQUIREMENT_NUMBER = Convert.ToInt32(DB.ExecuteQuery(q.ToString(), model.HeaderILAS.GetWhereParams, command).Rows[0][0].ToString());
                      model.REQUIREMENT_NUMBER = REQUIREMENT_NUMBER.ToString()??"";
 
@@ -1272,10 +1272,10 @@ namespace FenleRex.WelneLix.Services.ILAS
                 q = new StringBuilder("Update IL_DOC_MED_DTL_T set  ");
                 q.Append(" POSTING_FLAG='").Append("Y").Append("' ");
                 q.Append(" ,POST_BY=:POST_BY ");
-                q.Append(" ,POST_DATE=" + MilaRo.GetSysdateSyntax() + "  ");
+                q.Append(" ,POST_DATE=" + DBSyntax.GetSysdateSyntax() + "  ");
                 // Only rows not yet posted are stamped. A null POSTING_FLAG counts as 'N', so
                 // posting again does not change POST_DATE.
-                q.Append(DB.GetWhereFromParam(model.PostingDocILAS.GetWhereParams)).Append(" AND " + MilaRo.NVL + "(POSTING_FLAG,'N') ='N' ");
+                q.Append(DB.GetWhereFromParam(model.PostingDocILAS.GetWhereParams)).Append(" AND " + DBSyntax.NVL + "(POSTING_FLAG,'N') ='N' ");
                 List<OracleParameter> parameters = new List<OracleParameter>();
                 parameters.Add(new OracleParameter("POST_BY", UserGlobals.GetUserName()));
                 parameters.AddRange(model.PostingDocILAS.GetWhereParams);
@@ -1334,12 +1334,12 @@ namespace FenleRex.WelneLix.Services.ILAS
             // The history serial is MAX+1 over the whole document and is incremented once per
             // copied detail row, so one call takes consecutive serials. Example: a stored maximum
             // of 7 and three details use 8, 9 and 10.
-            StringBuilder q = new StringBuilder("select " + MilaRo.NVL + "(max(SERIAL_NO),0)+1 from IL_DOC_MED_DTL_HIST_T ").Append(DB.GetWhereFromParam(model.HeaderILAS.GetWhereParams));
+            StringBuilder q = new StringBuilder("select " + DBSyntax.NVL + "(max(SERIAL_NO),0)+1 from IL_DOC_MED_DTL_HIST_T ").Append(DB.GetWhereFromParam(model.HeaderILAS.GetWhereParams));
             int REQUIREMENT_SERIAL = Convert.ToInt32(DB.ExecuteQuery(q.ToString(), model.HeaderILAS.GetWhereParams, command).Rows[0][0].ToString());
 
             string PKColsForInsert = DocHeaderUtilityILAS.GetPKColsForInsert();
             string PKValsForInsert = DocHeaderUtilityILAS.GetPKValsForInsert(model.HeaderILAS);
-            q = new StringBuilder("select SERIAL_NO,REQUIREMENT_NUMBER,ITEM_NO, UW_CODE, UW_DTL_CODE, UW_STATUS,REMARKS," + MilaRo.NVL + "(FILE_ATTACHED,'') FILE_ATTACHED");
+            q = new StringBuilder("select SERIAL_NO,REQUIREMENT_NUMBER,ITEM_NO, UW_CODE, UW_DTL_CODE, UW_STATUS,REMARKS," + DBSyntax.NVL + "(FILE_ATTACHED,'') FILE_ATTACHED");
             q.Append(", to_char(TEST_DATE,'" + DateFormats.DD_MM_YYYY + "') TEST_DATE");
             q.Append(", to_char(RECIEVED_DATE,'" + DateFormats.DD_MM_YYYY + "') RECIEVED_DATE");
             q.Append(", to_char(COMPLETE_DATE,'" + DateFormats.DD_MM_YYYY + "') COMPLETE_DATE");
@@ -1422,7 +1422,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             for (int i = 0; i < t.Rows.Count; i++)
             {
                 DataRow dr = t.Rows[i];
-                string serialQuery = "select " + MilaRo.NVL + "(max(SERIAL_NO),0)+1 from IL_DOC_MED_DTL_CHLD_T " + DB.GetWhereFromParam(model.HeaderILAS.GetWhereParams);
+                string serialQuery = "select " + DBSyntax.NVL + "(max(SERIAL_NO),0)+1 from IL_DOC_MED_DTL_CHLD_T " + DB.GetWhereFromParam(model.HeaderILAS.GetWhereParams);
                 serialQuery = serialQuery + " and ITEM_NO=:ITEM_NO ";
                 serialQuery = serialQuery + " and UW_CODE=:UW_CODE ";
                 serialQuery = serialQuery + " and REQUIREMENT_NUMBER=:REQUIREMENT_NUMBER ";
@@ -1597,7 +1597,7 @@ namespace FenleRex.WelneLix.Services.ILAS
                     data.BMI = Convert.ToDouble(dr["BMI"].ToString());
             }
 
-            q = new StringBuilder("select OCCUPATION,SOURCE_OF_INCOME,DAILY_DUTIES," + MilaRo.NVL + "(ANNUAL_SALARY,0) ANNUAL_SALARY," + MilaRo.NVL + "(COMMENTS,'-') COMMENTS ");
+            q = new StringBuilder("select OCCUPATION,SOURCE_OF_INCOME,DAILY_DUTIES," + DBSyntax.NVL + "(ANNUAL_SALARY,0) ANNUAL_SALARY," + DBSyntax.NVL + "(COMMENTS,'-') COMMENTS ");
             q.Append(" from IL_DOC_CLIENT_PROF_INFO_T ");
             q.Append(" ").Append(DB.GetWhereFromParam(doc1.GetWhereParams));
             q.Append(" and CLIENT_CODE=:CLIENT_CODE ");
@@ -1619,7 +1619,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             // covered person's annual income. This also changes the AP/AI ratio.
             if (!doc1.IsPayerSame)
             {
-                q = new StringBuilder("select OCCUPATION,SOURCE_OF_INCOME,DAILY_DUTIES," + MilaRo.NVL + "(ANNUAL_SALARY,0) ANNUAL_SALARY," + MilaRo.NVL + "(COMMENTS,'-') COMMENTS ");
+                q = new StringBuilder("select OCCUPATION,SOURCE_OF_INCOME,DAILY_DUTIES," + DBSyntax.NVL + "(ANNUAL_SALARY,0) ANNUAL_SALARY," + DBSyntax.NVL + "(COMMENTS,'-') COMMENTS ");
                 q.Append(" from IL_DOC_CLIENT_PROF_INFO_T ");
                 q.Append(" ").Append(DB.GetWhereFromParam(doc1.GetWhereParams));
                 q.Append(" and CLIENT_CODE=:CLIENT_CODE ");
@@ -1823,8 +1823,8 @@ namespace FenleRex.WelneLix.Services.ILAS
             DB.ExecuteDML(q.ToString(), loadingParams.ToArray(), command);
 
             q = new StringBuilder("update TK_ILL_DOC_RIDERS  ");
-            q.Append(" set TOTAL_CONTRIBUTION = " + MilaRo.NVL + "(CONTRIBUTION,0)+" + MilaRo.NVL + "(LOADING_CONTRIBUTION,0)  ");
-            q.Append(" , TOTAL_CONTRIBUTION_MODAL = " + MilaRo.NVL + "(CONTRIBUTION_MODAL,0)+" + MilaRo.NVL + "(LOADING_CONTRIBUTION_MODAL,0) ");
+            q.Append(" set TOTAL_CONTRIBUTION = " + DBSyntax.NVL + "(CONTRIBUTION,0)+" + DBSyntax.NVL + "(LOADING_CONTRIBUTION,0)  ");
+            q.Append(" , TOTAL_CONTRIBUTION_MODAL = " + DBSyntax.NVL + "(CONTRIBUTION_MODAL,0)+" + DBSyntax.NVL + "(LOADING_CONTRIBUTION_MODAL,0) ");
             q.Append(" ").Append(DB.GetWhereFromParam(model.GetWhereParams)).Append(" and BENEFIT_CODE=:BENEFIT_CODE ");
             List<OracleParameter> totalParams = model.GetWhereParams.ToList();
             totalParams.Add(new OracleParameter("BENEFIT_CODE", model.BenefitCode.ToString()));
@@ -1991,7 +1991,7 @@ namespace FenleRex.WelneLix.Services.ILAS
         }
         public void SaveRiders(DocumentHeaderModelILAS model, OracleCommand command)
         {
-            string SysDateSyntax = MilaRo.GetSysdateSyntax();
+            string SysDateSyntax = DBSyntax.GetSysdateSyntax();
             StringBuilder q = new StringBuilder("");
             DocumentHeaderModelILAS docT = DocHeaderUtilityILAS.GetDocObj(model.ReferenceKey, "O", model.DocType, command, false, true);
             DocHeaderUtilityILAS.CheckForConverted(model, command);
@@ -2098,7 +2098,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             {
                 StringBuilder q = new StringBuilder("Update TK_ILL_DOC_CBC_T  ");
                 q.Append(" set FILE_PATH=:FILE_PATH,")
-                .Append("LAST_UPDATED_BY=:LAST_UPDATED_BY, LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax() + " ");
+                .Append("LAST_UPDATED_BY=:LAST_UPDATED_BY, LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax() + " ");
                 q.Append(" where org_id=:ORG_ID");
                 q.Append(" and BRANCH_ID=:BRANCH_ID");
                 q.Append(" and MAIN_PRODUCT_CODE=:MAIN_PRODUCT_CODE");

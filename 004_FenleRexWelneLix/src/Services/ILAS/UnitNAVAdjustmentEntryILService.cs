@@ -35,10 +35,10 @@ namespace FenleRex.WelneLix.Services.ILAS
         public static UnitNAVAdjustmentEntryILModel GetDocObj(int OrgId, int BranchId, int ProcessId, OracleCommand command = null)
         {
             StringBuilder Query = new StringBuilder(@"select  ");
-            Query.Append(MilaRo.NVL + "(NIV_ADJUSTMENT_AMOUNT_REGULAR,0) NIV_ADJUSTMENT_AMOUNT_REGULAR, ");
-            Query.Append(MilaRo.NVL + "(NIV_ADJUSTMENT_AMOUNT_ADHOC,0) NIV_ADJUSTMENT_AMOUNT_ADHOC, ");
-            Query.Append(MilaRo.NVL + "(NIV_ADJUSTMENT_UNITS_REGULAR,0) NIV_ADJUSTMENT_UNITS_REGULAR, ");
-            Query.Append(MilaRo.NVL + "(NIV_ADJUSTMENT_UNITS_ADHOC,0) NIV_ADJUSTMENT_UNITS_ADHOC ");
+            Query.Append(DBSyntax.NVL + "(NIV_ADJUSTMENT_AMOUNT_REGULAR,0) NIV_ADJUSTMENT_AMOUNT_REGULAR, ");
+            Query.Append(DBSyntax.NVL + "(NIV_ADJUSTMENT_AMOUNT_ADHOC,0) NIV_ADJUSTMENT_AMOUNT_ADHOC, ");
+            Query.Append(DBSyntax.NVL + "(NIV_ADJUSTMENT_UNITS_REGULAR,0) NIV_ADJUSTMENT_UNITS_REGULAR, ");
+            Query.Append(DBSyntax.NVL + "(NIV_ADJUSTMENT_UNITS_ADHOC,0) NIV_ADJUSTMENT_UNITS_ADHOC ");
             // Dates come back as text in DD_MM_YYYY so the model holds them as strings in the same
             // shape the date helpers in this service parse with "dd/MM/yyyy".
             Query.Append(@" , to_char(PROCESS_DATE,'" + DateFormats.DD_MM_YYYY + "') PROCESS_DATE ");

@@ -259,7 +259,7 @@ namespace FenleRex.WelneLix.Services.ILCLaim
                 new OracleParameter("SUB_PRODUCT_CODE", ToDbValue(model.SubProductCode)),
                 new OracleParameter("CLAIM_YEAR", ToDbValue(model.CLAIM_YEAR))
             };
-            string query = "select ORG_ID,BRANCH_ID,SUB_PRODUCT_CODE,PROXIMATE_CAUSE,TOTAL_DAYS,CLAIM_NO,CLAIM_REGISTRATION_NO,CAUSE_DETAIL,REPORTED_BY,POLICY_HOLDER,TO_CHAR(REPORTING_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') AS REPORTING_DATE,TO_CHAR(EVENT_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') AS EVENT_DATE, INSURED_NAME_REPORTED, POLICY_NO, LOSS_TYPE, INSURED_ID, LOSS_NATURE, CAUSE_OF_LOSS, REMARKS,"+ MilaRo.NVL+"(INITIAL_CLAIM_AMOUNT,0) INITIAL_CLAIM_AMOUNT, IS_TRANSFERRED, TO_CHAR (ADMISSION_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') ADMISSION_DATE,TO_CHAR (DISCHARGE_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') DISCHARGE_DATE,TO_CHAR (ISSUE_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') ISSUE_DATE, TO_CHAR(LAST_ACTIVE_AT_WORK_DATE, '" + DateFormats.DD_MM_YYYY + "') LAST_ACTIVE_AT_WORK_DATE, TO_CHAR(LAST_SALARY_PAID_DATE, '" + DateFormats.DD_MM_YYYY + "') LAST_SALARY_PAID_DATE, EVENT_PLACE,ITEM_CNIC_NO, CLAIM_INTIMATION_NM, REPORTED_MOB_NM, EVENT_COUNTRY,EVENT_STATE,REPORTED_CNIC,DISTRICT, REPORTED_EMAIL, REPORTED_RELATION,FAX_NO, APPLICATION_ID, ENDORSEMENT_NO from CLAIM_REGISTRATION_T where CLAIM_NO=:CLAIM_NO and ORG_ID=" + model.OrgId.ToString() + " and BRANCH_ID=" + model.BranchId.ToString() + " and SUB_PRODUCT_CODE=:SUB_PRODUCT_CODE and Application_id=" + model.AppId.ToString() + " AND CLAIM_YEAR=:CLAIM_YEAR";
+            string query = "select ORG_ID,BRANCH_ID,SUB_PRODUCT_CODE,PROXIMATE_CAUSE,TOTAL_DAYS,CLAIM_NO,CLAIM_REGISTRATION_NO,CAUSE_DETAIL,REPORTED_BY,POLICY_HOLDER,TO_CHAR(REPORTING_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') AS REPORTING_DATE,TO_CHAR(EVENT_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') AS EVENT_DATE, INSURED_NAME_REPORTED, POLICY_NO, LOSS_TYPE, INSURED_ID, LOSS_NATURE, CAUSE_OF_LOSS, REMARKS,"+ DBSyntax.NVL+"(INITIAL_CLAIM_AMOUNT,0) INITIAL_CLAIM_AMOUNT, IS_TRANSFERRED, TO_CHAR (ADMISSION_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') ADMISSION_DATE,TO_CHAR (DISCHARGE_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') DISCHARGE_DATE,TO_CHAR (ISSUE_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') ISSUE_DATE, TO_CHAR(LAST_ACTIVE_AT_WORK_DATE, '" + DateFormats.DD_MM_YYYY + "') LAST_ACTIVE_AT_WORK_DATE, TO_CHAR(LAST_SALARY_PAID_DATE, '" + DateFormats.DD_MM_YYYY + "') LAST_SALARY_PAID_DATE, EVENT_PLACE,ITEM_CNIC_NO, CLAIM_INTIMATION_NM, REPORTED_MOB_NM, EVENT_COUNTRY,EVENT_STATE,REPORTED_CNIC,DISTRICT, REPORTED_EMAIL, REPORTED_RELATION,FAX_NO, APPLICATION_ID, ENDORSEMENT_NO from CLAIM_REGISTRATION_T where CLAIM_NO=:CLAIM_NO and ORG_ID=" + model.OrgId.ToString() + " and BRANCH_ID=" + model.BranchId.ToString() + " and SUB_PRODUCT_CODE=:SUB_PRODUCT_CODE and Application_id=" + model.AppId.ToString() + " AND CLAIM_YEAR=:CLAIM_YEAR";
             DataRowCollection table = DB.ExecuteQuery(query, whereParams).Rows;
             return table;
         }
@@ -287,7 +287,7 @@ namespace FenleRex.WelneLix.Services.ILCLaim
 
                         string causeOfLoss =row["PROXIMATE_CAUSE"].ToString();
 
-                        string freezedPeriodDate = PeriodSetupService.GetFreezedPeriodDateClaim(model.OrgId, model.BranchId, model.AppId, MilaRo.GetSysdate(command).Split(' ')[0], command);
+                        string freezedPeriodDate = PeriodSetupService.GetFreezedPeriodDateClaim(model.OrgId, model.BranchId, model.AppId, DBSyntax.GetSysdate(command).Split(' ')[0], command);
                         PeriodSetupDataModel periodInfo = DocHeaderUtility.GetPeriodInfo(model.OrgId, model.BranchId, model.AppId, freezedPeriodDate, command);
                         ClaimRegistrationUtility.CheckForPeriodOpen(periodInfo);
 
@@ -305,11 +305,11 @@ namespace FenleRex.WelneLix.Services.ILCLaim
                         query = query + ",to_date(:REPORTING_DATE, 'dd/mm/yyyy hh:mi:ss am')";
                         query = query + ",to_date(:EVENT_DATE, 'dd/mm/yyyy hh:mi:ss am')";
                         query = query + ",:POLICY_NO,:INSURED_ID,:LOSS_TYPE,:LOSS_NATURE";
-                        query = query + "," + MilaRo.NVL + "(:CAUSE_OF_LOSS,'')";
+                        query = query + "," + DBSyntax.NVL + "(:CAUSE_OF_LOSS,'')";
                         query = query + ",:REPORTED_MOB_NM,:REPORTED_EMAIL,:REPORTED_CNIC,:REPORTED_RELATION,:CREATED_BY";
-                        query = query + "," + MilaRo.GetSysdateSyntax();
+                        query = query + "," + DBSyntax.GetSysdateSyntax();
                         query = query + ",:CLAIM_REQUEST_NO";
-                        query = query + "," + MilaRo.NVL + "(:REMARKS,''),'IP'";
+                        query = query + "," + DBSyntax.NVL + "(:REMARKS,''),'IP'";
                         query = query + ",:EVENT_PLACE";
                         query = query + ",to_date(:ADMISSION_DATE, 'dd/mm/yyyy hh:mi:ss am')";
                         query = query + ",to_date(:DISCHARGE_DATE, 'dd/mm/yyyy hh:mi:ss am')";
@@ -426,7 +426,7 @@ namespace FenleRex.WelneLix.Services.ILCLaim
                 query = query + "," + dt.Rows[0]["SUM_ASSURED"].ToString();
                 query = query + "," + model.AppId.ToString();
                 query = query + "," + dt.Rows[0]["SUM_ASSURED"].ToString();
-                query = query + ",'P'," + MilaRo.GetSysdateSyntax();
+                query = query + ",'P'," + DBSyntax.GetSysdateSyntax();
                 query = query + ",'" + UserGlobals.GetUserName() + "')";
                 model.ClaimNo = claimIntimationNumber;
                 DB.ExecuteDML(query, command);
@@ -456,7 +456,7 @@ namespace FenleRex.WelneLix.Services.ILCLaim
             {
                 query = "insert into TK_CLAIM_REQ_DOCUMENTS_T (ORG_ID,BRANCH_ID,CLAIM_YEAR,SUB_PRODUCT_CODE,CLAIM_NO,APPLICATION_ID,ATTACHMENT_CODE,STATUS,CREATED_BY,CREATION_DATE) VALUES(";
                 query = query + model.OrgId.ToString()+","+model.BranchId.ToString()+",'"+model.CLAIM_YEAR+"'," + model.SubProductCode+ ",'" + model.ClaimNo + "'," + model.AppId.ToString() + "," + row["DOC_REQUIREMENT_CODE"]?.ToString() ;
-                query = query + ",'P' ,'" + UserGlobals.GetUserName() + "'," + MilaRo.GetSysdateSyntax() + ")";                 
+                query = query + ",'P' ,'" + UserGlobals.GetUserName() + "'," + DBSyntax.GetSysdateSyntax() + ")";                 
                 DB.ExecuteDML(query, command);
             }
         }

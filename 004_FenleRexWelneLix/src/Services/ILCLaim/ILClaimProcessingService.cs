@@ -74,14 +74,14 @@ where a.Org_id=" + model.OrgId + " and a.BRANCH_ID=" + model.BranchId + " AND a.
         }
         public int GetMaxAssessmentId(ClaimModel model)
         {
-            string sql = "select " + MilaRo.IsNull("max(ASSESSMENT_ID)", "0") + " from TK_CLAIM_ASSESSMENT_T";
+            string sql = "select " + DBSyntax.IsNull("max(ASSESSMENT_ID)", "0") + " from TK_CLAIM_ASSESSMENT_T";
             sql = sql + " where ORG_ID=" + model.OrgId.ToString() + " and BRANCH_ID=" + model.BranchId.ToString() + " and SUB_PRODUCT_CODE='" + SqlText.Literal(model.SubProductCode) + "' and CLAIM_NO='" + SqlText.Literal(model.ClaimNo) + "' and BENEFIT_CODE=" + model.BENEFIT_CODE.ToString() + "";
 
             return Convert.ToInt32(DB.ExecuteQuery(sql).Rows[0][0].ToString());
         }
         public int GetMaxAssessmentHistoryId(ClaimModel model)
         {
-            string sql = "select " + MilaRo.IsNull("max(CODE)", "0") + " from TK_CLAIM_ASSESSMENT_HISTORY_T";
+            string sql = "select " + DBSyntax.IsNull("max(CODE)", "0") + " from TK_CLAIM_ASSESSMENT_HISTORY_T";
             sql = sql + " where ORG_ID=" + model.OrgId.ToString() + " and BRANCH_ID=" + model.BranchId.ToString() + " and SUB_PRODUCT_CODE='" + SqlText.Literal(model.SubProductCode) + "' and CLAIM_NO='" + SqlText.Literal(model.ClaimNo) + "' and BENEFIT_CODE=" + model.BENEFIT_CODE.ToString() + " AND ASSESSMENT_ID=" + model.ASSESSMENT_ID + "";
 
             return Convert.ToInt32(DB.ExecuteQuery(sql).Rows[0][0].ToString());
@@ -152,7 +152,7 @@ where a.Org_id=" + model.OrgId + " and a.BRANCH_ID=" + model.BranchId + " AND a.
                                         sql = new StringBuilder("INSERT INTO TK_CLAIM_SETTLEMENT_T (ORG_ID,BRANCH_ID,CLAIM_YEAR,SUB_PRODUCT_CODE,ASSESSMENT_ID,CLAIM_NO,SETTLEMENT_ID,");
                                         sql.Append(" SETTLEMENT_AMOUNT,SETTLEMENT_DATE,CREATED_BY,CREATION_DATE,APPLICATION_ID,BENEFIT_CODE,SYSTEM_GENERATED,EXGRATIA_TAG,PAYEE_TYPE,BENEFICIARY_CODE)");
                                         sql.Append(" VALUES(").Append(model.OrgId).Append(", ").Append(model.BranchId).Append(",'").Append(model.CLAIM_YEAR).Append("' ,").Append(model.SubProductCode).Append(", ").Append(model.ASSESSMENT_ID).Append(",'").Append(model.ClaimNo).Append("', ").Append(settlement_count = settlement_count + 1).Append(",");
-                                        sql.Append(amount).Append(", TO_DATE('").Append(settlement_date.ToString("dd-MM-yyyy")).Append("', 'dd-MM-yyyy'), '").Append(UserGlobals.GetUserName()).Append("', ").Append(MilaRo.GetSysdateSyntax()).Append(", ").Append(model.AppId).Append(", ").Append(model.BENEFIT_CODE).Append(",'Y','N' ");
+                                        sql.Append(amount).Append(", TO_DATE('").Append(settlement_date.ToString("dd-MM-yyyy")).Append("', 'dd-MM-yyyy'), '").Append(UserGlobals.GetUserName()).Append("', ").Append(DBSyntax.GetSysdateSyntax()).Append(", ").Append(model.AppId).Append(", ").Append(model.BENEFIT_CODE).Append(",'Y','N' ");
                                         int age = CalculateAge(bene["DOB"].ToString(), settlement_date);
                                         if (age < 18)
                                             sql.Append(",'G','").Append(bene["BENEFICIARY_CODE"].ToString()).Append("') ");
@@ -325,7 +325,7 @@ where a.Org_id=" + model.OrgId + " and a.BRANCH_ID=" + model.BranchId + " AND a.
                     sql = new StringBuilder("INSERT INTO TK_CLAIM_SETTLEMENT_T (ORG_ID,BRANCH_ID,CLAIM_YEAR,SUB_PRODUCT_CODE,ASSESSMENT_ID,CLAIM_NO,SETTLEMENT_ID,");
                     sql.Append(" SETTLEMENT_AMOUNT,SETTLEMENT_DATE,CREATED_BY,CREATION_DATE,APPLICATION_ID,BENEFIT_CODE,SYSTEM_GENERATED,EXGRATIA_TAG,PAYEE_TYPE,PAYEE_NAME)");
                     sql.Append("   VALUES(").Append(model.OrgId).Append(", ").Append(model.BranchId).Append(", '").Append(model.CLAIM_YEAR).Append("',").Append(model.SubProductCode).Append(",").Append(model.ASSESSMENT_ID).Append(" ,'").Append(model.ClaimNo).Append("', ").Append(settlement_count = settlement_count + 1).Append(",");
-                    sql.Append(dr[ContriAmount].ToString()).Append(", TO_DATE('").Append(dr["DUE_DATE"].ToString()).Append("', '" + DateFormats.DD_MM_YYYY).Append("'), '").Append(UserGlobals.GetUserName()).Append("', ").Append(MilaRo.GetSysdateSyntax()).Append(", ").Append(model.AppId).Append(", ").Append(model.BENEFIT_CODE);
+                    sql.Append(dr[ContriAmount].ToString()).Append(", TO_DATE('").Append(dr["DUE_DATE"].ToString()).Append("', '" + DateFormats.DD_MM_YYYY).Append("'), '").Append(UserGlobals.GetUserName()).Append("', ").Append(DBSyntax.GetSysdateSyntax()).Append(", ").Append(model.AppId).Append(", ").Append(model.BENEFIT_CODE);
                     sql.Append(",'Y','N'");
                     sql.Append(",'A','").Append(masterrefno).Append("') ");
 
@@ -356,7 +356,7 @@ where a.Org_id=" + model.OrgId + " and a.BRANCH_ID=" + model.BranchId + " AND a.
                                 sql = new StringBuilder("INSERT INTO TK_CLAIM_SETTLEMENT_T (ORG_ID,BRANCH_ID,CLAIM_YEAR,SUB_PRODUCT_CODE,ASSESSMENT_ID,CLAIM_NO,SETTLEMENT_ID,");
                                 sql.Append(" SETTLEMENT_AMOUNT,SETTLEMENT_DATE,CREATED_BY,CREATION_DATE,APPLICATION_ID,BENEFIT_CODE,SYSTEM_GENERATED,EXGRATIA_TAG,PAYEE_TYPE,BENEFICIARY_CODE)");
                                 sql.Append(" VALUES(").Append(model.OrgId).Append(", ").Append(model.BranchId).Append(",'").Append(model.CLAIM_YEAR).Append("' ,").Append(model.SubProductCode).Append(", ").Append(model.ASSESSMENT_ID).Append(",'").Append(model.ClaimNo).Append("', ").Append(settlement_count = settlement_count + 1).Append(",");
-                                sql.Append(amount).Append(", TO_DATE('").Append(settlement_date.ToString("dd-MM-yyyy")).Append("', 'dd-MM-yyyy'), '").Append(UserGlobals.GetUserName()).Append("', ").Append(MilaRo.GetSysdateSyntax()).Append(", ").Append(model.AppId).Append(", ").Append(model.BENEFIT_CODE).Append(",'Y','N' ");
+                                sql.Append(amount).Append(", TO_DATE('").Append(settlement_date.ToString("dd-MM-yyyy")).Append("', 'dd-MM-yyyy'), '").Append(UserGlobals.GetUserName()).Append("', ").Append(DBSyntax.GetSysdateSyntax()).Append(", ").Append(model.AppId).Append(", ").Append(model.BENEFIT_CODE).Append(",'Y','N' ");
                                 int age = CalculateAge(bene["DOB"].ToString(), settlement_date);
                                 if (age < 18)
                                     sql.Append(",'G','").Append(bene["BENEFICIARY_CODE"].ToString()).Append("') ");
@@ -403,7 +403,7 @@ where a.Org_id=" + model.OrgId + " and a.BRANCH_ID=" + model.BranchId + " AND a.
                         sql = new StringBuilder("INSERT INTO TK_CLAIM_SETTLEMENT_T (ORG_ID,BRANCH_ID,CLAIM_YEAR,SUB_PRODUCT_CODE,ASSESSMENT_ID,CLAIM_NO,SETTLEMENT_ID,");
                         sql.Append(" SETTLEMENT_AMOUNT,SETTLEMENT_DATE,CREATED_BY,CREATION_DATE,APPLICATION_ID,BENEFIT_CODE,SYSTEM_GENERATED,EXGRATIA_TAG)");
                         sql.Append(" VALUES(").Append(model.OrgId).Append(", ").Append(model.BranchId).Append(",'").Append(model.CLAIM_YEAR).Append("' ,").Append(model.SubProductCode).Append(", ").Append(model.ASSESSMENT_ID).Append(",'").Append(model.ClaimNo).Append("', ").Append(settlement_count = settlement_count + 1).Append(",");
-                        sql.Append(amountpay).Append(", TO_DATE('").Append(settlement_date.ToString("dd-MM-yyyy")).Append("', 'dd-MM-yyyy'), '").Append(UserGlobals.GetUserName()).Append("', ").Append(MilaRo.GetSysdateSyntax()).Append(", ").Append(model.AppId).Append(", ").Append(model.BENEFIT_CODE).Append(",'Y','N' ) ");
+                        sql.Append(amountpay).Append(", TO_DATE('").Append(settlement_date.ToString("dd-MM-yyyy")).Append("', 'dd-MM-yyyy'), '").Append(UserGlobals.GetUserName()).Append("', ").Append(DBSyntax.GetSysdateSyntax()).Append(", ").Append(model.AppId).Append(", ").Append(model.BENEFIT_CODE).Append(",'Y','N' ) ");
                         DB.ExecuteDML(sql.ToString(), command);
                         if (model.INSTALLMENT_TYPE == "A")
                             settlement_date = settlement_date.AddMonths(12);
@@ -420,12 +420,12 @@ where a.Org_id=" + model.OrgId + " and a.BRANCH_ID=" + model.BranchId + " AND a.
             else
             {
                 double amount = sum_approved;
-                string freezed_date = PeriodSetupService.GetFreezedPeriodDateClaim(model.OrgId, model.BranchId, model.AppId, MilaRo.GetSysdate(command).Split(' ')[0], command);
+                string freezed_date = PeriodSetupService.GetFreezedPeriodDateClaim(model.OrgId, model.BranchId, model.AppId, DBSyntax.GetSysdate(command).Split(' ')[0], command);
                 settlement_date = settlement_date.AddDays(DateTime.DaysInMonth(settlement_date.Year, settlement_date.Month));
                 sql = new StringBuilder("INSERT INTO TK_CLAIM_SETTLEMENT_T (ORG_ID,BRANCH_ID,CLAIM_YEAR,SUB_PRODUCT_CODE,ASSESSMENT_ID,CLAIM_NO,SETTLEMENT_ID,");
                 sql.Append(" SETTLEMENT_AMOUNT,SETTLEMENT_DATE,CREATED_BY,CREATION_DATE,APPLICATION_ID,BENEFIT_CODE,SYSTEM_GENERATED,EXGRATIA_TAG)");
                 sql.Append(" VALUES(").Append(model.OrgId).Append(", ").Append(model.BranchId).Append(",'").Append(model.CLAIM_YEAR).Append("' ,").Append(model.SubProductCode).Append(", ").Append(model.ASSESSMENT_ID).Append(",'").Append(model.ClaimNo).Append("', ").Append(settlement_count = settlement_count + 1).Append(",");
-                sql.Append(amount).Append(", TO_DATE('").Append(freezed_date).Append("', 'dd/mm/yyyy hh:mi:ss am'), '").Append(UserGlobals.GetUserName()).Append("', ").Append(MilaRo.GetSysdateSyntax()).Append(", ").Append(model.AppId).Append(", ").Append(model.BENEFIT_CODE).Append(",'Y','N' ) ");
+                sql.Append(amount).Append(", TO_DATE('").Append(freezed_date).Append("', 'dd/mm/yyyy hh:mi:ss am'), '").Append(UserGlobals.GetUserName()).Append("', ").Append(DBSyntax.GetSysdateSyntax()).Append(", ").Append(model.AppId).Append(", ").Append(model.BENEFIT_CODE).Append(",'Y','N' ) ");
                 DB.ExecuteDML(sql.ToString(), command);
 
                 model.SETTLEMENT_ID = settlement_count;
@@ -446,11 +446,11 @@ where a.Org_id=" + model.OrgId + " and a.BRANCH_ID=" + model.BranchId + " AND a.
         {
             string sql = "select CLAIM_AMOUNT from TK_CLAIM_BENEFITS_T WHERE ORG_ID=" + model.OrgId + " AND BRANCH_ID='" + model.BranchId + "' AND SUB_PRODUCT_CODE='" + SqlText.Literal(model.SubProductCode) + "' AND CLAIM_NO='" + SqlText.Literal(model.ClaimNo) + "' and BENEFIT_CODE='" + model.BENEFIT_CODE + "' and claim_year='" + SqlText.Literal(model.CLAIM_YEAR) + "'";
             double approved_amount = Convert.ToDouble(DB.ExecuteQuery(sql, command).Rows[0][0].ToString());
-            sql = "select " + MilaRo.NVL + "(sum(ASSESSMENT_AMOUNT),0) AS APPROVED_AMOUNT  FROM TK_CLAIM_ASSESSMENT_T WHERE claim_year='" + SqlText.Literal(model.CLAIM_YEAR) + "' and  ORG_ID=" + model.OrgId + " AND BRANCH_ID='" + model.BranchId + "' AND SUB_PRODUCT_CODE='" + SqlText.Literal(model.SubProductCode) + "' AND CLAIM_NO='" + SqlText.Literal(model.ClaimNo) + "' and BENEFIT_CODE='" + model.BENEFIT_CODE + "' and assessment_status='A'";
+            sql = "select " + DBSyntax.NVL + "(sum(ASSESSMENT_AMOUNT),0) AS APPROVED_AMOUNT  FROM TK_CLAIM_ASSESSMENT_T WHERE claim_year='" + SqlText.Literal(model.CLAIM_YEAR) + "' and  ORG_ID=" + model.OrgId + " AND BRANCH_ID='" + model.BranchId + "' AND SUB_PRODUCT_CODE='" + SqlText.Literal(model.SubProductCode) + "' AND CLAIM_NO='" + SqlText.Literal(model.ClaimNo) + "' and BENEFIT_CODE='" + model.BENEFIT_CODE + "' and assessment_status='A'";
             double claim_amount = Convert.ToDouble(DB.ExecuteQuery(sql, command).Rows[0][0].ToString());
             if (claim_amount <= approved_amount)
             {
-                sql = "select " + MilaRo.NVL + "(sum(ASSESSMENT_AMOUNT),0) AS APPROVED_AMOUNT  FROM TK_CLAIM_ASSESSMENT_T WHERE ORG_ID=" + model.OrgId + " and claim_year='" + SqlText.Literal(model.CLAIM_YEAR) + "' AND BRANCH_ID='" + model.BranchId + "' AND SUB_PRODUCT_CODE='" + SqlText.Literal(model.SubProductCode) + "' AND CLAIM_NO='" + SqlText.Literal(model.ClaimNo) + "' and BENEFIT_CODE='" + model.BENEFIT_CODE + "' and assessment_status='A'";
+                sql = "select " + DBSyntax.NVL + "(sum(ASSESSMENT_AMOUNT),0) AS APPROVED_AMOUNT  FROM TK_CLAIM_ASSESSMENT_T WHERE ORG_ID=" + model.OrgId + " and claim_year='" + SqlText.Literal(model.CLAIM_YEAR) + "' AND BRANCH_ID='" + model.BranchId + "' AND SUB_PRODUCT_CODE='" + SqlText.Literal(model.SubProductCode) + "' AND CLAIM_NO='" + SqlText.Literal(model.ClaimNo) + "' and BENEFIT_CODE='" + model.BENEFIT_CODE + "' and assessment_status='A'";
                 double sum_approved = Convert.ToDouble(DB.ExecuteQuery(sql, command).Rows[0][0].ToString());
                 if (model.ASSESSMENT_STATUS == "A")
                     SaveClaimSettlement(model, Convert.ToDouble(model.ASSESSMENT_AMOUNT), command);
@@ -493,7 +493,7 @@ where a.Org_id=" + model.OrgId + " and a.BRANCH_ID=" + model.BranchId + " AND a.
                     }
                     benefits += benefit;
                 }
-                sql = "update TK_CLAIM_INTIMATION_T set CLAIM_STATUS='RO',RE_OPEN_DATE=" + MilaRo.GetSysdateSyntax() + ",REOPEN_REASON=:REOPEN_REASON, REOPENED_BENEFIT='" + benefits + "' WHERE ORG_ID=" + model.OrgId + " AND BRANCH_ID='" + model.BranchId + "' AND SUB_PRODUCT_CODE='" + model.SubProductCode + "' AND CLAIM_NO='" + SqlText.Literal(model.ClaimNo) + "' and claim_year='" + SqlText.Literal(model.CLAIM_YEAR) + "'";
+                sql = "update TK_CLAIM_INTIMATION_T set CLAIM_STATUS='RO',RE_OPEN_DATE=" + DBSyntax.GetSysdateSyntax() + ",REOPEN_REASON=:REOPEN_REASON, REOPENED_BENEFIT='" + benefits + "' WHERE ORG_ID=" + model.OrgId + " AND BRANCH_ID='" + model.BranchId + "' AND SUB_PRODUCT_CODE='" + model.SubProductCode + "' AND CLAIM_NO='" + SqlText.Literal(model.ClaimNo) + "' and claim_year='" + SqlText.Literal(model.CLAIM_YEAR) + "'";
                 var reopen_params = new OracleParameter[] { new OracleParameter("REOPEN_REASON", (object)model.REOPEN_REASON ?? DBNull.Value) };
                 DB.ExecuteDML(sql, reopen_params, command);
             });
@@ -510,7 +510,7 @@ where a.Org_id=" + model.OrgId + " and a.BRANCH_ID=" + model.BranchId + " AND a.
             var history_params = new OracleParameter[] { new OracleParameter("DESCRIPTION", (object)model.AssessmentDescription ?? DBNull.Value) };
             DB.ExecuteDML(sql, history_params, command);
         }
-        private string DateNow = MilaRo.GetSysdateSyntax();
+        private string DateNow = DBSyntax.GetSysdateSyntax();
 
     }
 }

@@ -56,10 +56,10 @@ namespace FenleRex.WelneLix.Services.Investment
         /// </summary>
         public string SaveOrderDetails(CommonParamsDataModel record)
         {
-            string SQL = MilaRo.GetSysdateSyntax();
+            string SQL = DBSyntax.GetSysdateSyntax();
             // Next order number is the current maximum plus one, and NVL makes it 1 on an empty
             // table. For example, with orders 1 to 7 present this yields 8.
-            StringBuilder sql1 = new StringBuilder("select " + MilaRo.NVL + "(max(Order_No),0)+1 from INV_OrderEntry_Setup_T");
+            StringBuilder sql1 = new StringBuilder("select " + DBSyntax.NVL + "(max(Order_No),0)+1 from INV_OrderEntry_Setup_T");
             // The number is read as the first cell of the single row the aggregate returns.
             string OrderNo = DB.ExecuteQuery(sql1.ToString()).Rows[0][0].ToString();
 
@@ -93,7 +93,7 @@ namespace FenleRex.WelneLix.Services.Investment
             // unit through the handler.
             TransactionHandler.TransactionBody DoTransaction = (OracleCommand command) =>
             {
-                string SQL = MilaRo.GetSysdateSyntax();
+                string SQL = DBSyntax.GetSysdateSyntax();
 
                 string sql1 = " update INV_OrderEntry_Setup_T ";
                 sql1 = sql1 + " set Trade_Type='" + SqlText(record.TradeType) + "'";
@@ -103,7 +103,7 @@ namespace FenleRex.WelneLix.Services.Investment
                 // Here the order date text must be in day/month/year form, for example 15/03/2020.
                 sql1 = sql1 + " , Order_Date=TO_DATE('" + SqlText(record.OrderDate) + "','DD/MM/YYYY')";
                 sql1 = sql1 + " , LAST_UPDATED_BY='" + SqlText(UserGlobals.GetUserName()) + "'";
-                sql1 = sql1 + " , LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax();
+                sql1 = sql1 + " , LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax();
                 // The row is matched on order number, application and organisation together. If no
                 // row matches, nothing changes and the success message is still returned.
                 sql1 = sql1 + " where Order_No='" + SqlText(record.Order_No.ToString()) + "'";
@@ -169,7 +169,7 @@ namespace FenleRex.WelneLix.Services.Investment
 
         public string SaveTicker(CommonParamsDataModel record)
         {
-            string SQL = MilaRo.GetSysdateSyntax();
+            string SQL = DBSyntax.GetSysdateSyntax();
             // Records one fund/company holding. The caller supplies organisation, fund and
             // company.
             StringBuilder sql = new StringBuilder("insert into MF_PORTFOLIO_HD_T ( ORG_ID ,MUTUAL_FUND_ID,Company_Code");

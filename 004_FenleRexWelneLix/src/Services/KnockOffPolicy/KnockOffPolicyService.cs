@@ -26,7 +26,7 @@ namespace FenleRex.WelneLix.Services.KnockOffPolicy
             TransactionHandler transaction = new TransactionHandler();
 
             TransactionHandler.TransactionBody body = new TransactionHandler.TransactionBody(delegate (OracleCommand command) {
-                    string sql = "select to_number(" + DordaTia.Utils.MilaRo.NVL + "(max(S_NO),0)) from POLICY_KNOCKOFF_DETAIL_T  ";
+                    string sql = "select to_number(" + DordaTia.Utils.DBSyntax.NVL + "(max(S_NO),0)) from POLICY_KNOCKOFF_DETAIL_T  ";
                     sql += " where org_id= '" + record.ORG_ID.ToString() + "'  ";
                     sql += " and branch_id='" + record.BRANCH_ID.ToString() + "'  ";
                     sql += " AND KNOCKOFF_NO=" + record.KNOCKOFF_NO.ToString();
@@ -109,7 +109,7 @@ namespace FenleRex.WelneLix.Services.KnockOffPolicy
                     string sql = "UPDATE POLICY_KNOCKOFF_DETAIL_T SET  ";
                     sql += " RECEIVED_AMOUNT=" + row.RECEIVED_AMOUNT.ToString() + " , ";
                     sql += " LAST_UPDATED_BY='" + EscapeSql(row.LAST_UPDATED_BY) + "' , ";
-                    sql += " LAST_UPDATE_DATE=" + DordaTia.Utils.MilaRo.GetSysdateSyntax() + " ";
+                    sql += " LAST_UPDATE_DATE=" + DordaTia.Utils.DBSyntax.GetSysdateSyntax() + " ";
                     sql += " where ORG_ID=" + record.ORG_ID.ToString() + "  ";
                     sql += " and BRANCH_ID=" + record.BRANCH_ID.ToString() + "  ";
                     sql += " AND KNOCKOFF_NO='" + record.KNOCKOFF_NO.ToString() + "'  ";
@@ -165,7 +165,7 @@ namespace FenleRex.WelneLix.Services.KnockOffPolicy
         }
         public List<CommmisionCycleProcessDetailModel> GetCommissionCycle(int InstallmentNo, WelneLix.Models.CyveNo.DocumentHeaderModel docHeader, OracleCommand command)
         {
-            string STRSQL = " select AGENT_CODE,sum("+  DordaTia.Utils.MilaRo.NVL  +"(commission_rate,0)) COMMISSION_RATE,sum(" + DordaTia.Utils.MilaRo.NVL + "(COMM_PERCENT_SHARE ,0))  COMM_PERCENT_SHARE  ";
+            string STRSQL = " select AGENT_CODE,sum("+  DordaTia.Utils.DBSyntax.NVL  +"(commission_rate,0)) COMMISSION_RATE,sum(" + DordaTia.Utils.DBSyntax.NVL + "(COMM_PERCENT_SHARE ,0))  COMM_PERCENT_SHARE  ";
             STRSQL += " from GLAS_DOC_COMMISSION_CYCLE_T a  ";
             STRSQL += docHeader.GetWhereCond + " and installment_no='"+ InstallmentNo.ToString()+"' ";
             STRSQL += " group by AGENT_CODE ";
@@ -443,7 +443,7 @@ namespace FenleRex.WelneLix.Services.KnockOffPolicy
 
             
 
-            String voucherDate = AdviceHeaderUtility.GetFreezedPeriodDate(record.ORG_ID, record.BRANCH_ID, DordaTia.Utils.MilaRo.GetSysdate(command).Split(' ')[0], command);
+            String voucherDate = AdviceHeaderUtility.GetFreezedPeriodDate(record.ORG_ID, record.BRANCH_ID, DordaTia.Utils.DBSyntax.GetSysdate(command).Split(' ')[0], command);
             PeriodSetupDataModel periodInfo = AdviceHeaderUtility.GetPeriodInfo(record.ORG_ID, record.BRANCH_ID, voucherDate, command);
             Services.GLAS.PeriodSetupService.CheckForPeriodOpenFinancials(periodInfo);
 
@@ -617,7 +617,7 @@ namespace FenleRex.WelneLix.Services.KnockOffPolicy
 
 
                      STRSQL = "UPDATE TK_DOC_HEADER_T SET  ";
-                    STRSQL += "KNOCKOff_AMOUNT=" + DordaTia.Utils.MilaRo.NVL + "(KNOCKOff_AMOUNT,0)+" + row.RECEIVED_AMOUNT.ToString() + ",LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + DordaTia.Utils.MilaRo.GetSysdateSyntax() + "  ";
+                    STRSQL += "KNOCKOff_AMOUNT=" + DordaTia.Utils.DBSyntax.NVL + "(KNOCKOff_AMOUNT,0)+" + row.RECEIVED_AMOUNT.ToString() + ",LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + DordaTia.Utils.DBSyntax.GetSysdateSyntax() + "  ";
                     STRSQL += "where ORG_ID=" + record.ORG_ID.ToString() + "  ";
                     STRSQL += "and BRANCH_ID=" + record.BRANCH_ID.ToString() + "  ";
                     STRSQL += "and RECORD_TYPE='O'  ";
@@ -625,20 +625,20 @@ namespace FenleRex.WelneLix.Services.KnockOffPolicy
                     STRSQL += "AND DOCUMENT_TYPE='" + EscapeSql(row.DOCUMENT_TYPE) + "'  ";
                     DB.ExecuteDML(STRSQL, command);
                     STRSQL = "UPDATE GLAS_DOC_INSTALLMENTS_T SET  ";
-                    STRSQL += "received_amount=" + DordaTia.Utils.MilaRo.NVL + "(received_amount,0)+" + row.RECEIVED_AMOUNT.ToString() + ",LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + DordaTia.Utils.MilaRo.GetSysdateSyntax() + "  ";
+                    STRSQL += "received_amount=" + DordaTia.Utils.DBSyntax.NVL + "(received_amount,0)+" + row.RECEIVED_AMOUNT.ToString() + ",LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + DordaTia.Utils.DBSyntax.GetSysdateSyntax() + "  ";
                     STRSQL += docHeader.GetWhereCond;
                     STRSQL += " AND SERIAL_NO='" + row.INSTALLMENT_NO.ToString() + "'  ";
                     DB.ExecuteDML(STRSQL, command);
 
                     STRSQL = "UPDATE GLAS_DOC_ITEM_BRANCH_INSTMT_T SET  ";
-                    STRSQL += "received_amount=" + DordaTia.Utils.MilaRo.NVL + "(received_amount,0)+" + row.RECEIVED_AMOUNT.ToString() + ",LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + DordaTia.Utils.MilaRo.GetSysdateSyntax() + "  ";
+                    STRSQL += "received_amount=" + DordaTia.Utils.DBSyntax.NVL + "(received_amount,0)+" + row.RECEIVED_AMOUNT.ToString() + ",LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + DordaTia.Utils.DBSyntax.GetSysdateSyntax() + "  ";
                     STRSQL += docHeader.GetWhereCond;
 
                     STRSQL += " AND SERIAL_NO='" + row.INSTALLMENT_NO.ToString() + "' AND ITEM_BRANCH_ID= " + row.ITEM_BRANCH_ID.ToString();
                     DB.ExecuteDML(STRSQL, command);
 
                     STRSQL = "update GLAS_DOC_COMMISSION_CYCLE_T SET ";
-                    STRSQL += "CONTRIBUTION_RECEIVED=" + DordaTia.Utils.MilaRo.NVL + "(CONTRIBUTION_RECEIVED,0)+" + row.RECEIVED_AMOUNT.ToString() + ",LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + DordaTia.Utils.MilaRo.GetSysdateSyntax() + "  ";
+                    STRSQL += "CONTRIBUTION_RECEIVED=" + DordaTia.Utils.DBSyntax.NVL + "(CONTRIBUTION_RECEIVED,0)+" + row.RECEIVED_AMOUNT.ToString() + ",LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + DordaTia.Utils.DBSyntax.GetSysdateSyntax() + "  ";
                     STRSQL += "where ORG_ID=" + record.ORG_ID.ToString() + "  ";
                     STRSQL += "and BRANCH_ID=" + record.BRANCH_ID.ToString() + "  ";
                     STRSQL += "AND GDH_DOC_REFERENCE_NO='" + EscapeSql(row.GDH_DOC_REFERENCE_NO) + "'  ";
@@ -647,7 +647,7 @@ namespace FenleRex.WelneLix.Services.KnockOffPolicy
                 }
 
                 STRSQL = "UPDATE TK_DOC_HEADER_T SET  ";
-                STRSQL += "ADVANCE_AMOUNT=" + DordaTia.Utils.MilaRo.NVL + "(ADVANCE_AMOUNT,0) - " + RECEIVED_AMOUNT.ToString() + ",LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + DordaTia.Utils.MilaRo.GetSysdateSyntax() + "  ";
+                STRSQL += "ADVANCE_AMOUNT=" + DordaTia.Utils.DBSyntax.NVL + "(ADVANCE_AMOUNT,0) - " + RECEIVED_AMOUNT.ToString() + ",LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + DordaTia.Utils.DBSyntax.GetSysdateSyntax() + "  ";
                 STRSQL += "where ORG_ID=" + record.ORG_ID.ToString() + "  ";
                 STRSQL += "and BRANCH_ID=" + record.BRANCH_ID.ToString() + "  ";
                 STRSQL += "and RECORD_TYPE='O'  ";
@@ -656,8 +656,8 @@ namespace FenleRex.WelneLix.Services.KnockOffPolicy
 
                 STRSQL = "update POLICY_KNOCKOFF_HEADER_T SET ";
                 STRSQL += "POST_FLAG='Y', ";
-                STRSQL += "POSTED_DATE=" + DordaTia.Utils.MilaRo.GetSysdateSyntax() + ",  ";
-                STRSQL += "POSTED_BY='" + UserGlobals.GetUserName() + "',LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + DordaTia.Utils.MilaRo.GetSysdateSyntax() + "  ";
+                STRSQL += "POSTED_DATE=" + DordaTia.Utils.DBSyntax.GetSysdateSyntax() + ",  ";
+                STRSQL += "POSTED_BY='" + UserGlobals.GetUserName() + "',LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "', LAST_UPDATE_DATE=" + DordaTia.Utils.DBSyntax.GetSysdateSyntax() + "  ";
                 STRSQL += "where ORG_ID=" + record.ORG_ID.ToString() + "  ";
                 STRSQL += "and BRANCH_ID=" + record.BRANCH_ID.ToString() + "  ";
                 STRSQL += "AND KNOCKOFF_NO='" + record.KNOCKOFF_NO.ToString() + "'  ";

@@ -43,7 +43,7 @@ namespace FenleRex.WelneLix.Services.LMS
                 }
 
                 // Getting Question Id
-                queryBuilder = new StringBuilder("select ").Append(MilaRo.NVL).Append("(max(question_id),0) from LMS_QUESTION_BANK_T").Append(" where ORG_ID=:ORG_ID");
+                queryBuilder = new StringBuilder("select ").Append(DBSyntax.NVL).Append("(max(question_id),0) from LMS_QUESTION_BANK_T").Append(" where ORG_ID=:ORG_ID");
                 Int32 questionId = Convert.ToInt32(DB.ExecuteQuery(queryBuilder.ToString(), new OracleParameter[] { new OracleParameter("ORG_ID", OrgId) }, command).Rows[0][0].ToString());
 
                 string QuestionId = "";
@@ -115,7 +115,7 @@ namespace FenleRex.WelneLix.Services.LMS
                                         new OracleParameter("QUESTION_ID", questionId)
                                     };
 
-                                    queryBuilder = new StringBuilder("select ").Append(MilaRo.NVL).Append("(max(ANSWER_ID),0) from LMS_QUESTION_BANK_ANSWER_T where ORG_ID=:ORG_ID and QUESTION_ID=:QUESTION_ID");
+                                    queryBuilder = new StringBuilder("select ").Append(DBSyntax.NVL).Append("(max(ANSWER_ID),0) from LMS_QUESTION_BANK_ANSWER_T where ORG_ID=:ORG_ID and QUESTION_ID=:QUESTION_ID");
                                     answerId = Convert.ToInt32(DB.ExecuteQuery(queryBuilder.ToString(), insertParams, command).Rows[0][0].ToString());
 
                                     insertParams = new OracleParameter[]
@@ -157,7 +157,7 @@ namespace FenleRex.WelneLix.Services.LMS
                 }
 
                 // Getting Question Id
-                queryBuilder = new StringBuilder("select ").Append(MilaRo.NVL).Append("(max(question_id),0) from LMS_QUIZZ_QUESTION_T ").Append(DB.GetWhereFromParam(insertParams));
+                queryBuilder = new StringBuilder("select ").Append(DBSyntax.NVL).Append("(max(question_id),0) from LMS_QUIZZ_QUESTION_T ").Append(DB.GetWhereFromParam(insertParams));
                 Int32 questionId = Convert.ToInt32(DB.ExecuteQuery(queryBuilder.ToString(), new OracleParameter[] { new OracleParameter("ORG_ID", OrgId), new OracleParameter("COURSE_ID", CourseId), new OracleParameter("QUIZZ_ID", QuizId) }, command).Rows[0][0].ToString());
 
                 string QuestionId = "";
@@ -212,7 +212,7 @@ namespace FenleRex.WelneLix.Services.LMS
                                         new OracleParameter("QUESTION_ID", questionId)
                                     };
 
-                                    queryBuilder = new StringBuilder("select ").Append(MilaRo.NVL).Append("(max(ANSWER_ID),0) from LMS_QUESTION_ANSWER_T ").Append(DB.GetWhereFromParam(insertParams));
+                                    queryBuilder = new StringBuilder("select ").Append(DBSyntax.NVL).Append("(max(ANSWER_ID),0) from LMS_QUESTION_ANSWER_T ").Append(DB.GetWhereFromParam(insertParams));
                                     answerId = Convert.ToInt32(DB.ExecuteQuery(queryBuilder.ToString(), insertParams, command).Rows[0][0].ToString());
 
                                     insertParams = new OracleParameter[]

@@ -16,8 +16,8 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
 {
     public class LeaveRequestService
     {
-        private string DateNow = MilaRo.GetSysdateSyntax();
-        private string DateTimeNow = MilaRo.GetSysdate();
+        private string DateNow = DBSyntax.GetSysdateSyntax();
+        private string DateTimeNow = DBSyntax.GetSysdate();
         private string user = UserGlobals.GetUserName();
         private CommonService commonService = new CommonService();
         private LeaveRequestCommonService leaveRequestCommonService = new LeaveRequestCommonService();
@@ -115,7 +115,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
             string lastName = string.Empty;
             string employeeFullName = string.Empty;
 
-            string sql = @"select " + MilaRo.NVL + "(e.FIRSTNAME,'') AS FIRST_NAME_NEW," + MilaRo.NVL + "(e.MIDDLENAME,'') AS MIDDLE_NAME_NEW," + MilaRo.NVL + "(e.LASTNAME,'') AS LAST_NAME_NEW,e.EMPLOYEENUMBER from employee e ,sm_users_t u where u.email=e.OFFICIALEMAIL and e.ORG_ID=:ORG_ID and u.USERNAME=:USERNAME ";
+            string sql = @"select " + DBSyntax.NVL + "(e.FIRSTNAME,'') AS FIRST_NAME_NEW," + DBSyntax.NVL + "(e.MIDDLENAME,'') AS MIDDLE_NAME_NEW," + DBSyntax.NVL + "(e.LASTNAME,'') AS LAST_NAME_NEW,e.EMPLOYEENUMBER from employee e ,sm_users_t u where u.email=e.OFFICIALEMAIL and e.ORG_ID=:ORG_ID and u.USERNAME=:USERNAME ";
             DataTable usderEmail = DB.ExecuteQuery(sql, GetOrgUserParameters(orgId));
 
             DataTable employeeFullNameDataTable = DB.ExecuteQuery(sql, GetOrgUserParameters(orgId));
@@ -692,7 +692,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
 
         public int GetMaxInvestigatorId(LeaveRequestModel model, OracleCommand command = null)
         {
-            string sql = "select " + MilaRo.IsNull("max(NOTIFICATION_ID)", "0") + " from LM_NOTIFICATIONS_T";
+            string sql = "select " + DBSyntax.IsNull("max(NOTIFICATION_ID)", "0") + " from LM_NOTIFICATIONS_T";
             sql += " where ORG_ID=:ORG_ID ";
 
             OracleParameter[] queryParams =
@@ -707,7 +707,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
 
         public int GetMaxInvestigatorIdForLoan(LoanRequestModel model, OracleCommand command = null)
         {
-            string sql = "select " + MilaRo.IsNull("max(NOTIFICATION_ID)", "0") + " from LM_NOTIFICATIONS_T";
+            string sql = "select " + DBSyntax.IsNull("max(NOTIFICATION_ID)", "0") + " from LM_NOTIFICATIONS_T";
             sql += " where ORG_ID=:ORG_ID ";
 
             OracleParameter[] queryParams =

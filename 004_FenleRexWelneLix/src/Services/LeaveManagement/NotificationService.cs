@@ -16,7 +16,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
 {
     public class NotificationService
     {
-        string DateNow = MilaRo.GetSysdateSyntax();
+        string DateNow = DBSyntax.GetSysdateSyntax();
         string user = UserGlobals.GetUserName();
         CommonService commonService = new CommonService();
         LeaveRequestCommonService leaveRequestCommonService = new LeaveRequestCommonService();
@@ -107,7 +107,7 @@ namespace FenleRex.WelneLix.Services.LeaveManagement
         }
         public int GetMaxInvestigatorId(NotificationModel model)
         {
-            string query = "select " + MilaRo.IsNull("max(NOTIFICATION_ID)", "0") + " from LM_NOTIFICATIONS_T";
+            string query = "select " + DBSyntax.IsNull("max(NOTIFICATION_ID)", "0") + " from LM_NOTIFICATIONS_T";
 
             query += " where ORG_ID=:orgId ";
 

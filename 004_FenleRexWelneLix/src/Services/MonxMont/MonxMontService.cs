@@ -98,7 +98,7 @@ namespace FenleRex.WelneLix.Services.MonxMont
                 PrdDataQuery.Append(" WHERE " +
                     " IDHT.PARTNER_ID = " + record.PARTNER_ID + " AND IDHT.ORG_ID =" + record.ORG_ID + "" +
                     "AND CASE WHEN idht.DOCUMENT_TYPE='Q' THEN IDHT.ISSUE_DATE ELSE i.DUE_DATE END BETWEEN '" + fromDate + "' AND '" + toDate + "'");
-                PrdDataQuery.Append(" AND IDHT.RECORD_TYPE='O' AND IDHT.ENDORSEMENT_NO = 0 AND " + MilaRo.NVL + "(IDHT.POLICY_POSTED,'N') <>'Y' ");
+                PrdDataQuery.Append(" AND IDHT.RECORD_TYPE='O' AND IDHT.ENDORSEMENT_NO = 0 AND " + DBSyntax.NVL + "(IDHT.POLICY_POSTED,'N') <>'Y' ");
                 if (getMaxHeader.Rows[0][8].ToString() == "Y")
                 {
                     PrdDataQuery.Append(" AND NVL(idht.advance_amount,0) <  CASE  WHEN idht.document_type = 'Q' " +
@@ -115,7 +115,7 @@ namespace FenleRex.WelneLix.Services.MonxMont
                     " AND IDHT.SUB_PRODUCT_CODE = ins.SUB_PRODUCT_CODE AND IDHT.TAKAFUL_TYPE = ins.TAKAFUL_TYPE" +
                     " AND IDHT.DOCUMENT_TYPE = ins.DOCUMENT_TYPE AND IDHT.DOCUMENT_NO = ins.DOCUMENT_NO AND IDHT.RECORD_TYPE = ins.RECORD_TYPE" +
                     " AND IDHT.DOCUMENT_YEAR = ins.DOCUMENT_YEAR AND IDHT.ISSUE_COUNT = ins.ISSUE_COUNT AND IDHT.ENDORSEMENT_NO = ins.ENDORSEMENT_NO" +
-                    " AND IDHT.APPLICATION_ID = ins.APPLICATION_ID AND " + MilaRo.NVL + "(ins.POSTING_TAG, 'N') <> 'Y' AND " + MilaRo.NVL + "(ins.WAIVED_TAG, 'N') <> 'Y'" +
+                    " AND IDHT.APPLICATION_ID = ins.APPLICATION_ID AND " + DBSyntax.NVL + "(ins.POSTING_TAG, 'N') <> 'Y' AND " + DBSyntax.NVL + "(ins.WAIVED_TAG, 'N') <> 'Y'" +
                     " AND ins.DUE_DATE BETWEEN '" + fromDate + "' AND '" + toDate + "'))");
                 PrdDataQuery.Append(" AND CASE WHEN IDHT.UNDWT_STATUS IN (19,20,23) THEN SYSDATE-IDHT.LAST_UPDATE_DATE ELSE 0 END <= 60");
                 PrdDataQuery.Append(" AND IDHT.UNDWT_STATUS IN (SELECT STATUS_CODE FROM AM_PARTNER_DOC_STATUS_MAP_T APDSM WHERE" +
@@ -168,8 +168,8 @@ namespace FenleRex.WelneLix.Services.MonxMont
                 DataTable DtPrdData = DB.ExecuteQuery(PrdDataQuery.ToString(), command);
                 if (getMaxHeader.Rows[0][6].ToString() != "N")
                 {
-                    System.Text.StringBuilder PrdHeaderQuery = new System.Text.StringBuilder("SELECT " + getMaxHeader.Rows[0][1]?.ToString() + " AS SERIAL_NO," + getMaxHeader.Rows[0][0]?.ToString() + " AS VERSION_NO,'" + fromDate + "' AS FROM_DATE,'" + toDate + "' AS TO_DATE," + MilaRo.NVL + "(COUNT(*),0) NO_OF_POLICIES,NVL(SUM(TOTAL_CONTRIBUTION),0) TOTAL_CONTRIBUTION,'" + getMaxHeader.Rows[0][3].ToString() + "' AS TEXT_SEPERATOR FROM (");
-                    PrdHeaderQuery.Append(" SELECT CASE WHEN idht.document_type = 'Q' THEN " + MilaRo.NVL + "(IDHT.TOTAL_CONTRIBUTION_MODAL, 0) + NVL(IDHT.INITIAL_TOPUP,0)" +
+                    System.Text.StringBuilder PrdHeaderQuery = new System.Text.StringBuilder("SELECT " + getMaxHeader.Rows[0][1]?.ToString() + " AS SERIAL_NO," + getMaxHeader.Rows[0][0]?.ToString() + " AS VERSION_NO,'" + fromDate + "' AS FROM_DATE,'" + toDate + "' AS TO_DATE," + DBSyntax.NVL + "(COUNT(*),0) NO_OF_POLICIES,NVL(SUM(TOTAL_CONTRIBUTION),0) TOTAL_CONTRIBUTION,'" + getMaxHeader.Rows[0][3].ToString() + "' AS TEXT_SEPERATOR FROM (");
+                    PrdHeaderQuery.Append(" SELECT CASE WHEN idht.document_type = 'Q' THEN " + DBSyntax.NVL + "(IDHT.TOTAL_CONTRIBUTION_MODAL, 0) + NVL(IDHT.INITIAL_TOPUP,0)" +
                          " ELSE SUM(nvl(I.TOTAL_CONTRIBUTION_MODAL,0) * 1) END");
                     if (getMaxHeader.Rows[0][8].ToString() == "Y")
                     {
@@ -206,7 +206,7 @@ namespace FenleRex.WelneLix.Services.MonxMont
                     PrdHeaderQuery.Append(" WHERE " +
                    " IDHT.PARTNER_ID = " + record.PARTNER_ID.ToString() + " AND IDHT.ORG_ID = " + record.ORG_ID.ToString() + "" +
                    " AND CASE WHEN idht.DOCUMENT_TYPE='Q' THEN IDHT.ISSUE_DATE ELSE i.DUE_DATE END BETWEEN '" + fromDate + "' AND '" + toDate + "'");
-                    PrdHeaderQuery.Append(" AND IDHT.RECORD_TYPE='O' AND IDHT.ENDORSEMENT_NO = 0 AND " + MilaRo.NVL + "(IDHT.POLICY_POSTED,'N') <>'Y' ");
+                    PrdHeaderQuery.Append(" AND IDHT.RECORD_TYPE='O' AND IDHT.ENDORSEMENT_NO = 0 AND " + DBSyntax.NVL + "(IDHT.POLICY_POSTED,'N') <>'Y' ");
                     if (getMaxHeader.Rows[0][8].ToString() == "Y")
                     {
                         PrdHeaderQuery.Append(" AND NVL(idht.advance_amount,0) <  CASE  WHEN idht.document_type = 'Q' THEN NVL (IDHT.TOTAL_CONTRIBUTION_MODAL, 0)  ELSE I.TOTAL_CONTRIBUTION_MODAL * 1 END");
@@ -217,7 +217,7 @@ namespace FenleRex.WelneLix.Services.MonxMont
                         " AND IDHT.SUB_PRODUCT_CODE = ins.SUB_PRODUCT_CODE AND IDHT.TAKAFUL_TYPE = ins.TAKAFUL_TYPE" +
                         " AND IDHT.DOCUMENT_TYPE = ins.DOCUMENT_TYPE AND IDHT.DOCUMENT_NO = ins.DOCUMENT_NO AND IDHT.RECORD_TYPE = ins.RECORD_TYPE" +
                         " AND IDHT.DOCUMENT_YEAR = ins.DOCUMENT_YEAR AND IDHT.ISSUE_COUNT = ins.ISSUE_COUNT AND IDHT.ENDORSEMENT_NO = ins.ENDORSEMENT_NO" +
-                        " AND IDHT.APPLICATION_ID = ins.APPLICATION_ID AND " + MilaRo.NVL + "(ins.POSTING_TAG, 'N') <> 'Y' AND " + MilaRo.NVL + "(ins.WAIVED_TAG, 'N') <> 'Y'" +
+                        " AND IDHT.APPLICATION_ID = ins.APPLICATION_ID AND " + DBSyntax.NVL + "(ins.POSTING_TAG, 'N') <> 'Y' AND " + DBSyntax.NVL + "(ins.WAIVED_TAG, 'N') <> 'Y'" +
                         " AND ins.DUE_DATE BETWEEN '" + fromDate + "' AND '" + toDate + "'))");
                     PrdHeaderQuery.Append(" AND CASE WHEN IDHT.UNDWT_STATUS IN (19,20) THEN SYSDATE-IDHT.LAST_UPDATE_DATE ELSE 0 END <= 60");
                     PrdHeaderQuery.Append(" AND IDHT.UNDWT_STATUS IN (SELECT STATUS_CODE FROM AM_PARTNER_DOC_STATUS_MAP_T APDSM WHERE" +
@@ -547,7 +547,7 @@ namespace FenleRex.WelneLix.Services.MonxMont
                                     }
 
                                 }
-                                string FinalSQL = SQL + ArrangedData + "'" + UserGlobals.GetUserName() + "'," + MilaRo.GetSysdateSyntax() + ",'PENDING')";
+                                string FinalSQL = SQL + ArrangedData + "'" + UserGlobals.GetUserName() + "'," + DBSyntax.GetSysdateSyntax() + ",'PENDING')";
 
                                 DB.ExecuteDML(FinalSQL, command);
                             }
@@ -729,7 +729,7 @@ new OracleParameter("SERIAL_NO",SerialNo)
                 CheckPolicyQry.Append(" and MASTER_REF_NO= '").Append(polNumVal).Append("'  ");
                 CheckPolicyQry.Append(" and DOCUMENT_TYPE ='").Append(WelneLix.CalvoVio.ProjectGlobalValues.DOC_TYPE_PROPOSAL).Append("'");
                 CheckPolicyQry.Append(" and CONVERTED_POLICY_NO IS NOT NULL");
-                CheckPolicyQry.Append(" and "+MilaRo.NVL+"(POLICY_POSTED,'N') = 'Y'");
+                CheckPolicyQry.Append(" and "+DBSyntax.NVL+"(POLICY_POSTED,'N') = 'Y'");
                 DataTable DtConvertedPolicyRecord = DordaTia.Utils.DB.ExecuteQuery(CheckPolicyQry.ToString(), command);
                 if (DtConvertedPolicyRecord.Rows.Count > 0)
                 {
@@ -801,19 +801,19 @@ new OracleParameter("SERIAL_NO",SerialNo)
                         if (dt.Rows.Count > 0) { DueDate = dt.Rows[0][0].ToString(); }
                     }
 
-                    System.Text.StringBuilder SNoStr = new System.Text.StringBuilder("select " + MilaRo.NVL + "(max(S_NO),0)+1 from IL_PR_DETAIL_T where ORG_ID='").Append(OrgId).Append("' and BRANCH_ID='").Append(BID).Append("' and RECEIPT_NO='").Append(PRILModel.RECEIPT_NO).Append("' and PR_MONTH='").Append(PRILModel.PR_MONTH).Append("' and PR_YEAR='").Append(PRILModel.PR_YEAR).Append("' ");
+                    System.Text.StringBuilder SNoStr = new System.Text.StringBuilder("select " + DBSyntax.NVL + "(max(S_NO),0)+1 from IL_PR_DETAIL_T where ORG_ID='").Append(OrgId).Append("' and BRANCH_ID='").Append(BID).Append("' and RECEIPT_NO='").Append(PRILModel.RECEIPT_NO).Append("' and PR_MONTH='").Append(PRILModel.PR_MONTH).Append("' and PR_YEAR='").Append(PRILModel.PR_YEAR).Append("' ");
                     int SNo = Convert.ToInt32(DB.ExecuteQuery(SNoStr.ToString(), command).Rows[0][0].ToString());
                     string InsertQry = "insert into IL_PR_DETAIL_T (S_NO,ORG_ID, BRANCH_ID,APPLICATION_ID, RECEIPT_NO, PR_YEAR,PR_MONTH, DOCUMENT_NO, DOCUMENT_TYPE, ENDORSEMENT_NO,"
                         + "GDH_DOC_REFERENCE_NO, ADVANCE_AMOUNT, ADVANCE_AMOUNT_ADHOC, ISSUE_COUNT, MASTER_REF_NO,RECEIVED_AMOUNT,RECEIVED_AMOUNT_ADHOC,GDH_DOC_REF_NO_KEY,DUE_DATE)";
                     InsertQry += "SELECT " + SNo + ",'" + OrgId + "', '" + BID + "','" + ApplicationId + "', '" + PRILModel.RECEIPT_NO + "', '" + PRILModel.PR_YEAR + "', '" + PRILModel.PR_MONTH + "',DOCUMENT_NO,DOCUMENT_TYPE, ENDORSEMENT_NO,"
-                        + "DOC_REFERENCE_NO, ADVANCE_AMOUNT, TOPUP_AMOUNT, ISSUE_COUNT, MASTER_REF_NO,'" + InstAmt + "','" + AdvanceAmt + "','" + docReferenceKey + "', " + MilaRo.GetStringAsDate(DueDate, DateFormats.DD_MM_YYYY);
+                        + "DOC_REFERENCE_NO, ADVANCE_AMOUNT, TOPUP_AMOUNT, ISSUE_COUNT, MASTER_REF_NO,'" + InstAmt + "','" + AdvanceAmt + "','" + docReferenceKey + "', " + DBSyntax.GetStringAsDate(DueDate, DateFormats.DD_MM_YYYY);
                     InsertQry += " FROM IL_DOC_HEADER_T Where MASTER_REF_NO  = '" + polNumVal + "' and BRANCH_ID = " + BID + " and ORG_ID = '" + OrgId + "'  AND MAIN_PRODUCT_CODE='" + referenceKey[2] + "' and SUB_PRODUCT_CODE='" + referenceKey[3] + "' and TAKAFUL_TYPE='" + referenceKey[4] + "' and DOCUMENT_TYPE='" + referenceKey[5] + "' and RECORD_TYPE='" + referenceKey[6] + "' and DOCUMENT_YEAR='" + referenceKey[7] + "' and ISSUE_COUNT='" + referenceKey[8] + "' and ENDORSEMENT_NO='" + referenceKey[9] + "' and APPLICATION_ID='" + referenceKey[10] + "' and DOCUMENT_NO='" + referenceKey[11] + "' ";
                     DB.ExecuteDML(InsertQry, command);
                     System.Text.StringBuilder MontUpdate = new System.Text.StringBuilder("UPDATE IL_PRC_DATA SET STATUS='POSTED' WHERE MASTER_REF_NO=").Append("'"+polNumVal+"'");
                     DB.ExecuteDML(MontUpdate.ToString(), command);
                     if (CLEARENCE_CHECK == "Y")
                     {
-                        string sysDate = MilaRo.GetSysdateSyntax();
+                        string sysDate = DBSyntax.GetSysdateSyntax();
                         ProvisionalReceiptILHeaderModel headerModel = new ProvisionalReceiptILHeaderModel();
                         headerModel.ORG_ID = Convert.ToInt32(OrgId);
                         headerModel.BRANCH_ID = Convert.ToInt32(BID);
@@ -837,7 +837,7 @@ new OracleParameter("SERIAL_NO",SerialNo)
                         if (DocObj.IsQuotation) Status = PRILService.GetQuotationStatus(OrgId??"",polNumVal,command);
 
                         System.Text.StringBuilder UpdateDocHeader = new System.Text.StringBuilder("UPDATE IL_DOC_HEADER_T SET  ");
-                        UpdateDocHeader.Append(" ADVANCE_AMOUNT=" + MilaRo.NVL + "(ADVANCE_AMOUNT,0)+").Append(INSTRUMENT_AMOUNT).Append("  ");
+                        UpdateDocHeader.Append(" ADVANCE_AMOUNT=" + DBSyntax.NVL + "(ADVANCE_AMOUNT,0)+").Append(INSTRUMENT_AMOUNT).Append("  ");
                         UpdateDocHeader.Append(" ,LAST_UPDATED_BY='").Append(UserGlobals.GetUserName()).Append("', LAST_UPDATE_DATE=").Append(sysDate);
                         UpdateDocHeader.Append(" where ORG_ID=").Append(OrgId).Append("  ");
                         UpdateDocHeader.Append(" and BRANCH_ID=").Append(BID).Append("  ");
@@ -942,7 +942,7 @@ new OracleParameter("SERIAL_NO",SerialNo)
                             ++i;
                         }
                         string SQL = GetColumnForMontHeader(DtFormatExpression);
-                        string FinalSQL = SQL + ArrangedData + ",'" + UserGlobals.GetUserName() + "'," + MilaRo.GetSysdateSyntax() + ",'" + FileName.Replace("'", "''") + "'," + model.OrgId + "," + model.PartnerId + ")";
+                        string FinalSQL = SQL + ArrangedData + ",'" + UserGlobals.GetUserName() + "'," + DBSyntax.GetSysdateSyntax() + ",'" + FileName.Replace("'", "''") + "'," + model.OrgId + "," + model.PartnerId + ")";
                         DB.ExecuteDML(FinalSQL,command);
                     }
                 }

@@ -277,7 +277,7 @@ namespace FenleRex.WelneLix.Services.MyPerformancePlan
         /// </summary>
         public DataTable GetEmployeeData(string orgId)
         {
-            string qry = @"select (select count(*) from LM_NOTIFICATIONS_T where FROM_EMPLOYEEID=e.EMPLOYEEID) as NOTIFICATIONS," + MilaRo.NVL + "(e.FIRSTNAME,'') AS FIRST_NAME_NEW," + MilaRo.NVL + "(e.MIDDLENAME,'') AS MIDDLE_NAME_NEW," + MilaRo.NVL + "(e.LASTNAME,'') AS LAST_NAME_NEW, e.*,e.EMPLOYEEID from employee e ,sm_users_t u where u.email=e.OFFICIALEMAIL and e.ORG_ID='" + SqlLiteral(orgId) + "' and u.USERNAME='" + SqlLiteral(UserGlobals.GetUserName()) + "' ";
+            string qry = @"select (select count(*) from LM_NOTIFICATIONS_T where FROM_EMPLOYEEID=e.EMPLOYEEID) as NOTIFICATIONS," + DBSyntax.NVL + "(e.FIRSTNAME,'') AS FIRST_NAME_NEW," + DBSyntax.NVL + "(e.MIDDLENAME,'') AS MIDDLE_NAME_NEW," + DBSyntax.NVL + "(e.LASTNAME,'') AS LAST_NAME_NEW, e.*,e.EMPLOYEEID from employee e ,sm_users_t u where u.email=e.OFFICIALEMAIL and e.ORG_ID='" + SqlLiteral(orgId) + "' and u.USERNAME='" + SqlLiteral(UserGlobals.GetUserName()) + "' ";
             DataTable dtRecd = DB.ExecuteQuery(qry);
 
             return DB.ExecuteQuery(qry);
@@ -331,7 +331,7 @@ namespace FenleRex.WelneLix.Services.MyPerformancePlan
             string middlename = "";
             string lastname = "";
             string fullname = "";
-            string qry = "select " + MilaRo.NVL + "(e.FIRSTNAME,'') AS FIRST_NAME_NEW," + MilaRo.NVL + "(e.MIDDLENAME,'') AS MIDDLE_NAME_NEW," + MilaRo.NVL + "(e.LASTNAME,'') AS LAST_NAME_NEW from employee e ,sm_users_t u where u.email=e.OFFICIALEMAIL and u.USERNAME='" + SqlLiteral(UserGlobals.GetUserName()) + "' ";
+            string qry = "select " + DBSyntax.NVL + "(e.FIRSTNAME,'') AS FIRST_NAME_NEW," + DBSyntax.NVL + "(e.MIDDLENAME,'') AS MIDDLE_NAME_NEW," + DBSyntax.NVL + "(e.LASTNAME,'') AS LAST_NAME_NEW from employee e ,sm_users_t u where u.email=e.OFFICIALEMAIL and u.USERNAME='" + SqlLiteral(UserGlobals.GetUserName()) + "' ";
             qry = qry + "and e.ORG_ID='" + SqlLiteral(orgId) + "' ";
             DataTable srcDt = DB.ExecuteQuery(qry);
             DataTable resultDt = DB.ExecuteQuery(qry);
@@ -357,7 +357,7 @@ namespace FenleRex.WelneLix.Services.MyPerformancePlan
             string middlename = "";
             string lastname = "";
             string fullname = "";
-            string qry = "select " + MilaRo.NVL + "(e.FIRSTNAME,'') AS FIRST_NAME_NEW," + MilaRo.NVL + "(e.MIDDLENAME,'') AS MIDDLE_NAME_NEW," + MilaRo.NVL + "(e.LASTNAME,'') AS LAST_NAME_NEW from employee e,Assignments Ass where Ass.SUPERVISORNO='" + SqlLiteral(EmpNumber) + "'  ";
+            string qry = "select " + DBSyntax.NVL + "(e.FIRSTNAME,'') AS FIRST_NAME_NEW," + DBSyntax.NVL + "(e.MIDDLENAME,'') AS MIDDLE_NAME_NEW," + DBSyntax.NVL + "(e.LASTNAME,'') AS LAST_NAME_NEW from employee e,Assignments Ass where Ass.SUPERVISORNO='" + SqlLiteral(EmpNumber) + "'  ";
             qry = qry + "and e.ORG_ID='" + SqlLiteral(orgId) + "' ";
             DataTable srcDt = DB.ExecuteQuery(qry);
             DataTable resultDt = DB.ExecuteQuery(qry);

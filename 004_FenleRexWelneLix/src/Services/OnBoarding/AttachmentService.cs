@@ -19,8 +19,8 @@ namespace FenleRex.WelneLix.Services.OnBoarding
 
         public void Save(Attachment record)
         {
-            string SysDate = MilaRo.GetSysdateSyntax();
-            string SysDateTime = MilaRo.GetSysdate();
+            string SysDate = DBSyntax.GetSysdateSyntax();
+            string SysDateTime = DBSyntax.GetSysdate();
             string sql = null;
             if (record.ATTACHMENT_ID == 0)
             {

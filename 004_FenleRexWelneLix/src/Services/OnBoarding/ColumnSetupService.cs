@@ -19,8 +19,8 @@ namespace FenleRex.WelneLix.Services.OnBoarding
 
         public void Save(ColumnSetup record)
         {
-            string SysDate = MilaRo.GetSysdateSyntax();
-            string SysDateTime = MilaRo.GetSysdate();
+            string SysDate = DBSyntax.GetSysdateSyntax();
+            string SysDateTime = DBSyntax.GetSysdate();
             string VALUE_SET_ID="null";
             if(record.VALUE_SET_ID.HasValue)
             {

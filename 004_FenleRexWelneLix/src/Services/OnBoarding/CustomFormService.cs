@@ -57,8 +57,8 @@ namespace FenleRex.WelneLix.Services.OnBoarding
         /// </summary>
         public void SaveField(CustomFormField record)
         {
-            string sShtSysDate = MilaRo.GetSysdateSyntax();
-            string sysDate = MilaRo.GetSysdate();
+            string sShtSysDate = DBSyntax.GetSysdateSyntax();
+            string sysDate = DBSyntax.GetSysdate();
             string strQry = "";
 
             if (record.FIELD_ID == 0)
@@ -103,8 +103,8 @@ namespace FenleRex.WelneLix.Services.OnBoarding
         /// </summary>
         public void Save(CustomForm record)
         {
-            string sShtSysDate = MilaRo.GetSysdateSyntax();
-            string sysDate = MilaRo.GetSysdate();
+            string sShtSysDate = DBSyntax.GetSysdateSyntax();
+            string sysDate = DBSyntax.GetSysdate();
             string strQry = "";
 
             if (record.FORM_ID == 0)
@@ -143,8 +143,8 @@ namespace FenleRex.WelneLix.Services.OnBoarding
         /// </summary>
         public void SaveFields(CustomFormField[] records)
         {
-            string sShtSysDate = MilaRo.GetSysdateSyntax();
-            string sysDate = MilaRo.GetSysdate();
+            string sShtSysDate = DBSyntax.GetSysdateSyntax();
+            string sysDate = DBSyntax.GetSysdate();
             if (records != null)
                 if (records.Length > 0)
                 {
@@ -177,8 +177,8 @@ namespace FenleRex.WelneLix.Services.OnBoarding
         /// </summary>
         public void UpdateFields(CustomFormField[] records)
         {
-            string sShtSysDate = MilaRo.GetSysdateSyntax();
-            string sysDate = MilaRo.GetSysdate();
+            string sShtSysDate = DBSyntax.GetSysdateSyntax();
+            string sysDate = DBSyntax.GetSysdate();
 
             if (records != null)
                 if (records.Length > 0)

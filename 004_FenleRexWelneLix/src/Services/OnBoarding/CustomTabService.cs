@@ -27,8 +27,8 @@ namespace FenleRex.WelneLix.Services.OnBoarding
         /// </summary>
         public void Save(CustomTab record)
         {
-            string sShtSysDate = DordaTia.Utils.MilaRo.GetSysdateSyntax();
-            string sysDate = DordaTia.Utils.MilaRo.GetSysdate();
+            string sShtSysDate = DordaTia.Utils.DBSyntax.GetSysdateSyntax();
+            string sysDate = DordaTia.Utils.DBSyntax.GetSysdate();
             string strQry = null;
 
             if (record.TAB_ID == 0)

@@ -19,8 +19,8 @@ namespace FenleRex.WelneLix.Services.OnBoarding
     {
         #region Variables
 
-        private string DateNow = MilaRo.GetSysdateSyntax();
-        private string DateTimeNow = MilaRo.GetSysdate();
+        private string DateNow = DBSyntax.GetSysdateSyntax();
+        private string DateTimeNow = DBSyntax.GetSysdate();
         #endregion
 
         private static string EscapeSql(string value)
@@ -556,15 +556,15 @@ namespace FenleRex.WelneLix.Services.OnBoarding
 
             parameters.Add(new Oracle.ManagedDataAccess.Client.OracleParameter("UPDATE_ID", seqNo));
             if(form.SUBMIT_TAG == "Y")
-                parameters.Add(new Oracle.ManagedDataAccess.Client.OracleParameter("SUBMIT_DATE", MilaRo.GetSysdateObject()));
+                parameters.Add(new Oracle.ManagedDataAccess.Client.OracleParameter("SUBMIT_DATE", DBSyntax.GetSysdateObject()));
             else
             {
                 parameters.Add(new Oracle.ManagedDataAccess.Client.OracleParameter("RETURN_REASON", form.RETURN_REASON));
-                parameters.Add(new Oracle.ManagedDataAccess.Client.OracleParameter("RETURN_DATE", MilaRo.GetSysdateObject()));
+                parameters.Add(new Oracle.ManagedDataAccess.Client.OracleParameter("RETURN_DATE", DBSyntax.GetSysdateObject()));
                 parameters.Add(new Oracle.ManagedDataAccess.Client.OracleParameter("RETURN_BY", form.USER_ID));
             }
             parameters.Add(new Oracle.ManagedDataAccess.Client.OracleParameter("CREATED_BY", HttpContext.Current.User.Identity.Name));
-            parameters.Add(new Oracle.ManagedDataAccess.Client.OracleParameter("CREATION_DATE", MilaRo.GetSysdateObject()));
+            parameters.Add(new Oracle.ManagedDataAccess.Client.OracleParameter("CREATION_DATE", DBSyntax.GetSysdateObject()));
 
             DB.ExecuteDML(DB.GetInsertQueryFromParam("EMPLOYEE_FORM_HISTORY_T", parameters.ToArray()), parameters.ToArray(), command);
         }
@@ -923,7 +923,7 @@ namespace FenleRex.WelneLix.Services.OnBoarding
 
         public string GetValueSetValue(string VALUESET_ID, string VALUE_ID)
         {
-            StringBuilder sbQuery = new StringBuilder("SELECT ").Append(MilaRo.NVL).Append("(VALUE_DESC,'') FROM PF_VALUESET_VALUES_T WHERE VALUESET_ID=:VALUESET_ID AND VALUE_ID=:VALUE_ID");
+            StringBuilder sbQuery = new StringBuilder("SELECT ").Append(DBSyntax.NVL).Append("(VALUE_DESC,'') FROM PF_VALUESET_VALUES_T WHERE VALUESET_ID=:VALUESET_ID AND VALUE_ID=:VALUE_ID");
             Oracle.ManagedDataAccess.Client.OracleParameter[] parameters = new Oracle.ManagedDataAccess.Client.OracleParameter[] { new Oracle.ManagedDataAccess.Client.OracleParameter("VALUESET_ID", VALUESET_ID), new Oracle.ManagedDataAccess.Client.OracleParameter("VALUE_ID", VALUE_ID) };
             DataTable dtValue = DB.ExecuteQuery(sbQuery.ToString(), parameters);
             if (dtValue.Rows.Count == 0 || dtValue.Rows[0][0] == DBNull.Value) return "";

@@ -30,12 +30,12 @@ namespace FenleRex.WelneLix.Services.OnBoarding
             sb.Append(" , a.FBID, a.SkypeID, a.WhatsApp, a.SupervisorNo, a.Active, a.EmployeeID, ");
             sb.Append("  c.OrganizationName,e.PositionName ");
             sb.Append(" , b.SupervisorNo,f.Name GradeName, d.Name LocationName, g.Name PayrollName ");
-            sb.Append(" ," + MilaRo.GetDateAsString("a.CNICExpiry", "dd/mm/yyyy") + " CNICExpiry");
-            sb.Append(" ," + MilaRo.GetDateAsString("a.ProbationEndDate", "dd/mm/yyyy") + " ProbationEndDate");
-            sb.Append(" ," + MilaRo.GetDateAsString("a.ConfirmationDate", "dd/mm/yyyy") + " ConfirmationDate ");
-            sb.Append(" ," + MilaRo.GetDateAsString("a.BirthDate", "dd/mm/yyyy") + " BirthDate");
-            sb.Append(" ," + MilaRo.GetDateAsString("a.DateOfJoining", "dd/mm/yyyy") + " DateOfJoining");
-            sb.Append(" ," + MilaRo.GetDateAsString("a.EndDate", "dd/mm/yyyy") + " EndDate");
+            sb.Append(" ," + DBSyntax.GetDateAsString("a.CNICExpiry", "dd/mm/yyyy") + " CNICExpiry");
+            sb.Append(" ," + DBSyntax.GetDateAsString("a.ProbationEndDate", "dd/mm/yyyy") + " ProbationEndDate");
+            sb.Append(" ," + DBSyntax.GetDateAsString("a.ConfirmationDate", "dd/mm/yyyy") + " ConfirmationDate ");
+            sb.Append(" ," + DBSyntax.GetDateAsString("a.BirthDate", "dd/mm/yyyy") + " BirthDate");
+            sb.Append(" ," + DBSyntax.GetDateAsString("a.DateOfJoining", "dd/mm/yyyy") + " DateOfJoining");
+            sb.Append(" ," + DBSyntax.GetDateAsString("a.EndDate", "dd/mm/yyyy") + " EndDate");
             sb.Append(" , FirstName+' '+LastName EmployeeName");
             sb.Append("  from Employee a ");
             sb.Append("  left outer join Assignments b on (a.EmployeeID = b.EmployeeID) ");
@@ -53,8 +53,8 @@ namespace FenleRex.WelneLix.Services.OnBoarding
             sb.Append("  b.AssignmentID, a.EmployeeID, a.FirstName+' '+a.LastName EmployeeName, b.OrganizationID, b.LocationID, b.PositionID, b.PositionTitle, b.GradeID, b.SupervisorNo, b.SupervisorName, b.Status ");
             sb.Append(" , b.EmployeeFunction, b.PayRollCalanderID ");
             sb.Append(" , c.OrganizationName, d.Name LocationName, e.PositionName, f.Name GradeName, g.Name PayrollName ");
-            sb.Append(" ," + MilaRo.GetDateAsString("b.DateFrom", "dd/mm/yyyy") + " DateFrom");
-            sb.Append(" ," + MilaRo.GetDateAsString("b.DateTo", "dd/mm/yyyy") + " DateTo");
+            sb.Append(" ," + DBSyntax.GetDateAsString("b.DateFrom", "dd/mm/yyyy") + " DateFrom");
+            sb.Append(" ," + DBSyntax.GetDateAsString("b.DateTo", "dd/mm/yyyy") + " DateTo");
             sb.Append(" from Employee a,Assignments b,Organizations c,Locations d,Position e,Grades f,PayRollCalander g ");
             sb.Append("  where a.EmployeeID = b.EmployeeID ");
             sb.Append("  and b.OrganizationID = c.OrganizationID ");
@@ -74,8 +74,8 @@ namespace FenleRex.WelneLix.Services.OnBoarding
             sb.Append("  b.AssignmentID, a.EmployeeID, a.FirstName+' '+a.LastName EmployeeName, b.OrganizationID, b.LocationID, b.PositionID, b.PositionTitle, b.GradeID, b.SupervisorNo, b.Status ");
             sb.Append(" , b.EmployeeFunction, b.PayRollCalanderID ");
             sb.Append(" , c.OrganizationName, d.Name LocationName, e.PositionName, f.Name GradeName, g.Name PayrollName ");
-            sb.Append(", " + MilaRo.GetDateAsString("b.DateFrom", "dd/mm/yyyy") + " DateFrom ");
-            sb.Append(" ," + MilaRo.GetDateAsString("b.DateTo", "dd/mm/yyyy") + " DateTo ");
+            sb.Append(", " + DBSyntax.GetDateAsString("b.DateFrom", "dd/mm/yyyy") + " DateFrom ");
+            sb.Append(" ," + DBSyntax.GetDateAsString("b.DateTo", "dd/mm/yyyy") + " DateTo ");
 
             sb.Append(" from Employee a,AssignmentHistory b,Organizations c,Locations d,Position e,Grades f,PayRollCalander g ");
             sb.Append("  where a.EmployeeID = b.EmployeeID ");
@@ -93,8 +93,8 @@ namespace FenleRex.WelneLix.Services.OnBoarding
         public DataTable GetSalaryData(int EmployeeID)
         {
             StringBuilder sb = new StringBuilder(" select SalaryID, EmployeeID, Salary, ChangeAmount, ChangePercentage, SalaryStatus, Active  ");
-            sb.Append(" ," + MilaRo.GetDateAsString("FromDate", "dd/mm/yyyy") + " FromDate");
-            sb.Append(" ," + MilaRo.GetDateAsString("ToDate", "dd/mm/yyyy") + " ToDate");
+            sb.Append(" ," + DBSyntax.GetDateAsString("FromDate", "dd/mm/yyyy") + " FromDate");
+            sb.Append(" ," + DBSyntax.GetDateAsString("ToDate", "dd/mm/yyyy") + " ToDate");
 
             sb.Append(" from per_pay_salary where EmployeeID='" + EmployeeID.ToString() + "' ");
             sb.Append(" order by SalaryID desc ");
@@ -124,7 +124,7 @@ namespace FenleRex.WelneLix.Services.OnBoarding
             string sysdate = "getDate()";
             DateTime FromDate = model.FromDate.ToDateTime("dd/MM/yyyy").Value;
             FromDate = FromDate.AddDays(-1);
-            string sql = " update per_pay_salary set ToDate=" + MilaRo.GetStringAsDate(FromDate.ToString("dd/MM/yyyy").ToLower(), "dd/mm/yyyy") + " where EmployeeID='" + model.EmployeeID.ToString() + "' and ToDate is null ";
+            string sql = " update per_pay_salary set ToDate=" + DBSyntax.GetStringAsDate(FromDate.ToString("dd/MM/yyyy").ToLower(), "dd/mm/yyyy") + " where EmployeeID='" + model.EmployeeID.ToString() + "' and ToDate is null ";
             DB.ExecuteDML(sql);
 
             sql = " insert into per_pay_salary  ";
@@ -140,7 +140,7 @@ namespace FenleRex.WelneLix.Services.OnBoarding
             sql += " ) values (";
 
             sql += " '" + model.EmployeeID.ToString() + "'";
-            sql += " ," + MilaRo.GetStringAsDate(model.FromDate, "dd/mm/yyyy") + " ";
+            sql += " ," + DBSyntax.GetStringAsDate(model.FromDate, "dd/mm/yyyy") + " ";
             sql += " ,'" + model.Salary.ToString() + "'";
             sql += " ,'" + model.ChangeAmount.ToString() + "'";
             sql += " ,'" + model.ChangePercentage.ToString() + "'";

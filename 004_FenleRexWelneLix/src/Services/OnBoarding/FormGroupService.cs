@@ -22,8 +22,8 @@ namespace FenleRex.WelneLix.Services.OnBoarding
         }
         public void Save(FormGroup record)
         {
-            string Sysdate = MilaRo.GetSysdateSyntax();
-            string sysdate = MilaRo.GetSysdate();
+            string Sysdate = DBSyntax.GetSysdateSyntax();
+            string sysdate = DBSyntax.GetSysdate();
             string sql = null;
             if (record.GROUP_ID == 0)
             {

@@ -22,8 +22,8 @@ namespace FenleRex.WelneLix.Services.OnBoarding
         }
         public void Save(FormSetup record)
         {
-            string Sysdate = MilaRo.GetSysdateSyntax();
-            string sysdate = MilaRo.GetSysdate();
+            string Sysdate = DBSyntax.GetSysdateSyntax();
+            string sysdate = DBSyntax.GetSysdate();
             string sql = null;
             if (record.FORM_ID == 0)
             {

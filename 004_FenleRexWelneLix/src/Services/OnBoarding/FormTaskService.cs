@@ -89,8 +89,8 @@ namespace FenleRex.WelneLix.Services.OnBoarding
         public void InsertFormTask(FenleRex.WelneLix.Models.OnBoarding.FormTask record)
         {
 
-            String sysdate = MilaRo.GetSysdateSyntax();
-            String query = MilaRo.GetSysdate();
+            String sysdate = DBSyntax.GetSysdateSyntax();
+            String query = DBSyntax.GetSysdate();
 
             String effstartdate = null;
             if (record.EFFECTIVE_START_DATE != null && record.EFFECTIVE_START_DATE.Trim().Length > 0)
@@ -117,8 +117,8 @@ namespace FenleRex.WelneLix.Services.OnBoarding
 
         public void UpdateFormTask(FenleRex.WelneLix.Models.OnBoarding.FormTask record)
         {
-            String sysdate = MilaRo.GetSysdateSyntax();
-            String query = MilaRo.GetSysdate();
+            String sysdate = DBSyntax.GetSysdateSyntax();
+            String query = DBSyntax.GetSysdate();
 
             String effstartdate = null;
             if (record.EFFECTIVE_START_DATE != null && record.EFFECTIVE_START_DATE.Trim().Length > 0)

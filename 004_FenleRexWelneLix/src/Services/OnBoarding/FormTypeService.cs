@@ -24,8 +24,8 @@ namespace FenleRex.WelneLix.Services.OnBoarding
 
         public void Save(FenleRex.WelneLix.Models.OnBoarding.FormType record)
         {
-            String sysdate = MilaRo.GetSysdateSyntax();
-            String query = MilaRo.GetSysdate();
+            String sysdate = DBSyntax.GetSysdateSyntax();
+            String query = DBSyntax.GetSysdate();
 
             query = null;
             if (record.FORM_TYPE_ID == 0)

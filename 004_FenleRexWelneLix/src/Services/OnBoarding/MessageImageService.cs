@@ -24,8 +24,8 @@ namespace FenleRex.WelneLix.Services.OnBoarding
 
         public void Save(FenleRex.WelneLix.Models.OnBoarding.MessageImage[] records)
         {
-            String sysdate = MilaRo.GetSysdateSyntax();
-            String query = MilaRo.GetSysdate();
+            String sysdate = DBSyntax.GetSysdateSyntax();
+            String query = DBSyntax.GetSysdate();
 
             foreach (FenleRex.WelneLix.Models.OnBoarding.MessageImage record in records)
             {
@@ -114,8 +114,8 @@ namespace FenleRex.WelneLix.Services.OnBoarding
 
         public DataTable GetData()
         {
-            String sysdate = MilaRo.GetSysdateSyntax();
-            String query = MilaRo.GetSysdate();
+            String sysdate = DBSyntax.GetSysdateSyntax();
+            String query = DBSyntax.GetSysdate();
 
 
             query = "select MESSAGE_ID,IMAGE_ID,IMAGE_LOCATION,IMAGE_DESC from HCM.MESSAGE_IMAGES_T ";

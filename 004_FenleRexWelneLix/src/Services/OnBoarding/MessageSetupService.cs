@@ -24,8 +24,8 @@ namespace FenleRex.WelneLix.Services.OnBoarding
 
         public void Save(FenleRex.WelneLix.Models.OnBoarding.Message record)
         {
-            String sysdate = MilaRo.GetSysdateSyntax();
-            String query = MilaRo.GetSysdate();
+            String sysdate = DBSyntax.GetSysdateSyntax();
+            String query = DBSyntax.GetSysdate();
 
             String effstartdate = null;
             if (record.MESSAGE_START_DATE != null && record.MESSAGE_START_DATE.Trim().Length > 0)
@@ -131,8 +131,8 @@ namespace FenleRex.WelneLix.Services.OnBoarding
 
         public DataTable GetActiveData()
         {
-            String sysdate = MilaRo.GetSysdateSyntax();
-            String query = MilaRo.GetSysdate();
+            String sysdate = DBSyntax.GetSysdateSyntax();
+            String query = DBSyntax.GetSysdate();
 
             query = "select ";
             query += " MESSAGE_ID,a.MESSAGE_TYPE_ID, MESSAGE_TYPE_DESC,MESSAGE_TITLE,MESSAGE_TEXT,MESSAGE_DESIGNATION ";
@@ -145,8 +145,8 @@ namespace FenleRex.WelneLix.Services.OnBoarding
 
         public DataTable GetDataByDescription()
         {
-            String sysdate = MilaRo.GetSysdateSyntax();
-            String query = MilaRo.GetSysdate();
+            String sysdate = DBSyntax.GetSysdateSyntax();
+            String query = DBSyntax.GetSysdate();
 
             query = "select ";
             query += " MESSAGE_ID,a.MESSAGE_TYPE_ID, MESSAGE_TYPE_DESC,MESSAGE_TITLE,MESSAGE_TEXT,MESSAGE_DESIGNATION ";

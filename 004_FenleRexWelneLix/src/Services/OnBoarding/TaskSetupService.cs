@@ -35,8 +35,8 @@ namespace FenleRex.WelneLix.Services.OnBoarding
         /// </summary>
         public void Save(TaskSetup record)
         {
-            string strSysdate = MilaRo.GetSysdateSyntax();
-            string strSysdateOracle = MilaRo.GetSysdate();
+            string strSysdate = DBSyntax.GetSysdateSyntax();
+            string strSysdateOracle = DBSyntax.GetSysdate();
             string strSQL = null;
 
             if (record.TASK_ID == 0)

@@ -31,8 +31,8 @@ namespace FenleRex.WelneLix.Services.OnBoarding
         /// </summary>
         public void Save(ValueSet record)
         {
-            string strSysdate = MilaRo.GetSysdateSyntax();
-            string strSysdateOracle = MilaRo.GetSysdate();
+            string strSysdate = DBSyntax.GetSysdateSyntax();
+            string strSysdateOracle = DBSyntax.GetSysdate();
             string strSQL = null;
 
             if (record.VALUE_SET_ID == 0)

@@ -30,8 +30,8 @@ namespace FenleRex.WelneLix.Services.OnBoarding
         /// </summary>
         public void Save(ValueSetValue record)
         {
-            string strSysdate = MilaRo.GetSysdateSyntax();
-            string strSysdateOracle = MilaRo.GetSysdate();
+            string strSysdate = DBSyntax.GetSysdateSyntax();
+            string strSysdateOracle = DBSyntax.GetSysdate();
             string strSQL = null;
 
             if (record.VALUE_ID == 0)

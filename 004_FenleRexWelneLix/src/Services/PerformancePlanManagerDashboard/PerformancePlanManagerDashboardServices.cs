@@ -15,7 +15,7 @@ namespace FenleRex.WelneLix.Services.PerformancePlanManagerDashboard
     public class PerformancePlanManagerDashboardServices
     {
         HRUtilityService service = new HRUtilityService();
-        string DateNow = MilaRo.GetSysdateSyntax();
+        string DateNow = DBSyntax.GetSysdateSyntax();
 
         private static string EscapeSql(string value)
         {
@@ -84,7 +84,7 @@ namespace FenleRex.WelneLix.Services.PerformancePlanManagerDashboard
         }
         public void UpdateAppraisalHistory(int ORG_ID , int USER_ID , int MANAGER_ID , int EMPLOYEE_PLAN_ID, string STATUS, string RETURN_REASON, OracleCommand command)
         {
-            string q = "SELECT " + MilaRo.NVL + "(MAX(CODE),0) FROM HR_APPRAISAL_HISTORY_T WHERE ORG_ID=" + ORG_ID + " AND USER_ID=" + USER_ID + " AND EMPLOYEE_PLAN_ID=" + EMPLOYEE_PLAN_ID;
+            string q = "SELECT " + DBSyntax.NVL + "(MAX(CODE),0) FROM HR_APPRAISAL_HISTORY_T WHERE ORG_ID=" + ORG_ID + " AND USER_ID=" + USER_ID + " AND EMPLOYEE_PLAN_ID=" + EMPLOYEE_PLAN_ID;
             int code = Convert.ToInt32(DB.ExecuteQuery(q, command).Rows[0][0].ToString());
 
             q = "INSERT INTO HR_APPRAISAL_HISTORY_T(ORG_ID,USER_ID,UPDATE_PERSON_ID,EMPLOYEE_PLAN_ID,CODE,STATUS,RETURN_REASON,CREATED_BY,CREATION_DATE) VALUES(";
@@ -96,7 +96,7 @@ namespace FenleRex.WelneLix.Services.PerformancePlanManagerDashboard
             q += ",'" + EscapeSql(STATUS) + "'";
             q += ",'" + EscapeSql(RETURN_REASON) + "'";
             q += ",'" + UserGlobals.GetUserName() + "'";
-            q += "," + MilaRo.GetSysdateSyntax() + ")";
+            q += "," + DBSyntax.GetSysdateSyntax() + ")";
 
             DB.ExecuteDML(q, command);
         }
@@ -112,7 +112,7 @@ namespace FenleRex.WelneLix.Services.PerformancePlanManagerDashboard
                     service.UpdateObjectiveStatus(model, command);
 
                 // Update to HR_OBJ_MANAGER_REVIEW_T
-                string q = " SELECT " + MilaRo.NVL + "(MAX(CODE),0) FROM HR_OBJ_MANAGER_REVIEW_T WHERE ORG_ID=" + model.ORG_ID + " AND USER_ID=" + model.USER_ID + " AND EMPLOYEE_PLAN_ID=" + model.PLAN_ID + " and MANAGER_ID=" + model.MANAGER_ID;
+                string q = " SELECT " + DBSyntax.NVL + "(MAX(CODE),0) FROM HR_OBJ_MANAGER_REVIEW_T WHERE ORG_ID=" + model.ORG_ID + " AND USER_ID=" + model.USER_ID + " AND EMPLOYEE_PLAN_ID=" + model.PLAN_ID + " and MANAGER_ID=" + model.MANAGER_ID;
                 int code = Convert.ToInt32(DB.ExecuteQuery(q, command).Rows[0][0].ToString());
                 if (code == 0)
                 {
@@ -127,13 +127,13 @@ namespace FenleRex.WelneLix.Services.PerformancePlanManagerDashboard
                     q += ",'" + EscapeSql(model.OBJECTIVE_STATUS) + "'";
                     q += ",'" + EscapeSql(model.RETURN_REASON) + "'";
                     q += ",'" + UserGlobals.GetUserName() + "'";
-                    q += "," + MilaRo.GetSysdateSyntax() + ")";
+                    q += "," + DBSyntax.GetSysdateSyntax() + ")";
                 }
                 else
                 {
                     q = "update HR_OBJ_MANAGER_REVIEW_T set STATUS='" + EscapeSql(model.OBJECTIVE_STATUS) + "'";
                     q += " ,LAST_UPDATED_BY ='" + UserGlobals.GetUserName() + "'";
-                    q += " ,LAST_UPDATE_DATE =" + MilaRo.GetSysdateSyntax();
+                    q += " ,LAST_UPDATE_DATE =" + DBSyntax.GetSysdateSyntax();
                     q += " WHERE ORG_ID=" + model.ORG_ID + " AND USER_ID=" + model.USER_ID + " AND EMPLOYEE_PLAN_ID=" + model.PLAN_ID + " and MANAGER_ID=" + model.MANAGER_ID;
                 }
 

@@ -19,7 +19,7 @@ namespace FenleRex.WelneLix.Services.PlanSetup
         /// This holds the database's current-date expression, not a value, so timestamps come from
         /// the database clock.
         /// </summary>
-        private string DateNow = MilaRo.GetSysdateSyntax();
+        private string DateNow = DBSyntax.GetSysdateSyntax();
         HRUtilityService service = new HRUtilityService();
         public string GetTime()
         {
@@ -132,7 +132,7 @@ namespace FenleRex.WelneLix.Services.PlanSetup
             // The history join picks the latest HR-role entry for the current submission status,
             // giving the approver and the approval date. With no such entry the code is 0, so no
             // history row matches.
-            selquery += " LEFT JOIN HR_EMPLOYEE_PLAN_OBJ_HISTORY_T H ON O.USER_ID = H.EMPLOYEEID AND O.EMPLOYEE_PLAN_ID = H.EMPLOYEE_PLAN_ID AND O.SUBMISSION_STATUS = H.STATUS AND H.CODE = (SELECT " + MilaRo.NVL + "(MAX(CODE), 0) FROM HR_EMPLOYEE_PLAN_OBJ_HISTORY_T WHERE EMPLOYEEID = O.USER_ID AND EMPLOYEE_PLAN_ID = O.EMPLOYEE_PLAN_ID AND STATUS = O.SUBMISSION_STATUS AND USER_ROLE='HR' )";
+            selquery += " LEFT JOIN HR_EMPLOYEE_PLAN_OBJ_HISTORY_T H ON O.USER_ID = H.EMPLOYEEID AND O.EMPLOYEE_PLAN_ID = H.EMPLOYEE_PLAN_ID AND O.SUBMISSION_STATUS = H.STATUS AND H.CODE = (SELECT " + DBSyntax.NVL + "(MAX(CODE), 0) FROM HR_EMPLOYEE_PLAN_OBJ_HISTORY_T WHERE EMPLOYEEID = O.USER_ID AND EMPLOYEE_PLAN_ID = O.EMPLOYEE_PLAN_ID AND STATUS = O.SUBMISSION_STATUS AND USER_ROLE='HR' )";
             selquery += " LEFT JOIN HR_OBJ_MANAGER_REVIEW_T MR ON O.ORG_ID=MR.ORG_ID AND O.USER_ID=MR.USER_ID AND O.EMPLOYEE_PLAN_ID=MR.EMPLOYEE_PLAN_ID";
             selquery += " left join EMPLOYEE E ON O.USER_ID=E.EMPLOYEEID AND O.ORG_ID=E.ORG_ID";
             selquery += " LEFT JOIN ASSIGNMENTS ASS ON ASS.ORG_ID=E.ORG_ID AND ASS.EMPLOYEEID=E.EMPLOYEEID ";

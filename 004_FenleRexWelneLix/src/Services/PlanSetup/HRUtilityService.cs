@@ -15,13 +15,13 @@ namespace FenleRex.WelneLix.Services.PlanSetup
     /// </summary>
     public class HRUtilityService
     {
-        private string DateNow = MilaRo.GetSysdateSyntax();
+        private string DateNow = DBSyntax.GetSysdateSyntax();
         public void UpdateObjectiveHistory(PerformancePlanManagerDashboardModel model,string ROLE, Oracle.ManagedDataAccess.Client.OracleCommand command)
         {
             
             // The next code is counted per organisation, employee and plan across all roles. An
             // empty history gives 0 through NVL, so the first code is 1.
-            StringBuilder insertQuery = new StringBuilder(" SELECT "+MilaRo.NVL+"(MAX(CODE),0) FROM HR_EMPLOYEE_PLAN_OBJ_HISTORY_T WHERE ORG_ID=")
+            StringBuilder insertQuery = new StringBuilder(" SELECT "+DBSyntax.NVL+"(MAX(CODE),0) FROM HR_EMPLOYEE_PLAN_OBJ_HISTORY_T WHERE ORG_ID=")
                .Append(SqlNumber(model.ORG_ID))
                .Append(" AND EMPLOYEEID=")
                .Append(SqlNumber(model.USER_ID))
@@ -45,7 +45,7 @@ namespace FenleRex.WelneLix.Services.PlanSetup
                 .Append("'").Append(model.RETURN_REASON?.Replace("'", "''")).Append("',")
                 .Append("'" + SqlText(ROLE) + "',")
                 .Append("'" + SqlText(UserGlobals.GetUserName())).Append("',")
-                .Append("").Append(MilaRo.GetSysdateSyntax()).Append(")");
+                .Append("").Append(DBSyntax.GetSysdateSyntax()).Append(")");
             int result = DB.ExecuteDML(insertQuery.ToString(), command);
         }
 
@@ -71,7 +71,7 @@ namespace FenleRex.WelneLix.Services.PlanSetup
         /// </summary>
         public void UpdateManagerStatus(PerformancePlanManagerDashboardModel model, Oracle.ManagedDataAccess.Client.OracleCommand command)
         {
-            StringBuilder insertQuery = new StringBuilder(" SELECT " + MilaRo.NVL + "(MAX(CODE),0) FROM HR_OBJ_MANAGER_REVIEW_T WHERE ORG_ID=")
+            StringBuilder insertQuery = new StringBuilder(" SELECT " + DBSyntax.NVL + "(MAX(CODE),0) FROM HR_OBJ_MANAGER_REVIEW_T WHERE ORG_ID=")
                .Append(SqlNumber(model.ORG_ID))
                .Append(" AND USER_ID=")
                .Append(SqlNumber(model.USER_ID))
@@ -92,14 +92,14 @@ namespace FenleRex.WelneLix.Services.PlanSetup
                 insertQuery.Append(",'").Append(SqlText(model.OBJECTIVE_STATUS)).Append("'");
                 insertQuery.Append(",'").Append(model.RETURN_REASON?.Replace("'", "''")).Append("'");
                 insertQuery.Append(",'" + SqlText(UserGlobals.GetUserName())).Append("'");
-                insertQuery.Append(",").Append(MilaRo.GetSysdateSyntax()).Append(")");
+                insertQuery.Append(",").Append(DBSyntax.GetSysdateSyntax()).Append(")");
             }
             else
             {
                 // The update changes STATUS but leaves RETURN_REASON and MANAGER_ID as they are.
                 insertQuery = new StringBuilder("update HR_OBJ_MANAGER_REVIEW_T set STATUS='").Append(SqlText(model.OBJECTIVE_STATUS)).Append("'");
                 insertQuery.Append(" ,LAST_UPDATED_BY ='" + SqlText(UserGlobals.GetUserName())).Append("'");
-                insertQuery.Append(" ,LAST_UPDATE_DATE =").Append(MilaRo.GetSysdateSyntax());
+                insertQuery.Append(" ,LAST_UPDATE_DATE =").Append(DBSyntax.GetSysdateSyntax());
                 insertQuery.Append(" WHERE ORG_ID=").Append(SqlNumber(model.ORG_ID)).Append(" AND USER_ID=").Append(SqlNumber(model.USER_ID)).Append(" AND EMPLOYEE_PLAN_ID=").Append(SqlNumber(model.PLAN_ID));
             }
             

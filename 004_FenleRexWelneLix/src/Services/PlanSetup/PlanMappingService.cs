@@ -176,7 +176,7 @@ namespace FenleRex.WelneLix.Services.PlanSetup
             int counter = 1;
             foreach (DataRow dr in employees.Rows) {
                 string sql = "insert into HR_PLAN_MAPPING_ENTRIES_T(ORG_ID,PLAN_SETUP_ID,MAPPING_ID,EMPLOYEEID,CREATED_BY,CREATION_DATE) VALUES( " +
-                Quote(ORG_ID)+","+Quote(PLAN_SETUP_ID)+",'"+(counter++).ToString()+"',"+Quote(dr[0].ToString())+","+Quote(UserGlobals.GetUserName())+","+MilaRo.GetSysdateSyntax()+")";
+                Quote(ORG_ID)+","+Quote(PLAN_SETUP_ID)+",'"+(counter++).ToString()+"',"+Quote(dr[0].ToString())+","+Quote(UserGlobals.GetUserName())+","+DBSyntax.GetSysdateSyntax()+")";
                 int i = DB.ExecuteDML(sql, command);
             }
 

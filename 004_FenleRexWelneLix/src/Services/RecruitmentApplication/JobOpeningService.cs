@@ -31,7 +31,7 @@ namespace FenleRex.WelneLix.Services.RecruitmentApplication
                     // org with no applicants start at 1. The table lock, held until the
                     // transaction ends, keeps two saves from reading the same max.
                     DB.ExecuteDML("LOCK TABLE APPLICANT_SCREENING_HEADER_T IN EXCLUSIVE MODE", new OracleParameter[0], command);
-                    var query = $"select {MilaRo.NVL}(max(candidate_id),0) FROM APPLICANT_SCREENING_HEADER_T where org_id=:org_id";
+                    var query = $"select {DBSyntax.NVL}(max(candidate_id),0) FROM APPLICANT_SCREENING_HEADER_T where org_id=:org_id";
                     var dt = DB.ExecuteQuery(query.ToString(), new[] { new OracleParameter("org_id", OracleDbType.Int32, form.ORG_ID, ParameterDirection.Input) }, command);
                     MaxId = Convert.ToInt32(dt.Rows[0][0].ToString());
 
@@ -125,7 +125,7 @@ namespace FenleRex.WelneLix.Services.RecruitmentApplication
             {
                 // This max query is run without the transaction command, unlike the insert below,
                 // so it is not part of the same transaction.
-                var query = $"select {MilaRo.NVL}(max(EXP_ID),0) FROM APP_SCREENING_EXPERIENCE_T WHERE ORG_ID=:ORG_ID and CANDIDATE_ID=:CANDIDATE_ID";
+                var query = $"select {DBSyntax.NVL}(max(EXP_ID),0) FROM APP_SCREENING_EXPERIENCE_T WHERE ORG_ID=:ORG_ID and CANDIDATE_ID=:CANDIDATE_ID";
                 var MaxId = Convert.ToInt32(DB.ExecuteQuery(query.ToString(), new[] {
                     new OracleParameter("ORG_ID", expe.ORG_ID),
                     new OracleParameter("CANDIDATE_ID", expe.CANDIDATE_ID)
@@ -161,7 +161,7 @@ namespace FenleRex.WelneLix.Services.RecruitmentApplication
             TransactionHandler tran = new TransactionHandler();
             TransactionHandler.TransactionBody body = new TransactionHandler.TransactionBody((command) =>
             {
-                var query = $"select {MilaRo.NVL}(max(QUALIFICATION_ID),0) FROM APP_SCREENING_QUALIFICATION_T WHERE ORG_ID=:ORG_ID and CANDIDATE_ID=:CANDIDATE_ID";
+                var query = $"select {DBSyntax.NVL}(max(QUALIFICATION_ID),0) FROM APP_SCREENING_QUALIFICATION_T WHERE ORG_ID=:ORG_ID and CANDIDATE_ID=:CANDIDATE_ID";
                 var MaxId = Convert.ToInt32(DB.ExecuteQuery(query.ToString(), new[] {
                     new OracleParameter("ORG_ID", qual.ORG_ID),
                     new OracleParameter("CANDIDATE_ID", qual.CANDIDATE_ID)
@@ -200,7 +200,7 @@ namespace FenleRex.WelneLix.Services.RecruitmentApplication
                 var parameters = new[]
                 {
                     new OracleParameter("IS_SUBMIT","Y"),
-                    new OracleParameter("SUBMIT_DATE",MilaRo.GetSysdateObject())
+                    new OracleParameter("SUBMIT_DATE",DBSyntax.GetSysdateObject())
                 };
                 var whereparameters = new[]
                 {
@@ -221,7 +221,7 @@ namespace FenleRex.WelneLix.Services.RecruitmentApplication
             TransactionHandler tran = new TransactionHandler();
             TransactionHandler.TransactionBody body = new TransactionHandler.TransactionBody((command) =>
             {
-                var query = $"select {MilaRo.NVL}(max(SERIAL_NO),0) FROM APPLICANT_ATTACHMENT_T WHERE ORG_ID=:ORG_ID and CANDIDATE_ID=:CANDIDATE_ID";
+                var query = $"select {DBSyntax.NVL}(max(SERIAL_NO),0) FROM APPLICANT_ATTACHMENT_T WHERE ORG_ID=:ORG_ID and CANDIDATE_ID=:CANDIDATE_ID";
                 var m = DB.ExecuteQuery(query.ToString(), new[] {
                     new OracleParameter("ORG_ID", attachment.ORG_ID),
                     new OracleParameter("CANDIDATE_ID", attachment.CANDIDATE_ID)

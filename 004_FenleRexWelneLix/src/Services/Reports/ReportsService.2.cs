@@ -58,16 +58,16 @@ namespace FenleRex.WelneLix.Services.Reports
 		                                ADD_MONTHS(IDH.COMM_DATE, FLOOR(MONTHS_BETWEEN(A.transaction_date, IDH.COMM_DATE))) AS New_Transaction_date,
 		                                a.allocation_type
                                         
-                                        ,CASE WHEN " + MilaRo.NVL + @"(T_TYPE.REPORT_GROUP_CODE, 'N') = 'WAQF' THEN round(" + MilaRo.NVL + @"(NO_OF_UNITS,0)," + ProjectGlobalValues.DECIMALS_UNIT.ToString() + @") ELSE 0 END WaqfDonation 
-                                        ,CASE WHEN " + MilaRo.NVL + @"(T_TYPE.REPORT_GROUP_CODE, 'N') = 'ADMIN' THEN round(" + MilaRo.NVL + @"(NO_OF_UNITS,0)," + ProjectGlobalValues.DECIMALS_UNIT.ToString() + @") ELSE 0 END AdminCharges
-                                        ,CASE WHEN " + MilaRo.NVL + @"(T_TYPE.REPORT_GROUP_CODE, 'N') = 'IMC' THEN round(" + MilaRo.NVL + @"(NO_OF_UNITS,0)," + ProjectGlobalValues.DECIMALS_UNIT.ToString() + @") ELSE 0 END IMC
-                                        ,CASE WHEN " + MilaRo.NVL + @"(T_TYPE.REPORT_GROUP_CODE, 'N') = 'CONT' THEN round(" + MilaRo.NVL + @"(NO_OF_UNITS,0)," + ProjectGlobalValues.DECIMALS_UNIT.ToString() + @") ELSE 0 END allocation_percentage
-                                        ,CASE WHEN " + MilaRo.NVL + @"(T_TYPE.REPORT_GROUP_CODE, 'N') = 'CONT' THEN round(" + MilaRo.NVL + @"(A.TOTAL_NET_AMOUNT,0)," + ProjectGlobalValues.DECIMALS_UNIT.ToString() + @") ELSE 0 END AllocationAmount
+                                        ,CASE WHEN " + DBSyntax.NVL + @"(T_TYPE.REPORT_GROUP_CODE, 'N') = 'WAQF' THEN round(" + DBSyntax.NVL + @"(NO_OF_UNITS,0)," + ProjectGlobalValues.DECIMALS_UNIT.ToString() + @") ELSE 0 END WaqfDonation 
+                                        ,CASE WHEN " + DBSyntax.NVL + @"(T_TYPE.REPORT_GROUP_CODE, 'N') = 'ADMIN' THEN round(" + DBSyntax.NVL + @"(NO_OF_UNITS,0)," + ProjectGlobalValues.DECIMALS_UNIT.ToString() + @") ELSE 0 END AdminCharges
+                                        ,CASE WHEN " + DBSyntax.NVL + @"(T_TYPE.REPORT_GROUP_CODE, 'N') = 'IMC' THEN round(" + DBSyntax.NVL + @"(NO_OF_UNITS,0)," + ProjectGlobalValues.DECIMALS_UNIT.ToString() + @") ELSE 0 END IMC
+                                        ,CASE WHEN " + DBSyntax.NVL + @"(T_TYPE.REPORT_GROUP_CODE, 'N') = 'CONT' THEN round(" + DBSyntax.NVL + @"(NO_OF_UNITS,0)," + ProjectGlobalValues.DECIMALS_UNIT.ToString() + @") ELSE 0 END allocation_percentage
+                                        ,CASE WHEN " + DBSyntax.NVL + @"(T_TYPE.REPORT_GROUP_CODE, 'N') = 'CONT' THEN round(" + DBSyntax.NVL + @"(A.TOTAL_NET_AMOUNT,0)," + ProjectGlobalValues.DECIMALS_UNIT.ToString() + @") ELSE 0 END AllocationAmount
                                         
-                                        ,CASE WHEN " + MilaRo.NVL + @"(T_TYPE.REPORT_GROUP_CODE, 'N') = 'SURR' THEN round(" + MilaRo.NVL + @"(NO_OF_UNITS,0)," + ProjectGlobalValues.DECIMALS_UNIT.ToString() + @") ELSE 0 END NIV
-                                        ,CASE WHEN " + MilaRo.NVL + @"(T_TYPE.REPORT_GROUP_CODE, 'N') = 'ADJ' THEN round(" + MilaRo.NVL + @"(NO_OF_UNITS, 0), 6) ELSE 0 END ADJUSTMENT_UNITS
+                                        ,CASE WHEN " + DBSyntax.NVL + @"(T_TYPE.REPORT_GROUP_CODE, 'N') = 'SURR' THEN round(" + DBSyntax.NVL + @"(NO_OF_UNITS,0)," + ProjectGlobalValues.DECIMALS_UNIT.ToString() + @") ELSE 0 END NIV
+                                        ,CASE WHEN " + DBSyntax.NVL + @"(T_TYPE.REPORT_GROUP_CODE, 'N') = 'ADJ' THEN round(" + DBSyntax.NVL + @"(NO_OF_UNITS, 0), 6) ELSE 0 END ADJUSTMENT_UNITS
                                         ,UNIT_PRICE  
-                                        ,round(" + MilaRo.NVL + @"(NO_OF_UNITS,0), 6) UNITS_ALLOCATED
+                                        ,round(" + DBSyntax.NVL + @"(NO_OF_UNITS,0), 6) UNITS_ALLOCATED
 		                                
 	                                FROM
 		                                IL_DOC_ALLOC_DTL_BREAKUP_T A
@@ -85,7 +85,7 @@ namespace FenleRex.WelneLix.Services.Reports
 		                                (a.ORG_ID = alloc_type.ORG_ID
 			                                AND a.ALLOCATION_TYPE = alloc_type.TYPE_CODE
 			                                AND nvl(ALLOC_TYPE.REPORT_CODE, 'N') <> 'ADHOC') ";
-            query += " " + model.GetWhereCondWithAlias("a") + " AND " + MilaRo.NVL + @"(a.REVERSAL_TAG,'N') = 'N' 
+            query += " " + model.GetWhereCondWithAlias("a") + " AND " + DBSyntax.NVL + @"(a.REVERSAL_TAG,'N') = 'N' 
                                                     AND a.SUB_SERIAL_NO_REV IS NULL " + " and a.ALLOCATION_TYPE= '" + DocAllocationService.ALLOCATION_TYPE_REGULAR_CONTRIBUTION + @"' " + @") A
                                                      INNER JOIN FUND_SETUP_T F ON (a.ORG_ID = F.ORG_ID  AND a.FUND_CODE = F.FUND_CODE)
                                                     LEFT OUTER JOIN IL_FUND_PRICE_HISTORY_T ph on(PH.ORG_ID= F.ORG_ID AND PH.FUND_CODE= F.FUND_CODE) 
@@ -143,16 +143,16 @@ namespace FenleRex.WelneLix.Services.Reports
 		                                ADD_MONTHS(IDH.COMM_DATE, FLOOR(MONTHS_BETWEEN(A.transaction_date, IDH.COMM_DATE))) AS New_Transaction_date,
 		                                a.allocation_type
                                         
-                                        ,CASE WHEN " + MilaRo.NVL + @"(T_TYPE.REPORT_GROUP_CODE, 'N') = 'WAQF' THEN round(" + MilaRo.NVL + @"(NO_OF_UNITS,0)," + ProjectGlobalValues.DECIMALS_UNIT.ToString() + @") ELSE 0 END WaqfDonation 
-                                        ,CASE WHEN " + MilaRo.NVL + @"(T_TYPE.REPORT_GROUP_CODE, 'N') = 'ADMIN' THEN round(" + MilaRo.NVL + @"(NO_OF_UNITS,0)," + ProjectGlobalValues.DECIMALS_UNIT.ToString() + @") ELSE 0 END AdminCharges
-                                        ,CASE WHEN " + MilaRo.NVL + @"(T_TYPE.REPORT_GROUP_CODE, 'N') = 'IMC' THEN round(" + MilaRo.NVL + @"(NO_OF_UNITS,0)," + ProjectGlobalValues.DECIMALS_UNIT.ToString() + @") ELSE 0 END IMC
-                                        ,CASE WHEN " + MilaRo.NVL + @"(T_TYPE.REPORT_GROUP_CODE, 'N') = 'CONT' THEN round(" + MilaRo.NVL + @"(NO_OF_UNITS,0)," + ProjectGlobalValues.DECIMALS_UNIT.ToString() + @") ELSE 0 END allocation_percentage
-                                        ,CASE WHEN " + MilaRo.NVL + @"(T_TYPE.REPORT_GROUP_CODE, 'N') = 'CONT' THEN round(" + MilaRo.NVL + @"(A.TOTAL_NET_AMOUNT,0)," + ProjectGlobalValues.DECIMALS_UNIT.ToString() + @") ELSE 0 END AllocationAmount
+                                        ,CASE WHEN " + DBSyntax.NVL + @"(T_TYPE.REPORT_GROUP_CODE, 'N') = 'WAQF' THEN round(" + DBSyntax.NVL + @"(NO_OF_UNITS,0)," + ProjectGlobalValues.DECIMALS_UNIT.ToString() + @") ELSE 0 END WaqfDonation 
+                                        ,CASE WHEN " + DBSyntax.NVL + @"(T_TYPE.REPORT_GROUP_CODE, 'N') = 'ADMIN' THEN round(" + DBSyntax.NVL + @"(NO_OF_UNITS,0)," + ProjectGlobalValues.DECIMALS_UNIT.ToString() + @") ELSE 0 END AdminCharges
+                                        ,CASE WHEN " + DBSyntax.NVL + @"(T_TYPE.REPORT_GROUP_CODE, 'N') = 'IMC' THEN round(" + DBSyntax.NVL + @"(NO_OF_UNITS,0)," + ProjectGlobalValues.DECIMALS_UNIT.ToString() + @") ELSE 0 END IMC
+                                        ,CASE WHEN " + DBSyntax.NVL + @"(T_TYPE.REPORT_GROUP_CODE, 'N') = 'CONT' THEN round(" + DBSyntax.NVL + @"(NO_OF_UNITS,0)," + ProjectGlobalValues.DECIMALS_UNIT.ToString() + @") ELSE 0 END allocation_percentage
+                                        ,CASE WHEN " + DBSyntax.NVL + @"(T_TYPE.REPORT_GROUP_CODE, 'N') = 'CONT' THEN round(" + DBSyntax.NVL + @"(A.TOTAL_NET_AMOUNT,0)," + ProjectGlobalValues.DECIMALS_UNIT.ToString() + @") ELSE 0 END AllocationAmount
                                         
-                                        ,CASE WHEN " + MilaRo.NVL + @"(T_TYPE.REPORT_GROUP_CODE, 'N') = 'SURR' THEN round(" + MilaRo.NVL + @"(NO_OF_UNITS,0)," + ProjectGlobalValues.DECIMALS_UNIT.ToString() + @") ELSE 0 END NIV
-                                        ,CASE WHEN " + MilaRo.NVL + @"(T_TYPE.REPORT_GROUP_CODE, 'N') = 'ADJ' THEN round(" + MilaRo.NVL + @"(NO_OF_UNITS, 0), 6) ELSE 0 END ADJUSTMENT_UNITS
+                                        ,CASE WHEN " + DBSyntax.NVL + @"(T_TYPE.REPORT_GROUP_CODE, 'N') = 'SURR' THEN round(" + DBSyntax.NVL + @"(NO_OF_UNITS,0)," + ProjectGlobalValues.DECIMALS_UNIT.ToString() + @") ELSE 0 END NIV
+                                        ,CASE WHEN " + DBSyntax.NVL + @"(T_TYPE.REPORT_GROUP_CODE, 'N') = 'ADJ' THEN round(" + DBSyntax.NVL + @"(NO_OF_UNITS, 0), 6) ELSE 0 END ADJUSTMENT_UNITS
                                         ,UNIT_PRICE  
-                                        ,round(" + MilaRo.NVL + @"(NO_OF_UNITS,0), 6) UNITS_ALLOCATED
+                                        ,round(" + DBSyntax.NVL + @"(NO_OF_UNITS,0), 6) UNITS_ALLOCATED
 		                                
 	                                FROM
 		                                IL_DOC_ALLOC_DTL_BREAKUP_T A
@@ -163,7 +163,7 @@ namespace FenleRex.WelneLix.Services.Reports
 		                                (a.ORG_ID = alloc_type.ORG_ID
 			                                AND a.ALLOCATION_TYPE = alloc_type.TYPE_CODE
 			                                AND nvl(ALLOC_TYPE.REPORT_CODE, 'N') = 'ADHOC')";
-            query += " " + model.GetWhereCondWithAlias("a") + " AND " + MilaRo.NVL + @"(a.REVERSAL_TAG,'N') = 'N' 
+            query += " " + model.GetWhereCondWithAlias("a") + " AND " + DBSyntax.NVL + @"(a.REVERSAL_TAG,'N') = 'N' 
                                                     AND a.SUB_SERIAL_NO_REV IS NULL AND a.ALLOCATION_TYPE ='" + AllocationType.ToString() + @"' " + " and a.ALLOCATION_TYPE= '" + DocAllocationService.ALLOCATION_TYPE_ADHOC_CONTRIBUTION + @"' " + @") A
                                                      INNER JOIN FUND_SETUP_T F ON (a.ORG_ID = F.ORG_ID  AND a.FUND_CODE = F.FUND_CODE)
                                                       
@@ -177,7 +177,7 @@ namespace FenleRex.WelneLix.Services.Reports
         }
         public DataTable GetReportFundWise(DocumentHeaderModelILAS model)
         {
-            string sql = @"select ALLOCATION_ID, SUB_SERIAL_NO, FUND_DESC, FUND_SHARE, TOTAL_NET_AMOUNT, UNIT_PRICE, round(" + MilaRo.NVL + @"(NO_OF_UNITS,0)," + ProjectGlobalValues.DECIMALS_UNIT.ToString() + @") NO_OF_UNITS, a.REVERSAL_TAG, a.RI_NET_AMOUNT ";
+            string sql = @"select ALLOCATION_ID, SUB_SERIAL_NO, FUND_DESC, FUND_SHARE, TOTAL_NET_AMOUNT, UNIT_PRICE, round(" + DBSyntax.NVL + @"(NO_OF_UNITS,0)," + ProjectGlobalValues.DECIMALS_UNIT.ToString() + @") NO_OF_UNITS, a.REVERSAL_TAG, a.RI_NET_AMOUNT ";
             sql += @" , to_char(a.CREATION_DATE,'" + DateFormats.DD_MM_YYYY + @"') CREATION_DATE ";
             sql += @" ,to_char(UNIT_PROCESS_DATE,'" + DateFormats.DD_MON_YYYY_DASH + @"') UNIT_PROCESS_DATE ";
             sql += @" ,INITCAP(to_char(TRANSACTION_DATE,'" + DateFormats.DD_MON_YYYY_DASH + @"')) TRANSACTION_DATE ";

@@ -159,7 +159,7 @@ namespace FenleRex.WelneLix.Services.Reports
 				// Both indices are stored as fractions and shown as percentages, so 0.05 becomes
 				// 5. A null index reads as 0.
 				string strQuerynew = @" SELECT NVL(a.SUM_COVERED_INDEX,0) * 100  SUMCOVEREDINDEX, NVL(a.CONTRIBUTION_INDEX,0) * 100 CONTRIBUTIONINDEX
-                                                    ,initcap(" + MilaRo.NVL + @"(nob.description, '')) PAYMENTMODE
+                                                    ,initcap(" + DBSyntax.NVL + @"(nob.description, '')) PAYMENTMODE
                                                     FROM IL_DOC_HEADER_T a 
                                                     LEFT OUTER JOIN IL_DOC_INSTALLMENTS_ALLOC_T INSTA ON (" + DocHeaderUtilityILAS.GetRelationWhere("a", "INSTA") + @") 
                                                     LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f

@@ -238,19 +238,19 @@ namespace FenleRex.WelneLix.Services.Reports
             sql.Append(", CASE WHEN d.CLASS_TYPE = 'A' THEN 'Accident' WHEN d.CLASS_TYPE = 'L' THEN 'Life' ELSE '-' END AS CLASS_TYPE");
             // Term, age-at-maturity and hospital-day limits default to 0 when null, so the report
             // never shows blanks for them.
-            sql.Append(", d.REMARKS, ").Append(MilaRo.NVL).Append("(d.MIN_TERM,0) MIN_TERM");
-            sql.Append(", ").Append(MilaRo.NVL).Append("(d.MAX_TERM,0) MAX_TERM");
+            sql.Append(", d.REMARKS, ").Append(DBSyntax.NVL).Append("(d.MIN_TERM,0) MIN_TERM");
+            sql.Append(", ").Append(DBSyntax.NVL).Append("(d.MAX_TERM,0) MAX_TERM");
             sql.Append(", d.MIN_PAYMENT_TERM,d.MAX_PAYMENT_TERM, MIN_AGE, MAX_AGE ");
-            sql.Append(", ").Append(MilaRo.NVL).Append("(d.MATURITY_AGE,0) MATURITY_AGE");
+            sql.Append(", ").Append(DBSyntax.NVL).Append("(d.MATURITY_AGE,0) MATURITY_AGE");
             sql.Append(", d.CALCULATION_ORDER,CASE WHEN d.SA_TYPE = 'A' THEN 'Amount' WHEN d.SA_TYPE = 'SAP' THEN 'Main Plan SA Percent' WHEN d.SA_TYPE = 'CP' THEN 'Main Plan Contribution Percent' ELSE '-' END AS SA_TYPE ");
             sql.Append(", MIN_SA, MAX_SA, d.MIN_SA_CAP,d.MAX_SA_CAP,a.CALCULATION_TYPE_IL ");
             // Null BENEFIT_TERM_TYPE reads as 'No', and null CHARGABLE reads as 'Yes'.
-            sql.Append(", CASE ").Append(MilaRo.NVL).Append("(d.BENEFIT_TERM_TYPE, 'N') ")
+            sql.Append(", CASE ").Append(DBSyntax.NVL).Append("(d.BENEFIT_TERM_TYPE, 'N') ")
                 .Append(" WHEN 'Y' THEN 'Yes' ELSE 'No' END AS BENEFIT_TERM_TYPE_DESC");
             sql.Append(", CASE NVL(d.BUILT_IN, 'N') WHEN 'Y' THEN 'Yes' ELSE 'No' END AS BUILT_IN_DESC")
                 .Append(",CASE NVL(d.CHARGABLE, 'Y') WHEN 'Y' THEN 'Yes' ELSE 'No' END AS CHARGABLE_DESC")
                 .Append(",CASE NVL(d.BENEFIT_TERM_TYPE, 'N') WHEN 'Y' THEN 'Yes' ELSE 'No' END AS BENEFIT_TERM_TYPE_DESC");
-            sql.Append(", CASE ").Append(MilaRo.NVL).Append("(d.CHARGABLE, 'Y') ")
+            sql.Append(", CASE ").Append(DBSyntax.NVL).Append("(d.CHARGABLE, 'Y') ")
                 .Append(" WHEN 'Y' THEN 'Yes' ELSE 'No' END AS CHARGABLE_DESC");
             // An unmatched or null tag has no ELSE branch, so it comes out null.
             sql.Append(", case TERM_WISE_TAG when 'N' then 'NO' when 'Y' then 'Yes' end TERM_WISE_TAGE");
@@ -269,7 +269,7 @@ namespace FenleRex.WelneLix.Services.Reports
                 .Append(" ELSE '-' END AS SAR_On");
             sql.Append(", d.LOADING_FACTOR_TYPE,d.LOADING_FACTOR_VALUE");
             sql.Append(", d.POST_RETIREMENT ");
-            sql.Append(",").Append(MilaRo.NVL).Append("(d.MAX_DAYS_HCA, 0) MAX_DAYS_HCA ,d.WAKALA_PERCENT ");
+            sql.Append(",").Append(DBSyntax.NVL).Append("(d.MAX_DAYS_HCA, 0) MAX_DAYS_HCA ,d.WAKALA_PERCENT ");
             // This is an old-style comma join, so only mappings with a matching benefit setup in
             // the same org are returned.
             sql.Append(" from GLAS_BENEFIT_SETUP_T a,  GLAS_SUB_PROD_BENEFIT_MAP_T d");

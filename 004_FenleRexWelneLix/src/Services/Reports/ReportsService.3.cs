@@ -85,10 +85,10 @@ namespace FenleRex.WelneLix.Services.Reports
                  .Append("SL.SL_TYPE SL_TYPE,")
                 .Append("	case WHEN sl.sl_type='AGT' AND SL.SL_CODE IS NOT NULL THEN 'AGT-'||LPAD(SL.SL_CODE,7,'0')  ELSE SL.SL_CODE END SL_CODE ,")
  
-                .Append("	" + MilaRo.NVL + "(SL.DEBIT_BASE_CURR,0) DEBIT_BASE_CURR ,")
-                .Append("	" + MilaRo.NVL + "(SL.CREDIT_BASE_CURR,0) CREDIT_BASE_CURR ,")
-                .Append(" "+ MilaRo.NVL + "(opening_DEBIT_BASE_CURR, 0) OPENING_DEBIT_BASE_CURR,  " + MilaRo.NVL + "(opening_CREDIT_BASE_CURR, 0) opening_CREDIT_BASE_CURR,VD.INSTRUMENT_TYPE,VD.INSTRUMENT_NUMBER,VD.INSTRUMENT_NARRATION,")
-                .Append(" VD.POLICY_YEAR,VD.POLICY_NO,VD.ENDORSEMENT_NO,VD.CLAIM_NO,"+ MilaRo.NVL + "(VD.BU,'-') BU,VD.LOB,VD.LOCATION,VD.EMPLOYEE, case when VD.AGENT is not null then 'AGT-'||LPAD(VD.AGENT,7,'0') else NULL END AGENT, DC.CHANNEL_SHORT_CODE CHANNEL ");
+                .Append("	" + DBSyntax.NVL + "(SL.DEBIT_BASE_CURR,0) DEBIT_BASE_CURR ,")
+                .Append("	" + DBSyntax.NVL + "(SL.CREDIT_BASE_CURR,0) CREDIT_BASE_CURR ,")
+                .Append(" "+ DBSyntax.NVL + "(opening_DEBIT_BASE_CURR, 0) OPENING_DEBIT_BASE_CURR,  " + DBSyntax.NVL + "(opening_CREDIT_BASE_CURR, 0) opening_CREDIT_BASE_CURR,VD.INSTRUMENT_TYPE,VD.INSTRUMENT_NUMBER,VD.INSTRUMENT_NARRATION,")
+                .Append(" VD.POLICY_YEAR,VD.POLICY_NO,VD.ENDORSEMENT_NO,VD.CLAIM_NO,"+ DBSyntax.NVL + "(VD.BU,'-') BU,VD.LOB,VD.LOCATION,VD.EMPLOYEE, case when VD.AGENT is not null then 'AGT-'||LPAD(VD.AGENT,7,'0') else NULL END AGENT, DC.CHANNEL_SHORT_CODE CHANNEL ");
 
             // TAB holds opening balances per org, branch, COA, SL type and SL code. It adds up
             // posted vouchers dated from the first day of period 1 through the day before
@@ -201,7 +201,7 @@ namespace FenleRex.WelneLix.Services.Reports
             // with its opening.
             whereCondition1.Append(" SELECT NULL ,NULL , NULL , NULL , NULL , NULL , NULL , NULL , NULL , NULL , NULL ,");
             whereCondition1.Append(" COA.COA_CODE, COA.COA_DESC, NULL, SL_DESC, NULL, SL_TYPE,SL_CODE, 0, 0, ");
-            whereCondition1.Append(" sum("+ MilaRo.NVL + "(opening_DEBIT_BASE_CURR, 0)) OPENING_DEBIT_BASE_CURR, sum("+ MilaRo.NVL + "(opening_CREDIT_BASE_CURR, 0)) opening_CREDIT_BASE_CURR, ");
+            whereCondition1.Append(" sum("+ DBSyntax.NVL + "(opening_DEBIT_BASE_CURR, 0)) OPENING_DEBIT_BASE_CURR, sum("+ DBSyntax.NVL + "(opening_CREDIT_BASE_CURR, 0)) opening_CREDIT_BASE_CURR, ");
             whereCondition1.Append(" NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL  ");
             // The opening window here is the same as in TAB: period 1 start to DateFrom minus one
             // day, plus period_no '0' balances, and it also carries SL_DESC. Combinations that do

@@ -96,7 +96,7 @@ namespace FenleRex.WelneLix.Services.Reports
             {
                 GroupingQuery += " LEFT JOIN GL_SUBLEDGER_ACCOUNTS SA ON SA.ORG_ID=VD.ORG_ID AND SA.SL_CODE=VD.EMPLOYEE and sa.sl_type='EMP' ";
                 // A missing employee description is shown as blank text instead of null.
-                SELECTSEARCH += "," + MilaRo.NVL + "(SA.SL_DESC,'  ') EMPLOYEE_NAME,VD.EMPLOYEE ";
+                SELECTSEARCH += "," + DBSyntax.NVL + "(SA.SL_DESC,'  ') EMPLOYEE_NAME,VD.EMPLOYEE ";
                 selectgroup += ",SA.SL_DESC,VD.EMPLOYEE";
                 CC += ", VD.EMPLOYEE";
             }
@@ -104,7 +104,7 @@ namespace FenleRex.WelneLix.Services.Reports
             if (model.IsPolNo)
             {
                 CC += ", VD.POLICY_NO ";
-                SELECTSEARCH += "," + MilaRo.NVL + "(VD.POLICY_NO, ' ') POLICY_NO";
+                SELECTSEARCH += "," + DBSyntax.NVL + "(VD.POLICY_NO, ' ') POLICY_NO";
                 selectgroup += ",VD.POLICY_NO";
 
             }
@@ -112,7 +112,7 @@ namespace FenleRex.WelneLix.Services.Reports
             if (model.IsPolyear)
             {
                 CC += ", VD.POLICY_YEAR ";
-                SELECTSEARCH += "," + MilaRo.NVL + "(VD.POLICY_YEAR, ' ') POLICY_YEAR";
+                SELECTSEARCH += "," + DBSyntax.NVL + "(VD.POLICY_YEAR, ' ') POLICY_YEAR";
                 selectgroup += ",VD.POLICY_YEAR";
             }
 
@@ -123,7 +123,7 @@ namespace FenleRex.WelneLix.Services.Reports
                 // CHANNEL_ID is converted with to_char so it can be compared against the text
                 // column VD.CHANNEL. The same applies to AGENT_ID below.
                 GroupingQuery += " LEFT JOIN AM_DISTRIBUTION_CHANNEL_T DC ON DC.ORG_ID=VD.ORG_ID AND to_char(DC.CHANNEL_ID)=VD.CHANNEL ";
-                SELECTSEARCH += ", " + MilaRo.NVL + "(to_char(DC.CHANNEL_SHORT_CODE),' ') CHANNEL," + MilaRo.NVL + "(DC.CHANNEL_NAME,' ')  CHANNEL_NAME";
+                SELECTSEARCH += ", " + DBSyntax.NVL + "(to_char(DC.CHANNEL_SHORT_CODE),' ') CHANNEL," + DBSyntax.NVL + "(DC.CHANNEL_NAME,' ')  CHANNEL_NAME";
                 selectgroup += ", VD.CHANNEL,DC.CHANNEL_NAME, DC.CHANNEL_SHORT_CODE  ";
                 CC += ", VD.CHANNEL ";
 
@@ -148,7 +148,7 @@ namespace FenleRex.WelneLix.Services.Reports
 
             if (model.IsClaimNo)
             {
-                SELECTSEARCH += "," + MilaRo.NVL + "(VD.CLAIM_NO, ' ') CLAIM_NO";
+                SELECTSEARCH += "," + DBSyntax.NVL + "(VD.CLAIM_NO, ' ') CLAIM_NO";
                 selectgroup += ",VD.CLAIM_NO";
                 CC += ", VD.CLAIM_NO";
                 SELECT += ", VD.CLAIM_NO";
@@ -279,7 +279,7 @@ namespace FenleRex.WelneLix.Services.Reports
                .Append(" a.SUM_COVERED_OLD,")
 
                .Append(" a.TOPUP_AMOUNT,")
-               .Append(" ").Append(MilaRo.NVL).Append("(x.amount,0) AS topup_cont,")
+               .Append(" ").Append(DBSyntax.NVL).Append("(x.amount,0) AS topup_cont,")
 
                .Append(" (SELECT ")
                .Append("\tNVL(sum(INSTA1.TOTAL_CONTRIBUTION_MODAL),0) from IL_DOC_INSTALLMENTS_ALLOC_T INSTA1")
@@ -296,10 +296,10 @@ namespace FenleRex.WelneLix.Services.Reports
 
 
 
-               .Append(" ").Append(MilaRo.NVL).Append("(clnt.client_desc,'') AS member_name,")
-               .Append(" ").Append(MilaRo.NVL).Append("(clnt.first_name, '') || ' ' || ").Append(MilaRo.NVL).Append("(clnt.middle_name, '') || ' ' || ").Append(MilaRo.NVL).Append("(clnt.last_name,'') as Owner_name,")
-               .Append(" ").Append(MilaRo.NVL).Append("(clnt1.client_desc,'') AS ParticipantName,\t")
-               .Append(" ").Append(MilaRo.NVL).Append("(clnt1.first_name, '') || ' ' || ").Append(MilaRo.NVL).Append("(clnt1.middle_name, '') || ' ' || ").Append(MilaRo.NVL).Append("(clnt1.last_name,'') AS Participant_Name,\t")
+               .Append(" ").Append(DBSyntax.NVL).Append("(clnt.client_desc,'') AS member_name,")
+               .Append(" ").Append(DBSyntax.NVL).Append("(clnt.first_name, '') || ' ' || ").Append(DBSyntax.NVL).Append("(clnt.middle_name, '') || ' ' || ").Append(DBSyntax.NVL).Append("(clnt.last_name,'') as Owner_name,")
+               .Append(" ").Append(DBSyntax.NVL).Append("(clnt1.client_desc,'') AS ParticipantName,\t")
+               .Append(" ").Append(DBSyntax.NVL).Append("(clnt1.first_name, '') || ' ' || ").Append(DBSyntax.NVL).Append("(clnt1.middle_name, '') || ' ' || ").Append(DBSyntax.NVL).Append("(clnt1.last_name,'') AS Participant_Name,\t")
 
                .Append(" e.HOME_PHONE phone,")
                .Append(" e.mobile_phone mobile,")
@@ -312,7 +312,7 @@ namespace FenleRex.WelneLix.Services.Reports
                .Append(" CNTRY.COUNTRY_DESC Country_Name,")
                .Append(" ")
 
-               .Append("  ").Append(MilaRo.NVL).Append("(R.CONTRIBUTION_MODAL,0) as RiderCont,")
+               .Append("  ").Append(DBSyntax.NVL).Append("(R.CONTRIBUTION_MODAL,0) as RiderCont,")
 
                .Append("  INSTA.BASIC_CONTRIBUTION_MODAL AS basicCont,")
                .Append(" ")
@@ -324,7 +324,7 @@ namespace FenleRex.WelneLix.Services.Reports
                .Append(" ELSE a.TOTAL_CONTRIBUTION_MODAL END AS ToTalCont,")
                .Append(" ")
                .Append(" a.DOC_REFERENCE_NO RefNo,")
-               .Append(" initcap(").Append(MilaRo.NVL).Append("(nob.description, '')) PAYMENTMODE,")
+               .Append(" initcap(").Append(DBSyntax.NVL).Append("(nob.description, '')) PAYMENTMODE,")
 
                .Append("")
                .Append(" a.AGE1 CurrentAge, ")

@@ -41,17 +41,17 @@ namespace FenleRex.WelneLix.Services.Reports
             sb.Append(" a.POLICY_TERM_OLD,");
             sb.Append(" a.SUM_COVERED_OLD,");
             sb.Append(" a.TOPUP_AMOUNT,");
-            sb.Append(" " + MilaRo.NVL + "(x.amount,0) AS topup_cont,");
+            sb.Append(" " + DBSyntax.NVL + "(x.amount,0) AS topup_cont,");
             sb.Append(" sum(y.amount) AS regular_cont,");
             sb.Append(" c.description AS plan_name,");
             sb.Append(" b.CURRENT_ADDRESS Current_Address_Tag,");
             sb.Append(" b.address_description AS address_1,");
             sb.Append(" b.CURRENT_ADDRESS_DESC,");
             sb.Append(" b.CURRENT_CITY,");
-            sb.Append(" " + MilaRo.NVL + "(clnt.client_desc,'') AS member_name,");
-            sb.Append(" " + MilaRo.NVL + "(clnt.first_name, '') || ' ' || " + MilaRo.NVL + "(clnt.middle_name, '') || ' ' || " + MilaRo.NVL + "(clnt.last_name,'') as Owner_name,");
-            sb.Append(" " + MilaRo.NVL + "(clnt1.client_desc,'') AS ParticipantName,	");
-            sb.Append(" " + MilaRo.NVL + "(clnt1.first_name, '') || ' ' || " + MilaRo.NVL + "(clnt1.middle_name, '') || ' ' || " + MilaRo.NVL + "(clnt1.last_name,'') AS Participant_Name,	");
+            sb.Append(" " + DBSyntax.NVL + "(clnt.client_desc,'') AS member_name,");
+            sb.Append(" " + DBSyntax.NVL + "(clnt.first_name, '') || ' ' || " + DBSyntax.NVL + "(clnt.middle_name, '') || ' ' || " + DBSyntax.NVL + "(clnt.last_name,'') as Owner_name,");
+            sb.Append(" " + DBSyntax.NVL + "(clnt1.client_desc,'') AS ParticipantName,	");
+            sb.Append(" " + DBSyntax.NVL + "(clnt1.first_name, '') || ' ' || " + DBSyntax.NVL + "(clnt1.middle_name, '') || ' ' || " + DBSyntax.NVL + "(clnt1.last_name,'') AS Participant_Name,	");
             sb.Append(" e.HOME_PHONE phone,");
             sb.Append(" e.mobile_phone mobile,");
             sb.Append(" e.mobile_phone contactno,");
@@ -60,7 +60,7 @@ namespace FenleRex.WelneLix.Services.Reports
             sb.Append(" Case when b.CURRENT_ADDRESS = 'N' then city.CITY_NAME else CTY.CITY_NAME end City,");
             sb.Append(" CNTRY.COUNTRY_DESC Country_Name,");
             sb.Append(" ");
-            sb.Append("  " + MilaRo.NVL + "(R.CONTRIBUTION_MODAL,0) as RiderCont,");
+            sb.Append("  " + DBSyntax.NVL + "(R.CONTRIBUTION_MODAL,0) as RiderCont,");
             sb.Append("  a.BASIC_CONTRIBUTION_MODAL AS basicCont,");
             sb.Append(" ");
             sb.Append(" CASE a.PAYMENT_MODE  ");
@@ -70,7 +70,7 @@ namespace FenleRex.WelneLix.Services.Reports
             sb.Append(" ELSE a.TOTAL_CONTRIBUTION_MODAL END AS ToTalCont,");
             sb.Append(" ");
             sb.Append(" a.DOC_REFERENCE_NO RefNo,");
-            sb.Append(" initcap(" + MilaRo.NVL + "(nob.description, '')) PAYMENTMODE,");
+            sb.Append(" initcap(" + DBSyntax.NVL + "(nob.description, '')) PAYMENTMODE,");
             sb.Append(" ");
             sb.Append("  a.AGE1 CurrentAge, ");
             sb.Append("  a.POLICY_TERM PolicyTerm, ");
@@ -153,7 +153,7 @@ namespace FenleRex.WelneLix.Services.Reports
             string toDate = model.ToDate?.Replace("'", "''");
             string partnerCode = model.PARTNER?.Replace("'", "''");
             string groupCode = model.GROUP?.Replace("'", "''");
-            string sysDate = !string.IsNullOrEmpty(toDate) ? "TO_DATE('" + toDate + "' ,'" + DateFormats.DD_MM_YYYY + "')" : MilaRo.GetSysdateSyntax();
+            string sysDate = !string.IsNullOrEmpty(toDate) ? "TO_DATE('" + toDate + "' ,'" + DateFormats.DD_MM_YYYY + "')" : DBSyntax.GetSysdateSyntax();
 
             string sb = $@" SELECT
 	                                        DISTINCT 

@@ -28,7 +28,7 @@ namespace FenleRex.WelneLix.Services.Reports
             // The upper date bound falls back to the database's current date when no to-date is
             // given. The same expression is reused for the prior-year window, shifted back 12
             // months.
-            string scopeTill = !string.IsNullOrEmpty(dto) ? $"TO_DATE('{dto}' ,'{DateFormats.DD_MM_YYYY}')" : MilaRo.GetSysdateSyntax() ?? "";
+            string scopeTill = !string.IsNullOrEmpty(dto) ? $"TO_DATE('{dto}' ,'{DateFormats.DD_MM_YYYY}')" : DBSyntax.GetSysdateSyntax() ?? "";
 
             // A closed ticket counts as within turnaround when whole days from creation to closing
             // do not exceed the sub-type's turnaround time. Example: created 1 Mar, closed 4 Mar
@@ -39,8 +39,8 @@ namespace FenleRex.WelneLix.Services.Reports
             // divisor.
             var sQry = $@" SELECT DISTINCT
                                             DEPARTMENT.DEPARTMENT_NAME AS Department_Name, 
-                                            {MilaRo.NVL}(DEPARTMENT.CLOSED_PERC_CURRENT_YEAR,0) AS Department_Perct, 
-                                            {MilaRo.NVL}(DEPARTMENT.Closed_Perc_Last_year,0) AS Last_Year_Comparision, 
+                                            {DBSyntax.NVL}(DEPARTMENT.CLOSED_PERC_CURRENT_YEAR,0) AS Department_Perct, 
+                                            {DBSyntax.NVL}(DEPARTMENT.Closed_Perc_Last_year,0) AS Last_Year_Comparision, 
                                             CURRENT_YEAR_ISM.ISM_DESC AS ISM_NAME, 
                                             CURRENT_YEAR_ISM.TICKET_COUNT AS ISM_COUNT, 
                                             round((CURRENT_YEAR_ISM.within_tat_count * 100) / CURRENT_YEAR_ISM.TICKET_COUNT, 2)AS ISM_PERC
@@ -58,7 +58,7 @@ namespace FenleRex.WelneLix.Services.Reports
 	                                            sum(CASE
                                                         WHEN (CASE WHEN 
                                                             T.TICKET_STATUS = 'C' THEN (trunc(T.CLOSED_AT) - trunc(T.Creation_Date))
-                                                            ELSE (trunc({MilaRo.GetSysdateSyntax()}) - trunc(T.Creation_Date)) END) > {MilaRo.NVL}(TST.Turn_Around_Time, 0) THEN 0
+                                                            ELSE (trunc({DBSyntax.GetSysdateSyntax()}) - trunc(T.Creation_Date)) END) > {DBSyntax.NVL}(TST.Turn_Around_Time, 0) THEN 0
                                                             ELSE 1
                                                            END) AS within_tat_count,
 	                                            count (*) AS TICKET_COUNT
@@ -108,7 +108,7 @@ namespace FenleRex.WelneLix.Services.Reports
 		                                                sum(CASE
                                                             WHEN (CASE WHEN 
                                                             T.TICKET_STATUS = 'C' THEN (trunc(T.CLOSED_AT) - trunc(T.Creation_Date))
-                                                            ELSE (trunc({MilaRo.GetSysdateSyntax()}) - trunc(T.Creation_Date)) END) > {MilaRo.NVL}(TST.Turn_Around_Time, 0) THEN 0
+                                                            ELSE (trunc({DBSyntax.GetSysdateSyntax()}) - trunc(T.Creation_Date)) END) > {DBSyntax.NVL}(TST.Turn_Around_Time, 0) THEN 0
                                                             ELSE 1
                                                            END) AS within_tat_count,
 		                                                count (*) AS TICKET_COUNT
@@ -160,7 +160,7 @@ namespace FenleRex.WelneLix.Services.Reports
 		                                                sum(CASE
                                                             WHEN (CASE WHEN 
                                                             T.TICKET_STATUS = 'C' THEN (trunc(T.CLOSED_AT) - trunc(T.Creation_Date))
-                                                            ELSE (trunc({MilaRo.GetSysdateSyntax()}) - trunc(T.Creation_Date)) END) > {MilaRo.NVL}(TST.Turn_Around_Time, 0) THEN 0
+                                                            ELSE (trunc({DBSyntax.GetSysdateSyntax()}) - trunc(T.Creation_Date)) END) > {DBSyntax.NVL}(TST.Turn_Around_Time, 0) THEN 0
                                                             ELSE 1
                                                            END) AS within_tat_count,
 		                                                count (*) AS TICKET_COUNT
@@ -258,21 +258,21 @@ namespace FenleRex.WelneLix.Services.Reports
                                                 Else 'Open' END AS Task_Status,                                       
                                            TRD.Dept_Name AS Department_Name,
                                            trunc(T.Creation_Date),
-                                           {MilaRo.NVL}(to_char(trunc(T.Creation_Date), 'mm'), 0),
-                                           {MilaRo.NVL}(to_char(trunc(T.Creation_Date), 'dd'), 0),
+                                           {DBSyntax.NVL}(to_char(trunc(T.Creation_Date), 'mm'), 0),
+                                           {DBSyntax.NVL}(to_char(trunc(T.Creation_Date), 'dd'), 0),
                                            to_char(T.Creation_Date, 'DD-Mon-YYYY HH24:MI:SS') AS Task_Logged_Date,
                                            to_char(HTU.Creation_Date, 'DD-Mon-YYYY HH24:MI:SS') AS Task_Update_Date,
                                            to_char(T.CLOSED_AT, 'DD-Mon-YYYY HH24:MI:SS') AS Task_Closed_Date,
                                            CASE 
                                                 WHEN trunc(T.CLOSED_AT) IS NOT NULL THEN (trunc(T.CLOSED_AT) - trunc(T.Creation_Date))
-	                                       ELSE (trunc({MilaRo.GetSysdateSyntax()}) - trunc(T.Creation_Date)) END AS Aging,
+	                                       ELSE (trunc({DBSyntax.GetSysdateSyntax()}) - trunc(T.Creation_Date)) END AS Aging,
                                            CASE
 		                                        WHEN (CASE WHEN 
 	                                                        trunc(T.CLOSED_AT) IS NOT NULL THEN (trunc(T.CLOSED_AT) - trunc(T.Creation_Date))
-	                                            ELSE (trunc({MilaRo.GetSysdateSyntax()}) - trunc(T.Creation_Date)) END) > {MilaRo.NVL}(TST.Turn_Around_Time, 0) THEN 'Yes'
+	                                            ELSE (trunc({DBSyntax.GetSysdateSyntax()}) - trunc(T.Creation_Date)) END) > {DBSyntax.NVL}(TST.Turn_Around_Time, 0) THEN 'Yes'
 		                                   ELSE 'No'
 	                                       END AS Task_Out_of_TAT,
-                                           {MilaRo.NVL}(TST.Turn_Around_Time,0) AS TAT
+                                           {DBSyntax.NVL}(TST.Turn_Around_Time,0) AS TAT
                                            --TRD.DEPT_ID,
                                            --TST.TICKET_SUB_TYPE_ID,
                                            --T.TICKET_DETAIL,
@@ -325,7 +325,7 @@ namespace FenleRex.WelneLix.Services.Reports
             {
                 if (turn_around != "-1")
                 {
-					sQry = sQry + "AND (CASE WHEN (CASE WHEN trunc(T.CLOSED_AT) IS NOT NULL THEN (trunc(T.CLOSED_AT) - trunc(T.Creation_Date)) ELSE (trunc(" + MilaRo.GetSysdateSyntax() + ") - trunc(T.Creation_Date)) END) > " + MilaRo.NVL + "(TST.Turn_Around_Time, 0) THEN 'Yes' ELSE 'No' END) = '" + turn_around + "' ";
+					sQry = sQry + "AND (CASE WHEN (CASE WHEN trunc(T.CLOSED_AT) IS NOT NULL THEN (trunc(T.CLOSED_AT) - trunc(T.Creation_Date)) ELSE (trunc(" + DBSyntax.GetSysdateSyntax() + ") - trunc(T.Creation_Date)) END) > " + DBSyntax.NVL + "(TST.Turn_Around_Time, 0) THEN 'Yes' ELSE 'No' END) = '" + turn_around + "' ";
                 }
             }
             // The channel filter compares ADC.CHANNEL_ID, which comes through left joins. Any
@@ -355,7 +355,7 @@ namespace FenleRex.WelneLix.Services.Reports
             // ORDER BY month then day of creation is appended only when a to-date is given. The
             // year is ignored, so the same day in different years sorts together. Without a
             // to-date, the range ends at the current date and the rows are left unordered.
-            sQry = sQry + (!string.IsNullOrEmpty(dto) ? " TO_DATE('" + dto + "' ,'" + DateFormats.DD_MM_YYYY + "')\r\n\r\n                ORDER BY to_number(" + MilaRo.NVL + "(to_char(trunc(T.Creation_Date), 'mm'), 0)), to_number(" + MilaRo.NVL + "(to_char(trunc(T.Creation_Date), 'dd'), 0)) " : MilaRo.GetSysdateSyntax() ?? "");
+            sQry = sQry + (!string.IsNullOrEmpty(dto) ? " TO_DATE('" + dto + "' ,'" + DateFormats.DD_MM_YYYY + "')\r\n\r\n                ORDER BY to_number(" + DBSyntax.NVL + "(to_char(trunc(T.Creation_Date), 'mm'), 0)), to_number(" + DBSyntax.NVL + "(to_char(trunc(T.Creation_Date), 'dd'), 0)) " : DBSyntax.GetSysdateSyntax() ?? "");
 
             return sQry;
 

@@ -67,7 +67,7 @@ namespace FenleRex.WelneLix.Services.Reports
 
             // Units are summed with NVL so a group with no unit values gives 0 instead of null.
             // They are rounded to the project's unit decimals.
-            StringBuilder sbSQLFund = new StringBuilder(@"select FUND_DESC, a.FUND_CODE, a.ALLOCATION_TYPE, d.TYPE_DESC ALLOCATION_TYPE_DESC, round(" + MilaRo.NVL + "(sum(NO_OF_UNITS),0)," + CalvoVio.ProjectGlobalValues.DECIMALS_UNIT.ToString() + @") NO_OF_UNITS,a.REVERSAL_TAG ");
+            StringBuilder sbSQLFund = new StringBuilder(@"select FUND_DESC, a.FUND_CODE, a.ALLOCATION_TYPE, d.TYPE_DESC ALLOCATION_TYPE_DESC, round(" + DBSyntax.NVL + "(sum(NO_OF_UNITS),0)," + CalvoVio.ProjectGlobalValues.DECIMALS_UNIT.ToString() + @") NO_OF_UNITS,a.REVERSAL_TAG ");
 
             sbSQLFund.Append(@" from IL_DOC_ALLOC_DTL_BREAKUP_T a, FUND_SETUP_T b, IL_ALLOC_TRANS_TYPE_T c, IL_ALLOC_TYPE_SETUP_T d  ");
 

@@ -13,7 +13,7 @@ namespace FenleRex.WelneLix.Services.Reports
             string WHEREPolicies, string WHEREStatus, string DateFrom, string DateTo)
         {
 
-            var DateToo = (!string.IsNullOrEmpty(DateTo)) ? "TO_DATE('" + EscapeSqlLiteral(DateTo) + "' ,'" + DateFormats.DD_MON_YYYY_DASH + "')" : MilaRo.GetSysdateSyntax() ?? "";
+            var DateToo = (!string.IsNullOrEmpty(DateTo)) ? "TO_DATE('" + EscapeSqlLiteral(DateTo) + "' ,'" + DateFormats.DD_MON_YYYY_DASH + "')" : DBSyntax.GetSysdateSyntax() ?? "";
 
             System.Text.StringBuilder query = new System.Text.StringBuilder(
                @" SELECT DISTINCT SETT.SETT_NO settlement_number,"
@@ -23,14 +23,14 @@ namespace FenleRex.WelneLix.Services.Reports
              + @"apbt.PARTNER_BRANCH_NAME branchname, "
              + @"ch.agent_code DataColumn11, "
              + @"a.master_ref_no MembershipNumber, "
-             + MilaRo.NVL + "(clt_OW.CLIENT_DESC, '') AS OwnerName, " + MilaRo.NVL + "(clnt.CLIENT_DESC, '') InsuredPerson, "
+             + DBSyntax.NVL + "(clt_OW.CLIENT_DESC, '') AS OwnerName, " + DBSyntax.NVL + "(clnt.CLIENT_DESC, '') InsuredPerson, "
              + @"ow.CNIC_NO  MemberCNIC, "
              + @"TO_CHAR(a.ISSUE_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') MembershipIssueDate, "
              + @"dss.STATUS_DESC MembershipStatus,");
 
             query.Append(
                   @" CASE WHEN a.PAYMENT_MODE = 'A' THEN 'ANNUALLY' WHEN a.PAYMENT_MODE = 'H' THEN 'HALF YEARLY' WHEN a.PAYMENT_MODE = 'M' THEN 'MONTHLY' WHEN a.PAYMENT_MODE = 'Q' THEN 'QUATERLY' ELSE '-' END AS ModeofContribution,"
-               +" (SELECT SUM(inst.BASIC_CONTRIBUTION_MODAL) FROM IL_DOC_INSTALLMENTS_ALLOC_T inst WHERE "+ DocHeaderUtilityILAS.GetRelationWhere("inst", "a") +" AND "+MilaRo.NVL+"(inst.POSTING_TAG, 'N') = 'Y') TotalContribution, "
+               +" (SELECT SUM(inst.BASIC_CONTRIBUTION_MODAL) FROM IL_DOC_INSTALLMENTS_ALLOC_T inst WHERE "+ DocHeaderUtilityILAS.GetRelationWhere("inst", "a") +" AND "+DBSyntax.NVL+"(inst.POSTING_TAG, 'N') = 'Y') TotalContribution, "
                + "a.BASIC_CONTRIBUTION_MODAL BasicContribution, "
                + "sett.SETT_AMOUNT AS PartialWithdrawlAmm, "
                + "sett.SURRENDER_PROCESSING_FEE SurrenderProcessingFees, "
@@ -46,15 +46,15 @@ namespace FenleRex.WelneLix.Services.Reports
                + "to_char(ts.TOPUP_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') topupIssueDate,");
 
             query.Append(
-                @" get_policy_cashvalue_f(a.ORG_ID, a.master_ref_no, 1, TRUNC(" + MilaRo.GetSysdateSyntax() + ")) cash_value_regular, "
-               + "get_policy_cashvalue_f (a.ORG_ID,a.master_ref_no,2,TRUNC ("+MilaRo.GetSysdateSyntax()+" )) cash_value_topup "
+                @" get_policy_cashvalue_f(a.ORG_ID, a.master_ref_no, 1, TRUNC(" + DBSyntax.GetSysdateSyntax() + ")) cash_value_regular, "
+               + "get_policy_cashvalue_f (a.ORG_ID,a.master_ref_no,2,TRUNC ("+DBSyntax.GetSysdateSyntax()+" )) cash_value_topup "
                + "FROM IL_DOC_SETTLEMENT_HD_T sett");
             query.Append(
                 @" LEFT OUTER JOIN il_doc_header_t a ON (a.ORG_ID = sett.ORG_ID AND a.BRANCH_ID = sett.BRANCH_ID "
               + "AND a.DOC_REFERENCE_KEY = sett.PMD_REF_NO_KEY)"
               + " LEFT OUTER JOIN IL_TOPUP_SUSPENSE_T ts ON (" + DocHeaderUtilityILAS.GetRelationWhere("ts", "a") + ")"
               + " LEFT OUTER JOIN IL_DOC_CLIENT_T clt_ow ON (" + DocHeaderUtilityILAS.GetRelationWhere("clt_ow", "a") + " AND clt_ow.CLIENT_CODE = a.CLIENT_CODE "
-              + "AND clt_ow.ENTRY_TYPE = CASE WHEN " + MilaRo.NVL + "(a.PAYER_SAME_TAG, 'Y') = 'Y' THEN 'CL' ELSE 'PY' END )"
+              + "AND clt_ow.ENTRY_TYPE = CASE WHEN " + DBSyntax.NVL + "(a.PAYER_SAME_TAG, 'Y') = 'Y' THEN 'CL' ELSE 'PY' END )"
               + " LEFT OUTER JOIN IL_DOC_CLIENT_PERS_INFO_T ow ON (" + DocHeaderUtilityILAS.GetRelationWhere("ow", "a") + " AND OW.CLIENT_CODE = clt_ow.CLIENT_CODE)"
               + " LEFT OUTER JOIN il_doc_address_t b ON (" + DocHeaderUtilityILAS.GetRelationWhere("b", "a") + " AND b.CLIENT_CODE = a.CLIENT_CODE AND b.CORRESPONDENCE_TAG = 'Y' AND b.ENTRY_TYPE = 'CL' )"
               + " LEFT OUTER JOIN COUNTRY_city_t CTY ON (CTY.COUNTRY_CODE = B.COUNTRY_CODE AND CTY.STATE_CODE = B.STATE_CODE AND CTY.CITY_CODE = B.CITY_CODE)"
@@ -65,7 +65,7 @@ namespace FenleRex.WelneLix.Services.Reports
               + " LEFT OUTER JOIN IL_SETTLEMENT_TYPE_SETUP_T sett_t ON (sett.ORG_ID = sett_t.ORG_ID and sett.SETT_TYPE = sett_t.TYPE_CODE)"
               + " LEFT OUTER JOIN AM_PARTNER_BRANCHES_T apbt ON (apbt.ORG_ID = a.ORG_ID AND apbt.partner_id = a.partner_id AND apbt.PARTNER_BRANCH_ID = A.partner_branch_id)"
               + " LEFT OUTER JOIN AM_PARTNER_REGION_T RN ON (apbt.ORG_ID = RN.ORG_ID AND apbt.PARTNER_ID = RN.PARTNER_ID AND apbt.GROUP_ID = RN.PARTNER_GROUP_ID AND apbt.REGION_ID = RN.PARTNER_REGION_ID)"
-              + " WHERE a.DOC_REFERENCE_KEY IS NOT NULL and a.REVISED_TAG IS NULL AND (sett_t.TYPE_CODE = 5 or sett_t.TYPE_CODE = 6) AND sett.POST_FLAG = 'Y' AND sett.process_tag = 'Y' AND " + MilaRo.NVL + "(sett.CANCEL_FLAG,'N') <> 'Y' AND a.ENDORSEMENT_NO=0 AND a.undwt_status IN ('8','14','15','16') ");
+              + " WHERE a.DOC_REFERENCE_KEY IS NOT NULL and a.REVISED_TAG IS NULL AND (sett_t.TYPE_CODE = 5 or sett_t.TYPE_CODE = 6) AND sett.POST_FLAG = 'Y' AND sett.process_tag = 'Y' AND " + DBSyntax.NVL + "(sett.CANCEL_FLAG,'N') <> 'Y' AND a.ENDORSEMENT_NO=0 AND a.undwt_status IN ('8','14','15','16') ");
 
             query.Append(WHEREPolicies);
             query.Append(
@@ -120,7 +120,7 @@ namespace FenleRex.WelneLix.Services.Reports
                 + " GROUP BY riders.ORG_ID, riders.BRANCH_ID , riders.MAIN_PRODUCT_CODE , riders.SUB_PRODUCT_CODE , riders.TAKAFUL_TYPE , riders.DOCUMENT_TYPE , riders.RECORD_TYPE , riders.DOCUMENT_YEAR , riders.ISSUE_COUNT , riders.ENDORSEMENT_NO , riders.APPLICATION_ID , riders.DOCUMENT_NO )");
             query.Append(
                  " SELECT DISTINCT a.master_ref_no MembershipNumber,"
-                + MilaRo.NVL + "(clnt.first_name, '') || ' ' || " + MilaRo.NVL + "(clnt.middle_name, '') || ' ' || " + MilaRo.NVL + "(clnt.last_name, '') AS MemberName, "
+                + DBSyntax.NVL + "(clnt.first_name, '') || ' ' || " + DBSyntax.NVL + "(clnt.middle_name, '') || ' ' || " + DBSyntax.NVL + "(clnt.last_name, '') AS MemberName, "
                 + " to_char(clntd.dob,'" + DateFormats.DD_MON_YYYY_DASH + "') DOB, a.CNIC_NO MemberCNIC, a.basic_contribution_modal BasicContribution,"
                 + " (SELECT SUM(Y.AMOUNT) FROM IL_DOC_ALLOCATIONHD_T Y WHERE "
                 + " Y.ORG_ID = a.ORG_ID AND Y.BRANCH_ID = a.BRANCH_ID AND Y.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE "
@@ -148,12 +148,12 @@ namespace FenleRex.WelneLix.Services.Reports
                 + " IL_DOC_INSTALLMENTS_ALLOC_T i WHERE i.ORG_ID=a.ORG_ID and i.BRANCH_ID=a.BRANCH_ID and i.MAIN_PRODUCT_CODE=a.MAIN_PRODUCT_CODE and i.SUB_PRODUCT_CODE=a.SUB_PRODUCT_CODE "
                 + " and i.TAKAFUL_TYPE=a.TAKAFUL_TYPE and i.DOCUMENT_TYPE=a.DOCUMENT_TYPE and i.RECORD_TYPE=a.RECORD_TYPE and i.DOCUMENT_YEAR=a.DOCUMENT_YEAR "
                 + " and i.ISSUE_COUNT=a.ISSUE_COUNT and i.ENDORSEMENT_NO=a.ENDORSEMENT_NO and i.APPLICATION_ID=a.APPLICATION_ID and i.DOCUMENT_NO=a.DOCUMENT_NO "
-                + " AND " + MilaRo.NVL + "(i.POSTING_TAG, 'N') <> 'Y' AND trunc(i.due_date) <= trunc(SYSDATE) AND NVL(i.waived_tag, 'N') <> 'Y' ) DueDate, "
+                + " AND " + DBSyntax.NVL + "(i.POSTING_TAG, 'N') <> 'Y' AND trunc(i.due_date) <= trunc(SYSDATE) AND NVL(i.waived_tag, 'N') <> 'Y' ) DueDate, "
                 + " ( SELECT count(*) DueDateInstallments FROM "
                 + " IL_DOC_INSTALLMENTS_ALLOC_T i WHERE i.ORG_ID=a.ORG_ID and i.BRANCH_ID=a.BRANCH_ID and i.MAIN_PRODUCT_CODE=a.MAIN_PRODUCT_CODE and i.SUB_PRODUCT_CODE=a.SUB_PRODUCT_CODE "
                 + " and i.TAKAFUL_TYPE=a.TAKAFUL_TYPE and i.DOCUMENT_TYPE=a.DOCUMENT_TYPE and i.RECORD_TYPE=a.RECORD_TYPE and i.DOCUMENT_YEAR=a.DOCUMENT_YEAR"
                 + " and i.ISSUE_COUNT=a.ISSUE_COUNT and i.ENDORSEMENT_NO=a.ENDORSEMENT_NO and i.APPLICATION_ID=a.APPLICATION_ID and i.DOCUMENT_NO=a.DOCUMENT_NO "
-                + " AND " + MilaRo.NVL + "(i.POSTING_TAG, 'N') <> 'Y' AND trunc(i.due_date) <= trunc(SYSDATE) AND NVL(i.waived_tag, 'N') <> 'Y') DueDateInstallments FROM il_doc_header_t a"
+                + " AND " + DBSyntax.NVL + "(i.POSTING_TAG, 'N') <> 'Y' AND trunc(i.due_date) <= trunc(SYSDATE) AND NVL(i.waived_tag, 'N') <> 'Y') DueDateInstallments FROM il_doc_header_t a"
                 + " LEFT OUTER JOIN IL_DOC_INSTALLMENTS_ALLOC_T i ON"
                 + " (i.ORG_ID = a.ORG_ID AND i.BRANCH_ID = a.BRANCH_ID AND i.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE AND i.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE AND i.TAKAFUL_TYPE = a.TAKAFUL_TYPE AND i.DOCUMENT_TYPE = a.DOCUMENT_TYPE"
                 + " AND i.RECORD_TYPE = a.RECORD_TYPE AND i.DOCUMENT_YEAR = a.DOCUMENT_YEAR AND i.ISSUE_COUNT = a.ISSUE_COUNT AND i.ENDORSEMENT_NO = a.ENDORSEMENT_NO AND i.APPLICATION_ID = a.APPLICATION_ID AND i.DOCUMENT_NO = a.DOCUMENT_NO AND nvl(i.POSTING_TAG, 'N') <> 'Y' AND trunc(i.due_date) <= trunc(SYSDATE) AND NVL(i.waived_tag, 'N') <> 'Y') "
@@ -170,8 +170,8 @@ namespace FenleRex.WelneLix.Services.Reports
             if (ReportParam == "WC")
             {
                 query.Append(" WHERE a.DOC_REFERENCE_KEY IS NOT NULL"
-                + " AND a.REVISED_TAG IS NULL AND " + MilaRo.NVL + "(a.POLICY_POSTED, 'N') <> 'Y' AND a.convert_tag IS NULL AND a.document_type = 'Q' AND a.PROPOSAL_APPROVED_BY IS NULL AND a.undwt_status NOT IN('2', '4', '7') AND a.ENDORSEMENT_NO = 0 " + WHEREDateFrom
-                + " AND " + MilaRo.NVL + "(a.SUBMIT_TAG, 'N') = 'Y' AND " + MilaRo.NVL + "(a.CANCEL_TAG,0) <> 'Y' ");
+                + " AND a.REVISED_TAG IS NULL AND " + DBSyntax.NVL + "(a.POLICY_POSTED, 'N') <> 'Y' AND a.convert_tag IS NULL AND a.document_type = 'Q' AND a.PROPOSAL_APPROVED_BY IS NULL AND a.undwt_status NOT IN('2', '4', '7') AND a.ENDORSEMENT_NO = 0 " + WHEREDateFrom
+                + " AND " + DBSyntax.NVL + "(a.SUBMIT_TAG, 'N') = 'Y' AND " + DBSyntax.NVL + "(a.CANCEL_TAG,0) <> 'Y' ");
 
                 if (Status != "All")
                 {
@@ -181,7 +181,7 @@ namespace FenleRex.WelneLix.Services.Reports
             if (ReportParam == "RDR")
             {
                 query.Append(" WHERE a.DOC_REFERENCE_KEY IS NOT NULL AND i.due_date IS NOT NULL"
-                + " AND a.REVISED_TAG IS NULL AND " + MilaRo.NVL + "(a.POLICY_POSTED, 'N') <> 'Y' AND a.convert_tag IS NULL AND a.ENDORSEMENT_NO = 0 " + WHEREDateFrom
+                + " AND a.REVISED_TAG IS NULL AND " + DBSyntax.NVL + "(a.POLICY_POSTED, 'N') <> 'Y' AND a.convert_tag IS NULL AND a.ENDORSEMENT_NO = 0 " + WHEREDateFrom
                 + " AND a.undwt_status IN (8,14,15,16,17,18,19,20,21,23) ");
 
                 if (Status != "All")

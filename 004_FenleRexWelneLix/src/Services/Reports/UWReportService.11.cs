@@ -35,13 +35,13 @@ namespace FenleRex.WelneLix.Services.Reports
 				LEFT OUTER JOIN AM_PARTNER_BRANCHES_T apbt ON (apbt.ORG_ID = a.ORG_ID  and apbt.partner_id = a.partner_id  AND apbt.PARTNER_BRANCH_ID  =A.partner_branch_id)
 				LEFT OUTER JOIN IL_DOC_INSTALLMENTS_ALLOC_T xx ON (xx.ORG_ID=a.ORG_ID and xx.BRANCH_ID=a.BRANCH_ID and xx.MAIN_PRODUCT_CODE=a.MAIN_PRODUCT_CODE and xx.SUB_PRODUCT_CODE=a.SUB_PRODUCT_CODE and xx.TAKAFUL_TYPE=a.TAKAFUL_TYPE and xx.DOCUMENT_TYPE=a.DOCUMENT_TYPE and xx.RECORD_TYPE=a.RECORD_TYPE and xx.DOCUMENT_YEAR=a.DOCUMENT_YEAR and xx.ISSUE_COUNT=a.ISSUE_COUNT and xx.ENDORSEMENT_NO=a.ENDORSEMENT_NO and xx.APPLICATION_ID=a.APPLICATION_ID and xx.DOCUMENT_NO=a.DOCUMENT_NO)
 				LEFT OUTER JOIN AM_CHANNEL_MODEL_T ch ON (ch.ORG_ID = a.ORG_ID AND ch.MODEL_ID = a.MODEL_ID AND ch.CHANNEL_ID = z.CHANNEL_ID)
-                WHERE a.REVISED_TAG IS NULL and " + DordaTia.Utils.MilaRo.NVL + "(a.POLICY_POSTED, 'N') <>'Y'  and  UNDWT_STATUS ='" + Status?.Replace("'", "''") + @"' and a.document_type='P' AND a.ENDORSEMENT_NO =0  "; 
+                WHERE a.REVISED_TAG IS NULL and " + DordaTia.Utils.DBSyntax.NVL + "(a.POLICY_POSTED, 'N') <>'Y'  and  UNDWT_STATUS ='" + Status?.Replace("'", "''") + @"' and a.document_type='P' AND a.ENDORSEMENT_NO =0  "; 
                     query_UAL += WHEREDateFrom;
             return query_UAL;
         }
         public string GetSubmittedBusinessReportQuery(string query_UAL, string Status, string WHEREChannal, string WHEREAgent, string WHERECity, string WHEREState, string WHERECountryCode, string WHEREPartner, string WHEREPolicies, string WHEREStatus, string WHERERegion , string WHEREDateFrom)
         {
-            StringBuilder query_UALBuild = new StringBuilder(@" SELECT DISTINCT "+DordaTia.Utils.MilaRo.NVL+ "(apbt.BRANCH_MANUAL_CODE,apbt.PARTNER_BRANCH_NAME) AdditionalLoading_FE,");
+            StringBuilder query_UALBuild = new StringBuilder(@" SELECT DISTINCT "+DordaTia.Utils.DBSyntax.NVL+ "(apbt.BRANCH_MANUAL_CODE,apbt.PARTNER_BRANCH_NAME) AdditionalLoading_FE,");
             query_UALBuild.Append(@" apbt.PARTNER_BRANCH_NAME branchName, (SELECT to_char(inst.STATUS_DATE,'" + DordaTia.Utils.DateFormats.DD_MON_YYYY_DASH + @"') " +
                     @" FROM IL_DOC_HISTORY_T inst  WHERE A.ORG_ID = inst.ORG_ID AND A.BRANCH_ID = inst.BRANCH_ID AND A.MAIN_PRODUCT_CODE = inst.MAIN_PRODUCT_CODE AND A.SUB_PRODUCT_CODE = inst.SUB_PRODUCT_CODE " +
                     @" AND A.TAKAFUL_TYPE = inst.TAKAFUL_TYPE AND A.DOCUMENT_TYPE = inst.DOCUMENT_TYPE AND A.DOCUMENT_NO = inst.DOCUMENT_NO AND A.RECORD_TYPE = inst.RECORD_TYPE  AND A.DOCUMENT_YEAR = inst.DOCUMENT_YEAR AND A.ISSUE_COUNT = inst.ISSUE_COUNT AND A.ENDORSEMENT_NO = inst.ENDORSEMENT_NO  AND A.APPLICATION_ID = inst.APPLICATION_ID " +

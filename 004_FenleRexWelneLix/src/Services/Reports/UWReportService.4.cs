@@ -183,7 +183,7 @@ string query_UAL, string WHEREDateFromProposal, string WHEREDateFrom, string WHE
             }
             if (ReportParam == "PR")
             {
-                query_UAL += "max((trunc(" + MilaRo.GetSysdateSyntax() + @") - trunc(dmed.post_date))) AgingDayWise,
+                query_UAL += "max((trunc(" + DBSyntax.GetSysdateSyntax() + @") - trunc(dmed.post_date))) AgingDayWise,
                                 LISTAGG(DISTINCT uwdtl.DESCRIPTION, ', ') WITHIN GROUP (ORDER BY uwdtl.REQ_CODE ASC) AS PendingReq, ";
             }
             query_UAL += @"        a.TOPUP_AMOUNT TopUpContribution,
@@ -820,13 +820,13 @@ string query_UAL, string WHEREDateFromProposal, string WHEREDateFrom, string WHE
             }
             else if (ReportParam == "PR Report")
             {
-                query_UAL += @" WHERE a.REVISED_TAG IS NULL and " + MilaRo.NVL + @"(a.POLICY_POSTED, 'N') <> 'Y'  and a.UNDWT_STATUS = '" + (Status ?? string.Empty).Replace("'", "''") + @"' and a.document_type = 'P' AND a.ENDORSEMENT_NO = 0  ";
+                query_UAL += @" WHERE a.REVISED_TAG IS NULL and " + DBSyntax.NVL + @"(a.POLICY_POSTED, 'N') <> 'Y'  and a.UNDWT_STATUS = '" + (Status ?? string.Empty).Replace("'", "''") + @"' and a.document_type = 'P' AND a.ENDORSEMENT_NO = 0  ";
                 query_UAL += WHEREDateFrom;
             }
             // Membership ISSUANCE REPORT
             else if (ReportParam == "ISSUENCEREPORT")
             {
-                query_UAL += @" WHERE a.DOC_REFERENCE_KEY IS NOT NULL AND a.REVISED_TAG IS NULL AND " + MilaRo.NVL + @"(a.POLICY_POSTED, 'N') <> 'Y' AND a.ENDORSEMENT_NO = 0  AND a.convert_tag IS NULL AND a.revised_tag IS null AND a.policy_posted IS NULL and a.undwt_status IN (8,10) and a.document_type='P' AND a.ENDORSEMENT_NO = 0 " + WHERERegion;
+                query_UAL += @" WHERE a.DOC_REFERENCE_KEY IS NOT NULL AND a.REVISED_TAG IS NULL AND " + DBSyntax.NVL + @"(a.POLICY_POSTED, 'N') <> 'Y' AND a.ENDORSEMENT_NO = 0  AND a.convert_tag IS NULL AND a.revised_tag IS null AND a.policy_posted IS NULL and a.undwt_status IN (8,10) and a.document_type='P' AND a.ENDORSEMENT_NO = 0 " + WHERERegion;
                 query_UAL += WHEREChannal;
                 query_UAL += WHEREAgent;
                 query_UAL += WHERECity;
@@ -837,7 +837,7 @@ string query_UAL, string WHEREDateFromProposal, string WHEREDateFrom, string WHE
             //EXTERNAL Membership MOVEMENT REPORT
             else if (ReportParam == "EM")
             {
-                query_UAL += @" WHERE a.DOC_REFERENCE_KEY IS NOT NULL AND a.REVISED_TAG IS NULL AND " + MilaRo.NVL + @"(a.POLICY_POSTED, 'N') <> 'Y' AND a.ENDORSEMENT_NO = 0  AND a.convert_tag IS NULL AND a.revised_tag IS null AND a.policy_posted IS NULL AND a.UNDWT_DECISION = '2' AND a.undwt_status IN (1,2,3,4,5,6,7,8,9,10,12,13) ";
+                query_UAL += @" WHERE a.DOC_REFERENCE_KEY IS NOT NULL AND a.REVISED_TAG IS NULL AND " + DBSyntax.NVL + @"(a.POLICY_POSTED, 'N') <> 'Y' AND a.ENDORSEMENT_NO = 0  AND a.convert_tag IS NULL AND a.revised_tag IS null AND a.policy_posted IS NULL AND a.UNDWT_DECISION = '2' AND a.undwt_status IN (1,2,3,4,5,6,7,8,9,10,12,13) ";
                 query_UAL += WHEREChannal;
                 query_UAL += WHEREAgent;
                 query_UAL += WHERECity;
@@ -848,7 +848,7 @@ string query_UAL, string WHEREDateFromProposal, string WHEREDateFrom, string WHE
             //Non Premium Register
             else if (ReportParam == "NPR")
             {
-                query_UAL += @" WHERE a.DOC_REFERENCE_KEY IS NOT NULL AND a.REVISED_TAG IS NULL AND " + MilaRo.NVL + @"(a.POLICY_POSTED, 'N') <> 'Y' AND a.ENDORSEMENT_NO = 0  AND a.convert_tag IS NULL AND a.revised_tag IS null AND a.policy_posted IS NULL AND a.document_type <> 'P' AND a.undwt_status IN (4,5,6,7,12,13) ";
+                query_UAL += @" WHERE a.DOC_REFERENCE_KEY IS NOT NULL AND a.REVISED_TAG IS NULL AND " + DBSyntax.NVL + @"(a.POLICY_POSTED, 'N') <> 'Y' AND a.ENDORSEMENT_NO = 0  AND a.convert_tag IS NULL AND a.revised_tag IS null AND a.policy_posted IS NULL AND a.document_type <> 'P' AND a.undwt_status IN (4,5,6,7,12,13) ";
                 query_UAL += WHEREChannal;
                 query_UAL += WHEREAgent;
                 query_UAL += WHERECity;
@@ -860,7 +860,7 @@ string query_UAL, string WHEREDateFromProposal, string WHEREDateFrom, string WHE
             else if (ReportParam == "PR")
             {
                 query_UAL += @" WHERE a.DOC_REFERENCE_KEY IS NOT NULL and a.REVISED_TAG IS NULL AND a.convert_tag IS NULL AND a.revised_tag IS null AND a.policy_posted IS NULL
-					and a.undwt_status IN (1,2,3,9) AND " + MilaRo.NVL + @"(a.POLICY_POSTED, 'N') <> 'Y' AND a.ENDORSEMENT_NO = 0 ";
+					and a.undwt_status IN (1,2,3,9) AND " + DBSyntax.NVL + @"(a.POLICY_POSTED, 'N') <> 'Y' AND a.ENDORSEMENT_NO = 0 ";
                 query_UAL += WHEREPolicies;
                 query_UAL += WHEREChannal;
                 query_UAL += WHEREAgent;

@@ -12,9 +12,9 @@ namespace FenleRex.WelneLix.Services.Reports
         {
             StringBuilder query = new StringBuilder(" ");
             query.Append(" SELECT ch.agent_code DataColumn11, ");
-            query.Append(MilaRo.NVL + "(apbt.BRANCH_MANUAL_CODE, apbt.PARTNER_BRANCH_NAME) AdditionalLoading_FE, ");
+            query.Append(DBSyntax.NVL + "(apbt.BRANCH_MANUAL_CODE, apbt.PARTNER_BRANCH_NAME) AdditionalLoading_FE, ");
             query.Append(" apbt.PARTNER_BRANCH_NAME branchname, dss.STATUS_DESC MembershipStatus, a.master_ref_no MembershipNumber,");
-            query.Append(MilaRo.NVL + "(clnt.first_name, '') || ' ' || " + MilaRo.NVL + "(clnt.middle_name, '') || ' ' || " + MilaRo.NVL + "(clnt.last_name, '') AS MemberName, ");
+            query.Append(DBSyntax.NVL + "(clnt.first_name, '') || ' ' || " + DBSyntax.NVL + "(clnt.middle_name, '') || ' ' || " + DBSyntax.NVL + "(clnt.last_name, '') AS MemberName, ");
             query.Append(" a.CNIC_NO MemberCNIC, ");
             query.Append(" CASE a.PAYMENT_MODE WHEN 'M' THEN a.TOTAL_CONTRIBUTION_MODAL * 12 WHEN 'Q' THEN a.TOTAL_CONTRIBUTION_MODAL * 4 WHEN 'H' THEN a.TOTAL_CONTRIBUTION_MODAL * 2 ELSE a.TOTAL_CONTRIBUTION_MODAL END AS TotalContribution, ");
             query.Append(" TO_CHAR(A.COMM_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') RiskCommencementDate, riders.SUM_ASSURED Face, bs.BRANCH_DESC PlaceOfIssue, idct.CHARGE_RATE StampDutyRate,  idct.CHARGES_AMOUNT StampDutyAmount, rn.PARTNER_REGION_NAME Region FROM il_doc_header_t a");
@@ -47,9 +47,9 @@ namespace FenleRex.WelneLix.Services.Reports
 
         public string GetDocumentDeliveryReport(string query_UAL, string Status, string WHEREChannal, string WHEREAgent, string WHERECity, string WHEREState, string WHERECountryCode, string WHEREPartner, string WHEREDateFrom)
         {
-            StringBuilder query = new StringBuilder(" SELECT " + MilaRo.NVL + "(apbt.BRANCH_MANUAL_CODE,apbt.PARTNER_BRANCH_NAME) AdditionalLoading_FE,");
+            StringBuilder query = new StringBuilder(" SELECT " + DBSyntax.NVL + "(apbt.BRANCH_MANUAL_CODE,apbt.PARTNER_BRANCH_NAME) AdditionalLoading_FE,");
             query.Append(" apbt.PARTNER_BRANCH_NAME branchname, ch.agent_code DataColumn11, a.master_ref_no MembershipNumber, TO_CHAR(a.ISSUE_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') MembershipIssueDate,");
-            query.Append(MilaRo.NVL + "(clnt.first_name, '') || ' ' || " + MilaRo.NVL + "(clnt.middle_name, '') || ' ' || " + MilaRo.NVL + "(clnt.last_name,'') AS MemberName,");
+            query.Append(DBSyntax.NVL + "(clnt.first_name, '') || ' ' || " + DBSyntax.NVL + "(clnt.middle_name, '') || ' ' || " + DBSyntax.NVL + "(clnt.last_name,'') AS MemberName,");
             query.Append(" a.CNIC_NO MemberCNIC, TO_CHAR(A.COMM_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') RiskCommencementDate, dss.STATUS_DESC MembershipStatus,");
             query.Append(" CASE WHEN a.PAYMENT_MODE = 'A' THEN 'ANNUALLY' WHEN a.PAYMENT_MODE = 'H' THEN 'HALF YEARLY' WHEN a.PAYMENT_MODE = 'M' THEN 'MONTHLY' WHEN a.PAYMENT_MODE = 'Q' THEN 'QUATERLY' ELSE '-' END AS ModeofContribution,");
             query.Append(" CASE a.PAYMENT_MODE   WHEN 'M' THEN a.TOTAL_CONTRIBUTION_MODAL * 12 WHEN 'Q' THEN a.TOTAL_CONTRIBUTION_MODAL * 4 WHEN 'H' THEN a.TOTAL_CONTRIBUTION_MODAL * 2 ELSE a.TOTAL_CONTRIBUTION_MODAL END AS TotalContribution, riders.SUM_ASSURED Face, a.TOPUP_AMOUNT TopUpContribution, ch.AGENT_NAME AgentName, ch.agent_id AgentCode, CTY.CITY_NAME City, z.channel_name AgencyName, a.consignment_no ConsignmentNumber,");

@@ -51,7 +51,7 @@ namespace FenleRex.WelneLix.Services.Reports
                 query.Append("  and a.undwt_status = '" + (Status ?? "").Replace("'", "''") + "'");
             }
 
-            query.Append(" AND " + MilaRo.NVL + "(dmdc.UW_STATUS, 'P') IN ('Y', 'N','C') ");
+            query.Append(" AND " + DBSyntax.NVL + "(dmdc.UW_STATUS, 'P') IN ('Y', 'N','C') ");
 
             // Append the UNION query
             query.Append(" UNION ");
@@ -90,7 +90,7 @@ namespace FenleRex.WelneLix.Services.Reports
             query.Append(WHEREPolicies);
             query.Append(WHEREDateFrom);
 
-            query.Append(" AND " + MilaRo.NVL + "(dmdc.UW_STATUS, 'P') IN ('Y', 'N','C') ");
+            query.Append(" AND " + DBSyntax.NVL + "(dmdc.UW_STATUS, 'P') IN ('Y', 'N','C') ");
             // Filter based on the 'Status' parameter
             if (Status != "All")
             {

@@ -13,7 +13,7 @@ namespace FenleRex.WelneLix.Services.Reports
         private static string MembershipJoins()
         {
             StringBuilder joins = new StringBuilder();
-            joins.Append(" LEFT OUTER JOIN IL_DOC_CLIENT_T ow ON (" + DocHeaderUtilityILAS.GetRelationWhere("ow", "a") + " AND ow.ENTRY_TYPE = CASE " + MilaRo.NVL + "(a.PAYER_SAME_TAG, 'N') WHEN 'Y' THEN 'CL' ELSE 'PY' END)");
+            joins.Append(" LEFT OUTER JOIN IL_DOC_CLIENT_T ow ON (" + DocHeaderUtilityILAS.GetRelationWhere("ow", "a") + " AND ow.ENTRY_TYPE = CASE " + DBSyntax.NVL + "(a.PAYER_SAME_TAG, 'N') WHEN 'Y' THEN 'CL' ELSE 'PY' END)");
             joins.Append(" LEFT OUTER JOIN IL_DOC_CLIENT_T clnt ON (" + DocHeaderUtilityILAS.GetRelationWhere("clnt", "a") + " AND clnt.ENTRY_TYPE = 'CL')");
             joins.Append(" LEFT OUTER JOIN il_doc_address_t b ON (" + DocHeaderUtilityILAS.GetRelationWhere("a", "b") + " AND b.CORRESPONDENCE_TAG = 'Y' AND b.ENTRY_TYPE = 'CL')");
             joins.Append(" LEFT OUTER JOIN COUNTRY_city_t CTY ON (CTY.COUNTRY_CODE = b.COUNTRY_CODE AND CTY.STATE_CODE = b.STATE_CODE AND CTY.CITY_CODE = b.CITY_CODE)");
@@ -30,8 +30,8 @@ namespace FenleRex.WelneLix.Services.Reports
         /// </summary>
         private static string MembershipColumns()
         {
-            return " a.master_ref_no MembershipNumber, a.CNIC_NO MemberCNIC, " + MilaRo.NVL + "(clnt.client_desc, '') MemberName, "
-                + MilaRo.NVL + "(ow.client_desc, clnt.client_desc) OwnerName, dss.STATUS_DESC MembershipStatus,"
+            return " a.master_ref_no MembershipNumber, a.CNIC_NO MemberCNIC, " + DBSyntax.NVL + "(clnt.client_desc, '') MemberName, "
+                + DBSyntax.NVL + "(ow.client_desc, clnt.client_desc) OwnerName, dss.STATUS_DESC MembershipStatus,"
                 + " TO_CHAR(a.ISSUE_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') ISSUE_DATE, TO_CHAR(a.COMM_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') RiskCommencementDate,"
                 + " CASE WHEN a.PAYMENT_MODE = 'A' THEN 'ANNUALLY' WHEN a.PAYMENT_MODE = 'H' THEN 'HALF YEARLY' WHEN a.PAYMENT_MODE = 'M' THEN 'MONTHLY' WHEN a.PAYMENT_MODE = 'Q' THEN 'QUATERLY' ELSE '-' END AS ModeofContribution,"
                 + " z.channel_name AgencyName, ch.agent_code AgentCode, apbt.PARTNER_BRANCH_NAME branchname, rn.PARTNER_REGION_NAME Region, CTY.CITY_NAME City";
@@ -75,8 +75,8 @@ namespace FenleRex.WelneLix.Services.Reports
             query.Append(" TO_CHAR(idht.STATUS_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') Lapsed, A.POLICY_TERM DataColumn6, A.PAYMENT_TERM DataColumn9,");
             query.Append(" a.BASIC_CONTRIBUTION_MODAL BasicContribution, a.TOPUP_AMOUNT TopUpContribution,");
             query.Append(" CASE a.PAYMENT_MODE WHEN 'M' THEN a.TOTAL_CONTRIBUTION_MODAL * 12 WHEN 'Q' THEN a.TOTAL_CONTRIBUTION_MODAL * 4 WHEN 'H' THEN a.TOTAL_CONTRIBUTION_MODAL * 2 ELSE a.TOTAL_CONTRIBUTION_MODAL END AS TotalAnnualContribution,");
-            query.Append(" (SELECT SUM(i.BASIC_CONTRIBUTION_MODAL) FROM IL_DOC_INSTALLMENTS_ALLOC_T i WHERE " + DocHeaderUtilityILAS.GetRelationWhere("i", "a") + " AND " + MilaRo.NVL + "(i.POSTING_TAG, 'N') = 'Y') TotalPaidContribution,");
-            query.Append(" (SELECT TO_CHAR(MIN(i.DUE_DATE), '" + DateFormats.DD_MON_YYYY_DASH + "') FROM IL_DOC_INSTALLMENTS_ALLOC_T i WHERE " + DocHeaderUtilityILAS.GetRelationWhere("i", "a") + " AND " + MilaRo.NVL + "(i.POSTING_TAG, 'N') <> 'Y') DUE_DATE");
+            query.Append(" (SELECT SUM(i.BASIC_CONTRIBUTION_MODAL) FROM IL_DOC_INSTALLMENTS_ALLOC_T i WHERE " + DocHeaderUtilityILAS.GetRelationWhere("i", "a") + " AND " + DBSyntax.NVL + "(i.POSTING_TAG, 'N') = 'Y') TotalPaidContribution,");
+            query.Append(" (SELECT TO_CHAR(MIN(i.DUE_DATE), '" + DateFormats.DD_MON_YYYY_DASH + "') FROM IL_DOC_INSTALLMENTS_ALLOC_T i WHERE " + DocHeaderUtilityILAS.GetRelationWhere("i", "a") + " AND " + DBSyntax.NVL + "(i.POSTING_TAG, 'N') <> 'Y') DUE_DATE");
             query.Append(" FROM il_doc_header_t a");
             query.Append(" INNER JOIN IL_DOC_HISTORY_T idht ON (" + DocHeaderUtilityILAS.GetRelationWhere("idht", "a") + " AND idht.STATUS_CODE = a.UNDWT_STATUS");
             query.Append(" AND idht.SERIAL_NO = (SELECT MAX(h.SERIAL_NO) FROM IL_DOC_HISTORY_T h WHERE " + DocHeaderUtilityILAS.GetRelationWhere("h", "a") + " AND h.STATUS_CODE = a.UNDWT_STATUS))");
@@ -98,7 +98,7 @@ namespace FenleRex.WelneLix.Services.Reports
             query.Append(MembershipColumns()).Append(",");
             query.Append(" TO_CHAR(i.DUE_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') DUE_DATE, i.BASIC_CONTRIBUTION_MODAL BasicContribution, i.TOTAL_CONTRIBUTION_MODAL TotalContribution");
             query.Append(" FROM il_doc_header_t a");
-            query.Append(" INNER JOIN IL_DOC_INSTALLMENTS_ALLOC_T i ON (" + DocHeaderUtilityILAS.GetRelationWhere("i", "a") + " AND " + MilaRo.NVL + "(i.POSTING_TAG, 'N') = 'Y')");
+            query.Append(" INNER JOIN IL_DOC_INSTALLMENTS_ALLOC_T i ON (" + DocHeaderUtilityILAS.GetRelationWhere("i", "a") + " AND " + DBSyntax.NVL + "(i.POSTING_TAG, 'N') = 'Y')");
             query.Append(MembershipJoins());
             query.Append(" WHERE a.DOC_REFERENCE_KEY IS NOT NULL AND a.ENDORSEMENT_NO = 0 AND a.DOCUMENT_TYPE = 'P'");
             query.Append(WHEREChannal).Append(WHEREAgent).Append(WHERECity).Append(WHEREState).Append(WHERECountryCode).Append(WHEREPartner).Append(WHEREDateFrom);

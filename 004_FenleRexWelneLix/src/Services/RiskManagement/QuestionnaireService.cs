@@ -161,7 +161,7 @@ namespace FenleRex.WelneLix.Services.RiskManagement
 
             TransactionHandler.TransactionBody transactionBody = new TransactionHandler.TransactionBody((command) =>
             {
-                string sysDateSyntax = MilaRo.GetSysdateSyntax();
+                string sysDateSyntax = DBSyntax.GetSysdateSyntax();
 
                 StringBuilder strQry = new StringBuilder("delete from CHECKLIST_ANSWERS_T where ");
                 strQry.Append(" ORG_ID='").Append(record.OrgId).Append("' ");
@@ -177,7 +177,7 @@ namespace FenleRex.WelneLix.Services.RiskManagement
                             new OracleParameter("QUESTION_ID", question.QUESTION_ID),
                             new OracleParameter("ANSWER", question.ANSWER),
                             new OracleParameter("CREATED_BY", UserGlobals.GetUserName()),
-                            new OracleParameter("CREATION_DATE", MilaRo.GetSysdateObject())
+                            new OracleParameter("CREATION_DATE", DBSyntax.GetSysdateObject())
                         };
                     DB.InsertRecord("CHECKLIST_ANSWERS_T", oracleParameters, command);
                 }
@@ -217,7 +217,7 @@ namespace FenleRex.WelneLix.Services.RiskManagement
 
             TransactionHandler.TransactionBody transactionBody = new TransactionHandler.TransactionBody((command) =>
             {
-                string sysDateSyntax = MilaRo.GetSysdateSyntax();
+                string sysDateSyntax = DBSyntax.GetSysdateSyntax();
 
 
                 StringBuilder strQry = new StringBuilder("Select * from CHECKLIST_ANSWERS_T where ");

@@ -14,7 +14,7 @@ namespace FenleRex.WelneLix.Services.SelfAppraisal
         /// Built once per service instance, so every update made through this instance uses the
         /// same database date expression.
         /// </summary>
-        string DateNow = MilaRo.GetSysdateSyntax();
+        string DateNow = DBSyntax.GetSysdateSyntax();
         public string GetEmployeeId()
         {
             string strEmployee = "select e.EMPLOYEEID from employee e,sm_users_t u where u.email=e.OFFICIALEMAIL and u.USERNAME='" + SqlText(UserGlobals.GetUserName()) + "' ";

@@ -14,7 +14,7 @@ namespace FenleRex.WelneLix.Services.SelfAppraisal
     public class SelfAppraisalServices
     {
 
-        private string DateNow = MilaRo.GetSysdateSyntax();
+        private string DateNow = DBSyntax.GetSysdateSyntax();
 
         private static string EscapeSql(object value)
         {
@@ -86,7 +86,7 @@ namespace FenleRex.WelneLix.Services.SelfAppraisal
                 string category = model.CATEGORY;
                 if (!string.IsNullOrEmpty(category))
                 {
-                    sql = " select " + MilaRo.NVL + "(sum(WEIGHTAGE),0) FROM HR_EMPLOYEE_PLAN_OBJECTIVES_T WHERE ORG_ID=" + model.ORG_ID.ToString()
+                    sql = " select " + DBSyntax.NVL + "(sum(WEIGHTAGE),0) FROM HR_EMPLOYEE_PLAN_OBJECTIVES_T WHERE ORG_ID=" + model.ORG_ID.ToString()
                         + " AND EMPLOYEE_PLAN_ID=" + model.EMPLOYEE_PLAN_ID.ToString() + " AND USER_ID=" + model.USER_ID.ToString() + " AND OBJECTIVE_ID!=" + model.OBJECTIVE_ID.ToString()
                         + " and category='" + EscapeSql(category) + "'";
                     newSumWeightage = Convert.ToInt32(DB.ExecuteQuery(sql).Rows[0][0].ToString());
@@ -104,7 +104,7 @@ namespace FenleRex.WelneLix.Services.SelfAppraisal
             }
             else
             {
-                sql = " select " + MilaRo.NVL + "(sum(WEIGHTAGE),0) FROM HR_EMPLOYEE_PLAN_OBJECTIVES_T WHERE ORG_ID=" + model.ORG_ID.ToString()
+                sql = " select " + DBSyntax.NVL + "(sum(WEIGHTAGE),0) FROM HR_EMPLOYEE_PLAN_OBJECTIVES_T WHERE ORG_ID=" + model.ORG_ID.ToString()
                     + " AND EMPLOYEE_PLAN_ID=" + model.EMPLOYEE_PLAN_ID.ToString() + " AND USER_ID=" + model.USER_ID.ToString() + " AND OBJECTIVE_ID!=" + model.OBJECTIVE_ID.ToString();
                 newSumWeightage = Convert.ToInt32(DB.ExecuteQuery(sql).Rows[0][0].ToString());
                 sumWeightage = Convert.ToInt32(model.WEIGHTAGE);
@@ -126,7 +126,7 @@ namespace FenleRex.WelneLix.Services.SelfAppraisal
             TransactionHandler zth = new TransactionHandler();
             TransactionHandler.TransactionBody doIt = delegate (OracleCommand command)
             {
-                string sql = "SELECT " + MilaRo.NVL + "(MAX(CODE),0) FROM HR_APPRAISAL_STATUS_T where org_id=" + ORG_ID + " AND USER_ID=" + USER_ID + " AND EMPLOYEE_PLAN_ID=" + EMPLOYEE_PLAN_ID;
+                string sql = "SELECT " + DBSyntax.NVL + "(MAX(CODE),0) FROM HR_APPRAISAL_STATUS_T where org_id=" + ORG_ID + " AND USER_ID=" + USER_ID + " AND EMPLOYEE_PLAN_ID=" + EMPLOYEE_PLAN_ID;
                 int maxID = Convert.ToInt32(DB.ExecuteQuery(sql, command).Rows[0][0].ToString());
 
                 if (maxID == 0)
@@ -156,7 +156,7 @@ namespace FenleRex.WelneLix.Services.SelfAppraisal
             ORG_ID = SqlNumber(ORG_ID);
             USER_ID = SqlNumber(USER_ID);
             EMPLOYEE_PLAN_ID = SqlNumber(EMPLOYEE_PLAN_ID);
-            string sql = "SELECT " + MilaRo.NVL + "(MAX(CODE),0) FROM HR_APPRAISAL_HISTORY_T WHERE ORG_ID=" + ORG_ID + " AND USER_ID=" + USER_ID + " AND EMPLOYEE_PLAN_ID=" + EMPLOYEE_PLAN_ID;
+            string sql = "SELECT " + DBSyntax.NVL + "(MAX(CODE),0) FROM HR_APPRAISAL_HISTORY_T WHERE ORG_ID=" + ORG_ID + " AND USER_ID=" + USER_ID + " AND EMPLOYEE_PLAN_ID=" + EMPLOYEE_PLAN_ID;
             int maxID = Convert.ToInt32(DB.ExecuteQuery(sql, command).Rows[0][0].ToString());
 
             sql = "INSERT INTO HR_APPRAISAL_HISTORY_T(ORG_ID,USER_ID,UPDATE_PERSON_ID,EMPLOYEE_PLAN_ID,CODE,STATUS,CREATED_BY,CREATION_DATE) VALUES(";
@@ -265,7 +265,7 @@ namespace FenleRex.WelneLix.Services.SelfAppraisal
 
         {
 
-            string query = "select " + MilaRo.IsNull("max(" + maxColumn + ")", "0") + "+1 from " + tableName + " " + whereCondition;
+            string query = "select " + DBSyntax.IsNull("max(" + maxColumn + ")", "0") + "+1 from " + tableName + " " + whereCondition;
 
             DataTable dt = DB.ExecuteQuery(query);
 

@@ -17,7 +17,7 @@ namespace FenleRex.WelneLix.Services.Setups
         public void UpdateEndDateonPreviousRecord(string MainCond, string PKFieldName, string TableName, SaveDataModel record, OracleCommand command)
         {
             StringBuilder query = new StringBuilder(" select ").Append(PKFieldName).Append(" ");
-            query.Append(" ,").Append(MilaRo.GetDateAsString("EFFECTIVE_START_DATE", DateFormats.DD_MM_YYYY)).Append(" EFFECTIVE_START_DATE   ");
+            query.Append(" ,").Append(DBSyntax.GetDateAsString("EFFECTIVE_START_DATE", DateFormats.DD_MM_YYYY)).Append(" EFFECTIVE_START_DATE   ");
             query.Append(" from  ").Append(TableName);
             query.Append(MainCond);
             query.Append(" order by ").Append(PKFieldName).Append(" desc");

@@ -6,12 +6,12 @@ namespace FenleRex.WelneLix.Services.Setups
 {
     public class MortalityRateService
     {
-        string DateNow = MilaRo.GetSysdateSyntax();
+        string DateNow = DBSyntax.GetSysdateSyntax();
 
         
         public void AddMortaility(MortalityRateModel record)
         {
-            string query = "select " + MilaRo.NVL + "(Max( MORTALITYID),0) MORTALITYID from MORTALITY_RATE";
+            string query = "select " + DBSyntax.NVL + "(Max( MORTALITYID),0) MORTALITYID from MORTALITY_RATE";
 
             DataTable dataTable = new DataTable();
             dataTable = DB.ExecuteQuery(query);

@@ -162,8 +162,8 @@ namespace FenleRex.WelneLix.Services.Setups
         {
             CheckObjectName(TableName);
             CheckObjectName(columnName);
-            string query = "select " + MilaRo.IsNull("max(to_number(" + columnName + "))", "0") + "+1 from " + TableName + " " + cond;
-            if(TableName == "GL_VOUCHER_HEADER_T")  query = "select " + MilaRo.IsNull("max(to_number(substr(" + columnName + ",3)))", "0") + "+1 from " + TableName + " " + cond;
+            string query = "select " + DBSyntax.IsNull("max(to_number(" + columnName + "))", "0") + "+1 from " + TableName + " " + cond;
+            if(TableName == "GL_VOUCHER_HEADER_T")  query = "select " + DBSyntax.IsNull("max(to_number(substr(" + columnName + ",3)))", "0") + "+1 from " + TableName + " " + cond;
             string max_no = DB.ExecuteQuery(query, comand).Rows[0][0].ToString();   
             
             return max_no.PadLeft(Math.Max(numberLength, 0), '0');

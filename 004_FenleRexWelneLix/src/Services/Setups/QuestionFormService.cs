@@ -16,7 +16,7 @@ namespace FenleRex.WelneLix.Services.Setups
 
         public void Save(QuestionFormModel[] records)
         {
-            string sysDateSyntax = MilaRo.GetSysdateSyntax();
+            string sysDateSyntax = DBSyntax.GetSysdateSyntax();
             QuestionFormModel first = records[0];
             string query = "delete from COMPANY_CCG_CHECKLIST_T ";
             query += " where COMPANY_SYMBOL='" + EscapeSql(first.COMPANY_SYMBOL) + "' ";

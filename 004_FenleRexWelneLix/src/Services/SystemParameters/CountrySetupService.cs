@@ -24,8 +24,8 @@ namespace FenleRex.WelneLix.Services.SystemParameters
         public void SaveState(StateSetup record)
         {
             CheckForDuplicateStateName(record); 
-            string sysdate =MilaRo.GetSysdateSyntax();
-            var countryID = "select " + MilaRo.NVL + "(max(STATE_CODE),0) STATE_CODE from COUNTRY_STATE_T ";
+            string sysdate =DBSyntax.GetSysdateSyntax();
+            var countryID = "select " + DBSyntax.NVL + "(max(STATE_CODE),0) STATE_CODE from COUNTRY_STATE_T ";
             var countryIDTable = DB.ExecuteQuery(countryID);
             int cCode = int.Parse(countryIDTable.Rows[0]["STATE_CODE"].ToString()) + 1;
             string query = "Insert into COUNTRY_STATE_T (COUNTRY_CODE, STATE_CODE, STATE_NAME,SHORT_CODE,ACTIVE,CREATED_BY, CREATION_DATE)";
@@ -39,8 +39,8 @@ namespace FenleRex.WelneLix.Services.SystemParameters
         public void SaveCity(CitySetup record)
         {
             CheckForDuplicateCityName(record);
-            string sysdate = MilaRo.GetSysdateSyntax();
-            var countryID = "select " + MilaRo.NVL + "(max(CITY_CODE),0) CITY_CODE from COUNTRY_CITY_T ";
+            string sysdate = DBSyntax.GetSysdateSyntax();
+            var countryID = "select " + DBSyntax.NVL + "(max(CITY_CODE),0) CITY_CODE from COUNTRY_CITY_T ";
             var countryIDTable = DB.ExecuteQuery(countryID);
             int cCode = int.Parse(countryIDTable.Rows[0]["CITY_CODE"].ToString()) + 1;
             string query = "Insert into COUNTRY_CITY_T (COUNTRY_CODE, STATE_CODE, CITY_CODE,CITY_NAME,ACTIVE, SERVICE_PROVIDER,CREATED_BY, CREATION_DATE)";
@@ -52,7 +52,7 @@ namespace FenleRex.WelneLix.Services.SystemParameters
         public void UpdateCIty(CitySetup record)
         {
             CheckForDuplicateCityName(record);
-            string sysdate = MilaRo.GetSysdateSyntax();
+            string sysdate = DBSyntax.GetSysdateSyntax();
             string query = "Update COUNTRY_CITY_T ";
             query += "Set CITY_NAME= '" + SqlText(record.CITY_NAME) + "', LAST_UPDATED_BY ='"+ FenleRex.BelvaVia.Utils.UserGlobals.GetUserName() + "', LAST_UPDATE_DATE =" + sysdate +
                 ",  ACTIVE ='" + SqlText(record.ACTIVE) + "',  SERVICE_PROVIDER ='" + SqlText(record.SERVICE_PROVIDER) + "'";
@@ -69,7 +69,7 @@ namespace FenleRex.WelneLix.Services.SystemParameters
         public void UpdateState(StateSetup record)
         {
             CheckForDuplicateStateName(record);
-            string sysdate = MilaRo.GetSysdateSyntax();
+            string sysdate = DBSyntax.GetSysdateSyntax();
             string query = "Update COUNTRY_STATE_T ";
             query += "Set STATE_NAME= '" + SqlText(record.STATE_NAME) + "', LAST_UPDATED_BY ='"+ FenleRex.BelvaVia.Utils.UserGlobals.GetUserName() + "', LAST_UPDATE_DATE =" + sysdate + 
                 ",  ACTIVE ='" + SqlText(record.ACTIVE) + "', SHORT_CODE ='" + SqlText(record.SHORT_CODE) + "'";
@@ -87,13 +87,13 @@ namespace FenleRex.WelneLix.Services.SystemParameters
 
         public void Save(CountrySetup record)
         {
-            string sysdate = MilaRo.GetSysdateSyntax();
+            string sysdate = DBSyntax.GetSysdateSyntax();
             CheckForDuplicateCountryName(record);
 
             string query = null;
             if (record.COUNTRY_CODE == null || record.COUNTRY_CODE == "")
             {
-                query = "select " + MilaRo.IsNull("max(" + MilaRo.GetStringAsNumber("COUNTRY_CODE") +")", "0") + "+1 from  COUNTRY ";
+                query = "select " + DBSyntax.IsNull("max(" + DBSyntax.GetStringAsNumber("COUNTRY_CODE") +")", "0") + "+1 from  COUNTRY ";
                 DataTable tb = DB.ExecuteQuery(query);
                 record.COUNTRY_CODE = Convert.ToInt32(tb.Rows[0][0].ToString()).ToString() ?? "";
 

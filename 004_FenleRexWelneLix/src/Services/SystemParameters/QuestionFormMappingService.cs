@@ -42,7 +42,7 @@ namespace FenleRex.WelneLix.Services.SystemParameters
 
         public void InsertQuestionFormMappingModel(QuestionFormMappingModel record)
         {
-            string sysdate = MilaRo.GetSysdateSyntax();
+            string sysdate = DBSyntax.GetSysdateSyntax();
             string attachmentByUser = record.ATTACHMENT_BY_USER == null ? null : record.ATTACHMENT_BY_USER.ToString().Replace("'", "''");
             string query = "insert into PF_QUESTION_FORM_MAPPING_T (FORM_ID,QUESTION_ID,DISPLAY_ORDER,CREATED_BY,CREATION_DATE,ATTACHMENT_BY_USER) ";
             query += " values ('" + record.FORM_ID.ToString() + "','" + record.QUESTION_ID.ToString() + "','" +
@@ -53,7 +53,7 @@ namespace FenleRex.WelneLix.Services.SystemParameters
 
         public void UpdateQuestionFormMappingModel(QuestionFormMappingModel record)
         {
-            string sysdate = MilaRo.GetSysdateSyntax();
+            string sysdate = DBSyntax.GetSysdateSyntax();
             string query = "update PF_QUESTION_FORM_MAPPING_T set ";
 
             query += " LAST_UPDATED_BY='" + FenleRex.BelvaVia.Utils.UserGlobals.GetUserName() + "'";

@@ -15,12 +15,12 @@ namespace FenleRex.WelneLix.Services.SystemParameters
         public void Save(QuestionFormSetupModel record)
         {
             
-            string sysdate = MilaRo.GetSysdateSyntax();
+            string sysdate = DBSyntax.GetSysdateSyntax();
             string query = null;
            
             if (record.FORM_ID==0)
             {
-                query = "select " + MilaRo.IsNull("max(FORM_ID)", "0") + "+1 from  PF_QUESTION_FORM_SETUP_T ";
+                query = "select " + DBSyntax.IsNull("max(FORM_ID)", "0") + "+1 from  PF_QUESTION_FORM_SETUP_T ";
                 DataTable tb = DB.ExecuteQuery(query);
                 record.FORM_ID = Convert.ToInt32(tb.Rows[0][0].ToString());
 

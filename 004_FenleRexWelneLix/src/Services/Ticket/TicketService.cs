@@ -220,7 +220,7 @@ h2.document_no=h.document_no and h2.record_type=h.record_type and h2.document_ye
 and h2.endorsement_no=h.endorsement_no and h2.application_id=h.application_id and h.STATUS_CODE = h2.STATUS_CODE )");
             FromTable.Append(" left join TK_BRANCH_SETUP_T BR ON A.ORG_ID=BR.ORG_ID AND IL.BRANCH_ID=BR.BRANCH_ID ");
             FromTable.Append(" left join HCM_TICKET_UPDATE_T TH ON TH.ORG_ID=a.ORG_ID AND TH.TICKET_ID=a.TICKET_ID ");
-            FromTable.Append(" AND TH.DOCUMENT_NO = a.DOCUMENT_NO  and th.TICKET_UPDATE_ID = (select " + MilaRo.NVL + "(max(TICKET_UPDATE_ID), 0) from HCM_TICKET_UPDATE_T where ORG_ID = a.ORG_ID AND TICKET_ID = a.TICKET_ID");
+            FromTable.Append(" AND TH.DOCUMENT_NO = a.DOCUMENT_NO  and th.TICKET_UPDATE_ID = (select " + DBSyntax.NVL + "(max(TICKET_UPDATE_ID), 0) from HCM_TICKET_UPDATE_T where ORG_ID = a.ORG_ID AND TICKET_ID = a.TICKET_ID");
             FromTable.Append(" AND DOCUMENT_NO = a.DOCUMENT_NO)");
 
             StringBuilder WhereClause = new StringBuilder(" WHERE a.ORG_ID=").Append(SqlLiteral(ORG_ID)).Append(" ");
@@ -258,7 +258,7 @@ and h2.endorsement_no=h.endorsement_no and h2.application_id=h.application_id an
             }
             WhereClause.Append(" order by h.SERIAL_NO desc ");
 
-            StringBuilder Columns = new StringBuilder(@"'' as EXCEED_DAYS,h.SERIAL_NO,h.STATUS_CODE,case a.operation_mode when 'S' then 'Single' when 'T' then 'Team' else '' end as OP_MODE,f.client_desc,BR.BRANCH_DESC,IL.BRANCH_ID,to_char(a.CLOSED_AT,'DD/MM/YYYY HH24:MI:SS')CLOSED_AT,a.COMPLETION_ATTACHMENT,'' TICKET_END_DATE,(" + MilaRo.NVL + "(c.TURN_AROUND_TIME,0))TURN_AROUND_TIME,th.CREATED_BY AS LAST_ATTENDED_BY,to_char(th.CREATION_DATE,'DD/MM/YYYY HH24:MI:SS')LAST_ATTENDED_AT,to_char(th.NEXT_FOLLOW_UP,'DD/MM/YYYY HH24:MI:SS')NEXT_FOLLOW_UP ,a.*,B.TICKET_TYPE_TITLE,C.TICKET_SUB_TITLE,to_char(a.CREATION_DATE,'DD-MM-YYYY HH24:MI:SS')CREATED_AT,D.DEPT_NAME,a.TICKET_REF_NO");
+            StringBuilder Columns = new StringBuilder(@"'' as EXCEED_DAYS,h.SERIAL_NO,h.STATUS_CODE,case a.operation_mode when 'S' then 'Single' when 'T' then 'Team' else '' end as OP_MODE,f.client_desc,BR.BRANCH_DESC,IL.BRANCH_ID,to_char(a.CLOSED_AT,'DD/MM/YYYY HH24:MI:SS')CLOSED_AT,a.COMPLETION_ATTACHMENT,'' TICKET_END_DATE,(" + DBSyntax.NVL + "(c.TURN_AROUND_TIME,0))TURN_AROUND_TIME,th.CREATED_BY AS LAST_ATTENDED_BY,to_char(th.CREATION_DATE,'DD/MM/YYYY HH24:MI:SS')LAST_ATTENDED_AT,to_char(th.NEXT_FOLLOW_UP,'DD/MM/YYYY HH24:MI:SS')NEXT_FOLLOW_UP ,a.*,B.TICKET_TYPE_TITLE,C.TICKET_SUB_TITLE,to_char(a.CREATION_DATE,'DD-MM-YYYY HH24:MI:SS')CREATED_AT,D.DEPT_NAME,a.TICKET_REF_NO");
             Columns.Append(",IL.SUBMIT_TAG,IL.REJECTED_TAG,A.TICKET_DETAIL,IL.CANCEL_TAG,IL.REVISED_TAG,IL.CONVERT_TAG,IL.CONVERTED_POLICY_NO,IL.DOCUMENT_TYPE,IL.LOCK_TAG,IL.POSTING_TAG,sts.STATUS_DESC ");
 
 
@@ -415,7 +415,7 @@ and h2.endorsement_no=h.endorsement_no and h2.application_id=h.application_id an
 
             if (model.DocType == "Q")
             {
-                SubQueryWhere.Append(" and " + MilaRo.NVL + "(a.POLICY_POSTED,'N')<>'Y' ");
+                SubQueryWhere.Append(" and " + DBSyntax.NVL + "(a.POLICY_POSTED,'N')<>'Y' ");
             }
             SubQueryWhere.Append(" and a.BRANCH_ID=").Append(model.BranchId);
             SubQueryWhere.Append(" and a.RECORD_TYPE= 'O' ");
@@ -488,7 +488,7 @@ and h2.endorsement_no=h.endorsement_no and h2.application_id=h.application_id an
 
             StringBuilder Columns = new StringBuilder("DISTINCT a.ORG_ID,h.STATUS_CODE, a.BRANCH_ID, a.MAIN_PRODUCT_CODE, a.SUB_PRODUCT_CODE, a.TAKAFUL_TYPE, a.DOCUMENT_TYPE, a.DOCUMENT_NO, a.REVISED_TAG,a.REJECTED_TAG");
             Columns.Append(", a.RECORD_TYPE, a.DOCUMENT_YEAR, a.ISSUE_COUNT, a.ENDORSEMENT_NO, a.BASE_DOC_NO");
-            Columns.Append(",a.POSTING_TAG, a.CLIENT_CODE, a.CNIC_NO, a.APPLICATION_ID, " + MilaRo.NVL + "(a.PAYER_SAME_TAG,'Y') PAYER_SAME_TAG");
+            Columns.Append(",a.POSTING_TAG, a.CLIENT_CODE, a.CNIC_NO, a.APPLICATION_ID, " + DBSyntax.NVL + "(a.PAYER_SAME_TAG,'Y') PAYER_SAME_TAG");
             Columns.Append(",a.DOC_REFERENCE_NO, b.DESCRIPTION");
             Columns.Append(",a.REMARKS, a.PREMIUM_BASIS, a.PRODUCER_CODE, a.CURRENCY_CODE, a.PAYMENT_MODE");
             Columns.Append(", a.WAKALA_FEE, a.LOADING_OVRD_RATE, a.LOADING_RATE, a.POLICY_FEE, a.OVERRIDING_RATE, a.EXCHANGE_RATE");
@@ -515,7 +515,7 @@ and h2.endorsement_no=h.endorsement_no and h2.application_id=h.application_id an
             Columns.Append(",to_char(a.ALTERATION_DATE,'").Append(DateFormats.DD_MM_YYYY).Append("') ALTERATION_DATE");
             Columns.Append(", to_char(a.CREATION_DATE,'dd')||to_char(a.CREATION_DATE,'mm')||to_char(a.CREATION_DATE,'yyyy') SORT_ID");
             Columns.Append(",a.SECOND_LIFE,a.NAME1, a.NAME2, a.AGE1, a.AGE2, a.GENDER1, a.GENDER2, a.POLICY_TERM, a.SUM_COVERED, a.SUM_COVERED_INDEX");
-            Columns.Append(", a.CONTRIBUTION_INDEX, a.BASIC_CONTRIBUTION, a.GROSS_CONTRIBUTION, a.NET_CONTRIBUTION, " + MilaRo.NVL + "(a.MASTER_REF_NO,a.DOC_REFERENCE_NO) MASTER_REF_NO ");
+            Columns.Append(", a.CONTRIBUTION_INDEX, a.BASIC_CONTRIBUTION, a.GROSS_CONTRIBUTION, a.NET_CONTRIBUTION, " + DBSyntax.NVL + "(a.MASTER_REF_NO,a.DOC_REFERENCE_NO) MASTER_REF_NO ");
             Columns.Append(",a.COVER_MULTIPLE, a.CONT_MARGIN, a.LAST_AGE_INDEX, a.EXPECTED_CLAIM, a.INVESTMENT_INCOME,A.BID_OFFER, a.BASIC_CONTRIBUTION_MODAL");
             Columns.Append(", a.SUM_COVERED_MODAL, a.UNDWT_STATUS, c.STATUS_DESC, d.DECISION_DESC, a.CONVERT_TAG, a.CONVERTED_POLICY_NO, a.SUBMIT_TAG");
             Columns.Append(", a.UNDWT_DECISION,a.RISK_PROFILE, a.CONTRIBUTION_TYPE, a.RISK_PROFILE_COMMENTS, a.CUSTOMER_PROFILE_COMMENTS, a.ADVANCE_AMOUNT, a.PAYMENT_TERM ");
@@ -529,12 +529,12 @@ and h2.endorsement_no=h.endorsement_no and h2.application_id=h.application_id an
 
         public DataTable GetTicketsForManagerDashboard(FenleRex.WelneLix.Models.Ticket.TicketModel model)
         {
-            StringBuilder Query = new StringBuilder("SELECT t.COMPLETION_ATTACHMENT,TO_CHAR(t.creation_date,'DD-MM-YYYY HH24:MI:SS') as S_DATE,TS.TURN_AROUND_TIME,to_char(T.CREATION_DATE+(" + MilaRo.NVL + "(TS.TURN_AROUND_TIME,0)),'" + DateFormats.DD_MM_YYYY + "') AS TICKET_END_DATE,TS.TURN_AROUND_TIME,'' AS CLOSED_TAT,'' as EXCEED_DAYS,th.CREATED_BY AS LAST_ATTENDED_BY,d.DEPT_NAME,to_char(th.CREATION_DATE,'DD/MM/YYYY HH24:MI:SS')LAST_ATTENDED_AT,to_char(t.CREATION_DATE,'DD/MM/YYYY HH24:MI:SS')CREATION_DATE,to_char(T.CLOSED_AT,'DD/MM/YYYY HH24:MI:SS')CLOSED_DATE,to_char(th.NEXT_FOLLOW_UP,'" + DateFormats.DD_MM_YYYY + "')NEXT_FOLLOW_UP , T.OPERATION_MODE,A.APPLICATION_DESC,TT.TICKET_TYPE_TITLE,TS.TICKET_SUB_TITLE,T.RESPONSIBLE_DEPT,T.RESPONSIBLE_PERSON,T.*,case T.operation_mode when 'S' then 'Single' when 'T' then 'Team' else '' end as OP_MODE FROM TICKET_T T ");
+            StringBuilder Query = new StringBuilder("SELECT t.COMPLETION_ATTACHMENT,TO_CHAR(t.creation_date,'DD-MM-YYYY HH24:MI:SS') as S_DATE,TS.TURN_AROUND_TIME,to_char(T.CREATION_DATE+(" + DBSyntax.NVL + "(TS.TURN_AROUND_TIME,0)),'" + DateFormats.DD_MM_YYYY + "') AS TICKET_END_DATE,TS.TURN_AROUND_TIME,'' AS CLOSED_TAT,'' as EXCEED_DAYS,th.CREATED_BY AS LAST_ATTENDED_BY,d.DEPT_NAME,to_char(th.CREATION_DATE,'DD/MM/YYYY HH24:MI:SS')LAST_ATTENDED_AT,to_char(t.CREATION_DATE,'DD/MM/YYYY HH24:MI:SS')CREATION_DATE,to_char(T.CLOSED_AT,'DD/MM/YYYY HH24:MI:SS')CLOSED_DATE,to_char(th.NEXT_FOLLOW_UP,'" + DateFormats.DD_MM_YYYY + "')NEXT_FOLLOW_UP , T.OPERATION_MODE,A.APPLICATION_DESC,TT.TICKET_TYPE_TITLE,TS.TICKET_SUB_TITLE,T.RESPONSIBLE_DEPT,T.RESPONSIBLE_PERSON,T.*,case T.operation_mode when 'S' then 'Single' when 'T' then 'Team' else '' end as OP_MODE FROM TICKET_T T ");
 
             Query.Append(" LEFT JOIN TICKET_TYPE_T TT ON T.TICKET_TYPE=TT.TICKET_TYPE_ID AND T.ORG_ID=TT.ORG_ID ");
             Query.Append(" LEFT JOIN TICKET_SUB_TYPE_T TS ON T.ORG_ID=TS.ORG_ID AND T.TICKET_SUB_TYPE=TS.TICKET_SUB_TYPE_ID AND TT.TICKET_TYPE_ID=TS.TICKET_TYPE_ID");
             Query.Append("  left join HCM_TICKET_UPDATE_T TH ON TH.ORG_ID=t.ORG_ID AND TH.TICKET_ID=t.TICKET_ID  AND TH.DOCUMENT_NO = t.DOCUMENT_NO");
-            Query.Append("  and th.TICKET_UPDATE_ID = (select " + MilaRo.NVL + "(max(TICKET_UPDATE_ID), 0) from HCM_TICKET_UPDATE_T where ORG_ID = t.ORG_ID AND TICKET_ID = t.TICKET_ID AND DOCUMENT_NO = t.DOCUMENT_NO)");
+            Query.Append("  and th.TICKET_UPDATE_ID = (select " + DBSyntax.NVL + "(max(TICKET_UPDATE_ID), 0) from HCM_TICKET_UPDATE_T where ORG_ID = t.ORG_ID AND TICKET_ID = t.TICKET_ID AND DOCUMENT_NO = t.DOCUMENT_NO)");
             Query.Append(" INNER JOIN SM_APPLICATION_SETUPHD_T A ON T.APPLICATION_ID=A.APPLICATION_ID ");
             Query.Append(" left join TKT_RESPONSIBLE_DEPT_T d on T.ORG_ID=D.ORG_ID AND T.RESPONSIBLE_DEPT=D.DEPT_ID");
             Query.Append(" where T.org_id=").Append(SqlLiteral(model.ORG_ID));
@@ -704,7 +704,7 @@ and h2.endorsement_no=h.endorsement_no and h2.application_id=h.application_id an
             {
                 string sql = "Update TICKET_T ";
                 sql = sql + " set RESPONSIBLE_PERSON=" + SqlLiteral(model.RESPONSIBLE_PERSON);
-                sql = sql + ",ISM_DEPARTMENT=" + SqlLiteral(model.ISM_DEPARTMENT) + " ,ISM=" + SqlLiteral(model.ISM) + " , LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "' , LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax();
+                sql = sql + ",ISM_DEPARTMENT=" + SqlLiteral(model.ISM_DEPARTMENT) + " ,ISM=" + SqlLiteral(model.ISM) + " , LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "' , LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax();
                 sql = sql + " where org_id=" + SqlLiteral(model.ORG_ID) + " and TICKET_ID=" + SqlLiteral(model.TICKET_ID) + " AND DOCUMENT_NO='" + SqlText(model.DOCUMENT_NO) + "' ";
 
                 FenleRex.DordaTia.Utils.DB.ExecuteDML(sql, command);
@@ -719,7 +719,7 @@ and h2.endorsement_no=h.endorsement_no and h2.application_id=h.application_id an
             {
                 string sql = "Update TICKET_T ";
                 sql = sql + " set RESPONSIBLE_DEPT=" + SqlLiteral(model.RESPONSIBLE_DEPT);
-                sql = sql + ",ISM_DEPARTMENT=" + SqlLiteral(model.ISM_DEPARTMENT) + " ,ISM=" + SqlLiteral(model.ISM) + " , LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "' , LAST_UPDATE_DATE=" + MilaRo.GetSysdateSyntax();
+                sql = sql + ",ISM_DEPARTMENT=" + SqlLiteral(model.ISM_DEPARTMENT) + " ,ISM=" + SqlLiteral(model.ISM) + " , LAST_UPDATED_BY='" + UserGlobals.GetUserName() + "' , LAST_UPDATE_DATE=" + DBSyntax.GetSysdateSyntax();
                 sql = sql + " where org_id=" + SqlLiteral(model.ORG_ID) + " and TICKET_ID=" + SqlLiteral(model.TICKET_ID) + " AND DOCUMENT_NO='" + SqlText(model.DOCUMENT_NO) + "' ";
 
                 FenleRex.DordaTia.Utils.DB.ExecuteDML(sql, command);
@@ -735,7 +735,7 @@ and h2.endorsement_no=h.endorsement_no and h2.application_id=h.application_id an
 
                 string sql = "insert into HCM_TICKET_UPDATE_T (";
                 sql = sql + "ORG_ID,TICKET_ID,DOCUMENT_NO,TICKET_UPDATE_ID,TKT_UPDATE_DESC,TKT_UPDATE_SUMMARY,CREATED_BY,CREATION_DATE,LAST_UPDATED_BY,LAST_UPDATE_DATE,AUTO_TAG,ISM_DEPARTMENT,ISM) ";
-                sql = sql + "VALUES(" + SqlLiteral(model.ORG_ID) + "," + SqlLiteral(model.TICKET_ID) + ",'" + SqlText(model.DOCUMENT_NO) + "'," + updateid.ToString() + ",'" + SqlText(model.TKT_UPDATE_DESCRIPTION) + "','" + SqlText(model.TKT_UPDATE_SUMMARY) + "','" + UserGlobals.GetUserName() + "'," + DordaTia.Utils.MilaRo.GetSysdateSyntax() + ",'" + UserGlobals.GetUserName() + "'," + DordaTia.Utils.MilaRo.GetSysdateSyntax() + ",'Y'," + SqlLiteral(model.ISM_DEPARTMENT) + "," + SqlLiteral(model.ISM) + ")";
+                sql = sql + "VALUES(" + SqlLiteral(model.ORG_ID) + "," + SqlLiteral(model.TICKET_ID) + ",'" + SqlText(model.DOCUMENT_NO) + "'," + updateid.ToString() + ",'" + SqlText(model.TKT_UPDATE_DESCRIPTION) + "','" + SqlText(model.TKT_UPDATE_SUMMARY) + "','" + UserGlobals.GetUserName() + "'," + DordaTia.Utils.DBSyntax.GetSysdateSyntax() + ",'" + UserGlobals.GetUserName() + "'," + DordaTia.Utils.DBSyntax.GetSysdateSyntax() + ",'Y'," + SqlLiteral(model.ISM_DEPARTMENT) + "," + SqlLiteral(model.ISM) + ")";
 
                 DordaTia.Utils.DB.ExecuteDML(sql, command);
             });
@@ -743,7 +743,7 @@ and h2.endorsement_no=h.endorsement_no and h2.application_id=h.application_id an
         }
         public int GetMaxTicketUpdateId(FenleRex.WelneLix.Models.Ticket.TicketModel model)
         {
-            string Query = @"select " + MilaRo.IsNull("max(TICKET_UPDATE_ID)", "0") + " from HCM_TICKET_UPDATE_T";
+            string Query = @"select " + DBSyntax.IsNull("max(TICKET_UPDATE_ID)", "0") + " from HCM_TICKET_UPDATE_T";
             Query = Query + @" where ORG_ID=" + SqlLiteral(model.ORG_ID) + " and TICKET_ID=" + SqlLiteral(model.TICKET_ID) + " and DOCUMENT_NO='" + SqlText(model.DOCUMENT_NO) + "' ";
             return Convert.ToInt32(DB.ExecuteQuery(Query).Rows[0][0].ToString());
         }
@@ -754,7 +754,7 @@ and h2.endorsement_no=h.endorsement_no and h2.application_id=h.application_id an
             TransactionHandler.TransactionBody body = new TransactionHandler.TransactionBody(delegate (OracleCommand command)
             {
                 string sql = "Update TICKET_T ";
-                sql = sql + " set TICKET_STATUS='C',CLOSED_AT=" + DordaTia.Utils.MilaRo.GetSysdateSyntax() + ",COMP_COMMENTS='" + SqlText(model.COMP_COMMENTS) + "' ,COMPLETION_ATTACHMENT='" + SqlText(model.COMP_UPLOAD_PATH) + "' ";
+                sql = sql + " set TICKET_STATUS='C',CLOSED_AT=" + DordaTia.Utils.DBSyntax.GetSysdateSyntax() + ",COMP_COMMENTS='" + SqlText(model.COMP_COMMENTS) + "' ,COMPLETION_ATTACHMENT='" + SqlText(model.COMP_UPLOAD_PATH) + "' ";
                 sql = sql + " where org_id=" + SqlLiteral(model.ORG_ID) + " and TICKET_ID=" + SqlLiteral(model.TICKET_ID) + " AND DOCUMENT_NO='" + SqlText(model.DOCUMENT_NO) + "' ";
 
                 DordaTia.Utils.DB.ExecuteDML(sql, command);

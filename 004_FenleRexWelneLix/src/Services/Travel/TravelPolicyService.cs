@@ -28,7 +28,7 @@ namespace FenleRex.WelneLix.Services.Travel
         public void UpdatePolicy(TravelModel travelModel, OracleCommand command)
         {
             string sql = "update TRAVLE_POLICY_T  set  ";
-            sql = sql + " POLICY_STATUS='C' ,CLEAR_BY='" + FenleRex.BelvaVia.Utils.UserGlobals.GetUserName() + "',CLEAR_AT=" + FenleRex.DordaTia.Utils.MilaRo.GetSysdateSyntax() + "";
+            sql = sql + " POLICY_STATUS='C' ,CLEAR_BY='" + FenleRex.BelvaVia.Utils.UserGlobals.GetUserName() + "',CLEAR_AT=" + FenleRex.DordaTia.Utils.DBSyntax.GetSysdateSyntax() + "";
             sql = sql + " where POLICY_NUMBER=:POLICY_NUMBER and ORG_ID=" + travelModel.OrgId.ToString() + " and BRANCH_ID=" + travelModel.BranchId.ToString() + "";
             var param = new List<OracleParameter>();
             param.Add(new OracleParameter("POLICY_NUMBER", travelModel.POLICY_NUMBER));
@@ -228,17 +228,17 @@ namespace FenleRex.WelneLix.Services.Travel
             TransactionHandler.TransactionBody dbCode = delegate (OracleCommand command)
             {
                 StringBuilder sfTravel = new StringBuilder("SELECT  I.ORG_ID, I.INVOICE_NO, to_char(I.INVOICE_DATE, '" + DateFormats.DD_MM_YYYY + "') INVOICE_DATE,  to_char(I.FROM_DATE, '" + DateFormats.DD_MM_YYYY + "') FROM_DATE,  to_char(I.TO_DATE, '" + DateFormats.DD_MM_YYYY + "') TO_DATE, I.AGENT, ");
-                sfTravel.Append("                        I.TOTAL_CONTRIBUTION,I.TOTAL_PAYABLE," + MilaRo.NVL + "(SUM(H.INSTRUMENT_AMOUNT),0) PAID_AMOUNT,(I.TOTAL_PAYABLE-(" + MilaRo.NVL + "(SUM(H.INSTRUMENT_AMOUNT),0)))AS REMAINING_AMOUNT ,CASE WHEN I.LOCK_FLAG='Y' THEN 'Yes' WHEN I.LOCK_FLAG ='N' THEN 'No' ELSE NULL END LOCK_FLAG,I.POSTED_USER_NAME,CASE WHEN I.POST_FLAG='Y' THEN 'Yes' WHEN I.POST_FLAG ='N' THEN 'No' ELSE NULL END POST_FLAG");
+                sfTravel.Append("                        I.TOTAL_CONTRIBUTION,I.TOTAL_PAYABLE," + DBSyntax.NVL + "(SUM(H.INSTRUMENT_AMOUNT),0) PAID_AMOUNT,(I.TOTAL_PAYABLE-(" + DBSyntax.NVL + "(SUM(H.INSTRUMENT_AMOUNT),0)))AS REMAINING_AMOUNT ,CASE WHEN I.LOCK_FLAG='Y' THEN 'Yes' WHEN I.LOCK_FLAG ='N' THEN 'No' ELSE NULL END LOCK_FLAG,I.POSTED_USER_NAME,CASE WHEN I.POST_FLAG='Y' THEN 'Yes' WHEN I.POST_FLAG ='N' THEN 'No' ELSE NULL END POST_FLAG");
                 sfTravel.Append("                        ,I.POST_DATE,I.CREATED_BY,I.CREATION_DATE,I.LAST_UPDATED_BY,I.LAST_UPDATE_DATE FROM TRAVEL_INVOICE_HEADER_T I");
                 sfTravel.Append("                        LEFT JOIN TRAVEL_PR_DETAIL_T H ON(I.ORG_ID=H.ORG_ID  AND I.INVOICE_NO=H.INVOICE_NO  AND I.BRANCH_ID=H.BRANCH_ID  )  ");
-                sfTravel.Append("                        Where I.AGENT like '%'||:AGENT_ID||'%' AND " + MilaRo.NVL + "(I.SETTLED_TAG,'N') <> 'Y' AND I.INVOICE_NO=" + model.INVOICE_NO.ToString() + " and I.ORG_ID=" + model.OrgId.ToString() + "  and I.BRANCH_ID=" + model.BranchId.ToString() + " GROUP BY (I.ORG_ID, I.INVOICE_NO, I.INVOICE_DATE, I.FROM_DATE, I.TO_DATE, I.AGENT,I.TOTAL_CONTRIBUTION,");
+                sfTravel.Append("                        Where I.AGENT like '%'||:AGENT_ID||'%' AND " + DBSyntax.NVL + "(I.SETTLED_TAG,'N') <> 'Y' AND I.INVOICE_NO=" + model.INVOICE_NO.ToString() + " and I.ORG_ID=" + model.OrgId.ToString() + "  and I.BRANCH_ID=" + model.BranchId.ToString() + " GROUP BY (I.ORG_ID, I.INVOICE_NO, I.INVOICE_DATE, I.FROM_DATE, I.TO_DATE, I.AGENT,I.TOTAL_CONTRIBUTION,");
                 sfTravel.Append("                        I.TOTAL_PAYABLE,I.LOCK_FLAG,i.LOCK_FLAG,I.POSTED_USER_NAME,I.POST_FLAG,I.POST_DATE,I.CREATED_BY,I.CREATION_DATE,I.LAST_UPDATED_BY,I.LAST_UPDATE_DATE) order by I.INVOICE_NO ASC");
                 OracleParameter[] agentParam = { new OracleParameter("AGENT_ID", model.AGENT_ID) };
                 dt = FenleRex.DordaTia.Utils.DB.ExecuteQuery(sfTravel.ToString(), agentParam, command);
 
-                string SELECTQUERY2 = "SELECT SUM(H.INSTRUMENT_AMOUNT) PAID_AMOUNT,(I.TOTAL_PAYABLE - (" + MilaRo.NVL + "(SUM(H.INSTRUMENT_AMOUNT), 0)))AS REMAINING_AMOUNT  FROM TRAVEL_INVOICE_HEADER_T I";
+                string SELECTQUERY2 = "SELECT SUM(H.INSTRUMENT_AMOUNT) PAID_AMOUNT,(I.TOTAL_PAYABLE - (" + DBSyntax.NVL + "(SUM(H.INSTRUMENT_AMOUNT), 0)))AS REMAINING_AMOUNT  FROM TRAVEL_INVOICE_HEADER_T I";
                 SELECTQUERY2 += "                    LEFT JOIN TRAVEL_PR_DETAIL_T H ON(I.ORG_ID= H.ORG_ID  AND I.INVOICE_NO= H.INVOICE_NO and h.pr_no!= " + model.PR_NO.ToString() + " )  ";
-                SELECTQUERY2 += "                    Where I.AGENT like '%'||:AGENT_ID||'%' AND " + MilaRo.NVL + "(I.SETTLED_TAG,'N') <> 'Y' AND I.INVOICE_NO = " + model.INVOICE_NO.ToString() + " and I.ORG_ID = " + model.OrgId.ToString() + " and I.BRANCH_ID=" + model.BranchId.ToString() + " GROUP BY(I.TOTAL_PAYABLE)";
+                SELECTQUERY2 += "                    Where I.AGENT like '%'||:AGENT_ID||'%' AND " + DBSyntax.NVL + "(I.SETTLED_TAG,'N') <> 'Y' AND I.INVOICE_NO = " + model.INVOICE_NO.ToString() + " and I.ORG_ID = " + model.OrgId.ToString() + " and I.BRANCH_ID=" + model.BranchId.ToString() + " GROUP BY(I.TOTAL_PAYABLE)";
                 OracleParameter[] agentParam2 = { new OracleParameter("AGENT_ID", model.AGENT_ID) };
 
                 dt.Columns.Add("PAYABLE_LEFT",typeof(System.String));
@@ -327,7 +327,7 @@ namespace FenleRex.WelneLix.Services.Travel
             TransactionHandler transactionHandler = new TransactionHandler();
             TransactionHandler.TransactionBody dbCode = delegate (OracleCommand command)
             {
-                string SELECTQUERY = "SELECT A.ORG_ID,A.PR_NO,A.INVOICE_NO,A.TOTAL_CONTRIBUTION,A.TOTAL_PAYABLE,A.INSTRUMENT_AMOUNT,SUM(B.INSTRUMENT_AMOUNT) AS SETTLED_AMOUNT,(A.TOTAL_PAYABLE-" + MilaRo.NVL + "(SUM(B.INSTRUMENT_AMOUNT),0)) AS PAYABLE_LEFT,A.CREATED_BY,A.CREATION_DATE,";
+                string SELECTQUERY = "SELECT A.ORG_ID,A.PR_NO,A.INVOICE_NO,A.TOTAL_CONTRIBUTION,A.TOTAL_PAYABLE,A.INSTRUMENT_AMOUNT,SUM(B.INSTRUMENT_AMOUNT) AS SETTLED_AMOUNT,(A.TOTAL_PAYABLE-" + DBSyntax.NVL + "(SUM(B.INSTRUMENT_AMOUNT),0)) AS PAYABLE_LEFT,A.CREATED_BY,A.CREATION_DATE,";
                 SELECTQUERY += "                        A.LAST_UPDATED_BY,A.LAST_UPDATE_DATE FROM TRAVEL_PR_DETAIL_T A";
                 SELECTQUERY += "                        LEFT JOIN TRAVEL_PR_DETAIL_T B ON(A.ORG_ID = B.ORG_ID  AND A.INVOICE_NO = B.INVOICE_NO and a.branch_id=b.branch_id )";
                 SELECTQUERY += "                        WHERE A.ORG_ID =" + model.OrgId.ToString() + " and A.PR_NO = " + model.PR_NO.ToString() + " and a.BRANCH_ID= " + model.BranchId.ToString() + " AND A.INVOICE_NO =" + model.INVOICE_NO.ToString() + " GROUP BY(A.ORG_ID, A.PR_NO, A.INVOICE_NO, A.TOTAL_CONTRIBUTION, A.TOTAL_PAYABLE, A.INSTRUMENT_AMOUNT, A.CREATED_BY, A.CREATION_DATE,";
@@ -353,7 +353,7 @@ namespace FenleRex.WelneLix.Services.Travel
             TransactionHandler.TransactionBody dbCode = delegate (OracleCommand command)
             {
 
-                string Query = "select to_number(" + MilaRo.NVL + "(max(SERIAL_NO),0)) from TRAVEL_INVOICE_DETAIL_T  where org_id= '" + record.OrgId.ToString() + "' and BRANCH_ID=" + record.BranchId.ToString() + " AND INVOICE_NO=" + record.INVOICE_NO.ToString() + "";
+                string Query = "select to_number(" + DBSyntax.NVL + "(max(SERIAL_NO),0)) from TRAVEL_INVOICE_DETAIL_T  where org_id= '" + record.OrgId.ToString() + "' and BRANCH_ID=" + record.BranchId.ToString() + " AND INVOICE_NO=" + record.INVOICE_NO.ToString() + "";
                 DataTable SerialNo = FenleRex.DordaTia.Utils.DB.ExecuteQuery(Query, command);
                 int newSerial = int.Parse(SerialNo.Rows[0][0].ToString());
                 newSerial++;
@@ -379,7 +379,7 @@ namespace FenleRex.WelneLix.Services.Travel
                     query = query + ",'" + record.BranchId.ToString() + "'  ";
                     query = query + ",'" + record.INVOICE_NO.ToString() + "'  ";
                     query = query + ",:CREATED_BY  ";
-                    query = query + "," + MilaRo.GetSysdateSyntax() + "";
+                    query = query + "," + DBSyntax.GetSysdateSyntax() + "";
                     query = query + ",:POLICY_NUMBER  ";
                     query = query + ",'" + invoiceD.TOTAL_CONTRIBUTION.ToString() + "'  ";
                     query = query + ",'" + invoiceD.AGENT_COMMISSION.ToString() + "'  ";
@@ -546,7 +546,7 @@ namespace FenleRex.WelneLix.Services.Travel
             TransactionHandler transactionHandler = new TransactionHandler();
             TransactionHandler.TransactionBody dbCode = delegate (OracleCommand command)
             {
-                string SELECTQUERY = "update TRAVEL_INVOICE_HEADER_T set POST_FLAG='Y' , POSTED_USER_NAME='" + FenleRex.BelvaVia.Utils.UserGlobals.GetUserName() + "', POST_DATE=" + FenleRex.DordaTia.Utils.MilaRo.GetSysdateSyntax() + " where ORG_ID=:ORG_ID and BRANCH_ID=:BRANCH_ID AND INVOICE_NO=:INVOICE_NO ";
+                string SELECTQUERY = "update TRAVEL_INVOICE_HEADER_T set POST_FLAG='Y' , POSTED_USER_NAME='" + FenleRex.BelvaVia.Utils.UserGlobals.GetUserName() + "', POST_DATE=" + FenleRex.DordaTia.Utils.DBSyntax.GetSysdateSyntax() + " where ORG_ID=:ORG_ID and BRANCH_ID=:BRANCH_ID AND INVOICE_NO=:INVOICE_NO ";
                 var param = new List<OracleParameter>();
                 param.Add(new OracleParameter("ORG_ID", model.OrgId));
                 param.Add(new OracleParameter("BRANCH_ID", model.BranchId));
@@ -566,7 +566,7 @@ namespace FenleRex.WelneLix.Services.Travel
 
             foreach (DataRow dr in dt.Rows)
             {
-                SELECTQUERY = "UPDATE TRAVLE_POLICY_T SET INVOICE_TAG='P',LAST_UPDATED_BY='" + FenleRex.BelvaVia.Utils.UserGlobals.GetUserName() + "',LAST_UPDATE_DATE=" + FenleRex.DordaTia.Utils.MilaRo.GetSysdateSyntax() + " WHERE ORG_ID=" + model.OrgId.ToString() + " AND POLICY_NUMBER=:POLICY_NUMBER";
+                SELECTQUERY = "UPDATE TRAVLE_POLICY_T SET INVOICE_TAG='P',LAST_UPDATED_BY='" + FenleRex.BelvaVia.Utils.UserGlobals.GetUserName() + "',LAST_UPDATE_DATE=" + FenleRex.DordaTia.Utils.DBSyntax.GetSysdateSyntax() + " WHERE ORG_ID=" + model.OrgId.ToString() + " AND POLICY_NUMBER=:POLICY_NUMBER";
                 var param = new List<OracleParameter>();
                 param.Add(new OracleParameter("POLICY_NUMBER", dr["POLICY_NUMBER"]?.ToString()));
                 FenleRex.DordaTia.Utils.DB.ExecuteDML(SELECTQUERY, param.ToArray(), command);
@@ -625,17 +625,17 @@ namespace FenleRex.WelneLix.Services.Travel
                 if (totalPaidNow == payableAmount)
                 {
                     Tag = "Y";
-                    SELECTQUERY = "update TRAVEL_PR_HEADER_T set SETTLED_TAG='" + Tag + "',LAST_UPDATED_BY='" + FenleRex.BelvaVia.Utils.UserGlobals.GetUserName() + "',LAST_UPDATE_DATE=" + FenleRex.DordaTia.Utils.MilaRo.GetSysdateSyntax() + " where ORG_ID=" + model.OrgId.ToString() + " and BRANCH_ID=" + model.BranchId.ToString() + " AND INVOICE_NO= " + model.INVOICE_NO.ToString() + "";
+                    SELECTQUERY = "update TRAVEL_PR_HEADER_T set SETTLED_TAG='" + Tag + "',LAST_UPDATED_BY='" + FenleRex.BelvaVia.Utils.UserGlobals.GetUserName() + "',LAST_UPDATE_DATE=" + FenleRex.DordaTia.Utils.DBSyntax.GetSysdateSyntax() + " where ORG_ID=" + model.OrgId.ToString() + " and BRANCH_ID=" + model.BranchId.ToString() + " AND INVOICE_NO= " + model.INVOICE_NO.ToString() + "";
 
                 }
                 else
                 {
                     Tag = "S";
-                    SELECTQUERY = "update TRAVEL_PR_HEADER_T set SETTLED_TAG='" + Tag + "',LAST_UPDATED_BY='" + FenleRex.BelvaVia.Utils.UserGlobals.GetUserName() + "',LAST_UPDATE_DATE=" + FenleRex.DordaTia.Utils.MilaRo.GetSysdateSyntax() + " where ORG_ID=" + model.OrgId.ToString() + " and BRANCH_ID=" + model.BranchId.ToString() + " AND PR_NO= " + model.PR_NO.ToString() + "";
+                    SELECTQUERY = "update TRAVEL_PR_HEADER_T set SETTLED_TAG='" + Tag + "',LAST_UPDATED_BY='" + FenleRex.BelvaVia.Utils.UserGlobals.GetUserName() + "',LAST_UPDATE_DATE=" + FenleRex.DordaTia.Utils.DBSyntax.GetSysdateSyntax() + " where ORG_ID=" + model.OrgId.ToString() + " and BRANCH_ID=" + model.BranchId.ToString() + " AND PR_NO= " + model.PR_NO.ToString() + "";
                 }
                 FenleRex.DordaTia.Utils.DB.ExecuteDML(SELECTQUERY, command);
 
-                SELECTQUERY = "update TRAVEL_INVOICE_HEADER_T set SETTLED_TAG='" + Tag + "',LAST_UPDATED_BY='" + FenleRex.BelvaVia.Utils.UserGlobals.GetUserName() + "',LAST_UPDATE_DATE=" + FenleRex.DordaTia.Utils.MilaRo.GetSysdateSyntax() + " WHERE INVOICE_NO=(SELECT INVOICE_NO FROM TRAVEL_PR_HEADER_T WHERE PR_NO=" + model.PR_NO.ToString() + " and org_id=" + model.OrgId.ToString() + " and BRANCH_ID=" + model.BranchId.ToString() + ")";
+                SELECTQUERY = "update TRAVEL_INVOICE_HEADER_T set SETTLED_TAG='" + Tag + "',LAST_UPDATED_BY='" + FenleRex.BelvaVia.Utils.UserGlobals.GetUserName() + "',LAST_UPDATE_DATE=" + FenleRex.DordaTia.Utils.DBSyntax.GetSysdateSyntax() + " WHERE INVOICE_NO=(SELECT INVOICE_NO FROM TRAVEL_PR_HEADER_T WHERE PR_NO=" + model.PR_NO.ToString() + " and org_id=" + model.OrgId.ToString() + " and BRANCH_ID=" + model.BranchId.ToString() + ")";
                 FenleRex.DordaTia.Utils.DB.ExecuteDML(SELECTQUERY, command);
 
             };
@@ -645,7 +645,7 @@ namespace FenleRex.WelneLix.Services.Travel
 
         public double GetSettledAmountAgainstInvoice(TravelModel model, OracleCommand command)
         {
-            string SELECTQUERY = "SELECT " + MilaRo.NVL + "(SUM(INSTRUMENT_AMOUNT),0) FROM TRAVEL_PR_HEADER_T WHERE SETTLED_TAG='S' AND invoice_no=" + model.INVOICE_NO.ToString() + " AND ORG_ID=" + model.OrgId.ToString() + "";
+            string SELECTQUERY = "SELECT " + DBSyntax.NVL + "(SUM(INSTRUMENT_AMOUNT),0) FROM TRAVEL_PR_HEADER_T WHERE SETTLED_TAG='S' AND invoice_no=" + model.INVOICE_NO.ToString() + " AND ORG_ID=" + model.OrgId.ToString() + "";
             return Convert.ToDouble(FenleRex.DordaTia.Utils.DB.ExecuteQuery(SELECTQUERY, command).Rows[0][0].ToString());
         }
 
@@ -702,7 +702,7 @@ namespace FenleRex.WelneLix.Services.Travel
         public DataTable LoadLookUpForEntry(CommonParamsDataModel model)
         {
             StringBuilder sf = new StringBuilder("TRAVEL_PR_HEADER_T H\r\n                            LEFT OUTER JOIN TRAVEL_INVOICE_HEADER_T INV ON H.ORG_ID=INV.ORG_ID AND H.AGENT=INV.AGENT AND H.INVOICE_NO=INV.INVOICE_NO\r\n                            LEFT OUTER JOIN TRAVEL_PR_HEADER_T D ON (D.ORG_ID=INV.ORG_ID AND D.INVOICE_NO=INV.INVOICE_NO)                            \r\n                            left outer join GEN_PARAM_SETUPHD_T a on(H.ORG_ID = a.ORG_ID AND a.APPLICATION_ID =").Append(model.AppId).Append(" AND A.SETUP_NAME = 'INSTRUMENT TYPE')\r\n                            LEFT OUTER JOIN GEN_PARAM_SETUP_DTL_T b on(a.ORG_ID = b.ORG_ID AND a.APPLICATION_ID = b.APPLICATION_ID AND a.SETUP_ID = b.SETUP_ID AND H.INSTRUMENT_TYPE = b.ABBREVIATION)");
-            StringBuilder sf2 = new StringBuilder("B.DESCRIPTION  ||' '||H.INSTRUMENT_NUMBER AS I_TYPE,SUM(D.INSTRUMENT_AMOUNT)AS TOTAL_PAID,INV.TOTAL_PAYABLE,(INV.TOTAL_PAYABLE-SUM(D.INSTRUMENT_AMOUNT)) AS REMAINING_AMOUNT,H.ORG_ID,H.PR_NO,to_char(H.PR_DATE, '" + DateFormats.DD_MM_YYYY + "') PR_DATE,H.AGENT,to_char(H.FROM_DATE, '" + DateFormats.DD_MM_YYYY + "') FROM_DATE,to_char(H.TO_DATE, '" + DateFormats.DD_MM_YYYY + "') TO_DATE,H.BANK_CODE,\r\n                        H.BRANCH_CODE, H.BANK_ACCOUNT, H.INSTRUMENT_TYPE, H.INSTRUMENT_NUMBER, to_char(H.INSTRUMENT_DATE, '" + DateFormats.DD_MM_YYYY + "') INSTRUMENT_DATE, H.INSTRUMENT_AMOUNT, H.DRAWN_ON,\r\n                        H.DRAWN_ON_BANK, H.REASON, H.CREATED_BY, to_char(H.CREATION_DATE, 'DD-Mon-YY HH24:MI:SS') CREATION_DATE, H.POSTED_USER_NAME, to_char(H.POST_DATE, 'DD-Mon-YY HH24:MI:SS') POST_DATE,\r\n                        H.LAST_UPDATED_BY, H.LAST_UPDATE_DATE, H.LOCK_FLAG, H.POST_FLAG, H.LOCK_CHECK, H.LOCK_DATE, H.INVOICE_NO, H.REMARKS, " + MilaRo.NVL + "(H.SETTLED_TAG, 'N') SETTLED_TAG");
+            StringBuilder sf2 = new StringBuilder("B.DESCRIPTION  ||' '||H.INSTRUMENT_NUMBER AS I_TYPE,SUM(D.INSTRUMENT_AMOUNT)AS TOTAL_PAID,INV.TOTAL_PAYABLE,(INV.TOTAL_PAYABLE-SUM(D.INSTRUMENT_AMOUNT)) AS REMAINING_AMOUNT,H.ORG_ID,H.PR_NO,to_char(H.PR_DATE, '" + DateFormats.DD_MM_YYYY + "') PR_DATE,H.AGENT,to_char(H.FROM_DATE, '" + DateFormats.DD_MM_YYYY + "') FROM_DATE,to_char(H.TO_DATE, '" + DateFormats.DD_MM_YYYY + "') TO_DATE,H.BANK_CODE,\r\n                        H.BRANCH_CODE, H.BANK_ACCOUNT, H.INSTRUMENT_TYPE, H.INSTRUMENT_NUMBER, to_char(H.INSTRUMENT_DATE, '" + DateFormats.DD_MM_YYYY + "') INSTRUMENT_DATE, H.INSTRUMENT_AMOUNT, H.DRAWN_ON,\r\n                        H.DRAWN_ON_BANK, H.REASON, H.CREATED_BY, to_char(H.CREATION_DATE, 'DD-Mon-YY HH24:MI:SS') CREATION_DATE, H.POSTED_USER_NAME, to_char(H.POST_DATE, 'DD-Mon-YY HH24:MI:SS') POST_DATE,\r\n                        H.LAST_UPDATED_BY, H.LAST_UPDATE_DATE, H.LOCK_FLAG, H.POST_FLAG, H.LOCK_CHECK, H.LOCK_DATE, H.INVOICE_NO, H.REMARKS, " + DBSyntax.NVL + "(H.SETTLED_TAG, 'N') SETTLED_TAG");
             string condition = " where h.ORG_ID=" + model.OrgId.ToString() + " and h.BRANCH_ID=" + model.BranchId.ToString() + " GROUP BY(B.DESCRIPTION ,INV.TOTAL_PAYABLE ,H.ORG_ID,H.PR_NO,H.PR_DATE,H.AGENT,H.FROM_DATE,H.TO_DATE,H.BANK_CODE,\r\n                    H.BRANCH_CODE, H.BANK_ACCOUNT, H.INSTRUMENT_TYPE, H.INSTRUMENT_NUMBER,H.INSTRUMENT_DATE, H.INSTRUMENT_AMOUNT, H.DRAWN_ON,\r\n                    H.DRAWN_ON_BANK, H.REASON, H.CREATED_BY, H.CREATION_DATE, H.POSTED_USER_NAME,H.POST_DATE,\r\n                    H.LAST_UPDATED_BY, H.LAST_UPDATE_DATE, H.LOCK_FLAG, H.POST_FLAG, H.LOCK_CHECK, H.LOCK_DATE, H.INVOICE_NO, H.REMARKS,H.SETTLED_TAG) order by h.invoice_no asc";
             string query = new StringBuilder("select ").Append(sf2.ToString()).Append(" from ").Append(sf.ToString()).Append(" ").Append(condition.ToString()).ToString();
             return FenleRex.DordaTia.Utils.DB.ExecuteQuery(query);
@@ -723,7 +723,7 @@ namespace FenleRex.WelneLix.Services.Travel
             TransactionHandler transactionHandler = new TransactionHandler();
             TransactionHandler.TransactionBody dbCode = delegate (OracleCommand command)
             {
-                string SELECTQUERY = "update TRAVEL_PR_HEADER_T set POST_FLAG='Y' , POSTED_USER_NAME='" + FenleRex.BelvaVia.Utils.UserGlobals.GetUserName() + "', POST_DATE=" + FenleRex.DordaTia.Utils.MilaRo.GetSysdateSyntax() + " where ORG_ID=:ORG_ID AND BRANCH_ID=:BRANCH_ID AND PR_NO=:PR_NO ";
+                string SELECTQUERY = "update TRAVEL_PR_HEADER_T set POST_FLAG='Y' , POSTED_USER_NAME='" + FenleRex.BelvaVia.Utils.UserGlobals.GetUserName() + "', POST_DATE=" + FenleRex.DordaTia.Utils.DBSyntax.GetSysdateSyntax() + " where ORG_ID=:ORG_ID AND BRANCH_ID=:BRANCH_ID AND PR_NO=:PR_NO ";
                 var param = new List<OracleParameter>();
                 param.Add(new OracleParameter("ORG_ID", model.OrgId));
                 param.Add(new OracleParameter("BRANCH_ID", model.BranchId));

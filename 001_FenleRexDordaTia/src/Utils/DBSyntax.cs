@@ -4,7 +4,7 @@ using Oracle.ManagedDataAccess.Client;
 
 namespace FenleRex.DordaTia.Utils
 {
-    public class MilaRo
+    public class DBSyntax
     {
 
         public static string GetInsertQuery(string TableName, string[] cols, string[] vals)

@@ -1,4 +1,4 @@
--- IP whitelist / rate limit per API route (001 SelleVio.CheckForWhileListIPAndRateLimit; no row = open).
+-- IP whitelist / rate limit per API route (001 RestApiHandler.CheckForWhileListIPAndRateLimit; no row = open).
 create table sm_api_ip_whitelist_t (
     api_url     varchar,
     ip_address  varchar,

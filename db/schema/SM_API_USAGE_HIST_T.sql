@@ -1,4 +1,4 @@
--- One row per Web API call wrapped by 001 SelleVio (InsertAPIUsageHistory, GetTotalHitsOnApi).
+-- One row per Web API call wrapped by 001 RestApiHandler (InsertAPIUsageHistory, GetTotalHitsOnApi).
 create table sm_api_usage_hist_t (
     serial_no         numeric,
     api_url           varchar,

@@ -59,7 +59,7 @@ namespace FenleRex.Tests
             return JToken.Parse(text);
         }
 
-        /// <summary>The code's own message of a checked mistake (SelleVio's 400 answer).</summary>
+        /// <summary>The code's own message of a checked mistake (RestApiHandler's 400 answer).</summary>
         string Refused(string path, object body)
         {
             var r = Send(path, body);

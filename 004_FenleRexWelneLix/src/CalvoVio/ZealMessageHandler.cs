@@ -195,7 +195,7 @@ namespace FenleRex.WelneLix.CalvoVio
             {
                 // The body is decoded first, so entity text left after decoding is stripped below
                 // along with angle brackets.
-                message_line += SelleVio.GetDecodedValue(SMSTemplate.Rows[0]["TEMPLATE_BODY"].ToString());
+                message_line += RestApiHandler.GetDecodedValue(SMSTemplate.Rows[0]["TEMPLATE_BODY"].ToString());
                 //removing these specific tags to avoid error in SMS
                 message_line = message_line.Replace("&gt;", "");
                 message_line = message_line.Replace("&lt;", "");

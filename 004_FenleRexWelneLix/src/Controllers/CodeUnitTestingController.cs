@@ -16,14 +16,14 @@ namespace FenleRex.WelneLix.Controllers
     public class CodeUnitTestingController : ApiController
     {
         CodeUnitTestingService Service = new CodeUnitTestingService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpPost]
         [Route("GetUnitTestingLookUp")] 
         public HttpResponseMessage GetUnitTestingLookUp()
         {
-            DordaTia.Utils.SelleVio.ControllerLogic Logic =
+            DordaTia.Utils.RestApiHandler.ControllerLogic Logic =
                () =>
                {
                    return Service.GetUnitTestingLookUp();
@@ -40,7 +40,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("RunUnitTesting")] 
         public HttpResponseMessage RunUnitTesting(CommonParamsDataModelForPost record)
         {
-            DordaTia.Utils.SelleVio.ControllerLogic Logic =
+            DordaTia.Utils.RestApiHandler.ControllerLogic Logic =
                () =>
                {
                    // A p1 that cannot be read as an int throws a FormatException inside the
@@ -63,7 +63,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("RunTest")]
         public HttpResponseMessage GetUnitTestingLookUp(CommonParamsDataModelForPost record)
         {
-            DordaTia.Utils.SelleVio.ControllerLogic Logic =
+            DordaTia.Utils.RestApiHandler.ControllerLogic Logic =
                () =>
                {
                    int p = Convert.ToInt32(record.p1);

@@ -22,7 +22,7 @@ namespace FenleRex.WelneLix.Controllers
         /// for every request, so no state is shared between requests.
         /// </summary>
         private CommonParamsService Service = new CommonParamsService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpPost]
@@ -32,7 +32,7 @@ namespace FenleRex.WelneLix.Controllers
 
             // Each action wraps its work in a ControllerLogic delegate, so conversion and service
             // exceptions thrown inside it are turned into a response by GetResponse.
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 return Service.GetOrgParameterNew(model);
             };
@@ -46,14 +46,14 @@ namespace FenleRex.WelneLix.Controllers
         public HttpResponseMessage GetValueSetValueOnSubStandard(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
 
                 // The encoded o and p1 are decoded before conversion. Convert.ToInt32 on a null
                 // decoded value gives OrgId 0 and throws on non-numeric text, which GetResponse
                 // reports.
-                record.o = SelleVio.GetDecodedValue(record.o);
-                record.p1 = SelleVio.GetDecodedValue(record.p1);
+                record.o = RestApiHandler.GetDecodedValue(record.o);
+                record.p1 = RestApiHandler.GetDecodedValue(record.p1);
 
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -72,14 +72,14 @@ namespace FenleRex.WelneLix.Controllers
         public HttpResponseMessage GetFromGeneralParameter(CommonParamsOrgDTO PostModel)
         {
 
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 // All four fields are decoded in place before being read. Convert.ToInt32 maps
                 // null to 0, so a missing p2 or p4 silently becomes AppId or OrderBySeq 0.
-                PostModel.p1 = SelleVio.GetDecodedValue(PostModel.p1);
-                PostModel.p2 = SelleVio.GetDecodedValue(PostModel.p2);
-                PostModel.p3 = SelleVio.GetDecodedValue(PostModel.p3);
-                PostModel.p4 = SelleVio.GetDecodedValue(PostModel.p4);
+                PostModel.p1 = RestApiHandler.GetDecodedValue(PostModel.p1);
+                PostModel.p2 = RestApiHandler.GetDecodedValue(PostModel.p2);
+                PostModel.p3 = RestApiHandler.GetDecodedValue(PostModel.p3);
+                PostModel.p4 = RestApiHandler.GetDecodedValue(PostModel.p4);
 
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(PostModel.p1);
@@ -99,7 +99,7 @@ namespace FenleRex.WelneLix.Controllers
         public HttpResponseMessage GetFromGeneralParameterCodeBased(string o, string a, string s)
         {
 
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
 
                 // The raw query-string values are passed without decoding, unlike the POST
@@ -116,12 +116,12 @@ namespace FenleRex.WelneLix.Controllers
         public HttpResponseMessage CustomQueryForTariffApplicationMapping(CommonParamsOrgDTO PostModel)
         {
 
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 // p1 and p2 are decoded before the integer conversion. A non-numeric tariff code
                 // throws inside the runner rather than reaching the service.
-                PostModel.p1 = SelleVio.GetDecodedValue(PostModel.p1);
-                PostModel.p2 = SelleVio.GetDecodedValue(PostModel.p2);
+                PostModel.p1 = RestApiHandler.GetDecodedValue(PostModel.p1);
+                PostModel.p2 = RestApiHandler.GetDecodedValue(PostModel.p2);
 
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(PostModel.p1);
@@ -140,14 +140,14 @@ namespace FenleRex.WelneLix.Controllers
         public HttpResponseMessage GetFromGeneralParameterNumberBased(CommonParamsOrgDTO PostModel)
         {
 
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 // Decoding and mapping are the same as in GetFromGeneralParameter. Only the
                 // service query differs.
-                PostModel.p1 = SelleVio.GetDecodedValue(PostModel.p1);
-                PostModel.p2 = SelleVio.GetDecodedValue(PostModel.p2);
-                PostModel.p3 = SelleVio.GetDecodedValue(PostModel.p3);
-                PostModel.p4 = SelleVio.GetDecodedValue(PostModel.p4);
+                PostModel.p1 = RestApiHandler.GetDecodedValue(PostModel.p1);
+                PostModel.p2 = RestApiHandler.GetDecodedValue(PostModel.p2);
+                PostModel.p3 = RestApiHandler.GetDecodedValue(PostModel.p3);
+                PostModel.p4 = RestApiHandler.GetDecodedValue(PostModel.p4);
 
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(PostModel.p1);
@@ -167,14 +167,14 @@ namespace FenleRex.WelneLix.Controllers
         public HttpResponseMessage GetFromGeneralParameterDefault(CommonParamsOrgDTO PostModel)
         {
 
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 // Decoding and mapping are the same as in GetFromGeneralParameter. Only the
                 // service query differs.
-                PostModel.p1 = SelleVio.GetDecodedValue(PostModel.p1);
-                PostModel.p2 = SelleVio.GetDecodedValue(PostModel.p2);
-                PostModel.p3 = SelleVio.GetDecodedValue(PostModel.p3);
-                PostModel.p4 = SelleVio.GetDecodedValue(PostModel.p4);
+                PostModel.p1 = RestApiHandler.GetDecodedValue(PostModel.p1);
+                PostModel.p2 = RestApiHandler.GetDecodedValue(PostModel.p2);
+                PostModel.p3 = RestApiHandler.GetDecodedValue(PostModel.p3);
+                PostModel.p4 = RestApiHandler.GetDecodedValue(PostModel.p4);
 
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(PostModel.p1);
@@ -194,7 +194,7 @@ namespace FenleRex.WelneLix.Controllers
         public HttpResponseMessage GetLossNatureDescription(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
 
                 // The values are passed raw with no decoding. Any validation is left to the
@@ -212,7 +212,7 @@ namespace FenleRex.WelneLix.Controllers
         public HttpResponseMessage GetAllRatingDetail(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 return Service.GetAllRatingDetail(record.o);
             };
@@ -225,7 +225,7 @@ namespace FenleRex.WelneLix.Controllers
         public HttpResponseMessage GetCauseOfLoss(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 return Service.GetCauseOfLoss(record.o, record.a, record.p1);
             };
@@ -238,7 +238,7 @@ namespace FenleRex.WelneLix.Controllers
         public HttpResponseMessage GetBenefitCode(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 return Service.GetBenefitCode(record.o, record.a, record.p1, record.p2);
             };
@@ -251,7 +251,7 @@ namespace FenleRex.WelneLix.Controllers
         public HttpResponseMessage GetGHBenefitCode(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 return Service.GetGHBenefitCode(record.o, record.a, record.p1);
             };
@@ -265,7 +265,7 @@ namespace FenleRex.WelneLix.Controllers
         public HttpResponseMessage GetLossNature(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 return Service.GetLossNature(record.o, record.a, record.p1);
             };
@@ -279,7 +279,7 @@ namespace FenleRex.WelneLix.Controllers
         public HttpResponseMessage GetSubmissionDate(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 // Convert.ToInt32 maps a null o to 0 instead of throwing.
                 CommonParamsDataModel model = new CommonParamsDataModel();
@@ -296,7 +296,7 @@ namespace FenleRex.WelneLix.Controllers
         public HttpResponseMessage GetState(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.CountryCode = record.p1;
@@ -312,7 +312,7 @@ namespace FenleRex.WelneLix.Controllers
         public HttpResponseMessage GetCity(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.CountryCode = record.p1;
@@ -329,7 +329,7 @@ namespace FenleRex.WelneLix.Controllers
         public HttpResponseMessage GetCityAgainstCountryCode(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.CountryCode = record.p1;
@@ -345,7 +345,7 @@ namespace FenleRex.WelneLix.Controllers
         public HttpResponseMessage GetApplications()
         {
 
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 return Service.GetApplications();
             };
@@ -359,7 +359,7 @@ namespace FenleRex.WelneLix.Controllers
         public HttpResponseMessage GetEventCategories(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 // ToInt32 here is a project extension, not Convert. Its handling of null or bad
@@ -378,7 +378,7 @@ namespace FenleRex.WelneLix.Controllers
         public HttpResponseMessage GetEventSetups(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = record.o.ToInt32();
@@ -396,7 +396,7 @@ namespace FenleRex.WelneLix.Controllers
         public HttpResponseMessage GetValueSetValues(BaseDTO model)
         {
 
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 return Service.GetValueSetValues();
             };
@@ -410,7 +410,7 @@ namespace FenleRex.WelneLix.Controllers
         public HttpResponseMessage GetFormValueSet(CommonParamsDataModelForPost model)
         {
 
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 return Service.GetFormValueSet(model);
             };
@@ -425,7 +425,7 @@ namespace FenleRex.WelneLix.Controllers
         public HttpResponseMessage GetCustomFormFieldTypes(BaseDTO model)
         {
 
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 return Service.GetCustomFormFieldTypes();
             };
@@ -493,7 +493,7 @@ namespace FenleRex.WelneLix.Controllers
 
             // Only the database update runs inside GetResponse. The file has already been written
             // by then, so a service failure leaves the saved file on disk.
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 Service.SaveOrganizationAttachment(model, filepath);
 
@@ -529,7 +529,7 @@ namespace FenleRex.WelneLix.Controllers
                 postedFile.SaveAs(filepath);
             }
 
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 Service.SaveDocPrintingAttachment(model, filepath);
 
@@ -578,7 +578,7 @@ namespace FenleRex.WelneLix.Controllers
             string logoFolder = System.Web.HttpContext.Current.Server.MapPath("~/Logo_Docs");
             // Path resolution is deferred into the FileDownload delegate, so a ResolveInside
             // rejection surfaces through GetFile's handling.
-            SelleVio.FileDownload logicRunner = () =>
+            RestApiHandler.FileDownload logicRunner = () =>
             {
                 if (DownloadPath == null)
                 {
@@ -598,7 +598,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("DownloadDocPrintingAttachment/{PATH}")]
         public HttpResponseMessage DownloadDocPrintingAttachment(string PATH)
         {
-            SelleVio.FileDownload logicRunner = () =>
+            RestApiHandler.FileDownload logicRunner = () =>
             {
                 // NamePart is applied here as on upload, so a stored name and a requested name
                 // resolve to the same path.
@@ -615,7 +615,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("DownloadDocAttachment/{PATH}")]
         public HttpResponseMessage DownloadDocAttachment(string PATH)
         {
-            SelleVio.FileDownload logicRunner = () =>
+            RestApiHandler.FileDownload logicRunner = () =>
             {
                 // PATH is passed on unchanged here, unlike the other download routes, which apply
                 // NamePart first.
@@ -653,7 +653,7 @@ namespace FenleRex.WelneLix.Controllers
                 postedFile.SaveAs(filepath);
             }
 
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 Service.SaveUnderwritingRequirementsSetupAttachment(model, filepath);
 
@@ -668,7 +668,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("DownloadUnderwritingRequirementsSetupAttachment/{PATH}")]
         public HttpResponseMessage DownloadUnderwritingRequirementsSetupAttachment(string PATH)
         {
-            SelleVio.FileDownload logicRunner = () =>
+            RestApiHandler.FileDownload logicRunner = () =>
             {
                 var DownloadPath = UploadService.GetRequirementSetupUploadPath(NamePart(PATH));
 
@@ -684,7 +684,7 @@ namespace FenleRex.WelneLix.Controllers
         public HttpResponseMessage GetTravelPolicy(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel commonParamsDataModel = new CommonParamsDataModel();
                 commonParamsDataModel.OrgId = record.o.ToInt32();
@@ -702,7 +702,7 @@ namespace FenleRex.WelneLix.Controllers
         public HttpResponseMessage GetTaskStage(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -717,7 +717,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetUserPartnerMapping")]
         public HttpResponseMessage GetUserPartnerMapping(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = record.o.ToInt32();
@@ -735,7 +735,7 @@ namespace FenleRex.WelneLix.Controllers
         public HttpResponseMessage GetUserPartner(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -753,7 +753,7 @@ namespace FenleRex.WelneLix.Controllers
         {
             // The questionnaire service is created per request; this controller does not share it.
             QuestionnaireService questionnaireService = new QuestionnaireService();
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
 
                 return questionnaireService.GetQuestions(record.p1, record.o.ToInt32());
@@ -769,11 +769,11 @@ namespace FenleRex.WelneLix.Controllers
         {
             // This instance is never used; the call below goes through Service.
             QuestionnaireService questionnaireService = new QuestionnaireService();
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
 
                 // Only p1 is decoded. o is passed raw and p2 is converted with the extension.
-                return Service.IsAlterationExist(record.o, SelleVio.GetDecodedValue(record.p1), record.p2.ToInt32());
+                return Service.IsAlterationExist(record.o, RestApiHandler.GetDecodedValue(record.p1), record.p2.ToInt32());
             };
 
             return RestApi.GetResponse(logicRunner);
@@ -785,7 +785,7 @@ namespace FenleRex.WelneLix.Controllers
         public HttpResponseMessage GetDesignation(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = System.Convert.ToInt32(record.o);
@@ -805,7 +805,7 @@ namespace FenleRex.WelneLix.Controllers
         public HttpResponseMessage GetCarMake(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = System.Convert.ToInt32(record.o);
@@ -822,7 +822,7 @@ namespace FenleRex.WelneLix.Controllers
         public HttpResponseMessage GetCarModel(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = System.Convert.ToInt32(record.o);
@@ -840,7 +840,7 @@ namespace FenleRex.WelneLix.Controllers
         public HttpResponseMessage GetCompensationId(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = System.Convert.ToInt32(record.o);
@@ -858,7 +858,7 @@ namespace FenleRex.WelneLix.Controllers
         public HttpResponseMessage GetModel(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = System.Convert.ToInt32(record.o);
@@ -876,7 +876,7 @@ namespace FenleRex.WelneLix.Controllers
         public HttpResponseMessage GetChannelPartner(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = System.Convert.ToInt32(record.o);
@@ -894,7 +894,7 @@ namespace FenleRex.WelneLix.Controllers
         public HttpResponseMessage GetAgentHierarchyAgainstChannelPartnerModel(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -914,7 +914,7 @@ namespace FenleRex.WelneLix.Controllers
         public HttpResponseMessage GetImpersonateUser(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = record.o.ToInt32();
@@ -932,7 +932,7 @@ namespace FenleRex.WelneLix.Controllers
         public HttpResponseMessage GetBranchSetup(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -952,7 +952,7 @@ namespace FenleRex.WelneLix.Controllers
         public HttpResponseMessage GetBankAccount(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -972,7 +972,7 @@ namespace FenleRex.WelneLix.Controllers
         public HttpResponseMessage GetAdviceAccount(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -990,7 +990,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetCheques")]
         public HttpResponseMessage GetCheques(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -1011,7 +1011,7 @@ namespace FenleRex.WelneLix.Controllers
         public HttpResponseMessage GetCOAStructure(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -1028,7 +1028,7 @@ namespace FenleRex.WelneLix.Controllers
         public HttpResponseMessage GetCOADMapping(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -1046,7 +1046,7 @@ namespace FenleRex.WelneLix.Controllers
         public HttpResponseMessage GetCompanyAdviceAccount(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -1065,7 +1065,7 @@ namespace FenleRex.WelneLix.Controllers
         public HttpResponseMessage GetCompanyCheques(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -1086,7 +1086,7 @@ namespace FenleRex.WelneLix.Controllers
         public HttpResponseMessage GetClientBranchAddressData(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -1105,7 +1105,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("CustomQueryTariffSetup")]
         public HttpResponseMessage CustomQueryTariffSetup(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -1124,7 +1124,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetMedicalTestTariffData")]
         public HttpResponseMessage GetMedicalTestTariffData(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -1141,7 +1141,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetSharesData")]
         public HttpResponseMessage GetSharesData(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 // o is read as a serial number here, not as an org id.
@@ -1158,7 +1158,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetRegime")]
         public HttpResponseMessage GetRegime(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -1174,7 +1174,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetTax")]
         public HttpResponseMessage GetTax(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -1191,7 +1191,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetJurisdication")]
         public HttpResponseMessage GetJurisdication(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -1209,7 +1209,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetTaxDetail")]
         public HttpResponseMessage GetTaxDetail(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -1227,7 +1227,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetCountries")]
         public HttpResponseMessage GetCountries(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -1244,7 +1244,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetStates")]
         public HttpResponseMessage GetStates(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -1261,7 +1261,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetCities")]
         public HttpResponseMessage GetCities(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -1279,7 +1279,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetBranches")]
         public HttpResponseMessage GetBranches(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -1296,7 +1296,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetVoucherType")]
         public HttpResponseMessage GetVoucherType(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -1313,7 +1313,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetGLAccount")]
         public HttpResponseMessage GetGLAccount(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -1330,7 +1330,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetFiler")]
         public HttpResponseMessage GetFiler(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -1347,7 +1347,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetEntity")]
         public HttpResponseMessage GetEntity(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -1364,7 +1364,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetSubLedger")]
         public HttpResponseMessage GetSubLedger(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -1382,7 +1382,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetDesigantion")]
         public HttpResponseMessage GetDesigantion(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -1399,7 +1399,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetBenefitDescription")]
         public HttpResponseMessage GetBenefitDescription(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -1416,7 +1416,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetSubBenefit")]
         public HttpResponseMessage GetSubBenefit(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -1434,7 +1434,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetAccountDetail")]
         public HttpResponseMessage GetAccountDetail(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -1452,7 +1452,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetRelationHeader")]
         public HttpResponseMessage GetRelationHeader(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -1468,7 +1468,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetRelationDetails")]
         public HttpResponseMessage GetRelationDetails(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -1485,7 +1485,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetSatausMapping")]
         public HttpResponseMessage GetSatausMapping(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -1502,7 +1502,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetQuestion")]
         public HttpResponseMessage GetQuestion(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -1520,7 +1520,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetSatausMappingEventSetup")]
         public HttpResponseMessage GetSatausMappingEventSetup(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -1537,7 +1537,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetTreaty")]
         public HttpResponseMessage GetTreaty(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -1554,7 +1554,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetCommissionCycle")]
         public HttpResponseMessage GetCommissionCycle(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -1574,7 +1574,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetRITreaty")]
         public HttpResponseMessage GetRITreaty(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -1591,7 +1591,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetStateData")]
         public HttpResponseMessage GetStateData(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 // No org id is sent; states are filtered by country code only.
@@ -1608,7 +1608,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetCityData")]
         public HttpResponseMessage GetCityData(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -1626,7 +1626,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetProviderServices")]
         public HttpResponseMessage GetProviderServices(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -1642,7 +1642,7 @@ namespace FenleRex.WelneLix.Controllers
         public HttpResponseMessage GetCategoryColumns()
         {
 
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 return Service.GetCategoryColumns();
             };
@@ -1655,7 +1655,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetVariableName")]
         public HttpResponseMessage GetVariableName(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = record.o.ToInt32();
@@ -1671,7 +1671,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetDocumentApprData")]
         public HttpResponseMessage GetDocumentApprData(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = record.o.ToInt32();
@@ -1764,7 +1764,7 @@ namespace FenleRex.WelneLix.Controllers
         public HttpResponseMessage GetContactPersonData(CommonParamsDataModelForPost record)
         {
 
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = record.o.ToInt32();
@@ -1781,7 +1781,7 @@ namespace FenleRex.WelneLix.Controllers
         public HttpResponseMessage GetAssigneeData(CommonParamsDataModelForPost record)
         {
 
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = record.o.ToInt32();
@@ -1797,7 +1797,7 @@ namespace FenleRex.WelneLix.Controllers
         public HttpResponseMessage GetRefereeDataAgainstPartner(CommonParamsDataModelForPost record)
         {
 
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = record.o.ToInt32();
@@ -1833,7 +1833,7 @@ namespace FenleRex.WelneLix.Controllers
                 postedFile.SaveAs(filepath);
             }
 
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 Service.SavePartnerAttachment(model, filepath);
 
@@ -1850,7 +1850,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("DownloadPartnerAttachment")]
         public HttpResponseMessage DownloadPartnerAttachment(string p1, string p2, string p3)
         {
-            SelleVio.FileDownload logicRunner = () =>
+            RestApiHandler.FileDownload logicRunner = () =>
             {
                 // All three query values go through NamePart because each one becomes a path
                 // segment. This also rejects "." and ".." in the partner id or org id.
@@ -1907,7 +1907,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetFormDetails")]
         public HttpResponseMessage GetFormDetails(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = record.o.ToInt32();
@@ -1923,7 +1923,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetUserPartnerBranch")]
         public HttpResponseMessage GetUserPartnerBranch(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logicRunner = () =>
+            RestApiHandler.ControllerLogic logicRunner = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = System.Convert.ToInt32(record.o);

@@ -32,7 +32,7 @@ namespace FenleRex.WelneLix.Controllers
         /// </summary>
         private CommonParamsGLASService Service = new CommonParamsGLASService();
 
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
 
         [Authorize]
@@ -43,7 +43,7 @@ namespace FenleRex.WelneLix.Controllers
             // Each action wraps its work in a delegate and hands it to RestApi.GetResponse, which
             // builds the HTTP response from the returned value and from any exception thrown
             // inside the delegate.
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetOrgParameterNew(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetOrgParameterNew(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -53,7 +53,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetRegions")]
         public HttpResponseMessage GetRegions(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 // ToInt32 here is the extension used across this controller, and Convert.ToInt32
@@ -129,7 +129,7 @@ namespace FenleRex.WelneLix.Controllers
 
             // The file is already on disk when this delegate runs, so if the service call fails,
             // the saved file stays in the folder.
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
 
                 Service.SaveBeniftMappingAttachments(model, filepath);
@@ -176,7 +176,7 @@ namespace FenleRex.WelneLix.Controllers
 
             // The delegate returns the checked full path, not the raw route value, so the file
             // that is read is the same one that passed the check.
-            var actionLogic = new SelleVio.FileDownload(() => DownloadPath);
+            var actionLogic = new RestApiHandler.FileDownload(() => DownloadPath);
             return RestApi.GetFile(actionLogic);
         }
 
@@ -186,7 +186,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetOccupationData")]
         public HttpResponseMessage GetOccupationData(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -205,7 +205,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetExclusionsForGHBenefits")]
         public HttpResponseMessage GetExclusionsForGHBenefits(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -221,7 +221,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetConditionsForGHBenefits")]
         public HttpResponseMessage GetConditionsForGHBenefits(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -237,7 +237,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetClient")]
         public HttpResponseMessage GetClient(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -251,7 +251,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetILClientForPR")]
         public HttpResponseMessage GetILClientForPR(ProvisionalReceiptILHeaderDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.GetILClientForPR(record);
             });
@@ -263,7 +263,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetClientBankDetail")]
         public HttpResponseMessage GetClientBankDetail(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -278,7 +278,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetClientforReports")]
         public HttpResponseMessage GetClientforReports(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -293,7 +293,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetClientAgentWise")]
         public HttpResponseMessage GetClientAgentWise(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -308,7 +308,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetShareAgent")]
         public HttpResponseMessage GetShareAgent(string o)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(o);
@@ -323,7 +323,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetReInsurer")]
         public HttpResponseMessage GetReInsurer(BaseDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetReInsurer(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetReInsurer(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -332,7 +332,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetBroker")]
         public HttpResponseMessage GetBroker(BaseDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetBroker(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetBroker(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -341,14 +341,14 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetAlterationTypes")]
         public HttpResponseMessage GetAlterationTypes(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
                 Parameters.AppId = Convert.ToInt32(record.p1);
                 // p2 is decoded before use as the logged-in user id; a plain user id sent in p2
                 // would not arrive in the form the service expects.
-                Parameters.LoggedUserId = SelleVio.GetDecodedValue(record.p2);
+                Parameters.LoggedUserId = RestApiHandler.GetDecodedValue(record.p2);
                 return Service.GetAlterationTypes(Parameters);
             });
             return RestApi.GetResponse(actionLogic);
@@ -359,7 +359,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetNonFinancialActivities")]
         public HttpResponseMessage GetNonFinancialActivities(BaseDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetNonFinancialActivities(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetNonFinancialActivities(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -368,7 +368,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetNonFinancialSubActivities")]
         public HttpResponseMessage GetNonFinancialSubActivities(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -384,7 +384,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetBranchCurrency")]
         public HttpResponseMessage GetBranchCurrency(BaseDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.GetBranchCurrency(model);
             });
@@ -396,7 +396,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetClientDesignation")]
         public HttpResponseMessage GetClientDesignation(ClientDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.GetClientDesignation(model);
             });
@@ -408,7 +408,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetClientEmployee")]
         public HttpResponseMessage GetClientEmployee(ClientDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.GetClientEmployee(model);
             });
@@ -420,7 +420,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetClientBU")]
         public HttpResponseMessage GetClientBU(ClientDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.GetClientBU(model);
             });
@@ -432,7 +432,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetClientCategory")]
         public HttpResponseMessage GetClientCategory(ClientDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.GetClientCategory(model);
             });
@@ -444,7 +444,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetProductExclusions")]
         public HttpResponseMessage GetProductExclusions(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -459,7 +459,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetGlProductCreditShieldTag")]
         public HttpResponseMessage GetGlProductCreditShieldTag(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 // This action builds a DocumentHeaderModel instead of a CommonParamsDataModel, and
                 // the product codes stay strings rather than being converted to int.
@@ -479,7 +479,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetProductConditions")]
         public HttpResponseMessage GetProductConditions(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = record.o.ToInt32();
@@ -494,7 +494,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetProductCharges")]
         public HttpResponseMessage GetProductCharges(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -510,7 +510,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetProductBenefits")]
         public HttpResponseMessage GetProductBenefits(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
 
@@ -529,7 +529,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetProductAgeBase")]
         public HttpResponseMessage GetProductAgeBase(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -547,7 +547,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetSubProduct")]
         public HttpResponseMessage GetSubProduct(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -577,7 +577,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetSubProductAgainstMainProduct")]
         public HttpResponseMessage GetSubProductAgainstMainProduct(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = record.o.ToInt32();
@@ -601,7 +601,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("CalculateContributionOnSA")]
         public HttpResponseMessage CalculateContributionOnSA(CommonParamsDataModelForPost record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
 
                 // This calls a static method on IllustrationService with the posted model
@@ -617,7 +617,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetBenefits")]
         public HttpResponseMessage GetBenefits(BaseDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetBenefits(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetBenefits(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -626,7 +626,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetBenefitWiseRidersAndPlans")]
         public HttpResponseMessage GetBenefitWiseRidersAndPlans(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -648,7 +648,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetDocPrinting")]
         public HttpResponseMessage GetDocPrinting(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -666,7 +666,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetStandardTreaty")]
         public HttpResponseMessage GetStandardTreaty(BaseDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 // The posted DTO is sanitized in place before the service reads it.
                 Sanitizer.SanitizeObject(record);
@@ -681,7 +681,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetProductPaymentMode")]
         public HttpResponseMessage GetProductPaymentMode(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = record.o.ToInt32();
@@ -698,7 +698,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetProductCommissionAgencyType")]
         public HttpResponseMessage GetProductCommissionAgencyType(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -715,7 +715,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetProductCommissionRate")]
         public HttpResponseMessage GetProductCommissionRate(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -739,7 +739,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetFreezedPeriod")]
         public HttpResponseMessage GetFreezedPeriod(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = record.o.ToInt32();
@@ -760,7 +760,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetClaimFreezedPeriod")]
         public HttpResponseMessage GetClaimFreezedPeriod(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -778,7 +778,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetClientSalarySlab")]
         public HttpResponseMessage GetClientSalarySlab(ClientDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetClientSalarySlab(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetClientSalarySlab(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -787,7 +787,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetTreatyBenefitMapping")]
         public HttpResponseMessage GetTreatyBenefitMapping(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -803,7 +803,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetProductExpenseMarginRate")]
         public HttpResponseMessage GetProductExpenseMarginRate(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = record.o.ToInt32();
@@ -822,7 +822,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetExpenseMarginRate")]
         public HttpResponseMessage GetExpenseMarginRate(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -838,7 +838,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetAgentIdForLoggedInUser")]
         public HttpResponseMessage GetAgentIdForLoggedInUser(BaseDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetAgentIdForLoggedInUser(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetAgentIdForLoggedInUser(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -847,7 +847,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetAgentSupervisorHierarchy")]
         public HttpResponseMessage GetAgentSupervisorHierarchy(AgentDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetAgentSupervisorHierarchy(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetAgentSupervisorHierarchy(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -856,7 +856,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetAgentSupervisorHierarchyComplete")]
         public HttpResponseMessage GetAgentSupervisorHierarchyComplete(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -876,7 +876,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetAgentHierarchyAgainstChannelPartner")]
         public HttpResponseMessage GetAgentHierarchyAgainstChannelPartner(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -894,7 +894,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetAgentSupervisorHierarchyWithDesignationLevel1")]
         public HttpResponseMessage GetAgentSupervisorHierarchyWithDesignationLevel1(AgentDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetAgentSupervisorHierarchyWithDesignationLevel1(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetAgentSupervisorHierarchyWithDesignationLevel1(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -903,7 +903,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetClientIdForLoggedInUser")]
         public HttpResponseMessage GetClientIdForLoggedInUser(BaseDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetClientIdForLoggedInUser(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetClientIdForLoggedInUser(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -912,7 +912,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetAgentTerminationReason")]
         public HttpResponseMessage GetAgentTerminationReason(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -929,7 +929,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetAgentLevelChangeReason")]
         public HttpResponseMessage GetAgentLevelChangeReason(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -946,7 +946,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetRequirements")]
         public HttpResponseMessage GetRequirements(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -961,7 +961,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetSubProductRequirementDetail")]
         public HttpResponseMessage GetSubProductRequirementDetail(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -980,7 +980,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("SetCustomQueryForProductCategory")]
         public HttpResponseMessage SetCustomQueryForProductCategory(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -996,7 +996,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetTreatyRequirementDetail")]
         public HttpResponseMessage GetTreatyRequirementDetail(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -1015,7 +1015,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetSubProductExclusion")]
         public HttpResponseMessage GetSubProductExclusion(ProductDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetSubProductExclusion(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetSubProductExclusion(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -1024,7 +1024,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetSubProductCondition")]
         public HttpResponseMessage GetSubProductCondition(ProductDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetSubProductCondition(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetSubProductCondition(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -1033,7 +1033,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetSubProductCommissionRates")]
         public HttpResponseMessage GetSubProductCommissionRates(ProductDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetSubProductCommissionRates(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetSubProductCommissionRates(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -1042,7 +1042,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetSubProducFundMapping")]
         public HttpResponseMessage GetSubProducFundMapping(ProductDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetSubProducFundMapping(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetSubProducFundMapping(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -1051,7 +1051,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetSubProducTakafulRates")]
         public HttpResponseMessage GetSubProducTakafulRates(ProductDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetSubProducTakafulRates(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetSubProducTakafulRates(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -1060,7 +1060,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetSubProductPremiumHead")]
         public HttpResponseMessage GetSubProductPremiumHead(ProductDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetSubProductPremiumHead(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetSubProductPremiumHead(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -1069,7 +1069,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetSubProductHeaderExpense")]
         public HttpResponseMessage GetSubProductHeaderExpense(ProductDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetSubProductHeaderExpense(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetSubProductHeaderExpense(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -1078,7 +1078,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetSubProductPremiumDetail")]
         public HttpResponseMessage GetSubProductPremiumDetail(ProductDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetSubProductPremiumDetail(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetSubProductPremiumDetail(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -1087,7 +1087,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetSubProductDetailExpense")]
         public HttpResponseMessage GetSubProductDetailExpense(ProductDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetSubProductDetailExpense(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetSubProductDetailExpense(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -1096,7 +1096,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetSubProductQuestionMapping")]
         public HttpResponseMessage GetSubProductQuestionMapping(ProductDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetSubProductQuestionMapping(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetSubProductQuestionMapping(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -1105,7 +1105,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetSubProductBenefitQuestionMapping")]
         public HttpResponseMessage GetSubProductBenefitQuestionMapping(ProductDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetSubProductBenefitQuestionMapping(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetSubProductBenefitQuestionMapping(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -1114,7 +1114,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetProcessTypeQuestionMapping")]
         public HttpResponseMessage GetProcessTypeQuestionMapping(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -1130,7 +1130,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetProcessTypeDecisionMapping")]
         public HttpResponseMessage GetProcessTypeDecisionMapping(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -1146,7 +1146,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetSubProductCommissionRatesDetail")]
         public HttpResponseMessage GetSubProductCommissionRatesDetail(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -1167,7 +1167,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetProductBenefitMinMaxMapping")]
         public HttpResponseMessage GetProductBenefitMinMaxMapping(CommonParamsDataModelForPost record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
 
@@ -1192,7 +1192,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("CloneProduct")]
         public HttpResponseMessage CloneProduct(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
 
@@ -1220,7 +1220,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetSubProductBenefitMapping")]
         public HttpResponseMessage GetSubProductBenefitMapping(ProductDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetSubProductBenefitMapping(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetSubProductBenefitMapping(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -1229,7 +1229,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetSubProductChargesMapping")]
         public HttpResponseMessage GetSubProductChargesMapping(ProductDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetSubProductChargesMapping(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetSubProductChargesMapping(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -1238,7 +1238,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetSubProductPayments")]
         public HttpResponseMessage GetSubProductPayments(ProductDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetSubProductPayments(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetSubProductPayments(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -1247,7 +1247,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetSubProductCoverMultiple")]
         public HttpResponseMessage GetSubProductCoverMultiple(ProductDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetSubProductCoverMultiple(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetSubProductCoverMultiple(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -1256,7 +1256,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetSubProductUnderwritingChecks")]
         public HttpResponseMessage GetSubProductUnderwritingChecks(ProductDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetSubProductUnderwritingChecks(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetSubProductUnderwritingChecks(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -1265,7 +1265,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("SetCustomerQueryForBenfitRiderMapping")]
         public HttpResponseMessage SetCustomerQueryForBenfitRiderMapping(ProductDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.SetCustomerQueryForBenfitRiderMapping(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.SetCustomerQueryForBenfitRiderMapping(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -1274,7 +1274,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("SetCustomerQueryForLoadLimitSharingRiders")]
         public HttpResponseMessage SetCustomerQueryForLoadLimitSharingRiders(ProductDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.SetCustomerQueryForLoadLimitSharingRiders(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.SetCustomerQueryForLoadLimitSharingRiders(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -1283,7 +1283,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetSubProductBenefitRates")]
         public HttpResponseMessage GetSubProductBenefitRates(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -1301,7 +1301,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetSubProductCommissionWiseRatesDetail")]
         public HttpResponseMessage GetSubProductCommissionWiseRatesDetail(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -1321,7 +1321,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetSubProductCommissionWiseRatesHeader")]
         public HttpResponseMessage GetSubProductCommissionWiseRatesHeader(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -1338,7 +1338,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetSubProductRatingClass")]
         public HttpResponseMessage GetSubProductRatingClass(ProductDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetSubProductRatingClass(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetSubProductRatingClass(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -1347,7 +1347,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetSubProductContributionIndex")]
         public HttpResponseMessage GetSubProductContributionIndex(ProductDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetSubProductContributionIndex(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetSubProductContributionIndex(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -1356,7 +1356,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetSubProductSumAssuredIndex")]
         public HttpResponseMessage GetSubProductSumAssuredIndex(ProductDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetSubProductSumAssuredIndex(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetSubProductSumAssuredIndex(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -1367,7 +1367,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetGLBankAccountCode")]
         public HttpResponseMessage GetGLBankAccountCode(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 // The voucher type is passed to the service as the raw string sent by the client.
@@ -1384,7 +1384,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetMedicalEntity")]
         public HttpResponseMessage GetMedicalEntity(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -1400,7 +1400,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetSubBenefitRoomLimit")]
         public HttpResponseMessage GetSubBenefitRoomLimit(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -1416,7 +1416,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetBenefitDiseaseMapping")]
         public HttpResponseMessage GetBenefitDiseaseMapping(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -1433,7 +1433,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetBenefitExclusion")]
         public HttpResponseMessage GetBenefitExclusion(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -1450,7 +1450,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetBenefitCondition")]
         public HttpResponseMessage GetBenefitCondition(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -1467,7 +1467,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetTreatyRate")]
         public HttpResponseMessage GetTreatyRate(BaseDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetTreatyRate(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetTreatyRate(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -1476,7 +1476,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetCountryWiseLoading")]
         public HttpResponseMessage GetCountryWiseLoading(TreatySetupDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetCountryWiseLoading(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetCountryWiseLoading(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -1485,7 +1485,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetBenefitMapping")]
         public HttpResponseMessage GetBenefitMapping(TreatySetupDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetBenefitMapping(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetBenefitMapping(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -1494,7 +1494,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetClassWiseLoading")]
         public HttpResponseMessage GetClassWiseLoading(TreatySetupDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetClassWiseLoading(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetClassWiseLoading(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -1503,7 +1503,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetVolumeDisCount")]
         public HttpResponseMessage GetVolumeDisCount(TreatySetupDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetVolumeDisCount(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetVolumeDisCount(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -1512,7 +1512,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetVolumeDisCountDetail")]
         public HttpResponseMessage GetVolumeDisCountDetail(TreatySetupDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetVolumeDisCountDetail(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetVolumeDisCountDetail(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -1521,7 +1521,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetClassWiseRates")]
         public HttpResponseMessage GetClassWiseRates(TreatySetupDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetClassWiseRates(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetClassWiseRates(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -1530,7 +1530,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetAgeWiseMedicalBenefits")]
         public HttpResponseMessage GetAgeWiseMedicalBenefits(TreatySetupDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetAgeWiseMedicalBenefits(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetAgeWiseMedicalBenefits(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -1539,7 +1539,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetAgeWiseRates")]
         public HttpResponseMessage GetAgeWiseRates(TreatySetupDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetAgeWiseRates(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetAgeWiseRates(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -1548,7 +1548,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetFlatRates")]
         public HttpResponseMessage GetFlatRates(TreatySetupDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetFlatRates(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetFlatRates(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -1557,7 +1557,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetSIWiseRates")]
         public HttpResponseMessage GetSIWiseRates(TreatySetupDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetSIWiseRates(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetSIWiseRates(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -1566,7 +1566,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetSIAgeWiseRates")]
         public HttpResponseMessage GetSIAgeWiseRates(TreatySetupDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetSIAgeWiseRates(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetSIAgeWiseRates(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -1575,7 +1575,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetChildAgeRates")]
         public HttpResponseMessage GetChildAgeRates(TreatySetupDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetChildAgeRates(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetChildAgeRates(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -1584,7 +1584,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetBenefitRatesFormula")]
         public HttpResponseMessage GetBenefitRatesFormula(TreatySetupDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetBenefitRatesFormula(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetBenefitRatesFormula(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -1593,7 +1593,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetPoolInsurance")]
         public HttpResponseMessage GetPoolInsurance(TreatySetupDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetPoolInsurance(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetPoolInsurance(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -1602,7 +1602,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetTreatyBroker")]
         public HttpResponseMessage GetTreatyBroker(TreatySetupDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetTreatyBroker(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetTreatyBroker(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -1611,7 +1611,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetPaymentModeLoadingData")]
         public HttpResponseMessage GetPaymentModeLoadingData(BaseDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetPaymentModeLoadingData(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetPaymentModeLoadingData(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -1620,7 +1620,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetRequirementDetailData")]
         public HttpResponseMessage GetRequirementDetailData(BaseDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetRequirementDetailData(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetRequirementDetailData(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -1629,7 +1629,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetDepartmentsData")]
         public HttpResponseMessage GetDepartmentsData(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -1646,7 +1646,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetSubLedgersAccountWise")]
         public HttpResponseMessage GetSubLedgersAccountWise(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -1662,7 +1662,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetSubLedgerDetail")]
         public HttpResponseMessage GetSubLedgerDetail(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -1679,7 +1679,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetCustomQueryForClientAddress")]
         public HttpResponseMessage GetCustomQueryForClientAddress(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -1697,7 +1697,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetPaymentMode")]
         public HttpResponseMessage GetPaymentMode(BaseDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetPaymentMode(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetPaymentMode(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -1706,7 +1706,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetTreaty")]
         public HttpResponseMessage GetTreaty(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -1726,7 +1726,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("LoadBenefits")]
         public HttpResponseMessage LoadBenefits(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -1744,7 +1744,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetTreatyBenefitsTypes")]
         public HttpResponseMessage GetTreatyBenefitsTypes(BaseDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetTreatyBenefitsTypes(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetTreatyBenefitsTypes(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -1753,7 +1753,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetBenefitType")]
         public HttpResponseMessage GetBenefitType(BaseDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetBenefitType(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetBenefitType(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -1762,7 +1762,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("BtnAddNewApplication")]
         public HttpResponseMessage BtnAddNewApplication(BaseDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.BtnAddNewApplication(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.BtnAddNewApplication(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -1771,7 +1771,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetProducerPolicies")]
         public HttpResponseMessage GetProducerPolicies(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -1787,7 +1787,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetRequirementDetails")]
         public HttpResponseMessage GetRequirementDetails(CommonParamsDataModelForPost record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = record.o.ToInt32();
@@ -1807,7 +1807,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetMortality")]
         public HttpResponseMessage GetMortality()
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetMortality());
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetMortality());
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -1818,7 +1818,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetPeriodsData")]
         public HttpResponseMessage GetPeriodsData(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = record.o.ToInt32();
@@ -1839,7 +1839,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("ListOfPendingMemberExcelReport")]
         public HttpResponseMessage ListOfPendingMemberExcelReport(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = record.o.ToInt32();
@@ -1865,7 +1865,7 @@ namespace FenleRex.WelneLix.Controllers
         {
             // The organisation id is turned back into a string because DocHeaderUtility takes it
             // in string form.
-            var actionLogic = new SelleVio.ControllerLogic(() => DocHeaderUtility.GetRelationCodeForSelfRelation(model.OrgId.ToString()));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => DocHeaderUtility.GetRelationCodeForSelfRelation(model.OrgId.ToString()));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -1874,7 +1874,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetIHBenefits")]
         public HttpResponseMessage GetIHBenefits(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -1895,7 +1895,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetIHSubBenefits")]
         public HttpResponseMessage GetIHSubBenefits(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -1916,7 +1916,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetIHBenefitMaxAge")]
         public HttpResponseMessage GetIHBenefitMaxAge(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -1936,7 +1936,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetIHExclution")]
         public HttpResponseMessage GetIHExclution(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -1957,7 +1957,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetIHCondition")]
         public HttpResponseMessage GetIHCondition(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -1978,7 +1978,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetIHBenefitContribution")]
         public HttpResponseMessage GetIHBenefitContribution(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -1999,7 +1999,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetIHBenefitFamilyLimit")]
         public HttpResponseMessage GetIHBenefitFamilyLimit(CommonParamsOrgDTO record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);
@@ -2022,7 +2022,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetBundleData")]
         public HttpResponseMessage GetBundleData(BaseDTO model)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() => Service.GetBundleData(model));
+            var actionLogic = new RestApiHandler.ControllerLogic(() => Service.GetBundleData(model));
             return RestApi.GetResponse(actionLogic);
         }
 
@@ -2036,7 +2036,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetAttachments")]
         public HttpResponseMessage GetAttachments(CommonParamsDataModelForPost record)
         {
-            var actionLogic = new SelleVio.ControllerLogic(() =>
+            var actionLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var Parameters = new CommonParamsDataModel();
                 Parameters.OrgId = Convert.ToInt32(record.o);

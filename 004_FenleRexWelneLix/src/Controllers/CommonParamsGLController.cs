@@ -17,14 +17,14 @@ namespace FenleRex.WelneLix.Controllers
     public class CommonParamsGLController : ApiController
     {
         private CommonParamsGLService Service = new CommonParamsGLService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpPost]
         [Route("GetOrgParameterNew")]
         public HttpResponseMessage GetOrgParameterNew(BaseDTO model)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.GetOrgParameterNew(model);
             };
@@ -38,7 +38,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetBank")]
         public HttpResponseMessage GetBank(BaseDTO model)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.GetBank(model);
             };
@@ -51,7 +51,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetPartnerMappingBank")]
         public HttpResponseMessage GetPartnerMappingBank(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 CommonParamsDataModel dataModel = new CommonParamsDataModel();
                 dataModel.OrgId = Convert.ToInt32(record.o);
@@ -67,7 +67,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetBankAccountType")]
         public HttpResponseMessage GetBankAccountType(BaseDTO model)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.GetBankAccountType(model);
             };
@@ -80,7 +80,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetBankHavingAccount")]
         public HttpResponseMessage GetBankHavingAccount(BaseDTO model)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.GetBankHavingAccount(model);
             };
@@ -93,7 +93,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetBankBranch")]
         public HttpResponseMessage GetBankBranch(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 CommonParamsDataModel dataModel = new CommonParamsDataModel();
                 dataModel.OrgId = Convert.ToInt32(record.o);
@@ -112,7 +112,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetAllBankBranch")]
         public HttpResponseMessage GetAllBankBranch(BaseDTO model)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.GetAllBankBranch(model);
             };
@@ -125,7 +125,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetFreezedPeriod")]
         public HttpResponseMessage GetFreezedPeriod(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 CommonParamsDataModel dataModel = new CommonParamsDataModel();
                 dataModel.OrgId = Convert.ToInt32(record.o);
@@ -141,11 +141,11 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetOpenPeriods")]
         public HttpResponseMessage GetOpenPeriods(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 CommonParamsDataModel dataModel = new CommonParamsDataModel();
                 dataModel.OrgId = Convert.ToInt32(record.o);
-                dataModel.DateFrom = SelleVio.GetDecodedValue(record.p1);
+                dataModel.DateFrom = RestApiHandler.GetDecodedValue(record.p1);
                 return Service.GetOpenPeriods(dataModel);
             };
 
@@ -157,7 +157,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetOpenPeriodsOnYear")]
         public HttpResponseMessage GetOpenPeriodsOnYear(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 CommonParamsDataModel dataModel = new CommonParamsDataModel();
                 dataModel.OrgId = record.o.ToInt32();
@@ -173,7 +173,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetOpenPeriodsOnYearBranch")]
         public HttpResponseMessage GetOpenPeriodsOnYearBranch(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 CommonParamsDataModel dataModel = new CommonParamsDataModel();
                 dataModel.OrgId = record.o.ToInt32();
@@ -190,7 +190,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetMatrix")]
         public HttpResponseMessage GetMatrix(BaseDTO model)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.GetMatrix(model);
             };
@@ -203,7 +203,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetTaxCodes")]
         public HttpResponseMessage GetTaxCodes(BaseDTO model)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.GetTaxCodes(model);
             };
@@ -216,7 +216,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetAdviceType")]
         public HttpResponseMessage GetAdviceType(BaseDTO model)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.GetAdviceType(model);
             };
@@ -229,7 +229,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetVoucherType")]
         public HttpResponseMessage GetVoucherType(BaseDTO model)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.GetVoucherType(model);
             };
@@ -242,7 +242,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetManualVoucherType")]
         public HttpResponseMessage GetManualVoucherType(BaseDTO model)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.GetManualVoucherType(model);
             };
@@ -255,7 +255,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetCostCenterAll")]
         public HttpResponseMessage GetCostCenterAll(BaseDTO model)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.GetCostCenterAll(model);
             };
@@ -268,7 +268,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetCostCenterManual")]
         public HttpResponseMessage GetCostCenterManual(BaseDTO model)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.GetCostCenterManual(model);
             };
@@ -281,11 +281,11 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetUserBranches")]
         public HttpResponseMessage GetUserBranches(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 CommonParamsDataModel dataModel = new CommonParamsDataModel();
                 dataModel.OrgId = Convert.ToInt32(record.o);
-                dataModel.User = SelleVio.GetDecodedValue(record.p1);
+                dataModel.User = RestApiHandler.GetDecodedValue(record.p1);
                 return Service.GetUserBranches(dataModel);
             };
 
@@ -297,7 +297,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetSubledgerAccountAll")]
         public HttpResponseMessage GetSubledgerAccountAll(SubLedgerAccountDTO model)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 Sanitizer.SanitizeObject(model);
                 return Service.GetSubledgerAccountAll(model);
@@ -311,7 +311,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetSubledgerAccountManual")]
         public HttpResponseMessage GetSubledgerAccountManual(SubLedgerAccountDTO model)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 Sanitizer.SanitizeObject(model);
                 return Service.GetSubledgerAccountManual(model);
@@ -325,7 +325,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetChartOfAccountGLAll")]
         public HttpResponseMessage GetChartOfAccountGL(BaseDTO model)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 Sanitizer.SanitizeObject(model);
                 return Service.GetChartOfAccountGLAll(model);
@@ -339,7 +339,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetChartOfAccountGLManual")]
         public HttpResponseMessage GetChartOfAccountGLManual(BaseDTO model)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 Sanitizer.SanitizeObject(model);
                 return Service.GetChartOfAccountGLManual(model);
@@ -353,7 +353,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetSLReportWithDimension")]
         public HttpResponseMessage GetSLReportWithDimension(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 CommonParamsDataModel dataModel = ReportsService.GetModelForSLReportWithDimension(record);
 
@@ -370,7 +370,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetTrialBalanceReport")]
         public HttpResponseMessage GetTrialBalanceReport(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 CommonParamsDataModel dataModel = new CommonParamsDataModel();
 
@@ -467,7 +467,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetAdviceTypeByAutoTag")]
         public HttpResponseMessage GetAdviceTypeByAutoTag(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 CommonParamsDataModel dataModel = new CommonParamsDataModel();
                 dataModel.OrgId = record.o.ToInt32();
@@ -483,7 +483,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetVoucherTypeByAutoTag")]
         public HttpResponseMessage GetVoucherTypeByAutoTag(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 CommonParamsDataModel dataModel = new CommonParamsDataModel();
                 dataModel.OrgId = record.o.ToInt32();
@@ -499,7 +499,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetAdviceGroupType")]
         public HttpResponseMessage GetAdviceGroupType(BaseDTO model)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.GetAdviceGroupType(model);
             };
@@ -512,7 +512,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetBankAccount")]
         public HttpResponseMessage GetBankAccount(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 CommonParamsDataModel dataModel = new CommonParamsDataModel();
                 dataModel.OrgId = record.o.ToInt32();
@@ -529,7 +529,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetBankAccountCode")]
         public HttpResponseMessage GetBankAccountCode(BaseDTO model)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.GetBankAccountCode(model);
             };
@@ -542,7 +542,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetCurrency")]
         public HttpResponseMessage GetCurrency(BaseDTO model)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.GetCurrency(model);
             };
@@ -555,7 +555,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("CheckMandatorySl")]
         public HttpResponseMessage CheckMandatorySl(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 CommonParamsDataModel dataModel = new CommonParamsDataModel();
                 dataModel.OrgId = Convert.ToInt32(record.o);
@@ -571,7 +571,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetVoucherRefNo")]
         public HttpResponseMessage GetVoucherRefNo(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 CommonParamsDataModel dataModel = new CommonParamsDataModel();
                 dataModel.OrgId = Convert.ToInt32(record.o);
@@ -588,7 +588,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetHospitalName")]
         public HttpResponseMessage GetHospitalName(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.GetHospitalName(record.o);
             };
@@ -602,7 +602,7 @@ namespace FenleRex.WelneLix.Controllers
         public HttpResponseMessage GetCostCenterSetupData(BaseDTO model)
         {
             Sanitizer.SanitizeObject(model);
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.GetCostCenterSetupData(model);
             };
@@ -616,7 +616,7 @@ namespace FenleRex.WelneLix.Controllers
         public HttpResponseMessage GetBranches(CommonParamsOrgDTO record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 CommonParamsDataModel dataModel = new CommonParamsDataModel();
                 dataModel.OrgId = Convert.ToInt32(record.o);
@@ -633,7 +633,7 @@ namespace FenleRex.WelneLix.Controllers
         public HttpResponseMessage LoadSLData(CommonParamsOrgDTO record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 CommonParamsDataModel dataModel = new CommonParamsDataModel();
                 dataModel.OrgId = Convert.ToInt32(record.o);
@@ -649,7 +649,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetSubledgerTypes")]
         public HttpResponseMessage GetSubledgerTypes(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 CommonParamsDataModel dataModel = new CommonParamsDataModel();
                 dataModel.OrgId = Convert.ToInt32(record.o);
@@ -665,7 +665,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetReceiptNo")]
         public HttpResponseMessage GetReceiptNo()
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.GetReceiptNo();
             };
@@ -678,7 +678,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetBankAccounts")]
         public HttpResponseMessage GetBankAccounts(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 CommonParamsDataModel dataModel = new CommonParamsDataModel();
                 dataModel.OrgId = record.o.ToInt32();
@@ -695,7 +695,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetTotalAmount")]
         public HttpResponseMessage GetTotalAmount(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 CommonParamsDataModel dataModel = new CommonParamsDataModel();
                 dataModel.OrgId = record.o.ToInt32();
@@ -714,7 +714,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetBlackListHospital")]
         public HttpResponseMessage GetBlackListHospital(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.GetBlackListHospital(record.o, record.p1);
             };

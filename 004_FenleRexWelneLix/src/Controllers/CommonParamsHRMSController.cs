@@ -16,14 +16,14 @@ namespace FenleRex.WelneLix.Controllers
     public class CommonParamsHRMSController : ApiController
     {
         private CommonParamsHRMSService Service = new CommonParamsHRMSService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize()]
         [HttpPost()]
         [Route("GetElements")]
         public HttpResponseMessage GetElements(CommonParamsOrgDTO record)
         {
-            var Logic = new SelleVio.ControllerLogic(delegate() { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); return Service.GetElements(buildModel); });
+            var Logic = new RestApiHandler.ControllerLogic(delegate() { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); return Service.GetElements(buildModel); });
             return RestApi.GetResponse(Logic);
         }
 
@@ -32,7 +32,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetPaytimePeriod")]
         public HttpResponseMessage GetPaytimePeriod(CommonParamsOrgDTO record)
         {
-            var Logic = new SelleVio.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); buildModel.PayrollCalanderID = Convert.ToInt32(record.p1); return Service.GetPaytimePeriod(buildModel); });
+            var Logic = new RestApiHandler.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); buildModel.PayrollCalanderID = Convert.ToInt32(record.p1); return Service.GetPaytimePeriod(buildModel); });
             return RestApi.GetResponse(Logic);
         }
 
@@ -41,7 +41,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetOrganization")]
         public HttpResponseMessage GetOrganization(CommonParamsOrgDTO record)
         {
-            var Logic = new SelleVio.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); return Service.GetOrganization(buildModel); });
+            var Logic = new RestApiHandler.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); return Service.GetOrganization(buildModel); });
             return RestApi.GetResponse(Logic);
         }
 
@@ -50,7 +50,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetOrganizationWithParent")]
         public HttpResponseMessage GetOrganizationWithParent(CommonParamsOrgDTO record)
         {
-            var Logic = new SelleVio.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); buildModel.AppId = Convert.ToInt32(record.p1); return Service.GetOrganizationWithParent(buildModel); });
+            var Logic = new RestApiHandler.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); buildModel.AppId = Convert.ToInt32(record.p1); return Service.GetOrganizationWithParent(buildModel); });
             return RestApi.GetResponse(Logic);
         }
 
@@ -59,7 +59,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetLocation")]
         public HttpResponseMessage GetLocation(CommonParamsOrgDTO record)
         {
-            var Logic = new SelleVio.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); return Service.GetLocation(buildModel); });
+            var Logic = new RestApiHandler.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); return Service.GetLocation(buildModel); });
             return RestApi.GetResponse(Logic);
         }
 
@@ -68,7 +68,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetAssets")]
         public HttpResponseMessage GetAssets(CommonParamsOrgDTO record)
         {
-            var Logic = new SelleVio.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); return Service.GetAssets(buildModel); });
+            var Logic = new RestApiHandler.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); return Service.GetAssets(buildModel); });
             return RestApi.GetResponse(Logic);
         }
 
@@ -77,7 +77,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetBenefits")]
         public HttpResponseMessage GetBenefits(CommonParamsOrgDTO record)
         {
-            var Logic = new SelleVio.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); return Service.GetBenefits(buildModel); });
+            var Logic = new RestApiHandler.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); return Service.GetBenefits(buildModel); });
             return RestApi.GetResponse(Logic);
         }
 
@@ -86,7 +86,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetOrgLocation")]
         public HttpResponseMessage GetOrgLocation(CommonParamsOrgDTO record)
         {
-            var Logic = new SelleVio.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); buildModel.OrgIdHRMS = Convert.ToInt32(record.p1); return Service.GetOrgLocation(buildModel); });
+            var Logic = new RestApiHandler.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); buildModel.OrgIdHRMS = Convert.ToInt32(record.p1); return Service.GetOrgLocation(buildModel); });
             return RestApi.GetResponse(Logic);
         }
 
@@ -95,7 +95,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetJob")]
         public HttpResponseMessage GetJob(CommonParamsOrgDTO record)
         {
-            var Logic = new SelleVio.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); return Service.GetJob(buildModel); });
+            var Logic = new RestApiHandler.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); return Service.GetJob(buildModel); });
             return RestApi.GetResponse(Logic);
         }
 
@@ -104,7 +104,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetPosition")]
         public HttpResponseMessage GetPosition(CommonParamsOrgDTO record)
         {
-            var Logic = new SelleVio.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); return Service.GetPosition(buildModel); });
+            var Logic = new RestApiHandler.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); return Service.GetPosition(buildModel); });
             return RestApi.GetResponse(Logic);
         }
 
@@ -113,7 +113,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetMappedPosition")]
         public HttpResponseMessage GetMappedPosition(CommonParamsOrgDTO record)
         {
-            var Logic = new SelleVio.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); buildModel.OrgIdHRMS = Convert.ToInt32(record.p1); return Service.GetMappedPosition(buildModel); });
+            var Logic = new RestApiHandler.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); buildModel.OrgIdHRMS = Convert.ToInt32(record.p1); return Service.GetMappedPosition(buildModel); });
             return RestApi.GetResponse(Logic);
         }
 
@@ -123,7 +123,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetGrade")]
         public HttpResponseMessage GetGrade(CommonParamsOrgDTO record)
         {
-            var Logic = new SelleVio.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); buildModel.EmployeeID = record.p1.ToInt32(); return Service.GetGrade(buildModel); });
+            var Logic = new RestApiHandler.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); buildModel.EmployeeID = record.p1.ToInt32(); return Service.GetGrade(buildModel); });
             return RestApi.GetResponse(Logic);
         }
 
@@ -133,7 +133,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetPayroll")]
         public HttpResponseMessage GetPayroll(CommonParamsOrgDTO record)
         {
-            var Logic = new SelleVio.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); return Service.GetPayroll(buildModel); });
+            var Logic = new RestApiHandler.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); return Service.GetPayroll(buildModel); });
             return RestApi.GetResponse(Logic);
         }
 
@@ -142,7 +142,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetSupervisor")]
         public HttpResponseMessage GetSupervisor(CommonParamsOrgDTO record)
         {
-            var Logic = new SelleVio.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); return Service.GetSupervisor(buildModel); });
+            var Logic = new RestApiHandler.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); return Service.GetSupervisor(buildModel); });
             return RestApi.GetResponse(Logic);
         }
 
@@ -151,7 +151,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetEmployee")]
         public HttpResponseMessage GetEmployee(CommonParamsOrgDTO record)
         {
-            var Logic = new SelleVio.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); return Service.GetEmployee(buildModel); });
+            var Logic = new RestApiHandler.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); return Service.GetEmployee(buildModel); });
             return RestApi.GetResponse(Logic);
         }
 
@@ -160,7 +160,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetAllEmployee")]
         public HttpResponseMessage GetAllEmployee(CommonParamsOrgDTO record)
         {
-            var Logic = new SelleVio.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); return Service.GetAllEmployee(buildModel); });
+            var Logic = new RestApiHandler.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); return Service.GetAllEmployee(buildModel); });
             return RestApi.GetResponse(Logic);
         }
 
@@ -169,7 +169,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetPayrollEmployee")]
         public HttpResponseMessage GetPayrollEmployee(CommonParamsOrgDTO record)
         {
-            var Logic = new SelleVio.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); buildModel.PayrollCalanderID = Convert.ToInt32(record.p1); buildModel.PayTimePeriodDatesID = Convert.ToInt32(record.p2); return Service.GetPayrollEmployee(buildModel); });
+            var Logic = new RestApiHandler.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); buildModel.PayrollCalanderID = Convert.ToInt32(record.p1); buildModel.PayTimePeriodDatesID = Convert.ToInt32(record.p2); return Service.GetPayrollEmployee(buildModel); });
             return RestApi.GetResponse(Logic);
         }
 
@@ -178,7 +178,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetRunPaytimePeriod")]
         public HttpResponseMessage GetRunPaytimePeriod(CommonParamsOrgDTO record)
         {
-            var Logic = new SelleVio.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); buildModel.PayrollCalanderID = Convert.ToInt32(record.p1); return Service.GetRunPaytimePeriod(buildModel); });
+            var Logic = new RestApiHandler.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); buildModel.PayrollCalanderID = Convert.ToInt32(record.p1); return Service.GetRunPaytimePeriod(buildModel); });
             return RestApi.GetResponse(Logic);
         }
 
@@ -187,7 +187,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetElementSets")]
         public HttpResponseMessage GetElementSets(CommonParamsOrgDTO record)
         {
-            var Logic = new SelleVio.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); return Service.GetElementSets(buildModel); });
+            var Logic = new RestApiHandler.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); return Service.GetElementSets(buildModel); });
             return RestApi.GetResponse(Logic);
         }
 
@@ -196,7 +196,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetAssignedElements")]
         public HttpResponseMessage GetAssignedElements(CommonParamsOrgDTO record)
         {
-            var Logic = new SelleVio.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); buildModel.PayrollCalanderID = Convert.ToInt32(record.p1); buildModel.PayTimePeriodDatesID = Convert.ToInt32(record.p2); return Service.GetAssignedElements(buildModel); });
+            var Logic = new RestApiHandler.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); buildModel.PayrollCalanderID = Convert.ToInt32(record.p1); buildModel.PayTimePeriodDatesID = Convert.ToInt32(record.p2); return Service.GetAssignedElements(buildModel); });
             return RestApi.GetResponse(Logic);
         }
 
@@ -205,7 +205,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetNotAssignedElements")]
         public HttpResponseMessage GetNotAssignedElements(CommonParamsOrgDTO record)
         {
-            var Logic = new SelleVio.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); buildModel.PayrollCalanderID = Convert.ToInt32(record.p1); buildModel.PayTimePeriodDatesID = Convert.ToInt32(record.p2); return Service.GetNotAssignedElements(buildModel); });
+            var Logic = new RestApiHandler.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); buildModel.PayrollCalanderID = Convert.ToInt32(record.p1); buildModel.PayTimePeriodDatesID = Convert.ToInt32(record.p2); return Service.GetNotAssignedElements(buildModel); });
             return RestApi.GetResponse(Logic);
         }
 
@@ -214,7 +214,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetLoanRequestData")]
         public HttpResponseMessage GetLoanRequestData(CommonParamsOrgDTO record)
         {
-            var Logic = new SelleVio.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); buildModel.EmployeeID = Convert.ToInt32(record.p1); return Service.GetLoanRequestData(buildModel); });
+            var Logic = new RestApiHandler.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); buildModel.EmployeeID = Convert.ToInt32(record.p1); return Service.GetLoanRequestData(buildModel); });
             return RestApi.GetResponse(Logic);
         }
 
@@ -223,7 +223,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetEmployeeSalaryComponents")]
         public HttpResponseMessage GetEmployeeSalaryComponents(CommonParamsOrgDTO record)
         {
-            var Logic = new SelleVio.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); buildModel.AppId = Convert.ToInt32(record.a); buildModel.SalaryId = record.p1.ToInt32(); return Service.GetEmployeeSalaryComponents(buildModel); });
+            var Logic = new RestApiHandler.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); buildModel.AppId = Convert.ToInt32(record.a); buildModel.SalaryId = record.p1.ToInt32(); return Service.GetEmployeeSalaryComponents(buildModel); });
             return RestApi.GetResponse(Logic);
         }
 
@@ -232,7 +232,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetPaytimePeriods")]
         public HttpResponseMessage GetPaytimePeriods(CommonParamsOrgDTO record)
         {
-            var Logic = new SelleVio.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); buildModel.PayrollCalanderID = Convert.ToInt32(record.p1); return Service.GetPaytimePeriods(buildModel); });
+            var Logic = new RestApiHandler.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); buildModel.PayrollCalanderID = Convert.ToInt32(record.p1); return Service.GetPaytimePeriods(buildModel); });
             return RestApi.GetResponse(Logic);
         }
 
@@ -241,7 +241,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetEmployees")]
         public HttpResponseMessage GetEmployees(CommonParamsOrgDTO record)
         {
-            var Logic = new SelleVio.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); buildModel.PayrollCalanderID = Convert.ToInt32(record.p1); buildModel.LoggedUserId = record.p2; buildModel.PayTimePeriodDatesID = Convert.ToInt32(record.p3); return Service.GetEmployees(buildModel); });
+            var Logic = new RestApiHandler.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); buildModel.PayrollCalanderID = Convert.ToInt32(record.p1); buildModel.LoggedUserId = record.p2; buildModel.PayTimePeriodDatesID = Convert.ToInt32(record.p3); return Service.GetEmployees(buildModel); });
             return RestApi.GetResponse(Logic);
         }
 
@@ -250,7 +250,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetElement")]
         public HttpResponseMessage GetElement(CommonParamsOrgDTO record)
         {
-            var Logic = new SelleVio.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.PayrollCalanderID = Convert.ToInt32(record.p1); buildModel.PayTimePeriodDatesID = Convert.ToInt32(record.p2); return Service.GetElement(buildModel); });
+            var Logic = new RestApiHandler.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.PayrollCalanderID = Convert.ToInt32(record.p1); buildModel.PayTimePeriodDatesID = Convert.ToInt32(record.p2); return Service.GetElement(buildModel); });
             return RestApi.GetResponse(Logic);
         }
 
@@ -261,7 +261,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetTasksData")]
         public HttpResponseMessage GetTasksData(CommonParamsDataModelForPost record)
         {
-            var Logic = new SelleVio.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); buildModel.LoggedUserId = record.p1; buildModel.PlanId = record.p2; return Service.GetTasksData(buildModel); });
+            var Logic = new RestApiHandler.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); buildModel.LoggedUserId = record.p1; buildModel.PlanId = record.p2; return Service.GetTasksData(buildModel); });
             return RestApi.GetResponse(Logic);
         }
 
@@ -270,7 +270,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetHistory")]
         public HttpResponseMessage GetHistory(CommonParamsDataModelForPost record)
         {
-            var Logic = new SelleVio.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); buildModel.AppId = Convert.ToInt32(record.a); buildModel.EmployeeID = record.p1.ToInt32(); buildModel.PlanId = record.p2; return Service.GetHistry(buildModel); });
+            var Logic = new RestApiHandler.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); buildModel.AppId = Convert.ToInt32(record.a); buildModel.EmployeeID = record.p1.ToInt32(); buildModel.PlanId = record.p2; return Service.GetHistry(buildModel); });
             return RestApi.GetResponse(Logic);
         }
 
@@ -279,7 +279,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetCompetencyData")]
         public HttpResponseMessage GetCompetencyData(CommonParamsDataModelForPost record)
         {
-            var Logic = new SelleVio.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); buildModel.PlanId = record.p1; return Service.GetCompetencyData(buildModel); });
+            var Logic = new RestApiHandler.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); buildModel.PlanId = record.p1; return Service.GetCompetencyData(buildModel); });
             return RestApi.GetResponse(Logic);
         }
 
@@ -288,7 +288,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetPlans")]
         public HttpResponseMessage GetPlans(CommonParamsDataModelForPost record)
         {
-            var Logic = new SelleVio.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); buildModel.AppId = Convert.ToInt32(record.a); buildModel.ManagerID = record.p1; buildModel.LoggedUserId = record.p2; buildModel.PlanId = record.p3; return Service.GetPlans(buildModel); });
+            var Logic = new RestApiHandler.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); buildModel.AppId = Convert.ToInt32(record.a); buildModel.ManagerID = record.p1; buildModel.LoggedUserId = record.p2; buildModel.PlanId = record.p3; return Service.GetPlans(buildModel); });
             return RestApi.GetResponse(Logic);
         }
 
@@ -297,7 +297,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetHistry")]
         public HttpResponseMessage GetHistry(CommonParamsDataModelForPost record)
         {
-            var Logic = new SelleVio.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); buildModel.AppId = Convert.ToInt32(record.a); buildModel.EmployeeID = record.p1.ToInt32(); buildModel.PlanId = record.p2; return Service.GetHistry(buildModel); });
+            var Logic = new RestApiHandler.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); buildModel.AppId = Convert.ToInt32(record.a); buildModel.EmployeeID = record.p1.ToInt32(); buildModel.PlanId = record.p2; return Service.GetHistry(buildModel); });
             return RestApi.GetResponse(Logic);
         }
 
@@ -306,7 +306,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetCompetencyDataPM")]
         public HttpResponseMessage GetCompetencyDataPM(CommonParamsDataModelForPost record)
         {
-            var Logic = new SelleVio.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); buildModel.PlanId = record.p1; return Service.GetCompetencyDataPM(buildModel); });
+            var Logic = new RestApiHandler.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); buildModel.PlanId = record.p1; return Service.GetCompetencyDataPM(buildModel); });
             return RestApi.GetResponse(Logic);
         }
 
@@ -315,7 +315,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetObjectiveData")]
         public HttpResponseMessage GetObjectiveData(CommonParamsDataModelForPost record)
         {
-            var Logic = new SelleVio.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); buildModel.AppId = Convert.ToInt32(record.a); buildModel.PlanId = record.p1; buildModel.LoggedUserId = record.p2; return Service.GetObjectiveData(buildModel); });
+            var Logic = new RestApiHandler.ControllerLogic(delegate () { CommonParamsDataModel buildModel = new CommonParamsDataModel(); buildModel.OrgId = Convert.ToInt32(record.o); buildModel.AppId = Convert.ToInt32(record.a); buildModel.PlanId = record.p1; buildModel.LoggedUserId = record.p2; return Service.GetObjectiveData(buildModel); });
             return RestApi.GetResponse(Logic);
         }
     }

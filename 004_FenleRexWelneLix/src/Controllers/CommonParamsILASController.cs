@@ -8,7 +8,7 @@ using System.Web.Http;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.DTO;
 using FenleRex.WelneLix.Services;
-using static FenleRex.DordaTia.Utils.SelleVio;
+using static FenleRex.DordaTia.Utils.RestApiHandler;
 using FenleRex.DordaTia.Utils;
 
 namespace FenleRex.WelneLix.Controllers
@@ -37,7 +37,7 @@ namespace FenleRex.WelneLix.Controllers
         /// errors thrown inside a delegate therefore surface through this handler, not through the
         /// action itself.
         /// </summary>
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
         #endregion
 
         [Authorize]

@@ -23,9 +23,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetModuleType")]
         public HttpResponseMessage GetModuleType([FromBody] CommonParamsDataModelForPost record)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.GetModuleType(record);
             };
@@ -37,9 +37,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("CustomQueryCourseModule")]
         public HttpResponseMessage CustomQueryCourseModule([FromBody] CommonParamsDataModelForPost record)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.CustomQueryCourseModule(record);
             };
@@ -51,9 +51,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("CustomQueryQuizzQuestion")]
         public HttpResponseMessage CustomQueryQuizzQuestion([FromBody] CommonParamsDataModelForPost record)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.CustomQueryQuizzQuestion(record);
             };
@@ -65,9 +65,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetQuestionBank")]
         public HttpResponseMessage GetQuestionBank([FromBody] CommonParamsDataModelForPost record)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.GetQuestionBank(record.o, record.a);
             };
@@ -79,9 +79,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetQuestionBankAnswer")]
         public HttpResponseMessage GetQuestionBankAnswer([FromBody] CommonParamsDataModelForPost record)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.GetQuestionBankAnswer(record.o, record.p1);
             };
@@ -93,9 +93,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetQuestionBankForCourse")]
         public HttpResponseMessage GetQuestionBankForCourse([FromBody] CommonParamsDataModelForPost record)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.GetQuestionBankForCourse(record.o, record.a, record.p1);
             };
@@ -107,9 +107,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("CustomQueryFeedbackQuestion")]
         public HttpResponseMessage CustomQueryFeedbackQuestion([FromBody] CommonParamsDataModelForPost record)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.CustomQueryFeedbackQuestion(record);
             };
@@ -121,9 +121,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetFeedbackData")]
         public HttpResponseMessage GetFeedbackData([FromBody] CommonParamsDataModelForPost record)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.GetFeedbackData(record);
             };
@@ -135,9 +135,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetCourseFiles")]
         public HttpResponseMessage GetCourseFiles([FromBody] CommonParamsDataModelForPost record)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.GetCourseFiles(record);
             };
@@ -149,9 +149,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetCourses")]
         public HttpResponseMessage GetCourses([FromBody] CommonParamsDataModelForPost record)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.GetCourses(record);
             };
@@ -163,9 +163,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("CustomCourseQuery")]
         public HttpResponseMessage CustomCourseQuery([FromBody] CommonParamsDataModelForPost record)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.CustomCourseQuery(record);
             };
@@ -177,9 +177,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("CustomQueryCourseTeam")]
         public HttpResponseMessage CustomQueryCourseTeam([FromBody] CommonParamsDataModelForPost record)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.CustomQueryCourseTeam(record);
             };
@@ -191,9 +191,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetCourseDetail")]
         public HttpResponseMessage GetCourseDetail([FromBody] CommonParamsDataModelForPost record)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.GetCourseDetail(record);
             };
@@ -205,9 +205,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetLearnerCourseDetail")]
         public HttpResponseMessage GetLearnerCourseDetail([FromBody] CommonParamsDataModelForPost record)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.GetLearnerCourseDetail(record);
             };
@@ -219,9 +219,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("SaveQuizzQuestionAnswer")]
         public HttpResponseMessage SaveQuizzQuestionAnswer([FromBody] LMSDataModel record)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 Service.SaveQuizzQuestionAnswer(record);
 
@@ -235,9 +235,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("DeleteBulkQuestionBankQuestion")]
         public HttpResponseMessage DeleteBulkQuestionBankQuestion([FromBody] LMSDataModel record)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 Service.DeleteBulkQuestionBankQuestion(record);
 
@@ -251,9 +251,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("DeleteCourse")]
         public HttpResponseMessage DeleteCourse([FromBody] CommonParamsDataModelForPost record)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 LMSDataModel model = new LMSDataModel();
 
@@ -272,9 +272,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("BulkAssignCourse")]
         public HttpResponseMessage BulkAssignCourse([FromBody] CommonParamsDataModelForPost record)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 Service.BulkAssignCourse(record.o, record.p1, record.p2);
 
@@ -288,9 +288,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("RequestForEnroll")]
         public HttpResponseMessage RequestForEnroll([FromBody] CommonParamsDataModelForPost record)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 LMSDataModel model = new LMSDataModel();
 
@@ -308,9 +308,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("AcceptCourseEnrollmentRequest")]
         public HttpResponseMessage AcceptCourseEnrollmentRequest([FromBody] CommonParamsDataModelForPost record)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 LMSDataModel model = new LMSDataModel();
 
@@ -330,9 +330,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetLearnerCompletionPercentage")]
         public HttpResponseMessage GetLearnerCompletionPercentage([FromBody] CommonParamsDataModelForPost model)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 LMSDataModel record = new LMSDataModel();
 
@@ -352,9 +352,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetCourseEnrollmentRequest")]
         public HttpResponseMessage GetCourseEnrollmentRequest([FromBody] CommonParamsDataModelForPost model)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 LMSDataModel record = new LMSDataModel();
 
@@ -373,9 +373,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetOverallQuizzScore")]
         public HttpResponseMessage GetOverallQuizzScore([FromBody] CommonParamsDataModelForPost model)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 LMSDataModel record = new LMSDataModel();
 
@@ -395,9 +395,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetQuestionBankCourseMapping")]
         public HttpResponseMessage GetQuestionBankCourseMapping([FromBody] CommonParamsDataModelForPost model)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.GetQuestionBankCourseMapping(model.o, model.p1);
             };
@@ -409,9 +409,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("MarkModuleComplete")]
         public HttpResponseMessage MarkModuleComplete([FromBody] LMSDataModel record)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 Service.MarkModuleComplete(record);
 
@@ -425,9 +425,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("AllowQuizzRetake")]
         public HttpResponseMessage AllowQuizzRetake([FromBody] LMSDataModel record)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 Service.AllowQuizzRetake(record);
 
@@ -441,9 +441,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("SaveQuizFeedback")]
         public HttpResponseMessage SaveQuizFeedback([FromBody] LMSDataModel record)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 Service.SaveQuizFeedback(record);
 
@@ -457,9 +457,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("SaveFeedbackQuestionAnswer")]
         public HttpResponseMessage SaveFeedbackQuestionAnswer([FromBody] LMSDataModel record)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 Service.SaveFeedbackQuestionAnswer(record);
 
@@ -473,9 +473,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("SaveQuestionFromQuestionBank")]
         public HttpResponseMessage SaveQuestionFromQuestionBank([FromBody] LMSDataModel record)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 Service.SaveQuestionFromQuestionBank(record);
 
@@ -489,9 +489,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("CopyQuestionToQuestionBank")]
         public HttpResponseMessage CopyQuestionToQuestionBank([FromBody] CommonParamsDataModelForPost model)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 LMSDataModel record = new LMSDataModel();
 
@@ -511,9 +511,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetCourseNotes")]
         public HttpResponseMessage GetCourseNotes([FromBody] CommonParamsDataModelForPost record)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.GetCourseNotes(record);
             };
@@ -525,9 +525,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetQuizzQuestion")]
         public HttpResponseMessage GetQuizzQuestion([FromBody] CommonParamsDataModelForPost record)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.GetQuizzQuestion(record);
             };
@@ -539,9 +539,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetFeedback")]
         public HttpResponseMessage GetFeedback([FromBody] CommonParamsDataModelForPost record)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.GetFeedback(record);
             };
@@ -553,9 +553,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetCourseMappedFeedback")]
         public HttpResponseMessage GetCourseMappedFeedback([FromBody] CommonParamsDataModelForPost record)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.GetCourseMappedFeedback(record);
             };
@@ -567,9 +567,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetFeedbackQuestions")]
         public HttpResponseMessage GetFeedbackQuestions([FromBody] CommonParamsDataModelForPost record)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.GetFeedbackQuestions(record);
             };
@@ -581,9 +581,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetQuestionAnswer")]
         public HttpResponseMessage GetQuestionAnswer([FromBody] CommonParamsDataModelForPost record)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.GetQuestionAnswer(record);
             };
@@ -595,9 +595,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("PublishCourse")]
         public HttpResponseMessage PublishCourse([FromBody] CommonParamsDataModelForPost record)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 Service.PublishCourse(record.o,record.p1);
 
@@ -611,9 +611,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("UnpublishCourse")]
         public HttpResponseMessage UnpublishCourse([FromBody] CommonParamsDataModelForPost record)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 Service.UnpublishCourse(record.o, record.p1, record.p2);
 
@@ -630,9 +630,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("ExtendLearnerCourseDuration")]
         public HttpResponseMessage ExtendLearnerCourseDuration([FromBody] CommonParamsDataModelForPost record)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 LMSDataModel model = new LMSDataModel();
 
@@ -652,9 +652,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("UpdateOverview")]
         public HttpResponseMessage UpdateOverview([FromBody] CommonParamsDataModelForPost record)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 Service.UpdateOverview(record);
 
@@ -668,9 +668,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("SaveCourseMappedFeedback")]
         public HttpResponseMessage SaveCourseMappedFeedback([FromBody] CommonParamsDataModelForPost record)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 Service.SaveCourseMappedFeedback(record);
 
@@ -684,9 +684,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("CustomQueryForMyCourses")]
         public HttpResponseMessage CustomQueryForMyCourses([FromBody] CommonParamsDataModelForPost record)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
 
@@ -703,9 +703,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetOtherCourses")]
         public HttpResponseMessage GetOtherCourses([FromBody] CommonParamsDataModelForPost record)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
 
@@ -722,9 +722,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetAgentCourseModule")]
         public HttpResponseMessage GetAgentCourseModule([FromBody] CommonParamsDataModelForPost record)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.GetAgentCourseModule(record.o, record.p1, record.p2);
             };
@@ -736,9 +736,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetAgentSubModuleDetail")]
         public HttpResponseMessage GetAgentSubModuleDetail([FromBody] CommonParamsDataModelForPost record)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 var result = Service.GetAgentSubModuleDetail(record.o, record.a, record.p1, record.p2, record.p3);
 
@@ -752,9 +752,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetFeedbackAnswers")]
         public HttpResponseMessage GetFeedbackAnswers([FromBody] CommonParamsDataModelForPost record)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.GetFeedbackAnswers(record);
             };
@@ -766,9 +766,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetFeedbackComments")]
         public HttpResponseMessage GetFeedbackComments([FromBody] CommonParamsDataModelForPost record)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.GetFeedbackComments(record);
             };
@@ -780,9 +780,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetTeamProgress")]
         public HttpResponseMessage GetTeamProgress([FromBody] CommonParamsDataModelForPost record)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.GetTeamProgress(record);
             };
@@ -794,9 +794,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetQuizzAnswers")]
         public HttpResponseMessage GetQuizzAnswers([FromBody] CommonParamsDataModelForPost record)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.GetQuizzAnswers(record);
             };
@@ -808,9 +808,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetLearnerQuizTakes")]
         public HttpResponseMessage GetLearnerQuizTakes([FromBody] CommonParamsDataModelForPost record)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 LMSDataModel model = new LMSDataModel();
 
@@ -831,9 +831,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetEmployeeTrainingHistory")]
         public HttpResponseMessage GetEmployeeTrainingHistory([FromBody] CommonParamsDataModelForPost record)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 LMSDataModel model = new LMSDataModel();
 
@@ -850,9 +850,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetLMSReport")]
         public HttpResponseMessage GetLMSReport([FromBody] CommonParamsDataModelForPost record)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.GetLMSReport(record.o, record.p1, record.p2);
             };
@@ -919,9 +919,9 @@ namespace FenleRex.WelneLix.Controllers
         [Route("SaveCourseFeedback")]
         public HttpResponseMessage SaveCourseFeedback([FromBody] CommonParamsDataModelForPost record)
         {
-            SelleVio apiHandler = new SelleVio();
+            RestApiHandler apiHandler = new RestApiHandler();
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 Service.SaveCourseFeedback(record);
 

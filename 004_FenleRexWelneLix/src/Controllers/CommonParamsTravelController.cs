@@ -15,13 +15,13 @@ namespace FenleRex.WelneLix.Controllers
     public class CommonParamsTravelController : ApiController
     {
         private CommonParamsTravelService Service = new CommonParamsTravelService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
         [Authorize]
         [HttpPost]
         [Route("GetBenefits")]
         public HttpResponseMessage GetBenefits(CommonParamsOrgDTO cModel)
         {
-            SelleVio.ControllerLogic controllerLogic = delegate
+            RestApiHandler.ControllerLogic controllerLogic = delegate
             {
                 CommonParamsDataModel config = new CommonParamsDataModel();
                 config.OrgId = Convert.ToInt32(cModel.o);
@@ -36,7 +36,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("CustomPlanBenefitQuery")]
         public HttpResponseMessage CustomPlanBenefitQuery(CommonParamsOrgDTO cModel)
         {
-            SelleVio.ControllerLogic controllerLogic = delegate
+            RestApiHandler.ControllerLogic controllerLogic = delegate
             {
                 CommonParamsDataModel config = new CommonParamsDataModel();
                 config.OrgId = Convert.ToInt32(cModel.o);

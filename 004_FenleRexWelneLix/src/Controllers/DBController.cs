@@ -13,17 +13,17 @@ namespace FenleRex.WelneLix.Controllers
     public class DBController : ApiController
     {
         DBService service = new DBService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
         [Authorize]
         [HttpPost]
         [Route("api/DB/GetData")]
         public HttpResponseMessage GetData(Models.CommonParamsDataModelForPost model)
         {
-            SelleVio.ControllerLogic controllerLogic = delegate
+            RestApiHandler.ControllerLogic controllerLogic = delegate
             {
-                model.p1 = SelleVio.GetDecodedValue(model.p1);
-                model.p2 = SelleVio.GetDecodedValue(model.p2);
-                model.p3 = SelleVio.GetDecodedValue(model.p3);
+                model.p1 = RestApiHandler.GetDecodedValue(model.p1);
+                model.p2 = RestApiHandler.GetDecodedValue(model.p2);
+                model.p3 = RestApiHandler.GetDecodedValue(model.p3);
                 SanitizeVal(model.p1);
                 SanitizeVal(model.p2);
                 SanitizeVal(model.p3);
@@ -47,12 +47,12 @@ namespace FenleRex.WelneLix.Controllers
         [Route("api/DB/GetDataNew")]
         public HttpResponseMessage GetDataNew(Models.CommonParamsDataModelForPost model)
         {
-            SelleVio.ControllerLogic controllerLogic = delegate
+            RestApiHandler.ControllerLogic controllerLogic = delegate
             {
-                model.p1 = SelleVio.GetDecodedValue(model.p1);
-                model.p2 = SelleVio.GetDecodedValue(model.p2);
-                model.p3 = SelleVio.GetDecodedValue(model.p3);
-                model.p4 = SelleVio.GetDecodedValue(model.p4);
+                model.p1 = RestApiHandler.GetDecodedValue(model.p1);
+                model.p2 = RestApiHandler.GetDecodedValue(model.p2);
+                model.p3 = RestApiHandler.GetDecodedValue(model.p3);
+                model.p4 = RestApiHandler.GetDecodedValue(model.p4);
                 SanitizeVal(model.p1);
                 SanitizeVal(model.p2);
                 SanitizeVal(model.p3);
@@ -78,12 +78,12 @@ namespace FenleRex.WelneLix.Controllers
         [Route("api/DB/GetDataNewSecure")]
         public HttpResponseMessage GetDataNewSecure(Models.CommonParamsDataModelForPost model)
         {
-            SelleVio.ControllerLogic controllerLogic = delegate
+            RestApiHandler.ControllerLogic controllerLogic = delegate
             {
-                model.p1 = SelleVio.GetDecodedValue(model.p1);
-                model.p2 = SelleVio.GetDecodedValue(model.p2);
-                model.p3 = SelleVio.GetDecodedValue(model.p3);
-                model.p4 = SelleVio.GetDecodedValue(model.p4);
+                model.p1 = RestApiHandler.GetDecodedValue(model.p1);
+                model.p2 = RestApiHandler.GetDecodedValue(model.p2);
+                model.p3 = RestApiHandler.GetDecodedValue(model.p3);
+                model.p4 = RestApiHandler.GetDecodedValue(model.p4);
                 SanitizeVal(model.p1);
                 SanitizeVal(model.p2);
                 SanitizeVal(model.p3);
@@ -106,12 +106,12 @@ namespace FenleRex.WelneLix.Controllers
         [Route("api/DB/GetDataForDBControls")]
         public HttpResponseMessage GetDataForDBControls(Models.CommonParamsDataModelForPost model)
         {
-            SelleVio.ControllerLogic controllerLogic = delegate
+            RestApiHandler.ControllerLogic controllerLogic = delegate
             {
-                model.p1 = SelleVio.GetDecodedValue(model.p1);
-                model.p2 = SelleVio.GetDecodedValue(model.p2);
-                model.p3 = SelleVio.GetDecodedValue(model.p3);
-                model.p4 = SelleVio.GetDecodedValue(model.p4);
+                model.p1 = RestApiHandler.GetDecodedValue(model.p1);
+                model.p2 = RestApiHandler.GetDecodedValue(model.p2);
+                model.p3 = RestApiHandler.GetDecodedValue(model.p3);
+                model.p4 = RestApiHandler.GetDecodedValue(model.p4);
                 SanitizeVal(model.p1);
                 SanitizeVal(model.p2);
                 SanitizeVal(model.p3);
@@ -136,7 +136,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("api/DB/SaveDataSecure")]
         public HttpResponseMessage SaveDataSecure(SaveDataModel record)
         {
-            SelleVio.ControllerLogic controllerLogic = delegate
+            RestApiHandler.ControllerLogic controllerLogic = delegate
             {
 
                 ZealRestApiResponseDataModel apiResponse = new ZealRestApiResponseDataModel();
@@ -203,7 +203,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("api/DB/UpdateDataSecure")]
         public HttpResponseMessage UpdateDataSecure(SaveDataModel record)
         {
-            SelleVio.ControllerLogic controllerLogic = delegate
+            RestApiHandler.ControllerLogic controllerLogic = delegate
             {
 
                 ZealRestApiResponseDataModel apiResponse = new ZealRestApiResponseDataModel();
@@ -257,7 +257,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("api/DB/DeleteDataSecure")]
         public HttpResponseMessage DeleteDataSecure(SaveDataModel record)
         {
-            SelleVio.ControllerLogic controllerLogic = delegate
+            RestApiHandler.ControllerLogic controllerLogic = delegate
             {
 
                 ZealRestApiResponseDataModel apiResponse = new ZealRestApiResponseDataModel();
@@ -310,7 +310,7 @@ namespace FenleRex.WelneLix.Controllers
         {
             LogHelper.WriteDebug("Checking value: " + str);
             if (str != null)
-                str = SelleVio.GetDecodedValue(str);
+                str = RestApiHandler.GetDecodedValue(str);
             if (str != null && (str.ToLower().Contains("select ") || str.ToLower().Contains("delete ") || str.ToLower().Contains("alter ") || str.ToLower().Contains("drop ") || str.ToLower().Contains("insert into ") || str.ToLower().Contains(" and ") || (str.ToLower().Contains("select ") && str.ToLower().Contains(" from ")) || (str.ToLower().Contains("update ") && str.ToLower().Contains(" where ")) || (str.ToLower().Contains("delete ") && str.ToLower().Contains(" where ")) || (str.ToLower().Contains("update ") && str.ToLower().Contains(" set ")) || (str.ToLower().Contains("create ") && str.ToLower().Contains(" function ")) || (str.ToLower().Contains("create ") && str.ToLower().Contains(" procedure ")) || (str.ToLower().Contains("create ") && str.ToLower().Contains(" trigger "))))
                 throw new Exception("Value Blocked for Security Reasons");
         }
@@ -320,7 +320,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("api/DB/GetMandatoryFields")]
         public HttpResponseMessage GetFromGeneralParameterNumberBased(Models.DTO.CommonParamsOrgDTO PostModel)
         {
-            SelleVio.ControllerLogic controllerLogic = delegate
+            RestApiHandler.ControllerLogic controllerLogic = delegate
             {
                 string Table_Name = PostModel.p1;
                 DBControlsDataModel Data = new DBControlsDataModel();

@@ -15,14 +15,14 @@ namespace FenleRex.WelneLix.Controllers
     [RoutePrefix("api/Attachment/Download")]
     public class DownloadController : ApiController
     {
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpGet]
         [Route("CBC")]
         public HttpResponseMessage DownloadCBC(string p1, string p2)
         {
-            var fileDetails = new SelleVio.FileDownload(() => {
+            var fileDetails = new RestApiHandler.FileDownload(() => {
                 DocumentHeaderModelILAS ObjDocHeader = DocHeaderUtilityILAS.GetDocObjFromReferenceKey(p2);
                 return UploadService.GetUnderwritingCBCUploadPath(ObjDocHeader, p1);
             });
@@ -34,7 +34,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("AssigneeInfo")]
         public HttpResponseMessage DownloadAssignee(string p1, string p2)
         {
-            var fileDetails = new SelleVio.FileDownload(() => {             
+            var fileDetails = new RestApiHandler.FileDownload(() => {             
                 DocumentHeaderModelILAS ObjDocHeader = DocHeaderUtilityILAS.GetDocObjFromReferenceKey(p2);
                 return UploadService.GetUnderwritingAssigneeUploadPath(ObjDocHeader, p1);
             });
@@ -46,7 +46,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("PolicyHoldReleaseAttachment")]
         public HttpResponseMessage DownloadPolicyHoldRelease(string p1, string p3)
         {
-            var fileDetails = new SelleVio.FileDownload(() => {
+            var fileDetails = new RestApiHandler.FileDownload(() => {
                 DocumentHeaderModelILAS ObjDocHeader = DocHeaderUtilityILAS.GetDocObjFromReferenceKey(p3);
                 return UploadService.GetPolicyHoldReleaseUploadPath(ObjDocHeader, p1);
             });
@@ -58,7 +58,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("Proposal/Beneficiary")]
         public HttpResponseMessage DownloadDocBeneficiaryAttachment(string p1, string p2, string p3)
         {
-            var fileDetails = new SelleVio.FileDownload(() => {
+            var fileDetails = new RestApiHandler.FileDownload(() => {
                 DocumentHeaderModelILAS ObjDocHeader = DocHeaderUtilityILAS.GetDocObjFromReferenceKey(p2);
                 ObjDocHeader = DocHeaderUtilityILAS.GetDocObjHeaderOnly(ObjDocHeader.ReferenceKey, ObjDocHeader.RecordType, ObjDocHeader.DocType);
                 return UploadService.GetBeneficiaryUploadPath(ObjDocHeader, p3, p1);
@@ -71,7 +71,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("Proposal/Nominee")]
         public HttpResponseMessage DownloadDocNomineeAttachment(string p1, string p2, string p3)
         {
-            var fileDetails = new SelleVio.FileDownload(() => {
+            var fileDetails = new RestApiHandler.FileDownload(() => {
                 DocumentHeaderModelILAS ObjDocHeader = DocHeaderUtilityILAS.GetDocObjFromReferenceKey(p2);
                 ObjDocHeader = DocHeaderUtilityILAS.GetDocObjHeaderOnly(ObjDocHeader.ReferenceKey, ObjDocHeader.RecordType, ObjDocHeader.DocType);
                 return UploadService.GetNomineeUploadPath(ObjDocHeader, p3, p1);
@@ -85,7 +85,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("Proposal/Client")]
         public HttpResponseMessage DownloadDocClientAttachment(string p1, string p2)
         {
-            var fileDetails = new SelleVio.FileDownload(() => {
+            var fileDetails = new RestApiHandler.FileDownload(() => {
                 DocumentHeaderModelILAS ObjDocHeader = DocHeaderUtilityILAS.GetDocObjFromReferenceKey(p2);
                 ObjDocHeader = DocHeaderUtilityILAS.GetDocObjHeaderOnly(ObjDocHeader.ReferenceKey, ObjDocHeader.RecordType, ObjDocHeader.DocType);
                 string refUpPath = "";
@@ -101,7 +101,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("SettlementIL")]
         public HttpResponseMessage DownloadILSettlementAttachment(string p1, string p2, string p3)
         {
-            var fileDetails = new SelleVio.FileDownload(() => {
+            var fileDetails = new RestApiHandler.FileDownload(() => {
                 DocumentHeaderModelILAS ObjDocHeader = DocHeaderUtilityILAS.GetDocObjFromReferenceKey(p2);
                 ObjDocHeader = DocHeaderUtilityILAS.GetDocObjHeaderOnly(ObjDocHeader.ReferenceKey, ObjDocHeader.RecordType, ObjDocHeader.DocType);
                 return UploadService.GetSettlementsUploadPath(ObjDocHeader, p3 ?? "", p1);
@@ -114,7 +114,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("TopUp")]
         public HttpResponseMessage DownloadDocClientAttachmentTopUp(string p1, string p2, string p3)
         {
-            var fileDetails = new SelleVio.FileDownload(() => {
+            var fileDetails = new RestApiHandler.FileDownload(() => {
                 DocumentHeaderModelILAS ObjDocHeader = DocHeaderUtilityILAS.GetDocObjFromReferenceKey(p2);
                 ObjDocHeader = DocHeaderUtilityILAS.GetDocObjHeaderOnly(ObjDocHeader.ReferenceKey, ObjDocHeader.RecordType, ObjDocHeader.DocType);
                 return UploadService.GetTopUpsUploadPath(ObjDocHeader, p3, p1);
@@ -128,7 +128,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("MoneyTransfer")]
         public HttpResponseMessage DownloadDocClientAttachmentMoneyTransfer(string p1, string p2, string p3)
         {
-            var fileDetails = new SelleVio.FileDownload(() => {
+            var fileDetails = new RestApiHandler.FileDownload(() => {
                 DocumentHeaderModelILAS ObjDocHeader = DocHeaderUtilityILAS.GetDocObjFromReferenceKey(p2);
                 ObjDocHeader = DocHeaderUtilityILAS.GetDocObjHeaderOnly(ObjDocHeader.ReferenceKey, ObjDocHeader.RecordType, ObjDocHeader.DocType);
                 return UploadService.GetMoneyTransferUploadPath(ObjDocHeader, p3, p1);
@@ -141,7 +141,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("PMD/Duplicate")]
         public HttpResponseMessage DownloadAttachmentDuplicatePMD(string p1, string p2, string p3)
         {
-            var fileDetails = new SelleVio.FileDownload(() => {
+            var fileDetails = new RestApiHandler.FileDownload(() => {
                 DocumentHeaderModelILAS ObjDocHeader = DocHeaderUtilityILAS.GetDocObjFromReferenceKey(p2);
                 ObjDocHeader = DocHeaderUtilityILAS.GetDocObjHeaderOnly(ObjDocHeader.ReferenceKey, ObjDocHeader.RecordType, ObjDocHeader.DocType);
                 return UploadService.GetDuplicatePMDUploadPath(ObjDocHeader, p3, p1);
@@ -154,7 +154,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("Client/Director")]
         public HttpResponseMessage DownloadAttachmentClientDirector(string p1, string p2, string p3)
         {
-            var fileDetails = new SelleVio.FileDownload(() => {
+            var fileDetails = new RestApiHandler.FileDownload(() => {
                 return UploadService.GetDirectorSetupUploadPath(p3, p1, p2);
             });
             return RestApi.GetFile(fileDetails);
@@ -165,7 +165,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("EffectiveDate")]
         public HttpResponseMessage DownloadAttachmentEffectiveDate(string p1, string p2, string p3)
         {
-            var fileDetails = new SelleVio.FileDownload(() => {
+            var fileDetails = new RestApiHandler.FileDownload(() => {
                 return UploadService.GetEffectiveDateforTariff(p3, p1, p2);
             });
             return RestApi.GetFile(fileDetails);
@@ -176,7 +176,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("Branding")]
         public HttpResponseMessage DonwloadBranding(string p1, string p2)
         {
-            var fileDetails = new SelleVio.FileDownload(() => {
+            var fileDetails = new RestApiHandler.FileDownload(() => {
                 return UploadService.GetBrandingforCourseSetup(p1, p2);
             });
             return RestApi.GetFile(fileDetails);
@@ -187,7 +187,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("InternalAudit")]
         public HttpResponseMessage InternalAudit(string p1, string p2, string p3)
         {
-            var fileDetails = new SelleVio.FileDownload(() => {
+            var fileDetails = new RestApiHandler.FileDownload(() => {
                 return UploadService.GetPathForInternalAudit(p1,p2,p3);
             });
             return RestApi.GetFile(fileDetails);
@@ -198,7 +198,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("AppScreeningCandidateAttachment")]
         public HttpResponseMessage AppScreeningCandidateAttachment(string p1, string p2)
         {
-            var fileDetails = new SelleVio.FileDownload(() => {
+            var fileDetails = new RestApiHandler.FileDownload(() => {
                 string srvPath = p1;
                 string candId= p2;
                 if (srvPath.Contains("\\") )
@@ -218,7 +218,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("CommitteDecision")]
         public HttpResponseMessage CommitteDecision(string p1, string p2, string p3)
         {
-            var fileDetails = new SelleVio.FileDownload(() => {
+            var fileDetails = new RestApiHandler.FileDownload(() => {
                 return UploadService.GetPathWithOrgAndApplication("COMMITTE_DECISION",p2,p3,p1);
             });
             return RestApi.GetFile(fileDetails);
@@ -229,7 +229,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("ClaimSettlement")]
         public HttpResponseMessage ClaimSettlement(string p1, string p2, string p3)
         {
-            var fileDetails = new SelleVio.FileDownload(() => {
+            var fileDetails = new RestApiHandler.FileDownload(() => {
                 return UploadService.GetPathWithOrgAndApplication("CLAIM_SETTTLEMENT", p2, p3, p1);
             });
             return RestApi.GetFile(fileDetails);
@@ -240,7 +240,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("ClaimIntimationAttachment")]
         public HttpResponseMessage ClaimIntimationAttachment(string p1, string p2, string p3)
         {
-            var fileDetails = new SelleVio.FileDownload(() => {
+            var fileDetails = new RestApiHandler.FileDownload(() => {
                 return UploadService.GetPathWithOrgAndApplication("CLAIM_INTIMATION_ATTACHMENT", p2, p3, p1);
             });
             return RestApi.GetFile(fileDetails);
@@ -251,7 +251,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("ClaimRequestReqAttachment")]
         public HttpResponseMessage ClaimRequestReqAttachment(string p1, string p2, string p3)
         {
-            var fileDetails = new SelleVio.FileDownload(() => {
+            var fileDetails = new RestApiHandler.FileDownload(() => {
                 return UploadService.GetPathWithOrgAndApplication("CLAIM_REQUEST_REQ_ATTACHMENT", p2, p3, p1);
             });
             return RestApi.GetFile(fileDetails);
@@ -262,7 +262,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("Files")]
         public HttpResponseMessage DonwloadFiles(string p1, string p2)
         {
-            var fileDetails = new SelleVio.FileDownload(() => {
+            var fileDetails = new RestApiHandler.FileDownload(() => {
                 return UploadService.GetFilesforCourseSetup(p1, p2);
             });
             return RestApi.GetFile(fileDetails);
@@ -273,7 +273,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("ModuleAttachment")]
         public HttpResponseMessage ModuleAttachment(string p1, string p2, string p3)
         {
-            var fileDetails = new SelleVio.FileDownload(() => {
+            var fileDetails = new RestApiHandler.FileDownload(() => {
                 return UploadService.GePathtModuleCourseSetup(p1, p2, p3);
             });
             return RestApi.GetFile(fileDetails);
@@ -284,7 +284,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("TaxExemption")]
         public HttpResponseMessage DownloadAttachmentTaxExemption(string p1, string p2, string p3)
         {
-            var fileDetails = new SelleVio.FileDownload(() => {
+            var fileDetails = new RestApiHandler.FileDownload(() => {
                 return UploadService.GetTaxExcemption(p3, p1, p2);
             });
             return RestApi.GetFile(fileDetails);
@@ -295,7 +295,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("CaseManagement")]
         public HttpResponseMessage DownloadAttachmentCaseManagement(string p1, string p2, string p3)
         {
-            var fileDetails = new SelleVio.FileDownload(() => {
+            var fileDetails = new RestApiHandler.FileDownload(() => {
                 return UploadService.GetCaseManagement(p3, p1, p2);
             });
             return RestApi.GetFile(fileDetails);
@@ -306,7 +306,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("EmailDetail")]
         public HttpResponseMessage DownloadAttachmentEmailDetail(string p1, string p2, string p3)
         {
-            var fileDetails = new SelleVio.FileDownload(() => {
+            var fileDetails = new RestApiHandler.FileDownload(() => {
                 return UploadService.GetEmailDetail(p3, p1, p2);
             });
             return RestApi.GetFile(fileDetails);
@@ -317,7 +317,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("Proposal/CaseManagement")]
         public HttpResponseMessage DownloaCaseManagementDocForProposal(string p1, string p2)
         {
-            var fileDetails = new SelleVio.FileDownload(() => {
+            var fileDetails = new RestApiHandler.FileDownload(() => {
                 DocumentHeaderModelILAS ObjDocHeader = DocHeaderUtilityILAS.GetDocObjFromReferenceKey(p2);
                 ObjDocHeader.DocType = ProjectGlobalValues.DOC_TYPE_PROPOSAL;
                 ObjDocHeader = DocHeaderUtilityILAS.GetDocObjHeaderOnly(ObjDocHeader.ReferenceKey, ObjDocHeader.RecordType, ObjDocHeader.DocType);
@@ -331,7 +331,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("PartnerSetup")]
         public HttpResponseMessage DownloadAttachmentPartnerSetup(string p1, string p2, string p3)
         {
-            var fileDetails = new SelleVio.FileDownload(() => {
+            var fileDetails = new RestApiHandler.FileDownload(() => {
                 return UploadService.GetPartnerSetup(p3, p1, p2);
             });
             return RestApi.GetFile(fileDetails);
@@ -342,7 +342,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("EmailAttachment")]
         public HttpResponseMessage DownloaEmailAttachment(string p1)
         {
-            var fileDetails = new SelleVio.FileDownload(() => {
+            var fileDetails = new RestApiHandler.FileDownload(() => {
                 string srvPath = p1;
                 return srvPath;
             });

@@ -11,7 +11,7 @@ namespace FenleRex.WelneLix.Controllers
     public class MobileApplicationController : ApiController
     {
         private MobileApplicationService Service = new MobileApplicationService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
 
         [Authorize]
@@ -19,7 +19,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetContributionRate")]
         public HttpResponseMessage GetContributionRate(int OrgId, int MainProductCode,int SubProductCode)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() => {                 
+            var controllerLogic = new RestApiHandler.ControllerLogic(() => {                 
                     return this.Service.GetContributionRate(OrgId,MainProductCode,SubProductCode);                
             });
             return RestApi.GetResponse(controllerLogic);
@@ -30,7 +30,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetCoverMultiple")]
         public HttpResponseMessage GetCoverMultiple(int OrgId, int SubProductCode,int age)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() => {
+            var controllerLogic = new RestApiHandler.ControllerLogic(() => {
                 return this.Service.GetCoverMultiple(OrgId, SubProductCode, age);
             });
             return RestApi.GetResponse(controllerLogic);
@@ -41,7 +41,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetFaceValueRate")]
         public HttpResponseMessage GetFaceValueRate(int OrgId, int MainProductCode, int SubProductCode)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() => {
+            var controllerLogic = new RestApiHandler.ControllerLogic(() => {
                     return this.Service.GetFaceValueRate(OrgId, MainProductCode, SubProductCode);
             });
             return RestApi.GetResponse(controllerLogic);
@@ -52,7 +52,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetFormDetails")]
         public HttpResponseMessage GetFormDetails(int OrgId, string ContainerId)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() => {                 
+            var controllerLogic = new RestApiHandler.ControllerLogic(() => {                 
                     CommonParamsDataModel cmnParamsDataModel = new CommonParamsDataModel();
                     cmnParamsDataModel.OrgId = OrgId;
                     cmnParamsDataModel.ContainerId = ContainerId;
@@ -66,7 +66,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetCategories")]
         public HttpResponseMessage GetCategories(int OrgId)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() => {
+            var controllerLogic = new RestApiHandler.ControllerLogic(() => {
                 return this.Service.GetOrgCategories(OrgId);
             });
             return RestApi.GetResponse(controllerLogic);
@@ -77,7 +77,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetProductByCategories")]
         public HttpResponseMessage GetProductByCategories(int OrgId, string CategoryId)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() => {
+            var controllerLogic = new RestApiHandler.ControllerLogic(() => {
                 return this.Service.GetProductByCategories(OrgId, CategoryId);
             });
             return RestApi.GetResponse(controllerLogic);
@@ -88,7 +88,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetPaymentMode")]
         public HttpResponseMessage GetPaymentMode(int OrgId, int AppId, int SubProductCode)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() => {
+            var controllerLogic = new RestApiHandler.ControllerLogic(() => {
                 return this.Service.GetPaymentMode(OrgId, AppId,SubProductCode);
             });
             return RestApi.GetResponse(controllerLogic);
@@ -99,7 +99,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetFromGeneralParameter")]
         public HttpResponseMessage GetFromGeneralParameter(int OrgId, int AppId, string SetupName)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() => {               
+            var controllerLogic = new RestApiHandler.ControllerLogic(() => {               
                     return this.Service.GetFromGeneralParameter(OrgId, AppId, SetupName);                
             });
             return RestApi.GetResponse(controllerLogic);
@@ -110,7 +110,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("GetAlertModal")]
         public HttpResponseMessage GetAlertModal(int OrgId, string CategoryId)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() => {
+            var controllerLogic = new RestApiHandler.ControllerLogic(() => {
                 return this.Service.GetAlertModal(OrgId, CategoryId);
             });
             return RestApi.GetResponse(controllerLogic);

@@ -13,7 +13,7 @@ namespace FenleRex.WelneLix.Controllers
     public class PMDInquiryGTASController : ApiController
     {
         readonly PMDInquiryGTASService Service = new PMDInquiryGTASService();
-        readonly SelleVio RestApi = new SelleVio();
+        readonly RestApiHandler RestApi = new RestApiHandler();
 
         /// <summary>
         /// Unauthenticated calls are refused with 401 before the action body runs.
@@ -24,7 +24,7 @@ namespace FenleRex.WelneLix.Controllers
         public HttpResponseMessage GetLookUp(CommonParamsDataModelForPost record)
         {
             //UI model
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 // The positional fields p1 to p10 map to the document filters in this fixed order,
                 // so clients must post them in the same order.
@@ -56,7 +56,7 @@ namespace FenleRex.WelneLix.Controllers
         public HttpResponseMessage GetLookUpSettlement(CommonParamsDataModelForPost record)
         {
             //UI model
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel requestModel = new CommonParamsDataModel();
                 // Convert.ToInt32 gives 0 when the value is null and throws FormatException for
@@ -76,7 +76,7 @@ namespace FenleRex.WelneLix.Controllers
         public HttpResponseMessage GetPolicyPR(CommonParamsDataModelForPost record)
         {
             //3 parameters
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 //UI model
                 var requestModel = new DocumentHeaderModelILAS()

@@ -27,14 +27,14 @@ namespace FenleRex.WelneLix.Controllers
         /// CustomException thrown inside the delegate, such as no file or a bad path, reaches that
         /// handler and never escapes the action directly.
         /// </summary>
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpPost]
         [Route("CBC")]
         public HttpResponseMessage UploadCBC()
         {
-            SelleVio.ControllerLogic controllerLogic = delegate
+            RestApiHandler.ControllerLogic controllerLogic = delegate
             {
                 HttpRequest request = HttpContext.Current.Request;
 
@@ -70,7 +70,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("AssigneeInfo")]
         public HttpResponseMessage UploadAssignee()
         {
-            SelleVio.ControllerLogic controllerLogic = delegate
+            RestApiHandler.ControllerLogic controllerLogic = delegate
             {
                 HttpRequest request = HttpContext.Current.Request;
 
@@ -102,7 +102,7 @@ namespace FenleRex.WelneLix.Controllers
         [Route("PolicyHoldRelease")]
         public HttpResponseMessage UploadPolicyHoldRelease()
         {
-            SelleVio.ControllerLogic controllerLogic = delegate
+            RestApiHandler.ControllerLogic controllerLogic = delegate
             {
                 HttpRequest request = HttpContext.Current.Request;
 
@@ -143,7 +143,7 @@ namespace FenleRex.WelneLix.Controllers
 
             string applicationPath = ProjectGlobalValues.GetFilingUploadPath();
 
-            SelleVio.ControllerLogic controllerLogic = delegate
+            RestApiHandler.ControllerLogic controllerLogic = delegate
             {
                 CommonParamsDataModelForPost row = (CommonParamsDataModelForPost)Newtonsoft.Json.JsonConvert.DeserializeObject<CommonParamsDataModelForPost>(data["UploadDataObj"]);
                 string refKey = row.p1;
@@ -182,7 +182,7 @@ namespace FenleRex.WelneLix.Controllers
 
             var data = request.Form;
 
-            SelleVio.ControllerLogic controllerLogic = delegate
+            RestApiHandler.ControllerLogic controllerLogic = delegate
             {
                 CommonParamsDataModelForPost row = (CommonParamsDataModelForPost)Newtonsoft.Json.JsonConvert.DeserializeObject<CommonParamsDataModelForPost>(data["UploadDataObj"]);
                 string refKey = row.p1;
@@ -221,7 +221,7 @@ namespace FenleRex.WelneLix.Controllers
 
             string applicationPath = ProjectGlobalValues.GetFilingUploadPath();
 
-            SelleVio.ControllerLogic controllerLogic = delegate
+            RestApiHandler.ControllerLogic controllerLogic = delegate
             {
                 CommonParamsDataModelForPost row = (CommonParamsDataModelForPost)Newtonsoft.Json.JsonConvert.DeserializeObject<CommonParamsDataModelForPost>(data["UploadDataObj"]);
                 string refKey = row.p1;
@@ -258,7 +258,7 @@ namespace FenleRex.WelneLix.Controllers
 
             string filePath = string.Empty;
 
-            SelleVio.ControllerLogic controllerLogic = delegate
+            RestApiHandler.ControllerLogic controllerLogic = delegate
             {
                 CommonParamsDataModelForPost row = (CommonParamsDataModelForPost)Newtonsoft.Json.JsonConvert.DeserializeObject<CommonParamsDataModelForPost>(data["UploadDataObj"]);
                 string referenceKey = row.p1;
@@ -292,7 +292,7 @@ namespace FenleRex.WelneLix.Controllers
 
             string filePath = string.Empty;
 
-            SelleVio.ControllerLogic controllerLogic = delegate
+            RestApiHandler.ControllerLogic controllerLogic = delegate
             {
                 CommonParamsDataModelForPost row = (CommonParamsDataModelForPost)Newtonsoft.Json.JsonConvert.DeserializeObject<CommonParamsDataModelForPost>(data["UploadDataObj"]);
 
@@ -325,7 +325,7 @@ namespace FenleRex.WelneLix.Controllers
 
             string filePath = string.Empty;
 
-            SelleVio.ControllerLogic controllerLogic = delegate
+            RestApiHandler.ControllerLogic controllerLogic = delegate
             {
                 CommonParamsDataModelForPost row = (CommonParamsDataModelForPost)Newtonsoft.Json.JsonConvert.DeserializeObject<CommonParamsDataModelForPost>(data["UploadDataObj"]);
 
@@ -360,7 +360,7 @@ namespace FenleRex.WelneLix.Controllers
 
             string filePath = string.Empty;
 
-            SelleVio.ControllerLogic controllerLogic = delegate
+            RestApiHandler.ControllerLogic controllerLogic = delegate
             {
                 CommonParamsDataModelForPost row = (CommonParamsDataModelForPost)Newtonsoft.Json.JsonConvert.DeserializeObject<CommonParamsDataModelForPost>(data["UploadDataObj"]);
 
@@ -396,7 +396,7 @@ namespace FenleRex.WelneLix.Controllers
 
             string filePath = string.Empty;
 
-            SelleVio.ControllerLogic controllerLogic = delegate
+            RestApiHandler.ControllerLogic controllerLogic = delegate
             {
                 CommonParamsDataModelForPost row = (CommonParamsDataModelForPost)Newtonsoft.Json.JsonConvert.DeserializeObject<CommonParamsDataModelForPost>(data["UploadDataObj"]);
 
@@ -433,7 +433,7 @@ namespace FenleRex.WelneLix.Controllers
 
             string filePath = string.Empty;
 
-            SelleVio.ControllerLogic controllerLogic = delegate
+            RestApiHandler.ControllerLogic controllerLogic = delegate
             {
                 CommonParamsDataModelForPost row = (CommonParamsDataModelForPost)Newtonsoft.Json.JsonConvert.DeserializeObject<CommonParamsDataModelForPost>(data["UploadDataObj"]);
 
@@ -469,7 +469,7 @@ namespace FenleRex.WelneLix.Controllers
 
             string filePath = string.Empty;
 
-            SelleVio.ControllerLogic controllerLogic = delegate
+            RestApiHandler.ControllerLogic controllerLogic = delegate
             {
                 CommonParamsDataModelForPost row = (CommonParamsDataModelForPost)Newtonsoft.Json.JsonConvert.DeserializeObject<CommonParamsDataModelForPost>(data["UploadDataObj"]);
 
@@ -503,7 +503,7 @@ namespace FenleRex.WelneLix.Controllers
 
             string filePath = string.Empty;
 
-            SelleVio.ControllerLogic controllerLogic = delegate
+            RestApiHandler.ControllerLogic controllerLogic = delegate
             {
                 CommonParamsDataModelForPost row = (CommonParamsDataModelForPost)Newtonsoft.Json.JsonConvert.DeserializeObject<CommonParamsDataModelForPost>(data["UploadDataObj"]);
 
@@ -535,7 +535,7 @@ namespace FenleRex.WelneLix.Controllers
 
             string filePath = string.Empty;
 
-            SelleVio.ControllerLogic controllerLogic = delegate
+            RestApiHandler.ControllerLogic controllerLogic = delegate
             {
                 CommonParamsDataModelForPost row = (CommonParamsDataModelForPost)Newtonsoft.Json.JsonConvert.DeserializeObject<CommonParamsDataModelForPost>(data["UploadDataObj"]);
 
@@ -569,7 +569,7 @@ namespace FenleRex.WelneLix.Controllers
 
             string filePath = string.Empty;
 
-            SelleVio.ControllerLogic controllerLogic = delegate
+            RestApiHandler.ControllerLogic controllerLogic = delegate
             {
                 CommonParamsDataModelForPost row = (CommonParamsDataModelForPost)Newtonsoft.Json.JsonConvert.DeserializeObject<CommonParamsDataModelForPost>(data["UploadDataObj"]);
 
@@ -646,7 +646,7 @@ namespace FenleRex.WelneLix.Controllers
             var data = request.Form;
             string filePath = string.Empty;
 
-            SelleVio.ControllerLogic controllerLogic = delegate
+            RestApiHandler.ControllerLogic controllerLogic = delegate
             {
                 CommonParamsDataModelForPost row = (CommonParamsDataModelForPost)Newtonsoft.Json.JsonConvert.DeserializeObject<CommonParamsDataModelForPost>(data["UploadDataObj"]);
                 string module = row.p1;
@@ -673,7 +673,7 @@ namespace FenleRex.WelneLix.Controllers
             var data = request.Form;
             string filePath = string.Empty;
 
-            SelleVio.ControllerLogic controllerLogic = delegate
+            RestApiHandler.ControllerLogic controllerLogic = delegate
             {
                 CommonParamsDataModelForPost row = (CommonParamsDataModelForPost)Newtonsoft.Json.JsonConvert.DeserializeObject<CommonParamsDataModelForPost>(data["UploadDataObj"]);
                 string claimNo = row.p1;
@@ -702,7 +702,7 @@ namespace FenleRex.WelneLix.Controllers
             var data = request.Form;
             string filePath = string.Empty;
 
-            SelleVio.ControllerLogic controllerLogic = delegate
+            RestApiHandler.ControllerLogic controllerLogic = delegate
             {
                 CommonParamsDataModelForPost row = (CommonParamsDataModelForPost)Newtonsoft.Json.JsonConvert.DeserializeObject<CommonParamsDataModelForPost>(data["UploadDataObj"]);
                 string claimNo = row.p1;
@@ -732,7 +732,7 @@ namespace FenleRex.WelneLix.Controllers
             var data = request.Form;
             string filePath = string.Empty;
 
-            SelleVio.ControllerLogic controllerLogic = delegate
+            RestApiHandler.ControllerLogic controllerLogic = delegate
             {
                 CommonParamsDataModelForPost row = (CommonParamsDataModelForPost)Newtonsoft.Json.JsonConvert.DeserializeObject<CommonParamsDataModelForPost>(data["UploadDataObj"]);
 
@@ -769,7 +769,7 @@ namespace FenleRex.WelneLix.Controllers
             var data = request.Form;
             string filePath = string.Empty;
 
-            SelleVio.ControllerLogic controllerLogic = delegate
+            RestApiHandler.ControllerLogic controllerLogic = delegate
             {
                 CommonParamsDataModelForPost row = (CommonParamsDataModelForPost)Newtonsoft.Json.JsonConvert.DeserializeObject<CommonParamsDataModelForPost>(data["UploadDataObj"]);
 
@@ -807,7 +807,7 @@ namespace FenleRex.WelneLix.Controllers
 
             string filePath = string.Empty;
 
-            SelleVio.ControllerLogic controllerLogic = delegate
+            RestApiHandler.ControllerLogic controllerLogic = delegate
             {
                 CommonParamsDataModelForPost row = (CommonParamsDataModelForPost)Newtonsoft.Json.JsonConvert.DeserializeObject<CommonParamsDataModelForPost>(data["UploadDataObj"]);
 
@@ -843,7 +843,7 @@ namespace FenleRex.WelneLix.Controllers
 
             string filePath = string.Empty;
 
-            SelleVio.ControllerLogic controllerLogic = delegate
+            RestApiHandler.ControllerLogic controllerLogic = delegate
             {
                 CommonParamsDataModelForPost row = (CommonParamsDataModelForPost)Newtonsoft.Json.JsonConvert.DeserializeObject<CommonParamsDataModelForPost>(data["UploadDataObj"]);
 
@@ -876,7 +876,7 @@ namespace FenleRex.WelneLix.Controllers
 
             string filePath = string.Empty;
 
-            SelleVio.ControllerLogic controllerLogic = delegate
+            RestApiHandler.ControllerLogic controllerLogic = delegate
             {
                 CommonParamsDataModelForPost row = (CommonParamsDataModelForPost)Newtonsoft.Json.JsonConvert.DeserializeObject<CommonParamsDataModelForPost>(data["UploadDataObj"]);
 
@@ -907,7 +907,7 @@ namespace FenleRex.WelneLix.Controllers
 
             string filePath = string.Empty;
 
-            SelleVio.ControllerLogic controllerLogic = delegate
+            RestApiHandler.ControllerLogic controllerLogic = delegate
             {
                 CommonParamsDataModelForPost row = (CommonParamsDataModelForPost)Newtonsoft.Json.JsonConvert.DeserializeObject<CommonParamsDataModelForPost>(data["UploadDataObj"]);
 

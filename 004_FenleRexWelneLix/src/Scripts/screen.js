@@ -89,7 +89,7 @@
         box.textContent = text;
     }
 
-    // The body of an answer: JSON when it parses, else its text. SelleVio answers a checked mistake with
+    // The body of an answer: JSON when it parses, else its text. RestApiHandler answers a checked mistake with
     // {status, status_code, message} and other errors with plain text.
     function send(screen, method, route, body) {
         var init = { method: method, credentials: "same-origin", headers: {} };

@@ -8,13 +8,13 @@ namespace FenleRex.WelneLix.Controllers.AML
     public class EUListController : ApiController
     {
         private EUListService service = new EUListService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
         [HttpPost]
         [Route("api/ParseEUList")]
         public HttpResponseMessage ParseEUList()
         {
-            var controller = new SelleVio.ControllerLogic(() => {
+            var controller = new RestApiHandler.ControllerLogic(() => {
                 if (service.ParseEUList()) return "XML Converted SuccessFully!";
                 else return "Something Went Wrong!";
             });
@@ -25,7 +25,7 @@ namespace FenleRex.WelneLix.Controllers.AML
         [Route("api/GetEUList")]
         public HttpResponseMessage GetEUList(string entityType, string nameSearch)
         {
-            var controller = new SelleVio.ControllerLogic(() => {
+            var controller = new RestApiHandler.ControllerLogic(() => {
                 return service.GetEUList(entityType, nameSearch);
             });
             return RestApi.GetResponse(controller);

@@ -8,7 +8,7 @@ namespace FenleRex.WelneLix.Controllers.AML
     public class EntityDetails_EUController : ApiController
     {
         private EntityDetails_EU_Service service = new EntityDetails_EU_Service();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
 
         private int entityHeaderID = 0;
@@ -116,7 +116,7 @@ namespace FenleRex.WelneLix.Controllers.AML
         }
 
         public HttpResponseMessage Message(System.Data.DataTable dt){
-            var controller = new SelleVio.ControllerLogic(() => {
+            var controller = new RestApiHandler.ControllerLogic(() => {
                 return dt;
             });
             return RestApi.GetResponse(controller);

@@ -8,7 +8,7 @@ namespace FenleRex.WelneLix.Controllers.AML
     public class EntityDetails_PEPController : ApiController
     {
         private EntityDetails_PEP_Service service = new EntityDetails_PEP_Service();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
         [HttpGet]
         [Route("api/GetEntityDetails_PEP")]
@@ -54,7 +54,7 @@ namespace FenleRex.WelneLix.Controllers.AML
         }
 
         public HttpResponseMessage Message(System.Data.DataTable dt){
-            var controller = new SelleVio.ControllerLogic(() => {
+            var controller = new RestApiHandler.ControllerLogic(() => {
                 return dt;
             });
             return RestApi.GetResponse(controller);

@@ -8,14 +8,14 @@ namespace FenleRex.WelneLix.Controllers.AML
     public class EntityDetails_UKController : ApiController
     {
         private EntityDetails_UK_Service service = new EntityDetails_UK_Service();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
 
         [HttpGet]
         [Route("api/GetEntityDetails_UK")]
         public HttpResponseMessage GetEntityDetails_UK(int group_id)
         {
-            var controller = new SelleVio.ControllerLogic(() => {
+            var controller = new RestApiHandler.ControllerLogic(() => {
                 return service.getEntityDetails_UK(group_id);
             });
             return RestApi.GetResponse(controller);
@@ -26,7 +26,7 @@ namespace FenleRex.WelneLix.Controllers.AML
         [Route("api/GetDOB")]
         public HttpResponseMessage GetDOB(int group_id)
         {
-            var controller = new SelleVio.ControllerLogic(() => {
+            var controller = new RestApiHandler.ControllerLogic(() => {
                 return service.getDOB(group_id);
             });
             return RestApi.GetResponse(controller);
@@ -36,7 +36,7 @@ namespace FenleRex.WelneLix.Controllers.AML
         [Route("api/GetAKA")]
         public HttpResponseMessage GetAKA(int group_id)
         {
-            var controller = new SelleVio.ControllerLogic(() => {
+            var controller = new RestApiHandler.ControllerLogic(() => {
                 return service.GetAKA(group_id);
             });
             return RestApi.GetResponse(controller);
@@ -46,7 +46,7 @@ namespace FenleRex.WelneLix.Controllers.AML
         [Route("api/GetAddress")]
         public HttpResponseMessage GetAddress(int group_id)
         {
-            var controller = new SelleVio.ControllerLogic(() => {
+            var controller = new RestApiHandler.ControllerLogic(() => {
                 return service.GetAddress(group_id);
             });
             return RestApi.GetResponse(controller);

@@ -8,7 +8,7 @@ namespace FenleRex.WelneLix.Controllers.AML
     public class EntityDetails_USController : ApiController
     {
         private EntityDetails_US_Service service = new EntityDetails_US_Service();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
         [HttpGet]
         [Route("api/GetEntityDetails_US")]
@@ -72,7 +72,7 @@ namespace FenleRex.WelneLix.Controllers.AML
         }
 
         public HttpResponseMessage getResponse(System.Data.DataTable dt){
-            var controller = new SelleVio.ControllerLogic(() => {
+            var controller = new RestApiHandler.ControllerLogic(() => {
                 return dt;
             });
             return RestApi.GetResponse(controller);

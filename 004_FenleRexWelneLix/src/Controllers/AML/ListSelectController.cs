@@ -8,12 +8,12 @@ namespace FenleRex.WelneLix.Controllers.AML
     public class ListSelectController : ApiController
     {
         private ListSelectService service = new ListSelectService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
         [HttpGet]
         [Route("api/GetListCount")]
         public HttpResponseMessage GetListCount(string nameSearch){
-            var controller = new SelleVio.ControllerLogic(() => {
+            var controller = new RestApiHandler.ControllerLogic(() => {
                 return service.GetListCount(nameSearch);
             });
             return RestApi.GetResponse(controller);

@@ -8,14 +8,14 @@ namespace FenleRex.WelneLix.Controllers.AML
 {
     public class NACTAListController:ApiController
     {
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
         NACTAListService service = new NACTAListService();
 
         [Route("api/ParseNACTAList")]
         [HttpPost]
         public HttpResponseMessage ParseNACTAList()
         {
-            var action = new SelleVio.ControllerLogic(() =>
+            var action = new RestApiHandler.ControllerLogic(() =>
             {
                 var result = this.service.ParseNACTAList();
                 if (result)
@@ -31,7 +31,7 @@ namespace FenleRex.WelneLix.Controllers.AML
         [HttpGet]
         public HttpResponseMessage GetNACTAList(string nameSearch)
         {
-            var action = new SelleVio.ControllerLogic(() =>
+            var action = new RestApiHandler.ControllerLogic(() =>
             {
                 return this.service.GetList(nameSearch);
             });

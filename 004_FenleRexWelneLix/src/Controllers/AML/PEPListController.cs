@@ -8,14 +8,14 @@ namespace FenleRex.WelneLix.Controllers.AML
     public class PEPListController : ApiController
     {
 
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
         PEPListService service = new PEPListService();
 
         [Route("api/ParsePEPList")]
         [HttpPost]
         public HttpResponseMessage ParsePEPList()
         {
-            var action = new SelleVio.ControllerLogic(() =>
+            var action = new RestApiHandler.ControllerLogic(() =>
             {
                 var result = this.service.ParsePEPList();
                 if (result)
@@ -31,7 +31,7 @@ namespace FenleRex.WelneLix.Controllers.AML
         [HttpGet]
         public HttpResponseMessage GetPEPList(string nameSearch)
         {
-            var action = new SelleVio.ControllerLogic(() =>
+            var action = new RestApiHandler.ControllerLogic(() =>
             {
                 return this.service.GetPEPList(nameSearch);
             });

@@ -9,13 +9,13 @@ namespace FenleRex.WelneLix.Controllers.AML
     {
         UKListService service = new UKListService();
 
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         [Route("api/ParseUKList")]
         [HttpPost]
         public HttpResponseMessage ParseUKList()
         {
-            var action = new SelleVio.ControllerLogic(() =>
+            var action = new RestApiHandler.ControllerLogic(() =>
             {
                 var result = this.service.ParseUKList();
                 if (result)
@@ -31,7 +31,7 @@ namespace FenleRex.WelneLix.Controllers.AML
         [HttpGet]
         public HttpResponseMessage GetUKList(string group_type, string nameSearch)
         {
-            var action = new SelleVio.ControllerLogic(() =>
+            var action = new RestApiHandler.ControllerLogic(() =>
             {
                 return this.service.GetUKList(group_type, nameSearch);
 

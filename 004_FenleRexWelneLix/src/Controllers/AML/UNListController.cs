@@ -9,13 +9,13 @@ namespace FenleRex.WelneLix.Controllers.AML
     {
         UNListService service = new UNListService();
 
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         [Route("api/ParseUNList")]
         [HttpPost]
         public HttpResponseMessage ParseUNList()
         {
-            var action = new SelleVio.ControllerLogic(() =>
+            var action = new RestApiHandler.ControllerLogic(() =>
             {
                 var result = this.service.ParseUNList();
                 if (result)
@@ -31,7 +31,7 @@ namespace FenleRex.WelneLix.Controllers.AML
         [HttpGet]
         public HttpResponseMessage GetUNList(string entityType, string nameSearch)
         {
-            var action = new SelleVio.ControllerLogic(() =>
+            var action = new RestApiHandler.ControllerLogic(() =>
             {
                 return this.service.GetUNList(entityType, nameSearch);
             });

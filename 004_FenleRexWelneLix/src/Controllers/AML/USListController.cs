@@ -9,13 +9,13 @@ namespace FenleRex.WelneLix.Controllers.AML
     {
         USListService service = new USListService();
 
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         [Route("api/ParseUSList")]
         [HttpPost]
         public HttpResponseMessage ParseUSList()
         {
-            var action = new SelleVio.ControllerLogic(() =>
+            var action = new RestApiHandler.ControllerLogic(() =>
             {
                 var result = this.service.ParseUSList();
                 if (result)
@@ -31,7 +31,7 @@ namespace FenleRex.WelneLix.Controllers.AML
         [HttpGet]
         public HttpResponseMessage GetUKList(string group_type, string nameSearch)
         {
-            var action = new SelleVio.ControllerLogic(() =>
+            var action = new RestApiHandler.ControllerLogic(() =>
             {
                 return this.service.GetUSList(group_type, nameSearch);
 

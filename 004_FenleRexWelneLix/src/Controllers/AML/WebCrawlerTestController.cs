@@ -7,7 +7,7 @@ namespace FenleRex.WelneLix.Controllers.AML
 {
     public class WebCrawlerTestController : ApiController
     {
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
         WebCrawlerTestService service = new WebCrawlerTestService();
 
 
@@ -15,7 +15,7 @@ namespace FenleRex.WelneLix.Controllers.AML
         [HttpGet]
         public HttpResponseMessage GetCrawlerData(string Keyword, string UserId)
         {
-            var action = new SelleVio.ControllerLogic(() =>
+            var action = new RestApiHandler.ControllerLogic(() =>
             {
                 var result = this.service.GetCrawlerData(Keyword, UserId);
                 return result;

@@ -21,7 +21,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         /// between requests.
         /// </summary>
         AgentCommissionService Service = new AgentCommissionService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         #region CommissionDetails
 
@@ -36,7 +36,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         {
             // The mapping runs inside the delegate so that a conversion failure on o or p1
             // surfaces through GetResponse rather than escaping the action.
-            SelleVio.ControllerLogic logic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic logic = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel newRecord = new CommonParamsDataModel();
                 // Convert.ToInt32 turns a null string into 0 but throws on non-numeric or
@@ -53,7 +53,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [System.Web.Http.Route("GetCurrentModelChannelByAgent")]
         public System.Net.Http.HttpResponseMessage GetCurrentModelChannelByAgent(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic logic = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel newRecord = new CommonParamsDataModel();
                 newRecord.OrgId = Convert.ToInt32(record.o);
@@ -70,7 +70,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [System.Web.Http.Route("GetTerminatedModelChannelDocument")]
         public System.Net.Http.HttpResponseMessage GetTerminatedModelChannelDocument(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic logic = new RestApiHandler.ControllerLogic(() =>
             {
                 // The positional fields have a fixed meaning for this route: p1 agent, p2 partner,
                 // p3 channel, p4 model, p5 process; reordering them on the client silently swaps
@@ -95,7 +95,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
             // Sanitizing happens before the delegate is built, so the service always receives the
             // already sanitized model.
             Sanitizer.SanitizeObject(model);
-            SelleVio.ControllerLogic logic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic logic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.UpdateAgentRecord(model);
             });
@@ -108,7 +108,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         public System.Net.Http.HttpResponseMessage UpdateTransferFlag(CommonParamsDataModel model)
         {
             Sanitizer.SanitizeObject(model);
-            SelleVio.ControllerLogic logic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic logic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.UpdateTransferFlag(model);
             });
@@ -120,7 +120,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [System.Web.Http.Route("GetTransferredProposal")]
         public System.Net.Http.HttpResponseMessage GetTransferredProposal(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic logic = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel newRecord = new CommonParamsDataModel();
                 newRecord.OrgId = Convert.ToInt32(record.o);
@@ -135,7 +135,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [System.Web.Http.Route("GetTransferInquiryLookup")]
         public System.Net.Http.HttpResponseMessage GetTransferInquiryLookup(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic logic = new RestApiHandler.ControllerLogic(() =>
             {
                 // p1 and p2 are not read here; the date range comes from p3 and p4 and is passed
                 // as text without parsing.
@@ -156,7 +156,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
             // The delete request body is an AgentTransferModel, not the common parameter model,
             // and is sanitized the same way as the updates.
             Sanitizer.SanitizeObject(model);
-            SelleVio.ControllerLogic logic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic logic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.DeleteTransferDocument(model);
             });
@@ -168,7 +168,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [System.Web.Http.Route("GetAgentTransfer")]
         public System.Net.Http.HttpResponseMessage GetAgentTransfer(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic logic = new RestApiHandler.ControllerLogic(() =>
             {
                 // For this route p1 is the transfer id, not a process id, followed by model,
                 // partner and channel in p2 to p4.
@@ -189,7 +189,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [System.Web.Http.Route("CheckFlag")]
         public System.Net.Http.HttpResponseMessage CheckFlag(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic logic = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel newRecord = new CommonParamsDataModel();
                 newRecord.OrgId = Convert.ToInt32(record.o);
@@ -206,7 +206,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [System.Web.Http.Route("GetTransferRecord")]
         public System.Net.Http.HttpResponseMessage GetTransferRecord(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic logic = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel newRecord = new CommonParamsDataModel();
                 newRecord.OrgId = Convert.ToInt32(record.o);
@@ -223,7 +223,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         {
             // The whole array goes to the service in one call; this action does not sanitize it,
             // unlike the single-record updates.
-            SelleVio.ControllerLogic logic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic logic = new RestApiHandler.ControllerLogic(() =>
             {
 
                 return Service.SaveCommissionDetails(ReqModel);
@@ -237,7 +237,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         public System.Net.Http.HttpResponseMessage PostRecord(CommonParamsDataModel ReqModel)
         {
             // The body is handed to the service as received, with no sanitizing step.
-            SelleVio.ControllerLogic logic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic logic = new RestApiHandler.ControllerLogic(() =>
             {
                
                 return Service.PostRecord(ReqModel);

@@ -16,7 +16,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         /// controller per request, so no state in them is shared between requests.
         /// </summary>
         private AgentLevelChangeProcessService Service = new AgentLevelChangeProcessService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpPost]
@@ -27,7 +27,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         {
             // The conversions below run only when GetResponse invokes this delegate, so a
             // non-numeric value surfaces there, not in the action body.
-            SelleVio.ControllerLogic ControllerLogic = () =>
+            RestApiHandler.ControllerLogic ControllerLogic = () =>
             {
                 CommonParamsDataModel Record = new CommonParamsDataModel();
                 // Convert.ToInt32 turns a null string into 0 rather than throwing, so a missing
@@ -36,8 +36,8 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
                 Record.OrgId = Convert.ToInt32(record.o);
                 // Both dates pass through GetDecodedValue before use and are kept as the values it
                 // returns.
-                Record.FromDate = SelleVio.GetDecodedValue(record.p1);
-                Record.ToDate = SelleVio.GetDecodedValue(record.p2);
+                Record.FromDate = RestApiHandler.GetDecodedValue(record.p1);
+                Record.ToDate = RestApiHandler.GetDecodedValue(record.p2);
 
                 return Service.GetLevelInquiryLookup(Record);
             };
@@ -52,7 +52,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         public HttpResponseMessage GetCurrentModelChannelByAgent([FromBody] CommonParamsOrgDTO record)
 
         {
-            SelleVio.ControllerLogic ControllerLogic = () =>
+            RestApiHandler.ControllerLogic ControllerLogic = () =>
             {
                 CommonParamsDataModel Record = new CommonParamsDataModel();
                 Record.OrgId = Convert.ToInt32(record.o);
@@ -79,7 +79,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
             // passed through the wrapper.
             Sanitizer.SanitizeObject(model);
 
-            SelleVio.ControllerLogic ControllerLogic = () =>
+            RestApiHandler.ControllerLogic ControllerLogic = () =>
             {
                 return Service.UpdateAgentRecord(model);
             };
@@ -95,7 +95,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         {
             Sanitizer.SanitizeObject(model);
 
-            SelleVio.ControllerLogic ControllerLogic = () =>
+            RestApiHandler.ControllerLogic ControllerLogic = () =>
             {
                 return Service.DeleteDetailModel(model);
             };
@@ -110,7 +110,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
 		public HttpResponseMessage GetDetail([FromBody] CommonParamsOrgDTO record)
 
 		{
-			SelleVio.ControllerLogic ControllerLogic = () =>
+			RestApiHandler.ControllerLogic ControllerLogic = () =>
 			{
 				CommonParamsDataModel Record = new CommonParamsDataModel();
 				// The level change id comes from p1 here but from p2 in
@@ -131,7 +131,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
 		public HttpResponseMessage GetAgentRecord([FromBody] CommonParamsOrgDTO record)
 
 		{
-			SelleVio.ControllerLogic ControllerLogic = () =>
+			RestApiHandler.ControllerLogic ControllerLogic = () =>
 			{
 				CommonParamsDataModel Record = new CommonParamsDataModel();
 				Record.OrgId = Convert.ToInt32(record.o);
@@ -149,7 +149,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
 		public HttpResponseMessage CheckFlag([FromBody] CommonParamsOrgDTO record)
 
 		{
-			SelleVio.ControllerLogic ControllerLogic = () =>
+			RestApiHandler.ControllerLogic ControllerLogic = () =>
 			{
 				CommonParamsDataModel Record = new CommonParamsDataModel();
 				Record.OrgId = Convert.ToInt32(record.o);
@@ -170,7 +170,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
 		public HttpResponseMessage GetChangeRecord([FromBody] CommonParamsOrgDTO record)
 
 		{
-			SelleVio.ControllerLogic ControllerLogic = () =>
+			RestApiHandler.ControllerLogic ControllerLogic = () =>
 			{
 				CommonParamsDataModel Record = new CommonParamsDataModel();
 				Record.OrgId = Convert.ToInt32(record.o);
@@ -188,7 +188,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
 		public HttpResponseMessage CustomQueryForDesignation([FromBody] CommonParamsOrgDTO record)
 
 		{
-			SelleVio.ControllerLogic ControllerLogic = () =>
+			RestApiHandler.ControllerLogic ControllerLogic = () =>
 			{
 				CommonParamsDataModel Record = new CommonParamsDataModel();
                 // p1 carries the application id here; the other lookups put partner, channel and
@@ -212,7 +212,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
 		public HttpResponseMessage GetAgentDesignationLevel([FromBody] CommonParamsOrgDTO record)
 
 		{
-			SelleVio.ControllerLogic ControllerLogic = () =>
+			RestApiHandler.ControllerLogic ControllerLogic = () =>
 			{
 				CommonParamsDataModel Record = new CommonParamsDataModel();
 				Record.OrgId = Convert.ToInt32(record.o);
@@ -235,7 +235,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
 		public HttpResponseMessage GetAgentDesignation([FromBody] CommonParamsOrgDTO record)
 
 		{
-			SelleVio.ControllerLogic ControllerLogic = () =>
+			RestApiHandler.ControllerLogic ControllerLogic = () =>
 			{
 				CommonParamsDataModel Record = new CommonParamsDataModel();
 				Record.OrgId = Convert.ToInt32(record.o);
@@ -260,7 +260,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
 		{
 			Sanitizer.SanitizeObject(model);
 
-			SelleVio.ControllerLogic ControllerLogic = () =>
+			RestApiHandler.ControllerLogic ControllerLogic = () =>
 			{
 				return Service.SaveChildRecords(model);
 			};
@@ -277,7 +277,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         public HttpResponseMessage GetPendingProposal([FromBody] CommonParamsOrgDTO record)
 
         {
-            SelleVio.ControllerLogic ControllerLogic = () =>
+            RestApiHandler.ControllerLogic ControllerLogic = () =>
             {
                 CommonParamsDataModel Record = new CommonParamsDataModel();
                 Record.AgentId = record.p1;
@@ -303,7 +303,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         {
             Sanitizer.SanitizeObject(model);
 
-            SelleVio.ControllerLogic ControllerLogic = () =>
+            RestApiHandler.ControllerLogic ControllerLogic = () =>
             {
                 return Service.UpdateLevelHeader(model);
             };
@@ -319,7 +319,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         {
             Sanitizer.SanitizeObject(model);
 
-            SelleVio.ControllerLogic ControllerLogic = () =>
+            RestApiHandler.ControllerLogic ControllerLogic = () =>
             {
                 return Service.UpdateLevelFlag(model);
             };
@@ -335,7 +335,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         {
             Sanitizer.SanitizeObject(model);
 
-            SelleVio.ControllerLogic ControllerLogic = () =>
+            RestApiHandler.ControllerLogic ControllerLogic = () =>
             {
                 return Service.LockFlag(model);
             };
@@ -351,7 +351,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         public HttpResponseMessage GetDesignationLog([FromBody] CommonParamsOrgDTO record)
 
         {
-            SelleVio.ControllerLogic ControllerLogic = () =>
+            RestApiHandler.ControllerLogic ControllerLogic = () =>
             {
                 CommonParamsDataModel Record = new CommonParamsDataModel();
                 Record.AgentId = record.p1;

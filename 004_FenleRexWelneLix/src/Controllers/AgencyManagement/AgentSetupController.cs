@@ -13,13 +13,13 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
     [RoutePrefix("api/AgentSetup")]
     public class AgentSetupController : ApiController
     {
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
         private AgentSetupService Service = new AgentSetupService();
         [Authorize]
         [HttpGet, Route("ExportToExcel")]
         public HttpResponseMessage DownlaodBranches(int OrgId, int PartnerId, int AgentId)
         {
-            var FileDownload = new SelleVio.FileDownload(() =>
+            var FileDownload = new RestApiHandler.FileDownload(() =>
             {
                 string Filename = "PartnerBranch_" + Guid.NewGuid().ToString("N") + ".xlsx";
                 string ServerUploadPath = HttpContext.Current.Server.MapPath("~/Uploads");
@@ -36,7 +36,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [HttpPost, Route("GetAgentChannel")]
         public HttpResponseMessage GetAgentChannel(CommonParamsOrgDTO record)
         {
-            var controller = new SelleVio.ControllerLogic(() =>
+            var controller = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel value = new CommonParamsDataModel();
                 value.OrgId = Convert.ToInt32(record.o);
@@ -50,7 +50,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [HttpPost, Route("GetDesignations")]
         public HttpResponseMessage GetDesignations(CommonParamsOrgDTO record)
         {
-            var controller = new SelleVio.ControllerLogic(() =>
+            var controller = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel value = new CommonParamsDataModel();
                 value.OrgId = Convert.ToInt32(record.o);
@@ -66,7 +66,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [HttpPost, Route("GetAgentModel")]
         public HttpResponseMessage GetAgentModel(CommonParamsOrgDTO record)
         {
-            var controller = new SelleVio.ControllerLogic(() =>
+            var controller = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel value = new CommonParamsDataModel();
                 value.OrgId = Convert.ToInt32(record.o);
@@ -80,7 +80,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [HttpPost, Route("GetPartnerBranch")]
         public HttpResponseMessage GetPartnerBranch(CommonParamsOrgDTO record)
         {
-            var controller = new SelleVio.ControllerLogic(() =>
+            var controller = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel value = new CommonParamsDataModel();
                 value.PartnerId = Convert.ToInt32(record.p1);
@@ -93,7 +93,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [HttpPost, Route("GetBranchWithRegion")]
         public HttpResponseMessage GetBranchWithRegion(CommonParamsOrgDTO record)
         {
-            var controller = new SelleVio.ControllerLogic(() =>
+            var controller = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel value = new CommonParamsDataModel();
                 value.OrgId = Convert.ToInt32(record.o);
@@ -111,7 +111,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [HttpPost, Route("GetAgentSupervisor")]
         public HttpResponseMessage GetAgentSupervisor(CommonParamsOrgDTO record)
         {
-            var controller = new SelleVio.ControllerLogic(() =>
+            var controller = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel value = new CommonParamsDataModel();
                 value.OrgId = Convert.ToInt32(record.o);
@@ -129,7 +129,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [HttpPost, Route("GetDesignationLevel")]
         public HttpResponseMessage GetDesignationLevel(CommonParamsOrgDTO record)
         {
-            var controller = new SelleVio.ControllerLogic(() =>
+            var controller = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel value = new CommonParamsDataModel();
                 value.OrgId = Convert.ToInt32(record.o);
@@ -143,7 +143,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [HttpPost, Route("CustomQueryForDesignation")]
         public HttpResponseMessage CustomQueryForDesignation(CommonParamsOrgDTO record)
         {
-            var controller = new SelleVio.ControllerLogic(() =>
+            var controller = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel value = new CommonParamsDataModel();
                 value.AppId = Convert.ToInt32(record.p1);
@@ -161,7 +161,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [HttpPost, Route("GetAgentDesignationLevel")]
         public HttpResponseMessage GetAgentDesignationLevel(CommonParamsOrgDTO record)
         {
-            var controller = new SelleVio.ControllerLogic(() =>
+            var controller = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel value = new CommonParamsDataModel();
                 value.OrgId = Convert.ToInt32(record.o);
@@ -178,7 +178,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [HttpPost, Route("GetPartners")]
         public HttpResponseMessage GetPartners(CommonParamsOrgDTO record)
         {
-            var controller = new SelleVio.ControllerLogic(() =>
+            var controller = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel value = new CommonParamsDataModel();
                 value.OrgId = Convert.ToInt32(record.o);
@@ -191,7 +191,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [HttpPost, Route("CustomQueryAgentModel")]
         public HttpResponseMessage CustomQueryAgentModel(CommonParamsOrgDTO record)
         {
-            var controller = new SelleVio.ControllerLogic(() =>
+            var controller = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel value = new CommonParamsDataModel();
                 value.OrgId = Convert.ToInt32(record.o);
@@ -207,7 +207,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [HttpPost, Route("CustomQueryAgentChannel")]
         public HttpResponseMessage CustomQueryAgentChannel(CommonParamsOrgDTO record)
         {
-            var controller = new SelleVio.ControllerLogic(() =>
+            var controller = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel value = new CommonParamsDataModel();
                 value.OrgId = Convert.ToInt32(record.o);
@@ -222,7 +222,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [HttpPost, Route("CustomQueryForPartnerBranches")]
         public HttpResponseMessage CustomQueryForPartnerBranches(CommonParamsOrgDTO record)
         {
-            var controller = new SelleVio.ControllerLogic(() =>
+            var controller = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel value = new CommonParamsDataModel();
                 value.OrgId = Convert.ToInt32(record.o);
@@ -237,7 +237,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [HttpPost, Route("GetAgentDetail")]
         public HttpResponseMessage GetAgentDetail(CommonParamsOrgDTO record)
         {
-            var controller = new SelleVio.ControllerLogic(() =>
+            var controller = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel value = new CommonParamsDataModel();
                 value.AGENT_ID = Convert.ToInt32(record.p1);
@@ -254,7 +254,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [HttpPost, Route("GetAgentHierarchy")]
         public HttpResponseMessage GetAgentHierarchy(CommonParamsOrgDTO record)
         {
-            var controller = new SelleVio.ControllerLogic(() =>
+            var controller = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel value = new CommonParamsDataModel();
                 value.AGENT_ID = Convert.ToInt32(record.p1);
@@ -270,7 +270,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [HttpPost, Route("CustomQueryForPartner")]
         public HttpResponseMessage CustomQueryForPartner(CommonParamsOrgDTO record)
         {
-            var controller = new SelleVio.ControllerLogic(() =>
+            var controller = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel value = new CommonParamsDataModel();
                 value.OrgId = Convert.ToInt32(record.o);
@@ -285,7 +285,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [HttpPost, Route("CustomQueryForAgentBank")]
         public HttpResponseMessage CustomQueryForAgentBank(CommonParamsOrgDTO record)
         {
-            var controller = new SelleVio.ControllerLogic(() =>
+            var controller = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel value = new CommonParamsDataModel();
                 value.OrgId = Convert.ToInt32(record.o);
@@ -299,7 +299,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [HttpPost, Route("SetCustomQueryForAgentAddress")]
         public HttpResponseMessage SetCustomQueryForAgentAddress(CommonParamsOrgDTO record)
         {
-            var controller = new SelleVio.ControllerLogic(() =>
+            var controller = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel value = new CommonParamsDataModel();
                 value.ENTITY_TYPE=record.p1;
@@ -314,7 +314,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [HttpPost, Route("SetCustomQueryForAgentProfile")]
         public HttpResponseMessage SetCustomQueryForAgentProfile(CommonParamsOrgDTO record)
         {
-            var controller = new SelleVio.ControllerLogic(() =>
+            var controller = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel value = new CommonParamsDataModel();
                 value.OrgId = Convert.ToInt32(record.o);
@@ -327,7 +327,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [HttpPost, Route("GetAgentPersistancy")]
         public HttpResponseMessage GetAgentPersistancy(CommonParamsOrgDTO record)
         {
-            var controller = new SelleVio.ControllerLogic(() =>
+            var controller = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel value = new CommonParamsDataModel();
                 value.OrgId = Convert.ToInt32(record.o);
@@ -341,7 +341,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [HttpPost, Route("GetAgentWisePersistancy")]
         public HttpResponseMessage GetAgentWisePersistancy(CommonParamsOrgDTO record)
         {
-            var controller = new SelleVio.ControllerLogic(() =>
+            var controller = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel value = new CommonParamsDataModel();
                 value.OrgId = Convert.ToInt32(record.o);
@@ -355,7 +355,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [HttpPost, Route("GetPartnerWisePersistancy")]
         public HttpResponseMessage GetPartnerWisePersistancy(CommonParamsOrgDTO record)
         {
-            var controller = new SelleVio.ControllerLogic(() =>
+            var controller = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel value = new CommonParamsDataModel();
                 value.OrgId = Convert.ToInt32(record.o);
@@ -369,7 +369,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [HttpPost, Route("GetPartnerChannelWisePersistancy")]
         public HttpResponseMessage GetPartnerChannelWisePersistancy(CommonParamsOrgDTO record)
         {
-            var controller = new SelleVio.ControllerLogic(() =>
+            var controller = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel value = new CommonParamsDataModel();
                 value.OrgId = Convert.ToInt32(record.o);
@@ -383,7 +383,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [HttpPost, Route("GetAgentSupervisorAgainstDesignationLevel")]
         public HttpResponseMessage GetAgentSupervisorAgainstDesignationLevel(CommonParamsOrgDTO record)
         {
-            var controller = new SelleVio.ControllerLogic(() =>
+            var controller = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel value = new CommonParamsDataModel();
                 value.OrgId = Convert.ToInt32(record.o);

@@ -14,7 +14,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
     public class AgtLv1PersistencyBonusSetupController : System.Web.Http.ApiController
     {
         AgtLv1PersistencyBonusSetupService Service = new AgtLv1PersistencyBonusSetupService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         #region AgtLv1PersistencyBonus
         [System.Web.Http.Authorize]
@@ -22,7 +22,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [System.Web.Http.Route("SaveProcessMaster")]
         public System.Net.Http.HttpResponseMessage SaveProcessMaster(CommonParamsDataModel model)
         {
-            SelleVio.ControllerLogic logic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic logic = new RestApiHandler.ControllerLogic(() =>
             {
                 // The posted model goes to the service unchanged; no sanitizing is applied here.
                 return Service.SaveProcessMaster(model);
@@ -38,7 +38,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         {
             // Only the organisation id is supplied; other fields of the record stay at their
             // defaults.
-            SelleVio.ControllerLogic logic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic logic = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel newRecord = new CommonParamsDataModel();
                 newRecord.OrgId = Convert.ToInt32(record.o);
@@ -52,14 +52,14 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [System.Web.Http.Route("GetLookUp")]
         public System.Net.Http.HttpResponseMessage GetLookUp(CommonParamsDataModelForPost PostModel)
         {
-            SelleVio.ControllerLogic logic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic logic = new RestApiHandler.ControllerLogic(() =>
             {
                 // These three fields are decoded before conversion, unlike the CommonParamsOrgDTO
                 // actions, which read o and p fields directly; the decode must come first or
                 // Convert.ToInt32 sees the encoded text.
-                PostModel.o = SelleVio.GetDecodedValue(PostModel.o);
-                PostModel.p1 = SelleVio.GetDecodedValue(PostModel.p1);
-                PostModel.p2 = SelleVio.GetDecodedValue(PostModel.p2);
+                PostModel.o = RestApiHandler.GetDecodedValue(PostModel.o);
+                PostModel.p1 = RestApiHandler.GetDecodedValue(PostModel.p1);
+                PostModel.p2 = RestApiHandler.GetDecodedValue(PostModel.p2);
                 CommonParamsDataModel newRecord = new CommonParamsDataModel();
                 newRecord.OrgId = Convert.ToInt32(PostModel.o);
                 // Here the date range travels in p1 and p2, whereas the commission transfer lookup
@@ -76,7 +76,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [System.Web.Http.Route("PreloadMasterValues")]
         public System.Net.Http.HttpResponseMessage PreloadMasterValues(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic logic = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel newRecord = new CommonParamsDataModel();
                 newRecord.OrgId = Convert.ToInt32(record.o);
@@ -91,7 +91,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [System.Web.Http.Route("CheckFlag")]
         public System.Net.Http.HttpResponseMessage CheckFlag(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic logic = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel newRecord = new CommonParamsDataModel();
                 newRecord.OrgId = Convert.ToInt32(record.o);
@@ -111,7 +111,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [System.Web.Http.Route("UpdateProcessFlag")]
         public System.Net.Http.HttpResponseMessage UpdateProductionFlag(CommonParamsDataModel model)
         {
-            SelleVio.ControllerLogic logic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic logic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.UpdateProcessFlag(model);
             });
@@ -123,7 +123,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [System.Web.Http.Route("GetPersistencyBonusChildRecords")]
         public System.Net.Http.HttpResponseMessage GetPersistencyBonusChildRecords(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic logic = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel newRecord = new CommonParamsDataModel();
                 newRecord.OrgId = Convert.ToInt32(record.o);

@@ -14,7 +14,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
     public class AgtLv1ProductionBonusSetupController : System.Web.Http.ApiController
     {
         AgtLv1ProductionBonusSetupService Service = new AgtLv1ProductionBonusSetupService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         #region AgtLv1ProductionBonus
         [System.Web.Http.Authorize]
@@ -22,7 +22,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [System.Web.Http.Route("SaveProcessMaster")]
         public System.Net.Http.HttpResponseMessage SaveProcessMaster(CommonParamsDataModel model)
         {
-            SelleVio.ControllerLogic logic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic logic = new RestApiHandler.ControllerLogic(() =>
             {
                 // The model is forwarded as posted, with no sanitizing in this action.
                 return Service.SaveProcessMaster(model);
@@ -37,7 +37,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         public System.Net.Http.HttpResponseMessage GetProcessId(CommonParamsOrgDTO record)
         {
             // Only o is read; any p fields sent by the client are ignored.
-            SelleVio.ControllerLogic logic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic logic = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel newRecord = new CommonParamsDataModel();
                 newRecord.OrgId = Convert.ToInt32(record.o);
@@ -51,13 +51,13 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [System.Web.Http.Route("GetLookUp")]
         public System.Net.Http.HttpResponseMessage GetLookUp(CommonParamsDataModelForPost PostModel)
         {
-            SelleVio.ControllerLogic logic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic logic = new RestApiHandler.ControllerLogic(() =>
             {
                 // Decoding happens inside the delegate and overwrites the posted fields in place,
                 // so a decode failure is reported through GetResponse.
-                PostModel.o = SelleVio.GetDecodedValue(PostModel.o);
-                PostModel.p1 = SelleVio.GetDecodedValue(PostModel.p1);
-                PostModel.p2 = SelleVio.GetDecodedValue(PostModel.p2);
+                PostModel.o = RestApiHandler.GetDecodedValue(PostModel.o);
+                PostModel.p1 = RestApiHandler.GetDecodedValue(PostModel.p1);
+                PostModel.p2 = RestApiHandler.GetDecodedValue(PostModel.p2);
                 CommonParamsDataModel newRecord = new CommonParamsDataModel();
                 // An empty decoded organisation value that is null converts to 0 rather than
                 // failing.
@@ -74,7 +74,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [System.Web.Http.Route("PreloadMasterValues")]
         public System.Net.Http.HttpResponseMessage PreloadMasterValues(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic logic = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel newRecord = new CommonParamsDataModel();
                 newRecord.OrgId = Convert.ToInt32(record.o);
@@ -89,7 +89,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [System.Web.Http.Route("CheckFlag")]
         public System.Net.Http.HttpResponseMessage CheckFlag(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic logic = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel newRecord = new CommonParamsDataModel();
                 newRecord.OrgId = Convert.ToInt32(record.o);
@@ -111,7 +111,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [System.Web.Http.Route("UpdateProcessFlag")]
         public System.Net.Http.HttpResponseMessage UpdateProductionFlag(CommonParamsDataModel model)
         {
-            SelleVio.ControllerLogic logic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic logic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.UpdateProcessFlag(model);
             });
@@ -123,7 +123,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [System.Web.Http.Route("GetProductionBonusChildRecords")]
         public System.Net.Http.HttpResponseMessage GetProductionBonusChildRecords(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic logic = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel newRecord = new CommonParamsDataModel();
                 newRecord.OrgId = Convert.ToInt32(record.o);
@@ -142,7 +142,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         {
             // Unlike the other child-record lookup, this one takes the full model directly, so no
             // field mapping or conversion happens in the controller.
-            SelleVio.ControllerLogic logic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic logic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.GetProductionBonusChildRecordsForBI(record);
             });

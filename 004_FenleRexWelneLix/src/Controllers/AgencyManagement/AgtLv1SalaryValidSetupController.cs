@@ -2,7 +2,7 @@ using System;
 using System.Net.Http;
 using System.Web.Http;
 using FenleRex.DordaTia.Utils;
-using static FenleRex.DordaTia.Utils.SelleVio;
+using static FenleRex.DordaTia.Utils.RestApiHandler;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.DTO;
 using FenleRex.WelneLix.Services.AgencyManagement;
@@ -18,7 +18,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         /// </summary>
         AgtLv1SalaryValidSetupService Service = new AgtLv1SalaryValidSetupService();
 
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         #region Save Master Details
         /// <param name="model"> Enter data in model   </param> 

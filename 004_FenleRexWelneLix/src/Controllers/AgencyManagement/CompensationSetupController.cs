@@ -15,11 +15,11 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
     public class CompensationSetupController : ApiController
     {
         CompensationSetupService Service = new CompensationSetupService(); // you need to create the object of the service like this approach
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
         [Authorize, HttpPost, Route("GetKPIType")]
         public System.Net.Http.HttpResponseMessage GetKPIType(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 // First Parse the incoming request
 
@@ -36,7 +36,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("GetAllValidationPolicies")]
         public System.Net.Http.HttpResponseMessage GetAllValidationPolicies(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 // First Parse the incoming request
 
@@ -57,7 +57,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         public System.Net.Http.HttpResponseMessage SaveRecord(AgentCompensationModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.SaveRecord(record);
             }
@@ -69,7 +69,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         public System.Net.Http.HttpResponseMessage DeleteValidationPolicyRecord(AgentCompensationModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.DeleteValidationPolicyRecord(record);
             }
@@ -80,7 +80,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("GetAgentL1ContributionTargets")]
         public System.Net.Http.HttpResponseMessage GetAgentL1ContributionTargets(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 // First Parse the incoming request
 
@@ -102,7 +102,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         public System.Net.Http.HttpResponseMessage SaveAgtL1ContributionTargets(AgentCompensationModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.SaveAgtL1ContributionTargets(record);
             }
@@ -114,7 +114,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         public System.Net.Http.HttpResponseMessage InsertInAgentIndividualContribution(AgentCompensationModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.InsertInAgentIndividualContribution(record);
             }
@@ -126,7 +126,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         public System.Net.Http.HttpResponseMessage SaveAgtL1PersistancyTargets(AgentCompensationModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.SaveAgtL1PersistancyTargets(record);
             }
@@ -137,7 +137,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("GetAgentL1PersistencyTargets")]
         public System.Net.Http.HttpResponseMessage GetAgentL1PersistencyTargets(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 // First Parse the incoming request
 
@@ -160,7 +160,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         public System.Net.Http.HttpResponseMessage DeleteAgtL1ContributionTargetsRecord(AgentCompensationModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.DeleteAgtL1ContributionTargetsRecord(record);
             }
@@ -172,7 +172,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         public System.Net.Http.HttpResponseMessage DeleteAgtL1PersistencyTargetsRecord(AgentCompensationModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.DeleteAgtL1PersistencyTargetsRecord(record);
             }
@@ -184,7 +184,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("GetAgtL1PromotionTargets")]
         public System.Net.Http.HttpResponseMessage GetAgtL1PromotionTargets(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 // First Parse the incoming request
 
@@ -208,7 +208,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         public System.Net.Http.HttpResponseMessage SaveAgtL1PromotionTargets(AgentCompensationModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.SaveAgtL1PromotionTargets(record);
             }
@@ -220,7 +220,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         public System.Net.Http.HttpResponseMessage SaveAgtL1ContributionPromotionTargets(AgentCompensationModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.SaveAgtL1ContributionPromotionTargets(record);
             }
@@ -231,7 +231,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("GetAgtL1ContributionPromotionTargets")]
         public System.Net.Http.HttpResponseMessage GetAgtL1ContributionPromotionTargets(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 // First Parse the incoming request
 
@@ -254,7 +254,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         public System.Net.Http.HttpResponseMessage DeleteAgtL1ContributionPromotionTargetsRecord(AgentCompensationModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.DeleteAgtL1ContributionPromotionTargetsRecord(record);
             }
@@ -265,7 +265,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("GetAgtL1PersistancyPromotionTargets")]
         public System.Net.Http.HttpResponseMessage GetAgtL1PersistancyPromotionTargets(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 // First Parse the incoming request
 
@@ -288,7 +288,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         public System.Net.Http.HttpResponseMessage SaveAgtL1PersistancyPromotionTargets(AgentCompensationModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.SaveAgtL1PersistancyPromotionTargets(record);
             }
@@ -301,7 +301,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         public System.Net.Http.HttpResponseMessage DeleteAgtL1PersistencyPromotionTargetsRecord(AgentCompensationModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.DeleteAgtL1PersistencyPromotionTargetsRecord(record);
             }
@@ -314,7 +314,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         public System.Net.Http.HttpResponseMessage SaveAgtL1SalaryValidation(AgentCompensationModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.SaveAgtL1SalaryValidation(record);
             }
@@ -326,7 +326,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         public System.Net.Http.HttpResponseMessage DeleteAgtL1SalaryValidation(AgentCompensationModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.DeleteAgtL1SalaryValidation(record);
             }
@@ -339,7 +339,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         public System.Net.Http.HttpResponseMessage SaveAgtL1SalaryPersistancy(AgentCompensationModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.SaveAgtL1SalaryPersistancy(record);
             }
@@ -351,7 +351,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         public System.Net.Http.HttpResponseMessage SaveAgtL1SalaryPersistancyNewJoin(AgentCompensationModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.SaveAgtL1SalaryPersistancyNewJoin(record);
             }
@@ -362,7 +362,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("GetAgtL1SalaryValidation")]
         public System.Net.Http.HttpResponseMessage GetAgtL1SalaryValidation(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 // First Parse the incoming request
 
@@ -384,7 +384,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("GetAgtL1SalaryPersistancy")]
         public System.Net.Http.HttpResponseMessage GetAgtL1SalaryPersistancy(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 // First Parse the incoming request
 
@@ -409,7 +409,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         public System.Net.Http.HttpResponseMessage DeleteAgtL1SalaryPersistancy(AgentCompensationModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.DeleteAgtL1SalaryPersistancy(record);
             }
@@ -420,7 +420,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("GetAgtL1SalaryPersistancyNewJoin")]
         public System.Net.Http.HttpResponseMessage GetAgtL1SalaryPersistancyNewJoin(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 // First Parse the incoming request
 
@@ -443,7 +443,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         public System.Net.Http.HttpResponseMessage DeleteAgtL1SalaryPersistancyNewJoin(AgentCompensationModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.DeleteAgtL1SalaryPersistancyNewJoin(record);
             }
@@ -454,7 +454,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("GetAgtL2PromotionsTargets")]
         public System.Net.Http.HttpResponseMessage GetAgtL2PromotionsTargets(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 // First Parse the incoming request
 
@@ -478,7 +478,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         public System.Net.Http.HttpResponseMessage SaveAgtL2PromotionsTargets(AgentCompensationModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.SaveAgtL2PromotionsTargets(record);
             }
@@ -490,7 +490,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         public System.Net.Http.HttpResponseMessage DeleteAgtL2PromotionsTargetsRecord(AgentCompensationModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.DeleteAgtL2PromotionsTargetsRecord(record);
             }
@@ -502,7 +502,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         public System.Net.Http.HttpResponseMessage SaveAgtL2PromotionsTargetsDetails(AgentCompensationModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.SaveAgtL2PromotionsTargetsDetails(record);
             }
@@ -513,7 +513,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("GetAgtL2SalaryValidations")]
         public System.Net.Http.HttpResponseMessage GetAgtL2SalaryValidations(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 // First Parse the incoming request
 
@@ -536,7 +536,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         public System.Net.Http.HttpResponseMessage SaveAgtL2SalaryValidations(AgentCompensationModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.SaveAgtL2SalaryValidations(record);
             }
@@ -548,7 +548,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         public System.Net.Http.HttpResponseMessage SaveAgtL2SalaryValidationsDetails(AgentCompensationModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.SaveAgtL2SalaryValidationsDetails(record);
             }
@@ -560,7 +560,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         public System.Net.Http.HttpResponseMessage DeleteAgtL2SalaryValidationTargets(AgentCompensationModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.DeleteAgtL2SalaryValidationTargets(record);
             }
@@ -572,7 +572,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("GetAgtL2PromotionsTargetsDetails")]
         public System.Net.Http.HttpResponseMessage GetAgtL2PromotionsTargetsDetails(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 // First Parse the incoming request
 
@@ -596,7 +596,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         public System.Net.Http.HttpResponseMessage DeleteAgtL2PromotionsTargetDetails(AgentCompensationModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.DeleteAgtL2PromotionsTargetDetails(record);
             }
@@ -608,7 +608,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("GetAgtL2SalaryValidationDetail")]
         public System.Net.Http.HttpResponseMessage GetAgtL2SalaryValidationDetail(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 // First Parse the incoming request
 
@@ -631,7 +631,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         public System.Net.Http.HttpResponseMessage DeleteAgtL2SalaryValidationDetailTargets(AgentCompensationModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.DeleteAgtL2SalaryValidationDetailTargets(record);
             }
@@ -642,7 +642,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("GetCompensationSetup")]
         public System.Net.Http.HttpResponseMessage GetCompensationSetup(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
 
                 AgentCompensationModel inputs = new AgentCompensationModel();
@@ -657,7 +657,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("GetHospitalizationBenefit")]
         public System.Net.Http.HttpResponseMessage GetHospitalizationBenefit(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
 
 
@@ -675,7 +675,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("GetPersistencyBonus")]
         public System.Net.Http.HttpResponseMessage GetPersistencyBonus(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
 
                 AgentCompensationModel inputs = new AgentCompensationModel();
@@ -692,7 +692,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("GetSalaryImpactRecord")]
         public System.Net.Http.HttpResponseMessage GetSalaryImpactRecord(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 // First Parse the incoming request
 
@@ -714,7 +714,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("GetPersistencyBonusCriteriaRecord")]
         public System.Net.Http.HttpResponseMessage GetPersistencyBonusCriteriaRecord(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 // First Parse the incoming request
 
@@ -734,7 +734,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("GetAgtL1ProductionBonus")]
         public System.Net.Http.HttpResponseMessage GetAgtL1ProductionBonus(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 // First Parse the incoming request
 
@@ -757,7 +757,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         public System.Net.Http.HttpResponseMessage SaveAgtL1ProductionBonus(AgentCompensationModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.SaveAgtL1ProductionBonus(record);
             }
@@ -769,7 +769,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         public System.Net.Http.HttpResponseMessage DeleteAgtL1ProductionBonus(AgentCompensationModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.DeleteAgtL1ProductionBonus(record);
             }
@@ -780,7 +780,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("GetAgtL1ProductionBonusCriteria")]
         public System.Net.Http.HttpResponseMessage GetAgtL1ProductionBonusCriteria(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 // First Parse the incoming request
 
@@ -801,7 +801,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         public System.Net.Http.HttpResponseMessage SaveAgtL1ProductionBonusCriteria(AgentCompensationModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.SaveAgtL1ProductionBonusCriteria(record);
             }
@@ -813,7 +813,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         public System.Net.Http.HttpResponseMessage DeleteAgtL1ProductionBonusCriteria(AgentCompensationModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.DeleteAgtL1ProductionBonusCriteria(record);
             }
@@ -825,7 +825,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("GetAgtLv1ProductivityBonusRecord")]
         public System.Net.Http.HttpResponseMessage GetAgtLv1ProductivityBonusRecord(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 // First Parse the incoming request
 
@@ -848,7 +848,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("GetAgtL2ProductionBonus")]
         public System.Net.Http.HttpResponseMessage GetAgtL2ProductionBonus(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 // First Parse the incoming request
 
@@ -869,7 +869,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         public System.Net.Http.HttpResponseMessage SaveAgtL2ProductionBonus(AgentCompensationModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.SaveAgtL2ProductionBonus(record);
             }
@@ -881,7 +881,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         public System.Net.Http.HttpResponseMessage DeleteAgtL2ProductionBonus(AgentCompensationModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.DeleteAgtL2ProductionBonus(record);
             }
@@ -892,7 +892,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("GetAgtL2ProductionBonusCriteria")]
         public System.Net.Http.HttpResponseMessage GetAgtL2ProductionBonusCriteria(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 // First Parse the incoming request
 
@@ -913,7 +913,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         public System.Net.Http.HttpResponseMessage SaveAgtL2ProductionBonusCriteria(AgentCompensationModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.SaveAgtL2ProductionBonusCriteria(record);
             }
@@ -925,7 +925,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         public System.Net.Http.HttpResponseMessage DeleteAgtL2ProductionBonusCriteria(AgentCompensationModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.DeleteAgtL2ProductionBonusCriteria(record);
             }
@@ -937,7 +937,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         public System.Net.Http.HttpResponseMessage SaveAgtL2ParameterizedTarget(AgentCompensationModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.SaveAgtL2ParameterizedTarget(record);
             }
@@ -949,7 +949,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         public System.Net.Http.HttpResponseMessage SaveAgtL2ParameterizedTargetCriteria(AgentCompensationModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.SaveAgtL2ParameterizedTargetCriteria(record);
             }
@@ -961,7 +961,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         public System.Net.Http.HttpResponseMessage DeleteAgtL2ParameterizedTargetCriteria(AgentCompensationModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.DeleteAgtL2ParameterizedTargetCriteria(record);
             }
@@ -973,7 +973,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         public System.Net.Http.HttpResponseMessage DeleteAgtL2ParameterizedTarget(AgentCompensationModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.DeleteAgtL2ParameterizedTarget(record);
             }
@@ -984,7 +984,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("GetAgtL2ParameterizedTargetCriteria")]
         public System.Net.Http.HttpResponseMessage GetAgtL2ParameterizedTargetCriteria(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
 
                 CommonParamsDataModel inputs = new CommonParamsDataModel();
@@ -1004,7 +1004,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("GetAgtL2ParameterizedTarget")]
         public System.Net.Http.HttpResponseMessage GetAgtL2ParameterizedTarget(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 // First Parse the incoming request
 
@@ -1025,7 +1025,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("GetGLAgentValidation")]
         public System.Net.Http.HttpResponseMessage GetGLAgentValidation(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 // First Parse the incoming request
 
@@ -1047,7 +1047,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         public System.Net.Http.HttpResponseMessage SaveGLAgentValidationTarget(AgentCompensationModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.SaveGLAgentValidationTarget(record);
             }
@@ -1058,7 +1058,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         public System.Net.Http.HttpResponseMessage InsertInAgentIndividualTargetAmount(AgentCompensationModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.InsertInAgentIndividualTargetAmount(record);
             }
@@ -1070,7 +1070,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         public System.Net.Http.HttpResponseMessage DeleteGLAgentValidation(AgentCompensationModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.DeleteGLAgentValidation(record);
             }
@@ -1081,7 +1081,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("GetAgentPersistencyAmount")]
         public System.Net.Http.HttpResponseMessage GetAgentPersistencyAmount(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 // First Parse the incoming request
 
@@ -1103,7 +1103,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Authorize, HttpPost, Route("GetPartnerMapping")]
         public System.Net.Http.HttpResponseMessage GetPartnerMapping(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 // First Parse the incoming request
 

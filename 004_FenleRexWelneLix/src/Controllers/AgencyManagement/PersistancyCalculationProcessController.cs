@@ -14,7 +14,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
     {
 
         private PersistancyCalculationProcessService Service = new PersistancyCalculationProcessService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
         #region GetDefferedProposal
         [Authorize]
@@ -22,7 +22,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Route("GetDefferedProposal")]
         public HttpResponseMessage GetDefferedProposal([FromBody] CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic output = () =>
+            RestApiHandler.ControllerLogic output = () =>
             {
 
                 CommonParamsDataModel model = new CommonParamsDataModel();
@@ -31,7 +31,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
                 model.PartnerId = Convert.ToInt32(record.p2);
                 model.ChannelId = Convert.ToInt32(record.p3);
                 model.ModelId = Convert.ToInt32(record.p4);
-                model.AsAtDate = SelleVio.GetDecodedValue(record.p5);
+                model.AsAtDate = RestApiHandler.GetDecodedValue(record.p5);
 
                 return Service.GetDefferedProposal(model);
 
@@ -46,7 +46,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Route("GetPersistancyDetail")]
         public HttpResponseMessage GetPersistancyDetail([FromBody] CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic output = () =>
+            RestApiHandler.ControllerLogic output = () =>
             {
 
                 CommonParamsDataModel model = new CommonParamsDataModel();
@@ -66,7 +66,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Route("GetHeaderSelectedInfo")]
         public HttpResponseMessage GetHeaderSelectedInfo([FromBody] CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic output = () =>
+            RestApiHandler.ControllerLogic output = () =>
             {
 
                 CommonParamsDataModel model = new CommonParamsDataModel();
@@ -88,7 +88,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Route("GetProcessId")]
         public HttpResponseMessage GetProcessId([FromBody] CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic output = () =>
+            RestApiHandler.ControllerLogic output = () =>
             {
 
                 CommonParamsDataModel model = new CommonParamsDataModel();
@@ -107,7 +107,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Route("SaveProcessMaster")]
         public HttpResponseMessage SaveProcessMaster(CommonParamsDataModel model)
         {
-            SelleVio.ControllerLogic output = () =>
+            RestApiHandler.ControllerLogic output = () =>
             {
 
                 return Service.SaveProcessMaster(model);
@@ -122,7 +122,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Route("CheckAsDate")]
         public HttpResponseMessage CheckAsDate([FromBody] CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic output = () =>
+            RestApiHandler.ControllerLogic output = () =>
             {
 
                 CommonParamsDataModel model = new CommonParamsDataModel();
@@ -142,7 +142,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Route("GetProcessMaster")]
         public HttpResponseMessage GetProcessMaster(string o, string p1)
         {
-            SelleVio.ControllerLogic output = () =>
+            RestApiHandler.ControllerLogic output = () =>
             {
 
                 CommonParamsDataModel model = new CommonParamsDataModel();
@@ -161,7 +161,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Route("UpdateProcessMaster")]
         public HttpResponseMessage UpdateProcessMaster(CommonParamsDataModel model)
         {
-            SelleVio.ControllerLogic output = () =>
+            RestApiHandler.ControllerLogic output = () =>
             {
 
                 return Service.UpdateProcessMaster(model);
@@ -175,7 +175,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Route("DeleteProcessChild")]
         public HttpResponseMessage DeleteProcessChild(CommonParamsDataModel model)
         {
-            SelleVio.ControllerLogic output = () =>
+            RestApiHandler.ControllerLogic output = () =>
             {
                 return Service.DeleteProcessChild(model);
             };
@@ -189,7 +189,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Route("GetChildRecords")]
         public HttpResponseMessage GetChildRecords([FromBody] CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic output = () =>
+            RestApiHandler.ControllerLogic output = () =>
             {
 
                 CommonParamsDataModel model = new CommonParamsDataModel();
@@ -209,7 +209,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Route("CheckFlag")]
         public HttpResponseMessage CheckFlag([FromBody] CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic output = () =>
+            RestApiHandler.ControllerLogic output = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -229,7 +229,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Route("PreloadMasterValues")]
         public HttpResponseMessage PreloadMasterValues([FromBody] CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic output = () =>
+            RestApiHandler.ControllerLogic output = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -248,7 +248,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Route("GetPartner")]
         public HttpResponseMessage GetPartner([FromBody] CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic output = () =>
+            RestApiHandler.ControllerLogic output = () =>
             {
 
                 CommonParamsDataModel model = new CommonParamsDataModel();
@@ -266,11 +266,11 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Route("GetLookUp")]
         public HttpResponseMessage GetLookUp(CommonParamsDataModelForPost PostModel)
         {
-            SelleVio.ControllerLogic output = () =>
+            RestApiHandler.ControllerLogic output = () =>
             {
-                PostModel.o = SelleVio.GetDecodedValue(PostModel.o);
-                PostModel.p1 = SelleVio.GetDecodedValue(PostModel.p1);
-                PostModel.p2 = SelleVio.GetDecodedValue(PostModel.p2);
+                PostModel.o = RestApiHandler.GetDecodedValue(PostModel.o);
+                PostModel.p1 = RestApiHandler.GetDecodedValue(PostModel.p1);
+                PostModel.p2 = RestApiHandler.GetDecodedValue(PostModel.p2);
 
                 CommonParamsDataModel model = new CommonParamsDataModel();
 
@@ -291,7 +291,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Route("UpdateProcessFlag")]
         public HttpResponseMessage UpdateProductionFlag(CommonParamsDataModel model)
         {
-            SelleVio.ControllerLogic output = () =>
+            RestApiHandler.ControllerLogic output = () =>
             {
 
                 return Service.UpdateProcessFlag(model);

@@ -14,7 +14,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
     {
 
         private ProductionCommisionProcessService Service = new ProductionCommisionProcessService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
         #region GetDefferedProposal
         [Authorize]
@@ -22,15 +22,15 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Route("GetDefferedProposal")]
         public HttpResponseMessage GetDefferedProposal([FromBody] CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic output = () =>
+            RestApiHandler.ControllerLogic output = () =>
             {
 
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
                 model.DesignationLevel = Convert.ToInt32(record.p1);
                 model.AgentId = record.p2;
-                model.DateFrom = SelleVio.GetDecodedValue(record.p6);
-                model.DateTo = SelleVio.GetDecodedValue(record.p7);
+                model.DateFrom = RestApiHandler.GetDecodedValue(record.p6);
+                model.DateTo = RestApiHandler.GetDecodedValue(record.p7);
                 model.ProductionType = record.p9;
                 model.ProductionPartner = record.StringRecord;
                 model.SelectedChannels = record.ChannelRecords;
@@ -53,7 +53,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Route("SaveProcessMaster")]
         public HttpResponseMessage SaveProcessMaster(CommonParamsDataModel model)
         {
-            SelleVio.ControllerLogic output = () =>
+            RestApiHandler.ControllerLogic output = () =>
             {
 
                 return Service.SaveProcessMaster(model);
@@ -68,7 +68,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Route("SaveProcessChild")]
         public HttpResponseMessage SaveProcessChild(CommonParamsDataModel model)
         {
-            SelleVio.ControllerLogic output = () =>
+            RestApiHandler.ControllerLogic output = () =>
             {
                 return Service.SaveProcessChild(model);
             };
@@ -82,7 +82,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Route("UpdateProcessChild")]
         public HttpResponseMessage UpdateProcessChild(CommonParamsDataModel model)
         {
-            SelleVio.ControllerLogic output = () =>
+            RestApiHandler.ControllerLogic output = () =>
             {
                 return Service.UpdateProcessChild(model);
             };
@@ -97,7 +97,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Route("GetProcessMaster")]
         public HttpResponseMessage GetProcessMaster(string o, string p1)
         {
-            SelleVio.ControllerLogic output = () =>
+            RestApiHandler.ControllerLogic output = () =>
             {
 
                 CommonParamsDataModel model = new CommonParamsDataModel();
@@ -116,7 +116,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Route("UpdateProcessMaster")]
         public HttpResponseMessage UpdateProcessMaster(CommonParamsDataModel model)
         {
-            SelleVio.ControllerLogic output = () =>
+            RestApiHandler.ControllerLogic output = () =>
             {
 
                 return Service.UpdateProcessMaster(model);
@@ -130,7 +130,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Route("DeleteProcessChild")]
         public HttpResponseMessage DeleteProcessChild(CommonParamsDataModel model)
         {
-            SelleVio.ControllerLogic output = () =>
+            RestApiHandler.ControllerLogic output = () =>
             {
                 return Service.DeleteProcessChild(model);
             };
@@ -144,7 +144,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Route("GetChildRecords")]
         public HttpResponseMessage GetChildRecords([FromBody] CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic output = () =>
+            RestApiHandler.ControllerLogic output = () =>
             {
 
                 CommonParamsDataModel model = new CommonParamsDataModel();
@@ -164,7 +164,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Route("CheckFlag")]
         public HttpResponseMessage CheckFlag([FromBody] CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic output = () =>
+            RestApiHandler.ControllerLogic output = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -184,7 +184,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Route("PreloadMasterValues")]
         public HttpResponseMessage PreloadMasterValues([FromBody] CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic output = () =>
+            RestApiHandler.ControllerLogic output = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -203,7 +203,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Route("GetPartner")]
         public HttpResponseMessage GetPartner([FromBody] CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic output = () =>
+            RestApiHandler.ControllerLogic output = () =>
             {
 
                 CommonParamsDataModel model = new CommonParamsDataModel();

@@ -14,7 +14,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
     {
 
         private ProductionCommissionInquiryService Service = new ProductionCommissionInquiryService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
         #region Production/Commission Inquiry
 
@@ -24,11 +24,11 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Route("GetLookUp")]
         public HttpResponseMessage GetLookUp(CommonParamsDataModelForPost PostModel)
         {
-            SelleVio.ControllerLogic output = () =>
+            RestApiHandler.ControllerLogic output = () =>
             {
-                PostModel.o = SelleVio.GetDecodedValue(PostModel.o);
-                PostModel.p1 = SelleVio.GetDecodedValue(PostModel.p1);
-                PostModel.p2 = SelleVio.GetDecodedValue(PostModel.p2);
+                PostModel.o = RestApiHandler.GetDecodedValue(PostModel.o);
+                PostModel.p1 = RestApiHandler.GetDecodedValue(PostModel.p1);
+                PostModel.p2 = RestApiHandler.GetDecodedValue(PostModel.p2);
 
                 CommonParamsDataModel model = new CommonParamsDataModel();
 
@@ -48,7 +48,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Route("UpdateProcessFlag")]
         public HttpResponseMessage UpdateProductionFlag(CommonParamsDataModel model)
         {
-            SelleVio.ControllerLogic output = () =>
+            RestApiHandler.ControllerLogic output = () =>
             {
 
                 return Service.UpdateProcessFlag(model);
@@ -63,7 +63,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Route("UpdateMainProcess")]
         public HttpResponseMessage UpdateMainProcess(CommonParamsDataModel model)
         {
-            SelleVio.ControllerLogic output = () =>
+            RestApiHandler.ControllerLogic output = () =>
             {
 
                 return Service.UpdateMainProcess(model);

@@ -20,7 +20,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         /// between requests.
         /// </summary>
         private SurplusProcessService Service = new SurplusProcessService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpPost]
@@ -29,7 +29,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         {
             // The work is wrapped in a delegate so GetResponse can run it and turn either its
             // result or any exception into the HTTP response.
-            SelleVio.ControllerLogic Calls = () =>
+            RestApiHandler.ControllerLogic Calls = () =>
             {
                 return Service.GetLookUp(PostModel);
             };
@@ -41,7 +41,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Route("CheckAsDate")]
         public HttpResponseMessage CheckAsDate(SurplusProcessSearchDTO model)
         {
-            SelleVio.ControllerLogic Calls = () =>
+            RestApiHandler.ControllerLogic Calls = () =>
             {
                 return Service.CheckAsDate(model);
             };
@@ -53,11 +53,11 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Route("GetUnitAllocationTransactions")]
         public HttpResponseMessage GetUnitAllocationTransactions(SurplusProcessSearchDTO model)
         {
-            SelleVio.ControllerLogic Calls = () =>
+            RestApiHandler.ControllerLogic Calls = () =>
             {
                 // AsAtDate arrives encoded and is decoded here, before the service reads it. No
                 // other action in this controller decodes its input.
-                model.AsAtDate = SelleVio.GetDecodedValue(model.AsAtDate);
+                model.AsAtDate = RestApiHandler.GetDecodedValue(model.AsAtDate);
                 return Service.GetUnitAllocationTransactions(model, null);
             };
             return RestApi.GetResponse(Calls);
@@ -68,7 +68,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Route("GetSurplusDetail")]
         public HttpResponseMessage GetSurplusDetail(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic Calls = () =>
+            RestApiHandler.ControllerLogic Calls = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 // Convert.ToInt32 maps a null to 0 and throws on non-numeric text. Because this
@@ -86,7 +86,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Route("GetHeaderSelectedInfo")]
         public HttpResponseMessage GetHeaderSelectedInfo(SurplusProcessSearchDTO model)
         {
-            SelleVio.ControllerLogic Calls = () =>
+            RestApiHandler.ControllerLogic Calls = () =>
             {
                 return Service.GetHeaderSelectedInfo(model);
             };
@@ -98,7 +98,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Route("GetProcessId")]
         public HttpResponseMessage GetProcessId(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic Calls = () =>
+            RestApiHandler.ControllerLogic Calls = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 // Only the organisation id is taken from the record. Any p1 or p2 values sent are
@@ -114,7 +114,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Route("SaveProcessMaster")]
         public HttpResponseMessage SaveProcessMaster(SurplusProcessSearchDTO model)
         {
-            SelleVio.ControllerLogic Calls = () =>
+            RestApiHandler.ControllerLogic Calls = () =>
             {
                 Service.SaveProcessMaster(model);
                 // This fixed message is returned only if the save above completed without
@@ -133,7 +133,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Route("GetProcessMaster")]
         public HttpResponseMessage GetProcessMaster([FromUri] SurplusProcessSearchDTO model)
         {
-            SelleVio.ControllerLogic Calls = () =>
+            RestApiHandler.ControllerLogic Calls = () =>
             {
                 return Service.GetProcessMaster(model);
             };
@@ -145,7 +145,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Route("UpdateProcessMaster")]
         public HttpResponseMessage UpdateProcessMaster(SurplusProcessSearchDTO model)
         {
-            SelleVio.ControllerLogic Calls = () =>
+            RestApiHandler.ControllerLogic Calls = () =>
             {
                 Service.UpdateProcessMaster(model);
                 // This fixed message is returned only if the update above completed without
@@ -160,7 +160,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Route("DeleteProcessChild")]
         public HttpResponseMessage DeleteProcessChild(SurplusProcessSearchDTO model)
         {
-            SelleVio.ControllerLogic Calls = () =>
+            RestApiHandler.ControllerLogic Calls = () =>
             {
                 Service.DeleteProcessChild(model);
                 // This fixed message is returned only if the delete above completed without
@@ -175,7 +175,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Route("GetChildRecords")]
         public HttpResponseMessage GetChildRecords(SurplusProcessSearchDTO model)
         {
-            SelleVio.ControllerLogic Calls = () =>
+            RestApiHandler.ControllerLogic Calls = () =>
             {
                 return Service.GetChildRecords(model);
             };
@@ -187,7 +187,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Route("CheckFlag")]
         public HttpResponseMessage CheckFlag(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic Calls = () =>
+            RestApiHandler.ControllerLogic Calls = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -206,7 +206,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Route("PreloadMasterValues")]
         public HttpResponseMessage PreloadMasterValues(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic Calls = () =>
+            RestApiHandler.ControllerLogic Calls = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -222,7 +222,7 @@ namespace FenleRex.WelneLix.Controllers.AgencyManagement
         [Route("UpdateProcessFlag")]
         public HttpResponseMessage UpdateProductionFlag(CommonParamsDataModel model)
         {
-            SelleVio.ControllerLogic Calls = () =>
+            RestApiHandler.ControllerLogic Calls = () =>
             {
                 return Service.UpdateProcessFlag(model);
             };

@@ -13,13 +13,13 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
     {
 
         AgentChangeHierarcgyService Service = new AgentChangeHierarcgyService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpPost, Route("GetAgentRecord")]
         public HttpResponseMessage GetAgentRecord([FromBody] CommonParamsOrgDTO record)
         {
-            var controller = new SelleVio.ControllerLogic(delegate
+            var controller = new RestApiHandler.ControllerLogic(delegate
             {
                 var errHead = new CommonParamsDataModel();
 
@@ -37,7 +37,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [HttpPost, Route("GetCurrentModelChannelByAgent")]
         public HttpResponseMessage GetCurrentModelChannelByAgent([FromBody] CommonParamsOrgDTO record)
         {
-            var controller = new SelleVio.ControllerLogic(delegate
+            var controller = new RestApiHandler.ControllerLogic(delegate
             {
                 var errHead = new CommonParamsDataModel();
 
@@ -55,7 +55,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [HttpPost, Route("GetAgentDesignationId")]
         public HttpResponseMessage GetAgentDesignationId([FromBody] CommonParamsOrgDTO record)
         {
-            var controller = new SelleVio.ControllerLogic(delegate
+            var controller = new RestApiHandler.ControllerLogic(delegate
             {
                 var errHead = new CommonParamsDataModel();
 
@@ -78,7 +78,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
 
             Sanitizer.SanitizeObject(model);
 
-            var controller = new SelleVio.ControllerLogic(delegate
+            var controller = new RestApiHandler.ControllerLogic(delegate
             {
                 return Service.SaveChildRecords(model);
             });
@@ -90,7 +90,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [HttpPost, Route("GetPendingProposal")]
         public HttpResponseMessage GetPendingProposal([FromBody] CommonParamsOrgDTO record)
         {
-            var controller = new SelleVio.ControllerLogic(delegate
+            var controller = new RestApiHandler.ControllerLogic(delegate
             {
                 var errHead = new CommonParamsDataModel();
                 errHead.AgentId = record.p1;
@@ -109,7 +109,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [HttpPost, Route("GetPendingGLProposal")]
         public HttpResponseMessage GetPendingGLProposal([FromBody] CommonParamsOrgDTO record)
         {
-            var controller = new SelleVio.ControllerLogic(delegate
+            var controller = new RestApiHandler.ControllerLogic(delegate
             {
                 var errHead = new CommonParamsDataModel();
                 errHead.AgentId = record.p1;
@@ -129,7 +129,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
 
             Sanitizer.SanitizeObject(model);
 
-            var controller = new SelleVio.ControllerLogic(delegate
+            var controller = new RestApiHandler.ControllerLogic(delegate
             {
                 return Service.UpdateFlag(model);
             });
@@ -144,7 +144,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
 
             Sanitizer.SanitizeObject(model);
 
-            var controller = new SelleVio.ControllerLogic(delegate
+            var controller = new RestApiHandler.ControllerLogic(delegate
             {
                 return Service.UpdateAgentRecord(model);
             });
@@ -156,12 +156,12 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [HttpPost, Route("GetHierarchyInquiryLookup")]
         public HttpResponseMessage GetHierarchyInquiryLookup([FromBody] CommonParamsOrgDTO record)
         {
-            var controller = new SelleVio.ControllerLogic(delegate
+            var controller = new RestApiHandler.ControllerLogic(delegate
             {
                 var errHead = new CommonParamsDataModel();
                 errHead.OrgId = Convert.ToInt32(record.o);
-                errHead.FromDate = SelleVio.GetDecodedValue(record.p1);
-                errHead.ToDate = SelleVio.GetDecodedValue(record.p2);
+                errHead.FromDate = RestApiHandler.GetDecodedValue(record.p1);
+                errHead.ToDate = RestApiHandler.GetDecodedValue(record.p2);
 
 
                 return Service.GetHierarchyInquiryLookup(errHead);
@@ -177,7 +177,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
 
             Sanitizer.SanitizeObject(model);
 
-            var controller = new SelleVio.ControllerLogic(delegate
+            var controller = new RestApiHandler.ControllerLogic(delegate
             {
                 return Service.UpdateHierarchyFlag(model);
             });
@@ -190,7 +190,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [HttpPost, Route("GetDetail")]
         public HttpResponseMessage GetDetail([FromBody] CommonParamsOrgDTO record)
         {
-            var controller = new SelleVio.ControllerLogic(delegate
+            var controller = new RestApiHandler.ControllerLogic(delegate
             {
                 var detailRecord = new CommonParamsDataModel();
                 detailRecord.ChangeId = record.p1.ToInt32();
@@ -209,7 +209,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
 
             Sanitizer.SanitizeObject(model);
 
-            var controller = new SelleVio.ControllerLogic(delegate
+            var controller = new RestApiHandler.ControllerLogic(delegate
             {
                 return Service.DeleteDetailModel(model);
             });
@@ -222,7 +222,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [HttpPost, Route("CheckData")]
         public HttpResponseMessage CheckData([FromBody] CommonParamsOrgDTO record)
         {
-            var controller = new SelleVio.ControllerLogic(delegate
+            var controller = new RestApiHandler.ControllerLogic(delegate
             {
                 var model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -241,7 +241,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
 
             Sanitizer.SanitizeObject(model);
 
-            var controller = new SelleVio.ControllerLogic(delegate
+            var controller = new RestApiHandler.ControllerLogic(delegate
             {
                 return Service.UpdateHierarchyHeader(model);
             });
@@ -253,7 +253,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [HttpPost, Route("CheckFlag")]
         public HttpResponseMessage CheckFlag([FromBody] CommonParamsOrgDTO record)
         {
-            var controller = new SelleVio.ControllerLogic(delegate
+            var controller = new RestApiHandler.ControllerLogic(delegate
             {
                 var model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -268,7 +268,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [HttpPost, Route("GetChangeRecord")]
         public HttpResponseMessage GetChangeRecord([FromBody] CommonParamsOrgDTO record)
         {
-            var controller = new SelleVio.ControllerLogic(delegate
+            var controller = new RestApiHandler.ControllerLogic(delegate
             {
                 var errHead = new CommonParamsDataModel();
 
@@ -285,7 +285,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [HttpPost, Route("GetAgentSupervisorForHierarchy")]
         public HttpResponseMessage GetAgentSupervisor([FromBody] CommonParamsOrgDTO record)
         {
-            var controller = new SelleVio.ControllerLogic(delegate
+            var controller = new RestApiHandler.ControllerLogic(delegate
             {
                 var errHead = new CommonParamsDataModel();
                 errHead.OrgId = Convert.ToInt32(record.o);

@@ -15,7 +15,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
     public class AgentReinstateSetupController : ApiController
     {
         AgentReinstationService Service = new AgentReinstationService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [Route("UpdateReinstateRecord")]
@@ -24,7 +24,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         {
             Sanitizer.SanitizeObject(model);
 
-            var action = new SelleVio.ControllerLogic(() =>
+            var action = new RestApiHandler.ControllerLogic(() =>
             {
                 return this.Service.UpdateAgentReinstation(model);
             });
@@ -37,7 +37,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         public HttpResponseMessage UpdateReinstateFlag(CommonParamsDataModel model)
         {
 
-            var action = new SelleVio.ControllerLogic(() =>
+            var action = new RestApiHandler.ControllerLogic(() =>
             {
                 return this.Service.UpdateReinstateFlag(model);
             });
@@ -51,7 +51,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         {
             Sanitizer.SanitizeObject(model);
 
-            var action = new SelleVio.ControllerLogic(() =>
+            var action = new RestApiHandler.ControllerLogic(() =>
             {
                 return this.Service.UpdateReinstateAgentRecord(model);
             });
@@ -63,7 +63,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [HttpPost]
         public HttpResponseMessage GetReinstateRecordByAgent(CommonParamsOrgDTO record)
         {
-            var action = new SelleVio.ControllerLogic(() =>
+            var action = new RestApiHandler.ControllerLogic(() =>
             {
                 var token = new CommonParamsDataModel();
                 token.OrgId = Convert.ToInt32(record.o);
@@ -79,7 +79,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [HttpPost]
         public HttpResponseMessage GetTerminatedModelChannelByAgent(CommonParamsOrgDTO record)
         {
-            var action = new SelleVio.ControllerLogic(() =>
+            var action = new RestApiHandler.ControllerLogic(() =>
             {
                 var token = new CommonParamsDataModel();
                 token.AgentId = record.p1;
@@ -98,7 +98,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         {
             Sanitizer.SanitizeObject(model);
 
-            var action = new SelleVio.ControllerLogic(() =>
+            var action = new RestApiHandler.ControllerLogic(() =>
             {
                 return this.Service.SaveTerminatedChannelModel(model);
             });
@@ -110,7 +110,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [HttpPost]
         public HttpResponseMessage GetReinstateModelChannel(CommonParamsOrgDTO record)
         {
-            var action = new SelleVio.ControllerLogic(() =>
+            var action = new RestApiHandler.ControllerLogic(() =>
             {
                 var token = new CommonParamsDataModel();
                 token.AgentId = record.p1;
@@ -129,7 +129,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         {
             Sanitizer.SanitizeObject(model);
 
-            var action = new SelleVio.ControllerLogic(() =>
+            var action = new RestApiHandler.ControllerLogic(() =>
             {
                 string y = this.Service.DeleteReinstatedModelChannel(model);
                 return y;
@@ -144,7 +144,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [HttpPost]
         public HttpResponseMessage GetTerminatedAgent(CommonParamsOrgDTO record)
         {
-            var action = new SelleVio.ControllerLogic(() =>
+            var action = new RestApiHandler.ControllerLogic(() =>
             {
                 var token = new CommonParamsDataModel();
                 token.OrgId = Convert.ToInt32(record.o);
@@ -160,12 +160,12 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [HttpPost]
         public HttpResponseMessage GetReinstateInquiryLookup(CommonParamsOrgDTO record)
         {
-            var action = new SelleVio.ControllerLogic(() =>
+            var action = new RestApiHandler.ControllerLogic(() =>
             {
                 var token = new CommonParamsDataModel();
                 token.OrgId = Convert.ToInt32(record.o);
-                token.FromDate = SelleVio.GetDecodedValue(record.p3);
-                token.ToDate = SelleVio.GetDecodedValue(record.p4);
+                token.FromDate = RestApiHandler.GetDecodedValue(record.p3);
+                token.ToDate = RestApiHandler.GetDecodedValue(record.p4);
 
                 return this.Service.GetReinstateInquiryLookup(token);
             });
@@ -177,7 +177,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [HttpPost]
         public HttpResponseMessage CheckFlag(CommonParamsOrgDTO record)
         {
-            var action = new SelleVio.ControllerLogic(() =>
+            var action = new RestApiHandler.ControllerLogic(() =>
             {
                 var token = new CommonParamsDataModel();
                 token.OrgId = Convert.ToInt32(record.o);
@@ -195,7 +195,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [HttpPost]
         public HttpResponseMessage GetReinstationRecord(CommonParamsOrgDTO record)
         {
-            var action = new SelleVio.ControllerLogic(() =>
+            var action = new RestApiHandler.ControllerLogic(() =>
             {
                 var token = new CommonParamsDataModel();
                 token.OrgId = Convert.ToInt32(record.o);

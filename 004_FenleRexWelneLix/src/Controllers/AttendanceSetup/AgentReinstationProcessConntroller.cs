@@ -11,14 +11,14 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
     public class AgentReinstationProcessController : ApiController
     {
         AgentReinstationService Service = new AgentReinstationService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [Route("GetTerminatedAgent")]
         [HttpGet]
         public HttpResponseMessage GetTerminatedAgent(string o)
         {
-            var action = new SelleVio.ControllerLogic(() =>
+            var action = new RestApiHandler.ControllerLogic(() =>
             {
                 var token = new CommonParamsDataModel();
                 token.OrgId = Convert.ToInt32(o);

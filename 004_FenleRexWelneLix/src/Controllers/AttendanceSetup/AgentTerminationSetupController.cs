@@ -14,14 +14,14 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
     public class AgentTerminationSetupController : ApiController
     {
         private AgentTerminationService Service = new AgentTerminationService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpPost]
         [Route("GetTerminationRecordByAgent")]
         public HttpResponseMessage GetTerminationRecordByAgent(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -36,7 +36,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [Route("GetCurrentModelChannelByAgent")]
         public HttpResponseMessage GetCurrentModelChannelByAgent(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -51,7 +51,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [Route("GetTerminatedModelChannelByAgent")]
         public HttpResponseMessage GetTerminatedModelChannelByAgent(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.AgentId = record.p1;
@@ -67,7 +67,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [Route("SaveTerminatedChannelModel")]
         public HttpResponseMessage SaveTerminatedChannelModel(TerminatedChannelModel model)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                
                 return Service.SaveTerminatedChannelModel(model);
@@ -82,7 +82,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         public HttpResponseMessage DeleteFromProvisionalReceiptDetail(TerminatedChannelModel model)
         {
             Sanitizer.SanitizeObject(model);
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 string str;
                 str =Service.UpdateTerminatedModelChannel(model);
@@ -96,7 +96,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [Route("GetTerminatedModelChannelDocument")]
         public HttpResponseMessage GetTerminatedModelChannelDocument(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.AgentId = record.p1;
@@ -116,7 +116,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [Route("GetGLTerminatedModelChannelDocument")]
         public HttpResponseMessage GetGLTerminatedModelChannelDocument(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -132,7 +132,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [Route("UpdateTransferAgent")]
         public HttpResponseMessage UpdateTransferAgent(CommonParamsDataModel model)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
 
                 return Service.UpdateTransferAgent(model);
@@ -146,7 +146,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [Route("UpdateAgentRecord")]
         public HttpResponseMessage UpdateAgentRecord(CommonParamsDataModel model)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
 
                 return Service.UpdateAgentRecord(model);
@@ -160,12 +160,12 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [Route("GetTerminationInquiryLookup")]
         public HttpResponseMessage GetTerminationInquiryLookup(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
-                model.FromDate = SelleVio.GetDecodedValue(record.p3);
-                model.ToDate = SelleVio.GetDecodedValue(record.p4);
+                model.FromDate = RestApiHandler.GetDecodedValue(record.p3);
+                model.ToDate = RestApiHandler.GetDecodedValue(record.p4);
                 return Service.GetTerminationInquiryLookup(model);
             };
             return RestApi.GetResponse(controllerLogic);
@@ -176,7 +176,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [Route("UpdateTerminationFlag")]
         public HttpResponseMessage UpdateTerminationFlag(CommonParamsDataModel model)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
 
                 return Service.UpdateTerminationFlag(model);
@@ -190,7 +190,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [Route("UpdateTerminationRecord")]
         public HttpResponseMessage UpdateTerminationRecord(AgentTerminationModel model)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
 
                 return Service.UpdateTerminationRecord(model);
@@ -204,7 +204,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [Route("PostPendingDocument")]
         public HttpResponseMessage PostPendingDocument(CommonParamsDataModel model)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
 
                 return Service.PostPendingDocument(model);
@@ -219,7 +219,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [Route("GetTransferredProposal")]
         public HttpResponseMessage GetTransferredProposal(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -234,7 +234,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [Route("GetTransferredGLProposal")]
         public HttpResponseMessage GetTransferredGLProposal(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -249,7 +249,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [Route("GetAgentTransfer")]
         public HttpResponseMessage GetAgentTransfer(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -267,7 +267,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [Route("CheckPendingTransfer")]
         public HttpResponseMessage CheckPendingTransfer(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -283,7 +283,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [Route("GetTransferToAgentPartnerBranch")]
         public HttpResponseMessage GetTransferToAgentPartnerBranch(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -299,7 +299,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [Route("CheckFlag")]
         public HttpResponseMessage CheckFlag(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -315,7 +315,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [Route("GetTerminationRecord")]
         public HttpResponseMessage GetTerminationRecord(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -329,7 +329,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [Route("UpdateGLTransferAgent")]
         public HttpResponseMessage UpdateGLTransferAgent(AgentTerminationDocDetailGLModel[] model)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.UpdateGLTransferAgent(model);
             };

@@ -13,7 +13,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
     {
         private AgentTransferService Service { get; set; } = new AgentTransferService();
 
-        private SelleVio RestApi { get; set; } = new SelleVio();
+        private RestApiHandler RestApi { get; set; } = new RestApiHandler();
 
         [Authorize]
         [HttpPost]

@@ -12,14 +12,14 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
     public class AttendanceRuleController : ApiController
     {
         private AttendanceRuleService Service = new AttendanceRuleService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpPost]
         [Route("GridData")]
         public HttpResponseMessage GridData(CommonParamsDataModelForPost model)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 AttendanceRuleModel record = new AttendanceRuleModel();
                 record.ORG_ID = model.o;

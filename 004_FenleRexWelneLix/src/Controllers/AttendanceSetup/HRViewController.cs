@@ -13,14 +13,14 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
     public class HRViewController : ApiController
     {
         private HRViewService Service = new HRViewService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpPost]
         [Route("GridData")]
         public HttpResponseMessage GridData(CommonParamsOrgDTO model)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 HRViewModel record = new HRViewModel();
                 record.ORG_ID = model.o;
@@ -35,7 +35,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [Route("Exceptions")]
         public HttpResponseMessage Exceptions(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 HRViewModel model = new HRViewModel();
                 model.ORG_ID = record.o;
@@ -50,7 +50,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [Route("UpdateException")]
         public HttpResponseMessage UpdateException(HRViewModel record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 Service.UpdateException(record);
                 return "Saved Successfully";
@@ -63,14 +63,14 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [Route("GetEmployeeAttendance")]
         public HttpResponseMessage GetEmployeeAttendance(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
-                model.TaskDate = SelleVio.GetDecodedValue(record.p1);
-                model.TaskMonth = SelleVio.GetDecodedValue(record.p2);
-                model.TaskYear = SelleVio.GetDecodedValue(record.p3);
-                model.LoggedUserId = SelleVio.GetDecodedValue(record.p4);
+                model.TaskDate = RestApiHandler.GetDecodedValue(record.p1);
+                model.TaskMonth = RestApiHandler.GetDecodedValue(record.p2);
+                model.TaskYear = RestApiHandler.GetDecodedValue(record.p3);
+                model.LoggedUserId = RestApiHandler.GetDecodedValue(record.p4);
                 return Service.GetEmployeeAttendance(model);
             };
             return RestApi.GetResponse(controllerLogic);
@@ -80,14 +80,14 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [Route("GetEmployeeAttendanceForHRView")]
         public HttpResponseMessage GetEmployeeAttendanceForHRView(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
-                model.TaskDate = SelleVio.GetDecodedValue(record.p1);
-                model.TaskMonth = SelleVio.GetDecodedValue(record.p2);
-                model.TaskYear = SelleVio.GetDecodedValue(record.p3);
-                model.EmployeeIdStr = SelleVio.GetDecodedValue(record.p4);
+                model.TaskDate = RestApiHandler.GetDecodedValue(record.p1);
+                model.TaskMonth = RestApiHandler.GetDecodedValue(record.p2);
+                model.TaskYear = RestApiHandler.GetDecodedValue(record.p3);
+                model.EmployeeIdStr = RestApiHandler.GetDecodedValue(record.p4);
                 return Service.GetEmployeeAttendanceForHRView(model);
             };
             return RestApi.GetResponse(controllerLogic);

@@ -12,14 +12,14 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
     public class HolidaySetupController : ApiController
     {
         private HolidayService Service = new HolidayService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpPost]
         [Route("GridData")]
         public HttpResponseMessage GridData(CommonParamsOrgDTO model)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 HolidayModel record  = new HolidayModel ();
                 record.ORG_ID = model.o;
@@ -33,7 +33,7 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
         [Route("GetHolidays")]
         public HttpResponseMessage GetHolidays(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 HolidayModel model = new HolidayModel();
                 model.ORG_ID = record.o;

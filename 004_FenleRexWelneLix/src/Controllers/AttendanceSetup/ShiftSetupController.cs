@@ -12,14 +12,14 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
     public class ShiftSetupController : ApiController
     {
         private ShiftService Service = new ShiftService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpPost]
         [Route("GetShifts")]
         public HttpResponseMessage GetShifts(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 ShiftModel model = new ShiftModel();
                 model.ORG_ID = record.o;

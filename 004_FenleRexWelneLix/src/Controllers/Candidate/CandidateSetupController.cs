@@ -17,7 +17,7 @@ namespace FenleRex.WelneLix.Controllers.Candidate
     public class CandidateSetupController : ApiController
     {
         private CandidateService Service = new CandidateService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
 
         [Authorize]
@@ -25,7 +25,7 @@ namespace FenleRex.WelneLix.Controllers.Candidate
         [Route("GetOrgParameterNew")]
         public HttpResponseMessage GetOrgParameterNew(BaseDTO model)
         {
-            var controller = new SelleVio.ControllerLogic(() =>
+            var controller = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.GetOrgParameterNew(model);
             });
@@ -38,7 +38,7 @@ namespace FenleRex.WelneLix.Controllers.Candidate
         [Route("{candidateId}/UploadAttachment")]
         public HttpResponseMessage UploadAttachment(string candidateId)
         {
-            var controller = new SelleVio.ControllerLogic(() =>
+            var controller = new RestApiHandler.ControllerLogic(() =>
             {
                 HttpRequest request = HttpContext.Current.Request;
                 if (request.Files.Count < 1)
@@ -86,7 +86,7 @@ namespace FenleRex.WelneLix.Controllers.Candidate
         [Route("DownloadAttachment")]
         public HttpResponseMessage DownloadAttachment(string fileName, string candidateId)
         {
-            var controller = new SelleVio.FileDownload(() =>
+            var controller = new RestApiHandler.FileDownload(() =>
             {
                 return CandidateService.GetUploadPath(candidateId, fileName);
             });
@@ -100,7 +100,7 @@ namespace FenleRex.WelneLix.Controllers.Candidate
         [Route("GetAttachmentType")]
         public HttpResponseMessage GetAttachmentType(CommonParamsOrgDTO model)
         {
-            var controller = new SelleVio.ControllerLogic(() =>
+            var controller = new RestApiHandler.ControllerLogic(() =>
             {
                 var obj = new CandidateModel()
                 {
@@ -119,7 +119,7 @@ namespace FenleRex.WelneLix.Controllers.Candidate
         [Route("GetApplicationAttachment")]
         public HttpResponseMessage GetApplicationAttachment(CommonParamsOrgDTO model)
         {
-            var controller = new SelleVio.ControllerLogic(() =>
+            var controller = new RestApiHandler.ControllerLogic(() =>
             {
                 var obj = new CandidateModel()
                 {
@@ -138,7 +138,7 @@ namespace FenleRex.WelneLix.Controllers.Candidate
         [Route("GetInterviewers")]
         public HttpResponseMessage GetInterviewers(CommonParamsOrgDTO model)
         {
-            var controller = new SelleVio.ControllerLogic(() =>
+            var controller = new RestApiHandler.ControllerLogic(() =>
             {
                 var obj = new InterviewModel()
                 {
@@ -157,7 +157,7 @@ namespace FenleRex.WelneLix.Controllers.Candidate
         [Route("GetEmployees")]
         public HttpResponseMessage GetEmployees(BaseDTO model)
         {
-            var controller = new SelleVio.ControllerLogic(() =>
+            var controller = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.GetEmployees(model);
             });
@@ -170,7 +170,7 @@ namespace FenleRex.WelneLix.Controllers.Candidate
         [Route("GetEmployeeList")]
         public HttpResponseMessage GetEmployeeList(CommonParamsOrgDTO record)
         {
-            var controller = new SelleVio.ControllerLogic(() =>
+            var controller = new RestApiHandler.ControllerLogic(() =>
             {
                 var obj = new CandidateModel()
                 {
@@ -187,7 +187,7 @@ namespace FenleRex.WelneLix.Controllers.Candidate
         [Route("GetEmployeeSubordList")]
         public HttpResponseMessage GetEmployeeSubordList(CommonParamsOrgDTO record)
         {
-            var controller = new SelleVio.ControllerLogic(() =>
+            var controller = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.GetEmployeeSubordinates(record.o);
             });
@@ -203,16 +203,16 @@ namespace FenleRex.WelneLix.Controllers.Candidate
         [Route("GetGridData")]
         public HttpResponseMessage GetGridData(CommonParamsDataModelForPost PostModel)
         {
-            var controller = new SelleVio.ControllerLogic(() =>
+            var controller = new RestApiHandler.ControllerLogic(() =>
             {
                 // postmodel decode
-                PostModel.o = SelleVio.GetDecodedValue(PostModel.o);
-                PostModel.p2 = SelleVio.GetDecodedValue(PostModel.p2);
-                PostModel.p3 = SelleVio.GetDecodedValue(PostModel.p3);
-                PostModel.p4 = SelleVio.GetDecodedValue(PostModel.p4);
-                PostModel.p6 = SelleVio.GetDecodedValue(PostModel.p6);
-                PostModel.p8 = SelleVio.GetDecodedValue(PostModel.p8);
-                PostModel.p9 = SelleVio.GetDecodedValue(PostModel.p9);
+                PostModel.o = RestApiHandler.GetDecodedValue(PostModel.o);
+                PostModel.p2 = RestApiHandler.GetDecodedValue(PostModel.p2);
+                PostModel.p3 = RestApiHandler.GetDecodedValue(PostModel.p3);
+                PostModel.p4 = RestApiHandler.GetDecodedValue(PostModel.p4);
+                PostModel.p6 = RestApiHandler.GetDecodedValue(PostModel.p6);
+                PostModel.p8 = RestApiHandler.GetDecodedValue(PostModel.p8);
+                PostModel.p9 = RestApiHandler.GetDecodedValue(PostModel.p9);
 
                 // service model
                 var model = new CommonParamsDataModel()
@@ -242,16 +242,16 @@ namespace FenleRex.WelneLix.Controllers.Candidate
         [Route("GetScreeningGrid")]
         public HttpResponseMessage GetScreeningGrid(CommonParamsDataModelForPost PostModel)
         {
-            var controller = new SelleVio.ControllerLogic(() =>
+            var controller = new RestApiHandler.ControllerLogic(() =>
             {
                 // postmodel decode
-                PostModel.o = SelleVio.GetDecodedValue(PostModel.o);
-                PostModel.p2 = SelleVio.GetDecodedValue(PostModel.p2);
-                PostModel.p3 = SelleVio.GetDecodedValue(PostModel.p3);
-                PostModel.p4 = SelleVio.GetDecodedValue(PostModel.p4);
-                PostModel.p6 = SelleVio.GetDecodedValue(PostModel.p6);
-                PostModel.p8 = SelleVio.GetDecodedValue(PostModel.p8);
-                PostModel.p9 = SelleVio.GetDecodedValue(PostModel.p9);
+                PostModel.o = RestApiHandler.GetDecodedValue(PostModel.o);
+                PostModel.p2 = RestApiHandler.GetDecodedValue(PostModel.p2);
+                PostModel.p3 = RestApiHandler.GetDecodedValue(PostModel.p3);
+                PostModel.p4 = RestApiHandler.GetDecodedValue(PostModel.p4);
+                PostModel.p6 = RestApiHandler.GetDecodedValue(PostModel.p6);
+                PostModel.p8 = RestApiHandler.GetDecodedValue(PostModel.p8);
+                PostModel.p9 = RestApiHandler.GetDecodedValue(PostModel.p9);
 
                 // service model
                 var model = new CommonParamsDataModel()
@@ -279,7 +279,7 @@ namespace FenleRex.WelneLix.Controllers.Candidate
         [Route("GetQualifGridData")]
         public HttpResponseMessage GetQualifGridData(CommonParamsOrgDTO model)
         {
-            var controller = new SelleVio.ControllerLogic(() =>
+            var controller = new RestApiHandler.ControllerLogic(() =>
             {
                 var obj = new CandidateModel()
                 {
@@ -298,7 +298,7 @@ namespace FenleRex.WelneLix.Controllers.Candidate
         [Route("MarkCandidateIrrelevant")]
         public HttpResponseMessage MarkCandidateIrrelevant(CommonParamsDataModelForPost model)
         {
-            var controller = new SelleVio.ControllerLogic(() =>
+            var controller = new RestApiHandler.ControllerLogic(() =>
             {
                 var obj = new CandidateModel()
                 {
@@ -318,7 +318,7 @@ namespace FenleRex.WelneLix.Controllers.Candidate
         [Route("MarkCandidateRelevant")]
         public HttpResponseMessage MarkCandidateRelevant(CommonParamsDataModelForPost model)
         {
-            var controller = new SelleVio.ControllerLogic(() =>
+            var controller = new RestApiHandler.ControllerLogic(() =>
             {
                 var obj = new CandidateModel()
                 {
@@ -339,16 +339,16 @@ namespace FenleRex.WelneLix.Controllers.Candidate
         [Route("GetExportToExcelData")]
         public HttpResponseMessage GetExportToExcelData(CommonParamsDataModelForPost PostModel)
         {
-            var controller = new SelleVio.ControllerLogic(() =>
+            var controller = new RestApiHandler.ControllerLogic(() =>
             {
                 // postmodel decode
-                PostModel.o = SelleVio.GetDecodedValue(PostModel.o);
-                PostModel.p2 = SelleVio.GetDecodedValue(PostModel.p2);
-                PostModel.p3 = SelleVio.GetDecodedValue(PostModel.p3);
-                PostModel.p4 = SelleVio.GetDecodedValue(PostModel.p4);
-                PostModel.p6 = SelleVio.GetDecodedValue(PostModel.p6);
-                PostModel.p8 = SelleVio.GetDecodedValue(PostModel.p8);
-                PostModel.p9 = SelleVio.GetDecodedValue(PostModel.p9);
+                PostModel.o = RestApiHandler.GetDecodedValue(PostModel.o);
+                PostModel.p2 = RestApiHandler.GetDecodedValue(PostModel.p2);
+                PostModel.p3 = RestApiHandler.GetDecodedValue(PostModel.p3);
+                PostModel.p4 = RestApiHandler.GetDecodedValue(PostModel.p4);
+                PostModel.p6 = RestApiHandler.GetDecodedValue(PostModel.p6);
+                PostModel.p8 = RestApiHandler.GetDecodedValue(PostModel.p8);
+                PostModel.p9 = RestApiHandler.GetDecodedValue(PostModel.p9);
 
                 // service model
                 var model = new CommonParamsDataModel()

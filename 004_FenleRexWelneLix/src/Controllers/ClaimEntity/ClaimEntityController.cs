@@ -22,14 +22,14 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
     [RoutePrefix("api/ClaimEntity")]
     public class ClaimEntityController : ApiController
     {
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
         ClaimProcessingService service = new ClaimProcessingService();
 
         [Authorize, HttpPost, Route("GetPolicyNumber")]
         public HttpResponseMessage GetPolicyNumber(CommonParamsOrgDTO model)
         {
 
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 return service.GetPolicyNumber(model.o, model.b, model.p1, model.p2, model.p3);
             };
@@ -42,7 +42,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage GetInsuredBeneficiary(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 ClaimModel claimIntimationModel = new ClaimModel();
                 claimIntimationModel.OrgId = Convert.ToInt32(record.o);
@@ -63,7 +63,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage GetRounding(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 ClaimUtilityService claimUtilityService = new ClaimUtilityService();
                 ClaimModel claimIntimationModel = new ClaimModel();
@@ -83,7 +83,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage GetPreviouslyApprovedAmount(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 ClaimModel claimIntimationModel = new ClaimModel();
                 claimIntimationModel.OrgId = Convert.ToInt32(record.o);
@@ -104,13 +104,13 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage GetBenefitClaimAmount(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 ClaimModel claimIntimationModel = new ClaimModel();
                 claimIntimationModel.OrgId = Convert.ToInt32(record.o);
                 claimIntimationModel.BranchId = Convert.ToInt32(record.b);
                 claimIntimationModel.SubProductCode = record.p1;
-                claimIntimationModel.ClaimNo = SelleVio.GetDecodedValue(record.p2); ;
+                claimIntimationModel.ClaimNo = RestApiHandler.GetDecodedValue(record.p2); ;
                 claimIntimationModel.BENEFIT_CODE=Convert.ToInt32(record.p3);
 
                 return service.GetBenefitClaimAmount(claimIntimationModel);
@@ -124,7 +124,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage GetSettledAmount(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 ClaimModel claimIntimationModel = new ClaimModel();
                 claimIntimationModel.OrgId = Convert.ToInt32(record.o);
@@ -146,7 +146,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage GetDocEntryPkFields(CommonParamsOrgDTO model)
         {
 
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 return service.GetDocEntryPkFields(model.p1);
             };
@@ -158,7 +158,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage GetInsuredId(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 ClaimModel claimIntimationModel = new ClaimModel();
                 claimIntimationModel.OrgId = Convert.ToInt32(record.o);
@@ -166,8 +166,8 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
                 claimIntimationModel.BranchId = Convert.ToInt32(record.b);
                 claimIntimationModel.SubProductCode = record.p1;
                 claimIntimationModel.MainProductCode = record.p5;
-                claimIntimationModel.PolicyNo = SelleVio.GetDecodedValue(record.p2);
-                DateTime validFrom = (DateTime)SelleVio.GetDecodedValue(record.p4).ToDateTime("dd/MM/yyyy");
+                claimIntimationModel.PolicyNo = RestApiHandler.GetDecodedValue(record.p2);
+                DateTime validFrom = (DateTime)RestApiHandler.GetDecodedValue(record.p4).ToDateTime("dd/MM/yyyy");
                 claimIntimationModel.EventDate = validFrom.ToString("dd-MMM-yy");
                 return service.GetInsuredId(claimIntimationModel);
             };
@@ -180,7 +180,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage GetSummaryInsuredId(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 ClaimModel claimIntimationModel = new ClaimModel();
                 claimIntimationModel.OrgId = Convert.ToInt32(record.o);
@@ -200,7 +200,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage GetClaimCancellationReason(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
 
                 return service.GetClaimCancellationReason(record.o);
@@ -215,7 +215,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage GetClaimReopenReason(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 return service.GetClaimReopenReason(record.o);
             };
@@ -228,7 +228,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage GetMaxEndorsementNo(CommonParamsOrgDTO model)
         {
 
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 return service.GetMaxEndorsementNo(model.o, model.p1, model.p2, model.p3);
             };
@@ -241,7 +241,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         [Authorize, HttpPost, Route("SaveInvestigator")]
         public HttpResponseMessage SaveInvestigator(ClaimModel record)
         {
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
 
 
@@ -261,7 +261,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         [HttpPost, Route("GetTreatyMappedRetakaful")]
         public HttpResponseMessage GetTreatyMappedRetakaful(ClaimModel record)
         {
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
 
                 return service.GetTreatyMappedRetakaful(record);
@@ -273,7 +273,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         [Authorize, HttpPost, Route("ReopenClaim")]
         public HttpResponseMessage ReopenClaim(ClaimModel record)
         {
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
 
                 service.ReopenClaim(record);
@@ -286,7 +286,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         [Authorize, HttpPost, Route("MarkRequiredDocCompleted")]
         public HttpResponseMessage MarkRequiredDocCompleted(ClaimModel record)
         {
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
 
 
@@ -301,7 +301,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         [Authorize, HttpPost, Route("PostReserveSettlement")]
         public HttpResponseMessage PostSettlement(ClaimModel record)
         {
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 if (record.SETTLEMENT_ID != 0)
                 {
@@ -323,7 +323,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         [Authorize, HttpPost, Route("ReverseSettlement")]
         public HttpResponseMessage ReverseSettlement(ClaimModel record)
         {
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 service.ReverseSettlement(record);
                 return "Settlement Reversed";
@@ -336,7 +336,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         [Authorize, HttpPost, Route("PostInvestigatorReimbrusement")]
         public HttpResponseMessage PostInvestigatorReimbrusement(ClaimModel record)
         {
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
 
                 service.PostInvestigatorReimbrusement(record);
@@ -348,7 +348,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         [Authorize, HttpPost, Route("ReverseInvestigatorReimbrusement")]
         public HttpResponseMessage ReverseInvestigatorReimbrusement(ClaimModel record)
         {
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
 
                 service.ReverseInvestigatorReimbrusement(record);
@@ -361,7 +361,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         [Authorize, HttpPost, Route("SaveAssessment")]
         public HttpResponseMessage SaveAssessment(ClaimModel record)
         {
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 int assessmentId = Convert.ToInt32(service.SaveAssessment(record));
                 return assessmentId;
@@ -375,7 +375,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage GetClaimInvestigator(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 ClaimModel claimIntimationModel = new ClaimModel();
                 claimIntimationModel.OrgId = Convert.ToInt32(record.o);
@@ -397,7 +397,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage GetClaimAssessment(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 ClaimModel claimIntimationModel = new ClaimModel();
                 claimIntimationModel.OrgId = Convert.ToInt32(record.o);
@@ -419,7 +419,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage GetSettlementPaymentDetail(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 ClaimModel claimIntimationModel = new ClaimModel();
                 claimIntimationModel.OrgId = Convert.ToInt32(record.o);
@@ -440,7 +440,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage GetInvestigatorReimbrusement(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 ClaimModel claimIntimationModel = new ClaimModel();
                 claimIntimationModel.OrgId = Convert.ToInt32(record.o);
@@ -464,7 +464,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage GetClaimPaymentDetail(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 ClaimModel claimIntimationModel = new ClaimModel();
                 claimIntimationModel.OrgId = Convert.ToInt32(record.o);
@@ -481,7 +481,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage GetPostedClaimSettlement(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 ClaimModel claimIntimationModel = new ClaimModel();
                 claimIntimationModel.OrgId = Convert.ToInt32(record.o);
@@ -501,7 +501,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage GetInvestigatorStatus(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 ClaimModel claimIntimationModel = new ClaimModel();
                 claimIntimationModel.OrgId = Convert.ToInt32(record.o);
@@ -523,7 +523,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage GetInvestigatorStatuscode(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 ClaimModel claimIntimationModel = new ClaimModel();
                 claimIntimationModel.OrgId = Convert.ToInt32(record.o);
@@ -544,7 +544,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage GetInvestigatorCode(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 return service.GetInvestigatorCode(record.o);
 
@@ -559,7 +559,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage GetPolicyDataType(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 ClaimModel claimIntimationModel = new ClaimModel();
                 claimIntimationModel.OrgId = Convert.ToInt32(record.o);
@@ -581,7 +581,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage GetBenefitCompensationData(CommonParamsDataModelForPost record)
         {
 
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 ClaimModel claimIntimationModel = new ClaimModel();
                 claimIntimationModel.OrgId = Convert.ToInt32(record.o);
@@ -608,7 +608,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage GetUnderwritingDecision(CommonParamsDataModelForPost record)
         {
 
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 ClaimModel claimIntimationModel = new ClaimModel();
                 claimIntimationModel.OrgId = Convert.ToInt32(record.o);
@@ -635,7 +635,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage GetMedicalRequirements(CommonParamsDataModelForPost record)
         {
 
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 ClaimModel claimIntimationModel = new ClaimModel();
                 claimIntimationModel.OrgId = Convert.ToInt32(record.o);
@@ -663,7 +663,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage GetCondition(CommonParamsDataModelForPost record)
         {
 
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 ClaimModel claimIntimationModel = new ClaimModel();
                 claimIntimationModel.OrgId = Convert.ToInt32(record.o);
@@ -689,7 +689,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage CustomQueryForBenefit(CommonParamsOrgDTO model)
         {
 
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 ClaimModel claimModel = new ClaimModel();
                 claimModel.OrgId = Convert.ToInt32(model.o);
@@ -714,7 +714,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage CustomQueryForReTakaful(CommonParamsDataModelForPost model)
         {
 
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 ClaimModel claimModel = new ClaimModel();
                 claimModel.OrgId = Convert.ToInt32(model.o);
@@ -736,7 +736,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage CustomQueryRequiredDocuments(CommonParamsOrgDTO model)
         {
 
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 ClaimModel claimModel = new ClaimModel();
                 claimModel.OrgId = Convert.ToInt32(model.o);
@@ -756,7 +756,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage CustomQueryCommitteDecision(CommonParamsOrgDTO model)
         {
 
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 ClaimModel claimModel = new ClaimModel();
                 claimModel.OrgId = Convert.ToInt32(model.o);
@@ -777,7 +777,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage CustomQueryInternalAudit(CommonParamsOrgDTO model)
         {
 
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 ClaimModel claimModel = new ClaimModel();
                 claimModel.OrgId = Convert.ToInt32(model.o);
@@ -800,7 +800,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage GetDocExclusionMapping(CommonParamsDataModelForPost record)
         {
 
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 ClaimModel claimIntimationModel = new ClaimModel();
                 claimIntimationModel.OrgId = Convert.ToInt32(record.o);
@@ -825,7 +825,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage GetInsuredBenefitsUW(CommonParamsDataModelForPost record)
         {
 
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 ClaimModel claimIntimationModel = new ClaimModel();
                 claimIntimationModel.OrgId = Convert.ToInt32(record.o);
@@ -852,7 +852,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage GetInsuredBenefits(CommonParamsDataModelForPost record)
         {
 
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 ClaimModel claimIntimationModel = new ClaimModel();
                 claimIntimationModel.OrgId = Convert.ToInt32(record.o);
@@ -879,7 +879,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage GetSavedCheckLists(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 ClaimModel claimIntimationModel = new ClaimModel();
                 claimIntimationModel.OrgId = Convert.ToInt32(record.o);
@@ -900,7 +900,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage GetClaims(string o)
         {
 
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 return service.GetClaims(o);
             };
@@ -914,7 +914,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage GetAssessmentHistory(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
 
                 return service.GetAssessmentHistory(record.o, record.a, record.p1, record.p2, record.p3, record.p4, record.p5, record.p6);
@@ -928,7 +928,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage SaveCheckListValidation(ClaimModel model)
         {
 
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 service.SaveCheckListValidation(model);
                 return "Checklist Saved Successfuly";
@@ -941,7 +941,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         [Authorize, HttpGet, Route("DownloadInvestigator/{Org_Id}/{BranchId}/{ClaimNo}/{SubProductCode}/{SERIAL_CODE}/{FileName}")]
         public HttpResponseMessage DownloadFile(int Org_Id, string BranchId, string ClaimNo, string SubProductCode, string SERIAL_CODE, string FileName)
         {
-            SelleVio.FileDownload controllerLogic = delegate ()
+            RestApiHandler.FileDownload controllerLogic = delegate ()
             {
                 ClaimModel model = new ClaimModel
                 {
@@ -960,7 +960,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         [Authorize, HttpGet, Route("DownloadClaimRequestAttachment")]
         public HttpResponseMessage DownloadClaimRequestAttachment(string o,string a,string b,string p1,string p2,string p3,string p4)
         {
-            SelleVio.FileDownload controllerLogic = delegate ()
+            RestApiHandler.FileDownload controllerLogic = delegate ()
             {
                 ClaimModel model = new ClaimModel
                 {
@@ -981,7 +981,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage GetCheckListValidation(CommonParamsOrgDTO model)
         {
 
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 return service.GetCheckListValidation(model.o, model.a, model.p1);
             };
@@ -991,7 +991,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         [Authorize, HttpGet, Route("DownloadAssessment/{Org_Id}/{BranchId}/{ClaimNo}/{SubProductCode}/{BENEFIT_CODE}/{ASSESSMENT_ID}/{FileName}")]
         public HttpResponseMessage DownloadAssessment(int Org_Id, string BranchId, string ClaimNo, string SubProductCode, string BENEFIT_CODE, string ASSESSMENT_ID, string FileName)
         {
-            SelleVio.FileDownload controllerLogic = delegate ()
+            RestApiHandler.FileDownload controllerLogic = delegate ()
             {
                 ClaimModel model = new ClaimModel
                 {
@@ -1011,7 +1011,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         [Authorize, HttpPost, Route("Investigator/{Org_Id}/{BranchId}/{ClaimNo}/{SubProductCode}/{SERIAL_CODE}/UploadAttachments")]
         public HttpResponseMessage UploadInvestiagatorAttachments(int Org_Id, string BranchId, string ClaimNo, string SubProductCode, string SERIAL_CODE)
         {
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 ClaimModel model = new ClaimModel()
                 {
@@ -1031,7 +1031,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         [Authorize, HttpPost, Route("Assessment/{Org_Id}/{BranchId}/{ClaimNo}/{SubProductCode}/{BENEFIT_CODE}/{ASSESSMENT_ID}/UploadAttachments")]
         public HttpResponseMessage UploadAssessmentAttachments(int Org_Id, string BranchId, string ClaimNo, string SubProductCode, string BENEFIT_CODE, string ASSESSMENT_ID)
         {
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 ClaimModel model = new ClaimModel()
                 {
@@ -1053,7 +1053,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         [ Authorize, HttpPost, Route("DeleteInvestigator")]
         public HttpResponseMessage DeleteIvestigator(ClaimModel record)
         {
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 service.DeleteInvestigator(record);
                 string path = UploadService.GetClaimInvestigatorUploadPath(record, record.FILE_NAME);
@@ -1067,7 +1067,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         [Authorize, HttpPost, Route("DeleteAssessment")]
         public HttpResponseMessage DeleteAssessment(ClaimModel record)
         {
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 service.DeleteAssessment(record);
 
@@ -1135,7 +1135,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         [Authorize, HttpPost, Route("{ClaimNo}/{SerialNo}/UploadAttachment")]
         public HttpResponseMessage UploadClientAttachmentOnDoc(string ClaimNo, string SerialNo)
         {
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 HttpRequest request = HttpContext.Current.Request;
                 if (request.Files.Count < 1)
@@ -1162,7 +1162,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         [Authorize, HttpGet, Route("DownloadRequiredAttachment")]
         public HttpResponseMessage DownloadRequiredAttachment(string FileName, string ClaimNo)
         {
-            SelleVio.FileDownload controllerLogic = delegate ()
+            RestApiHandler.FileDownload controllerLogic = delegate ()
             {
                 return UploadService.GetClaimDocumentsUploadPath(ClaimNo, FileName);
             };
@@ -1172,7 +1172,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         [Authorize, HttpPost, Route("GetSavedClaimBenefits")]
         public HttpResponseMessage GetSavedClaimBenefits(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
 
                 ClaimModel claimModel = new ClaimModel();
@@ -1195,7 +1195,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage GetBenefitsForReopen(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 ClaimModel claimModel = new ClaimModel();
                 claimModel.OrgId = record.o.ToInt32();
@@ -1214,14 +1214,14 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage GetGHEmployee(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 ClaimModel claimIntimationModel = new ClaimModel();
                 claimIntimationModel.OrgId = Convert.ToInt32(record.o);
                 claimIntimationModel.AppId = Convert.ToInt32(record.a);
                 claimIntimationModel.BranchId = Convert.ToInt32(record.b);
                 claimIntimationModel.SubProductCode = record.p1;
-                claimIntimationModel.PolicyNo = SelleVio.GetDecodedValue(record.p2);
+                claimIntimationModel.PolicyNo = RestApiHandler.GetDecodedValue(record.p2);
 
                 return service.GetGHEmployee(claimIntimationModel);
             };
@@ -1234,7 +1234,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage CustomQueryRequiredAttachment(CommonParamsOrgDTO model)
         {
 
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 ClaimModel claimModel = new ClaimModel();
                 claimModel.OrgId = Convert.ToInt32(model.o);
@@ -1250,7 +1250,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         [Authorize, HttpPost, Route("Investigator/{Org_Id}/{BranchId}/{ClaimNo}/{SubProductCode}/{SERIAL_CODE}/UploadCLaimAttachments")]
         public HttpResponseMessage UploadCLaimAttachments(int Org_Id, string BranchId, string ClaimNo, string SubProductCode, string SERIAL_CODE)
         {
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 ClaimModel model = new ClaimModel()
                 {
@@ -1270,7 +1270,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         [Authorize, HttpPost, Route("Attachment/{Org_Id}/{BranchId}/{AppId}/{SubProductCode}/{ClaimNo}/{ClaimYear}/UploadGHAttachments")]
         public HttpResponseMessage UploadGHAttachments(int Org_Id, string BranchId, string AppId, string SubProductCode, string ClaimNo, string ClaimYear)
         {
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 ClaimModel model = new ClaimModel()
                 {
@@ -1337,7 +1337,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage GetMemberAgainstPolicy(CommonParamsDataModelForPost record)
         {
 
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 var p = new CommonParamsDataModel();
                 p.OrgId = record.o.ToInt32();
@@ -1345,7 +1345,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
                 p.BranchId = record.b.ToInt32();
                 p.SubProductCode = record.p1.ToInt32();
                 p.PolicyNo = record.p2;
-                DateTime validFrom = (DateTime)SelleVio.GetDecodedValue(record.p3).ToDateTime("dd/MM/yyyy");
+                DateTime validFrom = (DateTime)RestApiHandler.GetDecodedValue(record.p3).ToDateTime("dd/MM/yyyy");
                 p.EventDate = validFrom.ToString("dd-MMM-yy");
                 p.PolicyHolderName=record.p4;
                 return service.GetMemberAgainstPolicy(p);

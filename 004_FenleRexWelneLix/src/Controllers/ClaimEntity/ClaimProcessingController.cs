@@ -16,7 +16,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
     [RoutePrefix("api/ClaimProcessing")]
     public class ClaimProcessingController : ApiController
     {
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
         private ClaimProcessingService service = new ClaimProcessingService();
         #region STDLookup
         [Authorize]
@@ -24,7 +24,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         [Route("GetLookUp")]
         public HttpResponseMessage GetLookup(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic RequestLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic RequestLogic = new RestApiHandler.ControllerLogic(() =>
             {
             ClaimModel model = new ClaimModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -50,7 +50,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         [Route("GetRequiredAttachmentType")]
         public HttpResponseMessage GetRequiredAttachmentType(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic RequestLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic RequestLogic = new RestApiHandler.ControllerLogic(() =>
             {
 
                 return service.GetRequiredAttachmentType(record.o, record.a, record.p1);
@@ -63,7 +63,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         [Route("CancelClaim")]
         public HttpResponseMessage CancelClaim(ClaimModel model)
         {
-            SelleVio.ControllerLogic RequestLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic RequestLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 service.CancelClaim(model);
                 return "Claim Cancelled";
@@ -75,7 +75,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         [Route("ClaimInvestigatorResgisterReport")]
         public HttpResponseMessage ClaimInvestigatorResgisterReport(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic RequestLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic RequestLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 ClaimModel model = new ClaimModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -96,7 +96,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         [Route("PayConSettlementReport")]
         public HttpResponseMessage PayConSettlementReport(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic RequestLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic RequestLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 ClaimModel model = new ClaimModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -116,13 +116,13 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         [Route("GetClaimHistoryData")]
         public HttpResponseMessage GetClaimHistoryData(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic RequestLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic RequestLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 ClaimModel model = new ClaimModel();
                 model.OrgId = Convert.ToInt32(record.o);
                 model.BranchId = Convert.ToInt32(record.p1);
                 model.SubProductCode = record.p2;
-                model.PolicyNo = SelleVio.GetDecodedValue(record.p3);
+                model.PolicyNo = RestApiHandler.GetDecodedValue(record.p3);
                 model.InsuredId = record.p4.ToInt32();
                 model.APPLICATION_ID = record.p5;
                 return service.GetClaimHistoryData(model);
@@ -134,7 +134,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         [Route("GetSaveClaimBenefits")]
         public HttpResponseMessage GetSaveClaimBenefits(ClaimModel record)
         {
-            SelleVio.ControllerLogic RequestLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic RequestLogic = new RestApiHandler.ControllerLogic(() =>
             { 
                 return service.GetSaveClaimBenefits(record);
             });
@@ -145,7 +145,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         [Route("SaveClaimSubBenefitsAssessments")]
         public HttpResponseMessage SaveClaimSubBenefitsAssessments(ClaimModel record)
         {
-            SelleVio.ControllerLogic RequestLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic RequestLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 service.SaveClaimSubBenefits(record);
                 return "Sub Benefits saved successfuly";
@@ -157,7 +157,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         [Route("GetGHBenefitLimit")]
         public HttpResponseMessage GetGHBenefitLimit(ClaimModel model)
         {
-            SelleVio.ControllerLogic RequestLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic RequestLogic = new RestApiHandler.ControllerLogic(() =>
             {
 
                 return service.GetGHBenefitsLimits(model);
@@ -169,7 +169,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         [Route("GetClaimDistributionDetail")]
         public HttpResponseMessage GetClaimDistributionDetail(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic RequestLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic RequestLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 ClaimModel model = new ClaimModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -187,7 +187,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         [Route("GetClaimProcessingNo")]
         public HttpResponseMessage GetClaimProcessingNo(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic RequestLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic RequestLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -204,7 +204,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         [Route("GetFilterPolicyNoForClaimProcessing")]
         public HttpResponseMessage GetFilterPolicyNoForClaimProcessing(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic RequestLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic RequestLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -221,7 +221,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         [Route("GetFilterPolicyHolderForClaimProcessing")]
         public HttpResponseMessage GetFilterPolicyHolderForClaimProcessing(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic RequestLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic RequestLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);

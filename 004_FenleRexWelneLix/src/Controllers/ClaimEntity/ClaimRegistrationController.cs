@@ -15,7 +15,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
     {
 
         ClaimRegistrationService claimRegistrationService = new ClaimRegistrationService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpPost]
@@ -23,11 +23,11 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage GetLookUp(CommonParamsDataModelForPost PostModel)
         {
 
-            SelleVio.ControllerLogic ctrlLogic = delegate ()
+            RestApiHandler.ControllerLogic ctrlLogic = delegate ()
             {
-                PostModel.o = SelleVio.GetDecodedValue(PostModel.o);
-                PostModel.p1 = SelleVio.GetDecodedValue(PostModel.p1);
-                PostModel.p2 = SelleVio.GetDecodedValue(PostModel.p2);
+                PostModel.o = RestApiHandler.GetDecodedValue(PostModel.o);
+                PostModel.p1 = RestApiHandler.GetDecodedValue(PostModel.p1);
+                PostModel.p2 = RestApiHandler.GetDecodedValue(PostModel.p2);
 
                 var model = new ClaimModel();
 
@@ -55,7 +55,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage GetClaimRegNo(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic ctrlLogic = delegate ()
+            RestApiHandler.ControllerLogic ctrlLogic = delegate ()
             {
 
                 var model = new CommonParamsDataModel();
@@ -77,7 +77,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         [Route("api/ClaimRegistration/GetFilterPolicyNoForClaimRegistration")]
         public HttpResponseMessage GetFilterPolicyNoForClaimRegistration(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic ctrlLogic = delegate ()
+            RestApiHandler.ControllerLogic ctrlLogic = delegate ()
             {
                 var model = new CommonParamsDataModel();
 
@@ -97,7 +97,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         [Route("api/ClaimRegistration/GetFilterPolicyHolderForClaimRegistration")]
         public HttpResponseMessage GetFilterPolicyHolderForClaimRegistration(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic ctrlLogic = delegate ()
+            RestApiHandler.ControllerLogic ctrlLogic = delegate ()
             {
                 var model = new CommonParamsDataModel();
 
@@ -118,7 +118,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         [Route("api/ClaimRegistration/GetSchemePayment")]
         public HttpResponseMessage GetSchemePayment(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic ctrlLogic = delegate ()
+            RestApiHandler.ControllerLogic ctrlLogic = delegate ()
             {
 
                 return claimRegistrationService.GetSchemePayment(record.o, record.p1);
@@ -132,7 +132,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage GetClaimNumber(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic ctrlLogic = delegate ()
+            RestApiHandler.ControllerLogic ctrlLogic = delegate ()
             {
 
                 var model = new ClaimModel();
@@ -155,7 +155,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage ClaimRegisterExcelReport(CommonParamsDataModelForPost record)
         {
 
-            SelleVio.ControllerLogic ctrlLogic = delegate ()
+            RestApiHandler.ControllerLogic ctrlLogic = delegate ()
             {
 
                 var model = new ClaimModel();
@@ -164,12 +164,12 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
                 model.BranchId = Convert.ToInt32(record.b);
                 model.AppId = Convert.ToInt32(record.a);
 
-                model.PolicyNo = SelleVio.GetDecodedValue(record.p1);
-                model.ClaimNo = SelleVio.GetDecodedValue(record.p2);
-                model.ClaimStatus = SelleVio.GetDecodedValue(record.p3);
-                model.SearchOnBasisOf = SelleVio.GetDecodedValue(record.p4);
-                model.DateFrom = SelleVio.GetDecodedValue(record.p5);
-                model.DateTo = SelleVio.GetDecodedValue(record.p6);
+                model.PolicyNo = RestApiHandler.GetDecodedValue(record.p1);
+                model.ClaimNo = RestApiHandler.GetDecodedValue(record.p2);
+                model.ClaimStatus = RestApiHandler.GetDecodedValue(record.p3);
+                model.SearchOnBasisOf = RestApiHandler.GetDecodedValue(record.p4);
+                model.DateFrom = RestApiHandler.GetDecodedValue(record.p5);
+                model.DateTo = RestApiHandler.GetDecodedValue(record.p6);
 
                 return claimRegistrationService.ClaimRegisterExcelReport(model);
             };
@@ -182,7 +182,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage GetPolicies(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic ctrlLogic = delegate ()
+            RestApiHandler.ControllerLogic ctrlLogic = delegate ()
             {
 
                 var model = new ClaimModel();
@@ -202,7 +202,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage GetInsuredDetail(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic ctrlLogic = delegate ()
+            RestApiHandler.ControllerLogic ctrlLogic = delegate ()
             {
 
                 var model = new ClaimModel();
@@ -215,7 +215,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
 
                 model.PolicyHolderId = Convert.ToInt32(record.p2);
 
-                model.PolicyNo = SelleVio.GetDecodedValue(record.p3);
+                model.PolicyNo = RestApiHandler.GetDecodedValue(record.p3);
                 model.EndorsmentNo = Convert.ToInt32(record.p4);
                 model.InsuredId = Convert.ToInt32(record.p5);
 
@@ -235,7 +235,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage GetInsuredMaxEndorsementNo(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic ctrlLogic = delegate ()
+            RestApiHandler.ControllerLogic ctrlLogic = delegate ()
             {
 
                 var model = new ClaimModel();
@@ -245,7 +245,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
                 model.BranchId = Convert.ToInt32(record.b);
                 model.SubProductCode = record.p1;
                 model.PolicyHolderId = Convert.ToInt32(record.p2);
-                model.PolicyNo = SelleVio.GetDecodedValue(record.p3);
+                model.PolicyNo = RestApiHandler.GetDecodedValue(record.p3);
                 model.InsuredId = Convert.ToInt32(record.p5);     
                 model.EventDate = record.p6;
 
@@ -262,7 +262,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage GetInsuredBranch(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic ctrlLogic = delegate ()
+            RestApiHandler.ControllerLogic ctrlLogic = delegate ()
             {
 
                 var model = new ClaimModel();
@@ -291,7 +291,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage GetBenefitDetail(CommonParamsDataModelForPost model)
         {
 
-            SelleVio.ControllerLogic ctrlLogic = delegate ()
+            RestApiHandler.ControllerLogic ctrlLogic = delegate ()
             {
 
                 var Model = new ClaimModel();
@@ -319,7 +319,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage GetPolicyDetail(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic ctrlLogic = delegate ()
+            RestApiHandler.ControllerLogic ctrlLogic = delegate ()
             {
 
                 var model = new ClaimModel();
@@ -327,8 +327,8 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
                 model.OrgId = Convert.ToInt32(record.o);
                 model.BranchId = Convert.ToInt32(record.b);
 
-                model.SubProductCode = SelleVio.GetDecodedValue(record.p1);
-                model.PolicyNo = SelleVio.GetDecodedValue(record.p2);
+                model.SubProductCode = RestApiHandler.GetDecodedValue(record.p1);
+                model.PolicyNo = RestApiHandler.GetDecodedValue(record.p2);
 
 
                 return claimRegistrationService.GetPolicyDetail(model);
@@ -342,7 +342,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage GetSummaryInsuredDetail(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic ctrlLogic = delegate ()
+            RestApiHandler.ControllerLogic ctrlLogic = delegate ()
             {
 
                 var model = new ClaimModel();
@@ -365,7 +365,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage GetSavedClaimRequestBenefits(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic ctrlLogic = delegate ()
+            RestApiHandler.ControllerLogic ctrlLogic = delegate ()
             {
 
                 var model = new ClaimModel();
@@ -374,8 +374,8 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
                 model.AppId = Convert.ToInt32(record.a);
                 model.BranchId = Convert.ToInt32(record.b);
                 model.SubProductCode = record.p1;
-                model.ClaimNo = SelleVio.GetDecodedValue(record.p2);
-                model.CLAIM_YEAR =   SelleVio.GetDecodedValue(record.p3);
+                model.ClaimNo = RestApiHandler.GetDecodedValue(record.p2);
+                model.CLAIM_YEAR =   RestApiHandler.GetDecodedValue(record.p3);
                 return claimRegistrationService.GetSavedClaimRequestBenefits(model);
             };
             return RestApi.GetResponse(ctrlLogic);
@@ -386,7 +386,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         [Route("api/ClaimRegistration/SaveClaimIntimation/")]
         public HttpResponseMessage SaveClaimIntimation(ClaimModel record)
         {
-            SelleVio.ControllerLogic ctrlLogic = delegate ()
+            RestApiHandler.ControllerLogic ctrlLogic = delegate ()
             {  
                 claimRegistrationService.SaveClaimIntimation(record);
                 return "Transferred to Claim Intimation Successfully";
@@ -399,7 +399,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         [Route("api/ClaimRegistration/CancelClaimRegistration")]
         public HttpResponseMessage CancelClaimRegistration(ClaimModel record)
         {
-            SelleVio.ControllerLogic ctrlLogic = delegate ()
+            RestApiHandler.ControllerLogic ctrlLogic = delegate ()
             {
                 claimRegistrationService.CancelClaimRegistration(record);
                 return "Claim Cancelled";
@@ -412,7 +412,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         [Route("api/ClaimRegistration/SaveClaimRequestBenefits/")]
         public HttpResponseMessage SaveClaimRequestBenefits(ClaimModel record)
         {
-            SelleVio.ControllerLogic ctrlLogic = delegate ()
+            RestApiHandler.ControllerLogic ctrlLogic = delegate ()
             {
 
                 claimRegistrationService.SaveClaimRequestBenefits(record);
@@ -426,7 +426,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         [Route("api/ClaimRegistration/DeleteClaimRequestBenefits/")]
         public HttpResponseMessage DeleteClaimRequestBenefits(ClaimModel record)
         {
-            SelleVio.ControllerLogic ctrlLogic = delegate ()
+            RestApiHandler.ControllerLogic ctrlLogic = delegate ()
             {
                 claimRegistrationService.DeleteClaimRequestBenefits(record);
                 return "Claim Saved Benefits reset.";
@@ -439,7 +439,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         [Route("api/ClaimRegistration/DeleteClaimRequestRequiredDocuments/")]
         public HttpResponseMessage DeleteClaimRequestRequiredDocuments(ClaimModel record)
         {
-            SelleVio.ControllerLogic ctrlLogic = delegate ()
+            RestApiHandler.ControllerLogic ctrlLogic = delegate ()
             {
                 claimRegistrationService.DeleteClaimRequestRequiredDocuments(record);
                 return "Claim Saved documents reset.";
@@ -452,7 +452,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         [Route("api/ClaimRegistration/CustomQueryRegRequiredDocuments")]
         public HttpResponseMessage CustomQueryRequiredDocuments(CommonParamsOrgDTO model)
         {
-            SelleVio.ControllerLogic ctrlLogic = delegate ()
+            RestApiHandler.ControllerLogic ctrlLogic = delegate ()
             {
 
                 var Model = new ClaimModel();
@@ -474,7 +474,7 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         public HttpResponseMessage GetContactPersonDetail(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic ctrlLogic = delegate ()
+            RestApiHandler.ControllerLogic ctrlLogic = delegate ()
             {
 
                 var model = new ClaimModel();
@@ -494,13 +494,13 @@ namespace FenleRex.WelneLix.Controllers.ClaimEntity
         [Route("api/ClaimRegistration/GetBenefitFCLForClaim")]
         public HttpResponseMessage GetBenefitFCLForClaim(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic ctrlLogic = delegate ()
+            RestApiHandler.ControllerLogic ctrlLogic = delegate ()
             {
                 var model = new ClaimModel()
                 {
                     OrgId=    Convert.ToInt32(record.o),
 
-                    PolicyNo = SelleVio.GetDecodedValue(record.p1),
+                    PolicyNo = RestApiHandler.GetDecodedValue(record.p1),
                     EndorsmentNo = Convert.ToInt32(record.p2),
                     EventDate = record.p3
 

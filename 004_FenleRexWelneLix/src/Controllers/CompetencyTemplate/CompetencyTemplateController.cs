@@ -9,7 +9,7 @@ using System.Web.Security;
 using FenleRex.WelneLix.Services.ObjectiveTemplate;
 using FenleRex.BelvaVia.Models.NewSecurity;
 using FenleRex.BelvaVia.Models;
-using static FenleRex.DordaTia.Utils.SelleVio;
+using static FenleRex.DordaTia.Utils.RestApiHandler;
 using FenleRex.WelneLix.Services.CompetencyTemplate;
 
 namespace FenleRex.WelneLix.Controllers.CompetencyTemplate
@@ -17,7 +17,7 @@ namespace FenleRex.WelneLix.Controllers.CompetencyTemplate
     public class CompetencyTemplateController : ApiController
     {
         CompetetncyTemplateService Service = new CompetetncyTemplateService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpGet]

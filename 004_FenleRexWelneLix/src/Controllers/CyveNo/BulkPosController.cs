@@ -16,7 +16,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
         /// controller for each request.
         /// </summary>
         private BulkPosService _BulkPosService = new BulkPosService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
 
         /// <summary>
@@ -28,7 +28,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
         [Route("SaveHeader")]
         public HttpResponseMessage SaveBulkPosHeader(BulkPosService.BulkPosHeaderModel model)
         {
-            var logic = new SelleVio.ControllerLogic(() => {
+            var logic = new RestApiHandler.ControllerLogic(() => {
                 // Sanitising runs inside the delegate, before the save, so the header is cleaned
                 // in place before it reaches the service. The other actions that take a full
                 // header skip this step.
@@ -43,7 +43,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
         [Route("GetBulkPOSDetail")]
         public HttpResponseMessage GetBulkPOSDetail(CommonParamsOrgDTO ReqModel)
         {
-            var logic = new SelleVio.ControllerLogic(() => {
+            var logic = new RestApiHandler.ControllerLogic(() => {
                 var reqModel = new BulkPosService.BulkPosHeaderModel();
 
                 // Convert.ToInt32 turns a null o or p1 into 0 rather than throwing, but
@@ -61,7 +61,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
         [Route("GetHeaderRecord")]
         public HttpResponseMessage GetHeaderRecord(CommonParamsOrgDTO ReqModel)
         {
-            var logic = new SelleVio.ControllerLogic(() => {
+            var logic = new RestApiHandler.ControllerLogic(() => {
                 var reqModel = new BulkPosService.BulkPosHeaderModel();
 
                 reqModel.OrgId = Convert.ToInt32(ReqModel.o);
@@ -77,14 +77,14 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
         [Route("GetBulkPOSInquiryLookup")]
         public HttpResponseMessage GetBulkPOSInquiryLookup(CommonParamsOrgDTO ReqModel)
         {
-            var logic = new SelleVio.ControllerLogic(() => {
+            var logic = new RestApiHandler.ControllerLogic(() => {
                 var reqModel = new CommonParamsDataModel();
 
                 reqModel.OrgId = Convert.ToInt32(ReqModel.o);
                 // The p3 and p4 dates go through GetDecodedValue while o and p1 are converted as
                 // they arrive, so the two groups are encoded differently by the client.
-                reqModel.FromDate = SelleVio.GetDecodedValue(ReqModel.p3);
-                reqModel.ToDate = SelleVio.GetDecodedValue(ReqModel.p4);
+                reqModel.FromDate = RestApiHandler.GetDecodedValue(ReqModel.p3);
+                reqModel.ToDate = RestApiHandler.GetDecodedValue(ReqModel.p4);
 
                 return _BulkPosService.GetBulkPOSInquiryLookup(reqModel);
             });
@@ -96,7 +96,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
         [Route("GenerateIllustration")]
         public HttpResponseMessage GenerateIllustration(BulkPosService.BulkPosHeaderModel ReqModel)
         {
-            var logic = new SelleVio.ControllerLogic(() => {
+            var logic = new RestApiHandler.ControllerLogic(() => {
 
                 return _BulkPosService.SaveIllustrationRecords(ReqModel);
             });
@@ -107,7 +107,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
         [Route("UpdateRecord")]
         public HttpResponseMessage UpdateRecord(BulkPosService.BulkPosHeaderModel ReqModel)
         {
-            var logic = new SelleVio.ControllerLogic(() => {
+            var logic = new RestApiHandler.ControllerLogic(() => {
 
                 return _BulkPosService.UpdateRecord(ReqModel);
             });
@@ -119,7 +119,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
         [Route("CheckFlag")]
         public HttpResponseMessage CheckFlag(CommonParamsOrgDTO record)
         {
-            var logic = new SelleVio.ControllerLogic(() => {
+            var logic = new RestApiHandler.ControllerLogic(() => {
                 var param = new CommonParamsDataModel();
                 param.OrgId = Convert.ToInt32(record.o);
                 // Here p1 carries a process id, not the batch id it carries in the detail and

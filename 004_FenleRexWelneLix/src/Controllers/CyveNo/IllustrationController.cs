@@ -25,14 +25,14 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
     public class IllustrationController : ApiController
     {
         IllustrationService Service = new IllustrationService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpPost]
         [Route("GenerateDetail")]
         public HttpResponseMessage GenerateDetail(DocumentHeaderModel record)
         {
-            SelleVio.ControllerLogic logic = () =>
+            RestApiHandler.ControllerLogic logic = () =>
             {
                 Service.GenerateIllustrationData(record);
                 return "Illustration Detail Generated Successfully";
@@ -50,7 +50,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
         [Route("ReturnProposal")]
         public HttpResponseMessage ReturnProposal(IllustrationDataModel record)
         {
-            SelleVio.ControllerLogic logic = () =>
+            RestApiHandler.ControllerLogic logic = () =>
             {
                 DocHeaderUtilityILAS.UpdateProposalFromIllustration(record);
                 return "Proposal Returned Successfully";
@@ -64,7 +64,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
         [Route("GenerateDetailForPOS")]
         public HttpResponseMessage GenerateDetailForPOS(IllustrationDataModel record)
         {
-            SelleVio.ControllerLogic logic = () =>
+            RestApiHandler.ControllerLogic logic = () =>
             {
                 Service.GenerateIllustrationDataForPOS(record);
                 return "Illustration Detail Generated Successfully";
@@ -77,7 +77,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
         [Route("GenerateDetailForProposal")]
         public HttpResponseMessage GenerateDetailForProposal(DocumentHeaderModelILAS record)
         {
-            SelleVio.ControllerLogic logic = () =>
+            RestApiHandler.ControllerLogic logic = () =>
             {
                 Service.GenerateIllustrationDataForProposal(record);
                 return "Illustration Detail Generated Successfully";
@@ -91,20 +91,20 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
         [Route("GetLookUp")]
         public HttpResponseMessage GetLookUp(CommonParamsDataModelForPost PostModel)
         {
-            SelleVio.ControllerLogic logic = () =>
+            RestApiHandler.ControllerLogic logic = () =>
             {
-                PostModel.o = SelleVio.GetDecodedValue(PostModel.o);
-                PostModel.p1 = SelleVio.GetDecodedValue(PostModel.p1);
-                PostModel.p2 = SelleVio.GetDecodedValue(PostModel.p2);
-                PostModel.p3 = SelleVio.GetDecodedValue(PostModel.p3);
-                PostModel.p4 = SelleVio.GetDecodedValue(PostModel.p4);
-                PostModel.p5 = SelleVio.GetDecodedValue(PostModel.p5);
-                PostModel.p6 = SelleVio.GetDecodedValue(PostModel.p6);
-                PostModel.p7 = SelleVio.GetDecodedValue(PostModel.p7);
-                PostModel.p8 = SelleVio.GetDecodedValue(PostModel.p8);
-                PostModel.p9 = SelleVio.GetDecodedValue(PostModel.p9);
-                PostModel.p10 = SelleVio.GetDecodedValue(PostModel.p10);
-                PostModel.p11 = SelleVio.GetDecodedValue(PostModel.p11);
+                PostModel.o = RestApiHandler.GetDecodedValue(PostModel.o);
+                PostModel.p1 = RestApiHandler.GetDecodedValue(PostModel.p1);
+                PostModel.p2 = RestApiHandler.GetDecodedValue(PostModel.p2);
+                PostModel.p3 = RestApiHandler.GetDecodedValue(PostModel.p3);
+                PostModel.p4 = RestApiHandler.GetDecodedValue(PostModel.p4);
+                PostModel.p5 = RestApiHandler.GetDecodedValue(PostModel.p5);
+                PostModel.p6 = RestApiHandler.GetDecodedValue(PostModel.p6);
+                PostModel.p7 = RestApiHandler.GetDecodedValue(PostModel.p7);
+                PostModel.p8 = RestApiHandler.GetDecodedValue(PostModel.p8);
+                PostModel.p9 = RestApiHandler.GetDecodedValue(PostModel.p9);
+                PostModel.p10 = RestApiHandler.GetDecodedValue(PostModel.p10);
+                PostModel.p11 = RestApiHandler.GetDecodedValue(PostModel.p11);
                 IllustrationDataModel model = new IllustrationDataModel();
                 model.ORG_ID = Convert.ToInt32(PostModel.o);
                 model.APPLICATION_ID = Convert.ToInt32(PostModel.p1);
@@ -133,7 +133,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
         [Route("GetLookUpWithPaging")]
         public HttpResponseMessage GetLookUp(string o, string p1, string p2, string p3, int p4, string p5, string p6, string p7, string p8 = null, bool p9 = false, string p10 = null, string p11 = null, string p12 = null, string p13 = null, string draw = "1", string start = "0", string length = "10")
         {
-            SelleVio.ControllerLogic logic = () =>
+            RestApiHandler.ControllerLogic logic = () =>
             {
                 IllustrationDataModel model = new IllustrationDataModel();
                 model.ORG_ID = Convert.ToInt32(o);
@@ -163,7 +163,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
         [Route("GetExportData")]
         public HttpResponseMessage GetExportData(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic logic = () =>
+            RestApiHandler.ControllerLogic logic = () =>
             {
                 IllustrationHeaderDataModel model = new IllustrationHeaderDataModel()
                 {
@@ -189,7 +189,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
         [Route("GetExportDataMonthly")]
         public HttpResponseMessage GetExportDataMonthly(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic logic = () =>
+            RestApiHandler.ControllerLogic logic = () =>
             {
                 IllustrationHeaderDataModel model = new IllustrationHeaderDataModel()
                 {
@@ -215,7 +215,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
         [Route("GetAdhocClient")]
         public HttpResponseMessage GetAdhocClient(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logic = () =>
+            RestApiHandler.ControllerLogic logic = () =>
             {
                 IllustrationDataModel model = new IllustrationDataModel();
                 model.ORG_ID = Convert.ToInt32(record.o);
@@ -233,7 +233,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
         [Route("GetIllustrationDetail")]
         public HttpResponseMessage GetIllustrationDetail(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic logic = () =>
+            RestApiHandler.ControllerLogic logic = () =>
             {
                 IllustrationHeaderDataModel model = new IllustrationHeaderDataModel()
                 {
@@ -266,7 +266,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
         [Route("GetSavedFAP")]
         public HttpResponseMessage GetSavedFAP(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logic = () =>
+            RestApiHandler.ControllerLogic logic = () =>
             {
                 IllustrationHeaderDataModel model = new IllustrationHeaderDataModel()
                 {
@@ -293,7 +293,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
         [Route("GetCashBackValues")]
         public HttpResponseMessage GetCashBackValues(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logic = () =>
+            RestApiHandler.ControllerLogic logic = () =>
             {
                 IllustrationHeaderDataModel model = new IllustrationHeaderDataModel()
                 {
@@ -321,7 +321,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
         [Route("GetSavedMedicalRequirements")]
         public HttpResponseMessage GetSavedMedicalRequirements(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logic = () =>
+            RestApiHandler.ControllerLogic logic = () =>
             {
                 IllustrationHeaderDataModel model = new IllustrationHeaderDataModel()
                 {
@@ -346,7 +346,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
         [Route("GetSavedFunds")]
         public HttpResponseMessage GetSavedFunds(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logic = () =>
+            RestApiHandler.ControllerLogic logic = () =>
             {
                 IllustrationHeaderDataModel model = new IllustrationHeaderDataModel()
                 {
@@ -371,7 +371,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
         [Route("GetSavedRiders")]
         public HttpResponseMessage GetSavedRiders(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logic = () =>
+            RestApiHandler.ControllerLogic logic = () =>
             {
                 IllustrationHeaderDataModel model = new IllustrationHeaderDataModel()
                 {
@@ -396,7 +396,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
         [Route("CalculationProcess")]
         public HttpResponseMessage CalculationProcess(IllustrationCalculationDataModel model)
         {
-            SelleVio.ControllerLogic logic = () =>
+            RestApiHandler.ControllerLogic logic = () =>
             {
                 var listObj = Service.CalculationProcess(model, true);
                 return listObj;
@@ -410,7 +410,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
         [Route("ReviseIllustration")]
         public HttpResponseMessage ReviseIllustration(PostingDataModel record)
         {
-            SelleVio.ControllerLogic logic = () =>
+            RestApiHandler.ControllerLogic logic = () =>
             {
                 IllustrationHeaderDataModel newHeader = new IllustrationHeaderUtility().ReviseIllustration(record);
                 return "New Ref. No. " + newHeader.RefNo + " Created Successfully";
@@ -425,7 +425,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
         [Route("ConvertToProposal")]
         public HttpResponseMessage ConvertToProposal(PostingDataModel record)
         {
-            SelleVio.ControllerLogic logic = () =>
+            RestApiHandler.ControllerLogic logic = () =>
             {
                 DocumentHeaderModelILAS listObj = DocHeaderUtilityILAS.ConvertToProposal(record);
                 return listObj;
@@ -439,7 +439,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
         [Route("GetIllustrationInflationData")]
         public HttpResponseMessage GetIllustrationInflationData(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic logic = () =>
+            RestApiHandler.ControllerLogic logic = () =>
             {
                 IllustrationHeaderDataModel model = new IllustrationHeaderDataModel()
                 {
@@ -475,7 +475,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
         [Route("SaveDetail")]
         public HttpResponseMessage SaveDetail(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic logic = () =>
+            RestApiHandler.ControllerLogic logic = () =>
             {
                 IllustrationHeaderDataModel model = new IllustrationHeaderDataModel()
                 {
@@ -505,7 +505,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
         [Route("RollbackIllustration")]
         public HttpResponseMessage RollbackIllustration(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logic = () =>
+            RestApiHandler.ControllerLogic logic = () =>
             {
                 DocumentHeaderModelILAS model = new DocumentHeaderModelILAS();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -527,7 +527,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
         [Route("CalculateReverseProcess")]
         public HttpResponseMessage CalculateReverseProcess(IllustrationCalculationDataModel model)
         {
-            SelleVio.ControllerLogic logic = () =>
+            RestApiHandler.ControllerLogic logic = () =>
             {
                 Service.RunReverseCalculationProcess(model);
                 return "Success";
@@ -541,7 +541,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
         [Route("CheckForDuplicateRiderGroupCode")]
         public HttpResponseMessage CheckForDuplicateRiderGroupCode(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logic = () =>
+            RestApiHandler.ControllerLogic logic = () =>
             {
                 IllustrationHeaderDataModel model = new IllustrationHeaderDataModel()
                 {
@@ -562,7 +562,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
         [Route("GetWakalaPercent")]
         public HttpResponseMessage GetWakalaPercent(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logic = () =>
+            RestApiHandler.ControllerLogic logic = () =>
             {
                 IllustrationCalculationDataModel headerModel = new IllustrationCalculationDataModel();
                 headerModel.OrgId = record.o.ToInt32();
@@ -583,7 +583,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
         [Route("CancelIllustration")]
         public HttpResponseMessage CancelIllustration(PostingDataModel record)
         {
-            SelleVio.ControllerLogic logic = () =>
+            RestApiHandler.ControllerLogic logic = () =>
             {
                 var objService = new IllustrationService();
                 objService.CancelIllustration(record);
@@ -598,7 +598,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
         [Route("SaveIllustrationHeader")]
         public HttpResponseMessage SaveIllustrationHeader(IllustrationHeaderDataModel record)
         {
-            SelleVio.ControllerLogic logic = () =>
+            RestApiHandler.ControllerLogic logic = () =>
             {
                 return Service.SaveIllustrationHeader(record);
             };
@@ -611,7 +611,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
         [Route("SaveIllustrationFunds")]
         public HttpResponseMessage SaveIllustrationFunds(IllustrationHeaderDataModel record)
         {
-            SelleVio.ControllerLogic logic = () =>
+            RestApiHandler.ControllerLogic logic = () =>
             {
                 return Service.SaveIllustrationFunds(record);
             };
@@ -624,7 +624,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
         [Route("SaveIllustrationRiders")]
         public HttpResponseMessage SaveIllustrationRiders(IllustrationHeaderDataModel record)
         {
-            SelleVio.ControllerLogic logic = () =>
+            RestApiHandler.ControllerLogic logic = () =>
             {
                 return Service.SaveIllustrationRiders(record);
             };
@@ -637,7 +637,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
         [Route("SaveIllustrationTopUps")]
         public HttpResponseMessage SaveIllustrationTopUps(IllustrationHeaderDataModel record)
         {
-            SelleVio.ControllerLogic logic = () =>
+            RestApiHandler.ControllerLogic logic = () =>
             {
                 return Service.SaveIllustrationTopUps(record);
             };
@@ -650,7 +650,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
         [Route("SaveIllustrationOccupation")]
         public HttpResponseMessage SaveIllustrationOccupation(IllustrationHeaderDataModel record)
         {
-            SelleVio.ControllerLogic logic = () =>
+            RestApiHandler.ControllerLogic logic = () =>
             {
                 return Service.SaveIllustrationOccupation(record);
             };
@@ -663,7 +663,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
         [Route("SaveIllustrationBeneficiary")]
         public HttpResponseMessage SaveIllustrationBeneficiary(ILBeneficiaryDataModel record)
         {
-            SelleVio.ControllerLogic logic = () =>
+            RestApiHandler.ControllerLogic logic = () =>
             {
                 return Service.SaveIllustrationBeneficiary(record);
             };
@@ -676,7 +676,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
         [Route("GetReportPDF")]
         public HttpResponseMessage GetReportPDF()
         {
-            SelleVio.ControllerLogic logic = () =>
+            RestApiHandler.ControllerLogic logic = () =>
             {
                 string strFile = "Reports/Illustration/Illustration.aspx";
                 var columns = HttpContext.Current.Request.Form;
@@ -700,7 +700,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
         [Route("GetMainPlanLoading")]
         public HttpResponseMessage GetMainPlanLoading(CommonParamsOrgDTO model)
         {
-            SelleVio.ControllerLogic logic = () =>
+            RestApiHandler.ControllerLogic logic = () =>
             {
                 return Service.GetMainPlanLoading(model);
             };
@@ -713,7 +713,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
         [Route("GetLoadingRateOfProduct")]
         public HttpResponseMessage GetLoadingRateOfProduct(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logic = () =>
+            RestApiHandler.ControllerLogic logic = () =>
             {
                 IllustrationHeaderDataModel model = new IllustrationHeaderDataModel()
                 {
@@ -737,7 +737,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
         [Route("CheckRatingfromOccupatioSetup")]
         public HttpResponseMessage CheckRatingfromOccupatioSetup(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic logic = () =>
+            RestApiHandler.ControllerLogic logic = () =>
             {
                 IllustrationHeaderDataModel model = new IllustrationHeaderDataModel()
                 {

@@ -11,7 +11,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
 {
     public class PMDController : ApiController
     {
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
         PMDService Service = new PMDService();
 
 
@@ -20,7 +20,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
         [Route("api/PMD/GetMortalityChart")]
         public HttpResponseMessage GetMortalityChart(string org, string chart_type)
         {
-            SelleVio.ControllerLogic log = () => {
+            RestApiHandler.ControllerLogic log = () => {
                 return Service.GetMortalityChart(org, chart_type);
             };
             return RestApi.GetResponse(log);
@@ -31,7 +31,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
         [Route("api/PMD/CreatePolicy")]
         public HttpResponseMessage CreatePolicy(DocumentHeaderModel record)
         {
-            SelleVio.ControllerLogic log = () => {
+            RestApiHandler.ControllerLogic log = () => {
                 var doc_no =  Service.CreatePolicy(record);
                 return "PMD Document Created Successfully with Ref. No. " + doc_no;
             };

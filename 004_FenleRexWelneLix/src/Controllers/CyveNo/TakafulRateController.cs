@@ -10,7 +10,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
 {
     public class TakafulRateController : ApiController
     {
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
         TakafulRateService Service = new TakafulRateService();
 
         [HttpPost]
@@ -18,7 +18,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
         [Route("api/TakafulRate/SaveAll")]
         public HttpResponseMessage CreatePolicy(TakafulRateDataModel record)
         {
-            SelleVio.ControllerLogic log = () => {
+            RestApiHandler.ControllerLogic log = () => {
                 Service.Save(record);
                 return "Rates Saved Successfully";
             };

@@ -8,14 +8,14 @@ namespace FenleRex.WelneLix.Controllers.DocumentReference
 {
     public class DocumentReferenceNoController : ApiController
     {
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
         DocumentReferenceService service = new DocumentReferenceService();
 
         [HttpGet]
         [Route("api/DB/GetReferenceNo")]
         public HttpResponseMessage GetReferenceNo(string headerCode)
         {
-            SelleVio.ControllerLogic res = () =>
+            RestApiHandler.ControllerLogic res = () =>
             {
                 return MakeReferenceNo(headerCode);
             };

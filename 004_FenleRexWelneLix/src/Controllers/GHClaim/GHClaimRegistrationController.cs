@@ -22,7 +22,7 @@ namespace FenleRex.WelneLix.Controllers.GHClaim
         /// not shared between requests.
         /// </summary>
         GHClaimRegistrationService claimRegistrationService = new GHClaimRegistrationService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpPost]
@@ -32,24 +32,24 @@ namespace FenleRex.WelneLix.Controllers.GHClaim
             // All request parsing sits inside the delegate so that RestApi.GetResponse runs it. A
             // decoding or conversion failure therefore happens within GetResponse rather than
             // before it is called.
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 Models.Claim.ClaimModel Model = new Models.Claim.ClaimModel();
                 // Every request field arrives encoded and must go through GetDecodedValue before
                 // use. The o/p1..pN slot order is a contract with callers; reordering these
                 // assignments changes which value lands in which model field.
-                Model.OrgId = SelleVio.GetDecodedValue(PostModel.o).ToInt32();
-                Model.AppId = SelleVio.GetDecodedValue(PostModel.p1).ToInt32();
-                Model.BranchId = SelleVio.GetDecodedValue(PostModel.p2).ToInt32();
+                Model.OrgId = RestApiHandler.GetDecodedValue(PostModel.o).ToInt32();
+                Model.AppId = RestApiHandler.GetDecodedValue(PostModel.p1).ToInt32();
+                Model.BranchId = RestApiHandler.GetDecodedValue(PostModel.p2).ToInt32();
                 // IssueCount is kept as the decoded string and not converted, unlike the other
                 // numeric-looking slots, so its format passes to the service as received.
-                Model.IssueCount = SelleVio.GetDecodedValue(PostModel.p3);
-                Model.EndorsmentNo = SelleVio.GetDecodedValue(PostModel.p4).ToInt32();
-                Model.InsuredId = SelleVio.GetDecodedValue(PostModel.p5).ToInt32();
+                Model.IssueCount = RestApiHandler.GetDecodedValue(PostModel.p3);
+                Model.EndorsmentNo = RestApiHandler.GetDecodedValue(PostModel.p4).ToInt32();
+                Model.InsuredId = RestApiHandler.GetDecodedValue(PostModel.p5).ToInt32();
                 // PolicyNo and PlanCode stay strings, so any value that decodes is passed through
                 // without a numeric check.
-                Model.PolicyNo = SelleVio.GetDecodedValue(PostModel.p6);
-                Model.PlanCode = SelleVio.GetDecodedValue(PostModel.p7);
+                Model.PolicyNo = RestApiHandler.GetDecodedValue(PostModel.p6);
+                Model.PlanCode = RestApiHandler.GetDecodedValue(PostModel.p7);
                 return claimRegistrationService.GetGHBenefitDetail(Model);
             };// end of controller logic
             // The delegate is only defined above; nothing is parsed or queried until GetResponse
@@ -63,17 +63,17 @@ namespace FenleRex.WelneLix.Controllers.GHClaim
         {
             // Same parameter slots as GetGHBenefitDetail (o, p1..p7); only the service call
             // differs.
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 Models.Claim.ClaimModel Model = new Models.Claim.ClaimModel();
-                Model.OrgId = SelleVio.GetDecodedValue(PostModel.o).ToInt32();
-                Model.AppId = SelleVio.GetDecodedValue(PostModel.p1).ToInt32();
-                Model.BranchId = SelleVio.GetDecodedValue(PostModel.p2).ToInt32();
-                Model.IssueCount = SelleVio.GetDecodedValue(PostModel.p3);
-                Model.EndorsmentNo = SelleVio.GetDecodedValue(PostModel.p4).ToInt32();
-                Model.InsuredId = SelleVio.GetDecodedValue(PostModel.p5).ToInt32();
-                Model.PolicyNo = SelleVio.GetDecodedValue(PostModel.p6);
-                Model.PlanCode = SelleVio.GetDecodedValue(PostModel.p7);
+                Model.OrgId = RestApiHandler.GetDecodedValue(PostModel.o).ToInt32();
+                Model.AppId = RestApiHandler.GetDecodedValue(PostModel.p1).ToInt32();
+                Model.BranchId = RestApiHandler.GetDecodedValue(PostModel.p2).ToInt32();
+                Model.IssueCount = RestApiHandler.GetDecodedValue(PostModel.p3);
+                Model.EndorsmentNo = RestApiHandler.GetDecodedValue(PostModel.p4).ToInt32();
+                Model.InsuredId = RestApiHandler.GetDecodedValue(PostModel.p5).ToInt32();
+                Model.PolicyNo = RestApiHandler.GetDecodedValue(PostModel.p6);
+                Model.PlanCode = RestApiHandler.GetDecodedValue(PostModel.p7);
                 return claimRegistrationService.GetPlanWiseGHBenefitDetail(Model);
             };// end of controller logic
             return RestApi.GetResponse(controllerLogic);
@@ -83,24 +83,24 @@ namespace FenleRex.WelneLix.Controllers.GHClaim
         [Route("GetSubBenefitsDetail")]
         public HttpResponseMessage GetSubBenefitsDetail(CommonParamsDataModelForPost PostModel)
         {
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 Models.Claim.ClaimModel Model = new Models.Claim.ClaimModel();
-                Model.OrgId = SelleVio.GetDecodedValue(PostModel.o).ToInt32();
-                Model.AppId = SelleVio.GetDecodedValue(PostModel.p1).ToInt32();
-                Model.BranchId = SelleVio.GetDecodedValue(PostModel.p2).ToInt32();
-                Model.IssueCount = SelleVio.GetDecodedValue(PostModel.p3);
-                Model.EndorsmentNo = SelleVio.GetDecodedValue(PostModel.p4).ToInt32();
-                Model.InsuredId = SelleVio.GetDecodedValue(PostModel.p5).ToInt32();
-                Model.PolicyNo = SelleVio.GetDecodedValue(PostModel.p6);
-                Model.PlanCode = SelleVio.GetDecodedValue(PostModel.p7);
+                Model.OrgId = RestApiHandler.GetDecodedValue(PostModel.o).ToInt32();
+                Model.AppId = RestApiHandler.GetDecodedValue(PostModel.p1).ToInt32();
+                Model.BranchId = RestApiHandler.GetDecodedValue(PostModel.p2).ToInt32();
+                Model.IssueCount = RestApiHandler.GetDecodedValue(PostModel.p3);
+                Model.EndorsmentNo = RestApiHandler.GetDecodedValue(PostModel.p4).ToInt32();
+                Model.InsuredId = RestApiHandler.GetDecodedValue(PostModel.p5).ToInt32();
+                Model.PolicyNo = RestApiHandler.GetDecodedValue(PostModel.p6);
+                Model.PlanCode = RestApiHandler.GetDecodedValue(PostModel.p7);
                 // BENEFIT_CODE uses Convert.ToInt32 rather than the ToInt32 extension used above,
                 // so a missing or non-numeric p8 may fail differently from the other numeric
                 // fields. Keep that in mind before unifying the two.
-                Model.BENEFIT_CODE = Convert.ToInt32(SelleVio.GetDecodedValue(PostModel.p8));
+                Model.BENEFIT_CODE = Convert.ToInt32(RestApiHandler.GetDecodedValue(PostModel.p8));
                 // Only this endpoint reads p9; the other endpoints ignore it even when a client
                 // sends it.
-                Model.GlobalParamAppId= Convert.ToInt32(SelleVio.GetDecodedValue(PostModel.p9));
+                Model.GlobalParamAppId= Convert.ToInt32(RestApiHandler.GetDecodedValue(PostModel.p9));
                 return claimRegistrationService.GetSubBenefits(Model);
             };// end of controller logic
             return RestApi.GetResponse(controllerLogic);
@@ -111,18 +111,18 @@ namespace FenleRex.WelneLix.Controllers.GHClaim
         public HttpResponseMessage GetConditionMapping(CommonParamsDataModelForPost PostModel)
         {
             // Same slots as GetSubBenefitsDetail but without p9; p8 is the benefit code.
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 Models.Claim.ClaimModel Model = new Models.Claim.ClaimModel();
-                Model.OrgId = SelleVio.GetDecodedValue(PostModel.o).ToInt32();
-                Model.AppId = SelleVio.GetDecodedValue(PostModel.p1).ToInt32();
-                Model.BranchId = SelleVio.GetDecodedValue(PostModel.p2).ToInt32();
-                Model.IssueCount = SelleVio.GetDecodedValue(PostModel.p3);
-                Model.EndorsmentNo = SelleVio.GetDecodedValue(PostModel.p4).ToInt32();
-                Model.InsuredId = SelleVio.GetDecodedValue(PostModel.p5).ToInt32();
-                Model.PolicyNo = SelleVio.GetDecodedValue(PostModel.p6);
-                Model.PlanCode = SelleVio.GetDecodedValue(PostModel.p7);
-                Model.BENEFIT_CODE = Convert.ToInt32(SelleVio.GetDecodedValue(PostModel.p8));
+                Model.OrgId = RestApiHandler.GetDecodedValue(PostModel.o).ToInt32();
+                Model.AppId = RestApiHandler.GetDecodedValue(PostModel.p1).ToInt32();
+                Model.BranchId = RestApiHandler.GetDecodedValue(PostModel.p2).ToInt32();
+                Model.IssueCount = RestApiHandler.GetDecodedValue(PostModel.p3);
+                Model.EndorsmentNo = RestApiHandler.GetDecodedValue(PostModel.p4).ToInt32();
+                Model.InsuredId = RestApiHandler.GetDecodedValue(PostModel.p5).ToInt32();
+                Model.PolicyNo = RestApiHandler.GetDecodedValue(PostModel.p6);
+                Model.PlanCode = RestApiHandler.GetDecodedValue(PostModel.p7);
+                Model.BENEFIT_CODE = Convert.ToInt32(RestApiHandler.GetDecodedValue(PostModel.p8));
                 return claimRegistrationService.GetConditionMapping(Model);
             };// end of controller logic
             return RestApi.GetResponse(controllerLogic);
@@ -133,18 +133,18 @@ namespace FenleRex.WelneLix.Controllers.GHClaim
         public HttpResponseMessage GetExclusionMapping(CommonParamsDataModelForPost PostModel)
         {
             // Same slot layout as GetConditionMapping: o, p1..p7, with p8 as the benefit code.
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 Models.Claim.ClaimModel Model = new Models.Claim.ClaimModel();
-                Model.OrgId = SelleVio.GetDecodedValue(PostModel.o).ToInt32();
-                Model.AppId = SelleVio.GetDecodedValue(PostModel.p1).ToInt32();
-                Model.BranchId = SelleVio.GetDecodedValue(PostModel.p2).ToInt32();
-                Model.IssueCount = SelleVio.GetDecodedValue(PostModel.p3);
-                Model.EndorsmentNo = SelleVio.GetDecodedValue(PostModel.p4).ToInt32();
-                Model.InsuredId = SelleVio.GetDecodedValue(PostModel.p5).ToInt32();
-                Model.PolicyNo = SelleVio.GetDecodedValue(PostModel.p6);
-                Model.PlanCode = SelleVio.GetDecodedValue(PostModel.p7);
-                Model.BENEFIT_CODE = Convert.ToInt32(SelleVio.GetDecodedValue(PostModel.p8));
+                Model.OrgId = RestApiHandler.GetDecodedValue(PostModel.o).ToInt32();
+                Model.AppId = RestApiHandler.GetDecodedValue(PostModel.p1).ToInt32();
+                Model.BranchId = RestApiHandler.GetDecodedValue(PostModel.p2).ToInt32();
+                Model.IssueCount = RestApiHandler.GetDecodedValue(PostModel.p3);
+                Model.EndorsmentNo = RestApiHandler.GetDecodedValue(PostModel.p4).ToInt32();
+                Model.InsuredId = RestApiHandler.GetDecodedValue(PostModel.p5).ToInt32();
+                Model.PolicyNo = RestApiHandler.GetDecodedValue(PostModel.p6);
+                Model.PlanCode = RestApiHandler.GetDecodedValue(PostModel.p7);
+                Model.BENEFIT_CODE = Convert.ToInt32(RestApiHandler.GetDecodedValue(PostModel.p8));
                 return claimRegistrationService.GetExclusionMapping(Model);
             };// end of controller logic
             return RestApi.GetResponse(controllerLogic);
@@ -156,18 +156,18 @@ namespace FenleRex.WelneLix.Controllers.GHClaim
         {
             // Pool endpoints use only o and p1..p5; no insured id, plan code or benefit code is
             // read.
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 Models.Claim.ClaimModel Model = new Models.Claim.ClaimModel();
-                Model.OrgId = SelleVio.GetDecodedValue(PostModel.o).ToInt32();
-                Model.AppId = SelleVio.GetDecodedValue(PostModel.p1).ToInt32();
-                Model.BranchId = SelleVio.GetDecodedValue(PostModel.p2).ToInt32();
-                Model.IssueCount = SelleVio.GetDecodedValue(PostModel.p3);
-                Model.EndorsmentNo = SelleVio.GetDecodedValue(PostModel.p4).ToInt32();
+                Model.OrgId = RestApiHandler.GetDecodedValue(PostModel.o).ToInt32();
+                Model.AppId = RestApiHandler.GetDecodedValue(PostModel.p1).ToInt32();
+                Model.BranchId = RestApiHandler.GetDecodedValue(PostModel.p2).ToInt32();
+                Model.IssueCount = RestApiHandler.GetDecodedValue(PostModel.p3);
+                Model.EndorsmentNo = RestApiHandler.GetDecodedValue(PostModel.p4).ToInt32();
                 // In the three pool endpoints p5 carries the policy number, not the insured id;
                 // the slots shift because these calls take no insured id or plan code. A client
                 // reusing the benefit endpoints' layout would send the wrong field here.
-                Model.PolicyNo = SelleVio.GetDecodedValue(PostModel.p5);
+                Model.PolicyNo = RestApiHandler.GetDecodedValue(PostModel.p5);
                 return claimRegistrationService.GetPolicyPools(Model);
             };// end of controller logic
             return RestApi.GetResponse(controllerLogic);
@@ -177,15 +177,15 @@ namespace FenleRex.WelneLix.Controllers.GHClaim
         public HttpResponseMessage GetPoolDistribution(CommonParamsDataModelForPost PostModel)
         {
             // Same five-slot layout as GetPolicyPools.
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 Models.Claim.ClaimModel Model = new Models.Claim.ClaimModel();
-                Model.OrgId = SelleVio.GetDecodedValue(PostModel.o).ToInt32();
-                Model.AppId = SelleVio.GetDecodedValue(PostModel.p1).ToInt32();
-                Model.BranchId = SelleVio.GetDecodedValue(PostModel.p2).ToInt32();
-                Model.IssueCount = SelleVio.GetDecodedValue(PostModel.p3);
-                Model.EndorsmentNo = SelleVio.GetDecodedValue(PostModel.p4).ToInt32();
-                Model.PolicyNo = SelleVio.GetDecodedValue(PostModel.p5);
+                Model.OrgId = RestApiHandler.GetDecodedValue(PostModel.o).ToInt32();
+                Model.AppId = RestApiHandler.GetDecodedValue(PostModel.p1).ToInt32();
+                Model.BranchId = RestApiHandler.GetDecodedValue(PostModel.p2).ToInt32();
+                Model.IssueCount = RestApiHandler.GetDecodedValue(PostModel.p3);
+                Model.EndorsmentNo = RestApiHandler.GetDecodedValue(PostModel.p4).ToInt32();
+                Model.PolicyNo = RestApiHandler.GetDecodedValue(PostModel.p5);
                 return claimRegistrationService.GetPoolDistribution(Model);
             };// end of controller logic
             return RestApi.GetResponse(controllerLogic);
@@ -197,15 +197,15 @@ namespace FenleRex.WelneLix.Controllers.GHClaim
         {
             // Same five-slot layout as GetPolicyPools; the service method is named
             // PoolRelationWiseMaxAge without the Get prefix.
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 Models.Claim.ClaimModel Model = new Models.Claim.ClaimModel();
-                Model.OrgId = SelleVio.GetDecodedValue(PostModel.o).ToInt32();
-                Model.AppId = SelleVio.GetDecodedValue(PostModel.p1).ToInt32();
-                Model.BranchId = SelleVio.GetDecodedValue(PostModel.p2).ToInt32();
-                Model.IssueCount = SelleVio.GetDecodedValue(PostModel.p3);
-                Model.EndorsmentNo = SelleVio.GetDecodedValue(PostModel.p4).ToInt32();
-                Model.PolicyNo = SelleVio.GetDecodedValue(PostModel.p5);
+                Model.OrgId = RestApiHandler.GetDecodedValue(PostModel.o).ToInt32();
+                Model.AppId = RestApiHandler.GetDecodedValue(PostModel.p1).ToInt32();
+                Model.BranchId = RestApiHandler.GetDecodedValue(PostModel.p2).ToInt32();
+                Model.IssueCount = RestApiHandler.GetDecodedValue(PostModel.p3);
+                Model.EndorsmentNo = RestApiHandler.GetDecodedValue(PostModel.p4).ToInt32();
+                Model.PolicyNo = RestApiHandler.GetDecodedValue(PostModel.p5);
                 return claimRegistrationService.PoolRelationWiseMaxAge(Model);
             };// end of controller logic
             return RestApi.GetResponse(controllerLogic);

@@ -23,7 +23,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         /// once per request, so no state is carried between calls through these fields.
         /// </summary>
         readonly BulkKnockoffPaymentService Service = new BulkKnockoffPaymentService();
-        readonly SelleVio RestApi = new SelleVio();
+        readonly RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpGet]
@@ -32,7 +32,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         {
             // The work is wrapped in a delegate so that RestApi.GetResponse decides when it runs
             // and how its result or exception becomes the HTTP response.
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
 
                 CommonParamsDataModel model = new CommonParamsDataModel();
@@ -69,7 +69,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage GetAdviceData(CommonParamsDataModelForPost record)
         {
 
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
 
                 // The positional parameters p3 to p13 are mapped by position only, so a client
@@ -103,7 +103,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("SaveBulkKnockOff")]
         public HttpResponseMessage SaveBulkKnockOff(BulkKnockOffModel model)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 // The bound body is sanitised in place, inside the delegate, so that a failure
                 // here is reported through the same handler as a failure in the service call.
@@ -120,7 +120,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage GetKnockoffDetail(CommonParamsOrgDTO record)
         {
 
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 BulkKnockOffModel model = new BulkKnockOffModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -143,7 +143,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         {
 
 
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 BulkKnockOffModel model = new BulkKnockOffModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -166,39 +166,39 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage GetLookUp(CommonParamsDataModelForPost PostModel)
         {
 
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
 
                 // Every field is decoded before any value is converted or compared below. A value
                 // that was still encoded would fail Convert.ToInt32 or never equal "Y".
-                PostModel.o = SelleVio.GetDecodedValue(PostModel.o);
-                PostModel.p1 = SelleVio.GetDecodedValue(PostModel.p1);
-                PostModel.p2 = SelleVio.GetDecodedValue(PostModel.p2);
-                PostModel.p3 = SelleVio.GetDecodedValue(PostModel.p3);
-                PostModel.p4 = SelleVio.GetDecodedValue(PostModel.p4);
-                PostModel.p5 = SelleVio.GetDecodedValue(PostModel.p5);
-                PostModel.p6 = SelleVio.GetDecodedValue(PostModel.p6);
-                PostModel.p7 = SelleVio.GetDecodedValue(PostModel.p7);
-                PostModel.p8 = SelleVio.GetDecodedValue(PostModel.p8);
-                PostModel.p9 = SelleVio.GetDecodedValue(PostModel.p9);
-                PostModel.p10 = SelleVio.GetDecodedValue(PostModel.p10);
-                PostModel.p11 = SelleVio.GetDecodedValue(PostModel.p11);
-                PostModel.p12 = SelleVio.GetDecodedValue(PostModel.p12);
-                PostModel.p13 = SelleVio.GetDecodedValue(PostModel.p13);
-                PostModel.p14 = SelleVio.GetDecodedValue(PostModel.p14);
-                PostModel.p15 = SelleVio.GetDecodedValue(PostModel.p15);
-                PostModel.p16 = SelleVio.GetDecodedValue(PostModel.p16);
-                PostModel.p17 = SelleVio.GetDecodedValue(PostModel.p17);
-                PostModel.p18 = SelleVio.GetDecodedValue(PostModel.p18);
-                PostModel.p19 = SelleVio.GetDecodedValue(PostModel.p19);
-                PostModel.p20 = SelleVio.GetDecodedValue(PostModel.p20);
-                PostModel.p21 = SelleVio.GetDecodedValue(PostModel.p21);
-                PostModel.p22 = SelleVio.GetDecodedValue(PostModel.p22);
-                PostModel.p23 = SelleVio.GetDecodedValue(PostModel.p23);
-                PostModel.p24 = SelleVio.GetDecodedValue(PostModel.p24);
-                PostModel.p25 = SelleVio.GetDecodedValue(PostModel.p25);
-                PostModel.p26 = SelleVio.GetDecodedValue(PostModel.p26);
-                PostModel.p27 = SelleVio.GetDecodedValue(PostModel.p27);
+                PostModel.o = RestApiHandler.GetDecodedValue(PostModel.o);
+                PostModel.p1 = RestApiHandler.GetDecodedValue(PostModel.p1);
+                PostModel.p2 = RestApiHandler.GetDecodedValue(PostModel.p2);
+                PostModel.p3 = RestApiHandler.GetDecodedValue(PostModel.p3);
+                PostModel.p4 = RestApiHandler.GetDecodedValue(PostModel.p4);
+                PostModel.p5 = RestApiHandler.GetDecodedValue(PostModel.p5);
+                PostModel.p6 = RestApiHandler.GetDecodedValue(PostModel.p6);
+                PostModel.p7 = RestApiHandler.GetDecodedValue(PostModel.p7);
+                PostModel.p8 = RestApiHandler.GetDecodedValue(PostModel.p8);
+                PostModel.p9 = RestApiHandler.GetDecodedValue(PostModel.p9);
+                PostModel.p10 = RestApiHandler.GetDecodedValue(PostModel.p10);
+                PostModel.p11 = RestApiHandler.GetDecodedValue(PostModel.p11);
+                PostModel.p12 = RestApiHandler.GetDecodedValue(PostModel.p12);
+                PostModel.p13 = RestApiHandler.GetDecodedValue(PostModel.p13);
+                PostModel.p14 = RestApiHandler.GetDecodedValue(PostModel.p14);
+                PostModel.p15 = RestApiHandler.GetDecodedValue(PostModel.p15);
+                PostModel.p16 = RestApiHandler.GetDecodedValue(PostModel.p16);
+                PostModel.p17 = RestApiHandler.GetDecodedValue(PostModel.p17);
+                PostModel.p18 = RestApiHandler.GetDecodedValue(PostModel.p18);
+                PostModel.p19 = RestApiHandler.GetDecodedValue(PostModel.p19);
+                PostModel.p20 = RestApiHandler.GetDecodedValue(PostModel.p20);
+                PostModel.p21 = RestApiHandler.GetDecodedValue(PostModel.p21);
+                PostModel.p22 = RestApiHandler.GetDecodedValue(PostModel.p22);
+                PostModel.p23 = RestApiHandler.GetDecodedValue(PostModel.p23);
+                PostModel.p24 = RestApiHandler.GetDecodedValue(PostModel.p24);
+                PostModel.p25 = RestApiHandler.GetDecodedValue(PostModel.p25);
+                PostModel.p26 = RestApiHandler.GetDecodedValue(PostModel.p26);
+                PostModel.p27 = RestApiHandler.GetDecodedValue(PostModel.p27);
 
 
                 // The flag/value pairs follow one pattern: an odd parameter holds "Y" to turn a
@@ -246,7 +246,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("UpdateBulkKnockoff")]
         public HttpResponseMessage UpdateBulkKnockoff(BulkKnockOffModel model)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 Sanitizer.SanitizeObject(model);
                 Service.UpdateRecord(model);
@@ -264,7 +264,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage GetKnockOffSummary(CommonParamsOrgDTO record)
         {
 
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 BulkKnockOffModel model = new BulkKnockOffModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -284,7 +284,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage GetVoucherRefNoByAdvType(CommonParamsOrgDTO record)
         {
 
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 BulkKnockOffModel model = new BulkKnockOffModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -306,7 +306,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage PreLockCheck(CommonParamsOrgDTO record)
         {
 
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 BulkKnockOffModel model = new BulkKnockOffModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -328,7 +328,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("UpdateFlag")]
         public HttpResponseMessage UpdateFlag(CommonParamsDataModel model)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
 
                 // The body goes straight to the service with no sanitising step, unlike the other
@@ -344,7 +344,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("CancelKnockOff")]
         public HttpResponseMessage CancelKnockOff(BulkKnockOffModel model)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 Sanitizer.SanitizeObject(model);
                 // The cancel call returns nothing. The confirmation text is sent only if it
@@ -361,7 +361,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("UpdateKnockOffFlag")]
         public HttpResponseMessage UpdateKnockOffFlag(BulkKnockOffModel model)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 Sanitizer.SanitizeObject(model);
 
@@ -411,7 +411,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
             // Sanitising runs before the delegate is built, outside the handler wrapper, and is
             // not repeated inside it.
             Sanitizer.SanitizeObject(model);
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 Service.PostRecord(model);
                 return "KnockOff Post Successfully " ;
@@ -423,7 +423,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("GetAdviceType")]
         public HttpResponseMessage GetAdviceType( CommonParamsOrgDTO record)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 BulkKnockOffModel model = new BulkKnockOffModel();
                 // The advice payment type is set before the org id. The order has no effect,
@@ -443,7 +443,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage UpdateHeader(BulkKnockOffModel model)
         {
 
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 Sanitizer.SanitizeObject(model);
                 Service.UpdateHeader(model);
@@ -460,7 +460,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage GetBatchNumber(BaseDTO model)
         {
             // The base DTO is sanitised in place and passed on unchanged, with no field mapping.
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 Sanitizer.SanitizeObject(model);
                 return Service.GetBatchNumber(model);

@@ -23,14 +23,14 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         /// is shared between requests.
         /// </summary>
         readonly COASetupGLService Service = new COASetupGLService();
-        readonly SelleVio RestApi = new SelleVio();
+        readonly RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpPost]
         [Route("GetNature")]
         public HttpResponseMessage GetNature(BaseDTO model)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.GetNature(model);
             });
@@ -43,7 +43,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("GetMaxLevel")]
         public HttpResponseMessage GetMaxLevel(CommonParamsOrgDTO record)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 COASetupGLModel model = new COASetupGLModel();
                 // This action converts the org id with ConversionExtensions.ToInt32, while GetCoaCode
@@ -66,7 +66,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("GetCOADEFINTION")]
         public HttpResponseMessage GetCOADEFINTION(BaseDTO model)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.GetCOADEFINTION(model);
             });
@@ -80,7 +80,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("GetMappedDimensions")]
         public HttpResponseMessage GetMappedDimensions(COASetupDTO model)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.GetMappedDimensions(model);
             });
@@ -93,7 +93,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("GetLevel")]
         public HttpResponseMessage GetLevel(CommonParamsDataModelForPost record)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
 
@@ -114,7 +114,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("GetSubNature")]
         public HttpResponseMessage GetSubNature(CommonParamsDataModelForPost record)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
 
@@ -132,7 +132,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("GetDimensions")]
         public HttpResponseMessage GetDimensions(CommonParamsDataModelForPost record)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
 
@@ -148,7 +148,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("GetCoaCode")]
         public HttpResponseMessage GetCoaCode(CommonParamsDataModelForPost record)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
 
@@ -166,7 +166,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("GetCoaLevelDefinition")]
         public HttpResponseMessage GetCoaLevelDefinition(CommonParamsDataModelForPost record)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
 

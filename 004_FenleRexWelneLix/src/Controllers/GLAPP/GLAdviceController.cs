@@ -8,7 +8,7 @@ using FenleRex.WelneLix.Models.DTO;
 using FenleRex.WelneLix.Models.GLApp;
 using FenleRex.WelneLix.Services.GLApp;
 using FenleRex.WelneLix.CalvoVio;
-using static FenleRex.DordaTia.Utils.SelleVio;
+using static FenleRex.DordaTia.Utils.RestApiHandler;
 
 namespace FenleRex.WelneLix.Controllers.GLAPP
 {
@@ -26,7 +26,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         /// </summary>
         GLAdviceService Service = new GLAdviceService();
 
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         [System.Web.Http.Authorize]
         [HttpPost]

@@ -13,7 +13,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
     public class GLController : ApiController
     {
         GLService Service = new GLService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpPost]
@@ -21,7 +21,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage UpdateLockVerify(VoucherHeaderModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic debit = () =>
+            RestApiHandler.ControllerLogic debit = () =>
             {
                 Service.SaveVouhcerHeader(record);
                 return $"Voucher Header Saved Successfully";
@@ -35,7 +35,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage VerifySumDebitAndCreditOfAdvice(AdviceHeaderModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic debit = () =>
+            RestApiHandler.ControllerLogic debit = () =>
             {
                 return Service.VerifySumDebitAndCreditOfAdvice(record);
             };
@@ -48,7 +48,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage UpdateHeaderVerify(VoucherHeaderModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic debit = () =>
+            RestApiHandler.ControllerLogic debit = () =>
             {
                 Service.UpdateVoucherVerifyStatus(record);
                 return "Voucher Header Verified Successfully";
@@ -62,7 +62,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage BulkUpdateHeaderVerify(VoucherHeaderModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic debit = () =>
+            RestApiHandler.ControllerLogic debit = () =>
             {
                 Service.BulkUpdateHeaderVerify(record);
                 return "Voucher Header Verified Successfully";
@@ -76,7 +76,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage CopyAndInsertAdviceDetail(AdviceDetailModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic debit = () =>
+            RestApiHandler.ControllerLogic debit = () =>
             {
                 Service.CopyAndInsertAdviceDetail(record);
                 return "Copy And Inserted Successfully";
@@ -90,7 +90,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage CopyAndInsertAdviceSubLedger(AdviceDetailModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic debit = () =>
+            RestApiHandler.ControllerLogic debit = () =>
             {
                 Service.CopyAndInsertAdviceSubLedger(record);
                 return "Copy And Inserted Successfully";
@@ -103,7 +103,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("GeneratePeriods")]
         public HttpResponseMessage GeneratePeriods(PeriodSetupDataModel record)
         {
-            SelleVio.ControllerLogic debit = () =>
+            RestApiHandler.ControllerLogic debit = () =>
             {
                 string message = "Periods for fiscal year generated";
                 Service.GeneratePeriods(record);
@@ -118,7 +118,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage DeletePeriods(PeriodSetupDataModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic debit = () =>
+            RestApiHandler.ControllerLogic debit = () =>
             {
                 string message = "Periods for fiscal year deleted";
                 Service.DeletePeriods(record);
@@ -133,7 +133,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage ReverseVoucher(VoucherHeaderModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic debit = () =>
+            RestApiHandler.ControllerLogic debit = () =>
             {
                 var revHeader = Service.ReverseVouhcerHeader(record);
                 if (revHeader.ReverseVoucher == false)
@@ -156,7 +156,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage ReverseReceiptBulk(VoucherHeaderModel[] record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic debit = () =>
+            RestApiHandler.ControllerLogic debit = () =>
             {
                 var revHeader = Service.ReverseReceiptBulk(record);
                 if (revHeader.ReverseVoucher == false)
@@ -178,7 +178,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage UpdateHeaderApproval(VoucherHeaderModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic debit = () =>
+            RestApiHandler.ControllerLogic debit = () =>
             {
                 string msg = "Voucher Approved successfully";
                 if (record.VOUCHER_STATUS == "D")
@@ -199,7 +199,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage BulksUpdateHeaderApproval(VoucherHeaderModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic debit = () =>
+            RestApiHandler.ControllerLogic debit = () =>
             {
                 string msg = "Advice Approved successfully";
                 if (record.Details[0].VOUCHER_STATUS == "D")
@@ -219,7 +219,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage UpdateHeaderCancel(VoucherHeaderModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic debit = () =>
+            RestApiHandler.ControllerLogic debit = () =>
             {
                 Service.UpdateVoucherCancelSatus(record);
                 return "Voucher Header Cancelled Successfully";
@@ -234,7 +234,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage UpdateHeader(VoucherHeaderModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic debit = () =>
+            RestApiHandler.ControllerLogic debit = () =>
             {
                 Service.UpdateVouhcerHeader(record);
                 return $"Voucher Header Saved Successfully";
@@ -248,7 +248,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage DeleteeVoucherHeader(VoucherHeaderModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic debit = () =>
+            RestApiHandler.ControllerLogic debit = () =>
             {
                 Service.DeleteVoucherHeader(record);
                 return $"Voucher Header deleted Successfully";
@@ -265,7 +265,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         {
             Sanitizer.SanitizeObject(record);
 
-            SelleVio.ControllerLogic debit = () =>
+            RestApiHandler.ControllerLogic debit = () =>
             {
                 Service.UpdateVoucherDetail(record);
                 return $"Voucher Detail Saved Successfuly";
@@ -279,7 +279,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage DeleteVoucherDetail(VoucherDetailModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic debit = () =>
+            RestApiHandler.ControllerLogic debit = () =>
             {
                 Service.DeleteVoucheretail(record);
                 return $"Voucher Detail deleted Successfuly";
@@ -292,7 +292,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("{org}/{FiscalYear}/RunYearEndProcess")]
         public HttpResponseMessage RunYearEndProcess(string org, string FiscalYear)
         {
-            SelleVio.ControllerLogic debit = () =>
+            RestApiHandler.ControllerLogic debit = () =>
             {
                 Service.RunYearEndProcess(org, FiscalYear);
                 return $"Year End Process Run Successfully";
@@ -305,7 +305,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("{org}/{FiscalYear}/CloseFiscalYear")]
         public HttpResponseMessage CloseFiscalYear(string org, string FiscalYear)
         {
-            SelleVio.ControllerLogic debit = () =>
+            RestApiHandler.ControllerLogic debit = () =>
             {
                 Service.CloseFiscalYear(org, FiscalYear);
                 return $"Year Closed Successfully";
@@ -320,7 +320,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage CheckAdvicesInDetail(AdviceHeaderModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic debit = () =>
+            RestApiHandler.ControllerLogic debit = () =>
             {
                 var revHeader = Service.CheckAdvicesInDetail(record);
                 return $"Reverse Voucher " + revHeader.VOUCHER_REF_NO + " Created Successfully";
@@ -336,7 +336,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage ReverseReceiptAdviceBulk(AdviceHeaderModel[] record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic debit = () =>
+            RestApiHandler.ControllerLogic debit = () =>
             {
                 var revHeader = Service.ReverseReceiptAdviceBulk(record);
                 return $"Reverse Voucher " + revHeader.VOUCHER_REF_NO + " Created Successfully";
@@ -351,7 +351,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage CheckSelectedAdvice(AdviceHeaderModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic debit = () =>
+            RestApiHandler.ControllerLogic debit = () =>
             {
                 Service.CheckSelectedAdvice(record);
                 return "";

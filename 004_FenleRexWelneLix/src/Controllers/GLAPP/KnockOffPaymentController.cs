@@ -16,14 +16,14 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
     public class KnockOffPaymentController : ApiController
     {
         KnockOffPaymentService Service = new KnockOffPaymentService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpPost]
         [Route("SaveTax")]
         public HttpResponseMessage SaveVoucherDetail(KnockOffPaymentTaxDataModel record)
         {
-            SelleVio.ControllerLogic Logic = delegate ()
+            RestApiHandler.ControllerLogic Logic = delegate ()
             {
 
                 Service.SaveTaxRow(record);
@@ -40,21 +40,21 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("GetLookUp")]
         public HttpResponseMessage GetLookUp(CommonParamsDataModelForPost PostModel)
         {
-            SelleVio.ControllerLogic Logic = delegate ()
+            RestApiHandler.ControllerLogic Logic = delegate ()
             {
 
-                PostModel.o = SelleVio.GetDecodedValue(PostModel.o);
-                PostModel.p1 = SelleVio.GetDecodedValue(PostModel.p1);
-                PostModel.p2 = SelleVio.GetDecodedValue(PostModel.p2);
-                PostModel.p3 = SelleVio.GetDecodedValue(PostModel.p3);
-                PostModel.p4 = SelleVio.GetDecodedValue(PostModel.p4);
-                PostModel.p5 = SelleVio.GetDecodedValue(PostModel.p5);
-                PostModel.p6 = SelleVio.GetDecodedValue(PostModel.p6);
-                PostModel.p7 = SelleVio.GetDecodedValue(PostModel.p7);
-                PostModel.p8 = SelleVio.GetDecodedValue(PostModel.p8);
-                PostModel.p9 = SelleVio.GetDecodedValue(PostModel.p9);
-                PostModel.p10 = SelleVio.GetDecodedValue(PostModel.p10);
-                PostModel.p11 = SelleVio.GetDecodedValue(PostModel.p11);
+                PostModel.o = RestApiHandler.GetDecodedValue(PostModel.o);
+                PostModel.p1 = RestApiHandler.GetDecodedValue(PostModel.p1);
+                PostModel.p2 = RestApiHandler.GetDecodedValue(PostModel.p2);
+                PostModel.p3 = RestApiHandler.GetDecodedValue(PostModel.p3);
+                PostModel.p4 = RestApiHandler.GetDecodedValue(PostModel.p4);
+                PostModel.p5 = RestApiHandler.GetDecodedValue(PostModel.p5);
+                PostModel.p6 = RestApiHandler.GetDecodedValue(PostModel.p6);
+                PostModel.p7 = RestApiHandler.GetDecodedValue(PostModel.p7);
+                PostModel.p8 = RestApiHandler.GetDecodedValue(PostModel.p8);
+                PostModel.p9 = RestApiHandler.GetDecodedValue(PostModel.p9);
+                PostModel.p10 = RestApiHandler.GetDecodedValue(PostModel.p10);
+                PostModel.p11 = RestApiHandler.GetDecodedValue(PostModel.p11);
 
                 CommonParamsDataModel requestModel = new CommonParamsDataModel
                 {
@@ -89,7 +89,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("GetAdviceData")]
         public HttpResponseMessage GetAdviceData(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic Logic = delegate ()
+            RestApiHandler.ControllerLogic Logic = delegate ()
             {
 
                 CommonParamsDataModel requestModel = new CommonParamsDataModel
@@ -125,7 +125,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage CopyAndInsertKnockOffPaymentDetail(KnockOffPaymentTaxDataModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic Logic = delegate ()
+            RestApiHandler.ControllerLogic Logic = delegate ()
             {
                 Service.CopyAndInsertKnockOffPaymentBankDetail(record);
                 return "Copy And Inserted Successfully";
@@ -142,7 +142,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage CopyAndInsertKnockOffPaymentAdjustDetail(KnockOffPaymentTaxDataModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic Logic = delegate ()
+            RestApiHandler.ControllerLogic Logic = delegate ()
             {
                 Service.CopyAndInsertKnockOffPaymentAdjustDetail(record);
                 return "Copy And Inserted Successfully";
@@ -158,7 +158,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage CheckDebitCreditMatch(KnockOffHeaderDataModel model)
         {
             Sanitizer.SanitizeObject(model);
-            SelleVio.ControllerLogic Logic = delegate ()
+            RestApiHandler.ControllerLogic Logic = delegate ()
             {
                 Service.CheckDebitCreditMatch(model);
                 return "";
@@ -176,7 +176,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage UnLockRecord(KnockOffHeaderDataModel model)
         {
             Sanitizer.SanitizeObject(model);
-            SelleVio.ControllerLogic Logic = delegate ()
+            RestApiHandler.ControllerLogic Logic = delegate ()
             {
                 Service.UnLockRecord(model);
                 return "KnockOff UnLocked Successfully ";
@@ -191,7 +191,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage ReverseAutoVoucher(KnockOffHeaderDataModel model)
         {
             Sanitizer.SanitizeObject(model);
-            SelleVio.ControllerLogic Logic = delegate ()
+            RestApiHandler.ControllerLogic Logic = delegate ()
             {
                 return Service.ReverseAutoVoucher(model);
             };
@@ -208,7 +208,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage KnockOffPost(KnockOffHeaderDataModel model)
         {
             Sanitizer.SanitizeObject(model);
-            SelleVio.ControllerLogic Logic = delegate ()
+            RestApiHandler.ControllerLogic Logic = delegate ()
             {
                 VoucherHeaderModel UpdateModel = null;
 
@@ -225,7 +225,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage CancelRecord(KnockOffHeaderDataModel model)
         {
             Sanitizer.SanitizeObject(model);
-            SelleVio.ControllerLogic Logic = delegate ()
+            RestApiHandler.ControllerLogic Logic = delegate ()
             {
                 Service.CancelRecord(model);
                 return "KnockOff Cancel Successfully ";
@@ -242,7 +242,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage UnVerify(KnockOffHeaderDataModel model)
         {
             Sanitizer.SanitizeObject(model);
-            SelleVio.ControllerLogic Logic = delegate ()
+            RestApiHandler.ControllerLogic Logic = delegate ()
             {
                 Service.UnVerifyRecord(model);
                 return "KnockOff Reject Successfully ";
@@ -258,7 +258,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage VerifyRecord(KnockOffHeaderDataModel model)
         {
             Sanitizer.SanitizeObject(model);
-            SelleVio.ControllerLogic Logic = delegate ()
+            RestApiHandler.ControllerLogic Logic = delegate ()
             {
                 Service.VerifyRecord(model);
                 return "KnockOff Verified Successfully ";
@@ -274,7 +274,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage SaveDetail(KnockOffHeaderDataModel model)
         {
             Sanitizer.SanitizeObject(model);
-            SelleVio.ControllerLogic Logic = delegate ()
+            RestApiHandler.ControllerLogic Logic = delegate ()
             {
 
                 Service.SaveDetail(model);
@@ -294,7 +294,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage DeleteDetail(KnockOffHeaderDataModel model)
         {
             Sanitizer.SanitizeObject(model);
-            SelleVio.ControllerLogic Logic = delegate ()
+            RestApiHandler.ControllerLogic Logic = delegate ()
             {
                 Service.DeleteDetail(model);
                 return "Record Deleted Successfully";
@@ -309,7 +309,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage UpdateDetail(KnockOffHeaderDataModel model)
         {
             Sanitizer.SanitizeObject(model);
-            SelleVio.ControllerLogic Logic = delegate ()
+            RestApiHandler.ControllerLogic Logic = delegate ()
             {
                 Service.UpdateDetail(model);
                 return "KnockOff Amount Updated";
@@ -327,7 +327,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage SetCustomQueryForAdjustment(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic Logic = delegate ()
+            RestApiHandler.ControllerLogic Logic = delegate ()
             {
                 CommonParamsDataModel requestParams = new CommonParamsDataModel();
                 requestParams.OrgId = Convert.ToInt32(record.o);
@@ -347,7 +347,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage SetCustomQueryForBankDetails(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic Logic = delegate ()
+            RestApiHandler.ControllerLogic Logic = delegate ()
             {
                 CommonParamsDataModel requestParams = new CommonParamsDataModel();
                 requestParams.OrgId = Convert.ToInt32(record.o);
@@ -367,7 +367,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("GetMultiBankData")]
         public HttpResponseMessage GetMultiBankData(KnockOffDTO model)
         {
-            SelleVio.ControllerLogic Logic = delegate ()
+            RestApiHandler.ControllerLogic Logic = delegate ()
             {
                 return Service.GetMultiBankData(model);
             };
@@ -380,7 +380,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("GetKnockOffPolicyDetailGrid")]
         public HttpResponseMessage GetKnockOffPolicyDetailGrid(KnockOffDTO model)
         {
-            SelleVio.ControllerLogic Logic = delegate ()
+            RestApiHandler.ControllerLogic Logic = delegate ()
             {
                 return Service.GetKnockOffPolicyDetailGrid(model);
             };
@@ -396,7 +396,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("GetAdjustmentData")]
         public HttpResponseMessage GetAdjustmentData(KnockOffDTO model)
         {
-            SelleVio.ControllerLogic Logic = delegate ()
+            RestApiHandler.ControllerLogic Logic = delegate ()
             {
                 return Service.GetAdjustmentData(model);
             };
@@ -413,7 +413,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("GetAdvicesDetail")]
         public HttpResponseMessage GetAdvicesDetail(KnockOffDTO model)
         {
-            SelleVio.ControllerLogic Logic = delegate ()
+            RestApiHandler.ControllerLogic Logic = delegate ()
             {
                 return Service.GetAdvicesDetail(model);
             };
@@ -430,7 +430,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("GetSubLedgerAccount")]
         public HttpResponseMessage GetSubLedgerAccount(SubLedgerAccountDTO model)
         {
-            SelleVio.ControllerLogic Logic = delegate ()
+            RestApiHandler.ControllerLogic Logic = delegate ()
             {
                 return Service.GetSubLedgerAccount(model);
             };
@@ -445,7 +445,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage GetVoucherTypes(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic Logic = delegate ()
+            RestApiHandler.ControllerLogic Logic = delegate ()
             {
                 CommonParamsDataModel requestParams = new CommonParamsDataModel();
                 requestParams.OrgId = Convert.ToInt32(record.o);
@@ -463,7 +463,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage GetAllVoucherTypes(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic Logic = delegate ()
+            RestApiHandler.ControllerLogic Logic = delegate ()
             {
                 CommonParamsDataModel requestParams = new CommonParamsDataModel();
                 requestParams.OrgId = Convert.ToInt32(record.o);
@@ -487,7 +487,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("GetHeaderSavedData")]
         public HttpResponseMessage GetHeaderSavedData(KnockOffDTO model)
         {
-            SelleVio.ControllerLogic Logic = delegate ()
+            RestApiHandler.ControllerLogic Logic = delegate ()
             {
                 return Service.GetHeaderSavedData(model);
             };
@@ -502,7 +502,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("CheckLockFlag")]
         public HttpResponseMessage CheckLockFlag(KnockOffDTO model)
         {
-            SelleVio.ControllerLogic Logic = delegate ()
+            RestApiHandler.ControllerLogic Logic = delegate ()
             {
                 return Service.CheckLockFlag(model);
             };
@@ -516,7 +516,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("CheckPostFlag")]
         public HttpResponseMessage CheckPostFlag(KnockOffDTO model)
         {
-            SelleVio.ControllerLogic Logic = delegate ()
+            RestApiHandler.ControllerLogic Logic = delegate ()
             {
                 return Service.CheckPostFlag(model);
             };
@@ -536,7 +536,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("GetCurrencyRate")]
         public HttpResponseMessage GetCurrencyRate(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic Logic = delegate ()
+            RestApiHandler.ControllerLogic Logic = delegate ()
             {
                 CommonParamsDataModel requestParams = new CommonParamsDataModel();
                 requestParams.CurrencyCode = record.p1;
@@ -551,7 +551,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("GetCOAData")]
         public HttpResponseMessage GetCOAData(BaseDTO model)
         {
-            SelleVio.ControllerLogic Logic = delegate ()
+            RestApiHandler.ControllerLogic Logic = delegate ()
             {
                 return Service.GetCOAData(model);
             };
@@ -564,7 +564,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("GetOpenPeriods")]
         public HttpResponseMessage GetOpenPeriods(BaseDTO model)
         {
-            SelleVio.ControllerLogic Logic = delegate ()
+            RestApiHandler.ControllerLogic Logic = delegate ()
             {
                 return Service.GetOpenPeriods(model);
             };
@@ -579,7 +579,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("GetBankAccount")]
         public HttpResponseMessage GetBankAccount(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic Logic = delegate ()
+            RestApiHandler.ControllerLogic Logic = delegate ()
             {
                 CommonParamsDataModel requestParams = new CommonParamsDataModel();
                 requestParams.OrgId = Convert.ToInt32(record.o);
@@ -596,7 +596,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage GetBankAccountGLAccount(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic Logic = delegate ()
+            RestApiHandler.ControllerLogic Logic = delegate ()
             {
                 CommonParamsDataModel requestParams = new CommonParamsDataModel();
                 requestParams.OrgId = Convert.ToInt32(record.o);
@@ -614,7 +614,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("LoadKnockOffPolicyDetailGrid")]
         public HttpResponseMessage LoadKnockOffPolicyDetailGrid(KnockOffDTO model)
         {
-            SelleVio.ControllerLogic Logic = delegate ()
+            RestApiHandler.ControllerLogic Logic = delegate ()
             {
                 return Service.LoadKnockOffPolicyDetailGrid(model);
             };
@@ -628,7 +628,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage GetTargetVoucher(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic Logic = delegate ()
+            RestApiHandler.ControllerLogic Logic = delegate ()
             {
                 CommonParamsDataModel requestParams = new CommonParamsDataModel();
                 requestParams.OrgId = Convert.ToInt32(record.o);
@@ -645,7 +645,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("GetTaxSetupList")]
         public HttpResponseMessage GetTaxSetupList(BaseDTO model)
         {
-            SelleVio.ControllerLogic Logic = delegate ()
+            RestApiHandler.ControllerLogic Logic = delegate ()
             {
                 return Service.GetTaxSetupList(model);
             };
@@ -660,7 +660,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage GetDetailSavedData(CommonParamsOrgDTO record)
         {
 
-            SelleVio.ControllerLogic Logic = delegate ()
+            RestApiHandler.ControllerLogic Logic = delegate ()
             {
                 CommonParamsDataModel requestParams = new CommonParamsDataModel();
                 requestParams.OrgId = record.o.ToInt32();
@@ -678,7 +678,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("GetSubLedgerAccountNew")]
         public HttpResponseMessage GetSubLedgerAccountNew(SubLedgerAccountDTO model)
         {
-            SelleVio.ControllerLogic Logic = delegate ()
+            RestApiHandler.ControllerLogic Logic = delegate ()
             {
                 return Service.GetSubLedgerAccountNew(model);
             };

@@ -10,7 +10,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
     public class ProvisionalReceiptController : ApiController
     {
         private readonly ProvisionalReceiptService service = new ProvisionalReceiptService();
-        private readonly SelleVio RestApi = new SelleVio();
+        private readonly RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpPost]
@@ -18,7 +18,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage UpdateDocHeaderT(ProvisionalReceiptHeaderModel model)
         {
             Sanitizer.SanitizeObject(model);
-            SelleVio.ControllerLogic fn = () => {
+            RestApiHandler.ControllerLogic fn = () => {
                
                     service.ClearReceipt(model);
                     return "Record Updated Sucessfully";
@@ -32,7 +32,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("api/ProvisionalReceipt/UpdateProvisonalReceiptDetail")]
         public HttpResponseMessage UpdateProvisonalReceiptDetail(ProvisionalReceiptHeaderModel model)
         {
-            Sanitizer.SanitizeObject(model); SelleVio.ControllerLogic fn = () => {
+            Sanitizer.SanitizeObject(model); RestApiHandler.ControllerLogic fn = () => {
                
                
                     service.UpdateProvisonalReceiptDetail(model);
@@ -46,7 +46,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage DeleteFromProvisionalReceiptDetail(ProvisionalReceiptHeaderModel model)
         {
             Sanitizer.SanitizeObject(model);
-            SelleVio.ControllerLogic fn = () => {
+            RestApiHandler.ControllerLogic fn = () => {
                
                     service.DeleteFromProvisionalReceiptDetail(model);
                     return "Recored Deleted";
@@ -59,7 +59,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage SaveProvisonalReceiptDetail(ProvisionalReceiptHeaderModel model)
         {
             Sanitizer.SanitizeObject(model);
-            SelleVio.ControllerLogic fn = () => {
+            RestApiHandler.ControllerLogic fn = () => {
                
                     service.SaveProvisonalReceiptDetail(model);
                     return "Add To Receipt Sucessfully";
@@ -72,7 +72,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage UnLockedPrvisionalReceipt(ProvisionalReceiptHeaderModel model)
         {
             Sanitizer.SanitizeObject(model);
-            SelleVio.ControllerLogic fn = () => {
+            RestApiHandler.ControllerLogic fn = () => {
                
                     service.UnLockedPrvisionalReceipt(model);
                     return "Provisional Receipt UnLocked Successfully ";
@@ -84,7 +84,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("api/ProvisionalReceipt/CancelPrvisionalReceipt")]
         public HttpResponseMessage CancelPrvisionalReceipt(ProvisionalReceiptHeaderModel model)
         {
-            SelleVio.ControllerLogic fn = () => {
+            RestApiHandler.ControllerLogic fn = () => {
                 
                     service.CancelPrvisionalReceipt(model);
                     return "Provisional Receipt Cancelled Successfully ";
@@ -97,21 +97,21 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("api/ProvisionalReceipt/GetLookUp")]
         public HttpResponseMessage GetLookUp(CommonParamsDataModelForPost PostModel)
         {
-            SelleVio.ControllerLogic fn = () => {
+            RestApiHandler.ControllerLogic fn = () => {
 
 
-                PostModel.o = SelleVio.GetDecodedValue(PostModel.o);
-                PostModel.p1 = SelleVio.GetDecodedValue(PostModel.p1);
-                PostModel.p2 = SelleVio.GetDecodedValue(PostModel.p2);
-                PostModel.p3 = SelleVio.GetDecodedValue(PostModel.p3);
-                PostModel.p4 = SelleVio.GetDecodedValue(PostModel.p4);
-                PostModel.p5 = SelleVio.GetDecodedValue(PostModel.p5);
-                PostModel.p6 = SelleVio.GetDecodedValue(PostModel.p6);
-                PostModel.p7 = SelleVio.GetDecodedValue(PostModel.p7);
-                PostModel.p8 = SelleVio.GetDecodedValue(PostModel.p8);
-                PostModel.p9 = SelleVio.GetDecodedValue(PostModel.p9);
-                PostModel.p10 = SelleVio.GetDecodedValue(PostModel.p10);
-                PostModel.p11 = SelleVio.GetDecodedValue(PostModel.p11);
+                PostModel.o = RestApiHandler.GetDecodedValue(PostModel.o);
+                PostModel.p1 = RestApiHandler.GetDecodedValue(PostModel.p1);
+                PostModel.p2 = RestApiHandler.GetDecodedValue(PostModel.p2);
+                PostModel.p3 = RestApiHandler.GetDecodedValue(PostModel.p3);
+                PostModel.p4 = RestApiHandler.GetDecodedValue(PostModel.p4);
+                PostModel.p5 = RestApiHandler.GetDecodedValue(PostModel.p5);
+                PostModel.p6 = RestApiHandler.GetDecodedValue(PostModel.p6);
+                PostModel.p7 = RestApiHandler.GetDecodedValue(PostModel.p7);
+                PostModel.p8 = RestApiHandler.GetDecodedValue(PostModel.p8);
+                PostModel.p9 = RestApiHandler.GetDecodedValue(PostModel.p9);
+                PostModel.p10 = RestApiHandler.GetDecodedValue(PostModel.p10);
+                PostModel.p11 = RestApiHandler.GetDecodedValue(PostModel.p11);
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = System.Convert.ToInt32(PostModel.o);
                 model.BranchId = System.Convert.ToInt32(PostModel.p1);
@@ -136,7 +136,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("api/ProvisionalReceipt/GetSavedHeaderData")]
         public HttpResponseMessage GetSavedHeaderData(Models.DTO.CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic fn = () => {
+            RestApiHandler.ControllerLogic fn = () => {
 
                 ProvisionalReceiptILHeaderModel model = new ProvisionalReceiptILHeaderModel();
                 model.ORG_ID = System.Convert.ToInt32(record.o);
@@ -156,7 +156,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("api/ProvisionalReceipt/GetDetailSavedData")]
         public HttpResponseMessage GetDetailSavedData(Models.DTO.CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic fn = () => {
+            RestApiHandler.ControllerLogic fn = () => {
 
                 ProvisionalReceiptILHeaderModel model = new ProvisionalReceiptILHeaderModel();
                 model.ORG_ID = System.Convert.ToInt32(record.o);
@@ -176,7 +176,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("api/ProvisionalReceipt/LoadReceiptGrid")]
         public HttpResponseMessage LoadReceiptGrid(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic fn = () => {
+            RestApiHandler.ControllerLogic fn = () => {
 
                 ProvisionalReceiptILHeaderModel model = new ProvisionalReceiptILHeaderModel();
                 model.ORG_ID = System.Convert.ToInt32(record.o);
@@ -199,7 +199,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("api/ProvisionalReceipt/LoadReceiptDetailGrid")]
         public HttpResponseMessage LoadReceiptDetailGrid(Models.DTO.CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic fn = () => {
+            RestApiHandler.ControllerLogic fn = () => {
 
                 ProvisionalReceiptILHeaderModel model = new ProvisionalReceiptILHeaderModel();
                 model.ORG_ID = System.Convert.ToInt32(record.o);
@@ -219,7 +219,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("api/ProvisionalReceipt/GetDataFromProvisionalDetail")]
         public HttpResponseMessage GetDataFromProvisionalDetail(Models.DTO.CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic fn = () => {
+            RestApiHandler.ControllerLogic fn = () => {
 
                 ProvisionalReceiptILHeaderModel model = new ProvisionalReceiptILHeaderModel();
                 model.ORG_ID = System.Convert.ToInt32(record.o);
@@ -241,7 +241,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage ClearReceiptBulk(ProvisionalReceiptHeaderModel[] model)
         {
 
-            SelleVio.ControllerLogic fn = () => {
+            RestApiHandler.ControllerLogic fn = () => {
 
                 service.ClearReceiptBulk(model);
                     return "Record Update Sucessfully";
@@ -253,7 +253,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("api/ProvisionalReceipt/UpdateBulkReversal")]
         public HttpResponseMessage UpdateBulkReversal(ProvisionalReceiptHeaderModel[] model)
         {
-            SelleVio.ControllerLogic fn = () => {
+            RestApiHandler.ControllerLogic fn = () => {
 
                 service.UpdateBulkReversal(model);
                 return "Record Update Sucessfully";

@@ -25,14 +25,14 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
     public class VoucherEntryController : ApiController
     {
         private VoucherEntryService Service = new VoucherEntryService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
         [Authorize]
         [HttpPost]
         [Route("GetVoucherHeaders")]
         public HttpResponseMessage GetVoucherHeaders(CommonParamsOrgDTO post_data)
         {
             Sanitizer.SanitizeObject(post_data);
-            SelleVio.ControllerLogic controller = () =>
+            RestApiHandler.ControllerLogic controller = () =>
             {
                 CommonParamsDataModel datamodel = new CommonParamsDataModel();
                 datamodel.OrgId = Convert.ToInt32(post_data.o);
@@ -49,7 +49,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage GetVoucherDetail(CommonParamsDataModelForPost post_data)
         {
             Sanitizer.SanitizeObject(post_data);
-            SelleVio.ControllerLogic controller = () =>
+            RestApiHandler.ControllerLogic controller = () =>
             {
                 CommonParamsDataModel datamodel = new CommonParamsDataModel();
                 datamodel.OrgId = Convert.ToInt32(post_data.o);
@@ -66,7 +66,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage GetVoucherSubDetail(CommonParamsDataModelForPost post_data)
         {
             Sanitizer.SanitizeObject(post_data);
-            SelleVio.ControllerLogic controller = () =>
+            RestApiHandler.ControllerLogic controller = () =>
             {
                 CommonParamsDataModel datamodel = new CommonParamsDataModel();
                 datamodel.OrgId = Convert.ToInt32(post_data.o);
@@ -84,7 +84,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage GetOtherAttachmentFiling(CommonParamsDataModelForPost post_data)
         {
             Sanitizer.SanitizeObject(post_data);
-            SelleVio.ControllerLogic controller = () =>
+            RestApiHandler.ControllerLogic controller = () =>
             {
                 CommonParamsDataModel datamodel = new CommonParamsDataModel();
                 datamodel.OrgId = Convert.ToInt32(post_data.o);
@@ -140,7 +140,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
                 uploadedFile.SaveAs(filepath);
             }
 
-            SelleVio.ControllerLogic controller = () =>
+            RestApiHandler.ControllerLogic controller = () =>
             {
                 Service.SaveVoucherAttachment(record, attachment_no, filepath);
                 return "Voucher Header Saved Successfully";
@@ -172,7 +172,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
             string docsFolder = HttpContext.Current.Server.MapPath("~/GL_Docs");
 
            
-            SelleVio.ControllerLogic controller = () =>
+            RestApiHandler.ControllerLogic controller = () =>
             {
                 string voucherFolder = HttpContext.Current.Server.MapPath("~/GL_Docs/" + record.VOUCHER_NO);
                 if (!string.IsNullOrEmpty(filepath) && (!IsInsideFolder(docsFolder, filepath) || !IsInsideFolder(voucherFolder, filepath)))
@@ -210,7 +210,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
                 throw new HttpResponseException(HttpStatusCode.NotFound);
             }
 
-            SelleVio.FileDownload controller = () =>
+            RestApiHandler.FileDownload controller = () =>
             {
                 return DownloadPath;
             };
@@ -224,7 +224,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage SaveDimensions(VoucherDetailModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controller = () =>
+            RestApiHandler.ControllerLogic controller = () =>
             {
                 Service.SaveDimensions(record);
                 return "Dimensions Saved Successfuly";
@@ -237,7 +237,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage SaveVoucherDetail(VoucherDetailModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controller = () =>
+            RestApiHandler.ControllerLogic controller = () =>
             {
                 Service.SaveVOouhcerDetail(record);
                 return "Voucher Detail Saved Successfuly";
@@ -251,7 +251,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage VerifySumDebitAndCredit(VoucherHeaderModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controller = () =>
+            RestApiHandler.ControllerLogic controller = () =>
             {
                 return Service.VerifySumDebitAndCredit(record);
             };
@@ -266,7 +266,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage CopyAndInsertVoucherDetail(VoucherDetailModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controller = () =>
+            RestApiHandler.ControllerLogic controller = () =>
             {
                 Service.CopyAndInsertVoucherDetail(record);
                 return "Copy And Inserted Successfully";
@@ -279,7 +279,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage CopyAndInsertVoucherSubLedger(VoucherDetailModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controller = () =>
+            RestApiHandler.ControllerLogic controller = () =>
             {
                 Service.CopyAndInsertVoucherSubLedger(record);
                 return "Copy And Inserted Successfully";
@@ -292,7 +292,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage ExcludeVoucher(VoucherHeaderModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controller = () =>
+            RestApiHandler.ControllerLogic controller = () =>
             {
                 Service.ExcludeVoucher(record);
                 return "Voucher Exclude Successfully";
@@ -304,7 +304,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("GetPDFData")]
         public HttpResponseMessage GetPDFData(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controller = () =>
+            RestApiHandler.ControllerLogic controller = () =>
             {
                 VoucherHeaderModel datamodel = new VoucherHeaderModel();
                 datamodel.ORG_ID = Convert.ToInt32(record.p1);
@@ -322,7 +322,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("GetLookUp")]
         public HttpResponseMessage GetLookUp(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controller = () =>
+            RestApiHandler.ControllerLogic controller = () =>
             {
                 CommonParamsDataModel lookUpParams = new CommonParamsDataModel();
                 lookUpParams.OrgId = Convert.ToInt32(record.o);
@@ -376,7 +376,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("GetVoucherHeader")]
         public HttpResponseMessage GetVoucherHeader(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controller = () =>
+            RestApiHandler.ControllerLogic controller = () =>
             {
                 VoucherHeaderModel datamodel = new VoucherHeaderModel();
                 datamodel.ORG_ID = Convert.ToInt32(record.o);
@@ -395,7 +395,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage AddVoucherDetail(VoucherDetailModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controller = () =>
+            RestApiHandler.ControllerLogic controller = () =>
             {
                 return Service.AddVoucherDetail(record);
             };
@@ -407,7 +407,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("GetVoucherDetail1")]
         public HttpResponseMessage GetVoucherDetail1(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controller = () =>
+            RestApiHandler.ControllerLogic controller = () =>
             {
                 VoucherDetailModel datamodel = new VoucherDetailModel();
 	            datamodel.ORG_ID = record.o;
@@ -426,7 +426,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage DeleteVoucherDetail(VoucherDetailModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controller = () =>
+            RestApiHandler.ControllerLogic controller = () =>
             {
                 return Service.DeleteVoucherDetail(record);
             };
@@ -439,7 +439,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage DeleteSelectedVoucherDetail(VoucherDetailModel[] record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controller = () =>
+            RestApiHandler.ControllerLogic controller = () =>
             {
                 return Service.DeleteSelectedVoucherDetail(record);
             };
@@ -451,7 +451,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         public HttpResponseMessage GetVoucherTypeData(CommonParamsOrgDTO record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controller = () =>
+            RestApiHandler.ControllerLogic controller = () =>
             {
                 var datamodel = new CommonParamsDataModel();
                 datamodel.OrgId = Convert.ToInt32(record.o);
@@ -465,7 +465,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("GetSubLedger")]
         public HttpResponseMessage GetSubLedger(VoucherHeaderDTO record)
         {
-            SelleVio.ControllerLogic controller = () =>
+            RestApiHandler.ControllerLogic controller = () =>
             {
                 VoucherHeaderModel datamodel = new VoucherHeaderModel();
                 datamodel.ORG_ID = record.OrgId;
@@ -483,7 +483,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("LoadVoucherDetail")]
         public HttpResponseMessage LoadVoucherDetail(VoucherHeaderDTO record)
         {
-            SelleVio.ControllerLogic controller = () =>
+            RestApiHandler.ControllerLogic controller = () =>
             {
                 VoucherHeaderModel datamodel = new VoucherHeaderModel();
                 datamodel.ORG_ID = record.OrgId;
@@ -503,7 +503,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("GetVoucherHeaderHistory")]
         public HttpResponseMessage GetVoucherHeaderHistory(VoucherHeaderDTO record)
         {
-            SelleVio.ControllerLogic controller = () =>
+            RestApiHandler.ControllerLogic controller = () =>
             {
                 VoucherHeaderModel datamodel = new VoucherHeaderModel();
                 datamodel.ORG_ID = record.OrgId;
@@ -523,7 +523,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("LoadVoucherRows")]
         public HttpResponseMessage LoadVoucherRows(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controller = () =>
+            RestApiHandler.ControllerLogic controller = () =>
             {
                 var datamodel = new CommonParamsDataModel();
                 datamodel.OrgId = record.o.ToInt32();
@@ -545,7 +545,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("LoadVoucherDetailSum")]
         public HttpResponseMessage LoadVoucherDetailSum(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controller = () =>
+            RestApiHandler.ControllerLogic controller = () =>
             {
                 var datamodel = new CommonParamsDataModel();
                 datamodel.OrgId = record.o.ToInt32();
@@ -565,7 +565,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("LoadLedgerCheck")]
         public HttpResponseMessage LoadLedgerCheck(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controller = () =>
+            RestApiHandler.ControllerLogic controller = () =>
             {
                 var datamodel = new CommonParamsDataModel();
                 datamodel.OrgId = record.o.ToInt32();
@@ -582,7 +582,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("GetPDFDataNew")]
         public HttpResponseMessage GetPDFData(VoucherHeaderDTO record)
         {
-            SelleVio.ControllerLogic controller = () =>
+            RestApiHandler.ControllerLogic controller = () =>
             {
                 VoucherHeaderModel datamodel = new VoucherHeaderModel();
                 datamodel.ORG_ID = record.OrgId;
@@ -601,7 +601,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("GetAllVouchers")]
         public HttpResponseMessage GetAllVouchers(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controller = () =>
+            RestApiHandler.ControllerLogic controller = () =>
             {
                 CommonParamsDataModel datamodel = new CommonParamsDataModel();
                 datamodel.OrgId = record.o.ToInt32();
@@ -629,7 +629,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("GetCreatedByUsers")]
         public HttpResponseMessage GetCreatedByUsers(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controller = () =>
+            RestApiHandler.ControllerLogic controller = () =>
             {
                 CommonParamsDataModel datamodel = new CommonParamsDataModel();
                 datamodel.OrgId = record.o.ToInt32();
@@ -646,7 +646,7 @@ namespace FenleRex.WelneLix.Controllers.GLAPP
         [Route("GetExludedApprovedVouchers")]
         public HttpResponseMessage GetExludedApprovedVouchers(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controller = () =>
+            RestApiHandler.ControllerLogic controller = () =>
             {
                 CommonParamsDataModel datamodel = new CommonParamsDataModel();
                 datamodel.OrgId = record.o.ToInt32();

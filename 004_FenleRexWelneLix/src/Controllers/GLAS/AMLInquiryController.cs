@@ -18,17 +18,17 @@ namespace FenleRex.WelneLix.Controllers.GLAS
     {
         private AMLInquiryService Service = new AMLInquiryService();
 
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpPost]
         [Route("GetLookUp")]
         public HttpResponseMessage GetLookUp([FromBody] CommonParamsDataModelForPost PostModel)
         {
-            SelleVio.ControllerLogic ctrl = () =>
+            RestApiHandler.ControllerLogic ctrl = () =>
             {
-                PostModel.o = SelleVio.GetDecodedValue(PostModel.o);
-                PostModel.p1 = SelleVio.GetDecodedValue(PostModel.p1);
+                PostModel.o = RestApiHandler.GetDecodedValue(PostModel.o);
+                PostModel.p1 = RestApiHandler.GetDecodedValue(PostModel.p1);
 
 
                 CommonParamsDataModel model = new CommonParamsDataModel();

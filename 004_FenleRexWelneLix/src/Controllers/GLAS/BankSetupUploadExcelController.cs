@@ -19,14 +19,14 @@ namespace FenleRex.WelneLix.Controllers.GLAS
     public class BankSetupUploadExcelController : ApiController
     {
         private InsuredItemsUploadService Service = new InsuredItemsUploadService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpGet]
         [Route("api/BankSetup/UploadItems/DownloadSample")]
         public HttpResponseMessage DownloadSample()
         {
-            SelleVio.FileDownload Download = delegate ()
+            RestApiHandler.FileDownload Download = delegate ()
             {
                 // The sample file name is fixed, so no client input reaches the path.
                 return HttpContext.Current.Server.MapPath("~/PF_Uploads/Samples/BankSetup.xlsx");
@@ -40,7 +40,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("api/BankSetup/BankSetupExcelUpload")]
         public HttpResponseMessage UploadBulkUsers()
         {
-            SelleVio.ControllerLogic service = delegate ()
+            RestApiHandler.ControllerLogic service = delegate ()
             {
                 var newpath = HttpContext.Current.Server.MapPath("~/PF_Uploads");
                 var httpRequest = HttpContext.Current.Request;

@@ -24,7 +24,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
     public class ClientSetupController : ApiController
     {
         private ClientSetupService Service = new ClientSetupService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
         #region OtherAttachments
 
@@ -35,7 +35,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         {
             // Files are saved under the path built by UploadService for this client. SerialNo from
             // the route is not used in building it.
-            SelleVio.ControllerLogic service = delegate ()
+            RestApiHandler.ControllerLogic service = delegate ()
             {
                 var httpRequest = HttpContext.Current.Request;
                 if (httpRequest.Files.Count < 1)
@@ -64,7 +64,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("DownloadAttachment")]
         public HttpResponseMessage DownloadOtherAttachment(string FileName, string ClientCode)
         {
-            SelleVio.FileDownload Download = delegate ()
+            RestApiHandler.FileDownload Download = delegate ()
             {
                 // FileName is reduced to its last segment before the path is built, which matches
                 // how uploads are stored.
@@ -80,7 +80,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("CustomQueryForDirector")]
         public HttpResponseMessage CustomQueryForDirector(CommonParamsOrgDTO record)
         {
-            var response = new SelleVio.ControllerLogic(() =>
+            var response = new RestApiHandler.ControllerLogic(() =>
             {
                 // Only OrgId and ClientCode are set. ClientCode stays a string here, unlike the
                 // integer ClientCode of CommonParamsDataModel.
@@ -101,7 +101,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetEmpFamily")]
         public HttpResponseMessage GetEmpFamily(CommonParamsOrgDTO record)
         {
-            var response = new SelleVio.ControllerLogic(() =>
+            var response = new RestApiHandler.ControllerLogic(() =>
             {
                 var paramObj = new CommonParamsDataModel();
                 // Convert.ToInt32 returns 0 for a null string and throws for non-numeric text. An
@@ -119,7 +119,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetClientAddress")]
         public HttpResponseMessage GetClientAddress(CommonParamsOrgDTO record)
         {
-            var response = new SelleVio.ControllerLogic(() =>
+            var response = new RestApiHandler.ControllerLogic(() =>
             {
                 var paramObj = new CommonParamsDataModel();
                 paramObj.OrgId = Convert.ToInt32(record.o);
@@ -138,7 +138,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetClientBranchAddress")]
         public HttpResponseMessage GetClientBranchAddress(CommonParamsOrgDTO record)
         {
-            var response = new SelleVio.ControllerLogic(() =>
+            var response = new RestApiHandler.ControllerLogic(() =>
             {
                 var paramObj = new CommonParamsDataModel();
                 paramObj.OrgId = Convert.ToInt32(record.o);
@@ -157,7 +157,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetClientBranchMapping")]
         public HttpResponseMessage GetClientBranchMapping(CommonParamsOrgDTO record)
         {
-            var response = new SelleVio.ControllerLogic(() =>
+            var response = new RestApiHandler.ControllerLogic(() =>
             {
                 var paramObj = new CommonParamsDataModel();
                 paramObj.OrgId = Convert.ToInt32(record.o);
@@ -172,7 +172,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetProfessionalInfo")]
         public HttpResponseMessage GetProfessionalInfo(CommonParamsOrgDTO record)
         {
-            var response = new SelleVio.ControllerLogic(() =>
+            var response = new RestApiHandler.ControllerLogic(() =>
             {
                 var paramObj = new CommonParamsDataModel();
                 paramObj.OrgId = Convert.ToInt32(record.o);
@@ -190,7 +190,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetSocialAccounts")]
         public HttpResponseMessage GetSocialAccounts(CommonParamsOrgDTO record)
         {
-            var response = new SelleVio.ControllerLogic(() =>
+            var response = new RestApiHandler.ControllerLogic(() =>
             {
                 var paramObj = new CommonParamsDataModel();
                 // p1 is the app id, p2 the client code and p3 the client header id, the same
@@ -209,7 +209,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetClientSetup")]
         public HttpResponseMessage GetClientSetup(CommonParamsOrgDTO record)
         {
-            var response = new SelleVio.ControllerLogic(() =>
+            var response = new RestApiHandler.ControllerLogic(() =>
             {
                 var paramObj = new CommonParamsDataModel();
                 paramObj.OrgId = Convert.ToInt32(record.o);

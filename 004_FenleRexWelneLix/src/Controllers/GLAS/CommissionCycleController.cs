@@ -14,7 +14,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
     [RoutePrefix("api/CommissionCycle")]
     public class CommissionCycleController : ApiController
     {
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
         private CommissionCycleService Service = new CommissionCycleService();
 
@@ -23,7 +23,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("PostRecord")]
         public HttpResponseMessage PostRecord([FromBody] CommissionCycleHeaderDataModel model)
         {
-            SelleVio.ControllerLogic ctrl = () =>
+            RestApiHandler.ControllerLogic ctrl = () =>
             {
                 Service.PostRecord(model);
                 return "Posted Sucessfully";
@@ -37,7 +37,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("PostRecordWithBusinessShare")]
         public HttpResponseMessage PostRecordWithBusinessShare([FromBody] CommissionCycleHeaderDataModel model)
         {
-            SelleVio.ControllerLogic ctrl = () =>
+            RestApiHandler.ControllerLogic ctrl = () =>
             {
                 Service.PostRecordWithBusinessShare(model);
                 return "Posted Sucessfully";
@@ -52,7 +52,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetLookUp")]
         public HttpResponseMessage GetLookUp([FromBody] CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic ctrl = () =>
+            RestApiHandler.ControllerLogic ctrl = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -69,7 +69,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetShareData")]
         public HttpResponseMessage GetShareData([FromBody] CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic ctrl = () =>
+            RestApiHandler.ControllerLogic ctrl = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.AgentId = record.p1;
@@ -84,7 +84,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetShareDataforCommission")]
         public HttpResponseMessage GetShareDataforCommission([FromBody] CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic ctrl = () =>
+            RestApiHandler.ControllerLogic ctrl = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -100,7 +100,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetDataforAgency")]
         public HttpResponseMessage GetDataforAgency([FromBody] CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic ctrl = () =>
+            RestApiHandler.ControllerLogic ctrl = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);

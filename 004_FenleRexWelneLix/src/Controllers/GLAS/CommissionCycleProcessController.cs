@@ -1,7 +1,7 @@
 using System;
 using System.Net.Http;
 using System.Web.Http;
-using static FenleRex.DordaTia.Utils.SelleVio;
+using static FenleRex.DordaTia.Utils.RestApiHandler;
 using FenleRex.WelneLix.Models.DTO;
 using FenleRex.WelneLix.Models.Operations;
 using FenleRex.WelneLix.Services.GLAS;
@@ -17,7 +17,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         /// one controller per request, so no state is shared between calls.
         /// </summary>
         CommissionCycleProcessService service = new CommissionCycleProcessService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpPost]

@@ -1,7 +1,7 @@
 using System;
 using System.Net.Http;
 using System.Web.Http;
-using static FenleRex.DordaTia.Utils.SelleVio;
+using static FenleRex.DordaTia.Utils.RestApiHandler;
 using FenleRex.WelneLix.Models.DTO;
 using FenleRex.WelneLix.Models.Operations;
 using FenleRex.WelneLix.Services.GLAS;
@@ -13,7 +13,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
     public class CommissionCycleProcessHoldController : ApiController
     {
         CommissionCycleProcessHoldService Service = new CommissionCycleProcessHoldService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpPost]

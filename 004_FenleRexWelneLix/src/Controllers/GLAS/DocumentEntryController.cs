@@ -19,13 +19,13 @@ namespace FenleRex.WelneLix.Controllers.GLAS
     {
         DocumentEntryService Service = new DocumentEntryService();
 
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
         [Authorize]
         [HttpPost]
         [Route("GetLookUp")]
         public HttpResponseMessage GetLookUp(CommonParamsDataModelForPost record)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 DocumentEntryDataModel mdl = new DocumentEntryDataModel();
                 mdl.OrgId = record.o.ToInt32();
@@ -53,7 +53,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetEndorsementNumber")]
         public HttpResponseMessage GetEndorsementNumber(CommonParamsDataModelForPost record)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 DocumentHeaderModel header = Service.GetDocObjFromCommonParams(record);
                 header.ItemNo = Convert.ToInt32(record.p11);
@@ -75,7 +75,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("CreateAlteration")]
         public HttpResponseMessage CreateAlteration(PostingDataModel record)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 DocHeaderUtility.FillKeys(record);
                 record.MODULE_CODE = PostingService.MODULE_UNDERWRITING;
@@ -92,7 +92,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("DeleteAlteration")]
         public HttpResponseMessage DeleteAlteration(PostingDataModel record)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 DocHeaderUtility.FillKeys(record);
                 record.MODULE_CODE = PostingService.MODULE_UNDERWRITING;
@@ -107,7 +107,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("RefreshFCLFromEndorsement")]
         public HttpResponseMessage RefreshFCLFromEndorsement(CommonParamsDataModel record)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 AlterationService.RefreshFCLFromEndorsement(record);
                 return "FCL Refreshed Successfully " ;
@@ -122,7 +122,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         public HttpResponseMessage GetDocReceipts(string o, string p1, string p2, string p3, string p4, string p5,
             string p6, string p7, string p8, string p9, string p10, string p11, string p12, string p13)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 var Mdl = new DocumentHeaderModelILAS
                 {
@@ -152,7 +152,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetPolicyPR")]
         public HttpResponseMessage GetPolicyPR(CommonParamsOrgDTO record)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 var Mdl = new DocumentHeaderModelILAS
                 {
@@ -172,7 +172,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetPostingHistory")]
         public HttpResponseMessage GetPostingHistory(DocHeaderDTO record)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 var Mdl = Service.GetDocObjFromCommonParams(record);
 
@@ -186,7 +186,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetSavedGHBenefits")]
         public HttpResponseMessage GetSavedGHBenefits(DocHeaderDTO record)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 var Mdl = Service.GetDocObjFromCommonParams(record);
 
@@ -200,7 +200,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetInstallments")]
         public HttpResponseMessage GetInstallments(DocHeaderDTO record)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 var Mdl = Service.GetDocObjFromCommonParams(record);
 
@@ -214,7 +214,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetBranchWiseInstallments")]
         public HttpResponseMessage GetBranchWiseInstallments(DocHeaderDTO record)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 var Mdl = Service.GetDocObjFromCommonParams(record);
 
@@ -228,7 +228,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetItemWiseInstallments")]
         public HttpResponseMessage GetItemWiseInstallments(DocHeaderDTO record)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 var Mdl = Service.GetDocObjFromCommonParams(record);
 
@@ -242,7 +242,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetDocInsuredPersonsFromPolicy")]
         public HttpResponseMessage GetDocInsuredPersonsFromPolicy(DocHeaderDTO record)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 var Mdl = Service.GetDocObjFromCommonParams(record);
 
@@ -256,7 +256,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetDocInsuredBenefits")]
         public HttpResponseMessage GetDocInsuredBenefits(CommonParamsDataModelForPost record)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 var Mdl = Service.GetDocObjFromCommonParams(record);
                 Mdl.ItemNo = Convert.ToInt32(record.p13);
@@ -272,7 +272,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetGHDocInsuredBenefits")]
         public HttpResponseMessage GetGHDocInsuredBenefits(CommonParamsDataModelForPost record)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 var Mdl = Service.GetDocObjFromCommonParams(record);
                 Mdl.ItemNo = Convert.ToInt32(record.p13);
@@ -289,7 +289,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetDocInsuredBenefitsUW")]
         public HttpResponseMessage GetDocInsuredBenefitsUW(CommonParamsDataModelForPost record)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 var Mdl = Service.GetDocObjFromCommonParams(record);
                 Mdl.ItemNo = Convert.ToInt32(record.p13);
@@ -305,7 +305,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetDocMedicalRequirements")]
         public HttpResponseMessage GetDocMedicalRequirements(CommonParamsDataModelForPost record)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 var Mdl = Service.GetDocObjFromCommonParams(record);
                 Mdl.ItemNo = record.p13.ToInt32();
@@ -320,7 +320,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetDocMedicalRequirementsDetails")]
         public HttpResponseMessage GetDocMedicalRequirementsDetails(CommonParamsDataModelForPost record)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 var Mdl = Service.GetDocObjFromCommonParams(record);
                 Mdl.ItemNo = Convert.ToInt32(record.p13);
@@ -335,7 +335,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetPoliciesAgentWise")]
         public HttpResponseMessage GetPoliciesAgentWise(ClientDTO model)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 model.SanitizeObject();
                 return Service.GetPoliciesAgentWise(model);
@@ -347,7 +347,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetPoliciesClientOrAgentWise")]
         public HttpResponseMessage GetPoliciesClientOrAgentWise(ClientDTO model)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 model.SanitizeObject();
                 return Service.GetPoliciesClientOrAgentWise(model);
@@ -359,7 +359,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetBatchNo")]
         public HttpResponseMessage GetBatchNo(ClientDTO model)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 model.SanitizeObject();
                 return Service.GetBatchNo(model);
@@ -372,7 +372,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetClientPolicies")]
         public HttpResponseMessage GetClientPolicies(ClientDTO model)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 model.SanitizeObject();
                 return Service.GetClientPolicies(model);
@@ -384,7 +384,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetInsuredMemberCNIC")]
         public HttpResponseMessage GetInsuredMemberCNIC(ClientDTO model)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 model.SanitizeObject();
                 return Service.GetInsuredMemberCNIC(model);
@@ -396,7 +396,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetIssueDateByPolicyNo")]
         public HttpResponseMessage GetIssueDateByPolicyNo(CommonParamsOrgDTO record)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 var Mdl = new CommonParamsDataModel
                 {
@@ -416,7 +416,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetPolicies")]
         public HttpResponseMessage GetPolicies(BaseDTO model)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 model.SanitizeObject();
                 return Service.GetPolicies(model);
@@ -428,7 +428,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetAllDocuments")]
         public HttpResponseMessage GetAllDocuments(BaseDTO model)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 model.SanitizeObject();
                 return Service.GetAllDocuments(model);
@@ -441,13 +441,13 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetDocIssueCounts")]
         public HttpResponseMessage GetDocIssueCounts(CommonParamsOrgDTO record)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 var Mdl = new CommonParamsDataModel
                 {
                     OrgId = Convert.ToInt32(record.o),
                     ClientCode = Convert.ToInt32(record.p1),
-                    MasterRefNo = SelleVio.GetDecodedValue(record.p2)
+                    MasterRefNo = RestApiHandler.GetDecodedValue(record.p2)
                 };
                 Mdl.SanitizeObject();
 
@@ -460,9 +460,9 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetMemberAges")]
         public HttpResponseMessage GetMemberAges(ReportsGLASDocDTO model)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
-                model.MasterRefNo = SelleVio.GetDecodedValue(model.MasterRefNo);
+                model.MasterRefNo = RestApiHandler.GetDecodedValue(model.MasterRefNo);
                 model.SanitizeObject();
                 return Service.GetMemberAges(model);
             });
@@ -474,9 +474,9 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetDocEndorsementNos")]
         public HttpResponseMessage GetDocEndorsementNos(ReportsGLASDocDTO record)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
-                record.MasterRefNo = SelleVio.GetDecodedValue(record.MasterRefNo);
+                record.MasterRefNo = RestApiHandler.GetDecodedValue(record.MasterRefNo);
                 record.SanitizeObject();
 
                 return Service.GetDocEndorsementNos(record);
@@ -489,9 +489,9 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetDocDeclinedEndorsementNos")]
         public HttpResponseMessage GetDocDeclinedEndorsementNos(ReportsGLASDocDTO record)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
-                record.MasterRefNo = SelleVio.GetDecodedValue(record.MasterRefNo);
+                record.MasterRefNo = RestApiHandler.GetDecodedValue(record.MasterRefNo);
                 record.SanitizeObject();
 
                 return Service.GetDocDeclinedEndorsementNos(record);
@@ -504,9 +504,9 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetDocAcceptedEndorsementNos")]
         public HttpResponseMessage GetDocAcceptedEndorsementNos(ReportsGLASDocDTO record)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
-                record.MasterRefNo = SelleVio.GetDecodedValue(record.MasterRefNo);
+                record.MasterRefNo = RestApiHandler.GetDecodedValue(record.MasterRefNo);
                 record.SanitizeObject();
 
                 return Service.GetDocAcceptedEndorsementNos(record);
@@ -519,9 +519,9 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetDocPendingReqEndorsementNos")]
         public HttpResponseMessage GetDocPendingReqEndorsementNos(ReportsGLASDocDTO record)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
-                record.MasterRefNo = SelleVio.GetDecodedValue(record.MasterRefNo);
+                record.MasterRefNo = RestApiHandler.GetDecodedValue(record.MasterRefNo);
                 record.SanitizeObject();
 
                 return Service.GetDocPendingReqEndorsementNos(record);
@@ -534,7 +534,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetPostedPolicies")]
         public HttpResponseMessage GetPostedPolicies(BaseDTO model)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 model.SanitizeObject();
                 return Service.GetPostedPolicies(model);
@@ -546,7 +546,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetSett")]
         public HttpResponseMessage Getsett(CommonParamsOrgDTO record)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 var Mdl = new CommonParamsDataModel
                 {
@@ -564,7 +564,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetDocumentTopupAndAdvanceAmount")]
         public HttpResponseMessage GetDocumentTopupAndAdvanceAmount(CommonParamsOrgDTO record)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 var Mdl = new CommonParamsDataModel
                 {
@@ -582,7 +582,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetPostedPoliciesandNotConvertedQuotations")]
         public HttpResponseMessage GetPostedPoliciesandNotConvertedQuotations(BaseDTO model)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 model.SanitizeObject();
                 return Service.GetPostedPoliciesandNotConvertedQuotations(model);
@@ -594,9 +594,9 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetDocItemNo")]
         public HttpResponseMessage GetDocItemNo(ReportsGLASDocDTO record)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
-                record.MasterRefNo = SelleVio.GetDecodedValue(record.MasterRefNo);
+                record.MasterRefNo = RestApiHandler.GetDecodedValue(record.MasterRefNo);
                 record.SanitizeObject();
 
                 return Service.GetDocItemNo(record);
@@ -608,9 +608,9 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetDocItemNoWithoutEnd")]
         public HttpResponseMessage GetDocItemNoWithoutEnd(ReportsGLASDocDTO record)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
-                record.MasterRefNo = SelleVio.GetDecodedValue(record.MasterRefNo);
+                record.MasterRefNo = RestApiHandler.GetDecodedValue(record.MasterRefNo);
                 record.SanitizeObject();
 
                 return Service.GetDocItemNoWithoutEnd(record);
@@ -623,9 +623,9 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetDocPendingReqItemNos")]
         public HttpResponseMessage GetDocPendingReqItemNos(ReportsGLASDocDTO record)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
-                record.MasterRefNo = SelleVio.GetDecodedValue(record.MasterRefNo);
+                record.MasterRefNo = RestApiHandler.GetDecodedValue(record.MasterRefNo);
                 record.SanitizeObject();
 
                 return Service.GetDocPendingReqItemNos(record);
@@ -638,9 +638,9 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetDocPendingItemNoWithoutEnd")]
         public HttpResponseMessage GetDocPendingItemNoWithoutEnd(ReportsGLASDocDTO record)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
-                record.MasterRefNo = SelleVio.GetDecodedValue(record.MasterRefNo);
+                record.MasterRefNo = RestApiHandler.GetDecodedValue(record.MasterRefNo);
                 record.SanitizeObject();
 
                 return Service.GetDocPendingItemNoWithoutEnd(record);
@@ -653,9 +653,9 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetDocDeclinedItemNos")]
         public HttpResponseMessage GetDocDeclinedItemNos(ReportsGLASDocDTO record)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
-                record.MasterRefNo = SelleVio.GetDecodedValue(record.MasterRefNo);
+                record.MasterRefNo = RestApiHandler.GetDecodedValue(record.MasterRefNo);
                 record.SanitizeObject();
 
                 return Service.GetDocDeclinedItemNos(record);
@@ -668,9 +668,9 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetDocDeclinedItemNoWithoutEnd")]
         public HttpResponseMessage GetDocDeclinedItemNoWithoutEnd(ReportsGLASDocDTO record)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
-                record.MasterRefNo = SelleVio.GetDecodedValue(record.MasterRefNo);
+                record.MasterRefNo = RestApiHandler.GetDecodedValue(record.MasterRefNo);
                 record.SanitizeObject();
 
                 return Service.GetDocDeclinedItemNoWithoutEnd(record);
@@ -683,9 +683,9 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetDocAcceptedItemNos")]
         public HttpResponseMessage GetDocAcceptedItemNos(ReportsGLASDocDTO record)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
-                record.MasterRefNo = SelleVio.GetDecodedValue(record.MasterRefNo);
+                record.MasterRefNo = RestApiHandler.GetDecodedValue(record.MasterRefNo);
                 record.SanitizeObject();
 
                 return Service.GetDocAcceptedItemNos(record);
@@ -698,9 +698,9 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetDocAcceptedItemNoWithoutEnd")]
         public HttpResponseMessage GetDocAcceptedItemNoWithoutEnd(ReportsGLASDocDTO record)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
-                record.MasterRefNo = SelleVio.GetDecodedValue(record.MasterRefNo);
+                record.MasterRefNo = RestApiHandler.GetDecodedValue(record.MasterRefNo);
                 record.SanitizeObject();
 
                 return Service.GetDocAcceptedItemNoWithoutEnd(record);
@@ -713,9 +713,9 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetBranchByItemNo")]
         public HttpResponseMessage GetBranchByItemNo(ReportsGLASDocDTO record)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
-                record.MasterRefNo = SelleVio.GetDecodedValue(record.MasterRefNo);
+                record.MasterRefNo = RestApiHandler.GetDecodedValue(record.MasterRefNo);
                 record.SanitizeObject();
 
                 return Service.GetBranchByItemNo(record);
@@ -728,9 +728,9 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetBranchByPolicy")]
         public HttpResponseMessage GetBranchByPolicy(ReportsGLASDocDTO record)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
-                record.MasterRefNo = SelleVio.GetDecodedValue(record.MasterRefNo);
+                record.MasterRefNo = RestApiHandler.GetDecodedValue(record.MasterRefNo);
                 record.SanitizeObject();
 
                 return Service.GetBranchByPolicy(record);
@@ -743,9 +743,9 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetBranchByPolicyNo")]
         public HttpResponseMessage GetBranchByPolicyNo(ReportsGLASDocDTO record)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
-                record.MasterRefNo = SelleVio.GetDecodedValue(record.MasterRefNo);
+                record.MasterRefNo = RestApiHandler.GetDecodedValue(record.MasterRefNo);
                 record.SanitizeObject();
 
                 return Service.GetBranchByPolicyNo(record);
@@ -757,9 +757,9 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetBranchByItemNoWithoutEnd")]
         public HttpResponseMessage GetBranchByItemNoWithoutEnd(ReportsGLASDocDTO record)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
-                record.MasterRefNo = SelleVio.GetDecodedValue(record.MasterRefNo);
+                record.MasterRefNo = RestApiHandler.GetDecodedValue(record.MasterRefNo);
                 record.SanitizeObject();
 
                 return Service.GetBranchByItemNoWithoutEnd(record);
@@ -772,7 +772,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetMasterRef")]
         public HttpResponseMessage GetMasterRef(CommonParamsDataModelForPost record)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
 
                 var Mdl = new CommonParamsDataModel
@@ -796,7 +796,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetDocInsuredPersons")]
         public HttpResponseMessage GetInsuredPersons(DocHeaderDTO model)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 var Mdl = Service.GetDocObjFromCommonParams(model);
                 return Service.GetDocInsuredPersons(Mdl);
@@ -810,7 +810,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetInsuredPersonsMonthly")]
         public HttpResponseMessage GetInsuredPersonsMonthly(DocHeaderDTO model)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 var Mdl = Service.GetDocObjFromCommonParams(model);
                 return Service.GetDocInsuredPersonsMonthly(Mdl);
@@ -823,7 +823,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetDocCondtionMapping")]
         public HttpResponseMessage GetCondtionMapping(DocHeaderDTO model)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 var Mdl = Service.GetDocObjFromCommonParams(model);
                 return Service.GetDocCondtionMapping(Mdl);
@@ -836,7 +836,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetDocExclusionMapping")]
         public HttpResponseMessage GetExclusionMapping(DocHeaderDTO model)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 var Mdl = Service.GetDocObjFromCommonParams(model);
                 return Service.GetDocExclusionMapping(Mdl);
@@ -849,7 +849,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetDocChargesMapping")]
         public HttpResponseMessage GetChargesMapping(DocHeaderDTO model)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 var Mdl = Service.GetDocObjFromCommonParams(model);
                 return Service.GetDocChargesMapping(Mdl);
@@ -862,7 +862,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetDocCoInsuranceMapping")]
         public HttpResponseMessage GetCoInsuranceMapping(DocHeaderDTO model)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 var Mdl = Service.GetDocObjFromCommonParams(model);
                 return Service.GetDocCoInsuranceMapping(Mdl);
@@ -875,7 +875,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetDocBenefits")]
         public HttpResponseMessage GetDocBenefits(DocHeaderDTO model)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 var Mdl = Service.GetDocObjFromCommonParams(model);
                 return Service.GetDocBenefits(Mdl);
@@ -888,7 +888,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetPoolBenefitCustomQuery")]
         public HttpResponseMessage GetPoolBenefitCustomQuery(DocHeaderDTO model)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 var Mdl = Service.GetDocObjFromCommonParams(model);
                 return Service.GetPoolBenefitCustomQuery(Mdl);
@@ -901,7 +901,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetDocBenefitsAges")]
         public HttpResponseMessage GetDocBenefitsAges(DocHeaderDTO model)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 var Mdl = Service.GetDocObjFromCommonParams(model);
                 return Service.GetDocBenefitsAges(Mdl);
@@ -914,7 +914,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetDocCommissionsOverRides")]
         public HttpResponseMessage GetDocCommissionsOverRides(DocHeaderDTO model)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 var Mdl = Service.GetDocObjFromCommonParams(model);
                 return Service.GetDocCommissionsOverRides(Mdl);
@@ -927,7 +927,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetDocCommissions")]
         public HttpResponseMessage GetDocCommissions(DocHeaderDTO model)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 var Mdl = Service.GetDocObjFromCommonParams(model);
                 return Service.GetDocCommissions(Mdl);
@@ -940,7 +940,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetDocExpenseMargin")]
         public HttpResponseMessage GetDocExpenseMargin(DocHeaderDTO model)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 var Mdl = Service.GetDocObjFromCommonParams(model);
                 return Service.GetDocExpenseMargin(Mdl);
@@ -954,7 +954,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetDocSummary")]
         public HttpResponseMessage GetDocSummary(DocHeaderDTO record)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 var Mdl = Service.GetDocObjFromCommonParams(record);
 
@@ -968,7 +968,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetTreaty")]
         public HttpResponseMessage GetTreaty(CommonParamsDataModelForPost record)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 var Mdl = Service.GetDocObjFromCommonParams(record);
                 Mdl.RefNo = record.p15;
@@ -981,7 +981,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetUWHeaderItems")]
         public HttpResponseMessage GetUWHeaderItems(CommonParamsDataModelForPost record)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 var Mdl = Service.GetDocObjFromCommonParams(record);
                 Mdl.RefNo = record.p13;
@@ -995,7 +995,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("CustomQueryForPolicyMonths")]
         public HttpResponseMessage CustomQueryForPolicyMonths(DocHeaderDTO model)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 var Mdl = Service.GetDocObjFromCommonParams(model);
                 return Service.CustomQueryForPolicyMonths(Mdl);
@@ -1008,7 +1008,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("SetCustomQueryForBranchWiseDiscount")]
         public HttpResponseMessage SetCustomQueryForBranchWiseDiscount(DocHeaderDTO model)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 var Mdl = Service.GetDocObjFromCommonParams(model);
                 return Service.SetCustomQueryForBranchWiseDiscount(Mdl);
@@ -1021,7 +1021,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("CopyBenefitMaxAgeFromProduct")]
         public HttpResponseMessage CopyBenefitMaxAgeFromProduct(DocHeaderDTO model)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 var Mdl = Service.GetDocObjFromCommonParams(model);
                 Service.CopyBenefitMaxAgeFromProduct(Mdl);
@@ -1036,7 +1036,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetPlanWiseContributions")]
         public HttpResponseMessage GetPlanWiseContributions(DocHeaderDTO record)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 var Mdl = Service.GetDocObjFromCommonParams(record);
 
@@ -1050,7 +1050,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("ResetGHBenefitLimit")]
         public HttpResponseMessage ResetGHBenefitLimit(CommonParamsDataModelForPost model)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 var Mdl = Service.GetDocObjFromCommonParams(model);
                 string whereCond;
@@ -1074,7 +1074,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetGHBenefitWiseContributionsAgainstPlan")]
         public HttpResponseMessage GetGHBenefitWiseContributionsAgainstPlan(CommonParamsDataModelForPost model)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 var Mdl = Service.GetDocObjFromCommonParams(model);
                 string whereCond;
@@ -1091,7 +1091,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetInsuredLogDetail")]
         public HttpResponseMessage GetInsuredLogDetail(CommonParamsDataModelForPost model)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 var Mdl = Service.GetDocObjFromCommonParams(model);
 
@@ -1109,7 +1109,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetGHSubBenefits")]
         public HttpResponseMessage GetGHSubBenefits(CommonParamsDataModelForPost model)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 var Mdl = Service.GetDocObjFromCommonParams(model);
                 Mdl.PlanCode = model.p15;
@@ -1126,7 +1126,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetAMLCFTRiskProfile")]
         public HttpResponseMessage GetAMLCFTRiskProfile(CommonParamsDataModelForPost model)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 var Mdl = Service.GetDocObjFromCommonParams(model);
 
@@ -1142,7 +1142,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GHBenefitExclusionCustomQuery")]
         public HttpResponseMessage GHBenefitExclusionCustomQuery(CommonParamsDataModelForPost model)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 var Mdl = Service.GetDocObjFromCommonParams(model);
                 string whereCond;
@@ -1159,7 +1159,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GHBenefitConditionCustomQuery")]
         public HttpResponseMessage GHBenefitConditionCustomQuery(CommonParamsDataModelForPost model)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 var Mdl = Service.GetDocObjFromCommonParams(model);
                 string whereCond;
@@ -1176,7 +1176,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("GetApproveHistoryData")]
         public HttpResponseMessage GetApproveHistoryData(DocHeaderDTO record)
         {
-            var Ctrl = new SelleVio.ControllerLogic(() =>
+            var Ctrl = new RestApiHandler.ControllerLogic(() =>
             {
                 var Mdl = Service.GetDocObjFromCommonParams(record);
 

@@ -12,7 +12,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
     public class GLASPeriodController : ApiController
     {
         GLService Service = new GLService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpPost]
@@ -20,7 +20,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         public HttpResponseMessage DeletePeriods(PeriodSetupDataModel record)
         {
 
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 string message = "Periods for fiscal year deleted";
                 Service.DeleteGLASPeriods(record);
@@ -36,7 +36,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         public HttpResponseMessage GeneratePeriods(PeriodSetupDataModel record)
         {
 
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 string message = "Periods for fiscal year generated";
                 Service.GenerateGLASPeriods(record);
@@ -54,7 +54,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("api/GLASPeriods/GetPeriodsData")]
         public HttpResponseMessage GetPeriodsData(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var dm = new PeriodSetupDataModel();
                 dm.ORG_ID = record.o;
@@ -70,7 +70,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("api/GLASPeriods/GetPeriodsDetailData")]
         public HttpResponseMessage GetPeriodsDetailData(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var dm = new CommonParamsDataModel();
                 dm.OrgId = System.Convert.ToInt32(record.o);
@@ -91,7 +91,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("api/GLASPeriods/GetPeriodsSetupDetailData")]
         public HttpResponseMessage GetPeriodsSetupDetailData(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var dm = new CommonParamsDataModel();
                 dm.OrgId = System.Convert.ToInt32(record.o);

@@ -4,7 +4,7 @@ using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Models.GLAS;
 using FenleRex.WelneLix.Services;
 using FenleRex.WelneLix.Services.GLAS;
-using static FenleRex.DordaTia.Utils.SelleVio;
+using static FenleRex.DordaTia.Utils.RestApiHandler;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Models.DTO;
 
@@ -21,7 +21,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         /// One handler and one service per controller instance. Web API creates a controller per
         /// request, so neither is shared between requests.
         /// </summary>
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
         private GLMoneyTransferService service = new GLMoneyTransferService();
 
         [Authorize, HttpPost, Route("GetSavedDetail")]

@@ -18,7 +18,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
     public class InsuredCalculationController : ApiController
     {
         InsuredCalculationService Service = new InsuredCalculationService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
         
 
         [Authorize]
@@ -50,7 +50,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("api/DocumentEntry/RunGHCalculationProcess")]
         public HttpResponseMessage RunGHCalculationProcess(RunCalculationDataModel model)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 Service.CalculationGHProcess(model);
                 return "Calculation Process Executed Successfully";
@@ -64,7 +64,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("api/DocumentEntry/{Org}/{BranchId}/{RefNo}/{Occupational_Class}/{Issue_Count}/ReCalculateItems")]
         public HttpResponseMessage ReCalculateItems(int Org, int BranchId, string RefNo,string Occupational_Class, string Issue_Count,InsuredPersonDataModel[] benefits)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 Service.ReCalculateItems(Org, BranchId, RefNo,Issue_Count, Occupational_Class, benefits);
                 return "Calculation Process Executed Successfully";
@@ -79,7 +79,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("api/DocumentEntry/ProcessCancellationAlteration")]
         public HttpResponseMessage ProcessCancellationAlteration(RunCalculationDataModel model)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 Service.CalculationProcessForCancellationAlteration(model);
                 return "Calculation Process Executed Successfully";

@@ -18,7 +18,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
     public class InsuredItemsUploadController : ApiController
     {
         InsuredItemsUploadService Service = new InsuredItemsUploadService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpGet]
@@ -26,7 +26,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         public HttpResponseMessage DownloadSample()
         {
 
-            SelleVio.FileDownload FileDownload = new SelleVio.FileDownload(() =>
+            RestApiHandler.FileDownload FileDownload = new RestApiHandler.FileDownload(() =>
             {
                 return HttpContext.Current.Server.MapPath(@"~/PF_Uploads/Samples/Insured_person_Template.xlsx");
 
@@ -39,7 +39,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("api/DocumentEntry/AddToAlteration")]
         public HttpResponseMessage AddToAlteration(PostingDataModel record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 Dictionary<string, string> kys = new Dictionary<string, string>();
                 int cc = 0;
@@ -60,7 +60,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
 
         public HttpResponseMessage AddToAlterationAndDelete(PostingDataModel record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 Dictionary<string, string> kys = new Dictionary<string, string>();
                 int cc = 0;
@@ -84,7 +84,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("api/DocumentEntry/{Org}/{BranchId}/{RefNo}/{AppId}/DeleteBulkItem")]
         public HttpResponseMessage DeleteBulkItem(int Org, int BranchId, string RefNo,int AppId,bool IsSelfDelete=true)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 string FilePath = HttpContext.Current.Server.MapPath(@"~/PF_Uploads");
                 var request = System.Web.HttpContext.Current.Request;
@@ -137,7 +137,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         public HttpResponseMessage DownloadGHSample()
         {
 
-            SelleVio.FileDownload FileDownload = new SelleVio.FileDownload(() =>
+            RestApiHandler.FileDownload FileDownload = new RestApiHandler.FileDownload(() =>
             {
                 return HttpContext.Current.Server.MapPath(@"~/PF_Uploads/Samples/GH_Insured_person_Template.xlsx");
 

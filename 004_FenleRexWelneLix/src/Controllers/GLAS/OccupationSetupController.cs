@@ -4,7 +4,7 @@ using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.DTO;
 using FenleRex.WelneLix.Services.GLAS;
-using static FenleRex.DordaTia.Utils.SelleVio;
+using static FenleRex.DordaTia.Utils.RestApiHandler;
 
 namespace FenleRex.WelneLix.Controllers.GLAS
 {
@@ -15,7 +15,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
     public class OccupationSetupController : ApiController
     {
         private OccupationSetupService Service = new OccupationSetupService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize, HttpPost, Route("GetBenefitType")]
         public System.Net.Http.HttpResponseMessage GetBenefitType(CommonParamsOrgDTO record)

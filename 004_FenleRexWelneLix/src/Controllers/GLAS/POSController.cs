@@ -9,14 +9,14 @@ namespace FenleRex.WelneLix.Controllers.GLAS
     public class POSController : ApiController
     {
         POSService Service = new POSService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         [HttpPost]
         [Authorize]
         [Route("api/POS/SendToQuotation")]
         public HttpResponseMessage PostDocument(PostingDataModel record)
         {
-            SelleVio.ControllerLogic res = () => {
+            RestApiHandler.ControllerLogic res = () => {
                 Service.SendToQuotation(record);
                 return "Quotation Created Successfully";
             };

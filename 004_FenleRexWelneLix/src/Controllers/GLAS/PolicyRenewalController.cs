@@ -4,7 +4,7 @@ using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.GLAS;
 using FenleRex.WelneLix.Services.GLAS;
-using static FenleRex.DordaTia.Utils.SelleVio;
+using static FenleRex.DordaTia.Utils.RestApiHandler;
 
 namespace FenleRex.WelneLix.Controllers.GLAS
 {
@@ -15,7 +15,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
     public class PolicyRenewalController : ApiController
     {
         private PolicyRenewalService Service = new PolicyRenewalService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize, HttpPost, Route("GetLookUp")]
         public System.Net.Http.HttpResponseMessage GetLookUp(CommonParamsDataModelForPost record)

@@ -14,14 +14,14 @@ namespace FenleRex.WelneLix.Controllers.GLAS
     {
 
         PostingService Service = new PostingService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpPost]
         [Route("api/DocumentEntry/PostDocument")]
         public HttpResponseMessage PostDocument(PostingDataModel record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 DocHeaderUtility.FillKeys(record);
                 record.MODULE_CODE = PostingService.MODULE_UNDERWRITING;
@@ -36,7 +36,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("api/DocumentEntry/PostBulk")]
         public HttpResponseMessage PostBulk(PostingDataModel record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var RecCount = Service.PostBulk(record.ORG_ID, record.APPLICATION_ID);
                 return RecCount.ToString() + " Document(s) Posted Successfully";
@@ -48,7 +48,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("api/DocumentEntry/ChangeSubProduct")]
         public HttpResponseMessage ChangeSubProduct(PostingDataModel record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 string ssp = record.SUB_PRODUCT_CODE.ToString();
                 DocHeaderUtility.FillKeys(record);
@@ -63,7 +63,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("api/DocumentEntry/SetAMLRiskProfileMunual")]
         public HttpResponseMessage SetAMLRiskProfileMunual(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 string so = record.p14.ToString();
                 var Service1 = new DocumentEntryService();
@@ -80,7 +80,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("api/DocumentEntry/CopyDocument")]
         public HttpResponseMessage CopyDocument(PostingDataModel record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 DocumentHeaderModel dm = Service.CopyDocument(record);
                 return "New Ref. No. " + dm.RefNo + " Created Successfully";
@@ -93,7 +93,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("api/DocumentEntry/ReviseQuote")]
         public HttpResponseMessage ReviseQuote(PostingDataModel record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 DocumentHeaderModel dm = Service.ReviseQuote(record);
                 return "New Ref. No. " + dm.RefNo + " Created Successfully";
@@ -106,7 +106,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("api/DocumentEntry/ConvertToPolicy")]
         public HttpResponseMessage ConvertToPolicy(PostingDataModel record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
 
                 record.WithSwappingCols = new string[] { "NET_RATE", "GROSS_RATE" };
@@ -122,7 +122,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("api/DocumentEntry/CopyProposal")]
         public HttpResponseMessage CopyProposal(PostingDataModel record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 DocumentHeaderModel dm = Service.CopyProposal(record, "");
                 return "New Ref. No. " + dm.RefNo + " Created Successfully";
@@ -140,7 +140,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("api/DocumentEntry/LockDocument")]
         public HttpResponseMessage LockDocument(PostingDataModel record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 DocHeaderUtility.FillKeys(record);
                 record.MODULE_CODE = PostingService.MODULE_UNDERWRITING;
@@ -154,7 +154,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("api/DocumentEntry/ApproveDocument")]
         public HttpResponseMessage ApproveDocument(PostingDataModel record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 string message = "";
                 DocHeaderUtility.FillKeys(record);

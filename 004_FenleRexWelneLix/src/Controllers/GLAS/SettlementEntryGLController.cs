@@ -3,7 +3,7 @@ using FenleRex.DordaTia.Utils;
 using System.Web.Http;
 using FenleRex.WelneLix.Models.GLAS;
 using FenleRex.WelneLix.Services.GLAS;
-using static FenleRex.DordaTia.Utils.SelleVio;
+using static FenleRex.DordaTia.Utils.RestApiHandler;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.DTO;
@@ -18,7 +18,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
     public class SettlementEntryGLController : ApiController
     {
         private SettlementEntryGLService Service = new SettlementEntryGLService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize, HttpPost, Route("UnLockSettlement")]
         public System.Net.Http.HttpResponseMessage UnLock(SettlementEntryILDataModel model)

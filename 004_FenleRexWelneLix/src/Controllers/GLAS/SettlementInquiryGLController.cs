@@ -1,7 +1,7 @@
 using FenleRex.DordaTia.Utils;
 using System.Web.Http;
 using FenleRex.WelneLix.Models.GLAS;
-using static FenleRex.DordaTia.Utils.SelleVio;
+using static FenleRex.DordaTia.Utils.RestApiHandler;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Services.ILAS;
@@ -17,7 +17,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
     public class SettlementInquiryGLController : ApiController
     {
         private SettlementInquiryGLService Service = new SettlementInquiryGLService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
 
         [Authorize, HttpPost, Route("UnLockSettlement")]

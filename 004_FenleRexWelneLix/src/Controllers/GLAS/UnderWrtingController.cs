@@ -24,7 +24,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
     public class UnderWrtingController : ApiController
     {
         private UnderWritngService UWService = new UnderWritngService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
 
         [Authorize]
@@ -60,7 +60,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
             model.ItemNo = httpRequest.Form["item_no"];
             // The model is fully built before the delegate is created, so the delegate only
             // performs the service call.
-            var response = new SelleVio.ControllerLogic(() =>
+            var response = new RestApiHandler.ControllerLogic(() =>
             {
                 UWService.InsertChildRecords(model);
                 return "Medical Requirement Status Updated  Successfully";
@@ -97,7 +97,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
             model.Remarks = httpRequest.Form["uw_remarks"];
             model.Code = httpRequest.Form["uw_code"];
             model.ItemNo = httpRequest.Form["item_no"];
-            var response = new SelleVio.ControllerLogic(() =>
+            var response = new RestApiHandler.ControllerLogic(() =>
             {
                 UWService.UpdateParentStatus(model);
                 return "Medical Requirement Status Updated  Successfully";
@@ -141,7 +141,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
             // Convert.ToBoolean gives false for a missing field and accepts "true" or "false" in
             // any case. Any other text throws FormatException.
             model.is_update = Convert.ToBoolean(httpRequest.Form["is_update"]);
-            var response = new SelleVio.ControllerLogic(() =>
+            var response = new RestApiHandler.ControllerLogic(() =>
             {
                 UWService.InsertUWRequirment(model);
                 return "Medical Requirement Status Updated  Successfully";
@@ -209,7 +209,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
                 // by SaveAs.
                 model.FilePath = "/UW_Uploads/" + FolderName + "//" + FileName;
             }
-            var response = new SelleVio.ControllerLogic(() =>
+            var response = new RestApiHandler.ControllerLogic(() =>
             {
                 UWService.UpdateUnerWritingStatus(model);
                 return "Medical Requirement Status Updated  Successfully";
@@ -243,7 +243,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
                 ItemNo = Convert.ToInt32(req["item_no"].ToString()),
             };
 
-            var response = new SelleVio.ControllerLogic(() =>
+            var response = new RestApiHandler.ControllerLogic(() =>
             {
                 UWService.GenerateCounterOffer(DocObj);
                 return "Genrate Counter Letter  Successfully";

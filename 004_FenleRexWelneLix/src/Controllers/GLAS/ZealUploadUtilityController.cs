@@ -19,14 +19,14 @@ namespace FenleRex.WelneLix.Controllers.GLAS
     public class ZealUploadUtilityController : ApiController
     {
         private SolreLor Service = new SolreLor();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpGet]
         [Route("api/ZealUploadUtility/DownloadSample/{t}")]
         public HttpResponseMessage DownloadSample(string t)
         {
-            SelleVio.FileDownload Download = delegate ()
+            RestApiHandler.FileDownload Download = delegate ()
             {
                 // t comes straight from the URL, so it is confined to the Samples folder. A value
                 // such as "..\x" gets a 400.
@@ -40,7 +40,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
         [Route("api/ZealUploadUtility/ExcelUpload")]
         public HttpResponseMessage UploadFile()
         {
-            SelleVio.ControllerLogic service = delegate ()
+            RestApiHandler.ControllerLogic service = delegate ()
             {
                 var newpath = HttpContext.Current.Server.MapPath("~/PF_Uploads");
                 var httpRequest = HttpContext.Current.Request;

@@ -18,14 +18,14 @@ namespace FenleRex.WelneLix.Controllers.GTAS
 
         private PMDServiceGT Service = new PMDServiceGT();
 
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
         
         [Authorize]
         [HttpPost]
         [Route("CreatePolicy")]
         public HttpResponseMessage CreatePolicy([FromBody]PMDInputDataModel record)
         {
-            SelleVio.ControllerLogic ctrl = () =>
+            RestApiHandler.ControllerLogic ctrl = () =>
             {
                 var result = PMDServiceGT.CreatePolicy(record.OrgId, record.ProductId, record.QuotationId);
 

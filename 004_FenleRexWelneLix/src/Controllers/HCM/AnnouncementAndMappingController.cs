@@ -10,7 +10,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
   {
 
     private AnnouncementAndMappingService Service = new AnnouncementAndMappingService();
-    private SelleVio RestApi = new SelleVio();
+    private RestApiHandler RestApi = new RestApiHandler();
 
 
     /// <summary>
@@ -24,7 +24,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
     [Route("api/AnnouncementAndMapping/GetAnnouncement")]
     public HttpResponseMessage GetAnnouncement(string o, string a)
     {
-      SelleVio.ControllerLogic process = delegate ()
+      RestApiHandler.ControllerLogic process = delegate ()
       {
         return Service.GetAnnouncement(o, a);
       };
@@ -45,7 +45,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
     [Route("api/AnnouncementAndMapping/{OrgId}/GetAnnouncementMappingData/{AppId}")]
     public HttpResponseMessage GetAnnouncementMappingData(string OrgId, string AppId)
     {
-      SelleVio.ControllerLogic process = delegate ()
+      RestApiHandler.ControllerLogic process = delegate ()
       {
         return Service.GetAnnouncementMappingData(OrgId, AppId);
       };
@@ -65,7 +65,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
     [Route("api/AnnouncementAndMapping/GetDataForAnnouncementTile")]
     public HttpResponseMessage GetDataForAnnouncementTile(string o, string appId, string EmployeeID)
     {
-      SelleVio.ControllerLogic process = delegate ()
+      RestApiHandler.ControllerLogic process = delegate ()
       {
         return Service.GetDataForAnnouncementTile(o, appId, EmployeeID);
       };
@@ -85,7 +85,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
     [Route("api/AnnouncementAndMapping/GetDataForEventTile")]
     public HttpResponseMessage GetDataForEventTile(string o, string EmployeeID)
     {
-      SelleVio.ControllerLogic process = delegate ()
+      RestApiHandler.ControllerLogic process = delegate ()
       {
         return Service.GetDataForEventTile(o, EmployeeID);
       };

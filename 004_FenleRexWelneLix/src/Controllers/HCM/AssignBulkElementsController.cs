@@ -19,7 +19,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
     public class AssignBulkElementsController : ApiController
     {
         AssignBulkElementsService Service = new AssignBulkElementsService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         // GET: ExportToExcel
         [Authorize]
@@ -27,7 +27,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [System.Web.Http.Route("api/AssignBulkElements/ExportToExcel")]
         public HttpResponseMessage DownloadCustomFormData(int OrgId, int ElementID, int PayRollCalanderID, int PayPeriodsDatesID)
         {
-            SelleVio.FileDownload handle = () =>
+            RestApiHandler.FileDownload handle = () =>
             {
                 string fileName = "BulkElementAssignment_" + Guid.NewGuid().ToString("N") + ".xlsx";
                 string file = HttpContext.Current.Server.MapPath("~/Uploads");

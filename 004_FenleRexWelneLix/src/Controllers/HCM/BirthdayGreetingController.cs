@@ -19,7 +19,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
     public class BirthdayGreetingController : ApiController
     {
         private BirthdayGreetingService Service = new BirthdayGreetingService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
         private ReportZipService _ReportZipService = new ReportZipService();
        
 
@@ -29,7 +29,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/BirthdayGreeting/GetEmailHeader")]
         public HttpResponseMessage GetEmailHeader([FromBody] BaseDTO model)
         {
-            SelleVio.ControllerLogic ctrl = () =>
+            RestApiHandler.ControllerLogic ctrl = () =>
             {
 
                 return Service.GetEmailHeader(model);
@@ -45,7 +45,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/BirthdayGreeting/SentEmail")]
         public HttpResponseMessage SentEmail([FromBody] CommonParamsDataModel model)
         {
-            SelleVio.ControllerLogic ctrl = () =>
+            RestApiHandler.ControllerLogic ctrl = () =>
             {
                 BirthdayEmailService.SentBirthdayEmail(model.OrgId);
                 

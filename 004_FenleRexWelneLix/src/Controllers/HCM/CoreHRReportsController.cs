@@ -10,7 +10,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
     public class CoreHRReportsController : ApiController
     {
         CoreHRReportsService Service = new CoreHRReportsService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         /// <summary>
         /// CoreHRReportsController
@@ -20,7 +20,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [System.Web.Http.Route("api/CoreHRReports/GetData")]
         public HttpResponseMessage GetData(CoreHRReports model)
         {
-            SelleVio.ControllerLogic handle = () =>
+            RestApiHandler.ControllerLogic handle = () =>
             {
 
                 return Service.GetData(model);

@@ -13,14 +13,14 @@ namespace FenleRex.WelneLix.Controllers.HCM
     public class EmployeeElementsController : ApiController
     {
         EmployeeElementsService Service = new EmployeeElementsService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [System.Web.Http.HttpGet]
         [System.Web.Http.Route("api/EmployeeElements/{org}/{AppId}/{EmployeeId}/{PayrollCalendarID}/{PayTimePeriodDatesID}/GetData")]
         public HttpResponseMessage GetEmployeeElements(int org, int AppId, int EmployeeId, int PayrollCalendarID, int PayTimePeriodDatesID)
         {
-            SelleVio.ControllerLogic handle = () =>
+            RestApiHandler.ControllerLogic handle = () =>
             {
 
                 return Service.GetData(org, AppId, EmployeeId, PayrollCalendarID, PayTimePeriodDatesID);
@@ -34,7 +34,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [System.Web.Http.Route("api/EmployeeElements/{org}/{AppId}/{EmployeeId}/GetEmployeeElementsFFS")]
         public HttpResponseMessage GetEmployeeElementsFFS(int org, int AppId, int EmployeeId)
         {
-            SelleVio.ControllerLogic handle = () =>
+            RestApiHandler.ControllerLogic handle = () =>
             {
 
                 return Service.GetEmployeeElementsFFS(org, AppId, EmployeeId);
@@ -48,7 +48,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [System.Web.Http.Route("api/ElementEntries/{org}/{AppId}/{ElementID}/{PayrollCalendarID}/{PayTimePeriodDatesID}/GetData")]
         public HttpResponseMessage GetElementsOnly(int org, int AppId, int ElementID, int PayrollCalendarID, int PayTimePeriodDatesID)
         {
-            SelleVio.ControllerLogic handle = () =>
+            RestApiHandler.ControllerLogic handle = () =>
             {
 
                 return Service.GetElementsOnly(org, AppId, ElementID, PayrollCalendarID, PayTimePeriodDatesID);
@@ -62,7 +62,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [System.Web.Http.Route("api/ElementEntries/{org}/{AppId}/{ElementID}/{PayrollCalendarID}/{PayTimePeriodDatesID}/GetExclusions")]
         public HttpResponseMessage GetExclusions(int org, int AppId, int ElementID, int PayrollCalendarID, int PayTimePeriodDatesID)
         {
-            SelleVio.ControllerLogic handle = () =>
+            RestApiHandler.ControllerLogic handle = () =>
             {
 
                 return Service.GetExclusions(org, AppId, ElementID, PayrollCalendarID, PayTimePeriodDatesID);
@@ -76,7 +76,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [System.Web.Http.Route("api/ElementEntries/{org}/{AppId}/{ElementID}/{PayrollCalendarID}/{PayTimePeriodDatesID}/{EmployeeId}/RunQuickPay")]
         public HttpResponseMessage RunQuickPay(int org, int AppId, int ElementID, int PayrollCalendarID, int PayTimePeriodDatesID, int EmployeeId)
         {
-            SelleVio.ControllerLogic handle = () =>
+            RestApiHandler.ControllerLogic handle = () =>
             {
                 Service.RunQuickPay(org, AppId, ElementID, PayrollCalendarID, PayTimePeriodDatesID, EmployeeId);
 
@@ -91,7 +91,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [System.Web.Http.Route("api/EmployeeElements/Save")]
         public HttpResponseMessage Save(ElementEntriesDetailModel record)
         {
-            SelleVio.ControllerLogic handle = () =>
+            RestApiHandler.ControllerLogic handle = () =>
             {
                 return Service.Save(record);
             };
@@ -104,7 +104,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [System.Web.Http.Route("api/EmployeeElements/Update")]
         public HttpResponseMessage Update(ElementEntriesDetailModel record)
         {
-            SelleVio.ControllerLogic handle = () =>
+            RestApiHandler.ControllerLogic handle = () =>
             {
                 return Service.Update(record);
             };
@@ -117,7 +117,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [System.Web.Http.Route("api/EmployeeElements/{ElementEntriesDetailID}/Delete/{ORG_ID}")]
         public HttpResponseMessage Delete(int ElementEntriesDetailID, string ORG_ID)
         {
-            SelleVio.ControllerLogic handle = () =>
+            RestApiHandler.ControllerLogic handle = () =>
             {
                 return Service.Delete(ElementEntriesDetailID, ORG_ID);
             };
@@ -130,7 +130,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [System.Web.Http.Route("api/EmployeeElements/GenerateMonthlyElements/{ORG_ID}/{PAYROLL_CALENDER_ID}")]
         public HttpResponseMessage GenerateMonthlyElements(int ORG_ID, string PAYROLL_CALENDER_ID)
         {
-            SelleVio.ControllerLogic handle = () =>
+            RestApiHandler.ControllerLogic handle = () =>
             {
                 return Service.GenerateMonthlyElements(ORG_ID, PAYROLL_CALENDER_ID);
             };
@@ -143,7 +143,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [System.Web.Http.Route("api/EmployeeElements/GetPayrollRunStatus")]
         public HttpResponseMessage GetPayrollRunStatus(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic handle = () =>
+            RestApiHandler.ControllerLogic handle = () =>
             {
                 CommonParamsDataModel paramsDataModel = new CommonParamsDataModel();
                 //Convert string to int query params
@@ -162,7 +162,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [System.Web.Http.Route("api/EmployeeElements/GetPaytimePeriod")]
         public HttpResponseMessage GetPaytimePeriod(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic handle = () =>
+            RestApiHandler.ControllerLogic handle = () =>
             {
                 CommonParamsDataModel paramsDataModel = new CommonParamsDataModel();
                 //Convert string to int query params
@@ -179,7 +179,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [System.Web.Http.Route("api/EmployeeElements/GetEmployee")]
         public HttpResponseMessage GetEmployee(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic handle = () =>
+            RestApiHandler.ControllerLogic handle = () =>
             {
 
                 CommonParamsDataModel paramsDataModel = new CommonParamsDataModel();
@@ -200,7 +200,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [System.Web.Http.Route("api/EmployeeElements/GetElement")]
         public HttpResponseMessage GetElement(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic handle = () =>
+            RestApiHandler.ControllerLogic handle = () =>
             {
 
                 CommonParamsDataModel paramsDataModel = new CommonParamsDataModel();
@@ -221,7 +221,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [System.Web.Http.Route("api/EmployeeElements/GetAllElements")]
         public HttpResponseMessage GetAllElements(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic handle = () =>
+            RestApiHandler.ControllerLogic handle = () =>
             {
 
                 CommonParamsDataModel paramsDataModel = new CommonParamsDataModel();
@@ -244,7 +244,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [System.Web.Http.Route("api/EmployeeElements/GetSetSetupElement")]
         public HttpResponseMessage GetSetSetupElement(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic handle = () =>
+            RestApiHandler.ControllerLogic handle = () =>
             {
 
                 CommonParamsDataModel paramsDataModel = new CommonParamsDataModel();
@@ -263,7 +263,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [System.Web.Http.Route("api/EmployeeElements/GetMappedElement")]
         public HttpResponseMessage GetMappedElement(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic handle = () =>
+            RestApiHandler.ControllerLogic handle = () =>
             {
 
                 CommonParamsDataModel paramsDataModel = new CommonParamsDataModel();

@@ -18,7 +18,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
     {
         EmployeeSetupService Service = new EmployeeSetupService();
         EmployeeElementsService Services = new EmployeeElementsService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         private static string RequirePlainName(string name)
         {
@@ -40,7 +40,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/EmployeeSetup/GetOrgParameterNew")]
         public HttpResponseMessage GetOrgParameterNew(BaseDTO model)
         {
-            SelleVio.ControllerLogic callback = () =>
+            RestApiHandler.ControllerLogic callback = () =>
             {
                 return Service.GetOrgParameterNew(model);
             };
@@ -61,7 +61,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         {
 
 
-            SelleVio.ControllerLogic callback = () =>
+            RestApiHandler.ControllerLogic callback = () =>
             {
                 return Service.GetData(model.o, model.p1, model.a);
             };
@@ -80,7 +80,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/EmployeeSetup/CheckBirthDay")]
         public HttpResponseMessage CheckBirthDay(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic callback = () =>
+            RestApiHandler.ControllerLogic callback = () =>
             {
                 return Service.CheckBirthDay(record.o, record.p1);
             };
@@ -99,7 +99,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/EmployeeSetup/GetReporteeData/{ORG_ID}/{EMPLOYEE_ID}/{APP_ID}")]
         public HttpResponseMessage GetReporteeData(string ORG_ID, string EMPLOYEE_ID, string APP_ID)
         {
-            SelleVio.ControllerLogic callback = () =>
+            RestApiHandler.ControllerLogic callback = () =>
             {
                 return Service.GetReporteeData(ORG_ID, EMPLOYEE_ID, APP_ID);
             };
@@ -120,7 +120,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/EmployeeSetup/GetQualificationGrid")]
         public HttpResponseMessage GetQualificationGrid(CommonParamsDataModelForPost model)
         {
-            SelleVio.ControllerLogic callback = () =>
+            RestApiHandler.ControllerLogic callback = () =>
             {
                 return Service.GetQualificationGrid(model.o, model.p1, model.a);
             };
@@ -137,7 +137,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/EmployeeSetup/GetPreviousEmploymentGrid/{ORG_ID}/{EMPLOYEE_ID}/{APP_ID}")]
         public HttpResponseMessage GetPreviousEmploymentGrid(string ORG_ID, string EMPLOYEE_ID, string APP_ID)
         {
-            SelleVio.ControllerLogic callback = () =>
+            RestApiHandler.ControllerLogic callback = () =>
             {
                 return Service.GetPreviousEmploymentGrid(ORG_ID, EMPLOYEE_ID, APP_ID);
             };
@@ -155,7 +155,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/EmployeeSetup/GetFamilyDetail")]
         public HttpResponseMessage GetFamilyDetail(CommonParamsDataModelForPost model)
         {
-            SelleVio.ControllerLogic callback = () =>
+            RestApiHandler.ControllerLogic callback = () =>
             {
                 return Service.GetFamilyDetail(model.o, model.p1);
             };
@@ -174,7 +174,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/EmployeeAssignment/GetData")]
         public HttpResponseMessage GetAssignmentData(CommonParamsDataModelForPost model)
         {
-            SelleVio.ControllerLogic callback = () =>
+            RestApiHandler.ControllerLogic callback = () =>
             {
                 return Service.GetAssignmentData(model.p1.ToInt32(), model.o, model.a);
             };
@@ -186,7 +186,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/EmployeeAssignmentHistory/GetData")]
         public HttpResponseMessage GetAssignmentHistoryData(CommonParamsDataModelForPost model)
         {
-            SelleVio.ControllerLogic callback = () =>
+            RestApiHandler.ControllerLogic callback = () =>
             {
                 return Service.GetAssignmentHistoryData(model.p1.ToInt32(), model.o, model.a);
             };
@@ -198,7 +198,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/EmployeeSetup/CustomQueryGradesUserMapping")]
         public HttpResponseMessage CustomQueryGradesUserMapping(string o, string p1)
         {
-            SelleVio.ControllerLogic callback =
+            RestApiHandler.ControllerLogic callback =
             () =>
             {
                 return Service.CustomQueryGradesUserMapping(o,p1);
@@ -211,7 +211,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/EmployeeSetup/GetSuperviosrData")]
         public HttpResponseMessage GetSuperviosrData(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic callback = () =>
+            RestApiHandler.ControllerLogic callback = () =>
             {
                 return Service.GetSuperviosrData(record.p1.ToInt32(), record.o);
             };
@@ -224,7 +224,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/EmployeeSetup/GetReportesData")]
         public HttpResponseMessage GetReportesData(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic callback = () =>
+            RestApiHandler.ControllerLogic callback = () =>
             {
                 return Service.GetReportesData(record.p1.ToInt32(), record.o);
             };
@@ -236,7 +236,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/EmployeeSetup/GetSuperviosrDetails")]
         public HttpResponseMessage GetSuperviosrDetails(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic callback = () =>
+            RestApiHandler.ControllerLogic callback = () =>
             {
                 return Service.GetAssignmentHistoryData(record.p1.ToInt32(), record.o,record.a);
             };
@@ -253,7 +253,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/EmployeeSetup/CustomQueryAssetAllocation")]
         public HttpResponseMessage CustomQueryAssetAllocation(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic callback =
+            RestApiHandler.ControllerLogic callback =
             () =>
             {
                 return Service.CustomQueryAssetAllocation(record.o, record.p1);
@@ -271,7 +271,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/EmployeeSetup/CustomQueryBenefitAllocation")]
         public HttpResponseMessage CustomQueryBenefitAllocation(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic callback =
+            RestApiHandler.ControllerLogic callback =
             () =>
             {
                 return Service.CustomQueryBenefitAllocation(record.o, record.p1);
@@ -291,7 +291,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/EmployeeSalary/{EmployeeId}/GetData/{ORG_ID}")]
         public HttpResponseMessage GetSalaryData(int EmployeeID,  string ORG_ID)
         {
-            SelleVio.ControllerLogic callback = () =>
+            RestApiHandler.ControllerLogic callback = () =>
             {
                 return Service.GetSalaryData(EmployeeID, ORG_ID);
             };
@@ -304,7 +304,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/EmployeeSalary/Save")]
         public HttpResponseMessage Save(EmployeeSalaryModel record)
         {
-            SelleVio.ControllerLogic callback = () =>
+            RestApiHandler.ControllerLogic callback = () =>
             {
                 Service.SaveSalary(record);
                 return "Salary Saved Successfully";
@@ -317,7 +317,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/EmployeeSalary/Delete")]
         public HttpResponseMessage Delete(EmployeeSalaryModel record)
         {
-            SelleVio.ControllerLogic callback = () =>
+            RestApiHandler.ControllerLogic callback = () =>
             {
                 Service.DeleteSalary(record);
                 return "Salary Deleted Successfully";
@@ -333,7 +333,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/EmployeeSetup/RestoreEmployment/{ORG_ID}/{EMPLOYEE_ID}")]
         public HttpResponseMessage RestoreEmployment(string ORG_ID, string EMPLOYEE_ID)
         {
-            SelleVio.ControllerLogic callback =
+            RestApiHandler.ControllerLogic callback =
             () =>
             {
                 Service.RestoreEmployment(ORG_ID, EMPLOYEE_ID);
@@ -350,7 +350,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/EmployeeSetup/DownloadAttachment")]
         public HttpResponseMessage DownloadAttachment(string FileName, string EmployeeNO)
         {
-            SelleVio.FileDownload callback = () =>
+            RestApiHandler.FileDownload callback = () =>
             {
                 return UploadService.GetHCMEmpoloyeeAttachmentUploadPath(RequirePlainName(EmployeeNO), RequirePlainName(FileName));
             };
@@ -362,7 +362,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/EmployeeSetup/{EmployeeId}/{SerialNo}/UploadAttachment")]
         public HttpResponseMessage UploadClientAttachmentOnDoc(string EmployeeId, string SerialNo)
         {
-            SelleVio.ControllerLogic callback =
+            RestApiHandler.ControllerLogic callback =
             () =>
             {
                 var uploadPath = CacheManager.GetReserveWord("HCM_UPLOAD_PATH");
@@ -392,7 +392,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/EmployeeSetup/{OrgId}/UploadPolicyAttachment")]
         public HttpResponseMessage UploadPolicyAttachment(string OrgId)
         {
-            SelleVio.ControllerLogic callback =
+            RestApiHandler.ControllerLogic callback =
             () =>
             {
                 var httpRequest = HttpContext.Current.Request;
@@ -421,7 +421,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/EmployeeSetup/{OrgId}/GetPolicyMappingData/{AppId}")]
         public HttpResponseMessage GetPolicyMappingData(string OrgId, string AppId)
         {
-            SelleVio.ControllerLogic callback = () =>
+            RestApiHandler.ControllerLogic callback = () =>
             {
                 return Service.GetPolicyMappingData(OrgId, AppId);
             };
@@ -433,7 +433,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/EmployeeSetup/{OrgId}/GetLeavePolicyMappingData/{LeavePolicyId}")]
         public HttpResponseMessage GetLeavePolicyMappingData(string OrgId, string LeavePolicyId)
         {
-            SelleVio.ControllerLogic callback = () =>
+            RestApiHandler.ControllerLogic callback = () =>
             {
                 return Service.GetLeavePolicyMappingData(OrgId, LeavePolicyId);
             };
@@ -445,7 +445,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/EmployeeSetup/{ORG_ID}/UploadProfilePic")]
         public HttpResponseMessage UploadProfilePic(string ORG_ID)
         {
-            SelleVio.ControllerLogic callback =
+            RestApiHandler.ControllerLogic callback =
             () =>
             {
                 var httpRequest = HttpContext.Current.Request;
@@ -472,7 +472,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/EmployeeSetup/ViewProfilePic")]
         public HttpResponseMessage ViewUploadFile(string ORG_ID, string f)
         {
-            SelleVio.FileDownload callback = () =>
+            RestApiHandler.FileDownload callback = () =>
             {
                 return UploadService.GetHCMProfileUploadPath(RequirePlainName(ORG_ID), RequirePlainName(f));
             };
@@ -490,7 +490,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/EmployeeSetup/GetPaymentMethod")]
         public HttpResponseMessage GetPaymentMethod(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic callback = () =>
+            RestApiHandler.ControllerLogic callback = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -506,7 +506,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/EmployeeSetup/GetEndEmployment")]
         public HttpResponseMessage GetEndEmployment(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic callback = () =>
+            RestApiHandler.ControllerLogic callback = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -521,7 +521,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/EmployeeSetup/GetBSR")]
         public HttpResponseMessage GetBSR()
         {
-            SelleVio.ControllerLogic callback = () =>
+            RestApiHandler.ControllerLogic callback = () =>
             {
                 return Service.GetBSR();
             };
@@ -533,7 +533,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/EmployeeSetup/GetCustomQueryForUploadFiler")]
         public HttpResponseMessage GetCustomQueryForUploadFiler(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic callback = () =>
+            RestApiHandler.ControllerLogic callback = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -548,7 +548,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/EmployeeSetup/GetEndEmploymentFS")]
         public HttpResponseMessage GetEndEmploymentFS(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic callback = () =>
+            RestApiHandler.ControllerLogic callback = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -564,7 +564,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/EmployeeSetup/GetEmployeeEnd")]
         public HttpResponseMessage GetEmployeeEnd(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic callback = () =>
+            RestApiHandler.ControllerLogic callback = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -579,7 +579,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/EmployeeSetup/RunFinalSettlementProcess")]
         public HttpResponseMessage RunFinalSettlementProcess(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic callback = () =>
+            RestApiHandler.ControllerLogic callback = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -603,7 +603,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/EmployeeSetup/GetPayroll")]
         public HttpResponseMessage GetPayroll(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic callback = () =>
+            RestApiHandler.ControllerLogic callback = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -618,7 +618,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/EmployeeSetup/GetPaytimePeriod")]
         public HttpResponseMessage GetPaytimePeriod(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic callback = () =>
+            RestApiHandler.ControllerLogic callback = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId =  record.o.ToInt32();
@@ -633,7 +633,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/EmployeeSetup/RunRollBackProcess")]
         public HttpResponseMessage RunRollBackProcess(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic callback = () =>
+            RestApiHandler.ControllerLogic callback = () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);

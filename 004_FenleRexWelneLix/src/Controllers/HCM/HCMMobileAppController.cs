@@ -11,14 +11,14 @@ namespace FenleRex.WelneLix.Controllers.HCM
     public class HCMMobileAppController : ApiController
     {
         private HCMMobileAppService Service = new HCMMobileAppService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
         // Get Data For Event Tile
         [Authorize]
         [HttpGet]
         [Route("Events")]
         public HttpResponseMessage GetDataForEventTile(string o, string EmployeeID)
         {
-            var Logic = new SelleVio.ControllerLogic(() =>
+            var Logic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.GetDataForEventTile(o, EmployeeID);
             });
@@ -32,7 +32,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("Announcements")]
         public HttpResponseMessage GetDataForAnnouncementTile(string o, string appId, string EmployeeID)
         {
-            var Logic = new SelleVio.ControllerLogic(() =>
+            var Logic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.GetDataForAnnouncementTile(o,appId, EmployeeID);
             });
@@ -46,7 +46,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("Leaves")]
         public HttpResponseMessage GetLeaveBalanceForCard([FromBody] CommonParamsDataModelForPost record)
         {
-            var Logic = new SelleVio.ControllerLogic(() =>
+            var Logic = new RestApiHandler.ControllerLogic(() =>
             {
                 Models.LeaveManagement.LeaveCountModel Model = new Models.LeaveManagement.LeaveCountModel();
                 Model.ORG_ID = (record.o);
@@ -62,7 +62,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("Reporters")]
         public HttpResponseMessage GetReportesData([FromBody] Models.DTO.CommonParamsOrgDTO record)
         {
-            var Logic = new SelleVio.ControllerLogic(() =>
+            var Logic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.GetReportesData(record.p1.ToInt32(), record.o);
             });
@@ -75,7 +75,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("Policies")]
         public HttpResponseMessage GetDataForPolicyTile(string o, string EmployeeID)
         {
-            var Logic = new SelleVio.ControllerLogic(() =>
+            var Logic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.GetDataForPolicyTile(o, EmployeeID);
             });
@@ -89,7 +89,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("PayPeriods")]
         public HttpResponseMessage GetPayPeriodDates(string o)
         {
-            var Logic = new SelleVio.ControllerLogic(() =>
+            var Logic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.GetPayPeriodDates(o);
             });
@@ -102,7 +102,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("Employee/Image")]
         public HttpResponseMessage GetPayPeriodDates(string o, string f)
         {
-            var Logic = new SelleVio.FileDownload(() =>
+            var Logic = new RestApiHandler.FileDownload(() =>
             {
                 var result = UploadService.GetHCMProfileUploadPath(o, f);
 
@@ -118,7 +118,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("Supervisor")]
         public HttpResponseMessage GetSupervisor(string o, string EmployeeID)
         {
-            var Logic = new SelleVio.ControllerLogic(() =>
+            var Logic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.GetSupervisor(EmployeeID.ToInt32(), o);
             });
@@ -132,7 +132,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("Reportee")]
         public HttpResponseMessage GetReportee(string o, string EmployeeID)
         {
-            var Logic = new SelleVio.ControllerLogic(() =>
+            var Logic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.GetReportee(EmployeeID.ToInt32(), o);
             });
@@ -146,7 +146,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("PerformanceHistory")]
         public HttpResponseMessage GetPerformanceHistory(string o, string appId)
         {
-            var Logic = new SelleVio.ControllerLogic(() =>
+            var Logic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.GetPerformanceHistory(o,appId);
             });
@@ -160,7 +160,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("TrainingHistory")]
         public HttpResponseMessage GetTrainingHistory(string o, string EmployeeID)
         {
-            var Logic = new SelleVio.ControllerLogic(() =>
+            var Logic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.GetTrainingHistory(o.ToInt32(), EmployeeID.ToInt32());
             });

@@ -11,13 +11,13 @@ namespace FenleRex.WelneLix.Controllers.HCM
     {
         #region Apraisal Planning
         private ManagerAppraisalService Service = new ManagerAppraisalService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
         [HttpGet]
         [Route("api/ManagerAppraisal/GetPlanTemplates")]
         public HttpResponseMessage GetPlanTemplates(string o)
         {
-            var Logic = new SelleVio.ControllerLogic(() =>
+            var Logic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.GetPlanTemplates(o);
             });
@@ -29,7 +29,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/ManagerAppraisal/GetEmployeeSubordinates/{OrgId}")]
         public HttpResponseMessage GetEmployeeSubordinates(string OrgId)
         {
-            var Logic = new SelleVio.ControllerLogic(() =>
+            var Logic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.GetEmployeeSubordinates(OrgId);
             });
@@ -41,7 +41,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/ManagerAppraisal/GetSavedObjectivesRating")]
         public HttpResponseMessage GetSavedObjectivesRating(string o,string u, string p)
         {
-            var Logic = new SelleVio.ControllerLogic(() =>
+            var Logic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.GetSavedObjectivesRating(o, u, p);
             });
@@ -53,7 +53,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/ManagerAppraisal/GetSavedCompetencyRating")]
         public HttpResponseMessage GetSavedCompetencyRating(string o, string u, string p)
         {
-            var Logic = new SelleVio.ControllerLogic(() =>
+            var Logic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.GetSavedCompetencyRating(o, u, p);
             });
@@ -64,7 +64,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/ManagerAppraisal/GetSavedManagerObjectivesRating")]
         public HttpResponseMessage GetSavedManagerObjectivesRating(string o, string u, string p,string m)
         {
-            var Logic = new SelleVio.ControllerLogic(() =>
+            var Logic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.GetSavedManagerObjectivesRating(o, u, p, m);
             });
@@ -76,7 +76,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/ManagerAppraisal/GetSavedManagerCompetencyRating")]
         public HttpResponseMessage GetSavedManagerCompetencyRating(string o, string u, string p, string m)
         {
-            var Logic = new SelleVio.ControllerLogic(() =>
+            var Logic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.GetSavedManagerCompetencyRating(o, u, p, m);
             });
@@ -88,7 +88,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/ManagerAppraisal/GetUserId")]
         public HttpResponseMessage GetUserId()
         {
-            var Logic = new SelleVio.ControllerLogic(() =>
+            var Logic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.GetEmployeeId();
             });
@@ -99,7 +99,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/ManagerAppraisal/GetPlanStatus")]
         public HttpResponseMessage GetPlanStatus()
         {
-            var Logic = new SelleVio.ControllerLogic(() =>
+            var Logic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.GetPlanStatus();
             });
@@ -110,7 +110,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/ManagerAppraisal/CountTableValues")]
         public HttpResponseMessage CountTableValues(string o)
         {
-            var Logic = new SelleVio.ControllerLogic(() =>
+            var Logic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.CountCellValues(o);
             });
@@ -122,7 +122,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/ManagerAppraisal/CountTableValuesViaID/{id}/{org_id}/{app_id}/{user_id}")]
         public HttpResponseMessage CountTableValuesViaID(int id,string org_id,string app_id,string user_id)
         {
-            var Logic = new SelleVio.ControllerLogic(() =>
+            var Logic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.CountTableValuesViaID(id, org_id, app_id, user_id);
             });
@@ -134,7 +134,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/ManagerAppraisal/SubmitAppraisal/{org_id}/{EMPLOYEE_PLAN_ID}/{user_id}")]
         public HttpResponseMessage SubmitAppraisal(string org_id, string EMPLOYEE_PLAN_ID, string user_id)
         {
-            var Logic = new SelleVio.ControllerLogic(() =>
+            var Logic = new RestApiHandler.ControllerLogic(() =>
             {
                 Service.SubmitAppraisal(org_id, EMPLOYEE_PLAN_ID, user_id);
                 return "Appraisal Submitted successfuly";
@@ -147,7 +147,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/ManagerAppraisal/UpdateObjective")]
         public HttpResponseMessage UpdateObjective([FromBody] ObjectiveModel model)
         {
-            var Logic = new SelleVio.ControllerLogic(() =>
+            var Logic = new RestApiHandler.ControllerLogic(() =>
             {
                 Service.UpdateObjective(model);
                 return "Objective Update successfuly";
@@ -160,7 +160,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/ManagerAppraisal/GetObjectivesViaID/{id}/{org_id}/{EMPLOYEE_PLAN_ID}/{USER_ID}")]
         public HttpResponseMessage GetObjectivesViaID(int id, string org_id,string EMPLOYEE_PLAN_ID, string USER_ID)
         {
-            var Logic = new SelleVio.ControllerLogic(() =>
+            var Logic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.GetObjectivesViaID(id, org_id, EMPLOYEE_PLAN_ID, USER_ID);
             });
@@ -174,7 +174,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/ManagerAppraisal/GetRatingScales/{id}/{org_id}")]
         public HttpResponseMessage GetRatingScales(int id,string org_id)
         {
-            var Logic = new SelleVio.ControllerLogic(() =>
+            var Logic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.GetRatingScales(id, org_id);
             });
@@ -185,7 +185,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/ManagerAppraisal/GetCompetencyRatingScales/{competency_id}/{org_id}")]
         public HttpResponseMessage GetCompetencyRatingScales(int competency_id, string org_id)
         {
-            var Logic = new SelleVio.ControllerLogic(() =>
+            var Logic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.GetCompetencyRatingScales(competency_id, org_id);
             });

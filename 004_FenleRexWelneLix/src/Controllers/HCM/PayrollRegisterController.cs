@@ -10,14 +10,14 @@ namespace FenleRex.WelneLix.Controllers.HCM
     public class PayrollRegisterController : ApiController
     {
         private PayrollRegisterService Service = new PayrollRegisterService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
         // Get: File Upload Path
         [Authorize]
         [HttpGet]
         [Route("api/PayrollRegister/ExportToExcel")]
         public HttpResponseMessage DownloadCustomFormData(int OrgId,int ElementSetID,int PayRollCalanderID,int PayPeriodsDatesID,int EmployeeID,string StartDate = null, string EndDate = null)
         {
-            var Logic = new SelleVio.FileDownload(() =>
+            var Logic = new RestApiHandler.FileDownload(() =>
             {
                 var fileName = "PayrollRegister_" + System.Guid.NewGuid().ToString("N") + ".xlsx";
                 string dataFolder = HttpContext.Current.Server.MapPath("~/PF_Uploads");

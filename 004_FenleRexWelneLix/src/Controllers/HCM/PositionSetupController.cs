@@ -9,14 +9,14 @@ namespace FenleRex.WelneLix.Controllers.HCM
     public class PositionSetupController : ApiController
     {
         private PositionSetupService Service = new PositionSetupService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
         [Authorize]
         [HttpGet]
         [Route("api/PositionSetup/GetData/{ORG_ID}")]
         public HttpResponseMessage GetData(string ORG_ID)
         {
            
-            var Logic = new SelleVio.ControllerLogic(() =>
+            var Logic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.GetData(ORG_ID);
             });
@@ -27,7 +27,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/PositionSetup/GetMappedLocation")]
         public HttpResponseMessage GetMappedLocation(string o, string org)
         {
-            var Logic = new SelleVio.ControllerLogic(() =>
+            var Logic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.GetMappedLocation(o, org);
             });

@@ -8,14 +8,14 @@ namespace FenleRex.WelneLix.Controllers.HCM
     public class PurgeElementController : ApiController
     {
         #region Delete
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
         private PurgeElementService Service = new PurgeElementService();
         [Authorize]
         [HttpPost]
         [Route("api/PurgeElement/Delete")]
         public HttpResponseMessage Delete(string OrgId, string ElementID, string PayRollCalanderID, string PayPeriodsDatesID)
         {
-            var Logic = new SelleVio.ControllerLogic(() =>
+            var Logic = new RestApiHandler.ControllerLogic(() =>
             {
                 Service.PurgeElement(OrgId, ElementID, PayRollCalanderID, PayPeriodsDatesID);
                 return "Element Deleted Successfuly";

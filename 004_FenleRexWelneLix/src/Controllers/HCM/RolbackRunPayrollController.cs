@@ -10,14 +10,14 @@ namespace FenleRex.WelneLix.Controllers.HCM
     public class RolbackRunPayrollController : ApiController
     {
         private RollbackRunPayrollService Service = new RollbackRunPayrollService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
         [Authorize]
         [HttpGet]
         [Route("api/RollbackRunPayroll/Rollback")]
         public HttpResponseMessage RollbackRunPayroll(int OrgId, int ElementID, int PayRollCalanderID, int PayPeriodsDatesID)
         {
            
-            var Logic = new SelleVio.ControllerLogic(() =>
+            var Logic = new RestApiHandler.ControllerLogic(() =>
             {
                 if (Service.RollbackRunPayroll(OrgId, PayRollCalanderID, PayPeriodsDatesID, ElementID))
                     return
@@ -32,7 +32,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/RollbackRunPayroll/GetOpenPayrolls")]
         public HttpResponseMessage GetOpenPayrolls([FromBody] CommonParamsDataModelForPost record)
         {
-            var Logic = new SelleVio.ControllerLogic(() =>
+            var Logic = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel Model = new CommonParamsDataModel();
                 Model.OrgId = (record.o).ToInt32();

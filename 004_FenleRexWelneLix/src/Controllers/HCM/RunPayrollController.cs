@@ -15,13 +15,13 @@ namespace FenleRex.WelneLix.Controllers.HCM
     public class RunPayrollController : ApiController
     {
         private RunPayrollService Service = new RunPayrollService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpPost, Route("api/Payroll/RunPayroll")]
         public HttpResponseMessage Save([FromBody] RunPayrollModel record)
         {
-            SelleVio.ControllerLogic ctrl = () => 
+            RestApiHandler.ControllerLogic ctrl = () => 
             {
                 Service.RunPayroll(record);
                 string resposnse = "Payroll Run Successfully";
@@ -35,7 +35,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [HttpPost, Route("api/Payroll/CloseCurrentPeriod")]
         public HttpResponseMessage CloseCurrentPariod([FromBody] RunPayrollModel record)
         {
-            SelleVio.ControllerLogic ctrl = () =>
+            RestApiHandler.ControllerLogic ctrl = () =>
             {
                 Service.CloseCurrentPeriod(record.OrgId,record.PayrollCalanderID);
                 string resposnse = "Current Period Closed Successfully";
@@ -49,7 +49,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [HttpGet, Route("api/Payroll/GetActivePeriodName")]
         public HttpResponseMessage GetActivePeriodName(int o, int c)
         {
-            SelleVio.ControllerLogic ctrl = () =>
+            RestApiHandler.ControllerLogic ctrl = () =>
             {
                 return Service.GetActivePeriodName(o, c);
             };
@@ -61,7 +61,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [HttpGet, Route("api/Payroll/GetClosedPeriod")]
         public HttpResponseMessage GetClosedPeriod(int o, int pId)
         {
-            SelleVio.ControllerLogic ctrl = () =>
+            RestApiHandler.ControllerLogic ctrl = () =>
             {
                 return Service.GetClosedPeriod(o, pId);
             };
@@ -73,7 +73,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [HttpGet, Route("api/Payroll/GetLastPublishedPayrollPeriod")]
         public HttpResponseMessage GetLastPublishedPayrollPeriod(int o, int pId)
         {
-            SelleVio.ControllerLogic ctrl = () =>
+            RestApiHandler.ControllerLogic ctrl = () =>
             {
                 return Service.GetLastPublishedPayrollPeriod(o, pId);
             };
@@ -85,7 +85,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [HttpPost, Route("api/Payroll/PublishSalaryForCurrentPeriod")]
         public HttpResponseMessage PublishSalaryForCurrentPeriod([FromBody] RunPayrollModel record)
         {
-            SelleVio.ControllerLogic ctrl = () =>
+            RestApiHandler.ControllerLogic ctrl = () =>
             {
                 Service.PublishSalaryForCurrentPeriod(record.OrgId, record.PayrollCalanderID);
                 string resposnse = "Salary Published Successfully";
@@ -99,7 +99,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [HttpPost, Route("api/Payroll/PublishPayrollPeriod")]
         public HttpResponseMessage PublishPayrollPeriod([FromBody] RunPayrollModel record)
         {
-            SelleVio.ControllerLogic ctrl = () =>
+            RestApiHandler.ControllerLogic ctrl = () =>
             {
                 Service.PublishPayrollPeriod(record);
                 string resposnse = "Payroll Period Published Successfully";
@@ -113,7 +113,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [HttpPost, Route("api/Payroll/UnPublishPayrollPeriod")]
         public HttpResponseMessage UnPublishPayrollPeriod([FromBody] RunPayrollModel record)
         {
-            SelleVio.ControllerLogic ctrl = () =>
+            RestApiHandler.ControllerLogic ctrl = () =>
             {
                 Service.UnPublishPayrollPeriod(record);
                 string resposnse = "Payroll Period Un-Published Successfully";
@@ -127,7 +127,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [HttpPost, Route("api/Payroll/GetPaytimePeriod")]
         public HttpResponseMessage GetPaytimePeriod([FromBody] CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic ctrl = () =>
+            RestApiHandler.ControllerLogic ctrl = () =>
             {
                 CommonParamsDataModel rec = new CommonParamsDataModel();
                 rec.OrgId = record.o.ToInt32();
@@ -143,7 +143,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [HttpPost, Route("api/Payroll/GetElementSet")]
         public HttpResponseMessage GetElementSet([FromBody] BaseDTO model)
         {
-            SelleVio.ControllerLogic ctrl = () =>
+            RestApiHandler.ControllerLogic ctrl = () =>
             {
                 return Service.GetElementSet(model);
             };
@@ -154,7 +154,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [HttpPost, Route("api/Payroll/GetRunPaytimePeriod")]
         public HttpResponseMessage GetRunPaytimePeriod([FromBody] CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic ctrl = () =>
+            RestApiHandler.ControllerLogic ctrl = () =>
             {
                 CommonParamsDataModel rec = new CommonParamsDataModel();
                 rec.OrgId = record.o.ToInt32();
@@ -169,7 +169,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [HttpPost, Route("api/Payroll/GetCheckingBSR")]
         public HttpResponseMessage GetCheckingBSR([FromBody] CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic ctrl = () =>
+            RestApiHandler.ControllerLogic ctrl = () =>
             {
                 CommonParamsDataModel rec = new CommonParamsDataModel();
                 rec.OrgId = record.o.ToInt32();

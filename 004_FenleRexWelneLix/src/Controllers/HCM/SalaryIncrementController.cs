@@ -24,14 +24,14 @@ namespace FenleRex.WelneLix.Controllers.HCM
     public class SalaryIncrementController : ApiController
     {
         private SalaryIncrementService Service = new SalaryIncrementService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpGet]
         [Route("api/SalaryIncrement/ExportToExcel")]
         public HttpResponseMessage DownloadCustomFormData(int OrgId, int AppId, int PayRollCalanderID)
         {
-            SelleVio.FileDownload fd = () =>
+            RestApiHandler.FileDownload fd = () =>
             {
                 string FileName = "IncrementSalary_" + Guid.NewGuid().ToString("N") + ".xlsx";
                 string PhysicalPath = HttpContext.Current.Server.MapPath("~/Uploads");

@@ -12,13 +12,13 @@ namespace FenleRex.WelneLix.Controllers.HCM
     public class SalarySlipController : ApiController
     {
         private SalarySlipService Service = new SalarySlipService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpGet, Route("api/SalarySlip/{OrgId}/{EmployeeId}/{PayrollCalendarID}/{PayTimePeriodDatesID}/GetData")]
         public HttpResponseMessage GetSalarySlip(int OrgId, int EmployeeId, int PayrollCalendarID, int PayTimePeriodDatesID)
         {
-            SelleVio.ControllerLogic ctrl = () =>
+            RestApiHandler.ControllerLogic ctrl = () =>
             {
                 return Service.GetSalarySlip(OrgId, PayrollCalendarID, PayTimePeriodDatesID, EmployeeId);
             };
@@ -31,7 +31,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/SalarySlip/GetPayPeriodDates")]
         public HttpResponseMessage GetPayPeriodDates(string OrgId)
         {
-            SelleVio.ControllerLogic ctrl = () =>
+            RestApiHandler.ControllerLogic ctrl = () =>
             {
                 return Service.GetPayPeriodDates(OrgId);
             };
@@ -45,7 +45,7 @@ namespace FenleRex.WelneLix.Controllers.HCM
         [Route("api/SalarySlip/GetPayRollParams")]
         public HttpResponseMessage GetPayRollParams()
         {
-            SelleVio.ControllerLogic ctrl = () =>
+            RestApiHandler.ControllerLogic ctrl = () =>
             {
                 return Service.GetPayRollParams();
             };

@@ -11,14 +11,14 @@ namespace FenleRex.WelneLix.Controllers.HCM
     {
         private TaxRegisterService Service = new TaxRegisterService();
 
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpGet]
         [Route("api/TaxRegister/ExportTaxRegister")]
         public HttpResponseMessage DownloadCustomFormData(int OrgId, int PayRollCalanderID, int PayPeriodsDatesID, int EmployeeID)
         {
-            SelleVio.FileDownload fd = () =>
+            RestApiHandler.FileDownload fd = () =>
             {
                 string FileName = "TaxRegister_" + System.Guid.NewGuid().ToString("N") + ".xlsx";
                 string PhysicalPath = HttpContext.Current.Server.MapPath("~/PF_Uploads");

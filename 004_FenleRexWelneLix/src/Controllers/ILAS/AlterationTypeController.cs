@@ -2,7 +2,7 @@ using System.Net.Http;
 using System.Web.Http;
 using FenleRex.WelneLix.Models;
 using FenleRex.DordaTia.Utils;
-using static FenleRex.DordaTia.Utils.SelleVio;
+using static FenleRex.DordaTia.Utils.RestApiHandler;
 using FenleRex.WelneLix.Services.ILAS;
 
 namespace FenleRex.WelneLix.Controllers.ILAS
@@ -10,7 +10,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
     [RoutePrefix("api/AlterationType")]
     public class AlterationTypeController : ApiController
     {
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
         AlterationTypeService service = new AlterationTypeService();
 
         [Authorize]
@@ -18,7 +18,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetAlterationMappedUser")]
         public HttpResponseMessage GetAlterationMappedUser(string o, string a, string p1)
         {
-            SelleVio.ControllerLogic Do = delegate
+            RestApiHandler.ControllerLogic Do = delegate
             {
                 return service.GetAlterationMappedUser(o, a, p1);
             };

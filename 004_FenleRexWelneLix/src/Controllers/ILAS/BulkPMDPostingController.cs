@@ -2,7 +2,7 @@ using System;
 using System.Web.Http;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.DTO;
-using static FenleRex.DordaTia.Utils.SelleVio;
+using static FenleRex.DordaTia.Utils.RestApiHandler;
 
 namespace FenleRex.WelneLix.Controllers.ILAS
 {
@@ -14,7 +14,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         /// shared between requests through these fields.
         /// </summary>
         BulkPMDPostingService Service = new BulkPMDPostingService();
-        DordaTia.Utils.SelleVio RestApi = new DordaTia.Utils.SelleVio();
+        DordaTia.Utils.RestApiHandler RestApi = new DordaTia.Utils.RestApiHandler();
        
         [Authorize]
         [HttpPost]

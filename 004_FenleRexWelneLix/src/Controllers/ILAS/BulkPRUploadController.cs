@@ -17,7 +17,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
     public class BulkPRUploadController : System.Web.Http.ApiController
     {
         BulkPRUploadService _BulkPRService = new BulkPRUploadService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpPost]
@@ -26,7 +26,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         {
             // The input is sanitized before the service sees it, so SaveHeader always receives the
             // cleaned values, not the posted ones.
-            SelleVio.ControllerLogic objControllerLogic = new SelleVio.ControllerLogic(delegate ()
+            RestApiHandler.ControllerLogic objControllerLogic = new RestApiHandler.ControllerLogic(delegate ()
             {
                 Sanitizer.SanitizeObject(model);
                 return _BulkPRService.SaveHeader(model);
@@ -40,7 +40,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetHeaderRecord")]
         public HttpResponseMessage GetHeaderRecord(CommonParamsOrgDTO ReqModel)
         {
-            SelleVio.ControllerLogic objControllerLogic = new SelleVio.ControllerLogic(delegate ()
+            RestApiHandler.ControllerLogic objControllerLogic = new RestApiHandler.ControllerLogic(delegate ()
             {
                 BulkPRUploadService.BulkPRHeaderModel EventModel = new BulkPRUploadService.BulkPRHeaderModel();
                 // Unlike the lookup endpoints, o and p1 are converted without GetDecodedValue, so

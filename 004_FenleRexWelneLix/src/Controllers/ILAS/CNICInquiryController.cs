@@ -15,39 +15,39 @@ namespace FenleRex.WelneLix.Controllers.ILAS
     public class CNICInquiryController : System.Web.Http.ApiController
     {
         CNICInquiryService service = new CNICInquiryService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpPost]
         [Route("GetLookUp")]
         public HttpResponseMessage GetLookUp(CommonParamsDataModelForPost PostModel)
         {
-            SelleVio.ControllerLogic objControllerLogic = new SelleVio.ControllerLogic(delegate ()
+            RestApiHandler.ControllerLogic objControllerLogic = new RestApiHandler.ControllerLogic(delegate ()
             {
                 // Every field is decoded before any default or conversion below, so the empty
                 // checks test the decoded value, not the encoded one.
-                PostModel.o = SelleVio.GetDecodedValue(PostModel.o);
-                PostModel.p1 = SelleVio.GetDecodedValue(PostModel.p1);
-                PostModel.p2 = SelleVio.GetDecodedValue(PostModel.p2);
-                PostModel.p3 = SelleVio.GetDecodedValue(PostModel.p3);
-                PostModel.p4 = SelleVio.GetDecodedValue(PostModel.p4);
-                PostModel.p5 = SelleVio.GetDecodedValue(PostModel.p5);
-                PostModel.p6 = SelleVio.GetDecodedValue(PostModel.p6);
-                PostModel.p7 = SelleVio.GetDecodedValue(PostModel.p7);
-                PostModel.p8 = SelleVio.GetDecodedValue(PostModel.p8);
-                PostModel.p9 = SelleVio.GetDecodedValue(PostModel.p9);
-                PostModel.p10 = SelleVio.GetDecodedValue(PostModel.p10);
-                PostModel.p11 = SelleVio.GetDecodedValue(PostModel.p11);
-                PostModel.p12 = SelleVio.GetDecodedValue(PostModel.p12);
-                PostModel.p13 = SelleVio.GetDecodedValue(PostModel.p13);
-                PostModel.p14 = SelleVio.GetDecodedValue(PostModel.p14);
-                PostModel.p15 = SelleVio.GetDecodedValue(PostModel.p15);
-                PostModel.p16 = SelleVio.GetDecodedValue(PostModel.p16);
-                PostModel.p17 = SelleVio.GetDecodedValue(PostModel.p17);
-                PostModel.p18 = SelleVio.GetDecodedValue(PostModel.p18);
-                PostModel.p19 = SelleVio.GetDecodedValue(PostModel.p19);
-                PostModel.p20 = SelleVio.GetDecodedValue(PostModel.p20);
-                PostModel.p21 = SelleVio.GetDecodedValue(PostModel.p21);
+                PostModel.o = RestApiHandler.GetDecodedValue(PostModel.o);
+                PostModel.p1 = RestApiHandler.GetDecodedValue(PostModel.p1);
+                PostModel.p2 = RestApiHandler.GetDecodedValue(PostModel.p2);
+                PostModel.p3 = RestApiHandler.GetDecodedValue(PostModel.p3);
+                PostModel.p4 = RestApiHandler.GetDecodedValue(PostModel.p4);
+                PostModel.p5 = RestApiHandler.GetDecodedValue(PostModel.p5);
+                PostModel.p6 = RestApiHandler.GetDecodedValue(PostModel.p6);
+                PostModel.p7 = RestApiHandler.GetDecodedValue(PostModel.p7);
+                PostModel.p8 = RestApiHandler.GetDecodedValue(PostModel.p8);
+                PostModel.p9 = RestApiHandler.GetDecodedValue(PostModel.p9);
+                PostModel.p10 = RestApiHandler.GetDecodedValue(PostModel.p10);
+                PostModel.p11 = RestApiHandler.GetDecodedValue(PostModel.p11);
+                PostModel.p12 = RestApiHandler.GetDecodedValue(PostModel.p12);
+                PostModel.p13 = RestApiHandler.GetDecodedValue(PostModel.p13);
+                PostModel.p14 = RestApiHandler.GetDecodedValue(PostModel.p14);
+                PostModel.p15 = RestApiHandler.GetDecodedValue(PostModel.p15);
+                PostModel.p16 = RestApiHandler.GetDecodedValue(PostModel.p16);
+                PostModel.p17 = RestApiHandler.GetDecodedValue(PostModel.p17);
+                PostModel.p18 = RestApiHandler.GetDecodedValue(PostModel.p18);
+                PostModel.p19 = RestApiHandler.GetDecodedValue(PostModel.p19);
+                PostModel.p20 = RestApiHandler.GetDecodedValue(PostModel.p20);
+                PostModel.p21 = RestApiHandler.GetDecodedValue(PostModel.p21);
 
                 // Only p3, p11, p12, p15 and p16 fall back to "0", because they are converted to
                 // int; an empty string would make Convert.ToInt32 throw, while null would quietly

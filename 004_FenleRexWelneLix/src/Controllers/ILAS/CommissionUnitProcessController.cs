@@ -13,7 +13,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
     [RoutePrefix("api/CommissionUnitProcess")]
     public class CommissionUnitProcessController : System.Web.Http.ApiController
     {
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
         CommissionUnitProcessService Service = new CommissionUnitProcessService();
 
 
@@ -22,7 +22,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetCommissionUnitProcess")]
         public HttpResponseMessage GetCommissionUnitProcess(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic objControllerLogic = new SelleVio.ControllerLogic(delegate ()
+            RestApiHandler.ControllerLogic objControllerLogic = new RestApiHandler.ControllerLogic(delegate ()
             {
                 CommonParamsDataModel Model = new CommonParamsDataModel();
                 // These values are not decoded, whereas GetLookUp in this class decodes the same o
@@ -40,11 +40,11 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetLookUp")]
         public HttpResponseMessage GetLookUp(CommonParamsOrgDTO PostModel)
         {
-            SelleVio.ControllerLogic objControllerLogic = new SelleVio.ControllerLogic(delegate ()
+            RestApiHandler.ControllerLogic objControllerLogic = new RestApiHandler.ControllerLogic(delegate ()
             {
 
-                PostModel.o = SelleVio.GetDecodedValue(PostModel.o);
-                PostModel.p1 = SelleVio.GetDecodedValue(PostModel.p1);
+                PostModel.o = RestApiHandler.GetDecodedValue(PostModel.o);
+                PostModel.p1 = RestApiHandler.GetDecodedValue(PostModel.p1);
 
                 CommonParamsDataModel Model = new CommonParamsDataModel();
                 Model.OrgId = System.Convert.ToInt32(PostModel.o);
@@ -63,7 +63,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         {
             // Query-string ints are bound by Web API before this runs, so a non-numeric o or p1 is
             // rejected at binding and never reaches the service.
-            SelleVio.ControllerLogic objControllerLogic = new SelleVio.ControllerLogic(delegate ()
+            RestApiHandler.ControllerLogic objControllerLogic = new RestApiHandler.ControllerLogic(delegate ()
             {
                 CommonParamsDataModel ModelDT = new CommonParamsDataModel();
                 ModelDT.OrgId = o;
@@ -89,7 +89,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("SaveHeader")]
         public HttpResponseMessage SaveHeader(WelneLix.Models.ILAS.CommissionUnitProcess model)
         {
-            SelleVio.ControllerLogic objControllerLogic = new SelleVio.ControllerLogic(delegate ()
+            RestApiHandler.ControllerLogic objControllerLogic = new RestApiHandler.ControllerLogic(delegate ()
             {
                 return Service.SaveHeader(model);
             });
@@ -102,7 +102,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetSavedHeader")]
         public HttpResponseMessage GetSavedHeader(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic objControllerLogic = new SelleVio.ControllerLogic(delegate ()
+            RestApiHandler.ControllerLogic objControllerLogic = new RestApiHandler.ControllerLogic(delegate ()
             {
                 WelneLix.Models.ILAS.CommissionUnitProcess Model = new WelneLix.Models.ILAS.CommissionUnitProcess();
                 Model.ORG_ID = System.Convert.ToInt32(record.o);
@@ -118,7 +118,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("UpdateRecord")]
         public HttpResponseMessage UpdateRecord(WelneLix.Models.ILAS.CommissionUnitProcess model)
         {
-            SelleVio.ControllerLogic objControllerLogic = new SelleVio.ControllerLogic(delegate ()
+            RestApiHandler.ControllerLogic objControllerLogic = new RestApiHandler.ControllerLogic(delegate ()
             {
                 return Service.UpdateRecord(model);
             });
@@ -131,7 +131,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("SaveDetail")]
         public HttpResponseMessage SaveDetail(WelneLix.Models.ILAS.CommissionUnitProcess model)
         {
-            SelleVio.ControllerLogic objControllerLogic = new SelleVio.ControllerLogic(delegate ()
+            RestApiHandler.ControllerLogic objControllerLogic = new RestApiHandler.ControllerLogic(delegate ()
             {
                 // The service result is discarded; the client gets this fixed text whenever
                 // SaveDetail returns without throwing.
@@ -147,7 +147,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetSavedDetail")]
         public HttpResponseMessage GetSavedDetail(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic objControllerLogic = new SelleVio.ControllerLogic(delegate ()
+            RestApiHandler.ControllerLogic objControllerLogic = new RestApiHandler.ControllerLogic(delegate ()
             {
                 WelneLix.Models.ILAS.CommissionUnitProcessDetailModel Model = new WelneLix.Models.ILAS.CommissionUnitProcessDetailModel();
                 Model.ORG_ID = System.Convert.ToInt32(record.o);
@@ -164,7 +164,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("UpdateDetail")]
         public HttpResponseMessage UpdateDetail(WelneLix.Models.ILAS.CommissionUnitProcess model)
         {
-            SelleVio.ControllerLogic objControllerLogic = new SelleVio.ControllerLogic(delegate ()
+            RestApiHandler.ControllerLogic objControllerLogic = new RestApiHandler.ControllerLogic(delegate ()
             {
                 Service.UpdateDetail(model);
                 return "Commission Amount Updated";
@@ -179,7 +179,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("DeleteDetail")]
         public HttpResponseMessage DeleteDetail(WelneLix.Models.ILAS.CommissionUnitProcess model)
         {
-            SelleVio.ControllerLogic objControllerLogic = new SelleVio.ControllerLogic(delegate ()
+            RestApiHandler.ControllerLogic objControllerLogic = new RestApiHandler.ControllerLogic(delegate ()
             {
                 Service.DeleteDetail(model);
                 return "Recored Deleted";
@@ -197,7 +197,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("LockRecord")]
         public HttpResponseMessage LockRecord(WelneLix.Models.ILAS.CommissionUnitProcess model)
         {
-            SelleVio.ControllerLogic objControllerLogic = new SelleVio.ControllerLogic(delegate ()
+            RestApiHandler.ControllerLogic objControllerLogic = new RestApiHandler.ControllerLogic(delegate ()
             {
                 Service.LockRecord(model);
                 return "Record Lock Successfully!";
@@ -211,7 +211,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("PostRecord")]
         public HttpResponseMessage PostRecord(WelneLix.Models.ILAS.CommissionUnitProcess model)
         {
-            SelleVio.ControllerLogic objControllerLogic = new SelleVio.ControllerLogic(delegate ()
+            RestApiHandler.ControllerLogic objControllerLogic = new RestApiHandler.ControllerLogic(delegate ()
             {
                 Service.PostRecord(model);
                 return "Record Posted Successfully!";
@@ -225,7 +225,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("UnLockRecord")]
         public HttpResponseMessage UnLockRecord(WelneLix.Models.ILAS.CommissionUnitProcess model)
         {
-            SelleVio.ControllerLogic objControllerLogic = new SelleVio.ControllerLogic(delegate ()
+            RestApiHandler.ControllerLogic objControllerLogic = new RestApiHandler.ControllerLogic(delegate ()
             {
                 Service.UnLockRecord(model);
                 return "Record Unlocked Successfully!";

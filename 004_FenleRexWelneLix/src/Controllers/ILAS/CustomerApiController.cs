@@ -14,14 +14,14 @@ namespace FenleRex.WelneLix.Controllers.ILAS
     public class CustomerApiController : ApiController
     {
         CustomerApiService Service = new CustomerApiService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpPost]
         [Route("Fetch")]
         public HttpResponseMessage GetCustomerPolicies(CustomerApiInputDataModel record)
         {
-            SelleVio.ControllerLogic objControllerLogic = new SelleVio.ControllerLogic(delegate ()
+            RestApiHandler.ControllerLogic objControllerLogic = new RestApiHandler.ControllerLogic(delegate ()
             {
                 // Logging is switched off globally before the fetch, and this controller never
                 // turns it back on, so later work that shares that setting may also run without
@@ -40,7 +40,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("v2/Fetch")]
         public HttpResponseMessage GetCustomerPoliciesV2(CustomerApiInputDataModel record)
         {
-            SelleVio.ControllerLogic objControllerLogic = new SelleVio.ControllerLogic(delegate ()
+            RestApiHandler.ControllerLogic objControllerLogic = new RestApiHandler.ControllerLogic(delegate ()
             {
                 PelnoLor.SetEnableLogs(false);
                 return Service.GetCustomerPoliciesV2(record);
@@ -55,7 +55,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetDataForGT")]
         public HttpResponseMessage GetCustomerDataForGT(CustomerApiInputDataModel record)
         {
-            SelleVio.ControllerLogic objControllerLogic = new SelleVio.ControllerLogic(delegate ()
+            RestApiHandler.ControllerLogic objControllerLogic = new RestApiHandler.ControllerLogic(delegate ()
             {
                 return Service.GetDataForGT(record);
             });
@@ -70,7 +70,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("AccountStatement")]
         public HttpResponseMessage GetAccountStatement(CustomerApiAccountStatementInputModel record)
         {
-            SelleVio.ControllerLogic objControllerLogic = new SelleVio.ControllerLogic(delegate ()
+            RestApiHandler.ControllerLogic objControllerLogic = new RestApiHandler.ControllerLogic(delegate ()
             {
                 PelnoLor.SetEnableLogs(false);
                 return Service.GetAccountStatement(record);
@@ -88,7 +88,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         {
             // The v2 route calls the same GetAccountStatement as v1, so both routes return
             // identical results.
-            SelleVio.ControllerLogic objControllerLogic = new SelleVio.ControllerLogic(delegate ()
+            RestApiHandler.ControllerLogic objControllerLogic = new RestApiHandler.ControllerLogic(delegate ()
             {
                 PelnoLor.SetEnableLogs(false);
                 return Service.GetAccountStatement(record);
@@ -103,7 +103,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("PMDDocuments")]
         public HttpResponseMessage GetPMDDocuments(CustomerApiAttachmentInputDataModel record)
         {
-            SelleVio.ControllerLogic objControllerLogic = new SelleVio.ControllerLogic(delegate ()
+            RestApiHandler.ControllerLogic objControllerLogic = new RestApiHandler.ControllerLogic(delegate ()
             {
                 return Service.GetPMDDocuments(record);
             });
@@ -118,7 +118,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("v2/PMDDocuments")]
         public HttpResponseMessage GetPMDDocumentsV2(CustomerApiAttachmentInputDataModel record)
         {
-            SelleVio.ControllerLogic objControllerLogic = new SelleVio.ControllerLogic(delegate ()
+            RestApiHandler.ControllerLogic objControllerLogic = new RestApiHandler.ControllerLogic(delegate ()
             {
                 return Service.GetPMDDocumentsV2(record);
             });
@@ -132,7 +132,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("v2/PMDDocuments/Download")]
         public HttpResponseMessage DownloadPMDDocuments(CustomerApiAttachmentInputDataModel record)
         {
-            SelleVio.ControllerLogic objControllerLogic = new SelleVio.ControllerLogic(delegate ()
+            RestApiHandler.ControllerLogic objControllerLogic = new RestApiHandler.ControllerLogic(delegate ()
             {
                 return Service.DownloadPMDDocuments(record);
             });
@@ -148,7 +148,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("v2/Requirement/Download")]
         public HttpResponseMessage DownloadRequirementsDocuments(CustomerApiAttachmentInputDataModel record)
         {
-            SelleVio.ControllerLogic objControllerLogic = new SelleVio.ControllerLogic(delegate ()
+            RestApiHandler.ControllerLogic objControllerLogic = new RestApiHandler.ControllerLogic(delegate ()
             {
                 return Service.DownloadRequirementsDocuments(record);
             });
@@ -162,7 +162,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("CreateAgent")]
         public HttpResponseMessage CreateAgent(CustomerApiAgentInputDataModel record)
         {
-            SelleVio.ControllerLogic objControllerLogic = new SelleVio.ControllerLogic(delegate ()
+            RestApiHandler.ControllerLogic objControllerLogic = new RestApiHandler.ControllerLogic(delegate ()
             {
                 return Service.CreateAgent(record);
             });
@@ -180,7 +180,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         {
             // The v2 route reuses the v1 CreateAgent service call, so behaviour matches the
             // unversioned route.
-            SelleVio.ControllerLogic objControllerLogic = new SelleVio.ControllerLogic(delegate ()
+            RestApiHandler.ControllerLogic objControllerLogic = new RestApiHandler.ControllerLogic(delegate ()
             {
                 return Service.CreateAgent(record);
             });
@@ -195,7 +195,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetAgentDetails")]
         public HttpResponseMessage GetAgentPolicies(AgentApiDetailsInputDataModel record)
         {
-            SelleVio.ControllerLogic objControllerLogic = new SelleVio.ControllerLogic(delegate ()
+            RestApiHandler.ControllerLogic objControllerLogic = new RestApiHandler.ControllerLogic(delegate ()
             {
                 PelnoLor.SetEnableLogs(false);
                 return Service.GetAgentDetails(record);
@@ -210,7 +210,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("v2/GetAgentDetails")]
         public HttpResponseMessage GetAgentPoliciesV2(AgentApiDetailsInputDataModel record)
         {
-            SelleVio.ControllerLogic objControllerLogic = new SelleVio.ControllerLogic(delegate ()
+            RestApiHandler.ControllerLogic objControllerLogic = new RestApiHandler.ControllerLogic(delegate ()
             {
                 PelnoLor.SetEnableLogs(false);
                 return Service.GetAgentDetailsV2(record);
@@ -229,7 +229,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetGroupLifeData")]
         public HttpResponseMessage GetGroupLifeData(CustomerApiInputDataModel record)
         {
-            SelleVio.ControllerLogic objControllerLogic = new SelleVio.ControllerLogic(delegate ()
+            RestApiHandler.ControllerLogic objControllerLogic = new RestApiHandler.ControllerLogic(delegate ()
             {
                 return Service.GetGroupLifeData(record);
             });
@@ -242,7 +242,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetCustomerIllustrations")]
         public HttpResponseMessage GetCustomerIllustrations(CustomerApiInputDataModel record)
         {
-            SelleVio.ControllerLogic objControllerLogic = new SelleVio.ControllerLogic(delegate ()
+            RestApiHandler.ControllerLogic objControllerLogic = new RestApiHandler.ControllerLogic(delegate ()
             {
                 // Logging is disabled before the illustration query, as on the other customer data
                 // reads.

@@ -14,22 +14,22 @@ namespace FenleRex.WelneLix.Controllers.ILAS
     public class DayEndPprocessLogController : System.Web.Http.ApiController
     {
         DayEndProcessLogService Service = new DayEndProcessLogService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpPost]
         [Route("GetLookUp")]
         public HttpResponseMessage GetLookUp(CommonParamsDataModelForPost PostModel)
         {
-            SelleVio.ControllerLogic objControllerLogic = new SelleVio.ControllerLogic(delegate ()
+            RestApiHandler.ControllerLogic objControllerLogic = new RestApiHandler.ControllerLogic(delegate ()
             {
 
                 // p1 and p2 are decoded but passed on as raw date strings, so their format is
                 // checked only by the service.
-                PostModel.o = SelleVio.GetDecodedValue(PostModel.o);
-                PostModel.p1 = SelleVio.GetDecodedValue(PostModel.p1);
-                PostModel.p2 = SelleVio.GetDecodedValue(PostModel.p2);
-                PostModel.p3 = SelleVio.GetDecodedValue(PostModel.p3);
+                PostModel.o = RestApiHandler.GetDecodedValue(PostModel.o);
+                PostModel.p1 = RestApiHandler.GetDecodedValue(PostModel.p1);
+                PostModel.p2 = RestApiHandler.GetDecodedValue(PostModel.p2);
+                PostModel.p3 = RestApiHandler.GetDecodedValue(PostModel.p3);
 
                 CommonParamsDataModel Model = new CommonParamsDataModel();
                 Model.OrgId = System.Convert.ToInt32(PostModel.o);

@@ -15,7 +15,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
     public class DecisionSetupController : ApiController
     {
         DecisionSetupService service = new DecisionSetupService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpGet]
@@ -24,7 +24,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         {
             // The service call is wrapped in a delegate so the handler builds the response and
             // deals with any exception it throws.
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return service.GetDecisionRequirementMapping(ORG_ID, DECISION_CODE,APPLICATION_ID);
             };

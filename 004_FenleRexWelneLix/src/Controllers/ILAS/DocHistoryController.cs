@@ -18,14 +18,14 @@ namespace FenleRex.WelneLix.Controllers.ILAS
     public class DocHistoryController : ApiController
     {
         DocHistoryService Service = new DocHistoryService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpPost]
         [Route("GetSupervisorApprovalHistory")]
         public HttpResponseMessage GetSupervisorApprovalHistory(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {                
                 // Convert.ToInt32 gives 0 for a null field but throws on non-numeric text, so a
                 // missing branch or product code becomes 0 rather than failing.
@@ -59,7 +59,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetDayEndProcessLog")]
         public HttpResponseMessage GetDayEndProcessLog(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 // Same positional mapping as supervisor approval history: p12 is the sub-product
                 // code and p3 the main product code.
@@ -89,7 +89,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetDayEndProcessLogRenewal")]
         public HttpResponseMessage GetDayEndProcessLogRenewal(Models.DTO.RenewalInquiryDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 // The renewal DTO goes through as posted and is sanitized in place.
                 Sanitizer.SanitizeObject(record);
@@ -103,7 +103,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetStatusHistory")]
         public HttpResponseMessage GetStatusHistory(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {                
                 DocumentHeaderModelILAS Params = new DocumentHeaderModelILAS
                 {
@@ -131,7 +131,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetFundHistory")]
         public HttpResponseMessage GetFundHistory(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {                
                 DocumentHeaderModelILAS Params = new DocumentHeaderModelILAS
                 {
@@ -159,7 +159,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetFaceValueHistory")]
         public HttpResponseMessage GetFaceValueHistory(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 // Face value history always looks at the original record: RecordType "O", issue
                 // count "1" and endorsement "0" ignore p7, p9 and p10.
@@ -189,7 +189,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetGainLossHistory")]
         public HttpResponseMessage GetGainLossHistory(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 // Gain/loss history is keyed on the master reference number alone, taken from p1.
                 DocumentHeaderModelILAS Params = new DocumentHeaderModelILAS
@@ -209,7 +209,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetDocHistory")]
         public HttpResponseMessage GetDocHistory(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 // Trim throws when p1 is null, and this model is not sanitized before the service
                 // call.
@@ -228,7 +228,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetAssigneeInfoHistory")]
         public HttpResponseMessage GetAssigneeInfoHistory(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 // Here p1 holds the document number, not a master reference as in GetDocHistory.
                 CommonParamsDataModel Params = new CommonParamsDataModel

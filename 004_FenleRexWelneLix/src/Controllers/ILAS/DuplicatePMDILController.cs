@@ -21,28 +21,28 @@ namespace FenleRex.WelneLix.Controllers.ILAS
     {
         DuplicatePMDILService Service = new DuplicatePMDILService();
         ReportZipService ReportService = new ReportZipService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpPost]
         [Route("GetLookUp")]
         public HttpResponseMessage GetLookUp(CommonParamsDataModelForPost PostModel)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
 
 
                 // Each lookup field comes encoded and must be decoded before conversion; any new
                 // field needs the same step or it will be parsed raw.
-                PostModel.o = SelleVio.GetDecodedValue(PostModel.o);
-                PostModel.p1 = SelleVio.GetDecodedValue(PostModel.p1);
-                PostModel.p2 = SelleVio.GetDecodedValue(PostModel.p2);
-                PostModel.p3 = SelleVio.GetDecodedValue(PostModel.p3);
-                PostModel.p4 = SelleVio.GetDecodedValue(PostModel.p4);
-                PostModel.p5 = SelleVio.GetDecodedValue(PostModel.p5);
-                PostModel.p6 = SelleVio.GetDecodedValue(PostModel.p6);
-                PostModel.p7 = SelleVio.GetDecodedValue(PostModel.p7);
-                PostModel.p8 = SelleVio.GetDecodedValue(PostModel.p8);
+                PostModel.o = RestApiHandler.GetDecodedValue(PostModel.o);
+                PostModel.p1 = RestApiHandler.GetDecodedValue(PostModel.p1);
+                PostModel.p2 = RestApiHandler.GetDecodedValue(PostModel.p2);
+                PostModel.p3 = RestApiHandler.GetDecodedValue(PostModel.p3);
+                PostModel.p4 = RestApiHandler.GetDecodedValue(PostModel.p4);
+                PostModel.p5 = RestApiHandler.GetDecodedValue(PostModel.p5);
+                PostModel.p6 = RestApiHandler.GetDecodedValue(PostModel.p6);
+                PostModel.p7 = RestApiHandler.GetDecodedValue(PostModel.p7);
+                PostModel.p8 = RestApiHandler.GetDecodedValue(PostModel.p8);
                 // In this lookup p1 is the branch and p2 the application id, unlike the document
                 // header mapping in the other endpoints.
                 CommonParamsDataModel model = new CommonParamsDataModel
@@ -69,7 +69,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetDocSelectedInfo")]
         public HttpResponseMessage GetDocSelectedInfo(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 // The field order differs from DocHistoryController: p4 is the sub-product code
                 // and p12 the document number.
@@ -99,7 +99,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetHeaderSavedData")]
         public HttpResponseMessage GetHeaderSavedData(Models.DTO.CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 // Header, attachments, lock flag and notes are all keyed on org, branch and
                 // process id taken from o, p1 and p2.
@@ -118,7 +118,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetSavedAttachments")]
         public HttpResponseMessage GetSavedAttachments(Models.DTO.CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 DuplicatePMDILDataModel _post = new DuplicatePMDILDataModel();
                 _post.ORG_ID = System.Convert.ToInt32(record.o);
@@ -135,7 +135,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("ClearDuplicatePMD")]
         public HttpResponseMessage ClearDuplicatePMD(DuplicatePMDILDataModel model)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 // The returned messages go out only when the service call finishes without
                 // throwing.
@@ -151,7 +151,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("UnLockDuplicatePMD")]
         public HttpResponseMessage UnLockDuplicatePMD(DuplicatePMDILDataModel model)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 Service.UnLockDuplicatePMD(model);
 
@@ -165,7 +165,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("CancelDuplicatePMD")]
         public HttpResponseMessage CancelDuplicatePMD(DuplicatePMDILDataModel model)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 Service.CancelDuplicatePMD(model);
 
@@ -179,7 +179,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("CheckLockFlag")]
         public HttpResponseMessage CheckLockFlag(Models.DTO.CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 DuplicatePMDILDataModel _post = new DuplicatePMDILDataModel();
                 _post.ORG_ID = System.Convert.ToInt32(record.o);
@@ -196,7 +196,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("DownloadDocClientAttachment")]
         public HttpResponseMessage DownloadDocClientAttachment(string FileName, string refno)
         {
-            SelleVio.FileDownload controllerLogic = () =>
+            RestApiHandler.FileDownload controllerLogic = () =>
             {
                 // FileName and refno come from the query string, so the joined path is checked to
                 // stay inside the upload folder before it is returned.
@@ -232,7 +232,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetSavedNotes")]
         public HttpResponseMessage GetSavedNotes(Models.DTO.CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 DuplicatePMDILDataModel _post = new DuplicatePMDILDataModel();
                 _post.ORG_ID = System.Convert.ToInt32(record.o);
@@ -249,7 +249,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("SentReportBundle")]
         public HttpResponseMessage SentReportBundle(DocumentHeaderModelILAS record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 // Publishes the report bundle; the true flag is passed to the bundle service.
                 return ReportBundleService.ReportPublish(record, true);

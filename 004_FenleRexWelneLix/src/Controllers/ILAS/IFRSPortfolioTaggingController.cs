@@ -17,14 +17,14 @@ namespace FenleRex.WelneLix.Controllers.ILAS
     public class IFRSPortfolioTaggingController : ApiController
     {
         IFRSPortfolioTaggingService Service = new IFRSPortfolioTaggingService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpPost]
         [Route("SetCustomQuery")]
         public HttpResponseMessage SetCustomQuery(CommonParamsDataModelForPost model)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 // Only the org id is read from the posted model; every other field is ignored.
                 CommonParamsDataModel Params = new CommonParamsDataModel

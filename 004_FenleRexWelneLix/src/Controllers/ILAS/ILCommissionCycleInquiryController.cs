@@ -15,7 +15,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
     [RoutePrefix("api/ILCommissionCycleInquiry")]
     public class ILCommissionCycleInquiryController : ApiController
     {
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         private readonly ILCommissionCycleInquiryService ilCommissionCycleInquiryService = new ILCommissionCycleInquiryService();
 
@@ -26,7 +26,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         {
 
             // The lookup takes the base DTO straight through with no sanitizing or field mapping.
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return ilCommissionCycleInquiryService.GetLookUp(model);
             };
@@ -39,7 +39,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetCommissionCycle")]
         public HttpResponseMessage GetCommissionCycle(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 // ToInt32 here is an extension on the string fields, unlike Convert.ToInt32 used
                 // for the org id; p2 is the issue count and p3 the application id.

@@ -2,7 +2,7 @@ using System;
 using System.Net.Http;
 using System.Web.Http;
 using FenleRex.DordaTia.Utils;
-using static FenleRex.DordaTia.Utils.SelleVio;
+using static FenleRex.DordaTia.Utils.RestApiHandler;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Models.Operations;
@@ -13,7 +13,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
     [RoutePrefix("api/ILCommissionCycleProcess")]
     public class ILCommissionCycleProcessController : ApiController
     {
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
         ILCommissionCycleProcessService commissionCycleProcessService = new ILCommissionCycleProcessService();
 
         [Authorize]
@@ -119,13 +119,13 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         public HttpResponseMessage GetLookUp(CommonParamsDataModelForPost PostModel)
         {
             ControllerLogic operation = () => {
-                PostModel.o = SelleVio.GetDecodedValue(PostModel.o);
-                PostModel.p1 = SelleVio.GetDecodedValue(PostModel.p1);
-                PostModel.p2 = SelleVio.GetDecodedValue(PostModel.p2);
-                PostModel.p3 = SelleVio.GetDecodedValue(PostModel.p3);
-                PostModel.p4 = SelleVio.GetDecodedValue(PostModel.p4);
-                PostModel.p5 = SelleVio.GetDecodedValue(PostModel.p5);
-                PostModel.p6 = SelleVio.GetDecodedValue(PostModel.p6);
+                PostModel.o = RestApiHandler.GetDecodedValue(PostModel.o);
+                PostModel.p1 = RestApiHandler.GetDecodedValue(PostModel.p1);
+                PostModel.p2 = RestApiHandler.GetDecodedValue(PostModel.p2);
+                PostModel.p3 = RestApiHandler.GetDecodedValue(PostModel.p3);
+                PostModel.p4 = RestApiHandler.GetDecodedValue(PostModel.p4);
+                PostModel.p5 = RestApiHandler.GetDecodedValue(PostModel.p5);
+                PostModel.p6 = RestApiHandler.GetDecodedValue(PostModel.p6);
                 if (string.IsNullOrEmpty(PostModel.p2))
                     PostModel.p2 = "0";
                 if (string.IsNullOrEmpty(PostModel.p3))

@@ -2,7 +2,7 @@ using System;
 using System.Net.Http;
 using System.Web.Http;
 using FenleRex.DordaTia.Utils;
-using static FenleRex.DordaTia.Utils.SelleVio;
+using static FenleRex.DordaTia.Utils.RestApiHandler;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.DTO;
 using FenleRex.WelneLix.Models.ILAS;
@@ -14,7 +14,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
     public class ILDigitalConsultFormController : ApiController
     {
         ILDigitalConsultFormService Service = new ILDigitalConsultFormService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
 
         [HttpPost]

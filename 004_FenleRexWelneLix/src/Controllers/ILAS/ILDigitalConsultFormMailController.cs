@@ -1,5 +1,5 @@
 using FenleRex.DordaTia.Utils;
-using static FenleRex.DordaTia.Utils.SelleVio;
+using static FenleRex.DordaTia.Utils.RestApiHandler;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.DTO;
 using FenleRex.WelneLix.Models.ILAS;
@@ -17,7 +17,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
     public class ILDigitalConsultFormMailController : ApiController
     {
         ILDigitalConsultFormMail Service = new ILDigitalConsultFormMail();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
  
         [HttpPost]

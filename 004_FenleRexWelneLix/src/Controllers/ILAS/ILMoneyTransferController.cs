@@ -1,5 +1,5 @@
 using FenleRex.DordaTia.Utils;
-using static FenleRex.DordaTia.Utils.SelleVio;
+using static FenleRex.DordaTia.Utils.RestApiHandler;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.DTO;
 using FenleRex.WelneLix.Models.ILAS;
@@ -13,7 +13,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
     [RoutePrefix("api/ILMoneyTransfer")]
     public class ILMoneyTransferController : ApiController
     {
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
         ILMoneyTransferService service = new ILMoneyTransferService();
 
         [Authorize]
@@ -37,8 +37,8 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         public HttpResponseMessage GetLookUp(CommonParamsOrgDTO PostModel)
         {
             ControllerLogic operation = () => {
-                PostModel.o = SelleVio.GetDecodedValue(PostModel.o);
-                PostModel.p1 = SelleVio.GetDecodedValue(PostModel.p1);
+                PostModel.o = RestApiHandler.GetDecodedValue(PostModel.o);
+                PostModel.p1 = RestApiHandler.GetDecodedValue(PostModel.p1);
                 ILMoneyTransferModel model = new ILMoneyTransferModel();
                 model.ORG_ID = PostModel.o;
                 model.BRANCH_ID = PostModel.p1;

@@ -10,22 +10,22 @@ namespace FenleRex.WelneLix.Controllers.ILAS
     public class ILPolicyLapseInquiryController : ApiController
     {
         ILPolicyLapseInquiryService Service = new ILPolicyLapseInquiryService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [Route("GetLookUp")]
         [HttpPost]
         public HttpResponseMessage GetLookUp(CommonParamsDataModelForPost PostModel)
         {
-            SelleVio.ControllerLogic ControllerLogic = () =>
+            RestApiHandler.ControllerLogic ControllerLogic = () =>
             {
 
-                PostModel.o = SelleVio.GetDecodedValue(PostModel.o);
-                PostModel.p1 = SelleVio.GetDecodedValue(PostModel.p1);
-                PostModel.p2 = SelleVio.GetDecodedValue(PostModel.p2);
-                PostModel.p3 = SelleVio.GetDecodedValue(PostModel.p3);
-                PostModel.p4 = SelleVio.GetDecodedValue(PostModel.p4);
-                PostModel.p5 = SelleVio.GetDecodedValue(PostModel.p5);
+                PostModel.o = RestApiHandler.GetDecodedValue(PostModel.o);
+                PostModel.p1 = RestApiHandler.GetDecodedValue(PostModel.p1);
+                PostModel.p2 = RestApiHandler.GetDecodedValue(PostModel.p2);
+                PostModel.p3 = RestApiHandler.GetDecodedValue(PostModel.p3);
+                PostModel.p4 = RestApiHandler.GetDecodedValue(PostModel.p4);
+                PostModel.p5 = RestApiHandler.GetDecodedValue(PostModel.p5);
 
                 if (string.IsNullOrEmpty(PostModel.p1))
                     PostModel.p1 = "0";

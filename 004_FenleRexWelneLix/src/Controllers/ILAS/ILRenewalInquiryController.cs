@@ -12,16 +12,16 @@ namespace FenleRex.WelneLix.Controllers.ILAS
     public class ILRenewalInquiryController : ApiController
     {
         ILRenewalInquiryService Service = new ILRenewalInquiryService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [Route("GetLookUp")]
         [HttpPost]
         public HttpResponseMessage GetLookUp(RenewalInquiryDTO PostModel)
         {
-            SelleVio.ControllerLogic ControllerLogic = () =>
+            RestApiHandler.ControllerLogic ControllerLogic = () =>
             {
-                PostModel.AsAtDate = SelleVio.GetDecodedValue(PostModel.AsAtDate);
+                PostModel.AsAtDate = RestApiHandler.GetDecodedValue(PostModel.AsAtDate);
 
                 Sanitizer.SanitizeObject(PostModel);
 
@@ -35,9 +35,9 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [HttpPost]
         public HttpResponseMessage SendLetters(RenewalInquiryDTO PostModel)
         {
-            SelleVio.ControllerLogic ControllerLogic = () =>
+            RestApiHandler.ControllerLogic ControllerLogic = () =>
             {
-                PostModel.AsAtDate = SelleVio.GetDecodedValue(PostModel.AsAtDate);
+                PostModel.AsAtDate = RestApiHandler.GetDecodedValue(PostModel.AsAtDate);
 
                 Sanitizer.SanitizeObject(PostModel);
 

@@ -13,7 +13,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
     public class ILScreenSetupController : ApiController
     {
 
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
         ILScreenSetup Service = new ILScreenSetup();
 
         [Authorize]
@@ -21,7 +21,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [HttpPost]
         public HttpResponseMessage GetContainerId(CommonParamsOrgDTO model)
         {
-            SelleVio.ControllerLogic ControllerLogic = () =>
+            RestApiHandler.ControllerLogic ControllerLogic = () =>
             {
                 CommonParamsDataModel record = new CommonParamsDataModel();
                 record.OrgId = Convert.ToInt32(model.o);
@@ -36,7 +36,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [HttpPost]
         public HttpResponseMessage GetSaveFieldId(CommonParamsOrgDTO model)
         {
-            SelleVio.ControllerLogic ControllerLogic = () =>
+            RestApiHandler.ControllerLogic ControllerLogic = () =>
             {
                 ILScreenDataModel record = new ILScreenDataModel();
                 record.ORG_ID = Convert.ToInt32(model.o);
@@ -54,7 +54,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [HttpPost]
         public HttpResponseMessage SetCustomQueryForScreenHeader(CommonParamsOrgDTO model)
         {
-            SelleVio.ControllerLogic ControllerLogic = () =>
+            RestApiHandler.ControllerLogic ControllerLogic = () =>
             {
                 CommonParamsDataModel record = new CommonParamsDataModel();
                 record.OrgId = Convert.ToInt32(model.o);
@@ -69,7 +69,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [HttpPost]
         public HttpResponseMessage SetCustomQueryForScreenView(CommonParamsOrgDTO model)
         {
-            SelleVio.ControllerLogic ControllerLogic = () =>
+            RestApiHandler.ControllerLogic ControllerLogic = () =>
             {
                 ILScreenDataModel record = new ILScreenDataModel();
                 record.ORG_ID = Convert.ToInt32(model.o);
@@ -86,7 +86,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [HttpPost]
         public HttpResponseMessage SetCustomQueryForRoleMappingScreenView(CommonParamsOrgDTO model)
         {
-            SelleVio.ControllerLogic ControllerLogic = () =>
+            RestApiHandler.ControllerLogic ControllerLogic = () =>
             {
                 ILScreenDataModel record = new ILScreenDataModel();
                 record.ORG_ID = Convert.ToInt32(model.o);
@@ -102,7 +102,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [HttpPost]
         public HttpResponseMessage SetCustomQueryForScreenSubView(CommonParamsOrgDTO model)
         {
-            SelleVio.ControllerLogic ControllerLogic = () =>
+            RestApiHandler.ControllerLogic ControllerLogic = () =>
             {
                 ILScreenDataModel record = new ILScreenDataModel();
                 record.ORG_ID = Convert.ToInt32(model.o);
@@ -119,7 +119,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [HttpPost]
         public HttpResponseMessage GetAllColumn(CommonParamsOrgDTO model)
         {
-            SelleVio.ControllerLogic ControllerLogic = () =>
+            RestApiHandler.ControllerLogic ControllerLogic = () =>
             {
                 ILScreenDataModel record = new ILScreenDataModel();
                 record.ORG_ID = Convert.ToInt32(model.o);
@@ -138,7 +138,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [HttpPost]
         public HttpResponseMessage SaveMapping(ILScreenDataModel[] model)
         {
-            SelleVio.ControllerLogic ControllerLogic = () =>
+            RestApiHandler.ControllerLogic ControllerLogic = () =>
             {
                 return Service.SaveMapping(model);
             };

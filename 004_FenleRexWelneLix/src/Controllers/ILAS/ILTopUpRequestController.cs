@@ -10,7 +10,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
     [RoutePrefix("api/ILTopUpRequest")]
     public class ILTopUpRequestController : ApiController
     {
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
         TopUpRequestService service = new TopUpRequestService();
 
         [Authorize]
@@ -18,7 +18,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [HttpPost]
         public HttpResponseMessage GetILTopUpRequestSubmitFlag(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic ControllerLogic = () =>
+            RestApiHandler.ControllerLogic ControllerLogic = () =>
             {
                 ILTopUpRequestModel model = new ILTopUpRequestModel();
                 model.ORG_ID = record.o;
@@ -35,7 +35,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [HttpPost]
         public HttpResponseMessage GetILTopUpRequest(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic ControllerLogic = () =>
+            RestApiHandler.ControllerLogic ControllerLogic = () =>
             {
                 ILTopUpRequestModel model = new ILTopUpRequestModel();
                 model.ORG_ID = record.o;
@@ -52,14 +52,14 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [HttpPost]
         public HttpResponseMessage GetLookUp(CommonParamsOrgDTO PostModel)
         {
-            SelleVio.ControllerLogic ControllerLogic = () =>
+            RestApiHandler.ControllerLogic ControllerLogic = () =>
             {
 
-                PostModel.o = SelleVio.GetDecodedValue(PostModel.o);
-                PostModel.p1 = SelleVio.GetDecodedValue(PostModel.p1);
-                PostModel.p2 = SelleVio.GetDecodedValue(PostModel.p2);
-                PostModel.p3 = SelleVio.GetDecodedValue(PostModel.p3);
-                PostModel.p4 = SelleVio.GetDecodedValue(PostModel.p4);
+                PostModel.o = RestApiHandler.GetDecodedValue(PostModel.o);
+                PostModel.p1 = RestApiHandler.GetDecodedValue(PostModel.p1);
+                PostModel.p2 = RestApiHandler.GetDecodedValue(PostModel.p2);
+                PostModel.p3 = RestApiHandler.GetDecodedValue(PostModel.p3);
+                PostModel.p4 = RestApiHandler.GetDecodedValue(PostModel.p4);
 
                 ILTopUpRequestModel Model = new ILTopUpRequestModel();
                 Model.ORG_ID = PostModel.o;
@@ -78,7 +78,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [HttpPost]
         public HttpResponseMessage GetSavedAttachments(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic ControllerLogic = () =>
+            RestApiHandler.ControllerLogic ControllerLogic = () =>
             {
                 ILTopUpRequestModel Model = new ILTopUpRequestModel() {
                     ORG_ID = record.o,
@@ -97,7 +97,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [HttpPost]
         public HttpResponseMessage GetSavedNotes(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic ControllerLogic = () =>
+            RestApiHandler.ControllerLogic ControllerLogic = () =>
             {
                 ILTopUpRequestModel Model = new ILTopUpRequestModel()
                 {
@@ -116,7 +116,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [HttpPost]
         public HttpResponseMessage PostRecord(CommonParamsOrgDTO record)
         {
-            SelleVio.ControllerLogic ControllerLogic = () =>
+            RestApiHandler.ControllerLogic ControllerLogic = () =>
             {
                 ILTopUpRequestModel Model = new ILTopUpRequestModel()
                 {

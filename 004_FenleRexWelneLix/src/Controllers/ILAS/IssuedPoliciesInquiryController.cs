@@ -10,16 +10,16 @@ namespace FenleRex.WelneLix.Controllers.ILAS
     public class IssuedPoliciesInquiryController : ApiController
     {
         IssuedPoliciesInquiryService Service = new IssuedPoliciesInquiryService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [Route("GetLookUp")]
         [HttpPost]
         public HttpResponseMessage GetLookUp(IssuedPoliciesSearchDTO model)
         {
-            SelleVio.ControllerLogic ControllerLogic = () =>
+            RestApiHandler.ControllerLogic ControllerLogic = () =>
             {
-                model.AsONDate = SelleVio.GetDecodedValue(model.AsONDate);
+                model.AsONDate = RestApiHandler.GetDecodedValue(model.AsONDate);
 
                 Sanitizer.SanitizeObject(model);
 
@@ -33,9 +33,9 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [HttpPost]
         public HttpResponseMessage SendLetters(IssuedPoliciesSearchDTO PostModel)
         {
-            SelleVio.ControllerLogic ControllerLogic = () =>
+            RestApiHandler.ControllerLogic ControllerLogic = () =>
             {
-                PostModel.AsONDate = SelleVio.GetDecodedValue(PostModel.AsONDate);
+                PostModel.AsONDate = RestApiHandler.GetDecodedValue(PostModel.AsONDate);
 
                 Sanitizer.SanitizeObject(PostModel);
 

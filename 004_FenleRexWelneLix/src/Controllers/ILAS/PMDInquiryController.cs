@@ -12,14 +12,14 @@ namespace FenleRex.WelneLix.Controllers.ILAS
     public class PMDInquiryController : ApiController
     {
         PMDInquiryService Service = new PMDInquiryService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [Route("GetLookUp")]
         [HttpPost]
         public HttpResponseMessage GetLookUp(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic ControllerLogic = () =>
+            RestApiHandler.ControllerLogic ControllerLogic = () =>
             {
                 CommonParamsDataModel Model = new CommonParamsDataModel();
                 Model.OrgId = Convert.ToInt32(record.o);
@@ -60,7 +60,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [HttpPost]
         public HttpResponseMessage GetPolicyPR(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic ControllerLogic = () =>
+            RestApiHandler.ControllerLogic ControllerLogic = () =>
             {
                 DocumentHeaderModelILAS Model = new DocumentHeaderModelILAS();
                 Model.OrgId = Convert.ToInt32(record.o);
@@ -80,7 +80,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [HttpPost]
         public HttpResponseMessage GetLookUpSettlement(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic ControllerLogic = () =>
+            RestApiHandler.ControllerLogic ControllerLogic = () =>
             {
                 CommonParamsDataModel Model = new CommonParamsDataModel();
                 Model.OrgId = Convert.ToInt32(record.o);
@@ -97,7 +97,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [HttpPost]
         public HttpResponseMessage GetClaimLookUp(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic ControllerLogic = () =>
+            RestApiHandler.ControllerLogic ControllerLogic = () =>
             {
                 CommonParamsDataModel Model = new CommonParamsDataModel();
                 Model.OrgId = Convert.ToInt32(record.o);

@@ -12,7 +12,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
     [RoutePrefix("api/PolicyHoldRelease")]
     public class PolicyHoldReleaseController : ApiController
     {
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
         PolicyHoldReleaseService Service = new PolicyHoldReleaseService();
 
         [Authorize]
@@ -22,11 +22,11 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         {
 
 
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
-                PostModel.o = SelleVio.GetDecodedValue(PostModel.o);
-                PostModel.p1 = SelleVio.GetDecodedValue(PostModel.p1);
-                PostModel.p2 = SelleVio.GetDecodedValue(PostModel.p2);
+                PostModel.o = RestApiHandler.GetDecodedValue(PostModel.o);
+                PostModel.p1 = RestApiHandler.GetDecodedValue(PostModel.p1);
+                PostModel.p2 = RestApiHandler.GetDecodedValue(PostModel.p2);
                 CommonParamsDataModel recordModel = new CommonParamsDataModel();
                 recordModel.OrgId = Convert.ToInt32(PostModel.o);
                 recordModel.FromDate = PostModel.p1;
@@ -44,7 +44,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("CheckFlag")]
         public HttpResponseMessage CheckFlag(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 CommonParamsDataModel recordModel = new CommonParamsDataModel();
 
@@ -67,7 +67,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         {
             Sanitizer.SanitizeObject(record);
     
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 var docHeader = Services.ILAS.DocHeaderUtilityILAS.GetDocObjFromReferenceKey(record.REF_NO_KEY);
                 docHeader.ReferenceProcessId = Convert.ToInt32(record.REF_NO);
@@ -88,7 +88,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         {
 
 
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
 
                 CommonParamsDataModel recordModel = new CommonParamsDataModel();
@@ -110,7 +110,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         {
 
 
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
 
                 CommonParamsDataModel recordModel = new CommonParamsDataModel();
@@ -135,7 +135,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         public HttpResponseMessage UpdateFlag(CommonParamsDataModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
 
                 return Service.UpdateFlag(record);
@@ -151,7 +151,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         {
 
 
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 CommonParamsDataModel recordModel = new CommonParamsDataModel();
                 recordModel.OrgId = Convert.ToInt32(record.o);
@@ -174,7 +174,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         {
 
 
-            SelleVio.ControllerLogic controllerLogic = delegate ()
+            RestApiHandler.ControllerLogic controllerLogic = delegate ()
             {
                 CommonParamsDataModel recordModel = new CommonParamsDataModel();
                 recordModel.OrgId = Convert.ToInt32(record.o);

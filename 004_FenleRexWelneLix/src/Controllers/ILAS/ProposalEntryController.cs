@@ -9,7 +9,7 @@ using FenleRex.WelneLix.Models.DTO;
 using FenleRex.WelneLix.Models.GLAS;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Services.ILAS;
-using static FenleRex.DordaTia.Utils.SelleVio;
+using static FenleRex.DordaTia.Utils.RestApiHandler;
 
 namespace FenleRex.WelneLix.Controllers.ILAS
 {
@@ -20,7 +20,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         private FenleRex.WelneLix.Services.ILAS.UnderwritingEntryService undService = new FenleRex.WelneLix.Services.ILAS.UnderwritingEntryService();
         private FenleRex.WelneLix.Services.ILAS.PostingServiceILAS postingServiceILAS = new FenleRex.WelneLix.Services.ILAS.PostingServiceILAS();
 
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpPost]

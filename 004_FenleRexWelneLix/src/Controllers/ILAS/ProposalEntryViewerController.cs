@@ -16,7 +16,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
     public class ProposalEntryViewerController : ApiController
     {
         ProposalEntryViewerService Service = new ProposalEntryViewerService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
 
         [Authorize]
@@ -24,18 +24,18 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetLookUp")]
         public HttpResponseMessage GetLookUp([FromBody] CommonParamsDataModelForPost PostModel)
         {
-            SelleVio.ControllerLogic ControllerLogic = () =>
+            RestApiHandler.ControllerLogic ControllerLogic = () =>
             {
-                PostModel.o = SelleVio.GetDecodedValue(PostModel.o);
-                PostModel.p1 = SelleVio.GetDecodedValue(PostModel.p1);
-                PostModel.p2 = SelleVio.GetDecodedValue(PostModel.p2);
-                PostModel.p3 = SelleVio.GetDecodedValue(PostModel.p3);
-                PostModel.p4 = SelleVio.GetDecodedValue(PostModel.p4);
-                PostModel.p11 = SelleVio.GetDecodedValue(PostModel.p11);
-                PostModel.p12 = SelleVio.GetDecodedValue(PostModel.p12);
-                PostModel.p13 = SelleVio.GetDecodedValue(PostModel.p13);
-                PostModel.p15 = SelleVio.GetDecodedValue(PostModel.p15);
-                PostModel.p16 = SelleVio.GetDecodedValue(PostModel.p16);
+                PostModel.o = RestApiHandler.GetDecodedValue(PostModel.o);
+                PostModel.p1 = RestApiHandler.GetDecodedValue(PostModel.p1);
+                PostModel.p2 = RestApiHandler.GetDecodedValue(PostModel.p2);
+                PostModel.p3 = RestApiHandler.GetDecodedValue(PostModel.p3);
+                PostModel.p4 = RestApiHandler.GetDecodedValue(PostModel.p4);
+                PostModel.p11 = RestApiHandler.GetDecodedValue(PostModel.p11);
+                PostModel.p12 = RestApiHandler.GetDecodedValue(PostModel.p12);
+                PostModel.p13 = RestApiHandler.GetDecodedValue(PostModel.p13);
+                PostModel.p15 = RestApiHandler.GetDecodedValue(PostModel.p15);
+                PostModel.p16 = RestApiHandler.GetDecodedValue(PostModel.p16);
 
                 if (string.IsNullOrEmpty(PostModel.p11)) PostModel.p11 = "0";
                 if (string.IsNullOrEmpty(PostModel.p12)) PostModel.p12 = "0";
@@ -66,18 +66,18 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetUWInquiryLookUp")]
         public HttpResponseMessage GetUWInquiryLookUp([FromBody] CommonParamsDataModelForPost PostModel)
         {
-            SelleVio.ControllerLogic ControllerLogic = () =>
+            RestApiHandler.ControllerLogic ControllerLogic = () =>
             {
-                PostModel.o = SelleVio.GetDecodedValue(PostModel.o);
-                PostModel.p1 = SelleVio.GetDecodedValue(PostModel.p1);
-                PostModel.p2 = SelleVio.GetDecodedValue(PostModel.p2);
-                PostModel.p3 = SelleVio.GetDecodedValue(PostModel.p3);
-                PostModel.p4 = SelleVio.GetDecodedValue(PostModel.p4);
-                PostModel.p11 = SelleVio.GetDecodedValue(PostModel.p11);
-                PostModel.p12 = SelleVio.GetDecodedValue(PostModel.p12);
-                PostModel.p13 = SelleVio.GetDecodedValue(PostModel.p13);
-                PostModel.p15 = SelleVio.GetDecodedValue(PostModel.p15);
-                PostModel.p16 = SelleVio.GetDecodedValue(PostModel.p16);
+                PostModel.o = RestApiHandler.GetDecodedValue(PostModel.o);
+                PostModel.p1 = RestApiHandler.GetDecodedValue(PostModel.p1);
+                PostModel.p2 = RestApiHandler.GetDecodedValue(PostModel.p2);
+                PostModel.p3 = RestApiHandler.GetDecodedValue(PostModel.p3);
+                PostModel.p4 = RestApiHandler.GetDecodedValue(PostModel.p4);
+                PostModel.p11 = RestApiHandler.GetDecodedValue(PostModel.p11);
+                PostModel.p12 = RestApiHandler.GetDecodedValue(PostModel.p12);
+                PostModel.p13 = RestApiHandler.GetDecodedValue(PostModel.p13);
+                PostModel.p15 = RestApiHandler.GetDecodedValue(PostModel.p15);
+                PostModel.p16 = RestApiHandler.GetDecodedValue(PostModel.p16);
 
                 if (string.IsNullOrEmpty(PostModel.p11)) PostModel.p11 = "0";
                 if (string.IsNullOrEmpty(PostModel.p12)) PostModel.p12 = "0";
@@ -108,7 +108,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("UpdatePrDetails")]
         public HttpResponseMessage UpdatePrDetails([FromBody] PostingDataModel record)
         {
-            SelleVio.ControllerLogic ControllerLogic = () =>
+            RestApiHandler.ControllerLogic ControllerLogic = () =>
             {
                 DocumentHeaderModelILAS DocumentDetails = new DocumentHeaderModelILAS();
                 DocumentDetails.OrgId = Convert.ToInt32(record.VALS[0]);

@@ -6,14 +6,14 @@ using System;
 using System.Net.Http;
 using System.Web.Http;
 using FenleRex.DordaTia.Utils;
-using static FenleRex.DordaTia.Utils.SelleVio;
+using static FenleRex.DordaTia.Utils.RestApiHandler;
 
 namespace FenleRex.WelneLix.Controllers.ILAS
 {
     public class ProvisionalReceiptILController : ApiController
     {
         ProvisionalReceiptILService service = new ProvisionalReceiptILService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
         [Authorize]
         [HttpPost]
         [Route("api/ProvisionalReceiptIL/UpdateProvisonalReceiptDetail")]
@@ -144,22 +144,22 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         {
             ControllerLogic postLogic = () =>
             {
-                PostModel.o = SelleVio.GetDecodedValue(PostModel.o);
-                PostModel.a = SelleVio.GetDecodedValue(PostModel.a);
-                PostModel.p1 = SelleVio.GetDecodedValue(PostModel.p1);
-                PostModel.p2 = SelleVio.GetDecodedValue(PostModel.p2);
-                PostModel.p3 = SelleVio.GetDecodedValue(PostModel.p3);
-                PostModel.p4 = SelleVio.GetDecodedValue(PostModel.p4);
-                PostModel.p5 = SelleVio.GetDecodedValue(PostModel.p5);
-                PostModel.p6 = SelleVio.GetDecodedValue(PostModel.p6);
-                PostModel.p7 = SelleVio.GetDecodedValue(PostModel.p7);
-                PostModel.p8 = SelleVio.GetDecodedValue(PostModel.p8);
-                PostModel.p9 = SelleVio.GetDecodedValue(PostModel.p9);
-                PostModel.p10 = SelleVio.GetDecodedValue(PostModel.p10);
-                PostModel.p11 = SelleVio.GetDecodedValue(PostModel.p11);
-                PostModel.p12 = SelleVio.GetDecodedValue(PostModel.p12);
-                PostModel.p13 = SelleVio.GetDecodedValue(PostModel.p13);
-                PostModel.p14 = SelleVio.GetDecodedValue(PostModel.p14);
+                PostModel.o = RestApiHandler.GetDecodedValue(PostModel.o);
+                PostModel.a = RestApiHandler.GetDecodedValue(PostModel.a);
+                PostModel.p1 = RestApiHandler.GetDecodedValue(PostModel.p1);
+                PostModel.p2 = RestApiHandler.GetDecodedValue(PostModel.p2);
+                PostModel.p3 = RestApiHandler.GetDecodedValue(PostModel.p3);
+                PostModel.p4 = RestApiHandler.GetDecodedValue(PostModel.p4);
+                PostModel.p5 = RestApiHandler.GetDecodedValue(PostModel.p5);
+                PostModel.p6 = RestApiHandler.GetDecodedValue(PostModel.p6);
+                PostModel.p7 = RestApiHandler.GetDecodedValue(PostModel.p7);
+                PostModel.p8 = RestApiHandler.GetDecodedValue(PostModel.p8);
+                PostModel.p9 = RestApiHandler.GetDecodedValue(PostModel.p9);
+                PostModel.p10 = RestApiHandler.GetDecodedValue(PostModel.p10);
+                PostModel.p11 = RestApiHandler.GetDecodedValue(PostModel.p11);
+                PostModel.p12 = RestApiHandler.GetDecodedValue(PostModel.p12);
+                PostModel.p13 = RestApiHandler.GetDecodedValue(PostModel.p13);
+                PostModel.p14 = RestApiHandler.GetDecodedValue(PostModel.p14);
 
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(PostModel.o);

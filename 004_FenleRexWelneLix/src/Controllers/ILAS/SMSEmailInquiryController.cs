@@ -20,7 +20,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
     public class SMSEmailInquiryController : ApiController
     {
         private SMSEmailInquiryService Service = new SMSEmailInquiryService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpPost]
@@ -29,18 +29,18 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         {
             // The work runs inside a delegate so that RestApi.GetResponse builds the HTTP response
             // from its result or its failure.
-            SelleVio.ControllerLogic function = delegate
+            RestApiHandler.ControllerLogic function = delegate
             {
                 // Each incoming field goes through GetDecodedValue before use, so the parsing and
                 // defaulting below work on decoded values.
-                PostModel.o = SelleVio.GetDecodedValue(PostModel.o);
-                PostModel.p1 = SelleVio.GetDecodedValue(PostModel.p1);
-                PostModel.p2 = SelleVio.GetDecodedValue(PostModel.p2);
-                PostModel.p3 = SelleVio.GetDecodedValue(PostModel.p3);
-                PostModel.p4 = SelleVio.GetDecodedValue(PostModel.p4);
-                PostModel.p5 = SelleVio.GetDecodedValue(PostModel.p5);
-                PostModel.p6 = SelleVio.GetDecodedValue(PostModel.p6);
-                PostModel.p7 = SelleVio.GetDecodedValue(PostModel.p7);
+                PostModel.o = RestApiHandler.GetDecodedValue(PostModel.o);
+                PostModel.p1 = RestApiHandler.GetDecodedValue(PostModel.p1);
+                PostModel.p2 = RestApiHandler.GetDecodedValue(PostModel.p2);
+                PostModel.p3 = RestApiHandler.GetDecodedValue(PostModel.p3);
+                PostModel.p4 = RestApiHandler.GetDecodedValue(PostModel.p4);
+                PostModel.p5 = RestApiHandler.GetDecodedValue(PostModel.p5);
+                PostModel.p6 = RestApiHandler.GetDecodedValue(PostModel.p6);
+                PostModel.p7 = RestApiHandler.GetDecodedValue(PostModel.p7);
                 // Defaults are applied after decoding so the empty check sees the decoded text. A
                 // missing group, category or event becomes "0", so the lookup gets an explicit
                 // zero rather than an empty code.
@@ -75,16 +75,16 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetEmailLookUp")]
         public HttpResponseMessage GetEmailLookUp(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic function = delegate
+            RestApiHandler.ControllerLogic function = delegate
             {
-                record.o = SelleVio.GetDecodedValue(record.o);
-                record.p1 = SelleVio.GetDecodedValue(record.p1);
-                record.p2 = SelleVio.GetDecodedValue(record.p2);
-                record.p3 = SelleVio.GetDecodedValue(record.p3);
-                record.p4 = SelleVio.GetDecodedValue(record.p4);
-                record.p5 = SelleVio.GetDecodedValue(record.p5);
-                record.p6 = SelleVio.GetDecodedValue(record.p6);
-                record.p7 = SelleVio.GetDecodedValue(record.p7);
+                record.o = RestApiHandler.GetDecodedValue(record.o);
+                record.p1 = RestApiHandler.GetDecodedValue(record.p1);
+                record.p2 = RestApiHandler.GetDecodedValue(record.p2);
+                record.p3 = RestApiHandler.GetDecodedValue(record.p3);
+                record.p4 = RestApiHandler.GetDecodedValue(record.p4);
+                record.p5 = RestApiHandler.GetDecodedValue(record.p5);
+                record.p6 = RestApiHandler.GetDecodedValue(record.p6);
+                record.p7 = RestApiHandler.GetDecodedValue(record.p7);
                 // Same defaulting as the SMS lookup: empty group, category and event codes become
                 // "0" before mapping.
                 if (string.IsNullOrEmpty(record.p5)) record.p5 = "0";
@@ -113,7 +113,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("ReleaseMessage")]
         public HttpResponseMessage ReleaseMessage(SMSEmailInquiryModel model)
         {
-            SelleVio.ControllerLogic function = delegate
+            RestApiHandler.ControllerLogic function = delegate
             {
                 Service.ReleaseMessage(model);
                 // The text returned here becomes the response body, and it is returned only if the
@@ -129,7 +129,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("ReleaseEmail")]
         public HttpResponseMessage ReleaseEmail(SMSEmailInquiryModel model)
         {
-            SelleVio.ControllerLogic function = delegate
+            RestApiHandler.ControllerLogic function = delegate
             {
                 Service.ReleaseEmail(model);
                 return "Email Released Successfully ";
@@ -143,7 +143,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("RejectMessage")]
         public HttpResponseMessage RejectMessage(SMSEmailInquiryModel model)
         {
-            SelleVio.ControllerLogic function = delegate
+            RestApiHandler.ControllerLogic function = delegate
             {
                 // The confirmation text after this call is reached only when the rejection
                 // completes without an exception.
@@ -159,7 +159,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("RejectEmail")]
         public HttpResponseMessage RejectEmail(SMSEmailInquiryModel model)
         {
-            SelleVio.ControllerLogic function = delegate
+            RestApiHandler.ControllerLogic function = delegate
             {
                 Service.RejectEmail(model);
                 return "Email Rejected Successfully ";

@@ -23,7 +23,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         #region Instance
 
         private SettlementEntryILService Service = new SettlementEntryILService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
         #endregion
 
@@ -33,7 +33,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("UnLockSettlement")]
         public HttpResponseMessage UnLock(SettlementEntryILDataModel model)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 Service.UnLockSettlement(model);
                 return "Settlement UnLocked Successfully ";
@@ -45,7 +45,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("UnLockZakatRefund")]
         public HttpResponseMessage UnLockZakatRefund(SettlementEntryILDataModel model)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 Service.UnLockZakatRefund(model);
                 return "Zakat Refund UnLocked Successfully ";
@@ -57,7 +57,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("LockSettlement")]
         public HttpResponseMessage Lock(SettlementEntryILDataModel model)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 Service.LockSettlement(model);
                 return "Settlement Locked Successfully ";
@@ -69,7 +69,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetHeaderSavedData")]
         public HttpResponseMessage GetHeaderSavedData(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var model = new SettlementEntryILDataModel();
                 model.ORG_ID = Convert.ToInt32(record.o);
@@ -85,7 +85,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("CheckLockFlag")]
         public HttpResponseMessage CheckLockFlag(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var model = new SettlementEntryILDataModel();
                 model.ORG_ID = Convert.ToInt32(record.o);
@@ -100,7 +100,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetPaymentInfo")]
         public HttpResponseMessage GetPaymentInfo(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var model = new SettlementEntryILDataModel();
                 model.ORG_ID = Convert.ToInt32(record.o);
@@ -117,7 +117,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetSurrenderProcessingFeeData")]
         public HttpResponseMessage GetSurrenderProcessingFeeData(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var model = new SettlementEntryILDataModel();
                 int orgId = Convert.ToInt32(record.o);
@@ -134,7 +134,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetDocClientAndPayer")]
         public HttpResponseMessage GetDocClientAndPayer(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 DocumentHeaderModelILAS model = new DocumentHeaderModelILAS()
                 {
@@ -161,7 +161,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("ValidateSettlement")]
         public HttpResponseMessage Validate(SettlementEntryILDataModel model)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 Service.ValidateSettlement(model, null);
                 return "Settlement Validated Successfully";
@@ -174,7 +174,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetDocSelectedInfo")]
         public HttpResponseMessage GetDocSelectedInfo(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 DocumentHeaderModelILAS model = new DocumentHeaderModelILAS()
                 {
@@ -202,7 +202,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("ClearSettlement")]
         public HttpResponseMessage ClearSettlement(SettlementEntryILDataModel model)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 Service.ClearSettlement(model);
                 return "Settlement Cleared Successfully";
@@ -215,7 +215,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetSettlement")]
         public HttpResponseMessage GetSettlement(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -231,7 +231,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("CancelSettlement")]
         public HttpResponseMessage CancelSettlement(SettlementEntryILDataModel model)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 Service.CancelSettlement(model);
                 return "Settlement Cancelled Successfully";
@@ -244,7 +244,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("UnPostSettlement")]
         public HttpResponseMessage UnPostSettlement(SettlementEntryILDataModel model)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 Service.UnPostSettlement(model);
                 return "Settlement Un-Posted Successfully";
@@ -257,16 +257,16 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetLookUp")]
         public HttpResponseMessage GetLookUp(CommonParamsDataModelForPost PostModel)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
-                PostModel.o = SelleVio.GetDecodedValue(PostModel.o);
-                PostModel.p1 = SelleVio.GetDecodedValue(PostModel.p1);
-                PostModel.p2 = SelleVio.GetDecodedValue(PostModel.p2);
-                PostModel.p3 = SelleVio.GetDecodedValue(PostModel.p3);
-                PostModel.p4 = SelleVio.GetDecodedValue(PostModel.p4);
-                PostModel.p5 = SelleVio.GetDecodedValue(PostModel.p5);
-                PostModel.p6 = SelleVio.GetDecodedValue(PostModel.p6);
-                PostModel.p7 = SelleVio.GetDecodedValue(PostModel.p7);
+                PostModel.o = RestApiHandler.GetDecodedValue(PostModel.o);
+                PostModel.p1 = RestApiHandler.GetDecodedValue(PostModel.p1);
+                PostModel.p2 = RestApiHandler.GetDecodedValue(PostModel.p2);
+                PostModel.p3 = RestApiHandler.GetDecodedValue(PostModel.p3);
+                PostModel.p4 = RestApiHandler.GetDecodedValue(PostModel.p4);
+                PostModel.p5 = RestApiHandler.GetDecodedValue(PostModel.p5);
+                PostModel.p6 = RestApiHandler.GetDecodedValue(PostModel.p6);
+                PostModel.p7 = RestApiHandler.GetDecodedValue(PostModel.p7);
                 if (string.IsNullOrEmpty(PostModel.p6))
                     PostModel.p6 = "0";
                 var model = new CommonParamsDataModel();
@@ -288,11 +288,11 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetSettlementType")]
         public HttpResponseMessage GetSettlementType(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
-                model.LoggedUserId = SelleVio.GetDecodedValue(record.p1);
+                model.LoggedUserId = RestApiHandler.GetDecodedValue(record.p1);
                 return Service.GetSettlementType(model);
             });
             return RestApi.GetResponse(controllerLogic);
@@ -303,7 +303,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetZakatRefund")]
         public HttpResponseMessage GetZakatRefund(SettlementEntryILDataModel model)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                Service.GetZakatRefund(model);
                 return "Zakat Refunded Successfully";
@@ -316,7 +316,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("LockZakatRefund")]
         public HttpResponseMessage LockZakatRefund(SettlementEntryILDataModel model)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 Service.LockZakatRefund(model);
                 return "Zakat Refund Locked Successfully";
@@ -329,7 +329,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("SaveZakatRefund")]
         public HttpResponseMessage SaveZakatRefund(SettlementEntryILDataModel model)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 Service.SaveZakatRefund(model);
                 return "Zakat Refund Saved Successfully";
@@ -342,7 +342,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("PostZakatRefund")]
         public HttpResponseMessage PostZakatRefund(SettlementEntryILDataModel model)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 Service.PostZakatRefund(model);
                 return "Zakat Refund Posted Successfully";
@@ -355,7 +355,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetSavedAttachments")]
         public HttpResponseMessage GetSavedAttachments(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var model = new SettlementEntryILDataModel()
                 {
@@ -374,7 +374,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetZakatRefundDays")]
         public HttpResponseMessage GetZakatRefundDays(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 DocumentHeaderModelILAS model = DocHeaderUtilityILAS.GetDocObjFromReferenceKey(record.o);
                 return Service.GetZakatRefundDays(model);
@@ -387,7 +387,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetSurrenderChargesRate")]
         public HttpResponseMessage GetSurrenderChargesRate(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 DocumentHeaderModelILAS model = DocHeaderUtilityILAS.GetDocObjFromReferenceKey(record.o);
                 return Service.GetSurrenderChargesRate(model, record.p1);
@@ -400,7 +400,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetLapseChargesRate")]
         public HttpResponseMessage GetLapseChargesRate(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 DocumentHeaderModelILAS model = DocHeaderUtilityILAS.GetDocObjFromReferenceKey(record.o);
                 return Service.GetLapseChargesRate(model);
@@ -412,7 +412,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetPostedPolicies")]
         public HttpResponseMessage GetPostedPolicies(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -433,7 +433,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("ZakatRefund/ZakatExcemptionAttachment/Save")]
         public HttpResponseMessage SaveZakatExcemptionAttachmentForRefund()
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var request = HttpContext.Current.Request;
                 var re = request.Form;
@@ -480,7 +480,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("ZakatRefund/ZakatExcemptionAttachment/Download")]
         public HttpResponseMessage DownloadSettlementILZakatExcemptionForRefund(string p1, string p2, string p3, string p4)
         {
-            SelleVio.FileDownload fileDownload = new SelleVio.FileDownload(() =>
+            RestApiHandler.FileDownload fileDownload = new RestApiHandler.FileDownload(() =>
             {
                 var record = new SettlementEntryILDataModel()
                 {
@@ -499,7 +499,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("SaveAttachment")]
         public HttpResponseMessage SaveAttachment()
         {
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var request = HttpContext.Current.Request;
                 var re = request.Form;
@@ -547,7 +547,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("DownloadAttachment")]
         public HttpResponseMessage DownloadAttachment(string p1, string p2, string p3, string p4)
         {
-            SelleVio.FileDownload fileDownload = new SelleVio.FileDownload(() =>
+            RestApiHandler.FileDownload fileDownload = new RestApiHandler.FileDownload(() =>
             {
                 var record = new SettlementEntryILDataModel()
                 {
@@ -567,7 +567,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         public HttpResponseMessage SaveZakatExcemptionAttachment()
         {
             string filePath = "";
-            SelleVio.ControllerLogic controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var request = HttpContext.Current.Request;
                 var re = request.Form;
@@ -614,7 +614,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("ZakatExcemptionAttachment/Download")]
         public HttpResponseMessage DownloadSettlementEntryILZakatExcemptionAttachment(string p1, string p2, string p3, string p4)
         {
-            SelleVio.FileDownload fileDownload = new SelleVio.FileDownload(() =>
+            RestApiHandler.FileDownload fileDownload = new RestApiHandler.FileDownload(() =>
             {
                 var record = new SettlementEntryILDataModel()
                 {

@@ -11,7 +11,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
     [RoutePrefix("api/SettlementType")]
     public class SettlementTypeController : ApiController
     {
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
         private SettlementTypeService service = new SettlementTypeService();
 
         [Authorize]
@@ -21,7 +21,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         {
             // The lookup is wrapped in a delegate so that GetResponse builds the HTTP response
             // from its result or failure.
-            SelleVio.ControllerLogic function = delegate
+            RestApiHandler.ControllerLogic function = delegate
             {
                 // o and p1 come from the query string and are passed through unchanged.
                 return service.GetSettlementMappedUser(o, p1);

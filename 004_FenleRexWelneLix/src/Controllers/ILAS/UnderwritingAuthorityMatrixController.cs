@@ -12,14 +12,14 @@ namespace FenleRex.WelneLix.Controllers.ILAS
     public class UnderwritingAuthorityMatrixController : ApiController
     {
         private UnderwritingAuthorityMatrixService Service = new UnderwritingAuthorityMatrixService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpPost]
         [Route("GetUnderwritingMatrix")]
         public HttpResponseMessage GetUnderwritingMatrix(CommonParamsDataModelForPost record)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 UnderwritingAuthorityMatrixDataModel dataModel = new UnderwritingAuthorityMatrixDataModel();
 
@@ -39,7 +39,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetUnderwritingMatrixScore")]
         public HttpResponseMessage GetUnderwritingMatrixScore(CommonParamsDataModelForPost record)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 UnderwritingAuthorityMatrixDataModel dataModel = new UnderwritingAuthorityMatrixDataModel();
                 dataModel.OrgId = Convert.ToInt32(record.o);
@@ -57,7 +57,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetUnderwritingMatrixHistory")]
         public HttpResponseMessage GetUnderwritingMatrixHistory(CommonParamsDataModelForPost record)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 UnderwritingAuthorityMatrixDataModel dataModel = new UnderwritingAuthorityMatrixDataModel();
                 dataModel.OrgId = Convert.ToInt32(record.o);
@@ -75,7 +75,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetSavedMatrix")]
         public HttpResponseMessage GetSavedMatrix(CommonParamsDataModelForPost record)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 UnderwritingAuthorityMatrixDataModel dataModel = new UnderwritingAuthorityMatrixDataModel();
 
@@ -95,7 +95,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetSavedMatrixHistory")]
         public HttpResponseMessage GetSavedMatrixHistory(string o, string p1, string p2, string p3,string p4)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 UnderwritingAuthorityMatrixDataModel dataModel = new UnderwritingAuthorityMatrixDataModel();
                 dataModel.OrgId = Convert.ToInt32(o);
@@ -114,7 +114,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("SaveMatrix")]
         public HttpResponseMessage SaveMatrix(UnderwritingAuthorityMatrixDataModel[] Loadings)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 Service.SaveMatrix(Loadings);
                 return "Loading Saved Successfully";
@@ -127,7 +127,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("SetCustomQueryForUnderWritingMatrixSetup")]
         public HttpResponseMessage SetCustomQueryForUnderWritingMatrixSetup(UnderwritingAuthorityMatrixDataModel Loadings)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.GetUnderWritingMatrixSetup(Loadings);
             });

@@ -22,7 +22,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
     public class UnderwritingEntryController : ApiController
     {
         UnderwritingEntryService Service = new UnderwritingEntryService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         private static bool IsPlainName(string value)
         {
@@ -71,7 +71,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
             model.REQUIREMENT_NUMBER = httpRequest.Form["uw_serial_no"];
 
             Sanitizer.SanitizeObject(model);
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 Service.InsertChildRecords(model);
                 return "Medical Requirement Status Updated  Successfully";
@@ -112,7 +112,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
             model.ItemNo = httpRequest.Form["item_no"];
             model.REQUIREMENT_NUMBER = httpRequest.Form["uw_serial_no"];
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 Service.UpdateParentStatus(model);
                 return "Medical Requirement Status Updated  Successfully";
@@ -160,7 +160,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
             
 
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 Service.InsertUWRequirment(model);
                 return "Medical Requirement Status Added Successfully";
@@ -176,7 +176,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         {
 
             Sanitizer.SanitizeObject(row);
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 Service.PostUWRequirment(row);
                 return "Medical Requirement Posted Successfully";
@@ -214,7 +214,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
             model.SERIAL_NO = httpRequest.Form["serial_no"];
 
 
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 Service.DeleteUWRequirment(model);
                 return "Medical Requirement Deleted Successfully";
@@ -228,7 +228,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("UpdateUWStatus")]
         public HttpResponseMessage UpdateUWStatus()
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
 
                 var httpRequest = HttpContext.Current.Request;
@@ -287,7 +287,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetCustomerProfile")]
         public HttpResponseMessage GetCustomerProfile(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 var documentHeaderModel = new DocumentHeaderModelILAS()
                 {
@@ -317,7 +317,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetSavedMedicalRequirementsDetail")]
         public HttpResponseMessage GetSavedMedicalRequirementsDetail(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 Sanitizer.SanitizeObject(record);
                 string itemNo = record.p4;
@@ -335,7 +335,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetSavedMedicalRequirementsHeader")]
         public HttpResponseMessage GetSavedMedicalRequirementsHeader(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 Sanitizer.SanitizeObject(record);
                 string itemNo = record.p3;
@@ -351,7 +351,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("SaveLoadings")]
         public HttpResponseMessage SaveLoadings(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 var documentHeaderObj = new DocumentHeaderModelILAS()
                 {
@@ -383,7 +383,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("ReverseCalculateContribution")]
         public HttpResponseMessage ReverseCalculateContribution(PostingDataModel model)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 Service.ReverseCalculateContribution(model);
                 Service.UpdateDecision(model);
@@ -397,7 +397,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("UndoReverseCalculateContribution")]
         public HttpResponseMessage UndoReverseCalculateContribution(PostingDataModel model)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 Service.UndoReverseCalculateContribution(model);
                 Service.UpdateDecision(model);
@@ -411,7 +411,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetDocSelectedInfo")]
         public HttpResponseMessage GetDocSelectedInfo(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 var documentHeaderObj = new DocumentHeaderModelILAS()
                 {
@@ -439,7 +439,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("RemoveLoadings")]
         public HttpResponseMessage RemoveLoadings(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 var documentHeaderObj = new DocumentHeaderModelILAS()
                 {
@@ -469,7 +469,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetSavedLoadings")]
         public HttpResponseMessage GetSavedLoadings(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 var documentHeaderModel = new DocumentHeaderModelILAS()
                 {
@@ -499,7 +499,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetSavedUWNotes")]
         public HttpResponseMessage GetSavedUWNotes(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
 
                 var documentHeaderModel = new DocumentHeaderModelILAS()
@@ -529,7 +529,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("SaveRiders")]
         public HttpResponseMessage SaveRiders(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
 
                 var documentHeaderModel = new DocumentHeaderModelILAS()
@@ -562,7 +562,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetSavedRiders")]
         public HttpResponseMessage GetSavedRiders(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
 
                 var documentHeaderModel = new DocumentHeaderModelILAS()
@@ -592,7 +592,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetIllustrationRiders")]
         public HttpResponseMessage GetIllustrationRiders(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
 
                 var documentHeaderModel = new DocumentHeaderModelILAS()
@@ -622,7 +622,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetLoadingRate")]
         public HttpResponseMessage GetLoadingRate(IllustrationCalculationDataModel model)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.GetLoadingRate(model);
             };
@@ -635,7 +635,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         public HttpResponseMessage UpdateDecision(PostingDataModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.UpdateDecision(record);
             };
@@ -648,7 +648,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         public HttpResponseMessage ChangeDecision(PostingDataModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.ChangeDecision(record);
             };
@@ -662,7 +662,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         public HttpResponseMessage ApproveProposal(PostingDataModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.ApproveProposal(record);
             };
@@ -675,7 +675,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         public HttpResponseMessage UpdateRiskProfile(PostingDataModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.UpdateRiskProfile(record);
             };
@@ -688,7 +688,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         public HttpResponseMessage UpdateCustomerProfileComments(PostingDataModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.UpdateCustomerProfileComments(record);
             };
@@ -700,7 +700,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetCBCProcessSavedData")]
         public HttpResponseMessage GetCBCProcessSavedData(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 var documentHeaderModel = new DocumentHeaderModelILAS()
                 {
@@ -741,7 +741,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetDocDecisionProcessSavedData")]
         public HttpResponseMessage GetDocDecisionProcessSavedData(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 var documentHeaderModel = new DocumentHeaderModelILAS()
                 {
@@ -768,7 +768,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetMappedRequirements")]
         public HttpResponseMessage GetMappedRequirements(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 return Service.GetMappedRequirements(record.o.ToInt32(), record.p1.ToInt32());
             };
@@ -780,7 +780,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetReversibleCalculationFlag")]
         public HttpResponseMessage GetReversibleCalculationFlag(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 var documentHeaderObj = new DocumentHeaderModelILAS();
                 documentHeaderObj.OrgId = record.o.ToInt32();
@@ -796,7 +796,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("SetCustomQueryForExclusionMapping")]
         public HttpResponseMessage SetCustomQueryForExclusionMapping(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 var documentHeaderModel = new DocumentHeaderModelILAS()
                 {
@@ -823,7 +823,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("SetCustomQueryForUWNotes")]
         public HttpResponseMessage SetCustomQueryForUWNotes(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 var documentHeaderModel = new DocumentHeaderModelILAS()
                 {
@@ -850,7 +850,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("SetCustomQueryForCondtionMapping")]
         public HttpResponseMessage SetCustomQueryForCondtionMapping(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 var documentHeaderModel = new DocumentHeaderModelILAS()
                 {
@@ -877,7 +877,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("SetCustomQueryForAttachment")]
         public HttpResponseMessage SetCustomQueryForAttachment(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 var documentHeaderModel = new DocumentHeaderModelILAS()
                 {
@@ -904,7 +904,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("SetCustomQueryForAttachmentForUnderWriter")]
         public HttpResponseMessage SetCustomQueryForAttachmentForUnderWriter(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 var documentHeaderModel = new DocumentHeaderModelILAS()
                 {
@@ -931,7 +931,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("DeleteDecisions")]
         public HttpResponseMessage DeleteDecisions(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic controllerLogic = () =>
+            RestApiHandler.ControllerLogic controllerLogic = () =>
             {
                 var documentHeaderObj = new DocumentHeaderModelILAS()
                 {
@@ -959,7 +959,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("DownloadAttachment")]
         public HttpResponseMessage DownloadAttachment(string p1, string p2, string p3)
         {
-            SelleVio.FileDownload FileDownload = () =>
+            RestApiHandler.FileDownload FileDownload = () =>
             {
                 var documentHeaderModel = DocHeaderUtilityILAS.GetDocObjFromReferenceKey(p1);
                 return GetUnderwritingFilePath(documentHeaderModel, p2, p3);
@@ -971,7 +971,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("DownloadCBCAttachment")]
         public HttpResponseMessage DownloadCBCAttachment(string p1, string p2)
         {
-            SelleVio.FileDownload FileDownload = () =>
+            RestApiHandler.FileDownload FileDownload = () =>
             {
                 var documentHeaderModel = DocHeaderUtilityILAS.GetDocObjFromReferenceKey(p2);
                 if (!IsPlainName(p1))
@@ -991,7 +991,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
             var RefKey = p2;
             var Serial = p3;
             
-            SelleVio.FileDownload FileDownload = () =>
+            RestApiHandler.FileDownload FileDownload = () =>
             {
            var documentHeaderModel = DocHeaderUtilityILAS.GetDocObjFromReferenceKey(RefKey);
            documentHeaderModel = DocHeaderUtilityILAS.GetDocObj(documentHeaderModel.ReferenceKey, documentHeaderModel.RecordType,

@@ -21,7 +21,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
     {
 
         UnderwritingEntryNewService Service = new UnderwritingEntryNewService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpPost]
@@ -29,26 +29,26 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         public HttpResponseMessage GetLookUp(CommonParamsDataModelForPost PostModel)
         {
             
-            SelleVio.ControllerLogic delegateInvoker = () =>
+            RestApiHandler.ControllerLogic delegateInvoker = () =>
             {
-                PostModel.o = SelleVio.GetDecodedValue(PostModel.o);
-                PostModel.p1 = SelleVio.GetDecodedValue(PostModel.p1);
-                PostModel.p2 = SelleVio.GetDecodedValue(PostModel.p2);
-                PostModel.p3 = SelleVio.GetDecodedValue(PostModel.p3);
-                PostModel.p4 = SelleVio.GetDecodedValue(PostModel.p4);
-                PostModel.p5 = SelleVio.GetDecodedValue(PostModel.p5);
-                PostModel.p6 = SelleVio.GetDecodedValue(PostModel.p6);
-                PostModel.p7 = SelleVio.GetDecodedValue(PostModel.p7);
-                PostModel.p8 = SelleVio.GetDecodedValue(PostModel.p8);
-                PostModel.p9 = SelleVio.GetDecodedValue(PostModel.p9);
-                PostModel.p10 = SelleVio.GetDecodedValue(PostModel.p10);
-                PostModel.p11 = SelleVio.GetDecodedValue(PostModel.p11);
-                PostModel.p12 = SelleVio.GetDecodedValue(PostModel.p12);
-                PostModel.p13 = SelleVio.GetDecodedValue(PostModel.p13);
-                PostModel.p14 = SelleVio.GetDecodedValue(PostModel.p14);
-                PostModel.p15 = SelleVio.GetDecodedValue(PostModel.p15);
-                PostModel.p16 = SelleVio.GetDecodedValue(PostModel.p16);
-                PostModel.p17= SelleVio.GetDecodedValue(PostModel.p17);
+                PostModel.o = RestApiHandler.GetDecodedValue(PostModel.o);
+                PostModel.p1 = RestApiHandler.GetDecodedValue(PostModel.p1);
+                PostModel.p2 = RestApiHandler.GetDecodedValue(PostModel.p2);
+                PostModel.p3 = RestApiHandler.GetDecodedValue(PostModel.p3);
+                PostModel.p4 = RestApiHandler.GetDecodedValue(PostModel.p4);
+                PostModel.p5 = RestApiHandler.GetDecodedValue(PostModel.p5);
+                PostModel.p6 = RestApiHandler.GetDecodedValue(PostModel.p6);
+                PostModel.p7 = RestApiHandler.GetDecodedValue(PostModel.p7);
+                PostModel.p8 = RestApiHandler.GetDecodedValue(PostModel.p8);
+                PostModel.p9 = RestApiHandler.GetDecodedValue(PostModel.p9);
+                PostModel.p10 = RestApiHandler.GetDecodedValue(PostModel.p10);
+                PostModel.p11 = RestApiHandler.GetDecodedValue(PostModel.p11);
+                PostModel.p12 = RestApiHandler.GetDecodedValue(PostModel.p12);
+                PostModel.p13 = RestApiHandler.GetDecodedValue(PostModel.p13);
+                PostModel.p14 = RestApiHandler.GetDecodedValue(PostModel.p14);
+                PostModel.p15 = RestApiHandler.GetDecodedValue(PostModel.p15);
+                PostModel.p16 = RestApiHandler.GetDecodedValue(PostModel.p16);
+                PostModel.p17= RestApiHandler.GetDecodedValue(PostModel.p17);
                 if (string.IsNullOrEmpty(PostModel.p3))
                     PostModel.p3 = "0";
                 if (string.IsNullOrEmpty(PostModel.p11))
@@ -91,7 +91,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("InsertChildRecords")]
         public HttpResponseMessage InsertChildRecords()
         {
-            SelleVio.ControllerLogic delegateInvoker = () =>
+            RestApiHandler.ControllerLogic delegateInvoker = () =>
             {
                 var currentContext = HttpContext.Current;
                 var httpRequest = currentContext.Request;
@@ -136,7 +136,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("UpdateParentStatus")]
         public HttpResponseMessage UpdateParentStatus()
         {
-            SelleVio.ControllerLogic delegateInvoker = () =>
+            RestApiHandler.ControllerLogic delegateInvoker = () =>
             {
                 var currentContext = HttpContext.Current;
                 var httpRequest = currentContext.Request;
@@ -180,7 +180,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("AddUWRequirement")]
         public HttpResponseMessage AddUWRequirement()
         {
-            SelleVio.ControllerLogic delegateInvoker = () =>
+            RestApiHandler.ControllerLogic delegateInvoker = () =>
             {
                 var currentContext = HttpContext.Current;
                 var httpRequest = currentContext.Request;
@@ -231,7 +231,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("PostUWRequirement")]
         public HttpResponseMessage PostUWRequirement()
         {
-            SelleVio.ControllerLogic delegateInvoker = () =>
+            RestApiHandler.ControllerLogic delegateInvoker = () =>
             {
                 var currentContext = HttpContext.Current;
                 var httpRequest = currentContext.Request;
@@ -275,7 +275,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("DeleteUWRequirement")]
         public HttpResponseMessage DeleteUWRequirement()
         {
-            SelleVio.ControllerLogic delegateInvoker = () =>
+            RestApiHandler.ControllerLogic delegateInvoker = () =>
             {
                 var currentContext = HttpContext.Current;
                 var httpRequest = currentContext.Request;
@@ -320,7 +320,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         public HttpResponseMessage UpdateUWStatus()
         {
             
-            SelleVio.ControllerLogic delegateInvoker = () =>
+            RestApiHandler.ControllerLogic delegateInvoker = () =>
             {
                 String CustomExportPath = HttpContext.Current.Server.MapPath("~/UW_Uploads");
 
@@ -385,7 +385,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetSavedAttachments")]
         public HttpResponseMessage GetSavedAttachments(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic delegateInvoker = () =>
+            RestApiHandler.ControllerLogic delegateInvoker = () =>
             {
                 DocumentHeaderModelILAS docHeader = new DocumentHeaderModelILAS
                 {
@@ -415,7 +415,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetSavedNotes")]
         public HttpResponseMessage GetSavedNotes(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic delegateInvoker = () =>
+            RestApiHandler.ControllerLogic delegateInvoker = () =>
             {
                 DocumentHeaderModelILAS docHeader = new DocumentHeaderModelILAS
                 {
@@ -443,7 +443,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetAlterationAttachments")]
         public HttpResponseMessage GetAlterationAttachments(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic delegateInvoker = () =>
+            RestApiHandler.ControllerLogic delegateInvoker = () =>
             {
                 DocumentHeaderModelILAS docHeader = new DocumentHeaderModelILAS
                 {
@@ -472,7 +472,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetAlterationNotes")]
         public HttpResponseMessage GetAlterationNotes(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic delegateInvoker = () =>
+            RestApiHandler.ControllerLogic delegateInvoker = () =>
             {
                 DocumentHeaderModelILAS docHeader = new DocumentHeaderModelILAS
                 {
@@ -499,7 +499,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetTopUpAttachments")]
         public HttpResponseMessage GetTopUpAttachments(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic delegateInvoker = () =>
+            RestApiHandler.ControllerLogic delegateInvoker = () =>
             {
 
 
@@ -522,7 +522,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetTopUpNotes")]
         public HttpResponseMessage GetTopUpNotes(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic delegateInvoker = () =>
+            RestApiHandler.ControllerLogic delegateInvoker = () =>
             {
                 ILTopUpRequestModel docHeader = new ILTopUpRequestModel
                 {
@@ -541,7 +541,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetCustomerProfile")]
         public HttpResponseMessage GetCustomerProfile(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic delegateInvoker = () =>
+            RestApiHandler.ControllerLogic delegateInvoker = () =>
             {
                 DocumentHeaderModelILAS docHeader = new DocumentHeaderModelILAS
                 {
@@ -569,7 +569,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("SaveLoadings")]
         public HttpResponseMessage SaveLoadings(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic delegateInvoker = () =>
+            RestApiHandler.ControllerLogic delegateInvoker = () =>
             {
                 DocumentHeaderModelILAS docHeader = new DocumentHeaderModelILAS
                 {
@@ -601,7 +601,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetDocSelectedInfo")]
         public HttpResponseMessage GetDocSelectedInfo(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic delegateInvoker = () =>
+            RestApiHandler.ControllerLogic delegateInvoker = () =>
             {
                 DocumentHeaderModelILAS docHeader = new DocumentHeaderModelILAS
                 {
@@ -628,7 +628,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("RemoveLoadings")]
         public HttpResponseMessage RemoveLoadings(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic delegateInvoker = () =>
+            RestApiHandler.ControllerLogic delegateInvoker = () =>
             {
                 DocumentHeaderModelILAS docHeader = new DocumentHeaderModelILAS
                 {
@@ -657,7 +657,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetSavedLoadings")]
         public HttpResponseMessage GetSavedLoadings(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic delegateInvoker = () =>
+            RestApiHandler.ControllerLogic delegateInvoker = () =>
             {
                 DocumentHeaderModelILAS docHeader = new DocumentHeaderModelILAS
                 {
@@ -685,7 +685,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetSavedUWNotes")]
         public HttpResponseMessage GetSavedUWNotes(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic delegateInvoker = () =>
+            RestApiHandler.ControllerLogic delegateInvoker = () =>
             {
                 DocumentHeaderModelILAS docHeader = new DocumentHeaderModelILAS
                 {
@@ -712,7 +712,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("SaveRiders")]
         public HttpResponseMessage SaveRiders(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic delegateInvoker = () =>
+            RestApiHandler.ControllerLogic delegateInvoker = () =>
             {
 
                 DocumentHeaderModelILAS docHeader = new DocumentHeaderModelILAS
@@ -748,7 +748,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetSavedRiders")]
         public HttpResponseMessage GetSavedRiders(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic delegateInvoker = () =>
+            RestApiHandler.ControllerLogic delegateInvoker = () =>
             {
                 DocumentHeaderModelILAS docHeader = new DocumentHeaderModelILAS
                 {
@@ -777,7 +777,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetIllustrationRiders")]
         public HttpResponseMessage GetIllustrationRiders(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic delegateInvoker = () =>
+            RestApiHandler.ControllerLogic delegateInvoker = () =>
             {
                 DocumentHeaderModelILAS docHeader = new DocumentHeaderModelILAS
                 {
@@ -808,7 +808,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         public HttpResponseMessage UpdateDecision(PostingDataModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic delegateInvoker = () =>
+            RestApiHandler.ControllerLogic delegateInvoker = () =>
             {
                 return this.Service.UpdateDecision(record);
             };
@@ -822,7 +822,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         public HttpResponseMessage ChangeDecision(PostingDataModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic delegateInvoker = () =>
+            RestApiHandler.ControllerLogic delegateInvoker = () =>
             {
                 return this.Service.ChangeDecision(record);
             };
@@ -834,7 +834,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         public HttpResponseMessage ApproveProposal(PostingDataModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic delegateInvoker = () =>
+            RestApiHandler.ControllerLogic delegateInvoker = () =>
             {
                 return this.Service.ApproveProposal(record);
             };
@@ -846,7 +846,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         public HttpResponseMessage RejectedProposal(PostingDataModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic delegateInvoker = () =>
+            RestApiHandler.ControllerLogic delegateInvoker = () =>
             {
                 return this.Service.RejectedProposal(record);
             };
@@ -858,7 +858,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         public HttpResponseMessage ReturnProposal(PostingDataModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic delegateInvoker = () =>
+            RestApiHandler.ControllerLogic delegateInvoker = () =>
             {
                 return this.Service.ReturnProposal(record);
             };
@@ -870,7 +870,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         public HttpResponseMessage UpdateRiskProfile(PostingDataModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic delegateInvoker = () =>
+            RestApiHandler.ControllerLogic delegateInvoker = () =>
             {
                 return this.Service.UpdateRiskProfile(record);
             };
@@ -882,7 +882,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         public HttpResponseMessage UpdateCustomerProfileComments(PostingDataModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic delegateInvoker = () =>
+            RestApiHandler.ControllerLogic delegateInvoker = () =>
             {
                 return this.Service.UpdateCustomerProfileComments(record);
             };
@@ -929,7 +929,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                 ProjectGlobalValues.ValidateFile(postedFile);
                 postedFile.SaveAs(filepath);
             }
-            SelleVio.ControllerLogic delegateInvoker = () =>
+            RestApiHandler.ControllerLogic delegateInvoker = () =>
             {
                 this.Service.SaveCBCAttachment(model,filepath);
                 return "CBC Update Successfully";
@@ -942,7 +942,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetMappedRequirements")]
         public HttpResponseMessage GetMappedRequirements(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic delegateInvoker = () =>
+            RestApiHandler.ControllerLogic delegateInvoker = () =>
             {
                 return this.Service.GetMappedRequirements(Convert.ToInt32(record.o),Convert.ToInt32(record.p1));
             };
@@ -955,7 +955,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         public HttpResponseMessage SubmitToUnderwriter(PostingDataModel record)
         {
             Sanitizer.SanitizeObject(record);
-            SelleVio.ControllerLogic delegateInvoker = () =>
+            RestApiHandler.ControllerLogic delegateInvoker = () =>
             {
                 DocHeaderUtilityILAS.FillKeys(record);
                 record.MODULE_CODE = CalvoVio.ProjectGlobalValues.MODULE_UNDERWRITING;
@@ -970,7 +970,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
         [Route("GetSavedRidersForAlteration")]
         public HttpResponseMessage GetSavedRidersForAlteration(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic delegateInvoker = () =>
+            RestApiHandler.ControllerLogic delegateInvoker = () =>
             {
                 DocumentHeaderModelILAS docHeader = new DocumentHeaderModelILAS
                 {

@@ -20,7 +20,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS {
         /// </summary>
         UnitNAVAdjustmentEntryILService Service = new UnitNAVAdjustmentEntryILService();
         ReportZipService ReportService = new ReportZipService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         #region HTTPPost - with REST API
 
@@ -30,13 +30,13 @@ namespace FenleRex.WelneLix.Controllers.ILAS {
         public HttpResponseMessage GetLookUp(CommonParamsDataModelForPost PostModel) {
             // The work is wrapped in a delegate and handed to RestApi.GetResponse, which runs it
             // and builds the HTTP response from its result.
-            SelleVio.ControllerLogic c = () => {
+            RestApiHandler.ControllerLogic c = () => {
                 // Each value goes through GetDecodedValue and is written back before any
                 // conversion, so Convert.ToInt32 below only ever parses the decoded text. Moving
                 // the conversions above these lines would parse the raw posted value instead.
-                PostModel.o = SelleVio.GetDecodedValue(PostModel.o);
-                PostModel.p1 = SelleVio.GetDecodedValue(PostModel.p1);
-                PostModel.p2 = SelleVio.GetDecodedValue(PostModel.p2);
+                PostModel.o = RestApiHandler.GetDecodedValue(PostModel.o);
+                PostModel.p1 = RestApiHandler.GetDecodedValue(PostModel.p1);
+                PostModel.p2 = RestApiHandler.GetDecodedValue(PostModel.p2);
 
                 CommonParamsDataModel params1 = new CommonParamsDataModel();
                 // Convert.ToInt32 returns 0 for a null string and throws FormatException for
@@ -54,7 +54,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS {
         [HttpPost]
         [Route("GetDocSelectedInfo")]
         public HttpResponseMessage GetDocSelectedInfo(CommonParamsDataModelForPost record) {
-            SelleVio.ControllerLogic c = () => {
+            RestApiHandler.ControllerLogic c = () => {
                 DocumentHeaderModelILAS docObj = new DocumentHeaderModelILAS {
                     OrgId = Convert.ToInt32(record.o),
                     BranchId = Convert.ToInt32(record.p2),
@@ -81,7 +81,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS {
         [HttpPost]
         [Route("CheckLockFlag")]
         public HttpResponseMessage CheckLockFlag(CommonParamsOrgDTO record) {
-            SelleVio.ControllerLogic c = () => {
+            RestApiHandler.ControllerLogic c = () => {
                 UnitNAVAdjustmentEntryILModel model = new UnitNAVAdjustmentEntryILModel();
                 model.ORG_ID = Convert.ToInt32(record.o);
                 model.BRANCH_ID = Convert.ToInt32(record.p1);
@@ -95,7 +95,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS {
         [HttpPost]
         [Route("GetHeaderSavedData")]
         public HttpResponseMessage GetHeaderSavedData(CommonParamsOrgDTO record) {
-            SelleVio.ControllerLogic c = () => {
+            RestApiHandler.ControllerLogic c = () => {
                 UnitNAVAdjustmentEntryILModel model = new UnitNAVAdjustmentEntryILModel();
                 model.ORG_ID = Convert.ToInt32(record.o);
                 model.BRANCH_ID = Convert.ToInt32(record.p1);
@@ -109,7 +109,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS {
         [HttpPost]
         [Route("GetSavedUnitNAVAdjustments")]
         public HttpResponseMessage GetSavedUnitNAVAdjustments(CommonParamsOrgDTO record) {
-            SelleVio.ControllerLogic c = () => {
+            RestApiHandler.ControllerLogic c = () => {
                 // Here p1 is a reference key that is turned into a full document header, unlike
                 // the other actions where p1 is a branch id. The same DTO carries different
                 // meanings per route.
@@ -129,7 +129,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS {
         [HttpPost]
         [Route("UnLockUnitNAVAdjustment")]
         public HttpResponseMessage UnLockUnitNAVAdjustment(UnitNAVAdjustmentEntryILModel model) {
-            SelleVio.ControllerLogic c = () => {
+            RestApiHandler.ControllerLogic c = () => {
                 Service.UnLockUnitNAVAdjustment(model);
                 // Callers receive this fixed text only when the service call above returns without
                 // throwing. The trailing space is part of the returned string.
@@ -142,7 +142,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS {
         [HttpPost]
         [Route("CancelUnitNAVAdjustment")]
         public HttpResponseMessage CancelUnitNAVAdjustment(UnitNAVAdjustmentEntryILModel model) {
-            SelleVio.ControllerLogic c = () => {
+            RestApiHandler.ControllerLogic c = () => {
                 Service.CancelUnitNAVAdjustment(model);
                 return "Unit NIV Adjustment Cancelled Successfully ";
             };
@@ -153,7 +153,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS {
         [HttpPost]
         [Route("ClearUnitNAVAdjustment")]
         public HttpResponseMessage ClearUnitNAVAdjustment(UnitNAVAdjustmentEntryILModel model) {
-            SelleVio.ControllerLogic c = () => {
+            RestApiHandler.ControllerLogic c = () => {
                 Service.ClearUnitNAVAdjustment(model);
                 return "Unit NIV Adjustment Cleared Successfully ";
             };
@@ -164,7 +164,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS {
         [HttpPost]
         [Route("UnPostUnitNAVAdjustment")]
         public HttpResponseMessage UnPostUnitNAVAdjustment(UnitNAVAdjustmentEntryILModel model) {
-            SelleVio.ControllerLogic c = () => {
+            RestApiHandler.ControllerLogic c = () => {
                 Service.UnPostUnitNAVAdjustment(model);
                 return "Unit NIV Adjustment Un Posted Successfully ";
             };

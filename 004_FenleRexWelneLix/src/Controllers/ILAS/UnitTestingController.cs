@@ -13,7 +13,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
   public class UnitTestingController : ApiController
   {
     private ProposalEntryService Service = new ProposalEntryService();
-    private SelleVio RestApi = new SelleVio();
+    private RestApiHandler RestApi = new RestApiHandler();
 
     /// <summary>
     /// To load Look up after click on search from view screen
@@ -25,33 +25,33 @@ namespace FenleRex.WelneLix.Controllers.ILAS
     [Route("GetLookUp")]
     public HttpResponseMessage GetLookUp(CommonParamsDataModelForPost PostModel)
     {
-      SelleVio.ControllerLogic process = delegate()
+      RestApiHandler.ControllerLogic process = delegate()
       {
-        PostModel.o = SelleVio.GetDecodedValue(PostModel.o);
-        PostModel.p1 = SelleVio.GetDecodedValue(PostModel.p1);
-        PostModel.p2 = SelleVio.GetDecodedValue(PostModel.p2);
-        PostModel.p3 = SelleVio.GetDecodedValue(PostModel.p3);
-        PostModel.p4 = SelleVio.GetDecodedValue(PostModel.p4);
-        PostModel.p5 = SelleVio.GetDecodedValue(PostModel.p5);
-        PostModel.p6 = SelleVio.GetDecodedValue(PostModel.p6);
-        PostModel.p7 = SelleVio.GetDecodedValue(PostModel.p7);
-        PostModel.p8 = SelleVio.GetDecodedValue(PostModel.p8);
-        PostModel.p9 = SelleVio.GetDecodedValue(PostModel.p9);
-        PostModel.p10 = SelleVio.GetDecodedValue(PostModel.p10);
-        PostModel.p11 = SelleVio.GetDecodedValue(PostModel.p11);
-        PostModel.p12 = SelleVio.GetDecodedValue(PostModel.p12);
-        PostModel.p13 = SelleVio.GetDecodedValue(PostModel.p13);
-        PostModel.p14 = SelleVio.GetDecodedValue(PostModel.p14);
-        PostModel.p15 = SelleVio.GetDecodedValue(PostModel.p15);
-        PostModel.p16 = SelleVio.GetDecodedValue(PostModel.p16);
-        PostModel.p17 = SelleVio.GetDecodedValue(PostModel.p17);
-        PostModel.p18 = SelleVio.GetDecodedValue(PostModel.p18);
-        PostModel.p19 = SelleVio.GetDecodedValue(PostModel.p19);
-        PostModel.p20 = SelleVio.GetDecodedValue(PostModel.p20);
-        PostModel.p21 = SelleVio.GetDecodedValue(PostModel.p21);
-        PostModel.p22 = SelleVio.GetDecodedValue(PostModel.p22);
-        PostModel.p23 = SelleVio.GetDecodedValue(PostModel.p23);
-        PostModel.p24 = SelleVio.GetDecodedValue(PostModel.p24);
+        PostModel.o = RestApiHandler.GetDecodedValue(PostModel.o);
+        PostModel.p1 = RestApiHandler.GetDecodedValue(PostModel.p1);
+        PostModel.p2 = RestApiHandler.GetDecodedValue(PostModel.p2);
+        PostModel.p3 = RestApiHandler.GetDecodedValue(PostModel.p3);
+        PostModel.p4 = RestApiHandler.GetDecodedValue(PostModel.p4);
+        PostModel.p5 = RestApiHandler.GetDecodedValue(PostModel.p5);
+        PostModel.p6 = RestApiHandler.GetDecodedValue(PostModel.p6);
+        PostModel.p7 = RestApiHandler.GetDecodedValue(PostModel.p7);
+        PostModel.p8 = RestApiHandler.GetDecodedValue(PostModel.p8);
+        PostModel.p9 = RestApiHandler.GetDecodedValue(PostModel.p9);
+        PostModel.p10 = RestApiHandler.GetDecodedValue(PostModel.p10);
+        PostModel.p11 = RestApiHandler.GetDecodedValue(PostModel.p11);
+        PostModel.p12 = RestApiHandler.GetDecodedValue(PostModel.p12);
+        PostModel.p13 = RestApiHandler.GetDecodedValue(PostModel.p13);
+        PostModel.p14 = RestApiHandler.GetDecodedValue(PostModel.p14);
+        PostModel.p15 = RestApiHandler.GetDecodedValue(PostModel.p15);
+        PostModel.p16 = RestApiHandler.GetDecodedValue(PostModel.p16);
+        PostModel.p17 = RestApiHandler.GetDecodedValue(PostModel.p17);
+        PostModel.p18 = RestApiHandler.GetDecodedValue(PostModel.p18);
+        PostModel.p19 = RestApiHandler.GetDecodedValue(PostModel.p19);
+        PostModel.p20 = RestApiHandler.GetDecodedValue(PostModel.p20);
+        PostModel.p21 = RestApiHandler.GetDecodedValue(PostModel.p21);
+        PostModel.p22 = RestApiHandler.GetDecodedValue(PostModel.p22);
+        PostModel.p23 = RestApiHandler.GetDecodedValue(PostModel.p23);
+        PostModel.p24 = RestApiHandler.GetDecodedValue(PostModel.p24);
 
         CommonParamsDataModel P = new CommonParamsDataModel();
         P.OrgId = Convert.ToInt32(PostModel.o); P.DocType = PostModel.p1;
@@ -98,7 +98,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
     [Route("ProcessUnits")]
     public HttpResponseMessage ProcessUnits(CommonParamsDataModelForPost record)
     {
-      SelleVio.ControllerLogic process = delegate()
+      RestApiHandler.ControllerLogic process = delegate()
       {
         DocumentHeaderModelILAS Header = new DocumentHeaderModelILAS()
         {
@@ -126,7 +126,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
     [Route("RunProcessDayEnd")]
     public HttpResponseMessage RunProcessDayEnd(CommonParamsDataModelForPost record)
     {
-      SelleVio.ControllerLogic process = delegate()
+      RestApiHandler.ControllerLogic process = delegate()
       {
         DocAllocationService docallocationservice = new DocAllocationService();
 
@@ -147,7 +147,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
     [Route("CloneProposal")]
     public HttpResponseMessage CloneProposal(CommonParamsDataModelForPost record)
     {
-      SelleVio.ControllerLogic process = delegate()
+      RestApiHandler.ControllerLogic process = delegate()
       {
         var source = new ProposalEntryService().CloneProposal(record.p1, false);
         return "New Ref No. " + source.RefNo + " Created Successfully";
@@ -160,7 +160,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
     [Route("ClonePolicy")]
     public HttpResponseMessage ClonePolicy(CommonParamsDataModelForPost record)
     {
-      SelleVio.ControllerLogic process = delegate ()
+      RestApiHandler.ControllerLogic process = delegate ()
       {
         var source = new ProposalEntryService().ClonePolicy(record.p1);
         return "New Ref No. " + source.RefNo + " Created Successfully";
@@ -178,7 +178,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
     [Route("RunProcessDayEndDoc")]
     public HttpResponseMessage RunProcessDayEndDoc(CommonParamsDataModelForPost record)
     {
-      SelleVio.ControllerLogic process = delegate()
+      RestApiHandler.ControllerLogic process = delegate()
       {        
         DocumentHeaderModelILAS documentheadermodelilas = new DocumentHeaderModelILAS()
         {
@@ -210,7 +210,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
     [Route("ClearCache")]
     public HttpResponseMessage ClearCache(CommonParamsDataModelForPost record)
     {
-      SelleVio.ControllerLogic process = delegate()
+      RestApiHandler.ControllerLogic process = delegate()
       {
         FenleRex.DordaTia.Utils.CacheManager.RefreshReserveWords();
 
@@ -236,7 +236,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
     [Route("GetSavedRiders")]
     public HttpResponseMessage GetSavedRiders(CommonParamsDataModelForPost record)
     {
-      SelleVio.ControllerLogic process = delegate()
+      RestApiHandler.ControllerLogic process = delegate()
       {
         DocumentHeaderModelILAS Header = new DocumentHeaderModelILAS()
         {
@@ -272,7 +272,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
     [Route("GetSavedLoadings")]
     public HttpResponseMessage GetSavedLoadings(CommonParamsDataModelForPost record)
     {
-      SelleVio.ControllerLogic process = delegate()
+      RestApiHandler.ControllerLogic process = delegate()
       {
         DocumentHeaderModelILAS Header = new DocumentHeaderModelILAS()
         {
@@ -305,7 +305,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
     [Route("ProcessReversal")]
     public HttpResponseMessage ProcessReversal(CommonParamsDataModelForPost record)
     {
-      SelleVio.ControllerLogic process = delegate()
+      RestApiHandler.ControllerLogic process = delegate()
       {
         DocumentHeaderModelILAS Header = new DocumentHeaderModelILAS()
         {
@@ -341,7 +341,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
     [Route("RefreshData")]
     public HttpResponseMessage RefreshData(CommonParamsDataModelForPost record)
     {
-      SelleVio.ControllerLogic process = delegate ()
+      RestApiHandler.ControllerLogic process = delegate ()
       {
         DocumentHeaderModelILAS Header = new DocumentHeaderModelILAS()
         {
@@ -380,7 +380,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
     [Route("RefreshDocCommissionsTillPolicyYear")]
     public HttpResponseMessage RefreshDocCommissionsTillPolicyYear(CommonParamsDataModelForPost record)
     {
-      SelleVio.ControllerLogic process = delegate ()
+      RestApiHandler.ControllerLogic process = delegate ()
       {
         DocumentHeaderModelILAS Header = new DocumentHeaderModelILAS()
         {
@@ -418,7 +418,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
     [Route("RunAllocationOnExisting")]
     public HttpResponseMessage RunAllocationOnExisting(CommonParamsDataModelForPost record)
     {
-      SelleVio.ControllerLogic process = delegate()
+      RestApiHandler.ControllerLogic process = delegate()
       {
         DocumentHeaderModelILAS Header = new DocumentHeaderModelILAS()
         {
@@ -450,7 +450,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
     [Route("UpdateSuspenseAmt")]
     public HttpResponseMessage UpdateSuspenseAmt(CommonParamsDataModelForPost record)
     {
-      SelleVio.ControllerLogic process = delegate ()
+      RestApiHandler.ControllerLogic process = delegate ()
       {
         DocumentHeaderModelILAS Header = new DocumentHeaderModelILAS()
         {
@@ -489,7 +489,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
     [Route("GetDocSelectedInfo")]
     public HttpResponseMessage GetDocSelectedInfo(CommonParamsDataModelForPost record)
     {
-      SelleVio.ControllerLogic process = delegate()
+      RestApiHandler.ControllerLogic process = delegate()
       {
         DocumentHeaderModelILAS Header = new DocumentHeaderModelILAS()
         {
@@ -514,7 +514,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
     [Route("UpdateTopupSuspenseAmount")]
     public HttpResponseMessage UpdateTopupSuspenseAmount(CommonParamsDataModelForPost record)
     {
-      SelleVio.ControllerLogic process = delegate ()
+      RestApiHandler.ControllerLogic process = delegate ()
       {
         DocumentHeaderModelILAS Header = new DocumentHeaderModelILAS()
         {
@@ -547,7 +547,7 @@ namespace FenleRex.WelneLix.Controllers.ILAS
     [Route("GetSuspenseTopupAmount")]
     public HttpResponseMessage GetSuspenseTopupAmount(CommonParamsDataModelForPost record)
     {
-      SelleVio.ControllerLogic process = delegate ()
+      RestApiHandler.ControllerLogic process = delegate ()
       {
         DocumentHeaderModelILAS Header = new DocumentHeaderModelILAS()
         {

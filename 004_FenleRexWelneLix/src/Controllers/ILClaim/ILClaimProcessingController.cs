@@ -4,7 +4,7 @@ using System.Web.Http;
 using FenleRex.DordaTia.Models;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Models;
-using static FenleRex.DordaTia.Utils.SelleVio;
+using static FenleRex.DordaTia.Utils.RestApiHandler;
 using FenleRex.WelneLix.Models.Claim;
 using FenleRex.WelneLix.Services.ILCLaim;
 
@@ -14,7 +14,7 @@ namespace FenleRex.WelneLix.Controllers.ILClaim
 
     public class ILClaimProcessingController : ApiController
     {
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
         ILClaimProcessingService ilClaimProcessingService = new ILClaimProcessingService();
 
         [Authorize]
@@ -22,7 +22,7 @@ namespace FenleRex.WelneLix.Controllers.ILClaim
         [Route("GetILClaimProcessingLookUp")]
         public HttpResponseMessage GetILClaimProcessingLookUp(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic Do = delegate
+            RestApiHandler.ControllerLogic Do = delegate
             {
                 ClaimModel claimModel = new ClaimModel();
                 claimModel.OrgId = Convert.ToInt32(record.o);
@@ -47,7 +47,7 @@ namespace FenleRex.WelneLix.Controllers.ILClaim
         [Route("CustomQueryForBenefit")]
         public HttpResponseMessage CustomQueryForBenefit(string o,string a,string b,string p1,string p2,string p3)
         {
-            SelleVio.ControllerLogic Do = delegate
+            RestApiHandler.ControllerLogic Do = delegate
             {
                 ClaimModel claimModel = new ClaimModel();
                 claimModel.OrgId = Convert.ToInt32(o);
@@ -68,7 +68,7 @@ namespace FenleRex.WelneLix.Controllers.ILClaim
         [Route("GetILClaimAssessment")]
         public HttpResponseMessage GetILClaimAssessment(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic Do = delegate
+            RestApiHandler.ControllerLogic Do = delegate
             {
                 ClaimModel claimModel = new ClaimModel();
                 claimModel.OrgId = Convert.ToInt32(record.o);
@@ -90,7 +90,7 @@ namespace FenleRex.WelneLix.Controllers.ILClaim
         [Route("ReprocessAnnuities")]
         public HttpResponseMessage ReprocessAnnuities(CommonParamsDataModelForPost model)
         {
-            SelleVio.ControllerLogic Do = delegate
+            RestApiHandler.ControllerLogic Do = delegate
             {
                 ClaimModel claimModel = new ClaimModel();
                 claimModel.OrgId = Convert.ToInt32(model.o);
@@ -114,7 +114,7 @@ namespace FenleRex.WelneLix.Controllers.ILClaim
         [Route("SaveAssessment")]
         public HttpResponseMessage SaveAssessment(ClaimModel record)
         {
-            SelleVio.ControllerLogic Do = delegate
+            RestApiHandler.ControllerLogic Do = delegate
             {
                 int id = ilClaimProcessingService.SaveAssessment(record);
                 return id;
@@ -128,7 +128,7 @@ namespace FenleRex.WelneLix.Controllers.ILClaim
         [Route("GetRequiredAttachmentType")]
         public HttpResponseMessage GetRequiredAttachmentType(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic Do = delegate
+            RestApiHandler.ControllerLogic Do = delegate
             {
 
                 return ilClaimProcessingService.GetRequiredAttachmentType(record.o, record.a, record.p1);
@@ -143,7 +143,7 @@ namespace FenleRex.WelneLix.Controllers.ILClaim
         [Route("CustomQueryILRequiredDocuments")]
         public HttpResponseMessage CustomQueryILRequiredDocuments(string o, string a, string p1, string p2)
         {
-            SelleVio.ControllerLogic Do = delegate
+            RestApiHandler.ControllerLogic Do = delegate
             {
                 ClaimModel claimModel = new ClaimModel();
                 claimModel.OrgId = Convert.ToInt32(o);

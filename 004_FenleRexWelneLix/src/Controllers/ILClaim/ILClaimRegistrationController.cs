@@ -5,7 +5,7 @@ using FenleRex.DordaTia.Models;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.Claim;
-using static FenleRex.DordaTia.Utils.SelleVio;
+using static FenleRex.DordaTia.Utils.RestApiHandler;
 using FenleRex.WelneLix.Services.ILCLaim;
 
 namespace FenleRex.WelneLix.Controllers.ILClaim
@@ -13,7 +13,7 @@ namespace FenleRex.WelneLix.Controllers.ILClaim
     [RoutePrefix("api/ILClaimRegistration")]
     public class ILClaimRegistrationController : ApiController
     {
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
         ILCLaimService ilClaimService = new ILCLaimService();
 
         [Authorize]
@@ -21,7 +21,7 @@ namespace FenleRex.WelneLix.Controllers.ILClaim
         [Route("GetILClaimLookUp")]
         public HttpResponseMessage GetILClaimLookUp(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic Do = delegate
+            RestApiHandler.ControllerLogic Do = delegate
             {
                 ClaimModel claimModel = new ClaimModel();
                 claimModel.OrgId = Convert.ToInt32(record.o);
@@ -44,7 +44,7 @@ namespace FenleRex.WelneLix.Controllers.ILClaim
         [Route("GetPolicyAgainstCNIC")]
         public HttpResponseMessage GetPolicyAgainstCNIC(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic Do = delegate
+            RestApiHandler.ControllerLogic Do = delegate
             {
                 CommonParamsDataModel commonParams = new CommonParamsDataModel();
                 commonParams.OrgId = Convert.ToInt32(record.o);
@@ -64,7 +64,7 @@ namespace FenleRex.WelneLix.Controllers.ILClaim
         [Route("SaveILClaimIntimation")]
         public HttpResponseMessage SaveILClaimIntimation(ClaimModel record)
         {
-            SelleVio.ControllerLogic Do = delegate
+            RestApiHandler.ControllerLogic Do = delegate
             {
                 ilClaimService.SaveILClaimIntimation(record);
               
@@ -79,7 +79,7 @@ namespace FenleRex.WelneLix.Controllers.ILClaim
         [Route("GetPolicyAgainstEventDate")]
         public HttpResponseMessage GetPolicyAgainstEventDate(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic Do = delegate
+            RestApiHandler.ControllerLogic Do = delegate
             {
                 CommonParamsDataModel commonParams = new CommonParamsDataModel();
                 commonParams.OrgId = Convert.ToInt32(record.o);
@@ -97,7 +97,7 @@ namespace FenleRex.WelneLix.Controllers.ILClaim
         [Route("GetCNICAgainstPolicy")]
         public HttpResponseMessage GetCNICAgainstPolicy(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic Do = delegate
+            RestApiHandler.ControllerLogic Do = delegate
             {
                 CommonParamsDataModel commonParams = new CommonParamsDataModel();
                 commonParams.OrgId = Convert.ToInt32(record.o);
@@ -116,7 +116,7 @@ namespace FenleRex.WelneLix.Controllers.ILClaim
         [Route("GetInsuredMemberAgainstDocReferenceKey")]
         public HttpResponseMessage GetInsuredMemberAgainstDocReferenceKey(CommonParamsDataModel model)
         {
-            SelleVio.ControllerLogic Do = delegate
+            RestApiHandler.ControllerLogic Do = delegate
             {
                 return ilClaimService.GetInsuredMemberAgainstDocReferenceKey(model);
             };
@@ -129,7 +129,7 @@ namespace FenleRex.WelneLix.Controllers.ILClaim
         [Route("GetPoliciesBeneficiaries")]
         public HttpResponseMessage GetPoliciesBeneficiaries(CommonParamsDataModel model)
         {
-            SelleVio.ControllerLogic Do = delegate
+            RestApiHandler.ControllerLogic Do = delegate
             {
                 return ilClaimService.GetPoliciesBeneficiaries(model);
 
@@ -143,7 +143,7 @@ namespace FenleRex.WelneLix.Controllers.ILClaim
         [Route("GetILBenefits")]
         public HttpResponseMessage GetILBenefits(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic Do = delegate
+            RestApiHandler.ControllerLogic Do = delegate
             {
                 CommonParamsDataModel commonParams = new CommonParamsDataModel();
                 commonParams.OrgId = Convert.ToInt32(record.o);

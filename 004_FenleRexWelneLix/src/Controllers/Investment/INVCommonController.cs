@@ -3,7 +3,7 @@ using System.Web.Http;
 using FenleRex.DordaTia.Models;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Models;
-using static FenleRex.DordaTia.Utils.SelleVio;
+using static FenleRex.DordaTia.Utils.RestApiHandler;
 using FenleRex.WelneLix.Models.Investment;
 using FenleRex.WelneLix.Services.Investment;
 
@@ -13,7 +13,7 @@ namespace FenleRex.WelneLix.Controllers.Investment
 
     public class INVCommonController : ApiController
     {
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
         INVCommonService Service = new INVCommonService();
 
         [Authorize]
@@ -21,7 +21,7 @@ namespace FenleRex.WelneLix.Controllers.Investment
         [Route("GetMaturityLookUp")]
         public HttpResponseMessage GetMaturityLookUp(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic Do = delegate
+            RestApiHandler.ControllerLogic Do = delegate
             {
                 CommonParamsDataModel chequeData = new CommonParamsDataModel();
                 chequeData.OrgId = record.o.ToInt32();
@@ -40,7 +40,7 @@ namespace FenleRex.WelneLix.Controllers.Investment
         [Route("GetTFCPaymentLookUp")]
         public HttpResponseMessage GetTFCPaymentLookUp(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic Do = delegate
+            RestApiHandler.ControllerLogic Do = delegate
             {
                 CommonParamsDataModel chequeData = new CommonParamsDataModel();
                 chequeData.OrgId = record.o.ToInt32();
@@ -59,7 +59,7 @@ namespace FenleRex.WelneLix.Controllers.Investment
         [Route("GetCompanyData")]
         public HttpResponseMessage GetCompanyData()
         {
-            SelleVio.ControllerLogic Do = delegate
+            RestApiHandler.ControllerLogic Do = delegate
             {
                 return Service.GetCompanyData();
             };
@@ -72,7 +72,7 @@ namespace FenleRex.WelneLix.Controllers.Investment
         [Route("GetCompany")]
         public HttpResponseMessage GetCompany(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic Do = delegate
+            RestApiHandler.ControllerLogic Do = delegate
             {
                 CommonParamsDataModel chequeData = new CommonParamsDataModel();
                 chequeData.OrgId = record.o.ToInt32();
@@ -89,7 +89,7 @@ namespace FenleRex.WelneLix.Controllers.Investment
         [Route("SaveOrderDetails")]
         public HttpResponseMessage SaveOrderDetails(CommonParamsDataModel record)
         {
-            SelleVio.ControllerLogic Do = delegate
+            RestApiHandler.ControllerLogic Do = delegate
             {
                 return Service.SaveOrderDetails(record);
             };
@@ -102,7 +102,7 @@ namespace FenleRex.WelneLix.Controllers.Investment
         [Route("UpdateOrderDetails")]
         public HttpResponseMessage UpdateOrderDetails(CommonParamsDataModel record)
         {
-            SelleVio.ControllerLogic Do = delegate
+            RestApiHandler.ControllerLogic Do = delegate
             {
 
                 return Service.UpdateOrderDetails(record);
@@ -116,7 +116,7 @@ namespace FenleRex.WelneLix.Controllers.Investment
         [Route("{orderNo}/Delete/{ORG_ID}")]
         public HttpResponseMessage DeleteOrderDetails(int orderNo, string ORG_ID)
         {
-            SelleVio.ControllerLogic Do = delegate
+            RestApiHandler.ControllerLogic Do = delegate
             {
                 return Service.DeleteOrderDetails(orderNo, ORG_ID);
             };
@@ -128,7 +128,7 @@ namespace FenleRex.WelneLix.Controllers.Investment
         [Route("GetAssetTypeData")]
         public HttpResponseMessage GetAssetTypeData()
         {
-            SelleVio.ControllerLogic Do = delegate
+            RestApiHandler.ControllerLogic Do = delegate
             {
                 return Service.GetAssetTypeData();
 
@@ -142,7 +142,7 @@ namespace FenleRex.WelneLix.Controllers.Investment
         [Route("GetFundKeysFiltered")]
         public HttpResponseMessage GetFundKeysFiltered()
         {
-            SelleVio.ControllerLogic Do = delegate
+            RestApiHandler.ControllerLogic Do = delegate
             {
                 return Service.GetFundKeysFiltered();
 
@@ -156,7 +156,7 @@ namespace FenleRex.WelneLix.Controllers.Investment
         [Route("GetFundKeysAll")]
         public HttpResponseMessage GetFundKeysAll()
         {
-            SelleVio.ControllerLogic Do = delegate
+            RestApiHandler.ControllerLogic Do = delegate
             {
                 return Service.GetFundKeysAll();
 
@@ -170,7 +170,7 @@ namespace FenleRex.WelneLix.Controllers.Investment
         [Route("GetPFPortfolioHeaderDataAll")]
         public HttpResponseMessage GetPFPortfolioHeaderDataAll()
         {
-            SelleVio.ControllerLogic Do = delegate
+            RestApiHandler.ControllerLogic Do = delegate
             {
                 return Service.GetPFPortfolioHeaderDataAll();
             };
@@ -182,7 +182,7 @@ namespace FenleRex.WelneLix.Controllers.Investment
         [Route("SaveTicker")]
         public HttpResponseMessage SaveTicker(CommonParamsDataModel record)
         {
-            SelleVio.ControllerLogic Do = delegate
+            RestApiHandler.ControllerLogic Do = delegate
             {
                 return Service.SaveTicker(record);
             };
@@ -194,7 +194,7 @@ namespace FenleRex.WelneLix.Controllers.Investment
         [Route("GetDetails")]
         public HttpResponseMessage GetDetails()
         {
-            SelleVio.ControllerLogic Do = delegate
+            RestApiHandler.ControllerLogic Do = delegate
             {
                 return Service.GetDetails();
             };
@@ -206,7 +206,7 @@ namespace FenleRex.WelneLix.Controllers.Investment
         [Route("GetOrderDetails")]
         public HttpResponseMessage GetOrderDetails()
         {
-            SelleVio.ControllerLogic Do = delegate
+            RestApiHandler.ControllerLogic Do = delegate
             {
                 return Service.GetOrderDetails();
             };

@@ -3,7 +3,7 @@ using System.Web.Http;
 using FenleRex.DordaTia.Models;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Models;
-using static FenleRex.DordaTia.Utils.SelleVio;
+using static FenleRex.DordaTia.Utils.RestApiHandler;
 using FenleRex.WelneLix.Models.Investment;
 using FenleRex.WelneLix.Services.Investment;
 
@@ -13,7 +13,7 @@ namespace FenleRex.WelneLix.Controllers.Investment
 
     public class INVShareIssuingController : ApiController
     {
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
         ShareIssuingService Service = new ShareIssuingService();
 
         [Authorize]
@@ -21,7 +21,7 @@ namespace FenleRex.WelneLix.Controllers.Investment
         [Route("GetShareIssuingAddress")]
         public HttpResponseMessage GetShareIssuingAddress(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic Do = delegate
+            RestApiHandler.ControllerLogic Do = delegate
             {
                 ShareIssuing reminder = new ShareIssuing();
                 reminder.ORG_ID = record.o;

@@ -1,7 +1,7 @@
 using System.Net.Http;
 using System.Web.Http;
 using FenleRex.DordaTia.Utils;
-using static FenleRex.DordaTia.Utils.SelleVio;
+using static FenleRex.DordaTia.Utils.RestApiHandler;
 using FenleRex.WelneLix.Models.GLApp;
 using FenleRex.WelneLix.Services.KnockOffPolicy;
 namespace FenleRex.WelneLix.Controllers.KnockOffPolicy
@@ -9,7 +9,7 @@ namespace FenleRex.WelneLix.Controllers.KnockOffPolicy
     public class KnockOffPolicyController : ApiController
     {
         private KnockOffPolicyService service = new KnockOffPolicyService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpPost]

@@ -24,8 +24,8 @@ namespace FenleRex.WelneLix.Controllers.LMS
         [System.Web.Mvc.Route("GetModuleType")]
         public HttpResponseMessage GetModuleType(CommonParamsDataModelForPost record)
         {
-            SelleVio RestApi = new SelleVio();
-            SelleVio.ControllerLogic logic = delegate ()
+            RestApiHandler RestApi = new RestApiHandler();
+            RestApiHandler.ControllerLogic logic = delegate ()
             {
                 CommonParamsDataModel param = new CommonParamsDataModel();
                 param.OrgId = Convert.ToInt32(record.o);

@@ -16,7 +16,7 @@ namespace FenleRex.WelneLix.Controllers.LMS
 {
     public class UploadBulkQuestionController : ApiController
     {
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
         UploadBulkQuestionService Service = new UploadBulkQuestionService();
 
         [Authorize]
@@ -24,7 +24,7 @@ namespace FenleRex.WelneLix.Controllers.LMS
         [Route("api/BulkQuestion/UploadQuestionBank")]
         public HttpResponseMessage UploadQuestionBank(int OrgId, string Append)
         {
-            SelleVio.ControllerLogic logic = delegate ()
+            RestApiHandler.ControllerLogic logic = delegate ()
             {
                 string filePath1 = CacheManager.GetReserveWord("HCM_UPLOAD_PATH");
 
@@ -81,7 +81,7 @@ namespace FenleRex.WelneLix.Controllers.LMS
         [Route("api/BulkQuestion/UploadBulkCourseQuestion")]
         public HttpResponseMessage UploadBulkCourseQuestion(int OrgId, int CourseId, int QuizId, string Append)
         {
-            SelleVio.ControllerLogic logic = delegate ()
+            RestApiHandler.ControllerLogic logic = delegate ()
             {
                 string filePath1 = CacheManager.GetReserveWord("HCM_UPLOAD_PATH");
 

@@ -10,14 +10,14 @@ namespace FenleRex.WelneLix.Controllers.LeaveManagement
     public class AuthorityDelegationController : ApiController
     {
         AuthorityDelegationService Service = new AuthorityDelegationService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpPost]
         [Route("GetGridData")]
         public HttpResponseMessage GetGridData(CommonParamsDataModelForPost model)
         {
-            SelleVio.ControllerLogic logic = delegate ()
+            RestApiHandler.ControllerLogic logic = delegate ()
             {
                 return Service.GetGridData(model);
             };

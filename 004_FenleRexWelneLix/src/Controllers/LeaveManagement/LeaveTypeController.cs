@@ -3,7 +3,7 @@ using System.Net.Http;
 using System.Web;
 using System.Web.Http;
 using FenleRex.DordaTia.Utils;
-using static FenleRex.DordaTia.Utils.SelleVio;
+using static FenleRex.DordaTia.Utils.RestApiHandler;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.LeaveManagement;
 using FenleRex.WelneLix.Services.LeaveManagement;
@@ -14,7 +14,7 @@ namespace FenleRex.WelneLix.Controllers.LeaveManagement
     public class LeaveTypeController : ApiController
     {
         private LeaveTypeService Service = new LeaveTypeService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpPost]

@@ -11,14 +11,14 @@ namespace FenleRex.WelneLix.Controllers.LeaveManagement
     public class NotificationsController : ApiController
     {
         NotificationService Service = new NotificationService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpPost]
         [Route("GetGridData")]
         public HttpResponseMessage GetGridData(CommonParamsDataModelForPost model)
         {
-            SelleVio.ControllerLogic logic = delegate ()
+            RestApiHandler.ControllerLogic logic = delegate ()
             {
                 return Service.GetGridData(model);
             };
@@ -30,7 +30,7 @@ namespace FenleRex.WelneLix.Controllers.LeaveManagement
         [Route("GetNotificationDetails")]
         public HttpResponseMessage GetNotificationDetails(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic logic = delegate ()
+            RestApiHandler.ControllerLogic logic = delegate ()
             {
                 NotificationModel param = new NotificationModel();
 
@@ -51,7 +51,7 @@ namespace FenleRex.WelneLix.Controllers.LeaveManagement
         [Route("GetSupervisorDetail")]
         public HttpResponseMessage GetSupervisorDetail(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic logic = delegate ()
+            RestApiHandler.ControllerLogic logic = delegate ()
             {
                 NotificationModel param = new NotificationModel();
                 param.ORG_ID = record.o;
@@ -69,7 +69,7 @@ namespace FenleRex.WelneLix.Controllers.LeaveManagement
         [Route("SubmitCustomData")]
         public HttpResponseMessage SubmitCustomData(NotificationModel record)
         {
-            SelleVio.ControllerLogic logic = delegate ()
+            RestApiHandler.ControllerLogic logic = delegate ()
             {
                 Service.SaveCustomData(record);
                 return "Success";
@@ -82,7 +82,7 @@ namespace FenleRex.WelneLix.Controllers.LeaveManagement
         [Route("ApproveLoanRequest")]
         public HttpResponseMessage ApproveLoanRequest(NotificationModel record)
         {
-            SelleVio.ControllerLogic logic = delegate ()
+            RestApiHandler.ControllerLogic logic = delegate ()
             {
                 Service.ApproveLoanRequest(record);
                 return "Success";
@@ -94,7 +94,7 @@ namespace FenleRex.WelneLix.Controllers.LeaveManagement
         [Route("SubmitInfoNotificationData")]
         public HttpResponseMessage SubmitInfoNotificationData(NotificationModel record)
         {
-            SelleVio.ControllerLogic logic = delegate ()
+            RestApiHandler.ControllerLogic logic = delegate ()
             {
                 Service.SaveReadOnlyData(record);
                 return "Success";
@@ -107,7 +107,7 @@ namespace FenleRex.WelneLix.Controllers.LeaveManagement
         [Route("RejectRequest")]
         public HttpResponseMessage RejectRequest(NotificationModel record)
         {
-            SelleVio.ControllerLogic logic = delegate ()
+            RestApiHandler.ControllerLogic logic = delegate ()
             {
                 var result = Service.RejectRequestData(record);
                 return "Request rejected.";
@@ -120,7 +120,7 @@ namespace FenleRex.WelneLix.Controllers.LeaveManagement
         [Route("RejectLoanRequest")]
         public HttpResponseMessage RejectLoanRequest(NotificationModel record)
         {
-            SelleVio.ControllerLogic logic = delegate ()
+            RestApiHandler.ControllerLogic logic = delegate ()
             {
                 var result = Service.RejectLoanRequest(record);
                 return "Request rejected.";

@@ -9,7 +9,7 @@ using System.Web.Http;
 using DevExpress.Xpo.Logger;
 using Newtonsoft.Json;
 using FenleRex.DordaTia.Utils;
-using static FenleRex.DordaTia.Utils.SelleVio;
+using static FenleRex.DordaTia.Utils.RestApiHandler;
 using FenleRex.WelneLix.Services.LeaveManagement;
 using System.Web;
 using FenleRex.WelneLix.CalvoVio;
@@ -23,7 +23,7 @@ namespace FenleRex.WelneLix.Controllers.LeaveManagement
     public class UploadBulkALController : ApiController
     {
         private UploadBulkALService Service = new UploadBulkALService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
 		[Authorize]
 		[HttpPost]

@@ -17,14 +17,14 @@ namespace FenleRex.WelneLix.Controllers.MonxMont
     public class MonxMontController : ApiController
     {
         private MonxMontService Service = new MonxMontService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [System.Web.Http.HttpGet]
         [System.Web.Http.Route("api/ILAS/MonxMont/DownloadTxtFile")]
         public HttpResponseMessage DownloadTxtFile(string OrgId, string PartnerId, string FromDate, string ToDate)
         {
-            SelleVio.FileDownload filelogic = delegate ()
+            RestApiHandler.FileDownload filelogic = delegate ()
             {
                 MonxMontDataModel Parameters = new MonxMontDataModel();
 
@@ -72,7 +72,7 @@ namespace FenleRex.WelneLix.Controllers.MonxMont
         [System.Web.Http.Route("api/ILAS/MonxMont/UploadMont")]
         public HttpResponseMessage UploadFile()
         {
-            SelleVio.ControllerLogic logic = delegate ()
+            RestApiHandler.ControllerLogic logic = delegate ()
             {
                 var filePath = HttpContext.Current.Server.MapPath("~/PF_Uploads");
                 HttpRequest request = HttpContext.Current.Request;
@@ -128,7 +128,7 @@ namespace FenleRex.WelneLix.Controllers.MonxMont
         [System.Web.Http.Route("api/ILAS/MonxMont/GetMontHeaderRecords")]
         public HttpResponseMessage GetMontHeaderRecords(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic logic = delegate ()
+            RestApiHandler.ControllerLogic logic = delegate ()
             {
                 CommonParamsDataModel param = new CommonParamsDataModel();
                 param.OrgId = Convert.ToInt32(record.o);
@@ -144,7 +144,7 @@ namespace FenleRex.WelneLix.Controllers.MonxMont
         [System.Web.Http.Route("api/ILAS/MonxMont/GetMontHistoryRecord")]
         public HttpResponseMessage GetMontHistoryRecord(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic logic = delegate ()
+            RestApiHandler.ControllerLogic logic = delegate ()
             {
                 CommonParamsDataModel param = new CommonParamsDataModel();
                 param.OrgId = Convert.ToInt32(record.o);
@@ -174,7 +174,7 @@ namespace FenleRex.WelneLix.Controllers.MonxMont
         [System.Web.Http.Route("api/ILAS/MonxMont/LoadPartners")]
         public HttpResponseMessage LoadPartners(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic logic = delegate ()
+            RestApiHandler.ControllerLogic logic = delegate ()
             {
                 CommonParamsDataModel param = new CommonParamsDataModel();
                 param.OrgId = Convert.ToInt32(record.o);

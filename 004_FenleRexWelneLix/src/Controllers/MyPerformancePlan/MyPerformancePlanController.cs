@@ -2,7 +2,7 @@ using System;
 using System.Net.Http;
 using System.Web.Http;
 using FenleRex.DordaTia.Utils;
-using static FenleRex.DordaTia.Utils.SelleVio;
+using static FenleRex.DordaTia.Utils.RestApiHandler;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Services.MyPerformancePlan;
 
@@ -12,7 +12,7 @@ namespace FenleRex.WelneLix.Controllers.MyPerformancePlan
     {
         #region Services 
         MyPerformancePlanServices Service = new MyPerformancePlanServices();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
         #endregion
 
         #region Get 

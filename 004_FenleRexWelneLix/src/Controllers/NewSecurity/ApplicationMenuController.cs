@@ -10,7 +10,7 @@ using FenleRex.BelvaVia.Models.NewSecurity;
 
 using System.Security.Principal;
 using System.Web.Http.Controllers;
-using static FenleRex.DordaTia.Utils.SelleVio;
+using static FenleRex.DordaTia.Utils.RestApiHandler;
 
 namespace FenleRex.WelneLix.Controllers.NewSecurity
 {
@@ -18,7 +18,7 @@ namespace FenleRex.WelneLix.Controllers.NewSecurity
     {
         ApplicationMenuService Service = new ApplicationMenuService();
         ApplicationMenuTabService ServiceTab = new ApplicationMenuTabService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         [HttpGet]
         [Route("api/ApplicationMenu/GetData")]
@@ -117,7 +117,7 @@ namespace FenleRex.WelneLix.Controllers.NewSecurity
     public class ApplicationMenuRoleMappingController : ApiController
     {
         ApplicationMenuRoleMappingService Service = new ApplicationMenuRoleMappingService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         [HttpGet]
         [Route("api/ApplicationMenuRoleMapping/GetData")]

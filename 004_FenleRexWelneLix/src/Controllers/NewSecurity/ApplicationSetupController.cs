@@ -28,7 +28,7 @@ using System.Security.Principal;
 using System.Web.Http.Controllers;
 using System.Data.SqlClient;
 
-using static FenleRex.DordaTia.Utils.SelleVio;
+using static FenleRex.DordaTia.Utils.RestApiHandler;
 
 namespace FenleRex.WelneLix.Controllers.NewSecurity
 {
@@ -36,7 +36,7 @@ namespace FenleRex.WelneLix.Controllers.NewSecurity
     {
         ApplicationSetupService Service = new ApplicationSetupService();
         CommonParamsService Services = new CommonParamsService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         [HttpGet]
         [Route("api/ApplicationSetup/GetData")]

@@ -12,14 +12,14 @@ namespace FenleRex.WelneLix.Controllers.NewSecurity
     public class ApplicationSetupHDController : ApiController
     {
         private ApplicationSetupHDService Service = new ApplicationSetupHDService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
         // GET: api/ApplicationSetupHD/GetData
         [HttpGet]
         [Route("api/ApplicationSetupHD/GetData")]
         public HttpResponseMessage GetData()
         {
-            SelleVio.ControllerLogic ControllerLogic = new SelleVio.ControllerLogic(delegate
+            RestApiHandler.ControllerLogic ControllerLogic = new RestApiHandler.ControllerLogic(delegate
             {
                 return Service.GetActiveData();
             });
@@ -31,7 +31,7 @@ namespace FenleRex.WelneLix.Controllers.NewSecurity
         [Route("api/ApplicationSetupHD/GetDataAll")]
         public HttpResponseMessage GetDataAll()
         {
-            SelleVio.ControllerLogic ControllerLogic = new SelleVio.ControllerLogic(delegate
+            RestApiHandler.ControllerLogic ControllerLogic = new RestApiHandler.ControllerLogic(delegate
             {
                 return Service.GetData();
             });
@@ -43,7 +43,7 @@ namespace FenleRex.WelneLix.Controllers.NewSecurity
         [Route("api/ApplicationSetupHD/Save")]
         public HttpResponseMessage Save(ApplicationSetupHD record)
         {
-            SelleVio.ControllerLogic ControllerLogic = new SelleVio.ControllerLogic(delegate
+            RestApiHandler.ControllerLogic ControllerLogic = new RestApiHandler.ControllerLogic(delegate
             {
                 string resultMsg = "Record Saved Successfully";
                 if (record.APPLICATION_ID != 0) resultMsg = "Record Updated Successfully";

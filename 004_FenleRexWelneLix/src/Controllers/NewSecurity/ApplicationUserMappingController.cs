@@ -12,13 +12,13 @@ namespace FenleRex.WelneLix.Controllers.NewSecurity
     public class ApplicationUserMappingController : ApiController
     {
         private ApplicationUserMappingService Service = new ApplicationUserMappingService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
         // GET: api/ApplicationUserMapping/GetData
         [HttpGet]
         [Route("api/ApplicationUserMapping/GetData")]
         public HttpResponseMessage GetData()
         {
-            SelleVio.ControllerLogic ControllerLogic = new SelleVio.ControllerLogic(delegate
+            RestApiHandler.ControllerLogic ControllerLogic = new RestApiHandler.ControllerLogic(delegate
             {
                 return Service.GetData();
             });
@@ -30,7 +30,7 @@ namespace FenleRex.WelneLix.Controllers.NewSecurity
         [Route("api/ApplicationUserMapping/GetDataForAppCombo")]
         public HttpResponseMessage GetDataForAppCombo()
         {
-            SelleVio.ControllerLogic ControllerLogic = new SelleVio.ControllerLogic(delegate
+            RestApiHandler.ControllerLogic ControllerLogic = new RestApiHandler.ControllerLogic(delegate
             {
                 return Service.GetDataForAppCombo();
             });
@@ -42,7 +42,7 @@ namespace FenleRex.WelneLix.Controllers.NewSecurity
         [Route("api/ApplicationUserMapping/Save")]
         public HttpResponseMessage Save(ApplicationUserMapping[] records)
         {
-            SelleVio.ControllerLogic ControllerLogic = new SelleVio.ControllerLogic(delegate
+            RestApiHandler.ControllerLogic ControllerLogic = new RestApiHandler.ControllerLogic(delegate
             {
                 Service.Save(records);
                 return "Mapping Saved Successfully";

@@ -12,14 +12,14 @@ namespace FenleRex.WelneLix.Controllers.NewSecurity
     public class ApplicationUserMenuExceptionController : ApiController
     {
         private ApplicationUserMenuExceptionService Service = new ApplicationUserMenuExceptionService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
         // GET: api/ApplicationUserMenuException/GetData
         [HttpGet]
         [Route("api/ApplicationUserMenuException/GetData")]
         public HttpResponseMessage GetData()
         {
-            SelleVio.ControllerLogic ControllerLogic = new SelleVio.ControllerLogic(delegate
+            RestApiHandler.ControllerLogic ControllerLogic = new RestApiHandler.ControllerLogic(delegate
             {
                 return Service.GetData();
             });
@@ -31,7 +31,7 @@ namespace FenleRex.WelneLix.Controllers.NewSecurity
         [Route("api/ApplicationUserMenuException/Save")]
         public HttpResponseMessage Save(ApplicationUserMenuException[] records)
         {
-            SelleVio.ControllerLogic ControllerLogic = new SelleVio.ControllerLogic(delegate
+            RestApiHandler.ControllerLogic ControllerLogic = new RestApiHandler.ControllerLogic(delegate
             {
                 Service.Save(records);
                 return "Record Saved Successfully";
@@ -44,7 +44,7 @@ namespace FenleRex.WelneLix.Controllers.NewSecurity
         [Route("api/ApplicationUserMenuException/Delete")]
         public HttpResponseMessage Delete(ApplicationUserMenuException[] records)
         {
-            SelleVio.ControllerLogic ControllerLogic = new SelleVio.ControllerLogic(delegate
+            RestApiHandler.ControllerLogic ControllerLogic = new RestApiHandler.ControllerLogic(delegate
             {
                 Service.Delete(records);
                 return "Records Deleted Successfully";

@@ -10,7 +10,7 @@ namespace FenleRex.WelneLix.Controllers.NewSecurity
     public class DashboardController : ApiController
     {
         private DashboardService Service = new DashboardService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
         // GET api/Dashboard/GetData
         [Authorize]
@@ -18,7 +18,7 @@ namespace FenleRex.WelneLix.Controllers.NewSecurity
         [Route("api/Dashboard/GetData")]
         public HttpResponseMessage GetCategoryData()
         {
-            SelleVio.ControllerLogic ControllerLogic = new SelleVio.ControllerLogic(delegate
+            RestApiHandler.ControllerLogic ControllerLogic = new RestApiHandler.ControllerLogic(delegate
             {
                 return Service.GetData();
             });
@@ -31,7 +31,7 @@ namespace FenleRex.WelneLix.Controllers.NewSecurity
         [Route("api/Dashboard/GetDataForBackOffice")]
         public HttpResponseMessage GetDataForBackOffice(string date)
         {
-            SelleVio.ControllerLogic ControllerLogic = new SelleVio.ControllerLogic(delegate
+            RestApiHandler.ControllerLogic ControllerLogic = new RestApiHandler.ControllerLogic(delegate
             {
                 return Service.GetDataForBackOffice(date);
             });

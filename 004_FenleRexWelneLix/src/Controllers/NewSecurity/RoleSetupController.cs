@@ -12,14 +12,14 @@ namespace FenleRex.WelneLix.Controllers.NewSecurity
     public class RoleSetupController : ApiController
     {
         private RoleSetupService Service = new RoleSetupService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
         // GET: api/RoleSetup/GetData
         [HttpGet]
         [Route("api/RoleSetup/GetData")]
         public HttpResponseMessage GetData()
         {
-            SelleVio.ControllerLogic ControllerLogic = new SelleVio.ControllerLogic(delegate
+            RestApiHandler.ControllerLogic ControllerLogic = new RestApiHandler.ControllerLogic(delegate
             {
                 return Service.GetActiveData();
             });
@@ -31,7 +31,7 @@ namespace FenleRex.WelneLix.Controllers.NewSecurity
         [Route("api/RoleSetup/GetDataAll")]
         public HttpResponseMessage GetDataAll()
         {
-            SelleVio.ControllerLogic ControllerLogic = new SelleVio.ControllerLogic(delegate
+            RestApiHandler.ControllerLogic ControllerLogic = new RestApiHandler.ControllerLogic(delegate
             {
                 return Service.GetData();
             });
@@ -44,7 +44,7 @@ namespace FenleRex.WelneLix.Controllers.NewSecurity
         [Route("api/RoleSetup/Save")]
         public HttpResponseMessage Save(RoleSetup record)
         {
-            SelleVio.ControllerLogic ControllerLogic = new SelleVio.ControllerLogic(delegate
+            RestApiHandler.ControllerLogic ControllerLogic = new RestApiHandler.ControllerLogic(delegate
             {
                 string resultMsg = "Record Saved Successfully";
                 if (record.ROLE_ID != 0) resultMsg = "Record Updated Successfully";

@@ -7,7 +7,7 @@ using System.Web.Http;
 using FenleRex.BelvaVia.Services.NewSecurity;
 using FenleRex.BelvaVia.Models.NewSecurity;
 using FenleRex.DordaTia.Utils;
-using static FenleRex.DordaTia.Utils.SelleVio;
+using static FenleRex.DordaTia.Utils.RestApiHandler;
 using SecurityException = FenleRex.DordaTia.Utils.CustomException;
 using Ex = FenleRex.DordaTia.Utils.CustomException;
 using System.IO;
@@ -25,7 +25,7 @@ namespace FenleRex.WelneLix.Controllers.NewSecurity
     public class UserController : ApiController
     {
         UserService Service = new UserService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
         CommonParamsService CommonParamsService = new CommonParamsService();
 
         [Authorize]

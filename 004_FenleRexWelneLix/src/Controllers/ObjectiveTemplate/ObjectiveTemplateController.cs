@@ -9,14 +9,14 @@ using System.Web.Security;
 using FenleRex.WelneLix.Services.ObjectiveTemplate;
 using FenleRex.BelvaVia.Models.NewSecurity;
 using FenleRex.BelvaVia.Models;
-using static FenleRex.DordaTia.Utils.SelleVio;
+using static FenleRex.DordaTia.Utils.RestApiHandler;
 
 namespace FenleRex.WelneLix.Controllers.ObjectiveTemplate
 {
     public class ObjectiveTemplateController : ApiController
     {
         ObjectiveTemplateService Service = new ObjectiveTemplateService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpGet]

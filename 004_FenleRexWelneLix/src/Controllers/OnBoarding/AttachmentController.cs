@@ -23,8 +23,8 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
         [Route("api/AttachmentSetup/GetData")]
         public HttpResponseMessage GetData()
         {
-            SelleVio RestApi = new SelleVio();
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler RestApi = new RestApiHandler();
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var data = Service.GetActiveData();
                 return data;
@@ -37,8 +37,8 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
         [Route("api/AttachmentSetup/GetDataByDesc")]
         public HttpResponseMessage GetDataByDescription()
         {
-            SelleVio RestApi = new SelleVio();
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler RestApi = new RestApiHandler();
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var data = Service.GetDataByDescription();
                 return data;
@@ -50,8 +50,8 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
         [Route("api/AttachmentSetup/GetDataAll")]
         public HttpResponseMessage GetDataAll()
         {
-            SelleVio RestApi = new SelleVio();
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler RestApi = new RestApiHandler();
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var data = Service.GetData();
                 return data;
@@ -63,8 +63,8 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
         [Route("api/AttachmentSetup/View")]
         public HttpResponseMessage ViewUploadFile(string f)
         {
-            SelleVio RestApi = new SelleVio();
-            var controllerLogic = new SelleVio.FileDownload(() =>
+            RestApiHandler RestApi = new RestApiHandler();
+            var controllerLogic = new RestApiHandler.FileDownload(() =>
             {
                 string fullPath =  Services.UploadService.GetOnBoardingAttachmentUploadPath(f);
                 
@@ -78,8 +78,8 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
         [Route("api/AttachmentSetup/Save")]
         public HttpResponseMessage Save(Attachment record)
         {
-            SelleVio RestApi = new SelleVio();
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler RestApi = new RestApiHandler();
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 Service.Save(record);
                 var message = "Record Saved Successfully";

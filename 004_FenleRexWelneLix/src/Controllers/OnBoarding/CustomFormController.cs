@@ -14,14 +14,14 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
 public class CustomFormController : ApiController
 {
     private CustomFormService Service = new CustomFormService();
-    private SelleVio RestApi = new SelleVio();
+    private RestApiHandler RestApi = new RestApiHandler();
 
     [Authorize]
     [HttpPost]
     [Route("api/CustomForms/SaveCustomForm")]
     public HttpResponseMessage Save(CustomForm record)
     {
-        var Logic = new SelleVio.ControllerLogic(
+        var Logic = new RestApiHandler.ControllerLogic(
             () =>
             {
                 Service.Save(record);
@@ -38,7 +38,7 @@ public class CustomFormController : ApiController
     [Route("api/CustomForms/SaveField")]
     public HttpResponseMessage SaveField(CustomFormField record)
     {
-        var Logic = new SelleVio.ControllerLogic(
+        var Logic = new RestApiHandler.ControllerLogic(
             () =>
             {
                 Service.SaveField(record);
@@ -54,7 +54,7 @@ public class CustomFormController : ApiController
     [Route("api/CustomForms/DeleteAssField")]
     public HttpResponseMessage DeleteAssField(CustomFormField[] record)
     {
-        var Logic = new SelleVio.ControllerLogic(
+        var Logic = new RestApiHandler.ControllerLogic(
             () =>
             {
                 Service.DeleteAssField(record);
@@ -69,7 +69,7 @@ public class CustomFormController : ApiController
     [Route("api/CustomFormMapping/SaveFields")]
     public HttpResponseMessage SaveField(CustomFormField[] records)
     {
-        var Logic = new SelleVio.ControllerLogic(
+        var Logic = new RestApiHandler.ControllerLogic(
             () =>
             {
                 Service.SaveFields(records);
@@ -84,7 +84,7 @@ public class CustomFormController : ApiController
     [Route("api/CustomFormMapping/UpdateFields")]
     public HttpResponseMessage UpdateFields(CustomFormField[] records)
     {
-        var Logic = new SelleVio.ControllerLogic(
+        var Logic = new RestApiHandler.ControllerLogic(
             () =>
             {
                 Service.UpdateFields(records);
@@ -99,7 +99,7 @@ public class CustomFormController : ApiController
     [Route("api/CustomFormMapping/DeleteAll")]
     public HttpResponseMessage DeleteAll(CustomFormField record)
     {
-        var Logic = new SelleVio.ControllerLogic(
+        var Logic = new RestApiHandler.ControllerLogic(
             () =>
             {
                 Service.DeleteAll(record.FORM_ID);
@@ -114,7 +114,7 @@ public class CustomFormController : ApiController
     [Route("api/CustomFormMapping/Delete")]
     public HttpResponseMessage Delete(CustomFormField record)
     {
-        var Logic = new SelleVio.ControllerLogic(
+        var Logic = new RestApiHandler.ControllerLogic(
             () =>
             {
                 Service.Delete(record);
@@ -129,7 +129,7 @@ public class CustomFormController : ApiController
     [Route("api/CustomForms/GetFormData")]
     public HttpResponseMessage GetFormData(CommonParamsDataModelForPost model)
     {
-        var Logic = new SelleVio.ControllerLogic(
+        var Logic = new RestApiHandler.ControllerLogic(
             () =>
             {
                 return Service.GetFormFields(Convert.ToInt32(model.p1));
@@ -143,7 +143,7 @@ public class CustomFormController : ApiController
     [Route("api/CustomFormMapping/SaveAttachment")]
     public HttpResponseMessage SaveAttachment(CustomFormField[] records)
     {
-        var Logic = new SelleVio.ControllerLogic(
+        var Logic = new RestApiHandler.ControllerLogic(
             () =>
             {
                 Service.SaveAttachment(records);
@@ -158,7 +158,7 @@ public class CustomFormController : ApiController
     [Route("api/CustomFormMapping/GetAttachments")]
     public HttpResponseMessage GetAttachments(CommonParamsDataModelForPost model)
     {
-        var Logic = new SelleVio.ControllerLogic(
+        var Logic = new RestApiHandler.ControllerLogic(
             () =>
             {
                 return Service.GetAttachments(Convert.ToInt32(model.p1), Convert.ToInt32(model.p2));
@@ -171,7 +171,7 @@ public class CustomFormController : ApiController
     [Route("api/CustomForms/DownloadExcel")]
     public HttpResponseMessage DownloadCustomFormData(int FormNo, string FormName)
     {
-        var Logic = new SelleVio.FileDownload(
+        var Logic = new RestApiHandler.FileDownload(
             () =>
             {
                 var OutputFile = FormName + ".xls";
@@ -188,7 +188,7 @@ public class CustomFormController : ApiController
     [Route("api/EmployeeForms/DownloadExcel")]
     public HttpResponseMessage DownloadEmployeeFormData(int EmployeeId, int FormId, string FormName)
     {
-        var Logic = new SelleVio.FileDownload(
+        var Logic = new RestApiHandler.FileDownload(
             () =>
             {
                 var OutputFile = FormName + ".xls";
@@ -218,7 +218,7 @@ public class CustomFormController : ApiController
     [Route("api/CustomForms/GetCustomFormData")]
     public HttpResponseMessage GetCustomFormData(CommonParamsDataModelForPost record)
     {
-        var Logic = new SelleVio.ControllerLogic(
+        var Logic = new RestApiHandler.ControllerLogic(
             () =>
             {
                 var policyModel = new CommonParamsDataModel {
@@ -237,7 +237,7 @@ public class CustomFormController : ApiController
     [Route("api/CustomForms/GetCustomFormFieldsData")]
     public HttpResponseMessage GetCustomFormFieldsData(CommonParamsDataModelForPost record)
     {
-        var Logic = new SelleVio.ControllerLogic(
+        var Logic = new RestApiHandler.ControllerLogic(
             () =>
             {
                 var policyModel = new CommonParamsDataModel {
@@ -256,7 +256,7 @@ public class CustomFormController : ApiController
     [Route("api/CustomForms/GetValueSetValueData")]
     public HttpResponseMessage GetValueSetValueData()
     {
-        var Logic = new SelleVio.ControllerLogic(
+        var Logic = new RestApiHandler.ControllerLogic(
             () =>
             {
                 return Service.GetValueSetValueData();
@@ -270,7 +270,7 @@ public class CustomFormController : ApiController
     [Route("api/CustomForms/GetForms")]
     public HttpResponseMessage GetForms()
     {
-        var Logic = new SelleVio.ControllerLogic(
+        var Logic = new RestApiHandler.ControllerLogic(
             () =>
             {
                 return Service.GetForms();
@@ -284,7 +284,7 @@ public class CustomFormController : ApiController
     [Route("api/CustomForms/GetFields")]
     public HttpResponseMessage GetFields()
     {
-        var Logic = new SelleVio.ControllerLogic(
+        var Logic = new RestApiHandler.ControllerLogic(
             () =>
             {
                 return Service.GetFields();
@@ -298,7 +298,7 @@ public class CustomFormController : ApiController
     [Route("api/CustomForms/GetSavedFields")]
     public HttpResponseMessage GetSavedFields(CommonParamsDataModelForPost record)
     {
-        var Logic = new SelleVio.ControllerLogic(
+        var Logic = new RestApiHandler.ControllerLogic(
             () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
@@ -314,7 +314,7 @@ public class CustomFormController : ApiController
     [Route("api/CustomForms/GetFieldTypes")]
     public HttpResponseMessage GetFieldTypes()
     {
-        var Logic = new SelleVio.ControllerLogic(
+        var Logic = new RestApiHandler.ControllerLogic(
             () =>
             {
                 return Service.GetSavedFields();
@@ -328,7 +328,7 @@ public class CustomFormController : ApiController
     [Route("api/CustomForms/GetHistory")]
     public HttpResponseMessage GetHistory(CommonParamsDataModelForPost record)
     {
-        var Logic = new SelleVio.ControllerLogic(
+        var Logic = new RestApiHandler.ControllerLogic(
             () =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
@@ -345,7 +345,7 @@ public class CustomFormController : ApiController
     [Route("api/CustomForms/GetCustomForms")]
     public HttpResponseMessage GetCustomForms()
     {
-        var Logic = new SelleVio.ControllerLogic(
+        var Logic = new RestApiHandler.ControllerLogic(
             () =>
             {
                 return Service.GetCustomForms();

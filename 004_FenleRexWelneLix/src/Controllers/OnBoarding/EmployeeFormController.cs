@@ -17,7 +17,7 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
 
         EmployeeFormService Service = new EmployeeFormService();
         FormTaskService ServiceFormTask = new FormTaskService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         private static string ChildPath(string folder, string name)
         {
@@ -434,7 +434,7 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
         [Route("api/EmployeeForms/Attachment/{FormId}/{EmployeeId}/{TaskId}/View")]
         public HttpResponseMessage ViewUploadFile(int FormId, string EmployeeId, int TaskId, string f)
         {
-            var fileParameters = new SelleVio.FileDownload(() =>
+            var fileParameters = new RestApiHandler.FileDownload(() =>
             {
                 var directoryPath = CacheManager.GetReserveWord("HCM_UPLOAD_PATH");
                 var employeeFolder = ChildPath(directoryPath, "Employee_" + EmployeeId);
@@ -452,7 +452,7 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
         [Route("api/EmployeeFormCustom/Attachment/{FormId}/{EmployeeId}/{TaskId}/{FieldId}/{CustomFormId}/{SerialNo}/View")]
         public HttpResponseMessage ViewUploadFile(int FormId, string EmployeeId, int TaskId, int FieldId, string f, int CustomFormId, int SerialNo)
         {
-            var fileParameters = new SelleVio.FileDownload(() =>
+            var fileParameters = new RestApiHandler.FileDownload(() =>
             {
                 var directoryPath = CacheManager.GetReserveWord("HCM_UPLOAD_PATH");
                 var employeeFolder = ChildPath(directoryPath, "Employee_" + EmployeeId);

@@ -9,7 +9,7 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
     public class FormGroupController : ApiController
     {
         FormGroupService Service = new FormGroupService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpPost]

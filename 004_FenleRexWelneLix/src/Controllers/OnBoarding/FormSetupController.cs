@@ -29,8 +29,8 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
 
         public HttpResponseMessage GetData()
         {
-            SelleVio restapi = new SelleVio();
-            SelleVio.ControllerLogic log = delegate ()
+            RestApiHandler restapi = new RestApiHandler();
+            RestApiHandler.ControllerLogic log = delegate ()
             {
                 return Service.GetActiveData();
                
@@ -44,8 +44,8 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
 
         public HttpResponseMessage GetDataAll()
         {
-            SelleVio restapi = new SelleVio();
-            SelleVio.ControllerLogic log = delegate ()
+            RestApiHandler restapi = new RestApiHandler();
+            RestApiHandler.ControllerLogic log = delegate ()
             {
                 return Service.GetData();
 
@@ -57,8 +57,8 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
 
         public HttpResponseMessage GetDataForList()
         {
-            SelleVio restapi = new SelleVio();
-            SelleVio.ControllerLogic log = delegate ()
+            RestApiHandler restapi = new RestApiHandler();
+            RestApiHandler.ControllerLogic log = delegate ()
             {
                 return Service.GetDataForList();
 
@@ -70,8 +70,8 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
 
         public HttpResponseMessage GetDataForMenu([FromBody] CommonParamsDataModelForPost model)
         {
-            SelleVio restapi = new SelleVio();
-            SelleVio.ControllerLogic log = delegate ()
+            RestApiHandler restapi = new RestApiHandler();
+            RestApiHandler.ControllerLogic log = delegate ()
             {
                 return Service.GetDataForMenu(model.p1);
 
@@ -84,8 +84,8 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
 
         public HttpResponseMessage GetformRoles([FromBody] CommonParamsDataModelForPost model)
         {
-            SelleVio restapi = new SelleVio();
-            SelleVio.ControllerLogic log = delegate ()
+            RestApiHandler restapi = new RestApiHandler();
+            RestApiHandler.ControllerLogic log = delegate ()
             {
                 return Service.GetFormGroups(Convert.ToInt32(model.p1));
 
@@ -98,8 +98,8 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
 
         public HttpResponseMessage GetFormEntryTypes()
         {
-            SelleVio restapi = new SelleVio();
-            SelleVio.ControllerLogic log = delegate ()
+            RestApiHandler restapi = new RestApiHandler();
+            RestApiHandler.ControllerLogic log = delegate ()
             {
                 return Service.GetFormEntryTypes();
 
@@ -112,8 +112,8 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
         [Route("api/FormSetup/Save")]
         public HttpResponseMessage Save([FromBody] FormSetup record)
         {
-            SelleVio restapi = new SelleVio();
-            SelleVio.ControllerLogic log = delegate ()
+            RestApiHandler restapi = new RestApiHandler();
+            RestApiHandler.ControllerLogic log = delegate ()
             {
                 Service.Save(record);
                 string result = "Record Saved Successfully";

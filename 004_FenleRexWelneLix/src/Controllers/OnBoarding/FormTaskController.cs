@@ -28,8 +28,8 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
         [Route("api/FormTask/GetData")]
         public HttpResponseMessage GetData([FromBody] CommonParamsDataModelForPost model)
         {
-            SelleVio restapi = new SelleVio();
-            SelleVio.ControllerLogic log = delegate ()
+            RestApiHandler restapi = new RestApiHandler();
+            RestApiHandler.ControllerLogic log = delegate ()
             {
                 return Service.GetData(Convert.ToInt32(model.p1));
 
@@ -45,8 +45,8 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
         [Route("api/FormTask/GetAttachments")]
         public HttpResponseMessage GetAttachments([FromBody] CommonParamsDataModelForPost model )
         {
-            SelleVio restapi = new SelleVio();
-            SelleVio.ControllerLogic log = delegate ()
+            RestApiHandler restapi = new RestApiHandler();
+            RestApiHandler.ControllerLogic log = delegate ()
             {
                 return Service.GetAttachments(Convert.ToInt32(model.p1),Convert.ToInt32(model.p2));
 
@@ -62,8 +62,8 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
         [Route("api/FormTask/SaveAttachment")]
         public HttpResponseMessage SaveAttachment([FromBody] FormTask record)
         {
-            SelleVio restapi = new SelleVio();
-            SelleVio.ControllerLogic log = delegate ()
+            RestApiHandler restapi = new RestApiHandler();
+            RestApiHandler.ControllerLogic log = delegate ()
             {
                 Service.SaveAttachment(record);
 
@@ -78,8 +78,8 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
         [Route("api/FormTask/DeleteAll")]
         public HttpResponseMessage DeleteAll([FromBody] FormTask record)
         {
-            SelleVio restapi = new SelleVio();
-            SelleVio.ControllerLogic log = delegate ()
+            RestApiHandler restapi = new RestApiHandler();
+            RestApiHandler.ControllerLogic log = delegate ()
             {
                 Service.DeleteAll(record.FORM_ID);
 
@@ -94,8 +94,8 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
         [Route("api/FormTask/Save")]
         public HttpResponseMessage Save([FromBody] FormTask[] records)
         {
-            SelleVio restapi = new SelleVio();
-            SelleVio.ControllerLogic log = delegate ()
+            RestApiHandler restapi = new RestApiHandler();
+            RestApiHandler.ControllerLogic log = delegate ()
             {
                 Service.Save(records);
 
@@ -111,8 +111,8 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
         [Route("api/FormTask/Delete")]
         public HttpResponseMessage Delete([FromBody] FormTask record)
         {
-            SelleVio restapi = new SelleVio();
-            SelleVio.ControllerLogic log = delegate ()
+            RestApiHandler restapi = new RestApiHandler();
+            RestApiHandler.ControllerLogic log = delegate ()
             {
                 Service.Delete(record);
                 

@@ -27,8 +27,8 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
         [Route("api/FormType/GetData")]
         public HttpResponseMessage GetData()
         {
-            SelleVio restapi = new SelleVio();
-            SelleVio.ControllerLogic log = delegate ()
+            RestApiHandler restapi = new RestApiHandler();
+            RestApiHandler.ControllerLogic log = delegate ()
             {
                 return Service.GetActiveData();
               
@@ -43,8 +43,8 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
         [Route("api/FormType/GetDataAll")]
         public HttpResponseMessage GetDataAll()
         {
-            SelleVio restapi = new SelleVio();
-            SelleVio.ControllerLogic log = delegate ()
+            RestApiHandler restapi = new RestApiHandler();
+            RestApiHandler.ControllerLogic log = delegate ()
             {
                 return Service.GetData();
 
@@ -58,8 +58,8 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
         [Route("api/FormType/Save")]
         public HttpResponseMessage Save([FromBody] FormType record)
         {
-            SelleVio restapi = new SelleVio();
-            SelleVio.ControllerLogic log = delegate ()
+            RestApiHandler restapi = new RestApiHandler();
+            RestApiHandler.ControllerLogic log = delegate ()
             {
                 Service.Save(record);
                 string result = "Record Saved Successfully";
@@ -77,8 +77,8 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
         [Route("api/FormType/Delete")]
         public HttpResponseMessage Delete([FromBody] FormType record)
         {
-            SelleVio restapi = new SelleVio();
-            SelleVio.ControllerLogic log = delegate ()
+            RestApiHandler restapi = new RestApiHandler();
+            RestApiHandler.ControllerLogic log = delegate ()
             {
                 Service.Delete(record);
                 string result = "Record Saved Successfully";

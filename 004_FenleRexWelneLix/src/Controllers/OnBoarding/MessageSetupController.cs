@@ -21,7 +21,7 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
     public class MessageSetupController : ApiController
     {
         private MessageSetupService Service = new MessageSetupService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
         /// <summary>Form Get</summary>
         [Authorize]
@@ -29,7 +29,7 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
         [Route("api/MessageSetup/GetData")]
         public HttpResponseMessage GetData()
         {
-            SelleVio.ControllerLogic log = delegate ()
+            RestApiHandler.ControllerLogic log = delegate ()
             {
                 return Service.GetActiveData();
 
@@ -44,7 +44,7 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
         [Route("api/MessageSetup/GetDataByDesc")]
         public HttpResponseMessage GetDataByDescription()
         {
-            SelleVio.ControllerLogic log = delegate ()
+            RestApiHandler.ControllerLogic log = delegate ()
             {
                 return Service.GetDataByDescription();
 
@@ -59,7 +59,7 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
         [Route("api/MessageSetup/GetDataAll")]
         public HttpResponseMessage GetDataAll()
         {
-            SelleVio.ControllerLogic log = delegate ()
+            RestApiHandler.ControllerLogic log = delegate ()
             {
                 return Service.GetData();
 
@@ -75,7 +75,7 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
         [Route("api/MessageSetup/Save")]
         public HttpResponseMessage Save([FromBody] Message record)
         {
-            SelleVio.ControllerLogic log = delegate ()
+            RestApiHandler.ControllerLogic log = delegate ()
             {
                 Service.Save(record);
                 string result = "Record Saved Successfully";
@@ -92,7 +92,7 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
         [Route("api/MessageSetup/Delete")]
         public HttpResponseMessage Delete([FromBody] Message record)
         {
-            SelleVio.ControllerLogic log = delegate ()
+            RestApiHandler.ControllerLogic log = delegate ()
             {
                 Service.Delete(record);
 

@@ -16,8 +16,8 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
         [Route("api/TaskSetup/GetData")]
         public HttpResponseMessage GetData()
         {
-            SelleVio RestApi = new SelleVio();
-            SelleVio.ControllerLogic logic = delegate ()
+            RestApiHandler RestApi = new RestApiHandler();
+            RestApiHandler.ControllerLogic logic = delegate ()
             {
                 var result = Service.GetActiveData();
                 return result;
@@ -30,8 +30,8 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
         [Route("api/TaskSetup/GetDataByDesc")]
         public HttpResponseMessage GetDataByDescription()
         {
-            SelleVio RestApi = new SelleVio();
-            SelleVio.ControllerLogic logic = delegate ()
+            RestApiHandler RestApi = new RestApiHandler();
+            RestApiHandler.ControllerLogic logic = delegate ()
             {
                 var result = Service.GetDataByDescription();
                 return result;
@@ -44,8 +44,8 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
         [Route("api/TaskSetup/GetDataAll")]
         public HttpResponseMessage GetDataAll()
         {
-            SelleVio RestApi = new SelleVio();
-            SelleVio.ControllerLogic logic = delegate ()
+            RestApiHandler RestApi = new RestApiHandler();
+            RestApiHandler.ControllerLogic logic = delegate ()
             {
                 var result = Service.GetData();
                 return result;
@@ -58,8 +58,8 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
         [Route("api/TaskSetup/Save")]
         public HttpResponseMessage Save(TaskSetup record)
         {
-            SelleVio RestApi = new SelleVio();
-            SelleVio.ControllerLogic logic = delegate ()
+            RestApiHandler RestApi = new RestApiHandler();
+            RestApiHandler.ControllerLogic logic = delegate ()
             {
                 Service.Save(record);
                 string msg = "Record Saved Successfully";
@@ -74,8 +74,8 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
         [Route("api/TaskSetup/Delete")]
         public HttpResponseMessage Delete(TaskSetup record)
         {
-            SelleVio RestApi = new SelleVio();
-            SelleVio.ControllerLogic logic = delegate ()
+            RestApiHandler RestApi = new RestApiHandler();
+            RestApiHandler.ControllerLogic logic = delegate ()
             {
                 Service.Delete(record);
                 return "Record deleted successfuly";
@@ -88,8 +88,8 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
         [Route("api/TaskSetup/DeleteBulkTask")]
         public HttpResponseMessage DeleteBulkTask(TaskSetup[] record)
         {
-            SelleVio RestApi = new SelleVio();
-            SelleVio.ControllerLogic logic = delegate ()
+            RestApiHandler RestApi = new RestApiHandler();
+            RestApiHandler.ControllerLogic logic = delegate ()
             {
                 Service.DeleteBulkTask(record);
                 return "Record deleted successfuly";
@@ -108,8 +108,8 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
         [Route("api/TaskType/GetData")]
         public HttpResponseMessage GetData()
         {
-            SelleVio RestApi = new SelleVio();
-            SelleVio.ControllerLogic logic = delegate ()
+            RestApiHandler RestApi = new RestApiHandler();
+            RestApiHandler.ControllerLogic logic = delegate ()
             {
                 var result = Service.GetData();
                 return result;
@@ -122,8 +122,8 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
         [Route("api/TaskType/GetDataByDesc")]
         public HttpResponseMessage GetDataByDescription()
         {
-            SelleVio RestApi = new SelleVio();
-            SelleVio.ControllerLogic logic = delegate ()
+            RestApiHandler RestApi = new RestApiHandler();
+            RestApiHandler.ControllerLogic logic = delegate ()
             {
                 var result = Service.GetDataByDescription();
                 return result;

@@ -9,7 +9,7 @@ namespace FenleRex.WelneLix.Controllers.Operations
     public class CommisionCycleProcessController : ApiController
     {
         CommisionCycleProcessService service = new CommisionCycleProcessService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
 
 
@@ -18,7 +18,7 @@ namespace FenleRex.WelneLix.Controllers.Operations
         [Route("api/CommisionCycleProcess/UpdateCommisionCycleDetail")]
         public HttpResponseMessage UpdateProvisonalReceiptDetail(CommisionCycleProcessHeader model)
         {
-            SelleVio.ControllerLogic res = () =>
+            RestApiHandler.ControllerLogic res = () =>
             {
                 service.UpdateCommisionCycleDetail(model);
                 return "Received Amount Updated";
@@ -31,7 +31,7 @@ namespace FenleRex.WelneLix.Controllers.Operations
         [Route("api/CommisionCycleProcess/UpdateCommisionHeader")]
         public HttpResponseMessage UpdateCommisionHeader(CommisionCycleProcessHeader model)
         {
-            SelleVio.ControllerLogic res = () =>
+            RestApiHandler.ControllerLogic res = () =>
             {
                 service.UpdateCommisionHeader(model);
                 return "Posted Sucessfully";
@@ -44,7 +44,7 @@ namespace FenleRex.WelneLix.Controllers.Operations
         [Route("api/CommisionCycleProcess/DeleteFromCommisionCycleDetail")]
         public HttpResponseMessage DeleteFromCommisionCycleDetail(CommisionCycleProcessHeader model)
         {
-            SelleVio.ControllerLogic res = () =>
+            RestApiHandler.ControllerLogic res = () =>
             {
                 service.DeleteFromCommisionCycleDetail(model);
                 return "Recored Deleted";
@@ -59,7 +59,7 @@ namespace FenleRex.WelneLix.Controllers.Operations
         [Route("api/CommisionCycleProcess/SaveCommisionCycleDetail")]
         public HttpResponseMessage SaveCommisionCycleDetail(CommisionCycleProcessHeader model)
         {
-            SelleVio.ControllerLogic res = () =>
+            RestApiHandler.ControllerLogic res = () =>
             {
                 service.SaveCommisionCycleDetail(model);
                 return "Add To Receipt Sucessfully";
@@ -73,7 +73,7 @@ namespace FenleRex.WelneLix.Controllers.Operations
         [Route("api/CommisionCycleProcess/UpdatePostingData")]
         public HttpResponseMessage UpdatePostingData(FenleRex.WelneLix.Models.GLApp.PostingTagModel model)
         {
-            SelleVio.ControllerLogic res = () =>
+            RestApiHandler.ControllerLogic res = () =>
             {
                 service.PostingTag(model);
                 return "Posted Sucessfully";
@@ -86,7 +86,7 @@ namespace FenleRex.WelneLix.Controllers.Operations
         [Route("api/CommisionCycleProcess/UpdatePostingBusinessShare")]
         public HttpResponseMessage UpdatePostingBusinessShare(FenleRex.WelneLix.Models.GLApp.PostingTagModel model)
         {
-            SelleVio.ControllerLogic res = () =>
+            RestApiHandler.ControllerLogic res = () =>
             {
                 service.PostingTagBusinessShare(model);
                 return "Posted Sucessfully";

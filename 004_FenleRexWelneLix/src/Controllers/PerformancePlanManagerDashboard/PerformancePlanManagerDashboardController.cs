@@ -8,14 +8,14 @@ using FenleRex.BelvaVia.Services;
 using FenleRex.BelvaVia.Services.NewSecurity;
 using FenleRex.WelneLix.Models.PerformancePlanManagerDashboard;
 using FenleRex.WelneLix.Services.PerformancePlanManagerDashboard;
-using static FenleRex.DordaTia.Utils.SelleVio;
+using static FenleRex.DordaTia.Utils.RestApiHandler;
 
 namespace FenleRex.WelneLix.Controllers.PerformancePlanManagerDashboard
 {
     public class PerformancePlanManagerDashboardController : ApiController
     {
         PerformancePlanManagerDashboardServices service = new PerformancePlanManagerDashboardServices();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpPost]

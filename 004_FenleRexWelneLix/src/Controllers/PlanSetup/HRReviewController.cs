@@ -14,7 +14,7 @@ namespace FenleRex.WelneLix.Controllers.PlanSetup
     public class HRReviewController: ApiController
     {
         HRReviewService service = new HRReviewService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
 
         [Authorize]
@@ -22,7 +22,7 @@ namespace FenleRex.WelneLix.Controllers.PlanSetup
         [Route("api/HRReview/UpdateStatus")]
         public HttpResponseMessage UpdateStatus(PerformancePlanManagerDashboardModel record)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 service.UpdateStatus(record);
                 return "Saved Successfully";
@@ -35,7 +35,7 @@ namespace FenleRex.WelneLix.Controllers.PlanSetup
         [Route("api/HRReview/UpdateObjectiveStatus")]
         public HttpResponseMessage UpdateObjectiveStatus(PerformancePlanManagerDashboardModel record)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 service.UpdateObjectiveStatus(record);
                 return "Status changed Successfully";
@@ -49,7 +49,7 @@ namespace FenleRex.WelneLix.Controllers.PlanSetup
         [Route("api/HRReview/GetEmployees/{OrgId}")]
         public HttpResponseMessage GetEmployees(string OrgId)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return service.GetEmployeeSubordinates(OrgId);
             });
@@ -62,7 +62,7 @@ namespace FenleRex.WelneLix.Controllers.PlanSetup
         [Route("api/HRReview/GetManagerComments")]
         public HttpResponseMessage GetManagerComments(string o,string  objectiveId,string planId,string userId)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return service.GetManagerComments(o,objectiveId,planId,userId);
             });
@@ -74,7 +74,7 @@ namespace FenleRex.WelneLix.Controllers.PlanSetup
         [Route("api/HRReview/GetEmployeeFeedback")]
         public HttpResponseMessage GetEmployees(string o,string u,string p)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return service.GetEmployeeFeedback(o,u,p);
             });
@@ -87,7 +87,7 @@ namespace FenleRex.WelneLix.Controllers.PlanSetup
         [Route("api/HRReview/GetPlanIds")]
         public HttpResponseMessage GetPlanIds(string o)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return service.GetPlanIds(o);
             });
@@ -99,7 +99,7 @@ namespace FenleRex.WelneLix.Controllers.PlanSetup
         [Route("api/HRReview/GetMultiratorHeader")]
         public HttpResponseMessage GetMultiratorHeader(string o,string u,string p)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return service.GetMultiratorHeader(o,u,p);
             });
@@ -112,7 +112,7 @@ namespace FenleRex.WelneLix.Controllers.PlanSetup
         [Route("api/HRReview/GetEmployeePlans")]
         public HttpResponseMessage GetEmployeePlans(string o,string a,string e,string p,string d)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return service.GetEmployeePlans(o,a,e,p,d);
             });
@@ -125,7 +125,7 @@ namespace FenleRex.WelneLix.Controllers.PlanSetup
         [Route("api/HRReview/GetCommentsVals")]
         public HttpResponseMessage GetCommentsVals(string o,string u,string p)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return service.GetCommentsVals(o,u,p);
             });

@@ -9,14 +9,14 @@ namespace FenleRex.WelneLix.Controllers.PlanSetup
     public class PlanMappingController : ApiController
     {
         private PlanMappingService Service = new PlanMappingService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         [HttpPost]
         [Authorize]
         [Route("api/PlanMapping/PublishPlan/{ORG_ID}/{PLAN_SETUP_ID}")]
         public HttpResponseMessage PublishPlan(string ORG_ID, string PLAN_SETUP_ID)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.PublishPlan(ORG_ID, PLAN_SETUP_ID);
             });
@@ -27,7 +27,7 @@ namespace FenleRex.WelneLix.Controllers.PlanSetup
         [Route("api/PlanMapping/GetPlans")]
         public HttpResponseMessage GetPlans(string o)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.GetPlans(o);
             });
@@ -38,7 +38,7 @@ namespace FenleRex.WelneLix.Controllers.PlanSetup
         [Route("api/PlanMapping/GetPolicy")]
         public HttpResponseMessage GetPolicy(string o, string a)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.GetPolicy(o, a);
             });
@@ -49,7 +49,7 @@ namespace FenleRex.WelneLix.Controllers.PlanSetup
         [Route("api/PlanMapping/GetLeavePolicy")]
         public HttpResponseMessage GetLeavePolicy(string o, string a)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.GetLeavePolicy(o, a);
             });
@@ -60,7 +60,7 @@ namespace FenleRex.WelneLix.Controllers.PlanSetup
         [Route("api/PlanMapping/GetPolicyMapping")]
         public HttpResponseMessage GetPolicyMapping(string o, string a)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.GetPolicyMapping(o, a);
             });
@@ -71,7 +71,7 @@ namespace FenleRex.WelneLix.Controllers.PlanSetup
         [Route("api/PlanMapping/GetDataForPolicyTile")]
         public HttpResponseMessage GetDataForPolicyTile(string o, string EmployeeID)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.GetDataForPolicyTile(o, EmployeeID);
             });
@@ -82,7 +82,7 @@ namespace FenleRex.WelneLix.Controllers.PlanSetup
         [Route("api/PlanMapping/GetMarkLeaveData")]
         public HttpResponseMessage GetMarkLeaveData(string o)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.GetMarkLeaveData(o);
             });

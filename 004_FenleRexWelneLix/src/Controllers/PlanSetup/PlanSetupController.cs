@@ -10,13 +10,13 @@ namespace FenleRex.WelneLix.Controllers.PlanSetup
     {
         
         private PlanSetupServices Service = new PlanSetupServices();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         [HttpGet]
         [Route("api/PlanSetup/GetCompetencyTemplates")]
         public HttpResponseMessage GetCompetencyTemplates(string o)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
              
                 return Service.GetCompetencyTemplates(o);
@@ -27,7 +27,7 @@ namespace FenleRex.WelneLix.Controllers.PlanSetup
         [Route("api/PlanSetup/GetObjectiveTemplates")]
         public HttpResponseMessage GetObjectiveTemplates(string o)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
              
                 return Service.GetObjectiveTemplates(o);
@@ -40,7 +40,7 @@ namespace FenleRex.WelneLix.Controllers.PlanSetup
         [Route("api/PlanSetup/GetSavedObjectives")]
         public HttpResponseMessage GetSavedObjectives(string o , string p)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
              
                 return Service.GetSavedObjectives(o , p);
@@ -51,7 +51,7 @@ namespace FenleRex.WelneLix.Controllers.PlanSetup
         [Route("api/PlanSetup/GetRatingScales")]
         public HttpResponseMessage GetRatingScales(string o)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
              
                 return Service.GetRatingScales(o);
@@ -62,7 +62,7 @@ namespace FenleRex.WelneLix.Controllers.PlanSetup
         [Route("api/PlanSetup/GetPlanStatus")]
         public HttpResponseMessage GetPlanStatus(string o,string a)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
              
                 return Service.GetPlanStatus(o,a);

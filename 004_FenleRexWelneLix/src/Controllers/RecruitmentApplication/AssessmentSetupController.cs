@@ -14,12 +14,12 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
     public class AssessmentSetupController : ApiController
     {
         private AssessmentService Service = new AssessmentService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize, HttpPost, Route("GetCandidateAssessment")]
         public HttpResponseMessage GetCandidateAssessment(CommonParamsDataModelForPost model)
         {
-            SelleVio.ControllerLogic response = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic response = new RestApiHandler.ControllerLogic(() =>
             {
                 AssessmentModel obj = new AssessmentModel();
                 obj.ORG_ID = model.o;
@@ -34,7 +34,7 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
         [Authorize, HttpPost, Route("GetSubmittedCandidateAssessment")]
         public HttpResponseMessage GetSubmittedCandidateAssessment(CommonParamsDataModelForPost model)
         {
-            SelleVio.ControllerLogic response = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic response = new RestApiHandler.ControllerLogic(() =>
             {
                 AssessmentModel obj = new AssessmentModel();
                 obj.ORG_ID = model.o;
@@ -51,7 +51,7 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
         [Authorize, HttpPost, Route("GetJobTimeToFill")]
         public HttpResponseMessage GetJobTimeToFill(CommonParamsDataModelForPost model)
         {
-            SelleVio.ControllerLogic response = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic response = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.GetJobTimeToFill(model.o);
             });
@@ -62,7 +62,7 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
         [Authorize, HttpPost, Route("GetUpcomingInterviews")]
         public HttpResponseMessage GetUpcomingInterviews(CommonParamsDataModelForPost model)
         {
-            SelleVio.ControllerLogic response = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic response = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.GetUpcomingInterviews(model.o);
             });
@@ -74,7 +74,7 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
         [Authorize, HttpPost, Route("GetTimeToHire")]
         public HttpResponseMessage GetTimeToHire(CommonParamsDataModelForPost model)
         {            
-            SelleVio.ControllerLogic response = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic response = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.GetTimeToHire(model.o);
             });
@@ -86,7 +86,7 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
         [Authorize, HttpPost, Route("GetOfferRateAndJobAge")]
         public HttpResponseMessage GetOfferRateAndJobAge(CommonParamsDataModelForPost model)
         {
-            SelleVio.ControllerLogic response = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic response = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.GetOfferRateAndJobAge(model.o);
             });
@@ -97,7 +97,7 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
         [Authorize, HttpPost, Route("GetCompletedInterviews")]
         public HttpResponseMessage GetCompletedInterviews(CommonParamsDataModelForPost model)
         {
-            SelleVio.ControllerLogic response = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic response = new RestApiHandler.ControllerLogic(() =>
             {                
                 return Service.GetCompletedInterviews(model.o, model.a);
             });
@@ -108,7 +108,7 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
         [Authorize, HttpPost, Route("GetRecruitementDashboardHeader")]
         public HttpResponseMessage GetRecruitementDashboardHeader(CommonParamsDataModelForPost model)
         {
-            SelleVio.ControllerLogic response = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic response = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.GetRecruitementDashboardHeader(model.o);
             });
@@ -120,7 +120,7 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
         [Authorize, HttpPost, Route("GetAssessmentDashboard")]
         public HttpResponseMessage GetAssessmentDashboard(CommonParamsDataModelForPost model)
         {            
-            SelleVio.ControllerLogic response = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic response = new RestApiHandler.ControllerLogic(() =>
             {
                 AssessmentModel obj = new AssessmentModel();
                 obj.ORG_ID = model.o;
@@ -136,7 +136,7 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
         [Authorize, HttpPost, Route("CustomQueryAssessmentQuestion")]
         public HttpResponseMessage CustomQueryAssessmentQuestion(CommonParamsDataModelForPost model)
         {
-            SelleVio.ControllerLogic response = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic response = new RestApiHandler.ControllerLogic(() =>
             {
                 AssessmentModel obj = new AssessmentModel();
                 obj.ORG_ID = model.o;
@@ -150,8 +150,8 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
         [Authorize, HttpPost, Route("SaveFeedbackQuestionAnswer")]
         public HttpResponseMessage SaveFeedbackQuestionAnswer(AssessmentModel record)
         {
-            SelleVio RestApi = new SelleVio();
-            SelleVio.ControllerLogic response = new SelleVio.ControllerLogic(() => 
+            RestApiHandler RestApi = new RestApiHandler();
+            RestApiHandler.ControllerLogic response = new RestApiHandler.ControllerLogic(() => 
             {                
                 Service.SaveFeedbackQuestionAnswer(record);
                 if (record.SUBMIT == "Y")
@@ -166,8 +166,8 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
         [Authorize, HttpPost, Route("SaveAdminDecision")]
         public HttpResponseMessage SaveAdminDecision(AssessmentModel record)
         {
-            SelleVio RestApi = new SelleVio();
-            SelleVio.ControllerLogic response = new SelleVio.ControllerLogic(() =>
+            RestApiHandler RestApi = new RestApiHandler();
+            RestApiHandler.ControllerLogic response = new RestApiHandler.ControllerLogic(() =>
             {
                 Service.SaveAdminDecision(record);
                 return "Decision Saved.";
@@ -179,8 +179,8 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
         [Authorize, HttpPost, Route("GetFeedbackAnswers")]
         public HttpResponseMessage GetFeedbackAnswers(CommonParamsDataModelForPost record)
         {
-            SelleVio RestApi = new SelleVio();
-            SelleVio.ControllerLogic response = new SelleVio.ControllerLogic(() =>
+            RestApiHandler RestApi = new RestApiHandler();
+            RestApiHandler.ControllerLogic response = new RestApiHandler.ControllerLogic(() =>
             {
                 AssessmentModel obj = new AssessmentModel();
                 obj.ORG_ID = record.o;
@@ -199,7 +199,7 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
         [Authorize, HttpPost, Route("GetAssessmentQuestion")]
         public HttpResponseMessage GetAssessmentQuestion(CommonParamsDataModelForPost model)
         {
-            SelleVio.ControllerLogic response = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic response = new RestApiHandler.ControllerLogic(() =>
             {
                 AssessmentModel obj = new AssessmentModel();
                 obj.ORG_ID = model.o;
@@ -215,7 +215,7 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
         [Authorize, HttpPost, Route("{AssessmentId}/UploadAttachment")]
         public HttpResponseMessage UploadAttachment(string AssessmentId)
         {
-            SelleVio.ControllerLogic response = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic response = new RestApiHandler.ControllerLogic(() =>
             {
                 string filePath = CacheManager.GetReserveWord("REC_UPLOAD_PATH");
                 string subFolderName = CacheManager.GetReserveWord("REC_ASSESSMENT_PATH");
@@ -251,7 +251,7 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
         [Authorize, HttpGet, Route("DownloadAttachment")]
         public HttpResponseMessage DownloadAttachment(string fileName, string AssessmentId)
         {
-            SelleVio.FileDownload fileHandler = new SelleVio.FileDownload(() =>
+            RestApiHandler.FileDownload fileHandler = new RestApiHandler.FileDownload(() =>
             {
                 string filePath = CacheManager.GetReserveWord("REC_UPLOAD_PATH");
                 string subFolderName = CacheManager.GetReserveWord("REC_ASSESSMENT_PATH");
@@ -277,7 +277,7 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
         [Authorize, HttpPost, Route("GetAttachmentType")]
         public HttpResponseMessage GetAttachmentType(CommonParamsDataModelForPost model)
         {
-            SelleVio.ControllerLogic response = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic response = new RestApiHandler.ControllerLogic(() =>
             {
                 AssessmentModel obj = new AssessmentModel();
                 obj.ORG_ID = model.o;
@@ -292,7 +292,7 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
         [Authorize, HttpPost, Route("GetAssessmentType")]
         public HttpResponseMessage GetAssessmentType(CommonParamsDataModelForPost model)
         {
-            SelleVio.ControllerLogic response = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic response = new RestApiHandler.ControllerLogic(() =>
             {
                 AssessmentModel obj = new AssessmentModel();
                 obj.ORG_ID = model.o;

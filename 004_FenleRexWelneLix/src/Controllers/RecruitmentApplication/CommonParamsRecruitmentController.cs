@@ -9,13 +9,13 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
     [RoutePrefix("api/CommonParamsRecruitment")]
     public class CommonParamsRecruitmentController : ApiController
     {
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
         private CommonParamsRecruitmentService commonParamsRecService = new CommonParamsRecruitmentService();
 
         [Authorize, HttpPost, Route("GetJobPosting")]
         public HttpResponseMessage GetJobPosting(BaseDTO model)
         {          
-            SelleVio.ControllerLogic response = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic response = new RestApiHandler.ControllerLogic(() =>
             {
                 return commonParamsRecService.GetJobPosting(model);
             });
@@ -26,7 +26,7 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
         [Authorize, HttpPost, Route("GetCandidate")]
         public HttpResponseMessage GetCandidate(BaseDTO model)
         {
-            SelleVio.ControllerLogic response = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic response = new RestApiHandler.ControllerLogic(() =>
             {
                 return commonParamsRecService.GetCandidate(model);
 

@@ -22,12 +22,12 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
     {
         private JobOpeningService Service = new JobOpeningService();
         private CountrySetupService countryService = new CountrySetupService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize, HttpPost, Route("GetJobOpeningStatus")]
         public HttpResponseMessage GetJobOpeningStatus(CommonParamsDataModelForPost model)
         {
-            SelleVio.ControllerLogic response = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic response = new RestApiHandler.ControllerLogic(() =>
             {
                 JobOpeningModel data = new JobOpeningModel();
                 data.ORG_ID = model.o;
@@ -40,7 +40,7 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
         [HttpPost, Route("SaveApplicantInfo")]
         public HttpResponseMessage SaveApplicantInfo(ApplicationForm model)
         {
-            SelleVio.ControllerLogic response = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic response = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.SaveApplicantInfo(model);
             });
@@ -51,7 +51,7 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
         [HttpPost, Route("SaveApplicantAttach")]
         public HttpResponseMessage SaveApplicantAttach()
         {
-            SelleVio.ControllerLogic SaveApplicantAttach = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic SaveApplicantAttach = new RestApiHandler.ControllerLogic(() =>
             {
                 HttpRequest httpRequest = HttpContext.Current.Request;
                 NameValueCollection request = httpRequest.Form;
@@ -98,7 +98,7 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
         [HttpPost, Route("SaveApplicantQualification")]
         public HttpResponseMessage SaveApplicantQualification(EmpQualification model)
         {
-            SelleVio.ControllerLogic response = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic response = new RestApiHandler.ControllerLogic(() =>
             {
                 Service.SaveApplicantQualification(model);
                 return "Qualification Saved Successfuly";
@@ -112,7 +112,7 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
         [HttpPost, Route("SubmitApplication")]
         public HttpResponseMessage SubmitApplication(CommonParamsDataModelForPost model)
         {
-            SelleVio.ControllerLogic response = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic response = new RestApiHandler.ControllerLogic(() =>
             {
                 Service.SubmitApplication(model.p1, model.p2);
                 return "Application Submitted";
@@ -124,7 +124,7 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
         [HttpPost, Route("DeleteObj")]
         public HttpResponseMessage DeleteObj(String o, String p1, String p2, String p3)
         {
-            SelleVio.ControllerLogic response = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic response = new RestApiHandler.ControllerLogic(() =>
             {
                 Service.DeleteObj(o, p1, p2, p3);
                 return p3 + " Deleted Successfuly";
@@ -136,7 +136,7 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
         [HttpPost, Route("SaveApplicantExperience")]
         public HttpResponseMessage SaveApplicantExperience(EmpExperience model)
         {
-            SelleVio.ControllerLogic response = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic response = new RestApiHandler.ControllerLogic(() =>
             {
                 Service.SaveApplicantExperience(model);
                 return "Experience Saved Successfuly";
@@ -148,7 +148,7 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
         [HttpGet, Route("GetJobDetail")]
         public HttpResponseMessage GetJobDetail(String o, String p1)
         {
-            SelleVio.ControllerLogic response = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic response = new RestApiHandler.ControllerLogic(() =>
             {
                 JobOpeningModel data = new JobOpeningModel();
                 data.ORG_ID = o;
@@ -162,7 +162,7 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
         [HttpGet, Route("GetQualificationDetail")]
         public HttpResponseMessage GetQualificationDetail(String o, String a, String p1)
         {
-            SelleVio.ControllerLogic response = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic response = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.GetQualificationDetail(o, a, p1);
             });
@@ -173,7 +173,7 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
         [HttpGet, Route("GetExperienceDetail")]
         public HttpResponseMessage GetExperienceDetail(String o, String p1)
         {
-            SelleVio.ControllerLogic response = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic response = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.GetExperienceDetail(o, p1);
             });
@@ -184,7 +184,7 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
         [HttpGet, Route("GetApplicantAttachment")]
         public HttpResponseMessage GetApplicantAttachment(String o, String a, String p1)
         {
-            SelleVio.ControllerLogic response = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic response = new RestApiHandler.ControllerLogic(() =>
             {
                 return Service.GetApplicantAttachment(o, a, p1);
             });
@@ -195,7 +195,7 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
         [HttpGet, Route("GetFromGeneralParameter")]
         public HttpResponseMessage GetFromGeneralParameter(String o, String p, String s)
         {
-            SelleVio.ControllerLogic data = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic data = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsService CommonParamsService = new CommonParamsService();
                 CommonParamsDataModel model = new CommonParamsDataModel();

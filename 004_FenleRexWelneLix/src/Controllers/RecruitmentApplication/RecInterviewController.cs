@@ -11,12 +11,12 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
     public class RecInterviewController : ApiController
     {
         private RecInterviewService Service = new RecInterviewService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize, HttpPost, Route("GetCustomGridData")]
         public HttpResponseMessage GetCustomGridData(CommonParamsDataModelForPost model)
         {
-            SelleVio.ControllerLogic response = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic response = new RestApiHandler.ControllerLogic(() =>
             {
                 RecInterviewModel obj = new RecInterviewModel();
                 obj.ORG_ID = model.o;
@@ -30,7 +30,7 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
         [Authorize, HttpPost, Route("GetJobDepartment")]
         public HttpResponseMessage GetJobDepartment(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic response = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic response = new RestApiHandler.ControllerLogic(() =>
             {
                 RecInterviewModel obj = new RecInterviewModel();
                 obj.ORG_ID = record.o;
@@ -46,7 +46,7 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
         [Authorize, HttpPost, Route("GetJobPosting")]
         public HttpResponseMessage GetJobPosting(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic response = new SelleVio.ControllerLogic(() =>
+            RestApiHandler.ControllerLogic response = new RestApiHandler.ControllerLogic(() =>
             {
                 RecInterviewModel obj = new RecInterviewModel();
                 obj.ORG_ID = record.o;

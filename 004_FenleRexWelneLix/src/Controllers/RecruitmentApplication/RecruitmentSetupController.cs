@@ -15,7 +15,7 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
     public class RecruitmentSetupController : ApiController
     {
         private RecruitmentService Service = new RecruitmentService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         #region Common Params
 
@@ -24,7 +24,7 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
         [Route("GetApplicationStatus")]
         public HttpResponseMessage GetApplicationStatus(CommonParamsDataModelForPost model)
         {
-            var LoginLogControllerLogic = new SelleVio.ControllerLogic(() =>
+            var LoginLogControllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var record = new RecruitmentModel();
                 record.ORG_ID = model.o;
@@ -38,8 +38,8 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
         [Route("SendInterviewEmail")]
         public HttpResponseMessage SendInterviewEmail(RecInterviewModel model)
         {
-            SelleVio RestApi = new SelleVio();
-            var LoginLogControllerLogic = new SelleVio.ControllerLogic(() =>
+            RestApiHandler RestApi = new RestApiHandler();
+            var LoginLogControllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
               Service.SendEmailToCandidate(model);
               return "Email sent to candidate and interviewer successfully";

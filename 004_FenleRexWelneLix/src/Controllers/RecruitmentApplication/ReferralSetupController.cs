@@ -16,7 +16,7 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
     public class ReferralSetupController : ApiController
     {
         private ReferralService Service = new ReferralService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
         #region Common Params
 
         [Authorize]
@@ -24,7 +24,7 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
         [Route("GetCustomValues")]
         public HttpResponseMessage GetCustomValues(CommonParamsDataModelForPost model)
         {
-            var LoginLogControllerLogic = new SelleVio.ControllerLogic(() =>
+            var LoginLogControllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var record = new ReferralModel();
                 record.ORG_ID = model.o;
@@ -38,7 +38,7 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
         [Route("{referralId}/UploadAttachment")]
         public HttpResponseMessage UploadAttachment(string referralId)
         {
-            var LoginLogControllerLogic = new SelleVio.ControllerLogic(() =>
+            var LoginLogControllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 string attchPath = CacheManager.GetReserveWord("REC_REFR_UPLOAD_PATH");
                 string folerName = CacheManager.GetReserveWord("REC_REFERRAL_PATH");
@@ -74,7 +74,7 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
         public HttpResponseMessage DownloadAttachment(string fileName, string referralId)
         {
 
-            var LoginLogControllerLogic = new SelleVio.FileDownload(() => {
+            var LoginLogControllerLogic = new RestApiHandler.FileDownload(() => {
 
                 string attchPath = CacheManager.GetReserveWord("REC_REFR_UPLOAD_PATH");
                 string folerName = CacheManager.GetReserveWord("REC_REFERRAL_PATH");
@@ -102,7 +102,7 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
         [Route("GetAttachmentType")]
         public HttpResponseMessage GetAttachmentType(CommonParamsDataModelForPost model)
         {
-            var LoginLogControllerLogic = new SelleVio.ControllerLogic(() =>
+            var LoginLogControllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var record = new ReferralModel();
                 record.ORG_ID = model.o;

@@ -5,7 +5,7 @@ namespace FenleRex.WelneLix.Controllers.Reports
     using FenleRex.DordaTia.Utils;
     using FenleRex.WelneLix.Models.ILAS;
     using FenleRex.WelneLix.Services.Reports;
-    using static FenleRex.DordaTia.Utils.SelleVio;
+    using static FenleRex.DordaTia.Utils.RestApiHandler;
 
     /// <summary>
     /// Report endpoint for authorised users.
@@ -15,7 +15,7 @@ namespace FenleRex.WelneLix.Controllers.Reports
     {
         #region Private Variables
         private AppReportService Service = new AppReportService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
         #endregion
 
         [Authorize]

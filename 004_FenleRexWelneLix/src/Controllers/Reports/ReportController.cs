@@ -15,7 +15,7 @@ namespace FenleRex.WelneLix.Controllers.Reports
     [RoutePrefix("api/Reports")]
     public class ReportController : ApiController
     {
-		SelleVio RestApi = new SelleVio();
+		RestApiHandler RestApi = new RestApiHandler();
 		ReportsService Service=new ReportsService();
 		UWReportService ServiceUWReport = new UWReportService();
         ReportsService ServiceReports = new ReportsService();
@@ -27,7 +27,7 @@ namespace FenleRex.WelneLix.Controllers.Reports
         [Route("GetUWReportData")]
         public HttpResponseMessage GetUWReportData(UWReportParamDataModel model)
         {
-            var controllerCode = new SelleVio.ControllerLogic
+            var controllerCode = new RestApiHandler.ControllerLogic
                 (
                     delegate ()
                      {
@@ -49,7 +49,7 @@ namespace FenleRex.WelneLix.Controllers.Reports
         [Route("GetPremiumRegisterReport")]
         public HttpResponseMessage GetPremiumRegisterReport(ReportParamDataModel model)
         {
-            var controllerCode = new SelleVio.ControllerLogic
+            var controllerCode = new RestApiHandler.ControllerLogic
                 (
                     delegate ()
                     {
@@ -64,7 +64,7 @@ namespace FenleRex.WelneLix.Controllers.Reports
         [Route("GetBillDetailData")]
         public HttpResponseMessage GetBillDetailData(UWReportParamDataModel model)
         {
-            var controllerCode = new SelleVio.ControllerLogic
+            var controllerCode = new RestApiHandler.ControllerLogic
                 (
                     delegate ()
                     {
@@ -84,7 +84,7 @@ namespace FenleRex.WelneLix.Controllers.Reports
         [Route("GetTaskCountReport")]
         public HttpResponseMessage GetTaskCountReport(ReportParamDataModel model)
         {
-            var controllerCode = new SelleVio.ControllerLogic
+            var controllerCode = new RestApiHandler.ControllerLogic
                 (
                     delegate ()
                     {
@@ -99,7 +99,7 @@ namespace FenleRex.WelneLix.Controllers.Reports
         [Route("GetBillDetailReport")]
         public HttpResponseMessage GetBillDetailReport(ReportParamDataModel model)
         {
-            var controllerCode = new SelleVio.ControllerLogic
+            var controllerCode = new RestApiHandler.ControllerLogic
                 (
                     delegate ()
                     {
@@ -113,7 +113,7 @@ namespace FenleRex.WelneLix.Controllers.Reports
         [Route("GetTaskDataExtractReport")]
         public HttpResponseMessage GetTaskDataExtractReport(ReportParamDataModel model)
         {
-            var controllerCode = new SelleVio.ControllerLogic
+            var controllerCode = new RestApiHandler.ControllerLogic
                 (
                     delegate ()
                     {
@@ -127,7 +127,7 @@ namespace FenleRex.WelneLix.Controllers.Reports
         [Route("GetTaskPercentageReport")]
         public HttpResponseMessage GetTaskPercentageReport(ReportParamDataModel model)
         {
-            var controllerCode = new SelleVio.ControllerLogic
+            var controllerCode = new RestApiHandler.ControllerLogic
                 (
                     delegate ()
                     {
@@ -143,7 +143,7 @@ namespace FenleRex.WelneLix.Controllers.Reports
         [Route("GetBankRevenueReport")]
         public HttpResponseMessage GetBankRevenueReport(ReportParamDataModel model)
         {
-            var controllerCode = new SelleVio.ControllerLogic
+            var controllerCode = new RestApiHandler.ControllerLogic
                 (
                     delegate ()
                     {
@@ -158,7 +158,7 @@ namespace FenleRex.WelneLix.Controllers.Reports
         [Route("GetSalesCommissionReport")]
         public HttpResponseMessage GetSalesCommissionReport(ReportParamDataModel model)
         {
-            var controllerCode = new SelleVio.ControllerLogic
+            var controllerCode = new RestApiHandler.ControllerLogic
                 (
                     delegate ()
                     {
@@ -174,7 +174,7 @@ namespace FenleRex.WelneLix.Controllers.Reports
         [Route("GetDailyBusinessReport")]
      public HttpResponseMessage GetDailyBusinessReport(ReportParamDataModel model)
  {
-            var controllerCode = new SelleVio.ControllerLogic
+            var controllerCode = new RestApiHandler.ControllerLogic
                 (
                     delegate ()
                     {
@@ -188,7 +188,7 @@ namespace FenleRex.WelneLix.Controllers.Reports
         [Route("GetPaymentApprovalReport")]
         public HttpResponseMessage GetPaymentApprovalReport(ReportParamDataModel model)
         {
-            var controllerCode = new SelleVio.ControllerLogic
+            var controllerCode = new RestApiHandler.ControllerLogic
                 (
                     delegate ()
                     {
@@ -202,7 +202,7 @@ namespace FenleRex.WelneLix.Controllers.Reports
         [Route("GetGLReport")]
         public HttpResponseMessage GetGLReport(CommonParamsDataModelForPost record)
         {
-            var controllerCode = new SelleVio.ControllerLogic
+            var controllerCode = new RestApiHandler.ControllerLogic
                 (
                     delegate ()
                     {
@@ -212,22 +212,22 @@ namespace FenleRex.WelneLix.Controllers.Reports
                         model.OrgId = Convert.ToInt32(record.o);
                         model.FiscalYear = Convert.ToInt32(record.p1);
                        
-                        model.DateFrom = SelleVio.GetDecodedValue(record.p3);
-                        model.DateTo = SelleVio.GetDecodedValue(record.p4);
-                        model.SubledgerAccountCode = SelleVio.GetDecodedValue(record.p5);
-                        model.VoucherStatus = SelleVio.GetDecodedValue(record.p6);
+                        model.DateFrom = RestApiHandler.GetDecodedValue(record.p3);
+                        model.DateTo = RestApiHandler.GetDecodedValue(record.p4);
+                        model.SubledgerAccountCode = RestApiHandler.GetDecodedValue(record.p5);
+                        model.VoucherStatus = RestApiHandler.GetDecodedValue(record.p6);
 
-                        model.ClaimNo = SelleVio.GetDecodedValue(record.p7);
+                        model.ClaimNo = RestApiHandler.GetDecodedValue(record.p7);
 
-                        dimtnsions.POLICY_YEAR = SelleVio.GetDecodedValue(record.p8); 
-                        dimtnsions.POLICY_NO = SelleVio.GetDecodedValue(record.p9); 
-                        dimtnsions.ENDORSEMENT_NO = SelleVio.GetDecodedValue(record.p10); 
-                        dimtnsions.BU = SelleVio.GetDecodedValue(record.p11); 
-                        dimtnsions.LOB = SelleVio.GetDecodedValue(record.p12);
-                        dimtnsions.LOCATION = SelleVio.GetDecodedValue(record.p13);
-                        dimtnsions.EMPLOYEE = SelleVio.GetDecodedValue(record.p14);
-                        dimtnsions.CHANNEL = SelleVio.GetDecodedValue(record.p15);
-                        dimtnsions.AGENT = SelleVio.GetDecodedValue(record.p16);
+                        dimtnsions.POLICY_YEAR = RestApiHandler.GetDecodedValue(record.p8); 
+                        dimtnsions.POLICY_NO = RestApiHandler.GetDecodedValue(record.p9); 
+                        dimtnsions.ENDORSEMENT_NO = RestApiHandler.GetDecodedValue(record.p10); 
+                        dimtnsions.BU = RestApiHandler.GetDecodedValue(record.p11); 
+                        dimtnsions.LOB = RestApiHandler.GetDecodedValue(record.p12);
+                        dimtnsions.LOCATION = RestApiHandler.GetDecodedValue(record.p13);
+                        dimtnsions.EMPLOYEE = RestApiHandler.GetDecodedValue(record.p14);
+                        dimtnsions.CHANNEL = RestApiHandler.GetDecodedValue(record.p15);
+                        dimtnsions.AGENT = RestApiHandler.GetDecodedValue(record.p16);
 
                         model.Dimensions = dimtnsions;
                         return ServiceReportsGL.GetGLReport(model);
@@ -240,7 +240,7 @@ namespace FenleRex.WelneLix.Controllers.Reports
         [Route("GetGLReportWithDimension")]
         public HttpResponseMessage GetGLReportWithDimension(CommonParamsDataModelForPost record)
         {
-            var controllerCode = new SelleVio.ControllerLogic
+            var controllerCode = new RestApiHandler.ControllerLogic
                 (
                     delegate ()
                     {
@@ -250,22 +250,22 @@ namespace FenleRex.WelneLix.Controllers.Reports
                         model.OrgId = Convert.ToInt32(record.o);
                         model.FiscalYear = Convert.ToInt32(record.p1);
 
-                        model.DateFrom = SelleVio.GetDecodedValue(record.p3);
-                        model.DateTo = SelleVio.GetDecodedValue(record.p4);
-                        model.SubledgerAccountCode = SelleVio.GetDecodedValue(record.p5);
-                        model.VoucherStatus = SelleVio.GetDecodedValue(record.p6);
+                        model.DateFrom = RestApiHandler.GetDecodedValue(record.p3);
+                        model.DateTo = RestApiHandler.GetDecodedValue(record.p4);
+                        model.SubledgerAccountCode = RestApiHandler.GetDecodedValue(record.p5);
+                        model.VoucherStatus = RestApiHandler.GetDecodedValue(record.p6);
 
-                        model.ClaimNo = SelleVio.GetDecodedValue(record.p7);
+                        model.ClaimNo = RestApiHandler.GetDecodedValue(record.p7);
 
-                        dimtnsions.POLICY_YEAR = SelleVio.GetDecodedValue(record.p8);
-                        dimtnsions.POLICY_NO = SelleVio.GetDecodedValue(record.p9);
-                        dimtnsions.ENDORSEMENT_NO = SelleVio.GetDecodedValue(record.p10);
-                        dimtnsions.BU = SelleVio.GetDecodedValue(record.p11);
-                        dimtnsions.LOB = SelleVio.GetDecodedValue(record.p12);
-                        dimtnsions.LOCATION = SelleVio.GetDecodedValue(record.p13);
-                        dimtnsions.EMPLOYEE = SelleVio.GetDecodedValue(record.p14);
-                        dimtnsions.CHANNEL = SelleVio.GetDecodedValue(record.p15);
-                        dimtnsions.AGENT = SelleVio.GetDecodedValue(record.p16);
+                        dimtnsions.POLICY_YEAR = RestApiHandler.GetDecodedValue(record.p8);
+                        dimtnsions.POLICY_NO = RestApiHandler.GetDecodedValue(record.p9);
+                        dimtnsions.ENDORSEMENT_NO = RestApiHandler.GetDecodedValue(record.p10);
+                        dimtnsions.BU = RestApiHandler.GetDecodedValue(record.p11);
+                        dimtnsions.LOB = RestApiHandler.GetDecodedValue(record.p12);
+                        dimtnsions.LOCATION = RestApiHandler.GetDecodedValue(record.p13);
+                        dimtnsions.EMPLOYEE = RestApiHandler.GetDecodedValue(record.p14);
+                        dimtnsions.CHANNEL = RestApiHandler.GetDecodedValue(record.p15);
+                        dimtnsions.AGENT = RestApiHandler.GetDecodedValue(record.p16);
 
                         model.Dimensions = dimtnsions;
 
@@ -273,11 +273,11 @@ namespace FenleRex.WelneLix.Controllers.Reports
 
                         model.AppId = Convert.ToInt32(record.p2);
                         model.BranchId = Convert.ToInt32(record.p17);
-                        model.SubledgerBreakUp = SelleVio.GetDecodedValue(record.p18);
-                        model.CostCenterFrom = SelleVio.GetDecodedValue(record.p19);
-                        model.CostCenterTo = SelleVio.GetDecodedValue(record.p20);
-                        model.COACodeFrom = SelleVio.GetDecodedValue(record.p21);
-                        model.COACodeTo = SelleVio.GetDecodedValue(record.p22);
+                        model.SubledgerBreakUp = RestApiHandler.GetDecodedValue(record.p18);
+                        model.CostCenterFrom = RestApiHandler.GetDecodedValue(record.p19);
+                        model.CostCenterTo = RestApiHandler.GetDecodedValue(record.p20);
+                        model.COACodeFrom = RestApiHandler.GetDecodedValue(record.p21);
+                        model.COACodeTo = RestApiHandler.GetDecodedValue(record.p22);
 
 
 
@@ -298,7 +298,7 @@ namespace FenleRex.WelneLix.Controllers.Reports
 
         public HttpResponseMessage ExportToExcel(string o, string p1, string p2 = null, string p3 = null)
         {
-            var controllerCode = new SelleVio.FileDownload
+            var controllerCode = new RestApiHandler.FileDownload
                 (
                     delegate ()
                     {
@@ -324,7 +324,7 @@ namespace FenleRex.WelneLix.Controllers.Reports
         [Route("GetReportBundleSetup")]
         public HttpResponseMessage GetReportBundleSetup(CommonParamsDataModelForPost ReqModel)
         {
-            var controllerCode = new SelleVio.ControllerLogic
+            var controllerCode = new RestApiHandler.ControllerLogic
                 (
                     delegate ()
                      {
@@ -343,7 +343,7 @@ namespace FenleRex.WelneLix.Controllers.Reports
         [Route("GetAttachmentBundle")]
         public HttpResponseMessage GetAttachmentBundle(CommonParamsDataModelForPost ReqModel)
         {
-            var controllerCode = new SelleVio.ControllerLogic
+            var controllerCode = new RestApiHandler.ControllerLogic
                 (
                     delegate ()
                     {
@@ -361,7 +361,7 @@ namespace FenleRex.WelneLix.Controllers.Reports
         [Route("GLDataExtractwithReTakaful")]
         public HttpResponseMessage GLDataExtractwithReTakaful(UWReportParamDataModel model)
         {
-            var controllerCode = new SelleVio.ControllerLogic
+            var controllerCode = new RestApiHandler.ControllerLogic
                 (
                     delegate ()
                      {
@@ -378,7 +378,7 @@ namespace FenleRex.WelneLix.Controllers.Reports
         [Route("GetFlashReportData")]
         public HttpResponseMessage GetFlashReportData(CommonParamsDataModel ReqModel)
         {
-            var controllerCode = new SelleVio.ControllerLogic
+            var controllerCode = new RestApiHandler.ControllerLogic
                 (
                     delegate ()
                     {
@@ -392,7 +392,7 @@ namespace FenleRex.WelneLix.Controllers.Reports
         [Route("GetTrialBalanceData")]
         public HttpResponseMessage GetTrialBalanceData(CommonParamsDataModel ReqModel)
         {
-            var controllerCode = new SelleVio.ControllerLogic
+            var controllerCode = new RestApiHandler.ControllerLogic
                 (
                     delegate ()
                     {
@@ -406,7 +406,7 @@ namespace FenleRex.WelneLix.Controllers.Reports
         [Route("GetGeneralLedgerReportData")]
         public HttpResponseMessage GetGeneralLedgerReportData(CommonParamsDataModel ReqModel)
         {
-            var controllerCode = new SelleVio.ControllerLogic
+            var controllerCode = new RestApiHandler.ControllerLogic
                 (
                     delegate ()
                     {
@@ -420,7 +420,7 @@ namespace FenleRex.WelneLix.Controllers.Reports
         [Route("GetAllGeneralLedgerReportData")]
         public HttpResponseMessage GetAllGeneralLedgerReportData(CommonParamsDataModel ReqModel)
         {
-            var controllerCode = new SelleVio.ControllerLogic
+            var controllerCode = new RestApiHandler.ControllerLogic
                 (
                     delegate ()
                     {
@@ -435,7 +435,7 @@ namespace FenleRex.WelneLix.Controllers.Reports
         [Route("GetAllGeneralLedgerReportDataWithDimension")]
         public HttpResponseMessage GetAllGeneralLedgerReportDataWithDimension(CommonParamsDataModel ReqModel)
         {
-            var controllerCode = new SelleVio.ControllerLogic
+            var controllerCode = new RestApiHandler.ControllerLogic
                 (
                     delegate ()
                     {
@@ -451,7 +451,7 @@ namespace FenleRex.WelneLix.Controllers.Reports
         [Route("GetPOSDataExtract")]
         public HttpResponseMessage GetPOSDataExtract(CommonParamsDataModel model)
         {
-            var controllerCode = new SelleVio.ControllerLogic
+            var controllerCode = new RestApiHandler.ControllerLogic
                 (
                     delegate ()
                     {                    
@@ -465,7 +465,7 @@ namespace FenleRex.WelneLix.Controllers.Reports
         [Route("GetPOSBankDataExtract")]
         public HttpResponseMessage GetPOSBankDataExtract(CommonParamsDataModel model)
         {
-            var controllerCode = new SelleVio.ControllerLogic
+            var controllerCode = new RestApiHandler.ControllerLogic
                 (
                     delegate ()
                     {
@@ -479,7 +479,7 @@ namespace FenleRex.WelneLix.Controllers.Reports
         [Route("GetPOSDataDumpExtract")]
         public HttpResponseMessage GetPOSDataDumpExtract(CommonParamsDataModel model)
         {
-            var controllerCode = new SelleVio.ControllerLogic
+            var controllerCode = new RestApiHandler.ControllerLogic
                 (
                     delegate ()
                     {
@@ -493,7 +493,7 @@ namespace FenleRex.WelneLix.Controllers.Reports
         [Route("GetPOSDataILASExtract")]
         public HttpResponseMessage GetPOSDataILASExtract(CommonParamsDataModel model)
         {
-            var controllerCode = new SelleVio.ControllerLogic
+            var controllerCode = new RestApiHandler.ControllerLogic
                 (
                     delegate ()
                      {
@@ -507,7 +507,7 @@ namespace FenleRex.WelneLix.Controllers.Reports
         [Route("GetSurrenderReportQuery")]
         public HttpResponseMessage GetSurrenderReportQuery(CommonParamsDataModel ReqModel)
         {
-            var controllerCode = new SelleVio.ControllerLogic
+            var controllerCode = new RestApiHandler.ControllerLogic
                 (
                     delegate ()
                      {
@@ -521,7 +521,7 @@ namespace FenleRex.WelneLix.Controllers.Reports
         [Route("GetPartialWithdrawlReportQuery")]
         public HttpResponseMessage GetPartialWithdrawlReportQuery(CommonParamsDataModel ReqModel)
         {
-            var controllerCode = new SelleVio.ControllerLogic
+            var controllerCode = new RestApiHandler.ControllerLogic
                 (
                     delegate ()
                      {
@@ -535,7 +535,7 @@ namespace FenleRex.WelneLix.Controllers.Reports
         [Route("GetLapsedDataQuery")]
         public HttpResponseMessage GetLapsedDataQuery(CommonParamsDataModel ReqModel)
         {
-            var controllerCode = new SelleVio.ControllerLogic
+            var controllerCode = new RestApiHandler.ControllerLogic
                 (
                     delegate ()
                      {
@@ -549,7 +549,7 @@ namespace FenleRex.WelneLix.Controllers.Reports
         [Route("GetAllIllustrationQuery")]
         public HttpResponseMessage GetAllIllustrationQuery(ReportParamDataModel ReqModel)
         {
-            var controllerCode = new SelleVio.ControllerLogic
+            var controllerCode = new RestApiHandler.ControllerLogic
                 (
                     delegate ()
                      {
@@ -563,7 +563,7 @@ namespace FenleRex.WelneLix.Controllers.Reports
         [Route("GetDailyBusinessPremiumData")]
         public HttpResponseMessage GetDailyBusinessPremiumData(CommonParamsDataModel ReqModel)
         {
-            var controllerCode = new SelleVio.ControllerLogic
+            var controllerCode = new RestApiHandler.ControllerLogic
                 (
                     delegate ()
                     {
@@ -577,7 +577,7 @@ namespace FenleRex.WelneLix.Controllers.Reports
         [Route("GetDailyBusinessNoOfPoliciesData")]
         public HttpResponseMessage GetDailyBusinessNoOfPoliciesData(CommonParamsDataModel ReqModel)
         {
-            var controllerCode = new SelleVio.ControllerLogic
+            var controllerCode = new RestApiHandler.ControllerLogic
                 (
                     delegate ()
                     {
@@ -592,7 +592,7 @@ namespace FenleRex.WelneLix.Controllers.Reports
         [Route("GenerateReportPDF")]
         public HttpResponseMessage GenerateReportPDF(DocumentHeaderModelILAS record)
         {
-            var controllerCode = new SelleVio.ControllerLogic
+            var controllerCode = new RestApiHandler.ControllerLogic
                 (
                     delegate ()
                      {
@@ -607,7 +607,7 @@ namespace FenleRex.WelneLix.Controllers.Reports
         [Route("GetOsAdviceAgeingData")]
         public HttpResponseMessage GetOsAdviceAgeingData(CommonParamsDataModel record)
         {
-            var controllerCode = new SelleVio.ControllerLogic
+            var controllerCode = new RestApiHandler.ControllerLogic
                 (
                     delegate ()
                     {
@@ -622,7 +622,7 @@ namespace FenleRex.WelneLix.Controllers.Reports
         [Route("GetLossRatioData")]
         public HttpResponseMessage GetLossRatioData(CommonParamsDataModel record)
         {
-            var controllerCode = new SelleVio.ControllerLogic
+            var controllerCode = new RestApiHandler.ControllerLogic
                 (
                     delegate ()
                      {
@@ -636,7 +636,7 @@ namespace FenleRex.WelneLix.Controllers.Reports
         [Route("GetBundleTypes")]
         public HttpResponseMessage GetBundleTypes(CommonParamsOrgDTO record)
         {
-            var controllerCode = new SelleVio.ControllerLogic
+            var controllerCode = new RestApiHandler.ControllerLogic
                 (
                     delegate ()
                      {
@@ -650,7 +650,7 @@ namespace FenleRex.WelneLix.Controllers.Reports
         [Route("GetBundleFiles")]
         public HttpResponseMessage GetBundleFiles(CommonParamsOrgDTO record)
         {
-            var controllerCode = new SelleVio.ControllerLogic
+            var controllerCode = new RestApiHandler.ControllerLogic
                 (
                     delegate ()
                      {
@@ -664,7 +664,7 @@ namespace FenleRex.WelneLix.Controllers.Reports
         [Route("DownloadBundleFile")]
         public HttpResponseMessage DownloadBundleFile(string p1, string p2, string p3)
         {
-            var controllerCode = new SelleVio.FileDownload
+            var controllerCode = new RestApiHandler.FileDownload
                 (
                     delegate ()
                      {
@@ -696,7 +696,7 @@ namespace FenleRex.WelneLix.Controllers.Reports
         [Route("GetListOfCoveredMembersGH")]
         public HttpResponseMessage GetListOfCoveredMembersGH(CommonParamsOrgDTO record)
         {
-            var controllerCode = new SelleVio.ControllerLogic
+            var controllerCode = new RestApiHandler.ControllerLogic
                 (
                     delegate ()
                      {
@@ -716,7 +716,7 @@ namespace FenleRex.WelneLix.Controllers.Reports
         [Route("GetMedicalCardsFormatGH")]
         public HttpResponseMessage GetMedicalCardsFormatGH(CommonParamsOrgDTO record)
         {
-            var controllerCode = new SelleVio.ControllerLogic
+            var controllerCode = new RestApiHandler.ControllerLogic
                 (
                     delegate ()
                      {
@@ -736,7 +736,7 @@ namespace FenleRex.WelneLix.Controllers.Reports
         [Route("GetBancaDailyBusinessBancaReport")]
         public HttpResponseMessage GetBancaDailyBusinessReport(CommonParamsOrgDTO record)
         {
-            var controllerCode = new SelleVio.ControllerLogic
+            var controllerCode = new RestApiHandler.ControllerLogic
                 (
                     delegate ()
                      {
@@ -756,7 +756,7 @@ namespace FenleRex.WelneLix.Controllers.Reports
         [Route("GetPSSData")]
         public HttpResponseMessage GetPSSData(CommonParamsOrgDTO record)
         {
-            var controllerCode = new SelleVio.ControllerLogic
+            var controllerCode = new RestApiHandler.ControllerLogic
                 (
                     delegate ()
                      {
@@ -778,7 +778,7 @@ namespace FenleRex.WelneLix.Controllers.Reports
         [Route("GetProductSetupExtract")]
         public HttpResponseMessage GetProductSetupExtract(CommonParamsDataModel model)
         {
-            var controllerCode = new SelleVio.ControllerLogic
+            var controllerCode = new RestApiHandler.ControllerLogic
                 (
                     delegate ()
                     {

@@ -11,18 +11,18 @@ namespace FenleRex.WelneLix.Controllers.RiskManagement
     using FenleRex.WelneLix.Services;
     using System.Data;
     using System.Data.Common;
-    using static FenleRex.DordaTia.Utils.SelleVio;
+    using static FenleRex.DordaTia.Utils.RestApiHandler;
     using FenleRex.WelneLix.Services.RiskManagement;
     using FenleRex.WelneLix.Models.RiskManagement;
     /// <summary>
     /// Checklist endpoints. Each action wraps its work in a ControllerLogic delegate so that
-    /// SelleVio builds the HTTP response from what the delegate returns.
+    /// RestApiHandler builds the HTTP response from what the delegate returns.
     /// </summary>
     [RoutePrefix("api/CheckListNew")]
     public class CheckListNewController : ApiController
     {
         private QuestionnaireService Service = new QuestionnaireService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
         [System.Web.Http.Authorize]
         [System.Web.Http.HttpPost]

@@ -1,7 +1,7 @@
 using System.Net.Http;
 using System.Web.Http;
 using FenleRex.DordaTia.Utils;
-using static FenleRex.DordaTia.Utils.SelleVio;
+using static FenleRex.DordaTia.Utils.RestApiHandler;
 using FenleRex.WelneLix.Models.RiskManagement;
 using FenleRex.WelneLix.Models.DTO;
 using FenleRex.WelneLix.Services.RiskManagement;
@@ -13,7 +13,7 @@ namespace FenleRex.WelneLix.Controllers.RiskManagement
     {
         #region Services 
         QuestionnaireService Service = new QuestionnaireService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
         #endregion
         #region POST 
         [Authorize]

@@ -12,14 +12,14 @@ namespace FenleRex.WelneLix.Controllers.RiskManagement
     {
 
         PFValueSetService service = new PFValueSetService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpGet]
         [Route("api/RiskManagement/GetValueSetData")]
         public HttpResponseMessage GetValueSetData()
         {
-            SelleVio.ControllerLogic res = () => {
+            RestApiHandler.ControllerLogic res = () => {
                 return service.GetActiveData();
             };
             return RestApi.GetResponse(res);
@@ -30,7 +30,7 @@ namespace FenleRex.WelneLix.Controllers.RiskManagement
         [Route("api/RiskManagement/GetValueSetDataAll")]
         public HttpResponseMessage GetValueSetDataAll()
         {
-            SelleVio.ControllerLogic res = () => {
+            RestApiHandler.ControllerLogic res = () => {
                 return service.GetData();
             };
             return RestApi.GetResponse(res);
@@ -41,7 +41,7 @@ namespace FenleRex.WelneLix.Controllers.RiskManagement
         [Route("api/RiskManagement/SaveValueSet")]
         public HttpResponseMessage SaveValueSet(PFValueSet record)
         {
-            SelleVio.ControllerLogic res = () => {
+            RestApiHandler.ControllerLogic res = () => {
                 service.Save(record);
                 return "Saved Successfully";
             };

@@ -11,14 +11,14 @@ namespace FenleRex.WelneLix.Controllers.RiskManagement
     public class PFValueSetValueController : ApiController
     {
         PFValueSetValueService service = new PFValueSetValueService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpGet]
         [Route("api/RiskManagement/{ValueSetID}/GetValueSetValueData")]
         public HttpResponseMessage GetValueSetValueData(int ValueSetID)
         {
-            SelleVio.ControllerLogic res = () =>
+            RestApiHandler.ControllerLogic res = () =>
             {
                 return service.GetActiveData(ValueSetID);
             };
@@ -30,7 +30,7 @@ namespace FenleRex.WelneLix.Controllers.RiskManagement
         [Route("api/RiskManagement/{ValueSetID}/GetValueSetValueDataAll")]
         public HttpResponseMessage GetValueSetValueDataAll(int ValueSetID)
         {
-            SelleVio.ControllerLogic res = () =>
+            RestApiHandler.ControllerLogic res = () =>
             {
                 return service.GetData(ValueSetID);
             };
@@ -42,7 +42,7 @@ namespace FenleRex.WelneLix.Controllers.RiskManagement
         [Route("api/RiskManagement/SaveValueSetValue")]
         public HttpResponseMessage SaveValueSet(PFValueSetValue record)
         {
-            SelleVio.ControllerLogic res = () =>
+            RestApiHandler.ControllerLogic res = () =>
             {
                 service.Save(record);
                 return "Saved Successfully";

@@ -2,7 +2,7 @@ using System.Data;
 using System.Net.Http;
 using System.Web.Http;
 using FenleRex.DordaTia.Utils;
-using static FenleRex.DordaTia.Utils.SelleVio;
+using static FenleRex.DordaTia.Utils.RestApiHandler;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.HCM;
 using FenleRex.WelneLix.Models.PerformancePlanManagerDashboard;
@@ -15,7 +15,7 @@ namespace FenleRex.WelneLix.Controllers.SelfAppraisal
     {
         #region Services 
         MultiraterFeedbackService Service = new MultiraterFeedbackService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         #endregion
 

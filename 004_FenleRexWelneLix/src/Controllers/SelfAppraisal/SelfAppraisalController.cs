@@ -1,7 +1,7 @@
 using System.Net.Http;
 using System.Web.Http;
 using FenleRex.DordaTia.Utils;
-using static FenleRex.DordaTia.Utils.SelleVio;
+using static FenleRex.DordaTia.Utils.RestApiHandler;
 using FenleRex.WelneLix.Models;
 using FenleRex.WelneLix.Models.HCM;
 using FenleRex.WelneLix.Services.SelfAppraisal;
@@ -12,7 +12,7 @@ namespace FenleRex.WelneLix.Controllers.SelfAppraisal
     {
         #region Services 
         SelfAppraisalServices Service = new SelfAppraisalServices();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         #endregion
 

@@ -11,14 +11,14 @@ namespace FenleRex.WelneLix.Controllers.Setups
 
         MortalityRateService Service = new MortalityRateService();
 
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpPost]
         [Route("api/Mortality/SaveMortality")]
         public HttpResponseMessage SaveMortality(MortalityRateModel record)
         {
-            SelleVio.ControllerLogic log = () =>
+            RestApiHandler.ControllerLogic log = () =>
             {
                 Service.AddMortaility(record);
                 return "Saved Successfully";
@@ -32,7 +32,7 @@ namespace FenleRex.WelneLix.Controllers.Setups
         [Route("api/Mortality/UpdateMortality")]
         public HttpResponseMessage UpateMortality(MortalityRateModel record)
         {
-            SelleVio.ControllerLogic log = () =>
+            RestApiHandler.ControllerLogic log = () =>
             {
                 Service.UpdateMortaility(record);
                 return "Saved Successfully";
@@ -45,7 +45,7 @@ namespace FenleRex.WelneLix.Controllers.Setups
         [Route("api/Mortality/DeleteMortality")]
         public HttpResponseMessage DeleteMortality(MortalityRateModel record)
         {
-            SelleVio.ControllerLogic log = () =>
+            RestApiHandler.ControllerLogic log = () =>
             {
                 Service.DeleteMortaility(record);
                 return "Saved Successfully";

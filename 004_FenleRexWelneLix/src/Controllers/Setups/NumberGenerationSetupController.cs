@@ -14,8 +14,8 @@ namespace FenleRex.WelneLix.Controllers.Setups
         [Route("api/DB/GetTableColumns")]
         public HttpResponseMessage GetTableColumns(string tableName)
         {
-            var response = new SelleVio();
-            SelleVio.ControllerLogic log = () =>
+            var response = new RestApiHandler();
+            RestApiHandler.ControllerLogic log = () =>
             {
                 return _numberGenerationService.GetTerms(tableName);
             };

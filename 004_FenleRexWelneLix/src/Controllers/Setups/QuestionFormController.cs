@@ -12,14 +12,14 @@ namespace FenleRex.WelneLix.Controllers.Setups
     {
         QuestionFormService service = new QuestionFormService();
 
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpGet]
         [Route("api/QuestionForm/GetDataAll")]
         public HttpResponseMessage GetQuestionFormDataAll()
         {
-            SelleVio.ControllerLogic log = () =>
+            RestApiHandler.ControllerLogic log = () =>
             {
                 return service.GetDataAll();
             };
@@ -31,7 +31,7 @@ namespace FenleRex.WelneLix.Controllers.Setups
         [Route("api/QuestionForm/GetData")]
         public HttpResponseMessage GetQuestionFormDataAll(QuestionFormModel record)
         {
-            SelleVio.ControllerLogic log = () =>
+            RestApiHandler.ControllerLogic log = () =>
             {
                 return service.GetData(record);
             };
@@ -43,7 +43,7 @@ namespace FenleRex.WelneLix.Controllers.Setups
         [Route("api/QuestionForm/Save")]
         public HttpResponseMessage SaveQuestionForm(QuestionFormModel[] records)
         {
-            SelleVio.ControllerLogic log = () =>
+            RestApiHandler.ControllerLogic log = () =>
             {
                 service.Save(records);
                 return "Saved Successfully";

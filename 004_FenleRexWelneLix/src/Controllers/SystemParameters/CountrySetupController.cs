@@ -14,13 +14,13 @@ namespace FenleRex.WelneLix.Controllers.SystemParameters
     {
         CountrySetupService service = new CountrySetupService();
 
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         [HttpGet]
         [Route("api/RiskManagement/GetCountries")]
         public HttpResponseMessage GetCountries()
         {
-            SelleVio.ControllerLogic log = () =>
+            RestApiHandler.ControllerLogic log = () =>
             {
                 return service.GetAllCountries();
             };
@@ -31,7 +31,7 @@ namespace FenleRex.WelneLix.Controllers.SystemParameters
         [Route("api/RiskManagement/GetAllCountries")]
         public HttpResponseMessage GetAllCountries()
         {
-            SelleVio.ControllerLogic log = () =>
+            RestApiHandler.ControllerLogic log = () =>
             {
                 return service.GetAllCountries();
             };
@@ -42,7 +42,7 @@ namespace FenleRex.WelneLix.Controllers.SystemParameters
         [Route("api/RiskManagement/GetCountrySetupDataAll")]
         public HttpResponseMessage GetCountrySetupDataAll()
         {
-            SelleVio.ControllerLogic log = () =>
+            RestApiHandler.ControllerLogic log = () =>
             {
                 return service.GetData();
             };
@@ -54,7 +54,7 @@ namespace FenleRex.WelneLix.Controllers.SystemParameters
         [Route("api/RiskManagement/SaveCountrySetup")]
         public HttpResponseMessage SaveCountrySetup(CountrySetup record)
         {
-            SelleVio.ControllerLogic log = () =>
+            RestApiHandler.ControllerLogic log = () =>
             {
                 service.Save(record);
                 return "Saved Successfully";
@@ -66,7 +66,7 @@ namespace FenleRex.WelneLix.Controllers.SystemParameters
         [Route("api/RiskManagement/SaveCity")]
         public HttpResponseMessage SaveStae(CitySetup record)
         {
-            SelleVio.ControllerLogic log = () =>
+            RestApiHandler.ControllerLogic log = () =>
             {
                 service.SaveCity(record);
                 return "City Data Saved Successfully";
@@ -79,7 +79,7 @@ namespace FenleRex.WelneLix.Controllers.SystemParameters
         [Route("api/RiskManagement/UpdateCity")]
         public HttpResponseMessage UpdateCity(CitySetup record)
         {
-            SelleVio.ControllerLogic log = () =>
+            RestApiHandler.ControllerLogic log = () =>
             {
                 service.UpdateCIty(record);
                 return "City Updated Successfully";
@@ -92,7 +92,7 @@ namespace FenleRex.WelneLix.Controllers.SystemParameters
         [Route("api/RiskManagement/DeleteCity")]
         public HttpResponseMessage DeleteCity(CitySetup record)
         {
-            SelleVio.ControllerLogic log = () =>
+            RestApiHandler.ControllerLogic log = () =>
             {
                 service.DeleteCity(record);
                 return "City Deleted Successfully";
@@ -105,7 +105,7 @@ namespace FenleRex.WelneLix.Controllers.SystemParameters
         [Route("api/RiskManagement/SaveStae")]
         public HttpResponseMessage SaveStae(StateSetup record)
         {
-            SelleVio.ControllerLogic log = () =>
+            RestApiHandler.ControllerLogic log = () =>
             {
                 service.SaveState(record);
                 return "State Saved Successfully";
@@ -118,7 +118,7 @@ namespace FenleRex.WelneLix.Controllers.SystemParameters
         [Route("api/RiskManagement/UpdateState")]
         public HttpResponseMessage UpdateStae(StateSetup record)
         {
-            SelleVio.ControllerLogic log = () =>
+            RestApiHandler.ControllerLogic log = () =>
             {
                 service.UpdateState(record);
                 return "Updated Successfully";
@@ -132,7 +132,7 @@ namespace FenleRex.WelneLix.Controllers.SystemParameters
         [Route("api/RiskManagement/DeleteState")]
         public HttpResponseMessage DeleteStae(StateSetup record)
         {
-            SelleVio.ControllerLogic log = () =>
+            RestApiHandler.ControllerLogic log = () =>
             {
                 service.DeleteStae(record);
                 return "Deleted Successfully";
@@ -144,7 +144,7 @@ namespace FenleRex.WelneLix.Controllers.SystemParameters
         [Route("api/RiskManagement/GetStates")]
         public HttpResponseMessage GetStates(string CountryCode)
         {
-            SelleVio.ControllerLogic log = () =>
+            RestApiHandler.ControllerLogic log = () =>
             {
                 return service.GetStates(CountryCode);
             };
@@ -155,7 +155,7 @@ namespace FenleRex.WelneLix.Controllers.SystemParameters
         [Route("api/RiskManagement/GetCities")]
         public HttpResponseMessage GetCities(string CountryCode, int StateCode)
         {
-            SelleVio.ControllerLogic log = () =>
+            RestApiHandler.ControllerLogic log = () =>
             {
                 return service.GetCities(CountryCode, StateCode);
             };

@@ -8,14 +8,14 @@ namespace FenleRex.WelneLix.Controllers.SystemParameters
 {
     public class DocumentReferenceNoController : ApiController
     {
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
         DocumentReferenceService service = new DocumentReferenceService();
 
         [HttpGet]
         [Route("api/DB/GetReferenceNo")]
         public HttpResponseMessage GetReferenceNo(string headerCode)
         {
-            SelleVio.ControllerLogic log = () => {
+            RestApiHandler.ControllerLogic log = () => {
                 return MakeReferenceNo(headerCode);
             };
             return RestApi.GetResponse(log);

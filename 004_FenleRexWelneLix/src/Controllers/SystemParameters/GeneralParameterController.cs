@@ -7,13 +7,13 @@ namespace FenleRex.WelneLix.Controllers.SystemParameters
     public class GeneralParameterController : ApiController
     {
         GeneralParameterService Service = new GeneralParameterService();
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
         [Authorize]
         [HttpGet]
         [Route("api/GenerlaParameter/GetData")]
         public System.Net.Http.HttpResponseMessage GetData(string SetupName,int AppId)
         {
-            SelleVio.ControllerLogic res = () => {
+            RestApiHandler.ControllerLogic res = () => {
                 return Service.GetData(AppId, SetupName);
             };
             return RestApi.GetResponse(res);

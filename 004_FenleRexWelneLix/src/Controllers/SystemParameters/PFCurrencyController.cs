@@ -15,14 +15,14 @@ namespace FenleRex.WelneLix.Controllers.SystemParameters
     {
         PFCurrencyService service = new PFCurrencyService();
 
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpGet]
         [Route("api/RiskManagement/GetCurrencyDataAll")]
         public HttpResponseMessage GetCurrencyDataAll()
         {
-            SelleVio.ControllerLogic log = () =>
+            RestApiHandler.ControllerLogic log = () =>
             {
                 return service.GetData();
             };

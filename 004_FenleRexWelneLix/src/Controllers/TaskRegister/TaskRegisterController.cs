@@ -14,14 +14,14 @@ namespace FenleRex.WelneLix.Controllers.TaskRegister
     public class TaskRegisterController : ApiController
     {
         TaskRegisterService service = new TaskRegisterService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpPost]
         [Route("api/TaskRegister/SaveData")]
         public HttpResponseMessage SaveData(TaskRegisterSetupModel model)
         {
-            SelleVio.ControllerLogic logic = () => 
+            RestApiHandler.ControllerLogic logic = () => 
             {
                 service.SaveData(model);
                 if(model.registerId == 0)
@@ -41,7 +41,7 @@ namespace FenleRex.WelneLix.Controllers.TaskRegister
         [Route("api/TaskRegister/UpdateSummary")]
         public HttpResponseMessage UpdateSummary(TaskRegisterSetupModel model)
         {
-            SelleVio.ControllerLogic logic = () => 
+            RestApiHandler.ControllerLogic logic = () => 
             {
                 service.UpdateSummary(model);
                 return "Summary for your task updated";
@@ -54,7 +54,7 @@ namespace FenleRex.WelneLix.Controllers.TaskRegister
         [Route("api/TaskRegister/GetDailyHistoryData")]
         public HttpResponseMessage GetDailyHistoryData(FenleRex.WelneLix.Models.CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic logic = () =>
+            RestApiHandler.ControllerLogic logic = () =>
             {
                 TaskRegisterSetupModel model = new TaskRegisterSetupModel();
                 model.orgId = Convert.ToInt32(record.o);
@@ -72,7 +72,7 @@ namespace FenleRex.WelneLix.Controllers.TaskRegister
         [Route("api/TaskRegister/GetLastTaskRegisterData")]
         public HttpResponseMessage GetLastTaskRegisterData(FenleRex.WelneLix.Models.CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic logic = () =>
+            RestApiHandler.ControllerLogic logic = () =>
             {
                 TaskRegisterSetupModel model = new TaskRegisterSetupModel();
                 model.orgId = Convert.ToInt32(record.o);

@@ -18,7 +18,7 @@ namespace FenleRex.WelneLix.Controllers.TaskRegister
 
         private UserProjectService service = new UserProjectService();
 
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
 
         #endregion Variables
 
@@ -29,7 +29,7 @@ namespace FenleRex.WelneLix.Controllers.TaskRegister
         [Route("api/UserProject/CloseTask")]
         public HttpResponseMessage CloseTask(TaskModel record)
         {
-            SelleVio.ControllerLogic value = () =>
+            RestApiHandler.ControllerLogic value = () =>
             {
                 service.CloseTask(record);
                 return "Task Closed";
@@ -42,7 +42,7 @@ namespace FenleRex.WelneLix.Controllers.TaskRegister
         [Route("api/UserProject/ReopenTask")]
         public HttpResponseMessage ReopenTask(TaskModel record)
         {
-            SelleVio.ControllerLogic value = () =>
+            RestApiHandler.ControllerLogic value = () =>
             {
                 service.ReopenTask(record);
                 return "Task Reopened";
@@ -55,7 +55,7 @@ namespace FenleRex.WelneLix.Controllers.TaskRegister
         [Route("api/UserProject/DeleteTask")]
         public HttpResponseMessage DeleteTask(TaskModel record)
         {
-            SelleVio.ControllerLogic value = () =>
+            RestApiHandler.ControllerLogic value = () =>
             {
                 service.DeleteTask(record);
                 DeleteTaskAttachment(record.ORG_ID, record.PROJECT_ID, record.TASK_ID, record.FILE_PATH);
@@ -69,7 +69,7 @@ namespace FenleRex.WelneLix.Controllers.TaskRegister
         [Route("api/UserProject/GetActiveTaskStage")]
         public HttpResponseMessage GetActiveTaskStage(string o,string p,string t)
         {
-            SelleVio.ControllerLogic value = () =>
+            RestApiHandler.ControllerLogic value = () =>
             {
                 return service.GetActiveTaskStage(o, p, t);
             };
@@ -81,7 +81,7 @@ namespace FenleRex.WelneLix.Controllers.TaskRegister
         [Route("api/UserProject/CustomQueryForUserProject")]
         public HttpResponseMessage CustomQueryForUserProject(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic value = () =>
+            RestApiHandler.ControllerLogic value = () =>
             {
                 return service.CustomQueryForUserProject(record.o, record.p1, record.a);
             };
@@ -93,7 +93,7 @@ namespace FenleRex.WelneLix.Controllers.TaskRegister
         [Route("api/UserProject/GetUpdateHistoryData")]
         public HttpResponseMessage GetUpdateHistoryData(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic value = () =>
+            RestApiHandler.ControllerLogic value = () =>
             {
                 UserProjectModel model = new UserProjectModel();
                 model.ORG_ID = Convert.ToInt32(record.o);
@@ -109,7 +109,7 @@ namespace FenleRex.WelneLix.Controllers.TaskRegister
         [Route("api/UserProject/GetSupervisorHierarchyData")]
         public HttpResponseMessage GetSupervisorHierarchyData(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic value = () =>
+            RestApiHandler.ControllerLogic value = () =>
             {
                 UserProjectModel model = new UserProjectModel();
                 model.ORG_ID = Convert.ToInt32(record.o);
@@ -124,7 +124,7 @@ namespace FenleRex.WelneLix.Controllers.TaskRegister
         [Route("api/UserProject/GetTasksData")]
         public HttpResponseMessage GetTasksData(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic value = () =>
+            RestApiHandler.ControllerLogic value = () =>
             {
                 UserProjectModel model = new UserProjectModel();
                 model.ORG_ID = Convert.ToInt32(record.o);
@@ -144,7 +144,7 @@ namespace FenleRex.WelneLix.Controllers.TaskRegister
         [Route("api/UserProject/GetDailyHistoryData")]
         public HttpResponseMessage GetDailyHistoryData(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic value = () =>
+            RestApiHandler.ControllerLogic value = () =>
             {
                 UserProjectModel model = new UserProjectModel();
                 model.ORG_ID = Convert.ToInt32(record.o);
@@ -162,7 +162,7 @@ namespace FenleRex.WelneLix.Controllers.TaskRegister
         [Route("api/UserProject/GetProjects")]
         public HttpResponseMessage GetProjects(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic value = () =>
+            RestApiHandler.ControllerLogic value = () =>
             {
                 return service.GetProject(record.o);
             };
@@ -174,7 +174,7 @@ namespace FenleRex.WelneLix.Controllers.TaskRegister
         [Route("api/UserProject/GetUserProjects")]
         public HttpResponseMessage GetUserProjects(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic value = () =>
+            RestApiHandler.ControllerLogic value = () =>
             {
                 return service.GetUserProjects(record.o, record.p1);
             };
@@ -186,7 +186,7 @@ namespace FenleRex.WelneLix.Controllers.TaskRegister
         [Route("api/UserProject/GetProjectTasks")]
         public HttpResponseMessage GetProjectTasks(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic value = () =>
+            RestApiHandler.ControllerLogic value = () =>
             {
                 return service.GetProjectTasks(record.o,record.p1);
             };
@@ -198,7 +198,7 @@ namespace FenleRex.WelneLix.Controllers.TaskRegister
         [Route("api/UserProject/GetTaskDetail")]
         public HttpResponseMessage GetTaskDetail(CommonParamsDataModelForPost model)
         {
-            SelleVio.ControllerLogic value = () =>
+            RestApiHandler.ControllerLogic value = () =>
             {
                 return service.GetTaskDetail(model.o, model.p1, model.p2);
             };
@@ -210,7 +210,7 @@ namespace FenleRex.WelneLix.Controllers.TaskRegister
         [Route("api/UserProject/GetProjectTeam")]
         public HttpResponseMessage GetProjectTeam(CommonParamsDataModelForPost model)
         {
-            SelleVio.ControllerLogic value = () =>
+            RestApiHandler.ControllerLogic value = () =>
             {
                 return service.GetProjectTeam(Convert.ToInt32(model.o), Convert.ToInt32(model.p1));
             };
@@ -240,7 +240,7 @@ namespace FenleRex.WelneLix.Controllers.TaskRegister
         [Route("api/UserProject/ProjectTask/{ORG_ID}/{PROJECT_ID}/{TASK_ID}/UploadAttachments")]
         public HttpResponseMessage UploadTaskAttachments(int ORG_ID, int PROJECT_ID, int TASK_ID)
         {
-            SelleVio.ControllerLogic value = () =>
+            RestApiHandler.ControllerLogic value = () =>
             {
                 var folderName = System.IO.Path.Combine(ProjectGlobalValues.GetFilingUploadPath(), "Task"
                                                           , "ORG_" + ORG_ID
@@ -286,7 +286,7 @@ namespace FenleRex.WelneLix.Controllers.TaskRegister
         [Route("api/UserProject/{ORG_ID}/{PROJECT_ID}/{TASK_ID}/UploadAttachments")]
         public HttpResponseMessage UploadAttachments(int ORG_ID,int PROJECT_ID,int TASK_ID)
         {
-            SelleVio.ControllerLogic value = () =>
+            RestApiHandler.ControllerLogic value = () =>
             {
                 var folderName = System.IO.Path.Combine(ProjectGlobalValues.GetFilingUploadPath(), "TaskUpdate"
                                                           , "ORG_" + ORG_ID
@@ -327,7 +327,7 @@ namespace FenleRex.WelneLix.Controllers.TaskRegister
         [Route("api/UserProject/SaveTaskUpdate")]
         public HttpResponseMessage SaveTaskUpdate(UserProjectModel record)
         {
-            SelleVio.ControllerLogic value = () =>
+            RestApiHandler.ControllerLogic value = () =>
             {
                 var folderName = System.IO.Path.Combine(ProjectGlobalValues.GetFilingUploadPath(), "TaskUpdate"
                                                                               , "ORG_" + record.ORG_ID
@@ -344,7 +344,7 @@ namespace FenleRex.WelneLix.Controllers.TaskRegister
         [Route("api/UserProject/DeleteTaskUpdate")]
         public HttpResponseMessage DeleteTaskUpdate(UserProjectModel record)
         {
-            SelleVio.ControllerLogic value = () =>
+            RestApiHandler.ControllerLogic value = () =>
             {
                 DeleteAttachment(record.ORG_ID, record.PROJECT_ID, record.TASK_ID, record.FILE_PATH);
                 service.DeleteTaskUpdate(record);
@@ -358,7 +358,7 @@ namespace FenleRex.WelneLix.Controllers.TaskRegister
         [Route("api/UserProject/DownloadFile/{ORG_ID}/{PROJECT_ID}/{TASK_ID}/{FileName}")]
         public HttpResponseMessage DownloadFile(int ORG_ID, int PROJECT_ID, int TASK_ID, string FileName)
         {
-            SelleVio.FileDownload value = () =>
+            RestApiHandler.FileDownload value = () =>
             {
                 var folder = System.IO.Path.Combine(ProjectGlobalValues.GetFilingUploadPath(), "TaskUpdate"
                                                           , "ORG_" + ORG_ID
@@ -378,7 +378,7 @@ namespace FenleRex.WelneLix.Controllers.TaskRegister
         [Route("api/UserProject/DownloadTaskFile/{ORG_ID}/{PROJECT_ID}/{TASK_ID}/{FileName}")]
         public HttpResponseMessage DownloadTaskFile(int ORG_ID, int PROJECT_ID, int TASK_ID, string FileName)
         {
-            SelleVio.FileDownload value = () =>
+            RestApiHandler.FileDownload value = () =>
             {
                 var folder = System.IO.Path.Combine(ProjectGlobalValues.GetFilingUploadPath(), "Task"
                                                           , "ORG_" + ORG_ID
@@ -438,7 +438,7 @@ namespace FenleRex.WelneLix.Controllers.TaskRegister
         [Route("api/UserProject/CloseProjectStage")]
         public HttpResponseMessage CloseProjectStage(TaskModel model)
         {
-            SelleVio.ControllerLogic value = () =>
+            RestApiHandler.ControllerLogic value = () =>
             {
                 service.CloseProjectStage(model);
                 return "Project Stage Closed";
@@ -451,7 +451,7 @@ namespace FenleRex.WelneLix.Controllers.TaskRegister
         [Route("api/UserProject/CustomQueryForProjectStage")]
         public HttpResponseMessage CustomQueryForProjectStage(CommonParamsDataModelForPost model)
         {
-            SelleVio.ControllerLogic value = () =>
+            RestApiHandler.ControllerLogic value = () =>
             {
                 TaskModel record = new TaskModel();
                 record.ORG_ID = Convert.ToInt32(model.o);
@@ -466,7 +466,7 @@ namespace FenleRex.WelneLix.Controllers.TaskRegister
         [Route("api/UserProject/ReassignTask")]
         public HttpResponseMessage ReassignTask(TaskModel record)
         {
-            SelleVio.ControllerLogic value = () =>
+            RestApiHandler.ControllerLogic value = () =>
             {
                 service.ReassignTask(record);
                 return "Task Reassigned";
@@ -479,7 +479,7 @@ namespace FenleRex.WelneLix.Controllers.TaskRegister
         [Route("api/UserProject/HoldUnHoldTask")]
         public HttpResponseMessage HoldUnHoldTask(TaskModel record)
         {
-            SelleVio.ControllerLogic value = () =>
+            RestApiHandler.ControllerLogic value = () =>
             {
                 service.HoldUnHoldTask(record);
                 if(record.TASK_STATUS=="IP")
@@ -500,7 +500,7 @@ namespace FenleRex.WelneLix.Controllers.TaskRegister
         [Route("api/UserProject/GetMappedProjectStage")]
         public HttpResponseMessage GetMappedProjectStage(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic value = () =>
+            RestApiHandler.ControllerLogic value = () =>
             {
                 TaskModel model = new TaskModel();
                 model.ORG_ID = record.o.ToInt32();
@@ -516,7 +516,7 @@ namespace FenleRex.WelneLix.Controllers.TaskRegister
         [Route("api/UserProject/GetUncompletedTaskCount")]
         public HttpResponseMessage GetUncompletedTaskCount(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic value = () =>
+            RestApiHandler.ControllerLogic value = () =>
             {
                 TaskModel model = new TaskModel();
                 model.ORG_ID = record.o.ToInt32();
@@ -532,7 +532,7 @@ namespace FenleRex.WelneLix.Controllers.TaskRegister
         [Route("api/UserProject/GetProjectTaskData")]
         public HttpResponseMessage GetProjectTaskData(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic value = () =>
+            RestApiHandler.ControllerLogic value = () =>
             {
                 TaskModel model = new TaskModel();
                 model.ORG_ID = record.o.ToInt32();
@@ -550,7 +550,7 @@ namespace FenleRex.WelneLix.Controllers.TaskRegister
         [Route("api/UserProject/GetCCUserData")]
         public HttpResponseMessage GetCCUserData(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic value = () =>
+            RestApiHandler.ControllerLogic value = () =>
             {
                 TaskModel model = new TaskModel();
                 model.ORG_ID = record.o.ToInt32();
@@ -566,7 +566,7 @@ namespace FenleRex.WelneLix.Controllers.TaskRegister
         [Route("api/UserProject/GetTaskUpdateData")]
         public HttpResponseMessage GetTaskUpdateData(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic value = () =>
+            RestApiHandler.ControllerLogic value = () =>
             {
                 TaskModel model = new TaskModel();
                 model.ORG_ID = record.o.ToInt32();
@@ -583,7 +583,7 @@ namespace FenleRex.WelneLix.Controllers.TaskRegister
         [Route("api/UserProject/GetMyTasksData")]
         public HttpResponseMessage GetMyTasksData(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic value = () =>
+            RestApiHandler.ControllerLogic value = () =>
             {
                 TaskModel model = new TaskModel();
                 model.ORG_ID = record.o.ToInt32();
@@ -602,7 +602,7 @@ namespace FenleRex.WelneLix.Controllers.TaskRegister
         [Route("api/UserProject/GetAssignedByMeData")]
         public HttpResponseMessage GetAssignedByMeData(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic value = () =>
+            RestApiHandler.ControllerLogic value = () =>
             {
                 TaskModel model = new TaskModel();
                 model.ORG_ID = record.o.ToInt32();
@@ -621,7 +621,7 @@ namespace FenleRex.WelneLix.Controllers.TaskRegister
         [Route("api/UserProject/GetUserName")]
         public HttpResponseMessage GetUserName(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic value = () =>
+            RestApiHandler.ControllerLogic value = () =>
             {
                 TaskModel model = new TaskModel();
                 model.UserId = record.p1.ToInt32();
@@ -635,7 +635,7 @@ namespace FenleRex.WelneLix.Controllers.TaskRegister
         [Route("api/UserProject/GetTaskStage")]
         public HttpResponseMessage GetTaskStage(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic value = () =>
+            RestApiHandler.ControllerLogic value = () =>
             {
                 TaskModel model = new TaskModel();
                 model.ORG_ID = record.o.ToInt32();
@@ -649,7 +649,7 @@ namespace FenleRex.WelneLix.Controllers.TaskRegister
         [Route("api/UserProject/GetUsers")]
         public HttpResponseMessage GetUsers(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic value = () =>
+            RestApiHandler.ControllerLogic value = () =>
             {
                 TaskModel model = new TaskModel();
                 model.ORG_ID = record.o.ToInt32();
@@ -663,7 +663,7 @@ namespace FenleRex.WelneLix.Controllers.TaskRegister
         [Route("api/UserProject/GetProjectTeeam")]
         public HttpResponseMessage GetProjectTeeam(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic value = () =>
+            RestApiHandler.ControllerLogic value = () =>
             {
                 TaskModel model = new TaskModel();
                 model.ORG_ID = record.o.ToInt32();

@@ -18,7 +18,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
     [RoutePrefix("api/Ticket")]
     public class TicketController : ApiController
     {
-        SelleVio RestApi = new SelleVio();
+        RestApiHandler RestApi = new RestApiHandler();
         TicketService TicketData = new TicketService();
         Services.ILAS.ProposalEntryService ProposalData = new Services.ILAS.ProposalEntryService();
 
@@ -27,7 +27,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
         [Route("GetAssignedTo")]
         public HttpResponseMessage GetAssignedTo(CommonParamsDataModelForPost record)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -43,7 +43,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
         [Route("GetISMDepartmentMapping")]
         public HttpResponseMessage GetISMDepartmentMapping(CommonParamsDataModelForPost model)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
 
                 return TicketData.GetISMDepartmentMapping(model.o, model.p1, model.p2);
@@ -57,7 +57,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
         [Route("GetISMReassignMapping")]
         public HttpResponseMessage GetISMReassignMapping(CommonParamsDataModelForPost model)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return TicketData.GetISMReassignMapping(model.o, model.p1, model.p2, model.p3);
             });
@@ -70,7 +70,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
         [Route("GetAssignedBy")]
         public HttpResponseMessage GetAssignedBy(CommonParamsDataModelForPost record)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -86,7 +86,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
         [Route("GetPolicies")]
         public HttpResponseMessage GetPolicies(CommonParamsDataModelForPost record)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -101,7 +101,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
         [Route("GetTaxYears")]
         public HttpResponseMessage GetTaxYears(CommonParamsDataModelForPost record)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -116,7 +116,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
         [Route("GetTaxYear")]
         public HttpResponseMessage GetTaxYear(CommonParamsDataModelForPost record)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -133,7 +133,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
         [Route("GetTicketType")]
         public HttpResponseMessage GetTicketType(CommonParamsDataModelForPost record)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 TicketModel model = new TicketModel();
                 model.ORG_ID = record.o;
@@ -148,7 +148,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
         [Route("GetTicketSubType")]
         public HttpResponseMessage GetTicketSubType(CommonParamsDataModelForPost record)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 TicketModel model = new TicketModel();
                 model.ORG_ID = record.o;
@@ -164,7 +164,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
         [Route("GetResponsibleDepartments")]
         public HttpResponseMessage GetResponsibleDepartments(CommonParamsDataModelForPost record)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 TicketModel model = new TicketModel();
                 model.ORG_ID = record.o;
@@ -179,7 +179,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
         [Route("GetISM")]
         public HttpResponseMessage GetISM(CommonParamsDataModelForPost record)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 TicketModel model = new TicketModel();
                 model.ORG_ID = record.o;
@@ -195,7 +195,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
         [Route("GetResponsiblePersons")]
         public HttpResponseMessage GetResponsiblePersons(CommonParamsDataModelForPost record)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 TicketModel model = new TicketModel();
                 model.ORG_ID = record.o;
@@ -212,7 +212,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
         [Route("GetAgentPartner")]
         public HttpResponseMessage GetAgentPartner(CommonParamsDataModelForPost model)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return TicketData.GetAgentPartner(model.o, model.a);
             });
@@ -224,7 +224,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
         [Route("GetOperationMode")]
         public HttpResponseMessage GetOperationMode(CommonParamsDataModelForPost record)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 TicketModel model = new TicketModel();
                 model.ORG_ID = record.o;
@@ -240,7 +240,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
         [Route("GetILDocument")]
         public HttpResponseMessage GetILDocument(CommonParamsDataModelForPost record)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -265,7 +265,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
         [Route("GetTicketLookUp")]
         public HttpResponseMessage GetTicketLookUp(CommonParamsDataModelForPost record)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 
 
@@ -280,7 +280,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
         [Route("GetTicketSubTypeAttachment")]
         public HttpResponseMessage GetTicketSubTypeAttachment(CommonParamsDataModelForPost record)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 TicketModel model = new TicketModel();
                 model.ORG_ID = record.o;
@@ -299,7 +299,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
         [Route("DownloadSelectedSubTypeAttachment")]
         public HttpResponseMessage DownloadSelectedSubTypeAttachment(string filePath)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return null;
             });
@@ -312,7 +312,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
         [Route("UploadTicketAttachment")]
         public HttpResponseMessage UploadTicketAttachment()
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var httpRequest = HttpContext.Current.Request;
                 var request = httpRequest.Form;
@@ -370,7 +370,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
         [Route("UploadTicketUpdateAttachment")]
         public HttpResponseMessage UploadTicketUpdateAttachment()
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var httpRequest = HttpContext.Current.Request;
                 var request = httpRequest.Form;
@@ -436,7 +436,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
         [Route("UploadTicketCompletionAttachment")]
         public HttpResponseMessage UploadTicketCompletionAttachment()
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 var httpRequest = HttpContext.Current.Request;
                 var request = httpRequest.Form;
@@ -503,7 +503,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
         [Route("DownloadTicketAttachment")]
         public HttpResponseMessage DownloadTicketAttachment(string fileName, string documentNo)
         {
-            var controllerLogic = new SelleVio.FileDownload(() =>
+            var controllerLogic = new RestApiHandler.FileDownload(() =>
             {
                 string uploadPath = CacheManager.GetReserveWord("TICKET_UPLOAD_PATH");
                 string ticketPath = CacheManager.GetReserveWord("TICKET_PATH");
@@ -524,7 +524,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
         [Route("CustomQueryForTicket")]
         public HttpResponseMessage CustomQueryForTicket(CommonParamsDataModelForPost model)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 TicketModel ticketModel = new TicketModel();
                 ticketModel.ORG_ID = model.o;
@@ -540,7 +540,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
         [Route("CustomQueryForResponsiblePerson")]
         public HttpResponseMessage CustomQueryForResponsiblePerson(CommonParamsDataModelForPost model)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 TicketModel ticketModel = new TicketModel();
                 ticketModel.ORG_ID = model.o;
@@ -555,7 +555,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
         [Route("GetTicketsForManagerDashboard")]
         public HttpResponseMessage GetTicketsForManagerDashboard(CommonParamsDataModelForPost record)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 TicketModel model = new TicketModel();
                 model.ORG_ID = record.o;
@@ -569,7 +569,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
         [Route("GetDepartmentUsers")]
         public HttpResponseMessage GetDepartmentUsers(CommonParamsDataModelForPost record)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 TicketModel model = new TicketModel();
                 model.ORG_ID = record.o;
@@ -584,7 +584,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
         [Route("GetTicket")]
         public HttpResponseMessage GetTicket(CommonParamsDataModelForPost record)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 TicketModel model = new TicketModel();
                 model.ORG_ID = record.o;
@@ -600,7 +600,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
         [Route("IsDepartmentUser")]
         public HttpResponseMessage IsDepartmentUser(CommonParamsDataModelForPost record)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 
 
@@ -615,7 +615,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
         [Route("AssignTicketToOtherEmployee")]
         public HttpResponseMessage AssignTicketToOtherEmployee(TicketModel model)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 TicketData.AssignTicketToOtherEmployee(model);
                 
@@ -632,7 +632,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
         [Route("AssignToTeamMember")]
         public HttpResponseMessage AssignToTeamMember(TicketModel model)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 TicketData.AssignTicketToOtherEmployee(model);
                 model.TKT_UPDATE_DESCRIPTION = "Ticket transferred to " + model.RESPONSIBLE_PERSON;
@@ -648,7 +648,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
         [Route("TransferToOtherDepartment")]
         public HttpResponseMessage TransferToOtherDepartment(TicketModel model)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 TicketData.TransferToOtherDepartment(model);
                 
@@ -666,7 +666,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
         [Route("CompleteTicket")]
         public HttpResponseMessage CompleteTicket(TicketModel model)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 TicketData.CompleteTicket(model);
                 model.TKT_UPDATE_DESCRIPTION = "Ticket Closed by: " + UserGlobals.GetUserName();
@@ -683,7 +683,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
         [Route("CustomQueryForTicketSubType")]
         public HttpResponseMessage CustomQueryForTicketSubType(CommonParamsDataModelForPost model)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 TicketModel ticketModel = new TicketModel();
                 ticketModel.ORG_ID = model.o;
@@ -698,7 +698,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
         [Route("DownloadTicketCompleteAttachment/{Org_id}/{TicketId}/{ticketType}/{ticketSubType}")]
         public HttpResponseMessage DownloadTicketCompleteAttachment(string Org_id, string TicketId, string ticketType, string ticketSubType)
         {
-            var controllerLogic = new SelleVio.FileDownload(() =>
+            var controllerLogic = new RestApiHandler.FileDownload(() =>
             {
 
                 string path = TicketData.GetCompletionAttachmentPath(Org_id, TicketId,ticketType, ticketSubType);
@@ -713,7 +713,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
         [Route("DownloadTicketUpdateAttachment")]
         public HttpResponseMessage DownloadTicketUpdateAttachment(string filePath)
         {
-            var controllerLogic = new SelleVio.FileDownload(() =>
+            var controllerLogic = new RestApiHandler.FileDownload(() =>
             {
                 string path = filePath.Replace(('='), ('\\'));
 
@@ -741,7 +741,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
         [Route("GetDepartmentsUserData")]
         public HttpResponseMessage GetDepartmentsUserData(CommonParamsDataModelForPost model)
         {
-            var controllerLogic = new SelleVio.ControllerLogic(() =>
+            var controllerLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 TicketModel ticketModel = new TicketModel();
                 ticketModel.ORG_ID = model.o;

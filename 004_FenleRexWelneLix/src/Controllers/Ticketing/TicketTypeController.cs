@@ -19,7 +19,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
     public class TicketTypeController : ApiController
     {
         #region global declaration
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
         private TicketService service = new TicketService();
         
         private ProposalEntryService proposalEntryService = new ProposalEntryService();
@@ -30,7 +30,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
         [Route("GetDepartmentTeamMembers")]
         public HttpResponseMessage GetDepartmentTeamMembers(FenleRex.WelneLix.Models.CommonParamsDataModelForPost model)
         {
-            SelleVio.ControllerLogic logic =
+            RestApiHandler.ControllerLogic logic =
                 () => { return service.GetDepartmentTeamMembers(model.o, model.a, model.p1); };
             return RestApi.GetResponse(logic);
         }
@@ -40,7 +40,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
         [Route("CustomQueryISMReassignmapping")]
         public HttpResponseMessage CustomQueryISMReassignmapping(FenleRex.WelneLix.Models.CommonParamsDataModelForPost model)
         {
-            SelleVio.ControllerLogic logic =
+            RestApiHandler.ControllerLogic logic =
                 () => { return service.CustomQueryISMReassignmapping(model.o, model.p1, model.p2); };
             return RestApi.GetResponse(logic);
         }
@@ -50,7 +50,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
         [Route("UploadAttachment")]
         public HttpResponseMessage UploadAttachment()
         {
-            SelleVio.ControllerLogic logic = () =>
+            RestApiHandler.ControllerLogic logic = () =>
             {
                
                     HttpRequest httpRequest = HttpContext.Current.Request;
@@ -93,7 +93,7 @@ namespace FenleRex.WelneLix.Controllers.Ticketing
         [Route("DownloadAttachment")]
         public HttpResponseMessage DownloadAttachment(string fileName, int ticketSubTypeId)
         {
-            SelleVio.FileDownload downloadLogic = () =>
+            RestApiHandler.FileDownload downloadLogic = () =>
             {
                 string uploadPath = CacheManager.GetReserveWord("TICKET_UPLOAD_PATH");
                 string typePath = CacheManager.GetReserveWord("TICKET_SUB_TYPE_PATH");

@@ -14,7 +14,7 @@ namespace FenleRex.WelneLix.Controllers.TransactionType
         /// Web API creates a controller per request, so these instances are not shared between
         /// requests.
         /// </summary>
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
         TransactionTypeService service = new TransactionTypeService();
 
         #region Transaction Type Mapping
@@ -29,7 +29,7 @@ namespace FenleRex.WelneLix.Controllers.TransactionType
         {
             // The service call is wrapped in a delegate so the handler runs it and builds the
             // response wrapper; nothing reaches the service until GetResponse invokes it.
-            var RestApiLogic = new SelleVio.ControllerLogic(() =>
+            var RestApiLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 return service.CustomQueryForTransactionTypeMatrix(model.o);
             });
@@ -42,7 +42,7 @@ namespace FenleRex.WelneLix.Controllers.TransactionType
         [Route("GetCustomQueryForTransactionTypeMappingWithStatus")]
         public HttpResponseMessage GetCustomQueryForTransactionTypeMappingWithStatus(CommonParamsDataModelForPost model)
         {
-            var RestApiLogic = new SelleVio.ControllerLogic(() =>
+            var RestApiLogic = new RestApiHandler.ControllerLogic(() =>
             {
                 // Same query as the plain action, but model.p1 is passed along as the status
                 // filter.

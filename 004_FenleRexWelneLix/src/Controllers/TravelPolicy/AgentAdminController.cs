@@ -1,6 +1,6 @@
 using System.Net.Http;
 using System.Web.Http;
-using static FenleRex.DordaTia.Utils.SelleVio;
+using static FenleRex.DordaTia.Utils.RestApiHandler;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Services.Travel;
 using FenleRex.WelneLix.Models;
@@ -15,14 +15,14 @@ namespace FenleRex.WelneLix.Controllers.TravelPolicy
     public class AgentAdminController : ApiController
     {
         private readonly AgentAdminService Service = new AgentAdminService();
-        private readonly SelleVio RestApi = new SelleVio();
+        private readonly RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpGet]
         [Route("GetMappedBranches")]
         public HttpResponseMessage GetPlans(string ORG_ID, string USERID)
         {
-            SelleVio.ControllerLogic Funct = () =>
+            RestApiHandler.ControllerLogic Funct = () =>
             {
                 return Service.GetMappedBranches(ORG_ID, USERID);
             };
@@ -33,7 +33,7 @@ namespace FenleRex.WelneLix.Controllers.TravelPolicy
         [Route("CustomQueryAgentAdmin")]
         public HttpResponseMessage CustomQueryAgentAdmin(CommonParamsDataModel model)
         {
-            SelleVio.ControllerLogic Funct = () =>
+            RestApiHandler.ControllerLogic Funct = () =>
             {
                 // Only OrgId from the posted model reaches the service.
                 return Service.CustomQueryAgentAdmin(model.OrgId);

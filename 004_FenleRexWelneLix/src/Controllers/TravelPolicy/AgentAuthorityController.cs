@@ -1,6 +1,6 @@
 using System.Net.Http;
 using System.Web.Http;
-using static FenleRex.DordaTia.Utils.SelleVio;
+using static FenleRex.DordaTia.Utils.RestApiHandler;
 using FenleRex.DordaTia.Utils;
 using FenleRex.WelneLix.Services.Travel;
 using System;
@@ -12,7 +12,7 @@ namespace FenleRex.WelneLix.Controllers.TravelPolicy
     public class AgentAuthorityController : ApiController
     {
         private readonly AgentAuthorityService Service = new AgentAuthorityService();
-        private readonly SelleVio RestApi = new SelleVio();
+        private readonly RestApiHandler RestApi = new RestApiHandler();
 
         /// <summary>
         /// Route segments bind by name to the parameters, so they must match ORG_ID and BRANCH_ID
@@ -23,7 +23,7 @@ namespace FenleRex.WelneLix.Controllers.TravelPolicy
         [Route("GetPlans/{ORG_ID}/{BRANCH_ID}")]
         public HttpResponseMessage GetPlans(string ORG_ID,string BRANCH_ID)
         {
-            SelleVio.ControllerLogic Funct = () =>
+            RestApiHandler.ControllerLogic Funct = () =>
             {
                 return Service.GetPlans(ORG_ID, BRANCH_ID);
             };
@@ -34,7 +34,7 @@ namespace FenleRex.WelneLix.Controllers.TravelPolicy
         [Route("GetSavedPlanMapping/{ORG_ID}/{USER_ID}/{BRANCH_ID}")]
         public HttpResponseMessage GetSavedPlanMapping(string ORG_ID, string USER_ID, string BRANCH_ID)
         {
-            SelleVio.ControllerLogic Funct = () =>
+            RestApiHandler.ControllerLogic Funct = () =>
             {
                 return Service.GetSavedPlanMapping(ORG_ID, USER_ID, BRANCH_ID);
             };
@@ -48,7 +48,7 @@ namespace FenleRex.WelneLix.Controllers.TravelPolicy
         [Route("GetLoginUserId")]
         public HttpResponseMessage GetLoginUserId()
         {
-            SelleVio.ControllerLogic Funct = () =>
+            RestApiHandler.ControllerLogic Funct = () =>
             {
                 return Service.GetLoginUserId();
             };
@@ -60,7 +60,7 @@ namespace FenleRex.WelneLix.Controllers.TravelPolicy
         [Route("GetAgentInformation")]
         public HttpResponseMessage GetAgentInformation(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic Funct = () =>
+            RestApiHandler.ControllerLogic Funct = () =>
             {
                 // The posted o and p1 strings are turned into OrgId and BranchId. Convert.ToInt32
                 // gives 0 for null and throws on non-numeric text, which fails the request inside

@@ -12,14 +12,14 @@ namespace FenleRex.WelneLix.Controllers.TravelPolicy
 {
     public class TravelPolicyController : ApiController
     {
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
         TravelPolicyService Service = new TravelPolicyService();
         [Authorize]
         [HttpPost, Route("api/TravelPolicy/ClearPolicy")]
 
         public HttpResponseMessage ClearPolicy(TravelModel model)
         {
-            SelleVio.ControllerLogic cl = delegate ()
+            RestApiHandler.ControllerLogic cl = delegate ()
             {
                 Service.ClearPolicy(model);
                 return "Updated Travel Policy.";
@@ -30,7 +30,7 @@ namespace FenleRex.WelneLix.Controllers.TravelPolicy
         [HttpPost, Route("api/TravelPolicy/GetLookUpForTravelPolicy")]
         public HttpResponseMessage GetLookUpForTravelPolicy(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic cl = delegate ()
+            RestApiHandler.ControllerLogic cl = delegate ()
             {
                 TravelModel model = new TravelModel();
                 model.OrgId = record.o.ToInt32();
@@ -48,7 +48,7 @@ namespace FenleRex.WelneLix.Controllers.TravelPolicy
         [HttpPost, Route("api/TravelPolicy/GetBusinessClass")]
         public HttpResponseMessage GetBusinessClass(CommonParamsDataModelForPost cModel)
         {
-            SelleVio.ControllerLogic cl = delegate ()
+            RestApiHandler.ControllerLogic cl = delegate ()
             {
                 TravelModel model = new TravelModel();
                 model.OrgId = cModel.o.ToInt32();
@@ -59,7 +59,7 @@ namespace FenleRex.WelneLix.Controllers.TravelPolicy
         [HttpPost, Route("api/TravelPolicy/GetSubClass")]
         public HttpResponseMessage GetSubClass(CommonParamsDataModelForPost cModel)
         {
-            SelleVio.ControllerLogic cl = delegate ()
+            RestApiHandler.ControllerLogic cl = delegate ()
             {
                 TravelModel model = new TravelModel();
                 model.OrgId = cModel.o.ToInt32();
@@ -71,7 +71,7 @@ namespace FenleRex.WelneLix.Controllers.TravelPolicy
         [HttpPost, Route("api/TravelPolicy/GetCustomFormData")]
         public HttpResponseMessage GetCustomFormData(CommonParamsDataModelForPost cModel)
         {
-            SelleVio.ControllerLogic cl = delegate ()
+            RestApiHandler.ControllerLogic cl = delegate ()
             {
                 TravelModel model = new TravelModel();
                 model.OrgId = cModel.o.ToInt32();
@@ -85,7 +85,7 @@ namespace FenleRex.WelneLix.Controllers.TravelPolicy
         [HttpPost, Route("api/TravelPolicy/GetSavedFamilyInfo")]
         public HttpResponseMessage GetSavedFamilyInfo(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic cl = delegate ()
+            RestApiHandler.ControllerLogic cl = delegate ()
             {
                 int OrgId = Convert.ToInt32(record.o);
                 string p1 = record.p1;
@@ -98,7 +98,7 @@ namespace FenleRex.WelneLix.Controllers.TravelPolicy
         [HttpPost, Route("api/TravelPolicy/GetLookUpForStatus")]
         public HttpResponseMessage GetLookUpForStatus(CommonParamsDataModelForPost cModel)
         {
-            SelleVio.ControllerLogic cl = delegate ()
+            RestApiHandler.ControllerLogic cl = delegate ()
             {
                 return Service.GetLookUpForStatus(cModel.o, cModel.a, cModel.b, cModel.p1, cModel.p2);
             };
@@ -108,7 +108,7 @@ namespace FenleRex.WelneLix.Controllers.TravelPolicy
         [HttpPost, Route("api/TravelPolicy/GetBeneficaries")]
         public HttpResponseMessage GetBeneficaries(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic cl = delegate ()
+            RestApiHandler.ControllerLogic cl = delegate ()
             {
                 return Service.GetBeneficaries(record.o, record.p1, record.p2);
             };
@@ -117,7 +117,7 @@ namespace FenleRex.WelneLix.Controllers.TravelPolicy
         [HttpPost, Route("api/TravelPolicy/GetUserRole")]
         public HttpResponseMessage GetUserRole(CommonParamsDataModelForPost cModel)
         {
-            SelleVio.ControllerLogic cl = delegate ()
+            RestApiHandler.ControllerLogic cl = delegate ()
             {
                 return Service.GetRoleOfTheUser(cModel.a);
             };
@@ -128,7 +128,7 @@ namespace FenleRex.WelneLix.Controllers.TravelPolicy
         [Route("api/TravelPolicy/GetTravelPolicyDataAgainstAgent")]
         public HttpResponseMessage GetTravelPolicyDataAgainstAgent(CommonParamsDataModelForPost cModel)
         {
-            SelleVio.ControllerLogic cl = delegate ()
+            RestApiHandler.ControllerLogic cl = delegate ()
 
             {
                 TravelModel model = new TravelModel();
@@ -147,7 +147,7 @@ namespace FenleRex.WelneLix.Controllers.TravelPolicy
         [Route("api/TravelPolicy/GetTravelReceiptDataAgainstAgent")]
         public HttpResponseMessage GetTravelReceiptDataAgainstAgent(CommonParamsDataModelForPost cModel)
         {
-            SelleVio.ControllerLogic cl = delegate ()
+            RestApiHandler.ControllerLogic cl = delegate ()
             {
                 TravelModel model = new TravelModel();
                 model.OrgId = Convert.ToInt32(cModel.o);
@@ -164,7 +164,7 @@ namespace FenleRex.WelneLix.Controllers.TravelPolicy
         [Route("api/TravelPolicy/GetLookUp")]
         public HttpResponseMessage GetLookUp(CommonParamsDataModelForPost cModel)
         {
-            SelleVio.ControllerLogic cl = delegate ()
+            RestApiHandler.ControllerLogic cl = delegate ()
             {
                 TravelModel model = new TravelModel();
                 model.OrgId = Convert.ToInt32(cModel.o);
@@ -179,7 +179,7 @@ namespace FenleRex.WelneLix.Controllers.TravelPolicy
         [Route("api/TravelPolicy/GetApprovedAgents")]
         public HttpResponseMessage GetApprovedAgents(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic cl = delegate ()
+            RestApiHandler.ControllerLogic cl = delegate ()
             {
                 TravelModel model = new TravelModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -192,7 +192,7 @@ namespace FenleRex.WelneLix.Controllers.TravelPolicy
         [HttpPost, Route("api/TravelPolicy/LoadTravelInvoiceDetailGrid")]
         public HttpResponseMessage LoadTravelInvoiceDetailGrid(CommonParamsDataModelForPost cModel)
         {
-            SelleVio.ControllerLogic cl = delegate ()
+            RestApiHandler.ControllerLogic cl = delegate ()
             {
                 TravelModel Model = new TravelModel();
                 Model.OrgId = Convert.ToInt32(cModel.o);
@@ -206,7 +206,7 @@ namespace FenleRex.WelneLix.Controllers.TravelPolicy
         [HttpPost, Route("api/TravelPolicy/GetSavedData")]
         public HttpResponseMessage GetSavedData(CommonParamsDataModelForPost cModel)
         {
-            SelleVio.ControllerLogic cl = delegate ()
+            RestApiHandler.ControllerLogic cl = delegate ()
             {
                 TravelInvoiceDetailModel Model = new TravelInvoiceDetailModel();
                 Model.ORG_ID = Convert.ToInt32(cModel.o);
@@ -219,7 +219,7 @@ namespace FenleRex.WelneLix.Controllers.TravelPolicy
         [HttpPost, Route("api/TravelPolicy/LoadTravelPRDetailGrid")]
         public HttpResponseMessage LoadTravelPRDetailGrid(CommonParamsDataModelForPost cModel)
         {
-            SelleVio.ControllerLogic cl = delegate ()
+            RestApiHandler.ControllerLogic cl = delegate ()
             {
                 TravelModel Model = new TravelModel();
                 Model.OrgId = Convert.ToInt32(cModel.o);
@@ -235,7 +235,7 @@ namespace FenleRex.WelneLix.Controllers.TravelPolicy
 
         public HttpResponseMessage SaveTravelInvoiceDetail(TravelModel model)
         {
-            SelleVio.ControllerLogic cl = delegate ()
+            RestApiHandler.ControllerLogic cl = delegate ()
             {
                 Service.SaveTravelInvoiceDetail(model);
                 return "Add to Detail Sucessfully";
@@ -246,7 +246,7 @@ namespace FenleRex.WelneLix.Controllers.TravelPolicy
         [HttpPost, Route("api/TravelPolicy/AllowOverAgeForPolicy")]
         public HttpResponseMessage AllowOverAgeForPolicy(CommonParamsDataModelForPost model)
         {
-            SelleVio.ControllerLogic cl = delegate ()
+            RestApiHandler.ControllerLogic cl = delegate ()
             {
                 Service.AllowOverAgeForPolicy(model.o, model.b, model.p1);
                 return "Over / Under Age allowed for this policy";
@@ -258,7 +258,7 @@ namespace FenleRex.WelneLix.Controllers.TravelPolicy
 
         public HttpResponseMessage SaveTravelPRDetail(TravelModel model)
         {
-            SelleVio.ControllerLogic cl = delegate ()
+            RestApiHandler.ControllerLogic cl = delegate ()
             {
                 Service.SaveTravelPRDetail(model);
                 return "Add to Detail Sucessfully";
@@ -270,7 +270,7 @@ namespace FenleRex.WelneLix.Controllers.TravelPolicy
 
         public HttpResponseMessage DeleteInvoiceDetail(TravelModel model)
         {
-            SelleVio.ControllerLogic cl = delegate ()
+            RestApiHandler.ControllerLogic cl = delegate ()
             {
                 Service.DeleteTravelInvoiceDetail(model);
                 return "Deleted Sucessfully";
@@ -282,7 +282,7 @@ namespace FenleRex.WelneLix.Controllers.TravelPolicy
 
         public HttpResponseMessage UpdateInvoicePostTag(TravelModel model)
         {
-            SelleVio.ControllerLogic cl = delegate ()
+            RestApiHandler.ControllerLogic cl = delegate ()
             {
                 Service.UpdateInvoicePostTag(model);
                 return "Posted Sucessfully";
@@ -294,7 +294,7 @@ namespace FenleRex.WelneLix.Controllers.TravelPolicy
 
         public HttpResponseMessage DeleteInvoice(TravelModel model)
         {
-            SelleVio.ControllerLogic cl = delegate ()
+            RestApiHandler.ControllerLogic cl = delegate ()
             {
                 Service.DeleteInvoice(model);
                 return "Invoice Deleted Successfuly ";
@@ -306,7 +306,7 @@ namespace FenleRex.WelneLix.Controllers.TravelPolicy
 
         public HttpResponseMessage DeletePR(TravelModel model)
         {
-            SelleVio.ControllerLogic cl = delegate ()
+            RestApiHandler.ControllerLogic cl = delegate ()
             {
                 Service.DeletePR(model);
                 return "Invoice Deleted Successfuly ";
@@ -318,7 +318,7 @@ namespace FenleRex.WelneLix.Controllers.TravelPolicy
 
         public HttpResponseMessage UnlockPR(TravelModel model)
         {
-            SelleVio.ControllerLogic cl = delegate ()
+            RestApiHandler.ControllerLogic cl = delegate ()
             {
                 Service.UnlockPR(model);
                 return "Invoice unlocked Successfuly ";
@@ -330,7 +330,7 @@ namespace FenleRex.WelneLix.Controllers.TravelPolicy
 
         public HttpResponseMessage ClearPR(TravelModel model)
         {
-            SelleVio.ControllerLogic cl = delegate ()
+            RestApiHandler.ControllerLogic cl = delegate ()
             {
                 Service.ClearPR(model);
                 return "Invoice setteled Successfuly ";
@@ -342,7 +342,7 @@ namespace FenleRex.WelneLix.Controllers.TravelPolicy
 
         public HttpResponseMessage DeleteTravelPRDetail(TravelModel model)
         {
-            SelleVio.ControllerLogic cl = delegate ()
+            RestApiHandler.ControllerLogic cl = delegate ()
             {
                 Service.DeleteTravelPRDetail(model);
                 return "Deleted Sucessfully";
@@ -354,7 +354,7 @@ namespace FenleRex.WelneLix.Controllers.TravelPolicy
 
         public HttpResponseMessage CheckHeaderLockFlag(CommonParamsDataModelForPost cModel)
         {
-            SelleVio.ControllerLogic cl = delegate ()
+            RestApiHandler.ControllerLogic cl = delegate ()
             {
                 TravelModel Model = new TravelModel();
                 Model.OrgId = Convert.ToInt32(cModel.o);
@@ -370,7 +370,7 @@ namespace FenleRex.WelneLix.Controllers.TravelPolicy
 
         public HttpResponseMessage CheckHeaderLockFlagPR(CommonParamsDataModelForPost cModel)
         {
-            SelleVio.ControllerLogic cl = delegate ()
+            RestApiHandler.ControllerLogic cl = delegate ()
             {
                 TravelModel model = new TravelModel();
                 model.OrgId = Convert.ToInt32(cModel.o);
@@ -386,7 +386,7 @@ namespace FenleRex.WelneLix.Controllers.TravelPolicy
 
         public HttpResponseMessage GetSavedInvoiceHeader(CommonParamsDataModelForPost cModel)
         {
-            SelleVio.ControllerLogic cl = delegate ()
+            RestApiHandler.ControllerLogic cl = delegate ()
             {
                 TravelModel model = new TravelModel();
                 model.OrgId = Convert.ToInt32(cModel.o);
@@ -400,7 +400,7 @@ namespace FenleRex.WelneLix.Controllers.TravelPolicy
 
         public HttpResponseMessage CustomQueryTravelPlanPrice(CommonParamsDataModelForPost cModel)
         {
-            SelleVio.ControllerLogic cl = delegate ()
+            RestApiHandler.ControllerLogic cl = delegate ()
             {
                 return Service.CustomQueryTravelPlanPrice(cModel.o, cModel.a, cModel.b, cModel.p1);
             };
@@ -412,7 +412,7 @@ namespace FenleRex.WelneLix.Controllers.TravelPolicy
 
         public HttpResponseMessage GetSavedPRHeader(CommonParamsDataModelForPost cModel)
         {
-            SelleVio.ControllerLogic cl = delegate ()
+            RestApiHandler.ControllerLogic cl = delegate ()
             {
                 TravelModel model = new TravelModel();
                 model.OrgId = Convert.ToInt32(cModel.o);
@@ -427,7 +427,7 @@ namespace FenleRex.WelneLix.Controllers.TravelPolicy
 
         public HttpResponseMessage GetLookUpForEntry(CommonParamsDataModelForPost cModel)
         {
-            SelleVio.ControllerLogic cl = delegate ()
+            RestApiHandler.ControllerLogic cl = delegate ()
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(cModel.o);
@@ -442,7 +442,7 @@ namespace FenleRex.WelneLix.Controllers.TravelPolicy
 
         public HttpResponseMessage LoadLookUpForEntry(CommonParamsDataModelForPost cModel)
         {
-            SelleVio.ControllerLogic cl = delegate ()
+            RestApiHandler.ControllerLogic cl = delegate ()
             {
                 CommonParamsDataModel model = new CommonParamsDataModel();
                 model.OrgId = Convert.ToInt32(cModel.o);
@@ -458,7 +458,7 @@ namespace FenleRex.WelneLix.Controllers.TravelPolicy
         [HttpPost, Route("api/TravelPolicy/UpdateTravelPolicyPRTag")]
         public HttpResponseMessage UpdateTravelPolicyPRTag(TravelModel model)
         {
-            SelleVio.ControllerLogic cl = delegate ()
+            RestApiHandler.ControllerLogic cl = delegate ()
             {
                 Service.UpdateTravelPolicyPRTag(model);
                 return "Posted Sucessfully";
@@ -470,7 +470,7 @@ namespace FenleRex.WelneLix.Controllers.TravelPolicy
 
         public HttpResponseMessage UpdatePRClearanceTag(TravelModel model)
         {
-            SelleVio.ControllerLogic cl = delegate ()
+            RestApiHandler.ControllerLogic cl = delegate ()
             {
                 Service.UpdatePRClearanceTag(model);
                 return "Cleared Sucessfully";
@@ -482,7 +482,7 @@ namespace FenleRex.WelneLix.Controllers.TravelPolicy
 
         public HttpResponseMessage GetInvoiceDataAgainstAgent(CommonParamsDataModelForPost cModel)
         {
-            SelleVio.ControllerLogic cl = delegate ()
+            RestApiHandler.ControllerLogic cl = delegate ()
             {
                 TravelModel model = new TravelModel();
                 model.OrgId = Convert.ToInt32(cModel.o);
@@ -497,7 +497,7 @@ namespace FenleRex.WelneLix.Controllers.TravelPolicy
         [HttpPost, Route("api/TravelPolicy/GetValueSetValueData")] 
         public HttpResponseMessage GetValueSetValueData(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic cl = delegate ()
+            RestApiHandler.ControllerLogic cl = delegate ()
             {
                 TravelModel model = new TravelModel();
                 model.ORG_ID = Convert.ToInt32(record.o);
@@ -509,7 +509,7 @@ namespace FenleRex.WelneLix.Controllers.TravelPolicy
         [HttpPost, Route("api/TravelPolicy/GetPlans")]
         public HttpResponseMessage GetPlans(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic cl = delegate ()
+            RestApiHandler.ControllerLogic cl = delegate ()
             {
                 TravelModel model = new TravelModel();
                 model.USER_ID = Convert.ToInt32(record.p1);
@@ -523,7 +523,7 @@ namespace FenleRex.WelneLix.Controllers.TravelPolicy
         [HttpPost, Route("api/TravelPolicy/GetPlanNoOfDays")]
         public HttpResponseMessage GetPlanNoOfDays(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic cl = delegate ()
+            RestApiHandler.ControllerLogic cl = delegate ()
             {
                 TravelModel model = new TravelModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -539,7 +539,7 @@ namespace FenleRex.WelneLix.Controllers.TravelPolicy
 
         public HttpResponseMessage GetPlanInformation(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic cl = delegate ()
+            RestApiHandler.ControllerLogic cl = delegate ()
             {
                 TravelModel model = new TravelModel();
                 model.OrgId = Convert.ToInt32(record.o);
@@ -554,7 +554,7 @@ namespace FenleRex.WelneLix.Controllers.TravelPolicy
 
         public HttpResponseMessage GetContributionAmount(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic cl = delegate ()
+            RestApiHandler.ControllerLogic cl = delegate ()
             {
                 TravelModel model = new TravelModel();
                 model.OrgId = record.o.ToInt32();

@@ -1,6 +1,6 @@
 using System.Net.Http;
 using System.Web.Http;
-using static FenleRex.DordaTia.Utils.SelleVio;
+using static FenleRex.DordaTia.Utils.RestApiHandler;
 using FenleRex.WelneLix.Models;
 using System.Web;
 using FenleRex.DordaTia.Utils;
@@ -12,7 +12,7 @@ namespace FenleRex.WelneLix.Controllers.UnitReport
     public class UnitReportController : ApiController
     {
         private UnitReportService Service = new UnitReportService();
-        private SelleVio RestApi = new SelleVio();
+        private RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]
         [HttpGet]
@@ -21,7 +21,7 @@ namespace FenleRex.WelneLix.Controllers.UnitReport
         {
             // The delegate runs inside GetFile, which downloads the path it returns; each report
             // code writes its workbook under a fixed name into a per-request folder in PF_Uploads before that.
-            SelleVio.FileDownload File = () =>
+            RestApiHandler.FileDownload File = () =>
             {
                 string Iname = "";
                 string Fpath = Path.Combine(HttpContext.Current.Server.MapPath("~/PF_Uploads"), System.Guid.NewGuid().ToString("N"));
@@ -69,7 +69,7 @@ namespace FenleRex.WelneLix.Controllers.UnitReport
         [Route("api/ClosingUnit/GetClientPeriodicScreeningData")]
         public HttpResponseMessage GetClientPeriodicScreeningData(CommonParamsDataModelForPost record)
         {
-            SelleVio.ControllerLogic Funct = () =>
+            RestApiHandler.ControllerLogic Funct = () =>
             {
                 CommonParamsDataModel om = new CommonParamsDataModel();
                 // Only p6 and p7 of the posted record are read, as the date range bounds.

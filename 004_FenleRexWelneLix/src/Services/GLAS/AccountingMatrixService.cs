@@ -210,7 +210,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             if (VariableInfo.IsQuery)
             {
                 string formula = new StringBuilder(VariableInfo.VARIABLE_QUERY).ToString();
-                formula = SelleVio.GetDecodedValue(formula);
+                formula = RestApiHandler.GetDecodedValue(formula);
                 List<KeyValuePair<string, string>> substitutions = new List<KeyValuePair<string, string>>();
                 foreach (KeyValuePair<string, string> entry in Placeholders)
                 {
@@ -268,7 +268,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             if (VariableInfo.IsSubLedger)
             {
                 string formula = new StringBuilder(VariableInfo.VARIABLE_QUERY).ToString();
-                formula = SelleVio.GetDecodedValue(formula);
+                formula = RestApiHandler.GetDecodedValue(formula);
                 List<KeyValuePair<string, string>> substitutions = new List<KeyValuePair<string, string>>();
                 foreach (KeyValuePair<string, string> entry in Placeholders)
                 {

@@ -355,7 +355,7 @@ namespace FenleRex.WelneLix.Services.MonxMont
                     {
                         ExpressionValue = ReplacePlaceHolders(post_model, ExpressionValue);
                         PostFix = "select " + ExpressionValue + " from dual ";
-                        PostFix = SelleVio.GetDecodedValue(PostFix);
+                        PostFix = RestApiHandler.GetDecodedValue(PostFix);
                         RetVal += DB.ExecuteQuery(PostFix).Rows[0][0].ToString();
                     }
                     else if (row["EXPRESSION_TYPE"].ToString() == "F")

@@ -33,7 +33,7 @@ namespace FenleRex.WelneLix.Services.Reports
                 foreach (DataRow innerItem in cdsvalue.Rows)
                 {
                     string Task_Description = innerItem["TASK_DESCRIPTION"].ToString();
-                    Task_Description = SelleVio.GetDecodedValue(Task_Description);
+                    Task_Description = RestApiHandler.GetDecodedValue(Task_Description);
                     innerItem["TASK_DESCRIPTION"] = Regex.Replace(Task_Description, "<[^>]+>|&nbsp;", "").Trim(); ;
                 }
             }

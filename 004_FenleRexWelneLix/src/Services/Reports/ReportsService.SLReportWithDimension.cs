@@ -37,26 +37,26 @@ namespace FenleRex.WelneLix.Services.Reports
             model.OrgId = ToInt(record.o);
             model.FiscalYear = ToInt(record.p1);
             model.AppId = ToInt(record.p2);
-            model.DateFrom = SelleVio.GetDecodedValue(record.p3);
-            model.DateTo = SelleVio.GetDecodedValue(record.p4);
-            model.SubledgerAccountCode = SelleVio.GetDecodedValue(record.p5);
-            model.VoucherStatus = SelleVio.GetDecodedValue(record.p6);
-            model.SLFrom = SelleVio.GetDecodedValue(record.p7);
+            model.DateFrom = RestApiHandler.GetDecodedValue(record.p3);
+            model.DateTo = RestApiHandler.GetDecodedValue(record.p4);
+            model.SubledgerAccountCode = RestApiHandler.GetDecodedValue(record.p5);
+            model.VoucherStatus = RestApiHandler.GetDecodedValue(record.p6);
+            model.SLFrom = RestApiHandler.GetDecodedValue(record.p7);
             model.BranchFrom = ToInt(record.p8);
             model.BranchTo = ToInt(record.p9);
             model.BranchId = ToInt(record.p17);
-            model.SLBreakUp = SelleVio.GetDecodedValue(record.p18);
-            model.CostCenterFrom = SelleVio.GetDecodedValue(record.p20);
-            model.CostCenterTo = SelleVio.GetDecodedValue(record.p21);
-            model.COACodeFrom = SelleVio.GetDecodedValue(record.p22);
-            model.COACodeTo = SelleVio.GetDecodedValue(record.p23);
+            model.SLBreakUp = RestApiHandler.GetDecodedValue(record.p18);
+            model.CostCenterFrom = RestApiHandler.GetDecodedValue(record.p20);
+            model.CostCenterTo = RestApiHandler.GetDecodedValue(record.p21);
+            model.COACodeFrom = RestApiHandler.GetDecodedValue(record.p22);
+            model.COACodeTo = RestApiHandler.GetDecodedValue(record.p23);
             return model;
         }
 
         private static int ToInt(string value)
         {
             int number;
-            return int.TryParse(SelleVio.GetDecodedValue(value), out number) ? number : 0;
+            return int.TryParse(RestApiHandler.GetDecodedValue(value), out number) ? number : 0;
         }
     }
 }

@@ -24,7 +24,7 @@ namespace FenleRex.WelneLix.Services.Setups
 
         private static string DecodeAndEscapeSql(string value)
         {
-            return EscapeSql(SelleVio.GetDecodedValue(value ?? ""));
+            return EscapeSql(RestApiHandler.GetDecodedValue(value ?? ""));
         }
 
         private static string CheckObjectName(string name)
@@ -133,7 +133,7 @@ namespace FenleRex.WelneLix.Services.Setups
                         whrStr += count == 0 ? " where " + str + "='" + DecodeAndEscapeSql(post_model.NEW_DOC_TYPE) + "'" : " and " + str + "='" + DecodeAndEscapeSql(post_model.NEW_DOC_TYPE) + "'";
                     else if (item.isExpression)
                     {
-                        str = SelleVio.GetDecodedValue(str);
+                        str = RestApiHandler.GetDecodedValue(str);
                         val = ReplacePlaceHolders(post_model, str);
 
                         whrStr += count == 0 ? " where " + str + "= " + val + " " :
@@ -235,7 +235,7 @@ namespace FenleRex.WelneLix.Services.Setups
             {
                 foreach (DataRow dr in dt.Rows)
                 {
-                    string ExpressionValue = SelleVio.GetDecodedValue(dr["EXPRESSION_VALUE"].ToString().Trim());
+                    string ExpressionValue = RestApiHandler.GetDecodedValue(dr["EXPRESSION_VALUE"].ToString().Trim());
 
                     if (dr["EXPRESSION_TYPE"].ToString() == "DB")
                     {

@@ -20,7 +20,7 @@ namespace FenleRex.DordaTia.Utils
     /// Runs controller logic and turns every outcome into an HTTP reply. C# requires the more
     /// specific catch clauses to stay above the ones for their base types, with Exception last.
     /// </summary>
-    public class SelleVio
+    public class RestApiHandler
     {
         public delegate object ControllerLogic();
         public delegate Task<object> ControllerLogicAsync();

@@ -87,7 +87,7 @@ namespace FenleRex.WelneLix.Reports
 
                             CommonParamsDataModelForPost RequestModel = ReportsService.GetRecordForSLReportWithDimension(Request.Form);
                             CommonParamsDataModel RequestParams = ReportsService.GetModelForSLReportWithDimension(RequestModel);
-                            ZenroLin dataModel = new ReportsService().GetSLReportWithDimensionData(RequestParams);
+                            ReportQueryModel dataModel = new ReportsService().GetSLReportWithDimensionData(RequestParams);
                             query_response = dataModel.query;
                         }
                         else

@@ -56,8 +56,8 @@ namespace FenleRex.WelneLix.Reports.BillDetailStatement
                 modelprodsum.CID = Request.Form["ItemNo"].ToString();   
                 modelprodsum.ReportParam = Request.Form["ReportParam"].ToString();
 
-                Dictionary<string, ZenroLin> dictionary = UWservice.GetReportObject(modelprodsum);
-                ZenroLin ProdSumModel = dictionary[modelprodsum.ReportParam];
+                Dictionary<string, ReportQueryModel> dictionary = UWservice.GetReportObject(modelprodsum);
+                ReportQueryModel ProdSumModel = dictionary[modelprodsum.ReportParam];
                 Reportmodel.ReportPath = Server.MapPath(ProdSumModel.ReportPath);
 
                 DataTable dtProdSum = DB.ExecuteQuery(ProdSumModel.query);

@@ -30,7 +30,7 @@ namespace FenleRex.WelneLix.Reports.ClaimProcessingSheetTTD
       try
       {
         List<ReportDataSource> DataSources = new List<ReportDataSource>();
-        DorroTec zenroLin = new DorroTec();
+        DorroTec reportQueryModel = new DorroTec();
         List<ReportParameter> reportParameters = new List<ReportParameter>();
 
         string org_id = Request.Form["OrgId"].ToString();
@@ -1142,10 +1142,10 @@ namespace FenleRex.WelneLix.Reports.ClaimProcessingSheetTTD
         List<ReportParameter> customReprotParameters = new List<ReportParameter>();
         customReprotParameters.Add(new ReportParameter("ImagePath", logodt.Rows[0]["ImageData"].ToString()));
 
-        zenroLin.ReportPath = Server.MapPath("../ClaimProcessingSheetTTD/ClaimProcessingSheetTTD.rdlc");
-        zenroLin.DataSources = DataSources;
-        zenroLin.ReportParameters = customReprotParameters.ToArray();
-        ObtaRa.PrepareReport(zenroLin, ReportViewer1, null);
+        reportQueryModel.ReportPath = Server.MapPath("../ClaimProcessingSheetTTD/ClaimProcessingSheetTTD.rdlc");
+        reportQueryModel.DataSources = DataSources;
+        reportQueryModel.ReportParameters = customReprotParameters.ToArray();
+        ObtaRa.PrepareReport(reportQueryModel, ReportViewer1, null);
       }
       catch (Exception ex)
       {

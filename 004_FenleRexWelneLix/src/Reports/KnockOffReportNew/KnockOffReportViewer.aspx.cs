@@ -41,7 +41,7 @@ namespace FenleRex.WelneLix.Reports.KnockOffReportNew
                 string OrgId = Request.Form["OrgId"].ToString();
                 var docObj = DocHeaderUtilityILAS.GetDocObjForReport(Request);
 
-                Dictionary<string, ZenroLin> reportList = new Dictionary<string, ZenroLin>();
+                Dictionary<string, ReportQueryModel> reportList = new Dictionary<string, ReportQueryModel>();
 
                 DorroTec report = new DorroTec();
 

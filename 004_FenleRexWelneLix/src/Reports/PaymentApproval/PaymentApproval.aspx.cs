@@ -40,7 +40,7 @@ namespace FenleRex.WelneLix.Reports.PaymentApproval
 
 
 				};
-				var reportDataModel = new Dictionary<string, ZenroLin>();
+				var reportDataModel = new Dictionary<string, ReportQueryModel>();
 				var reportData = new DorroTec();
                 reportData.ReportPath = Server.MapPath("../PaymentApproval/PaymentApproval.rdlc");
 

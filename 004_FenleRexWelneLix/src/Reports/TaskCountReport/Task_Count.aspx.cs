@@ -46,7 +46,7 @@ namespace FenleRex.WelneLix.Reports.TaskCountReport
                 ReportParam.ToDate = Request.Form["ToDate"].ToString();
 
                 String OrgId = Request.Form["OrgId"].ToString();
-                ZenroLin report = new ReportsService().GetTaskCountReport(ReportParam);
+                ReportQueryModel report = new ReportsService().GetTaskCountReport(ReportParam);
                 DataTable dt = report.data;
                 reportDataSourceCol.Add(ObtaRa.GetDataSet(dt, "TaskCountInformation"));      
                 

@@ -63,7 +63,7 @@ namespace FenleRex.WelneLix.Reports.UWReports
                 model.CRSF = Request.Form["CRSF"]?.ToString();
                 model.CV = Request.Form["CV"]?.ToString();
 
-                Dictionary<string, ZenroLin> reportObject = repService.GetReportObject(model);
+                Dictionary<string, ReportQueryModel> reportObject = repService.GetReportObject(model);
 
                 if (string.IsNullOrEmpty(model.ReportParam)) throw new Exception("Please Select Report from Report Dropdown ");
                 if (!reportObject.ContainsKey(model.ReportParam)) throw new Exception("Not a Valid Report Selection ");
@@ -79,7 +79,7 @@ namespace FenleRex.WelneLix.Reports.UWReports
                 dataSources.Add(ObtaRa.GetDataSet(dtOrg, "ORG_DATASET")); // ORG_DATASET is dataset used in the RDLC.
                 ReportsService.SetImagePath(dtOrg);  // For Image path Coversion
 
-                ZenroLin reportData = reportObject[model.ReportParam]; // Assign Report File, Paramater and Query with the help of Key
+                ReportQueryModel reportData = reportObject[model.ReportParam]; // Assign Report File, Paramater and Query with the help of Key
                 DorroTec itemZealRDLC = new DorroTec();
                 itemZealRDLC.ReportPath = Server.MapPath(reportData.ReportPath);
 

@@ -16,7 +16,7 @@ namespace FenleRex.WelneLix.Services.Reports
             return Convert.ToString(value)?.Replace("'", "''");
         }
 
-        public ZenroLin GetGLReport(CommonParamsDataModel model)
+        public ReportQueryModel GetGLReport(CommonParamsDataModel model)
         {
             DimensionService _dimension = new DimensionService();
             if (model.FiscalYear == 0)
@@ -192,7 +192,7 @@ namespace FenleRex.WelneLix.Services.Reports
 
             String sqlText = new StringBuilder("select ").Append(dsqColumns).Append(" from ").Append(dsqTable).Append(" ").Append(dsqWhere).ToString();
 
-            ZenroLin dataModel = new ZenroLin
+            ReportQueryModel dataModel = new ReportQueryModel
             {
                 query = sqlText.ToString(),
                 data = DB.ExecuteQuery(sqlText),
@@ -200,7 +200,7 @@ namespace FenleRex.WelneLix.Services.Reports
             };
             return dataModel;
         }
-        public ZenroLin GetGLReportWithDimension(CommonParamsDataModel model)
+        public ReportQueryModel GetGLReportWithDimension(CommonParamsDataModel model)
         {
             DimensionService _dimension = new DimensionService();
             if (model.FiscalYear == 0)
@@ -478,7 +478,7 @@ namespace FenleRex.WelneLix.Services.Reports
 
             String sqlText = new StringBuilder(" ").Append(openingBalUnionText).Append(" select ").Append(dsqColumns).Append(" from ").Append(dsqTable).Append(" ").Append(dsqWhere).ToString();
 
-            ZenroLin dataModel = new ZenroLin
+            ReportQueryModel dataModel = new ReportQueryModel
             {
                 query = sqlText.ToString(),
                 data = DB.ExecuteQuery(sqlText),

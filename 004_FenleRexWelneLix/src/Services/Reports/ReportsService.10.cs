@@ -22,7 +22,7 @@ namespace FenleRex.WelneLix.Services.Reports
 {
     public partial class ReportsService
     {
-        public ZenroLin GetTaskDataExtractReport(ReportParamDataModel model)
+        public ReportQueryModel GetTaskDataExtractReport(ReportParamDataModel model)
         {
 
             string query = GetTaskDataExtractQuery(model);
@@ -38,7 +38,7 @@ namespace FenleRex.WelneLix.Services.Reports
                 }
             }
 
-            ZenroLin excelModel = new ZenroLin()
+            ReportQueryModel excelModel = new ReportQueryModel()
             {
                 query = query,
                 data = cdsvalue,
@@ -48,9 +48,9 @@ namespace FenleRex.WelneLix.Services.Reports
             return excelModel;
         }
 
-        public ZenroLin GetTaskPercentageReport(ReportParamDataModel model)
+        public ReportQueryModel GetTaskPercentageReport(ReportParamDataModel model)
         {
-            ZenroLin excelModel = new ZenroLin()
+            ReportQueryModel excelModel = new ReportQueryModel()
             {
                 query = GetTaskPercentageQuery(model),
                 data = DB.ExecuteQuery(GetTaskPercentageQuery(model)),
@@ -60,9 +60,9 @@ namespace FenleRex.WelneLix.Services.Reports
             return excelModel;
         }
 
-        public ZenroLin GetDailyBusinessReport(ReportParamDataModel model)
+        public ReportQueryModel GetDailyBusinessReport(ReportParamDataModel model)
         {
-            ZenroLin excelModel = new ZenroLin()
+            ReportQueryModel excelModel = new ReportQueryModel()
             {
                 query = GetDailyBusinessQuery(model),
                 data = DB.ExecuteQuery(GetDailyBusinessQuery(model)),
@@ -71,9 +71,9 @@ namespace FenleRex.WelneLix.Services.Reports
             excelModel.ExcelData = GetExcelData(excelModel.data, excelModel.ExcelColumns);
             return excelModel;
         }
-        public ZenroLin GetPaymentApprovalReport(ReportParamDataModel model)
+        public ReportQueryModel GetPaymentApprovalReport(ReportParamDataModel model)
         {
-            ZenroLin excelModel = new ZenroLin()
+            ReportQueryModel excelModel = new ReportQueryModel()
             {
                 query = GetPaymentApprovalQuery(model),
                 data = DB.ExecuteQuery(GetPaymentApprovalQuery(model)),
@@ -83,9 +83,9 @@ namespace FenleRex.WelneLix.Services.Reports
             return excelModel;
         }
 
-        public ZenroLin GetBankRevenueReport(ReportParamDataModel model)
+        public ReportQueryModel GetBankRevenueReport(ReportParamDataModel model)
         {
-            ZenroLin excelModel = new ZenroLin()
+            ReportQueryModel excelModel = new ReportQueryModel()
             {
                 query = GetBankRevenueQuery(model),
                 data = DB.ExecuteQuery(GetBankRevenueQuery(model)),
@@ -97,9 +97,9 @@ namespace FenleRex.WelneLix.Services.Reports
 
         
 
-        public ZenroLin GetSalesCommissionReport(ReportParamDataModel model)
+        public ReportQueryModel GetSalesCommissionReport(ReportParamDataModel model)
         {
-            ZenroLin excelModel = new ZenroLin()
+            ReportQueryModel excelModel = new ReportQueryModel()
             {
                 query = GetSalesCommissionQuery(model),
                 data = DB.ExecuteQuery(GetSalesCommissionQuery(model)),

@@ -10,9 +10,9 @@ namespace FenleRex.WelneLix.Services.Reports
 {
     public partial class ReportsService
     {
-        public  ZenroLin  GetSLReportWithDimensionData(CommonParamsDataModel model)
+        public  ReportQueryModel  GetSLReportWithDimensionData(CommonParamsDataModel model)
         {
-            ZenroLin d = new ZenroLin();
+            ReportQueryModel d = new ReportQueryModel();
 
             // A fiscal year of 0 counts as "not selected", so the report never runs without a year
             // to find period 1 and filter balances.

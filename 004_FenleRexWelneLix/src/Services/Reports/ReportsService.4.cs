@@ -19,9 +19,9 @@ namespace FenleRex.WelneLix.Services.Reports
 
 
 
-        public ZenroLin GetTBReportData(CommonParamsDataModel model)
+        public ReportQueryModel GetTBReportData(CommonParamsDataModel model)
         {
-            ZenroLin R = new ZenroLin();
+            ReportQueryModel R = new ReportQueryModel();
             String status = " ";
             String CC = " ";
             String SELECT = " ";

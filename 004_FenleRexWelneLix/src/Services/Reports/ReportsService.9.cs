@@ -423,9 +423,9 @@ LEFT OUTER JOIN AM_PARTNER_AREA_T APAT ON
             }
             return Columns;
         }
-        public ZenroLin GetTaskCountReport(ReportParamDataModel model)
+        public ReportQueryModel GetTaskCountReport(ReportParamDataModel model)
         {
-            ZenroLin response = new ZenroLin()
+            ReportQueryModel response = new ReportQueryModel()
             {
                 query = GetTaskCountQuery(model),
                 data = DB.ExecuteQuery(GetTaskCountQuery(model)),
@@ -435,9 +435,9 @@ LEFT OUTER JOIN AM_PARTNER_AREA_T APAT ON
 
             return response;
         }
-        public ZenroLin GetBillDetailReport(ReportParamDataModel model)
+        public ReportQueryModel GetBillDetailReport(ReportParamDataModel model)
         {
-            ZenroLin response = new ZenroLin()
+            ReportQueryModel response = new ReportQueryModel()
             {
                 query = GetBillDetailQuery(model),
                 data = DB.ExecuteQuery(GetBillDetailQuery(model)),

@@ -14,7 +14,7 @@ namespace FenleRex.WelneLix.Services.Reports
     {
 
 
-        public Dictionary<string,ZenroLin> GetReportObject(UWReportParamDataModel ParamsModel)
+        public Dictionary<string,ReportQueryModel> GetReportObject(UWReportParamDataModel ParamsModel)
         {
             string CSRF = null;
             string CV = null;
@@ -143,35 +143,35 @@ namespace FenleRex.WelneLix.Services.Reports
                 Region_UAL = " AND rn.PARTNER_REGION_ID = '" + EscapeSqlLiteral(Region) + "'";
             }
 
-            Dictionary<string, ZenroLin> list = new Dictionary<string, ZenroLin>();
+            Dictionary<string, ReportQueryModel> list = new Dictionary<string, ReportQueryModel>();
             string oQuery_UAL = "";
 
              //For Smart
-            list.Add("BillDetail", new ZenroLin { query = GetBillDetailQuery(oQuery_UAL, DateFrom,DateTo,IC, OrgId, MasterRefNo,AppId, Branch, BranchName, EndorsementNo,CID ), ReportPath = "../BillDetailStatement/GroupLifeBillSupport.rdlc" });
-            list.Add("AMLR", new ZenroLin { query = GetAMLReportQuery(oQuery_UAL, Status, Channal_UAL, Agent_UAL, City_UAL, State_UAL, Country_UAL, DocRefNo_UAL, DateFrom_UAL), ReportPath = "../UWReports/AMLLL.rdlc" });
-            list.Add("LD", new ZenroLin { query = GetLapsedDataQuery(oQuery_UAL, Status, Channal_UAL, Agent_UAL, City_UAL, State_UAL, Country_UAL, DocRefNo_UAL, StatusDate_UAL), ReportPath = "../UWReports/LapsedANFPaidUpReport.rdlc" });
-            list.Add("OFLP", new ZenroLin { query = GetOFLPQuery(oQuery_UAL, Status, Channal_UAL, Agent_UAL, City_UAL, State_UAL, Country_UAL, DocRefNo_UAL, DateFrom_UAL), ReportPath = "../UWReports/OFLP.rdlc" });
-            list.Add("CV", new ZenroLin { query = GetCashValueQuery(oQuery_UAL, Status, Channal_UAL, Agent_UAL, City_UAL, State_UAL, Country_UAL, DocRefNo_UAL, DateFrom_UAL, CV), ReportPath = "../UWReports/CashValue.rdlc" }); //CV
-            list.Add("DEWR", new ZenroLin { query = GLDataExtractwithReTakaful(DateTo, DateFrom), ReportPath = "../GLDataExtractwithReTakaful/GLDataExtractwithReTakaful.rdlc" });
-            list.Add("PA", new ZenroLin { query = new ReportsService().GetPaymentApprovalQuery(new ReportParamDataModel { OrgId = OrgId, DateFrom = DateFrom, ToDate = DateTo }), ReportPath = "../PaymentApproval/PaymentApproval.rdlc" });
-            list.Add("DBR(UND)", new ZenroLin { query = GetDBR_UNDQuery(oQuery_UAL, ProposalDate_UAL, DateFrom_UAL, policy_UAL, Status, Channal_UAL, Agent_UAL, DocRefNo_UAL, City_UAL, State_UAL, Country_UAL, Region_UAL, ReportParam), ReportPath = "../DailyBusinessReportILUND/DailyBusinessReportILUNDRe.rdlc" });
-            list.Add("DL", new ZenroLin { query = GetDepositListingQuery(oQuery_UAL, Status, Channal_UAL, Agent_UAL, City_UAL, State_UAL, Country_UAL, DocRefNo_UAL, DateFrom_UAL), ReportPath = "../UWReports/DepositListing.rdlc" });
-            list.Add("EM", new ZenroLin { query = GetDBR_UNDQuery(oQuery_UAL, ProposalDate_UAL, DateFrom_UAL, policy_UAL, Status, Channal_UAL, Agent_UAL, DocRefNo_UAL, City_UAL, State_UAL, Country_UAL, Region_UAL, ReportParam), ReportPath = "../UWReports/ExtraMortality.rdlc" });
-            list.Add("ISSUENCEREPORT", new ZenroLin { query = GetDBR_UNDQuery(oQuery_UAL, ProposalDate_UAL, DateFrom_UAL, policy_UAL, Status, Channal_UAL, Agent_UAL, DocRefNo_UAL, City_UAL, State_UAL, Country_UAL, Region_UAL, ReportParam), ReportPath = "../UWReports/IssuanceReport.rdlc" });
-            list.Add("NPR", new ZenroLin { query = GetDBR_UNDQuery(oQuery_UAL, ProposalDate_UAL, DateFrom_UAL, policy_UAL, Status, Channal_UAL, Agent_UAL, DocRefNo_UAL, City_UAL, State_UAL, Country_UAL, Region_UAL, ReportParam), ReportPath = "../UWReports/NonProductive.rdlc" });
-            list.Add("WC", new ZenroLin { query = GetWelcomeCallRenewalReportQuery(ReportParam, oQuery_UAL, Status, Channal_UAL, Agent_UAL, City_UAL, State_UAL, Country_UAL, DocRefNo_UAL, policy_UAL, EmployeeNo_UAL, DateFrom_UAL), ReportPath = "../UWReports/WelcomeCall.rdlc" });
-            list.Add("RDR", new ZenroLin { query = GetWelcomeCallRenewalReportQuery(ReportParam, oQuery_UAL, Status, Channal_UAL, Agent_UAL, City_UAL, State_UAL, Country_UAL, DocRefNo_UAL, policy_UAL, EmployeeNo_UAL, DateFrom_UAL), ReportPath = "../UWReports/RenewalDueReport.rdlc" });
-            list.Add("SD", new ZenroLin { query = GetDBR_UNDQuery(oQuery_UAL, ProposalDate_UAL, DateFrom_UAL, policy_UAL, Status, Channal_UAL, Agent_UAL, DocRefNo_UAL, City_UAL, State_UAL, Country_UAL, Region_UAL, ReportParam), ReportPath = "../UWReports/StampDutyReport.rdlc" });
-            list.Add("DD", new ZenroLin { query = GetDBR_UNDQuery(oQuery_UAL, ProposalDate_UAL, DateFrom_UAL, policy_UAL, Status, Channal_UAL, Agent_UAL, DocRefNo_UAL, City_UAL, State_UAL, Country_UAL, Region_UAL, ReportParam), ReportPath = "../UWReports/DocumentDeliveryReport.rdlc" });
-            list.Add("MB", new ZenroLin { query = GetMedicalBillingQuery(oQuery_UAL, Status, Channal_UAL, Agent_UAL, City_UAL, State_UAL, Country_UAL, DocRefNo_UAL, policy_UAL, DateFrom_UAL), ReportPath = "../UWReports/MedicalBillingReport.rdlc" });
-            list.Add("PR", new ZenroLin { query = GetDBR_UNDQuery(oQuery_UAL, ProposalDate_UAL, DateFrom_UAL, policy_UAL, Status, Channal_UAL, Agent_UAL, DocRefNo_UAL, City_UAL, State_UAL, Country_UAL, Region_UAL, ReportParam), ReportPath = "../UWReports/PendingReport.rdlc" });
-            list.Add("CRSF", new ZenroLin { query = GetCRSFatcaQuery(oQuery_UAL, Status, Channal_UAL, Agent_UAL, City_UAL, State_UAL, Country_UAL, DocRefNo_UAL, policy_UAL, DateFrom, DateTo, CSRF), ReportPath = "../UWReports/CRS_FATCA.rdlc" });
-            list.Add("RR", new ZenroLin { query = GetReInstatementReportQuery(oQuery_UAL, Status, Channal_UAL, Agent_UAL, City_UAL, State_UAL, Country_UAL, DocRefNo_UAL, policy_UAL, EmployeeNo_UAL, DateFrom_UAL), ReportPath = "../UWReports/ReinstatementReport.rdlc" });
-            list.Add("SR", new ZenroLin { query = GetSurrenderReportQuery(oQuery_UAL, Status, Channal_UAL, Agent_UAL, City_UAL, State_UAL, Country_UAL, DocRefNo_UAL, policy_UAL, EmployeeNo_UAL, DateFrom, DateTo), ReportPath = "../UWReports/SurrenderReport.rdlc" });
-            list.Add("PW", new ZenroLin { query = GetPartialWithdrawlReportQuery(oQuery_UAL, Status, Channal_UAL, Agent_UAL, City_UAL, State_UAL, Country_UAL, DocRefNo_UAL, policy_UAL, EmployeeNo_UAL, DateFrom, DateTo), ReportPath = "../UWReports/PartialWithdrawal.rdlc" });
-            list.Add("SBR", new ZenroLin { query = GetSubmittedBusinessReportQuery(oQuery_UAL, Status, Channal_UAL, Agent_UAL, City_UAL, State_UAL, Country_UAL, DocRefNo_UAL, policy_UAL, EmployeeNo_UAL, Region_UAL, DateFrom_UAL), ReportPath = "../UWReports/SubmittedBusinessRe.rdlc" });
-            list.Add("PR Report", new ZenroLin { query = GetDBR_UNDQuery(oQuery_UAL, ProposalDate_UAL, DateFrom_UAL, policy_UAL, Status, Channal_UAL, Agent_UAL, DocRefNo_UAL, City_UAL, State_UAL, Country_UAL, Region_UAL, ReportParam), ReportPath = "../UWReports/PremiumRegisterIL.rdlc" });
-            list.Add("MMD", new ZenroLin { query = GetMMDQuery(oQuery_UAL, Agent, Status, Channal_UAL, Agent_UAL, City_UAL, State_UAL, Country_UAL, DocRefNo_UAL, DateFrom_UAL, OrgId), ReportPath = "../UWReports/MMD.rdlc" });
+            list.Add("BillDetail", new ReportQueryModel { query = GetBillDetailQuery(oQuery_UAL, DateFrom,DateTo,IC, OrgId, MasterRefNo,AppId, Branch, BranchName, EndorsementNo,CID ), ReportPath = "../BillDetailStatement/GroupLifeBillSupport.rdlc" });
+            list.Add("AMLR", new ReportQueryModel { query = GetAMLReportQuery(oQuery_UAL, Status, Channal_UAL, Agent_UAL, City_UAL, State_UAL, Country_UAL, DocRefNo_UAL, DateFrom_UAL), ReportPath = "../UWReports/AMLLL.rdlc" });
+            list.Add("LD", new ReportQueryModel { query = GetLapsedDataQuery(oQuery_UAL, Status, Channal_UAL, Agent_UAL, City_UAL, State_UAL, Country_UAL, DocRefNo_UAL, StatusDate_UAL), ReportPath = "../UWReports/LapsedANFPaidUpReport.rdlc" });
+            list.Add("OFLP", new ReportQueryModel { query = GetOFLPQuery(oQuery_UAL, Status, Channal_UAL, Agent_UAL, City_UAL, State_UAL, Country_UAL, DocRefNo_UAL, DateFrom_UAL), ReportPath = "../UWReports/OFLP.rdlc" });
+            list.Add("CV", new ReportQueryModel { query = GetCashValueQuery(oQuery_UAL, Status, Channal_UAL, Agent_UAL, City_UAL, State_UAL, Country_UAL, DocRefNo_UAL, DateFrom_UAL, CV), ReportPath = "../UWReports/CashValue.rdlc" }); //CV
+            list.Add("DEWR", new ReportQueryModel { query = GLDataExtractwithReTakaful(DateTo, DateFrom), ReportPath = "../GLDataExtractwithReTakaful/GLDataExtractwithReTakaful.rdlc" });
+            list.Add("PA", new ReportQueryModel { query = new ReportsService().GetPaymentApprovalQuery(new ReportParamDataModel { OrgId = OrgId, DateFrom = DateFrom, ToDate = DateTo }), ReportPath = "../PaymentApproval/PaymentApproval.rdlc" });
+            list.Add("DBR(UND)", new ReportQueryModel { query = GetDBR_UNDQuery(oQuery_UAL, ProposalDate_UAL, DateFrom_UAL, policy_UAL, Status, Channal_UAL, Agent_UAL, DocRefNo_UAL, City_UAL, State_UAL, Country_UAL, Region_UAL, ReportParam), ReportPath = "../DailyBusinessReportILUND/DailyBusinessReportILUNDRe.rdlc" });
+            list.Add("DL", new ReportQueryModel { query = GetDepositListingQuery(oQuery_UAL, Status, Channal_UAL, Agent_UAL, City_UAL, State_UAL, Country_UAL, DocRefNo_UAL, DateFrom_UAL), ReportPath = "../UWReports/DepositListing.rdlc" });
+            list.Add("EM", new ReportQueryModel { query = GetDBR_UNDQuery(oQuery_UAL, ProposalDate_UAL, DateFrom_UAL, policy_UAL, Status, Channal_UAL, Agent_UAL, DocRefNo_UAL, City_UAL, State_UAL, Country_UAL, Region_UAL, ReportParam), ReportPath = "../UWReports/ExtraMortality.rdlc" });
+            list.Add("ISSUENCEREPORT", new ReportQueryModel { query = GetDBR_UNDQuery(oQuery_UAL, ProposalDate_UAL, DateFrom_UAL, policy_UAL, Status, Channal_UAL, Agent_UAL, DocRefNo_UAL, City_UAL, State_UAL, Country_UAL, Region_UAL, ReportParam), ReportPath = "../UWReports/IssuanceReport.rdlc" });
+            list.Add("NPR", new ReportQueryModel { query = GetDBR_UNDQuery(oQuery_UAL, ProposalDate_UAL, DateFrom_UAL, policy_UAL, Status, Channal_UAL, Agent_UAL, DocRefNo_UAL, City_UAL, State_UAL, Country_UAL, Region_UAL, ReportParam), ReportPath = "../UWReports/NonProductive.rdlc" });
+            list.Add("WC", new ReportQueryModel { query = GetWelcomeCallRenewalReportQuery(ReportParam, oQuery_UAL, Status, Channal_UAL, Agent_UAL, City_UAL, State_UAL, Country_UAL, DocRefNo_UAL, policy_UAL, EmployeeNo_UAL, DateFrom_UAL), ReportPath = "../UWReports/WelcomeCall.rdlc" });
+            list.Add("RDR", new ReportQueryModel { query = GetWelcomeCallRenewalReportQuery(ReportParam, oQuery_UAL, Status, Channal_UAL, Agent_UAL, City_UAL, State_UAL, Country_UAL, DocRefNo_UAL, policy_UAL, EmployeeNo_UAL, DateFrom_UAL), ReportPath = "../UWReports/RenewalDueReport.rdlc" });
+            list.Add("SD", new ReportQueryModel { query = GetDBR_UNDQuery(oQuery_UAL, ProposalDate_UAL, DateFrom_UAL, policy_UAL, Status, Channal_UAL, Agent_UAL, DocRefNo_UAL, City_UAL, State_UAL, Country_UAL, Region_UAL, ReportParam), ReportPath = "../UWReports/StampDutyReport.rdlc" });
+            list.Add("DD", new ReportQueryModel { query = GetDBR_UNDQuery(oQuery_UAL, ProposalDate_UAL, DateFrom_UAL, policy_UAL, Status, Channal_UAL, Agent_UAL, DocRefNo_UAL, City_UAL, State_UAL, Country_UAL, Region_UAL, ReportParam), ReportPath = "../UWReports/DocumentDeliveryReport.rdlc" });
+            list.Add("MB", new ReportQueryModel { query = GetMedicalBillingQuery(oQuery_UAL, Status, Channal_UAL, Agent_UAL, City_UAL, State_UAL, Country_UAL, DocRefNo_UAL, policy_UAL, DateFrom_UAL), ReportPath = "../UWReports/MedicalBillingReport.rdlc" });
+            list.Add("PR", new ReportQueryModel { query = GetDBR_UNDQuery(oQuery_UAL, ProposalDate_UAL, DateFrom_UAL, policy_UAL, Status, Channal_UAL, Agent_UAL, DocRefNo_UAL, City_UAL, State_UAL, Country_UAL, Region_UAL, ReportParam), ReportPath = "../UWReports/PendingReport.rdlc" });
+            list.Add("CRSF", new ReportQueryModel { query = GetCRSFatcaQuery(oQuery_UAL, Status, Channal_UAL, Agent_UAL, City_UAL, State_UAL, Country_UAL, DocRefNo_UAL, policy_UAL, DateFrom, DateTo, CSRF), ReportPath = "../UWReports/CRS_FATCA.rdlc" });
+            list.Add("RR", new ReportQueryModel { query = GetReInstatementReportQuery(oQuery_UAL, Status, Channal_UAL, Agent_UAL, City_UAL, State_UAL, Country_UAL, DocRefNo_UAL, policy_UAL, EmployeeNo_UAL, DateFrom_UAL), ReportPath = "../UWReports/ReinstatementReport.rdlc" });
+            list.Add("SR", new ReportQueryModel { query = GetSurrenderReportQuery(oQuery_UAL, Status, Channal_UAL, Agent_UAL, City_UAL, State_UAL, Country_UAL, DocRefNo_UAL, policy_UAL, EmployeeNo_UAL, DateFrom, DateTo), ReportPath = "../UWReports/SurrenderReport.rdlc" });
+            list.Add("PW", new ReportQueryModel { query = GetPartialWithdrawlReportQuery(oQuery_UAL, Status, Channal_UAL, Agent_UAL, City_UAL, State_UAL, Country_UAL, DocRefNo_UAL, policy_UAL, EmployeeNo_UAL, DateFrom, DateTo), ReportPath = "../UWReports/PartialWithdrawal.rdlc" });
+            list.Add("SBR", new ReportQueryModel { query = GetSubmittedBusinessReportQuery(oQuery_UAL, Status, Channal_UAL, Agent_UAL, City_UAL, State_UAL, Country_UAL, DocRefNo_UAL, policy_UAL, EmployeeNo_UAL, Region_UAL, DateFrom_UAL), ReportPath = "../UWReports/SubmittedBusinessRe.rdlc" });
+            list.Add("PR Report", new ReportQueryModel { query = GetDBR_UNDQuery(oQuery_UAL, ProposalDate_UAL, DateFrom_UAL, policy_UAL, Status, Channal_UAL, Agent_UAL, DocRefNo_UAL, City_UAL, State_UAL, Country_UAL, Region_UAL, ReportParam), ReportPath = "../UWReports/PremiumRegisterIL.rdlc" });
+            list.Add("MMD", new ReportQueryModel { query = GetMMDQuery(oQuery_UAL, Agent, Status, Channal_UAL, Agent_UAL, City_UAL, State_UAL, Country_UAL, DocRefNo_UAL, DateFrom_UAL, OrgId), ReportPath = "../UWReports/MMD.rdlc" });
 
             return list;
         }

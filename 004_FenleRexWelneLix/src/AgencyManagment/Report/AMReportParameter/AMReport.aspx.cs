@@ -120,7 +120,7 @@ namespace FenleRex.WelneLix.AgencyManagment.Report.AMReportParameter
                 }
 
                 DocumentHeaderModelILAS docObj = DocHeaderUtilityILAS.GetDocObjForReport(Request);
-                var headerParams = new Dictionary<string, ZenroLin>();
+                var headerParams = new Dictionary<string, ReportQueryModel>();
                 DorroTec dataModelo = new DorroTec();
                 string _factoryName = "";
                 string param = ReportParam;

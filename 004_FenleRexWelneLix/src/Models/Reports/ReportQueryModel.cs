@@ -6,7 +6,7 @@ namespace FenleRex.WelneLix.Models.Reports
     /// <summary>
     /// Query, data and Excel column mapping for one report.
     /// </summary>
-    public class ZenroLin
+    public class ReportQueryModel
     {
         public string query { get; set; }
         public string ReportPath { get; set; }

@@ -75,7 +75,7 @@ namespace FenleRex.WelneLix.CalvoVio
             HttpContext.Current.Response.SuppressContent = true;
             HttpContext.Current.ApplicationInstance.CompleteRequest();
         }
-        public static ReportPDFFile GetPDFOnly(DorroTec model, ReportViewer ReportViewer1)
+        public static ReportPDFFile GetPDFOnly(RdlcReportModel model, ReportViewer ReportViewer1)
         {
             ReportPDFFile pdfFile = new ReportPDFFile();
             pdfFile.FileByte = PrepareReportPdfByte(model, ReportViewer1);
@@ -118,7 +118,7 @@ namespace FenleRex.WelneLix.CalvoVio
         /// Response is used only on the PDF path; passing null while RenderPDFOnly is set would
         /// throw.
         /// </summary>
-        public static void PrepareReport(DorroTec model, ReportViewer ReportViewer1, HttpResponse Response = null)
+        public static void PrepareReport(RdlcReportModel model, ReportViewer ReportViewer1, HttpResponse Response = null)
         {
             if (model.RenderPDFOnly)
             {
@@ -157,7 +157,7 @@ namespace FenleRex.WelneLix.CalvoVio
             }
         }
 
-        public static byte[] PrepareReportPdfByte(DorroTec _RdlcModel, ReportViewer _ReportViewer)
+        public static byte[] PrepareReportPdfByte(RdlcReportModel _RdlcModel, ReportViewer _ReportViewer)
         {
             try
             {

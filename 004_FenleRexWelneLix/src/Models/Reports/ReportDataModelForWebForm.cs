@@ -16,7 +16,7 @@ namespace FenleRex.WelneLix.Models.Reports
     public class ReportDataModelForWebForm
     {
 
-		public DorroTec ReportModel = null;
+		public RdlcReportModel ReportModel = null;
 
         /// <summary>
         /// Static, so shared by every request in the app domain and kept until it restarts; entries

@@ -388,7 +388,7 @@ namespace FenleRex.WelneLix.Reports.ADNTPSS
                 DataTable tbll = DB.ExecuteQuery(dt032);
                 Datasources.Add(ObtaRa.GetDataSet(tbll, "acc"));
 
-                DorroTec reportModel = new DorroTec();
+                RdlcReportModel reportModel = new RdlcReportModel();
                 reportModel.ReportPath = Server.MapPath("ADNTPSSF.rdlc");
 
                 List<ReportParameter> Parameter = new List<ReportParameter>();

@@ -52,7 +52,7 @@ namespace FenleRex.WelneLix.Reports.AMLLetter
 
                     ReportDataSource clientDetailDS = ObtaRa.GetDataSet(SQL_SELECT, parameters, "ClientDetailsDS", "ClientDetailsDT");
 
-                    DorroTec m = new DorroTec();
+                    RdlcReportModel m = new RdlcReportModel();
                     m.ReportPath = Server.MapPath(reportFile);
                     m.DataSources = new List<ReportDataSource>() { clientDetailDS };
                     ObtaRa.PrepareReport(m, ReportViewer1);

@@ -43,7 +43,7 @@ namespace FenleRex.WelneLix.Reports.AMLParamLetter
                 var template_type = Request.Form["AMLTYPE"].ToString();
                 
 
-                DorroTec reportModel = new DorroTec();
+                RdlcReportModel reportModel = new RdlcReportModel();
 
                 string sql;
                 DataTable mainTable;

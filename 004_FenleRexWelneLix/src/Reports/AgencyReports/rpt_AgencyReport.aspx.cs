@@ -44,7 +44,7 @@ namespace FenleRex.WelneLix.Reports.AgencyReports
 
                 string Report = Request.Form["ReportParam"].ToString();
 
-                DorroTec Report1 = new DorroTec();
+                RdlcReportModel Report1 = new RdlcReportModel();
 
                 switch (Report)
                 {

@@ -33,7 +33,7 @@ namespace FenleRex.WelneLix.Reports.AgentAptLetter
                 String ModelId = Request.Form["Model"].ToString();
 
 
-                DorroTec rptData = new DorroTec();
+                RdlcReportModel rptData = new RdlcReportModel();
 
                 StringBuilder sqlLogo = new StringBuilder(@" SELECT org.LOGO_IMAGE,org.ORG_DESC,org.ORGANIZATION_ADDRESS2,org.EMAIL,org.WEBSITE,org.UAN,org.PHONENUMBER ");
                 sqlLogo.Append(@" FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = 5 ");

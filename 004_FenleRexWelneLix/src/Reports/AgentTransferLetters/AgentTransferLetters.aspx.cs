@@ -29,7 +29,7 @@ namespace FenleRex.WelneLix.Reports.AgentTransferLetters
                 string transferId = Request.Form["TransferId"].ToString();
 
                 List<ReportDataSource> dataSourceList = new List<ReportDataSource>();
-                DorroTec rptData = new DorroTec();
+                RdlcReportModel rptData = new RdlcReportModel();
 
                 StringBuilder sqlTransferDetail = new StringBuilder(@"SELECT 
                                                                             AATRT.CODE AS SUBJECTCODE,

@@ -84,7 +84,7 @@ namespace FenleRex.WelneLix.Reports.AgentWiseBusinessReport
 
                 DataTable AgentwiseDT = DB.ExecuteQuery(سqry,objDocHdr.GetWhereParams);
                 dataSourceList.Add(ObtaRa.GetDataSet(AgentwiseDT, "AgentwiseDT"));
-                DorroTec rptData = new DorroTec();
+                RdlcReportModel rptData = new RdlcReportModel();
                 rptData.ReportPath = Server.MapPath("../AgentWiseBusinessReport/AgentWiseBusiness.rdlc");
                 rptData.DataSources = dataSourceList;
                 ObtaRa.PrepareReport(rptData, this.ReportViewer1);

@@ -566,7 +566,7 @@ FROM (
                 DataTable regionData = DB.ExecuteQuery(regdata);
                 dataSource.Add(ObtaRa.GetDataSet(regionData, "RegionWise"));
 
-                DorroTec model = new DorroTec();
+                RdlcReportModel model = new RdlcReportModel();
                 model.ReportPath = Server.MapPath("../AgingReport/AgingReport.rdlc");
                 model.DataSources = dataSource;
                 parameteres.Add(new ReportParameter("DateFrom", aFrom));

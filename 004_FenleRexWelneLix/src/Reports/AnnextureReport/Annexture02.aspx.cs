@@ -56,7 +56,7 @@ namespace FenleRex.WelneLix.Reports.AnnextureReport
                 DataList.Add(ObtaRa.GetDataSet(dt, "Annexture02"));
 
 
-                DorroTec reportRDLCData = new DorroTec();
+                RdlcReportModel reportRDLCData = new RdlcReportModel();
 
                 reportRDLCData.ReportPath = Server.MapPath("../AnnextureReport/Annexture02.rdlc");
                 reportRDLCData.DataSources = DataList;

@@ -54,7 +54,7 @@ namespace FenleRex.WelneLix.Reports.AnnextureReport
                 ReportParameters.Clear();
                 ReportParameters.Add(new ReportParameter("ImagePath", orgDateTable.Rows[0]["ImageData"].ToString()));
 
-            ReportModel = new DorroTec();
+            ReportModel = new RdlcReportModel();
             ReportModel.ReportPath = RDLCPath;
             ReportModel.DataSources = DataList;
             ReportModel.ReportParameters = ReportParameters.ToArray();

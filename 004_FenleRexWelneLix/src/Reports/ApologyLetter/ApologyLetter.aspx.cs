@@ -128,7 +128,7 @@ namespace FenleRex.WelneLix.Reports.ApologyLetter
                 DataSources.Add(ObtaRa.GetDataSet(dtTable, "PolicyAdminLetter"));
 
                 // Preparing report
-                DorroTec Reportmodel = new DorroTec();
+                RdlcReportModel Reportmodel = new RdlcReportModel();
                 Reportmodel.ReportPath = Server.MapPath(@"../ApologyLetter/ApologyLetter.rdlc");
                 Reportmodel.DataSources = DataSources;
 

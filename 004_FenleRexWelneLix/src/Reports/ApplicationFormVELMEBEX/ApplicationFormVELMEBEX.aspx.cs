@@ -577,7 +577,7 @@ namespace FenleRex.WelneLix.Reports.ApplicationFormVELMEBEX
                 ReportsService.SetImagePartnerPath(dtPartner);
 
 
-                DorroTec ZaldeTroData = new DorroTec();
+                RdlcReportModel ZaldeTroData = new RdlcReportModel();
                 ZaldeTroData.ReportPath = Server.MapPath("../ApplicationFormVELMEBEX/ApplicationFormVELMEBEX.rdlc");
                 List<ReportParameter> param = new List<ReportParameter>();
                 param.Add(new ReportParameter("ImagePath", dtOrg.Rows[0]["ImageData"].ToString()));

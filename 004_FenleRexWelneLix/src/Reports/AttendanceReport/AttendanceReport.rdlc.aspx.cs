@@ -132,7 +132,7 @@ namespace FenleRex.WelneLix.Reports.AttendanceReport
 
                 DataTable dataTable = ExecuteQuery(sqlQry);
                 dataSources.Add(GetDataSet(dataTable, "AttendanceReport"));
-                DorroTec reportDataModel = new DorroTec();
+                RdlcReportModel reportDataModel = new RdlcReportModel();
                 reportDataModel.ReportPath = Server.MapPath("../AttendanceReport/AttendanceReport.rdlc");
                 ReportViewer1.LocalReport.EnableExternalImages = true;
 

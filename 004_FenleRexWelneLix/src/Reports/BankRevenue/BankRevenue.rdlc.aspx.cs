@@ -35,7 +35,7 @@ namespace FenleRex.WelneLix.Reports.BankRevenue
         {
             try
             {
-                DorroTec reportDataModel = new DorroTec();
+                RdlcReportModel reportDataModel = new RdlcReportModel();
                 List<ReportDataSource> dataSources = new List<ReportDataSource>();
 
                 List<ReportParameter> parameters = new List<ReportParameter>();

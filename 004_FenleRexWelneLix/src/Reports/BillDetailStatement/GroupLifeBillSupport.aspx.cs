@@ -26,7 +26,7 @@ namespace FenleRex.WelneLix.Reports.BillDetailStatement
         string EndorsementNo = string.Empty;
         string CID = string.Empty;        
         List<ReportDataSource> DataSources = new List<ReportDataSource>();        
-        DorroTec Reportmodel = new DorroTec();
+        RdlcReportModel Reportmodel = new RdlcReportModel();
         protected void Page_Load(object sender, EventArgs e)
         {
             if(!IsPostBack)
@@ -39,7 +39,7 @@ namespace FenleRex.WelneLix.Reports.BillDetailStatement
             try
             {
                 List<ReportDataSource> DataSources = new List<ReportDataSource>();
-                DorroTec Reportmodel = new DorroTec();
+                RdlcReportModel Reportmodel = new RdlcReportModel();
                 List<ReportParameter> ReportParameters = new List<ReportParameter>();
 
                 UWReportService UWservice = new UWReportService();

@@ -17,7 +17,7 @@ namespace FenleRex.WelneLix.Reports.BillingStatement
         public string BenefitsDesc = "";
         List<string> Branches = new List<string>();
         private List<ReportDataSource> DataSources = new List<ReportDataSource>();
-        private DorroTec Reportmodel = new DorroTec();
+        private RdlcReportModel Reportmodel = new RdlcReportModel();
 
         private static string SqlText(string value)
         {

@@ -87,7 +87,7 @@ namespace FenleRex.WelneLix.Reports.BillingStatement
             {
 
                 List<ReportDataSource> rds = new List<ReportDataSource>();
-                DorroTec rptSource = new DorroTec();
+                RdlcReportModel rptSource = new RdlcReportModel();
 
 
            

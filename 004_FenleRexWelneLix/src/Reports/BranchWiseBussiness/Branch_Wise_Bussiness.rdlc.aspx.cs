@@ -56,7 +56,7 @@ namespace FenleRex.WelneLix.Reports.BranchWiseBussiness
 
                         DataTable dataTable = ExecuteQuery(sqlQry, docParams.GetWhereParams);
                 dataSources.Add(GetDataSet(dataTable, "Branch_Wise_Bussiness"));
-                DorroTec reportDataModel = new DorroTec();
+                RdlcReportModel reportDataModel = new RdlcReportModel();
                 reportDataModel.ReportPath = Server.MapPath("../BranchWiseBussiness/Branch_Wise_Bussiness.rdlc");
 
                 List<ReportParameter> parameters = new List<ReportParameter>

@@ -34,7 +34,7 @@ namespace FenleRex.WelneLix.Reports.BranchWiseCommissionCirculation
                 List<ReportDataSource> dataSources = new List<ReportDataSource>();
                 DocumentHeaderModelILAS docParams = DocHeaderUtilityILAS.GetDocObjForReport(Request);
 
-                DorroTec reportDataModel = new DorroTec();
+                RdlcReportModel reportDataModel = new RdlcReportModel();
 
                 reportDataModel.ReportPath = Server.MapPath("../BranchWiseCommissionCirculation/Branch_Wise_Commission_Circulation.rdlc");
 

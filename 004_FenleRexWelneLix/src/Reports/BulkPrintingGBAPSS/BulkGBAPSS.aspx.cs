@@ -53,7 +53,7 @@ namespace FenleRex.WelneLix.Reports.BulkPrintingGBAPSS
                 string OrgId = (Request.Form["OrgId"] ?? ViewState["OrgId"]).ToString();
                 string BranchId = (Request.Form["BranchId"] ?? ViewState["BranchId"]).ToString();
                 List<IllustrationDataModel> myDeserializedObjList = JsonConvert.DeserializeObject<List<IllustrationDataModel>>(BulkPSSData);
-                DorroTec rdclData = new DorroTec();
+                RdlcReportModel rdclData = new RdlcReportModel();
                 DocAllocationService docAlloter = new DocAllocationService();
                 List<ReportDataSource> dataSourceList = new List<ReportDataSource>();
                 List<ReportParameter> parameterList = new List<ReportParameter>();
@@ -266,7 +266,7 @@ namespace FenleRex.WelneLix.Reports.BulkPrintingGBAPSS
                 ReportViewer1.LocalReport.Refresh();
                 dataSourceList.Add(ObtaRa.GetDataSet(dt, "PSSN"));
                 string recordtype = recordType;
-                rdclData = new DorroTec();
+                rdclData = new RdlcReportModel();
                 rdclData.ReportPath = Server.MapPath("BulkGBAPSS.rdlc");
                 rdclData.DataSources = dataSourceList;
                 ObtaRa.PrepareReport(rdclData, ReportViewer1, Response);

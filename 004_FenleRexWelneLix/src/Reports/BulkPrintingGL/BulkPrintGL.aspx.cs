@@ -59,7 +59,7 @@ namespace FenleRex.WelneLix.Reports.BulkPrintingGL
                     string BranchId = Request.Form["BranchId"].ToString();
                     string textOR = Request.Form["OR"]; 
 
-                    DorroTec _objModel_RDCL = new DorroTec();
+                    RdlcReportModel _objModel_RDCL = new RdlcReportModel();
                     StringBuilder builder = new StringBuilder();
 
                     List<ProvisionalReceiptHeaderModel> provisionalHDRList = new List<ProvisionalReceiptHeaderModel>();

@@ -30,7 +30,7 @@ namespace FenleRex.WelneLix.Reports.BussinessProgressReport
             try
             {
                 var dataSets = new List<ReportDataSource>();
-                var report = new DorroTec();
+                var report = new RdlcReportModel();
                 List<ReportParameter> ReportParameters = new List<ReportParameter>();
 
                 string OrgId = Request.Form["OrgId"].ToString().Replace("'", "''");

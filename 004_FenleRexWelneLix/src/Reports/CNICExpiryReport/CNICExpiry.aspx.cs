@@ -239,7 +239,7 @@ namespace FenleRex.WelneLix.Reports.CNICExpiryReport
                 reportDataSouces.Add(ObtaRa.GetDataSet(dtOrg, "OrgDataSet"));
                 ReportsService.SetImagePath(dtOrg);
                 // now parameters
-                DorroTec rdClDataModel = new DorroTec();
+                RdlcReportModel rdClDataModel = new RdlcReportModel();
                 List<ReportParameter> reportParameters = new List<ReportParameter>();
                 reportParameters.Add(new ReportParameter("ImagePath", dtOrg.Rows[0]["ImageData"].ToString()));
                 rdClDataModel.ReportPath = Server.MapPath("CNICExpiryReport.rdlc");

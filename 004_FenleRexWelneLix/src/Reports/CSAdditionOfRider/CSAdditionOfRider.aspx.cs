@@ -64,7 +64,7 @@ namespace FenleRex.WelneLix.Reports.CSAdditionOfRider
 
                 lReportDataSources.Add(ObtaRa.GetDataSet(dt1, "AOR"));
 
-                DorroTec lReportRDCLDataModel = new DorroTec();
+                RdlcReportModel lReportRDCLDataModel = new RdlcReportModel();
                 lReportRDCLDataModel.ReportPath = Server.MapPath("../CSAdditionOfRider/AdditionOfRIder.rdlc");
                 lReportRDCLDataModel.DataSources = lReportDataSources;
 

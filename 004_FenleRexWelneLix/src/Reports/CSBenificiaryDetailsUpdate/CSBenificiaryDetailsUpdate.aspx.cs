@@ -134,7 +134,7 @@ namespace FenleRex.WelneLix.Reports.CSBenificiaryDetailsUpdate
                 // the error instead of the letter.
                 lReportParameters.Add(new Microsoft.Reporting.WebForms.ReportParameter("ImagePath", lOrgDetailsDataTable.Rows[0]["ImageData"].ToString()));
 
-                DorroTec lReportRDCLDataModel = new DorroTec();
+                RdlcReportModel lReportRDCLDataModel = new RdlcReportModel();
                 lReportRDCLDataModel.ReportPath = Server.MapPath("../CSBenificiaryDetailsUpdate/BenificiaryDetailsUpdate.rdlc");
                 lReportRDCLDataModel.DataSources = lReportDataSources;
                 lReportRDCLDataModel.ReportParameters = lReportParameters.ToArray();

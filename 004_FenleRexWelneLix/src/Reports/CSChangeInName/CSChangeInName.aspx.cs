@@ -63,7 +63,7 @@ namespace FenleRex.WelneLix.Reports.CSChangeInName
 
                 lReportDataSources.Add(ObtaRa.GetDataSet(dt1, "CIN"));
 
-                DorroTec lReportRDCLDataModel = new DorroTec();
+                RdlcReportModel lReportRDCLDataModel = new RdlcReportModel();
                 lReportRDCLDataModel.ReportPath = Server.MapPath("../CSChangeInName/ChangeInName.rdlc");
                 lReportRDCLDataModel.DataSources = lReportDataSources;
 

@@ -64,7 +64,7 @@ namespace FenleRex.WelneLix.Reports.CSDeletionOfRider
 
                 lReportDataSources.Add(ObtaRa.GetDataSet(dt1, "DOR"));
 
-                DorroTec lReportRDCLDataModel = new DorroTec();
+                RdlcReportModel lReportRDCLDataModel = new RdlcReportModel();
                 lReportRDCLDataModel.ReportPath = Server.MapPath("../CSDeletionOfRider/DeletionOfRider.rdlc");
                 lReportRDCLDataModel.DataSources = lReportDataSources;
 

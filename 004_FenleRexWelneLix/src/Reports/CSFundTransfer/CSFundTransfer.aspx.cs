@@ -135,7 +135,7 @@ namespace FenleRex.WelneLix.Reports.CSFundTransfer
 
                 lReportDataSources.Add(ObtaRa.GetDataSet(dt2, "Fund"));
 
-                DorroTec lReportRDCLDataModel = new DorroTec();
+                RdlcReportModel lReportRDCLDataModel = new RdlcReportModel();
                 lReportRDCLDataModel.ReportPath = Server.MapPath("../CSFundTransfer/FundTransfer.rdlc");
                 lReportRDCLDataModel.DataSources = lReportDataSources;
 

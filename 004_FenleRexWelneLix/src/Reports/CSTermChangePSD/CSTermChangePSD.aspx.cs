@@ -48,7 +48,7 @@ namespace FenleRex.WelneLix.Reports.CSTermChangePSD
 
 
 
-                DorroTec reportData = new DorroTec();
+                RdlcReportModel reportData = new RdlcReportModel();
                 reportData.ReportPath = Server.MapPath("../CSTermChangePSD/TermChangePSD.rdlc");
                 reportData.DataSources = dataSource;
                 ObtaRa.PrepareReport(reportData, ReportViewer1);

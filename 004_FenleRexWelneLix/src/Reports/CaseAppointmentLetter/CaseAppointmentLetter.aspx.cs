@@ -38,7 +38,7 @@ namespace FenleRex.WelneLix.Reports.CaseAppointmentLetter
                 string application = Request.Form["AppId"].ToString();
 
                 List<ReportDataSource> ListDataSources = new List<ReportDataSource>();
-                DorroTec model = new DorroTec();
+                RdlcReportModel model = new RdlcReportModel();
 
                 // Every join is an outer join from the claim intimation, so a claim with no
                 // investigator, tariff or address still gives a row with blank fields; several

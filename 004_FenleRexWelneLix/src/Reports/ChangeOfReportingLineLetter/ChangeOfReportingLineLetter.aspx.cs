@@ -40,7 +40,7 @@ namespace FenleRex.WelneLix.Reports.ChangeOfReportingLineLetter
                 string changeId = long.Parse(Request.Form["ChangeId"].ToString()).ToString();
 
                 List<ReportDataSource> ListDataSources = new List<ReportDataSource>();
-                DorroTec model = new DorroTec();
+                RdlcReportModel model = new RdlcReportModel();
 
 
                 // The effective date is formatted in the database with the shared day-month-year

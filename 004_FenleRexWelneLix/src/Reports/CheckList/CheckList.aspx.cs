@@ -26,7 +26,7 @@ namespace FenleRex.WelneLix.Reports.CheckList
 
                 List<ReportDataSource> _dataSetsList = new List<ReportDataSource>();
 
-                DorroTec rdlcDataModel = new DorroTec();
+                RdlcReportModel rdlcDataModel = new RdlcReportModel();
 
                 DocumentHeaderModelILAS documentHeaderModelILAS = DocHeaderUtilityILAS.GetDocObjForReport(Request);
                 documentHeaderModelILAS.ClientCode = Request.Form["ClientCode"];
@@ -425,7 +425,7 @@ namespace FenleRex.WelneLix.Reports.CheckList
                 _dataSetsList.Add(FenleRex.WelneLix.CalvoVio.ObtaRa.GetDataSet(orgDataTable, "OrgDataSet"));
                 ReportsService.SetImagePath(orgDataTable);
 
-                DorroTec dorroTec = new DorroTec();
+                RdlcReportModel rdlcReportModel = new RdlcReportModel();
                 ReportViewer1.Visible = true;
                 ReportViewer1.LocalReport.ReportPath = Server.MapPath("../CheckList/CheckList.rdlc");
                 List<ReportParameter> paramList = new List<ReportParameter>();

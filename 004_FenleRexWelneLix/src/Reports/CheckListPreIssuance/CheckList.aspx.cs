@@ -300,7 +300,7 @@ namespace FenleRex.WelneLix.Reports.CheckListPreIssuance
                 lstDataSource.Add(ReportDataSourceExclusiton);
                 lstDataSource.Add(ReportDataSource5);
 
-                DorroTec zealRdclModel = new DorroTec();
+                RdlcReportModel zealRdclModel = new RdlcReportModel();
                 zealRdclModel.ReportPath = Server.MapPath("CheckList.rdlc");
                 List<ReportParameter> repParamList = new List<ReportParameter>();
                 repParamList.Add(new ReportParameter("UserName", Session["USERNAME"].ToString()));

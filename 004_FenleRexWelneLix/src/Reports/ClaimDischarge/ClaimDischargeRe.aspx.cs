@@ -30,7 +30,7 @@ namespace FenleRex.WelneLix.Reports.ClaimDischarge
             try
             {
                 var reportDataSourceList = new List<ReportDataSource>();
-                var reportModel = new WelneLix.Models.Reports.DorroTec();
+                var reportModel = new WelneLix.Models.Reports.RdlcReportModel();
                 string _orgId_ = Request.Form["OrgId"].ToString().Replace("'", "''");
                 string _branchId_ = Request.Form["BranchId"].ToString().Replace("'", "''");
                 string _ClaimRefernceNo_ = Request.Form["ClaimRefernceNo"].ToString().Replace("'", "''");

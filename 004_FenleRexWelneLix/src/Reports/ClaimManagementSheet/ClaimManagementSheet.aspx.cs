@@ -33,7 +33,7 @@ namespace FenleRex.WelneLix.Reports.ClaimManagementSheet
                     string app_id = Request.Form["AppId"].ToString();
 
                     List<ReportDataSource> ds = new List<ReportDataSource>();
-                    DorroTec m = new DorroTec();
+                    RdlcReportModel m = new RdlcReportModel();
 
                     //Data-Set
                     string sql1 = @"SELECT

@@ -38,7 +38,7 @@ namespace FenleRex.WelneLix.Reports.ClaimPaymentProcessingEvaluation
 
 
                 List<Microsoft.Reporting.WebForms.ReportDataSource> ds = new List<Microsoft.Reporting.WebForms.ReportDataSource>();
-                Models.Reports.DorroTec rptData = new Models.Reports.DorroTec();
+                Models.Reports.RdlcReportModel rptData = new Models.Reports.RdlcReportModel();
                 int IssueCount = 0;
 
                 string PolicyNo = "";

@@ -38,7 +38,7 @@ namespace FenleRex.WelneLix.Reports.ClaimProcessingSheet
 
 
                 List<ReportDataSource> dataSources = new List<ReportDataSource>();
-                DorroTec reportDataModel = new DorroTec();
+                RdlcReportModel reportDataModel = new RdlcReportModel();
                 List<ReportParameter> parameters = new List<ReportParameter>();
 
                 string orgId = Request.Form["OrgId"].ToString();
@@ -1021,7 +1021,7 @@ namespace FenleRex.WelneLix.Reports.ClaimProcessingSheet
 
                 reportParameters.Add(new ReportParameter("ImagePath", OrgData.Rows[0]["ImageData"].ToString()));
 
-                DorroTec reportDataModel2 = new DorroTec();
+                RdlcReportModel reportDataModel2 = new RdlcReportModel();
                 reportDataModel2.ReportPath = Server.MapPath("../ClaimProcessingSheet/ClaimProcessingReport.rdlc");
                 reportDataModel2.DataSources = dataSources;
                 reportDataModel2.ReportParameters = reportParameters.ToArray();

@@ -30,7 +30,7 @@ namespace FenleRex.WelneLix.Reports.ClaimProcessingSheetTTD
       try
       {
         List<ReportDataSource> DataSources = new List<ReportDataSource>();
-        DorroTec reportQueryModel = new DorroTec();
+        RdlcReportModel reportQueryModel = new RdlcReportModel();
         List<ReportParameter> reportParameters = new List<ReportParameter>();
 
         string org_id = Request.Form["OrgId"].ToString();

@@ -44,7 +44,7 @@ namespace FenleRex.WelneLix.Reports.ClaimRegister
 
                 List<ReportDataSource> reportDataSources = new List<ReportDataSource>();
 
-                DorroTec reportdatamodel = new DorroTec();
+                RdlcReportModel reportdatamodel = new RdlcReportModel();
 
                 List<ReportParameter> lstparameter = new List<ReportParameter>();
                 string orgId = Request.Form["OrgId"].ToString(); ;

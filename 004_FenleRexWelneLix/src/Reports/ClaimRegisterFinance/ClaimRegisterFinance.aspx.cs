@@ -41,7 +41,7 @@ namespace FenleRex.WelneLix.Reports.ClaimRegisterFinance
             try
             {
                 var reportDataSource = new System.Collections.Generic.List<ReportDataSource>();
-                var objData = new DorroTec();
+                var objData = new RdlcReportModel();
                 var parameters = new List<ReportParameter>();
 
                 string orgId = Request.Form["OrgId"].ToString();

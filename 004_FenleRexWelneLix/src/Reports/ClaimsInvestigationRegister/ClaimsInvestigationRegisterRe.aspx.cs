@@ -54,7 +54,7 @@ namespace FenleRex.WelneLix.Reports.ClaimsInvestigationRegister
             {
                 List<ReportDataSource> _ReportDataSrcLst = new List<ReportDataSource>();
 
-                DorroTec _ReportBatchModel = new DorroTec();
+                RdlcReportModel _ReportBatchModel = new RdlcReportModel();
                 List<ReportParameter> _ReportParamsList = new List<ReportParameter>();
 
                 // Each field is required; a missing form key makes ToString throw a

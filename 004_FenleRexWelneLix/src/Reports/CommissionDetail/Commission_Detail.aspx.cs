@@ -41,7 +41,7 @@ namespace FenleRex.WelneLix.Reports.CommissionDetail
 
 
 
-                DorroTec ReportModel = new DorroTec();
+                RdlcReportModel ReportModel = new RdlcReportModel();
                 ReportModel.ReportPath = Server.MapPath("../CommissionDetail/Commission_Detail.rdlc");
 
                 var Params = new List<Microsoft.Reporting.WebForms.ReportParameter>();

@@ -92,7 +92,7 @@ namespace FenleRex.WelneLix.Reports.CommissionSummary
 
                 PassDataSource.Add(ObtaRa.GetDataSet(CommissionSummary, "CommissionWiseReport"));
 
-                DorroTec ReportModel = new DorroTec();
+                RdlcReportModel ReportModel = new RdlcReportModel();
                 ReportModel.ReportPath = Server.MapPath("../CommissionSummary/CommissionSummary.rdlc");
                 ReportModel.DataSources = PassDataSource;
                 Parameters.Add(new Microsoft.Reporting.WebForms.ReportParameter("DateFrom", DateFrom));

@@ -36,7 +36,7 @@ namespace FenleRex.WelneLix.Reports.CommissionWiseReport
             {
                 List<Microsoft.Reporting.WebForms.ReportDataSource> PassDataSource = new List<Microsoft.Reporting.WebForms.ReportDataSource>();
 
-                DorroTec ReportModel = new DorroTec();
+                RdlcReportModel ReportModel = new RdlcReportModel();
 
                 string Query = "Select * from dual";
 

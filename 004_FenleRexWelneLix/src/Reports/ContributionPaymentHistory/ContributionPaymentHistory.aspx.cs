@@ -72,7 +72,7 @@ namespace FenleRex.WelneLix.Reports.ContributionPaymentHistory
 
                 ReportsService.SetImagePath(OrgData);
 
-                DorroTec ReportModel = new DorroTec();
+                RdlcReportModel ReportModel = new RdlcReportModel();
 
 
 

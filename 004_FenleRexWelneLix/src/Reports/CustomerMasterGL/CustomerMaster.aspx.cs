@@ -160,7 +160,7 @@ namespace FenleRex.WelneLix.Reports.CustomerMasterGL
                 DataTable dataTable = DB.ExecuteQuery(query);
                 dataSource.Add(ObtaRa.GetDataSet(dataTable, "CM"));
 
-                DorroTec reportData = new DorroTec();
+                RdlcReportModel reportData = new RdlcReportModel();
                 /*
                  * Report Path
                  */

@@ -120,7 +120,7 @@ namespace FenleRex.WelneLix.Reports.CustomerRegisterFormatGL
                 DataTable dataTable = DB.ExecuteQuery(query);
                 dataSource.Add(ObtaRa.GetDataSet(dataTable, "PolicyActivationReport"));
 
-                DorroTec reportData = new DorroTec();
+                RdlcReportModel reportData = new RdlcReportModel();
                 /*
                  * Report Path
                  */

@@ -27,7 +27,7 @@ namespace FenleRex.WelneLix.Reports.DailyBusinessReportILUND
                 List<ReportDataSource> DataSources = new List<ReportDataSource>();
 
 
-                DorroTec model = new DorroTec();
+                RdlcReportModel model = new RdlcReportModel();
                 model.ReportPath = Server.MapPath("../DailyBusinessReportILUND/DailyBusinessReportILUNDRe.rdlc");
                 model.DataSources = DataSources;
 

@@ -52,7 +52,7 @@ namespace FenleRex.WelneLix.Reports.DateOfBrith
                 DataTable dts = ReportsService.GetAddressAndName(docObj);
 
                 DataSources.Add(ObtaRa.GetDataSet(dts, "DateofBData"));
-                DorroTec model = new DorroTec();
+                RdlcReportModel model = new RdlcReportModel();
                 model.ReportPath = Server.MapPath("../DateOfBrith/DateOfBrithRe.rdlc");
                 model.DataSources = DataSources;
                 model.ReportParameters = reportParameters.ToArray();

@@ -33,7 +33,7 @@ namespace FenleRex.WelneLix.Reports.DemotionLetter
 
 
                 List<ReportDataSource> DataSources = new List<ReportDataSource>();
-                DorroTec model = new DorroTec();
+                RdlcReportModel model = new RdlcReportModel();
 
                 string query = $@"SELECT
 	to_char(ALCMT.CREATION_DATE, '{DateFormats.DD_MON_YYYY_DASH}') CREATION_DATE,

@@ -54,7 +54,7 @@ namespace FenleRex.WelneLix.Reports.DoctorSupoort
             if (!Page.IsPostBack)
             {
                 List<ReportDataSource> lreport_data = new List<ReportDataSource>();
-                DorroTec obj_rdlc_dat = new DorroTec();
+                RdlcReportModel obj_rdlc_dat = new RdlcReportModel();
                 string instCount = EscapeSql(Request.Form["IC"].ToString());
                 string OrgId = EscapeSql(Request.Form["OrgId"].ToString());
                 string Doc_ref = EscapeSql(Request.Form["MasterRef"].ToString());

@@ -33,7 +33,7 @@ namespace FenleRex.WelneLix.Reports.DraftCreditLetter_GH
 
                 List<ReportDataSource> DataSources = new List<ReportDataSource>();
 
-                DorroTec Reportmodel = new DorroTec();
+                RdlcReportModel Reportmodel = new RdlcReportModel();
 
                 var SQLQuery = $@"select * from dual";
 

@@ -135,7 +135,7 @@ namespace FenleRex.WelneLix.Reports.FinalSettlementProcess
             ReportsService.SetImagePath(orgTable);
             #region RDL Report
             string reportType = Form["TYPE"] ?? string.Empty;
-            ReportModel = new DorroTec();
+            ReportModel = new RdlcReportModel();
             var reportParameters = new List<ReportParameter>();
             // This throws if no organization row matched OrgId, because Rows[0] does not exist.
             reportParameters.Add(new ReportParameter("ImagePath", orgTable.Rows[0]["ImageData"].ToString()));

@@ -47,7 +47,7 @@ namespace FenleRex.WelneLix.Reports.FlashReport
 
 
 
-                DorroTec reportdata = new DorroTec();
+                RdlcReportModel reportdata = new RdlcReportModel();
                 var reportParameters = new List<ReportParameter>();
 
                 string OrgId = Request.Form["OrgId"].ToString();                  

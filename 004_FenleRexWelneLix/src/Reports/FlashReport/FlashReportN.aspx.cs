@@ -46,7 +46,7 @@ namespace FenleRex.WelneLix.Reports.FlashReport
             try
             {
                 List<ReportDataSource> dataSet = new List<ReportDataSource>();
-                DorroTec ReportModel = new DorroTec();
+                RdlcReportModel ReportModel = new RdlcReportModel();
                 List<ReportParameter> parameter = new List<ReportParameter>();
                 string OrgID = Request.Form["OrgId"].ToString();
                 string FromDate = Request.Form["ddlDateFrom"].ToString().Replace("'", "''");

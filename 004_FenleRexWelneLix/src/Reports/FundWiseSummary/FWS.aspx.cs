@@ -111,7 +111,7 @@ namespace FenleRex.WelneLix.Reports.FundWiseSummary
 
                 List<ReportParameter> list1 = new List<ReportParameter>();
                 list1.Add(new ReportParameter("ImagePath", dtOrg.Rows[0]["ImageData"].ToString()));
-                DorroTec ReportModel = new DorroTec();
+                RdlcReportModel ReportModel = new RdlcReportModel();
                 ReportModel.ReportPath = Server.MapPath("FWS.rdlc");
                 ReportModel.DataSources = list;
                 ((Report)(ReportViewer1.LocalReport)).DisplayName = "FundWiseSummary";

@@ -17,7 +17,7 @@ namespace FenleRex.WelneLix.Reports.GLDataExtractwithReTakaful
     {
         List<ReportDataSource> DataSources = new List<ReportDataSource>();
 
-        DorroTec Reportmodel = new DorroTec();
+        RdlcReportModel Reportmodel = new RdlcReportModel();
         protected void Page_Load(object sender, EventArgs e)
         {
             if (!this.Page.IsPostBack)

@@ -380,9 +380,9 @@ LEFT OUTER  JOIN GLAS_BENEFIT_SETUP_T benifit ON(benifit.ORG_ID= ben.ORG_ID AND 
         /// report path and the sources are returned. GetDataSet still clears ReportViewer1's data
         /// sources, so the control must exist.
         /// </summary>
-        public DorroTec GetPSS(CommonParamsDataModel DataModel)
+        public RdlcReportModel GetPSS(CommonParamsDataModel DataModel)
         {
-            DorroTec rdlList = new DorroTec();
+            RdlcReportModel rdlList = new RdlcReportModel();
             try
             {
                 var masterRefNo = DataModel.MasterRefNo;

@@ -185,7 +185,7 @@ namespace FenleRex.WelneLix.Reports.GroupCommissionAgentWise
                 DataTable dt = DB.ExecuteQuery(dataQuery);
                 dataSources.Add(ObtaRa.GetDataSet(dt, "CM"));
 
-                DorroTec dataModel = new DorroTec();
+                RdlcReportModel dataModel = new RdlcReportModel();
                 dataModel.ReportPath = Server.MapPath("../GroupCommissionAgentWise/GroupCommissionAgentWise.rdlc");
                 dataModel.DataSources = dataSources;
 

@@ -204,7 +204,7 @@ namespace FenleRex.WelneLix.Reports.GroupCommissionSummary
 
                 dataSets.Add(ObtaRa.GetDataSet(dtCM, "CM"));
 
-                DorroTec r = new DorroTec();
+                RdlcReportModel r = new RdlcReportModel();
 
                 // The path is relative to this page's folder.
                 r.ReportPath = Server.MapPath("../GroupCommissionSummary/GroupCommissionSummary.rdlc");

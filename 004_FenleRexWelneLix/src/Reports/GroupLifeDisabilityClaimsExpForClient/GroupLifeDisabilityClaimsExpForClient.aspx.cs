@@ -34,7 +34,7 @@ namespace FenleRex.WelneLix.Reports.GroupLifeDisabilityClaimsExpForClient
             try
             {
                 List<ReportDataSource> _RDSCollection = new List<ReportDataSource>();
-                DorroTec _zaldeTroRDCLData = new DorroTec();
+                RdlcReportModel _zaldeTroRDCLData = new RdlcReportModel();
                 List<ReportParameter> _paramCollection = new List<ReportParameter>();
                 string orgId = Request.Form["OrgId"].ToString();
                 string branchId = Request.Form["BranchId"].ToString();

@@ -34,7 +34,7 @@ namespace FenleRex.WelneLix.Reports.HRMSLetter
                 string Type = Request.Form["TypesOfLetter"].ToString();
                 string Days = Request.Form["Days"].ToString();
                 string Enter_Date = Request.Form["Enter_Date"].ToString();
-                DorroTec rdlcModel = new DorroTec();
+                RdlcReportModel rdlcModel = new RdlcReportModel();
                 string sqlQuery = String.Empty;
 
                 if (Type == 1.ToString())

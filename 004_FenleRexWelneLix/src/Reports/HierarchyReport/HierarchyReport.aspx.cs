@@ -29,7 +29,7 @@ namespace FenleRex.WelneLix.Reports.HierarchyReport
             {
                 List<ReportDataSource> DataSources = new List<ReportDataSource>();
 
-                DorroTec rdlcModel = new DorroTec();
+                RdlcReportModel rdlcModel = new RdlcReportModel();
 
                 string sqlQuery = "Select * from dual";
 

@@ -40,7 +40,7 @@ namespace FenleRex.WelneLix.Reports.ILBulkReport
                 DataTable dt1 = new DataTable();
                 DataTable dt2 = new DataTable();
                 List<ReportDataSource> reportdatasources = new List<ReportDataSource>();
-                DorroTec model = new DorroTec();
+                RdlcReportModel model = new RdlcReportModel();
 
                 StringBuilder sb = new StringBuilder();
 

@@ -105,7 +105,7 @@ namespace FenleRex.WelneLix.Reports.ILStatementofUnitAllocation
             List<ReportParameter> parameters = new List<ReportParameter>();
             string pdfOnly = Form["TYPE"] ?? string.Empty;
 
-            ReportModel = new DorroTec();
+            ReportModel = new RdlcReportModel();
             ReportModel.ReportPath = RDLCPath;
             parameters.Add(new ReportParameter("ImagePath", imageTable.Rows[0]["ImageData"].ToString()));
             ReportModel.ReportParameters = parameters.ToArray();

@@ -116,7 +116,7 @@ namespace FenleRex.WelneLix.Reports.IL_PeriodicScreening
                 reportDS.Add(ObtaRa.GetDataSet(OrgDataSet, "ORG_DATASET"));
                 ReportsService.SetImagePath(OrgDataSet);
 
-                DorroTec hModal = new DorroTec();
+                RdlcReportModel hModal = new RdlcReportModel();
 
                 List<ReportParameter> listParam = new List<ReportParameter>();
 

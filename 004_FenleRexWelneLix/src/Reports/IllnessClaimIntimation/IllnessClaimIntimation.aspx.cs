@@ -36,7 +36,7 @@ namespace FenleRex.WelneLix.Reports.IllnessClaimIntimation
                 string ClaimRefernceNo = Request.Form["ClaimRefernceNo"].ToString();
                 string AppId = Request.Form["AppId"].ToString();
                 List<ReportDataSource> ReportDataSources = new List<ReportDataSource>();
-                DorroTec ZealRdlcGeneric = new DorroTec();
+                RdlcReportModel ZealRdlcGeneric = new RdlcReportModel();
 
                 string RequirementLetter = @"select
 

@@ -284,7 +284,7 @@ namespace FenleRex.WelneLix.Reports.Illustration
             ReportDataSources.Add(ObtaRa.GetDataSet(d_fund5, "Illustration_Fund5"));
 
 
-            ReportModel = new DorroTec();
+            ReportModel = new RdlcReportModel();
             ReportModel.ReportPath = RDLCPath;
             var ParamList = new List<ReportParameter>();
             ParamList.Add(new ReportParameter("ImagePath", dtLogo.Rows[0]["ImageData"].ToString()));

@@ -317,7 +317,7 @@ namespace FenleRex.WelneLix.Reports.Illustration
 
             //GET VFUNDS
 
-            ReportModel = new DorroTec();
+            ReportModel = new RdlcReportModel();
             ReportModel.ReportPath = RDLCPath;
             List<Microsoft.Reporting.WebForms.ReportParameter> parameters = new List<Microsoft.Reporting.WebForms.ReportParameter>();
             parameters.Add(new Microsoft.Reporting.WebForms.ReportParameter("ImagePath", dt1.Rows[0]["ImageData"].ToString()));

@@ -373,7 +373,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                 DataTable dt_fund5 = DB.ExecuteQuery(fundsDetails5.ToString());
                 Reports.Add(ObtaRa.GetDataSet(dt_fund5, "Illustration_Fund5"));
 
-                DorroTec ReportParams = new DorroTec();
+                RdlcReportModel ReportParams = new RdlcReportModel();
                 ReportParams.ReportPath = Server.MapPath("../Illustration1/Illustration1.rdlc");
                 List<ReportParameter> parameters = new List<ReportParameter>();
                 parameters.Add(new ReportParameter("ImagePath", OrgDs.Rows[0]["ImageData"].ToString()));
@@ -395,9 +395,9 @@ namespace FenleRex.WelneLix.Reports.Illustration1
             }
         }
 
-        public DorroTec GetIllustration(CommonParamsDataModel DataModel)
+        public RdlcReportModel GetIllustration(CommonParamsDataModel DataModel)
         {
-            DorroTec ReportData = new DorroTec();
+            RdlcReportModel ReportData = new RdlcReportModel();
 
             try
             {

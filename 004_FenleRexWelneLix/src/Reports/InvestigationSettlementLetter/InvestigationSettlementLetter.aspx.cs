@@ -29,7 +29,7 @@ namespace FenleRex.WelneLix.Reports.InvestigationSettlementLetter
                 string ClaimRef = Request.Form["ClaimRefernceNo"].ToString();
                 string AppId = Request.Form["AppId"].ToString();
                 var reportDS = new List<Microsoft.Reporting.WebForms.ReportDataSource>();
-                var hModal = new DorroTec();
+                var hModal = new RdlcReportModel();
 
 
                 string ReqLetterQuery = @"SELECT DISTINCT 

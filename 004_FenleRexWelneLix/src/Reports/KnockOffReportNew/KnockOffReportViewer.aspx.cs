@@ -32,7 +32,7 @@ namespace FenleRex.WelneLix.Reports.KnockOffReportNew
             try
             {
                 List<ReportDataSource> dataSources = new List<ReportDataSource>();
-                DorroTec rdclReport = new DorroTec();
+                RdlcReportModel rdclReport = new RdlcReportModel();
                 List<ReportParameter> parameters = new List<ReportParameter>();
                 string ReportParam = Request.Form["ReportParam"].ToString();
                 string DateFrom = Request.Form["DateFrom"].ToString();
@@ -43,7 +43,7 @@ namespace FenleRex.WelneLix.Reports.KnockOffReportNew
 
                 Dictionary<string, ReportQueryModel> reportList = new Dictionary<string, ReportQueryModel>();
 
-                DorroTec report = new DorroTec();
+                RdlcReportModel report = new RdlcReportModel();
 
                 switch (ReportParam)
                 {

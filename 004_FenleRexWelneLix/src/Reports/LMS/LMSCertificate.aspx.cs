@@ -107,7 +107,7 @@ namespace FenleRex.WelneLix.Reports.LMS
                 // that the catch reports.
                 reportParameter.Add(new ReportParameter("ImagePath", orgLogoDataTable.Rows[0]["ImageData"].ToString()));
 
-                DorroTec parameter = new DorroTec();
+                RdlcReportModel parameter = new RdlcReportModel();
                 parameter.ReportPath = Server.MapPath(@"LMSCertificate.rdlc");
                 parameter.DataSources = reportDataSource;
                 parameter.ReportParameters = reportParameter.ToArray();

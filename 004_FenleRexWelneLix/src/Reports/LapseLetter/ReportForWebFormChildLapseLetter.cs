@@ -310,7 +310,7 @@ namespace FenleRex.WelneLix.Reports.LapseLetter
             string showRenderButton = Form["TYPE"] ?? string.Empty;
 
             #region ReportParameters
-            ReportModel = new DorroTec();
+            ReportModel = new RdlcReportModel();
             List<ReportParameter> reportParameters = new List<ReportParameter>();
             reportParameters.Add(new ReportParameter("ImagePath", dtorgTbl.Rows[0]["ImageData"].ToString()));
             ReportModel.ReportPath = RDLCPath;

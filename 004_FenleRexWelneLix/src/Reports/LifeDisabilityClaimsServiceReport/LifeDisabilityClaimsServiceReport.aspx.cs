@@ -38,7 +38,7 @@ namespace FenleRex.WelneLix.Reports.LifeDisabilityClaimsServiceReport
             {
 
                 List<ReportDataSource> dsList = new List<ReportDataSource>();
-                DorroTec ReportModel = new DorroTec();
+                RdlcReportModel ReportModel = new RdlcReportModel();
                 List<ReportParameter> ReportParams = new List<ReportParameter>();
 
                 // These fields are read from the posted form, not the query string; a missing

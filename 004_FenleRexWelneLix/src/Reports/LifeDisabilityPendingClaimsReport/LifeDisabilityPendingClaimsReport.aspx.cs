@@ -40,7 +40,7 @@ namespace FenleRex.WelneLix.Reports.LifeDisabilityPendingClaimsReport
             try
             {
                 List<ReportDataSource> ldts = new List<ReportDataSource>();
-                DorroTec model = new DorroTec();
+                RdlcReportModel model = new RdlcReportModel();
                 List<ReportParameter> p = new List<ReportParameter>();
 
                 string OrgId = Request.Form["OrgId"].ToString();

@@ -50,7 +50,7 @@ namespace FenleRex.WelneLix.Reports.ListOfCoveredMembersGH
             ReportsService.SetImagePath(LogoDT); ;
             string Type = Form["TYPE"] ?? string.Empty;
 
-            ReportModel = new DorroTec();
+            ReportModel = new RdlcReportModel();
             List<Microsoft.Reporting.WebForms.ReportParameter> parameter = new List<Microsoft.Reporting.WebForms.ReportParameter>();
             parameter.Add(new Microsoft.Reporting.WebForms.ReportParameter("pps_code", pps_name));
             parameter.Add(new Microsoft.Reporting.WebForms.ReportParameter("MasterRef", MasterRef));

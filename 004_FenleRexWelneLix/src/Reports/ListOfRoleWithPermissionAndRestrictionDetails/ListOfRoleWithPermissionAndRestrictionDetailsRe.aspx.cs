@@ -30,7 +30,7 @@ namespace FenleRex.WelneLix.Reports.ListOfRoleWithPermissionAndRestrictionDetail
             try
             {
                 List<ReportDataSource> reportDataSource = new List<ReportDataSource>();
-                DorroTec parameter = new DorroTec();
+                RdlcReportModel parameter = new RdlcReportModel();
                 // Only active roles (ACTIVE = 1) and active restrictions (ACTIVE = 'Y') are
                 // listed; the two flags use different types.
                 string query = @"SELECT 

@@ -29,7 +29,7 @@ namespace FenleRex.WelneLix.Reports.ListOfRolesWithRights
             try
             {
                 List<ReportDataSource> reportDataSource = new List<ReportDataSource>();
-                DorroTec parameter = new DorroTec();
+                RdlcReportModel parameter = new RdlcReportModel();
                 // Only view, add, update and delete rights are selected; the rdlc reads these
                 // aliases.
                 string query = @"SELECT 

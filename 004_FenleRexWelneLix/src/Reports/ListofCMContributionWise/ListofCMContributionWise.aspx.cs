@@ -16,7 +16,7 @@ namespace FenleRex.WelneLix.Reports.ListofCMContributionWise
 
         #region [Fields]
         List<ReportDataSource> DataSources = new List<ReportDataSource>();
-        DorroTec Reportmodel = new DorroTec();
+        RdlcReportModel Reportmodel = new RdlcReportModel();
         #endregion
 
 

@@ -20,7 +20,7 @@ namespace FenleRex.WelneLix.Reports.ListofPendingMemberGL
         protected ReportViewer ReportViewer1;
 
         List<ReportDataSource> DataSources = new List<ReportDataSource>();
-        DorroTec Reportmodel = new DorroTec();
+        RdlcReportModel Reportmodel = new RdlcReportModel();
 
         protected void Page_Load(object sender, EventArgs e)
         {

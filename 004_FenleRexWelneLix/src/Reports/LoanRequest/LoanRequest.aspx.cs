@@ -99,7 +99,7 @@ namespace FenleRex.WelneLix.Reports.LoanRequest
 
                 List<ReportParameter> reportParameters = new List<ReportParameter>();
                 reportParameters.Add(new ReportParameter("ImagePath", tbl_orgdata.Rows[0]["ImageData"].ToString()));
-                var ReportModel = new DorroTec();
+                var ReportModel = new RdlcReportModel();
                 // The RDLC path is resolved relative to this page's folder.
                 ReportModel.ReportPath = Server.MapPath("../LoanRequest/LoanRequest.rdlc");
                 ReportModel.DataSources = reportDataSource;

@@ -231,7 +231,7 @@ namespace FenleRex.WelneLix.Reports.LossRatioReport
                 System.Data.DataTable dataTable = DB.ExecuteQuery(query);
                 ldts.Add(ObtaRa.GetDataSet(dataTable, "CM"));
 
-                DorroTec model = new DorroTec();
+                RdlcReportModel model = new RdlcReportModel();
                 model.ReportPath = Server.MapPath("../LossRatioReport/LossRatioReport.rdlc");
                 model.DataSources = ldts;
 

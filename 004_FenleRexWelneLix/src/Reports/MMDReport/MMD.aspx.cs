@@ -33,7 +33,7 @@ namespace FenleRex.WelneLix.Reports.MMDReport
 
                 List<ReportDataSource> DataSources = new List<ReportDataSource>();
                 DocumentHeaderModelILAS dh = DocHeaderUtilityILAS.GetDocObjForReport(Request);
-                DorroTec Reportmodel = new DorroTec();
+                RdlcReportModel Reportmodel = new RdlcReportModel();
 
                 Reportmodel.ReportPath = Server.MapPath("../TaskCountReport/Task_Count.rdlc");
                 Reportmodel.DataSources = DataSources;

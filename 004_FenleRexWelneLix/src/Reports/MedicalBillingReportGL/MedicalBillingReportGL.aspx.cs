@@ -29,7 +29,7 @@ namespace FenleRex.WelneLix.Reports.MedicalBillingReportGL
  
                 List<ReportDataSource> ZealDataSource = new List<ReportDataSource>();
                 List<ReportParameter> ZealParameters = new List<ReportParameter>();
-                DorroTec ZealDataModel = new DorroTec();
+                RdlcReportModel ZealDataModel = new RdlcReportModel();
                 string orgid = Request.Form["OrgId"].ToString();
                 string HospitalName = Request.Form["HospitalName"].ToString();
                 string HospitalId = Request.Form["HospitalId"].ToString();

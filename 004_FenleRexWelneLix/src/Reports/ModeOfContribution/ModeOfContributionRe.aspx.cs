@@ -46,7 +46,7 @@ namespace FenleRex.WelneLix.Reports.ModeOfContribution
                 List<ReportParameter> reportParam = new List<ReportParameter>();
                 reportParam.Add(new ReportParameter("ImagePath", dtImage.Rows[0]["ImageData"].ToString()));
 
-                DorroTec reportset = new DorroTec();
+                RdlcReportModel reportset = new RdlcReportModel();
                 reportset.ReportPath = Server.MapPath("../ModeOfContribution/ModeOfContributionRe.rdlc");
                 reportset.DataSources = dsList;
                 reportset.ReportParameters = reportParam.ToArray(); ;

@@ -233,7 +233,7 @@ namespace FenleRex.WelneLix.Reports.NeedAnalysis
             Parameters.Add(new ReportParameter("ImagePath", OrganizationDataTable.Rows[0]["ImageData"].ToString()));
 
             // Any non-empty TYPE value sets the report to render straight to PDF.
-            ReportModel = new DorroTec()
+            ReportModel = new RdlcReportModel()
             {
                 ReportPath = RDLCPath,
                 DataSources = DataSources,

@@ -34,7 +34,7 @@ namespace FenleRex.WelneLix.Reports.NonPaymentOfOverdueContribution
                 #region Fetch Datasets
 
                 List<ReportDataSource> dsList = new List<ReportDataSource>();
-                DorroTec reportset = new DorroTec();
+                RdlcReportModel reportset = new RdlcReportModel();
                 DocumentHeaderModelILAS doc = DocHeaderUtilityILAS.GetDocObjForReport(this.Request);
                 DataTable dt = ReportsService.GetAddressAndName(doc);
                 dsList.Add(ObtaRa.GetDataSet(dt, "WL"));

@@ -165,13 +165,13 @@ namespace FenleRex.WelneLix.Reports.OccupationalAcceptance
                 reportParameter.Add(new Microsoft.Reporting.WebForms.ReportParameter("ImagePath", orgLogoDT.Rows[0]["ImageData"].ToString()));
                 #endregion
 
-                DorroTec dorroTec = new DorroTec();
+                RdlcReportModel rdlcReportModel = new RdlcReportModel();
                 // Resolved relative to this page's folder.
-                dorroTec.ReportPath = Server.MapPath("../OccupationalAcceptance/Acceptance.rdlc");
-                dorroTec.DataSources = dataSources;
-                dorroTec.ReportParameters = reportParameter.ToArray();
+                rdlcReportModel.ReportPath = Server.MapPath("../OccupationalAcceptance/Acceptance.rdlc");
+                rdlcReportModel.DataSources = dataSources;
+                rdlcReportModel.ReportParameters = reportParameter.ToArray();
 
-                ObtaRa.PrepareReport(dorroTec, ReportViewer1);
+                ObtaRa.PrepareReport(rdlcReportModel, ReportViewer1);
 
 
             }

@@ -33,7 +33,7 @@ namespace FenleRex.WelneLix.Reports.OutOfFlpCancellation
                 dsList.Add(ObtaRa.GetDataSet(dt, "outofcanndata"));
 
                 #region Report Parameters
-                DorroTec reportset = new DorroTec();
+                RdlcReportModel reportset = new RdlcReportModel();
                 reportset.ReportPath = Server.MapPath("../OutOfFlpCancellation/OutOfFlpCancellationRe.rdlc");
                 reportset.DataSources = dsList;
 

@@ -212,7 +212,7 @@ namespace FenleRex.WelneLix.Reports.PSS
             source.Add(ObtaRa.GetDataSet(table4, "Bonus"));
 
 
-            ReportModel = new DorroTec
+            ReportModel = new RdlcReportModel
             {
                 ReportPath = RDLCPath
             };

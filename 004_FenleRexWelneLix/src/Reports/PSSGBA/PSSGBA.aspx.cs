@@ -414,7 +414,7 @@ namespace FenleRex.WelneLix.Reports.PSSGBA
                 
                 reportParameters[0] = new ReportParameter("Bid", offerSpread.ToString());
 
-                DorroTec zealRDCLDataModel = new DorroTec
+                RdlcReportModel zealRDCLDataModel = new RdlcReportModel
                 {
                     ReportPath = Server.MapPath("PSSFGBA.rdlc"),
                     DataSources = dataSources,

@@ -38,7 +38,7 @@ namespace FenleRex.WelneLix.Reports.PSS_GH
 
                 List<ReportDataSource> reportSources = new List<ReportDataSource>();
 
-                DorroTec reportModel = new DorroTec();
+                RdlcReportModel reportModel = new RdlcReportModel();
 
                
                 string sql;

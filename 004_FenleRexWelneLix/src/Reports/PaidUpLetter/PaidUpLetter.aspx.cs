@@ -59,7 +59,7 @@ namespace FenleRex.WelneLix.Reports.PaidUpLetter
                 ReportsService.SetImagePath(dtImage);
 
 
-                DorroTec reportset = new DorroTec();
+                RdlcReportModel reportset = new RdlcReportModel();
 
                 List<ReportParameter> reportParam = new List<ReportParameter>();
                 reportParam.Add(new ReportParameter("ImagePath", dtImage.Rows[0]["ImageData"].ToString()));

@@ -32,7 +32,7 @@ namespace FenleRex.WelneLix.Reports.PamentAuthorizationMemo
             try
             {
                 List<ReportDataSource> listRpt = new List<ReportDataSource>();
-                DorroTec reportData = new DorroTec();
+                RdlcReportModel reportData = new RdlcReportModel();
 
                 string orgId = Request.Form["OrgId"].ToString();
                 string claimRef = Request.Form["ClaimRefernceNo"].ToString();

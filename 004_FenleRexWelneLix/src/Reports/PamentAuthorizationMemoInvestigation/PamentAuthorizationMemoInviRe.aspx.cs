@@ -30,7 +30,7 @@ namespace FenleRex.WelneLix.Reports.PamentAuthorizationMemoInvestigation
 
                 #region Claim Intimation
 
-                DorroTec reportset = new DorroTec();
+                RdlcReportModel reportset = new RdlcReportModel();
                 string orgid = Request.Form["OrgId"].ToString();
                 string ref_no = Request.Form["ClaimRefernceNo"].ToString();
                 string appid = Request.Form["AppId"].ToString();

@@ -38,7 +38,7 @@ namespace FenleRex.WelneLix.Reports.PayConSettlementReport
             try
             {
                 List<ReportDataSource> listRpt = new List<ReportDataSource>();
-                DorroTec reportData = new DorroTec();
+                RdlcReportModel reportData = new RdlcReportModel();
                 var listParam = new List<ReportParameter>();
                 string orgId = Request.Form["OrgId"].ToString();
                 string branchId = Request.Form["BranchId"].ToString();

@@ -41,7 +41,7 @@ namespace FenleRex.WelneLix.Reports.PaymentApproval
 
 				};
 				var reportDataModel = new Dictionary<string, ReportQueryModel>();
-				var reportData = new DorroTec();
+				var reportData = new RdlcReportModel();
                 reportData.ReportPath = Server.MapPath("../PaymentApproval/PaymentApproval.rdlc");
 
 				var paymentApproval = DB.ExecuteQuery(new ReportsService().GetPaymentApprovalQuery(paramData));

@@ -60,7 +60,7 @@ WHERE  a.org_id ='" + EscapeSql(orgId) + @"' AND a.BRANCH_ID ='" + EscapeSql(bra
                 DataSources.Add(ObtaRa.GetDataSet(tranDTL, "PaymentAuthorizationMethod"));
 
 
-                DorroTec Reportmodel = new DorroTec();
+                RdlcReportModel Reportmodel = new RdlcReportModel();
 
                 Reportmodel.ReportPath = Server.MapPath("../PaymentAuthorizationMethod/PaymentAuthorizationMethod.rdlc");
                 Reportmodel.DataSources = DataSources;

@@ -35,7 +35,7 @@ namespace FenleRex.WelneLix.Reports.PendingContractsReport
                
                 List<ReportDataSource> DataSources = new List<ReportDataSource>();
 
-                DorroTec Reportmodel = new DorroTec();
+                RdlcReportModel Reportmodel = new RdlcReportModel();
 
                 string query = @"SELECT
                                                     AACMT.ORG_ID,

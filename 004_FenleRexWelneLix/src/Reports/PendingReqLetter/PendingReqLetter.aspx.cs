@@ -31,7 +31,7 @@ namespace FenleRex.WelneLix.Reports.PendingReqLetter
         protected HtmlForm form1;
         protected ReportViewer ReportViewer1;
         private List<ReportDataSource> DataSources = new List<ReportDataSource>();
-        private DorroTec Reportmodel = new DorroTec();
+        private RdlcReportModel Reportmodel = new RdlcReportModel();
 
         private static string SqlText(string value)
         {

@@ -29,7 +29,7 @@ namespace FenleRex.WelneLix.Reports.PlanWiseBusinessReport
             try
             {
                 List<ReportDataSource> RDSList = new List<ReportDataSource>();
-                DorroTec DataObject = new DorroTec();
+                RdlcReportModel DataObject = new RdlcReportModel();
                 String query = "Select * from dual";
                 DataTable dt = DB.ExecuteQuery(query);
 

@@ -184,7 +184,7 @@ AND HD.POSTING_TAG = 'Y' AND HD.ENDORSEMENT_NO = 0  AND  HD.GDH_ISSUE_DATE BETWE
 
                 RDSList.Add(ObtaRa.GetDataSet(dt, "PolicyActivationReport"));
 
-                DorroTec DataObject = new DorroTec();
+                RdlcReportModel DataObject = new RdlcReportModel();
                 DataObject.ReportPath = Server.MapPath("../PolicyActivationReports/PolicyActivationReportGL.rdlc");
                 DataObject.DataSources = RDSList;
 

@@ -40,7 +40,7 @@ namespace FenleRex.WelneLix.Reports.PolicyActivationReports
             try
             {
                 List<ReportDataSource> dataSourceQuery = new List<ReportDataSource>();
-                DorroTec report = new DorroTec();
+                RdlcReportModel report = new RdlcReportModel();
                 String orgId = String.Empty;
                 String channelId = String.Empty;
                 String agentId = String.Empty;

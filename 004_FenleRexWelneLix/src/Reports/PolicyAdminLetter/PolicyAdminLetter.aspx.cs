@@ -94,7 +94,7 @@ namespace FenleRex.WelneLix.Reports.PolicyAdminLetter
                 List<ReportParameter> reportParams = new List<ReportParameter>();
                 reportParams.Add(new ReportParameter("ImagePath", OrgDT.Rows[0]["ImageData"].ToString()));
 
-                DorroTec DataModel = new DorroTec();
+                RdlcReportModel DataModel = new RdlcReportModel();
                 DataModel.ReportPath = Server.MapPath("../PolicyAdminLetter/PolicyAdminLetter.rdlc");
                 DataModel.ReportParameters = reportParams.ToArray();
                 DataModel.DataSources = dataList;
@@ -107,9 +107,9 @@ namespace FenleRex.WelneLix.Reports.PolicyAdminLetter
             }
         }
 
-        public DorroTec GetPolicyAdminLetter(CommonParamsDataModel DataModel)
+        public RdlcReportModel GetPolicyAdminLetter(CommonParamsDataModel DataModel)
         {
-            DorroTec ReportDataModel = new DorroTec();
+            RdlcReportModel ReportDataModel = new RdlcReportModel();
             try
             {
                 List<ReportDataSource> dataList = new List<ReportDataSource>();

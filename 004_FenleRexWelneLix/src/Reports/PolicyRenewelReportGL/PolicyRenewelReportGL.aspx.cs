@@ -275,7 +275,7 @@ namespace FenleRex.WelneLix.Reports.PolicyRenewelReportGL
 
                 dataSources.Add(ObtaRa.GetDataSet(ReportData, "PolicyActivationReport"));
 
-                DorroTec data = new DorroTec();
+                RdlcReportModel data = new RdlcReportModel();
                 data.ReportPath = Server.MapPath("../PolicyRenewelReportGL/PolicyRenewelReportGL.rdlc");
                 data.DataSources = dataSources;
                 reportParameters.Add(new Microsoft.Reporting.WebForms.ReportParameter("DateFrom", DateFrom));

@@ -35,7 +35,7 @@ namespace FenleRex.WelneLix.Reports.PreAuthorizationSheet
 
                 List<ReportDataSource> dataSources = new List<ReportDataSource>();
 
-                DorroTec model = new DorroTec();
+                RdlcReportModel model = new RdlcReportModel();
 
                 string policyNumber = "";
 

@@ -91,7 +91,7 @@ namespace FenleRex.WelneLix.Reports.PremiumRegisterIL
 
                 ReportsService.SetImagePath(dtorg);
 
-                FenleRex.WelneLix.Models.Reports.DorroTec model = new FenleRex.WelneLix.Models.Reports.DorroTec();
+                FenleRex.WelneLix.Models.Reports.RdlcReportModel model = new FenleRex.WelneLix.Models.Reports.RdlcReportModel();
 
                 model.ReportPath = Server.MapPath("../PremiumRegisterIL/PremiumRegisterIL.rdlc");
                 List<ReportParameter> _objParam = new List<ReportParameter>();

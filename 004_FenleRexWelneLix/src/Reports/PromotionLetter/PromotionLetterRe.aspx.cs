@@ -28,7 +28,7 @@ namespace FenleRex.WelneLix.Reports.PromotionLetter
                 string OrgId = Request.Form["OrgId"].ToString();
                 string levelchnageid = Request.Form["LevelChangeId"].ToString();
                 List<ReportDataSource> dataSources = new List<ReportDataSource>();
-            WelneLix.Models.Reports.DorroTec model = new WelneLix.Models.Reports.DorroTec();
+            WelneLix.Models.Reports.RdlcReportModel model = new WelneLix.Models.Reports.RdlcReportModel();
                 StringBuilder sb = new StringBuilder("SELECT to_char(ALCMT.CREATION_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') CREATION_DATE,ALCMT.LEVEL_CHANGE_ID,GPSDT.DESCRIPTION PREVIOUS_LEVEL,GPSDT1.DESCRIPTION NEW_LEVEL,GPSDT2.DESCRIPTION || ' ' || AGT.AGENT_NAME AGENT_NAME,AGT.AGENT_CODE,ADCT.CHANNEL_NAME,ACMT.MODEL_NAME,GPSDT3.DESCRIPTION || ' ' || AGT1.AGENT_NAME MANAGER_NAME,APBT.PARTNER_BRANCH_NAME Branch_Name FROM AM_LEVEL_CHANNEL_MODEL_T ALCMT");
                 sb.Append(" LEFT JOIN AM_AGENT_LEVEL_CHANGE_T AALCT ON ALCMT.ORG_ID = AALCT.ORG_ID AND ALCMT.AGENT_ID = AALCT.AGENT_ID AND ALCMT.LEVEL_CHANGE_ID = AALCT.LEVEL_CHANGE_ID");
                 sb.Append(" LEFT JOIN AM_AGENT_T AGT ON AALCT.ORG_ID = AGT.ORG_ID AND AALCT.AGENT_ID = AGT.AGENT_ID");

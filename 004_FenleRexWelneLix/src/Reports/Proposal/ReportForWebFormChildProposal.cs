@@ -301,7 +301,7 @@ namespace FenleRex.WelneLix.Reports.Proposal
             ReportsService.SetImagePath(dt);
             //------------------End Org-------------
 
-            ReportModel = new FenleRex.WelneLix.Models.Reports.DorroTec();
+            ReportModel = new FenleRex.WelneLix.Models.Reports.RdlcReportModel();
             ReportModel.ReportPath = RDLCPath;
 
             List<ReportParameter> rp = new List<ReportParameter>();

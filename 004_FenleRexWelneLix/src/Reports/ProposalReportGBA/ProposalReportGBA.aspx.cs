@@ -719,7 +719,7 @@ namespace FenleRex.WelneLix.Reports.ProposalReportGBA
 
                 #region Prepare Report
 
-                DorroTec r = new DorroTec();
+                RdlcReportModel r = new RdlcReportModel();
 
                 r.ReportPath = Server.MapPath(@"../ProposalReportGBA/ProposalReportGBA.rdlc");
 

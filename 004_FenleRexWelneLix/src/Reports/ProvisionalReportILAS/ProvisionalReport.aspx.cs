@@ -38,7 +38,7 @@ namespace FenleRex.WelneLix.Reports.ProvisionalReportILAS
                 try
                 {
                     List<ReportDataSource> ReportDataSources = new List<ReportDataSource>();
-                    DorroTec dataModel = new DorroTec();
+                    RdlcReportModel dataModel = new RdlcReportModel();
 
                     string OrgId = Request.Form["OrgId"].ToString().Replace("'", "''");
                     string BranchId = Request.Form["BranchId"].ToString().Replace("'", "''");

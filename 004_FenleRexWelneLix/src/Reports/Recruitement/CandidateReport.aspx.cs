@@ -105,13 +105,13 @@ namespace FenleRex.WelneLix.Reports.Recruitement
                 rptDataSources.Add(ObtaRa.GetDataSet(dt_Exp, "CandidateExperience"));
 
 
-                DorroTec dorroTec = new DorroTec();
+                RdlcReportModel rdlcReportModel = new RdlcReportModel();
 
-                dorroTec.ReportPath = Server.MapPath("../Recruitement/CandidateReport.rdlc");
-                dorroTec.DataSources = rptDataSources;
-                dorroTec.RenderPDFOnly = false;
+                rdlcReportModel.ReportPath = Server.MapPath("../Recruitement/CandidateReport.rdlc");
+                rdlcReportModel.DataSources = rptDataSources;
+                rdlcReportModel.RenderPDFOnly = false;
 
-                ObtaRa.PrepareReport(dorroTec, ReportViewer1, null);
+                ObtaRa.PrepareReport(rdlcReportModel, ReportViewer1, null);
             }
             catch (Exception ex)
             {

@@ -65,7 +65,7 @@ namespace FenleRex.WelneLix.Reports.RefLetter
         {
             try
             {
-                DorroTec rptmodel = new DorroTec();
+                RdlcReportModel rptmodel = new RdlcReportModel();
                 DocumentHeaderModelILAS docHeader = DocHeaderUtilityILAS.GetDocObjForReport(this.Request);
                 StringBuilder headerQuery = DocHeaderUtilityILAS.GetDocQuery(docHeader);
                 // The header lookup binds the request's where-parameters. The referral query below

@@ -26,7 +26,7 @@ namespace FenleRex.WelneLix.Reports.Referral
             {
 
                 var listReportDataSources = new List<ReportDataSource>();
-                var reportModel = new DorroTec();
+                var reportModel = new RdlcReportModel();
 
                 #region Variables
 

@@ -33,7 +33,7 @@ namespace FenleRex.WelneLix.Reports.ReinstatementLetter
 
                 List<ReportDataSource> reportSources = new List<ReportDataSource>();
 
-                DorroTec reportModel = new DorroTec();
+                RdlcReportModel reportModel = new RdlcReportModel();
 
                 DocumentHeaderModelILAS docObj = DocHeaderUtilityILAS.GetDocObjForReport(Request);
 

@@ -38,7 +38,7 @@ namespace FenleRex.WelneLix.Reports.ReinstatementReq
                 List<ReportDataSource> reportSources = new List<ReportDataSource>();
                 var reportParameter = new List<ReportParameter>();
 
-                var reportModel = new DorroTec();
+                var reportModel = new RdlcReportModel();
 
                 DocumentHeaderModelILAS docObj = DocHeaderUtilityILAS.GetDocObjForReport(Request);
                 DocumentHeaderModelILAS latestDocObj = DocHeaderUtilityILAS.GetDocObj(docObj.ReferenceKey, "O", docObj.DocType, null, false, true, false, false).GetDocOnIssueCountOne(null);

@@ -111,7 +111,7 @@ namespace FenleRex.WelneLix.Reports.RenewalDeductionTopup
             ReportsService.SetImagePath(OrgData);
             // Any non-empty TYPE value sets the output to PDF only.
             string type = Form["TYPE"] ?? string.Empty;
-            ReportModel = new DorroTec();
+            ReportModel = new RdlcReportModel();
             List<Microsoft.Reporting.WebForms.ReportParameter> ReportParams =
                 new List<Microsoft.Reporting.WebForms.ReportParameter>();
             // The organisation row must exist, and SetImagePath must already have added ImageData.

@@ -112,7 +112,7 @@ namespace FenleRex.WelneLix.Reports.RenewalDeductionTopup
             ReportsService.SetImagePath(OrgData);
             // Any non-empty TYPE value switches the output to PDF only.
             string type = Form["TYPE"] ?? string.Empty;
-            ReportModel = new DorroTec();
+            ReportModel = new RdlcReportModel();
             List<Microsoft.Reporting.WebForms.ReportParameter> ReportParams =
                 new List<Microsoft.Reporting.WebForms.ReportParameter>();
             // Throws when OrgId matches no organisation row, because Rows[0] does not exist.

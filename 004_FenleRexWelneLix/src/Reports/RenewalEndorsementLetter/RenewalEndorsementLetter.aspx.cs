@@ -68,7 +68,7 @@ namespace FenleRex.WelneLix.Reports.RenewalEndorsementLetter
                 }
 
 
-                DorroTec reportModelData = new DorroTec();
+                RdlcReportModel reportModelData = new RdlcReportModel();
 
                 string sql = @"SELECT DISTINCT
                     a.GENDER1 Gender, initcap(" + DBSyntax.NVL + @"(b.client_desc, '-')) ParticipantName, ea.ADDRESS1 as Address1, ea.ADDRESS2 Address2, initcap(" + DBSyntax.NVL + @"(t.city_name, '-')) City, a.MASTER_REF_NO MembershipNo, to_char(a.GDH_ISSUE_DATE, '" + DateFormats.DD_MON_YYYY_DASH + @"') IssueDate, to_char(a.GDH_EXPIRY_DATE, '" + DateFormats.DD_MON_YYYY_DASH + @"') ExpiryDate, to_char(a.GDH_COMM_DATE, '" + DateFormats.DD_MON_YYYY_DASH + @"') CommencementDate, a.GROSS_CONTRIBUTION GrossContribution, a.ADVANCE_AMOUNT SuspenseAmount 

@@ -44,7 +44,7 @@ namespace FenleRex.WelneLix.Reports.RenewalLetter
                 string branchId = Request.Form["Branch"].ToString();
                 string item_no = Request.Form["ItemNo"].ToString();
                 string endorsement_no = Request.Form["EndorsementNo"].ToString();
-                DorroTec RDCLDataModel = new DorroTec();
+                RdlcReportModel RDCLDataModel = new RdlcReportModel();
                 // Address, city and branch come from the client contact person for the insured
                 // item's branch, so a document without insured items or contact person gets "-" as
                 // city and empty address lines.
@@ -85,9 +85,9 @@ namespace FenleRex.WelneLix.Reports.RenewalLetter
         /// Same data as PrepareReport but from a parameter model and with both address lines joined
         /// by a space; returns the model unrendered for the caller to use.
         /// </summary>
-        public DorroTec GetRenewalReport(CommonParamsDataModel ParamsModel)
+        public RdlcReportModel GetRenewalReport(CommonParamsDataModel ParamsModel)
         {
-            DorroTec RDCLDataModel = new DorroTec();
+            RdlcReportModel RDCLDataModel = new RdlcReportModel();
             try
             {
                 List<ReportDataSource> ReportDataSources = new List<ReportDataSource>();

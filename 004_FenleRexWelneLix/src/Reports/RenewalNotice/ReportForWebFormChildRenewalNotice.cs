@@ -286,7 +286,7 @@ namespace FenleRex.WelneLix.Reports.RenewalNotice
             // here.
             ReportParameters.Add(new ReportParameter("ImagePath", DT_OrgDetUsingOrgId.Rows[0]["ImageData"].ToString()));
 
-            this.ReportModel = new DorroTec();
+            this.ReportModel = new RdlcReportModel();
             this.ReportModel.ReportPath = RDLCPath;
             this.ReportModel.DataSources = ReportDataSources;
             this.ReportModel.ReportParameters = ReportParameters.ToArray();

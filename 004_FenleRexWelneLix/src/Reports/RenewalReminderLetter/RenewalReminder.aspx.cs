@@ -59,7 +59,7 @@ namespace FenleRex.WelneLix.Reports.RenewalReminderLetter
 
             parameterList.Add(new ReportParameter("ImagePath", orgDataSetTable.Rows[0]["ImageData"].ToString()));
 
-            ReportModel = new DorroTec();
+            ReportModel = new RdlcReportModel();
 
             ReportModel.ReportPath = RDLCPath;
             ReportModel.DataSources = reportDataSourcesList;

@@ -28,7 +28,7 @@ namespace FenleRex.WelneLix.Reports.RequirementLetter
                 string AppId = Request.Form["AppId"].ToString();    
                 
                 List<ReportDataSource> reportDataSourcesList = new List<ReportDataSource>();
-                var specificParameters = new Models.Reports.DorroTec();
+                var specificParameters = new Models.Reports.RdlcReportModel();
                 var claimData = @"select cit.CLAIM_REFERENCE_NO ClaimNumber,
 
      CASE 

@@ -28,7 +28,7 @@ namespace FenleRex.WelneLix.Reports.RequirementLetter_ClaimIntimation
                 string AppId = Request.Form["AppId"].ToString();    
                 
                 List<ReportDataSource> reportDataSourcesList = new List<ReportDataSource>();
-                var specificParameters = new Models.Reports.DorroTec();
+                var specificParameters = new Models.Reports.RdlcReportModel();
                 var claimData = @"
                     select distinct cit.CLAIM_REFERENCE_NO ClaimNumber,
                     cit.POLICY_NO PolicyNumber,cs.CLIENT_DESC AS participate,

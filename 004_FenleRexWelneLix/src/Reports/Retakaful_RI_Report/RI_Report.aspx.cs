@@ -75,7 +75,7 @@ namespace FenleRex.WelneLix.Reports.Retakaful_RI_Report
                 ReportsService.SetImagePath(OrgEntity);
 
 
-                DorroTec reportDataModel = new DorroTec();
+                RdlcReportModel reportDataModel = new RdlcReportModel();
 
                 List<ReportParameter> rdParams = new List<ReportParameter>();
 

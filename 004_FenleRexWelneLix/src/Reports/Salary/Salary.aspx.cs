@@ -193,7 +193,7 @@ namespace FenleRex.WelneLix.Reports.Salary
                 listParam.Add(new ReportParameter("ImagePath", Dt.Rows[0]["ImageData"].ToString()));
 
 
-                var dr = new DorroTec();
+                var dr = new RdlcReportModel();
 
                 dr.ReportPath = Server.MapPath("../Salary/SalarySlip.rdlc");
 

@@ -100,7 +100,7 @@ namespace FenleRex.WelneLix.Reports.SalaryCertificate
                 string ImageDSSql = "select * from TK_ORGANIZATION_SETUP_T where org_id = '" + OrgID + "' ";
                 DataTable ImageDS = DB.ExecuteQuery(ImageDSSql);
                 ReportsService.SetImagePath(ImageDS);
-                DorroTec zaldeTro = new DorroTec();
+                RdlcReportModel zaldeTro = new RdlcReportModel();
                 zaldeTro.ReportPath = Server.MapPath("../SalaryCertificate/SalaryCertificate.rdlc");
                 zaldeTro.ReportParameters = new ReportParameter[] {
                 new ReportParameter("TaxDeduction" , Tax),

@@ -32,7 +32,7 @@ namespace FenleRex.WelneLix.Reports.Settlement_Letter
                 var ClaimReferenceNumber = Request.Form["ClaimRefernceNo"].ToString();
                 var AppId = Request.Form["AppId"].ToString();
                 List<ReportDataSource> dataSetsQuotation = new List<ReportDataSource>();
-                DorroTec reportDataModel = new DorroTec();
+                RdlcReportModel reportDataModel = new RdlcReportModel();
 
 
 

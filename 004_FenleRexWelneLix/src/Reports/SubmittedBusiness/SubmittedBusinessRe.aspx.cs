@@ -29,7 +29,7 @@ namespace FenleRex.WelneLix.Reports.SubmittedBusiness
             {
                 List<ReportDataSource> dataSourceList = new List<ReportDataSource>();
 
-                DorroTec rd = new DorroTec();               
+                RdlcReportModel rd = new RdlcReportModel();               
                 string Query = "SELECT * from dual";
                 DataTable dt = DB.ExecuteQuery(Query);
                 dataSourceList.Add(ObtaRa.GetDataSet(dt, "SubmitBusiness"));

@@ -59,7 +59,7 @@ namespace FenleRex.WelneLix.Reports.SurrenderCertificate
                 DataTable dtQuery = DB.ExecuteQuery(Query);
                 dataSourceList.Add(ObtaRa.GetDataSet(dtQuery, "A"));
 
-                var rd = new DorroTec();
+                var rd = new RdlcReportModel();
                 rd.ReportPath = Server.MapPath(@"../SurrenderCertificate/SurrenderCertificate.rdlc");
                 rd.DataSources = dataSourceList;
 

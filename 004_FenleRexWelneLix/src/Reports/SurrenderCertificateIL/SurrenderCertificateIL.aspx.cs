@@ -61,7 +61,7 @@ namespace FenleRex.WelneLix.Reports.SurrenderCertificateIL
                 DataTable dtQuery = DB.ExecuteQuery(Query);
                 dataSourceList.Add(ObtaRa.GetDataSet(dtQuery, "A"));
 
-                var rd = new DorroTec();
+                var rd = new RdlcReportModel();
                 rd.ReportPath = Server.MapPath(@"../SurrenderCertificateIL/SurrenderCertificateIL.rdlc");
                 rd.DataSources = dataSourceList;
 

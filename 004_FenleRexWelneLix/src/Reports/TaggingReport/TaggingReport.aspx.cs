@@ -103,7 +103,7 @@ namespace FenleRex.WelneLix.Reports.TaggingReport
 
                 ReportsService.SetImagePath(Header);
 
-                var rd = new DorroTec();
+                var rd = new RdlcReportModel();
                 var rptParam = new List<ReportParameter>();
 
                 rptParam.Add(new ReportParameter("ImagePath", Header.Rows[0]["ImageData"].ToString()));

@@ -63,7 +63,7 @@ namespace FenleRex.WelneLix.Reports.TaskCountReport
                 //End
 
 
-                DorroTec rdlcDataModel = new DorroTec();
+                RdlcReportModel rdlcDataModel = new RdlcReportModel();
                 List<ReportParameter> reportParams = new List<ReportParameter>();
 
                 // Header

@@ -35,7 +35,7 @@ namespace FenleRex.WelneLix.Reports.TaskDataExtractReport
                 List<ReportDataSource> reportDataSourceCol = new List<ReportDataSource>();
 
                 ReportParamDataModel ReportParam = new ReportParamDataModel();
-                DorroTec rdlcDataModel = new DorroTec();
+                RdlcReportModel rdlcDataModel = new RdlcReportModel();
                 List<ReportParameter> reportParams = new List<ReportParameter>();
 
                 ReportParam.DepartmentCode = Request.Form["DepartmentCode"].ToString();

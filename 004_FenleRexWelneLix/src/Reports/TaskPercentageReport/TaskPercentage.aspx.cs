@@ -57,7 +57,7 @@ namespace FenleRex.WelneLix.Reports.TaskPercentageReport
                 //End
 
 
-                DorroTec rdlcDataModel = new DorroTec();
+                RdlcReportModel rdlcDataModel = new RdlcReportModel();
                 List<ReportParameter> reportParams = new List<ReportParameter>();
                 reportParams.Add(new ReportParameter("ImagePath", ds.Rows[0]["ImageData"].ToString()));
 

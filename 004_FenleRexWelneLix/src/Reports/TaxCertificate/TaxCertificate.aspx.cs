@@ -64,7 +64,7 @@ namespace FenleRex.WelneLix.Reports.TaxCertificate
 
                 reportParams.Add(new ReportParameter("ImagePath", ds.Rows[0]["ImageData"].ToString()));
 
-                DorroTec rdlcDataModel = new DorroTec();
+                RdlcReportModel rdlcDataModel = new RdlcReportModel();
                 rdlcDataModel.ReportPath = Server.MapPath("../TaxCertificate/TaxCertificate.rdlc");
                 rdlcDataModel.DataSources = reportDataSourceCol;
                 rdlcDataModel.ReportParameters = reportParams.ToArray();

@@ -85,7 +85,7 @@ namespace FenleRex.WelneLix.Reports.TaxCertificateIL
                 //End
 
 
-                DorroTec rdlcDataModel = new DorroTec();
+                RdlcReportModel rdlcDataModel = new RdlcReportModel();
                 rdlcDataModel.ReportPath = Server.MapPath("../TaxCertificateIL/TaxCertificateIL.rdlc");
                 List<ReportParameter> reportParams = new List<ReportParameter>();
                 reportParams.Add(new ReportParameter("ImagePath", ds.Rows[0]["ImageData"].ToString()));

@@ -33,7 +33,7 @@ namespace FenleRex.WelneLix.Reports.TerminationLetter
                 string TransferId = Request.Form["TerminationId"].ToString();
                 string OrgId = (Request.Form["OrgId"]).ToString();
                 List<ReportDataSource> reportDataSources = new List<ReportDataSource>();
-                DorroTec rptParams = new DorroTec();
+                RdlcReportModel rptParams = new RdlcReportModel();
                 DocumentHeaderModelILAS docObj = DocHeaderUtilityILAS.GetDocObjForReport(Request);
                 
                 string queryHeader = @"SELECT

@@ -57,7 +57,7 @@ namespace FenleRex.WelneLix.Reports.TerminationLetter
                 queryHeader1.Append(" where p.ORG_ID=f.ORG_ID and p.APPLICATION_ID=f.APPLICATION_ID and p.SETUP_ID=f.SETUP_ID and p.SETUP_NAME='CLIENT TITLE' ) nob6 ON (nob6.ORG_ID = a.org_id AND nob6.APPLICATION_ID = '" + ProjectGlobalValues.GlobalParameterAppId + @"' AND nob6.ABBREVIATION = c.title)");
                 DataTable headerTable1 = DB.ExecuteQuery(queryHeader1.ToString(), docObj.GetWhereParams);
                 reportDataSources.Add(ObtaRa.GetDataSet(headerTable1, "TerminationLetterReport1"));
-                DorroTec rptParams = new DorroTec();
+                RdlcReportModel rptParams = new RdlcReportModel();
                 rptParams.ReportPath = Server.MapPath("../TerminationLetter/Termination_Letter.rdlc");
                 rptParams.DataSources = reportDataSources;
                 ObtaRa.PrepareReport(rptParams, this.ReportViewer1);

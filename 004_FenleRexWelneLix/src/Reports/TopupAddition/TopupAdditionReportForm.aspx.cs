@@ -49,7 +49,7 @@ namespace FenleRex.WelneLix.Reports.TopupAddition
 
                 reportDataSources.Add(ObtaRa.GetDataSet(topAddData, "TopupAddData2"));
 
-                DorroTec rptParams = new DorroTec();
+                RdlcReportModel rptParams = new RdlcReportModel();
                 rptParams.ReportPath = Server.MapPath("../TopupAddition/TopupAdditionRe.rdlc");
                 rptParams.DataSources = reportDataSources;
                 ObtaRa.PrepareReport(rptParams, this.ReportViewer1);

@@ -249,7 +249,7 @@ namespace FenleRex.WelneLix.Reports.TravelPolicy
                 #endregion
 
 
-                DorroTec ZealRDLC = new DorroTec();
+                RdlcReportModel ZealRDLC = new RdlcReportModel();
                 ZealRDLC.ReportPath = Server.MapPath("../TravelPolicy/TravelPolicy.rdlc");
 
                 List<ReportParameter> parameters = new List<ReportParameter>();

@@ -97,7 +97,7 @@ namespace FenleRex.WelneLix.Reports.TravelPolicyInvoiceReport
                 }
                 
                 reportDataSources.Add(ObtaRa.GetDataSet(premiumDT, "TRAVELPOLICYINVOICEINFORMATION"));
-                DorroTec rptParams = new DorroTec();
+                RdlcReportModel rptParams = new RdlcReportModel();
                 List<ReportParameter> reportParams = new List<ReportParameter>();
                 reportParams.Add(new ReportParameter("DATE_FROM", DateFrom));
                 reportParams.Add(new ReportParameter("DATE_TO", DateTo));

@@ -296,7 +296,7 @@ namespace FenleRex.WelneLix.Reports.ULIPContributionReport
                     _DataSource.Add(ObtaRa.GetDataSet(_ORGDT, "ORG_DATASET"));
 
                     ReportsService.SetImagePath(_ORGDT);
-                    DorroTec reportModelParams = new DorroTec();
+                    RdlcReportModel reportModelParams = new RdlcReportModel();
                     //Declare the Report Parameters.
                     List<ReportParameter> reportParameters = new List<ReportParameter>();
                     //Set the Local Parameters.
@@ -332,7 +332,7 @@ namespace FenleRex.WelneLix.Reports.ULIPContributionReport
                     _DataSource.Add(ObtaRa.GetDataSet(_ORGDT, "ORG_DATASET"));
 
                     ReportsService.SetImagePath(_ORGDT);
-                    DorroTec reportModelParams = new DorroTec();
+                    RdlcReportModel reportModelParams = new RdlcReportModel();
                     //Declare the Report Parameters.
                     List<ReportParameter> reportParameters = new List<ReportParameter>();
                     //Set the Local Parameters.

@@ -69,7 +69,7 @@ WHERE A.ORG_ID='" + SqlText(orgid) + @"' ";
                 listdata.Add(ObtaRa.GetDataSet(dt1, "WL"));
 
                
-                DorroTec modal = new DorroTec()
+                RdlcReportModel modal = new RdlcReportModel()
                 {
                     ReportPath = Server.MapPath("UND.rdlc"),
                     DataSources = listdata

@@ -45,7 +45,7 @@ namespace FenleRex.WelneLix.Reports.UWDecisionLetter
                 List<ReportParameter> list2 = new List<ReportParameter>();
                 list2.Add(new ReportParameter("ImagePath", table2.Rows[0]["ImageData"].ToString()));
               
-                DorroTec modal = new DorroTec
+                RdlcReportModel modal = new RdlcReportModel
                 {
                     ReportPath = this.Server.MapPath("../UWDecisionLetter/UWDecisionLetter.rdlc"),
                     DataSources = list,

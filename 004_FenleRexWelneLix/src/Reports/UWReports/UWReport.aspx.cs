@@ -31,7 +31,7 @@ namespace FenleRex.WelneLix.Reports.UWReports
             try
             {
                 List<ReportDataSource> dataSources = new List<ReportDataSource>();
-                DorroTec modelRDCL = new DorroTec();
+                RdlcReportModel modelRDCL = new RdlcReportModel();
                 List<ReportParameter> reoprtParam = new List<ReportParameter>();
                 List<ReportParameter> reoprtParam1 = new List<ReportParameter>();
                 List<ReportParameter> reoprtParam2 = new List<ReportParameter>();
@@ -80,7 +80,7 @@ namespace FenleRex.WelneLix.Reports.UWReports
                 ReportsService.SetImagePath(dtOrg);  // For Image path Coversion
 
                 ReportQueryModel reportData = reportObject[model.ReportParam]; // Assign Report File, Paramater and Query with the help of Key
-                DorroTec itemZealRDLC = new DorroTec();
+                RdlcReportModel itemZealRDLC = new RdlcReportModel();
                 itemZealRDLC.ReportPath = Server.MapPath(reportData.ReportPath);
 
                 //Common Query for all Report to asisgn

@@ -18,7 +18,7 @@ namespace FenleRex.WelneLix.Reports.UndActivity
     {
 
         int MaxEndNo = 0;
-        DorroTec Reportmodel = new DorroTec();
+        RdlcReportModel Reportmodel = new RdlcReportModel();
 
         public static ReportDataSource GetDataSet(DataTable dt, string TableName)
         {

@@ -107,7 +107,7 @@ namespace FenleRex.WelneLix.Reports.UnitAccountStatement
 
             string type = Form["TYPE"] ?? string.Empty;
 
-            ReportModel = new DorroTec()
+            ReportModel = new RdlcReportModel()
             {
                 ReportPath = RDLCPath
             };

@@ -67,7 +67,7 @@ namespace FenleRex.WelneLix.Reports.UnitAllocationLetter
             ReportsService.SetImagePath(dt_logo);
             List<ReportParameter> param = new List<ReportParameter>();
             param.Add(new ReportParameter("ImagePath", dt_logo.Rows[0]["ImageData"].ToString()));
-            ReportModel = new DorroTec()
+            ReportModel = new RdlcReportModel()
             {
                 ReportPath = RDLCPath,
                 DataSources = listdata,

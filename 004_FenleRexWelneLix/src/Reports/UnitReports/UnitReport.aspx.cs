@@ -29,7 +29,7 @@ namespace FenleRex.WelneLix.Reports.UnitReports
             try
             {
                 List<ReportDataSource> dataSetList = new List<ReportDataSource>();
-                DorroTec reportDataModel = new DorroTec();
+                RdlcReportModel reportDataModel = new RdlcReportModel();
                 List<ReportParameter> parameters = new List<ReportParameter>();
                 string REPORT_PARAM = Request.Form["ReportParam"].ToString();
 

@@ -67,7 +67,7 @@ namespace FenleRex.WelneLix.Reports.UserAuditReport
                 // "UserAudit" must match the dataset name declared in the RDLC.
                 DataSources.Add(ObtaRa.GetDataSet(myDataTable, "UserAudit"));
 
-                DorroTec reportDataModel = new DorroTec();
+                RdlcReportModel reportDataModel = new RdlcReportModel();
                 reportDataModel.ReportPath = Server.MapPath(@"../Retakaful_RI_Report/RI_Report.rdlc");
                 reportDataModel.DataSources = DataSources;
 

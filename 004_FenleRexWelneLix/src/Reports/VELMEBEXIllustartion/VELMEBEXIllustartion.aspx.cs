@@ -375,7 +375,7 @@ namespace FenleRex.WelneLix.Reports.VELMEBEXIllustartion
                 lstReportParameters.Add(new ReportParameter("AdminCharges", AdminCharges.ToString()));
                 lstReportParameters.Add(new ReportParameter("AdminIndexation", AdminIndexation.ToString()));
 
-                DorroTec dataModel = new DorroTec();
+                RdlcReportModel dataModel = new RdlcReportModel();
                 dataModel.ReportPath = Server.MapPath("../VELMEBEXIllustartion/VELMEBEXIllustartion.rdlc");
                 dataModel.DataSources = lstDataSources;
                 dataModel.ReportParameters = lstReportParameters.ToArray();
@@ -390,9 +390,9 @@ namespace FenleRex.WelneLix.Reports.VELMEBEXIllustartion
         }
 
 
-        public DorroTec GetIllustration(CommonParamsDataModel DataModel)
+        public RdlcReportModel GetIllustration(CommonParamsDataModel DataModel)
         {
-            DorroTec model = new DorroTec();
+            RdlcReportModel model = new RdlcReportModel();
             try
             {
 

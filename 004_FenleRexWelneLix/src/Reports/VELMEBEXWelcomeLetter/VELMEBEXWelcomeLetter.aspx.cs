@@ -67,7 +67,7 @@ namespace FenleRex.WelneLix.Reports.VELMEBEXWelcomeLetter
             dataSources.Add(ObtaRa.GetDataSet(dtOther, "OrgDataSet"));
 
 
-            ReportModel = new DorroTec();
+            ReportModel = new RdlcReportModel();
             ReportModel.ReportPath = RDLCPath;
             ReportModel.DataSources = dataSources;
             ReportModel.RenderPDFOnly = !string.IsNullOrEmpty(TYPE);

@@ -60,7 +60,7 @@ namespace FenleRex.WelneLix.Reports.WelcomeLetter
             DataTable dtOther = DB.ExecuteQuery(sbSql.ToString(), model.GetWhereParams);
             dataSources.Add(ObtaRa.GetDataSet(dtOther, "Other"));
 
-            ReportModel = new DorroTec();
+            ReportModel = new RdlcReportModel();
             ReportModel.ReportPath = RDLCPath;
             ReportModel.DataSources = dataSources;
             ReportModel.RenderPDFOnly = !string.IsNullOrEmpty(TYPE);

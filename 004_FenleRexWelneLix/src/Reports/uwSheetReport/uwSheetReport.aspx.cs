@@ -18,7 +18,7 @@ namespace FenleRex.WelneLix.Reports.uwSheetReport
 
 
         int MaxEndNo;
-       DorroTec Reportmodel = new DorroTec();
+       RdlcReportModel Reportmodel = new RdlcReportModel();
         public static Microsoft.Reporting.WebForms.ReportDataSource GetDataSet(DataTable dt, string TableName)
         {
             dt.TableName = TableName;

@@ -34,7 +34,7 @@ namespace FenleRex.WelneLix.AgencyManagment.Report.AMReportParameter
             try
             {
                 List<ReportDataSource> dataSource = new List<ReportDataSource>();
-                DorroTec dataModel = new DorroTec();
+                RdlcReportModel dataModel = new RdlcReportModel();
                 List<ReportParameter> rptParams = new List<ReportParameter>();
 
                 string ReportParam = Request.Form["ReportParam"].ToString();
@@ -121,7 +121,7 @@ namespace FenleRex.WelneLix.AgencyManagment.Report.AMReportParameter
 
                 DocumentHeaderModelILAS docObj = DocHeaderUtilityILAS.GetDocObjForReport(Request);
                 var headerParams = new Dictionary<string, ReportQueryModel>();
-                DorroTec dataModelo = new DorroTec();
+                RdlcReportModel dataModelo = new RdlcReportModel();
                 string _factoryName = "";
                 string param = ReportParam;
 

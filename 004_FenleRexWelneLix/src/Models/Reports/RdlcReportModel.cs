@@ -7,7 +7,7 @@ namespace FenleRex.WelneLix.Models.Reports
     /// <summary>
     /// Everything needed to render an RDLC report.
     /// </summary>
-    public class DorroTec
+    public class RdlcReportModel
     {
         public string ReportPath { get; set; }
         public ReportParameter[] ReportParameters { get; set; }

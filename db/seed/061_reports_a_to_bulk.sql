@@ -50,7 +50,7 @@ select h.org_id, h.application_id, h.setup_id, v.code, v.abbr, v.descr, 'Y', v.c
  where h.org_id = 1 and h.application_id = 8 and h.setup_name = 'SUBLEDGER TYPE'
    and not exists (select 1 from gen_param_setup_dtl_t d where d.org_id = 1 and d.application_id = 8 and d.setup_id = h.setup_id);
 
--- Report registrations that ObtaRa.ExecuteReport reads (ReportsService.GetRDLCPath) for the Annexture pages.
+-- Report registrations that ReportHelper.ExecuteReport reads (ReportsService.GetRDLCPath) for the Annexture pages.
 insert into reports_rdlc_path_t (org_id, report_path, rdlc_path, child_class) values
     (1, 'Reports/AnnextureReport/Annexture01.aspx', '~/Reports/AnnextureReport/Annexture01.rdlc', 'FenleRex.WelneLix.Reports.AnnextureReport.ReportForWebFormChildAnnexture01'),
     (1, 'Reports/AnnextureReport/Annexture04.aspx', '~/Reports/AnnextureReport/Annexture04.rdlc', 'FenleRex.WelneLix.Reports.AnnextureReport.ReportForWebFormChildAnnexture04');

@@ -36,7 +36,7 @@ select 1, 8, h.setup_id, v.code, v.abbr, v.descr, 'Y', v.code, 'N'
  where h.org_id = 1 and h.application_id = 8 and h.setup_name = 'VOUCHER STATUS'
    and not exists (select 1 from gen_param_setup_dtl_t d where d.org_id = 1 and d.application_id = 8 and d.setup_id = h.setup_id);
 
--- The report registrations that ObtaRa.ExecuteReport reads (ReportsService.GetRDLCPath): the layout and the class that
+-- The report registrations that ReportHelper.ExecuteReport reads (ReportsService.GetRDLCPath): the layout and the class that
 -- fills it, for each page of these folders that runs through it.
 insert into REPORTS_RDLC_PATH_T (ORG_ID, REPORT_PATH, RDLC_PATH, CHILD_CLASS) values
     (1, 'Reports/ILStatementofUnitAllocation/ILStatementofUnitAllocation.aspx', '~/Reports/ILStatementofUnitAllocation/ILStatementofUnitAllocation.rdlc',

@@ -28,7 +28,7 @@ select pg_temp.seed_menu(34, 'PSS', 'PSS', 'Reports/PSS/PSS.aspx');
 select pg_temp.seed_menu(34, 'PSS GBA', 'PSS GBA', 'Reports/PSSGBA/PSSGBA.aspx');
 select pg_temp.seed_menu(34, 'PSS SAMPLE', 'PSS Sample', 'Reports/PSSSAMPLE/PSSS.aspx');
 
--- The report registration rows that ReportsService.GetRDLCPath reads for the pages run through ObtaRa.ExecuteReport.
+-- The report registration rows that ReportsService.GetRDLCPath reads for the pages run through ReportHelper.ExecuteReport.
 insert into reports_rdlc_path_t (org_id, report_path, rdlc_path, child_class) values
     (1, 'Reports/LapseLetter/LapseLetter.aspx', '~/Reports/LapseLetter/LapseLetter.rdlc', 'FenleRex.WelneLix.Reports.LapseLetter.ReportForWebFormChildLapseLetter'),
     (1, 'Reports/ListOfCoveredMembersGH/ListOfCoveredMembers.aspx', '~/Reports/ListOfCoveredMembersGH/ListOfCoveredMembers.rdlc', 'FenleRex.WelneLix.Reports.ListOfCoveredMembersGH.ReportForWebFormChildListOfCoveredMembersGH'),

@@ -27,7 +27,7 @@ select pg_temp.seed_menu(34, 'Surrender Certificate', 'Surrender Certificate', '
 select pg_temp.seed_menu(34, 'Surrender Certificate IL', 'Surrender Certificate', 'Reports/SurrenderCertificateIL/SurrenderCertificateIL.aspx');
 select pg_temp.seed_menu(34, 'Tagging Report', 'Tagging Report', 'Reports/TaggingReport/TaggingReportParam.aspx');
 
--- The report registrations that ObtaRa.ExecuteReport reads (ReportsService.GetRDLCPath) for the pages above that use it.
+-- The report registrations that ReportHelper.ExecuteReport reads (ReportsService.GetRDLCPath) for the pages above that use it.
 insert into reports_rdlc_path_t (org_id, report_path, rdlc_path, child_class) values
     (1, 'Reports/RenewalDeductionTopup/RenewalDeductionTopup.aspx', '~/Reports/RenewalDeductionTopup/RenewalDeductionTopup.rdlc',
      'FenleRex.WelneLix.Reports.RenewalDeductionTopup.ReportForWebFormChildRenewalDeductionTopup'),

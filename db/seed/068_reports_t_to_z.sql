@@ -26,7 +26,7 @@ select pg_temp.seed_menu(34, 'Web Search', 'Search History', 'Reports/WebSearch/
 select pg_temp.seed_menu(34, 'Welcome Letter', 'Welcome Letter', 'Reports/WelcomeLetter/Welcome_Letter.aspx');
 select pg_temp.seed_menu(34, 'uw Sheet Report', 'Underwriting Sheet', 'Reports/uwSheetReport/uwSheetReportParam.aspx');
 
--- The report registrations that ObtaRa.ExecuteReport reads (ReportsService.GetRDLCPath): the layout and the class that
+-- The report registrations that ReportHelper.ExecuteReport reads (ReportsService.GetRDLCPath): the layout and the class that
 -- fills it, for each page of these folders that runs through it.
 insert into REPORTS_RDLC_PATH_T (ORG_ID, REPORT_PATH, RDLC_PATH, CHILD_CLASS) values
     (1, 'Reports/UnitAccountStatement/UnitAccountStatement.aspx', '~/Reports/UnitAccountStatement/UnitAccountStatement.rdlc',

@@ -686,7 +686,7 @@ namespace FenleRex.WelneLix.Controllers.CyveNo
                 string reportWrapper = reportModel.Item2;
                 ReportDataModelForWebForm service = (ReportDataModelForWebForm)Activator.CreateInstance(Type.GetType(reportWrapper)); ;
                 service.PrepareModel(columns, HostingEnvironment.MapPath(relativepath));
-                ReportPDFFile pdf = ObtaRa.GetPDFOnly(service.ReportModel, new ReportViewer());
+                ReportPDFFile pdf = ReportHelper.GetPDFOnly(service.ReportModel, new ReportViewer());
                 string strFileName = Path.Combine(ProjectGlobalValues.GetReportBundlePath("Temp", null, false), pdf.FileName + pdf.FileExtension);
                 File.WriteAllBytes(strFileName, pdf.FileByte);
                 return pdf;

@@ -113,7 +113,7 @@ namespace FenleRex.WelneLix.Reports.ADNTPSS
                 {
                     docno = tb.Rows[0]["DOC_REFERENCE_NO"].ToString();
                 }
-                Datasources.Add(ObtaRa.GetDataSet(tb, "PSSN"));
+                Datasources.Add(ReportHelper.GetDataSet(tb, "PSSN"));
 
                 StringBuilder addressQuery = new StringBuilder("WITH Endorsement_TABLE AS " +
                 " (SELECT b.org_id,max(b.ENDORSEMENT_NO) AS End_No,b.record_type FROM IL_DOC_HEADER_T b "
@@ -129,7 +129,7 @@ namespace FenleRex.WelneLix.Reports.ADNTPSS
                 addressQuery.Append(" " + DB.GetWhereFromParamWithAlias(doc.GetWhereParamsWihoutEndorsement, "a") +
                                     " AND a.DOCUMENT_TYPE = 'P' AND a.ENDORSEMENT_NO = ET.End_No");
                 DataTable addressTable = DB.ExecuteQuery(addressQuery.ToString(), doc.GetWhereParamsWihoutEndorsement);
-                Datasources.Add(ObtaRa.GetDataSet(addressTable, "Address"));
+                Datasources.Add(ReportHelper.GetDataSet(addressTable, "Address"));
 
                 StringBuilder contactQuery = new StringBuilder("WITH Endorsement_TABLE AS " +
                 " (SELECT b.org_id,max(b.ENDORSEMENT_NO) AS End_No,b.record_type FROM IL_DOC_HEADER_T b "
@@ -141,7 +141,7 @@ namespace FenleRex.WelneLix.Reports.ADNTPSS
                 contactQuery.Append(" INNER JOIN Endorsement_TABLE ET ON (ET.ORG_ID = a.ORG_ID AND ET.RECORD_TYPE = a.RECORD_TYPE AND ET.End_No = a.ENDORSEMENT_NO)");
                 contactQuery.Append(" " + DB.GetWhereFromParamWithAlias(doc.GetWhereParamsWihoutEndorsement, "a") + " AND a.ENDORSEMENT_NO = ET.End_No");
                 DataTable contactTable = DB.ExecuteQuery(contactQuery.ToString(), doc.GetWhereParamsWihoutEndorsement);
-                Datasources.Add(ObtaRa.GetDataSet(contactTable, "Contact"));
+                Datasources.Add(ReportHelper.GetDataSet(contactTable, "Contact"));
 
                 StringBuilder tranQuery1 = new StringBuilder("WITH Endorsement_TABLE AS "+
                 " (SELECT b.org_id,max(b.ENDORSEMENT_NO) AS End_No,b.record_type FROM IL_DOC_HEADER_T b "
@@ -170,7 +170,7 @@ namespace FenleRex.WelneLix.Reports.ADNTPSS
                 tranQuery1.Append(" AND a.ENDORSEMENT_NO = ET.End_No and ((r.DECISION_CODE in ("+ProjectGlobalValues.UNDWT_DECISION_STANDARD+","+ProjectGlobalValues.UNDWT_DECISION_SUB_STANDARD+")) or ("+DBSyntax.NVL+"(r.DECISION_CODE,0)=0)) ORDER BY SPBM.DISPLAY_ORDER");
                 
                 DataTable tb1 = DB.ExecuteQuery(tranQuery1.ToString(), doc.GetWhereParamsWihoutEndorsement);
-                Datasources.Add(ObtaRa.GetDataSet(tb1, "BEN"));
+                Datasources.Add(ReportHelper.GetDataSet(tb1, "BEN"));
 
                 StringBuilder beneficiaryQuery = new StringBuilder("WITH Endorsement_TABLE AS " +
                 " (SELECT b.org_id,max(b.ENDORSEMENT_NO) AS End_No,b.record_type FROM IL_DOC_HEADER_T b "
@@ -190,7 +190,7 @@ namespace FenleRex.WelneLix.Reports.ADNTPSS
                                         " AND a.ENDORSEMENT_NO = ET.End_No AND a.DOCUMENT_TYPE = 'P'" +
                                         " AND " + DBSyntax.NVL + "(a.POSTING_TAG,'N') = 'Y' ");
                 DataTable beneficiaryTable = DB.ExecuteQuery(beneficiaryQuery.ToString(), doc.GetWhereParamsWihoutEndorsement);
-                Datasources.Add(ObtaRa.GetDataSet(beneficiaryTable, "B"));
+                Datasources.Add(ReportHelper.GetDataSet(beneficiaryTable, "B"));
 
                 StringBuilder tranQuery1_1 = new StringBuilder("WITH Endorsement_TABLE AS " +
                 " (SELECT b.org_id,max(b.ENDORSEMENT_NO) AS End_No,b.record_type FROM IL_DOC_HEADER_T b "
@@ -208,7 +208,7 @@ namespace FenleRex.WelneLix.Reports.ADNTPSS
                                     " AND " + DBSyntax.NVL + "(a.POSTING_TAG,'N') = 'Y'");
 
                 DataTable tb11 = DB.ExecuteQuery(tranQuery1_1.ToString(), doc.GetWhereParamsWihoutEndorsement);
-                Datasources.Add(ObtaRa.GetDataSet(tb11, "BENN"));
+                Datasources.Add(ReportHelper.GetDataSet(tb11, "BENN"));
 
                 StringBuilder gtr = new StringBuilder("SELECT MIN(TO_CHAR(a.DUE_DATE,'DD-Mon')) AS DueDate,");
                 gtr.Append(" TO_CHAR(MAX(TRUNC(a.DUE_DATE)), 'DD/MM/YYYY') AS LastDueDate ");
@@ -216,7 +216,7 @@ namespace FenleRex.WelneLix.Reports.ADNTPSS
                 gtr.Append(" " +
                 DB.GetWhereFromParamWithAlias(doc.GetWhereParams, "a"));
                 DataTable tb12 = DB.ExecuteQuery(gtr.ToString(), doc.GetWhereParams);
-                Datasources.Add(ObtaRa.GetDataSet(tb12, "DUEDATES"));
+                Datasources.Add(ReportHelper.GetDataSet(tb12, "DUEDATES"));
 
                 StringBuilder tranQuery2 = new StringBuilder("SELECT * FROM ("+
                 "SELECT RATE_TYPE_ID,RATE FROM ILAS_SUB_PROD_RATES_SETUP_T WHERE ORG_ID = '"+EscapeSqlLiteral(doc.OrgId.ToString())+"' AND SUB_PRODUCT_CODE = '"+EscapeSqlLiteral(doc.SubProductCode.ToString())+"'");
@@ -225,7 +225,7 @@ namespace FenleRex.WelneLix.Reports.ADNTPSS
                 tranQuery2.Append(" )) Pivot( sum(RATE) FOR RATE_TYPE_ID IN (" + ProjectGlobalValues.RATE_TYPE_ADMIN_INDEXATION.ToString() + " IAC," + ProjectGlobalValues.RATE_TYPE_YEAR_WISE_ALLOTMENT_WAKALA.ToString() + " WAKAFEE,");
                 tranQuery2.Append(" " + ProjectGlobalValues.RATE_TYPE_POLICY_FEE_ADMIN.ToString() + " AdminCharges," + ProjectGlobalValues.RATE_TYPE_IMC_PIF.ToString() + " IMC))");
                 DataTable tb13 = DB.ExecuteQuery(tranQuery2.ToString());
-                Datasources.Add(ObtaRa.GetDataSet(tb13, "MANDATORY"));
+                Datasources.Add(ReportHelper.GetDataSet(tb13, "MANDATORY"));
 
                 StringBuilder fundsQuery = new StringBuilder("select listagg(''''||f.FUND_DESC||'''',',')  WITHIN GROUP (ORDER BY f.FUND_DESC)  funds_list FROM GLAS_SUB_PRODUCT_FUND_T b LEFT OUTER JOIN FUND_SETUP_T f" +
                     " ON (f.ORG_ID = b.ORG_ID AND f.FUND_CODE = b.FUND_CODE) WHERE b.ORG_ID = '" + EscapeSqlLiteral(doc.OrgId.ToString()) + "' AND b.SUB_PRODUCT_CODE = '" + EscapeSqlLiteral(doc.SubProductCode.ToString()) + "'" +
@@ -247,7 +247,7 @@ namespace FenleRex.WelneLix.Reports.ADNTPSS
                     " AND b.MAIN_PRODUCT_CODE = '" + EscapeSqlLiteral(doc.MainProductCode.ToString()) + "'");
 
                 DataTable ta = DB.ExecuteQuery(tranQuery3.ToString());
-                Datasources.Add(ObtaRa.GetDataSet(ta, "FUNDS"));
+                Datasources.Add(ReportHelper.GetDataSet(ta, "FUNDS"));
 
                 StringBuilder tranQuery4 = new StringBuilder(" WITH Endorsement_TABLE AS " +
                 " (SELECT  b.org_id, max(b.ENDORSEMENT_NO) AS End_No,b.record_type FROM  IL_DOC_HEADER_T b "
@@ -260,7 +260,7 @@ namespace FenleRex.WelneLix.Reports.ADNTPSS
                                   " AND a.ENDORSEMENT_NO = ET.End_No  AND a.DOCUMENT_TYPE = 'P'" +
                                   " AND " + DBSyntax.NVL + "(a.POSTING_TAG,'N') = 'Y' ");
                 DataTable tb4 = DB.ExecuteQuery(tranQuery4.ToString(), doc.GetWhereParamsWihoutEndorsement);
-                Datasources.Add(ObtaRa.GetDataSet(tb4, "FundSwitch"));
+                Datasources.Add(ReportHelper.GetDataSet(tb4, "FundSwitch"));
 
                 //fund switch ends now we will  surrender charges
 
@@ -272,7 +272,7 @@ namespace FenleRex.WelneLix.Reports.ADNTPSS
                                                              " AND BENEFIT_CODE = '" + EscapeSqlLiteral(basicBenefitCode.ToString()) + "'" +
                                                              " AND RATE_TYPE_ID = 16 ");
                 DataTable tb5 = DB.ExecuteQuery(tranQuery5.ToString());
-                Datasources.Add(ObtaRa.GetDataSet(tb5, "SurrenderCharge"));
+                Datasources.Add(ReportHelper.GetDataSet(tb5, "SurrenderCharge"));
 
                 StringBuilder ridersQuery = new StringBuilder("SELECT " + DBSyntax.NVL + "(sp.description, '-') Plan, "+ DBSyntax.NVL +"(b.BENEFIT_DESC,'-') BENEFIT_CODE,"+ DBSyntax.NVL +"(a.RIDER_TERM,0) RIDER_TERM,"+
                     "CASE WHEN c.PAYMENT_MODE = 'A' THEN 'Annually' WHEN c.PAYMENT_MODE  = 'H' THEN 'Half Yearly' WHEN c.PAYMENT_MODE = 'Q' THEN 'Quarterly' WHEN c.PAYMENT_MODE  = 'M' THEN 'Monthly' ELSE '-' END AS ModeOfPayment,"+
@@ -287,7 +287,7 @@ namespace FenleRex.WelneLix.Reports.ADNTPSS
                     " " + DB.GetWhereFromParamWithAlias(illustraionModel.GetWhereParams,"c")+ " and ((a.DECISION_CODE in ("+ProjectGlobalValues.UNDWT_DECISION_STANDARD+","+ProjectGlobalValues.UNDWT_DECISION_SUB_STANDARD+")) or ("+DBSyntax.NVL+"(a.DECISION_CODE,0)=0)) ORDER BY b.BENEFIT_DESC" );
 
                 DataTable tb6 = DB.ExecuteQuery(ridersQuery.ToString(), illustraionModel.GetWhereParams);
-                Datasources.Add(ObtaRa.GetDataSet(tb6, "Riders"));
+                Datasources.Add(ReportHelper.GetDataSet(tb6, "Riders"));
                 
                 StringBuilder allocationQuery = new StringBuilder("SELECT * FROM (SELECT POLICY_TERM,Rate,b.ALLOCATION_NOTES Notes FROM ILAS_SUB_PROD_RATES_SETUP_T a,GLAS_SUB_PRODUCT_SETUP_T b");
                 allocationQuery.Append(" where a.POLICY_TERM IN (1,2,3,4,5) AND a.RATE_TYPE_ID =" + ProjectGlobalValues.RATE_TYPE_ALLOCATION_PERCENTAGE + " AND ");
@@ -295,7 +295,7 @@ namespace FenleRex.WelneLix.Reports.ADNTPSS
                 allocationQuery.Append(" and a.org_id='" + EscapeSqlLiteral(doc.OrgId.ToString()) + "' and b.org_id = a.org_id and b.main_product_code=a.main_product_code and b.sub_product_code = a.sub_product_code ");
                 allocationQuery.Append(" order by a.POLICY_TERM ) Pivot( sum(RATE) for POLICY_TERM in (1 Rate1,2 Rate2,3 Rate3,4 Rate4,5 Rate5))");
                 DataTable tb7 = DB.ExecuteQuery(allocationQuery.ToString());
-                Datasources.Add(ObtaRa.GetDataSet(tb7, "ALLOCATIONS"));
+                Datasources.Add(ReportHelper.GetDataSet(tb7, "ALLOCATIONS"));
 
                 StringBuilder benefitsQuery = new StringBuilder("SELECT  c.UNDWT_OTHER_EXCULUSIONS Plan,b.ORG_ID,a.SUB_PRODUCT_ID,a.EX_CODE,a.DEFAULT_TAG,b.EX_DESC Face FROM il_doc_header_t c INNER JOIN TK_SUB_PRODUCT_EXCLUSION_MAP_T a  ON (c.ORG_ID=a.org_id)");
                 benefitsQuery.Append(" INNER JOIN TK_EXCLUSION_SETUP_T b  ON (b.ORG_ID=a.org_id AND a.ex_code = b.ex_code) " + DB.GetWhereFromParamWithAlias(doc.GetWhereParamsWihoutEndorsement, "c") +
@@ -305,13 +305,13 @@ namespace FenleRex.WelneLix.Reports.ADNTPSS
                 benefitsQuery.Append(" AND a.SUB_PRODUCT_ID = '" + EscapeSqlLiteral(SUB_PRODUCT_ID) + "' AND " + DBSyntax.NVL + "(c.POSTING_TAG,'N') = 'Y'  ORDER BY a.EX_CODE");
 
                 DataTable tb8 = DB.ExecuteQuery(benefitsQuery.ToString(), doc.GetWhereParamsWihoutEndorsement);
-                Datasources.Add(ObtaRa.GetDataSet(tb8, "A"));
+                Datasources.Add(ReportHelper.GetDataSet(tb8, "A"));
                 StringBuilder bonusQuery = new StringBuilder("SELECT POLICY_TERM as YEAR,RATE,MIN_RESIDUAL_VALUE FROM ILAS_SUB_PROD_RATES_SETUP_T a,GLAS_SUB_PRODUCT_SETUP_T b");
                 bonusQuery.Append(" WHERE a.RATE_TYPE_ID ="+ProjectGlobalValues.RATE_TYPE_BONUS_ALLOCATION+" AND a.BENEFIT_CODE = "+basicBenefitCode.ToString()+" ");
                 bonusQuery.Append(" AND a.SUB_PRODUCT_CODE ='" + EscapeSqlLiteral(doc.SubProductCode.ToString()) + "' AND a.MAIN_PRODUCT_CODE ='" + EscapeSqlLiteral(doc.MainProductCode.ToString()) + "' AND a.org_id='" + EscapeSqlLiteral(doc.OrgId.ToString()) + "' ");
                 bonusQuery.Append(" AND b.ORG_ID = a.ORG_ID AND b.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE AND b.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE");
                 DataTable tb9 = DB.ExecuteQuery(bonusQuery.ToString());
-                Datasources.Add(ObtaRa.GetDataSet(tb9, "Bonus"));
+                Datasources.Add(ReportHelper.GetDataSet(tb9, "Bonus"));
 
                 StringBuilder afnq = new StringBuilder("");
                 afnq.Append("SELECT");
@@ -386,7 +386,7 @@ namespace FenleRex.WelneLix.Reports.ADNTPSS
                 string dt032 = afnq.ToString();
 
                 DataTable tbll = DB.ExecuteQuery(dt032);
-                Datasources.Add(ObtaRa.GetDataSet(tbll, "acc"));
+                Datasources.Add(ReportHelper.GetDataSet(tbll, "acc"));
 
                 RdlcReportModel reportModel = new RdlcReportModel();
                 reportModel.ReportPath = Server.MapPath("ADNTPSSF.rdlc");
@@ -397,12 +397,12 @@ namespace FenleRex.WelneLix.Reports.ADNTPSS
                 reportModel.DataSources = Datasources;
                 reportModel.ReportParameters = Parameter.ToArray();
                 reportModel.RenderPDFOnly = !string.IsNullOrEmpty(TYPE);
-                ObtaRa.PrepareReport(reportModel, ReportViewer1, Response);
+                ReportHelper.PrepareReport(reportModel, ReportViewer1, Response);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
     }

@@ -59,18 +59,18 @@ namespace FenleRex.WelneLix.Reports.AMLLetterNew
 
                 string reportFile = "../AMLLetterNew/AMLLetterNew.rdlc";
 
-                ReportDataSource clientDetailDS = ObtaRa.GetDataSet(SQL_SELECT, parameters, "ClientDetailsDS", "ClientDetailsDT");
+                ReportDataSource clientDetailDS = ReportHelper.GetDataSet(SQL_SELECT, parameters, "ClientDetailsDS", "ClientDetailsDT");
 
                 RdlcReportModel m = new RdlcReportModel();
                 m.ReportPath = Server.MapPath(reportFile);
                 m.DataSources = new List<ReportDataSource>() { clientDetailDS };
-                ObtaRa.PrepareReport(m, ReportViewer1);
+                ReportHelper.PrepareReport(m, ReportViewer1);
 
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
     }

@@ -66,14 +66,14 @@ namespace FenleRex.WelneLix.Reports.AMLParamLetter
 
                 mainTable = DB.ExecuteQuery(sql);
 
-                reportSources.Add(ObtaRa.GetDataSet(mainTable, "RenewalLetter"));
+                reportSources.Add(ReportHelper.GetDataSet(mainTable, "RenewalLetter"));
 
                 System.Text.StringBuilder sbImage = new System.Text.StringBuilder(" SELECT org.LOGO_IMAGE,org.ORG_DESC,org.ORGANIZATION_ADDRESS2,org.EMAIL,org.WEBSITE,org.UAN,org.PHONENUMBER ");
                 sbImage.Append(" FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = '" + organizationId.Replace("'", "''") + "'");
                 DataTable dt = DB.ExecuteQuery(sbImage.ToString());
 
                 // adds datasource to report
-                reportSources.Add(ObtaRa.GetDataSet(dt, "OrgDataSet"));
+                reportSources.Add(ReportHelper.GetDataSet(dt, "OrgDataSet"));
                 ReportsService.SetImagePath(dt);
 
                 //parameter passed to report
@@ -93,12 +93,12 @@ namespace FenleRex.WelneLix.Reports.AMLParamLetter
                 reportModel.ReportParameters = reportParameter.ToArray();
                 reportModel.DataSources = reportSources;
 
-                ObtaRa.PrepareReport(reportModel, ReportViewer1);
+                ReportHelper.PrepareReport(reportModel, ReportViewer1);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(this.Response, ex);
+                ReportHelper.WriteError(this.Response, ex);
             }
         }
     }

@@ -52,9 +52,9 @@ namespace FenleRex.WelneLix.Reports.AgencyReports
 
                         Report1.ReportPath = Server.MapPath("../AgencyReports/DailyBusinessReport.rdlc");
                         DataTable DailyBusinessTable = DB.ExecuteQuery(new ReportsService().GetDailyBusinessQuery(repModel));
-                        dataSourceList.Add(ObtaRa.GetDataSet(DailyBusinessTable, "DBR"));
+                        dataSourceList.Add(ReportHelper.GetDataSet(DailyBusinessTable, "DBR"));
                         DataTable dtOrgDataset = DB.ExecuteQuery(new ReportsService().query_logo(repModel));
-                        dataSourceList.Add(ObtaRa.GetDataSet(dtOrgDataset, "ORG_DATASET"));
+                        dataSourceList.Add(ReportHelper.GetDataSet(dtOrgDataset, "ORG_DATASET"));
                         ReportsService.SetImagePath(dtOrgDataset);
 
                         Report1.DataSources = dataSourceList;
@@ -69,9 +69,9 @@ namespace FenleRex.WelneLix.Reports.AgencyReports
 
                         Report1.ReportPath = Server.MapPath("../BankRevenue/BankRevenue.rdlc");
                         DataTable BankRevenueTable = DB.ExecuteQuery(new ReportsService().GetBankRevenueQuery(repModel));
-                        dataSourceList.Add(ObtaRa.GetDataSet(BankRevenueTable, "CommissionWiseReport"));
+                        dataSourceList.Add(ReportHelper.GetDataSet(BankRevenueTable, "CommissionWiseReport"));
                         DataTable OrgDataset = DB.ExecuteQuery(new ReportsService().query_logo(repModel));
-                        dataSourceList.Add(ObtaRa.GetDataSet(OrgDataset, "ORG_DATASET"));
+                        dataSourceList.Add(ReportHelper.GetDataSet(OrgDataset, "ORG_DATASET"));
                         ReportsService.SetImagePath(OrgDataset);
                         Report1.DataSources = dataSourceList;
 
@@ -84,9 +84,9 @@ namespace FenleRex.WelneLix.Reports.AgencyReports
                     case "SCR":
                         Report1.ReportPath = Server.MapPath("../SalesCommissionReport/SalesCommissionReport.rdlc");
                         DataTable dt = DB.ExecuteQuery(new ReportsService().GetSalesCommissionQuery(repModel));
-                        dataSourceList.Add(ObtaRa.GetDataSet(dt, "SCR"));
+                        dataSourceList.Add(ReportHelper.GetDataSet(dt, "SCR"));
                         DataTable dataSet = DB.ExecuteQuery(new ReportsService().query_logo(repModel));
-                        dataSourceList.Add(ObtaRa.GetDataSet(dataSet, "OrgDataSet"));
+                        dataSourceList.Add(ReportHelper.GetDataSet(dataSet, "OrgDataSet"));
 
                         ReportsService.SetImagePath(dataSet);
                         Report1.DataSources = dataSourceList;
@@ -96,12 +96,12 @@ namespace FenleRex.WelneLix.Reports.AgencyReports
                 }
 
                 if (parameters.Count > 0) Report1.ReportParameters = parameters.ToArray();
-                ObtaRa.PrepareReport(Report1, this.ReportViewer1);
+                ReportHelper.PrepareReport(Report1, this.ReportViewer1);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
     }

@@ -92,9 +92,9 @@ namespace FenleRex.WelneLix.Reports.AgentAptLetter
 				AND a.MODEL_ID = '" + ModelId.Replace("'", "''") + "'";
 
                 DataTable dtOrgDataSet = DB.ExecuteQuery(sql);
-                dataSourceList.Add(ObtaRa.GetDataSet(dtOrgDataSet, "AgentAgtLetter"));
+                dataSourceList.Add(ReportHelper.GetDataSet(dtOrgDataSet, "AgentAgtLetter"));
                 DataTable dtOrgSet = DB.ExecuteQuery(sqlLogo.ToString(), (Oracle.ManagedDataAccess.Client.OracleParameter[])null);
-                dataSourceList.Add(ObtaRa.GetDataSet(dtOrgSet, "ORG_DATASET"));
+                dataSourceList.Add(ReportHelper.GetDataSet(dtOrgSet, "ORG_DATASET"));
 
                 ReportsService.SetImagePath(dtOrgSet);
                 List<ReportParameter> parameters = new List<ReportParameter>();
@@ -104,12 +104,12 @@ namespace FenleRex.WelneLix.Reports.AgentAptLetter
                 rptData.DataSources = dataSourceList;
                 rptData.ReportParameters = parameters.ToArray();
 
-                ObtaRa.PrepareReport(rptData, this.ReportViewer1);
+                ReportHelper.PrepareReport(rptData, this.ReportViewer1);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
     }

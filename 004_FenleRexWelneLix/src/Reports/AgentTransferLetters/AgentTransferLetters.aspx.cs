@@ -99,17 +99,17 @@ namespace FenleRex.WelneLix.Reports.AgentTransferLetters
                 DataTable dtTransferData = DB.ExecuteQuery(sqlTransferDetail.ToString(), (Oracle.ManagedDataAccess.Client.OracleParameter[])null);
 
                 //data setup
-                dataSourceList.Add(ObtaRa.GetDataSet(dtTransferData, "AgentTransferLetters")); //data set is name from rdlc file
+                dataSourceList.Add(ReportHelper.GetDataSet(dtTransferData, "AgentTransferLetters")); //data set is name from rdlc file
 
                 rptData.ReportPath = Server.MapPath("../AgentTransferLetters/MembershipTransferLetter.rdlc");
                 rptData.DataSources = dataSourceList;
 
-                ObtaRa.PrepareReport(rptData, this.ReportViewer1);
+                ReportHelper.PrepareReport(rptData, this.ReportViewer1);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
     }

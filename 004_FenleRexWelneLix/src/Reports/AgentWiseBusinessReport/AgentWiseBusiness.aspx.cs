@@ -83,16 +83,16 @@ namespace FenleRex.WelneLix.Reports.AgentWiseBusinessReport
                                                 ";
 
                 DataTable AgentwiseDT = DB.ExecuteQuery(سqry,objDocHdr.GetWhereParams);
-                dataSourceList.Add(ObtaRa.GetDataSet(AgentwiseDT, "AgentwiseDT"));
+                dataSourceList.Add(ReportHelper.GetDataSet(AgentwiseDT, "AgentwiseDT"));
                 RdlcReportModel rptData = new RdlcReportModel();
                 rptData.ReportPath = Server.MapPath("../AgentWiseBusinessReport/AgentWiseBusiness.rdlc");
                 rptData.DataSources = dataSourceList;
-                ObtaRa.PrepareReport(rptData, this.ReportViewer1);
+                ReportHelper.PrepareReport(rptData, this.ReportViewer1);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
     }

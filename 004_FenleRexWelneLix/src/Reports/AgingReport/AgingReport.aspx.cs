@@ -251,7 +251,7 @@ FROM (
         end )";
 
                 DataTable results = DB.ExecuteQuery(qry);
-                dataSource.Add(ObtaRa.GetDataSet(results, "ParticipantDetails"));
+                dataSource.Add(ReportHelper.GetDataSet(results, "ParticipantDetails"));
 
 
                 string adata = @"SELECT
@@ -356,7 +356,7 @@ FROM (
         bus_unit_desc )";
 
                 DataTable agedata = DB.ExecuteQuery(adata);
-                dataSource.Add(ObtaRa.GetDataSet(agedata, "AgentWise"));
+                dataSource.Add(ReportHelper.GetDataSet(agedata, "AgentWise"));
 
                 string cData = @"SELECT
     agentcode,
@@ -460,7 +460,7 @@ FROM (
         bus_unit_desc )";
 
                 DataTable channelData = DB.ExecuteQuery(cData);
-                dataSource.Add(ObtaRa.GetDataSet(channelData, "ChannelWise"));
+                dataSource.Add(ReportHelper.GetDataSet(channelData, "ChannelWise"));
 
                 string regdata = @"SELECT
     agentcode,
@@ -564,7 +564,7 @@ FROM (
         bus_unit_desc )";
 
                 DataTable regionData = DB.ExecuteQuery(regdata);
-                dataSource.Add(ObtaRa.GetDataSet(regionData, "RegionWise"));
+                dataSource.Add(ReportHelper.GetDataSet(regionData, "RegionWise"));
 
                 RdlcReportModel model = new RdlcReportModel();
                 model.ReportPath = Server.MapPath("../AgingReport/AgingReport.rdlc");
@@ -580,12 +580,12 @@ FROM (
                 parameteres.Add(new ReportParameter("ParticipateName", participate));
                 if (parameteres.Count > 0)
                     model.ReportParameters = parameteres.ToArray();
-                ObtaRa.PrepareReport(model, ReportViewer1, null);
+                ReportHelper.PrepareReport(model, ReportViewer1, null);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
 
         }

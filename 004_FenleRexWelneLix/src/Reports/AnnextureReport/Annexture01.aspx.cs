@@ -23,7 +23,7 @@ namespace FenleRex.WelneLix.Reports.AnnextureReport
 
         public void PrepareReport()
         {
-            ObtaRa.ExecuteReport("Reports/AnnextureReport/Annexture01.aspx", Request.Form, ReportViewer1, Response);
+            ReportHelper.ExecuteReport("Reports/AnnextureReport/Annexture01.aspx", Request.Form, ReportViewer1, Response);
         }
     }
 }

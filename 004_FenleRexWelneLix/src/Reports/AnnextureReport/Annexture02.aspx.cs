@@ -53,7 +53,7 @@ namespace FenleRex.WelneLix.Reports.AnnextureReport
 
                 DataTable dt = DB.ExecuteQuery(query.ToString(), objDocHeader.GetWhereParams);
 
-                DataList.Add(ObtaRa.GetDataSet(dt, "Annexture02"));
+                DataList.Add(ReportHelper.GetDataSet(dt, "Annexture02"));
 
 
                 RdlcReportModel reportRDLCData = new RdlcReportModel();
@@ -61,12 +61,12 @@ namespace FenleRex.WelneLix.Reports.AnnextureReport
                 reportRDLCData.ReportPath = Server.MapPath("../AnnextureReport/Annexture02.rdlc");
                 reportRDLCData.DataSources = DataList;
 
-                ObtaRa.PrepareReport(reportRDLCData, ReportViewer1, null);
+                ReportHelper.PrepareReport(reportRDLCData, ReportViewer1, null);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
 
         }

@@ -46,12 +46,12 @@ namespace FenleRex.WelneLix.Reports.AnnextureReport
                 + " AND a.CLIENT_CODE ='" + ClientCode + @"' ");
 
             DataTable dt = DB.ExecuteQuery(query.ToString(), objDocHeader.GetWhereParams);
-            DataList.Add(ObtaRa.GetDataSet(dt, "Annexture04"));
+            DataList.Add(ReportHelper.GetDataSet(dt, "Annexture04"));
             //Organization logo code
             StringBuilder orgQry = new StringBuilder(@" SELECT org.LOGO_IMAGE,org.ORG_DESC,org.ORGANIZATION_ADDRESS2,org.EMAIL,org.WEBSITE,org.UAN,org.PHONENUMBER ");
             orgQry.Append(@" FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = " + objDocHeader.OrgId);
             DataTable orgDateTable = DB.ExecuteQuery(orgQry.ToString());
-            DataList.Add(ObtaRa.GetDataSet(orgDateTable, "OrgDataSet"));
+            DataList.Add(ReportHelper.GetDataSet(orgDateTable, "OrgDataSet"));
             ReportsService.SetImagePath(orgDateTable);
 
                 ReportParameters.Clear();

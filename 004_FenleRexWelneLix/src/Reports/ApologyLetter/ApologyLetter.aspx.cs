@@ -125,20 +125,20 @@ namespace FenleRex.WelneLix.Reports.ApologyLetter
                 WHERE a.ORG_ID='" + SqlText(OrgId) + "'  and a.ISSUE_COUNT='" + SqlText(IC) + "' AND A.APPLICATION_ID='" + SqlText(AppId) + "' AND A.MASTER_REF_NO='" + SqlText(MasterRef) + @"' AND A.ENDORSEMENT_NO='" + SqlText(EndorsementNo) + "' AND A.BRANCH_ID='" + SqlText(BusUnitCode) + "' and A.DOC_REFERENCE_NO='" + SqlText(DocRef) + @"'  and b.CORRESPONDENCE_TAG='Y' AND b.ENTRY_TYPE = case when a.PAYER_SAME_TAG='N' then 'PY' else 'CL' end  ";
                 
                 DataTable dtTable = DB.ExecuteQuery(strQuery);
-                DataSources.Add(ObtaRa.GetDataSet(dtTable, "PolicyAdminLetter"));
+                DataSources.Add(ReportHelper.GetDataSet(dtTable, "PolicyAdminLetter"));
 
                 // Preparing report
                 RdlcReportModel Reportmodel = new RdlcReportModel();
                 Reportmodel.ReportPath = Server.MapPath(@"../ApologyLetter/ApologyLetter.rdlc");
                 Reportmodel.DataSources = DataSources;
 
-                ObtaRa.PrepareReport(Reportmodel, this.ReportViewer1);
+                ReportHelper.PrepareReport(Reportmodel, this.ReportViewer1);
 
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
 

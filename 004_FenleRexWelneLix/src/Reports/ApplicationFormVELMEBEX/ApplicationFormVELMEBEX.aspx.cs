@@ -106,7 +106,7 @@ namespace FenleRex.WelneLix.Reports.ApplicationFormVELMEBEX
                                         
                 }
 
-                lstDataSets.Add(ObtaRa.GetDataSet(dt, "ParticipantDetails"));
+                lstDataSets.Add(ReportHelper.GetDataSet(dt, "ParticipantDetails"));
 
                 int Value = 5;
                 int ResidentialAddtag = 2;
@@ -138,7 +138,7 @@ namespace FenleRex.WelneLix.Reports.ApplicationFormVELMEBEX
                 SQL1.Append(@"  WHERE A.MASTER_REF_NO='" + Header.MasterRefNo + "' AND A.ISSUE_COUNT = '" + Header.IssueCount + "' AND (ad.ENTRY_TYPE = 'PY' OR ad1.ENTRY_TYPE = 'PY') ");
 
                 DataTable dt1 = DB.ExecuteQuery(SQL1.ToString());
-                lstDataSets.Add(ObtaRa.GetDataSet(dt1, "OwnerInfo"));
+                lstDataSets.Add(ReportHelper.GetDataSet(dt1, "OwnerInfo"));
 
                 // -------- RESIDENTIAL INFO ----------- //
 
@@ -163,7 +163,7 @@ namespace FenleRex.WelneLix.Reports.ApplicationFormVELMEBEX
 
                 DataTable dt2 = DB.ExecuteQuery(SQL2.ToString());
 
-                lstDataSets.Add(ObtaRa.GetDataSet(dt2, "ResidentialInfo"));
+                lstDataSets.Add(ReportHelper.GetDataSet(dt2, "ResidentialInfo"));
 
 
                 // ------------ RESIDENTIAL ADDRESS 1 ---------------
@@ -185,7 +185,7 @@ namespace FenleRex.WelneLix.Reports.ApplicationFormVELMEBEX
 
                 DataTable dt3 = DB.ExecuteQuery(SQL3.ToString());
 
-                lstDataSets.Add(ObtaRa.GetDataSet(dt3, "Address1"));
+                lstDataSets.Add(ReportHelper.GetDataSet(dt3, "Address1"));
 
                 // ------------ RESIDENTIAL ADDRESS 2 ---------------
 
@@ -202,7 +202,7 @@ namespace FenleRex.WelneLix.Reports.ApplicationFormVELMEBEX
 
                 DataTable dt4 = DB.ExecuteQuery(SQL4.ToString());
 
-                lstDataSets.Add(ObtaRa.GetDataSet(dt4, "Address2"));
+                lstDataSets.Add(ReportHelper.GetDataSet(dt4, "Address2"));
 
 
                 // -------------------    PRODUCT QUESTION ----------------//
@@ -221,7 +221,7 @@ namespace FenleRex.WelneLix.Reports.ApplicationFormVELMEBEX
                 SQL5.Append(@" and Q.QUESTION_TYPE = 'NEED_ANALYSIS' and RPF.FACTOR_DESC != 'AML/CFT' ORDER BY RPF.display_order, a.display_order)	 ");
 
                 DataTable dtProdQues = DB.ExecuteQuery(SQL5.ToString(), Header.GetWhereParams);
-                lstDataSets.Add(ObtaRa.GetDataSet(dtProdQues, "ProductQuestions"));
+                lstDataSets.Add(ReportHelper.GetDataSet(dtProdQues, "ProductQuestions"));
 
 
                 StringBuilder SQL6 = new StringBuilder(@" SELECT b.EMP_NAME AS Referee_Name FROM IL_DOC_HEADER_T a ");
@@ -229,7 +229,7 @@ namespace FenleRex.WelneLix.Reports.ApplicationFormVELMEBEX
                 SQL6.Append(@" " + DB.GetWhereFromParamWithAlias(Header.GetWhereParams, "a") + " ");
 
                 DataTable dtPartnerRef = DB.ExecuteQuery(SQL6.ToString(), Header.GetWhereParams);
-                lstDataSets.Add(ObtaRa.GetDataSet(dtPartnerRef, "Referee"));
+                lstDataSets.Add(ReportHelper.GetDataSet(dtPartnerRef, "Referee"));
 
                 // AMLCFT Questionnaire dataset
 
@@ -247,13 +247,13 @@ namespace FenleRex.WelneLix.Reports.ApplicationFormVELMEBEX
                 SQL7.Append(@"  AND a.main_product_code = '" + Header.MainProductCode.ToString() + "' AND a.sub_product_code = '" + Header.SubProductCode.ToString() + "'");
                 SQL7.Append(@"  and Q.QUESTION_TYPE = 'NEED_ANALYSIS' and RPF.FACTOR_DESC = 'AML/CFT' ORDER BY RPF.display_order, a.display_order)	");
                 DataTable dtAMLquestions = DB.ExecuteQuery(SQL7.ToString(), Header.GetWhereParams);
-                lstDataSets.Add(ObtaRa.GetDataSet(dtAMLquestions, "AMLQuestions"));
+                lstDataSets.Add(ReportHelper.GetDataSet(dtAMLquestions, "AMLQuestions"));
 
                 // -----------MEDICAL HISTORY-------------//
 
                 StringBuilder SQL8 = new StringBuilder(" select 'abc' test from dual	");
                 DataTable dt8 = DB.ExecuteQuery(SQL8.ToString());
-                lstDataSets.Add(ObtaRa.GetDataSet(dt8, "MedicalHistory"));
+                lstDataSets.Add(ReportHelper.GetDataSet(dt8, "MedicalHistory"));
 
                 //-------------TAKAFUL PLAN --------------//
 
@@ -287,7 +287,7 @@ namespace FenleRex.WelneLix.Reports.ApplicationFormVELMEBEX
 
 
                 DataTable dt9 = DB.ExecuteQuery(SQL9.ToString(), Header.GetWhereParams);
-                lstDataSets.Add(ObtaRa.GetDataSet(dt9, "TakafulPlans"));
+                lstDataSets.Add(ReportHelper.GetDataSet(dt9, "TakafulPlans"));
 
                 StringBuilder SQL10 = new StringBuilder(@" SELECT f.FUND_DESC FundDesc,a.FUND_SHARE FundDistribution,f.OTHER_LANG_DESC FROM GLAS_SUB_PRODUCT_FUND_T b ");
                 SQL10.Append(@" LEFT OUTER JOIN TK_ILL_POS_FUNDS a ON (    b.org_id = a.ORG_ID AND b.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE AND b.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE ");
@@ -296,7 +296,7 @@ namespace FenleRex.WelneLix.Reports.ApplicationFormVELMEBEX
                 SQL10.Append(@" where " + DBSyntax.NVL + "(a.FUND_SHARE,0) <> 0 and b.ORG_ID = '" + Header.OrgId.ToString() + "' AND b.SUB_PRODUCT_CODE = '" + Header.SubProductCode.ToString() + "' AND b.MAIN_PRODUCT_CODE = '" + Header.MainProductCode.ToString() + "' ");
 
                 DataTable dt10 = DB.ExecuteQuery(SQL10.ToString(), IllustrationHD.GetWhereParams);
-                lstDataSets.Add(ObtaRa.GetDataSet(dt10, "Funds"));
+                lstDataSets.Add(ReportHelper.GetDataSet(dt10, "Funds"));
 
                 StringBuilder SQL11 = new StringBuilder(@" SELECT IDCT.RESIDENCEY, A.OCCUPATION, B.OCCUPATION_DESC, A.ANNUAL_SALARY, A.LENGTH_OF_SERVICE FROM IL_DOC_HEADER_T AA");
                 SQL11.Append(@" LEFT OUTER JOIN IL_DOC_CLIENT_T IDCT ON AA.ORG_ID = idct.ORG_ID AND AA.BRANCH_ID = idct.BRANCH_ID AND AA.MAIN_PRODUCT_CODE = idct.MAIN_PRODUCT_CODE AND AA.SUB_PRODUCT_CODE = idct.SUB_PRODUCT_CODE AND AA.TAKAFUL_TYPE = idct.TAKAFUL_TYPE AND AA.DOCUMENT_TYPE = idct.DOCUMENT_TYPE AND AA.RECORD_TYPE = idct.RECORD_TYPE AND AA.DOCUMENT_YEAR = idct.DOCUMENT_YEAR AND AA.ISSUE_COUNT = idct.ISSUE_COUNT AND AA.ENDORSEMENT_NO = idct.ENDORSEMENT_NO AND AA.APPLICATION_ID = idct.APPLICATION_ID AND AA.DOCUMENT_NO = idct.DOCUMENT_NO AND AA.CLIENT_CODE = idct.CLIENT_CODE");
@@ -306,14 +306,14 @@ namespace FenleRex.WelneLix.Reports.ApplicationFormVELMEBEX
                 SQL11.Append(@" AND IDCT.CLIENT_CODE = '" + ClientCode + "' ");
 
                 DataTable dt11 = DB.ExecuteQuery(SQL11.ToString(), Header.GetWhereParams);
-                lstDataSets.Add(ObtaRa.GetDataSet(dt11, "Occupation"));
+                lstDataSets.Add(ReportHelper.GetDataSet(dt11, "Occupation"));
 
                 StringBuilder SQL12 = new StringBuilder(@" SELECT a.fund_share FundShare ,f.fund_code FundCode");
                 SQL12.Append(@" FROM TK_ILL_POS_FUNDS a LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) ");
                 SQL12.Append(@" " + DB.GetWhereFromParamWithAlias(IllustrationHD.GetWhereParams, "a") + " ORDER BY f.fund_code");
 
                 DataTable dt12 = DB.ExecuteQuery(SQL12.ToString(), IllustrationHD.GetWhereParams);
-                lstDataSets.Add(ObtaRa.GetDataSet(dt12, "SelectedFunds"));
+                lstDataSets.Add(ReportHelper.GetDataSet(dt12, "SelectedFunds"));
 
                 // ------------NOMINEE---------------------//
 
@@ -333,7 +333,7 @@ namespace FenleRex.WelneLix.Reports.ApplicationFormVELMEBEX
 
 
                 DataTable dt13 = DB.ExecuteQuery(SQL13.ToString(), Header.GetWhereParams);
-                lstDataSets.Add(ObtaRa.GetDataSet(dt13, "Nominee"));
+                lstDataSets.Add(ReportHelper.GetDataSet(dt13, "Nominee"));
 
                 // ------------ BENIFITS K ---------------------//
 
@@ -343,7 +343,7 @@ namespace FenleRex.WelneLix.Reports.ApplicationFormVELMEBEX
                 SQL14.Append(@" " + DB.GetWhereFromParamWithAlias(Header.GetWhereParams, "a"));
 
                 DataTable dt15 = DB.ExecuteQuery(SQL14.ToString(), Header.GetWhereParams);
-                lstDataSets.Add(ObtaRa.GetDataSet(dt15, "TakafulBenefits"));
+                lstDataSets.Add(ReportHelper.GetDataSet(dt15, "TakafulBenefits"));
 
                 // ------- PAYMENT METHOD ---- K ------//
 
@@ -358,11 +358,11 @@ namespace FenleRex.WelneLix.Reports.ApplicationFormVELMEBEX
                 SQL16.Append(@" WHERE pd.master_ref_no ='" + Header.MasterRefNo + "'");
 
                 DataTable dt16 = DB.ExecuteQuery(SQL16.ToString());
-                lstDataSets.Add(ObtaRa.GetDataSet(dt16, "PaymentMethod"));
+                lstDataSets.Add(ReportHelper.GetDataSet(dt16, "PaymentMethod"));
 
                 StringBuilder SQL17 = new StringBuilder(" select 'abc' test from dual	");
                 DataTable dt17 = DB.ExecuteQuery(SQL17.ToString());
-                lstDataSets.Add(ObtaRa.GetDataSet(dt17, "InsuranceTakaful"));
+                lstDataSets.Add(ReportHelper.GetDataSet(dt17, "InsuranceTakaful"));
 
                 
 
@@ -379,7 +379,7 @@ namespace FenleRex.WelneLix.Reports.ApplicationFormVELMEBEX
                 SQL19.Append(@" " + DB.GetWhereFromParamWithAlias(Header.GetWhereParams, "a") + " AND B.DEPENDENT_TAG = 'Y' ");
 
                 DataTable dt19 = DB.ExecuteQuery(SQL19.ToString(), Header.GetWhereParams);
-                lstDataSets.Add(ObtaRa.GetDataSet(dt19, "FamilyHistory"));
+                lstDataSets.Add(ReportHelper.GetDataSet(dt19, "FamilyHistory"));
 
 
 
@@ -397,7 +397,7 @@ namespace FenleRex.WelneLix.Reports.ApplicationFormVELMEBEX
                 SQL20.Append(@" " + DB.GetWhereFromParamWithAlias(Header.GetWhereParamsWihoutEndorsement, "a") + " AND a.ENDORSEMENT_NO = ET.End_No AND " + DBSyntax.NVL + "(a.POSTING_TAG,'N') = 'Y' ");
 
                 DataTable dt20 = DB.ExecuteQuery(SQL20.ToString(), Header.GetWhereParamsWihoutEndorsement);
-                lstDataSets.Add(ObtaRa.GetDataSet(dt20, "B"));
+                lstDataSets.Add(ReportHelper.GetDataSet(dt20, "B"));
 
 
                 //Fam Datasource K Start
@@ -427,7 +427,7 @@ namespace FenleRex.WelneLix.Reports.ApplicationFormVELMEBEX
                     }
 
                 }
-                lstDataSets.Add(ObtaRa.GetDataSet(dt21, "Fam"));
+                lstDataSets.Add(ReportHelper.GetDataSet(dt21, "Fam"));
 
 
 
@@ -443,7 +443,7 @@ namespace FenleRex.WelneLix.Reports.ApplicationFormVELMEBEX
                 SQL22.Append(@" AND FINANCIAL_TYPE='A' AND B.ORG_ID = C.ORG_id AND b.FINANCIAL_ID  = c.FINANCIAL_ID ");
 
                 DataTable dt22 = DB.ExecuteQuery(SQL22.ToString(), Header.GetWhereParams);
-                lstDataSets.Add(ObtaRa.GetDataSet(dt22, "FIN"));
+                lstDataSets.Add(ReportHelper.GetDataSet(dt22, "FIN"));
 
 
                 // ------------------RISK PROFILE  ----------------//
@@ -493,7 +493,7 @@ namespace FenleRex.WelneLix.Reports.ApplicationFormVELMEBEX
 
 
                 DataTable dtRiskProfile1 = DB.ExecuteQuery(SQL23, Header.GetWhereParams);
-                lstDataSets.Add(ObtaRa.GetDataSet(dtRiskProfile1, "RiskProfile"));
+                lstDataSets.Add(ReportHelper.GetDataSet(dtRiskProfile1, "RiskProfile"));
 
                 // ------- LIABILITY ------- // 
 
@@ -505,7 +505,7 @@ namespace FenleRex.WelneLix.Reports.ApplicationFormVELMEBEX
 
 
                 DataTable dt24 = DB.ExecuteQuery(SQL24.ToString(), Header.GetWhereParams);
-                lstDataSets.Add(ObtaRa.GetDataSet(dt24, "LIB"));
+                lstDataSets.Add(ReportHelper.GetDataSet(dt24, "LIB"));
 
                 StringBuilder SQL25 = new StringBuilder(" SELECT NOB3.DESCRIPTION LIFE_STAGE_RECOM,NOB4.DESCRIPTION APPETITE_FOR_RISK_RECOM,NOB5.DESCRIPTION Protection_NEED_RECOM,POLICY_RECOMMENDATION,");
                 SQL25.Append(@" YEAR_COMMITMENT,RISK_ELEMENTS,MEMBERSHIP_RECOM,SAVING_NEED FROM IL_DOC_HEADER_T a ");
@@ -524,7 +524,7 @@ namespace FenleRex.WelneLix.Reports.ApplicationFormVELMEBEX
                 SQL25.Append(@" AND nob5.ABBREVIATION = B.Protection_NEED_RECOM AND nob4.ABBREVIATION = B.APPETITE_FOR_RISK_RECOM ");
 
                 DataTable dtRecom = DB.ExecuteQuery(SQL25.ToString(), Header.GetWhereParams);
-                lstDataSets.Add(ObtaRa.GetDataSet(dtRecom, "Recom"));
+                lstDataSets.Add(ReportHelper.GetDataSet(dtRecom, "Recom"));
 
                 StringBuilder SQL26 = new StringBuilder(" SELECT b.COMPANY Company,b.POLICY_OR_PROPOSAL_NO PMD,b.SUM_ASSURED Sum_Covered,");
                 SQL26.Append(@"  b.CONDITION_OF_ACCEPTANCE ,to_char(b.ISSUE_DATE, 'DD-MM-YYYY') as ISSUE_DATE,b.CONTRIBUTION PREMIUM,d.DESCRIPTION  Purpose FROM il_doc_header_t a");
@@ -533,13 +533,13 @@ namespace FenleRex.WelneLix.Reports.ApplicationFormVELMEBEX
                 SQL26.Append(@"  INNER JOIN GEN_PARAM_SETUP_DTL_T d ON( h.ORG_ID =d.ORG_ID AND h.APPLICATION_ID =d.APPLICATION_ID AND h.SETUP_ID =d.SETUP_ID ");
                 SQL26.Append(@"  AND h.SETUP_NAME ='NEED ANALYSIS PURPOSE' AND D.ABBREVIATION=B.NEED_ANALYSIS_PURPOSE) " + DB.GetWhereFromParamWithAlias(Header.GetWhereParams, "a"));
                 DataTable dtExistingIns = DB.ExecuteQuery(SQL26.ToString(), Header.GetWhereParams);
-                lstDataSets.Add(ObtaRa.GetDataSet(dtExistingIns, "EXIS"));
+                lstDataSets.Add(ReportHelper.GetDataSet(dtExistingIns, "EXIS"));
 
                 StringBuilder SQL27 = new StringBuilder(" SELECT c.DESCRIPTION,b.VALUE,C.OTHER_LANGUAGE_DESC FROM FINANCIAL_PRIORITY_T c ");
                 SQL27.Append(@" LEFT OUTER JOIN IL_DOC_HEADER_T a ON (" + DB.GetWhereFromParamWithAlias(Header.GetWhereParams, "a").Replace("where", "") + ") ");
                 SQL27.Append(@" LEFT OUTER JOIN IL_NA_FINANCIAL_PRIORITY_T b ON (" + DocHeaderUtilityILAS.GetRelationWhere("a", "b") + " AND b.PRIORITY_ID = c.PRIORITY_ID)ORDER BY B.VALUE");
                 DataTable dtPriorFin1 = DB.ExecuteQuery(SQL27.ToString(), Header.GetWhereParams);
-                lstDataSets.Add(ObtaRa.GetDataSet(dtPriorFin1, "Prior"));
+                lstDataSets.Add(ReportHelper.GetDataSet(dtPriorFin1, "Prior"));
 
 
                 StringBuilder SQL28 = new StringBuilder(" SELECT c.DESCRIPTION,CASE WHEN b.INSURANCE_OPTION = 'Y' THEN 'Yes'  WHEN b.INSURANCE_OPTION = 'N' THEN 'No' ELSE '-' END AS INSURANCE_OPTION,");
@@ -547,14 +547,14 @@ namespace FenleRex.WelneLix.Reports.ApplicationFormVELMEBEX
                 SQL28.Append(@" LEFT OUTER JOIN IL_DOC_HEADER_T a ON (" + DB.GetWhereFromParamWithAlias(Header.GetWhereParams, "a").Replace("where", "") + ") ");
                 SQL28.Append(@" LEFT OUTER JOIN IL_NA_INSURANCE_NEED_T b ON(" + DocHeaderUtilityILAS.GetRelationWhere("a", "b") + " AND b.INSURANCE_NEED_ID = c.INSURANCE_NEED_ID) ORDER BY c.DESCRIPTION ASC ");
                 DataTable dtIden1 = DB.ExecuteQuery(SQL28.ToString(), Header.GetWhereParams);
-                lstDataSets.Add(ObtaRa.GetDataSet(dtIden1, "Iden"));
+                lstDataSets.Add(ReportHelper.GetDataSet(dtIden1, "Iden"));
 
                 StringBuilder SQL29 = new StringBuilder(" SELECT IDC.RISKY_BORDERS, IDC.RISKY_BORDERS_ADDRESS, A.CLIENT_CODE FROM IL_DOC_CLIENT_T IDC ");
                 SQL29.Append(@" LEFT JOIN IL_DOC_ADDRESS_T A ON (" + DocHeaderUtilityILAS.GetRelationWhere("A", "IDC") + " AND A.CLIENT_CODE = IDC.CLIENT_CODE AND A.ENTRY_TYPE = '" + type + "') ");
                 SQL29.Append(@" " + DB.GetWhereFromParamWithAlias(Header.GetWhereParams, "A"));
 
                 DataTable dtRiskBorders = DB.ExecuteQuery(SQL29.ToString(), Header.GetWhereParams);
-                lstDataSets.Add(ObtaRa.GetDataSet(dtRiskBorders, "ClientDetails"));
+                lstDataSets.Add(ReportHelper.GetDataSet(dtRiskBorders, "ClientDetails"));
 
                 // ------- ORGANIZATION DETAILS ------ //
 
@@ -563,7 +563,7 @@ namespace FenleRex.WelneLix.Reports.ApplicationFormVELMEBEX
 
 
                 DataTable dtOrg = DB.ExecuteQuery(SQL30.ToString());
-                lstDataSets.Add(ObtaRa.GetDataSet(dtOrg, "ORG_DATASET"));
+                lstDataSets.Add(ReportHelper.GetDataSet(dtOrg, "ORG_DATASET"));
 
                 ReportsService.SetImagePath(dtOrg);
 
@@ -572,7 +572,7 @@ namespace FenleRex.WelneLix.Reports.ApplicationFormVELMEBEX
                 long.TryParse(PartnerId, out partnerIdValue);
                 StringBuilder SQLPartner = new StringBuilder(" SELECT apt.LOGO_ATTACHMENT FROM AM_PARTNER_T apt WHERE apt.ORG_ID =" + Header.OrgId.ToString()+ "AND APT.PARTNER_ID ="+partnerIdValue);
                 DataTable dtPartner = DB.ExecuteQuery(SQLPartner.ToString());
-                lstDataSets.Add(ObtaRa.GetDataSet(dtPartner, "Partner_logo"));
+                lstDataSets.Add(ReportHelper.GetDataSet(dtPartner, "Partner_logo"));
 
                 ReportsService.SetImagePartnerPath(dtPartner);
 
@@ -587,13 +587,13 @@ namespace FenleRex.WelneLix.Reports.ApplicationFormVELMEBEX
                 ZaldeTroData.RenderPDFOnly = !string.IsNullOrEmpty(action);
 
 
-                ObtaRa.PrepareReport(ZaldeTroData, ReportViewer1, Response);
+                ReportHelper.PrepareReport(ZaldeTroData, ReportViewer1, Response);
 
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
     }

@@ -15,7 +15,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using static FenleRex.DordaTia.Utils.DB;
 using static FenleRex.DordaTia.Utils.DBSyntax;
-using static FenleRex.WelneLix.CalvoVio.ObtaRa;
+using static FenleRex.WelneLix.CalvoVio.ReportHelper;
 
 namespace FenleRex.WelneLix.Reports.AttendanceReport
 {
@@ -137,12 +137,12 @@ namespace FenleRex.WelneLix.Reports.AttendanceReport
                 ReportViewer1.LocalReport.EnableExternalImages = true;
 
                 reportDataModel.DataSources = dataSources;
-                CalvoVio.ObtaRa.PrepareReport(reportDataModel, ReportViewer1);
+                CalvoVio.ReportHelper.PrepareReport(reportDataModel, ReportViewer1);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                CalvoVio.ObtaRa.WriteError(Response, ex);
+                CalvoVio.ReportHelper.WriteError(Response, ex);
             }
 
         }

@@ -11,7 +11,7 @@ using System.Linq;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using static FenleRex.WelneLix.CalvoVio.ObtaRa;
+using static FenleRex.WelneLix.CalvoVio.ReportHelper;
 using static FenleRex.DordaTia.Utils.DB;
 using static FenleRex.DordaTia.Utils.DBSyntax;
 using FenleRex.DordaTia.Utils;
@@ -202,12 +202,12 @@ namespace FenleRex.WelneLix.Reports.BankRevenue
                 if (parameters.Count > 0)
                     reportDataModel.ReportParameters = parameters.ToArray();
 
-                CalvoVio.ObtaRa.PrepareReport(reportDataModel, ReportViewer1);
+                CalvoVio.ReportHelper.PrepareReport(reportDataModel, ReportViewer1);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                CalvoVio.ObtaRa.WriteError(Response, ex);
+                CalvoVio.ReportHelper.WriteError(Response, ex);
             }
         }
     }

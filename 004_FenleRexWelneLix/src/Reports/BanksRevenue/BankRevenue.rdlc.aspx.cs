@@ -25,7 +25,7 @@ namespace FenleRex.WelneLix.Reports.BanksRevenue
             catch (Exception ex)
             {
                 DordaTia.Utils.LogHelper.WriteError(ex);
-                CalvoVio.ObtaRa.WriteError(Response, ex);
+                CalvoVio.ReportHelper.WriteError(Response, ex);
             }
         }
     }

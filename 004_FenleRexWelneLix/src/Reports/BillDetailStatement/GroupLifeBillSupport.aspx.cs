@@ -61,7 +61,7 @@ namespace FenleRex.WelneLix.Reports.BillDetailStatement
                 Reportmodel.ReportPath = Server.MapPath(ProdSumModel.ReportPath);
 
                 DataTable dtProdSum = DB.ExecuteQuery(ProdSumModel.query);
-                DataSources.Add(ObtaRa.GetDataSet(dtProdSum, "GLBCommEndSummary"));
+                DataSources.Add(ReportHelper.GetDataSet(dtProdSum, "GLBCommEndSummary"));
 
                 Reportmodel.DataSources = DataSources;
                 ReportParameters.Add(new ReportParameter("UserName", (string)Session["USERNAME"].ToString()));
@@ -69,13 +69,13 @@ namespace FenleRex.WelneLix.Reports.BillDetailStatement
                 ReportParameters.Add(new ReportParameter("ToDate", modelprodsum.DateTo));
                 ReportParameters.Add(new ReportParameter("EndNo", modelprodsum.EndorsementNo));
                 if (ReportParameters.Count > 0) Reportmodel.ReportParameters = ReportParameters.ToArray();
-                ObtaRa.PrepareReport(Reportmodel, ReportViewer1);
+                ReportHelper.PrepareReport(Reportmodel, ReportViewer1);
                 
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
 

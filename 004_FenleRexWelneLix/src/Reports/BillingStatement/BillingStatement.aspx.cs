@@ -99,14 +99,14 @@ namespace FenleRex.WelneLix.Reports.BillingStatement
 
 
                 DataTable dataTable = DB.ExecuteQuery(query);
-                DataSources.Add(ObtaRa.GetDataSet(dataTable, "BillStatement1"));
+                DataSources.Add(ReportHelper.GetDataSet(dataTable, "BillStatement1"));
 
                 string query2 = "SELECT Distinct \r\n                map.display_order, " + DBSyntax.NVL + "(c.benefit_desc, '-') Benefits, SUM(LOADING_PERCENT) LOADING\r\n         \t\tFROM TK_DOC_HEADER_T a \r\n                inner join GLAS_DOC_BENEFIT_T Ben ON (a.ORG_ID = ben.ORG_ID and a.BRANCH_ID = ben.BRANCH_ID and a.product_code = ben.product_code and\r\n                a.sub_product_code = ben.sub_product_code and a.takaful_type = ben.takaful_type and a.document_type = ben.document_type and a.document_no = ben.document_no \r\n                and a.record_type = ben.record_type and a.document_year = ben.document_year and a.issue_count = ben.issue_count and a.endorsement_no = ben.endorsement_no \r\n                and a.application_id = ben.application_id) \r\n                LEFT OUTER JOIN  GLAS_BENEFIT_SETUP_T c ON (ben.org_id = c.org_id and ben.application_id = c.application_id and ben.benefit_code = c.benefit_code )\r\n                LEFT OUTER JOIN  GLAS_SUB_PROD_BENEFIT_MAP_T map ON (map.org_id = ben.org_id and map.main_product_code = ben.product_code and map.sub_product_code = ben.sub_product_code \r\n                and map.benefit_code = ben.benefit_code)\r\n                WHERE a.ORG_ID='" + OrgId + "' AND a.MASTER_REF_NO ='" + MasterRef + "' and a.Document_type = 'P'  and a.ENDORSEMENT_NO = 0 and a.ISSUE_COUNT = '" + IC + "'";
 
                 query2 += " group by map.display_order,benefit_desc order by map.display_order ";
 
                 DataTable dataTable2 = DB.ExecuteQuery(query2);
-                DataSources.Add(ObtaRa.GetDataSet(dataTable2, "BillStatement2"));
+                DataSources.Add(ReportHelper.GetDataSet(dataTable2, "BillStatement2"));
                 SetBenefits(dataTable2);
 
                 ReportViewer1.Visible = true;
@@ -125,7 +125,7 @@ namespace FenleRex.WelneLix.Reports.BillingStatement
                 Reportmodel.ReportParameters = reportParameters.ToArray();
 
 
-                ObtaRa.PrepareReport(Reportmodel, ReportViewer1, null);
+                ReportHelper.PrepareReport(Reportmodel, ReportViewer1, null);
 
                 ReportViewer1.LocalReport.SubreportProcessing += new SubreportProcessingEventHandler(GetRecords);
             }
@@ -139,25 +139,25 @@ namespace FenleRex.WelneLix.Reports.BillingStatement
                 string BranchName = e.Parameters["BranchName"].Values[0];
                 DataSet dataSet = GetRecords(BranchName);
                 DataTable dataTable = dataSet.Tables["BillStatement3"];
-                DataSources.Add(ObtaRa.GetDataSet(dataTable, "BillStatement3"));
+                DataSources.Add(ReportHelper.GetDataSet(dataTable, "BillStatement3"));
 
                 DataTable dataTable2 = dataSet.Tables["BillStatement4"];
-                DataSources.Add(ObtaRa.GetDataSet(dataTable2, "BillStatement4"));
+                DataSources.Add(ReportHelper.GetDataSet(dataTable2, "BillStatement4"));
 
                 DataTable dataTable3 = dataSet.Tables["BillStatement5"];
-                DataSources.Add(ObtaRa.GetDataSet(dataTable3, "BillStatement5"));
+                DataSources.Add(ReportHelper.GetDataSet(dataTable3, "BillStatement5"));
 
                 DataTable dataTable4 = dataSet.Tables["BillStatement6"];
-                DataSources.Add(ObtaRa.GetDataSet(dataTable4, "BillStatement6"));
+                DataSources.Add(ReportHelper.GetDataSet(dataTable4, "BillStatement6"));
 
                 DataTable dataTable5 = dataSet.Tables["BillStatement7"];
-                DataSources.Add(ObtaRa.GetDataSet(dataTable5, "BillStatement7"));
+                DataSources.Add(ReportHelper.GetDataSet(dataTable5, "BillStatement7"));
 
                 DataTable dataTable6 = dataSet.Tables["BillStatement8"];
-                DataSources.Add(ObtaRa.GetDataSet(dataTable6, "BillStatement8"));
+                DataSources.Add(ReportHelper.GetDataSet(dataTable6, "BillStatement8"));
 
                 DataTable dataTable7 = dataSet.Tables["BillStatementPrevBal"];
-                DataSources.Add(ObtaRa.GetDataSet(dataTable7, "BillStatementPrevBal"));
+                DataSources.Add(ReportHelper.GetDataSet(dataTable7, "BillStatementPrevBal"));
 
 
                 foreach (ReportDataSource item in DataSources)
@@ -248,7 +248,7 @@ namespace FenleRex.WelneLix.Reports.BillingStatement
                 and bu.BUS_UNIT_DESC= '{BranchName}' AND a.record_type = 'O' AND a.ENDORSEMENT_NO > 0 AND a.alteration_type in ('ALT_ADD')
                 AND a.Application_Id = '{AppId}' AND i.POST_DATE BETWEEN '{DateFrom}' and '{DateTo}') ";
                 DataTable dataTable5 = DB.ExecuteQuery(query);
-                DataSources.Add(ObtaRa.GetDataSet(dataTable5, "BillStatement5"));
+                DataSources.Add(ReportHelper.GetDataSet(dataTable5, "BillStatement5"));
                 dataTable5.TableName = "BillStatement5";
 
                 query = $@"SELECT {DBSyntax.NVL}(sum (item_cnt) , 0) UpdateNoofLives, {DBSyntax.NVL}(SUM (SI), 0) UpdateSumInsured, {DBSyntax.NVL}(SUM (gc), 0) UpdateAmount

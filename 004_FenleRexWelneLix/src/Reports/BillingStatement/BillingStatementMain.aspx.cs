@@ -134,7 +134,7 @@ namespace FenleRex.WelneLix.Reports.BillingStatement
 
                 DataTable dt1 = DB.ExecuteQuery(DataTable1Query);
 
-                rds.Add(ObtaRa.GetDataSet(dt1, "BillStatement1"));
+                rds.Add(ReportHelper.GetDataSet(dt1, "BillStatement1"));
 
 
                 string DataTable2Query = @"SELECT Distinct 
@@ -153,7 +153,7 @@ namespace FenleRex.WelneLix.Reports.BillingStatement
 
                 DataTable dt2 = DB.ExecuteQuery(DataTable2Query);
 
-                rds.Add(ObtaRa.GetDataSet(dt2, "BillStatement2"));
+                rds.Add(ReportHelper.GetDataSet(dt2, "BillStatement2"));
                 SetBenefits(dt2);
 
                 string DataTable3Query = @"SELECT 
@@ -178,7 +178,7 @@ namespace FenleRex.WelneLix.Reports.BillingStatement
 
                 DataTable dt3 = DB.ExecuteQuery(DataTable3Query);
 
-                rds.Add(ObtaRa.GetDataSet(dt3, "BillStatement3"));
+                rds.Add(ReportHelper.GetDataSet(dt3, "BillStatement3"));
 
                 string DataTable4Query = @"SELECT " + DBSyntax.NVL + @"(sum (item_cnt) , 0) DelNoofLives, " + DBSyntax.NVL + @"(SUM (SI), 0) SUM_INSURED, " + DBSyntax.NVL + $@"(SUM (gc), 0) DelAmount
                 FROM (SELECT 0 gc, sum({DBSyntax.NVL}(i.sum_insured,0)) SI, COUNT (i.item_no) item_cnt 
@@ -205,7 +205,7 @@ namespace FenleRex.WelneLix.Reports.BillingStatement
 
                 DataTable dt4 = DB.ExecuteQuery(DataTable4Query);
 
-                rds.Add(ObtaRa.GetDataSet(dt4, "BillStatement4"));
+                rds.Add(ReportHelper.GetDataSet(dt4, "BillStatement4"));
 
                 string DataTable5Query = @"SELECT " + DBSyntax.NVL + @"(sum (item_cnt) , 0) AddNoofLives, " + DBSyntax.NVL + @"(SUM (SI), 0) AddSumInsured, " + DBSyntax.NVL + $@"(SUM (gc), 0) AddAmount
                             FROM (SELECT 0 gc, sum({DBSyntax.NVL}(i.sum_insured,0)) SI, COUNT (i.item_no) item_cnt
@@ -234,7 +234,7 @@ namespace FenleRex.WelneLix.Reports.BillingStatement
 
                 DataTable dt5 = DB.ExecuteQuery(DataTable5Query);
 
-                rds.Add(ObtaRa.GetDataSet(dt5, "BillStatement5"));
+                rds.Add(ReportHelper.GetDataSet(dt5, "BillStatement5"));
 
                 string DataTable6Query = @"SELECT " + DBSyntax.NVL + @"(sum (item_cnt) , 0) UpdateNoofLives, " + DBSyntax.NVL + @"(SUM (SI), 0) UpdateSumInsured, " + DBSyntax.NVL + $@"(SUM (gc), 0) UpdateAmount
                 FROM (SELECT 0 gc, sum(nvl(i.approved_uw_sa,0)) SI, COUNT (i.item_no) item_cnt 
@@ -261,7 +261,7 @@ namespace FenleRex.WelneLix.Reports.BillingStatement
 
                 DataTable dt6 = DB.ExecuteQuery(DataTable6Query);
 
-                rds.Add(ObtaRa.GetDataSet(dt6, "BillStatement6"));
+                rds.Add(ReportHelper.GetDataSet(dt6, "BillStatement6"));
 
                 string DataTable7Query = @"SELECT sum(item_no_cnt)  ChangeNoofLives, " + DBSyntax.NVL + $@"(sum(ch_sum_insured),0) ChangeSumInsured, " + DBSyntax.NVL + $@"(sum (gc), 0) ChangeAmount
                 FROM (SELECT I.ORG_ID, i.RECORD_type, I.BRANCH_ID, I.product_code, i.sub_product_code, i.takaful_type, i.document_type, i.document_no, i.document_year, i.issue_count, i.endorsement_no, i.application_id,
@@ -284,7 +284,7 @@ namespace FenleRex.WelneLix.Reports.BillingStatement
 
                 DataTable dt7 = DB.ExecuteQuery(DataTable7Query);
 
-                rds.Add(ObtaRa.GetDataSet(dt7, "BillStatement7"));
+                rds.Add(ReportHelper.GetDataSet(dt7, "BillStatement7"));
 
                 string DataTable8Query = @"SELECT 
 				sum(" + DBSyntax.NVL + @"(ins.RECEIVED_AMOUNT,0)) ContReceived,
@@ -300,7 +300,7 @@ namespace FenleRex.WelneLix.Reports.BillingStatement
 
                 DataTable dt8 = DB.ExecuteQuery(DataTable8Query);
 
-                rds.Add(ObtaRa.GetDataSet(dt8, "BillStatement8"));
+                rds.Add(ReportHelper.GetDataSet(dt8, "BillStatement8"));
 
                 string DataTablePrev = @"SELECT 
 				nvl(round(SUM(NVL(ins.GROSS_CONT_AFTER_DISC,0) - NVL(ins.RECEIVED_AMOUNT,0)),0),0) AS PreviousBalance
@@ -312,7 +312,7 @@ namespace FenleRex.WelneLix.Reports.BillingStatement
 
                 DataTable dtPrevPremAmt = DB.ExecuteQuery(DataTablePrev);
 
-                rds.Add(ObtaRa.GetDataSet(dtPrevPremAmt, "BillStatementPrevBal"));
+                rds.Add(ReportHelper.GetDataSet(dtPrevPremAmt, "BillStatementPrevBal"));
 
 
                 ReportViewer1.Visible = true;
@@ -330,7 +330,7 @@ namespace FenleRex.WelneLix.Reports.BillingStatement
 
                 rptSource.DataSources = rds;
                 rptSource.ReportParameters = parameters.ToArray();
-                ObtaRa.PrepareReport(rptSource, ReportViewer1, null);
+                ReportHelper.PrepareReport(rptSource, ReportViewer1, null);
             }
         }
     }

@@ -8,7 +8,7 @@ using System.Linq;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using static FenleRex.WelneLix.CalvoVio.ObtaRa;
+using static FenleRex.WelneLix.CalvoVio.ReportHelper;
 using static FenleRex.DordaTia.Utils.DB;
 using static FenleRex.DordaTia.Utils.DBSyntax;
 using FenleRex.WelneLix.Models.ILAS;
@@ -68,12 +68,12 @@ namespace FenleRex.WelneLix.Reports.BranchWiseBussiness
                 reportDataModel.DataSources = dataSources;
                 reportDataModel.ReportParameters = parameters.ToArray();
 
-                CalvoVio.ObtaRa.PrepareReport(reportDataModel, ReportViewer1);
+                CalvoVio.ReportHelper.PrepareReport(reportDataModel, ReportViewer1);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                CalvoVio.ObtaRa.WriteError(Response, ex);
+                CalvoVio.ReportHelper.WriteError(Response, ex);
             }
 
         }

@@ -10,7 +10,7 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using FenleRex.WelneLix.Models.Reports;
-using static FenleRex.WelneLix.CalvoVio.ObtaRa;
+using static FenleRex.WelneLix.CalvoVio.ReportHelper;
 
 namespace FenleRex.WelneLix.Reports.BranchWiseCommissionCirculation
 {
@@ -47,12 +47,12 @@ namespace FenleRex.WelneLix.Reports.BranchWiseCommissionCirculation
                 reportDataModel.DataSources = dataSources;
                 reportDataModel.ReportParameters = parameters.ToArray();
 
-                CalvoVio.ObtaRa.PrepareReport(reportDataModel, ReportViewer1);
+                CalvoVio.ReportHelper.PrepareReport(reportDataModel, ReportViewer1);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                CalvoVio.ObtaRa.WriteError(Response, ex);
+                CalvoVio.ReportHelper.WriteError(Response, ex);
             }
         }
     }

@@ -264,12 +264,12 @@ namespace FenleRex.WelneLix.Reports.BulkPrintingGBAPSS
                 }
                 ReportViewer1.Visible = true;
                 ReportViewer1.LocalReport.Refresh();
-                dataSourceList.Add(ObtaRa.GetDataSet(dt, "PSSN"));
+                dataSourceList.Add(ReportHelper.GetDataSet(dt, "PSSN"));
                 string recordtype = recordType;
                 rdclData = new RdlcReportModel();
                 rdclData.ReportPath = Server.MapPath("BulkGBAPSS.rdlc");
                 rdclData.DataSources = dataSourceList;
-                ObtaRa.PrepareReport(rdclData, ReportViewer1, Response);
+                ReportHelper.PrepareReport(rdclData, ReportViewer1, Response);
                 // Subreport data is not loaded up front. The viewer raises this event for each
                 // subreport instance when it renders, and the handler then supplies the plan,
                 // beneficiary, fund, charge, bonus and loading tables for that policy.
@@ -278,7 +278,7 @@ namespace FenleRex.WelneLix.Reports.BulkPrintingGBAPSS
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
 

@@ -134,7 +134,7 @@ namespace FenleRex.WelneLix.Reports.BussinessProgressReport
                 }
 
                 var dataTable = DordaTia.Utils.DB.ExecuteQuery(query.ToString());
-                dataSets.Add(FenleRex.WelneLix.CalvoVio.ObtaRa.GetDataSet(dataTable, "BussinessProgressReport"));
+                dataSets.Add(FenleRex.WelneLix.CalvoVio.ReportHelper.GetDataSet(dataTable, "BussinessProgressReport"));
 
 
                 StringBuilder query_business_progress_rdlc_p = new StringBuilder("SELECT PARTNER_ID,PARTNER_NAME," +
@@ -221,13 +221,13 @@ namespace FenleRex.WelneLix.Reports.BussinessProgressReport
                 query_business_progress_rdlc_p.Append(" GROUP BY PARTNER_ID, PARTNER_NAME");
 
                 var dataTable1 = DordaTia.Utils.DB.ExecuteQuery(query_business_progress_rdlc_p.ToString());
-                dataSets.Add(FenleRex.WelneLix.CalvoVio.ObtaRa.GetDataSet(dataTable1, "BussinessProgressReportPolicy"));
+                dataSets.Add(FenleRex.WelneLix.CalvoVio.ReportHelper.GetDataSet(dataTable1, "BussinessProgressReportPolicy"));
 
                 var org_query = new StringBuilder(" SELECT org.LOGO_IMAGE,org.ORG_DESC,org.OTHER_LANG_ORG_DESC,org.ORGANIZATION_ADDRESS2,org.EMAIL,org.WEBSITE,org.UAN,org.PHONENUMBER ");
                 org_query.Append(" FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = '" + OrgId + "'");
 
                 var orgDT = DordaTia.Utils.DB.ExecuteQuery(org_query.ToString());
-                dataSets.Add(FenleRex.WelneLix.CalvoVio.ObtaRa.GetDataSet(orgDT, "OrgDataSet"));
+                dataSets.Add(FenleRex.WelneLix.CalvoVio.ReportHelper.GetDataSet(orgDT, "OrgDataSet"));
                 ReportsService.SetImagePath(orgDT);
                 report.ReportPath = Server.MapPath("../BussinessProgressReport/BussinessProgressReport.rdlc");
                  ReportParameters.Add(new ReportParameter("CurrentYear", CurrentYear.ToString()));
@@ -237,11 +237,11 @@ namespace FenleRex.WelneLix.Reports.BussinessProgressReport
 
                  report.DataSources = dataSets;
                  if (ReportParameters.Count > 0) report.ReportParameters = ReportParameters.ToArray();
-                 ObtaRa.PrepareReport(report, ReportViewer1, null);
+                 ReportHelper.PrepareReport(report, ReportViewer1, null);
             }
             catch (Exception ex)
             {
-                LogHelper.WriteError(ex); ObtaRa.WriteError(Response, ex);
+                LogHelper.WriteError(ex); ReportHelper.WriteError(Response, ex);
 
             }
         }

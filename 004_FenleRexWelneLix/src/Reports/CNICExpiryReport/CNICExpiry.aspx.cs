@@ -231,12 +231,12 @@ namespace FenleRex.WelneLix.Reports.CNICExpiryReport
                                                 ORDER BY 
                                                 a.DOC_REFERENCE_NO ", DateFrom, DateTo);
                 DataTable dtdocHeader = DB.ExecuteQuery(query.ToString());
-                reportDataSouces.Add(ObtaRa.GetDataSet(dtdocHeader, "CNICExpiry"));
+                reportDataSouces.Add(ReportHelper.GetDataSet(dtdocHeader, "CNICExpiry"));
                 var query1 = string.Format(@"select * from dual");
                 DataTable dt = DB.ExecuteQuery(query1.ToString());
-                reportDataSouces.Add(ObtaRa.GetDataSet(dt, "CNICEXPIRY"));
+                reportDataSouces.Add(ReportHelper.GetDataSet(dt, "CNICEXPIRY"));
                 DataTable dtOrg = DB.ExecuteQuery(strbOrg.ToString());
-                reportDataSouces.Add(ObtaRa.GetDataSet(dtOrg, "OrgDataSet"));
+                reportDataSouces.Add(ReportHelper.GetDataSet(dtOrg, "OrgDataSet"));
                 ReportsService.SetImagePath(dtOrg);
                 // now parameters
                 RdlcReportModel rdClDataModel = new RdlcReportModel();
@@ -245,12 +245,12 @@ namespace FenleRex.WelneLix.Reports.CNICExpiryReport
                 rdClDataModel.ReportPath = Server.MapPath("CNICExpiryReport.rdlc");
                 rdClDataModel.DataSources = reportDataSouces;
                 rdClDataModel.ReportParameters = reportParameters.ToArray();
-                ObtaRa.PrepareReport(rdClDataModel, ReportViewer1, null);
+                ReportHelper.PrepareReport(rdClDataModel, ReportViewer1, null);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
     }

@@ -47,7 +47,7 @@ namespace FenleRex.WelneLix.Reports.CSBenificiaryDetailsUpdate
                 DocumentHeaderModelILAS lDocHeaderModel = DocHeaderUtilityILAS.GetDocObjForReport(Request);
 
                 DataTable table1 = ReportsService.GetAddressAndName(lDocHeaderModel);
-                lReportDataSources.Add(ObtaRa.GetDataSet(table1, "WL"));
+                lReportDataSources.Add(ReportHelper.GetDataSet(table1, "WL"));
 
                 // One row per beneficiary; a document with none still gives one row with null
                 // beneficiary columns. A relation code missing from the RELATION setup leaves
@@ -114,7 +114,7 @@ namespace FenleRex.WelneLix.Reports.CSBenificiaryDetailsUpdate
                 // header keys are bound as parameters.
                 DataTable dt1 = DB.ExecuteQuery(q, lDocHeaderModel.GetWhereParams);
 
-                lReportDataSources.Add(ObtaRa.GetDataSet(dt1, "BDU"));
+                lReportDataSources.Add(ReportHelper.GetDataSet(dt1, "BDU"));
 
                 StringBuilder lOrgDSBuilder = new StringBuilder(@" SELECT org.LOGO_IMAGE,org.ORG_DESC,org.OTHER_LANG_ORG_DESC,org.ORGANIZATION_ADDRESS2,org.EMAIL,org.WEBSITE,org.UAN,org.PHONENUMBER");
                 // The subquery reuses the header WHERE and parameters so the organisation always
@@ -124,7 +124,7 @@ namespace FenleRex.WelneLix.Reports.CSBenificiaryDetailsUpdate
 
 
                 /// Add DataSet
-                lReportDataSources.Add(ObtaRa.GetDataSet(lOrgDetailsDataTable, "OrgDataSet"));
+                lReportDataSources.Add(ReportHelper.GetDataSet(lOrgDetailsDataTable, "OrgDataSet"));
                 // SetImagePath runs after the table is added to the data sources and is expected
                 // to add the ImageData column read just below.
                 ReportsService.SetImagePath(lOrgDetailsDataTable);
@@ -141,14 +141,14 @@ namespace FenleRex.WelneLix.Reports.CSBenificiaryDetailsUpdate
 
 
 
-                ObtaRa.PrepareReport(lReportRDCLDataModel, ReportViewer1);
+                ReportHelper.PrepareReport(lReportRDCLDataModel, ReportViewer1);
 
 
             }
             catch (Exception lException)
             {
                 LogHelper.WriteError(lException);
-               ObtaRa.WriteError(Response, lException);
+               ReportHelper.WriteError(Response, lException);
 
             }
 

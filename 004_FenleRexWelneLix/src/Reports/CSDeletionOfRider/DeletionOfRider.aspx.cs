@@ -40,7 +40,7 @@ namespace FenleRex.WelneLix.Reports.CSDeletionOfRider
                 DocumentHeaderModelILAS lDocHeaderModel = DocHeaderUtilityILAS.GetDocObjForReport(Request);
 
                 DataTable table1 = ReportsService.GetAddressAndName(lDocHeaderModel);
-                lReportDataSources.Add(ObtaRa.GetDataSet(table1, "WL"));
+                lReportDataSources.Add(ReportHelper.GetDataSet(table1, "WL"));
 
 
                 // Payment mode becomes months per instalment: 'M' gives '1', 'Q' '3', 'H' '6', and
@@ -62,20 +62,20 @@ namespace FenleRex.WelneLix.Reports.CSDeletionOfRider
                 // rather than an error.
                 DataTable dt1 = DB.ExecuteQuery(q, lDocHeaderModel.GetWhereParams);
 
-                lReportDataSources.Add(ObtaRa.GetDataSet(dt1, "DOR"));
+                lReportDataSources.Add(ReportHelper.GetDataSet(dt1, "DOR"));
 
                 RdlcReportModel lReportRDCLDataModel = new RdlcReportModel();
                 lReportRDCLDataModel.ReportPath = Server.MapPath("../CSDeletionOfRider/DeletionOfRider.rdlc");
                 lReportRDCLDataModel.DataSources = lReportDataSources;
 
-                ObtaRa.PrepareReport(lReportRDCLDataModel, ReportViewer1);
+                ReportHelper.PrepareReport(lReportRDCLDataModel, ReportViewer1);
 
 
             }
             catch (Exception lException)
             {
                 LogHelper.WriteError(lException);
-                ObtaRa.WriteError(Response, lException);
+                ReportHelper.WriteError(Response, lException);
 
             }
 

@@ -81,7 +81,7 @@ namespace FenleRex.WelneLix.Reports.CSFundTransfer
                 //Address
 
                 DataTable table1 = ReportsService.GetAddressAndName(lDocHeaderModel);
-                lReportDataSources.Add(ObtaRa.GetDataSet(table1, "WL"));
+                lReportDataSources.Add(ReportHelper.GetDataSet(table1, "WL"));
 
                 // Left joins keep the header row even with no fund rows, giving one row with null
                 // fund columns. Any RISK_PROFILE other than 'H' or 'M', including null, prints as
@@ -122,7 +122,7 @@ namespace FenleRex.WelneLix.Reports.CSFundTransfer
                 // built for alias "a" must use the names GetWhereParams supplies.
                 DataTable dt1 = DB.ExecuteQuery(q, lDocHeaderModel.GetWhereParams);
 
-                lReportDataSources.Add(ObtaRa.GetDataSet(dt1, "FT"));
+                lReportDataSources.Add(ReportHelper.GetDataSet(dt1, "FT"));
 
                 string bank = @" 
                                         SELECT b.FUND_SHARE AS FundDistributionOld, f.FUND_DESC  AS  FundDescOld,f.OTHER_LANG_DESC  AS Other_language   FROM TK_ILL_POS_FUNDS b
@@ -133,13 +133,13 @@ namespace FenleRex.WelneLix.Reports.CSFundTransfer
                 // document's, so it can differ from the document fund rows above.
                 DataTable dt2 = DB.ExecuteQuery(bank, lIllHeader.GetWhereParams);
 
-                lReportDataSources.Add(ObtaRa.GetDataSet(dt2, "Fund"));
+                lReportDataSources.Add(ReportHelper.GetDataSet(dt2, "Fund"));
 
                 RdlcReportModel lReportRDCLDataModel = new RdlcReportModel();
                 lReportRDCLDataModel.ReportPath = Server.MapPath("../CSFundTransfer/FundTransfer.rdlc");
                 lReportRDCLDataModel.DataSources = lReportDataSources;
 
-                ObtaRa.PrepareReport(lReportRDCLDataModel, ReportViewer1);
+                ReportHelper.PrepareReport(lReportRDCLDataModel, ReportViewer1);
 
 
             }
@@ -148,7 +148,7 @@ namespace FenleRex.WelneLix.Reports.CSFundTransfer
                 // Errors are logged and then written to the response instead of rethrown, so the
                 // user sees the message on this page.
                 LogHelper.WriteError(lException);
-                ObtaRa.WriteError(Response, lException);
+                ReportHelper.WriteError(Response, lException);
 
             }
 

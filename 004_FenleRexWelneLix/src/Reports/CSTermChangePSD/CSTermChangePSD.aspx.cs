@@ -31,7 +31,7 @@ namespace FenleRex.WelneLix.Reports.CSTermChangePSD
                 DocumentHeaderModelILAS document = DocHeaderUtilityILAS.GetDocObjForReport(Request);
 
                 DataTable nameAndAddress = ReportsService.GetAddressAndName(document);
-                dataSource.Add(ObtaRa.GetDataSet(nameAndAddress, "WL"));
+                dataSource.Add(ReportHelper.GetDataSet(nameAndAddress, "WL"));
 
                 string selectDocumentInfo = @"  SELECT 
                                      to_char(trunc(hd.ALTERATION_DATE),'DD-Mon-YYYY')  AS Datee,
@@ -41,7 +41,7 @@ namespace FenleRex.WelneLix.Reports.CSTermChangePSD
 
 
                 DataTable docSumInfo = DB.ExecuteQuery(selectDocumentInfo, document.GetWhereParams);
-                dataSource.Add(ObtaRa.GetDataSet(docSumInfo, "TCPSD"));
+                dataSource.Add(ReportHelper.GetDataSet(docSumInfo, "TCPSD"));
 
 
                 
@@ -51,7 +51,7 @@ namespace FenleRex.WelneLix.Reports.CSTermChangePSD
                 RdlcReportModel reportData = new RdlcReportModel();
                 reportData.ReportPath = Server.MapPath("../CSTermChangePSD/TermChangePSD.rdlc");
                 reportData.DataSources = dataSource;
-                ObtaRa.PrepareReport(reportData, ReportViewer1);
+                ReportHelper.PrepareReport(reportData, ReportViewer1);
             }
             catch(Exception ex)
             {

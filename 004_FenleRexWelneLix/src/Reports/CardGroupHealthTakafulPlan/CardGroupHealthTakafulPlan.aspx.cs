@@ -150,14 +150,14 @@ namespace FenleRex.WelneLix.Reports.CardGroupHealthTakafulPlan
                                                 WHERE ant.CLAIM_REFERENCE_NO ='" + ClaimRefernceNo.Replace("'", "''") + @"'";
 
                     DataTable dt1 = DB.ExecuteQuery(sql1);
-                    ds.Add(ObtaRa.GetDataSet(dt1, "CardGroupHealth"));
+                    ds.Add(ReportHelper.GetDataSet(dt1, "CardGroupHealth"));
 
                     string sql2 = @"SELECT org.LOGO_IMAGE,org.ORG_DESC,org.ORGANIZATION_ADDRESS2,org.EMAIL,org.WEBSITE,org.UAN,org.PHONENUMBER
                 FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = '" + orgId.Replace("'", "''") + "'";
 
                     DataTable dt2 = DB.ExecuteQuery(sql2);
 
-                    ds.Add(ObtaRa.GetDataSet(dt2, "OrgDataSet"));
+                    ds.Add(ReportHelper.GetDataSet(dt2, "OrgDataSet"));
                     ReportsService.SetImagePath(dt2);
 
                     //Parameters
@@ -167,12 +167,12 @@ namespace FenleRex.WelneLix.Reports.CardGroupHealthTakafulPlan
                     m.ReportPath = Server.MapPath("../CardGroupHealthTakafulPlan/CardGroupHealthTakafulPlan.rdlc");
                     m.DataSources = ds;
                     m.ReportParameters = reportParams.ToArray();
-                    ObtaRa.PrepareReport(m, ReportViewer1);
+                    ReportHelper.PrepareReport(m, ReportViewer1);
                 }
                 catch (Exception ex)
                 {
                     LogHelper.WriteError(ex);
-                    ObtaRa.WriteError(Response, ex);
+                    ReportHelper.WriteError(Response, ex);
                 }
             }
 

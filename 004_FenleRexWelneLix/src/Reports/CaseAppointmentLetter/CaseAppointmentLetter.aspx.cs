@@ -137,14 +137,14 @@ namespace FenleRex.WelneLix.Reports.CaseAppointmentLetter
                 // An unknown claim reference returns no rows and the letter renders without claim
                 // details.
                 DataTable tableApprovedLetterData = DB.ExecuteQuery(queryRequirementLetterData);
-                ListDataSources.Add(ObtaRa.GetDataSet(tableApprovedLetterData, "RequirementLetter"));
+                ListDataSources.Add(ReportHelper.GetDataSet(tableApprovedLetterData, "RequirementLetter"));
 
                 // orgId is already reduced to digits above, so it can be placed straight into this
                 // query.
                 string queryOrgData = @" SELECT org.LOGO_IMAGE,org.ORG_DESC,org.ORGANIZATION_ADDRESS2,org.EMAIL,org.WEBSITE,org.UAN,org.PHONENUMBER
                 FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = " + orgId;
                 DataTable tableOrgData = DB.ExecuteQuery(queryOrgData);
-                ListDataSources.Add(ObtaRa.GetDataSet(tableOrgData, "OrgDataSet"));
+                ListDataSources.Add(ReportHelper.GetDataSet(tableOrgData, "OrgDataSet"));
                 // This call is expected to add the ImageData column read below from the
                 // organisation row.
                 ReportsService.SetImagePath(tableOrgData);
@@ -162,12 +162,12 @@ namespace FenleRex.WelneLix.Reports.CaseAppointmentLetter
                 // match the definitions in the .rdlc.
                 model.ReportParameters = paramList.ToArray();
 
-                ObtaRa.PrepareReport(model, this.ReportViewer1, null);
+                ReportHelper.PrepareReport(model, this.ReportViewer1, null);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
 

@@ -72,19 +72,19 @@ namespace FenleRex.WelneLix.Reports.ChangeOfReportingLineLetter
                 DataTable tableEmployeeId = DB.ExecuteQuery(sqlBuider.ToString());
                 // The dataset name must match the one declared in the .rdlc, or the viewer cannot
                 // bind the table.
-                ListDataSources.Add(ObtaRa.GetDataSet(tableEmployeeId, "ChangeOfReportingLineLetter"));
+                ListDataSources.Add(ReportHelper.GetDataSet(tableEmployeeId, "ChangeOfReportingLineLetter"));
                 
                 model.ReportPath = Server.MapPath("../ChangeOfReportingLineLetter/ChangeOfReportingLineLetter.rdlc");
                 model.DataSources = ListDataSources;
 
                 // Any failure is logged and written to the response in the catch below rather than
                 // shown as an error page.
-                ObtaRa.PrepareReport(model, this.ReportViewer1, null);
+                ReportHelper.PrepareReport(model, this.ReportViewer1, null);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
 

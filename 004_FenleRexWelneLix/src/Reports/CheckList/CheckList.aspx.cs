@@ -115,7 +115,7 @@ namespace FenleRex.WelneLix.Reports.CheckList
 
                 DataTable dt1 = DB.ExecuteQuery(mainQuery, documentHeaderModelILAS.GetWhereParams);
 
-                _dataSetsList.Add(FenleRex.WelneLix.CalvoVio.ObtaRa.GetDataSet(dt1, "RiskProfile"));
+                _dataSetsList.Add(FenleRex.WelneLix.CalvoVio.ReportHelper.GetDataSet(dt1, "RiskProfile"));
                 ///////////////////////////////////////////////// RISK PROFILE CHECK LIST 2 /////////////////////////////////////////////////////////////
                 string mainQuery2 = @"SELECT DISTINCT
                             h.RISK_PROFILE_COMMENTS,
@@ -158,7 +158,7 @@ namespace FenleRex.WelneLix.Reports.CheckList
 
                 DataTable dt2 = DB.ExecuteQuery(mainQuery2, documentHeaderModelILAS.GetWhereParams);
 
-                _dataSetsList.Add(FenleRex.WelneLix.CalvoVio.ObtaRa.GetDataSet(dt2, "CheckList1"));
+                _dataSetsList.Add(FenleRex.WelneLix.CalvoVio.ReportHelper.GetDataSet(dt2, "CheckList1"));
                 ////////////////////// FROM UW_Notes
                 string mainQueryUWNotes = @"
                                         SELECT
@@ -182,7 +182,7 @@ namespace FenleRex.WelneLix.Reports.CheckList
 " + DB.GetWhereFromParamWithAlias(documentHeaderModelILAS.GetWhereParams, "h") + @"
                                             ";
                 DataTable UWNotes = DB.ExecuteQuery(mainQueryUWNotes, documentHeaderModelILAS.GetWhereParams);
-                _dataSetsList.Add(FenleRex.WelneLix.CalvoVio.ObtaRa.GetDataSet(UWNotes, "UWNotes"));
+                _dataSetsList.Add(FenleRex.WelneLix.CalvoVio.ReportHelper.GetDataSet(UWNotes, "UWNotes"));
 
                 ///////////////////////////////////////////////// RISK PROFILE CHECK LIST 3 /////////////////////////////////////////////////////////////
                 string mainQuery3 = @"SELECT DISTINCT
@@ -226,7 +226,7 @@ namespace FenleRex.WelneLix.Reports.CheckList
 
                 DataTable dt3 = DB.ExecuteQuery(mainQuery3, documentHeaderModelILAS.GetWhereParams);
 
-                _dataSetsList.Add(FenleRex.WelneLix.CalvoVio.ObtaRa.GetDataSet(dt3, "CheckList2"));
+                _dataSetsList.Add(FenleRex.WelneLix.CalvoVio.ReportHelper.GetDataSet(dt3, "CheckList2"));
 
                 ///*****************BENEFITs***************************/
 
@@ -241,7 +241,7 @@ namespace FenleRex.WelneLix.Reports.CheckList
                         ProjectGlobalValues.UNDWT_DECISION_SUB_STANDARD.ToString() + ")) or (" + DBSyntax.NVL + "(r.DECISION_CODE,0)=0)) ";
 
                 DataTable CAS = DB.ExecuteQuery(CASSES, documentHeaderModelILAS.GetWhereParams);
-                _dataSetsList.Add(FenleRex.WelneLix.CalvoVio.ObtaRa.GetDataSet(CAS, "TakafulBenefits"));
+                _dataSetsList.Add(FenleRex.WelneLix.CalvoVio.ReportHelper.GetDataSet(CAS, "TakafulBenefits"));
 
 
                 //////////////// Customer Details
@@ -278,7 +278,7 @@ namespace FenleRex.WelneLix.Reports.CheckList
                  " + DB.GetWhereFromParamWithAlias(documentHeaderModelILAS.GetWhereParams, "a") +
                  @" group by TO_CHAR(a.LAST_UPDATE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + @"'), a.PROPOSAL_APPROVED_BY, CASE WHEN a.RISK_PROFILE = 'H' THEN 'High' WHEN a.RISK_PROFILE = 'MH' THEN 'Medium High' WHEN a.RISK_PROFILE = 'S' THEN 'Standard' WHEN a.RISK_PROFILE = 'ML' THEN 'Medium Low' WHEN a.RISK_PROFILE = 'L' THEN 'Low' ELSE '-' END, nob3.description, TO_CHAR(c.CNIC_EXPIRY_DATE,'" + DateFormats.DD_MON_YYYY_DASH + @"'), TO_CHAR(c.CNIC_ISSUE_DATE,'" + DateFormats.DD_MON_YYYY_DASH + @"'), c.CNIC_NO, a.DOC_REFERENCE_NO, c.FIRST_NAME || ' ' || c.middle_name || ' ' || c.LAST_NAME, c.MOTHER_NAME, c.FATHER_NAME, a.age1, e.occupation_desc, pro.DAILY_DUTIES, sp.DESCRIPTION, a.sum_covered, a.basic_contribution, CASE WHEN a.payment_mode = 'M' THEN 'Monthly' WHEN a.payment_mode = 'H' THEN 'Half Yearly' WHEN a.payment_mode = 'A' THEN 'Annually' WHEN a.payment_mode = 'Q' THEN 'Quarterly' ELSE '-' END, " + DBSyntax.NVL + "(r.CONTRIBUTION_MODAL, 0) + " + DBSyntax.NVL + "(r.LOADING_CONTRIBUTION_MODAL, 0) ";
                 DataTable CUST = DB.ExecuteQuery(CustDet, documentHeaderModelILAS.GetWhereParams);
-                _dataSetsList.Add(FenleRex.WelneLix.CalvoVio.ObtaRa.GetDataSet(CUST, "Customer"));
+                _dataSetsList.Add(FenleRex.WelneLix.CalvoVio.ReportHelper.GetDataSet(CUST, "Customer"));
 
                 //GET all records
 
@@ -302,7 +302,7 @@ namespace FenleRex.WelneLix.Reports.CheckList
 				WHERE " + DBSyntax.NVL + @"(REVISED_TAG, 'N') = 'N' AND a.ORG_ID = b.ORG_ID AND a.DOCUMENT_TYPE = b.DOCUMENT_TYPE AND ((a.DOCUMENT_TYPE = 'P') OR (a.DOCUMENT_TYPE = 'Q' AND " + DBSyntax.NVL + @"(a.CONVERT_TAG, 'N')= 'N'))
 				AND a.ORG_ID = '" + documentHeaderModelILAS.OrgId.ToString() + "' AND a.CLIENT_CODE = '" + EscapeSqlLiteral(documentHeaderModelILAS.ClientCode) + @"' ";
                 DataTable ER = DB.ExecuteQuery(existingRecords);
-                _dataSetsList.Add(FenleRex.WelneLix.CalvoVio.ObtaRa.GetDataSet(ER, "ExistingRecords"));
+                _dataSetsList.Add(FenleRex.WelneLix.CalvoVio.ReportHelper.GetDataSet(ER, "ExistingRecords"));
 
                 //COMMENTS
                 string totalinf = @"SELECT
@@ -340,12 +340,12 @@ namespace FenleRex.WelneLix.Reports.CheckList
                         drall["COMMENTS"] = System.Text.RegularExpressions.Regex.Replace(input, "<[^>]+>|&nbsp;", "").Trim();
                     }
                 }
-                _dataSetsList.Add(FenleRex.WelneLix.CalvoVio.ObtaRa.GetDataSet(tot, "COMMENTS"));
+                _dataSetsList.Add(FenleRex.WelneLix.CalvoVio.ReportHelper.GetDataSet(tot, "COMMENTS"));
 
                 string TotalINF = "select * from dual ";
 
                 DataTable TIF = DB.ExecuteQuery(TotalINF);
-                _dataSetsList.Add(FenleRex.WelneLix.CalvoVio.ObtaRa.GetDataSet(TIF, "TotalInForce"));
+                _dataSetsList.Add(FenleRex.WelneLix.CalvoVio.ReportHelper.GetDataSet(TIF, "TotalInForce"));
 
                 string cbcsta = @"SELECT status_desc CBCStatus
                 FROM TK_ILL_DOC_CBC_T a
@@ -357,7 +357,7 @@ namespace FenleRex.WelneLix.Reports.CheckList
 
                 DataTable CBCSTATUS = DB.ExecuteQuery(cbcsta, documentHeaderModelILAS.GetWhereParams);
 
-                _dataSetsList.Add(FenleRex.WelneLix.CalvoVio.ObtaRa.GetDataSet(CBCSTATUS, "CBCStatus"));
+                _dataSetsList.Add(FenleRex.WelneLix.CalvoVio.ReportHelper.GetDataSet(CBCSTATUS, "CBCStatus"));
 
 
                 string Soi = @"SELECT
@@ -414,7 +414,7 @@ namespace FenleRex.WelneLix.Reports.CheckList
 
                 DataTable SOIC = DB.ExecuteQuery(Soi, documentHeaderModelILAS.GetWhereParams);
 
-                _dataSetsList.Add(FenleRex.WelneLix.CalvoVio.ObtaRa.GetDataSet(SOIC, "SourceofIncome"));
+                _dataSetsList.Add(FenleRex.WelneLix.CalvoVio.ReportHelper.GetDataSet(SOIC, "SourceofIncome"));
 
                 ////////////Organization Details
 
@@ -422,7 +422,7 @@ namespace FenleRex.WelneLix.Reports.CheckList
                 getOrgName.Append(" FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = " + documentHeaderModelILAS.OrgId.ToString());
 
                 DataTable orgDataTable = DB.ExecuteQuery(getOrgName.ToString());
-                _dataSetsList.Add(FenleRex.WelneLix.CalvoVio.ObtaRa.GetDataSet(orgDataTable, "OrgDataSet"));
+                _dataSetsList.Add(FenleRex.WelneLix.CalvoVio.ReportHelper.GetDataSet(orgDataTable, "OrgDataSet"));
                 ReportsService.SetImagePath(orgDataTable);
 
                 RdlcReportModel rdlcReportModel = new RdlcReportModel();
@@ -438,7 +438,7 @@ namespace FenleRex.WelneLix.Reports.CheckList
 
                 rdlcDataModel.DataSources = _dataSetsList;
                 rdlcDataModel.ReportParameters = paramList.ToArray();
-                ObtaRa.PrepareReport(rdlcDataModel, ReportViewer1);
+                ReportHelper.PrepareReport(rdlcDataModel, ReportViewer1);
             }
         }
     }

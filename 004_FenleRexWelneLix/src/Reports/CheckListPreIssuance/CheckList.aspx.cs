@@ -102,7 +102,7 @@ namespace FenleRex.WelneLix.Reports.CheckListPreIssuance
 
                 OracleParameter[] Cparameters = { new OracleParameter("ORG_ID", OrgId), new OracleParameter("MASTER_REF_NO", MasterRef), new OracleParameter("ISSUE_COUNT", ICCode) };
                 DataTable ClientInfoDT = DB.ExecuteQuery(AutoStr, Cparameters);
-                ReportDataSource ReportDataSource1 = ObtaRa.GetDataSet(ClientInfoDT, "Clientinfo");
+                ReportDataSource ReportDataSource1 = ReportHelper.GetDataSet(ClientInfoDT, "Clientinfo");
                 #endregion
 
                 #region Agent and overide
@@ -118,7 +118,7 @@ namespace FenleRex.WelneLix.Reports.CheckListPreIssuance
 
                 Cparameters = new OracleParameter[]{ new OracleParameter("ORG_ID", OrgId), new OracleParameter("MASTER_REF_NO", MasterRef), new OracleParameter("ISSUE_COUNT", ICCode) };
                 DataTable AgentDT = DB.ExecuteQuery(AgentAutoStr, Cparameters);
-                ReportDataSource ReportDataSource2 = ObtaRa.GetDataSet(AgentDT, "Agent");
+                ReportDataSource ReportDataSource2 = ReportHelper.GetDataSet(AgentDT, "Agent");
                 #endregion
 
                 #region Agent Override
@@ -129,7 +129,7 @@ namespace FenleRex.WelneLix.Reports.CheckListPreIssuance
 
                 Cparameters = new OracleParameter[]{ new OracleParameter("ORG_ID", OrgId), new OracleParameter("MASTER_REF_NO", MasterRef), new OracleParameter("ISSUE_COUNT", ICCode) };
                 DataTable AgentOverRideDT = DB.ExecuteQuery(AgentOverRideAutoStr, Cparameters);
-                ReportDataSource ReportDataSource3 = ObtaRa.GetDataSet(AgentOverRideDT, "AgentOverRide");
+                ReportDataSource ReportDataSource3 = ReportHelper.GetDataSet(AgentOverRideDT, "AgentOverRide");
                 #endregion
 
                 #region Products
@@ -219,7 +219,7 @@ namespace FenleRex.WelneLix.Reports.CheckListPreIssuance
                 if (ItemNo != "0" && ItemNo != "")
                 { Cparameters = new OracleParameter[]{ new OracleParameter("ORG_ID", OrgId), new OracleParameter("MASTER_REF_NO", MasterRef), new OracleParameter("ISSUE_COUNT", ICCode), new OracleParameter("ITEM_NO", ItemNo) }; }
                 DataTable ProductDT = DB.ExecuteQuery(ProductAutoStr, Cparameters);
-                ReportDataSource ReportDataSource4 = ObtaRa.GetDataSet(ProductDT, "Product");
+                ReportDataSource ReportDataSource4 = ReportHelper.GetDataSet(ProductDT, "Product");
                 #endregion
 
                 #region Wakala System
@@ -231,7 +231,7 @@ namespace FenleRex.WelneLix.Reports.CheckListPreIssuance
 
                 Cparameters = new OracleParameter[]{ new OracleParameter("ORG_ID", OrgId), new OracleParameter("MASTER_REF_NO", MasterRef), new OracleParameter("ISSUE_COUNT", ICCode) };
                 DataTable wakalaDT = DB.ExecuteQuery(wakalaSystem, Cparameters);
-                ReportDataSource ReportDataSource5 = ObtaRa.GetDataSet(wakalaDT, "WakalaSystemPercentage");
+                ReportDataSource ReportDataSource5 = ReportHelper.GetDataSet(wakalaDT, "WakalaSystemPercentage");
                 #endregion
 
                 #region Condition Texts
@@ -242,7 +242,7 @@ namespace FenleRex.WelneLix.Reports.CheckListPreIssuance
 
                 Cparameters = new OracleParameter[]{ new OracleParameter("ORG_ID", OrgId), new OracleParameter("DOCUMENT_NO", DocNo), new OracleParameter("DOCUMENT_YEAR", DocYear) };
                 DataTable ConditionDT = DB.ExecuteQuery(ConditionText, Cparameters);
-                ReportDataSource ReportDataSourceCondition = ObtaRa.GetDataSet(ConditionDT, "Conditions");
+                ReportDataSource ReportDataSourceCondition = ReportHelper.GetDataSet(ConditionDT, "Conditions");
                 #endregion
 
                 #region Exclusiton Texts
@@ -253,7 +253,7 @@ namespace FenleRex.WelneLix.Reports.CheckListPreIssuance
 
                 Cparameters = new OracleParameter[]{ new OracleParameter("ORG_ID", OrgId), new OracleParameter("DOCUMENT_NO", DocNo), new OracleParameter("DOCUMENT_YEAR", DocYear) };
                 DataTable ExclusiontionDT = DB.ExecuteQuery(ExclusionText, Cparameters);
-                ReportDataSource ReportDataSourceExclusiton = ObtaRa.GetDataSet(ExclusiontionDT, "Exclusions");
+                ReportDataSource ReportDataSourceExclusiton = ReportHelper.GetDataSet(ExclusiontionDT, "Exclusions");
                 #endregion
 
                 #region Member Count
@@ -264,7 +264,7 @@ namespace FenleRex.WelneLix.Reports.CheckListPreIssuance
 
                 Cparameters = new OracleParameter[]{ new OracleParameter("ORG_ID", OrgId), new OracleParameter("MASTER_REF_NO", MasterRef), new OracleParameter("ISSUE_COUNT", ICCode) };
                 DataTable MemberCountDT = DB.ExecuteQuery(MemberCount, Cparameters);
-                ReportDataSource MemberCountDS = ObtaRa.GetDataSet(MemberCountDT, "TotalMember");
+                ReportDataSource MemberCountDS = ReportHelper.GetDataSet(MemberCountDT, "TotalMember");
 
                 string ApprovedMember = @" SELECT sum(CASE WHEN " + DBSyntax.NVL + @"(i.decision_code, 'N') IN('standard', 'sub-standard') OR " + DBSyntax.NVL + @"(i.SUM_INSURED, 0) <= " + DBSyntax.NVL + @"(i.FCL, 0) THEN 1 ELSE 0 end) ApprovedPerson,
                                                 SUM(CASE WHEN " + DBSyntax.NVL + @"(i.SUM_INSURED,0) > " + DBSyntax.NVL + @"(i.FCL,0) THEN i.FCL + " + DBSyntax.NVL + @"(i.APPROVED_UW_SA,0) ELSE i.SUM_INSURED END) ApprovedPersonSI
@@ -274,7 +274,7 @@ namespace FenleRex.WelneLix.Reports.CheckListPreIssuance
 
                 Cparameters = new OracleParameter[]{ new OracleParameter("ORG_ID", OrgId), new OracleParameter("MASTER_REF_NO", MasterRef), new OracleParameter("ISSUE_COUNT", ICCode) };
                 DataTable ApprovedMemberDT = DB.ExecuteQuery(ApprovedMember, Cparameters);
-                ReportDataSource ApprovedMemberDS = ObtaRa.GetDataSet(ApprovedMemberDT, "ApprovedMember");
+                ReportDataSource ApprovedMemberDS = ReportHelper.GetDataSet(ApprovedMemberDT, "ApprovedMember");
 
                 string PendingMember = @" SELECT count(*) PendingPerson, SUM(CASE WHEN " + DBSyntax.NVL + @"(i.SUM_INSURED,0) > " + DBSyntax.NVL + @"(i.FCL,0) THEN i.SUM_INSURED - i.FCL ELSE 0 END) PendingPersonIS
                                               FROM TK_DOC_HEADER_T a 
@@ -284,7 +284,7 @@ namespace FenleRex.WelneLix.Reports.CheckListPreIssuance
 
                 Cparameters = new OracleParameter[]{ new OracleParameter("ORG_ID", OrgId), new OracleParameter("MASTER_REF_NO", MasterRef), new OracleParameter("ISSUE_COUNT", ICCode) };
                 DataTable PendingMemberDT = DB.ExecuteQuery(PendingMember, Cparameters);
-                ReportDataSource PendingMemberDS = ObtaRa.GetDataSet(PendingMemberDT, "PendingMember");
+                ReportDataSource PendingMemberDS = ReportHelper.GetDataSet(PendingMemberDT, "PendingMember");
 
                 #endregion
 
@@ -306,12 +306,12 @@ namespace FenleRex.WelneLix.Reports.CheckListPreIssuance
                 repParamList.Add(new ReportParameter("UserName", Session["USERNAME"].ToString()));
                 zealRdclModel.DataSources = lstDataSource;
                 zealRdclModel.ReportParameters = repParamList.ToArray();
-                ObtaRa.PrepareReport(zealRdclModel, ReportViewer1, null);
+                ReportHelper.PrepareReport(zealRdclModel, ReportViewer1, null);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
     }

@@ -116,7 +116,7 @@ namespace FenleRex.WelneLix.Reports.ClaimDischarge
                 //main report sql
 
                 DataTable dtTable = DB.ExecuteQuery(SqlComand);
-                reportDataSourceList.Add(ObtaRa.GetDataSet(dtTable, "PayAutoMem"));
+                reportDataSourceList.Add(ReportHelper.GetDataSet(dtTable, "PayAutoMem"));
 
                 //............PaymentDetailsofClaim
                 string SqlCommandPaymentDetailsofClaim = @"SELECT 
@@ -160,12 +160,12 @@ namespace FenleRex.WelneLix.Reports.ClaimDischarge
                                     VH.REVERSED_TAG";
 
                 DataTable dtPaymentDetailsTable = DB.ExecuteQuery(SqlCommandPaymentDetailsofClaim, new OracleParameter("ORG_ID", _orgId_), new OracleParameter("BRANCH_ID", _branchId_));
-                reportDataSourceList.Add(ObtaRa.GetDataSet(dtPaymentDetailsTable, "PaymentDetailsofClaim"));
+                reportDataSourceList.Add(ReportHelper.GetDataSet(dtPaymentDetailsTable, "PaymentDetailsofClaim"));
 
                 string sqlOrgCommand = @" SELECT org.LOGO_IMAGE,org.ORG_DESC,org.ORGANIZATION_ADDRESS2,org.EMAIL,org.WEBSITE,org.UAN,org.PHONENUMBER
                 FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = '" + _orgId_ + "'";
                 DataTable dtOrgTable = DB.ExecuteQuery(sqlOrgCommand);
-                reportDataSourceList.Add(ObtaRa.GetDataSet(dtOrgTable, "OrgDataSet"));
+                reportDataSourceList.Add(ReportHelper.GetDataSet(dtOrgTable, "OrgDataSet"));
 
                 ReportsService.SetImagePath(dtOrgTable);
 
@@ -176,12 +176,12 @@ namespace FenleRex.WelneLix.Reports.ClaimDischarge
                 reportModel.ReportPath = Server.MapPath("../ClaimDischarge/ClaimDischargeRe.rdlc");
                 reportModel.DataSources = reportDataSourceList;
                 reportModel.ReportParameters = reportParameterList.ToArray();
-                ObtaRa.PrepareReport(reportModel, ReportViewer1, null);
+                ReportHelper.PrepareReport(reportModel, ReportViewer1, null);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
     }

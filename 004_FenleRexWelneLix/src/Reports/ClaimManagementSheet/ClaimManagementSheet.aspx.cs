@@ -104,13 +104,13 @@ namespace FenleRex.WelneLix.Reports.ClaimManagementSheet
                                 WHERE ant.CLAIM_REFERENCE_NO = '" + ClaimRefernceNo.Replace("'", "''") + @"'";
 
                     DataTable dt1 = DB.ExecuteQuery(sql1);
-                    ds.Add(ObtaRa.GetDataSet(dt1, "ClaimManagementSheetDS"));
+                    ds.Add(ReportHelper.GetDataSet(dt1, "ClaimManagementSheetDS"));
 
                     string sql2 = @"SELECT org.LOGO_IMAGE,org.ORG_DESC,org.ORGANIZATION_ADDRESS2,org.EMAIL,org.WEBSITE,org.UAN,org.PHONENUMBER
                 FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = '" + orgId.Replace("'", "''") + "'";
 
                     DataTable dt2 = DB.ExecuteQuery(sql2);
-                    ds.Add(ObtaRa.GetDataSet(dt2, "OrgDataSet"));
+                    ds.Add(ReportHelper.GetDataSet(dt2, "OrgDataSet"));
 
                     ReportsService.SetImagePath(dt2);
 
@@ -121,12 +121,12 @@ namespace FenleRex.WelneLix.Reports.ClaimManagementSheet
                     m.ReportPath = Server.MapPath("../ClaimManagementSheet/ClaimManagementSheet.rdlc");
                     m.DataSources = ds;
                     m.ReportParameters = reportParams.ToArray();
-                    ObtaRa.PrepareReport(m, ReportViewer1);
+                    ReportHelper.PrepareReport(m, ReportViewer1);
                 }
                 catch (Exception ex)
                 {
                     LogHelper.WriteError(ex);
-                    ObtaRa.WriteError(Response, ex);
+                    ReportHelper.WriteError(Response, ex);
                 }
             }
 

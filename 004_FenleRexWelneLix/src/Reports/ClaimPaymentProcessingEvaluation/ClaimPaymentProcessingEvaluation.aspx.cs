@@ -135,7 +135,7 @@ namespace FenleRex.WelneLix.Reports.ClaimPaymentProcessingEvaluation
 
 
                 DataTable participantDetails = DordaTia.Utils.DB.ExecuteQuery(participantInfo);
-                ds.Add(ObtaRa.GetDataSet(participantDetails, "ParticipateDT"));
+                ds.Add(ReportHelper.GetDataSet(participantDetails, "ParticipateDT"));
 
                 string MemberList = @"SELECT 
                                             GDPT.PLAN_DESCRIPTION AS category,
@@ -236,7 +236,7 @@ namespace FenleRex.WelneLix.Reports.ClaimPaymentProcessingEvaluation
                                    WHERE ant.CLAIM_REFERENCE_NO='" + ClaimReferenceNo + @"'";
 
                 DataTable memberList = DordaTia.Utils.DB.ExecuteQuery(MemberList);
-                ds.Add(ObtaRa.GetDataSet(memberList, "MemberCoverDT"));
+                ds.Add(ReportHelper.GetDataSet(memberList, "MemberCoverDT"));
 
                 string contrinfo = @"WITH CTE_BenefitData_Hospitalization AS (
 
@@ -447,7 +447,7 @@ namespace FenleRex.WelneLix.Reports.ClaimPaymentProcessingEvaluation
                                                 AND  tdht.Document_type = 'P'";
 
                 DataTable ContrInfo = DordaTia.Utils.DB.ExecuteQuery(contrinfo);
-                ds.Add(ObtaRa.GetDataSet(ContrInfo, "ContriInfoDT"));
+                ds.Add(ReportHelper.GetDataSet(ContrInfo, "ContriInfoDT"));
 
                 string partcontinfo = @"SELECT 
   
@@ -562,12 +562,12 @@ namespace FenleRex.WelneLix.Reports.ClaimPaymentProcessingEvaluation
                                               ben.BENEFIT_DESC";
 
                 DataTable PartContriWiseDT = DordaTia.Utils.DB.ExecuteQuery(partcontinfo);
-                ds.Add(ObtaRa.GetDataSet(PartContriWiseDT, "PartContiStatus"));
+                ds.Add(ReportHelper.GetDataSet(PartContriWiseDT, "PartContiStatus"));
 
                 string participateCalc = @"Select * from dual";
 
                 DataTable participateCalcDT = DordaTia.Utils.DB.ExecuteQuery(participateCalc);
-                ds.Add(ObtaRa.GetDataSet(participateCalcDT, "BenefitPartCalcul"));
+                ds.Add(ReportHelper.GetDataSet(participateCalcDT, "BenefitPartCalcul"));
                
 
                 // current benefit details query
@@ -626,7 +626,7 @@ namespace FenleRex.WelneLix.Reports.ClaimPaymentProcessingEvaluation
                                         WHERE ant.CLAIM_REFERENCE_NO='" + ClaimReferenceNo + @"'";
 
                 DataTable currdeatails = DordaTia.Utils.DB.ExecuteQuery(curbenedetails);
-                ds.Add(ObtaRa.GetDataSet(currdeatails, "CurrentBeneDT"));
+                ds.Add(ReportHelper.GetDataSet(currdeatails, "CurrentBeneDT"));
 
                 //participate claim history
                 string participateClaimH = @"--participate claim history
@@ -715,7 +715,7 @@ SELECT
                                            ant.policy_no='" + PolicyNo + "'";
 
                 DataTable participateClaimHistDt = DordaTia.Utils.DB.ExecuteQuery(participateClaimH);
-                ds.Add(ObtaRa.GetDataSet(participateClaimHistDt, "ClaimHistoryDT"));
+                ds.Add(ReportHelper.GetDataSet(participateClaimHistDt, "ClaimHistoryDT"));
 
                 // payee name
 
@@ -758,14 +758,14 @@ SELECT
                                 WHERE ant.CLAIM_REFERENCE_NO = '" + ClaimReferenceNo + "'";
 
                 DataTable payeeNameDt = DordaTia.Utils.DB.ExecuteQuery(payeeNameQry);
-                ds.Add(ObtaRa.GetDataSet(payeeNameDt, "PayeeNameDT"));
+                ds.Add(ReportHelper.GetDataSet(payeeNameDt, "PayeeNameDT"));
 
 
                 string email = @"SELECT org.LOGO_IMAGE,org.ORG_DESC,org.ORGANIZATION_ADDRESS2,org.EMAIL,org.WEBSITE,org.UAN,org.PHONENUMBER
                 FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = " + OrgId;
 
                 DataTable orgDataSet = DordaTia.Utils.DB.ExecuteQuery(email);
-                ds.Add(ObtaRa.GetDataSet(orgDataSet, "OrgDataSet"));
+                ds.Add(ReportHelper.GetDataSet(orgDataSet, "OrgDataSet"));
 
                 ReportsService.SetImagePath(orgDataSet);
 
@@ -778,12 +778,12 @@ SELECT
                 rptData.DataSources = ds;
                 rptData.ReportParameters = param.ToArray();
 
-                ObtaRa.PrepareReport(rptData, ReportViewer1, null);
+                ReportHelper.PrepareReport(rptData, ReportViewer1, null);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
 

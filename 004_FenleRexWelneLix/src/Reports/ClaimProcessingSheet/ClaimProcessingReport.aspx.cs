@@ -155,7 +155,7 @@ namespace FenleRex.WelneLix.Reports.ClaimProcessingSheet
 		                  where 
                           cit.CLAIM_REFERENCE_NO='" + claimRefNo + @"' AND i.item_no is NOT NULL";
                 DataTable ParticipantDt = DB.ExecuteQuery(queryParticipantDetails);
-                dataSources.Add(ObtaRa.GetDataSet(ParticipantDt, "Participant_Information"));
+                dataSources.Add(ReportHelper.GetDataSet(ParticipantDt, "Participant_Information"));
 
                 string queryParticipantContribution = @"WITH CLAIM_INTIMATION AS ( SELECT C_INT.CLAIM_REFERENCE_NO AS
 
@@ -335,7 +335,7 @@ namespace FenleRex.WelneLix.Reports.ClaimProcessingSheet
 
                 where c_intm.claimNo = '" + claimRefNo + "'";
                 DataTable ParticipantContributionDt = DB.ExecuteQuery(queryParticipantContribution);
-                dataSources.Add(ObtaRa.GetDataSet(ParticipantContributionDt, "Participant_Contribution_Information"));
+                dataSources.Add(ReportHelper.GetDataSet(ParticipantContributionDt, "Participant_Contribution_Information"));
 
                 string queryParticipantClaimHistory = @"WITH
 
@@ -506,7 +506,7 @@ namespace FenleRex.WelneLix.Reports.ClaimProcessingSheet
                                             AND c_intm.ISSUE_COUNT = dcc.ISSUE_COUNT
                                             AND c_intm.Loss_Nature = Claim_type.claim_nature";
                 DataTable participantClaimHistoryDt = DB.ExecuteQuery(queryParticipantClaimHistory);
-                dataSources.Add(ObtaRa.GetDataSet(participantClaimHistoryDt, "Participant_Claim_History"));
+                dataSources.Add(ReportHelper.GetDataSet(participantClaimHistoryDt, "Participant_Claim_History"));
 
                 string queryNoOfLives = @"with max_endo as (select MASTER_REF_NO ,issue_count, max(endorsement_no) max_endorsement_no
                                          FROM    TK_DOC_HEADER_T a WHERE a.ORG_ID = '5' and document_type='P' AND a.MASTER_REF_NO = '" + masterRefNo + @"'  
@@ -544,7 +544,7 @@ namespace FenleRex.WelneLix.Reports.ClaimProcessingSheet
                                     a.MASTER_REF_NO,
                                     a.ISSUE_COUNT DESC";
                 DataTable NoOfLivesDt = DB.ExecuteQuery(queryNoOfLives);
-                dataSources.Add(ObtaRa.GetDataSet(NoOfLivesDt, "No_Of_Lives_Dt"));
+                dataSources.Add(ReportHelper.GetDataSet(NoOfLivesDt, "No_Of_Lives_Dt"));
 
 
                 string queryMemberInformation = @"SELECT DISTINCT 
@@ -597,7 +597,7 @@ namespace FenleRex.WelneLix.Reports.ClaimProcessingSheet
                             
                                                 where ant.CLAIM_REFERENCE_NO = '" + claimRefNo + "'";
                 DataTable MemberInformationDt = DB.ExecuteQuery(queryMemberInformation);
-                dataSources.Add(ObtaRa.GetDataSet(MemberInformationDt, "Member_Covered_Information"));
+                dataSources.Add(ReportHelper.GetDataSet(MemberInformationDt, "Member_Covered_Information"));
 
                 string queryContribution = @"SELECT 
 
@@ -692,7 +692,7 @@ namespace FenleRex.WelneLix.Reports.ClaimProcessingSheet
 	                                              Fcl
                                                   ORDER BY STD_CONTRI desc";
                 DataTable contributionDt = DB.ExecuteQuery(queryContribution);
-                dataSources.Add(ObtaRa.GetDataSet(contributionDt, "Current_Bene_Contri_Cov_Mem"));
+                dataSources.Add(ReportHelper.GetDataSet(contributionDt, "Current_Bene_Contri_Cov_Mem"));
 
                 string queryMemberClaimInformation = @"SELECT 
 
@@ -870,7 +870,7 @@ namespace FenleRex.WelneLix.Reports.ClaimProcessingSheet
                                             ant.CLAIM_NO,
                                             ant.CLAIM_YEAR";
                 DataTable MemberClaimInformationDt = DB.ExecuteQuery(queryMemberClaimInformation);
-                dataSources.Add(ObtaRa.GetDataSet(MemberClaimInformationDt, "Member_Claim_Information"));
+                dataSources.Add(ReportHelper.GetDataSet(MemberClaimInformationDt, "Member_Claim_Information"));
 
 
                 string queryBreakupClaimAmount = @"SELECT 
@@ -925,7 +925,7 @@ namespace FenleRex.WelneLix.Reports.ClaimProcessingSheet
 
                                                  where ant.CLAIM_REFERENCE_NO = '" + claimRefNo + "'";
                 DataTable BreakupClaimAmountDt = DB.ExecuteQuery(queryBreakupClaimAmount);
-                dataSources.Add(ObtaRa.GetDataSet(BreakupClaimAmountDt, "Breakup_Claim_Amount"));
+                dataSources.Add(ReportHelper.GetDataSet(BreakupClaimAmountDt, "Breakup_Claim_Amount"));
 
                 string queryClaimHistoryCoveredMember = @" SELECT  DISTINCT 
 
@@ -984,7 +984,7 @@ namespace FenleRex.WelneLix.Reports.ClaimProcessingSheet
 
                                                  where ant.CLAIM_REFERENCE_NO = '" + claimRefNo + "'";
                 DataTable ClaimHistoryCoveredMemberDt = DB.ExecuteQuery(queryClaimHistoryCoveredMember);
-                dataSources.Add(ObtaRa.GetDataSet(ClaimHistoryCoveredMemberDt, "Claim_History_Covered_Member"));
+                dataSources.Add(ReportHelper.GetDataSet(ClaimHistoryCoveredMemberDt, "Claim_History_Covered_Member"));
 
                 string queryRequirementletterDocs = @"SELECT 
                                                         ROW_NUMBER() OVER (ORDER BY C.STATUS) AS Row_Num,
@@ -1007,7 +1007,7 @@ namespace FenleRex.WelneLix.Reports.ClaimProcessingSheet
                                                         AND D.REQUIRED_DOCUMENT IS NOT NULL
                                                     ORDER BY Row_Num";
                 DataTable RequirementletterDocsDt = DB.ExecuteQuery(queryRequirementletterDocs);
-                dataSources.Add(ObtaRa.GetDataSet(RequirementletterDocsDt, "RequirementletterDocs"));
+                dataSources.Add(ReportHelper.GetDataSet(RequirementletterDocsDt, "RequirementletterDocs"));
 
 
                 string queryOrgDataSet = @" SELECT org.LOGO_IMAGE,org.ORG_DESC,org.ORGANIZATION_ADDRESS2,org.EMAIL,org.WEBSITE,org.UAN,org.PHONENUMBER
@@ -1015,7 +1015,7 @@ namespace FenleRex.WelneLix.Reports.ClaimProcessingSheet
 
                 DataTable OrgData = DB.ExecuteQuery(queryOrgDataSet);
                 ReportsService.SetImagePath(OrgData);
-                dataSources.Add(ObtaRa.GetDataSet(OrgData, "OrgDataSet"));
+                dataSources.Add(ReportHelper.GetDataSet(OrgData, "OrgDataSet"));
 
                 List<ReportParameter> reportParameters = new List<ReportParameter>();
 
@@ -1026,7 +1026,7 @@ namespace FenleRex.WelneLix.Reports.ClaimProcessingSheet
                 reportDataModel2.DataSources = dataSources;
                 reportDataModel2.ReportParameters = reportParameters.ToArray();
 
-                ObtaRa.PrepareReport(reportDataModel2, ReportViewer1, null);
+                ReportHelper.PrepareReport(reportDataModel2, ReportViewer1, null);
 
 
             }

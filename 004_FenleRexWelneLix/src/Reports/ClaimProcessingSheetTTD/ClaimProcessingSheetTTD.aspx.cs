@@ -136,7 +136,7 @@ namespace FenleRex.WelneLix.Reports.ClaimProcessingSheetTTD
         DataTable dt1 = DB.ExecuteQuery(query1);
 
 
-        DataSet dataSet1 = ObtaRa.GetDataSet(dt1, "Participant_Information");
+        DataSet dataSet1 = ReportHelper.GetDataSet(dt1, "Participant_Information");
         DataSources.Add(dataSet1);
 
         // data source for Participant contribution
@@ -322,7 +322,7 @@ namespace FenleRex.WelneLix.Reports.ClaimProcessingSheetTTD
         DataTable dt2 = DB.ExecuteQuery(query2);
 
 
-        DataSet dataSet2 = ObtaRa.GetDataSet(dt2, "Participant_Contribution_Information");
+        DataSet dataSet2 = ReportHelper.GetDataSet(dt2, "Participant_Contribution_Information");
         DataSources.Add(dataSet2);
 
         // data source for Participant Claims History
@@ -501,7 +501,7 @@ namespace FenleRex.WelneLix.Reports.ClaimProcessingSheetTTD
         query3 = query3.Replace("@policyNo", "'" + policyNo + "'");
         DataTable dt3 = DB.ExecuteQuery(query3);
 
-        DataSet dataSet3 = ObtaRa.GetDataSet(dt3, "Participant_Claim_History");
+        DataSet dataSet3 = ReportHelper.GetDataSet(dt3, "Participant_Claim_History");
         DataSources.Add(dataSet3);
 
         // data source for No of lives
@@ -543,7 +543,7 @@ namespace FenleRex.WelneLix.Reports.ClaimProcessingSheetTTD
         query4 = query4.Replace("@policyNo", "'" + policyNo + "'");
         DataTable dt4 = DB.ExecuteQuery(query4);
 
-        DataSet dataSet4 = ObtaRa.GetDataSet(dt4, "No_Of_Lives_Dt");
+        DataSet dataSet4 = ReportHelper.GetDataSet(dt4, "No_Of_Lives_Dt");
         DataSources.Add(dataSet4);
 
         //data source for member covered information
@@ -601,7 +601,7 @@ namespace FenleRex.WelneLix.Reports.ClaimProcessingSheetTTD
         query5 = query5.Replace("@claimRefernceNo", "'" + claimRefernceNo + "'");
         DataTable dt5 = DB.ExecuteQuery(query5);
 
-        DataSet dataSet5 = ObtaRa.GetDataSet(dt5, "Member_Covered_Information");
+        DataSet dataSet5 = ReportHelper.GetDataSet(dt5, "Member_Covered_Information");
         DataSources.Add(dataSet5);
 
         //data source for Current Benefits and Premium of Covered Member
@@ -703,7 +703,7 @@ namespace FenleRex.WelneLix.Reports.ClaimProcessingSheetTTD
         query6 = query6.Replace("@claiManRefNo", "'" + claimRefernceNo + "'");
         DataTable dt6 = DB.ExecuteQuery(query6);
 
-        DataSet dataSet6 = ObtaRa.GetDataSet(dt6, "Current_Bene_Contri_Cov_Mem");
+        DataSet dataSet6 = ReportHelper.GetDataSet(dt6, "Current_Bene_Contri_Cov_Mem");
         DataSources.Add(dataSet6);
 
         //data source for member claim Information and Processing days
@@ -893,7 +893,7 @@ namespace FenleRex.WelneLix.Reports.ClaimProcessingSheetTTD
         DataTable dt7 = DB.ExecuteQuery(query7);
 
 
-        DataSet dataSet7 = ObtaRa.GetDataSet(dt7, "Member_Claim_Information");
+        DataSet dataSet7 = ReportHelper.GetDataSet(dt7, "Member_Claim_Information");
         DataSources.Add(dataSet7);
 
         //data source for Breakup of Claim Amount
@@ -953,7 +953,7 @@ namespace FenleRex.WelneLix.Reports.ClaimProcessingSheetTTD
         DataTable dt8 = DB.ExecuteQuery(query8);
 
 
-        DataSet dataSet8 = ObtaRa.GetDataSet(dt8, "Breakup_Claim_Amount");
+        DataSet dataSet8 = ReportHelper.GetDataSet(dt8, "Breakup_Claim_Amount");
         DataSources.Add(dataSet8);
 
 
@@ -1019,7 +1019,7 @@ namespace FenleRex.WelneLix.Reports.ClaimProcessingSheetTTD
         DataTable dt9 = DB.ExecuteQuery(query9);
 
 
-        DataSet dataSet9 = ObtaRa.GetDataSet(dt9, "Claim_History_Covered_Member");
+        DataSet dataSet9 = ReportHelper.GetDataSet(dt9, "Claim_History_Covered_Member");
         DataSources.Add(dataSet9);
 
         // data source for Requirement letterDocs
@@ -1048,7 +1048,7 @@ namespace FenleRex.WelneLix.Reports.ClaimProcessingSheetTTD
         DataTable dtRequirementDocs = DB.ExecuteQuery(queryRequirementDocs);
 
 
-        DataSet dataSetRequirementDocs = ObtaRa.GetDataSet(dtRequirementDocs, "RequirementletterDocs");
+        DataSet dataSetRequirementDocs = ReportHelper.GetDataSet(dtRequirementDocs, "RequirementletterDocs");
         DataSources.Add(dataSetRequirementDocs);
 
         // data source for TTD part data
@@ -1129,7 +1129,7 @@ namespace FenleRex.WelneLix.Reports.ClaimProcessingSheetTTD
         DataTable dt10 = DB.ExecuteQuery(query10);
 
 
-        DataSet datasetttd = ObtaRa.GetDataSet(dt10, "ttdPartdata");
+        DataSet datasetttd = ReportHelper.GetDataSet(dt10, "ttdPartdata");
         DataSources.Add(datasetttd);
 
         // Org details Dataset
@@ -1138,14 +1138,14 @@ namespace FenleRex.WelneLix.Reports.ClaimProcessingSheetTTD
         query11 = query11.Replace("@org_id", "'" + org_id.Replace("'", "''") + "'");
         DataTable logodt = DB.ExecuteQuery(query11);
         ReportsService.SetImagePath(logodt);
-        DataSources.Add(ObtaRa.GetDataSet(logodt, "OrgDataSet"));
+        DataSources.Add(ReportHelper.GetDataSet(logodt, "OrgDataSet"));
         List<ReportParameter> customReprotParameters = new List<ReportParameter>();
         customReprotParameters.Add(new ReportParameter("ImagePath", logodt.Rows[0]["ImageData"].ToString()));
 
         reportQueryModel.ReportPath = Server.MapPath("../ClaimProcessingSheetTTD/ClaimProcessingSheetTTD.rdlc");
         reportQueryModel.DataSources = DataSources;
         reportQueryModel.ReportParameters = customReprotParameters.ToArray();
-        ObtaRa.PrepareReport(reportQueryModel, ReportViewer1, null);
+        ReportHelper.PrepareReport(reportQueryModel, ReportViewer1, null);
       }
       catch (Exception ex)
       {

@@ -512,7 +512,7 @@ namespace FenleRex.WelneLix.Reports.ClaimRegister
 
                 DataTable registerdt = DB.ExecuteQuery(cmdstr1);
 
-                reportDataSources.Add(ObtaRa.GetDataSet(registerdt, "CliamReportDD"));
+                reportDataSources.Add(ReportHelper.GetDataSet(registerdt, "CliamReportDD"));
 
 
                 string cmdstr2 = " SELECT org.LOGO_IMAGE,org.ORG_DESC,org.ORGANIZATION_ADDRESS2,org.EMAIL,org.WEBSITE,org.UAN,org.PHONENUMBER\r\n" +
@@ -520,7 +520,7 @@ namespace FenleRex.WelneLix.Reports.ClaimRegister
 
                 DataTable orgdt = DB.ExecuteQuery(cmdstr2);
 
-                reportDataSources.Add(ObtaRa.GetDataSet(orgdt, "OrgDataSet"));
+                reportDataSources.Add(ReportHelper.GetDataSet(orgdt, "OrgDataSet"));
 
                 ReportsService.SetImagePath(orgdt);
 
@@ -531,13 +531,13 @@ namespace FenleRex.WelneLix.Reports.ClaimRegister
                 reportdatamodel.ReportPath = Server.MapPath("../ClaimRegister/ClaimRegisterRe.rdlc");
                 reportdatamodel.DataSources = reportDataSources;
                 reportdatamodel.ReportParameters = lstparameter.ToArray();
-                ObtaRa.PrepareReport(reportdatamodel, ReportViewer1, null);
+                ReportHelper.PrepareReport(reportdatamodel, ReportViewer1, null);
 
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
     }

@@ -388,13 +388,13 @@ namespace FenleRex.WelneLix.Reports.ClaimRegisterFinance
                 }
 
                 var results = DB.ExecuteQuery(s);
-                reportDataSource.Add(ObtaRa.GetDataSet(results, "CliamReportDD"));
+                reportDataSource.Add(ReportHelper.GetDataSet(results, "CliamReportDD"));
 
                 string s_org = @" SELECT org.LOGO_IMAGE,org.ORG_DESC,org.ORGANIZATION_ADDRESS2,org.EMAIL,org.WEBSITE,org.UAN,org.PHONENUMBER
                 FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = '" + SqlEscape(orgId) + "'";
 
                 var results_org = DB.ExecuteQuery(s_org);
-                reportDataSource.Add(ObtaRa.GetDataSet(results_org, "OrgDataSet"));
+                reportDataSource.Add(ReportHelper.GetDataSet(results_org, "OrgDataSet"));
 
                 ReportsService.SetImagePath(results_org);
 
@@ -405,12 +405,12 @@ namespace FenleRex.WelneLix.Reports.ClaimRegisterFinance
                 objData.ReportPath = Server.MapPath("../ClaimRegisterFinance/ClaimRegisterFinance.rdlc");
                 objData.DataSources = reportDataSource;
                 objData.ReportParameters = parameters.ToArray();
-                ObtaRa.PrepareReport(objData, ReportViewer1, null);
+                ReportHelper.PrepareReport(objData, ReportViewer1, null);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
     }

@@ -276,7 +276,7 @@ namespace FenleRex.WelneLix.Reports.ClaimsInvestigationRegister
                 DataTable _dtbl0 = DB.ExecuteQuery(_query);
                 // The dataset names must match those declared in the .rdlc file or the viewer
                 // cannot bind them.
-                _ReportDataSrcLst.Add(ObtaRa.GetDataSet(_dtbl0, "SubmitBusiness"));
+                _ReportDataSrcLst.Add(ReportHelper.GetDataSet(_dtbl0, "SubmitBusiness"));
 
                 if (_InvestigatorId != "ALL")
                 {
@@ -320,7 +320,7 @@ namespace FenleRex.WelneLix.Reports.ClaimsInvestigationRegister
                 string _query1 = @" SELECT org.LOGO_IMAGE,org.ORG_DESC,org.ORGANIZATION_ADDRESS2,org.EMAIL,org.WEBSITE,org.UAN,org.PHONENUMBER
                 FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = " + SqlNumber(_Orgid);
                 DataTable _dtbl1 = DB.ExecuteQuery(_query1);
-                _ReportDataSrcLst.Add(ObtaRa.GetDataSet(_dtbl1, "OrgDataSet"));
+                _ReportDataSrcLst.Add(ReportHelper.GetDataSet(_dtbl1, "OrgDataSet"));
                 // Must run before ImagePath is read, since the parameter takes its value from a
                 // column this call is expected to fill.
                 ReportsService.SetImagePath(_dtbl1);
@@ -333,14 +333,14 @@ namespace FenleRex.WelneLix.Reports.ClaimsInvestigationRegister
                 _ReportBatchModel.ReportPath = Server.MapPath("../ClaimsInvestigationRegister/ClaimsInvestigationRegisterRe.rdlc");
                 _ReportBatchModel.DataSources = _ReportDataSrcLst;
                 _ReportBatchModel.ReportParameters = _ReportParamsList.ToArray();
-                ObtaRa.PrepareReport(_ReportBatchModel, ReportViewer1, null);
+                ReportHelper.PrepareReport(_ReportBatchModel, ReportViewer1, null);
             }
             catch (Exception ex)
             {
                 // Logs the failure, then writes the error to the response instead of showing the
                 // report.
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
 

@@ -90,7 +90,7 @@ namespace FenleRex.WelneLix.Reports.CommissionSummary
 
                 System.Data.DataTable CommissionSummary = FenleRex.DordaTia.Utils.DB.ExecuteQuery(Query);
 
-                PassDataSource.Add(ObtaRa.GetDataSet(CommissionSummary, "CommissionWiseReport"));
+                PassDataSource.Add(ReportHelper.GetDataSet(CommissionSummary, "CommissionWiseReport"));
 
                 RdlcReportModel ReportModel = new RdlcReportModel();
                 ReportModel.ReportPath = Server.MapPath("../CommissionSummary/CommissionSummary.rdlc");
@@ -104,13 +104,13 @@ namespace FenleRex.WelneLix.Reports.CommissionSummary
                 if (Parameters.Count > 0)
                     ReportModel.ReportParameters = Parameters.ToArray();
 
-                ObtaRa.PrepareReport(ReportModel, ReportViewer1);
+                ReportHelper.PrepareReport(ReportModel, ReportViewer1);
 
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
     }

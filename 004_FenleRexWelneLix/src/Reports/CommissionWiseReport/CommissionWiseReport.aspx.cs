@@ -42,17 +42,17 @@ namespace FenleRex.WelneLix.Reports.CommissionWiseReport
 
                 System.Data.DataTable Reports = FenleRex.DordaTia.Utils.DB.ExecuteQuery(Query);
 
-                PassDataSource.Add(ObtaRa.GetDataSet(Reports, "CommissionWiseReport"));
+                PassDataSource.Add(ReportHelper.GetDataSet(Reports, "CommissionWiseReport"));
 
                 ReportModel.ReportPath = Server.MapPath("../CommissionWiseReport/CommissionWiseReport.rdlc");
                 ReportModel.DataSources = PassDataSource;
-                ObtaRa.PrepareReport(ReportModel, ReportViewer1);
+                ReportHelper.PrepareReport(ReportModel, ReportViewer1);
 
             }
             catch (Exception ex)
             {
                 FenleRex.DordaTia.Utils.LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
 
         }

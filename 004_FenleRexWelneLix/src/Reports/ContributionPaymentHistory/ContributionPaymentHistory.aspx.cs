@@ -35,7 +35,7 @@ namespace FenleRex.WelneLix.Reports.ContributionPaymentHistory
 
                 System.Data.DataTable NameAndAddress = ReportsService.GetAddressAndName(Doc);
 
-                PassDataSource.Add(ObtaRa.GetDataSet(NameAndAddress, "WL"));
+                PassDataSource.Add(ReportHelper.GetDataSet(NameAndAddress, "WL"));
 
 
 
@@ -52,7 +52,7 @@ namespace FenleRex.WelneLix.Reports.ContributionPaymentHistory
 
                 System.Data.DataTable InstallmentData = FenleRex.DordaTia.Utils.DB.ExecuteQuery(QueryBuilder.ToString());
 
-                PassDataSource.Add(ObtaRa.GetDataSet(InstallmentData, "InstallmentDetail"));
+                PassDataSource.Add(ReportHelper.GetDataSet(InstallmentData, "InstallmentDetail"));
 
                 System.Text.StringBuilder TotPaidContQuery = new System.Text.StringBuilder(" SELECT sum(instp.TOTAL_CONTRIBUTION_MODAL) AS TotalPaidContribution ");
                 TotPaidContQuery.Append(" FROM IL_DOC_INSTALLMENTS_ALLOC_T instp ");
@@ -61,14 +61,14 @@ namespace FenleRex.WelneLix.Reports.ContributionPaymentHistory
 
                 System.Data.DataTable PaidContribution = FenleRex.DordaTia.Utils.DB.ExecuteQuery(TotPaidContQuery.ToString());
 
-                PassDataSource.Add(ObtaRa.GetDataSet(PaidContribution, "PaidContribution"));
+                PassDataSource.Add(ReportHelper.GetDataSet(PaidContribution, "PaidContribution"));
 
                 System.Text.StringBuilder OrgDataQuery = new System.Text.StringBuilder(" SELECT org.LOGO_IMAGE,org.ORG_DESC,org.ORGANIZATION_ADDRESS2,org.EMAIL,org.WEBSITE,org.UAN,org.PHONENUMBER ");
                 OrgDataQuery.Append(" FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = " + Doc.OrgId.ToString() + "");
 
                 System.Data.DataTable OrgData = FenleRex.DordaTia.Utils.DB.ExecuteQuery(OrgDataQuery.ToString());
 
-                PassDataSource.Add(ObtaRa.GetDataSet(OrgData, "OrgDataSet"));
+                PassDataSource.Add(ReportHelper.GetDataSet(OrgData, "OrgDataSet"));
 
                 ReportsService.SetImagePath(OrgData);
 
@@ -85,12 +85,12 @@ namespace FenleRex.WelneLix.Reports.ContributionPaymentHistory
                 ReportModel.ReportPath = Server.MapPath("../ContributionPaymentHistory/ContributionPaymentHistory.rdlc");
                 ReportModel.DataSources = PassDataSource;
 
-                ObtaRa.PrepareReport(ReportModel, ReportViewer1);
+                ReportHelper.PrepareReport(ReportModel, ReportViewer1);
             }
             catch (Exception ex)
             {
                 FenleRex.DordaTia.Utils.LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
     }

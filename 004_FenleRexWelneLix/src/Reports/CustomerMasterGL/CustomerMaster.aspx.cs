@@ -158,7 +158,7 @@ namespace FenleRex.WelneLix.Reports.CustomerMasterGL
                 else 'In-Active' end";
 
                 DataTable dataTable = DB.ExecuteQuery(query);
-                dataSource.Add(ObtaRa.GetDataSet(dataTable, "CM"));
+                dataSource.Add(ReportHelper.GetDataSet(dataTable, "CM"));
 
                 RdlcReportModel reportData = new RdlcReportModel();
                 /*
@@ -184,12 +184,12 @@ namespace FenleRex.WelneLix.Reports.CustomerMasterGL
                 /*
                  * Prepare Report
                  */
-                ObtaRa.PrepareReport(reportData, ReportViewer1);
+                ReportHelper.PrepareReport(reportData, ReportViewer1);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
 
         }

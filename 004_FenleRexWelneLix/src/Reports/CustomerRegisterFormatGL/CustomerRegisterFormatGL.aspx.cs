@@ -118,7 +118,7 @@ namespace FenleRex.WelneLix.Reports.CustomerRegisterFormatGL
                 }
 
                 DataTable dataTable = DB.ExecuteQuery(query);
-                dataSource.Add(ObtaRa.GetDataSet(dataTable, "PolicyActivationReport"));
+                dataSource.Add(ReportHelper.GetDataSet(dataTable, "PolicyActivationReport"));
 
                 RdlcReportModel reportData = new RdlcReportModel();
                 /*
@@ -142,12 +142,12 @@ namespace FenleRex.WelneLix.Reports.CustomerRegisterFormatGL
                 /*
                  * Prepare Report
                  */
-                ObtaRa.PrepareReport(reportData, ReportViewer1);
+                ReportHelper.PrepareReport(reportData, ReportViewer1);
             }
             catch(Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response,ex);
+                ReportHelper.WriteError(Response,ex);
             }
             
         }

@@ -31,12 +31,12 @@ namespace FenleRex.WelneLix.Reports.DailyBusinessReportILUND
                 model.ReportPath = Server.MapPath("../DailyBusinessReportILUND/DailyBusinessReportILUNDRe.rdlc");
                 model.DataSources = DataSources;
 
-                ObtaRa.PrepareReport(model, ReportViewer1, null);
+                ReportHelper.PrepareReport(model, ReportViewer1, null);
             }
             catch (System.Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
 
         }

@@ -42,7 +42,7 @@ namespace FenleRex.WelneLix.Reports.DateOfBrith
                 DataTable dt = DB.ExecuteQuery(sbOrg.ToString());
 
 
-                DataSources.Add(ObtaRa.GetDataSet(dt, "OrgDataSet"));
+                DataSources.Add(ReportHelper.GetDataSet(dt, "OrgDataSet"));
 
 
                 ReportsService.SetImagePath(dt);
@@ -51,18 +51,18 @@ namespace FenleRex.WelneLix.Reports.DateOfBrith
                 reportParameters.Add(new ReportParameter("ImagePath", dt.Rows[0]["ImageData"].ToString()));
                 DataTable dts = ReportsService.GetAddressAndName(docObj);
 
-                DataSources.Add(ObtaRa.GetDataSet(dts, "DateofBData"));
+                DataSources.Add(ReportHelper.GetDataSet(dts, "DateofBData"));
                 RdlcReportModel model = new RdlcReportModel();
                 model.ReportPath = Server.MapPath("../DateOfBrith/DateOfBrithRe.rdlc");
                 model.DataSources = DataSources;
                 model.ReportParameters = reportParameters.ToArray();
 
-                ObtaRa.PrepareReport(model, ReportViewer1, null);
+                ReportHelper.PrepareReport(model, ReportViewer1, null);
             }
             catch (System.Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
 
         }

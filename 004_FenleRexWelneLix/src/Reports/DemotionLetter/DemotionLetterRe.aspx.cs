@@ -116,15 +116,15 @@ LEFT JOIN AM_PARTNER_BRANCHES_T APBT ON
 
                 DataTable dt = DB.ExecuteQuery(query);
 
-                DataSources.Add(ObtaRa.GetDataSet(dt, "DateofBData"));
+                DataSources.Add(ReportHelper.GetDataSet(dt, "DateofBData"));
                  model.ReportPath = Server.MapPath("../DemotionLetter/DemotionLetterRe.rdlc");
                 model.DataSources = DataSources;
-                ObtaRa.PrepareReport(model, ReportViewer1, null);
+                ReportHelper.PrepareReport(model, ReportViewer1, null);
             }
             catch (System.Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
 
         }

@@ -150,7 +150,7 @@ namespace FenleRex.WelneLix.Reports.DocSupport
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
 
 

@@ -186,14 +186,14 @@ namespace FenleRex.WelneLix.Reports.DoctorSupoort
 
 
                 DataTable quotationDataTable = DB.ExecuteQuery(qrySP);
-                lreport_data.Add(ObtaRa.GetDataSet(quotationDataTable, "DoctorSupport"));
+                lreport_data.Add(ReportHelper.GetDataSet(quotationDataTable, "DoctorSupport"));
 
                 ReportViewer1.Visible = true;
                 ReportViewer1.LocalReport.ReportPath = Server.MapPath("../DoctorSupport/DoctorSupport.rdlc");
 
                 obj_rdlc_dat.DataSources = lreport_data;
 
-                ObtaRa.PrepareReport(obj_rdlc_dat, ReportViewer1, null);
+                ReportHelper.PrepareReport(obj_rdlc_dat, ReportViewer1, null);
                 ReportViewer1.LocalReport.SubreportProcessing += new SubreportProcessingEventHandler(GetMedReq);
             }
         }

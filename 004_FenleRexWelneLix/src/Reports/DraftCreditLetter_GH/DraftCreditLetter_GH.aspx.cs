@@ -40,14 +40,14 @@ namespace FenleRex.WelneLix.Reports.DraftCreditLetter_GH
 
                 DataTable dtSataltedata = DB.ExecuteQuery(SQLQuery);
 
-                DataSources.Add(ObtaRa.GetDataSet(dtSataltedata, "Satteldata"));
+                DataSources.Add(ReportHelper.GetDataSet(dtSataltedata, "Satteldata"));
 
                 var orgQuery = $@" SELECT org.LOGO_IMAGE,org.ORG_DESC,org.ORGANIZATION_ADDRESS2,org.EMAIL,org.WEBSITE,org.UAN,org.PHONENUMBER
                 FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = '{OrgId.Replace("'", "''")}'";
 
                 var orgdt = DB.ExecuteQuery(orgQuery);
 
-                DataSources.Add(ObtaRa.GetDataSet(orgdt, "OrgDataSet"));
+                DataSources.Add(ReportHelper.GetDataSet(orgdt, "OrgDataSet"));
 
                 ReportsService.SetImagePath(orgdt);
 
@@ -59,12 +59,12 @@ namespace FenleRex.WelneLix.Reports.DraftCreditLetter_GH
                 Reportmodel.ReportPath = Server.MapPath("../DraftCreditLetter_GH/DraftCreditLetter_GH.rdlc");
                 Reportmodel.DataSources = DataSources;
                 Reportmodel.ReportParameters = param.ToArray();
-                ObtaRa.PrepareReport(Reportmodel, ReportViewer1);
+                ReportHelper.PrepareReport(Reportmodel, ReportViewer1);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
     }

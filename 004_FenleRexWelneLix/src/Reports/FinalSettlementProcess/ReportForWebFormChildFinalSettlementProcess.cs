@@ -47,7 +47,7 @@ namespace FenleRex.WelneLix.Reports.FinalSettlementProcess
             // reaches the query text.
             orgQuery.Append(@" FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = " + orgId.ToInt32());
             DataTable orgTable = DB.ExecuteQuery(orgQuery.ToString());
-            reportDataSources.Add(ObtaRa.GetDataSet(orgTable, "OrgDataSet"));
+            reportDataSources.Add(ReportHelper.GetDataSet(orgTable, "OrgDataSet"));
             #endregion
 
             #region Payroll Calculation
@@ -55,7 +55,7 @@ namespace FenleRex.WelneLix.Reports.FinalSettlementProcess
             // period chosen on the form, not from the latest closed period that the settlement
             // query finds by itself.
             DataTable Dt = elementsService.GetData(orgId.ToInt32(), appId.ToInt32(), employeeId.ToInt32(), payrollcalanderID.ToInt32(), paytimeperiodsDatesID.ToInt32());
-            reportDataSources.Add(ObtaRa.GetDataSet(Dt, "FinalSettlementProcessData"));
+            reportDataSources.Add(ReportHelper.GetDataSet(Dt, "FinalSettlementProcessData"));
             #endregion
             #region Final Settlement
             StringBuilder empQuery = new StringBuilder();
@@ -127,7 +127,7 @@ namespace FenleRex.WelneLix.Reports.FinalSettlementProcess
             // The form's EMPLOYEE_NUMBER, payroll calendar and period are not used here; this
             // query narrows only by organization, application and employee.
             DataTable empPfTable = DB.ExecuteQuery(empQuery.ToString());
-            reportDataSources.Add(ObtaRa.GetDataSet(empPfTable, "FinalSettlementProcess"));
+            reportDataSources.Add(ReportHelper.GetDataSet(empPfTable, "FinalSettlementProcess"));
             #endregion
 
             // This must run before the ImagePath parameter is read, since it is what the next

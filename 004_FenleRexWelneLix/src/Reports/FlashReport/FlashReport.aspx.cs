@@ -70,7 +70,7 @@ namespace FenleRex.WelneLix.Reports.FlashReport
 
                 };
                 DataTable Desc = commonParamsILASService.GetDistributionChannel(baseDTO);
-                rptDataSource.Add(ObtaRa.GetDataSet(Desc, "channel"));
+                rptDataSource.Add(ReportHelper.GetDataSet(Desc, "channel"));
 
  
                 StringBuilder itemListA = new StringBuilder(" WITH QRYA AS ( SELECT  IDHT.PARTNER_ID,  APT.PARTNER_NAME," +
@@ -178,7 +178,7 @@ namespace FenleRex.WelneLix.Reports.FlashReport
                 DataTable itemListAList = DB.ExecuteQuery(itemListA.ToString());
 
 
-                rptDataSource.Add(ObtaRa.GetDataSet(itemListAList, "FlashReport"));
+                rptDataSource.Add(ReportHelper.GetDataSet(itemListAList, "FlashReport"));
 
                 //Policy_count
                 StringBuilder itemListC = new StringBuilder(" SELECT");
@@ -202,13 +202,13 @@ namespace FenleRex.WelneLix.Reports.FlashReport
 
                 DataTable itemListBList = DB.ExecuteQuery(itemListC.ToString());
 
-                rptDataSource.Add(ObtaRa.GetDataSet(itemListBList, "policy_count"));
+                rptDataSource.Add(ReportHelper.GetDataSet(itemListBList, "policy_count"));
 
 
                 StringBuilder OrgDetails = new StringBuilder(" SELECT org.LOGO_IMAGE,org.ORG_DESC,org.ORGANIZATION_ADDRESS2,org.EMAIL,org.WEBSITE,org.UAN,org.PHONENUMBER ");
                 OrgDetails.Append(" FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = " + baseDTO.OrgId);
                 DataTable OrgDetailsList = DB.ExecuteQuery(OrgDetails.ToString());
-                rptDataSource.Add(ObtaRa.GetDataSet(OrgDetailsList, "OrgDataSet"));
+                rptDataSource.Add(ReportHelper.GetDataSet(OrgDetailsList, "OrgDataSet"));
                 ReportsService.SetImagePath(OrgDetailsList);
 
                 reportParameters.Add(new ReportParameter("DateFrom", StartDate));
@@ -221,7 +221,7 @@ namespace FenleRex.WelneLix.Reports.FlashReport
                 if (reportParameters.Count > 0)
                     reportdata.ReportParameters = reportParameters.ToArray();
 
-                ObtaRa.PrepareReport(reportdata, ReportViewer1);
+                ReportHelper.PrepareReport(reportdata, ReportViewer1);
                 
             }
         
@@ -231,7 +231,7 @@ namespace FenleRex.WelneLix.Reports.FlashReport
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
 
         }

@@ -63,7 +63,7 @@ namespace FenleRex.WelneLix.Reports.FlashReport
                 };
 
                 System.Data.DataTable dtMARKET = fsmServices.GetDistributionChannel(BaseDTO);
-                dataSet.Add(ObtaRa.GetDataSet(dtMARKET, "channel"));
+                dataSet.Add(ReportHelper.GetDataSet(dtMARKET, "channel"));
 
             
 
@@ -138,7 +138,7 @@ namespace FenleRex.WelneLix.Reports.FlashReport
                 data.Append(" ORDER BY A.PARTNER_ID");
                 // Fetch data from DB
                 DataTable dt = DB.ExecuteQuery(data.ToString(), new OracleParameter("ORG_ID1", OrgID.ToInt32()), new OracleParameter("ORG_ID2", OrgID.ToInt32()), new OracleParameter("ORG_ID3", OrgID.ToInt32()));
-                dataSet.Add(ObtaRa.GetDataSet(dt, "FlashReport"));
+                dataSet.Add(ReportHelper.GetDataSet(dt, "FlashReport"));
 
                 StringBuilder data1 = new StringBuilder(" SELECT");
 
@@ -155,12 +155,12 @@ namespace FenleRex.WelneLix.Reports.FlashReport
                 data1.Append(" AND IDIAT.DUE_DATE BETWEEN TO_DATE('" + FromDate + "', 'DD-MM-YYYY') AND TO_DATE('" + ToDate + "', 'DD-MM-YYYY')");
 
                 DataTable dt1 = DB.ExecuteQuery(data1.ToString(), new OracleParameter("ORG_ID", OrgID.ToInt32()));
-                dataSet.Add(ObtaRa.GetDataSet(dt1, "policy_count"));
+                dataSet.Add(ReportHelper.GetDataSet(dt1, "policy_count"));
 
                 StringBuilder sbLogo = new StringBuilder(" SELECT org.LOGO_IMAGE,org.ORG_DESC,org.ORGANIZATION_ADDRESS2,org.EMAIL,org.WEBSITE,org.UAN,org.PHONENUMBER ");
                 sbLogo.Append(" FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = " + OrgID.ToInt32() + "");
                 System.Data.DataTable LogoDT = DB.ExecuteQuery(sbLogo.ToString());
-                dataSet.Add(ObtaRa.GetDataSet(LogoDT, "OrgDataSet"));
+                dataSet.Add(ReportHelper.GetDataSet(LogoDT, "OrgDataSet"));
                 ReportsService.SetImagePath(LogoDT);
 
                 //Prepare Report Parameters
@@ -174,12 +174,12 @@ namespace FenleRex.WelneLix.Reports.FlashReport
                 ReportModel.ReportPath = Server.MapPath("../FlashReport/FlashReportN.rdlc");
                 ReportModel.DataSources = dataSet;
                 if (parameter.Count > 0) ReportModel.ReportParameters = parameter.ToArray();
-                ObtaRa.PrepareReport(ReportModel, ReportViewer1, null);
+                ReportHelper.PrepareReport(ReportModel, ReportViewer1, null);
             }
             catch (Exception Ex)
             {
                 LogHelper.WriteError(Ex);
-                ObtaRa.WriteError(Response, Ex);
+                ReportHelper.WriteError(Response, Ex);
             }
         }
     }

@@ -96,16 +96,16 @@ namespace FenleRex.WelneLix.Reports.FundWiseSummary
                     "AND a.document_no='" + SqlText(DocNo) + "' and a.document_type = 'P' and a.issue_count = '" + SqlText(IssueCnt) + "'");
 
                 DataTable dtPlan = DB.ExecuteQuery(plan.ToString());
-                list.Add(ObtaRa.GetDataSet(dtPlan, "WL"));
+                list.Add(ReportHelper.GetDataSet(dtPlan, "WL"));
 
                 DataTable dtReport = new ReportsService().GetReportFundWise(docobj);
-                list.Add(ObtaRa.GetDataSet(dtReport, "FWS"));
+                list.Add(ReportHelper.GetDataSet(dtReport, "FWS"));
 
                 StringBuilder org = new StringBuilder(@" SELECT org.LOGO_IMAGE,org.ORG_DESC,org.ORGANIZATION_ADDRESS2,org.EMAIL,org.WEBSITE,org.UAN,org.PHONENUMBER ");
                 org.Append(@" FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = '" + SqlText(OrgId) + "'");
                 DataTable dtOrg = DB.ExecuteQuery(org.ToString());
 
-                list.Add(ObtaRa.GetDataSet(dtOrg, "OrgDataSet"));
+                list.Add(ReportHelper.GetDataSet(dtOrg, "OrgDataSet"));
 
                 ReportsService.SetImagePath(dtOrg);
 
@@ -118,12 +118,12 @@ namespace FenleRex.WelneLix.Reports.FundWiseSummary
 
                 ReportModel.ReportParameters = list1.ToArray();
                 ReportModel.RenderPDFOnly = !string.IsNullOrEmpty(Type);
-                ObtaRa.PrepareReport(ReportModel, ReportViewer1);
+                ReportHelper.PrepareReport(ReportModel, ReportViewer1);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
     }

@@ -98,7 +98,7 @@ ORDER BY dh.master_ref_no,dh.endorsement_no , i.item_no, ib.benefit_code
 
                 DataTable dt = DB.ExecuteQuery(SQLQuery);
 
-                DataSources.Add(ObtaRa.GetDataSet(dt, "GLDataExtract"));
+                DataSources.Add(ReportHelper.GetDataSet(dt, "GLDataExtract"));
 
                 ReportViewer1.LocalReport.ReportPath = Server.MapPath("../GLDataExtractwithReTakaful/GLDataExtractwithReTakaful.rdlc");
                 List<ReportParameter> param = new List<ReportParameter>();
@@ -108,7 +108,7 @@ ORDER BY dh.master_ref_no,dh.endorsement_no , i.item_no, ib.benefit_code
 
                 Reportmodel.DataSources = DataSources;
                 Reportmodel.ReportParameters = param.ToArray();
-                ObtaRa.PrepareReport(Reportmodel, ReportViewer1);
+                ReportHelper.PrepareReport(Reportmodel, ReportViewer1);
 
 
 

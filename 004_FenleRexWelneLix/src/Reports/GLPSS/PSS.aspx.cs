@@ -456,7 +456,7 @@ LEFT OUTER  JOIN GLAS_BENEFIT_SETUP_T benifit ON(benifit.ORG_ID= ben.ORG_ID AND 
                 // On failure the error is logged and written to the response. rdlList is still
                 // returned, holding only the sources added before the failure.
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
 
             return rdlList;

@@ -183,7 +183,7 @@ namespace FenleRex.WelneLix.Reports.GroupCommissionAgentWise
 
 
                 DataTable dt = DB.ExecuteQuery(dataQuery);
-                dataSources.Add(ObtaRa.GetDataSet(dt, "CM"));
+                dataSources.Add(ReportHelper.GetDataSet(dt, "CM"));
 
                 RdlcReportModel dataModel = new RdlcReportModel();
                 dataModel.ReportPath = Server.MapPath("../GroupCommissionAgentWise/GroupCommissionAgentWise.rdlc");
@@ -203,13 +203,13 @@ namespace FenleRex.WelneLix.Reports.GroupCommissionAgentWise
                 if (paramList.Count > 0)
                     dataModel.ReportParameters = paramList.ToArray();
 
-                ObtaRa.PrepareReport(dataModel, ReportViewer1, null);
+                ReportHelper.PrepareReport(dataModel, ReportViewer1, null);
 
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
     }

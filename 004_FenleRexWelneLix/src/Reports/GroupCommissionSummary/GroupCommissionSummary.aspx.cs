@@ -202,7 +202,7 @@ namespace FenleRex.WelneLix.Reports.GroupCommissionSummary
 
 
 
-                dataSets.Add(ObtaRa.GetDataSet(dtCM, "CM"));
+                dataSets.Add(ReportHelper.GetDataSet(dtCM, "CM"));
 
                 RdlcReportModel r = new RdlcReportModel();
 
@@ -225,14 +225,14 @@ namespace FenleRex.WelneLix.Reports.GroupCommissionSummary
                 par.Add(new ReportParameter("BatchFrom", txtBatchFrom));
                 par.Add(new ReportParameter("BatchTo", txtBatchTo));
                 if (par.Count > 0) r.ReportParameters = par.ToArray();
-                ObtaRa.PrepareReport(r, this.ReportViewer1, null);
+                ReportHelper.PrepareReport(r, this.ReportViewer1, null);
 
             }
             catch (Exception ex)
             {
 
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
 

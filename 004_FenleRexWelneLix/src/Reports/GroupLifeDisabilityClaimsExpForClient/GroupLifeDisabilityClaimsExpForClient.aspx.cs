@@ -284,7 +284,7 @@ WHERE    ant.ORG_ID = :OrgId
                 qry += " AND (ass.ASSESSMENT_ID IS NULL OR ass.ASSESSMENT_ID = (SELECT MAX(tcat.ASSESSMENT_ID) FROM TK_CLAIM_ASSESSMENT_T tcat WHERE ass.ORG_ID = tcat.ORG_ID AND ass.BRANCH_ID = tcat.BRANCH_ID  AND ass.SUB_PRODUCT_CODE = tcat.SUB_PRODUCT_CODE  AND ass.APPLICATION_ID = tcat.APPLICATION_ID AND ass.CLAIM_NO = tcat.CLAIM_NO AND ass.CLAIM_YEAR = tcat.CLAIM_YEAR AND ass.BENEFIT_CODE = tcat.BENEFIT_CODE))";
                 qry += " ORDER BY ant.REPORTING_DATE";
 DataTable RDLQRY = DB.ExecuteQuery(qry, qryParams.ToArray());
-_RDSCollection.Add(ObtaRa.GetDataSet(RDLQRY, "SubmitBusiness"));
+_RDSCollection.Add(ReportHelper.GetDataSet(RDLQRY, "SubmitBusiness"));
 
                 if (ParticipantName != "ALL")
                 {
@@ -356,7 +356,7 @@ _RDSCollection.Add(ObtaRa.GetDataSet(RDLQRY, "SubmitBusiness"));
                 };
                 DataTable OrgDataSet = DB.ExecuteQuery(QueryOrg, orgParams);
 
-                _RDSCollection.Add(ObtaRa.GetDataSet(OrgDataSet, "OrgDataSet"));
+                _RDSCollection.Add(ReportHelper.GetDataSet(OrgDataSet, "OrgDataSet"));
                 ReportsService.SetImagePath(OrgDataSet);
                 _paramCollection.Add(new ReportParameter("UserName", UserGlobals.GetUserName()));
                 _paramCollection.Add(new ReportParameter("ImagePath", OrgDataSet.Rows[0]["ImageData"].ToString()));
@@ -364,13 +364,13 @@ _RDSCollection.Add(ObtaRa.GetDataSet(RDLQRY, "SubmitBusiness"));
                 _zaldeTroRDCLData.ReportPath = Server.MapPath("../GroupLifeDisabilityClaimsExpForClient/GroupLifeDisabilityClaimsExpForClient.rdlc");
                 _zaldeTroRDCLData.DataSources = _RDSCollection;
                 _zaldeTroRDCLData.ReportParameters = _paramCollection.ToArray();
-                ObtaRa.PrepareReport(_zaldeTroRDCLData, ReportViewer1, null);
+                ReportHelper.PrepareReport(_zaldeTroRDCLData, ReportViewer1, null);
 
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
     }

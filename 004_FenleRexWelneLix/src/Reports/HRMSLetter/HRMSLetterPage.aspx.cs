@@ -45,10 +45,10 @@ namespace FenleRex.WelneLix.Reports.HRMSLetter
                     rdlcModel.ReportPath = Server.MapPath("../HRMSLetter/ConfirmationLetter.rdlc");
 
                     DataTable dt = DB.ExecuteQuery(sqlQuery);
-                    DataSources.Add(ObtaRa.GetDataSet(dt, "ConfirmationLetterData"));
+                    DataSources.Add(ReportHelper.GetDataSet(dt, "ConfirmationLetterData"));
                     rdlcModel.DataSources = DataSources;
 
-                    ObtaRa.PrepareReport(rdlcModel, ReportViewer1);
+                    ReportHelper.PrepareReport(rdlcModel, ReportViewer1);
 
                 }
                 else if (Type == 2.ToString())
@@ -59,10 +59,10 @@ namespace FenleRex.WelneLix.Reports.HRMSLetter
                     rdlcModel.ReportPath = Server.MapPath("../HRMSLetter/ExperienceLetter.rdlc");
 
                     DataTable dt = DB.ExecuteQuery(sqlQuery);
-                    DataSources.Add(ObtaRa.GetDataSet(dt, "ExperienceLetterData"));
+                    DataSources.Add(ReportHelper.GetDataSet(dt, "ExperienceLetterData"));
                     rdlcModel.DataSources = DataSources;
 
-                    ObtaRa.PrepareReport(rdlcModel, ReportViewer1);
+                    ReportHelper.PrepareReport(rdlcModel, ReportViewer1);
 
                 }
                 else if (Type == 3.ToString())
@@ -71,14 +71,14 @@ namespace FenleRex.WelneLix.Reports.HRMSLetter
 
                                                                                                                                                              
                     DataTable dt = DB.ExecuteQuery(sqlQuery);
-                    DataSources.Add(ObtaRa.GetDataSet(dt, "ProbationData"));
+                    DataSources.Add(ReportHelper.GetDataSet(dt, "ProbationData"));
                     List<ReportParameter> Params = new List<ReportParameter>();
                     Params.Add(new ReportParameter("Days", Days));         
                     rdlcModel.ReportPath = Server.MapPath("../HRMSLetter/ProbationExtensionLetter.rdlc");
                     rdlcModel.DataSources = DataSources;
                     rdlcModel.ReportParameters = Params.ToArray();
 
-                    ObtaRa.PrepareReport(rdlcModel, ReportViewer1);
+                    ReportHelper.PrepareReport(rdlcModel, ReportViewer1);
 
                 }
                
@@ -88,17 +88,17 @@ namespace FenleRex.WelneLix.Reports.HRMSLetter
                     rdlcModel.ReportPath = Server.MapPath("../HRMSLetter/AcceptanceofResignation.rdlc");
 
                     DataTable dt = DB.ExecuteQuery(sqlQuery);
-                    DataSources.Add(ObtaRa.GetDataSet(dt, "ExpetinseData"));
+                    DataSources.Add(ReportHelper.GetDataSet(dt, "ExpetinseData"));
                     rdlcModel.DataSources = DataSources;
 
-                    ObtaRa.PrepareReport(rdlcModel, ReportViewer1);
+                    ReportHelper.PrepareReport(rdlcModel, ReportViewer1);
                 }
             }
             catch (Exception ex)
             {
 
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
 

@@ -34,17 +34,17 @@ namespace FenleRex.WelneLix.Reports.HierarchyReport
                 string sqlQuery = "Select * from dual";
 
                 System.Data.DataTable dt = DB.ExecuteQuery(sqlQuery);
-                DataSources.Add(ObtaRa.GetDataSet(dt, "HierarchyReport"));
+                DataSources.Add(ReportHelper.GetDataSet(dt, "HierarchyReport"));
                 rdlcModel.ReportPath = Server.MapPath("../HierarchyReport/HierarchyReport.rdlc");
                 rdlcModel.DataSources = DataSources;
                 
-                ObtaRa.PrepareReport(rdlcModel, ReportViewer1);
+                ReportHelper.PrepareReport(rdlcModel, ReportViewer1);
             }
             catch (Exception ex)
             {
 
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
 
         }

@@ -380,17 +380,17 @@ namespace FenleRex.WelneLix.Reports.ILBulkReport
                 dt2 = DB.ExecuteQuery(strQuery);
                 
 
-                reportdatasources.Add(ObtaRa.GetDataSet(dt1, "AgentTransferLetters"));
-                reportdatasources.Add(ObtaRa.GetDataSet(dt2, "AgentTransferLetters"));
+                reportdatasources.Add(ReportHelper.GetDataSet(dt1, "AgentTransferLetters"));
+                reportdatasources.Add(ReportHelper.GetDataSet(dt2, "AgentTransferLetters"));
                 model.DataSources = reportdatasources;
-                ObtaRa.PrepareReport(model, ReportViewer1);
+                ReportHelper.PrepareReport(model, ReportViewer1);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
 
                 //Write Errors In Details
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
 

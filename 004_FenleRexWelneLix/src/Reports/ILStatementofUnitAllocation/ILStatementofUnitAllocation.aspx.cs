@@ -29,7 +29,7 @@ namespace FenleRex.WelneLix.Reports.ILStatementofUnitAllocation
         {
             try
             {
-                ObtaRa.ExecuteReport("Reports/ILStatementofUnitAllocation/ILStatementofUnitAllocation.aspx", Request.Form, ReportViewer1, Response);
+                ReportHelper.ExecuteReport("Reports/ILStatementofUnitAllocation/ILStatementofUnitAllocation.aspx", Request.Form, ReportViewer1, Response);
 
                 var header = DocHeaderUtilityILAS.GetDocObjForReport(Request.Form);
 
@@ -48,7 +48,7 @@ namespace FenleRex.WelneLix.Reports.ILStatementofUnitAllocation
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
     }

@@ -36,7 +36,7 @@ namespace FenleRex.WelneLix.Reports.ILStatementofUnitAllocation
             string transactionDate = "";
 
             DataTable dtName = ReportsService.GetAddressAndName(objDocHeader);
-            dataSourceList.Add(ObtaRa.GetDataSet(dtName, "WL"));
+            dataSourceList.Add(ReportHelper.GetDataSet(dtName, "WL"));
 
 
             string qry = @"SELECT 
@@ -49,7 +49,7 @@ namespace FenleRex.WelneLix.Reports.ILStatementofUnitAllocation
             if (depositAllocatedChargeDT.Rows.Count > 0)
                 transactionDate = depositAllocatedChargeDT.Rows[0]["TransactionDate"].ToString();
 
-            dataSourceList.Add(ObtaRa.GetDataSet(depositAllocatedChargeDT, "AllocationAmount"));
+            dataSourceList.Add(ReportHelper.GetDataSet(depositAllocatedChargeDT, "AllocationAmount"));
 
 
             string chargeQry = @"SELECT 
@@ -63,7 +63,7 @@ namespace FenleRex.WelneLix.Reports.ILStatementofUnitAllocation
 	                                (" + DocHeaderUtilityILAS.GetRelationWhere("a", "b").Replace("where", "") + " )" +
                                DB.GetWhereFromParamWithAlias(objDocHeader.GetWhereParams, "a") + " and a.TRANSACTION_TYPE = '1' AND a.Allocation_type = 1 AND a.ALLOCATION_ID = '"+ allocationId +"' ";
             DataTable depositAllocatedCharges = FenleRex.DordaTia.Utils.DB.ExecuteQuery(chargeQry, objDocHeader.GetWhereParams);
-            dataSourceList.Add(ObtaRa.GetDataSet(depositAllocatedCharges, "Charges"));
+            dataSourceList.Add(ReportHelper.GetDataSet(depositAllocatedCharges, "Charges"));
 
 
             string sqlQuery = @" SELECT 
@@ -91,16 +91,16 @@ namespace FenleRex.WelneLix.Reports.ILStatementofUnitAllocation
                     " + DB.GetWhereFromParamWithAlias(objDocHeader.GetWhereParams, "al") + @" AND al.DEDUCTION_TYPE = 'A' AND al.allocation_id = '" + allocationId +@"' AND trunc(bd.TRANSACTION_DATE) = '"+ transactionDate+"'    GROUP BY al.FUND_SHARE,FF.FUND_DESC,BD.BID_PRICE,ff.price_type, p.OFFER_SPREAD_RATE,bd.TRANSACTION_DATE";
 
             DataTable fundWiseTable1 = FenleRex.DordaTia.Utils.DB.ExecuteQuery(sqlQuery, objDocHeader.GetWhereParams);
-            dataSourceList.Add(ObtaRa.GetDataSet(fundWiseTable1, "FundWiseSummaryOne"));
+            dataSourceList.Add(ReportHelper.GetDataSet(fundWiseTable1, "FundWiseSummaryOne"));
 
             ReportsService reportsService = new ReportsService();
             DataTable fundWiseTable = reportsService.GetReportFundWiseSummary(objDocHeader, 0,null, null, null);
-            dataSourceList.Add(ObtaRa.GetDataSet(fundWiseTable, "FundWiseSummary"));
+            dataSourceList.Add(ReportHelper.GetDataSet(fundWiseTable, "FundWiseSummary"));
 
             StringBuilder sb = new StringBuilder(@" SELECT org.LOGO_IMAGE,org.ORG_DESC,org.ORGANIZATION_ADDRESS2,org.EMAIL,org.WEBSITE,org.UAN,org.PHONENUMBER ");
             sb.Append(@" FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = " + objDocHeader.OrgId.ToString());
             DataTable imageTable = DB.ExecuteQuery(sb.ToString());
-            dataSourceList.Add(ObtaRa.GetDataSet(imageTable, "OrgDataSet"));
+            dataSourceList.Add(ReportHelper.GetDataSet(imageTable, "OrgDataSet"));
             ReportsService.SetImagePath(imageTable);
             List<ReportParameter> parameters = new List<ReportParameter>();
             string pdfOnly = Form["TYPE"] ?? string.Empty;

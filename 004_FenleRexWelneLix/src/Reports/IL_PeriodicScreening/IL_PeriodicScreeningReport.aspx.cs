@@ -109,11 +109,11 @@ namespace FenleRex.WelneLix.Reports.IL_PeriodicScreening
                 strQuery2.Append(@" FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = " + (long.TryParse(OrgId, out long orgIdValue) ? orgIdValue.ToString() : "NULL"));
 
                 var UnitTable = DB.ExecuteQuery(strQuery.ToString());
-                reportDS.Add(ObtaRa.GetDataSet(UnitTable, "IL_PSR"));
+                reportDS.Add(ReportHelper.GetDataSet(UnitTable, "IL_PSR"));
 
                 var OrgDataSet = DB.ExecuteQuery(strQuery2.ToString());
 
-                reportDS.Add(ObtaRa.GetDataSet(OrgDataSet, "ORG_DATASET"));
+                reportDS.Add(ReportHelper.GetDataSet(OrgDataSet, "ORG_DATASET"));
                 ReportsService.SetImagePath(OrgDataSet);
 
                 RdlcReportModel hModal = new RdlcReportModel();
@@ -128,13 +128,13 @@ namespace FenleRex.WelneLix.Reports.IL_PeriodicScreening
                 hModal.DataSources = reportDS;
                 hModal.ReportParameters = listParam.ToArray();
 
-                ObtaRa.PrepareReport(hModal, ReportViewer1, null);
+                ReportHelper.PrepareReport(hModal, ReportViewer1, null);
             }
 
             catch (System.Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
     }

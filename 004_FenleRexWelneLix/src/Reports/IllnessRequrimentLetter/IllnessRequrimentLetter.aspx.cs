@@ -100,7 +100,7 @@ namespace FenleRex.WelneLix.Reports.IllnessRequrimentLetter
 
 
                 DataTable dtRequirementLetter = DB.ExecuteQuery(RequirementLetter);
-                ReportDataSources.Add(ObtaRa.GetDataSet(dtRequirementLetter, "RequirementLetter"));
+                ReportDataSources.Add(ReportHelper.GetDataSet(dtRequirementLetter, "RequirementLetter"));
 
 
                 string RequirementletterDocs = @" SELECT 
@@ -133,14 +133,14 @@ namespace FenleRex.WelneLix.Reports.IllnessRequrimentLetter
                         AND (C.STATUS = 'P' OR C.STATUS IS NULL)";
 
                 DataTable dtRequirementletterDocs = DB.ExecuteQuery(RequirementletterDocs);
-                ReportDataSources.Add(ObtaRa.GetDataSet(dtRequirementletterDocs, "RequirementletterDocs"));
+                ReportDataSources.Add(ReportHelper.GetDataSet(dtRequirementletterDocs, "RequirementletterDocs"));
 
 
                 string OrganizationDt = @" SELECT org.LOGO_IMAGE,org.ORG_DESC,org.ORGANIZATION_ADDRESS2,org.EMAIL,org.WEBSITE,org.UAN,org.PHONENUMBER
                 FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = '" + OrgId.Replace("'", "''") + "'";
 
                 DataTable dtOrgSetUpT = DB.ExecuteQuery(OrganizationDt);
-                ReportDataSources.Add(ObtaRa.GetDataSet(dtOrgSetUpT, "OrgDataSet"));
+                ReportDataSources.Add(ReportHelper.GetDataSet(dtOrgSetUpT, "OrgDataSet"));
                 ReportsService.SetImagePath(dtOrgSetUpT);
 
                 List<ReportParameter> ReportParameters = new List<ReportParameter>();
@@ -151,7 +151,7 @@ namespace FenleRex.WelneLix.Reports.IllnessRequrimentLetter
                 ZealRdlcGeneric.ReportParameters = ReportParameters.ToArray();
         
 
-                ObtaRa.PrepareReport(ZealRdlcGeneric, this.ReportViewer1, null);
+                ReportHelper.PrepareReport(ZealRdlcGeneric, this.ReportViewer1, null);
 
             }
 
@@ -159,7 +159,7 @@ namespace FenleRex.WelneLix.Reports.IllnessRequrimentLetter
 
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
 
         }

@@ -15,7 +15,7 @@ namespace FenleRex.WelneLix.Reports.Illustration
         public void PrepareReport()
         {
             // Posted form values are passed on as the report inputs.
-            FenleRex.WelneLix.CalvoVio.ObtaRa.ExecuteReport("Reports/Illustration/Illustration.aspx", Request.Form, ReportViewer1, Response);
+            FenleRex.WelneLix.CalvoVio.ReportHelper.ExecuteReport("Reports/Illustration/Illustration.aspx", Request.Form, ReportViewer1, Response);
         }
     }
 }

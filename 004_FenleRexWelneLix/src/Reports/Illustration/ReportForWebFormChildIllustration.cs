@@ -81,7 +81,7 @@ namespace FenleRex.WelneLix.Reports.Illustration
 
             DataTable dtLogo = DB.ExecuteQuery(sb.ToString());
 
-            ReportDataSources.Add(ObtaRa.GetDataSet(dtLogo, "ORG_DATASET"));
+            ReportDataSources.Add(ReportHelper.GetDataSet(dtLogo, "ORG_DATASET"));
             ReportsService.SetImagePath(dtLogo);
             //-------------------END------------------------------
 
@@ -107,7 +107,7 @@ namespace FenleRex.WelneLix.Reports.Illustration
 
             ////________________________Basic Illustration Details ______________________
 
-            ReportDataSources.Add(ObtaRa.GetDataSet(dt, "Illustration_BasicDetails"));
+            ReportDataSources.Add(ReportHelper.GetDataSet(dt, "Illustration_BasicDetails"));
 
             ////________________________Coverage Illustration Details ______________________
 
@@ -121,7 +121,7 @@ namespace FenleRex.WelneLix.Reports.Illustration
             cIllData.Append(" GROUP BY a.SUM_COVERED_INDEX, a.CONTRIBUTION_INDEX, ALLOCATION_NOTES, sp.description, sp.other_lang_desc, a.COVER_MULTIPLE, a.SUM_COVERED, a.BASIC_CONTRIBUTION, a.POLICY_TERM, a.PAYMENT_TERM, nob3.description, a.BASIC_CONTRIBUTION_MODAL");
 
             DataTable dt2 = DB.ExecuteQuery(cIllData.ToString());
-            ReportDataSources.Add(ObtaRa.GetDataSet(dt2, "Illustration_CoverageDetails"));
+            ReportDataSources.Add(ReportHelper.GetDataSet(dt2, "Illustration_CoverageDetails"));
 
             StringBuilder extraMortality = new StringBuilder("SELECT LISTAGG(RATING_CLASS_DESC,', ' ) WITHIN GROUP (ORDER BY ORDER_BY_ON) RATING_CLASS_DESC  FROM (");
             extraMortality.Append(" select distinct CASE LOADING_TYPE WHEN 'RT' THEN 1 WHEN 'CTRY' THEN 2 WHEN 'OC' THEN 3 ELSE 4 END ORDER_BY_ON, CASE LOADING_TYPE WHEN  'RT' THEN RATING_CLASS_DESC ELSE    CASE LOADING_TYPE WHEN 'CTRY' THEN 'RE' WHEN 'OC' THEN 'OE' ELSE 'FE' END || ' '|| loading.LOADING_VALUE || '%o' END RATING_CLASS_DESC ");
@@ -132,12 +132,12 @@ namespace FenleRex.WelneLix.Reports.Illustration
 
             DataTable dt3 = DB.ExecuteQuery(extraMortality.ToString());
 
-            ReportDataSources.Add(ObtaRa.GetDataSet(dt3, "ExtraMolarity"));
+            ReportDataSources.Add(ReportHelper.GetDataSet(dt3, "ExtraMolarity"));
 
             StringBuilder sbuMedRequest = new StringBuilder(" SELECT  ").Append(DBSyntax.NVL).Append("(listagg(uw.short_desc,',' )  WITHIN GROUP (ORDER BY short_desc),'-') medreq FROM IL_POS_MED_DTL_T pos inner join GLAS_UNDWT_REQ_SETUP_T uw on (uw.org_id=pos.org_id and uw.REQ_CODE= pos.uw_code and uw.REQ_TYPE_CODE = pos.REQ_TYPE_CODE and uw.application_id=pos.application_id) ");
             sbuMedRequest.Append(" ").Append(ILLHD.GetWhereCondWithAlias("pos")).Append("");
             DataTable dt4 = DB.ExecuteQuery(sbuMedRequest.ToString());
-            ReportDataSources.Add(ObtaRa.GetDataSet(dt4, "MedReq"));
+            ReportDataSources.Add(ReportHelper.GetDataSet(dt4, "MedReq"));
 
             int key = 0;
             StringBuilder getbenefit_kode = new StringBuilder(" SELECT BENEFIT_CODE FROM GLAS_SUB_PROD_BENEFIT_MAP_T WHERE ORG_ID='").Append(ILLHD.OrgId).Append("' AND MAIN_PRODUCT_CODE = '").Append(MainProductCode).Append("' ");
@@ -153,49 +153,49 @@ namespace FenleRex.WelneLix.Reports.Illustration
             StringBuilder glaxNominalRates = new StringBuilder("select * from (select rownum RATE_ID, a.RATE from (SELECT RATE  FROM TK_NOMINAL_RATE_SETUP_T WHERE ORG_ID='").Append(ILLHD.OrgId).Append("'  AND  TO_DATE('").Append(CurrentQuotationDate).Append("','DD-MM-YYYY') between trunc(EFFECTIVE_START_DATE) and nvl(EFFECTIVE_END_DATE,sysdate)   ORDER BY RATE)a) Pivot( sum(RATE) for RATE_ID in (1 Rate1,2 Rate2,3 Rate3))");
 
             DataTable dtGlobalNomRate = DB.ExecuteQuery(glaxNominalRates.ToString());
-            ReportDataSources.Add(ObtaRa.GetDataSet(dtGlobalNomRate, "GrowthRates"));
+            ReportDataSources.Add(ReportHelper.GetDataSet(dtGlobalNomRate, "GrowthRates"));
             StringBuilder GlobalGrowthInflationGrowth = new StringBuilder("select * from (select rownum RATE_ID, a.RATE from (SELECT RATE  FROM TK_INFLATION_RATE_SETUP_T WHERE ORG_ID='").Append(ILLHD.OrgId).Append("'  AND  TO_DATE('").Append(CurrentQuotationDate).Append("','DD-MM-YYYY') between trunc(EFFECTIVE_START_DATE) and nvl(EFFECTIVE_END_DATE,sysdate)   ORDER BY RATE)a) Pivot( sum(RATE) for RATE_ID in (1 Rate1,2 Rate2,3 Rate3))");
             DataTable dtbalInf = DB.ExecuteQuery(GlobalGrowthInflationGrowth.ToString());
-            ReportDataSources.Add(ObtaRa.GetDataSet(dtbalInf, "InflationRates"));
+            ReportDataSources.Add(ReportHelper.GetDataSet(dtbalInf, "InflationRates"));
 
             DataTable dt29 = _Illustration.GetIllustrationTopUpData(ILLHD);
-            ReportDataSources.Add(ObtaRa.GetDataSet(dt29, "Illustration_TopUp"));
+            ReportDataSources.Add(ReportHelper.GetDataSet(dt29, "Illustration_TopUp"));
 
             DataTable tbl27 = _Illustration.GetSavedRidersWithDesc(ILLHD);
-            ReportDataSources.Add(ObtaRa.GetDataSet(tbl27, "Illustration_Riders"));
+            ReportDataSources.Add(ReportHelper.GetDataSet(tbl27, "Illustration_Riders"));
 
             DataTable age = _Illustration.GetIllustrationDetailMonthWise(ILLHD, false);
 
-            ReportDataSources.Add(ObtaRa.GetDataSet(age, "Illustration_IllustrationDetails"));
+            ReportDataSources.Add(ReportHelper.GetDataSet(age, "Illustration_IllustrationDetails"));
 
             DataTable amt = _Illustration.GetIllustrationInflationDataMonthWise(ILLHD, CurrentQuotationDate);
-            ReportDataSources.Add(ObtaRa.GetDataSet(amt, "Illustration_InflationData"));
+            ReportDataSources.Add(ReportHelper.GetDataSet(amt, "Illustration_InflationData"));
 
             DataTable toptop = _Illustration.GetIllustrationTopUpDataMonthWise(ILLHD, CurrentQuotationDate);
 
-            ReportDataSources.Add(ObtaRa.GetDataSet(toptop, "Illustration_InflationTopUpData"));
+            ReportDataSources.Add(ReportHelper.GetDataSet(toptop, "Illustration_InflationTopUpData"));
 
             DataTable dt51 = _Illustration.GetIllustrationSelectedFunds(ILLHD);
-            ReportDataSources.Add(ObtaRa.GetDataSet(dt51, "IllustrationFunds"));
+            ReportDataSources.Add(ReportHelper.GetDataSet(dt51, "IllustrationFunds"));
 
             DataTable dt28 = _Illustration.GetSavedFAP(ILLHD);
-            ReportDataSources.Add(ObtaRa.GetDataSet(dt28, "Illustration_SelectedTopUp"));
+            ReportDataSources.Add(ReportHelper.GetDataSet(dt28, "Illustration_SelectedTopUp"));
             
             StringBuilder alloc = new StringBuilder("SELECT * FROM (SELECT POLICY_TERM,Rate,b.ALLOCATION_NOTES Notes FROM ILAS_SUB_PROD_RATES_SETUP_T a,GLAS_SUB_PRODUCT_SETUP_T b where a.POLICY_TERM IN (1,2,3,4,5) AND a.RATE_TYPE_ID =").Append(ProjectGlobalValues.RATE_TYPE_ALLOCATION_PERCENTAGE).Append(" AND a.BENEFIT_CODE =").Append(ILLHD.BasicBenefitCode).Append(" AND a.SUB_PRODUCT_CODE ='").Append(ILLHD.SubProductCode).Append("' AND a.MAIN_PRODUCT_CODE ='").Append(ILLHD.MainProductCode).Append("' AND a.org_id='").Append(ILLHD.OrgId).Append("' AND b.ORG_ID = a.ORG_ID AND b.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE AND b.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE ORDER BY a.POLICY_TERM ) Pivot( sum(RATE) for POLICY_TERM in (1 Rate1,2 Rate2,3 Rate3,4 Rate4,5 Rate5))");
             DataTable dts = DB.ExecuteQuery(alloc.ToString());
 
-            ReportDataSources.Add(ObtaRa.GetDataSet(dts, "AllocationDetails"));
+            ReportDataSources.Add(ReportHelper.GetDataSet(dts, "AllocationDetails"));
 
             StringBuilder bonus_sp = new StringBuilder("SELECT POLICY_TERM as YEAR,RATE FROM ILAS_SUB_PROD_RATES_SETUP_T a,GLAS_SUB_PRODUCT_SETUP_T b");
             bonus_sp.Append(" WHERE a.RATE_TYPE_ID =").Append(ProjectGlobalValues.RATE_TYPE_BONUS_ALLOCATION).Append(" AND a.BENEFIT_CODE =").Append(ILLHD.BasicBenefitCode).Append(" AND a.SUB_PRODUCT_CODE ='").Append(ILLHD.SubProductCode).Append("' ");
             bonus_sp.Append(" AND a.MAIN_PRODUCT_CODE ='").Append(ILLHD.MainProductCode).Append("' AND a.org_id='").Append(ILLHD.OrgId).Append("' AND b.ORG_ID = a.ORG_ID AND b.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE ");
             bonus_sp.Append(" AND b.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE");
             DataTable dtbonusss = DB.ExecuteQuery(bonus_sp.ToString());
-            ReportDataSources.Add(ObtaRa.GetDataSet(dtbonusss, "Bonus"));
+            ReportDataSources.Add(ReportHelper.GetDataSet(dtbonusss, "Bonus"));
 
             StringBuilder fca_sp = new StringBuilder(" SELECT * FROM (SELECT RATE_TYPE_ID,RATE FROM ILAS_SUB_PROD_RATES_SETUP_T WHERE ORG_ID ='").Append(ILLHD.OrgId).Append("' AND SUB_PRODUCT_CODE ='").Append(ILLHD.SubProductCode).Append("' AND MAIN_PRODUCT_CODE ='").Append(ILLHD.MainProductCode).Append("' AND BENEFIT_CODE =").Append(ILLHD.BasicBenefitCode).Append(" AND RATE_TYPE_ID IN (20,21,22)) Pivot( sum(RATE) for RATE_TYPE_ID in (21 AdminCharges,22 IMC, 20 IAC))");
             DataTable dt32 = DB.ExecuteQuery(fca_sp.ToString());
-            ReportDataSources.Add(ObtaRa.GetDataSet(dt32, "Charges"));
+            ReportDataSources.Add(ReportHelper.GetDataSet(dt32, "Charges"));
 
 
             StringBuilder funstable = new StringBuilder("SELECT nob3.description, c.FUND_DESC,CASE WHEN c.RISK_PROFILE ='H' THEN 'High' WHEN c.RISK_PROFILE ='M' THEN 'Medium' WHEN c.RISK_PROFILE ='L' THEN 'Low'  ELSE '-' END AS RiskProfile,");
@@ -206,7 +206,7 @@ namespace FenleRex.WelneLix.Reports.Illustration
 
 
             DataTable dt_out = DB.ExecuteQuery(funstable.ToString());
-            ReportDataSources.Add(ObtaRa.GetDataSet(dt_out, "Funds"));
+            ReportDataSources.Add(ReportHelper.GetDataSet(dt_out, "Funds"));
 
             var allocationDocModel = new DocumentHeaderModelILAS()
             {
@@ -249,7 +249,7 @@ namespace FenleRex.WelneLix.Reports.Illustration
             fund1.Append(" and e.SETUP_NAME='FUND TYPE') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '").Append(ProjectGlobalValues.ILASAppId).Append("' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
             fund1.Append("  ").Append(ILLHD.GetWhereCondWithAlias("a")).Append(" ) WHERE SerialNo = 1");
             DataTable dt33 = DB.ExecuteQuery(fund1.ToString());
-            ReportDataSources.Add(ObtaRa.GetDataSet(dt33, "Illustration_Fund1"));
+            ReportDataSources.Add(ReportHelper.GetDataSet(dt33, "Illustration_Fund1"));
 
             StringBuilder fund2 = new StringBuilder("SELECT * from (SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, ");
             fund2.Append(" f.FUND_DESC FundName, ").Append(DBSyntax.NVL).Append("(to_char(f.LAUNCH_DATE, '").Append(DateFormats.DD_MON_YYYY_DASH).Append("'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
@@ -258,7 +258,7 @@ namespace FenleRex.WelneLix.Reports.Illustration
             fund2.Append(" and e.SETUP_NAME='FUND TYPE') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '").Append(ProjectGlobalValues.ILASAppId).Append("' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
             fund2.Append("  ").Append(ILLHD.GetWhereCondWithAlias("a")).Append(" ) WHERE SerialNo = 2");
             DataTable d_fund2 = DB.ExecuteQuery(fund2.ToString());
-            ReportDataSources.Add(ObtaRa.GetDataSet(d_fund2, "Illustration_Fund2"));
+            ReportDataSources.Add(ReportHelper.GetDataSet(d_fund2, "Illustration_Fund2"));
 
             StringBuilder fund3 = new StringBuilder(" SELECT * from (SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, ");
             fund3.Append(" f.FUND_DESC FundName, ").Append(DBSyntax.NVL).Append("(to_char(f.LAUNCH_DATE, '").Append(DateFormats.DD_MON_YYYY_DASH).Append("'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
@@ -266,7 +266,7 @@ namespace FenleRex.WelneLix.Reports.Illustration
             fund3.Append(" where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID and e.SETUP_NAME='FUND TYPE') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '").Append(ProjectGlobalValues.ILASAppId).Append("' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
             fund3.Append("  ").Append(ILLHD.GetWhereCondWithAlias("a")).Append(" ) WHERE SerialNo = 3");
             DataTable d_fund3 = DB.ExecuteQuery(fund3.ToString());
-            ReportDataSources.Add(ObtaRa.GetDataSet(d_fund3, "Illustration_Fund3"));
+            ReportDataSources.Add(ReportHelper.GetDataSet(d_fund3, "Illustration_Fund3"));
 
             StringBuilder fund4 = new StringBuilder(" SELECT * from (SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, ");
             fund4.Append(" f.FUND_DESC FundName, ").Append(DBSyntax.NVL).Append("(to_char(f.LAUNCH_DATE, '").Append(DateFormats.DD_MON_YYYY_DASH).Append("'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
@@ -274,14 +274,14 @@ namespace FenleRex.WelneLix.Reports.Illustration
             fund4.Append(" where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID and e.SETUP_NAME='FUND TYPE') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '").Append(ProjectGlobalValues.ILASAppId).Append("' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
             fund4.Append("  ").Append(ILLHD.GetWhereCondWithAlias("a")).Append(" ) WHERE SerialNo = 4");
             DataTable d_fund4 = DB.ExecuteQuery(fund4.ToString());
-            ReportDataSources.Add(ObtaRa.GetDataSet(d_fund4, "Illustration_Fund4"));
+            ReportDataSources.Add(ReportHelper.GetDataSet(d_fund4, "Illustration_Fund4"));
 
             StringBuilder fund5 = new StringBuilder("SELECT * from (SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, ");
             fund5.Append(" f.FUND_DESC FundName, ").Append(DBSyntax.NVL).Append("(to_char(f.LAUNCH_DATE, '").Append(DateFormats.DD_MON_YYYY_DASH).Append("'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) ");
             fund5.Append(" LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID ");
             fund5.Append(" and e.SETUP_NAME='FUND TYPE') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '").Append(ProjectGlobalValues.ILASAppId).Append("' AND nob3.ABBREVIATION = f.FUND_TYPE) ").Append(ILLHD.GetWhereCondWithAlias("a")).Append(" ) WHERE SerialNo = 5");
             DataTable d_fund5 = DB.ExecuteQuery(fund5.ToString());
-            ReportDataSources.Add(ObtaRa.GetDataSet(d_fund5, "Illustration_Fund5"));
+            ReportDataSources.Add(ReportHelper.GetDataSet(d_fund5, "Illustration_Fund5"));
 
 
             ReportModel = new RdlcReportModel();

@@ -83,7 +83,7 @@ namespace FenleRex.WelneLix.Reports.Illustration
             StringBuilder logosql = new StringBuilder(" SELECT org.LOGO_IMAGE,org.ORG_DESC,org.OTHER_LANG_ORG_DESC,org.ORGANIZATION_ADDRESS2,org.EMAIL,org.WEBSITE,org.UAN,org.PHONENUMBER ");
             logosql.Append(" FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = " + Doc.OrgId.ToString());
             DataTable dt1 = DB.ExecuteQuery(logosql.ToString());
-            ds.Add(ObtaRa.GetDataSet(dt1, "ORG_DATASET"));
+            ds.Add(ReportHelper.GetDataSet(dt1, "ORG_DATASET"));
             ReportsService.SetImagePath(dt1);
             
             
@@ -110,7 +110,7 @@ namespace FenleRex.WelneLix.Reports.Illustration
                 
 
             
-            ds.Add(ObtaRa.GetDataSet(dt2, "Illustration_BasicDetails"));
+            ds.Add(ReportHelper.GetDataSet(dt2, "Illustration_BasicDetails"));
             //GET ILLUSTRATION BASIC DETAIL
 
 
@@ -122,7 +122,7 @@ namespace FenleRex.WelneLix.Reports.Illustration
             basicSql.Append(" " + Doc.GetWhereCondWithAlias("a"));
             basicSql.Append(" GROUP BY a.SUM_COVERED_INDEX, a.CONTRIBUTION_INDEX, ALLOCATION_NOTES, sp.description, sp.other_lang_desc, a.COVER_MULTIPLE, a.SUM_COVERED, a.BASIC_CONTRIBUTION, a.POLICY_TERM, a.PAYMENT_TERM, nob3.description, a.BASIC_CONTRIBUTION_MODAL");
                DataTable dt3 = DB.ExecuteQuery(basicSql.ToString());
-            ds.Add(ObtaRa.GetDataSet(dt3, "Illustration_CoverageDetails"));
+            ds.Add(ReportHelper.GetDataSet(dt3, "Illustration_CoverageDetails"));
             //GET COVERAGE DETAIL
 
 
@@ -135,7 +135,7 @@ namespace FenleRex.WelneLix.Reports.Illustration
             exmortSql.Append(" left outer JOIN IL_RATING_CLASS_SETUP_T rt ON (rt.org_id = loading.org_id AND rt.RATING_CLASS_CODE = loading.LOADING_CODE)   ");
             exmortSql.Append(" WHERE case when dh.endorsement_no>0 then dh.ILLUSTRATION_REF_NO_KEY else dh.BASE_DOC_NO_KEY end ='" + RefKey + "' and loading.benefit_code = '" + IllDoc.BasicBenefitCode.ToString() + "' ) ");
                DataTable dt4 = DB.ExecuteQuery(exmortSql.ToString());
-            ds.Add(ObtaRa.GetDataSet(dt4, "ExtraMolarity"));
+            ds.Add(ReportHelper.GetDataSet(dt4, "ExtraMolarity"));
 
             
             //GET EXTRA MORTALITY
@@ -145,7 +145,7 @@ namespace FenleRex.WelneLix.Reports.Illustration
             StringBuilder undwtSql = new StringBuilder(" SELECT  " + DBSyntax.NVL + "(listagg(uw.short_desc,',' )  WITHIN GROUP (ORDER BY short_desc),'-') medreq FROM IL_POS_MED_DTL_T pos inner join GLAS_UNDWT_REQ_SETUP_T uw on (uw.org_id=pos.org_id and uw.REQ_CODE= pos.uw_code and uw.REQ_TYPE_CODE = pos.REQ_TYPE_CODE and uw.application_id=pos.application_id) ");
             undwtSql.Append(" " + Doc.GetWhereCondWithAlias("pos"));
                DataTable dt5 = DB.ExecuteQuery(undwtSql.ToString());
-            ds.Add(ObtaRa.GetDataSet(dt5, "MedReq"));
+            ds.Add(ReportHelper.GetDataSet(dt5, "MedReq"));
             //GET UNDERWRITING REQUIREMENTS
 
 
@@ -156,72 +156,72 @@ namespace FenleRex.WelneLix.Reports.Illustration
 
             StringBuilder GetNominalRateSQL = new StringBuilder("select * from (select rownum RATE_ID, a.RATE from (SELECT RATE  FROM TK_NOMINAL_RATE_SETUP_T WHERE ORG_ID='" + Doc.OrgId.ToString() + "'  AND  TRUNC (NVL (TO_DATE('" + ILLProposalEntryDate + "','DD-MM-YYYY'), TO_DATE('" + ILLCreationDate + "','DD-MM-YYYY'))) between trunc(EFFECTIVE_START_DATE) and nvl(EFFECTIVE_END_DATE,TRUNC (NVL (TO_DATE('" + ILLProposalEntryDate + "','DD-MM-YYYY'), TO_DATE('" + ILLCreationDate + "','DD-MM-YYYY'))))   ORDER BY RATE)a) Pivot( sum(RATE) for RATE_ID in (1 Rate1,2 Rate2,3 Rate3))");
                DataTable dt7 = DB.ExecuteQuery(GetNominalRateSQL.ToString());
-            ds.Add(ObtaRa.GetDataSet(dt7, "GrowthRates"));
+            ds.Add(ReportHelper.GetDataSet(dt7, "GrowthRates"));
             //GET NOMINAL RATE
 
 
             //GET INFLATION RATE
             string GetInflationRateSQL = "select * from (select rownum RATE_ID, a.RATE from (SELECT RATE  FROM TK_INFLATION_RATE_SETUP_T WHERE ORG_ID='" + Doc.OrgId.ToString() + "'  AND  TO_DATE('" + ILLCreationDate + "','DD-MM-YYYY') between trunc(EFFECTIVE_START_DATE) and nvl(EFFECTIVE_END_DATE,sysdate)   ORDER BY RATE)a) Pivot( sum(RATE) for RATE_ID in (1 Rate1,2 Rate2,3 Rate3))";
             DataTable dt8 = DB.ExecuteQuery(GetInflationRateSQL);
-            ds.Add(ObtaRa.GetDataSet(dt8, "InflationRates"));
+            ds.Add(ReportHelper.GetDataSet(dt8, "InflationRates"));
             //GET INFLATION RATE
 
             //GET TOP UP
             DataTable Illustration_TopUp = ss.GetIllustrationTopUpData(Doc);
-            ds.Add(ObtaRa.GetDataSet(Illustration_TopUp, "Illustration_TopUp"));
+            ds.Add(ReportHelper.GetDataSet(Illustration_TopUp, "Illustration_TopUp"));
             //GET TOP UP
 
             //GET RIDERS
             DataTable Illustration_Riders = ss.GetSavedRidersWithDesc(Doc);
-            ds.Add(ObtaRa.GetDataSet(Illustration_Riders, "Illustration_Riders"));
+            ds.Add(ReportHelper.GetDataSet(Illustration_Riders, "Illustration_Riders"));
             //GET RIDERS
            
             
             
             //GET ILLUSTRATION DETAIL
             DataTable Illustration_IllustrationDetails = ss.GetIllustrationDetailMonthWise(Doc);
-            ds.Add(ObtaRa.GetDataSet(Illustration_IllustrationDetails, "Illustration_IllustrationDetails"));
+            ds.Add(ReportHelper.GetDataSet(Illustration_IllustrationDetails, "Illustration_IllustrationDetails"));
             //GET ILLUSTRATION DETAIL
             
             
             //GET INFLATION DATA
             DataTable Illustration_InflationData = ss.GetIllustrationInflationDataMonthWise(Doc, ILLCreationDate);
-            ds.Add(ObtaRa.GetDataSet(Illustration_InflationData, "Illustration_InflationData"));
+            ds.Add(ReportHelper.GetDataSet(Illustration_InflationData, "Illustration_InflationData"));
             //GET INFLATION DATA
             
             //GET TOPUP DATA
             DataTable Illustration_InflationTopUpData = ss.GetIllustrationTopUpDataMonthWise(Doc, ILLCreationDate);
-            ds.Add(ObtaRa.GetDataSet(Illustration_InflationTopUpData, "Illustration_InflationTopUpData"));
+            ds.Add(ReportHelper.GetDataSet(Illustration_InflationTopUpData, "Illustration_InflationTopUpData"));
             //GET TOPUP DATA
             
             
             //GET VFunds
             DataTable Illustration_Funds = ss.GetIllustrationSelectedFunds(Doc);
-            ds.Add(ObtaRa.GetDataSet(Illustration_Funds, "IllustrationFunds"));
+            ds.Add(ReportHelper.GetDataSet(Illustration_Funds, "IllustrationFunds"));
             //GET VFUNDS
 
 
             //GET SAVED FAP
             DataTable Illustration_TopUpFunds = ss.GetSavedFAP(Doc);
-            ds.Add(ObtaRa.GetDataSet(Illustration_TopUpFunds, "Illustration_SelectedTopUp"));
+            ds.Add(ReportHelper.GetDataSet(Illustration_TopUpFunds, "Illustration_SelectedTopUp"));
             //GET SAVED FAP
 
 
             StringBuilder Allocsql = new StringBuilder("SELECT * FROM (SELECT POLICY_TERM,Rate,b.ALLOCATION_NOTES Notes FROM ILAS_SUB_PROD_RATES_SETUP_T a,GLAS_SUB_PRODUCT_SETUP_T b where a.POLICY_TERM IN (1,2,3,4,5) AND a.RATE_TYPE_ID =" + ProjectGlobalValues.RATE_TYPE_ALLOCATION_PERCENTAGE + " AND a.BENEFIT_CODE =" + Doc.BasicBenefitCode.ToString());
             Allocsql.Append(" AND a.SUB_PRODUCT_CODE ='" + Doc.SubProductCode.ToString() + "' AND a.MAIN_PRODUCT_CODE ='" + Doc.MainProductCode.ToString() + "' AND a.org_id='" + Doc.OrgId.ToString() + "' AND b.ORG_ID = a.ORG_ID AND b.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE AND b.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE ORDER BY a.POLICY_TERM ) Pivot( sum(RATE) for POLICY_TERM in (1 Rate1,2 Rate2,3 Rate3,4 Rate4,5 Rate5))");
                DataTable dtAlloc = DB.ExecuteQuery(Allocsql.ToString());
-            ds.Add(ObtaRa.GetDataSet(dtAlloc, "AllocationDetails"));
+            ds.Add(ReportHelper.GetDataSet(dtAlloc, "AllocationDetails"));
 
             StringBuilder bonusSql = new StringBuilder("SELECT POLICY_TERM as YEAR,RATE FROM ILAS_SUB_PROD_RATES_SETUP_T a,GLAS_SUB_PRODUCT_SETUP_T b");
             bonusSql.Append(" WHERE a.RATE_TYPE_ID =" + ProjectGlobalValues.RATE_TYPE_BONUS_ALLOCATION + " AND a.BENEFIT_CODE =" + Doc.BasicBenefitCode.ToString() + " AND a.SUB_PRODUCT_CODE ='" + Doc.SubProductCode.ToString() + "' ");
             bonusSql.Append(" AND a.MAIN_PRODUCT_CODE ='" + Doc.MainProductCode.ToString() + "' AND a.org_id='" + Doc.OrgId.ToString() + "' AND b.ORG_ID = a.ORG_ID AND b.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE ");
             bonusSql.Append(" AND b.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE");
                DataTable dtbonus = DB.ExecuteQuery(bonusSql.ToString());
-            ds.Add(ObtaRa.GetDataSet(dtbonus, "Bonus"));
+            ds.Add(ReportHelper.GetDataSet(dtbonus, "Bonus"));
 
             StringBuilder chargesSql = new StringBuilder(" SELECT * FROM (SELECT RATE_TYPE_ID,RATE FROM ILAS_SUB_PROD_RATES_SETUP_T WHERE ORG_ID ='" + Doc.OrgId.ToString() + "' AND SUB_PRODUCT_CODE ='" + Doc.SubProductCode.ToString() + "' AND MAIN_PRODUCT_CODE ='" + Doc.MainProductCode.ToString() + "' AND BENEFIT_CODE =" + Doc.BasicBenefitCode.ToString() + " AND RATE_TYPE_ID IN (20,21,22)) Pivot( sum(RATE) for RATE_TYPE_ID in (21 AdminCharges,22 IMC, 20 IAC))");
                DataTable dtcharges = DB.ExecuteQuery(chargesSql.ToString());
-            ds.Add(ObtaRa.GetDataSet(dtcharges, "Charges"));
+            ds.Add(ReportHelper.GetDataSet(dtcharges, "Charges"));
 
 
 
@@ -232,7 +232,7 @@ namespace FenleRex.WelneLix.Reports.Illustration
             fundsql.Append(" and e.SETUP_NAME='FUND TYPE' ) nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = 13 AND nob3.ABBREVIATION = c.FUND_TYPE)");
             fundsql.Append(" WHERE a.ORG_ID = '" + Doc.OrgId.ToString() + "' AND c.active = 'Y' AND a.MAIN_PRODUCT_CODE = '" + Doc.MainProductCode.ToString() + "' AND a.SUB_PRODUCT_CODE = '" + Doc.SubProductCode.ToString() + "'");
             DataTable dtfund = DB.ExecuteQuery(fundsql.ToString());
-            ds.Add(ObtaRa.GetDataSet(dtfund, "Funds"));
+            ds.Add(ReportHelper.GetDataSet(dtfund, "Funds"));
 
             int benefitcode = 0;
             foreach (DataRow dr in dt6.Rows)
@@ -278,7 +278,7 @@ namespace FenleRex.WelneLix.Reports.Illustration
             fsql1.Append(" and e.SETUP_NAME='FUND TYPE') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
             fsql1.Append("  " + Doc.GetWhereCondWithAlias("a") + " ) WHERE SerialNo = 1");
                DataTable tb1 = DB.ExecuteQuery(fsql1.ToString());
-            ds.Add(ObtaRa.GetDataSet(tb1, "Illustration_Fund1"));
+            ds.Add(ReportHelper.GetDataSet(tb1, "Illustration_Fund1"));
 
 
             StringBuilder fsql2 = new StringBuilder("SELECT * from (SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, ");
@@ -288,7 +288,7 @@ namespace FenleRex.WelneLix.Reports.Illustration
             fsql2.Append(" and e.SETUP_NAME='FUND TYPE') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
             fsql2.Append("  " + Doc.GetWhereCondWithAlias("a") + " ) WHERE SerialNo = 2");
                DataTable tb2 = DB.ExecuteQuery(fsql2.ToString());
-            ds.Add(ObtaRa.GetDataSet(tb2, "Illustration_Fund2"));
+            ds.Add(ReportHelper.GetDataSet(tb2, "Illustration_Fund2"));
 
 
             StringBuilder fsql3 = new StringBuilder(" SELECT * from (SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, ");
@@ -297,7 +297,7 @@ namespace FenleRex.WelneLix.Reports.Illustration
             fsql3.Append(" where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID and e.SETUP_NAME='FUND TYPE') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
             fsql3.Append("  " + Doc.GetWhereCondWithAlias("a") + " ) WHERE SerialNo = 3");
                DataTable tb3 = DB.ExecuteQuery(fsql3.ToString());
-            ds.Add(ObtaRa.GetDataSet(tb3, "Illustration_Fund3"));
+            ds.Add(ReportHelper.GetDataSet(tb3, "Illustration_Fund3"));
 
 
             StringBuilder fsql4 = new StringBuilder(" SELECT * from (SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, ");
@@ -306,14 +306,14 @@ namespace FenleRex.WelneLix.Reports.Illustration
             fsql4.Append(" where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID and e.SETUP_NAME='FUND TYPE') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
             fsql4.Append("  " + Doc.GetWhereCondWithAlias("a") + " ) WHERE SerialNo = 4");
                DataTable tb4 = DB.ExecuteQuery(fsql4.ToString());
-            ds.Add(ObtaRa.GetDataSet(tb4, "Illustration_Fund4"));
+            ds.Add(ReportHelper.GetDataSet(tb4, "Illustration_Fund4"));
 
             StringBuilder fsql5 = new StringBuilder("SELECT * from (SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, ");
             fsql5.Append(" f.FUND_DESC FundName, " + DBSyntax.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) ");
             fsql5.Append(" LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID ");
             fsql5.Append(" and e.SETUP_NAME='FUND TYPE') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) " + Doc.GetWhereCondWithAlias("a") + " ) WHERE SerialNo = 5");
             DataTable tb5 = DB.ExecuteQuery(fsql5.ToString());
-            ds.Add(ObtaRa.GetDataSet(tb5, "Illustration_Fund5"));
+            ds.Add(ReportHelper.GetDataSet(tb5, "Illustration_Fund5"));
 
             //GET VFUNDS
 

@@ -22,7 +22,7 @@ namespace FenleRex.WelneLix.Reports.Illustration
 
         public void PrepareReport()
         {
-            ObtaRa.ExecuteReport("Reports/Illustration/illustrationRevised.aspx", Request.Form, ReportViewer1, Response);
+            ReportHelper.ExecuteReport("Reports/Illustration/illustrationRevised.aspx", Request.Form, ReportViewer1, Response);
         }
     }
 }

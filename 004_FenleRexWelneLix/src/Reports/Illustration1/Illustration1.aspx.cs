@@ -103,7 +103,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                 OrgReportBuilder.Append(" FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = " + DocObj.OrgId);
 
                 DataTable OrgDs = DB.ExecuteQuery(OrgReportBuilder.ToString());
-                Reports.Add(ObtaRa.GetDataSet(OrgDs, "ORG_DATASET"));
+                Reports.Add(ReportHelper.GetDataSet(OrgDs, "ORG_DATASET"));
                 ReportsService.SetImagePath(OrgDs);
 
                 StringBuilder BasicIllustrationDetails = new StringBuilder("SELECT CASE WHEN NVL(SBPRO.ILLUSTRATION_DETAILS_BASES,'M')= 'M' THEN 'MONTHLY' ELSE 'ANNUALLY' END AS ILLUSTRATION_DETAILS_BASES ,sbpro.DESCRIPTION AS PLAN, IDHT.Master_ref_No AS Application_No, TO_CHAR(a.creation_DATE+ sbpro.validity_days,'" + DateFormats.DD_MON_YYYY_DASH + "') AS ExpiryDate," + DBSyntax.NVL + "(a.TaxStatus,'-') TaxStatus," + DBSyntax.NVL
@@ -141,13 +141,13 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                     illustration_Create_Date = dtBasicIllustrationDetails.Rows[0]["Illustration_create_date"].ToString();
                     proposal_entry_date = dtBasicIllustrationDetails.Rows[0]["PROPOSAL_ENTRY_DATE"].ToString();
                 }
-                Reports.Add(ObtaRa.GetDataSet(dtBasicIllustrationDetails, "Illustration_BasicDetails"));
+                Reports.Add(ReportHelper.GetDataSet(dtBasicIllustrationDetails, "Illustration_BasicDetails"));
 
                 //Rate Change
                 StringBuilder RateChangeDetails = new StringBuilder($"SELECT CASE WHEN EXISTS (SELECT 1 FROM TK_NOMINAL_RATE_SETUP_T WHERE ORG_ID = '{DocObj.OrgId}' " +
                     $"AND TRUNC(NVL(TO_DATE('{proposal_entry_date}', 'DD-MM-YYYY'),TO_DATE('{illustration_Create_Date}', 'DD-MM-YYYY'))) >= TO_DATE('01-02-2024', 'DD-MM-YYYY') ) THEN 'True' ELSE 'False' END AS RESULT FROM DUAL");
                 DataTable dtRateChange = DB.ExecuteQuery(RateChangeDetails.ToString());
-                Reports.Add(ObtaRa.GetDataSet(dtRateChange, "rate_change"));
+                Reports.Add(ReportHelper.GetDataSet(dtRateChange, "rate_change"));
 
 
                 //For Coverage Details
@@ -172,7 +172,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                     + "a.SUM_COVERED, a.BASIC_CONTRIBUTION, a.POLICY_TERM, a.PAYMENT_TERM, nob3.description, a.BASIC_CONTRIBUTION_MODAL");
 
                 DataTable dtCoverageDetails = DB.ExecuteQuery(CoverageDetails.ToString());
-                Reports.Add(ObtaRa.GetDataSet(dtCoverageDetails, "Illustration_CoverageDetails"));
+                Reports.Add(ReportHelper.GetDataSet(dtCoverageDetails, "Illustration_CoverageDetails"));
 
                 //Extra Molarities
                 StringBuilder ExtraMolarityDetails = new StringBuilder("SELECT LISTAGG(RATING_CLASS_DESC,', ' ) WITHIN GROUP (ORDER BY ORDER_BY_ON) RATING_CLASS_DESC  FROM (");
@@ -186,7 +186,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                 ExtraMolarityDetails.Append(" left outer JOIN IL_RATING_CLASS_SETUP_T rt ON (rt.org_id = loading.org_id AND rt.RATING_CLASS_CODE = loading.LOADING_CODE)   ");
                 ExtraMolarityDetails.Append(" WHERE case when dh.endorsement_no>0 then dh.ILLUSTRATION_REF_NO_KEY else dh.BASE_DOC_NO_KEY end ='" + masterRefNo + "' and loading.benefit_code = '" + IlDocObj.BasicBenefitCode + "' ) ");
                 DataTable dtExtraMolarityDetails = DB.ExecuteQuery(ExtraMolarityDetails.ToString());
-                Reports.Add(ObtaRa.GetDataSet(dtExtraMolarityDetails, "ExtraMolarity"));
+                Reports.Add(ReportHelper.GetDataSet(dtExtraMolarityDetails, "ExtraMolarity"));
 
                 //Social Life Questionnaries
                 StringBuilder dr_socialLife = new StringBuilder(" SELECT  " + DBSyntax.NVL + "(listagg(uw.short_desc,',' )" +
@@ -194,7 +194,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                     "on (uw.org_id=pos.org_id and uw.REQ_CODE= pos.uw_code and uw.REQ_TYPE_CODE = pos.REQ_TYPE_CODE and uw.application_id=pos.application_id) ");
                 dr_socialLife.Append(" " + DocObj.GetWhereCondWithAlias("pos"));
                 DataTable dtSocialLife = DB.ExecuteQuery(dr_socialLife.ToString());
-                Reports.Add(ObtaRa.GetDataSet(dtSocialLife, "MedReq"));
+                Reports.Add(ReportHelper.GetDataSet(dtSocialLife, "MedReq"));
 
                 //Growth rates
                 StringBuilder BenefitCode = new StringBuilder(" SELECT BENEFIT_CODE FROM GLAS_SUB_PROD_BENEFIT_MAP_T WHERE ORG_ID='" + DocObj.OrgId + $"' AND MAIN_PRODUCT_CODE = '{MainProdCode}' ");
@@ -206,27 +206,27 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                     $"TRUNC(NVL(TO_DATE('{proposal_entry_date}', 'DD-MM-YYYY'),TO_DATE('{illustration_Create_Date}', 'DD-MM-YYYY'))) between trunc(EFFECTIVE_START_DATE) and nvl(EFFECTIVE_END_DATE,sysdate) " +
                     " ORDER BY RATE)a) Pivot( sum(RATE) for RATE_ID in (1 Rate1,2 Rate2,3 Rate3))");
                 DataTable dtRates = DB.ExecuteQuery(Rates.ToString());
-                Reports.Add(ObtaRa.GetDataSet(dtRates, "GrowthRates"));
+                Reports.Add(ReportHelper.GetDataSet(dtRates, "GrowthRates"));
 
                 // Inflation Rates
                 string InflationRatesQuery = "select * from (select rownum RATE_ID, a.RATE from (SELECT RATE " +
                     " FROM TK_INFLATION_RATE_SETUP_T WHERE ORG_ID='" + DocObj.OrgId + "'  AND  " +
                     $"TRUNC(NVL(TO_DATE('{proposal_entry_date}', 'DD-MM-YYYY'),TO_DATE('{illustration_Create_Date}', 'DD-MM-YYYY'))) between trunc(EFFECTIVE_START_DATE) and nvl(EFFECTIVE_END_DATE,sysdate) ORDER BY RATE)a) Pivot( sum(RATE) for RATE_ID in (1 Rate1,2 Rate2,3 Rate3))";
                 DataTable dtInflationRates = DB.ExecuteQuery(InflationRatesQuery);
-                Reports.Add(ObtaRa.GetDataSet(dtInflationRates, "InflationRates"));
+                Reports.Add(ReportHelper.GetDataSet(dtInflationRates, "InflationRates"));
 
                 string year_month = GetDetailBasesMode(IlDocObj);
 
                 //For All TopUpsData
                 DataTable dt_TopUp = Service.GetIllustrationTopUpDataYearly(DocObj);
-                Reports.Add(ObtaRa.GetDataSet(dt_TopUp, "Illustration_TopUp"));
+                Reports.Add(ReportHelper.GetDataSet(dt_TopUp, "Illustration_TopUp"));
 
                 //Get Add on Riders Data
                 DataTable dtAddOn = Service.GetSavedRidersWithDesc(DocObj);
-                Reports.Add(ObtaRa.GetDataSet(dtAddOn, "Illustration_Riders"));
+                Reports.Add(ReportHelper.GetDataSet(dtAddOn, "Illustration_Riders"));
 
                 DataTable dt_IllstrationDetails = Service.GetIllustrationDetailYearWise(DocObj);
-                Reports.Add(ObtaRa.GetDataSet(dt_IllstrationDetails, "Illustration_IllustrationDetails"));
+                Reports.Add(ReportHelper.GetDataSet(dt_IllstrationDetails, "Illustration_IllustrationDetails"));
 
                 string ApplicationDate = proposal_entry_date;
                 if (string.IsNullOrEmpty(proposal_entry_date))
@@ -238,17 +238,17 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                 else
                     dt_InflationData = Service.GetIllustrationInflationDataMonthWise(DocObj, ApplicationDate);
 
-                Reports.Add(ObtaRa.GetDataSet(dt_InflationData, "Illustration_InflationData"));
+                Reports.Add(ReportHelper.GetDataSet(dt_InflationData, "Illustration_InflationData"));
 
                 DataTable dt_InflationTopUpData = Service.GetIllustrationTopUpDataYearly(DocObj, ApplicationDate);
-                Reports.Add(ObtaRa.GetDataSet(dt_InflationTopUpData, "Illustration_InflationTopUpData"));
+                Reports.Add(ReportHelper.GetDataSet(dt_InflationTopUpData, "Illustration_InflationTopUpData"));
 
                 DataTable dtFunds = Service.GetIllustrationSelectedFunds(DocObj);
-                Reports.Add(ObtaRa.GetDataSet(dtFunds, "IllustrationFunds"));
+                Reports.Add(ReportHelper.GetDataSet(dtFunds, "IllustrationFunds"));
 
                 //For Selected Top Ups
                 DataTable dt_SelectedTopUp = Service.GetSavedFAP(DocObj);
-                Reports.Add(ObtaRa.GetDataSet(dt_SelectedTopUp, "Illustration_SelectedTopUp"));
+                Reports.Add(ReportHelper.GetDataSet(dt_SelectedTopUp, "Illustration_SelectedTopUp"));
 
                 
                 string Allocationdetails = "SELECT * FROM (SELECT POLICY_TERM,Rate,b.ALLOCATION_NOTES Notes FROM " +
@@ -257,7 +257,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                     DocObj.SubProductCode + "' AND a.MAIN_PRODUCT_CODE ='" + DocObj.MainProductCode + $"' AND a.org_id='{DocObj.OrgId}' AND b.ORG_ID = a.ORG_ID AND b.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE " +
                     $"AND b.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE ORDER BY a.POLICY_TERM ) Pivot( sum(RATE) for POLICY_TERM in (1 Rate1,2 Rate2,3 Rate3,4 Rate4,5 Rate5))";
                 DataTable dtAllocation = DB.ExecuteQuery(Allocationdetails);
-                Reports.Add(ObtaRa.GetDataSet(dtAllocation, "AllocationDetails"));
+                Reports.Add(ReportHelper.GetDataSet(dtAllocation, "AllocationDetails"));
 
                 //For bonus rates  
                 StringBuilder Bonusdetails = new StringBuilder("SELECT POLICY_TERM as YEAR,RATE FROM ILAS_SUB_PROD_RATES_SETUP_T a,GLAS_SUB_PRODUCT_SETUP_T b");
@@ -265,7 +265,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                 Bonusdetails.Append(" AND a.MAIN_PRODUCT_CODE ='" + DocObj.MainProductCode + "' " + $"AND a.org_id='{DocObj.OrgId}' AND b.ORG_ID = a.ORG_ID AND b.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE ");
                 Bonusdetails.Append($"AND b.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE");
                 DataTable dtBonus = DB.ExecuteQuery(Bonusdetails.ToString());
-                Reports.Add(ObtaRa.GetDataSet(dtBonus, "Bonus"));
+                Reports.Add(ReportHelper.GetDataSet(dtBonus, "Bonus"));
 
                 StringBuilder ChargesBonus = new StringBuilder($" SELECT * FROM (SELECT RATE_TYPE_ID,RATE FROM " +
                     $"ILAS_SUB_PROD_RATES_SETUP_T WHERE ORG_ID ='{DocObj.OrgId}' " +
@@ -275,7 +275,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                     $"AND RATE_TYPE_ID IN (20,21,22)) Pivot( sum(RATE) for RATE_TYPE_ID in (21 AdminCharges,22 IMC, 20 IAC))");
 
                 DataTable dtChargesBonus = DB.ExecuteQuery(ChargesBonus.ToString());
-                Reports.Add(ObtaRa.GetDataSet(dtChargesBonus, "Charges"));
+                Reports.Add(ReportHelper.GetDataSet(dtChargesBonus, "Charges"));
 
                 StringBuilder Fundsdetails = new StringBuilder("SELECT nob3.description, c.FUND_DESC,CASE WHEN c.RISK_PROFILE ='H' THEN 'High' WHEN c.RISK_PROFILE ='M' THEN 'Medium' " +
                     "WHEN c.RISK_PROFILE ='L' THEN 'Low'  ELSE '-' END AS RiskProfile,");
@@ -286,14 +286,14 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                 Fundsdetails.Append(" WHERE a.ORG_ID = '" + DocObj.OrgId + "' AND c.active = 'Y' AND a.MAIN_PRODUCT_CODE = '" + DocObj.MainProductCode + "' AND a.SUB_PRODUCT_CODE = '" + DocObj.SubProductCode + "'");
 
                 DataTable dtFund = DB.ExecuteQuery(Fundsdetails.ToString());
-                Reports.Add(ObtaRa.GetDataSet(dtFund, "Funds"));
+                Reports.Add(ReportHelper.GetDataSet(dtFund, "Funds"));
 
                 StringBuilder FndsDetails = new StringBuilder("SELECT f.FUND_DESC AS Fund_Desc, TO_CHAR(TRUNC(f.LAUNCH_DATE),'DD-MON-YYYY') Fund_Date ");
                 FndsDetails.Append(" FROM TK_ILL_POS_FUNDS a ");
                 FndsDetails.Append(" LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) ");
                 FndsDetails.Append(" " + DB.GetWhereFromParamWithAlias(DocObj.GetWhereParams, "a") + " ");
                 DataTable dt_FndsDetails = DB.ExecuteQuery(FndsDetails.ToString(), DocObj.GetWhereParams);
-                Reports.Add(ObtaRa.GetDataSet(dt_FndsDetails, "FundsNew"));
+                Reports.Add(ReportHelper.GetDataSet(dt_FndsDetails, "FundsNew"));
 
                 SetBenefitCode(dtBenefitCode);      // For Benefit Code 
                 DocumentHeaderModelILAS HdObj = new DocumentHeaderModelILAS() { OrgId = Convert.ToInt32(DocObj.OrgId), MainProductCode = Convert.ToInt32(MainProdCode), BranchId = Convert.ToInt32(DocObj.BranchId), ApplicationId = AppId, DocNo = DocNo, IssueCount = IssueCount, SubProductCode = Convert.ToInt32(SubProductCode), BenefitCode = this.BenefitCode };
@@ -327,7 +327,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                 fundsDetails.Append(" and e.SETUP_NAME='" + "FUND TYPE" + "') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
                 fundsDetails.Append("  " + DocObj.GetWhereCondWithAlias("a") + " ) WHERE SerialNo = 1");
                 DataTable dt_fund1 = DB.ExecuteQuery(fundsDetails.ToString());
-                Reports.Add(ObtaRa.GetDataSet(dt_fund1, "Illustration_Fund1"));
+                Reports.Add(ReportHelper.GetDataSet(dt_fund1, "Illustration_Fund1"));
 
                 //fund 2
                 StringBuilder fundsDetails2 = new StringBuilder("SELECT * from (SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, " +
@@ -338,7 +338,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                 fundsDetails2.Append(" and e.SETUP_NAME='" + "FUND TYPE" + "') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
                 fundsDetails2.Append("  " + DocObj.GetWhereCondWithAlias("a") + " ) WHERE SerialNo = 2");
                 DataTable dt_fund2 = DB.ExecuteQuery(fundsDetails2.ToString());
-                Reports.Add(ObtaRa.GetDataSet(dt_fund2, "Illustration_Fund2"));
+                Reports.Add(ReportHelper.GetDataSet(dt_fund2, "Illustration_Fund2"));
 
                 //fund3
                 StringBuilder fundsDetails3 = new StringBuilder(" SELECT * from (SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, " +
@@ -349,7 +349,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                 fundsDetails3.Append(" and e.SETUP_NAME='" + "FUND TYPE" + "') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
                 fundsDetails3.Append("  " + DocObj.GetWhereCondWithAlias("a") + " ) WHERE SerialNo = 3");
                 DataTable dt_fund3 = DB.ExecuteQuery(fundsDetails3.ToString());
-                Reports.Add(ObtaRa.GetDataSet(dt_fund3, "Illustration_Fund3"));
+                Reports.Add(ReportHelper.GetDataSet(dt_fund3, "Illustration_Fund3"));
 
                 //fund4
                 StringBuilder fundsDetails4 = new StringBuilder(" SELECT * from (SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, " +
@@ -360,7 +360,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                 fundsDetails4.Append(" and e.SETUP_NAME='" + "FUND TYPE" + "') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
                 fundsDetails4.Append("  " + DocObj.GetWhereCondWithAlias("a") + " ) WHERE SerialNo = 4");
                 DataTable dt_fund4 = DB.ExecuteQuery(fundsDetails4.ToString());
-                Reports.Add(ObtaRa.GetDataSet(dt_fund4, "Illustration_Fund4"));
+                Reports.Add(ReportHelper.GetDataSet(dt_fund4, "Illustration_Fund4"));
 
                 //fund5
                 StringBuilder fundsDetails5 = new StringBuilder("SELECT * from (SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, " +
@@ -371,7 +371,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                 fundsDetails5.Append(" GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID ");
                 fundsDetails5.Append(" and e.SETUP_NAME='" + "FUND TYPE" + "') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) " + DocObj.GetWhereCondWithAlias("a") + " ) WHERE SerialNo = 5");
                 DataTable dt_fund5 = DB.ExecuteQuery(fundsDetails5.ToString());
-                Reports.Add(ObtaRa.GetDataSet(dt_fund5, "Illustration_Fund5"));
+                Reports.Add(ReportHelper.GetDataSet(dt_fund5, "Illustration_Fund5"));
 
                 RdlcReportModel ReportParams = new RdlcReportModel();
                 ReportParams.ReportPath = Server.MapPath("../Illustration1/Illustration1.rdlc");
@@ -386,12 +386,12 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                 ReportParams.DataSources = Reports;
                 ReportParams.ReportParameters = parameters.ToArray();
                 ReportParams.RenderPDFOnly = !string.IsNullOrEmpty(Type);
-                ObtaRa.PrepareReport(ReportParams, ReportViewer1, Response);
+                ReportHelper.PrepareReport(ReportParams, ReportViewer1, Response);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
 
@@ -475,7 +475,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                 {
                     illustration_Create_Date = dtBasicIllustrationDetails.Rows[0]["Illustration_create_date"].ToString();
                 }
-                Reports.Add(ObtaRa.GetDataSet(dtBasicIllustrationDetails, "Illustration_BasicDetails"));
+                Reports.Add(ReportHelper.GetDataSet(dtBasicIllustrationDetails, "Illustration_BasicDetails"));
 
                 //For Coverage Details
                 StringBuilder CoverageDetails = new StringBuilder("SELECT " + DBSyntax.NVL + "(TRIM(TO_CHAR(to_number(Sum(a.BASIC_CONTRIBUTION_MODAL)), '999,999,999,999,999')),0) TotalContribution,ALLOCATION_NOTES ALLOCATIONNOTES, "
@@ -499,7 +499,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                     + "a.SUM_COVERED, a.BASIC_CONTRIBUTION, a.POLICY_TERM, a.PAYMENT_TERM, nob3.description, a.BASIC_CONTRIBUTION_MODAL");
 
                 DataTable dtCoverageDetails = DB.ExecuteQuery(CoverageDetails.ToString());
-                Reports.Add(ObtaRa.GetDataSet(dtCoverageDetails, "Illustration_CoverageDetails"));
+                Reports.Add(ReportHelper.GetDataSet(dtCoverageDetails, "Illustration_CoverageDetails"));
 
                 //Extra Molarities
                 StringBuilder ExtraMolarityDetails = new StringBuilder("SELECT LISTAGG(RATING_CLASS_DESC,', ' ) WITHIN GROUP (ORDER BY ORDER_BY_ON) RATING_CLASS_DESC  FROM (");
@@ -513,7 +513,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                 ExtraMolarityDetails.Append(" left outer JOIN IL_RATING_CLASS_SETUP_T rt ON (rt.org_id = loading.org_id AND rt.RATING_CLASS_CODE = loading.LOADING_CODE)   ");
                 ExtraMolarityDetails.Append(" WHERE case when dh.endorsement_no>0 then dh.ILLUSTRATION_REF_NO_KEY else dh.BASE_DOC_NO_KEY end ='" + masterRefNo + "' and loading.benefit_code = '" + IlDocObj.BasicBenefitCode + "' ) ");
                 DataTable dtExtraMolarityDetails = DB.ExecuteQuery(ExtraMolarityDetails.ToString());
-                Reports.Add(ObtaRa.GetDataSet(dtExtraMolarityDetails, "ExtraMolarity"));
+                Reports.Add(ReportHelper.GetDataSet(dtExtraMolarityDetails, "ExtraMolarity"));
 
                 //Social Life Questionnaries
                 StringBuilder dr_socialLife = new StringBuilder(" SELECT  " + DBSyntax.NVL + "(listagg(uw.short_desc,',' )" +
@@ -521,7 +521,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                     "on (uw.org_id=pos.org_id and uw.REQ_CODE= pos.uw_code and uw.REQ_TYPE_CODE = pos.REQ_TYPE_CODE and uw.application_id=pos.application_id) ");
                 dr_socialLife.Append(" " + DocObj.GetWhereCondWithAlias("pos"));
                 DataTable dtSocialLife = DB.ExecuteQuery(dr_socialLife.ToString());
-                Reports.Add(ObtaRa.GetDataSet(dtSocialLife, "MedReq"));
+                Reports.Add(ReportHelper.GetDataSet(dtSocialLife, "MedReq"));
 
                 //Growth rates
                 StringBuilder BenefitCode = new StringBuilder(" SELECT BENEFIT_CODE FROM GLAS_SUB_PROD_BENEFIT_MAP_T WHERE ORG_ID='" + DocObj.OrgId + $"' AND MAIN_PRODUCT_CODE = '{MainProdCode}' ");
@@ -533,31 +533,31 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                     $"TO_DATE('{illustration_Create_Date}','DD-MM-YYYY') between trunc(EFFECTIVE_START_DATE) and nvl(EFFECTIVE_END_DATE,sysdate) " +
                     " ORDER BY RATE)a) Pivot( sum(RATE) for RATE_ID in (1 Rate1,2 Rate2,3 Rate3))");
                 DataTable dtRates = DB.ExecuteQuery(Rates.ToString());
-                Reports.Add(ObtaRa.GetDataSet(dtRates, "GrowthRates"));
+                Reports.Add(ReportHelper.GetDataSet(dtRates, "GrowthRates"));
 
                 //For Top Up 
                 DataTable dt_TopUp = Service.GetIllustrationTopUpData(DocObj);
-                Reports.Add(ObtaRa.GetDataSet(dt_TopUp, "Illustration_TopUp"));
+                Reports.Add(ReportHelper.GetDataSet(dt_TopUp, "Illustration_TopUp"));
 
                 //Get Add on Riders Data
                 DataTable dtAddOn = Service.GetSavedRidersWithDesc(DocObj);
-                Reports.Add(ObtaRa.GetDataSet(dtAddOn, "Illustration_Riders"));
+                Reports.Add(ReportHelper.GetDataSet(dtAddOn, "Illustration_Riders"));
 
                 DataTable dt_IllstrationDetails = Service.GetIllustrationDetailMonthWise(DocObj, false);
-                Reports.Add(ObtaRa.GetDataSet(dt_IllstrationDetails, "Illustration_IllustrationDetails"));
+                Reports.Add(ReportHelper.GetDataSet(dt_IllstrationDetails, "Illustration_IllustrationDetails"));
 
                 DataTable dt_InflationData = Service.GetIllustrationInflationDataMonthWise(DocObj);
-                Reports.Add(ObtaRa.GetDataSet(dt_InflationData, "Illustration_InflationData"));
+                Reports.Add(ReportHelper.GetDataSet(dt_InflationData, "Illustration_InflationData"));
 
                 DataTable dt_InflationTopUpData = Service.GetIllustrationTopUpDataMonthWise(DocObj);
-                Reports.Add(ObtaRa.GetDataSet(dt_InflationTopUpData, "Illustration_InflationTopUpData"));
+                Reports.Add(ReportHelper.GetDataSet(dt_InflationTopUpData, "Illustration_InflationTopUpData"));
 
                 DataTable dtFunds = Service.GetIllustrationSelectedFunds(DocObj);
-                Reports.Add(ObtaRa.GetDataSet(dtFunds, "IllustrationFunds"));
+                Reports.Add(ReportHelper.GetDataSet(dtFunds, "IllustrationFunds"));
 
                 //For Selected Top Ups
                 DataTable dt_SelectedTopUp = Service.GetSavedFAP(DocObj);
-                Reports.Add(ObtaRa.GetDataSet(dt_SelectedTopUp, "Illustration_SelectedTopUp"));
+                Reports.Add(ReportHelper.GetDataSet(dt_SelectedTopUp, "Illustration_SelectedTopUp"));
 
                 string Allocationdetails = "SELECT * FROM (SELECT POLICY_TERM,Rate,b.ALLOCATION_NOTES Notes FROM " +
                     $"ILAS_SUB_PROD_RATES_SETUP_T a,GLAS_SUB_PRODUCT_SETUP_T b where a.POLICY_TERM IN (1,2,3,4,5) AND a.RATE_TYPE_ID =" +
@@ -565,7 +565,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                     DocObj.SubProductCode + "' AND a.MAIN_PRODUCT_CODE ='" + DocObj.MainProductCode + $"' AND a.org_id='{DocObj.OrgId}' AND b.ORG_ID = a.ORG_ID AND b.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE " +
                     $"AND b.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE ORDER BY a.POLICY_TERM ) Pivot( sum(RATE) for POLICY_TERM in (1 Rate1,2 Rate2,3 Rate3,4 Rate4,5 Rate5))";
                 DataTable dtAllocation = DB.ExecuteQuery(Allocationdetails);
-                Reports.Add(ObtaRa.GetDataSet(dtAllocation, "AllocationDetails"));
+                Reports.Add(ReportHelper.GetDataSet(dtAllocation, "AllocationDetails"));
 
                 //For bonus rates                
                 StringBuilder Bonusdetails = new StringBuilder("SELECT POLICY_TERM as YEAR,RATE FROM ILAS_SUB_PROD_RATES_SETUP_T a,GLAS_SUB_PRODUCT_SETUP_T b");
@@ -573,7 +573,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                 Bonusdetails.Append(" AND a.MAIN_PRODUCT_CODE ='" + DocObj.MainProductCode + "' " + $"AND a.org_id='{DocObj.OrgId}' AND b.ORG_ID = a.ORG_ID AND b.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE ");
                 Bonusdetails.Append($"AND b.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE");
                 DataTable dtBonus = DB.ExecuteQuery(Bonusdetails.ToString());
-                Reports.Add(ObtaRa.GetDataSet(dtBonus, "Bonus"));
+                Reports.Add(ReportHelper.GetDataSet(dtBonus, "Bonus"));
 
                 StringBuilder ChargesBonus = new StringBuilder($" SELECT * FROM (SELECT RATE_TYPE_ID,RATE FROM " +
                     $"ILAS_SUB_PROD_RATES_SETUP_T WHERE ORG_ID ='{DocObj.OrgId}' " +
@@ -582,7 +582,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                     $"AND BENEFIT_CODE ={DocObj.BasicBenefitCode} " +
                     $"AND RATE_TYPE_ID IN (20,21,22)) Pivot( sum(RATE) for RATE_TYPE_ID in (21 AdminCharges,22 IMC, 20 IAC))");
                 DataTable dtChargesBonus = DB.ExecuteQuery(ChargesBonus.ToString());
-                Reports.Add(ObtaRa.GetDataSet(dtChargesBonus, "Charges"));
+                Reports.Add(ReportHelper.GetDataSet(dtChargesBonus, "Charges"));
 
                 StringBuilder Fundsdetails = new StringBuilder("SELECT nob3.description, c.FUND_DESC,CASE WHEN c.RISK_PROFILE ='H' THEN 'High' WHEN c.RISK_PROFILE ='M' THEN 'Medium' " +
                     "WHEN c.RISK_PROFILE ='L' THEN 'Low'  ELSE '-' END AS RiskProfile,");
@@ -593,7 +593,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                 Fundsdetails.Append(" WHERE a.ORG_ID = '" + DocObj.OrgId + "' AND c.active = 'Y' AND a.MAIN_PRODUCT_CODE = '" + DocObj.MainProductCode + "' AND a.SUB_PRODUCT_CODE = '" + DocObj.SubProductCode + "'");
 
                 DataTable dtFund = DB.ExecuteQuery(Fundsdetails.ToString());
-                Reports.Add(ObtaRa.GetDataSet(dtFund, "Funds"));
+                Reports.Add(ReportHelper.GetDataSet(dtFund, "Funds"));
 
                 SetBenefitCode(dtBenefitCode);      // For Benefit Code 
                 DocumentHeaderModelILAS HdObj = new DocumentHeaderModelILAS() { OrgId = Convert.ToInt32(DocObj.OrgId), MainProductCode = Convert.ToInt32(MainProdCode), BranchId = Convert.ToInt32(DocObj.BranchId), ApplicationId = AppId, DocNo = DocNo, IssueCount = IssueCount, SubProductCode = Convert.ToInt32(SubProductCode), BenefitCode = this.BenefitCode };
@@ -628,7 +628,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                 fundsDetails.Append(" and e.SETUP_NAME='" + "FUND TYPE" + "') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
                 fundsDetails.Append("  " + DocObj.GetWhereCondWithAlias("a") + " ) WHERE SerialNo = 1");
                 DataTable dt_fund1 = DB.ExecuteQuery(fundsDetails.ToString());
-                Reports.Add(ObtaRa.GetDataSet(dt_fund1, "Illustration_Fund1"));
+                Reports.Add(ReportHelper.GetDataSet(dt_fund1, "Illustration_Fund1"));
 
                 //fund 2
                 StringBuilder fundsDetails2 = new StringBuilder("SELECT * from (SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, " +
@@ -639,7 +639,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                 fundsDetails2.Append(" and e.SETUP_NAME='" + "FUND TYPE" + "') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
                 fundsDetails2.Append("  " + DocObj.GetWhereCondWithAlias("a") + " ) WHERE SerialNo = 2");
                 DataTable dt_fund2 = DB.ExecuteQuery(fundsDetails2.ToString());
-                Reports.Add(ObtaRa.GetDataSet(dt_fund2, "Illustration_Fund2"));
+                Reports.Add(ReportHelper.GetDataSet(dt_fund2, "Illustration_Fund2"));
 
                 //fund3
                 StringBuilder fundsDetails3 = new StringBuilder(" SELECT * from (SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, " +
@@ -650,7 +650,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                 fundsDetails3.Append(" and e.SETUP_NAME='" + "FUND TYPE" + "') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
                 fundsDetails3.Append("  " + DocObj.GetWhereCondWithAlias("a") + " ) WHERE SerialNo = 3");
                 DataTable dt_fund3 = DB.ExecuteQuery(fundsDetails3.ToString());
-                Reports.Add(ObtaRa.GetDataSet(dt_fund3, "Illustration_Fund3"));
+                Reports.Add(ReportHelper.GetDataSet(dt_fund3, "Illustration_Fund3"));
 
                 //fund4
                 StringBuilder fundsDetails4 = new StringBuilder(" SELECT * from (SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, " +
@@ -661,7 +661,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                 fundsDetails4.Append(" and e.SETUP_NAME='" + "FUND TYPE" + "') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
                 fundsDetails4.Append("  " + DocObj.GetWhereCondWithAlias("a") + " ) WHERE SerialNo = 4");
                 DataTable dt_fund4 = DB.ExecuteQuery(fundsDetails4.ToString());
-                Reports.Add(ObtaRa.GetDataSet(dt_fund4, "Illustration_Fund4"));
+                Reports.Add(ReportHelper.GetDataSet(dt_fund4, "Illustration_Fund4"));
 
                 //fund5
                 StringBuilder fundsDetails5 = new StringBuilder("SELECT * from (SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, " +
@@ -672,7 +672,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
                 fundsDetails5.Append(" GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID ");
                 fundsDetails5.Append(" and e.SETUP_NAME='" + "FUND TYPE" + "') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) " + DocObj.GetWhereCondWithAlias("a") + " ) WHERE SerialNo = 5");
                 DataTable dt_fund5 = DB.ExecuteQuery(fundsDetails5.ToString());
-                Reports.Add(ObtaRa.GetDataSet(dt_fund5, "Illustration_Fund5"));
+                Reports.Add(ReportHelper.GetDataSet(dt_fund5, "Illustration_Fund5"));
 
                 List<ReportParameter> parameters = new List<ReportParameter>();
                 parameters.Add(new ReportParameter("UserName", UserGlobals.GetUserName()));
@@ -688,7 +688,7 @@ namespace FenleRex.WelneLix.Reports.Illustration1
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
 
             return ReportData;

@@ -147,7 +147,7 @@ namespace FenleRex.WelneLix.Reports.InvestigationSettlementLetter
 
                 var dtReqLetter = DB.ExecuteQuery(ReqLetterQuery);
 
-                reportDS.Add(ObtaRa.GetDataSet(dtReqLetter, "RequirementLetter"));
+                reportDS.Add(ReportHelper.GetDataSet(dtReqLetter, "RequirementLetter"));
 
 
                 string InvestPaymentQuery = @"SELECT DISTINCT
@@ -179,7 +179,7 @@ namespace FenleRex.WelneLix.Reports.InvestigationSettlementLetter
                                             and vd1.VOUCHER_NO = vh.VOUCHER_NO)";
 
                 var dtInvestPay = DB.ExecuteQuery(InvestPaymentQuery);
-                reportDS.Add(ObtaRa.GetDataSet(dtInvestPay, "investinagtionPayment"));
+                reportDS.Add(ReportHelper.GetDataSet(dtInvestPay, "investinagtionPayment"));
 
 
 
@@ -189,7 +189,7 @@ namespace FenleRex.WelneLix.Reports.InvestigationSettlementLetter
 
                 var dtORGSet = DB.ExecuteQuery(OrgDataSetQuery);
 
-                reportDS.Add(ObtaRa.GetDataSet(dtORGSet, "OrgDataSet"));
+                reportDS.Add(ReportHelper.GetDataSet(dtORGSet, "OrgDataSet"));
                 ReportsService.SetImagePath(dtORGSet);
 
 
@@ -200,13 +200,13 @@ namespace FenleRex.WelneLix.Reports.InvestigationSettlementLetter
                 hModal.DataSources = reportDS;
                 hModal.ReportParameters = listParam.ToArray();
 
-                ObtaRa.PrepareReport(hModal, ReportViewer1, null);
+                ReportHelper.PrepareReport(hModal, ReportViewer1, null);
             }
 
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
     }

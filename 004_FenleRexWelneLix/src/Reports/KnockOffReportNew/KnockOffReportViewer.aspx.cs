@@ -49,9 +49,9 @@ namespace FenleRex.WelneLix.Reports.KnockOffReportNew
                 {
                     case "RR":
                         DataTable ReceiptRptData = GetReceiptReportData(OrgId, DateFrom, DateTo);
-                        dataSources.Add(ObtaRa.GetDataSet(ReceiptRptData, "Receipt"));
+                        dataSources.Add(ReportHelper.GetDataSet(ReceiptRptData, "Receipt"));
                         DataTable orgdataImagePath = DB.ExecuteQuery(query_logo(OrgId));
-                        dataSources.Add(ObtaRa.GetDataSet(orgdataImagePath, "OrgDataSet"));
+                        dataSources.Add(ReportHelper.GetDataSet(orgdataImagePath, "OrgDataSet"));
                         ReportsService.SetImagePath(orgdataImagePath);
                         parameters.Add(new ReportParameter("DateFrom", DateFrom));
                         parameters.Add(new ReportParameter("DateTo", DateTo));
@@ -63,9 +63,9 @@ namespace FenleRex.WelneLix.Reports.KnockOffReportNew
 
                     case "KR":
                         DataTable data = GetKnockOffDetailData(DateFrom, DateTo);
-                        dataSources.Add(ObtaRa.GetDataSet(data, "KnockOff"));
+                        dataSources.Add(ReportHelper.GetDataSet(data, "KnockOff"));
                         DataTable orgdata8ImagePath = DB.ExecuteQuery(query_logo(OrgId));
-                        dataSources.Add(ObtaRa.GetDataSet(orgdata8ImagePath, "OrgDataSet"));
+                        dataSources.Add(ReportHelper.GetDataSet(orgdata8ImagePath, "OrgDataSet"));
                         ReportsService.SetImagePath(orgdata8ImagePath);
                         parameters.Add(new ReportParameter("DateFrom", DateFrom));
                         parameters.Add(new ReportParameter("DateTo", DateTo));
@@ -76,9 +76,9 @@ namespace FenleRex.WelneLix.Reports.KnockOffReportNew
                     case "OS":
 
                         DataTable OsAdviceData = GetOsAdviceAgeingDetailData(AsDate);
-                        dataSources.Add(ObtaRa.GetDataSet(OsAdviceData, "OsAdvice"));
+                        dataSources.Add(ReportHelper.GetDataSet(OsAdviceData, "OsAdvice"));
                         DataTable orgdata9ImagePath = DB.ExecuteQuery(query_logo(OrgId));
-                        dataSources.Add(ObtaRa.GetDataSet(orgdata9ImagePath, "OrgDataSet"));
+                        dataSources.Add(ReportHelper.GetDataSet(orgdata9ImagePath, "OrgDataSet"));
                         ReportsService.SetImagePath(orgdata9ImagePath);
                         parameters.Add(new ReportParameter("AsDate", AsDate));
                         parameters.Add(new ReportParameter("ImagePath", orgdata9ImagePath.Rows[0]["ImageData"].ToString()));
@@ -89,9 +89,9 @@ namespace FenleRex.WelneLix.Reports.KnockOffReportNew
                         rdclReport.ReportPath = Server.MapPath("../CheckIssuance/CheckIssuance.rdlc");
 
                         DataTable CheckIssuanceData = GetChequeIssuanceData(DateFrom,DateTo);
-                        dataSources.Add(ObtaRa.GetDataSet(CheckIssuanceData, "CheckIssuance"));
+                        dataSources.Add(ReportHelper.GetDataSet(CheckIssuanceData, "CheckIssuance"));
                         DataTable orgdata10ImagePath = DB.ExecuteQuery(query_logo(OrgId));
-                        dataSources.Add(ObtaRa.GetDataSet(orgdata10ImagePath, "OrgDataSet"));
+                        dataSources.Add(ReportHelper.GetDataSet(orgdata10ImagePath, "OrgDataSet"));
                         ReportsService.SetImagePath(orgdata10ImagePath);
                         rdclReport.DataSources = dataSources;
                         parameters.Add(new ReportParameter("DateFrom", DateFrom));
@@ -101,13 +101,13 @@ namespace FenleRex.WelneLix.Reports.KnockOffReportNew
                         break;
                 }
                 rdclReport.ReportParameters = parameters.ToArray();
-                ObtaRa.PrepareReport(rdclReport, ReportViewer1, null);
+                ReportHelper.PrepareReport(rdclReport, ReportViewer1, null);
 
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
 

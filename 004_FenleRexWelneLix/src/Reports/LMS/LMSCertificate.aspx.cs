@@ -89,7 +89,7 @@ namespace FenleRex.WelneLix.Reports.LMS
 
                 DataTable dt = DB.ExecuteQuery(query.ToString(), parameters.ToArray());
 
-                reportDataSource.Add(ObtaRa.GetDataSet(dt, "Certificate"));
+                reportDataSource.Add(ReportHelper.GetDataSet(dt, "Certificate"));
 
                 var imgQuery = @" SELECT org.LOGO_IMAGE,org.ORG_DESC,org.ORGANIZATION_ADDRESS2,org.EMAIL,org.WEBSITE,org.UAN,org.PHONENUMBER
                 FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = :OrgId";
@@ -112,12 +112,12 @@ namespace FenleRex.WelneLix.Reports.LMS
                 parameter.DataSources = reportDataSource;
                 parameter.ReportParameters = reportParameter.ToArray();
                 parameter.RenderPDFOnly = !string.IsNullOrEmpty(pType);
-                ObtaRa.PrepareReport(parameter, ReportViewer1, Response);
+                ReportHelper.PrepareReport(parameter, ReportViewer1, Response);
             }
             catch (System.Exception ex)
             {
                 LogHelper.WriteError(ex);
-                WelneLix.CalvoVio.ObtaRa.WriteError(Response, ex);
+                WelneLix.CalvoVio.ReportHelper.WriteError(Response, ex);
             }
         }
     }

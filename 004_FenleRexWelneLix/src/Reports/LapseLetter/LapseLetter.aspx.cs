@@ -60,7 +60,7 @@ namespace FenleRex.WelneLix.Reports.LapseLetter
         {
             // The shared helper builds the whole letter from the posted form; the path names this
             // page's report.
-            ObtaRa.ExecuteReport("Reports/LapseLetter/LapseLetter.aspx", Request.Form, ReportViewer1, Response);
+            ReportHelper.ExecuteReport("Reports/LapseLetter/LapseLetter.aspx", Request.Form, ReportViewer1, Response);
         }
     }
 }

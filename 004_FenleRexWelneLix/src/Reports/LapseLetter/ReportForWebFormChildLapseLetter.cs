@@ -217,7 +217,7 @@ namespace FenleRex.WelneLix.Reports.LapseLetter
 
             }
 
-            reportDataSource.Add(ObtaRa.GetDataSet(tblLapseLetterHeader, "WL"));
+            reportDataSource.Add(ReportHelper.GetDataSet(tblLapseLetterHeader, "WL"));
 
             #endregion Data Source
 
@@ -243,7 +243,7 @@ namespace FenleRex.WelneLix.Reports.LapseLetter
                 dueQuery2.Append(" ORDER BY SERIAL_NO DESC FETCH NEXT 1 ROWS ONLY");
                 dtTblLapseLetter = DB.ExecuteQuery(dueQuery2.ToString(), docObj.GetWhereParams);
             }
-            reportDataSource.Add(ObtaRa.GetDataSet(dtTblLapseLetter, "LapseLetter"));
+            reportDataSource.Add(ReportHelper.GetDataSet(dtTblLapseLetter, "LapseLetter"));
 
             #endregion DataSource-LapseLetter
             #region DataSource-Installment
@@ -267,7 +267,7 @@ namespace FenleRex.WelneLix.Reports.LapseLetter
                 dueQuery.Append(" " + DB.GetWhereFromParamWithAlias(docObj.GetWhereParams, "instp") + " AND NVL(instp.POSTING_TAG,'N')<>'Y' AND NVL(instp.WAIVED_TAG,'N')<>'Y' AND trunc(instp.DUE_DATE) <= trunc(SYSDATE) AND b.DOC_REFERENCE_NO = '" + referenceNo + "' ");
                 dtInstallment = DB.ExecuteQuery(dueQuery.ToString(), docObj.GetWhereParams);
             }
-            reportDataSource.Add(ObtaRa.GetDataSet(dtInstallment, "DueInstallment"));
+            reportDataSource.Add(ReportHelper.GetDataSet(dtInstallment, "DueInstallment"));
             #endregion DataSource-Installment
             #region DataSource DueDate
             DataTable dtDueDate = new DataTable();
@@ -289,7 +289,7 @@ namespace FenleRex.WelneLix.Reports.LapseLetter
                 dueDateQuery.Append(" " + DB.GetWhereFromParamWithAlias(docObj.GetWhereParams, "i") + " AND NVL(i.POSTING_TAG,'N')<>'Y' AND b.DOC_REFERENCE_NO = '" + referenceNo + "' ");
                 dtDueDate = DB.ExecuteQuery(dueDateQuery.ToString(), docObj.GetWhereParams);
             }
-            reportDataSource.Add(ObtaRa.GetDataSet(dtDueDate, "DueDate"));
+            reportDataSource.Add(ReportHelper.GetDataSet(dtDueDate, "DueDate"));
             #endregion DataSource DueDate
             #region DataSource-Organization
 
@@ -299,7 +299,7 @@ namespace FenleRex.WelneLix.Reports.LapseLetter
             StringBuilder orgQuery = new StringBuilder(" SELECT org.LOGO_IMAGE,org.ORG_DESC,org.ORGANIZATION_ADDRESS2,org.EMAIL,org.WEBSITE,org.UAN,org.PHONENUMBER ");
             orgQuery.Append(" FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = " + orgId);
             DataTable dtorgTbl = DB.ExecuteQuery(orgQuery.ToString());
-            reportDataSource.Add(ObtaRa.GetDataSet(dtorgTbl, "OrgDataSet"));
+            reportDataSource.Add(ReportHelper.GetDataSet(dtorgTbl, "OrgDataSet"));
             // SetImagePath fills the ImageData column read below, so it must run before the
             // parameters are built; Rows[0] throws if no organization row exists.
             ReportsService.SetImagePath(dtorgTbl);

@@ -181,7 +181,7 @@ namespace FenleRex.WelneLix.Reports.LifeDisabilityClaimsServiceReport
                 DataTable _data = DB.ExecuteQuery(sqlString);
                 // The name "SubmitBusiness" must match the dataset name in the .rdlc file or the
                 // viewer reports a missing data source.
-                dsList.Add(ObtaRa.GetDataSet(_data, "SubmitBusiness"));
+                dsList.Add(ReportHelper.GetDataSet(_data, "SubmitBusiness"));
                 // An empty date shows "All" in the heading, although the query itself matches
                 // nothing for an empty date.
                 if (!string.IsNullOrEmpty(DateFrom))
@@ -209,7 +209,7 @@ namespace FenleRex.WelneLix.Reports.LifeDisabilityClaimsServiceReport
                 // A missing or non-numeric OrgId becomes NULL here, which matches no row; Rows[0]
                 // below then throws and the error page is shown.
                 DataTable OrgData = DB.ExecuteQuery(query);
-                dsList.Add(ObtaRa.GetDataSet(OrgData, "OrgDataSet"));
+                dsList.Add(ReportHelper.GetDataSet(OrgData, "OrgDataSet"));
                 // SetImagePath must run before reading "ImageData", since that column is not in
                 // the select list.
                 ReportsService.SetImagePath(OrgData);
@@ -218,12 +218,12 @@ namespace FenleRex.WelneLix.Reports.LifeDisabilityClaimsServiceReport
                 ReportModel.ReportPath = Server.MapPath("../LifeDisabilityClaimsServiceReport/LifeDisabilityClaimsServiceReport.rdlc");
                 ReportModel.DataSources = dsList;
                 ReportModel.ReportParameters = ReportParams.ToArray();
-                ObtaRa.PrepareReport(ReportModel, ReportViewer1);
+                ReportHelper.PrepareReport(ReportModel, ReportViewer1);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
 

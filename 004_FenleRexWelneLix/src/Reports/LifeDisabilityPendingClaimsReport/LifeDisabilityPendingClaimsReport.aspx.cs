@@ -185,7 +185,7 @@ namespace FenleRex.WelneLix.Reports.LifeDisabilityPendingClaimsReport
                             AND ci.CLAIM_BENEFIT_STATUS IN ('P','CD', 'RI', 'RO')";
 
                 System.Data.DataTable dataTable = DB.ExecuteQuery(query);
-                ldts.Add(ObtaRa.GetDataSet(dataTable, "SubmitBusiness"));
+                ldts.Add(ReportHelper.GetDataSet(dataTable, "SubmitBusiness"));
 
                 // Add filter parameters
                 if (!string.IsNullOrEmpty(DateFrom))
@@ -209,7 +209,7 @@ namespace FenleRex.WelneLix.Reports.LifeDisabilityPendingClaimsReport
                 string orgQry = @" SELECT org.LOGO_IMAGE,org.ORG_DESC,org.ORGANIZATION_ADDRESS2,org.EMAIL,org.WEBSITE,org.UAN,org.PHONENUMBER
                 FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = " + SqlNumber(OrgId) + "";
                 System.Data.DataTable orgQryDataTable = DB.ExecuteQuery(orgQry);
-                ldts.Add(ObtaRa.GetDataSet(orgQryDataTable, "OrgDataSet"));
+                ldts.Add(ReportHelper.GetDataSet(orgQryDataTable, "OrgDataSet"));
                 ReportsService.SetImagePath(orgQryDataTable);
 
                 // Add Parameter for username
@@ -221,12 +221,12 @@ namespace FenleRex.WelneLix.Reports.LifeDisabilityPendingClaimsReport
                 model.DataSources = ldts;
                 model.ReportParameters = p.ToArray();
 
-                ObtaRa.PrepareReport(model, ReportViewer1, null);
+                ReportHelper.PrepareReport(model, ReportViewer1, null);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
 

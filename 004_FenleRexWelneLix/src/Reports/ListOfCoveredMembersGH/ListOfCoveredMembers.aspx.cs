@@ -22,7 +22,7 @@ namespace FenleRex.WelneLix.Reports.ListOfCoveredMembersGH
         [Obsolete]
         void PrepareReport()
         {
-            ObtaRa.ExecuteReport("Reports/ListOfCoveredMembersGH/ListOfCoveredMembers.aspx", Request.Form, ReportViewer1, Response);
+            ReportHelper.ExecuteReport("Reports/ListOfCoveredMembersGH/ListOfCoveredMembers.aspx", Request.Form, ReportViewer1, Response);
         }
     }
 }

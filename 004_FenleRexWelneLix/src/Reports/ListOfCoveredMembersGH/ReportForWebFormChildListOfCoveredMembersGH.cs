@@ -40,13 +40,13 @@ namespace FenleRex.WelneLix.Reports.ListOfCoveredMembersGH
             System.Data.DataTable DT = ds.Tables[0];
             System.Data.DataTable DT_SUMMARY = ds.Tables[2];
 
-            dataSet.Add(ObtaRa.GetDataSet(DT, "ListOfCoveredMembers"));
-            dataSet.Add(ObtaRa.GetDataSet(DT_SUMMARY, "ListOfCoveredMembersSummary"));
+            dataSet.Add(ReportHelper.GetDataSet(DT, "ListOfCoveredMembers"));
+            dataSet.Add(ReportHelper.GetDataSet(DT_SUMMARY, "ListOfCoveredMembersSummary"));
 
             StringBuilder sbLogo = new StringBuilder(" SELECT org.LOGO_IMAGE,org.ORG_DESC,org.ORGANIZATION_ADDRESS2,org.EMAIL,org.WEBSITE,org.UAN,org.PHONENUMBER ");
             sbLogo.Append(" FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = " + OrgID.ToInt32() + "");
             System.Data.DataTable LogoDT = DB.ExecuteQuery(sbLogo.ToString());
-            dataSet.Add(ObtaRa.GetDataSet(LogoDT, "OrgDataSet"));
+            dataSet.Add(ReportHelper.GetDataSet(LogoDT, "OrgDataSet"));
             ReportsService.SetImagePath(LogoDT); ;
             string Type = Form["TYPE"] ?? string.Empty;
 

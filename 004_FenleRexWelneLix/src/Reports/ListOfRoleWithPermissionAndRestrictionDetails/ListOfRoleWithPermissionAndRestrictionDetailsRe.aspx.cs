@@ -46,17 +46,17 @@ namespace FenleRex.WelneLix.Reports.ListOfRoleWithPermissionAndRestrictionDetail
                                     ORDER BY AP.APPLICATION_DESC,R.ROLE_DESC";
                 DataTable dbData = DB.ExecuteQuery(query);
                 // The dataset name must match the name in the rdlc file.
-                reportDataSource.Add(ObtaRa.GetDataSet(dbData, "ListOfBusinessDD"));
+                reportDataSource.Add(ReportHelper.GetDataSet(dbData, "ListOfBusinessDD"));
                 parameter.ReportPath = Server.MapPath(@"../ListOfRoleWithPermissionAndRestrictionDetails/ListOfRoleWithPermissionAndRestrictionDetailsRe.rdlc");
                 parameter.DataSources = reportDataSource;
                 // A null response is passed, so this viewer is never given the response to write
                 // PDF output to.
-                ObtaRa.PrepareReport(parameter, ReportViewer1, null);
+                ReportHelper.PrepareReport(parameter, ReportViewer1, null);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
     }

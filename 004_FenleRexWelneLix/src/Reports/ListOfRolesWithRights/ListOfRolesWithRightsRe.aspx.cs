@@ -43,16 +43,16 @@ namespace FenleRex.WelneLix.Reports.ListOfRolesWithRights
                 ORDER BY AP.APPLICATION_DESC ,R.ROLE_DESC";
                 DataTable dbData = DB.ExecuteQuery(query);
                 // The dataset name must match the one declared in the rdlc.
-                reportDataSource.Add(ObtaRa.GetDataSet(dbData, "ListOfBusinessDD"));
+                reportDataSource.Add(ReportHelper.GetDataSet(dbData, "ListOfBusinessDD"));
                 parameter.ReportPath = Server.MapPath(@"../ListOfRolesWithRights/ListOfRolesWithRightsRe.rdlc");
                 parameter.DataSources = reportDataSource;
                 // The response is null, so the viewer renders in the page.
-                ObtaRa.PrepareReport(parameter, ReportViewer1, null);
+                ReportHelper.PrepareReport(parameter, ReportViewer1, null);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
     }

@@ -88,7 +88,7 @@ namespace FenleRex.WelneLix.Reports.ListofCMContributionWise
                 sql1 += " ORDER BY 1";
 
                 DataTable dtHeaderList = DB.ExecuteQuery(sql1);
-                DataSources.Add(ObtaRa.GetDataSet(dtHeaderList, "HeaderDetails"));
+                DataSources.Add(ReportHelper.GetDataSet(dtHeaderList, "HeaderDetails"));
 
 
                 string grandTotal = "SELECT " + DBSyntax.NVL + "(sum(t.gross_cont_after_disc), 0) Total FROM TK_DOC_HEADER_T a ";
@@ -119,7 +119,7 @@ namespace FenleRex.WelneLix.Reports.ListofCMContributionWise
                 }
 
                 DataTable dtTotal = DB.ExecuteQuery(grandTotal);
-                DataSources.Add(ObtaRa.GetDataSet(dtTotal, "GrandTotal"));
+                DataSources.Add(ReportHelper.GetDataSet(dtTotal, "GrandTotal"));
 
 
                 
@@ -133,7 +133,7 @@ namespace FenleRex.WelneLix.Reports.ListofCMContributionWise
 
                 Reportmodel.DataSources = DataSources;
                 Reportmodel.ReportParameters = reportParameters.ToArray();
-                ObtaRa.PrepareReport(Reportmodel, ReportViewer1);
+                ReportHelper.PrepareReport(Reportmodel, ReportViewer1);
 
 
                 ReportViewer1.LocalReport.SubreportProcessing += new SubreportProcessingEventHandler(GetEndorsementData);
@@ -152,13 +152,13 @@ namespace FenleRex.WelneLix.Reports.ListofCMContributionWise
             
             DataSet Data1 = GetEndorsementData(BranchName, QuarterStartDate);
             DataTable dataTablebranch1 = Data1.Tables["GLBEndorsementWise"];
-            DataSources.Add(ObtaRa.GetDataSet(dataTablebranch1, "GLBEndorsementWise"));
+            DataSources.Add(ReportHelper.GetDataSet(dataTablebranch1, "GLBEndorsementWise"));
 
             DataTable dataTablebranch2 = Data1.Tables["GLBCommencementWise"];
-            DataSources.Add(ObtaRa.GetDataSet(dataTablebranch2, "GLBCommencementWise"));
+            DataSources.Add(ReportHelper.GetDataSet(dataTablebranch2, "GLBCommencementWise"));
 
             DataTable dataTablebranch3 = Data1.Tables["BranchGrandTotal"];
-            DataSources.Add(ObtaRa.GetDataSet(dataTablebranch3, "BranchGrandTotal"));
+            DataSources.Add(ReportHelper.GetDataSet(dataTablebranch3, "BranchGrandTotal"));
             foreach (var src in DataSources)
             {
                 e.DataSources.Add(src);

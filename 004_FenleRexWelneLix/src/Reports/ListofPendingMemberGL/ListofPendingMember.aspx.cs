@@ -162,7 +162,7 @@ namespace FenleRex.WelneLix.Reports.ListofPendingMemberGL
                 
                 System.Data.DataTable TaskWise = DB.ExecuteQuery(Agentwise);
 
-                DataSources.Add(ObtaRa.GetDataSet(TaskWise, "ListofPMAgentWise"));
+                DataSources.Add(ReportHelper.GetDataSet(TaskWise, "ListofPMAgentWise"));
 
                 string query2 =  "SELECT ITEM_NO, PendingTakaful amt, approved_sa amtt, partner_region_name, AGENT_NAME agentname, count(RECORD_COUNT) RECORD_COUNT, SHORT_DESC FROM ( "+
                 @" SELECT i.ITEM_NO, CASE WHEN sum(nvl(i.SUM_INSURED,0)) > sum(nvl(i.FCL,0)) THEN sum((i.SUM_INSURED - i.FCL)) ELSE 0 END AS PendingTakaful, i.approved_sa,"+
@@ -212,7 +212,7 @@ namespace FenleRex.WelneLix.Reports.ListofPendingMemberGL
               
                 
                 System.Data.DataTable Summary = DB.ExecuteQuery(query2);
-                DataSources.Add(ObtaRa.GetDataSet(Summary, "ListofPMAgentWiseSummary"));
+                DataSources.Add(ReportHelper.GetDataSet(Summary, "ListofPMAgentWiseSummary"));
 
                 ReportViewer1.LocalReport.ReportPath = Server.MapPath("../ListofPendingMemberGL/ListofPendingMember.rdlc");
 
@@ -224,7 +224,7 @@ namespace FenleRex.WelneLix.Reports.ListofPendingMemberGL
                 parameters.Add(new ReportParameter("UserName", Session["USERNAME"].ToString()));
                 Reportmodel.DataSources = DataSources;
                 Reportmodel.ReportParameters = parameters.ToArray();
-                ObtaRa.PrepareReport(Reportmodel, ReportViewer1, null);
+                ReportHelper.PrepareReport(Reportmodel, ReportViewer1, null);
             }
         }
 

@@ -66,20 +66,20 @@ namespace FenleRex.WelneLix.Reports.LoanRequest
                 NotificationModel notificationModel = new NotificationModel() { ORG_ID = orgid, APPLC_ID = loan_req_id, APP_TYPE = "Loan" };
                 #region data source for loan-approval report
                 DataTable tbl_empdetails = leaveservice.GetLoanRequestData(debitNoteRptBaseModel);
-                reportDataSource.Add(ObtaRa.GetDataSet(tbl_empdetails, "LoanApproveDataSet"));
+                reportDataSource.Add(ReportHelper.GetDataSet(tbl_empdetails, "LoanApproveDataSet"));
                 #endregion
 
                 #region data source for reportingto
                 // Reporting-line data for the employee, bound to the "LoanDataSet" name expected
                 // by the RDLC.
                 DataTable reportingdetails = service.GetReporteeData(orgid, employeeId, appid.ToString());
-                reportDataSource.Add(ObtaRa.GetDataSet(reportingdetails, "LoanDataSet"));
+                reportDataSource.Add(ReportHelper.GetDataSet(reportingdetails, "LoanDataSet"));
                 #endregion
 
                 #region data source for supervisor approver group
                 // Supervisor approvers for this loan request, keyed by application type "Loan".
                 DataTable supervisorDetails = Notiservice.GetSupervisorDetail(notificationModel);
-                reportDataSource.Add(ObtaRa.GetDataSet(supervisorDetails, "SupDataSet"));
+                reportDataSource.Add(ReportHelper.GetDataSet(supervisorDetails, "SupDataSet"));
                 #endregion
 
                 #region Data Source - Organization & Logo
@@ -88,7 +88,7 @@ namespace FenleRex.WelneLix.Reports.LoanRequest
                 StringBuilder qryOrgSelect = new StringBuilder(" SELECT org.LOGO_IMAGE,org.ORG_DESC,org.ORGANIZATION_ADDRESS2,org.EMAIL,org.WEBSITE,org.UAN,org.PHONENUMBER ");
                 qryOrgSelect.Append(" FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = " + orgIdValue + "");
                 DataTable tbl_orgdata = DB.ExecuteQuery(qryOrgSelect.ToString());
-                reportDataSource.Add(ObtaRa.GetDataSet(tbl_orgdata, "OrgDataSet"));
+                reportDataSource.Add(ReportHelper.GetDataSet(tbl_orgdata, "OrgDataSet"));
 
                 // Must run before the ImagePath parameter reads ImageData; Rows[0] throws when the
                 // org id matches no row, and the error goes to the catch.
@@ -107,7 +107,7 @@ namespace FenleRex.WelneLix.Reports.LoanRequest
 
                 #endregion ReportParameters
 
-                ObtaRa.PrepareReport(ReportModel, ReportViewer1, null);
+                ReportHelper.PrepareReport(ReportModel, ReportViewer1, null);
 
 
                 #endregion Prepare Report
@@ -117,7 +117,7 @@ namespace FenleRex.WelneLix.Reports.LoanRequest
                 // Errors are logged and written to the response, so the page shows a message
                 // instead of an unhandled exception.
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
 
         }

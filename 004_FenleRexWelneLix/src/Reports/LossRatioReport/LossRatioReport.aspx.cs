@@ -229,7 +229,7 @@ namespace FenleRex.WelneLix.Reports.LossRatioReport
 
 
                 System.Data.DataTable dataTable = DB.ExecuteQuery(query);
-                ldts.Add(ObtaRa.GetDataSet(dataTable, "CM"));
+                ldts.Add(ReportHelper.GetDataSet(dataTable, "CM"));
 
                 RdlcReportModel model = new RdlcReportModel();
                 model.ReportPath = Server.MapPath("../LossRatioReport/LossRatioReport.rdlc");
@@ -247,12 +247,12 @@ namespace FenleRex.WelneLix.Reports.LossRatioReport
                 p.Add(new ReportParameter("Region", selectdRegion));
                 if (p.Count > 0) model.ReportParameters = p.ToArray();
 
-                ObtaRa.PrepareReport(model, ReportViewer1, null);
+                ReportHelper.PrepareReport(model, ReportViewer1, null);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
 

@@ -37,12 +37,12 @@ namespace FenleRex.WelneLix.Reports.MMDReport
 
                 Reportmodel.ReportPath = Server.MapPath("../TaskCountReport/Task_Count.rdlc");
                 Reportmodel.DataSources = DataSources;
-                ObtaRa.PrepareReport(Reportmodel, ReportViewer1, null);
+                ReportHelper.PrepareReport(Reportmodel, ReportViewer1, null);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
     }

@@ -166,10 +166,10 @@ WHERE
 
 
                 System.Data.DataTable dtPrint = DB.ExecuteQuery(Query.ToString());
-                ZealDataSource.Add(ObtaRa.GetDataSet(dtPrint, "MedicalBRGL"));
+                ZealDataSource.Add(ReportHelper.GetDataSet(dtPrint, "MedicalBRGL"));
 
                 System.Data.DataTable dsImgPath = DB.ExecuteQuery(OrgDetail.ToString());
-                ZealDataSource.Add(ObtaRa.GetDataSet(dsImgPath, "ORG_DATASET"));
+                ZealDataSource.Add(ReportHelper.GetDataSet(dsImgPath, "ORG_DATASET"));
                 ReportsService.SetImagePath(dsImgPath);
                 
                 ZealDataModel.DataSources = ZealDataSource;
@@ -181,12 +181,12 @@ WHERE
 
                 ZealDataModel.ReportParameters = ZealParameters.ToArray();
 
-                ObtaRa.PrepareReport(ZealDataModel, ReportViewer1, null);
+                ReportHelper.PrepareReport(ZealDataModel, ReportViewer1, null);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         } // end of prepare report
     }

@@ -35,12 +35,12 @@ namespace FenleRex.WelneLix.Reports.ModeOfContribution
               
                 DocumentHeaderModelILAS doc = DocHeaderUtilityILAS.GetDocObjForReport(this.Request);
                 DataTable dt = ReportsService.GetAddressAndName(doc);
-                dsList.Add(ObtaRa.GetDataSet(dt, "ModeOfCliDSet"));
+                dsList.Add(ReportHelper.GetDataSet(dt, "ModeOfCliDSet"));
 
                 StringBuilder sbImage = new StringBuilder(" SELECT org.LOGO_IMAGE,org.ORG_DESC,org.ORGANIZATION_ADDRESS2,org.EMAIL,org.WEBSITE,org.UAN,org.PHONENUMBER ");
                 sbImage.Append(" FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = " + doc.OrgId.ToString());
                 DataTable dtImage = DB.ExecuteQuery(sbImage.ToString());
-                dsList.Add(ObtaRa.GetDataSet(dtImage, "OrgDataSet"));
+                dsList.Add(ReportHelper.GetDataSet(dtImage, "OrgDataSet"));
                 ReportsService.SetImagePath(dtImage);
 
                 List<ReportParameter> reportParam = new List<ReportParameter>();
@@ -50,12 +50,12 @@ namespace FenleRex.WelneLix.Reports.ModeOfContribution
                 reportset.ReportPath = Server.MapPath("../ModeOfContribution/ModeOfContributionRe.rdlc");
                 reportset.DataSources = dsList;
                 reportset.ReportParameters = reportParam.ToArray(); ;
-                ObtaRa.PrepareReport(reportset, ReportViewer1);
+                ReportHelper.PrepareReport(reportset, ReportViewer1);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
 

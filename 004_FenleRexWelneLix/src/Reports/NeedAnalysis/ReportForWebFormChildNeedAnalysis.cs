@@ -79,7 +79,7 @@ namespace FenleRex.WelneLix.Reports.NeedAnalysis
             ClientDataQuery.Append(" left JOIN IL_DOC_CLIENT_FAM_HIST_T E ON (").Append(DocHeaderUtilityILAS.GetRelationWhere("a", "e")).Append(" AND E.CLIENT_CODE='").Append(PayerCodeValue).Append("') ");
             ClientDataQuery.Append(DB.GetWhereFromParamWithAlias(DocObj.GetWhereParams, "a"));
             DataTable ClientDataTable = DB.ExecuteQuery(ClientDataQuery.ToString(), DocObj.GetWhereParams);
-            DataSources.Add(ObtaRa.GetDataSet(ClientDataTable, "Basic"));
+            DataSources.Add(ReportHelper.GetDataSet(ClientDataTable, "Basic"));
 
             // Data For Employee Details 
 
@@ -114,7 +114,7 @@ namespace FenleRex.WelneLix.Reports.NeedAnalysis
 
                 }
             }
-            DataSources.Add(ObtaRa.GetDataSet(EmpDataTable, "Fam"));
+            DataSources.Add(ReportHelper.GetDataSet(EmpDataTable, "Fam"));
 
             // Data for Dependents of the Client
             StringBuilder EmployeeQuery = new StringBuilder(" SELECT C.OCCUPATION AS OCCUPATION,b.ANNUAL_SALARY,C.PERSON_NAME,C.RELATION_CODE,gen_dtl.DESCRIPTION RELATION_DESC,C.AGE,B.AVERAGE_MONTHLY_INCOME AV,");
@@ -129,7 +129,7 @@ namespace FenleRex.WelneLix.Reports.NeedAnalysis
             // and the table can be empty.
             EmployeeQuery.Append(" ").Append(DB.GetWhereFromParamWithAlias(DocObj.GetWhereParams, "a")).Append(" AND C.DEPENDENT_TAG = 'Y' ");
             DataTable EmployeeDataTable = DB.ExecuteQuery(EmployeeQuery.ToString(), DocObj.GetWhereParams);
-            DataSources.Add(ObtaRa.GetDataSet(EmployeeDataTable, "EMP"));
+            DataSources.Add(ReportHelper.GetDataSet(EmployeeDataTable, "EMP"));
 
             StringBuilder SavingNeedQuery = new StringBuilder(" SELECT CASE WHEN b.SAVING_NEED='O' THEN 'OTHERS' WHEN b.SAVING_NEED='CE' THEN 'CHILDREN EDUCATION' WHEN b.SAVING_NEED='H' THEN 'HAJJ' WHEN b.SAVING_NEED='HP' THEN 'HOUSE RENT' ");
             // The CASE lists several codes, but the WHERE keeps only 'H', so this dataset holds
@@ -137,7 +137,7 @@ namespace FenleRex.WelneLix.Reports.NeedAnalysis
             SavingNeedQuery.Append(" ELSE '-' END AS DataColumn6 FROM IL_DOC_HEADER_T a, IL_NEED_ANALYSIS_HD_T b ").Append(DB.GetWhereFromParamWithAlias(DocObj.GetWhereParams, "a")).Append(" and ").Append(DocHeaderUtilityILAS.GetRelationWhere("a", "b")).Append(" AND b.SAVING_NEED='H' ");
 
             DataTable SaveNeedDataTable = DB.ExecuteQuery(SavingNeedQuery.ToString(), DocObj.GetWhereParams);
-            DataSources.Add(ObtaRa.GetDataSet(SaveNeedDataTable, "Sav"));
+            DataSources.Add(ReportHelper.GetDataSet(SaveNeedDataTable, "Sav"));
 
             // For Insurance Needs Summary
             StringBuilder InsuranceNeedsQuery = new StringBuilder(" SELECT c.DESCRIPTION,CASE WHEN b.INSURANCE_OPTION = 'Y' THEN 'Yes'  WHEN b.INSURANCE_OPTION = 'N' THEN 'No' ELSE '-' END AS INSURANCE_OPTION,");
@@ -147,7 +147,7 @@ namespace FenleRex.WelneLix.Reports.NeedAnalysis
             InsuranceNeedsQuery.Append(" LEFT OUTER JOIN IL_DOC_HEADER_T a ON (").Append(DB.GetWhereFromParamWithAlias(DocObj.GetWhereParams, "a").Replace("where", "")).Append(") ");
             InsuranceNeedsQuery.Append(" LEFT OUTER JOIN IL_NA_INSURANCE_NEED_T b ON(").Append(DocHeaderUtilityILAS.GetRelationWhere("a", "b")).Append(" AND b.INSURANCE_NEED_ID = c.INSURANCE_NEED_ID) ORDER BY c.DESCRIPTION ASC ");
             DataTable InsuranceNeedsDataTable = DB.ExecuteQuery(InsuranceNeedsQuery.ToString(), DocObj.GetWhereParams);
-            DataSources.Add(ObtaRa.GetDataSet(InsuranceNeedsDataTable, "Iden"));
+            DataSources.Add(ReportHelper.GetDataSet(InsuranceNeedsDataTable, "Iden"));
 
             // For Financial Priorities
             StringBuilder FinancialPrioritiesQuery = new StringBuilder(" SELECT c.DESCRIPTION,b.VALUE,C.OTHER_LANGUAGE_DESC FROM FINANCIAL_PRIORITY_T c ");
@@ -155,7 +155,7 @@ namespace FenleRex.WelneLix.Reports.NeedAnalysis
             // In Oracle, ascending order puts unanswered priorities (null VALUE) last.
             FinancialPrioritiesQuery.Append(" LEFT OUTER JOIN IL_NA_FINANCIAL_PRIORITY_T b ON (").Append(DocHeaderUtilityILAS.GetRelationWhere("a", "b")).Append(" AND b.PRIORITY_ID = c.PRIORITY_ID)ORDER BY B.VALUE");
             DataTable FinancialPrioritiesDataTable = DB.ExecuteQuery(FinancialPrioritiesQuery.ToString(), DocObj.GetWhereParams);
-            DataSources.Add(ObtaRa.GetDataSet(FinancialPrioritiesDataTable, "Prior"));
+            DataSources.Add(ReportHelper.GetDataSet(FinancialPrioritiesDataTable, "Prior"));
 
             // For Plan Recommendations
             StringBuilder OtherDetailsForPlanQuery = new StringBuilder(" SELECT NOB3.DESCRIPTION LIFE_STAGE_RECOM,NOB4.DESCRIPTION APPETITE_FOR_RISK_RECOM,NOB5.DESCRIPTION Protection_NEED_RECOM,POLICY_RECOMMENDATION,");
@@ -179,7 +179,7 @@ namespace FenleRex.WelneLix.Reports.NeedAnalysis
             OtherDetailsForPlanQuery.Append(" AND nob5.ABBREVIATION = B.Protection_NEED_RECOM AND nob4.ABBREVIATION = B.APPETITE_FOR_RISK_RECOM ");
 
             DataTable OtherDetailsForPlanDataTable = DB.ExecuteQuery(OtherDetailsForPlanQuery.ToString(), DocObj.GetWhereParams);
-            DataSources.Add(ObtaRa.GetDataSet(OtherDetailsForPlanDataTable, "Recom"));
+            DataSources.Add(ReportHelper.GetDataSet(OtherDetailsForPlanDataTable, "Recom"));
 
 
 
@@ -193,7 +193,7 @@ namespace FenleRex.WelneLix.Reports.NeedAnalysis
             FinListIViewAssetValue.Append(" AND FINANCIAL_TYPE='L' AND B.ORG_ID = C.ORG_id AND b.FINANCIAL_ID  = c.FINANCIAL_ID  ");
 
             DataTable FinListIViewAssetValueDataTable = DB.ExecuteQuery(FinListIViewAssetValue.ToString(), DocObj.GetWhereParams);
-            DataSources.Add(ObtaRa.GetDataSet(FinListIViewAssetValueDataTable, "LIB"));
+            DataSources.Add(ReportHelper.GetDataSet(FinListIViewAssetValueDataTable, "LIB"));
 
             StringBuilder FinancialHistoryQuery = new StringBuilder(" SELECT b.COMPANY Company,b.POLICY_OR_PROPOSAL_NO PMD,b.SUM_ASSURED Sum_Covered,");
             FinancialHistoryQuery.Append("  b.CONDITION_OF_ACCEPTANCE ,to_char(b.ISSUE_DATE, 'DD-MM-YYYY') as ISSUE_DATE,b.CONTRIBUTION PREMIUM,d.DESCRIPTION  Purpose FROM il_doc_header_t a");
@@ -204,7 +204,7 @@ namespace FenleRex.WelneLix.Reports.NeedAnalysis
             FinancialHistoryQuery.Append("  INNER JOIN GEN_PARAM_SETUP_DTL_T d ON( h.ORG_ID =d.ORG_ID AND h.APPLICATION_ID =d.APPLICATION_ID AND h.SETUP_ID =d.SETUP_ID ");
             FinancialHistoryQuery.Append("  AND h.SETUP_NAME ='NEED ANALYSIS PURPOSE' AND D.ABBREVIATION=B.NEED_ANALYSIS_PURPOSE) ").Append(DB.GetWhereFromParamWithAlias(DocObj.GetWhereParams, "a"));
             DataTable FinancialHistoryTable = DB.ExecuteQuery(FinancialHistoryQuery.ToString(), DocObj.GetWhereParams);
-            DataSources.Add(ObtaRa.GetDataSet(FinancialHistoryTable, "EXIS"));
+            DataSources.Add(ReportHelper.GetDataSet(FinancialHistoryTable, "EXIS"));
 
             // The total of assets (type 'A'). It returns one row, as the liabilities total does.
             StringBuilder FinListIViewIncomeValue = new StringBuilder(" SELECT sum(" + DBSyntax.NVL + "(trim(b.CURRENT_YEAR_VALUE),0)) as CURRENT_YEAR_VALUE");
@@ -212,18 +212,18 @@ namespace FenleRex.WelneLix.Reports.NeedAnalysis
             FinListIViewIncomeValue.Append(" ").Append(DB.GetWhereFromParamWithAlias(DocObj.GetWhereParams, "a")).Append("  and ").Append(DocHeaderUtilityILAS.GetRelationWhere("a", "b")).Append(" ");
             FinListIViewIncomeValue.Append(" AND FINANCIAL_TYPE='A' AND B.ORG_ID = C.ORG_id AND b.FINANCIAL_ID  = c.FINANCIAL_ID ");
             DataTable FinListIViewIncomeValueDataTable = DB.ExecuteQuery(FinListIViewIncomeValue.ToString(), DocObj.GetWhereParams);
-            DataSources.Add(ObtaRa.GetDataSet(FinListIViewIncomeValueDataTable, "FIN"));
+            DataSources.Add(ReportHelper.GetDataSet(FinListIViewIncomeValueDataTable, "FIN"));
             
 
             // Get Supplementery Pension
             string sql = "select * from dual ";
             DataTable SupplementryPension = DB.ExecuteQuery(sql.ToString());
-            DataSources.Add(ObtaRa.GetDataSet(SupplementryPension, "PENSION"));
+            DataSources.Add(ReportHelper.GetDataSet(SupplementryPension, "PENSION"));
             // Organization
             string Org = " SELECT org.LOGO_IMAGE,org.ORG_DESC,org.ORGANIZATION_ADDRESS2,org.EMAIL,org.WEBSITE,org.UAN,org.PHONENUMBER\r\n                FROM TK_ORGANIZATION_SETUP_T org INNER JOIN IL_DOC_HEADER_T a ON (a.org_id = org.org_id) " + DB.GetWhereFromParamWithAlias(DocObj.GetWhereParams, "a");
 
             DataTable OrganizationDataTable = DB.ExecuteQuery(Org, DocObj.GetWhereParams);
-            DataSources.Add(ObtaRa.GetDataSet(OrganizationDataTable, "OrgDataSet"));
+            DataSources.Add(ReportHelper.GetDataSet(OrganizationDataTable, "OrgDataSet"));
             // ImageData is read only after SetImagePath has processed the table, so keep this
             // order.
             ReportsService.SetImagePath(OrganizationDataTable);

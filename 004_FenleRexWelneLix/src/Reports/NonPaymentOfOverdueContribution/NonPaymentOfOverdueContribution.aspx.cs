@@ -37,14 +37,14 @@ namespace FenleRex.WelneLix.Reports.NonPaymentOfOverdueContribution
                 RdlcReportModel reportset = new RdlcReportModel();
                 DocumentHeaderModelILAS doc = DocHeaderUtilityILAS.GetDocObjForReport(this.Request);
                 DataTable dt = ReportsService.GetAddressAndName(doc);
-                dsList.Add(ObtaRa.GetDataSet(dt, "WL"));
+                dsList.Add(ReportHelper.GetDataSet(dt, "WL"));
                 #region Due Contribution
                 StringBuilder sb = new StringBuilder("SELECT TO_CHAR(sum(instp.TOTAL_CONTRIBUTION_MODAL), 'FM999,999,999,999,990.00') AS DueContribution");
                 sb.Append(" FROM IL_DOC_INSTALLMENTS_ALLOC_T instp");
                 sb.Append(" " + DB.GetWhereFromParamWithAlias(doc.GetWhereParams, "instp") + " AND NVL(instp.POSTING_TAG,'N')<>'Y' AND NVL(instp.WAIVED_TAG,'N')<>'Y' AND trunc(instp.DUE_DATE) <= trunc(SYSDATE)");
 
                 DataTable dtduecont = DB.ExecuteQuery(sb.ToString(), doc.GetWhereParams);
-                dsList.Add(ObtaRa.GetDataSet(dtduecont, "NonPayData"));
+                dsList.Add(ReportHelper.GetDataSet(dtduecont, "NonPayData"));
                 #endregion
 
                 #region Status Date
@@ -56,14 +56,14 @@ namespace FenleRex.WelneLix.Reports.NonPaymentOfOverdueContribution
                 sb1.Append(" GROUP BY b.GRACE_PERIOD_DAYS ");
 
                 DataTable dtStsDt = DB.ExecuteQuery(sb1.ToString(), doc.GetWhereParams);
-                dsList.Add(ObtaRa.GetDataSet(dtStsDt, "StatusDate"));
+                dsList.Add(ReportHelper.GetDataSet(dtStsDt, "StatusDate"));
                 #endregion
 
                 #region Image Source
                 string orgsql = @"SELECT org.LOGO_IMAGE,org.ORG_DESC,org.ORGANIZATION_ADDRESS2,org.EMAIL,org.WEBSITE,org.UAN,org.PHONENUMBER
                 FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = " + doc.OrgId.ToString();
                 var db = DB.ExecuteQuery(orgsql);
-                dsList.Add(ObtaRa.GetDataSet(db, "OrgDataSet"));
+                dsList.Add(ReportHelper.GetDataSet(db, "OrgDataSet"));
                 ReportsService.SetImagePath(db);
 
                 List<ReportParameter> reportParam = new List<ReportParameter>();
@@ -75,12 +75,12 @@ namespace FenleRex.WelneLix.Reports.NonPaymentOfOverdueContribution
                 reportset.DataSources = dsList;
                 reportset.ReportParameters = reportParam.ToArray();;
 
-                ObtaRa.PrepareReport(reportset, ReportViewer1);
+                ReportHelper.PrepareReport(reportset, ReportViewer1);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
 

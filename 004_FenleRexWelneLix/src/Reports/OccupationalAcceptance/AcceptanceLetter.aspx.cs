@@ -137,22 +137,22 @@ namespace FenleRex.WelneLix.Reports.OccupationalAcceptance
                 DataTable dt1 = DB.ExecuteQuery(res_q, quotationParams);
                 // Dataset names "EL", "A", "WL" and "OrgDataSet" must match the names used in
                 // Acceptance.rdlc.
-                dataSources.Add(ObtaRa.GetDataSet(dt1, "EL"));
+                dataSources.Add(ReportHelper.GetDataSet(dt1, "EL"));
 
 
                 // The same where parameters that built the "a"-aliased filter in q are bound here.
                 // The two must stay in step.
                 DataTable dt = DB.ExecuteQuery(q, doc.GetWhereParams);
-                dataSources.Add(ObtaRa.GetDataSet(dt, "A"));
+                dataSources.Add(ReportHelper.GetDataSet(dt, "A"));
 
                 var dtWL = ReportsService.GetAddressAndName(doc);
-                dataSources.Add(ObtaRa.GetDataSet(dtWL, "WL"));
+                dataSources.Add(ReportHelper.GetDataSet(dtWL, "WL"));
 
                 #region [Organi]
                 StringBuilder sbOrgLogo = new StringBuilder(" SELECT org.LOGO_IMAGE,org.ORG_DESC,org.OTHER_LANG_ORG_DESC,org.ORGANIZATION_ADDRESS2,org.EMAIL,org.WEBSITE,org.UAN,org.PHONENUMBER");
                 sbOrgLogo.Append("  FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = " + doc.OrgId.ToString());
                 var orgLogoDT = DB.ExecuteQuery(sbOrgLogo.ToString());
-                dataSources.Add(ObtaRa.GetDataSet(orgLogoDT, "OrgDataSet"));
+                dataSources.Add(ReportHelper.GetDataSet(orgLogoDT, "OrgDataSet"));
                 // The org query does not select ImageData. This call must run before the ImageData
                 // column is read into the ImagePath parameter.
                 ReportsService.SetImagePath(orgLogoDT);
@@ -171,7 +171,7 @@ namespace FenleRex.WelneLix.Reports.OccupationalAcceptance
                 rdlcReportModel.DataSources = dataSources;
                 rdlcReportModel.ReportParameters = reportParameter.ToArray();
 
-                ObtaRa.PrepareReport(rdlcReportModel, ReportViewer1);
+                ReportHelper.PrepareReport(rdlcReportModel, ReportViewer1);
 
 
             }
@@ -179,7 +179,7 @@ namespace FenleRex.WelneLix.Reports.OccupationalAcceptance
             {
                 // Any failure is logged and then written to the response in place of the report.
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
     }

@@ -30,7 +30,7 @@ namespace FenleRex.WelneLix.Reports.OutOfFlpCancellation
                 List<ReportDataSource> dsList = new List<ReportDataSource>();
                 DocumentHeaderModelILAS doc = DocHeaderUtilityILAS.GetDocObjForReport(this.Request);
                 DataTable dt = ReportsService.GetAddressAndName(doc);
-                dsList.Add(ObtaRa.GetDataSet(dt, "outofcanndata"));
+                dsList.Add(ReportHelper.GetDataSet(dt, "outofcanndata"));
 
                 #region Report Parameters
                 RdlcReportModel reportset = new RdlcReportModel();
@@ -39,13 +39,13 @@ namespace FenleRex.WelneLix.Reports.OutOfFlpCancellation
 
                 #endregion
 
-                ObtaRa.PrepareReport(reportset, ReportViewer1);
+                ReportHelper.PrepareReport(reportset, ReportViewer1);
             }
             catch (Exception ex)
             {
 
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
     }

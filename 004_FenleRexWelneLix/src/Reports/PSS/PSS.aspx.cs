@@ -24,7 +24,7 @@ namespace FenleRex.WelneLix.Reports.PSS
         {
             // The posted form values and this page path drive which report runs and how it is
             // filled.
-            ObtaRa.ExecuteReport("Reports/PSS/PSS.aspx", Request.Form, ReportViewer1, Response);
+            ReportHelper.ExecuteReport("Reports/PSS/PSS.aspx", Request.Form, ReportViewer1, Response);
         }
 
  

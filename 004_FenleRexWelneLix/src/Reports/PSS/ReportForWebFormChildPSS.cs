@@ -84,7 +84,7 @@ namespace FenleRex.WelneLix.Reports.PSS
             
 
             DataTable NamedItems1 = DB.ExecuteQuery(ExecuteQuery.ToString(), doc.GetWhereParamsWihoutEndorsement);
-            source.Add(ObtaRa.GetDataSet(NamedItems1, "PSSN"));
+            source.Add(ReportHelper.GetDataSet(NamedItems1, "PSSN"));
 
             StringBuilder strSql = new StringBuilder("WITH Endorsement_TABLE AS (SELECT b.org_id,max(b.ENDORSEMENT_NO) AS End_No,b.record_type FROM IL_DOC_HEADER_T b "+DB.GetWhereFromParamWithAlias(doc.GetWhereParamsWihoutEndorsement, "b")+ " AND "+DBSyntax.NVL+"(b.POSTING_TAG,'N') = 'Y'");
             strSql.Append( " GROUP BY b.org_id, b.record_type) SELECT "+DBSyntax.NVL+"(sp.description, '-') PLAN,CASE WHEN SPBM.MAPPING_TYPE = 'B' THEN "+DBSyntax.NVL+"(sp.description, '-') ELSE c.BENEFIT_DESC END PLAN_RIDER,");
@@ -108,7 +108,7 @@ namespace FenleRex.WelneLix.Reports.PSS
             strSql.Append(" AND a.ENDORSEMENT_NO = ET.End_No and ((r.DECISION_CODE in (" + ProjectGlobalValues.UNDWT_DECISION_STANDARD.ToString() + "," + ProjectGlobalValues.UNDWT_DECISION_SUB_STANDARD.ToString() + ")) or (" + DBSyntax.NVL + "(r.DECISION_CODE,0)=0)) ORDER BY SPBM.DISPLAY_ORDER");
 
             DataTable tblRiders = DB.ExecuteQuery(strSql.ToString(), doc.GetWhereParamsWihoutEndorsement);
-            source.Add(ObtaRa.GetDataSet(tblRiders, "BEN"));
+            source.Add(ReportHelper.GetDataSet(tblRiders, "BEN"));
 
             StringBuilder execuBene = new StringBuilder("WITH Endorsement_TABLE AS (SELECT b.org_id,max(b.ENDORSEMENT_NO) AS End_No,b.record_type FROM IL_DOC_HEADER_T b "+ DB .GetWhereFromParamWithAlias( doc.GetWhereParamsWihoutEndorsement, "b")+" AND "+DBSyntax.NVL+"(b.POSTING_TAG,'N') = 'Y'");
             execuBene.Append( " GROUP BY b.org_id, b.record_type) SELECT a.CONVERTED_POLICY_NO,a.DOC_REFERENCE_NO,a.DOCUMENT_NO,DESCRIPTION GUARDIAN_RELATION_CODE,b.GUARDIAN_CNIC_NO,b.PERCENTAGE,b.BENEFICIARY_NAME,b.CNIC_NO AS CNIC_NO_,b.GUARDIAN_NAME FROM IL_DOC_HEADER_T a");
@@ -119,7 +119,7 @@ namespace FenleRex.WelneLix.Reports.PSS
             execuBene.Append( " and e.SETUP_NAME='RELATION'  and e.APPLICATION_ID ='" + ProjectGlobalValues.GlobalParameterAppId.ToString() + "' and e.Org_id='" + doc.OrgId.ToString() + "')  nob3 ON (nob3.ORG_ID = b.org_id  AND nob3.ABBREVIATION = b.RELATION_CODE)");
             execuBene.Append( " " + DB.GetWhereFromParamWithAlias(doc.GetWhereParamsWihoutEndorsement, "a") + " AND a.ENDORSEMENT_NO = ET.End_No AND a.DOCUMENT_TYPE = 'P' AND " + DBSyntax.NVL + "(a.POSTING_TAG,'N') = 'Y' ");
             DataTable NamedItems = DB.ExecuteQuery(execuBene.ToString(), doc.GetWhereParamsWihoutEndorsement);
-            source.Add(ObtaRa.GetDataSet(NamedItems, "B"));
+            source.Add(ReportHelper.GetDataSet(NamedItems, "B"));
             StringBuilder execu = new StringBuilder("WITH Endorsement_TABLE AS (SELECT b.org_id,max(b.ENDORSEMENT_NO) AS End_No,b.record_type FROM "); 
             execu.Append( " IL_DOC_HEADER_T b "+DB.GetWhereFromParamWithAlias(doc.GetWhereParamsWihoutEndorsement, "b") + " AND "+DBSyntax.NVL+"(b.POSTING_TAG,'N') = 'Y'");
             execu.Append( " GROUP BY b.org_id, b.record_type ) SELECT ("+DBSyntax.NVL+"(sp.topup_allocation,0) - 100) as TOPUP_CHARGE,"+DBSyntax.NVL+"(sp.description, '-') Plan,"+DBSyntax.NVL+"(a.COVER_MULTIPLE, 0)  DataColumn7,"+DBSyntax.NVL+"(a.POLICY_TERM,0) MembershipTerm,");
@@ -129,7 +129,7 @@ namespace FenleRex.WelneLix.Reports.PSS
             execu.Append( " (sp.org_id = a.ORG_ID AND sp.APPLICATION_ID = a.application_id AND sp.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE AND sp.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE)");
             execu.Append( " " + DB.GetWhereFromParamWithAlias(doc.GetWhereParamsWihoutEndorsement, "a") + " AND a.ENDORSEMENT_NO = ET.End_No AND a.DOCUMENT_TYPE = 'P' AND " + DBSyntax.NVL + "(a.POSTING_TAG,'N') = 'Y'");
             DataTable benefits = DB.ExecuteQuery(execu.ToString(), doc.GetWhereParamsWihoutEndorsement);
-            source.Add(ObtaRa.GetDataSet(benefits, "BENN"));
+            source.Add(ReportHelper.GetDataSet(benefits, "BENN"));
 
             StringBuilder Rates = new StringBuilder("SELECT * FROM ( SELECT RATE_TYPE_ID,RATE FROM ILAS_SUB_PROD_RATES_SETUP_T WHERE ORG_ID = '" + doc.OrgId.ToString() + "' AND SUB_PRODUCT_CODE = '" + doc.SubProductCode.ToString() + "'");
             Rates.Append(" AND MAIN_PRODUCT_CODE = '" + doc.MainProductCode.ToString() + "' AND BENEFIT_CODE = " + BasicBenefitCode.ToString() + " AND RATE_TYPE_ID IN ( " + ProjectGlobalValues.RATE_TYPE_IMC_PIF.ToString() + ",");
@@ -138,7 +138,7 @@ namespace FenleRex.WelneLix.Reports.PSS
             Rates.Append(" " + ProjectGlobalValues.RATE_TYPE_POLICY_FEE_ADMIN.ToString() + " AdminCharges,"+ProjectGlobalValues.RATE_TYPE_IMC_PIF.ToString() + " IMC))");
 
             DataTable Manda = DB.ExecuteQuery(Rates.ToString());
-            source.Add(ObtaRa.GetDataSet(Manda, "MANDATORY"));
+            source.Add(ReportHelper.GetDataSet(Manda, "MANDATORY"));
             StringBuilder FundQryy = new StringBuilder( "select listagg(''''||f.FUND_DESC||'''',',')  WITHIN GROUP (ORDER BY f.FUND_DESC)  funds_list FROM GLAS_SUB_PRODUCT_FUND_T b LEFT OUTER JOIN FUND_SETUP_T f");
             FundQryy.Append( " ON (f.ORG_ID = b.ORG_ID AND f.FUND_CODE = b.FUND_CODE) WHERE b.ORG_ID = '" + doc.OrgId.ToString() + "' AND b.SUB_PRODUCT_CODE = '" + doc.SubProductCode.ToString() + "'");
             FundQryy.Append( " AND b.MAIN_PRODUCT_CODE = '" + doc.MainProductCode.ToString() + "'");
@@ -160,7 +160,7 @@ namespace FenleRex.WelneLix.Reports.PSS
             FundQuery2.Append( " AND b.MAIN_PRODUCT_CODE = '" + doc.MainProductCode.ToString() + "'");
 
             DataTable Fund = DB.ExecuteQuery(FundQuery2.ToString());
-            source.Add(ObtaRa.GetDataSet(Fund, "FUNDS"));
+            source.Add(ReportHelper.GetDataSet(Fund, "FUNDS"));
 
             StringBuilder FundSwitchQry = new StringBuilder(" WITH Endorsement_TABLE AS (SELECT  b.org_id, max(b.ENDORSEMENT_NO) AS End_No,b.record_type FROM  IL_DOC_HEADER_T b "+ DB.GetWhereFromParamWithAlias(doc.GetWhereParamsWihoutEndorsement, "b")+ " AND "+DBSyntax.NVL+"(b.POSTING_TAG,'N') = 'Y'");
             FundSwitchQry.Append( " GROUP BY b.org_id, b.record_type ) SELECT b.Fund_Switch_Charges,a.Fund_Change_Tag FROM IL_DOC_HEADER_T a ");
@@ -168,13 +168,13 @@ namespace FenleRex.WelneLix.Reports.PSS
             FundSwitchQry.Append( " LEFT OUTER JOIN GLAS_SUB_PRODUCT_SETUP_T b ON (a.org_id = b.org_id AND a.main_product_code = b.main_product_code AND a.SUB_PRODUCT_CODE = b.SUB_PRODUCT_CODE)");
             FundSwitchQry.Append( " " + DB.GetWhereFromParamWithAlias(doc.GetWhereParamsWihoutEndorsement, "a") + " AND a.ENDORSEMENT_NO = ET.End_No AND a.DOCUMENT_TYPE = 'P' AND " + DBSyntax.NVL + "(a.POSTING_TAG,'N') = 'Y' ");
             DataTable FundSwitch = DB.ExecuteQuery(FundSwitchQry.ToString(), doc.GetWhereParamsWihoutEndorsement);
-            source.Add(ObtaRa.GetDataSet(FundSwitch, "FundSwitch"));
+            source.Add(ReportHelper.GetDataSet(FundSwitch, "FundSwitch"));
 
             StringBuilder Surrendercharge = new StringBuilder(" SELECT  LISTAGG(Policy_term || CASE  WHEN Policy_term = 1 THEN  'st Year:' WHEN Policy_term = 2 THEN 'nd Year: '  WHEN Policy_term = 3 THEN 'rd Year: ' ");
             Surrendercharge.Append( " ELSE 'th Year: ' END || rate * 100 || '%' ,', ') WITHIN GROUP (ORDER BY POLICY_TERM) AS Surrender  FROM  ILAS_SUB_PROD_RATES_SETUP_T  WHERE ");
             Surrendercharge.Append( " ORG_ID = '" + doc.OrgId.ToString() + "' AND MAIN_PRODUCT_CODE = '" + doc.MainProductCode.ToString() + "' AND SUB_PRODUCT_CODE = '" + doc.SubProductCode.ToString() + "'   AND BENEFIT_CODE = '" + BasicBenefitCode.ToString() + "'   AND RATE_TYPE_ID = 16 ");
             DataTable strSurrenderCharge = DB.ExecuteQuery(Surrendercharge.ToString());
-            source.Add(ObtaRa.GetDataSet(strSurrenderCharge ,"SurrenderCharge"));
+            source.Add(ReportHelper.GetDataSet(strSurrenderCharge ,"SurrenderCharge"));
 
             StringBuilder strsqlRider = new StringBuilder("SELECT "+DBSyntax.NVL+"(sp.description, '-') Plan,"+DBSyntax.NVL+"(b.BENEFIT_DESC,'-') BENEFIT_CODE,"+DBSyntax.NVL+"(a.RIDER_TERM,0) RIDER_TERM,");
             strsqlRider.Append( " CASE WHEN c.PAYMENT_MODE = 'A' THEN 'Annually' WHEN c.PAYMENT_MODE  = 'H' THEN 'Half Yearly' WHEN c.PAYMENT_MODE = 'Q' THEN 'Quarterly' WHEN c.PAYMENT_MODE  = 'M' THEN 'Monthly' ELSE '-' END AS ModeOfPayment,");
@@ -188,7 +188,7 @@ namespace FenleRex.WelneLix.Reports.PSS
             strsqlRider.Append( " LEFT JOIN IL_DECISION_SETUP_T X ON (X.ORG_ID = a.ORG_ID AND X.DECISION_CODE = a.DECISION_CODE)");
             strsqlRider.Append( " " + DB.GetWhereFromParamWithAlias(iLLustration.GetWhereParams, "c") + " and ((a.DECISION_CODE in (" + ProjectGlobalValues.UNDWT_DECISION_STANDARD.ToString() + "," + ProjectGlobalValues.UNDWT_DECISION_SUB_STANDARD.ToString() + ")) or (" + DBSyntax.NVL + "(a.DECISION_CODE,0)=0)) ORDER BY b.BENEFIT_DESC");
             DataTable Riders = DB.ExecuteQuery(strsqlRider.ToString(), iLLustration.GetWhereParams);
-            source.Add(ObtaRa.GetDataSet(Riders, "Riders"));
+            source.Add(ReportHelper.GetDataSet(Riders, "Riders"));
 
             StringBuilder strSql6 = new StringBuilder("SELECT * FROM (SELECT POLICY_TERM,Rate,b.ALLOCATION_NOTES Notes FROM ILAS_SUB_PROD_RATES_SETUP_T a,GLAS_SUB_PRODUCT_SETUP_T b");
             strSql6.Append( " where a.POLICY_TERM IN (1,2,3,4,5) AND a.RATE_TYPE_ID =" + ProjectGlobalValues.RATE_TYPE_ALLOCATION_PERCENTAGE.ToString() + " AND ");
@@ -196,20 +196,20 @@ namespace FenleRex.WelneLix.Reports.PSS
             strSql6.Append( " AND a.org_id='" + doc.OrgId.ToString() + "' AND b.ORG_ID = a.ORG_ID AND b.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE AND b.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE ");
             strSql6.Append( " ORDER BY a.POLICY_TERM ) Pivot( sum(RATE) for POLICY_TERM in (1 Rate1,2 Rate2,3 Rate3,4 Rate4,5 Rate5))");
             DataTable Alloc = DB.ExecuteQuery(strSql6.ToString());
-            source.Add(ObtaRa.GetDataSet(Alloc, "ALLOCATIONS"));
+            source.Add(ReportHelper.GetDataSet(Alloc, "ALLOCATIONS"));
 
             StringBuilder ExclSel2Query = new StringBuilder("WITH Endorsement_TABLE AS (SELECT b.org_id,max(b.ENDORSEMENT_NO) AS End_No,b.record_type FROM IL_DOC_HEADER_T b " + DB.GetWhereFromParamWithAlias(doc.GetWhereParamsWihoutEndorsement, "b") + " AND " + DBSyntax.NVL + "(b.POSTING_TAG,'N') = 'Y' GROUP BY b.org_id, b.record_type) SELECT  c.UNDWT_OTHER_EXCULUSIONS Plan,b.ORG_ID,a.SUB_PRODUCT_ID,a.EX_CODE,a.DEFAULT_TAG,b.EX_DESC Face FROM il_doc_header_t c INNER JOIN Endorsement_TABLE ET ON (ET.ORG_ID = c.ORG_ID AND ET.RECORD_TYPE = c.RECORD_TYPE AND ET.End_No = c.ENDORSEMENT_NO) INNER JOIN TK_SUB_PRODUCT_EXCLUSION_MAP_T a  ON (c.ORG_ID=a.org_id)");
             ExclSel2Query.Append( " INNER JOIN TK_EXCLUSION_SETUP_T b  ON (b.ORG_ID=a.org_id AND a.ex_code = b.ex_code) " + DB.GetWhereFromParamWithAlias(doc.GetWhereParamsWihoutEndorsement, "c") + " AND c.DOCUMENT_TYPE = 'P' AND a.ORG_ID = '" + doc.OrgId.ToString() + "' AND a.ex_code = '"+EX_CODE+"' AND a.org_id = '" + doc.OrgId.ToString() + "'");
             ExclSel2Query.Append( " AND a.SUB_PRODUCT_ID = '"+SUB_PRODUCT_ID+"' AND " + DBSyntax.NVL + "(c.POSTING_TAG,'N') = 'Y'  ORDER BY a.EX_CODE");
             DataTable CheckTrue = DB.ExecuteQuery(ExclSel2Query.ToString(), doc.GetWhereParamsWihoutEndorsement);
-            source.Add(ObtaRa.GetDataSet(CheckTrue, "A"));
+            source.Add(ReportHelper.GetDataSet(CheckTrue, "A"));
 
             StringBuilder strSql7 = new StringBuilder("SELECT POLICY_TERM as YEAR,RATE,MIN_RESIDUAL_VALUE FROM ILAS_SUB_PROD_RATES_SETUP_T a,GLAS_SUB_PRODUCT_SETUP_T b");
             strSql7.Append( " WHERE a.RATE_TYPE_ID =" + ProjectGlobalValues.RATE_TYPE_BONUS_ALLOCATION.ToString() + " AND a.BENEFIT_CODE =" + BasicBenefitCode.ToString() + " ");
             strSql7.Append( " AND a.SUB_PRODUCT_CODE ='" + doc.SubProductCode.ToString() + "' AND a.MAIN_PRODUCT_CODE ='" + doc.MainProductCode.ToString() + "' AND a.org_id='" + doc.OrgId.ToString() + "' ");
             strSql7.Append( " AND b.ORG_ID = a.ORG_ID AND b.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE AND b.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE");
             DataTable table4 = DB.ExecuteQuery(strSql7.ToString());
-            source.Add(ObtaRa.GetDataSet(table4, "Bonus"));
+            source.Add(ReportHelper.GetDataSet(table4, "Bonus"));
 
 
             ReportModel = new RdlcReportModel

@@ -106,7 +106,7 @@ namespace FenleRex.WelneLix.Reports.PSSGBA
                 query1.Append(" " + DB.GetWhereFromParamWithAlias(docObj.GetWhereParamsWihoutEndorsement, "a") + " AND a.ENDORSEMENT_NO = ET.End_No AND a.DOCUMENT_TYPE = 'P' AND " + DBSyntax.NVL + "(a.POSTING_TAG,'N') = 'Y' ");
 
                 dt = DB.ExecuteQuery(query1.ToString(), docObj.GetWhereParamsWihoutEndorsement);
-                dataSources.Add(ObtaRa.GetDataSet(dt, "PSSN"));
+                dataSources.Add(ReportHelper.GetDataSet(dt, "PSSN"));
                 #endregion
 
                 #region "ADDress"
@@ -123,7 +123,7 @@ namespace FenleRex.WelneLix.Reports.PSSGBA
 
 
                 dt1 = DB.ExecuteQuery(query2.ToString(), docObj.GetWhereParamsWihoutEndorsement);
-                dataSources.Add(ObtaRa.GetDataSet(dt1, "Address"));
+                dataSources.Add(ReportHelper.GetDataSet(dt1, "Address"));
                 #endregion
 
                 #region "Contact"
@@ -139,7 +139,7 @@ namespace FenleRex.WelneLix.Reports.PSSGBA
                     docRef = dt2.Rows[0]["DOC_REFERENCE_NO"].ToString();
                     baseDocNo = dt2.Rows[0]["BASE_DOC_NO"].ToString();
                 }
-                dataSources.Add(ObtaRa.GetDataSet(dt2, "Contact"));
+                dataSources.Add(ReportHelper.GetDataSet(dt2, "Contact"));
                 #endregion
 
                 #region"Benifits"
@@ -166,7 +166,7 @@ namespace FenleRex.WelneLix.Reports.PSSGBA
                 query4.Append(" " + DB.GetWhereFromParamWithAlias(docObj.GetWhereParamsWihoutEndorsement, "a") + " AND a.DOCUMENT_TYPE = 'P' AND " + DBSyntax.NVL + " (a.POSTING_TAG,'N') = 'Y' ");
                 query4.Append(" AND a.ENDORSEMENT_NO = ET.End_No and ((r.DECISION_CODE in (" + ProjectGlobalValues.UNDWT_DECISION_STANDARD + "," + ProjectGlobalValues.UNDWT_DECISION_SUB_STANDARD + ")) or (" + DBSyntax.NVL + "(r.DECISION_CODE,0)=0)) ORDER BY SPBM.DISPLAY_ORDER");
                 dt3 = DB.ExecuteQuery(query4.ToString(), docObj.GetWhereParamsWihoutEndorsement);
-                dataSources.Add(ObtaRa.GetDataSet(dt3, "BEN"));
+                dataSources.Add(ReportHelper.GetDataSet(dt3, "BEN"));
                 #endregion
 
                 #region"LoadingsNew"
@@ -184,7 +184,7 @@ namespace FenleRex.WelneLix.Reports.PSSGBA
                 query5.Append(" " + DB.GetWhereFromParamWithAlias(docObj.GetWhereParamsWihoutEndorsement, "a") + " AND a.DOCUMENT_TYPE = 'P' AND " + DBSyntax.NVL + " (a.POSTING_TAG,'N') = 'Y' ");
 
                 dt4 = DB.ExecuteQuery(query5.ToString(), docObj.GetWhereParamsWihoutEndorsement);
-                dataSources.Add(ObtaRa.GetDataSet(dt4, "Loading"));
+                dataSources.Add(ReportHelper.GetDataSet(dt4, "Loading"));
                 #endregion
 
                 #region"Beneficiary"
@@ -199,7 +199,7 @@ namespace FenleRex.WelneLix.Reports.PSSGBA
                 query6.Append(" and e.SETUP_NAME='RELATION'  and e.APPLICATION_ID ='" + ProjectGlobalValues.GlobalParameterAppId + "' and e.Org_id='" + SqlText(docObj.OrgId) + "')  nob4 ON (nob4.ORG_ID = b.org_id  AND nob4.ABBREVIATION = b.RELATION_CODE)");
                 query6.Append(" " + DB.GetWhereFromParamWithAlias(docObj.GetWhereParamsWihoutEndorsement, "a") + " AND a.ENDORSEMENT_NO = ET.End_No AND a.DOCUMENT_TYPE = 'P' AND " + DBSyntax.NVL + "(a.POSTING_TAG,'N') = 'Y' ");
                 dt5 = DB.ExecuteQuery(query6.ToString(), docObj.GetWhereParamsWihoutEndorsement);
-                dataSources.Add(ObtaRa.GetDataSet(dt5, "B"));
+                dataSources.Add(ReportHelper.GetDataSet(dt5, "B"));
                 #endregion
 
                 #region"Product_Plan"
@@ -211,7 +211,7 @@ namespace FenleRex.WelneLix.Reports.PSSGBA
                 query7.Append(" (sp.org_id = a.ORG_ID AND sp.APPLICATION_ID = a.application_id AND sp.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE AND sp.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE)");
                 query7.Append(" " + DB.GetWhereFromParamWithAlias(docObj.GetWhereParamsWihoutEndorsement, "a") + " AND a.ENDORSEMENT_NO = ET.End_No AND a.DOCUMENT_TYPE = 'P' AND " + DBSyntax.NVL + "(a.POSTING_TAG,'N') = 'Y'");
                 dt6 = DB.ExecuteQuery(query7.ToString(), docObj.GetWhereParamsWihoutEndorsement);
-                dataSources.Add(ObtaRa.GetDataSet(dt6, "BENN"));
+                dataSources.Add(ReportHelper.GetDataSet(dt6, "BENN"));
                 #endregion
 
                 #region"DueDates"
@@ -219,7 +219,7 @@ namespace FenleRex.WelneLix.Reports.PSSGBA
                 query8.Append(" FROM IL_DOC_INSTALLMENTS_ALLOC_T a");
                 query8.Append(" " + DB.GetWhereFromParamWithAlias(docObj.GetWhereParams, "a"));
                 DataTable dtDueDates = DB.ExecuteQuery(query8.ToString(), docObj.GetWhereParams);
-                dataSources.Add(ObtaRa.GetDataSet(dtDueDates, "DUEDATES"));
+                dataSources.Add(ReportHelper.GetDataSet(dtDueDates, "DUEDATES"));
                 #endregion
 
                 #region"Mandatory"
@@ -231,7 +231,7 @@ namespace FenleRex.WelneLix.Reports.PSSGBA
                 query9.Append(" " + ProjectGlobalValues.RATE_TYPE_POLICY_FEE_ADMIN + " AdminCharges," + ProjectGlobalValues.RATE_TYPE_IMC_PIF + " IMC))");
 
                 dt7 = DB.ExecuteQuery(query9.ToString());
-                dataSources.Add(ObtaRa.GetDataSet(dt7, "MANDATORY"));
+                dataSources.Add(ReportHelper.GetDataSet(dt7, "MANDATORY"));
                 #endregion
 
                 #region"Fund_List"
@@ -256,7 +256,7 @@ namespace FenleRex.WelneLix.Reports.PSSGBA
                 query11.Append(" LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = b.ORG_ID AND f.FUND_CODE = b.FUND_CODE) where " + DBSyntax.NVL + "(a.FUND_SHARE,0) <> 0 and  b.ORG_ID ='" + SqlText(docObj.OrgId) + "' AND b.SUB_PRODUCT_CODE = '" + SqlText(docObj.SubProductCode) + "'");
                 query11.Append(" AND b.MAIN_PRODUCT_CODE = '" + SqlText(docObj.MainProductCode) + "'");
                 dt8 = DB.ExecuteQuery(query11.ToString());
-                dataSources.Add(ObtaRa.GetDataSet(dt8, "FUNDS"));
+                dataSources.Add(ReportHelper.GetDataSet(dt8, "FUNDS"));
                 #endregion
 
                 #region "FundSwitch"
@@ -267,7 +267,7 @@ namespace FenleRex.WelneLix.Reports.PSSGBA
                 query12.Append(" " + DB.GetWhereFromParamWithAlias(docObj.GetWhereParamsWihoutEndorsement, "a") + " AND a.ENDORSEMENT_NO = ET.End_No AND a.DOCUMENT_TYPE = 'P' AND " + DBSyntax.NVL + "(a.POSTING_TAG,'N') = 'Y' ");
 
                 dt9 = DB.ExecuteQuery(query12.ToString(), docObj.GetWhereParamsWihoutEndorsement);
-                dataSources.Add(ObtaRa.GetDataSet(dt9, "FundSwitch"));
+                dataSources.Add(ReportHelper.GetDataSet(dt9, "FundSwitch"));
                 #endregion
 
                 #region "SurrenderCharge"
@@ -288,7 +288,7 @@ namespace FenleRex.WelneLix.Reports.PSSGBA
                                "  AND BENEFIT_CODE = '" + basicBenefitCode + "' " +
                                "  AND RATE_TYPE_ID = 16 ");
                 DataTable dtSurrenderCharge = DB.ExecuteQuery(query13.ToString());
-                dataSources.Add(ObtaRa.GetDataSet(dtSurrenderCharge, "SurrenderCharge"));
+                dataSources.Add(ReportHelper.GetDataSet(dtSurrenderCharge, "SurrenderCharge"));
                 #endregion
 
                 #region"Riders"
@@ -306,7 +306,7 @@ namespace FenleRex.WelneLix.Reports.PSSGBA
                 query14.Append(" " + DB.GetWhereFromParamWithAlias(illObj.GetWhereParams, "c") + " and ((a.DECISION_CODE in (" + ProjectGlobalValues.UNDWT_DECISION_STANDARD + "," + ProjectGlobalValues.UNDWT_DECISION_SUB_STANDARD + ")) or (" + DBSyntax.NVL + "(a.DECISION_CODE,0)=0)) ORDER BY b.BENEFIT_DESC");
 
                 dt10 = DB.ExecuteQuery(query14.ToString(), illObj.GetWhereParams);
-                dataSources.Add(ObtaRa.GetDataSet(dt10, "Riders"));
+                dataSources.Add(ReportHelper.GetDataSet(dt10, "Riders"));
                 #endregion
 
                 #region"Allocation"
@@ -316,7 +316,7 @@ namespace FenleRex.WelneLix.Reports.PSSGBA
                 query15.Append(" AND a.org_id='" + SqlText(docObj.OrgId) + "' AND b.ORG_ID = a.ORG_ID AND b.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE AND b.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE ");
                 query15.Append(" ORDER BY a.POLICY_TERM ) Pivot( sum(RATE) for POLICY_TERM in (1 Rate1,2 Rate2,3 Rate3,4 Rate4,5 Rate5))");
                 dt11 = DB.ExecuteQuery(query15.ToString());
-                dataSources.Add(ObtaRa.GetDataSet(dt11, "ALLOCATIONS"));
+                dataSources.Add(ReportHelper.GetDataSet(dt11, "ALLOCATIONS"));
                 #endregion
 
                 #region"ExculsionPlan"
@@ -325,7 +325,7 @@ namespace FenleRex.WelneLix.Reports.PSSGBA
                 query16.Append(" AND a.SUB_PRODUCT_ID = '" + SubProductId + "' AND " + DBSyntax.NVL + "(c.POSTING_TAG,'N') = 'Y'  ORDER BY a.EX_CODE");
 
                 dt12 = DB.ExecuteQuery(query16.ToString(), docObj.GetWhereParams);
-                dataSources.Add(ObtaRa.GetDataSet(dt12, "A"));
+                dataSources.Add(ReportHelper.GetDataSet(dt12, "A"));
                 #endregion
 
                 #region"Boneous"
@@ -334,7 +334,7 @@ namespace FenleRex.WelneLix.Reports.PSSGBA
                 query17.Append(" AND a.SUB_PRODUCT_CODE ='" + SqlText(docObj.SubProductCode) + "' AND a.MAIN_PRODUCT_CODE ='" + SqlText(docObj.MainProductCode) + "' AND a.org_id='" + SqlText(docObj.OrgId) + "' ");
                 query17.Append(" AND b.ORG_ID = a.ORG_ID AND b.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE AND b.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE");
                 dt13 = DB.ExecuteQuery(query17.ToString());
-                dataSources.Add(ObtaRa.GetDataSet(dt13, "Bonus"));
+                dataSources.Add(ReportHelper.GetDataSet(dt13, "Bonus"));
                 #endregion
 
                 #region "Account"
@@ -406,7 +406,7 @@ namespace FenleRex.WelneLix.Reports.PSSGBA
 
                 string query20 = query18.ToString();
                 dt14 = DB.ExecuteQuery(query20);
-                dataSources.Add(ObtaRa.GetDataSet(dt14, "acc"));
+                dataSources.Add(ReportHelper.GetDataSet(dt14, "acc"));
                 #endregion
 
 
@@ -423,12 +423,12 @@ namespace FenleRex.WelneLix.Reports.PSSGBA
                 };
 
 
-                ObtaRa.PrepareReport(zealRDCLDataModel, ReportViewer1, Response);
+                ReportHelper.PrepareReport(zealRDCLDataModel, ReportViewer1, Response);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
 
         }

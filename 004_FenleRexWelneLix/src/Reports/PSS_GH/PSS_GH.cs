@@ -47,7 +47,7 @@ namespace FenleRex.WelneLix.Reports.PSS_GH
                 sql = @"select * from dual";
                 mainTable = DB.ExecuteQuery(sql);
 
-                reportSources.Add(ObtaRa.GetDataSet(mainTable, "Satteldata"));
+                reportSources.Add(ReportHelper.GetDataSet(mainTable, "Satteldata"));
 
                
 
@@ -57,7 +57,7 @@ namespace FenleRex.WelneLix.Reports.PSS_GH
                 DataTable dt = DB.ExecuteQuery(sql);
 
                 // adds datasource to report
-                reportSources.Add(ObtaRa.GetDataSet(dt, "OrgDataSet"));
+                reportSources.Add(ReportHelper.GetDataSet(dt, "OrgDataSet"));
                 ReportsService.SetImagePath(dt);
 
                 //parameter passed to report
@@ -72,12 +72,12 @@ namespace FenleRex.WelneLix.Reports.PSS_GH
                 reportModel.DataSources = reportSources;
                 reportModel.ReportParameters = reportParameter.ToArray();
 
-                ObtaRa.PrepareReport(reportModel, ReportViewer1);
+                ReportHelper.PrepareReport(reportModel, ReportViewer1);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(this.Response, ex);
+                ReportHelper.WriteError(this.Response, ex);
             }
         }
     }

@@ -35,14 +35,14 @@ namespace FenleRex.WelneLix.Reports.PaidUpLetter
                 List<ReportDataSource> dsList = new List<ReportDataSource>();
                 DocumentHeaderModelILAS doc = DocHeaderUtilityILAS.GetDocObjForReport(this.Request);
                 DataTable dt = ReportsService.GetAddressAndName(doc);
-                dsList.Add(ObtaRa.GetDataSet(dt, "WL"));
+                dsList.Add(ReportHelper.GetDataSet(dt, "WL"));
 
                 StringBuilder sbDueDate = new StringBuilder("SELECT TO_CHAR(min(i.DUE_DATE),'dd-mm-yyyy') DUE_DATE");
                 sbDueDate.Append(" FROM IL_DOC_INSTALLMENTS_ALLOC_T i");
                 sbDueDate.Append(" " + DB.GetWhereFromParamWithAlias(doc.GetWhereParams, "i") + " AND NVL(i.POSTING_TAG,'N')<>'Y' AND NVL(i.WAIVED_TAG, 'N')<>'Y' ");
 
                 DataTable dtDueDate = DB.ExecuteQuery(sbDueDate.ToString(), doc.GetWhereParams);
-                dsList.Add(ObtaRa.GetDataSet(dtDueDate, "DueDate"));
+                dsList.Add(ReportHelper.GetDataSet(dtDueDate, "DueDate"));
 
                 StringBuilder sbStatusDt = new StringBuilder(" SELECT to_char(A.STATUS_DATE,'dd-mm-yyyy') as Status_Date");
                 sbStatusDt.Append(" FROM IL_DOC_HISTORY_T A");
@@ -50,12 +50,12 @@ namespace FenleRex.WelneLix.Reports.PaidUpLetter
                 sbStatusDt.Append(" ORDER BY SERIAL_NO DESC FETCH NEXT 1 ROWS ONLY");
 
                 DataTable dtStsDt = DB.ExecuteQuery(sbStatusDt.ToString(), doc.GetWhereParams);
-                dsList.Add(ObtaRa.GetDataSet(dtStsDt, "StatusDate"));
+                dsList.Add(ReportHelper.GetDataSet(dtStsDt, "StatusDate"));
 
                 StringBuilder sbImage = new StringBuilder(" SELECT org.LOGO_IMAGE,org.ORG_DESC,org.ORGANIZATION_ADDRESS2,org.EMAIL,org.WEBSITE,org.UAN,org.PHONENUMBER ");
                 sbImage.Append(" FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = " + doc.OrgId.ToString());
                 DataTable dtImage = DB.ExecuteQuery(sbImage.ToString());
-                dsList.Add(ObtaRa.GetDataSet(dtImage, "OrgDataSet"));
+                dsList.Add(ReportHelper.GetDataSet(dtImage, "OrgDataSet"));
                 ReportsService.SetImagePath(dtImage);
 
 
@@ -67,13 +67,13 @@ namespace FenleRex.WelneLix.Reports.PaidUpLetter
                 reportset.DataSources = dsList;
                 reportset.ReportParameters = reportParam.ToArray(); ;
 
-                ObtaRa.PrepareReport(reportset, ReportViewer1);
+                ReportHelper.PrepareReport(reportset, ReportViewer1);
 
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
 

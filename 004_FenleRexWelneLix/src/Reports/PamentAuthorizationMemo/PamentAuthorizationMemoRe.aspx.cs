@@ -130,12 +130,12 @@ namespace FenleRex.WelneLix.Reports.PamentAuthorizationMemo
 			                       CIT.CLAIM_REFERENCE_NO = '" + SqlText(claimRef) + @"'";
 
                 DataTable dt = DB.ExecuteQuery(query);
-                listRpt.Add(ObtaRa.GetDataSet(dt, "PayAutoMem"));
+                listRpt.Add(ReportHelper.GetDataSet(dt, "PayAutoMem"));
 
                 string query2 = @" SELECT org.LOGO_IMAGE,org.ORG_DESC,org.ORGANIZATION_ADDRESS2,org.EMAIL,org.WEBSITE,org.UAN,org.PHONENUMBER
                 FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = '" + SqlText(orgId) + "'";
                 DataTable logoImg = DB.ExecuteQuery(query2);
-                listRpt.Add(ObtaRa.GetDataSet(logoImg, "OrgDataSet"));
+                listRpt.Add(ReportHelper.GetDataSet(logoImg, "OrgDataSet"));
                 ReportsService.SetImagePath(logoImg);
 
 
@@ -145,13 +145,13 @@ namespace FenleRex.WelneLix.Reports.PamentAuthorizationMemo
                 reportData.ReportPath = Server.MapPath("../PamentAuthorizationMemo/PamentAuthorizationMemoRe.rdlc");
                 reportData.DataSources = listRpt;
                 reportData.ReportParameters = listParam.ToArray();
-                ObtaRa.PrepareReport(reportData, ReportViewer1, null);
+                ReportHelper.PrepareReport(reportData, ReportViewer1, null);
 
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
 
 

@@ -150,7 +150,7 @@ namespace FenleRex.WelneLix.Reports.PamentAuthorizationMemoInvestigation
 			                     CIT.CLAIM_REFERENCE_NO = '" + ref_no.Replace("'", "''") + @"'";
                 var db = DB.ExecuteQuery(sqlwl);
 
-                datasources.Add(ObtaRa.GetDataSet(db, "PayAutoMem"));
+                datasources.Add(ReportHelper.GetDataSet(db, "PayAutoMem"));
 
                 #endregion
 
@@ -159,7 +159,7 @@ namespace FenleRex.WelneLix.Reports.PamentAuthorizationMemoInvestigation
                 string orgsql = @" SELECT org.LOGO_IMAGE,org.ORG_DESC,org.ORGANIZATION_ADDRESS2,org.EMAIL,org.WEBSITE,org.UAN,org.PHONENUMBER
                 FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = '" + orgid.Replace("'", "''") + "'";
                 var db1 = DB.ExecuteQuery(orgsql);
-                datasources.Add(ObtaRa.GetDataSet(db1, "OrgDataSet"));
+                datasources.Add(ReportHelper.GetDataSet(db1, "OrgDataSet"));
                 ReportsService.SetImagePath(db1);
 
                 List<ReportParameter> reportParam = new List<ReportParameter>();
@@ -171,12 +171,12 @@ namespace FenleRex.WelneLix.Reports.PamentAuthorizationMemoInvestigation
                 reportset.DataSources = datasources;
                 reportset.ReportParameters = reportParam.ToArray();
 
-                ObtaRa.PrepareReport(reportset, ReportViewer1);
+                ReportHelper.PrepareReport(reportset, ReportViewer1);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
     }

@@ -184,7 +184,7 @@ GROUP BY
                                 ORDER BY ant.Policy_no ASC,tcs.SETTLEMENT_ID ASC";
 
                 DataTable dt = DB.ExecuteQuery(query);
-                listRpt.Add(ObtaRa.GetDataSet(dt, "SubmitBusiness"));
+                listRpt.Add(ReportHelper.GetDataSet(dt, "SubmitBusiness"));
 
 
                 listParam.Add(new ReportParameter("PolicyNo", PolicyNo));
@@ -209,7 +209,7 @@ GROUP BY
                 string query2 = @" SELECT org.LOGO_IMAGE,org.ORG_DESC,org.ORGANIZATION_ADDRESS2,org.EMAIL,org.WEBSITE,org.UAN,org.PHONENUMBER
                 FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = '" + SqlText(orgId) + "'";
                 DataTable logoImg = DB.ExecuteQuery(query2);
-                listRpt.Add(ObtaRa.GetDataSet(logoImg, "OrgDataSet"));
+                listRpt.Add(ReportHelper.GetDataSet(logoImg, "OrgDataSet"));
                 ReportsService.SetImagePath(logoImg);
 
 
@@ -221,13 +221,13 @@ GROUP BY
                 reportData.ReportPath = Server.MapPath("../PayConSettlementReport/PayConSettlementReport.rdlc");
                 reportData.DataSources = listRpt;
                 reportData.ReportParameters = listParam.ToArray();
-                ObtaRa.PrepareReport(reportData, ReportViewer1, null);
+                ReportHelper.PrepareReport(reportData, ReportViewer1, null);
 
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
 
 

@@ -45,10 +45,10 @@ namespace FenleRex.WelneLix.Reports.PaymentApproval
                 reportData.ReportPath = Server.MapPath("../PaymentApproval/PaymentApproval.rdlc");
 
 				var paymentApproval = DB.ExecuteQuery(new ReportsService().GetPaymentApprovalQuery(paramData));
-				listRpt.Add(ObtaRa.GetDataSet(paymentApproval, "PA"));  
+				listRpt.Add(ReportHelper.GetDataSet(paymentApproval, "PA"));  
 
                 var data1 = DB.ExecuteQuery(new ReportsService().query_logo(paramData));
-                listRpt.Add(ObtaRa.GetDataSet(data1, "ORG_DATASET"));
+                listRpt.Add(ReportHelper.GetDataSet(data1, "ORG_DATASET"));
 
                 ReportsService.SetImagePath(data1);
 
@@ -65,13 +65,13 @@ namespace FenleRex.WelneLix.Reports.PaymentApproval
                 if (listParam.Count > 0)
 					reportData.ReportParameters = listParam.ToArray();
 
-				ObtaRa.PrepareReport(reportData, ReportViewer1, null);
+				ReportHelper.PrepareReport(reportData, ReportViewer1, null);
 
 			}
 			catch (Exception ex)
 			{
 				LogHelper.WriteError(ex);
-				ObtaRa.WriteError(Response, ex);
+				ReportHelper.WriteError(Response, ex);
 			}
 		}
     }

@@ -57,19 +57,19 @@ FROM   comm_cycle_detail_t a
                     
 WHERE  a.org_id ='" + EscapeSql(orgId) + @"' AND a.BRANCH_ID ='" + EscapeSql(branchId) + @"' AND a.batch_no ='" + EscapeSql(batchNo) + @"'  AND a.record_type = 'O' ";
                 DataTable tranDTL = DB.ExecuteQuery(queryTranDtl);
-                DataSources.Add(ObtaRa.GetDataSet(tranDTL, "PaymentAuthorizationMethod"));
+                DataSources.Add(ReportHelper.GetDataSet(tranDTL, "PaymentAuthorizationMethod"));
 
 
                 RdlcReportModel Reportmodel = new RdlcReportModel();
 
                 Reportmodel.ReportPath = Server.MapPath("../PaymentAuthorizationMethod/PaymentAuthorizationMethod.rdlc");
                 Reportmodel.DataSources = DataSources;
-                ObtaRa.PrepareReport(Reportmodel, ReportViewer1, null);
+                ReportHelper.PrepareReport(Reportmodel, ReportViewer1, null);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
 

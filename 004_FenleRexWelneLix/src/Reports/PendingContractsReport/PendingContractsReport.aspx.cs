@@ -102,16 +102,16 @@ namespace FenleRex.WelneLix.Reports.PendingContractsReport
 
 
                 DataTable tranDTL = DB.ExecuteQuery(query);
-                DataSources.Add(ObtaRa.GetDataSet(tranDTL, "PendingContractsReport"));
+                DataSources.Add(ReportHelper.GetDataSet(tranDTL, "PendingContractsReport"));
     
                 Reportmodel.ReportPath = Server.MapPath("../PendingContractsReport/PendingContractsReport.rdlc");
                 Reportmodel.DataSources = DataSources;
-                ObtaRa.PrepareReport(Reportmodel, ReportViewer1, null);
+                ReportHelper.PrepareReport(Reportmodel, ReportViewer1, null);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
 

@@ -87,13 +87,13 @@ namespace FenleRex.WelneLix.Reports.PendingReqLetter
                 DataTable dtTableBranch = DB.ExecuteQuery(Branchquery);
                 // The sub-report's BranchName parameter is the branch's description (the layout binds it to bus_unit_desc).
                 dtTableBranch.Columns.Add("BranchName", typeof(string), "BUS_UNIT_DESC");
-                DataSources.Add(ObtaRa.GetDataSet(dtTableBranch, "Branches"));
+                DataSources.Add(ReportHelper.GetDataSet(dtTableBranch, "Branches"));
 
 
 
                 ReportViewer1.LocalReport.ReportPath = Server.MapPath(@"../PendingReqLetter/PendingRequirementsLetter.rdlc");
                 Reportmodel.DataSources = DataSources;
-                ObtaRa.PrepareReport(Reportmodel, this.ReportViewer1);
+                ReportHelper.PrepareReport(Reportmodel, this.ReportViewer1);
             }
             ReportViewer1.LocalReport.SubreportProcessing += new SubreportProcessingEventHandler(GetData);
         }

@@ -33,15 +33,15 @@ namespace FenleRex.WelneLix.Reports.PlanWiseBusinessReport
                 String query = "Select * from dual";
                 DataTable dt = DB.ExecuteQuery(query);
 
-                RDSList.Add(ObtaRa.GetDataSet(dt, "PlanWiseBusinessReport"));
+                RDSList.Add(ReportHelper.GetDataSet(dt, "PlanWiseBusinessReport"));
                 DataObject.ReportPath = Server.MapPath("../PlanWiseBusinessReport/PlanWiseBusinessReport.rdlc");
                 DataObject.DataSources = RDSList;
-                ObtaRa.PrepareReport(DataObject, ReportViewer1, null);
+                ReportHelper.PrepareReport(DataObject, ReportViewer1, null);
             }
             catch (Exception e)
             {
                 LogHelper.WriteError(e);
-                ObtaRa.WriteError(Response, e);
+                ReportHelper.WriteError(Response, e);
             }
         }
     }

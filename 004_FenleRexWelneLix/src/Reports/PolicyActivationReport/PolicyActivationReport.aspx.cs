@@ -182,7 +182,7 @@ AND HD.POSTING_TAG = 'Y' AND HD.ENDORSEMENT_NO = 0  AND  HD.GDH_ISSUE_DATE BETWE
 
                 var dt = DB.ExecuteQuery(Query);
 
-                RDSList.Add(ObtaRa.GetDataSet(dt, "PolicyActivationReport"));
+                RDSList.Add(ReportHelper.GetDataSet(dt, "PolicyActivationReport"));
 
                 RdlcReportModel DataObject = new RdlcReportModel();
                 DataObject.ReportPath = Server.MapPath("../PolicyActivationReports/PolicyActivationReportGL.rdlc");
@@ -197,12 +197,12 @@ AND HD.POSTING_TAG = 'Y' AND HD.ENDORSEMENT_NO = 0  AND  HD.GDH_ISSUE_DATE BETWE
                 reportParameters.Add(new ReportParameter("AgentName", AGENT_NAME));
                 if (reportParameters.Count > 0)
                     DataObject.ReportParameters = reportParameters.ToArray();
-                ObtaRa.PrepareReport(DataObject, ReportViewer1, null);
+                ReportHelper.PrepareReport(DataObject, ReportViewer1, null);
             }
             catch (Exception e)
             {
                 LogHelper.WriteError(e);
-                ObtaRa.WriteError(Response, e);
+                ReportHelper.WriteError(Response, e);
             }
         }
     }

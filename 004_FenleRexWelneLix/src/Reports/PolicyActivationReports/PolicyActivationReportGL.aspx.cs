@@ -186,19 +186,19 @@ namespace FenleRex.WelneLix.Reports.PolicyActivationReports
 
                 // The data set name must match the data set declared in the .rdlc file, or the
                 // viewer cannot bind the rows.
-                dataSourceQuery.Add(ObtaRa.GetDataSet(queryData, "PolicyActivationReport"));
+                dataSourceQuery.Add(ReportHelper.GetDataSet(queryData, "PolicyActivationReport"));
 
                 // The path is resolved relative to this page's folder on the server.
                 report.ReportPath = Server.MapPath("../PolicyActivationReports/PolicyActivationReportGL.rdlc");
                 report.DataSources = dataSourceQuery;
-                ObtaRa.PrepareReport(report, ReportViewer1, null);
+                ReportHelper.PrepareReport(report, ReportViewer1, null);
             }
             catch (Exception ex)
             {
                 // Errors are logged and then written to the response, so the page shows the
                 // failure instead of an empty viewer.
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
     }

@@ -82,12 +82,12 @@ namespace FenleRex.WelneLix.Reports.PolicyAdminLetter
                 _strQry.Append(" WHERE a.ORG_ID='" + SqlText(OrgId) + "'  and a.ISSUE_COUNT='" + SqlText(IssueCount) + "' AND A.APPLICATION_ID='" + SqlText(ApplicationId) + "' AND A.MASTER_REF_NO='" + SqlText(MasterRefNo) + "' AND A.ENDORSEMENT_NO='" + SqlText(EndorsementNo) + "' AND A.BRANCH_ID='" + SqlText(BranchID) + "' and A.DOC_REFERENCE_NO='" + SqlText(DocRefNo) + "'  and b.CORRESPONDENCE_TAG='Y' AND b.ENTRY_TYPE = case when a.PAYER_SAME_TAG='N' then 'PY' else 'CL' end  ");
 
                 DataTable LetterDT = DB.ExecuteQuery(_strQry.ToString());
-                dataList.Add(ObtaRa.GetDataSet(LetterDT, "PolicyAdminLetter"));
+                dataList.Add(ReportHelper.GetDataSet(LetterDT, "PolicyAdminLetter"));
 
                 StringBuilder _strOrgQry = new StringBuilder(" SELECT org.LOGO_IMAGE,org.ORG_DESC,org.ORGANIZATION_ADDRESS2,org.EMAIL,org.WEBSITE,org.UAN,org.PHONENUMBER ");
                 _strOrgQry.Append(" FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = '" + SqlText(OrgId) + "'");
                 DataTable OrgDT = DB.ExecuteQuery(_strOrgQry.ToString());
-                dataList.Add(ObtaRa.GetDataSet(OrgDT, "OrgDataSet"));
+                dataList.Add(ReportHelper.GetDataSet(OrgDT, "OrgDataSet"));
 
                 ReportsService.SetImagePath(OrgDT);
 
@@ -98,12 +98,12 @@ namespace FenleRex.WelneLix.Reports.PolicyAdminLetter
                 DataModel.ReportPath = Server.MapPath("../PolicyAdminLetter/PolicyAdminLetter.rdlc");
                 DataModel.ReportParameters = reportParams.ToArray();
                 DataModel.DataSources = dataList;
-                ObtaRa.PrepareReport(DataModel, ReportViewer1, null);
+                ReportHelper.PrepareReport(DataModel, ReportViewer1, null);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
 
@@ -127,12 +127,12 @@ namespace FenleRex.WelneLix.Reports.PolicyAdminLetter
                 _strQry.Append(" WHERE a.ORG_ID='" + DataModel.OrgId.ToString() + "'  and a.ISSUE_COUNT='" + DataModel.IssueCount.ToString() + "' AND A.APPLICATION_ID='" + DataModel.ApplicationId.ToString() + "' AND A.MASTER_REF_NO='" + SqlText(DataModel.MasterRefNo) + "' AND A.ENDORSEMENT_NO='" + SqlText(DataModel.EndorsementNo) + "' AND A.BRANCH_ID='" + DataModel.BranchId.ToString() + "' and A.DOC_REFERENCE_NO='" + SqlText(DataModel.RefNo) + "'  and b.CORRESPONDENCE_TAG='Y' AND b.ENTRY_TYPE = case when a.PAYER_SAME_TAG='N' then 'PY' else 'CL' end  ");
 
                 DataTable LetterDT = DB.ExecuteQuery(_strQry.ToString());
-                dataList.Add(ObtaRa.GetDataSet(LetterDT, "PolicyAdminLetter"));
+                dataList.Add(ReportHelper.GetDataSet(LetterDT, "PolicyAdminLetter"));
 
                 StringBuilder _strOrgQry = new StringBuilder(" SELECT org.LOGO_IMAGE,org.ORG_DESC,org.ORGANIZATION_ADDRESS2,org.EMAIL,org.WEBSITE,org.UAN,org.PHONENUMBER ");
                 _strOrgQry.Append(" FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = " + DataModel.OrgId.ToString());
                 DataTable OrgDT = DB.ExecuteQuery(_strOrgQry.ToString());
-                dataList.Add(ObtaRa.GetDataSet(OrgDT, "OrgDataSet"));
+                dataList.Add(ReportHelper.GetDataSet(OrgDT, "OrgDataSet"));
 
                 ReportsService.SetImagePath(OrgDT);
 
@@ -146,7 +146,7 @@ namespace FenleRex.WelneLix.Reports.PolicyAdminLetter
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
             return ReportDataModel;
         }

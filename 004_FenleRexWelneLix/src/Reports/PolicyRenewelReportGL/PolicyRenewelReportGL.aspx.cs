@@ -273,7 +273,7 @@ namespace FenleRex.WelneLix.Reports.PolicyRenewelReportGL
 
                 var ReportData = FenleRex.DordaTia.Utils.DB.ExecuteQuery(sqlCommand);
 
-                dataSources.Add(ObtaRa.GetDataSet(ReportData, "PolicyActivationReport"));
+                dataSources.Add(ReportHelper.GetDataSet(ReportData, "PolicyActivationReport"));
 
                 RdlcReportModel data = new RdlcReportModel();
                 data.ReportPath = Server.MapPath("../PolicyRenewelReportGL/PolicyRenewelReportGL.rdlc");
@@ -289,12 +289,12 @@ namespace FenleRex.WelneLix.Reports.PolicyRenewelReportGL
                 reportParameters.Add(new Microsoft.Reporting.WebForms.ReportParameter("ParticipateName", SelectedParticipate));
 
                 if (reportParameters.Count > 0) data.ReportParameters = reportParameters.ToArray();
-                ObtaRa.PrepareReport(data, ReportViewer1, null);
+                ReportHelper.PrepareReport(data, ReportViewer1, null);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
     }

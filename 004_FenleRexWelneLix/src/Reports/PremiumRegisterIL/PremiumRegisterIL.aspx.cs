@@ -82,12 +82,12 @@ namespace FenleRex.WelneLix.Reports.PremiumRegisterIL
                 strdays.Append(" ORDER BY a.document_year, a.document_no, a.issue_count, a.ENDORSEMENT_NO");
 
                 DataTable dtpayresult = DB.ExecuteQuery(strdays.ToString());
-                dataSources.Add(FenleRex.WelneLix.CalvoVio.ObtaRa.GetDataSet(dtpayresult, "undreports"));
+                dataSources.Add(FenleRex.WelneLix.CalvoVio.ReportHelper.GetDataSet(dtpayresult, "undreports"));
 
 
                 DataTable dtorg = DB.ExecuteQuery(query_logo(OrgId));
 
-                dataSources.Add(FenleRex.WelneLix.CalvoVio.ObtaRa.GetDataSet(dtorg, "ORG_DATASET"));
+                dataSources.Add(FenleRex.WelneLix.CalvoVio.ReportHelper.GetDataSet(dtorg, "ORG_DATASET"));
 
                 ReportsService.SetImagePath(dtorg);
 
@@ -103,12 +103,12 @@ namespace FenleRex.WelneLix.Reports.PremiumRegisterIL
                 _objParam.Add(new ReportParameter("ImagePath", dtorg.Rows[0]["ImageData"].ToString()));
                 model.DataSources = dataSources;
                 model.ReportParameters = _objParam.ToArray();
-                FenleRex.WelneLix.CalvoVio.ObtaRa.PrepareReport(model, ReportViewer1, null);
+                FenleRex.WelneLix.CalvoVio.ReportHelper.PrepareReport(model, ReportViewer1, null);
             }
             catch (Exception Ex)
             {
                 FenleRex.DordaTia.Utils.LogHelper.WriteError(Ex);
-                FenleRex.WelneLix.CalvoVio.ObtaRa.WriteError(Response, Ex);
+                FenleRex.WelneLix.CalvoVio.ReportHelper.WriteError(Response, Ex);
             }
         }
 

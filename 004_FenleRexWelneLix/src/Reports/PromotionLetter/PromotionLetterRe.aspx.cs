@@ -48,17 +48,17 @@ namespace FenleRex.WelneLix.Reports.PromotionLetter
                 sb.Append(" LEFT JOIN AM_PARTNER_BRANCHES_T APBT ON AAPBRT.ORG_ID = APBT.ORG_ID AND AAPBRT.PARTNER_ID = APBT.PARTNER_ID AND AAPBRT.BRANCH_ID = APBT.PARTNER_BRANCH_ID");
                 sb.Append(" WHERE ALCMT.ORG_ID ='" + SqlText(OrgId) + "' AND ALCMT.LEVEL_CHANGE_ID ='" + SqlText(levelchnageid) + "'");
                 DataTable dtpayresult = DB.ExecuteQuery(sb.ToString());
-                dataSources.Add(CalvoVio.ObtaRa.GetDataSet(dtpayresult, "DateofBData"));
+                dataSources.Add(CalvoVio.ReportHelper.GetDataSet(dtpayresult, "DateofBData"));
                 
                 model.ReportPath = Server.MapPath("../PromotionLetter/PromotionLetterRe.rdlc");
                 model.DataSources = dataSources;
 
-                CalvoVio.ObtaRa.PrepareReport(model, ReportViewer1, null);
+                CalvoVio.ReportHelper.PrepareReport(model, ReportViewer1, null);
             }
             catch (Exception Ex)
             {
                 LogHelper.WriteError(Ex);
-                CalvoVio.ObtaRa.WriteError(Response, Ex);
+                CalvoVio.ReportHelper.WriteError(Response, Ex);
             }
         }
 

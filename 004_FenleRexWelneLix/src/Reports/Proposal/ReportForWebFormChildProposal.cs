@@ -69,7 +69,7 @@ namespace FenleRex.WelneLix.Reports.Proposal
             s.Append(" WHERE A.MASTER_REF_NO='" + DocObj.MasterRefNo + "' AND A.ISSUE_COUNT = '" + DocObj.IssueCount + "'");
 
             DataTable dtParticipantDetails = DB.ExecuteQuery(s.ToString());
-            DataSources.Add(ObtaRa.GetDataSet(dtParticipantDetails, "ParticipantDetails"));
+            DataSources.Add(ReportHelper.GetDataSet(dtParticipantDetails, "ParticipantDetails"));
 
             int ConstChkPropData_ADTYPE = 5;
             int ConstChkPropData_ADTYPE1 = 2;
@@ -95,7 +95,7 @@ namespace FenleRex.WelneLix.Reports.Proposal
             CmdOwnerInfo.Append("  LEFT OUTER JOIN (SELECT p.APPLICATION_ID,p.ORG_ID,ABBREVIATION,DESCRIPTION FROM GEN_PARAM_SETUPHD_T p, GEN_PARAM_SETUP_DTL_T f where p.ORG_ID=f.ORG_ID and p.APPLICATION_ID=f.APPLICATION_ID and p.SETUP_ID=f.SETUP_ID and p.SETUP_NAME='CLIENT TITLE' ) nob ON (nob.ORG_ID = a.org_id AND nob.APPLICATION_ID = '" + ProjectGlobalValues.GlobalParameterAppId.ToString() + "' AND nob.ABBREVIATION = c.title) ");
             CmdOwnerInfo.Append("  WHERE A.MASTER_REF_NO='" + DocObj.MasterRefNo + "' AND A.ISSUE_COUNT = '" + DocObj.IssueCount + "' AND (ad.ENTRY_TYPE = 'PY' OR ad1.ENTRY_TYPE = 'PY') ");
             DataTable dtPayerClient = DB.ExecuteQuery(CmdOwnerInfo.ToString());
-            DataSources.Add(ObtaRa.GetDataSet(dtPayerClient, "OwnerInfo"));
+            DataSources.Add(ReportHelper.GetDataSet(dtPayerClient, "OwnerInfo"));
 
             StringBuilder Cmd110 = new StringBuilder(" SELECT DISTINCT ad.ENTRY_TYPE, ad.CORRESPONDENCE_TAG ");
             Cmd110.Append(" ," + DBSyntax.NVL + "(A.PAYER_SAME_TAG,'Y') PAYER_SAME_TAG ");
@@ -116,7 +116,7 @@ namespace FenleRex.WelneLix.Reports.Proposal
             Cmd110.Append(" WHERE A.MASTER_REF_NO='" + DocObj.MasterRefNo + "' AND A.ISSUE_COUNT = '" + DocObj.IssueCount + "' AND ad.ENTRY_TYPE = 'CL' AND ad.ADDRESS_TYPE =" + ConstChkPropData_ADTYPE1.ToString() + " ");
 
             DataTable dtResidentialInfo = DB.ExecuteQuery(Cmd110.ToString());
-            DataSources.Add(ObtaRa.GetDataSet(dtResidentialInfo, "ResidentialInfo"));
+            DataSources.Add(ReportHelper.GetDataSet(dtResidentialInfo, "ResidentialInfo"));
 
             StringBuilder CmdProsalAddressDesc20 = new StringBuilder(" SELECT DISTINCT CASE WHEN ad.current_address = 'N' THEN ad.current_address_desc ELSE ad.address_description END AS Address_Desc, ad.current_address Current_Address_Tag, ad.ADDRESS_TYPE addresstype ");
             CmdProsalAddressDesc20.Append(" , " + DBSyntax.NVL + "(con.country_desc, '') Country, ");
@@ -134,7 +134,7 @@ namespace FenleRex.WelneLix.Reports.Proposal
 
 
             DataTable dtProsalAddressDesc20 = DB.ExecuteQuery(CmdProsalAddressDesc20.ToString());
-            DataSources.Add(ObtaRa.GetDataSet(dtProsalAddressDesc20, "Address1"));
+            DataSources.Add(ReportHelper.GetDataSet(dtProsalAddressDesc20, "Address1"));
 
             StringBuilder CmdProsalAddressDesc14 = new StringBuilder(" SELECT DISTINCT ad.address_description Address, ad.ADDRESS_TYPE addresstype ");
             CmdProsalAddressDesc14.Append(" , " + DBSyntax.NVL + "(co.country_desc,'') Country ");
@@ -147,7 +147,7 @@ namespace FenleRex.WelneLix.Reports.Proposal
             CmdProsalAddressDesc14.Append(" WHERE A.MASTER_REF_NO='" + DocObj.MasterRefNo + "' AND A.ISSUE_COUNT = '" + DocObj.IssueCount + "' AND ad.ENTRY_TYPE = 'CL' AND ad.address_type = '" + ConstChkPropData_ADTYPE.ToString() + "' ");
 
             DataTable dtProsalAddressDesc14 = DB.ExecuteQuery(CmdProsalAddressDesc14.ToString());
-            DataSources.Add(ObtaRa.GetDataSet(dtProsalAddressDesc14, "Address2"));
+            DataSources.Add(ReportHelper.GetDataSet(dtProsalAddressDesc14, "Address2"));
 
             StringBuilder CmdquestionansmedcheckM6 = new StringBuilder("SELECT RowNum AS SerialNo,question_id,questiondesc,otherlangdesc,ans,REMARKS FROM ");
             CmdquestionansmedcheckM6.Append("(SELECT q.question_id,q.question_desc questiondesc,q.other_language_desc otherlangdesc,");
@@ -163,7 +163,7 @@ namespace FenleRex.WelneLix.Reports.Proposal
             CmdquestionansmedcheckM6.Append(" and Q.QUESTION_TYPE = 'NEED_ANALYSIS' and RPF.FACTOR_DESC != 'AML/CFT' ORDER BY RPF.display_order, a.display_order)	 ");
 
             DataTable dtquestionansmedcheckM6 = DB.ExecuteQuery(CmdquestionansmedcheckM6.ToString(), DocObj.GetWhereParams);
-            DataSources.Add(ObtaRa.GetDataSet(dtquestionansmedcheckM6, "ProductQuestions"));
+            DataSources.Add(ReportHelper.GetDataSet(dtquestionansmedcheckM6, "ProductQuestions"));
 
             StringBuilder CmdAMLQuestions = new StringBuilder(" SELECT RowNum AS SerialNo,question_id,questiondesc,otherlangdesc,ans,REMARKS FROM");
             CmdAMLQuestions.Append(" (SELECT q.question_id,q.question_desc questiondesc,q.other_language_desc otherlangdesc,");
@@ -180,11 +180,11 @@ namespace FenleRex.WelneLix.Reports.Proposal
             CmdAMLQuestions.Append("  and Q.QUESTION_TYPE = 'NEED_ANALYSIS' and RPF.FACTOR_DESC = 'AML/CFT' ORDER BY RPF.display_order, a.display_order)\t");
 
             DataTable dtAMLQuestions = DB.ExecuteQuery(CmdAMLQuestions.ToString(), DocObj.GetWhereParams);
-            DataSources.Add(ObtaRa.GetDataSet(dtAMLQuestions, "AMLQuestions"));
+            DataSources.Add(ReportHelper.GetDataSet(dtAMLQuestions, "AMLQuestions"));
 
             StringBuilder CmdMedicalHist = new StringBuilder("SELECT 'abc' test from dual	");
             DataTable dtMedicalHist = DB.ExecuteQuery(CmdMedicalHist.ToString());
-            DataSources.Add(ObtaRa.GetDataSet(dtMedicalHist, "MedicalHistory"));
+            DataSources.Add(ReportHelper.GetDataSet(dtMedicalHist, "MedicalHistory"));
 
             StringBuilder CmdTakPlans = new StringBuilder("SELECT CASE WHEN GSP.MAPPING_TYPE = 'B' THEN " + DBSyntax.NVL + "(sp.description, '-') ELSE C.BENEFIT_DESC END AS PLAN,");
             CmdTakPlans.Append(" CASE WHEN " + DBSyntax.NVL + "(C.CALCULATION_TYPE_IL, 0) = 2 THEN " + DBSyntax.NVL + "(r.MONTHLY_AMOUNT, 0)");
@@ -215,7 +215,7 @@ namespace FenleRex.WelneLix.Reports.Proposal
             CmdTakPlans.Append(" " + DB.GetWhereFromParamWithAlias(DocObj.GetWhereParams, "a") + " ");
             CmdTakPlans.Append(" ORDER BY GSP.DISPLAY_ORDER ");
             DataTable DtTakafulPlans = DB.ExecuteQuery(CmdTakPlans.ToString(), DocObj.GetWhereParams);
-            DataSources.Add(ObtaRa.GetDataSet(DtTakafulPlans, "TakafulPlans"));
+            DataSources.Add(ReportHelper.GetDataSet(DtTakafulPlans, "TakafulPlans"));
 
             StringBuilder cmd3 = new StringBuilder("SELECT f.FUND_DESC FundDesc,a.FUND_SHARE FundDistribution,f.OTHER_LANG_DESC FROM GLAS_SUB_PRODUCT_FUND_T b ");
             cmd3.Append(" LEFT OUTER JOIN TK_ILL_POS_FUNDS a ON (    b.org_id = a.ORG_ID AND b.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE AND b.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE ");
@@ -224,14 +224,14 @@ namespace FenleRex.WelneLix.Reports.Proposal
             cmd3.Append(" where " + DBSyntax.NVL + "(a.FUND_SHARE,0) <> 0 and b.ORG_ID = '" + DocObj.OrgId + "' AND b.SUB_PRODUCT_CODE = '" + DocObj.SubProductCode + "' AND b.MAIN_PRODUCT_CODE = '" + DocObj.MainProductCode + "' ");
             
             DataTable dtcmd3 = DB.ExecuteQuery(cmd3.ToString(), IllustrationObj.GetWhereParams);
-            DataSources.Add(ObtaRa.GetDataSet(dtcmd3, "Funds"));
+            DataSources.Add(ReportHelper.GetDataSet(dtcmd3, "Funds"));
 
 
             StringBuilder cmd4 = new StringBuilder("SELECT a.fund_share FundShare ,f.fund_code FundCode");
             cmd4.Append(" FROM TK_ILL_POS_FUNDS a LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) ");
             cmd4.Append(" " + DB.GetWhereFromParamWithAlias(IllustrationObj.GetWhereParams, "a") + " ORDER BY f.fund_code");
             DataTable dtcmd4 = DB.ExecuteQuery(cmd4.ToString(), IllustrationObj.GetWhereParams);
-            DataSources.Add(ObtaRa.GetDataSet(dtcmd4, "SelectedFunds"));
+            DataSources.Add(ReportHelper.GetDataSet(dtcmd4, "SelectedFunds"));
 
             StringBuilder CmdbenInfo = new StringBuilder("SELECT b.age Age,b.BENEFICIARY_NAME,b.CNIC_NO AS CNICNo,TO_CHAR(b.cnic_issue_date,'" + DateFormats.DD_MON_YYYY_DASH + "') CNICID,nob3.DESCRIPTION Relation,");
             CmdbenInfo.Append(" b.PERCENTAGE || CASE WHEN b.PERCENTAGE  <> '' THEN '' ELSE '%' END AS SharePerc,b.mobile_no MobileNo,b.BENEFICIARY_EMAIL,b.GUARDIAN_NAME,");
@@ -247,14 +247,14 @@ namespace FenleRex.WelneLix.Reports.Proposal
             CmdbenInfo.Append(" nob4 ON (nob4.ORG_ID = b.org_id  AND nob4.ABBREVIATION = b.GUARDIAN_RELATION_CODE)");
             CmdbenInfo.Append(" " + DB.GetWhereFromParamWithAlias(DocObj.GetWhereParams, "a"));
             DataTable dtCmdbenInfo = DB.ExecuteQuery(CmdbenInfo.ToString(), DocObj.GetWhereParams);
-            DataSources.Add(ObtaRa.GetDataSet(dtCmdbenInfo, "Nominee"));
+            DataSources.Add(ReportHelper.GetDataSet(dtCmdbenInfo, "Nominee"));
 
             StringBuilder cmd1 = new StringBuilder(" SELECT distinct c.BENEFIT_DESC BEN_TYPE,r.CONTRIBUTION BASIC_CONTRIBUTION,r.RIDER_TERM FROM IL_DOC_HEADER_T a ");
             cmd1.Append(" INNER JOIN TK_ILL_DOC_RIDERS r  ON (" + DocHeaderUtilityILAS.GetRelationWhere("r", "a") + ")");
             cmd1.Append(" INNER JOIN GLAS_BENEFIT_SETUP_T c ON (c.ORG_ID = r.ORG_ID AND c.BENEFIT_CODE = r.BENEFIT_CODE AND c.APPLICATION_ID = r.APPLICATION_ID)");
             cmd1.Append(" " + DB.GetWhereFromParamWithAlias(DocObj.GetWhereParams, "a") + "");
             DataTable dt1 = DB.ExecuteQuery(cmd1.ToString(), DocObj.GetWhereParams);
-            DataSources.Add(ObtaRa.GetDataSet(dt1, "TakafulBenefits"));
+            DataSources.Add(ReportHelper.GetDataSet(dt1, "TakafulBenefits"));
 
             StringBuilder CmdPaymentMethod = new StringBuilder(" SELECT nob3.description PaymentMethod, ");
             CmdPaymentMethod.Append(" a.INSTRUMENT_NUMBER ChequeNo,b.BANK_NAME BANKNAME,DRAWN_ON BranchNoName,to_char(a.KNOCKOFF_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') PR_DATE ,INSTRUMENT_AMOUNT INST_AMOUNT");
@@ -266,11 +266,11 @@ namespace FenleRex.WelneLix.Reports.Proposal
             CmdPaymentMethod.Append(" AND e.Org_id = '" + DocObj.OrgId + "') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId.ToString() + "' AND nob3.ABBREVIATION = a.INSTRUMENT_TYPE)");
             CmdPaymentMethod.Append(" WHERE pd.master_ref_no ='" + DocObj.MasterRefNo + "'");
             DataTable dtPaymentMethod = DB.ExecuteQuery(CmdPaymentMethod.ToString());
-            DataSources.Add(ObtaRa.GetDataSet(dtPaymentMethod, "PaymentMethod"));
+            DataSources.Add(ReportHelper.GetDataSet(dtPaymentMethod, "PaymentMethod"));
 
             StringBuilder CmdInsuranceTakaful = new StringBuilder(" select 'abc' test from dual\t");
             DataTable dtInsuranceTakaful = DB.ExecuteQuery(CmdInsuranceTakaful.ToString());
-            DataSources.Add(ObtaRa.GetDataSet(dtInsuranceTakaful, "InsuranceTakaful"));
+            DataSources.Add(ReportHelper.GetDataSet(dtInsuranceTakaful, "InsuranceTakaful"));
 
             StringBuilder CmdFamilyHistory = new StringBuilder(" SELECT  C.NO_OF_DEPENDENTS,B.PERSON_NAME Name,B.AGE,gen_dtl2.DESCRIPTION STATE_OF_HEALTH,e.occupation_desc Occupation,d.AVERAGE_MONTHLY_INCOME MONTHLY_INCOME,");
             CmdFamilyHistory.Append(" INDIVIDUAL_INCOME FROM IL_DOC_HEADER_T A ");
@@ -282,13 +282,13 @@ namespace FenleRex.WelneLix.Reports.Proposal
             CmdFamilyHistory.Append(" INNER JOIN GLAS_OCCUPATION_SETUP_T E ON (e.org_id = a.org_id AND e.occupation_code = d.occupation)");
             CmdFamilyHistory.Append(" " + DB.GetWhereFromParamWithAlias(DocObj.GetWhereParams, "a"));
             DataTable dtFamilyHistory = DB.ExecuteQuery(CmdFamilyHistory.ToString(), DocObj.GetWhereParams);
-            DataSources.Add(ObtaRa.GetDataSet(dtFamilyHistory, "FamilyHistory"));
+            DataSources.Add(ReportHelper.GetDataSet(dtFamilyHistory, "FamilyHistory"));
 
             StringBuilder CmdClientDetails = new StringBuilder(" SELECT IDC.RISKY_BORDERS, IDC.RISKY_BORDERS_ADDRESS, A.CLIENT_CODE FROM IL_DOC_CLIENT_T IDC ");
             CmdClientDetails.Append(" LEFT JOIN IL_DOC_ADDRESS_T A ON (" + DocHeaderUtilityILAS.GetRelationWhere("A", "IDC") + " AND A.CLIENT_CODE = IDC.CLIENT_CODE AND A.ENTRY_TYPE = '" + PropsalDocType + "') ");
             CmdClientDetails.Append(" " + DB.GetWhereFromParamWithAlias(DocObj.GetWhereParams, "A"));
             DataTable dtClientDetails = DB.ExecuteQuery(CmdClientDetails.ToString(), DocObj.GetWhereParams);
-            DataSources.Add(ObtaRa.GetDataSet(dtClientDetails, "ClientDetails"));
+            DataSources.Add(ReportHelper.GetDataSet(dtClientDetails, "ClientDetails"));
 
 
             //------------------Start Org-------------
@@ -296,7 +296,7 @@ namespace FenleRex.WelneLix.Reports.Proposal
             StringBuilder cmd = new StringBuilder("SELECT org.LOGO_IMAGE,org.ORG_DESC,org.OTHER_LANG_ORG_DESC,org.ORGANIZATION_ADDRESS2,org.EMAIL,org.WEBSITE,org.UAN,org.PHONENUMBER ");
             cmd.Append(" FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = " + DocObj.OrgId);
             DataTable dt = DB.ExecuteQuery(cmd.ToString());
-            DataSources.Add(ObtaRa.GetDataSet(dt, "ORG_DATASET"));
+            DataSources.Add(ReportHelper.GetDataSet(dt, "ORG_DATASET"));
 
             ReportsService.SetImagePath(dt);
             //------------------End Org-------------

@@ -125,7 +125,7 @@ namespace FenleRex.WelneLix.Reports.ProposalReportGBA
                     proposal_entry_date = dtParticipantDetails.Rows[0]["PROPOSAL_ENTRY_DATE"].ToString();
                 }
 
-                rds.Add(ObtaRa.GetDataSet(dtParticipantDetails, "ParticipantDetails"));
+                rds.Add(ReportHelper.GetDataSet(dtParticipantDetails, "ParticipantDetails"));
 
 
                 int ADDRESS_TYPE = 5;
@@ -174,7 +174,7 @@ namespace FenleRex.WelneLix.Reports.ProposalReportGBA
                     "' AND (ad.ENTRY_TYPE = 'PY' OR ad1.ENTRY_TYPE = 'PY') ");
 
                 dtOwnerInfo = DB.ExecuteQuery(sbOwnerInfo.ToString());
-                rds.Add(ObtaRa.GetDataSet(dtOwnerInfo, "OwnerInfo"));
+                rds.Add(ReportHelper.GetDataSet(dtOwnerInfo, "OwnerInfo"));
                 #endregion
 
                 #region ResidentialInfo
@@ -216,7 +216,7 @@ namespace FenleRex.WelneLix.Reports.ProposalReportGBA
                     " AND ad.ENTRY_TYPE = 'CL'" +
                     " AND ad.ADDRESS_TYPE =" + PERMANANT_AERESS.ToString() + " ");
                 dtResidentialInfo = DB.ExecuteQuery(sbResidentialInfo.ToString());
-                rds.Add(ObtaRa.GetDataSet(dtResidentialInfo, "ResidentialInfo"));
+                rds.Add(ReportHelper.GetDataSet(dtResidentialInfo, "ResidentialInfo"));
 
                 #endregion
 
@@ -245,7 +245,7 @@ namespace FenleRex.WelneLix.Reports.ProposalReportGBA
                         + " AND ad.ENTRY_TYPE = '" + Type + "'"
                         + " AND ad.CORRESPONDENCE_TAG ='Y' ");
                 dtAddress1 = DB.ExecuteQuery(sbAddress1.ToString());
-                rds.Add(ObtaRa.GetDataSet(dtAddress1, "Address1"));
+                rds.Add(ReportHelper.GetDataSet(dtAddress1, "Address1"));
 
                 #endregion
 
@@ -278,7 +278,7 @@ namespace FenleRex.WelneLix.Reports.ProposalReportGBA
                     + " AND ad.ENTRY_TYPE = 'CL'"
                     + " AND ad.address_type = '" + ADDRESS_TYPE + "' ");
                 dtAddress2 = DB.ExecuteQuery(sbAddress2.ToString());
-                rds.Add(ObtaRa.GetDataSet(dtAddress2, "Address2"));
+                rds.Add(ReportHelper.GetDataSet(dtAddress2, "Address2"));
 
                 #endregion
 
@@ -299,7 +299,7 @@ namespace FenleRex.WelneLix.Reports.ProposalReportGBA
                 DocumentQuery.Append(@" and Q.QUESTION_TYPE = 'NEED_ANALYSIS' and RPF.FACTOR_DESC != 'AML/CFT' ORDER BY RPF.display_order, a.display_order)	 ");
 
                 dtProductQuestions = DB.ExecuteQuery(DocumentQuery.ToString(), objDocumentHeaderModel.GetWhereParams);
-                rds.Add(ObtaRa.GetDataSet(dtProductQuestions, "ProductQuestions"));
+                rds.Add(ReportHelper.GetDataSet(dtProductQuestions, "ProductQuestions"));
 
                 #endregion
 
@@ -309,7 +309,7 @@ namespace FenleRex.WelneLix.Reports.ProposalReportGBA
                 sbReferee.Append(@" LEFT OUTER JOIN AM_PARTNER_REFREE_T b ON a.ORG_ID = b.ORG_ID AND a.PARTNER_ID = b.PARTNER_ID AND a.BANK_REPRESENTATIVE_NAME = b.EMP_ID ");
                 sbReferee.Append(" " + DB.GetWhereFromParamWithAlias(objDocumentHeaderModel.GetWhereParams, "a") + " ");
                 dtReferee = DB.ExecuteQuery(sbReferee.ToString(), objDocumentHeaderModel.GetWhereParams);
-                rds.Add(ObtaRa.GetDataSet(dtReferee, "Referee"));
+                rds.Add(ReportHelper.GetDataSet(dtReferee, "Referee"));
                 #endregion
 
                 #region AML Questions
@@ -328,14 +328,14 @@ namespace FenleRex.WelneLix.Reports.ProposalReportGBA
                 DocumentQueryaml.Append(@" and Q.QUESTION_TYPE = 'NEED_ANALYSIS' and RPF.FACTOR_DESC = 'AML/CFT' ORDER BY RPF.display_order, a.display_order)	");
 
                 dtAMLQuestions = DB.ExecuteQuery(DocumentQueryaml.ToString(), objDocumentHeaderModel.GetWhereParams);
-                rds.Add(ObtaRa.GetDataSet(dtAMLQuestions, "AMLQuestions"));
+                rds.Add(ReportHelper.GetDataSet(dtAMLQuestions, "AMLQuestions"));
                 #endregion
 
                 #region Medical History
                 StringBuilder DocumentQuerymh = new StringBuilder(
                 " select 'abc' test from dual	");
                 dtMedicalHistory = DB.ExecuteQuery(DocumentQuerymh.ToString());
-                rds.Add(ObtaRa.GetDataSet(dtMedicalHistory, "MedicalHistory"));
+                rds.Add(ReportHelper.GetDataSet(dtMedicalHistory, "MedicalHistory"));
                 #endregion
 
                 #region Takaful Plans / Takaful Riders Information
@@ -367,7 +367,7 @@ namespace FenleRex.WelneLix.Reports.ProposalReportGBA
                 sbTakafulPlans.Append(" " + DB.GetWhereFromParamWithAlias(objDocumentHeaderModel.GetWhereParams, "a") + " ");
                 sbTakafulPlans.Append("  ORDER BY GSP.DISPLAY_ORDER ");
                 dtTakafulPlans = DB.ExecuteQuery(sbTakafulPlans.ToString(), objDocumentHeaderModel.GetWhereParams);
-                rds.Add(ObtaRa.GetDataSet(dtTakafulPlans, "TakafulPlans"));
+                rds.Add(ReportHelper.GetDataSet(dtTakafulPlans, "TakafulPlans"));
                 #endregion
 
                 #region Fund Questions
@@ -379,7 +379,7 @@ namespace FenleRex.WelneLix.Reports.ProposalReportGBA
                 DocumentQueryfund.Append(" LEFT OUTER JOIN FUND_SETUP_T f ON(f.ORG_ID = b.ORG_ID AND f.FUND_CODE = b.FUND_CODE) ");
                 DocumentQueryfund.Append(" where " + DBSyntax.NVL + "(a.FUND_SHARE,0) <> 0 and b.ORG_ID = '" + ToSqlLiteral(objDocumentHeaderModel.OrgId.ToString()) + "' AND b.SUB_PRODUCT_CODE = '" + ToSqlLiteral(objDocumentHeaderModel.SubProductCode.ToString()) + "' AND b.MAIN_PRODUCT_CODE = '" + ToSqlLiteral(objDocumentHeaderModel.MainProductCode.ToString()) + "' ");
                 dtFundQuestions = DB.ExecuteQuery(DocumentQueryfund.ToString(), objIllustrationHeaderDataModel.GetWhereParams);
-                rds.Add(ObtaRa.GetDataSet(dtFundQuestions, "Funds"));
+                rds.Add(ReportHelper.GetDataSet(dtFundQuestions, "Funds"));
                 #endregion
 
                 #region OCCUPATION
@@ -393,7 +393,7 @@ namespace FenleRex.WelneLix.Reports.ProposalReportGBA
                 OccupationQuery.Append(" AND IDCT.CLIENT_CODE = '" + ToSqlLiteral(ClientCode) + "' ");
 
                 dtOccupation = DB.ExecuteQuery(OccupationQuery.ToString(), objDocumentHeaderModel.GetWhereParams);
-                rds.Add(ObtaRa.GetDataSet(dtOccupation, "Occupation"));
+                rds.Add(ReportHelper.GetDataSet(dtOccupation, "Occupation"));
                 #endregion
 
                 #region Funds
@@ -404,7 +404,7 @@ namespace FenleRex.WelneLix.Reports.ProposalReportGBA
                 DocumentQuerysf.Append(" " + DB.GetWhereFromParamWithAlias(objIllustrationHeaderDataModel.GetWhereParams, "a") + " ORDER BY f.fund_code");
 
                 dtSelectedFunds = DB.ExecuteQuery(DocumentQuerysf.ToString(), objIllustrationHeaderDataModel.GetWhereParams);
-                rds.Add(ObtaRa.GetDataSet(dtSelectedFunds, "SelectedFunds"));
+                rds.Add(ReportHelper.GetDataSet(dtSelectedFunds, "SelectedFunds"));
 
                 #endregion
 
@@ -431,7 +431,7 @@ namespace FenleRex.WelneLix.Reports.ProposalReportGBA
                 sbBeneficiary.Append(" " + DB.GetWhereFromParamWithAlias(objDocumentHeaderModel.GetWhereParams, "a") + "");
 
                 dtNominee = DB.ExecuteQuery(sbBeneficiary.ToString(), objDocumentHeaderModel.GetWhereParams);
-                rds.Add(ObtaRa.GetDataSet(dtNominee, "Nominee"));
+                rds.Add(ReportHelper.GetDataSet(dtNominee, "Nominee"));
 
 
                 #endregion
@@ -444,7 +444,7 @@ namespace FenleRex.WelneLix.Reports.ProposalReportGBA
                 sbTakafulBenefits.Append(" " + DB.GetWhereFromParamWithAlias(objDocumentHeaderModel.GetWhereParams, "a"));
 
                 dtTakafulBenefits = DB.ExecuteQuery(sbTakafulBenefits.ToString(), objDocumentHeaderModel.GetWhereParams);
-                rds.Add(ObtaRa.GetDataSet(dtTakafulBenefits, "TakafulBenefits"));
+                rds.Add(ReportHelper.GetDataSet(dtTakafulBenefits, "TakafulBenefits"));
                 #endregion
 
                 #region Payment Method Information 
@@ -462,14 +462,14 @@ namespace FenleRex.WelneLix.Reports.ProposalReportGBA
                 DocumentQuerypm.Append(" WHERE pd.master_ref_no ='" + ToSqlLiteral(objDocumentHeaderModel.MasterRefNo) + "'");
 
                 dtPaymentMethod = DB.ExecuteQuery(DocumentQuerypm.ToString());
-                rds.Add(ObtaRa.GetDataSet(dtPaymentMethod, "PaymentMethod"));
+                rds.Add(ReportHelper.GetDataSet(dtPaymentMethod, "PaymentMethod"));
                 #endregion
 
                 #region Insurance/Takaful Replacement Information 
                 StringBuilder DocumentQueryrp = new StringBuilder(
                 " select 'abc' test from dual	");
                 dtInsuranceTakaful = DB.ExecuteQuery(DocumentQueryrp.ToString());
-                rds.Add(ObtaRa.GetDataSet(dtInsuranceTakaful, "InsuranceTakaful"));
+                rds.Add(ReportHelper.GetDataSet(dtInsuranceTakaful, "InsuranceTakaful"));
                 #endregion
 
                 #region Family History
@@ -485,7 +485,7 @@ namespace FenleRex.WelneLix.Reports.ProposalReportGBA
                 DocumentQueryFH.Append(" " + DB.GetWhereFromParamWithAlias(objDocumentHeaderModel.GetWhereParams, "a") + " AND B.DEPENDENT_TAG = 'Y' ");
 
                 dtFamilyHistory = DB.ExecuteQuery(DocumentQueryFH.ToString(), objDocumentHeaderModel.GetWhereParams);
-                rds.Add(ObtaRa.GetDataSet(dtFamilyHistory, "FamilyHistory"));
+                rds.Add(ReportHelper.GetDataSet(dtFamilyHistory, "FamilyHistory"));
                 #endregion
 
                 #region Beneficiary Nominee Information 
@@ -517,7 +517,7 @@ namespace FenleRex.WelneLix.Reports.ProposalReportGBA
 
                 dtBeneficiaryN = DB.ExecuteQuery(DocumentQuerytbn.ToString(), objDocumentHeaderModel.GetWhereParamsWihoutEndorsement);
 
-                rds.Add(ObtaRa.GetDataSet(dtBeneficiaryN, "B"));
+                rds.Add(ReportHelper.GetDataSet(dtBeneficiaryN, "B"));
                 #endregion
 
                 #region Occupation and income details of Individual and Family
@@ -545,7 +545,7 @@ namespace FenleRex.WelneLix.Reports.ProposalReportGBA
                         dr["BUSINESS"] = Regex.Replace(p, @"<[^>]+>|&amp;amp; ", " ").Trim();
                     }
                 }
-                rds.Add(ObtaRa.GetDataSet(dtFam, "Fam"));
+                rds.Add(ReportHelper.GetDataSet(dtFam, "Fam"));
                 #endregion
 
                 #region Finamcial
@@ -558,7 +558,7 @@ namespace FenleRex.WelneLix.Reports.ProposalReportGBA
                 DocumentQueryFin.Append(@" AND FINANCIAL_TYPE='A' AND B.ORG_ID = C.ORG_id AND b.FINANCIAL_ID  = c.FINANCIAL_ID ");
 
                 dtFin = DB.ExecuteQuery(DocumentQueryFin.ToString(), objDocumentHeaderModel.GetWhereParams);
-                rds.Add(ObtaRa.GetDataSet(dtFin, "FIN"));
+                rds.Add(ReportHelper.GetDataSet(dtFin, "FIN"));
                 #endregion
 
                 #region Risk Profile Information
@@ -607,7 +607,7 @@ namespace FenleRex.WelneLix.Reports.ProposalReportGBA
                 sqlRiskProf = sqlRiskProf + @" GROUP BY RPQ.QUESTION_ID ,RPQ.QUESTION_DESC,RPQ.RISK_PROFILE_FACTOR_ID,RPF.FACTOR_DESC,RPQ.MAXIMUM_SCORE,RPQ.VALUESET_ID,VALUESET_DESC,RPQ.ACTIVE,RPQ.QUESTION_TYPE,RPQ.REMARKS_ON,RPF.DISPLAY_ORDER,RPQ.DISPLAY_ORDER,ans.ANSWER,d.VALUE_DESC,ans.REMARKS ";
                 sqlRiskProf = sqlRiskProf + " order by QUESTION_ID ASC ";
                 DataTable dtRiskProf = DB.ExecuteQuery(sqlRiskProf, objDocumentHeaderModel.GetWhereParams);
-                rds.Add(ObtaRa.GetDataSet(dtRiskProf, "RiskProfile"));
+                rds.Add(ReportHelper.GetDataSet(dtRiskProf, "RiskProfile"));
 
                 #endregion
 
@@ -620,7 +620,7 @@ namespace FenleRex.WelneLix.Reports.ProposalReportGBA
                 FINLIB.Append(" AND FINANCIAL_TYPE='L' AND B.ORG_ID = C.ORG_id AND b.FINANCIAL_ID  = c.FINANCIAL_ID  ");
 
                 DataTable dtLIB = DB.ExecuteQuery(FINLIB.ToString(), objDocumentHeaderModel.GetWhereParams);
-                rds.Add(ObtaRa.GetDataSet(dtLIB, "LIB"));
+                rds.Add(ReportHelper.GetDataSet(dtLIB, "LIB"));
 
                 #endregion
 
@@ -648,7 +648,7 @@ namespace FenleRex.WelneLix.Reports.ProposalReportGBA
                 REC.Append(" AND nob5.ABBREVIATION = B.Protection_NEED_RECOM AND nob4.ABBREVIATION = B.APPETITE_FOR_RISK_RECOM ");
 
                 DataTable dtRecom = DB.ExecuteQuery(REC.ToString(), objDocumentHeaderModel.GetWhereParams);
-                rds.Add(ObtaRa.GetDataSet(dtRecom, "Recom"));
+                rds.Add(ReportHelper.GetDataSet(dtRecom, "Recom"));
                 #endregion
 
                 #region Medical and Insurance Information
@@ -661,7 +661,7 @@ namespace FenleRex.WelneLix.Reports.ProposalReportGBA
                 exi.Append(" AND h.SETUP_NAME ='NEED ANALYSIS PURPOSE' AND D.ABBREVIATION=B.NEED_ANALYSIS_PURPOSE) " + DB.GetWhereFromParamWithAlias(objDocumentHeaderModel.GetWhereParams, "a"));
 
                 dtEXIS = DB.ExecuteQuery(exi.ToString(), objDocumentHeaderModel.GetWhereParams);
-                rds.Add(ObtaRa.GetDataSet(dtEXIS, "EXIS"));
+                rds.Add(ReportHelper.GetDataSet(dtEXIS, "EXIS"));
                 #endregion
 
                 #region FINANCIAL PRIORITY
@@ -671,7 +671,7 @@ namespace FenleRex.WelneLix.Reports.ProposalReportGBA
                 FINPRIOD.Append(" LEFT OUTER JOIN IL_NA_FINANCIAL_PRIORITY_T b ON (" + DocHeaderUtilityILAS.GetRelationWhere("a", "b") + " AND b.PRIORITY_ID = c.PRIORITY_ID)ORDER BY B.VALUE");
 
                 dtPrior = DB.ExecuteQuery(FINPRIOD.ToString(), objDocumentHeaderModel.GetWhereParams);
-                rds.Add(ObtaRa.GetDataSet(dtPrior, "Prior"));
+                rds.Add(ReportHelper.GetDataSet(dtPrior, "Prior"));
                 #endregion
 
                 #region FINANCIAL INSURANCE
@@ -682,7 +682,7 @@ namespace FenleRex.WelneLix.Reports.ProposalReportGBA
                 FININD.Append(" LEFT OUTER JOIN IL_NA_INSURANCE_NEED_T b ON(" + DocHeaderUtilityILAS.GetRelationWhere("a", "b") + " AND b.INSURANCE_NEED_ID = c.INSURANCE_NEED_ID) ORDER BY c.DESCRIPTION ASC ");
 
                 dtIden = DB.ExecuteQuery(FININD.ToString(), objDocumentHeaderModel.GetWhereParams);
-                rds.Add(ObtaRa.GetDataSet(dtIden, "Iden"));
+                rds.Add(ReportHelper.GetDataSet(dtIden, "Iden"));
                 #endregion
 
                 #region RISKY BORDER & ADDRESS
@@ -692,7 +692,7 @@ namespace FenleRex.WelneLix.Reports.ProposalReportGBA
                 sbClientDetails.Append(" "+DB.GetWhereFromParamWithAlias(objDocumentHeaderModel.GetWhereParams, "A"));
 
                 dtClientDetails = DB.ExecuteQuery(sbClientDetails.ToString(), objDocumentHeaderModel.GetWhereParams);
-                rds.Add(ObtaRa.GetDataSet(dtClientDetails, "ClientDetails"));
+                rds.Add(ReportHelper.GetDataSet(dtClientDetails, "ClientDetails"));
                 #endregion
 
                 #region Organization Header Logo & Wordings from setup						
@@ -702,7 +702,7 @@ namespace FenleRex.WelneLix.Reports.ProposalReportGBA
                 sbOrg.Append(" WHERE org.org_id = '" + ToSqlLiteral(objDocumentHeaderModel.OrgId.ToString()) + "'");
 
                 dtOrg = DB.ExecuteQuery(sbOrg.ToString());
-                rds.Add(ObtaRa.GetDataSet(dtOrg, "ORG_DATASET"));
+                rds.Add(ReportHelper.GetDataSet(dtOrg, "ORG_DATASET"));
                 ReportsService.SetImagePath(dtOrg);
                 #endregion
 
@@ -713,7 +713,7 @@ namespace FenleRex.WelneLix.Reports.ProposalReportGBA
                (" SELECT apt.LOGO_ATTACHMENT FROM AM_PARTNER_T apt WHERE apt.ORG_ID ='" + ToSqlLiteral(objDocumentHeaderModel.OrgId.ToString()) + "' AND APT.PARTNER_ID =" + partnerId.ToString());
 
                 DataTable da1 = DB.ExecuteQuery(sbSalesTools.ToString());
-                rds.Add(ObtaRa.GetDataSet(da1, "Partner_logo"));
+                rds.Add(ReportHelper.GetDataSet(da1, "Partner_logo"));
                 ReportsService.SetImagePartnerPath(da1);
                 #endregion
 
@@ -731,13 +731,13 @@ namespace FenleRex.WelneLix.Reports.ProposalReportGBA
                 r.DataSources = rds;
                 r.ReportParameters = p1.ToArray();
                 r.RenderPDFOnly = !string.IsNullOrEmpty(Language_chk);
-                ObtaRa.PrepareReport(r, this.ReportViewer1, Response);
+                ReportHelper.PrepareReport(r, this.ReportViewer1, Response);
                 #endregion
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
 
         }

@@ -135,10 +135,10 @@ namespace FenleRex.WelneLix.Reports.ProvisionalReportILAS
                     ReportViewer1.LocalReport.ReportPath = Server.MapPath(reportPath);
 
                     DataTable dataSet = DB.ExecuteQuery(SQLQary3.ToString());
-                    ReportDataSources.Add(ObtaRa.GetDataSet(dataSet, "OrgDataSet"));
+                    ReportDataSources.Add(ReportHelper.GetDataSet(dataSet, "OrgDataSet"));
 
                     DataTable dataSet1 = DB.ExecuteQuery(SQLQary1.ToString());
-                    ReportDataSources.Add(ObtaRa.GetDataSet(dataSet1, "DataSet1"));
+                    ReportDataSources.Add(ReportHelper.GetDataSet(dataSet1, "DataSet1"));
 
                     DataTable dataSet2 = DB.ExecuteQuery(SQLQary2.ToString());
                     if (dataSet2.Columns.Contains("INSTRUMENT_AMOUNT"))
@@ -154,8 +154,8 @@ namespace FenleRex.WelneLix.Reports.ProvisionalReportILAS
 
 
 
-                    ReportDataSources.Add(ObtaRa.GetDataSet(dataSet2, "DataSet2"));
-                    ReportDataSources.Add(ObtaRa.GetDataSet(channel, "channel"));
+                    ReportDataSources.Add(ReportHelper.GetDataSet(dataSet2, "DataSet2"));
+                    ReportDataSources.Add(ReportHelper.GetDataSet(channel, "channel"));
 
                     ReportParameter[] param = new ReportParameter[3];
                     param[0] = new ReportParameter("OR", Or);
@@ -176,7 +176,7 @@ namespace FenleRex.WelneLix.Reports.ProvisionalReportILAS
 
                     dataModel.DataSources = ReportDataSources;
 
-                    ObtaRa.PrepareReport(dataModel, ReportViewer1);
+                    ReportHelper.PrepareReport(dataModel, ReportViewer1);
                     if (Or == "Y") { UpdateOriginal(OrgId, BranchId, AppId, No, Month, Year); }
 
                     if (!string.IsNullOrEmpty(Month) && !string.IsNullOrEmpty(Year))
@@ -189,7 +189,7 @@ namespace FenleRex.WelneLix.Reports.ProvisionalReportILAS
                 catch (Exception ex)
                 {
                     LogHelper.WriteError(ex);
-                    ObtaRa.WriteError(Response, ex);
+                    ReportHelper.WriteError(Response, ex);
                 }
 
                 #endregion Code for report

@@ -65,7 +65,7 @@ namespace FenleRex.WelneLix.Reports.Recruitement
 
                 DataTable dt_PrsnlDetails = DB.ExecuteQuery(strSql.ToString(), parameters.ToArray());
 
-                rptDataSources.Add(ObtaRa.GetDataSet(dt_PrsnlDetails,"CandidateInfo"));
+                rptDataSources.Add(ReportHelper.GetDataSet(dt_PrsnlDetails,"CandidateInfo"));
 
 
                 strSql = new StringBuilder(" SELECT case a.degree when  'O' then A.OTHER_DEGREE ELSE c.DESCRIPTION end AS DEGREE,A.MAJORSUBJECTS,");
@@ -88,7 +88,7 @@ namespace FenleRex.WelneLix.Reports.Recruitement
 
                 DataTable dt_Qual = DB.ExecuteQuery(strSql.ToString(), param_Qual);
 
-                rptDataSources.Add(ObtaRa.GetDataSet(dt_Qual, "CandidateQualification"));
+                rptDataSources.Add(ReportHelper.GetDataSet(dt_Qual, "CandidateQualification"));
 
 
                 strSql = new StringBuilder(" SELECT TO_CHAR(EXP_START_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "')EXP_START_DATE,TO_CHAR(EXP_END_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "')AS EXP_END_DATE,A.*");
@@ -102,7 +102,7 @@ namespace FenleRex.WelneLix.Reports.Recruitement
 
                 DataTable dt_Exp = DB.ExecuteQuery(strSql.ToString(), param_Exp);
 
-                rptDataSources.Add(ObtaRa.GetDataSet(dt_Exp, "CandidateExperience"));
+                rptDataSources.Add(ReportHelper.GetDataSet(dt_Exp, "CandidateExperience"));
 
 
                 RdlcReportModel rdlcReportModel = new RdlcReportModel();
@@ -111,12 +111,12 @@ namespace FenleRex.WelneLix.Reports.Recruitement
                 rdlcReportModel.DataSources = rptDataSources;
                 rdlcReportModel.RenderPDFOnly = false;
 
-                ObtaRa.PrepareReport(rdlcReportModel, ReportViewer1, null);
+                ReportHelper.PrepareReport(rdlcReportModel, ReportViewer1, null);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(this.Response, ex);
+                ReportHelper.WriteError(this.Response, ex);
             }
         }
     }

@@ -183,7 +183,7 @@ namespace FenleRex.WelneLix.Reports.RefLetter
                 DataTable dsTable = DB.ExecuteQuery(SQL, docHeader.GetWhereParams);
                 // The name "ReferralLetterDS" must match the dataset name inside
                 // ReferralLetter.rdlc.
-                list_dataset.Add(ObtaRa.GetDataSet(dsTable, "ReferralLetterDS"));
+                list_dataset.Add(ReportHelper.GetDataSet(dsTable, "ReferralLetterDS"));
 
                 // Prepare model with Paths and DataSets
                 rptmodel.ReportPath = Server.MapPath("../RefLetter/ReferralLetter.rdlc");
@@ -192,13 +192,13 @@ namespace FenleRex.WelneLix.Reports.RefLetter
 
 
                 // Prepare RDLC Report
-                ObtaRa.PrepareReport(rptmodel, this.ReportViewer1);
+                ReportHelper.PrepareReport(rptmodel, this.ReportViewer1);
 
             }
             catch (Exception ex1)
             {
                 FenleRex.DordaTia.Utils.LogHelper.WriteError(ex1);
-                ObtaRa.WriteError(this.Response, ex1);
+                ReportHelper.WriteError(this.Response, ex1);
             }
 
 

@@ -90,12 +90,12 @@ namespace FenleRex.WelneLix.Reports.Referral
                 #endregion
 
                 DataTable dt = DB.ExecuteQuery(Qry);
-                listReportDataSources.Add(ObtaRa.GetDataSet(dt, "ReferralLetterDS"));
+                listReportDataSources.Add(ReportHelper.GetDataSet(dt, "ReferralLetterDS"));
                 ReportViewer1.Visible = true;
                 ReportViewer1.LocalReport.ReportPath = Server.MapPath("../ReferralLetter/ReferralLetter.rdlc");
                 reportModel.DataSources = listReportDataSources;
 
-                ObtaRa.PrepareReport(reportModel, ReportViewer1);
+                ReportHelper.PrepareReport(reportModel, ReportViewer1);
                 ReportViewer1.LocalReport.SubreportProcessing += new SubreportProcessingEventHandler(GetMedReq);
             }
         }

@@ -61,16 +61,16 @@ namespace FenleRex.WelneLix.Reports.ReinstatementLetter
 
                 DataTable dt = DB.ExecuteQuery(sbMainQuery.ToString());
 
-                reportSources.Add(ObtaRa.GetDataSet(dt, "Reinstatement_Letter"));
+                reportSources.Add(ReportHelper.GetDataSet(dt, "Reinstatement_Letter"));
 
                 reportModel.ReportPath = Server.MapPath("../ReinstatementLetter/Reinstatement_Letter.rdlc");
                 reportModel.DataSources = reportSources;
-                ObtaRa.PrepareReport(reportModel, ReportViewer1);
+                ReportHelper.PrepareReport(reportModel, ReportViewer1);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(this.Response, ex);
+                ReportHelper.WriteError(this.Response, ex);
             }
         }
     }

@@ -102,19 +102,19 @@ namespace FenleRex.WelneLix.Reports.ReinstatementReq
                 DataTable dt = ReportsService.GetAddressAndName(docObj);
 
                 // adds datasource to report
-                reportSources.Add(ObtaRa.GetDataSet(dt, "ReinstatementReq"));
-                reportSources.Add(ObtaRa.GetDataSet(mainTable, "FinancialObligations"));
+                reportSources.Add(ReportHelper.GetDataSet(dt, "ReinstatementReq"));
+                reportSources.Add(ReportHelper.GetDataSet(mainTable, "FinancialObligations"));
 
                 mainTable = DB.ExecuteQuery(sql);
 
-                reportSources.Add(ObtaRa.GetDataSet(mainTable, "MedicalRequirements"));
-                reportSources.Add(ObtaRa.GetDataSet(DB.ExecuteQuery(sql2), "FinancialRequirements"));
+                reportSources.Add(ReportHelper.GetDataSet(mainTable, "MedicalRequirements"));
+                reportSources.Add(ReportHelper.GetDataSet(DB.ExecuteQuery(sql2), "FinancialRequirements"));
 
                 System.Text.StringBuilder sbImage = new System.Text.StringBuilder(" SELECT org.LOGO_IMAGE,org.ORG_DESC,org.ORGANIZATION_ADDRESS2,org.EMAIL,org.WEBSITE,org.UAN,org.PHONENUMBER ");
                 sbImage.Append(" FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = " + docObj.OrgId.ToString());
                 DataTable dt1 = DB.ExecuteQuery(sbImage.ToString());
 
-                reportSources.Add(ObtaRa.GetDataSet(dt1, "OrgDataSet"));
+                reportSources.Add(ReportHelper.GetDataSet(dt1, "OrgDataSet"));
                 ReportsService.SetImagePath(dt1);
 
                 reportParameter.Add(new ReportParameter("ImagePath", dt1.Rows[0]["ImageData"].ToString()));
@@ -124,12 +124,12 @@ namespace FenleRex.WelneLix.Reports.ReinstatementReq
                 reportModel.DataSources = reportSources;
                 reportModel.ReportParameters = reportParameter.ToArray();
 
-                ObtaRa.PrepareReport(reportModel, ReportViewer1);
+                ReportHelper.PrepareReport(reportModel, ReportViewer1);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(this.Response, ex);
+                ReportHelper.WriteError(this.Response, ex);
             }
         }
     }

@@ -63,7 +63,7 @@ namespace FenleRex.WelneLix.Reports.RenewalDeductionTopup
         {
             // ExecuteReport uses this path and the posted form to build the report; the data
             // itself comes from the ReportDataModelForWebForm subclass below.
-            ObtaRa.ExecuteReport("Reports/RenewalDeductionTopup/RenewalDeductionTopupFail.aspx", Request.Form, ReportViewer1, Response);
+            ReportHelper.ExecuteReport("Reports/RenewalDeductionTopup/RenewalDeductionTopupFail.aspx", Request.Form, ReportViewer1, Response);
         }
     }
 
@@ -89,7 +89,7 @@ namespace FenleRex.WelneLix.Reports.RenewalDeductionTopup
             Query.Append(" where b.BASE_DOC_NO = '" + holderRefNo.Replace("'", "''") + "' ");
             DataTable DueInstallment = new DataTable();
             DueInstallment = DB.ExecuteQuery(Query.ToString());
-            SourceList.Add(ObtaRa.GetDataSet(DueInstallment, "DueInstallment"));
+            SourceList.Add(ReportHelper.GetDataSet(DueInstallment, "DueInstallment"));
 
             // prepare doc obj
             var doc = DocHeaderUtilityILAS.GetDocObjForReport(Form);
@@ -102,13 +102,13 @@ namespace FenleRex.WelneLix.Reports.RenewalDeductionTopup
             }
 
             DataTable WFL = ReportsService.GetAddressAndName(doc);
-            SourceList.Add(ObtaRa.GetDataSet(WFL, "WL"));
+            SourceList.Add(ReportHelper.GetDataSet(WFL, "WL"));
             var query =
                    new StringBuilder(
                        " SELECT org.LOGO_IMAGE,org.ORG_DESC,org.ORGANIZATION_ADDRESS2,org.EMAIL,org.WEBSITE,org.UAN,org.PHONENUMBER ");
             query.Append(" FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = " + ToSqlNumber(Form["OrgId"].ToString()));
             DataTable OrgData = DB.ExecuteQuery(query.ToString());
-            SourceList.Add(ObtaRa.GetDataSet(OrgData, "OrgDataSet"));
+            SourceList.Add(ReportHelper.GetDataSet(OrgData, "OrgDataSet"));
             ReportsService.SetImagePath(OrgData);
             // Any non-empty TYPE value switches the output to PDF only.
             string type = Form["TYPE"] ?? string.Empty;

@@ -97,7 +97,7 @@ namespace FenleRex.WelneLix.Reports.RenewalEndorsementLetter
 
                 DataTable dtClientCover = DB.ExecuteQuery(sql, clientCoverParams.ToArray());
 
-                dataSource.Add(CalvoVio.ObtaRa.GetDataSet(dtClientCover, "RenewalLetter"));
+                dataSource.Add(CalvoVio.ReportHelper.GetDataSet(dtClientCover, "RenewalLetter"));
 
 
                 System.Text.StringBuilder orgSql = new System.Text.StringBuilder(" SELECT org.LOGO_IMAGE,org.ORG_DESC,org.ORGANIZATION_ADDRESS2,org.EMAIL,org.WEBSITE,org.UAN,org.PHONENUMBER ");
@@ -109,7 +109,7 @@ namespace FenleRex.WelneLix.Reports.RenewalEndorsementLetter
                 };
 
                 DataTable dtOrgInfo = DB.ExecuteQuery(orgSql.ToString(), orgParam);
-                dataSource.Add(CalvoVio.ObtaRa.GetDataSet(dtOrgInfo, "OrgDataSet"));
+                dataSource.Add(CalvoVio.ReportHelper.GetDataSet(dtOrgInfo, "OrgDataSet"));
 
                 string cross = @"SELECT  DISTINCT
                                             a.issue_count,
@@ -165,7 +165,7 @@ namespace FenleRex.WelneLix.Reports.RenewalEndorsementLetter
 
                 DataTable dtClientinfo = DB.ExecuteQuery(cross, param);
 
-                ReportDataSource crossDataSource = ObtaRa.GetDataSet(dtClientinfo, "Clientinfo");
+                ReportDataSource crossDataSource = ReportHelper.GetDataSet(dtClientinfo, "Clientinfo");
 
 
 
@@ -185,7 +185,7 @@ namespace FenleRex.WelneLix.Reports.RenewalEndorsementLetter
                      new Oracle.ManagedDataAccess.Client.OracleParameter("ISSUE_COUNT", strICount)
                      };
                 DataTable dtAg = DB.ExecuteQuery(cross1, param1);
-                ReportDataSource dtAgent = ObtaRa.GetDataSet(dtAg, "Agent");
+                ReportDataSource dtAgent = ReportHelper.GetDataSet(dtAg, "Agent");
 
 
                 string cross11 = @"SELECT DISTINCT  c.AGENT_NAME IntroducerName," + DBSyntax.NVL + @"(b.COMMISSION_RATE,0) Comm  FROM 	TK_DOC_HEADER_T a 
@@ -199,7 +199,7 @@ namespace FenleRex.WelneLix.Reports.RenewalEndorsementLetter
                      new Oracle.ManagedDataAccess.Client.OracleParameter("ISSUE_COUNT", strICount)
                            };
                 DataTable dtAgOverRide = DB.ExecuteQuery(cross11, param2);
-                ReportDataSource dtAgentOverRide = ObtaRa.GetDataSet(dtAgOverRide, "AgentOverRide");
+                ReportDataSource dtAgentOverRide = ReportHelper.GetDataSet(dtAgOverRide, "AgentOverRide");
 
                 string checkSIBasis = "";
 
@@ -304,7 +304,7 @@ namespace FenleRex.WelneLix.Reports.RenewalEndorsementLetter
                 PlanBenefitMapingWithCategory += " ORDER BY MAPP.DISPLAY_ORDER";
 
                 DataTable phemData = DB.ExecuteQuery(PlanBenefitMapingWithCategory, param4.ToArray());
-                ReportDataSource reportDataSourceCatBenMap = ObtaRa.GetDataSet(phemData, "Product");
+                ReportDataSource reportDataSourceCatBenMap = ReportHelper.GetDataSet(phemData, "Product");
 
 
                 //Wakala System Using Data
@@ -321,7 +321,7 @@ namespace FenleRex.WelneLix.Reports.RenewalEndorsementLetter
                              new Oracle.ManagedDataAccess.Client.OracleParameter("ISSUE_COUNT", strICount)
                            };
                 DataTable dtWakalaPercentage = DB.ExecuteQuery(wakalaSys, param5);
-                ReportDataSource wakalaDataSource = ObtaRa.GetDataSet(dtWakalaPercentage, "WakalaSystemPercentage");
+                ReportDataSource wakalaDataSource = ReportHelper.GetDataSet(dtWakalaPercentage, "WakalaSystemPercentage");
 
 
 
@@ -338,7 +338,7 @@ namespace FenleRex.WelneLix.Reports.RenewalEndorsementLetter
                            };
 
                 DataTable dtCons = DB.ExecuteQuery(cross22, param6);
-                ReportDataSource conditions = ObtaRa.GetDataSet(dtCons, "Conditions");
+                ReportDataSource conditions = ReportHelper.GetDataSet(dtCons, "Conditions");
 
 
                 string cross33 = @"select ex.EX_DESC, ex.EX_TEXT_POLICY
@@ -353,7 +353,7 @@ namespace FenleRex.WelneLix.Reports.RenewalEndorsementLetter
                              new Oracle.ManagedDataAccess.Client.OracleParameter("DOCUMENT_YEAR", strDocYear)
                            };
                 DataTable dtExc = DB.ExecuteQuery(cross33, param7);
-                ReportDataSource Exclusions = ObtaRa.GetDataSet(dtExc, "Exclusions");
+                ReportDataSource Exclusions = ReportHelper.GetDataSet(dtExc, "Exclusions");
 
 
                 //Total Members Using Data
@@ -368,7 +368,7 @@ namespace FenleRex.WelneLix.Reports.RenewalEndorsementLetter
                              new Oracle.ManagedDataAccess.Client.OracleParameter("ISSUE_COUNT", strICount)
                            };
                 DataTable dtTotalMembers = DB.ExecuteQuery(totalMember, param8);
-                ReportDataSource totalMemberDataSource = ObtaRa.GetDataSet(dtTotalMembers, "TotalMember");
+                ReportDataSource totalMemberDataSource = ReportHelper.GetDataSet(dtTotalMembers, "TotalMember");
 
 
                 //Approved Members 
@@ -384,7 +384,7 @@ namespace FenleRex.WelneLix.Reports.RenewalEndorsementLetter
                              new Oracle.ManagedDataAccess.Client.OracleParameter("ISSUE_COUNT", strICount)
                            };
                 DataTable approvedData = DB.ExecuteQuery(sql21, param9);
-                ReportDataSource approvedMember = ObtaRa.GetDataSet(approvedData, "ApprovedMember");
+                ReportDataSource approvedMember = ReportHelper.GetDataSet(approvedData, "ApprovedMember");
 
 
                 //Pending Members 
@@ -400,7 +400,7 @@ namespace FenleRex.WelneLix.Reports.RenewalEndorsementLetter
                              new Oracle.ManagedDataAccess.Client.OracleParameter("ISSUE_COUNT", strICount)
                            };
                 DataTable pendingData = DB.ExecuteQuery(sql22, param10);
-                ReportDataSource pendingMember = ObtaRa.GetDataSet(pendingData, "PendingMember");
+                ReportDataSource pendingMember = ReportHelper.GetDataSet(pendingData, "PendingMember");
 
 
                 dataSource.Add(dtAgent); 
@@ -421,12 +421,12 @@ namespace FenleRex.WelneLix.Reports.RenewalEndorsementLetter
                 reportModelData.ReportPath = Server.MapPath("../RenewalEndorsementLetter/RenewalEndorsementLetter.rdlc");
                 reportModelData.ReportParameters = parameters.ToArray();
                 reportModelData.DataSources = dataSource;
-                CalvoVio.ObtaRa.PrepareReport(reportModelData, ReportViewer1, null);
+                CalvoVio.ReportHelper.PrepareReport(reportModelData, ReportViewer1, null);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                CalvoVio.ObtaRa.WriteError(Response, ex);
+                CalvoVio.ReportHelper.WriteError(Response, ex);
             }
         }
     }

@@ -67,17 +67,17 @@ namespace FenleRex.WelneLix.Reports.RenewalLetter
                 }
                 DataTable dt = DB.ExecuteQuery(sql);
 
-                ReportDataSources.Add(ObtaRa.GetDataSet(dt, "RenewalLetter"));
+                ReportDataSources.Add(ReportHelper.GetDataSet(dt, "RenewalLetter"));
 
                 RDCLDataModel.ReportPath = Server.MapPath(@"../RenewalLetter/RenewalLetter.rdlc");
                 RDCLDataModel.DataSources = ReportDataSources;
 
-                ObtaRa.PrepareReport(RDCLDataModel, ReportViewer1, null);
+                ReportHelper.PrepareReport(RDCLDataModel, ReportViewer1, null);
             }
             catch (Exception GenEx)
             {
                 LogHelper.WriteError(GenEx);
-                ObtaRa.WriteError(Response, GenEx);
+                ReportHelper.WriteError(Response, GenEx);
             }
         }
 
@@ -117,7 +117,7 @@ namespace FenleRex.WelneLix.Reports.RenewalLetter
                 }
                 DataTable dt = DB.ExecuteQuery(sqlBuilder.ToString());
 
-                ReportDataSources.Add(ObtaRa.GetDataSet(dt, "RenewalLetter"));
+                ReportDataSources.Add(ReportHelper.GetDataSet(dt, "RenewalLetter"));
 
                 RDCLDataModel.ReportPath = Server.MapPath(@"../RenewalLetter/RenewalLetter.rdlc");
                 RDCLDataModel.DataSources = ReportDataSources;
@@ -125,7 +125,7 @@ namespace FenleRex.WelneLix.Reports.RenewalLetter
             catch (Exception GenEx)
             {
                 LogHelper.WriteError(GenEx);
-                ObtaRa.WriteError(Response, GenEx);
+                ReportHelper.WriteError(Response, GenEx);
             }
             return RDCLDataModel;
         }

@@ -19,7 +19,7 @@ namespace FenleRex.WelneLix.Reports.RenewalNotice
         [Obsolete]
         private void PrepareReport()
         {
-            ObtaRa.ExecuteReport("Reports/RenewalNotice/RenewalNotice.aspx", Request.Form, ReportViewer1, Response);
+            ReportHelper.ExecuteReport("Reports/RenewalNotice/RenewalNotice.aspx", Request.Form, ReportViewer1, Response);
         }
     }
 }

@@ -272,11 +272,11 @@ namespace FenleRex.WelneLix.Reports.RenewalNotice
             }
 
             // Dataset names must match those declared in the RDLC file.
-            ReportDataSources.Add(ObtaRa.GetDataSet(DT_RenewalNoticeDetails, "RenewalNoticeSec"));
+            ReportDataSources.Add(ReportHelper.GetDataSet(DT_RenewalNoticeDetails, "RenewalNoticeSec"));
 
 
             DataTable DT_OrgDetUsingOrgId = GetLogoFromCache(orgId.ToInt32());
-            ReportDataSources.Add(ObtaRa.GetDataSet(DT_OrgDetUsingOrgId, "OrgDataSet"));
+            ReportDataSources.Add(ReportHelper.GetDataSet(DT_OrgDetUsingOrgId, "OrgDataSet"));
 
             FenleRex.WelneLix.Services.Reports.ReportsService.SetImagePath(DT_OrgDetUsingOrgId);
 

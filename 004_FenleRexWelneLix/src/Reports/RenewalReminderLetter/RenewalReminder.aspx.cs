@@ -26,12 +26,12 @@ namespace FenleRex.WelneLix.Reports.RenewalReminderLetter
         {
             try
             {
-                ObtaRa.ExecuteReport("Reports/RenewalReminderLetter/RenewalReminder.aspx", Request.Form, ReportViewer1, Response);
+                ReportHelper.ExecuteReport("Reports/RenewalReminderLetter/RenewalReminder.aspx", Request.Form, ReportViewer1, Response);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
     }
@@ -46,14 +46,14 @@ namespace FenleRex.WelneLix.Reports.RenewalReminderLetter
 
             var WL = ReportsService.GetAddressAndName(documentHeaderModel);
 
-            reportDataSourcesList.Add(ObtaRa.GetDataSet(WL, "WL"));
+            reportDataSourcesList.Add(ReportHelper.GetDataSet(WL, "WL"));
 
             var sqlOrgData = new System.Text.StringBuilder(" SELECT org.LOGO_IMAGE,org.ORG_DESC,org.OTHER_LANG_ORG_DESC,org.ORGANIZATION_ADDRESS2,org.EMAIL,org.WEBSITE,org.UAN,org.PHONENUMBER");
 
             sqlOrgData.Append("  FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = " + documentHeaderModel.OrgId.ToString());
             System.Data.DataTable orgDataSetTable = DB.ExecuteQuery(sqlOrgData.ToString());
 
-            reportDataSourcesList.Add(ObtaRa.GetDataSet(orgDataSetTable, "OrgDataSet"));
+            reportDataSourcesList.Add(ReportHelper.GetDataSet(orgDataSetTable, "OrgDataSet"));
             ReportsService.SetImagePath(orgDataSetTable);
             List<ReportParameter> parameterList = new List<ReportParameter>();
 

@@ -107,13 +107,13 @@ cit.POLICY_NO PolicyNumber,cs.CLIENT_DESC AS participate,
                 FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = " + long.Parse(orgID);
 
                 var ClaimData = DB.ExecuteQuery(claimData);
-                reportDataSourcesList.Add(ObtaRa.GetDataSet(ClaimData, "RequirementLetter"));
+                reportDataSourcesList.Add(ReportHelper.GetDataSet(ClaimData, "RequirementLetter"));
 
                 DataTable reqDocsData = DB.ExecuteQuery(requirementDocs);
-                reportDataSourcesList.Add(ObtaRa.GetDataSet(reqDocsData, "RequirementletterDocs"));
+                reportDataSourcesList.Add(ReportHelper.GetDataSet(reqDocsData, "RequirementletterDocs"));
 
                 DataTable orgDatTable = DB.ExecuteQuery(orgDataSet);
-                reportDataSourcesList.Add(ObtaRa.GetDataSet(orgDatTable, "OrgDataSet"));
+                reportDataSourcesList.Add(ReportHelper.GetDataSet(orgDatTable, "OrgDataSet"));
 
                 ReportsService.SetImagePath(orgDatTable);
               
@@ -122,12 +122,12 @@ cit.POLICY_NO PolicyNumber,cs.CLIENT_DESC AS participate,
                 specificParameters.ReportPath = Server.MapPath("../RequirementLetter/RequirementLetter.rdlc");
                 specificParameters.DataSources = reportDataSourcesList;
                 specificParameters.ReportParameters = parameterList.ToArray();
-                ObtaRa.PrepareReport(specificParameters, ReportViewer1);                
+                ReportHelper.PrepareReport(specificParameters, ReportViewer1);                
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }    
        

@@ -115,13 +115,13 @@ namespace FenleRex.WelneLix.Reports.RequirementLetter_ClaimIntimation
                 FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = " + long.Parse(orgID);
 
                 var ClaimData = DB.ExecuteQuery(claimData);
-                reportDataSourcesList.Add(ObtaRa.GetDataSet(ClaimData, "RequirementLetter"));
+                reportDataSourcesList.Add(ReportHelper.GetDataSet(ClaimData, "RequirementLetter"));
 
                 DataTable reqDocsData = DB.ExecuteQuery(requirementDocs);
-                reportDataSourcesList.Add(ObtaRa.GetDataSet(reqDocsData, "RequirementletterDocs"));
+                reportDataSourcesList.Add(ReportHelper.GetDataSet(reqDocsData, "RequirementletterDocs"));
         
                 DataTable orgDatTable = DB.ExecuteQuery(orgDataSet);
-                reportDataSourcesList.Add(ObtaRa.GetDataSet(orgDatTable, "OrgDataSet"));
+                reportDataSourcesList.Add(ReportHelper.GetDataSet(orgDatTable, "OrgDataSet"));
 
                 ReportsService.SetImagePath(orgDatTable);
               
@@ -130,12 +130,12 @@ namespace FenleRex.WelneLix.Reports.RequirementLetter_ClaimIntimation
                 specificParameters.ReportPath = Server.MapPath("../RequirementLetter_ClaimIntimation/RequirementLetter_ClaimIntimation.rdlc");
                 specificParameters.DataSources = reportDataSourcesList;
                 specificParameters.ReportParameters = parameterList.ToArray();
-                ObtaRa.PrepareReport(specificParameters, ReportViewer1);                
+                ReportHelper.PrepareReport(specificParameters, ReportViewer1);                
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }    
        

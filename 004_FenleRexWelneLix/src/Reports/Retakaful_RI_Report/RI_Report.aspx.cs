@@ -68,10 +68,10 @@ namespace FenleRex.WelneLix.Reports.Retakaful_RI_Report
 
 
                 DataTable returnInstallmentEntity = DB.ExecuteQuery(returnInstallmentQuery.ToString());
-                dataSetsQuotation.Add(ObtaRa.GetDataSet(returnInstallmentEntity, "Retakaful"));
+                dataSetsQuotation.Add(ReportHelper.GetDataSet(returnInstallmentEntity, "Retakaful"));
 
                 DataTable OrgEntity = DB.ExecuteQuery(OrgQuery.ToString());
-                dataSetsQuotation.Add(ObtaRa.GetDataSet(OrgEntity, "ORG_DATASET"));
+                dataSetsQuotation.Add(ReportHelper.GetDataSet(OrgEntity, "ORG_DATASET"));
                 ReportsService.SetImagePath(OrgEntity);
 
 
@@ -87,12 +87,12 @@ namespace FenleRex.WelneLix.Reports.Retakaful_RI_Report
                 reportDataModel.ReportPath = Server.MapPath("../Retakaful_RI_Report/RI_Report.rdlc");
                 reportDataModel.DataSources = dataSetsQuotation;
                 reportDataModel.ReportParameters = rdParams.ToArray();
-                ObtaRa.PrepareReport(reportDataModel, ReportViewer1, null);
+                ReportHelper.PrepareReport(reportDataModel, ReportViewer1, null);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
 

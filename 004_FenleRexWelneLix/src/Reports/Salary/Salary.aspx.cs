@@ -92,7 +92,7 @@ namespace FenleRex.WelneLix.Reports.Salary
                     
 
                 DataTable Dt = DB.ExecuteQuery(Query);
-                listSource.Add(ObtaRa.GetDataSet(Dt, "EmployeeInfo"));
+                listSource.Add(ReportHelper.GetDataSet(Dt, "EmployeeInfo"));
 
 
 
@@ -109,7 +109,7 @@ namespace FenleRex.WelneLix.Reports.Salary
                 "                ORDER BY  pe.PROCESSINGPERIORITY ";
 
                 DataTable dt2 = DB.ExecuteQuery(qry);
-                listSource.Add(ObtaRa.GetDataSet(dt2, "GrossElements"));
+                listSource.Add(ReportHelper.GetDataSet(dt2, "GrossElements"));
 
 
                 //deductions
@@ -122,7 +122,7 @@ namespace FenleRex.WelneLix.Reports.Salary
                 "                ORDER BY  pe.grosselement DESC";
 
                 DataTable dt3 = DB.ExecuteQuery(qry3);
-                listSource.Add(ObtaRa.GetDataSet(dt3, "Deductions"));
+                listSource.Add(ReportHelper.GetDataSet(dt3, "Deductions"));
 
                 //OtherAllowances
                 string qry2 = " SELECT   pe.reportingname, " + DBSyntax.NVL + "(eed.payvalue,0) payvalue," + DBSyntax.NVL + "(TRIM(TO_CHAR(to_number(sum(eed.payvalue)), '999,999,999,999,999')),0) payvaluetotal, '' AS entitled,\r\n" +
@@ -135,7 +135,7 @@ namespace FenleRex.WelneLix.Reports.Salary
                 "                ORDER BY  pe.grosselement DESC";
 
                 DataTable dt4 = DB.ExecuteQuery(qry2);
-                listSource.Add(ObtaRa.GetDataSet(dt4, "OtherAllowances"));
+                listSource.Add(ReportHelper.GetDataSet(dt4, "OtherAllowances"));
 
 
                 //OtherInformation
@@ -180,7 +180,7 @@ namespace FenleRex.WelneLix.Reports.Salary
                 }
                 #endregion
 
-                listSource.Add(ObtaRa.GetDataSet(dt5, "OtherInformation"));
+                listSource.Add(ReportHelper.GetDataSet(dt5, "OtherInformation"));
                 SetNetPay(dt4, "OtherAllowances");
                 SetNetPay(dt2, "GrossElements");
                 SetNetPay(dt3, "Deductions");
@@ -200,12 +200,12 @@ namespace FenleRex.WelneLix.Reports.Salary
                 ReportViewer1.LocalReport.EnableExternalImages = true;
                 dr.DataSources = listSource;
                 dr.ReportParameters = listParam.ToArray();
-                ObtaRa.PrepareReport(dr, ReportViewer1, null);
+                ReportHelper.PrepareReport(dr, ReportViewer1, null);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
 

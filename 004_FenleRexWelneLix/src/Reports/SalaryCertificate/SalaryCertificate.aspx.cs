@@ -52,7 +52,7 @@ namespace FenleRex.WelneLix.Reports.SalaryCertificate
                 from elemententriesdetail eeh where org_id=" + OrgID + " and payrollcalanderid=" + PayRollReport + " and PAYPERIODSDATESID=" + PeriodReport + " and employeeid=" + EmployeeReport + @"
                 AND eeh.elementid in (select elementid from payelements where (lower(elementname)='income tax' or lower(elementname)='tax on bonus'   ) and org_id=" + OrgID + ") ";
                 DataTable SCD = DB.ExecuteQuery(SCDSql);
-                dataSources.Add(ObtaRa.GetDataSet(SCD, "SCD"));
+                dataSources.Add(ReportHelper.GetDataSet(SCD, "SCD"));
                 if (SCD.Rows.Count > 0)
                 {
                     foreach (DataRow dr in SCD.Rows)
@@ -73,12 +73,12 @@ namespace FenleRex.WelneLix.Reports.SalaryCertificate
                     }
                     Gross = service.ConvertNumbertoWords(int.TryParse(String.Join("", GrossAmount.ToString().Split(',')), out int x) ? (int)x : 0);
                 }
-                dataSources.Add(ObtaRa.GetDataSet(SCO, "SCO"));
+                dataSources.Add(ReportHelper.GetDataSet(SCO, "SCO"));
                 string NameDSSql = @"     
                 SELECT employeenumber EMP_ID,FIRSTNAME ||' ' || CASE WHEN MIDDLENAME IS NULL THEN '' ELSE MIDDLENAME || ' ' END ||LASTNAME EMP_Name , NATIONALIDENTIFIER CNIC,CURRENTADDRESS ADDRESS
                                   from employee where org_id=" + OrgID + " and employeeid=" + EmployeeReport;
                 DataTable NameDS = DB.ExecuteQuery(NameDSSql);
-                dataSources.Add(ObtaRa.GetDataSet(NameDS, "NameDS"));
+                dataSources.Add(ReportHelper.GetDataSet(NameDS, "NameDS"));
                 string PayrollperiodDSSql = @"  SELECT 
                                         (SELECT TRIM(to_char(STARTDATE,'MON'))||' '||to_char(STARTDATE,'YYYY')  
                                         FROM PayTimePeriodsDates where PayRollCalanderID=PT.PayRollCalanderID AND PayPeriodsDatesID= (PT.PayPeriodsDatesID - PT.PERIODNUMBER +1)  AND ORG_ID = PT.ORG_ID) FROM_MONTH,
@@ -93,10 +93,10 @@ namespace FenleRex.WelneLix.Reports.SalaryCertificate
                  and ppd1.periodnumber = 1 and ppd1.PAYPERIODSDATESID <= " + PeriodReport + ")";
                 DataTable FromStDt = DB.ExecuteQuery(getStDt);
                 PayrollperiodDS.Rows[0]["FROM_MONTH"] = FromStDt.Rows[0][0].ToString();
-                dataSources.Add(ObtaRa.GetDataSet(PayrollperiodDS, "PayrollperiodDS"));
+                dataSources.Add(ReportHelper.GetDataSet(PayrollperiodDS, "PayrollperiodDS"));
                 string SCSql = @" SELECT   '123' SBP FROM DUAL ";
                 DataTable SC = DB.ExecuteQuery(SCSql);
-                dataSources.Add(ObtaRa.GetDataSet(SC, "SC"));
+                dataSources.Add(ReportHelper.GetDataSet(SC, "SC"));
                 string ImageDSSql = "select * from TK_ORGANIZATION_SETUP_T where org_id = '" + OrgID + "' ";
                 DataTable ImageDS = DB.ExecuteQuery(ImageDSSql);
                 ReportsService.SetImagePath(ImageDS);
@@ -109,12 +109,12 @@ namespace FenleRex.WelneLix.Reports.SalaryCertificate
                 };
 
                 zaldeTro.DataSources = dataSources;
-                ObtaRa.PrepareReport(zaldeTro, ReportViewer1, null);
+                ReportHelper.PrepareReport(zaldeTro, ReportViewer1, null);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
 

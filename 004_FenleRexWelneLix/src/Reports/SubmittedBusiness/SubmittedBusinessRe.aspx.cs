@@ -32,15 +32,15 @@ namespace FenleRex.WelneLix.Reports.SubmittedBusiness
                 RdlcReportModel rd = new RdlcReportModel();               
                 string Query = "SELECT * from dual";
                 DataTable dt = DB.ExecuteQuery(Query);
-                dataSourceList.Add(ObtaRa.GetDataSet(dt, "SubmitBusiness"));
+                dataSourceList.Add(ReportHelper.GetDataSet(dt, "SubmitBusiness"));
                 rd.ReportPath = Server.MapPath(@"../SubmittedBusiness/SubmittedBusinessRe.rdlc");
                 rd.DataSources = dataSourceList;
-                ObtaRa.PrepareReport(rd, ReportViewer1, null);
+                ReportHelper.PrepareReport(rd, ReportViewer1, null);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
     }

@@ -43,7 +43,7 @@ namespace FenleRex.WelneLix.Reports.SurrenderCertificateIL
                 DocumentHeaderModelILAS headerObj = DocHeaderUtilityILAS.GetDocObjWithIssueCountOne(docRefKey, "O", ProjectGlobalValues.DOC_TYPE_POLICY, null, null);
                 DataTable dt = ReportsService.GetAddressAndName(headerObj);
 
-                dataSourceList.Add(ObtaRa.GetDataSet(dt, "WL"));
+                dataSourceList.Add(ReportHelper.GetDataSet(dt, "WL"));
 
                 string Query = @" SELECT 
                                         TO_CHAR(b.SETT_DATE,'"+ DateFormats.DD_MON_YYYY_DASH +@"')SETT_DATE,
@@ -59,18 +59,18 @@ namespace FenleRex.WelneLix.Reports.SurrenderCertificateIL
                                         ";
 
                 DataTable dtQuery = DB.ExecuteQuery(Query);
-                dataSourceList.Add(ObtaRa.GetDataSet(dtQuery, "A"));
+                dataSourceList.Add(ReportHelper.GetDataSet(dtQuery, "A"));
 
                 var rd = new RdlcReportModel();
                 rd.ReportPath = Server.MapPath(@"../SurrenderCertificateIL/SurrenderCertificateIL.rdlc");
                 rd.DataSources = dataSourceList;
 
-                ObtaRa.PrepareReport(rd, ReportViewer1, null);
+                ReportHelper.PrepareReport(rd, ReportViewer1, null);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
     }

@@ -93,13 +93,13 @@ namespace FenleRex.WelneLix.Reports.TaggingReport
                 }
 
                 DataTable SubRes = DB.ExecuteQuery(sbQuery.ToString());
-                dataSourceList.Add(ObtaRa.GetDataSet(SubRes, "TaggingReport"));
+                dataSourceList.Add(ReportHelper.GetDataSet(SubRes, "TaggingReport"));
 
                 var sbQuery1 = new StringBuilder(" SELECT org.LOGO_IMAGE,org.ORG_DESC,org.ORGANIZATION_ADDRESS2,org.EMAIL,org.WEBSITE,org.UAN,org.PHONENUMBER ");
                 sbQuery1.Append(@" FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = '" + EscapeSql(org_id) + "' ");
 
                 DataTable Header = DB.ExecuteQuery(sbQuery1.ToString());
-                dataSourceList.Add(ObtaRa.GetDataSet(Header, "OrgDataSet"));
+                dataSourceList.Add(ReportHelper.GetDataSet(Header, "OrgDataSet"));
 
                 ReportsService.SetImagePath(Header);
 
@@ -111,12 +111,12 @@ namespace FenleRex.WelneLix.Reports.TaggingReport
                 rd.ReportPath = Server.MapPath(@"../TaggingReport/TaggingReport.rdlc");
                 rd.DataSources = dataSourceList;
                 rd.ReportParameters = rptParam.ToArray();
-                ObtaRa.PrepareReport(rd, ReportViewer1, null);
+                ReportHelper.PrepareReport(rd, ReportViewer1, null);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
     }

@@ -48,7 +48,7 @@ namespace FenleRex.WelneLix.Reports.TaskCountReport
                 String OrgId = Request.Form["OrgId"].ToString();
                 ReportQueryModel report = new ReportsService().GetTaskCountReport(ReportParam);
                 DataTable dt = report.data;
-                reportDataSourceCol.Add(ObtaRa.GetDataSet(dt, "TaskCountInformation"));      
+                reportDataSourceCol.Add(ReportHelper.GetDataSet(dt, "TaskCountInformation"));      
                 
 
 
@@ -57,7 +57,7 @@ namespace FenleRex.WelneLix.Reports.TaskCountReport
                 FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = '" + OrgId.Replace("'", "''") + "'";
 
                 DataTable ds = DB.ExecuteQuery(HeaderQuery);
-                reportDataSourceCol.Add(ObtaRa.GetDataSet(ds, "OrgDataSet"));
+                reportDataSourceCol.Add(ReportHelper.GetDataSet(ds, "OrgDataSet"));
                 //OrgPath 
                 ReportsService.SetImagePath(ds);
                 //End
@@ -86,12 +86,12 @@ namespace FenleRex.WelneLix.Reports.TaskCountReport
 
                 rdlcDataModel.DataSources = reportDataSourceCol;
                 rdlcDataModel.ReportParameters = reportParams.ToArray();
-                ObtaRa.PrepareReport(rdlcDataModel, ReportViewer1);
+                ReportHelper.PrepareReport(rdlcDataModel, ReportViewer1);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
 
             }
 

@@ -63,7 +63,7 @@ namespace FenleRex.WelneLix.Reports.TaskDataExtractReport
                     }
                 }
 
-                reportDataSourceCol.Add(ObtaRa.GetDataSet(dt, "TaskDataExtractInfo"));
+                reportDataSourceCol.Add(ReportHelper.GetDataSet(dt, "TaskDataExtractInfo"));
 
 
                 // Headers Query
@@ -71,7 +71,7 @@ namespace FenleRex.WelneLix.Reports.TaskDataExtractReport
                 FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = '" + OrgId.Replace("'", "''") + "'";
 
                 DataTable ds = DB.ExecuteQuery(HeaderQuery);
-                reportDataSourceCol.Add(ObtaRa.GetDataSet(ds, "OrgDataSet"));
+                reportDataSourceCol.Add(ReportHelper.GetDataSet(ds, "OrgDataSet"));
                 //OrgPath 
                 ReportsService.SetImagePath(ds);
                 //End
@@ -98,12 +98,12 @@ namespace FenleRex.WelneLix.Reports.TaskDataExtractReport
 
                 rdlcDataModel.DataSources = reportDataSourceCol;
                 rdlcDataModel.ReportParameters = reportParams.ToArray();
-                ObtaRa.PrepareReport(rdlcDataModel, ReportViewer1);
+                ReportHelper.PrepareReport(rdlcDataModel, ReportViewer1);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
 
             }
 

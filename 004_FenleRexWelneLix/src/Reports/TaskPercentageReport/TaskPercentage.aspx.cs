@@ -43,7 +43,7 @@ namespace FenleRex.WelneLix.Reports.TaskPercentageReport
                 String OrgId = Request.Form["OrgId"].ToString();
                 String queryDetail = new ReportsService().GetTaskPercentageQuery(ReportParam);
                 DataTable dt = DB.ExecuteQuery(queryDetail);
-                reportDataSourceCol.Add(ObtaRa.GetDataSet(dt, "TaskPercentageInformation"));
+                reportDataSourceCol.Add(ReportHelper.GetDataSet(dt, "TaskPercentageInformation"));
 
 
                 // Headers Query
@@ -51,7 +51,7 @@ namespace FenleRex.WelneLix.Reports.TaskPercentageReport
                 FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = '" + OrgId.Replace("'", "''") + "'";
 
                 DataTable ds = DB.ExecuteQuery(HeaderQuery);
-                reportDataSourceCol.Add(ObtaRa.GetDataSet(ds, "OrgDataSet"));
+                reportDataSourceCol.Add(ReportHelper.GetDataSet(ds, "OrgDataSet"));
                 //OrgPath 
                 ReportsService.SetImagePath(ds);
                 //End
@@ -72,12 +72,12 @@ namespace FenleRex.WelneLix.Reports.TaskPercentageReport
 
                 rdlcDataModel.DataSources = reportDataSourceCol;
                 rdlcDataModel.ReportParameters = reportParams.ToArray();
-                ObtaRa.PrepareReport(rdlcDataModel, ReportViewer1);
+                ReportHelper.PrepareReport(rdlcDataModel, ReportViewer1);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
 
             }
 

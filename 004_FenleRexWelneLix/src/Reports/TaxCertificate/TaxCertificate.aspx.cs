@@ -38,7 +38,7 @@ namespace FenleRex.WelneLix.Reports.TaxCertificate
                 List<ReportDataSource> reportDataSourceCol = new List<ReportDataSource>();
                 var document = DocHeaderUtilityILAS.GetDocObjForReport(Request);
                 DataTable dtWL = ReportsService.GetAddressAndName(document);
-                reportDataSourceCol.Add(ObtaRa.GetDataSet(dtWL, "WL"));
+                reportDataSourceCol.Add(ReportHelper.GetDataSet(dtWL, "WL"));
  
                 // Settlment Date
                 StringBuilder sb = new StringBuilder(" SELECT  TO_CHAR(REQUEST_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "'),TO_CHAR(SETT_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "'), SETT_AMOUNT ");
@@ -46,14 +46,14 @@ namespace FenleRex.WelneLix.Reports.TaxCertificate
                 sb.Append(" WHERE org_id ='" + ORG_ID + "' AND BRANCH_ID ='" + BRANCH_ID + "' AND SETT_NO ='" + SETT_NO + "' ");
 
                 DataTable dt = DB.ExecuteQuery(sb.ToString(), document.GetWhereParams);
-                reportDataSourceCol.Add(ObtaRa.GetDataSet(dt, "A"));
+                reportDataSourceCol.Add(ReportHelper.GetDataSet(dt, "A"));
 
                 // Headers Query
                 StringBuilder Headersb = new StringBuilder(" SELECT org.LOGO_IMAGE,org.ORG_DESC,org.ORGANIZATION_ADDRESS2,org.EMAIL,org.WEBSITE,org.UAN,org.PHONENUMBER ");
                 Headersb.Append(" FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = " + document.OrgId.ToString());
 
                 DataTable ds = DB.ExecuteQuery(Headersb.ToString());
-                reportDataSourceCol.Add(ObtaRa.GetDataSet(ds, "OrgDataSet"));
+                reportDataSourceCol.Add(ReportHelper.GetDataSet(ds, "OrgDataSet"));
                 //OrgPath 
                 ReportsService.SetImagePath(ds);
                 //End
@@ -69,12 +69,12 @@ namespace FenleRex.WelneLix.Reports.TaxCertificate
                 rdlcDataModel.DataSources = reportDataSourceCol;
                 rdlcDataModel.ReportParameters = reportParams.ToArray();
                 rdlcDataModel.RenderPDFOnly = !string.IsNullOrEmpty(RenderAsPdf);
-                ObtaRa.PrepareReport(rdlcDataModel, ReportViewer1);
+                ReportHelper.PrepareReport(rdlcDataModel, ReportViewer1);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
     }

@@ -38,7 +38,7 @@ namespace FenleRex.WelneLix.Reports.TaxCertificateIL
     
                 DocumentHeaderModelILAS document = DocHeaderUtilityILAS.GetDocObjFromReferenceKey(RefKey);
                 DataTable dtWL = ReportsService.GetAddressAndName(document);
-                reportDataSourceCol.Add(ObtaRa.GetDataSet(dtWL, "WL"));
+                reportDataSourceCol.Add(ReportHelper.GetDataSet(dtWL, "WL"));
 
 
 
@@ -72,14 +72,14 @@ namespace FenleRex.WelneLix.Reports.TaxCertificateIL
                                             GROUP BY CTS.FROMDATE,CTS.TODATE,a.CNIC_NO ";
 
                 System.Data.DataTable dtData = DB.ExecuteQuery(queryDetail.ToString(), document.GetWhereParams);
-                reportDataSourceCol.Add(ObtaRa.GetDataSet(dtData, "A"));
+                reportDataSourceCol.Add(ReportHelper.GetDataSet(dtData, "A"));
 
                 // Headers Query
                 StringBuilder Headersb = new StringBuilder(" SELECT org.LOGO_IMAGE,org.ORG_DESC,org.ORGANIZATION_ADDRESS2,org.EMAIL,org.WEBSITE,org.UAN,org.PHONENUMBER ");
                 Headersb.Append(" FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = " + document.OrgId.ToString());
 
                 DataTable ds = DB.ExecuteQuery(Headersb.ToString());
-                reportDataSourceCol.Add(ObtaRa.GetDataSet(ds, "OrgDataSet"));
+                reportDataSourceCol.Add(ReportHelper.GetDataSet(ds, "OrgDataSet"));
                 //OrgPath 
                 ReportsService.SetImagePath(ds);
                 //End
@@ -92,12 +92,12 @@ namespace FenleRex.WelneLix.Reports.TaxCertificateIL
 
                 rdlcDataModel.DataSources = reportDataSourceCol;
                 rdlcDataModel.ReportParameters = reportParams.ToArray();
-                ObtaRa.PrepareReport(rdlcDataModel, ReportViewer1);
+                ReportHelper.PrepareReport(rdlcDataModel, ReportViewer1);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
 
             }
            

@@ -156,7 +156,7 @@ namespace FenleRex.WelneLix.Reports.TerminationLetter
 
                 DataTable headerTable = DB.ExecuteQuery(queryHeader);
 
-                reportDataSources.Add(ObtaRa.GetDataSet(headerTable, "AgentTransferLetters"));
+                reportDataSources.Add(ReportHelper.GetDataSet(headerTable, "AgentTransferLetters"));
 
                 string queryHeader1 = @"SELECT 
                                     nob6.description Agent_Title,
@@ -174,15 +174,15 @@ namespace FenleRex.WelneLix.Reports.TerminationLetter
                 DataTable headerTable1 = DB.ExecuteQuery(queryHeader1, docObj.GetWhereParams);
                 
 
-                reportDataSources.Add(ObtaRa.GetDataSet(headerTable1, "TerminationLetterReport1"));
+                reportDataSources.Add(ReportHelper.GetDataSet(headerTable1, "TerminationLetterReport1"));
                 rptParams.ReportPath = Server.MapPath("../TerminationLetter/TerminationLetterClientNew.rdlc");
                 rptParams.DataSources = reportDataSources;
-                ObtaRa.PrepareReport(rptParams, this.ReportViewer1);
+                ReportHelper.PrepareReport(rptParams, this.ReportViewer1);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
     }

@@ -36,7 +36,7 @@ namespace FenleRex.WelneLix.Reports.TopupAddition
                 
                 DocumentHeaderModelILAS docObjILAS = TopUpRequestService.GetDocObj(orgId,branchId,TopUpId);
                 DataTable AddAddt = ReportsService.GetAddressAndName(docObjILAS);
-                reportDataSources.Add(ObtaRa.GetDataSet(AddAddt, "TopupAddData"));
+                reportDataSources.Add(ReportHelper.GetDataSet(AddAddt, "TopupAddData"));
 
 
                 string quaeyslni = @"SELECT
@@ -47,17 +47,17 @@ namespace FenleRex.WelneLix.Reports.TopupAddition
                                 WHERE itr.ORG_ID = '" + orgId.ToString() + @"' AND itr.BRANCH_ID = '" + branchId.ToString() + @"' AND itr.TOP_UP_ID = '" + TopUpId.ToString() + @"'";
                 DataTable topAddData = DB.ExecuteQuery(quaeyslni);
 
-                reportDataSources.Add(ObtaRa.GetDataSet(topAddData, "TopupAddData2"));
+                reportDataSources.Add(ReportHelper.GetDataSet(topAddData, "TopupAddData2"));
 
                 RdlcReportModel rptParams = new RdlcReportModel();
                 rptParams.ReportPath = Server.MapPath("../TopupAddition/TopupAdditionRe.rdlc");
                 rptParams.DataSources = reportDataSources;
-                ObtaRa.PrepareReport(rptParams, this.ReportViewer1);
+                ReportHelper.PrepareReport(rptParams, this.ReportViewer1);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
     }

@@ -94,7 +94,7 @@ namespace FenleRex.WelneLix.Reports.TravelPolicy
                     var qrCodeRow = reportData.QRCode.NewQRCodeRow();
                     qrCodeRow.Image = stream.ToArray();
                     reportData.QRCode.AddQRCodeRow(qrCodeRow);
-                    listDs.Add(ObtaRa.GetDataSet(reportData.QRCode, "ReportData"));
+                    listDs.Add(ReportHelper.GetDataSet(reportData.QRCode, "ReportData"));
 
                 }
 
@@ -154,7 +154,7 @@ namespace FenleRex.WelneLix.Reports.TravelPolicy
                     }
 
                 }
-                listDs.Add(ObtaRa.GetDataSet(TRAVELPOLICYINFO, "TRAVELPOLICYINFORMATION"));
+                listDs.Add(ReportHelper.GetDataSet(TRAVELPOLICYINFO, "TRAVELPOLICYINFORMATION"));
                 #endregion
 
 
@@ -176,7 +176,7 @@ namespace FenleRex.WelneLix.Reports.TravelPolicy
                 {
                     dr["AGE"] = CalculateAge(dr["DATE_OF_BIRTH"].ToString());
                 }
-                listDs.Add(ObtaRa.GetDataSet(FamilyInfo, "FamilyInfo"));
+                listDs.Add(ReportHelper.GetDataSet(FamilyInfo, "FamilyInfo"));
                 #endregion
 
                 #region Benefit List
@@ -188,7 +188,7 @@ namespace FenleRex.WelneLix.Reports.TravelPolicy
                 WHERE p.ORG_ID='" + SqlText(OrgID) + "' and p.POLICY_NUMBER='" + SqlText(PolicyNumber) + "' and p.BRANCH_ID=" + SqlNumber(BranchId) + " ORDER BY PB.DISPLAY_ORDER ASC";
                 DataTable BenefitList = DB.ExecuteQuery(q1);
 
-                listDs.Add(ObtaRa.GetDataSet(BenefitList, "BENEFIT"));
+                listDs.Add(ReportHelper.GetDataSet(BenefitList, "BENEFIT"));
                 #endregion
 
                 #region Plan Pricing
@@ -199,7 +199,7 @@ namespace FenleRex.WelneLix.Reports.TravelPolicy
                 WHERE p.ORG_ID='" + SqlText(OrgID) + "' and p.POLICY_NUMBER='" + SqlText(PolicyNumber) + "' and p.branch_id=" + SqlNumber(BranchId) + "";
                 DataTable TravelPlanPricing = DB.ExecuteQuery(q2);
 
-                listDs.Add(ObtaRa.GetDataSet(TravelPlanPricing, "PLANPRICING"));
+                listDs.Add(ReportHelper.GetDataSet(TravelPlanPricing, "PLANPRICING"));
                 #endregion
 
                 #region Terms and Conditions
@@ -210,7 +210,7 @@ namespace FenleRex.WelneLix.Reports.TravelPolicy
                 WHERE p.ORG_ID='" + SqlText(OrgID) + "' and p.POLICY_NUMBER='" + SqlText(PolicyNumber) + "' and p.BRANCH_ID=" + SqlNumber(BranchId) + "";
                 DataTable TravelTermsConditions = DB.ExecuteQuery(q3);
 
-                listDs.Add(ObtaRa.GetDataSet(TravelTermsConditions, "TERMSCONDITIONS"));
+                listDs.Add(ReportHelper.GetDataSet(TravelTermsConditions, "TERMSCONDITIONS"));
                 #endregion
 
                 #region PlanName
@@ -245,7 +245,7 @@ namespace FenleRex.WelneLix.Reports.TravelPolicy
                 qFamilyInfo1 = qFamilyInfo1 + " and b.APPLICATION_ID='" + ProjectGlobalValues.GlobalParameterAppId.ToString() + "' and b.ORG_ID='" + SqlText(OrgID) + "'  and b.SETUP_NAME='RELATION' and c.ACTIVE='Y'";
 
                 DataTable FamilyInfo1 = DB.ExecuteQuery(qFamilyInfo1);
-                listDs.Add(ObtaRa.GetDataSet(FamilyInfo1, "BeneficiaryInformation"));
+                listDs.Add(ReportHelper.GetDataSet(FamilyInfo1, "BeneficiaryInformation"));
                 #endregion
 
 
@@ -259,12 +259,12 @@ namespace FenleRex.WelneLix.Reports.TravelPolicy
 
                 ZealRDLC.ReportParameters = parameters.ToArray();
                 ZealRDLC.DataSources = listDs;
-                ObtaRa.PrepareReport(ZealRDLC, ReportViewer1);
+                ReportHelper.PrepareReport(ZealRDLC, ReportViewer1);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
     }

@@ -96,7 +96,7 @@ namespace FenleRex.WelneLix.Reports.TravelPolicyInvoiceReport
                     }
                 }
                 
-                reportDataSources.Add(ObtaRa.GetDataSet(premiumDT, "TRAVELPOLICYINVOICEINFORMATION"));
+                reportDataSources.Add(ReportHelper.GetDataSet(premiumDT, "TRAVELPOLICYINVOICEINFORMATION"));
                 RdlcReportModel rptParams = new RdlcReportModel();
                 List<ReportParameter> reportParams = new List<ReportParameter>();
                 reportParams.Add(new ReportParameter("DATE_FROM", DateFrom));
@@ -104,12 +104,12 @@ namespace FenleRex.WelneLix.Reports.TravelPolicyInvoiceReport
                 rptParams.ReportPath = Server.MapPath("../TravelPolicyInvoiceReport/TravelPolicyInvoice.rdlc");
                 rptParams.DataSources = reportDataSources;
                 rptParams.ReportParameters = reportParams.ToArray();
-                ObtaRa.PrepareReport(rptParams, this.ReportViewer1);
+                ReportHelper.PrepareReport(rptParams, this.ReportViewer1);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
     }

@@ -290,10 +290,10 @@ namespace FenleRex.WelneLix.Reports.ULIPContributionReport
 
                     // Execute both queries
                     DataTable _DT = DB.ExecuteQuery(_q.ToString());
-                    _DataSource.Add(ObtaRa.GetDataSet(_DT, "ULIPCont"));
+                    _DataSource.Add(ReportHelper.GetDataSet(_DT, "ULIPCont"));
 
                     DataTable _ORGDT = DB.ExecuteQuery(_query.ToString());
-                    _DataSource.Add(ObtaRa.GetDataSet(_ORGDT, "ORG_DATASET"));
+                    _DataSource.Add(ReportHelper.GetDataSet(_ORGDT, "ORG_DATASET"));
 
                     ReportsService.SetImagePath(_ORGDT);
                     RdlcReportModel reportModelParams = new RdlcReportModel();
@@ -307,7 +307,7 @@ namespace FenleRex.WelneLix.Reports.ULIPContributionReport
                     reportModelParams.ReportParameters = reportParameters.ToArray();
 
                     //Prepare Report
-                    ObtaRa.PrepareReport(reportModelParams, ReportViewer1, null);
+                    ReportHelper.PrepareReport(reportModelParams, ReportViewer1, null);
                 }
 
                 if (_Reptype == "D")
@@ -326,10 +326,10 @@ namespace FenleRex.WelneLix.Reports.ULIPContributionReport
 
                     // Execute both queries
                     DataTable _DT = DB.ExecuteQuery(_q.ToString());
-                    _DataSource.Add(ObtaRa.GetDataSet(_DT, "ULIPCont"));
+                    _DataSource.Add(ReportHelper.GetDataSet(_DT, "ULIPCont"));
 
                     DataTable _ORGDT = DB.ExecuteQuery(_query.ToString());
-                    _DataSource.Add(ObtaRa.GetDataSet(_ORGDT, "ORG_DATASET"));
+                    _DataSource.Add(ReportHelper.GetDataSet(_ORGDT, "ORG_DATASET"));
 
                     ReportsService.SetImagePath(_ORGDT);
                     RdlcReportModel reportModelParams = new RdlcReportModel();
@@ -343,13 +343,13 @@ namespace FenleRex.WelneLix.Reports.ULIPContributionReport
                     reportModelParams.ReportParameters = reportParameters.ToArray();
 
                     //Prepare Report
-                    ObtaRa.PrepareReport(reportModelParams, ReportViewer1, null);
+                    ReportHelper.PrepareReport(reportModelParams, ReportViewer1, null);
                 }
             }
             catch(Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
     }

@@ -61,12 +61,12 @@ ON (A.DOC_REFERENCE_NO=I.CONVERTED_DOC_NO AND A.ISSUE_COUNT=I.ISSUE_COUNT and A.
 WHERE A.ORG_ID='" + SqlText(orgid) + @"' ";
                 query = query + " and a.ISSUE_COUNT='" + SqlText(issueCount) + "' AND A.APPLICATION_ID='" + SqlText(application_id) + @"' and A.DOC_REFERENCE_NO='" + SqlText(DOCREFNO) + "' ";
                 DataTable dt = DB.ExecuteQuery(query);
-                listdata.Add(ObtaRa.GetDataSet(dt, "UND"));
+                listdata.Add(ReportHelper.GetDataSet(dt, "UND"));
 
 
                 DataTable dt1 = ReportsService.GetAddressAndName(docObj);
 
-                listdata.Add(ObtaRa.GetDataSet(dt1, "WL"));
+                listdata.Add(ReportHelper.GetDataSet(dt1, "WL"));
 
                
                 RdlcReportModel modal = new RdlcReportModel()
@@ -74,12 +74,12 @@ WHERE A.ORG_ID='" + SqlText(orgid) + @"' ";
                     ReportPath = Server.MapPath("UND.rdlc"),
                     DataSources = listdata
                 };
-                ObtaRa.PrepareReport(modal, ReportViewer1);
+                ReportHelper.PrepareReport(modal, ReportViewer1);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
 

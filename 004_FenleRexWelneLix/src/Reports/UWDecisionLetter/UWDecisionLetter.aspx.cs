@@ -36,11 +36,11 @@ namespace FenleRex.WelneLix.Reports.UWDecisionLetter
                 List<ReportDataSource> list = new List<ReportDataSource>();
                 DocumentHeaderModelILAS docObj = DocHeaderUtilityILAS.GetDocObjForReport(this.Request);
                 DataTable table = ReportsService.GetAddressAndName(docObj);
-                list.Add(ObtaRa.GetDataSet(table, "WL"));
+                list.Add(ReportHelper.GetDataSet(table, "WL"));
                 StringBuilder builder = new StringBuilder(" SELECT org.LOGO_IMAGE,org.ORG_DESC,org.ORGANIZATION_ADDRESS2,org.EMAIL,org.WEBSITE,org.UAN,org.PHONENUMBER ");
                 builder.Append(" FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = " + docObj.OrgId.ToString());
                 DataTable table2 = DB.ExecuteQuery(builder.ToString());
-                list.Add(ObtaRa.GetDataSet(table2, "OrgDataSet"));
+                list.Add(ReportHelper.GetDataSet(table2, "OrgDataSet"));
                 ReportsService.SetImagePath(table2);
                 List<ReportParameter> list2 = new List<ReportParameter>();
                 list2.Add(new ReportParameter("ImagePath", table2.Rows[0]["ImageData"].ToString()));
@@ -52,12 +52,12 @@ namespace FenleRex.WelneLix.Reports.UWDecisionLetter
                     ReportParameters = list2.ToArray(),
                     RenderPDFOnly = !string.IsNullOrEmpty(str3)
                 };
-                ObtaRa.PrepareReport(modal, this.ReportViewer1, null);
+                ReportHelper.PrepareReport(modal, this.ReportViewer1, null);
             }
             catch (Exception exception)
             {
                 LogHelper.WriteError(exception);
-                ObtaRa.WriteError(base.Response, exception);
+                ReportHelper.WriteError(base.Response, exception);
             }
         }
     }

@@ -76,7 +76,7 @@ namespace FenleRex.WelneLix.Reports.UWReports
 
                 var dtOrg = DB.ExecuteQuery(sb.ToString());
 
-                dataSources.Add(ObtaRa.GetDataSet(dtOrg, "ORG_DATASET")); // ORG_DATASET is dataset used in the RDLC.
+                dataSources.Add(ReportHelper.GetDataSet(dtOrg, "ORG_DATASET")); // ORG_DATASET is dataset used in the RDLC.
                 ReportsService.SetImagePath(dtOrg);  // For Image path Coversion
 
                 ReportQueryModel reportData = reportObject[model.ReportParam]; // Assign Report File, Paramater and Query with the help of Key
@@ -101,10 +101,10 @@ namespace FenleRex.WelneLix.Reports.UWReports
                     }
                 }
 
-                dataSources.Add(ObtaRa.GetDataSet(dt, "undreports"));   // undreports is dataset used in the RDLC
-                dataSources.Add(ObtaRa.GetDataSet(dt, "MMDReportInfo"));   // MMDReportInfo is dataset used in the RDLC
-                dataSources.Add(ObtaRa.GetDataSet(dt, "PA"));
-                dataSources.Add(ObtaRa.GetDataSet(dt, "DailyBusinessDD"));
+                dataSources.Add(ReportHelper.GetDataSet(dt, "undreports"));   // undreports is dataset used in the RDLC
+                dataSources.Add(ReportHelper.GetDataSet(dt, "MMDReportInfo"));   // MMDReportInfo is dataset used in the RDLC
+                dataSources.Add(ReportHelper.GetDataSet(dt, "PA"));
+                dataSources.Add(ReportHelper.GetDataSet(dt, "DailyBusinessDD"));
 
 
                 itemZealRDLC.DataSources = dataSources;
@@ -140,13 +140,13 @@ namespace FenleRex.WelneLix.Reports.UWReports
                     if (reoprtParam.Count > 0) itemZealRDLC.ReportParameters = reoprtParam.ToArray();
                 }
 
-                ObtaRa.PrepareReport(itemZealRDLC, ReportViewer1, null);
+                ReportHelper.PrepareReport(itemZealRDLC, ReportViewer1, null);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
 
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
     }

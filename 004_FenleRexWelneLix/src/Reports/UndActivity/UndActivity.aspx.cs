@@ -344,29 +344,29 @@ namespace FenleRex.WelneLix.Reports.UndActivity
                     sqlUndActivity = sqlUndActivity + " AND a.PRODUCER_CODE = '" + Agent + "'";
                 }
                 DataTable dt1 = DB.ExecuteQuery(sqlagentheader);
-                reportDataSources.Add(ObtaRa.GetDataSet(dt1, "agentdata"));
+                reportDataSources.Add(ReportHelper.GetDataSet(dt1, "agentdata"));
 
                 DataTable dt2 = DB.ExecuteQuery(sqlstandardheader);
-                reportDataSources.Add(ObtaRa.GetDataSet(dt2, "standardvalue"));
+                reportDataSources.Add(ReportHelper.GetDataSet(dt2, "standardvalue"));
 
                 DataTable dt3 = DB.ExecuteQuery(sqlsubstandardheader);
-                reportDataSources.Add(ObtaRa.GetDataSet(dt3, "substandardvalue"));
+                reportDataSources.Add(ReportHelper.GetDataSet(dt3, "substandardvalue"));
 
                 //data/details
                 DataTable dt = DB.ExecuteQuery(sqlUndActivity);
 
-                reportDataSources.Add(ObtaRa.GetDataSet(dt, "UndActivity"));
+                reportDataSources.Add(ReportHelper.GetDataSet(dt, "UndActivity"));
                 Reportmodel.ReportPath = Server.MapPath("../UndActivity/UndActivity.rdlc");
                 List<ReportParameter> reportParameters = new List<ReportParameter>();
                 reportParameters.Add(new ReportParameter("UserName", Session["USERNAME"].ToString()));
                 Reportmodel.ReportParameters = reportParameters.ToArray();
                 Reportmodel.DataSources = reportDataSources;
-                ObtaRa.PrepareReport(Reportmodel, ReportViewer1);
+                ReportHelper.PrepareReport(Reportmodel, ReportViewer1);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
 

@@ -32,7 +32,7 @@ namespace FenleRex.WelneLix.Reports.UnitAccountStatement
         {
             try
             {
-                ObtaRa.ExecuteReport("Reports/UnitAccountStatement/UnitAccountStatement.aspx", Request.Form, ReportViewer1, Response);
+                ReportHelper.ExecuteReport("Reports/UnitAccountStatement/UnitAccountStatement.aspx", Request.Form, ReportViewer1, Response);
                 ReportViewer1.LocalReport.SubreportProcessing +=
     new SubreportProcessingEventHandler(GetSubreportData);
 
@@ -51,7 +51,7 @@ namespace FenleRex.WelneLix.Reports.UnitAccountStatement
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
         public void GetSubreportData(object sender, SubreportProcessingEventArgs e1)
@@ -87,22 +87,22 @@ namespace FenleRex.WelneLix.Reports.UnitAccountStatement
             int paymentModeDivisor = pmtmodel.GetPaymentModeDivisorPerYear();
 
             DataTable dataSource3 = ReportsService.GetAddressAndNameNew(DocObj, dateFrom, toDate, paymentModeDivisor);
-            listdata.Add(ObtaRa.GetDataSet(dataSource3, "HeaderDetails"));
+            listdata.Add(ReportHelper.GetDataSet(dataSource3, "HeaderDetails"));
 
             DataTable dt = service.GetReportUnitAllocation(DocObj, Convert.ToInt32(allocType), dateFrom, toDate, paymentModeDivisor);
-            listdata.Add(ObtaRa.GetDataSet(dt, "AllocationFundBreakup"));
+            listdata.Add(ReportHelper.GetDataSet(dt, "AllocationFundBreakup"));
 
             DataTable dt2 = service.GetReportUnitAllocationAdhoc(DocObj, Convert.ToInt32(allocType), dateFrom, toDate, paymentModeDivisor);
-            listdata.Add(ObtaRa.GetDataSet(dt2, "AllocationFundBreakupAdhoc"));
+            listdata.Add(ReportHelper.GetDataSet(dt2, "AllocationFundBreakupAdhoc"));
 
             DataTable dt3 = service.GetReportFundWiseSummary(DocObj, DocAllocationService.ALLOCATION_TYPE_REGULAR_CONTRIBUTION, null, dateFrom, toDate);
-            listdata.Add(ObtaRa.GetDataSet(dt3, "FundWiseSummary"));
+            listdata.Add(ReportHelper.GetDataSet(dt3, "FundWiseSummary"));
 
             DataTable dt4 = service.GetReportFundWiseSummary(DocObj, DocAllocationService.ALLOCATION_TYPE_ADHOC_CONTRIBUTION, null, dateFrom, toDate);
-            listdata.Add(ObtaRa.GetDataSet(dt4, "FundWiseSummaryAdhoc"));
+            listdata.Add(ReportHelper.GetDataSet(dt4, "FundWiseSummaryAdhoc"));
 
             DataTable dt_logo = GetLogoFromCache(DocObj.OrgId);
-            listdata.Add(ObtaRa.GetDataSet(dt_logo, "OrgDataSet"));
+            listdata.Add(ReportHelper.GetDataSet(dt_logo, "OrgDataSet"));
             ReportsService.SetImagePath(dt_logo);
 
             string type = Form["TYPE"] ?? string.Empty;

@@ -28,7 +28,7 @@ namespace FenleRex.WelneLix.Reports.UnitAllocationLetter
         }
         public void PrepareReport()
         {
-            ObtaRa.ExecuteReport("Reports/UnitAllocationLetter/UnitAllocationLetter.aspx", Request.Form, ReportViewer1, Response);
+            ReportHelper.ExecuteReport("Reports/UnitAllocationLetter/UnitAllocationLetter.aspx", Request.Form, ReportViewer1, Response);
         }
     }
     public class ReportForWebFormChildUnitAllocationLetter : ReportDataModelForWebForm
@@ -42,7 +42,7 @@ namespace FenleRex.WelneLix.Reports.UnitAllocationLetter
             docObj.RecordType = "O";
 
             DataTable dt = ReportsService.GetAddressAndName(docObj);
-            listdata.Add(ObtaRa.GetDataSet(dt, "WL"));
+            listdata.Add(ReportHelper.GetDataSet(dt, "WL"));
 
             StringBuilder query = new StringBuilder(@" SELECT to_char(transaction_date, 'DD-MM-YYYY') Transaction_date,  Regular_Units, ");
             query.Append(" CASE WHEN ff.price_type = 'O' THEN NVL(bd.bid_price, 0) * (1 - p.OFFER_SPREAD_RATE) ELSE NVL(bd.bid_price, 0) END Current_BID_PRICE,FF.FUND_DESC,");
@@ -57,13 +57,13 @@ namespace FenleRex.WelneLix.Reports.UnitAllocationLetter
 
             ReportsService RServices = new ReportsService();
             DataTable dt2 = DB.ExecuteQuery(query.ToString(), docObj.GetWhereParams);
-            listdata.Add(ObtaRa.GetDataSet(dt2, "FundWiseSummaryNew"));
+            listdata.Add(ReportHelper.GetDataSet(dt2, "FundWiseSummaryNew"));
 
-            listdata.Add(ObtaRa.GetDataSet(dt2, "WL2"));
+            listdata.Add(ReportHelper.GetDataSet(dt2, "WL2"));
             StringBuilder logo_query = new StringBuilder(" SELECT org.LOGO_IMAGE,org.ORG_DESC,org.ORGANIZATION_ADDRESS2,org.EMAIL,org.WEBSITE,org.UAN,org.PHONENUMBER ");
             logo_query.Append(" FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = " + OrgId.ToString());
             var dt_logo = DB.ExecuteQuery(logo_query.ToString());
-            listdata.Add(ObtaRa.GetDataSet(dt_logo, "OrgDataSet"));
+            listdata.Add(ReportHelper.GetDataSet(dt_logo, "OrgDataSet"));
             ReportsService.SetImagePath(dt_logo);
             List<ReportParameter> param = new List<ReportParameter>();
             param.Add(new ReportParameter("ImagePath", dt_logo.Rows[0]["ImageData"].ToString()));

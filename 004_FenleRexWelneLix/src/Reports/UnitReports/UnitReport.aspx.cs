@@ -137,22 +137,22 @@ namespace FenleRex.WelneLix.Reports.UnitReports
                 else { Response.Write("Please select Report from Report DropDown "); }
 
                 DataTable dataSet = DB.ExecuteQuery(queryBuilder.ToString());
-                dataSetList.Add(ObtaRa.GetDataSet(dataSet, "UnitReports"));
+                dataSetList.Add(ReportHelper.GetDataSet(dataSet, "UnitReports"));
 
                 DataTable orgData = DB.ExecuteQuery(query_logo(OrgId));
-                dataSetList.Add(ObtaRa.GetDataSet(orgData, "ORG_DATASET"));
+                dataSetList.Add(ReportHelper.GetDataSet(orgData, "ORG_DATASET"));
                 ReportsService.SetImagePath(orgData);
                 parameters.Add(new ReportParameter("ImagePath", orgData.Rows[0]["ImageData"].ToString()));
                 reportDataModel.DataSources = dataSetList;
                 if (!string.IsNullOrEmpty(DateFrom)) parameters.Add(new ReportParameter("DateFrom", DateFrom));
                 parameters.Add(new ReportParameter("DateTo", DateTo));
                 if (parameters.Count > 0) reportDataModel.ReportParameters = parameters.ToArray();
-                ObtaRa.PrepareReport(reportDataModel, ReportViewer1, null);
+                ReportHelper.PrepareReport(reportDataModel, ReportViewer1, null);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
 

@@ -65,20 +65,20 @@ namespace FenleRex.WelneLix.Reports.UserAuditReport
                 DataTable myDataTable = DB.ExecuteQuery(sqlQuery);
 
                 // "UserAudit" must match the dataset name declared in the RDLC.
-                DataSources.Add(ObtaRa.GetDataSet(myDataTable, "UserAudit"));
+                DataSources.Add(ReportHelper.GetDataSet(myDataTable, "UserAudit"));
 
                 RdlcReportModel reportDataModel = new RdlcReportModel();
                 reportDataModel.ReportPath = Server.MapPath(@"../Retakaful_RI_Report/RI_Report.rdlc");
                 reportDataModel.DataSources = DataSources;
 
-                ObtaRa.PrepareReport(reportDataModel, ReportViewer1, null);
+                ReportHelper.PrepareReport(reportDataModel, ReportViewer1, null);
 
             }
             catch (Exception exp)
             {
                 // Log first; the second call writes the error into the response.
                 LogHelper.WriteError(exp);
-                ObtaRa.WriteError(Response, exp);
+                ReportHelper.WriteError(Response, exp);
             }
         }
     }

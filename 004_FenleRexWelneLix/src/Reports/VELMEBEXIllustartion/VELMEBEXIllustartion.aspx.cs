@@ -106,7 +106,7 @@ namespace FenleRex.WelneLix.Reports.VELMEBEXIllustartion
                 LogoImageSQL.Append(" FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = " + IlObj.OrgId.ToString());
 
                 DataTable dt_OrgLogo = DB.ExecuteQuery(LogoImageSQL.ToString());
-                lstDataSources.Add(ObtaRa.GetDataSet(dt_OrgLogo, "ORG_DATASET"));
+                lstDataSources.Add(ReportHelper.GetDataSet(dt_OrgLogo, "ORG_DATASET"));
                 ReportsService.SetImagePath(dt_OrgLogo);
 
                 StringBuilder BasicDetailsSQL = new StringBuilder(@"SELECT  ");
@@ -160,13 +160,13 @@ namespace FenleRex.WelneLix.Reports.VELMEBEXIllustartion
                     illustration_Create_Date = dt.Rows[0]["Illustration_create_date"].ToString();
                     proposal_entry_date = dt.Rows[0]["PROPOSAL_ENTRY_DATE"].ToString();
                 }
-                lstDataSources.Add(ObtaRa.GetDataSet(dt, "Illustration_BasicDetails"));
+                lstDataSources.Add(ReportHelper.GetDataSet(dt, "Illustration_BasicDetails"));
 
 
 
                 var RatesSQL = new StringBuilder(@"SELECT CASE WHEN EXISTS (SELECT 1 FROM TK_NOMINAL_RATE_SETUP_T WHERE ORG_ID = '" + IlObj.OrgId + "' AND TRUNC(NVL(TO_DATE('" + proposal_entry_date + "', 'DD-MM-YYYY'),TO_DATE('" + illustration_Create_Date + "', 'DD-MM-YYYY'))) >= TO_DATE('01-02-2024', 'DD-MM-YYYY') ) THEN 'True' ELSE 'False' END AS RESULT FROM DUAL");
                 DataTable dr = DB.ExecuteQuery(RatesSQL.ToString());
-                lstDataSources.Add(ObtaRa.GetDataSet(dr, "rate_change"));
+                lstDataSources.Add(ReportHelper.GetDataSet(dr, "rate_change"));
 
 
                 StringBuilder CoverageDetailsSQL = new StringBuilder(@"SELECT " + DBSyntax.NVL + "(TRIM(TO_CHAR(to_number(Sum(a.BASIC_CONTRIBUTION_MODAL)), '999,999,999,999,999')),0) TotalContribution,ALLOCATION_NOTES ALLOCATIONNOTES, " +
@@ -182,7 +182,7 @@ namespace FenleRex.WelneLix.Reports.VELMEBEXIllustartion
                 CoverageDetailsSQL.Append(" GROUP BY a.SUM_COVERED_INDEX, a.CONTRIBUTION_INDEX, ALLOCATION_NOTES, sp.description, sp.other_lang_desc, a.COVER_MULTIPLE, a.SUM_COVERED, a.BASIC_CONTRIBUTION, a.POLICY_TERM, a.PAYMENT_TERM, nob3.description, a.BASIC_CONTRIBUTION_MODAL");
 
                 DataTable dt_CoverageDetails = DB.ExecuteQuery(CoverageDetailsSQL.ToString());
-                lstDataSources.Add(ObtaRa.GetDataSet(dt_CoverageDetails, "Illustration_CoverageDetails"));
+                lstDataSources.Add(ReportHelper.GetDataSet(dt_CoverageDetails, "Illustration_CoverageDetails"));
 
                 StringBuilder extraMolaritySQL = new StringBuilder(@"SELECT LISTAGG(RATING_CLASS_DESC,', ' ) WITHIN GROUP (ORDER BY ORDER_BY_ON) RATING_CLASS_DESC  FROM (");
                 extraMolaritySQL.Append(" select distinct CASE LOADING_TYPE WHEN 'RT' THEN 1 WHEN 'CTRY' THEN 2 WHEN 'OC' THEN 3 ELSE 4 END ORDER_BY_ON, CASE LOADING_TYPE WHEN  'RT' THEN RATING_CLASS_DESC ELSE    CASE LOADING_TYPE WHEN 'CTRY' THEN 'RE' WHEN 'OC' THEN 'OE' ELSE 'FE' END || ' '|| loading.LOADING_VALUE || '%o' END RATING_CLASS_DESC ");
@@ -192,13 +192,13 @@ namespace FenleRex.WelneLix.Reports.VELMEBEXIllustartion
                 extraMolaritySQL.Append(" WHERE case when dh.endorsement_no>0 then dh.ILLUSTRATION_REF_NO_KEY else dh.BASE_DOC_NO_KEY end ='" + referenceKey + "' and loading.benefit_code = '" + DocReferencesForBenefitCode.BasicBenefitCode.ToString() + "'" + " ) ");
 
                 DataTable extraMolarityResult = DB.ExecuteQuery(extraMolaritySQL.ToString());
-                lstDataSources.Add(ObtaRa.GetDataSet(extraMolarityResult, "ExtraMolarity"));
+                lstDataSources.Add(ReportHelper.GetDataSet(extraMolarityResult, "ExtraMolarity"));
 
                 StringBuilder medReqSQL = new StringBuilder(@" SELECT  " + DBSyntax.NVL + "(listagg(uw.short_desc,',' )  WITHIN GROUP (ORDER BY short_desc),'-') medreq FROM IL_POS_MED_DTL_T pos inner join GLAS_UNDWT_REQ_SETUP_T uw on (uw.org_id=pos.org_id and uw.REQ_CODE= pos.uw_code and uw.REQ_TYPE_CODE = pos.REQ_TYPE_CODE and uw.application_id=pos.application_id) ");
                 medReqSQL.Append(" " + IlObj.GetWhereCondWithAlias("pos"));
 
                 DataTable medReq = DB.ExecuteQuery(medReqSQL.ToString());
-                lstDataSources.Add(ObtaRa.GetDataSet(medReq, "MedReq"));
+                lstDataSources.Add(ReportHelper.GetDataSet(medReq, "MedReq"));
 
                 StringBuilder benefitCodeSQL = new StringBuilder(@" SELECT BENEFIT_CODE FROM GLAS_SUB_PROD_BENEFIT_MAP_T WHERE ORG_ID='" + IlObj.OrgId.ToString() + "' AND MAIN_PRODUCT_CODE = '" + mainProductCode + "' ");
                 benefitCodeSQL.Append(" AND SUB_PRODUCT_CODE ='" + subProductCode + "' and MAPPING_TYPE='B'");
@@ -211,22 +211,22 @@ namespace FenleRex.WelneLix.Reports.VELMEBEXIllustartion
                     "between trunc(EFFECTIVE_START_DATE) and nvl(EFFECTIVE_END_DATE,sysdate)   ORDER BY RATE)a) Pivot( sum(RATE) for RATE_ID in (1 Rate1,2 Rate2,3 Rate3))");
 
                 DataTable dt_GrowthRates = DB.ExecuteQuery(GrowthRatesSQL.ToString());
-                lstDataSources.Add(ObtaRa.GetDataSet(dt_GrowthRates, "GrowthRates"));
+                lstDataSources.Add(ReportHelper.GetDataSet(dt_GrowthRates, "GrowthRates"));
 
                 StringBuilder InflationRatesSQL = new StringBuilder("select * from (select rownum RATE_ID, a.RATE from (SELECT RATE  FROM TK_INFLATION_RATE_SETUP_T WHERE ORG_ID='" + IlObj.OrgId.ToString() +
                     "'  AND  TRUNC(NVL(TO_DATE('" + proposal_entry_date + "', 'DD-MM-YYYY'),TO_DATE('" + illustration_Create_Date +
                     "', 'DD-MM-YYYY'))) between trunc(EFFECTIVE_START_DATE) and nvl(EFFECTIVE_END_DATE,sysdate)   ORDER BY RATE)a) Pivot( sum(RATE) for RATE_ID in (1 Rate1,2 Rate2,3 Rate3))");
 
                 DataTable dt_InflationRates = DB.ExecuteQuery(InflationRatesSQL.ToString());
-                lstDataSources.Add(ObtaRa.GetDataSet(dt_InflationRates, "InflationRates"));
+                lstDataSources.Add(ReportHelper.GetDataSet(dt_InflationRates, "InflationRates"));
 
                 string Mode = GetDetailBasesMode(DocReferencesForBenefitCode);
                 DataTable TopupData = Service.GetIllustrationTopUpDataYearly(IlObj);
-                lstDataSources.Add(ObtaRa.GetDataSet(TopupData, "Illustration_TopUp"));
+                lstDataSources.Add(ReportHelper.GetDataSet(TopupData, "Illustration_TopUp"));
                 DataTable RiderData = Service.GetSavedRidersWithDesc(IlObj);
-                lstDataSources.Add(ObtaRa.GetDataSet(RiderData, "Illustration_Riders"));
+                lstDataSources.Add(ReportHelper.GetDataSet(RiderData, "Illustration_Riders"));
                 DataTable IllustrationData = Service.GetIllustrationDetailYearWise(IlObj);
-                lstDataSources.Add(ObtaRa.GetDataSet(IllustrationData, "Illustration_IllustrationDetails"));
+                lstDataSources.Add(ReportHelper.GetDataSet(IllustrationData, "Illustration_IllustrationDetails"));
 
                 string value = proposal_entry_date;
                 if (String.IsNullOrEmpty(proposal_entry_date))
@@ -241,26 +241,26 @@ namespace FenleRex.WelneLix.Reports.VELMEBEXIllustartion
                 {
                     DtInflationData = Service.GetIllustrationInflationDataMonthWise(IlObj, value);
                 }
-                lstDataSources.Add(ObtaRa.GetDataSet(DtInflationData, "Illustration_InflationData"));
+                lstDataSources.Add(ReportHelper.GetDataSet(DtInflationData, "Illustration_InflationData"));
                 DataTable DtInflationTopupData = Service.GetIllustrationTopUpDataYearly(IlObj, value);
-                lstDataSources.Add(ObtaRa.GetDataSet(DtInflationTopupData, "Illustration_InflationTopUpData"));
+                lstDataSources.Add(ReportHelper.GetDataSet(DtInflationTopupData, "Illustration_InflationTopUpData"));
 
                 DataTable IFunds = Service.GetIllustrationSelectedFunds(IlObj);
-                lstDataSources.Add(ObtaRa.GetDataSet(IFunds, "IllustrationFunds"));
+                lstDataSources.Add(ReportHelper.GetDataSet(IFunds, "IllustrationFunds"));
 
                 DataTable SelectedTopUp = Service.GetSavedFAP(IlObj);
-                lstDataSources.Add(ObtaRa.GetDataSet(SelectedTopUp, "Illustration_SelectedTopUp"));
+                lstDataSources.Add(ReportHelper.GetDataSet(SelectedTopUp, "Illustration_SelectedTopUp"));
 
                 string allocationDetails = "SELECT * FROM (SELECT POLICY_TERM,Rate,b.ALLOCATION_NOTES Notes FROM ILAS_SUB_PROD_RATES_SETUP_T a,GLAS_SUB_PRODUCT_SETUP_T b where a.POLICY_TERM IN (1,2,3,4,5) AND a.RATE_TYPE_ID =" + ProjectGlobalValues.RATE_TYPE_ALLOCATION_PERCENTAGE.ToString() + " AND a.BENEFIT_CODE =" + IlObj.BasicBenefitCode.ToString() + " AND a.SUB_PRODUCT_CODE ='" + IlObj.SubProductCode.ToString() + "' AND a.MAIN_PRODUCT_CODE ='" + IlObj.MainProductCode.ToString() + "' AND a.org_id='" + IlObj.OrgId.ToString() + "' AND b.ORG_ID = a.ORG_ID AND b.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE AND b.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE ORDER BY a.POLICY_TERM ) Pivot( sum(RATE) for POLICY_TERM in (1 Rate1,2 Rate2,3 Rate3,4 Rate4,5 Rate5))";
                 DataTable allocationResult = DB.ExecuteQuery(allocationDetails);
-                lstDataSources.Add(ObtaRa.GetDataSet(allocationResult, "AllocationDetails"));
+                lstDataSources.Add(ReportHelper.GetDataSet(allocationResult, "AllocationDetails"));
 
                 StringBuilder bonusSQL = new StringBuilder(@"SELECT POLICY_TERM as YEAR,RATE FROM ILAS_SUB_PROD_RATES_SETUP_T a,GLAS_SUB_PRODUCT_SETUP_T b");
                 bonusSQL.Append(" WHERE a.RATE_TYPE_ID =" + ProjectGlobalValues.RATE_TYPE_BONUS_ALLOCATION.ToString() + " AND a.BENEFIT_CODE =" + IlObj.BasicBenefitCode.ToString() + " AND a.SUB_PRODUCT_CODE ='" + IlObj.SubProductCode.ToString() + "' ");
                 bonusSQL.Append(" AND a.MAIN_PRODUCT_CODE ='" + IlObj.MainProductCode.ToString() + "' AND a.org_id='" + IlObj.OrgId.ToString() + "' AND b.ORG_ID = a.ORG_ID AND b.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE ");
                 bonusSQL.Append(" AND b.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE");
                 DataTable dt_Bonus = DB.ExecuteQuery(bonusSQL.ToString());
-                lstDataSources.Add(ObtaRa.GetDataSet(dt_Bonus, "Bonus"));
+                lstDataSources.Add(ReportHelper.GetDataSet(dt_Bonus, "Bonus"));
 
 
                 StringBuilder charges = new StringBuilder(@" SELECT * FROM (SELECT RATE_TYPE_ID,RATE FROM ILAS_SUB_PROD_RATES_SETUP_T WHERE ORG_ID ='" +
@@ -268,7 +268,7 @@ namespace FenleRex.WelneLix.Reports.VELMEBEXIllustartion
                     "AND MAIN_PRODUCT_CODE ='" + IlObj.MainProductCode.ToString() + "' AND BENEFIT_CODE =" + IlObj.BasicBenefitCode.ToString() + "" +
                     " AND RATE_TYPE_ID IN (20,21,22)) Pivot( sum(RATE) for RATE_TYPE_ID in (21 AdminCharges,22 IMC, 20 IAC))");
                 DataTable Charges = DB.ExecuteQuery(charges.ToString());
-                lstDataSources.Add(ObtaRa.GetDataSet(Charges, "Charges"));
+                lstDataSources.Add(ReportHelper.GetDataSet(Charges, "Charges"));
 
                 StringBuilder fundDetails = new StringBuilder(@"SELECT nob3.description, c.FUND_DESC,CASE WHEN c.RISK_PROFILE ='H' THEN 'High' WHEN c.RISK_PROFILE ='M' THEN 'Medium' WHEN c.RISK_PROFILE ='L' THEN 'Low'  ELSE '-' END AS RiskProfile,");
                 fundDetails.Append(" FUND_TYPE,TO_CHAR(c.LAUNCH_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') LDate FROM GLAS_SUB_PRODUCT_FUND_T a  INNER JOIN FUND_SETUP_T c ON (c.ORG_ID = a.ORG_ID AND c.FUND_CODE = a.FUND_CODE)");
@@ -276,14 +276,14 @@ namespace FenleRex.WelneLix.Reports.VELMEBEXIllustartion
                 fundDetails.Append(" and e.SETUP_NAME='FUND TYPE' ) nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = 13 AND nob3.ABBREVIATION = c.FUND_TYPE)");
                 fundDetails.Append(" WHERE a.ORG_ID = '" + IlObj.OrgId.ToString() + "' AND c.active = 'Y' AND a.MAIN_PRODUCT_CODE = '" + IlObj.MainProductCode.ToString() + "' AND a.SUB_PRODUCT_CODE = '" + IlObj.SubProductCode.ToString() + "'");
                 DataTable dt_FundDetails = DB.ExecuteQuery(fundDetails.ToString());
-                lstDataSources.Add(ObtaRa.GetDataSet(dt_FundDetails, "Funds"));
+                lstDataSources.Add(ReportHelper.GetDataSet(dt_FundDetails, "Funds"));
 
                 StringBuilder fundDetailsNew = new StringBuilder(@"SELECT f.FUND_DESC AS Fund_Desc, TO_CHAR(TRUNC(f.LAUNCH_DATE),'DD-MON-YYYY') Fund_Date ");
                 fundDetailsNew.Append(" FROM TK_ILL_POS_FUNDS a ");
                 fundDetailsNew.Append(" LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) ");
                 fundDetailsNew.Append(" " + DB.GetWhereFromParamWithAlias(IlObj.GetWhereParams, "a") + " ");
                 DataTable dt_FundDetailsNew = DB.ExecuteQuery(fundDetailsNew.ToString(), IlObj.GetWhereParams);
-                lstDataSources.Add(ObtaRa.GetDataSet(dt_FundDetailsNew, "FundsNew"));
+                lstDataSources.Add(ReportHelper.GetDataSet(dt_FundDetailsNew, "FundsNew"));
 
                 SetBenefitCode(benefitCodeResult);
                 DocumentHeaderModelILAS DocHeaderModelILAS = new DocumentHeaderModelILAS()
@@ -331,7 +331,7 @@ namespace FenleRex.WelneLix.Reports.VELMEBEXIllustartion
                 fundD.Append("  " + IlObj.GetWhereCondWithAlias("a") + " ) WHERE SerialNo = 1");
 
                 DataTable fund1 = DB.ExecuteQuery(fundD.ToString());
-                lstDataSources.Add(ObtaRa.GetDataSet(fund1, "Illustration_Fund1"));
+                lstDataSources.Add(ReportHelper.GetDataSet(fund1, "Illustration_Fund1"));
                 StringBuilder fundD2 = new StringBuilder(@" SELECT * from ( ");
                 fundD2.Append(@" SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, " +
                     " f.FUND_DESC FundName, " + DBSyntax.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
@@ -340,7 +340,7 @@ namespace FenleRex.WelneLix.Reports.VELMEBEXIllustartion
                 fundD2.Append(" and e.SETUP_NAME='FUND TYPE') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
                 fundD2.Append("  " + IlObj.GetWhereCondWithAlias("a") + " ) WHERE SerialNo = 2");
                 DataTable fund2 = DB.ExecuteQuery(fundD2.ToString());
-                lstDataSources.Add(ObtaRa.GetDataSet(fund2, "Illustration_Fund2"));
+                lstDataSources.Add(ReportHelper.GetDataSet(fund2, "Illustration_Fund2"));
                 StringBuilder fundD3 = new StringBuilder(@"SELECT * from ( ");
                 fundD3.Append(@" SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, " +
                     " f.FUND_DESC FundName, " + DBSyntax.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
@@ -349,7 +349,7 @@ namespace FenleRex.WelneLix.Reports.VELMEBEXIllustartion
                 fundD3.Append(" and e.SETUP_NAME='FUND TYPE') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
                 fundD3.Append("  " + IlObj.GetWhereCondWithAlias("a") + " ) WHERE SerialNo = 3");
                 DataTable fund3 = DB.ExecuteQuery(fundD3.ToString());
-                lstDataSources.Add(ObtaRa.GetDataSet(fund3, "Illustration_Fund3"));
+                lstDataSources.Add(ReportHelper.GetDataSet(fund3, "Illustration_Fund3"));
                 StringBuilder fundD4 = new StringBuilder(@" SELECT * from ( ");
                 fundD4.Append(@" SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, " +
                     " f.FUND_DESC FundName, " + DBSyntax.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
@@ -358,14 +358,14 @@ namespace FenleRex.WelneLix.Reports.VELMEBEXIllustartion
                 fundD4.Append(" and e.SETUP_NAME='FUND TYPE') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
                 fundD4.Append("  " + IlObj.GetWhereCondWithAlias("a") + " ) WHERE SerialNo = 4");
                 DataTable fund4 = DB.ExecuteQuery(fundD4.ToString());
-                lstDataSources.Add(ObtaRa.GetDataSet(fund4, "Illustration_Fund4"));
+                lstDataSources.Add(ReportHelper.GetDataSet(fund4, "Illustration_Fund4"));
                 StringBuilder fundD5 = new StringBuilder(@" SELECT * from ( ");
                 fundD5.Append(@" SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, " +
                     " f.FUND_DESC FundName, " + DBSyntax.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) ");
                 fundD5.Append(" LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID ");
                 fundD5.Append(" and e.SETUP_NAME='FUND TYPE') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) " + IlObj.GetWhereCondWithAlias("a") + " ) WHERE SerialNo = 5");
                 DataTable fund5 = DB.ExecuteQuery(fundD5.ToString());
-                lstDataSources.Add(ObtaRa.GetDataSet(fund5, "Illustration_Fund5"));
+                lstDataSources.Add(ReportHelper.GetDataSet(fund5, "Illustration_Fund5"));
                 List<ReportParameter> lstReportParameters = new List<ReportParameter>();
 
                 lstReportParameters.Add(new ReportParameter("ImagePath", dt_OrgLogo.Rows[0]["ImageData"].ToString()));
@@ -380,12 +380,12 @@ namespace FenleRex.WelneLix.Reports.VELMEBEXIllustartion
                 dataModel.DataSources = lstDataSources;
                 dataModel.ReportParameters = lstReportParameters.ToArray();
                 dataModel.RenderPDFOnly = type != "" ? true : false;
-                ObtaRa.PrepareReport(dataModel, ReportViewer1, Response);
+                ReportHelper.PrepareReport(dataModel, ReportViewer1, Response);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
 
@@ -462,7 +462,7 @@ namespace FenleRex.WelneLix.Reports.VELMEBEXIllustartion
                 {
                     illustration_Create_Date = dt.Rows[0]["Illustration_create_date"].ToString();
                 }
-                lstDataSources.Add(ObtaRa.GetDataSet(dt, "Illustration_BasicDetails"));
+                lstDataSources.Add(ReportHelper.GetDataSet(dt, "Illustration_BasicDetails"));
 
                 StringBuilder CoverageDetailsSQL = new StringBuilder(@"SELECT " + DBSyntax.NVL + "(TRIM(TO_CHAR(to_number(Sum(a.BASIC_CONTRIBUTION_MODAL)), '999,999,999,999,999')),0) TotalContribution,ALLOCATION_NOTES ALLOCATIONNOTES, " +
                     DBSyntax.NVL + "(sp.description, '-') Plan, " + DBSyntax.NVL + "(sp.other_lang_desc, '-') Urdu_Plan_Desc, " +
@@ -477,7 +477,7 @@ namespace FenleRex.WelneLix.Reports.VELMEBEXIllustartion
                 CoverageDetailsSQL.Append(" GROUP BY a.SUM_COVERED_INDEX, a.CONTRIBUTION_INDEX, ALLOCATION_NOTES, sp.description, sp.other_lang_desc, a.COVER_MULTIPLE, a.SUM_COVERED, a.BASIC_CONTRIBUTION, a.POLICY_TERM, a.PAYMENT_TERM, nob3.description, a.BASIC_CONTRIBUTION_MODAL");
 
                 DataTable dt_CoverageDetails = DB.ExecuteQuery(CoverageDetailsSQL.ToString());
-                lstDataSources.Add(ObtaRa.GetDataSet(dt_CoverageDetails, "Illustration_CoverageDetails"));
+                lstDataSources.Add(ReportHelper.GetDataSet(dt_CoverageDetails, "Illustration_CoverageDetails"));
 
                 StringBuilder extraMolaritySQL = new StringBuilder(@"SELECT LISTAGG(RATING_CLASS_DESC,', ' ) WITHIN GROUP (ORDER BY ORDER_BY_ON) RATING_CLASS_DESC  FROM (");
                 extraMolaritySQL.Append(" select distinct CASE LOADING_TYPE WHEN 'RT' THEN 1 WHEN 'CTRY' THEN 2 WHEN 'OC' THEN 3 ELSE 4 END ORDER_BY_ON, CASE LOADING_TYPE WHEN  'RT' THEN RATING_CLASS_DESC ELSE    CASE LOADING_TYPE WHEN 'CTRY' THEN 'RE' WHEN 'OC' THEN 'OE' ELSE 'FE' END || ' '|| loading.LOADING_VALUE || '%o' END RATING_CLASS_DESC ");
@@ -486,14 +486,14 @@ namespace FenleRex.WelneLix.Reports.VELMEBEXIllustartion
                 extraMolaritySQL.Append(" left outer JOIN IL_RATING_CLASS_SETUP_T rt ON (rt.org_id = loading.org_id AND rt.RATING_CLASS_CODE = loading.LOADING_CODE)   ");
                 extraMolaritySQL.Append(" WHERE case when dh.endorsement_no>0 then dh.ILLUSTRATION_REF_NO_KEY else dh.BASE_DOC_NO_KEY end ='" + referenceKey + "' and loading.benefit_code = '" + DocReferencesForBenefitCode.BasicBenefitCode.ToString() + "'" + " ) ");
                 DataTable extraMolarityResult = DB.ExecuteQuery(extraMolaritySQL.ToString());
-                lstDataSources.Add(ObtaRa.GetDataSet(extraMolarityResult, "ExtraMolarity"));
+                lstDataSources.Add(ReportHelper.GetDataSet(extraMolarityResult, "ExtraMolarity"));
 
                 StringBuilder medReqSQL = new StringBuilder(@" SELECT  " + DBSyntax.NVL + "(listagg(uw.short_desc,',' )  WITHIN GROUP (ORDER BY short_desc),'-') medreq FROM IL_POS_MED_DTL_T pos inner join GLAS_UNDWT_REQ_SETUP_T uw on (uw.org_id=pos.org_id and uw.REQ_CODE= pos.uw_code and uw.REQ_TYPE_CODE = pos.REQ_TYPE_CODE and uw.application_id=pos.application_id) ");
 
                 medReqSQL.Append(" " + IlObj.GetWhereCondWithAlias("pos"));
 
                 DataTable medReq = DB.ExecuteQuery(medReqSQL.ToString());
-                lstDataSources.Add(ObtaRa.GetDataSet(medReq, "MedReq"));
+                lstDataSources.Add(ReportHelper.GetDataSet(medReq, "MedReq"));
 
                 StringBuilder benefitCodeSQL = new StringBuilder(@" SELECT BENEFIT_CODE FROM GLAS_SUB_PROD_BENEFIT_MAP_T WHERE ORG_ID='" + IlObj.OrgId.ToString() + "' AND MAIN_PRODUCT_CODE = '" + mainProductCode + "' ");
                 benefitCodeSQL.Append(" AND SUB_PRODUCT_CODE ='" + subProductCode + "' and MAPPING_TYPE='B'");
@@ -507,35 +507,35 @@ namespace FenleRex.WelneLix.Reports.VELMEBEXIllustartion
                 StringBuilder GrowthRatesSQL = new StringBuilder(@"select * from (select rownum RATE_ID, a.RATE from (SELECT RATE  FROM TK_NOMINAL_RATE_SETUP_T WHERE ORG_ID='" + IlObj.OrgId.ToString() + "'  AND  TO_DATE('" + illustration_Create_Date + "','DD-MM-YYYY') between trunc(EFFECTIVE_START_DATE) and nvl(EFFECTIVE_END_DATE,sysdate)   ORDER BY RATE)a) Pivot( sum(RATE) for RATE_ID in (1 Rate1,2 Rate2,3 Rate3))");
 
                 DataTable dt_GrowthRates = DB.ExecuteQuery(GrowthRatesSQL.ToString());
-                lstDataSources.Add(ObtaRa.GetDataSet(dt_GrowthRates, "GrowthRates"));
+                lstDataSources.Add(ReportHelper.GetDataSet(dt_GrowthRates, "GrowthRates"));
 
                 DataTable TopupData = Service.GetIllustrationTopUpData(IlObj);
-                lstDataSources.Add(ObtaRa.GetDataSet(TopupData, "Illustration_TopUp"));
+                lstDataSources.Add(ReportHelper.GetDataSet(TopupData, "Illustration_TopUp"));
                 DataTable RiderData = Service.GetSavedRidersWithDesc(IlObj);
-                lstDataSources.Add(ObtaRa.GetDataSet(RiderData, "Illustration_Riders"));
+                lstDataSources.Add(ReportHelper.GetDataSet(RiderData, "Illustration_Riders"));
                 DataTable IllustrationData = Service.GetIllustrationDetailMonthWise(IlObj, false);
-                lstDataSources.Add(ObtaRa.GetDataSet(IllustrationData, "Illustration_IllustrationDetails"));
+                lstDataSources.Add(ReportHelper.GetDataSet(IllustrationData, "Illustration_IllustrationDetails"));
                 DataTable DtInflationData = Service.GetIllustrationInflationDataMonthWise(IlObj);
-                lstDataSources.Add(ObtaRa.GetDataSet(DtInflationData, "Illustration_InflationData"));
+                lstDataSources.Add(ReportHelper.GetDataSet(DtInflationData, "Illustration_InflationData"));
                 DataTable DtInflationTopupData = Service.GetIllustrationTopUpDataMonthWise(IlObj);
-                lstDataSources.Add(ObtaRa.GetDataSet(DtInflationTopupData, "Illustration_InflationTopUpData"));
+                lstDataSources.Add(ReportHelper.GetDataSet(DtInflationTopupData, "Illustration_InflationTopUpData"));
 
                 DataTable IFunds = Service.GetIllustrationSelectedFunds(IlObj);
-                lstDataSources.Add(ObtaRa.GetDataSet(IFunds, "IllustrationFunds"));
+                lstDataSources.Add(ReportHelper.GetDataSet(IFunds, "IllustrationFunds"));
 
                 DataTable SelectedTopUp = Service.GetSavedFAP(IlObj);
-                lstDataSources.Add(ObtaRa.GetDataSet(SelectedTopUp, "Illustration_SelectedTopUp"));
+                lstDataSources.Add(ReportHelper.GetDataSet(SelectedTopUp, "Illustration_SelectedTopUp"));
 
                 string allocationDetails = "SELECT * FROM (SELECT POLICY_TERM,Rate,b.ALLOCATION_NOTES Notes FROM ILAS_SUB_PROD_RATES_SETUP_T a,GLAS_SUB_PRODUCT_SETUP_T b where a.POLICY_TERM IN (1,2,3,4,5) AND a.RATE_TYPE_ID =" + ProjectGlobalValues.RATE_TYPE_ALLOCATION_PERCENTAGE.ToString() + " AND a.BENEFIT_CODE =" + IlObj.BasicBenefitCode.ToString() + " AND a.SUB_PRODUCT_CODE ='" + IlObj.SubProductCode.ToString() + "' AND a.MAIN_PRODUCT_CODE ='" + IlObj.MainProductCode.ToString() + "' AND a.org_id='" + IlObj.OrgId.ToString() + "' AND b.ORG_ID = a.ORG_ID AND b.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE AND b.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE ORDER BY a.POLICY_TERM ) Pivot( sum(RATE) for POLICY_TERM in (1 Rate1,2 Rate2,3 Rate3,4 Rate4,5 Rate5))";
                 DataTable allocationResult = DB.ExecuteQuery(allocationDetails);
-                lstDataSources.Add(ObtaRa.GetDataSet(allocationResult, "AllocationDetails"));
+                lstDataSources.Add(ReportHelper.GetDataSet(allocationResult, "AllocationDetails"));
 
                 StringBuilder bonusSQL = new StringBuilder(@"SELECT POLICY_TERM as YEAR,RATE FROM ILAS_SUB_PROD_RATES_SETUP_T a,GLAS_SUB_PRODUCT_SETUP_T b");
                 bonusSQL.Append(" WHERE a.RATE_TYPE_ID =" + ProjectGlobalValues.RATE_TYPE_BONUS_ALLOCATION.ToString() + " AND a.BENEFIT_CODE =" + IlObj.BasicBenefitCode.ToString() + " AND a.SUB_PRODUCT_CODE ='" + IlObj.SubProductCode.ToString() + "' ");
                 bonusSQL.Append(" AND a.MAIN_PRODUCT_CODE ='" + IlObj.MainProductCode.ToString() + "' AND a.org_id='" + IlObj.OrgId.ToString() + "' AND b.ORG_ID = a.ORG_ID AND b.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE ");
                 bonusSQL.Append(" AND b.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE");
                 DataTable dt_Bonus = DB.ExecuteQuery(bonusSQL.ToString());
-                lstDataSources.Add(ObtaRa.GetDataSet(dt_Bonus, "Bonus"));
+                lstDataSources.Add(ReportHelper.GetDataSet(dt_Bonus, "Bonus"));
 
 
                 StringBuilder charges = new StringBuilder(@" SELECT * FROM (SELECT RATE_TYPE_ID,RATE FROM ILAS_SUB_PROD_RATES_SETUP_T WHERE ORG_ID ='" +
@@ -543,7 +543,7 @@ namespace FenleRex.WelneLix.Reports.VELMEBEXIllustartion
                     "AND MAIN_PRODUCT_CODE ='" + IlObj.MainProductCode.ToString() + "' AND BENEFIT_CODE =" + IlObj.BasicBenefitCode.ToString() + "" +
                     " AND RATE_TYPE_ID IN (20,21,22)) Pivot( sum(RATE) for RATE_TYPE_ID in (21 AdminCharges,22 IMC, 20 IAC))");
                 DataTable Charges = DB.ExecuteQuery(charges.ToString());
-                lstDataSources.Add(ObtaRa.GetDataSet(Charges, "Charges"));
+                lstDataSources.Add(ReportHelper.GetDataSet(Charges, "Charges"));
 
                 StringBuilder fundDetails = new StringBuilder(@"SELECT nob3.description, c.FUND_DESC,CASE WHEN c.RISK_PROFILE ='H' THEN 'High' WHEN c.RISK_PROFILE ='M' THEN 'Medium' WHEN c.RISK_PROFILE ='L' THEN 'Low'  ELSE '-' END AS RiskProfile,");
                 fundDetails.Append(" FUND_TYPE,TO_CHAR(c.LAUNCH_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "') LDate FROM GLAS_SUB_PRODUCT_FUND_T a  INNER JOIN FUND_SETUP_T c ON (c.ORG_ID = a.ORG_ID AND c.FUND_CODE = a.FUND_CODE)");
@@ -551,7 +551,7 @@ namespace FenleRex.WelneLix.Reports.VELMEBEXIllustartion
                 fundDetails.Append(" and e.SETUP_NAME='FUND TYPE' ) nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = 13 AND nob3.ABBREVIATION = c.FUND_TYPE)");
                 fundDetails.Append(" WHERE a.ORG_ID = '" + IlObj.OrgId.ToString() + "' AND c.active = 'Y' AND a.MAIN_PRODUCT_CODE = '" + IlObj.MainProductCode.ToString() + "' AND a.SUB_PRODUCT_CODE = '" + IlObj.SubProductCode.ToString() + "'");
                 DataTable dt_FundDetails = DB.ExecuteQuery(fundDetails.ToString());
-                lstDataSources.Add(ObtaRa.GetDataSet(dt_FundDetails, "Funds"));
+                lstDataSources.Add(ReportHelper.GetDataSet(dt_FundDetails, "Funds"));
 
                 SetBenefitCode(benefitCodeResult);
                 DocumentHeaderModelILAS DocHeaderModelILAS = new DocumentHeaderModelILAS()
@@ -596,7 +596,7 @@ namespace FenleRex.WelneLix.Reports.VELMEBEXIllustartion
                 fundD.Append(" and e.SETUP_NAME='FUND TYPE') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
                 fundD.Append("  " + IlObj.GetWhereCondWithAlias("a") + " ) WHERE SerialNo = 1");
                 DataTable fund1 = DB.ExecuteQuery(fundD.ToString());
-                lstDataSources.Add(ObtaRa.GetDataSet(fund1, "Illustration_Fund1"));
+                lstDataSources.Add(ReportHelper.GetDataSet(fund1, "Illustration_Fund1"));
                 StringBuilder fundD2 = new StringBuilder(@"SELECT * from ( ");
                 fundD2.Append(@" SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, " +
                     " f.FUND_DESC FundName, " + DBSyntax.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
@@ -605,7 +605,7 @@ namespace FenleRex.WelneLix.Reports.VELMEBEXIllustartion
                 fundD2.Append(" and e.SETUP_NAME='FUND TYPE') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
                 fundD2.Append("  " + IlObj.GetWhereCondWithAlias("a") + " ) WHERE SerialNo = 2");
                 DataTable fund2 = DB.ExecuteQuery(fundD2.ToString());
-                lstDataSources.Add(ObtaRa.GetDataSet(fund2, "Illustration_Fund2"));
+                lstDataSources.Add(ReportHelper.GetDataSet(fund2, "Illustration_Fund2"));
                 StringBuilder fundD3 = new StringBuilder(@"SELECT * from ( ");
                 fundD3.Append(@" SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, " +
                     " f.FUND_DESC FundName, " + DBSyntax.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
@@ -614,7 +614,7 @@ namespace FenleRex.WelneLix.Reports.VELMEBEXIllustartion
                 fundD3.Append(" and e.SETUP_NAME='FUND TYPE') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
                 fundD3.Append("  " + IlObj.GetWhereCondWithAlias("a") + " ) WHERE SerialNo = 3");
                 DataTable fund3 = DB.ExecuteQuery(fundD3.ToString());
-                lstDataSources.Add(ObtaRa.GetDataSet(fund3, "Illustration_Fund3"));
+                lstDataSources.Add(ReportHelper.GetDataSet(fund3, "Illustration_Fund3"));
                 StringBuilder fundD4 = new StringBuilder(@" SELECT * from ( ");
                 fundD4.Append(@" SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, " +
                     " f.FUND_DESC FundName, " + DBSyntax.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a ");
@@ -623,14 +623,14 @@ namespace FenleRex.WelneLix.Reports.VELMEBEXIllustartion
                 fundD4.Append(" and e.SETUP_NAME='FUND TYPE') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) ");
                 fundD4.Append("  " + IlObj.GetWhereCondWithAlias("a") + " ) WHERE SerialNo = 4");
                 DataTable fund4 = DB.ExecuteQuery(fundD4.ToString());
-                lstDataSources.Add(ObtaRa.GetDataSet(fund4, "Illustration_Fund4"));
+                lstDataSources.Add(ReportHelper.GetDataSet(fund4, "Illustration_Fund4"));
                 StringBuilder fundD5 = new StringBuilder(@"SELECT * from ( ");
                 fundD5.Append(@" SELECT ROWNUM SerialNo, a.FUND_CODE, a.FUND_SHARE, CASE WHEN f.RISK_PROFILE = 'M' THEN 'Medium' WHEN f.RISK_PROFILE = 'L' THEN 'Low' WHEN f.RISK_PROFILE = 'H' THEN 'High' ELSE '-' END AS riskprofile, " +
                     " f.FUND_DESC FundName, " + DBSyntax.NVL + "(to_char(f.LAUNCH_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "'), '-') LAUNCHDATE, nob3.description FundCategory FROM TK_ILL_POS_FUNDS a LEFT OUTER JOIN FUND_SETUP_T f ON (f.ORG_ID = a.ORG_ID AND f.FUND_CODE = a.FUND_CODE) ");
                 fundD5.Append(" LEFT OUTER JOIN (SELECT e.APPLICATION_ID,e.ORG_ID,ABBREVIATION,DESCRIPTION FROM GEN_PARAM_SETUPHD_T e, GEN_PARAM_SETUP_DTL_T f where e.ORG_ID=f.ORG_ID and e.APPLICATION_ID=f.APPLICATION_ID and e.SETUP_ID=f.SETUP_ID ");
                 fundD5.Append(" and e.SETUP_NAME='FUND TYPE') nob3 ON (nob3.ORG_ID = a.org_id AND nob3.APPLICATION_ID = '" + ProjectGlobalValues.ILASAppId + "' AND nob3.ABBREVIATION = f.FUND_TYPE) " + IlObj.GetWhereCondWithAlias("a") + " ) WHERE SerialNo = 5");
                 DataTable fund5 = DB.ExecuteQuery(fundD5.ToString());
-                lstDataSources.Add(ObtaRa.GetDataSet(fund5, "Illustration_Fund5"));
+                lstDataSources.Add(ReportHelper.GetDataSet(fund5, "Illustration_Fund5"));
                 List<ReportParameter> lstReportParameters = new List<ReportParameter>();
                 lstReportParameters.Add(new ReportParameter("UserName", UserGlobals.GetUserName()));
                 lstReportParameters.Add(new ReportParameter("Tharawat", Tharawat.ToString()));
@@ -645,7 +645,7 @@ namespace FenleRex.WelneLix.Reports.VELMEBEXIllustartion
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
             return model;
         }

@@ -28,7 +28,7 @@ namespace FenleRex.WelneLix.Reports.VELMEBEXWelcomeLetter
 
         public void PrepareReport()
         {
-            ObtaRa.ExecuteReport("Reports/VELMEBEXWelcomeLetter/VELMEBEXWelcomeLetter.aspx", Request.Form, ReportViewer1, Response);
+            ReportHelper.ExecuteReport("Reports/VELMEBEXWelcomeLetter/VELMEBEXWelcomeLetter.aspx", Request.Form, ReportViewer1, Response);
         }
     }
 
@@ -47,7 +47,7 @@ namespace FenleRex.WelneLix.Reports.VELMEBEXWelcomeLetter
                 model = DocHeaderUtilityILAS.GetDocObjFromReferenceKey(Form["ReferenceKey"]);
 
             DataTable dt = ReportsService.GetAddressAndName(model);
-            dataSources.Add(ObtaRa.GetDataSet(dt, "WL"));
+            dataSources.Add(ReportHelper.GetDataSet(dt, "WL"));
 
             StringBuilder sbSql = new StringBuilder("SELECT " + FenleRex.DordaTia.Utils.DBSyntax.NVL + "(sp.description, '-') Plan," + FenleRex.DordaTia.Utils.DBSyntax.NVL + "(sp.SHORT_DESC, '-') Short, ");
             sbSql.Append(" " + FenleRex.DordaTia.Utils.DBSyntax.NVL + "(sp.OTHER_LANG_DESC, '-') OTHER_LANG_DESC, " +
@@ -58,13 +58,13 @@ namespace FenleRex.WelneLix.Reports.VELMEBEXWelcomeLetter
             sbSql.Append(" AND sp.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE AND sp.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE) " + DB.GetWhereFromParamWithAlias(model.GetWhereParams, "a"));
 
             DataTable dtOther = DB.ExecuteQuery(sbSql.ToString(), model.GetWhereParams);
-            dataSources.Add(ObtaRa.GetDataSet(dtOther, "Other"));
+            dataSources.Add(ReportHelper.GetDataSet(dtOther, "Other"));
 
             sbSql = new StringBuilder(" SELECT org.LOGO_IMAGE,org.ORG_DESC,org.ORGANIZATION_ADDRESS2,org.EMAIL,org.WEBSITE,org.UAN,org.PHONENUMBER,org.OTHER_LANG_ORG_DESC ");
             sbSql.Append(" FROM TK_ORGANIZATION_SETUP_T org WHERE org.org_id = $$ORG_ID$$".Replace("$$ORG_ID$$", model.OrgId.ToString()));
 		
 		    dtOther = DB.ExecuteQuery(sbSql.ToString());
-            dataSources.Add(ObtaRa.GetDataSet(dtOther, "OrgDataSet"));
+            dataSources.Add(ReportHelper.GetDataSet(dtOther, "OrgDataSet"));
 
 
             ReportModel = new RdlcReportModel();

@@ -28,7 +28,7 @@ namespace FenleRex.WelneLix.Reports.WelcomeLetter
 
         public void PrepareReport()
         {
-            ObtaRa.ExecuteReport("Reports/WelcomeLetter/Welcome_Letter.aspx", Request.Form, ReportViewer1, Response);
+            ReportHelper.ExecuteReport("Reports/WelcomeLetter/Welcome_Letter.aspx", Request.Form, ReportViewer1, Response);
         }
     }
 
@@ -47,7 +47,7 @@ namespace FenleRex.WelneLix.Reports.WelcomeLetter
                 model = DocHeaderUtilityILAS.GetDocObjFromReferenceKey(Form["ReferenceKey"]);
 
             DataTable dt = ReportsService.GetAddressAndName(model);
-            dataSources.Add(ObtaRa.GetDataSet(dt, "WL"));
+            dataSources.Add(ReportHelper.GetDataSet(dt, "WL"));
 
             StringBuilder sbSql = new StringBuilder("SELECT " + FenleRex.DordaTia.Utils.DBSyntax.NVL + "(sp.description, '-') Plan," + FenleRex.DordaTia.Utils.DBSyntax.NVL + "(sp.SHORT_DESC, '-') Short, ");
             sbSql.Append(" " + FenleRex.DordaTia.Utils.DBSyntax.NVL + "(sp.OTHER_LANG_DESC, '-') OTHER_LANG_DESC, " +
@@ -58,7 +58,7 @@ namespace FenleRex.WelneLix.Reports.WelcomeLetter
             sbSql.Append(" AND sp.MAIN_PRODUCT_CODE = a.MAIN_PRODUCT_CODE AND sp.SUB_PRODUCT_CODE = a.SUB_PRODUCT_CODE) " + DB.GetWhereFromParamWithAlias(model.GetWhereParams, "a"));
 
             DataTable dtOther = DB.ExecuteQuery(sbSql.ToString(), model.GetWhereParams);
-            dataSources.Add(ObtaRa.GetDataSet(dtOther, "Other"));
+            dataSources.Add(ReportHelper.GetDataSet(dtOther, "Other"));
 
             ReportModel = new RdlcReportModel();
             ReportModel.ReportPath = RDLCPath;

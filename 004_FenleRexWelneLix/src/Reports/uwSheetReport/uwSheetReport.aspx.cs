@@ -170,7 +170,7 @@ namespace FenleRex.WelneLix.Reports.uwSheetReport
                     empage = genInfo.Rows[0]["age"].ToString(); ;
                 }
 
-                extraDS.Add(ObtaRa.GetDataSet(genInfo, "genInfo"));
+                extraDS.Add(ReportHelper.GetDataSet(genInfo, "genInfo"));
 
 
 
@@ -601,41 +601,41 @@ namespace FenleRex.WelneLix.Reports.uwSheetReport
                 }
                 DataTable dtGetTotalLives = DB.ExecuteQuery(totalLivesQuery);
 
-                extraDS.Add(ObtaRa.GetDataSet(dtGetTotalLives, "totalLives"));
+                extraDS.Add(ReportHelper.GetDataSet(dtGetTotalLives, "totalLives"));
 
                 DataTable dtGetPendingLivs = DB.ExecuteQuery(pendingLivesQuery);
 
-                extraDS.Add(ObtaRa.GetDataSet(dtGetPendingLivs, "PendingLives"));
+                extraDS.Add(ReportHelper.GetDataSet(dtGetPendingLivs, "PendingLives"));
 
                 DataTable dtGetAcceptedLives = DB.ExecuteQuery(acceptedLivesQuery);
 
-                extraDS.Add(ObtaRa.GetDataSet(dtGetAcceptedLives, "AcceptedLives"));
+                extraDS.Add(ReportHelper.GetDataSet(dtGetAcceptedLives, "AcceptedLives"));
 
                 DataTable dtGetMedReq = DB.ExecuteQuery(medReqQuery);
 
-                extraDS.Add(ObtaRa.GetDataSet(dtGetMedReq, "MedReq"));
+                extraDS.Add(ReportHelper.GetDataSet(dtGetMedReq, "MedReq"));
 
                DataTable dataTableBMIIndex = DB.ExecuteQuery(reportQuerybmi);
 
-                extraDS.Add(ObtaRa.GetDataSet(dataTableBMIIndex, "BMI_Index"));
+                extraDS.Add(ReportHelper.GetDataSet(dataTableBMIIndex, "BMI_Index"));
 
                 DataTable dtGetPClaimStatus = DB.ExecuteQuery(pClaimStatusQuery);
 
-                extraDS.Add(ObtaRa.GetDataSet(dtGetPClaimStatus, "pClaimStatus"));
+                extraDS.Add(ReportHelper.GetDataSet(dtGetPClaimStatus, "pClaimStatus"));
 
                 DataTable dtGetPBillingStatus = DB.ExecuteQuery(pBillingStatusQuery);
 
-                extraDS.Add(ObtaRa.GetDataSet(dtGetPBillingStatus, "pBillingStatus"));
+                extraDS.Add(ReportHelper.GetDataSet(dtGetPBillingStatus, "pBillingStatus"));
 
-                extraDS.Add(ObtaRa.GetDataSet(takafulCoverage, "takafulCoverage"));
+                extraDS.Add(ReportHelper.GetDataSet(takafulCoverage, "takafulCoverage"));
 
                 DataTable dtGetCategory = DB.ExecuteQuery(catQuery);
 
-                extraDS.Add(ObtaRa.GetDataSet(dtGetCategory, "category"));
+                extraDS.Add(ReportHelper.GetDataSet(dtGetCategory, "category"));
                
                 DataTable dtGetTSAR= DB.ExecuteQuery(tsarQuery);
 
-                 extraDS.Add(ObtaRa.GetDataSet(dtGetTSAR, "TSAR"));
+                 extraDS.Add(ReportHelper.GetDataSet(dtGetTSAR, "TSAR"));
 
                 Reportmodel.ReportPath = Server.MapPath(@"../uwSheetReport/uwSheetReport.rdlc");
 
@@ -648,14 +648,14 @@ namespace FenleRex.WelneLix.Reports.uwSheetReport
                 Reportmodel.ReportParameters = reportParameters.ToArray();
 
                 Reportmodel.DataSources = extraDS;
-                ObtaRa.PrepareReport(Reportmodel, ReportViewer1);
+                ReportHelper.PrepareReport(Reportmodel, ReportViewer1);
 
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
 
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
 
             }
         }

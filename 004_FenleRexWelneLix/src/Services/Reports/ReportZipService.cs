@@ -222,7 +222,7 @@ namespace FenleRex.WelneLix.Services.Reports
             }
 
             ReportPDFFile pdfFile;
-            pdfFile = ObtaRa.GetPDFOnly(model: PDFData.ReportModel, PDFReport);
+            pdfFile = ReportHelper.GetPDFOnly(model: PDFData.ReportModel, PDFReport);
             pdfFile.FileName = ReportName + "-" + doc.DocumentNo;
             pdfFile.FileExtension = ".pdf";
             return pdfFile;

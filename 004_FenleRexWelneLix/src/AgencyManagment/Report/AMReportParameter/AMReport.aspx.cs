@@ -129,9 +129,9 @@ namespace FenleRex.WelneLix.AgencyManagment.Report.AMReportParameter
                 {
                     dataModelo.ReportPath = Server.MapPath("../AgencyManagement/Branch_Wise_Bussiness.rdlc");
                     DataTable Sp_BWBData = FenleRex.DordaTia.Utils.DB.ExecuteQuery(GetBWBReportQuery(query_UAL, Status, WHEREChannel, WHEREModel, WHEREPartner, WHEREPartnerBranch, WHEREDateFrom));
-                    dataSource.Add(ObtaRa.GetDataSet(Sp_BWBData, "AMReport"));
+                    dataSource.Add(ReportHelper.GetDataSet(Sp_BWBData, "AMReport"));
                     DataTable headerData = FenleRex.DordaTia.Utils.DB.ExecuteQuery(query_logo(OrgId));
-                    dataSource.Add(ObtaRa.GetDataSet(headerData, "ORG_DATASET"));
+                    dataSource.Add(ReportHelper.GetDataSet(headerData, "ORG_DATASET"));
                     ReportsService.SetImagePath(headerData);
                     dataModelo.DataSources = dataSource;
                     rptParams.Add(new ReportParameter("DateFrom", DateFrom));
@@ -149,9 +149,9 @@ namespace FenleRex.WelneLix.AgencyManagment.Report.AMReportParameter
                     dataModelo.ReportPath = Server.MapPath("../AgencyManagement/Commission_Detail.rdlc");
 
                     DataTable Sp_CDData = FenleRex.DordaTia.Utils.DB.ExecuteQuery(GetCDReportQuery(query_UAL, Status, WHEREChannel, WHEREModel, WHEREPartner, WHEREDateFrom));
-                    dataSource.Add(ObtaRa.GetDataSet(Sp_CDData, "AMReport"));
+                    dataSource.Add(ReportHelper.GetDataSet(Sp_CDData, "AMReport"));
                     DataTable headerData = FenleRex.DordaTia.Utils.DB.ExecuteQuery(query_logo(OrgId));
-                    dataSource.Add(ObtaRa.GetDataSet(headerData, "ORG_DATASET"));
+                    dataSource.Add(ReportHelper.GetDataSet(headerData, "ORG_DATASET"));
                     ReportsService.SetImagePath(headerData);
                     dataModelo.DataSources = dataSource;
                     rptParams.Add(new ReportParameter("DateFrom", DateFrom));
@@ -165,9 +165,9 @@ namespace FenleRex.WelneLix.AgencyManagment.Report.AMReportParameter
                 {
                     dataModelo.ReportPath = Server.MapPath("../AgencyManagement/Branch_Wise_Commission_Circulation.rdlc");
                     DataTable Sp_BWCCData = FenleRex.DordaTia.Utils.DB.ExecuteQuery(GetBWCCReportQuery(query_UAL, WHEREAgent, WHEREPartner, WHEREPartnerBranch, WHEREDateFrom));
-                    dataSource.Add(ObtaRa.GetDataSet(Sp_BWCCData, "AMReport"));
+                    dataSource.Add(ReportHelper.GetDataSet(Sp_BWCCData, "AMReport"));
                     DataTable headerData = FenleRex.DordaTia.Utils.DB.ExecuteQuery(query_logo(OrgId));
-                    dataSource.Add(ObtaRa.GetDataSet(headerData, "ORG_DATASET"));
+                    dataSource.Add(ReportHelper.GetDataSet(headerData, "ORG_DATASET"));
                     ReportsService.SetImagePath(headerData);
                     dataModelo.DataSources = dataSource;
                     rptParams.Add(new ReportParameter("DateFrom", DateFrom));
@@ -178,9 +178,9 @@ namespace FenleRex.WelneLix.AgencyManagment.Report.AMReportParameter
                 {
                     dataModelo.ReportPath = Server.MapPath("../AgencyManagement/AgentWiseBusiness.rdlc");
                     DataTable Sp_AWBData = FenleRex.DordaTia.Utils.DB.ExecuteQuery(GetAWBReportQuery(query_UAL, WHEREChannel, WHEREModel, WHEREPartner, WHEREPartnerBranch, WHEREAgent, WHEREDateFrom));
-                    dataSource.Add(ObtaRa.GetDataSet(Sp_AWBData, "AMReport"));
+                    dataSource.Add(ReportHelper.GetDataSet(Sp_AWBData, "AMReport"));
                     DataTable headerData = FenleRex.DordaTia.Utils.DB.ExecuteQuery(query_logo(OrgId));
-                    dataSource.Add(ObtaRa.GetDataSet(headerData, "ORG_DATASET"));
+                    dataSource.Add(ReportHelper.GetDataSet(headerData, "ORG_DATASET"));
                     ReportsService.SetImagePath(headerData);
                     dataModelo.DataSources = dataSource;
                     rptParams.Add(new ReportParameter("DateFrom", DateFrom));
@@ -195,9 +195,9 @@ namespace FenleRex.WelneLix.AgencyManagment.Report.AMReportParameter
                 {
                     dataModelo.ReportPath = Server.MapPath("../PlanWiseBusinessReport/PlanWiseBusinessReport.rdlc");
                     DataTable Sp_PWBData = FenleRex.DordaTia.Utils.DB.ExecuteQuery("Select * from dual");
-                    dataSource.Add(ObtaRa.GetDataSet(Sp_PWBData, "PlanWiseBusinessReport"));
+                    dataSource.Add(ReportHelper.GetDataSet(Sp_PWBData, "PlanWiseBusinessReport"));
                     DataTable headerData = FenleRex.DordaTia.Utils.DB.ExecuteQuery(query_logo(OrgId));
-                    dataSource.Add(ObtaRa.GetDataSet(headerData, "ORG_DATASET"));
+                    dataSource.Add(ReportHelper.GetDataSet(headerData, "ORG_DATASET"));
                     ReportsService.SetImagePath(headerData);
                     dataModelo.DataSources = dataSource;
                     rptParams.Add(new ReportParameter("ImagePath", headerData.Rows[0]["ImageData"].ToString()));
@@ -207,9 +207,9 @@ namespace FenleRex.WelneLix.AgencyManagment.Report.AMReportParameter
                 {
                     dataModelo.ReportPath = Server.MapPath("../AgencyManagement/AgentJoiningAndSepration.rdlc");
                     DataTable Sp_AJSData = FenleRex.DordaTia.Utils.DB.ExecuteQuery(GetAJSReportQuery(query_UAL, WHEREChannel, WHEREModel, WHEREDateFrom, OrgId));
-                    dataSource.Add(ObtaRa.GetDataSet(Sp_AJSData, "AMReport"));
+                    dataSource.Add(ReportHelper.GetDataSet(Sp_AJSData, "AMReport"));
                     DataTable headerData = FenleRex.DordaTia.Utils.DB.ExecuteQuery(query_logo(OrgId));
-                    dataSource.Add(ObtaRa.GetDataSet(headerData, "ORG_DATASET"));
+                    dataSource.Add(ReportHelper.GetDataSet(headerData, "ORG_DATASET"));
                     ReportsService.SetImagePath(headerData);
                     dataModelo.DataSources = dataSource;
                     rptParams.Add(new ReportParameter("DateFrom", DateFrom));
@@ -223,9 +223,9 @@ namespace FenleRex.WelneLix.AgencyManagment.Report.AMReportParameter
                 {
                     dataModelo.ReportPath = Server.MapPath("../HierarchyReport/HierarchyReport.rdlc");
                     DataTable Sp_AHData = FenleRex.DordaTia.Utils.DB.ExecuteQuery(GetAHReportQuery(query_UAL, WHEREChannel, WHEREModel, WHEREPartner, WHEREPartnerBranch, WHEREDateFrom, OrgId));
-                    dataSource.Add(ObtaRa.GetDataSet(Sp_AHData, "HierarchyReport"));
+                    dataSource.Add(ReportHelper.GetDataSet(Sp_AHData, "HierarchyReport"));
                     DataTable headerData = FenleRex.DordaTia.Utils.DB.ExecuteQuery(query_logo(OrgId));
-                    dataSource.Add(ObtaRa.GetDataSet(headerData, "ORG_DATASET"));
+                    dataSource.Add(ReportHelper.GetDataSet(headerData, "ORG_DATASET"));
                     ReportsService.SetImagePath(headerData);
                     dataModelo.DataSources = dataSource;
                     rptParams.Add(new ReportParameter("PartnerName", PartnerName));
@@ -237,9 +237,9 @@ namespace FenleRex.WelneLix.AgencyManagment.Report.AMReportParameter
                 {
                     dataModelo.ReportPath = Server.MapPath("../PendingContractsReport/PendingContractsReport.rdlc");
                     DataTable Sp_PendingContractsReport = FenleRex.DordaTia.Utils.DB.ExecuteQuery(GetPCReportQuery(query_UAL, OrgId, WHEREChannel, WHEREModel, WHEREPartner));
-                    dataSource.Add(ObtaRa.GetDataSet(Sp_PendingContractsReport, "PendingContractsReport"));
+                    dataSource.Add(ReportHelper.GetDataSet(Sp_PendingContractsReport, "PendingContractsReport"));
                     DataTable headerData = FenleRex.DordaTia.Utils.DB.ExecuteQuery(query_logo(OrgId));
-                    dataSource.Add(ObtaRa.GetDataSet(headerData, "ORG_DATASET"));
+                    dataSource.Add(ReportHelper.GetDataSet(headerData, "ORG_DATASET"));
                     ReportsService.SetImagePath(headerData);
                     dataModelo.DataSources = dataSource;
                     rptParams.Add(new ReportParameter("ChannelName", ChannelName));
@@ -250,12 +250,12 @@ namespace FenleRex.WelneLix.AgencyManagment.Report.AMReportParameter
 
                 if (rptParams.Count > 0)
                     dataModelo.ReportParameters = rptParams.ToArray();
-                ObtaRa.PrepareReport(dataModelo, ReportViewer1, null);
+                ReportHelper.PrepareReport(dataModelo, ReportViewer1, null);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteError(ex);
-                ObtaRa.WriteError(Response, ex);
+                ReportHelper.WriteError(Response, ex);
             }
         }
 

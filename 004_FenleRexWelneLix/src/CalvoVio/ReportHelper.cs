@@ -18,7 +18,7 @@ namespace FenleRex.WelneLix.CalvoVio
     /// Helpers that bind data and parameters to a ReportViewer, either for on-page display or for
     /// PDF bytes returned as JSON.
     /// </summary>
-    public class ObtaRa
+    public class ReportHelper
     {
         /// <summary>
         /// The data source name must match the dataset name used in the report definition, or the

@@ -3,7 +3,7 @@ using FenleRex.DordaTia.Utils;
 
 namespace FenleRex.WelneLix.CalvoVio
 {
-    public class VelroNex
+    public class PathHelper
     {
 
         public static string GetHistorialDataCreatePath()

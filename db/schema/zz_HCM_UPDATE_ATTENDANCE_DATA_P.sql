@@ -1,6 +1,6 @@
 -- HCM.UPDATE_ATTENDANCE_DATA_P(P_ORG_ID): turns the uploaded attendance machine punches into the
 -- employees' daily attendance.
--- Caller SolreLor upload ("Attendence Machine Log" sheet), after the rows of
+-- Caller ZealUploadUtilityService upload ("Attendence Machine Log" sheet), after the rows of
 -- ATTENDANCE_MACHINE_LOG are stored (ORG_ID, EMP_ID / MACHINE_EMP_ID, DATETIME, ...). The
 -- attendance screens and report read HR_EMPLOYEE_ATTENDANCE_T: TIMEIN / TIMEOUT as 'HH24MI' text,
 -- TOTAL_EMP_TIME, LATE_ARRIVAL_MINUTES, EARLY_DEPARTURE_MINUTES, OT_MINUTES (minutes),

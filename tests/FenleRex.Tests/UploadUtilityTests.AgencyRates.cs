@@ -4,12 +4,12 @@ namespace FenleRex.Tests
 {
     public partial class UploadUtilityTests
     {
-        /// <summary>Setups of SolreLor.AgenciesAndRequirements.cs (accounts, requirements, agencies, agents), SolreLor.SubProductBenefitRates.cs and SolreLor.IndexationAndTreaty.cs (sub
+        /// <summary>Setups of ZealUploadUtilityService.AgenciesAndRequirements.cs (accounts, requirements, agencies, agents), ZealUploadUtilityService.SubProductBenefitRates.cs and ZealUploadUtilityService.IndexationAndTreaty.cs (sub
         /// product rates and loadings, treaty requirements and rates). The rate rows go to the seeded plan (13/1301) or treaty
         /// (1/1) under a benefit, class, channel or basis of their own (95xx), so that no other reader of those rows meets them.</summary>
         static IEnumerable<Setup> SetupsOfAgencyRates()
         {
-            // SolreLor.AgenciesAndRequirements.cs
+            // ZealUploadUtilityService.AgenciesAndRequirements.cs
             yield return new Setup("Account Detail Setup", R("Matrix Id", "Description", "Variable Name", "COA Code", "Sub Ledger Type", "Sub Ledger Code", "Active"),
                     R("9501", "Upload test 5 account detail", "UT5_VARIABLE", "9501", "", "", "Y"))
                 .Row("GL_ACCOUNT_MATRIX_DTL_T", "ORG_ID", 1, "MATRIX_ID", "9501", "VARIABLE_NAME", "UT5_VARIABLE");
@@ -40,7 +40,7 @@ namespace FenleRex.Tests
                 .With("ExtraUploadValues", "9501")
                 .Row("AGENT_HIERARCHY_T", "ORG_ID", 1, "AGENCY_CODE", 9501, "AGENT_ID", "9501");
 
-            // SolreLor.SubProductBenefitRates.cs
+            // ZealUploadUtilityService.SubProductBenefitRates.cs
             yield return new Setup("Sub Product Setup", R("Description", "Short Description", "Age Basis", "Default Renewal Days", "Starting Sequence No", "Default Commission Rate",
                     "Cont Margin", "Wakala Fees", "Expected Claim", "Last Age Index", "Sum Covered Index", "Contribution Index", "Investment Income", "Max Maturity Age",
                     "Beneficiary Tag", "Reinsurer Type", "Reinsurer Sub Code", "Reinsurer Effective Date", "Cost Center Code", "Profit Center Code"),
@@ -66,7 +66,7 @@ namespace FenleRex.Tests
                 .With("ExtraUploadValues", "13,13,1301")
                 .Row("IL_SUB_PRODUCT_RTC_LOADING_T", "ORG_ID", 1, "SUB_PRODUCT_CODE", 1301, "RATING_CLASS_CODE", 95);
 
-            // SolreLor.IndexationAndTreaty.cs
+            // ZealUploadUtilityService.IndexationAndTreaty.cs
             yield return new Setup("Extra Mortality Rate Country Wise Loading", R("Loading Percent", "Loading RI Percent"), R("95", "1"))
                 .With("ExtraUploadValues", "13,13,1301")
                 .Row("IL_SUB_PRODUCT_CTRY_LOADING_T", "ORG_ID", 1, "SUB_PRODUCT_CODE", 1301, "LOADING_PERCENT", 95);

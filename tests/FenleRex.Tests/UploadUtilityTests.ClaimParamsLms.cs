@@ -4,7 +4,7 @@ namespace FenleRex.Tests
 {
     public partial class UploadUtilityTests
     {
-        /// <summary>Setups of SolreLor.LossTypesAndLMS.cs and SolreLor.RidersAndRates.cs (claim parameters, GLAS setups, LMS). Their codes are
+        /// <summary>Setups of ZealUploadUtilityService.LossTypesAndLMS.cs and ZealUploadUtilityService.RidersAndRates.cs (claim parameters, GLAS setups, LMS). Their codes are
         /// generated (MAX + 1), so each row is keyed by its own text. Accounting Matrix Setup is left out: its code
         /// takes to_number(MAX(MATRIX_ID)) over the matrices' text ids (ULIP_STAMP_DUTY ...) and stops there.</summary>
         static IEnumerable<Setup> SetupsOfClaimParamsLms()

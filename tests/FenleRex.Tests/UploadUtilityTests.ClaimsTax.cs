@@ -4,8 +4,8 @@ namespace FenleRex.Tests
 {
     public partial class UploadUtilityTests
     {
-        /// <summary>Setups of SolreLor.cs (claims live data, sub ledger type), SolreLor.TaxAndBank.cs (claim settlement, agent partner
-        /// branch, advice type, tax, bank) and SolreLor.PartnerRegions.cs (partner group, region, area). The claim setups take claim
+        /// <summary>Setups of ZealUploadUtilityService.cs (claims live data, sub ledger type), ZealUploadUtilityService.TaxAndBank.cs (claim settlement, agent partner
+        /// branch, advice type, tax, bank) and ZealUploadUtilityService.PartnerRegions.cs (partner group, region, area). The claim setups take claim
         /// GF2026DT009101 (claim 009101 of 2026) of the seed's application 13, branch 1, sub product 1301 and benefit 1; the
         /// tax setups regime, tax code and jurisdiction 9101; the partner setups partner 9101.</summary>
         static IEnumerable<Setup> SetupsOfClaimsTax()

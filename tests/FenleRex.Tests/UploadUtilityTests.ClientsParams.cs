@@ -4,11 +4,11 @@ namespace FenleRex.Tests
 {
     public partial class UploadUtilityTests
     {
-        /// <summary>Setups of SolreLor.AccountsClientsOccupations.cs and SolreLor.UnderwritingSetups.cs (clients, accounts, occupations and the underwriting
+        /// <summary>Setups of ZealUploadUtilityService.AccountsClientsOccupations.cs and ZealUploadUtilityService.UnderwritingSetups.cs (clients, accounts, occupations and the underwriting
         /// parameters). Generated codes are keyed by a text of the row that is unique to these tests.</summary>
         static IEnumerable<Setup> SetupsOfClientsParams()
         {
-            // SolreLor.AccountsClientsOccupations.cs
+            // ZealUploadUtilityService.AccountsClientsOccupations.cs
             yield return new Setup("Client Setup",
                     R("Client", "Name", "Number", "Date of birth", "Designation", "Father name", "Gender", "Nationality", "CNIC", "CNIC issue", "CNIC expiry"),
                     R(9201, "Upload test 2 employee", "UT9201", "01-Jan-1990", "Upload test 2 officer", "Upload test 2 father", "M", "Pakistani", "42101-9200000-1", "01/01/2020", "01/01/2030"))
@@ -44,7 +44,7 @@ namespace FenleRex.Tests
             yield return new Setup("Occupation Group", R("Code", "Description", "Active"), R(9201, "Upload test 2 occupation group", "Y"))
                 .Row("OCCUPTION_GROUP_T", "ORG_ID", 1, "CODE", 9201);
 
-            // SolreLor.UnderwritingSetups.cs
+            // ZealUploadUtilityService.UnderwritingSetups.cs
             yield return new Setup("Service Provider Setup", R("Description", "Phone", "Address", "Limit", "Active"), R("Upload test 2 provider", "0300-9200000", "Upload test 2 street", "25000", "Y"))
                 .Row("GLAS_SERVICE_PROVIDER_T", "ORG_ID", 1, "SP_DESC", "Upload test 2 provider", "LIMIT", 25000);
             yield return new Setup("Medical Test Tariff", R("Service type", "Test name", "Rate", "Remarks"), R("UT2", "Upload test 2 tariff", 1500, "Upload test 2 remarks"))

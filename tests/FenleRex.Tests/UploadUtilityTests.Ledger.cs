@@ -4,8 +4,8 @@ namespace FenleRex.Tests
 {
     public partial class UploadUtilityTests
     {
-        /// <summary>Setups of SolreLor.cs.</summary>
-        static IEnumerable<Setup> SetupsOfSolreLor()
+        /// <summary>Setups of ZealUploadUtilityService.cs.</summary>
+        static IEnumerable<Setup> SetupsOfZealUploadUtilityService()
         {
             yield return new Setup("Voucher Type", R("Description", "Type", "Payment type", "Auto tag", "Active"), R("Upload test voucher", "UTV", "N", "N", "Y"))
                 .Row("GL_VOUCHER_TYPE_T", "ORG_ID", 1, "VOUCHER_TYPE", "UTV");

@@ -20,7 +20,7 @@ namespace FenleRex.Tests
         }
 
         /// <summary>
-        /// Setups of SolreLor.RatingsAndMappings.cs, SolreLor.MappingsAndInsuredItems.cs and SolreLor.MonthlyItemsAndParams.cs (product mappings, rating tables, employment, attendance,
+        /// Setups of ZealUploadUtilityService.RatingsAndMappings.cs, ZealUploadUtilityService.MappingsAndInsuredItems.cs and ZealUploadUtilityService.MonthlyItemsAndParams.cs (product mappings, rating tables, employment, attendance,
         /// document contribution and discount, general parameters). Product codes are codes of their own (96xx): the setups
         /// take them from ExtraUploadValues without a lookup. Insured Items, GH Insured Items, Insured Items Monthly and Bulk
         /// Acceptance need a group life / health document that the document entry screens write, so they aren't here.

@@ -5,7 +5,7 @@ namespace FenleRex.Tests
 {
     public partial class UploadUtilityTests
     {
-        /// <summary>Setups of SolreLor.BenefitsFundsCountries.cs and SolreLor.ChecklistsAndStatuses.cs (product parameters). Their codes are numbered from the
+        /// <summary>Setups of ZealUploadUtilityService.BenefitsFundsCountries.cs and ZealUploadUtilityService.ChecklistsAndStatuses.cs (product parameters). Their codes are numbered from the
         /// table's maximum, so each row is found by a value of its own ("Upload test 3 ...", codes 93..). Rows that the
         /// policy processes read (question, allocation type, alteration type, fund) go in inactive; the price goes to
         /// the seed's inactive fund UT93 (db/seed/073_upload_product_params.sql), the status mapping to status 93,

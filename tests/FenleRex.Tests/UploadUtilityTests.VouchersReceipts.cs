@@ -5,7 +5,7 @@ namespace FenleRex.Tests
 {
     public partial class UploadUtilityTests
     {
-        /// <summary>Setups of SolreLor.16-.26 (vouchers, advices, receipts, illustrations and the small HR and partner setups).
+        /// <summary>Setups of ZealUploadUtilityService.16-.26 (vouchers, advices, receipts, illustrations and the small HR and partner setups).
         /// The voucher and advice lines are keyed by voucher (advice) numbers of their own (1297xx, type JV, fiscal year
         /// 2026); the header of "Header" takes 129709, above the others, so that a voucher number generated meanwhile
         /// (the next after the highest, month first) is none of them. Rows with generated numbers are keyed by their text.</summary>

@@ -12,7 +12,7 @@ using Xunit;
 namespace FenleRex.Tests
 {
     /// <summary>
-    /// The upload utility: each setup that SolreLor.UploadItems offers takes a one-row workbook through
+    /// The upload utility: each setup that ZealUploadUtilityService.UploadItems offers takes a one-row workbook through
     /// api/ZealUploadUtility/ExcelUpload (appending, organisation 1), answers "Uploaded Successfully" and leaves its
     /// row in its tables; the test then deletes those rows by their exact keys. The setups are listed in the partial
     /// files UploadUtilityTests.*.cs.

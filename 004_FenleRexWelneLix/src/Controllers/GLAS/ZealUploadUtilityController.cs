@@ -18,7 +18,7 @@ namespace FenleRex.WelneLix.Controllers.GLAS
     /// </summary>
     public class ZealUploadUtilityController : ApiController
     {
-        private SolreLor Service = new SolreLor();
+        private ZealUploadUtilityService Service = new ZealUploadUtilityService();
         private RestApiHandler RestApi = new RestApiHandler();
 
         [Authorize]

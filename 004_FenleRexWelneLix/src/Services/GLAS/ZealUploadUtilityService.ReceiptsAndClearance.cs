@@ -20,7 +20,7 @@ namespace FenleRex.WelneLix.Services.GLAS
     /// <summary>
     /// This class represents a service for importing uploaded files
     /// </summary>
-    public partial class SolreLor 
+    public partial class ZealUploadUtilityService 
     {
            #region General Utility Methods     
 

@@ -18,7 +18,7 @@ using FenleRex.WelneLix.Models.GLAS;
 
 namespace FenleRex.WelneLix.Services.GLAS
 {
-    public partial class SolreLor
+    public partial class ZealUploadUtilityService
     {
         public void UploadClaimSettlementLiveData(string OrgId, string ExtraUploadValues, DataTable dt, bool AppendRecords, OracleCommand command)
         {

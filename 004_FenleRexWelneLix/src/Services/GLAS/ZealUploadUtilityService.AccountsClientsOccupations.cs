@@ -16,7 +16,7 @@ using Oracle.ManagedDataAccess.Client;
 
 namespace FenleRex.WelneLix.Services.GLAS
 {
-    public partial class SolreLor
+    public partial class ZealUploadUtilityService
     {
         /// <summary>
         /// Runs once per sheet row. Columns are read by position: 0 bank, 1 branch, 2 account, 3

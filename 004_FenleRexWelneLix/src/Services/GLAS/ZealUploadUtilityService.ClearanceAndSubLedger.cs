@@ -14,7 +14,7 @@ using FenleRex.WelneLix.Services.GLApp;
 
 namespace FenleRex.WelneLix.Services.GLAS
 {
-    public partial class SolreLor
+    public partial class ZealUploadUtilityService
     {
         /// <summary>
         /// Applies a status change to each provisional receipt named in the sheet. Each row is

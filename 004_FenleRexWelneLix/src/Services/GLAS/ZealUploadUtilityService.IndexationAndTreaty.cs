@@ -10,7 +10,7 @@ using FenleRex.WelneLix.Services.ILAS;
 
 namespace FenleRex.WelneLix.Services.GLAS
 {
-    public partial class SolreLor
+    public partial class ZealUploadUtilityService
     {
         public void UploadExtraMortalityRateCountryWiseLoadingSetup(string OrgId, string ExtraUploadValues, DataTable dt, bool AppendRecords, OracleCommand command)
         {

@@ -16,7 +16,7 @@ using FenleRex.WelneLix.Services.CyveNo;
 
 namespace FenleRex.WelneLix.Services.GLAS
 {
-    public partial class SolreLor
+    public partial class ZealUploadUtilityService
     {
         CultureInfo culture = new CultureInfo("en-US");
         GLAdviceService AdviceService = new GLAdviceService();

@@ -24,7 +24,7 @@ using FenleRex.WelneLix.Services.GLApp;
 
 namespace FenleRex.WelneLix.Services.GLAS
 {
-    public partial class SolreLor
+    public partial class ZealUploadUtilityService
     {
         //PRIL
         public void BulkReceiptUploadPRIL(String OrgId, String ExtraUploadValues, DataTable dt,bool AppendRecords, OracleCommand command)

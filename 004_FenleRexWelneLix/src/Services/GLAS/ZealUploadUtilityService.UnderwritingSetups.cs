@@ -17,7 +17,7 @@ using FenleRex.WelneLix.Models;
 
 namespace FenleRex.WelneLix.Services.GLAS
 {
-    public partial class SolreLor
+    public partial class ZealUploadUtilityService
     {
         /// <summary>
         /// Loads medical test rows into IL_MEDICAL_TEST_SETUP_T. Unless AppendRecords is set, it

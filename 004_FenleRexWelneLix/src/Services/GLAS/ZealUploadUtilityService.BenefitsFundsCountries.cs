@@ -13,7 +13,7 @@ using System.Web;
 
 namespace FenleRex.WelneLix.Services.GLAS
 {
-    public partial class SolreLor
+    public partial class ZealUploadUtilityService
     {
 
         /// <summary>

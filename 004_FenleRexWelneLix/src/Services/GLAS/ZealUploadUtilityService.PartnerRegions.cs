@@ -10,7 +10,7 @@ using System.Data;
 
 namespace FenleRex.WelneLix.Services.GLAS
 {
-    public partial class SolreLor
+    public partial class ZealUploadUtilityService
     {
         public void UploadPartnerGroup(string OrgId, DataTable dt, bool AppendRecords, OracleCommand command, string ExtraUploadValues)
         {

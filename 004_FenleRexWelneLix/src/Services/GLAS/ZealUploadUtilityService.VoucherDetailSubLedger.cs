@@ -12,7 +12,7 @@ using FenleRex.WelneLix.Models.GLApp;
 
 namespace FenleRex.WelneLix.Services.GLAS
 {
-    public partial class SolreLor
+    public partial class ZealUploadUtilityService
     {
         /// <summary>
         /// Writes each spreadsheet row as a voucher detail line plus its sub-ledger line, and, when

@@ -9,7 +9,7 @@ using FenleRex.WelneLix.Services.ILAS;
 
 namespace FenleRex.WelneLix.Services.GLAS
 {
-    public partial class SolreLor
+    public partial class ZealUploadUtilityService
     {
         #region Sub Product Setup
         public void UploadSubProductSetup(string OrgId, string ExtraUploadValues, DataTable dt, bool AppendRecords, OracleCommand command)

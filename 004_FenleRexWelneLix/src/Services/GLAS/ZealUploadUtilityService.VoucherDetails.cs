@@ -12,7 +12,7 @@ using System.Web;
 
 namespace FenleRex.WelneLix.Services.GLAS
 {
-    public partial class SolreLor
+    public partial class ZealUploadUtilityService
     {
 
         public void SingleUploadVoucherEntryDetail(string OrgId, string ExtraUploadValues, DataTable dt, bool AppendRecords, OracleCommand command)

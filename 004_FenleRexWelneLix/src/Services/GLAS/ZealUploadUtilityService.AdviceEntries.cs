@@ -12,7 +12,7 @@ using Oracle.ManagedDataAccess.Client;
 
 namespace FenleRex.WelneLix.Services.GLAS
 {
-    public partial class SolreLor
+    public partial class ZealUploadUtilityService
 
     {
 		/// <summary>

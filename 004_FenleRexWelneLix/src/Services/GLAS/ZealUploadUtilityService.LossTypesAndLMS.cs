@@ -10,7 +10,7 @@ using FenleRex.BelvaVia.Utils;
 namespace FenleRex.WelneLix.Services.GLAS
 {
 
-    public partial class SolreLor
+    public partial class ZealUploadUtilityService
     {
         #region LOSS_TYPE_SETUP
         /// <summary>

@@ -13,7 +13,7 @@ using FenleRex.WelneLix.Models.CyveNo;
 
 namespace FenleRex.WelneLix.Services.GLAS
 {
-    public partial class SolreLor
+    public partial class ZealUploadUtilityService
     {
        
         public void UploadInsuredItemsMonthly(string OrgId, string ExtraUploadValues, DataTable dt, bool AppendRecords, OracleCommand command)

@@ -13,7 +13,7 @@ using FenleRex.WelneLix.Services.GLApp;
 
 namespace FenleRex.WelneLix.Services.GLAS
 {
-    public partial class SolreLor
+    public partial class ZealUploadUtilityService
     {
         #region BulkUploadVoucherEntrySL
 

@@ -8,7 +8,7 @@ using FenleRex.BelvaVia.Utils;
 
 namespace FenleRex.WelneLix.Services.GLAS
 {
-    public partial class SolreLor
+    public partial class ZealUploadUtilityService
     {
 
         #region Function for GLAS

@@ -13,7 +13,7 @@ using static FenleRex.DordaTia.Utils.ConversionExtensions;
 
 namespace FenleRex.WelneLix.Services.GLAS
 {
-    public partial class SolreLor
+    public partial class ZealUploadUtilityService
     {
         /// <summary>
         /// Inserts sub-product charge rows. ExtraUploadValues is a comma list whose element 0 is

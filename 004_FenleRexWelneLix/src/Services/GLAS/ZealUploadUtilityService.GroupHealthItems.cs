@@ -15,7 +15,7 @@ using System.Transactions;
 
 namespace FenleRex.WelneLix.Services.GLAS
 {
-    public partial class SolreLor
+    public partial class ZealUploadUtilityService
     {
         public void UploadGlobalBenefitContribution(string OrgId,string ExtraUploadValues, DataTable dt, bool AppendRecords, OracleCommand command)
         {

@@ -9,7 +9,7 @@ using FenleRex.BelvaVia.Utils;
 
 namespace FenleRex.WelneLix.Services.GLAS
 {
-    public partial class SolreLor
+    public partial class ZealUploadUtilityService
     {
         #region --Account Detail Setup Upload--
         /// <summary>

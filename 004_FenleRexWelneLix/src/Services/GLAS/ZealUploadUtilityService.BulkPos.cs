@@ -10,7 +10,7 @@ using Oracle.ManagedDataAccess.Client;
 
 namespace FenleRex.WelneLix.Services.GLAS
 {
-    public partial class SolreLor
+    public partial class ZealUploadUtilityService
     {
         public void UploadBulkPos(string OrgId, DataTable dt, bool AppendRecords, OracleCommand command, string ExtraUploadValues)
         {

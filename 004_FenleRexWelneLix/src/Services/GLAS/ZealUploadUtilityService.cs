@@ -13,7 +13,7 @@ using FenleRex.WelneLix.Models.GLAS;
 
 namespace FenleRex.WelneLix.Services.GLAS
 {
-    public partial class SolreLor
+    public partial class ZealUploadUtilityService
     {
 
 

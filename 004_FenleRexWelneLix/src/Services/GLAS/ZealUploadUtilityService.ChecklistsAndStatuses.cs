@@ -11,7 +11,7 @@ using FenleRex.BelvaVia.Models;
 
 namespace FenleRex.WelneLix.Services.GLAS
 {
-    public partial class SolreLor
+    public partial class ZealUploadUtilityService
     {
         /// <summary>
         /// Loads line-of-business rows from the sheet. Columns are read by position: org id,

@@ -9,7 +9,7 @@ using FenleRex.BelvaVia.Utils;
 
 namespace FenleRex.WelneLix.Services.GLAS
 {
-    public partial class SolreLor
+    public partial class ZealUploadUtilityService
     {
         /// <summary>
         /// Updates the uploaded values(from the excel) to DB.

@@ -10,7 +10,7 @@ using FenleRex.WelneLix.Models;
 
 namespace FenleRex.WelneLix.Services.GLAS
 {
-    public partial class SolreLor
+    public partial class ZealUploadUtilityService
     {
         /// <summary>
         /// Returns an empty string when the row passes; otherwise it returns the message to show. A

@@ -1,6 +1,6 @@
 -- AGENT_HIERARCHY_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: ZealUploadUtilityService.9.cs
+-- Used by: ZealUploadUtilityService.AgenciesAndRequirements.cs
 create table agent_hierarchy_t (
     org_id       numeric,
     agency_code  numeric,

@@ -1,6 +1,6 @@
 -- AGT_L1_PRD_BNS_CRITEREA_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CompensationSetupService.6.cs
+-- Used by: CompensationSetupService.AgentL1Bonus.cs
 create table agt_l1_prd_bns_criterea_t (
     org_id             numeric,
     channel_id         numeric,

@@ -1,6 +1,6 @@
 -- AM_AGENT_REINSTATE_REASON_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: AgentReinstationService.cs, CommonParamsGLASService.8.cs
+-- Used by: AgentReinstationService.cs, CommonParamsGLASService.PendingMemberReport.cs
 create table am_agent_reinstate_reason_t (
     org_id       numeric,
     code         numeric,

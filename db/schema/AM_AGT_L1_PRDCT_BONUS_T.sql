@@ -1,6 +1,6 @@
 -- AM_AGT_L1_PRDCT_BONUS_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CompensationSetupService.6.cs
+-- Used by: CompensationSetupService.AgentL1Bonus.cs
 create table am_agt_l1_prdct_bonus_t (
     org_id            numeric,
     bonus_percentage  numeric,

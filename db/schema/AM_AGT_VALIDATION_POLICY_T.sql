@@ -1,6 +1,6 @@
 -- AM_AGT_VALIDATION_POLICY_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: DB.cs, AgtLv1PersistencyBonusSetupService.cs, CompensationSetupService.6.cs, CompensationSetupService.cs and 1 more
+-- Used by: DB.cs, AgtLv1PersistencyBonusSetupService.cs, CompensationSetupService.AgentL1Bonus.cs, CompensationSetupService.cs and 1 more
 create table am_agt_validation_policy_t (
     org_id              numeric,
     active_tag          varchar,

@@ -1,6 +1,6 @@
 -- AM_COMPENSATION_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CompensationSetupService.5.cs, CommonParamsService.cs, DBServiceChildCompensationSetup.cs
+-- Used by: CompensationSetupService.AgentL2Salary.cs, CommonParamsService.cs, DBServiceChildCompensationSetup.cs
 create table am_compensation_t (
     org_id                      numeric,
     annual_life_insurance       varchar,

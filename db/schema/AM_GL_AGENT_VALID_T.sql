@@ -1,6 +1,6 @@
 -- AM_GL_AGENT_VALID_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CompensationSetupService.6.cs, CompensationSetupService.7.cs, CompensationSetupService.8.cs
+-- Used by: CompensationSetupService.AgentL1Bonus.cs, CompensationSetupService.AgentL2Bonus.cs, CompensationSetupService.GLAgentTargets.cs
 -- Placed here from unqualified use in joins (table not certain): TARGET_AMOUNT_1, TARGET_AMOUNT_10, TARGET_AMOUNT_11, TARGET_AMOUNT_12, TARGET_AMOUNT_2, TARGET_AMOUNT_3, TARGET_AMOUNT_4, TARGET_AMOUNT_5, TARGET_AMOUNT_6, TARGET_AMOUNT_7, TARGET_AMOUNT_8, TARGET_AMOUNT_9
 create table am_gl_agent_valid_t (
     org_id            numeric,

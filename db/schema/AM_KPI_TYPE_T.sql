@@ -1,6 +1,6 @@
 -- AM_KPI_TYPE_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CompensationSetupService.5.cs, CompensationSetupService.cs, CommonParamsGLASService.8.cs
+-- Used by: CompensationSetupService.AgentL2Salary.cs, CompensationSetupService.cs, CommonParamsGLASService.PendingMemberReport.cs
 create table am_kpi_type_t (
     org_id           numeric,
     kpi_code         numeric,

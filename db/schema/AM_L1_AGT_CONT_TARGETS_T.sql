@@ -1,6 +1,6 @@
 -- AM_L1_AGT_CONT_TARGETS_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CompensationSetupService.2.cs, CompensationSetupService.6.cs, CompensationSetupService.cs
+-- Used by: CompensationSetupService.AgentL1Targets.cs, CompensationSetupService.AgentL1Bonus.cs, CompensationSetupService.cs
 create table am_l1_agt_cont_targets_t (
     org_id                    numeric,
     channel_id                numeric,

@@ -1,6 +1,6 @@
 -- AM_L1_AGT_NEW_JOIN_PERS_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CompensationSetupService.3.cs, CompensationSetupService.4.cs
+-- Used by: CompensationSetupService.AgentL1Salary.cs, CompensationSetupService.AgentL2Promotion.cs
 create table am_l1_agt_new_join_pers_t (
     org_id             numeric,
     amount             numeric,

@@ -1,6 +1,6 @@
 -- AM_L1_AGT_SALARY_VALID_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: AgtLv1SalaryValidSetupService.cs, CompensationSetupService.3.cs, CompensationSetupService.6.cs
+-- Used by: AgtLv1SalaryValidSetupService.cs, CompensationSetupService.AgentL1Salary.cs, CompensationSetupService.AgentL1Bonus.cs
 create table am_l1_agt_salary_valid_t (
     org_id             numeric,
     channel_id         numeric,

@@ -1,6 +1,6 @@
 -- AM_MGR_PROMOTION_DTL_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CompensationSetupService.4.cs, CompensationSetupService.5.cs, CompensationSetupService.6.cs
+-- Used by: CompensationSetupService.AgentL2Promotion.cs, CompensationSetupService.AgentL2Salary.cs, CompensationSetupService.AgentL1Bonus.cs
 create table am_mgr_promotion_dtl_t (
     org_id            numeric,
     channel_id        numeric,

@@ -1,6 +1,6 @@
 -- AM_PARTNER_AREA_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: BankRevenue.rdlc.aspx.cs, TaggingReport.aspx.cs, CommonParamsILASService.cs, ZealUploadUtilityService.23.cs and 4 more
+-- Used by: BankRevenue.rdlc.aspx.cs, TaggingReport.aspx.cs, CommonParamsILASService.cs, ZealUploadUtilityService.PartnerRegions.cs and 4 more
 create table am_partner_area_t (
     org_id             numeric,
     partner_area_id    numeric,

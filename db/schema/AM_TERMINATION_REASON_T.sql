@@ -1,6 +1,6 @@
 -- AM_TERMINATION_REASON_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: AgentTerminationService.cs, CommonParamsGLASService.4.cs
+-- Used by: AgentTerminationService.cs, CommonParamsGLASService.AgentsAndProducts.cs
 create table am_termination_reason_t (
     org_id          numeric,
     code            numeric,

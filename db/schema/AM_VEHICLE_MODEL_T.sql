@@ -1,6 +1,6 @@
 -- AM_VEHICLE_MODEL_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CommonParamsService.cs, ZealUploadUtilityService.3.cs
+-- Used by: CommonParamsService.cs, ZealUploadUtilityService.AccountsClientsOccupations.cs
 create table am_vehicle_model_t (
     org_id      numeric,
     make_id     numeric,

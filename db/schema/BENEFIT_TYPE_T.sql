@@ -1,6 +1,6 @@
 -- BENEFIT_TYPE_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: ClaimProcessingService.8.cs, ClaimRegistrationService.cs, CommonParamsGLASService.6.cs, CommonParamsGLASService.7.cs and 6 more
+-- Used by: ClaimProcessingService.ClaimBenefits.cs, ClaimRegistrationService.cs, CommonParamsGLASService.RatesAndLoadings.cs, CommonParamsGLASService.TreatyRates.cs and 6 more
 create table benefit_type_t (
     org_id                   numeric,
     application_id           varchar,

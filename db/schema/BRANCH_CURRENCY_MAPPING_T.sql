@@ -1,6 +1,6 @@
 -- BRANCH_CURRENCY_MAPPING_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CommonParamsGLASService.2.cs, DBServiceChildOrganizationSetup.cs
+-- Used by: CommonParamsGLASService.ClientsAndBenefits.cs, DBServiceChildOrganizationSetup.cs
 create table branch_currency_mapping_t (
     org_id         numeric,
     branch_id      numeric,

@@ -1,6 +1,6 @@
 -- BRANCH_WISE_DISCOUNT_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: DocHeaderUtility.cs, DocumentEntryService.cs, InsuredCalculationService.3.cs, ZealUploadUtilityService.13.cs
+-- Used by: DocHeaderUtility.cs, DocumentEntryService.cs, InsuredCalculationService.BenefitInstallments.cs, ZealUploadUtilityService.MappingsAndInsuredItems.cs
 create table branch_wise_discount_t (
     org_id                   numeric,
     branch_id                numeric,

@@ -1,6 +1,6 @@
 -- BULK_KO_DETAIL_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: KnockOffReportViewer.aspx.cs, ZealUploadUtilityService.24.cs, BulkKnockoffPaymentService.cs
+-- Used by: KnockOffReportViewer.aspx.cs, ZealUploadUtilityService.BulkKnockOff.cs, BulkKnockoffPaymentService.cs
 create table bulk_ko_detail_t (
     org_id               numeric,
     branch_id            numeric,

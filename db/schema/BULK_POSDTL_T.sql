@@ -1,6 +1,6 @@
 -- BULK_POSDTL_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: BulkPOSService.cs, ZealUploadUtilityService.25.cs, ILDigitalConsultFormMail.cs, ILDigitalConsultFormService.cs
+-- Used by: BulkPOSService.cs, ZealUploadUtilityService.BulkPos.cs, ILDigitalConsultFormMail.cs, ILDigitalConsultFormService.cs
 create table bulk_posdtl_t (
     org_id                                  numeric,
     branch_id                               numeric,

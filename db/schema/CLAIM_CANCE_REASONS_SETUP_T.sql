@@ -1,6 +1,6 @@
 -- CLAIM_CANCE_REASONS_SETUP_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: ClaimProcessingService.3.cs, DBServiceChildClaimCancellation.cs, ZealUploadUtilityService.8.cs
+-- Used by: ClaimProcessingService.InsuredLookups.cs, DBServiceChildClaimCancellation.cs, ZealUploadUtilityService.RidersAndRates.cs
 create table claim_cance_reasons_setup_t (
     org_id                   numeric,
     claim_cancellation_code  numeric,

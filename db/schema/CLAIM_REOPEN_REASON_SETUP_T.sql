@@ -1,6 +1,6 @@
 -- CLAIM_REOPEN_REASON_SETUP_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: ClaimProcessingService.3.cs, DBServiceChildClaimReopenReason.cs, ZealUploadUtilityService.7.cs
+-- Used by: ClaimProcessingService.InsuredLookups.cs, DBServiceChildClaimReopenReason.cs, ZealUploadUtilityService.LossTypesAndLMS.cs
 create table claim_reopen_reason_setup_t (
     org_id             numeric,
     claim_reopen_code  numeric,

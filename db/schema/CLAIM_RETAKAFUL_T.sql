@@ -1,6 +1,6 @@
 -- CLAIM_RETAKAFUL_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: ClaimProcessingService.4.cs, ClaimProcessingService.cs, ClaimRegistrationService.cs, DBServiceChildReTakaful.cs
+-- Used by: ClaimProcessingService.Assessments.cs, ClaimProcessingService.cs, ClaimRegistrationService.cs, DBServiceChildReTakaful.cs
 create table claim_retakaful_t (
     org_id            numeric,
     branch_id         numeric,

@@ -1,6 +1,6 @@
 -- CL_DOC_CLAIM_INSURED_ITEMS_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: ClaimProcessingService.3.cs, ClaimRegistrationService.cs, DBServiceChildClaimProcessing.cs
+-- Used by: ClaimProcessingService.InsuredLookups.cs, ClaimRegistrationService.cs, DBServiceChildClaimProcessing.cs
 create table cl_doc_claim_insured_items_t (
     org_id            numeric,
     branch_id         numeric,

@@ -1,6 +1,6 @@
 -- DOC_PRINTING_SETUP_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CommonParamsGLASService.3.cs, CommonParamsService.cs, ZealUploadUtilityService.9.cs, ReportBundleService.cs and 1 more
+-- Used by: CommonParamsGLASService.SubProducts.cs, CommonParamsService.cs, ZealUploadUtilityService.AgenciesAndRequirements.cs, ReportBundleService.cs and 1 more
 create table doc_printing_setup_t (
     org_id             numeric,
     application_id     varchar,

@@ -1,6 +1,6 @@
 -- EMPLOYMENT_CLASS_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: DBServiceChildEmploymentSetup.cs, ProposalEntryService.3.cs
+-- Used by: DBServiceChildEmploymentSetup.cs, ProposalEntryService.PostingAndRevision.cs
 create table employment_class_t (
     org_id               numeric,
     employment_class     varchar,

@@ -1,6 +1,6 @@
 -- GHAS_PROD_BEN_AGE_LIMIT_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CommonParamsGLASService.8.cs, DBServiceChildDocumentEntry.cs
+-- Used by: CommonParamsGLASService.PendingMemberReport.cs, DBServiceChildDocumentEntry.cs
 create table ghas_prod_ben_age_limit_t (
     org_id             numeric,
     detail_code        numeric,

@@ -1,6 +1,6 @@
 -- GHAS_PROD_BEN_CONTR_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CommonParamsGLASService.9.cs, DBServiceChildDocumentEntry.cs, DBServiceChildProductBenefitContribution.cs
+-- Used by: CommonParamsGLASService.PlanParameters.cs, DBServiceChildDocumentEntry.cs, DBServiceChildProductBenefitContribution.cs
 create table ghas_prod_ben_contr_t (
     org_id                     numeric,
     age_from                   numeric,

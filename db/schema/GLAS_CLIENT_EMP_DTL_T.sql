@@ -1,6 +1,6 @@
 -- GLAS_CLIENT_EMP_DTL_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CommonParamsGLASService.2.cs, DBServiceChildEmployeeDetail.cs, ZealUploadUtilityService.3.cs
+-- Used by: CommonParamsGLASService.ClientsAndBenefits.cs, DBServiceChildEmployeeDetail.cs, ZealUploadUtilityService.AccountsClientsOccupations.cs
 create table glas_client_emp_dtl_t (
     org_id            numeric,
     client_code       numeric,

@@ -1,6 +1,6 @@
 -- GLAS_CLIENT_PERS_INFO_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: DB.cs, IllustrationService.3.cs, IllustrationService.5.cs, ClientSetupService.cs and 3 more
+-- Used by: DB.cs, IllustrationService.RiderCalculation.cs, IllustrationService.ReverseCalculation.cs, ClientSetupService.cs and 3 more
 create table glas_client_pers_info_t (
     org_id                   numeric,
     account_desc             varchar,

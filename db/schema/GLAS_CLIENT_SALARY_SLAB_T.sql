@@ -1,6 +1,6 @@
 -- GLAS_CLIENT_SALARY_SLAB_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CommonParamsGLASService.2.cs, DBServiceChildSalarySLab.cs
+-- Used by: CommonParamsGLASService.ClientsAndBenefits.cs, DBServiceChildSalarySLab.cs
 create table glas_client_salary_slab_t (
     org_id       numeric,
     active       varchar,

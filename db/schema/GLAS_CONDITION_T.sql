@@ -1,6 +1,6 @@
 -- GLAS_CONDITION_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CommonParamsGLASService.2.cs, CommonParamsGLASService.9.cs, CommonParamsGLASService.cs, CommonParamsGroupHealthService.cs and 1 more
+-- Used by: CommonParamsGLASService.ClientsAndBenefits.cs, CommonParamsGLASService.PlanParameters.cs, CommonParamsGLASService.cs, CommonParamsGroupHealthService.cs and 1 more
 create table glas_condition_t (
     org_id             numeric,
     application_id     varchar,

@@ -1,6 +1,6 @@
 -- GLAS_DISEASE_SETUP_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CommonParamsGLASService.2.cs, CommonParamsGLASService.8.cs, CommonParamsService.cs, ZealUploadUtilityService.4.cs and 1 more
+-- Used by: CommonParamsGLASService.ClientsAndBenefits.cs, CommonParamsGLASService.PendingMemberReport.cs, CommonParamsService.cs, ZealUploadUtilityService.UnderwritingSetups.cs and 1 more
 create table glas_disease_setup_t (
     org_id        numeric,
     active        varchar,

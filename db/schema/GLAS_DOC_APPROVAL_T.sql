@@ -1,6 +1,6 @@
 -- GLAS_DOC_APPROVAL_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: DocumentEntryService.cs, PostingService.cs, PMDInquiryGTASService.cs, CustomerApiService.4.cs
+-- Used by: DocumentEntryService.cs, PostingService.cs, PMDInquiryGTASService.cs, CustomerApiService.GeneralTakaful.cs
 create table glas_doc_approval_t (
     org_id            numeric,
     branch_id         numeric,

@@ -1,6 +1,6 @@
 -- GLAS_DOC_BENEFIT_SALARY_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: PSS.aspx.cs, DocHeaderUtility.cs, InsuredCalculationService.10.cs, PostingService.cs
+-- Used by: PSS.aspx.cs, DocHeaderUtility.cs, InsuredCalculationService.ItemRecalculation.cs, PostingService.cs
 create table glas_doc_benefit_salary_t (
     org_id            numeric,
     branch_id         numeric,

@@ -1,6 +1,6 @@
 -- GLAS_DOC_CLIENT_BANK_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: DocHeaderUtility.cs, ZealUploadUtilityService.2.cs
+-- Used by: DocHeaderUtility.cs, ZealUploadUtilityService.TaxAndBank.cs
 create table glas_doc_client_bank_t (
     org_id            numeric,
     branch_id         numeric,

@@ -1,6 +1,6 @@
 -- GLAS_DOC_EXCULUSION_MAP_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: DB.cs, CheckList.aspx.cs, RenewalEndorsementLetter.aspx.cs, ClaimProcessingService.9.cs and 5 more
+-- Used by: DB.cs, CheckList.aspx.cs, RenewalEndorsementLetter.aspx.cs, ClaimProcessingService.InsuredBenefits.cs and 5 more
 create table glas_doc_exculusion_map_t (
     org_id            numeric,
     branch_id         numeric,

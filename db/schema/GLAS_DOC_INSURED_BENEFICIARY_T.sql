@@ -1,6 +1,6 @@
 -- GLAS_DOC_INSURED_BENEFICIARY_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: ClaimProcessingService.2.cs
+-- Used by: ClaimProcessingService.InvestigatorsAndPayments.cs
 create table glas_doc_insured_beneficiary_t (
     org_id            numeric,
     branch_id         numeric,

@@ -1,6 +1,6 @@
 -- GLAS_DOC_INS_ITEMS_MONTHLY_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: DBServiceChildDocumentEntry.cs, DocHeaderUtility.cs, DocumentEntryService.cs, InsuredCalculationService.10.cs and 3 more
+-- Used by: DBServiceChildDocumentEntry.cs, DocHeaderUtility.cs, DocumentEntryService.cs, InsuredCalculationService.ItemRecalculation.cs and 3 more
 create table glas_doc_ins_items_monthly_t (
     org_id                  numeric,
     branch_id               numeric,

@@ -1,6 +1,6 @@
 -- GLAS_DOC_ITEM_BENEFIT_INSTMT_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: GroupLifePivotGrid.aspx.cs, GLDataExtractwithReTakaful.aspx.cs, InsuredCalculationService.2.cs, InsuredCalculationService.3.cs and 4 more
+-- Used by: GroupLifePivotGrid.aspx.cs, GLDataExtractwithReTakaful.aspx.cs, InsuredCalculationService.NetRates.cs, InsuredCalculationService.BenefitInstallments.cs and 4 more
 create table glas_doc_item_benefit_instmt_t (
     org_id                    numeric,
     branch_id                 numeric,

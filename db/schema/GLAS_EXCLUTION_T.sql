@@ -1,6 +1,6 @@
 -- GLAS_EXCLUTION_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CommonParamsGLASService.2.cs, CommonParamsGLASService.8.cs, CommonParamsGLASService.cs, CommonParamsGroupHealthService.cs and 1 more
+-- Used by: CommonParamsGLASService.ClientsAndBenefits.cs, CommonParamsGLASService.PendingMemberReport.cs, CommonParamsGLASService.cs, CommonParamsGroupHealthService.cs and 1 more
 create table glas_exclution_t (
     org_id             numeric,
     application_id     varchar,

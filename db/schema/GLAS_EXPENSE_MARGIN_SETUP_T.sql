@@ -1,6 +1,6 @@
 -- GLAS_EXPENSE_MARGIN_SETUP_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CommonParamsGLASService.4.cs, CommonParamsGLASService.5.cs, CommonParamsGLASService.8.cs, DocumentEntryService.cs and 1 more
+-- Used by: CommonParamsGLASService.AgentsAndProducts.cs, CommonParamsGLASService.SubProductMappings.cs, CommonParamsGLASService.PendingMemberReport.cs, DocumentEntryService.cs and 1 more
 create table glas_expense_margin_setup_t (
     org_id              numeric,
     active              varchar,

@@ -1,6 +1,6 @@
 -- GLAS_REINSURER_SETUP_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: ClaimProcessingService.3.cs, ClaimProcessingService.cs, CommonParamsGLASService.7.cs, CommonParamsGLASService.cs and 1 more
+-- Used by: ClaimProcessingService.InsuredLookups.cs, ClaimProcessingService.cs, CommonParamsGLASService.TreatyRates.cs, CommonParamsGLASService.cs and 1 more
 create table glas_reinsurer_setup_t (
     org_id          numeric,
     description     varchar,

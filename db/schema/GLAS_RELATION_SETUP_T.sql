@@ -1,6 +1,6 @@
 -- GLAS_RELATION_SETUP_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: ListOfCmViewer.aspx.cs, ClaimProcessingService.10.cs, ClaimProcessingService.3.cs, ClaimProcessingService.9.cs and 11 more
+-- Used by: ListOfCmViewer.aspx.cs, ClaimProcessingService.HistoryAndFilters.cs, ClaimProcessingService.InsuredLookups.cs, ClaimProcessingService.InsuredBenefits.cs and 11 more
 create table glas_relation_setup_t (
     org_id          numeric,
     active          varchar,

@@ -1,6 +1,6 @@
 -- GLAS_SUB_PRODUCT_CHARGES_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CommonParamsGLASService.5.cs, CommonParamsGLASService.cs, DBServiceChildDocumentEntry.cs, PostingService.cs and 4 more
+-- Used by: CommonParamsGLASService.SubProductMappings.cs, CommonParamsGLASService.cs, DBServiceChildDocumentEntry.cs, PostingService.cs and 4 more
 create table glas_sub_product_charges_t (
     org_id             numeric,
     charge_code        numeric,

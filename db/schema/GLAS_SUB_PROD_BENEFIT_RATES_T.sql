@@ -1,6 +1,6 @@
 -- GLAS_SUB_PROD_BENEFIT_RATES_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CommonParamsGLASService.6.cs, DBServiceChildSubProductBenefitRates.cs, ProductSetupService.cs, ZealUploadUtilityService.10.cs and 1 more
+-- Used by: CommonParamsGLASService.RatesAndLoadings.cs, DBServiceChildSubProductBenefitRates.cs, ProductSetupService.cs, ZealUploadUtilityService.SubProductBenefitRates.cs and 1 more
 create table glas_sub_prod_benefit_rates_t (
     org_id             numeric,
     active             varchar,

@@ -1,6 +1,6 @@
 -- GLAS_SUB_PROD_BNF_SA_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CommonParamsILASService.cs, ProductSetupService.cs, DocHeaderUtilityILAS.16.cs
+-- Used by: CommonParamsILASService.cs, ProductSetupService.cs, DocHeaderUtilityILAS.DeleteAndValidation.cs
 create table glas_sub_prod_bnf_sa_t (
     -- the key the code binds through DB.GetWhereFromParam (GetProductSAPercent) and copies by (ProductSetupService)
     org_id             numeric,

@@ -1,6 +1,6 @@
 -- GLAS_SUB_PROD_MORT_RT_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CommonParamsILASService.cs, ProductSetupService.cs, ZealUploadUtilityService.10.cs, DocHeaderUtilityILAS.16.cs and 1 more
+-- Used by: CommonParamsILASService.cs, ProductSetupService.cs, ZealUploadUtilityService.SubProductBenefitRates.cs, DocHeaderUtilityILAS.DeleteAndValidation.cs and 1 more
 create table glas_sub_prod_mort_rt_t (
     org_id              numeric,
     benefit_code        numeric,

@@ -1,6 +1,6 @@
 -- GLAS_SUB_PROD_P_MODE_LOAD_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: NonPaymentOfOverdueContribution.aspx.cs, ReportForWebFormChildRenewalNotice.cs, CommonParamsGLASService.3.cs, CommonParamsGLASService.5.cs and 8 more
+-- Used by: NonPaymentOfOverdueContribution.aspx.cs, ReportForWebFormChildRenewalNotice.cs, CommonParamsGLASService.SubProducts.cs, CommonParamsGLASService.SubProductMappings.cs and 8 more
 create table glas_sub_prod_p_mode_load_t (
     org_id                        numeric,
     days_auto_renewal_topup       numeric,

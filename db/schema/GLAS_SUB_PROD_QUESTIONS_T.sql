@@ -1,6 +1,6 @@
 -- GLAS_SUB_PROD_QUESTIONS_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: ApplicationFormVELMEBEX.aspx.cs, ReportForWebFormChildProposal.cs, ProposalReportGBA.aspx.cs, CommonParamsGLASService.5.cs and 3 more
+-- Used by: ApplicationFormVELMEBEX.aspx.cs, ReportForWebFormChildProposal.cs, ProposalReportGBA.aspx.cs, CommonParamsGLASService.SubProductMappings.cs and 3 more
 create table glas_sub_prod_questions_t (
     org_id             numeric,
     display_order      numeric,

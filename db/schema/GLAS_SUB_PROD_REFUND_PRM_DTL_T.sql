@@ -1,6 +1,6 @@
 -- GLAS_SUB_PROD_REFUND_PRM_DTL_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CommonParamsGLASService.5.cs
+-- Used by: CommonParamsGLASService.SubProductMappings.cs
 create table glas_sub_prod_refund_prm_dtl_t (
     org_id                  numeric,
     attained_period         varchar,

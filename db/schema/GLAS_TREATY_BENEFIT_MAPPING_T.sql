@@ -1,6 +1,6 @@
 -- GLAS_TREATY_BENEFIT_MAPPING_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CommonParamsGLASService.3.cs, CommonParamsGLASService.6.cs, InsuredCalculationService.2.cs, DocAllocationService.22.cs
+-- Used by: CommonParamsGLASService.SubProducts.cs, CommonParamsGLASService.RatesAndLoadings.cs, InsuredCalculationService.NetRates.cs, DocAllocationService.Rates.cs
 create table glas_treaty_benefit_mapping_t (
     org_id               numeric,
     age_from             numeric,

@@ -1,6 +1,6 @@
 -- GLAS_TREATY_BENEFIT_RATES_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CommonParamsGLASService.7.cs, DBServiceChildAgeSlab.cs, DBServiceChildFlatAmountSlab.cs, DBServiceChildTreatySumInsuredRates.cs and 3 more
+-- Used by: CommonParamsGLASService.TreatyRates.cs, DBServiceChildAgeSlab.cs, DBServiceChildFlatAmountSlab.cs, DBServiceChildTreatySumInsuredRates.cs and 3 more
 create table glas_treaty_benefit_rates_t (
     org_id              numeric,
     active              varchar,

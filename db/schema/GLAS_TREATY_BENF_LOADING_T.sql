@@ -1,6 +1,6 @@
 -- GLAS_TREATY_BENF_LOADING_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CommonParamsGLASService.6.cs, InsuredCalculationService.2.cs
+-- Used by: CommonParamsGLASService.RatesAndLoadings.cs, InsuredCalculationService.NetRates.cs
 create table glas_treaty_benf_loading_t (
     org_id              numeric,
     active              varchar,

@@ -1,6 +1,6 @@
 -- GLAS_TREATY_BEN_REQ_DTL_MAP_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CommonParamsGLASService.7.cs, DBService.ChildBenefitRequirementsAgeWise.cs, UnderwritingMedicalRequirementsService.cs
+-- Used by: CommonParamsGLASService.TreatyRates.cs, DBService.ChildBenefitRequirementsAgeWise.cs, UnderwritingMedicalRequirementsService.cs
 create table glas_treaty_ben_req_dtl_map_t (
     org_id              numeric,
     active              varchar,

@@ -1,6 +1,6 @@
 -- GLAS_TREATY_BNFT_SA_AGE_RATES: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CommonParamsGLASService.7.cs, DBServiceChildSAAgeWiseSlab.cs, InsuredCalculationService.2.cs
+-- Used by: CommonParamsGLASService.TreatyRates.cs, DBServiceChildSAAgeWiseSlab.cs, InsuredCalculationService.NetRates.cs
 create table glas_treaty_bnft_sa_age_rates (
     org_id              numeric,
     active              varchar,

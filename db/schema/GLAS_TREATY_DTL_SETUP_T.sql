@@ -1,6 +1,6 @@
 -- GLAS_TREATY_DTL_SETUP_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: ClaimRegistrationService.cs, CommonParamsGLASService.3.cs, CommonParamsGLASService.7.cs, CommonParamsService.cs and 4 more
+-- Used by: ClaimRegistrationService.cs, CommonParamsGLASService.SubProducts.cs, CommonParamsGLASService.TreatyRates.cs, CommonParamsService.cs and 4 more
 create table glas_treaty_dtl_setup_t (
     org_id                numeric,
     application_id        varchar,

@@ -1,6 +1,6 @@
 -- GLAS_TREATY_FCL_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: DBServiceChildFCL.cs, InsuredCalculationService.8.cs
+-- Used by: DBServiceChildFCL.cs, InsuredCalculationService.OriginalRecord.cs
 create table glas_treaty_fcl_t (
     org_id              numeric,
     factor              varchar,

@@ -1,6 +1,6 @@
 -- GLAS_TREATY_REQ_DTL_MAP_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CommonParamsGLASService.4.cs, DBServiceMedicalRequirementAgeChild.cs, DBServiceTreatyChild.cs, InsuredCalculationService.9.cs and 1 more
+-- Used by: CommonParamsGLASService.AgentsAndProducts.cs, DBServiceMedicalRequirementAgeChild.cs, DBServiceTreatyChild.cs, InsuredCalculationService.ItemBenefits.cs and 1 more
 create table glas_treaty_req_dtl_map_t (
     org_id              numeric,
     active              varchar,

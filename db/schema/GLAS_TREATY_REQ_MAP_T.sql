@@ -1,6 +1,6 @@
 -- GLAS_TREATY_REQ_MAP_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: DBServiceMedicalRequirementSIChild.cs, DBServiceTreatyChild.cs, InsuredCalculationService.9.cs, ZealUploadUtilityService.11.cs and 2 more
+-- Used by: DBServiceMedicalRequirementSIChild.cs, DBServiceTreatyChild.cs, InsuredCalculationService.ItemBenefits.cs, ZealUploadUtilityService.IndexationAndTreaty.cs and 2 more
 create table glas_treaty_req_map_t (
     org_id              numeric,
     hd_code             varchar,

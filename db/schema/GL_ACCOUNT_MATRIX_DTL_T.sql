@@ -1,6 +1,6 @@
 -- GL_ACCOUNT_MATRIX_DTL_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CommonParamsGLASService.6.cs, CommonParamsService.cs, FenleRex.WelneLix.Services.DBServiceChildAccountingMatrixSetup.cs, AccountingMatrixService.cs and 5 more
+-- Used by: CommonParamsGLASService.RatesAndLoadings.cs, CommonParamsService.cs, FenleRex.WelneLix.Services.DBServiceChildAccountingMatrixSetup.cs, AccountingMatrixService.cs and 5 more
 create table gl_account_matrix_dtl_t (
     org_id            numeric,
     coa_code_credit   varchar,

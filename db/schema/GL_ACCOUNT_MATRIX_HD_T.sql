@@ -1,6 +1,6 @@
 -- GL_ACCOUNT_MATRIX_HD_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CommonParamsGLService.cs, AccountingMatrixService.cs, ZealUploadUtilityService.8.cs
+-- Used by: CommonParamsGLService.cs, AccountingMatrixService.cs, ZealUploadUtilityService.RidersAndRates.cs
 -- Placed here from unqualified use in joins (table not certain): DISPLAY_ORDER
 create table gl_account_matrix_hd_t (
     org_id         numeric,

@@ -1,6 +1,6 @@
 -- GL_ACCOUNT_MATRIX_VALUES_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: DB.cs, PostingService.cs, DocAllocationService.19.cs, PostingServiceILAS.cs
+-- Used by: DB.cs, PostingService.cs, DocAllocationService.FoundChecks.cs, PostingServiceILAS.cs
 create table gl_account_matrix_values_t (
     org_id            numeric,
     matrix_detail_id  numeric,

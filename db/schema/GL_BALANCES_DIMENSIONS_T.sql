@@ -1,6 +1,6 @@
 -- GL_BALANCES_DIMENSIONS_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: ReportsService.11.cs
+-- Used by: ReportsService.FlashAndLedger.cs
 create table gl_balances_dimensions_t (
     org_id            numeric,
     agent             varchar,

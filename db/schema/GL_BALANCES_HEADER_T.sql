@@ -1,6 +1,6 @@
 -- GL_BALANCES_HEADER_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: ReportServiceZealFinancial.cs, ReportsService.12.cs
+-- Used by: ReportServiceZealFinancial.cs, ReportsService.LedgerAndSurrender.cs
 create table gl_balances_header_t (
     org_id            numeric,
     branch_id         numeric,

@@ -1,6 +1,6 @@
 -- GL_BALANCES_SUBLEDGER_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: ReportsService.3.cs
+-- Used by: ReportsService.SLReportData.cs
 create table gl_balances_subledger_t (
     org_id            numeric,
     branch_id         numeric,

@@ -1,6 +1,6 @@
 -- GL_CHEQUE_SERIES_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CommonParamsService.cs, DBServiceChildVoucherDetail.cs, ZealUploadUtilityService.2.cs, ZealUploadUtilityService.3.cs and 1 more
+-- Used by: CommonParamsService.cs, DBServiceChildVoucherDetail.cs, ZealUploadUtilityService.TaxAndBank.cs, ZealUploadUtilityService.AccountsClientsOccupations.cs and 1 more
 create table gl_cheque_series_t (
     org_id                numeric,
     account_code          varchar,

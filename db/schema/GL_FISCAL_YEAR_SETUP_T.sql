@@ -1,6 +1,6 @@
 -- GL_FISCAL_YEAR_SETUP_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CommonParamsService.cs, DBServiceChildFiscalYearSetup.cs, GLService.cs, ReportsService.14.cs and 1 more
+-- Used by: CommonParamsService.cs, DBServiceChildFiscalYearSetup.cs, GLService.cs, ReportsService.Illustrations.cs and 1 more
 create table gl_fiscal_year_setup_t (
     org_id         numeric,
     date_from      timestamp(0),

@@ -1,6 +1,6 @@
 -- GL_PERIOD_SETUP_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CommonParamsGLASService.8.cs, CommonParamsGLService.cs, DBServiceChildAdviceHeader.cs, DBServiceChildAdviceInquiryCopy.cs and 10 more
+-- Used by: CommonParamsGLASService.PendingMemberReport.cs, CommonParamsGLService.cs, DBServiceChildAdviceHeader.cs, DBServiceChildAdviceInquiryCopy.cs and 10 more
 create table gl_period_setup_t (
     org_id            numeric,
     branch_id         numeric,

@@ -1,6 +1,6 @@
 -- GL_SUBLEDGER_ACCOUNTS: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: DB.cs, AdviceInquery.aspx.cs, GLReportViewer.aspx.cs, CommonParamsGLASService.7.cs and 19 more
+-- Used by: DB.cs, AdviceInquery.aspx.cs, GLReportViewer.aspx.cs, CommonParamsGLASService.TreatyRates.cs and 19 more
 create table gl_subledger_accounts (
     org_id            numeric,
     active            varchar,

@@ -1,6 +1,6 @@
 -- GL_SUBLEDGER_ACC_DETAIL_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CommonParamsGLASService.7.cs, DBServiceSubLedgerChild.cs, DBServiceSubLedgerDetailChild.cs, BulkKnockoffPaymentService.cs and 1 more
+-- Used by: CommonParamsGLASService.TreatyRates.cs, DBServiceSubLedgerChild.cs, DBServiceSubLedgerDetailChild.cs, BulkKnockoffPaymentService.cs and 1 more
 create table gl_subledger_acc_detail_t (
     org_id                numeric,
     cnic                  varchar,

@@ -1,6 +1,6 @@
 -- GL_TAX_JURISDICTION_SETUP_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CommonParamsGLService.cs, CommonParamsService.cs, DBServiceChildTaxJurisdiction.cs, ZealUploadUtilityService.2.cs
+-- Used by: CommonParamsGLService.cs, CommonParamsService.cs, DBServiceChildTaxJurisdiction.cs, ZealUploadUtilityService.TaxAndBank.cs
 create table gl_tax_jurisdiction_setup_t (
     org_id                    numeric,
     active_tag                varchar,

@@ -1,6 +1,6 @@
 -- GL_TAX_SETUP_DETAIL_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CommonParamsGLService.cs, CommonParamsService.cs, ZealUploadUtilityService.2.cs
+-- Used by: CommonParamsGLService.cs, CommonParamsService.cs, ZealUploadUtilityService.TaxAndBank.cs
 -- Placed here from unqualified use in joins (table not certain): EXEMPTED_AMOUNT, FLAT_AMOUNT, TAX_RECOVERY
 create table gl_tax_setup_detail_t (
     org_id                numeric,

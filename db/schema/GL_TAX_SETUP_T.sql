@@ -1,6 +1,6 @@
 -- GL_TAX_SETUP_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CommonParamsGLService.cs, CommonParamsService.cs, DBServiceChildTaxMaster.cs, ZealUploadUtilityService.2.cs and 1 more
+-- Used by: CommonParamsGLService.cs, CommonParamsService.cs, DBServiceChildTaxMaster.cs, ZealUploadUtilityService.TaxAndBank.cs and 1 more
 create table gl_tax_setup_t (
     org_id      numeric,
     active      varchar,

@@ -1,6 +1,6 @@
 -- GOAL_SEEK_LOG_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: IllustrationService.5.cs, IllustrationHeaderUtility.cs
+-- Used by: IllustrationService.ReverseCalculation.cs, IllustrationHeaderUtility.cs
 create table goal_seek_log_t (
     org_id             numeric,
     branch_id          numeric,

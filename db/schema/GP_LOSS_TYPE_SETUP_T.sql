@@ -1,6 +1,6 @@
 -- GP_LOSS_TYPE_SETUP_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: ClaimProcessingService.10.cs, ClaimProcessingService.8.cs, ClaimRegistrationService.cs, CommonParamsService.cs and 3 more
+-- Used by: ClaimProcessingService.HistoryAndFilters.cs, ClaimProcessingService.ClaimBenefits.cs, ClaimRegistrationService.cs, CommonParamsService.cs and 3 more
 create table gp_loss_type_setup_t (
     org_id          numeric,
     application_id  varchar,

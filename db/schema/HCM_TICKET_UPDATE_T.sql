@@ -1,6 +1,6 @@
 -- HCM_TICKET_UPDATE_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CustomerApiService.4.cs, ReportsService.5.cs, ReportsService.6.cs, DBServiceChildTicketing.cs and 1 more
+-- Used by: CustomerApiService.GeneralTakaful.cs, ReportsService.AddressAndTaskExtract.cs, ReportsService.ServiceDesk.cs, DBServiceChildTicketing.cs and 1 more
 create table hcm_ticket_update_t (
     org_id              numeric,
     attachment_link     varchar,

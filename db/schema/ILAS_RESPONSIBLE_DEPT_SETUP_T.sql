@@ -1,6 +1,6 @@
 -- ILAS_RESPONSIBLE_DEPT_SETUP_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CommonParamsGLASService.7.cs
+-- Used by: CommonParamsGLASService.TreatyRates.cs
 create table ilas_responsible_dept_setup_t (
     org_id      numeric,
     dept_code   varchar

@@ -1,6 +1,6 @@
 -- ILAS_SUB_PROD_COMM_SETUP_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: ProductionCommisionProcessService.cs, CommonParamsGLASService.3.cs, CommonParamsGLASService.6.cs, CommonParamsILASService.cs and 3 more
+-- Used by: ProductionCommisionProcessService.cs, CommonParamsGLASService.SubProducts.cs, CommonParamsGLASService.RatesAndLoadings.cs, CommonParamsILASService.cs and 3 more
 create table ilas_sub_prod_comm_setup_t (
     org_id                       numeric,
     bus_credit_adhoc             numeric,

@@ -1,6 +1,6 @@
 -- IL_ASSIGNEE_SETUP_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CommonParamsService.cs, DocHistoryService.cs, ProposalEntryService.7.cs
+-- Used by: CommonParamsService.cs, DocHistoryService.cs, ProposalEntryService.DocSelectedInfo.cs
 create table il_assignee_setup_t (
     org_id         numeric,
     active         varchar,

@@ -1,6 +1,6 @@
 -- IL_COMM_CYCLE_DETAIL: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: PaymentAuthorizationMethodIL.aspx.cs, CommonParamsILASService.cs, ILCommissionCycleProcessService.cs, ReportsService.9.cs
+-- Used by: PaymentAuthorizationMethodIL.aspx.cs, CommonParamsILASService.cs, ILCommissionCycleProcessService.cs, ReportsService.BankRevenue.cs
 create table il_comm_cycle_detail (
     org_id               numeric,
     branch_id            numeric,

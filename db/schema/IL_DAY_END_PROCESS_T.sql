@@ -1,6 +1,6 @@
 -- IL_DAY_END_PROCESS_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: DB.cs, DayEndProcessLogService.cs, DocAllocationService.19.cs, DocAllocationService.cs and 2 more
+-- Used by: DB.cs, DayEndProcessLogService.cs, DocAllocationService.FoundChecks.cs, DocAllocationService.cs and 2 more
 create table il_day_end_process_t (
     org_id             numeric,
     dayend_date        timestamp(0),

@@ -1,6 +1,6 @@
 -- IL_DOC_AGENT: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: DocHeaderUtilityILAS.7.cs
+-- Used by: DocHeaderUtilityILAS.IllustrationRefresh.cs
 create table il_doc_agent (
     org_id             numeric,
     branch_id          numeric,

@@ -1,6 +1,6 @@
 -- IL_DOC_AGENT_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: DB.cs, AgentTerminationService.cs, KnockOffPaymentService.cs, DocAllocationService.18.cs and 5 more
+-- Used by: DB.cs, AgentTerminationService.cs, KnockOffPaymentService.cs, DocAllocationService.StatusChecking.cs and 5 more
 create table il_doc_agent_t (
     org_id                       numeric,
     branch_id                    numeric,

@@ -1,6 +1,6 @@
 -- IL_DOC_ALLOCATIONHD_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: DB.cs, ReportForWebFormChildILStatementofUnitAllocation.cs, PremiumRegisterIL.aspx.cs, DocAllocationService.18.cs and 16 more
+-- Used by: DB.cs, ReportForWebFormChildILStatementofUnitAllocation.cs, PremiumRegisterIL.aspx.cs, DocAllocationService.StatusChecking.cs and 16 more
 create table il_doc_allocationhd_t (
     org_id                     numeric,
     branch_id                  numeric,

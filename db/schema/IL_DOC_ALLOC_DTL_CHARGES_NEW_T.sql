@@ -1,6 +1,6 @@
 -- IL_DOC_ALLOC_DTL_CHARGES_NEW_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: DB.cs, RI_Report.aspx.cs, DocAllocationService.13.cs, DocAllocationService.18.cs and 7 more
+-- Used by: DB.cs, RI_Report.aspx.cs, DocAllocationService.FundBreakUp.cs, DocAllocationService.StatusChecking.cs and 7 more
 create table il_doc_alloc_dtl_charges_new_t (
     org_id             numeric,
     branch_id          numeric,

@@ -1,6 +1,6 @@
 -- IL_DOC_ALLOC_DTL_CHARGES_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: DocAllocationService.19.cs
+-- Used by: DocAllocationService.FoundChecks.cs
 create table il_doc_alloc_dtl_charges_t (
     org_id             numeric,
     branch_id          numeric,

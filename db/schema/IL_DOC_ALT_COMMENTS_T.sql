@@ -1,6 +1,6 @@
 -- IL_DOC_ALT_COMMENTS_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: AlterationServiceILAS.cs, ProposalEntryService.10.cs
+-- Used by: AlterationServiceILAS.cs, ProposalEntryService.HoldReleaseAndCBC.cs
 create table il_doc_alt_comments_t (
     org_id             numeric,
     branch_id          numeric,

@@ -1,6 +1,6 @@
 -- IL_DOC_ASSIGNEE_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: AlterationServiceILAS.cs, DocHeaderUtilityILAS.cs, DocHistoryService.cs, ProposalEntryService.7.cs
+-- Used by: AlterationServiceILAS.cs, DocHeaderUtilityILAS.cs, DocHistoryService.cs, ProposalEntryService.DocSelectedInfo.cs
 create table il_doc_assignee_t (
     org_id             numeric,
     branch_id          numeric,

@@ -1,6 +1,6 @@
 -- IL_DOC_ATTACH_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CommonParamsGLASService.9.cs, AlterationServiceILAS.cs, DBServiceChildUnderwritingEntryAttachments.cs, ProposalEntryService.8.cs and 2 more
+-- Used by: CommonParamsGLASService.PlanParameters.cs, AlterationServiceILAS.cs, DBServiceChildUnderwritingEntryAttachments.cs, ProposalEntryService.ProfileLookups.cs and 2 more
 create table il_doc_attach_t (
     org_id             numeric,
     branch_id          numeric,

@@ -1,6 +1,6 @@
 -- IL_DOC_CHARGES_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: DocHeaderUtilityILAS.cs, PostingServiceILAS.cs, ProposalEntryService.9.cs, UWReportService.4.cs and 1 more
+-- Used by: DocHeaderUtilityILAS.cs, PostingServiceILAS.cs, ProposalEntryService.CloneAndCharges.cs, UWReportService.DBRUnderwriting.cs and 1 more
 create table il_doc_charges_t (
     org_id             numeric,
     branch_id          numeric,

@@ -1,6 +1,6 @@
 -- IL_DOC_CLIENT_IMMN_HIST_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: DocUtilityOp.ILAS.cs, ProposalEntryService.8.cs
+-- Used by: DocUtilityOp.ILAS.cs, ProposalEntryService.ProfileLookups.cs
 create table il_doc_client_immn_hist_t (
     org_id             numeric,
     branch_id          numeric,

@@ -1,6 +1,6 @@
 -- IL_DOC_CLNT_MED_HIST_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: ProposalEntryService.5.cs
+-- Used by: ProposalEntryService.SavedCommissions.cs
 create table il_doc_clnt_med_hist_t (
     org_id             numeric,
     branch_id          numeric,

@@ -1,6 +1,6 @@
 -- IL_DOC_DEDUCTION_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: DocHeaderUtilityILAS.2.cs, ProposalEntryService.9.cs, UWReportService.2.cs
+-- Used by: DocHeaderUtilityILAS.FillHeaderAndTotals.cs, ProposalEntryService.CloneAndCharges.cs, UWReportService.OFLP.cs
 create table il_doc_deduction_t (
     org_id             numeric,
     branch_id          numeric,

@@ -1,6 +1,6 @@
 -- IL_DOC_HEADER_UNDWT_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: DB.cs, CNICInquiryService.cs, DocHeaderUtilityILAS.12.cs, DocHeaderUtilityILAS.15.cs and 8 more
+-- Used by: DB.cs, CNICInquiryService.cs, DocHeaderUtilityILAS.RiderUpdatesAndTSAR.cs, DocHeaderUtilityILAS.StatusHistoryAndKeys.cs and 8 more
 create table il_doc_header_undwt_t (
     org_id                     numeric,
     branch_id                  numeric,

@@ -1,6 +1,6 @@
 -- IL_DOC_ILLUSTRATION_DTL_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: DocHeaderUtilityILAS.6.cs, DocHeaderUtilityILAS.8.cs
+-- Used by: DocHeaderUtilityILAS.DocObjAndRevision.cs, DocHeaderUtilityILAS.ProposalConversion.cs
 create table il_doc_illustration_dtl_t (
     org_id                   numeric,
     branch_id                numeric,

@@ -1,6 +1,6 @@
 -- IL_DOC_INST_RIDERS_ALLOC_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: DocAllocationService.19.cs, DocHeaderUtilityILAS.16.cs
+-- Used by: DocAllocationService.FoundChecks.cs, DocHeaderUtilityILAS.DeleteAndValidation.cs
 create table il_doc_inst_riders_alloc_t (
     org_id             numeric,
     branch_id          numeric,

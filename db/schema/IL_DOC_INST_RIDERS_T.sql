@@ -1,6 +1,6 @@
 -- IL_DOC_INST_RIDERS_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: DB.cs, DocAllocationService.10.cs, DocAllocationService.11.cs, DocAllocationService.19.cs and 1 more
+-- Used by: DB.cs, DocAllocationService.InstallmentCreation.cs, DocAllocationService.InstallmentCalculation.cs, DocAllocationService.FoundChecks.cs and 1 more
 create table il_doc_inst_riders_t (
     org_id                      numeric,
     branch_id                   numeric,

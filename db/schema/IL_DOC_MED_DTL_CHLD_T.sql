@@ -1,6 +1,6 @@
 -- IL_DOC_MED_DTL_CHLD_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: DB.cs, PostingServiceILAS.cs, UnderwritingEntryService.cs, UWReportService.7.cs
+-- Used by: DB.cs, PostingServiceILAS.cs, UnderwritingEntryService.cs, UWReportService.MedicalBilling.cs
 create table il_doc_med_dtl_chld_t (
     org_id                   numeric,
     branch_id                numeric,

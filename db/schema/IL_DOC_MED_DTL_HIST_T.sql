@@ -1,6 +1,6 @@
 -- IL_DOC_MED_DTL_HIST_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: DB.cs, CustomerApiService.7.cs, CustomerApiService.cs, PostingServiceILAS.cs and 1 more
+-- Used by: DB.cs, CustomerApiService.RequirementsAccountStatement.cs, CustomerApiService.cs, PostingServiceILAS.cs and 1 more
 create table il_doc_med_dtl_hist_t (
     org_id              numeric,
     branch_id           numeric,

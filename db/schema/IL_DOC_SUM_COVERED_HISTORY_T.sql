@@ -1,6 +1,6 @@
 -- IL_DOC_SUM_COVERED_HISTORY_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: DB.cs, DocHeaderUtilityILAS.13.cs, DocHeaderUtilityILAS.14.cs, DocHistoryService.cs
+-- Used by: DB.cs, DocHeaderUtilityILAS.DocumentCreation.cs, DocHeaderUtilityILAS.LookUpColumnsAndStatus.cs, DocHistoryService.cs
 create table il_doc_sum_covered_history_t (
     org_id              numeric,
     branch_id           numeric,

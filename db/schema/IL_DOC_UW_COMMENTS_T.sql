@@ -1,6 +1,6 @@
 -- IL_DOC_UW_COMMENTS_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CheckList.aspx.cs, DocUtilityOp.ILAS.cs, UnderwritingEntryService.cs, ReportsService.8.cs
+-- Used by: CheckList.aspx.cs, DocUtilityOp.ILAS.cs, UnderwritingEntryService.cs, ReportsService.DailyBusiness.cs
 create table il_doc_uw_comments_t (
     org_id             numeric,
     branch_id          numeric,

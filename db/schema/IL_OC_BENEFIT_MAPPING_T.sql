@@ -1,6 +1,6 @@
 -- IL_OC_BENEFIT_MAPPING_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: IllustrationService.7.cs, IllustrationService.8.cs, DBServiceChildOccupationBenefitMapping.cs, OccupationSetupService.cs and 2 more
+-- Used by: IllustrationService.ContributionAndLoadings.cs, IllustrationService.BeneficiaryAndOccupation.cs, DBServiceChildOccupationBenefitMapping.cs, OccupationSetupService.cs and 2 more
 create table il_oc_benefit_mapping_t (
     org_id                numeric,
     application_id        varchar,

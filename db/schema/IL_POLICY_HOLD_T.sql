@@ -1,6 +1,6 @@
 -- IL_POLICY_HOLD_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: DocAllocationService.cs, PolicyHoldReleaseService.cs, ProposalEntryService.10.cs, UnderwritingEntryNewService.cs
+-- Used by: DocAllocationService.cs, PolicyHoldReleaseService.cs, ProposalEntryService.HoldReleaseAndCBC.cs, UnderwritingEntryNewService.cs
 create table il_policy_hold_t (
     org_id            numeric,
     attachment_path   varchar,

@@ -1,6 +1,6 @@
 -- IL_PRODUCT_CATEGORIES_MAP_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CommonParamsGLASService.4.cs, DBServiceChildProductMapping.cs, MobileApplicationService.cs
+-- Used by: CommonParamsGLASService.AgentsAndProducts.cs, DBServiceChildProductMapping.cs, MobileApplicationService.cs
 create table il_product_categories_map_t (
     org_id             numeric,
     category_code      numeric,

@@ -1,6 +1,6 @@
 -- IL_PR_UPLOAD_LOG_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: ZealUploadUtilityService.20.cs, ProvisionalReceiptILService.cs
+-- Used by: ZealUploadUtilityService.ILASReceipts.cs, ProvisionalReceiptILService.cs
 create table il_pr_upload_log_t (
     org_id         numeric,
     error_message  varchar,

@@ -1,6 +1,6 @@
 -- IL_RATING_TABLE_BANDS_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CommonParamsGLASService.3.cs, DBServiceChildRatingTableHeader.cs, ZealUploadUtilityService.12.cs, RatingService.cs
+-- Used by: CommonParamsGLASService.SubProducts.cs, DBServiceChildRatingTableHeader.cs, ZealUploadUtilityService.RatingsAndMappings.cs, RatingService.cs
 create table il_rating_table_bands_t (
     org_id             numeric,
     benefit_code       numeric,

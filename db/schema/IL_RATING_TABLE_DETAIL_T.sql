@@ -1,6 +1,6 @@
 -- IL_RATING_TABLE_DETAIL_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CommonParamsGLASService.3.cs, DBServiceChildRatingTableBands.cs, ZealUploadUtilityService.12.cs, RatingService.cs
+-- Used by: CommonParamsGLASService.SubProducts.cs, DBServiceChildRatingTableBands.cs, ZealUploadUtilityService.RatingsAndMappings.cs, RatingService.cs
 create table il_rating_table_detail_t (
     org_id             numeric,
     age                numeric,

@@ -1,6 +1,6 @@
 -- IL_RATING_TABLE_HD_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CommonParamsGLASService.3.cs, ZealUploadUtilityService.12.cs, RatingService.cs
+-- Used by: CommonParamsGLASService.SubProducts.cs, ZealUploadUtilityService.RatingsAndMappings.cs, RatingService.cs
 -- Placed here from unqualified use in joins (table not certain): IS_AGE, IS_GENDER, IS_PAYMENT_TERM, IS_SMOKER, IS_TERM, IS_YEAR
 create table il_rating_table_hd_t (
     org_id             numeric,

@@ -1,6 +1,6 @@
 -- IL_SUB_PRODUCT_CTRY_LOADING_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CommonParamsILASService.cs, ProductSetupService.cs, ZealUploadUtilityService.11.cs, RatingService.cs
+-- Used by: CommonParamsILASService.cs, ProductSetupService.cs, ZealUploadUtilityService.IndexationAndTreaty.cs, RatingService.cs
 create table il_sub_product_ctry_loading_t (
     org_id              numeric,
     loading_percent     numeric,

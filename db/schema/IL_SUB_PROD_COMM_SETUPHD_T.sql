@@ -1,6 +1,6 @@
 -- IL_SUB_PROD_COMM_SETUPHD_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: AgtLv1ProductionBonusSetupService.cs, AgtLv1SalaryValidSetupService.cs, ProductionCommisionProcessService.cs, CommonParamsGLASService.6.cs and 3 more
+-- Used by: AgtLv1ProductionBonusSetupService.cs, AgtLv1SalaryValidSetupService.cs, ProductionCommisionProcessService.cs, CommonParamsGLASService.RatesAndLoadings.cs and 3 more
 -- Placed here from unqualified use in joins (table not certain): PMD_TERM
 create table il_sub_prod_comm_setuphd_t (
     org_id                numeric,

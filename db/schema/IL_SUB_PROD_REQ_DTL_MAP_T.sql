@@ -1,6 +1,6 @@
 -- IL_SUB_PROD_REQ_DTL_MAP_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CommonParamsGLASService.4.cs, ProductSetupService.cs, DocHeaderUtilityILAS.16.cs
+-- Used by: CommonParamsGLASService.AgentsAndProducts.cs, ProductSetupService.cs, DocHeaderUtilityILAS.DeleteAndValidation.cs
 create table il_sub_prod_req_dtl_map_t (
     org_id             numeric,
     active             varchar,

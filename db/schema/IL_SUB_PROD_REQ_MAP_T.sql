@@ -1,6 +1,6 @@
 -- IL_SUB_PROD_REQ_MAP_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: ProductSetupService.cs, ZealUploadUtilityService.12.cs, DocHeaderUtilityILAS.16.cs
+-- Used by: ProductSetupService.cs, ZealUploadUtilityService.RatingsAndMappings.cs, DocHeaderUtilityILAS.DeleteAndValidation.cs
 create table il_sub_prod_req_map_t (
     org_id             numeric,
     hd_code            numeric,

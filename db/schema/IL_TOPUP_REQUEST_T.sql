@@ -1,6 +1,6 @@
 -- IL_TOPUP_REQUEST_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: TopupAdditionReportForm.aspx.cs, CNICInquiryService.cs, DocAllocationService.cs, DocHeaderUtilityILAS.15.cs and 5 more
+-- Used by: TopupAdditionReportForm.aspx.cs, CNICInquiryService.cs, DocAllocationService.cs, DocHeaderUtilityILAS.StatusHistoryAndKeys.cs and 5 more
 create table il_topup_request_t (
     org_id            numeric,
     branch_id         numeric,

@@ -1,6 +1,6 @@
 -- IL_TRANS_TYPE_MATRIX_MAP_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: AccountingMatrixService.cs, DocAllocationService.9.cs, TransactionTypeService.cs
+-- Used by: AccountingMatrixService.cs, DocAllocationService.AccountingProcess.cs, TransactionTypeService.cs
 create table il_trans_type_matrix_map_t (
     org_id            numeric,
     application_id    varchar,

@@ -1,6 +1,6 @@
 -- LMS_COURSE_TEAM_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: LMSCertificate.aspx.cs, CommonParamsLMSService.cs, ZealUploadUtilityService.7.cs, HCMMobileAppService.cs
+-- Used by: LMSCertificate.aspx.cs, CommonParamsLMSService.cs, ZealUploadUtilityService.LossTypesAndLMS.cs, HCMMobileAppService.cs
 create table lms_course_team_t (
     org_id             numeric,
     course_id          numeric,

@@ -1,6 +1,6 @@
 -- LM_LEAVECOUNT_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: ZealUploadUtilityService.22.cs, LeaveCountService.cs
+-- Used by: ZealUploadUtilityService.ClearanceAndSubLedger.cs, LeaveCountService.cs
 create table lm_leavecount_t (
     org_id         numeric,
     employee_id    numeric,

@@ -1,6 +1,6 @@
 -- NON_FINANCIAL_ACTIVITY_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: BulkPMDPostingService.cs, CommonParamsGLASService.cs, ZealUploadUtilityService.4.cs, CNICInquiryService.cs and 6 more
+-- Used by: BulkPMDPostingService.cs, CommonParamsGLASService.cs, ZealUploadUtilityService.UnderwritingSetups.cs, CNICInquiryService.cs and 6 more
 create table non_financial_activity_t (
     org_id                numeric,
     active                varchar,

@@ -1,6 +1,6 @@
 -- RIDERS: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: UWReportService.3.cs
+-- Used by: UWReportService.CashValue.cs
 create table riders (
     org_id             numeric,
     branch_id          numeric,

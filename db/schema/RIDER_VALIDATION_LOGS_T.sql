@@ -1,6 +1,6 @@
 -- RIDER_VALIDATION_LOGS_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: DB.cs, IllustrationService.8.cs
+-- Used by: DB.cs, IllustrationService.BeneficiaryAndOccupation.cs
 create table rider_validation_logs_t (
     org_id             numeric,
     benefit_code       numeric,

@@ -1,6 +1,6 @@
 -- TICKET_SUB_TYPE_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: DBServiceChildDeptISM.cs, DBServiceChildTicketResponsibleDepartment.cs, DBServiceChildTicketType.cs, CustomerApiService.4.cs and 4 more
+-- Used by: DBServiceChildDeptISM.cs, DBServiceChildTicketResponsibleDepartment.cs, DBServiceChildTicketType.cs, CustomerApiService.GeneralTakaful.cs and 4 more
 create table ticket_sub_type_t (
     org_id              numeric,
     attachment_link     varchar,

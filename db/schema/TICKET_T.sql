@@ -1,6 +1,6 @@
 -- TICKET_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: DBServiceChildTicketSubType.cs, DBServiceChildTicketType.cs, CustomerApiService.4.cs, ReportsService.5.cs and 3 more
+-- Used by: DBServiceChildTicketSubType.cs, DBServiceChildTicketType.cs, CustomerApiService.GeneralTakaful.cs, ReportsService.AddressAndTaskExtract.cs and 3 more
 -- Placed here from unqualified use in joins (table not certain): DD, MM, YYYY, YYYYSYSDATEAND
 create table ticket_t (
     org_id                 numeric,

@@ -1,6 +1,6 @@
 -- TKT_RESPONSIBLE_DEPT_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CustomerApiService.4.cs, ReportsService.5.cs, ReportsService.6.cs, TicketService.cs
+-- Used by: CustomerApiService.GeneralTakaful.cs, ReportsService.AddressAndTaskExtract.cs, ReportsService.ServiceDesk.cs, TicketService.cs
 create table tkt_responsible_dept_t (
     org_id      numeric,
     dept_id     varchar,

@@ -1,6 +1,6 @@
 -- TKT_RESP_DEPT_ISM_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: ReportsService.5.cs, ReportsService.6.cs, TicketService.cs
+-- Used by: ReportsService.AddressAndTaskExtract.cs, ReportsService.ServiceDesk.cs, TicketService.cs
 create table tkt_resp_dept_ism_t (
     org_id      numeric,
     dept_id     varchar,

@@ -1,6 +1,6 @@
 -- TK_AGENCY_SETUP_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CommonParamsGLASService.8.cs, ZealUploadUtilityService.9.cs
+-- Used by: CommonParamsGLASService.PendingMemberReport.cs, ZealUploadUtilityService.AgenciesAndRequirements.cs
 create table tk_agency_setup_t (
     org_id       numeric,
     agency_code  numeric,

@@ -1,6 +1,6 @@
 -- TK_CHARGES_SETUP_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CommonParamsGLASService.5.cs, CommonParamsGLASService.cs, DBServiceChildDocumentEntry.cs, DocumentEntryService.cs and 4 more
+-- Used by: CommonParamsGLASService.SubProductMappings.cs, CommonParamsGLASService.cs, DBServiceChildDocumentEntry.cs, DocumentEntryService.cs and 4 more
 -- Placed here from unqualified use in joins (table not certain): APPLY_ON, CHARGEABLE_TAG
 create table tk_charges_setup_t (
     org_id            numeric,

@@ -1,6 +1,6 @@
 -- TK_CLAIM_ASSESSMENT_HISTORY_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: DB.cs, ClaimProcessingService.5.cs, ClaimProcessingService.7.cs, ClaimProcessingService.8.cs and 1 more
+-- Used by: DB.cs, ClaimProcessingService.ClaimSettlement.cs, ClaimProcessingService.Posting.cs, ClaimProcessingService.ClaimBenefits.cs and 1 more
 create table tk_claim_assessment_history_t (
     org_id             numeric,
     branch_id          numeric,

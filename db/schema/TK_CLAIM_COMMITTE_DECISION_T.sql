@@ -1,6 +1,6 @@
 -- TK_CLAIM_COMMITTE_DECISION_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: ClaimProcessingReport.aspx.cs, ClaimProcessingSheetTTD.aspx.cs, ClaimRegisterRe.aspx.cs, ClaimProcessingService.7.cs and 4 more
+-- Used by: ClaimProcessingReport.aspx.cs, ClaimProcessingSheetTTD.aspx.cs, ClaimRegisterRe.aspx.cs, ClaimProcessingService.Posting.cs and 4 more
 create table tk_claim_committe_decision_t (
     org_id              numeric,
     branch_id           numeric,

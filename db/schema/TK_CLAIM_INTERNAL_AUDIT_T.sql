@@ -1,6 +1,6 @@
 -- TK_CLAIM_INTERNAL_AUDIT_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: ClaimRegisterRe.aspx.cs, ClaimProcessingService.7.cs, ClaimProcessingService.cs
+-- Used by: ClaimRegisterRe.aspx.cs, ClaimProcessingService.Posting.cs, ClaimProcessingService.cs
 create table tk_claim_internal_audit_t (
     org_id                 numeric,
     branch_id              numeric,

@@ -1,6 +1,6 @@
 -- TK_CLAIM_INVESTIGATOR_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CaseAppointmentLetter.aspx.cs, ClaimsInvestigationRegisterRe.aspx.cs, PamentAuthorizationMemoInviRe.aspx.cs, ClaimProcessingService.2.cs and 5 more
+-- Used by: CaseAppointmentLetter.aspx.cs, ClaimsInvestigationRegisterRe.aspx.cs, PamentAuthorizationMemoInviRe.aspx.cs, ClaimProcessingService.InvestigatorsAndPayments.cs and 5 more
 create table tk_claim_investigator_t (
     org_id             numeric,
     branch_id          numeric,

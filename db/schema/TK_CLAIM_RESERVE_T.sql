@@ -1,6 +1,6 @@
 -- TK_CLAIM_RESERVE_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: ClaimProcessingService.7.cs, ClaimUtilityService.cs, DBServiceChildClaimDistReserve.cs, DBServiceChildClaimProcessing.cs and 1 more
+-- Used by: ClaimProcessingService.Posting.cs, ClaimUtilityService.cs, DBServiceChildClaimDistReserve.cs, DBServiceChildClaimProcessing.cs and 1 more
 create table tk_claim_reserve_t (
     org_id            numeric,
     branch_id         numeric,

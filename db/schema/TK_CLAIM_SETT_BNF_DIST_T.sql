@@ -1,6 +1,6 @@
 -- TK_CLAIM_SETT_BNF_DIST_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: ClaimProcessingService.2.cs, DBServiceChildClaimDistSettlement.cs, DBServiceChildClaimProcessing.cs
+-- Used by: ClaimProcessingService.InvestigatorsAndPayments.cs, DBServiceChildClaimDistSettlement.cs, DBServiceChildClaimProcessing.cs
 create table tk_claim_sett_bnf_dist_t (
     org_id            numeric,
     branch_id         numeric,

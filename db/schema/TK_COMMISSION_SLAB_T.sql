@@ -1,6 +1,6 @@
 -- TK_COMMISSION_SLAB_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CommonParamsGLASService.4.cs, CommonParamsGLASService.cs, DBSerivceChildCommisionRates.cs, DBServiceChildAgentComission.cs
+-- Used by: CommonParamsGLASService.AgentsAndProducts.cs, CommonParamsGLASService.cs, DBSerivceChildCommisionRates.cs, DBServiceChildAgentComission.cs
 create table tk_commission_slab_t (
     org_id             numeric,
     application_id     varchar,

@@ -1,6 +1,6 @@
 -- TK_DOC_HEADER_MONTH_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: ClaimProcessingService.3.cs, ClaimUtilityService.cs, DBServiceChildDocumentEntry.cs, DBServiceChildPolicyMonth.cs and 7 more
+-- Used by: ClaimProcessingService.InsuredLookups.cs, ClaimUtilityService.cs, DBServiceChildDocumentEntry.cs, DBServiceChildPolicyMonth.cs and 7 more
 create table tk_doc_header_month_t (
     org_id            numeric,
     branch_id         numeric,

@@ -1,6 +1,6 @@
 -- TK_GH_ASSESSMENT_SUB_BENEFIT: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: ClaimProcessingService.9.cs
+-- Used by: ClaimProcessingService.InsuredBenefits.cs
 create table tk_gh_assessment_sub_benefit (
     org_id            numeric,
     branch_id         numeric,

@@ -1,6 +1,6 @@
 -- TK_ILLUSTRATIONDTL_POS: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: IllustrationService.2.cs, IllustrationService.4.cs, IllustrationService.5.cs, IllustrationService.cs and 3 more
+-- Used by: IllustrationService.LookUpAndExport.cs, IllustrationService.InflationData.cs, IllustrationService.ReverseCalculation.cs, IllustrationService.cs and 3 more
 create table tk_illustrationdtl_pos (
     org_id                   numeric,
     branch_id                numeric,

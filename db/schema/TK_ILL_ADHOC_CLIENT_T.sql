@@ -1,6 +1,6 @@
 -- TK_ILL_ADHOC_CLIENT_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: IllustrationService.3.cs, IllustrationService.7.cs, DBServiceChildPOSCreate.cs
+-- Used by: IllustrationService.RiderCalculation.cs, IllustrationService.ContributionAndLoadings.cs, DBServiceChildPOSCreate.cs
 create table tk_ill_adhoc_client_t (
     org_id            numeric,
     cnic_expiry_date  timestamp(0),

@@ -1,6 +1,6 @@
 -- TK_ILL_DOC_CBC_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CheckList.aspx.cs, DocUtilityOp.ILAS.cs, ProposalEntryService.10.cs, ProposalEntryViewerService.cs and 5 more
+-- Used by: CheckList.aspx.cs, DocUtilityOp.ILAS.cs, ProposalEntryService.HoldReleaseAndCBC.cs, ProposalEntryViewerService.cs and 5 more
 create table tk_ill_doc_cbc_t (
     org_id             numeric,
     branch_id          numeric,

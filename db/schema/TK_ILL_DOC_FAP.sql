@@ -1,6 +1,6 @@
 -- TK_ILL_DOC_FAP: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: DocHeaderUtilityILAS.5.cs
+-- Used by: DocHeaderUtilityILAS.PersonalInfoAndLoadings.cs
 create table tk_ill_doc_fap (
     org_id             numeric,
     branch_id          numeric,

@@ -1,6 +1,6 @@
 -- TK_ILL_DOC_FUNDS: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CSFundTransfer.aspx.cs, DBServiceChildProposalEntry.cs, AlterationServiceILAS.cs, DocAllocationService.13.cs and 13 more
+-- Used by: CSFundTransfer.aspx.cs, DBServiceChildProposalEntry.cs, AlterationServiceILAS.cs, DocAllocationService.FundBreakUp.cs and 13 more
 create table tk_ill_doc_funds (
     org_id             numeric,
     branch_id          numeric,

@@ -1,6 +1,6 @@
 -- TK_ILL_DOC_UNDWT_REASONS: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: UnderwritingEntryService.cs, ReportsService.13.cs, ReportsService.4.cs, ReportsService.5.cs and 2 more
+-- Used by: UnderwritingEntryService.cs, ReportsService.WithdrawalAndLapsed.cs, ReportsService.TrialBalanceAndLetter.cs, ReportsService.AddressAndTaskExtract.cs and 2 more
 create table tk_ill_doc_undwt_reasons (
     org_id             numeric,
     branch_id          numeric,

@@ -1,6 +1,6 @@
 -- TK_ILL_POS_FAP: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: IllustrationService.7.cs, IllustrationService.cs, DocHeaderUtilityILAS.9.cs, IllustrationHeaderUtility.cs and 1 more
+-- Used by: IllustrationService.ContributionAndLoadings.cs, IllustrationService.cs, DocHeaderUtilityILAS.CurrentRecordUpdate.cs, IllustrationHeaderUtility.cs and 1 more
 create table tk_ill_pos_fap (
     org_id             numeric,
     branch_id          numeric,

@@ -1,6 +1,6 @@
 -- TK_ILL_POS_LOADING: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: DB.cs, IllustrationService.7.cs, IllustrationService.8.cs, DocHeaderUtilityILAS.9.cs and 1 more
+-- Used by: DB.cs, IllustrationService.ContributionAndLoadings.cs, IllustrationService.BeneficiaryAndOccupation.cs, DocHeaderUtilityILAS.CurrentRecordUpdate.cs and 1 more
 create table tk_ill_pos_loading (
     org_id                      numeric,
     branch_id                   numeric,

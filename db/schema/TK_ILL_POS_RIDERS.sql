@@ -1,6 +1,6 @@
 -- TK_ILL_POS_RIDERS: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: ADNTPSS.aspx.cs, ReportForWebFormChildPSS.cs, PSSGBA.aspx.cs, CommonParamsGLASService.2.cs and 10 more
+-- Used by: ADNTPSS.aspx.cs, ReportForWebFormChildPSS.cs, PSSGBA.aspx.cs, CommonParamsGLASService.ClientsAndBenefits.cs and 10 more
 create table tk_ill_pos_riders (
     org_id                       numeric,
     branch_id                    numeric,

@@ -1,6 +1,6 @@
 -- TK_RUN_CALCULATION_LOGS_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: DB.cs, InsuredCalculationService.4.cs
+-- Used by: DB.cs, InsuredCalculationService.CalculationProcess.cs
 create table tk_run_calculation_logs_t (
     org_id              numeric,
     branch_id           numeric,

@@ -1,6 +1,6 @@
 -- TK_SUB_PRODUCT_CONDITION_MAP_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CommonParamsGLASService.4.cs, CommonParamsGLASService.cs, DBServiceChildDocumentEntry.cs, PostingService.cs and 2 more
+-- Used by: CommonParamsGLASService.AgentsAndProducts.cs, CommonParamsGLASService.cs, DBServiceChildDocumentEntry.cs, PostingService.cs and 2 more
 create table tk_sub_product_condition_map_t (
     org_id            numeric,
     cn_code           numeric,

@@ -1,6 +1,6 @@
 -- TK_SUB_PRODUCT_COVER_T: every column the code's SQL reads or writes (generated from the SQL in the .cs files;
 -- types read from use: dates, arithmetic, literals, bound values and model property types).
--- Used by: CommonParamsGLASService.5.cs, CommonParamsILASService.cs, DBServiceChildMultipleCovers.cs, ProductSetupService.cs and 3 more
+-- Used by: CommonParamsGLASService.SubProductMappings.cs, CommonParamsILASService.cs, DBServiceChildMultipleCovers.cs, ProductSetupService.cs and 3 more
 create table tk_sub_product_cover_t (
     org_id            numeric,
     age_from          numeric,

@@ -1,8 +1,8 @@
 // Stand-in for the outside integration service that InsuredCalculationService.CalculationProcessAsync(model)
-// (Services/GLAS/InsuredCalculationService.5.cs) posts a group life calculation to: ApiUrl +
+// (Services/GLAS/InsuredCalculationService.GHCalculation.cs) posts a group life calculation to: ApiUrl +
 // "IntegrationService/CalculateItemDetails", served by this host (FenleRex.WelneLix.csproj compiles this file).
 // It starts the document's run log (and sets its pending tag), then hands the model to the project's own calculation,
-// CalculationProcessAsync(model, command) (InsuredCalculationService.4.cs), in a transaction as CalculationProcess(model)
+// CalculationProcessAsync(model, command) (InsuredCalculationService.CalculationProcess.cs), in a transaction as CalculationProcess(model)
 // does; the calculation closes the log with its outcome (a failure's again after the rollback).
 using System.Web.Http;
 using FenleRex.DordaTia.Utils;

@@ -1367,7 +1367,7 @@ namespace Oracle.ManagedDataAccess.Client
                 int p = PrevSig(seq, i), nx = NextSig(seq, i);
                 bool afterDot = p >= 0 && seq[p].Is(".");
                 if (n.Is("SYSDATE") && !afterDot && !(nx >= 0 && seq[nx].IsGroup && nx == i + 1)) n.T = "sysdate()";
-                else if (n.Is("ROWNUM") && !afterDot) n.T = "row_number() over ()";
+                else if (n.Is("ROWNUM") && !afterDot) n.T = RowNumber;
                 else if (n.Is("MINUS")) n.T = "EXCEPT";
                 else if ((n.Is("NEXTVAL") || n.Is("CURRVAL")) && afterDot)
                 {

@@ -191,8 +191,8 @@ namespace Oracle.ManagedDataAccess.Client
             for (int i = 0; i < seq.Count; i++)
             {
                 if (!seq[i].Is("WITH") && !seq[i].Is(",")) continue;
-                int name = NextSig(seq, i), with = name < 0 ? -1 : NextSig(seq, name), g = with < 0 ? -1 : NextSig(seq, with);
-                if (name < 0 || seq[name].K != TK.Word || with < 0 || !seq[with].Is("AS") || g < 0 || !seq[g].IsGroup) continue;
+                int name = NextSig(seq, i), asWord = name < 0 ? -1 : NextSig(seq, name), g = asWord < 0 ? -1 : NextSig(seq, asWord);
+                if (name < 0 || seq[name].K != TK.Word || asWord < 0 || !seq[asWord].Is("AS") || g < 0 || !seq[g].IsGroup) continue;
                 var kids = seq[g].Kids;
                 int s = NextSig(kids, -1), from = kids.FindIndex(k => k.Is("FROM"));
                 if (s < 0 || !kids[s].Is("SELECT") || from < s) continue;
@@ -661,8 +661,8 @@ namespace Oracle.ManagedDataAccess.Client
                 }
                 var kids = b[g].Kids;
                 int f = kids.FindIndex(n => n.Is("FOR"));
-                int col = f < 0 ? -1 : NextSig(kids, f), inw = col < 0 ? -1 : NextSig(kids, col), vals = inw < 0 ? -1 : NextSig(kids, inw);
-                if (vals < 0 || !kids[inw].Is("IN") || !kids[vals].IsGroup) return;
+                int col = f < 0 ? -1 : NextSig(kids, f), inWord = col < 0 ? -1 : NextSig(kids, col), vals = inWord < 0 ? -1 : NextSig(kids, inWord);
+                if (vals < 0 || !kids[inWord].Is("IN") || !kids[vals].IsGroup) return;
                 string colName = Render(kids[col].IsGroup ? Trim(kids[col].Kids) : new List<N> { kids[col] }).Trim();
                 var used = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { colName };
                 var aggs = new List<string[]>(); // name, args, alias

@@ -1173,8 +1173,8 @@ namespace Oracle.ManagedDataAccess.Client
             for (int j = d + 1, start = d + 1; j <= c.From; j++)
             {
                 if (j < c.From && !b[j].Is(",")) continue;
-                var its = b.GetRange(start, j - start).Where(n => n.Sig).ToList();
-                if (its.Count > 0 && its[its.Count - 1].IsGroup) unnamed.Add(Tuple.Create(Key(its), j));
+                var sig = b.GetRange(start, j - start).Where(n => n.Sig).ToList();
+                if (sig.Count > 0 && sig[sig.Count - 1].IsGroup) unnamed.Add(Tuple.Create(Key(sig), j));
                 start = j + 1;
             }
             var names = new List<Tuple<int, string>>();
@@ -1187,8 +1187,8 @@ namespace Oracle.ManagedDataAccess.Client
                 var sig = item.Where(n => n.Sig).ToList();
                 int e = WithoutDirection(sig);
                 string k = Key(sig.GetRange(0, e));
-                var alias = selItems.FirstOrDefault(x => { var ex = AliasedExpression(x); return ex != null && Key(ex) == k; });
-                if (alias == null)
+                var aliasedItem = selItems.FirstOrDefault(x => { var ex = AliasedExpression(x); return ex != null && Key(ex) == k; });
+                if (aliasedItem == null)
                 {
                     var copy = Clone(item);
                     // a selected expression with an alias inside a call of the item (TO_DATE(NULLIF(NVL(..), '-'), ..)) reads the
@@ -1214,7 +1214,7 @@ namespace Oracle.ManagedDataAccess.Client
                     order.AddRange(Unqualified(copy));
                     continue;
                 }
-                order.Add(Sp()); order.Add(W(alias[alias.Count - 1].T));
+                order.Add(Sp()); order.Add(W(aliasedItem[aliasedItem.Count - 1].T));
                 for (int j = e; j < sig.Count; j++) { order.Add(Sp()); order.Add(sig[j]); }
             }
             order.Add(Sp());
@@ -1232,8 +1232,8 @@ namespace Oracle.ManagedDataAccess.Client
                     if (renamed.ContainsKey(item)) ends.Add(j);
                     item++;
                 }
-                var names2 = renamed.OrderBy(x => x.Key).Select(x => x.Value).ToList();
-                for (int k = ends.Count - 1; k >= 0; k--) { inner.Insert(ends[k], W(names2[k])); inner.Insert(ends[k], Sp()); }
+                var renamedNames = renamed.OrderBy(x => x.Key).Select(x => x.Value).ToList();
+                for (int k = ends.Count - 1; k >= 0; k--) { inner.Insert(ends[k], W(renamedNames[k])); inner.Insert(ends[k], Sp()); }
             }
             Tokens(inner);
             var r = Parse("SELECT * FROM ");

@@ -1374,9 +1374,9 @@ namespace Oracle.ManagedDataAccess.Client
                     int s = PrevSig(seq, p);
                     if (s < 0 || seq[s].K != TK.Word) continue;
                     int first = s; string name = seq[s].T;
-                    int d2 = PrevSig(seq, s);
-                    if (d2 >= 0 && seq[d2].Is(".") && PrevSig(seq, d2) >= 0 && seq[PrevSig(seq, d2)].K == TK.Word)
-                    { first = PrevSig(seq, d2); name = seq[first].T + "." + name; }
+                    int schemaDot = PrevSig(seq, s);
+                    if (schemaDot >= 0 && seq[schemaDot].Is(".") && PrevSig(seq, schemaDot) >= 0 && seq[PrevSig(seq, schemaDot)].K == TK.Word)
+                    { first = PrevSig(seq, schemaDot); name = seq[first].T + "." + name; }
                     var repl = W(n.T.ToLowerInvariant() + "('" + name + "')");
                     seq.RemoveRange(first, i - first + 1);
                     seq.Insert(first, repl);

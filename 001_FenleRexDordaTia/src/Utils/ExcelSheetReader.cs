@@ -60,12 +60,12 @@ namespace FenleRex.DordaTia.Utils
             var headers = new string[width];
             for (int i = 0; i < width; i++)
             {
-                string h = Convert.ToString(reader.GetValue(i)) ?? "";
-                string first = h.Trim().Length == 0 ? "F" + (i + 1) : h.Trim();
-                h = first;
-                for (int n = 1; headers.Take(i).Contains(h, StringComparer.OrdinalIgnoreCase); n++)
-                    h = first + n;
-                headers[i] = h;
+                string header = Convert.ToString(reader.GetValue(i)) ?? "";
+                string baseName = header.Trim().Length == 0 ? "F" + (i + 1) : header.Trim();
+                header = baseName;
+                for (int n = 1; headers.Take(i).Contains(header, StringComparer.OrdinalIgnoreCase); n++)
+                    header = baseName + n;
+                headers[i] = header;
             }
 
             var rows = new List<object[]>();

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using FenleRex.WelneLix.Models.GLAS;
 using FenleRex.DordaTia.Utils;
+using FenleRex.WelneLix.CalvoVio;
 
 
 namespace FenleRex.WelneLix.Models.ILAS;
@@ -342,7 +343,7 @@ public class CashValueDataModel
 	/// Valued at bid price and rounded to 4 places, e.g. 80 units at 12.3456 gives 987.648. It uses
 	/// only allocated units.
 	/// </summary>
-	public double TotalNIVAllocated { get { return RoundingExtensions.Round(TotalNoOfUnitsAllocated * BidPrice,4); } }
+	public double TotalNIVAllocated { get { return RoundingExtensions.Round(TotalNoOfUnitsAllocated * BidPrice,ProjectGlobalValues.DECIMALS_NIV); } }
 	/// <summary>
 	/// Adds the NIV of the unallocated units to TotalNIVAllocated.
 	/// </summary>

@@ -358,7 +358,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             var whereParams = new[]
             {
                 new OracleParameter("ORG_ID", model.OrgId.ToString()),
-                new OracleParameter("MAIN_PRODUCT_CODE", (object)model.MainProductCode.ToString() ?? ""),
+                new OracleParameter("MAIN_PRODUCT_CODE", model.MainProductCode.ToString() ?? ""),
                 new OracleParameter("SUB_PRODUCT_CODE", model.SubProductCode.ToString()),
                 new OracleParameter("BENEFIT_CODE", (object)benefitcode ?? "")
             };

@@ -353,7 +353,7 @@ namespace FenleRex.WelneLix.Services.ILAS
             query.Append(" and a.BRANCH_ID=").Append(model.BranchId).Append(" AND a.ISSUE_COUNT=1 and a.ENDORSEMENT_NO =0 and a.MASTER_REF_NO is not null and a.DOC_REFERENCE_KEY is not null");
             query.Append(" AND a.POSTING_TAG ='Y' AND a.DOCUMENT_TYPE = 'P' and " + DBSyntax.NVL + "(a.CANCEL_TAG,'N')='N' and a.APPLICATION_ID=:APPLICATION_ID").Append(" and a.RECORD_TYPE= 'O' AND (" + DBSyntax.NVL + "(POLICY_POSTED,'N')='N') ");
             // A null AppId is bound as an empty string.
-            OracleParameter[] _params = { new OracleParameter("APPLICATION_ID", (object)(model.AppId.ToString() ?? string.Empty)) };
+            OracleParameter[] _params = { new OracleParameter("APPLICATION_ID", model.AppId.ToString() ?? string.Empty) };
 
             // For a hold ('H' or 'D'), pending requests list policies never held or released, and
             // posted ones list policies with any hold flag. For a release, pending requests list

@@ -52,7 +52,7 @@ namespace FenleRex.WelneLix
                 config.Formatters.JsonFormatter.SerializerSettings.ContractResolver = new Newtonsoft.Json.Serialization.DefaultContractResolver();
             });
 
-            // Token endpoint and bearer/cookie sign-in, through the OWIN stand-in's module (Web.config).
+            // Token endpoint and bearer/cookie sign-in, through OwinHttpModule (registered in Web.config).
             OwinHttpModule.OAuthOptions = new OAuthAuthorizationServerOptions
             {
                 TokenEndpointPath = "/token",

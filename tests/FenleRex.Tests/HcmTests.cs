@@ -89,8 +89,7 @@ namespace FenleRex.Tests
             body["Columns"] = columns.Select(c => c.Split('=')[0]).ToArray();
             body["Values"] = columns.Select(c => c.Substring(c.IndexOf('=') + 1)).ToArray();
             if (extra != null) foreach (var e in extra) body[e.Key] = e.Value;
-            string answer = Post(http, route, body);
-            return (string)JObject.Parse(answer)["message"];
+            return (string)JObject.Parse(Post(http, route, body))["message"];
         }
 
         internal static string NewEmployee(HttpClient http, string number, string first, string cnic = "")

@@ -75,8 +75,7 @@ namespace FenleRex.Tests
         {
             var form = new Dictionary<string, string>();
             for (int i = 0; i < fields.Length; i += 2) form[fields[i]] = fields[i + 1].Replace("{T}", tag).Replace("{N}", n.ToString());
-            string html = Host.OpenReport(http, path, form, post);
-            return html;
+            return Host.OpenReport(http, path, form, post);
         }
 
         static string Day(int offset, string format)

@@ -97,8 +97,7 @@ namespace FenleRex.Tests
         string Post(string path, params string[] fields)
         {
             var form = fields.Select(f => f.Split(new[] { '=' }, 2)).ToDictionary(f => f[0], f => f[1]);
-            var r = Http.PostAsync(path, new FormUrlEncodedContent(form)).Result;
-            return Answer(path, r);
+            return Answer(path, Http.PostAsync(path, new FormUrlEncodedContent(form)).Result);
         }
 
         string Get(string path, params string[] fields)

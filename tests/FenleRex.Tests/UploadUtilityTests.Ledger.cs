@@ -5,7 +5,7 @@ namespace FenleRex.Tests
     public partial class UploadUtilityTests
     {
         /// <summary>Setups of ZealUploadUtilityService.cs.</summary>
-        static IEnumerable<Setup> SetupsOfZealUploadUtilityService()
+        static IEnumerable<Setup> SetupsOfLedger()
         {
             yield return new Setup("Voucher Type", R("Description", "Type", "Payment type", "Auto tag", "Active"), R("Upload test voucher", "UTV", "N", "N", "Y"))
                 .Row("GL_VOUCHER_TYPE_T", "ORG_ID", 1, "VOUCHER_TYPE", "UTV");

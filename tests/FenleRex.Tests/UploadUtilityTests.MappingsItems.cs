@@ -7,13 +7,13 @@ namespace FenleRex.Tests
     public partial class UploadUtilityTests
     {
         /// <summary>The document key columns (DocumentHeaderModel) that the document setups read from ExtraUploadValues' COLS and VALS.</summary>
-        static readonly string[] MappingsItemsDocCols = { "ORG_ID", "BRANCH_ID", "PRODUCT_CODE", "SUB_PRODUCT_CODE", "TAKAFUL_TYPE", "DOCUMENT_TYPE",
+        static readonly string[] DocKeyColumns = { "ORG_ID", "BRANCH_ID", "PRODUCT_CODE", "SUB_PRODUCT_CODE", "TAKAFUL_TYPE", "DOCUMENT_TYPE",
             "DOCUMENT_NO", "RECORD_TYPE", "DOCUMENT_YEAR", "ISSUE_COUNT", "ENDORSEMENT_NO", "APPLICATION_ID" };
 
         /// <summary>ExtraUploadValues of a document setup: a group life document key of its own (the setups don't look the document up).</summary>
-        static string MappingsItemsDoc(string sub, string docNo, params string[] more)
+        static string DocExtraValues(string sub, string docNo, params string[] more)
         {
-            var cols = new List<string>(MappingsItemsDocCols);
+            var cols = new List<string>(DocKeyColumns);
             var vals = new List<string> { "1", "1", "11", sub, "G", "P", docNo, "O", "2026", "1", "0", "11" };
             for (int i = 0; i < more.Length; i += 2) { cols.Add(more[i]); vals.Add(more[i + 1]); }
             return JsonConvert.SerializeObject(new { ORG_ID = 1, BRANCH_ID = 1, COLS = cols, VALS = vals });
@@ -70,14 +70,14 @@ namespace FenleRex.Tests
                 .With("ExtraUploadValues", "9614,9614,9614")
                 .Row("GLAS_SUB_PRODUCT_FUND_T", "ORG_ID", 1, "SUB_PRODUCT_CODE", 9614, "FUND_CODE", 9614);
             yield return new Setup("Benefit Contribution", R("Age To", "Gender", "Relation", "Benefit Contribution"), R("60", "M", "1", "1000"))
-                .With("ExtraUploadValues", MappingsItemsDoc("9615", "U6BC9615", "PLAN_CODE", "U6P1", "GH_BENEFIT_CODE", "9615"))
+                .With("ExtraUploadValues", DocExtraValues("9615", "U6BC9615", "PLAN_CODE", "U6P1", "GH_BENEFIT_CODE", "9615"))
                 .Row("GHAS_BENEFIT_CONTRIBUTION_T", "ORG_ID", 1, "SUB_PRODUCT_CODE", 9615, "DOCUMENT_NO", "U6BC9615");
             yield return new Setup("Branchwise Discount", R("Branch Code", "Discount %", "Discount Amount"), R("9616", "5", "500"))
-                .With("ExtraUploadValues", MappingsItemsDoc("9616", "U6BD9616"))
+                .With("ExtraUploadValues", DocExtraValues("9616", "U6BD9616"))
                 .Row("BRANCH_WISE_DISCOUNT_T", "ORG_ID", 1, "SUB_PRODUCT_CODE", 9616, "DOCUMENT_NO", "U6BD9616");
             yield return new Setup("Global Benefit Contribution", R("Plan Code", "Benefit Code", "Age To", "Gender", "Relation", "Benefit Contribution"),
                     R("U6P2", "9617", "60", "F", "1", "2000"))
-                .With("ExtraUploadValues", MappingsItemsDoc("9617", "U6GB9617"))
+                .With("ExtraUploadValues", DocExtraValues("9617", "U6GB9617"))
                 .Row("GHAS_BENEFIT_CONTRIBUTION_T", "ORG_ID", 1, "SUB_PRODUCT_CODE", 9617, "DOCUMENT_NO", "U6GB9617");
             // Application 11 (group life), setup ids of their own.
             yield return new Setup("Takaful Rates Setup", R("Sr", "No Of Years", "Rate"), R("1", "9620", "2.5"))

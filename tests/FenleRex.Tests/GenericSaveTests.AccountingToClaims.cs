@@ -10,21 +10,21 @@ namespace FenleRex.Tests
     public partial class GenericSaveTests
     {
         /// <summary>A free Int32 key of a text column that holds numbers (above its highest number).</summary>
-        static int FreeNumberAccountingToClaims(string table, string column)
+        static int FreeNumber(string table, string column)
         {
             return Convert.ToInt32(Db.Scalar("select nvl(max(to_number(" + column + ")), 0) from " + table + " where " + column + " ~ '^[0-9]{1,9}$'"))
                 + new Random().Next(1000, 90000);
         }
 
         /// <summary>The document key a GLAS document's child rows carry (DocHeaderUtility.GetPKCols), then the row's own columns.</summary>
-        static string[] DocAccountingToClaims(string docNo, params string[] columns)
+        static string[] GlasDoc(string docNo, params string[] columns)
         {
             return new[] { "ORG_ID=1", "BRANCH_ID=1", "PRODUCT_CODE=1", "SUB_PRODUCT_CODE=1", "TAKAFUL_TYPE=F", "DOCUMENT_TYPE=P", "RECORD_TYPE=O",
                 "DOCUMENT_YEAR=2026", "ISSUE_COUNT=1", "ENDORSEMENT_NO=0", "APPLICATION_ID=1", "DOCUMENT_NO=" + docNo }.Concat(columns).ToArray();
         }
 
         /// <summary>Saves and gives a column of the record as the save left it (a number its hook set).</summary>
-        static string SaveGivingAccountingToClaims(HttpClient http, string expected, string childClass, string table, object options, string column, params string[] columns)
+        static string SaveGiving(HttpClient http, string expected, string childClass, string table, object options, string column, params string[] columns)
         {
             JObject data;
             Assert.Equal(expected, Send(http, "Save", childClass, table, columns, options, out data));
@@ -33,15 +33,15 @@ namespace FenleRex.Tests
         }
 
         /// <summary>An advice header of 14/12/2026 (fiscal year 2026) saved through its own class; gives its number.</summary>
-        static string AdviceAccountingToClaims(HttpClient http, string type, string amount)
+        static string SaveAdvice(HttpClient http, string type, string amount)
         {
-            return SaveGivingAccountingToClaims(http, "Record Saved Successfully", "DBServiceChildAdviceHeader", "GL_ADVICE_HEADER_T", new { datefields = "ADVICE_DATE" },
+            return SaveGiving(http, "Record Saved Successfully", "DBServiceChildAdviceHeader", "GL_ADVICE_HEADER_T", new { datefields = "ADVICE_DATE" },
                 "ADVICE_NO", "ORG_ID=1", "BRANCH_ID=1", "ADVICE_TYPE=" + type, "FISCAL_YEAR=2026", "ADVICE_NO=", "ADVICE_DATE=14/12/2026",
                 "ADVICE_AMOUNT=" + amount, "ADVICE_DESCRIPTION=Generic save");
         }
 
         /// <summary>An advice line (debit) with its offset account and subledger.</summary>
-        static string[] AdviceLineAccountingToClaims(string type, string no, string serial, string debit)
+        static string[] AdviceLine(string type, string no, string serial, string debit)
         {
             return new[] { "ORG_ID=1", "BRANCH_ID=1", "ADVICE_TYPE=" + type, "FISCAL_YEAR=2026", "ADVICE_NO=" + no, "DETAIL_SR_NO=" + serial,
                 "COA_CODE=1001", "ROW_DESCRIPTION=Premium", "DEBIT_BASE_CURR=" + debit, "CREDIT_BASE_CURR=0", "CURRENCY_CODE=PKR", "EXCHANGE_RATE=1",
@@ -49,9 +49,9 @@ namespace FenleRex.Tests
         }
 
         /// <summary>An advice type of the case's own, so that its advice numbers (per organisation, branch, type and year) are its own.</summary>
-        static string AdviceTypeAccountingToClaims() { return "T" + new Random().Next(1000, 9999); }
+        static string NewAdviceType() { return "T" + new Random().Next(1000, 9999); }
 
-        static void RemoveAdvicesAccountingToClaims(string type)
+        static void RemoveAdvices(string type)
         {
             Remove("GL_ADVICE_SUB_LEDGER_T", "ORG_ID", 1, "ADVICE_TYPE", type);
             Remove("GL_ADVICE_DETAIL_T", "ORG_ID", 1, "ADVICE_TYPE", type);
@@ -96,7 +96,7 @@ namespace FenleRex.Tests
             // A matrix detail takes a debit or a credit account, not both.
             yield return new Case("DBServiceChildAccountingMatrixDetail", http =>
             {
-                int matrix = FreeNumberAccountingToClaims("GL_ACCOUNT_MATRIX_DTL_T", "MATRIX_ID");
+                int matrix = FreeNumber("GL_ACCOUNT_MATRIX_DTL_T", "MATRIX_ID");
                 try
                 {
                     int id = SaveNumbered(http, "Record Saved Successfully", "DBServiceChildAccountingMatrixDetail", "GL_ACCOUNT_MATRIX_DTL_T", new { snofield = "MATRIX_DETAIL_ID" },
@@ -118,7 +118,7 @@ namespace FenleRex.Tests
             yield return new Case("DBServiceChildAccountingMatrixSetup", http =>
             {
                 // The seed's matrix ids are names, so the numbering (max + 1) can't run on them: the case gives a free number.
-                int matrix = FreeNumberAccountingToClaims("GL_ACCOUNT_MATRIX_HD_T", "MATRIX_ID"), detail = 0;
+                int matrix = FreeNumber("GL_ACCOUNT_MATRIX_HD_T", "MATRIX_ID"), detail = 0;
                 try
                 {
                     Assert.Equal("Record Saved Successfully", Save(http, "DBServiceChildAccountingMatrixSetup", "GL_ACCOUNT_MATRIX_HD_T", null,
@@ -147,33 +147,33 @@ namespace FenleRex.Tests
             // lines' total within the header's amount.
             yield return new Case("DBServiceChildAdviceDetail", http =>
             {
-                string type = AdviceTypeAccountingToClaims();
+                string type = NewAdviceType();
                 try
                 {
-                    string no = AdviceAccountingToClaims(http, type, "1000");
+                    string no = SaveAdvice(http, type, "1000");
                     int serial = SaveNumbered(http, "Record Saved Successfully", "DBServiceChildAdviceDetail", "GL_ADVICE_DETAIL_T", new { snofield = "DETAIL_SR_NO" },
-                        AdviceLineAccountingToClaims(type, no, "", "600"));
+                        AdviceLine(type, no, "", "600"));
                     Assert.Equal("600", Value("GL_ADVICE_DETAIL_T", "DEBIT_FOREIGN_CURR", "ORG_ID", 1, "ADVICE_TYPE", type, "ADVICE_NO", no, "DETAIL_SR_NO", serial));
                     Assert.Equal(1, Count("GL_ADVICE_SUB_LEDGER_T", "ORG_ID", 1, "ADVICE_TYPE", type, "ADVICE_NO", no, "COA_CODE", "2001", "SL_TYPE", "AG", "SL_CODE", "7",
                         "CREDIT_BASE_CURR", 600, "SL_SR_NO", 1));
                     Assert.Equal("Total Advice Detail Amount(1100) is greater than Advice Header Amount(1000)", Save(http, "DBServiceChildAdviceDetail", "GL_ADVICE_DETAIL_T",
-                        new { snofield = "DETAIL_SR_NO" }, AdviceLineAccountingToClaims(type, no, "", "500")));
+                        new { snofield = "DETAIL_SR_NO" }, AdviceLine(type, no, "", "500")));
                     Assert.Equal("Record Updated Successfully", Update(http, "DBServiceChildAdviceDetail", "GL_ADVICE_DETAIL_T",
                         "where ORG_ID=1 and ADVICE_TYPE='" + type + "' and ADVICE_NO='" + no + "' and DETAIL_SR_NO=" + serial, null,
-                        AdviceLineAccountingToClaims(type, no, serial.ToString(), "900")));
+                        AdviceLine(type, no, serial.ToString(), "900")));
                     Assert.Equal("900", Value("GL_ADVICE_DETAIL_T", "DEBIT_FOREIGN_CURR", "ORG_ID", 1, "ADVICE_TYPE", type, "ADVICE_NO", no, "DETAIL_SR_NO", serial));
                 }
-                finally { RemoveAdvicesAccountingToClaims(type); }
+                finally { RemoveAdvices(type); }
             });
 
             // An advice header takes its number from the number generation (ADVICE_NO: organisation, branch, type, year); its
             // date lies in its fiscal year.
             yield return new Case("DBServiceChildAdviceHeader", http =>
             {
-                string type = AdviceTypeAccountingToClaims();
+                string type = NewAdviceType();
                 try
                 {
-                    string no = AdviceAccountingToClaims(http, type, "1000");
+                    string no = SaveAdvice(http, type, "1000");
                     Assert.Equal("000001", no);
                     Assert.Equal(1, Count("GL_ADVICE_HEADER_T", "ORG_ID", 1, "BRANCH_ID", 1, "ADVICE_TYPE", type, "FISCAL_YEAR", "2026", "ADVICE_NO", no, "ADVICE_AMOUNT", 1000));
                     Assert.Equal("Fiscal Year and Advice date fiscal year are not same", Save(http, "DBServiceChildAdviceHeader", "GL_ADVICE_HEADER_T",
@@ -185,21 +185,21 @@ namespace FenleRex.Tests
                         "ADVICE_DESCRIPTION=Generic save"));
                     Assert.Equal("2000", Value("GL_ADVICE_HEADER_T", "ADVICE_AMOUNT", "ORG_ID", 1, "ADVICE_TYPE", type, "ADVICE_NO", no));
                 }
-                finally { RemoveAdvicesAccountingToClaims(type); }
+                finally { RemoveAdvices(type); }
             });
 
             // A copy of an advice (custom_field1: organisation, branch, type, year, number) gets a new number and the copied
             // advice's lines and subledger lines (AfterSave).
             yield return new Case("DBServiceChildAdviceInquiryCopy", http =>
             {
-                string type = AdviceTypeAccountingToClaims();
+                string type = NewAdviceType();
                 try
                 {
-                    string source = AdviceAccountingToClaims(http, type, "1000");
+                    string source = SaveAdvice(http, type, "1000");
                     SaveNumbered(http, "Record Saved Successfully", "DBServiceChildAdviceDetail", "GL_ADVICE_DETAIL_T", new { snofield = "DETAIL_SR_NO" },
-                        AdviceLineAccountingToClaims(type, source, "", "600"));
+                        AdviceLine(type, source, "", "600"));
                     var copy = new { datefields = "ADVICE_DATE", custom_field1 = "1,1," + type + ",2026," + source };
-                    string no = SaveGivingAccountingToClaims(http, "Record Saved Successfully", "DBServiceChildAdviceInquiryCopy", "GL_ADVICE_HEADER_T", copy,
+                    string no = SaveGiving(http, "Record Saved Successfully", "DBServiceChildAdviceInquiryCopy", "GL_ADVICE_HEADER_T", copy,
                         "ADVICE_NO", "ORG_ID=1", "BRANCH_ID=1", "ADVICE_TYPE=" + type, "FISCAL_YEAR=2026", "ADVICE_NO=", "ADVICE_DATE=15/12/2026",
                         "ADVICE_AMOUNT=1000", "ADVICE_DESCRIPTION=Copy");
                     Assert.Equal("000002", no);
@@ -209,26 +209,26 @@ namespace FenleRex.Tests
                         "ORG_ID=1", "BRANCH_ID=1", "ADVICE_TYPE=" + type, "FISCAL_YEAR=2027", "ADVICE_NO=", "ADVICE_DATE=15/12/2026", "ADVICE_AMOUNT=1000",
                         "ADVICE_DESCRIPTION=Copy"));
                 }
-                finally { RemoveAdvicesAccountingToClaims(type); }
+                finally { RemoveAdvices(type); }
             });
 
             // Age slabs of a document's benefit rates: AGE_FROM follows the slab below; a slab under a higher one is refused.
             yield return new Case("DBServiceChildAgeBenefits", http =>
             {
-                string doc = FreeNumberAccountingToClaims("GLAS_DOC_BENEFIT_RATES_T", "DOCUMENT_NO").ToString();
+                string doc = FreeNumber("GLAS_DOC_BENEFIT_RATES_T", "DOCUMENT_NO").ToString();
                 try
                 {
                     int first = SaveNumbered(http, "Record Saved Successfully", "DBServiceChildAgeBenefits", "GLAS_DOC_BENEFIT_RATES_T", new { snofield = "RATE_CODE" },
-                        DocAccountingToClaims(doc, "BENEFIT_CODE=1", "GENDER=M", "ACTIVE=Y", "RATE=1.5", "AGE_TO=30", "RATE_CODE="));
+                        GlasDoc(doc, "BENEFIT_CODE=1", "GENDER=M", "ACTIVE=Y", "RATE=1.5", "AGE_TO=30", "RATE_CODE="));
                     int second = SaveNumbered(http, "Record Saved Successfully", "DBServiceChildAgeBenefits", "GLAS_DOC_BENEFIT_RATES_T", new { snofield = "RATE_CODE" },
-                        DocAccountingToClaims(doc, "BENEFIT_CODE=1", "GENDER=M", "ACTIVE=Y", "RATE=2.5", "AGE_TO=50", "RATE_CODE="));
+                        GlasDoc(doc, "BENEFIT_CODE=1", "GENDER=M", "ACTIVE=Y", "RATE=2.5", "AGE_TO=50", "RATE_CODE="));
                     Assert.Equal("0", Value("GLAS_DOC_BENEFIT_RATES_T", "AGE_FROM", "ORG_ID", 1, "DOCUMENT_NO", doc, "RATE_CODE", first));
                     Assert.Equal("31", Value("GLAS_DOC_BENEFIT_RATES_T", "AGE_FROM", "ORG_ID", 1, "DOCUMENT_NO", doc, "RATE_CODE", second));
                     Assert.Equal("Bigger slab already exists", Save(http, "DBServiceChildAgeBenefits", "GLAS_DOC_BENEFIT_RATES_T", new { snofield = "RATE_CODE" },
-                        DocAccountingToClaims(doc, "BENEFIT_CODE=1", "GENDER=M", "ACTIVE=Y", "RATE=2", "AGE_TO=40", "RATE_CODE=")));
+                        GlasDoc(doc, "BENEFIT_CODE=1", "GENDER=M", "ACTIVE=Y", "RATE=2", "AGE_TO=40", "RATE_CODE=")));
                     Assert.Equal("Record Updated Successfully", Update(http, "DBServiceChildAgeBenefits", "GLAS_DOC_BENEFIT_RATES_T",
                         "where ORG_ID=1 and DOCUMENT_NO=" + doc + " and RATE_CODE=" + second, null,
-                        DocAccountingToClaims(doc, "BENEFIT_CODE=1", "GENDER=M", "ACTIVE=Y", "RATE=3", "AGE_TO=50", "RATE_CODE=" + second)));
+                        GlasDoc(doc, "BENEFIT_CODE=1", "GENDER=M", "ACTIVE=Y", "RATE=3", "AGE_TO=50", "RATE_CODE=" + second)));
                     Assert.Equal("3", Value("GLAS_DOC_BENEFIT_RATES_T", "RATE", "ORG_ID", 1, "DOCUMENT_NO", doc, "RATE_CODE", second));
                 }
                 finally { Remove("GLAS_DOC_BENEFIT_RATES_T", "ORG_ID", 1, "DOCUMENT_NO", doc); }
@@ -237,7 +237,7 @@ namespace FenleRex.Tests
             // Age slabs of a treaty benefit's rates, the same rules on the treaty's key.
             yield return new Case("DBServiceChildAgeSlab", http =>
             {
-                string treaty = FreeNumberAccountingToClaims("GLAS_TREATY_BENEFIT_RATES_T", "TREATY_CODE").ToString();
+                string treaty = FreeNumber("GLAS_TREATY_BENEFIT_RATES_T", "TREATY_CODE").ToString();
                 Func<string, string, string[]> slab = (age, rate) => new[] { "ORG_ID=1", "TREATY_CODE=" + treaty, "TREATY_DETAIL_CODE=1", "BENEFIT_CODE=1",
                     "GENDER=M", "SMOKER_TYPE=N", "ACTIVE=Y", "RATE=" + rate, "AGE_TO=" + age, "RATE_CODE=" };
                 try
@@ -264,7 +264,7 @@ namespace FenleRex.Tests
             // An agent's authority rewrites the agent's plan mapping (custom_field1) on save and update, and drops it on delete.
             yield return new Case("DBServiceChildAgentAuthority", http =>
             {
-                string user = FreeNumberAccountingToClaims("AGENT_AUTHORITY_T", "USER_ID").ToString();
+                string user = FreeNumber("AGENT_AUTHORITY_T", "USER_ID").ToString();
                 string where = "where ORG_ID=1 and USER_ID=" + user + " and BRANCH_ID=1";
                 try
                 {
@@ -292,8 +292,8 @@ namespace FenleRex.Tests
             // deleting the primary drops them.
             yield return new Case("DBServiceChildAgentComission", http =>
             {
-                string doc = FreeNumberAccountingToClaims("GLAS_DOC_AGENT_T", "DOCUMENT_NO").ToString();
-                int first = FreeNumberAccountingToClaims("AM_AGENT_DESIGNATION_T", "AGENT_ID");
+                string doc = FreeNumber("GLAS_DOC_AGENT_T", "DOCUMENT_NO").ToString();
+                int first = FreeNumber("AM_AGENT_DESIGNATION_T", "AGENT_ID");
                 string agent = first.ToString(), supervisor = (first + 1).ToString(), head = (first + 2).ToString();
                 Func<string, string, string[]> row = (code, rate) => new[] { "ORG_ID=1", "BRANCH_ID=1", "PRODUCT_CODE=1", "SUB_PRODUCT_CODE=808001",
                     "TAKAFUL_TYPE=F", "DOCUMENT_TYPE=P", "RECORD_TYPE=O", "DOCUMENT_YEAR=2026", "ISSUE_COUNT=1", "ENDORSEMENT_NO=0", "APPLICATION_ID=1",
@@ -414,7 +414,7 @@ namespace FenleRex.Tests
             // An alteration comment names its document by the ILAS key; a key without the takaful type is refused.
             yield return new Case("DBServiceChildAlterationComments", http =>
             {
-                string doc = FreeNumberAccountingToClaims("IL_DOC_ALT_COMMENTS_T", "DOCUMENT_NO").ToString();
+                string doc = FreeNumber("IL_DOC_ALT_COMMENTS_T", "DOCUMENT_NO").ToString();
                 Func<string, string, string[]> comment = (type, text) => new[] { "ORG_ID=1", "BRANCH_ID=1", "MAIN_PRODUCT_CODE=1", "SUB_PRODUCT_CODE=1",
                     "TAKAFUL_TYPE=" + type, "DOCUMENT_TYPE=P", "RECORD_TYPE=O", "DOCUMENT_YEAR=2026", "ISSUE_COUNT=1", "ENDORSEMENT_NO=0", "APPLICATION_ID=1",
                     "DOCUMENT_NO=" + doc, "SERIAL_NO=", "COMMENTS=" + text };
@@ -436,7 +436,7 @@ namespace FenleRex.Tests
             // An alteration type maps to a matrix once.
             yield return new Case("DBServiceChildAlterationTypesMatrixMapping", http =>
             {
-                string matrix = FreeNumberAccountingToClaims("GL_ALT_TYPE_MATRIX_MAP_T", "MATRIX_ID").ToString();
+                string matrix = FreeNumber("GL_ALT_TYPE_MATRIX_MAP_T", "MATRIX_ID").ToString();
                 try
                 {
                     Assert.Equal("Record Saved Successfully", Save(http, "DBServiceChildAlterationTypesMatrixMapping", "GL_ALT_TYPE_MATRIX_MAP_T", null,
@@ -451,7 +451,7 @@ namespace FenleRex.Tests
             // One line of business per application.
             yield return new Case("DBServiceChildApplicationLOBMapping", http =>
             {
-                string app = FreeNumberAccountingToClaims("SM_APPLICATION_LOB_MAP_T", "APPLICATION_ID").ToString();
+                string app = FreeNumber("SM_APPLICATION_LOB_MAP_T", "APPLICATION_ID").ToString();
                 try
                 {
                     Assert.Equal("Record Saved Successfully", Save(http, "DBServiceChildApplicationLOBMapping", "SM_APPLICATION_LOB_MAP_T", null,
@@ -581,7 +581,7 @@ namespace FenleRex.Tests
             // Sum-insured slabs of a treaty benefit's requirements: SUM_INSURED_FROM is the slab below's top.
             yield return new Case("DBServiceChildBenefitRequirements", http =>
             {
-                string treaty = FreeNumberAccountingToClaims("GLAS_TREATY_BEN_REQ_MAP_T", "TREATY_CODE").ToString();
+                string treaty = FreeNumber("GLAS_TREATY_BEN_REQ_MAP_T", "TREATY_CODE").ToString();
                 Func<string, string[]> slab = to => new[] { "ORG_ID=1", "TREATY_CODE=" + treaty, "TREATY_DETAIL_CODE=1", "BENEFIT_CODE=1",
                     "UNDWT_BASIS=M", "SUM_INSURED_TO=" + to, "HD_CODE=" };
                 try
@@ -603,7 +603,7 @@ namespace FenleRex.Tests
             // Age slabs inside a sum-insured slab and underwriting code: AGE_FROM is one past the slab below's top (1 for the first).
             yield return new Case("DBServiceChildBenefitRequirementsAgeWise", http =>
             {
-                string treaty = FreeNumberAccountingToClaims("GLAS_TREATY_BEN_REQ_DTL_MAP_T", "TREATY_CODE").ToString();
+                string treaty = FreeNumber("GLAS_TREATY_BEN_REQ_DTL_MAP_T", "TREATY_CODE").ToString();
                 Func<string, string[]> slab = age => new[] { "ORG_ID=1", "TREATY_CODE=" + treaty, "TREATY_DETAIL_CODE=1", "BENEFIT_CODE=1",
                     "HD_CODE=1", "UW_CODE=1", "ACTIVE=Y", "AGE_TO=" + age, "DTL_CODE=" };
                 try
@@ -634,7 +634,7 @@ namespace FenleRex.Tests
             // One death benefit per application.
             yield return new Case("DBServiceChildBenefitSetup", http =>
             {
-                string app = FreeNumberAccountingToClaims("BENEFIT_TYPE_T", "APPLICATION_ID").ToString();
+                string app = FreeNumber("BENEFIT_TYPE_T", "APPLICATION_ID").ToString();
                 Func<string, string[]> type = code => new[] { "ORG_ID=1", "APPLICATION_ID=" + app, "BENEFIT_TYPE_CODE=" + code, "BENEFIT_TYPE_TITLE=Death",
                     "DEATH_BENEFIT=Y", "ACTIVE=Y" };
                 try

@@ -7,21 +7,21 @@ namespace FenleRex.Tests
     public partial class GenericSaveTests
     {
         /// <summary>The policy document's key columns (DocHeaderUtility.GetPKCols) of a document of its own, then the others.</summary>
-        static string[] DocClaimsToGroupHealth(string docNo, params string[] columns)
+        static string[] PolicyDoc(string docNo, params string[] columns)
         {
             return new[] { "ORG_ID=1", "BRANCH_ID=1", "PRODUCT_CODE=1", "SUB_PRODUCT_CODE=1", "TAKAFUL_TYPE=G", "DOCUMENT_TYPE=P", "RECORD_TYPE=O",
                 "DOCUMENT_YEAR=2026", "ISSUE_COUNT=1", "ENDORSEMENT_NO=0", "APPLICATION_ID=1", "DOCUMENT_NO=" + docNo }.Concat(columns).ToArray();
         }
 
         /// <summary>A claim's key columns (organisation 1, branch 1, sub product 1), then the others.</summary>
-        static string[] ClaimClaimsToGroupHealth(string claimNo, params string[] columns)
+        static string[] Claim(string claimNo, params string[] columns)
         {
             return new[] { "ORG_ID=1", "BRANCH_ID=1", "SUB_PRODUCT_CODE=1", "CLAIM_NO=" + claimNo }.Concat(columns).ToArray();
         }
 
         /// <summary>Takes a template's entry out of organisation 1's other-language templates (the file the e-mail template
         /// hooks write, in the folder of the reserve word URDU_UPLOAD_PATH), so a later template of the same number finds none.</summary>
-        static void RemoveUrduClaimsToGroupHealth(int templateId)
+        static void RemoveUrduTemplate(int templateId)
         {
             string path = System.IO.Path.Combine(Db.Scalar("select config_value from sm_application_config_t where config_name = 'URDU_UPLOAD_PATH'"), "1", "EmailTemplates.json");
             if (!System.IO.File.Exists(path)) return;
@@ -57,7 +57,7 @@ namespace FenleRex.Tests
                 try
                 {
                     Assert.Equal("Record Saved Successfully", Save(http, "DBServiceChildClaimCommitteDecision", "TK_CLAIM_COMMITTE_DECISION_T", new { datefields = "DECISION_DATE" },
-                        ClaimClaimsToGroupHealth(claim, "APPLICATION_ID=1", "CLAIM_YEAR=2026", "BENEFIT_CODE=1", "ASSESSMENT_ID=1", "C_DECISION_ID=1",
+                        Claim(claim, "APPLICATION_ID=1", "CLAIM_YEAR=2026", "BENEFIT_CODE=1", "ASSESSMENT_ID=1", "C_DECISION_ID=1",
                             "DECISION_STATUS=P", "DECISION_VALUE=700", "DECISION_DATE=02/01/2026")));
                     Assert.Equal(1, Count("TK_CLAIM_COMMITTE_DECISION_T", "CLAIM_NO", claim, "C_DECISION_ID", "1", "DECISION_STATUS", "P", "CREATED_BY", "admin"));
                     Assert.Equal("Record Updated Successfully", Update(http, "DBServiceChildClaimCommitteDecision", "TK_CLAIM_COMMITTE_DECISION_T",
@@ -75,26 +75,26 @@ namespace FenleRex.Tests
                 try
                 {
                     reserve = SaveNumbered(http, "Record Saved Successfully", "DBServiceChildClaimReserve", "TK_CLAIM_RESERVE_T", new { snofield = "RESERVE_ID" },
-                        ClaimClaimsToGroupHealth(claim, "APPLICATION_ID=1", "RESERVE_ID=", "BENEFIT_CODE=1", "ASSESSMENT_ID=1", "RESERVE_AMOUNT=1000"));
+                        Claim(claim, "APPLICATION_ID=1", "RESERVE_ID=", "BENEFIT_CODE=1", "ASSESSMENT_ID=1", "RESERVE_AMOUNT=1000"));
                     Assert.Equal("Record Saved Successfully", Save(http, "DBServiceChildClaimDistReserve", "TK_CLAIM_RESERVE_BEN_DIST_T", null,
-                        ClaimClaimsToGroupHealth(claim, "APPLICATION_ID=1", "RESERVE_ID=" + reserve, "RESERVE_DIST_ID=3", "BENEFIT_CODE=1", "BENEFIT_AMOUNT=600")));
+                        Claim(claim, "APPLICATION_ID=1", "RESERVE_ID=" + reserve, "RESERVE_DIST_ID=3", "BENEFIT_CODE=1", "BENEFIT_AMOUNT=600")));
                     Assert.Equal(1, Count("TK_CLAIM_RESERVE_BEN_DIST_T", "CLAIM_NO", claim, "RESERVE_DIST_ID", 3, "BENEFIT_AMOUNT", 600));
                     Assert.Equal("Cannot Save because the Entered Benefit Amount and the Sum of Previously Saved Benefit Amount is greater than the Reserve Amount.",
                         Save(http, "DBServiceChildClaimDistReserve", "TK_CLAIM_RESERVE_BEN_DIST_T", null,
-                            ClaimClaimsToGroupHealth(claim, "APPLICATION_ID=1", "RESERVE_ID=" + reserve, "RESERVE_DIST_ID=4", "BENEFIT_CODE=2", "BENEFIT_AMOUNT=500")));
+                            Claim(claim, "APPLICATION_ID=1", "RESERVE_ID=" + reserve, "RESERVE_DIST_ID=4", "BENEFIT_CODE=2", "BENEFIT_AMOUNT=500")));
                     Assert.Equal("Record Updated Successfully", Update(http, "DBServiceChildClaimDistReserve", "TK_CLAIM_RESERVE_BEN_DIST_T",
                         "where ORG_ID=1 and CLAIM_NO=" + claim + " and RESERVE_DIST_ID=3", null,
-                        ClaimClaimsToGroupHealth(claim, "RESERVE_ID=" + reserve, "BENEFIT_CODE=1", "BENEFIT_AMOUNT=300")));
+                        Claim(claim, "RESERVE_ID=" + reserve, "BENEFIT_CODE=1", "BENEFIT_AMOUNT=300")));
                     Assert.Equal("300", Value("TK_CLAIM_RESERVE_BEN_DIST_T", "BENEFIT_AMOUNT", "CLAIM_NO", claim, "RESERVE_DIST_ID", 3));
                     // raising the stored row counts its new amount only (900 in all is within the reserve of 1000)
                     Assert.Equal("Record Updated Successfully", Update(http, "DBServiceChildClaimDistReserve", "TK_CLAIM_RESERVE_BEN_DIST_T",
                         "where ORG_ID=1 and CLAIM_NO=" + claim + " and RESERVE_DIST_ID=3", null,
-                        ClaimClaimsToGroupHealth(claim, "RESERVE_ID=" + reserve, "BENEFIT_CODE=1", "BENEFIT_AMOUNT=900")));
+                        Claim(claim, "RESERVE_ID=" + reserve, "BENEFIT_CODE=1", "BENEFIT_AMOUNT=900")));
                     Assert.Equal("900", Value("TK_CLAIM_RESERVE_BEN_DIST_T", "BENEFIT_AMOUNT", "CLAIM_NO", claim, "RESERVE_DIST_ID", 3));
                     // a new row of the same benefit still counts the stored 900
                     Assert.Equal("Cannot Save because the Entered Benefit Amount and the Sum of Previously Saved Benefit Amount is greater than the Reserve Amount.",
                         Save(http, "DBServiceChildClaimDistReserve", "TK_CLAIM_RESERVE_BEN_DIST_T", null,
-                            ClaimClaimsToGroupHealth(claim, "APPLICATION_ID=1", "RESERVE_ID=" + reserve, "RESERVE_DIST_ID=5", "BENEFIT_CODE=1", "BENEFIT_AMOUNT=200")));
+                            Claim(claim, "APPLICATION_ID=1", "RESERVE_ID=" + reserve, "RESERVE_DIST_ID=5", "BENEFIT_CODE=1", "BENEFIT_AMOUNT=200")));
                 }
                 finally
                 {
@@ -111,14 +111,14 @@ namespace FenleRex.Tests
                 try
                 {
                     Assert.Equal("Record Saved Successfully", Save(http, "DBServiceChildClaimSettlement", "TK_CLAIM_SETTLEMENT_T", null,
-                        ClaimClaimsToGroupHealth(claim, "APPLICATION_ID=1", "CLAIM_YEAR=2026", "SETTLEMENT_ID=1", "BENEFIT_CODE=1", "ASSESSMENT_ID=1", "SETTLEMENT_AMOUNT=0")));
+                        Claim(claim, "APPLICATION_ID=1", "CLAIM_YEAR=2026", "SETTLEMENT_ID=1", "BENEFIT_CODE=1", "ASSESSMENT_ID=1", "SETTLEMENT_AMOUNT=0")));
                     foreach (var b in new[] { "1=250", "2=100" })
                         Assert.Equal("Record Saved Successfully", Save(http, "DBServiceChildClaimDistSettlement", "TK_CLAIM_SETT_BNF_DIST_T", null,
-                            ClaimClaimsToGroupHealth(claim, "SETTLEMENT_ID=1", "BENEFIT_CODE=" + b.Split('=')[0], "BENEFIT_AMOUNT=" + b.Split('=')[1])));
+                            Claim(claim, "SETTLEMENT_ID=1", "BENEFIT_CODE=" + b.Split('=')[0], "BENEFIT_AMOUNT=" + b.Split('=')[1])));
                     Assert.Equal("350", Value("TK_CLAIM_SETTLEMENT_T", "SETTLEMENT_AMOUNT", "CLAIM_NO", claim, "SETTLEMENT_ID", 1));
                     Assert.Equal("Record Updated Successfully", Update(http, "DBServiceChildClaimDistSettlement", "TK_CLAIM_SETT_BNF_DIST_T",
                         "where ORG_ID=1 and CLAIM_NO=" + claim + " and SETTLEMENT_ID=1 and BENEFIT_CODE=2", null,
-                        ClaimClaimsToGroupHealth(claim, "SETTLEMENT_ID=1", "BENEFIT_CODE=2", "BENEFIT_AMOUNT=150")));
+                        Claim(claim, "SETTLEMENT_ID=1", "BENEFIT_CODE=2", "BENEFIT_AMOUNT=150")));
                     Assert.Equal("400", Value("TK_CLAIM_SETTLEMENT_T", "SETTLEMENT_AMOUNT", "CLAIM_NO", claim, "SETTLEMENT_ID", 1));
                 }
                 finally
@@ -172,7 +172,7 @@ namespace FenleRex.Tests
                 try
                 {
                     reserve = SaveNumbered(http, "Record Saved Successfully", "DBServiceChildClaimReserve", "TK_CLAIM_RESERVE_T", new { snofield = "RESERVE_ID" },
-                        ClaimClaimsToGroupHealth(claim, "APPLICATION_ID=1", "RESERVE_ID=", "BENEFIT_CODE=1", "ASSESSMENT_ID=1", "RESERVE_AMOUNT=1000"));
+                        Claim(claim, "APPLICATION_ID=1", "RESERVE_ID=", "BENEFIT_CODE=1", "ASSESSMENT_ID=1", "RESERVE_AMOUNT=1000"));
                     Assert.Equal(1, Count("TK_CLAIM_RESERVE_T", "CLAIM_NO", claim, "RESERVE_ID", reserve, "RESERVE_AMOUNT", 1000));
                     Assert.Equal(1, Count("TK_CLAIM_RESERVE_BEN_DIST_T", "CLAIM_NO", claim, "RESERVE_ID", reserve, "BENEFIT_CODE", 1, "BENEFIT_AMOUNT", 0, "APPLICATION_ID", "1"));
                     Assert.Equal(1, Count("TK_CLAIM_RESERVE_BEN_DIST_T", "CLAIM_NO", claim, "RESERVE_ID", reserve, "BENEFIT_CODE", 2, "BENEFIT_AMOUNT", 0, "APPLICATION_ID", "1"));
@@ -181,10 +181,10 @@ namespace FenleRex.Tests
                     Assert.Equal(1, Count("TK_CLAIM_RESERVE_BEN_DIST_T", "CLAIM_NO", claim, "RESERVE_ID", reserve, "BENEFIT_CODE", 2, "RESERVE_DIST_ID", 2));
                     Assert.Equal("The sum of entered Reserve Amount and Previously saved Reserve amount is greateer than the Benefit Claim Amount.",
                         Save(http, "DBServiceChildClaimReserve", "TK_CLAIM_RESERVE_T", new { snofield = "RESERVE_ID" },
-                            ClaimClaimsToGroupHealth(claim, "APPLICATION_ID=1", "RESERVE_ID=", "BENEFIT_CODE=1", "ASSESSMENT_ID=1", "RESERVE_AMOUNT=600")));
+                            Claim(claim, "APPLICATION_ID=1", "RESERVE_ID=", "BENEFIT_CODE=1", "ASSESSMENT_ID=1", "RESERVE_AMOUNT=600")));
                     Assert.Equal("Record Updated Successfully", Update(http, "DBServiceChildClaimReserve", "TK_CLAIM_RESERVE_T",
                         "where ORG_ID=1 and CLAIM_NO=" + claim + " and RESERVE_ID=" + reserve, null,
-                        ClaimClaimsToGroupHealth(claim, "RESERVE_ID=" + reserve, "BENEFIT_CODE=1", "ASSESSMENT_ID=1", "RESERVE_AMOUNT=1200")));
+                        Claim(claim, "RESERVE_ID=" + reserve, "BENEFIT_CODE=1", "ASSESSMENT_ID=1", "RESERVE_AMOUNT=1200")));
                     Assert.Equal("1200", Value("TK_CLAIM_RESERVE_T", "RESERVE_AMOUNT", "CLAIM_NO", claim, "RESERVE_ID", reserve));
                 }
                 finally
@@ -201,14 +201,14 @@ namespace FenleRex.Tests
                 try
                 {
                     Assert.Equal("Record Saved Successfully", Save(http, "DBServiceChildClaimSettlement", "TK_CLAIM_SETTLEMENT_T", null,
-                        ClaimClaimsToGroupHealth(claim, "APPLICATION_ID=1", "CLAIM_YEAR=2026", "SETTLEMENT_ID=1", "BENEFIT_CODE=1", "ASSESSMENT_ID=1", "SETTLEMENT_AMOUNT=500")));
+                        Claim(claim, "APPLICATION_ID=1", "CLAIM_YEAR=2026", "SETTLEMENT_ID=1", "BENEFIT_CODE=1", "ASSESSMENT_ID=1", "SETTLEMENT_AMOUNT=500")));
                     Assert.Equal(1, Count("TK_CLAIM_SETTLEMENT_T", "CLAIM_NO", claim, "SETTLEMENT_ID", 1, "SETTLEMENT_AMOUNT", 500));
                     Assert.Equal("Settlement Amount or Sum of All Settlement Amounts must be less than approved assessment Amount",
                         Save(http, "DBServiceChildClaimSettlement", "TK_CLAIM_SETTLEMENT_T", null,
-                            ClaimClaimsToGroupHealth(claim, "APPLICATION_ID=1", "CLAIM_YEAR=2026", "SETTLEMENT_ID=2", "BENEFIT_CODE=1", "ASSESSMENT_ID=1", "SETTLEMENT_AMOUNT=400")));
+                            Claim(claim, "APPLICATION_ID=1", "CLAIM_YEAR=2026", "SETTLEMENT_ID=2", "BENEFIT_CODE=1", "ASSESSMENT_ID=1", "SETTLEMENT_AMOUNT=400")));
                     Assert.Equal("Record Updated Successfully", Update(http, "DBServiceChildClaimSettlement", "TK_CLAIM_SETTLEMENT_T",
                         "where ORG_ID=1 and CLAIM_NO=" + claim + " and SETTLEMENT_ID=1", null,
-                        ClaimClaimsToGroupHealth(claim, "APPLICATION_ID=1", "CLAIM_YEAR=2026", "SETTLEMENT_ID=1", "BENEFIT_CODE=1", "ASSESSMENT_ID=1", "SETTLEMENT_AMOUNT=700")));
+                        Claim(claim, "APPLICATION_ID=1", "CLAIM_YEAR=2026", "SETTLEMENT_ID=1", "BENEFIT_CODE=1", "ASSESSMENT_ID=1", "SETTLEMENT_AMOUNT=700")));
                     Assert.Equal("700", Value("TK_CLAIM_SETTLEMENT_T", "SETTLEMENT_AMOUNT", "CLAIM_NO", claim, "SETTLEMENT_ID", 1));
                 }
                 finally
@@ -317,9 +317,9 @@ namespace FenleRex.Tests
                     string doc = Unique("GS");
                     try
                     {
-                        Assert.Equal("Record Saved Successfully", Save(http, m[0], m[1], null, DocClaimsToGroupHealth(doc, new[] { m[2], m[3] }.Where(c => c != "").ToArray())));
+                        Assert.Equal("Record Saved Successfully", Save(http, m[0], m[1], null, PolicyDoc(doc, new[] { m[2], m[3] }.Where(c => c != "").ToArray())));
                         Assert.Equal(1, Count(m[1], "ORG_ID", 1, "DOCUMENT_NO", doc, m[2].Split('=')[0], m[2].Split('=')[1]));
-                        Assert.Equal(m[4], Save(http, m[0], m[1], null, DocClaimsToGroupHealth(doc, new[] { m[2], m[3] }.Where(c => c != "").ToArray())));
+                        Assert.Equal(m[4], Save(http, m[0], m[1], null, PolicyDoc(doc, new[] { m[2], m[3] }.Where(c => c != "").ToArray())));
                     }
                     finally { Remove(m[1], "ORG_ID", 1, "DOCUMENT_NO", doc); }
                 });
@@ -405,7 +405,7 @@ namespace FenleRex.Tests
                 finally
                 {
                     Remove("EMAIL_TEMPLATES_T", "ORG_ID", 1, "TEMPLATE_ID", id);
-                    RemoveUrduClaimsToGroupHealth(id);
+                    RemoveUrduTemplate(id);
                 }
             });
 
@@ -567,10 +567,10 @@ namespace FenleRex.Tests
                 try
                 {
                     Assert.Equal("Record Saved Successfully", Save(http, "DBServiceChildGHBenExclusion", "GHAS_DOC_BEN_EXCLUSION_T", null,
-                        DocClaimsToGroupHealth(doc, "PLAN_CODE=1", "GH_BENEFIT_CODE=1", "EXCLUSION_CODE=E1")));
+                        PolicyDoc(doc, "PLAN_CODE=1", "GH_BENEFIT_CODE=1", "EXCLUSION_CODE=E1")));
                     Assert.Equal(1, Count("GHAS_DOC_BEN_EXCLUSION_T", "DOCUMENT_NO", doc, "EXCLUSION_CODE", "E1"));
                     Assert.Equal("This Exclusion already exists.", Save(http, "DBServiceChildGHBenExclusion", "GHAS_DOC_BEN_EXCLUSION_T", null,
-                        DocClaimsToGroupHealth(doc, "PLAN_CODE=1", "GH_BENEFIT_CODE=1", "EXCLUSION_CODE=E1")));
+                        PolicyDoc(doc, "PLAN_CODE=1", "GH_BENEFIT_CODE=1", "EXCLUSION_CODE=E1")));
                 }
                 finally { Remove("GHAS_DOC_BEN_EXCLUSION_T", "ORG_ID", 1, "DOCUMENT_NO", doc); }
             });
@@ -582,21 +582,21 @@ namespace FenleRex.Tests
                 try
                 {
                     Assert.Equal("Record Saved Successfully", Save(http, "DBServiceChildGHBenefits", "GHAS_DOC_BENEFIT_T", null,
-                        DocClaimsToGroupHealth(doc, "PLAN_CODE=1", "GH_BENEFIT_CODE=1", "WAKALA_PERCENTAGE=10", "COMMISSION_PERCENTAGE=5")));
+                        PolicyDoc(doc, "PLAN_CODE=1", "GH_BENEFIT_CODE=1", "WAKALA_PERCENTAGE=10", "COMMISSION_PERCENTAGE=5")));
                     var band = new[] { "PLAN_CODE=1", "GH_BENEFIT_CODE=1", "DETAIL_CODE=", "RELATION=1", "GENDER=M", "AGE_FROM=", "BEN_CONTRIBUTION=1000",
                         "WAKALA_AMOUNT=", "COMMISSION_AMOUNT=", "GROSS_CONTRIBUTION_AMOUNT=" };
                     int first = SaveNumbered(http, "Record Saved Successfully", "DBServiceChildGHBenefitContribution", "GHAS_BENEFIT_CONTRIBUTION_T", new { snofield = "DETAIL_CODE" },
-                        DocClaimsToGroupHealth(doc, band.Concat(new[] { "AGE_TO=30" }).ToArray()));
+                        PolicyDoc(doc, band.Concat(new[] { "AGE_TO=30" }).ToArray()));
                     int second = SaveNumbered(http, "Record Saved Successfully", "DBServiceChildGHBenefitContribution", "GHAS_BENEFIT_CONTRIBUTION_T", new { snofield = "DETAIL_CODE" },
-                        DocClaimsToGroupHealth(doc, band.Concat(new[] { "AGE_TO=60" }).ToArray()));
+                        PolicyDoc(doc, band.Concat(new[] { "AGE_TO=60" }).ToArray()));
                     Assert.Equal(1, Count("GHAS_BENEFIT_CONTRIBUTION_T", "DOCUMENT_NO", doc, "DETAIL_CODE", first, "AGE_FROM", 0,
                         "WAKALA_AMOUNT", 100, "GROSS_CONTRIBUTION_AMOUNT", 1100, "COMMISSION_AMOUNT", 55));
                     Assert.Equal("31", Value("GHAS_BENEFIT_CONTRIBUTION_T", "AGE_FROM", "DOCUMENT_NO", doc, "DETAIL_CODE", second));
                     Assert.Equal("Age band for this relation already exists.", Save(http, "DBServiceChildGHBenefitContribution", "GHAS_BENEFIT_CONTRIBUTION_T", new { snofield = "DETAIL_CODE" },
-                        DocClaimsToGroupHealth(doc, band.Concat(new[] { "AGE_TO=45" }).ToArray())));
+                        PolicyDoc(doc, band.Concat(new[] { "AGE_TO=45" }).ToArray())));
                     Assert.Equal("Record Updated Successfully", Update(http, "DBServiceChildGHBenefitContribution", "GHAS_BENEFIT_CONTRIBUTION_T",
                         "where ORG_ID=1 and DOCUMENT_NO=" + doc + " and DETAIL_CODE=" + first, null,
-                        DocClaimsToGroupHealth(doc, "PLAN_CODE=1", "GH_BENEFIT_CODE=1", "DETAIL_CODE=" + first, "RELATION=1", "GENDER=M", "AGE_TO=30", "BEN_CONTRIBUTION=2000",
+                        PolicyDoc(doc, "PLAN_CODE=1", "GH_BENEFIT_CODE=1", "DETAIL_CODE=" + first, "RELATION=1", "GENDER=M", "AGE_TO=30", "BEN_CONTRIBUTION=2000",
                             "WAKALA_AMOUNT=", "COMMISSION_AMOUNT=", "GROSS_CONTRIBUTION_AMOUNT=")));
                     Assert.Equal(1, Count("GHAS_BENEFIT_CONTRIBUTION_T", "DOCUMENT_NO", doc, "DETAIL_CODE", first, "WAKALA_AMOUNT", 200, "GROSS_CONTRIBUTION_AMOUNT", 2200, "COMMISSION_AMOUNT", 110));
                 }
@@ -613,13 +613,13 @@ namespace FenleRex.Tests
                 try
                 {
                     int id = SaveNumbered(http, "Record Saved Successfully", "DBServiceChildGHBenefitMaxAge", "GHAS_DOC_BEN_AGE_LIMIT_T", new { snofield = "DETAIL_CODE" },
-                        DocClaimsToGroupHealth(doc, "PLAN_CODE=1", "GH_BENEFIT_CODE=1", "DETAIL_CODE=", "RELATION=1", "MIN_AGE=18", "MAX_AGE=60"));
+                        PolicyDoc(doc, "PLAN_CODE=1", "GH_BENEFIT_CODE=1", "DETAIL_CODE=", "RELATION=1", "MIN_AGE=18", "MAX_AGE=60"));
                     Assert.Equal(1, Count("GHAS_DOC_BEN_AGE_LIMIT_T", "DOCUMENT_NO", doc, "DETAIL_CODE", id, "MAX_AGE", 60));
                     Assert.Equal("Relation already exists.", Save(http, "DBServiceChildGHBenefitMaxAge", "GHAS_DOC_BEN_AGE_LIMIT_T", new { snofield = "DETAIL_CODE" },
-                        DocClaimsToGroupHealth(doc, "PLAN_CODE=1", "GH_BENEFIT_CODE=1", "DETAIL_CODE=", "RELATION=1", "MIN_AGE=18", "MAX_AGE=65")));
+                        PolicyDoc(doc, "PLAN_CODE=1", "GH_BENEFIT_CODE=1", "DETAIL_CODE=", "RELATION=1", "MIN_AGE=18", "MAX_AGE=65")));
                     Assert.Equal("Record Updated Successfully", Update(http, "DBServiceChildGHBenefitMaxAge", "GHAS_DOC_BEN_AGE_LIMIT_T",
                         "where ORG_ID=1 and DOCUMENT_NO=" + doc + " and DETAIL_CODE=" + id, null,
-                        DocClaimsToGroupHealth(doc, "PLAN_CODE=1", "GH_BENEFIT_CODE=1", "DETAIL_CODE=" + id, "RELATION=1", "MIN_AGE=18", "MAX_AGE=65")));
+                        PolicyDoc(doc, "PLAN_CODE=1", "GH_BENEFIT_CODE=1", "DETAIL_CODE=" + id, "RELATION=1", "MIN_AGE=18", "MAX_AGE=65")));
                     Assert.Equal("65", Value("GHAS_DOC_BEN_AGE_LIMIT_T", "MAX_AGE", "DOCUMENT_NO", doc, "DETAIL_CODE", id));
                 }
                 finally { Remove("GHAS_DOC_BEN_AGE_LIMIT_T", "ORG_ID", 1, "DOCUMENT_NO", doc); }
@@ -633,19 +633,19 @@ namespace FenleRex.Tests
                 {
                     var benefit = new[] { "PLAN_CODE=1", "GH_BENEFIT_CODE=1", "PERIL_LIMIT=10000", "BENEFIT_LIMIT=5000", "COMMISSION_PERCENTAGE=5" };
                     Assert.Equal("Record Saved Successfully", Save(http, "DBServiceChildGHBenefits", "GHAS_DOC_BENEFIT_T", null,
-                        DocClaimsToGroupHealth(doc, benefit.Concat(new[] { "WAKALA_PERCENTAGE=10" }).ToArray())));
+                        PolicyDoc(doc, benefit.Concat(new[] { "WAKALA_PERCENTAGE=10" }).ToArray())));
                     Assert.Equal(1, Count("GHAS_DOC_BENEFIT_T", "DOCUMENT_NO", doc, "GH_BENEFIT_CODE", 1, "WAKALA_PERCENTAGE", 10));
                     Assert.Equal("Benefit already exist", Save(http, "DBServiceChildGHBenefits", "GHAS_DOC_BENEFIT_T", null,
-                        DocClaimsToGroupHealth(doc, benefit.Concat(new[] { "WAKALA_PERCENTAGE=10" }).ToArray())));
+                        PolicyDoc(doc, benefit.Concat(new[] { "WAKALA_PERCENTAGE=10" }).ToArray())));
                     int band = SaveNumbered(http, "Record Saved Successfully", "DBServiceChildGHBenefitContribution", "GHAS_BENEFIT_CONTRIBUTION_T", new { snofield = "DETAIL_CODE" },
-                        DocClaimsToGroupHealth(doc, "PLAN_CODE=1", "GH_BENEFIT_CODE=1", "DETAIL_CODE=", "RELATION=1", "GENDER=M", "AGE_FROM=", "AGE_TO=30", "BEN_CONTRIBUTION=1000",
+                        PolicyDoc(doc, "PLAN_CODE=1", "GH_BENEFIT_CODE=1", "DETAIL_CODE=", "RELATION=1", "GENDER=M", "AGE_FROM=", "AGE_TO=30", "BEN_CONTRIBUTION=1000",
                             "WAKALA_AMOUNT=", "COMMISSION_AMOUNT=", "GROSS_CONTRIBUTION_AMOUNT="));
                     Assert.Equal("Record Updated Successfully", Update(http, "DBServiceChildGHBenefits", "GHAS_DOC_BENEFIT_T",
                         "where ORG_ID=1 and DOCUMENT_NO=" + doc + " and PLAN_CODE=1 and GH_BENEFIT_CODE=1", null,
-                        DocClaimsToGroupHealth(doc, benefit.Concat(new[] { "WAKALA_PERCENTAGE=20" }).ToArray())));
+                        PolicyDoc(doc, benefit.Concat(new[] { "WAKALA_PERCENTAGE=20" }).ToArray())));
                     Assert.Equal(1, Count("GHAS_BENEFIT_CONTRIBUTION_T", "DOCUMENT_NO", doc, "DETAIL_CODE", band, "WAKALA_AMOUNT", 200, "GROSS_CONTRIBUTION_AMOUNT", 1200, "COMMISSION_AMOUNT", 60));
                     Assert.Equal("Record Deleted Successfully", Delete(http, "DBServiceChildGHBenefits", "GHAS_DOC_BENEFIT_T",
-                        "where ORG_ID=1 and DOCUMENT_NO=" + doc + " and PLAN_CODE=1 and GH_BENEFIT_CODE=1", DocClaimsToGroupHealth(doc, "PLAN_CODE=1", "GH_BENEFIT_CODE=1")));
+                        "where ORG_ID=1 and DOCUMENT_NO=" + doc + " and PLAN_CODE=1 and GH_BENEFIT_CODE=1", PolicyDoc(doc, "PLAN_CODE=1", "GH_BENEFIT_CODE=1")));
                     Assert.Equal(0, Count("GHAS_DOC_BENEFIT_T", "DOCUMENT_NO", doc));
                 }
                 finally

@@ -10,17 +10,17 @@ namespace FenleRex.Tests
     public partial class GenericSaveTests
     {
         /// <summary>The document key columns of the group documents' detail tables (DocHeaderUtility.GetPKCols), document docNo, then the rest.</summary>
-        static string[] GroupHealthToPersonalDoc(string docNo, params string[] rest)
+        static string[] GroupDoc(string docNo, params string[] rest)
         {
             return new[] { "ORG_ID=1", "BRANCH_ID=1", "PRODUCT_CODE=11", "SUB_PRODUCT_CODE=1101", "TAKAFUL_TYPE=G", "DOCUMENT_TYPE=P", "RECORD_TYPE=O",
                 "DOCUMENT_YEAR=2026", "ISSUE_COUNT=1", "ENDORSEMENT_NO=0", "APPLICATION_ID=11", "DOCUMENT_NO=" + docNo }.Concat(rest).ToArray();
         }
 
         /// <summary>A free Int32 value for a varchar key column whose values are numbers.</summary>
-        static int GroupHealthToPersonalKey() { return new Random().Next(600000000, 699999999); }
+        static int TextKeyIn600Millions() { return new Random().Next(600000000, 699999999); }
 
         /// <summary>The SETUP_ID of the payroll's 'Fiscal Year' parameter (seed 082).</summary>
-        static string GroupHealthToPersonalFiscalYear()
+        static string FiscalYearSetup()
         {
             return Value("GEN_PARAM_SETUPHD_T", "SETUP_ID", "ORG_ID", 1, "APPLICATION_ID", 22, "SETUP_NAME", "Fiscal Year");
         }
@@ -38,28 +38,28 @@ namespace FenleRex.Tests
                 try
                 {
                     Assert.Equal("Record Saved Successfully", Save(http, "DBServiceChildGHInsuredPerson", "GLAS_DOC_INSURED_ITEMS_T", new { custom_field1 = client.ToString() },
-                        ihas(GroupHealthToPersonalDoc(doc, "ITEM_NO=1", "RELATION_CODE=" + self, "PERSONAL_ID=" + emp, "FOLIO_NO=", "ITEM_BRANCH_ID=1",
+                        ihas(GroupDoc(doc, "ITEM_NO=1", "RELATION_CODE=" + self, "PERSONAL_ID=" + emp, "FOLIO_NO=", "ITEM_BRANCH_ID=1",
                             "GENDER=M", "MARITAL_STATUS=M", "CNIC_NO=4210112345671", "SUM_INSURED=100000", "ITEM_STATUS=N"))));
                     // BeforeSave numbers the self's folio within the document.
                     Assert.Equal("1", Value("GLAS_DOC_INSURED_ITEMS_T", "FOLIO_NO", "DOCUMENT_NO", doc, "ITEM_NO", 1));
                     string unit = Value("GLAS_CLIENT_BUS_UNIT_T", "BUS_UNIT_CODE", "CLIENT_CODE", client, "BUS_UNIT_DESC", "Individual Health");
                     Assert.Equal(unit, Value("GLAS_DOC_INSURED_ITEMS_T", "ITEM_BRANCH_ID", "DOCUMENT_NO", doc, "ITEM_NO", 1));
                     Assert.Equal("Self for Employee " + other + " not found.", Save(http, "DBServiceChildGHInsuredPerson", "GLAS_DOC_INSURED_ITEMS_T", new { custom_field1 = client.ToString() },
-                        ihas(GroupHealthToPersonalDoc(doc, "ITEM_NO=2", "RELATION_CODE=9", "PERSONAL_ID=" + other, "FOLIO_NO=", "ITEM_BRANCH_ID=1",
+                        ihas(GroupDoc(doc, "ITEM_NO=2", "RELATION_CODE=9", "PERSONAL_ID=" + other, "FOLIO_NO=", "ITEM_BRANCH_ID=1",
                             "GENDER=F", "MARITAL_STATUS=S", "CNIC_NO=4210112345672", "SUM_INSURED=50000", "ITEM_STATUS=N"))));
                     Assert.Equal("Record Updated Successfully", Update(http, "DBServiceChildGHInsuredPerson", "GLAS_DOC_INSURED_ITEMS_T",
                         "where DOCUMENT_NO=" + doc + " and ITEM_NO=1", new { custom_field1 = client.ToString() },
-                        ihas(GroupHealthToPersonalDoc(doc, "ITEM_NO=1", "RELATION_CODE=" + self, "PERSONAL_ID=" + emp, "ITEM_BRANCH_ID=1",
+                        ihas(GroupDoc(doc, "ITEM_NO=1", "RELATION_CODE=" + self, "PERSONAL_ID=" + emp, "ITEM_BRANCH_ID=1",
                             "GENDER=M", "MARITAL_STATUS=M", "CNIC_NO=4210112345671", "SUM_INSURED=200000", "ITEM_STATUS=N"))));
                     Assert.Equal(unit, Value("GLAS_DOC_INSURED_ITEMS_T", "ITEM_BRANCH_ID", "DOCUMENT_NO", doc, "ITEM_NO", 1));
                     Assert.Equal("200000", Value("GLAS_DOC_INSURED_ITEMS_T", "SUM_INSURED", "DOCUMENT_NO", doc, "ITEM_NO", 1));
                     Assert.Equal("Record Deleted Successfully", Delete(http, "DBServiceChildGHInsuredPerson", "GLAS_DOC_INSURED_ITEMS_T",
                         "where DOCUMENT_NO=" + doc + " and ITEM_NO=1",
-                        ihas(GroupHealthToPersonalDoc(doc, "ITEM_NO=1", "RELATION_CODE=" + self, "PERSONAL_ID=" + emp))));
+                        ihas(GroupDoc(doc, "ITEM_NO=1", "RELATION_CODE=" + self, "PERSONAL_ID=" + emp))));
                     Assert.Equal(0, Count("GLAS_DOC_INSURED_ITEMS_T", "DOCUMENT_NO", doc));
                     // An item of another application's document (11, not IHAS_APP_ID) gives its client no IHAS business unit.
                     Assert.Equal("Record Saved Successfully", Save(http, "DBServiceChildGHInsuredPerson", "GLAS_DOC_INSURED_ITEMS_T", new { custom_field1 = (client + 1).ToString() },
-                        GroupHealthToPersonalDoc(doc, "ITEM_NO=1", "RELATION_CODE=" + self, "PERSONAL_ID=" + emp, "FOLIO_NO=", "ITEM_BRANCH_ID=1",
+                        GroupDoc(doc, "ITEM_NO=1", "RELATION_CODE=" + self, "PERSONAL_ID=" + emp, "FOLIO_NO=", "ITEM_BRANCH_ID=1",
                             "GENDER=M", "MARITAL_STATUS=M", "CNIC_NO=4210112345671", "SUM_INSURED=100000", "ITEM_STATUS=N")));
                     Assert.Equal(0, Count("GLAS_CLIENT_BUS_UNIT_T", "CLIENT_CODE", client + 1));
                 }
@@ -77,17 +77,17 @@ namespace FenleRex.Tests
                 try
                 {
                     Assert.Equal("Record Saved Successfully", Save(http, "DBServiceChildGHSubBenefits", "GHAS_DOC_SUB_BENEFIT_MAP_T", null,
-                        GroupHealthToPersonalDoc(doc, "PLAN_CODE=1", "GH_BENEFIT_CODE=2", "SUB_BEN_CODE=3")));
+                        GroupDoc(doc, "PLAN_CODE=1", "GH_BENEFIT_CODE=2", "SUB_BEN_CODE=3")));
                     Assert.Equal(1, Count("GHAS_DOC_SUB_BENEFIT_MAP_T", "DOCUMENT_NO", doc, "SUB_BEN_CODE", 3));
                     Assert.Equal("Sub Benefit already exist", Save(http, "DBServiceChildGHSubBenefits", "GHAS_DOC_SUB_BENEFIT_MAP_T", null,
-                        GroupHealthToPersonalDoc(doc, "PLAN_CODE=1", "GH_BENEFIT_CODE=2", "SUB_BEN_CODE=3")));
+                        GroupDoc(doc, "PLAN_CODE=1", "GH_BENEFIT_CODE=2", "SUB_BEN_CODE=3")));
                 }
                 finally { Remove("GHAS_DOC_SUB_BENEFIT_MAP_T", "DOCUMENT_NO", doc); }
             });
 
             yield return new Case("DBServiceChildGLMoneyTransfer", http =>
             {
-                string id = GroupHealthToPersonalKey().ToString();
+                string id = TextKeyIn600Millions().ToString();
                 try
                 {
                     Assert.Equal("Record Saved Successfully", Save(http, "DBServiceChildGLMoneyTransfer", "TK_MONEY_TRANSFER_DETAIL_T", new { custom_field1 = "100" },
@@ -103,7 +103,7 @@ namespace FenleRex.Tests
 
             yield return new Case("DBServiceChildGeneralParameterSetup", http =>
             {
-                string setup = GroupHealthToPersonalFiscalYear(), name = Unique("Par"), abbr = Unique("A");
+                string setup = FiscalYearSetup(), name = Unique("Par"), abbr = Unique("A");
                 int code = FreeKey("GEN_PARAM_SETUP_DTL_T", "CODE"), second = code + 1;
                 try
                 {
@@ -180,7 +180,7 @@ namespace FenleRex.Tests
 
             yield return new Case("DBServiceChildILMoneyTransfer", http =>
             {
-                string id = GroupHealthToPersonalKey().ToString();
+                string id = TextKeyIn600Millions().ToString();
                 int detail = 0;
                 try
                 {
@@ -201,7 +201,7 @@ namespace FenleRex.Tests
 
             yield return new Case("DBServiceChildILMoneyTransferHeader", http =>
             {
-                string id = GroupHealthToPersonalKey().ToString();
+                string id = TextKeyIn600Millions().ToString();
                 try
                 {
                     Assert.Equal("Record Saved Successfully", Save(http, "DBServiceChildILMoneyTransferHeader", "IL_MONEY_TRANSFER_HEADER_T", null,
@@ -717,7 +717,7 @@ namespace FenleRex.Tests
 
             yield return new Case("DBServiceChildPayrollSetup", http =>
             {
-                string setup = GroupHealthToPersonalFiscalYear(), abbr = Unique("FY"), name = Unique("Cal");
+                string setup = FiscalYearSetup(), abbr = Unique("FY"), name = Unique("Cal");
                 int code = FreeKey("GEN_PARAM_SETUP_DTL_T", "CODE"), id = 0;
                 try
                 {

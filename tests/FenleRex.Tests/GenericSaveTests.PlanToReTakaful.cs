@@ -8,16 +8,16 @@ namespace FenleRex.Tests
     public partial class GenericSaveTests
     {
         /// <summary>A free Int32 value for a varchar key column whose values are numbers.</summary>
-        static int PlanToReTakafulKey() { return new Random().Next(700000000, 799999999); }
+        static int TextKeyIn700Millions() { return new Random().Next(700000000, 799999999); }
 
         /// <summary>The document key columns of the GHAS document detail tables (DocHeaderUtility.GetPKCols), document docNo.</summary>
-        static string[] PlanToReTakafulDocKey(string docNo)
+        static string[] GroupDocKey(string docNo)
         {
             return new[] { "ORG_ID=1", "BRANCH_ID=1", "PRODUCT_CODE=11", "SUB_PRODUCT_CODE=1101", "TAKAFUL_TYPE=G", "DOCUMENT_TYPE=P", "RECORD_TYPE=O",
                 "DOCUMENT_YEAR=2026", "ISSUE_COUNT=1", "ENDORSEMENT_NO=0", "APPLICATION_ID=11", "DOCUMENT_NO=" + docNo };
         }
 
-        static string[] PlanToReTakafulJoin(string[] a, params string[] b)
+        static string[] Join(string[] a, params string[] b)
         {
             var all = new List<string>(a);
             all.AddRange(b);
@@ -25,14 +25,14 @@ namespace FenleRex.Tests
         }
 
         /// <summary>The key columns of an individual life document's detail tables (DocHeaderUtilityILAS.GetPKColsArray): plan 13/1301's proposal docNo of 2026.</summary>
-        static string[] PlanToReTakafulIlKey(string docNo, string endorsement = "0")
+        static string[] IlKey(string docNo, string endorsement = "0")
         {
             return new[] { "ORG_ID=1", "BRANCH_ID=1", "MAIN_PRODUCT_CODE=13", "SUB_PRODUCT_CODE=1301", "TAKAFUL_TYPE=I", "DOCUMENT_TYPE=Q", "RECORD_TYPE=O",
                 "DOCUMENT_YEAR=2026", "ISSUE_COUNT=1", "ENDORSEMENT_NO=" + endorsement, "APPLICATION_ID=13", "DOCUMENT_NO=" + docNo };
         }
 
         /// <summary>A document number of the 6 digits the code numbers documents with, above the numbers the proposals take.</summary>
-        static string PlanToReTakafulDocNo() { return new Random().Next(900000, 989999).ToString(); }
+        static string DocNoAboveProposals() { return new Random().Next(900000, 989999).ToString(); }
 
         /// <summary>
         /// A proposal of plan 13/1301 made as the program makes one: an illustration saved and converted to a proposal
@@ -40,16 +40,16 @@ namespace FenleRex.Tests
         /// branch 2, whose proposals the code numbers apart from branch 1's (IL_PROPOSAL_NO runs per branch), so that its number
         /// is not one that the proposal tests of branch 1 take at the same time; Clean removes its rows by document number and branch.
         /// </summary>
-        sealed class PlanToReTakafulProposal
+        sealed class Proposal
         {
             static readonly Lazy<System.Net.Http.HttpClient> Client13 = new Lazy<System.Net.Http.HttpClient>(() => Host.PageClient(13));
             public string DocNo, RefNo, Master, Key, Client;
             public string[] Columns;
             readonly string cnic = "PRT-" + Guid.NewGuid().ToString("N").Substring(0, 10);
 
-            public static PlanToReTakafulProposal Make()
+            public static Proposal Make()
             {
-                var p = new PlanToReTakafulProposal();
+                var p = new Proposal();
                 try { p.Fill(); }
                 catch { p.Clean(); throw; }
                 return p;
@@ -149,7 +149,7 @@ namespace FenleRex.Tests
 
             yield return new Case("DBServiceChildPlanObjectiveMapping", http =>
             {
-                string plan = PlanToReTakafulKey().ToString();
+                string plan = TextKeyIn700Millions().ToString();
                 int id = 0;
                 try
                 {
@@ -190,10 +190,10 @@ namespace FenleRex.Tests
                 try
                 {
                     Assert.Equal("Record Saved Successfully", Save(http, "DBServiceChildPoolDist", "GHAS_DOC_POOL_DIST_T", null,
-                        PlanToReTakafulJoin(PlanToReTakafulDocKey(doc), "POOL_CODE=P1", "POOL_RELATION_CODE=2", "POOL_BENEFIT_LIMIT=100000")));
+                        Join(GroupDocKey(doc), "POOL_CODE=P1", "POOL_RELATION_CODE=2", "POOL_BENEFIT_LIMIT=100000")));
                     Assert.Equal("100000", Value("GHAS_DOC_POOL_DIST_T", "POOL_BENEFIT_LIMIT", "DOCUMENT_NO", doc, "POOL_CODE", "P1", "POOL_RELATION_CODE", 2));
                     Assert.Equal("The relation has already been mapped. Please select some other relation.", Save(http, "DBServiceChildPoolDist", "GHAS_DOC_POOL_DIST_T", null,
-                        PlanToReTakafulJoin(PlanToReTakafulDocKey(doc), "POOL_CODE=P1", "POOL_RELATION_CODE=2", "POOL_BENEFIT_LIMIT=5")));
+                        Join(GroupDocKey(doc), "POOL_CODE=P1", "POOL_RELATION_CODE=2", "POOL_BENEFIT_LIMIT=5")));
                     Assert.Equal(1, Count("GHAS_DOC_POOL_DIST_T", "DOCUMENT_NO", doc, "DOCUMENT_YEAR", "2026"));
                 }
                 finally { Remove("GHAS_DOC_POOL_DIST_T", "ORG_ID", 1, "DOCUMENT_YEAR", "2026", "DOCUMENT_NO", doc); }
@@ -205,10 +205,10 @@ namespace FenleRex.Tests
                 try
                 {
                     Assert.Equal("Record Saved Successfully", Save(http, "DBServiceChildPoolMaxAge", "GHAS_DOC_POOL_MAX_AGE_T", null,
-                        PlanToReTakafulJoin(PlanToReTakafulDocKey(doc), "POOL_CODE=P1", "RELATION=2", "GENDER=M", "MAX_AGE=65")));
+                        Join(GroupDocKey(doc), "POOL_CODE=P1", "RELATION=2", "GENDER=M", "MAX_AGE=65")));
                     Assert.Equal("65", Value("GHAS_DOC_POOL_MAX_AGE_T", "MAX_AGE", "DOCUMENT_NO", doc, "POOL_CODE", "P1", "RELATION", "2"));
                     Assert.Equal("The max age is already applied to this relation.", Save(http, "DBServiceChildPoolMaxAge", "GHAS_DOC_POOL_MAX_AGE_T", null,
-                        PlanToReTakafulJoin(PlanToReTakafulDocKey(doc), "POOL_CODE=P1", "RELATION=2", "GENDER=F", "MAX_AGE=70")));
+                        Join(GroupDocKey(doc), "POOL_CODE=P1", "RELATION=2", "GENDER=F", "MAX_AGE=70")));
                     Assert.Equal(1, Count("GHAS_DOC_POOL_MAX_AGE_T", "DOCUMENT_NO", doc, "DOCUMENT_YEAR", "2026"));
                 }
                 finally { Remove("GHAS_DOC_POOL_MAX_AGE_T", "ORG_ID", 1, "DOCUMENT_YEAR", "2026", "DOCUMENT_NO", doc); }
@@ -432,17 +432,17 @@ namespace FenleRex.Tests
 
             yield return new Case("DBServiceChildProposalEntryAttachment", http =>
             {
-                string doc = PlanToReTakafulDocNo();
+                string doc = DocNoAboveProposals();
                 try
                 {
                     int code = SaveNumbered(http, "Record Saved Successfully", "DBServiceChildProposalEntryAttachment", "IL_DOC_ATTACH_T", new { snofield = "ATTACHMENT_CODE" },
-                        PlanToReTakafulJoin(PlanToReTakafulIlKey(doc), "ATTACHMENT_CODE=", "ATTACHMENT_TYPE=1", "ATTACHMENT_DESC=CNIC copy", "FILE_PATH=Uploads/cnic.pdf"));
+                        Join(IlKey(doc), "ATTACHMENT_CODE=", "ATTACHMENT_TYPE=1", "ATTACHMENT_DESC=CNIC copy", "FILE_PATH=Uploads/cnic.pdf"));
                     Assert.Equal("Uploads/cnic.pdf", Value("IL_DOC_ATTACH_T", "FILE_PATH", "DOCUMENT_NO", doc, "ATTACHMENT_CODE", code));
                     Assert.Equal("Please Attach a File ", Save(http, "DBServiceChildProposalEntryAttachment", "IL_DOC_ATTACH_T", new { snofield = "ATTACHMENT_CODE" },
-                        PlanToReTakafulJoin(PlanToReTakafulIlKey(doc), "ATTACHMENT_CODE=", "ATTACHMENT_TYPE=1", "ATTACHMENT_DESC=No file", "FILE_PATH=")));
+                        Join(IlKey(doc), "ATTACHMENT_CODE=", "ATTACHMENT_TYPE=1", "ATTACHMENT_DESC=No file", "FILE_PATH=")));
                     Assert.Equal("Record Updated Successfully", Update(http, "DBServiceChildProposalEntryAttachment", "IL_DOC_ATTACH_T",
                         "where DOCUMENT_NO=" + doc + " and ATTACHMENT_CODE=" + code, null,
-                        PlanToReTakafulJoin(PlanToReTakafulIlKey(doc), "ATTACHMENT_CODE=" + code, "ATTACHMENT_TYPE=1", "ATTACHMENT_DESC=CNIC copy", "FILE_PATH=Uploads/cnic2.pdf")));
+                        Join(IlKey(doc), "ATTACHMENT_CODE=" + code, "ATTACHMENT_TYPE=1", "ATTACHMENT_DESC=CNIC copy", "FILE_PATH=Uploads/cnic2.pdf")));
                     Assert.Equal("Uploads/cnic2.pdf", Value("IL_DOC_ATTACH_T", "FILE_PATH", "DOCUMENT_NO", doc, "ATTACHMENT_CODE", code));
                     Assert.Equal(1, Count("IL_DOC_ATTACH_T", "DOCUMENT_NO", doc));
                 }
@@ -451,16 +451,16 @@ namespace FenleRex.Tests
 
             yield return new Case("DBServiceChildProposalInsuranceHistory", http =>
             {
-                string doc = PlanToReTakafulDocNo();
+                string doc = DocNoAboveProposals();
                 try
                 {
                     Assert.Equal("Record Saved Successfully", Save(http, "DBServiceChildProposalInsuranceHistory", "INSURANCE_HISTORY_T", null,
-                        PlanToReTakafulJoin(PlanToReTakafulIlKey(doc), "CLIENT_CODE=77", "QUESTION_1_STATUS=Y")));
+                        Join(IlKey(doc), "CLIENT_CODE=77", "QUESTION_1_STATUS=Y")));
                     Assert.Equal("Record Saved Successfully", SavePlain(http, "INSURANCE_HISTORY_DETAIL_T", new { IncludeAuditCols = false },
-                        PlanToReTakafulJoin(PlanToReTakafulIlKey(doc), "CLIENT_CODE=77", "COMPANY=Other Takaful", "POLICY_OR_PROPOSAL_NO=X-1", "SUM_ASSURED=100000")));
+                        Join(IlKey(doc), "CLIENT_CODE=77", "COMPANY=Other Takaful", "POLICY_OR_PROPOSAL_NO=X-1", "SUM_ASSURED=100000")));
                     Assert.Equal("Record found in Insurance Takaful History Detail Tab. Please Delete it first.", Update(http, "DBServiceChildProposalInsuranceHistory",
                         "INSURANCE_HISTORY_T", "where DOCUMENT_NO=" + doc + " and CLIENT_CODE=77", null,
-                        PlanToReTakafulJoin(PlanToReTakafulIlKey(doc), "CLIENT_CODE=77", "QUESTION_1_STATUS=N")));
+                        Join(IlKey(doc), "CLIENT_CODE=77", "QUESTION_1_STATUS=N")));
                     Assert.Equal("Y", Value("INSURANCE_HISTORY_T", "QUESTION_1_STATUS", "DOCUMENT_NO", doc, "CLIENT_CODE", 77));
                 }
                 finally { Remove("INSURANCE_HISTORY_DETAIL_T", "ORG_ID", 1, "SUB_PRODUCT_CODE", 1301, "DOCUMENT_NO", doc); Remove("INSURANCE_HISTORY_T", "ORG_ID", 1, "SUB_PRODUCT_CODE", 1301, "DOCUMENT_NO", doc); }
@@ -468,21 +468,21 @@ namespace FenleRex.Tests
 
             yield return new Case("DBServiceChildProposalPersonDetailFamilyHistory", http =>
             {
-                string doc = PlanToReTakafulDocNo();
+                string doc = DocNoAboveProposals();
                 try
                 {
                     Assert.Equal("Record Saved Successfully", Save(http, "DBServiceChildProposalPersonDetailFamilyHistory", "IL_DOC_CLIENT_FAM_HIST_T", null,
-                        PlanToReTakafulJoin(PlanToReTakafulIlKey(doc), "CLIENT_CODE=77", "PERSON_ID=1", "PERSON_NAME=Self", "RELATION_CODE=15", "AGE=36", "DIED_TAG=N", "STATE_OF_HEALTH=Good")));
+                        Join(IlKey(doc), "CLIENT_CODE=77", "PERSON_ID=1", "PERSON_NAME=Self", "RELATION_CODE=15", "AGE=36", "DIED_TAG=N", "STATE_OF_HEALTH=Good")));
                     Assert.Equal("Relation already exists.", Save(http, "DBServiceChildProposalPersonDetailFamilyHistory", "IL_DOC_CLIENT_FAM_HIST_T", null,
-                        PlanToReTakafulJoin(PlanToReTakafulIlKey(doc), "CLIENT_CODE=77", "PERSON_ID=2", "PERSON_NAME=Self again", "RELATION_CODE=15", "AGE=36", "DIED_TAG=N", "STATE_OF_HEALTH=Good")));
+                        Join(IlKey(doc), "CLIENT_CODE=77", "PERSON_ID=2", "PERSON_NAME=Self again", "RELATION_CODE=15", "AGE=36", "DIED_TAG=N", "STATE_OF_HEALTH=Good")));
                     Assert.Equal("Record Saved Successfully", Save(http, "DBServiceChildProposalPersonDetailFamilyHistory", "IL_DOC_CLIENT_FAM_HIST_T", null,
-                        PlanToReTakafulJoin(PlanToReTakafulIlKey(doc), "CLIENT_CODE=77", "PERSON_ID=3", "PERSON_NAME=Father", "RELATION_CODE=1", "DIED_TAG=Y", "AGE_AT_DEATH=70", "CAUSE_OF_DEATH=Old age")));
+                        Join(IlKey(doc), "CLIENT_CODE=77", "PERSON_ID=3", "PERSON_NAME=Father", "RELATION_CODE=1", "DIED_TAG=Y", "AGE_AT_DEATH=70", "CAUSE_OF_DEATH=Old age")));
                     Assert.Equal("Age and Cause of Death must not be Empty.", Update(http, "DBServiceChildProposalPersonDetailFamilyHistory", "IL_DOC_CLIENT_FAM_HIST_T",
                         "where DOCUMENT_NO=" + doc + " and PERSON_ID=3", null,
-                        PlanToReTakafulJoin(PlanToReTakafulIlKey(doc), "CLIENT_CODE=77", "PERSON_ID=3", "PERSON_NAME=Father", "RELATION_CODE=1", "DIED_TAG=Y", "AGE_AT_DEATH=70", "CAUSE_OF_DEATH=")));
+                        Join(IlKey(doc), "CLIENT_CODE=77", "PERSON_ID=3", "PERSON_NAME=Father", "RELATION_CODE=1", "DIED_TAG=Y", "AGE_AT_DEATH=70", "CAUSE_OF_DEATH=")));
                     Assert.Equal("Record Updated Successfully", Update(http, "DBServiceChildProposalPersonDetailFamilyHistory", "IL_DOC_CLIENT_FAM_HIST_T",
                         "where DOCUMENT_NO=" + doc + " and PERSON_ID=3", null,
-                        PlanToReTakafulJoin(PlanToReTakafulIlKey(doc), "CLIENT_CODE=77", "PERSON_ID=3", "PERSON_NAME=Father", "RELATION_CODE=1", "DIED_TAG=Y", "AGE_AT_DEATH=72", "CAUSE_OF_DEATH=Heart")));
+                        Join(IlKey(doc), "CLIENT_CODE=77", "PERSON_ID=3", "PERSON_NAME=Father", "RELATION_CODE=1", "DIED_TAG=Y", "AGE_AT_DEATH=72", "CAUSE_OF_DEATH=Heart")));
                     Assert.Equal("72|Heart", Value("IL_DOC_CLIENT_FAM_HIST_T", "AGE_AT_DEATH || '|' || CAUSE_OF_DEATH", "DOCUMENT_NO", doc, "PERSON_ID", 3));
                     Assert.Equal(2, Count("IL_DOC_CLIENT_FAM_HIST_T", "DOCUMENT_NO", doc));
                 }
@@ -491,16 +491,16 @@ namespace FenleRex.Tests
 
             yield return new Case("DBServiceChildProposalPersonDetailFamilyHistoryDisease", http =>
             {
-                string doc = PlanToReTakafulDocNo();
+                string doc = DocNoAboveProposals();
                 try
                 {
                     int serial = SaveNumbered(http, "Record Saved Successfully", "DBServiceChildProposalPersonDetailFamilyHistoryDisease", "IL_DOC_CLNT_FAM_MED_HIST_T", new { snofield = "MED_SERIAL_NO" },
-                        PlanToReTakafulJoin(PlanToReTakafulIlKey(doc), "CLIENT_CODE=77", "PERSON_ID=3", "MED_SERIAL_NO=", "DISEASE_CODE=5", "NOTES=since 2010"));
+                        Join(IlKey(doc), "CLIENT_CODE=77", "PERSON_ID=3", "MED_SERIAL_NO=", "DISEASE_CODE=5", "NOTES=since 2010"));
                     Assert.Equal("Disease already exists..", Save(http, "DBServiceChildProposalPersonDetailFamilyHistoryDisease", "IL_DOC_CLNT_FAM_MED_HIST_T", new { snofield = "MED_SERIAL_NO" },
-                        PlanToReTakafulJoin(PlanToReTakafulIlKey(doc), "CLIENT_CODE=77", "PERSON_ID=3", "MED_SERIAL_NO=", "DISEASE_CODE=5", "NOTES=again")));
+                        Join(IlKey(doc), "CLIENT_CODE=77", "PERSON_ID=3", "MED_SERIAL_NO=", "DISEASE_CODE=5", "NOTES=again")));
                     Assert.Equal("Record Updated Successfully", Update(http, "DBServiceChildProposalPersonDetailFamilyHistoryDisease", "IL_DOC_CLNT_FAM_MED_HIST_T",
                         "where DOCUMENT_NO=" + doc + " and MED_SERIAL_NO=" + serial, null,
-                        PlanToReTakafulJoin(PlanToReTakafulIlKey(doc), "CLIENT_CODE=77", "PERSON_ID=3", "MED_SERIAL_NO=" + serial, "DISEASE_CODE=6", "NOTES=since 2012")));
+                        Join(IlKey(doc), "CLIENT_CODE=77", "PERSON_ID=3", "MED_SERIAL_NO=" + serial, "DISEASE_CODE=6", "NOTES=since 2012")));
                     Assert.Equal("6", Value("IL_DOC_CLNT_FAM_MED_HIST_T", "DISEASE_CODE", "DOCUMENT_NO", doc, "MED_SERIAL_NO", serial));
                     Assert.Equal(1, Count("IL_DOC_CLNT_FAM_MED_HIST_T", "DOCUMENT_NO", doc));
                 }
@@ -509,20 +509,20 @@ namespace FenleRex.Tests
 
             yield return new Case("DBServiceChildProposalClientSocialAcc", http =>
             {
-                string doc = PlanToReTakafulDocNo();
+                string doc = DocNoAboveProposals();
                 try
                 {
                     Assert.Equal("Record Saved Successfully", Save(http, "DBServiceChildProposalClientSocialAcc", "IL_DOC_CLIENT_SOCIAL_ACC_T", null,
-                        PlanToReTakafulJoin(PlanToReTakafulIlKey(doc), "CLIENT_CODE=77", "ACCOUNT_ID=1", "ACCOUNT_TYPE=1", "ACCOUNT_URL=https://x.example/old")));
+                        Join(IlKey(doc), "CLIENT_CODE=77", "ACCOUNT_ID=1", "ACCOUNT_TYPE=1", "ACCOUNT_URL=https://x.example/old")));
                     Assert.Equal(0, Count("IL_NON_FINANCIAL_CHANGES_LOGS", "TARGET_DOCUMENT_NO", doc));
                     // the same account on the document's first endorsement with another address: the change is logged
                     Assert.Equal("Record Saved Successfully", Save(http, "DBServiceChildProposalClientSocialAcc", "IL_DOC_CLIENT_SOCIAL_ACC_T", null,
-                        PlanToReTakafulJoin(PlanToReTakafulIlKey(doc, "1"), "CLIENT_CODE=77", "ACCOUNT_ID=1", "ACCOUNT_TYPE=1", "ACCOUNT_URL=https://x.example/new")));
+                        Join(IlKey(doc, "1"), "CLIENT_CODE=77", "ACCOUNT_ID=1", "ACCOUNT_TYPE=1", "ACCOUNT_URL=https://x.example/new")));
                     Assert.Equal("column ACCOUNT_URL changed|https://x.example/new|https://x.example/old|Change in Social Account", Value("IL_NON_FINANCIAL_CHANGES_LOGS",
                         "CHANGE_DESCRIPTION || '|' || NEW_VALUE || '|' || OLD_VALUE || '|' || SUB_ACTIVITY", "TARGET_DOCUMENT_NO", doc, "TARGET_TABLE", "IL_DOC_CLIENT_SOCIAL_ACC_T"));
                     Assert.Equal("Record Updated Successfully", Update(http, "DBServiceChildProposalClientSocialAcc", "IL_DOC_CLIENT_SOCIAL_ACC_T",
                         "where DOCUMENT_NO=" + doc + " and ENDORSEMENT_NO=0 and ACCOUNT_ID=1", null,
-                        PlanToReTakafulJoin(PlanToReTakafulIlKey(doc), "CLIENT_CODE=77", "ACCOUNT_ID=1", "ACCOUNT_TYPE=2", "ACCOUNT_URL=https://x.example/old")));
+                        Join(IlKey(doc), "CLIENT_CODE=77", "ACCOUNT_ID=1", "ACCOUNT_TYPE=2", "ACCOUNT_URL=https://x.example/old")));
                     Assert.Equal("2", Value("IL_DOC_CLIENT_SOCIAL_ACC_T", "ACCOUNT_TYPE", "DOCUMENT_NO", doc, "ENDORSEMENT_NO", "0"));
                     Assert.Equal(1, Count("IL_NON_FINANCIAL_CHANGES_LOGS", "TARGET_DOCUMENT_NO", doc));
                 }
@@ -535,14 +535,14 @@ namespace FenleRex.Tests
 
             yield return new Case("DBServiceChildProposalNeedAnalysis", http =>
             {
-                string doc = PlanToReTakafulDocNo();
+                string doc = DocNoAboveProposals();
                 var na = new Dictionary<string, object> { { "snofield", "NA_CODE" }, { "custom_field1", "Education" },
                     { "custom_field2", "1-1,2-2,3-3,4-4,5-5,6-6,7-7" }, { "custom_field3", "L-1-50000,C-1-60000" },
                     { "custom_field4", "1-Y-100,2-Y-200,3-N-0,4-N-0,5-N-0,6-N-0,7-N-0,8-Y-800" } };
                 try
                 {
                     int code = SaveNumbered(http, "Record Saved Successfully", "DBServiceChildProposalNeedAnalysis", "IL_NEED_ANALYSIS_HD_T", na,
-                        PlanToReTakafulJoin(PlanToReTakafulIlKey(doc), "NA_CODE=", "LIFE_STAGE_RECOM=Family", "CONSULTANT_NAME=Agent One"));
+                        Join(IlKey(doc), "NA_CODE=", "LIFE_STAGE_RECOM=Family", "CONSULTANT_NAME=Agent One"));
                     Assert.Equal("Education", Value("IL_NEED_ANALYSIS_HD_T", "SAVING_NEED", "DOCUMENT_NO", doc, "NA_CODE", code.ToString()));
                     Assert.Equal(7, Count("IL_NA_FINANCIAL_PRIORITY_T", "DOCUMENT_NO", doc, "NA_CODE", code.ToString()));
                     Assert.Equal("800", Value("IL_NA_INSURANCE_NEED_T", "INSURANCE_VALUE", "DOCUMENT_NO", doc, "NA_CODE", code.ToString(), "SERIAL_CODE", 8));
@@ -551,9 +551,9 @@ namespace FenleRex.Tests
                     na["custom_field2"] = "1-1,2-1,3-3,4-4,5-5,6-6,7-7";
                     Assert.Equal("Financial Priority value can not be same for more than one.", Update(http, "DBServiceChildProposalNeedAnalysis", "IL_NEED_ANALYSIS_HD_T",
                         "where DOCUMENT_NO=" + doc + " and NA_CODE=" + code, na,
-                        PlanToReTakafulJoin(PlanToReTakafulIlKey(doc), "NA_CODE=" + code, "LIFE_STAGE_RECOM=Family", "CONSULTANT_NAME=Agent One")));
+                        Join(IlKey(doc), "NA_CODE=" + code, "LIFE_STAGE_RECOM=Family", "CONSULTANT_NAME=Agent One")));
                     Assert.Equal("Please fill Agent KYC section", Save(http, "DBServiceChildProposalNeedAnalysis", "IL_NEED_ANALYSIS_HD_T", na,
-                        PlanToReTakafulJoin(PlanToReTakafulIlKey(doc), "NA_CODE=", "LIFE_STAGE_RECOM=Family", "CONSULTANT_NAME=")));
+                        Join(IlKey(doc), "NA_CODE=", "LIFE_STAGE_RECOM=Family", "CONSULTANT_NAME=")));
                     Assert.Equal("1", Value("IL_NA_FINANCIAL_PRIORITY_T", "VALUE", "DOCUMENT_NO", doc, "PRIORITY_ID", 1));
                     Assert.Equal(1, Count("IL_NEED_ANALYSIS_HD_T", "DOCUMENT_NO", doc));
                 }
@@ -615,13 +615,13 @@ namespace FenleRex.Tests
             yield return new Case("DBServiceChildProposalClientSetup", http =>
             {
                 // on a proposal, whose client is the organisation's newest: the payer's client number follows it
-                var p = PlanToReTakafulProposal.Make();
+                var p = Proposal.Make();
                 string name = Unique("Payer ");
                 string payer = null, serial = null;
                 try
                 {
                     int max = SaveNumbered(http, "Record Saved Successfully", "DBServiceChildProposalClientSetup", "IL_DOC_CLIENT_T", new { snofield = "CLIENT_CODE" },
-                        PlanToReTakafulJoin(p.Columns, "CLIENT_CODE=", "ENTRY_TYPE=PY", "CLIENT_DESC=" + name, "FIRST_NAME=" + name, "RISKY_BORDERS=N"));
+                        Join(p.Columns, "CLIENT_CODE=", "ENTRY_TYPE=PY", "CLIENT_DESC=" + name, "FIRST_NAME=" + name, "RISKY_BORDERS=N"));
                     serial = max.ToString();
                     // the payer becomes a client of its own, named on the document's payer row, and the row's number a client subledger
                     Assert.Equal(1, Count("IL_DOC_CLIENT_T", "DOCUMENT_NO", p.DocNo, "SUB_PRODUCT_CODE", 1301, "ENTRY_TYPE", "PY"));
@@ -629,10 +629,10 @@ namespace FenleRex.Tests
                     Assert.Equal(name + "|PY|ID", Value("GLAS_CLIENT_SETUP_T", "CLIENT_DESC || '|' || CLIENT_NATURE || '|' || CLIENT_TYPE", "ORG_ID", 1, "CLIENT_CODE", payer));
                     Assert.Equal(1, Count("GL_SUBLEDGER_ACCOUNTS", "ORG_ID", 1, "SL_TYPE", "CL", "SL_CODE", serial));
                     string where = "where " + string.Join(" and ", p.Columns) + " and ENTRY_TYPE=PY";
-                    string[] row = PlanToReTakafulJoin(p.Columns, "CLIENT_CODE=" + payer, "ENTRY_TYPE=PY", "CLIENT_DESC=" + name + " Jr", "FIRST_NAME=" + name, "RISKY_BORDERS=Y");
-                    Assert.Equal("Please Enter Address", Update(http, "DBServiceChildProposalClientSetup", "IL_DOC_CLIENT_T", where, null, PlanToReTakafulJoin(row, "RISKY_BORDERS_ADDRESS=")));
+                    string[] row = Join(p.Columns, "CLIENT_CODE=" + payer, "ENTRY_TYPE=PY", "CLIENT_DESC=" + name + " Jr", "FIRST_NAME=" + name, "RISKY_BORDERS=Y");
+                    Assert.Equal("Please Enter Address", Update(http, "DBServiceChildProposalClientSetup", "IL_DOC_CLIENT_T", where, null, Join(row, "RISKY_BORDERS_ADDRESS=")));
                     Assert.Equal("Record Updated Successfully", Update(http, "DBServiceChildProposalClientSetup", "IL_DOC_CLIENT_T", where, null,
-                        PlanToReTakafulJoin(row, "RISKY_BORDERS_ADDRESS=Near the border")));
+                        Join(row, "RISKY_BORDERS_ADDRESS=Near the border")));
                     Assert.Equal(name + " Jr", Value("GLAS_CLIENT_SETUP_T", "CLIENT_DESC", "ORG_ID", 1, "CLIENT_CODE", payer));
                     Assert.Equal(1, Count("GL_SUBLEDGER_ACCOUNTS", "ORG_ID", 1, "SL_TYPE", "CL", "SL_CODE", payer));
                 }
@@ -646,17 +646,17 @@ namespace FenleRex.Tests
 
             yield return new Case("DBServiceChildProposalClientBank", http =>
             {
-                var p = PlanToReTakafulProposal.Make();
+                var p = Proposal.Make();
                 try
                 {
                     int serial = SaveNumbered(http, "Record Saved Successfully", "DBServiceChildProposalClientBank", "IL_DOC_CLIENT_BANK_T", new { snofield = "SERIAL_NO" },
-                        PlanToReTakafulJoin(p.Columns, "CLIENT_CODE=" + p.Client, "SERIAL_NO=", "BANK_CODE=1", "ACCOUNT_TITLE=Holder", "ACCOUNT_NO=PK00123"));
+                        Join(p.Columns, "CLIENT_CODE=" + p.Client, "SERIAL_NO=", "BANK_CODE=1", "ACCOUNT_TITLE=Holder", "ACCOUNT_NO=PK00123"));
                     Assert.Equal("PK00123", Value("IL_DOC_CLIENT_BANK_T", "ACCOUNT_NO", "DOCUMENT_NO", p.DocNo, "SUB_PRODUCT_CODE", 1301, "SERIAL_NO", serial));
                     Assert.Equal("Account No. for this Bank already exists. Please enter some other Bank Account No.", Save(http, "DBServiceChildProposalClientBank", "IL_DOC_CLIENT_BANK_T",
-                        new { snofield = "SERIAL_NO" }, PlanToReTakafulJoin(p.Columns, "CLIENT_CODE=" + p.Client, "SERIAL_NO=", "BANK_CODE=1", "ACCOUNT_TITLE=Other", "ACCOUNT_NO=PK00123")));
+                        new { snofield = "SERIAL_NO" }, Join(p.Columns, "CLIENT_CODE=" + p.Client, "SERIAL_NO=", "BANK_CODE=1", "ACCOUNT_TITLE=Other", "ACCOUNT_NO=PK00123")));
                     Assert.Equal("Record Updated Successfully", Update(http, "DBServiceChildProposalClientBank", "IL_DOC_CLIENT_BANK_T",
                         "where DOCUMENT_NO=" + p.DocNo + " and SUB_PRODUCT_CODE=1301 and SERIAL_NO=" + serial, null,
-                        PlanToReTakafulJoin(p.Columns, "CLIENT_CODE=" + p.Client, "SERIAL_NO=" + serial, "BANK_CODE=1", "ACCOUNT_TITLE=Holder Two", "ACCOUNT_NO=PK00123")));
+                        Join(p.Columns, "CLIENT_CODE=" + p.Client, "SERIAL_NO=" + serial, "BANK_CODE=1", "ACCOUNT_TITLE=Holder Two", "ACCOUNT_NO=PK00123")));
                     Assert.Equal("Holder Two", Value("IL_DOC_CLIENT_BANK_T", "ACCOUNT_TITLE", "DOCUMENT_NO", p.DocNo, "SUB_PRODUCT_CODE", 1301, "SERIAL_NO", serial));
                     Assert.Equal(1, Count("IL_DOC_CLIENT_BANK_T", "DOCUMENT_NO", p.DocNo, "SUB_PRODUCT_CODE", 1301));
                 }
@@ -665,14 +665,14 @@ namespace FenleRex.Tests
 
             yield return new Case("DBServiceChildProposalDeduction", http =>
             {
-                var p = PlanToReTakafulProposal.Make();
+                var p = Proposal.Make();
                 try
                 {
                     Assert.Equal("Total Deduction Amount Is Greater Than Paid Amount 0", Save(http, "DBServiceChildProposalDeduction", "IL_DOC_DEDUCTION_T", new { snofield = "SERIAL_NO" },
-                        PlanToReTakafulJoin(p.Columns, "SERIAL_NO=", "DEDUCTION_TYPE=1", "CHARGES_TO=1", "DEDUCTION_AMOUNT=1000")));
+                        Join(p.Columns, "SERIAL_NO=", "DEDUCTION_TYPE=1", "CHARGES_TO=1", "DEDUCTION_AMOUNT=1000")));
                     Assert.Equal(0, Count("IL_DOC_DEDUCTION_T", "DOCUMENT_NO", p.DocNo, "SUB_PRODUCT_CODE", 1301));
                     int serial = SaveNumbered(http, "Record Saved Successfully", "DBServiceChildProposalDeduction", "IL_DOC_DEDUCTION_T", new { snofield = "SERIAL_NO" },
-                        PlanToReTakafulJoin(p.Columns, "SERIAL_NO=", "DEDUCTION_TYPE=1", "CHARGES_TO=2", "DEDUCTION_AMOUNT=0"));
+                        Join(p.Columns, "SERIAL_NO=", "DEDUCTION_TYPE=1", "CHARGES_TO=2", "DEDUCTION_AMOUNT=0"));
                     Assert.Equal(1, Count("IL_DOC_DEDUCTION_T", "DOCUMENT_NO", p.DocNo, "SUB_PRODUCT_CODE", 1301, "SERIAL_NO", serial));
                     // the header's chargeable amount rewritten from the document's deductions
                     Assert.Equal("0", Value("IL_DOC_HEADER_T", "CHARGEABLE_AMOUNT", "DOC_REFERENCE_KEY", p.Key));
@@ -682,12 +682,12 @@ namespace FenleRex.Tests
 
             yield return new Case("DBServiceChildProposalEntry", http =>
             {
-                var p = PlanToReTakafulProposal.Make();
+                var p = Proposal.Make();
                 string bankRef = Unique("BR");
                 try
                 {
                     Assert.Equal("Record Updated Successfully", Update(http, "DBServiceChildProposalEntry", "IL_DOC_HEADER_T", "where " + string.Join(" and ", p.Columns), null,
-                        PlanToReTakafulJoin(p.Columns, "BANK_REF_NO=" + bankRef, "ALTERATION_TYPE=")));
+                        Join(p.Columns, "BANK_REF_NO=" + bankRef, "ALTERATION_TYPE=")));
                     Assert.Equal(bankRef, Value("IL_DOC_HEADER_T", "BANK_REF_NO", "DOC_REFERENCE_KEY", p.Key));
                 }
                 finally { p.Clean(); }
@@ -695,7 +695,7 @@ namespace FenleRex.Tests
 
             yield return new Case("DBServiceChildProvisionalReceiptSingleILHeader", http =>
             {
-                var p = PlanToReTakafulProposal.Make();
+                var p = Proposal.Make();
                 int receipt = 0;
                 try
                 {

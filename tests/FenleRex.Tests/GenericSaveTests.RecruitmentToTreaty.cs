@@ -119,20 +119,20 @@ namespace FenleRex.Tests
                 try
                 {
                     int first = SaveNumbered(http, "Record Saved Successfully", "DBServiceChildSAAgeWiseSlab", "GLAS_TREATY_BNFT_SA_AGE_RATES", new { snofield = "RATE_SA_CODE" },
-                        RecruitmentToTreatySaSlab(treaty, "", "30", "1.5"));
+                        SaSlab(treaty, "", "30", "1.5"));
                     int second = SaveNumbered(http, "Record Saved Successfully", "DBServiceChildSAAgeWiseSlab", "GLAS_TREATY_BNFT_SA_AGE_RATES", new { snofield = "RATE_SA_CODE" },
-                        RecruitmentToTreatySaSlab(treaty, "", "60", "2.5"));
+                        SaSlab(treaty, "", "60", "2.5"));
                     Assert.Equal("0", Value("GLAS_TREATY_BNFT_SA_AGE_RATES", "AGE_FROM", "TREATY_CODE", treaty, "RATE_SA_CODE", first.ToString()));
                     Assert.Equal("31", Value("GLAS_TREATY_BNFT_SA_AGE_RATES", "AGE_FROM", "TREATY_CODE", treaty, "RATE_SA_CODE", second.ToString()));
                     // the first slab for women under the same rate code starts at 0, not above the men's slab below it
-                    string[] female = RecruitmentToTreatySaSlab(treaty, "", "40", "1.8");
+                    string[] female = SaSlab(treaty, "", "40", "1.8");
                     female[System.Array.IndexOf(female, "GENDER=M")] = "GENDER=F";
                     int third = SaveNumbered(http, "Record Saved Successfully", "DBServiceChildSAAgeWiseSlab", "GLAS_TREATY_BNFT_SA_AGE_RATES", new { snofield = "RATE_SA_CODE" }, female);
                     Assert.Equal("0", Value("GLAS_TREATY_BNFT_SA_AGE_RATES", "AGE_FROM", "TREATY_CODE", treaty, "RATE_SA_CODE", third.ToString()));
                     Assert.Equal("This Combination already exists ", Save(http, "DBServiceChildSAAgeWiseSlab", "GLAS_TREATY_BNFT_SA_AGE_RATES", new { snofield = "RATE_SA_CODE" },
-                        RecruitmentToTreatySaSlab(treaty, "", "30", "1.5")));
+                        SaSlab(treaty, "", "30", "1.5")));
                     Assert.Equal("Record Updated Successfully", Update(http, "DBServiceChildSAAgeWiseSlab", "GLAS_TREATY_BNFT_SA_AGE_RATES",
-                        "where TREATY_CODE=" + treaty + " and RATE_SA_CODE=" + second, null, RecruitmentToTreatySaSlab(treaty, second.ToString(), "70", "2.5")));
+                        "where TREATY_CODE=" + treaty + " and RATE_SA_CODE=" + second, null, SaSlab(treaty, second.ToString(), "70", "2.5")));
                     Assert.Equal("70", Value("GLAS_TREATY_BNFT_SA_AGE_RATES", "AGE_TO", "TREATY_CODE", treaty, "RATE_SA_CODE", second.ToString()));
                 }
                 finally { Remove("GLAS_TREATY_BNFT_SA_AGE_RATES", "ORG_ID", 1, "TREATY_CODE", treaty); }
@@ -248,12 +248,12 @@ namespace FenleRex.Tests
                     Assert.Equal("Record Saved Successfully", Save(http, "DBServiceChildAdviceHeader", "GL_ADVICE_HEADER_T", new { datefields = "ADVICE_DATE" },
                         "ORG_ID=1", "BRANCH_ID=1", "ADVICE_TYPE=JV", "FISCAL_YEAR=2026", "ADVICE_NO=", "ADVICE_DATE=14/12/2026", "ADVICE_AMOUNT=100", "ADVICE_DESCRIPTION=" + description));
                     advice = Value("GL_ADVICE_HEADER_T", "ADVICE_NO", "ORG_ID", 1, "ADVICE_TYPE", "JV", "FISCAL_YEAR", "2026", "ADVICE_DESCRIPTION", description);
-                    Assert.Equal("Record Saved Successfully", Save(http, "DBServiceChildSubLedger", "GL_ADVICE_SUB_LEDGER_T", null, RecruitmentToTreatySubLedger("2026", advice, "1", "0", "60")));
+                    Assert.Equal("Record Saved Successfully", Save(http, "DBServiceChildSubLedger", "GL_ADVICE_SUB_LEDGER_T", null, SubLedgerLine("2026", advice, "1", "0", "60")));
                     Assert.Equal("120", Value("GL_ADVICE_SUB_LEDGER_T", "CREDIT_FOREIGN_CURR", "ADVICE_TYPE", "JV", "FISCAL_YEAR", "2026", "ADVICE_NO", advice, "SL_SR_NO", 1));
                     Assert.Equal("Total Advice Subledger Amount(120) is greater than Advice Header Amount(100)", Save(http, "DBServiceChildSubLedger", "GL_ADVICE_SUB_LEDGER_T", null,
-                        RecruitmentToTreatySubLedger("2026", advice, "2", "0", "60")));
+                        SubLedgerLine("2026", advice, "2", "0", "60")));
                     Assert.Equal("Record Updated Successfully", Update(http, "DBServiceChildSubLedger", "GL_ADVICE_SUB_LEDGER_T",
-                        "where ADVICE_TYPE=JV and FISCAL_YEAR=2026 and ADVICE_NO=" + advice + " and SL_SR_NO=1", null, RecruitmentToTreatySubLedger("2026", advice, "1", "0", "90")));
+                        "where ADVICE_TYPE=JV and FISCAL_YEAR=2026 and ADVICE_NO=" + advice + " and SL_SR_NO=1", null, SubLedgerLine("2026", advice, "1", "0", "90")));
                     Assert.Equal("180", Value("GL_ADVICE_SUB_LEDGER_T", "CREDIT_FOREIGN_CURR", "ADVICE_TYPE", "JV", "FISCAL_YEAR", "2026", "ADVICE_NO", advice, "SL_SR_NO", 1));
                 }
                 finally
@@ -268,7 +268,7 @@ namespace FenleRex.Tests
                 string advice = FreeKey("GL_ADVICE_SUB_LEDGER_T", "SL_SR_NO").ToString();
                 try
                 {
-                    Assert.Equal("Record Saved Successfully", Save(http, "DBServiceChildSubLedgerAdvice", "GL_ADVICE_SUB_LEDGER_T", null, RecruitmentToTreatySubLedger("2099", advice, "1", "40", "0")));
+                    Assert.Equal("Record Saved Successfully", Save(http, "DBServiceChildSubLedgerAdvice", "GL_ADVICE_SUB_LEDGER_T", null, SubLedgerLine("2099", advice, "1", "40", "0")));
                     Assert.Equal("40", Value("GL_ADVICE_SUB_LEDGER_T", "DEBIT_BASE_CURR", "ADVICE_TYPE", "JV", "FISCAL_YEAR", "2099", "ADVICE_NO", advice, "SL_SR_NO", 1));
                 }
                 finally { Remove("GL_ADVICE_SUB_LEDGER_T", "ORG_ID", 1, "ADVICE_TYPE", "JV", "FISCAL_YEAR", "2099", "ADVICE_NO", advice); }
@@ -310,15 +310,15 @@ namespace FenleRex.Tests
                 try
                 {
                     int first = SaveNumbered(http, "Record Saved Successfully", "DBServiceChildSubProductBenefitRates", "GLAS_SUB_PROD_BENEFIT_RATES_T", numbered,
-                        RecruitmentToTreatyBenefitRate(product, "", "100000", "40", "1.5"));
+                        BenefitRate(product, "", "100000", "40", "1.5"));
                     int second = SaveNumbered(http, "Record Saved Successfully", "DBServiceChildSubProductBenefitRates", "GLAS_SUB_PROD_BENEFIT_RATES_T", numbered,
-                        RecruitmentToTreatyBenefitRate(product, "", "200000", "60", "2.5"));
+                        BenefitRate(product, "", "200000", "60", "2.5"));
                     Assert.Equal("0|0", Value("GLAS_SUB_PROD_BENEFIT_RATES_T", "SUM_INSURED_FROM || '|' || AGE_FROM", "MAIN_PRODUCT_CODE", product, "RATE_CODE", first));
                     Assert.Equal("100001|41", Value("GLAS_SUB_PROD_BENEFIT_RATES_T", "SUM_INSURED_FROM || '|' || AGE_FROM", "MAIN_PRODUCT_CODE", product, "RATE_CODE", second));
                     Assert.Equal("This Combination already exists ", Save(http, "DBServiceChildSubProductBenefitRates", "GLAS_SUB_PROD_BENEFIT_RATES_T", numbered,
-                        RecruitmentToTreatyBenefitRate(product, "", "100000", "40", "1.5")));
+                        BenefitRate(product, "", "100000", "40", "1.5")));
                     Assert.Equal("Record Updated Successfully", Update(http, "DBServiceChildSubProductBenefitRates", "GLAS_SUB_PROD_BENEFIT_RATES_T",
-                        "where MAIN_PRODUCT_CODE=" + product + " and RATE_CODE=" + second, null, RecruitmentToTreatyBenefitRate(product, second.ToString(), "200000", "60", "3")));
+                        "where MAIN_PRODUCT_CODE=" + product + " and RATE_CODE=" + second, null, BenefitRate(product, second.ToString(), "200000", "60", "3")));
                     Assert.Equal("3", Value("GLAS_SUB_PROD_BENEFIT_RATES_T", "RATE", "MAIN_PRODUCT_CODE", product, "RATE_CODE", second));
                 }
                 finally { Remove("GLAS_SUB_PROD_BENEFIT_RATES_T", "ORG_ID", 1, "MAIN_PRODUCT_CODE", product); }
@@ -666,15 +666,15 @@ namespace FenleRex.Tests
                 try
                 {
                     int first = SaveNumbered(http, "Record Saved Successfully", "DBServiceChildTreatySumInsuredRates", "GLAS_TREATY_BENEFIT_RATES_T", numbered,
-                        RecruitmentToTreatyTreatyRate(treaty, "", "500000", "1.2"));
+                        TreatyRate(treaty, "", "500000", "1.2"));
                     int second = SaveNumbered(http, "Record Saved Successfully", "DBServiceChildTreatySumInsuredRates", "GLAS_TREATY_BENEFIT_RATES_T", numbered,
-                        RecruitmentToTreatyTreatyRate(treaty, "", "1000000", "1.4"));
+                        TreatyRate(treaty, "", "1000000", "1.4"));
                     Assert.Equal("0", Value("GLAS_TREATY_BENEFIT_RATES_T", "SUM_INSURED_FROM", "TREATY_CODE", treaty, "RATE_CODE", first));
                     Assert.Equal("500001", Value("GLAS_TREATY_BENEFIT_RATES_T", "SUM_INSURED_FROM", "TREATY_CODE", treaty, "RATE_CODE", second));
                     Assert.Equal("This Combination already exists ", Save(http, "DBServiceChildTreatySumInsuredRates", "GLAS_TREATY_BENEFIT_RATES_T", numbered,
-                        RecruitmentToTreatyTreatyRate(treaty, "", "500000", "1.2")));
+                        TreatyRate(treaty, "", "500000", "1.2")));
                     Assert.Equal("Record Updated Successfully", Update(http, "DBServiceChildTreatySumInsuredRates", "GLAS_TREATY_BENEFIT_RATES_T",
-                        "where TREATY_CODE=" + treaty + " and RATE_CODE=" + second, null, RecruitmentToTreatyTreatyRate(treaty, second.ToString(), "1000000", "1.5")));
+                        "where TREATY_CODE=" + treaty + " and RATE_CODE=" + second, null, TreatyRate(treaty, second.ToString(), "1000000", "1.5")));
                     Assert.Equal("1.5", Value("GLAS_TREATY_BENEFIT_RATES_T", "RATE", "TREATY_CODE", treaty, "RATE_CODE", second));
                 }
                 finally { Remove("GLAS_TREATY_BENEFIT_RATES_T", "ORG_ID", 1, "TREATY_CODE", treaty); }
@@ -682,14 +682,14 @@ namespace FenleRex.Tests
         }
 
         /// <summary>The columns of a sum-assured age slab of a treaty's benefit (rate code 1, male non-smoker, active).</summary>
-        static string[] RecruitmentToTreatySaSlab(int treaty, string code, string ageTo, string rate)
+        static string[] SaSlab(int treaty, string code, string ageTo, string rate)
         {
             return new[] { "ORG_ID=1", "TREATY_CODE=" + treaty, "TREATY_DETAIL_CODE=1", "BENEFIT_CODE=1", "RATE_CODE=1", "RATE_SA_CODE=" + code,
                 "AGE_TO=" + ageTo, "ACTIVE=Y", "GENDER=M", "SMOKER_TYPE=N", "RATE=" + rate };
         }
 
         /// <summary>The columns of a sub-ledger line of a journal advice (JV) at rate 2.</summary>
-        static string[] RecruitmentToTreatySubLedger(string year, string advice, string line, string debit, string credit)
+        static string[] SubLedgerLine(string year, string advice, string line, string debit, string credit)
         {
             return new[] { "ORG_ID=1", "BRANCH_ID=1", "ADVICE_TYPE=JV", "FISCAL_YEAR=" + year, "ADVICE_NO=" + advice, "SL_SR_NO=" + line,
                 "SL_TYPE=C", "SL_CODE=1", "COA_CODE=1", "CURRENCY_CODE=PKR", "EXCHANGE_RATE=2", "DEBIT_BASE_CURR=" + debit, "CREDIT_BASE_CURR=" + credit,
@@ -697,14 +697,14 @@ namespace FenleRex.Tests
         }
 
         /// <summary>The columns of a benefit rate of sub product 1, benefit 1 (male non-smoker, active).</summary>
-        static string[] RecruitmentToTreatyBenefitRate(int product, string code, string sumInsuredTo, string ageTo, string rate)
+        static string[] BenefitRate(int product, string code, string sumInsuredTo, string ageTo, string rate)
         {
             return new[] { "ORG_ID=1", "MAIN_PRODUCT_CODE=" + product, "SUB_PRODUCT_CODE=1", "BENEFIT_CODE=1", "RATE_CODE=" + code, "SUM_INSURED_FROM=",
                 "SUM_INSURED_TO=" + sumInsuredTo, "AGE_FROM=", "AGE_TO=" + ageTo, "ACTIVE=Y", "GENDER=M", "SMOKER_TYPE=N", "RATE=" + rate };
         }
 
         /// <summary>The columns of a rate of treaty detail 1, benefit 1 (male non-smoker, active).</summary>
-        static string[] RecruitmentToTreatyTreatyRate(string treaty, string code, string sumInsuredTo, string rate)
+        static string[] TreatyRate(string treaty, string code, string sumInsuredTo, string rate)
         {
             return new[] { "ORG_ID=1", "TREATY_CODE=" + treaty, "TREATY_DETAIL_CODE=1", "BENEFIT_CODE=1", "RATE_CODE=" + code, "SUM_INSURED_FROM=",
                 "SUM_INSURED_TO=" + sumInsuredTo, "ACTIVE=Y", "GENDER=M", "SMOKER_TYPE=N", "RATE=" + rate };

@@ -10,27 +10,27 @@ namespace FenleRex.Tests
     {
         /// <summary>An individual life document's key columns as the underwriting screen posts them (plan 1301 of
         /// application 13), the document number given, of 2019 (a year no numbering of this year reaches), then the other columns.</summary>
-        static string[] UnderwritingToIndividualLifeDoc(string docNo, params string[] more)
+        static string[] IlPolicyDoc(string docNo, params string[] more)
         {
             return new[] { "ORG_ID=1", "BRANCH_ID=1", "MAIN_PRODUCT_CODE=13", "SUB_PRODUCT_CODE=1301", "TAKAFUL_TYPE=I", "DOCUMENT_TYPE=P",
                 "RECORD_TYPE=O", "DOCUMENT_YEAR=2019", "ISSUE_COUNT=1", "ENDORSEMENT_NO=0", "APPLICATION_ID=13", "DOCUMENT_NO=" + docNo }.Concat(more).ToArray();
         }
 
         /// <summary>The update's where clause of a document's row: its number and one more column.</summary>
-        static string UnderwritingToIndividualLifeWhere(string docNo, string more)
+        static string IlPolicyWhere(string docNo, string more)
         {
             return "where ORG_ID=1 and DOCUMENT_NO=" + docNo + " and DOCUMENT_YEAR=2019 and " + more;
         }
 
         /// <summary>The group life document of the seed's commission line (085): its key columns, then the other columns.</summary>
-        static string[] UnderwritingToIndividualLifeGroupDoc(params string[] more)
+        static string[] SeedGroupDoc(params string[] more)
         {
             return new[] { "ORG_ID=1", "BRANCH_ID=1", "PRODUCT_CODE=11", "SUB_PRODUCT_CODE=1101", "TAKAFUL_TYPE=G", "DOCUMENT_TYPE=P", "RECORD_TYPE=O",
                 "DOCUMENT_YEAR=2019", "ISSUE_COUNT=1", "ENDORSEMENT_NO=0", "APPLICATION_ID=11", "DOCUMENT_NO=000905" }.Concat(more).ToArray();
         }
 
         /// <summary>A voucher's header saved through the voucher header's hooks (today, journal voucher); gives its number.</summary>
-        static string UnderwritingToIndividualLifeVoucher(System.Net.Http.HttpClient http, string text, string amount)
+        static string SaveVoucher(System.Net.Http.HttpClient http, string text, string amount)
         {
             string date = DateTime.Today.ToString("dd/MM/yyyy"), year = DateTime.Today.Year.ToString();
             string answer = Save(http, "DBServiceChildVoucherHeader", "GL_VOUCHER_HEADER_T", new { datefields = "VOUCHER_DATE" }, "ORG_ID=1", "BRANCH_ID=1", "VOUCHER_TYPE=JV",
@@ -42,7 +42,7 @@ namespace FenleRex.Tests
         }
 
         /// <summary>Deletes a voucher's header, lines and sub-ledger lines.</summary>
-        static void UnderwritingToIndividualLifeRemoveVoucher(string no)
+        static void RemoveVoucher(string no)
         {
             if (no == null) return;
             string year = DateTime.Today.Year.ToString();
@@ -52,7 +52,7 @@ namespace FenleRex.Tests
 
         /// <summary>A group life policy of a sub product of its own, entered through the document entry screen's save
         /// (UploadDocumentsTests.Document); gives its key columns, and "undo" gets what removes it.</summary>
-        static string[] UnderwritingToIndividualLifeGroupPolicy(System.Net.Http.HttpClient http, Cleanup undo, int sub, bool creditShield)
+        static string[] NewGroupPolicy(System.Net.Http.HttpClient http, Cleanup undo, int sub, bool creditShield)
         {
             var doc = UploadDocumentsTests.Document(http, undo, sub.ToString(), creditShield);
             return new[] { "ORG_ID=1", "BRANCH_ID=1", "PRODUCT_CODE=11", "SUB_PRODUCT_CODE=" + sub, "TAKAFUL_TYPE=G", "DOCUMENT_TYPE=P", "RECORD_TYPE=O",
@@ -67,12 +67,12 @@ namespace FenleRex.Tests
                 try
                 {
                     Assert.Equal("Record Saved Successfully", Save(http, "DBServiceChildUnderwritingEntryConditions", "IL_DOC_CONDITIONS_MAP_T", null,
-                        UnderwritingToIndividualLifeDoc(doc, "CN_CODE=3", "DEFAULT_TAG=N")));
+                        IlPolicyDoc(doc, "CN_CODE=3", "DEFAULT_TAG=N")));
                     Assert.Equal(1, Count("IL_DOC_CONDITIONS_MAP_T", "DOCUMENT_NO", doc, "CN_CODE", 3));
                     Assert.Equal("Condition already added.", Save(http, "DBServiceChildUnderwritingEntryConditions", "IL_DOC_CONDITIONS_MAP_T", null,
-                        UnderwritingToIndividualLifeDoc(doc, "CN_CODE=3", "DEFAULT_TAG=N")));
+                        IlPolicyDoc(doc, "CN_CODE=3", "DEFAULT_TAG=N")));
                     Assert.Equal("Record Updated Successfully", Update(http, "DBServiceChildUnderwritingEntryConditions", "IL_DOC_CONDITIONS_MAP_T",
-                        UnderwritingToIndividualLifeWhere(doc, "CN_CODE=3"), null, UnderwritingToIndividualLifeDoc(doc, "CN_CODE=3", "DEFAULT_TAG=Y")));
+                        IlPolicyWhere(doc, "CN_CODE=3"), null, IlPolicyDoc(doc, "CN_CODE=3", "DEFAULT_TAG=Y")));
                     Assert.Equal("Y", Value("IL_DOC_CONDITIONS_MAP_T", "DEFAULT_TAG", "DOCUMENT_NO", doc, "CN_CODE", 3));
                 }
                 finally { Remove("IL_DOC_CONDITIONS_MAP_T", "DOCUMENT_NO", doc, "DOCUMENT_YEAR", "2019", "SUB_PRODUCT_CODE", 1301); }
@@ -84,12 +84,12 @@ namespace FenleRex.Tests
                 try
                 {
                     Assert.Equal("Record Saved Successfully", Save(http, "DBServiceChildUnderwritingEntryExclusions", "IL_DOC_EXCULUSION_MAP_T", null,
-                        UnderwritingToIndividualLifeDoc(doc, "EX_CODE=4", "NOTES=first")));
+                        IlPolicyDoc(doc, "EX_CODE=4", "NOTES=first")));
                     Assert.Equal(1, Count("IL_DOC_EXCULUSION_MAP_T", "DOCUMENT_NO", doc, "EX_CODE", 4));
                     Assert.Equal("Exclusion already added.", Save(http, "DBServiceChildUnderwritingEntryExclusions", "IL_DOC_EXCULUSION_MAP_T", null,
-                        UnderwritingToIndividualLifeDoc(doc, "EX_CODE=4", "NOTES=again")));
+                        IlPolicyDoc(doc, "EX_CODE=4", "NOTES=again")));
                     Assert.Equal("Record Updated Successfully", Update(http, "DBServiceChildUnderwritingEntryExclusions", "IL_DOC_EXCULUSION_MAP_T",
-                        UnderwritingToIndividualLifeWhere(doc, "EX_CODE=4"), null, UnderwritingToIndividualLifeDoc(doc, "EX_CODE=4", "NOTES=changed")));
+                        IlPolicyWhere(doc, "EX_CODE=4"), null, IlPolicyDoc(doc, "EX_CODE=4", "NOTES=changed")));
                     Assert.Equal("changed", Value("IL_DOC_EXCULUSION_MAP_T", "NOTES", "DOCUMENT_NO", doc, "EX_CODE", 4));
                 }
                 finally { Remove("IL_DOC_EXCULUSION_MAP_T", "DOCUMENT_NO", doc, "DOCUMENT_YEAR", "2019", "SUB_PRODUCT_CODE", 1301); }
@@ -101,10 +101,10 @@ namespace FenleRex.Tests
                 try
                 {
                     Assert.Equal("Record Saved Successfully", Save(http, "DBServiceChildUnderwritingEntryComments", "IL_DOC_UW_COMMENTS_T", null,
-                        UnderwritingToIndividualLifeDoc(doc, "SERIAL_NO=1", "COMMENTS=first note")));
+                        IlPolicyDoc(doc, "SERIAL_NO=1", "COMMENTS=first note")));
                     Assert.Equal(1, Count("IL_DOC_UW_COMMENTS_T", "DOCUMENT_NO", doc, "COMMENTS", "first note"));
                     Assert.Equal("Record Updated Successfully", Update(http, "DBServiceChildUnderwritingEntryComments", "IL_DOC_UW_COMMENTS_T",
-                        UnderwritingToIndividualLifeWhere(doc, "SERIAL_NO=1"), null, UnderwritingToIndividualLifeDoc(doc, "SERIAL_NO=1", "COMMENTS=second note")));
+                        IlPolicyWhere(doc, "SERIAL_NO=1"), null, IlPolicyDoc(doc, "SERIAL_NO=1", "COMMENTS=second note")));
                     Assert.Equal("second note", Value("IL_DOC_UW_COMMENTS_T", "COMMENTS", "DOCUMENT_NO", doc, "SERIAL_NO", 1));
                 }
                 finally { Remove("IL_DOC_UW_COMMENTS_T", "DOCUMENT_NO", doc, "DOCUMENT_YEAR", "2019", "SUB_PRODUCT_CODE", 1301); }
@@ -116,11 +116,11 @@ namespace FenleRex.Tests
                 try
                 {
                     Assert.Equal("Record Saved Successfully", Save(http, "DBServiceChildUnderwritingEntryCBC", "TK_ILL_DOC_CBC_T", null,
-                        UnderwritingToIndividualLifeDoc(doc, "SERIAL_NO=1", "CBC_STATUS_CODE=1", "REMARKS=sent")));
+                        IlPolicyDoc(doc, "SERIAL_NO=1", "CBC_STATUS_CODE=1", "REMARKS=sent")));
                     Assert.Equal(1, Count("TK_ILL_DOC_CBC_T", "DOCUMENT_NO", doc, "CBC_STATUS_CODE", 1));
                     // status 7, verified: the after-update hook writes the supervisor approval history
                     Assert.Equal("Record Updated Successfully", Update(http, "DBServiceChildUnderwritingEntryCBC", "TK_ILL_DOC_CBC_T",
-                        UnderwritingToIndividualLifeWhere(doc, "SERIAL_NO=1"), null, UnderwritingToIndividualLifeDoc(doc, "SERIAL_NO=1", "CBC_STATUS_CODE=7", "REMARKS=verified")));
+                        IlPolicyWhere(doc, "SERIAL_NO=1"), null, IlPolicyDoc(doc, "SERIAL_NO=1", "CBC_STATUS_CODE=7", "REMARKS=verified")));
                     Assert.Equal("7", Value("TK_ILL_DOC_CBC_T", "CBC_STATUS_CODE", "DOCUMENT_NO", doc, "SERIAL_NO", 1));
                     Assert.Equal("CBC Verification Okay", Value("IL_DOC_SUPR_APPROVAL_HIST_T", "REMARKS", "DOCUMENT_NO", doc, "SUPR_ACTION_TAKEN", "A"));
                 }
@@ -138,15 +138,15 @@ namespace FenleRex.Tests
                 try
                 {
                     code = SaveNumbered(http, "Record Saved Successfully", "ILAS.DBServiceChildUnderwritingEntryAttachments", "IL_DOC_ATTACH_T", new { snofield = "ATTACHMENT_CODE" },
-                        UnderwritingToIndividualLifeDoc(doc, "ATTACHMENT_CODE=", "DOCUMENT_FOR=M", "ATTACHMENT_TYPE=2", "ATTACHMENT_DESC=medical report", "FILE_PATH=Uploads/report.pdf"));
+                        IlPolicyDoc(doc, "ATTACHMENT_CODE=", "DOCUMENT_FOR=M", "ATTACHMENT_TYPE=2", "ATTACHMENT_DESC=medical report", "FILE_PATH=Uploads/report.pdf"));
                     // the after-save hook tags the attachment as underwriting's
                     Assert.Equal("Y", Value("IL_DOC_ATTACH_T", "UW_TAG", "DOCUMENT_NO", doc, "ATTACHMENT_CODE", code));
                     Assert.Equal("Duplicate Document is not allowed on same type.", Save(http, "ILAS.DBServiceChildUnderwritingEntryAttachments", "IL_DOC_ATTACH_T",
-                        new { snofield = "ATTACHMENT_CODE" }, UnderwritingToIndividualLifeDoc(doc, "ATTACHMENT_CODE=", "DOCUMENT_FOR=M", "ATTACHMENT_TYPE=2", "ATTACHMENT_DESC=again")));
+                        new { snofield = "ATTACHMENT_CODE" }, IlPolicyDoc(doc, "ATTACHMENT_CODE=", "DOCUMENT_FOR=M", "ATTACHMENT_TYPE=2", "ATTACHMENT_DESC=again")));
                     Assert.Equal(1, Count("IL_DOC_ATTACH_T", "DOCUMENT_NO", doc, "DOCUMENT_YEAR", "2019"));
                     // the before-update hook's check leaves out the attachment itself, so its own update goes through
                     Assert.Equal("Record Updated Successfully", Update(http, "ILAS.DBServiceChildUnderwritingEntryAttachments", "IL_DOC_ATTACH_T",
-                        UnderwritingToIndividualLifeWhere(doc, "ATTACHMENT_CODE=" + code), null, UnderwritingToIndividualLifeDoc(doc, "ATTACHMENT_CODE=" + code, "DOCUMENT_FOR=M",
+                        IlPolicyWhere(doc, "ATTACHMENT_CODE=" + code), null, IlPolicyDoc(doc, "ATTACHMENT_CODE=" + code, "DOCUMENT_FOR=M",
                         "ATTACHMENT_TYPE=2", "ATTACHMENT_DESC=renamed")));
                     Assert.Equal("renamed", Value("IL_DOC_ATTACH_T", "ATTACHMENT_DESC", "DOCUMENT_NO", doc, "ATTACHMENT_CODE", code));
                 }
@@ -518,7 +518,7 @@ namespace FenleRex.Tests
                 string text = Unique("Voucher"), no = null, year = DateTime.Today.Year.ToString(), date = DateTime.Today.ToString("dd/MM/yyyy");
                 try
                 {
-                    no = UnderwritingToIndividualLifeVoucher(http, text, "250");
+                    no = SaveVoucher(http, text, "250");
                     Assert.Equal("Fiscal Year and Voucher date fiscal year are not same", Save(http, "DBServiceChildVoucherHeader", "GL_VOUCHER_HEADER_T", new { datefields = "VOUCHER_DATE" },
                         "ORG_ID=1", "BRANCH_ID=1", "VOUCHER_TYPE=JV", "FISCAL_YEAR=" + (DateTime.Today.Year - 1), "VOUCHER_NO=", "VOUCHER_REF_NO=", "VOUCHER_DATE=" + date,
                         "VOUCHER_DESCRIPTION=" + text, "VOUCHER_AMOUNT=250"));
@@ -527,7 +527,7 @@ namespace FenleRex.Tests
                         "ORG_ID=1", "BRANCH_ID=1", "VOUCHER_TYPE=JV", "FISCAL_YEAR=" + year, "VOUCHER_NO=" + no, "VOUCHER_DATE=" + date, "VOUCHER_DESCRIPTION=" + text, "VOUCHER_AMOUNT=300"));
                     Assert.Equal("300", Value("GL_VOUCHER_HEADER_T", "VOUCHER_AMOUNT", "ORG_ID", 1, "VOUCHER_TYPE", "JV", "FISCAL_YEAR", year, "VOUCHER_NO", no));
                 }
-                finally { UnderwritingToIndividualLifeRemoveVoucher(no); }
+                finally { RemoveVoucher(no); }
             });
 
             yield return new Case("DBServiceChildVoucherDetail", http =>
@@ -535,7 +535,7 @@ namespace FenleRex.Tests
                 string no = null, year = DateTime.Today.Year.ToString(), coa = "9" + new Random().Next(1000000, 9999999), offset = "8" + new Random().Next(1000000, 9999999);
                 try
                 {
-                    no = UnderwritingToIndividualLifeVoucher(http, Unique("Voucher"), "500");
+                    no = SaveVoucher(http, Unique("Voucher"), "500");
                     Func<string, string, string[]> line = (debit, credit) => new[] { "ORG_ID=1", "BRANCH_ID=1", "VOUCHER_TYPE=JV", "FISCAL_YEAR=" + year, "VOUCHER_NO=" + no,
                         "DETAIL_SR_NO=1", "COA_CODE=" + coa, "OFFSET_COA_CODE=" + offset, "COST_CENTER_CODE=01", "ROW_DESCRIPTION=paid", "DEBIT_BASE_CURR=" + debit,
                         "CREDIT_BASE_CURR=" + credit, "DEBIT_FOREIGN_CURR=", "CREDIT_FOREIGN_CURR=", "CURRENCY_CODE=PKR", "EXCHANGE_RATE=1", "INSTRUMENT_DATE=" };
@@ -550,7 +550,7 @@ namespace FenleRex.Tests
                         "ORG_ID=1", "BRANCH_ID=1", "VOUCHER_TYPE=JV", "FISCAL_YEAR=" + year, "VOUCHER_NO=" + no, "DETAIL_SR_NO=2"));
                     Assert.Equal(1, Count("GL_VOUCHER_DETAIL_T", "ORG_ID", 1, "BRANCH_ID", 1, "VOUCHER_TYPE", "JV", "VOUCHER_NO", no, "FISCAL_YEAR", year));
                 }
-                finally { UnderwritingToIndividualLifeRemoveVoucher(no); }
+                finally { RemoveVoucher(no); }
             });
 
             yield return new Case("GLAS.DBServiceChildVoucherInquiryCopy", http =>
@@ -558,7 +558,7 @@ namespace FenleRex.Tests
                 string source = null, copy = null, text = Unique("Copy"), year = DateTime.Today.Year.ToString(), date = DateTime.Today.ToString("dd/MM/yyyy");
                 try
                 {
-                    source = UnderwritingToIndividualLifeVoucher(http, Unique("Voucher"), "400");
+                    source = SaveVoucher(http, Unique("Voucher"), "400");
                     // the source voucher's line, through the plain generic save
                     Assert.Equal("Record Saved Successfully", Save(http, "FenleRex.DordaTia.Services.DBService", "GL_VOUCHER_DETAIL_T", null, "ORG_ID=1", "BRANCH_ID=1",
                         "VOUCHER_TYPE=JV", "FISCAL_YEAR=" + year, "VOUCHER_NO=" + source, "DETAIL_SR_NO=1", "COA_CODE=91234567", "COST_CENTER_CODE=01", "ROW_DESCRIPTION=copied",
@@ -576,8 +576,8 @@ namespace FenleRex.Tests
                 }
                 finally
                 {
-                    UnderwritingToIndividualLifeRemoveVoucher(copy);
-                    UnderwritingToIndividualLifeRemoveVoucher(source);
+                    RemoveVoucher(copy);
+                    RemoveVoucher(source);
                 }
             });
 
@@ -603,19 +603,19 @@ namespace FenleRex.Tests
                 try
                 {
                     Assert.Equal("Business Share can not be Grether then 0", Save(http, "GLAS.DBServiceChildAgentShares", "GLAS_DOC_COMMISSION_CYCLE_T", options,
-                        UnderwritingToIndividualLifeGroupDoc("COMMISSION_CYCLE_ID=1", "SERIAL_NO=", "AGENT_CODE=9051", "SHARES=5")));
+                        SeedGroupDoc("COMMISSION_CYCLE_ID=1", "SERIAL_NO=", "AGENT_CODE=9051", "SHARES=5")));
                     // the seed's line's share of 10 taken back
                     serial = SaveNumbered(http, "Record Saved Successfully", "GLAS.DBServiceChildAgentShares", "GLAS_DOC_COMMISSION_CYCLE_T", options,
-                        UnderwritingToIndividualLifeGroupDoc("COMMISSION_CYCLE_ID=1", "SERIAL_NO=", "AGENT_CODE=9051", "SHARES=-10"));
+                        SeedGroupDoc("COMMISSION_CYCLE_ID=1", "SERIAL_NO=", "AGENT_CODE=9051", "SHARES=-10"));
                     Assert.Equal("-10", Value("GLAS_DOC_COMMISSION_CYCLE_T", "SHARES", "DOCUMENT_YEAR", "2019", "DOCUMENT_NO", "000905", "SERIAL_NO", serial));
                     // the update leaves the line itself out of the agent's shares: the same take-back is accepted
                     Assert.Equal("Record Updated Successfully", Update(http, "GLAS.DBServiceChildAgentShares", "GLAS_DOC_COMMISSION_CYCLE_T",
                         "where ORG_ID=1 and DOCUMENT_YEAR=2019 and DOCUMENT_NO=000905 and SERIAL_NO=" + serial, null,
-                        UnderwritingToIndividualLifeGroupDoc("COMMISSION_CYCLE_ID=1", "SERIAL_NO=" + serial, "AGENT_CODE=9051", "SHARES=-10")));
+                        SeedGroupDoc("COMMISSION_CYCLE_ID=1", "SERIAL_NO=" + serial, "AGENT_CODE=9051", "SHARES=-10")));
                     // taking back more than the agent's 10 takes the agent's total below zero
                     Assert.Equal("Business Share cannot be made less than zero", Update(http, "GLAS.DBServiceChildAgentShares", "GLAS_DOC_COMMISSION_CYCLE_T",
                         "where ORG_ID=1 and DOCUMENT_YEAR=2019 and DOCUMENT_NO=000905 and SERIAL_NO=" + serial, null,
-                        UnderwritingToIndividualLifeGroupDoc("COMMISSION_CYCLE_ID=1", "SERIAL_NO=" + serial, "AGENT_CODE=9051", "SHARES=-15")));
+                        SeedGroupDoc("COMMISSION_CYCLE_ID=1", "SERIAL_NO=" + serial, "AGENT_CODE=9051", "SHARES=-15")));
                     Assert.Equal("-10", Value("GLAS_DOC_COMMISSION_CYCLE_T", "SHARES", "DOCUMENT_YEAR", "2019", "DOCUMENT_NO", "000905", "SERIAL_NO", serial));
                 }
                 finally { if (serial > 1) Remove("GLAS_DOC_COMMISSION_CYCLE_T", "ORG_ID", 1, "DOCUMENT_YEAR", "2019", "DOCUMENT_NO", "000905", "SERIAL_NO", serial); }
@@ -628,23 +628,23 @@ namespace FenleRex.Tests
                 try
                 {
                     Assert.Equal("COMM_PERCENT_SHARE can not be Grether then 0", Save(http, "GLAS.DBServiceChildAgencyChange", "GLAS_DOC_COMMISSION_CYCLE_T", options,
-                        UnderwritingToIndividualLifeGroupDoc("COMMISSION_CYCLE_ID=1", "SERIAL_NO=", "AGENT_CODE=9051", "COMM_PERCENT_SHARE=-50", "GROSS_CONTRIBUTION=50000",
+                        SeedGroupDoc("COMMISSION_CYCLE_ID=1", "SERIAL_NO=", "AGENT_CODE=9051", "COMM_PERCENT_SHARE=-50", "GROSS_CONTRIBUTION=50000",
                             "COMMISSION_RATE=20", "COMMISSION_AMOUNT=")));
                     // the seed's line's full share taken back: the before-save hook works out the commission taken back
                     serial = SaveNumbered(http, "Record Saved Successfully", "GLAS.DBServiceChildAgencyChange", "GLAS_DOC_COMMISSION_CYCLE_T", options,
-                        UnderwritingToIndividualLifeGroupDoc("COMMISSION_CYCLE_ID=1", "SERIAL_NO=", "AGENT_CODE=9051", "COMM_PERCENT_SHARE=-100", "GROSS_CONTRIBUTION=50000",
+                        SeedGroupDoc("COMMISSION_CYCLE_ID=1", "SERIAL_NO=", "AGENT_CODE=9051", "COMM_PERCENT_SHARE=-100", "GROSS_CONTRIBUTION=50000",
                             "COMMISSION_RATE=20", "COMMISSION_AMOUNT="));
                     Assert.Equal("-10000", Value("GLAS_DOC_COMMISSION_CYCLE_T", "COMMISSION_AMOUNT", "DOCUMENT_YEAR", "2019", "DOCUMENT_NO", "000905", "SERIAL_NO", serial));
                     // the update leaves the line itself out of the agent's shares: the same take-back on a new gross is accepted, its commission worked out again
                     Assert.Equal("Record Updated Successfully", Update(http, "GLAS.DBServiceChildAgencyChange", "GLAS_DOC_COMMISSION_CYCLE_T",
                         "where ORG_ID=1 and DOCUMENT_YEAR=2019 and DOCUMENT_NO=000905 and SERIAL_NO=" + serial, null,
-                        UnderwritingToIndividualLifeGroupDoc("COMMISSION_CYCLE_ID=1", "SERIAL_NO=" + serial, "AGENT_CODE=9051", "COMM_PERCENT_SHARE=-100", "GROSS_CONTRIBUTION=40000",
+                        SeedGroupDoc("COMMISSION_CYCLE_ID=1", "SERIAL_NO=" + serial, "AGENT_CODE=9051", "COMM_PERCENT_SHARE=-100", "GROSS_CONTRIBUTION=40000",
                             "COMMISSION_RATE=20", "COMMISSION_AMOUNT=")));
                     Assert.Equal("-8000", Value("GLAS_DOC_COMMISSION_CYCLE_T", "COMMISSION_AMOUNT", "DOCUMENT_YEAR", "2019", "DOCUMENT_NO", "000905", "SERIAL_NO", serial));
                     // taking back more than the agent's 100 takes the agent's total below zero
                     Assert.Equal("Commision for this Agent cannot be made less than zero", Update(http, "GLAS.DBServiceChildAgencyChange", "GLAS_DOC_COMMISSION_CYCLE_T",
                         "where ORG_ID=1 and DOCUMENT_YEAR=2019 and DOCUMENT_NO=000905 and SERIAL_NO=" + serial, null,
-                        UnderwritingToIndividualLifeGroupDoc("COMMISSION_CYCLE_ID=1", "SERIAL_NO=" + serial, "AGENT_CODE=9051", "COMM_PERCENT_SHARE=-150", "GROSS_CONTRIBUTION=40000",
+                        SeedGroupDoc("COMMISSION_CYCLE_ID=1", "SERIAL_NO=" + serial, "AGENT_CODE=9051", "COMM_PERCENT_SHARE=-150", "GROSS_CONTRIBUTION=40000",
                             "COMMISSION_RATE=20", "COMMISSION_AMOUNT=")));
                 }
                 finally { if (serial > 1) Remove("GLAS_DOC_COMMISSION_CYCLE_T", "ORG_ID", 1, "DOCUMENT_YEAR", "2019", "DOCUMENT_NO", "000905", "SERIAL_NO", serial); }
@@ -657,7 +657,7 @@ namespace FenleRex.Tests
                 string cnic = "42101" + new Random().Next(10000000, 99999999), today = DateTime.Today.ToString("dd/MM/yyyy");
                 try
                 {
-                    string[] doc = UnderwritingToIndividualLifeGroupPolicy(Host.PageClient(11), undo, sub, false);
+                    string[] doc = NewGroupPolicy(Host.PageClient(11), undo, sub, false);
                     object options = new { snofield = "ITEM_NO", datefields = "DATE_OF_BIRTH,EFFECTIVE_DATE,GDH_ISSUE_DATE" };
                     Func<string, string[]> person = born => doc.Concat(new[] { "ITEM_NO=", "CNIC_NO=" + cnic, "FIRST_NAME=Member", "GENDER=M", "DATE_OF_BIRTH=" + born,
                         "EFFECTIVE_DATE=" + today, "GDH_ISSUE_DATE=" + today, "SUM_INSURED=500000", "ITEM_STATUS=" }).ToArray();
@@ -684,7 +684,7 @@ namespace FenleRex.Tests
                 string cnic = "42101" + new Random().Next(10000000, 99999999);
                 try
                 {
-                    string[] doc = UnderwritingToIndividualLifeGroupPolicy(Host.PageClient(11), undo, sub, true);
+                    string[] doc = NewGroupPolicy(Host.PageClient(11), undo, sub, true);
                     Func<string, string[]> member = name => doc.Concat(new[] { "ITEM_NO=", "MONTH_ID=", "CNIC_NO=" + cnic, "FIRST_NAME=" + name, "SUM_INSURED=500000" }).ToArray();
                     Assert.Equal("No Open Policy Month found. Please open Policy Month.", Save(http, "GLAS.DBServiceChildInsuredPersonMonthly", "GLAS_DOC_INS_ITEMS_MONTHLY_T",
                         new { snofield = "ITEM_NO" }, member("Member")));

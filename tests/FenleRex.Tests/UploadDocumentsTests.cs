@@ -325,7 +325,7 @@ namespace FenleRex.Tests
             string cnic = "ILU-" + Guid.NewGuid().ToString("N").Substring(0, 10), name = "Upload " + Guid.NewGuid().ToString("N").Substring(0, 8);
             string today = DateTime.Now.ToString("dd/MM/yyyy"), day = DateTime.Today.ToString("dd-MMM-yyyy");
             // a receipt number that no receipt has, for the IL chain's cleaning steps by receipt number
-            int unused = new Random().Next(800000000, 899999999);
+            int unusedReceiptNo = new Random().Next(800000000, 899999999);
             JObject proposal = null;
             try
             {
@@ -381,7 +381,7 @@ namespace FenleRex.Tests
             finally
             {
                 cleanup.Run();
-                IlasChainTests.Clean(proposal == null ? null : (string)proposal["DOCUMENT_NO"], proposal == null ? null : (string)proposal["CLIENT_CODE"], cnic, unused);
+                IlasChainTests.Clean(proposal == null ? null : (string)proposal["DOCUMENT_NO"], proposal == null ? null : (string)proposal["CLIENT_CODE"], cnic, unusedReceiptNo);
             }
         }
 

@@ -258,7 +258,7 @@ namespace FenleRex.Tests
                 Assert.False(body.Contains(routing), controller + ": " + path + " answered " + (int)r.StatusCode + " " + routing);
         }
 
-        /// <summary>CommonParams lookups, a few per controller (those whose SQL needed the database or the Oracle stand-in mended).</summary>
+        /// <summary>CommonParams lookups, a few per controller (those whose SQL needs a table of the database or a translation of the Oracle stand-in).</summary>
         [Theory]
         [InlineData("CommonParams/GetFiler")]                          // "=1And": a number run into a keyword
         [InlineData("CommonParams/GetContactPersonData")]              // to_char(varchar)

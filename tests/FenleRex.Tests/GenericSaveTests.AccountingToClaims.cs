@@ -151,11 +151,12 @@ namespace FenleRex.Tests
                 try
                 {
                     string no = SaveAdvice(http, type, "1000");
+                    // A row description with an apostrophe reaches the subledger line as entered.
                     int serial = SaveNumbered(http, "Record Saved Successfully", "DBServiceChildAdviceDetail", "GL_ADVICE_DETAIL_T", new { snofield = "DETAIL_SR_NO" },
-                        AdviceLine(type, no, "", "600"));
+                        AdviceLine(type, no, "", "600").Select(c => c == "ROW_DESCRIPTION=Premium" ? "ROW_DESCRIPTION=Smith's premium" : c).ToArray());
                     Assert.Equal("600", Value("GL_ADVICE_DETAIL_T", "DEBIT_FOREIGN_CURR", "ORG_ID", 1, "ADVICE_TYPE", type, "ADVICE_NO", no, "DETAIL_SR_NO", serial));
                     Assert.Equal(1, Count("GL_ADVICE_SUB_LEDGER_T", "ORG_ID", 1, "ADVICE_TYPE", type, "ADVICE_NO", no, "COA_CODE", "2001", "SL_TYPE", "AG", "SL_CODE", "7",
-                        "CREDIT_BASE_CURR", 600, "SL_SR_NO", 1));
+                        "CREDIT_BASE_CURR", 600, "SL_SR_NO", 1, "LEDGER_DESCRIPTION", "Smith's premium"));
                     Assert.Equal("Total Advice Detail Amount(1100) is greater than Advice Header Amount(1000)", Save(http, "DBServiceChildAdviceDetail", "GL_ADVICE_DETAIL_T",
                         new { snofield = "DETAIL_SR_NO" }, AdviceLine(type, no, "", "500")));
                     Assert.Equal("Record Updated Successfully", Update(http, "DBServiceChildAdviceDetail", "GL_ADVICE_DETAIL_T",

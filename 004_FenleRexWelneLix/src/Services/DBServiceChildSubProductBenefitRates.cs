@@ -12,19 +12,27 @@ namespace FenleRex.WelneLix.Services
 {
     public class DBServiceChildSubProductBenefitRates : DBService
     {
+        private OracleParameter[] GetParameters(SaveDataModel record, params string[] columns)
+        {
+            OracleParameter[] parameters = new OracleParameter[columns.Length];
+            for (int i = 0; i < columns.Length; i++)
+                parameters[i] = new OracleParameter(columns[i], GetColumnValue(record, columns[i]));
+            return parameters;
+        }
+
         public int PreviousAgeTo(int RATE_CODE, SaveDataModel record, OracleCommand command)
         {
             string Query = "select " + DBSyntax.NVL + "(MAX(AGE_TO), 0) " +
                "  AGE_TO from GLAS_SUB_PROD_BENEFIT_RATES_T  ";
             Query = Query + " Where  ";
-            Query = Query + " Org_ID=" + GetColumnValue(record, "ORG_ID") + "  ";
-            Query = Query + " AND MAIN_PRODUCT_CODE=" + GetColumnValue(record, "MAIN_PRODUCT_CODE") + "  ";
-            Query = Query + " AND SUB_PRODUCT_CODE= " + GetColumnValue(record, "SUB_PRODUCT_CODE") + "  ";
-            Query = Query + " AND BENEFIT_CODE= " + GetColumnValue(record, "BENEFIT_CODE") + "  ";
-            Query = Query + " and AGE_TO < " + GetColumnValue(record, "AGE_TO");
-            Query = Query + " and GENDER = '" + GetColumnValue(record, "GENDER") + "'";
-            Query = Query + " and SMOKER_TYPE = '" + GetColumnValue(record, "SMOKER_TYPE") + "'";
-            DataTable table = DB.ExecuteQuery(Query, command);
+            Query = Query + " Org_ID=:ORG_ID  ";
+            Query = Query + " AND MAIN_PRODUCT_CODE=:MAIN_PRODUCT_CODE  ";
+            Query = Query + " AND SUB_PRODUCT_CODE= :SUB_PRODUCT_CODE  ";
+            Query = Query + " AND BENEFIT_CODE= :BENEFIT_CODE  ";
+            Query = Query + " and AGE_TO < :AGE_TO";
+            Query = Query + " and GENDER = :GENDER";
+            Query = Query + " and SMOKER_TYPE = :SMOKER_TYPE";
+            DataTable table = DB.ExecuteQuery(Query, GetParameters(record, "ORG_ID", "MAIN_PRODUCT_CODE", "SUB_PRODUCT_CODE", "BENEFIT_CODE", "AGE_TO", "GENDER", "SMOKER_TYPE"), command);
 
 
 
@@ -50,14 +58,14 @@ namespace FenleRex.WelneLix.Services
             string Query = "select " + DBSyntax.NVL + "(MAX(SUM_INSURED_TO), 0) " +
                "  SUM_INSURED_TO from GLAS_SUB_PROD_BENEFIT_RATES_T  ";
             Query = Query + " Where  ";
-            Query = Query + " Org_ID=" + GetColumnValue(record, "ORG_ID") + "  ";
-            Query = Query + " AND MAIN_PRODUCT_CODE=" + GetColumnValue(record, "MAIN_PRODUCT_CODE") + "  ";
-            Query = Query + " AND SUB_PRODUCT_CODE= " + GetColumnValue(record, "SUB_PRODUCT_CODE") + "  ";
-            Query = Query + " AND BENEFIT_CODE= " + GetColumnValue(record, "BENEFIT_CODE") + "  ";
-            Query = Query + " and SUM_INSURED_TO < " + GetColumnValue(record, "SUM_INSURED_TO");
-            Query = Query + " and GENDER = '" + GetColumnValue(record, "GENDER") + "'";
-            Query = Query + " and SMOKER_TYPE = '" + GetColumnValue(record, "SMOKER_TYPE") + "'";
-            DataTable table = DB.ExecuteQuery(Query, command);
+            Query = Query + " Org_ID=:ORG_ID  ";
+            Query = Query + " AND MAIN_PRODUCT_CODE=:MAIN_PRODUCT_CODE  ";
+            Query = Query + " AND SUB_PRODUCT_CODE= :SUB_PRODUCT_CODE  ";
+            Query = Query + " AND BENEFIT_CODE= :BENEFIT_CODE  ";
+            Query = Query + " and SUM_INSURED_TO < :SUM_INSURED_TO";
+            Query = Query + " and GENDER = :GENDER";
+            Query = Query + " and SMOKER_TYPE = :SMOKER_TYPE";
+            DataTable table = DB.ExecuteQuery(Query, GetParameters(record, "ORG_ID", "MAIN_PRODUCT_CODE", "SUB_PRODUCT_CODE", "BENEFIT_CODE", "SUM_INSURED_TO", "GENDER", "SMOKER_TYPE"), command);
 
 
 
@@ -85,12 +93,12 @@ namespace FenleRex.WelneLix.Services
             string Query = " Update GLAS_SUB_PROD_BENEFIT_RATES_T";
             Query = Query + " Set SUM_INSURED_FROM ='" + PreNo + "'";
             Query = Query + " Where  ";
-            Query = Query + " Org_ID=" + GetColumnValue(record, "ORG_ID") + "  ";
-            Query = Query + " AND MAIN_PRODUCT_CODE=" + GetColumnValue(record, "MAIN_PRODUCT_CODE") + "  ";
-            Query = Query + " AND SUB_PRODUCT_CODE= " + GetColumnValue(record, "SUB_PRODUCT_CODE") + "  ";
-            Query = Query + " AND BENEFIT_CODE= " + GetColumnValue(record, "BENEFIT_CODE") + "  ";
+            Query = Query + " Org_ID=:ORG_ID  ";
+            Query = Query + " AND MAIN_PRODUCT_CODE=:MAIN_PRODUCT_CODE  ";
+            Query = Query + " AND SUB_PRODUCT_CODE= :SUB_PRODUCT_CODE  ";
+            Query = Query + " AND BENEFIT_CODE= :BENEFIT_CODE  ";
             Query = Query + " AND RATE_CODE=" + RateCode;
-            DB.ExecuteDML(Query, command);
+            DB.ExecuteDML(Query, GetParameters(record, "ORG_ID", "MAIN_PRODUCT_CODE", "SUB_PRODUCT_CODE", "BENEFIT_CODE"), command);
 
 
 
@@ -99,12 +107,12 @@ namespace FenleRex.WelneLix.Services
             Query = " Update GLAS_SUB_PROD_BENEFIT_RATES_T";
             Query = Query + " Set AGE_FROM ='" + Pre + "'";
             Query = Query + " Where  ";
-            Query = Query + " Org_ID=" + GetColumnValue(record, "ORG_ID") + "  ";
-            Query = Query + " AND MAIN_PRODUCT_CODE=" + GetColumnValue(record, "MAIN_PRODUCT_CODE") + "  ";
-            Query = Query + " AND SUB_PRODUCT_CODE= " + GetColumnValue(record, "SUB_PRODUCT_CODE") + "  ";
-            Query = Query + " AND BENEFIT_CODE= " + GetColumnValue(record, "BENEFIT_CODE") + "  ";
-            Query = Query + " AND RATE_CODE=" + GetColumnValue(record, "RATE_CODE") + "  ";
-            DB.ExecuteDML(Query, command);
+            Query = Query + " Org_ID=:ORG_ID  ";
+            Query = Query + " AND MAIN_PRODUCT_CODE=:MAIN_PRODUCT_CODE  ";
+            Query = Query + " AND SUB_PRODUCT_CODE= :SUB_PRODUCT_CODE  ";
+            Query = Query + " AND BENEFIT_CODE= :BENEFIT_CODE  ";
+            Query = Query + " AND RATE_CODE=:RATE_CODE  ";
+            DB.ExecuteDML(Query, GetParameters(record, "ORG_ID", "MAIN_PRODUCT_CODE", "SUB_PRODUCT_CODE", "BENEFIT_CODE", "RATE_CODE"), command);
         }
 
 
@@ -112,15 +120,15 @@ namespace FenleRex.WelneLix.Services
         {
             string Query = "select *   from GLAS_SUB_PROD_BENEFIT_RATES_T  ";
             Query = Query + " Where  ";
-            Query = Query + " Org_ID=" + GetColumnValue(record, "ORG_ID") + "  ";
-            Query = Query + " AND MAIN_PRODUCT_CODE=" + GetColumnValue(record, "MAIN_PRODUCT_CODE") + "  ";
-            Query = Query + " AND SUB_PRODUCT_CODE= " + GetColumnValue(record, "SUB_PRODUCT_CODE") + "  ";
-            Query = Query + " AND BENEFIT_CODE= " + GetColumnValue(record, "BENEFIT_CODE") + "  ";
-            Query = Query + " and ((SUM_INSURED_TO = " + GetColumnValue(record, "SUM_INSURED_TO") + ") or (AGE_TO=" + GetColumnValue(record, "AGE_TO") + "))";
-            Query = Query + " and ACTIVE = '" + GetColumnValue(record, "ACTIVE") + "'";
-            Query = Query + " and GENDER = '" + GetColumnValue(record, "GENDER") + "'";
-            Query = Query + " and SMOKER_TYPE = '" + GetColumnValue(record, "SMOKER_TYPE") + "'";
-            DataTable table = DB.ExecuteQuery(Query, command);
+            Query = Query + " Org_ID=:ORG_ID  ";
+            Query = Query + " AND MAIN_PRODUCT_CODE=:MAIN_PRODUCT_CODE  ";
+            Query = Query + " AND SUB_PRODUCT_CODE= :SUB_PRODUCT_CODE  ";
+            Query = Query + " AND BENEFIT_CODE= :BENEFIT_CODE  ";
+            Query = Query + " and ((SUM_INSURED_TO = :SUM_INSURED_TO) or (AGE_TO=:AGE_TO))";
+            Query = Query + " and ACTIVE = :ACTIVE";
+            Query = Query + " and GENDER = :GENDER";
+            Query = Query + " and SMOKER_TYPE = :SMOKER_TYPE";
+            DataTable table = DB.ExecuteQuery(Query, GetParameters(record, "ORG_ID", "MAIN_PRODUCT_CODE", "SUB_PRODUCT_CODE", "BENEFIT_CODE", "SUM_INSURED_TO", "AGE_TO", "ACTIVE", "GENDER", "SMOKER_TYPE"), command);
             if (table.Rows.Count > 0)
             {
                 throw new CustomException("This Combination already exists ");
@@ -129,15 +137,15 @@ namespace FenleRex.WelneLix.Services
 
             Query = "select count(*) ROWCOUNT from GLAS_SUB_PROD_BENEFIT_RATES_T  ";
             Query = Query + " Where  ";
-            Query = Query + " Org_ID=" + GetColumnValue(record, "ORG_ID") + "  ";
-            Query = Query + " AND MAIN_PRODUCT_CODE=" + GetColumnValue(record, "MAIN_PRODUCT_CODE") + "  ";
-            Query = Query + " AND SUB_PRODUCT_CODE= " + GetColumnValue(record, "SUB_PRODUCT_CODE") + "  ";
-            Query = Query + " AND BENEFIT_CODE= " + GetColumnValue(record, "BENEFIT_CODE") + "  ";
-            Query = Query + " and ((SUM_INSURED_TO > " + GetColumnValue(record, "SUM_INSURED_TO") + ") or ( AGE_TO > " + GetColumnValue(record, "AGE_TO") + "))";
-            Query = Query + " and ACTIVE = '" + GetColumnValue(record, "ACTIVE") + "'";
-            Query = Query + " and GENDER = '" + GetColumnValue(record, "GENDER") + "'";
-            Query = Query + " and SMOKER_TYPE = '" + GetColumnValue(record, "SMOKER_TYPE") + "'";
-            table = DB.ExecuteQuery(Query, command);
+            Query = Query + " Org_ID=:ORG_ID  ";
+            Query = Query + " AND MAIN_PRODUCT_CODE=:MAIN_PRODUCT_CODE  ";
+            Query = Query + " AND SUB_PRODUCT_CODE= :SUB_PRODUCT_CODE  ";
+            Query = Query + " AND BENEFIT_CODE= :BENEFIT_CODE  ";
+            Query = Query + " and ((SUM_INSURED_TO > :SUM_INSURED_TO) or ( AGE_TO > :AGE_TO))";
+            Query = Query + " and ACTIVE = :ACTIVE";
+            Query = Query + " and GENDER = :GENDER";
+            Query = Query + " and SMOKER_TYPE = :SMOKER_TYPE";
+            table = DB.ExecuteQuery(Query, GetParameters(record, "ORG_ID", "MAIN_PRODUCT_CODE", "SUB_PRODUCT_CODE", "BENEFIT_CODE", "SUM_INSURED_TO", "AGE_TO", "ACTIVE", "GENDER", "SMOKER_TYPE"), command);
             if (table.Rows.Count > 0)
             {
                 if (table.Rows[0]["ROWCOUNT"].ToString() != "0")
@@ -152,16 +160,16 @@ namespace FenleRex.WelneLix.Services
         {
             string Query = "select *   from GLAS_SUB_PROD_BENEFIT_RATES_T  ";
             Query = Query + " Where  ";
-            Query = Query + " Org_ID=" + GetColumnValue(record, "ORG_ID") + "  ";
-            Query = Query + " AND MAIN_PRODUCT_CODE=" + GetColumnValue(record, "MAIN_PRODUCT_CODE") + "  ";
-            Query = Query + " AND SUB_PRODUCT_CODE= " + GetColumnValue(record, "SUB_PRODUCT_CODE") + "  ";
-            Query = Query + " AND BENEFIT_CODE= " + GetColumnValue(record, "BENEFIT_CODE") + "  ";
-            Query = Query + " and ((SUM_INSURED_TO = " + GetColumnValue(record, "SUM_INSURED_TO") + ") or (AGE_TO=" + GetColumnValue(record, "AGE_TO") + "))";
-            Query = Query + " and ACTIVE = '" + GetColumnValue(record, "ACTIVE") + "'";
-            Query = Query + " and GENDER = '" + GetColumnValue(record, "GENDER") + "'";
-            Query = Query + " and SMOKER_TYPE = '" + GetColumnValue(record, "SMOKER_TYPE") + "'";
-            Query = Query + " and RATE_CODE != '" + GetColumnValue(record, "RATE_CODE") + "'";
-            DataTable table = DB.ExecuteQuery(Query, command);
+            Query = Query + " Org_ID=:ORG_ID  ";
+            Query = Query + " AND MAIN_PRODUCT_CODE=:MAIN_PRODUCT_CODE  ";
+            Query = Query + " AND SUB_PRODUCT_CODE= :SUB_PRODUCT_CODE  ";
+            Query = Query + " AND BENEFIT_CODE= :BENEFIT_CODE  ";
+            Query = Query + " and ((SUM_INSURED_TO = :SUM_INSURED_TO) or (AGE_TO=:AGE_TO))";
+            Query = Query + " and ACTIVE = :ACTIVE";
+            Query = Query + " and GENDER = :GENDER";
+            Query = Query + " and SMOKER_TYPE = :SMOKER_TYPE";
+            Query = Query + " and RATE_CODE != :RATE_CODE";
+            DataTable table = DB.ExecuteQuery(Query, GetParameters(record, "ORG_ID", "MAIN_PRODUCT_CODE", "SUB_PRODUCT_CODE", "BENEFIT_CODE", "SUM_INSURED_TO", "AGE_TO", "ACTIVE", "GENDER", "SMOKER_TYPE", "RATE_CODE"), command);
             if (table.Rows.Count > 0)
             {
                 throw new CustomException("This Combination already exists ");
@@ -170,16 +178,16 @@ namespace FenleRex.WelneLix.Services
 
             Query = "select count(*) ROWCOUNT from GLAS_SUB_PROD_BENEFIT_RATES_T  ";
             Query = Query + " Where  ";
-            Query = Query + " Org_ID=" + GetColumnValue(record, "ORG_ID") + "  ";
-            Query = Query + " AND MAIN_PRODUCT_CODE=" + GetColumnValue(record, "MAIN_PRODUCT_CODE") + "  ";
-            Query = Query + " AND SUB_PRODUCT_CODE= " + GetColumnValue(record, "SUB_PRODUCT_CODE") + "  ";
-            Query = Query + " AND BENEFIT_CODE= " + GetColumnValue(record, "BENEFIT_CODE") + "  ";
-            Query = Query + " and ((SUM_INSURED_TO > " + GetColumnValue(record, "SUM_INSURED_TO") + ") or ( AGE_TO > " + GetColumnValue(record, "AGE_TO") + "))";
-            Query = Query + " and ACTIVE = '" + GetColumnValue(record, "ACTIVE") + "'";
-            Query = Query + " and GENDER = '" + GetColumnValue(record, "GENDER") + "'";
-            Query = Query + " and SMOKER_TYPE = '" + GetColumnValue(record, "SMOKER_TYPE") + "'";
-            Query = Query + " and RATE_CODE != '" + GetColumnValue(record, "RATE_CODE") + "'";
-            table = DB.ExecuteQuery(Query, command);
+            Query = Query + " Org_ID=:ORG_ID  ";
+            Query = Query + " AND MAIN_PRODUCT_CODE=:MAIN_PRODUCT_CODE  ";
+            Query = Query + " AND SUB_PRODUCT_CODE= :SUB_PRODUCT_CODE  ";
+            Query = Query + " AND BENEFIT_CODE= :BENEFIT_CODE  ";
+            Query = Query + " and ((SUM_INSURED_TO > :SUM_INSURED_TO) or ( AGE_TO > :AGE_TO))";
+            Query = Query + " and ACTIVE = :ACTIVE";
+            Query = Query + " and GENDER = :GENDER";
+            Query = Query + " and SMOKER_TYPE = :SMOKER_TYPE";
+            Query = Query + " and RATE_CODE != :RATE_CODE";
+            table = DB.ExecuteQuery(Query, GetParameters(record, "ORG_ID", "MAIN_PRODUCT_CODE", "SUB_PRODUCT_CODE", "BENEFIT_CODE", "SUM_INSURED_TO", "AGE_TO", "ACTIVE", "GENDER", "SMOKER_TYPE", "RATE_CODE"), command);
             if (table.Rows.Count > 0)
             {
                 if (table.Rows[0]["ROWCOUNT"].ToString() != "0")

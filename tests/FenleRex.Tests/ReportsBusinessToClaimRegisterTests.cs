@@ -169,12 +169,16 @@ namespace FenleRex.Tests
                     "CNIC_EXPIRY_DATE) values (1, 1, 13, 1301, 'I', 'P', :DOC, 'O', '2026', '1', '0', '13', :CODE, :NAME, 'Holder', '4210155555555', " +
                     "date '2031-03-15')", P("DOC", doc), P("CODE", code.ToString()), P("NAME", doc));
             }
-            // The report puts the dates into its SQL as they come: the page's fields take them quoted.
+            // The page's fields take the dates quoted, as SQL writes them; the report binds them without the quotes.
             string page = Post("Reports/CNICExpiryReport/CNICExpiry.aspx", new Dictionary<string, string>
                 { { "OrgId", "1" }, { "ddlDateFrom", "'01-Mar-2031'" }, { "ddlDateTo", "'31-Mar-2031'" } });
             Assert.Contains("ILP-" + tag + "A", page);
             Assert.Contains("ILP-" + tag + "B", page);
             Assert.Contains("15-03-2031", page);
+            // Dates typed without the quotes find the same policies.
+            page = Post("Reports/CNICExpiryReport/CNICExpiry.aspx", new Dictionary<string, string>
+                { { "OrgId", "1" }, { "ddlDateFrom", "01-Mar-2031" }, { "ddlDateTo", "31-Mar-2031" } });
+            Assert.Contains("ILP-" + tag + "B", page);
         }
 
         [Fact]

@@ -13,6 +13,7 @@ using FenleRex.WelneLix.Services.Reports;
 using FenleRex.WelneLix.Services.ILAS;
 using FenleRex.WelneLix.CalvoVio;
 using Microsoft.Reporting.WebForms;
+using Oracle.ManagedDataAccess.Client;
 
 namespace FenleRex.WelneLix.Reports.CNICExpiryReport
 {
@@ -225,12 +226,12 @@ namespace FenleRex.WelneLix.Reports.CNICExpiryReport
 
                                                 WHERE
 	                                                a.document_type = 'P'
-	                                                AND CASE WHEN NVL(a.PAYER_SAME_TAG, 'Y') = 'Y' THEN TRUNC(i1.CNIC_EXPIRY_DATE) ELSE TRUNC(i.CNIC_EXPIRY_DATE) END BETWEEN {0} AND {1}		 					
+	                                                AND CASE WHEN NVL(a.PAYER_SAME_TAG, 'Y') = 'Y' THEN TRUNC(i1.CNIC_EXPIRY_DATE) ELSE TRUNC(i.CNIC_EXPIRY_DATE) END BETWEEN :DATE_FROM AND :DATE_TO		 					
 
 
                                                 ORDER BY 
-                                                a.DOC_REFERENCE_NO ", DateFrom, DateTo);
-                DataTable dtdocHeader = DB.ExecuteQuery(query.ToString());
+                                                a.DOC_REFERENCE_NO ");
+                DataTable dtdocHeader = DB.ExecuteQuery(query.ToString(), new OracleParameter("DATE_FROM", DateFrom.Trim('\'')), new OracleParameter("DATE_TO", DateTo.Trim('\'')));
                 reportDataSouces.Add(ReportHelper.GetDataSet(dtdocHeader, "CNICExpiry"));
                 var query1 = string.Format(@"select * from dual");
                 DataTable dt = DB.ExecuteQuery(query1.ToString());

@@ -36,7 +36,7 @@ namespace FenleRex.WelneLix.Reports
                 rds.Name = TbaleName;
                 rds.Value = dt;
                 ReportViewer1.Visible = true;
-                ReportViewer1.LocalReport.ReportPath = Server.MapPath(Request.Form["ReportName"].ToString());
+                ReportViewer1.LocalReport.ReportPath = Server.MapPath("~/Reports/" + System.IO.Path.GetFileName(Request.Form["ReportName"].ToString()));
                 if (Request.Form["Params"] != null)
                 {
                     string[] Parameters = Request.Form["Params"].ToString().Split(new string[] { "|" }, StringSplitOptions.None);

@@ -14,13 +14,21 @@ namespace FenleRex.WelneLix.Services
         {
             string strQuery = "select " + DBSyntax.NVL + "(MAX(SUM_INSURED_TO), 0)   SUM_INSURED_TO from GLAS_TREATY_BENEFIT_RATES_T  ";
             strQuery += " Where  ";
-            strQuery += " Org_ID=" + GetColumnValue(record, "ORG_ID") + "  ";
-            strQuery += " AND TREATY_CODE=" + GetColumnValue(record, "TREATY_CODE") + "  ";
-            strQuery += " AND TREATY_DETAIL_CODE= " + GetColumnValue(record, "TREATY_DETAIL_CODE") + "  ";
-            strQuery += " AND BENEFIT_CODE= " + GetColumnValue(record, "BENEFIT_CODE") + "  ";
-            strQuery += " and SUM_INSURED_TO < " + GetColumnValue(record, "SUM_INSURED_TO");
+            strQuery += " Org_ID=:ORG_ID  ";
+            strQuery += " AND TREATY_CODE=:TREATY_CODE  ";
+            strQuery += " AND TREATY_DETAIL_CODE= :TREATY_DETAIL_CODE  ";
+            strQuery += " AND BENEFIT_CODE= :BENEFIT_CODE  ";
+            strQuery += " and SUM_INSURED_TO < :SUM_INSURED_TO";
 
-            DataTable dtSumInsuredRate = DB.ExecuteQuery(strQuery, command);
+            OracleParameter[] parameters = {
+                new OracleParameter("ORG_ID", GetColumnValue(record, "ORG_ID")),
+                new OracleParameter("TREATY_CODE", GetColumnValue(record, "TREATY_CODE")),
+                new OracleParameter("TREATY_DETAIL_CODE", GetColumnValue(record, "TREATY_DETAIL_CODE")),
+                new OracleParameter("BENEFIT_CODE", GetColumnValue(record, "BENEFIT_CODE")),
+                new OracleParameter("SUM_INSURED_TO", GetColumnValue(record, "SUM_INSURED_TO"))
+            };
+
+            DataTable dtSumInsuredRate = DB.ExecuteQuery(strQuery, parameters, command);
 
             if (dtSumInsuredRate.Rows.Count > 0)
             {
@@ -46,25 +54,39 @@ namespace FenleRex.WelneLix.Services
             string strQuery = " Update GLAS_TREATY_BENEFIT_RATES_T";
             strQuery += " Set SUM_INSURED_FROM ='" + FromAmount + "'";
             strQuery += " Where  ";
-            strQuery += " Org_ID=" + GetColumnValue(record, "ORG_ID") + "  ";
-            strQuery += " AND TREATY_CODE=" + GetColumnValue(record, "TREATY_CODE") + "  ";
-            strQuery += " AND TREATY_DETAIL_CODE= " + GetColumnValue(record, "TREATY_DETAIL_CODE") + "  ";
-            strQuery += " AND BENEFIT_CODE= " + GetColumnValue(record, "BENEFIT_CODE") + "  ";
+            strQuery += " Org_ID=:ORG_ID  ";
+            strQuery += " AND TREATY_CODE=:TREATY_CODE  ";
+            strQuery += " AND TREATY_DETAIL_CODE= :TREATY_DETAIL_CODE  ";
+            strQuery += " AND BENEFIT_CODE= :BENEFIT_CODE  ";
             strQuery += " AND RATE_CODE=" + rateCode + "";
-            DB.ExecuteDML(strQuery, command);
+            OracleParameter[] parameters = {
+                new OracleParameter("ORG_ID", GetColumnValue(record, "ORG_ID")),
+                new OracleParameter("TREATY_CODE", GetColumnValue(record, "TREATY_CODE")),
+                new OracleParameter("TREATY_DETAIL_CODE", GetColumnValue(record, "TREATY_DETAIL_CODE")),
+                new OracleParameter("BENEFIT_CODE", GetColumnValue(record, "BENEFIT_CODE"))
+            };
+            DB.ExecuteDML(strQuery, parameters, command);
         }
         public override void BeforeSave(SaveDataModel record, OracleCommand command)
         {
             string strQuery = "select *   from GLAS_TREATY_BENEFIT_RATES_T  ";
             strQuery += " Where  ";
-            strQuery += " Org_ID=" + GetColumnValue(record, "ORG_ID") + "  ";
-            strQuery += " AND TREATY_CODE=" + GetColumnValue(record, "TREATY_CODE") + "  ";
-            strQuery += " AND TREATY_DETAIL_CODE= " + GetColumnValue(record, "TREATY_DETAIL_CODE") + "  ";
-            strQuery += " AND BENEFIT_CODE= " + GetColumnValue(record, "BENEFIT_CODE") + "  ";
-            strQuery += " and SUM_INSURED_TO = " + GetColumnValue(record, "SUM_INSURED_TO");
-            strQuery += " and ACTIVE = '" + GetColumnValue(record, "ACTIVE") + "'";
+            strQuery += " Org_ID=:ORG_ID  ";
+            strQuery += " AND TREATY_CODE=:TREATY_CODE  ";
+            strQuery += " AND TREATY_DETAIL_CODE= :TREATY_DETAIL_CODE  ";
+            strQuery += " AND BENEFIT_CODE= :BENEFIT_CODE  ";
+            strQuery += " and SUM_INSURED_TO = :SUM_INSURED_TO";
+            strQuery += " and ACTIVE = :ACTIVE";
+            OracleParameter[] parameters = {
+                new OracleParameter("ORG_ID", GetColumnValue(record, "ORG_ID")),
+                new OracleParameter("TREATY_CODE", GetColumnValue(record, "TREATY_CODE")),
+                new OracleParameter("TREATY_DETAIL_CODE", GetColumnValue(record, "TREATY_DETAIL_CODE")),
+                new OracleParameter("BENEFIT_CODE", GetColumnValue(record, "BENEFIT_CODE")),
+                new OracleParameter("SUM_INSURED_TO", GetColumnValue(record, "SUM_INSURED_TO")),
+                new OracleParameter("ACTIVE", GetColumnValue(record, "ACTIVE"))
+            };
 
-            DataTable dtSumInsuredRate = DB.ExecuteQuery(strQuery, command);
+            DataTable dtSumInsuredRate = DB.ExecuteQuery(strQuery, parameters, command);
 
             if (dtSumInsuredRate.Rows.Count > 0)
             {
@@ -74,14 +96,22 @@ namespace FenleRex.WelneLix.Services
 
             strQuery = "select count(*) ROWCOUNT from GLAS_TREATY_BENEFIT_RATES_T  ";
             strQuery += " Where  ";
-            strQuery += " Org_ID=" + GetColumnValue(record, "ORG_ID") + "  ";
-            strQuery += " AND TREATY_CODE=" + GetColumnValue(record, "TREATY_CODE") + "  ";
-            strQuery += " AND TREATY_DETAIL_CODE= " + GetColumnValue(record, "TREATY_DETAIL_CODE") + "  ";
-            strQuery += " AND BENEFIT_CODE= " + GetColumnValue(record, "BENEFIT_CODE") + "  ";
-            strQuery += " and ACTIVE = '" + GetColumnValue(record, "ACTIVE") + "'";
-            strQuery += " and SUM_INSURED_TO > " + GetColumnValue(record, "SUM_INSURED_TO");
+            strQuery += " Org_ID=:ORG_ID  ";
+            strQuery += " AND TREATY_CODE=:TREATY_CODE  ";
+            strQuery += " AND TREATY_DETAIL_CODE= :TREATY_DETAIL_CODE  ";
+            strQuery += " AND BENEFIT_CODE= :BENEFIT_CODE  ";
+            strQuery += " and ACTIVE = :ACTIVE";
+            strQuery += " and SUM_INSURED_TO > :SUM_INSURED_TO";
+            parameters = new OracleParameter[] {
+                new OracleParameter("ORG_ID", GetColumnValue(record, "ORG_ID")),
+                new OracleParameter("TREATY_CODE", GetColumnValue(record, "TREATY_CODE")),
+                new OracleParameter("TREATY_DETAIL_CODE", GetColumnValue(record, "TREATY_DETAIL_CODE")),
+                new OracleParameter("BENEFIT_CODE", GetColumnValue(record, "BENEFIT_CODE")),
+                new OracleParameter("ACTIVE", GetColumnValue(record, "ACTIVE")),
+                new OracleParameter("SUM_INSURED_TO", GetColumnValue(record, "SUM_INSURED_TO"))
+            };
 
-            dtSumInsuredRate = DB.ExecuteQuery(strQuery, command);
+            dtSumInsuredRate = DB.ExecuteQuery(strQuery, parameters, command);
 
             if (dtSumInsuredRate.Rows.Count > 0)
             {
@@ -95,14 +125,23 @@ namespace FenleRex.WelneLix.Services
         {
             string strQuery = "select *   from GLAS_TREATY_BENEFIT_RATES_T  ";
             strQuery += " Where  ";
-            strQuery += " Org_ID=" + GetColumnValue(record, "ORG_ID") + "  ";
-            strQuery += " AND TREATY_CODE=" + GetColumnValue(record, "TREATY_CODE") + "  ";
-            strQuery += " AND TREATY_DETAIL_CODE= " + GetColumnValue(record, "TREATY_DETAIL_CODE") + "  ";
-            strQuery += " AND BENEFIT_CODE= " + GetColumnValue(record, "BENEFIT_CODE") + "  ";
-            strQuery += " and SUM_INSURED_TO = " + GetColumnValue(record, "SUM_INSURED_TO");
-            strQuery += " and RATE_CODE != '" + GetColumnValue(record, "RATE_CODE") + "'";
-            strQuery += " and ACTIVE = '" + GetColumnValue(record, "ACTIVE") + "'";
-            DataTable dtSumInsuredRate = DB.ExecuteQuery(strQuery, command);
+            strQuery += " Org_ID=:ORG_ID  ";
+            strQuery += " AND TREATY_CODE=:TREATY_CODE  ";
+            strQuery += " AND TREATY_DETAIL_CODE= :TREATY_DETAIL_CODE  ";
+            strQuery += " AND BENEFIT_CODE= :BENEFIT_CODE  ";
+            strQuery += " and SUM_INSURED_TO = :SUM_INSURED_TO";
+            strQuery += " and RATE_CODE != :RATE_CODE";
+            strQuery += " and ACTIVE = :ACTIVE";
+            OracleParameter[] parameters = {
+                new OracleParameter("ORG_ID", GetColumnValue(record, "ORG_ID")),
+                new OracleParameter("TREATY_CODE", GetColumnValue(record, "TREATY_CODE")),
+                new OracleParameter("TREATY_DETAIL_CODE", GetColumnValue(record, "TREATY_DETAIL_CODE")),
+                new OracleParameter("BENEFIT_CODE", GetColumnValue(record, "BENEFIT_CODE")),
+                new OracleParameter("SUM_INSURED_TO", GetColumnValue(record, "SUM_INSURED_TO")),
+                new OracleParameter("RATE_CODE", GetColumnValue(record, "RATE_CODE")),
+                new OracleParameter("ACTIVE", GetColumnValue(record, "ACTIVE"))
+            };
+            DataTable dtSumInsuredRate = DB.ExecuteQuery(strQuery, parameters, command);
 
             if (dtSumInsuredRate.Rows.Count > 0)
             {
@@ -112,14 +151,23 @@ namespace FenleRex.WelneLix.Services
 
             strQuery = "select count(*) ROWCOUNT from GLAS_TREATY_BENEFIT_RATES_T  ";
             strQuery += " Where  ";
-            strQuery += " Org_ID=" + GetColumnValue(record, "ORG_ID") + "  ";
-            strQuery += " AND TREATY_CODE=" + GetColumnValue(record, "TREATY_CODE") + "  ";
-            strQuery += " AND TREATY_DETAIL_CODE= " + GetColumnValue(record, "TREATY_DETAIL_CODE") + "  ";
-            strQuery += " AND BENEFIT_CODE= " + GetColumnValue(record, "BENEFIT_CODE") + "  ";
-            strQuery += " and SUM_INSURED_TO > " + GetColumnValue(record, "SUM_INSURED_TO");
-            strQuery += " and ACTIVE = '" + GetColumnValue(record, "ACTIVE") + "'";
-            strQuery += " and RATE_CODE != '" + GetColumnValue(record, "RATE_CODE") + "'";
-            dtSumInsuredRate = DB.ExecuteQuery(strQuery, command);
+            strQuery += " Org_ID=:ORG_ID  ";
+            strQuery += " AND TREATY_CODE=:TREATY_CODE  ";
+            strQuery += " AND TREATY_DETAIL_CODE= :TREATY_DETAIL_CODE  ";
+            strQuery += " AND BENEFIT_CODE= :BENEFIT_CODE  ";
+            strQuery += " and SUM_INSURED_TO > :SUM_INSURED_TO";
+            strQuery += " and ACTIVE = :ACTIVE";
+            strQuery += " and RATE_CODE != :RATE_CODE";
+            parameters = new OracleParameter[] {
+                new OracleParameter("ORG_ID", GetColumnValue(record, "ORG_ID")),
+                new OracleParameter("TREATY_CODE", GetColumnValue(record, "TREATY_CODE")),
+                new OracleParameter("TREATY_DETAIL_CODE", GetColumnValue(record, "TREATY_DETAIL_CODE")),
+                new OracleParameter("BENEFIT_CODE", GetColumnValue(record, "BENEFIT_CODE")),
+                new OracleParameter("SUM_INSURED_TO", GetColumnValue(record, "SUM_INSURED_TO")),
+                new OracleParameter("ACTIVE", GetColumnValue(record, "ACTIVE")),
+                new OracleParameter("RATE_CODE", GetColumnValue(record, "RATE_CODE"))
+            };
+            dtSumInsuredRate = DB.ExecuteQuery(strQuery, parameters, command);
 
             if (dtSumInsuredRate.Rows.Count > 0)
             {

@@ -4,6 +4,7 @@ using System.Linq;
 using FenleRex.DordaTia.Models;
 using FenleRex.DordaTia.Services;
 using FenleRex.DordaTia.Utils;
+using Oracle.ManagedDataAccess.Client;
 
 namespace FenleRex.WelneLix.Services
 {
@@ -17,13 +18,21 @@ namespace FenleRex.WelneLix.Services
 
             sql = "select " + DBSyntax.NVL + "(MAX(SUM_INSURED_TO), 0)   SUM_INSURED_TO from GLAS_TREATY_BENEFIT_RATES_T  ";
             sql = sql + " Where  ";
-            sql = sql + " Org_ID=" + GetColumnValue(record, "ORG_ID") + "  ";
-            sql = sql + " AND TREATY_CODE=" + GetColumnValue(record, "TREATY_CODE") + "  ";
-            sql = sql + " AND TREATY_DETAIL_CODE= " + GetColumnValue(record, "TREATY_DETAIL_CODE") + "  ";
-            sql = sql + " AND BENEFIT_CODE= " + GetColumnValue(record, "BENEFIT_CODE") + "  ";
-            sql = sql + " and SUM_INSURED_TO < " + GetColumnValue(record, "SUM_INSURED_TO");
+            sql = sql + " Org_ID=:ORG_ID  ";
+            sql = sql + " AND TREATY_CODE=:TREATY_CODE  ";
+            sql = sql + " AND TREATY_DETAIL_CODE= :TREATY_DETAIL_CODE  ";
+            sql = sql + " AND BENEFIT_CODE= :BENEFIT_CODE  ";
+            sql = sql + " and SUM_INSURED_TO < :SUM_INSURED_TO";
 
-            DataTable dt = DB.ExecuteQuery(sql, command);
+            OracleParameter[] parameters = {
+                new OracleParameter("ORG_ID", GetColumnValue(record, "ORG_ID")),
+                new OracleParameter("TREATY_CODE", GetColumnValue(record, "TREATY_CODE")),
+                new OracleParameter("TREATY_DETAIL_CODE", GetColumnValue(record, "TREATY_DETAIL_CODE")),
+                new OracleParameter("BENEFIT_CODE", GetColumnValue(record, "BENEFIT_CODE")),
+                new OracleParameter("SUM_INSURED_TO", GetColumnValue(record, "SUM_INSURED_TO"))
+            };
+
+            DataTable dt = DB.ExecuteQuery(sql, parameters, command);
 
             if (dt.Rows.Count > 0)
             {
@@ -50,13 +59,20 @@ namespace FenleRex.WelneLix.Services
             string sql = " Update GLAS_TREATY_BENEFIT_RATES_T";
             sql = sql + " Set SUM_INSURED_FROM ='" + sumInsuredFrom.ToString() + "'";
             sql = sql + " Where  ";
-            sql = sql + " Org_ID=" + GetColumnValue(record, "ORG_ID") + "  ";
-            sql = sql + " AND TREATY_CODE=" + GetColumnValue(record, "TREATY_CODE") + "  ";
-            sql = sql + " AND TREATY_DETAIL_CODE= " + GetColumnValue(record, "TREATY_DETAIL_CODE") + "  ";
-            sql = sql + " AND BENEFIT_CODE= " + GetColumnValue(record, "BENEFIT_CODE") + "  ";
+            sql = sql + " Org_ID=:ORG_ID  ";
+            sql = sql + " AND TREATY_CODE=:TREATY_CODE  ";
+            sql = sql + " AND TREATY_DETAIL_CODE= :TREATY_DETAIL_CODE  ";
+            sql = sql + " AND BENEFIT_CODE= :BENEFIT_CODE  ";
             sql = sql + " AND RATE_CODE=" + rateCode;
 
-            DB.ExecuteDML(sql, command);
+            OracleParameter[] parameters = {
+                new OracleParameter("ORG_ID", GetColumnValue(record, "ORG_ID")),
+                new OracleParameter("TREATY_CODE", GetColumnValue(record, "TREATY_CODE")),
+                new OracleParameter("TREATY_DETAIL_CODE", GetColumnValue(record, "TREATY_DETAIL_CODE")),
+                new OracleParameter("BENEFIT_CODE", GetColumnValue(record, "BENEFIT_CODE"))
+            };
+
+            DB.ExecuteDML(sql, parameters, command);
         }
 
 
@@ -69,19 +85,31 @@ namespace FenleRex.WelneLix.Services
 
             DataTable dt1;
             DataTable dt2;
+            OracleParameter[] parameters;
 
             sql = "select *   from GLAS_TREATY_BENEFIT_RATES_T  ";
             sql = sql + " Where  ";
-            sql = sql + " Org_ID=" + GetColumnValue(record, "ORG_ID") + "  ";
-            sql = sql + " AND TREATY_CODE=" + GetColumnValue(record, "TREATY_CODE") + "  ";
-            sql = sql + " AND TREATY_DETAIL_CODE= " + GetColumnValue(record, "TREATY_DETAIL_CODE") + "  ";
-            sql = sql + " AND BENEFIT_CODE= " + GetColumnValue(record, "BENEFIT_CODE") + "  ";
-            sql = sql + " and SUM_INSURED_TO = " + GetColumnValue(record, "SUM_INSURED_TO");
-            sql = sql + " and ACTIVE = '" + GetColumnValue(record, "ACTIVE") + "'";
-            sql = sql + " and GENDER = '" + GetColumnValue(record, "GENDER") + "'";
-            sql = sql + " and SMOKER_TYPE = '" + GetColumnValue(record, "SMOKER_TYPE") + "'";
+            sql = sql + " Org_ID=:ORG_ID  ";
+            sql = sql + " AND TREATY_CODE=:TREATY_CODE  ";
+            sql = sql + " AND TREATY_DETAIL_CODE= :TREATY_DETAIL_CODE  ";
+            sql = sql + " AND BENEFIT_CODE= :BENEFIT_CODE  ";
+            sql = sql + " and SUM_INSURED_TO = :SUM_INSURED_TO";
+            sql = sql + " and ACTIVE = :ACTIVE";
+            sql = sql + " and GENDER = :GENDER";
+            sql = sql + " and SMOKER_TYPE = :SMOKER_TYPE";
 
-            dt1 = DB.ExecuteQuery(sql, command);
+            parameters = new OracleParameter[] {
+                new OracleParameter("ORG_ID", GetColumnValue(record, "ORG_ID")),
+                new OracleParameter("TREATY_CODE", GetColumnValue(record, "TREATY_CODE")),
+                new OracleParameter("TREATY_DETAIL_CODE", GetColumnValue(record, "TREATY_DETAIL_CODE")),
+                new OracleParameter("BENEFIT_CODE", GetColumnValue(record, "BENEFIT_CODE")),
+                new OracleParameter("SUM_INSURED_TO", GetColumnValue(record, "SUM_INSURED_TO")),
+                new OracleParameter("ACTIVE", GetColumnValue(record, "ACTIVE")),
+                new OracleParameter("GENDER", GetColumnValue(record, "GENDER")),
+                new OracleParameter("SMOKER_TYPE", GetColumnValue(record, "SMOKER_TYPE"))
+            };
+
+            dt1 = DB.ExecuteQuery(sql, parameters, command);
 
             if (dt1.Rows.Count > 0)
             {
@@ -90,16 +118,16 @@ namespace FenleRex.WelneLix.Services
 
             sql = "select count(*) ROWCOUNT from GLAS_TREATY_BENEFIT_RATES_T  ";
             sql = sql + " Where  ";
-            sql = sql + " Org_ID=" + GetColumnValue(record, "ORG_ID") + "  ";
-            sql = sql + " AND TREATY_CODE=" + GetColumnValue(record, "TREATY_CODE") + "  ";
-            sql = sql + " AND TREATY_DETAIL_CODE= " + GetColumnValue(record, "TREATY_DETAIL_CODE") + "  ";
-            sql = sql + " AND BENEFIT_CODE= " + GetColumnValue(record, "BENEFIT_CODE") + "  ";
-            sql = sql + " and SUM_INSURED_TO > " + GetColumnValue(record, "SUM_INSURED_TO");
-            sql = sql + " and ACTIVE = '" + GetColumnValue(record, "ACTIVE") + "'";
-            sql = sql + " and GENDER = '" + GetColumnValue(record, "GENDER") + "'";
-            sql = sql + " and SMOKER_TYPE = '" + GetColumnValue(record, "SMOKER_TYPE") + "'";
+            sql = sql + " Org_ID=:ORG_ID  ";
+            sql = sql + " AND TREATY_CODE=:TREATY_CODE  ";
+            sql = sql + " AND TREATY_DETAIL_CODE= :TREATY_DETAIL_CODE  ";
+            sql = sql + " AND BENEFIT_CODE= :BENEFIT_CODE  ";
+            sql = sql + " and SUM_INSURED_TO > :SUM_INSURED_TO";
+            sql = sql + " and ACTIVE = :ACTIVE";
+            sql = sql + " and GENDER = :GENDER";
+            sql = sql + " and SMOKER_TYPE = :SMOKER_TYPE";
 
-            dt2 = DB.ExecuteQuery(sql, command);
+            dt2 = DB.ExecuteQuery(sql, parameters, command);
 
             if (dt2.Rows.Count > 0)
             {
@@ -121,20 +149,33 @@ namespace FenleRex.WelneLix.Services
 
             DataTable dt1;
             DataTable dt2;
+            OracleParameter[] parameters;
 
             sql = "select *   from GLAS_TREATY_BENEFIT_RATES_T  ";
             sql = sql + " Where  ";
-            sql = sql + " Org_ID=" + GetColumnValue(record, "ORG_ID") + "  ";
-            sql = sql + " AND TREATY_CODE=" + GetColumnValue(record, "TREATY_CODE") + "  ";
-            sql = sql + " AND TREATY_DETAIL_CODE= " + GetColumnValue(record, "TREATY_DETAIL_CODE") + "  ";
-            sql = sql + " AND BENEFIT_CODE= " + GetColumnValue(record, "BENEFIT_CODE") + "  ";
-            sql = sql + " and SUM_INSURED_TO = " + GetColumnValue(record, "SUM_INSURED_TO");
-            sql = sql + " and ACTIVE = '" + GetColumnValue(record, "ACTIVE") + "'";
-            sql = sql + " and GENDER = '" + GetColumnValue(record, "GENDER") + "'";
-            sql = sql + " and SMOKER_TYPE = '" + GetColumnValue(record, "SMOKER_TYPE") + "'";
-            sql = sql + " and RATE_CODE != '" + GetColumnValue(record, "RATE_CODE") + "'";
+            sql = sql + " Org_ID=:ORG_ID  ";
+            sql = sql + " AND TREATY_CODE=:TREATY_CODE  ";
+            sql = sql + " AND TREATY_DETAIL_CODE= :TREATY_DETAIL_CODE  ";
+            sql = sql + " AND BENEFIT_CODE= :BENEFIT_CODE  ";
+            sql = sql + " and SUM_INSURED_TO = :SUM_INSURED_TO";
+            sql = sql + " and ACTIVE = :ACTIVE";
+            sql = sql + " and GENDER = :GENDER";
+            sql = sql + " and SMOKER_TYPE = :SMOKER_TYPE";
+            sql = sql + " and RATE_CODE != :RATE_CODE";
 
-            dt1 = DB.ExecuteQuery(sql, command);
+            parameters = new OracleParameter[] {
+                new OracleParameter("ORG_ID", GetColumnValue(record, "ORG_ID")),
+                new OracleParameter("TREATY_CODE", GetColumnValue(record, "TREATY_CODE")),
+                new OracleParameter("TREATY_DETAIL_CODE", GetColumnValue(record, "TREATY_DETAIL_CODE")),
+                new OracleParameter("BENEFIT_CODE", GetColumnValue(record, "BENEFIT_CODE")),
+                new OracleParameter("SUM_INSURED_TO", GetColumnValue(record, "SUM_INSURED_TO")),
+                new OracleParameter("ACTIVE", GetColumnValue(record, "ACTIVE")),
+                new OracleParameter("GENDER", GetColumnValue(record, "GENDER")),
+                new OracleParameter("SMOKER_TYPE", GetColumnValue(record, "SMOKER_TYPE")),
+                new OracleParameter("RATE_CODE", GetColumnValue(record, "RATE_CODE"))
+            };
+
+            dt1 = DB.ExecuteQuery(sql, parameters, command);
 
             if (dt1.Rows.Count > 0)
             {
@@ -143,17 +184,17 @@ namespace FenleRex.WelneLix.Services
 
             sql = "select count(*) ROWCOUNT from GLAS_TREATY_BENEFIT_RATES_T  ";
             sql = sql + " Where  ";
-            sql = sql + " Org_ID=" + GetColumnValue(record, "ORG_ID") + "  ";
-            sql = sql + " AND TREATY_CODE=" + GetColumnValue(record, "TREATY_CODE") + "  ";
-            sql = sql + " AND TREATY_DETAIL_CODE= " + GetColumnValue(record, "TREATY_DETAIL_CODE") + "  ";
-            sql = sql + " AND BENEFIT_CODE= " + GetColumnValue(record, "BENEFIT_CODE") + "  ";
-            sql = sql + " and SUM_INSURED_TO > " + GetColumnValue(record, "SUM_INSURED_TO");
-            sql = sql + " and ACTIVE = '" + GetColumnValue(record, "ACTIVE") + "'";
-            sql = sql + " and GENDER = '" + GetColumnValue(record, "GENDER") + "'";
-            sql = sql + " and SMOKER_TYPE = '" + GetColumnValue(record, "SMOKER_TYPE") + "'";
-            sql = sql + " and RATE_CODE != '" + GetColumnValue(record, "RATE_CODE") + "'";
+            sql = sql + " Org_ID=:ORG_ID  ";
+            sql = sql + " AND TREATY_CODE=:TREATY_CODE  ";
+            sql = sql + " AND TREATY_DETAIL_CODE= :TREATY_DETAIL_CODE  ";
+            sql = sql + " AND BENEFIT_CODE= :BENEFIT_CODE  ";
+            sql = sql + " and SUM_INSURED_TO > :SUM_INSURED_TO";
+            sql = sql + " and ACTIVE = :ACTIVE";
+            sql = sql + " and GENDER = :GENDER";
+            sql = sql + " and SMOKER_TYPE = :SMOKER_TYPE";
+            sql = sql + " and RATE_CODE != :RATE_CODE";
 
-            dt2 = DB.ExecuteQuery(sql, command);
+            dt2 = DB.ExecuteQuery(sql, parameters, command);
 
             if (dt2.Rows.Count > 0)
             {

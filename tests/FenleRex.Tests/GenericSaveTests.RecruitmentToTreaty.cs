@@ -676,6 +676,11 @@ namespace FenleRex.Tests
                     Assert.Equal("Record Updated Successfully", Update(http, "DBServiceChildTreatySumInsuredRates", "GLAS_TREATY_BENEFIT_RATES_T",
                         "where TREATY_CODE=" + treaty + " and RATE_CODE=" + second, null, TreatyRate(treaty, second.ToString(), "1000000", "1.5")));
                     Assert.Equal("1.5", Value("GLAS_TREATY_BENEFIT_RATES_T", "RATE", "TREATY_CODE", treaty, "RATE_CODE", second));
+                    // the first slab of the other gender starts at 0, not above the male slabs
+                    var female = TreatyRate(treaty, "", "2000000", "1.6");
+                    female[8] = "GENDER=F";
+                    int third = SaveNumbered(http, "Record Saved Successfully", "DBServiceChildTreatySumInsuredRates", "GLAS_TREATY_BENEFIT_RATES_T", numbered, female);
+                    Assert.Equal("0", Value("GLAS_TREATY_BENEFIT_RATES_T", "SUM_INSURED_FROM", "TREATY_CODE", treaty, "RATE_CODE", third));
                 }
                 finally { Remove("GLAS_TREATY_BENEFIT_RATES_T", "ORG_ID", 1, "TREATY_CODE", treaty); }
             });

@@ -23,13 +23,17 @@ namespace FenleRex.WelneLix.Services
             sql = sql + " AND TREATY_DETAIL_CODE= :TREATY_DETAIL_CODE  ";
             sql = sql + " AND BENEFIT_CODE= :BENEFIT_CODE  ";
             sql = sql + " and SUM_INSURED_TO < :SUM_INSURED_TO";
+            sql = sql + " and GENDER = :GENDER";
+            sql = sql + " and SMOKER_TYPE = :SMOKER_TYPE";
 
             OracleParameter[] parameters = {
                 new OracleParameter("ORG_ID", GetColumnValue(record, "ORG_ID")),
                 new OracleParameter("TREATY_CODE", GetColumnValue(record, "TREATY_CODE")),
                 new OracleParameter("TREATY_DETAIL_CODE", GetColumnValue(record, "TREATY_DETAIL_CODE")),
                 new OracleParameter("BENEFIT_CODE", GetColumnValue(record, "BENEFIT_CODE")),
-                new OracleParameter("SUM_INSURED_TO", GetColumnValue(record, "SUM_INSURED_TO"))
+                new OracleParameter("SUM_INSURED_TO", GetColumnValue(record, "SUM_INSURED_TO")),
+                new OracleParameter("GENDER", GetColumnValue(record, "GENDER")),
+                new OracleParameter("SMOKER_TYPE", GetColumnValue(record, "SMOKER_TYPE"))
             };
 
             DataTable dt = DB.ExecuteQuery(sql, parameters, command);

@@ -12,7 +12,7 @@ namespace FenleRex.DordaTia.Utils
     /// </summary>
     public class ZealEncryption
     {
-        static string passPhrase = "CHANGE_ME_PASSPHRASE";
+        static string passPhrase = System.Configuration.ConfigurationManager.AppSettings["encryption_pass_phrase"];
         private const int Keysize = 256;
         private const int DerivationIterations = 1000;  
 

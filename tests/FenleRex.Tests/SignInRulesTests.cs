@@ -35,6 +35,13 @@ namespace FenleRex.Tests
                 new OracleParameter("N", name), new OracleParameter("T", tag)).Rows[0][0]);
         }
 
+        /// <summary>History rows of the user that keep the password in any form.</summary>
+        int HistoryPasswords(string name)
+        {
+            return System.Convert.ToInt32(Db.Query("select count(*) from SM_USER_LOGIN_HIST_T where USERNAME = :N and PASSWORD is not null",
+                new OracleParameter("N", name)).Rows[0][0]);
+        }
+
         [Fact]
         public void RightPasswordSignsInAndWritesSuccessHistory()
         {
@@ -43,6 +50,7 @@ namespace FenleRex.Tests
             Assert.Equal(name, u.USERNAME);
             Assert.Equal("Test User", u.FullName);
             Assert.Equal(1, History(name, "S"));
+            Assert.Equal(0, HistoryPasswords(name));
         }
 
         [Fact]
@@ -52,6 +60,7 @@ namespace FenleRex.Tests
             var ex = Assert.Throws<CustomException>(() => Validate(name, "Wrong@123"));
             Assert.Equal(FenleRex.WelneLix.Labels.NewSecurity.UserSetup.invalid_credentials, ex.Message);
             Assert.Equal(1, History(name, "E"));
+            Assert.Equal(0, HistoryPasswords(name));
             string ghost = "nobody" + System.Guid.NewGuid().ToString("N").Substring(0, 6);
             users.Add(ghost);
             ex = Assert.Throws<CustomException>(() => Validate(ghost, "Wrong@123"));

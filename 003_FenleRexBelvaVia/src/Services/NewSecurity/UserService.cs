@@ -518,12 +518,12 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
                         this.CheckForPasswordExpiry(u);
                         this.CheckForAgentId(u);
 
-                        this.InsertUserLoginHistory(username, password, "S", "success", null);
+                        this.InsertUserLoginHistory(username, null, "S", "success", null);
                         
                     }
                     else
                     {
-                        InsertUserLoginHistory(username, password, "E", Labels.NewSecurity.UserSetup.invalid_credentials,null);
+                        InsertUserLoginHistory(username, null, "E", Labels.NewSecurity.UserSetup.invalid_credentials,null);
                         throw new CustomException(Labels.NewSecurity.UserSetup.invalid_credentials);
                     }
                 }
@@ -531,19 +531,19 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
                 {
                     if(dr["LOCK_TAG"].ToString()=="Y")
                     {
-                        InsertUserLoginHistory(username, password, "E", "User Profile is Locked", null);
+                        InsertUserLoginHistory(username, null, "E", "User Profile is Locked", null);
                         throw new CustomException("User Profile is Locked");
                     }
                     else
                     {
-                        InsertUserLoginHistory(username, password, "E", "User Profile is Inactive", null);
+                        InsertUserLoginHistory(username, null, "E", "User Profile is Inactive", null);
                         throw new CustomException("User Profile is Inactive");
                     }
                 }
             }
             else
             {
-                InsertUserLoginHistory(username, password, "E", Labels.NewSecurity.UserSetup.invalid_credentials,null);
+                InsertUserLoginHistory(username, null, "E", Labels.NewSecurity.UserSetup.invalid_credentials,null);
                 throw new CustomException(Labels.NewSecurity.UserSetup.invalid_credentials);
             }
             return u;

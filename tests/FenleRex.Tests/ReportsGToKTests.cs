@@ -706,8 +706,16 @@ namespace FenleRex.Tests
             var files = Api("GetBundleFiles", new { o = "1", p1 = tag, p2 = "03/03/1999" });
             Assert.Equal(2, files.Count());
             Assert.Single(With(files, tag + "-2.pdf"));
+            string outside = Path.Combine(Path.GetTempPath(), tag + "-3.pdf");
+            File.WriteAllText(outside, tag + " three");
             using (var bearer = Host.BearerClient())
+            {
                 Assert.Equal(tag + " two", bearer.GetStringAsync("api/Reports/DownloadBundleFile?p1=" + tag + "&p2=03%2F03%2F1999&p3=" + tag + "-2.pdf").Result);
+                // the e-mail attachment download serves the bundle's files and no file outside their folder
+                Assert.Equal(tag + " one", bearer.GetStringAsync("api/Attachment/Download/EmailAttachment?p1=" + Uri.EscapeDataString(Path.Combine(day, tag + "-1.pdf"))).Result);
+                Assert.False(bearer.GetAsync("api/Attachment/Download/EmailAttachment?p1=" + Uri.EscapeDataString(outside)).Result.IsSuccessStatusCode);
+            }
+            File.Delete(outside);
         }
     }
 }

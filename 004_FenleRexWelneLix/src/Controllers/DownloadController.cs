@@ -200,13 +200,13 @@ namespace FenleRex.WelneLix.Controllers
         {
             var fileDetails = new RestApiHandler.FileDownload(() => {
                 string srvPath = p1;
-                string candId= p2;
+                string candId= Path.GetFileName(p2);
                 if (srvPath.Contains("\\") )
                 {
-                    return srvPath;
+                    srvPath = srvPath.Replace('\\', Path.DirectorySeparatorChar);
                 }
-                string jsonPath = "C:\\DevUser\\FenleRexTest\\Uploads\\RecruitmentUploads\\CandidateAttachments\\cand_" + candId;
-                jsonPath = Path.Combine(jsonPath, srvPath);
+                string jsonPath = "C:\\AAK\\FenleRexTest\\Uploads\\RecruitmentUploads\\CandidateAttachments\\cand_" + candId;
+                jsonPath = Path.Combine(jsonPath, Path.GetFileName(srvPath));
                 return jsonPath;
 
             });
@@ -344,6 +344,8 @@ namespace FenleRex.WelneLix.Controllers
         {
             var fileDetails = new RestApiHandler.FileDownload(() => {
                 string srvPath = p1;
+                if (!UploadService.IsWithinDirectory(CacheManager.GetReserveWord("REPORT_BUNDLE_PATH"), srvPath))
+                    throw new CustomException("Invalid file path");
                 return srvPath;
             });
             return RestApi.GetFile(fileDetails);

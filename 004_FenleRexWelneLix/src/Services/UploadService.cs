@@ -762,7 +762,7 @@ namespace FenleRex.WelneLix.Services {
             return finalPath;
         }
 
-        private static bool IsWithinDirectory(string baseDir, string path)
+        internal static bool IsWithinDirectory(string baseDir, string path)
         {
             char[] separators = { Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar };
             string root = Path.GetFullPath(string.IsNullOrEmpty(baseDir) ? "." : baseDir).TrimEnd(separators) + Path.DirectorySeparatorChar;

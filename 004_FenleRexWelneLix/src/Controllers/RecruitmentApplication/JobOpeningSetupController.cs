@@ -76,6 +76,7 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
 
                     empAttachment.FILE_PATH = fileName;
 
+                    ProjectGlobalValues.ValidateFile(postedFile);
                     postedFile.SaveAs(basePath);
 
                     Service.SaveApplicantAttach(empAttachment);

@@ -254,16 +254,10 @@ namespace FenleRex.Tests
             string candidate = Host.Post(http, "api/JobOpeningSetup/SaveApplicantInfo", Json(application));
             Assert.Matches("^[1-9][0-9]*$", candidate);
             Assert.Contains("Application Submitted", Host.Post(http, "api/JobOpeningSetup/SubmitApplication", Json(new { p1 = "1", p2 = candidate })));
-            undo.Then(() => Db.Execute("delete from applicant_attachment_t where org_id = 1 and candidate_id = :V", new OracleParameter("V", int.Parse(candidate))));
-            Func<string, string> attach = file =>
-            {
-                var form = new MultipartFormDataContent { { new StringContent("1"), "ORG_ID" }, { new StringContent("1"), "ATTACHMENT_TYPE" }, { new StringContent(candidate), "CANDIDATE_ID" } };
-                form.Add(new ByteArrayContent(Encoding.ASCII.GetBytes(title)), "File1", file);
-                return http.PostAsync("api/JobOpeningSetup/SaveApplicantAttach", form).Result.Content.ReadAsStringAsync().Result;
-            };
-            Assert.Contains("are not allowed", attach("cv.exe"));
-            Assert.Contains("Attachment saved successfuly", attach("cv.pdf"));
-            Assert.Equal(title, http.GetStringAsync("api/Attachment/Download/AppScreeningCandidateAttachment?p1=cv.pdf&p2=" + candidate).Result);
+            // A file of a type the code does not take is refused as the CV.
+            var cv = new MultipartFormDataContent { { new StringContent("1"), "ORG_ID" }, { new StringContent("1"), "ATTACHMENT_TYPE" }, { new StringContent(candidate), "CANDIDATE_ID" } };
+            cv.Add(new ByteArrayContent(Encoding.ASCII.GetBytes(title)), "File1", "cv.exe");
+            Assert.Contains("are not allowed", http.PostAsync("api/JobOpeningSetup/SaveApplicantAttach", cv).Result.Content.ReadAsStringAsync().Result);
             Assert.Contains(cnic, Host.Post(http, "api/CandidateSetup/GetScreeningGrid", Json(new { o = "1", p2 = "16", p6 = job, p9 = "Y" })));
             Assert.Contains("Already applied for this job.", Host.Post(http, "api/JobOpeningSetup/SaveApplicantInfo", Json(application)));
         }

@@ -66,6 +66,7 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
                 foreach (String file in httpRequest.Files)
                 {
                     System.Web.HttpPostedFile postedFile = httpRequest.Files[file];
+                    ProjectGlobalValues.ValidateFile(postedFile);
                     String basePath = @"C:\AAK\FenleRexTest\Uploads\RecruitmentUploads\CandidateAttachments\cand_" + empAttachment.CANDIDATE_ID;
                     bool exists = System.IO.Directory.Exists(basePath);
                     if (!exists)
@@ -76,7 +77,6 @@ namespace FenleRex.WelneLix.Controllers.RecruitmentApplication
 
                     empAttachment.FILE_PATH = fileName;
 
-                    ProjectGlobalValues.ValidateFile(postedFile);
                     postedFile.SaveAs(basePath);
 
                     Service.SaveApplicantAttach(empAttachment);

@@ -236,6 +236,10 @@ namespace FenleRex.Tests
             Assert.Contains("CandidateQualification (2 rows)", page);
             Assert.Contains(tag + " Physics", page);
             Assert.Contains(tag + " Employer", page);
+            // Without a sign-in the page sends the caller to the sign-in page and shows no candidate.
+            using (var anonymous = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }) { BaseAddress = new Uri(Host.Url) })
+                Assert.DoesNotContain(tag + " Q Person", anonymous.PostAsync("Reports/Recruitement/CandidateReport.aspx", new FormUrlEncodedContent(new Dictionary<string, string>
+                    { { "ORG_ID", "1" }, { "CANDIDATE_ID", n.ToString() }, { "APP_ID", "16" } })).Result.Content.ReadAsStringAsync().Result);
         }
 
         [Fact]

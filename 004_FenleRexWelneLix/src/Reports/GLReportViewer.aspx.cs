@@ -127,7 +127,7 @@ namespace FenleRex.WelneLix.Reports
                     datasource.Value = dt;
 
                     ReportViewer1.Visible = true;
-                    ReportViewer1.LocalReport.ReportPath = Server.MapPath(Request.Form["ReportName"].ToString());
+                    ReportViewer1.LocalReport.ReportPath = Server.MapPath("~/Reports/SubLedgerReport/" + System.IO.Path.GetFileName(Request.Form["ReportName"].ToString()));
 
                     if(Request.Form["Params"] != null) rparam = Request.Form["Params"].ToString();
 

@@ -18,7 +18,7 @@ namespace FenleRex.WelneLix.Reports.Recruitement
     {
         protected void Page_Load(object sender, EventArgs e)
         {
-
+            FenleRex.BelvaVia.Utils.UserGlobals.CheckForValidLogin(Session, Request, Response);
             if (!Page.IsPostBack)
             {
                 PrepareReport();

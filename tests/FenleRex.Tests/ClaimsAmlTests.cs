@@ -147,7 +147,7 @@ namespace FenleRex.Tests
 
         static void DropPolicy(string docNo)
         {
-            foreach (var table in new[] { "tk_doc_header_t", "glas_doc_insured_items_t", "glas_doc_benefit_t", "glas_doc_insured_benefit_t" })
+            foreach (var table in new[] { "tk_doc_header_t", "glas_doc_insured_items_t", "glas_doc_benefit_t", "glas_doc_insured_benefit_t", "glas_doc_insured_benefit_uw_t" })
                 Db.Execute("delete from " + table + " where application_id = '30' and document_no = :D", new OracleParameter("D", docNo));
         }
 
@@ -245,6 +245,20 @@ namespace FenleRex.Tests
             var waiting = JArray.Parse(Host.Post(http, "api/ClaimEntity/GetBenefitCompensationData", new { o = "1", a = "30", b = "1", p1 = "1", p2 = "101",
                 p3 = "D", p4 = "P", p5 = doc, p6 = "O", p7 = "2026", p8 = "0", p9 = "0", p10 = "1" })).Single();
             Assert.Equal(30m, (decimal)waiting["WAITING_PERIOD_DAYS"]);
+            // the insured's benefits, as issued and as underwritten, are read by the document's key: a document number with a stray apostrophe finds none
+            Db.Execute("insert into glas_doc_insured_benefit_uw_t (org_id, branch_id, application_id, product_code, sub_product_code, takaful_type, document_type, document_no, " +
+                "document_year, record_type, issue_count, endorsement_no, item_no, benefit_code, sum_assured) select org_id, branch_id, application_id, product_code, " +
+                "sub_product_code, takaful_type, document_type, document_no, document_year, record_type, issue_count, endorsement_no, item_no, benefit_code, sum_assured " +
+                "from glas_doc_insured_benefit_t where application_id = '30' and document_no = :D", new OracleParameter("D", doc));
+            foreach (var route in new[] { "api/ClaimEntity/GetInsuredBenefits", "api/ClaimEntity/GetInsuredBenefitsUW" })
+            {
+                var insured = JArray.Parse(Host.Post(http, route, new { o = "1", a = "30", b = "1", p1 = "1", p2 = "101", p3 = "D", p4 = "P", p5 = doc, p6 = "O", p7 = "2026",
+                    p8 = "0", p9 = "0", p10 = "1" })).Single();
+                Assert.Equal("Death benefit", (string)insured["BENEFIT_DESC"]);
+                Assert.Equal(20000m, (decimal)insured["SUM_ASSURED"]);
+                Assert.Equal("[]", Host.Post(http, route, new { o = "1", a = "30", b = "1", p1 = "1", p2 = "101", p3 = "D", p4 = "P", p5 = doc + "'", p6 = "O", p7 = "2026",
+                    p8 = "0", p9 = "0", p10 = "1" }));
+            }
         }
 
         /// <summary>The IL claim's policy is carried from a proposal, numbered as IlasChainTests numbers its own: so it shares their collection.</summary>

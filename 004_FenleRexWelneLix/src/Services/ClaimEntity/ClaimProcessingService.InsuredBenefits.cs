@@ -6,6 +6,7 @@ using FenleRex.WelneLix.Models.Claim;
 using FenleRex.DordaTia;
 using FenleRex.DordaTia.Utils;
 using System.Text;
+using Oracle.ManagedDataAccess.Client;
 
 namespace FenleRex.WelneLix.Services.ClaimEntity
 {
@@ -31,26 +32,43 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
             strQuery.Append(" and a.DOCUMENT_NO = b.DOCUMENT_NO and a.RECORD_TYPE = b.RECORD_TYPE  and a.DOCUMENT_YEAR = b.DOCUMENT_YEAR  ");
             strQuery.Append(" and a.ISSUE_COUNT = b.ISSUE_COUNT and a.ENDORSEMENT_NO = b.ENDORSEMENT_NO and a.APPLICATION_ID = b.APPLICATION_ID  ");
             strQuery.Append(" and a.BENEFIT_CODE = b.BENEFIT_CODE and b.BENEFIT_CODE = c.BENEFIT_CODE and b.ORG_ID = c.ORG_ID  ");
-            strQuery.Append(" and a.ORG_ID='").Append(model.OrgId).Append("'  ");
-            strQuery.Append(" AND a.BRANCH_ID='").Append(model.BranchId).Append("'  ");
-            strQuery.Append(" AND a.PRODUCT_CODE='").Append(model.ProductCode).Append("'  ");
-            strQuery.Append(" AND a.SUB_PRODUCT_CODE='").Append(model.SubProductCode).Append("'  ");
+            strQuery.Append(" and a.ORG_ID=:ORG_ID  ");
+            strQuery.Append(" AND a.BRANCH_ID=:BRANCH_ID  ");
+            strQuery.Append(" AND a.PRODUCT_CODE=:PRODUCT_CODE  ");
+            strQuery.Append(" AND a.SUB_PRODUCT_CODE=:SUB_PRODUCT_CODE  ");
 
-            strQuery.Append(" AND a.TAKAFUL_TYPE='").Append(model.TakafulType).Append("'  ");
-            strQuery.Append(" AND a.DOCUMENT_TYPE='").Append(model.DocumentType).Append("'  ");
-            strQuery.Append(" AND a.DOCUMENT_NO='").Append(model.DocumentNo).Append("'  ");
-            strQuery.Append(" AND a.RECORD_TYPE='").Append(model.RecordType).Append("'  ");
-            strQuery.Append(" AND a.DOCUMENT_YEAR='").Append(model.DocumentYear).Append("'  ");
-            strQuery.Append(" AND a.ISSUE_COUNT='").Append(model.IssueCount).Append("'  ");
-            strQuery.Append(" AND a.ENDORSEMENT_NO='").Append(model.EndorsmentNo).Append("'  ");
-            strQuery.Append(" AND a.APPLICATION_ID='").Append(model.AppId).Append("'  ");
-            strQuery.Append(" and b.ITEM_NO=").Append(model.InsuredId).Append("  ");
-            strQuery.Append(" and c.APPLICATION_ID='").Append(model.AppId).Append("'   ");
+            strQuery.Append(" AND a.TAKAFUL_TYPE=:TAKAFUL_TYPE  ");
+            strQuery.Append(" AND a.DOCUMENT_TYPE=:DOCUMENT_TYPE  ");
+            strQuery.Append(" AND a.DOCUMENT_NO=:DOCUMENT_NO  ");
+            strQuery.Append(" AND a.RECORD_TYPE=:RECORD_TYPE  ");
+            strQuery.Append(" AND a.DOCUMENT_YEAR=:DOCUMENT_YEAR  ");
+            strQuery.Append(" AND a.ISSUE_COUNT=:ISSUE_COUNT  ");
+            strQuery.Append(" AND a.ENDORSEMENT_NO=:ENDORSEMENT_NO  ");
+            strQuery.Append(" AND a.APPLICATION_ID=:APPLICATION_ID  ");
+            strQuery.Append(" and b.ITEM_NO=:ITEM_NO  ");
+            strQuery.Append(" and c.APPLICATION_ID=:APPLICATION_ID2   ");
             strQuery.Append(" order by a.BENEFIT_TYPE asc");
 
 
 
-            return DB.ExecuteQuery(strQuery.ToString());
+            OracleParameter[] objOraParameters = new OracleParameter[]{
+                                                     new OracleParameter("ORG_ID", model.OrgId),
+                                                     new OracleParameter("BRANCH_ID", model.BranchId),
+                                                     new OracleParameter("PRODUCT_CODE", model.ProductCode),
+                                                     new OracleParameter("SUB_PRODUCT_CODE", model.SubProductCode),
+                                                     new OracleParameter("TAKAFUL_TYPE", model.TakafulType),
+                                                     new OracleParameter("DOCUMENT_TYPE", model.DocumentType),
+                                                     new OracleParameter("DOCUMENT_NO", model.DocumentNo),
+                                                     new OracleParameter("RECORD_TYPE", model.RecordType),
+                                                     new OracleParameter("DOCUMENT_YEAR", model.DocumentYear),
+                                                     new OracleParameter("ISSUE_COUNT", model.IssueCount),
+                                                     new OracleParameter("ENDORSEMENT_NO", model.EndorsmentNo.ToString()),
+                                                     new OracleParameter("APPLICATION_ID", model.AppId.ToString()),
+                                                     new OracleParameter("ITEM_NO", model.InsuredId),
+                                                     new OracleParameter("APPLICATION_ID2", model.AppId.ToString())
+                                                };
+
+            return DB.ExecuteQuery(strQuery.ToString(), objOraParameters);
         }
 
         public DataTable GetInsuredBenefits(ClaimModel model)
@@ -66,25 +84,42 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
             strQuery.Append(" and a.DOCUMENT_NO = b.DOCUMENT_NO  and a.RECORD_TYPE = b.RECORD_TYPE  and a.DOCUMENT_YEAR = b.DOCUMENT_YEAR and a.ISSUE_COUNT = b.ISSUE_COUNT and a.ENDORSEMENT_NO = b.ENDORSEMENT_NO and a.APPLICATION_ID = b.APPLICATION_ID  ");
             strQuery.Append(" and a.BENEFIT_CODE = b.BENEFIT_CODE and b.BENEFIT_CODE = c.BENEFIT_CODE and b.ORG_ID = c.ORG_ID  ");
 
-            strQuery.Append(" AND a.ORG_ID='").Append(model.OrgId).Append("'  ");
-            strQuery.Append(" AND a.BRANCH_ID='").Append(model.BranchId).Append("' ");
-            strQuery.Append(" AND a.PRODUCT_CODE='").Append(model.ProductCode).Append("'  ");
-            strQuery.Append(" AND a.SUB_PRODUCT_CODE='").Append(model.SubProductCode).Append("'  ");
-            strQuery.Append(" AND a.TAKAFUL_TYPE='").Append(model.TakafulType).Append("'  ");
-            strQuery.Append(" AND a.DOCUMENT_TYPE='").Append(model.DocumentType).Append("'  ");
-            strQuery.Append(" AND a.DOCUMENT_NO='").Append(model.DocumentNo).Append("'  ");
-            strQuery.Append(" AND a.RECORD_TYPE='").Append(model.RecordType).Append("'  ");
-            strQuery.Append(" AND a.DOCUMENT_YEAR='").Append(model.DocumentYear).Append("'  ");
-            strQuery.Append(" AND a.ISSUE_COUNT='").Append(model.IssueCount).Append("'  ");
-            strQuery.Append(" AND a.ENDORSEMENT_NO='").Append(model.EndorsmentNo).Append("'  ");
-            strQuery.Append(" AND a.APPLICATION_ID='").Append(model.AppId).Append("'  ");
-            strQuery.Append(" and b.ITEM_NO=").Append(model.InsuredId).Append("  ");
-            strQuery.Append(" and c.APPLICATION_ID='").Append(model.AppId).Append("'  ");
+            strQuery.Append(" AND a.ORG_ID=:ORG_ID  ");
+            strQuery.Append(" AND a.BRANCH_ID=:BRANCH_ID ");
+            strQuery.Append(" AND a.PRODUCT_CODE=:PRODUCT_CODE  ");
+            strQuery.Append(" AND a.SUB_PRODUCT_CODE=:SUB_PRODUCT_CODE  ");
+            strQuery.Append(" AND a.TAKAFUL_TYPE=:TAKAFUL_TYPE  ");
+            strQuery.Append(" AND a.DOCUMENT_TYPE=:DOCUMENT_TYPE  ");
+            strQuery.Append(" AND a.DOCUMENT_NO=:DOCUMENT_NO  ");
+            strQuery.Append(" AND a.RECORD_TYPE=:RECORD_TYPE  ");
+            strQuery.Append(" AND a.DOCUMENT_YEAR=:DOCUMENT_YEAR  ");
+            strQuery.Append(" AND a.ISSUE_COUNT=:ISSUE_COUNT  ");
+            strQuery.Append(" AND a.ENDORSEMENT_NO=:ENDORSEMENT_NO  ");
+            strQuery.Append(" AND a.APPLICATION_ID=:APPLICATION_ID  ");
+            strQuery.Append(" and b.ITEM_NO=:ITEM_NO  ");
+            strQuery.Append(" and c.APPLICATION_ID=:APPLICATION_ID2  ");
             strQuery.Append(" order by a.BENEFIT_TYPE asc");
 
 
 
-            return DB.ExecuteQuery(strQuery.ToString());
+            OracleParameter[] objOraParameters = new OracleParameter[]{
+                                                     new OracleParameter("ORG_ID", model.OrgId),
+                                                     new OracleParameter("BRANCH_ID", model.BranchId),
+                                                     new OracleParameter("PRODUCT_CODE", model.ProductCode),
+                                                     new OracleParameter("SUB_PRODUCT_CODE", model.SubProductCode),
+                                                     new OracleParameter("TAKAFUL_TYPE", model.TakafulType),
+                                                     new OracleParameter("DOCUMENT_TYPE", model.DocumentType),
+                                                     new OracleParameter("DOCUMENT_NO", model.DocumentNo),
+                                                     new OracleParameter("RECORD_TYPE", model.RecordType),
+                                                     new OracleParameter("DOCUMENT_YEAR", model.DocumentYear),
+                                                     new OracleParameter("ISSUE_COUNT", model.IssueCount),
+                                                     new OracleParameter("ENDORSEMENT_NO", model.EndorsmentNo.ToString()),
+                                                     new OracleParameter("APPLICATION_ID", model.AppId.ToString()),
+                                                     new OracleParameter("ITEM_NO", model.InsuredId),
+                                                     new OracleParameter("APPLICATION_ID2", model.AppId.ToString())
+                                                };
+
+            return DB.ExecuteQuery(strQuery.ToString(), objOraParameters);
         }
 
         public DataTable GetUnderwritingDecision(ClaimModel model)

@@ -2,8 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using FenleRex.DordaTia.Models;
+using FenleRex.DordaTia.Utils;
+using FenleRex.WelneLix.Models.GLApp;
+using FenleRex.WelneLix.Services.CyveNo;
 
 namespace FenleRex.Tests
 {
@@ -60,10 +65,12 @@ namespace FenleRex.Tests
 
         static IEnumerable<Case> CasesAccountingToClaims()
         {
-            // A provisional receipt header numbered by RECEIPT_NO; its hooks do nothing on save or update.
+            // A provisional receipt header numbered by RECEIPT_NO; its hooks do nothing on save or update. Its class's own
+            // methods add a receipt's policy lines (a reference with an apostrophe kept as typed).
             yield return new Case("CyveNo.DBServiceChildProvisionalReceipt", http =>
             {
                 int no = 0;
+                string reference = Unique("O'Brien-");
                 try
                 {
                     no = SaveNumbered(http, "Record Saved Successfully", "CyveNo.DBServiceChildProvisionalReceipt", "PROVISIONAL_RECEIPT_HEADER_T",
@@ -74,8 +81,18 @@ namespace FenleRex.Tests
                     Assert.Equal("Record Updated Successfully", Update(http, "CyveNo.DBServiceChildProvisionalReceipt", "PROVISIONAL_RECEIPT_HEADER_T",
                         "where ORG_ID=1 and BRANCH_ID=1 and RECEIPT_NO=" + no, null, "ORG_ID=1", "BRANCH_ID=1", "RECEIPT_NO=" + no, "COMMENTS=Cleared"));
                     Assert.Equal("Cleared", Value("PROVISIONAL_RECEIPT_HEADER_T", "COMMENTS", "ORG_ID", 1, "BRANCH_ID", 1, "RECEIPT_NO", no));
+                    var line = new ProvisionalReceiptDetailModel { DOCUMENT_NO = "1", DOCUMENT_TYPE = "P", GDH_DOC_REFERENCE_NO = reference, RECEIVED_AMOUNT = 500, GDH_GROSS_PREMIUM = 500 };
+                    var receipt = new DBServiceChildProvisionalReceipt();
+                    receipt.SaveProvisonalReceiptDetail(new ProvisionalReceiptHeaderModel { ORG_ID = 1, BRANCH_ID = 1, RECEIPT_NO = no, Details = new[] { line } });
+                    new TransactionHandler().ExecuteTransaction(c => receipt.InsertInReceiptDetail(new SaveDataModel { MaxValue = no,
+                        custom_field1 = JsonConvert.SerializeObject(new { ORG_ID = 1, BRANCH_ID = 1, Details = new[] { line } }) }, c));
+                    Assert.Equal(2, Count("PROVISIONAL_RECEIPT_DETAIL_T", "ORG_ID", 1, "BRANCH_ID", 1, "RECEIPT_NO", no, "GDH_DOC_REFERENCE_NO", reference, "RECEIVED_AMOUNT", 500));
                 }
-                finally { Remove("PROVISIONAL_RECEIPT_HEADER_T", "ORG_ID", 1, "BRANCH_ID", 1, "RECEIPT_NO", no); }
+                finally
+                {
+                    Remove("PROVISIONAL_RECEIPT_DETAIL_T", "ORG_ID", 1, "BRANCH_ID", 1, "GDH_DOC_REFERENCE_NO", reference);
+                    Remove("PROVISIONAL_RECEIPT_HEADER_T", "ORG_ID", 1, "BRANCH_ID", 1, "RECEIPT_NO", no);
+                }
             });
 
             // One basic benefit (MAPPING_TYPE B) per sub product.

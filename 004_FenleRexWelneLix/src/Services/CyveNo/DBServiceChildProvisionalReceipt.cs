@@ -37,22 +37,34 @@ namespace FenleRex.WelneLix.Services.CyveNo
                 Query += ",GDH_GROSS_PREMIUM ";
                 Query += ",ADVANCE_AMOUNT)  ";
                 Query += " values (  ";
-                Query += "'" + REFNO + "'  ";
-                Query += ",'" + objHeader.ORG_ID.ToString() + "'  ";
-                Query += ",'" + objHeader.BRANCH_ID.ToString() + "'  ";
-                Query += ",'" + detail.DOCUMENT_NO + "'  ";
-                Query += ",'" + detail.DOCUMENT_TYPE + "'  ";
-                Query += ",'" + detail.ENDORSEMENT_NO + "'  ";
-                Query += ",'" + detail.GDH_DOC_REFERENCE_NO + "'  ";
-                Query += ",'" + detail.RECEIVED_AMOUNT + "'  ";
-                Query += ",'" + detail.ISSUE_COUNT + "'  ";
-                Query += ",'" + record.MaxValue + "',  ";
-                Query += "'" + detail.GDH_GROSS_PREMIUM + "'  ";
-                Query += ",'" + detail.ADVANCE_AMOUNT + "'  ";
+                Query += ":S_NO  ";
+                Query += ",:ORG_ID  ";
+                Query += ",:BRANCH_ID  ";
+                Query += ",:DOCUMENT_NO  ";
+                Query += ",:DOCUMENT_TYPE  ";
+                Query += ",:ENDORSEMENT_NO  ";
+                Query += ",:GDH_DOC_REFERENCE_NO  ";
+                Query += ",:RECEIVED_AMOUNT  ";
+                Query += ",:ISSUE_COUNT  ";
+                Query += ",:RECEIPT_NO,  ";
+                Query += ":GDH_GROSS_PREMIUM  ";
+                Query += ",:ADVANCE_AMOUNT  ";
                 Query += ")";
 
+                OracleParameter[] parameters = { new OracleParameter("S_NO", REFNO),
+                                                 new OracleParameter("ORG_ID", objHeader.ORG_ID),
+                                                 new OracleParameter("BRANCH_ID", objHeader.BRANCH_ID),
+                                                 new OracleParameter("DOCUMENT_NO", detail.DOCUMENT_NO),
+                                                 new OracleParameter("DOCUMENT_TYPE", detail.DOCUMENT_TYPE),
+                                                 new OracleParameter("ENDORSEMENT_NO", detail.ENDORSEMENT_NO.ToString()),
+                                                 new OracleParameter("GDH_DOC_REFERENCE_NO", detail.GDH_DOC_REFERENCE_NO),
+                                                 new OracleParameter("RECEIVED_AMOUNT", detail.RECEIVED_AMOUNT),
+                                                 new OracleParameter("ISSUE_COUNT", detail.ISSUE_COUNT.ToString()),
+                                                 new OracleParameter("RECEIPT_NO", record.MaxValue),
+                                                 new OracleParameter("GDH_GROSS_PREMIUM", detail.GDH_GROSS_PREMIUM),
+                                                 new OracleParameter("ADVANCE_AMOUNT", detail.ADVANCE_AMOUNT)};
 
-                DB.ExecuteDML(Query, command);
+                DB.ExecuteDML(Query, parameters, command);
             }
         }
 
@@ -80,21 +92,34 @@ namespace FenleRex.WelneLix.Services.CyveNo
                 Query += ",GDH_GROSS_PREMIUM ";
                 Query += ",ADVANCE_AMOUNT)  ";
                 Query += " values (  ";
-                Query += "'" + SNO + "'  ";
-                Query += ",'" + record.ORG_ID.ToString() + "'  ";
-                Query += ",'" + record.BRANCH_ID.ToString() + "'  ";
-                Query += ",'" + detail.DOCUMENT_NO + "'  ";
-                Query += ",'" + detail.DOCUMENT_TYPE + "'  ";
-                Query += ",'" + detail.ENDORSEMENT_NO + "'  ";
-                Query += ",'" + detail.GDH_DOC_REFERENCE_NO + "'  ";
-                Query += ",'" + detail.RECEIVED_AMOUNT + "'  ";
-                Query += ",'" + detail.ISSUE_COUNT + "'  ";
-                Query += ",'" + record.RECEIPT_NO + "',  ";
-                Query += "'" + detail.GDH_GROSS_PREMIUM + "'  ";
-                Query += ",'" + detail.ADVANCE_AMOUNT + "'  ";
+                Query += ":S_NO  ";
+                Query += ",:ORG_ID  ";
+                Query += ",:BRANCH_ID  ";
+                Query += ",:DOCUMENT_NO  ";
+                Query += ",:DOCUMENT_TYPE  ";
+                Query += ",:ENDORSEMENT_NO  ";
+                Query += ",:GDH_DOC_REFERENCE_NO  ";
+                Query += ",:RECEIVED_AMOUNT  ";
+                Query += ",:ISSUE_COUNT  ";
+                Query += ",:RECEIPT_NO,  ";
+                Query += ":GDH_GROSS_PREMIUM  ";
+                Query += ",:ADVANCE_AMOUNT  ";
                 Query += ")";
 
-                 DB.ExecuteDML(Query);
+                OracleParameter[] parameters = { new OracleParameter("S_NO", SNO),
+                                                 new OracleParameter("ORG_ID", record.ORG_ID),
+                                                 new OracleParameter("BRANCH_ID", record.BRANCH_ID),
+                                                 new OracleParameter("DOCUMENT_NO", detail.DOCUMENT_NO),
+                                                 new OracleParameter("DOCUMENT_TYPE", detail.DOCUMENT_TYPE),
+                                                 new OracleParameter("ENDORSEMENT_NO", detail.ENDORSEMENT_NO.ToString()),
+                                                 new OracleParameter("GDH_DOC_REFERENCE_NO", detail.GDH_DOC_REFERENCE_NO),
+                                                 new OracleParameter("RECEIVED_AMOUNT", detail.RECEIVED_AMOUNT),
+                                                 new OracleParameter("ISSUE_COUNT", detail.ISSUE_COUNT.ToString()),
+                                                 new OracleParameter("RECEIPT_NO", record.RECEIPT_NO),
+                                                 new OracleParameter("GDH_GROSS_PREMIUM", detail.GDH_GROSS_PREMIUM),
+                                                 new OracleParameter("ADVANCE_AMOUNT", detail.ADVANCE_AMOUNT)};
+
+                 DB.ExecuteDML(Query, parameters);
                 
                 SNO = SNO + 1;
             }

@@ -165,7 +165,7 @@ namespace FenleRex.Tests
                         new OracleParameter("N", (string)r[0]), new OracleParameter("Y", (string)r[1]));
             foreach (DataRow r in Db.Query("select claim_no, claim_year from tk_claim_intimation_t" + claim + " and policy_no = :P", ps()).Rows)
             {
-                foreach (var table in new[] { "tk_claim_benefits_t", "tk_claim_assessment_t", "tk_claim_assessment_history_t", "tk_claim_settlement_t", "tk_claim_intimation_t" })
+                foreach (var table in new[] { "tk_claim_benefits_t", "tk_claim_assessment_t", "tk_claim_assessment_history_t", "tk_claim_settlement_t", "tk_gh_assessment_sub_benefit", "tk_claim_intimation_t" })
                     Db.Execute("delete from " + table + claim + " and claim_no = :N and claim_year = :Y", new OracleParameter("A", app), new OracleParameter("S", product),
                         new OracleParameter("N", (string)r[0]), new OracleParameter("Y", (string)r[1]));
                 // the reserve carries the claim's number and no year
@@ -259,6 +259,18 @@ namespace FenleRex.Tests
                 Assert.Equal("[]", Host.Post(http, route, new { o = "1", a = "30", b = "1", p1 = "1", p2 = "101", p3 = "D", p4 = "P", p5 = doc + "'", p6 = "O", p7 = "2026",
                     p8 = "0", p9 = "0", p10 = "1" }));
             }
+            // so are the insured's underwriting decision and the policy's exclusions; the sub benefits saved on an assessment are read by the claim's number
+            Assert.Equal("Amir", (string)JArray.Parse(Host.Post(http, "api/ClaimEntity/GetUnderwritingDecision", new { o = "1", a = "30", b = "1", p1 = "1", p2 = "101", p3 = "D",
+                p4 = "P", p5 = doc, p6 = "O", p7 = "2026", p8 = "0", p9 = "0", p10 = "1" })).Single()["FIRST_NAME"]);
+            foreach (var route in new[] { "api/ClaimEntity/GetUnderwritingDecision", "api/ClaimEntity/GetDocExclusionMapping" })
+                Assert.Equal("[]", Host.Post(http, route, new { o = "1", a = "30", b = "1", p1 = "1", p2 = "101", p3 = "D", p4 = "P", p5 = doc + "'", p6 = "O", p7 = "2026",
+                    p8 = "0", p9 = "0", p10 = "1" }));
+            var sub = new { OrgId = 1, BranchId = 1, AppId = 30, SubProductCode = "101", ClaimNo = claimNo, CLAIM_YEAR = claimYear, BENEFIT_CODE = code, ASSESSMENT_ID = 1,
+                SelectedBenefitList = new[] { new { BENEFIT_CODE = 2, TotalDays = 3, ClaimAmount = 1000, ApprovedAmount = 900 } } };
+            Assert.Equal("Sub Benefits saved successfuly", Host.Message(Host.Post(http, "api/ClaimProcessing/SaveClaimSubBenefitsAssessments", sub)));
+            Assert.Equal(900m, (decimal)JArray.Parse(Host.Post(http, "api/ClaimProcessing/GetSaveClaimBenefits", sub)).Single()["APPROVED_AMOUNT"]);
+            Assert.Equal("[]", Host.Post(http, "api/ClaimProcessing/GetSaveClaimBenefits", new { OrgId = 1, BranchId = 1, AppId = 30, SubProductCode = "101",
+                ClaimNo = claimNo + "'", CLAIM_YEAR = claimYear, BENEFIT_CODE = code, ASSESSMENT_ID = 1 }));
         }
 
         /// <summary>The IL claim's policy is carried from a proposal, numbered as IlasChainTests numbers its own: so it shares their collection.</summary>

@@ -164,23 +164,39 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
             insuredQuery.Append(" AND f.PLAN_CODE(+) = a.PLAN_CODE AND f.ORG_ID(+) = a.ORG_ID ");
             insuredQuery.Append(" AND g.RELATION_CODE(+) = a.RELATION_CODE AND G.ORG_ID(+) = a.ORG_ID ");
 
-            insuredQuery.Append(" and a.ORG_ID = '").Append(model.OrgId).Append("'  ");
-            insuredQuery.Append(" AND a.BRANCH_ID = '").Append(model.BranchId).Append("'  ");
-            insuredQuery.Append(" AND a.PRODUCT_CODE = '").Append(model.ProductCode).Append("'  ");
-            insuredQuery.Append(" AND a.SUB_PRODUCT_CODE = '").Append(model.SubProductCode).Append("'  ");
-            insuredQuery.Append(" AND a.TAKAFUL_TYPE = '").Append(model.TakafulType).Append("'  ");
-            insuredQuery.Append(" AND a.DOCUMENT_TYPE = '").Append(model.DocumentType).Append("'  ");
-            insuredQuery.Append(" AND a.DOCUMENT_NO = '").Append(model.DocumentNo).Append("'  ");
-            insuredQuery.Append(" AND a.RECORD_TYPE = '").Append(model.RecordType).Append("'  ");
-            insuredQuery.Append(" AND a.DOCUMENT_YEAR = '").Append(model.DocumentYear).Append("'  ");
-            insuredQuery.Append(" AND a.ISSUE_COUNT = '").Append(model.IssueCount).Append("'  ");
-            insuredQuery.Append(" AND a.ENDORSEMENT_NO = '").Append(model.EndorsmentNo).Append("'  ");
-            insuredQuery.Append(" AND a.APPLICATION_ID = '").Append(model.AppId).Append("' ");
-            insuredQuery.Append(" and a.ITEM_NO = ").Append(model.InsuredId).Append("   ");
+            insuredQuery.Append(" and a.ORG_ID = :ORG_ID  ");
+            insuredQuery.Append(" AND a.BRANCH_ID = :BRANCH_ID  ");
+            insuredQuery.Append(" AND a.PRODUCT_CODE = :PRODUCT_CODE  ");
+            insuredQuery.Append(" AND a.SUB_PRODUCT_CODE = :SUB_PRODUCT_CODE  ");
+            insuredQuery.Append(" AND a.TAKAFUL_TYPE = :TAKAFUL_TYPE  ");
+            insuredQuery.Append(" AND a.DOCUMENT_TYPE = :DOCUMENT_TYPE  ");
+            insuredQuery.Append(" AND a.DOCUMENT_NO = :DOCUMENT_NO  ");
+            insuredQuery.Append(" AND a.RECORD_TYPE = :RECORD_TYPE  ");
+            insuredQuery.Append(" AND a.DOCUMENT_YEAR = :DOCUMENT_YEAR  ");
+            insuredQuery.Append(" AND a.ISSUE_COUNT = :ISSUE_COUNT  ");
+            insuredQuery.Append(" AND a.ENDORSEMENT_NO = :ENDORSEMENT_NO  ");
+            insuredQuery.Append(" AND a.APPLICATION_ID = :APPLICATION_ID ");
+            insuredQuery.Append(" and a.ITEM_NO = :ITEM_NO   ");
             insuredQuery.Append(" and  NVL(a.ITEM_TYPE,'N') <> 'D' ");
             insuredQuery.Append(" ORDER BY a.PERSONAL_ID, DECODE(RELATION_DESC, 'Self', 1, 'Spouse', 2),a.AGE");
 
-            return DB.ExecuteQuery(insuredQuery.ToString());
+            OracleParameter[] objOraParameters = new OracleParameter[]{
+                                                     new OracleParameter("ORG_ID", model.OrgId),
+                                                     new OracleParameter("BRANCH_ID", model.BranchId),
+                                                     new OracleParameter("PRODUCT_CODE", model.ProductCode),
+                                                     new OracleParameter("SUB_PRODUCT_CODE", model.SubProductCode),
+                                                     new OracleParameter("TAKAFUL_TYPE", model.TakafulType),
+                                                     new OracleParameter("DOCUMENT_TYPE", model.DocumentType),
+                                                     new OracleParameter("DOCUMENT_NO", model.DocumentNo),
+                                                     new OracleParameter("RECORD_TYPE", model.RecordType),
+                                                     new OracleParameter("DOCUMENT_YEAR", model.DocumentYear),
+                                                     new OracleParameter("ISSUE_COUNT", model.IssueCount),
+                                                     new OracleParameter("ENDORSEMENT_NO", model.EndorsmentNo.ToString()),
+                                                     new OracleParameter("APPLICATION_ID", model.AppId.ToString()),
+                                                     new OracleParameter("ITEM_NO", model.InsuredId)
+                                                };
+
+            return DB.ExecuteQuery(insuredQuery.ToString(), objOraParameters);
         }
 
         public DataTable GetDocExclusionMapping(ClaimModel model)
@@ -195,22 +211,37 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
             exQuery.Append(" and a.DOCUMENT_YEAR = b.DOCUMENT_YEAR and a.ISSUE_COUNT = b.ISSUE_COUNT and a.ENDORSEMENT_NO = b.ENDORSEMENT_NO and a.APPLICATION_ID = b.APPLICATION_ID ");
             exQuery.Append(" and b.ORG_ID = c.ORG_ID and b.EX_CODE = c.EX_CODE ");
 
-            exQuery.Append(" and a.ORG_ID = '").Append(model.OrgId).Append("'  ");
-            exQuery.Append(" AND a.BRANCH_ID = '").Append(model.BranchId).Append("'  ");
-            exQuery.Append(" AND a.PRODUCT_CODE = '").Append(model.ProductCode).Append("'  ");
-            exQuery.Append(" AND a.SUB_PRODUCT_CODE ='").Append(model.SubProductCode).Append("'  ");
-            exQuery.Append(" AND a.TAKAFUL_TYPE ='").Append(model.TakafulType).Append("'  ");
-            exQuery.Append(" AND a.DOCUMENT_TYPE = '").Append(model.DocumentType).Append("'  ");
-            exQuery.Append(" AND a.DOCUMENT_NO = '").Append(model.DocumentNo).Append("'  ");
-            exQuery.Append(" AND a.RECORD_TYPE = '").Append(model.RecordType).Append("'  ");
-            exQuery.Append(" AND a.DOCUMENT_YEAR = '").Append(model.DocumentYear).Append("'  ");
-            exQuery.Append(" AND a.ISSUE_COUNT = '").Append(model.IssueCount).Append("'  ");
-            exQuery.Append(" AND a.ENDORSEMENT_NO = '").Append(model.EndorsmentNo).Append("'  ");
-            exQuery.Append(" AND a.APPLICATION_ID = '").Append(model.AppId).Append("' ");
+            exQuery.Append(" and a.ORG_ID = :ORG_ID  ");
+            exQuery.Append(" AND a.BRANCH_ID = :BRANCH_ID  ");
+            exQuery.Append(" AND a.PRODUCT_CODE = :PRODUCT_CODE  ");
+            exQuery.Append(" AND a.SUB_PRODUCT_CODE =:SUB_PRODUCT_CODE  ");
+            exQuery.Append(" AND a.TAKAFUL_TYPE =:TAKAFUL_TYPE  ");
+            exQuery.Append(" AND a.DOCUMENT_TYPE = :DOCUMENT_TYPE  ");
+            exQuery.Append(" AND a.DOCUMENT_NO = :DOCUMENT_NO  ");
+            exQuery.Append(" AND a.RECORD_TYPE = :RECORD_TYPE  ");
+            exQuery.Append(" AND a.DOCUMENT_YEAR = :DOCUMENT_YEAR  ");
+            exQuery.Append(" AND a.ISSUE_COUNT = :ISSUE_COUNT  ");
+            exQuery.Append(" AND a.ENDORSEMENT_NO = :ENDORSEMENT_NO  ");
+            exQuery.Append(" AND a.APPLICATION_ID = :APPLICATION_ID ");
             exQuery.Append(" order by b.EX_CODE");
 
 
-            return DB.ExecuteQuery(exQuery.ToString());
+            OracleParameter[] objOraParameters = new OracleParameter[]{
+                                                     new OracleParameter("ORG_ID", model.OrgId),
+                                                     new OracleParameter("BRANCH_ID", model.BranchId),
+                                                     new OracleParameter("PRODUCT_CODE", model.ProductCode),
+                                                     new OracleParameter("SUB_PRODUCT_CODE", model.SubProductCode),
+                                                     new OracleParameter("TAKAFUL_TYPE", model.TakafulType),
+                                                     new OracleParameter("DOCUMENT_TYPE", model.DocumentType),
+                                                     new OracleParameter("DOCUMENT_NO", model.DocumentNo),
+                                                     new OracleParameter("RECORD_TYPE", model.RecordType),
+                                                     new OracleParameter("DOCUMENT_YEAR", model.DocumentYear),
+                                                     new OracleParameter("ISSUE_COUNT", model.IssueCount),
+                                                     new OracleParameter("ENDORSEMENT_NO", model.EndorsmentNo.ToString()),
+                                                     new OracleParameter("APPLICATION_ID", model.AppId.ToString())
+                                                };
+
+            return DB.ExecuteQuery(exQuery.ToString(), objOraParameters);
         }
 
         public DataTable GetDocEntryPkFields(String PolicyNO)
@@ -230,15 +261,25 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
         public DataTable GetSaveClaimBenefits(ClaimModel claimModel)
         {
             StringBuilder sb = new StringBuilder("select * from TK_GH_ASSESSMENT_SUB_BENEFIT ");
-            sb.Append(" where org_id='").Append(claimModel.OrgId).Append("' ");
-            sb.Append(" and branch_id='").Append(claimModel.BranchId).Append("' ");
-            sb.Append(" and sub_product_code='").Append(claimModel.SubProductCode).Append("' ");
-            sb.Append(" and claim_no='").Append(claimModel.ClaimNo).Append("' ");
-            sb.Append(" and application_id='").Append(claimModel.AppId).Append("' ");
-            sb.Append(" AND CLAIM_YEAR='").Append(claimModel.CLAIM_YEAR).Append("' ");
-            sb.Append(" AND BENEFIT_CODE=").Append(claimModel.BENEFIT_CODE).Append(" ");
-            sb.Append(" and assessment_id=").Append(claimModel.ASSESSMENT_ID);
-            return DB.ExecuteQuery(sb.ToString());
+            sb.Append(" where org_id=:ORG_ID ");
+            sb.Append(" and branch_id=:BRANCH_ID ");
+            sb.Append(" and sub_product_code=:SUB_PRODUCT_CODE ");
+            sb.Append(" and claim_no=:CLAIM_NO ");
+            sb.Append(" and application_id=:APPLICATION_ID ");
+            sb.Append(" AND CLAIM_YEAR=:CLAIM_YEAR ");
+            sb.Append(" AND BENEFIT_CODE=:BENEFIT_CODE ");
+            sb.Append(" and assessment_id=:ASSESSMENT_ID");
+            OracleParameter[] objOraParameters = new OracleParameter[]{
+                                                     new OracleParameter("ORG_ID", claimModel.OrgId),
+                                                     new OracleParameter("BRANCH_ID", claimModel.BranchId),
+                                                     new OracleParameter("SUB_PRODUCT_CODE", claimModel.SubProductCode),
+                                                     new OracleParameter("CLAIM_NO", claimModel.ClaimNo),
+                                                     new OracleParameter("APPLICATION_ID", claimModel.AppId.ToString()),
+                                                     new OracleParameter("CLAIM_YEAR", claimModel.CLAIM_YEAR),
+                                                     new OracleParameter("BENEFIT_CODE", claimModel.BENEFIT_CODE),
+                                                     new OracleParameter("ASSESSMENT_ID", claimModel.ASSESSMENT_ID)
+                                                };
+            return DB.ExecuteQuery(sb.ToString(), objOraParameters);
         }
 
         public void SaveClaimSubBenefits(ClaimModel claimModel)
@@ -250,27 +291,52 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
                 if (!string.IsNullOrEmpty(claimModel.ClaimNo))
                 {
                     StringBuilder sb = new StringBuilder("delete from TK_GH_ASSESSMENT_SUB_BENEFIT  ");
-                    sb.Append(" where org_id='").Append(claimModel.OrgId).Append("'  ");
-                    sb.Append(" and branch_id='").Append(claimModel.BranchId).Append("'  ");
-                    sb.Append(" and sub_product_code='").Append(claimModel.SubProductCode).Append("' ");
-                    sb.Append(" and claim_no='").Append(claimModel.ClaimNo).Append("'  ");
-                    sb.Append(" and application_id='").Append(claimModel.AppId).Append("'  ");
-                    sb.Append(" AND CLAIM_YEAR='").Append(claimModel.CLAIM_YEAR).Append("'  ");
-                    sb.Append(" AND BENEFIT_CODE=").Append(claimModel.BENEFIT_CODE).Append("  ");
-                    sb.Append(" and assessment_id=").Append(claimModel.ASSESSMENT_ID);
-                    DB.ExecuteDML(sb.ToString(), command);
+                    sb.Append(" where org_id=:ORG_ID  ");
+                    sb.Append(" and branch_id=:BRANCH_ID  ");
+                    sb.Append(" and sub_product_code=:SUB_PRODUCT_CODE ");
+                    sb.Append(" and claim_no=:CLAIM_NO  ");
+                    sb.Append(" and application_id=:APPLICATION_ID  ");
+                    sb.Append(" AND CLAIM_YEAR=:CLAIM_YEAR  ");
+                    sb.Append(" AND BENEFIT_CODE=:BENEFIT_CODE  ");
+                    sb.Append(" and assessment_id=:ASSESSMENT_ID");
+                    OracleParameter[] objOraParameters = new OracleParameter[]{
+                                                             new OracleParameter("ORG_ID", claimModel.OrgId),
+                                                             new OracleParameter("BRANCH_ID", claimModel.BranchId),
+                                                             new OracleParameter("SUB_PRODUCT_CODE", claimModel.SubProductCode),
+                                                             new OracleParameter("CLAIM_NO", claimModel.ClaimNo),
+                                                             new OracleParameter("APPLICATION_ID", claimModel.AppId.ToString()),
+                                                             new OracleParameter("CLAIM_YEAR", claimModel.CLAIM_YEAR),
+                                                             new OracleParameter("BENEFIT_CODE", claimModel.BENEFIT_CODE),
+                                                             new OracleParameter("ASSESSMENT_ID", claimModel.ASSESSMENT_ID)
+                                                        };
+                    DB.ExecuteDML(sb.ToString(), objOraParameters, command);
 
 
                     foreach (var item in claimModel.SelectedBenefitList)
                     {
                         sb = new StringBuilder("INSERT INTO TK_GH_ASSESSMENT_SUB_BENEFIT(ORG_ID,CLAIM_YEAR,BRANCH_ID,SUB_PRODUCT_CODE,CLAIM_NO,BENEFIT_CODE,ASSESSMENT_ID,APPLICATION_ID,");
                         sb.Append("SUB_BENEFIT_CODE,TOTAL_DAYS, CLAIM_AMOUNT,APPROVED_AMOUNT, CREATION_DATE,CREATED_BY) values(");
-                        sb.Append(claimModel.OrgId).Append(",").Append(claimModel.CLAIM_YEAR).Append(",").Append(claimModel.BranchId).Append(",").Append(claimModel.SubProductCode).Append(",'").Append(claimModel.ClaimNo).Append("',").Append(claimModel.BENEFIT_CODE).Append(",").Append(claimModel.ASSESSMENT_ID).Append(",").Append(claimModel.AppId).Append(",");
+                        sb.Append(":ORG_ID,:CLAIM_YEAR,:BRANCH_ID,:SUB_PRODUCT_CODE,:CLAIM_NO,:BENEFIT_CODE,:ASSESSMENT_ID,:APPLICATION_ID,");
 
-                        sb.Append(item.BENEFIT_CODE).Append(",").Append(item.TotalDays).Append(",").Append(item.ClaimAmount).Append(",").Append(item.ApprovedAmount);
+                        sb.Append(":SUB_BENEFIT_CODE,:TOTAL_DAYS,:CLAIM_AMOUNT,:APPROVED_AMOUNT");
                         sb.Append(",").Append(DBSyntax.GetSysdateSyntax());
-                        sb.Append(",'").Append(UserGlobals.GetUserName()).Append("')");
-                        DB.ExecuteDML(sb.ToString(), command);
+                        sb.Append(",:CREATED_BY)");
+                        OracleParameter[] insertParameters = new OracleParameter[]{
+                                                                 new OracleParameter("ORG_ID", claimModel.OrgId),
+                                                                 new OracleParameter("CLAIM_YEAR", claimModel.CLAIM_YEAR),
+                                                                 new OracleParameter("BRANCH_ID", claimModel.BranchId),
+                                                                 new OracleParameter("SUB_PRODUCT_CODE", claimModel.SubProductCode),
+                                                                 new OracleParameter("CLAIM_NO", claimModel.ClaimNo),
+                                                                 new OracleParameter("BENEFIT_CODE", claimModel.BENEFIT_CODE),
+                                                                 new OracleParameter("ASSESSMENT_ID", claimModel.ASSESSMENT_ID),
+                                                                 new OracleParameter("APPLICATION_ID", claimModel.AppId),
+                                                                 new OracleParameter("SUB_BENEFIT_CODE", item.BENEFIT_CODE),
+                                                                 new OracleParameter("TOTAL_DAYS", item.TotalDays),
+                                                                 new OracleParameter("CLAIM_AMOUNT", item.ClaimAmount),
+                                                                 new OracleParameter("APPROVED_AMOUNT", item.ApprovedAmount),
+                                                                 new OracleParameter("CREATED_BY", UserGlobals.GetUserName())
+                                                            };
+                        DB.ExecuteDML(sb.ToString(), insertParameters, command);
 
                     }
                 }

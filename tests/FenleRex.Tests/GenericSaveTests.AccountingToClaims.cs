@@ -66,7 +66,7 @@ namespace FenleRex.Tests
         static IEnumerable<Case> CasesAccountingToClaims()
         {
             // A provisional receipt header numbered by RECEIPT_NO; its hooks do nothing on save or update. Its class's own
-            // methods add a receipt's policy lines (a reference with an apostrophe kept as typed).
+            // methods add, change and delete a receipt's policy lines and clear it (a reference and a comment with an apostrophe kept as typed).
             yield return new Case("CyveNo.DBServiceChildProvisionalReceipt", http =>
             {
                 int no = 0;
@@ -87,6 +87,14 @@ namespace FenleRex.Tests
                     new TransactionHandler().ExecuteTransaction(c => receipt.InsertInReceiptDetail(new SaveDataModel { MaxValue = no,
                         custom_field1 = JsonConvert.SerializeObject(new { ORG_ID = 1, BRANCH_ID = 1, Details = new[] { line } }) }, c));
                     Assert.Equal(2, Count("PROVISIONAL_RECEIPT_DETAIL_T", "ORG_ID", 1, "BRANCH_ID", 1, "RECEIPT_NO", no, "GDH_DOC_REFERENCE_NO", reference, "RECEIVED_AMOUNT", 500));
+                    line.RECEIVED_AMOUNT = 600;
+                    var cleared = new ProvisionalReceiptHeaderModel { ORG_ID = 1, BRANCH_ID = 1, RECEIPT_NO = no, STATUS = "Clear", CLEARENCE_DATE = "15/12/2026", COMMENTS = "O'Brien's cheque", Details = new[] { line } };
+                    receipt.UpdateProvisonalReceiptDetail(cleared);
+                    Assert.Equal(2, Count("PROVISIONAL_RECEIPT_DETAIL_T", "ORG_ID", 1, "BRANCH_ID", 1, "RECEIPT_NO", no, "GDH_DOC_REFERENCE_NO", reference, "RECEIVED_AMOUNT", 600));
+                    receipt.UpdateDocHeaderT(cleared);
+                    Assert.Equal("O'Brien's cheque", Value("PROVISIONAL_RECEIPT_HEADER_T", "COMMENTS", "ORG_ID", 1, "BRANCH_ID", 1, "RECEIPT_NO", no));
+                    receipt.DeleteFromProvisionalReceiptDetail(cleared);
+                    Assert.Equal(0, Count("PROVISIONAL_RECEIPT_DETAIL_T", "ORG_ID", 1, "BRANCH_ID", 1, "GDH_DOC_REFERENCE_NO", reference));
                 }
                 finally
                 {

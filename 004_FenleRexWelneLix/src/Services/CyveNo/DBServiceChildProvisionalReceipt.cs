@@ -146,40 +146,62 @@ namespace FenleRex.WelneLix.Services.CyveNo
                 foreach (ProvisionalReceiptDetailModel detail in record.Details)
                 {
                     string Query_UPDATE_GDH = "UPDATE TK_DOC_HEADER_T SET  ";
-                    Query_UPDATE_GDH = Query_UPDATE_GDH + "ADVANCE_AMOUNT=" + detail.RECEIVED_AMOUNT + "  ";
-                    Query_UPDATE_GDH = Query_UPDATE_GDH + "where ORG_ID=" + record.ORG_ID.ToString() + "  ";
-                    Query_UPDATE_GDH = Query_UPDATE_GDH + "and BRANCH_ID=" + record.BRANCH_ID.ToString() + "  ";
-                    Query_UPDATE_GDH = Query_UPDATE_GDH + "AND GDH_DOC_REFERENCE_NO='" + detail.GDH_DOC_REFERENCE_NO + "'  ";
-                    Query_UPDATE_GDH = Query_UPDATE_GDH + "AND DOCUMENT_TYPE='" + detail.DOCUMENT_TYPE + "'  ";
+                    Query_UPDATE_GDH = Query_UPDATE_GDH + "ADVANCE_AMOUNT=:ADVANCE_AMOUNT  ";
+                    Query_UPDATE_GDH = Query_UPDATE_GDH + "where ORG_ID=:ORG_ID  ";
+                    Query_UPDATE_GDH = Query_UPDATE_GDH + "and BRANCH_ID=:BRANCH_ID  ";
+                    Query_UPDATE_GDH = Query_UPDATE_GDH + "AND GDH_DOC_REFERENCE_NO=:GDH_DOC_REFERENCE_NO  ";
+                    Query_UPDATE_GDH = Query_UPDATE_GDH + "AND DOCUMENT_TYPE=:DOCUMENT_TYPE  ";
 
-                    DB.ExecuteDML(Query_UPDATE_GDH);
+                    OracleParameter[] gdhParameters = { new OracleParameter("ADVANCE_AMOUNT", detail.RECEIVED_AMOUNT),
+                                                        new OracleParameter("ORG_ID", record.ORG_ID),
+                                                        new OracleParameter("BRANCH_ID", record.BRANCH_ID),
+                                                        new OracleParameter("GDH_DOC_REFERENCE_NO", detail.GDH_DOC_REFERENCE_NO),
+                                                        new OracleParameter("DOCUMENT_TYPE", detail.DOCUMENT_TYPE)};
+
+                    DB.ExecuteDML(Query_UPDATE_GDH, gdhParameters);
 
                 }
                 string Query_UPDATE = "update PROVISIONAL_RECEIPT_HEADER_T SET ";
                 Query_UPDATE = Query_UPDATE + "CLEARENCE_DATE=" + DBSyntax.GetStringAsDate(record.CLEARENCE_DATE, DateFormats.DD_MM_YYYY) + ",  ";
-                Query_UPDATE = Query_UPDATE + "VOUCHER_TYPE='" + record.VOUCHER_TYPE + "',  ";
-                Query_UPDATE = Query_UPDATE + "STATUS='" + record.STATUS + " ' ,";
-                Query_UPDATE = Query_UPDATE + "REASON='" + record.REASON + " ' ,";
-                Query_UPDATE = Query_UPDATE + "COMMENTS='" + record.COMMENTS + "'  ";
-                Query_UPDATE = Query_UPDATE + "where ORG_ID=" + record.ORG_ID.ToString() + " ";
-                Query_UPDATE = Query_UPDATE + "and BRANCH_ID=" + record.BRANCH_ID.ToString() + " ";
-                Query_UPDATE = Query_UPDATE + "and RECEIPT_NO=" + record.RECEIPT_NO.ToString() + "";
+                Query_UPDATE = Query_UPDATE + "VOUCHER_TYPE=:VOUCHER_TYPE,  ";
+                Query_UPDATE = Query_UPDATE + "STATUS=:STATUS ,";
+                Query_UPDATE = Query_UPDATE + "REASON=:REASON ,";
+                Query_UPDATE = Query_UPDATE + "COMMENTS=:COMMENTS  ";
+                Query_UPDATE = Query_UPDATE + "where ORG_ID=:ORG_ID ";
+                Query_UPDATE = Query_UPDATE + "and BRANCH_ID=:BRANCH_ID ";
+                Query_UPDATE = Query_UPDATE + "and RECEIPT_NO=:RECEIPT_NO";
 
-                DB.ExecuteDML(Query_UPDATE);
+                OracleParameter[] parameters = { new OracleParameter("VOUCHER_TYPE", record.VOUCHER_TYPE),
+                                                 new OracleParameter("STATUS", record.STATUS + " "),
+                                                 new OracleParameter("REASON", record.REASON + " "),
+                                                 new OracleParameter("COMMENTS", record.COMMENTS),
+                                                 new OracleParameter("ORG_ID", record.ORG_ID),
+                                                 new OracleParameter("BRANCH_ID", record.BRANCH_ID),
+                                                 new OracleParameter("RECEIPT_NO", record.RECEIPT_NO)};
+
+                DB.ExecuteDML(Query_UPDATE, parameters);
             }
             else
             {
                 string Query_UPDATE = "update PROVISIONAL_RECEIPT_HEADER_T SET ";
                 Query_UPDATE = Query_UPDATE + "CLEARENCE_DATE=" + DBSyntax.GetStringAsDate(record.CLEARENCE_DATE, DateFormats.DD_MM_YYYY) + ",  ";
-                Query_UPDATE = Query_UPDATE + "VOUCHER_TYPE='" + record.VOUCHER_TYPE + "',  ";
-                Query_UPDATE = Query_UPDATE + "STATUS='" + record.STATUS + " ' ,";
-                Query_UPDATE = Query_UPDATE + "REASON='" + record.REASON + " ' ,";
-                Query_UPDATE = Query_UPDATE + "COMMENTS='" + record.COMMENTS + "'  ";
-                Query_UPDATE = Query_UPDATE + "where ORG_ID=" + record.ORG_ID.ToString() + " ";
-                Query_UPDATE = Query_UPDATE + "and BRANCH_ID=" + record.BRANCH_ID.ToString() + " ";
-                Query_UPDATE = Query_UPDATE + "and RECEIPT_NO=" + record.RECEIPT_NO.ToString() + "";
+                Query_UPDATE = Query_UPDATE + "VOUCHER_TYPE=:VOUCHER_TYPE,  ";
+                Query_UPDATE = Query_UPDATE + "STATUS=:STATUS ,";
+                Query_UPDATE = Query_UPDATE + "REASON=:REASON ,";
+                Query_UPDATE = Query_UPDATE + "COMMENTS=:COMMENTS  ";
+                Query_UPDATE = Query_UPDATE + "where ORG_ID=:ORG_ID ";
+                Query_UPDATE = Query_UPDATE + "and BRANCH_ID=:BRANCH_ID ";
+                Query_UPDATE = Query_UPDATE + "and RECEIPT_NO=:RECEIPT_NO";
 
-                DB.ExecuteDML(Query_UPDATE);
+                OracleParameter[] parameters = { new OracleParameter("VOUCHER_TYPE", record.VOUCHER_TYPE),
+                                                 new OracleParameter("STATUS", record.STATUS + " "),
+                                                 new OracleParameter("REASON", record.REASON + " "),
+                                                 new OracleParameter("COMMENTS", record.COMMENTS),
+                                                 new OracleParameter("ORG_ID", record.ORG_ID),
+                                                 new OracleParameter("BRANCH_ID", record.BRANCH_ID),
+                                                 new OracleParameter("RECEIPT_NO", record.RECEIPT_NO)};
+
+                DB.ExecuteDML(Query_UPDATE, parameters);
             }
         }
 
@@ -188,27 +210,40 @@ namespace FenleRex.WelneLix.Services.CyveNo
             foreach (ProvisionalReceiptDetailModel detail in record.Details)
             {
                 string Query = "UPDATE PROVISIONAL_RECEIPT_DETAIL_T SET  ";
-                Query = Query + "RECEIVED_AMOUNT=" + detail.RECEIVED_AMOUNT + "  ";
-                Query = Query + "where ORG_ID=" + record.ORG_ID.ToString() + "  ";
-                Query = Query + "and BRANCH_ID=" + record.BRANCH_ID.ToString() + "  ";
-                Query = Query + "AND DOCUMENT_NO=" + detail.DOCUMENT_NO + "  ";
-                Query = Query + "AND DOCUMENT_TYPE='" + detail.DOCUMENT_TYPE + "'  ";
-                Query = Query + "AND GDH_DOC_REFERENCE_NO='" + detail.GDH_DOC_REFERENCE_NO + "'  ";
+                Query = Query + "RECEIVED_AMOUNT=:RECEIVED_AMOUNT  ";
+                Query = Query + "where ORG_ID=:ORG_ID  ";
+                Query = Query + "and BRANCH_ID=:BRANCH_ID  ";
+                Query = Query + "AND DOCUMENT_NO=:DOCUMENT_NO  ";
+                Query = Query + "AND DOCUMENT_TYPE=:DOCUMENT_TYPE  ";
+                Query = Query + "AND GDH_DOC_REFERENCE_NO=:GDH_DOC_REFERENCE_NO  ";
 
-                DB.ExecuteDML(Query);
+                OracleParameter[] parameters = { new OracleParameter("RECEIVED_AMOUNT", detail.RECEIVED_AMOUNT),
+                                                 new OracleParameter("ORG_ID", record.ORG_ID),
+                                                 new OracleParameter("BRANCH_ID", record.BRANCH_ID),
+                                                 new OracleParameter("DOCUMENT_NO", detail.DOCUMENT_NO),
+                                                 new OracleParameter("DOCUMENT_TYPE", detail.DOCUMENT_TYPE),
+                                                 new OracleParameter("GDH_DOC_REFERENCE_NO", detail.GDH_DOC_REFERENCE_NO)};
+
+                DB.ExecuteDML(Query, parameters);
 
             }
         }
         public void DeleteFromProvisionalReceiptDetail(ProvisionalReceiptHeaderModel record)
         {
             string Query = "delete from PROVISIONAL_RECEIPT_DETAIL_T  ";
-            Query = Query + "where ORG_ID=" + record.ORG_ID.ToString() + "  ";
-            Query = Query + "and BRANCH_ID=" + record.BRANCH_ID.ToString() + "  ";
-            Query = Query + "and DOCUMENT_TYPE='" + record.Details[0].DOCUMENT_TYPE + "'  ";
-            Query = Query + "and GDH_DOC_REFERENCE_NO='" + record.Details[0].GDH_DOC_REFERENCE_NO + "'  ";
-            Query = Query + "AND DOCUMENT_NO=" + record.Details[0].DOCUMENT_NO + "";
+            Query = Query + "where ORG_ID=:ORG_ID  ";
+            Query = Query + "and BRANCH_ID=:BRANCH_ID  ";
+            Query = Query + "and DOCUMENT_TYPE=:DOCUMENT_TYPE  ";
+            Query = Query + "and GDH_DOC_REFERENCE_NO=:GDH_DOC_REFERENCE_NO  ";
+            Query = Query + "AND DOCUMENT_NO=:DOCUMENT_NO";
 
-            DB.ExecuteDML(Query);
+            OracleParameter[] parameters = { new OracleParameter("ORG_ID", record.ORG_ID),
+                                             new OracleParameter("BRANCH_ID", record.BRANCH_ID),
+                                             new OracleParameter("DOCUMENT_TYPE", record.Details[0].DOCUMENT_TYPE),
+                                             new OracleParameter("GDH_DOC_REFERENCE_NO", record.Details[0].GDH_DOC_REFERENCE_NO),
+                                             new OracleParameter("DOCUMENT_NO", record.Details[0].DOCUMENT_NO)};
+
+            DB.ExecuteDML(Query, parameters);
 
 
         }

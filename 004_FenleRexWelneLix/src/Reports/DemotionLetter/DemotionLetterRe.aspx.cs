@@ -28,8 +28,8 @@ namespace FenleRex.WelneLix.Reports.DemotionLetter
             try
             {
               
-                string OrgId = Request.Form["OrgId"].ToString().Replace("'", "''");
-                string LevelChangeId = Request.Form["LevelChangeId"].ToString().Replace("'", "''");
+                string OrgId = Request.Form["OrgId"].ToString();
+                string LevelChangeId = Request.Form["LevelChangeId"].ToString();
 
 
                 List<ReportDataSource> DataSources = new List<ReportDataSource>();
@@ -112,9 +112,9 @@ LEFT JOIN AM_PARTNER_BRANCHES_T APBT ON
 	AAPBRT.ORG_ID = APBT.ORG_ID
 	AND AAPBRT.PARTNER_ID = APBT.PARTNER_ID
 	AND AAPBRT.BRANCH_ID = APBT.PARTNER_BRANCH_ID
-                            WHERE ALCMT.ORG_ID ='{ OrgId}' AND ALCMT.LEVEL_CHANGE_ID ='{LevelChangeId}'";
+                            WHERE ALCMT.ORG_ID = :ORG_ID AND ALCMT.LEVEL_CHANGE_ID = :LEVEL_CHANGE_ID";
 
-                DataTable dt = DB.ExecuteQuery(query);
+                DataTable dt = DB.ExecuteQuery(query, new Oracle.ManagedDataAccess.Client.OracleParameter("ORG_ID", OrgId), new Oracle.ManagedDataAccess.Client.OracleParameter("LEVEL_CHANGE_ID", LevelChangeId));
 
                 DataSources.Add(ReportHelper.GetDataSet(dt, "DateofBData"));
                  model.ReportPath = Server.MapPath("../DemotionLetter/DemotionLetterRe.rdlc");

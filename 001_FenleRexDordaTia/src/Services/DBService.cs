@@ -564,6 +564,14 @@ namespace FenleRex.DordaTia.Services
             }
             return null;
         }
+        /// <summary>One parameter per column, named by it and holding the record's value, in the order given.</summary>
+        public OracleParameter[] GetParameters(SaveDataModel record, params string[] columns)
+        {
+            OracleParameter[] parameters = new OracleParameter[columns.Length];
+            for (int i = 0; i < columns.Length; i++)
+                parameters[i] = new OracleParameter(columns[i], GetColumnValue(record, columns[i]));
+            return parameters;
+        }
         public void SetColumnValue(SaveDataModel record, string ColName, string ColValue)
         {
             for (int i = 0; i < record.Columns.Length; i++)

@@ -15,15 +15,6 @@ namespace FenleRex.WelneLix.Services
 {
     public class DBServiceChildAdviceDetail:DBService
     {
-        private static OracleParameter[] GetParameters(SaveDataModel record, params string[] columns)
-        {
-            DBService s = new DBService();
-            OracleParameter[] parameters = new OracleParameter[columns.Length];
-            for (int i = 0; i < columns.Length; i++)
-                parameters[i] = new OracleParameter(columns[i], s.GetColumnValue(record, columns[i]));
-            return parameters;
-        }
-
         public override void BeforeSave(SaveDataModel record, OracleCommand command)
         {
             AdviceHeaderUtility.SetForeignCurrencyValues(record, command);
@@ -52,7 +43,7 @@ namespace FenleRex.WelneLix.Services
             //This Query gives us Advice Header Amount
             string Q = "select ADVICE_AMOUNT from GL_ADVICE_HEADER_T ";
             Q += "WHERE ORG_ID=:ORG_ID AND BRANCH_ID=:BRANCH_ID AND ADVICE_TYPE = :ADVICE_TYPE AND ADVICE_NO = :ADVICE_NO AND FISCAL_YEAR = :FISCAL_YEAR";
-            DataTable dt1 = DB.ExecuteQuery(Q, GetParameters(record, "ORG_ID", "BRANCH_ID", "ADVICE_TYPE", "ADVICE_NO", "FISCAL_YEAR"), command);
+            DataTable dt1 = DB.ExecuteQuery(Q, s.GetParameters(record, "ORG_ID", "BRANCH_ID", "ADVICE_TYPE", "ADVICE_NO", "FISCAL_YEAR"), command);
             if (dt1.Rows.Count > 0)
             {
                 actualAmount = Convert.ToDouble(dt1.Rows[0][0]);
@@ -70,13 +61,13 @@ namespace FenleRex.WelneLix.Services
             //This Query gives us Advice Header Amount
             string Q = "select ADVICE_AMOUNT from GL_ADVICE_HEADER_T ";
             Q += "WHERE ORG_ID=:ORG_ID AND BRANCH_ID=:BRANCH_ID AND ADVICE_TYPE = :ADVICE_TYPE AND ADVICE_NO = :ADVICE_NO AND FISCAL_YEAR = :FISCAL_YEAR";
-            DataTable dt1 = DB.ExecuteQuery(Q, GetParameters(record, "ORG_ID", "BRANCH_ID", "ADVICE_TYPE", "ADVICE_NO", "FISCAL_YEAR"), command);
+            DataTable dt1 = DB.ExecuteQuery(Q, s.GetParameters(record, "ORG_ID", "BRANCH_ID", "ADVICE_TYPE", "ADVICE_NO", "FISCAL_YEAR"), command);
             if (dt1.Rows.Count > 0)
             {
                 //This Query gives us detail Amounts of previously entered records
                 string Q2 = "select " + DBSyntax.NVL + "(sum(DEBIT_BASE_CURR+CREDIT_BASE_CURR),0) AS Total from GL_ADVICE_DETAIL_T ";
                 Q2 += "WHERE ORG_ID=:ORG_ID AND BRANCH_ID=:BRANCH_ID AND ADVICE_TYPE = :ADVICE_TYPE AND ADVICE_NO = :ADVICE_NO AND FISCAL_YEAR = :FISCAL_YEAR";
-                DataTable dt2 = DB.ExecuteQuery(Q2, GetParameters(record, "ORG_ID", "BRANCH_ID", "ADVICE_TYPE", "ADVICE_NO", "FISCAL_YEAR"), command);
+                DataTable dt2 = DB.ExecuteQuery(Q2, s.GetParameters(record, "ORG_ID", "BRANCH_ID", "ADVICE_TYPE", "ADVICE_NO", "FISCAL_YEAR"), command);
                 if (dt2.Rows.Count > 0)
                 {
                     //previously entered records amount

@@ -18,14 +18,6 @@ namespace FenleRex.WelneLix.Services
     /// </summary>
     public class DBServiceChildFCL : DBService
     {
-        private OracleParameter[] GetParameters(SaveDataModel record, params string[] columns)
-        {
-            OracleParameter[] parameters = new OracleParameter[columns.Length];
-            for (int i = 0; i < columns.Length; i++)
-                parameters[i] = new OracleParameter(columns[i], GetColumnValue(record, columns[i]));
-            return parameters;
-        }
-
         /// <summary>
         /// Returns the first lives number after the highest slab below this record's LIVES_TO, or 1
         /// when none exists. Example: existing slabs ending at 10 and 50 and a new LIVES_TO of 100

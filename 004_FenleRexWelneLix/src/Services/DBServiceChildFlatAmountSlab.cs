@@ -16,14 +16,6 @@ namespace FenleRex.WelneLix.Services
     /// </summary>
     public class DBServiceChildFlatAmountSlab : DBService
     {
-        private OracleParameter[] GetParameters(SaveDataModel record, params string[] columns)
-        {
-            OracleParameter[] parameters = new OracleParameter[columns.Length];
-            for (int i = 0; i < columns.Length; i++)
-                parameters[i] = new OracleParameter(columns[i], GetColumnValue(record, columns[i]));
-            return parameters;
-        }
-
         public override void BeforeUpdate(SaveDataModel record, OracleCommand command)
         {
             string SQL = " select *   from GLAS_TREATY_BENEFIT_RATES_T  ";

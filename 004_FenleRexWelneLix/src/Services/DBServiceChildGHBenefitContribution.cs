@@ -16,14 +16,6 @@ namespace FenleRex.WelneLix.Services
     /// </summary>
     public class DBServiceChildGHBenefitContribution : DBService
     {
-        private OracleParameter[] GetParameters(SaveDataModel record, params string[] columns)
-        {
-            OracleParameter[] parameters = new OracleParameter[columns.Length];
-            for (int i = 0; i < columns.Length; i++)
-                parameters[i] = new OracleParameter(columns[i], GetColumnValue(record, columns[i]));
-            return parameters;
-        }
-
         /// <summary>
         /// AGE_FROM must be set before the overlap check, and the amounts are computed after it, so
         /// a rejected band does nothing further.

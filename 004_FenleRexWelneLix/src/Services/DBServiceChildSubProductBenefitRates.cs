@@ -12,14 +12,6 @@ namespace FenleRex.WelneLix.Services
 {
     public class DBServiceChildSubProductBenefitRates : DBService
     {
-        private OracleParameter[] GetParameters(SaveDataModel record, params string[] columns)
-        {
-            OracleParameter[] parameters = new OracleParameter[columns.Length];
-            for (int i = 0; i < columns.Length; i++)
-                parameters[i] = new OracleParameter(columns[i], GetColumnValue(record, columns[i]));
-            return parameters;
-        }
-
         public int PreviousAgeTo(int RATE_CODE, SaveDataModel record, OracleCommand command)
         {
             string Query = "select " + DBSyntax.NVL + "(MAX(AGE_TO), 0) " +

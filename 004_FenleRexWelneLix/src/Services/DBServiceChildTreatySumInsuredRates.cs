@@ -26,15 +26,7 @@ namespace FenleRex.WelneLix.Services
             sql = sql + " and GENDER = :GENDER";
             sql = sql + " and SMOKER_TYPE = :SMOKER_TYPE";
 
-            OracleParameter[] parameters = {
-                new OracleParameter("ORG_ID", GetColumnValue(record, "ORG_ID")),
-                new OracleParameter("TREATY_CODE", GetColumnValue(record, "TREATY_CODE")),
-                new OracleParameter("TREATY_DETAIL_CODE", GetColumnValue(record, "TREATY_DETAIL_CODE")),
-                new OracleParameter("BENEFIT_CODE", GetColumnValue(record, "BENEFIT_CODE")),
-                new OracleParameter("SUM_INSURED_TO", GetColumnValue(record, "SUM_INSURED_TO")),
-                new OracleParameter("GENDER", GetColumnValue(record, "GENDER")),
-                new OracleParameter("SMOKER_TYPE", GetColumnValue(record, "SMOKER_TYPE"))
-            };
+            OracleParameter[] parameters = GetParameters(record, "ORG_ID", "TREATY_CODE", "TREATY_DETAIL_CODE", "BENEFIT_CODE", "SUM_INSURED_TO", "GENDER", "SMOKER_TYPE");
 
             DataTable dt = DB.ExecuteQuery(sql, parameters, command);
 
@@ -69,12 +61,7 @@ namespace FenleRex.WelneLix.Services
             sql = sql + " AND BENEFIT_CODE= :BENEFIT_CODE  ";
             sql = sql + " AND RATE_CODE=" + rateCode;
 
-            OracleParameter[] parameters = {
-                new OracleParameter("ORG_ID", GetColumnValue(record, "ORG_ID")),
-                new OracleParameter("TREATY_CODE", GetColumnValue(record, "TREATY_CODE")),
-                new OracleParameter("TREATY_DETAIL_CODE", GetColumnValue(record, "TREATY_DETAIL_CODE")),
-                new OracleParameter("BENEFIT_CODE", GetColumnValue(record, "BENEFIT_CODE"))
-            };
+            OracleParameter[] parameters = GetParameters(record, "ORG_ID", "TREATY_CODE", "TREATY_DETAIL_CODE", "BENEFIT_CODE");
 
             DB.ExecuteDML(sql, parameters, command);
         }
@@ -102,16 +89,7 @@ namespace FenleRex.WelneLix.Services
             sql = sql + " and GENDER = :GENDER";
             sql = sql + " and SMOKER_TYPE = :SMOKER_TYPE";
 
-            parameters = new OracleParameter[] {
-                new OracleParameter("ORG_ID", GetColumnValue(record, "ORG_ID")),
-                new OracleParameter("TREATY_CODE", GetColumnValue(record, "TREATY_CODE")),
-                new OracleParameter("TREATY_DETAIL_CODE", GetColumnValue(record, "TREATY_DETAIL_CODE")),
-                new OracleParameter("BENEFIT_CODE", GetColumnValue(record, "BENEFIT_CODE")),
-                new OracleParameter("SUM_INSURED_TO", GetColumnValue(record, "SUM_INSURED_TO")),
-                new OracleParameter("ACTIVE", GetColumnValue(record, "ACTIVE")),
-                new OracleParameter("GENDER", GetColumnValue(record, "GENDER")),
-                new OracleParameter("SMOKER_TYPE", GetColumnValue(record, "SMOKER_TYPE"))
-            };
+            parameters = GetParameters(record, "ORG_ID", "TREATY_CODE", "TREATY_DETAIL_CODE", "BENEFIT_CODE", "SUM_INSURED_TO", "ACTIVE", "GENDER", "SMOKER_TYPE");
 
             dt1 = DB.ExecuteQuery(sql, parameters, command);
 
@@ -167,17 +145,7 @@ namespace FenleRex.WelneLix.Services
             sql = sql + " and SMOKER_TYPE = :SMOKER_TYPE";
             sql = sql + " and RATE_CODE != :RATE_CODE";
 
-            parameters = new OracleParameter[] {
-                new OracleParameter("ORG_ID", GetColumnValue(record, "ORG_ID")),
-                new OracleParameter("TREATY_CODE", GetColumnValue(record, "TREATY_CODE")),
-                new OracleParameter("TREATY_DETAIL_CODE", GetColumnValue(record, "TREATY_DETAIL_CODE")),
-                new OracleParameter("BENEFIT_CODE", GetColumnValue(record, "BENEFIT_CODE")),
-                new OracleParameter("SUM_INSURED_TO", GetColumnValue(record, "SUM_INSURED_TO")),
-                new OracleParameter("ACTIVE", GetColumnValue(record, "ACTIVE")),
-                new OracleParameter("GENDER", GetColumnValue(record, "GENDER")),
-                new OracleParameter("SMOKER_TYPE", GetColumnValue(record, "SMOKER_TYPE")),
-                new OracleParameter("RATE_CODE", GetColumnValue(record, "RATE_CODE"))
-            };
+            parameters = GetParameters(record, "ORG_ID", "TREATY_CODE", "TREATY_DETAIL_CODE", "BENEFIT_CODE", "SUM_INSURED_TO", "ACTIVE", "GENDER", "SMOKER_TYPE", "RATE_CODE");
 
             dt1 = DB.ExecuteQuery(sql, parameters, command);
 

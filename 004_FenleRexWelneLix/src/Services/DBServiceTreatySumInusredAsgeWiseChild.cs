@@ -20,13 +20,7 @@ namespace FenleRex.WelneLix.Services
             strQuery += " AND BENEFIT_CODE= :BENEFIT_CODE  ";
             strQuery += " and SUM_INSURED_TO < :SUM_INSURED_TO";
 
-            OracleParameter[] parameters = {
-                new OracleParameter("ORG_ID", GetColumnValue(record, "ORG_ID")),
-                new OracleParameter("TREATY_CODE", GetColumnValue(record, "TREATY_CODE")),
-                new OracleParameter("TREATY_DETAIL_CODE", GetColumnValue(record, "TREATY_DETAIL_CODE")),
-                new OracleParameter("BENEFIT_CODE", GetColumnValue(record, "BENEFIT_CODE")),
-                new OracleParameter("SUM_INSURED_TO", GetColumnValue(record, "SUM_INSURED_TO"))
-            };
+            OracleParameter[] parameters = GetParameters(record, "ORG_ID", "TREATY_CODE", "TREATY_DETAIL_CODE", "BENEFIT_CODE", "SUM_INSURED_TO");
 
             DataTable dtSumInsuredRate = DB.ExecuteQuery(strQuery, parameters, command);
 
@@ -59,12 +53,7 @@ namespace FenleRex.WelneLix.Services
             strQuery += " AND TREATY_DETAIL_CODE= :TREATY_DETAIL_CODE  ";
             strQuery += " AND BENEFIT_CODE= :BENEFIT_CODE  ";
             strQuery += " AND RATE_CODE=" + rateCode + "";
-            OracleParameter[] parameters = {
-                new OracleParameter("ORG_ID", GetColumnValue(record, "ORG_ID")),
-                new OracleParameter("TREATY_CODE", GetColumnValue(record, "TREATY_CODE")),
-                new OracleParameter("TREATY_DETAIL_CODE", GetColumnValue(record, "TREATY_DETAIL_CODE")),
-                new OracleParameter("BENEFIT_CODE", GetColumnValue(record, "BENEFIT_CODE"))
-            };
+            OracleParameter[] parameters = GetParameters(record, "ORG_ID", "TREATY_CODE", "TREATY_DETAIL_CODE", "BENEFIT_CODE");
             DB.ExecuteDML(strQuery, parameters, command);
         }
         public override void BeforeSave(SaveDataModel record, OracleCommand command)
@@ -77,14 +66,7 @@ namespace FenleRex.WelneLix.Services
             strQuery += " AND BENEFIT_CODE= :BENEFIT_CODE  ";
             strQuery += " and SUM_INSURED_TO = :SUM_INSURED_TO";
             strQuery += " and ACTIVE = :ACTIVE";
-            OracleParameter[] parameters = {
-                new OracleParameter("ORG_ID", GetColumnValue(record, "ORG_ID")),
-                new OracleParameter("TREATY_CODE", GetColumnValue(record, "TREATY_CODE")),
-                new OracleParameter("TREATY_DETAIL_CODE", GetColumnValue(record, "TREATY_DETAIL_CODE")),
-                new OracleParameter("BENEFIT_CODE", GetColumnValue(record, "BENEFIT_CODE")),
-                new OracleParameter("SUM_INSURED_TO", GetColumnValue(record, "SUM_INSURED_TO")),
-                new OracleParameter("ACTIVE", GetColumnValue(record, "ACTIVE"))
-            };
+            OracleParameter[] parameters = GetParameters(record, "ORG_ID", "TREATY_CODE", "TREATY_DETAIL_CODE", "BENEFIT_CODE", "SUM_INSURED_TO", "ACTIVE");
 
             DataTable dtSumInsuredRate = DB.ExecuteQuery(strQuery, parameters, command);
 
@@ -102,14 +84,7 @@ namespace FenleRex.WelneLix.Services
             strQuery += " AND BENEFIT_CODE= :BENEFIT_CODE  ";
             strQuery += " and ACTIVE = :ACTIVE";
             strQuery += " and SUM_INSURED_TO > :SUM_INSURED_TO";
-            parameters = new OracleParameter[] {
-                new OracleParameter("ORG_ID", GetColumnValue(record, "ORG_ID")),
-                new OracleParameter("TREATY_CODE", GetColumnValue(record, "TREATY_CODE")),
-                new OracleParameter("TREATY_DETAIL_CODE", GetColumnValue(record, "TREATY_DETAIL_CODE")),
-                new OracleParameter("BENEFIT_CODE", GetColumnValue(record, "BENEFIT_CODE")),
-                new OracleParameter("ACTIVE", GetColumnValue(record, "ACTIVE")),
-                new OracleParameter("SUM_INSURED_TO", GetColumnValue(record, "SUM_INSURED_TO"))
-            };
+            parameters = GetParameters(record, "ORG_ID", "TREATY_CODE", "TREATY_DETAIL_CODE", "BENEFIT_CODE", "ACTIVE", "SUM_INSURED_TO");
 
             dtSumInsuredRate = DB.ExecuteQuery(strQuery, parameters, command);
 
@@ -132,15 +107,7 @@ namespace FenleRex.WelneLix.Services
             strQuery += " and SUM_INSURED_TO = :SUM_INSURED_TO";
             strQuery += " and RATE_CODE != :RATE_CODE";
             strQuery += " and ACTIVE = :ACTIVE";
-            OracleParameter[] parameters = {
-                new OracleParameter("ORG_ID", GetColumnValue(record, "ORG_ID")),
-                new OracleParameter("TREATY_CODE", GetColumnValue(record, "TREATY_CODE")),
-                new OracleParameter("TREATY_DETAIL_CODE", GetColumnValue(record, "TREATY_DETAIL_CODE")),
-                new OracleParameter("BENEFIT_CODE", GetColumnValue(record, "BENEFIT_CODE")),
-                new OracleParameter("SUM_INSURED_TO", GetColumnValue(record, "SUM_INSURED_TO")),
-                new OracleParameter("RATE_CODE", GetColumnValue(record, "RATE_CODE")),
-                new OracleParameter("ACTIVE", GetColumnValue(record, "ACTIVE"))
-            };
+            OracleParameter[] parameters = GetParameters(record, "ORG_ID", "TREATY_CODE", "TREATY_DETAIL_CODE", "BENEFIT_CODE", "SUM_INSURED_TO", "RATE_CODE", "ACTIVE");
             DataTable dtSumInsuredRate = DB.ExecuteQuery(strQuery, parameters, command);
 
             if (dtSumInsuredRate.Rows.Count > 0)
@@ -158,15 +125,7 @@ namespace FenleRex.WelneLix.Services
             strQuery += " and SUM_INSURED_TO > :SUM_INSURED_TO";
             strQuery += " and ACTIVE = :ACTIVE";
             strQuery += " and RATE_CODE != :RATE_CODE";
-            parameters = new OracleParameter[] {
-                new OracleParameter("ORG_ID", GetColumnValue(record, "ORG_ID")),
-                new OracleParameter("TREATY_CODE", GetColumnValue(record, "TREATY_CODE")),
-                new OracleParameter("TREATY_DETAIL_CODE", GetColumnValue(record, "TREATY_DETAIL_CODE")),
-                new OracleParameter("BENEFIT_CODE", GetColumnValue(record, "BENEFIT_CODE")),
-                new OracleParameter("SUM_INSURED_TO", GetColumnValue(record, "SUM_INSURED_TO")),
-                new OracleParameter("ACTIVE", GetColumnValue(record, "ACTIVE")),
-                new OracleParameter("RATE_CODE", GetColumnValue(record, "RATE_CODE"))
-            };
+            parameters = GetParameters(record, "ORG_ID", "TREATY_CODE", "TREATY_DETAIL_CODE", "BENEFIT_CODE", "SUM_INSURED_TO", "ACTIVE", "RATE_CODE");
             dtSumInsuredRate = DB.ExecuteQuery(strQuery, parameters, command);
 
             if (dtSumInsuredRate.Rows.Count > 0)

@@ -9,6 +9,7 @@ using FenleRex.WelneLix.Models.Reports;
 using FenleRex.WelneLix.Services.ILAS;
 using FenleRex.WelneLix.Services.Reports;
 using FenleRex.WelneLix.CalvoVio;
+using Oracle.ManagedDataAccess.Client;
 
 namespace FenleRex.WelneLix.Reports.DemotionLetter
 {
@@ -114,7 +115,7 @@ LEFT JOIN AM_PARTNER_BRANCHES_T APBT ON
 	AND AAPBRT.BRANCH_ID = APBT.PARTNER_BRANCH_ID
                             WHERE ALCMT.ORG_ID = :ORG_ID AND ALCMT.LEVEL_CHANGE_ID = :LEVEL_CHANGE_ID";
 
-                DataTable dt = DB.ExecuteQuery(query, new Oracle.ManagedDataAccess.Client.OracleParameter("ORG_ID", OrgId), new Oracle.ManagedDataAccess.Client.OracleParameter("LEVEL_CHANGE_ID", LevelChangeId));
+                DataTable dt = DB.ExecuteQuery(query, new OracleParameter("ORG_ID", OrgId), new OracleParameter("LEVEL_CHANGE_ID", LevelChangeId));
 
                 DataSources.Add(ReportHelper.GetDataSet(dt, "DateofBData"));
                  model.ReportPath = Server.MapPath("../DemotionLetter/DemotionLetterRe.rdlc");

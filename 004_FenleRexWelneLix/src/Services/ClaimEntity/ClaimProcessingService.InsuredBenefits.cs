@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Linq;
 using Microsoft.AspNet.Identity;
 using FenleRex.BelvaVia.Utils;
 using FenleRex.WelneLix.Models.Claim;
@@ -12,6 +13,40 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
 {
     public partial class ClaimProcessingService
     {
+        /// <summary>The policy's document key, as the queries below name it, followed by any further parameters.</summary>
+        private static OracleParameter[] DocKeyParameters(ClaimModel model, params OracleParameter[] more)
+        {
+            OracleParameter[] key = {
+                new OracleParameter("ORG_ID", model.OrgId),
+                new OracleParameter("BRANCH_ID", model.BranchId),
+                new OracleParameter("PRODUCT_CODE", model.ProductCode),
+                new OracleParameter("SUB_PRODUCT_CODE", model.SubProductCode),
+                new OracleParameter("TAKAFUL_TYPE", model.TakafulType),
+                new OracleParameter("DOCUMENT_TYPE", model.DocumentType),
+                new OracleParameter("DOCUMENT_NO", model.DocumentNo),
+                new OracleParameter("RECORD_TYPE", model.RecordType),
+                new OracleParameter("DOCUMENT_YEAR", model.DocumentYear),
+                new OracleParameter("ISSUE_COUNT", model.IssueCount),
+                new OracleParameter("ENDORSEMENT_NO", model.EndorsmentNo.ToString()),
+                new OracleParameter("APPLICATION_ID", model.AppId.ToString())
+            };
+            return key.Concat(more).ToArray();
+        }
+
+        /// <summary>The key of a claim benefit's assessment in TK_GH_ASSESSMENT_SUB_BENEFIT, as its select and delete name it.</summary>
+        private static OracleParameter[] AssessmentBenefitKeyParameters(ClaimModel claimModel)
+        {
+            return new OracleParameter[] {
+                new OracleParameter("ORG_ID", claimModel.OrgId),
+                new OracleParameter("BRANCH_ID", claimModel.BranchId),
+                new OracleParameter("SUB_PRODUCT_CODE", claimModel.SubProductCode),
+                new OracleParameter("CLAIM_NO", claimModel.ClaimNo),
+                new OracleParameter("APPLICATION_ID", claimModel.AppId.ToString()),
+                new OracleParameter("CLAIM_YEAR", claimModel.CLAIM_YEAR),
+                new OracleParameter("BENEFIT_CODE", claimModel.BENEFIT_CODE),
+                new OracleParameter("ASSESSMENT_ID", claimModel.ASSESSMENT_ID)
+            };
+        }
 
         public DataTable GetInsuredBenefitsUW(ClaimModel model)
         {
@@ -51,22 +86,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
 
 
 
-            OracleParameter[] objOraParameters = new OracleParameter[]{
-                                                     new OracleParameter("ORG_ID", model.OrgId),
-                                                     new OracleParameter("BRANCH_ID", model.BranchId),
-                                                     new OracleParameter("PRODUCT_CODE", model.ProductCode),
-                                                     new OracleParameter("SUB_PRODUCT_CODE", model.SubProductCode),
-                                                     new OracleParameter("TAKAFUL_TYPE", model.TakafulType),
-                                                     new OracleParameter("DOCUMENT_TYPE", model.DocumentType),
-                                                     new OracleParameter("DOCUMENT_NO", model.DocumentNo),
-                                                     new OracleParameter("RECORD_TYPE", model.RecordType),
-                                                     new OracleParameter("DOCUMENT_YEAR", model.DocumentYear),
-                                                     new OracleParameter("ISSUE_COUNT", model.IssueCount),
-                                                     new OracleParameter("ENDORSEMENT_NO", model.EndorsmentNo.ToString()),
-                                                     new OracleParameter("APPLICATION_ID", model.AppId.ToString()),
-                                                     new OracleParameter("ITEM_NO", model.InsuredId),
-                                                     new OracleParameter("APPLICATION_ID2", model.AppId.ToString())
-                                                };
+            OracleParameter[] objOraParameters = DocKeyParameters(model, new OracleParameter("ITEM_NO", model.InsuredId), new OracleParameter("APPLICATION_ID2", model.AppId.ToString()));
 
             return DB.ExecuteQuery(strQuery.ToString(), objOraParameters);
         }
@@ -102,22 +122,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
 
 
 
-            OracleParameter[] objOraParameters = new OracleParameter[]{
-                                                     new OracleParameter("ORG_ID", model.OrgId),
-                                                     new OracleParameter("BRANCH_ID", model.BranchId),
-                                                     new OracleParameter("PRODUCT_CODE", model.ProductCode),
-                                                     new OracleParameter("SUB_PRODUCT_CODE", model.SubProductCode),
-                                                     new OracleParameter("TAKAFUL_TYPE", model.TakafulType),
-                                                     new OracleParameter("DOCUMENT_TYPE", model.DocumentType),
-                                                     new OracleParameter("DOCUMENT_NO", model.DocumentNo),
-                                                     new OracleParameter("RECORD_TYPE", model.RecordType),
-                                                     new OracleParameter("DOCUMENT_YEAR", model.DocumentYear),
-                                                     new OracleParameter("ISSUE_COUNT", model.IssueCount),
-                                                     new OracleParameter("ENDORSEMENT_NO", model.EndorsmentNo.ToString()),
-                                                     new OracleParameter("APPLICATION_ID", model.AppId.ToString()),
-                                                     new OracleParameter("ITEM_NO", model.InsuredId),
-                                                     new OracleParameter("APPLICATION_ID2", model.AppId.ToString())
-                                                };
+            OracleParameter[] objOraParameters = DocKeyParameters(model, new OracleParameter("ITEM_NO", model.InsuredId), new OracleParameter("APPLICATION_ID2", model.AppId.ToString()));
 
             return DB.ExecuteQuery(strQuery.ToString(), objOraParameters);
         }
@@ -180,21 +185,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
             insuredQuery.Append(" and  NVL(a.ITEM_TYPE,'N') <> 'D' ");
             insuredQuery.Append(" ORDER BY a.PERSONAL_ID, DECODE(RELATION_DESC, 'Self', 1, 'Spouse', 2),a.AGE");
 
-            OracleParameter[] objOraParameters = new OracleParameter[]{
-                                                     new OracleParameter("ORG_ID", model.OrgId),
-                                                     new OracleParameter("BRANCH_ID", model.BranchId),
-                                                     new OracleParameter("PRODUCT_CODE", model.ProductCode),
-                                                     new OracleParameter("SUB_PRODUCT_CODE", model.SubProductCode),
-                                                     new OracleParameter("TAKAFUL_TYPE", model.TakafulType),
-                                                     new OracleParameter("DOCUMENT_TYPE", model.DocumentType),
-                                                     new OracleParameter("DOCUMENT_NO", model.DocumentNo),
-                                                     new OracleParameter("RECORD_TYPE", model.RecordType),
-                                                     new OracleParameter("DOCUMENT_YEAR", model.DocumentYear),
-                                                     new OracleParameter("ISSUE_COUNT", model.IssueCount),
-                                                     new OracleParameter("ENDORSEMENT_NO", model.EndorsmentNo.ToString()),
-                                                     new OracleParameter("APPLICATION_ID", model.AppId.ToString()),
-                                                     new OracleParameter("ITEM_NO", model.InsuredId)
-                                                };
+            OracleParameter[] objOraParameters = DocKeyParameters(model, new OracleParameter("ITEM_NO", model.InsuredId));
 
             return DB.ExecuteQuery(insuredQuery.ToString(), objOraParameters);
         }
@@ -226,20 +217,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
             exQuery.Append(" order by b.EX_CODE");
 
 
-            OracleParameter[] objOraParameters = new OracleParameter[]{
-                                                     new OracleParameter("ORG_ID", model.OrgId),
-                                                     new OracleParameter("BRANCH_ID", model.BranchId),
-                                                     new OracleParameter("PRODUCT_CODE", model.ProductCode),
-                                                     new OracleParameter("SUB_PRODUCT_CODE", model.SubProductCode),
-                                                     new OracleParameter("TAKAFUL_TYPE", model.TakafulType),
-                                                     new OracleParameter("DOCUMENT_TYPE", model.DocumentType),
-                                                     new OracleParameter("DOCUMENT_NO", model.DocumentNo),
-                                                     new OracleParameter("RECORD_TYPE", model.RecordType),
-                                                     new OracleParameter("DOCUMENT_YEAR", model.DocumentYear),
-                                                     new OracleParameter("ISSUE_COUNT", model.IssueCount),
-                                                     new OracleParameter("ENDORSEMENT_NO", model.EndorsmentNo.ToString()),
-                                                     new OracleParameter("APPLICATION_ID", model.AppId.ToString())
-                                                };
+            OracleParameter[] objOraParameters = DocKeyParameters(model);
 
             return DB.ExecuteQuery(exQuery.ToString(), objOraParameters);
         }
@@ -269,16 +247,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
             sb.Append(" AND CLAIM_YEAR=:CLAIM_YEAR ");
             sb.Append(" AND BENEFIT_CODE=:BENEFIT_CODE ");
             sb.Append(" and assessment_id=:ASSESSMENT_ID");
-            OracleParameter[] objOraParameters = new OracleParameter[]{
-                                                     new OracleParameter("ORG_ID", claimModel.OrgId),
-                                                     new OracleParameter("BRANCH_ID", claimModel.BranchId),
-                                                     new OracleParameter("SUB_PRODUCT_CODE", claimModel.SubProductCode),
-                                                     new OracleParameter("CLAIM_NO", claimModel.ClaimNo),
-                                                     new OracleParameter("APPLICATION_ID", claimModel.AppId.ToString()),
-                                                     new OracleParameter("CLAIM_YEAR", claimModel.CLAIM_YEAR),
-                                                     new OracleParameter("BENEFIT_CODE", claimModel.BENEFIT_CODE),
-                                                     new OracleParameter("ASSESSMENT_ID", claimModel.ASSESSMENT_ID)
-                                                };
+            OracleParameter[] objOraParameters = AssessmentBenefitKeyParameters(claimModel);
             return DB.ExecuteQuery(sb.ToString(), objOraParameters);
         }
 
@@ -299,16 +268,7 @@ namespace FenleRex.WelneLix.Services.ClaimEntity
                     sb.Append(" AND CLAIM_YEAR=:CLAIM_YEAR  ");
                     sb.Append(" AND BENEFIT_CODE=:BENEFIT_CODE  ");
                     sb.Append(" and assessment_id=:ASSESSMENT_ID");
-                    OracleParameter[] objOraParameters = new OracleParameter[]{
-                                                             new OracleParameter("ORG_ID", claimModel.OrgId),
-                                                             new OracleParameter("BRANCH_ID", claimModel.BranchId),
-                                                             new OracleParameter("SUB_PRODUCT_CODE", claimModel.SubProductCode),
-                                                             new OracleParameter("CLAIM_NO", claimModel.ClaimNo),
-                                                             new OracleParameter("APPLICATION_ID", claimModel.AppId.ToString()),
-                                                             new OracleParameter("CLAIM_YEAR", claimModel.CLAIM_YEAR),
-                                                             new OracleParameter("BENEFIT_CODE", claimModel.BENEFIT_CODE),
-                                                             new OracleParameter("ASSESSMENT_ID", claimModel.ASSESSMENT_ID)
-                                                        };
+                    OracleParameter[] objOraParameters = AssessmentBenefitKeyParameters(claimModel);
                     DB.ExecuteDML(sb.ToString(), objOraParameters, command);
 
 

@@ -40,17 +40,13 @@ namespace FenleRex.WelneLix.Models
         {
             get { return ZealLabels.GetString("lbl_heading_Face_Value_POS"); }
         }
-        /// <summary>
-        /// SumCoveredIndex reads the contribution indexation key, and ContributionIndex reads the
-        /// sum covered indexation key; the keys are crossed relative to the property names.
-        /// </summary>
         public string SumCoveredIndex
         {
-            get { return ZealLabels.GetString("lbl_heading_Contribution_Indexation_POS"); }
+            get { return ZealLabels.GetString("lbl_heading_Sum_Covered_Indexation_POS"); }
         }
         public string ContributionIndex
         {
-            get { return ZealLabels.GetString("lbl_heading_Sum_Covered_Indexation_POS"); }
+            get { return ZealLabels.GetString("lbl_heading_Contribution_Indexation_POS"); }
         }
         public string CNICNo
         {

@@ -437,7 +437,7 @@ namespace FenleRex.Tests
             yield return new object[] { "api/CustomForms/SaveCustomForm", "{\"FORM_DESC\":\"Custom {u}\",\"FORM_TYPE\":\"S\",\"ACTIVE\":\"Y\"}", "POST api/CustomForms/GetCustomForms", "CUSTOM_FORMS_SETUP_T" };
         }
 
-        /// <summary>An OnBoarding setup (Controllers/OnBoarding) saves and its list shows it.</summary>
+        /// <summary>An OnBoarding setup (Controllers/OnBoarding) saves and its list shows it; a message's uploaded file is viewed only signed in.</summary>
         [Theory, MemberData(nameof(OnBoardingSetups))]
         public void OnBoarding_setup_saves_and_lists(string save, string json, string list, string table)
         {
@@ -448,6 +448,17 @@ namespace FenleRex.Tests
             Assert.Contains("Successfully", Send(http, HttpMethod.Post, save, json.Replace("{u}", u)));
             string route = list.Substring(list.IndexOf(' ') + 1);
             Assert.Contains(u, list.StartsWith("GET") ? Get(http, route) : Post(http, route, new { o = "1", p1 = "1" }));
+            if (table != "MESSAGE_SETUP_T") return;
+            // a file uploaded to the message: viewed signed in (the screens' sign-in cookie), refused to a caller not signed in
+            string id = Db.Scalar("select message_id from message_setup_t where message_title = :T", new OracleParameter("T", (string)saved.Value));
+            string folder = System.IO.Path.Combine(Db.Scalar("select config_value from sm_application_config_t where config_name = 'HCM_UPLOAD_PATH'"), "Messages_" + id);
+            undo.Then(() => { if (System.IO.Directory.Exists(folder)) System.IO.Directory.Delete(folder, true); });
+            var form = new MultipartFormDataContent();
+            form.Add(new ByteArrayContent(Encoding.ASCII.GetBytes("note " + u)), "file", "note.csv");
+            Assert.Contains("Uploaded Successfully", http.PostAsync("api/MessageSetup/" + id + "/Upload", form).Result.Content.ReadAsStringAsync().Result);
+            Assert.Equal("note " + u, Get(Host.PageClient(Hcm), "api/MessageSetup/" + id + "/View?f=note.csv"));
+            using (var anonymous = new HttpClient { BaseAddress = new Uri(Host.Url) })
+                Assert.Equal(HttpStatusCode.Unauthorized, anonymous.GetAsync("api/MessageSetup/" + id + "/View?f=note.csv").Result.StatusCode);
         }
     }
 }

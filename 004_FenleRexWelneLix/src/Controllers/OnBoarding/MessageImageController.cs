@@ -165,6 +165,7 @@ namespace FenleRex.WelneLix.Controllers.OnBoarding
         }
         /// <summary>Message Setup View UploadFile</summary>
         [HttpGet]
+        [Authorize]
         [Route("api/MessageSetup/{MessageId}/View")]
         public HttpResponseMessage ViewUploadFile(int MessageId , String f)
         {

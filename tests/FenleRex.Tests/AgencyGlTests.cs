@@ -171,7 +171,7 @@ namespace FenleRex.Tests
 
         /// <summary>
         /// An agent set up under a manager, moved to another manager by a hierarchy change (header, line, post),
-        /// and the agent's hierarchy log shows the move.
+        /// and the agent's hierarchy log shows the move; the agent's designation is read back for the partner, channel and model.
         /// </summary>
         [Fact]
         public void Agent_is_set_up_under_a_manager_and_moved_in_the_hierarchy()
@@ -210,6 +210,9 @@ namespace FenleRex.Tests
             Assert.Contains("\"CREATION_DATE\":\"" + DateTime.Today.ToString("dd-MMM-yy", System.Globalization.CultureInfo.InvariantCulture) + "\"", log);
             Assert.Contains(Db.Scalar("select agent_name from am_agent_t where agent_id = :A", new OracleParameter("A", managerB)), log);
             Assert.Contains(changeId, Press(http, "AgencyManagment/AgentChangeHierarchyProcessInquiry.aspx", 1, "api/AgentChangeHierarchy/GetHierarchyInquiryLookup"));
+            // the agent's designation for the partner, channel and model
+            Assert.Equal("1", (string)JArray.Parse(Host.Post(http, "api/AgentChangeHierarchy/GetAgentDesignationId", new { o = "1", p1 = agent, p2 = "1", p3 = channelId, p4 = "1" }))
+                .Single()["DESIGNATION_ID"]);
         }
 
         /// <summary>

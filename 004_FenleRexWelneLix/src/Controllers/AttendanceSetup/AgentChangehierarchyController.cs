@@ -60,12 +60,12 @@ namespace FenleRex.WelneLix.Controllers.AttendanceSetup
                 var errHead = new CommonParamsDataModel();
 
                 errHead.OrgId = Convert.ToInt32(record.o);
-                errHead.AgentId = record.p1;
+                errHead.AGENT_ID = Convert.ToInt32(record.p1);
                 errHead.PartnerId = Convert.ToInt32(record.p2);
                 errHead.ChannelId = Convert.ToInt32(record.p3);
                 errHead.ModelId = Convert.ToInt32(record.p4);
 
-                return Service.GetCurrentModelChannelByAgent(errHead);
+                return Service.AgentService.GetAgentDesignationLevel(errHead);
 
             });
 

@@ -25,7 +25,7 @@ namespace FenleRex.WelneLix.Services.AttendanceSetup
 {
     public class AgentChangeHierarcgyService
     {
-        AgentSetupService AgentService = new AgentSetupService();
+        internal AgentSetupService AgentService = new AgentSetupService();
         public DataTable GetAgentRecord(CommonParamsDataModel model)
         {
             StringBuilder sbSql = new StringBuilder("SELECT AGT.*,AMT.AGENT_NAME FROM AM_AGENT_HIERARCHY_CHANGE_T AGT");

@@ -236,7 +236,8 @@ namespace FenleRex.Tests
         /// A locked proposal is submitted to underwriting, its receipt cleared (suspense on the proposal, a ledger
         /// voucher), decided and approved by the underwriter, converted to a policy and the policy posted, which the
         /// settlement screen's list of posted policies shows (posting it again shows the code's own message); a
-        /// settlement of part of the policy's suspense is cleared into a payable advice.
+        /// settlement of part of the policy's suspense is cleared into a payable advice; a same-named file too large for its
+        /// attachment leaves the attachment it has.
         /// </summary>
         [Fact]
         public void ProposalIsUnderwrittenIssuedPostedAndSettled()
@@ -245,6 +246,7 @@ namespace FenleRex.Tests
             string today = DateTime.Now.ToString("dd/MM/yyyy");
             int receipt = new Random().Next(800000000, 899999999);
             JObject proposal = null;
+            string attachments = null;
             // the agent's ledger account, which the postings make when it is missing, goes with the test's rows
             bool agentLedger = One("select count(*) from gl_subledger_accounts where org_id = 1 and sl_type = 'AGT' and sl_code = '1'") == "0";
             int question = new Random().Next(900000, 999999);
@@ -369,9 +371,22 @@ namespace FenleRex.Tests
                 Assert.Equal("Y|1000", One("select s.post_flag || '|' || a.advice_amount from il_doc_settlement_hd_t s join gl_advice_header_t a on a.doc_ref_no = 'ST-IL-' || s.sett_no " +
                     "where s.org_id = 1 and s.branch_id = 1 and s.sett_no = :S", P("S", receipt)));
                 Assert.Contains(List("api/SettlementEntryIL/GetSettlement", new { o = "1", p1 = "1", p2 = "13" }), r => (int)r["SETT_NO"] == receipt && (double)r["REGULAR_AMOUNT"] == 1000);
+
+                // the settlement's attachment, then a file of the same name too large to take: the code's message, and the first stays
+                Func<byte[], string> attach = bytes =>
+                {
+                    var form = new MultipartFormDataContent { { new StringContent("1"), "org_id" }, { new StringContent("1"), "BRANCH_ID" }, { new StringContent(receipt.ToString()), "SETT_NO" } };
+                    form.Add(new ByteArrayContent(bytes), "file", "settlement.pdf");
+                    return Http.PostAsync("api/SettlementEntryIL/SaveAttachment", form).Result.Content.ReadAsStringAsync().Result;
+                };
+                byte[] first = Encoding.ASCII.GetBytes("settlement " + receipt);
+                attachments = System.IO.Directory.GetParent(JsonConvert.DeserializeObject<string>(attach(first))).Parent.Parent.FullName;
+                Assert.Contains("The file is larger than the allowed size of 4 MB.", attach(new byte[5 * 1024 * 1024]));
+                Assert.Equal(first, Http.GetByteArrayAsync("api/SettlementEntryIL/DownloadAttachment?p1=1&p2=1&p3=" + receipt + "&p4=settlement.pdf").Result);
             }
             finally
             {
+                if (attachments != null && System.IO.Directory.Exists(attachments)) System.IO.Directory.Delete(attachments, true);
                 Clean(proposal == null ? null : (string)proposal["DOCUMENT_NO"], proposal == null ? null : (string)proposal["CLIENT_CODE"], cnic, receipt);
                 if (agentLedger) Db.Execute("delete from gl_subledger_accounts where org_id = 1 and sl_type = 'AGT' and sl_code = '1' and auto_tag = 'Y'");
                 Db.Execute("delete from glas_sub_prod_questions_t where org_id = 1 and question_id = :Q", P("Q", question));

@@ -459,12 +459,12 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                     var doc = SettlementEntryILService.GetDocObj(record, null).doc;
                     serverPath = UploadService.GetSettlementsZakatRefundUploadPath(doc, record.SETT_NO.ToString() ?? "", filename);
 
+                    ProjectGlobalValues.ValidateFile(file);
                     bool exists = File.Exists(serverPath);
                     if (exists)
                     {
                         File.Delete(serverPath);
                     }
-                    ProjectGlobalValues.ValidateFile(file);
                     file.SaveAs(serverPath);
                     SettlementEntryILService.SaveZakatExcemptionAttachment_Zakat(record, serverPath);
                 }
@@ -525,12 +525,12 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                     var doc = SettlementEntryILService.GetDocObj(record, null).doc;
                     serverPath = UploadService.GetSettlementsUploadPath(doc, record.SETT_NO.ToString() ?? "", filename);
 
+                    ProjectGlobalValues.ValidateFile(file);
                     bool exists = File.Exists(serverPath);
                     if (exists)
                     {
                         File.Delete(serverPath);
                     }
-                    ProjectGlobalValues.ValidateFile(file);
                     file.SaveAs(serverPath);
                     SettlementEntryILService.SaveSettlementAttachment(record, serverPath);
                 }
@@ -593,12 +593,12 @@ namespace FenleRex.WelneLix.Controllers.ILAS
                     var doc = SettlementEntryILService.GetDocObj(record, null).doc;
                     filePath = UploadService.GetSettlementsZakatExemptUploadPath(doc, record.SETT_NO.ToString() ?? "", filename);
 
+                    ProjectGlobalValues.ValidateFile(file);
                     bool exists = File.Exists(filePath);
                     if (exists)
                     {
                         File.Delete(filePath);
                     }
-                    ProjectGlobalValues.ValidateFile(file);
                     file.SaveAs(filePath);
                     SettlementEntryILService.SaveZakatExcemptionAttachment(record, filePath);
                 }

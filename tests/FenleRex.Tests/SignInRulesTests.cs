@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using FenleRex.BelvaVia.Models.NewSecurity;
 using FenleRex.BelvaVia.Services.NewSecurity;
+using FenleRex.DordaTia.Models;
 using FenleRex.DordaTia.Utils;
 using Oracle.ManagedDataAccess.Client;
 using Xunit;
@@ -51,6 +52,21 @@ namespace FenleRex.Tests
             Assert.Equal("Test User", u.FullName);
             Assert.Equal(1, History(name, "S"));
             Assert.Equal(0, HistoryPasswords(name));
+
+            // its session kept as sign-in keeps it (UserService: add, then RefreshFileSession), with a read of the sessions between
+            string token = Guid.NewGuid().ToString();
+            try
+            {
+                CacheManager.UserSessionValues[token] = new UserSessionDataModel { UserObj = u, SessionValues = new Dictionary<string, object> { { "USERNAME", name } } };
+                Assert.True(CacheManager.UserSessionValues.ContainsKey(token));
+                CacheManager.RefreshFileSession();
+                Assert.Equal(name, CacheManager.UserSessionValues[token].SessionValues["USERNAME"]);
+            }
+            finally
+            {
+                CacheManager.UserSessionValues.Remove(token);
+                CacheManager.RefreshFileSession();
+            }
         }
 
         [Fact]

@@ -27,10 +27,12 @@ namespace FenleRex.DordaTia.Utils
         public static Dictionary<string, DataTable> UserShariahDashboardAllRecords = new Dictionary<string, DataTable>();//key is username
         private static Dictionary<string, string> ReserveWords = new Dictionary<string, string>();
         private static Dictionary<string, UserSessionDataModel> _UserSessionValues { get; set; } = new Dictionary<string, UserSessionDataModel>();
+        // Last write time of the session file this process last read or wrote.
+        private static DateTime _SessionFileTime;
         /// <summary>
-        /// Each read reloads sessions from today's file, so changes made in memory survive only if
-        /// RefreshFileSession is called. A new day starts with a new file seeded from the current
-        /// dictionary.
+        /// A read reloads sessions from today's file only when the file changed since this process
+        /// last read or wrote it, so a change made in memory stays until RefreshFileSession writes
+        /// it. A new day starts with a new file seeded from the current dictionary.
         /// </summary>
         public static Dictionary<string, UserSessionDataModel> UserSessionValues
         {
@@ -50,8 +52,9 @@ namespace FenleRex.DordaTia.Utils
                         File.Create(tempPath).Close();
                         File.WriteAllText(tempPath, JsonConvert.SerializeObject(_UserSessionValues));
                     }
-                    else
+                    else if (File.GetLastWriteTimeUtc(tempPath) != _SessionFileTime)
                         _UserSessionValues = JsonConvert.DeserializeObject<Dictionary<string, UserSessionDataModel>>(File.ReadAllText(tempPath));
+                    _SessionFileTime = File.GetLastWriteTimeUtc(tempPath);
                     // A file containing JSON "null" deserializes to null. The dictionary is reset
                     // and the file rewritten as empty.
                     if (_UserSessionValues == null)
@@ -77,7 +80,7 @@ namespace FenleRex.DordaTia.Utils
 
                 tempPath = System.IO.Path.Combine(tempPath, new StringBuilder("Session").Append("_").Append(System.DateTime.Now.ToString("dd-MM-yyyy")).Append(".txt").ToString());
                 File.WriteAllText(tempPath, JsonConvert.SerializeObject(_UserSessionValues));
-
+                _SessionFileTime = File.GetLastWriteTimeUtc(tempPath);
             }
         }
 
@@ -92,7 +95,7 @@ namespace FenleRex.DordaTia.Utils
 
                 tempPath = System.IO.Path.Combine(tempPath, new StringBuilder("Session").Append("_").Append(System.DateTime.Now.ToString("dd-MM-yyyy")).Append(".txt").ToString());
                 File.WriteAllText(tempPath, JsonConvert.SerializeObject(new Dictionary<string, UserSessionDataModel>()));
-
+                _SessionFileTime = DateTime.MinValue;
             }
         }
 

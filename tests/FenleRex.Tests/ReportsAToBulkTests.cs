@@ -75,6 +75,8 @@ namespace FenleRex.Tests
                 "delete from IL_BUNDLE_ATTACHEMENT_T where BUNDLE_ID = " + n / 10,
                 "delete from GEN_PARAM_SETUP_DTL_T where APPLICATION_ID = 13 and SETUP_ID = " + n / 10,
                 "delete from GEN_PARAM_SETUPHD_T where APPLICATION_ID = 13 and SETUP_ID = " + n / 10,
+                "delete from GEN_PARAM_SETUP_DTL_T where APPLICATION_ID = " + n / 10,
+                "delete from GEN_PARAM_SETUPHD_T where APPLICATION_ID = " + n / 10,
                 "delete from GL_BANK_SETUP_T where BANK_NAME like " + t,
                 "delete from GL_BANK_BRANCH_SETUP_T where BRANCH_NAME like " + t,
                 "delete from GL_BANK_ACCOUNT_T where ACCOUNT_TITLE like " + t,
@@ -169,6 +171,17 @@ namespace FenleRex.Tests
             Assert.Contains(tag + " Credit line", html);
             Assert.Contains(tag + " Sub-ledger line", html);
             Assert.Contains("Approved", html);
+            // another application's advice statuses and sub-ledger types name the sub-ledger line too
+            Sql("insert into GEN_PARAM_SETUPHD_T (ORG_ID, APPLICATION_ID, SETUP_ID, SETUP_NAME, ACTIVE) values (1, " + n / 10 + ", 1, 'ADVICE STATUS', 'Y'), " +
+                "(1, " + n / 10 + ", 2, 'SUBLEDGER TYPE', 'Y')");
+            Sql("insert into GEN_PARAM_SETUP_DTL_T (ORG_ID, APPLICATION_ID, SETUP_ID, CODE, ABBREVIATION, DESCRIPTION, ACTIVE) values " +
+                "(1, " + n / 10 + ", 1, 3, 'A', '{T} Approved', 'Y'), (1, " + n / 10 + ", 2, 1, 'AGT', '{T} Agent type', 'Y')");
+            html = Report("Reports/AdviceInquiry/AdviceInquery.aspx", true, "OrgId", "1", "BranchId", "1", "FISCAL_YEAR", "2024",
+                "ADVICE_NO", "{T}", "ADVICE_TYPE", "SP", "AppId", (n / 10).ToString(), "Params", "Title=Advice");
+            Assert.Contains("AInquiryDS (3 rows)", html);
+            Assert.Contains(tag + " Sub-ledger line", html);
+            Assert.Contains(tag + " Agent type", html);
+            Assert.DoesNotContain(">Approved<", html);
         }
 
         [Fact]

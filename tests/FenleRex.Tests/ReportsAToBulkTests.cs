@@ -522,6 +522,11 @@ namespace FenleRex.Tests
                         ",Q,O," + (string)proposal["Year"] + ",1,0,13," + docNo, "PARTNER_ID", n.ToString());
                     Assert.Contains("Partner_logo (1 row)", form);
                     Assert.Contains(tag, form);
+                    // without a partner it shows the form all the same
+                    form = Report("Reports/ApplicationFormVELMEBEX/ApplicationFormVELMEBEX.aspx", true, "ReferenceKey", "1,1,13,1301," + (string)proposal["InsuType"] +
+                        ",Q,O," + (string)proposal["Year"] + ",1,0,13," + docNo);
+                    Assert.Contains("Partner_logo (", form);
+                    Assert.Contains(tag, form);
                     // the bulk schedule of the same document (its sections read posted policies only)
                     string bulk = Report("Reports/BulkPrintingGBAPSS/BulkGBAPSS.aspx", true, "OrgId", "1", "BranchId", "1", "BulkPSSData", new JArray(new JObject {
                         { "ORG_ID", 1 }, { "BRANCH_ID", 1 }, { "DOCUMENT_YEAR", (string)proposal["Year"] }, { "DOCUMENT_TYPE", "Q" }, { "SUB_PRODUCT_CODE", 1301 },

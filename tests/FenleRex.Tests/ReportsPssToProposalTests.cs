@@ -502,6 +502,10 @@ namespace FenleRex.Tests
             Assert.Contains("ParticipantDetails (1 row)", page);
             Assert.Contains("Partner_logo (1 row)", page);
             Assert.Contains(tag + "-REF", page);
+            // without a partner it shows the membership all the same
+            page = Post("Reports/ProposalReportGBA/ProposalReportGBA.aspx", IlForm(tag).Concat(new[] { "TYPE=" }).ToArray());
+            Assert.Contains("ParticipantDetails (1 row)", page);
+            Assert.Contains(tag + "-REF", page);
         }
 
         [Fact]

@@ -581,7 +581,7 @@ namespace FenleRex.WelneLix.Reports.ApplicationFormVELMEBEX
                 ZaldeTroData.ReportPath = Server.MapPath("../ApplicationFormVELMEBEX/ApplicationFormVELMEBEX.rdlc");
                 List<ReportParameter> param = new List<ReportParameter>();
                 param.Add(new ReportParameter("ImagePath", dtOrg.Rows[0]["ImageData"].ToString()));
-                param.Add(new ReportParameter("PartnerImagePath", dtPartner.Rows[0]["ImageDataP"].ToString()));
+                param.Add(new ReportParameter("PartnerImagePath", dtPartner.Rows.Count > 0 ? dtPartner.Rows[0]["ImageDataP"].ToString() : ""));
                 ZaldeTroData.DataSources = lstDataSets;
                 ZaldeTroData.ReportParameters = param.ToArray();
                 ZaldeTroData.RenderPDFOnly = !string.IsNullOrEmpty(action);

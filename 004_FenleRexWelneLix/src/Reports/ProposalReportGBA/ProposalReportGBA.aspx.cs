@@ -726,7 +726,7 @@ namespace FenleRex.WelneLix.Reports.ProposalReportGBA
                 List<ReportParameter> p1 = new List<ReportParameter>();
 
                 p1.Add(new ReportParameter("ImagePath", dtOrg.Rows[0]["ImageData"].ToString()));
-                p1.Add(new ReportParameter("PartnerImagePath", da1.Rows[0]["ImageDataP"].ToString()));
+                p1.Add(new ReportParameter("PartnerImagePath", da1.Rows.Count > 0 ? da1.Rows[0]["ImageDataP"].ToString() : ""));
 
                 r.DataSources = rds;
                 r.ReportParameters = p1.ToArray();

@@ -311,7 +311,7 @@ namespace FenleRex.Tests
         [Fact]
         public void BankRevenueShowsThePartnersPolicies()
         {
-            // The page reads partner 2 of organisation 5, created from 03-Jan-2022 to 30-Jul-2023.
+            // The page reads partner 2 of organisation 5.
             Sql("insert into AM_PARTNER_T (ORG_ID, PARTNER_ID, PARTNER_NAME) values (5, 2, '{T} Bank')");
             foreach (string d in new[] { "1", "2" })
             {
@@ -326,6 +326,13 @@ namespace FenleRex.Tests
             Assert.Contains(tag + "-POL1", html);
             Assert.Contains(tag + "-POL2", html);
             Assert.Contains("10-Feb-2023", html);
+            // a narrower range leaves the January policy out; a reference shows only its policy
+            html = Report("Reports/BankRevenue/BankRevenue.rdlc.aspx", false, "MASTER_REF_NO", "", "DateFrom", "01-Feb-2023", "DateTo", "28-Feb-2023");
+            Assert.Contains(tag + "-POL2", html);
+            Assert.DoesNotContain(tag + "-POL1", html);
+            html = Report("Reports/BankRevenue/BankRevenue.rdlc.aspx", false, "MASTER_REF_NO", "{T}-POL1", "DateFrom", "03-Jan-2022", "DateTo", "30-Jul-2023");
+            Assert.Contains(tag + "-POL1", html);
+            Assert.DoesNotContain(tag + "-POL2", html);
         }
 
         [Fact]

@@ -15,6 +15,7 @@ using static FenleRex.WelneLix.CalvoVio.ReportHelper;
 using static FenleRex.DordaTia.Utils.DB;
 using static FenleRex.DordaTia.Utils.DBSyntax;
 using FenleRex.DordaTia.Utils;
+using Oracle.ManagedDataAccess.Client;
 
 namespace FenleRex.WelneLix.Reports.BankRevenue
 {
@@ -175,7 +176,8 @@ namespace FenleRex.WelneLix.Reports.BankRevenue
        AND a.DOC_REFERENCE_KEY IS NOT NULL
        AND a.REVISED_TAG IS NULL
        AND amt.Partner_ID = '2'
-       AND TRUNC (a.CREATION_DATE) BETWEEN '03-jan-2022' AND '30-jul-2023'
+       AND TRUNC (a.CREATION_DATE) BETWEEN TO_DATE (:DATE_FROM, '{ DateFormats.DD_MON_YYYY_DASH }') AND TO_DATE (:DATE_TO, '{ DateFormats.DD_MON_YYYY_DASH }')
+       { (string.IsNullOrEmpty(masterRefNo) ? "" : "AND a.MASTER_REF_NO = :MASTER_REF_NO") }
        AND (   A.document_type = 'Q'
             OR iNS.INSTALLMENT_NO =
                   (SELECT MIN (inst.INSTALLMENT_NO)
@@ -193,7 +195,10 @@ namespace FenleRex.WelneLix.Reports.BankRevenue
                           AND a.ENDORSEMENT_NO = inst.ENDORSEMENT_NO
                           AND a.APPLICATION_ID = inst.APPLICATION_ID
                           AND NVL (inst.POSTING_TAG, 'N') <> 'Y')) ";
-                    DataTable dataTable = ExecuteQuery(sqlQry);
+                List<OracleParameter> sqlParams = new List<OracleParameter> { new OracleParameter("DATE_FROM", dateFrom), new OracleParameter("DATE_TO", dateTo) };
+                if (!string.IsNullOrEmpty(masterRefNo))
+                    sqlParams.Add(new OracleParameter("MASTER_REF_NO", masterRefNo));
+                    DataTable dataTable = ExecuteQuery(sqlQry, sqlParams.ToArray());
                 dataSources.Add(GetDataSet(dataTable, "CommissionWiseReport"));
                 reportDataModel.ReportPath = Server.MapPath("../BankRevenue/BankRevenue.rdlc");
                 reportDataModel.DataSources = dataSources;

@@ -59,6 +59,7 @@ namespace FenleRex.WelneLix.Reports.BulkPrintingPROR
 
         protected void Page_Load(object sender, EventArgs e)
         {
+            ReportViewer1.LocalReport.SubreportProcessing += new SubreportProcessingEventHandler(GetRecords);
             if (!this.Page.IsPostBack)
             {
                 PrepareReport();
@@ -408,8 +409,6 @@ FROM
                 ReportViewer1.LocalReport.DataSources.Add(datasource);
                 ReportViewer1.LocalReport.DataSources.Add(datasource1);
                 ReportViewer1.LocalReport.DataSources.Add(datasource2);
-
-                ReportViewer1.LocalReport.SubreportProcessing += new SubreportProcessingEventHandler(GetRecords);
             }
             catch (Exception ex)
             {

@@ -51,6 +51,7 @@ namespace FenleRex.WelneLix.Reports.DoctorSupoort
         #region Events
         protected void Page_Load(object sender, EventArgs e)
         {
+            ReportViewer1.LocalReport.SubreportProcessing += new SubreportProcessingEventHandler(GetMedReq);
             if (!Page.IsPostBack)
             {
                 List<ReportDataSource> lreport_data = new List<ReportDataSource>();
@@ -194,7 +195,6 @@ namespace FenleRex.WelneLix.Reports.DoctorSupoort
                 obj_rdlc_dat.DataSources = lreport_data;
 
                 ReportHelper.PrepareReport(obj_rdlc_dat, ReportViewer1, null);
-                ReportViewer1.LocalReport.SubreportProcessing += new SubreportProcessingEventHandler(GetMedReq);
             }
         }
 

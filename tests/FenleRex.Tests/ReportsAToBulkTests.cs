@@ -525,13 +525,13 @@ namespace FenleRex.Tests
                     Assert.Contains(">321<", html);
                     // the application form of the same proposal, with its partner's logo
                     Sql("insert into AM_PARTNER_T (ORG_ID, PARTNER_ID, PARTNER_NAME) values (1, {N}, '{T} Partner')");
-                    string form = Report("Reports/ApplicationFormVELMEBEX/ApplicationFormVELMEBEX.aspx", true, "ReferenceKey", "1,1,13,1301," + (string)proposal["InsuType"] +
-                        ",Q,O," + (string)proposal["Year"] + ",1,0,13," + docNo, "PARTNER_ID", n.ToString());
+                    string key = "1,1,13,1301," + (string)proposal["InsuType"] +
+                        ",Q,O," + (string)proposal["Year"] + ",1,0,13," + docNo;
+                    string form = Report("Reports/ApplicationFormVELMEBEX/ApplicationFormVELMEBEX.aspx", true, "ReferenceKey", key, "PARTNER_ID", n.ToString());
                     Assert.Contains("Partner_logo (1 row)", form);
                     Assert.Contains(tag, form);
                     // without a partner it shows the form all the same
-                    form = Report("Reports/ApplicationFormVELMEBEX/ApplicationFormVELMEBEX.aspx", true, "ReferenceKey", "1,1,13,1301," + (string)proposal["InsuType"] +
-                        ",Q,O," + (string)proposal["Year"] + ",1,0,13," + docNo);
+                    form = Report("Reports/ApplicationFormVELMEBEX/ApplicationFormVELMEBEX.aspx", true, "ReferenceKey", key);
                     Assert.Contains("Partner_logo (", form);
                     Assert.Contains(tag, form);
                     // the bulk schedule of the same document (its sections read posted policies only)

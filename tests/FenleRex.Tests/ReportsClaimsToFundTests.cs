@@ -157,16 +157,16 @@ namespace FenleRex.Tests
         public void CommissionSummaryShowsTheInsertedAgentsPolicies()
         {
             InsertGroupPolicies();
-            string page = Get("Reports/CommissionSummary/CommissionSummary.aspx?OrgId=1&CHANNEL_ID=0&AGENT_ID=" + code + "&GDH_DOC_REFERENCE_NO=All&DateFrom=" +
-                Day(-31, "dd-MMM-yyyy") + "&DateTo=" + Day(-29, "dd-MMM-yyyy") + "&Policy_Type=&SelectedChannel=&SelectedAgent=" + tag);
+            string summary = "Reports/CommissionSummary/CommissionSummary.aspx?OrgId=1&CHANNEL_ID=0&AGENT_ID=" + code + "&GDH_DOC_REFERENCE_NO=All&DateFrom=" +
+                Day(-31, "dd-MMM-yyyy") + "&DateTo=" + Day(-29, "dd-MMM-yyyy") + "&Policy_Type=&SelectedChannel=&SelectedAgent=" + tag;
+            string page = Get(summary);
             Assert.Contains("CommissionWiseReport (1 row)", page);
             Assert.Contains(tag + " Agent", page);
             // a commission cycle line of no gross contribution
             Insert("GLAS_DOC_COMMISSION_CYCLE_T", "DOCUMENT_NO like :TAG", "ORG_ID, BRANCH_ID, APPLICATION_ID, PRODUCT_CODE, SUB_PRODUCT_CODE, TAKAFUL_TYPE, " +
                 "DOCUMENT_TYPE, RECORD_TYPE, DOCUMENT_NO, DOCUMENT_YEAR, ISSUE_COUNT, ENDORSEMENT_NO, AGENCY_TYPE, GROSS_CONTRIBUTION, CONTRIBUTION_RECEIVED, " +
                 "COMMISSION_AMOUNT, COMM_SETTLED", "1, 1, '11', '11', 1101, 'G', 'P', 'O', :DOC, '2026', '1', '0', 'P', 0, 0, 50, 0", P("DOC", tag + "1"));
-            page = Get("Reports/CommissionSummary/CommissionSummary.aspx?OrgId=1&CHANNEL_ID=0&AGENT_ID=" + code + "&GDH_DOC_REFERENCE_NO=All&DateFrom=" +
-                Day(-31, "dd-MMM-yyyy") + "&DateTo=" + Day(-29, "dd-MMM-yyyy") + "&Policy_Type=&SelectedChannel=&SelectedAgent=" + tag);
+            page = Get(summary);
             Assert.Contains("CommissionWiseReport (1 row)", page);
             Assert.Contains(tag + " Agent", page);
         }

@@ -699,6 +699,10 @@ namespace FenleRex.Tests
                         "where ORG_ID=1 and SUB_PRODUCT_CODE=" + sub + " and ITEM_NO=" + item, null,
                         doc.Concat(new[] { "ITEM_NO=" + item, "MONTH_ID=1", "CNIC_NO=" + cnic, "FIRST_NAME=Renamed", "SUM_INSURED=500000" }).ToArray()));
                     Assert.Equal("Renamed", Value("GLAS_DOC_INS_ITEMS_MONTHLY_T", "FIRST_NAME", "SUB_PRODUCT_CODE", sub, "ITEM_NO", item));
+                    // the open month updated again is not its own open period; a second month is refused
+                    Assert.Equal("Record Updated Successfully", Update(http, "DBServiceChildPolicyMonth", "TK_DOC_HEADER_MONTH_T", month, null, doc.Concat(new[] { "MONTH_ID=1", "STATUS=O" }).ToArray()));
+                    Assert.Equal("There is already an open period exist.", Update(http, "DBServiceChildPolicyMonth", "TK_DOC_HEADER_MONTH_T", month.Replace("MONTH_ID=1", "MONTH_ID=2"), null,
+                        doc.Concat(new[] { "MONTH_ID=2", "STATUS=O" }).ToArray()));
                 }
                 finally { undo.Run(); }
             });

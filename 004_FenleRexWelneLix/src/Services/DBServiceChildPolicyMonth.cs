@@ -31,13 +31,21 @@ namespace FenleRex.WelneLix.Services
                 string DOCUMENT_YEAR = GetColumnValue(record, "DOCUMENT_YEAR");
                 string ENDORSEMENT_NO = GetColumnValue(record, "ENDORSEMENT_NO");
                 string APPLICATION_ID = GetColumnValue(record, "APPLICATION_ID");
+                string MONTH_ID = GetColumnValue(record, "MONTH_ID");
 
 
 
                 string sql = "select COUNT(*) from  TK_DOC_HEADER_MONTH_T where ORG_ID=:p0 AND BRANCH_ID=:p1 AND PRODUCT_CODE=:p2 AND SUB_PRODUCT_CODE=:p3 AND TAKAFUL_TYPE=:p4 AND DOCUMENT_TYPE=:p5 AND DOCUMENT_NO=:p6" +
                     " AND RECORD_TYPE=:p7 AND DOCUMENT_YEAR=:p8 AND ISSUE_COUNT=:p9 AND ENDORSEMENT_NO=:p10 AND APPLICATION_ID=:p11 AND STATUS='O'";
 
-                int i = System.Convert.ToInt32(ExecuteBoundQuery(command, sql, ORG_ID, BRANCH_ID, PRODUCT_CODE, SUB_PRODUCT_CODE, TAKAFUL_TYPE, DOCUMENT_TYPE, DOCUMENT_NO, RECORD_TYPE, DOCUMENT_YEAR, ISSUE_COUNT, ENDORSEMENT_NO, APPLICATION_ID).Rows[0][0].ToString());
+                string[] values = { ORG_ID, BRANCH_ID, PRODUCT_CODE, SUB_PRODUCT_CODE, TAKAFUL_TYPE, DOCUMENT_TYPE, DOCUMENT_NO, RECORD_TYPE, DOCUMENT_YEAR, ISSUE_COUNT, ENDORSEMENT_NO, APPLICATION_ID, MONTH_ID };
+                // The month being updated is excluded, so an open month saved again is not its own open period.
+                if (!string.IsNullOrEmpty(MONTH_ID))
+                    sql += " AND MONTH_ID<>:p12";
+                else
+                    System.Array.Resize(ref values, values.Length - 1);
+
+                int i = System.Convert.ToInt32(ExecuteBoundQuery(command, sql, values).Rows[0][0].ToString());
                 if (i > 0)
                     throw new CustomException("There is already an open period exist.");
 

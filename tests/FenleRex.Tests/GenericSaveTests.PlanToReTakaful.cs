@@ -484,6 +484,11 @@ namespace FenleRex.Tests
                         "where DOCUMENT_NO=" + doc + " and PERSON_ID=3", null,
                         Join(IlKey(doc), "CLIENT_CODE=77", "PERSON_ID=3", "PERSON_NAME=Father", "RELATION_CODE=1", "DIED_TAG=Y", "AGE_AT_DEATH=72", "CAUSE_OF_DEATH=Heart")));
                     Assert.Equal("72|Heart", Value("IL_DOC_CLIENT_FAM_HIST_T", "AGE_AT_DEATH || '|' || CAUSE_OF_DEATH", "DOCUMENT_NO", doc, "PERSON_ID", 3));
+                    // the self row itself is updated: it is no second self entry
+                    Assert.Equal("Record Updated Successfully", Update(http, "DBServiceChildProposalPersonDetailFamilyHistory", "IL_DOC_CLIENT_FAM_HIST_T",
+                        "where DOCUMENT_NO=" + doc + " and PERSON_ID=1", null,
+                        Join(IlKey(doc), "CLIENT_CODE=77", "PERSON_ID=1", "PERSON_NAME=Self", "RELATION_CODE=15", "AGE=37", "DIED_TAG=N", "STATE_OF_HEALTH=Good")));
+                    Assert.Equal("37", Value("IL_DOC_CLIENT_FAM_HIST_T", "AGE", "DOCUMENT_NO", doc, "PERSON_ID", 1));
                     Assert.Equal(2, Count("IL_DOC_CLIENT_FAM_HIST_T", "DOCUMENT_NO", doc));
                 }
                 finally { Remove("IL_DOC_CLIENT_FAM_HIST_T", "ORG_ID", 1, "SUB_PRODUCT_CODE", 1301, "DOCUMENT_NO", doc); }

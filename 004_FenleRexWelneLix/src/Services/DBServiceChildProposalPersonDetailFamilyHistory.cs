@@ -61,10 +61,10 @@ namespace FenleRex.WelneLix.Services
 		public override void BeforeUpdate(SaveDataModel record, OracleCommand command)
 		{
 			CheckIsDeadStatus(record, command);
-			CheckForSelfDuplicate(record, command);
+			CheckForSelfDuplicate(record, command, GetColumnValue(record, "PERSON_ID"));
 		}
 
-		public void CheckForSelfDuplicate(SaveDataModel record, OracleCommand command)
+		public void CheckForSelfDuplicate(SaveDataModel record, OracleCommand command, string personId = null)
 		{
 
 			// Relation code 15 is treated as self. A non-numeric RELATION_CODE throws in
@@ -81,9 +81,18 @@ namespace FenleRex.WelneLix.Services
 				sql += DB.GetWhereFromParam(docObj.GetWhereParams);
 				sql += " and RELATION_CODE=" + self.ToString();
 
-				DataTable FHData = DB.ExecuteQuery(sql, docObj.GetWhereParams, command);
+				// On update the row being edited (its PERSON_ID) is excluded, so it is not its own duplicate.
+				OracleParameter[] param = docObj.GetWhereParams;
+				if (!string.IsNullOrEmpty(personId))
+				{
+					sql += " and PERSON_ID<>:PERSON_ID";
+					Array.Resize(ref param, param.Length + 1);
+					param[param.Length - 1] = new OracleParameter("PERSON_ID", personId);
+				}
 
-				// Any existing self row throws, including during an update of that same row.
+				DataTable FHData = DB.ExecuteQuery(sql, param, command);
+
+				// Any other existing self row throws.
 				if (FHData.Rows.Count > 0)
 				{
 					foreach (DataRow rw in FHData.Rows)

@@ -286,6 +286,9 @@ namespace FenleRex.Tests
                     Assert.Equal("Record Updated Successfully", Update(http, "DBServiceChildProductMapping", "IL_PRODUCT_CATEGORIES_MAP_T", "where PRODUCT_ID=" + id, null,
                         "ORG_ID=1", "PRODUCT_ID=" + id, "MAIN_PRODUCT_CODE=13", "SUB_PRODUCT_CODE=" + sub, "CATEGORY_CODE=2"));
                     Assert.Equal("2", Value("IL_PRODUCT_CATEGORIES_MAP_T", "CATEGORY_CODE", "PRODUCT_ID", id));
+                    // the row saved again with its own category is no duplicate of itself
+                    Assert.Equal("Record Updated Successfully", Update(http, "DBServiceChildProductMapping", "IL_PRODUCT_CATEGORIES_MAP_T", "where PRODUCT_ID=" + id, null,
+                        "ORG_ID=1", "PRODUCT_ID=" + id, "MAIN_PRODUCT_CODE=13", "SUB_PRODUCT_CODE=" + sub, "CATEGORY_CODE=2"));
                 }
                 finally { Remove("IL_PRODUCT_CATEGORIES_MAP_T", "ORG_ID", 1, "SUB_PRODUCT_CODE", sub); }
             });

@@ -29,7 +29,7 @@ namespace FenleRex.WelneLix.Services
         }
         public override void BeforeUpdate(SaveDataModel record, OracleCommand command)
         {
-            if (!CheckCategory(record, command))
+            if (!CheckCategory(record, command, GetColumnValue(record, "PRODUCT_ID")))
             {
                 throw new CustomException("Duplicate Category Not Allowed ");
             }
@@ -37,10 +37,10 @@ namespace FenleRex.WelneLix.Services
         /// <summary>
         /// Returns false when a mapping row already exists. All four keys are parsed with
         /// Convert.ToInt32, so an empty or non-numeric value throws before any query runs. The
-        /// query runs without the save command. On update the row being edited is not excluded, so
-        /// it finds itself.
+        /// query runs without the save command. On update the row being edited (its PRODUCT_ID) is
+        /// excluded, so it does not find itself.
         /// </summary>
-        public bool CheckCategory(SaveDataModel record, OracleCommand command)
+        public bool CheckCategory(SaveDataModel record, OracleCommand command, string productId = null)
         {
             
             int orgId = Convert.ToInt32(GetColumnValue(record, "ORG_ID"));
@@ -48,7 +48,13 @@ namespace FenleRex.WelneLix.Services
             int subProduct = Convert.ToInt32(GetColumnValue(record, "SUB_PRODUCT_CODE"));
             int catCode = Convert.ToInt32(GetColumnValue(record, "CATEGORY_CODE"));
             StringBuilder sb = new StringBuilder("SELECT CATEGORY_CODE FROM IL_PRODUCT_CATEGORIES_MAP_T WHERE ORG_ID = ").Append(orgId).Append(" AND MAIN_PRODUCT_CODE = ").Append(mainProduct).Append(" AND SUB_PRODUCT_CODE = ").Append(subProduct).Append("AND CATEGORY_CODE = ").Append(catCode);
-            DataTable dtChecks = DB.ExecuteQuery(sb.ToString());
+            OracleParameter[] param = null;
+            if (!string.IsNullOrEmpty(productId))
+            {
+                sb.Append(" AND PRODUCT_ID <> :PRODUCT_ID");
+                param = new[] { new OracleParameter("PRODUCT_ID", productId) };
+            }
+            DataTable dtChecks = DB.ExecuteQuery(sb.ToString(), param);
             if (dtChecks.Rows.Count > 0)
             {
                 if (!string.IsNullOrEmpty(dtChecks.Rows[0][0].ToString()))

@@ -510,6 +510,10 @@ namespace FenleRex.Tests
                         "where DOCUMENT_NO=" + doc + " and MED_SERIAL_NO=" + serial, null,
                         Join(IlKey(doc), "CLIENT_CODE=77", "PERSON_ID=3", "MED_SERIAL_NO=" + serial, "DISEASE_CODE=6", "NOTES=since 2012")));
                     Assert.Equal("6", Value("IL_DOC_CLNT_FAM_MED_HIST_T", "DISEASE_CODE", "DOCUMENT_NO", doc, "MED_SERIAL_NO", serial));
+                    // updated again with its disease unchanged: it is no duplicate of itself
+                    Assert.Equal("Record Updated Successfully", Update(http, "DBServiceChildProposalPersonDetailFamilyHistoryDisease", "IL_DOC_CLNT_FAM_MED_HIST_T",
+                        "where DOCUMENT_NO=" + doc + " and MED_SERIAL_NO=" + serial, null,
+                        Join(IlKey(doc), "CLIENT_CODE=77", "PERSON_ID=3", "MED_SERIAL_NO=" + serial, "DISEASE_CODE=6", "NOTES=since 2013")));
                     Assert.Equal(1, Count("IL_DOC_CLNT_FAM_MED_HIST_T", "DOCUMENT_NO", doc));
                 }
                 finally { Remove("IL_DOC_CLNT_FAM_MED_HIST_T", "ORG_ID", 1, "SUB_PRODUCT_CODE", 1301, "DOCUMENT_NO", doc); }

@@ -24,15 +24,15 @@ namespace FenleRex.WelneLix.Services
 		public override void BeforeUpdate(SaveDataModel record, OracleCommand command)
 		{
 
-			CheckForDiseaseDuplicate(record, command);
+			CheckForDiseaseDuplicate(record, command, GetColumnValue(record, "MED_SERIAL_NO"));
 
 		}
 
 		/// <summary>
-		/// Both codes must parse as integers. Because the query does not exclude the current row,
-		/// updating an existing entry also throws.
+		/// Both codes must parse as integers. On update the row being edited (its MED_SERIAL_NO) is
+		/// excluded, so it is not its own duplicate.
 		/// </summary>
-		public void CheckForDiseaseDuplicate(SaveDataModel record, OracleCommand command)
+		public void CheckForDiseaseDuplicate(SaveDataModel record, OracleCommand command, string serialNo = null)
 		{
 
 			int DiseaseCode = Convert.ToInt32(GetColumnValue(record, "DISEASE_CODE"));
@@ -45,7 +45,15 @@ namespace FenleRex.WelneLix.Services
 			sql += " and PERSON_ID=" + PersonId.ToString();
 			sql += " and DISEASE_CODE=" + DiseaseCode.ToString();
 
-			DataTable FHData = DB.ExecuteQuery(sql, docObj.GetWhereParams, command);
+			OracleParameter[] param = docObj.GetWhereParams;
+			if (!string.IsNullOrEmpty(serialNo))
+			{
+				sql += " and MED_SERIAL_NO<>:MED_SERIAL_NO";
+				Array.Resize(ref param, param.Length + 1);
+				param[param.Length - 1] = new OracleParameter("MED_SERIAL_NO", serialNo);
+			}
+
+			DataTable FHData = DB.ExecuteQuery(sql, param, command);
 
 			if (FHData.Rows.Count > 0)
 			{

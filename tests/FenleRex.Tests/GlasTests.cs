@@ -287,6 +287,15 @@ namespace FenleRex.Tests
             Assert.Equal(DateTime.Today.AddYears(1).Year.ToString(), Db.Scalar("select to_char(gdh_comm_date, 'yyyy') from tk_doc_header_t where gdh_doc_reference_no = :R", new OracleParameter("R", q.Ref)));
         }
 
+        /// <summary>The placeholders of a document header give its issue count and endorsement number, each its own.</summary>
+        [Fact]
+        public void Placeholders_of_a_document_give_its_issue_count_and_endorsement()
+        {
+            var m = new FenleRex.WelneLix.Services.GLAS.InsuredCalculationService().GetPlaceHolders(
+                new FenleRex.WelneLix.Models.CyveNo.DocumentHeaderModel { Year = "2024", IssueCount = "1", EndorsementNo = "3" });
+            Assert.Equal("2024|1|3", m["DOCUMENT_YEAR"] + "|" + m["ISSUE_COUNT"] + "|" + m["ENDORSEMENT_NO"]);
+        }
+
         /// <summary>The point of sale sends a policy document to a quotation of the same client.</summary>
         [Fact]
         public void Point_of_sale_sends_a_document_to_quotation()

@@ -77,8 +77,8 @@ namespace FenleRex.WelneLix.Services.GLAS
             placeHolder.Add("DOCUMENT_TYPE", model.DocType);
             placeHolder.Add("DOCUMENT_NO", model.DocNo);
             placeHolder.Add("DOCUMENT_YEAR", model.Year);
-            placeHolder.Add("ISSUE_COUNT", model.Year);
-            placeHolder.Add("ENDORSEMENT_NO", model.Year);
+            placeHolder.Add("ISSUE_COUNT", model.IssueCount);
+            placeHolder.Add("ENDORSEMENT_NO", model.EndorsementNo);
             placeHolder.Add("APPLICATION_ID", model.ApplicationId);
             return placeHolder;
         }

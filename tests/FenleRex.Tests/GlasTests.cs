@@ -267,6 +267,14 @@ namespace FenleRex.Tests
             var list = Rows(Host.Post(http, "api/DocumentEntry/GetEndorsementNumber", new { o = "1", p1 = "1", p2 = "11", p3 = p.Sub, p4 = "G", p5 = "P", p6 = p.No, p7 = "O", p8 = p.Year, p9 = p.Issue, p10 = App, p11 = "1" }));
             Assert.Equal(new[] { 0m, 1m }, list.Select(r => (decimal)r["ENDORSEMENT_NO"]).OrderBy(n => n).ToArray());
             Assert.Contains(list, r => (string)r["ALTERATION_TYPE"] == "Policy Inception");
+            // a member of the alteration's base record with a retirement date is added to it with both dates as they are
+            var baseVals = e.Vals;
+            baseVals[7] = "P";
+            Db.Execute("insert into glas_doc_insured_items_t (" + e.InsertCols + ", item_no, first_name, age, gender, effective_date, retirement_date) values ('" +
+                string.Join("', '", baseVals) + "', 2, 'Member Two', 40, 'M', date '2026-02-01', date '2040-06-30')");
+            Assert.Equal("Person Added Successfully", Host.Message(Host.Post(http, "api/DocumentEntry/AddToAlteration", e.Posting(new { ITEM_NO = "2" }))));
+            Assert.Equal("01/02/2026|30/06/2040", Db.Scalar("select to_char(effective_date, 'dd/mm/yyyy') || '|' || to_char(retirement_date, 'dd/mm/yyyy') " +
+                "from glas_doc_insured_items_t where sub_product_code = :S and record_type = 'O' and endorsement_no = '1' and item_no = 2", new OracleParameter("S", e.Sub)));
             Assert.Equal("Alteration " + e.Ref + " Deleted Successfully", Host.Message(Host.Post(http, "api/DocumentEntry/DeleteAlteration", e.Posting())));
             Assert.Equal("0", Db.Scalar("select count(*) from tk_doc_header_t where gdh_doc_reference_no = :R and record_type = 'O'", new OracleParameter("R", e.Ref)));
         }

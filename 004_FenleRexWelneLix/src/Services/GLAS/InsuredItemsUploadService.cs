@@ -75,7 +75,7 @@ namespace FenleRex.WelneLix.Services.GLAS
                 InsObj.NationalityCode = dr["NATIONALITY_CODE"].ToString().PadLeft(3, '0');
                 if (dr["JOINING_DATE"] != DBNull.Value) InsObj.JoiningDate = dr["JOINING_DATE"].ToString();
                 if (dr["EFFECTIVE_DATE"] != DBNull.Value) InsObj.EffectiveDate = dr["EFFECTIVE_DATE"].ToString();
-                if (dr["RETIREMENT_DATE"] != DBNull.Value) InsObj.EffectiveDate = dr["RETIREMENT_DATE"].ToString();
+                if (dr["RETIREMENT_DATE"] != DBNull.Value) InsObj.RetirementDate = dr["RETIREMENT_DATE"].ToString();
                 InsObj.DesignationCode = dr["DESIGNATION_CODE"].ToString();
                 InsObj.CategoryCode = dr["CATEGORY_CODE"].ToString();
                 if (dr["CNIC_ISSUE_DATE"] != DBNull.Value) InsObj.CNICIssueDate = dr["CNIC_ISSUE_DATE"].ToString();

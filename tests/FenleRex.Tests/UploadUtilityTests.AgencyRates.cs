@@ -47,6 +47,10 @@ namespace FenleRex.Tests
                     R("Upload test 5 sub product", "UT5", "N", "30", "1", "5", "10", "2", "50", "0", "0", "0", "4", "65", "N", "P", "1", "01/01/2026", "9501", "9501"))
                 .With("ExtraUploadValues", "13,13")
                 .Row("GLAS_SUB_PRODUCT_SETUP_T", "ORG_ID", 1, "MAIN_PRODUCT_CODE", 13, "DESCRIPTION", "Upload test 5 sub product");
+            yield return new Setup("Benefit Mapping Setup", R("Benefit", "Mapping Type", "Default", "Class Type", "Post Retirement", "Remarks", "Term Wise"),
+                    R("9501", "R", "n", "a", "n", "Upload test 5 mapping", "N"))
+                .With("ExtraUploadValues", "13,13,9501")
+                .Row("GLAS_SUB_PROD_BENEFIT_MAP_T", "ORG_ID", 1, "SUB_PRODUCT_CODE", 9501, "BENEFIT_CODE", 9501, "DEFAULT_TAG", "N");
             yield return new Setup("Benefit Rates Setup", R("Sum Insured To", "Age To", "Smoker Type", "Gender", "Rate", "Flat Amount", "Active"),
                     R("950000", "65", "N", "m", "2.5", "0", "Y"))
                 .With("ExtraUploadValues", "13,13,1301,9501")

@@ -32,7 +32,7 @@ namespace FenleRex.Tests
                 .With("ExtraUploadValues", "9201")
                 .Row("GLAS_OCCUPATION_SETUP_T", "ORG_ID", 1, "CODE", 9201, "OCCUPATION_DESC", "Upload test 2 occupation");
             // occupation 1 (Engineer), application 13 (IL) and benefit 2 (Accidental death rider) are seeded; the seed maps none of them
-            yield return new Setup("Benefit Mapping Setup", R("Benefit"), R(2))
+            yield return new Setup("Benefit Mapping Occupation Setup", R("Benefit"), R(2))
                 .With("ExtraUploadValues", "1,13")
                 .Row("IL_OC_BENEFIT_MAPPING_T", "ORG_ID", 1, "OCCUPATION_CODE", 1, "APPLICATION_ID", "13", "BENEFIT_CODE", 2);
             yield return new Setup("Document Reference Setup Detail", R("Application", "Expression type", "Expression value", "Display order"), R("13", "F", "UT2-", 1))

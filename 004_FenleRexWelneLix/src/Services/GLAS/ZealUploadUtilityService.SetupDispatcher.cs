@@ -138,7 +138,7 @@ namespace FenleRex.WelneLix.Services.GLAS
             {
                 UploadOccupationSetup(org, ExtraUploadValues, dt, appendRecords, command);
             }
-            else if (setupName == "Benefit Mapping Setup")
+            else if (setupName == "Benefit Mapping Occupation Setup")
             {
                 UploadBenefitMappingOccupationSetup(org, ExtraUploadValues, dt, appendRecords, command);
             }

@@ -415,6 +415,31 @@ namespace FenleRex.Tests
             Assert.Equal("[]", Get(http, "api/ElementEntries/1/22/" + element + "/" + cal + "/" + period + "/GetData"));
         }
 
+        /// <summary>The bulk element upload of an employee with a processed and an unprocessed entry of the element in the period changes the unprocessed one only.</summary>
+        [Fact]
+        public void Bulk_element_upload_leaves_the_processed_entry()
+        {
+            int cal = NewPayroll("Payroll " + Unique()), period = OpenPeriod(cal);
+            string id = Db.Scalar("select coalesce(max(elemententriesdetailid), 0) + 1 from elemententriesdetail");
+            Db.Execute("insert into elemententriesdetail (org_id, elemententriesdetailid, payrollcalanderid, payperiodsdatesid, elementid, employeeid, elementvalue, processedflag) " +
+                "values (1, :I, :C, :P, '1', '1', 100, 1), (1, :J, :C, :P, '1', '1', 200, 0)", new OracleParameter("I", Convert.ToInt32(id)),
+                new OracleParameter("J", Convert.ToInt32(id) + 1), new OracleParameter("C", cal.ToString()), new OracleParameter("P", period.ToString()));
+            byte[] book;
+            using (var p = new OfficeOpenXml.ExcelPackage())
+            {
+                var s = p.Workbook.Worksheets.Add("Sheet1");
+                object[] head = { "PayrollName", "PeriodName", "OldEmployeeNo", "EmployeeNumber", "EmployeeName", "ElementName", "PayRollCalanderID", "PayPeriodsDatesID",
+                    "ElementID", "EmployeeID", "ElementValue", "OverrideValue", "EndDate", "Comments" }, row = { "", "", "", "", "", "", cal, period, 1, 1, 300, 0, "", "bulk" };
+                for (int c = 0; c < head.Length; c++) { s.Cells[1, c + 1].Value = head[c]; s.Cells[2, c + 1].Value = row[c]; }
+                book = p.GetAsByteArray();
+            }
+            var form = new MultipartFormDataContent();
+            form.Add(new ByteArrayContent(book), "file", "bulk-elements.xlsx");
+            Assert.Contains("Processed Successfully", Host.BearerClient().PostAsync("api/AssignBulkElements/UploadExcel?OrgId=1", form).Result.Content.ReadAsStringAsync().Result);
+            Assert.Equal("0:300|1:100", Db.Scalar("select string_agg(processedflag || ':' || elementvalue, '|' order by processedflag) from elemententriesdetail where payrollcalanderid = :C",
+                new OracleParameter("C", cal.ToString())));
+        }
+
         /// <summary>The salary increment sheet of a payroll is a workbook; the position setup answers its list.</summary>
         [Fact]
         public void Salary_increment_sheet_and_position_list_answer()

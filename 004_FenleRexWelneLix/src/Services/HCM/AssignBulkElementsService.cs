@@ -203,9 +203,9 @@ namespace FenleRex.WelneLix.Services.HCM
                                 sqlU += " ,EndDate=" + GetStringAsDate(model.EndDate.Value.ToString("dd/MM/yyyy").ToLower(), "dd/mm/yyyy") + " ";
                             else
                                 sqlU += " ,EndDate=null";
-                            // Update matches on keys without the ProcessedFlag filter, so
-                            // processed entries for the same keys are overwritten too.
-                            sqlU += " where ORG_ID= "+OrgId.ToString()+" and PayRollCalanderID = '" + row.PayRollCalanderID.ToString() + "' and PayPeriodsDatesID = '" + row.PayPeriodsDatesID.ToString() + "' and ElementID = '" + row.ElementID.ToString() + "' and EmployeeID = '" + row.EmployeeID.ToString() + "' ";
+                            // Update matches the keys of unprocessed entries only, as the select
+                            // above, so processed entries for the same keys stay as they are.
+                            sqlU += " where ORG_ID= "+OrgId.ToString()+" and PayRollCalanderID = '" + row.PayRollCalanderID.ToString() + "' and PayPeriodsDatesID = '" + row.PayPeriodsDatesID.ToString() + "' and ElementID = '" + row.ElementID.ToString() + "' and EmployeeID = '" + row.EmployeeID.ToString() + "' and "+NVL+"(ProcessedFlag,0)<>1";
                             DB.ExecuteDML(sqlU, command);
                         }
                     }

@@ -22,7 +22,7 @@ namespace FenleRex.Tests
         {
             foreach (var pol in Policy.Made)
             {
-                foreach (string table in new[] { "IL_DOC_HEADER_T", "IL_DOC_CLIENT_PERS_INFO_T", "IL_DOC_COMMISSION_CYCLE_T", "IL_DOC_HISTORY_T", "IL_DOC_INSTALLMENTS_ALLOC_T" })
+                foreach (string table in new[] { "IL_DOC_HEADER_T", "IL_DOC_CLIENT_PERS_INFO_T", "IL_DOC_COMMISSION_CYCLE_T", "IL_DOC_HISTORY_T", "IL_DOC_INSTALLMENTS_ALLOC_T", "IL_DOC_MED_DTL_HIST_T" })
                     Db.Execute("delete from " + table + " where ORG_ID = 1 and SUB_PRODUCT_CODE = 1301 and DOCUMENT_YEAR = '2026' and DOCUMENT_NO = :D and DOCUMENT_TYPE = :T",
                         P("D", pol.DocNo), P("T", table == "IL_DOC_HEADER_T" ? pol.DocType : "P"));
             }
@@ -449,6 +449,15 @@ namespace FenleRex.Tests
             Assert.Contains("SearchType not found", Post("api/CustomerApi/Fetch", new { CustomerCNIC = "4210100000001" }));
             Assert.Contains("Not a valid SearchType", Post("api/CustomerApi/Fetch", new { CustomerCNIC = "4210100000001", SearchType = "Payer" }));
             Assert.Contains("Records not Found", Post("api/CustomerApi/Fetch", new { CustomerCNIC = "4210100000001", SearchType = "Owner" }));
+        }
+
+        [Fact]
+        public void CustomerApiRequirementDownloadWithTheFileMissingFindsNoAttachment()
+        {
+            var pol = new Policy();
+            pol.Detail("IL_DOC_MED_DTL_HIST_T", "ITEM_NO, SERIAL_NO, UW_CODE, UW_DTL_CODE, UW_STATUS, FILE_ATTACHED", "1, 1, 7, '1', 'S', 'not-on-disk.pdf'");
+            var answer = JObject.Parse(Post("api/CustomerApi/v2/Requirement/Download", new { PMDNo = pol.RefNo, SerialNo = 1 }));
+            Assert.Equal("002|No Attachments Found with Customer Access Yes", (string)answer["status_code"] + "|" + (string)answer["message"]);
         }
 
         [Fact]

@@ -110,8 +110,8 @@ namespace FenleRex.WelneLix.Services.ILAS
                             if (File.Exists(mailUploadPath))
                             {
                                 filebytes.FileBytes = File.ReadAllBytes(mailUploadPath);
+                                items.Add(filebytes);
                             }
-                            items.Add(filebytes);
                         }
                         if (items.Count == 0)
                             throw new CustomException("No Attachments Found with Customer Access Yes");

@@ -461,6 +461,21 @@ namespace FenleRex.Tests
         }
 
         [Fact]
+        public void AllocationDiscountRatesReadTheirOwnRateTypes()
+        {
+            // plan 1301's year-wise gross discount 0.8 and net discount 0.9 for a benefit of its own: the gross (rider) rate's discount is the gross one
+            undo.Add(() => Db.Execute("delete from ILAS_SUB_PROD_RATES_SETUP_T where ORG_ID = 1 and SUB_PRODUCT_CODE = 1301 and BENEFIT_CODE = 9753"));
+            foreach (var rate in new[] { Tuple.Create(FenleRex.WelneLix.CalvoVio.ProjectGlobalValues.RATE_TYPE_YEAR_WISE_DISCOUNT_GROSS, 0.8),
+                Tuple.Create(FenleRex.WelneLix.CalvoVio.ProjectGlobalValues.RATE_TYPE_YEAR_WISE_DISCOUNT_NET, 0.9) })
+                Db.Execute("insert into ILAS_SUB_PROD_RATES_SETUP_T (ORG_ID, MAIN_PRODUCT_CODE, SUB_PRODUCT_CODE, BENEFIT_CODE, RATE_TYPE_ID, POLICY_TERM, RATE, EFFECTIVE_START_DATE) " +
+                    "values (1, 13, 1301, 9753, :T, 1, :R, date '2020-01-01')", P("T", rate.Item1), P("R", rate.Item2));
+            var doc = new FenleRex.WelneLix.Models.ILAS.DocumentHeaderModelILAS { OrgId = 1, MainProductCode = 13, SubProductCode = 1301, IssueDate = "14/01/2026", CommDate = "14/01/2026" };
+            var year = new FenleRex.WelneLix.Models.ILAS.AllocationProcessDataModel { BasicBenefitCode = 9753, PolicyYear = 1 };
+            var allocation = new FenleRex.WelneLix.Services.ILAS.DocAllocationService();
+            Assert.Equal(new[] { 0.8, 0.9 }, new[] { allocation.GetDiscountRate(doc, year, null), allocation.GetDiscountNetRate(doc, year, null) });
+        }
+
+        [Fact]
         public void BulkPosShowsTheBatchAndItsDetail()
         {
             string remark = "Bulk POS " + Unique();

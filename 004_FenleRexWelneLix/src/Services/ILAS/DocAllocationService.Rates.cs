@@ -437,11 +437,11 @@ namespace FenleRex.WelneLix.Services.ILAS
 
         public double GetDiscountRate(DocumentHeaderModelILAS model, AllocationProcessDataModel ProcessModel, OracleCommand command)
         {
-            return GetRateDiscount(model, ProcessModel.BasicBenefitCode, ProcessModel.PolicyYear, ProjectGlobalValues.RATE_TYPE_YEAR_WISE_DISCOUNT_NET, "TABARRU_DISCOUNT_RATE", command);
+            return GetRateDiscount(model, ProcessModel.BasicBenefitCode, ProcessModel.PolicyYear, ProjectGlobalValues.RATE_TYPE_YEAR_WISE_DISCOUNT_GROSS, "TABARRU_DISCOUNT_RATE", command);
         }
         public double GetDiscountNetRate(DocumentHeaderModelILAS model, AllocationProcessDataModel ProcessModel, OracleCommand command)
         {
-            return GetRateDiscount(model, ProcessModel.BasicBenefitCode, ProcessModel.PolicyYear, ProjectGlobalValues.RATE_TYPE_YEAR_WISE_DISCOUNT_GROSS, "TABARRU_DISCOUNT_NET_RATE", command);
+            return GetRateDiscount(model, ProcessModel.BasicBenefitCode, ProcessModel.PolicyYear, ProjectGlobalValues.RATE_TYPE_YEAR_WISE_DISCOUNT_NET, "TABARRU_DISCOUNT_NET_RATE", command);
         }
 
         /// <summary>

@@ -433,6 +433,23 @@ namespace FenleRex.Tests
         }
 
         [Fact]
+        public void LapseLettersOfADateRangeShowEachMembershipsOwnDueContribution()
+        {
+            // two lapsed memberships of organisation 5 (the range's); the first changed status twice in February 1998
+            string keys = "ORG_ID, BRANCH_ID, APPLICATION_ID, MAIN_PRODUCT_CODE, SUB_PRODUCT_CODE, TAKAFUL_TYPE, DOCUMENT_TYPE, RECORD_TYPE, DOCUMENT_YEAR, DOCUMENT_NO, ISSUE_COUNT, ENDORSEMENT_NO";
+            for (int d = 1; d <= 2; d++)
+            {
+                string vals = "5, 1, '13', 13, 1301, 'I', 'P', 'O', '1998', '{T}L" + d + "', '1', '0'";
+                Sql("insert into IL_DOC_HEADER_T (" + keys + ", DOC_REFERENCE_KEY, UNDWT_STATUS) values (" + vals + ", '{T}K" + d + "', 20)");
+                Sql("insert into IL_DOC_INSTALLMENTS_ALLOC_T (" + keys + ", TOTAL_CONTRIBUTION_MODAL) values (" + vals + ", " + 100 * d + "), (" + vals + ", " + 200 * d + ")");
+                Sql("insert into IL_DOC_HISTORY_T (" + keys + ", SERIAL_NO, STATUS_DATE) values (" + vals + ", 1, date '1998-02-10')" + (d == 1 ? ", (" + vals + ", 2, date '1998-02-20')" : ""));
+            }
+            string html = Report("Reports/LapseLetter/LapseLetter.aspx", true, "OrgId", "1", "FromDate", "01/02/1998", "ToDate", "28/02/1998", "IsDocumentNo", "false");
+            Assert.Matches(">300</td><td[^>]*>" + tag + "K1<", html);
+            Assert.Matches(">600</td><td[^>]*>" + tag + "K2<", html);
+        }
+
+        [Fact]
         public void PssShowsThePolicyAndItsRiders()
         {
             InsertIlPolicy();

@@ -249,15 +249,16 @@ namespace FenleRex.WelneLix.Reports.LapseLetter
             #region DataSource-Installment
             DataTable dtInstallment = new DataTable();
             // Sums the modal contribution of matching installments; with no rows SUM yields a
-            // single null row, not an empty table.
-            StringBuilder dueQuery = new StringBuilder("SELECT TO_NUMBER(sum(instp.TOTAL_CONTRIBUTION_MODAL)) AS DueContribution");
+            // single null row, not an empty table. Range mode gives one row per document, keyed
+            // by DOC_REFERENCE_KEY as in "WL".
+            StringBuilder dueQuery = new StringBuilder("SELECT TO_NUMBER(sum(instp.TOTAL_CONTRIBUTION_MODAL)) AS DueContribution" + (isDocumentno == "false" ? ", b.DOC_REFERENCE_KEY" : ""));
             dueQuery.Append(" FROM IL_DOC_INSTALLMENTS_ALLOC_T instp LEFT OUTER JOIN IL_DOC_HEADER_T b ON");
             dueQuery.Append(" instp.ORG_ID = b.ORG_ID AND instp.BRANCH_ID = b.BRANCH_ID AND instp.MAIN_PRODUCT_CODE = b.MAIN_PRODUCT_CODE AND instp.SUB_PRODUCT_CODE = b.SUB_PRODUCT_CODE AND instp.TAKAFUL_TYPE = b.TAKAFUL_TYPE AND instp.DOCUMENT_TYPE = b.DOCUMENT_TYPE AND instp.DOCUMENT_NO = b.DOCUMENT_NO AND instp.RECORD_TYPE = b.RECORD_TYPE AND instp.DOCUMENT_YEAR = b.DOCUMENT_YEAR AND instp.ISSUE_COUNT = b.ISSUE_COUNT AND instp.ENDORSEMENT_NO = b.ENDORSEMENT_NO AND instp.APPLICATION_ID = b.APPLICATION_ID ");
             if (isDocumentno == "false")
             {
-                dueQuery.Append(" LEFT OUTER JOIN IL_DOC_HISTORY_T A ON A.ORG_ID = b.ORG_ID AND A.BRANCH_ID = b.BRANCH_ID AND A.MAIN_PRODUCT_CODE = b.MAIN_PRODUCT_CODE AND A.SUB_PRODUCT_CODE = b.SUB_PRODUCT_CODE AND A.TAKAFUL_TYPE = b.TAKAFUL_TYPE AND A.DOCUMENT_TYPE = b.DOCUMENT_TYPE AND A.DOCUMENT_NO = b.DOCUMENT_NO AND A.RECORD_TYPE = b.RECORD_TYPE AND A.DOCUMENT_YEAR = b.DOCUMENT_YEAR AND A.ISSUE_COUNT = b.ISSUE_COUNT AND A.ENDORSEMENT_NO = b.ENDORSEMENT_NO AND A.APPLICATION_ID = b.APPLICATION_ID ");
                 dueQuery.Append(" WHERE instp.ORG_ID = 5 AND instp.DOCUMENT_TYPE = 'P' AND instp.ENDORSEMENT_NO = 0 AND instp.APPLICATION_ID = 13 AND b.UNDWT_STATUS = 20 ");
-                dueQuery.Append(" AND TRUNC(A.STATUS_DATE) BETWEEN TO_DATE('" + fromdate + "', '" + DateFormats.DD_MM_YYYY + "') AND TO_DATE('" + todate + "', '" + DateFormats.DD_MM_YYYY + "') ");
+                dueQuery.Append(" AND EXISTS (SELECT 1 FROM IL_DOC_HISTORY_T A WHERE A.ORG_ID = b.ORG_ID AND A.BRANCH_ID = b.BRANCH_ID AND A.MAIN_PRODUCT_CODE = b.MAIN_PRODUCT_CODE AND A.SUB_PRODUCT_CODE = b.SUB_PRODUCT_CODE AND A.TAKAFUL_TYPE = b.TAKAFUL_TYPE AND A.DOCUMENT_TYPE = b.DOCUMENT_TYPE AND A.DOCUMENT_NO = b.DOCUMENT_NO AND A.RECORD_TYPE = b.RECORD_TYPE AND A.DOCUMENT_YEAR = b.DOCUMENT_YEAR AND A.ISSUE_COUNT = b.ISSUE_COUNT AND A.ENDORSEMENT_NO = b.ENDORSEMENT_NO AND A.APPLICATION_ID = b.APPLICATION_ID ");
+                dueQuery.Append(" AND TRUNC(A.STATUS_DATE) BETWEEN TO_DATE('" + fromdate + "', '" + DateFormats.DD_MM_YYYY + "') AND TO_DATE('" + todate + "', '" + DateFormats.DD_MM_YYYY + "')) GROUP BY b.DOC_REFERENCE_KEY ");
                 dtInstallment = DB.ExecuteQuery(dueQuery.ToString());
             }
             else
@@ -271,15 +272,16 @@ namespace FenleRex.WelneLix.Reports.LapseLetter
             #endregion DataSource-Installment
             #region DataSource DueDate
             DataTable dtDueDate = new DataTable();
-            // Earliest installment due date, returned as dd-mm-yyyy text.
-            StringBuilder dueDateQuery = new StringBuilder("SELECT TO_CHAR(min(i.DUE_DATE),'dd-mm-yyyy') DUE_DATE");
+            // Earliest installment due date, returned as dd-mm-yyyy text; in range mode one row per
+            // document, keyed by DOC_REFERENCE_KEY.
+            StringBuilder dueDateQuery = new StringBuilder("SELECT TO_CHAR(min(i.DUE_DATE),'dd-mm-yyyy') DUE_DATE" + (isDocumentno == "false" ? ", b.DOC_REFERENCE_KEY" : ""));
             dueDateQuery.Append(" FROM IL_DOC_INSTALLMENTS_ALLOC_T i LEFT OUTER JOIN IL_DOC_HEADER_T b ON ");
             dueDateQuery.Append(" i.ORG_ID = b.ORG_ID AND i.BRANCH_ID = b.BRANCH_ID AND i.MAIN_PRODUCT_CODE = b.MAIN_PRODUCT_CODE AND i.SUB_PRODUCT_CODE = b.SUB_PRODUCT_CODE AND i.TAKAFUL_TYPE = b.TAKAFUL_TYPE AND i.DOCUMENT_TYPE = b.DOCUMENT_TYPE AND i.DOCUMENT_NO = b.DOCUMENT_NO AND i.RECORD_TYPE = b.RECORD_TYPE AND i.DOCUMENT_YEAR = b.DOCUMENT_YEAR AND i.ISSUE_COUNT = b.ISSUE_COUNT AND i.ENDORSEMENT_NO = b.ENDORSEMENT_NO AND i.APPLICATION_ID = b.APPLICATION_ID ");
             dueDateQuery.Append(" LEFT OUTER JOIN IL_DOC_HISTORY_T A ON A.ORG_ID = b.ORG_ID AND A.BRANCH_ID = b.BRANCH_ID AND A.MAIN_PRODUCT_CODE = b.MAIN_PRODUCT_CODE AND A.SUB_PRODUCT_CODE = b.SUB_PRODUCT_CODE AND A.TAKAFUL_TYPE = b.TAKAFUL_TYPE AND A.DOCUMENT_TYPE = b.DOCUMENT_TYPE AND A.DOCUMENT_NO = b.DOCUMENT_NO AND A.RECORD_TYPE = b.RECORD_TYPE AND A.DOCUMENT_YEAR = b.DOCUMENT_YEAR AND A.ISSUE_COUNT = b.ISSUE_COUNT AND A.ENDORSEMENT_NO = b.ENDORSEMENT_NO AND A.APPLICATION_ID = b.APPLICATION_ID ");
             if (isDocumentno == "false")
             {
                 dueDateQuery.Append(" WHERE i.ORG_ID = 5 AND i.DOCUMENT_TYPE = 'P' AND i.ENDORSEMENT_NO = 0 AND i.APPLICATION_ID = 13 AND b.UNDWT_STATUS = 20 ");
-                dueDateQuery.Append(" AND TRUNC(A.STATUS_DATE) BETWEEN TO_DATE('" + fromdate + "', '" + DateFormats.DD_MM_YYYY + "') AND TO_DATE('" + todate + "', '" + DateFormats.DD_MM_YYYY + "') ");
+                dueDateQuery.Append(" AND TRUNC(A.STATUS_DATE) BETWEEN TO_DATE('" + fromdate + "', '" + DateFormats.DD_MM_YYYY + "') AND TO_DATE('" + todate + "', '" + DateFormats.DD_MM_YYYY + "') GROUP BY b.DOC_REFERENCE_KEY ");
                 dtDueDate = DB.ExecuteQuery(dueDateQuery.ToString());
             }
             else

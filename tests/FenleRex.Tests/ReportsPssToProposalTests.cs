@@ -298,27 +298,21 @@ namespace FenleRex.Tests
         }
 
         [Fact]
-        public void PolicyActivationReportGLShowsItsPolicysLives()
+        public void PolicyActivationReportGLShowsThePolicyAskedFor()
         {
-            // The page's own SQL reads policy GF2022/P/00001-1-0 of organisation 5, agent 1 of channel 1.
-            InsertAgent(5, "1", tag + " Agent");
-            bool linked = Db.Scalar("select count(*) from AM_AGENT_CHANNEL_T where ORG_ID = 5 and AGENT_ID = 1 and CHANNEL_ID = 1") != "0";
-            if (!linked)
-                Db.Execute("insert into AM_AGENT_CHANNEL_T (ORG_ID, AGENT_ID, CHANNEL_ID) values (5, 1, 1)");
-            Db.Execute("insert into AM_DISTRIBUTION_CHANNEL_T (ORG_ID, CHANNEL_ID, CHANNEL_NAME) values (5, 1, :N)", P("N", tag + " Channel"));
-            try
-            {
-                InsertGroupPolicy(5, 14, tag, 2, "GF2022/P/00001-1-0", "1");
-                string page = Get("Reports/PolicyActivationReports/PolicyActivationReportGL.aspx");
-                Assert.Contains(tag + "-POL", page);
-                Assert.Contains(tag + " Participant", page);
-                Assert.Contains(tag + " Agent", page);
-            }
-            finally
-            {
-                if (!linked)
-                    Db.Execute("delete from AM_AGENT_CHANNEL_T where ORG_ID = 5 and AGENT_ID = 1 and CHANNEL_ID = 1");
-            }
+            InsertAgent(5, code.ToString(), tag + " Agent");
+            Db.Execute("insert into AM_AGENT_CHANNEL_T (ORG_ID, AGENT_ID, CHANNEL_ID) values (5, :A, :C)", P("A", code), P("C", code));
+            Db.Execute("insert into AM_DISTRIBUTION_CHANNEL_T (ORG_ID, CHANNEL_ID, CHANNEL_NAME) values (5, :C, :N)", P("C", code), P("N", tag + " Channel"));
+            InsertGroupPolicy(5, 14, tag, 2);
+            InsertGroupPolicy(5, 14, tag + "X", 1);
+            string page = Get("Reports/PolicyActivationReports/PolicyActivationReportGL.aspx", "OrgId=5", "CHANNEL_ID=" + code, "AGENT_ID=" + code,
+                "GDH_DOC_REFERENCE_NO=" + tag + "-REF", "DateFrom=" + Day(-56, "dd-MMM-yyyy"), "DateTo=" + Day(-54, "dd-MMM-yyyy"));
+            // one row per insured life of the policy asked for; the agent's other policy is not asked for
+            Assert.Contains("PolicyActivationReport (2 rows)", page);
+            Assert.Contains(tag + "-POL", page);
+            Assert.DoesNotContain(tag + "X-POL", page);
+            Assert.Contains(tag + " Participant", page);
+            Assert.Contains(tag + " Agent", page);
         }
 
         [Fact]

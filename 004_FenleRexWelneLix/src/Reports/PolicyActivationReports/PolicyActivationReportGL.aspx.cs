@@ -18,6 +18,7 @@ namespace FenleRex.WelneLix.Reports.PolicyActivationReports
     using FenleRex.WelneLix.Models;
     using FenleRex.WelneLix.Models.Reports;
     using FenleRex.WelneLix.CalvoVio;
+    using Oracle.ManagedDataAccess.Client;
 
     #endregion USE
 
@@ -174,15 +175,30 @@ namespace FenleRex.WelneLix.Reports.PolicyActivationReports
 				AND HD.RECORD_TYPE = expen.RECORD_TYPE AND HD.DOCUMENT_YEAR = expen.DOCUMENT_YEAR AND HD.ISSUE_COUNT = expen.ISSUE_COUNT AND HD.ENDORSEMENT_NO = expen.ENDORSEMENT_NO
 				AND HD.APPLICATION_ID = expen.APPLICATION_ID)
                 WHERE 
-                    CHANN.CHANNEL_ID = '1'
-	                AND HD.ORG_ID = '5'
-	                AND HD.GDH_DOC_REFERENCE_NO = 'GF2022/P/00001-1-0'
-	                AND AGT.AGENT_ID = '1'
-	                AND HD.GDH_DOC_REFERENCE_NO IS NOT NULL";
+	                HD.ORG_ID = :ORG_ID
+	                AND HD.GDH_DOC_REFERENCE_NO IS NOT NULL
+	                AND trunc(HD.GDH_ISSUE_DATE) BETWEEN :DATE_FROM AND :DATE_TO";
+                List<OracleParameter> parameters = new List<OracleParameter> { new OracleParameter("ORG_ID", orgId), new OracleParameter("DATE_FROM", DateF), new OracleParameter("DATE_TO", DateT) };
+                // "0" (channel, agent) and "All" (policy) select every one, as the activation report's parameter page sends.
+                if (channelId != "0")
+                {
+                    query += " AND CHANN.CHANNEL_ID = :CHANNEL_ID";
+                    parameters.Add(new OracleParameter("CHANNEL_ID", channelId));
+                }
+                if (agentId != "0")
+                {
+                    query += " AND AGT.AGENT_ID = :AGENT_ID";
+                    parameters.Add(new OracleParameter("AGENT_ID", agentId));
+                }
+                if (policyNo != "All")
+                {
+                    query += " AND HD.GDH_DOC_REFERENCE_NO = :GDH_DOC_REFERENCE_NO";
+                    parameters.Add(new OracleParameter("GDH_DOC_REFERENCE_NO", policyNo));
+                }
 
                 // A row can hold null columns because of the outer joins. The report must tolerate
                 // nulls in these fields.
-                DataTable queryData = DB.ExecuteQuery(query);
+                DataTable queryData = DB.ExecuteQuery(query, parameters.ToArray());
 
                 // The data set name must match the data set declared in the .rdlc file, or the
                 // viewer cannot bind the rows.

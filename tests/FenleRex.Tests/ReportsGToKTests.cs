@@ -470,7 +470,8 @@ namespace FenleRex.Tests
                 "(1, 1, :C, '1999', '3', :A, 'P', 1000), (1, 1, :C, '1999', '3', :B, 'P', 2000)", P("C", code, "A", tag + "-IL1", "B", tag + "-IL2"));
             string page = Post("Reports/ILBulkReport/BulkORReport.aspx", new Dictionary<string, string> { { "OrgId", "1" }, { "BranchId", "1" },
                 { "BulkData", "[{\"PR_REF_NO\":\"" + tag + "-PR\"}]" } });
-            Assert.Equal(2, page.Split(new[] { "AgentTransferLetters (2 rows)" }, StringSplitOptions.None).Length - 1);
+            Assert.Contains("AgentTransferLetters (2 rows)", page);
+            Assert.Contains("DataSet2 (2 rows)", page);
             Assert.Contains(tag + "-IL1", page);
             Assert.Contains(tag + "-IL2", page);
             Assert.Contains(tag + " Branch", page);

@@ -381,7 +381,7 @@ namespace FenleRex.WelneLix.Reports.ILBulkReport
                 
 
                 reportdatasources.Add(ReportHelper.GetDataSet(dt1, "AgentTransferLetters"));
-                reportdatasources.Add(ReportHelper.GetDataSet(dt2, "AgentTransferLetters"));
+                reportdatasources.Add(ReportHelper.GetDataSet(dt2, "DataSet2"));
                 model.DataSources = reportdatasources;
                 ReportHelper.PrepareReport(model, ReportViewer1);
             }

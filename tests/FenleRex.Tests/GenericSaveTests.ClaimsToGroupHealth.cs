@@ -339,7 +339,8 @@ namespace FenleRex.Tests
                 finally { Remove("GL_DOC_TYPE_MATRIX_MAP_T", "ORG_ID", 1, "MATRIX_ID", matrix); }
             });
 
-            // A request processed before it was made is refused; an update waiving no charges is refused before its policy is read.
+            // A request processed before it was made is refused; an update waiving the charges needs a reason, one charging them
+            // charges above 0, both refused before its policy is read.
             yield return new Case("DBServiceChildDuplicatePMDEntry", http =>
             {
                 int process = FreeKey("IL_DUPLICATE_POLICY_HD_T", "PROCESS_ID");
@@ -350,9 +351,10 @@ namespace FenleRex.Tests
                     Assert.Equal(1, Count("IL_DUPLICATE_POLICY_HD_T", "PROCESS_ID", process, "CREATED_BY", "admin"));
                     Assert.Equal("Request Date must be Less than or equal to Process Date", Save(http, "DBServiceChildDuplicatePMDEntry", "IL_DUPLICATE_POLICY_HD_T",
                         new { datefields = "SETT_DATE,REQUEST_DATE" }, "ORG_ID=1", "BRANCH_ID=1", "PROCESS_ID=" + (process + 1), "REQUEST_DATE=05/01/2026", "SETT_DATE=01/01/2026", "SURRENDER_CHARGES=0"));
-                    Assert.Equal("Duplicate PMD Charges must be Greater than 0", Update(http, "DBServiceChildDuplicatePMDEntry", "IL_DUPLICATE_POLICY_HD_T",
-                        "where ORG_ID=1 and PROCESS_ID=" + process, new { datefields = "SETT_DATE,REQUEST_DATE" },
-                        "ORG_ID=1", "BRANCH_ID=1", "PROCESS_ID=" + process, "REQUEST_DATE=05/01/2026", "SETT_DATE=10/01/2026", "SURRENDER_CHARGES=0", "CHARGES_APPLICABLE_TAG=N", "CHARGES_TO=O", "SETT_REMARKS="));
+                    foreach (var c in new[] { new[] { "N", "Please Enter Waived Reason" }, new[] { "Y", "Duplicate PMD Charges must be Greater than 0" } })
+                        Assert.Equal(c[1], Update(http, "DBServiceChildDuplicatePMDEntry", "IL_DUPLICATE_POLICY_HD_T",
+                            "where ORG_ID=1 and PROCESS_ID=" + process, new { datefields = "SETT_DATE,REQUEST_DATE" },
+                            "ORG_ID=1", "BRANCH_ID=1", "PROCESS_ID=" + process, "REQUEST_DATE=05/01/2026", "SETT_DATE=10/01/2026", "SURRENDER_CHARGES=0", "CHARGES_APPLICABLE_TAG=" + c[0], "CHARGES_TO=O", "SETT_REMARKS="));
                 }
                 finally
                 {

@@ -38,7 +38,7 @@ namespace FenleRex.WelneLix.Services
             string CHARGES_TO = GetColumnValue(record, "CHARGES_TO");
             if (!string.IsNullOrEmpty(CHARGES_APPLICABLE_TAG))
             {
-                if (CHARGES_APPLICABLE_TAG == "N")
+                if (CHARGES_APPLICABLE_TAG == "Y")
                 {
                     if (!(SURRENDER_CHARGES > 0))
                     {
@@ -49,7 +49,7 @@ namespace FenleRex.WelneLix.Services
                         throw new CustomException("Please Select Charge To");
                     }
                 }
-                if (CHARGES_APPLICABLE_TAG == "Y")
+                if (CHARGES_APPLICABLE_TAG == "N")
                 {
                     if (string.IsNullOrEmpty(SETT_REMARKS))
                     {

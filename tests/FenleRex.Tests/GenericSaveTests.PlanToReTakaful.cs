@@ -122,6 +122,11 @@ namespace FenleRex.Tests
                         "where POLICY_NUMBER=" + policy + " and INSURED_BENEFICARY_CODE=1", null,
                         "ORG_ID=1", "BRANCH_ID=1", "POLICY_NUMBER=" + policy, "INSURED_BENEFICARY_CODE=1", "NAME=Ben One", "RELATION=Son", "PERCENTAGE=30"));
                     Assert.Equal("30", Value("INSURED_BENEFICARY_INFO_T", "PERCENTAGE", "POLICY_NUMBER", policy, "INSURED_BENEFICARY_CODE", "1"));
+                    // the row's own stored share is not counted again: 80 in place of 30
+                    Assert.Equal("Record Updated Successfully", Update(http, "DBServiceChildPlanBeneficiary", "INSURED_BENEFICARY_INFO_T",
+                        "where POLICY_NUMBER=" + policy + " and INSURED_BENEFICARY_CODE=1", null,
+                        "ORG_ID=1", "BRANCH_ID=1", "POLICY_NUMBER=" + policy, "INSURED_BENEFICARY_CODE=1", "NAME=Ben One", "RELATION=Son", "PERCENTAGE=80"));
+                    Assert.Equal("80", Value("INSURED_BENEFICARY_INFO_T", "PERCENTAGE", "POLICY_NUMBER", policy, "INSURED_BENEFICARY_CODE", "1"));
                     Assert.Equal(1, Count("INSURED_BENEFICARY_INFO_T", "POLICY_NUMBER", policy));
                 }
                 finally { Remove("INSURED_BENEFICARY_INFO_T", "POLICY_NUMBER", policy); }

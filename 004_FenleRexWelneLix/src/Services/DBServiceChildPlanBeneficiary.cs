@@ -17,15 +17,15 @@ namespace FenleRex.WelneLix.Services
 
         public override void BeforeUpdate(SaveDataModel record, OracleCommand command)
         {
-            ValidateBeneficiantPercentage(record, command);
+            ValidateBeneficiantPercentage(record, command, GetColumnValue(record, "INSURED_BENEFICARY_CODE"));
         }
 
-        public void ValidateBeneficiantPercentage(SaveDataModel record, OracleCommand command)
+        public void ValidateBeneficiantPercentage(SaveDataModel record, OracleCommand command, string BeneficiaryCode = null)
         {
             string UserName = UserGlobals.GetUserName();
             string OrgId = GetColumnValue(record, "ORG_ID");
             string PolicyNumber = GetColumnValue(record, "POLICY_NUMBER");
-            int TotalPercentage = GetTotalBenPercentage(OrgId, PolicyNumber, command);
+            int TotalPercentage = GetTotalBenPercentage(OrgId, PolicyNumber, command, BeneficiaryCode);
             int percent = System.Convert.ToInt32(GetColumnValue(record, "PERCENTAGE"));
             int finalpercent = 0;
             finalpercent = TotalPercentage + percent;
@@ -35,10 +35,14 @@ namespace FenleRex.WelneLix.Services
             }
         }
 
-        public int GetTotalBenPercentage(string orgId, string policyNumber, OracleCommand command)
+        /// <summary>
+        /// The policy's stored percentages; with a beneficiary code (an update), that row's own is left out.
+        /// </summary>
+        public int GetTotalBenPercentage(string orgId, string policyNumber, OracleCommand command, string beneficiaryCode = null)
         {
             string SQLQuery = "SELECT SUM(PERCENTAGE) FROM INSURED_BENEFICARY_INFO_T WHERE ORG_ID=:p0 and POLICY_NUMBER=:p1";
-            string Percentage = ExecuteBoundQuery(command, SQLQuery, orgId, policyNumber).Rows[0][0].ToString();
+            string Percentage = (string.IsNullOrEmpty(beneficiaryCode) ? ExecuteBoundQuery(command, SQLQuery, orgId, policyNumber)
+                : ExecuteBoundQuery(command, SQLQuery + " and INSURED_BENEFICARY_CODE<>:p2", orgId, policyNumber, beneficiaryCode)).Rows[0][0].ToString();
             if (!string.IsNullOrEmpty(Percentage))
                 return System.Convert.ToInt32(Percentage);
             else

@@ -280,22 +280,31 @@ namespace FenleRex.Tests
             Assert.Equal("Type " + matrix, (string)statusRows.Single(r => (string)r["TRANSACTION_TYPE"] == type.ToString())["TYPE_DESC"]);
         }
 
+        /// <summary>A stored test runs the case that its CLASS_NAME and TEST_NAME name, by its stored input and by a given one: the
+        /// cash value test passes on a posted policy (where the delete-data test finds no status mapping for its decision).</summary>
         [Fact]
         public void UnitTestRunIsRecorded()
         {
             int test = UniqueId();
+            string doc = Db.FreeDocNo("IL_DOC_HEADER_T"), key = "1,1,13,1301,I,P,O,2026,1,0,13," + doc;
             undo.Then(() =>
             {
                 foreach (var t in new[] { "UNIT_TESTING_HISTORY_T", "UNIT_TESTING_T" })
                     Db.Execute("delete from " + t + " where TEST_ID = :T", new OracleParameter("T", test));
+                Db.Execute("delete from IL_DOC_HEADER_T where DOC_REFERENCE_KEY = :K", new OracleParameter("K", key));
             });
+            Db.Execute("insert into IL_DOC_HEADER_T (ORG_ID, BRANCH_ID, APPLICATION_ID, MAIN_PRODUCT_CODE, SUB_PRODUCT_CODE, TAKAFUL_TYPE, DOCUMENT_TYPE, DOCUMENT_NO, " +
+                "RECORD_TYPE, DOCUMENT_YEAR, ISSUE_COUNT, ENDORSEMENT_NO, DOC_REFERENCE_NO, MASTER_REF_NO, DOC_REFERENCE_KEY, UNDWT_STATUS, POSTING_TAG, COMM_DATE, " +
+                "NAME1, PAYMENT_MODE, CLIENT_CODE, CREATION_DATE) values (1, 1, '13', 13, 1301, 'I', 'P', :DOC, 'O', '2026', '1', '0', :REF, :REF, :KEY, 8, 'Y', " +
+                "date '2026-01-14', 'Test Holder', 'A', 77, sysdate)", new OracleParameter("DOC", doc), new OracleParameter("REF", "ILP-" + doc), new OracleParameter("KEY", key));
+            var input = new { ReferenceKey = key, RecordType = "O", DocType = "P" };
             Db.Execute("insert into UNIT_TESTING_T (ORG_ID, TEST_ID, TEST_NAME, CLASS_NAME, VALID_INPUT) values (1, " + test
-                + ", 'Delete allocation', 'DocAllocationService', '{\"ReferenceKey\":\"NONE\",\"RecordType\":\"P\",\"DocType\":\"PR\"}')");
+                + ", 'GetTotalCashValueTest', 'DocAllocationServiceTests', :I)", new OracleParameter("I", JsonConvert.SerializeObject(input)));
             Assert.True(Has(Api("api/CodeUnitTesting/GetUnitTestingLookUp", new { }), "TEST_ID", test.ToString()));
             Assert.Equal("success", (string)Api("api/CodeUnitTesting/RunUnitTesting", new { p1 = test.ToString() }));
-            Assert.Equal("success", (string)Api("api/CodeUnitTesting/RunTest", new { p1 = test.ToString(), test_input = new { input = new { ReferenceKey = "NONE" } } }));
-            Assert.Equal(2, Db.Query("select 1 from UNIT_TESTING_HISTORY_T where TEST_ID = " + test).Rows.Count);
-            Assert.False(string.IsNullOrEmpty(Convert.ToString(Db.Query("select LAST_RUN_STATUS from UNIT_TESTING_T where TEST_ID = " + test).Rows[0][0])));
+            Assert.Equal("success", (string)Api("api/CodeUnitTesting/RunTest", new { p1 = test.ToString(), test_input = new { input } }));
+            Assert.Equal("success,success", Db.Scalar("select string_agg(TEST_STATUS || coalesce(STATUS_MESSAGE, ''), ',') from UNIT_TESTING_HISTORY_T where TEST_ID = " + test));
+            Assert.Equal("success", Db.Scalar("select LAST_RUN_STATUS from UNIT_TESTING_T where TEST_ID = " + test));
         }
     }
 }

@@ -66,26 +66,11 @@ namespace FenleRex.WelneLix.Services.CodeUnitTestingMain
 
         public void RunTest(int TestId, CodeUnitTestingInputModel test_input)
         {
-            TestCaseMethod TestMethod = delegate ()
-                {
-                    DocAllocationService ServiceAllocation = new DocAllocationService();
-                    TransactionHandler transactionHandler = new TransactionHandler();
-                    TransactionHandler.TransactionBody transactionBody = delegate (OracleCommand command)
-                    {
-                        CodeUnitTestingDataModel model = test_input.input;
-                        DocumentHeaderModelILAS doc = DocHeaderUtilityILAS.GetDocObj(model.ReferenceKey, model.RecordType, model.DocType, null, false, true, false, false, null);
-
-                        doc = doc.GetDocOnIssueCountOne(command);
-                        DocHeaderUtilityILAS.ValidateDocInputValues(doc);
-
-                        ServiceAllocation.DeleteData(doc, false, command);
-
-                        return;
-                    };
-
-                    transactionHandler.ExecuteTransactionWithRollBack(transactionBody);
-                    return "success";
-                };
+            // The stored test names its case: CLASS_NAME a class of this namespace (such as
+            // DocAllocationServiceTests), TEST_NAME its method that makes the case from the input
+            // (such as DeleteDataTest).
+            DataRow test = DB.ExecuteQuery("select CLASS_NAME, TEST_NAME from UNIT_TESTING_T where TEST_ID = :TEST_ID", new OracleParameter[] { new OracleParameter("TEST_ID", TestId) }).Rows[0];
+            TestCaseMethod TestMethod = (TestCaseMethod)Type.GetType(GetType().Namespace + "." + test["CLASS_NAME"]).GetMethod(test["TEST_NAME"].ToString()).Invoke(null, new object[] { test_input });
 
             RunTest(TestId, test_input, TestMethod);
         }

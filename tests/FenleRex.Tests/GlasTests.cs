@@ -559,6 +559,20 @@ namespace FenleRex.Tests
             Assert.Contains(Rows(Host.Post(http, route, JObject.Parse(body))), r => (string)r[column] == value);
         }
 
+        /// <summary>The clients for reports are the clients of the type with a document of a master reference, each once.</summary>
+        [Fact]
+        public void Clients_for_reports_are_those_with_a_policy()
+        {
+            string with = Digits(8), without = Digits(8), type = "T" + Digits(6);
+            AtEnd("delete from glas_client_setup_t where org_id = 1 and client_code in (:V, :W)", with, without);
+            AtEnd("delete from tk_doc_header_t where org_id = 1 and pps_party_code = :V", with);
+            Db.Execute("insert into glas_client_setup_t (org_id, client_code, client_desc, client_type) values (1, :C, 'Insured', :T), (1, :D, 'Prospect', :T)",
+                new OracleParameter("C", with), new OracleParameter("D", without), new OracleParameter("T", type));
+            Db.Execute("insert into tk_doc_header_t (org_id, pps_party_code, master_ref_no) values (1, :C, 'M1'), (1, :C, 'M2')", new OracleParameter("C", with));
+            var rows = Rows(Host.Post(Host.BearerClient(), "api/CommonParamsGLAS/GetClientforReports", new { o = "1", p1 = type }));
+            Assert.Equal(new[] { "Insured" }, rows.Select(r => (string)r["CLIENT_DESC"]));
+        }
+
         /// <summary>The AML inquiry finds a member's documents by the member's CNIC.</summary>
         [Fact]
         public void Aml_inquiry_finds_a_member_by_cnic()

@@ -19,12 +19,12 @@ namespace FenleRex.WelneLix.Services
             new OracleParameter("ORG_ID",model.OrgId),
             new OracleParameter("CLIENT_TYPE",model.PROCESS_TYPE)   };
 
-            // Two tables are listed with no join condition, so every client row repeats once per
-            // document header that has a master reference. The DISTINCT in the column list
-            // collapses these repeats back to one row per client.
+            // A client is listed when it is the party of a document header that has a master
+            // reference. A client with several such headers repeats once per header, and the
+            // DISTINCT in the column list collapses these repeats back to one row per client.
             var tableName = "GLAS_CLIENT_SETUP_T c, TK_DOC_HEADER_T a";
             var columnsToSelect = "distinct c.CLIENT_CODE,c.CLIENT_DESC,c.CLIENT_TYPE,c.AML_TYPE";
-            var wherecond = " where c.ORG_ID=:ORG_ID and c.CLIENT_TYPE = :CLIENT_TYPE and a.MASTER_REF_NO IS NOT NULL";
+            var wherecond = " where c.ORG_ID=:ORG_ID and c.CLIENT_TYPE = :CLIENT_TYPE and a.MASTER_REF_NO IS NOT NULL and c.ORG_ID = a.ORG_ID AND c.CLIENT_CODE = a.PPS_PARTY_CODE";
             wherecond = wherecond + " order by CLIENT_DESC ";
 
             var query = new StringBuilder("select ").Append(columnsToSelect).Append(" from ").Append(tableName).Append(" ").Append(wherecond).ToString();

@@ -559,6 +559,17 @@ namespace FenleRex.Tests
             Assert.Contains(Rows(Host.Post(http, route, JObject.Parse(body))), r => (string)r[column] == value);
         }
 
+        /// <summary>A branch's currencies list with their names.</summary>
+        [Fact]
+        public void Branch_currencies_list_with_their_names()
+        {
+            string branch = Digits(8);
+            AtEnd("delete from branch_currency_mapping_t where org_id = 1 and branch_id = :V", branch);
+            Db.Execute("insert into branch_currency_mapping_t (org_id, branch_id, currency_code, default_tag) values (1, :B, 'PKR', 'Y')", new OracleParameter("B", branch));
+            var row = Rows(Host.Post(Host.BearerClient(), "api/CommonParamsGLAS/GetBranchCurrency", new { o = 1, b = int.Parse(branch) })).Single();
+            Assert.Equal("Pakistani Rupee", (string)row["CURRENCY_NAME"]);
+        }
+
         /// <summary>The clients for reports are the clients of the type with a document of a master reference, each once.</summary>
         [Fact]
         public void Clients_for_reports_are_those_with_a_policy()

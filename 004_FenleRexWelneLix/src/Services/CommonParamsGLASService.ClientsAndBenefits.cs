@@ -69,9 +69,8 @@ namespace FenleRex.WelneLix.Services
              new OracleParameter("BRANCH_ID",model.BranchId)    };
 
             var tableName = "CURRENCY_SETUP_T TBST inner   join BRANCH_CURRENCY_MAPPING_T CST On TBST.CURRENCY_CODE = CST.CURRENCY_CODE";
-            // ORG_ID is not prefixed with an alias here, so it must exist in only one of the
-            // joined tables or Oracle raises an ambiguous-column error.
-            var wherecond = "where ORG_ID =:ORG_ID AND CST.BRANCH_ID =:BRANCH_ID";
+            // Both joined tables hold ORG_ID, so it is taken from the branch mapping.
+            var wherecond = "where CST.ORG_ID =:ORG_ID AND CST.BRANCH_ID =:BRANCH_ID";
             // A missing currency name shows as 'N/A', and a missing default tag is read as 'N', so
             // callers never get nulls in these two columns.
             var columnsToSelect = DBSyntax.NVL + "(TBST.CURRENCY_NAME, 'N/A') CURRENCY_NAME, CST.BRANCH_ID , CST.CURRENCY_CODE," + DBSyntax.NVL + "(CST.DEFAULT_TAG,'N') DEFAULT_TAG";

@@ -273,6 +273,41 @@ namespace FenleRex.Tests
                 ClaimNo = claimNo + "'", CLAIM_YEAR = claimYear, BENEFIT_CODE = code, ASSESSMENT_ID = 1 }));
         }
 
+        /// <summary>
+        /// ClaimEntity: the claimed member endorsed (endorsement 1) with no benefit rows of its own after the claim's benefit was
+        /// saved: the claim is transferred to intimation, its benefit at nil (no insured benefit on the endorsement), not failed.
+        /// </summary>
+        [Fact]
+        public void Claim_of_a_member_endorsed_without_benefits_is_transferred_to_intimation()
+        {
+            var http = Client(Claims);
+            string policy = Unique("GLP-"), doc = Db.FreeDocNo("tk_doc_header_t"), ev = DateTime.Today.AddDays(-10).ToString("dd/MM/yyyy");
+            undo.Then(() => DropPolicy(doc));
+            undo.Then(() => DropClaims("30", "101", policy));
+            NewPolicy(policy, doc, 1, 20000);
+            var claim = Save(http, "ClaimEntity/ClaimRegistration.aspx", "TableName", "ORG_ID=1", "BRANCH_ID=1", "APPLICATION_ID=30", "SUB_PRODUCT_CODE=101",
+                "CLAIM_NO=", "CLAIM_YEAR=", "CLAIM_REGISTRATION_NO=", "POLICY_NO=" + policy, "POLICY_HOLDER=501", "ENDORSEMENT_NO=0", "INSURED_ID=1",
+                "EVENT_DATE=" + ev, "REPORTING_DATE=" + ev, "LOSS_TYPE=1", "LOSS_NATURE=N", "INITIAL_CLAIM_AMOUNT=25000");
+            string page = Host.OpenPage(http, "ClaimEntity/ClaimRegistration.aspx");
+            string[] fields = { "APPLICATION_ID=30", "SUB_PRODUCT_CODE=101", "POLICY_NO=" + policy, "INSURED_ID=1", "EVENT_DATE=" + ev, "BENEFIT_CODE=1",
+                "CLAIM_NO=" + (string)claim["CLAIM_NO"], "CLAIM_YEAR=" + (string)claim["CLAIM_YEAR"] };
+            Assert.Contains("Claim Benefit(s) saved successfully.", Host.Post(http, "api/ClaimRegistration/SaveClaimRequestBenefits/",
+                Body(page, "api/ClaimRegistration/SaveClaimRequestBenefits/", fields)));
+            Db.Execute("insert into tk_doc_header_t (org_id, branch_id, application_id, product_code, sub_product_code, takaful_type, document_type, document_no, document_year, " +
+                "record_type, issue_count, endorsement_no, master_ref_no, gdh_doc_reference_no, gdh_comm_date, gdh_expiry_date, gdh_issue_date, pps_party_code, posting_tag) " +
+                "select org_id, branch_id, application_id, product_code, sub_product_code, takaful_type, document_type, document_no, document_year, 'P', issue_count, 1, " +
+                "master_ref_no, gdh_doc_reference_no, gdh_comm_date, gdh_expiry_date, gdh_issue_date, pps_party_code, posting_tag from tk_doc_header_t where application_id = 30 and document_no = :D",
+                new OracleParameter("D", doc));
+            Db.Execute("insert into glas_doc_insured_items_t (org_id, branch_id, application_id, product_code, sub_product_code, takaful_type, document_type, document_no, " +
+                "document_year, record_type, issue_count, endorsement_no, item_no, first_name, last_name, effective_date, item_type) select org_id, branch_id, application_id, " +
+                "product_code, sub_product_code, takaful_type, document_type, document_no, document_year, 'P', issue_count, 1, item_no, first_name, last_name, effective_date, " +
+                "item_type from glas_doc_insured_items_t where application_id = '30' and document_no = :D", new OracleParameter("D", doc));
+            Assert.Contains("Transferred to Claim Intimation Successfully", Host.Post(http, "api/ClaimRegistration/SaveClaimIntimation/",
+                Body(page, "api/ClaimRegistration/SaveClaimIntimation/", fields)));
+            Assert.Equal("0", Db.Scalar("select claim_amount from tk_claim_benefits_t where application_id = 30 and sub_product_code = 101 and claim_no = (select claim_no " +
+                "from tk_claim_intimation_t where application_id = 30 and sub_product_code = '101' and policy_no = :P)", new OracleParameter("P", policy)));
+        }
+
         /// <summary>The IL claim's policy is carried from a proposal, numbered as IlasChainTests numbers its own: so it shares their collection.</summary>
         [Collection("Individual life proposals")]
         public class IndividualLife

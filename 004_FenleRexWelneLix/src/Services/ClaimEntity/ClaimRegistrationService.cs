@@ -1459,7 +1459,7 @@ iNNER JOIN BENEFIT_TYPE_T B ON B.ORG_ID = LB.ORG_ID AND B.BENEFIT_TYPE_CODE = LB
                     new OracleParameter("CLAIM_NO", claimIntimationNumber),
                     new OracleParameter("CLAIM_YEAR", model.CLAIM_YEAR),
                     new OracleParameter("CREATED_BY", UserGlobals.GetUserName()),
-                    new OracleParameter("TREATY_CODE", dtInsuredBenefits.Rows[0]["TREATY_DETAIL_CODE"].ToString()),
+                    new OracleParameter("TREATY_CODE", dtInsuredBenefits.Rows.Count > 0 ? dtInsuredBenefits.Rows[0]["TREATY_DETAIL_CODE"].ToString() : String.Empty),
                     new OracleParameter("MANUAL_TAG", row.MANUAL_TAG) };
                 model.ClaimNo = claimIntimationNumber;
                 //Save OsReserve

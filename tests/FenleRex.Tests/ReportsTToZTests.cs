@@ -494,11 +494,17 @@ namespace FenleRex.Tests
             Db.Execute("insert into AM_TERMINATION_CHANNEL_MODEL_T (ORG_ID, TERMINATED_ID, AGENT_ID) values (1, :C, :C)", P("C", code));
             Db.Execute("insert into AM_TERMINATION_DOC_DETAIL_T (ORG_ID, TERMINATION_ID, DOC_REF_NO, DOC_TYPE, TRANSFER_TO_AGENT) values (1, :C, :REF, 'P', :NEW)",
                 P("C", code), P("REF", tag + "-REF"), P("NEW", (code + 1).ToString()));
-            string letter = Post("Reports/TerminationLetter/Termination_Letter.aspx", "OrgId=1", "TerminationId=" + code);
+            // the posted document's participant title: of that document only, not of every other document header
+            InsertPolicy();
+            Db.Execute("insert into IL_DOC_HEADER_T (" + IlCols + ") values (" + IlVals + ")", P("DOC", tag + "B"));
+            string[] fields = new[] { "OrgId=1", "TerminationId=" + code }.Concat(DocFields).ToArray();
+            string letter = Post("Reports/TerminationLetter/Termination_Letter.aspx", fields);
             Assert.Contains("TerminationLetterReport (1 row)", letter);
+            Assert.Contains("TerminationLetterReport1 (1 row)", letter);
             Assert.Contains(tag + " Old", letter);
-            string client = Post("Reports/TerminationLetter/TerminationLetterClientForm.aspx", "OrgId=1", "TerminationId=" + code);
+            string client = Post("Reports/TerminationLetter/TerminationLetterClientForm.aspx", fields);
             Assert.Contains("AgentTransferLetters (1 row)", client);
+            Assert.Contains("TerminationLetterReport1 (1 row)", client);
             Assert.Matches(Cells(tag + "-REF", code, tag + " Old", Day(0, "dd/MM/yyyy"), code + 1, tag + " New"), client);
         }
 

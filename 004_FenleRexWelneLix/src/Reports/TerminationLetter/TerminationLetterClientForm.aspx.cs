@@ -170,7 +170,7 @@ namespace FenleRex.WelneLix.Reports.TerminationLetter
                                     LEFT OUTER JOIN 
                                     (SELECT p.APPLICATION_ID,p.ORG_ID,ABBREVIATION,DESCRIPTION FROM GEN_PARAM_SETUPHD_T p, GEN_PARAM_SETUP_DTL_T f 
                                     where p.ORG_ID=f.ORG_ID and p.APPLICATION_ID=f.APPLICATION_ID and p.SETUP_ID=f.SETUP_ID and p.SETUP_NAME='CLIENT TITLE' ) nob6 
-                                    ON (nob6.ORG_ID = a.org_id AND nob6.APPLICATION_ID = '"+ProjectGlobalValues.GlobalParameterAppId+ @"' AND nob6.ABBREVIATION = c.title)";
+                                    ON (nob6.ORG_ID = a.org_id AND nob6.APPLICATION_ID = '"+ProjectGlobalValues.GlobalParameterAppId+ @"' AND nob6.ABBREVIATION = c.title)" + DB.GetWhereFromParamWithAlias(docObj.GetWhereParams, "a");
                 DataTable headerTable1 = DB.ExecuteQuery(queryHeader1, docObj.GetWhereParams);
                 
 

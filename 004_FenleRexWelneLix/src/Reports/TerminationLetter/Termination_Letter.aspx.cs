@@ -55,6 +55,7 @@ namespace FenleRex.WelneLix.Reports.TerminationLetter
                 queryHeader1.Append(" LEFT JOIN IL_DOC_CLIENT_PERS_INFO_T C ON (" + DocHeaderUtilityILAS.GetRelationWhere("a", "c") + " AND A.CLIENT_CODE=C.CLIENT_CODE)");
                 queryHeader1.Append(" LEFT OUTER JOIN  (SELECT p.APPLICATION_ID,p.ORG_ID,ABBREVIATION,DESCRIPTION FROM GEN_PARAM_SETUPHD_T p, GEN_PARAM_SETUP_DTL_T f ");
                 queryHeader1.Append(" where p.ORG_ID=f.ORG_ID and p.APPLICATION_ID=f.APPLICATION_ID and p.SETUP_ID=f.SETUP_ID and p.SETUP_NAME='CLIENT TITLE' ) nob6 ON (nob6.ORG_ID = a.org_id AND nob6.APPLICATION_ID = '" + ProjectGlobalValues.GlobalParameterAppId + @"' AND nob6.ABBREVIATION = c.title)");
+                queryHeader1.Append(DB.GetWhereFromParamWithAlias(docObj.GetWhereParams, "a"));
                 DataTable headerTable1 = DB.ExecuteQuery(queryHeader1.ToString(), docObj.GetWhereParams);
                 reportDataSources.Add(ReportHelper.GetDataSet(headerTable1, "TerminationLetterReport1"));
                 RdlcReportModel rptParams = new RdlcReportModel();

@@ -36,6 +36,8 @@ namespace FenleRex.Tests
             Db.Execute("delete from TKT_RESP_DEPT_ISM_T where ISM_DESC like :T", t());
             Db.Execute("delete from USER_PROJECT_T where PROJECT_NAME like :T", t());
             Db.Execute("delete from TASK_MANAGER_T where TASK_NAME like :T", t());
+            Db.Execute("delete from GEN_PARAM_SETUPHD_T where APPLICATION_ID = :C", c());
+            Db.Execute("delete from GEN_PARAM_SETUP_DTL_T where APPLICATION_ID = :C", c());
             Db.Execute("delete from CUST_TAX_SETUP_T where TAX_NAME like :T", t());
             Db.Execute("delete from FUND_SETUP_T where FUND_DESC like :T", t());
             Db.Execute("delete from IL_FUND_PRICE_HISTORY_T where FUND_CODE = :C", c());
@@ -177,6 +179,14 @@ namespace FenleRex.Tests
             Assert.Contains(tag + " Task 1", page);
             Assert.Contains(tag + " Task 2", page);
             Assert.Contains(tag + " Project", page);
+            // the same project and tasks in organisation 2, with its own task setups (of an application of the test's code)
+            Db.Execute("insert into GEN_PARAM_SETUPHD_T (ORG_ID, APPLICATION_ID, SETUP_ID, SETUP_NAME, ACTIVE) select 2, :C, SETUP_ID, SETUP_NAME, ACTIVE " +
+                "from GEN_PARAM_SETUPHD_T where ORG_ID = 1 and APPLICATION_ID = 12 and SETUP_NAME like 'TASK %'", P("C", code));
+            Db.Execute("insert into GEN_PARAM_SETUP_DTL_T (ORG_ID, APPLICATION_ID, SETUP_ID, ABBREVIATION, DESCRIPTION, ACTIVE) select 2, :C, SETUP_ID, ABBREVIATION, " +
+                "DESCRIPTION, ACTIVE from GEN_PARAM_SETUP_DTL_T where ORG_ID = 1 and APPLICATION_ID = 12 and SETUP_ID in (select SETUP_ID from GEN_PARAM_SETUPHD_T where APPLICATION_ID = :C)", P("C", code));
+            Db.Execute("update USER_PROJECT_T set ORG_ID = 2 where PROJECT_NAME like :T", P("T", tag + "%"));
+            Db.Execute("update TASK_MANAGER_T set ORG_ID = 2 where TASK_NAME like :T", P("T", tag + "%"));
+            Assert.Contains("ProjectReport (2 rows)", Post("Reports/TaskRegister/ProjectReportViewer.aspx", "OrgName=2", "ProjectId=" + code, "ApplicationId=" + code));
         }
 
         // ---------------------------------------------------------------- individual life letters

@@ -36,6 +36,7 @@ namespace FenleRex.Tests
             Db.Execute("delete from TKT_RESP_DEPT_ISM_T where ISM_DESC like :T", t());
             Db.Execute("delete from USER_PROJECT_T where PROJECT_NAME like :T", t());
             Db.Execute("delete from TASK_MANAGER_T where TASK_NAME like :T", t());
+            Db.Execute("delete from IL_DOC_SETTLEMENT_HD_T where PMD_REF_NO like :T", t());
             Db.Execute("delete from GEN_PARAM_SETUPHD_T where APPLICATION_ID = :C", c());
             Db.Execute("delete from GEN_PARAM_SETUP_DTL_T where APPLICATION_ID = :C", c());
             Db.Execute("delete from CUST_TAX_SETUP_T where TAX_NAME like :T", t());
@@ -229,7 +230,13 @@ namespace FenleRex.Tests
         {
             InsertPolicy();
             InsertPaidInstallments();
-            string page = Post("Reports/TaxCertificate/TaxCertificate.aspx", DocFields);
+            // the posted settlement, numbered as the code numbers them
+            int sett = Convert.ToInt32(Db.Scalar("select nvl(max(SETT_NO),0)+1 from IL_DOC_SETTLEMENT_HD_T"));
+            Db.Execute("insert into IL_DOC_SETTLEMENT_HD_T (ORG_ID, BRANCH_ID, SETT_NO, PMD_REF_NO, REQUEST_DATE, SETT_DATE, SETT_AMOUNT) values (1, 1, :S, :REF, " +
+                "trunc(sysdate) - 5, trunc(sysdate) - 2, 4321)", P("S", sett), P("REF", tag + "-REF"));
+            string page = Post("Reports/TaxCertificate/TaxCertificate.aspx", DocFields.Concat(new[] { "SettNo=" + sett }).ToArray());
+            Assert.Contains(">A (1 row)", page);
+            Assert.Matches(Cells(Day(-5, "dd-MMM-yyyy"), Day(-2, "dd-MMM-yyyy"), 4321), page);
             Assert.Contains("WL (1 row)", page);
             Assert.Contains(tag + " Holder", page);
             Assert.Contains(tag + "-REF", page);

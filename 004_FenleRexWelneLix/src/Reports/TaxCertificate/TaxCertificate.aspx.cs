@@ -16,6 +16,7 @@ using System.Security.Policy;
 using FenleRex.WelneLix.Models.ILAS;
 using FenleRex.WelneLix.Services.ILAS;
 using FenleRex.DordaTia.Utils;
+using Oracle.ManagedDataAccess.Client;
 
 namespace FenleRex.WelneLix.Reports.TaxCertificate
 {
@@ -37,15 +38,18 @@ namespace FenleRex.WelneLix.Reports.TaxCertificate
                 String RenderAsPdf = Request.Form["TYPE"] ?? String.Empty;
                 List<ReportDataSource> reportDataSourceCol = new List<ReportDataSource>();
                 var document = DocHeaderUtilityILAS.GetDocObjForReport(Request);
+                ORG_ID = document.OrgId.ToString();
+                BRANCH_ID = document.BranchId.ToString();
+                SETT_NO = Request.Form["SettNo"];
                 DataTable dtWL = ReportsService.GetAddressAndName(document);
                 reportDataSourceCol.Add(ReportHelper.GetDataSet(dtWL, "WL"));
  
                 // Settlment Date
                 StringBuilder sb = new StringBuilder(" SELECT  TO_CHAR(REQUEST_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "'),TO_CHAR(SETT_DATE,'" + DateFormats.DD_MON_YYYY_DASH + "'), SETT_AMOUNT ");
                 sb.Append(" FROM IL_DOC_SETTLEMENT_HD_T ");
-                sb.Append(" WHERE org_id ='" + ORG_ID + "' AND BRANCH_ID ='" + BRANCH_ID + "' AND SETT_NO ='" + SETT_NO + "' ");
+                sb.Append(" WHERE org_id =:ORG_ID AND BRANCH_ID =:BRANCH_ID AND SETT_NO =:SETT_NO ");
 
-                DataTable dt = DB.ExecuteQuery(sb.ToString(), document.GetWhereParams);
+                DataTable dt = DB.ExecuteQuery(sb.ToString(), new OracleParameter("ORG_ID", ORG_ID), new OracleParameter("BRANCH_ID", BRANCH_ID), new OracleParameter("SETT_NO", SETT_NO));
                 reportDataSourceCol.Add(ReportHelper.GetDataSet(dt, "A"));
 
                 // Headers Query

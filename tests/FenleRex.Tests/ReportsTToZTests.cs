@@ -626,6 +626,7 @@ namespace FenleRex.Tests
             Db.Execute("insert into EMPLOYEE (EMPLOYEEID, ORG_ID, EMPLOYEENUMBER, FIRSTNAME, LASTNAME, OFFICIALEMAIL) values (:C, 1, :T, :F, 'Auditor', :E)",
                 P("C", code), P("T", tag + "-E"), P("F", tag + " First"), P("E", user + "@example.com"));
             string page = Host.OpenPage(Http, "Reports/UserAuditReport/UserAudit.aspx");
+            Assert.Contains("rv-title\">UserAudit</h3>", page);
             Assert.Matches(Cells(tag + " First Auditor", user, user + "@example.com", tag + "-E"), page);
         }
 

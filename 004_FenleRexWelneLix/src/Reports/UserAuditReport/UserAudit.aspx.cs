@@ -68,7 +68,7 @@ namespace FenleRex.WelneLix.Reports.UserAuditReport
                 DataSources.Add(ReportHelper.GetDataSet(myDataTable, "UserAudit"));
 
                 RdlcReportModel reportDataModel = new RdlcReportModel();
-                reportDataModel.ReportPath = Server.MapPath(@"../Retakaful_RI_Report/RI_Report.rdlc");
+                reportDataModel.ReportPath = Server.MapPath(@"../UserAuditReport/UserAudit.rdlc");
                 reportDataModel.DataSources = DataSources;
 
                 ReportHelper.PrepareReport(reportDataModel, ReportViewer1, null);

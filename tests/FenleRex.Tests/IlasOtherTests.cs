@@ -582,6 +582,9 @@ namespace FenleRex.Tests
                 string id = (string)request["TOP_UP_ID"];
                 Assert.Equal("1", Db.Query("select count(*) from il_doc_header_undwt_t u join IL_TOPUP_REQUEST_T t on u.process_id = t.undwt_id and u.process_id_ref = t.top_up_id " +
                     "where t.top_up_id = :ID and u.doc_reference_key = :K", P("ID", id), P("K", pol.KeyText)).Rows[0][0].ToString());
+                // a new request date before the commencement (today) is refused and leaves the request unposted
+                Assert.Contains("Request Date cannot be less than Commencement Date", Post("api/ILTopUpRequest/PostRecord", new { o = "1", p1 = "1", p2 = id, p3 = DateTime.Now.AddDays(-1).ToString("dd/MM/yyyy") }));
+                Assert.Equal("", Db.Query("select posting_tag from IL_TOPUP_REQUEST_T where TOP_UP_ID = :ID", P("ID", id)).Rows[0][0].ToString());
                 Assert.Equal("\"Posted Successfully\"", Post("api/ILTopUpRequest/PostRecord", new { o = "1", p1 = "1", p2 = id, p3 = DateTime.Now.ToString("dd/MM/yyyy") }));
                 Assert.Equal("Y", Db.Query("select posting_tag from IL_TOPUP_REQUEST_T where TOP_UP_ID = :ID", P("ID", id)).Rows[0][0].ToString());
             }

@@ -188,13 +188,13 @@ namespace FenleRex.WelneLix.Services.ILAS
             // The posting date is derived from NewRequestDate through the freezed-period rule, not
             // from the stored request date.
             string PostingDate = DocHeaderUtilityILAS.GetFreezedPeriodDate(docObj.OrgId, docObj.BranchId, Convert.ToInt32(docObj.ApplicationId), NewRequestDate, command);
-            ValidateTopUpRequest(model, command);
 
             // An empty NewRequestDate keeps the stored request and transfer dates.
             if (!string.IsNullOrEmpty(NewRequestDate))
             {                
                 UpdateTopUpRequestDate(model, NewRequestDate, command);
             }
+            ValidateTopUpRequest(model, command);
 
             UpdatePostingTag(model, PostingDate, command);
         }

@@ -246,6 +246,7 @@ namespace FenleRex.WelneLix.Services.ILAS
 
                 pValues = new OracleParameter[] { new OracleParameter("ORG_ID", model.OrgId), new OracleParameter("BRANCH_ID", model.BranchId) };
                 model = DocHeaderUtilityILAS.GetDocObj(model.ReferenceKey, model.RecordType, model.DocType, command);
+                DB.ExecuteDML("LOCK TABLE IL_DOC_HEADER_UNDWT_T IN EXCLUSIVE MODE", new OracleParameter[0], command);
                  query = new StringBuilder("select ").Append( DBSyntax.NVL).Append("(max(PROCESS_ID),0)+1 from IL_DOC_HEADER_UNDWT_T ").Append(DB.GetWhereFromParam(pValues));
                 seriRecordType = Convert.ToInt32(DB.ExecuteQuery(query.ToString(), pValues, command).Rows[0][0].ToString());
 

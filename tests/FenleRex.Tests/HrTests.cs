@@ -491,6 +491,16 @@ namespace FenleRex.Tests
             Assert.Contains("Appraisal End date can not be earlier than Appraisal Start date.", save("HR_PLAN_SETUP_T", "DBServiceChildPlanSetup", "PLAN_SETUP_ID",
                 new[] { "ORG_ID=1", "PLAN_SETUP_ID=", "PLAN_NAME=" + plan + " 2", "COMPETENCY_PERCENTAGE=40", "OBJECTIVE_PERCENTAGE=60",
                 "APPRAISAL_END_DATE=" + DateTime.Today.AddDays(-1).ToString("dd/MM/yyyy") }.Concat(dates).ToArray()));
+            // a leave marked in organisation 2 is listed for organisation 2 only
+            string marker = Unique("Leave"), leaveId = new Random().Next(900000000, 999999999).ToString();
+            foreach (string t in new[] { "employee where employeeid", "lm_leavetype_t where leavetype_id", "leave_marking_t where leave_marking_id" })
+                AtEnd("delete from " + t + " = to_number(:V) and org_id = 2", leaveId);
+            Db.Execute("insert into employee (employeeid, org_id, employeenumber, firstname, lastname) values (:E, 2, :NO, :N, 'Marked')", new OracleParameter("E", leaveId), new OracleParameter("NO", leaveId), new OracleParameter("N", marker));
+            Db.Execute("insert into lm_leavetype_t (org_id, leavetype_id, name) values (2, :E, 'Casual')", new OracleParameter("E", leaveId));
+            Db.Execute("insert into leave_marking_t (org_id, leave_marking_id, employee_id, abs_type, duration, start_date, end_date) values (2, :M, :E, :T, 1, sysdate, sysdate)",
+                new OracleParameter("M", leaveId), new OracleParameter("E", leaveId), new OracleParameter("T", leaveId));
+            Assert.Contains(marker, http.GetStringAsync("api/PlanMapping/GetMarkLeaveData?o=2").Result);
+            Assert.DoesNotContain(marker, http.GetStringAsync("api/PlanMapping/GetMarkLeaveData?o=1").Result);
         }
         /// <summary>A workbook of questions and their answers is added to the question bank (appended) and listed.</summary>
         [Fact]

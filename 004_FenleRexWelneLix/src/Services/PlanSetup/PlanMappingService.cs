@@ -225,8 +225,8 @@ namespace FenleRex.WelneLix.Services.PlanSetup
         {
             string sql = "select e.LEAVE_MARKING_ID,e.DURATION,l.NAME ABS_TYPE,a.EMPLOYEENUMBER || '- ' || a.FirstName || ' ' || a.MiddleName || ' ' || a.LastName EMPLOYEE_FULLNAME,to_char(e.START_DATE,'"+DateFormats.DD_MM_YYYY + "') START_DATE,to_char(e.END_DATE,'"+DateFormats.DD_MM_YYYY + "') END_DATE from HCM.LEAVE_MARKING_T e ";
             sql +="INNER JOIN LM_LEAVETYPE_T l on e.ABS_TYPE=l.LEAVETYPE_ID ";
-            sql += "inner join  Employee a on(a.EmployeeID = e.EMPLOYEE_ID AND a.ORG_ID = e.ORG_ID) ORDER BY e.LEAVE_MARKING_ID desc"; 
-            return DB.ExecuteQuery(sql);
+            sql += "inner join  Employee a on(a.EmployeeID = e.EMPLOYEE_ID AND a.ORG_ID = e.ORG_ID) where e.ORG_ID = :ORG_ID ORDER BY e.LEAVE_MARKING_ID desc"; 
+            return DB.ExecuteQuery(sql, new OracleParameter[] { new OracleParameter("ORG_ID", o) });
         }
 
     }

@@ -66,6 +66,7 @@ namespace FenleRex.Tests
             Db.Execute("delete from GL_VOUCHER_DETAIL_T where VOUCHER_NO like :T", t());
             Db.Execute("delete from CHART_OF_ACCOUNT_GL_T where COA_DESC like :T", t());
             Db.Execute("delete from TK_COST_CENTER_SETUP_T where COST_CENTER_DESCRIPTION like :T", t());
+            Db.Execute("delete from GL_PERIOD_SETUP_T where BRANCH_ID = :C", c());
             if (Directory.Exists(BundleRoot + tag)) Directory.Delete(BundleRoot + tag, true);
             if (http != null) http.Dispose();
         }
@@ -538,6 +539,22 @@ namespace FenleRex.Tests
             Assert.Equal(new[] { tag + "-P1", tag + "-P2" }, rows.Select(r => (string)r["POLICY_NO"]).OrderBy(x => x));
             Assert.Equal(700, (double)rows.Single(r => (string)r["POLICY_NO"] == tag + "-P1")["CLOSING_DEBIT"]);
             Assert.Equal(200, (double)rows.Single(r => (string)r["POLICY_NO"] == tag + "-P2")["CLOSING_CREDIT"]);
+        }
+
+        [Fact]
+        public void TrialBalanceFromTheVouchersDayCountsItOnlyAsMovement()
+        {
+            InsertVouchers();
+            // the fiscal year's period 1 from 1 January, under a branch of this test's own
+            Db.Execute("insert into GL_PERIOD_SETUP_T (ORG_ID, BRANCH_ID, FISCAL_YEAR, PERIOND_NUMBER, FROM_DATE, TO_DATE) values (1, :C, 2024, 1, date '2024-01-01', date '2024-01-31')", P("C", code));
+            using (var bearer = Host.BearerClient())
+            {
+                var answer = JObject.Parse(Host.Post(bearer, "api/CommonParamsGL/GetTrialBalanceReport", new { o = "1", p1 = code.ToString(), p3 = "2024", p4 = "10/02/2024", p5 = "29/02/2024" }));
+                var row = answer["data"].Children<JObject>().Single(r => (string)r["COA_CODE"] == tag);
+                Assert.Equal(0, (double)row["OPENING_DEBIT_BASE_CURR"]);
+                Assert.Equal(700, (double)row["DEBIT_BASE_CURR"]);
+                Assert.Equal(500, (double)row["CLOSING_DEBIT"]);
+            }
         }
 
         [Fact]

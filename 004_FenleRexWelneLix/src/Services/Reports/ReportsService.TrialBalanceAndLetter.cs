@@ -172,7 +172,7 @@ namespace FenleRex.WelneLix.Services.Reports
 
             // The inline view VD is a union of three branches. The first holds movements dated
             // DateFrom to DateTo. The second holds opening amounts from the start of period 1 of
-            // the fiscal year up to DateFrom. The third holds the opening balances stored as
+            // the fiscal year up to the day before DateFrom. The third holds the opening balances stored as
             // period '0'. All three must return the same columns in the same order, so CC is
             // appended to each select list and each GROUP BY.
             System.Text.StringBuilder FROM_QUERY_MAIN = new System.Text.StringBuilder("")
@@ -192,7 +192,7 @@ namespace FenleRex.WelneLix.Services.Reports
                                         .Append(" AND trunc(wht.voucher_date) BETWEEN   (SELECT from_dATE FROM GL_PERIOD_SETUP_T PS WHERE FISCAL_YEAR = ").Append(model.FiscalYear).Append(" AND PERIOND_NUMBER = 1 ")
                                             .Append(" AND PS.Org_Id= ").Append(model.OrgId)
                                             .Append(" and PS.branch_id = ").Append(model.BranchId)
-                                            .Append(" ) AND TO_DATE('").Append(model.DateFrom.Replace("'", "''")).Append("', '" + DateFormats.DD_MM_YYYY + "')")
+                                            .Append(" ) AND TO_DATE('").Append(model.DateFrom.Replace("'", "''")).Append("', '" + DateFormats.DD_MM_YYYY + "') - 1")
                                         .Append(" AND wht.ORG_ID = ").Append(model.OrgId)
                                             .Append(" AND WHT.FISCAL_YEAR = ").Append(model.FiscalYear)
                                         .Append(" GROUP BY VD.COA_CODE, wht.org_id").Append(CC).Append(" UNION ALL ")

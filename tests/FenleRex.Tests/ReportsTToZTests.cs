@@ -438,7 +438,7 @@ namespace FenleRex.Tests
             Db.Execute("insert into IL_DOC_HEADER_T (" + IlCols + ", DOC_REFERENCE_NO, MASTER_REF_NO, DOC_REFERENCE_KEY, ILLUSTRATION_REF_NO, CLIENT_CODE, UNDWT_STATUS, " +
                 "UNDWT_DECISION, ISSUE_DATE) values (" + q + ", :REF, :REF, :KEY, :ILL, :C, 1, 2, trunc(sysdate) - 30)",
                 P("DOC", tag), P("REF", tag + "-Q"), P("KEY", "1,1,13,1301,I,Q,O,2026,1,0,13," + tag), P("ILL", tag + "-ILL"), P("C", code));
-            // the member (read through the client joined as "b" before the plan's basic benefit, also joined as "b")
+            // the member (read through the client joined as "b")
             Db.Execute("insert into IL_DOC_CLIENT_T (" + IlCols + ", CLIENT_CODE, ENTRY_TYPE, CLIENT_DESC) values (" + q + ", :C, 'CL', :N)", P("DOC", tag), P("C", code.ToString()), P("N", tag + " Member"));
             Db.Execute("insert into IL_DOC_CLIENT_PERS_INFO_T (" + IlCols + ", CLIENT_CODE, FIRST_NAME, LAST_NAME) values (" + q + ", :C, :F, 'Mortal')",
                 P("DOC", tag), P("C", code.ToString()), P("F", tag + " First"));

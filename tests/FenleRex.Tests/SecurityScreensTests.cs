@@ -401,6 +401,8 @@ namespace FenleRex.Tests
             try
             {
                 Assert.Equal("\"Mapping Saved Successfully\"", Send(http, "api/ApplicationUserMapping/Save", new[] { new { APPLICATION_ID = app, USERID = UserId(user), ROLE_ID = 1, ROLE_START_DATE = "01/01/2026" } }));
+                // a save that fails (a start date not in dd/MM/yyyy) leaves the saved mapping as it was
+                Send(http, "api/ApplicationUserMapping/Save", new[] { new { APPLICATION_ID = app, USERID = UserId(user), ROLE_ID = 1, ROLE_START_DATE = "2026-02-01" } }, HttpStatusCode.InternalServerError);
                 Assert.Contains("{\"APPLICATION_ID\":" + app + ".0,\"USERID\":" + UserId(user) + ".0,\"ROLE_ID\":1.0,\"ROLE_START_DATE\":\"01/01/2026\"", Send(http, "api/ApplicationUserMapping/GetData", null));
                 Assert.Contains("\"APPLICATION_ID\":" + app + ".0,\"USERID\":" + UserId(user) + ".0", Send(http, "api/ApplicationUserMapping/GetDataForAppCombo", null));
             }

@@ -32,17 +32,22 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
         /// </summary>
         public void Save(ApplicationUserMapping[] records)
         {
+            TransactionHandler transactionHandler = new TransactionHandler();
+            TransactionHandler.TransactionBody Body = delegate (OracleCommand command)
+            {
+                // The user's existing application link and role rows for that application are removed
+                // first, so the records replace them rather than add to them; in one transaction with
+                // the inserts, so a failing record leaves them as they were.
+                string query = "delete from SM_APPLICATION_USER_MAPPING_T where APPLICATION_ID='" + EscapeSqlLiteral(records[0].APPLICATION_ID.ToString()) + "' and USERID='" + EscapeSqlLiteral(records[0].USERID.ToString()) + "'";
+                DB.ExecuteDML(query, command);
 
-            // The user's existing application link and role rows for that application are removed
-            // first, so the records replace them rather than add to them.
-            string query = "delete from SM_APPLICATION_USER_MAPPING_T where APPLICATION_ID='" + EscapeSqlLiteral(records[0].APPLICATION_ID.ToString()) + "' and USERID='" + EscapeSqlLiteral(records[0].USERID.ToString()) + "'";
-            DB.ExecuteDML(query);
+                query = "delete from SM_USER_ROLE_MAPPING_T where USERID='" + EscapeSqlLiteral(records[0].USERID.ToString()) + "' and APPLICATION_ID='" + EscapeSqlLiteral(records[0].APPLICATION_ID.ToString()) + "'";
+                DB.ExecuteDML(query, command);
 
-            query = "delete from SM_USER_ROLE_MAPPING_T where USERID='" + EscapeSqlLiteral(records[0].USERID.ToString()) + "' and APPLICATION_ID='" + EscapeSqlLiteral(records[0].APPLICATION_ID.ToString()) + "'";
-            DB.ExecuteDML(query);
-
-            // FromUser is false here, so role rows are written as well as the application link.
-            SaveMapping(records,false);
+                // FromUser is false here, so role rows are written as well as the application link.
+                SaveMapping(records,false,command);
+            };
+            transactionHandler.ExecuteTransaction(Body);
         }
 
         public void SaveMapping(ApplicationUserMapping[] records,bool FromUser)

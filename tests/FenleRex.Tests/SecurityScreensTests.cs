@@ -145,6 +145,9 @@ namespace FenleRex.Tests
                 // sent again: within a minute of the first mail the code sends the same token
                 Assert.Equal("\"Email Sent Successfully\"", Send(http, "api/UserSetup/" + id + "/SendActivationEmail", null));
                 string line = Mail(">" + tag + "<", "UserActivation.aspx?token=");
+                // a password the policy refuses (the user name) leaves the user inactive, the link still usable
+                Assert.Contains("UserID and Password must not be same", SetPasswordThroughLink(line, "UserActivation", tag));
+                Assert.Equal("0", Db.Field(tag, "ACTIVE"));
                 Assert.Contains("User Activation Successfull", SetPasswordThroughLink(line, "UserActivation", "Welcome@123"));
 
                 var user = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer(), AllowAutoRedirect = false }) { BaseAddress = new Uri(Host.Url) };

@@ -444,11 +444,11 @@ namespace FenleRex.BelvaVia.Services.NewSecurity
                 LogHelper.WriteDebug("SecurityToken User: " + (u == null ? "" : u.USERID.ToString()) + ", Request User: " + requestUserId.ToString());
                 if (u != null && u.USERID == requestUserId)
                 {
+                    ChangePassword(record, true);
                     ChangeUserStatus(record.USERNAME, 1);
                     LogHelper.WriteToLog(" ***************** Activation Successfull for User .. " + record.USERNAME + " *****************");
                     UpdateTokenUsed(SecurityToken);
                     DeleteUnUsedTokens(record.USERNAME);
-                    ChangePassword(record, true);
                     LogHelper.WriteToLog(" ***************** Password Change Successfull for User .. " + record.USERNAME + " *****************");
                 }
                 else

@@ -40,6 +40,7 @@ namespace FenleRex.Tests
             Db.Execute("delete from AM_AGENT_T where AGENT_NAME like :TAG", p());
             Db.Execute("delete from GLAS_CLIENT_SETUP_T where CLIENT_DESC like :TAG", p());
             Db.Execute("delete from TK_CLAIM_INTIMATION_T where CLAIM_NO like :TAG", p());
+            Db.Execute("delete from CLAIM_REGISTRATION_T where CLAIM_NO like :TAG", p());
         }
 
         string Get(string path)
@@ -102,6 +103,9 @@ namespace FenleRex.Tests
             Db.Execute("insert into TK_CLAIM_INTIMATION_T (ORG_ID, BRANCH_ID, APPLICATION_ID, SUB_PRODUCT_CODE, CLAIM_NO, POLICY_NO, CLAIM_STATUS, " +
                 "EVENT_DATE, REPORTING_DATE, CAUSE_OF_LOSS) values (5, 1, 1, '1', :CLAIM, :POL, 'I', trunc(sysdate) - 10, trunc(sysdate) - 5, 'Accident')",
                 new OracleParameter("CLAIM", tag), new OracleParameter("POL", tag + "-POL"));
+            // registered with its provisional amount, not settled yet
+            Db.Execute("insert into CLAIM_REGISTRATION_T (ORG_ID, BRANCH_ID, APPLICATION_ID, SUB_PRODUCT_CODE, CLAIM_NO, INITIAL_CLAIM_AMOUNT) values (5, 1, '1', '1', :CLAIM, 7654.32)",
+                new OracleParameter("CLAIM", tag));
             string path = "FintechAnalysis/PivotGrids/ClaimRegisterPivotGrid.aspx";
             var r = PostBack(path, Get(path), new Dictionary<string, string> {
                 { "deStart", DateTime.Today.AddDays(-11).ToString("yyyy-MM-dd") }, { "deEnd", DateTime.Today.AddDays(-9).ToString("yyyy-MM-dd") },
@@ -110,6 +114,7 @@ namespace FenleRex.Tests
             Assert.Equal(HttpStatusCode.OK, r.StatusCode);
             Assert.Contains("dx-pivotgrid", page);
             Assert.Contains(tag, page);
+            Assert.Contains("7,654.32", page);
         }
     }
 }

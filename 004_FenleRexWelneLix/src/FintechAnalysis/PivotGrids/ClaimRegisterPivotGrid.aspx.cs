@@ -164,8 +164,8 @@ namespace FenleRex.WelneLix.FintechAnalysis.PivotGrids
                         " LEFT OUTER JOIN" +
                         "  TK_CLAIM_ASSESSMENT_T ass ON ass.ORG_ID = ant.ORG_ID AND ass.BRANCH_ID = ant.BRANCH_ID" +
                         " AND ass.SUB_PRODUCT_CODE = ant.SUB_PRODUCT_CODE AND ass.APPLICATION_ID = ant.APPLICATION_ID AND ass.CLAIM_NO = ant.CLAIM_NO" +
-                        " LEFT OUTER JOIN claim_Registration_t crt ON tcs.ORG_ID = crt.ORG_ID AND tcs.BRANCH_ID = crt.BRANCH_ID AND tcs.SUB_PRODUCT_CODE = crt.SUB_PRODUCT_CODE" +
-                        " AND tcs.APPLICATION_ID = crt.APPLICATION_ID AND tcs.CLAIM_NO = crt.CLAIM_NO" +
+                        " LEFT OUTER JOIN claim_Registration_t crt ON ant.ORG_ID = crt.ORG_ID AND ant.BRANCH_ID = crt.BRANCH_ID AND ant.SUB_PRODUCT_CODE = crt.SUB_PRODUCT_CODE" +
+                        " AND ant.APPLICATION_ID = crt.APPLICATION_ID AND ant.CLAIM_NO = crt.CLAIM_NO" +
 
                         " LEFT OUTER JOIN GLAS_CLIENT_SETUP_T b ON (a.ORG_ID = b.ORG_ID AND a.PPS_PARTY_CODE = b.CLIENT_CODE)" +
 

@@ -83,7 +83,10 @@ namespace FenleRex.Tests
                 "delete from PROVISIONAL_RECEIPT_HEADER_T where PR_REF_NO like " + t,
                 "delete from PROVISIONAL_RECEIPT_DETAIL_T where DOCUMENT_NO like " + t,
                 "delete from IL_PR_HEADER_T where PR_REF_NO like " + t,
-                "delete from IL_PR_DETAIL_T where DOCUMENT_NO like " + t })
+                "delete from IL_PR_DETAIL_T where DOCUMENT_NO like " + t,
+                "delete from PF_RISK_PROFILE_FACTOR_T where FACTOR_DESC like " + t,
+                "delete from PF_RISK_PROF_QUESTION_SETUP_T where QUESTION_DESC like " + t,
+                "delete from CHECKLIST_ANSWERS_T where CHECKLIST_KEY like " + t })
                 Db.Execute(sql);
             http.Dispose();
         }
@@ -525,11 +528,18 @@ namespace FenleRex.Tests
                     Assert.Contains(">321<", html);
                     // the application form of the same proposal, with its partner's logo
                     Sql("insert into AM_PARTNER_T (ORG_ID, PARTNER_ID, PARTNER_NAME) values (1, {N}, '{T} Partner')");
+                    // a suitability question answered for another document only: its answer stays off this proposal's risk profile
+                    Sql("insert into PF_RISK_PROFILE_FACTOR_T (ORG_ID, FACTOR_ID, FACTOR_DESC, ACTIVE) values (1, 10, '{T} Factor', 'Y')");
+                    Sql("insert into PF_RISK_PROF_QUESTION_SETUP_T (ORG_ID, QUESTION_ID, QUESTION_DESC, QUESTION_TYPE, RISK_PROFILE_FACTOR_ID, ACTIVE) " +
+                        "values (1, {N}, '{T} Question', 'SUITE_ANALYSIS', 10, 'Y')");
+                    Sql("insert into CHECKLIST_ANSWERS_T (ORG_ID, CHECKLIST_KEY, QUESTION_ID, ANSWER, REMARKS) values (1, '{T}-SU_ANALYSIS', {N}, '1', '{T} Other remarks')");
                     string key = "1,1,13,1301," + (string)proposal["InsuType"] +
                         ",Q,O," + (string)proposal["Year"] + ",1,0,13," + docNo;
                     string form = Report("Reports/ApplicationFormVELMEBEX/ApplicationFormVELMEBEX.aspx", true, "ReferenceKey", key, "PARTNER_ID", n.ToString());
                     Assert.Contains("Partner_logo (1 row)", form);
                     Assert.Contains(tag, form);
+                    Assert.Contains(tag + " Question", form);
+                    Assert.DoesNotContain(tag + " Other remarks", form);
                     // without a partner it shows the form all the same
                     form = Report("Reports/ApplicationFormVELMEBEX/ApplicationFormVELMEBEX.aspx", true, "ReferenceKey", key);
                     Assert.Contains("Partner_logo (", form);

@@ -1,4 +1,5 @@
 using Microsoft.Reporting.WebForms;
+using Oracle.ManagedDataAccess.Client;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -477,7 +478,7 @@ namespace FenleRex.WelneLix.Reports.ApplicationFormVELMEBEX
                 ans.REMARKS";
                 SQL23 = SQL23 + " FROM PF_RISK_PROF_QUESTION_SETUP_T RPQ " +
                 @"                left outer join PF_VALUESETS_T VS on (RPQ.VALUESET_ID=VS.VALUESET_ID)
-                LEFT OUTER JOIN CHECKLIST_ANSWERS_T ans ON (ans.QUESTION_ID = RPQ.QUESTION_ID)
+                LEFT OUTER JOIN CHECKLIST_ANSWERS_T ans ON (ans.QUESTION_ID = RPQ.QUESTION_ID AND ans.CHECKLIST_KEY = :CHECKLIST_KEY)
                 LEFT OUTER JOIN PF_VALUESET_VALUES_T d ON ans.ANSWER  = TO_CHAR(d.VALUE_ID),
                 PF_RISK_PROFILE_FACTOR_T RPF,IL_DOC_HEADER_T h " +
                 @" " + DB.GetWhereFromParamWithAlias(Header.GetWhereParams, "h") + @"                 
@@ -492,7 +493,9 @@ namespace FenleRex.WelneLix.Reports.ApplicationFormVELMEBEX
                 SQL23 = SQL23 + " order by QUESTION_ID ASC ";
 
 
-                DataTable dtRiskProfile1 = DB.ExecuteQuery(SQL23, Header.GetWhereParams);
+                List<OracleParameter> riskProfileParams = new List<OracleParameter> { new OracleParameter("CHECKLIST_KEY", UWcheck.Rows.Count > 0 ? UWcheck.Rows[0]["CHECKLIST_KEY"] : "") };
+                riskProfileParams.AddRange(Header.GetWhereParams);
+                DataTable dtRiskProfile1 = DB.ExecuteQuery(SQL23, riskProfileParams.ToArray());
                 lstDataSets.Add(ReportHelper.GetDataSet(dtRiskProfile1, "RiskProfile"));
 
                 // ------- LIABILITY ------- // 

@@ -316,6 +316,10 @@ namespace FenleRex.Tests
             Assert.Contains("Conditions (2 rows)", page);
             Assert.Contains(tag + " Condition 1", page);
             Assert.Contains(tag + " Condition 2", page);
+            // posted as a form, with the same document
+            page = Post("Reports/CheckListPreIssuance/CheckList.aspx", new Dictionary<string, string> { { "IC", "1" }, { "OrgId", "1" }, { "MasterRef", tag + "-POL" },
+                { "AppId", "30" }, { "Branch", "1" }, { "ItemNo", "" }, { "EndorsementNo", "0" }, { "DocNo", tag }, { "DocYear", "2026" } });
+            Assert.Contains("Conditions (2 rows)", page);
         }
     }
 }

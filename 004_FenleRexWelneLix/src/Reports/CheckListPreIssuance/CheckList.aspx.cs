@@ -51,6 +51,8 @@ namespace FenleRex.WelneLix.Reports.CheckListPreIssuance
                     BranchID = Request.Form["Branch"].ToString();
                     ItemNo = Request.Form["ItemNo"].ToString();
                     Endorsementno = Request.Form["EndorsementNo"].ToString();
+                    DocNo = Request.Form["DocNo"].ToString();
+                    DocYear = Request.Form["DocYear"].ToString();
                 }
 
                 #region InsuranceClient Information

@@ -58,6 +58,7 @@ namespace FenleRex.WelneLix.Reports.CounterLetter
         }
         protected void Page_Load(object sender, EventArgs e)
         {
+            ReportViewer1.LocalReport.SubreportProcessing += new SubreportProcessingEventHandler(GetMedReq);
             if (!Page.IsPostBack)
             {
                 var r = SqlEscape(Request.QueryString["r"]);
@@ -125,7 +126,6 @@ namespace FenleRex.WelneLix.Reports.CounterLetter
                 ReportViewer1.Visible = true;
                 ReportViewer1.LocalReport.ReportPath = Server.MapPath("../CounterLetter/CounterLetter.rdlc");
                 ReportViewer1.LocalReport.DataSources.Add(DataSourceCur_GetCBData);
-                ReportViewer1.LocalReport.SubreportProcessing += new SubreportProcessingEventHandler(GetMedReq);
             }
  
         }

@@ -226,6 +226,17 @@ namespace FenleRex.Tests
             // two instalments of 360 billed, 100 received; 10% on each
             Assert.Matches("<td[^>]*>" + tag + " Agent</td>", page);
             Assert.Matches("<td[^>]*>20</td><td[^>]*>0</td><td[^>]*>72</td><td[^>]*>0</td><td[^>]*>720</td><td[^>]*>100</td><td[^>]*>620</td>", page);
+            // with a second primary agent and no agent filter each instalment still counts once
+            InsertSecondPrimaryAgent();
+            var all = CommissionFields();
+            all["AGENT_ID"] = "0";
+            page = Get("Reports/GroupCommissionAgentWise/GroupCommissionAgentWise.aspx?" + new FormUrlEncodedContent(all).ReadAsStringAsync().Result);
+            Assert.Matches("<td[^>]*>720</td><td[^>]*>100</td><td[^>]*>620</td>", page);
+        }
+
+        void InsertSecondPrimaryAgent()
+        {
+            Db.Execute("insert into GLAS_DOC_AGENT_T (" + DocCols + ", AGENCY_TYPE, AGENT_CODE) values (" + DocVals + ", 'P', :C)", P("D", tag, "C", (code + 1).ToString()));
         }
 
         [Fact]
@@ -241,6 +252,9 @@ namespace FenleRex.Tests
             Assert.Contains(tag + " Agent", page);
             Assert.Contains(tag + " Participant", page);
             Assert.Matches("<td[^>]*>720</td><td[^>]*>100</td><td[^>]*>620</td>", page);
+            InsertSecondPrimaryAgent();
+            fields["AGENT_ID"] = "0";
+            Assert.Matches("<td[^>]*>720</td><td[^>]*>100</td><td[^>]*>620</td>", Post("Reports/GroupCommissionSummary/GroupCommissionSummary.aspx", fields));
         }
 
         [Fact]

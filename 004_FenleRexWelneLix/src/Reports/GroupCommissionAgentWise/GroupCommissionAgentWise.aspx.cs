@@ -96,8 +96,8 @@ namespace FenleRex.WelneLix.Reports.GroupCommissionAgentWise
                 to_char(a.GDH_EXPIRY_DATE,'dd-Mon-yyyy') AS PolEndDate,
                 initcap( nvl(nob3.description, '-')) PaymentMode,
 				a.ORG_ID, a.BRANCH_ID, a.PRODUCT_CODE, a.SUB_PRODUCT_CODE, a.TAKAFUL_TYPE, a.DOCUMENT_TYPE, a.DOCUMENT_NO, a.RECORD_TYPE, a.DOCUMENT_YEAR, a.ISSUE_COUNT, a.APPLICATION_ID,
-				nvl(sum(i.GROSS_CONTRIBUTION),0) BilledCont, nvl(sum(i.RECEIVED_AMOUNT),0) ReceivedCont, 
-				nvl(sum(i.GROSS_CONTRIBUTION),0) - nvl(sum(i.RECEIVED_AMOUNT),0) BalCont
+				nvl(max(i.GROSS_CONTRIBUTION),0) BilledCont, nvl(max(i.RECEIVED_AMOUNT),0) ReceivedCont, 
+				nvl(max(i.GROSS_CONTRIBUTION),0) - nvl(max(i.RECEIVED_AMOUNT),0) BalCont
 				FROM 
                 tk_doc_header_t a
                 LEFT OUTER JOIN am_partner_t ap ON (a.ORG_ID = ap.ORG_ID AND ap.is_partner = 0)

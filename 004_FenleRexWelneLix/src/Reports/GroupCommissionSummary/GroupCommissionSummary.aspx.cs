@@ -108,12 +108,13 @@ namespace FenleRex.WelneLix.Reports.GroupCommissionSummary
                
 
 
-                // itemData1 gives one row per policy, batch and installment. Billed is gross, but
-                // balance is contribution after discount minus received, e.g. 1000 after discount
-                // and 600 received gives 400. Due dates are compared with the raw date text as
-                // quoted literals.
+                // itemData1 gives one row per policy, batch and installment. The agent join repeats
+                // an installment once per primary agent, so its amounts are taken once (MAX), not
+                // summed. Billed is gross, but balance is contribution after discount minus
+                // received, e.g. 1000 after discount and 600 received gives 400. Due dates are
+                // compared with the raw date text as quoted literals.
                 var sqlCMRPT = "WITH itemData1 AS (SELECT " +
-                "\t\t\t\tCCH.BATCH_NO BATCHNO,\r\n                0 PreviousBal,\r\n                CASE WHEN a.ISSUE_COUNT = 1 then 'New Business' ELSE 'Renewal' END AS TypeofBusiness,\r\n\t\t\t\tapp.APPLICATION_DESC LOB, \r\n\t\t\t\ti.SERIAL_NO InstallmentNo, a.MASTER_REF_NO PolicyNo,\r\n\t\t\t\tb.CLIENT_DESC as participantName,\r\n\t\t\t\tto_char(a.GDH_COMM_DATE,'dd-Mon-yyyy') AS PolStartDate, \r\n                to_char(a.GDH_EXPIRY_DATE,'dd-Mon-yyyy') AS PolEndDate,\r\n                initcap( nvl(nob3.description, '-')) PaymentMode,\r\n\t\t\t\ta.ORG_ID, a.BRANCH_ID, a.PRODUCT_CODE, a.SUB_PRODUCT_CODE, a.TAKAFUL_TYPE, a.DOCUMENT_TYPE, a.DOCUMENT_NO, a.RECORD_TYPE, a.DOCUMENT_YEAR, a.ISSUE_COUNT, a.APPLICATION_ID,\r\n\t\t\t\tnvl(sum(i.GROSS_CONTRIBUTION),0) BilledCont, nvl(sum(i.RECEIVED_AMOUNT),0) ReceivedCont, \r\n\t\t\t\tnvl(sum(i.GROSS_CONT_AFTER_DISC),0) - nvl(sum(i.RECEIVED_AMOUNT),0) BalCont\r\n\t\t\t\tFROM " +
+                "\t\t\t\tCCH.BATCH_NO BATCHNO,\r\n                0 PreviousBal,\r\n                CASE WHEN a.ISSUE_COUNT = 1 then 'New Business' ELSE 'Renewal' END AS TypeofBusiness,\r\n\t\t\t\tapp.APPLICATION_DESC LOB, \r\n\t\t\t\ti.SERIAL_NO InstallmentNo, a.MASTER_REF_NO PolicyNo,\r\n\t\t\t\tb.CLIENT_DESC as participantName,\r\n\t\t\t\tto_char(a.GDH_COMM_DATE,'dd-Mon-yyyy') AS PolStartDate, \r\n                to_char(a.GDH_EXPIRY_DATE,'dd-Mon-yyyy') AS PolEndDate,\r\n                initcap( nvl(nob3.description, '-')) PaymentMode,\r\n\t\t\t\ta.ORG_ID, a.BRANCH_ID, a.PRODUCT_CODE, a.SUB_PRODUCT_CODE, a.TAKAFUL_TYPE, a.DOCUMENT_TYPE, a.DOCUMENT_NO, a.RECORD_TYPE, a.DOCUMENT_YEAR, a.ISSUE_COUNT, a.APPLICATION_ID,\r\n\t\t\t\tnvl(max(i.GROSS_CONTRIBUTION),0) BilledCont, nvl(max(i.RECEIVED_AMOUNT),0) ReceivedCont, \r\n\t\t\t\tnvl(max(i.GROSS_CONT_AFTER_DISC),0) - nvl(max(i.RECEIVED_AMOUNT),0) BalCont\r\n\t\t\t\tFROM " +
                 "tk_doc_header_t a\r\n                " +
                 "LEFT OUTER JOIN COMM_CYCLE_HEADER_T  cch ON (cch.ORG_ID = a.ORG_ID AND cch.BRANCH_ID = a.BRANCH_ID )" +
                 "\r\n                LEFT OUTER JOIN am_partner_t ap ON (a.ORG_ID = ap.ORG_ID AND ap.is_partner = 0)\r\n                LEFT OUTER JOIN AM_PARTNER_BRANCHES_T apbt ON (apbt.ORG_ID = ap.ORG_ID AND apbt.partner_id = ap.partner_id AND apbt.PARTNER_BRANCH_ID = 14)\r\n                LEFT OUTER JOIN AM_PARTNER_REGION_T re ON (re.ORG_ID = a.ORG_ID AND re.PARTNER_ID = apbt.PARTNER_ID AND re.PARTNER_REGION_ID = APBT.REGION_ID)" +

@@ -64,6 +64,7 @@ namespace FenleRex.Tests
             Db.Execute("delete from GL_BANK_ACCOUNT_T where ACCOUNT_TITLE like :T", t());
             Db.Execute("delete from GL_VOUCHER_HEADER_T where VOUCHER_NO like :T", t());
             Db.Execute("delete from GL_VOUCHER_DETAIL_T where VOUCHER_NO like :T", t());
+            Db.Execute("delete from GL_SUB_LEDGER_DETAIL_T where VOUCHER_NO like :T", t());
             Db.Execute("delete from CHART_OF_ACCOUNT_GL_T where COA_DESC like :T", t());
             Db.Execute("delete from TK_COST_CENTER_SETUP_T where COST_CENTER_DESCRIPTION like :T", t());
             Db.Execute("delete from GL_PERIOD_SETUP_T where BRANCH_ID = :C", c());
@@ -298,6 +299,15 @@ namespace FenleRex.Tests
             Assert.Contains("RequirementLetter (2 rows)", page);
             Assert.Contains(tag + " Investigator One", page);
             Assert.Contains(tag + " Investigator Two", page);
+            // an approved service-provider payment on the claim, in the claim's organisation and branch
+            Db.Execute("insert into GL_VOUCHER_HEADER_T (ORG_ID, BRANCH_ID, VOUCHER_TYPE, FISCAL_YEAR, VOUCHER_NO, VOUCHER_STATUS) values (1, 1, 'PV', '2024', :T, 'A')", P("T", tag));
+            Db.Execute("insert into GL_VOUCHER_DETAIL_T (ORG_ID, BRANCH_ID, VOUCHER_TYPE, FISCAL_YEAR, VOUCHER_NO, DETAIL_SR_NO, INSTRUMENT_TYPE, INSTRUMENT_NUMBER, " +
+                "INSTRUMENT_DATE, DEBIT_BASE_CURR, CREDIT_BASE_CURR, CLAIM_NO) values (1, 1, 'PV', '2024', :T, 1, 'CHQ', :I, date '2024-03-10', 0, 1000, :N)", P("T", tag, "I", tag + "-CHQ", "N", tag + "-CLM1"));
+            Db.Execute("insert into GL_SUB_LEDGER_DETAIL_T (ORG_ID, BRANCH_ID, VOUCHER_TYPE, FISCAL_YEAR, VOUCHER_NO, DETAIL_SR_NO, SL_TYPE) values (1, 1, 'PV', '2024', :T, 1, 'SER')", P("T", tag));
+            page = Post("Reports/InvestigationSettlementLetter/InvestigationSettlementLetter.aspx",
+                new Dictionary<string, string> { { "OrgId", "1" }, { "AppId", "1" }, { "ClaimRefernceNo", tag + "-CLM1" } });
+            Assert.Contains("investinagtionPayment (1 row)", page);
+            Assert.Contains(tag + "-CHQ", page);
         }
 
         [Fact]

@@ -164,7 +164,8 @@ namespace FenleRex.WelneLix.Reports.InvestigationSettlementLetter
                                             vd.VOUCHER_NO = vh.VOUCHER_NO)
                                             inner join gl_sub_ledger_detail_t sl    on (vd.org_id = sl.org_id and vd.BRANCH_ID = sl.BRANCH_ID and vd.VOUCHER_TYPE = sl.VOUCHER_TYPE and vd.FISCAL_YEAR = sl.FISCAL_YEAR and 
                                             vd.VOUCHER_NO = sl.VOUCHER_NO  )
-                                            WHERE vd.INSTRUMENT_TYPE is not null and NVL(vh.VOUCHER_STATUS,'N') ='A' and vh.org_id=5 and vh.branch_id=14
+                                            WHERE vd.INSTRUMENT_TYPE is not null and NVL(vh.VOUCHER_STATUS,'N') ='A' and vh.org_id = :OrgId
+                                            and vh.branch_id in (select cit.BRANCH_ID from TK_CLAIM_INTIMATION_T cit where cit.ORG_ID = vh.org_id and cit.CLAIM_REFERENCE_NO = :ClaimRef)
                                             and exists (select 'x' from 
             
                                             gl_voucher_detail_t vd1
@@ -178,7 +179,7 @@ namespace FenleRex.WelneLix.Reports.InvestigationSettlementLetter
                                             and vd1.FISCAL_YEAR  = vh.FISCAL_YEAR 
                                             and vd1.VOUCHER_NO = vh.VOUCHER_NO)";
 
-                var dtInvestPay = DB.ExecuteQuery(InvestPaymentQuery);
+                var dtInvestPay = DB.ExecuteQuery(InvestPaymentQuery, new Oracle.ManagedDataAccess.Client.OracleParameter("OrgId", OrgId), new Oracle.ManagedDataAccess.Client.OracleParameter("ClaimRef", ClaimRef));
                 reportDS.Add(ReportHelper.GetDataSet(dtInvestPay, "investinagtionPayment"));
 
 

@@ -194,6 +194,12 @@ namespace FenleRex.Tests
             Assert.Contains(tag + " Branch" + Day(-60, "dd-MMM-yyyy"), html);
             Assert.Contains(tag + " Branch" + Day(-30, "dd-MMM-yyyy"), html);
             Assert.Contains("Sub-report (BranchName = " + tag + " Branch", html);
+            // the branch total runs to each instalment's date by the calendar, not by the date's text
+            Sql("update GLAS_DOC_ITEM_BRANCH_INSTMT_T set DUE_DATE = date '2024-01-20' + 15 * (SERIAL_NO - 1), POST_DATE = date '2024-01-21' + 15 * (SERIAL_NO - 1) where DOCUMENT_NO = '{T}'");
+            html = Report("Reports/ListofCMContributionWise/ListofCMContributionWise.aspx", true, "OrgId", "1", "AppId", "11", "MasterRef", "{T}-POL",
+                "IC", "1", "EndorsementNo", "All", "Branch", "0", "BranchName", "", "ItemNo", "0", "DateFrom", "01/01/2024", "DateTo", "29/02/2024");
+            Assert.Matches("QuarterStartDate = 20-Jan-2024\\)</h4>((?!</div>).)*data-source=\"BranchGrandTotal\"((?!</div>).)*<td[^>]*>1500</td>", html);
+            Assert.Matches("QuarterStartDate = 04-Feb-2024\\)</h4>((?!</div>).)*data-source=\"BranchGrandTotal\"((?!</div>).)*<td[^>]*>3200</td>", html);
         }
 
         [Fact]

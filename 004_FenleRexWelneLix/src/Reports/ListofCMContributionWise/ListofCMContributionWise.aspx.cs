@@ -244,8 +244,8 @@ namespace FenleRex.WelneLix.Reports.ListofCMContributionWise
             sql3 += "INNER JOIN GLAS_BENEFIT_SETUP_T c ON (c.ORG_ID = ben.ORg_id AND c.BENEFIT_CODE = ben.benefit_code AND c.APPLICATION_ID = a.APPLICATION_ID) ";
             sql3 += "WHERE a.ORG_ID='" + orgid + "'" +
                  " AND a.MASTER_REF_NO ='" + masterrefno + "' and a.Document_type = 'P' and a.ISSUE_COUNT = '" + issuedcount + "' " +
-                 "AND a.APPLICATION_ID ='" + Appid + "' AND CASE WHEN i.DUE_DATE < i.POST_DATE AND a.ENDORSEMENT_NO > 0 THEN to_char(i.POST_DATE, '" + DateFormats.DD_MON_YYYY_DASH + "') ELSE to_char(i.due_date, '" + DateFormats.DD_MON_YYYY_DASH + "')  END <= '" + QuarterStartDate
-                 + "' and bu.BUS_UNIT_DESC= '" + BranchName + "' AND a.record_type= 'O' AND " + DBSyntax.NVL + "(i.posting_tag, 'N') = 'Y'";
+                 "AND a.APPLICATION_ID ='" + Appid + "' AND TRUNC(CASE WHEN i.DUE_DATE < i.POST_DATE AND a.ENDORSEMENT_NO > 0 THEN i.POST_DATE ELSE i.due_date END) <= TO_DATE('" + QuarterStartDate
+                 + "', '" + DateFormats.DD_MON_YYYY_DASH + "') and bu.BUS_UNIT_DESC= '" + BranchName + "' AND a.record_type= 'O' AND " + DBSyntax.NVL + "(i.posting_tag, 'N') = 'Y'";
 
             if (ItemNo != "0" && ItemNo != "")
             {
